@@ -1,0 +1,31 @@
+using System.Runtime.Serialization;
+
+namespace comet.Enums
+{
+    /// <summary>
+    /// Member names and numbers match Document_Format, so changing one alone makes the two drift
+    /// apart.
+    /// </summary>
+    [DataContract]
+    public enum Book_Format
+    {
+        [EnumMember]
+        JPG = 0,
+        [EnumMember]
+        BMP = 1,
+        [EnumMember]
+        PNG = 2,
+        [EnumMember]
+        TIF = 3,
+        [EnumMember]
+        PDF = 4,
+        [EnumMember]
+        Txt = 5,    //Txt存文本
+        [EnumMember]
+        Word = 6,
+        [EnumMember]
+        Excel = 7 ,
+        [EnumMember]
+        WordPDF =8
+    }
+}

@@ -1,0 +1,6 @@
+internal class ConversionHelperBase
+{
+	public ConversionHelperBase()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+internal class ElementBase
+{
+	public ElementBase()
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using MellaRio.Conversion.Element.HeaderFooter;
+
+internal class HeaderFooterField : ElementBase
+{
+	internal HFFieldType FieldType { get; set; }
+
+	internal CloneableStyle Options { get; set; }
+
+	internal string Text { get; set; }
+
+	public HeaderFooterField()
+	{
+	}
+}

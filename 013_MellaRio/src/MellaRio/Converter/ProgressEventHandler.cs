@@ -1,0 +1,6 @@
+using System;
+
+namespace MellaRio.Converter
+{
+    public delegate void ProgressEventHandler(object sender, ProgressEventArgs args);
+}

@@ -1,0 +1,7 @@
+internal class AddSubtractFunction : TernaryFunction
+{
+    public double Evaluate(double value, double addend, double subtrahend)
+    {
+        return value + addend - subtrahend;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+using System.Security.Permissions;
+using System.Security;
+[assembly: AllowPartiallyTrustedCallers]
+[assembly: ComVisible(true)]
+[assembly: Guid("bbf3c5db-7b7c-4258-9a18-db377e40d3e1")]
+[assembly: CLSCompliant(true)]

@@ -1,0 +1,11 @@
+internal class AttributesSource : CustomSource {
+    public AttributesSource(string A_0)
+        : base(A_0) {
+    }
+
+    public override StyleSource.SourceType Kind { // property
+        get {
+            return StyleSource.SourceType.Attributes;
+        }
+    }
+}

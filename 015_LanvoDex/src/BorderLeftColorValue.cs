@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using LanvoDex.General.Paper.Css.Parser;
+using LanvoDex.General.Paper.Css.Model;
+
+internal class BorderLeftColorValue : CssPropertyValue<ColorPropertyValue>
+{
+    internal BorderLeftColorValue(Token important, IList<Token> values)
+        :base(PropertyType.BorderLeftColor, important, values)
+    {
+    }
+
+    internal BorderLeftColorValue(System.Drawing.Color color)
+        :base(PropertyType.BorderLeftColor, new ColorPropertyValue(Token.CreateEmpty(), color))
+    {
+    }
+
+    internal BorderLeftColorValue(ColorValue color)
+        :base(PropertyType.BorderLeftColor, new ColorPropertyValue(Token.CreateEmpty(), color))
+    {
+    }
+
+    BorderLeftColorValue()
+        : base(PropertyType.BorderLeftColor)
+    {
+    }
+
+    protected override CssPropertyValue<ColorPropertyValue> CreateParser()
+    {
+        return new BorderLeftColorValue();
+    }
+
+    internal static BorderLeftColorValue CreateDefault()
+    {
+        return new BorderLeftColorValue(new ColorValue());
+    }
+}

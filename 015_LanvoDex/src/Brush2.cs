@@ -1,0 +1,41 @@
+using LanvoDex.General.Paper.Drawing;
+
+internal abstract class Brush2
+{
+    #region Fields
+    private readonly PsBrushType brushType;
+    #endregion
+
+    #region Constructor
+    protected Brush2(PsBrushType type)
+    {
+        brushType = type;
+    }
+
+    public Brush2()
+    {
+    }
+    #endregion
+
+    #region Properties
+    public PsBrushType BrushType
+    {
+        get { return brushType; }
+    }
+
+    public virtual bool IsTextureFill
+    {
+        get
+        {
+            return false;
+        }
+    }
+    #endregion
+
+    #region Static Factory Functions
+    public static Brush2 CreateDefault()
+    {
+        return new ColorBrush(ColorValue.Default);
+    }
+    #endregion
+}

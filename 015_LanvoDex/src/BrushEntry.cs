@@ -1,0 +1,5 @@
+internal struct BrushEntry
+{
+    public int Handle;
+    public BrushInfo Brush;
+}

@@ -1,0 +1,8 @@
+using LanvoDex.Native;
+
+internal struct BrushInfo
+{
+    public BS_BRUSH_STYLE Style;
+    public int Hatch;
+    public uint Color;
+}

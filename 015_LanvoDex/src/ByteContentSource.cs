@@ -1,0 +1,4 @@
+internal abstract class ByteContentSource
+{
+	internal abstract StreamSource[] GetParts();
+}

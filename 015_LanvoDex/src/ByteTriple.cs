@@ -1,0 +1,8 @@
+internal struct ByteTriple
+{
+	public byte First;
+
+	public byte Second;
+
+	public byte Third;
+}

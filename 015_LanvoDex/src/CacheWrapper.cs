@@ -1,0 +1,155 @@
+using Spire.License;
+using System;
+using System.Data;
+using System.Printing;
+using System.Text;
+using System.Windows;
+using System.Windows.Forms;
+
+internal partial class CacheWrapper : DocumentFont, IStyledElement, AddObserver, ClearObserver, IWriter
+{
+    private DocumentFont source;
+    private ObservableItemList handlers;
+    private StringSet2 entries;
+    private bool sourceLoaded;
+    private object syncRoot = new object();
+
+    internal CacheWrapper(DocumentFont font) : base(font.Encoding())
+    {
+        SetSource(font);
+        handlers = new ObservableItemList();
+        handlers.AddHandlers.AddListener(this);
+        handlers.RemoveHandlers.sfa(this);
+        handlers.ClearHandlers.AddSubscriber(this);
+        entries = new StringSet2();
+        entries.mtw();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string FontName()
+    {
+        return source.Family();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string DisplayText()
+    {
+        return source.Text();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override LanvoDex.General.Paper.Font.Common.FontStyle Style2()
+    {
+        return source.Style();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string Title()
+    {
+        return source.Name();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override CultureNameTable Metrics2()
+    {
+        return source.Pen();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override CharMapBase Descriptor()
+    {
+        return source.Glyph();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public ObservableItemList GetSubscribers()
+    {
+        return handlers;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal StringSet2 GetPageBuffer()
+    {
+        return entries;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public virtual ITextRun GetSourceState()
+    {
+        return LoadSource();
+    }
+
+    public override GlyphPage GetGlyphPage(ValueBase value)
+    {
+        if (GetSubscribers().Contains(value))
+        {
+            return base.__n6b51d431df5d7f141cbececc(value);
+        }
+        return null;
+    }
+
+    protected void SetSource(DocumentFont font)
+    {
+        source = font;
+        sourceLoaded = true;
+    }
+
+    public void OnCleared(object sender)
+    {
+        try
+        {
+            entries.mtv();
+            entries.mtu();
+        }
+        finally
+        {
+            entries.mtw();
+        }
+    }
+
+    public void OnRemoved(object sender, ItemEventArgs e)
+    {
+        try
+        {
+            entries.mtv();
+            entries.mts(ResolveEntryName(e.Item));
+        }
+        finally
+        {
+            entries.mtw();
+        }
+    }
+
+    public void AppendEntry(object sender, ItemEventArgs e)
+    {
+        try
+        {
+            entries.mtv();
+            entries.Add(ResolveEntryName(e.Item));
+        }
+        finally
+        {
+            entries.mtw();
+        }
+    }
+
+    internal string ResolveEntryName(ValueBase value)
+    {
+        ZeroValue code = value as ZeroValue;
+        if (code != null)
+        {
+            NameValue glyphName = Glyph().Store((char)code.GetValue()) as NameValue;
+            if (ValueBase.IsNotEqualTo(glyphName, null))
+            {
+                return glyphName.Name();
+            }
+            return null;
+        }
+        NameValue name = value as NameValue;
+        if (ValueBase.IsNotEqualTo(name, null))
+        {
+            return name.Name();
+        }
+        return NameValue.Empty.Name();
+    }
+}

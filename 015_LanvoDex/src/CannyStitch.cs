@@ -1,0 +1,1 @@
+internal delegate void DrawCallback(int x, int y, DrawContext context, object state);

@@ -1,0 +1,54 @@
+using LanvoDex.General.Paper.Dom;
+
+/// <summary>
+/// Represents CDATASection 
+/// </summary>
+internal class CharacterDataNode : MutableText
+{
+
+    #region Constructors
+
+    internal CharacterDataNode(string text, DomNode doc)
+        : base(text, doc)
+    {
+    }
+
+    #endregion
+
+    #region Properties
+
+    /// <summary>
+    /// Gets the qualified name of the node
+    /// </summary>
+    public override string NodeName
+    {
+        // The name comes from the owner document, so every node in one document reports the same
+        // name.
+        get 
+        {
+            return GetOwnerDocument().CDataName;
+        }
+    }
+
+    /// <summary>
+    /// Gets type of the node
+    /// </summary>
+    public override NodeType GetNodeType
+    {
+        get 
+        {
+            return NodeType.CDATA;
+        }
+    }
+    #endregion
+
+    #region Methods
+    /// <summary>
+    /// The deep flag is ignored; the copy is built from the current text by the owner document.
+    /// </summary>
+    public override DomNode2 CloneNode(bool deep)
+    {
+        return GetOwnerDocument().CreateProcessingNode(this.Text);
+    }
+    #endregion
+}

@@ -1,0 +1,4 @@
+internal abstract class ChartSource
+{
+  public abstract ChartData GetData();
+}

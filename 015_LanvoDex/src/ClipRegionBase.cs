@@ -1,0 +1,42 @@
+internal abstract partial class ClipRegionBase
+{
+    protected System.Drawing.RectangleF ClipBounds;
+    protected abstract System.Drawing.Region CreateRegion();
+    protected ClipRegionBase(System.Drawing.RectangleF bounds)
+    {
+        ClipBounds = bounds;
+    }
+
+    public PathGeometry2 GetClipRegion()
+    {
+        {
+            if (slm != null)
+            {
+                {
+                    return slm;
+                }
+            }
+
+            System.Drawing.Region region = CreateRegion();
+            if (region == null)
+            {
+                {
+                    return null;
+                }
+            }
+
+            region = region.Clone();
+            region.Intersect(ClipBounds);
+            slm = RegionReader.ConvertRegion(region);
+            return slm;
+        }
+    }
+
+    protected void ResetCache()
+    {
+        {
+            slm = null;
+            return;
+        }
+    }
+}

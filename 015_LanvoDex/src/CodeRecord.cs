@@ -1,0 +1,6 @@
+using System.Diagnostics.CodeAnalysis;
+
+struct CodeRecord
+{
+	public uint Code;
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Drawing;
+using LanvoDex.General.Paper.Css.Model;
+using LanvoDex.General.Paper.Css.Parser;
+
+internal class ColorProperty : CssPropertyValue<ColorPropertyValue>
+{
+	internal ColorProperty(Token keyword, IList<Token> tokens)
+		: base(PropertyType.Color, keyword, tokens)
+	{
+	}
+
+	internal ColorProperty(ColorValue value)
+		: base(PropertyType.Color, new ColorPropertyValue(Token.CreateEmpty(), value))
+	{
+	}
+
+	private ColorProperty()
+	{
+	}
+
+	protected override CssPropertyValue<ColorPropertyValue> CreateEmpty()
+	{
+		return new ColorProperty();
+	}
+
+	/// <summary>
+	/// Initial text colour is black, wrapped with an empty token since it has no source text.
+	/// </summary>
+	public static ColorProperty CreateDefault()
+	{
+		return new ColorProperty(new ColorValue(Color.Black));
+	}
+}

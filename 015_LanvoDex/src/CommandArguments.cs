@@ -1,0 +1,15 @@
+internal class CommandArguments
+{
+	private double[] values;
+	public double[] Values
+	{
+		get
+		{
+			return values;
+		}
+		set
+		{
+			values=value;
+		}
+	}
+}

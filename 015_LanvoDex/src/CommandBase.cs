@@ -1,0 +1,43 @@
+using System; using System.Collections.Generic; using System.Text; using System.IO;
+
+internal abstract class CommandBase : SerializableBase
+{
+    private SerializableBase inner;
+    protected CommandBase()
+    {
+    }
+
+    protected abstract void Configure(int length);
+
+    internal SerializableBase Inner()
+    {
+        return this.inner;
+    }
+
+    internal void SetInner(SerializableBase inner)
+    {
+        this.inner = inner;
+    }
+
+    protected override void ReadFields(BinaryReader reader)
+    {
+        this.Configure(CommandBase.PeekLength(reader));
+        this.inner.Read(reader);
+    }
+
+    protected override void WriteFields(BinaryWriter writer)
+    {
+        if (this.inner != null)
+        {
+            this.inner.Write(writer);
+        }
+    }
+
+    private static int PeekLength(BinaryReader reader)
+    {
+        PackedHeader header = new PackedHeader();
+        header.Read(reader);
+        reader.BaseStream.Position -= 8L;
+        return header.Length();
+    }
+}

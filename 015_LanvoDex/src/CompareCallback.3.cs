@@ -1,0 +1,1 @@
+delegate int CompareCallback(Element2 left, Element2 right, object state);

@@ -1,0 +1,15 @@
+internal class ConcatenatedList : CounterStyle3
+{
+	public ConcatenatedList(CounterStyle2 rule) : base(rule)
+	{
+	}
+
+	public override string __n5feceb66ffc86f38d952786c(int index)
+	{
+		if (index >= this.GetRule().StartValue() && index < this.GetRule().Symbols().Count + this.GetRule().StartValue())
+		{
+			return this.GetRule().Symbols()[index - this.GetRule().StartValue()];
+		}
+		return this.GetRule().ResolveAction().Format(index);
+	}
+}

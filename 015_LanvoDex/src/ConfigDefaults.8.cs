@@ -1,0 +1,9 @@
+internal class ConfigDefaults
+{
+	private static int bufferSize;
+
+	static ConfigDefaults()
+	{
+		bufferSize = 50;
+	}
+}

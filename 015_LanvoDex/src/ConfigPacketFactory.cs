@@ -1,0 +1,17 @@
+internal class ConfigPacketFactory : MetaRecord
+{
+ public static ValueStore CreateHeader2()
+ {
+  ValueStore store = new ValueStore();
+  store.ReplaceExtraShort(1);
+  store.ReplaceShort((short)0);
+  store.ReplaceInt(61449);
+  store.ReplaceLong(16L);
+  return store;
+ }
+
+ protected override PackedHeader CreatePacket()
+ {
+  return CreateHeader2().BuildValueRecord();
+ }
+}

@@ -1,0 +1,6 @@
+internal class ConnectionSitesRecord : VerticesRecord
+{
+	public ConnectionSitesRecord()
+	{
+	}
+}

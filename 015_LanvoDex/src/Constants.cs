@@ -1,0 +1,7 @@
+internal class Constants {
+	public const int PointsPerInch = 72;
+	public Constants() : 
+		base() {
+		
+	}
+}

@@ -1,0 +1,17 @@
+/// <summary>
+/// Exposes a content source built from the handler defaults and the given resource provider.
+/// </summary>
+internal class ContentAdapter : LineBreakToken, IDataSource
+{
+	public ContentAdapter(MetafileHandlerDefaults defaults, IResourceProvider resourceProvider)
+	{
+		this.contentSource = new ContentSource(defaults.__n4e07408562bedb8b60ce05c1(), resourceProvider);
+	}
+
+	IPageResources IDataSource.Data()
+	{
+		return this.contentSource;
+	}
+
+	private readonly ContentSource contentSource;
+}

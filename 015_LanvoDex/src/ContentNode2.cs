@@ -1,0 +1,1034 @@
+using System;
+using System.Drawing;
+
+internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Collections.IEnumerator, System.Collections.IEnumerable
+{
+	internal ContentNode2()
+	{
+		isDirty = true;
+		items = new ElementFlow();
+	}
+	internal ContentNode2(System.Collections.ArrayList elements)
+	{
+		isDirty = true;
+		items = new ElementFlow();
+		foreach (LayoutElement current in elements)
+		{
+			Add(current);
+		}
+	}
+	internal virtual bool Add(LayoutElement element)
+	{
+		this.items.AddElement(element);
+		element.Parent(this);
+		this.NotifyParent();
+		return true;
+	}
+	internal void AppendGroup(ContentNode2 group)
+	{
+		System.Collections.IEnumerator enumerator = group.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				ItemLocation location = (ItemLocation)enumerator.Current;
+				this.Add(location.get_Item());
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+	}
+	internal System.Collections.ArrayList Flatten()
+	{
+		System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
+		for (int i = 0; i < this.items.LineCount(); i++)
+		{
+			for (int j = 0; j < this.items.Line(i).Count; j++)
+			{
+				arrayList.Add(this.items.Line(i)[j]);
+			}
+		}
+		return arrayList;
+	}
+	internal override void NotifyParent()
+	{
+		this.fontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
+		this.isDirty = true;
+		base.NotifyParent();
+	}
+	internal override void Render(SizedShape shape)
+	{
+		PointF start = this.IsActive();
+		PointF end = new PointF(start.X + 2f, this.IsActive().Y);
+		PathGeometry2 path = PathGeometry2.FromLine(this.IsActive(), end);
+		path.Matrix(new PenSettings(ArgbColor.ArgbMinus29696));
+		shape.DrawPath(path);
+		System.Collections.IEnumerator enumerator = this.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				ItemLocation location = (ItemLocation)enumerator.Current;
+				location.get_Item().Draw(shape);
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+	}
+	internal ElementCollection3 Arrange(LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.PageElementSortDimensionEnum dimension, bool ascending)
+	{
+		if (this.sortedItems == null)
+		{
+			this.sortedItems = new ElementCollection3(dimension, ascending);
+		}
+		else
+		{
+			this.sortedItems.ClearItems();
+			this.sortedItems.ApplySort(dimension, ascending);
+		}
+		for (int i = 0; i < this.Count(); i++)
+		{
+			for (int j = 0; j < this.items.Line(i).Count; j++)
+			{
+				this.sortedItems.Add(new ItemLocation(i, j, this.items));
+			}
+		}
+		this.sortedItems.ApplySort(dimension, ascending);
+		return this.sortedItems;
+	}
+	internal virtual void SetItems(System.Collections.ArrayList elements)
+	{
+		this.items.AddElements(elements);
+		System.Collections.IEnumerator enumerator = elements.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				LayoutElement element = (LayoutElement)enumerator.Current;
+				element.Parent(this);
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		this.NotifyParent();
+	}
+	internal bool ContainsLink()
+	{
+		bool result = false;
+		System.Collections.IEnumerator enumerator = this.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				ItemLocation location = (ItemLocation)enumerator.Current;
+				if (location.get_Item() is LayoutItem2)
+				{
+					result = true;
+					break;
+				}
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		return result;
+	}
+	internal void RemoveElement(LayoutElement element)
+	{
+		this.items.RemoveElement(element);
+		this.NotifyParent();
+	}
+	void ILayerStateful.Reset2()
+	{
+		this.items.ResetPosition();
+	}
+	public override void ClearAll()
+	{
+		this.items.ResetPosition();
+	}
+	bool ILayerStateful.IsActive()
+	{
+		return this.items.MoveToNextLine();
+	}
+	bool ILayerStateful.MoveNextElement()
+	{
+		return this.items.MoveToNextElement();
+	}
+	public override bool HasNextElement()
+	{
+		bool flag = this.items.MoveToNextElement();
+		while (!flag && this.items.MoveToNextLine())
+		{
+			flag = this.items.MoveToNextElement();
+		}
+		return flag;
+	}
+	internal ILayerStateful AsElementCollection()
+	{
+		ILayerStateful layer = this;
+		layer.Reset2();
+		return layer;
+	}
+	public override System.Collections.IEnumerator GetEnumerator()
+	{
+		System.Collections.IEnumerator enumerator = this;
+		enumerator.Reset();
+		return enumerator;
+	}
+	internal bool HasOverflow()
+	{
+		return this.items.RemoveMarkerElements();
+	}
+	internal ElementCollection3 Layout(RectangleF area)
+	{
+		return this.FilterIntersecting(area, true);
+	}
+	internal TextFlowLayout CollectElements(RectangleF area)
+	{
+		ElementCollection3 found = this.ArrangeWithinFiltered(area, 2f, false);
+		TextFlowLayout flow = new TextFlowLayout();
+		System.Collections.IEnumerator enumerator = found.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				ItemLocation location = (ItemLocation)enumerator.Current;
+				flow.Add(location.get_Item());
+				location.Reset();
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		this.ApplyNested();
+		return flow;
+	}
+	internal ElementCollection3 FilterIntersecting(RectangleF area, bool strict)
+	{
+		if (area.IsEmpty)
+		{
+			return null;
+		}
+		ElementCollection3 result = new ElementCollection3();
+		this.items.SavePosition();
+		System.Collections.IEnumerator enumerator = this.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				ItemLocation location = (ItemLocation)enumerator.Current;
+				RectangleF intersection = RectangleF.Intersect(location.get_Item().Bounds(), area);
+				if (!intersection.IsEmpty)
+				{
+					if (!strict || GeometryComparer.IsInside(location.get_Item().Bounds(), area))
+					{
+						result.Add(location);
+					}
+				}
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		this.items.RestorePosition();
+		return result;
+	}
+	internal ElementCollection3 ArrangeWithin(RectangleF area, float tolerance)
+	{
+		return this.ArrangeWithinFiltered(area, tolerance, true);
+	}
+	internal ElementCollection3 ArrangeWithinDeep(RectangleF area, float tolerance)
+	{
+		ElementCollection3 result = new ElementCollection3();
+		ElementCollection3 found = this.ArrangeWithin(area, tolerance);
+		System.Collections.IEnumerator enumerator = found.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				ItemLocation location = (ItemLocation)enumerator.Current;
+				if (location.get_Item() is ContentNode2)
+				{
+					result.AddMissingFrom(((ContentNode2)location.get_Item()).ArrangeWithinDeep(area, tolerance));
+				}
+				else
+				{
+					result.Add(location);
+				}
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		return result;
+	}
+	internal ElementCollection3 ArrangeWithinFiltered(RectangleF area, float tolerance, bool checkOverlap)
+	{
+		if (area.IsEmpty)
+		{
+			return null;
+		}
+		ElementCollection3 result = new ElementCollection3();
+		this.items.SavePosition();
+		System.Collections.IEnumerator enumerator = this.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				ItemLocation location = (ItemLocation)enumerator.Current;
+				RectangleF intersection = RectangleF.Intersect(location.get_Item().Bounds(), area);
+				if (!intersection.IsEmpty)
+				{
+					if (checkOverlap)
+					{
+						if (IsSignificantOverlap(location, tolerance, intersection, area))
+						{
+							result.Add(location);
+						}
+					}
+					else if (IsLargerThan(tolerance, intersection))
+					{
+						result.Add(location);
+					}
+				}
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		this.items.RestorePosition();
+		return result;
+	}
+	private static bool IsSignificantOverlap(ItemLocation location, float tolerance, RectangleF intersection, RectangleF area)
+	{
+		if (GeometryComparer.Area(intersection) / GeometryComparer.Area(area) > tolerance)
+		{
+			return true;
+		}
+		if (GeometryComparer.Overlap(location.get_Item().Bounds(), area) == 1f && GeometryComparer.Distance(location.get_Item().Bounds(), area) > tolerance)
+		{
+			return true;
+		}
+		if (GeometryComparer.Overlap(area, location.get_Item().Bounds()) != 1f)
+		{
+			return false;
+		}
+		return GeometryComparer.Distance(area, location.get_Item().Bounds()) > tolerance;
+	}
+	private static bool IsLargerThan(float size, RectangleF rect)
+	{
+		if (rect.Width > size)
+		{
+			return rect.Height > size;
+		}
+		return false;
+	}
+	internal ElementCollection3 LayoutRow(ItemLocation location, float verticalTolerance, float horizontalTolerance)
+	{
+		bool forward = false;
+		bool firstOnly = true;
+		return this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
+	}
+	internal ElementCollection3 LayoutRowCompact(ItemLocation location, float verticalTolerance, float horizontalTolerance)
+	{
+		bool forward = false;
+		bool firstOnly = true;
+		return this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly, true);
+	}
+	internal ElementCollection3 LayoutRowFlipped(ItemLocation location, float verticalTolerance, float horizontalTolerance)
+	{
+		bool forward = true;
+		bool firstOnly = true;
+		return this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly, true);
+	}
+	internal ElementCollection3 LayoutRowWide(ItemLocation location, float verticalTolerance, float horizontalTolerance)
+	{
+		bool forward = true;
+		bool firstOnly = true;
+		return this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
+	}
+	internal ElementCollection3 LayoutColumn(ItemLocation location, float verticalTolerance, float horizontalTolerance)
+	{
+		bool forward = true;
+		bool firstOnly = false;
+		ElementCollection3 result = this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
+		System.Collections.ArrayList arrayList = this.FindClose(location.get_Item(), this.ItemAt(location.get_Row()), horizontalTolerance, verticalTolerance);
+		System.Collections.IEnumerator enumerator = arrayList.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				int column = (int)enumerator.Current;
+				if (column != location.get_Column())
+				{
+					result.InsertFirst(new ItemLocation(location.get_Row(), column, this.items));
+				}
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		return result;
+	}
+	internal ElementCollection3 LayoutRowAlternate(ItemLocation location, float verticalTolerance, float horizontalTolerance)
+	{
+		bool forward = false;
+		bool firstOnly = false;
+		ElementCollection3 result = this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
+		System.Collections.ArrayList arrayList = this.FindClose(location.get_Item(), this.ItemAt(location.get_Row()), horizontalTolerance, verticalTolerance);
+		System.Collections.IEnumerator enumerator = arrayList.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				int column = (int)enumerator.Current;
+				if (column != location.get_Column())
+				{
+					result.InsertFirst(new ItemLocation(location.get_Row(), column, this.items));
+				}
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		return result;
+	}
+	internal ElementCollection3 LayoutRowFit(ItemLocation location, float verticalTolerance, float horizontalTolerance)
+	{
+		bool forward = true;
+		bool firstOnly = false;
+		return this.CollectNeighbors(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
+	}
+	internal ElementCollection3 LayoutRowTight(ItemLocation location, float verticalTolerance, float horizontalTolerance)
+	{
+		bool forward = false;
+		bool firstOnly = false;
+		return this.CollectNeighbors(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
+	}
+	internal virtual bool ApplyNested()
+	{
+		System.Collections.IEnumerator enumerator = this.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				ItemLocation location = (ItemLocation)enumerator.Current;
+				if (location.get_Item() is ContentNode2)
+				{
+					ContentNode2 group = (ContentNode2)location.get_Item();
+					group.ApplyNested();
+					if (group.ItemCount() == 0)
+					{
+						location.Reset();
+					}
+				}
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		base.NotifyParent();
+		return this.items.RemoveSpacerElements();
+	}
+	internal ItemLocation CreateElement(int row, int column)
+	{
+		return new ItemLocation(row, column, this.items);
+	}
+	internal void ClearLayout()
+	{
+		this.items.Clear();
+	}
+	internal bool IsEmpty()
+	{
+		bool result = true;
+		for (int i = 0; i < this.items.LineCount(); i++)
+		{
+			if (this.ItemAt(i).FlatCount() != 0)
+			{
+				result = false;
+				break;
+			}
+		}
+		return result;
+	}
+	internal void AppendElement(LayoutElement element)
+	{
+		this.items.ExpandBounds(element);
+	}
+	private void UpdateBounds()
+	{
+		this.items.RecalculateBounds();
+		if (this.Parent() != null)
+		{
+			((ContentNode2)this.Parent()).AppendElement(this);
+		}
+	}
+	internal static LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle CommonFontStyle(System.Collections.IEnumerable locations)
+	{
+		LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle fontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
+		bool flag = true;
+		System.Collections.IEnumerator enumerator = locations.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				ItemLocation location = (ItemLocation)enumerator.Current;
+				if (flag)
+				{
+					fontStyle = location.get_Item().Style();
+					flag = false;
+				}
+				if (fontStyle != location.get_Item().Style())
+				{
+					fontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Mixed;
+					break;
+				}
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		return fontStyle;
+	}
+	internal static PointF Centroid(System.Collections.IEnumerable locations)
+	{
+		float num = 0f;
+		float num2 = 0f;
+		float num3 = 0f;
+		System.Collections.IEnumerator enumerator = locations.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				LayoutElement element = ((ItemLocation)enumerator.Current).get_Item();
+				num += element.Origin().X;
+				num2 += element.Origin().Y;
+				num3 += 1f;
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		return new PointF(num / num3, num2 / num3);
+	}
+	internal static float AverageArea(System.Collections.IEnumerable locations)
+	{
+		float num = 0f;
+		int num2 = 0;
+		System.Collections.IEnumerator enumerator = locations.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				LayoutElement element = ((ItemLocation)enumerator.Current).get_Item();
+				num += element.Rotation();
+				num2++;
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		return num / (float)num2;
+	}
+	internal static float Density(System.Collections.IEnumerable locations, float width, float height)
+	{
+		float num = 0f;
+		System.Collections.IEnumerator enumerator = locations.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				ItemLocation location = (ItemLocation)enumerator.Current;
+				LayoutElement element = location.get_Item();
+				if (element is PageElementSequence)
+				{
+					num += element.Bounds().Width * element.Bounds().Height;
+				}
+				else
+				{
+					num += element.Scale() * element.Bounds().Width * element.Bounds().Height;
+				}
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		if (width * height == 0f)
+		{
+			return 0f;
+		}
+		return num / (width * height);
+	}
+	private ElementCollection3 CollectNeighbors(int row, int column, float verticalTolerance, float horizontalTolerance, bool forward, bool firstOnly)
+	{
+		ElementCollection3 result = new ElementCollection3();
+		LayoutElement origin = this.ItemAt(row).ElementAt(column);
+		for (int line = 0; line < this.Count(); line++)
+		{
+			bool more = this.items.Line(line).Count != 0;
+			int index = 0;
+			while (more)
+			{
+				if (line != row || index != column)
+				{
+					LayoutElement candidate = this.ItemAt(line).ElementAt(index);
+					if (!(candidate is EmptyProperties))
+					{
+						if (forward && candidate.Bounds().Right > origin.Bounds().Right)
+						{
+							break;
+						}
+						bool neighbor = GeometryComparer.IsNeighbor(origin, candidate);
+						bool after = forward || candidate.Bounds().Left >= origin.Bounds().Left;
+						if (neighbor && after)
+						{
+							result.Add(new ItemLocation(line, index, this.items));
+							if (firstOnly)
+							{
+								return result;
+							}
+						}
+					}
+				}
+				more = index + 1 < this.items.Line(line).Count;
+				index++;
+			}
+		}
+		return result;
+	}
+	private ElementCollection3 CollectRows(int row, int column, float verticalTolerance, float horizontalTolerance, bool forward, bool firstOnly)
+	{
+		return this.CollectRows(row, column, verticalTolerance, horizontalTolerance, forward, firstOnly, false);
+	}
+	private ElementCollection3 CollectRows(int row, int column, float verticalTolerance, float horizontalTolerance, bool forward, bool firstOnly, bool stopAtMisaligned)
+	{
+		ElementCollection3 result = new ElementCollection3();
+		LayoutElement origin = this.ItemAt(row).ElementAt(column);
+		int line = row;
+		RowCollection originRow = this.ItemAt(row);
+		while (true)
+		{
+			if (forward)
+			{
+				line++;
+				if (line >= this.Count())
+				{
+					break;
+				}
+			}
+			else
+			{
+				line--;
+				if (line < 0)
+				{
+					break;
+				}
+			}
+			RowCollection current = this.ItemAt(line);
+			if (current.FlatCount() == 0)
+			{
+				continue;
+			}
+			RectangleF bounds = current.Bounds();
+			if (bounds.IsEmpty)
+			{
+				continue;
+			}
+			if (!GeometryComparer.IsAligned(originRow, current))
+			{
+				if (forward || stopAtMisaligned)
+				{
+					break;
+				}
+				continue;
+			}
+			System.Collections.ArrayList arrayList = this.FindClose(origin, current, horizontalTolerance, verticalTolerance);
+			if (arrayList.Count == 0)
+			{
+				continue;
+			}
+			System.Collections.IEnumerator enumerator = arrayList.GetEnumerator();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					int index = (int)enumerator.Current;
+					result.Add(new ItemLocation(line, index, this.items));
+				}
+			}
+			finally
+			{
+				System.IDisposable disposable = enumerator as System.IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+			if (firstOnly)
+			{
+				break;
+			}
+		}
+		return result;
+	}
+	private System.Collections.ArrayList FindClose(LayoutElement origin, RowCollection row, float horizontalTolerance, float verticalTolerance)
+	{
+		System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
+		int num = 0;
+		while (num < row.FlatCount())
+		{
+			LayoutElement candidate = row.ElementAt(num);
+			if (!(candidate is EmptyProperties) && GeometryComparer.VerticalGap(origin, candidate) < verticalTolerance)
+			{
+				if (GeometryComparer.Overlap(origin, candidate))
+				{
+					arrayList.Add(num);
+				}
+				else if (GeometryComparer.HorizontalGap(origin, candidate) < horizontalTolerance)
+				{
+					arrayList.Add(num);
+				}
+			}
+			num++;
+		}
+		return arrayList;
+	}
+	private void Recalculate()
+	{
+		this.isDirty = false;
+		if (this.IsEmpty())
+		{
+			this.centroid = default(PointF);
+			this.averageArea = 0f;
+			this.location = default(PointF);
+			this.density = 0f;
+			this.fontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
+			return;
+		}
+		this.items.SavePosition();
+		this.UpdateBounds();
+		this.UpdateCentroid();
+		this.UpdateAverageArea();
+		this.UpdateLocation();
+		this.UpdateDensity();
+		this.UpdateFontStyle();
+		this.items.RestorePosition();
+	}
+	private void UpdateCentroid()
+	{
+		this.centroid = Centroid(this);
+	}
+	private void UpdateAverageArea()
+	{
+		this.averageArea = AverageArea(this);
+	}
+	private void UpdateLocation()
+	{
+		if (this.items.LineCount() == 0 || this.items.Line(0).Count == 0)
+		{
+			throw new System.InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("䈹㴲䴴㰶䐸āᜀ", 0));
+		}
+		this.location = ((LayoutElement)this.items.Line(0)[0]).IsActive();
+	}
+	private void UpdateDensity()
+	{
+		this.density = Density(this, this.Bounds().Width, this.Bounds().Height);
+	}
+	private void UpdateFontStyle()
+	{
+		this.fontStyle = CommonFontStyle(this);
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int Count()
+	{
+		return this.items.LineCount();
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal RowCollection ItemAt(int index)
+	{
+		return new RowCollection(this.items.Line(index));
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetItemAt(int index, RowCollection row)
+	{
+		this.items.Line(index, row.Flatten());
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override RectangleF Bounds3()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.items.Bounds();
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override string Name()
+	{
+		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+		for (int i = 0; i < this.items.LineCount(); i++)
+		{
+			System.Collections.ArrayList arrayList = this.items.Line(i);
+			System.Collections.IEnumerator enumerator = arrayList.GetEnumerator();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					LayoutElement element = (LayoutElement)enumerator.Current;
+					stringBuilder.Append(element.Name());
+				}
+			}
+			finally
+			{
+				System.IDisposable disposable = enumerator as System.IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+			stringBuilder.Append(LanvoDex.Actions.PdfNamedAction.b("ȅȆ", 6));
+		}
+		return stringBuilder.ToString();
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override RectangleF FirstBounds()
+	{
+		System.Collections.ArrayList arrayList = this.items.Line(0);
+		return (arrayList[0] as LayoutElement).InnerBounds();
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override void SetBounds(RectangleF bounds)
+	{
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override PointF Origin()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.centroid;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override float Rotation()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.averageArea;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override PointF Location()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.location;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override void SetLocation(PointF value)
+	{
+		this.location = value;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override float Scale()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.density;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle Style()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.fontStyle;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal double TotalLength()
+	{
+		return this.items.ComputeAverageGap();
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	ItemLocation ILayerStateful.Layer()
+	{
+		return this.items.Cursor();
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	public override object Tail()
+	{
+		return this.items.Cursor();
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal int ItemCount()
+	{
+		int num = 0;
+		for (int i = 0; i < this.items.LineCount(); i++)
+		{
+			num += this.items.Line(i).Count;
+		}
+		return num;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override bool IsEnabled()
+	{
+		return true;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override float Weight()
+	{
+		float num = float.NegativeInfinity;
+		for (int i = 0; i < this.Count(); i++)
+		{
+			if (num < System.Math.Abs(this.ItemAt(i).Weight()))
+			{
+				num = this.ItemAt(i).Weight();
+			}
+		}
+		if (num == float.NegativeInfinity)
+		{
+			return 0f;
+		}
+		return num;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override string Label()
+	{
+		if (this.IsEmpty())
+		{
+			return "";
+		}
+		string text = this.ItemAt(0).ElementAt(0).Label();
+		System.Collections.IEnumerator enumerator = this.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				ItemLocation location = (ItemLocation)enumerator.Current;
+				string text2 = location.get_Item().Label();
+				if (text != text2)
+				{
+					text = LanvoDex.Actions.PdfNamedAction.b("㐹䄲䀴नȆ", 12);
+					break;
+				}
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		return text;
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override float AverageWidth()
+	{
+		if (this.IsEmpty())
+		{
+			return 0f;
+		}
+		float num = 0f;
+		for (int i = 0; i < this.Count(); i++)
+		{
+			num += this.ItemAt(i).Opacity();
+		}
+		return num / (float)this.Count();
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	internal override bool IsVisible()
+	{
+		return true;
+	}
+	static ContentNode2()
+	{
+		ContentNode2.noIndex = -1;
+		ContentNode2.minimalValue = float.PositiveInfinity;
+	}
+}

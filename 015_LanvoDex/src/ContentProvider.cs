@@ -1,0 +1,4 @@
+internal abstract class ContentProvider
+{
+    internal abstract ContentPart[] GetSources();
+}

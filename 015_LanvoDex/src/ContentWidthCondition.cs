@@ -1,0 +1,12 @@
+internal class ContentWidthCondition : ComparisonBase, Block2
+{
+    public ContentWidthCondition(CssToken A_0, CssToken A_1)
+      : base(A_0, A_1)
+    {
+    }
+
+    public override bool Matches(LayoutBox3 A_0)
+    {
+        return this.GetValue().NumericValue() == A_0.GetContentBounds().Width;
+    }
+}

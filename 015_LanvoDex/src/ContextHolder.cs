@@ -1,0 +1,21 @@
+internal class ContextHolder
+{
+    private Type1ObjectList context;
+
+    public ContextHolder()
+    {
+        Context = new Type1ObjectList();
+    }
+
+    public Type1ObjectList Context
+    {
+        get
+        {
+            return context;
+        }
+        set
+        {
+            context = value;
+        }
+    }
+}

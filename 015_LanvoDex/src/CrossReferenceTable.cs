@@ -1,0 +1,8 @@
+using System.Collections;
+
+internal class CrossReferenceTable
+{
+    public Hashtable Lookup;
+
+    public BinaryEntry[] Entries;
+}

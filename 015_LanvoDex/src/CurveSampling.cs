@@ -1,0 +1,8 @@
+internal class CurveSampling
+{
+    public const int MaxSamples = 50;
+
+    public CurveSampling()
+    {
+    }
+}

@@ -1,0 +1,15 @@
+class DataBlock
+{
+    private byte[] data;
+
+    public byte[] GetData()
+    {
+        return data;
+    }
+
+    public void SetData(byte[] value)
+    {
+        data = value;
+    }
+
+}

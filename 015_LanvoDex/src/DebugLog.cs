@@ -1,0 +1,6 @@
+internal class DebugLog
+{
+    public static void WriteMessage(string message)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+internal class DefaultChartSource : ChartSourceBase
+{
+  public DefaultChartSource(ChartSourceSettings settings)
+    : base(settings)
+  {
+  }
+}

@@ -1,0 +1,6 @@
+internal class DefaultCore : ColorChoiceBase
+{
+  public DefaultCore()
+  {
+  }
+}

@@ -1,0 +1,11 @@
+internal class DefaultElementFactory : ElementFactoryBase
+{
+    public override FactoryBase Create()
+    {
+        return new DefaultElementFactory();
+    }
+
+    public DefaultElementFactory()
+    {
+    }
+}

@@ -1,0 +1,4 @@
+internal class DefaultObjectFactory : LayoutFactory
+{
+	public LineBreaker CreateLineBreaker() { return new DefaultObject(); }
+}

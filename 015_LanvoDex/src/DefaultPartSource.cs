@@ -1,0 +1,11 @@
+class DefaultPartSource : StateBase
+ {
+	public IPathSetter CreatePart()
+	{
+		return new DefaultPart();
+	}
+
+	public DefaultPartSource()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+internal class DefaultRenderingVisitor : ColorChoiceBase
+{
+	public DefaultRenderingVisitor()
+	{
+	}
+}

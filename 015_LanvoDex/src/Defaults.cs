@@ -1,0 +1,4 @@
+internal class Defaults
+{
+    public const int DefaultLimit = 50;
+}

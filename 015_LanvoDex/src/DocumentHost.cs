@@ -1,0 +1,12 @@
+internal class DocumentHost
+{
+	private readonly ConversionSettings conversionSettings = new ConversionSettings();
+
+	public ConversionSettings ConversionOptions
+	{
+		get
+		{
+			return conversionSettings;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+internal abstract class DomElementListBase : Matcher<DomElement>
+{
+    protected DomElementListBase() { }
+}

@@ -1,0 +1,165 @@
+using System.Collections;
+using System.Drawing;
+using LanvoDex.Actions;
+using LanvoDex.General.Paper.Word.ToFlowDoucment.Format;
+using System.Runtime.CompilerServices;
+using FontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle;
+
+internal class ElementBase : LayoutElement, IEnumerable, IEnumerator
+{
+    private RectangleF bounds;
+
+    private LayoutModel layoutModel;
+
+    private Hashtable lookup;
+
+    internal ElementBase()
+    {
+        lookup = new Hashtable();
+
+        layoutModel = new LayoutModel();
+
+        bounds = RectangleF.Empty;
+    }
+
+    [SpecialName]
+    internal override PointF Location()
+    {
+        return bounds.Location;
+    }
+
+    [SpecialName]
+    internal override void SetLocation(PointF location)
+    {
+        bounds.Location = location;
+    }
+
+    [SpecialName]
+    internal override RectangleF Bounds()
+    {
+        return bounds;
+    }
+
+    [SpecialName]
+    internal override string Label()
+    {
+        return "";
+    }
+
+    [SpecialName]
+    internal override float Rotation()
+    {
+        return 0;
+    }
+
+    [SpecialName]
+    internal override PointF Center()
+    {
+        return new PointF(Bounds().Width / 2 + Bounds().X, Bounds().Height / 2 + Bounds().Y);
+    }
+
+    [SpecialName]
+    internal override float Offset()
+    {
+        return 0;
+    }
+
+    [SpecialName]
+    internal override FontStyle Style()
+    {
+        return FontStyle.Undefined;
+    }
+
+    [SpecialName]
+    internal override string Tag()
+    {
+        return "";
+    }
+
+    [SpecialName]
+    internal override float Scale()
+    {
+        return 1;
+    }
+
+    public override IEnumerator GetEnumerator()
+    {
+        return Lookup().GetEnumerator();
+    }
+
+    IEnumerator IEnumerable.GetEnumerator()
+    {
+        return GetEnumerator();
+    }
+
+    public override bool MoveNext()
+    {
+        throw new System.InvalidOperationException(PdfNamedAction.b("", 18));
+    }
+
+    bool IEnumerator.MoveNext()
+    {
+        return MoveNext();
+    }
+
+    public override void Reset()
+    {
+        throw new System.InvalidOperationException(PdfNamedAction.b("", 2));
+    }
+
+    void IEnumerator.Reset()
+    {
+        Reset();
+    }
+
+    internal override void Paint(ElementVisitor visitor)
+    {
+    }
+
+    internal void Register(ColorOperator colorOperator, int value)
+    {
+        Lookup().Add(colorOperator, value);
+    }
+
+    [SpecialName]
+    internal LayoutModel Layout()
+    {
+        return layoutModel;
+    }
+
+    [SpecialName]
+    internal void SetLayout(LayoutModel model)
+    {
+        layoutModel = model;
+    }
+
+    [SpecialName]
+    internal override bool IsHidden()
+    {
+        return false;
+    }
+
+    [SpecialName]
+    public override object Content()
+    {
+        throw new System.InvalidOperationException(PdfNamedAction.b("", 12));
+    }
+
+    [SpecialName]
+    internal override float Padding()
+    {
+        return 0f;
+    }
+
+    [SpecialName]
+    internal override bool IsFixed()
+    {
+        return false;
+    }
+
+    [SpecialName]
+    internal Hashtable Lookup()
+    {
+        return lookup;
+    }
+}

@@ -1,0 +1,6 @@
+internal abstract class ElementBase
+{
+    protected ElementBase()
+    {
+    }
+}

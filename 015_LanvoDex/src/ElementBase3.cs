@@ -1,0 +1,6 @@
+internal abstract class ElementBase3
+{
+	protected ElementBase3()
+	{
+	}
+}

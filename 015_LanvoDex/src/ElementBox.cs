@@ -1,0 +1,254 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Text;
+using LanvoDex.Actions;
+using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
+using FontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle;
+
+
+internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, IEnumerable
+{
+	internal ElementBox()
+	{
+		this.children = new ElementCollection3();
+	}
+
+	internal ElementBox(ItemLocation A_0) : this()
+	{
+		this.Add(A_0);
+	}
+
+	internal virtual void Add(ElementBox A_0)
+	{
+		foreach (ItemLocation item in A_0)
+		{
+			this.Add(item);
+		}
+	}
+
+	internal void Add(ItemLocation A_0)
+	{
+		if (!this.children.ContainsItem(A_0))
+		{
+			this.children.Add(A_0);
+			this.NotifyParent();
+		}
+	}
+
+	internal override void Render(SizedShape A_0)
+	{
+	}
+
+	internal override void NotifyParent()
+	{
+		this.dirty = true;
+		base.NotifyParent();
+	}
+
+	public override void BeginEnumeration()
+	{
+		this.enumerator = this.children.GetEnumerator();
+	}
+
+	public override bool AdvanceCursor()
+	{
+		return this.enumerator.MoveNext();
+	}
+
+	public override IEnumerator GetEnumerator()
+	{
+		IEnumerator result = this;
+		result.Reset();
+		return result;
+	}
+
+	void ILayerStateful.Reset2()
+	{
+		this.cursor = this.children.AsSortable();
+		this.cursor.Reset2();
+	}
+
+	bool ILayerStateful.IsActive()
+	{
+		return this.cursor.IsActive();
+	}
+
+	bool ILayerStateful.Advance()
+	{
+		return this.cursor.Advance();
+	}
+
+	private void Recalculate()
+	{
+		this.dirty = false;
+		this.children.ApplySort(PageElementSortDimensionEnum.Default, false);
+		this.cachedBounds = this.ComputeBounds();
+		this.height = ContentNode2.Density(this, this.Bounds().Width, this.Bounds().Height);
+		this.totalWidth = ContentNode2.AverageArea(this);
+		this.origin = ContentNode2.Centroid(this);
+		this.style = ContentNode2.CommonFontStyle(this);
+		this.location = default(PointF);
+		foreach (ItemLocation item in this)
+		{
+			this.location = item.get_Item().IsActive();
+		}
+	}
+
+	private RectangleF ComputeBounds()
+	{
+		RectangleF result = default(RectangleF);
+		foreach (ItemLocation item in this.children)
+		{
+			if (result.IsEmpty)
+			{
+				result = item.get_Item().Bounds();
+			}
+			else
+			{
+				result = RectangleF.Union(result, item.get_Item().Bounds());
+			}
+		}
+		return result;
+	}
+
+	private string JoinNames()
+	{
+		StringBuilder stringBuilder = new StringBuilder();
+		this.children.ApplySort(PageElementSortDimensionEnum.Default, false);
+		foreach (ItemLocation item in this.children)
+		{
+			stringBuilder.Append(item.get_Item().Name());
+		}
+		return stringBuilder.ToString();
+	}
+
+	[SpecialName]
+	internal override PointF IsActive()
+	{
+		if (this.dirty)
+		{
+			this.Recalculate();
+		}
+		return this.location;
+	}
+
+	[SpecialName]
+	internal override void SetLocation(PointF A_0)
+	{
+		throw new InvalidOperationException(PdfNamedAction.b("", 10));
+	}
+
+	[SpecialName]
+	internal override RectangleF Bounds()
+	{
+		if (this.dirty)
+		{
+			this.Recalculate();
+		}
+		return this.cachedBounds;
+	}
+
+	[SpecialName]
+	internal override string Name()
+	{
+		return this.JoinNames();
+	}
+
+	[SpecialName]
+	internal override RectangleF ClipBounds()
+	{
+		return Rectangle.Empty;
+	}
+
+	[SpecialName]
+	internal override void SetBounds(RectangleF A_0)
+	{
+	}
+
+	[SpecialName]
+	internal override PointF Origin()
+	{
+		if (this.dirty)
+		{
+			this.Recalculate();
+		}
+		return this.origin;
+	}
+
+	[SpecialName]
+	internal override float Rotation()
+	{
+		if (this.dirty)
+		{
+			this.Recalculate();
+		}
+		return this.totalWidth;
+	}
+
+	[SpecialName]
+	internal override FontStyle Style()
+	{
+		if (this.dirty)
+		{
+			this.Recalculate();
+		}
+		return this.style;
+	}
+
+	[SpecialName]
+	internal override float Scale()
+	{
+		if (this.dirty)
+		{
+			this.Recalculate();
+		}
+		return this.height;
+	}
+
+	[SpecialName]
+	internal override float Weight()
+	{
+		float num = 0f;
+		foreach (ItemLocation item in this)
+		{
+			num += item.get_Item().Weight();
+		}
+		if (this.CountElements() != 0)
+		{
+			return num / (float)this.CountElements();
+		}
+		return 0f;
+	}
+
+	[SpecialName]
+	public override object Current2()
+	{
+		return this.enumerator.Current;
+	}
+
+	[SpecialName]
+	ItemLocation ILayerStateful.Layer()
+	{
+		return this.cursor.Layer();
+	}
+
+	[SpecialName]
+	internal int CountElements()
+	{
+		return this.children.Count();
+	}
+
+	[SpecialName]
+	internal override bool IsEnabled()
+	{
+		return true;
+	}
+
+	[SpecialName]
+	internal override bool IsVisible()
+	{
+		throw new InvalidOperationException("");
+	}
+}

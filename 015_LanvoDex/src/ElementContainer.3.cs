@@ -1,0 +1,4 @@
+internal abstract class ElementContainer
+{
+    internal abstract OutlineElement[] GetChildren();
+}

@@ -1,0 +1,7 @@
+internal class EmptyContainer : ContainerBase
+{
+	public EmptyContainer(ParentContext2 parent)
+		: base(parent)
+	{
+	}
+}

@@ -1,0 +1,7 @@
+internal class EmptyContentBuilder : ContentBuilder
+{
+	public string DescribeEmpty(SourcedNode node)
+	{
+		return string.Empty;
+	}
+}

@@ -1,0 +1,3 @@
+internal class EmptyElement2 : ElementBase
+{
+}

@@ -1,0 +1,6 @@
+internal class EmptyFunction : LanvoDex.Functions.PdfFunction
+    {
+        internal EmptyFunction()
+            : base(new PdfDictionary())
+        { }
+    }

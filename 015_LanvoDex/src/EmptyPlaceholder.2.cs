@@ -1,0 +1,4 @@
+internal class EmptyPlaceholder
+{
+    public EmptyPlaceholder() { }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries no data.
+/// </summary>
+internal class EmptyRecord
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+///     A report controller without additional behaviour.
+/// </summary>
+internal class EmptyRecord : ReportController
+{
+    public EmptyRecord()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+internal class EmptyState
+{
+    public EmptyState()
+    {
+
+    }
+}

@@ -1,0 +1,16 @@
+internal class EmptyStyle : EffectBase, IStyleable
+{
+	public override void Apply5(IColorScheme scheme)
+	{
+	}
+
+	public override EffectBase Clone()
+	{
+		return new EmptyStyle();
+	}
+
+	public override ArgbColor CreateFor(ChartElementLayout layout)
+	{
+		return ArgbColor.ArgbZero;
+	}
+}

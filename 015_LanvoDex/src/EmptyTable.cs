@@ -1,0 +1,6 @@
+internal class EmptyTable
+{
+    public EmptyTable()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+internal class EmptyTextFormatter : TextFormatter
+{
+	public string Describe(ContentBase content)
+	{
+		return string.Empty;
+	}
+}

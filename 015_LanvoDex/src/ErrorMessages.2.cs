@@ -1,0 +1,4 @@
+internal class ErrorMessages
+{
+	public const string UnsupportedFormatMessage = "Invalid/Unknown/Unsupported format";
+}

@@ -1,0 +1,4 @@
+internal class ErrorMessages2
+{
+    public const string UnsupportedFormatMessage = "Invalid/Unknown/Unsupported format";
+}

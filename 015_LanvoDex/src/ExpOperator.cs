@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+internal class ExpOperator : ArgumentConverterBase, IStackVisitor
+{
+    public override void Execute(Stack<object> stack)
+    {
+        stack.Push(Math.Exp(ConvertNumeric(stack.Pop())));
+    }
+}

@@ -1,0 +1,23 @@
+internal class FillStyle2 : EffectBase, IStyleable
+{
+	public override PsBrush GetDefault(ChartElementLayout layout)
+	{
+		EffectBase effect = layout.Settings().anzd(layout);
+		return effect.GetDefault(layout);
+	}
+
+	public override void Apply4(IColorScheme scheme)
+	{
+	}
+
+	public override EffectBase Clone()
+	{
+		return new FillStyle2();
+	}
+
+	public override ArgbColor CreateFor(ChartElementLayout layout)
+	{
+		EffectBase effect = layout.Settings().anzd(layout);
+		return effect.CreateFor(layout);
+	}
+}

@@ -1,0 +1,1 @@
+delegate int FilterCallback(RowSource source, uint index, Element2 element);

@@ -1,0 +1,8 @@
+class FlaggedName {
+    internal bool IsEnabled;
+    internal string Label;
+    public FlaggedName(bool isEnabled, string label) {
+        IsEnabled = isEnabled;
+        Label = label;
+    }
+}

@@ -1,0 +1,8 @@
+internal class FontErrorMessages2
+{
+    public const string ParseErrorMessage = "Unexpected CFF font parsing error.";
+
+    public FontErrorMessages2()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+internal struct HandleEntry
+{
+	public int Index;
+
+	public IntPtr Handle;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Wraps a single rectangle.
+/// </summary>
+internal struct HandleWrapper
+{
+    public IntRectangle Handle;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Single-field value wrapper.
+/// </summary>
+internal struct HeaderRef
+{
+	public RectangleConverter Source;
+}

@@ -1,0 +1,14 @@
+internal class HueEffect : ColorEffect
+{
+    public override Argb Apply(Argb color)
+    {
+        ColorChannels channels = new ColorChannels(color);
+        channels.SetHue(this.GetValue().ToDouble());
+        return new Argb(color.Alpha(), channels.ToColor());
+    }
+
+    protected override ColorEffect CreateInstance()
+    {
+        return new HueEffect();
+    }
+}

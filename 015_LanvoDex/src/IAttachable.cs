@@ -1,0 +1,6 @@
+interface IAttachable
+{
+	void Attach(Attachable target);
+
+	void Detach(Attachable target);
+}

@@ -1,0 +1,6 @@
+using System.IO;
+
+interface IBinaryLoadable
+{
+	void Load(BinaryReader reader);
+}

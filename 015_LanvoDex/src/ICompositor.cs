@@ -1,0 +1,6 @@
+interface ICompositor
+{
+	ComposedResult Compose(LayoutRequest request);
+
+	ComposedResult Compose(NamedResource[] resources, LayoutRequest request);
+}

@@ -1,0 +1,5 @@
+internal interface IContextProvider
+{
+	[System.Runtime.CompilerServices.SpecialName]
+	IDataBlock Data();
+}

@@ -1,0 +1,4 @@
+internal interface IConvertResultFactory
+{
+	ConvertResult Create(FactoryInput input);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Converts the element the reader is on.
+/// </summary>
+internal interface IConverter
+{
+	Converted Convert(XmlElementReader reader);
+}

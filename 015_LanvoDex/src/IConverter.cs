@@ -1,0 +1,4 @@
+internal interface IConverter
+{
+	ConvertedValue Convert(IElementReader reader);
+}

@@ -1,0 +1,4 @@
+interface IDispatcher
+{
+	void Dispatch(object sender, Message message);
+}

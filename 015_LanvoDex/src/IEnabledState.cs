@@ -1,0 +1,8 @@
+internal interface IEnabledState
+{
+    /// <summary>
+    /// Single boolean state.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    bool Flag();
+}

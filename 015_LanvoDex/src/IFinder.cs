@@ -1,0 +1,7 @@
+internal interface IFinder
+{
+    /// <summary>
+    /// Finds an event by name.
+    /// </summary>
+    DomEvent Find(string name);
+}

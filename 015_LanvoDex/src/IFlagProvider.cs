@@ -1,0 +1,8 @@
+/// <summary>
+/// Exposes one flag holder.
+/// </summary>
+internal interface IFlagProvider
+{
+	[System.Runtime.CompilerServices.SpecialName]
+	IFlagHolder Flag();
+}

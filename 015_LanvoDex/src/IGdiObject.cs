@@ -1,0 +1,8 @@
+using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects;
+
+internal interface IGdiObject
+{
+    MfGdiObjectType ObjectType();
+
+    int Index();
+}

@@ -1,0 +1,6 @@
+using System.Collections;
+
+internal interface IHashtableProvider
+{
+	Hashtable ToHashtable();
+}

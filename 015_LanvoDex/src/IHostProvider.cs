@@ -1,0 +1,4 @@
+interface IHostProvider
+{
+	IOwnable Host();
+}

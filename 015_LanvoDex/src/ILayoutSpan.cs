@@ -1,0 +1,31 @@
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+
+/// <summary>
+/// One span along a layout axis; Extent can be read and written, Length and Offset are read-only.
+/// </summary>
+internal interface ILayoutSpan
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    double Extent();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    void Extent(double value);
+
+    [System.Runtime.CompilerServices.SpecialName]
+    double Length();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    BasicLayoutSpanType SpanType();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    Dimension2 Owner();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    double Offset();
+
+    /// <summary>
+    /// Total is write-only on this interface.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    void Total(double value);
+}

@@ -1,0 +1,4 @@
+interface ILookup
+{
+	FontParserBase Find(NamedResource resource);
+}

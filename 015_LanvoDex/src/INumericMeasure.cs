@@ -1,0 +1,10 @@
+interface INumericMeasure
+{
+	double Minimum();
+
+	double Maximum();
+
+	double Step();
+
+	double Tolerance();
+}

@@ -1,0 +1,4 @@
+internal interface IObjectProvider
+{
+    ObjectReference2 GetObjectRef();
+}

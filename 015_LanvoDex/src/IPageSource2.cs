@@ -1,0 +1,10 @@
+using System.Runtime.CompilerServices;
+
+internal interface IPageSource2
+{
+	[SpecialName]
+	Palette[] Palettes();
+
+	[SpecialName]
+	ITextStyle Current();
+}

@@ -1,0 +1,4 @@
+internal interface IPathExtension
+{
+    void Visit (RenderElement source);
+}

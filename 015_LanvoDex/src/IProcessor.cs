@@ -1,0 +1,7 @@
+/// <summary>
+/// Produces a BrushStyle from the element the reader is on.
+/// </summary>
+internal interface IProcessor
+{
+	BrushStyle Process(XmlElementReader reader);
+}

@@ -1,0 +1,8 @@
+internal interface IProvider
+{
+    /// <summary>
+    /// Provides an element template.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    ElementTemplate Template();
+}

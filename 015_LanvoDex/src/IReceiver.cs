@@ -1,0 +1,4 @@
+interface IReceiver
+{
+	void Receive(TransformMatrix matrix);
+}

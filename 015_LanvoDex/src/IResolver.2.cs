@@ -1,0 +1,4 @@
+internal interface IResolver
+{
+	ResolvedObject Resolve(string name);
+}

@@ -1,0 +1,7 @@
+internal interface IResolver
+{
+    /// <summary>
+    /// Resolves a named item to a font parser.
+    /// </summary>
+    FontParserBase Resolve(NamedItem item);
+}

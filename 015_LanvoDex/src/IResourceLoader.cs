@@ -1,0 +1,4 @@
+internal interface IResourceLoader
+{
+	ProcessedImage Process(IElementReader reader);
+}

@@ -1,0 +1,4 @@
+internal interface IResourceProvider
+{
+    ResourceItem GetResource();
+}

@@ -1,0 +1,4 @@
+interface IScalarFunction
+{
+	double Evaluate(double value);
+}

@@ -1,0 +1,4 @@
+internal interface IScaler
+{
+	Scaled Scale(float factor);
+}

@@ -1,0 +1,10 @@
+interface ISegmentStyle
+{
+	FontCache Style();
+
+	Brush2 Start();
+
+	Brush2 End();
+
+	FontMetrics Brush();
+}

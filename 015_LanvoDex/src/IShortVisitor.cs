@@ -1,0 +1,7 @@
+internal interface IShortVisitor
+{
+    /// <summary>
+    /// Called with each 16-bit value being visited.
+    /// </summary>
+    void Visit(short value);
+}

@@ -1,0 +1,6 @@
+interface IStreamEncoder
+{
+	LanvoDex.CompressionType Compression();
+
+	byte[] Encode(string text);
+}

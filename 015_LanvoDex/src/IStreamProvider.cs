@@ -1,0 +1,7 @@
+using System.Runtime.CompilerServices;
+
+internal interface IStreamProvider
+{
+	[SpecialName]
+	StreamData Stream();
+}

@@ -1,0 +1,4 @@
+interface ITextTransform
+{
+	string Transform(string text);
+}

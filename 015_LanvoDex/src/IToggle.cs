@@ -1,0 +1,4 @@
+interface IToggle
+{
+	bool IsEnabled();
+}

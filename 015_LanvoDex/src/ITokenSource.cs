@@ -1,0 +1,6 @@
+interface ITokenSource
+{
+	LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextTokenType TokenType();
+
+	bool IsEmpty();
+}

@@ -1,0 +1,4 @@
+internal interface ITransformProvider
+{
+	ActionDescriptor Create(StreamSource source);
+}

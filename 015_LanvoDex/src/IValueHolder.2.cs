@@ -1,0 +1,8 @@
+/// <summary>
+/// Returns an untyped payload.
+/// </summary>
+internal interface IValueHolder
+{
+	[System.Runtime.CompilerServices.SpecialName]
+	object Payload();
+}

@@ -1,0 +1,8 @@
+internal interface IValueHolder
+{
+    /// <summary>
+    /// Returns the wrapped inner object.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    object GetInner();
+}

@@ -1,0 +1,7 @@
+internal interface IVisitorHost
+{
+	/// <summary>
+	/// Hands the collection to this host.
+	/// </summary>
+	void Accept(IItemCollection2 items);
+}

@@ -1,0 +1,7 @@
+internal class IdentityScale : ScaleFunction
+{
+    public double Passthrough(double value)
+    {
+        return value;
+    }
+}

@@ -1,0 +1,60 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+
+internal class ImageResizer
+{
+    private ImageResizer()
+    {
+    }
+
+    public static byte[] ResizeImage(byte[] data, SizeF size)
+    {
+        byte[] bytes;
+        using (MemoryStream stream = new MemoryStream(data))
+        {
+            bytes = ResizeImage(stream, size);
+        }
+        return bytes;
+    }
+
+    public static byte[] ResizeImage(Stream stream, SizeF size)
+    {
+        using (Image image = Image.FromStream(stream))
+        {
+            int resolution = 300;
+            while (true)
+            {
+                float scaleY = (float)resolution / size.Height;
+                float scaleX = (float)resolution / size.Width;
+                int width = (int)((float)image.Size.Width * scaleX);
+                int height = (int)((float)image.Size.Height * scaleY);
+                if (ImageFormatHelper.IsTooLarge(width, height))
+                {
+                    resolution /= 2;
+                    continue;
+                }
+                using (Bitmap bitmap = new Bitmap(width, height))
+                {
+                    bitmap.SetResolution(resolution, resolution);
+                    using (Graphics graphics = CreateGraphics(bitmap))
+                    {
+                        graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                        graphics.DrawImage(image, 0, 0);
+                    }
+                    using (MemoryStream result = new MemoryStream())
+                    {
+                        bitmap.Save(result, ImageFormat.Png);
+                        return StreamHelper.ToByteArray(result);
+                    }
+                }
+            }
+        }
+    }
+
+    public static Graphics CreateGraphics(Image image)
+    {
+        return Graphics.FromImage(image);
+    }
+}

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+
+internal class ImageResolutionProperty : CssPropertyValue<ResolutionProperty>
+{
+	private ImageResolutionProperty()
+	{
+	}
+
+	internal ImageResolutionProperty(Token token, IList<Token> tokens)
+		: base(LanvoDex.General.Paper.Css.Model.PropertyType.ImageResolution, token, tokens)
+	{
+	}
+
+	internal ImageResolutionProperty(ResolutionProperty value)
+		: base(LanvoDex.General.Paper.Css.Model.PropertyType.ImageResolution, value)
+	{
+	}
+
+	internal override ResolutionProperty CreateFromTokens(IList<Token> tokens)
+	{
+		if (tokens.Count == 0)
+		{
+			throw new UnexpectedTokenException(Reader());
+		}
+		return new ResolutionProperty(tokens);
+	}
+
+	protected override CssPropertyValue<ResolutionProperty> CreateEmpty()
+	{
+		return new ImageResolutionProperty();
+	}
+
+	public static ImageResolutionProperty CreateDefault()
+	{
+		return new ImageResolutionProperty(ResolutionProperty.CreateDefault());
+	}
+}

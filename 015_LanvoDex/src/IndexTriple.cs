@@ -1,0 +1,6 @@
+using System.Diagnostics.CodeAnalysis;
+
+struct IndexTriple
+{
+	public int First, Second, Third;
+}

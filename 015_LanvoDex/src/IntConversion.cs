@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+internal class IntConversion : ArgumentConverterBase, IStackVisitor
+{
+    public override void Execute(Stack<object> stack)
+    {
+        stack.Push((int)ConvertNumeric(stack.Pop()));
+    }
+
+    public IntConversion()
+    {
+    }
+}

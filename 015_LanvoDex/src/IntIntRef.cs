@@ -1,0 +1,9 @@
+/// <summary>
+/// Two ints together with a handler reference.
+/// </summary>
+internal struct IntIntRef
+{
+    public int First;
+    public int Second;
+    public JpegErrorHandler Target;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Wraps one int value.
+/// </summary>
+internal struct IntValue
+{
+    public int Value;
+}

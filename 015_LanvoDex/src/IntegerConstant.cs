@@ -1,0 +1,22 @@
+internal partial class IntegerConstant : ValueExpression
+{
+    public IntegerConstant(int value)
+    {
+        qan = value;
+    }
+
+    protected int Value
+    {
+        get { return qan; }
+    }
+
+    protected internal override double AsDouble(ItemCollection5 items)
+    {
+        return qan;
+    }
+
+    public override string ToString8()
+    {
+        return Value.ToString();
+    }
+}

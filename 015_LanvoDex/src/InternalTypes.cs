@@ -1,0 +1,454 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.IO;
+using System.Runtime.InteropServices;
+
+internal interface ObjectBase
+{
+    StateHolder2 Store { get; }
+}
+
+internal struct PolyPoint16Record
+{
+    public IntRectangle Bounds;
+    public uint Count;
+    public PackedPoint[] Points;
+}
+
+internal interface MfObject
+{
+    LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects.MfGdiObjectType ObjectType { get; }
+    int Index { get; }
+}
+
+internal struct ScaleRecord
+{
+    public int XNumerator;
+    public int XDenominator;
+    public int YNumerator;
+    public int YDenominator;
+}
+
+internal struct ColorRef
+{
+    public byte Red;
+    public byte Green;
+    public byte Blue;
+    public byte Reserved;
+}
+
+internal struct Dimension
+{
+    public LanvoDex.Native.BS_BRUSH_STYLE Style;
+    public int Hatch;
+    public uint Color;
+}
+
+internal delegate void PostTable(RenderState state, BoundingBox2 bounds);
+
+internal struct IntBounds
+{
+    internal int Left;
+    internal int Top;
+    internal int Right;
+    internal int Bottom;
+}
+
+internal interface IConverter
+{
+    ITextRun Convert(NamePair2 name);
+    ITextRun Convert(NamePair2 name, BigEndianReader reader);
+    ITextRun Convert(NamedItem item, ContentSource2 source);
+    ITextRun Convert(NamedItem item);
+    ITextRun Convert(NamedItem item, ITextRun run, FlagHolder flags);
+    ITextRun Convert(NamedValueBase value);
+}
+
+internal interface ContainerNode
+{
+    Stack PendingNames { get; set; }
+}
+
+internal interface ITableSource
+{
+    Hashtable GetTable();
+}
+
+internal delegate void ChangeHandler(object sender, PayloadEventArgs e);
+
+internal interface PathElementBase
+{
+    PointF GetLocation { get; }
+    float[] GetOffsets { get; }
+    PaddedBox GetSegment(int index);
+    GraphicsPath CreateSegmentPath(int index);
+    RectangleF GetBounds4 { get; }
+    GraphicsPath GetOutline { get; }
+    PointF GetStartPoint { get; }
+    PointF GetAnchorPoint { get; }
+    void SetScale(float scaleX, float scaleY, bool keepRatio);
+    bool ContainsIndex(int index);
+    float GetSegmentLength(int index);
+    GraphicsPath BuildPath(int startIndex, int endIndex);
+    int FindPreviousIndex(int index);
+    int GetPointCount { get; }
+    int GetPointValue(int index, int component);
+}
+
+internal struct TextMetric
+{
+    public int Height;
+    public int Ascent;
+    public int Descent;
+    public int InternalLeading;
+    public int ExternalLeading;
+    public int AveCharWidth;
+    public int MaxCharWidth;
+    public int Weight;
+    public int Overhang;
+    public int DigitizedAspectX;
+    public int DigitizedAspectY;
+    public byte FirstChar;
+    public byte LastChar;
+    public byte DefaultChar;
+    public byte BreakChar;
+    public byte Italic;
+    public byte Underlined;
+    public byte StruckOut;
+    public byte PitchAndFamily;
+    public byte CharSet;
+}
+
+internal interface PathRegion : IDrawable
+{
+    float Top { get; }
+    float Left { get; }
+    float Right { get; }
+    float Bottom { get; }
+}
+
+internal struct RegionFillRecord
+{
+    public IntRectangle Bounds;
+    public int DataSize;
+    public RegionData Region;
+}
+
+internal interface IPropertyFilter
+{
+    bool Accept(PropertyEntry entry);
+}
+
+internal interface IBar3DChart : IStyleProvider
+{
+    ChartAxis GetAxisIdZ { get; }
+}
+
+internal interface ContextBase
+{
+    IFlagSource GetFlagSource();
+}
+
+internal interface Canvas2
+{
+    PointF Origin { get; }
+    EvaluationContext Transform { get; }
+    double InitialWidth { get; }
+    double InitialHeight { get; }
+    bool IsReady { get; }
+    PointF MapPoint(PointValue point);
+    void SetOrigin(double x, double y);
+    PenSettings CreatePen();
+}
+
+internal struct SystemTimeStruct
+{
+    public ushort Year;
+    public ushort Month;
+    public ushort DayOfWeek;
+    public ushort Day;
+    public ushort Hour;
+    public ushort Minute;
+    public ushort Second;
+    public ushort Milliseconds;
+}
+
+internal interface IRecordSink
+{
+    MemoryStream Stream { get; }
+    ArrayList GetItems { get; }
+    bool IsComplete { get; }
+    bool AutoFlush { set; }
+}
+
+internal interface IImageSource
+{
+    ColorRgb Source { get; }
+}
+
+internal interface ICssConverter
+{
+    string ConvertToString(object value);
+    object Convert(Token token);
+    object Convert(string text);
+    bool TryConvert(Token token, out object result);
+}
+
+internal interface IStyleable
+{
+    void Apply(IColorScheme scheme);
+}
+
+internal interface FunctionBase
+{
+    byte[] GetTable { get; }
+}
+
+[ComImport]
+[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+[Guid("B196B288-BAB4-101A-B69C-00AA00341D07")]
+internal interface BrowserActiveXObject
+{
+    void GetControlInfo();
+    void OnMnemonic();
+    void OnAmbientPropertyChange(int dispatchId);
+    void FreezeEvents();
+}
+
+internal interface IActionWriter
+{
+    void Write(XmlContentReader reader, ContainerNode2 container);
+}
+
+internal struct NamedHandle
+{
+    public string Name;
+    public int Index;
+    public IntPtrPair Handles;
+}
+
+internal struct RegionPaintRecord
+{
+    public IntRectangle Bounds;
+    public int DataSize;
+    public int BrushIndex;
+    public RegionData Region;
+}
+
+internal struct ViewportOriginRecord
+{
+    public PackedPoint Origin;
+}
+
+internal interface IUpdatable
+{
+    void BeginUpdate(bool suspend);
+    void EndUpdate();
+}
+
+internal interface Graphics2 : IDrawable
+{
+    void CurveTo(float x1, float y1, float x2, float y2, float x3, float y3);
+    void QuadraticTo(float x1, float y1, float x2, float y2);
+    void CubicTo(float x1, float y1, float x2, float y2);
+    void AddRectangle(float x, float y, float width, float height);
+    void MoveTo(float x, float y);
+    void LineTo(float x, float y);
+    void AppendTransformed(ITransformMatrix matrix);
+    void CloseFigure();
+    Graphics2 Clone();
+    float CurrentY { get; }
+    float CurrentX { get; }
+    LanvoDex.General.Render.ViewLayer.Entities.FillMode FillRule { get; }
+    PathRegion Bounds();
+    bool ContainsPoint(float x, float y);
+    bool IsClosed();
+    bool HasNoSegments();
+}
+
+internal struct HheaTable
+{
+    public float Version;
+    public short Ascender;
+    public ushort AdvanceWidthMax;
+    public short Descender;
+    public ushort NumberOfHMetrics;
+    public short LineGap;
+    public short MinLeftSideBearing;
+    public short MinRightSideBearing;
+    public short XMaxExtent;
+    public short CaretSlopeRise;
+    public short CaretSlopeRun;
+    public short CaretOffset;
+    public short MetricDataFormat;
+}
+
+internal interface TextSourceBase
+{
+    LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextTokenType TokenType { get; }
+    bool ReadToken();
+}
+
+internal interface DocumentState : FontEncoding2
+{
+    bool IsCompressed { get; }
+}
+
+internal interface ResourceCacheBase
+{
+    FontMetrics GetMetrics(RunProperties properties);
+}
+
+internal struct MiterLimitRecord
+{
+    public int MiterLimit;
+}
+
+internal interface IRenderable
+{
+    IAcceptor CreateAcceptor();
+}
+
+internal struct PointRecord
+{
+    public PackedPoint Point;
+}
+
+internal interface ContentElement
+{
+    void SetTransform(TransformMatrix matrix);
+}
+
+internal struct LocaTable2
+{
+    public uint[] Offsets;
+}
+
+internal interface ActionContext
+{
+    IDocumentLoader Data { get; }
+    IThemeResolver ThemeResolver { get; }
+}
+
+internal interface IStringResolver
+{
+    string Resolve(string value);
+}
+
+internal interface SerializableRoot
+{
+    void Read(BinaryReader reader);
+}
+
+internal interface Dimension2
+{
+    double Width { get; }
+    double Depth { get; }
+    double Height { get; }
+    double Footprint { get; }
+}
+
+internal delegate int AccumulatorCallback(Accumulator2D accumulator, object state);
+
+internal struct RgbTriple
+{
+    public byte Red;
+    public byte Green;
+    public byte Blue;
+}
+
+internal interface FontEncoding2
+{
+    long GetTableSize { get; }
+}
+
+internal delegate LanvoDex.General.Render.Font.Type3FontGraphics FontResources(IEnabledState content, PdfObjectDictionary resources, System.Windows.Media.Matrix matrix, LanvoDex.General.Render.Font.Type3FontGraphics graphics, ref float width);
+
+internal struct OutlineHandler
+{
+    public FilterCallback Filter;
+    public AccumulatorCallback Accumulator;
+    public ItemComparison Comparison;
+    public TripleComparison TripleCompare;
+    public int Count;
+    public long Position;
+}
+
+internal interface ElementTemplate
+{
+    IProvider Parent { get; set; }
+    object Resolve(object key);
+    void Store(object key, object value);
+}
+
+internal struct WindowDescriptor
+{
+    public int Size;
+    public IntPtrPair Instance;
+    public HandleInfo Info;
+    public IntPtrPair Parent;
+    public PointOffset2 Position;
+    public PointOffset2 Extent;
+    public IntPtrPair Menu;
+    public PairEntry Entry;
+    public IntPtrPair Icon;
+    public IntPtrPair Cursor;
+    public int Flags;
+    public HandleState State;
+}
+
+internal struct ParagraphItem
+{
+    public short Offset;
+    public ushort Length;
+    public byte Level;
+}
+
+internal struct PolyPolyline16Record
+{
+    public IntRectangle Bounds;
+    public uint PolygonCount;
+    public uint PointCount;
+    [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.SysUInt)]
+    public uint[] PolygonPointCounts;
+    [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.Struct, SizeParamIndex = 1)]
+    public PackedPoint[] Points;
+}
+
+internal interface INodeFactory
+{
+    IElementCursor CreateCursor(DomNode2 node, int filter, ElementState state, bool expand);
+    NodeEnumerator2 CreateEnumerator(DomNode2 node, int filter, ElementState state, bool expand);
+}
+
+internal interface LayerBase
+{
+    LanvoDex.General.Render.ViewLayer.LayerType LayerType { get; }
+    void RegisterComponent(IPoint component);
+    IPoint GetComponent(Type componentType);
+}
+
+internal delegate void GlyphRenderCallback(GlyphRenderOptions options);
+
+internal interface BlockBase : IEnumerable<SelectorHolder>
+{
+    void Add(SelectorHolder selector);
+    SelectorHolder this[int index] { get; }
+    CascadedStyleSet this[AttributeSequence selector] { get; }
+}
+
+internal interface FontParserBase
+{
+    ITextRun Parse(NamePair2 name, BigEndianReader reader);
+}
+
+internal delegate void Handler2(string value);
+
+internal interface ClipSource : RenderContext2
+{
+    void SetClip(int left, int top, int right, int bottom);
+    void SetClip(int left, int top, int mode);
+}

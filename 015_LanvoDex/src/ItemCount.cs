@@ -1,0 +1,7 @@
+using System.Diagnostics.CodeAnalysis;
+
+struct ItemCount
+{
+	public PointConverter Item;
+	public int Count;
+}

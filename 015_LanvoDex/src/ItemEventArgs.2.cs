@@ -1,0 +1,11 @@
+using System;
+
+internal class ItemEventArgs : EventArgs
+{
+   public ValueEquatable Item;
+
+   public ItemEventArgs(ValueEquatable item)
+   {
+       Item = item;
+   }
+}

@@ -1,0 +1,4 @@
+internal abstract class ItemSourceBase
+{
+    public abstract ContentView Items();
+}

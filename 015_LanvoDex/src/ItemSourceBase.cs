@@ -1,0 +1,8 @@
+internal abstract class ItemSourceBase
+{
+    protected ItemSourceBase()
+    {
+    }
+
+    public abstract TransformBase2 GetItems();
+}

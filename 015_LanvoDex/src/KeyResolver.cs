@@ -1,0 +1,4 @@
+internal abstract class KeyResolver
+{
+    internal abstract void Resolve(System.Collections.ArrayList keys);
+}

@@ -1,0 +1,19 @@
+using System.Diagnostics.CodeAnalysis;
+
+class LabeledItem : NamedElement
+{
+    #region 
+    private string label;
+    public string Label
+    {
+        get
+        {
+            return label;
+        }
+        set
+        {
+            label = value;
+        }
+    }
+    #endregion
+}

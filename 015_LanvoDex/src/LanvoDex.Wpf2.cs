@@ -1,0 +1,30 @@
+using Spire.License;
+
+internal class TrueTypeActions : NamedItem
+{
+    private const string FontExtension = "ttf";
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string Name()
+    {
+        return LanvoDex.Actions.PdfNamedAction.b("ttf", 6);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public string PreviousAction()
+    {
+        return LanvoDex.Actions.PdfNamedAction.b("ttf", 2);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public string FirstAction()
+    {
+        return LanvoDex.Actions.PdfNamedAction.b("ttf", 1);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public string LastAction()
+    {
+        return LanvoDex.Actions.PdfNamedAction.b("ttf", 13);
+    }
+}

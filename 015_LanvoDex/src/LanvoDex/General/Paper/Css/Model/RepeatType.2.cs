@@ -1,0 +1,13 @@
+namespace LanvoDex.General.Paper.Css.Model
+{
+    /// <summary>
+    /// Represents the repeat attribute of the background image.
+    /// </summary>
+    enum RepeatType
+    {
+        RepeatX,
+        RepeatY,
+        Repeat,
+        NoRepeat
+    }
+}

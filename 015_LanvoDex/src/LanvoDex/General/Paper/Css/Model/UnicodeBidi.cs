@@ -1,0 +1,12 @@
+namespace LanvoDex.General.Paper.Css.Model
+{
+    /// <summary>
+    /// Normal is 0, so an unset value reads as Normal.
+    /// </summary>
+    internal enum UnicodeBidi : int
+    {
+        Normal,
+        Embed,
+        BidiOverride
+    }
+}

@@ -1,0 +1,5 @@
+using System;
+
+namespace LanvoDex.General.Paper.Font.Converter
+{
+}

@@ -1,0 +1,12 @@
+namespace LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement
+{
+    internal enum FontStyle
+    {
+        Bold,
+        Italic,
+        BoldItalic,
+        Regular,
+        Underline,
+        Undefined
+    }
+}

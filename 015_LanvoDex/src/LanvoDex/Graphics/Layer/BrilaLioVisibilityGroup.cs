@@ -1,0 +1,10 @@
+namespace LanvoDex.Graphics.Layer
+{
+    public interface BrilaLioVisibilityGroup
+    {
+        /// <summary>
+        /// Only a getter is declared; each implementer decides how the value is set.
+        /// </summary>
+        PdfVisibility Visibility { get; }
+    }
+}

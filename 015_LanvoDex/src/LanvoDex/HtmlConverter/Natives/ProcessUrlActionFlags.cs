@@ -1,0 +1,19 @@
+namespace LanvoDex.HtmlConverter.Natives
+{
+	/// <summary>
+	/// PUAF bits combine with |; PUAF_DEFAULT (0) sets none of them.
+	/// </summary>
+	internal enum ProcessUrlActionFlags:uint
+	{
+		PUAF_ACCEPT_WILDCARD_SCHEME = 0x00000080U,
+		PUAF_CHECK_TIFS = 0x00000010U,
+		PUAF_DEFAULT = 0x00000000U,
+		PUAF_DONTCHECKBOXINDIALOG = 0x00000020U,
+		PUAF_ENFORCERESTRICTED = 0x00000100U,
+		PUAF_FORCEUI_FOREGROUND = 0x00000008U,
+		PUAF_ISFILE = 0x00000002U,
+		PUAF_NOUI = 0x00000001U,
+		PUAF_TRUSTED = 0x00000040U,
+		PUAF_WARN_IF_DENIED = 0x00000004U,
+	}
+}

@@ -1,0 +1,8 @@
+namespace LanvoDex.Lists
+{
+	public enum PdfListMarkerAlignment
+	{
+		Left,
+		Right
+	}
+}

@@ -1,0 +1,12 @@
+namespace LanvoDex.Security
+{
+	public enum ConfiguerGraphicType
+	{
+		No,
+		Picture,
+		Text,
+		PictureSignInformation,
+		TextSignInformation,
+		SignInformationPicture
+	}
+}

@@ -1,0 +1,11 @@
+namespace LanvoDex.Security
+{
+	public enum GraphicMode
+	{
+		SignDetail,
+		SignImageOnly,
+		SignNameOnly,
+		SignNameAndSignDetail,
+		SignImageAndSignDetail
+	}
+}

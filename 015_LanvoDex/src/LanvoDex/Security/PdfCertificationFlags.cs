@@ -1,0 +1,9 @@
+namespace LanvoDex.Security
+{
+	public enum PdfCertificationFlags
+	{
+		ForbidChanges = 1,
+		AllowFormFill,
+		AllowComments
+	}
+}

@@ -1,0 +1,8 @@
+namespace LanvoDex.Security
+{
+	public enum PdfEncryptionAlgorithm
+	{
+		RC4 = 1,
+		AES
+	}
+}

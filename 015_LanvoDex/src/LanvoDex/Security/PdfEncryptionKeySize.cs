@@ -1,0 +1,9 @@
+namespace LanvoDex.Security
+{
+	public enum PdfEncryptionKeySize
+	{
+		Key40Bit = 1,
+		Key128Bit,
+		Key256Bit
+	}
+}

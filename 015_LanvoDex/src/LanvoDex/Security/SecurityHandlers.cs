@@ -1,0 +1,7 @@
+namespace LanvoDex.Security
+{
+	internal enum SecurityHandlers
+	{
+		Standard
+	}
+}

@@ -1,0 +1,8 @@
+namespace LanvoDex.Security
+{
+	public enum SignInfoType
+	{
+		SignInformation,
+		DigitalSigner
+	}
+}

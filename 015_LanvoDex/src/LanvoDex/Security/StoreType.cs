@@ -1,0 +1,10 @@
+namespace LanvoDex.Security
+{
+	public enum StoreType
+	{
+		MY,
+		ROOT,
+		CA,
+		SPC
+	}
+}

@@ -1,0 +1,4 @@
+namespace LanvoDex.Tables
+{
+	public delegate void BeginCellLayoutEventHandler(object sender, BeginCellLayoutEventArgs args);
+}

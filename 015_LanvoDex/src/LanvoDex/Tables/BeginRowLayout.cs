@@ -1,0 +1,4 @@
+namespace LanvoDex.Tables
+{
+	public delegate void BeginRowLayoutEventHandler(object sender, BeginRowLayoutEventArgs args);
+}

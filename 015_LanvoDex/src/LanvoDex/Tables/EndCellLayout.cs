@@ -1,0 +1,4 @@
+namespace LanvoDex.Tables
+{
+	public delegate void EndCellLayoutEventHandler(object sender, EndCellLayoutEventArgs args);
+}

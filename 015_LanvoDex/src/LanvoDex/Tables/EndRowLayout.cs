@@ -1,0 +1,4 @@
+namespace LanvoDex.Tables
+{
+	public delegate void EndRowLayoutEventHandler(object sender, EndRowLayoutEventArgs args);
+}

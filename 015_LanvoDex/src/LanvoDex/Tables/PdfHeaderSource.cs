@@ -1,0 +1,8 @@
+namespace LanvoDex.Tables
+{
+	public enum PdfHeaderSource
+	{
+		ColumnCaptions,
+		Rows
+	}
+}

@@ -1,0 +1,4 @@
+namespace LanvoDex.Tables
+{
+	public delegate void QueryNextRowEventHandler(object sender, QueryNextRowEventArgs args);
+}

@@ -1,0 +1,4 @@
+namespace LanvoDex.Tables
+{
+	public delegate void QueryRowCountEventHandler(object sender, QueryRowCountEventArgs args);
+}

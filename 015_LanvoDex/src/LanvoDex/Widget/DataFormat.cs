@@ -1,0 +1,9 @@
+namespace LanvoDex.Widget
+{
+	public enum DataFormat
+	{
+		Xml,
+		Fdf,
+		XFdf
+	}
+}

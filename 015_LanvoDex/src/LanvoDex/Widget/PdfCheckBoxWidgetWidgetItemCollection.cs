@@ -1,0 +1,18 @@
+namespace LanvoDex.Widget
+{
+    public class PdfCheckBoxWidgetWidgetItemCollection : PdfStateWidgetItemCollection
+    {
+        public PdfCheckBoxWidgetWidgetItem this[int index]
+        {
+            get { return base[index] as PdfCheckBoxWidgetWidgetItem; }
+        }
+        internal int IndexOfItem(PdfCheckBoxWidgetWidgetItem item)
+        {
+            return FindItemIndex(item);
+        }
+        internal void AddItem(PdfCheckBoxWidgetWidgetItem item)
+        {
+            base.AddItem(item);
+        }
+    }
+}

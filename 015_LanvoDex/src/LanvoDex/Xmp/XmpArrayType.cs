@@ -1,0 +1,10 @@
+namespace LanvoDex.Xmp
+{
+	public enum XmpArrayType
+	{
+		Unknown,
+		Bag,
+		Seq,
+		Alt
+	}
+}

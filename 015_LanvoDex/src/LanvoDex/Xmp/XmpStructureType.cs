@@ -1,0 +1,11 @@
+namespace LanvoDex.Xmp
+{
+	public enum XmpStructureType
+	{
+		Dimensions,
+		Font,
+		Colorant,
+		Thumbnail,
+		Job
+	}
+}

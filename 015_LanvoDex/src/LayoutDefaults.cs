@@ -1,0 +1,6 @@
+internal class LayoutDefaults : TextStyleSettings
+{
+    public LayoutDefaults()
+    {
+    }
+}

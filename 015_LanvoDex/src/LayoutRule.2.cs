@@ -1,0 +1,7 @@
+internal abstract class LayoutRule
+{
+    protected internal virtual bool AppliesTo(NamespaceBinding binding)
+    {
+        return false;
+    }
+}

@@ -1,0 +1,28 @@
+using System.Drawing;
+
+internal class LayoutRunner : MetafileRenderer
+{
+	public LayoutRunner(MetafileImage image, PageRecorder recorder)
+		: base(image, recorder)
+	{
+	}
+
+	protected override ChartSeriesElement BuildLayout(SizeF size, RenderingOptions options)
+	{
+		if (options.IsEmfPlus())
+		{
+			ChartSeriesElement result = new MetafileRenderer2(Source(), resourceContext).TryCapture(size, options.IsEmfPlusWithFallback() || options.IsVectorWithFallback());
+			if (!resourceContext.IsHidden() || !options.IsEmfPlusWithFallback())
+			{
+				return result;
+			}
+			OnFallback();
+		}
+		resourceContext.IsHidden(false);
+		return new FieldLayoutBuilder(Source(), resourceContext).TryCapture(size, options.IsVectorWithFallback());
+	}
+
+	private void OnFallback()
+	{
+	}
+}

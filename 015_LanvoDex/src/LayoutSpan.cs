@@ -1,0 +1,43 @@
+class LayoutSpan : ILayoutSpan
+{
+	private double extent;
+
+	public ChartSeriesElement GetTag()
+	{
+		return null;
+	}
+
+	public double Extent()
+	{
+		return extent;
+	}
+
+	public void Extent(double value)
+	{
+		extent = value;
+	}
+
+	public double Length()
+	{
+		return 0.0;
+	}
+
+	public LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType SpanType()
+	{
+		return LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType.BreakLine;
+	}
+
+	public Dimension2 Owner()
+	{
+		return null;
+	}
+
+	public double Offset()
+	{
+		return 0.0;
+	}
+
+	public void Total(double value)
+	{
+	}
+}

@@ -1,0 +1,20 @@
+using System.Collections;
+
+internal class LengthThenOrdinalComparer : IComparer
+{
+	int IComparer.Compare(object x, object y)
+	{
+		string first = (string)x;
+		string second = (string)y;
+		int result = first.Length.CompareTo(second.Length);
+		if (result == 0)
+		{
+			return string.CompareOrdinal(first.ToUpper(), second.ToUpper());
+		}
+		return result;
+	}
+
+	public LengthThenOrdinalComparer()
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+internal class LessThanOperator : ActionOperandBase, IStackConsumer
+{
+    public override void Execute(Stack<object> stack)
+    {
+        double right = ToDouble(stack.Pop());
+        double left = ToDouble(stack.Pop());
+        stack.Push((object)(left < right));
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+internal class LessThanOperator : ArgumentConverterBase, IStackVisitor
+{
+	public override void Execute(Stack<object> stack)
+	{
+		double a = ConvertNumeric(stack.Pop());
+		double a2 = ConvertNumeric(stack.Pop());
+		stack.Push(a2 < a);
+	}
+}

@@ -1,0 +1,4 @@
+class LimitDefaults
+{
+    public const int DefaultLimit = 50;
+}

@@ -1,0 +1,7 @@
+internal class LineBreakSource : IResourceSource2
+{
+    public IListTransformer CreateTransformer()
+    {
+        return new LineBreakLayout();
+    }
+}

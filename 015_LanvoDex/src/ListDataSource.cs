@@ -1,0 +1,34 @@
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+
+internal class ListDataSource : TransformBase2
+{
+	private readonly double depth;
+
+	public ListDataSource(double value)
+	{
+		depth = value;
+	}
+
+	public double Measure(ElementCollectionBase element)
+	{
+		return depth;
+	}
+
+	/// <summary>
+	/// A zero size length leaves scale at 0, so width and height come back as 0 instead of dividing
+	/// by zero.
+	/// </summary>
+	public Dimension2 Measure(Dimension2 size)
+	{
+		Extent3D extent = new Extent3D();
+		extent.Depth(depth);
+		double scale = 0.0;
+		if (size.Length() != 0.0)
+		{
+			scale = extent.Length() / size.Length();
+		}
+		extent.Length(size.Width() * scale);
+		extent.Height(size.Height() * scale);
+		return extent;
+	}
+}

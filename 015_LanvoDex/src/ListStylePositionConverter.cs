@@ -1,0 +1,54 @@
+using Spire;
+using System;
+using LanvoDex.General.Paper.Css.Model;
+using LanvoDex.General.Paper.Css.Parser;
+
+internal class ListStylePositionConverter : ValueParser2<ListStylePosition>
+{
+    public override string __n5feceb66ffc86f38d952786c(ListStylePosition value)
+    {
+        switch (value)
+        {
+            case ListStylePosition.Outside:
+                return Keywords.Outside;
+            case ListStylePosition.Inside:
+                return Keywords.Inside;
+            default:
+                throw new ArgumentException(Keywords.Outside);
+        }
+    }
+
+    public override bool __n5feceb66ffc86f38d952786c(string value, out ListStylePosition result)
+    {
+        string keyword = value.ToLower();
+        if (keyword == Keywords.Outside)
+        {
+            result = ListStylePosition.Outside;
+            return true;
+        }
+        else if (keyword == Keywords.Inside)
+        {
+            result = ListStylePosition.Inside;
+            return true;
+        }
+
+        throw new ArgumentException(Keywords.Outside);
+    }
+
+    public override bool __n5feceb66ffc86f38d952786c(Token token, out ListStylePosition result)
+    {
+        TokenType type = token.Kind();
+        switch (type)
+        {
+            case TokenType.KeywordOutside:
+                result = ListStylePosition.Outside;
+                return true;
+            case TokenType.KeywordInside:
+                result = ListStylePosition.Inside;
+                return true;
+            default:
+                result = ListStylePosition.Outside;
+                return false;
+        }
+    }
+}

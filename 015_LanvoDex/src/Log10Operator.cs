@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+internal class Log10Operator : ArgumentConverterBase, IStackVisitor
+{
+	public override void Apply(Stack<object> stack)
+	{
+		double num = base.ConvertNumeric(stack.Pop());
+		stack.Push(Math.Log10(num));
+	}
+}

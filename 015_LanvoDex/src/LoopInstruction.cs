@@ -1,0 +1,15 @@
+internal class LoopInstruction : ReaderBase
+{
+	public LoopInstruction(Jbig2Decoder decoder)
+		: base(decoder)
+	{
+	}
+
+	public override void Execute()
+	{
+		for (int i = 0; i < Primary.GetCount(); i++)
+		{
+			Source.ReadShort();
+		}
+	}
+}

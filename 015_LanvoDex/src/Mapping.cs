@@ -1,0 +1,7 @@
+using System.Diagnostics.CodeAnalysis;
+
+struct Mapping
+{
+	public SourceRef Source;
+	public TargetRef Target;
+}

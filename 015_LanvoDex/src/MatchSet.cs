@@ -1,0 +1,8 @@
+using System.Collections;
+
+internal class MatchSet
+{
+	public Match[] Matches;
+
+	public Hashtable Attributes;
+}

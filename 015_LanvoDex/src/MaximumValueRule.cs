@@ -1,0 +1,15 @@
+using LanvoDex.General.Paper.Css.Model;
+using LanvoDex.General.Paper.Css.Parser;
+
+internal class MaximumValueRule : IntegerPropertyBase, ICondition {
+    public MaximumValueRule(Token A_0, Token A_1) : base(A_0, A_1)
+    {
+        if (GetIntValue() < 0)
+            throw new UnexpectedTokenException(A_1);
+    }
+
+    public override bool Evaluate(MediaContext A_0)
+    {
+        return A_0.Metrics().GetValue() <= this.GetIntValue();
+    }
+}

@@ -1,0 +1,13 @@
+internal partial class MaximumWidthCondition : CssActionBase, ICondition
+{
+    public MaximumWidthCondition(Token name, Token value)
+        : base(name, value)
+    {
+        maximumValue = new CssValueParser().Parse(value);
+    }
+
+    public override bool IsMatch(MediaContext context)
+    {
+        return context.Resolution().ToNumber() <= maximumValue.ToNumber();
+    }
+}

@@ -1,0 +1,6 @@
+internal class Measurement
+{
+	public int Index;
+
+	public double Ratio;
+}

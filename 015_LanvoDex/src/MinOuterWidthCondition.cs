@@ -1,0 +1,9 @@
+internal class MinOuterWidthCondition : ContentWidthCondition {
+    public MinOuterWidthCondition(CssToken nameToken, CssToken valueToken) : base(nameToken, valueToken) {
+    }
+
+    public override bool __n5feceb66ffc86f38d952786c(LayoutBox3 box) {
+        return kwa().ivw() >= box.wjr().Width;
+    }
+
+}

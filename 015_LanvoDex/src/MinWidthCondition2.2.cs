@@ -1,0 +1,9 @@
+internal class MinWidthCondition2 : WidthEqualsCondition {
+    public MinWidthCondition2(CssToken nameToken, CssToken valueToken) : base(nameToken, valueToken) {
+    }
+
+    public override bool __n5feceb66ffc86f38d952786c(LayoutBox3 box) {
+        return kwa().ivw() >= box.wjs().Width;
+    }
+
+}

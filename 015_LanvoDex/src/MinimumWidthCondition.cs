@@ -1,0 +1,13 @@
+internal partial class MinimumWidthCondition : CssActionBase, ICondition
+{
+    public MinimumWidthCondition(Token name, Token value)
+        : base(name, value)
+    {
+        minimumValue = new CssValueParser().Parse(value);
+    }
+
+    public override bool IsMatch(MediaContext context)
+    {
+        return context.Resolution().ToNumber() >= minimumValue.ToNumber();
+    }
+}

@@ -1,0 +1,14 @@
+internal class MultiplyEffect : AdjusterBase
+{
+	public override sprẢ Apply(sprẢ color)
+	{
+		spr᤹ adjusted = new spr᤹(color);
+		adjusted.ᜁ(adjusted.ᜀ() * ᜂ().ᜀ());
+		return new sprẢ(color.ᜁ(), adjusted.ᜁ());
+	}
+
+	protected override AdjusterBase CreateInstance()
+	{
+		return new MultiplyEffect();
+	}
+}

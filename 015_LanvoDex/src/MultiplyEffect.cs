@@ -1,0 +1,14 @@
+internal class MultiplyEffect : ColorEffect
+{
+    public override sprẜ Transform(sprẜ color)
+    {
+        spr᤻ converted = new spr᤻(color);
+        converted.ᜂ(converted.ᜂ() * this.ᜂ().ᜀ());
+        return new sprẜ(color.ᜁ(), converted.ᜁ());
+    }
+
+    protected override ColorEffect Create()
+    {
+        return new MultiplyEffect();
+    }
+}

@@ -1,0 +1,8 @@
+internal struct NamedEntry
+{
+	internal string Label;
+
+	internal string Value;
+
+	internal double Weight;
+}

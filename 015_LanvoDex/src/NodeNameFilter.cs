@@ -1,0 +1,20 @@
+using System;
+
+internal class NodeNameFilter : ElementState
+{
+	private string name;
+
+	public NodeNameFilter(string name)
+	{
+		this.name = name;
+	}
+
+	public short __n5feceb66ffc86f38d952786c(DomNode2 node)
+	{
+		if (((DomElement)node).UpperTagName().Equals(name, StringComparison.OrdinalIgnoreCase))
+		{
+			return 1;
+		}
+		return 2;
+	}
+}

@@ -1,0 +1,4 @@
+internal abstract class NodeProcessor
+{
+	internal abstract void Process(System.Collections.ArrayList nodes);
+}

@@ -1,0 +1,1 @@
+internal delegate void NodeVisitHandler(GraphicsContext2 context, LongRectangle bounds);

@@ -1,0 +1,7 @@
+internal class NotEqualInstruction : ArgumentConverterBase, IStackVisitor
+{
+	public override void Execute(global::System.Collections.Generic.Stack<object> stack)
+	{
+		stack.Push(!stack.Pop().Equals(stack.Pop()));
+	}
+}

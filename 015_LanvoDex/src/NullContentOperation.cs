@@ -1,0 +1,5 @@
+internal class NullContentOperation : ContentOperation3
+{
+    public NullContentOperation() {
+    }
+}

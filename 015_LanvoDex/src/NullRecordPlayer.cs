@@ -1,0 +1,6 @@
+internal class NullRecordPlayer : EffectContainer
+{
+    public NullRecordPlayer()
+    {
+    }
+}

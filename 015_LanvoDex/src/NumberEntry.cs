@@ -1,0 +1,6 @@
+internal class NumberEntry
+{
+	public double Amount;
+
+	public BoundingBox3 Info;
+}

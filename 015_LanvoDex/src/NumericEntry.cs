@@ -1,0 +1,5 @@
+internal class NumericEntry
+{
+    public double Value;
+    public BoundingBox Target;
+}

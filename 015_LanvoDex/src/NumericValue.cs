@@ -1,0 +1,8 @@
+internal class NumericValue {
+    private double value;
+
+    public double Value {
+        get { return value; }
+        set { this.value = value; }
+    }
+}

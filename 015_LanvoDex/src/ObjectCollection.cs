@@ -1,0 +1,16 @@
+using System.Collections;
+using System.Reflection;
+
+[DefaultMember("Item")]
+internal class ObjectCollection : CollectionBase
+{
+	public void Add(CollectionItem item)
+	{
+		base.List.Add(item);
+	}
+
+	public CollectionItem Item(int index)
+	{
+		return (CollectionItem)base.List[index];
+	}
+}

@@ -1,0 +1,7 @@
+internal class ObjectFactory : ISerializer
+{
+	public INameSetter Create()
+	{
+		return new bbg();
+	}
+}

@@ -1,0 +1,148 @@
+internal partial class ObservedPdfFont : PdfFont2, IStyledElement, AddObserver, ClearObserver, IWriter
+{
+    private PdfFont2 source;
+    private ObservableItemList subscribers;
+    private StringSet2 pendingWork;
+    private bool initialized;
+    private object syncRoot = new object();
+
+    internal ObservedPdfFont(PdfFont2 source) : base(source.Encoding())
+    {
+        SetSource(source);
+        subscribers = new ObservableItemList();
+        subscribers.AddHandlers.aldl(this);
+        subscribers.RemoveHandlers.sfa(this);
+        subscribers.ClearHandlers.aldj(this);
+        pendingWork = new StringSet2();
+        pendingWork.mtw();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string GetWrappedFamily()
+    {
+        return source.Family();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string GetWrappedStyleName()
+    {
+        return source.Text();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override LanvoDex.General.Paper.Font.Common.FontStyle
+    GetWrappedStyle()
+    {
+        return source.Style();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override string GetWrappedFontName()
+    {
+        return source.Name();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override CultureNameTable GetWrappedName()
+    {
+        return source.Pen();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override CharMapBase GetWrappedEncoding()
+    {
+        return source.Glyph();
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public ObservableItemList GetSubscribers()
+    {
+        return subscribers;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal StringSet2 GetPendingWork()
+    {
+        return pendingWork;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public virtual ITextRun GetSourceState()
+    {
+        return EnsureSource();
+    }
+
+    public override GlyphPage ResolveRun(ValueBase glyphId)
+    {
+        if (GetSubscribers().Contains(glyphId))
+        {
+            return base.GetGlyphPage(glyphId);
+        }
+        return null;
+    }
+
+    protected void SetSource(PdfFont2 value)
+    {
+        source = value;
+        initialized = true;
+    }
+
+    public void OnSourceCleared(object sender)
+    {
+        try
+        {
+            pendingWork.mtv();
+            pendingWork.mtu();
+        }
+        finally
+        {
+            pendingWork.mtw();
+        }
+    }
+
+    public void OnSourceItemRemoved(object sender, ItemEventArgs e)
+    {
+        try
+        {
+            pendingWork.mtv();
+            pendingWork.mts(GetGlyphName(e.Item));
+        }
+        finally
+        {
+            pendingWork.mtw();
+        }
+    }
+
+    public void OnSourceItemAdded(object sender, ItemEventArgs e)
+    {
+        try
+        {
+            pendingWork.mtv();
+            pendingWork.Add(GetGlyphName(e.Item));
+        }
+        finally
+        {
+            pendingWork.mtw();
+        }
+    }
+
+    internal string GetGlyphName(ValueBase glyphId)
+    {
+        if (glyphId is ZeroValue)
+        {
+            NameValue nameValue = Glyph(
+                    ).__n6b86b273ff34fce19d6b804e(
+                        (char)((ZeroValue)glyphId).GetValue()) as NameValue;
+            if (nameValue != null)
+            {
+                return nameValue.Name();
+            }
+            return null;
+        }
+        else if (glyphId is NameValue)
+        {
+            return ((NameValue)glyphId).Name();
+        }
+        return NameValue.Empty.Name();
+    }
+}

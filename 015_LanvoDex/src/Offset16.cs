@@ -1,0 +1,6 @@
+internal struct Offset16
+{
+	public ushort Code;
+
+	public short Offset;
+}

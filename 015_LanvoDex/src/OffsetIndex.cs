@@ -1,0 +1,96 @@
+internal class OffsetIndex : LocaTable, 
+AddObserver, ClearObserver, 
+IWriter
+{
+private SyncedPageWrapper   wrapper;
+private object              syncRoot = new object();
+private bool                dirty;
+private LocaTable.OffsetList offsets;
+private LocaTable           source;
+
+public
+OffsetIndex         (LocaTable A_0) : base(A_0.Font(), 0u, 0u, 0u)
+{
+	// Starts out all zeros. While dirty is false the table is not rebuilt, so these zeros are what
+	// gets returned.
+	offsets = new LocaTable.OffsetList(A_0.Offsets().Count());
+	for (        int           index = 0;
+        index < A_0.Offsets().Count();
+        index++)
+		offsets.AddInt(0);
+	source = A_0;
+}
+
+internal void
+Attach              (SyncedPageWrapper A_0)
+{
+	wrapper = A_0;
+	A_0.GetSubscribers().adlv.aldl(this);
+	A_0.GetSubscribers().adlw.sfa(this);
+	A_0.GetSubscribers().adlx.aldj(this);
+}
+
+internal override
+LocaTable.OffsetList EnsureOffsets       ()
+{
+	RecalculateOffsets();
+	return offsets;
+}
+
+private void
+RecalculateOffsets  ()
+{
+	uint offset;
+	int index;
+	uint start;
+	uint length;
+
+	if (!dirty)
+		return;
+
+	lock (syncRoot)
+	{
+		// Checked again inside the lock because another thread may have rebuilt the table while
+		// this one waited.
+		if (!dirty)
+			return;
+
+		offset = 0;
+		for (        index = 0;
+		             index < offsets.Count();
+		             index++) {
+			// An unused glyph gets the same offset as the glyph after it, which makes its length
+			// zero.
+			offsets.zzv(index, offset);
+			if (wrapper.Buffer().mua(index)) {
+				start = source.Offsets().zzv(index);
+				// Each used glyph's size is taken from its original entry and the next one, so the
+				// source table needs one entry past the last index. Example: source offsets 10 and
+				// 30 give a length of 20.
+				length = source.Offsets().zzv(index + 1) - start;
+				offset += length;
+			}
+		}
+		dirty = false;
+	}
+}
+
+public void
+__n5feceb66ffc86f38d952786c(object A_0, ItemEventArgs A_1)
+{
+	dirty = true;
+}
+
+public void
+__n5feceb66ffc86f38d952786c(object A_0)
+{
+	dirty = true;
+}
+
+public
+void
+HandleChanged  (object A_0, ItemEventArgs A_1)
+{
+	dirty = true;
+}
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// Offsets the luminance of a color by the effect value.
+/// </summary>
+internal class OffsetLuminanceEffect : ColorEffectBase
+{
+    ///<inheritdoc/>
+    public override ArgbColor Apply(ArgbColor A_0)
+    {
+        HslColor hsl = new HslColor(A_0);
+        hsl.Luminance(hsl.Luminance() + Parameter().Value());
+        return new ArgbColor(A_0.Alpha(), hsl.ToColor());
+    }
+
+    ///<inheritdoc/>
+    protected override ColorEffectBase Clone()
+    {
+        return new OffsetLuminanceEffect();
+    }
+}

@@ -1,0 +1,10 @@
+internal class OffsetToTarget : AdjusterBase {
+    public override ArgbColor Transform(ArgbColor color) {
+        HslColor hsl = new HslColor(color);
+        hsl.Hue = Amount.Value;
+        return new ArgbColor(color.A, hsl.ToRgb());
+    }
+    protected override AdjusterBase Clone() {
+        return new OffsetToTarget();
+    }
+}

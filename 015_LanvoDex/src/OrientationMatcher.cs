@@ -1,0 +1,14 @@
+internal class OrientationMatcher : CssActionBase, ICondition
+{
+    private LanvoDex.General.Paper.Css.Orientation _orientation;
+
+    public OrientationMatcher(Token name, Token value) : base(name, value)
+    {
+        _orientation = CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Orientation>().Convert(value.Value());
+    }
+
+    public override bool Matches(MediaContext context)
+    {
+        return _orientation == context.Orientation();
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using LanvoDex.General.Paper.Css.Model;
+
+internal class PaddingTopDeclaration : CssPropertyValue<NumberProperty>
+{
+    internal PaddingTopDeclaration(Token name, IList<Token> tokens) : base(PropertyType.PaddingTop, name, tokens)
+    {
+    }
+
+    internal PaddingTopDeclaration(NumberProperty value) : base(PropertyType.PaddingTop, value)
+    {
+    }
+
+    private PaddingTopDeclaration()
+    {
+    }
+
+    protected override CssPropertyValue<NumberProperty> CreateInstance12()
+    {
+        return new PaddingTopDeclaration();
+    }
+
+    public static PaddingTopDeclaration CreateDefault()
+    {
+        return new PaddingTopDeclaration(new NumberProperty(Token.CreateEmpty(), new CssLength(0f, CssUnitType.Number)));
+    }
+}

@@ -1,0 +1,4 @@
+internal class PageActionLengths
+{
+    public const int DefaultLength = 50;
+}

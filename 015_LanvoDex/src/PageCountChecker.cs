@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+
+internal class PageCountChecker
+{
+    private PostScriptStack stack;
+
+    public PageCountChecker(PostScriptStack stack)
+    {
+        this.stack = stack;
+    }
+
+    public bool HasAny()
+    {
+        return stack.get_Count() > 0;
+    }
+    public bool HasAtLeastTwo()
+    {
+        return HasAtLeast(2);
+    }
+    public bool HasAtLeast(int count)
+    {
+        return stack.get_Count() >= count;
+    }
+}

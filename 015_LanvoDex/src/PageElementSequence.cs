@@ -1,0 +1,212 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using ElementFontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle;
+
+internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumerable
+{
+	internal PageElementSequence(TextElement5 element)
+	{
+		akxj = element;
+		akxi = akxj.Frame;
+		InitializeStyle();
+	}
+
+	internal override void ApplyShape(SizedShape shape)
+	{
+	}
+
+	private void InitializeStyle()
+	{
+		if (akxj.Page.Style == FontStyle.Regular)
+		{
+			akxk = ElementFontStyle.Regular;
+		}
+		if ((akxj.Page.Style & FontStyle.Bold) == FontStyle.Bold)
+		{
+			akxk |= ElementFontStyle.Bold;
+		}
+		if ((akxj.Page.Style & FontStyle.Italic) == FontStyle.Italic)
+		{
+			akxk |= ElementFontStyle.Italic;
+		}
+	}
+
+	internal override PointF IsActive
+	{
+		get
+		{
+			return akxj.Location;
+		}
+		set
+		{
+			akxj.Location = value;
+		}
+	}
+
+	internal override string Name
+	{
+		get
+		{
+			return akxj.Text;
+		}
+	}
+
+	internal override RectangleF ElementBounds
+	{
+		get
+		{
+			return akxj.Bounds;
+		}
+		set
+		{
+			akxj.Bounds = value;
+		}
+	}
+
+	internal void Merge(PageElementSequence other)
+	{
+		akxj.AppendText(other.Name, other.Bounds.Width);
+		akxi = RectangleF.Union(Bounds, other.Bounds);
+	}
+
+	internal void Clear()
+	{
+		akxj.ClearText();
+		akxi = default(RectangleF);
+	}
+
+	internal override float Rotation
+	{
+		get
+		{
+			return akxj.Page.Size;
+		}
+	}
+
+	internal FontMetrics Font
+	{
+		get
+		{
+			return akxj.Page;
+		}
+	}
+
+	internal FontMetrics Font2
+	{
+		get
+		{
+			return akxj.Page;
+		}
+	}
+
+	internal override ElementFontStyle Style
+	{
+		get
+		{
+			return akxk;
+		}
+	}
+
+	internal ArgbColor Decoration
+	{
+		get
+		{
+			return akxj.FillColor;
+		}
+	}
+
+	internal override RectangleF Bounds
+	{
+		get
+		{
+			return akxi;
+		}
+	}
+
+	internal override PointF Origin
+	{
+		get
+		{
+			RectangleF rect = Bounds;
+			return new PointF(rect.Width / 2f + Bounds.X, Bounds.Height / 2f + Bounds.Y);
+		}
+	}
+
+	internal override float Scale
+	{
+		get
+		{
+			return akxm;
+		}
+	}
+
+	internal override float Opacity
+	{
+		get
+		{
+			return akxl;
+		}
+	}
+
+	public override IEnumerator GetEnumerator()
+	{
+		throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 4) + ToString());
+	}
+
+	public override bool MoveNext()
+	{
+		throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 8) + ToString());
+	}
+
+	public override void Reset4()
+	{
+		throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 11) + ToString());
+	}
+
+	internal override bool IsEnabled
+	{
+		get
+		{
+			return false;
+		}
+	}
+
+	public override object Current
+	{
+		get
+		{
+			throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 4) + ToString());
+		}
+	}
+
+	internal override float Weight
+	{
+		get
+		{
+			return Bounds.Width;
+		}
+	}
+
+	internal override string Label
+	{
+		get
+		{
+			return akxj.Page.FontName;
+		}
+	}
+
+	internal override bool IsVisible
+	{
+		get
+		{
+			return true;
+		}
+	}
+
+	static PageElementSequence()
+	{
+		akxl = 0.3f;
+		akxm = 1;
+	}
+}

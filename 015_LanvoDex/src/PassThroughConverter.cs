@@ -1,0 +1,7 @@
+internal class PassThroughConverter : IScaler
+{
+    public double Scale(double value)
+    {
+        return value;
+    }
+}

@@ -1,0 +1,7 @@
+internal class PassThroughFilter : TextCursor
+{
+    public virtual TextCursor Transform(TextCursor cursor)
+    {
+        return cursor;
+    }
+}

@@ -1,0 +1,10 @@
+internal class PdfParseException : System.IO.IOException
+{
+    public PdfParseException()
+    {
+    }
+
+    public PdfParseException(string message) : base(message)
+    {
+    }
+}

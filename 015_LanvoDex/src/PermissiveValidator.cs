@@ -1,0 +1,10 @@
+/// <summary>
+/// Accepts every element.
+/// </summary>
+internal class PermissiveValidator : DomElementListBase
+{
+    public override bool Accepts(DomElement element)
+    {
+        return true;
+    }
+}

@@ -1,0 +1,6 @@
+internal class PlaceholderAction : ActionBase
+{
+    internal PlaceholderAction(ActionContext2 page)
+        : base(page)
+    { }
+}

@@ -1,0 +1,6 @@
+internal class PlainElement2 : ElementBase
+{
+    public PlainElement2()
+    {
+    }
+}

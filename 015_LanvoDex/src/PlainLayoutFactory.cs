@@ -1,0 +1,7 @@
+		internal class PlainLayoutFactory : ChildItem
+		{
+			public override ColorItem CreateLayout()
+			{
+				return new PlainLayoutFactory();
+			}
+		}

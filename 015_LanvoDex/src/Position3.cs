@@ -1,0 +1,5 @@
+internal class Position3
+{
+    public int index;
+    public double value;
+}

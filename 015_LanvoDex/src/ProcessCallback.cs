@@ -1,0 +1,1 @@
+delegate int ProcessCallback(Element2 first, Element2 second, Element2 third, object state);

@@ -1,0 +1,13 @@
+using System;
+
+internal class ProcessingException : Exception
+{
+	public ProcessingException()
+	{
+	}
+
+	public ProcessingException(string message)
+		: base(message)
+	{
+	}
+}

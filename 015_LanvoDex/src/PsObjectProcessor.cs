@@ -1,0 +1,4 @@
+#pragma warning disable 1591
+
+using System;using System.Collections.Generic;using System.Text;using System.Linq;using System.IO;using System.Diagnostics;using LanvoDex.General.Paper.Font.PostScript.Objects;using LanvoDex.Security;using Spire.License;using LanvoDex.Graphics;internal class PsObjectProcessor:PsObjectHandler{public PsObjectProcessor(){}public PsObjectProcessor(SectionTable table):base(table){}protected override void ProcessObject(ByteCursor cursor){PsTokenReader reader=(PsTokenReader)cursor;var type=reader.ReadObjectType();switch(type){case PSObjectTypeEnum.Name:var name=reader.ReadName();if(name!=null)Operators().Execute(name);else
+ProcessObject(name);break;case PSObjectTypeEnum.Int:PsNumberWriter.Write((double)reader.ReadInteger());break;case PSObjectTypeEnum.Real:PsNumberWriter.Write(reader.ReadReal());break;}}protected override ByteCursor CreateObject(SegmentedBuffer buffer){return new PsTokenReader(buffer);}}

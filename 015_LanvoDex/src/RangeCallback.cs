@@ -1,0 +1,1 @@
+delegate void RangeCallback(short kind, long start, long end);

@@ -1,0 +1,15 @@
+internal class RangeClamper : IInterpolator
+{
+	public double __n5feceb66ffc86f38d952786c(double min, double value, double max)
+	{
+		if (value < min)
+		{
+			return min;
+		}
+		if (value > max)
+		{
+			return max;
+		}
+		return value;
+	}
+}

@@ -1,0 +1,33 @@
+abstract class RecordBase
+{
+    public short Kind;
+    public short Offset;
+    public short Width;
+    public short Extent;
+    public short Height;
+
+    public bool IsEmpty()
+    {
+        return Kind == 0;
+    }
+
+    public virtual void WriteTo(ByteWriter writer)
+    {
+        writer.qih(Kind);
+        writer.qih(Width);
+        writer.qih(Height);
+        writer.qih(Offset);
+        writer.qih(Extent);
+    }
+
+    public static RecordBase ReadFrom(BinaryReaderSource reader)
+    {
+        short num = reader.qin();
+        reader.qik().Position -= 2L;
+        if (num < 0)
+        {
+            return ShortEntryReader.xxy(reader);
+        }
+        return LongEntryReader.wmq(reader);
+    }
+}

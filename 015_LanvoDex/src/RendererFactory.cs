@@ -1,0 +1,7 @@
+internal class RendererFactory : IRenderFactory
+{
+	public RenderState CreateRenderer()
+	{
+		return new WmfFontRenderState();
+	}
+}

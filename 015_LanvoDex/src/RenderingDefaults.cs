@@ -1,0 +1,2 @@
+internal class RenderingDefaults : RenderBase
+{}

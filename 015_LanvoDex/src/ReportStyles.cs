@@ -1,0 +1,10 @@
+using System.Drawing.Imaging;
+
+
+
+internal class ReportStyles
+{
+    internal TransferCurve headerInfo = new TransferCurve();
+
+    internal IdentityCurve footerInfo = new IdentityCurve();
+}

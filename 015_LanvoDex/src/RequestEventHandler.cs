@@ -1,0 +1,1 @@
+internal delegate void StateChangedHandler(StateOwner sender, StateChangedArgs args);

@@ -1,0 +1,11 @@
+internal abstract class ResourceBase : DisposableBase
+{
+    public void Dispose()
+    {
+        return;
+    }
+
+    protected ResourceBase()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+internal abstract class ResourceBase : ManagedResource
+{
+	public void Dispose()
+	{
+	}
+
+	protected ResourceBase()
+	{
+	}
+}

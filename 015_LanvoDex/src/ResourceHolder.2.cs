@@ -1,0 +1,14 @@
+internal class ResourceHolder : ResourceBase
+{
+	private ResourceItem entry;
+
+	public ResourceItem Entry()
+	{
+		return this.entry;
+	}
+
+	public void Entry(ResourceItem value)
+	{
+		this.entry = value;
+	}
+}

@@ -1,0 +1,6 @@
+using System.Diagnostics.CodeAnalysis;
+
+struct ResultHolder
+{
+	public PointConverter Inner;
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using LanvoDex.General.Paper.Css.Model;
+
+/// <summary>
+/// Drawing rendering css right class
+/// </summary>
+internal class RightProperty : CssPropertyValue<NullableLengthValue>
+{
+    #region Constructors
+
+    internal RightProperty(Token token, IList<Token> tokens) : base(PropertyType.Right, token, tokens) { }
+
+    internal RightProperty(NullableLengthValue value) : base(PropertyType.Right, value) { }
+
+    private RightProperty() { }
+
+    #endregion
+
+    #region Methods
+
+    /// <summary>
+    /// Used by the base class to get a blank instance of this exact type.
+    /// </summary>
+    protected override CssPropertyValue<NullableLengthValue> CreateInstance49()
+    {
+        return new RightProperty();
+    }
+
+    /// <summary>
+    /// Each read returns a new instance holding NullableLengthValue.Default.
+    /// </summary>
+    public static RightProperty CreateRight
+    {
+        get
+        {
+            return new RightProperty(NullableLengthValue.Default);
+        }
+    }
+    #endregion
+}

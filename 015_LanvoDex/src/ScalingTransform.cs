@@ -1,0 +1,33 @@
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+
+internal class ScalingTransform : TransformBase2
+{
+	private readonly double scale;
+
+	public ScalingTransform(double scale)
+	{
+		this.scale = scale;
+	}
+
+	public double Transform(ElementCollectionBase elements)
+	{
+		double num = 0.0;
+		foreach (IDataSource current in elements.GetItems())
+		{
+			if (num < current.Data().Footprint().Width())
+			{
+				num = current.Data().Footprint().Width();
+			}
+		}
+		return num * scale;
+	}
+
+	public Dimension2 Transform(Dimension2 size)
+	{
+		Extent3D extent = new Extent3D();
+		extent.Width(size.Width() * scale);
+		extent.Height(size.Height() * scale);
+		extent.Depth(size.Depth() * scale);
+		return extent;
+	}
+}

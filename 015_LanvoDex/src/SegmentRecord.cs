@@ -1,0 +1,45 @@
+using System.IO;
+
+internal class SegmentRecord : SerializableBase
+{
+	internal PackedHeader Header { get; private set; }
+
+	public long StartOffset { get; set; }
+
+	public long EndOffset { get; set; }
+
+	public long ByteCount { get; set; }
+
+	public long RowCount { get; set; }
+
+	public long ColumnCount { get; set; }
+
+	public long PageIndex { get; set; }
+
+	public SegmentRecord()
+	{
+		Header = new PackedHeader();
+	}
+
+	protected override void Read(BinaryReader reader)
+	{
+		Header.Load(reader);
+		StartOffset = BinaryHelper.ReadUInt32AsLong(reader);
+		EndOffset = BinaryHelper.ReadUInt32AsLong(reader);
+		ByteCount = BinaryHelper.ReadUInt32AsLong(reader);
+		RowCount = BinaryHelper.ReadUInt32AsLong(reader);
+		ColumnCount = BinaryHelper.ReadUInt32AsLong(reader);
+		PageIndex = BinaryHelper.ReadUInt32AsLong(reader);
+	}
+
+	protected override void Write9(BinaryWriter writer)
+	{
+		Header.Write(writer);
+		BinaryHelper.WriteInt32FromLong(writer, StartOffset);
+		BinaryHelper.WriteInt32FromLong(writer, EndOffset);
+		BinaryHelper.WriteInt32FromLong(writer, ByteCount);
+		BinaryHelper.WriteInt32FromLong(writer, RowCount);
+		BinaryHelper.WriteInt32FromLong(writer, ColumnCount);
+		BinaryHelper.WriteInt32FromLong(writer, PageIndex);
+	}
+}

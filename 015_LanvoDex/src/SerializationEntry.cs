@@ -1,0 +1,6 @@
+internal class SerializationEntry : sprἨ
+{
+    public SerializationEntry()
+    {
+    }
+}

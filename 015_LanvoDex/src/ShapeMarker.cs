@@ -1,0 +1,6 @@
+/// <summary>
+/// No members; instances carry only their type.
+/// </summary>
+internal class ShapeMarker
+{
+}

@@ -1,0 +1,6 @@
+internal class ShapeWrapper : EffectRenderer
+{
+    public ShapeWrapper(IThemeResolver A_0) : base(A_0)
+    {
+    }
+}

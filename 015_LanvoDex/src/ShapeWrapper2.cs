@@ -1,0 +1,49 @@
+using System.Drawing;
+
+internal class ShapeWrapper2 : ContentNode2
+{
+    private LayoutItem layoutItem;
+    private RectangleF cachedBounds;
+
+    internal ShapeWrapper2(LayoutItem item)
+    {
+        layoutItem = item;
+        layoutItem.SetRegion(this);
+        cachedBounds = layoutItem.Bounds;
+    }
+
+    internal override void Render(SizedShape shape)
+    {
+        base.Render(shape);
+        PathGeometry2 path = PathGeometry2.FromRect2(Bounds);
+        path.Matrix = new PenSettings(ArgbColor.ArgbMinus1146130);
+        shape.AddPath(path);
+    }
+
+    internal LayoutItem Layout
+    {
+        get { return layoutItem; }
+    }
+
+    internal override RectangleF Bounds
+    {
+        get { return layoutItem.Bounds; }
+    }
+
+    internal override PointF IsActive
+    {
+        get { return layoutItem.Bounds.Location; }
+        set { }
+    }
+
+    internal override bool IsVisible
+    {
+        get { return false; }
+    }
+
+    internal RectangleF CachedBounds
+    {
+        get { return cachedBounds; }
+        set { cachedBounds = value; }
+    }
+}

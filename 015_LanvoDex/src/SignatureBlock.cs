@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+
+internal partial class SignatureBlock : SerializableBase
+{
+    internal SignatureBlock()
+    {
+        adbz = new PackedHeader();
+    }
+
+    public static ValueStore CreateHeader()
+    {
+        ValueStore _inst = new ValueStore();
+        _inst.ReplaceExtraShort(0);
+        _inst.AddExtraShort(15);
+        _inst.ReplaceShort(0);
+        _inst.ReplaceInt(61453);   //0xF00D
+        _inst.ReplaceLong(4);
+        return _inst;
+    }
+    protected override void SerializeBody(System.IO.BinaryReader A_0)
+    {
+        if (!ValueStore.ReadAndMatch(CreateHeader(), A_0))
+        {
+            throw new Exception("");
+        }
+        adbz.__n5feceb66ffc86f38d952786c(A_0);
+        adby = BinaryHelper.ReadUInt32AsLong(A_0);
+    }
+    protected override void SerializeBody(System.IO.BinaryWriter A_0)
+    {
+        adbz.Write(A_0);
+        BinaryHelper.WriteInt32FromLong(A_0, adby);
+    }
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Pairs the integer dimensions with their extent.
+/// </summary>
+internal struct SizeInfo
+{
+    public int Width;
+
+    public int Height;
+
+    public SizeExtent Extent;
+}

@@ -1,0 +1,8 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+
+struct SlotHandle
+{
+	public int Index;
+	public nint Handle;
+}

@@ -1,0 +1,8 @@
+using System.Collections;
+
+internal partial class SortedListWithDefaults : SortedList
+{
+	public SortedListWithDefaults() : this(true)
+	{
+	}
+}

@@ -1,0 +1,13 @@
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+
+internal class SpaceSpan : BasicLayoutSpan
+{
+    public SpaceSpan()
+    {
+    }
+
+    public override BasicLayoutSpanType SpanType
+    {
+        get { return BasicLayoutSpanType.Space; }
+    }
+}

@@ -1,0 +1,16 @@
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+
+internal class SpaceSpan : LayoutSpan
+{
+    public override BasicLayoutSpanType SpanType
+    {
+        get
+        {
+            return BasicLayoutSpanType.Space;
+        }
+    }
+
+    public SpaceSpan()
+    {
+    }
+}

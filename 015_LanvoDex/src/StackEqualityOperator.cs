@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+internal class StackEqualityOperator : ArgumentConverterBase, IStackVisitor
+{
+    public override void ProcessStack(Stack<object>
+        stack)
+    {
+        stack.Push(stack.Pop().Equals(stack.Pop()));
+    }
+}

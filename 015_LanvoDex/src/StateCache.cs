@@ -1,0 +1,86 @@
+using System;
+using System.Collections;
+
+internal class StateCache
+{
+	private readonly DataPoint owner;
+
+	private readonly Hashtable entries = new Hashtable();
+
+	internal ParseState2 this[int index]
+	{
+		get
+		{
+			if (entries[index] != null)
+			{
+				return (ParseState2)entries[index];
+			}
+			return owner.GetOptions();
+		}
+	}
+
+	internal ParseState2 Primary => this[0];
+
+	internal bool HasEntries => entries.Count > 0;
+
+	internal StateCache(DataPoint owner)
+	{
+		this.owner = owner;
+	}
+
+	internal void AddEntry(ParseState2 state)
+	{
+		entries[state.Index] = state;
+	}
+
+	internal void Synchronize()
+	{
+		IDictionaryEnumerator enumerator = entries.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
+				ParseState2 state = (ParseState2)dictionaryEntry.Value;
+				if (!state.HasStyle && owner.GetOptions().HasStyle)
+				{
+					state.Style = owner.GetOptions().GetOrCreateStyle();
+				}
+				if (state.HasStyle && owner.GetOptions().HasStyle)
+				{
+					if (state.GetOrCreateStyle().Kind == 0)
+					{
+						state.GetOrCreateStyle().Kind = owner.GetOptions().GetOrCreateStyle().Kind;
+					}
+					if (state.GetOrCreateStyle().IsAutomatic && !owner.GetOptions().GetOrCreateStyle().IsAutomatic)
+					{
+						state.GetOrCreateStyle().Color = owner.GetOptions().GetOrCreateStyle().Color;
+					}
+				}
+				if (state.GetOrCreateElementConfig().Border == null && state.GetOrCreateElementConfig().Fill == null)
+				{
+					if (owner.GetOptions().GetOrCreateElementConfig().Fill != null)
+					{
+						state.GetOrCreateElementConfig().Fill = owner.GetOptions().GetOrCreateElementConfig().Fill;
+					}
+					if (owner.GetOptions().GetOrCreateElementConfig().Border != null)
+					{
+						state.GetOrCreateElementConfig().Border = owner.GetOptions().GetOrCreateElementConfig().Border;
+					}
+				}
+				if (state.Offset < 0 && owner.GetOptions().Offset >= 0)
+				{
+					state.Offset = owner.GetOptions().Offset;
+				}
+			}
+		}
+		finally
+		{
+			IDisposable disposable;
+			if ((disposable = enumerator as IDisposable) != null)
+			{
+				disposable.Dispose();
+			}
+		}
+	}
+}

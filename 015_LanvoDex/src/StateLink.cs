@@ -1,0 +1,8 @@
+sealed class StateLink
+{
+    internal GraphicsStateTracker owner;
+
+    internal StateLink()
+    {
+    }
+}

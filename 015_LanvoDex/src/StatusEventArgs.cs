@@ -1,0 +1,6 @@
+internal class StatusEventArgs : TextEventArgs
+{
+    public StatusEventArgs(string text) : base(text)
+    {
+    }
+}

@@ -1,0 +1,39 @@
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
+
+internal class StockChart2 : DmlChartBase, IStyleProvider
+{
+    internal override DmlChartType __n5feceb66ffc86f38d952786c()
+    {
+        return DmlChartType.StockChart;
+    }
+
+    internal ElementConfig DropLines()
+    {
+        return (ElementConfig)GetAttributes().aiwe(DmlChartAttrs.DropLines);
+    }
+
+    internal bool IsDropLinesVisible()
+    {
+        return (bool)GetAttributes().aiwe(DmlChartAttrs.IsDropLinesVisible);
+    }
+
+    internal ElementConfig HiLowLines()
+    {
+        return (ElementConfig)GetAttributes().aiwe(DmlChartAttrs.HiLowLines);
+    }
+
+    internal ChartElement2 UpDownBars()
+    {
+        return (ChartElement2)GetAttributes().aiwe(DmlChartAttrs.UpDownBars);
+    }
+
+    public ChartAxis Leading()
+    {
+        return GetAxes().alnq((int)GetAttributes().aiwe(DmlChartAttrs.AxIdX));
+    }
+
+    public ChartAxis __n4e07408562bedb8b60ce05c1()
+    {
+        return GetAxes().alnq((int)GetAttributes().aiwe(DmlChartAttrs.AxIdY));
+    }
+}

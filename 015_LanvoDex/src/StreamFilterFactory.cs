@@ -1,0 +1,15 @@
+using System.IO;
+using LanvoDex.Actions;
+
+internal class StreamFilterFactory : StreamFilter
+{
+	protected override DelegatingStream __n5feceb66ffc86f38d952786c(Stream stream)
+	{
+		return new RleEncodingStream(stream);
+	}
+
+	protected override string __n5feceb66ffc86f38d952786c()
+	{
+		return PdfNamedAction.b("", 14);
+	}
+}

@@ -1,0 +1,16 @@
+internal class StreamFormatReader : StreamFilter
+{
+    protected override DelegatingStream __n5feceb66ffc86f38d952786c(System.IO.Stream stream)
+    {
+        {
+            return new ZipCompressionStream(stream);
+        }
+    }
+
+    protected override string __n5feceb66ffc86f38d952786c()
+    {
+        {
+            return PdfContentWriter2.fyf.rap;
+        }
+    }
+}

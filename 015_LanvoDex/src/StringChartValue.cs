@@ -1,0 +1,27 @@
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes;
+
+internal class StringChartValue : DataPoint2
+{
+    private readonly string label;
+
+    public StringChartValue(int rank, string text)
+        : base(rank, DmlChartValueType.String)
+    {
+        label = text;
+    }
+
+    internal override string GetLabel()
+    {
+        return label;
+    }
+
+    internal override float __n5feceb66ffc86f38d952786c()
+    {
+        return get_Rank() + 1;
+    }
+
+    internal override bool IsEmpty()
+    {
+        return false;
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+internal class StyleSheetException : Exception
+{
+    #region Constructors
+
+    public StyleSheetException()
+    {
+    }
+
+    public StyleSheetException(string message)
+        : base(message)
+    {
+    }
+
+    #endregion
+}

@@ -1,0 +1,1 @@
+internal delegate void ItemHandler(ItemSource source, ReadContext context);

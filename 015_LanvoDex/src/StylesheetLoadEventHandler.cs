@@ -1,0 +1,1 @@
+internal delegate void ValueChangedHandler(object sender, FontChangeArgs e);

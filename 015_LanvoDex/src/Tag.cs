@@ -1,0 +1,1 @@
+internal delegate void TagHandler(short tag, long offset, long count);

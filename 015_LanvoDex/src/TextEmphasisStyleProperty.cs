@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using Model = LanvoDex.General.Paper.Css.Model;
+
+internal class TextEmphasisStyleProperty : CssPropertyValue<TextEmphasisValue>
+{
+	internal TextEmphasisStyleProperty(Token token, IList<Token> tokens)
+		: base(Model.PropertyType.TextEmphasisStyle, token, tokens)
+	{
+	}
+
+	private TextEmphasisStyleProperty(TextEmphasisValue value)
+		: base(Model.PropertyType.TextEmphasisStyle, value)
+	{
+	}
+
+	private TextEmphasisStyleProperty()
+	{
+	}
+
+	internal override TextEmphasisValue ParseValue20(IList<Token> tokens)
+	{
+		DeclarationValues values = new DeclarationValues(Reader(), tokens);
+		return new TextEmphasisValue(values.FirstValue());
+	}
+
+	protected override CssPropertyValue<TextEmphasisValue> CreateEmpty()
+	{
+		return new TextEmphasisStyleProperty();
+	}
+
+	internal static TextEmphasisStyleProperty CreateDefault()
+	{
+		return new TextEmphasisStyleProperty(TextEmphasisValue.CreateNone());
+	}
+}

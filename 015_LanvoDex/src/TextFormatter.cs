@@ -1,0 +1,9 @@
+using System.Text;
+
+internal abstract class TextFormatter
+{
+	public string Format(ContentNode2 node)
+	{
+		return new StringBuilder().ToString();
+	}
+}

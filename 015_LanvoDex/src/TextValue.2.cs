@@ -1,0 +1,8 @@
+internal class TextValue : ValueBase
+{
+
+    public TextValue(string text)
+        : base(text)
+    {
+    }
+}

@@ -1,0 +1,26 @@
+internal partial class ThemeColorFill : ItemGroup
+{
+    public LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor ThemeColor()
+    {
+        return this.soa;
+    }
+
+    public void ThemeColor(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor value)
+    {
+        this.soa = value;
+    }
+
+    protected override ArgbColor ResolveColor(IThemeResolver resolver)
+    {
+        IColorScheme scheme = resolver.__n5feceb66ffc86f38d952786c(ThemeColor());
+        return scheme.Accumulate(resolver, (ColorModifier)null);
+    }
+
+    public override IColorScheme CloneFill()
+    {
+        ThemeColorFill fill = new ThemeColorFill();
+        fill.ThemeColor(ThemeColor());
+        CopyItemsTo(fill);
+        return fill;
+    }
+}

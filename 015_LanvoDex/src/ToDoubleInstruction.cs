@@ -1,0 +1,7 @@
+internal class ToDoubleInstruction : ArgumentConverterBase, IStackVisitor
+{
+	public override void Execute(global::System.Collections.Generic.Stack<object> stack)
+	{
+		stack.Push(ConvertNumeric(stack.Pop()));
+	}
+}

@@ -1,0 +1,6 @@
+using System.Collections;
+
+internal interface IObjectVisitor
+{
+	void WriteBlocks(IImageBrush brush, PaintContext context, ArrayList blocks);
+}

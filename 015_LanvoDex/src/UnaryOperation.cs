@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+class UnaryOperation : ActionOperandBase, IStackConsumer
+{
+    public override void PerformOperation(Stack<object> stack)
+    {
+        stack.Push(ToDouble(stack.Pop()));
+    }
+}

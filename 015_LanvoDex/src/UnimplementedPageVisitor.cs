@@ -1,0 +1,7 @@
+internal class UnimplementedPageVisitor : PageSectionBase
+{
+	internal UnimplementedPageVisitor(PageDescriptor2 descriptor)
+		: base(descriptor)
+	{
+	}
+}

@@ -1,0 +1,6 @@
+internal class UnusedPlaceholder
+{
+    public UnusedPlaceholder()
+    {
+    }
+}

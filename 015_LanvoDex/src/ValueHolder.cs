@@ -1,0 +1,19 @@
+internal partial class ValueHolder : ChartElement {
+    public ValueHolder() {
+    }
+
+    public object Value {
+        get {
+            return this.xrj;
+        }
+        set {
+            this.xrj = value;
+        }
+    }
+
+    public override void Accept(Dispatcher dispatcher) {
+        if (dispatcher.Visit(this)) {
+            base.hvg(dispatcher);
+        }
+    }
+}

@@ -1,0 +1,63 @@
+internal class Vector2 : EntryItem
+{
+    private double x;
+    private double y;
+    private ElementCollection tag;
+
+    public Vector2(double x, double y)
+    {
+        this.x = x;
+        this.y = y;
+    }
+
+    public override double X
+    {
+        get
+        {
+            return x;
+        }
+        set
+        {
+            x = value;
+        }
+    }
+    public override double Y
+    {
+        get
+        {
+            return y;
+        }
+        set
+        {
+            y = value;
+        }
+    }
+    public override ElementCollection Tag
+    {
+        get
+        {
+            return tag;
+        }
+        set
+        {
+            tag = value;
+        }
+    }
+    public override EntryItem Duplicate()
+    {
+        return new Vector2(x, y);
+    }
+    public override void Offset(double dx, double dy)
+    {
+        x += dx;
+        y += dy;
+    }
+    public override void Transform(AffineMatrix matrix)
+    {
+        matrix.Transform(x, y, out x, out y);
+    }
+    public object Clone()
+    {
+        return new Vector2(x, y);
+    }
+}

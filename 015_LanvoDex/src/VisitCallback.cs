@@ -1,0 +1,1 @@
+delegate int VisitCallback(Element2 element, object state);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Parameterless notification with no result.
+/// </summary>
+internal delegate void VoidCallback();

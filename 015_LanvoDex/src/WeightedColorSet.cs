@@ -1,0 +1,41 @@
+using System.IO.Compression;
+using LanvoDex.General.Paper.Drawing;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Autoshapes;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.CustomGeom;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes;
+using LanvoDex.Charts;
+using LanvoDex.Exporting.XPS.Schema;
+using LanvoDex.General.Paper;
+using LanvoDex.General.Paper.Drawing;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
+
+internal class WeightedColorSet : FillStyle
+{
+	internal WeightedColorSet( int A_0, ThemeColor[ ] A_1, IChainable[ ] A_2 ) : this( A_0, A_1, A_2, 0.0 )
+	{
+	}
+	internal WeightedColorSet( int A_0, ThemeColor[ ] A_1, IChainable A_2 ) : this( A_0, A_1, new IChainable[]
+	{
+		A_2
+	}, 0.0 )
+	{
+	}
+	internal WeightedColorSet( int A_0, ThemeColor[ ] A_1, IChainable A_2, double A_3 ) : this( A_0, A_1, new IChainable[]
+	{
+		A_2
+	}, A_3 )
+	{
+	}
+    internal WeightedColorSet(int A_0, ThemeColor[] A_1, IChainable[] A_2, double A_3) : base(A_0, A_1, A_2)
+    {
+        weight = A_3;
+    }
+	internal double GetWeight()
+	{
+		return this.weight;
+	}
+	private readonly double weight;
+}

@@ -1,0 +1,11 @@
+						class WidthMinCondition : WidthEqualCondition
+{
+    public WidthMinCondition(Token name, Token standardProperty) : base(name, standardProperty)
+    {
+    }
+
+    public override bool Evaluate(MediaContext context)
+    {
+        return this.Value().ToPixels() >= context.PaperSize().Width;
+    }
+}

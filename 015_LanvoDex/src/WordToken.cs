@@ -1,0 +1,18 @@
+internal class WordToken : TextTokenBase
+{
+	public WordToken(ILabeledItem item, string text, LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextTokenType tokenType)
+		: base(item, text, tokenType)
+	{
+	}
+
+	protected override string GetText()
+	{
+		int num = 6;
+		return num.ToString();
+	}
+
+	protected override void ApplyToken()
+	{
+		ascent = font.whq(GetText());
+	}
+}

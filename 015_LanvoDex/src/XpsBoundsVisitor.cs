@@ -1,0 +1,318 @@
+using System;
+using System.Drawing;
+using LanvoDex.General.Paper.Base;
+using LanvoDex.General.Paper.Drawing;
+using LanvoDex.General.Paper.Utility;
+
+internal class XpsBoundsVisitor : Dispatcher
+{
+    private int elementCount;
+
+    private int groupCount;
+
+    private float maxAbsY;
+
+    private float maxAbsX;
+
+    private bool insideGeometry;
+
+    public float MaxAbsX()
+    {
+        return maxAbsX;
+    }
+
+    public float MaxAbsY()
+    {
+        return maxAbsY;
+    }
+
+    public int ElementCount()
+    {
+        return elementCount;
+    }
+
+    public int GroupCount()
+    {
+        return groupCount;
+    }
+
+    public void ProcessNode(PathElement2 node)
+    {
+        Reset();
+        insideGeometry = false;
+        node.__nad57366865126e55649ecb23(this);
+    }
+
+    private void Reset()
+    {
+        maxAbsX = 0f;
+        maxAbsY = 0f;
+        elementCount = 0;
+        groupCount = 0;
+    }
+
+    public override void Visit12(ChartSeriesElement element)
+    {
+        elementCount++;
+        if (TransformMatrix.ahbe(element.Effect(), null))
+        {
+            Include(element.Effect());
+        }
+        if (element.Format() != null)
+        {
+            Include(element.Format());
+        }
+        VisitGeometry(element.__n4e07408562bedb8b60ce05c1());
+    }
+
+    private void Include(PsHyperlink link)
+    {
+        Include(link.Bounds());
+    }
+
+    private void UpdateMaxX(float value)
+    {
+        if (Math.Abs(value) > maxAbsX)
+        {
+            maxAbsX = Math.Abs(value);
+        }
+    }
+
+    private void UpdateMaxY(float value)
+    {
+        if (Math.Abs(value) > maxAbsY)
+        {
+            maxAbsY = Math.Abs(value);
+        }
+    }
+
+    private void Include(RectangleF rect)
+    {
+        UpdateMaxX(rect.Top);
+        UpdateMaxX(rect.Left);
+        UpdateMaxX(rect.Right);
+        UpdateMaxX(rect.Bottom);
+    }
+
+    private void Include(TransformMatrix matrix)
+    {
+    }
+
+    private void VisitGeometry(PathGeometry2 geometry)
+    {
+        if (geometry == null)
+        {
+            return;
+        }
+        if (TransformMatrix.ahbe(geometry.Effect(), null))
+        {
+            Include(geometry.Effect());
+        }
+        insideGeometry = true;
+        for (int i = 0; i < geometry.hvh(); i++)
+        {
+            PathElement2 child = geometry.hvg(i);
+            child.__nad57366865126e55649ecb23(this);
+        }
+        insideGeometry = false;
+    }
+
+    public override void Visit14(TextElement5 element)
+    {
+        elementCount++;
+        VisitGeometry(element.__n4e07408562bedb8b60ce05c1());
+        if (TransformMatrix.ahbe(element.Effect(), null))
+        {
+            Include(element.Effect());
+        }
+        if (element.Page() != null)
+        {
+            Include(element.Page());
+        }
+        UpdateMaxX(element.Location());
+        Include(element.Size());
+    }
+
+    private void Include(FontMetrics page)
+    {
+    }
+
+    public override void Visit23(PathGeometry2 geometry)
+    {
+        if (!insideGeometry)
+        {
+            elementCount++;
+            groupCount++;
+        }
+        if (TransformMatrix.ahbe(geometry.Effect(), null))
+        {
+            Include(geometry.Effect());
+        }
+        if (geometry.Matrix() != null)
+        {
+            Include(geometry.Matrix());
+        }
+        if (geometry.Style() != null)
+        {
+            Include(geometry.Style());
+        }
+        VisitGeometry(geometry.__n4e07408562bedb8b60ce05c1());
+    }
+
+    private void Include(PsBrush brush)
+    {
+        if (brush == null)
+        {
+            return;
+        }
+        if (!(brush is PsWrappedBrush wrapped))
+        {
+            return;
+        }
+        Include(wrapped.Transform());
+        switch (brush.BrushType())
+        {
+            case PsBrushType.LinearGradient:
+                {
+                    PsLinearGradientBrush linear = (PsLinearGradientBrush)brush;
+                    Include(linear.Bounds2());
+                    break;
+                }
+            case PsBrushType.PathGradient:
+                {
+                    PathGradientBrush2 pathGradient = (PathGradientBrush2)brush;
+                    UpdateMaxX(pathGradient.Focus());
+                    pathGradient.Target().__nad57366865126e55649ecb23(this);
+                    break;
+                }
+        }
+    }
+
+    private void Include(PenSettings pen)
+    {
+        UpdateMaxX(pen.Width());
+    }
+
+    public override void Visit13(PointListElement element)
+    {
+        if (!insideGeometry)
+        {
+            elementCount++;
+        }
+        foreach (PointF point in element.Points())
+        {
+            UpdateMaxX(point);
+            if (insideGeometry)
+            {
+                UpdateMaxY(point);
+            }
+        }
+    }
+
+    private void UpdateMaxX(PointF point)
+    {
+        UpdateMaxX(point.X);
+        UpdateMaxX(point.Y);
+    }
+
+    private void UpdateMaxY(PointF point)
+    {
+        UpdateMaxY(point.X);
+        UpdateMaxY(point.Y);
+    }
+
+    public override void Visit18(QuadrilateralShape shape)
+    {
+        if (!insideGeometry)
+        {
+            elementCount++;
+        }
+        CubicBezier3 spr5 = shape.Points();
+        UpdateMaxX(spr5.get_Control1());
+        CubicBezier3 spr6 = shape.Points();
+        UpdateMaxX(spr6.get_Control2());
+        CubicBezier3 spr7 = shape.Points();
+        UpdateMaxX(spr7.get_End());
+        CubicBezier3 spr8 = shape.Points();
+        UpdateMaxX(spr8.get_Start());
+        if (insideGeometry)
+        {
+            CubicBezier3 spr = shape.Points();
+            UpdateMaxY(spr.get_Control1());
+            CubicBezier3 spr2 = shape.Points();
+            UpdateMaxY(spr2.get_Control2());
+            CubicBezier3 spr3 = shape.Points();
+            UpdateMaxY(spr3.get_Start());
+            CubicBezier3 spr4 = shape.Points();
+            UpdateMaxY(spr4.get_End());
+        }
+    }
+
+    public override void Visit19(EmbeddedImage image)
+    {
+        elementCount++;
+        if (image.GetLink() != null)
+        {
+            Include(image.GetLink());
+        }
+        UpdateMaxX(image.GetLocation());
+        Include(image.GetSize());
+    }
+
+    private void Include(SizeF size)
+    {
+        UpdateMaxX(size.Width);
+        UpdateMaxX(size.Height);
+    }
+
+    public override void Visit10(LocatedText text)
+    {
+        elementCount++;
+        UpdateMaxX(text.Location());
+    }
+
+    public override void Visit11(TextMarker marker)
+    {
+        elementCount++;
+        UpdateMaxX(marker.GetLocation());
+    }
+
+    public override void Visit16(TextElement2 element)
+    {
+        elementCount++;
+        UpdateMaxX(element.kkd());
+        Include(element.GetSize());
+    }
+
+    public override void Visit21(RectangleShape shape)
+    {
+        elementCount++;
+        UpdateMaxX(shape.kkd());
+        UpdateMaxX(shape.Radius());
+    }
+
+    public override void Visit20(TextBlock block)
+    {
+        elementCount++;
+        UpdateMaxX(block.kkd());
+    }
+
+    public override bool Visit22(ValueHolder holder)
+    {
+        elementCount++;
+        return true;
+    }
+
+    public override void Visit17(SizedShape shape)
+    {
+        elementCount++;
+    }
+
+    public override void Visit15(PathBuilder4 builder)
+    {
+        if (!insideGeometry)
+        {
+            elementCount++;
+        }
+    }
+}

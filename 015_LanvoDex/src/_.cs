@@ -1,0 +1,386 @@
+internal interface IGlyphEncoder
+{
+    DomBuilder Encode(DomNode node, int index, IGlyphReader reader, bool flag);
+    GlyphTransform Transform(DomNode node, int index, IGlyphReader reader, bool flag);
+}
+internal struct TableRecord
+{
+    public TableHeader Header;
+    public TableData Table;
+    public TableLocation Location;
+    public TableSource Source;
+    public int Length;
+    public long Offset;
+}
+internal delegate void ItemCallback(IEvent evt);
+internal delegate void PairCallback(IEventSource source, IEvent evt);
+internal delegate int ComparisonHandler(int first, int second, object state);
+internal struct UShortPair
+{
+    public ushort First;
+    public ushort Second;
+}
+internal interface IElementHandle
+{
+    bool IsActive { get; }
+    IEventTarget Children { get; }
+    LanvoDex.General.Paper.Dom.Events.EventPhaseType PhaseType { get; }
+    IEventTarget Parent { get; }
+    ulong Timestamp { get; }
+    string Name { get; }
+    void Apply(string type, bool bubbles, bool cancelable);
+    void Reset();
+}
+internal interface IColorFilter
+{
+    ColorValue Apply(ColorValue color);
+    IColorFilter Clone();
+}
+internal struct NativeBufferInfo
+{
+    public int Width;
+    public int Height;
+    public int Stride;
+    public System.IntPtr Bits;
+}
+internal struct PageLocation
+{
+    public int PageIndex;
+    public int Offset;
+    public RectangleValue Bounds;
+}
+internal interface IEntryResolver
+{
+    EntryInfo ResolveEntry(string name, string value);
+    System.Collections.ArrayList ResolveEntries();
+}
+internal interface IGdiObject
+{
+    LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects.MfGdiObjectType ObjectType { get; }
+    int Index { get; set; }
+}
+internal struct ShortPair
+{
+    public ushort Low;
+    public short High;
+}
+internal struct BlitParameters
+{
+    public BitmapSurface Target;
+    public int DestX;
+    public int DestY;
+    public int DestWidth;
+    public int DestHeight;
+    public LanvoDex.Native.RASTER_CODE RasterOperation;
+    public int SourceX;
+    public int SourceY;
+    public SourceBitmap Source;
+    public int SourceWidth;
+    public int SourceHeight;
+    public int ColorUsage;
+    public int BitsOffset;
+    public int BitsSize;
+    public uint TransparentColor;
+    public int Flags;
+    public int Mode;
+}
+internal interface IColorNode : INode
+{
+    System.Collections.ArrayList Children { get; set; }
+    ColorValue Apply(PixelContext context, IColorFilter filter);
+    IColorNode Clone();
+}
+internal struct GlyphTable2
+{
+    public ushort Version;
+    public ushort Count;
+    public ushort SearchRange;
+    public GlyphRange[] Entries;
+}
+internal interface IByteSource : IAttributedValue
+{
+    byte Value { get; set; }
+    IByteSource Copy();
+}
+internal delegate void StringCallback(string text);
+internal interface IEntryLoader
+{
+    FileEntry Load(IXpsObjectSource source);
+}
+internal delegate int CharWriter(ulong handle, char[] buffer);
+internal struct IntPair
+{
+    public int First;
+    public int Second;
+}
+internal interface ISourceProvider
+{
+    SourceImage Source();
+}
+internal interface IByteWriter
+{
+    void Write(ByteChunk chunk);
+    void Write(byte[] data);
+    void Flush();
+}
+internal delegate int ImageOperationSelector(ImageOperation operation);
+internal delegate void ImageOperationHandler(ImageOperation operation);
+internal interface ITextStyle
+{
+    string Name { get; }
+    float Size { get; }
+    System.Collections.Generic.IList<TextRun> Runs { get; }
+}
+internal interface IGlyphReader
+{
+    short ReadGlyph(DomNode node);
+}
+internal struct TableTags
+{
+    public const string Cmap = "cmap";
+    public const string Glyf = "glyf";
+    public const string Head = "head";
+    public const string Hhea = "hhea";
+    public const string Hmtx = "hmtx";
+    public const string Loca = "loca";
+    public const string Maxp = "maxp";
+    public const string Name = "name";
+    public const string Post = "post";
+    public const string Os2 = "OS/2";
+    public const string Cff = "CFF ";
+    public const string Cvt = "cvt ";
+    public const string Fpgm = "fpgm";
+    public const string Prep = "prep";
+}
+internal interface IPropertyConverter
+{
+    string ToText(object value);
+    object FromNode(TokenReader reader);
+    object FromText(string text);
+    bool TryParse(TokenReader reader, out object value);
+}
+internal interface IResourceExporter
+{
+    string ExportImage(byte[] data, LanvoDex.General.Paper.Svg.SvgImageType imageType, string name);
+    string ExportData(byte[] data, string name);
+    string ExportName(byte[] data, string name);
+}
+internal interface IResourceProvider
+{
+    FontCollection Fonts();
+    ImageCollection Images();
+    ColorCollection Colors();
+}
+[System.CLSCompliant(false)]
+internal struct NativeHandleInfo
+{
+    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U4)]
+    public uint Kind;
+    public System.IntPtr Value;
+    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Bool)]
+    public bool IsOwned;
+}
+internal struct Marker
+{
+    public int Code;
+}
+internal class EmbeddedFileSpecification : LanvoDex.General.PdfFileSpecificationBase
+{
+    private string fileName;
+    public EmbeddedFileSpecification(string fileName) : base(fileName)
+    {
+        this.fileName = string.Empty;
+    }
+    public override string FileName
+    {
+        get
+        {
+            return fileName;
+        }
+        set
+        {
+            const int key = 9;
+            if (value == null) throw new System.ArgumentNullException(LanvoDex.Actions.PdfNamedAction.DecodeString("", key));
+            if (value.Length == 0) throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.DecodeString("", key));
+            if (fileName != value)
+            {
+                fileName = value;
+            }
+        }
+    }
+    protected override void Initialize()
+    {
+        const int key = 5;
+        base.Initialize();
+        Dictionary.SetProperty(LanvoDex.Actions.PdfNamedAction.DecodeString("", key), new PdfName(LanvoDex.Actions.PdfNamedAction.DecodeString("", key)));
+    }
+    protected override void Save()
+    {
+        const int key = 11;
+        Dictionary.SetProperty(LanvoDex.Actions.PdfNamedAction.DecodeString("", key), new PdfString(FileName));
+    }
+}
+internal class FilePathSpecification : LanvoDex.General.PdfFileSpecificationBase
+{
+    private string fileName;
+    private LanvoDex.Actions.PdfFilePathType pathType;
+    public FilePathSpecification(string fileName, LanvoDex.Actions.PdfFilePathType pathType) : base(fileName)
+    {
+        this.fileName = string.Empty;
+        this.pathType = pathType;
+        FileName = fileName;
+    }
+    public override string FileName
+    {
+        get
+        {
+            return fileName;
+        }
+        set
+        {
+            const int key = 19;
+            if (value == null) throw new System.ArgumentNullException(LanvoDex.Actions.PdfNamedAction.DecodeString("", key));
+            if (value.Length == 0) throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.DecodeString("", key));
+
+            if (pathType == LanvoDex.Actions.PdfFilePathType.Absolute)
+            {
+                var parts = value.Split('\\');
+                if (parts.Length > 1 && IsDriveName(parts[0]))
+                {
+                    fileName = value;
+                    return;
+                }
+                fileName = System.IO.Path.GetFullPath(value);
+                return;
+            }
+            else if (pathType == LanvoDex.Actions.PdfFilePathType.Relative) fileName = value;
+        }
+    }
+    private bool IsDriveName(string drive)
+    {
+        const int key = 3;
+        var allowed = LanvoDex.Actions.PdfNamedAction.DecodeString("", key);
+        allowed = string.Concat(allowed, allowed.ToLower(), LanvoDex.Actions.PdfNamedAction.DecodeString("", key));
+        foreach (var @char in drive)
+        {
+            if (!allowed.Contains(@char.ToString())) return false;
+        }
+        return true;
+    }
+    protected override void Save()
+    {
+        bool isRelative;
+        const int key = 14;
+        switch (pathType)
+        {
+            case LanvoDex.Actions.PdfFilePathType.Relative:
+                isRelative = true;
+                break;
+            default:
+                isRelative = false;
+                break;
+        }
+        string str = FormatFileName(FileName, isRelative);
+        Dictionary.SetProperty(LanvoDex.Actions.PdfNamedAction.DecodeString("", key), new PdfString(str));
+    }
+}
+internal class SaturationFilter : AdjustmentFilterBase
+{
+    public override ColorValue Apply(ColorValue color)
+    {
+        var hslc = new HslColor(color);
+        hslc.Saturation = hslc.Saturation * Amount.Value;
+        var modifiedPixel = new ColorValue(color.Alpha, hslc.Color);
+        return modifiedPixel;
+    }
+    protected override AdjustmentFilterBase Clone()
+    {
+        return new SaturationFilter();
+    }
+}
+internal class HueRotateFilter : ColorFilterBase
+{
+    public AngleValue Angle { get; set; }
+    public override ColorValue Apply(ColorValue color)
+    {
+        var hslc = new HslColor(color);
+        hslc.Hue = Angle.Degrees / 360d;
+        var modifiedPixel = new ColorValue(color.Alpha, hslc.Color);
+        return modifiedPixel;
+    }
+    public override IColorFilter Clone()
+    {
+        return new HueRotateFilter { Angle = Angle };
+    }
+}
+internal class GrayscaleFilter : ColorFilterBase
+{
+    public override ColorValue Apply(ColorValue color)
+    {
+        var avg = 0.299 * color.Red + 0.587 * color.Green + 0.114 * color.Blue;
+        var result = new ColorValue(color.Alpha, (int)avg, (int)avg, (int)avg);
+        return result;
+    }
+    public override IColorFilter Clone()
+    {
+        return new GrayscaleFilter();
+    }
+}
+internal class OpacityFilter2 : AdjustmentFilterBase
+{
+    public override ColorValue Apply(ColorValue color)
+    {
+        var colorVal = AngleMath.Round(255d * Amount.Value);
+        return new ColorValue(color.Alpha + colorVal, color);
+    }
+    protected override AdjustmentFilterBase Clone()
+    {
+        return new OpacityFilter2();
+    }
+}
+internal class SpeakPunctuationSerializer : PropertySerializerBase<LanvoDex.General.Paper.Css.Model.SpeakPunctuation>
+{
+    public override string ToText(LanvoDex.General.Paper.Css.Model.SpeakPunctuation value)
+    {
+        const int key = 11;
+        switch (value)
+        {
+            case LanvoDex.General.Paper.Css.Model.SpeakPunctuation.None:
+                return LanvoDex.Actions.PdfNamedAction.DecodeString("", key);
+            case LanvoDex.General.Paper.Css.Model.SpeakPunctuation.Code:
+                return LanvoDex.Actions.PdfNamedAction.DecodeString("", key);
+        }
+        throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.DecodeString("", key));
+    }
+    public override bool TryParse(TokenReader reader, out LanvoDex.General.Paper.Css.Model.SpeakPunctuation value)
+    {
+        if (reader.TokenType == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
+        {
+            value = LanvoDex.General.Paper.Css.Model.SpeakPunctuation.None;
+            return true;
+        }
+        if (reader.TokenType == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordCode)
+        {
+            value = LanvoDex.General.Paper.Css.Model.SpeakPunctuation.Code;
+            return true;
+        }
+        value = LanvoDex.General.Paper.Css.Model.SpeakPunctuation.Code;
+        return false;
+    }
+    public override bool TryParse(string text, out LanvoDex.General.Paper.Css.Model.SpeakPunctuation value)
+    {
+        const int key = 2;
+        string word = text.ToLower();
+        if (LanvoDex.Actions.PdfNamedAction.DecodeString("", key) == word)
+        {
+            value = LanvoDex.General.Paper.Css.Model.SpeakPunctuation.Code;
+            return true;
+        }
+        if (LanvoDex.Actions.PdfNamedAction.DecodeString("", key) == word)
+        {
+            value = LanvoDex.General.Paper.Css.Model.SpeakPunctuation.None;
+            return true;
+        }
+        throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.DecodeString("", key));
+    }
+}

@@ -1,0 +1,744 @@
+internal interface IBufferModeHandler
+{
+	void SetBufferMode(LanvoDex.General.Render.Decode.Jpeg.Classic.Internal.J_BUF_MODE mode);
+}
+internal struct LogFontRecord
+{
+	public int Height;
+	public uint Width;
+	public uint Escapement;
+	public int Orientation;
+	public int Weight;
+	public int Charset;
+	public byte Italic;
+	public byte Underline;
+	[System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.ByValArray, SizeConst = 32)]
+	public char[] FaceName;
+	public short StrikeOut;
+	public short Precision;
+	public int ClipPrecision;
+	public uint Quality;
+	public uint PitchAndFamily;
+	public short Reserved;
+	public short Padding;
+	public byte Flags1;
+	public byte Flags2;
+	public byte Flags3;
+	public byte Flags4;
+}
+internal struct ShortQuintet
+{
+	public short First;
+	public short Second;
+	public short Third;
+	public short Fourth;
+	public short Fifth;
+}
+internal struct UShortTriple
+{
+	public ushort Red;
+	public ushort Green;
+	public ushort Blue;
+}
+internal delegate void ActionHandler(GlyphRenderState state);
+internal struct ExtendedHeaderInfo
+{
+	public ushort Version;
+	public ushort Revision;
+	public ushort Major;
+	public ushort Minor;
+	public ushort Flags;
+	public ushort Reserved;
+	public string Description;
+}
+internal struct PageRecord
+{
+	public VisitCallback Resources;
+	public ComparisonHandler Annotations;
+	public CompareCallback Contents;
+	public ProcessCallback Parent;
+	public int Index;
+	public long Offset;
+}
+internal interface IEntryCollector
+{
+	void Collect(TextureBrush2 brush, DocumentTree tree, System.Collections.ArrayList entries);
+}
+internal struct FieldPair
+{
+	public BoundsHelper Key;
+	public SizeRecord Value;
+}
+internal delegate int ComparisonHandler(Element2 element, object state);
+internal interface IValueProvider
+{
+	Brush2 GetValue(DocumentModel document);
+	Brush2 GetValueOrDefault(DocumentModel document);
+}
+internal struct SingleRefHolder
+{
+	public BoundsHelper Value;
+}
+internal interface IStateVisitor
+{
+	void Visit(spr2130 state);
+}
+internal struct SizedPoint
+{
+	public PointConverter Origin;
+	public int Index;
+	public float Size;
+	public float Offset;
+}
+[System.Runtime.InteropServices.ComImport]
+[System.Runtime.InteropServices.Guid("79EAC9D0-BAF9-11CE-8C82-00AA004BA90B")]
+[System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
+[System.Runtime.InteropServices.ComVisible(false)]
+internal interface IComIndexedAccess
+{
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
+    int Authenticate(ref nint window, ref nint userName, ref nint password);
+}
+internal interface IProviderAccessor
+{
+	ISegmentStyle Provider { get; }
+}
+internal struct PositionRecord
+{
+	public int X;
+	public int Y;
+	public spr1189 Extent;
+}
+internal interface IPageSource
+{
+	spr3732 GetPage();
+}
+internal delegate int IntCallback(GlyphRenderState state);
+internal struct ResourceTable
+{
+	public BoundsHelper Owner;
+	public uint Count;
+	public uint Capacity;
+	[System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray, ArraySubType = System.Runtime.InteropServices.UnmanagedType.SysUInt)]
+	public uint[] Offsets;
+	[System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray, ArraySubType = System.Runtime.InteropServices.UnmanagedType.Struct, SizeParamIndex = 1)]
+	public NativePointF[] Points;
+}
+internal interface IInterpolator
+{
+	double Interpolate(double value, double start, double end);
+}
+internal interface IGlyphMapper
+{
+	spr2692 Map(XmlElementReader reader);
+}
+internal interface ILinkResolver
+{
+	FunctionBase Resolve(string name);
+}
+internal interface IDrawingSink
+{
+	void Draw(FontEncodingMap map, int index);
+	void Draw(FontEncodingMap map, int index, AffineTransform transform);
+	void Draw(FontEncodingMap map, CharComparer comparer);
+}
+internal delegate string StringTransform(string value);
+internal interface IErrorMapper
+{
+	object Map(int code, System.Exception exception);
+}
+internal interface IRecordConverter
+{
+	ComposedResult Convert(StreamSource source);
+}
+[System.CLSCompliant(false)]
+internal struct UShortOctet
+{
+	public ushort V1;
+	public ushort V2;
+	public ushort V3;
+	public ushort V4;
+	public ushort V5;
+	public ushort V6;
+	public ushort V7;
+	public ushort V8;
+}
+internal delegate void PairHandler(Transform2 transform, Element2 element);
+internal delegate void ShortPairCallback(ref short first, ref short second);
+internal struct DeviceInfoBlock
+{
+	public int Type;
+	public uint Size;
+	public short Planes;
+	public short BitCount;
+	public int Compression;
+	public int Width;
+	public int Height;
+	public short Depth;
+	public short Style;
+	[System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.ByValArray, SizeConst = 32)]
+	public int[] Palette;
+	public int ResX;
+	public int ResY;
+	public int Colors;
+	public short Important;
+	public byte Flags1;
+	public byte Flags2;
+	public short Extra1;
+	public short Extra2;
+	public short Extra3;
+	public short Extra4;
+	public short Extra5;
+	public short Extra6;
+	public short Extra7;
+	public short Extra8;
+}
+internal interface IFontResolver
+{
+	PaintBase ResolveFont(XmlElementReader reader);
+	PaintBase ResolveFallbackFont(XmlElementReader reader);
+}
+internal struct RasterState
+{
+	public BoundsHelper Brush;
+	public int Mode;
+	public int Left;
+	public int Top;
+	public int Right;
+	public LanvoDex.Native.RASTER_CODE Code;
+	public int Bottom;
+	public int Color;
+	public NativeMatrix Matrix;
+	public int OriginX;
+	public int OriginY;
+	public int Width;
+	public int Height;
+	public int Stride;
+	public uint Format;
+	public int SourceX;
+	public int SourceY;
+	public int SourceWidth;
+	public int SourceHeight;
+	public int Usage;
+	public int Offset;
+	public uint Options;
+}
+internal struct UShortQuintet
+{
+	public ushort A;
+	public ushort B;
+	public ushort C;
+	public ushort D;
+	public ushort E;
+}
+internal struct HeaderHandle
+{
+	public BitmapHeader Header;
+	public nint Handle;
+}
+internal interface IStringResolver
+{
+	string Resolve(string value);
+}
+internal struct GradientStop2
+{
+	public BoundsHelper Position;
+	public PointConverter StartColor;
+	public PointConverter EndColor;
+}
+internal interface IContentSource
+{
+	Painter GetPainter();
+}
+internal delegate int ResultCallback(GlyphRenderState state, spr1780 result);
+internal interface IDualProperty
+{
+	int FirstValue { get; set; }
+	int SecondValue { get; set; }
+}
+internal interface IParameterResolver
+{
+	spr702 Resolve(XmlElementReader reader);
+}
+[System.Runtime.InteropServices.ComImport]
+[System.Runtime.InteropServices.Guid("79EAC9EE-BAF9-11CE-8C82-00AA004BA90B")]
+[System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
+[System.Runtime.InteropServices.ComVisible(true)]
+internal interface IComStreamLocator
+{
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
+    int SetSecuritySite([System.Runtime.InteropServices.In] nint site);
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
+    int GetSecuritySite(out nint site);
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
+    int MapUrlToZone([System.Runtime.InteropServices.In] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string url, out uint zone, [System.Runtime.InteropServices.In] uint flags);
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
+    int GetSecurityId([System.Runtime.InteropServices.In] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string url, [System.Runtime.InteropServices.Out] nint securityId, [System.Runtime.InteropServices.In] [System.Runtime.InteropServices.Out] ref uint securityIdSize, [System.Runtime.InteropServices.In] ref uint reserved);
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
+    int ProcessUrlAction([System.Runtime.InteropServices.In] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string url, uint action, nint policy, uint policySize, nint context, uint contextSize, uint flags, uint reserved);
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
+    int QueryCustomPolicy([System.Runtime.InteropServices.In] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string url, ref System.Guid key, out nint policy, out uint policySize, nint context, uint contextSize, uint reserved);
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
+    int SetZoneMapping(uint zone, [System.Runtime.InteropServices.In] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string pattern, uint flags);
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
+    int GetZoneMappings([System.Runtime.InteropServices.In] uint zone, out System.Runtime.InteropServices.ComTypes.IEnumString mappings, [System.Runtime.InteropServices.In] uint flags);
+}
+internal interface IElementResolver
+{
+	Painter Resolve(XmlElementReader reader);
+}
+internal struct SingleValueHolder
+{
+	public BoundsHelper Value;
+}
+internal delegate int CharBufferCallback(GlyphRenderState state, ulong length, char[] buffer);
+internal interface IHostProvider2
+{
+	spr1347 GetHost();
+	IValueProvider GetProvider();
+}
+internal interface IResettable
+{
+	void Reset(spr1979 state);
+	void Clear();
+	void Release();
+}
+[System.CLSCompliant(false)]
+internal struct BoolFlagRecord
+{
+	[System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U4)]
+	public uint Flags;
+	public nint Handle;
+	[System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Bool)]
+	public bool Enabled;
+}
+internal struct RawHeaderBlock
+{
+	public int Signature;
+	public int Version;
+	public int Width;
+	public int Height;
+	public int Format;
+	public int Length;
+	public byte[] Data;
+}
+internal struct ClipRegion
+{
+	public PointConverter Origin;
+	public int X;
+	public int Y;
+	public int Kind;
+	public BoundsHelper Bounds;
+	public int Flags;
+}
+internal struct HuffmanTables
+{
+	public ushort Length;
+	public ushort Count;
+	public ushort Type;
+	public ushort Class;
+	public ushort Sizes;
+	public ushort Codes;
+	public ushort Values;
+	public ushort[] Lengths;
+	public ushort Index;
+	public ushort[] Offsets;
+	public ushort[] Lookup;
+	public ushort[] Table1;
+	public ushort[] Table2;
+}
+internal interface IScalable : INumericMeasure
+{
+	double MinValue { get; }
+	double MaxValue { get; }
+	double Scale { set; }
+}
+internal struct ByteDecade
+{
+	public byte B1;
+	public byte B2;
+	public byte B3;
+	public byte B4;
+	public byte B5;
+	public byte B6;
+	public byte B7;
+	public byte B8;
+	public byte B9;
+	public byte B10;
+}
+internal interface IFlagged2
+{
+	bool IsEnabled { get; }
+	bool IsActive { get; }
+	void SetEnabledName(string name);
+	void SetActiveName(string name);
+}
+internal interface IPathResolver
+{
+	spr417 Resolve(string path);
+}
+internal struct TextPositionInfo
+{
+	public BoundsHelper Bounds;
+	public int Index;
+	public float X;
+	public float Y;
+	public ClipRegion Clip;
+}
+internal interface IResourceHost
+{
+	IProviderAccessor[] Provider { get; }
+	TextStyleInfo TextStyle { get; }
+}
+internal struct BitmapHeader
+{
+	public int Size;
+	public int Width;
+	public int Height;
+	public short Planes;
+	public short BitCount;
+	public LanvoDex.Native.DIB_COMPRESSION Compression;
+	public uint ImageSize;
+	public int XPelsPerMeter;
+	public int YPelsPerMeter;
+	public int ColorsUsed;
+	public int ColorsImportant;
+}
+internal interface IFileHandler
+{
+	spr2004 Open(FontEncodingMap map);
+	void SplitPath(string path, out string directory, out string fileName);
+}
+internal interface IDocumentVisitor
+{
+	void Visit(ResourceNode node);
+}
+internal delegate void ChangeHandler(object sender, Message message);
+internal interface INamedProvider : IProviderAccessor
+{
+	string Name { get; }
+}
+internal struct IndexedEntry
+{
+	public int Index;
+	public spr911 Entry;
+}
+internal interface IBoxProvider
+{
+	spr3101 Box { get; }
+}
+internal struct TileInfo
+{
+	public int Column;
+	public int Row;
+	public int Width;
+	public int Height;
+	public int Level;
+	public uint Flags;
+}
+internal struct ColorBytes
+{
+	public byte Blue;
+	public byte Green;
+	public byte Red;
+	public byte Alpha;
+}
+internal struct IntQuad
+{
+	internal int First;
+	internal int Second;
+	internal int Third;
+	internal int Fourth;
+}
+internal interface IObjectFactory
+{
+	FontEncodingMap Create(ComposedResult result);
+	FontEncodingMap Create(NamedResource resource, StreamSource source);
+	FontEncodingMap Create(NamedResource resource);
+	FontEncodingMap Create(NamedResource resource, FontEncodingMap baseMap, spr3049 options);
+	FontEncodingMap Create(LayoutRequest request);
+}
+internal interface IStackHolder
+{
+	System.Collections.Stack Stack { get; set; }
+}
+internal partial class RelativeFileSpecification : LanvoDex.General.PdfFileSpecificationBase
+{
+	public RelativeFileSpecification(string fileName) : base(fileName)
+	{
+		dus = string.Empty;
+	}
+	public override string FileName
+	{
+		get
+		{
+			return dus;
+		}
+		set
+		{
+			int key = 17;
+			if (value == null)
+			{
+				throw new System.ArgumentNullException(LanvoDex.Actions.PdfNamedAction.b("", key));
+			}
+			if (value.Length == 0)
+			{
+				throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", key));
+			}
+			if (dus != value)
+			{
+				dus = value;
+			}
+		}
+	}
+	protected override void Initialize()
+	{
+		int key = 8;
+		base.Initialize();
+		Dictionary.fgw(LanvoDex.Actions.PdfNamedAction.b("", key), (IToggle)new PdfName(LanvoDex.Actions.PdfNamedAction.b("", key)));
+	}
+	protected override void Save()
+	{
+		int key = 1;
+		Dictionary.fgw(LanvoDex.Actions.PdfNamedAction.b("", key), (IToggle)new PdfString(FileName));
+	}
+}
+internal class StackSwapper : OperandConverter, IStackOperation
+{
+	public override void __n5feceb66ffc86f38d952786c(System.Collections.Generic.Stack<object> stack)
+	{
+		object top = stack.Pop();
+		object next = stack.Pop();
+		stack.Push(top);
+		stack.Push(next);
+	}
+	public StackSwapper()
+	{
+	}
+}
+internal partial class AbsoluteFileSpecification : LanvoDex.General.PdfFileSpecificationBase
+{
+	public AbsoluteFileSpecification(string fileName, LanvoDex.Actions.PdfFilePathType pathType) : base(fileName)
+	{
+		ejc = string.Empty;
+		ejd = pathType;
+		FileName = fileName;
+	}
+	public override string FileName
+	{
+		get
+		{
+			return ejc;
+		}
+		set
+		{
+			int key = 16;
+			if (value == null)
+			{
+				throw new System.ArgumentNullException(LanvoDex.Actions.PdfNamedAction.b("", key));
+			}
+			if (value.Length == 0)
+			{
+				throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", key));
+			}
+			if (ejd == LanvoDex.Actions.PdfFilePathType.Absolute)
+			{
+				ejc = System.IO.Path.GetFullPath(value);
+				return;
+			}
+			if (ejd == LanvoDex.Actions.PdfFilePathType.Relative)
+			{
+				ejc = value;
+			}
+		}
+	}
+	protected override void Save()
+	{
+		int key = 13;
+		bool isRelative = ejd == LanvoDex.Actions.PdfFilePathType.Relative;
+		string name = FormatFileName(FileName, isRelative);
+		Dictionary.fgw(LanvoDex.Actions.PdfNamedAction.b("", key), (IToggle)new PdfString(name));
+	}
+}
+internal partial class ObjectListRecord : spr2862
+{
+	internal ObjectListRecord(long size) : base(size)
+	{
+		elw(4L);
+	}
+	internal System.Collections.ArrayList Entries
+	{
+		get
+		{
+			return elr;
+		}
+	}
+	internal System.Collections.ArrayList Children
+	{
+		get
+		{
+			return elt;
+		}
+	}
+	protected override object ReadHeader(System.IO.BinaryReader reader)
+	{
+		return ByteUtils.ReadUInt32(reader);
+	}
+	protected override object ReadBody(System.IO.BinaryReader reader)
+	{
+		long start = reader.BaseStream.Position;
+		SectorRef sector = new SectorRef();
+		sector.__n5feceb66ffc86f38d952786c(reader);
+		reader.BaseStream.Position = start + elv();
+		return sector;
+	}
+	protected override void WriteHeader(System.IO.BinaryWriter writer, object value)
+	{
+		ByteUtils.WriteUInt32(writer, (long)value);
+	}
+	protected override void WriteBody(System.IO.BinaryWriter writer, object value)
+	{
+		SectorRef sector = (SectorRef)value;
+		sector.__n353767b239099863e13ca954(writer);
+	}
+}
+internal class SimpleRecord : RecordContainer
+{
+	protected override RecordBase2 __na4ecdd704d258aa841bb3f9a()
+	{
+		return new spr4092();
+	}
+	protected override ushort GetHeaderTag()
+	{
+		return 2;
+	}
+	public SimpleRecord()
+	{
+	}
+}
+internal partial class HeaderedRecord : RecordBase2
+{
+	internal ShapeBrush Table
+	{
+		get
+		{
+			return emc;
+		}
+		set
+		{
+			emc = value;
+		}
+	}
+	internal RecordHeader Header
+	{
+		get
+		{
+			return emd;
+		}
+		set
+		{
+			emd = value;
+		}
+	}
+	public HeaderedRecord()
+	{
+		emd = new RecordHeader();
+	}
+	public static HeaderRecord2 CreateDefaultHeader()
+	{
+		HeaderRecord2 header = new HeaderRecord2();
+		header.moz(3);
+		header.mox(61730);
+		return header;
+	}
+	protected override void ReadContents(System.IO.BinaryReader reader)
+	{
+		int key = 15;
+		if (!HeaderRecord2.mow(CreateDefaultHeader(), reader))
+		{
+			throw new System.Exception(LanvoDex.Actions.PdfNamedAction.b("", key));
+		}
+		Header.__n5feceb66ffc86f38d952786c(reader);
+		Table = new ShapeBrush((int)Header.ogw(), (int)Header.ogu());
+		Table.__n5feceb66ffc86f38d952786c(reader);
+	}
+	protected override void WriteContents(System.IO.BinaryWriter writer)
+	{
+		emf(CreateDefaultHeader().mox());
+		Header.ogv((short)Table.ues().Count);
+		long start = writer.BaseStream.Position;
+		Header.__n353767b239099863e13ca954(writer);
+		Table.__n353767b239099863e13ca954(writer);
+		long end = writer.BaseStream.Position;
+		writer.BaseStream.Position = start;
+		Header.ogv(end - start - 8L);
+		Header.__n353767b239099863e13ca954(writer);
+		writer.BaseStream.Position = end;
+	}
+}
+internal partial class PaddedShortRecord : RecordBase2
+{
+	internal short Value
+	{
+		get
+		{
+			return emh;
+		}
+		set
+		{
+			emh = value;
+		}
+	}
+	protected override void ReadContents(System.IO.BinaryReader reader)
+	{
+		Value = reader.ReadInt16();
+		reader.ReadBytes(6);
+	}
+	protected override void WriteContents(System.IO.BinaryWriter writer)
+	{
+		writer.Write(Value);
+		byte[] padding = new byte[6];
+		writer.Write(padding);
+	}
+	public PaddedShortRecord()
+	{
+	}
+}
+internal partial class CountedListRecord : RecordBase2
+{
+	public spr862 Items
+	{
+		get
+		{
+			return emk;
+		}
+		set
+		{
+			emk = value;
+		}
+	}
+	protected override void ReadContents(System.IO.BinaryReader reader)
+	{
+		emj = reader.ReadUInt16();
+		emk.udk(emj);
+		emk.__n5feceb66ffc86f38d952786c(reader);
+	}
+	protected override void WriteContents(System.IO.BinaryWriter writer)
+	{
+		writer.Write(emj);
+		emk.__n353767b239099863e13ca954(writer);
+	}
+	public CountedListRecord()
+	{
+		emk = new spr862();
+	}
+}

@@ -1,0 +1,6 @@
+internal class BarcodeTextException : UpcCheckDigit
+{
+    public BarcodeTextException(string text) : base(text)
+    {
+    }
+}

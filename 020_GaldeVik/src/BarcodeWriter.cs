@@ -1,0 +1,102 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+internal class BarcodeWriter : EncoderBase
+{
+    internal BarcodeWriter(BarcodeControl A_0) : base(A_0)
+    {
+    }
+
+    internal override string Decode(string A_0)
+    {
+        int num = 11;
+        string str = "";
+        string str2 = EncodingTables.StripAndPad(A_0, EncodingTables.StartPattern, num);
+        if (str2.Length > num)
+        {
+            str2 = str2.Substring(0, num);
+        }
+        else
+        {
+            while (str2.Length < num)
+            {
+                str2 = str2 + '0';
+            }
+        }
+
+        ProcessMainDigits(str2);
+        str += EncodingTables.EndPattern;
+        for (int i = 0; i < 6; i++)
+        {
+            str += EncodingTables.OddDigitPatterns[str2[i] - '0'];
+        }
+        str += EncodingTables.GuardPattern;
+        for (int i = 6; i < num; i++)
+        {
+            str += EncodingTables.ThirdDigitPatterns[str2[i] - '0'];
+        }
+
+        if (Theme() == TokenKind.Strict && CheckDigitCalculator.HasInvalidLength(Source().get_Symbology()))
+        {
+            throw new BarcodeEncodingException(string.Format("Invalid data length for EAN8 Supplemnt:{0}", Source().get_Symbology()));
+        }
+
+        if (Theme() == TokenKind.Default || Theme() == TokenKind.Extended)
+        {
+            EncodedSegment segment = new CheckDigitCalculator().Calculate(Source().get_Symbology(), str2);
+            if (segment != null)
+            {
+                string digits = segment.GetDigits();
+                if (digits != null)
+                {
+                    ProcessSupplement(digits);
+                    str += EncodingTables.ThirdDigitPatterns[digits[0] - '0'];
+                }
+            }
+        }
+
+        str += EncodingTables.EndPattern;
+        return str;
+    }
+
+    internal override float DrawCaption(Graphics A_0, PointF A_1, SizeF A_2, int A_3, Brush A_4, Brush A_5, DerivedFieldDescriptor A_6, StringFormat A_7)
+    {
+        string s = DisplayValue().Substring(0, 1);
+        string text = DisplayValue().Substring(1, 5);
+        string text2 = DisplayValue().Substring(6, 5);
+        string text3 = Suffix();
+        SizeF ef = A_0.MeasureString("9", this.Source().TextFont());
+        float a = ef.Height;
+        float x = 0f;
+        if (A_6.ModuleWidth() * 35 > ef.Width)
+        {
+            x = (A_6.ModuleWidth() * 35 - ef.Width) / 2f;
+        }
+
+        A_0.DrawString(s, this.Source().TextFont(), A_4, ((-ef.Width - 4f) / 5f) - 2f, (A_3 - ef.Height) + 2f);
+
+        int inflate = 0;
+        if (A_0.SmoothingMode == SmoothingMode.AntiAlias || A_0.SmoothingMode == SmoothingMode.HighQuality)
+        {
+            inflate = 1;
+        }
+
+        float textTop = A_3 - ef.Height + 2f;
+        float left = A_6.ModuleWidth() * 10;
+        float right = A_6.ModuleWidth() * 50;
+        float groupWidth = A_6.ModuleWidth() * 35;
+        float fullWidth = A_6.ModuleWidth() * 95;
+
+        RectangleF rect = new RectangleF(left, textTop, groupWidth + inflate, ef.Height - 2f);
+        A_0.FillRectangle(A_5, rect);
+        rect = new RectangleF(right - inflate, textTop, groupWidth, ef.Height - 2f);
+        A_0.FillRectangle(A_5, rect);
+        rect = new RectangleF(0f - inflate, A_3 - ef.Height / 2f, fullWidth + 2 * inflate, ef.Height / 2f + inflate);
+        A_0.FillRectangle(A_5, rect);
+
+        A_0.DrawString(text, this.Source().TextFont(), A_4, left + x, textTop);
+        A_0.DrawString(text2, this.Source().TextFont(), A_4, right + x, textTop);
+        A_0.DrawString(text3, this.Source().TextFont(), A_4, A_6.ModuleWidth() * 95 + 2, textTop);
+        return a;
+    }
+}

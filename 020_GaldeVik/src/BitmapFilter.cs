@@ -1,0 +1,5 @@
+using System.Runtime.CompilerServices;
+
+internal abstract class BitmapFilter : ImageOperation
+{
+}

@@ -1,0 +1,7 @@
+internal class Code128Barcode : UpcCheckDigit
+{
+    public Code128Barcode(string value)
+        : base(value)
+    {
+    }
+}

@@ -1,0 +1,16 @@
+internal class ComponentRegistrar : HandlerBase, IHandler
+{
+    /// <summary>
+    /// Passes every item from the event to PrimaryValidator.
+    /// </summary>
+    public void Register(object sender, RegistrationEventArgs args)
+    {
+        PrimaryValidator.ProcessItems(args.GetItems());
+    }
+
+    public void Register(ElementNode node)
+    {
+        // Dispatches a fresh registrar rather than this instance.
+        node.Dispatch(new ComponentRegistrar());
+    }
+}

@@ -1,0 +1,15 @@
+internal class CompressionHandler : HandlerBase, IHandler
+{
+  /// <summary>
+  /// Counts segments in the element carried by the event arguments.
+  /// </summary>
+  public void Apply(object sender, spr៎ args)
+  {
+    ItemCounter.CountSegments(args.ᜀ());
+  }
+
+  public void Attach(ElementNode node)
+  {
+    node.Dispatch((HandlerBase) new CompressionHandler());
+  }
+}

@@ -1,0 +1,7 @@
+internal class DecodeException : ReaderException
+{
+	internal DecodeException(string message)
+		: base(message)
+	{
+	}
+}

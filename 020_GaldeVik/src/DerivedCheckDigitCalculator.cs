@@ -1,0 +1,6 @@
+class DerivedCheckDigitCalculator : CheckDigitCalculator3
+{
+public DerivedCheckDigitCalculator(string value) : base(value)
+{
+}
+}

@@ -1,0 +1,89 @@
+using GaldeVik;
+
+internal partial class Ean8Symbology : SymbologyBase
+{
+	internal override EncodingMode Kind()
+	{
+		return EncodingMode.Ean8;
+	}
+
+	internal static Ean8Symbology GetInstance()
+	{
+		if (yj == null)
+		{
+			yj = new Ean8Symbology();
+		}
+		return yj;
+	}
+
+	private Ean8Symbology()
+		: base(new int[8] { 43, 4, 1, 3, 3, 3, 3, 3 }, 4f, 1.7f, 5.2f)
+	{
+		LeftGroup().Clear();
+		LeftGroup().Add(new BarPath(new int[3] { 1, 1, 1 }));
+		QuietZone().Clear();
+		QuietZone().Add(new BarPath(new int[5] { 1, 1, 1, 1, 1 }));
+		CenterGroup().Clear();
+		CenterGroup().Add(new BarPath(new int[3] { 1, 1, 1 }));
+		Parts().Clear();
+		Parts().Add(new BarPath(new int[4] { 3, 2, 1, 1 }));
+		Parts().Add(new BarPath(new int[4] { 2, 2, 2, 1 }));
+		Parts().Add(new BarPath(new int[4] { 2, 1, 2, 2 }));
+		Parts().Add(new BarPath(new int[4] { 1, 4, 1, 1 }));
+		Parts().Add(new BarPath(new int[4] { 1, 1, 3, 2 }));
+		Parts().Add(new BarPath(new int[4] { 1, 2, 3, 1 }));
+		Parts().Add(new BarPath(new int[4] { 1, 1, 1, 4 }));
+		Parts().Add(new BarPath(new int[4] { 1, 3, 1, 2 }));
+		Parts().Add(new BarPath(new int[4] { 1, 2, 1, 3 }));
+		Parts().Add(new BarPath(new int[4] { 3, 1, 1, 2 }));
+		Lines().Clear();
+		Lines().Add(new BarPath(new int[4] { 3, 2, 1, 1 }));
+		Lines().Add(new BarPath(new int[4] { 2, 2, 2, 1 }));
+		Lines().Add(new BarPath(new int[4] { 2, 1, 2, 2 }));
+		Lines().Add(new BarPath(new int[4] { 1, 4, 1, 1 }));
+		Lines().Add(new BarPath(new int[4] { 1, 1, 3, 2 }));
+		Lines().Add(new BarPath(new int[4] { 1, 2, 3, 1 }));
+		Lines().Add(new BarPath(new int[4] { 1, 1, 1, 4 }));
+		Lines().Add(new BarPath(new int[4] { 1, 3, 1, 2 }));
+		Lines().Add(new BarPath(new int[4] { 1, 2, 1, 3 }));
+		Lines().Add(new BarPath(new int[4] { 3, 1, 1, 2 }));
+		foreach (BarPath item in Parts())
+		{
+			RightGroup().Add(item);
+		}
+		foreach (BarPath item2 in Lines())
+		{
+			RightGroup().Add(item2);
+		}
+	}
+
+	internal override int Ratio()
+	{
+		return 3;
+	}
+
+	internal override int Margin()
+	{
+		return 5;
+	}
+
+	internal override int Width()
+	{
+		return 3;
+	}
+
+	internal override int Height()
+	{
+		return 4;
+	}
+
+	internal override int Padding()
+	{
+		return 7;
+	}
+
+	internal override int Offset()
+	{
+		return 4;
+	}
+}

@@ -1,0 +1,36 @@
+internal class ElementNode : NodeBase
+{
+	private ImageBinarizer2 content;
+
+	internal IListenerList listeners = new HandlerList();
+
+	internal ElementNode(ImageBinarizer2 content)
+	{
+		this.content = content;
+	}
+
+	internal override ImageBinarizer2 Content
+	{
+		get
+		{
+			return content;
+		}
+		set
+		{
+			content = value;
+		}
+	}
+
+	internal override void Dispatch(HandlerBase handler)
+	{
+		listeners.Add(handler);
+	}
+
+	internal override void Dispatch(Document2 document)
+	{
+		if (listeners != null)
+		{
+			((HandlerBase)listeners).Invoke(this, new NodeEventArgs(this, document));
+		}
+	}
+}

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+internal class EscapeDecoder
+{
+    private static int codeSetA = 1;
+
+    private static int codeSetB = 2;
+
+    private static int codeSetC = 3;
+
+    private static char fnc3 = '`';
+
+    private static char fnc2 = 'a';
+
+    private static char fnc1 = 'f';
+
+    internal static int CountDecodedChars(Document2 A_0) {
+        PathBuilderList list = EscapeDecoder.ExtractEntries(A_0);
+        int count = 0;
+        foreach (BarcodeItem b in list) {
+            if (b.GetChars() == null || b.GetChars().Length < 1) {
+                continue;
+            }
+            char c = b.GetChars()[0];
+            if (c == EscapeDecoder.fnc1 || c == EscapeDecoder.fnc2 || c == EscapeDecoder.fnc3) {
+                b.Text = b.Text.Remove(0, 1);
+                if (c == EscapeDecoder.fnc1 && !(A_0 as ShapeElement).Projection.IsSymbologyIdSuppressed()) {
+                    b.Text = GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 7) + b.Text;
+                }
+                b.Category = EncodingMode.Gs1128;
+            }
+            A_0.AddResult(b);
+            count++;
+        }
+        return count;
+    }
+
+    internal static PathBuilderList ExtractEntries(Document2 A_0) {
+        PathBuilderList found = BarcodeEncoder5.Scan(A_0, false, (PatternBase)ServiceLocator.GetAaProvider());
+        PathBuilderList result = new PathBuilderList();
+        foreach (BarcodeItem b in found) {
+            if ((A_0 as ShapeElement).Projection.GetValidationMode() != ValidationMode.Raw) {
+                if (!EscapeDecoder.HasStartCode(b.Text)) {
+                    b.Text = b.startDelimiter + b.Text;
+                }
+                if (!EscapeDecoder.VerifyCheckDigit(b)) {
+                    continue;
+                }
+                if (EscapeDecoder.HasStartCode(b.Text)) {
+                    b.Text = b.Text.Remove(0, 1);
+                }
+            }
+            if (EscapeDecoder.DecodeCodeSets(b)) {
+                result.Add(b);
+            }
+        }
+        return result;
+    }
+
+    private static bool DecodeCodeSets(BarcodeItem A_0) {
+        char[] array = A_0.GetChars();
+        int num = A_0.startDelimiter - 103 + 1;
+        if (num > EscapeDecoder.codeSetC || num < EscapeDecoder.codeSetA) {
+            return false;
+        }
+        StringBuilder stringBuilder = new StringBuilder();
+        for (int num2 = 0; num2 < array.Length; num2++) {
+            char c = array[num2];
+            if (c < '`') {
+                stringBuilder.Append(EscapeDecoder.MapChar(c, num));
+            }
+            else if (num == EscapeDecoder.codeSetC && c < 'd') {
+                stringBuilder.Append((int)c);
+            }
+            else if (c == EscapeDecoder.fnc3 || c == EscapeDecoder.fnc2 || c == EscapeDecoder.fnc1) {
+                stringBuilder.Append(c);
+            }
+            else if (c == 'b') {
+                if (num2 + 1 < array.Length) {
+                    num2++;
+                    int shifted = num == EscapeDecoder.codeSetA ? EscapeDecoder.codeSetB : EscapeDecoder.codeSetA;
+                    stringBuilder.Append(EscapeDecoder.MapChar(array[num2], shifted));
+                }
+            }
+            else if (c == 'c') {
+                num = EscapeDecoder.codeSetC;
+            }
+            else if (c == 'd') {
+                if (num == EscapeDecoder.codeSetB) {
+                    stringBuilder.Append(c);
+                }
+                else {
+                    num = EscapeDecoder.codeSetB;
+                }
+            }
+            else if (c == 'e') {
+                if (num == EscapeDecoder.codeSetA) {
+                    stringBuilder.Append(c);
+                }
+                else {
+                    num = EscapeDecoder.codeSetA;
+                }
+            }
+        }
+        A_0.SetChars(stringBuilder.ToString().ToCharArray());
+        return true;
+    }
+
+    private static bool HasStartCode(string A_0) {
+        if (A_0 == null || A_0.Trim().Length == 0) {
+            return false;
+        }
+        char num = A_0[0];
+        if (num == 'g' || num == 'h') {
+            return true;
+        }
+        return num == 'i';
+    }
+
+    private static bool VerifyCheckDigit(BarcodeItem A_0)
+    {
+        string text = A_0.Text;
+        string a = text.Substring(text.Length - 1, 1);
+        string text2 = null;
+        string text3 = text.Substring(0, text.Length - 1);
+        CheckDigitBase checker = new EncoderFactory().CreateEncoder(A_0.Category, text3);
+        if (checker != null)
+        {
+            text2 = checker.Calculate();
+        }
+        if (text2 != null)
+        {
+            if (!(text2 != a))
+            {
+                A_0.Title = text2;
+                A_0.Text = text3;
+                return true;
+            }
+        }
+        return false;
+    }
+
+    private static string MapChar(char A_0, int A_1)
+    {
+        if (A_1 == EscapeDecoder.codeSetA)
+        {
+            if (A_0 > '?')
+            {
+                char c = (char)(A_0 - 64);
+                return c.ToString();
+            }
+            char c3 = (char)(A_0 + 32);
+            return c3.ToString();
+        }
+        if (A_1 == EscapeDecoder.codeSetB)
+        {
+            char c2 = (char)(A_0 + 32);
+            return c2.ToString();
+        }
+        int a = A_0;
+        if (a >= 10)
+        {
+            return a.ToString();
+        }
+        return GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 1) + a;
+    }
+}

@@ -1,0 +1,7 @@
+internal class ExtendedBarcode : WeightedMod10CheckDigit
+{
+    public ExtendedBarcode(string value)
+        : base(value)
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using GaldeVik;
+
+internal class ForwardingVisitor : HandlerBase, IHandler
+{
+    public void ForwardReply(object sender, ReplyMessage reply)
+    {
+        VinImporter.ImportValid(reply.GetDocument());
+    }
+
+    /// <summary>
+    /// Each visit hands the node a fresh visitor, so no state carries over between nodes.
+    /// </summary>
+    public void ForwardVisit(ElementNode node)
+    {
+        node.Dispatch(new ForwardingVisitor());
+    }
+}

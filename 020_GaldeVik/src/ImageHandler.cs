@@ -1,0 +1,9 @@
+class ImageHandler : HandlerBase, IHandler {
+    public void Handle(object sender, HandlerEventArgs args) {
+        SymbolFilter.FilterSymbols(args.GetDocument());
+    }
+
+    public void Register(ElementNode node) {
+        node.Dispatch(new ImageHandler());
+    }
+}

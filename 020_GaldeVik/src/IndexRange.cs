@@ -1,0 +1,5 @@
+internal class IndexRange
+{
+    public int Start;
+    public int End;
+}

@@ -1,0 +1,41 @@
+/// <summary>
+/// A two-dimensional grid of integers.
+/// </summary>
+internal class IntMatrix {
+    private int[,] values;
+    private int rowCount;
+    private int columnCount;
+
+    public int this[int row, int column] {
+        get {
+            return values[row, column];
+        }
+        set {
+            values[row, column] = value;
+        }
+    }
+
+    public int RowCount {
+        get {
+            return rowCount;
+        }
+    }
+
+    public int ColumnCount {
+        get {
+            return columnCount;
+        }
+    }
+
+    public IntMatrix(int rowCount, int columnCount) {
+        this.rowCount = rowCount;
+        this.columnCount = columnCount;
+        values = new int[this.rowCount, this.columnCount];
+    }
+
+    public IntMatrix(int[,] values, int rowCount, int columnCount) {
+        this.rowCount = rowCount;
+        this.columnCount = columnCount;
+        this.values = values;
+    }
+}

@@ -1,0 +1,6 @@
+internal class LessThanComparer : CellMatcher
+{
+	public bool IsLess(int left, int right) {
+		return left < right;
+	}
+}

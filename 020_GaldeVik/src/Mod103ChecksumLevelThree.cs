@@ -1,0 +1,7 @@
+internal class Mod103ChecksumLevelThree : Mod103ChecksumLevelTwo
+{
+	public Mod103ChecksumLevelThree(string data)
+		: base(data)
+	{
+	}
+}

@@ -1,0 +1,9 @@
+class NoopHandler : HandlerBase, IHandler {
+    public void Handle(object sender, HandlerEventArgs args) {
+        ContentRewriter.RewriteTags(args.GetDocument());
+    }
+
+    public void Register(ElementNode node) {
+        node.Dispatch(new NoopHandler());
+    }
+}

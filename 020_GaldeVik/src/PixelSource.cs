@@ -1,0 +1,24 @@
+using System;
+
+internal class PixelSource : IDisposable
+{
+    public virtual byte GetPixel(int x, int y)
+    {
+        return 255;
+    }
+
+    public void Dispose()
+    {
+        this.Dispose(true);
+    }
+
+    protected virtual void Dispose(bool disposing)
+    {
+    }
+
+    ~PixelSource()
+    {
+        this.Dispose(false);
+        GC.SuppressFinalize(this);
+    }
+}

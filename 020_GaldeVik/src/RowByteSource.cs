@@ -1,0 +1,32 @@
+using System.Runtime.CompilerServices;
+
+internal class RowByteSource : ByteSource
+{
+	private readonly ByteMatrix matrix;
+
+	private int width;
+
+	private int height;
+
+	private int line;
+
+	public RowByteSource(ByteMatrix matrix, int line, int width, int height)
+	{
+		this.matrix = matrix;
+		this.width = width;
+		this.height = height;
+		this.line = line;
+	}
+
+	[SpecialName]
+	public override byte ByteAt(int index)
+	{
+		return matrix.GetValue(line, index);
+	}
+
+	[SpecialName]
+	public override int Count()
+	{
+		return height;
+	}
+}

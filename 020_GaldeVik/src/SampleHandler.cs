@@ -1,0 +1,9 @@
+internal class SampleHandler : HandlerBase, IHandler {
+    public void Handle(object sender, HandlerEventArgs args) {
+        PatternEncoder2.EncodeRows(args.GetDocument());
+    }
+
+    public void Register(ElementNode node) {
+        node.Dispatch(new SampleHandler());
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// List of shapes with an internal indexer and array copy.
+/// </summary>
+internal class ShapeList2 : System.Collections.Generic.List<ShapeElement>
+{
+	internal ShapeList2()
+	{
+	}
+
+	internal ShapeList2(int capacity)
+		: base(capacity)
+	{
+	}
+
+	internal new ShapeElement this[int index]
+	{
+		get
+		{
+			return base[index];
+		}
+		set
+		{
+			base[index] = value;
+		}
+	}
+
+	internal ShapeElement[] ToShapeArray()
+	{
+		return ToArray();
+	}
+}

@@ -1,0 +1,6 @@
+internal class ShortEanCheckDigit : EanCheckDigit
+{
+    public ShortEanCheckDigit(string digits) : base(digits)
+    {
+    }
+}

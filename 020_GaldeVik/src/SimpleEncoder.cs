@@ -1,0 +1,6 @@
+class SimpleEncoder : CheckDigitCalculator3
+{
+public SimpleEncoder(string value) : base(value)
+{
+}
+}

@@ -1,0 +1,4 @@
+internal class TextBarcode : Mod103CheckCharacter {
+    public TextBarcode(string data) : base(data) {
+    }
+}

@@ -1,0 +1,4 @@
+internal class TextEncoder : CheckDigitCalculator2
+{
+    public TextEncoder(string text) : base(text) { }
+}

@@ -1,0 +1,6 @@
+internal class TextLabel : Mod10Checksum
+{
+    public TextLabel(string text) : base(text)
+    {
+    }
+}

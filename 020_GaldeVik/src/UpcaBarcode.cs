@@ -1,0 +1,7 @@
+internal class UpcaBarcode : UpcCheckDigit
+{
+    public UpcaBarcode(string value)
+        : base(value)
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+internal class AbsoluteOperation : InstructionBase, IStackOperation
+{
+    public override void __n5feceb66ffc86f38d952786c(System.Collections.Generic.Stack<object> stack)
+    {
+        stack.Push(Math.Abs(hgv(stack.Pop())));
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+internal class AbsoluteOperation : OperatorBase, IStackOperation
+{
+    #region IStackOperation Members
+    public override void __n5feceb66ffc86f38d952786c(Stack<object> stack)
+    {
+        stack.Push(Math.Abs(esg(stack.Pop())));
+    }
+    #endregion
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+class AbsoluteOperator : StackInstruction, IStackInstruction
+{
+   
+    public override void __n5feceb66ffc86f38d952786c(System.Collections.Generic.Stack<object> operands)
+    {
+            operands.Push(Math.Abs(gyi(operands.Pop())));
+        
+    }
+
+}

@@ -1,0 +1,7 @@
+internal class AbsoluteOperator : OperatorBase, IOperator
+{
+    public override void __n5feceb66ffc86f38d952786c(System.Collections.Generic.Stack<object> stack)
+    {
+        stack.Push(System.Math.Abs(gvu(stack.Pop())));
+    }
+}

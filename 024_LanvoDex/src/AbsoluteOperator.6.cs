@@ -1,0 +1,10 @@
+using System;
+
+internal class AbsoluteOperator : OpcodeBase, IStackOperation
+{
+    public override void __n5feceb66ffc86f38d952786c(System.Collections.Generic.Stack<object> stack)
+    {
+        stack.Push(Math.Abs(hch(stack.Pop())));
+        return;
+    }
+}

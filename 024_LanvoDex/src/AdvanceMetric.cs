@@ -1,0 +1,6 @@
+internal struct AdvanceMetric
+{
+    public ushort Horizontal;
+
+    public short Vertical;
+}

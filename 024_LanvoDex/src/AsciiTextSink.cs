@@ -1,0 +1,61 @@
+using System.Text;
+internal class AsciiTextSink : ByteEncoderBase, IFontParseSink
+{
+  private string text;
+  private StringBuilder builder;
+
+  public AsciiTextSink(EncodingContext context, ByteEncoderBase parent)
+    : base(context, parent)
+  {
+    this.iav = new byte[1][]
+    {
+      Encoding.ASCII.GetBytes("Ñ럁툃뙅駇"[7].ToString())
+    };
+    this.iau = new byte[3][]
+    {
+      Encoding.ASCII.GetBytes("Ñ럁툃뙅駇"[7].ToString()),
+      Encoding.ASCII.GetBytes("Ñ럁툃뙅駇"[7].ToString()),
+      Encoding.ASCII.GetBytes("Ñ럁툃뙅駇"[7].ToString())
+    };
+    this.ibj(new ByteFilter[0]);
+  }
+
+  public string Text
+  {
+    get
+    {
+      return this.text;
+    }
+    set
+    {
+      this.text = value;
+    }
+  }
+
+  public override void __n0e17daca5f3e175f448bacac()
+  {
+    this.text = null;
+    this.builder = new StringBuilder();
+    base.ibo();
+  }
+
+  protected override void AppendByte(int index)
+  {
+    this.builder.Append(Encoding.ASCII.GetString(new byte[1]
+    {
+      this.iax[index]
+    }));
+    base.ibj(index);
+  }
+
+  public override void WriteObject(object value)
+  {
+    base.__n5feceb66ffc86f38d952786c(value);
+  }
+
+  protected override void Finish()
+  {
+    this.text = this.builder.ToString();
+    base.ibq();
+  }
+}

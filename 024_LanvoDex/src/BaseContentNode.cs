@@ -1,0 +1,4 @@
+internal class BaseContentNode:spr11406 {
+    public BaseContentNode() {
+    }
+}

@@ -1,0 +1,6 @@
+internal class BaseWrapper : ContextBase
+{
+  public BaseWrapper(IThemeResolver resolver) : base(resolver)
+  {
+  }
+}

@@ -1,0 +1,9 @@
+using System;
+
+internal struct BezierData {
+    public GeometryConverter Converter;
+
+    public uint Count;
+
+    public NativePoint[] Points;
+}

@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Text;
+
+internal class BigEndianReader2 : BinaryReader
+{
+    private bool bigEndian;
+    public BigEndianReader2(Stream input)
+        : base(input)
+    {
+    }
+    public BigEndianReader2(Stream input, Encoding encoding)
+        : base(input, encoding)
+    {
+    }
+    public BigEndianReader2(Stream input, Encoding encoding, bool isBigEndian)
+        : base(input, encoding)
+    {
+        bigEndian = isBigEndian;
+    }
+    public override decimal ReadDecimal()
+    {
+        if (bigEndian)
+        {
+            byte[] array = ReadBytes(16);
+            Array.Reverse(array);
+            return new decimal(new int[]
+            {
+                BitConverter.ToInt32(array, 0),
+                BitConverter.ToInt32(array, 4),
+                BitConverter.ToInt32(array, 8),
+                BitConverter.ToInt32(array, 12)
+            });
+        }
+        return base.ReadDecimal();
+    }
+    public override double ReadDouble()
+    {
+        if (bigEndian)
+        {
+            byte[] array = ReadBytes(8);
+            Array.Reverse(array);
+            return BitConverter.ToDouble(array, 0);
+        }
+        return base.ReadDouble();
+    }
+    public override short ReadInt16()
+    {
+        if (bigEndian)
+        {
+            byte[] array = ReadBytes(2);
+            Array.Reverse(array);
+            return BitConverter.ToInt16(array, 0);
+        }
+        return base.ReadInt16();
+    }
+    public override int ReadInt32()
+    {
+        if (bigEndian)
+        {
+            byte[] array = ReadBytes(4);
+            Array.Reverse(array);
+            return BitConverter.ToInt32(array, 0);
+        }
+        return base.ReadInt32();
+    }
+    public override long ReadInt64()
+    {
+        if (bigEndian)
+        {
+            byte[] array = ReadBytes(8);
+            Array.Reverse(array);
+            return BitConverter.ToInt64(array, 0);
+        }
+        return base.ReadInt64();
+    }
+    public override float ReadSingle()
+    {
+        if (bigEndian)
+        {
+            byte[] array = ReadBytes(4);
+            Array.Reverse(array);
+            return BitConverter.ToSingle(array, 0);
+        }
+        return base.ReadSingle();
+    }
+    public override ushort ReadUInt16()
+    {
+        if (bigEndian)
+        {
+            byte[] array = ReadBytes(2);
+            Array.Reverse(array);
+            return BitConverter.ToUInt16(array, 0);
+        }
+        return base.ReadUInt16();
+    }
+    public override uint ReadUInt32()
+    {
+        if (bigEndian)
+        {
+            byte[] array = ReadBytes(4);
+            Array.Reverse(array);
+            return BitConverter.ToUInt32(array, 0);
+        }
+        return base.ReadUInt32();
+    }
+    public override ulong ReadUInt64()
+    {
+        if (bigEndian)
+        {
+            byte[] array = ReadBytes(8);
+            Array.Reverse(array);
+            return BitConverter.ToUInt64(array, 0);
+        }
+        return base.ReadUInt64();
+    }
+}

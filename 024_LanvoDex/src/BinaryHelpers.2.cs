@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+
+internal partial class BinaryHelpers : IDisposable
+{
+    internal static short ReadInt16(byte[] data, int offset)
+    {
+        short value = (short) (data[offset] & 0xff);
+        return (short) (value + ((short) ((data[offset + 1] & 0xff) << 8)));
+    }
+
+    internal static void WriteFormatted(Stream stream, string format, params object[] args)
+    {
+        string s = string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args);
+        byte[] buffer = TextEncoding.GetBytes(s);
+        stream.Write(buffer, 0, buffer.Length);
+    }
+
+    private static string FormatOctalDigits(byte value)
+    {
+        int key = 0x11;
+        int num = value;
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, LanvoDex.Actions.PdfNamedAction.b("", key), new object[] { (num >> 6) & 7, (num >> 3) & 7, num & 7 });
+    }
+}

@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+
+using LanvoDex.General.Paper.Css.Parser;
+
+internal class BorderBottomProperty : ShorthandPropertyBase
+{
+    internal BorderBottomProperty(ComponentValue2 left, IList<ComponentValue2> right)
+        : base(LanvoDex.General.Paper.Css.Model.PropertyType.BorderBottom, left, right)
+    {
+    }
+
+    private BorderBottomProperty()
+    {
+    }
+
+    protected override DeclarationList AggregateValue(IList<ComponentValue2> values, DeclarationList start)
+    {
+        var enums = TokenGroups.Split(values);
+        foreach (var term in enums)
+        {
+            var current = term[0];
+            TokenType type = current.GetTokenType();
+            switch (type)
+            {
+                case TokenType.ValueEms:
+                case TokenType.ValueExs:
+                case TokenType.ValuePx:
+                case TokenType.ValueCm:
+                case TokenType.ValueMm:
+                case TokenType.ValueIn:
+                case TokenType.ValuePt:
+                case TokenType.ValuePc:
+                case TokenType.KeywordThin:
+                case TokenType.KeywordThick:
+                case TokenType.KeywordMedium:
+                    start.Add(new BorderBottomWidthValue(Base, term));
+                    break;
+
+                case TokenType.KeywordNone:
+                case TokenType.KeywordHidden:
+                case TokenType.KeywordDotted:
+                case TokenType.KeywordDashed:
+                case TokenType.KeywordSolid:
+                case TokenType.KeywordDouble:
+                case TokenType.KeywordGroove:
+                case TokenType.KeywordRidge:
+                case TokenType.KeywordInset:
+                case TokenType.KeywordOutset:
+                    start.Add(new BorderBottomStyleValue(Base, term));
+                    break;
+
+                case TokenType.Hexcolor:
+                case TokenType.Ident:
+                    start.Add(new BorderBottomColorValue(Base, term));
+                    break;
+
+                default:
+                    throw new CssParseException(current);
+            }
+        }
+
+        return start;
+    }            
+        
+    protected override DeclarationList CreateDefaultValues()
+    {
+        var value = new DeclarationList();
+        value.Add(BorderBottomWidthValue.Initial);
+        value.Add(BorderBottomColorValue.Initial);
+        value.Add(BorderBottomStyleValue.Initial);
+        return value;
+    }
+
+    protected override CssProperty<BorderWidthValue2> CreateInstance()
+    {
+        return new BorderBottomProperty();
+    }
+}

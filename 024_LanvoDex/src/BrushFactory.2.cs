@@ -1,0 +1,233 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+
+using LanvoDex.Actions;
+using LanvoDex.General.Paper.Base;
+using LanvoDex.General.Paper.Drawing;
+
+internal class BrushFactory
+{
+    private BrushFactory()
+    {
+    }
+    public static Brush CreateBrush(BrushElement element)
+    {
+        if (element is IRectangularGradientDescriptor)
+        {
+            return CreateRectangularGradientBrush((IRectangularGradientDescriptor)element);
+        }
+        PsBrushType brushType = element.GetBrushType();
+        switch (brushType)
+        {
+            case PsBrushType.Solid:
+                return CreateSolidBrush((ChildInfo)element);
+            case PsBrushType.Hatch:
+                return CreateHatchBrush((HatchBrush2)element);
+            case PsBrushType.Texture:
+                return CreateTextureBrush((TextureBrush2)element);
+            case PsBrushType.LinearGradient:
+                return CreateLinearGradientBrush((LinearGradientBrush2)element);
+            case PsBrushType.PathGradient:
+                return CreatePathGradientBrush((IPathGradientDescriptor)element);
+        }
+        throw new InvalidOperationException(PdfNamedAction.DecryptString("뢇塍滏뮑뾓뾕甗Ḙ瘛뮝귟룡뷣棥禧ᶩ쎫㒭⤯뺱嬳䦵뚷螹쮻掽⪿鵡⠯鉳蘵露튏偑緓㮕蓔錗윙핛敝➟䮡氣䊥㪧Ṩ썫苭⮯㪱꺳嬵⪷韹Άᏽ", 16));
+    }
+    private static Brush CreatePathGradientBrush(IPathGradientDescriptor descriptor)
+    {
+        PathBuilder4 pathBuilder = new PathBuilder4();
+        descriptor.GetPath().Accept(pathBuilder);
+        using (GraphicsPath graphicsPath = pathBuilder.ToGraphicsPath())
+        {
+            PathGradientBrush brush = new PathGradientBrush(graphicsPath);
+            brush.CenterPoint = descriptor.GetCenterPoint();
+            if (ArgbColor.AreNotEqual(descriptor.GetCenterColor(), null))
+            {
+                brush.CenterColor = descriptor.GetCenterColor().ToColor();
+            }
+            brush.MultiplyTransform(GeometryHelper.ToMatrix(descriptor.GetTransform()));
+            brush.WrapMode = descriptor.GetWrapMode();
+            if (descriptor.GetColorStops() != null)
+            {
+                brush.InterpolationColors = CreateColorBlend((BrushBase)descriptor, true);
+            }
+            ApplySurroundColors(descriptor, brush);
+            return brush;
+        }
+    }
+    private static void ApplySurroundColors(IPathGradientDescriptor descriptor, PathGradientBrush brush)
+    {
+        if (descriptor.GetSurroundColors() == null)
+        {
+            return;
+        }
+        Color[] surroundColors = new Color[descriptor.GetSurroundColors().Length];
+        for (int index = 0; index < descriptor.GetSurroundColors().Length; index++)
+        {
+            surroundColors[index] = descriptor.GetSurroundColors()[index].ToColor();
+        }
+        brush.SurroundColors = surroundColors;
+    }
+    private static Brush CreateLinearGradientBrush(LinearGradientBrush2 descriptor)
+    {
+        LinearGradientBrush linearGradientBrush;
+        PointF startPoint = descriptor.StartPoint;
+        if (!startPoint.IsEmpty && !descriptor.EndPoint.IsEmpty)
+        {
+            linearGradientBrush = new LinearGradientBrush(descriptor.StartPoint, descriptor.EndPoint, descriptor.EndColor.ToColor(), descriptor.StartColor.ToColor());
+        }
+        else
+        {
+            linearGradientBrush = new LinearGradientBrush(descriptor.Bounds, descriptor.EndColor.ToColor(), descriptor.StartColor.ToColor(), 0.0f, descriptor.IsCentered);
+        }
+        linearGradientBrush.MultiplyTransform(GeometryHelper.ToMatrix(descriptor.GetTransform()));
+        linearGradientBrush.WrapMode = descriptor.GetWrapMode();
+        if (descriptor.GetBlendFactors() != null)
+        {
+            linearGradientBrush.Blend = CreateBlend((BrushBase)descriptor);
+        }
+        if (descriptor.GetColorStops() != null)
+        {
+            linearGradientBrush.InterpolationColors = CreateColorBlend((BrushBase)descriptor, false);
+        }
+        return linearGradientBrush;
+    }
+    private static Brush CreateRectangularGradientBrush(IRectangularGradientDescriptor descriptor)
+    {
+        LinearGradientBrush linearGradientBrush = new LinearGradientBrush(descriptor.GetBounds(), descriptor.GetStartColor(), descriptor.GetEndColor(), descriptor.GetGradientMode());
+        return linearGradientBrush;
+    }
+    private static ColorBlend CreateColorBlend(BrushBase brush, bool forPath)
+    {
+        Color[] colors = new Color[brush.GetColorStops().Length];
+        float[] positions = new float[brush.GetColorStops().Length];
+        for (int index = 0; index < brush.GetColorStops().Length; index++)
+        {
+            colors[index] = brush.GetColorStops()[index].GetColor().ToColor();
+            positions[index] = brush.GetColorStops()[index].GetPosition();
+        }
+        ColorBlend colorBlend = new ColorBlend();
+        colorBlend.Colors = colors;
+        colorBlend.Positions = positions;
+        return colorBlend;
+    }
+    private static Blend CreateBlend(BrushBase brush)
+    {
+        Blend blend = new Blend();
+        blend.Factors = brush.GetBlendFactors();
+        blend.Positions = brush.GetBlendPositions();
+        return blend;
+    }
+    private static Brush CreateTextureBrush(TextureBrush2 descriptor)
+    {
+        ImageAttributes imageAttributes = new ImageAttributes();
+        ApplyRemapTable(descriptor, imageAttributes);
+        ApplyOpacity(descriptor, imageAttributes);
+        Image image = Image.FromStream(new MemoryStream(descriptor.GetImageData()));
+        RectangleF rectangleF = GetSourceRectangle(descriptor, image);
+        TextureBrush textureBrush;
+        try
+        {
+            textureBrush = new TextureBrush(image, rectangleF, imageAttributes);
+        }
+        catch (Exception)
+        {
+            textureBrush = CreateTextureBrushFromCopy(image, rectangleF, imageAttributes);
+        }
+        textureBrush.Transform = GeometryHelper.ToMatrix(descriptor.GetTransform());
+        textureBrush.WrapMode = descriptor.GetWrapMode();
+        return textureBrush;
+    }
+    private static TextureBrush CreateTextureBrushFromCopy(Image image, RectangleF sourceRectangle, ImageAttributes imageAttributes)
+    {
+        Bitmap bitmap = new Bitmap(image.Width, image.Height);
+        bitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+        using (Graphics graphics = Graphics.FromImage(bitmap))
+        {
+            graphics.DrawImage(image, 0, 0, image.Width, image.Height);
+        }
+        return new TextureBrush(bitmap, sourceRectangle, imageAttributes);
+    }
+    private static void ApplyRemapTable(TextureBrush2 descriptor, ImageAttributes imageAttributes)
+    {
+        if (descriptor.GetColorRemap() == null)
+        {
+            return;
+        }
+        ColorMap[] array = new ColorMap[descriptor.GetColorRemap().Length / 2];
+        for (int index = 0; index < array.Length; index++)
+        {
+            ColorMap colorMap = new ColorMap();
+            colorMap.OldColor = descriptor.GetColorRemap()[index * 2].ToColor();
+            colorMap.NewColor = descriptor.GetColorRemap()[index * 2 + 1].ToColor();
+            array[index] = colorMap;
+        }
+        imageAttributes.SetRemapTable(array);
+    }
+    private static void ApplyOpacity(TextureBrush2 descriptor, ImageAttributes imageAttributes)
+    {
+        if (descriptor.GetOpacity() == float.MinValue)
+        {
+            return;
+        }
+        ColorMatrix colorMatrix = new ColorMatrix();
+        FileFormat fileFormat = ImageFormatHelper.DetectFormat(descriptor.GetImageData());
+        if (fileFormat != FileFormat.Gif)
+        {
+            colorMatrix[3, 3] = descriptor.GetOpacity();
+        }
+        else
+        {
+            for (int index = 0; index < 4; index++)
+            {
+                colorMatrix[index, index] = descriptor.GetOpacity();
+            }
+        }
+        imageAttributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
+    }
+    private static RectangleF GetSourceRectangle(TextureBrush2 descriptor, Image image)
+    {
+        if (!(descriptor.GetSourceRect() == RectangleF.Empty))
+        {
+            return descriptor.GetSourceRect();
+        }
+        return new RectangleF(0f, 0f, (float)image.Width, (float)image.Height);
+    }
+    private static Brush CreateHatchBrush(HatchBrush2 descriptor)
+    {
+        return new HatchBrush(descriptor.Style, descriptor.BackBrush.ToColor(), descriptor.ForeBrush.ToColor());
+    }
+    private static Brush CreateSolidBrush(ChildInfo descriptor)
+    {
+        return new SolidBrush(descriptor.GetColor().ToColor());
+    }
+    public static TextureBrush2 RenderGradientTile(IPathGradientDescriptor descriptor)
+    {
+        using (PathGradientBrush pathGradientBrush = (PathGradientBrush)CreateBrush((BrushElement)descriptor))
+        {
+            RectangleF rectangle = pathGradientBrush.Rectangle;
+            using (Bitmap bitmap = new Bitmap(100, 100))
+            {
+                bitmap.SetResolution(96f, 96f);
+                TransformMatrix2 transform = TransformMatrix2.FromRectangles(rectangle, new RectangleF(0f, 0f, (float)bitmap.Width, (float)bitmap.Height));
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.PageUnit = GraphicsUnit.Pixel;
+                    graphics.Transform = GeometryHelper.ToMatrix(transform);
+                    graphics.FillRectangle(pathGradientBrush, rectangle);
+                }
+                byte[] imageBytes;
+                using (MemoryStream memoryStream = new MemoryStream())
+                {
+                    bitmap.Save(memoryStream, ImageFormat.Png);
+                    imageBytes = GeneralUtils.ReadStreamToBytes(memoryStream);
+                }
+                TextureBrush2 textureBrush = new TextureBrush2(imageBytes);
+                textureBrush.SetTransform(transform.Inverted());
+                return textureBrush;
+            }
+        }
+    }
+}

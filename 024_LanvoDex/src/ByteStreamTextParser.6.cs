@@ -1,0 +1,8 @@
+partial class ByteStreamTextParser
+{
+    static int defaultSize;
+    static ByteStreamTextParser()
+    {
+        defaultSize = 50;
+    }
+}

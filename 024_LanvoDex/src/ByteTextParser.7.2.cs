@@ -1,0 +1,9 @@
+internal partial class ByteTextParser
+{
+    private static int bufferSize;
+
+    static ByteTextParser()
+    {
+        bufferSize = 50;
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+internal class CeilingOperation : StackOperationBase, IStackOperation
+{
+    public override void __n5feceb66ffc86f38d952786c(Stack<object> stack)
+    {
+        stack.Push(Math.Ceiling(eka(stack.Pop())));
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+
+internal class CeilingOperation : InstructionBase, IStackOperation {
+    public override void __n5feceb66ffc86f38d952786c(Stack<object> stack) {
+        stack.Push(Math.Ceiling(hbg(stack.Pop())));
+    }
+}

@@ -1,0 +1,5 @@
+internal class CeilingOperator : StackOperation, IStackOperation {
+    public override void __n5feceb66ffc86f38d952786c(System.Collections.Generic.Stack<object> stack) {
+        stack.Push(System.Math.Ceiling(hay(stack.Pop())));
+    }
+}

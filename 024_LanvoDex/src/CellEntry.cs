@@ -1,0 +1,6 @@
+internal struct CellEntry
+{
+    public NativeRect Owner;
+    public int Index;
+    public PartStyle Style;
+}

@@ -1,0 +1,4 @@
+internal class CffErrorMessages
+{
+    public const string UnexpectedParseError = "Unexpected CFF font parsing error.";
+}

@@ -1,0 +1,4 @@
+internal class CffMessages
+{
+	public const string CffParseErrorMessage = "Unexpected CFF font parsing error.";
+}

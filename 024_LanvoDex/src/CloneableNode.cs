@@ -1,0 +1,14 @@
+internal class CloneableNode : LineEndStyleBase
+{
+    public override void __n4e07408562bedb8b60ce05c1(Pen2 pen)
+    {
+        pen.yzt().apbn(this.ToPsLineStyle());
+    }
+
+    public override LineEndStyleBase __n4e07408562bedb8b60ce05c1()
+    {
+        CloneableNode clone = new CloneableNode();
+        this.__n4e07408562bedb8b60ce05c1(clone);
+        return clone;
+    }
+}

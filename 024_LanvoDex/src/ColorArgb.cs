@@ -1,0 +1,7 @@
+internal struct ColorArgb
+{
+    public byte red;
+    public byte green;
+    public byte blue;
+    public byte alpha;
+}

@@ -1,0 +1,16 @@
+class ColorLevelOperation : ColorEffect
+{
+    public override spr᷌ Apply(spr᷌ color)
+    {
+        spr᫃ converted = new spr᫃(color);
+        converted.ᜀ(ᜂ().ᜀ());
+        return new spr᷌(color.ᜁ(), converted.ᜁ());
+    }
+    protected override ColorEffect CreateInstance()
+    {
+        return new ColorLevelOperation();
+    }
+    public ColorLevelOperation()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+internal struct ColorRgb
+{
+    public byte Red;
+    public byte Green;
+    public byte Blue;
+}

@@ -1,0 +1,20 @@
+internal class ColorShift : ColorEffect2 {
+    public override Color Apply(Color A_0) {
+        double a;
+
+        ColorAdjuster b = new ColorAdjuster(A_0);
+        a = b.Offset() + Amount().Value();
+        b.SetOffset(a);
+        Color c = new Color(A_0.Alpha(), b.ToColor());
+
+        return c;
+    }
+    protected override ColorEffect2 Clone()
+    {
+        ColorEffect2 a;
+
+        a = new ColorShift();
+
+        return a;
+    }
+}

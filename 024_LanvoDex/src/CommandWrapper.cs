@@ -1,0 +1,6 @@
+internal class CommandWrapper : CommandBase
+{
+    public CommandWrapper(IThemeResolver resolver) : base(resolver)
+    {
+    }
+}

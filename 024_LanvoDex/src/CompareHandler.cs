@@ -1,0 +1,3 @@
+using System.Runtime.CompilerServices;
+
+internal delegate int CompareHandler(ItemContext A_0);

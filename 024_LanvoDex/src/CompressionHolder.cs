@@ -1,0 +1,13 @@
+internal sealed class CompressionHolder : IBrushProvider
+{
+	PdfObject IBrushProvider.GetBrush()
+	{
+		return dictionary;
+	}
+
+	private PdfDictionary dictionary = new PdfDictionary();
+
+	public CompressionHolder()
+	{
+	}
+}

@@ -1,0 +1,4 @@
+internal class ConcreteContentNode:BaseContentNode {
+    public ConcreteContentNode() {
+    }
+}

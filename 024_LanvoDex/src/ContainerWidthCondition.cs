@@ -1,0 +1,9 @@
+internal class ContainerWidthCondition : ContainerConditionBase
+{
+    public ContainerWidthCondition(CssValue3 feature, CssValue3 value) : base(feature, value) { }
+
+    public override bool Evaluate(RenderContext2 context)
+    {
+        return GetDimension().ToPixels() >= context.GetContainerSize().Width;
+    }
+}

@@ -1,0 +1,8 @@
+internal class ContentKinds
+{
+    public const string Pdf = "PDF";
+    public const string Text = "Text";
+    public const string ImageB = "ImageB";
+    public const string ImageC = "ImageC";
+    public const string ImageI = "ImageI";
+}

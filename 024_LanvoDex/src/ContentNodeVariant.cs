@@ -1,0 +1,4 @@
+internal class ContentNodeVariant:spr11406 {
+    public ContentNodeVariant() {
+    }
+}

@@ -1,0 +1,7 @@
+internal class ConvertInstruction : StackOperation, IStackOperator
+{
+    public override void Execute(System.Collections.Generic.Stack<object> stack)
+    {
+        stack.Push(ToDouble(stack.Pop()));
+    }
+}

@@ -1,0 +1,5 @@
+internal class ConvertOperation : OperationBase, IStackOperation {
+    public override void __n5feceb66ffc86f38d952786c(System.Collections.Generic.Stack<object> stack) {
+        stack.Push(hab(stack.Pop()));
+    }
+}

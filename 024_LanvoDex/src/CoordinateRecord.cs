@@ -1,0 +1,9 @@
+/// <summary>
+/// Integer coordinates carried together with their bounds arguments.
+/// </summary>
+internal struct CoordinateRecord
+{
+    public int x;
+    public int y;
+    public ActionArgs bounds;
+}

@@ -1,0 +1,11 @@
+internal class DefaultColorFilter : ColorFilter
+{
+    public override ColorCopy Create()
+    {
+        return new DefaultColorFilter();
+    }
+
+    public DefaultColorFilter() : base()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+internal class DefaultContext
+{
+    public DefaultContext()
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+internal class DefaultEffectFactory : CssValueBase, ICssValueCopy
+{
+	public override ICssValueCopy Copy()
+	{
+		return new DefaultEffectFactory();
+	}
+}

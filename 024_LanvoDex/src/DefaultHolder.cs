@@ -1,0 +1,5 @@
+/// <summary>
+/// Holds no members.
+/// </summary>
+internal class DefaultHolder {
+}

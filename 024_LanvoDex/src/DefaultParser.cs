@@ -1,0 +1,6 @@
+internal class DefaultParser : ParserBase
+{
+	public DefaultParser()
+	{
+	}
+}

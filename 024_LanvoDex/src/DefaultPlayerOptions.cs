@@ -1,0 +1,9 @@
+/// <summary>
+/// Adds nothing to StateHolder; it supplies default options.
+/// </summary>
+internal class DefaultPlayerOptions : StateHolder
+{
+	public DefaultPlayerOptions()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+internal class DefaultResultFactory : CommandBase
+{
+	public ResultBase CreateResult()
+	{
+		return new EmptyResult();
+	}
+}

@@ -1,0 +1,6 @@
+internal class DefaultStateHolder : StateHolder
+{
+	public DefaultStateHolder()
+	{
+	}
+}

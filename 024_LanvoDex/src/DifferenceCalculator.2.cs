@@ -1,0 +1,31 @@
+using System;
+
+internal class DifferenceCalculator
+{	
+	internal static double[] ComputeDifferences(double[] values)
+	{
+		Validate(values);
+		double[] differences = null;
+		if (values.Length > 1)
+		{
+			differences = new double[values.Length - 1];
+			for (int i = 1; i < values.Length; i++)
+			{
+				differences[i - 1] = values[i] - values[i - 1];
+			}
+		}
+		return differences;
+	}
+
+	private static void Validate(double[] values)
+	{
+		if (values == null)
+		{
+			throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("吂箄湆䕈告", 13));
+		}
+		if (values.Length == 0)
+		{
+			throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("吂箄湆䕈告", 13));
+		}
+	}
+}

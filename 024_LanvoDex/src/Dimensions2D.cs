@@ -1,0 +1,5 @@
+internal struct Dimensions2D
+{
+    public int Width;
+    public int Height;
+}

@@ -1,0 +1,14 @@
+internal class DisabledFlag : ChartElement
+{
+    // Methods
+    internal override bool ImmediateStreamCompression
+    {
+        get
+        {
+            return false;
+        }
+        set
+        {
+        }
+    }
+}

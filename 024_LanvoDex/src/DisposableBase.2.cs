@@ -1,0 +1,10 @@
+internal abstract class DisposableBase : IChartBase
+{
+	public void Dispose()
+	{
+	}
+
+	protected DisposableBase()
+	{
+	}
+}

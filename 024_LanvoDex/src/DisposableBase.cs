@@ -1,0 +1,10 @@
+internal abstract class DisposableBase : IIndecydaRel
+{
+	public void Dispose()
+	{
+	}
+
+	protected DisposableBase()
+	{
+	}
+}

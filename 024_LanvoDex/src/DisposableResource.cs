@@ -1,0 +1,7 @@
+internal abstract class DisposableResource : DisposableBase {
+    public void Dispose() {
+    }
+
+    protected DisposableResource() {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections;
+using System.Collections.Generic;
+
+internal class DivideOperator2 : OperationBase, IStackOperator
+{
+	public override void Execute(Stack<object> stack)
+	{
+		double divisor = ToDouble(stack.Pop());
+		double dividend = ToDouble(stack.Pop());
+		stack.Push(dividend / divisor);
+	}
+}

@@ -1,0 +1,24 @@
+using System;
+using LanvoDex.Actions;
+internal class DocumentEventArgs : EventArgs
+{
+    private BrilaLioStream document;
+
+    public BrilaLioStream Document
+    {
+        get
+        {
+            return this.document;
+        }
+    }
+
+    public DocumentEventArgs(BrilaLioStream A_0)
+    {
+        int key = 8;
+        if (A_0 == null)
+        {
+            throw new ArgumentNullException(PdfNamedAction.b("", key));
+        }
+        this.document = A_0;
+    }
+}

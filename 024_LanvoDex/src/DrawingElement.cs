@@ -1,0 +1,7 @@
+internal class DrawingElement : DrawingElementBase
+{
+    public DrawingElement(ElementContext Context)
+        : base(Context)
+    {
+    }
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Raised with ElementArgs describing one element event.
+/// </summary>
+delegate void ElementEventHandler(ElementArgs args
+);

@@ -1,0 +1,3 @@
+internal struct EllipseRecord {
+    public GeometryConverter Bounds;
+}

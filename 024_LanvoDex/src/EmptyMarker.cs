@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no members; carries no data.
+/// </summary>
+internal class EmptyMarker
+{
+}

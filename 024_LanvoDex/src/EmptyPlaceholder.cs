@@ -1,0 +1,7 @@
+internal class EmptyPlaceholder
+{
+    public EmptyPlaceholder()
+    {
+    }
+
+}

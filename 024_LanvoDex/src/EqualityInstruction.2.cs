@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+internal class EqualityInstruction : StackOperationBase, IUndoStack
+{
+	public override void __n5feceb66ffc86f38d952786c(Stack<object> stack)
+	{
+		stack.Push(stack.Pop().Equals(stack.Pop()));
+	}
+
+	public EqualityInstruction()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+internal class EqualsOperation : OperatorBase, IStackOperation {
+    public override void Execute(System.Collections.Generic.Stack<object> stack) {
+        stack.Push(stack.Pop().Equals(stack.Pop()));
+    }
+
+    public EqualsOperation() {
+    }
+}

@@ -1,0 +1,7 @@
+internal class EqualsOperation : OperationBase, IStackOperation
+{
+    public override void Execute(System.Collections.Generic.Stack<object> stack)
+    {
+        stack.Push(stack.Pop().Equals(stack.Pop()));
+    }
+}

@@ -1,0 +1,7 @@
+internal class ExactWidthCondition : WidthConditionBase, ICondition {
+    public ExactWidthCondition(CssTerm term, CssTerm value) : base(term, value) {}
+
+    public override bool __n5feceb66ffc86f38d952786c(LayoutBox box) {
+        return lif().jec() == box.xyz().Width;
+    }
+}

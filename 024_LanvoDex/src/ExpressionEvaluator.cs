@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+
+internal class ExpressionEvaluator : StackOperation, IStackOperation
+{
+	public override void __n5feceb66ffc86f38d952786c(Stack<object> stack)
+	{
+		object shiftValue = stack.Pop();
+		object countValue = stack.Pop();
+		int shift;
+		int count;
+		if (shiftValue is int)
+		{
+			shift = (int)shiftValue;
+		}
+		else
+		{
+			shift = (int)(double)shiftValue;
+		}
+		if (countValue is int)
+		{
+			count = (int)countValue;
+		}
+		else
+		{
+			count = (int)(double)countValue;
+		}
+		if (count < 0 || stack.Count < count)
+		{
+			throw new ArgumentException("");
+		}
+		object[] buffer = new object[count + 2];
+		for (int index = count - 1; index >= 0; index--)
+		{
+			buffer[index] = stack.Pop();
+		}
+		buffer[count] = count;
+		buffer[count + 1] = shift;
+		object storedCount = buffer[buffer.Length - 2];
+		object storedShift = buffer[buffer.Length - 1];
+		if (storedShift is int)
+		{
+			shift = (int)storedShift;
+		}
+		else
+		{
+			shift = (int)(double)storedShift;
+		}
+		if (storedCount is int)
+		{
+			count = (int)storedCount;
+		}
+		else
+		{
+			count = (int)(double)storedCount;
+		}
+		object[] items = new object[count];
+		for (int i = 0; i < count; i++)
+		{
+			items[i] = buffer[i];
+		}
+		shift = (count == 0) ? 0 : shift % count;
+		if (shift >= 0)
+		{
+			while (shift > 0)
+			{
+				object last = items[count - 1];
+				for (int index = count - 1; index >= 1; index--)
+				{
+					items[index] = items[index - 1];
+				}
+				items[0] = last;
+				shift--;
+			}
+		}
+		else
+		{
+			int steps = Math.Abs(shift);
+			while (steps > 0)
+			{
+				object first = items[0];
+				for (int index = 0; index < count - 1; index++)
+				{
+					items[index] = items[index + 1];
+				}
+				items[count - 1] = first;
+				steps--;
+			}
+		}
+		foreach (object item in items)
+		{
+			stack.Push(item);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+internal class ExtendedTextEventArgs : TextEventArgs
+{
+    // Methods
+    public ExtendedTextEventArgs(string text) : base(text)
+    {
+    }
+}

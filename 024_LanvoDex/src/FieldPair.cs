@@ -1,0 +1,9 @@
+/// <summary>
+/// Pairs a bounding box with a dimension pair as one value.
+/// </summary>
+internal struct FieldPair
+{
+    public BoundingBox Primary;
+
+    public DimensionPair Secondary;
+}

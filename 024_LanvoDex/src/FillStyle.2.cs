@@ -1,0 +1,6 @@
+using System.Drawing;
+internal class FillStyle
+{
+  internal float opacity = 1f;
+  internal Color background = Color.Transparent;
+}

@@ -1,0 +1,6 @@
+internal struct FixedPoint
+{
+    public ushort Fraction;
+
+    public short Integer;
+}

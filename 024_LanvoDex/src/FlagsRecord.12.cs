@@ -1,0 +1,102 @@
+partial class FlagsRecord : RecordBase
+{
+	internal static bool TestBit(System.UInt32 value, System.Int32 bit)
+	{
+		return !(((System.Int64)value&(1<<bit))==0);
+	}
+	internal static System.Int64 ExtractBits(System.UInt32 value, System.Int32 shift,
+	 System.Int32 width)
+	{
+		return (((value)>>shift)&((1<<width)-1));
+	}
+	protected override void ReadFlags(System.IO.BinaryReader reader)
+	{
+		System.UInt32 bits=reader.ReadUInt16();
+		this.word1Bit0=TestBit(bits,0);
+		this.word1Bit1=TestBit(bits,1);
+		this.word1Bit2=TestBit(bits,2);
+		this.word1Bits3To4=((System.Int16)ExtractBits(bits,3,2));
+		this.word1Bits5To6=((System.Int16)ExtractBits(bits,5,2));
+		bits=reader.ReadUInt16();
+		this.word2Bits0To1=((System.Int16)ExtractBits(bits,0,2));
+		this.word2Bits2To15=((System.Int32)ExtractBits(bits,2,14));
+		bits=reader.ReadUInt16();
+		this.word3Bit0=TestBit(bits,0);
+		this.word3Bit8=TestBit(bits,8);
+		this.word3Bit9=TestBit(bits,9);
+		this.word3Bit10=TestBit(bits,10);
+		this.word3Bit11=TestBit(bits,11);
+		this.word3Bit12=TestBit(bits,12);
+		this.word3Bit13=TestBit(bits,13);
+		this.word3Bit14=TestBit(bits,14);
+		this.word3Bit15=TestBit(bits,15);
+		bits=reader.ReadUInt16();
+		this.word4Bit0=TestBit(bits,0);
+		this.word4Bit1=TestBit(bits,1);
+		this.word4Bit2=TestBit(bits,2);
+		this.word4Bit3=TestBit(bits,3);
+		this.word4Bit4=TestBit(bits,4);
+		this.word4Bit5=TestBit(bits,5);
+		this.word4Bit7=TestBit(bits,7);
+		this.word4Bit8=TestBit(bits,8);
+		this.word4Bit9=TestBit(bits,9);
+		this.word4Bit10=TestBit(bits,10);
+		this.word4Bit11=TestBit(bits,11);
+		this.word4Bit14=TestBit(bits,14);
+		this.word4Bit15=TestBit(bits,15);
+		bits=reader.ReadUInt16();
+		this.word5Bit0=TestBit(bits,0);
+		this.word5Bit1=TestBit(bits,1);
+		this.word5Bit2=TestBit(bits,2);
+		this.word5Bit3=TestBit(bits,3);
+		this.word5Bit4=TestBit(bits,4);
+		this.word5Bit5=TestBit(bits,5);
+		this.word5Bit6=TestBit(bits,6);
+		this.word5Bit7=TestBit(bits,7);
+		this.word5Bit8=TestBit(bits,8);
+		this.word5Bit9=TestBit(bits,9);
+		this.word5Bit10=TestBit(bits,10);
+		this.word5Bit11=TestBit(bits,11);
+		this.value1=reader.ReadUInt16();
+		reader.ReadUInt16();
+		this.value2=reader.ReadUInt16();
+		this.value3=reader.ReadUInt16();
+		reader.ReadUInt16();
+		this.bytes1=reader.ReadBytes(4);
+		this.bytes2=reader.ReadBytes(4);
+		this.bytes3=reader.ReadBytes(4);
+		this.short1=reader.ReadInt16();
+		this.int1=reader.ReadInt32();
+		this.int2=reader.ReadInt32();
+		this.int3=reader.ReadInt32();
+		this.short2=reader.ReadInt16();
+		this.int4=reader.ReadInt32();
+		bits=reader.ReadUInt16();
+		this.word6Bits0To1=((System.Int16)ExtractBits(bits,0,2));
+		this.word6Bits2To15=((System.Int32)ExtractBits(bits,2,14));
+		bits=reader.ReadUInt16();
+		this.word7Bits0To1=((System.Int16)ExtractBits(bits,0,2));
+		this.word7Bits2To5=((System.Int16)ExtractBits(bits,2,4));
+		this.word7Bits6To9=((System.Int16)ExtractBits(bits,6,4));
+		this.word7Bit10=TestBit(bits,10);
+		this.word7Bit11=TestBit(bits,11);
+		this.word7Bit12=TestBit(bits,12);
+		this.word7Bit15=TestBit(bits,15);
+		this.int5=reader.ReadInt32();
+		this.int6=reader.ReadInt32();
+		this.int7=reader.ReadInt32();
+		this.short3=reader.ReadInt16();
+		this.int8=reader.ReadInt32();
+		this.int9=reader.ReadInt32();
+		this.int10=reader.ReadInt32();
+		bits=reader.ReadUInt16();
+		this.word8Bits0To2=((System.Int16)ExtractBits(bits,0,3));
+		this.word8Bits3To11=((System.Int16)ExtractBits(bits,3,9));
+		this.word8Bits12To13=((System.Int16)ExtractBits(bits,12,2));
+		this.word8Bit14=TestBit(bits,14);
+		this.word8Bit15=TestBit(bits,15);
+	}
+	public FlagsRecord()
+	{
+	}
+}

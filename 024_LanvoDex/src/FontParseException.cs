@@ -1,0 +1,23 @@
+using System;
+using System.Runtime.Serialization;
+internal class FontParseException : ParseException3
+{
+	public FontParseException()
+	{
+	}
+
+	public FontParseException(string message)
+		: base(message)
+	{
+	}
+
+	public FontParseException(string message, Exception innerException)
+		: base(message, innerException)
+	{
+	}
+
+	public FontParseException(SerializationInfo info, StreamingContext context)
+		: base(info, context)
+	{
+	}
+}

@@ -1,0 +1,6 @@
+internal class FontStyle2 : LabeledObject
+{
+	public FontStyle2()
+	{
+	}
+}

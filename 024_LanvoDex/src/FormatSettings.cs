@@ -1,0 +1,9 @@
+using spr༵;
+
+internal class FormatSettings : EffectList
+{
+    // Methods
+    public FormatSettings()
+    {
+    }
+}

@@ -1,0 +1,4 @@
+internal abstract class GdiObjectBase
+{
+    public abstract RendererBase CreateGdiObject();
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+/// <summary>
+///  geq
+/// </summary>
+class GreaterOrEqualOperator : OperatorBase, IStackConsumer
+{
+    /// <summary>
+    /// The top of the stack is the right-hand operand. Pushing 2 then 3 leaves a boolean false.
+    /// </summary>
+    public override void __n5feceb66ffc86f38d952786c(Stack<object> stack)
+    {
+        double d2 = hva(stack.Pop());
+        double d1 = hva(stack.Pop());
+
+        stack.Push(d1 >= d2);
+    }
+}

@@ -1,0 +1,6 @@
+internal struct GridCell
+{
+	public int Row;
+
+	public int Column;
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Runtime.CompilerServices;
+
+internal struct HandleEntry
+{
+    public int Id;
+
+    public IntPtr Handle;
+}

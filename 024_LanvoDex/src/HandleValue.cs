@@ -1,0 +1,4 @@
+internal struct HandleValue
+{
+    public int value;
+}

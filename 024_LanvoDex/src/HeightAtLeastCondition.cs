@@ -1,0 +1,12 @@
+using System;
+using LanvoDex.General.Paper.Css.Model;
+
+internal class HeightAtLeastCondition : HeightCondition {
+	public HeightAtLeastCondition(ComponentValue2 feature, ComponentValue2 value)
+        : base(feature, value) {
+	}
+
+	public override Boolean Evaluate(LayoutContext context) {
+		return this.GetLength().ToPixels() >= context.GetHeightReference().Width;
+	}
+}

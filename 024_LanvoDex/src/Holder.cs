@@ -1,0 +1,4 @@
+internal struct Holder
+{
+    public IStream Target;
+}

@@ -1,0 +1,7 @@
+internal class Html5Converter : HtmlConverterBase
+{
+	public Html5Converter()
+		: base(LanvoDex.Implementation.Exporting.PdfToHtml.HtmlDocumentType.Html5)
+	{
+	}
+}

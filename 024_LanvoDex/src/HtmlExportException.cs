@@ -1,0 +1,10 @@
+internal class HtmlExportException : System.IO.IOException
+{
+    public HtmlExportException()
+    {
+    }
+
+    public HtmlExportException(string message) : base(message)
+    {
+    }
+}

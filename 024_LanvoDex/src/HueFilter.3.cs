@@ -1,0 +1,18 @@
+internal class HueFilter : AmountFilter
+{
+    public HueFilter()
+    {
+    }
+
+    public override ColorValue Apply(ColorValue A_0)
+    {
+        HslColor a = new HslColor(A_0);
+        a.Hue = Amount.Value;
+        return new ColorValue(A_0.A, a.ToRgb());
+    }
+
+    protected override AmountFilter CreateNew()
+    {
+        return new HueFilter();
+    }
+}

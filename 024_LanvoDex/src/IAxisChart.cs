@@ -1,0 +1,6 @@
+using System.Runtime.CompilerServices;
+
+internal interface IAxisChart : IChartBase {
+    [SpecialName]
+    IChartAxis Axis();
+}

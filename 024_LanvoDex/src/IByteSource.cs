@@ -1,0 +1,4 @@
+internal interface IByteSource
+{
+    byte[] Bytes();
+}

@@ -1,0 +1,4 @@
+internal interface ICharReader
+{
+    char Read(Equatable source);
+}

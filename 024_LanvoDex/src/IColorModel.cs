@@ -1,0 +1,10 @@
+using LanvoDex.General.Render.ViewLayer.IndependentLayer;
+
+internal interface IColorModel
+{
+    bool IsIndexed();
+
+    bool HasAlpha();
+
+    IColorSpace Base();
+}

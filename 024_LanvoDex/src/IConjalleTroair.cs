@@ -1,0 +1,5 @@
+internal interface IConjalleTroair
+{
+    ColorValue2 Create(spr3577 source);
+    ColorValue2 Build(spr3577 source);
+}

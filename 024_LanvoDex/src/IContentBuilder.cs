@@ -1,0 +1,7 @@
+/// <summary>
+/// Produces a content object.
+/// </summary>
+internal interface IContentBuilder
+{
+	Content2 Build();
+}

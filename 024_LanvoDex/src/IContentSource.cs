@@ -1,0 +1,3 @@
+internal interface IContentSource : spr6244 {
+    spr5282 GetContent();
+}

@@ -1,0 +1,4 @@
+internal interface IConverter2
+{
+    HandlerBase Convert(Options A_0);
+}

@@ -1,0 +1,4 @@
+internal interface IDataSink
+{
+    void Add(IDataItem item);
+}

@@ -1,0 +1,4 @@
+internal interface IDomOperationListener
+{
+    void OnOperation(LanvoDex.General.Paper.Dom.OperationType operation, string name, object value, ContextNode target, ContextNode related);
+}

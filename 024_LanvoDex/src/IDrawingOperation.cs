@@ -1,0 +1,5 @@
+internal interface IDrawingOperation
+{
+    void Execute(IGraphicsContext context, IDrawOptions options, IDrawState state);
+    IDrawingOperation Clone();
+}

@@ -1,0 +1,4 @@
+internal interface IEasing
+{
+    double Ease(double A_0);
+}

@@ -1,0 +1,5 @@
+internal interface IEnabledCheck
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    bool IsEnabled();
+}

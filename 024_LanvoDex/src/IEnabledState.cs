@@ -1,0 +1,4 @@
+internal interface IEnabledState
+{
+	bool GetEnabled();
+}

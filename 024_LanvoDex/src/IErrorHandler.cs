@@ -1,0 +1,7 @@
+using System;
+
+internal interface IErrorHandler
+{
+    // Methods
+    object HandleError(int code, Exception exception);
+}

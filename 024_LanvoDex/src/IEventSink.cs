@@ -1,0 +1,10 @@
+using System.Web;
+using System.Web.SessionState;
+
+/// <summary>
+/// Notified with a TransformMatrix2 argument.
+/// </summary>
+internal interface IEventSink
+{
+	void Notify(TransformMatrix2 matrix);
+}

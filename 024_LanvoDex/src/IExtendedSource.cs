@@ -1,0 +1,4 @@
+internal interface IExtendedSource : IStreamSource
+{
+	Axis GetMarker();
+}

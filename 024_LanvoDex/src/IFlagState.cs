@@ -1,0 +1,10 @@
+internal interface IFlagState
+{
+	void Start();
+
+	bool IsActive();
+
+	bool IsReady();
+
+	ElementWrapper GetState();
+}

@@ -1,0 +1,3 @@
+internal interface IFontResolver {
+    spr4760 Resolve(FontOptions options);
+}

@@ -1,0 +1,4 @@
+internal interface IFontResolver
+{
+    IEffectOrderProvider Resolve(ActionContext A_0);
+}

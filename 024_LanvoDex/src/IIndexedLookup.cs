@@ -1,0 +1,4 @@
+internal interface IIndexedLookup : spr6344
+{
+    StyleCollection this[MatchContext context, bool inherited] { get; }
+}

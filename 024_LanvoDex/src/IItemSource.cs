@@ -1,0 +1,4 @@
+internal interface IItemSource
+{
+	ItemRecord[] GetItems();
+}

@@ -1,0 +1,4 @@
+internal interface IListConsumer
+{
+    void Assign(System.Collections.Generic.IList<ValueItem> items);
+}

@@ -1,0 +1,4 @@
+internal interface ILookupResolver
+{
+	TargetValue Resolve(LookupKey key);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Reads a line style from XML.
+/// </summary>
+internal interface IMapper
+{
+    LineStyle2 Map(XmlReaderBase reader);
+}

@@ -1,0 +1,6 @@
+internal interface IMeasurer
+{
+	double MeasureWidth(Measurement measurement);
+
+	double MeasureHeight(Measurement measurement);
+}

@@ -1,0 +1,3 @@
+internal interface IMeasurer {
+    double Measure(spr237 value);
+}

@@ -1,0 +1,5 @@
+internal interface INameProvider {
+    string GetName();
+
+    string[] GetNames();
+}

@@ -1,0 +1,7 @@
+internal interface INumericEvaluator
+{
+	/// <summary>
+	/// Returns a double height for the given NumberFormat3 line.
+	/// </summary>
+	double GetMaxHieghInLine(NumberFormat3 line);
+}

@@ -1,0 +1,6 @@
+internal interface IObjectCollection : System.Collections.IEnumerable
+{
+    bool Add(object item);
+    bool Remove(object item);
+    bool Contains(object item);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Gives read-only access to a held object.
+/// </summary>
+interface IObjectProvider
+{
+  object Value { get; }
+}

@@ -1,0 +1,4 @@
+internal interface IObjectSink
+{
+    void Accept(object item);
+}

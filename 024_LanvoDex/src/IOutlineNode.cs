@@ -1,0 +1,7 @@
+internal interface IOutlineNode
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    AxisModel Items();
+    [System.Runtime.CompilerServices.SpecialName]
+    AxisModel Children();
+}

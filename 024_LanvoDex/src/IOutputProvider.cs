@@ -1,0 +1,10 @@
+using LanvoDex.General.Opentype;
+
+
+/// <summary>
+/// Returns every produced output stream.
+/// </summary>
+internal interface IOutputProvider
+{
+    InputStream2[] GetOutputs();
+}

@@ -1,0 +1,4 @@
+internal interface IPageTranslator
+{
+    ActionInfo Translate(EntryContext context);
+}

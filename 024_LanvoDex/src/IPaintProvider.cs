@@ -1,0 +1,3 @@
+internal interface IPaintProvider {
+    IPaint GetPaint(spr1039 source);
+}

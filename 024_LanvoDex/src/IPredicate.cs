@@ -1,0 +1,4 @@
+internal interface IPredicate
+{
+    bool Matches(IItemCandidate candidate);
+}

@@ -1,0 +1,5 @@
+internal interface IPropertyHolder
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    ColorHolder Current();
+}

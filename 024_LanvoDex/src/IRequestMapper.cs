@@ -1,0 +1,4 @@
+internal interface IRequestMapper
+{
+    FontParserBase Map(TransformOptions options);
+}

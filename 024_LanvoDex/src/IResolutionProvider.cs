@@ -1,0 +1,7 @@
+/// <summary>
+/// Gives the resolution associated with a package part.
+/// </summary>
+internal interface IResolutionProvider
+{
+    Resolution GetResolution(PackagePart part);
+}

@@ -1,0 +1,4 @@
+internal interface IResolver
+{
+    Command Resolve(string name);
+}

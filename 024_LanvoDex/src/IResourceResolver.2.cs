@@ -1,0 +1,4 @@
+internal interface IResourceResolver
+{
+    IResource Resolve(string name);
+}

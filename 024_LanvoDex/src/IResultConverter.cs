@@ -1,0 +1,4 @@
+internal interface IResultConverter
+{
+    ChartItem Convert(ElementReader reader);
+}

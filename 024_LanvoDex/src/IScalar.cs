@@ -1,0 +1,7 @@
+/// <summary>
+/// Supplies one double value.
+/// </summary>
+internal interface IScalar
+{
+	double GetValue();
+}

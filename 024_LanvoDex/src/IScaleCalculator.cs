@@ -1,0 +1,7 @@
+/// <summary>
+/// Combines two doubles into a scale factor.
+/// </summary>
+internal interface IScaleCalculator
+{
+    double Calculate(double first, double second);
+}

@@ -1,0 +1,4 @@
+internal interface IShapeRendererFactory
+{
+    ShapeRenderContext CreateContext(ChartSpec chart);
+}

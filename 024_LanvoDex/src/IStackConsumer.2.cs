@@ -1,0 +1,4 @@
+internal interface IStackConsumer
+{
+    void Consume(System.Collections.Generic.Stack<object> stack);
+}

@@ -1,0 +1,10 @@
+internal interface IStateMachine
+{
+    void Reset();
+
+    bool IsRunning();
+
+    bool MoveNext();
+
+    Item Current();
+}

@@ -1,0 +1,6 @@
+internal interface IStatefulCommand
+{
+    void Begin(IPoint point);
+    void Commit();
+    void Cancel();
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Supplies the StyleSheet in use.
+/// </summary>
+interface IStyleProvider
+{
+  StyleSheet StyleSheet { get;
+  }
+}

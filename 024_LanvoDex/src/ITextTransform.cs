@@ -1,0 +1,7 @@
+/// <summary>
+/// Maps one string to another.
+/// </summary>
+internal interface ITextTransform
+{
+	string Transform(string text);
+}

@@ -1,0 +1,5 @@
+internal interface IToggleable
+{
+    void Toggle(bool enabled);
+    void Reset();
+}

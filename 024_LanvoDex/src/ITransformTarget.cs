@@ -1,0 +1,3 @@
+internal interface ITransformTarget {
+    void Transform(TransformMatrix matrix);
+}

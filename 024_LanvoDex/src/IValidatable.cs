@@ -1,0 +1,6 @@
+using System.Drawing.Imaging;
+using LanvoDex.Native;
+
+internal interface IValidatable {
+    bool IsValid();
+}

@@ -1,0 +1,4 @@
+internal interface IValidator
+{
+	bool Validate(FilterKey key);
+}

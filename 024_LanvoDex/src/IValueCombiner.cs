@@ -1,0 +1,6 @@
+using LanvoDex.Native;
+
+internal interface IValueCombiner
+{
+    double Combine(double first, double second);
+}

@@ -1,0 +1,3 @@
+internal interface IValueProvider {
+    double GetValue();
+}

@@ -1,0 +1,4 @@
+internal interface IValueSink
+{
+    void Accept(object value);
+}

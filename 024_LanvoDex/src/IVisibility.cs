@@ -1,0 +1,4 @@
+internal interface IVisibility
+{
+    bool IsVisible();
+}

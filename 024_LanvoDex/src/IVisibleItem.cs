@@ -1,0 +1,5 @@
+internal interface IVisibleItem : IVisibleBase
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    bool IsVisible();
+}

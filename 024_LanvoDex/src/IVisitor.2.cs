@@ -1,0 +1,4 @@
+internal interface IVisitor
+{
+    void Visit(TransformMatrix matrix);
+}

@@ -1,0 +1,7 @@
+internal class IdentityFilter : ColorFilterBase
+{
+	public override IEffect CreateCopy()
+	{
+		return new IdentityFilter();
+	}
+}

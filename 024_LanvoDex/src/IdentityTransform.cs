@@ -1,0 +1,7 @@
+internal class IdentityTransform : Transform2
+{
+    public virtual Transform2 Apply(Transform2 transform)
+    {
+        return transform;
+    }
+}

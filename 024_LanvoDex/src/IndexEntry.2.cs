@@ -1,0 +1,8 @@
+internal struct IndexEntry
+{
+	public ObjectRef Header;
+
+	public uint Offset;
+
+	public ChildEntry[] Items;
+}

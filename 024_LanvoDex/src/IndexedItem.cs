@@ -1,0 +1,5 @@
+internal struct IndexedItem
+{
+    public int count;
+    public spr893 item;
+}

@@ -1,0 +1,1 @@
+internal delegate int IntSelector(IItemSource source);

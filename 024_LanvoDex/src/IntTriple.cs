@@ -1,0 +1,6 @@
+internal struct IntTriple
+{
+    public int first;
+    public int second;
+    public int third;
+}

@@ -1,0 +1,305 @@
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using LanvoDex.General.Paper.Dom.Events;
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Common;
+using LanvoDex.Graphics;
+
+/// <summary>
+/// A transformer reads from an XmlReaderBase and either writes straight to an ElementWriter3 or
+/// returns the parsed value as a DmlEffect.
+/// </summary>
+internal interface ITransformer
+{
+    void Transform(ElementWriter3 writer, XmlReaderBase reader);
+    DmlEffect Read(XmlReaderBase reader);
+}
+
+internal interface IMessageSink2
+{
+    void Write(string message);
+}
+
+internal interface IResolver3
+{
+    Destination Resolve(XmlReaderBase reader);
+    FontSet Find(XmlReaderBase reader);
+}
+
+/// <summary>
+/// Figures are addressed by a zero-based figure index, and points inside a figure by a point index,
+/// which GetSegmentIndex maps to a segment position.
+/// </summary>
+internal interface IPathGeometry
+{
+    float[] GetSegmentLengths();
+    GraphicsPath GetPath(int index);
+    RectangleF Bounds();
+    RectangleF OuterBounds();
+    GraphicsPath OutlinePath();
+    PointF StartPoint();
+    PointF EndPoint();
+    void AddPoint(PointF point);
+    void AddArc(float x, float y, bool clockwise);
+    bool IsClosed(int figure);
+    float GetFigureLength(int figure);
+    /// <summary>
+    /// Takes a start position and a count, not a start and an end, so GetSubPath(2, 3) covers
+    /// positions 2, 3 and 4.
+    /// </summary>
+    GraphicsPath GetSubPath(int start, int count);
+    int GetPointCount(int figure);
+    int FigureCount();
+    int GetSegmentIndex(int figure, int point);
+}
+
+internal interface IPositioned
+{
+    ChartAxis Origin();
+    ChartAxis Extent();
+}
+
+/// <summary>
+/// Most bounds methods come in two forms, one in local coordinates and one taking a Matrix, so
+/// callers can ask for the box after a transform without changing the stored transform.
+/// </summary>
+internal interface IBoundedShape
+{
+    RectangleF Bounds();
+    RectangleF TransformedBounds(Matrix matrix);
+    RectangleF ControlBounds();
+    RectangleF TransformedControlBounds(Matrix matrix);
+    void SetTransform(Matrix matrix);
+    Matrix Transform();
+    /// <summary>
+    /// This is expected to be the inverse of Transform(), which lets a point in world space be
+    /// mapped back into shape space for hit tests.
+    /// </summary>
+    Matrix InverseTransform();
+    Matrix WorldTransform();
+    RectangleF GetStrokeBounds();
+    RectangleF GetBoundsWith(Matrix matrix);
+    void SetVisible(bool visible);
+    bool IsVisible();
+    void SetClip(ClipRegion clip);
+    ClipRegion GetClip();
+    bool ContainsPoint(PointF point);
+    bool ContainsRectangle(RectangleF rectangle);
+}
+
+internal interface ITextRun
+{
+    bool IsBold();
+    bool IsItalic();
+    TextStyle Font();
+    EventPhaseType Direction();
+    TextStyle Brush();
+    ulong ColorKey();
+    string Text();
+    /// <summary>
+    /// Sets the text and the bold and italic flags in a single call, so the three values change
+    /// together.
+    /// </summary>
+    void Apply(string text, bool bold, bool italic);
+    void Reset();
+    void Clear();
+}
+
+internal interface IStyledNode : ContentStream4
+{
+    GlyphEntryList Entries();
+    ContentStream4 Parent();
+}
+
+internal interface IConverterFactory
+{
+    ActionWriter Create(XmlReaderBase reader);
+}
+
+internal interface IIndexedData
+{
+    int Length();
+    int Capacity();
+    byte[] Data();
+}
+
+/// <summary>
+/// Groups the current canvas, brush, pen, font and transform. Only the brush and the font have
+/// setters here, so the other members are read-only through this interface.
+/// </summary>
+internal interface IDrawingContext
+{
+    ActionWriter Canvas();
+    ChartBlock Brush();
+    void SetBrush(ChartBlock brush);
+    IEvaluator Pen();
+    DmlBWMode BlackWhiteMode();
+    ElementWriter3 State();
+    FrameAxis Font();
+    void SetFont(FrameAxis font);
+    LabelAxis Transform();
+}
+
+internal interface IGeometryBuilder
+{
+    PointF MakePoint(float x, float y);
+    PointF[] TransformPoints(ChartSeries series);
+    PointF CurrentPoint();
+    void AddRectangle(float x, float y, float width, float height);
+    void ClearPath();
+    void BeginFigure();
+    void EndFigure();
+    RectangleF PathBounds();
+    RectangleF ClipBounds();
+    float Left();
+    float Top();
+    float Width();
+    float Height();
+    DmlChartPlaneType PlaneType();
+}
+
+internal interface IListFilter
+{
+    ArrayList Filter(ArrayList items, IScalar scalar);
+}
+
+internal interface IStringMapper
+{
+    string Map(string value);
+}
+
+internal interface IVisitorTarget
+{
+    void Accept(VisitorNode node);
+}
+
+internal interface ICharMetrics
+{
+    char Character();
+    FontFace2 Glyph2();
+    GlyphMetrics Outline();
+    double Advance();
+    double Ascent();
+    int GlyphIndex();
+    int Code();
+}
+
+internal interface IIndexPair
+{
+    int First();
+    void SetFirst(int value);
+    int Second();
+    void SetSecond(int value);
+}
+
+internal interface IPageVisitor
+{
+    void VisitPage(ActionNode node);
+}
+
+/// <summary>
+/// Apart from the arithmetic helpers, SetScale and SetRotation are the only members that change
+/// state, so Scale() and Rotation() can differ between calls.
+/// </summary>
+internal interface IMetricsProvider
+{
+    bool IsScaled();
+    GlyphBounds Origin();
+    GraphicsState3 State();
+    uint Flags();
+    double Scale();
+    void SetScale(double value);
+    double Rotation();
+    double Skew();
+    void SetRotation(double value);
+    double MinValue();
+    double MaxValue();
+    double Tolerance();
+    double Distance(FontFace2 first, FontFace2 second);
+    double Multiply(double value);
+    double Divide(double value);
+    double Add(double value);
+    double Subtract(double value);
+    double Clamp(double value);
+}
+
+internal interface IFontContext
+{
+    Font FontHandle();
+    float FontSize();
+    CjkFontData FontStyle();
+    FontDescriptor2 FontFamily();
+    PdfObject2 CreateMetrics();
+    bool ContainsFont(PdfFontBase font);
+    void ResetMetrics();
+    /// <summary>
+    /// Returns int widths rather than float, so callers get whole units and any fractional advance
+    /// is not available through this call.
+    /// </summary>
+    int GetCharWidth(char c);
+    int GetTextWidth(string text);
+    /// <summary>
+    /// There are two overloads, one per character and one per string, so a caller can check a whole
+    /// run of text in one call.
+    /// </summary>
+    bool CanEncode(char c);
+    bool CanEncode(string text);
+    void Flush();
+}
+
+internal interface ITextLayout
+{
+    TextAlignment Alignment();
+    double LineSpacing();
+    double Indent();
+    double Padding();
+    RendererBase LeftMargin();
+    RendererBase RightMargin();
+    RendererBase TopMargin();
+}
+
+internal interface INodeCollection
+{
+    ColorValue Convert(ColorValue value);
+    INodeCollection Clone();
+}
+
+internal interface IScalarValue
+{
+    double Value();
+    double Minimum();
+    double Maximum();
+    void Update(LayoutBase2 layout, RendererBase renderer);
+    void SetValue(double value);
+    void SetMinimum(double value);
+}
+
+/// <summary>
+/// Has two Fill overloads, one for a width-by-height rectangle and one for a single run of a given
+/// length that starts at x, y.
+/// </summary>
+internal interface IExtendedSurface : DocumentContext4
+{
+    void Fill(int x, int y, int width, int height);
+    void Fill(int x, int y, int length);
+}
+
+internal interface IFactoryPair
+{
+    ColorValue CreateFirst(ChartDataSource source);
+    ColorValue CreateSecond(ChartDataSource source);
+}
+
+internal interface IDocumentContext
+{
+    StreamHandle Document();
+    PageResources2 Page();
+    AnnotationList2 Resources();
+    DestinationRef2 Options();
+    OutlineTree Parent();
+    IMessageSink2 Messages();
+    FontCollection Cache();
+    void Attach(SegmentedByteBuffer buffer);
+}

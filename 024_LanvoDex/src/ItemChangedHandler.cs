@@ -1,0 +1,1 @@
+internal delegate void ItemChangedHandler(spr145 sender, spr517 args);

@@ -1,0 +1,1 @@
+internal delegate int ItemComparer(IItem first, IItem second, IItem third, object state);

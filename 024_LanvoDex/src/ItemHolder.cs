@@ -1,0 +1,9 @@
+internal class ItemHolder
+{
+	public Item[] Items;
+
+	public ItemHolder()
+	{
+		Items = new Item[0];
+	}
+}

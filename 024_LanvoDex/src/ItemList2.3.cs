@@ -1,0 +1,8 @@
+internal class ItemList2
+				{
+					public PageItem[] Items;
+					public ItemList2()
+					{
+						Items = new PageItem[]{};
+					}
+				}

@@ -1,0 +1,6 @@
+internal struct KeyedStamp
+{
+    public uint size;
+    public NativePoint key;
+    public int slot;
+}

@@ -1,0 +1,5 @@
+internal struct KeyedValue
+{
+    public NativePoint key;
+    public int index;
+}

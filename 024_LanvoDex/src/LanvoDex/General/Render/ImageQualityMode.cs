@@ -1,0 +1,14 @@
+namespace LanvoDex.General.Render
+{
+    internal enum ImageQualityMode
+    {
+        /// <summary>
+        /// Low quality of image
+        /// </summary>
+        Default,
+        /// <summary>
+        /// High quality of image
+        /// </summary>
+        HighQuality
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanvoDex.Graphics.Images.Decoder
+{
+    internal enum BitmapColorSpace
+    {
+        CalibratedRGB,
+        SRGB,
+        CMYK
+    }
+}

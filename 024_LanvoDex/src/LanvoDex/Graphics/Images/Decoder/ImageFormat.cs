@@ -1,0 +1,10 @@
+namespace LanvoDex.Graphics.Images.Decoder
+{
+    internal enum ImageFormat
+    {
+        Png,
+        Jpeg,
+        Gif,
+        Bmp
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanvoDex
+{
+    using System;
+
+    public interface ICloneable
+    {
+        object Clone();
+    }
+}

@@ -1,0 +1,32 @@
+namespace LanvoDex.Lists
+{
+	public class EndItemLayoutEventArgs
+	{
+		
+		private PdfListItem item;
+		
+		public PdfListItem Item
+		{
+			get
+			{
+				return this.item;
+			}
+		}
+	
+		private  PdfPageBase page;
+	
+		public PdfPageBase Page
+		{
+			get
+			{
+				return this.page;
+			}
+		}
+		
+		internal EndItemLayoutEventArgs(PdfListItem item, PdfPageBase page)
+		{
+			this.item = item;
+			this.page = page;
+		}
+	}
+}

@@ -1,0 +1,1 @@
+namespace LanvoDex{internal class PairTransformer:Operator{public override Bounds Transform(Bounds bounds){HsvConverter converter=new HsvConverter(bounds);converter.Apply(GetNext().GetValue());return new Bounds(bounds.GetFirst(),converter.GetResult());}protected override Operator CreateInstance(){return new PairTransformer();}}}

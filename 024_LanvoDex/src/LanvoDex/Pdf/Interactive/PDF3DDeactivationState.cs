@@ -1,0 +1,9 @@
+namespace LanvoDex.Pdf.Interactive
+{
+    public enum PDF3DDeactivationState
+    {
+        Uninstantiated,
+        Instantiated,
+        Live
+    }
+}

@@ -1,0 +1,8 @@
+namespace LanvoDex.Pdf.Interactive
+{
+    public enum Pdf3DActivationState
+    {
+        Instantiated,
+        Live
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanvoDex.Pdf.Interactive
+{
+    public enum Pdf3DDeactivationMode
+    {
+        PageClose,
+        PageInvisible,
+        ExplicitDeactivation
+    }
+}

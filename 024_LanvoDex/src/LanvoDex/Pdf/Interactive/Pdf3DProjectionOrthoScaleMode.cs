@@ -1,0 +1,11 @@
+namespace LanvoDex.Pdf.Interactive
+{
+    public enum Pdf3DProjectionOrthoScaleMode
+    {
+        Width,
+        Height,
+        Min,
+        Max,
+        Absolute
+    }
+}

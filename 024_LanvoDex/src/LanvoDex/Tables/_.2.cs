@@ -1,0 +1,4 @@
+namespace LanvoDex.Tables
+{
+	public delegate void QueryColumnCountEventHandler(object sender,QueryColumnCountEventArgs args);
+}

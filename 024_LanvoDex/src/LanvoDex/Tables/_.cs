@@ -1,0 +1,10 @@
+namespace LanvoDex.Tables
+{
+	public enum PdfTableDataSourceType
+	{
+		External,
+		TableDirect
+	}
+
+	public delegate void QueryRowCountEventHandler(object sender, QueryRowCountEventArgs args);
+}

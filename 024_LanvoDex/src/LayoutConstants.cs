@@ -1,0 +1,4 @@
+internal class LayoutConstants
+{
+	public const int DefaultLineWidth = 72;
+}

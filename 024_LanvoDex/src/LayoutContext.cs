@@ -1,0 +1,9 @@
+internal class LayoutContext
+{
+    internal GeometrySettings Geometry = new GeometrySettings();
+    internal StyleSettings Styles = new StyleSettings();
+    public LayoutContext()
+    {
+
+    }
+}

@@ -1,0 +1,131 @@
+internal partial class LayoutElement2 : ContainerNode2, IPageSource
+{
+	private TransformMatrix2 parentElement;
+
+	private PsHyperlink pageContext;
+
+	private LineShape elementStyle;
+
+	public PsHyperlink GetPageContext()
+	{
+		return pageContext;
+	}
+
+	public void SetPageContext(PsHyperlink value)
+	{
+		pageContext = value;
+	}
+
+	public RectangleCell GetClipRegion()
+	{
+		return clipRegion;
+	}
+
+	public void SetClipRegion(RectangleCell value)
+	{
+		clipRegion = value;
+	}
+
+	public TransformMatrix2 Page()
+	{
+		return parentElement;
+	}
+
+	public void SetParentElement(TransformMatrix2 value)
+	{
+		parentElement = value;
+	}
+
+	public LineShape GetElementStyle()
+	{
+		return elementStyle;
+	}
+
+	public void SetElementStyle(LineShape value)
+	{
+		elementStyle = value;
+	}
+
+	public override void Accept5(ExportState visitor)
+	{
+		if (GetClipRegion() == null)
+		{
+			visitor.Visit(this);
+			base.Accept(visitor);
+			visitor.Visit2(this);
+			return;
+		}
+		if (GetClipRegion().Contains(visitor.CurrentCell))
+		{
+			visitor.Visit(this);
+			base.Accept(visitor);
+			visitor.Visit2(this);
+			if (TransformMatrix2.NotEquals(Page(), null))
+			{
+				SetParentElement(null);
+			}
+			return;
+		}
+		if (!GetClipRegion().Intersects(visitor.CurrentCell))
+		{
+			if (TransformMatrix2.NotEquals(Page(), null))
+			{
+				SetParentElement(null);
+			}
+			return;
+		}
+		if (GetClipRegion().TileCount == 0)
+		{
+			int tileCount = GetClipRegion().CountTiles(visitor.CurrentCell);
+			if (tileCount > 1)
+			{
+				GetClipRegion().TileCount = tileCount;
+				GetClipRegion().TileIndex = 1;
+				visitor.Items.Add(this);
+			}
+			else
+			{
+				GetClipRegion().TileCount = 1;
+				GetClipRegion().TileIndex = 1;
+			}
+		}
+		visitor.Visit(this);
+		base.Accept(visitor);
+		visitor.Visit2(this);
+		if (GetClipRegion().TileCount <= GetClipRegion().TileIndex && TransformMatrix2.NotEquals(Page(), null))
+		{
+			SetParentElement(null);
+		}
+	}
+
+	public void DrawChildren(int index, TreeNode[] nodes)
+	{
+		if (nodes.Length == 0)
+		{
+			return;
+		}
+		for (int i = 0; i < nodes.Length; i++)
+		{
+			Insert(index++, nodes[i]);
+		}
+	}
+
+	public LayoutElement2 CreateCopy()
+	{
+		return (LayoutElement2)MemberwiseClone();
+	}
+
+	public override TreeNode Clone()
+	{
+		LayoutElement2 copy = (LayoutElement2)base.Clone();
+		if (TransformMatrix2.NotEquals(Page(), null))
+		{
+			copy.SetParentElement(Page().Copy());
+		}
+		if (GetElementStyle() != null)
+		{
+			copy.SetElementStyle((LineShape)GetElementStyle().Clone());
+		}
+		return copy;
+	}
+}

@@ -1,0 +1,13 @@
+internal class LeadingWidthCheck : WidthCheckBase
+{
+  public LeadingWidthCheck(CssTokenReader first, CssTokenReader second)
+    : base(first, second)
+  {
+  }
+
+  public override bool __n5feceb66ffc86f38d952786c(AcceptItem item)
+  {
+    // The bound is inclusive, so a length equal to the zho width still matches.
+    return this.mhx().kbx() <= item.zho().Width;
+  }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Uses the same 8-byte entry layout as ArrayRecord, with no changes.
+/// </summary>
+internal class LegacyArrayRecord : ArrayRecord
+{
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+internal class LessOrEqualOpcode : OpcodeBase, IOpcode
+{
+    public override void Execute(Stack<object> stack)
+    {
+        double right = ToDouble(stack.Pop());
+        double left = ToDouble(stack.Pop());
+        stack.Push(left <= right);
+    }
+}

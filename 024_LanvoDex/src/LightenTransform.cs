@@ -1,0 +1,11 @@
+internal class LightenTransform : ColorBase {
+	public override ColorValue2 __n4e07408562bedb8b60ce05c1(ColorValue2 color)
+	{
+		return new ColorValue2(color.aaoa(), color.aaob() + ByteConverter.aixz(255.0 * ild().aifa()), color.aaoc(), color.aaod());
+	}
+
+	protected override ColorBase __n4e07408562bedb8b60ce05c1()
+	{
+		return new LightenTransform();
+	}
+}

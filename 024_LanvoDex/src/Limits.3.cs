@@ -1,0 +1,4 @@
+internal class Limits
+{
+    public const int MaxItems = 1000;
+}

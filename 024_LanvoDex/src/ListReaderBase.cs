@@ -1,0 +1,6 @@
+using System.Collections;
+
+internal abstract class ListReaderBase
+				{
+					internal abstract void Read(ArrayList items);
+				}

@@ -1,0 +1,5 @@
+internal struct LogBrushRecord {
+    public int Style;
+
+    public spr891 Color;
+}

@@ -1,0 +1,4 @@
+internal class LoggerFactory : LoggerFactoryBase {
+public sprỌ CreateLogger() {
+return new Logger2(); }
+}

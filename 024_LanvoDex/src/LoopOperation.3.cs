@@ -1,0 +1,14 @@
+internal class LoopOperation : InstructionBase
+{
+    public LoopOperation(ExecutionContext context) : base(context)
+    {
+    }
+
+    public override void __n5feceb66ffc86f38d952786c()
+    {
+        for (int i = 0; i < ItemCounter.nji(); i++)
+        {
+            ItemProcessor.apjd();
+        }
+    }
+}

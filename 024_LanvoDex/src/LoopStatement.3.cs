@@ -1,0 +1,14 @@
+internal class LoopStatement : DecoderBase
+{
+    public LoopStatement(DocumentContext context) : base(context)
+    {
+    }
+
+    public override void __n5feceb66ffc86f38d952786c()
+    {
+        for (int i = 0; i < RuntimeLimits.hwy(); ++i)
+        {
+            RuntimeHost.abex();
+        }
+    }
+}

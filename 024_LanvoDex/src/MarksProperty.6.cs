@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using LanvoDex.General.Paper.Css.Model;
+using LanvoDex.General.Paper.Css.Parser;
+
+internal class MarksProperty : EnumProperty<Marks>
+{
+    internal MarksProperty(CssValue3 name, IList<CssValue3> values) : base(PropertyType.Marks, name, values)
+    {
+    }
+
+    internal MarksProperty(Marks value) : base(PropertyType.Marks, value)
+    {
+    }
+
+    private MarksProperty()
+    {
+    }
+
+    protected override PropertyBase<EnumValue<Marks>> CreateEmpty()
+    {
+        return new MarksProperty();
+    }
+
+    public static MarksProperty CreateDefault()
+    {
+        return new MarksProperty(Marks.None);
+    }
+}

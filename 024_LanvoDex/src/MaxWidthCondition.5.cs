@@ -1,0 +1,7 @@
+internal class MaxWidthCondition : WidthEqualsCondition {
+    public MaxWidthCondition(ComponentValue feature, ComponentValue value) : base(feature, value) { }
+
+    public override bool __n5feceb66ffc86f38d952786c(LayoutContext context) {
+        return (lff().jbt()) <= context.wzs().Width;
+    }
+}

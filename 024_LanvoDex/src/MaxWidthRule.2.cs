@@ -1,0 +1,9 @@
+internal class MaxWidthRule : WidthEqualityRule {
+    public MaxWidthRule(ComponentValue feature, ComponentValue value)
+        : base(feature, value) {
+    }
+
+    public override bool Evaluate(ElementContext context) {
+        return GetLength().ToPixels() <= context.GetViewportSize().Width;
+    }
+}

@@ -1,0 +1,9 @@
+internal class Measurement
+{
+	public double Amount;
+	public BoundingBox Context;
+
+	public Measurement()
+	{
+	}
+}

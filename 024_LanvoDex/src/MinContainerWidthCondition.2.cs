@@ -1,0 +1,7 @@
+internal class MinContainerWidthCondition : ContainerWidthCondition {
+    public MinContainerWidthCondition(ComponentValue feature, ComponentValue value) : base(feature, value) { }
+
+    public override bool __n5feceb66ffc86f38d952786c(LayoutContext context) {
+        return (lff().jbt()) >= context.wzr().Width;
+    }
+}

@@ -1,0 +1,13 @@
+internal partial class MinValueCondition : AttributeSelectorBase, ISelectorCondition
+{
+    public MinValueCondition(CssTokenReader name, CssTokenReader value)
+        : base(name, value)
+    {
+        this.limit = new CssExpressionParser().Parse(value);
+    }
+
+    public override bool Matches(EvaluationContext context)
+    {
+        return context.GetFeatureValue().ToNumber() >= this.limit.ToNumber();
+    }
+}

@@ -1,0 +1,25 @@
+using LanvoDex.General.Paper.Css.Model;
+using LanvoDex.General.Paper.Css.Parser;
+
+/// <summary>
+/// Represents media condition that matches when the viewport width does not exceed the feature value.
+/// </summary>
+internal class MinWidthCondition : ExactWidthCondition
+{
+    /// <summary>
+    /// Initializes a new instance of the <see cref="MinWidthCondition"/> class.
+    /// </summary>
+    /// <param name="token">The token.</param>
+    /// <param name="data">The data.</param>
+    public MinWidthCondition(CssTerm token, CssTerm data)
+        : base(token, data) { }
+    /// <summary>
+    /// Verifies that specified context meets criteria of condition.
+    /// </summary>
+    /// <param name="context">Media context</param>
+    /// <returns>Result of verification</returns>
+    public override bool IsMatch(MediaContext context)
+    {
+        return this.GetFeatureValue().ToPixels() >= context.GetViewportSize().Width;
+    }
+}

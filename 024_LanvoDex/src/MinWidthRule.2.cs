@@ -1,0 +1,9 @@
+internal class MinWidthRule : WidthEqualityRule {
+    public MinWidthRule(ComponentValue feature, ComponentValue value)
+        : base(feature, value) {
+    }
+
+    public override bool Evaluate(ElementContext context) {
+        return GetLength().ToPixels() >= context.GetViewportSize().Width;
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+internal class ModuloOperation : OperationBase, IOperation
+{
+	public override void Execute(Stack<object> stack)
+	{
+		double divisor = ToDouble(stack.Pop());
+		double dividend = ToDouble(stack.Pop());
+		stack.Push(dividend % divisor);
+	}
+}

@@ -1,0 +1,5 @@
+internal struct NamedReference
+{
+    public string name;
+    public spr4587 target;
+}

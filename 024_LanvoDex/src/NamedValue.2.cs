@@ -1,0 +1,5 @@
+internal struct NamedValue
+{
+    public string Name;
+    public ResourceHandle Handle;
+}

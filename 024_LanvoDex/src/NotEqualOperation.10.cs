@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+internal class NotEqualOperation : StackOperation, IStackOperation
+{
+    public NotEqualOperation()
+    {
+    }
+
+    public override void Execute(Stack<object> stack)
+    {
+        stack.Push(!stack.Pop().Equals(stack.Pop()));
+    }
+}

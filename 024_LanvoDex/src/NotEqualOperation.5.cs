@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+internal class NotEqualOperation : StackInstruction, IStackOperation
+{
+    public override void __n5feceb66ffc86f38d952786c(Stack<object> stack)
+    {
+        stack.Push(!stack.Pop().Equals(stack.Pop()));
+    }
+
+    public NotEqualOperation()
+    {
+    }
+}

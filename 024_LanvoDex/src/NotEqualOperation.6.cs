@@ -1,0 +1,7 @@
+internal class NotEqualOperation : StackOperationBase, IStackInstruction
+{
+    public override void __n5feceb66ffc86f38d952786c(System.Collections.Generic.Stack<object> stack)
+    {
+        stack.Push(stack.Pop().Equals(stack.Pop()) == false); 
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+internal class NotEqualOperation : StackOperation, IEqualityOperator
+{
+	public override void __n5feceb66ffc86f38d952786c(Stack<object> A_0)
+	{
+		// Top value's Equals decides, so a null top throws.
+		A_0.Push(!A_0.Pop().Equals(A_0.Pop()));
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+internal class NotEqualOperation : OperatorBase, IStackOperation
+{
+	public override void __n5feceb66ffc86f38d952786c(Stack<object> A_0)
+	{
+		A_0.Push(!A_0.Pop().Equals(A_0.Pop()));
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+internal class NotEqualOperator : OperatorBase, IOperator
+{
+	public override void __n5feceb66ffc86f38d952786c(Stack<object> stack)
+	{
+		stack.Push(!stack.Pop().Equals(stack.Pop()));
+	}
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+
+internal class NotEqualsOperation : InstructionBase, IStackOperation
+{
+
+	#region IStackOperation Members
+
+	public override void __n5feceb66ffc86f38d952786c(Stack<object> A_0)
+	{
+		A_0.Push(!A_0.Pop().Equals(A_0.Pop()));
+	}
+
+	#endregion
+}

@@ -1,0 +1,122 @@
+using System.Drawing;
+
+internal class Os2Table
+{
+  private const ushort UseTypoMetricsMask = 128;
+  private const uint SymbolCodePageMask = 2147483648u;
+  private const uint SymbolRangeMask = 770703360u;
+
+  internal byte[] VendorId;
+  internal ushort SelectionFlags;
+  internal ushort EmbeddingType;
+  internal byte[] Panose;
+  internal short CapHeight;
+  internal short FamilyClass;
+  internal short TypoAscender;
+  internal short TypoDescender;
+  internal short TypoLineGap;
+  internal short XHeight;
+  internal uint CodePageRange1;
+  internal uint CodePageRange2;
+  internal uint UnicodeRange1;
+  internal uint UnicodeRange2;
+  internal uint UnicodeRange3;
+  internal uint UnicodeRange4;
+  internal ushort BreakChar;
+  internal ushort DefaultChar;
+  internal ushort FirstCharIndex;
+  internal ushort LastCharIndex;
+  internal ushort MaxContext;
+  internal ushort WeightClass;
+  internal ushort WidthClass;
+  internal ushort WinAscent;
+  internal ushort WinDescent;
+  internal ushort Version;
+  internal short AverageCharWidth;
+  internal short StrikeoutPosition;
+  internal short StrikeoutSize;
+  internal short SubscriptXOffset;
+  internal short SubscriptXSize;
+  internal short SubscriptYOffset;
+  internal short SubscriptYSize;
+  internal short SuperscriptXOffset;
+  internal short SuperscriptXSize;
+  internal short SuperscriptYOffset;
+  internal short SuperscriptYSize;
+
+  internal Os2Table(BigEndianReader reader)
+  {
+    Version            = reader.ReadUInt16();
+    AverageCharWidth   = reader.ReadInt16();
+    WeightClass        = reader.ReadUInt16();
+    WidthClass         = reader.ReadUInt16();
+    EmbeddingType      = reader.ReadUInt16();
+    SubscriptXSize     = reader.ReadInt16();
+    SubscriptYSize     = reader.ReadInt16();
+    SubscriptXOffset   = reader.ReadInt16();
+    SubscriptYOffset   = reader.ReadInt16();
+    SuperscriptXSize   = reader.ReadInt16();
+    SuperscriptYSize   = reader.ReadInt16();
+    SuperscriptXOffset = reader.ReadInt16();
+    SuperscriptYOffset = reader.ReadInt16();
+    StrikeoutSize      = reader.ReadInt16();
+    StrikeoutPosition  = reader.ReadInt16();
+    FamilyClass        = reader.ReadInt16();
+    Panose             = reader.ReadBytes(10);
+    UnicodeRange1      = reader.ReadUInt32();
+    UnicodeRange2      = reader.ReadUInt32();
+    UnicodeRange3      = reader.ReadUInt32();
+    UnicodeRange4      = reader.ReadUInt32();
+    VendorId           = reader.ReadBytes(4);
+    SelectionFlags     = reader.ReadUInt16();
+    FirstCharIndex     = reader.ReadUInt16();
+    LastCharIndex      = reader.ReadUInt16();
+    TypoAscender       = reader.ReadInt16();
+    TypoDescender      = reader.ReadInt16();
+    TypoLineGap        = reader.ReadInt16();
+    WinAscent          = reader.ReadUInt16();
+    WinDescent         = reader.ReadUInt16();
+
+    if (Version > 0)
+    {
+      CodePageRange1 = reader.ReadUInt32();
+      CodePageRange2 = reader.ReadUInt32();
+      if (Version > 1)
+      {
+        XHeight     = reader.ReadInt16();
+        CapHeight   = reader.ReadInt16();
+        DefaultChar = reader.ReadUInt16();
+        BreakChar   = reader.ReadUInt16();
+        MaxContext  = reader.ReadUInt16();
+      }
+    }
+  }
+
+  internal bool HasSymbolRange
+  {
+    get { return FlagHelper.abrn(UnicodeRange2, SymbolRangeMask); }
+  }
+
+  internal bool UsesTypoMetrics
+  {
+    get { return FlagHelper.abrn(SelectionFlags, UseTypoMetricsMask); }
+  }
+
+  internal bool HasSymbolCodePage
+  {
+    get { return FlagHelper.abrn(CodePageRange1, SymbolCodePageMask); }
+  }
+
+  internal FontStyle Style
+  {
+    get
+    {
+      FontStyle style = FontStyle.Regular;
+      style |= (SelectionFlags & 1) != 0 ? FontStyle.Italic : FontStyle.Regular;
+      style |= (SelectionFlags & 2) != 0 ? FontStyle.Underline : FontStyle.Regular;
+      style |= (SelectionFlags & 16) != 0 ? FontStyle.Strikeout : FontStyle.Regular;
+      style |= (SelectionFlags & 32) != 0 ? FontStyle.Bold : FontStyle.Regular;
+      return style;
+    }
+  }
+}

@@ -1,0 +1,7 @@
+internal class ParseErrorText
+{
+	/// <summary>
+	/// Shared message for CFF parse failures.
+	/// </summary>
+	public const string ParseErrorMessage = "Unexpected CFF font parsing error.";
+}

@@ -1,0 +1,4 @@
+internal class ParseLimits
+{
+    public const int MaxOperations = 1000;
+}

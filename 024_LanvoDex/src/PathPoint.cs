@@ -1,0 +1,9 @@
+internal class PathPoint
+{
+    public double Offset;
+    public Matrix2 Transform;
+
+    public PathPoint()
+    {
+    }
+}

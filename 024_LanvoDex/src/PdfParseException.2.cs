@@ -1,0 +1,17 @@
+internal class PdfParseException : PdfException {
+    public PdfParseException() : 
+            base() {
+    }
+
+    public PdfParseException(string message) : 
+            base(message) {
+    }
+
+    public PdfParseException(string message, System.Exception innerException) : 
+            base(message, innerException) {
+    }
+
+    public PdfParseException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
+            base(info, context) {
+    }
+}

@@ -1,0 +1,97 @@
+using System;
+
+internal sealed class PdfTokens
+{
+    public const string ObjKeyword = "obj";
+    public const string EndObjKeyword = "endobj";
+    public const string ReferenceKeyword = "R";
+    public const string Space = " ";
+    public const string NameDelimiter = "/";
+    public const string DictStart = "<";
+    public const string DictEnd = ">";
+    public const string NewLine = "\r\n";
+    public const string EscapedNewLine = "\\\\r\\\\n";
+    public const string StreamKeyword = "stream";
+    public const string EndStreamKeyword = "endstream";
+    public const string XrefKeyword = "xref";
+    public const string FreeEntry = "f";
+    public const string InUseEntry = "n";
+    public const string TrailerKeyword = "trailer";
+    public const string StartXrefKeyword = "startxref";
+    public const string EofMarker = "%%EOF";
+    public const string HeaderVersion = "%PDF-1.5";
+    public const string BeginText = "BT";
+    public const string EndText = "ET";
+    public const string MoveTo = "m";
+    public const string LineTo = "l";
+    public const string Stroke = "S";
+    public const string Fill = "f";
+    public const string FillEvenOdd = "f*";
+    public const string FillAndStroke = "B";
+    public const string FillEvenOddAndStroke = "B*";
+    public const string CurveTo = "c";
+    public const string Rectangle = "re";
+    public const string SaveState = "q";
+    public const string RestoreState = "Q";
+    public const string DrawXObject = "Do";
+    public const string ConcatMatrix = "cm";
+    public const string SetTextMatrix = "Tm";
+    public const string LineWidth = "w";
+    public const string LineCap = "J";
+    public const string LineJoin = "j";
+    public const string DashPattern = "d";
+    public const string FlatnessTolerance = "i";
+    public const string ClosePath = "h";
+    public const string CloseStroke = "s";
+    public const string CloseFillStroke = "b";
+    public const string CharSpacing = "Tc";
+    public const string WordSpacing = "Tw";
+    public const string HorizontalScaling = "Tz";
+    public const string Leading = "TL";
+    public const string FontAndSize = "Tf";
+    public const string TextRenderMode = "Tr";
+    public const string TextRise = "Ts";
+    public const string TextHorizontalScaling = "Tz";
+    public const string MoveTextPosition = "Td";
+    public const string MoveTextPositionSetLeading = "TD";
+    public const string NextLine = "T*";
+    public const string ShowText = "Tj";
+    public const string ShowTextAdjusted = "TJ";
+    public const string NextLineShowText = "'";
+    public const string SetSpacingShowText = "\"";
+    public const string StrokeColorSpace = "CS";
+    public const string FillColorSpace = "cs";
+    public const string StrokeRgb = "RG";
+    public const string FillRgb = "rg";
+    public const string StrokeCmyk = "K";
+    public const string FillCmyk = "k";
+    public const string StrokeGray = "G";
+    public const string FillGray = "g";
+    public const string PatternName = "Pattern";
+    public const string SetFillColorN = "scn";
+    public const string SetStrokeColorN = "SCN";
+    public const string ClipNonZero = "W";
+    public const string ClipEvenOdd = "W*";
+    public const string EndPath = "n";
+    public const string GraphicsStateName = "gs";
+    public const string Comment = "%";
+    public const string DotStarPattern = ".*";
+    public const string BeginMarkedContent = "BMC";
+    public const string BeginMarkedContentProperties = "BDC";
+    public const string EndMarkedContent = "EMC";
+    public const string Asterisk = "*";
+    public const string CurveToV = "v";
+    public const string CurveToY = "y";
+    public const string MiterLimit = "M";
+    public const string RenderingIntent = "ri";
+    public const string SetStrokeColor = "SC";
+    public const string SetFillColor = "sc";
+    public const string BeginInlineImage = "BI";
+    public const string InlineImageData = "ID";
+    public const string EndInlineImage = "EI";
+
+    private PdfTokens()
+    {
+        throw new NotSupportedException();
+    }
+}

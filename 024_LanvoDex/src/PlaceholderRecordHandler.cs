@@ -1,0 +1,7 @@
+internal class PlaceholderRecordHandler : RecordHandlerBase
+{
+    internal PlaceholderRecordHandler(spr3097 owner)
+        : base(owner)
+    {
+    }
+}

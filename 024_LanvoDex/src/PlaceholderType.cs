@@ -1,0 +1,8 @@
+using LanvoDex.Widget;
+
+internal class PlaceholderType
+{
+    public PlaceholderType()
+    {
+    }
+}

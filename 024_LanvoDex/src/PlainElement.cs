@@ -1,0 +1,7 @@
+internal class PlainElement : ElementBase
+{
+    public override IElement Clone()
+    {
+        return new PlainElement();
+    }
+}

@@ -1,0 +1,3 @@
+internal class PlainRecord : spr3361
+{
+}

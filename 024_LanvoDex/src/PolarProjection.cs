@@ -1,0 +1,7 @@
+internal class PolarProjection : TernaryFunction
+{
+    public double __n5feceb66ffc86f38d952786c(double radius, double x, double y)
+    {
+        return radius * System.Math.Sin(System.Math.Atan2(y, x));
+    }
+}

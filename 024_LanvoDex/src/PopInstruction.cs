@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+internal class PopInstruction : OperatorBase, IStackConsumer
+{
+    public override void Invoke(Stack<object> stack)
+    {
+        stack.Pop();
+    }
+}

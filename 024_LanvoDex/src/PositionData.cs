@@ -1,0 +1,3 @@
+internal struct PositionData {
+    public NativePoint Point;
+}

@@ -1,0 +1,1 @@
+internal delegate void ProgressCallback(short stage, long current, long total);

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+internal class PushFalseOperator : OperatorBase, IStackOperation
+{
+    public override void Execute(System.Collections.Generic.Stack<object> A_0)
+    {
+        if (true)
+        {
+            A_0.Push(false);
+        }
+    }
+}

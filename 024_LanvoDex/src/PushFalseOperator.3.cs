@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+internal class PushFalseOperator : OperationBase, IStackOperation
+{
+
+    public override void Execute(Stack<object> stack)
+    {
+        stack.Push(false);
+    }
+}

@@ -1,0 +1,11 @@
+internal class RejectAllFilter : ElementFilter
+{
+    public RejectAllFilter(TokenReader reader) : base(reader)
+    {
+    }
+
+    internal override bool Accepts(DisposableScope scope)
+    {
+        return false;
+    }
+}

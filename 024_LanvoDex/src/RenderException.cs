@@ -1,0 +1,13 @@
+using System;
+
+internal class RenderException : Exception
+{
+	public RenderException()
+	{
+	}
+
+	public RenderException(String message)
+		: base(message)
+	{
+	}
+}

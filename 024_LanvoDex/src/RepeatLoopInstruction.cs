@@ -1,0 +1,15 @@
+internal class RepeatLoopInstruction : ActionInstructionBase
+{
+    public RepeatLoopInstruction(BuildContext context)
+        : base(context)
+    {
+    }
+
+    public override void __n5feceb66ffc86f38d952786c()
+    {
+        for (int i = 0; i < ItemCounter.hwq(); i++)
+        {
+            ItemProcessor.abhj();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+internal abstract class ResourceBase : IBase
+{
+    public void Dispose()
+    {
+    }
+
+    protected ResourceBase()
+    {
+    }
+}

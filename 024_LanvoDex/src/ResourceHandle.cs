@@ -1,0 +1,5 @@
+internal struct ResourceHandle
+{
+    public int Id;
+    public System.IntPtr Pointer;
+}

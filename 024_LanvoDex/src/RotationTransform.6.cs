@@ -1,0 +1,36 @@
+internal class RotationTransform : TransformBase, ITransform
+{
+    private RotationAngle angle;
+
+    [global::System.Runtime.CompilerServices.SpecialName]
+    public RotationAngle Angle()
+    {
+        return this.angle;
+    }
+
+    [global::System.Runtime.CompilerServices.SpecialName]
+    public void Angle(RotationAngle value)
+    {
+        this.angle = value;
+    }
+
+    public override Point2D ApplyToPoint(Point2D point)
+    {
+        PointTransformer transformer = new PointTransformer(point);
+        transformer.adpr(transformer.adpr() + this.Angle().qds() / 360.0);
+        Point2D result = new Point2D(point.aglc(), transformer.adpt());
+        return result;
+    }
+
+    public override ITransform Clone()
+    {
+        RotationTransform result = new RotationTransform();
+        result.Angle(this.Angle());
+        return result;
+    }
+
+    public RotationTransform()
+    {
+        this.angle = new RotationAngle();
+    }
+}

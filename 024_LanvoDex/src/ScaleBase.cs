@@ -1,0 +1,6 @@
+internal interface ScaleBase
+{
+    double Measure(ItemListBase items);
+
+    Dimensions Scale(Dimensions size);
+}

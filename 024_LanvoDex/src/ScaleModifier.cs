@@ -1,0 +1,14 @@
+internal class ScaleModifier : ColorModifier
+{
+    public override ColorValue Transform(ColorValue color)
+    {
+        ColorChannel channel = new ColorChannel(color);
+        channel.SetLevel(GetParameter().GetValue());
+
+        return new ColorValue(color.GetModel(), channel.GetChannels());
+    }
+    protected override ColorModifier CreateCopy()
+    {
+        return new ScaleModifier();
+    }
+}

@@ -1,0 +1,14 @@
+internal class ScaleOperator : Filter
+{
+    public override ArgbColor ApplyTransform(ArgbColor color)
+    {
+        Matrix2 matrix = new Matrix2(color);
+        matrix.SetFactor(matrix.GetFactor() * this.GetArgument().GetValue());
+        return new ArgbColor(color.GetAlpha(), matrix.ToColor());
+    }
+
+    protected override Filter CreateCopy()
+    {
+        return new ScaleOperator();
+    }
+}

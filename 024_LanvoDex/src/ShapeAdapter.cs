@@ -1,0 +1,7 @@
+internal class ShapeAdapter : ElementBase
+{
+  public ShapeAdapter(IThemeResolver resolver)
+    : base(resolver)
+  {
+  }
+}

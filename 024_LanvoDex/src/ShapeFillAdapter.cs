@@ -1,0 +1,7 @@
+internal class ShapeFillAdapter : ControllerBase
+{
+    public ShapeFillAdapter(Container container)
+        : base(container)
+    {
+    }
+}

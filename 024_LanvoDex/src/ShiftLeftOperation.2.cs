@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+internal class ShiftLeftOperation : StackOperation, IStackOperation
+{
+	public override void __n5feceb66ffc86f38d952786c(Stack<object> stack)
+	{
+		int shift = (int)(ejs(stack.Pop()));
+		int value = (int)(ejs(stack.Pop()));
+		if (shift > 0)
+		{
+			stack.Push(value >> shift);
+		}
+		// Only the count's low five bits apply, so a count of 33 shifts by one.
+		stack.Push(value << shift);
+	}
+
+}

@@ -1,0 +1,5 @@
+internal struct ShortPair
+{
+    public ushort id;
+    public short offset;
+}

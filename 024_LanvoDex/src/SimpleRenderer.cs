@@ -1,0 +1,7 @@
+internal class SimpleRenderer : ComponentBase2
+{
+    public SimpleRenderer(Host host)
+        : base(host)
+    {
+    }
+}

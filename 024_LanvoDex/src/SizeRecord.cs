@@ -1,0 +1,3 @@
+internal struct SizeRecord {
+    public IntSize Size;
+}

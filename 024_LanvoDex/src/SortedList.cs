@@ -1,0 +1,9 @@
+using System.Collections;
+
+internal partial class SortedList : System.Collections.SortedList
+{
+    public SortedList()
+        : this(true)
+    {
+    }
+}

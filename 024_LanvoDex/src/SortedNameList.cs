@@ -1,0 +1,7 @@
+using System.Collections;
+
+internal partial class SortedNameList : SortedList {
+
+	public SortedNameList() : this (true) {
+	}
+}

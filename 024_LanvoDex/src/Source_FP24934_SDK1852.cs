@@ -1,0 +1,41 @@
+internal class FontTableSet
+{
+	public LanvoDex.General.Paper.Font.Rendering.Renderers.Version1.FD_Glyph_Format GlyphFormat;
+
+	public RenderingOptions HeaderTable;
+
+	public FontMaxpTable MaxpTable;
+
+	public FontGlyphTable HeadTable;
+
+	public ResolveCallback PostTable;
+
+	public FontOffsetTable OffsetTable;
+
+	public CharBufferHandler CmapTable;
+
+	public GlyphDescriptor NameTable;
+
+	public FontTableSet()
+	{
+	}
+}
+internal class FloatComparer
+{
+	public static bool AreEqualWithin(double value, double target, double tolerance)
+	{
+		if (value == target)
+		{
+			return true;
+		}
+		if (value < target && value > target - tolerance)
+		{
+			return true;
+		}
+		if (value > target)
+		{
+			return value < target + tolerance;
+		}
+		return false;
+	}
+}

@@ -1,0 +1,11 @@
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+internal class SpaceLayoutSpan : LayoutSpanBase
+{
+    public override BasicLayoutSpanType SpanType
+    {
+        get
+        {
+            return BasicLayoutSpanType.Space;
+        }
+    }
+}

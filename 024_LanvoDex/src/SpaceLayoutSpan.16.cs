@@ -1,0 +1,10 @@
+using LanvoDex.General.Paper.Drawing;
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+
+internal class SpaceLayoutSpan : LayoutRun
+{
+	public override BasicLayoutSpanType GetOffset()
+	{
+		return BasicLayoutSpanType.Space;
+	}
+}

@@ -1,0 +1,9 @@
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+
+internal class SpaceLayoutSpan : BasicLayoutSpan
+{
+	public override BasicLayoutSpanType SpanType()
+	{
+		return BasicLayoutSpanType.Space;
+	}
+}

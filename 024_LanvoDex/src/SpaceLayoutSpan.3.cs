@@ -1,0 +1,13 @@
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+
+internal class SpaceLayoutSpan : LayoutSpanBase
+{
+	public override BasicLayoutSpanType GetSpanType()
+	{
+		return BasicLayoutSpanType.Space;
+	}
+
+	public SpaceLayoutSpan()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+
+internal class SpaceSpan : SpanTypeBase {
+    public override BasicLayoutSpanType SpanType() {
+        return BasicLayoutSpanType.Space;
+    }
+}

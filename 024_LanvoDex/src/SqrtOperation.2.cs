@@ -1,0 +1,6 @@
+internal class SqrtOperation : StackOperation, IStackOperation { 
+    public override void Execute(System.Collections.Generic.Stack<object> stack) { 
+        // Negative input yields NaN from Math.Sqrt rather than throwing.
+        stack.Push(System.Math.Sqrt(ToDouble(stack.Pop()))); 
+    }
+} 

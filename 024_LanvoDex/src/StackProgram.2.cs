@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using LanvoDex.Actions;
+
+internal class StackProgram : Operation, IInstruction
+{
+	public override void Execute(Stack<object> stack)
+	{
+		int key = 4;
+		object shiftValue = stack.Pop();
+		object countValue = stack.Pop();
+		int shift = (shiftValue is int) ? ((int)shiftValue) : ((int)(double)shiftValue);
+		int count = (countValue is int) ? ((int)countValue) : ((int)(double)countValue);
+		if (stack.Count < count)
+		{
+			throw new ArgumentException(PdfNamedAction.b("", key));
+		}
+		object[] values = new object[count];
+		for (int index = count - 1; index >= 0; index--)
+		{
+			values[index] = stack.Pop();
+		}
+		if (count > 0)
+		{
+			if (shift >= 0)
+			{
+				while (shift > 0)
+				{
+					object last = values[count - 1];
+					for (int index = count - 1; index >= 1; index--)
+					{
+						values[index] = values[index - 1];
+					}
+					values[0] = last;
+					shift--;
+				}
+			}
+			else
+			{
+				for (int remaining = Math.Abs(shift); remaining > 0; remaining--)
+				{
+					object first = values[0];
+					for (int index = 0; index < count - 1; index++)
+					{
+						values[index] = values[index + 1];
+					}
+					values[count - 1] = first;
+				}
+			}
+		}
+		for (int index = 0; index < values.Length; index++)
+		{
+			stack.Push(values[index]);
+		}
+	}
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections;
+
+internal class StreamDocument : IProvider
+{
+	private const string CollectionTag = "ttcf";
+
+	private StreamSource source;
+
+	private FontDataReader reader;
+
+	public StreamDocument(StreamSource streamSource)
+	{
+		source = streamSource;
+	}
+
+	public StreamDocument(StreamSource streamSource, FontDataReader dataReader)
+	{
+		source = streamSource;
+		reader = dataReader;
+	}
+
+	public FontSource[] GetItems()
+	{
+		int key = 1;
+		ArrayList arrayList = new ArrayList();
+		try
+		{
+			if (reader != null)
+			{
+				ReadCollection(arrayList, reader);
+			}
+			else
+			{
+				using (FontDataReader fontReader = new FontDataReader(source))
+				{
+					string text = fontReader.ReadString(4, LanvoDex.Actions.PdfNamedAction.b("", key));
+					if (string.Compare(text, LanvoDex.Actions.PdfNamedAction.b("", key), ignoreCase: true) != 0)
+					{
+						throw new ActionException(LanvoDex.Actions.PdfNamedAction.b("", key));
+					}
+					ReadCollection(arrayList, fontReader);
+				}
+			}
+			return (FontSource[])arrayList.ToArray(typeof(FontSource));
+		}
+		catch (CmapException)
+		{
+			throw;
+		}
+		catch (Exception innerException)
+		{
+			throw new ActionException(LanvoDex.Actions.PdfNamedAction.b("", key), innerException);
+		}
+	}
+
+	private void ReadCollection(ArrayList fonts, FontDataReader dataReader)
+	{
+		dataReader.SkipVersion();
+		uint count = dataReader.ReadUInt32();
+		int index = 0;
+		while (true)
+		{
+			if ((uint)index >= count)
+			{
+				break;
+			}
+			uint offset = dataReader.ReadUInt32();
+			SourceFile entry = new IndexEntry(index, Context2.Current().Key(), source, offset);
+			FontSource font = new FontSource(Context2.Current(), entry);
+			FontParser parser = new FontParser();
+			FontHeader header = (FontHeader)parser.Parse(font);
+			font = new FontSource(header.FamilyName(), header.StyleName(), Context2.Current(), entry);
+			fonts.Add(font);
+			index++;
+		}
+	}
+}

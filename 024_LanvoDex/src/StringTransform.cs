@@ -1,0 +1,4 @@
+/// <summary>
+/// String-to-string transform delegate.
+/// </summary>
+internal delegate string StringTransform(string value);

@@ -1,0 +1,8 @@
+using LanvoDex;
+
+internal class StubElementVisitor : AbstractPageLayout
+{
+    internal StubElementVisitor(DocumentContext2 context) : base(context)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+internal class StubWalker : PageLayout
+{
+	internal StubWalker(Container container)
+		: base(container)
+	{
+	}
+}

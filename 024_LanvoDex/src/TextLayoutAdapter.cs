@@ -1,0 +1,8 @@
+using LanvoDex.General.Paper.Drawing;
+
+internal class TextLayoutAdapter : CommandBase
+{
+	public TextLayoutAdapter(IThemeResolver resolver) : base(resolver)
+	{
+	}
+}

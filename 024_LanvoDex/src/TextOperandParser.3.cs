@@ -1,0 +1,373 @@
+using System;
+using System.Linq;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Collections;
+using System.Drawing.Drawing2D;
+using System.IO;
+using System.Drawing.Text;
+using System.Windows.Forms;
+
+using LanvoDex.General.Render.Font;
+using LanvoDex.Graphics.Fonts;
+
+
+internal partial class TextOperandParser
+{
+    private static void ReadFontNames(Hashtable A_0, string A_1)
+    {
+        FileSource fileSource = new FileSource(A_1);
+        FontDataReader reader = new FontDataReader(fileSource);
+        try
+        {
+            string tag = reader.ᜀ(4, "");
+            bool flag = string.IsNullOrEmpty(tag);
+            if (flag)
+            {
+                return;
+            }
+            string codes = string.Empty;
+            for (int num = 0; num < tag.Length; num++)
+            {
+                codes += ((int)tag[num]).ToString();
+            }
+            bool flag2 = codes == LanvoDex.Actions.PdfNamedAction.b("", 16) || codes == LanvoDex.Actions.PdfNamedAction.b("", 16);
+            if (flag2)
+            {
+                FontSource source = new FontSource(Context2.ᜁ(), fileSource);
+                Brush2 font = XpselneTraHost.ᜀ().ᜃ().ᜀ(source, reader);
+                bool flag3 = A_0.ContainsKey(font.ᜆ());
+                if (!flag3)
+                {
+                    A_0.Add(font.ᜆ(), A_1);
+                }
+            }
+            else
+            {
+                bool flag4 = tag.ToLower() == "98CC";
+                if (flag4)
+                {
+                    TextOperandParser.CollectFontNamesFrom(A_0, fileSource, reader, A_1);
+                }
+            }
+        }
+        finally
+        {
+            if (reader != null)
+            {
+                ((IDisposable)reader).Dispose();
+            }
+        }
+    }
+
+    private static void CollectFontNames(Hashtable A_0, string A_1)
+    {
+        FileSource fileSource = new FileSource(A_1);
+        FontDataReader reader = new FontDataReader(fileSource);
+        try
+        {
+            string tag = reader.ᜀ(4, "");
+            bool flag = tag.ToLower() == "98CC";
+            if (flag)
+            {
+                TextOperandParser.CollectFontNamesFrom(A_0, fileSource, reader, A_1);
+            }
+        }
+        finally
+        {
+            if (reader != null)
+            {
+                ((IDisposable)reader).Dispose();
+            }
+        }
+    }
+
+    private static void CollectFontNamesFrom(Hashtable A_0, FileSource A_1, FontDataReader A_2, string A_3)
+    {
+        IProvider provider = new StreamDocument(A_1, A_2);
+        FontSource[] array = provider.GetItems();
+        for (int i = 0; i < array.Length; i++)
+        {
+            sprᜳ font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(array[i]);
+            bool flag = A_0.ContainsKey(font.ᜁ());
+            if (!flag)
+            {
+                A_0.Add(font.ᜁ(), A_3);
+            }
+        }
+    }
+
+    public static Brush2 FindRenderFont(string A_0, string A_1)
+    {
+        IProvider provider = new StreamDocument(new FileSource(A_0));
+        sprᜳ font = null;
+        FontSource[] array = provider.GetItems();
+        for (int i = 0; i < array.Length; i++)
+        {
+            FontSource source = array[i];
+            bool flag = source.ᜀ() == A_1;
+            if (flag)
+            {
+                font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(source);
+            }
+        }
+        bool flag2 = font == null;
+        if (flag2)
+        {
+            font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(provider.GetItems()[0]);
+        }
+        return font;
+    }
+
+    public static Brush2 GetRenderFontAt(string A_0, int A_1)
+    {
+        IProvider provider = new StreamDocument(new FileSource(A_0));
+        sprᜳ font = null;
+        font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(provider.GetItems()[A_1]);
+        return font;
+    }
+
+    public static Brush2 CreateRenderFont(string A_0)
+    {
+        sprᵷ factory = new sprᵷ();
+        SourceFile sourceFile = new SourceFile(new FileSource(A_0));
+        FontSource item = new FontSource(Context2.ᜁ(), sourceFile);
+        return (sprᜳ)factory.ᜀ(item);
+    }
+
+    private System.Drawing.Font CreateFontAtSize(float A_0)
+    {
+        byte[] array = null;
+        byte[] data;
+        uint offset;
+        uint length;
+        bool flag = privateFonts.Families.Length != 0;
+        if (flag)
+        {
+            return new System.Drawing.Font(privateFonts.Families[privateFonts.Families.Length - 1], A_0);
+        }
+        CurrentFont = FontViewer.GetRenderTTFont();
+        bool flag2 = CurrentFont == null;
+        if (flag2)
+        {
+            return null;
+        }
+        bool flag3 = CurrentFontReader == null;
+        if (flag3)
+        {
+            CurrentFontReader = new sprᜳ();
+            bool flag4 = CurrentFont is sprᜳ;
+            if (flag4)
+            {
+                sprᜳ font = (CurrentFont as sprᜳ);
+                CurrentFontReader.ᜀ(font.ᜎ().ᜁ().ᜤ());
+                bool flag5 = font.ᜎ().ᜉ() != null;
+                if (flag5)
+                {
+                    CurrentFontReader.ᜎ().ᜀ(new spr⃫(CurrentFontReader.ᜎ()));
+                    font.ᜎ().ᜉ().ᜀ(out data, out offset, out length);
+                    CurrentFontReader.ᜎ().ᜉ().ᜂ = data;
+                }
+                bool flag6 = font.ᜎ().ᜍ() != null;
+                if (flag6)
+                {
+                    CurrentFontReader.ᜎ().ᜀ(new baw(CurrentFontReader.ᜎ()));
+                    font.ᜎ().ᜍ().ᜀ(out data, out offset, out length);
+                    CurrentFontReader.ᜎ().ᜍ().ᜂ = data;
+                }
+                bool flag7 = font.ᜎ().ᜌ() != null;
+                if (flag7)
+                {
+                    CurrentFontReader.ᜎ().ᜀ(new sprᩬ(CurrentFontReader.ᜎ()));
+                    font.ᜎ().ᜌ().ᜀ(out data, out offset, out length);
+                    CurrentFontReader.ᜎ().ᜌ().ᜂ = data;
+                }
+                bool flag8 = font.ᜎ().ᜇ() != null;
+                if (flag8)
+                {
+                    CurrentFontReader.ᜎ().ᜇ().ᜄ(font.ᜎ().ᜇ().ᜈ());
+                    CurrentFontReader.ᜎ().ᜇ().ᜁ(font.ᜎ().ᜇ().ᜌ());
+                    CurrentFontReader.ᜎ().ᜇ().ᜃ(font.ᜎ().ᜇ().ᜍ());
+                    CurrentFontReader.ᜎ().ᜇ().ᜇ(font.ᜎ().ᜇ().ᜉ());
+                    CurrentFontReader.ᜎ().ᜇ().ᜆ(font.ᜎ().ᜇ().ᜅ());
+                    CurrentFontReader.ᜎ().ᜇ().ᜅ(font.ᜎ().ᜇ().ᜆ());
+                }
+            }
+            CurrentFontReader.ᜍ().ᜀ(CurrentFont.ᜊ().ᜃ());
+            CurrentFontReader.ᜍ().ᜁ(CurrentFont.ᜊ().ᜆ());
+            CurrentFontReader.ᜍ().ᜀ(CurrentFont.ᜊ().ᜄ());
+            CurrentFontReader.ᜄ(GetCurrentPair().Value);
+            array = this.SerializeFont(array);
+        }
+        bool flag9 = array == null;
+        if (flag9)
+        {
+            array = this.SerializeFont(array);
+        }
+        this.RegisterMemoryFont(array);
+        sprỉ fontCache = this.GetDocumentFontCache();
+        string key = GetCurrentPair().Key;
+        fontCache.ᜀ(key, GetCurrentPair().Value, CurrentFontReader);
+        return new System.Drawing.Font(privateFonts.Families[privateFonts.Families.Length - 1], A_0);
+    }
+
+    internal void CopyFontMetrics(sprỉ A_0)
+    {
+        byte[] data;
+        uint offset;
+        uint length;
+        bool flag = CurrentFont == null;
+        if (flag)
+        {
+            CurrentFont = FontViewer.GetRenderTTFont();
+        }
+        bool flag2 = CurrentFontReader == null && CurrentFont != null;
+        if (flag2)
+        {
+            CurrentFontReader = new sprᜳ();
+            bool flag3 = CurrentFont is sprᜳ;
+            if (flag3)
+            {
+                sprᜳ font = (CurrentFont as sprᜳ);
+                CurrentFontReader.ᜀ(font.ᜎ().ᜁ().ᜤ());
+                bool flag4 = font.ᜎ().ᜉ() != null;
+                if (flag4)
+                {
+                    CurrentFontReader.ᜎ().ᜀ(new spr⃫(CurrentFontReader.ᜎ()));
+                    font.ᜎ().ᜉ().ᜀ(out data, out offset, out length);
+                    CurrentFontReader.ᜎ().ᜉ().ᜂ = data;
+                }
+                bool flag5 = font.ᜎ().ᜍ() != null;
+                if (flag5)
+                {
+                    CurrentFontReader.ᜎ().ᜀ(new baw(CurrentFontReader.ᜎ()));
+                    font.ᜎ().ᜍ().ᜀ(out data, out offset, out length);
+                    CurrentFontReader.ᜎ().ᜍ().ᜂ = data;
+                }
+                bool flag6 = font.ᜎ().ᜌ() != null;
+                if (flag6)
+                {
+                    CurrentFontReader.ᜎ().ᜀ(new sprᩬ(CurrentFontReader.ᜎ()));
+                    font.ᜎ().ᜌ().ᜀ(out data, out offset, out length);
+                    CurrentFontReader.ᜎ().ᜌ().ᜂ = data;
+                }
+                bool flag7 = font.ᜎ().ᜇ() != null;
+                if (flag7)
+                {
+                    CurrentFontReader.ᜎ().ᜇ().ᜄ(font.ᜎ().ᜇ().ᜈ());
+                    CurrentFontReader.ᜎ().ᜇ().ᜁ(font.ᜎ().ᜇ().ᜌ());
+                    CurrentFontReader.ᜎ().ᜇ().ᜃ(font.ᜎ().ᜇ().ᜍ());
+                    CurrentFontReader.ᜎ().ᜇ().ᜇ(font.ᜎ().ᜇ().ᜉ());
+                    CurrentFontReader.ᜎ().ᜇ().ᜆ(font.ᜎ().ᜇ().ᜅ());
+                    CurrentFontReader.ᜎ().ᜇ().ᜅ(font.ᜎ().ᜇ().ᜆ());
+                }
+            }
+        }
+        CurrentFontReader.ᜍ().ᜀ(CurrentFont.ᜊ().ᜃ());
+        CurrentFontReader.ᜍ().ᜁ(CurrentFont.ᜊ().ᜆ());
+        CurrentFontReader.ᜍ().ᜀ(CurrentFont.ᜊ().ᜄ());
+        CurrentFontReader.ᜄ(GetCurrentPair().Value);
+        CurrentFontReader.ᜀ(true);
+        bool flag8 = A_0 != null;
+        if (flag8)
+        {
+            sprỉ fontCache = A_0;
+            string key = GetCurrentPair().Key;
+            fontCache.ᜀ(key, GetCurrentPair().Value, CurrentFontReader);
+        }
+        else
+        {
+            FontFactory2 factory = FontFactory2.ᜂ();
+            string key = GetCurrentPair().Key;
+            factory.ᜀ(key, GetCurrentPair().Value, CurrentFontReader);
+        }
+    }
+
+    private void RegisterMemoryFont(byte[] A_0)
+    {
+        IntPtr intPtr = Marshal.AllocCoTaskMem(A_0.Length);
+        Marshal.Copy(A_0, 0, intPtr, A_0.Length);
+        privateFonts.AddMemoryFont(intPtr, A_0.Length);
+        Marshal.FreeCoTaskMem(intPtr);
+    }
+
+    internal void Initialize()
+    {
+    }
+
+    internal sprỉ GetDocumentFontCache()
+    {
+        bool flag = page != null;
+        sprỉ result;
+        if (flag)
+        {
+            bool flag2 = page.Document != null;
+            if (flag2)
+            {
+                result = page.Document.DocumentFontCache;
+                return result;
+            }
+        }
+        result = null;
+        return result;
+    }
+
+    private byte[] SerializeFont(byte[] A_0)
+    {
+        sprỉ fontCache = this.GetDocumentFontCache();
+        SerializerBase serializer = fontCache.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 3), System.Drawing.FontStyle.Regular, string.Empty).ᜡ();
+        byte[] array = new byte[serializer.OpenStream().Length];
+        serializer.OpenStream().Read(array, 0, array.Length);
+        sprᜳ font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(Context2.ᜁ(), new XpsByteSource(array));
+        font.ᜎ().ᜂ().ᜀ(GetCurrentPair().Value);
+        MemoryStream memoryStream = new MemoryStream();
+        try
+        {
+            FontSubsetWriter writer = FontSubsetWriter.ᜀ(font, memoryStream);
+            writer.ᜀ();
+            A_0 = memoryStream.ToArray();
+        }
+        finally
+        {
+            if (memoryStream != null)
+            {
+                ((IDisposable)memoryStream).Dispose();
+            }
+        }
+        return A_0;
+    }
+
+    internal float MeasureTextWidth(System.Drawing.Font A_0, string A_1)
+    {
+        float num = 0f;
+        using (Bitmap bitmap = new Bitmap(1, 1))
+        {
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.PageUnit = System.Drawing.GraphicsUnit.Point;
+                StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
+                stringFormat.Alignment = System.Drawing.StringAlignment.Near;
+                stringFormat.LineAlignment = System.Drawing.StringAlignment.Near;
+                stringFormat.FormatFlags = (System.Drawing.StringFormatFlags.FitBlackBox | System.Drawing.StringFormatFlags.NoWrap | System.Drawing.StringFormatFlags.LineLimit | System.Drawing.StringFormatFlags.NoClip);
+                bool flag = A_1.IndexOf(LanvoDex.Actions.PdfNamedAction.b("", 2)) >= 0;
+                if (flag)
+                {
+                    string[] array = A_1.Split(new char[]
+					{
+						' '
+					});
+                    string text = string.Join("", array);
+                    float width = graphics.MeasureString(text, A_0, new PointF(0f, 0f), stringFormat).Width;
+                    stringFormat.FormatFlags = System.Drawing.StringFormatFlags.MeasureTrailingSpaces;
+                    float num2 = graphics.MeasureString(" ", A_0, new PointF(0f, 0f), stringFormat).Width * (array.Length - 1);
+                    num += width + num2;
+                }
+                else
+                {
+                    num += graphics.MeasureString(A_1, A_0, new PointF(0f, 0f), stringFormat).Width;
+                }
+            }
+        }
+        return num;
+    }
+}

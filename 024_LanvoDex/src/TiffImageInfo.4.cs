@@ -1,0 +1,52 @@
+using LanvoDex.General.Render.Decode.Tiff.Enums;
+
+internal class TiffImageInfo
+{
+    public int Width;
+    public int Length;
+    public int Depth = 1;
+    public int TileWidth;
+    public int TileLength;
+    public int TileDepth = 1;
+    public FileType FileType = FileType.TIFF;
+    public short BitsPerSample = 1;
+    public SampleFormat SampleFormat = SampleFormat.UINT;
+    public Compression Compression = Compression.NONE;
+    public Photometric Photometric = Photometric.MINISWHITE;
+    public Threshold Threshold = Threshold.BILEVEL;
+    public FillOrder FillOrder = FillOrder.MSB2LSB;
+    public Orientation Orientation = Orientation.TOPLEFT;
+    public short SamplesPerPixel = 1;
+    public int RowsPerStrip = -1;
+    public short MinSampleValue;
+    public short MaxSampleValue;
+    public double SMinSampleValue;
+    public double SMaxSampleValue;
+    public float XResolution;
+    public float YResolution;
+    public ResUnit ResolutionUnit = ResUnit.INCH;
+    public PlanarConfig PlanarConfig = PlanarConfig.UNKNOWN;
+    public float Contrast;
+    public float Brightness;
+    public short ExtraSampleCount;
+    public ExtraSample[] ExtraSamples;
+    public int StripCount;
+    public int StripsPerImage;
+    public uint[] StripOffsets;
+    public uint[] StripByteCounts;
+    public bool StripByteCountsSorted = true;
+    public short FaxMode;
+    public int[] SubIfds;
+    public YCbCrPosition YCbCrPosition = YCbCrPosition.CENTERED;
+    public float[] ReferenceBlackWhite;
+    public int InkNamesLength;
+    public string InkNames;
+    public int CustomValueCount;
+    public TiffField[] Fields;
+    public int[] FieldsSet = new int[4];
+    public short[] PageNumbers = new short[2];
+    public short[][] ColorMap = new short[3][];
+    public short[] HalftoneHints = new short[2];
+    public short[] YCbCrSubsampling = { 2, 2 };
+    public short[][] TransferFunction = new short[3][];
+}

@@ -1,0 +1,14 @@
+internal class TranslateFilter : ColorFilter
+{
+	public override ArgbColor Apply(ArgbColor color)
+	{
+		Matrix2 matrix = new Matrix2(color);
+		matrix.Translate(this.Argument.Value);
+		return new ArgbColor(color.Alpha, matrix.Value);
+	}
+
+	protected override ColorFilter Create()
+	{
+		return new TranslateFilter();
+	}
+}

@@ -1,0 +1,8 @@
+#pragma warning disable
+internal class TruncateOperation :  StackInstruction, IStackOperation
+{
+	public override void __n5feceb66ffc86f38d952786c(System.Collections.Generic.Stack<object> stack)
+	{
+		stack.Push(System.Math.Truncate(hbq(stack.Pop())));
+	}
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+internal class UnaryOperation : StackInstruction, IStackOperation
+{
+    public override void __n5feceb66ffc86f38d952786c(Stack<object> stack)
+    {
+        stack.Push(hbc(stack.Pop()));
+    }
+
+    public UnaryOperation()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+class ValueConverter : Converter
+{
+	public double __n5feceb66ffc86f38d952786c(double value)
+	{
+		return value;
+	}
+}

@@ -1,0 +1,5 @@
+internal struct ValueEntry
+{
+    public int Rank;
+    public IValue Payload;
+}

@@ -1,0 +1,10 @@
+using System;
+
+internal class ValueEventArgs : EventArgs
+{
+    public ChangeInfo Value;
+    public ValueEventArgs(ChangeInfo value)
+    {
+        Value = value;
+    }
+}

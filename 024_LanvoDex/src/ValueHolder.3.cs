@@ -1,0 +1,11 @@
+internal class ValueHolder : HolderBase {
+    private IResult result;
+
+    public IResult GetResult() {
+        return result;
+    }
+
+    public void SetResult(IResult result) {
+        this.result = result;
+    }
+}

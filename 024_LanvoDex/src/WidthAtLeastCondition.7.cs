@@ -1,0 +1,12 @@
+internal class WidthAtLeastCondition: WidthEqualCondition
+{
+	public WidthAtLeastCondition(CssTerm featureTerm, CssTerm valueTerm)
+		: base(featureTerm, valueTerm)
+	{
+	}
+
+	public override bool __n5feceb66ffc86f38d952786c(IMediaContext context)
+	{
+		return lav().ixu() >= context.wnf().Width;
+	}
+}

@@ -1,0 +1,11 @@
+internal class WidthEqualCondition : ConditionBase, ICondition
+{
+    public WidthEqualCondition(CssTerm first, CssTerm second) : base(first, second)
+    {
+    }
+
+    public override bool IsMatch(ComponentStream stream)
+    {
+        return this.GetValue().ToNumber() == stream.GetSize().Width;
+    }
+}

@@ -1,0 +1,12 @@
+internal class WidthEqualCondition : ValueCondition, ICondition
+{
+	public WidthEqualCondition(CssTerm name, CssTerm value)
+		: base(name, value)
+	{
+	}
+
+	public override bool IsMatch(ICssBox box)
+	{
+		return GetLength().GetValue() == box.GetSize().Width;
+	}
+}

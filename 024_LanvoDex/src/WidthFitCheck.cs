@@ -1,0 +1,11 @@
+internal class WidthFitCheck : MetricsCheckBase
+	{
+		public WidthFitCheck(TokenReader A_0, TokenReader A_1) : base(A_0, A_1)
+		{
+		}
+
+		public override bool Accepts(FitContext A_0)
+		{
+			return this.GetMetrics().ScaledWidth() <= A_0.GetSize().Width;
+		}
+	}

@@ -1,0 +1,7 @@
+internal class WordSpanLayout : BasicLayoutSpan {
+    public override LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType SpanType {
+        get {
+            return LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType.Word;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+internal class WrappedPath : EffectBase
+{
+	public WrappedPath(IThemeResolver themeResolver) : base(themeResolver)
+	{
+	}
+}

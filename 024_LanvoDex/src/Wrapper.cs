@@ -1,0 +1,4 @@
+internal struct Wrapper
+{
+    public NativePoint Inner;
+}

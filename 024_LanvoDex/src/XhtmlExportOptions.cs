@@ -1,0 +1,8 @@
+using LanvoDex.Implementation.Exporting.PdfToHtml;
+
+internal class XhtmlExportOptions : HtmlExportOptionsBase
+{
+	public XhtmlExportOptions() : base(HtmlDocumentType.Xhtml)
+	{
+	}
+}

@@ -1,0 +1,35 @@
+/// <summary>
+/// Constant XML namespace values for Open Packaging and XPS parts. Reads and writes match element
+/// namespaces by exact string, so each value must stay byte-for-byte as written.
+/// </summary>
+internal class XmlNamespaces
+{
+
+    public const string ContentTypesNamespace = "http://schemas.openxmlformats.org/package/2006/content-types";
+    public const string CorePropertiesNamespace = "http://schemas.openxmlformats.org/package/2006/metadata/core-properties";
+    public const string DigitalSignatureNamespace = "http://schemas.openxmlformats.org/package/2006/digital-signature";
+    public const string RelationshipsNamespace = "http://schemas.openxmlformats.org/package/2006/relationships";
+    public const string DiscardControlNamespace = "http://schemas.microsoft.com/xps/2005/06/discard-control";
+    public const string DocumentStructureNamespace = "http://schemas.microsoft.com/xps/2005/06/documentstructure";
+    public const string XpsCoreNamespace = "http://schemas.microsoft.com/xps/2005/06";
+    /// <summary>
+    /// XpsCoreNamespace, XpsSpecNamespace and XpsBaseNamespace hold the same string, so changing
+    /// one alone makes them disagree.
+    /// </summary>
+    public const string XpsSpecNamespace = "http://schemas.microsoft.com/xps/2005/06";
+    public const string XpsBaseNamespace = "http://schemas.microsoft.com/xps/2005/06";
+    /// <summary>
+    /// The split literal is joined at compile time into one constant, so the namespace has no break
+    /// in it.
+    /// </summary>
+    public const string PrintSchemaFrameworkNamespace = "http://schemas.microsoft.com/windows/2003/08/printing/printsche" + 
+        "maframework";
+    public const string PrintSchemaKeywordsNamespace = "http://schemas.microsoft.com/windows/2003/08/printing/printsche" + 
+        "makeywords";
+    public const string ResourceDictionaryKeyNamespace = "http://schemas.microsoft.com/xps/2005/06/resourcedictionary-key";
+    public const string SignatureDefinitionsNamespace = "http://schemas.microsoft.com/xps/2005/06/signature-definitions";
+    /// <summary>
+    /// Same value as DocumentStructureNamespace.
+    /// </summary>
+    public const string DocumentStructureAltNamespace = "http://schemas.microsoft.com/xps/2005/06/documentstructure";
+}

@@ -1,0 +1,8 @@
+internal class XmpNodeFactory : ColorFilterBase {
+    public override FilterBase CreateNode() {
+        return new XmpNodeFactory();
+    }
+
+    public XmpNodeFactory() {
+    }
+}

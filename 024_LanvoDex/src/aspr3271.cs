@@ -1,0 +1,1 @@
+internal delegate int ObjectComparison(spr2050 item, object other);

@@ -1,0 +1,205 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+
+internal class ResourceIndex : IDisposable
+{
+    private static readonly Hashtable entriesByName;
+    private static readonly Hashtable entriesByCode;
+    private static readonly Hashtable entriesByKey;
+    private static readonly ResourceIndex instance;
+
+    public static ResourceIndex GetInstance()
+    {
+        return instance;
+    }
+
+    public static int[] LookupCodes(string name)
+    {
+        if (entriesByName.ContainsKey(name))
+            return ((IndexEntry)entriesByName[name]).trs();
+        return new int[1];
+    }
+
+    public static int LookupFirst(int code, EncodingTable table) => LookupCodes(table.GetName(code))[0];
+
+    public static int FindCode(char character, EncodingTable table)
+    {
+        string[] strArray1 = GetNames((int)character);
+        if (strArray1.Length == 0)
+            return 0;
+        int num2 = 0;
+        for (int index = 0; index < strArray1.Length; ++index)
+        {
+            if ((num2 = table.GetCode(strArray1[index])) >= 0)
+                return num2;
+        }
+        return num2;
+    }
+
+    public static string[] GetNames(int code)
+    {
+        object obj1;
+        if (!entriesByCode.ContainsKey(code))
+        {
+            return new string[0];
+        }
+
+        obj1 = entriesByCode[code];
+
+        if (!(obj1 is IList))
+            return new string[1]{ ((IndexEntry)obj1).trt() };
+        IList list = (IList)obj1;
+        string[] strArray = new string[list.Count];
+        int index = 0;
+        while (index < list.Count)
+        {
+            strArray[index] = ((IndexEntry)list[index]).trt();
+            ++index;
+        }
+        return strArray;
+    }
+
+    public static string[] GetNames(string key)
+    {
+        object obj1;
+        if (!entriesByKey.ContainsKey(key))
+        {
+            return new string[0];
+        }
+
+        obj1 = entriesByKey[key];
+
+        if (!(obj1 is IList))
+            return new string[1]{ ((IndexEntry)obj1).trt() };
+        IList list = (IList)obj1;
+        string[] strArray = new string[list.Count];
+        int index = 0;
+        while (index < list.Count)
+        {
+            strArray[index] = ((IndexEntry)list[index]).trt();
+            ++index;
+        }
+        return strArray;
+    }
+
+    static ResourceIndex()
+    {
+        entriesByName = new Hashtable();
+        entriesByCode = new Hashtable();
+        entriesByKey = new Hashtable();
+        instance = new ResourceIndex();
+        Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(LanvoDex.Actions.PdfNamedAction.b("", 13));
+        try
+        {
+            StreamReader streamReader = new StreamReader(stream);
+            while (true)
+            {
+                if (streamReader.EndOfStream)
+                    break;
+                string str = streamReader.ReadLine();
+                IndexEntry entry = new IndexEntry(str);
+                entriesByName.Add(entry.trt(), entry);
+                if (!entriesByCode.ContainsKey(entry.trw()))
+                {
+                    entriesByCode.Add(entry.trw(), entry);
+                }
+                else if (entriesByCode[entry.trw()] is IndexEntry)
+                {
+                    entriesByCode[entry.trw()] = new ArrayList
+                    {
+                        entriesByCode[entry.trw()]
+                    };
+                    ((IList)entriesByCode[entry.trw()]).Add(entry);
+                }
+                else
+                    ((IList)entriesByCode[entry.trw()]).Add(entry);
+                if (!entriesByKey.ContainsKey(entry.trv()))
+                {
+                    entriesByKey.Add(entry.trv(), entry);
+                }
+                else if (entriesByKey[entry.trv()] is IndexEntry)
+                {
+                    entriesByKey[entry.trv()] = new ArrayList
+                    {
+                        entriesByKey[entry.trv()]
+                    };
+                    ((IList)entriesByKey[entry.trv()]).Add(entry);
+                }
+                else
+                    ((IList)entriesByKey[entry.trv()]).Add(entry);
+            }
+
+        }
+        finally
+        {
+            if (stream != null)
+                stream.Dispose();
+        }
+    }
+
+    ~ResourceIndex()
+    {
+        Dispose();
+    }
+
+    public void Dispose()
+    {
+        entriesByName.Clear();
+        entriesByCode.Clear();
+        entriesByKey.Clear();
+    }
+}
+
+internal abstract class ByteWriter2
+{
+    private byte[] buffer;
+    private int position;
+    private int remaining;
+
+    public virtual bool WriteByte(int value)
+    {
+        buffer[position] = (byte)value;
+        ++position;
+        --remaining;
+        if (remaining == 0)
+        {
+            if (!Grow())
+                return false;
+        }
+        return true;
+    }
+
+    protected void SetBuffer(byte[] target, int offset)
+    {
+        buffer = target;
+        remaining = target.Length - offset;
+        position = offset;
+    }
+
+    protected int GetRemaining() => remaining;
+    public abstract void Begin();
+    public abstract bool Grow();
+    public abstract void Finish();
+}
+
+internal class TargetByteWriter : ByteWriter2
+{
+    private OutputBuffer2 target;
+
+    public TargetByteWriter(OutputBuffer2 output) => target = output;
+
+    public override void Begin() => this.SetBuffer(target.qib, 0);
+
+    public override bool Grow()
+    {
+        byte[] destinationArray = BinaryHelpers.hyj(target.qib, target.qic + 1000);
+        this.SetBuffer(destinationArray, target.qic);
+        target.qib = destinationArray;
+        target.qic += 1000;
+        return true;
+    }
+
+    public override void Finish() => target.qic -= GetRemaining();
+}

@@ -1,0 +1,3 @@
+using System.Runtime.CompilerServices;
+
+internal delegate void OutputSink(int start, int count, ScanlineSpan[] spans, object state);

@@ -1,0 +1,3 @@
+using System.Runtime.CompilerServices;
+
+internal delegate void ByteSourceHandler(IByteSource source);

@@ -1,0 +1,198 @@
+namespace Melnotro.Designer.Mechatronic.SWAddIn
+{
+    using Melnotro.Designer.Mechatronic.Contracts;
+    using Melnotro.Designer.Mechatronic.Core;
+    using SolidWorks.Interop.sldworks;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    public partial class SwShapeFactory
+    {
+        /// <summary>
+        /// Builds the board shape from the sketch regions; a single region is handled directly,
+        /// otherwise the multi-region path picks the outline among several regions.
+        /// </summary>
+        public static GeometricShape GetBoardSketchShape(Sketch sketch)
+        {
+            GC.Collect();
+            object[] val = (object[])sketch.GetSketchRegions();
+            if (val.Length == 1)
+            {
+                return SwShapeFactory.OneRegionBoardSketchShape(new SwShapeFactory.RegionDescription((SketchRegion)val[0]));
+            }
+            return SwShapeFactory.MultiRegionBoardSketchShape(((IEnumerable<object>)val).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>());
+        }
+
+        /// <summary>
+        /// Returns the sketch contour that forms the board outline, or null when no contour's edge
+        /// bounds equal the bounds of the selected outline region's outer loop.
+        /// </summary>
+        public static SketchContour GetBoardSketchOuterContour(Sketch sketch)
+        {
+            object[] val = (object[])sketch.GetSketchRegions();
+            object[] val2 = (object[])sketch.GetSketchContours();
+            // With exactly one region and one contour, that contour is the outline and no bounds
+            // matching is needed.
+            if (val.Length == 1 && val2.Length == 1)
+            {
+                return (SketchContour)val2[0];
+            }
+            SwShapeFactory.RegionDescription[] sortedArray = ((IEnumerable<object>)val).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>();
+            SwShapeFactory.RegionDescription regionDescription = SwShapeFactory.SelectBoardOutlineRegion(sortedArray);
+            object[] val3 = regionDescription.OuterLoop.GetEdges();
+            SwShapeFactory.ShapeBoundsHash outerBounds = SwShapeFactory.GetBoundsFromEdges(val3);
+            // Regions and contours are separate API objects, so they are paired by comparing
+            // bounds built from their edges; the first contour with equal bounds wins.
+            return (SketchContour)((IEnumerable<object>)val2).FirstOrDefault((object c) => SwShapeFactory.GetBoundsFromEdges((object[])((SketchContour)c).GetEdges()).Equals(outerBounds));
+        }
+
+        /// <summary>
+        /// Only the first region that has inner loops decides the result; a sketch whose regions
+        /// have no inner loops always yields false.
+        /// </summary>
+        public static bool IsBoardSketchOuterContourValid(Sketch sketch)
+        {
+            object[] val = (object[])sketch.GetSketchRegions();
+            object[] val2 = (object[])sketch.GetSketchContours();
+            foreach (SwShapeFactory.RegionDescription item in ((IEnumerable<object>)val).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>())
+            {
+                if (item.CountInnerLoops > 0)
+                {
+                    dynamic val3 = item.OuterLoop.GetEdges();
+                    return val3 != null && val3.Length > 0;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Returns null if the contour cannot be made valid or if inflating it does not give
+        /// exactly one shape, for example when the offset splits or merges outlines.
+        /// </summary>
+        public static GeometricShape SimplifyAndInflateShape(GeometricShape shape, int offset)
+        {
+            bool flag = default(bool);
+            // The contour is repaired before inflating because the inflated copy is taken from the
+            // repaired shape, not the input.
+            GeometricShape geometricShape = ShapeChecker.MakeValidContour(shape, out flag, (List<BoardPoint>)null);
+            if (geometricShape == null)
+            {
+                return null;
+            }
+            List<GeometricShape> list = new Contours(geometricShape).GetInflatedCopy((double)offset).ToShapes();
+            if (list.Count != 1)
+            {
+                return null;
+            }
+            return list.First<GeometricShape>();
+        }
+
+        /// <summary>
+        /// Collects inner loops of the board outline region as hole geometry, matching contours to
+        /// loops by edge bounds.
+        /// </summary>
+        public static List<SwHoleGeometry> GetBoardSketchHoles(Sketch sketch)
+        {
+            SwShapeFactory.ShapeBoundsHash[] internalLoopsBoundsArray = SwShapeFactory.GetInternalLoopsBounds(sketch).ToArray<SwShapeFactory.ShapeBoundsHash>();
+            List<SwHoleGeometry> list = new List<SwHoleGeometry>();
+            object[] val = (object[])sketch.GetSketchContours();
+            foreach (SketchContour item in val)
+            {
+                object[] val2 = (object[])item.GetEdges();
+                SwShapeFactory.ShapeBoundsHash boundsFromEdges = SwShapeFactory.GetBoundsFromEdges(val2);
+                if (internalLoopsBoundsArray.Contains<SwShapeFactory.ShapeBoundsHash>(boundsFromEdges))
+                {
+                    SwHoleGeometry holeInfoGeometry = SwShapeFactory.GetHoleInfoGeometry(item, false);
+                    if (holeInfoGeometry != null)
+                    {
+                        list.Add(holeInfoGeometry);
+                    }
+                }
+            }
+            // Every inner loop must produce exactly one hole; a loop with no matching contour, or
+            // a contour whose hole geometry is null, makes the counts differ and raises the
+            // message.
+            if (internalLoopsBoundsArray.Length != list.Count)
+            {
+                throw new InformationMessageException("Can't parse internal contours at board outline sketch");
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Only cutouts are filled here; the holes list is left unchanged, and contours not
+        /// recognized as cutouts are skipped without error.
+        /// </summary>
+        public static void GetBoardSketchHoles(Sketch sketch, List<BoardHole> holes, List<BoardCutout> cutouts)
+        {
+            SwShapeFactory.ShapeBoundsHash[] internalLoopsBounds = SwShapeFactory.GetInternalLoopsBounds(sketch).ToArray<SwShapeFactory.ShapeBoundsHash>();
+            object[] val = (object[])sketch.GetSketchContours();
+            foreach (SketchContour item in val)
+            {
+                object[] val2 = (object[])item.GetEdges();
+                SwShapeFactory.ShapeBoundsHash boundsFromEdges = SwShapeFactory.GetBoundsFromEdges(val2);
+                if (internalLoopsBounds.Contains<SwShapeFactory.ShapeBoundsHash>(boundsFromEdges))
+                {
+                    BoardCutout boardCutout = SwShapeFactory.RecognizeCutout(item);
+                    if (boardCutout != null)
+                    {
+                        cutouts.Add(boardCutout);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Turns every sketch contour into hole geometry, with no outline filtering; an absent
+        /// contour array gives an empty list.
+        /// </summary>
+        public static List<SwHoleGeometry> GetSketchContoursAsHoles(Sketch sketch)
+        {
+            List<SwHoleGeometry> list = new List<SwHoleGeometry>();
+            object[] val = (object[])sketch.GetSketchContours();
+            if (val == null)
+            {
+                return list;
+            }
+            // The X inversion flag is worked out once per sketch and applied to every contour.
+            bool isInverted = NeedToInvertXLocation(sketch);
+            foreach (SketchContour item in val)
+            {
+                object[] val2 = (object[])item.GetEdges();
+                SwHoleGeometry holeInfoGeometry = SwShapeFactory.GetHoleInfoGeometry(item, isInverted);
+                if (holeInfoGeometry != null)
+                {
+                    list.Add(holeInfoGeometry);
+                }
+            }
+            return list;
+        }
+
+        private static int GetConstructionsCount(Sketch sketch)
+        {
+            return ((object[])sketch.GetSketchSegments()).Cast<SketchSegment>().Where<SketchSegment>((Func<SketchSegment, bool>)(s => s.ConstructionGeometry)).Count<SketchSegment>();
+        }
+
+        /// <summary>
+        /// Yields lazily the bounds of each non-outer loop of the board outline region, walking the
+        /// region's loop chain until GetNext returns null.
+        /// </summary>
+        private static IEnumerable<SwShapeFactory.ShapeBoundsHash> GetInternalLoopsBounds(Sketch sketch)
+        {
+            object[] val = (object[])sketch.GetSketchRegions();
+            SwShapeFactory.RegionDescription[] internalShellsRegions = ((IEnumerable<object>)val).Select<object, SwShapeFactory.RegionDescription>((Func<object, SwShapeFactory.RegionDescription>)(r => new SwShapeFactory.RegionDescription((SketchRegion)r))).ToArray<SwShapeFactory.RegionDescription>();
+            SwShapeFactory.RegionDescription regionDescription = SwShapeFactory.SelectBoardOutlineRegion(internalShellsRegions);
+            Loop2 loop = (Loop2)regionDescription.Region.GetFirstLoop();
+            while (loop != null)
+            {
+                if (!loop.IsOuter())
+                {
+                    SwShapeFactory.ShapeBoundsHash val2 = SwShapeFactory.GetBoundsFromEdges(loop.GetEdges());
+                    yield return val2;
+                }
+                loop = (Loop2)loop.GetNext();
+            }
+        }
+    }
+}

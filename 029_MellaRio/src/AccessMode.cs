@@ -1,0 +1,6 @@
+internal enum AccessMode
+{
+    Read,
+    Write,
+    ReadWrite
+}

@@ -1,0 +1,9 @@
+using System.Collections;
+
+internal class AdjustmentValues {
+    public ArrayList Values;
+
+    internal AdjustmentValues() {
+        Values = new ArrayList();
+    }
+}

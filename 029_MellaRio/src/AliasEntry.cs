@@ -1,0 +1,6 @@
+internal class AliasEntry
+{
+	internal string Alias;
+
+	internal string Description;
+}

@@ -1,0 +1,22 @@
+using System.Drawing.Imaging;
+using System.Drawing.Text;
+using System.Drawing.Drawing2D;
+
+/// <summary>
+/// Converts between degrees and radians. 0.017453292519943295 is π/180.
+/// </summary>
+internal struct AngleConverter4
+{
+	internal static double DegreesToRadians(double degrees)
+	{
+		double radians = 0.017453292519943295 * degrees;
+		return radians;
+	}
+
+	internal static double RadiansToDegrees(double radians)
+	{
+		double degrees = 180d * radians / 3.141592653589793;
+		return degrees;
+	}
+
+}

@@ -1,0 +1,4 @@
+internal class BinaryBlob
+{
+	internal byte[] Data;
+}

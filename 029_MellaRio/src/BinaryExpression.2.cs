@@ -1,0 +1,70 @@
+internal partial class BinaryExpression : NodeWalkerBase
+{
+	public BinaryExpression(OperatorNode A_0, ParseContext A_1, ValueKind A_2)
+		: base(A_1, ResolveOperands(A_0.LeftChild(), A_0.RightChild(), A_1, A_2))
+	{
+		context = A_2;
+		operatorKind = A_0.__n4fc82b26aecb47d2868c4efb();
+	}
+
+	public BinaryExpression(byte A_0, Expression A_1, Expression A_2, ParseContext A_3, ValueKind A_4)
+		: base(A_3, ResolveOperands(A_1, A_2, A_3, A_4))
+	{
+		context = A_4;
+		operatorKind = A_0;
+	}
+
+	private BinaryExpression(byte A_0, ParseContext A_1, ArrayRange A_2, ArrayRange A_3, ValueKind A_4)
+		: base(A_1, new ArrayRange[2] { A_2, A_3 })
+	{
+		context = A_4;
+		operatorKind = A_0;
+	}
+
+	/// <summary>
+	/// Either operand may be null, leaving its slot null; later rewrites keep that null rather than
+	/// failing.
+	/// </summary>
+	private static ArrayRange[] ResolveOperands(Expression A_0, Expression A_1, ParseContext A_2, ValueKind A_3)
+	{
+		ArrayRange[] array = new ArrayRange[2];
+		if (A_0 != null)
+		{
+			array[0] = A_0.__n5feceb66ffc86f38d952786c(A_2, A_3);
+		}
+		if (A_1 != null)
+		{
+			array[1] = A_1.__n5feceb66ffc86f38d952786c(A_2, A_3);
+		}
+		return array;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public override ValueKind9 Kind()
+	{
+		return ValueKind9.Area;
+	}
+
+	public override ArrayRange Reduce(int A_0)
+	{
+		// A unary expression is returned unchanged; otherwise a new node is built from both
+		// reduced operands.
+		int num = arity;
+		if (num == 1)
+		{
+			return this;
+		}
+		return new BinaryExpression(operatorKind, scope, (operands[0] != null) ? operands[0].__n670671cd97404156226e5079(A_0) : null, (operands[1] != null) ? operands[1].__n670671cd97404156226e5079(A_0) : null, context);
+	}
+
+	public override ArrayRange Substitute(int A_0)
+	{
+		// In mode 1 the node is returned as is; otherwise both operands are substituted into a new
+		// node.
+		if (mode == 1)
+		{
+			return this;
+		}
+		return new BinaryExpression(operatorKind, scope, (operands[0] != null) ? operands[0].__n59e19706d51d39f66711c265(A_0) : null, (operands[1] != null) ? operands[1].__n59e19706d51d39f66711c265(A_0) : null, context);
+	}
+}

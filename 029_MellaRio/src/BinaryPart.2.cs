@@ -1,0 +1,6 @@
+class BinaryPart {
+	internal string  title;
+	internal string  contentType;
+	internal string  fileName;
+	internal byte[] data;
+}

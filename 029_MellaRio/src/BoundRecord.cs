@@ -1,0 +1,7 @@
+internal class BoundRecord : StyleCollection
+{
+    internal BoundRecord(SpreadsheetFactory factory, object parent)
+        : base(factory, parent)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+internal class BoundValue : ExternNameCollection
+{
+	internal BoundValue(ExcelObjectFactory factory, object parent)
+		: base(factory, parent)
+	{
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Side is write-only and Palette read-only. Only Angle can be read and set.
+/// </summary>
+internal interface BrushBuilderBase
+{
+    BorderSide3 Side { set; }
+    IColorPalette2 Palette { get; }
+    GradientAngle Angle { get; set; }
+}

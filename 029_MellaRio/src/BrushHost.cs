@@ -1,0 +1,12 @@
+using System;
+using System.Drawing;
+
+/// <summary>
+/// Implements IDisposable, so whoever holds one should dispose it when done.
+/// </summary>
+internal interface BrushHost : IDisposable
+{
+    bool IsEmpty { get; }
+    Color Color { get; }
+    TextAlign Alignment { get; }
+}

@@ -1,0 +1,9 @@
+using System;
+
+internal class CalculationException : Exception
+{
+    public CalculationException()
+    {
+    }
+
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Collections;
+
+internal class Canvas4 : CollectionBase
+{
+    private object owner;
+
+    internal Canvas4(object owner)
+    {
+        this.owner = owner;
+    }
+
+    public DiagramShape this[int index]
+    {
+        get
+        {
+            return (DiagramShape)this.InnerList[index];
+        }
+    }
+
+    public int Add(DiagramShape shape)
+    {
+        return this.InnerList.Add(shape);
+    }
+
+    public DiagramShape Add(SeriesSource source)
+    {
+        DiagramShape shape = new DiagramShape(this, source);
+        this.InnerList.Add(shape);
+        return shape;
+    }
+
+    public void AttachAll(RenderContext context)
+    {
+        IEnumerator enumerator = this.InnerList.GetEnumerator();
+        try
+        {
+            while (enumerator.MoveNext())
+            {
+                DiagramShape shape = (DiagramShape)enumerator.Current;
+                shape.Draw(context, false);
+            }
+        }
+        finally
+        {
+            IDisposable disposable;
+            if ((disposable = (enumerator as IDisposable)) != null)
+            {
+                disposable.Dispose();
+            }
+        }
+    }
+}

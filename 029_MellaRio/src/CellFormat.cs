@@ -1,0 +1,190 @@
+internal class CellFormat
+{
+    private ChartItem chartItem;
+    private TimedSwitch borders;
+    private CellStyle9 fonts;
+    private CellStyle5 patterns;
+    private CellFormat10 protection;
+    private ShapeFormat alignment;
+    private PlaybackState numberFormat;
+    internal int SizeEmus;
+
+    internal CellFormat(ChartItem chartItem)
+    {
+        this.chartItem = chartItem;
+    }
+
+    internal bool IsDefault()
+    {
+        if (borders != null || patterns != null || protection != null || alignment != null || numberFormat != null)
+        {
+            return false;
+        }
+        if (SizeEmus != 0)
+        {
+            return false;
+        }
+        return fonts == null || !fonts.HasTint();
+    }
+
+    internal Workbook2 Owner
+    {
+        get { return chartItem.ParentSheet(); }
+    }
+
+    internal TimedSwitch Borders
+    {
+        get
+        {
+            if (borders == null)
+            {
+                borders = new TimedSwitch();
+            }
+            return borders;
+        }
+        set { borders = value; }
+    }
+
+    internal TimedSwitch GetBorders()
+    {
+        return borders;
+    }
+
+    internal CellStyle9 Fonts
+    {
+        get
+        {
+            if (fonts == null)
+            {
+                fonts = new CellStyle9(this);
+            }
+            return fonts;
+        }
+        set { fonts = value; }
+    }
+
+    internal CellStyle9 GetFonts()
+    {
+        return fonts;
+    }
+
+    internal void ClearDefaults()
+    {
+        patterns = null;
+        protection = null;
+        alignment = null;
+    }
+
+    internal CellStyle5 Patterns
+    {
+        get
+        {
+            if (patterns == null)
+            {
+                patterns = new CellStyle5(this);
+            }
+            return patterns;
+        }
+        set { patterns = value; }
+    }
+
+    internal CellStyle5 GetPatterns()
+    {
+        return patterns;
+    }
+
+    internal CellFormat10 Protection
+    {
+        get
+        {
+            if (protection == null)
+            {
+                protection = new CellFormat10(this);
+            }
+            return protection;
+        }
+        set { protection = value; }
+    }
+
+    internal CellFormat10 GetProtection()
+    {
+        return protection;
+    }
+
+    internal ShapeFormat Alignment
+    {
+        get
+        {
+            if (alignment == null)
+            {
+                alignment = new ShapeFormat(this);
+            }
+            return alignment;
+        }
+        set { alignment = value; }
+    }
+
+    internal ShapeFormat GetAlignment()
+    {
+        return alignment;
+    }
+
+    internal PlaybackState NumberFormat
+    {
+        get
+        {
+            if (numberFormat == null)
+            {
+                numberFormat = new PlaybackState();
+            }
+            return numberFormat;
+        }
+        set { numberFormat = value; }
+    }
+
+    internal PlaybackState GetNumberFormat()
+    {
+        return numberFormat;
+    }
+
+    public double SizeInches
+    {
+        get { return SizeEmus / ExcelConstants.EmusPerPoint; }
+        set { SizeEmus = (int)(value * ExcelConstants.EmusPerPoint); }
+    }
+
+    internal void CopyFrom(CellFormat other)
+    {
+        if (other.borders != null)
+        {
+            borders = new TimedSwitch();
+            borders.CopyFrom(other.borders);
+        }
+        if (other.fonts != null)
+        {
+            fonts = new CellStyle9(this);
+            fonts.CopyFrom(other.fonts);
+        }
+        if (other.patterns != null)
+        {
+            patterns = new CellStyle5(this);
+            patterns.CopyFrom(other.patterns);
+        }
+        if (other.protection != null)
+        {
+            protection = new CellFormat10(this);
+            protection.CopyFrom(other.protection);
+        }
+        if (other.alignment != null)
+        {
+            alignment = new ShapeFormat(this);
+            alignment.CopyFrom(other.alignment);
+        }
+        if (other.numberFormat != null)
+        {
+            numberFormat = new PlaybackState();
+            numberFormat.CopyFrom(other.numberFormat);
+        }
+        SizeEmus = other.SizeEmus;
+    }
+}

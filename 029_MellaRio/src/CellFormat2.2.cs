@@ -1,0 +1,171 @@
+using System;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+
+[Serializable]
+internal class CellFormat2
+{
+	internal CellFormat2(RecordIndex2 record)
+	{
+		this.record = record;
+		this.ColorValue = new ColorSpec(false);
+		this.ColorValue.IsRelative = true;
+	}
+
+	internal CellFormat2(RecordIndex2 record, BorderEdge kind)
+	{
+		this.record = record;
+		this.ColorValue = new ColorSpec(false);
+		this.ColorValue.IsRelative = true;
+		this.kind = kind;
+	}
+
+	public Color Color
+	{
+		get
+		{
+			if (this.ColorValue.IsRelative)
+			{
+				return Color.Black;
+			}
+			return this.ColorValue.ToColor(this.record.Shape.Drawing.Workbook);
+		}
+		set
+		{
+			if (ColorHelper.IsEmpty(value) || value == Color.Black)
+			{
+				this.ColorValue.IsRelative = true;
+			}
+			else
+			{
+				this.ColorValue.SetMode((ColorMode)2, value.ToArgb());
+			}
+			this.ColorValue.ClearStops();
+			if (!this.record.Shape.IsDisplayed)
+			{
+				this.record.Shape.IsDisplayed = true;
+			}
+			SheetShape shape = this.record.Shape;
+			switch (this.kind)
+			{
+			case (BorderEdge)1:
+				shape.ChangeMask = shape.ChangeMask | 16777216u;
+				break;
+			case (BorderEdge)2:
+				shape.ChangeMask = shape.ChangeMask | 33554432u;
+				break;
+			case (BorderEdge)4:
+				shape.ChangeMask = shape.ChangeMask | 67108864u;
+				break;
+			case (BorderEdge)8:
+				shape.ChangeMask = shape.ChangeMask | 134217728u;
+				break;
+			case (BorderEdge)16:
+				shape.ChangeMask = shape.ChangeMask | 1073741824u;
+				break;
+			case (BorderEdge)32:
+				shape.ChangeMask = shape.ChangeMask | 536870912u;
+				break;
+			case (BorderEdge)63:
+				shape.ChangeMask = shape.ChangeMask | 268435456u;
+				break;
+			case (BorderEdge)64:
+				shape.ChangeMask = shape.ChangeMask | 2147483648u;
+				break;
+			}
+		}
+	}
+
+	internal BorderEdge Kind
+	{
+		get
+		{
+			return this.kind;
+		}
+		set
+		{
+			this.kind = value;
+		}
+	}
+
+	public BitField Pattern
+	{
+		get
+		{
+			return this.pattern;
+		}
+		set
+		{
+			this.pattern = value;
+			SheetShape shape = this.record.Shape;
+			if (shape == null)
+			{
+				return;
+			}
+			shape.IsDisplayed = true;
+			switch (this.kind)
+			{
+			case (BorderEdge)1:
+				shape.ChangeMask = shape.ChangeMask | 16777216u;
+				break;
+			case (BorderEdge)2:
+				shape.ChangeMask = shape.ChangeMask | 33554432u;
+				break;
+			case (BorderEdge)4:
+				shape.ChangeMask = shape.ChangeMask | 67108864u;
+				break;
+			case (BorderEdge)8:
+				shape.ChangeMask = shape.ChangeMask | 134217728u;
+				break;
+			case (BorderEdge)16:
+				shape.ChangeMask = shape.ChangeMask | 1073741824u;
+				break;
+			case (BorderEdge)32:
+				shape.ChangeMask = shape.ChangeMask | 536870912u;
+				break;
+			case (BorderEdge)63:
+				shape.ChangeMask = shape.ChangeMask | 268435456u;
+				break;
+			case (BorderEdge)64:
+				shape.ChangeMask = shape.ChangeMask | 2147483648u;
+				break;
+			}
+		}
+	}
+
+	internal void SetPattern(BitField pattern)
+	{
+		this.pattern = pattern;
+	}
+
+	internal void CopyFrom(CellFormat2 other)
+	{
+		if (other.ColorValue.Mode == (ColorMode)3 && other.record.Shape.Drawing != this.record.Shape.Drawing)
+		{
+			this.ColorValue.SetMode((ColorMode)2, other.ColorValue.ToRgb(other.record.Shape.Drawing.Workbook));
+		}
+		else
+		{
+			this.ColorValue.CopyFrom(other.ColorValue);
+		}
+		this.pattern = other.pattern;
+	}
+
+	internal bool DiffersFromInRange(CellFormat2 other, Workbook3 first, Workbook3 second)
+	{
+		return this.pattern == other.pattern && (this.pattern == 0 || !this.ColorValue.IsDifferentAppearance(other.ColorValue, first, second));
+	}
+
+	internal bool DiffersFrom(CellFormat2 other)
+	{
+		return this.pattern == other.pattern && (this.pattern == 0 || !this.ColorValue.IsDifferentFrom(other.ColorValue));
+	}
+
+	private RecordIndex2 record;
+
+	internal ColorSpec ColorValue;
+
+	private BorderEdge kind;
+
+	private BitField pattern;
+}

@@ -1,0 +1,74 @@
+using System;
+
+internal class CellFormatOptions : DrawingObject
+{
+	internal CellFormatOptions(ShapeCollection shapes)
+		: base(shapes, (ShapeKind)1, (object)shapes)
+	{
+	}
+
+	internal void CopyFrom(CellFormatOptions source, PropertyBag properties)
+	{
+		base.CopyFrom(source, properties);
+	}
+
+	public Alignment9 Flags()
+	{
+		return (Alignment9)Context.aubf().axqh((ushort)464, (PropertyKind)0);
+	}
+
+	public void Flags(Alignment9 value)
+	{
+		Context.aubf().axqi((ushort)464, (PropertyKind)0, (object)(int)value);
+	}
+
+	public ZoomLevel2 Alignment()
+	{
+		return (ZoomLevel2)Context.aubf().axqh((ushort)466, (PropertyKind)1);
+	}
+
+	public void Alignment(ZoomLevel2 value)
+	{
+		Context.aubf().axqi((ushort)466, (PropertyKind)0, (object)(int)value);
+	}
+
+	public SummaryType Weight()
+	{
+		return (SummaryType)Context.aubf().axqh((ushort)467, (PropertyKind)1);
+	}
+
+	public void Weight(SummaryType value)
+	{
+		Context.aubf().axqi((ushort)467, (PropertyKind)0, (object)(int)value);
+	}
+
+	public Alignment9 Mode9()
+	{
+		return (Alignment9)Context.aubf().axqh((ushort)465, (PropertyKind)0);
+	}
+
+	public void Mode(Alignment9 value)
+	{
+		Context.aubf().axqi((ushort)465, (PropertyKind)0, (object)(int)value);
+	}
+
+	public ZoomLevel2 Style26()
+	{
+		return (ZoomLevel2)Context.aubf().axqh((ushort)468, (PropertyKind)1);
+	}
+
+	public void Style(ZoomLevel2 value)
+	{
+		Context.aubf().axqi((ushort)468, (PropertyKind)0, (object)(int)value);
+	}
+
+	public SummaryType Level()
+	{
+		return (SummaryType)Context.aubf().axqh((ushort)469, (PropertyKind)1);
+	}
+
+	public void Level(SummaryType value)
+	{
+		Context.aubf().axqi((ushort)469, (PropertyKind)0, (object)(int)value);
+	}
+}

@@ -1,0 +1,6 @@
+internal class CellLink
+{
+    internal string Reference;
+    internal Hyperlink Target;
+    internal int Index;
+}

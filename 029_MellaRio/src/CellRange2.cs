@@ -1,0 +1,17 @@
+using System.Collections;
+
+internal class CellRange2
+{
+	internal int FirstRow;
+	internal int FirstColumn;
+	internal int LastRow;
+	internal int LastColumn;
+	internal int Depth;
+	internal object Tag;
+	internal bool IsLocked;
+	internal bool IsHidden;
+	internal Hashtable Attributes;
+	public CellRange2()
+	{
+	}
+}

@@ -1,0 +1,217 @@
+using System;
+using System.Text;
+using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
+
+internal class CellRecord5 : ByteSegment
+{
+	private const int StringKey = 14;
+
+	public CellRecord5(byte[] data, int offset)
+		: base(data, offset, 14)
+	{
+	}
+
+	public override ValueKind2 GetEmptyRange(ParseContext context)
+	{
+		return default(ValueKind2);
+	}
+
+	public override Operand Parse(ParseContext context)
+	{
+		byte[] data = Data();
+		int offset = Offset();
+		Workbook2 workbook = context.GetWorkbook();
+		ushort refIndex = BitConverter.ToUInt16(data, offset + 2);
+		int bookIndex = workbook.GetExternSheets().GetBookIndex(refIndex);
+		int sheetIndex = workbook.GetExternSheets().GetSheetIndex(refIndex);
+		if (bookIndex != workbook.GetSelfBookIndex())
+		{
+			return ErrorValue.Ref;
+		}
+		if (sheetIndex < 0)
+		{
+			return ErrorValue.Ref;
+		}
+		if (sheetIndex > workbook.Count)
+		{
+			return ErrorValue.Ref;
+		}
+		ushort options = BitConverter.ToUInt16(data, offset + 4);
+		int tableId = BitConverter.ToInt32(data, offset + 6);
+		CellFormula table = workbook.GetWorksheet(sheetIndex).GetTables().FindById(tableId);
+		if (table == null)
+		{
+			return ErrorValue.Ref;
+		}
+		if ((data[offset + 5] & 0x30) != 0)
+		{
+			return ErrorValue.Ref;
+		}
+		int firstColumn = BitConverter.ToUInt16(data, offset + 10);
+		int lastColumn = BitConverter.ToUInt16(data, offset + 12);
+		if (firstColumn >= table.GetColumns().Count)
+		{
+			return ErrorValue.Ref;
+		}
+		firstColumn = table.GetFirstColumn() + firstColumn;
+		lastColumn = table.GetFirstColumn() + lastColumn;
+		int firstRow = table.GetFirstRow();
+		int lastRow = table.GetLastRow();
+		int columnType = options & 3;
+		int rowType = (options >> 2) & 0x1F;
+		if (rowType == 8)
+		{
+			if (!table.IsTotalsRowShown())
+			{
+				return ErrorValue.Ref;
+			}
+			firstRow = (lastRow = table.GetLastRow());
+		}
+		else if (rowType == 16)
+		{
+			firstRow = (lastRow = context.Row);
+		}
+		else
+		{
+			if (table.HasHeaderRow())
+			{
+				firstRow++;
+			}
+			if (table.HasTotalsRow())
+			{
+				lastRow--;
+			}
+			if (columnType == 0)
+			{
+				firstColumn = table.GetFirstColumn();
+				lastColumn = table.GetLastColumn();
+			}
+		}
+		return new ReferenceFormula(new CellReference(workbook.GetExternSheets().GetSheet(refIndex), firstRow, firstColumn, lastRow, lastColumn));
+	}
+
+	public virtual AreaTag ToArea(ParseContext context, ValueKind2 kind)
+	{
+		return Parse(context).ToArea(context, kind);
+	}
+
+	public override Operand Evaluate(int row, int column, ParseContext context)
+	{
+		return Parse(context).Evaluate(row, column, context);
+	}
+
+	public override void AppendText(StringBuilder builder, ParseContext context)
+	{
+		byte[] data = Data();
+		int offset = Offset();
+		Workbook2 workbook = context.GetWorkbook();
+		ushort refIndex = BitConverter.ToUInt16(data, offset + 2);
+		int bookIndex = workbook.GetExternSheets().GetBookIndex(refIndex);
+		int sheetIndex = workbook.GetExternSheets().GetSheetIndex(refIndex);
+		if (bookIndex != workbook.GetSelfBookIndex())
+		{
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			return;
+		}
+		if (sheetIndex < 0)
+		{
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			return;
+		}
+		if (sheetIndex > workbook.Count)
+		{
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			return;
+		}
+		ushort options = BitConverter.ToUInt16(data, offset + 4);
+		int tableId = BitConverter.ToInt32(data, offset + 6);
+		CellFormula table = workbook.GetWorksheet(sheetIndex).GetTables().FindById(tableId);
+		if (table == null)
+		{
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			return;
+		}
+		if ((data[offset + 5] & 0x30) != 0)
+		{
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			return;
+		}
+		int firstColumn = BitConverter.ToUInt16(data, offset + 10);
+		int lastColumn = BitConverter.ToUInt16(data, offset + 12);
+		if (firstColumn >= table.GetColumns().Count)
+		{
+			builder.Append(CellsColor.Decrypt("", StringKey));
+		}
+		if (lastColumn >= table.GetColumns().Count)
+		{
+			lastColumn = firstColumn;
+		}
+		int columnType = options & 3;
+		int rowType = (options >> 2) & 0x1F;
+		if (rowType == 8)
+		{
+			builder.Append(table.GetName());
+			builder.Append('[');
+			builder.Append('[');
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			builder.Append(NameUtil.Escape(table.GetColumns().GetColumn(firstColumn).GetName()));
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			if (lastColumn != firstColumn)
+			{
+				builder.Append(CellsColor.Decrypt("", StringKey));
+				builder.Append(NameUtil.Escape(table.GetColumns().GetColumn(lastColumn).GetName()));
+				builder.Append(CellsColor.Decrypt("", StringKey));
+			}
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			return;
+		}
+		if (rowType == 16)
+		{
+			builder.Append(table.GetName());
+			builder.Append('[');
+			builder.Append('[');
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			builder.Append(NameUtil.Escape(table.GetColumns().GetColumn(firstColumn).GetName()));
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			if (lastColumn != firstColumn)
+			{
+				builder.Append(CellsColor.Decrypt("", StringKey));
+				builder.Append(NameUtil.Escape(table.GetColumns().GetColumn(lastColumn).GetName()));
+				builder.Append(CellsColor.Decrypt("", StringKey));
+			}
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			return;
+		}
+		if (columnType == 0)
+		{
+			builder.Append(table.GetName());
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			return;
+		}
+		bool insideTable = context.SheetIndex == sheetIndex
+			&& context.Row >= table.GetFirstRow()
+			&& context.Row <= table.GetLastRow()
+			&& context.Column >= table.GetFirstColumn()
+			&& context.Column <= table.GetLastColumn();
+		if (!insideTable)
+		{
+			builder.Append(table.GetName());
+		}
+		builder.Append('[');
+		if (firstColumn != lastColumn)
+		{
+			builder.Append('[');
+			builder.Append(NameUtil.Escape(table.GetColumns().GetColumn(firstColumn).GetName()));
+			builder.Append(CellsColor.Decrypt("", StringKey));
+			builder.Append(NameUtil.Escape(table.GetColumns().GetColumn(lastColumn).GetName()));
+			builder.Append(']');
+		}
+		else
+		{
+			builder.Append(NameUtil.Escape(table.GetColumns().GetColumn(firstColumn).GetName()));
+		}
+		builder.Append(']');
+	}
+}

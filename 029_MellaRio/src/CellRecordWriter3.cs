@@ -1,0 +1,108 @@
+using System;
+
+internal class CellRecordWriter3 : RecordBase
+{
+	internal CellRecordWriter3()
+	{
+		base.eml(433);
+	}
+
+	internal void WriteCellRecord(SegmentReader reader)
+	{
+		FormulaRecord2 formula = reader.Source;
+		int length;
+		if (reader.amle == null)
+		{
+			length = 12;
+		}
+		else
+		{
+			length = reader.amle.emg() + 6;
+		}
+		int dataLength = 0;
+		int altLength = 0;
+		TokenKind token = formula.Token;
+		ValueKind10 kind = formula.KindValue;
+		byte[] data;
+		if (reader.Data == null)
+		{
+			formula.RecomputeParsed();
+			data = formula.ParsedFormula();
+		}
+		else
+		{
+			token = TokenKind.Kind1;
+			data = reader.Data;
+		}
+		if (token == TokenKind.Kind1)
+		{
+			kind = ValueKind10.Kind6;
+		}
+		length += data.Length - 2;
+		dataLength = data.Length - 2;
+		if (token == TokenKind.Kind0 && formula.AltParsedFormula() != null && (kind == ValueKind10.Kind0 || kind == ValueKind10.Kind7))
+		{
+			length += formula.AltParsedFormula().Length - 2;
+			altLength = formula.AltParsedFormula().Length - 2;
+		}
+		this.emh((short)length);
+		this.emd = new byte[this.emg()];
+		int offset = 0;
+		switch (token)
+		{
+		case TokenKind.Kind0:
+			this.emd[offset] = 1;
+			break;
+		case TokenKind.Kind1:
+			this.emd[offset] = 2;
+			break;
+		}
+		this.emd[offset + 1] = CellRecordWriter3.ToTypeCode(kind);
+		offset += 2;
+		Array.Copy(BitConverter.GetBytes((short)dataLength), 0, this.emd, offset, 2);
+		Array.Copy(BitConverter.GetBytes((short)altLength), 0, this.emd, offset + 2, 2);
+		offset += 4;
+		if (reader.amle == null)
+		{
+			offset += 6;
+		}
+		else
+		{
+			Array.Copy(reader.amle.emj(), 0, this.emd, offset, reader.amle.emg());
+			offset += reader.amle.emg();
+		}
+		Array.Copy(data, 2, this.emd, offset, data.Length - 2);
+		offset += data.Length - 2;
+		if (kind == ValueKind10.Kind0 || kind == ValueKind10.Kind7)
+		{
+			byte[] alt = formula.AltParsedFormula();
+			Array.Copy(alt, 2, this.emd, offset, alt.Length - 2);
+			offset += alt.Length - 2;
+		}
+	}
+
+	internal static byte ToTypeCode(ValueKind10 kind)
+	{
+		switch (kind)
+		{
+		case ValueKind10.Kind0:
+			return 1;
+		case ValueKind10.Kind1:
+			return 3;
+		case ValueKind10.Kind2:
+			return 5;
+		case ValueKind10.Kind3:
+			return 7;
+		case ValueKind10.Kind4:
+			return 6;
+		case ValueKind10.Kind5:
+			return 8;
+		case ValueKind10.Kind7:
+			return 2;
+		case ValueKind10.Kind8:
+			return 4;
+		default:
+			return 0;
+		}
+	}
+}

@@ -1,0 +1,197 @@
+using System;
+
+internal partial struct CellRenderer3 {
+    internal static void DrawGridLines(Canvas canvas, ChartLayout layout, System.Drawing.Rectangle bounds, bool rotated, ChartSeriesGroup group) {
+        if (DrawingUtils.IsDegenerate(bounds)) {
+            return;
+        }
+        if (!layout.SecondaryAxis().avny() && !layout.TertiaryAxis().avny()) {
+            return;
+        }
+
+        ElementKind kind = layout.Connection();
+        bool category = kind == ElementKind.Category || kind == ElementKind.Series;
+        int span;
+        if (rotated) {
+            span = category ? bounds.Height : bounds.Width;
+        } else {
+            span = category ? bounds.Width : bounds.Height;
+        }
+        // Lines are horizontal when rotation and category-ness agree. An unrotated value axis
+        // therefore gets horizontal lines across the plot.
+        bool horizontal = rotated == category;
+
+        double scale;
+        bool isDateAxis = layout.__n4e07408562bedb8b60ce05c1() == Orientation2.Date && category;
+        double maximum = layout.Fill() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
+        double majorUnit = layout.Fill() ? DrawingUtils.Log10Value(layout.TopMargin()) : layout.TopMargin();
+        bool stepByCategory = !group.IsPercentType() && category;
+        double upper, minimum;
+
+        if (stepByCategory) {
+            upper = (int)layout.LeftMargin();
+            minimum = (int)layout.BottomMargin();
+            bool between = layout.Model().aepb().__n5feceb66ffc86f38d952786c() || layout.Model().__n624b60c58c9d8bfb6ff1886c();
+            int count;
+            if (isDateAxis) {
+                if (between) {
+                    count = avno(layout.PrimaryUnit(), (int)upper, (int)minimum, layout.Model().__n9f14025af0065b30e47e23eb()) + 1;
+                    maximum = avnm(layout.PrimaryUnit(), layout.PaperSize(), 1, (int)maximum, layout.Model().__n9f14025af0065b30e47e23eb());
+                } else {
+                    count = avno(layout.PrimaryUnit(), (int)upper, (int)minimum, layout.Model().__n9f14025af0065b30e47e23eb());
+                    if (count == 0) {
+                        count = 1;
+                    }
+                }
+            } else {
+                if (between) {
+                    // In the between layout the lines sit on slot boundaries, so one extra slot is
+                    // counted. The maximum is also raised by one so the last boundary is still
+                    // reached by the major loop.
+                    count = (int)upper - (int)minimum + 1;
+                    maximum++;
+                } else {
+                    count = (int)upper - (int)minimum;
+                    // When upper equals minimum the count would be zero, so it is kept at 1 to
+                    // keep the division finite.
+                    if (count == 0) {
+                        count = 1;
+                    }
+                }
+            }
+            // Each category gets an equal slot. For example, a span of 400 over a count of 8 gives
+            // 50 pixels per step.
+            scale = (double)span / (double)count;
+        } else {
+            upper = layout.Fill() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
+            minimum = layout.Fill() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
+            // On a log axis, minimum and upper are exponents, so the scale is pixels per decade.
+            // For example, 0 to 3 over 300 pixels gives 100 per decade.
+            scale = span / (upper - minimum);
+        }
+
+        if (layout.SecondaryAxis().avny() && majorUnit > 0d) {
+            double value = minimum;
+            while (value <= maximum) {
+                double offset;
+                if (isDateAxis) {
+                    int units = avno(layout.PrimaryUnit(), (int)value, (int)minimum, layout.Model().__n9f14025af0065b30e47e23eb());
+                    offset = scale * units;
+                } else {
+                    offset = scale * (value - minimum);
+                }
+                // End lines are skipped only when the model's edge setting is on. Values in
+                // between are always drawn.
+                bool atEdge = layout.Model().aeph().aemp().avny() && (value == minimum || value == maximum);
+                if (!atEdge) {
+                    if (horizontal) {
+                        // FitToPage reverses the direction: offsets are measured from the top edge
+                        // instead of up from the bottom.
+                        float lineY = (float)(layout.FitToPage() ? bounds.Y + offset : bounds.Bottom - offset);
+                        LineStyleRenderer.DrawLineCoords(canvas, bounds.X, lineY, bounds.Right, lineY, layout.SecondaryAxis());
+                    } else {
+                        // With FitToPage, offsets run leftward from the right edge instead of from
+                        // the left.
+                        float lineX = (float)(layout.FitToPage() ? bounds.Right - offset : bounds.X + offset);
+                        LineStyleRenderer.DrawLineCoords(canvas, lineX, bounds.Y, lineX, bounds.Bottom, layout.SecondaryAxis());
+                    }
+                }
+                if (isDateAxis) {
+                    value = avnm(layout.PrimaryUnit(), layout.PaperSize(), (int)majorUnit, (int)value, layout.Model().__n9f14025af0065b30e47e23eb());
+                } else if (stepByCategory) {
+                    // Category steps are multiplied by FirstPageNumber, so the major unit counts
+                    // groups of that many categories.
+                    value += majorUnit * layout.FirstPageNumber();
+                } else {
+                    value = DrawingUtils.AddWithPrecision(value, majorUnit);
+                }
+            }
+        }
+
+        if (layout.Fill()) {
+            double minorBase = layout.RightMargin();
+            int exponent = DrawingUtils.avmo(minorBase);
+            double logStep = layout.Fill() ? DrawingUtils.Log10Value(minorBase) : minorBase;
+            if (!layout.TertiaryAxis().avny() || !(minorBase > 0d)) {
+                return;
+            }
+            // The loop runs one step past maximum so that minor lines inside the last decade are
+            // still visited. The logValue check below drops any that overshoot.
+            for (double decade = minimum; decade <= maximum + logStep; decade = DrawingUtils.AddWithPrecision(decade, logStep)) {
+                for (int k = 1; k <= 10; k++) {
+                    // This yields k^exponent times 10^decade, converted back to log form. With
+                    // exponent 1 and decade 2, k = 3 gives log10(300).
+                    double logValue = System.Math.Pow((double)k, (double)exponent) * System.Math.Pow(10d, decade);
+                    logValue = DrawingUtils.Log10Value(logValue);
+                    // k = 1 in a later decade is the same position as k = 10 of the decade before,
+                    // so it is drawn only for the first decade.
+                    if (k == 1 && decade != minimum) {
+                        continue;
+                    }
+                    if (!(logValue <= maximum)) {
+                        continue;
+                    }
+                    double logOffset = scale * (logValue - minimum);
+                    if (horizontal) {
+                        float lineY = (float)(layout.FitToPage() ? bounds.Y + logOffset : bounds.Bottom - logOffset);
+                        LineStyleRenderer.DrawLineCoords(canvas, bounds.X, lineY, bounds.Right, lineY, layout.TertiaryAxis());
+                    } else {
+                        float lineX = (float)(layout.FitToPage() ? bounds.Right - logOffset : bounds.X + logOffset);
+                        LineStyleRenderer.DrawLineCoords(canvas, lineX, bounds.Y, lineX, bounds.Bottom, layout.TertiaryAxis());
+                    }
+                }
+            }
+            return;
+        }
+
+        double minorUnit = layout.RightMargin();
+        if (!layout.TertiaryAxis().avny() || !(minorUnit > 0d)) {
+            return;
+        }
+        int step = 0;
+        if (isDateAxis) {
+            int next = avnm(layout.PrimaryUnit(), layout.PaperSize(), (int)majorUnit, (int)minimum, layout.Model().__n9f14025af0065b30e47e23eb());
+            // The step is the number of date units in one major step from minimum. Minor positions
+            // that are a multiple of it coincide with major lines.
+            step = avno(layout.PrimaryUnit(), next, (int)minimum, layout.Model().__n9f14025af0065b30e47e23eb());
+        }
+        double minorValue = minimum;
+        while (minorValue <= maximum) {
+            bool onMajorLine = false;
+            double minorOffset;
+            if (isDateAxis) {
+                int units = avno(layout.PrimaryUnit(), (int)minorValue, (int)minimum, layout.Model().__n9f14025af0065b30e47e23eb());
+                minorOffset = scale * units;
+                // A minor line is suppressed only when major lines are enabled. Otherwise it is
+                // still drawn at that position.
+                if (units % step == 0 && layout.SecondaryAxis().avny()) {
+                    onMajorLine = true;
+                }
+            } else {
+                minorOffset = scale * (minorValue - minimum);
+                // A zero remainder means this minor value falls on a major line. It is then left
+                // to the major pass, but only if major lines are drawn at all.
+                if (DrawingUtils.SubtractWithPrecision(minorValue, minimum) % majorUnit == 0d && layout.SecondaryAxis().avny()) {
+                    onMajorLine = true;
+                }
+            }
+            bool atEdge = layout.Model().aeph().aemp().avny() && (minorValue == minimum || minorValue == maximum);
+            if (!atEdge && !onMajorLine) {
+                if (horizontal) {
+                    float lineY = (float)(layout.FitToPage() ? bounds.Y + minorOffset : bounds.Bottom - minorOffset);
+                    LineStyleRenderer.DrawLineCoords(canvas, bounds.X, lineY, bounds.Right, lineY, layout.TertiaryAxis());
+                } else {
+                    float lineX = (float)(layout.FitToPage() ? bounds.Right - minorOffset : bounds.X + minorOffset);
+                    LineStyleRenderer.DrawLineCoords(canvas, lineX, bounds.Y, lineX, bounds.Bottom, layout.TertiaryAxis());
+                }
+            }
+            if (isDateAxis) {
+                minorValue = avnm(layout.PrimaryUnit(), layout.PaperSource(), (int)minorUnit, (int)minorValue, layout.Model().__n9f14025af0065b30e47e23eb());
+            } else if (stepByCategory) {
+                minorValue += minorUnit * layout.FirstPageNumber();
+            } else {
+                minorValue = DrawingUtils.AddWithPrecision(minorValue, minorUnit);
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+internal enum CellStyle2
+{
+    Default,
+    Custom
+}

@@ -1,0 +1,328 @@
+internal partial class CellTokenMapper
+{
+	internal static string KindToString(BitField A_0)
+	{
+		switch (A_0)
+		{
+		case BitField.a:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.b:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.c:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.d:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.e:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.f:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.g:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.h:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.i:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.j:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.k:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.l:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.m:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		case BitField.n:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
+		}
+		throw new RecordException(ErrorCode.g, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
+	}
+
+	internal static BitField ParseKind(string A_0)
+	{
+		if (A_0 != null)
+		{
+			if (global::FunctionTable.azpt == null)
+			{
+				global::System.Collections.Generic.Dictionary<string, int> dictionary = new global::System.Collections.Generic.Dictionary<string, int>(14);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 0);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 1);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 2);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 3);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 4);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 5);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 6);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 7);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 8);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 9);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 10);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 11);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 12);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3), 13);
+				global::FunctionTable.azpt = dictionary;
+			}
+			int num;
+			if (global::FunctionTable.azpt.TryGetValue(A_0, out num))
+			{
+				switch (num)
+				{
+				case 0:
+					return BitField.e;
+				case 1:
+					return BitField.d;
+				case 2:
+					return BitField.f;
+				case 3:
+					return BitField.c;
+				case 4:
+					return BitField.n;
+				case 5:
+					return BitField.b;
+				case 6:
+					return BitField.l;
+				case 7:
+					return BitField.j;
+				case 8:
+					return BitField.h;
+				case 9:
+					return BitField.k;
+				case 10:
+					return BitField.a;
+				case 11:
+					return BitField.i;
+				case 12:
+					return BitField.m;
+				case 13:
+					return BitField.g;
+				}
+			}
+		}
+		throw new RecordException(ErrorCode.g, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3));
+	}
+
+	internal static string FlagToString(Alignment7 A_0)
+	{
+		switch (A_0)
+		{
+		case Alignment7.b:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
+		case Alignment7.c:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
+		case Alignment7.d:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
+		case Alignment7.e:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
+		case Alignment7.f:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
+		case Alignment7.g:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
+		case Alignment7.h:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
+		case Alignment7.i:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14);
+		}
+		throw new RecordException(ErrorCode.g, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14));
+	}
+
+	internal static Alignment7 ParseFlag(string A_0)
+	{
+		string text = A_0.ToLower();
+		if (text != null)
+		{
+			if (global::FunctionTable.azpu == null)
+			{
+				global::System.Collections.Generic.Dictionary<string, int> dictionary = new global::System.Collections.Generic.Dictionary<string, int>(8);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), 0);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), 1);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), 2);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), 3);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), 4);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), 5);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), 6);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), 7);
+				global::FunctionTable.azpu = dictionary;
+			}
+			int num;
+			if (global::FunctionTable.azpu.TryGetValue(text, out num))
+			{
+				switch (num)
+				{
+				case 0:
+					return Alignment7.f;
+				case 1:
+					return Alignment7.h;
+				case 2:
+					return Alignment7.b;
+				case 3:
+					return Alignment7.i;
+				case 4:
+					return Alignment7.g;
+				case 5:
+					return Alignment7.c;
+				case 6:
+					return Alignment7.d;
+				case 7:
+					return Alignment7.e;
+				}
+			}
+		}
+		throw new RecordException(ErrorCode.g, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9));
+	}
+
+	internal static string FlagToCode(Alignment7 A_0)
+	{
+		switch (A_0)
+		{
+		case Alignment7.a:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0);
+		case Alignment7.b:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0);
+		case Alignment7.d:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0);
+		case Alignment7.g:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0);
+		case Alignment7.j:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0);
+		}
+		throw new RecordException(ErrorCode.g, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0));
+	}
+
+	internal static Alignment7 ParseFlagCode(string A_0)
+	{
+		if (A_0 != null)
+		{
+			if (A_0 == global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4))
+			{
+				return Alignment7.j;
+			}
+			if (A_0 == global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4))
+			{
+				return Alignment7.b;
+			}
+			if (A_0 == global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4))
+			{
+				return Alignment7.a;
+			}
+			if (A_0 == global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4))
+			{
+				return Alignment7.g;
+			}
+			if (A_0 == global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4))
+			{
+				return Alignment7.d;
+			}
+		}
+		throw new RecordException(ErrorCode.g, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4));
+	}
+
+	internal static int ReadIntAttribute(global::System.Xml.XmlTextReader A_0)
+	{
+		string attribute = A_0.GetAttribute(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10));
+		if (attribute == null)
+		{
+			return 0;
+		}
+		return ParseInt32(attribute);
+	}
+
+	internal static CellScope ParseMode(string A_0)
+	{
+		if (A_0 != null)
+		{
+			if (A_0 == global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19))
+			{
+				return CellScope.a;
+			}
+			if (A_0 == global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19))
+			{
+				return CellScope.c;
+			}
+			if (A_0 == global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19))
+			{
+				return CellScope.b;
+			}
+		}
+		throw new RecordException(ErrorCode.g, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
+	}
+
+	internal static LevelKind ParseCategory(string A_0)
+	{
+		if (A_0 != null)
+		{
+			if (global::FunctionTable.azpv == null)
+			{
+				global::System.Collections.Generic.Dictionary<string, int> dictionary = new global::System.Collections.Generic.Dictionary<string, int>(11);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), 0);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), 1);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), 2);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), 3);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), 4);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), 5);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), 6);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), 7);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), 8);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), 9);
+				dictionary.Add(global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), 10);
+				global::FunctionTable.azpv = dictionary;
+			}
+			int num;
+			if (global::FunctionTable.azpv.TryGetValue(A_0, out num))
+			{
+				switch (num)
+				{
+				case 0:
+					return LevelKind.c;
+				case 1:
+					return LevelKind.b;
+				case 2:
+					return LevelKind.a;
+				case 3:
+					return LevelKind.d;
+				case 4:
+					return LevelKind.f;
+				case 5:
+					return LevelKind.g;
+				case 6:
+					return LevelKind.h;
+				case 7:
+					return LevelKind.i;
+				case 8:
+					return LevelKind.e;
+				case 9:
+					return LevelKind.k;
+				case 10:
+					return LevelKind.j;
+				}
+			}
+		}
+		throw new RecordException(ErrorCode.g, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
+	}
+
+	internal static string CategoryToString(LevelKind A_0)
+	{
+		switch (A_0)
+		{
+		case LevelKind.a:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
+		case LevelKind.b:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
+		case LevelKind.c:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
+		case LevelKind.d:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
+		case LevelKind.e:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
+		case LevelKind.f:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
+		case LevelKind.g:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
+		case LevelKind.h:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
+		case LevelKind.i:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
+		case LevelKind.j:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
+		case LevelKind.k:
+			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
+		}
+		throw new RecordException(ErrorCode.g, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8));
+	}
+}

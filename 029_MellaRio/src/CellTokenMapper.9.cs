@@ -1,0 +1,210 @@
+using System.Collections.Generic;
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal partial class CellTokenMapper {
+	internal static string ToDisplayName(CellFieldKind field, TokenKind3 token) {
+		int key = 4;
+		if (SegmentCollection2.IsBorderKind(token)) {
+			switch (field) {
+			case CellFieldKind.General: return RecordTableEnumerator.b("", key);
+			case CellFieldKind.Number: return null;
+			case CellFieldKind.Currency: return RecordTableEnumerator.b("", key);
+			case CellFieldKind.Date: return RecordTableEnumerator.b("", key);
+			case CellFieldKind.Text: return RecordTableEnumerator.b("", key);
+			}
+			return null;
+		}
+		if (SegmentCollection2.IsSpacingKind(token) || SegmentCollection2.IsVisibleKind(token)) {
+			switch (field) {
+			case CellFieldKind.General: return RecordTableEnumerator.b("", key);
+			case CellFieldKind.Number: return RecordTableEnumerator.b("", key);
+			case CellFieldKind.Currency: return RecordTableEnumerator.b("", key);
+			case CellFieldKind.Date: return RecordTableEnumerator.b("", key);
+			}
+			return null;
+		}
+		if (SegmentCollection2.IsFilterKind(token) || SegmentCollection2.IsLinkKind(token) || SegmentCollection2.IsPrintKind(token)) {
+			switch (field) {
+			case CellFieldKind.General: return RecordTableEnumerator.b("", key);
+			case CellFieldKind.Number: return null;
+			case CellFieldKind.Currency: return null;
+			case CellFieldKind.Date: return null;
+			case CellFieldKind.Time: return RecordTableEnumerator.b("", key);
+			case CellFieldKind.Percent: return RecordTableEnumerator.b("", key);
+			case CellFieldKind.Fraction: return RecordTableEnumerator.b("", key);
+			case CellFieldKind.Scientific: return RecordTableEnumerator.b("", key);
+			}
+			return null;
+		}
+		return null;
+	}
+
+	internal static CellFieldKind ParseTokenKind2(string value) {
+		string name;
+		int index;
+		int key = 12;
+		if ((name = value) != null) {
+			if (FunctionTable.azqc == null) {
+				Dictionary<string, int> table = new Dictionary<string, int>(10);
+				table.Add(RecordTableEnumerator.b("", key), 0);
+				table.Add(RecordTableEnumerator.b("", key), 1);
+				table.Add(RecordTableEnumerator.b("", key), 2);
+				table.Add(RecordTableEnumerator.b("", key), 3);
+				table.Add(RecordTableEnumerator.b("", key), 4);
+				table.Add(RecordTableEnumerator.b("", key), 5);
+				table.Add(RecordTableEnumerator.b("", key), 6);
+				table.Add(RecordTableEnumerator.b("", key), 7);
+				table.Add(RecordTableEnumerator.b("", key), 8);
+				table.Add(RecordTableEnumerator.b("", key), 9);
+				FunctionTable.azqc = table;
+			}
+			if (FunctionTable.azqc.TryGetValue(name, out index)) {
+				switch (index) {
+				case 0: return CellFieldKind.Date;
+				case 1: return CellFieldKind.Time;
+				case 2: return CellFieldKind.Percent;
+				case 3: return CellFieldKind.Text;
+				case 4: return CellFieldKind.General;
+				case 5: return CellFieldKind.Number;
+				case 6: return CellFieldKind.Currency;
+				case 7: return CellFieldKind.Fraction;
+				case 8: return CellFieldKind.Scientific;
+				case 9: return CellFieldKind.Special;
+				}
+			}
+		}
+		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
+	}
+
+	internal static string ToDisplayName(Alignment3 value) {
+		int key = 10;
+		switch (value) {
+		case Alignment3.Near: return RecordTableEnumerator.b("", key);
+		case Alignment3.Center: return RecordTableEnumerator.b("", key);
+		case Alignment3.Far: return RecordTableEnumerator.b("", key);
+		}
+		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
+	}
+
+	internal static Alignment3 ParseBorderStyle(string value) {
+		string name;
+		int key = 13;
+		if ((name = value) != null) {
+			if (name == RecordTableEnumerator.b("", key)) return Alignment3.Center;
+			if (name == RecordTableEnumerator.b("", key)) return Alignment3.Far;
+			if (name == RecordTableEnumerator.b("", key)) return Alignment3.Near;
+		}
+		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
+	}
+
+	internal static string ToDisplayName(CellKind7 value) {
+		int key = 16;
+		switch (value) {
+		case CellKind7.Blank: return RecordTableEnumerator.b("", key);
+		case CellKind7.Number: return RecordTableEnumerator.b("", key);
+		case CellKind7.Text: return RecordTableEnumerator.b("", key);
+		case CellKind7.Boolean: return RecordTableEnumerator.b("", key);
+		case CellKind7.Error: return RecordTableEnumerator.b("", key);
+		case CellKind7.Formula: return RecordTableEnumerator.b("", key);
+		}
+		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
+	}
+
+	internal static CellKind7 ParseChartKind(string value) {
+		string name;
+		int index;
+		int key = 15;
+		if ((name = value) != null) {
+			if (FunctionTable.azqd == null) {
+				Dictionary<string, int> table = new Dictionary<string, int>(6);
+				table.Add(RecordTableEnumerator.b("", key), 0);
+				table.Add(RecordTableEnumerator.b("", key), 1);
+				table.Add(RecordTableEnumerator.b("", key), 2);
+				table.Add(RecordTableEnumerator.b("", key), 3);
+				table.Add(RecordTableEnumerator.b("", key), 4);
+				table.Add(RecordTableEnumerator.b("", key), 5);
+				FunctionTable.azqd = table;
+			}
+			if (FunctionTable.azqd.TryGetValue(name, out index)) {
+				switch (index) {
+				case 0: return CellKind7.Number;
+				case 1: return CellKind7.Blank;
+				case 2: return CellKind7.Text;
+				case 3: return CellKind7.Boolean;
+				case 4: return CellKind7.Error;
+				case 5: return CellKind7.Formula;
+				}
+			}
+		}
+		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
+	}
+
+	internal static string ToDisplayName(ValueKind11 value) {
+		int key = 11;
+		switch (value) {
+		case ValueKind11.Empty: return RecordTableEnumerator.b("", key);
+		case ValueKind11.Numeric: return RecordTableEnumerator.b("", key);
+		case ValueKind11.Logical: return RecordTableEnumerator.b("", key);
+		}
+		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
+	}
+
+	internal static ValueKind11 ParseScopeKind(string value) {
+		string name;
+		int key = 10;
+		if ((name = value) != null) {
+			if (name == RecordTableEnumerator.b("", key)) return ValueKind11.Empty;
+			if (name == RecordTableEnumerator.b("", key)) return ValueKind11.Numeric;
+			if (name == RecordTableEnumerator.b("", key)) return ValueKind11.Logical;
+		}
+		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
+	}
+
+	internal static string ToDisplayName(CellKind2 value) {
+		int key = 4;
+		switch (value) {
+		case CellKind2.Empty: return RecordTableEnumerator.b("", key);
+		case CellKind2.Value: return RecordTableEnumerator.b("", key);
+		case CellKind2.Formula: return RecordTableEnumerator.b("", key);
+		case CellKind2.Shared: return RecordTableEnumerator.b("", key);
+		case CellKind2.Array: return RecordTableEnumerator.b("", key);
+		}
+		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
+	}
+
+	internal static CellKind2 ParseCellKind(string value) {
+		string name;
+		int key = 17;
+		if ((name = value) != null) {
+			if (name == RecordTableEnumerator.b("", key)) return CellKind2.Value;
+			if (name == RecordTableEnumerator.b("", key)) return CellKind2.Formula;
+			if (name == RecordTableEnumerator.b("", key)) return CellKind2.Shared;
+			if (name == RecordTableEnumerator.b("", key)) return CellKind2.Array;
+			if (name == RecordTableEnumerator.b("", key)) return CellKind2.Empty;
+		}
+		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
+	}
+
+	internal static string ToDisplayName(SeparatorKind value) {
+		int key = 13;
+		switch (value) {
+		case SeparatorKind.Comma: return RecordTableEnumerator.b("", key);
+		case SeparatorKind.Semicolon: return RecordTableEnumerator.b("", key);
+		case SeparatorKind.Tab: return RecordTableEnumerator.b("", key);
+		case SeparatorKind.Space: return RecordTableEnumerator.b("", key);
+		case SeparatorKind.Pipe: return RecordTableEnumerator.b("", key);
+		case SeparatorKind.Other: return RecordTableEnumerator.b("", key);
+		}
+		throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", key));
+	}
+
+	internal static SeparatorKind ParseSeparatorKind(string value) {
+		int key = 17;
+		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return SeparatorKind.Tab;
+		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return SeparatorKind.Pipe;
+		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return SeparatorKind.Space;
+		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return SeparatorKind.Semicolon;
+		if (value.IndexOf(RecordTableEnumerator.b("", key)) != -1) return SeparatorKind.Other;
+		return SeparatorKind.Tab;
+	}
+}

@@ -1,0 +1,830 @@
+using System;
+using System.Collections;
+
+internal class ChartElementFormat
+{
+    #region Fields
+
+    internal ArrayList Items;
+    private SheetContext workbook;
+    private RowHeightMode kind;
+    private ColorFormat fill;
+    private object numericValue;
+    private object alternateValue;
+    private double width;
+    private double minimumSize;
+    private ElementRecord border;
+    private double scale;
+    internal bool IsCustom;
+    private ValueKind5 valueMode;
+    private bool isChanged;
+    private bool isHidden;
+    private bool isLocked;
+    private CellEditor glow;
+    private LegendPosition linkedSeries;
+    private ChartLabel dataLabels;
+    private TextBlock2 textFormat;
+    internal bool IsLinked;
+    private Precision2 marker;
+    private AlignmentMode3 frame;
+    private AlignmentMode3 secondFrame;
+    private AlignmentMode3 thirdFrame;
+    private bool isFilled;
+    private ElementRecord line;
+    private ElementRecord secondLine;
+    private ChartItem effectShadow;
+    private ChartItem effectReflection;
+    private ChartItem effectSoftEdge;
+    internal string Name = "";
+    private ImageFormat3 mode = ImageFormat3.Automatic;
+    private bool isAutomatic = true;
+    private bool hasAlternate = true;
+    private bool isDefault = true;
+    private bool isAutoSize = true;
+    private RowLayout2 fillType = RowLayout2.Inside;
+    private RowLayout2 lineType = RowLayout2.Outside;
+    private SaveMode unit = SaveMode.NextToAxis;
+    private double blurRadius = 10d;
+    private bool isVisible = true;
+    private int columnCount = 1;
+    private bool hasHeader = true;
+    private int columnIndex = 1;
+    private bool isEnabled = true;
+    private bool frameVisible = true;
+    private bool isInitialized = true;
+
+    #endregion
+
+    #region Constructor
+
+    internal ChartElementFormat(RowHeightMode kind, bool isFilled, SheetContext workbook)
+    {
+        this.workbook = workbook;
+        this.kind = kind;
+        if (kind == RowHeightMode.Category)
+            this.scale = 1d;
+
+        IsFilled = isFilled;
+    }
+
+    #endregion
+
+    #region Properties
+
+    internal SheetContext Workbook
+    {
+        get { return workbook; }
+    }
+
+    internal RowHeightMode Kind
+    {
+        get { return kind; }
+        set { kind = value; }
+    }
+
+    internal ImageFormat3 Mode
+    {
+        get { return mode; }
+        set { mode = value; }
+    }
+
+    public ColorFormat Fill
+    {
+        get
+        {
+            if (fill == null)
+                fill = new ColorFormat(workbook, this);
+            return fill;
+        }
+    }
+
+    internal ColorFormat FillOrNull()
+    {
+        return fill;
+    }
+
+    internal bool IsAutomaticInternal
+    {
+        get { return isAutomatic; }
+    }
+
+    public bool IsAutomatic
+    {
+        get { return isAutomatic; }
+        set { isAutomatic = value; }
+    }
+
+    public object NumericValue
+    {
+        get { return numericValue; }
+        set
+        {
+            if (value == null)
+            {
+                isAutomatic = true;
+                return;
+            }
+
+            switch (Type.GetTypeCode(value.GetType()))
+            {
+                case TypeCode.SByte:
+                    numericValue = (double)(sbyte)value;
+                    break;
+                case TypeCode.Byte:
+                    numericValue = (double)(byte)value;
+                    break;
+                case TypeCode.Int16:
+                    numericValue = (double)(short)value;
+                    break;
+                case TypeCode.UInt16:
+                    numericValue = (double)(ushort)value;
+                    break;
+                case TypeCode.Int32:
+                    numericValue = (double)(int)value;
+                    break;
+                case TypeCode.UInt32:
+                    numericValue = (double)(uint)value;
+                    break;
+                case TypeCode.Int64:
+                    numericValue = (double)(long)value;
+                    break;
+                case TypeCode.UInt64:
+                    numericValue = (double)(ulong)value;
+                    break;
+                case TypeCode.Single:
+                    numericValue = (double)(float)value;
+                    break;
+                case TypeCode.Decimal:
+                    numericValue = (double)(decimal)value;
+                    break;
+                case TypeCode.Double:
+                case TypeCode.DateTime:
+                    numericValue = value;
+                    break;
+                default:
+                    throw new CriteriaException(StatusCode.InvalidArgument, "Unsupported value type.");
+            }
+            isAutomatic = false;
+        }
+    }
+
+    internal void NumericValueRaw(object value)
+    {
+        numericValue = value;
+    }
+
+    internal void AlternateValueRaw(object value)
+    {
+        alternateValue = value;
+    }
+
+    public bool HasAlternate
+    {
+        get { return hasAlternate; }
+        set { hasAlternate = value; }
+    }
+
+    internal bool HasAlternate2
+    {
+        get { return hasAlternate; }
+    }
+
+    public object AlternateValue
+    {
+        get { return alternateValue; }
+        set
+        {
+            if (value == null)
+            {
+                hasAlternate = true;
+                return;
+            }
+
+            switch (Type.GetTypeCode(value.GetType()))
+            {
+                case TypeCode.SByte:
+                    alternateValue = (double)(sbyte)value;
+                    break;
+                case TypeCode.Byte:
+                    alternateValue = (double)(byte)value;
+                    break;
+                case TypeCode.Int16:
+                    alternateValue = (double)(short)value;
+                    break;
+                case TypeCode.UInt16:
+                    alternateValue = (double)(ushort)value;
+                    break;
+                case TypeCode.Int32:
+                    alternateValue = (double)(int)value;
+                    break;
+                case TypeCode.UInt32:
+                    alternateValue = (double)(uint)value;
+                    break;
+                case TypeCode.Int64:
+                    alternateValue = (double)(long)value;
+                    break;
+                case TypeCode.UInt64:
+                    alternateValue = (double)(ulong)value;
+                    break;
+                case TypeCode.Single:
+                    alternateValue = (double)(float)value;
+                    break;
+                case TypeCode.Decimal:
+                    alternateValue = (double)(decimal)value;
+                    break;
+                case TypeCode.Double:
+                case TypeCode.DateTime:
+                    alternateValue = value;
+                    break;
+                default:
+                    throw new CriteriaException(StatusCode.InvalidArgument, "Unsupported value type.");
+            }
+            hasAlternate = false;
+        }
+    }
+
+    public bool IsDefault
+    {
+        get { return isDefault; }
+        set { isDefault = value; }
+    }
+
+    internal bool IsDefaultInternal
+    {
+        get { return isDefault; }
+    }
+
+    public double Width
+    {
+        get { return width; }
+        set
+        {
+            if (value <= 0)
+                throw new ArgumentException("Value must be greater than 0.");
+
+            width = value;
+            isDefault = false;
+        }
+    }
+
+    internal void WidthRaw(double value)
+    {
+        width = value;
+    }
+
+    public bool IsAutoSize
+    {
+        get { return isAutoSize; }
+        set { isAutoSize = value; }
+    }
+
+    internal bool IsAutoSizeInternal
+    {
+        get { return isAutoSize; }
+    }
+
+    public double MinimumSize
+    {
+        get { return minimumSize; }
+        set
+        {
+            if (value <= 0)
+                throw new ArgumentException("Value must be greater than 0.");
+
+            minimumSize = value;
+            isAutoSize = false;
+        }
+    }
+
+    internal void MinimumSizeRaw(double value)
+    {
+        minimumSize = value;
+    }
+
+    public ElementRecord Border
+    {
+        get
+        {
+            if (border == null)
+                border = new ElementRecord(workbook, this);
+            return border;
+        }
+    }
+
+    internal ElementRecord BorderOrNull()
+    {
+        return border;
+    }
+
+    public RowLayout2 FillType
+    {
+        get { return fillType; }
+        set
+        {
+            fillType = value;
+            isChanged = true;
+        }
+    }
+
+    public RowLayout2 LineType
+    {
+        get { return lineType; }
+        set
+        {
+            lineType = value;
+            isChanged = true;
+        }
+    }
+
+    public SaveMode Unit
+    {
+        get { return unit; }
+        set
+        {
+            unit = value;
+            isChanged = true;
+        }
+    }
+
+    public double Scale
+    {
+        get { return scale; }
+        set
+        {
+            IsCustom = false;
+            switch (kind)
+            {
+                case RowHeightMode.Category:
+                    if (ShapeCollection2.IsSmartArt(workbook.GetChart()))
+                    {
+                        scale = value;
+                        valueMode = ValueKind5.Custom;
+                        return;
+                    }
+
+                    int count = (int)value;
+                    if (count < 1 || count > 31999)
+                        return;
+
+                    scale = count;
+                    valueMode = ValueKind5.Custom;
+                    return;
+                case RowHeightMode.Value:
+                    scale = value;
+                    valueMode = ValueKind5.Custom;
+                    return;
+                default:
+                    return;
+            }
+        }
+    }
+
+    internal void ScaleRaw(double value)
+    {
+        scale = value;
+        valueMode = ValueKind5.Custom;
+        IsCustom = false;
+    }
+
+    public ValueKind5 ValueMode
+    {
+        get { return valueMode; }
+        set
+        {
+            valueMode = value;
+            if (value != ValueKind5.Automatic)
+                IsCustom = false;
+        }
+    }
+
+    public ValueKind5 ValueMode2
+    {
+        get { return valueMode; }
+        set { valueMode = value; }
+    }
+
+    internal bool IsChanged
+    {
+        get { return isChanged; }
+    }
+
+    public double BlurRadius
+    {
+        get { return blurRadius; }
+        set { blurRadius = value; }
+    }
+
+    public bool IsHidden
+    {
+        get { return isHidden; }
+        set { isHidden = value; }
+    }
+
+    public bool IsLocked
+    {
+        get { return isLocked; }
+        set { isLocked = value; }
+    }
+
+    public bool IsVisible
+    {
+        get { return isVisible; }
+        set { isVisible = value; }
+    }
+
+    public CellEditor Glow
+    {
+        get
+        {
+            if (glow == null)
+            {
+                glow = new CellEditor(this);
+                isChanged = true;
+            }
+            return glow;
+        }
+    }
+
+    internal CellEditor GlowOrNull()
+    {
+        return glow;
+    }
+
+    public int ColumnCount
+    {
+        get { return columnCount; }
+        set
+        {
+            if (value < 1 || value > 31999)
+                throw new ArgumentException("Value must be between 1 and 31999.");
+
+            columnCount = value;
+            hasHeader = false;
+        }
+    }
+
+    internal void ColumnCountRaw(int value)
+    {
+        columnCount = value;
+    }
+
+    internal bool HasHeader
+    {
+        get { return hasHeader; }
+        set { hasHeader = value; }
+    }
+
+    public int ColumnIndex
+    {
+        get { return columnIndex; }
+        set
+        {
+            if (value < 1 || value > 31999)
+                return;
+
+            columnIndex = value;
+        }
+    }
+
+    public LegendPosition LinkedSeries
+    {
+        get { return linkedSeries; }
+        set
+        {
+            if (linkedSeries == value)
+                return;
+
+            if (value == LegendPosition.None)
+            {
+                dataLabels = null;
+                linkedSeries = value;
+                return;
+            }
+
+            if (linkedSeries == LegendPosition.None && isEnabled)
+                dataLabels = new ChartLabel(this);
+
+            linkedSeries = value;
+        }
+    }
+
+    public ChartLabel DataLabels
+    {
+        get
+        {
+            if (dataLabels == null)
+                dataLabels = new ChartLabel(this);
+            return dataLabels;
+        }
+    }
+
+    internal ChartLabel DataLabelsRaw()
+    {
+        return dataLabels;
+    }
+
+    public bool IsEnabled
+    {
+        get { return isEnabled; }
+        set
+        {
+            if (value && dataLabels == null)
+                dataLabels = new ChartLabel(this);
+
+            isEnabled = value;
+        }
+    }
+
+    internal void IsEnabledRaw(bool value)
+    {
+        isEnabled = value;
+    }
+
+    internal TextBlock2 TextFormatOrNull()
+    {
+        return textFormat;
+    }
+
+    public TextBlock2 TextFormat
+    {
+        get
+        {
+            if (textFormat != null)
+                return textFormat;
+
+            textFormat = new TextBlock2(this);
+            if (kind == RowHeightMode.Value)
+                textFormat.SetRotation(90);
+
+            textFormat.GetSurface().SetAutoFormat(false);
+            textFormat.GetLayer().ColorType = Alignment4.Automatic;
+            return textFormat;
+        }
+    }
+
+    public Precision2 Marker
+    {
+        get { return marker; }
+        set { marker = value; }
+    }
+
+    public AlignmentMode3 Frame
+    {
+        get { return frame; }
+        set
+        {
+            frame = value;
+            frameVisible = false;
+        }
+    }
+
+    internal void FrameRaw(AlignmentMode3 value)
+    {
+        frame = value;
+    }
+
+    internal bool FrameVisible
+    {
+        get { return frameVisible; }
+        set { frameVisible = value; }
+    }
+
+    public AlignmentMode3 SecondFrame
+    {
+        get { return secondFrame; }
+        set
+        {
+            secondFrame = value;
+            isDefault = false;
+            if (width == 0d)
+                width = 1d;
+        }
+    }
+
+    internal void SecondFrameRaw(AlignmentMode3 value)
+    {
+        secondFrame = value;
+    }
+
+    public AlignmentMode3 ThirdFrame
+    {
+        get { return thirdFrame; }
+        set
+        {
+            thirdFrame = value;
+            isAutoSize = false;
+            if (width == 0d)
+                width = 1d;
+        }
+    }
+
+    internal void ThirdFrameRaw(AlignmentMode3 value)
+    {
+        thirdFrame = value;
+    }
+
+    public bool IsFilled
+    {
+        get { return isFilled; }
+        set { isFilled = value; }
+    }
+
+    #endregion
+
+    #region Methods
+
+    internal void CopyFrom(ChartElementFormat source, PropertyBag options)
+    {
+        kind = source.kind;
+
+        if (source.border == null)
+            border = null;
+        else
+            Border.CopyFrom(source.border);
+
+        isInitialized = source.isInitialized;
+        isFilled = source.isFilled;
+        alternateValue = source.alternateValue;
+        numericValue = source.numericValue;
+        width = source.width;
+        minimumSize = source.minimumSize;
+        isDefault = source.isDefault;
+        isAutoSize = source.isAutoSize;
+        isAutomatic = source.isAutomatic;
+        hasAlternate = source.hasAlternate;
+        fillType = source.fillType;
+        lineType = source.lineType;
+        isChanged = source.isChanged;
+        unit = source.unit;
+        scale = source.scale;
+        valueMode = source.valueMode;
+        isHidden = source.isHidden;
+        isLocked = source.isLocked;
+        isVisible = source.isVisible;
+
+        if (source.glow == null)
+        {
+            glow = null;
+        }
+        else
+        {
+            glow = new CellEditor(this);
+            glow.CopyFrom(source.glow);
+        }
+
+        columnCount = source.columnCount;
+        columnIndex = source.columnIndex;
+        linkedSeries = source.linkedSeries;
+        isEnabled = source.isEnabled;
+
+        if (source.dataLabels == null)
+            dataLabels = null;
+        else
+            DataLabels.CopyFrom(source.dataLabels);
+
+        if (source.textFormat == null)
+        {
+            textFormat = null;
+        }
+        else
+        {
+            textFormat = new TextBlock2(this);
+            textFormat.CopyFrom(source.textFormat, options);
+        }
+
+        marker = source.marker;
+        frame = source.frame;
+        frameVisible = source.frameVisible;
+        secondFrame = source.secondFrame;
+        thirdFrame = source.thirdFrame;
+
+        if (source.line == null)
+        {
+            line = null;
+        }
+        else
+        {
+            line = new ElementRecord(workbook, this);
+            line.CopyFrom(source.line);
+        }
+
+        if (source.secondLine == null)
+            secondLine = null;
+        else
+            SecondLine.CopyFrom(source.secondLine);
+
+        if (source.effectShadow != null)
+        {
+            effectShadow = new ChartItem(workbook, this, ChartElementType.Shadow);
+            effectShadow.CopyFrom(source.effectShadow);
+        }
+
+        if (source.effectReflection != null)
+        {
+            effectReflection = new ChartItem(workbook, this, ChartElementType.Reflection);
+            effectReflection.CopyFrom(source.effectReflection);
+        }
+
+        if (source.effectSoftEdge != null)
+        {
+            effectSoftEdge = new ChartItem(workbook, this, ChartElementType.SoftEdge);
+            effectSoftEdge.CopyFrom(source.effectSoftEdge);
+        }
+    }
+
+    internal ElementRecord LineOrNull()
+    {
+        return line;
+    }
+
+    internal void Line(ElementRecord value)
+    {
+        line = value;
+    }
+
+    public ElementRecord LineOrCreate
+    {
+        get
+        {
+            if (line == null)
+            {
+                line = new ElementRecord(workbook, this);
+                line.SetAutoFormat(false);
+            }
+            return line;
+        }
+    }
+
+    internal ElementRecord SecondLineOrNull()
+    {
+        return secondLine;
+    }
+
+    public ElementRecord SecondLine
+    {
+        get
+        {
+            if (secondLine == null)
+            {
+                secondLine = new ElementRecord(workbook, this);
+                secondLine.SetAutoFormat(false);
+            }
+            return secondLine;
+        }
+        internal set { secondLine = value; }
+    }
+
+    internal bool IsRootOwner
+    {
+        get
+        {
+            switch (kind)
+            {
+                case RowHeightMode.Category:
+                    return workbook.GetCategoryFormat() == this;
+                case RowHeightMode.Value:
+                    return workbook.GetValueFormat() == this;
+                default:
+                    return true;
+            }
+        }
+    }
+
+    public bool IsInitialized
+    {
+        get { return isInitialized; }
+        set { isInitialized = value; }
+    }
+
+    internal ChartItem EffectShadow
+    {
+        get
+        {
+            if (effectShadow == null)
+                effectShadow = new ChartItem(workbook, this, ChartElementType.Shadow);
+            return effectShadow;
+        }
+    }
+
+    internal ChartItem EffectReflection
+    {
+        get
+        {
+            if (effectReflection == null)
+                effectReflection = new ChartItem(workbook, this, ChartElementType.Reflection);
+            return effectReflection;
+        }
+    }
+
+    internal ChartItem EffectSoftEdge
+    {
+        get
+        {
+            if (effectSoftEdge == null)
+                effectSoftEdge = new ChartItem(workbook, this, ChartElementType.SoftEdge);
+            return effectSoftEdge;
+        }
+    }
+
+    #endregion
+}

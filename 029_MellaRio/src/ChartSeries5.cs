@@ -1,0 +1,332 @@
+using System;
+using System.Text;
+
+internal class ChartSeries5
+{
+    private TextItemCollection m_collection;
+    private string m_name;
+    internal TextLocation Anchor;
+    internal int Order;
+    private string m_tag;
+    private int m_offset;
+    private BorderStyle4 m_kind;
+    private string m_label;
+    private bool m_hasLabel;
+    private string m_caption;
+    private bool m_showCaption;
+    internal byte[] RawHeader;
+    internal byte[] RawData;
+    internal int Priority;
+    internal string Format;
+    internal string Title;
+    private string m_subtitle;
+    private string m_footer;
+    internal CellFormat7 Start;
+    internal EntryCollection5 StartItems;
+    internal CellFormat7 HeadCell;
+    internal EntryCollection5 HeadItems;
+    internal CellFormat7 TailCell;
+    internal EntryCollection5 TailItems;
+    internal int Level;
+    internal uint Revision;
+    internal int[] ItemIndices = new int[] { -1, -1, -1 };
+    internal int GroupId = -1;
+    private int m_group = -1;
+
+    internal bool IsReadOnly
+    {
+        get
+        {
+            return m_collection.ParentSheet.HasFormulaValue;
+        }
+    }
+
+    internal ChartSeries5(TextItemCollection collection, string name, int offset)
+    {
+        m_name = name;
+        m_collection = collection;
+        m_offset = offset;
+    }
+
+    internal ChartSeries5(TextItemCollection collection)
+    {
+        m_collection = collection;
+    }
+
+    internal void CopyFrom(ChartSeries5 other)
+    {
+        WorkbookContext workbook = Workbook;
+        m_name = other.m_name;
+        m_offset = other.m_offset;
+        Title = other.Title;
+        Format = other.Format;
+        m_kind = other.m_kind;
+        m_caption = other.m_caption;
+        m_showCaption = other.m_showCaption;
+        m_hasLabel = other.m_hasLabel;
+        m_label = other.m_label;
+        m_footer = other.m_footer;
+        m_subtitle = other.m_subtitle;
+        for (int i = 0; i < other.ItemIndices.Length; i++)
+        {
+            ItemIndices[i] = other.ItemIndices[i];
+            if (other.ItemIndices[i] != -1 && workbook != other.Workbook)
+            {
+                ItemIndices[i] = workbook.Formats.AddFormat(other.Workbook.Formats.GetFormat(other.ItemIndices[i]));
+            }
+        }
+    }
+
+    private WorkbookContext Workbook
+    {
+        get
+        {
+            return m_collection.ParentSheet.Book.Document.Context;
+        }
+    }
+
+    public string Name
+    {
+        get
+        {
+            return m_name;
+        }
+        set
+        {
+            m_name = value;
+            SheetRegion region = m_collection.ParentSheet;
+            if (region.IsUnitScale)
+            {
+                Allocator allocator = region.Book.Document.Allocator;
+                allocator.GetCellFlagged(region.FirstRow, Position, false).ParseAndSetText(value);
+            }
+        }
+    }
+
+    internal void AssignName(string value)
+    {
+        m_name = value;
+    }
+
+    internal void SetTag(string value)
+    {
+        m_tag = value;
+    }
+
+    internal int Offset
+    {
+        get
+        {
+            return m_offset;
+        }
+        set
+        {
+            m_offset = value;
+        }
+    }
+
+    internal int Position
+    {
+        get
+        {
+            return m_collection.ParentSheet.FirstColumn + Offset;
+        }
+    }
+
+    public BorderStyle4 Kind
+    {
+        get
+        {
+            return m_kind;
+        }
+        set
+        {
+            if (m_kind == value)
+                return;
+            SheetRegion region = m_collection.ParentSheet;
+            m_kind = value;
+            if (!region.IsCollapsed)
+                return;
+            Allocator allocator = region.Book.Document.Allocator;
+            Cell cell = allocator.GetCellFlagged(region.LastRow, Position, false);
+            if (value != BorderStyle4.None)
+                cell.Text = BuildFormula(value);
+            else
+                cell.SetObject(null);
+        }
+    }
+
+    internal void AssignKind(BorderStyle4 value)
+    {
+        m_kind = value;
+    }
+
+    internal void SetSize(int width, int height)
+    {
+    }
+
+    private string BuildFormula(BorderStyle4 kind)
+    {
+        StringBuilder builder = new StringBuilder("");
+        int number = GetFunctionNumber(kind);
+        builder.Append(number);
+        builder.Append("");
+        CellRange6 range = m_collection.ParentSheet.CreateRangeInfo();
+        string address = FormatDetector.FormatCellAddress(range.FirstColumn, Position);
+        builder.Append(address);
+        builder.Append("");
+        address = FormatDetector.FormatCellAddress(range.FirstColumn + range.Width - 1, Position);
+        builder.Append(address);
+        builder.Append("");
+        return builder.ToString();
+    }
+
+    private int GetFunctionNumber(BorderStyle4 kind)
+    {
+        switch (kind)
+        {
+            case BorderStyle4.Average:
+                return 101;
+            case BorderStyle4.Count:
+                return 103;
+            case BorderStyle4.CountNums:
+                return 102;
+            case BorderStyle4.Max:
+                return 104;
+            case BorderStyle4.Min:
+                return 105;
+            case BorderStyle4.Sum:
+                return 109;
+            case BorderStyle4.StdDev:
+                return 107;
+            case BorderStyle4.Var:
+                return 110;
+        }
+        return 109;
+    }
+
+    public CellRange6 Range
+    {
+        get
+        {
+            return null;
+        }
+    }
+
+    internal void SetLabel(string label, bool hasLabel)
+    {
+        m_hasLabel = hasLabel;
+        m_label = label;
+    }
+
+    internal bool HasLabel
+    {
+        get
+        {
+            return m_hasLabel;
+        }
+    }
+
+    internal string Label
+    {
+        get
+        {
+            return m_label;
+        }
+    }
+
+    internal void SetCaption(string caption, bool showCaption)
+    {
+        m_showCaption = showCaption;
+        m_caption = caption;
+    }
+
+    internal bool ShowCaption
+    {
+        get
+        {
+            return m_showCaption;
+        }
+    }
+
+    internal string Caption
+    {
+        get
+        {
+            return m_caption;
+        }
+    }
+
+    internal string Subtitle
+    {
+        get
+        {
+            return m_subtitle;
+        }
+        set
+        {
+            m_subtitle = value;
+        }
+    }
+
+    internal string Footer
+    {
+        get
+        {
+            return m_footer;
+        }
+        set
+        {
+            m_footer = value;
+        }
+    }
+
+    internal EntryCollection5 BuildList(CellFormat7 format)
+    {
+        if (format == null)
+            return null;
+        EntryCollection5 list = new EntryCollection5();
+        list.Capture(format);
+        if (list.Count < 1)
+            list = null;
+        return list;
+    }
+
+    internal CellFormat7 Head
+    {
+        get
+        {
+            if (HeadCell == null)
+            {
+                HeadCell = new CellFormat7(Workbook);
+                HeadCell.Flags = 0;
+            }
+            return HeadCell;
+        }
+    }
+
+    internal CellFormat7 Tail
+    {
+        get
+        {
+            if (TailCell == null)
+            {
+                TailCell = new CellFormat7(Workbook);
+                TailCell.Flags = 0;
+            }
+            return TailCell;
+        }
+    }
+
+    internal int Group
+    {
+        get
+        {
+            return m_group;
+        }
+        set
+        {
+            m_group = value;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+internal enum ChartStyle
+{
+  Standard,
+  Stacked,
+  Percent,
+}

@@ -1,0 +1,185 @@
+using System;
+using System.IO;
+using System.Xml;
+using System.Drawing;
+
+using MellaRio;
+using MellaRio.Core;
+using MellaRio.Core.Interfaces;
+using MellaRio.Core.Spreadsheet;
+
+internal partial class ChartTextAreaWriter
+{
+    public static void WriteFontElement(XmlWriter writer, IFont font, string nodeName, IWorkbook workbook, double defaultFontSize)
+    {
+        int size;
+        string bold;
+        string italic;
+        string language;
+
+        int superscriptSubscript = 0;
+
+        if (writer == null)
+            throw new ArgumentNullException("");
+        if (font == null)
+            throw new ArgumentNullException("");
+        if (nodeName == null || nodeName.Length == 0)
+            throw new ArgumentException("");
+
+        writer.WriteStartElement(nodeName, "");
+
+        bold = font.IsBold ? "" : "";
+        italic = font.IsItalic ? "" : "";
+
+        IInternalFont internalFont = font as IInternalFont;
+        if (internalFont != null)
+        {
+            language = internalFont.Font.Language;
+            if (language != null)
+                writer.WriteAttributeString("", language);
+        }
+
+        writer.WriteAttributeString("", bold);
+
+        if (font.IsItalic || (internalFont.Font.bgq != null && internalFont.Font.bgq.Italic.HasValue))
+            writer.WriteAttributeString("", italic);
+
+        if (font.IsStrikethrough)
+        {
+            if (font.StrikethroughType == "")
+                writer.WriteAttributeString("", "");
+            else
+                writer.WriteAttributeString("", "");
+        }
+
+        size = (int)(font.Size * 100);
+        writer.WriteAttributeString("", size.ToString());
+
+        if (font.Underline != FontUnderlineType.None)
+        {
+            string underline = font.Underline == FontUnderlineType.Single ? "" : "";
+            writer.WriteAttributeString("", underline);
+        }
+        else if (internalFont.Font.HasUnderLineFill && internalFont.Font.UnderLineType != null)
+        {
+            writer.WriteAttributeString("", internalFont.Font.UnderLineType);
+        }
+
+        if (font.IsSuperscript)
+        {
+            superscriptSubscript = 30000;
+        }
+        else if (font.IsSubscript)
+        {
+            superscriptSubscript = -25000;
+        }
+        else
+        {
+            superscriptSubscript = 0;
+        }
+
+        //superscript 30000
+        //subscript -25000
+        if (superscriptSubscript != 0)
+            writer.WriteAttributeString("", superscriptSubscript.ToString());
+
+        if (!font.IsAutoColor)
+        {
+            writer.WriteStartElement("", "");
+            WriteSystemColorElement(writer, font.Color);
+            writer.WriteEndElement();
+        }
+
+        if (internalFont.Font.HasUnderLineFill)
+        {
+            writer.WriteStartElement("", "");
+            writer.WriteStartElement("", "");
+            WriteSystemColorElement(writer, internalFont.Font.UnderLineColor);
+            writer.WriteEndElement();
+            writer.WriteEndElement();
+        }
+
+        if (font.FontName == "")
+        {
+            writer.WriteStartElement("", "");
+            writer.WriteAttributeString("", font.FontName);
+            writer.WriteEndElement();
+        }
+        else if (font.FontName != "" || font.Size != 10d)
+        {
+            writer.WriteStartElement("", "");
+            writer.WriteAttributeString("", font.FontName);
+            writer.WriteEndElement();
+            writer.WriteStartElement("", "");
+            writer.WriteAttributeString("", font.FontName);
+            writer.WriteEndElement();
+            writer.WriteStartElement("", "");
+            writer.WriteAttributeString("", font.FontName);
+            writer.WriteEndElement();
+        }
+
+        writer.WriteEndElement();
+    }
+
+    private static void WriteChartTextArea(XmlWriter writer, IChartTextArea textArea)
+    {
+        string text = textArea.Text;
+
+        if (writer == null) throw new ArgumentNullException("writer");
+
+        if (text[0] == '=')
+        {
+            text = UtilityMethods.baju(text);
+        }
+
+        writer.WriteStartElement("", "");
+
+        writer.WriteElementString("", "", text);
+        writer.WriteElementString("", "", string.Empty);
+
+        writer.WriteEndElement();
+    }
+
+    internal static void WriteChartLayout(XmlWriter writer, IChartTextArea textArea)
+    {
+        IChartTextAreaExtended extendedArea = textArea as IChartTextAreaExtended;
+        Stream stream = extendedArea.LayoutStream;
+
+        if (stream != null)
+        {
+            stream.Position = 0;
+            MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser.WriteNodeFromStream(writer, stream);
+        }
+    }
+
+    internal static void WriteTextAttributes(XmlWriter writer, Settings settings)
+    {
+        if (writer == null)
+            throw new ArgumentNullException("");
+
+        writer.WriteStartElement("", "");
+        writer.WriteStartElement("", "");
+
+        if (!string.IsNullOrEmpty(settings.attr))
+            WriteAttributeElement(writer, "", "", settings.attr);
+        if (!string.IsNullOrEmpty(settings.attu))
+            WriteAttributeElement(writer, "", "", settings.attu);
+        if (!string.IsNullOrEmpty(settings.attv))
+            WriteAttributeElement(writer, "", "", settings.attv);
+        if (!string.IsNullOrEmpty(settings.atts))
+            WriteAttributeElement(writer, "", "", settings.atts);
+        if (!string.IsNullOrEmpty(settings.attt))
+            WriteAttributeElement(writer, "", "", settings.attt);
+        if (!string.IsNullOrEmpty(settings.attw))
+            WriteAttributeElement(writer, "", "", settings.attw);
+        if (!string.IsNullOrEmpty(settings.attx))
+            WriteAttributeElement(writer, "", "", settings.attx);
+        if (!string.IsNullOrEmpty(settings.atty))
+            WriteAttributeElement(writer, "", "", settings.atty);
+        if (!string.IsNullOrEmpty(settings.keywords))
+            WriteAttributeElement(writer, "", "", settings.keywords);
+
+        writer.WriteEndElement();
+        writer.WriteEndElement();
+    }
+}

@@ -1,0 +1,6 @@
+internal class CipherParameters
+{
+  public CipherAlgorithm Algorithm;
+  public NameScope Scope;
+  public PaddingMode Padding;
+}

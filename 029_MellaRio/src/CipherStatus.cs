@@ -1,0 +1,15 @@
+/// <summary>
+/// Values 0 to 7, plus ForceInt32 at int.MaxValue (2147483647), the largest int.
+/// </summary>
+internal enum CipherStatus
+{
+    Status0 = 0,
+    Status1 = 1,
+    Status2 = 2,
+    Status3 = 3,
+    Status4 = 4,
+    Status5 = 5,
+    Status6 = 6,
+    Status7 = 7,
+    ForceInt32 = 2147483647,
+}

@@ -1,0 +1,78 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+internal class ClipShapeRenderer : ShapeRenderer2
+{
+    internal ClipShapeRenderer(RenderContext context, float x, float y, ShapeNode node)
+        : base(context, x, y, node)
+    {
+    }
+
+    /// <summary>
+    /// Fills the shape's bounds and draws its border without line caps.
+    /// </summary>
+    private static void DrawBackground(RenderContext context, ShapeNode node)
+    {
+        if (!node.GetFill().IsNone())
+        {
+            GraphicsPath path = new GraphicsPath();
+            path.AddRectangle(node.GetBounds());
+            Brush brush = PaintFactory.CreateBrush(node.GetFill(), path);
+            context.FillRectangle(brush, node.GetBounds());
+        }
+
+        if (!node.GetLine().IsNone())
+        {
+            // The caps are saved, cleared for the pen and restored afterwards, so the border
+            // rectangle draws without caps while the node's line keeps its own caps.
+            PaintSource startCap = node.GetLine().GetStartCap();
+            PaintSource endCap = node.GetLine().GetEndCap();
+            node.GetLine().SetStartCap(PaintSource.None);
+            node.GetLine().SetEndCap(PaintSource.None);
+            Pen pen = PaintFactory.CreatePen(node.GetLine());
+            context.DrawRectangle(pen, node.GetLeft(), node.GetTop(), node.GetWidth(), node.GetHeight());
+            node.GetLine().SetStartCap(startCap);
+            node.GetLine().SetEndCap(endCap);
+        }
+    }
+
+    internal override void Render()
+    {
+        DrawBackground(Canvas, Item);
+
+        RectangleF bounds = Item.GetBounds();
+        if (!Item.GetLine().IsNone())
+        {
+            // Shrinking by half the line width keeps the text area inside the border; e.g. a 2pt
+            // line moves each side in by 1pt.
+            bounds.Inflate(-(Item.GetLine().GetWidth() / 2f), -(Item.GetLine().GetWidth() / 2f));
+        }
+
+        float boxSize = PaintFactory.MeasureBox(Item.GetBoxSize());
+        // These kinds show the box at the left, so the text area starts one box width further
+        // right.
+        if (Item.GetKind() == ShapeKind2.CheckBox || Item.GetKind() == ShapeKind2.OptionButton)
+        {
+            bounds.X += boxSize;
+        }
+        else if (Item.GetKind() == ShapeKind2.None || Item.GetKind() == ShapeKind2.ListBox)
+        {
+            // For these kinds the text area loses the box width plus a 5-unit gap from its right
+            // side.
+            bounds.Width -= boxSize + 5f;
+        }
+
+        bounds.X += (float)Item.GetOffset().GetX();
+        bounds.Y += (float)Item.GetOffset().GetY();
+
+        // A text area shorter than the box grows to the box height and moves up by half the
+        // difference, keeping it centred; e.g. height 10 with box 16 moves up 3.
+        if (bounds.Height < Item.GetBoxSize().Height)
+        {
+            float shift = (Item.GetBoxSize().Height - bounds.Height) / 2f;
+            bounds = new RectangleF(bounds.X, bounds.Y - shift, bounds.Width, Item.GetBoxSize().Height);
+        }
+
+        PaintFactory.DrawContent(Canvas, Item, bounds, Item.GetText(), Item.GetFont(), Item.GetBoxSize(), Item.GetState(), Item.GetKind(), Item.GetStyle());
+    }
+}

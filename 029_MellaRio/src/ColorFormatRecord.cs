@@ -1,0 +1,281 @@
+internal class ColorFormatRecord : PacketBase
+{
+	private ColorPalette2 palette;
+
+	private bool changed;
+
+	private ColorFormat source;
+
+	internal ColorFormatRecord(Session session, ColorPalette2 colorPalette)
+	{
+		palette = colorPalette;
+		Tag = 4106;
+		kind = session;
+		Size = 16;
+		data = new byte[16];
+		data[0] = byte.MaxValue;
+		data[1] = byte.MaxValue;
+		data[2] = byte.MaxValue;
+		data[8] = 1;
+		data[10] = 1;
+		data[12] = 78;
+		data[14] = 77;
+	}
+
+	internal void ResetFormat()
+	{
+		data[0] = 0;
+		data[1] = 0;
+		data[2] = 0;
+		data[8] = 0;
+		data[12] = 77;
+	}
+
+	internal void ApplyDarkStyle()
+	{
+		data[0] = 153;
+		data[1] = 153;
+		data[4] = byte.MaxValue;
+		data[5] = byte.MaxValue;
+		data[6] = byte.MaxValue;
+		data[12] = 24;
+		data[14] = 9;
+	}
+
+	internal void ApplyLightStyle()
+	{
+		data[0] = 0;
+		data[1] = 0;
+		data[2] = 0;
+		data[10] = 1;
+	}
+
+	internal void WriteFlags(int mode)
+	{
+		if (mode == 1)
+		{
+			data[10] |= 2;
+		}
+	}
+
+	internal ColorFormat Source
+	{
+		get
+		{
+			return source;
+		}
+		set
+		{
+			source = value;
+			UpdateFromSource();
+		}
+	}
+
+	internal bool HasChanged
+	{
+		get
+		{
+			return changed;
+		}
+	}
+
+	private void UpdateFromSource()
+	{
+		bool flag = source.ColorType == Alignment4.None;
+		System.Drawing.Color displayColor = source.DisplayColor;
+		System.Drawing.Color color = source.Color;
+		if (ColorHelper.IsEmptyColor(displayColor) && !ColorHelper.IsEmptyColor(color))
+		{
+			displayColor = System.Drawing.Color.White;
+		}
+		if (flag || ColorHelper.IsEmptyColor(displayColor))
+		{
+			data[0] = 255;
+			data[1] = 255;
+			data[2] = 255;
+			data[12] = 78;
+		}
+		else
+		{
+			int num = palette.GetColorIndex(displayColor);
+			if (num == -1)
+			{
+				changed = true;
+				num = palette.FindClosestColorIndex(displayColor.R, displayColor.G, displayColor.B);
+				if (num == -1)
+				{
+					data[0] = 255;
+					data[1] = 255;
+					data[2] = 255;
+					data[12] = 78;
+				}
+				else
+				{
+					data[0] = displayColor.R;
+					data[1] = displayColor.G;
+					data[2] = displayColor.B;
+					data[12] = (byte)num;
+					data[10] &= 254;
+				}
+			}
+			else
+			{
+				data[0] = displayColor.R;
+				data[1] = displayColor.G;
+				data[2] = displayColor.B;
+				data[12] = (byte)num;
+				data[10] &= 254;
+				if (num < 9)
+				{
+					changed = true;
+				}
+			}
+		}
+		if (flag || ColorHelper.IsEmptyColor(color))
+		{
+			data[4] = 0;
+			data[5] = 0;
+			data[6] = 0;
+			data[14] = 77;
+		}
+		else
+		{
+			int num2 = palette.GetColorIndex(color);
+			if (num2 == -1)
+			{
+				changed = true;
+				data[4] = 0;
+				data[5] = 0;
+				data[6] = 0;
+				data[14] = 77;
+			}
+			else
+			{
+				data[4] = color.R;
+				data[5] = color.G;
+				data[6] = color.B;
+				data[14] = (byte)num2;
+				data[10] &= 254;
+			}
+		}
+		switch (source.ColorType)
+		{
+		case Alignment4.Empty:
+			data[10] = 1;
+			break;
+		case Alignment4.None:
+			data[8] = 0;
+			data[10] = 0;
+			break;
+		case Alignment4.Solid:
+			data[8] |= 1;
+			data[10] = 0;
+			break;
+		}
+		if (source.CurrentColorInfo != null && source.ColorInfo.GetFillKind() == FillKind4.Gradient)
+		{
+			WriteCellKind();
+		}
+		if (source.IsDirty)
+		{
+			data[10] |= 2;
+		}
+	}
+
+	internal void WriteCellKind()
+	{
+		if (source.CurrentColorInfo == null)
+		{
+			return;
+		}
+		if (source.ColorInfo.GetFillKind() != FillKind4.Gradient)
+		{
+			return;
+		}
+		switch (source.ColorInfo.GetPattern())
+		{
+		case ColorPalette6.Percent5:
+		case ColorPalette6.Percent10:
+			data[8] = 18;
+			break;
+		case ColorPalette6.Percent20:
+		case ColorPalette6.DarkUpwardDiagonal:
+		case ColorPalette6.DottedGrid:
+			data[8] = 17;
+			break;
+		case ColorPalette6.Percent25:
+		case ColorPalette6.Percent30:
+		case ColorPalette6.WideDownwardDiagonal:
+			data[8] = 16;
+			break;
+		case ColorPalette6.Percent40:
+			data[8] = 2;
+			break;
+		case ColorPalette6.Percent50:
+		case ColorPalette6.Percent60:
+		case ColorPalette6.Percent70:
+		case ColorPalette6.Percent75:
+		case ColorPalette6.Percent80:
+			data[8] = 3;
+			break;
+		case ColorPalette6.Percent90:
+			data[8] = 4;
+			break;
+		case ColorPalette6.Horizontal:
+		case ColorPalette6.UpwardDiagonal:
+		case ColorPalette6.WideUpwardDiagonal:
+		case ColorPalette6.DashedDownwardDiagonal:
+		case ColorPalette6.DashedUpwardDiagonal:
+		case ColorPalette6.LargeGrid:
+		case ColorPalette6.SmallConfetti:
+		case ColorPalette6.Plaid:
+			data[8] = 13;
+			break;
+		case ColorPalette6.Vertical:
+		case ColorPalette6.LightDownwardDiagonal:
+		case ColorPalette6.SmallCheckerBoard:
+		case ColorPalette6.SmallGrid:
+			data[8] = 14;
+			break;
+		case ColorPalette6.LightHorizontal:
+		case ColorPalette6.DarkHorizontal:
+			data[8] = 7;
+			break;
+		case ColorPalette6.LightVertical:
+		case ColorPalette6.DarkVertical:
+			data[8] = 8;
+			break;
+		case ColorPalette6.NarrowHorizontal:
+		case ColorPalette6.DashedHorizontal:
+		case ColorPalette6.LightUpwardDiagonal:
+			data[8] = 12;
+			break;
+		case ColorPalette6.NarrowVertical:
+		case ColorPalette6.DashedVertical:
+		case ColorPalette6.DarkDownwardDiagonal:
+			data[8] = 11;
+			break;
+		case ColorPalette6.Cross:
+			data[8] = 6;
+			break;
+		case ColorPalette6.DownwardDiagonal:
+			data[8] = 5;
+			break;
+		case ColorPalette6.DiagonalCross:
+		case ColorPalette6.DiagonalBrick:
+		case ColorPalette6.SolidDiamond:
+			data[8] = 15;
+			break;
+		case ColorPalette6.LargeCheckerBoard:
+		case ColorPalette6.HorizontalBrick:
+		case ColorPalette6.OutlinedDiamond:
+		case ColorPalette6.DottedDiamond:
+		case ColorPalette6.Sphere:
+			data[8] = 9;
+			break;
+		case ColorPalette6.LargeConfetti:
+			data[8] = 10;
+			break;
+		}
+	}
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Drawing;
+
+internal class ColorRecord : PacketBase
+{
+  private ColorPalette2 palette;
+
+  internal ColorRecord(Session session, ColorPalette2 colorPalette)
+  {
+    this.Tag((short) 4105);
+    this.kind = session;
+    this.palette = colorPalette;
+    this.Size((short) 20);
+    this.data = new byte[20];
+    this.data[10] = (byte) 1;
+    this.data[12] = (byte) 77;
+    this.data[14] = (byte) 77;
+    this.data[16] = (byte) 60;
+  }
+
+  internal void WriteFillColor(ShapeStyle7 style, int colorOffset)
+  {
+    if (style.get_Kind() == FontWeight.None)
+      return;
+    this.data[10] &= (byte) 254;
+    switch (style.get_FillKind())
+    {
+      case Alignment4.Automatic:
+        this.data[12] = (byte) ((32 + colorOffset) % 56);
+        break;
+      case Alignment4.None:
+        this.data[10] |= (byte) 32;
+        break;
+      case Alignment4.Custom:
+        if (!ColorHelper.IsEmptyColor(style.get_FillColor()))
+        {
+          int fillIndex = this.palette.GetColorIndex(style.get_FillColor());
+          this.ApplyFillColor(style.get_FillColor(), fillIndex);
+        }
+        break;
+    }
+    switch (style.get_LineKind())
+    {
+      case Alignment4.Automatic:
+        this.data[14] = (byte) ((32 + colorOffset) % 56);
+        break;
+      case Alignment4.None:
+        this.data[10] |= (byte) 16;
+        break;
+      case Alignment4.Custom:
+        if (!ColorHelper.IsEmptyColor(style.get_LineColor()))
+        {
+          int lineIndex = this.palette.GetColorIndex(style.get_LineColor());
+          this.ApplyLineColor(style.get_LineColor(), lineIndex);
+        }
+        break;
+    }
+    this.ApplyKind(style.get_Kind());
+    this.ApplySize(style.get_FontSize());
+  }
+
+  private void ApplyFillColor(Color color, int index)
+  {
+    if (index == -1)
+      index = (int) this.palette.FindClosestColorIndex((int) color.R, (int) color.G, (int) color.B);
+    this.data[0] = color.R;
+    this.data[1] = color.G;
+    this.data[2] = color.B;
+    this.data[12] = (byte) index;
+  }
+
+  private void ApplyLineColor(Color color, int index)
+  {
+    if (index == -1)
+      index = (int) this.palette.FindClosestColorIndex((int) color.R, (int) color.G, (int) color.B);
+    this.data[4] = color.R;
+    this.data[5] = color.G;
+    this.data[6] = color.B;
+    this.data[14] = (byte) index;
+  }
+
+  private void ApplySize(int size)
+  {
+    Array.Copy((Array) BitConverter.GetBytes(size * 20), 0, (Array) this.data, 16, 2);
+  }
+
+  private void ApplyKind(FontWeight weight)
+  {
+    switch (weight)
+    {
+      case FontWeight.None:
+      case FontWeight.Normal:
+        this.data[8] = (byte) 2;
+        return;
+      case FontWeight.Thin:
+        this.data[8] = (byte) 8;
+        return;
+      case FontWeight.Light:
+        this.data[8] = (byte) 7;
+        return;
+      case FontWeight.Medium:
+        this.data[8] = (byte) 6;
+        return;
+      case FontWeight.SemiBold:
+        this.data[8] = (byte) 0;
+        return;
+      case FontWeight.Bold:
+        this.data[8] = (byte) 9;
+        return;
+      case FontWeight.ExtraBold:
+        this.data[8] = (byte) 1;
+        return;
+      case FontWeight.Black:
+        this.data[8] = (byte) 5;
+        return;
+      case FontWeight.ExtraBlack:
+        this.data[8] = (byte) 3;
+        return;
+      case FontWeight.Heavy:
+        this.data[8] = (byte) 4;
+        return;
+      default:
+        return;
+    }
+  }
+}

@@ -1,0 +1,59 @@
+internal class ColumnDimension
+{
+	public double Width
+	{
+		get
+		{
+			return WidthUnits / SpreadsheetConstants.EmusPerPoint;
+		}
+		set
+		{
+			if (value > 0.0 && unit == LengthUnit.Auto)
+			{
+				unit = LengthUnit.Point;
+			}
+			WidthUnits = (int)(value * SpreadsheetConstants.EmusPerPoint);
+		}
+	}
+
+	public double Height
+	{
+		get
+		{
+			return HeightUnits / SpreadsheetConstants.EmusPerPoint;
+		}
+		set
+		{
+			if (value > 0.0 && unit == LengthUnit.Auto)
+			{
+				unit = LengthUnit.Point;
+			}
+			HeightUnits = (int)(value * SpreadsheetConstants.EmusPerPoint);
+		}
+	}
+
+	public LengthUnit Unit
+	{
+		get
+		{
+			return unit;
+		}
+		set
+		{
+			unit = value;
+		}
+	}
+
+	internal void CopyFrom(ColumnDimension other)
+	{
+		unit = other.unit;
+		HeightUnits = other.HeightUnits;
+		WidthUnits = other.WidthUnits;
+	}
+
+	internal int WidthUnits;
+
+	internal int HeightUnits;
+
+	private LengthUnit unit = LengthUnit.Point;
+}

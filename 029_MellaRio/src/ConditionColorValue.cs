@@ -1,0 +1,34 @@
+/// <summary>
+/// Exposes the colour of a colour condition value through the public interface.
+/// </summary>
+internal class ConditionColorValue : ConditionValueProxy,
+                   MellaRio.Core.IColorConditionValue
+{
+    System.Drawing.Color
+    MellaRio.Core.IColorConditionValue.FormatColor
+    {
+        get
+        {
+            return ColorValue().__n5feceb66ffc86f38d952786c();
+        }
+        set
+        {
+            // The write sits between BeginChange and EndChange so the updater sees a single
+            // change.
+            BeginChange();
+            ColorValue().__n5feceb66ffc86f38d952786c(value);
+            EndChange();
+        }
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    private ColorConditionValue ColorValue()
+    {
+        // Gives null when the wrapped value is not a colour value, so the FormatColor property
+        // would then throw.
+        return Inner() as ColorConditionValue;
+    }
+    public ConditionColorValue(MellaRio.IConditionValue conditionValue,
+            MellaRio.Core.Interfaces.IOptimizedUpdate updater) : base(conditionValue, updater)
+    {
+    }
+}

@@ -1,0 +1,5 @@
+internal class ContextHolder
+{
+	internal ContextInfo context;
+	internal FontFormat settings;
+}

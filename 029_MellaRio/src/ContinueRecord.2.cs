@@ -1,0 +1,64 @@
+using System;
+using System.Text;
+using System.Drawing.Imaging;
+using MellaRio.Core;
+using System.Windows.Forms;
+
+internal class ContinueRecord : PacketBase
+{
+	internal ContinueRecord()
+	{
+		ftx( (Int16)77 );
+	}
+
+	internal void SetPayload( byte[] data )
+	{
+		ftp = data;
+	}
+
+	internal override void WriteTo( RecordWriter5 writer )
+	{
+		byte[] t_Data;
+
+		if ( ftp.Length + 2 > 8224 )
+		{
+			int t_Counter;
+			t_Data = new byte[6];
+			t_Data[ 0 ] = (byte)77;
+
+			Array.Copy( BitConverter.GetBytes( (Int16)8224 ), 0, t_Data, 2, 2 );
+			writer.uof( t_Data );
+			writer.uof( ftp, 0, 8224 - 2 );
+			t_Counter = 8224 - 2;
+
+			t_Data = new byte[4];
+			t_Data[ 0 ] = (byte)60;
+
+			while ( t_Counter < ftp.Length )
+			{
+				var t_CONTINUEdataSize = ftp.Length - t_Counter;
+				if ( t_CONTINUEdataSize > 8224 )
+				{
+					Array.Copy( BitConverter.GetBytes( (Int16)8224 ), 0, t_Data, 2, 2 );
+					writer.uof( t_Data );
+					writer.uof( ftp, t_Counter, 8224 );
+					t_Counter += 8224;
+					continue;
+				}
+
+				Array.Copy( BitConverter.GetBytes( (Int16)t_CONTINUEdataSize ), 0, t_Data, 2, 2 );
+				writer.uof( t_Data );
+				writer.uof( ftp, t_Counter, t_CONTINUEdataSize );
+				t_Counter += t_CONTINUEdataSize;
+			}
+		}
+		else
+		{
+			t_Data = new byte[6];
+			t_Data[ 0 ] = (byte)77;
+			Array.Copy( BitConverter.GetBytes( ftp.Length + 2 ), 0, t_Data, 2, 2 );
+			writer.uof( t_Data );
+			writer.uof( ftp );
+		}
+	}
+}

@@ -1,0 +1,127 @@
+using System;
+using System.Globalization;
+using System.Text;
+
+internal class DateTimeFormatter2 : DateTimeFormatter
+{
+    static DateTimeFormatter2()
+    {
+        MaxTime = DateTime.MaxValue.AddMilliseconds(-500);
+    }
+
+    internal DateTimeFormatter2(ColorTagParser workbook, string value, bool isDate)
+        : base(workbook, value)
+    {
+        var prefix = AppContext.Index;
+
+        switch (prefix)
+        {
+            case -3072:
+                rry = AppContext.Source.Culture();
+                rrz = rry.DateTimeFormat.LongTimePattern;
+                return;
+            case -2048:
+                rry = AppContext.Source.Culture();
+                rrz = rry.DateTimeFormat.LongDatePattern;
+                return;
+            case 0:
+                rry = AppContext.Source.Culture();
+                rrz = ConvertPattern(value, isDate);
+                return;
+            default:
+                break;
+        }
+
+        this.rrz = this.ConvertPattern(value, isDate);
+
+
+        this.rry = LocaleIdentifiers.ToCultureInfo(AppContext.Index);
+        if (this.__n5feceb66ffc86f38d952786c((short)256))
+        {
+            if (LocaleIdentifiers.HasSamePrimaryLanguage(17, AppContext.Index))
+                this.rry.DateTimeFormat.Calendar = new JapaneseCalendar();
+            else if (LocaleIdentifiers.HasSamePrimaryLanguage(18, AppContext.Index))
+                this.rry.DateTimeFormat.Calendar = new KoreanCalendar();
+        }
+    }
+
+    protected override void __n5feceb66ffc86f38d952786c(char[] arrChar, int startIndex, int length)
+    {
+    }
+
+    private string ConvertPattern(string value, bool isDate)
+    {
+        char[] chars = value.ToCharArray();
+        var translatedString = new StringBuilder(chars.Length);
+        if (isDate)
+        {
+            this.AppendFormatted(chars, 0, chars.Length, translatedString);
+            return translatedString.ToString();
+        }
+
+        int num = 0;
+        while (num < chars.Length)
+        {
+            num = this.__n5feceb66ffc86f38d952786c(chars, num, chars.Length, translatedString);
+        }
+
+        return translatedString.ToString();
+    }
+
+
+    internal override StyledText __n5feceb66ffc86f38d952786c(ParseSettings highlight, DateTime time, double doubleTime, bool isDate)
+    {
+        StyledText dateTimeInfo;
+
+
+        if (isDate)
+        {
+            if (time.CompareTo(DateTimeFormatter2.MaxTime) > 0)
+            {
+                var info = base.__n5feceb66ffc86f38d952786c(highlight, time, doubleTime, isDate);
+                if (info.Mode() == ProtectionLevel.Raw)
+                    info.SetSingleChar(highlight.Separator());
+                return info;
+            }
+
+            time = time.AddMilliseconds(500);
+        }
+
+        dateTimeInfo = base.__n5feceb66ffc86f38d952786c(highlight, time, doubleTime, isDate);
+        if (dateTimeInfo.Mode() != ProtectionLevel.Raw)
+            return dateTimeInfo;
+
+
+        if (doubleTime >= 0 && doubleTime < 1)
+        {
+            var result = DateTime.FromOADate(3).ToString(this.rrz, this.rry);
+            result = result.Replace("3", "1");
+            var val1 = DateTime.FromOADate(1).ToString(this.rrz, this.rry);
+            var val2 = time.ToString(this.rrz, this.rry);
+            val2 = val2.Replace(val1, result);
+            dateTimeInfo.adjd(ProtectionLevel.Time, val2);
+            return dateTimeInfo;
+        }
+
+        dateTimeInfo.adjd(ProtectionLevel.Time, time.ToString(this.rrz, this.rry));
+        return dateTimeInfo;
+    }
+
+    public override void __n5feceb66ffc86f38d952786c(FormatContext numberFormat)
+    {
+        switch (AppContext.Index)
+        {
+            case -3072:
+                this.rry = numberFormat.Culture();
+                this.rrz = this.rry.DateTimeFormat.LongTimePattern;
+                return;
+            case -2048:
+                rry = numberFormat.Culture();
+                rrz = rry.DateTimeFormat.LongDatePattern;
+                return;
+        }
+    }
+
+    private static DateTime MaxTime;
+
+}

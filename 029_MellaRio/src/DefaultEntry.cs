@@ -1,0 +1,7 @@
+internal class DefaultEntry : ExternNameCollection
+{
+    internal DefaultEntry(SpreadsheetFactory factory, object parent)
+        : base(factory, parent)
+    {
+    }
+}

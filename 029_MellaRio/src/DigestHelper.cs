@@ -1,0 +1,7 @@
+internal class DigestHelper
+{
+    public static byte[] ComputeDigest(byte[] data)
+    {
+        return HashDigest.ComputeHash(data);
+    }
+}

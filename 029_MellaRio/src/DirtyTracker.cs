@@ -1,0 +1,9 @@
+    internal class DirtyTracker
+    {
+        public void MarkDirty()
+        {
+            this.IsDirty = true;
+        }
+
+        internal bool IsDirty;
+    }

@@ -1,0 +1,7 @@
+internal class DocumentData
+{
+    internal string Title;
+    internal string Path;
+    internal string Extension;
+    internal byte[] Data;
+}

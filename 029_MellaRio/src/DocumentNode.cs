@@ -1,0 +1,113 @@
+using System.Collections;
+
+class DocumentNode
+{
+    private WorkbookContext context;
+    private string name;
+    internal string Title;
+    private DocumentNode parent;
+    private ArrayList children;
+    private byte[] payload;
+    private OperandKind2 kind = OperandKind2.Value;
+    internal int Index;
+
+    internal DocumentNode()
+    {
+    }
+
+    internal DocumentNode(WorkbookContext context)
+    {
+        this.context = context;
+    }
+
+    internal bool HasPayloadMarker
+    {
+        get
+        {
+            if (payload != null)
+            {
+                return payload[0] == 22;
+            }
+            return false;
+        }
+    }
+
+    internal void AddChild(DocumentNode child)
+    {
+        if (children == null)
+        {
+            children = new ArrayList();
+        }
+        children.Add(child);
+        child.parent = this;
+    }
+
+    internal void AddChildren(DocumentNode[][] nodes)
+    {
+        if (children == null)
+        {
+            children = new ArrayList();
+        }
+        children.Add(nodes);
+    }
+
+    internal string Name
+    {
+        get
+        {
+            return name;
+        }
+        set
+        {
+            name = value;
+        }
+    }
+
+    internal DocumentNode Parent
+    {
+        get
+        {
+            return parent;
+        }
+        set
+        {
+            parent = value;
+        }
+    }
+
+    internal ArrayList Children
+    {
+        get
+        {
+            return children;
+        }
+        set
+        {
+            children = value;
+        }
+    }
+
+    internal byte[] Payload
+    {
+        get
+        {
+            return payload;
+        }
+        set
+        {
+            payload = value;
+        }
+    }
+
+    internal OperandKind2 Kind
+    {
+        get
+        {
+            return kind;
+        }
+        set
+        {
+            kind = value;
+        }
+    }
+}

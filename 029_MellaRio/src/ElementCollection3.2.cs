@@ -1,0 +1,44 @@
+using System.Collections;
+
+/// <summary>
+/// Kind with a list of items
+/// </summary>
+internal class ElementCollection3
+{
+    private SegmentKind2 _sheet;
+
+    private ArrayList _items;
+
+    public ElementCollection3(SegmentKind2 sheet)
+    {
+        _sheet = sheet;
+        _items = new ArrayList(4);
+    }
+
+    public ElementCollection3(SegmentKind2 sheet, ArrayList items)
+    {
+        _sheet = sheet;
+        if (items != null)
+        {
+            _items = (ArrayList)items.Clone();
+            return;
+        }
+        _items = new ArrayList(4);
+    }
+
+    public SegmentKind2 Sheet
+    {
+        get
+        {
+            return _sheet;
+        }
+    }
+
+    public ArrayList Items
+    {
+        get
+        {
+            return _items;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+internal class EntryDescriptor
+{
+	internal EntryNode2 Node;
+
+	internal string Name;
+}

@@ -1,0 +1,350 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+internal partial class EntryIndexer : IDisposable {
+    private void WriteRecord(CellEntry entry, CellItem item) {
+        item.SetAlignment(Formatter.ToTileKind(entry.Alignment()));
+        string text = null;
+        bool hidden = false;
+        if (entry.CellValue() != null) {
+            if (entry.CellValue() is string) {
+                item.SetName(entry.CellTextValue());
+            }
+            else if (HasContent && entry.RawFormula != null) {
+                item.SetFormulaData(entry.RawFormula);
+            }
+            else {
+                bool isArray = false;
+                FormulaBase formula = WriterFactory.Create(entry.OwnerWorkbook(), entry.OwnerContext());
+                formula.Load((byte[])entry.CellValue());
+                ArrayList items = formula.Evaluate(false, HasContent, ref isArray);
+                if (isArray) {
+                    if (entry.RawFormula != null) {
+                        item.SetFormulaData(entry.RawFormula);
+                    }
+                }
+                else if (items != null && items.Count != 0) {
+                    item.SetName("");
+                    for (int index = 0; index < items.Count; index++) {
+                        CellValue2 value = (CellValue2)items[index];
+                        item.SetName(string.Concat(item.Name(), ResolveCellText(value)));
+                        if (index != items.Count - 1) {
+                            item.SetName(string.Concat(item.Name(), new string('\t', 8)));
+                        }
+                    }
+                }
+            }
+        }
+
+        if (entry.EventBinding() != null && entry.IsCollapsed()) {
+            CellRange6 range = entry.EventBinding();
+            if (range.Width() == 1 || range.Height() == 1) {
+                int count;
+                if (range.Width() == 1) {
+                    if (range.Height() >= entry.TextRun().MaxItems()) {
+                        count = entry.TextRun().MaxItems();
+                    }
+                    else {
+                        count = range.Height();
+                    }
+                    item.SetCategories(new List<string>());
+                    for (int row = 0; row < count; row++) {
+                        Cell cell = range.GetCell(0, row);
+                        if (cell.ComputedValue() != null) {
+                            string cellText = cell.FormatWithPadding();
+                            item.Categories().Add(cellText);
+                        }
+                    }
+                }
+                else if (range.Height() == 1) {
+                    if (range.Width() >= entry.TextRun().MaxItems()) {
+                        count = entry.TextRun().MaxItems();
+                    }
+                    else {
+                        count = range.Width();
+                    }
+                    item.SetCategories(new List<string>());
+                    for (int column = 0; column < count; column++) {
+                        Cell columnCell = range.GetCell(column, 0);
+                        if (columnCell.ComputedValue() != null) {
+                            string columnText = columnCell.FormatWithPadding();
+                            item.Categories().Add(columnText);
+                        }
+                    }
+                }
+            }
+        }
+
+        if (entry.IsOverflowing()) {
+            item.HasErrorBars(entry.IsOverflowing());
+        }
+        bool hasArray = false;
+        ArrayList values = entry.Formula().Evaluate(true, HasContent, ref hasArray);
+        if (values == null || values.Count == 0) {
+            return;
+        }
+
+        bool hasNumbers = false;
+        for (int index = 0; index < values.Count; index++) {
+            if ((values[index] as CellValue2).ValueKind == ValueKind8.String) {
+                continue;
+            }
+            double number = 0d;
+            bool parsed = double.TryParse((values[index] as CellValue2).Value.ToString(), out number);
+            if (parsed) {
+                hasNumbers = true;
+                break;
+            }
+        }
+        if (!hasNumbers) {
+            entry.FormatProperties().SetKind(FontWeight.Category);
+        }
+
+        for (int index = 0; index < values.Count; index++) {
+            CellValue2 pointValue = (CellValue2)values[index];
+            if (Sheet.PlotVisibleOnly() && !pointValue.IsVisible) {
+                continue;
+            }
+            double numberValue;
+            TryParseNumber(pointValue, out numberValue);
+            IWorkbookObject point = item.PointsRef().AddPoint(numberValue);
+            point.SetCachedValue(pointValue.Value);
+            point.SetSecondaryStyle(Formatter.ToCompositeKind(pointValue.ValueKind));
+            text = pointValue.Text;
+            if ((text == null || text == "") && pointValue.Position != 0) {
+                text = RenderSettings.Workbook().NumberFormats().GetFormat(pointValue.Position);
+            }
+            point.SetTitleText(text);
+            point.SetIsEnabled(hidden);
+            if (pointValue.IsNull) {
+                if (Sheet.DisplayBlanksAs() == AlignKind.Gap) {
+                    point.SetIsBlank(true);
+                }
+                else if (Sheet.DisplayBlanksAs() == AlignKind.Zero) {
+                    point.SetIsZero(true);
+                    point.SetIsBlank(true);
+                }
+            }
+            if (pointValue.ValueKind == ValueKind8.String) {
+                point.SetIsText(true);
+            }
+        }
+
+        if (ShapeCollection2.IsFormControl(entry.ValueKind()) || ShapeCollection2.IsAutoShapeType(entry.ValueKind())) {
+            bool renumber = false;
+            if (entry.LowerBoundFormula() == null) {
+                renumber = true;
+            }
+            else {
+                values = entry.LowerBoundFormula().Evaluate(true, HasContent, ref hasArray);
+                for (int index = 0; index < values.Count; index++) {
+                    CellValue2 categoryValue = (CellValue2)values[index];
+                    int pointIndex = index;
+                    double categoryNumber;
+                    TryParseNumber(categoryValue, out categoryNumber);
+                    IWorkbookObject categoryPoint = item.PointsRef().GetPoint(pointIndex);
+                    if (categoryPoint == null) {
+                        continue;
+                    }
+                    categoryPoint.SetCategoryNumber(categoryNumber);
+                    categoryPoint.SetCategoryValue(categoryValue.Value);
+                    categoryPoint.SetCategoryKind(Formatter.ToCompositeKind(categoryValue.ValueKind));
+                    text = categoryValue.Text;
+                    if ((text == null || text == "") && categoryValue.Position != 0) {
+                        text = RenderSettings.Workbook().NumberFormats().GetFormat(categoryValue.Position);
+                    }
+                    categoryPoint.SetCategoryText(text);
+                    categoryPoint.SetIsCategoryHidden(hidden);
+                    if (categoryValue.ValueKind == ValueKind8.String) {
+                        categoryPoint.SetIsCategoryText(true);
+                    }
+                    if (categoryValue.IsNull && Sheet.DisplayBlanksAs() == AlignKind.Gap) {
+                        item.PointsRef().GetPoint(pointIndex).SetIsDirty(true);
+                        continue;
+                    }
+                    switch (categoryValue.ValueKind) {
+                    case ValueKind8.String:
+                        categoryPoint.SetIsDirty(true);
+                        break;
+                    case ValueKind8.Date:
+                    case ValueKind8.DateTime:
+                        renumber = true;
+                        break;
+                    }
+                    if (pointIndex == item.PointsRef().Count - 1) {
+                        break;
+                    }
+                }
+                SampleCollection2 samples = (object)item.PointsRef() as SampleCollection2;
+                if (samples != null) {
+                    for (int last = item.PointsRef().Count - 1; last >= 1; last--) {
+                        if (item.PointsRef().GetPoint(last).GetCachedValue() != (object)""
+                            && item.PointsRef().GetPoint(last).GetPrimaryStyle() != ConnectorKind.Blank) {
+                            break;
+                        }
+                        samples.RemoveAt(last);
+                    }
+                }
+            }
+            if (renumber) {
+                for (int index = 0; index < item.PointsRef().Count; index++) {
+                    IWorkbookObject numbered = item.PointsRef().GetPoint(index);
+                    numbered.SetIsDirty(false);
+                    numbered.SetIsCategoryText(false);
+                    numbered.SetCategoryNumber((double)(index + 1));
+                }
+                if (ShapeCollection2.IsAutoShapeType(entry.ValueKind())) {
+                    Output.CategoryAxis().SetInterval(1d);
+                }
+            }
+        }
+
+        if (ShapeCollection2.IsAutoShapeType(entry.ValueKind()) && entry.UpperBoundFormula() != null) {
+            item.SetPrecision(entry.Precision());
+            item.ShowDropLines(entry.HasRichValue());
+            item.SetFlagKind(Formatter.ToFlagKind(entry.RichValue()));
+            values = entry.UpperBoundFormula().Evaluate(true, HasContent, ref hasArray);
+            int position = 0;
+            IEnumerator enumerator = values.GetEnumerator();
+            try {
+                while (enumerator.MoveNext()) {
+                    CellValue2 value = (CellValue2)enumerator.Current;
+                    int current = position;
+                    double number;
+                    TryParseNumber(value, out number);
+                    IWorkbookObject target = item.PointsRef().GetPoint(current);
+                    target.SetSubtitleValue(number);
+                    text = value.Text;
+                    if ((text == null || text == "") && value.Position != 0) {
+                        text = RenderSettings.Workbook().NumberFormats().GetFormat(value.Position);
+                    }
+                    target.SetSubtitleText(text);
+                    target.SetIsSelected(hidden);
+                    position++;
+                    if (current == item.PointsRef().Count - 1) {
+                        break;
+                    }
+                }
+            }
+            finally {
+                IDisposable disposable = enumerator as IDisposable;
+                if (disposable != null) {
+                    disposable.Dispose();
+                }
+            }
+        }
+
+        if (IsFunctionCode(entry.ValueKind())) {
+            WriteStyleProperties(entry.FormatProperties(), item.ShapePropertiesRef());
+        }
+        if (entry.PeekFormatData() != null) {
+            WriteNodeChildren(entry.FormatData(), item.ErrorBarsRef());
+        }
+        else if (entry.CurrentRecord().ErrorBarDefaults() != null) {
+            WriteNodeChildren(entry.CurrentRecord().ErrorBarDefaults(), item.ErrorBarsRef());
+        }
+        if (entry.PeekRange() != null) {
+            WriteElement(entry.MaxBound(), item.MarkerFormatRef());
+        }
+        else if (entry.CurrentRecord().MarkerDefaults() != null) {
+            WriteElement(entry.CurrentRecord().MarkerDefaults(), item.MarkerFormatRef());
+        }
+
+        bool hasCustomPoints = false;
+        if (entry.PeekTextRun() != null) {
+            hasCustomPoints = true;
+            for (int index = 0; index < item.PointsRef().Count; index++) {
+                WriteNodeAtLevel(entry, item.PointsRef().GetPoint(index), index);
+            }
+            if (Sheet.ChartKind() == FunctionId.Doughnut || Sheet.ChartKind() == FunctionId.Pie) {
+                WriteNodeAtLevel(entry, item.DefaultPointRef(), item.PointsRef().Count);
+            }
+        }
+        else if ((entry.PeekRange() != null && !entry.MaxBound().IsAutomatic())
+            || (entry.PeekFormatData() != null && entry.FormatData().Mode() != 0)
+            || (entry.PeekFormatProperties() != null && entry.FormatProperties().Kind() != 0)
+            || (entry.PeekFormatProperties() != null && entry.FormatProperties().Line().Style() != 0)
+            || (entry.PeekFormatProperties() != null && entry.FormatProperties().Area().Mode() != 0)) {
+            hasCustomPoints = true;
+            for (int index = 0; index < item.PointsRef().Count; index++) {
+                WriteNode(entry, item.PointsRef().GetPoint(index));
+            }
+            if (Sheet.ChartKind() == FunctionId.Doughnut || Sheet.ChartKind() == FunctionId.Pie) {
+                WriteNode(entry, item.DefaultPointRef());
+            }
+        }
+
+        if (item.ShapePropertiesRef().Kind() != ImageFormat2.Automatic) {
+            PatternKind2 chartKind = item.NextToken();
+            switch (chartKind) {
+            case PatternKind2.LineMarkers:
+                item.SetChartKind(PatternKind2.Line);
+                break;
+            case PatternKind2.ScatterMarkers:
+                item.SetChartKind(PatternKind2.Scatter);
+                break;
+            }
+        }
+
+        item.SetIsWrapped(entry.IsWrapped());
+        item.SetIsHidden(entry.IsHidden());
+        if (entry.PeekMergeRegion() != null) {
+            WriteDrawingObject(entry.MergeRegion(), item.DrawingRef(), entry.ValueKind());
+            if (!hasCustomPoints) {
+                for (int index = 0; index < item.PointsRef().Count; index++) {
+                    WriteDrawingObject(entry.MergeRegion(), item.PointsRef().GetPoint(index).GetShapeProperties(), entry.ValueKind());
+                }
+            }
+        }
+        if (entry.PeekLineFormat() != null) {
+            WriteCellFormat(entry.LineFormat(), item.LineFormatRef());
+        }
+        if (entry.PeekFillFormat() != null) {
+            WriteFill(entry.FillFormat(), item.FillFormatRef());
+        }
+        item.SetIsFilled(entry.IsFilled());
+        item.SetIsVerticalText(entry.IsVerticalText());
+        if (entry.IsVerticalText()) {
+            WriteRunProperties(entry.ProtectionValue(), item.ProtectionRef());
+        }
+        item.IsExploded(entry.IsShrinkToFit());
+        if (entry.IsShrinkToFit()) {
+            WriteGroupStyle(entry.IndentValue(), item.IndentRef());
+        }
+        item.SetHasSpill(entry.HasSpill());
+        if (entry.HasSpill()) {
+            WriteContainerStyle(entry.SourceValue(), item.AreaFormatRef());
+        }
+        item.SetIsProtected(entry.IsProtected());
+        if (entry.IsProtected()) {
+            WriteBorder(entry.Border(), item.CategoryLabelsRef());
+            WriteBorder(entry.BottomBorder(), item.ValueLabelsRef());
+        }
+        item.SetFontIndex((int)entry.FontIndex());
+        item.SetXfIndex((int)entry.XfIndex());
+        item.SetNumberFormatIndex((int)entry.NumberFormatIndex());
+        item.SetAutoSizeWidth(entry.AutoSizeWidth());
+        item.SetPrefixIndex((int)entry.PrefixIndex());
+        if (!entry.HasMergedRange()) {
+            item.SetIndentLevel((float)entry.IndentLevel());
+        }
+        if (entry.IsNumeric()) {
+            item.SetErrorCode(ErrorCode7.None);
+        }
+        else {
+            item.SetFormatKind(Formatter.ToFormatKind(entry.DataValue()));
+            item.SetNumericValue(entry.NumericValue());
+        }
+        item.SetIsRotated(entry.IsRotated());
+        if (entry.IsRotated()) {
+            WriteCellContent(entry.RotationValue(), item.SurfaceFormatRef());
+        }
+        item.SetRowIndex(entry.RowIndex());
+        item.SetSelfIndex(entry.IndexOfSelf());
+        if (!CanRender) {
+            item.IsSelected(entry.IsReadOnly());
+        }
+        item.IsReversed(entry.IsLocked());
+    }
+}

@@ -1,0 +1,407 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+
+internal partial class EntryIndexer : IDisposable
+{
+    /// <summary>
+    /// This builds the displayed text for a cell. Values of kind qyo are treated as dates, and
+    /// other kinds are formatted as stored.
+    /// </summary>
+    private string ResolveCellText(CellValue2 cellValue)
+    {
+        if (cellValue.ValueKind == ValueKind8.qyo)
+        {
+            // Null or empty values are returned as their raw text without formatting.
+            if (cellValue.Value == null || cellValue.GetText() == "")
+            {
+                return cellValue.GetText();
+            }
+            double num = 0.0;
+            try
+            {
+                // A value that cannot be unboxed to double falls back to the raw text instead of
+                // throwing.
+                num = (double)cellValue.Value;
+            }
+            catch
+            {
+                return cellValue.GetText();
+            }
+            string text = cellValue.Text;
+            // An explicit format string wins. The format table is looked up by Position only when
+            // no string is set and Position is non-zero.
+            if ((text == null || text == "") && cellValue.Position != 0)
+            {
+                text = RenderSettings.Document().xjw().mnz(cellValue.Position);
+            }
+            // The serial number is converted using the workbook's date setting from xip(), so the
+            // same number can map to different dates.
+            DateTime value = FormatDetector.ToDateTimeValue(num, Sheet.ptj().jvg().Document().xip());
+            // An empty format string becomes null before formatting, matching the non-date path
+            // below.
+            if (text == "")
+            {
+                text = null;
+            }
+            StyledText styledText = RenderSettings.Document().xjw().mnz(text, (object)value, false);
+            return styledText.Text();
+        }
+        if (cellValue.Value == null || cellValue.GetText() == "")
+        {
+            return cellValue.GetText();
+        }
+        string format = cellValue.Text;
+        if ((format == null || format == "") && cellValue.Position != 0)
+        {
+            format = RenderSettings.Document().xjw().mnz(cellValue.Position);
+        }
+        if (format == "")
+        {
+            format = null;
+        }
+        StyledText styled = RenderSettings.Document().xjw().mnz(format, cellValue.Value, false);
+        return styled.Text();
+    }
+
+    /// <summary>
+    /// This returns false only for empty qyo or kind-4 text and for qyt. Every other kind reports
+    /// success, with 0 when there is no number.
+    /// </summary>
+    private bool TryParseNumber(CellValue2 cellValue, out double number)
+    {
+        switch (cellValue.ValueKind)
+        {
+            case ValueKind8.qyp:
+                try
+                {
+                    // For qyp, a failed conversion still counts as parsed, with the value 0.
+                    number = Convert.ToDouble(cellValue.Value);
+                }
+                catch
+                {
+                    number = 0.0;
+                }
+                return true;
+            case ValueKind8.qyo:
+            case (ValueKind8)4:
+                if (cellValue.GetText() == "")
+                {
+                    number = 0.0;
+                    return false;
+                }
+                // This conversion is not guarded, so a non-numeric value of these kinds throws.
+                number = Convert.ToDouble(cellValue.Value);
+                return true;
+            case ValueKind8.qyt:
+                number = 0.0;
+                return false;
+            default:
+                number = 0.0;
+                return true;
+        }
+    }
+
+    /// <summary>
+    /// This is a linear scan that returns the first key whose value matches, or null if none does.
+    /// With duplicate values, which key comes back depends on the hashtable's enumeration order.
+    /// </summary>
+    private object FindKeyByValue(Hashtable table, object value)
+    {
+        foreach (DictionaryEntry item in table)
+        {
+            // This throws if any entry scanned has a null value.
+            if (!item.Value.Equals(value))
+            {
+                continue;
+            }
+            object key = item.Key;
+            return key;
+        }
+        return null;
+    }
+
+    private void FillColorPalette(Workbook2 workbook)
+    {
+        if (CanRender)
+        {
+            ColorSetting2[] array = workbook.adai.ayox;
+            // The output palette always has 12 slots. Slots past the end of the source array stay
+            // as default (empty) colours, and source entries past 12 are ignored.
+            Color[] array3 = new Color[12];
+            for (int k = 0; k < array3.Length && k < array.Length; k++)
+            {
+                array3[k] = array[k].wmb();
+            }
+            Output.__n5feceb66ffc86f38d952786c(array3);
+            return;
+        }
+        SortedList sortedList = workbook.Sheets().rgk().pha();
+        // Output holds one colour per entry from index 8 onward, so a list of 56 entries gives 48
+        // colours; a list shorter than 8 throws here.
+        Color[] array2 = new Color[sortedList.Count - 8];
+        int num = 0;
+        // Entries from 24 to the end are written first and entries 8 to 23 after them, so the
+        // output order is not the stored order. Keep both loops in this order.
+        for (int i = 24; i < sortedList.Count; i++)
+        {
+            int num2 = (int)sortedList[i];
+            // Each entry packs red in the low byte, green in the next and blue in the third. For
+            // example, 0x00336699 gives r=0x99, g=0x66, b=0x33.
+            int r = num2 & 0xFF;
+            int g = (num2 & 0xFF00) >> 8;
+            int b = (num2 & 255 << 16) >> 16;
+            array2[num++] = Color.FromArgb(r, g, b);
+        }
+        for (int j = 8; j < 24; j++)
+        {
+            int num3 = (int)sortedList[j];
+            int r2 = num3 & 0xFF;
+            int g2 = (num3 & 0xFF00) >> 8;
+            int b2 = (num3 & 255 << 16) >> 16;
+            array2[num++] = Color.FromArgb(r2, g2, b2);
+        }
+        Output.__n5feceb66ffc86f38d952786c(array2);
+    }
+
+    private void WriteRunProperties(ShapeStyle7 style, IStreamReader reader)
+    {
+        if (!style.isValid)
+        {
+            // The font size in points is scaled by the factor from rii() over 72 and rounded half
+            // up by adding 0.5 before truncating. For example, 12pt at 96 gives 16.5, which
+            // becomes 16.
+            reader.__n5feceb66ffc86f38d952786c((int)(style.get_FontSize() * RenderSettings.Sheets().rii() / 72f + 0.5f));
+        }
+        reader.__n5feceb66ffc86f38d952786c(Formatter.ToPatternKind(style.get_Kind()));
+        ElementRecord fill = style.GetFill();
+        if (fill != null)
+        {
+            WriteBorder(fill, reader.Layout());
+        }
+        ColorFormat line = style.GetLine();
+        if (line != null)
+        {
+            WriteTextRun(line, reader.__n5feceb66ffc86f38d952786c());
+        }
+    }
+
+    private void WriteNodeChildren(WorkbookPartHost host, ITextLayout layout)
+    {
+        if (host.ExistingFontPart() != null)
+        {
+            WriteRunProperties(host.FontPart(), layout.__n5feceb66ffc86f38d952786c());
+        }
+        if (host.ExistingFillPart() != null)
+        {
+            WriteBorder(host.FillPart(), layout.__n6b86b273ff34fce19d6b804e());
+        }
+    }
+
+    private ArrayList CollectArgumentValues(CellEntry entry, FormulaBase formula)
+    {
+        bool flag = false;
+        // A single result is treated as a scalar and repeated once per item of the entry's text
+        // run. Otherwise each value is copied in order.
+        ArrayList arrayList = formula.__n5feceb66ffc86f38d952786c(true, HasContent, ref flag);
+        ArrayList arrayList2 = new ArrayList();
+        if (arrayList.Count == 1)
+        {
+            int num = entry.TextRun().iop();
+            object value = ((CellValue2)arrayList[0]).Value;
+            for (int i = 0; i < num; i++)
+            {
+                arrayList2.Add(value);
+            }
+            return arrayList2;
+        }
+        for (int j = 0; j < arrayList.Count; j++)
+        {
+            object value2 = ((CellValue2)arrayList[j]).Value;
+            arrayList2.Add(value2);
+        }
+        return arrayList2;
+    }
+
+    private void WriteCellFormat(CellFormulaSettings settings, SeriesBase series)
+    {
+        series.__n5feceb66ffc86f38d952786c(Formatter.ToFormatKind(settings.Kind()));
+        series.__n5feceb66ffc86f38d952786c(settings.Width());
+        series.__n5feceb66ffc86f38d952786c(Formatter.ToAlignKind(settings.Alignment()));
+        // Argument lists are written only when Kind is 0 and the alignment is 0 or 1. In that case
+        // the array formula is written before the main formula.
+        if ((int)settings.Kind() == 0)
+        {
+            if (settings.Alignment() == (ValueKind9)0 || settings.Alignment() == (ValueKind9)1)
+            {
+                FormulaBase arrayFormula = settings.ArrayFormula();
+                // This check writes step kind 1 instead of the argument values.
+                if (arrayFormula.__nef2d127de37b942baad06145())
+                {
+                    series.__n5feceb66ffc86f38d952786c((StepKind2)1);
+                }
+                else
+                {
+                    ArrayList arrayList = CollectArgumentValues(settings.Sheet(), arrayFormula);
+                    if (arrayList != null)
+                    {
+                        series.__n5feceb66ffc86f38d952786c(arrayList.ToArray());
+                    }
+                }
+            }
+            if (settings.Alignment() == (ValueKind9)0 || settings.Alignment() == (ValueKind9)1)
+            {
+                FormulaBase formula = settings.Formula();
+                if (formula.__nef2d127de37b942baad06145())
+                {
+                    series.__n5feceb66ffc86f38d952786c((StepKind2)1);
+                }
+                else
+                {
+                    ArrayList arrayList2 = CollectArgumentValues(settings.Sheet(), formula);
+                    if (arrayList2 != null)
+                    {
+                        series.SetValues(arrayList2.ToArray());
+                    }
+                }
+            }
+        }
+        series.__n5feceb66ffc86f38d952786c(settings.Enabled());
+        WriteBorder((ElementRecord)settings, series.__n5feceb66ffc86f38d952786c());
+    }
+
+    private void WriteDrawingObject(CellFormat3 cell, IWorkbookStream stream, FunctionId function)
+    {
+        // Locked shapes get an empty caption, and none of the other properties are written.
+        if (cell.Locked())
+        {
+            stream.SetCaption("");
+            return;
+        }
+        if (!cell.Visible())
+        {
+            if (cell.Digest() != null)
+            {
+                stream.SetCaption(cell.Digest());
+                if (cell.Children() != null)
+                {
+                    bool written = false;
+                    if (cell.Children().Count > 1)
+                    {
+                        written = WriteRichTextRuns(cell.Children(), cell.Digest(), stream.__nb17ef6d19c7a5b1ee83b907c());
+                    }
+                    // The first child's font and colour apply when there is exactly one child, or
+                    // when the rich-run write for several children reported success.
+                    if (written || cell.Children().Count == 1)
+                    {
+                        CellReference cellReference = (CellReference)cell.Children()[0];
+                        stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(CreateFont(cellReference.Target()));
+                        Color empty = cellReference.Target().vjs();
+                        if (!empty.IsEmpty)
+                        {
+                            Color y = cellReference.Target().vjs();
+                            if (y.A != 0)
+                            {
+                                stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(y);
+                            }
+                            else
+                            {
+                                ITextLayout textLayout = stream.__n5feceb66ffc86f38d952786c();
+                                // A colour with zero alpha is forced to fully opaque by OR-ing in
+                                // 0xFF000000 (-16777216 as a signed int). Otherwise the text would
+                                // come out invisible even though the colour is set.
+                                textLayout.__n5feceb66ffc86f38d952786c(Color.FromArgb(y.ToArgb() | (-16777216)));
+                            }
+                        }
+                    }
+                }
+            }
+            else
+            {
+                stream.SetCaption("");
+            }
+        }
+        stream.__n5feceb66ffc86f38d952786c(cell.abng());
+        stream.__n6b86b273ff34fce19d6b804e(cell.abol());
+        stream.SetIsDirty(cell.ReadOnlyEffective());
+        stream.SetIsBusy(cell.FrozenEffective());
+        stream.__n4e07408562bedb8b60ce05c1(cell.EnabledEffective());
+        stream.__nef2d127de37b942baad06145(cell.RequiredEffective());
+        stream.__n5feceb66ffc86f38d952786c(Formatter.ToPositionKind(cell.Border2()));
+        // When abna is set, the shape kind comes from the function token instead of the cell's own
+        // Kind.
+        if (!cell.abna)
+        {
+            stream.__n5feceb66ffc86f38d952786c(Formatter.ToShapeKind(cell.Kind()));
+        }
+        else
+        {
+            stream.__n5feceb66ffc86f38d952786c(ClassifyToken(function));
+        }
+        WriteStyleProperties(cell, stream.__n5feceb66ffc86f38d952786c());
+        // The shape has neither a display nor an index of its own and belongs to a tab, so font
+        // and colour come from the owning entry's merge region.
+        if (cell.ResolveDisplay() == null && cell.GetIndex() == -1 && cell.Owner3() is TabState)
+        {
+            TabState tabState = (TabState)cell.Owner3();
+            CellEntry cellEntry = tabState.Context();
+            if (cellEntry.MergeRegion().ResolveDisplay() != null || cellEntry.MergeRegion().GetIndex() != -1)
+            {
+                stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(CreateFont(cellEntry.MergeRegion().BuildDisplay()));
+                Color vjs = cellEntry.MergeRegion().BuildDisplay().vjs();
+                if (!vjs.IsEmpty)
+                {
+                    Color color = cellEntry.MergeRegion().BuildDisplay().vjs();
+                    if (color.A != 0)
+                    {
+                        stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(color);
+                    }
+                    else
+                    {
+                        ITextLayout textLayout2 = stream.__n5feceb66ffc86f38d952786c();
+                        // This uses the same forcing to opaque as for the run font colour: a
+                        // zero-alpha colour from the merge region keeps its RGB but gets full
+                        // alpha.
+                        textLayout2.__n5feceb66ffc86f38d952786c(Color.FromArgb(color.ToArgb() | (-16777216)));
+                    }
+                }
+            }
+        }
+        stream.SetIsActive(cell.AutoSize());
+        // A number format is written only when auto-size is off. A format index takes priority
+        // over the literal format string.
+        if (!cell.AutoSize())
+        {
+            if (cell.Position() != 0)
+            {
+                stream.__n5feceb66ffc86f38d952786c(RenderSettings.Document().xjw().mnz(cell.Position()));
+            }
+            else if (cell.abon() != null && cell.abon() != "")
+            {
+                stream.__n5feceb66ffc86f38d952786c(cell.abon());
+            }
+        }
+        stream.__n5feceb66ffc86f38d952786c(cell.Index2());
+        stream.__n5feceb66ffc86f38d952786c(Formatter.ToWeightKind(cell.Alignment()));
+        stream.SetVerticalAlign(Formatter.ToWeightKind(cell.VerticalAlignment()));
+        // The dirty and margin branches send bottom and right to the last two setters in opposite
+        // orders. Keep each order as it is when editing.
+        if (cell.GetIsDirty())
+        {
+            stream.__n5feceb66ffc86f38d952786c().__n4b227777d4dd1fc61c6f884f(true);
+            stream.__n5feceb66ffc86f38d952786c().__nd4735e3a265e16eee03f5971(cell.GetLeft());
+            stream.__n5feceb66ffc86f38d952786c().__n4e07408562bedb8b60ce05c1(cell.GetTop());
+            stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(cell.GetBottom());
+            stream.__n5feceb66ffc86f38d952786c().__n6b86b273ff34fce19d6b804e(cell.GetRight());
+        }
+        else if (cell.GetHasMargin())
+        {
+            stream.__n5feceb66ffc86f38d952786c().__n4b227777d4dd1fc61c6f884f(false);
+            stream.__n5feceb66ffc86f38d952786c().__nd4735e3a265e16eee03f5971(cell.GetMarginLeft());
+            stream.__n5feceb66ffc86f38d952786c().__n4e07408562bedb8b60ce05c1(cell.GetMarginTop());
+            stream.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(cell.GetMarginRight());
+            stream.__n5feceb66ffc86f38d952786c().__n6b86b273ff34fce19d6b804e(cell.GetMarginBottom());
+        }
+    }
+}

@@ -1,0 +1,355 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal partial class EntryIndexer : IDisposable
+{
+    private void WriteCell(TextBlock2 block, IDocumentSession session, bool useSheetTitle)
+    {
+        int key = 10;
+        WriteBorder(block.GetSurface(), session.GetLayout().GetBorderWriter());
+        WriteTextRun(block.GetLayer(), session.GetLayout().GetBrushHost());
+
+        if (block.ResolveDisplay() != null || block.GetIndex() != -1)
+        {
+            session.GetLayout().SetFont(CreateFont(block.BuildDisplay()));
+            if (!block.BuildDisplay().formatData.IsAutoColor())
+            {
+                Color fontColor = block.BuildDisplay().Color();
+                if (!fontColor.IsEmpty)
+                {
+                    if (fontColor.A != 0)
+                    {
+                        session.GetLayout().SetColor(block.BuildDisplay().Color());
+                    }
+                    else
+                    {
+                        session.GetLayout().SetColor(Color.FromArgb(fontColor.ToArgb() | -16777216));
+                    }
+                }
+            }
+        }
+
+        if (CanRender)
+        {
+            if (!block.GetIsAutoSized())
+            {
+                session.GetLayout().SetLeft(block.GetLeftRaw());
+                session.GetLayout().SetTop(block.GetTopRaw());
+            }
+            session.GetLayout().SetPinned(block.GetIsPinnedCore() || block.GetIsExpandedCore());
+        }
+        else if (!block.GetIsAutoSized())
+        {
+            session.GetLayout().SetLeft(block.GetLeftRaw());
+            session.GetLayout().SetTop(block.GetTopRaw());
+            session.GetLayout().SetPinned(block.GetIsPinnedCore() || block.GetIsExpandedCore());
+        }
+
+        session.GetLayout().SetPositioned(true);
+        session.SetRotation(block.GetRotation());
+
+        if (block.GetAutoSized())
+        {
+            if (!useSheetTitle)
+            {
+                if (block.propertyRecord != null)
+                {
+                    session.SetText(RecordTableEnumerator.Decode("<arialUnicodeMS x=\"reqwreq8urw9yr8r8wqur\" y=\"9...fudusqfuysduhfsduiafudfusdhfusdhfusdhfudshfduhfuwehrucusdhfuehweufhsduh" + "fudsfuehufqwheufsduifduahfduiafuusdhfusduhfusdhfhrwey ;><!@%#@$#$@$@$^$%$#!fdfdsfdfd</arialUnicodeMS>", key));
+                }
+            }
+            else if (CanRender)
+            {
+                if ((Sheet.GetSheets().Count == 1 || ShapeCollection2.IsTextBased(Sheet.GetKind()))
+                    && Sheet.GetSheets().GetSheet(0).GetTitle() != null)
+                {
+                    string title = ResolveCellText(Sheet.GetSheets().GetSheet(0));
+                    if (title != null)
+                    {
+                        Output.GetProperties().Add(title);
+                    }
+                    else
+                    {
+                        session.SetText(RecordTableEnumerator.Decode("<arialUnicodeMS x=\"reqwreq8urw9yr8r8wqur\" y=\"9...fudusqfuysduhfsduiafudfusdhfusdhfusdhfudshfduhfuwehrucusdhfuehweufhsduh" + "fudsfuehufqwheufsduifduahfduiafuusdhfusduhfusdhfhrwey ;><!@%#@$#$@$@$^$%$#!fdfdsfdfd</arialUnicodeMS>", key));
+                    }
+                }
+                else
+                {
+                    session.SetText(RecordTableEnumerator.Decode("<arialUnicodeMS x=\"reqwreq8urw9yr8r8wqur\" y=\"9...fudusqfuysduhfsduiafudfusdhfusdhfusdhfudshfduhfuwehrucusdhfuehweufhsduh" + "fudsfuehufqwheufsduifduahfduiafuusdhfusduhfusdhfhrwey ;><!@%#@$#$@$@$^$%$#!fdfdsfdfd</arialUnicodeMS>", key));
+                }
+            }
+        }
+        else if (session.Title() == null)
+        {
+            session.SetText("");
+        }
+        else
+        {
+            session.SetText(block.GetText());
+            ArrayList runs = block.GetCharacterRuns();
+            if (runs != null)
+            {
+                bool written = false;
+                if (runs.Count > 1)
+                {
+                    written = WriteRichTextRuns(runs, block.GetText(), session.GetRunWriter());
+                }
+                if (written || runs.Count == 1)
+                {
+                    CellReference firstRun = (CellReference)runs[0];
+                    session.GetLayout().SetFont(CreateFont(firstRun.Target()));
+                    Color runColor = firstRun.Target().Color();
+                    if (!runColor.IsEmpty)
+                    {
+                        if (runColor.A != 0)
+                        {
+                            session.GetLayout().SetColor(firstRun.Target().Color());
+                        }
+                        else
+                        {
+                            session.GetLayout().SetColor(Color.FromArgb(runColor.ToArgb() | -16777216));
+                        }
+                    }
+                }
+            }
+        }
+
+        session.SetAlignment(Formatter.ToAlignKind(block.GetLeadingStyle()));
+        session.ApplyPrimary(Formatter.ToAnchorKind(block.GetTrailingStyle()));
+    }
+
+    /// <summary>
+    /// Create a font from font settings
+    /// </summary>
+    private Font CreateFont(FontInfo2 fontInfo)
+    {
+        FontStyle style = FontStyle.Regular;
+        if (fontInfo.IsBold())
+        {
+            style |= FontStyle.Bold;
+        }
+        if (fontInfo.IsItalic())
+        {
+            style |= FontStyle.Italic;
+        }
+        if (fontInfo.IsStrikeout())
+        {
+            style |= FontStyle.Strikeout;
+        }
+        if ((int)fontInfo.UnderlineKind() != 0)
+        {
+            style |= FontStyle.Underline;
+        }
+
+        double size = fontInfo.Size();
+        string name = fontInfo.FontName();
+        Font font;
+        try
+        {
+            font = new Font(name, (float)size, style);
+        }
+        catch
+        {
+            TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(name, style, false);
+            font = new Font(fontInfo.FontName(), (float)size, measurer.Style());
+        }
+        return font;
+    }
+
+    /// <summary>
+    /// Whether two fonts are same
+    /// </summary>
+    private bool AreFontsEqual(Font f1, Font f2)
+    {
+        if (f1.Name != f2.Name)
+        {
+            return false;
+        }
+        if (f1.Size != f2.Size)
+        {
+            return false;
+        }
+        if (f1.Bold != f2.Bold)
+        {
+            return false;
+        }
+        if (f1.Italic != f2.Italic)
+        {
+            return false;
+        }
+        if (f1.Strikeout != f2.Strikeout)
+        {
+            return false;
+        }
+        if (f1.Underline != f2.Underline)
+        {
+            return false;
+        }
+        return true;
+    }
+
+    private void WriteBorder(ElementRecord line, BorderWriter writer)
+    {
+        if (line == null)
+        {
+            return;
+        }
+        if (!line.HasLine())
+        {
+            writer.SetFillType(TextAlign.None);
+            return;
+        }
+        if (line.IsAutomatic())
+        {
+            writer.SetFillType(TextAlign.Automatic);
+            return;
+        }
+
+        writer.SetLineType(Formatter.ToStyleKind(line.GetLineType()));
+        Color lineColor = line.GetColor();
+        if (!lineColor.IsEmpty)
+        {
+            writer.SetAutoColor(false);
+            writer.SetColor(WithAlpha(line.GetColor(), line.GetTransparency()));
+        }
+        else
+        {
+            writer.SetAutoColor(true);
+        }
+
+        if (!CanRender)
+        {
+            writer.GetLineStyle().Apply(Formatter.ToWeightKind(line.GetWeight()));
+            writer.GetLineStyle().Apply((double)Formatter.ToSpanValue(line.GetWidthKind()));
+            return;
+        }
+
+        if (line.HasWidth())
+        {
+            writer.GetLineStyle().Apply(line.GetWidth() * Sheet.GetDisplay().GetDpi() / 72d);
+        }
+        writer.GetLineStyle().Apply(Formatter.ToDashKind(line.GetDashStyle()));
+        writer.GetLineStyle().Apply(Formatter.ToJoinKind(line.GetJoinStyle()));
+        writer.GetLineStyle().Apply(Formatter.ToCapKind(line.GetCapStyle()));
+        writer.GetLineStyle().Apply(Formatter.ToShapeKind(line.GetBeginArrow()));
+        writer.GetLineStyle().Apply(Formatter.ToScaleKind(line.GetBeginArrowLength()));
+        writer.GetLineStyle().Apply(Formatter.ToShapeKind(line.GetEndArrow()));
+        writer.GetLineStyle().Apply(Formatter.ToScaleKind(line.GetEndArrowLength()));
+        writer.GetLineStyle().Assign(Formatter.ToSideKind(line.GetBeginArrowWidth()));
+        writer.GetLineStyle().Assign(Formatter.ToSideKind(line.GetEndArrowWidth()));
+        writer.GetLineStyle().Assign(Formatter.ToLevelKind(line.GetCompoundType()));
+
+        if (line.GetGradient() != null)
+        {
+            WriteColorStops(line.GetGradient(), writer.GetGradient());
+        }
+    }
+
+    private void WriteTextRun(ColorFormat format, BrushHost brush)
+    {
+        if (format == null)
+        {
+            return;
+        }
+
+        brush.SetFillType(Formatter.ToOrderKind(format.ColorType()));
+        if (format.ColorType() == Alignment4.Solid)
+        {
+            Color foreColor = format.Color();
+            if (!foreColor.IsEmpty)
+            {
+                brush.SetForeColor(WithAlpha(format.Color(), format.ColorCode()));
+            }
+            Color backColor = format.DisplayColor();
+            if (!backColor.IsEmpty)
+            {
+                brush.SetBackColor(WithAlpha(format.DisplayColor(), format.ColorCode()));
+            }
+        }
+
+        if (format.IsResolved())
+        {
+            WriteFill(format.ColorInfo(), brush);
+        }
+        brush.SetDirty(format.IsDirty());
+    }
+
+    private void WriteFill(CellFormat2 format, BrushHost brush)
+    {
+        GradientBuilder gradient = brush.GetGradient();
+        switch (format.GetStatus())
+        {
+            case FillKind4.Pattern:
+                {
+                    brush.SetFillType(TextAlign.Pattern);
+                    Color foreColor = ToOpaque(format.GetTarget().DisplayColor());
+                    Color backColor = ToOpaque(format.GetTarget().Color());
+                    gradient.SetPattern(foreColor, backColor, Formatter.ToHatchStyle(format.GetUnderline()));
+                    return;
+                }
+            case FillKind4.Gradient:
+                brush.SetFillType(TextAlign.Gradient);
+                WriteColorStops(format.GetFillHandler(), gradient.GetBrushBuilder());
+                return;
+            case FillKind4.Texture:
+                {
+                    brush.SetFillType(TextAlign.Texture);
+                    byte[] data = format.GetBorderHandler().GetHeaderPayload();
+                    MemoryStream stream = new MemoryStream(data);
+                    Image image = Image.FromStream(stream);
+                    WriteLine(format, format.GetBorderHandler(), gradient.GetImage());
+                    gradient.GetImage().Apply(image);
+                    return;
+                }
+        }
+    }
+
+    /// <summary>
+    /// Setting properties related to gradient
+    /// </summary>
+    /// <param name="fill">Gradient fill</param>
+    /// <param name="builder">Brush builder</param>
+    private void WriteColorStops(GradientFill fill, BrushBuilderBase builder)
+    {
+        builder.SetAngle((float)fill.Angle());
+        builder.Apply(Formatter.ToPositionKind(fill.Placement()));
+        builder.Apply(Formatter.ToGradientKind(fill.Pick()));
+        for (int i = 0; i < fill.Stops().Count; i++)
+        {
+            ColorTint stop = fill.Stops().GetItem(i);
+            Color baseColor = stop.CellColor().Color;
+            Color stopColor = Color.FromArgb(stop.GetPercent() * 255 / 100, baseColor.R, baseColor.G, baseColor.B);
+            builder.GetColorStops().Add(stopColor, (float)stop.GetSeconds());
+        }
+    }
+
+    private void WriteLine(CellFormat2 format, WorkbookEncryption settings, IChartImage image)
+    {
+        image.Apply(format.GetTarget().ColorCode());
+        if (settings == null)
+        {
+            return;
+        }
+
+        image.Apply(settings.IsAgileEncryption());
+        if (settings.IsAgileEncryption())
+        {
+            image.Apply(settings.GetAgileInfo().GetOffsetX());
+            image.SetIndex(settings.GetAgileInfo().GetOffsetY());
+            image.SetVisible(settings.GetAgileInfo().GetScaleX());
+            image.SetTop(settings.GetAgileInfo().GetScaleY());
+            image.Apply(Formatter.ToTileKind(settings.GetAgileInfo().GetAlignment()));
+            image.Apply(Formatter.ToRotateKind(settings.GetAgileInfo().GetFlip()));
+            return;
+        }
+
+        image.Apply(Formatter.ToFormatKind(settings.GetStandardInfo().GetKind()));
+        image.SetHeight(settings.GetStandardInfo().GetLeft());
+        image.SetWidth(settings.GetStandardInfo().GetTop());
+        image.Spacing(settings.GetStandardInfo().GetRight());
+        image.Spread(settings.GetStandardInfo().GetBottom());
+        image.Zoom(settings.GetStandardInfo().GetScale());
+    }
+}

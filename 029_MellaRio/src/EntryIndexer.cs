@@ -1,0 +1,436 @@
+using Spire.License;
+using MellaRio.Core.Converter.Exporting.EMF;
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+
+internal partial class EntryIndexer : IDisposable
+{
+    private SheetContext Sheet;
+
+    private IRecordReader Output;
+
+    private ChartView PageOutput;
+
+    private PagePreview TableOutput;
+
+    private ConverterSetting ConverterSettings;
+
+    private Workbook2 RenderSettings;
+
+    private bool HasContent;
+
+    internal bool IsEnabled;
+
+    private InternalLicense License;
+
+    private bool IsClosed;
+
+    private bool CanRender = true;
+
+    internal EntryIndexer(ConverterSetting converterSetting)
+    {
+        this.ConverterSettings = converterSetting;
+        if (this.ConverterSettings == null)
+        {
+            this.ConverterSettings = new ConverterSetting();
+        }
+    }
+
+    private bool CanExport(SheetContext sheet)
+    {
+        if (sheet.Drawing().GetHeightPixels() == 0)
+        {
+            return false;
+        }
+        if (sheet.Drawing().GetWidthPixels() == 0)
+        {
+            return false;
+        }
+        switch (sheet.Kind())
+        {
+            case FunctionId.Macro:
+            case FunctionId.MacroSheet:
+            case FunctionId.Module:
+            case FunctionId.Dialog:
+                return false;
+            default:
+                return true;
+        }
+    }
+
+    private Canvas RenderImage(SheetContext sheet, Stream stream, ImageFormat format)
+    {
+        this.InitializeRenderer(sheet);
+        int mode = EmfExportFactory.ExportModeFlag;
+        Canvas canvas = EmfExportFactory.CreateExport(mode, this.Output.PageSize().Width, this.Output.PageSize().Height, format, this.ConverterSettings, stream, (IObjectReference)this.Output);
+        return canvas;
+    }
+
+    internal void Save(string fileName, SheetContext sheet)
+    {
+        if (!this.CanExport(sheet))
+        {
+            return;
+        }
+        ImageFormat bmp = ImageFormat.Bmp;
+        bmp = ImageFormatHelper.GetImageFormat(Path.GetExtension(fileName), bmp);
+        this.SaveAs(fileName, bmp, sheet);
+    }
+
+    internal void SetLicense(InternalLicense license)
+    {
+        this.License = license;
+    }
+
+    internal Bitmap RenderBitmap(SheetContext sheet)
+    {
+        if (!this.CanExport(sheet))
+        {
+            return null;
+        }
+        Canvas canvas = this.RenderImage(sheet, null, ImageFormat.Bmp);
+        if (canvas == null)
+        {
+            return null;
+        }
+        Bitmap result = canvas.CreateBitmap();
+        Graphics graphics = Graphics.FromImage(result);
+        this.DrawWatermark(graphics);
+        return result;
+    }
+
+    private void DrawWatermark(Graphics graphics)
+    {
+        LicenseType type;
+        if (this.License != null && LicenseChecker.Evaluate(this.License))
+        {
+            type = LicenseType.Full;
+        }
+        else
+        {
+            System.ComponentModel.License license = null;
+            LicenseManager.IsValid(typeof(MellaRio.Workbook), this, out license);
+            type = LicenseChecker.Evaluate(license);
+        }
+        if (this.License != null && this.License.ProductName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 16))
+        {
+            return;
+        }
+        if (type == LicenseType.Full)
+        {
+            return;
+        }
+        Font font = new Font(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 16), 10f);
+        string[] lines = new string[1] { MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 16) + SpreadsheetUtilities.GetDefaultSheetName() };
+        SizeF[] sizes = new SizeF[lines.Length];
+        PointF location = new PointF(0f, 0f);
+        for (int i = 0; i < lines.Length; i++)
+        {
+            sizes[i] = graphics.MeasureString(lines[i], font);
+        }
+        location.Y = 20f;
+        location.X = 10f;
+        for (int j = 0; j < lines.Length; j++)
+        {
+            graphics.DrawString(lines[j], font, new SolidBrush(Color.FromArgb(153, 255, 0, 0)), new RectangleF(location, sizes[j]));
+            location.Y += sizes[j].Height;
+        }
+    }
+
+    internal void SaveAs(string fileName, ImageFormat format, SheetContext sheet)
+    {
+        if (!this.CanExport(sheet))
+        {
+            return;
+        }
+        FileStream fileStream = null;
+        try
+        {
+            fileStream = new FileStream(fileName, FileMode.Create);
+            Canvas canvas = this.RenderImage(sheet, fileStream, format);
+            if (canvas != null)
+            {
+                canvas.Prepare();
+            }
+        }
+        finally
+        {
+            if (fileStream != null)
+            {
+                ((IDisposable)fileStream).Dispose();
+            }
+        }
+    }
+
+    internal void SaveAsJpeg(string fileName, long quality, SheetContext sheet)
+    {
+        if (!this.CanExport(sheet))
+        {
+            return;
+        }
+        ImageFormat jpeg = ImageFormat.Jpeg;
+        ConverterSettings.JPEGQuality = (int)quality;
+        this.SaveAs(fileName, jpeg, sheet);
+    }
+
+    internal void WriteJpeg(Stream stream, long quality, SheetContext sheet)
+    {
+        if (!this.CanExport(sheet))
+        {
+            return;
+        }
+        ImageFormat jpeg = ImageFormat.Jpeg;
+        ConverterSettings.JPEGQuality = (int)quality;
+        this.WriteImage(stream, jpeg, sheet);
+    }
+
+    internal void WriteImage(Stream stream, ImageFormat format, SheetContext sheet)
+    {
+        if (!this.CanExport(sheet))
+        {
+            return;
+        }
+        Canvas canvas = this.RenderImage(sheet, stream, format);
+        if (canvas != null)
+        {
+            canvas.Prepare();
+        }
+    }
+
+    internal ShapeGroup RenderPreview(SheetContext sheet)
+    {
+        if (!this.CanExport(sheet))
+        {
+            return null;
+        }
+        IRecordReader output = this.InitializeRenderer(sheet);
+        int mode = EmfExportFactory.AltExportModeFlag;
+        EmfPageConverter converter = (EmfPageConverter)EmfExportFactory.CreateExport(mode, Output.PageSize().Width, Output.PageSize().Height, ImageFormat.Bmp, null, null, (IObjectReference)output);
+        return converter.GetTransform();
+    }
+
+    internal static IRecordReader CreateRenderer(SheetContext sheet)
+    {
+        IRecordReader result;
+        using (EntryIndexer renderer = new EntryIndexer(null))
+        {
+            IRecordReader output = null;
+            try
+            {
+                if (sheet.Parent().Workbook().IsPending())
+                {
+                    output = renderer.BuildTable(sheet);
+                }
+                else
+                {
+                    output = renderer.BuildPage(sheet);
+                }
+                result = output;
+            }
+            finally
+            {
+                if (output != null && output.Surface() != null)
+                {
+                    output.Surface().ReleaseResources();
+                }
+            }
+        }
+        return result;
+    }
+
+    internal ChartView BuildPage(SheetContext sheet)
+    {
+        if (!this.CanExport(sheet))
+        {
+            return null;
+        }
+        this.RenderImage(sheet, null, ImageFormat.Bmp);
+        this.PageOutput.RenderPreview();
+        return this.PageOutput;
+    }
+
+    internal PagePreview BuildTable(SheetContext sheet)
+    {
+        if (!this.CanExport(sheet))
+        {
+            return null;
+        }
+        this.RenderImage(sheet, null, ImageFormat.Bmp);
+        this.TableOutput.RenderPreview();
+        return this.TableOutput;
+    }
+
+    private IRecordReader InitializeRenderer(SheetContext sheet)
+    {
+        this.RenderSettings = sheet.Parent().Workbook();
+        if (!this.IsEnabled)
+        {
+            this.CanRender = this.RenderSettings.IsPending();
+        }
+        else if (sheet.Mode() != ContentMode.Visible)
+        {
+            this.CanRender = false;
+        }
+        else
+        {
+            this.CanRender = true;
+        }
+        this.Sheet = sheet;
+        this.HasContent = sheet.Content() != null && sheet.Content().Length > 0;
+        if (this.HasContent && sheet.Pages().Count == 0)
+        {
+            sheet.Prepare();
+        }
+        Font font = this.CreateFont(sheet.DefaultStyle().Font());
+        Color color = Color.Empty;
+        if (!sheet.DefaultStyle().Font().ColorState.IsAuto() && !sheet.DefaultStyle().Font().GetColor().IsEmpty)
+        {
+            if (sheet.DefaultStyle().Font().GetColor().A != 0)
+            {
+                color = sheet.DefaultStyle().Font().GetColor();
+            }
+            else
+            {
+                Color fontColor = sheet.DefaultStyle().Font().GetColor();
+                color = Color.FromArgb(fontColor.ToArgb() | -16777216);
+            }
+        }
+        if (!this.CanRender)
+        {
+            this.PageOutput = new ChartView(font, color);
+            this.Output = this.PageOutput;
+        }
+        else
+        {
+            this.TableOutput = new PagePreview(font, color);
+            this.Output = this.TableOutput;
+        }
+        this.Output.Apply(SpreadsheetUtilities.GetDefaultSheetName());
+        this.Output.SetMode(this.Sheet.Shapes().Owner().Parent().Workbook().Document().ViewMode());
+        this.FillDocumentInfo();
+        this.Rebuild();
+        this.WriteCollection();
+        if (!this.CanRender)
+        {
+            this.Populate(sheet, this.PageOutput);
+        }
+        else
+        {
+            this.Populate(sheet, this.TableOutput);
+        }
+        this.RenderChildren();
+        return this.Output;
+    }
+
+    private void FillDocumentInfo()
+    {
+        this.Output.Apply(this.Sheet.Parent().Workbook().Document().Title());
+        this.Output.SetPageIndex(this.Sheet.PageIndex());
+        if (this.Output.ActivePage() == -1)
+        {
+            this.Output.SetPageIndex(2);
+        }
+        this.FillColorPalette(this.Sheet.Parent().Workbook());
+        this.Output.Apply(Formatter.ToColorCode(this.Sheet.Kind()));
+        this.Output.SetFlags(this.Sheet.Flags());
+        this.WriteRootInfo();
+        this.WriteItemProperties();
+        this.WriteContent();
+        this.WriteSummary();
+        if (!this.CanRender)
+        {
+            if (this.Sheet.TitleSource() != null)
+            {
+                if (this.Sheet.Title().Text() != null)
+                {
+                    if (this.Sheet.Title().Text() != "")
+                    {
+                        this.WriteCell(this.Sheet.Title(), this.Output.Title(), true);
+                    }
+                }
+                else if (this.Sheet.Title().IsLinked() && this.Sheet.Pages().Count == 1 && this.Sheet.Pages().Item(0).Header() != null)
+                {
+                    string text = this.ResolveCellText(this.Sheet.Pages().Item(0));
+                    if (text != null)
+                    {
+                        this.Output.Title().Apply(text);
+                        this.WriteCell(this.Sheet.Title(), this.Output.Title(), true);
+                    }
+                }
+            }
+            else if (this.Sheet.Pages().Count == 1 && this.Sheet.Pages().Item(0).Header() != null)
+            {
+                string text = this.ResolveCellText(this.Sheet.Pages().Item(0));
+                if (text != null)
+                {
+                    this.Output.Title().Apply(text);
+                }
+            }
+        }
+        else if (this.Sheet.TitleSource() != null)
+        {
+            if (!this.Sheet.Title().IsCustom() || (this.Sheet.Title().Text() != null && this.Sheet.Title().Text() != ""))
+            {
+                this.WriteCell(this.Sheet.Title(), this.Output.Title(), true);
+            }
+        }
+        if (!ShapeCollection2.IsFormType(this.Sheet.Kind()))
+        {
+            return;
+        }
+        this.Output.SetMode(this.Sheet.ViewMode());
+        this.Output.SetHeight(this.Sheet.RowHeight());
+        this.Output.SetGridVisible(this.Sheet.ShowGrid());
+        this.Output.SetFlags(this.Sheet.Options());
+        this.Output.SetOption(this.Sheet.IsDirty());
+        this.Output.SetOffsetX(this.Sheet.ColumnOffset());
+        this.Output.SetVisible(this.Sheet.IsVisible());
+        this.Output.BorderWidth = (int)this.Sheet.Border();
+        if (this.Sheet.Legend() != null)
+        {
+            this.WriteBand(this.Sheet.LegendStyle(), this.Output.GetLegendStyleBase());
+        }
+        if (this.Sheet.Band() != null)
+        {
+            this.WriteBand(this.Sheet.BandStyle(), this.Output.HeaderBandView());
+        }
+        if (this.Sheet.Body() != null)
+        {
+            this.WriteBand(this.Sheet.BodyStyle(), this.Output.BodyBandView());
+        }
+        else if (this.Sheet.Band() != null)
+        {
+            this.WriteBand(this.Sheet.BandStyle(), this.Output.BodyBandView());
+        }
+        if (this.Sheet.Footer() != null)
+        {
+            this.WriteBand(this.Sheet.FooterStyle(), this.Output.FooterBandView());
+        }
+        else if (this.Sheet.Band() != null)
+        {
+            this.WriteBand(this.Sheet.BandStyle(), this.Output.FooterBandView());
+        }
+    }
+
+    private void RenderChildren()
+    {
+        foreach (DrawingObject item in this.Sheet.Objects())
+        {
+            if (item.Mode() != ShapeKind.Chart)
+            {
+                continue;
+            }
+            StyledCell styledCell = (StyledCell)item;
+            SheetContext childSheet = styledCell.Style25();
+            EntryIndexer renderer = new EntryIndexer(this.ConverterSettings);
+            IRecordReader output = renderer.InitializeRenderer(childSheet);
+            output.SetVisible(false);
+            output.SetOffsetX(item.GetColumnOffset());
+            output.SetOffsetY(item.GetRowOffset());
+            this.Output.PageCollection().Add(output);
+        }
+    }
+}

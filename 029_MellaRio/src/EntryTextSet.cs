@@ -1,0 +1,7 @@
+internal class EntryTextSet
+{
+	internal string FirstText;
+	internal string SecondText;
+	internal string ThirdText;
+	internal string FourthText;
+}

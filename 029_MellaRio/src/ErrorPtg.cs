@@ -1,0 +1,101 @@
+using System.Text;
+
+#pragma warning disable 0282
+internal class ErrorPtg : ExprNode
+{
+	public static ErrorPtg NullError;
+	public static ErrorPtg ReferenceError;
+	public static ErrorPtg NumberError;
+	public static ErrorPtg DivisionByZeroError;
+	public static ErrorPtg ValueError;
+	public static ErrorPtg NameError;
+	public static ErrorPtg NotAvailableError;
+	public static ErrorPtg NullIntersectionError;
+	public static ErrorPtg SingleValueError;
+
+	private ErrorValue m_errorCode;
+	private Triplet m_area;
+
+	public ErrorPtg(ErrorValue type)
+	{
+		m_errorCode = type;
+	}
+
+	public ErrorPtg(ErrorValue type, Triplet area)
+	{
+		m_errorCode = type;
+		m_area = area;
+	}
+
+	public ErrorValue GetErrorCode()
+	{
+		return m_errorCode;
+	}
+
+	public override ValueKind9 Operand
+	{
+		get
+		{
+			return ValueKind9.Error;
+		}
+	}
+
+	public override object Value
+	{
+		get
+		{
+			return m_errorCode;
+		}
+	}
+
+	public override byte GetPtgID
+	{
+		get
+		{
+			return 28;
+		}
+	}
+
+	public override bool IsPotentialEmptyOperand(Cell3 map)
+	{
+		return false;
+	}
+
+	public override bool CreateContext()
+	{
+		return true;
+	}
+
+	public override void ToString(StringBuilder sb, ParseContext format)
+	{
+		if (m_area != null)
+		{
+			if (format == null)
+				ReferenceWriter.iho(m_area, sb);
+			else
+				ReferenceWriter.iho(format, m_area, sb);
+			sb.Append('!');
+		}
+		sb.Append(ErrorConverter.vyi(m_errorCode));
+	}
+
+	public override bool IsEqualTo(Expression formula)
+	{
+		if (formula.__n6b51d431df5d7f141cbececc() == 0)
+			return ((ErrorPtg)formula).m_errorCode == m_errorCode;
+		return false;
+	}
+
+	static ErrorPtg()
+	{
+		NullError = new ErrorPtg(ErrorValue.ErrorNull);
+		ReferenceError = new ErrorPtg(ErrorValue.ErrorReferenceField);
+		NumberError = new ErrorPtg(ErrorValue.ErrorNumber);
+		DivisionByZeroError = new ErrorPtg(ErrorValue.ErrorDivisionByZero);
+		ValueError = new ErrorPtg(ErrorValue.ErrorValue);
+		NameError = new ErrorPtg(ErrorValue.ErrorNamedName);
+		NotAvailableError = new ErrorPtg(ErrorValue.ErrorNotAvailable);
+		NullIntersectionError = new ErrorPtg(ErrorValue.ErrorNullIntersection);
+		SingleValueError = new ErrorPtg(ErrorValue.ErrorSingleValue);
+	}
+}

@@ -1,0 +1,13 @@
+internal class ExternBookCollectionView : BuiltInStylesSettings
+{
+
+  #region Constructors
+
+  internal ExternBookCollectionView( ExcelObjectFactory book, object app )
+    : base( (IApplicationContext)book, app )
+  {
+  }
+
+  #endregion
+
+} // end of class

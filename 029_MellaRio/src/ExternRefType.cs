@@ -1,0 +1,6 @@
+internal enum ExternRefType
+{
+  External,
+  Internal,
+  Self,
+}

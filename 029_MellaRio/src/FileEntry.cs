@@ -1,0 +1,8 @@
+internal class FileEntry
+{
+	internal int Length;
+
+	internal string Name;
+
+	internal string Location;
+}

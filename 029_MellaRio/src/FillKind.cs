@@ -1,0 +1,9 @@
+internal enum FillKind
+{
+    None,
+    Solid,
+    Pattern,
+    Gradient,
+    Texture,
+    Picture
+}

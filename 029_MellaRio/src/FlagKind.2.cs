@@ -1,0 +1,6 @@
+internal enum FlagKind : int
+{
+    Toggle0 = 0,
+
+    Toggle1 = 1
+}

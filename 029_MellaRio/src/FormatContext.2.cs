@@ -1,0 +1,6 @@
+using System.Drawing;
+
+internal interface FormatContext
+{
+    System.Drawing.Color GetColor(int index);
+}

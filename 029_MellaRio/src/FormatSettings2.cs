@@ -1,0 +1,6 @@
+class FormatSettings2
+{
+    internal string Name;
+    internal string Description;
+    internal bool IsEnabled = true;
+}

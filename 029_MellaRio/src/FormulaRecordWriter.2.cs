@@ -1,0 +1,569 @@
+using System;
+using System.Text;
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal class FormulaRecordWriter : RecordBase
+{
+	private FormulaRecord2 formula;
+
+	internal FormulaRecordWriter()
+	{
+		eml((short)2170);
+	}
+
+	internal void WriteRecord(SegmentReader reader)
+	{
+		formula = reader.Source;
+		int size = 18;
+		byte[] formula1 = null;
+		byte[] formula2 = null;
+		byte conditionType;
+		switch (formula.TokenKind())
+		{
+			case TokenKind.CellValue:
+				conditionType = 1;
+				formula.RecomputeParsed();
+				formula1 = formula.ParsedFormula();
+				formula2 = formula.AltParsedFormula();
+				break;
+			case TokenKind.ColorScale:
+				conditionType = 3;
+				size += GetColorScaleSize(formula.FunctionNode());
+				break;
+			case TokenKind.DataBar:
+				conditionType = 4;
+				size += GetDataBarSize(formula.ReferenceNode());
+				break;
+			case TokenKind.IconSet:
+				conditionType = 6;
+				size += GetIconSetSize(formula.Nodes());
+				break;
+			case TokenKind.TopBottom:
+				conditionType = 5;
+				size += 6;
+				break;
+			case TokenKind.Expression:
+			default:
+				conditionType = 2;
+				if (reader.Data == null)
+				{
+					formula.RecomputeParsed();
+					formula1 = formula.ParsedFormula();
+				}
+				else
+				{
+					formula1 = reader.Data;
+				}
+				break;
+		}
+		if (formula1 != null)
+		{
+			size += formula1.Length - 2;
+			if (formula2 != null)
+			{
+				size += formula2.Length - 2;
+			}
+		}
+		size += reader.GetSerializedSize();
+		size += 24;
+		emh((short)size);
+		emd = new byte[size];
+		emd[0] = 122;
+		emd[1] = 8;
+		int offset = 12;
+		emd[offset] = conditionType;
+		emd[offset + 1] = CellRecordWriter3.ToTypeCode(conditionType == 1 ? formula.Kind() : ValueKind10.None);
+		offset += 2;
+		if (formula1 != null)
+		{
+			Array.Copy(BitConverter.GetBytes((short)(formula1.Length - 2)), 0, emd, offset, 2);
+			if (formula2 != null)
+			{
+				Array.Copy(BitConverter.GetBytes((short)(formula2.Length - 2)), 0, emd, offset + 2, 2);
+			}
+		}
+		offset += 4;
+		offset = WriteArrayConstant(reader.amle, reader.amld, emd, offset);
+		if (formula1 != null)
+		{
+			Array.Copy(formula1, 2, emd, offset, formula1.Length - 2);
+			offset += formula1.Length - 2;
+			if (formula2 != null)
+			{
+				Array.Copy(formula2, 2, emd, offset, formula2.Length - 2);
+				offset += formula2.Length - 2;
+			}
+		}
+		offset += 2;
+		if (formula.IsMarked())
+		{
+			emd[offset] = 2;
+		}
+		offset++;
+		Array.Copy(BitConverter.GetBytes((ushort)formula.Depth()), 0, emd, offset, 2);
+		offset += 2;
+		Array.Copy(BitConverter.GetBytes((ushort)GetPtgCode(formula)), 0, emd, offset, 2);
+		offset += 2;
+		offset = WriteFormulaHeader(formula, emd, offset);
+		switch (formula.TokenKind())
+		{
+			case TokenKind.ColorScale:
+				offset = WriteColorScale(formula.FunctionNode(), emd, offset);
+				break;
+			case TokenKind.DataBar:
+				offset = WriteDataBar(formula.ReferenceNode(), emd, offset);
+				break;
+			case TokenKind.IconSet:
+				offset = WriteIconSet(formula.Nodes(), emd, offset);
+				break;
+			case TokenKind.TopBottom:
+				offset = WriteTopFilter(formula.Options(), emd, offset);
+				break;
+		}
+	}
+
+	internal static int WriteArrayConstant(BinaryData data, RecordCollection3 items, byte[] buffer, int offset)
+	{
+		offset += 4;
+		int start = offset;
+		if (data != null)
+		{
+			Array.Copy(data.emj(), 0, buffer, offset, (int)data.emg());
+			offset += data.emg();
+		}
+		if (items != null)
+		{
+			buffer[offset + 2] = 255;
+			buffer[offset + 3] = 255;
+			offset += 6;
+			Array.Copy(BitConverter.GetBytes((ushort)items.Count), 0, buffer, offset, 2);
+			offset += 2;
+			offset = SizeEncoder.WriteItems(items, buffer, offset);
+		}
+		if (offset <= start)
+		{
+			offset += 2;
+			return offset;
+		}
+		Array.Copy(BitConverter.GetBytes(offset - start), 0, buffer, start - 4, 4);
+		return offset;
+	}
+
+	internal static int GetPtgCode(FormulaRecord2 record)
+	{
+		switch (record.TokenKind())
+		{
+			case TokenKind.CellValue:
+				return 0;
+			case TokenKind.Expression:
+				return 1;
+			case TokenKind.ColorScale:
+				return 2;
+			case TokenKind.DataBar:
+				return 3;
+			case TokenKind.IconSet:
+				return 4;
+			case TokenKind.TopBottom:
+				return 5;
+			case TokenKind.UniqueValues:
+				return 7;
+			case TokenKind.DuplicateValues:
+				return 27;
+			case TokenKind.ContainsText:
+			case TokenKind.NotContainsText:
+			case TokenKind.BeginsWith:
+			case TokenKind.EndsWith:
+				return 8;
+			case TokenKind.ContainsBlanks:
+				return 9;
+			case TokenKind.NotContainsBlanks:
+				return 10;
+			case TokenKind.ContainsErrors:
+				return 11;
+			case TokenKind.NotContainsErrors:
+				return 12;
+			case TokenKind.TimePeriod:
+				switch (record.ValueType())
+				{
+					case AlignmentStyle.Today:
+						return 15;
+					case AlignmentStyle.Yesterday:
+						return 17;
+					case AlignmentStyle.Tomorrow:
+						return 16;
+					case AlignmentStyle.Last7Days:
+						return 18;
+					case AlignmentStyle.ThisMonth:
+						return 24;
+					case AlignmentStyle.LastMonth:
+						return 19;
+					case AlignmentStyle.NextMonth:
+						return 20;
+					case AlignmentStyle.ThisWeek:
+						return 21;
+					case AlignmentStyle.LastWeek:
+						return 23;
+					case AlignmentStyle.NextWeek:
+						return 22;
+				}
+				return 1;
+			case TokenKind.AboveAverage:
+			{
+				OutlineState state = record.Attributes();
+				if (state.Expanded)
+				{
+					return state.Hidden ? 29 : 25;
+				}
+				return state.Hidden ? 30 : 26;
+			}
+		}
+		return 1;
+	}
+
+	internal static int WriteFormulaHeader(FormulaRecord2 record, byte[] buffer, int offset)
+	{
+		buffer[offset] = 16;
+		offset++;
+		switch (record.TokenKind())
+		{
+			case TokenKind.TopBottom:
+			{
+				ViewSettings settings = record.Options();
+				byte flags = 0;
+				if (!settings.IsVisible())
+				{
+					flags |= 1;
+				}
+				if (settings.IsEnabled())
+				{
+					flags |= 2;
+				}
+				buffer[offset] = flags;
+				Array.Copy(BitConverter.GetBytes((short)settings.Limit()), 0, buffer, offset + 1, 2);
+				break;
+			}
+			case TokenKind.ContainsText:
+				buffer[offset] = 0;
+				break;
+			case TokenKind.NotContainsText:
+				buffer[offset] = 1;
+				break;
+			case TokenKind.BeginsWith:
+				buffer[offset] = 2;
+				break;
+			case TokenKind.EndsWith:
+				buffer[offset] = 3;
+				break;
+			case TokenKind.TimePeriod:
+			{
+				short period = 0;
+				switch (record.ValueType())
+				{
+					case AlignmentStyle.Today:
+						period = 0;
+						break;
+					case AlignmentStyle.Yesterday:
+						period = 1;
+						break;
+					case AlignmentStyle.Tomorrow:
+						period = 6;
+						break;
+					case AlignmentStyle.Last7Days:
+						period = 2;
+						break;
+					case AlignmentStyle.ThisMonth:
+						period = 9;
+						break;
+					case AlignmentStyle.LastMonth:
+						period = 5;
+						break;
+					case AlignmentStyle.NextMonth:
+						period = 8;
+						break;
+					case AlignmentStyle.ThisWeek:
+						period = 3;
+						break;
+					case AlignmentStyle.LastWeek:
+						period = 4;
+						break;
+					case AlignmentStyle.NextWeek:
+						period = 7;
+						break;
+				}
+				Array.Copy(BitConverter.GetBytes(period), 0, buffer, offset, 2);
+				break;
+			}
+			case TokenKind.AboveAverage:
+			{
+				OutlineState state = record.Attributes();
+				Array.Copy(BitConverter.GetBytes((short)state.Level), 0, buffer, offset, 2);
+				break;
+			}
+		}
+		return offset + 16;
+	}
+
+	private int GetDataBarSize(ArrayToken bar)
+	{
+		int size = 22;
+		size += GetValueObjectSize(bar.phq);
+		size += GetValueObjectSize(bar.phr);
+		return size;
+	}
+
+	private int WriteDataBar(ArrayToken bar, byte[] buffer, int offset)
+	{
+		offset += 3;
+		if (!bar.pir())
+		{
+			buffer[offset] |= 2;
+		}
+		offset++;
+		buffer[offset] = 10;
+		buffer[offset + 1] = 90;
+		offset += 2;
+		offset = WriteColorValue(bar.pio(), buffer, offset);
+		offset = WriteValueObject(bar.pif(), buffer, offset);
+		offset = WriteValueObject(bar.pim(), buffer, offset);
+		return offset;
+	}
+
+	private int GetColorScaleSize(ChartElement scale)
+	{
+		int size = 6;
+		size += GetValueObjectSize(scale.avba) + 32;
+		bool threePoint = scale.avbi();
+		if (threePoint)
+		{
+			size += GetValueObjectSize(scale.avbb) + 32;
+		}
+		size += GetValueObjectSize(scale.avbc) + 32;
+		return size;
+	}
+
+	private int WriteColorScale(ChartElement scale, byte[] buffer, int offset)
+	{
+		offset += 3;
+		bool threePoint = scale.avbi();
+		buffer[offset] = (byte)(threePoint ? 3 : 2);
+		buffer[offset + 1] = buffer[offset];
+		offset += 2;
+		buffer[offset] = 3;
+		offset++;
+		offset = WriteValueObject(scale.avbj(), buffer, offset);
+		offset += 8;
+		if (threePoint)
+		{
+			offset = WriteValueObject(scale.avbk(), buffer, offset);
+			Array.Copy(BitConverter.GetBytes(0.5), 0, buffer, offset, 8);
+			offset += 8;
+		}
+		offset = WriteValueObject(scale.avbl(), buffer, offset);
+		Array.Copy(BitConverter.GetBytes(1d), 0, buffer, offset, 8);
+		offset += 8;
+		offset += 8;
+		offset = WriteColorValue(scale.avbd, buffer, offset);
+		if (threePoint)
+		{
+			Array.Copy(BitConverter.GetBytes(0.5), 0, buffer, offset, 8);
+			offset += 8;
+			offset = WriteColorValue(scale.avbe, buffer, offset);
+		}
+		Array.Copy(BitConverter.GetBytes(1d), 0, buffer, offset, 8);
+		offset += 8;
+		offset = WriteColorValue(scale.avbf, buffer, offset);
+		return offset;
+	}
+
+	private int GetIconSetSize(ColorLegend legend)
+	{
+		int size = 6;
+		if (legend.Items.Count > 0)
+		{
+			foreach (CellData3 item in legend.Items)
+			{
+				size += GetValueObjectSize(item) + 5;
+			}
+		}
+		return size;
+	}
+
+	private int WriteIconSet(ColorLegend legend, byte[] buffer, int offset)
+	{
+		offset += 3;
+		buffer[offset] = (byte)legend.Items.Count;
+		offset++;
+		buffer[offset] = (byte)ErrorConverter.vyi(legend.Kind);
+		offset++;
+		if (!legend.IsReversed)
+		{
+			buffer[offset] |= 1;
+		}
+		if (legend.IsDirty)
+		{
+			buffer[offset] |= 4;
+		}
+		offset++;
+		int iconCount = CellTokenMapper.GetDataTypeGroup(legend.Kind);
+		if (legend.Items.Count < iconCount)
+		{
+			throw new RecordException(ErrorCode.InvalidData, AppendLocation(null).Append(RecordTableEnumerator.b("", 9)).ToString());
+		}
+		for (int i = 0; i < iconCount; i++)
+		{
+			CellData3 item = legend.Items[i];
+			offset = WriteValueObject(item, buffer, offset);
+			if (item.ilb())
+			{
+				buffer[offset] = 1;
+			}
+			offset += 5;
+		}
+		return offset;
+	}
+
+	private static int WriteTopFilter(ViewSettings settings, byte[] buffer, int offset)
+	{
+		buffer[offset] = 4;
+		offset += 3;
+		if (!settings.IsVisible())
+		{
+			buffer[offset] |= 1;
+		}
+		if (settings.IsEnabled())
+		{
+			buffer[offset] |= 2;
+		}
+		offset++;
+		Array.Copy(BitConverter.GetBytes((short)settings.Limit()), 0, buffer, offset, 2);
+		offset += 2;
+		return offset;
+	}
+
+	private int GetValueObjectSize(CellData3 value)
+	{
+		switch (value.ila())
+		{
+			case ValueKind3.Max:
+			case ValueKind3.Min:
+				return 3;
+			case ValueKind3.Formula:
+			case ValueKind3.Number:
+			case ValueKind3.Percent:
+			case ValueKind3.Percentile:
+				if (!value.iky())
+				{
+					return 11;
+				}
+				if (value.ikz() == null)
+				{
+					throw new RecordException(ErrorCode.InvalidData, AppendLocation(null).Append(RecordTableEnumerator.b("", 10)).ToString());
+				}
+				if (value.ikz().Length <= 2)
+				{
+					return 11;
+				}
+				return 1 + value.ikz().Length;
+		}
+		return 0;
+	}
+
+	private static int WriteValueObject(CellData3 value, byte[] buffer, int offset)
+	{
+		switch (value.ila())
+		{
+			case ValueKind3.Formula:
+				buffer[offset] = 7;
+				offset++;
+				offset = WriteValueData(value, buffer, offset);
+				break;
+			case ValueKind3.Max:
+				buffer[offset] = 3;
+				offset += 3;
+				break;
+			case ValueKind3.Min:
+				buffer[offset] = 2;
+				offset += 3;
+				break;
+			case ValueKind3.Number:
+				buffer[offset] = 1;
+				offset++;
+				offset = WriteValueData(value, buffer, offset);
+				break;
+			case ValueKind3.Percent:
+				buffer[offset] = 4;
+				offset++;
+				offset = WriteValueData(value, buffer, offset);
+				break;
+			case ValueKind3.Percentile:
+				buffer[offset] = 5;
+				offset++;
+				offset = WriteValueData(value, buffer, offset);
+				break;
+		}
+		return offset;
+	}
+
+	private static int WriteValueData(CellData3 value, byte[] buffer, int offset)
+	{
+		if (value.iky() && value.ikz() != null && value.ikz().Length > 2)
+		{
+			Array.Copy(value.ikz(), 0, buffer, offset, value.ikz().Length);
+			return offset + value.ikz().Length;
+		}
+		offset += 2;
+		Array.Copy(BitConverter.GetBytes(value.ikx()), 0, buffer, offset, 8);
+		offset += 8;
+		return offset;
+	}
+
+	internal static int WriteColorValue(ColorSpec color, byte[] buffer, int offset)
+	{
+		switch (color.Mode())
+		{
+			case ColorMode.None:
+			case ColorMode.Automatic:
+				return offset + 16;
+			case ColorMode.Indexed:
+				buffer[offset] = 1;
+				offset += 4;
+				Array.Copy(BitConverter.GetBytes(color.Rgb()), 0, buffer, offset, 4);
+				break;
+			case ColorMode.Theme:
+				buffer[offset] = 3;
+				offset += 4;
+				Array.Copy(BitConverter.GetBytes(color.Rgb()), 0, buffer, offset, 4);
+				break;
+			case ColorMode.Rgb:
+			default:
+			{
+				buffer[offset] = 2;
+				offset += 4;
+				int rgb = color.Rgb();
+				buffer[offset] = (byte)((rgb & 16711680) >> 16);
+				buffer[offset + 1] = (byte)((rgb & 65280) >> 8);
+				buffer[offset + 2] = (byte)(rgb & 255);
+				break;
+			}
+		}
+		offset += 4;
+		Array.Copy(BitConverter.GetBytes(color.Level()), 0, buffer, offset, 8);
+		offset += 8;
+		return offset;
+	}
+
+	private StringBuilder AppendLocation(StringBuilder builder)
+	{
+		CellRange7 range = (CellRange7)formula.Sheet.aydp[0];
+		if (builder == null)
+		{
+			builder = new StringBuilder();
+		}
+		builder.Append(RecordTableEnumerator.b("", 6)).Append(formula.Sheet.aydn.amll.jsx()).Append(RecordTableEnumerator.b("", 6));
+		builder.Append(DateConverter.asia(range.StartRow, range.EndRow));
+		builder.Append(RecordTableEnumerator.b("", 6));
+		builder.Append(DateConverter.asia(range.StartColumn, range.EndColumn));
+		builder.Append(RecordTableEnumerator.b("", 6));
+		return builder;
+	}
+}

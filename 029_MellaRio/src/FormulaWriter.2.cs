@@ -1,0 +1,9 @@
+class FormulaWriter
+{
+
+    private SheetPartWriter partWriter;
+
+    private System.Collections.Hashtable names;
+
+    private System.Collections.ArrayList items;
+}

@@ -1,0 +1,10 @@
+internal enum GradientPhase : int
+{
+    Kind0 = 0,
+
+    Kind1 = 1,
+
+    Kind2 = 2,
+
+    Kind3 = 3
+}

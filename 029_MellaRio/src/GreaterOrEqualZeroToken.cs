@@ -1,0 +1,26 @@
+using System.Text;
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal class GreaterOrEqualZeroToken : FormulaToken2
+{
+    public override byte TokenCode
+    {
+        get { return 12; }
+    }
+
+    public override void AppendSymbol(StringBuilder builder, ParseContext context)
+    {
+        int id = 3;
+        builder.Append(RecordTableEnumerator.b(string.Empty, id));
+    }
+
+    public override int Precedence
+    {
+        get { return 5; }
+    }
+
+    protected override bool Matches(int value)
+    {
+        return value >= 0;
+    }
+}

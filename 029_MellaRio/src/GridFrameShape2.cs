@@ -1,0 +1,46 @@
+using System.Drawing.Drawing2D;
+using System.Drawing;
+
+/// <summary>
+/// Draws a box with one inner line an eighth of the width from the left edge and one an eighth of
+/// the height from the top.
+/// </summary>
+class GridFrameShape2 : ShapeRenderer4
+{
+	internal GridFrameShape2(Canvas A_0, float A_1, float A_2, Shape A_3)
+		: base(A_0, A_1, A_2, A_3)
+	{
+	}
+
+	internal override void __n5feceb66ffc86f38d952786c()
+	{
+		float x = base.StartX;
+		float y = base.StartY;
+		float width = base.Shape.getBoundsRect().Width;
+		float height = base.Shape.getBoundsRect().Height;
+		RectangleF rect = new RectangleF(x, y, width, height);
+		GraphicsPath graphicsPath = new GraphicsPath();
+		graphicsPath.AddRectangle(rect);
+		Brush brush = GraphicsHelper.CreateFillBrushForPath(base.Shape.getSelectionHandler(), graphicsPath);
+		SmoothingMode smoothingMode = base.Canvas.SmoothingMode();
+		// The previous smoothing mode was saved just above and is restored at the end, so later
+		// shapes on this canvas are unaffected.
+		base.Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Pen narrPen = GraphicsHelper.CreatePen(base.Shape.arxi());
+		if (!base.Shape.getSelectionHandler().vsc())
+		{
+			base.Canvas.__n6b86b273ff34fce19d6b804e(brush, rect);
+		}
+		if (!base.Shape.arxi().avic())
+		{
+			base.Canvas.__nd4735e3a265e16eee03f5971(narrPen, x, y, width, height);
+			// With a width of 80 this vertical line sits at x + 10 and runs the full height of the
+			// box.
+			base.Canvas.__n6b86b273ff34fce19d6b804e(narrPen, x + width / 8f, y, x + width / 8f, y + height);
+			base.Canvas.__n6b86b273ff34fce19d6b804e(narrPen, x, y + height / 8f, x + width, y + height / 8f);
+		}
+		// Content is drawn after the fill and outline so that it stays on top of them.
+		base.RenderContent();
+		base.Canvas.__n5feceb66ffc86f38d952786c(smoothingMode);
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Describes a session: the chosen algorithm and the digest length in bytes.
+/// </summary>
+internal class HashInput
+{
+    public HashAlgorithm Algorithm;
+    public uint Length;
+}

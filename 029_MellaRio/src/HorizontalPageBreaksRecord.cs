@@ -1,0 +1,155 @@
+using System;
+using System.IO;
+
+using MellaRio;
+using MellaRio.Core.Parser.Biff_Records;
+
+[CLSCompliant(false)]
+[RecordType(TBIFFRecord.HorizontalPageBreaks)]
+internal class HorizontalPageBreaksRecord : BiffRecordBase2
+{
+
+    #region nested class PageBreak
+
+    internal class PageBreak : ICloneable
+    {
+        private ushort m_row;
+        private ushort m_colFirst;
+        private ushort m_colLast;
+
+        #region ICloneable Members
+
+        public object Clone()
+        {
+            return MemberwiseClone();
+        }
+
+        #endregion
+
+        public PageBreak()
+        {
+        }
+
+        public PageBreak(ushort tRow, ushort tColStart, ushort tColEnd)
+        {
+            m_row = tRow;
+            m_colFirst = tColStart;
+            m_colLast = tColEnd;
+        }
+
+        #region Properties
+
+        public ushort GetRow()
+        {
+            return m_row;
+        }
+
+        public void SetRow(ushort value)
+        {
+            m_row = value;
+        }
+
+        public ushort GetColumnFirst()
+        {
+            return m_colFirst;
+        }
+
+        public void SetColumnFirst(ushort value)
+        {
+            m_colFirst = value;
+        }
+
+        public ushort GetColumnLast()
+        {
+            return m_colLast;
+        }
+
+        public void SetColumnLast(ushort value)
+        {
+            m_colLast = value;
+        }
+
+        #endregion
+    }
+
+
+    #endregion
+
+    private ushort m_count;
+    private PageBreak[] m_breaks;
+
+    #region Properties
+
+    public PageBreak[] GetBreaks()
+    {
+        return m_breaks;
+    }
+
+    public void SetBreaks(PageBreak[] value)
+    {
+        m_breaks = value;
+        m_count = (ushort)((value == null) ? 0 : value.Length);
+    }
+
+    public override int GetDataSize()
+    {
+        return 2;
+    }
+    #endregion
+
+    public HorizontalPageBreaksRecord() { }
+
+    public HorizontalPageBreaksRecord(Stream stream, out int iSize)
+        : base(stream, out iSize)
+    {
+    }
+
+    public HorizontalPageBreaksRecord(int id)
+        : base(id)
+    {
+    }
+
+    public override void ReadData()
+    {
+        m_count = __n6b51d431df5d7f141cbececc(0);
+        m_breaks = new PageBreak[(int)m_count];
+        int pos = 2;
+        int index = 0;
+        while (index < m_count)
+        {
+            ushort row = __n6b51d431df5d7f141cbececc(pos);
+            ushort colFirst = __n6b51d431df5d7f141cbececc(pos + 2);
+            ushort colLast = __n6b51d431df5d7f141cbececc(pos + 4);
+
+            m_breaks[index] = new PageBreak(row, colFirst, colLast);
+            ++index;
+            pos += 6;
+        }
+        if (pos != m_iLength)
+        {
+            throw new RecordFormatException();
+        }
+    }
+
+    public override void WriteData(ExcelVersion valueOf97To2003)
+    {
+        eqs = new byte[GetStoreSize(ExcelVersion.Version97to2003)];
+
+        __n5feceb66ffc86f38d952786c(0, m_count);
+        m_iLength = 2;
+        int i = 0;
+        while (i < m_count)
+        {
+            __n5feceb66ffc86f38d952786c(m_iLength, m_breaks[i].GetRow());
+            __n5feceb66ffc86f38d952786c(m_iLength + 2, m_breaks[i].GetColumnFirst());
+            __n5feceb66ffc86f38d952786c(m_iLength + 4, m_breaks[i].GetColumnLast());
+            ++i;
+            m_iLength += 6;
+        }
+    }
+
+    public override int GetDataSize(ExcelVersion ver)
+    {
+        return 2 + 6 * m_count;
+    }
+}

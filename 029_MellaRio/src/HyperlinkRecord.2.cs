@@ -1,0 +1,368 @@
+using System;
+using System.Text;
+using System.Text.RegularExpressions;
+
+class HyperlinkRecord : RecordBase
+{
+	private CellRange7 cellRange;
+	private byte[] linkBuffer;
+	private byte[] urlMoniker;
+
+	internal HyperlinkRecord(CellRange7 range, string description, string address, CellData2 cellData)
+	{
+		eml((short)440);
+		Initialize(range, description, address, cellData);
+	}
+
+	private void WriteAbsolutePath(CellData2 cellData)
+	{
+		string location = null;
+		int hashIndex = cellData.aucu().IndexOf('#');
+		string path = cellData.aucu();
+		string description = cellData.aucv();
+		bool hasDescription = description != null && description != "";
+		if (hashIndex != -1)
+		{
+			location = path.Substring(hashIndex + 1);
+			path = path.Substring(0, hashIndex);
+		}
+		byte[] unicodePath = Encoding.Unicode.GetBytes(path);
+		int count = 0;
+		for (int index = 0; index < unicodePath.Length; index++)
+		{
+			if (unicodePath[index] != 0)
+			{
+				count++;
+			}
+		}
+		bool hasExtendedPath = !(count == unicodePath.Length / 2);
+		byte[] shortPath = new byte[count];
+		count = 0;
+		for (int index = 0; index < unicodePath.Length; index++)
+		{
+			byte value = unicodePath[index];
+			if (value != 0)
+			{
+				shortPath[count] = value;
+				count++;
+			}
+		}
+		eml((short)440);
+		emh(32);
+		if (hasDescription)
+		{
+			emh((short)(emg() + (short)(6 + description.Length * 2)));
+		}
+		emh((short)(emg() + 18));
+		emh((short)(emg() + (short)(shortPath.Length + 1 + 4)));
+		emh((short)(emg() + 28));
+		if (hasExtendedPath)
+		{
+			emh((short)(emg() + (short)(6 + path.Length * 2 + 2)));
+		}
+		if (location != null)
+		{
+			emh((short)(emg() + (short)(4 + location.Length * 2 + 2)));
+		}
+		emd = new byte[(int)emg()];
+		cellRange = cellData.aucw();
+		Array.Copy(BitConverter.GetBytes((ushort)cellRange.StartRow), 0, emd, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)cellRange.StartColumn), 0, emd, 2, 2);
+		emd[4] = (byte)cellRange.EndRow;
+		emd[6] = (byte)cellRange.EndColumn;
+		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
+		Array.Copy(linkBuffer, 0, emd, 8, 20);
+		linkBuffer = null;
+		emd[28] = 3;
+		if (location != null)
+		{
+			emd[28] |= 8;
+		}
+		int offset = 32;
+		if (hasDescription)
+		{
+			emd[28] |= 20;
+			Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, emd, offset, 4);
+			offset += 4;
+			Array.Copy(Encoding.Unicode.GetBytes(description), 0, emd, offset, description.Length * 2);
+			offset += description.Length * 2 + 2;
+		}
+		linkBuffer = new byte[] { 3, 3, 0, 0, 0, 0, 0, 0, 192, 0, 0, 0, 0, 0, 0, 70 };
+		Array.Copy(linkBuffer, 0, emd, offset, 16);
+		linkBuffer = null;
+		offset += 18;
+		Array.Copy(BitConverter.GetBytes(shortPath.Length + 1), 0, emd, offset, 4);
+		offset += 4;
+		Array.Copy(shortPath, 0, emd, offset, shortPath.Length);
+		offset += shortPath.Length + 1;
+		linkBuffer = new byte[24];
+		linkBuffer[0] = 255;
+		linkBuffer[1] = 255;
+		linkBuffer[2] = 173;
+		linkBuffer[3] = 222;
+		Array.Copy(linkBuffer, 0, emd, offset, 24);
+		offset += 24;
+		if (hasExtendedPath)
+		{
+			int extendedSize = unicodePath.Length + 6;
+			Array.Copy(BitConverter.GetBytes(extendedSize), 0, emd, offset, 4);
+			offset += 4;
+			Array.Copy(BitConverter.GetBytes(unicodePath.Length), 0, emd, offset, 4);
+			offset += 4;
+			emd[offset] = 3;
+			offset += 2;
+			Array.Copy(unicodePath, 0, emd, offset, unicodePath.Length);
+			offset += unicodePath.Length;
+		}
+		else
+		{
+			offset += 4;
+		}
+		if (location != null)
+		{
+			Array.Copy(BitConverter.GetBytes(location.Length + 1), 0, emd, offset, 4);
+			offset += 4;
+			Array.Copy(Encoding.Unicode.GetBytes(location), 0, emd, offset, location.Length * 2);
+		}
+	}
+
+	private void WriteUncPath(CellRange7 range, string description, string path)
+	{
+		string location = null;
+		int hashIndex = path.LastIndexOf('#');
+		if (hashIndex != -1)
+		{
+			location = path.Substring(hashIndex + 1);
+			path = path.Substring(0, hashIndex);
+		}
+		emh((short)(44 + 2 * (description.Length + path.Length)));
+		if (location != null)
+		{
+			emh((short)(emg() + (short)(4 + location.Length * 2 + 2)));
+		}
+		emd = new byte[(int)emg()];
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, emd, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, emd, 2, 2);
+		emd[4] = (byte)range.EndRow;
+		emd[6] = (byte)range.EndColumn;
+		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
+		Array.Copy(linkBuffer, 0, emd, 8, 20);
+		emd[28] = 23;
+		emd[29] = 1;
+		if (location != null)
+		{
+			emd[28] |= 8;
+		}
+		Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, emd, 32, 4);
+		Array.Copy(Encoding.Unicode.GetBytes(description), 0, emd, 36, 2 * description.Length);
+		int offset = 38 + 2 * description.Length;
+		Array.Copy(BitConverter.GetBytes(path.Length + 1), 0, emd, offset, 4);
+		offset += 4;
+		Array.Copy(Encoding.Unicode.GetBytes(path), 0, emd, offset, 2 * path.Length);
+		offset += 2 + 2 * path.Length;
+		if (location != null)
+		{
+			Array.Copy(BitConverter.GetBytes(location.Length + 1), 0, emd, offset, 4);
+			offset += 4;
+			Array.Copy(Encoding.Unicode.GetBytes(location), 0, emd, offset, location.Length * 2);
+		}
+	}
+
+	private void WriteRelativePath(CellRange7 range, string description, string address)
+	{
+		int stringIndex = 6;
+		int upLevelCount = 0;
+		int lastUpIndex = address.LastIndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringIndex));
+		string path;
+		if (lastUpIndex != -1)
+		{
+			upLevelCount = lastUpIndex / 3 + 1;
+			path = address.Substring(lastUpIndex + 3);
+		}
+		else
+		{
+			path = address;
+		}
+		string[] parts = path.Split(new char[] { '#' });
+		path = parts[0];
+		string location = null;
+		if (parts.Length > 1)
+		{
+			location = parts[1];
+		}
+		byte[] asciiPath = Encoding.ASCII.GetBytes(path);
+		byte[] unicodePath = Encoding.Unicode.GetBytes(path);
+		bool isAscii = true;
+		for (int index = 0; index < unicodePath.Length; index += 2)
+		{
+			if (unicodePath[index + 1] != 0 || unicodePath[index] != asciiPath[index / 2])
+			{
+				isAscii = false;
+				break;
+			}
+		}
+		emh((short)(89 + 2 * description.Length + asciiPath.Length));
+		if (!isAscii)
+		{
+			emh((short)(emg() + (short)(6 + unicodePath.Length)));
+		}
+		if (location != null)
+		{
+			emh((short)(emg() + (short)(4 + location.Length * 2 + 2)));
+		}
+		emd = new byte[(int)emg()];
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, emd, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, emd, 2, 2);
+		emd[4] = (byte)range.EndRow;
+		emd[6] = (byte)range.EndColumn;
+		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
+		Array.Copy(linkBuffer, 0, emd, 8, 20);
+		emd[28] = 21;
+		if (location != null)
+		{
+			emd[28] |= 8;
+		}
+		Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, emd, 32, 4);
+		Array.Copy(Encoding.Unicode.GetBytes(description), 0, emd, 36, 2 * description.Length);
+		int offset = 38 + 2 * description.Length;
+		emd[offset] = 3;
+		offset++;
+		emd[offset] = 3;
+		offset += 7;
+		emd[offset] = 192;
+		offset += 7;
+		emd[offset] = 70;
+		offset++;
+		Array.Copy(BitConverter.GetBytes((short)upLevelCount), 0, emd, offset, 2);
+		offset += 2;
+		Array.Copy(BitConverter.GetBytes(asciiPath.Length + 1), 0, emd, offset, 4);
+		offset += 4;
+		Array.Copy(asciiPath, 0, emd, offset, asciiPath.Length);
+		offset += asciiPath.Length + 1;
+		emd[offset] = 255;
+		offset++;
+		emd[offset] = 255;
+		offset++;
+		emd[offset] = 173;
+		offset++;
+		emd[offset] = 222;
+		offset++;
+		offset += 20;
+		if (!isAscii)
+		{
+			Array.Copy(BitConverter.GetBytes(6 + unicodePath.Length), 0, emd, offset, 4);
+			offset += 4;
+			Array.Copy(BitConverter.GetBytes(unicodePath.Length), 0, emd, offset, 4);
+			offset += 4;
+			emd[offset++] = 3;
+			emd[offset++] = 0;
+			Array.Copy(unicodePath, 0, emd, offset, unicodePath.Length);
+			offset += unicodePath.Length;
+		}
+		else
+		{
+			offset += 4;
+		}
+		if (location != null)
+		{
+			Array.Copy(BitConverter.GetBytes(location.Length + 1), 0, emd, offset, 4);
+			Array.Copy(Encoding.Unicode.GetBytes(location), 0, emd, offset + 4, location.Length * 2);
+		}
+	}
+
+	private void Initialize(CellRange7 range, string description, string address, CellData2 cellData)
+	{
+		if (description == null || description == "")
+		{
+			description = address;
+		}
+		if (address.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)))
+		{
+			WriteUncPath(range, description, address);
+			return;
+		}
+		if (address.Length > 1 && address[1] == ':')
+		{
+			WriteAbsolutePath(cellData);
+			return;
+		}
+		bool isFilePath = false;
+		if (address.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)) != -1)
+		{
+			isFilePath = true;
+			string lowerAddress = address.ToLower();
+			if (lowerAddress.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4))
+				|| lowerAddress.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4))
+				|| lowerAddress.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4))
+				|| lowerAddress.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)))
+			{
+				isFilePath = false;
+			}
+			else if (address.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)) != -1 && address.LastIndexOf('#') == -1)
+			{
+				string[] parts = address.Split(new char[] { '!' });
+				if (parts[1] != null && parts[1] != "" && TextHelper.ayjw(parts[1]))
+				{
+					isFilePath = false;
+				}
+			}
+		}
+		if (isFilePath)
+		{
+			WriteRelativePath(range, description, address);
+			return;
+		}
+		bool isLocation = false;
+		string lowerText = address.ToLower();
+		Match match = Regex.Match(lowerText, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), RegexOptions.IgnoreCase);
+		if (!match.Success && !lowerText.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4)))
+		{
+			isLocation = true;
+		}
+		if (isLocation)
+		{
+			emh((short)(44 + 2 * (description.Length + address.Length)));
+		}
+		else
+		{
+			emh((short)(60 + 2 * (description.Length + address.Length)));
+		}
+		emd = new byte[(int)emg()];
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, emd, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, emd, 2, 2);
+		emd[4] = (byte)range.EndRow;
+		emd[6] = (byte)range.EndColumn;
+		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
+		Array.Copy(linkBuffer, 0, emd, 8, 20);
+		if (isLocation)
+		{
+			emd[28] = 28;
+		}
+		else
+		{
+			emd[28] = 23;
+		}
+		Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, emd, 32, 4);
+		Array.Copy(Encoding.Unicode.GetBytes(description), 0, emd, 36, 2 * description.Length);
+		int offset = 38 + 2 * description.Length;
+		urlMoniker = new byte[] { 224, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11 };
+		if (!isLocation)
+		{
+			Array.Copy(urlMoniker, 0, emd, offset, 16);
+			offset += 16;
+			Array.Copy(BitConverter.GetBytes(2 * address.Length + 2), 0, emd, offset, 4);
+		}
+		else
+		{
+			Array.Copy(BitConverter.GetBytes(address.Length + 1), 0, emd, offset, 4);
+		}
+		offset += 4;
+		Array.Copy(Encoding.Unicode.GetBytes(address), 0, emd, offset, 2 * address.Length);
+		offset += 2 * address.Length + 2;
+	}
+
+	internal HyperlinkRecord()
+	{
+		eml((short)440);
+	}
+}

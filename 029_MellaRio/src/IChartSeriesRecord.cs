@@ -1,0 +1,4 @@
+internal interface IChartSeriesRecord
+{
+    bool Enabled { get; set; }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Release is its only member. The interface does not itself extend IDisposable.
+/// </summary>
+internal interface IDisposableHolder
+{
+    void Release();
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// No index range is declared; each implementer decides what an out-of-range index returns or
+/// throws.
+/// </summary>
+internal interface IElementSet
+{
+    ElementBase GetItem(int index);
+}

@@ -1,0 +1,58 @@
+using MellaRio;
+using System;
+using System.Text;
+
+/// <summary>
+/// Parent() and Root() return the same interface type, so formatters can be chained.
+/// </summary>
+internal interface IRangeFormatter
+{
+    // Property getters and setters for various objects
+    [System.Runtime.CompilerServices.SpecialName]  
+    IRangeFormatter Parent();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    byte Flags();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    SlotKind DataType();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    object Value();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    IRangeFormatter Root();
+
+    // Other methods
+    void AppendTo(StringBuilder builder, FormulaCell cell);
+
+    /// <summary>
+    /// Bind, Resolve and Offset each take the FormulaCell that gives the context for the result.
+    /// </summary>
+    IRangeFormatter Bind(FormulaCell cell);
+
+    IRangeFormatter Resolve(FormulaCell cell);
+
+    IRowCollection GetRows(FormulaCell cell, OperandKind kind);
+
+    [System.Runtime.CompilerServices.SpecialName]
+    HandlerBinding Items();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    void Items(HandlerBinding value);
+
+    /// <summary>
+    /// Contains has two overloads, one taking a Cell and one taking a row and column pair.
+    /// </summary>
+    bool Contains(Cell cell);
+
+    [System.Runtime.CompilerServices.SpecialName]
+    bool IsLinked();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    Cell CreateLink();
+
+    IRangeFormatter Offset(int rowOffset, int columnOffset, FormulaCell cell);
+
+    bool Contains(int row, int column);
+}

@@ -1,0 +1,30 @@
+internal class ImageBlobRecord : PacketBase
+{
+	private byte[] imageData;
+
+	internal ImageBlobRecord()
+	{
+		ftx((short)144);
+	}
+
+	internal byte[] ImageData()
+	{
+		return imageData;
+	}
+
+	internal void SetImageData(byte[] value)
+	{
+		imageData = value;
+	}
+
+	internal override void WriteRecord(RecordWriter5 writer)
+	{
+		base.WriteRecord(writer);
+		if (imageData != null)
+		{
+			writer.uoe(512);
+			writer.uof((short)imageData.Length);
+			writer.uof(imageData);
+		}
+	}
+}

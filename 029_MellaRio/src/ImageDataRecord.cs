@@ -1,0 +1,25 @@
+using MellaRio;
+using MellaRio.Core.Parser.Biff_Records;
+
+/// <summary>
+/// Image data record.
+/// </summary>
+[RecordType( TBIFFRecord.ImageData )]
+internal class ImageDataRecord : EncryptedRecordBase
+{
+	#region Constructors
+
+	public ImageDataRecord() { }
+
+	#endregion
+
+	#region Overrides
+
+	public override void PreInfill( )
+	{
+	}
+	public override void PreInfill( ExcelVersion iVersion )
+	{
+	}
+	#endregion
+}

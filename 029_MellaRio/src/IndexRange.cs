@@ -1,0 +1,13 @@
+internal class IndexRange
+{
+    internal string Label;
+    internal int FirstIndex;
+    internal int LastIndex;
+
+    internal IndexRange()
+    {
+        this.Label = null;
+        this.FirstIndex = -1;
+        this.LastIndex = -1;
+    }
+}

@@ -1,0 +1,6 @@
+internal class IndexedName
+{
+	internal int FirstIndex;
+	internal int LastIndex;
+	internal string Title;
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// Holds four edge offsets; all start at zero.
+/// </summary>
+internal class Insets
+{
+		internal int Left;
+		internal int Top;
+		internal int Right;
+		internal int Bottom;
+
+		public Insets()
+	    {
+		}
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Text;
+
+internal class IntersectionOperator : ReducibleNode
+{
+    public override byte Root()
+    {
+        return 15;
+    }
+
+    public override void __n5feceb66ffc86f38d952786c(System.Text.StringBuilder sb, FormulaCell referenceSheet)
+    {
+        const string Flag = "W:W";
+        sb.Append(Flag);
+    }
+
+    public override int __n5feceb66ffc86f38d952786c()
+    {
+        return 5;
+    }
+
+    protected override IRangeFormatter __n5feceb66ffc86f38d952786c(CellRange3 first, CellRange3 last, CellAddress thisSheet, FormulaCell refSheet)
+    {
+        if (thisSheet == null || thisSheet.RowIndex == thisSheet.SheetIndex)
+        {
+            int firstRow = Math.Max(first.FirstRow(), last.FirstRow());
+            int lastRow = Math.Min(first.LastRow(), last.LastRow());
+            if (firstRow > lastRow)
+                return ErrorToken.NameError;
+
+            int firstCol = Math.Max(first.FirstColumn(), last.FirstColumn());
+            int lastCol = Math.Min(first.LastColumn(), last.LastColumn());
+            if (firstCol > lastCol)
+                return ErrorToken.NameError;
+
+            return new AreaReferenceToken(new CellRange3(thisSheet, firstRow, firstCol, lastRow, lastCol));
+        }
+        return ErrorToken.RefError;
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+
+internal class ItemCursor
+{
+	internal ItemCursor(CellList2 cells, CellKey key)
+	{
+		this.cells = cells;
+		this.key = key;
+	}
+
+	internal void CopyFrom(ItemCursor other)
+	{
+		index = other.index;
+		key = other.key;
+		if (other.Position == -1 || ReferenceEquals(Workbook, other.Workbook))
+		{
+			Position = other.Position;
+			return;
+		}
+		Position = Workbook.rfe().adpg(other.ResolveItem());
+	}
+
+	private Workbook2 Workbook
+	{
+		get
+		{
+			return cells.Owner.ahqi().aqvz();
+		}
+	}
+
+	public int Index
+	{
+		get
+		{
+			return index;
+		}
+		set
+		{
+			index = value;
+		}
+	}
+
+	public CellKey Owner
+	{
+		get
+		{
+			return key;
+		}
+	}
+
+	public SheetShape ResolveItem()
+	{
+		SheetShape item = new SheetShape(Workbook);
+		if (pendingItem != null)
+		{
+			item.CopyFrom(pendingItem);
+			return item;
+		}
+		if (Position == -1)
+		{
+			return item;
+		}
+		SheetShape stored = Workbook.rfe()[Position];
+		item.CopyFrom(stored);
+		return item;
+	}
+
+	public void SelectItem(SheetShape item)
+	{
+		Position = Workbook.rfe().adpg(item);
+	}
+
+	internal SheetShape CurrentItem()
+	{
+		if (pendingItem != null)
+		{
+			return pendingItem;
+		}
+		if (Position == -1 || Position >= Workbook.rfe().Count)
+		{
+			return null;
+		}
+		return Workbook.rfe()[Position];
+	}
+
+	internal void PendingItem(SheetShape item)
+	{
+		pendingItem = item;
+	}
+
+	private CellList2 cells;
+
+	private int index = 1;
+
+	private CellKey key;
+
+	internal int Position = -1;
+
+	private SheetShape pendingItem;
+}

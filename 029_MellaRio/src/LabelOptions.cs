@@ -1,0 +1,14 @@
+internal class LabelOptions
+{
+	internal EntryTextSet settings;
+
+	internal string label;
+
+	internal LabelOptions()
+	{
+		if (settings == null)
+		{
+			settings = new EntryTextSet();
+		}
+	}
+}

@@ -1,0 +1,86 @@
+using MellaRio;
+using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core.Spreadsheet.Collections;
+using System;
+
+[CLSCompliant(false)]
+[RecordType(TBIFFRecord.LabelSST)]
+internal partial class LabelSstRecord : ChartCoordinateRecordBase, ICloneable
+{
+    public int GetSstIndex()
+    {
+        return this.sstIndex;
+    }
+
+    public void SetSstIndex(int value)
+    {
+        this.sstIndex = value;
+    }
+
+    public override int GetRecordSize()
+    {
+        return 10;
+    }
+
+    public override int ShortValue()
+    {
+        return 10;
+    }
+
+    public override int GetMaximumRecordSize()
+    {
+        return 10;
+    }
+
+    public LabelSstRecord()
+    {
+    }
+
+    protected override void ReadIndex(DataProvider provider, int offset, ExcelVersion version)
+    {
+        this.sstIndex = provider.ReadInt32(offset);
+    }
+
+    protected override void WriteIndex(DataProvider provider, int offset, ExcelVersion version)
+    {
+        provider.WriteInt32(offset, this.sstIndex);
+    }
+
+    public override int ComputeStoreSize(ExcelVersion version)
+    {
+        int result = 10;
+        if (version != ExcelVersion.Version97to2003)
+        {
+            result += 4;
+        }
+        return result;
+    }
+
+    public static void WriteIndexValue(DataProvider provider, int offset, int value, ExcelVersion version)
+    {
+        if (provider == null)
+        {
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 2));
+        }
+        offset += 10;
+        if (version != ExcelVersion.Version97to2003)
+        {
+            offset += 4;
+        }
+        provider.WriteInt32(offset, value);
+    }
+
+    public static int ReadIndexValue(DataProvider provider, int offset, ExcelVersion version)
+    {
+        if (provider == null)
+        {
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 11));
+        }
+        offset += 10;
+        if (version != ExcelVersion.Version97to2003)
+        {
+            offset += 4;
+        }
+        return provider.ReadInt32(offset);
+    }
+}

@@ -1,0 +1,6 @@
+internal class LegacyExternNameCollection : ExternNameCollection
+{
+    internal LegacyExternNameCollection(NativeHandle handle, object parent) : base(handle, parent)
+    {
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Text;
+
+internal class LocalizedDateFormat : AffixedFormulaPart
+{
+	internal LocalizedDateFormat(ColorTagParser parser, string prefix, string suffix, bool useSixteenPattern)
+		: base(parser, prefix, suffix)
+	{
+		formatter = new DateTimeFormatter2(parser, useSixteenPattern ? DateTimeHelper.GetDefaultSixteenPattern() : DateTimeHelper.GetTenPattern(), false);
+		if (!useSixteenPattern)
+		{
+			if (LocaleIdentifiers.HasSamePrimaryLanguage((short)2052, (parser.Index == 0) ? parser.Source.GetLocaleId() : parser.Index))
+			{
+				lastCharOnly = true;
+				return;
+			}
+		}
+		lastCharOnly = false;
+	}
+
+	protected override void FormatValue(ParseSettings settings, DateTime date, double value, StringBuilder builder)
+	{
+		StyledText styledText = formatter.Format(settings, date, value, false);
+		char[] array = styledText.Chars();
+		if (array != null && array.Length >= 1)
+		{
+			if (lastCharOnly)
+			{
+				builder.Append(array[array.Length - 1]);
+			}
+			else
+			{
+				builder.Append(array);
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+internal class MarkerPacket : PacketBase
+{
+    #region Init
+    /// <summary>
+    /// Sets only the tag; no size or body is set here.
+    /// </summary>
+    internal MarkerPacket()
+    {
+        Tag((short)161);
+    }
+    #endregion
+}

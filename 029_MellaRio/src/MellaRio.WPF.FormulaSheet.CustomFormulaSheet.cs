@@ -1,0 +1,33 @@
+using System.Drawing;
+using MellaRio.Core;
+
+internal partial class TextRunCopy : ExtendedFormat
+{
+  /// <summary>
+  /// Initializes a new instance of the <see cref="TextRunCopy"/> class.
+  /// </summary>
+  /// <param name="source">The format to copy.</param>
+  public TextRunCopy(ExtendedFormat source): base((AppHost)source.AppImplementation, source.Parent)
+  {
+    // The font is taken from the source, then replaced with a private clone so that changes to
+    // this copy do not reach the source font.
+    source.CopyFontFrom(this);
+    this.font = this.AppImplementation.CloneFont(source.Font);
+    // Index -1 detaches the copy from any shared font table entry.
+    this.SetFontIndex(-1);
+    // Color objects must exist before CopyAllColorsFrom can fill them.
+    this.CreateColorObjects();
+    this.CopyAllColorsFrom(source);
+  }
+
+  /// <summary>
+  /// Gets the font.
+  /// </summary>
+  public override MellaRio.Core.IFont Font
+  {
+    get
+    {
+      return this.font;
+    }
+  }
+}

@@ -1,0 +1,665 @@
+using System;
+using System.Collections;
+using System.Data;
+
+using System.Text;
+using System.Windows.Forms;
+using System.Xml;
+class RowRecord
+	{
+		protected ContentKind Payload;
+		private string label;
+		private bool visible;
+		private bool collapsed;
+		private ViewOptions3 formatting;
+		private bool locked;
+		private BorderStyle2 style;
+		private BorderStyle2 outline;
+		private bool enabled;
+		internal bool nameChanged;
+		internal bool heightChanged;
+		private string name;
+		private ushort height;
+		private DirtyTracker format;
+		private bool wrapped;
+		private bool merged;
+
+		public ContentKind	Content()
+		{
+			return Payload;
+		}
+
+		internal static RowRecord FromCode(RecordContext A_0)
+		{
+			RowRecord a = null;
+            switch (A_0)
+            {
+                case RecordContext.Package1:
+                case RecordContext.Package2:
+                case RecordContext.Package3:
+                case RecordContext.Package4:
+                    {
+                        a = new RowRecord(ContentKind.Package);
+                    }
+                    break;
+                case RecordContext.Document1:
+                case RecordContext.Document2:
+                case RecordContext.Document3:
+                case RecordContext.Document4:
+                    {
+                        a = new RowRecord(ContentKind.Document);
+                    }
+                    break;
+                case RecordContext.Text:
+                    {
+                        a = new RowRecord(ContentKind.Text);
+                    }
+                    break;
+                case RecordContext.Markup:
+                    {
+                        a = new RowRecord(ContentKind.Markup);
+                    }
+                    break;
+                case RecordContext.Portable:
+                    {
+                        a = new RowRecord(ContentKind.Portable);
+                    }
+                    break;
+                case RecordContext.Legacy:
+                case RecordContext.Image1:
+                case RecordContext.Image2:
+                case RecordContext.Image3:
+                case RecordContext.Image4:
+                case RecordContext.Image5:
+                case RecordContext.Image6:
+                case RecordContext.Web:
+                    {
+                        throw new RecordException(ErrorCode.NotSupported, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8));
+                    }
+                default:
+                    {
+                        a = new RowRecord();
+                    }
+                    break;
+            }
+			return a;
+		}
+
+		internal void SetContent(ContentKind A_0)
+		{
+			Payload = A_0;
+		}
+
+		public RowRecord()
+		{
+			visible = true;
+			enabled = true;
+			name = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
+			height = 200;
+			Payload = ContentKind.None;
+		}
+
+		public RowRecord(ContentKind A_0)
+		{
+			visible = true;
+			enabled = true;
+			name = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19);
+			height = 200;
+			Payload = A_0;
+		}
+
+		public string Label()
+		{
+			return label;
+		}
+
+		public void SetLabel(string A_0)
+		{
+			label = A_0;
+		}
+
+		public bool Visible()
+		{
+			return visible;
+		}
+
+		public void SetVisible(bool A_0)
+		{
+			visible = A_0;
+		}
+
+		public bool Collapsed()
+		{
+			return collapsed;
+		}
+
+		public void SetCollapsed(bool A_0)
+		{
+			collapsed = A_0;
+		}
+
+		public bool Locked()
+		{
+			return locked;
+		}
+
+		public void SetLocked(bool A_0)
+		{
+			locked = A_0;
+		}
+
+		internal ViewOptions3 Formatting()
+		{
+			if (formatting == null)
+				formatting = new ViewOptions3();
+			return formatting;
+		}
+
+		internal void SetFormatting(ViewOptions3 A_0)
+		{
+			formatting = A_0;
+		}
+
+		public BorderStyle2 Style()
+		{
+			return style;
+		}
+
+		public void SetStyle(BorderStyle2 A_0)
+		{
+			style = A_0;
+		}
+
+		public BorderStyle2 Outline()
+		{
+			return outline;
+		}
+
+		public void SetOutline(BorderStyle2 A_0)
+		{
+			outline = A_0;
+		}
+
+		public bool Enabled()
+		{
+			return enabled;
+		}
+
+		public void SetEnabled(bool A_0)
+		{
+			enabled = A_0;
+		}
+
+		public string Name()
+		{
+			return name;
+		}
+
+		public void SetName(string A_0)
+		{
+			name = A_0;
+			nameChanged = true;
+		}
+
+		public double Height()
+		{
+			return height / 20f;
+		}
+
+		public void SetHeight(double A_0)
+		{
+			height = (ushort)(A_0 * 20d + 0.5);
+			heightChanged = true;
+		}
+
+		public DirtyTracker Format()
+		{
+			return format;
+		}
+
+		public void SetFormat(DirtyTracker A_0)
+		{
+			format = A_0;
+		}
+
+		public bool Wrapped()
+		{
+			return wrapped;
+		}
+
+		public void SetWrapped(bool A_0)
+		{
+			wrapped = A_0;
+		}
+
+		internal bool Merged()
+		{
+			return merged;
+		}
+
+		internal void SetMerged(bool A_0)
+		{
+			merged = A_0;
+		}
+	}
+class StringCellRecord2 : RecordBase
+    {
+		internal StringCellRecord2()
+		{
+			eml((short)2175);
+		}
+
+
+		/// <summary>
+		/// Fills the array with associated data.
+		/// </summary>
+		internal void WriteRecord(FormulaReference A_0, CellRange7 A_1)
+		{
+			int a = 42;
+			byte[] b = null;
+			if (A_0.Kind() == CellValueKind.None)
+			{
+				string c = A_0.Label();
+				if (c != null && c != "")
+				{
+					b = System.Text.Encoding.Unicode.GetBytes(c);
+					a += b.Length + 1;
+				}
+			}
+			emh((short)a);
+			emd = new byte[a];
+
+			emd[0] = 0x7f;
+			emd[1] = 0x08;
+
+			if (A_0.Target() == CellTarget.Synchronized)
+			{
+				emd[12] |= 0x01;
+			}
+
+			CellValueKind d = A_0.Kind();
+			if (d == CellValueKind.None)
+			{
+				if (b != null)
+				{
+					System.Array.Copy(System.BitConverter.GetBytes((Int32)b.Length), 0, emd, 38, 4);
+					emd[42] = 1;
+					System.Array.Copy(b, 0, emd, 43, b.Length);
+				}
+			}
+			else if (d == CellValueKind.Reference)
+			{
+				emd[12] |= 0x06;
+
+
+				System.Array.Copy(System.BitConverter.GetBytes(ErrorConverter.vyi(A_0.Range())), 0, emd, 30, 4);
+				System.Array.Copy(System.BitConverter.GetBytes(A_0.Position()), 0, emd, 34, 4);
+			}
+
+			System.Array.Copy(System.BitConverter.GetBytes(A_1.StartRow), 0, emd, 14, 4);
+			System.Array.Copy(System.BitConverter.GetBytes(A_1.StartColumn), 0, emd, 18, 4);
+			System.Array.Copy(System.BitConverter.GetBytes(A_1.EndRow), 0, emd, 22, 4);
+			System.Array.Copy(System.BitConverter.GetBytes(A_1.EndColumn), 0, emd, 26, 4);
+		}
+	}
+class PrefixRecord : RecordBase
+	{
+		internal PrefixRecord(RecordContext A_0)
+		{
+			eml((short)449);
+			emh(8);
+			emd = new byte[8];
+			emd[0] = 0xc1;
+			emd[1] = 0x01;
+			emd[4] = 0x22;
+			emd[5] = 0xbe;
+			emd[6] = 0x01;
+		}
+
+	}
+class SheetFlagsRecord : RecordBase
+	{
+		internal SheetFlagsRecord(ChartFormat A_0)
+		{
+			eml((short)4158);
+			emh(4);
+			emd = new byte[4];
+			if (A_0.GetSnapToGrid())
+				emd[0] = 1;
+			if (A_0.IsStable())
+				emd[0] |= 0x2;
+			emd[2] = 0x12;
+		}
+	}
+class OptionRecord : RecordBase
+	{
+		internal OptionRecord()
+		{
+			eml((short)4107);
+			emh(2);
+			emd = new byte[2];
+		}
+
+		internal void WriteCount(IndecydaRel A_0)
+		{
+			System.Array.Copy(System.BitConverter.GetBytes((UInt16)A_0.mxk()), 0, emd, 0, 2);
+		}
+
+		internal void WriteOption(TokenKind3 A_0)
+		{
+            switch (A_0)
+            {
+                case TokenKind3.Months:
+                case TokenKind3.Years:
+                case TokenKind3.Points:
+                case TokenKind3.Characters:
+                    emd[0] = 0x19;
+                    break;
+            }
+		}
+	}
+ class HyperlinkRecord3 : RecordBase
+    {
+		internal HyperlinkRecord3(NameRecord A_0)
+		{
+			eml((short)24);
+			string a = A_0.xui();
+			emh(14);
+			if (A_0.xtx() != null)
+				emh((short)(emg() + A_0.xtx().Length - 2));
+			if (A_0.xut() == spr1026.All)
+				emh((short)(emg() + 2));
+			else
+				emh((short)(emg() + (TextHelper.ayjx(A_0.xui()) ? 1 + A_0.xui().Length : 1 + (A_0.xui().Length * 2))));
+			if (A_0.xty() != null)
+				emh((short)(emg() + (TextHelper.ayjx(A_0.xty()) ? 1 + A_0.xty().Length : 1 + (A_0.xty().Length * 2))));
+			if (A_0.xua() != null)
+				emh((short)(emg() + (TextHelper.ayjx(A_0.xua()) ? 1 + A_0.xua().Length : 1 + (A_0.xua().Length * 2))));
+			if (A_0.xuc() != null)
+                emh((short)(emg() + (TextHelper.ayjx(A_0.xuc()) ? 1 + A_0.xuc().Length : 1 + (A_0.xuc().Length * 2))));
+			if (A_0.xud() != null)
+				emh((short)(emg() + (TextHelper.ayjx(A_0.xud()) ? 1 + A_0.xud().Length : 1 + (A_0.xud().Length * 2))));
+			emd = new byte[emg()];
+			System.Array.Copy(System.BitConverter.GetBytes(A_0.xtv()), emd, 2);
+			emd[2] = A_0.xug();
+			if (A_0.xut() == spr1026.All)
+				emd[3] = 1;
+			else
+				emd[3] = (byte)(A_0.xui().Length);
+			if (A_0.xtx() != null)
+				System.Array.Copy(A_0.xtx(), 0, emd, 4, 2);
+			System.Array.Copy(System.BitConverter.GetBytes(A_0.xuu()), 0, emd, 8, 2);
+			emd[10] = (byte)((A_0.xty() != null) ? A_0.xty().Length : 0);
+			emd[11] = (byte)((A_0.xua() != null) ? A_0.xua().Length : 0);
+			emd[12] = (byte)((A_0.xuc() != null) ? A_0.xuc().Length : 0);
+			emd[13] = (byte)((A_0.xud() != null) ? A_0.xud().Length : 0);
+			int b = 14;
+
+			if (A_0.xut() == spr1026.All)
+			{
+				emd[15] = A_0.xuw();
+				b = 16;
+			}
+			else
+			{
+				a = A_0.xui();
+				if (a != "")
+				{
+					byte[] c = TextHelper.ayjo(a);
+					emd[b++] = (byte)((c.Length == a.Length) ? 0 : 1);
+					System.Array.Copy(c, 0, emd, b, c.Length);
+					b += c.Length;
+				}
+				else
+					emd[b++] = 0;
+			}
+			if (A_0.xtx() != null)
+			{
+				System.Array.Copy(A_0.xtx(), 2, emd, b, A_0.xtx().Length - 2);
+				b += A_0.xtx().Length - 2;
+			}
+			if (A_0.xty() != null)
+			{
+				string d = A_0.xty();
+				byte[] e = TextHelper.ayjo(d);
+				emd[b++] = (byte)((e.Length == d.Length) ? 0 : 1);
+				System.Array.Copy(e, 0, emd, b, e.Length);
+				b += e.Length;
+			}
+			if (A_0.xua() != null)
+			{
+				a = A_0.xua();
+				byte[] e = TextHelper.ayjo(a);
+				emd[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
+				System.Array.Copy(e, 0, emd, b, e.Length);
+				b += e.Length;
+			}
+			if (A_0.xuc() != null)
+			{
+				a = A_0.xuc();
+				byte[] e = TextHelper.ayjo(a);
+				emd[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
+				System.Array.Copy(e, 0, emd, b, e.Length);
+				b += e.Length;
+			}
+			if (A_0.xud() != null)
+			{
+				a = A_0.xud();
+                byte[] e = TextHelper.ayjo(a);
+				emd[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
+				System.Array.Copy(e, 0, emd, b, e.Length);
+				b += e.Length;
+			}
+		}
+	}
+ class UnicodeStringRecord4 : RecordBase
+    {
+		internal UnicodeStringRecord4()
+		{
+			eml((short)442);
+		}
+
+		internal void WriteText(string A_0)
+		{
+			byte[] str = StringCodec.ainq(A_0);
+			emh((short)(str.Length + 3));
+			emd = new byte[emg()];
+			System.Array.Copy(System.BitConverter.GetBytes(A_0.Length), emd, 2);
+
+			if (str.Length != A_0.Length)
+				emd[2] = 1;
+
+			System.Array.Copy(str, 0, emd, 3, emg() - 3);
+		}
+	}
+class PatternRecord : RecordBase
+    {
+		internal PatternRecord(ChartFlag A_0, RecordContext A_1)
+		{
+			WriteHeader(A_1);
+			WriteSheetKind(A_0);
+			emd[13] = 3;
+		}
+
+		private void WriteHeader(RecordContext A_0)
+		{
+			eml((short)2057);
+			emh(16);
+			emd = new byte[16];
+			emd[1] = 0x06;
+			if (A_0 != RecordContext.Package4)
+			{
+				emd[4] = 0x17;
+				emd[5] = 0x19;
+			}
+			else
+			{
+				emd[4] = 0x7C;
+				emd[5] = 0x20;
+			}
+			emd[6] = 0xCD;
+			emd[7] = 0x07;
+			emd[8] = 0xC9;
+			emd[9] = 0xC0;
+			emd[12] = 0x06;
+			emd[13] = 0x04;
+		}
+
+		internal PatternRecord(RecordContext A_0)
+		{
+			WriteHeader(A_0);
+			emd[2] = 0x05;
+			emd[3] = 0x00;
+		}
+
+		private void WriteSheetKind(ChartFlag A_0)
+		{
+			switch (A_0)
+			{
+				case ChartFlag.Left:
+					emd[2] = 0x10;
+					emd[3] = 0x00;
+					break;
+				case ChartFlag.Center:
+					emd[2] = 0x20;
+					emd[3] = 0x00;
+					break;
+				case ChartFlag.Right:
+					emd[2] = 0x40;
+					emd[3] = 0x00;
+					break;
+				default:
+					emd[2] = 0x10;
+					emd[3] = 0x00;
+					break;
+			}
+		}
+
+		internal void WriteValue(int A_0)
+		{
+			System.Array.Copy(System.BitConverter.GetBytes(A_0), 0, emd, 12, 4);
+		}
+	}
+class SharedStringTable2 : BiffRecord
+	{
+		internal SharedStringTable2(ExternalReference2 A_0)
+		{
+			recordId = 359;
+
+			int len = A_0.SheetNames().Length;
+			int size = 4;
+			for (int i = 0; i < len; i++)
+				size += A_0.SheetNames()[i].Length * 2 + 4;
+
+			payload = new byte[size];
+			System.Array.Copy(System.BitConverter.GetBytes(len), 0, payload, 0, 4);
+			int k = 4;
+			for (int i = 0; i < len; i++)
+				BinarySerializer.WriteString(payload, ref k, A_0.SheetNames()[i]);
+		}
+	}
+class NumberRecord2 : BiffRecord
+	{
+		internal NumberRecord2()
+		{
+			recordId = 368;
+		}
+
+		internal void WriteDouble(NumericValue A_0)
+		{
+			payload = new byte[12];
+			System.Array.Copy(System.BitConverter.GetBytes(A_0.pdz), 0, payload, 0, 4);
+			System.Array.Copy(System.BitConverter.GetBytes((double)A_0.pea), 0, payload, 4, 8);
+		}
+	}
+class ReferenceRecord : BiffRecord
+	{
+
+		internal ReferenceRecord()
+		{
+		}
+		internal void WriteReference(bool A_0, Cell3 A_1, System.Collections.Hashtable A_2)
+		{
+			int index = 0;
+			if (!A_0)
+			{
+				recordId = 12;
+				payload = new byte[4];
+			}
+			else
+			{
+				recordId = 1;
+				payload = new byte[8];
+				System.Array.Copy(System.BitConverter.GetBytes(A_1.GetColumn()), 0, payload, 0, 4);
+				index = 4;
+			}
+			int order = (int)A_2[A_1.ComputeIndex()];
+			System.Array.Copy(System.BitConverter.GetBytes(order), 0, payload, index, 4);
+		}
+	}
+class PaneRecord : BiffRecord
+	{
+		internal PaneRecord(CellRange7 A_0)
+		{
+			recordId = 161;
+			payload = new byte[16];
+			BinarySerializer.WriteBounds(A_0, payload, 0);
+		}
+
+	}
+class ViewOptions2 : ConverterOptionsBase
+	{
+		private bool showGrid = true;
+
+		private bool showHeaders = true;
+
+		private bool printable;
+
+		public ViewOptions2()
+		{
+			format = TokenKind4.Monday;
+		}
+
+		public ViewOptions2(TokenKind4 A_0)
+		{
+			format = A_0;
+		}
+
+		internal ViewOptions2(ConverterOptionsBase A_0)
+		{
+			format = TokenKind4.Monday;
+			CopyFrom(A_0);
+		}
+
+
+		public bool ShowGrid()
+		{
+			return showGrid;
+		}
+
+		public void SetShowGrid(bool A_0)
+		{
+			showGrid = A_0;
+		}
+
+		public bool ShowHeaders()
+		{
+			return showHeaders;
+		}
+
+		public void SetShowHeaders(bool A_0)
+		{
+			showHeaders = A_0;
+		}
+
+
+		public bool Printable()
+		{
+			return printable;
+		}
+
+		public void SetPrintable(bool A_0)
+		{
+			printable = A_0;
+		}
+	}

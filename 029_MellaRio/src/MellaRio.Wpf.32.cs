@@ -1,0 +1,1411 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Xml;
+using MellaRio;
+using MellaRio.Core;
+using Spire.CompoundFile.XLS.Native;
+
+/// <summary>
+/// Disposable text layout; callers own the instance and must dispose it once done with the bounds
+/// and brush it exposes.
+/// </summary>
+internal interface ITextLayout : IDisposable {
+    BrushHost GetBrushHost();
+
+    void SetFont(System.Drawing.Font font);
+
+    System.Drawing.Color GetColor();
+
+    int GetLineCount();
+
+    System.Drawing.Rectangle GetBounds();
+
+    bool IsWrapped();
+
+    bool IsVisible();
+
+    bool IsEnabled();
+
+    bool IsClipped();
+}
+
+/// <summary>
+/// Named value holder that can be locked; GetChild allows nesting, so walking children must stop on
+/// a null child.
+/// </summary>
+internal interface IValueHolder {
+    object GetValue();
+
+    void SetValue(object value);
+
+    bool HasValue();
+
+    string GetName();
+
+    void SetName(string name);
+
+    bool IsEmpty();
+
+    bool IsLocked();
+
+    void SetLocked(bool locked);
+
+    ItemList2 GetItems();
+
+    IValueHolder GetChild();
+}
+
+/// <summary>
+/// Combines the public chart text area with the internal font contract so one object serves both.
+/// </summary>
+internal interface IChartTextAreaExtended : MellaRio.Core.IChartTextArea, MellaRio.Core.Interfaces.IInternalFont {
+    OColor OColor { get; }
+    Stream LayoutStream { get; set; }
+    bool HasTextRotation { get; }
+    ChartParagraphType ParagraphType { get; set; }
+}
+
+internal enum NumberKind {
+    Negative,
+    Positive
+}
+
+internal enum NodeColor2
+{
+    Default = 0x00,
+
+    Alternate = 0x01
+}
+
+/// <summary>
+/// Edge coordinates rather than size; width is Right - Left, e.g. Left 10 and Right 40 give 30.
+/// </summary>
+internal struct TextRunBounds
+{
+    internal int Left;
+    internal int Top;
+    internal int Right;
+    internal int Bottom;
+}
+
+    /// <summary>
+    /// COM stream contract declared with the IUnknown-based layout; the vtable order of these
+    /// methods must match the native interface exactly, so members may not be reordered, inserted
+    /// or removed.
+    /// </summary>
+    [CLSCompliant(false)]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("0000000A-0000-0000-C000-000000000046")]
+    internal interface IComStream
+    {
+        /// <summary>
+        /// PreserveSig keeps the raw HRESULT as the return value instead of turning failures into
+        /// exceptions, so every caller must check the returned int itself.
+        /// </summary>
+        [PreserveSig]
+        int ReadAt([In] ulong offset, [In, Out, MarshalAs(UnmanagedType.LPArray)]byte[] buffer,
+            [In] uint count, out uint bytesRead);
+        [PreserveSig]
+        int WriteAt([In] ulong offset, [In, Out, MarshalAs(UnmanagedType.LPArray)]byte[] buffer,
+            [In] uint count, out uint bytesWritten);
+        [PreserveSig]
+        int Flush();
+        /// <summary>
+        /// Size is unsigned 64-bit, so a negative length from obvero must be rejected before
+        /// the cast rather than wrapped into a huge value.
+        /// </summary>
+        [PreserveSig]
+        int SetSize([In]UInt64 size);
+        /// <summary>
+        /// LockRegion and UnlockRegion take the same offset, length and lockType triple; an unlock
+        /// must repeat the exact values used for the lock.
+        /// </summary>
+        [PreserveSig]
+        int LockRegion([In] ulong offset, [In] ulong length, [In] uint lockType);
+        [PreserveSig]
+        int UnlockRegion([In] ulong offset, [In] ulong length, [In] uint lockType);
+        /// <summary>
+        /// Stat fills a ComBuffer by out parameter; its contents are only meaningful when the
+        /// returned HRESULT reports success.
+        /// </summary>
+        [PreserveSig]
+        int Stat(out ComBuffer stat, [In] uint flags);
+    }
+
+/// <summary>
+/// Bit values double from 1 up to 2048, so twelve independent bits fit in the low bits of an int.
+/// </summary>
+internal enum Flag {
+    None = 0,
+    Bit0 = 1,
+    Bit1 = 2,
+    Bit2 = 4,
+    Bit3 = 8,
+    Bit4 = 16,
+    Bit5 = 32,
+    Bit6 = 64,
+    Bit7 = 128,
+    Bit8 = 256,
+    Bit9 = 512,
+    Bit10 = 1024,
+    Bit11 = 2048
+}
+
+internal enum CellType3
+{
+    Type0,
+    Type1,
+    Type2,
+    Type3,
+    Type4,
+    Type5,
+    Type6
+}
+
+/// <summary>
+/// Values are not contiguous (10, 13 and others are absent), so the enum cannot be used as a dense
+/// array index.
+/// </summary>
+internal enum ShapeKind
+{
+    Above = 0,
+    Left = 1,
+    Right = 2,
+    Below = 3,
+    Kind4 = 4,
+    Kind5 = 5,
+    Kind6 = 6,
+    Kind7 = 7,
+    BelowLeft = 8,
+    BelowRight = 9,
+    Kind11 = 11,
+    Kind12 = 12,
+    Kind14 = 14,
+    Kind15 = 15,
+    Kind16 = 16,
+    AboveLeft = 17,
+    AboveRight = 18,
+    Center = 19,
+    Kind20 = 20,
+    Kind25 = 25,
+    Kind24 = 24,
+    Kind30 = 30,
+    Kind29 = 29
+}
+
+internal interface IColorPalette
+{
+    System.Drawing.Color GetColor(int index);
+}
+
+internal delegate void IndexChangedHandler(int index);
+
+internal enum AreaKind
+{
+    Area0,
+    Area1,
+    Area2,
+    Area3,
+    Area4,
+    Area5,
+    Area6,
+    Area7,
+    Area8,
+    Area9,
+    Area10,
+    Area11,
+    Area12,
+    Area13,
+    Area14,
+    Area15,
+    Area16
+}
+
+internal enum ArrowShapeKind
+{
+    Outer,
+    Middle,
+    Inner
+}
+
+    /// <summary>
+    /// Flags enum: sides combine bitwise, e.g. Left | Bottom = 0x0009, so each value must stay a
+    /// distinct single bit.
+    /// </summary>
+    [Flags]
+    internal enum BorderStyle2
+    {
+        Left = 0x0001,
+        Top = 0x0002,
+        Right = 0x0004,
+        Bottom = 0x0008,
+        DiagonalDown = 0x0010,
+        DiagonalUp = 0x0020
+    }
+
+internal enum FillKind2
+{
+    None,
+    Solid,
+    Pattern,
+    Gradient
+}
+
+    /// <summary>
+    /// Each member is a single bit, so values can be OR-ed into one int; new members must use the
+    /// next unused power of two.
+    /// </summary>
+    internal enum FlagOption : int
+    {
+        Bit0 = 1,
+        Bit1 = 2,
+        Bit2 = 4,
+        Bit3 = 8,
+        Bit4 = 16,
+        Bit5 = 32,
+        Bit6 = 64,
+        Bit7 = 128
+    }
+
+internal enum ArrowHead : int
+{
+    None = 0x00,
+    Arrow = 0x01,
+    Stealth = 0x02,
+    Diamond = 0x03,
+    Oval = 0x04,
+    Open = 0x05
+}
+
+    internal enum BorderKind2
+    {
+        Single = 1,
+        Double = 2
+    }
+
+        internal enum TriStateKind
+        {
+            Off,
+            On,
+            Mixed
+        }
+
+internal enum LabelMode : int
+{
+    Auto = 0x00,
+    Manual = 0x01,
+    Hidden = 0x02
+}
+
+    /// <summary>
+    /// Success and Failure are 1 and -1 rather than 0 and 1, so a default-initialised value of 0 is
+    /// neither result.
+    /// </summary>
+    internal enum ParseResult : int
+    {
+        Success = 1,
+        Failure = -1
+    }
+
+internal enum LookupOutcome
+{
+    NotFound = 0x00,
+    Found = 0x01,
+    Partial = 0x02
+}
+
+/// <summary>
+/// Returns a stream for the given name; the receiver disposes the stream it gets.
+/// </summary>
+internal delegate Stream StreamProvider(string name);
+
+internal enum Pen2 : int
+{
+    Style0,
+    Style1,
+    Style2,
+    Style3,
+    Style4,
+    Style5,
+    Style6,
+    Style7,
+    Style8,
+    Style9,
+    Style10,
+    Style11,
+    Style12,
+    Style13,
+    Style14,
+    Style15,
+    Style16,
+    Style17,
+    Style18,
+    Style19,
+    Style20,
+    Style21,
+    Style22,
+    Style23,
+    Style24,
+    Style25,
+    Style26,
+    Style27,
+    Style28,
+    Style29,
+    Style30,
+    Style31,
+    Style32,
+    Style33,
+    Style34,
+    Style35,
+    Style36,
+    Style37,
+    Style38,
+    Style39,
+    Style40,
+    Style41,
+    Style42,
+    Style43,
+    Style44,
+    Style45,
+    Style46,
+    Style47,
+    Style48,
+    Style49
+}
+
+internal enum FillKind3 : int
+{
+    Kind0 = 0,
+    Kind1 = 1,
+    Kind2 = 2,
+    Kind3 = 3,
+    Kind4 = 4,
+    Kind5 = 5,
+    Kind6 = 6,
+    Kind7 = 7,
+    Kind8 = 8
+}
+
+/// <summary>
+/// Disposable holder of a visibility flag, a layout mode and an element set.
+/// </summary>
+internal interface IPropertyHolder : IDisposable
+{
+    bool Visible();
+    void SetVisible(bool visible);
+    LayoutMode2 Mode();
+    void SetMode(LayoutMode2 mode);
+    IElementSet GetElements();
+}
+
+    internal enum AlignmentMode3 : int
+    {
+        Near = 0x00,
+        Center = 0x01,
+        Far = 0x02
+    }
+
+internal interface IColorStyle
+{
+    System.Drawing.Color GetColor();
+    void SetColor(System.Drawing.Color color);
+    float GetWidth();
+    void SetWidth(float width);
+}
+
+    internal enum ShapeKind2 : int
+    {
+        Kind0 = 0x00,
+        Kind1 = 0x01,
+        Kind2 = 0x02,
+        Kind3 = 0x03,
+        Kind4 = 0x04,
+        Kind5 = 0x05
+    }
+
+    internal enum OperandKind2 : int
+    {
+        Kind0 = 0,
+        Kind1 = 1,
+        Kind2 = 2,
+        Kind3 = 3,
+        Kind4 = 4,
+        Kind5 = 5,
+        Kind6 = 6,
+        Kind7 = 7
+    }
+
+/// <summary>
+/// Only 0x00 and 0x08 are defined; the value is a bit mask rather than a count.
+/// </summary>
+internal enum FlushMode : int
+{
+    None = 0x00,
+    Flush = 0x08
+}
+
+internal enum ValueKind4 : int
+{
+    Kind0 = 0x00,
+    Kind1 = 0x01,
+    Kind2 = 0x02,
+    Kind3 = 0x03,
+    Kind4 = 0x04,
+    Kind5 = 0x05,
+    Kind6 = 0x06
+}
+
+internal enum EventKind : int
+{
+    Event0 = 0,
+    Event1,
+    Event2,
+    Event3,
+    Event4,
+    Event5,
+    Event6,
+    Event7,
+    Event8,
+    Event9,
+    Event10,
+    Event11,
+    Event12,
+    Event13,
+    Event14,
+    Event15,
+    Event16,
+    Event17,
+    Event18,
+    Event19,
+    Event20,
+    Event21,
+    Event22,
+    Event23
+}
+
+/// <summary>
+/// Workbook object state in getter and setter pairs; some values, such as IsInitialized and
+/// ScaleFactor, expose only a getter here.
+/// </summary>
+internal interface IWorkbookObject : IDisposable
+{
+    bool GetIsInitialized();
+    bool GetIsDirty();
+    void SetIsDirty(bool value);
+    bool GetIsActive();
+    void SetIsActive(bool value);
+    BrushHost GetBrushHost();
+    BorderWriter GetController();
+    IStreamReader GetEventRouter();
+    double GetScaleFactor();
+    ConnectorKind GetPrimaryStyle();
+    void SetPrimaryStyle(ConnectorKind value);
+    object GetCachedValue();
+    void SetTagObject(object value);
+    void SetLabelText(string value);
+    bool GetIsVisible();
+    double GetWidthValue();
+    ConnectorKind GetSecondaryStyle();
+    void SetSecondaryStyle(ConnectorKind value);
+    object GetTagObject();
+    void SetCachedValue(object value);
+    string GetSubtitleText();
+    void SetTitleText(string value);
+    bool GetIsEnabled();
+    void SetIsEnabled(bool value);
+    double GetMinimumValue();
+    string GetLabelText();
+    void SetSubtitleText(string value);
+    bool GetIsSelected();
+    void SetIsSelected(bool value);
+    float GetCachedHeight();
+    void SetCachedHeight(float value);
+    bool GetIsHighlighted();
+}
+    internal enum TrendType : int
+    {
+        Exponential = 0,
+        Linear = 1,
+        Logarithmic = 2,
+        MovingAverage = 3,
+        Polynomial = 4,
+        Power = 5
+    }
+
+internal enum PlanarConfiguration
+{
+    Contiguous = 0x01,
+    Separate = 0x02,
+    Mixed = 0x03
+}
+
+internal enum EntryType : int
+{
+    Invalid = 0x00,
+    Storage = 0x01,
+    Stream = 0x02,
+    LockBytes = 0x03,
+    Property = 0x04,
+    Root = 0x05
+}
+
+internal enum FormatMode : int
+{
+    Mode0 = 0,
+    Mode1 = 1,
+    Mode2 = 2,
+    Mode7 = 7,
+    Mode33 = 33,
+    Mode34 = 34,
+    Mode39 = 39,
+    Mode44 = 44,
+    Mode49 = 49,
+    Mode61 = 61,
+    Mode81 = 81,
+    Mode82 = 82,
+    Mode86 = 86,
+    Mode91 = 91
+}
+
+    /// <summary>
+    /// Backed by short, so every record number must stay within the Int16 range when new ones are
+    /// added.
+    /// </summary>
+    internal enum RecordNumber : short
+    {
+        Record320 = 320,
+        Record321 = 321,
+        Record322 = 322,
+        Record323 = 323,
+        Record327 = 327,
+        Record328 = 328,
+        Record329 = 329,
+        Record330 = 330,
+        Record331 = 331,
+        Record332 = 332,
+        Record333 = 333,
+        Record334 = 334,
+        Record335 = 335,
+        Record336 = 336
+    }
+
+        internal struct ContentItem
+        {
+            public int Index;
+            public string Text;
+        }
+
+internal enum RecordKind2 : int
+{
+    HorizontalDpi = 0,
+    VerticalDpi = 1,
+    Kind2 = 2,
+    Kind3 = 3,
+    Kind4 = 4,
+    Kind5 = 5
+}
+
+/// <summary>
+/// These widths sit just below the Int16 maximum of 32767, so they fit a 16-bit field; they must
+/// not be renumbered.
+/// </summary>
+internal enum Width2
+{
+    Narrow = 32763,
+    Normal = 32764,
+    Wide = 32765
+}
+
+internal enum BrushPalette : int
+{
+    Default = 0x00,
+    Custom = 0x01,
+    System = 0x02
+}
+
+/// <summary>
+/// Byte-backed, so values run only from 0x00 to 0x10 here and any addition must stay below 256.
+/// </summary>
+internal enum SegmentKind : byte
+{
+    Segment0 = 0x00,
+    Segment1 = 0x01,
+    Segment2 = 0x02,
+    Segment3 = 0x03,
+    Segment4 = 0x04,
+    Segment5 = 0x05,
+    Segment6 = 0x06,
+    Segment7 = 0x07,
+    Segment8 = 0x08,
+    Segment9 = 0x09,
+    Segment10 = 0x0A,
+    Segment11 = 0x0B,
+    Segment12 = 0x0C,
+    Segment13 = 0x0D,
+    Segment14 = 0x0E,
+    Segment15 = 0x0F,
+    Segment16 = 0x10
+}
+
+internal enum ChangeState : int
+{
+    Unchanged = 0x00,
+    Changed = 0x01
+}
+
+internal interface IStreamSource
+{
+    System.IO.Stream GetStream();
+}
+
+internal enum AnchorKind : int
+{
+    TwoCell = 0,
+    OneCell = 1,
+    Absolute = 2
+}
+
+    internal enum BorderResult
+    {
+        None,
+        Inner,
+        Outer,
+        All
+    }
+
+internal enum Alignment6 : int
+{
+    Left,
+    Center,
+    Right,
+    Justify
+}
+
+internal enum ErrorCode3
+{
+    None = 0x00,
+    Null = 0x01,
+    DivZero = 0x02,
+    Value = 0x03,
+    Ref = 0x04,
+    Name = 0x05,
+    Num = 0x06,
+    NotAvailable = 0x07
+}
+
+    /// <summary>
+    /// Byte-backed flag set: only the low four bits are defined, and combinations such as Bit0 |
+    /// Bit3 = 0x09 still fit in one byte.
+    /// </summary>
+    [Flags]
+    internal enum OptionBits : byte
+    {
+        Bit0 = 0x01,
+        Bit1 = 0x02,
+        Bit2 = 0x04,
+        Bit3 = 0x08
+    }
+
+internal enum FillKind4 : int
+{
+    Kind0 = 0,
+    Kind1 = 1,
+    Kind2 = 2,
+    Kind3 = 3
+}
+
+internal interface IAxisSettings
+{
+    double GetValue();
+    void SetValue(double value);
+    SpartlineVerticalAxisType AxisType();
+    void SetAxisType(SpartlineVerticalAxisType axisType);
+}
+
+            internal enum BorderPattern
+            {
+                Pattern0,
+                Pattern1,
+                Pattern2,
+                Pattern3,
+                Pattern4,
+                Pattern5,
+                Pattern6,
+                Pattern7,
+                Pattern8,
+                Pattern9,
+                Pattern10,
+                Pattern11,
+                Pattern12,
+                Pattern13,
+                Pattern14,
+                Pattern15,
+                Pattern16,
+                Pattern17,
+                Pattern18,
+                Pattern19,
+                Pattern20,
+                Pattern21,
+                Pattern22,
+                Pattern23,
+                Pattern24,
+                Pattern25,
+                Pattern26,
+                Pattern27,
+                Pattern28,
+                Pattern29,
+                Pattern30,
+                Pattern31,
+                Pattern32,
+                Pattern33,
+                Pattern34,
+                Pattern35,
+                Pattern36
+            }
+
+/// <summary>
+/// Pairs an owner with an index into it; Index only has meaning relative to Owner, which may be
+/// null in a default value.
+/// </summary>
+internal struct AxisRef
+{
+    internal ErrorValue2 Owner;
+    internal int Index;
+}
+
+internal enum EdgeCode : int
+{
+    None = 0,
+    Left = 1,
+    Top = 2,
+    Right = 3,
+    Bottom = 4
+}
+
+    /// <summary>
+    /// Values are explicit and non-sequential, so conversions to and from stored numbers must go
+    /// through these exact constants.
+    /// </summary>
+    internal enum CompressionType : int
+    {
+        None = 1,
+        Ccitt = 2,
+        Lzw = 5,
+        Group3Fax = 3,
+        Group4Fax = 4,
+        Jpeg = 6,
+        PackBits = 32773
+    }
+
+internal enum LevelKind
+{
+    Level0 = 0x0,
+    Level1 = 0x1,
+    Level2 = 0x2,
+    Level3 = 0x3
+}
+
+internal enum ItemCode
+{
+    Code0 = 0,
+    Code1 = 1,
+    Code2 = 2,
+    Code3 = 3,
+    Code4 = 4,
+    Code5 = 5,
+    Code6 = 6,
+    Code7 = 7,
+    Code8 = 8,
+    Code9 = 9,
+    Code10 = 10,
+    Code11 = 11,
+    Code12 = 12,
+    Code13 = 13,
+    Code14 = 14,
+    Code15 = 15,
+    Code16 = 16,
+    Code17 = 17,
+    Code18 = 18,
+    Code19 = 19,
+    Code20 = 20,
+    Code21 = 21,
+    Code22 = 22,
+    Code23 = 23,
+    Code24 = 24,
+    Code25 = 25,
+    Code26 = 26,
+    Code27 = 27,
+    Code28 = 28,
+    Code29 = 29
+}
+
+internal interface IRefreshable
+{
+    void Refresh();
+}
+
+/// <summary>
+/// None is -1 so it can never collide with a real item index, which start at 0.
+/// </summary>
+internal enum RenderFlags : int
+    {
+        None = -1,
+        Item0 = 0,
+        Item1 = 1,
+        Item2 = 2,
+        Item3 = 3,
+        Item4 = 4,
+        Item5 = 5,
+        Item6 = 6,
+        Item7 = 7,
+        Item8 = 8,
+        Item9 = 9,
+        Item10 = 10,
+        Item11 = 11,
+        Item12 = 12,
+        Item13 = 13,
+        Item14 = 14,
+        Item15 = 15,
+        Item16 = 16,
+        Item17 = 17,
+        Item18 = 18,
+        Item19 = 19,
+        Item20 = 20,
+        Item21 = 21,
+        Item22 = 22,
+        Item23 = 23,
+        Item24 = 24,
+        Item25 = 25,
+        Item26 = 26,
+        Item27 = 27,
+        Item28 = 28,
+        Item29 = 29,
+        Item30 = 30,
+        Item31 = 31,
+        Item32 = 32,
+        Item33 = 33,
+        Item34 = 34,
+        Item35 = 35,
+        Item36 = 36,
+        Item37 = 37,
+        Item38 = 38,
+        Item39 = 39,
+        Item40 = 40,
+        Item41 = 41,
+        Item42 = 42,
+        Item43 = 43,
+        Item44 = 44,
+        Item45 = 45,
+        Item46 = 46,
+        Item47 = 47,
+        Item48 = 48,
+        Item49 = 49,
+        Item50 = 50,
+        Item51 = 51,
+        Item52 = 52,
+        Item53 = 53,
+        Item54 = 54,
+        Item55 = 55,
+        Item56 = 56,
+        Item57 = 57,
+        Item58 = 58,
+        Item59 = 59,
+        Item60 = 60,
+        Item61 = 61,
+        Item62 = 62,
+        Item63 = 63,
+        Item64 = 64,
+        Item65 = 65,
+        Item66 = 66,
+        Item67 = 67,
+        Item68 = 68,
+        Item69 = 69,
+        Item70 = 70,
+        Item71 = 71,
+        Item72 = 72,
+        Item73 = 73,
+        Item74 = 74,
+        Item75 = 75,
+        Item76 = 76,
+        Item77 = 77,
+        Item78 = 78,
+        Item79 = 79,
+        Item80 = 80,
+        Item81 = 81,
+        Item82 = 82,
+        Item83 = 83,
+        Item84 = 84,
+        Item85 = 85,
+        Item86 = 86,
+        Item87 = 87,
+        Item88 = 88,
+        Item89 = 89,
+        Item90 = 90,
+        Item91 = 91,
+        Item92 = 92,
+        Item93 = 93,
+        Item94 = 94,
+        Item95 = 95,
+        Item96 = 96,
+        Item97 = 97,
+        Item98 = 98,
+        Item99 = 99,
+        Item100 = 100,
+        Item101 = 101,
+        Item102 = 102,
+        Item103 = 103,
+        Item104 = 104,
+        Item105 = 105,
+        Item106 = 106,
+        Item107 = 107,
+        Item108 = 108,
+        Item109 = 109,
+        Item110 = 110,
+        Item111 = 111,
+        Item112 = 112,
+        Item113 = 113,
+        Item114 = 114,
+        Item115 = 115,
+        Item116 = 116,
+        Item117 = 117,
+        Item118 = 118,
+        Item119 = 119,
+        Item120 = 120,
+        Item121 = 121,
+        Item122 = 122,
+        Item123 = 123,
+        Item124 = 124,
+        Item125 = 125,
+        Item126 = 126,
+        Item127 = 127,
+        Item128 = 128,
+        Item129 = 129,
+        Item130 = 130,
+        Item131 = 131,
+        Item132 = 132,
+        Item133 = 133,
+        Item134 = 134,
+        Item135 = 135,
+        Item136 = 136,
+        Item137 = 137,
+        Item138 = 138,
+        Item139 = 139,
+        Item140 = 140,
+        Item141 = 141,
+        Item142 = 142,
+        Item143 = 143,
+        Item144 = 144,
+        Item145 = 145,
+        Item146 = 146,
+        Item147 = 147,
+        Item148 = 148,
+        Item149 = 149,
+        Item150 = 150,
+        Item151 = 151,
+        Item152 = 152,
+        Item153 = 153,
+        Item154 = 154,
+        Item155 = 155,
+        Item156 = 156,
+        Item157 = 157,
+        Item158 = 158,
+        Item159 = 159,
+        Item160 = 160,
+        Item161 = 161,
+        Item162 = 162,
+        Item163 = 163,
+        Item164 = 164,
+        Item165 = 165,
+        Item166 = 166,
+        Item167 = 167,
+        Item168 = 168,
+        Item169 = 169,
+        Item170 = 170,
+        Item171 = 171,
+        Item172 = 172,
+        Item173 = 173,
+        Item174 = 174,
+        Item175 = 175,
+        Item176 = 176,
+        Item177 = 177,
+        Item178 = 178,
+        Item179 = 179,
+        Item180 = 180,
+        Item181 = 181,
+        Item182 = 182,
+        Item183 = 183,
+        Item184 = 184,
+        Item185 = 185,
+        Item186 = 186,
+        Item187 = 187
+    }
+
+internal enum StateKind : int
+{
+    State0 = 0,
+    State1 = 1,
+    State2 = 2
+}
+
+internal enum AnchorKind2 : int
+{
+    TopLeft,
+    TopRight,
+    BottomLeft,
+    BottomRight
+}
+
+    internal enum Orientation2
+    {
+        Horizontal,
+        Vertical,
+        Both
+    }
+
+internal enum SliceStyle
+{
+    Style0,
+    Style1,
+    Style2
+}
+
+    internal enum ValueKind5
+    {
+        Kind0,
+        Kind1,
+        Kind2
+    }
+
+    internal enum BlockTable2
+    {
+        Table0 = 0,
+        Table1 = 1,
+        Table2 = 2
+    }
+
+internal enum PathAction
+{
+    Action0,
+    Action1,
+    Action2,
+    Action3,
+    Action4,
+    Action5
+}
+
+internal enum AnchorCode
+{
+    Code0,
+    Code1,
+    Code2,
+    Code3
+}
+
+internal interface IPlotSource
+{
+    DirectoryEntry GetEntry();
+}
+
+internal enum BookData : int
+{
+    Data0 = 0,
+    Data1 = 1,
+    Data2 = 2,
+    Data3 = 3,
+    Data4 = 4,
+    Data5 = 5,
+    Data6 = 6
+}
+
+/// <summary>
+/// Members are declared out of numeric order; code must compare by value, not by position.
+/// </summary>
+internal enum AlignmentKind : int
+{
+    Kind0 = 0,
+    Kind1 = 1,
+    Kind4 = 4,
+    Kind7 = 7,
+    Kind3 = 3,
+    Kind2 = 2
+}
+
+internal enum BorderSide
+{
+    None = 0,
+    Left = 1,
+    Right = 2,
+    Top = 3,
+    Bottom = 4,
+    DiagonalDown = 5,
+    DiagonalUp = 6
+}
+
+        /// <summary>
+        /// Sequential layout with 4-byte packing fixes the field offsets: two ushorts fill the
+        /// first 4 bytes, then seven ints follow, 32 bytes in all. Field order and types must not
+        /// change if this is passed to native code.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 4)]
+        internal struct RowColumnBounds
+        {
+            internal ushort Kind;
+            internal ushort Version;
+            internal int FirstRow;
+            internal int LastRow;
+            internal int FirstColumn;
+            internal int LastColumn;
+            internal int RowOffset;
+            internal int ColumnOffset;
+            internal int Reserved;
+        }
+
+/// <summary>
+/// Unknown is -1 and the other members are listed out of numeric order; the numbers themselves
+/// carry meaning, so never rely on declaration order or renumber them.
+/// </summary>
+internal enum ShapeKind3 : int
+{
+    Unknown = - 1,
+    Type7 = 7,
+    Type8 = 8,
+    Type4 = 4,
+    Type2 = 2,
+    Type10 = 10,
+    Type5 = 5,
+    Type6 = 6,
+    Type9 = 9,
+    Type11 = 11,
+    Type56 = 56,
+    Type22 = 22,
+    Type16 = 16,
+    Type84 = 84,
+    Type65 = 65,
+    Type96 = 96,
+    Type23 = 23,
+    Type57 = 57,
+    Type95 = 95,
+    Type74 = 74,
+    Type73 = 73,
+    Type183 = 183,
+    Type184 = 184,
+    Type19 = 19,
+    Type185 = 185,
+    Type186 = 186,
+    Type21 = 21,
+    Type85 = 85,
+    Type86 = 86,
+    Type87 = 87,
+    Type88 = 88,
+    Type13 = 13,
+    Type66 = 66,
+    Type68 = 68,
+    Type67 = 67,
+    Type69 = 69,
+    Type70 = 70,
+    Type76 = 76,
+    Type182 = 182,
+    Type91 = 91,
+    Type101 = 101,
+    Type89 = 89,
+    Type90 = 90,
+    Type102 = 102,
+    Type103 = 103,
+    Type104 = 104,
+    Type105 = 105,
+    Type93 = 93,
+    Type94 = 94,
+    Type15 = 15,
+    Type55 = 55,
+    Type78 = 78,
+    Type77 = 77,
+    Type79 = 79,
+    Type80 = 80,
+    Type81 = 81,
+    Type82 = 82,
+    Type83 = 83,
+    Type99 = 99,
+    Type109 = 109,
+    Type176 = 176,
+    Type110 = 110,
+    Type111 = 111,
+    Type112 = 112,
+    Type113 = 113,
+    Type114 = 114,
+    Type115 = 115,
+    Type116 = 116,
+    Type117 = 117,
+    Type118 = 118,
+    Type119 = 119,
+    Type120 = 120,
+    Type177 = 177,
+    Type121 = 121,
+    Type122 = 122,
+    Type123 = 123,
+    Type124 = 124,
+    Type125 = 125,
+    Type126 = 126,
+    Type127 = 127,
+    Type128 = 128,
+    Type130 = 130,
+    Type135 = 135,
+    Type131 = 131,
+    Type132 = 132,
+    Type133 = 133,
+    Type134 = 134,
+    Type71 = 71,
+    Type72 = 72,
+    Type187 = 187,
+    Type12 = 12,
+    Type58 = 58,
+    Type59 = 59,
+    Type92 = 92,
+    Type60 = 60,
+    Type54 = 54,
+    Type53 = 53,
+    Type108 = 108,
+    Type107 = 107,
+    Type97 = 97,
+    Type98 = 98,
+    Type64 = 64,
+    Type188 = 188,
+    Type61 = 61,
+    Type62 = 62,
+    Type63 = 63,
+    Type106 = 106,
+    Type180 = 180,
+    Type47 = 47,
+    Type48 = 48,
+    Type49 = 49,
+    Type179 = 179,
+    Type44 = 44,
+    Type45 = 45,
+    Type46 = 46,
+    Type178 = 178,
+    Type41 = 41,
+    Type42 = 42,
+    Type43 = 43,
+    Type181 = 181,
+    Type50 = 50,
+    Type51 = 51,
+    Type52 = 52,
+    Type189 = 189,
+    Type190 = 190,
+    Type191 = 191,
+    Type192 = 192,
+    Type194 = 194,
+    Type193 = 193,
+    Type196 = 196,
+    Type195 = 195,
+    Type197 = 197,
+    Type198 = 198,
+    Type199 = 199,
+    Type200 = 200,
+    Type17 = 17,
+    Type100 = 100,
+    Type32 = 32,
+    Type33 = 33,
+    Type34 = 34,
+    Type35 = 35,
+    Type36 = 36,
+    Type37 = 37,
+    Type38 = 38,
+    Type39 = 39,
+    Type40 = 40
+}
+
+/// <summary>
+/// MinValue is expected to stay at or below MaxValue, and LogBase applies only when IsLogScale is
+/// set.
+/// </summary>
+internal interface IAxisScale
+{
+    bool IsLogScale { get; set; }
+
+    bool IsReversed { get; set; }
+
+    double MaxValue { get; set; }
+
+    double MinValue { get; set; }
+
+    double LogBase { get; set; }
+}
+
+internal enum CalcMode : int
+{
+    Manual = 0,
+    Automatic = 1,
+    AutomaticExceptTables = 2
+}
+
+internal enum PathCommand
+{
+    Command0 = 0,
+    Command1 = 1,
+    Command2 = 2,
+    Command3 = 3,
+    Command4 = 4,
+    Command5 = 5,
+    Command6 = 6
+}
+
+    /// <summary>
+    /// Serialises a workbook into the supplied XmlWriter; the caller owns the writer and closes it.
+    /// </summary>
+    internal interface IXlsWriter
+    {
+        void Write(XmlWriter writer, IWorkbook workbook);
+    }
+
+    internal enum PathPointType : byte
+    {
+        Type0,
+        Type1,
+        Type2,
+        Type3,
+        Type4,
+        Type5
+    }
+
+/// <summary>
+/// Field order mirrors a clipboard format record; changing order or types changes any marshalled
+/// layout.
+/// </summary>
+internal struct ClipboardData2
+{
+    public CLIPFORMAT Format;
+    public IntPtr Handle;
+    public DVASPECT Aspect;
+    public int Index;
+    public TYMED Medium;
+}
+
+internal enum GradientKind : int
+{
+    Kind0 = 0,
+    Kind1 = 1,
+    Kind2 = 2,
+    Kind3 = 3,
+    Kind4 = 4,
+    Kind5 = 5
+}
+
+internal enum BorderStyle3 : int
+{
+    None = 0,
+    Thin = 1,
+    Medium = 2,
+    Thick = 3
+}
+
+    internal delegate void ValueChangedHandler(object sender, PageLayout2 args);
+
+    /// <summary>
+    /// Numbering starts at 1, so a default 0 matches no named member.
+    /// </summary>
+    internal enum ResolutionUnitType
+    {
+        None = 1,
+        Inch = 2
+    }

@@ -1,0 +1,12 @@
+namespace MellaRio
+{
+    /// <summary>
+    /// Category is zero and so the default. Automatic is last.
+    /// </summary>
+    public enum CategoryType
+    {
+        Category,
+        Time,
+        Automatic
+    }
+}

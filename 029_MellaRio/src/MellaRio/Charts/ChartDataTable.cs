@@ -1,0 +1,16 @@
+using MellaRio.Core.Spreadsheet.Charts;
+
+namespace MellaRio.Charts
+{
+    public class ChartDataTable : ChartDataTableXls
+    {
+        #region Constructor
+        internal ChartDataTable(ExcelObjectFactory parent, object found)
+              : base((IApplicationContext)parent, found)
+        {
+
+        }
+        #endregion
+    }
+
+}

@@ -1,0 +1,401 @@
+using System;
+using System.Collections;
+
+namespace MellaRio.Core.Spreadsheet.Collections
+{
+	#pragma warning disable
+	internal class CellFormatRecord2
+	{
+		internal CellRange7 Owner;
+		internal int FirstRow;
+		internal int FirstColumn;
+		internal int LastRow;
+		internal int LastColumn;
+		private byte flags;
+
+		internal byte Flags
+		{
+			get
+			{
+				return flags;
+			}
+			set
+			{
+				flags = value;
+			}
+		}
+
+		internal bool IsHidden
+		{
+			get
+			{
+				return (flags & 1) != 0;
+			}
+			set
+			{
+				if (value)
+				{
+					flags |= 1;
+				}
+				else
+				{
+					flags &= 254;
+				}
+			}
+		}
+
+		internal bool IsWrapped
+		{
+			get
+			{
+				return (flags & 16) != 0;
+			}
+			set
+			{
+				if (value)
+				{
+					flags |= 16;
+				}
+				else
+				{
+					flags &= 239;
+				}
+			}
+		}
+
+		internal bool IsShaded
+		{
+			get
+			{
+				return (flags & 32) != 0;
+			}
+			set
+			{
+				if (value)
+				{
+					flags |= 32;
+				}
+				else
+				{
+					flags &= 223;
+				}
+			}
+		}
+
+		internal bool IsBold
+		{
+			get
+			{
+				return (flags & 8) != 0;
+			}
+			set
+			{
+				if (value)
+				{
+					flags |= 8;
+				}
+				else
+				{
+					flags &= 247;
+				}
+			}
+		}
+
+		internal bool IsEmphasized
+		{
+			get
+			{
+				if (!IsBold)
+				{
+					return (flags & 4) != 0;
+				}
+				return true;
+			}
+		}
+
+		internal bool IsItalic
+		{
+			set
+			{
+				if (value)
+				{
+					flags |= 4;
+				}
+				else
+				{
+					flags &= 251;
+				}
+			}
+		}
+
+		internal bool IsPlain()
+		{
+			if (!IsBold)
+			{
+				return (flags & 4) == 0;
+			}
+			return true;
+		}
+
+		internal string Address
+		{
+			get
+			{
+				if (!IsEmphasized)
+				{
+					return null;
+				}
+				if (FirstRow == 65535 || FirstColumn == 65535)
+				{
+					return RecordTableEnumerator.b("", 1);
+				}
+				return DateConverter.asia(FirstRow, FirstColumn);
+			}
+			set
+			{
+				DateConverter.asia(value, out FirstRow, out FirstColumn);
+			}
+		}
+
+		internal string EndAddress
+		{
+			get
+			{
+				if (!IsPlain())
+				{
+					return null;
+				}
+				if (LastColumn == 65535 || LastRow == 65535)
+				{
+					return RecordTableEnumerator.b("", 0);
+				}
+				return DateConverter.asia(LastRow, LastColumn);
+			}
+			set
+			{
+				DateConverter.asia(value, out LastRow, out LastColumn);
+			}
+		}
+
+		internal byte[] ToBytes()
+		{
+			byte[] result = new byte[10];
+			result[0] = Flags;
+			if (IsBold)
+			{
+				Array.Copy(BitConverter.GetBytes((ushort)FirstRow), 0, result, 2, 2);
+				Array.Copy(BitConverter.GetBytes((ushort)FirstColumn), 0, result, 4, 2);
+				Array.Copy(BitConverter.GetBytes((ushort)LastRow), 0, result, 6, 2);
+				Array.Copy(BitConverter.GetBytes((ushort)LastColumn), 0, result, 8, 2);
+			}
+			else if (IsEmphasized)
+			{
+				Array.Copy(BitConverter.GetBytes((ushort)FirstRow), 0, result, 2, 2);
+				Array.Copy(BitConverter.GetBytes((ushort)FirstColumn), 0, result, 4, 2);
+			}
+			else
+			{
+				Array.Copy(BitConverter.GetBytes((ushort)LastRow), 0, result, 2, 2);
+				Array.Copy(BitConverter.GetBytes((ushort)LastColumn), 0, result, 4, 2);
+			}
+			return result;
+		}
+
+		internal void FromBytes(byte[] data)
+		{
+			Flags = data[0];
+			if (IsBold)
+			{
+				FirstRow = BitConverter.ToUInt16(data, 2);
+				FirstColumn = BitConverter.ToUInt16(data, 4);
+				LastRow = BitConverter.ToUInt16(data, 6);
+				LastColumn = BitConverter.ToUInt16(data, 8);
+			}
+			else if (IsPlain())
+			{
+				LastRow = BitConverter.ToUInt16(data, 2);
+				LastColumn = BitConverter.ToUInt16(data, 4);
+			}
+			else
+			{
+				FirstRow = BitConverter.ToUInt16(data, 2);
+				FirstColumn = BitConverter.ToUInt16(data, 4);
+			}
+		}
+	}
+
+	#pragma warning restore
+
+	#pragma warning disable
+	internal class RecordCollection3 : CollectionBase
+	{
+		public void AddRange(RecordCollection3 other)
+		{
+			InnerList.AddRange(other.InnerList);
+		}
+
+		public int Add(DrawingNode node)
+		{
+			InnerList.Add(node);
+			return Count - 1;
+		}
+
+		public int AddKeyed(FieldId field, object value)
+		{
+			DrawingNode node = new DrawingNode();
+			node.mqz = field;
+			node.mra = value;
+			InnerList.Add(node);
+			return Count - 1;
+		}
+
+		public DrawingNode this[int index]
+		{
+			get
+			{
+				return (DrawingNode)InnerList[index];
+			}
+		}
+
+		public DrawingNode this[FieldId field]
+		{
+			get
+			{
+				for (int i = 0; i < Count; i++)
+				{
+					if (this[i].mqz == field)
+					{
+						return this[i];
+					}
+				}
+				return null;
+			}
+		}
+
+		internal bool MatchesValue(Workbook2 workbook, ColorSpec color)
+		{
+			ColorMode mode = color.Mode();
+			if (mode == ColorMode.Rgb)
+			{
+				return !workbook.rdp().pem(color.ToColor(workbook.rdq()));
+			}
+			return false;
+		}
+
+		internal void PopulateFrom(SheetShape shape)
+		{
+			Workbook2 drawing = shape.Drawing();
+			if (shape.HasChange(NodeFlag.Transparency) && shape.Transparency() > 15)
+			{
+				AddKeyed(FieldId.Transparency, shape.Transparency());
+			}
+			if (shape.HasChange(NodeFlag.FontColor) && MatchesValue(drawing, shape.ChildShapes().vfs))
+			{
+				AddKeyed(FieldId.FontColor, shape.ChildShapes().vfs);
+			}
+			if (shape.IsMirrored())
+			{
+				FillStyle fill = new FillStyle(null, null);
+				fill.Build(FrameKind.TwoColor, shape.amfi, 0.0, shape.ForegroundFill, shape.Effect(), shape.Spacing());
+				AddKeyed(FieldId.Gradient, fill);
+			}
+			else if (shape.HasChange(NodeFlag.Pattern))
+			{
+				if (shape.HasChange(NodeFlag.BackgroundColor) && MatchesValue(drawing, shape.amfi))
+				{
+					AddKeyed(FieldId.BackgroundColor, shape.amfi);
+				}
+				if (shape.HasChange(NodeFlag.ForegroundColor) && MatchesValue(drawing, shape.ForegroundFill))
+				{
+					AddKeyed(FieldId.ForegroundColor, shape.ForegroundFill);
+				}
+			}
+			if (!shape.HasChange(NodeFlag.Borders))
+			{
+				return;
+			}
+			if (shape.HasChange(NodeFlag.LeftBorder) && MatchesValue(drawing, shape.TextBody()[BorderEdge.Left].aybo))
+			{
+				AddKeyed(FieldId.LeftBorderColor, shape.TextBody()[BorderEdge.Left].aybo);
+			}
+			if (shape.HasChange(NodeFlag.RightBorder) && MatchesValue(drawing, shape.TextBody()[BorderEdge.Right].aybo))
+			{
+				AddKeyed(FieldId.RightBorderColor, shape.TextBody()[BorderEdge.Right].aybo);
+			}
+			if (shape.HasChange(NodeFlag.TopBorder) && MatchesValue(drawing, shape.TextBody()[BorderEdge.Top].aybo))
+			{
+				AddKeyed(FieldId.TopBorderColor, shape.TextBody()[BorderEdge.Top].aybo);
+			}
+			if (shape.HasChange(NodeFlag.BottomBorder) && MatchesValue(drawing, shape.TextBody()[BorderEdge.Bottom].aybo))
+			{
+				AddKeyed(FieldId.BottomBorderColor, shape.TextBody()[BorderEdge.Bottom].aybo);
+			}
+			if (shape.HasChange(NodeFlag.DiagonalBorder) && MatchesValue(drawing, shape.TextBody().ypn()))
+			{
+				AddKeyed(FieldId.DiagonalBorderColor, shape.TextBody().ypn());
+			}
+		}
+
+		internal bool ApplyTo(SheetShape shape)
+		{
+			bool result = false;
+			for (int i = 0; i < Count; i++)
+			{
+				DrawingNode node = this[i];
+				switch (node.mqz)
+				{
+				case FieldId.BackgroundColor:
+					shape.amfi = (ColorSpec)node.mra;
+					break;
+				case FieldId.ForegroundColor:
+					shape.ForegroundFill = (ColorSpec)node.mra;
+					break;
+				case FieldId.Gradient:
+					{
+						FillStyle fill = (FillStyle)node.mra;
+						fill.Paint(shape, shape.Drawing().rdq());
+						break;
+					}
+				case FieldId.TopBorderColor:
+					shape.TextBody()[BorderEdge.Top].aybo = (ColorSpec)node.mra;
+					break;
+				case FieldId.BottomBorderColor:
+					shape.TextBody()[BorderEdge.Bottom].aybo = (ColorSpec)node.mra;
+					break;
+				case FieldId.LeftBorderColor:
+					shape.TextBody()[BorderEdge.Left].aybo = (ColorSpec)node.mra;
+					break;
+				case FieldId.RightBorderColor:
+					shape.TextBody()[BorderEdge.Right].aybo = (ColorSpec)node.mra;
+					break;
+				case FieldId.DiagonalBorderColor:
+					shape.TextBody()[BorderEdge.DiagonalDown].aybo = (ColorSpec)node.mra;
+					shape.TextBody()[BorderEdge.DiagonalUp].aybo = (ColorSpec)node.mra;
+					break;
+				case FieldId.FontColor:
+					result = true;
+					shape.ChildShapes().vfs = (ColorSpec)node.mra;
+					break;
+				case FieldId.Script:
+					result = true;
+					switch ((int)node.mra)
+					{
+					case 1:
+						shape.ChildShapes().vgh(RecordFlags.Superscript);
+						break;
+					case 2:
+						shape.ChildShapes().vgh(RecordFlags.Subscript);
+						break;
+					}
+					break;
+				case FieldId.Transparency:
+					shape.Transparency((short)node.mra);
+					break;
+				}
+			}
+			return result;
+		}
+	}
+
+	#pragma warning restore
+}

@@ -1,0 +1,8 @@
+namespace MellaRio.Core.Spreadsheet.Collections
+{
+    public enum NodeColor
+	{
+		Red,
+		Black
+	}
+}

@@ -1,0 +1,33 @@
+using MellaRio.Core.Spreadsheet.Collections;
+using System;
+using System.Text;
+
+namespace MellaRio.Core.Spreadsheet.Collections
+{
+	internal class UnicodeStringRecord2 : RecordBase
+	{
+		internal UnicodeStringRecord2(RecordContext context, string text)
+		{
+			SetCode((short)4109);
+			Context = context;
+			if (text == null || text == "")
+			{
+				SetLength(4);
+				Data = new byte[4];
+			}
+			else
+			{
+				if (text.Length > 255)
+				{
+					throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", 10));
+				}
+				byte[] bytes = Encoding.Unicode.GetBytes(text);
+				SetLength((short)(4 + bytes.Length));
+				Data = new byte[(int)GetLength()];
+				Data[2] = (byte)text.Length;
+				Data[3] = 1;
+				Array.Copy(bytes, 0, Data, 4, bytes.Length);
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace MellaRio.Core.Spreadsheet.ConditionalFormatting
+{
+    public enum DataBarAxisPosition
+    {
+        DataBarAxisAutomatic,
+        DataBarAxisMidpoint,
+        DataBarAxisNone
+    }
+}

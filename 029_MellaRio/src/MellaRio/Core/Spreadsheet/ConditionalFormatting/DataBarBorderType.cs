@@ -1,0 +1,8 @@
+namespace MellaRio.Core.Spreadsheet.ConditionalFormatting
+{
+  internal enum DataBarBorderType
+  {
+    DataBarBorderNone,
+    DataBarBorderSolid
+  }
+}

@@ -1,0 +1,8 @@
+namespace MellaRio.Core.Spreadsheet.ConditionalFormatting
+{
+    public enum DataBarFillType
+    {
+        DataBarFillSolid,
+        DataBarFillGradient
+    }
+}

@@ -1,0 +1,9 @@
+namespace MellaRio.Core.Spreadsheet.ConditionalFormatting
+{
+  internal enum TextDirectionType
+  {
+    Context,
+    LeftToRight,
+    RightToLeft
+  }
+}

@@ -1,0 +1,9 @@
+namespace MellaRio.Core.Spreadsheet.Shapes
+{
+    public enum FillPictureType
+    {
+        Stretch,
+        Stack,
+        StackAndScale,
+    }
+}

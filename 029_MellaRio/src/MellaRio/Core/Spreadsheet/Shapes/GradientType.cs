@@ -1,0 +1,10 @@
+namespace MellaRio.Core.Spreadsheet.Shapes
+{
+    public enum GradientType
+    {
+        Liniar,
+        Circle,
+        Rect,
+        Shape,
+    }
+}

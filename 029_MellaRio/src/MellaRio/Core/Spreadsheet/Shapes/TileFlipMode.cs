@@ -1,0 +1,10 @@
+namespace MellaRio.Core.Spreadsheet.Shapes
+{
+	public enum TileFlipMode
+	{
+		None,
+		Horizonal,
+		Vertical,
+		Both
+	}
+}

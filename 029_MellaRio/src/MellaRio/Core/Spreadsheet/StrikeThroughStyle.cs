@@ -1,0 +1,10 @@
+namespace MellaRio.Core.Spreadsheet
+{
+  public enum StrikeThroughStyle
+  {
+    SingleOn,
+    SingleOff,
+    DoubleOn,
+    DoubleOff,
+  }
+}

@@ -1,0 +1,382 @@
+using System;
+using System.Xml.XPath;
+using MellaRio.Core;
+using MellaRio.Core.Spreadsheet.Shapes;
+using System.Collections;
+using System.IO;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core.Spreadsheet.ContentTypes;
+using MellaRio.Core.Spreadsheet.Charts;
+using MellaRio.Core.Spreadsheet.PageSetup;
+using MellaRio.Core.Spreadsheet.External;
+using MellaRio.Core.Spreadsheet.Tables;
+using WorkbookView = MellaRio.Core.Spreadsheet.Collections.WorkbookView;
+using MellaRio.Core.Spreadsheet.Exceptions;
+using MellaRio.Core.Spreadsheet.PivotTables;
+using MellaRio.Core.RTF;
+using CellRange = MellaRio.Core.Spreadsheet.CellRange;
+using MellaRio.Core.Spreadsheet.Collections.Charts;
+using MellaRio.Core.Spreadsheet.Slicer;
+using MellaRio.Core.Spreadsheet.Themes;
+using MellaRio.Core.Converter.Exporting.EMF;
+
+namespace MellaRio.Core.Spreadsheet
+{
+    /// <summary>
+    /// Represent Excel file.
+    /// </summary>
+    public partial class XlsWorkbook : XlsObject, IWorkbook
+    {
+        #region public function SaveChartAsImage(...)
+        /// <summary>
+        /// Save chart to emf png or jpg Image.
+        /// </summary>
+        /// <param name="worksheet">worksheet</param>
+        /// <param name="imageOrPrintOptions">imageOrPrintOptions</param>
+        ///
+        /// <returns>Image</returns>
+        public Image[] SaveChartAsImage(Worksheet worksheet, Converter.Exporting.EMF.ConverterSetting imageOrPrintOptions)
+        {
+            bans = true;
+            List<Image> images = new List<Image>();
+            fileVersion = bapr;
+            bapr = ExcelVersion.Version2010;
+            if (fileVersion == ExcelVersion.Version2013 || fileVersion == ExcelVersion.Version2016)
+                bapr = fileVersion;
+            using (MemoryStream stream = new MemoryStream())
+            {
+                if (documentCache == null)
+                {
+                    if (Version == ExcelVersion.Version97to2003)
+                        SaveAs(stream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version97to2003);
+                    else
+                        SaveAs(stream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version2010);
+                    stream.Position = 0;
+                    LoadOptions loadOptions = new LoadOptions(Version == ExcelVersion.Version97to2003
+                        ? FileFormat2.Xls : FileFormat2.Xlsx);
+                    if (!String.IsNullOrEmpty(PasswordToOpen))
+                        loadOptions.amve(PasswordToOpen);
+                    documentCache = new Workbook2(stream, loadOptions);
+                }
+                if (imageOrPrintOptions == null)
+                    imageOrPrintOptions = new Converter.Exporting.EMF.ConverterSetting();
+                PageImageExporter workbookConvertor = new PageImageExporter(documentCache, imageOrPrintOptions);
+                IEnumerator enumerator = documentCache.Sheets().rgm(worksheet.Index).jwo().GetEnumerator();
+                try
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        SheetContext chart = (SheetContext)enumerator.Current;
+                        images.Add((Image)chart.ptd(imageOrPrintOptions));
+                    }
+                }
+                finally
+                {
+                    IDisposable disposable = enumerator as IDisposable;
+                    if (disposable != null)
+                    {
+                        disposable.Dispose();
+                    }
+                }
+            }
+            bans = false;
+            banp = true;
+            RaiseChanged();
+            return images.ToArray();
+        }
+
+        /// <summary>
+        /// Save chart to emf png or jpg Image.
+        /// </summary>
+        /// <param name="worksheet">worksheet</param>
+        /// <param name="chartIndex">chartIndex</param>
+        /// <param name="imageOrPrintOptions">imageOrPrintOptions</param>
+        ///
+        /// <returns>Image</returns>
+        public Image SaveChartAsEmfImage(Worksheet worksheet, int chartIndex,
+            Converter.Exporting.EMF.ConverterSetting imageOrPrintOptions)
+        {
+            return SaveChartAsEmfImage(worksheet, chartIndex, imageOrPrintOptions, null);
+        }
+        /// <summary>
+        /// Save chart to emf png or jpg Image.
+        /// </summary>
+        /// <param name="worksheet">worksheet</param>
+        /// <param name="chartIndex">chartIndex</param>
+        /// <param name="imageOrPrintOptions">imageOrPrintOptions</param>
+        ///<param name="emfStream">emfStream</param>
+        /// <returns>Image</returns>
+        public Image SaveChartAsEmfImage(Worksheet worksheet, int chartIndex,
+            Converter.Exporting.EMF.ConverterSetting imageOrPrintOptions, Stream emfStream)
+        {
+            Image image = null;
+            if (worksheet == null || worksheet.Charts == null)
+                return null;
+            if (worksheet.Charts.Count <= chartIndex)
+                return null;
+            bans = true;
+            image = null;
+            if (bapr != ExcelVersion.Version2013 && bapr != ExcelVersion.Version2016)
+                bapr = ExcelVersion.Version2010;
+            using (MemoryStream stream = new MemoryStream())
+            {
+                if (documentCache == null)
+                {
+                    if (Version == ExcelVersion.Version97to2003)
+                        SaveAs(stream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version97to2003);
+                    else
+                        SaveAs(stream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version2010);
+                    stream.Position = 0;
+                    LoadOptions loadOptions = new LoadOptions(Version == ExcelVersion.Version97to2003
+                        ? FileFormat2.Xls : FileFormat2.Xlsx);
+                    if (!String.IsNullOrEmpty(PasswordToOpen))
+                        loadOptions.amve(PasswordToOpen);
+                    documentCache = new Workbook2(stream, loadOptions);
+                }
+                if (imageOrPrintOptions == null)
+                    imageOrPrintOptions = new Converter.Exporting.EMF.ConverterSetting();
+                Stream imageStream = new MemoryStream();
+                if (emfStream != null)
+                    imageStream = emfStream;
+                imageOrPrintOptions.ImageFormat = System.Drawing.Imaging.ImageFormat.Emf;
+                documentCache.Sheets().rgm(worksheet.Index).jwo().ajws(chartIndex).ptd(imageStream, imageOrPrintOptions);
+                image = Image.FromStream(imageStream);
+            }
+            bans = false;
+            banp = true;
+            RaiseChanged();
+            return image;
+        }
+        /// <summary>
+        /// Save chart to emf png or jpg Image.
+        /// </summary>
+        /// <param name="worksheet">worksheet</param>
+        /// <param name="imageOrPrintOptions">imageOrPrintOptions</param>
+        ///
+        /// <returns>Image</returns>
+        public Image[] SaveChartAsEmfImage(Worksheet worksheet,
+            Converter.Exporting.EMF.ConverterSetting imageOrPrintOptions)
+        {
+            bans = true;
+            List<Image> images = new List<Image>();
+            fileVersion = bapr;
+            bapr = ExcelVersion.Version2010;
+            if (fileVersion == ExcelVersion.Version2013 || fileVersion == ExcelVersion.Version2016)
+                bapr = fileVersion;
+            using (MemoryStream stream = new MemoryStream())
+            {
+                if (documentCache == null)
+                {
+                    if (Version == ExcelVersion.Version97to2003)
+                        SaveAs(stream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version97to2003);
+                    else
+                        SaveAs(stream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version2010);
+                    stream.Position = 0;
+                    LoadOptions loadOptions = new LoadOptions(Version == ExcelVersion.Version97to2003
+                        ? FileFormat2.Xls : FileFormat2.Xlsx);
+                    if (!String.IsNullOrEmpty(PasswordToOpen))
+                        loadOptions.amve(PasswordToOpen);
+                    documentCache = new Workbook2(stream, loadOptions);
+                }
+                if (imageOrPrintOptions == null)
+                {
+                    imageOrPrintOptions = new Converter.Exporting.EMF.ConverterSetting();
+                }
+                PageImageExporter workbookConvertor = new PageImageExporter(documentCache, imageOrPrintOptions);
+                IEnumerator enumerator = documentCache.Sheets().rgm(worksheet.Index).jwo().GetEnumerator();
+                try
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        SheetContext chart = (SheetContext)enumerator.Current;
+                        Stream stream2 = new MemoryStream();
+                        imageOrPrintOptions.ImageFormat = System.Drawing.Imaging.ImageFormat.Emf;
+                        chart.ptd(stream2, imageOrPrintOptions);
+                        Image img = Image.FromStream(stream2);
+                        images.Add(img);
+                    }
+                }
+                finally
+                {
+                    IDisposable disposable = enumerator as IDisposable;
+                    if (disposable != null)
+                    {
+                        disposable.Dispose();
+                    }
+                }
+            }
+            bans = false;
+            banp = true;
+            RaiseChanged();
+            return images.ToArray();
+        }
+
+        #endregion
+
+        #region To the PDF
+        #region [Obsolete] public void SaveToPdf(Stream stream, FileFormat fileFormat, ConverterSetting convertSetting)
+        /// <summary>
+        /// Save work book to Pdf
+        /// </summary>
+        /// <param name="stream">output stream</param>
+        /// <param name="fileFormat">obsolete</param>
+        /// <param name="convertSetting">Parameter used to print or save pictures</param>
+        [Obsolete("the parameter[fileFormat] is useless")]
+        public void SaveToPdf(Stream stream, FileFormat fileFormat, Converter.Exporting.EMF.ConverterSetting convertSetting) { SaveToPdf(stream, convertSetting); }
+        #endregion
+        #region public void SaveToPdf(Stream stream, ConverterSetting convertSetting)
+        /// <summary>
+        /// Save work book to Pdf
+        /// </summary>
+        /// <param name="stream">output stream</param>
+        /// <param name="convertSetting">Parameter used to print or save pictures</param>
+        public void SaveToPdf(Stream stream, Converter.Exporting.EMF.ConverterSetting convertSetting)
+        {
+            ///save Office version
+            fileVersion = bapr;
+            if (fileVersion == ExcelVersion.Version2013 || fileVersion == ExcelVersion.Version2016)
+                bapr = fileVersion;
+            else
+                bapr = ExcelVersion.Version2010;
+            if (stream == null)
+            {
+                throw new System.ArgumentNullException(
+                    "Please check which file you have loaded.\r\n" +
+                    "If SaveToPdf Xls,try to ignore this conException");
+            }
+            bans = true;
+            Stream workbookStream = new MemoryStream();
+            LoadOptions loadOptions;
+            try
+            {
+                if (Version == ExcelVersion.Version97to2003)
+                    SaveAs(workbookStream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version97to2003);
+                else
+                    SaveAs(workbookStream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version2010);
+                workbookStream.Position = 0;
+                loadOptions = new LoadOptions(Version == ExcelVersion.Version97to2003
+                    ? FileFormat2.Xls : FileFormat2.Xlsx);
+            }
+            catch (Exception)
+            {
+                if (!string.IsNullOrEmpty(FullFileName))
+                {
+                    if (FullFileName.ToLower().Contains(RecordTableEnumerator.b("", 15))
+                        || FullFileName.ToLower().Contains(RecordTableEnumerator.b("", 15)))
+                        loadOptions = new LoadOptions(FileFormat2.Xlsx);
+                    else
+                        loadOptions = new LoadOptions(FileFormat2.Xls);
+                }
+                else
+                {
+                    if (bapt == null || bapt.aiwl == null)
+                        throw;
+                    workbookStream = bapt.aiwl;
+                    workbookStream.Position = 0;
+                    if (Version == ExcelVersion.Version97to2003)
+                        loadOptions = new LoadOptions(FileFormat2.Xls);
+                    else
+                        loadOptions = new LoadOptions(FileFormat2.Xlsx);
+                }
+            }
+            if (!string.IsNullOrEmpty(PasswordToOpen))
+                loadOptions.amve(PasswordToOpen);
+            Workbook2 importDoc;
+            if (workbookStream != null && workbookStream.Length != 0)
+            {
+                importDoc = new Workbook2(workbookStream, loadOptions);
+                if (!string.IsNullOrEmpty(FullFileName))
+                    importDoc.FilePath(FullFileName);
+            }
+            else
+            {
+                importDoc = new Workbook2(FullFileName, loadOptions);
+            }
+            if (convertSetting == null)
+                convertSetting = new Converter.Exporting.EMF.ConverterSetting();
+            convertSetting.SaveFormat = BuiltinFormat.PDFType;
+            importDoc.ExportSettings(convertSetting);
+            PageImageExporter conjalleTroDF = new PageImageExporter(importDoc, convertSetting);
+            conjalleTroDF.SetLicense(bamx);
+            conjalleTroDF.SaveToStream(stream);
+            stream.Flush();
+            bans = false;
+            banp = true;
+            RaiseChanged();
+            bapr = fileVersion;
+        }
+        #endregion
+        #endregion
+        /// <summary>
+        /// Spilt page info.
+        /// </summary>
+        /// <param name="converterSetting"></param>
+        /// <returns></returns>
+        public List<Dictionary<int, PageColRow>> SplitPageInfo(Converter.Exporting.EMF.ConverterSetting converterSetting)
+        {
+            bans = true;
+            List<Dictionary<int, PageColRow>> pageColRows = new List<Dictionary<int, PageColRow>>();
+            Stream stream = new MemoryStream();
+            LoadOptions loadOptions = new LoadOptions(Version == ExcelVersion.Version97to2003
+                ? FileFormat2.Xls : FileFormat2.Xlsx);
+            bapr = ExcelVersion.Version2010;
+            try
+            {
+                if (Version == ExcelVersion.Version97to2003)
+                    SaveAs(stream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version97to2003);
+                else
+                    SaveAs(stream, ExcelSaveType.SaveAsXLS, ExcelVersion.Version2010);
+                stream.Position = 0;
+                loadOptions = new LoadOptions(Version == ExcelVersion.Version97to2003
+                    ? FileFormat2.Xls : FileFormat2.Xlsx);
+            }
+            catch (Exception)
+            {
+                if (!string.IsNullOrEmpty(FullFileName))
+                {
+                    if (FullFileName.ToLower().Contains(RecordTableEnumerator.b("", 4))
+                        || FullFileName.ToLower().Contains(RecordTableEnumerator.b("", 4)))
+                        loadOptions = new LoadOptions(FileFormat2.Xlsx);
+                    else
+                        loadOptions = new LoadOptions(FileFormat2.Xls);
+                }
+                else
+                {
+                    if (bapt == null || bapt.aiwl == null)
+                        throw;
+                    stream = bapt.aiwl;
+                    stream.Position = 0;
+                    if (Version == ExcelVersion.Version97to2003)
+                        loadOptions = new LoadOptions(FileFormat2.Xls);
+                    else
+                        loadOptions = new LoadOptions(FileFormat2.Xlsx);
+                }
+            }
+            if (!string.IsNullOrEmpty(PasswordToOpen))
+                loadOptions.amve(PasswordToOpen);
+            if (stream != null && stream.Length != 0)
+                documentCache = new Workbook2(stream, loadOptions);
+            else
+                documentCache = new Workbook2(FullFileName, loadOptions);
+            if (converterSetting == null)
+            {
+                converterSetting = new Converter.Exporting.EMF.ConverterSetting();
+            }
+            converterSetting.SaveFormat = BuiltinFormat.PDFType;
+            PageImageExporter exporter = new PageImageExporter(documentCache, converterSetting);
+            pageColRows = exporter.CollectPageColRows();
+            bans = false;
+            banp = true;
+            RaiseChanged();
+            return pageColRows;
+        }
+        [Obsolete("the parameter[fileFormat] is useless")]
+        public void SaveToPdf(string fileName, FileFormat fileFormat)
+        {
+            SaveToPdf(fileName, null);
+        }
+    }
+}

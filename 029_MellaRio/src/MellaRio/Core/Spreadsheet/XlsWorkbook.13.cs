@@ -1,0 +1,490 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Collections;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core.Spreadsheet.PivotTables;
+using MellaRio.Core.Spreadsheet.Security;
+
+namespace MellaRio.Core.Spreadsheet
+{
+    public partial class XlsWorkbook : XlsObject, IWorkbook
+    {
+        #region METHODS
+
+        public void Unprotect(string password)
+        {
+            if (passwordRecord == null)
+            {
+                return;
+            }
+            if (password == null && passwordRecord.PasswordHash != 0)
+            {
+                throw new ArgumentOutOfRangeException("The password is incorrect!");
+            }
+            if (XlsWorksheetBase.Create15HashValue(password) == passwordRecord.PasswordHash)
+            {
+                _windowProtection = false;
+                _structureProtection = false;
+            }
+            else
+            {
+                throw new ArgumentOutOfRangeException("The password is incorrect!");
+            }
+            if (this.password == null)
+            {
+                passwordRecord.PasswordHash = 0;
+                encryptionType = EncryptionType.None;
+            }
+        }
+
+        /// <summary>
+        /// Clones self.
+        /// </summary>
+        /// <returns>Cloned object.</returns>
+        public IWorkbook Clone()
+        {
+            XlsWorkbook result = (XlsWorkbook)MemberwiseClone();
+
+            if (serializator != null)
+                result.serializator = serializator.Clone(result);
+
+            result.heapHandle = IntPtr.Zero;
+            result.fonts = fonts.Clone(result);
+            result.formats = formats.Clone((object)result);
+            result.extendedFormats = (RecordWrapper)extendedFormats.Clone(result);
+            result.styles = (StylesCollection)styles.Clone(result);
+            result.palette = CopyCustomPalette();
+
+            if (customTableStylesStream != null)
+            {
+                customTableStylesStream.Position = 0;
+                byte[] data = new byte[customTableStylesStream.Length];
+                customTableStylesStream.Read(data, 0, data.Length);
+                customTableStylesStream.Position = 0;
+                result.customTableStylesStream = new MemoryStream(data);
+            }
+
+            if (rawDataStream != null)
+            {
+                rawDataStream.Position = 0;
+                byte[] data = new byte[rawDataStream.Length];
+                rawDataStream.Read(data, 0, data.Length);
+                rawDataStream.Position = 0;
+                result.rawDataStream = new MemoryStream(data);
+            }
+
+            result.worksheets = new WorksheetsCollection((ExcelObjectFactory)ReservedHandle, result);
+            result.charts = new ChartsCollection((ExcelObjectFactory)ReservedHandle, result);
+            result.addInFunctions = new AddInFunctionsCollection((ExcelObjectFactory)ReservedHandle, result);
+            result.externSheet = (ExternSheetRecord)ArrayCloner.CloneObject(externSheet);
+            result.externBooks = (ExternBookCollection)externBooks.Clone(result);
+            result.objects = (WorkbookObjectsCollection)objects.Clone(result);
+            result.sharedStrings = (SSTDictionary)sharedStrings.Clone(result);
+            result.builtInStylesSettings = (BuiltInStylesSettings)builtInStylesSettings.Clone((object)result);
+            result.builtInDocumentProperties = (BuiltInDocumentProperties)builtInDocumentProperties.Clone(result);
+            result.customDocumentProperties = (CustomDocumentProperties)customDocumentProperties.Clone(result);
+            result.names = (NameRangeCollection2)names.Clone(result);
+            result.workbookShapeData = (XlsWorkbookShapeData)workbookShapeData.Clone(result);
+            result.drawingShapeData = (XlsWorkbookShapeData)drawingShapeData.Clone(result);
+            result.pivotCaches = (XlsPivotCachesCollection)ArrayCloner.CloneWithContext(pivotCaches, result);
+            result.innerWorksheets = (XlsWorksheetCollection)innerWorksheets.Clone(result);
+
+            result.addInFunctions.CopyFrom(addInFunctions);
+            result.externSheet = (ExternSheetRecord)ArrayCloner.CloneObject(externSheet);
+            result.windowOne = (WindowOneRecord)ArrayCloner.CloneObject(windowOne);
+            result.passwordRecord = (PasswordRecord)ArrayCloner.CloneObject(passwordRecord);
+            result.externSheetRecord = (ExternSheetRecord2)ArrayCloner.CloneObject(externSheetRecord);
+            result.calcRecord = (CalcRecord)ArrayCloner.CloneObject(calcRecord);
+            result.fileSharing = (FileSharingRecord)ArrayCloner.CloneObject(fileSharing);
+            result.nameRecords = ArrayCloner.CloneList<NameRecord>(nameRecords);
+            result.boundSheets = ArrayCloner.CloneList<BoundSheet2>(boundSheets);
+            result.cellWriters = new List<ICellValueWriter>();
+            result.extendedFormatRecords = ArrayCloner.CloneList<ExtendedFormatRecord>(extendedFormatRecords);
+
+            result.activeWorksheet = null;
+            result.ActiveSheetIndex = ActiveSheetIndex;
+            result.CreateMeasurementGraphics();
+
+            result.formulaUtil = null;
+            return result;
+        }
+
+        /// <summary>
+        /// Sets workbook write protection password.
+        /// </summary>
+        /// <param name="password">Password to write.</param>
+        public void SetWriteProtectionPassword(string password)
+        {
+            if (password != null && password.Length != 0)
+            {
+                if (fileSharing == null)
+                    fileSharing = (FileSharingRecord)RecordFactory.CreateRecord(TBIFFRecord.FileSharing);
+                PasswordToOpen = password;
+                fileSharing.PasswordHash = XlsWorksheetBase.Create15HashValue(password);
+                fileSharing.UserName = Author;
+            }
+            else
+            {
+                if (fileSharing != null)
+                {
+                    fileSharing.PasswordHash = 0;
+                    fileSharing.UserName = null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates a copy of the workbook color palette.
+        /// </summary>
+        private List<Color> CopyCustomPalette()
+        {
+            return new List<Color>(palette);
+        }
+
+        internal Core.Spreadsheet.PivotTables.PivotStyle CreatePivotStyle()
+        {
+            return new Core.Spreadsheet.PivotTables.PivotStyle(AppImplementation, this, CreateFont());
+        }
+
+        internal void RegisterPivotTableStyle(Core.Spreadsheet.PivotTables.PivotTableStyle pivotTableStyle)
+        {
+            if (DxfCollection == null)
+            {
+                DxfCollection = new List<CellStyle6>();
+            }
+
+            customTableStyles.Add(pivotTableStyle.Name, pivotTableStyle);
+            int dxfIndex = DxfCollection.Count;
+
+            foreach (Core.Spreadsheet.PivotTables.PivotStyle pivotStyle in pivotTableStyle.Styles.Values)
+            {
+                CellStyle6 dxf = new CellStyle6();
+                dxf.Borders(pivotStyle.Borders);
+                dxf.Fill(pivotStyle.Fill);
+                dxf.Font(pivotStyle.Font.Font);
+                DxfCollection.Add(dxf);
+                pivotStyle.DxfId = dxfIndex;
+                dxfIndex++;
+            }
+        }
+
+        private void WriteToStream(Stream stream, ExcelSaveType saveType)
+        {
+            if (serializator == null)
+                serializator = new WorkbookDataHolder(this);
+            serializator.Save(stream, saveType);
+        }
+
+        private IWorkbookSerializator GetSerializator(ExcelVersion version, SerializationContext context)
+        {
+            if (externSheet.EntryCount > 1370)
+                ExpandStyles();
+
+            switch (version)
+            {
+                case ExcelVersion.Version97to2003:
+                    return new WorkbookExcel97Serializator(context);
+                case ExcelVersion.Version2007:
+                case ExcelVersion.Version2010:
+                case ExcelVersion.Version2013:
+                case ExcelVersion.Version2016:
+                    if (serializator == null)
+                        serializator = new WorkbookDataHolder(this, version);
+                    else if (serializator.Version != version)
+                        serializator.Version = version;
+                    return serializator;
+                default: throw new ArgumentOutOfRangeException("version");
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds the extended formats when the default format is not the standard one.
+        /// </summary>
+        private void ReindexStyles()
+        {
+            if (HasCustomDefaultXF())
+            {
+                List<int> styles = CollectDefaultStyleIndexes();
+                int[] XfMaps = AddMissingStyles(styles);
+                UpdateCellXfs(XfMaps);
+            }
+        }
+
+        /// <summary>
+        /// Collects the extended format indexes of the default styles.
+        /// </summary>
+        /// <returns>Extended format indexes, -1 for missing styles.</returns>
+        private List<int> CollectDefaultStyleIndexes()
+        {
+            List<int> styleIndex = new List<int>();
+
+            for (int i = 0; i < defaultStyleIndexes.Length; i++)
+            {
+                int index = defaultStyleIndexes[i];
+                string style = XlsStyle.DEF_DEFAULT_STYLES[index];
+                XlsStyle xlsStyle;
+                if (styles.Contains(style))
+                {
+                    xlsStyle = (XlsStyle)styles[style];
+                }
+                else
+                {
+                    xlsStyle = null;
+                }
+
+                int xfIndex;
+                if (xlsStyle == null)
+                    xfIndex = -1;
+                else
+                    xfIndex = xlsStyle.ExtendedFormatIndex;
+
+                styleIndex.Add(xfIndex);
+            }
+            return styleIndex;
+        }
+
+        private bool HasCustomDefaultXF()
+        {
+            bool hasCustomDefault = DefaultXFIndex != 15;
+            return hasCustomDefault;
+        }
+
+        /// <summary>
+        /// Rebuilds the extended format collection and returns the map from old to new indexes.
+        /// </summary>
+        private int[] AddMissingStyles(List<int> styleIndexes)
+        {
+            if (styleIndexes == null)
+            {
+                throw new ArgumentNullException("styleIndexes");
+            }
+
+            int count = extendedFormats.Count;
+            int[] indexMap = new int[count];
+            for (int i = 0; i < count; i++)
+            {
+                indexMap[i] = -1;
+            }
+
+            List<int> fontIndexes = BuildFontIndexes();
+            XfRecordCollection oldFormats = extendedFormats;
+            extendedFormats = new XfRecordCollection(AppImplementation, this);
+            InsertDefaultExtFormats();
+
+            for (int i = 0; i < styleIndexes.Count; i++)
+            {
+                int oldIndex = styleIndexes[i];
+                if (oldIndex >= 0)
+                {
+                    int newIndex = builtInStyleXfIndexes[i];
+                    indexMap[oldIndex] = newIndex;
+                    extendedFormats.ReplaceAt(newIndex, oldFormats.GetAt(oldIndex));
+                }
+            }
+
+            for (int i = 1; i < oldFormats.Count; i++)
+            {
+                ExtendedFormat2 format = oldFormats.GetAt(i);
+                ApplyStyleIndexes(format, fontIndexes);
+                format.SetFontIndex(Math.Min(format.GetFontIndex(), maxFontIndex));
+                if (!format.IsExtendedFormatShared() && indexMap[i] < 0 && format.GetFillPattern() == ExcelPatternType.Gradient)
+                {
+                    format.SetFillPattern(ExcelPatternType.Solid);
+                    ExcelColors color = format.GetFillGradient().BackColorObject.ResolveKnownColor(this);
+                    format.GetForegroundOColor().SetKnownColor(color);
+                }
+                format = extendedFormats.AddEntry(format);
+                indexMap[i] = format.GetExtendedIndex();
+            }
+
+            for (int i = 1; i < oldFormats.Count; i++)
+            {
+                ExtendedFormat2 format = oldFormats.GetAt(i);
+                if (format.IsExtendedFormatShared() && format.GetExtendedIndex() != defaultXfIndex)
+                {
+                    format.SetRecordXfIndex(indexMap[format.GetRecordXfIndex()]);
+                    format = extendedFormats.AttachItem(format);
+                    indexMap[i] = format.GetExtendedIndex();
+                }
+            }
+
+            extendedFormats.ReplaceAt(15, oldFormats.GetAt(DefaultXFIndex));
+            indexMap[defaultXfIndex] = 15;
+            defaultXfIndex = 15;
+            return indexMap;
+        }
+
+        private void ApplyStyleIndexes(ExtendedFormat2 xfRecord, List<int> fontIndexes)
+        {
+            xfRecord.GetForegroundOColor().NormalizeToBook(this);
+            xfRecord.GetBackgroundOColor().NormalizeToBook(this);
+            xfRecord.GetTopBorderColor().NormalizeToBook(this);
+            xfRecord.GetBottomBorderColor().NormalizeToBook(this);
+            xfRecord.GetLeftBorderColor().NormalizeToBook(this);
+            xfRecord.GetRightBorderColor().NormalizeToBook(this);
+            xfRecord.GetDiagonalBorderColor().NormalizeToBook(this);
+            int formatIndex = xfRecord.GetFormatIndex();
+            xfRecord.SetFormatIndex(fontIndexes[formatIndex]);
+        }
+
+        /// <summary>
+        /// Rebuilds the font collection and returns the map from old to new font indexes.
+        /// </summary>
+        private List<int> BuildFontIndexes()
+        {
+            int count = fonts.Count;
+            XlsFontsCollection newFonts = new XlsFontsCollection((ExcelObjectFactory)AppImplementation, this);
+            List<int> fontIndexes = new List<int>(count);
+
+            for (int i = 0; i < count; i++)
+            {
+                XlsFont font = (XlsFont)fonts[i];
+                OColor color = font.OColor;
+                color.NormalizeToBook(this);
+                font = (XlsFont)newFonts.Add(font);
+                fontIndexes.Add(font.Index);
+            }
+
+            count = newFonts.Count;
+            if (count < 5)
+            {
+                XlsFont filler = (XlsFont)newFonts[0];
+                for (int i = count; i <= 5; i++)
+                {
+                    filler = (XlsFont)filler.Clone();
+                    newFonts.ForceAdd(filler);
+                }
+            }
+
+            fonts = newFonts;
+            return fontIndexes;
+        }
+
+        /// <summary>
+        /// Checks whether the text follows an opening quote in the stream.
+        /// </summary>
+        /// <returns>false when the text is found after an odd number of quotes, otherwise true.</returns>
+        private bool ContainsUnquotedText(Stream stream, Encoding encoding, string text)
+        {
+            StreamReader reader = new StreamReader(stream, encoding);
+            string content = reader.ReadToEnd();
+            int position = 0;
+            int quoteCount = 0;
+            int next = 1;
+            bool result = true;
+            int textLength = text.Length;
+            int contentLength = content.Length;
+
+            while (result && next != 0 && position < contentLength)
+            {
+                position = content.IndexOf('"', position);
+                position++;
+                next = position;
+                quoteCount++;
+                if (position + textLength <= contentLength
+                    && content.Substring(position, textLength) == text
+                    && quoteCount % 2 != 0)
+                {
+                    result = false;
+                }
+            }
+
+            stream.Position = 0;
+            return result;
+        }
+
+        [CLSCompliant(false)]
+        internal void SaveAsExcel97(RecordArrayList records, XlsWorksheet sheet)
+        {
+            WorkbookExcel97Serializator serializator = new WorkbookExcel97Serializator(null);
+            serializator.SerializeSheet(records, ExcelSaveType.SaveAsXLS, (IEncryptor)null, this, sheet, true);
+        }
+
+        /// <summary>
+        /// Sets active Worksheet by XlsWorksheetBase.
+        /// </summary>
+        /// <param name="sheet">XlsWorksheetBase instance.</param>
+        public void SetActiveWorksheet(XlsWorksheetBase sheet)
+        {
+            activeWorksheet = sheet;
+            int index = sheet.RealIndex;
+            WindowOneRecord window = WindowOne;
+            window.ActiveTabIndex = (ushort)index;
+            if (window.FirstVisibleTabIndex > (ushort)index)
+            {
+                window.FirstVisibleTabIndex = (ushort)index;
+            }
+        }
+
+        /// <summary>
+        /// Check contains specified font style in this workbook
+        /// </summary>
+        /// <param name="font">Font to check</param>
+        /// <returns>true is contains otherwise false</returns>
+        public bool ContainsFont(XlsFont font)
+        {
+            return fonts.Contains(font);
+        }
+
+        /// <summary>
+        /// Updates named range indexes
+        /// </summary>
+        /// <param name="newIndex">New indexes</param>
+        public void UpdateNamedRangeIndexes(int[] newIndex)
+        {
+            if (newIndex == null)
+            {
+                throw new ArgumentNullException("newIndex");
+            }
+
+            for (int index = 0; index < worksheets.Count; index++)
+            {
+                ((XlsWorksheet)worksheets[index]).UpdateNamedRangeIndexes(newIndex);
+            }
+        }
+
+        /// <summary>
+        /// Updates named range indexes.
+        /// </summary>
+        /// <param name="dicNewIndex">Dictionary with new indexes.</param>
+        public void UpdateNamedRangeIndexes(IDictionary<int, int> dicNewIndex)
+        {
+            if (dicNewIndex == null)
+            {
+                throw new ArgumentNullException("dicNewIndex");
+            }
+
+            for (int index = 0; index < worksheets.Count; index++)
+            {
+                ((XlsWorksheet)worksheets[index]).UpdateNamedRangeIndexes(dicNewIndex);
+            }
+        }
+
+        /// <summary>
+        /// Sets changed flag.
+        /// </summary>
+        public void SetChanged()
+        {
+            Saved = false;
+        }
+
+        /// <summary>
+        /// Updates string indexes.
+        /// </summary>
+        public void UpdateStringIndexes(List<int> arrNewIndexes)
+        {
+            if (arrNewIndexes == null)
+            {
+                throw new ArgumentNullException("arrNewIndexes");
+            }
+
+            worksheets.UpdateStringIndexes(arrNewIndexes);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,227 @@
+using System;
+using System.IO;
+using System.Diagnostics.CodeAnalysis;
+using MellaRio;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core.Spreadsheet.Security;
+
+namespace MellaRio.Core.Spreadsheet
+{
+    public partial class XlsWorkbook
+    {
+        /// <summary>
+        ///     Clears managed and unmanaged data.
+        /// </summary>
+        protected void DisposeAll()
+        {
+            this.objects.DisposeInternalData();
+            this.baot.ckk();
+            this.ClearAll();
+            if (this.bani != null)
+            {
+                this.bani.Dispose();
+                this.bani = null;
+            }
+            if (this.heapHandle != IntPtr.Zero)
+            {
+                Heap.HeapDestroy(this.heapHandle);
+                this.heapHandle = IntPtr.Zero;
+            }
+            if (this.pageSetupRecord != null)
+                this.pageSetupRecord.Dispose();
+        }
+
+        /// <summary>
+        ///     Clear all objects in workbook.
+        /// </summary>
+        protected void ClearAll()
+        {
+            this.banb.Clear();
+            foreach (var sheet in this.bana)
+                (sheet as XlsWorksheet).aad();
+            this.bana.Clear();
+            this.banh.Clear();
+            this.bane.Clear();
+            this.bank.Clear();
+            this.palette.Clear();
+            if (this.band != null)
+                this.band.Clear();
+            this.banc.Clear();
+            this.banf.ClearEntries();
+            if (this.bani != null)
+                this.bani.Clear();
+            if (this.baop != null)
+                this.baop.Clear();
+            if (this.banc != null)
+                this.banc.Clear();
+            if (this.baot != null)
+                this.baot.Clear();
+            if (this.baou != null)
+                this.baou.Clear();
+            if (this.bapc != null)
+                this.bapc.Clear();
+            if (this.bapd != null)
+                this.bapd.Clear();
+            if (this.fontsByName != null)
+                this.fontsByName.Clear();
+            if (this.fontsByKey != null)
+                this.fontsByKey.Clear();
+            this.bapt = null;
+            if (this.objects != null)
+                this.objects.Clear();
+            this.bapy = null;
+            this.sstStream = null;
+            foreach (var name in this.baod)
+            {
+                XlsName xlsName = (XlsName)name;
+                xlsName.bavz();
+            }
+            this.baod.Clear();
+        }
+
+        /// <summary>
+        ///     Releases resources held by the extended formats.
+        /// </summary>
+        internal void ReleaseExtendedFormats()
+        {
+            if (this.band == null)
+                return;
+            foreach (ExtendedFormat2 format in this.band)
+                format.ReleaseResources();
+        }
+
+        [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope")]
+        private void LoadPivotCaches(IStringList storage, IDecryptor decryptor)
+        {
+            if (storage == null)
+                throw new ArgumentNullException("iStorage");
+            this.pivotCaches = new MellaRio.Collections.PivotCachesCollection((IApplicationContext)this.AppImplementation, this,
+                storage, decryptor);
+        }
+
+        [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope")]
+        [SuppressMessage("Microsoft.Security", "CA2122:DoNotIndirectlyExposeMethodsWithLinkDemands")]
+        private void ParseStorage(IStringList storage, ExcelParseOptions parseOptions, string password)
+        {
+            string streamName = FindStreamName(storage, "Workbook");
+            if (streamName == null)
+            {
+                streamName = FindStreamName(storage, "EncryptedPackage");
+                if (streamName != null)
+                    throw new ApplicationException(Resources.ExcelAndPasswordNotMatch);
+                throw new ApplicationException(Resources.RequiredExcelForamt);
+            }
+            this.CopyOptionalStream(storage);
+            this.LoadPackage(storage);
+            bool hasWorkbookStream = storage.__n7902699be42c8a8e46fbbb45("Workbook");
+            this.banx = storage.__n4e07408562bedb8b60ce05c1("User Selection");
+            this.bany = storage.__n4e07408562bedb8b60ce05c1("PivotCache");
+            IDecryptor decryptor = null;
+            if (storage.__n7902699be42c8a8e46fbbb45("Author"))
+                this.LoadPivotCaches(storage, decryptor);
+            using (StorageStream stream = storage.__n6b86b273ff34fce19d6b804e(streamName))
+            using (BiffRecordReader2 reader = new BiffRecordReader2(stream))
+                decryptor = this.ReadRecords(reader, parseOptions, password);
+            this.banw &= hasWorkbookStream;
+        }
+
+        private void CopyOptionalStream(IStringList storage)
+        {
+            if (!storage.__n4e07408562bedb8b60ce05c1("\x0005arjzsynitczlvv"))
+                return;
+            StorageStream stream = storage.__n6b86b273ff34fce19d6b804e("\x0005arjzsynitczlvv");
+            this.bapy = new MemoryStream((int)stream.Length);
+            UtilityMethods.baju(stream, this.bapy);
+            stream.Position = 0L;
+            stream.Close();
+        }
+
+        private void LoadOptionalStorage(IStringList storage)
+        {
+        }
+
+        private static string FindStreamName(IStringList storage, string streamName)
+        {
+            if (streamName == null)
+                throw new ArgumentNullException(nameof(streamName));
+            if (streamName.Length == 0)
+                throw new ArgumentException("Stream name cannot be empty.", nameof(streamName));
+            string[] names = storage.StreamNames();
+            string result = null;
+            for (int index = 0; index < names.Length; index++)
+            {
+                string name = names[index];
+                if (string.Compare(name, streamName, StringComparison.CurrentCultureIgnoreCase) == 0)
+                {
+                    result = name;
+                    break;
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Loads workbook from the file
+        /// using defined <see cref="T:System.IO.Stream"/>.
+        /// </summary>
+        /// <param name="inputStream"><see cref="T:System.IO.Stream"/> has workbook inside.</param>
+        /// <param name="password">Password of workbook.</param>
+        [SuppressMessage("Microsoft.Design", "CA1011:ConsiderPassingBaseTypesAsParameters", MessageId = "1#")]
+        private void LoadOpenXml(Stream inputStream, string password)
+        {
+            if (inputStream == null)
+                throw new ArgumentNullException(nameof(inputStream));
+            this.banf.InitializeRecords();
+            this.bapt = new WorkbookDataHolder(this, inputStream, password);
+            this.bapt.aiwn(ref this.bapx);
+        }
+
+        /// <summary>
+        /// Load workbook from a file
+        /// using defined <see cref="T:System.IO.Stream"/>.
+        /// </summary>
+        /// <param name="fileName">Path to file.</param>
+        /// <param name="password">Password of workbook.</param>
+        /// <param name="version">Workbook version.</param>
+        /// <param name="parseOptions">Parse options of XLS format file.</param>
+        [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope")]
+        private void LoadFromFile(string fileName, string password, ExcelVersion version, ExcelParseOptions parseOptions)
+        {
+            using (FileStream fileStream =
+                new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                this.LoadFromStream(fileStream, password, version, parseOptions);
+        }
+
+        private void LoadFromStream(Stream inputStream, string password, ExcelVersion version, ExcelParseOptions parseOptions)
+        {
+            this.isCompressed = true;
+
+            if (version == ExcelVersion.Version97to2003 && !CompoundFile2.IsCompoundFile(inputStream))
+            {
+                version = ExcelVersion.Version2010;
+                Version = version;
+            }
+
+            if (version == ExcelVersion.Version97to2003)
+            {
+                this.pageSetupRecord = this.AppImplementation.tey(inputStream);
+                IStringList storage = this.pageSetupRecord.__n5feceb66ffc86f38d952786c();
+                this.ParseStorage(storage, parseOptions, password);
+                return;
+            }
+
+            if (version != ExcelVersion.Version2007 && version != ExcelVersion.Version2010 &&
+                version != ExcelVersion.Version2013 && version != ExcelVersion.Version2016)
+            {
+                throw new ArgumentOutOfRangeException(Resources.ExcelVersionNotSupport);
+            }
+
+            this.LoadOpenXml(inputStream, password);
+        }
+
+        private void ReadRecords(BiffRecordReader2 reader)
+        {
+            this.ReadRecords(reader, ExcelParseOptions.Default, (string) null);
+        }
+    }
+}

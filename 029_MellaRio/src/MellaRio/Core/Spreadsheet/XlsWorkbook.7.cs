@@ -1,0 +1,308 @@
+using System;
+using System.Collections.Generic;
+using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core.Spreadsheet.Security;
+using System.Drawing;
+using MellaRio.Core.Spreadsheet.PivotTables;
+
+namespace MellaRio.Core.Spreadsheet
+{
+    public partial class XlsWorkbook : XlsObject, IWorkbook
+    {
+        private IDecryptor ReadRecords(BiffRecordReader2 stream, ExcelParseOptions options, string openPassword)
+        {
+            long previousPosition = 0;
+            this.banr = true;
+            bool firstPass = true;
+            List<StyleRecord2> styles = new List<StyleRecord2>();
+            IDecryptor result = null;
+            this.bamy = new List<BiffRecordRaw>(128);
+            this.banh.Clear();
+            this.baot.Clear();
+            this.baov.Clear();
+            this.baok.Clear();
+            this.banc.Clear();
+            this.band.Clear();
+            stream.ReadNextRecord();
+            bool convertStyles = false;
+            bool sstParsed = false;
+            Dictionary<int, int> dictionary = convertStyles ? new Dictionary<int, int>() : null;
+            List<BiffRecordRaw> cacheRecords = new List<BiffRecordRaw>();
+            while (!stream.IsAtEnd() && firstPass)
+            {
+                previousPosition = stream.BaseStream().Position;
+                BiffRecordRaw record = stream.ReadDecryptedRecord(result);
+                this.bamy.Add(record);
+                if (Array.IndexOf<TBIFFRecord>(bamn, record.TypeCode) != -1)
+                {
+                    cacheRecords.Add(record);
+                }
+                TBIFFRecord typeCode = record.TypeCode;
+                switch (typeCode)
+                {
+                    case TBIFFRecord.EOF:
+                    case TBIFFRecord.ExtSST:
+                        if (typeCode == TBIFFRecord.ExtSST && !((ExtSstRecord)record).IsCompact)
+                        {
+                            break;
+                        }
+                        if (!sstParsed)
+                        {
+                            this.InitializeStyles(convertStyles, styles, dictionary);
+                        }
+                        this.ParseWorkbook(stream, options, -1, -1, dictionary, result);
+                        firstPass = false;
+                        break;
+                    case TBIFFRecord.Precision:
+                        UShortRecord precisionRecord = (UShortRecord)record;
+                        this.IsDisplayPrecision = precisionRecord.Value() == 0;
+                        break;
+                    case TBIFFRecord.Protect:
+                        this.bant = ((IAxisRecordWriter)record).qve();
+                        break;
+                    case TBIFFRecord.Password:
+                        this.baog = (PasswordRecord)record;
+                        break;
+                    case TBIFFRecord.ExternSheet:
+                        {
+                            ExternSheetRecord externSheet = (ExternSheetRecord)record;
+                            if (this.banj == null || this.banj.EntryCount() == 0)
+                            {
+                                this.banj = externSheet;
+                            }
+                            else
+                            {
+                                this.banj.PrependEntries(externSheet.EntryList());
+                            }
+                            break;
+                        }
+                    case TBIFFRecord.Name:
+                        this.bane.Add((NameRecord)record);
+                        break;
+                    case TBIFFRecord.WindowProtect:
+                        this.banu = ((WindowProtectRecord)record).aiyc();
+                        break;
+                    case TBIFFRecord.DateWindow1904:
+                        this.banm = ((DateWindow1904Record)record).Date1904;
+                        break;
+                    case TBIFFRecord.FilePass:
+                        FilePassRecord filePass = (FilePassRecord)record;
+                        result = this.CreateDecryptor(openPassword, filePass);
+                        break;
+                    case TBIFFRecord.Font:
+                        if (!convertStyles)
+                        {
+                            this.banc.ForceAdd(AppImplementation.tex(this, (FontFormat)record));
+                        }
+                        break;
+                    case TBIFFRecord.WindowOne:
+                        this.baoc = (WindowOneRecord)record;
+                        break;
+                    case TBIFFRecord.FileSharing:
+                        this.bapf = (FileSharingRecord)record;
+                        break;
+                    case TBIFFRecord.BoundSheet:
+                        this.banh.Add((BoundSheet2)record);
+                        break;
+                    case TBIFFRecord.WriteProtection:
+                        this.bape = true;
+                        break;
+                    case TBIFFRecord.Country:
+                        {
+                            PairRecord countryRecord = (PairRecord)record;
+                            this.activeSheetIndex = countryRecord.SecondValue();
+                            this.banf.EnsureDefaultNames(this.activeSheetIndex);
+                            break;
+                        }
+                    case TBIFFRecord.Palette:
+                        {
+                            PaletteRecord.PaletteColor[] colors = ((PaletteRecord)record).GetColors();
+                            int count = colors != null ? colors.Length : 0;
+                            if (count > 0)
+                            {
+                                int colorIndex = 8;
+                                for (int i = 0; i < count; i++)
+                                {
+                                    PaletteRecord.PaletteColor color = colors[i];
+                                    this.SetPaletteColor(colorIndex, Color.FromArgb(color.Alpha, color.Red, color.Green, color.Blue));
+                                    colorIndex++;
+                                }
+                            }
+                            break;
+                        }
+                    case TBIFFRecord.HasBasic:
+                        this.banw = true;
+                        break;
+                    case TBIFFRecord.ExtendedFormat:
+                        ExtendedFormatRecord xf = (ExtendedFormatRecord)record;
+                        this.baop.Add(xf);
+                        break;
+                    case TBIFFRecord.MSODrawingGroup:
+                        DrawingRecord drawingGroup = (DrawingRecord)record;
+                        this.baqj = drawingGroup;
+                        this.baok.bbbm(drawingGroup);
+                        break;
+                    case TBIFFRecord.SST:
+                        this.InitializeStyles(convertStyles, styles, dictionary);
+                        sstParsed = true;
+                        this.SetSharedStringTable((SharedStringTable2)record, options);
+                        break;
+                    case TBIFFRecord.UseSelFS:
+                        UseSelectionFsRecord useSelFsRecord = (UseSelectionFsRecord)record;
+                        this.banq = useSelFsRecord.UseSelFs();
+                        break;
+                    case TBIFFRecord.SupBook:
+                        stream.BaseStream().Position = previousPosition;
+                        this.baot.ckj(stream, result);
+                        break;
+                    case TBIFFRecord.CodeName:
+                        this.banv = ((CodeNameRecord)record).annu();
+                        break;
+                    case TBIFFRecord.UnkMacrosDisable:
+                        this.banz = true;
+                        break;
+                    case TBIFFRecord.Style:
+                        styles.Add((StyleRecord2)record);
+                        break;
+                    case TBIFFRecord.Format:
+                        this.banf.AddRecord((FormatRecord2)record);
+                        break;
+                    case TBIFFRecord.BOF:
+                        if (((BofRecord)record).ahhy() != BofRecord.TType.TYPE_WORKBOOK)
+                        {
+                            throw new SpreadsheetException();
+                        }
+                        break;
+                    case TBIFFRecord.BookExt:
+                        this.bapw = record;
+                        break;
+                    case TBIFFRecord.HeaderFooterImage:
+                        HeaderFooterImageRecord img = (HeaderFooterImageRecord)record;
+                        this.baov.bbbm((DrawingRecord)img);
+                        break;
+                    case TBIFFRecord.Compatibility:
+                        this.compatibility = (CompatibilityRecord)record;
+                        break;
+                }
+            }
+
+            this.bamy = null;
+            this.banh.Clear();
+            ((UnitConverter)this.ReservedHandle).tex(this);
+            this.banr = false;
+            this.ClearExternalLinks();
+            this.ParseAllAutoFilters();
+            this.BindPivotCaches(cacheRecords);
+            return result;
+        }
+
+        private void BindPivotCaches(List<BiffRecordRaw> biffRecordRaws)
+        {
+            List<RecordSequence> list = this.CollectPivotCacheStreams(biffRecordRaws);
+            for (int num = 0; num < list.Count; num++)
+            {
+                RecordSequence value = list[num];
+                int key = value.RecordIndex();
+                XlsPivotCache xlsPivotCache = this.pivotCaches[key];
+                xlsPivotCache.Info = value;
+            }
+        }
+
+        private List<RecordSequence> CollectPivotCacheStreams(List<BiffRecordRaw> biffRecordRaws)
+        {
+            int num = 0;
+            int count = biffRecordRaws.Count;
+            List<RecordSequence> value = new List<RecordSequence>();
+            while (num < count)
+            {
+                if (biffRecordRaws[num].TypeCode != TBIFFRecord.StreamId)
+                {
+                    num++;
+                    continue;
+                }
+
+                RecordSequence sequence = new RecordSequence();
+                num = sequence.CollectRecords(biffRecordRaws, num);
+                value.Add(sequence);
+            }
+
+            return value;
+        }
+
+        private void NormalizeExtendedFormat(ExtendedFormatRecord record)
+        {
+            if (record.acyf() != ExtendedFormatRecord.TXFType.XF_STYLE)
+            {
+                return;
+            }
+
+            if (record.acyy() || record.acym() == this.MaxXFCount)
+            {
+                return;
+            }
+
+            ExtendedFormatRecord parent = this.baop[record.acym()];
+            if (record.acyt() != parent.acyt()
+                || record.acyd() != parent.acyd()
+                || record.aczj() != parent.aczj()
+                || record.aczk() != parent.aczk())
+            {
+                record.acyx(true);
+            }
+        }
+
+        internal IDecryptor CreateDecryptor(string openPassword, FilePassRecord filePassRecord)
+        {
+            if (filePassRecord == null)
+            {
+                throw new ArgumentNullException(RecordTableEnumerator.b("", 9));
+            }
+
+            if (filePassRecord.IsWeakEncryption)
+            {
+                throw new NotSupportedException(RecordTableEnumerator.b("", 9));
+            }
+
+            EncryptionInfo encryptionInfo = filePassRecord.StandardBlock;
+            if (encryptionInfo == null)
+            {
+                throw new NotSupportedException(RecordTableEnumerator.b("", 9));
+            }
+
+            IDecryptor result = null;
+            this.PromptForPassword(ref openPassword, ref result, encryptionInfo);
+            if (result == null)
+            {
+                result = new StandardEncryptor();
+                byte[] keyData = encryptionInfo.hid();
+                this.bapl = keyData;
+                byte[] verifier = encryptionInfo.hie();
+                byte[] verifierHash = encryptionInfo.hif();
+                while (!result.SetDecryptionInfo(keyData, verifier, verifierHash, openPassword))
+                {
+                    PasswordRequiredEventArgs args = new PasswordRequiredEventArgs();
+                    if (!AppImplementation.tex(this, args) || args.StopParsing)
+                    {
+                        throw new ArgumentOutOfRangeException(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9));
+                    }
+
+                    openPassword = args.NewPassword;
+                    result = new StandardEncryptor();
+                }
+            }
+
+            if (openPassword == "" && this.bapk == 0)
+            {
+                this.password = null;
+            }
+            else
+            {
+                this.password = openPassword;
+                this.bapk = EncryptionType.Standard;
+            }
+
+            return result;
+        }
+    }
+}

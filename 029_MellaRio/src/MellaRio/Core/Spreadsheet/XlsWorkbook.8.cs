@@ -1,0 +1,406 @@
+#region Namespaces
+
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+
+#endregion
+
+namespace MellaRio.Core.Spreadsheet
+{
+    public partial class XlsWorkbook : XlsObject, IWorkbook
+    {
+        private void PromptForPassword(ref string userPassword, ref MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor, EncryptionInfo encryptionInfo)
+        {
+            int messageId = 8;
+            if (!string.IsNullOrEmpty(userPassword))
+            {
+                return;
+            }
+            if (!InitializeDecryptor(ref decryptor, encryptionInfo))
+            {
+                PasswordRequiredEventArgs args = new PasswordRequiredEventArgs();
+                if (AppImplementation.tey(this, args))
+                {
+                    userPassword = args.NewPassword;
+                }
+                else
+                {
+                    args = null;
+                }
+                if (args == null || args.StopParsing || userPassword == null)
+                {
+                    throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", messageId));
+                }
+            }
+        }
+
+        private bool InitializeDecryptor(ref MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor, EncryptionInfo encryptionInfo)
+        {
+            decryptor = new StandardEncryptor();
+            byte[] salt = encryptionInfo.hid();
+            bapl = salt;
+            byte[] verifier = encryptionInfo.hie();
+            byte[] verifierHash = encryptionInfo.hif();
+            if (!decryptor.SetDecryptionInfo(salt, verifier, verifierHash, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9)))
+            {
+                decryptor = null;
+            }
+            return decryptor != null;
+        }
+
+        private MellaRio.Core.Spreadsheet.Security.IEncryptor CreateEncryptor()
+        {
+            if (bapk != EncryptionType.Standard)
+            {
+                throw new System.NotSupportedException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16));
+            }
+            MellaRio.Core.Spreadsheet.Security.IEncryptor encryptor = null;
+            encryptor = new StandardEncryptor();
+            if (bapl != null)
+            {
+                encryptor.SetEncryptionInfo(bapl, password);
+                return encryptor;
+            }
+            Guid salt = Guid.NewGuid();
+            bapl = salt.ToByteArray();
+            encryptor.SetEncryptionInfo(bapl, password);
+            return encryptor;
+        }
+
+        private void SetSharedStringTable(SharedStringTable2 table, ExcelParseOptions options)
+        {
+            bani.OriginalSST = table;
+        }
+
+        internal void InitializeStyles(bool createDefaults, List<StyleRecord2> styleRecords, Dictionary<int, int> formatIndexes)
+        {
+            MergeExtFormats(createDefaults, styleRecords);
+            banf.InitializeRecords();
+            if (createDefaults)
+            {
+                InitializeFonts();
+                InsertDefaultExtFormats();
+                InsertDefaultStyles();
+                MapNamedStyles(formatIndexes);
+            }
+            else
+            {
+                AddMissingStyles(styleRecords);
+                InsertDefaultExtFormats();
+                AddDefaultStyles(styleRecords);
+            }
+        }
+
+        private void MergeExtFormats(bool createDefaults, List<StyleRecord2> styleRecords)
+        {
+            if (createDefaults)
+            {
+                return;
+            }
+            int count = baop.Count;
+            for (int index = 0; index < count; index++)
+            {
+                ExtendedFormatRecord record = baop[index];
+                int parentIndex = record.acym();
+                if (parentIndex != MaxXFCount)
+                {
+                    ExtendedFormatRecord parent = baop[parentIndex];
+                    if (!record.acyw() && record.acya() != parent.acya())
+                    {
+                        record.acyw(true);
+                    }
+                    if (!record.acyx() && record.acxz() != parent.acxz())
+                    {
+                        record.acyr(true);
+                    }
+                    if (!record.acyv() && record.acyc() != parent.acyc())
+                    {
+                        record.acyk(true);
+                    }
+                    if (!record.acyy() &&
+                        (record.aczj() != parent.aczj() ||
+                         record.acyt() != parent.acyt() ||
+                         record.acyd() != parent.acyd() ||
+                         record.aczk() != parent.aczk()))
+                    {
+                        record.acyx(true);
+                    }
+                }
+                ExtendedFormat2 format = new ExtendedFormat2((IApplicationContext)ReservedHandle, this, record, true);
+                RecordCodec.jnf(format);
+            }
+            for (int index = 0; index < count; index++)
+            {
+                RecordCodec.jne(index).SyncColorsToRecord();
+            }
+        }
+
+        private void ParseAllAutoFilters()
+        {
+            for (int index = 0, count = bana.Count; index < count; index++)
+            {
+                XlsWorksheet worksheet = (XlsWorksheet)bana[index];
+                worksheet.ParseAutoFilters();
+            }
+        }
+
+        private void ParseWorkbook(BiffRecordReader2 reader, ExcelParseOptions options, int firstSheet, int lastSheet, Dictionary<int, int> formatIndexes, MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor)
+        {
+            ParseSheetRecords(reader, options, firstSheet, lastSheet, formatIndexes, decryptor);
+            bath();
+            ApplyCalcSettings();
+            batj();
+        }
+
+        private void ParseSheetRecords(BiffRecordReader2 reader, ExcelParseOptions options, int firstSheet, int lastSheet, Dictionary<int, int> formatIndexes, MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor)
+        {
+            long streamLength = reader.BaseStream().Length;
+            int sheetIndex = -1;
+            if (lastSheet == -1)
+            {
+                lastSheet = int.MaxValue;
+            }
+            BofRecord bof = null;
+            int sheetCount = banh.Count;
+            objects.EnsureCapacity(sheetCount);
+            bana.EnsureCapacity(sheetCount);
+            do
+            {
+                if (!reader.IsAtEnd())
+                {
+                    MellaRio.Core.Parser.Biff_Records.BiffRecordRaw record = reader.PeekRecord();
+                    if (record.TypeCode != MellaRio.Core.Parser.Biff_Records.TBIFFRecord.BOF)
+                    {
+                        throw new TableParseException();
+                    }
+                    bof = (BofRecord)record;
+                }
+                sheetIndex++;
+                bool skipParsing = sheetIndex < firstSheet || sheetIndex > lastSheet;
+                BoundSheet2 boundSheet = banh[sheetIndex];
+                ITabSheet sheet = null;
+                BofRecord.TType sheetType = bof.ahhy();
+                if (sheetType == BofRecord.TType.TYPE_WORKSHEET)
+                {
+                    IWorksheet worksheet = bana.qq(reader, options, skipParsing, formatIndexes, decryptor);
+                    sheet = worksheet;
+                    ((XlsWorksheet)worksheet).Type = (ExcelSheetType)boundSheet.ahhl();
+                }
+                else if (sheetType == BofRecord.TType.TYPE_CHART)
+                {
+                    IChart chart = charts.CreateChartFromRecord(reader, options, skipParsing, formatIndexes, decryptor);
+                    sheet = chart as ITabSheet;
+                }
+                else
+                {
+                    XlsWorksheet otherSheet = AppImplementation.tex(this, reader, options, skipParsing, formatIndexes, decryptor);
+                    otherSheet.Type = (ExcelSheetType)boundSheet.ahhl();
+                    sheet = otherSheet;
+                    if (otherSheet.Type == 0)
+                    {
+                        bana.qp(otherSheet);
+                    }
+                    else
+                    {
+                        objects.sk((INamedRange2)otherSheet);
+                    }
+                }
+                sheet.Name = boundSheet.ahhi();
+                sheet.Visibility = boundSheet.ahhm();
+                AppImplementation.tex(reader.BaseStream().Position, streamLength);
+            }
+            while (!reader.IsAtEnd() && sheetIndex < banh.Count - 1);
+        }
+
+        private void ApplyCalcSettings()
+        {
+            baod.NotifyRecordsChanged();
+        }
+
+        private void ClearExternalLinks()
+        {
+            if (banr)
+            {
+                return;
+            }
+            for (int index = 0, count = bank.Count; index < count; index++)
+            {
+                IRefreshable link = bank[index];
+                link.__n5feceb66ffc86f38d952786c();
+            }
+            bank.Clear();
+        }
+
+        private void AddMissingStyles(List<StyleRecord2> styleRecords)
+        {
+            int nameId = 19;
+            int count = styleRecords.Count;
+            for (int index = 0; index < count; index++)
+            {
+                StyleRecord2 styleRecord = styleRecords[index];
+                int xfIndex = styleRecord.GetXfIndex();
+                ExtendedFormat2 format = InnerExtFormats.jne(xfIndex);
+                if (format.IsExtendedFormatShared())
+                {
+                    ExtendedFormat2 clone = (ExtendedFormat2)format.CloneSelf();
+                    clone.SetRecordXfIndex(MaxXFCount);
+                    clone.GetFormatRecord().acyh(ExtendedFormatRecord.TXFType.XF_CELL);
+                    clone = RecordCodec.jnf(clone);
+                    format.SetRecordXfIndex(clone.GetExtendedIndex());
+                    styleRecord.SetXfIndex((ushort)clone.GetExtendedIndex());
+                }
+                if (styleRecord.GetIsBuiltIn())
+                {
+                    XlsStyle builtInStyle = AppImplementation.tex(this, styleRecord);
+                    if (!banb.ni(builtInStyle.Name))
+                    {
+                        banb.Add((IStyle)builtInStyle, true);
+                    }
+                    continue;
+                }
+                if (styleRecord.__nd4735e3a265e16eee03f5971() == null || styleRecord.__nd4735e3a265e16eee03f5971().Length == 0)
+                {
+                    styleRecord.SetStyleName(MellaRio.Core.Spreadsheet.Collections.CollectionExtended<XlsWorksheet>.GenerateDefaultName((System.Collections.ICollection)styleRecords, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameId)));
+                }
+                banb.nh(styleRecord);
+            }
+        }
+
+        private StyleRecord2 FindStyleRecord(List<StyleRecord2> styleRecords, int xfIndex, out int position)
+        {
+            position = -1;
+            int index = 0;
+            int count = styleRecords.Count;
+            while (index < count)
+            {
+                StyleRecord2 styleRecord = styleRecords[index];
+                if (styleRecord.GetXfIndex() != xfIndex)
+                {
+                    index++;
+                    continue;
+                }
+                position = index;
+                return styleRecord;
+            }
+            StyleRecord2[] defaultRecords = CreateDefaultStyleRecords();
+            int defaultIndex = 0;
+            int defaultCount = defaultRecords.Length;
+            while (defaultIndex < defaultCount)
+            {
+                StyleRecord2 defaultRecord = defaultRecords[defaultIndex];
+                if (defaultRecord.GetXfIndex() != xfIndex)
+                {
+                    defaultIndex++;
+                    continue;
+                }
+                position = -defaultIndex - 1;
+                return defaultRecord;
+            }
+            return null;
+        }
+
+        private StyleRecord2[] CreateDefaultStyleRecords()
+        {
+            List<StyleRecord2> records = new List<StyleRecord2>(7);
+            StyleRecord2 record = (StyleRecord2)RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Style);
+            record.SetXfIndex(16);
+            record.SetNameLength(3);
+            records.Add(record);
+            record = (StyleRecord2)RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Style);
+            record.SetXfIndex(17);
+            record.SetNameLength(6);
+            records.Add(record);
+            record = (StyleRecord2)RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Style);
+            record.SetXfIndex(18);
+            record.SetNameLength(4);
+            records.Add(record);
+            record = (StyleRecord2)RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Style);
+            record.SetXfIndex(19);
+            record.SetNameLength(7);
+            records.Add(record);
+            record = (StyleRecord2)RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Style);
+            records.Add(record);
+            record = (StyleRecord2)RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Style);
+            record.SetXfIndex(20);
+            record.SetNameLength(5);
+            records.Add(record);
+            return records.ToArray();
+        }
+
+        private void MapNamedStyles(Dictionary<int, int> formatIndexes)
+        {
+            int styleNameId = 2;
+            using (IEnumerator<KeyValuePair<int, CellNumberFormat>> enumerator = banf.GetEntryEnumerator())
+            {
+                while (enumerator.MoveNext())
+                {
+                    KeyValuePair<int, CellNumberFormat> entry = enumerator.Current;
+                    int key = entry.Key;
+                    string styleName = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", styleNameId) + key;
+                    if (!banb.ni(styleName))
+                    {
+                        XlsStyle style = (XlsStyle)banb.Add(styleName, (object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", styleNameId));
+                        style.NumberFormat = entry.Value.__nd4735e3a265e16eee03f5971();
+                        ExtendedFormat2 format = style.Wrapped;
+                        format = format.GetOwnFormat();
+                        int extendedIndex = format.GetExtendedIndex();
+                        formatIndexes.Add(key, extendedIndex);
+                    }
+                }
+            }
+        }
+
+        private void LoadPackage(IStringList storage)
+        {
+            try
+            {
+                OleCompoundFile compoundFile = storage as OleCompoundFile;
+                if (compoundFile == null)
+                {
+                    LoadDocumentProperties(storage);
+                    return;
+                }
+                ReleaseOleStorage(compoundFile);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void ReleaseOleStorage(OleCompoundFile compoundFile)
+        {
+            IStorageRoot storageRoot;
+            if (NativeStorageApi.gtu(compoundFile.gsb(), 0u, out storageRoot) != 0)
+            {
+                return;
+            }
+            bapc.ri(storageRoot);
+            bapd.WriteCustomPropertyList(storageRoot);
+            Marshal.FinalReleaseComObject(storageRoot);
+        }
+
+        private void LoadDocumentProperties(IStringList storage)
+        {
+            int streamNameId = 11;
+            if (storage.__n4e07408562bedb8b60ce05c1(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
+            {
+                using (Stream stream = storage.__n6b86b273ff34fce19d6b804e(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
+                {
+                    RecordTable2 properties = new RecordTable2(stream);
+                    bapc.rh(properties);
+                }
+            }
+            if (storage.__n4e07408562bedb8b60ce05c1(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
+            {
+                using (Stream stream = storage.__n6b86b273ff34fce19d6b804e(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
+                {
+                    RecordTable2 properties = new RecordTable2(stream);
+                    bapc.rh(properties);
+                    bapd.__n5feceb66ffc86f38d952786c(properties);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace MellaRio
+{
+    /// <summary>
+    /// Auto is zero and so the default.
+    /// </summary>
+    public enum ExcelAutoType
+    {
+        Auto,
+        None,
+        Custom
+    }
+}

@@ -1,0 +1,42 @@
+using MellaRio.Core.Spreadsheet;
+
+namespace MellaRio
+{
+    public class HPageBreak : MellaRio.Core.Spreadsheet.XlsHPageBreak
+    {
+        #region Constructors
+        internal HPageBreak(ExcelObjectFactory worksheetBase, object parent)
+            : base((IApplicationContext)worksheetBase, parent)
+        {
+            
+        }
+        internal HPageBreak(ExcelObjectFactory worksheetBase, object parent, MellaRio.Core.IXLSRange range)
+            : base((IApplicationContext)worksheetBase, parent, range)
+        {
+        }
+        internal HPageBreak(ExcelObjectFactory worksheetBase, object parent, HPageBreakInfo.HPageBreakPosition hPageBreak)
+            : base((IApplicationContext)worksheetBase, parent, hPageBreak)
+        {
+        
+        }
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Get or seta Location.
+        /// </summary>
+        public new CellRange Location
+        {
+            get
+            {
+                return (CellRange)base.Location;
+            }
+            set
+            {
+                base.Location = value;
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace MellaRio
+{
+    public enum InsertOptionsType
+    {
+        FormatAsBefore,
+        FormatAsAfter,
+        FormatDefault
+    }
+}

@@ -1,0 +1,12 @@
+namespace MellaRio
+{
+    /// <summary>
+    /// Automatic is 0 and is the default.
+    /// </summary>
+    public enum PageBreakType
+    {
+        Automatic,
+        Manual,
+        None
+    }
+}

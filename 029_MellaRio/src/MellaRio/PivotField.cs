@@ -1,0 +1,17 @@
+using MellaRio.Core.Spreadsheet.PivotTables;
+
+namespace MellaRio
+{
+    public class PivotField : XlsPivotField
+    {
+        internal PivotField(ExcelObjectFactory application, object parent)
+            : base((IApplicationContext)application, parent)
+        {
+        }
+
+        internal PivotField(XlsPivotCacheField cacheField, XlsPivotTable pivotTable)
+            : base(cacheField, pivotTable)
+        {
+        }
+    }
+}

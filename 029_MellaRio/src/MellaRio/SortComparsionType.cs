@@ -1,0 +1,12 @@
+namespace MellaRio
+{
+    /// <summary>
+    /// Values is 0 and is the default.
+    /// </summary>
+    public enum SortComparsionType
+    {
+        Values,
+        BackgroundColor,
+        FontColor
+    }
+}

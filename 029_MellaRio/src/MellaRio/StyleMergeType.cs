@@ -1,0 +1,12 @@
+namespace MellaRio
+{
+    /// <summary>
+    /// Leave is 0 and is the default.
+    /// </summary>
+    public enum StyleMergeType
+    {
+        Leave,
+        Replace,
+        CreateDiffName
+    }
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// This enum has ten codes, 0 to 9.
+/// </summary>
+internal enum MergeState : int
+{
+    State0 = 0,
+    State1 = 1,
+    State2 = 2,
+    State3 = 3,
+    State4 = 4,
+    State5 = 5,
+    State6 = 6,
+    State7 = 7,
+    State8 = 8,
+    State9 = 9
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+internal class MirroredShape: ShapeRenderer3 {
+	internal MirroredShape(RenderContext context, float startX, float startY, LayoutItem item): base(context, startX, startY, item) {
+		if (Shape.aoop == 1 || Shape.aoop == 4) {
+			Matrix flip = new Matrix(-1, 0, 0, 1, Shape.ResolveDrawBounds().Width, 0);
+			Target.__n6b86b273ff34fce19d6b804e(flip);
+		}
+	}
+
+	internal override void __n5feceb66ffc86f38d952786c() {
+		long adjust = 0;
+		if (Shape.placement != null && Shape.placement.kqt.Count > 0)
+			adjust = Convert.ToInt64(Shape.placement.kqt[0]);
+		else
+			adjust = 8333;
+		NamedValue[] values = new NamedValue[] { new NamedValue("", adjust) };
+		FormulaToken4[] formulas = new FormulaToken4[] {
+			new FormulaToken4("", ShapeKind3.MultiplyDivide, 50000L, -27273042329603L, -27273042329604L, false),
+			new FormulaToken4("", ShapeKind3.Pin, 0L, 27273042316901L, -27273042329612L, false),
+			new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329604L, -27273042329613L, 100000L, false),
+			new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329611L, 0L, -27273042329614L, false),
+			new FormulaToken4("", ShapeKind3.Cosine, -27273042329602L, 2700000L, 0L, false),
+			new FormulaToken4("", ShapeKind3.Sine, -27273042329614L, 2700000L, 0L, false),
+			new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329610L, 0L, -27273042329616L, false),
+			new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329614L, 0L, -27273042329617L, false),
+			new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329611L, -27273042329617L, -27273042329614L, false),
+			new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+			new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+			new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329601L, 3L, 4L, true)
+		};
+		ShapeEntry[] entries = new ShapeEntry[] {
+			new ShapeEntry(-27273042329610L, -27273042329609L, -27273042329621L),
+			new ShapeEntry(-27273042329608L, -27273042329607L, -27273042329622L),
+			new ShapeEntry(-27273042329610L, -27273042329611L, -27273042329623L)
+		};
+		LayoutRecord[] records = new LayoutRecord[] {
+			new LayoutRecord(false, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316901L, 0L, -27273042329612L, -27273042329608L, -27273042329614L)
+		};
+		AxisRecord[] axes = new AxisRecord[] {
+			new AxisRecord(new PointKind[] { PointKind.MoveTo, PointKind.ArcTo, PointKind.LineTo, PointKind.ArcTo, PointKind.Close }, new long[] { -27273042329610L, -27273042329611L, -27273042329602L, -27273042329614L, -27273042329621L, -27273042329621L, -27273042329608L, -27273042329614L, -27273042329602L, -27273042329614L, -27273042329622L, -27273042329621L }, 0L, 0L, FillMode2.Normal, false, false),
+			new AxisRecord(new PointKind[] { PointKind.MoveTo, PointKind.ArcTo, PointKind.LineTo, PointKind.ArcTo }, new long[] { -27273042329610L, -27273042329611L, -27273042329602L, -27273042329614L, -27273042329621L, -27273042329621L, -27273042329608L, -27273042329614L, -27273042329602L, -27273042329614L, -27273042329622L, -27273042329621L }, 0L, 0L, FillMode2.None, true, true)
+		};
+		ChartModel model = new ChartModel(values, formulas, entries, records, axes, new Span(-27273042329618L, -27273042329619L), new Span(-27273042329610L, -27273042329620L));
+		model.ayie(ChartLayoutMode.Default);
+		float left = StartX;
+		float top = StartY;
+		float width = Shape.OffsetBounds().Width;
+		float height = Shape.OffsetBounds().Height;
+		RectangleF bounds = new RectangleF(left, top, width, height);
+		SmoothingMode previousMode = Target.__nb17ef6d19c7a5b1ee83b907c();
+		Target.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Pen pen = GeometryHelper3.mxo(Shape.PaddingCalc());
+		GraphicsPath[] paths = model.ayie(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+		int pathCount = paths.Length;
+		if (pathCount == 0)
+			return;
+		Brush brush = GeometryHelper3.mxo(Shape.LayoutHandler(), paths[1]);
+		if (!Shape.LayoutHandler().abqf())
+			Target.__n5feceb66ffc86f38d952786c(brush, paths[1]);
+		if (!Shape.PaddingCalc().aiey())
+			Target.__n5feceb66ffc86f38d952786c(pen, paths[1]);
+		base.RenderContent();
+		Target.__n5feceb66ffc86f38d952786c(previousMode);
+	}
+}

@@ -1,0 +1,31 @@
+using System.Text;
+using MellaRio.Core.Parser.Biff_Records.Formula;
+using MellaRio.Core.Parser.Biff_Records;
+
+internal class MultiplyToken : BinaryExpression
+{
+
+    public override byte Root
+    {
+        get { return 5; }
+    }
+
+    public override void ToString(StringBuilder resultString, FormulaCell cell)
+    {
+        resultString.Append("*");
+    }
+
+    public override int Precedence
+    {
+        get { return 3; }
+    }
+
+    protected override IRangeFormatter Calculate(double first, double second)
+    {
+        return new NumberValue2(first * second);
+    }
+
+    public MultiplyToken()
+    {
+    }
+}

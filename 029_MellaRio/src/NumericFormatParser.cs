@@ -1,0 +1,45 @@
+internal class NumericFormatParser : NumberSectionFormatter
+{
+    internal NumericFormatParser(ColorTagParser pattern, string formatString)
+        : base(pattern, formatString)
+    {
+    }
+
+    protected override double RoundNumber(double number)
+    {
+        if (number == 0)
+        {
+            return 0;
+        }
+        return NumericHelper.RoundAwayFromZero(number, state.DecimalDigits());
+    }
+
+    protected override char[] LocateDecimalPoint(char[] pattern, int[] iNumbers, int[] iDecimals)
+    {
+        for (int iIndex = 0; iIndex < pattern.Length; iIndex++)
+        {
+            if (pattern[iIndex] == LiteralChar())
+            {
+                iNumbers[1] = iIndex;
+                iDecimals[1] = 1;
+                break;
+            }
+        }
+        return pattern;
+    }
+
+    protected override void WriteDigits(char[] pattern, int iIndex, int iNumberCount, ChunkWriter sbResult)
+    {
+        state.SetDecimalPosition(-1);
+        while (iIndex < iNumberCount)
+        {
+            iIndex = ConsumeToken(pattern, iIndex, iNumberCount, sbResult);
+        }
+        if (state.DecimalPosition() >= 0)
+        {
+            sbResult.ResolveRecords(false, state.DecimalPosition() + 1);
+            return;
+        }
+        sbResult.ResolveRecords(true, sbResult.SourceText().Length);
+    }
+}

@@ -1,0 +1,9 @@
+internal class ObjectBoundCallback : NameRangeCollection
+{
+    /// <summary>
+    /// Adds nothing of its own; factory and parent pass straight to NameRangeCollection.
+    /// </summary>
+    internal ObjectBoundCallback(SpreadsheetFactory factory, object parent) : base(factory, parent)
+    {
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using MellaRio;
+using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core.Parser.Biff_Records.ObjRecords;
+
+internal class ObjectSubRecord : ObjSubRecord, ICloneable
+{
+    private bool isLocked;
+    private byte[] rawData;
+
+    public bool IsLocked
+    {
+        get
+        {
+            return isLocked;
+        }
+    }
+    public override object Clone7()
+    {
+        ObjectSubRecord c = (ObjectSubRecord)base.Clone();
+        c.rawData = ArrayCloner.CloneByteArray(rawData);
+        return c;
+    }
+    public override int GetBiffVersion(ExcelVersion version)
+    {
+        return 6;
+    }
+    protected override void ParseData(byte[] data)
+    {
+        if (this.DataLength == 0)
+        {
+            this.DataLength = 2;
+            rawData = new byte[DataLength];
+        }
+        rawData = (byte[])data.Clone();
+        isLocked = BiffRecordRaw.GetBit(data, 0, 5);
+    }
+    public override void WriteRecord(DataProvider provider, int iOffset)
+    {
+        provider.WriteInt16(iOffset, (short)SubRecordType);
+        iOffset += 2;
+        provider.WriteInt16(iOffset, 2);
+        iOffset += 2;
+        provider.WriteBytes(iOffset, rawData, 0, rawData.Length);
+    }
+    [CLSCompliant(false)]
+    public ObjectSubRecord(TObjSubRecordType id, ushort biff_record_id, byte[] raw_data)
+        : base(id, biff_record_id, raw_data)
+    {
+    }
+}

@@ -1,0 +1,11 @@
+internal enum OperandKind2
+{
+    Point,
+    Percent,
+    Standard,
+    Date,
+    Elapsed,
+    Bool,
+    Text,
+    SectionCount,
+}

@@ -1,0 +1,6 @@
+internal enum Orientation4
+{
+  Horizontal,
+  Vertical,
+  Diagonal,
+}

@@ -1,0 +1,873 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+using MellaRio.Core.Converter.Exporting.EMF;
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal class PagePreview : IRecordReader
+{
+	private Canvas canvas;
+	private LogarithmicAxis horizontalBar;
+	private LogarithmicAxis verticalBar;
+	private LogarithmicAxis rulerTop;
+	private LogarithmicAxis rulerLeft;
+	private RotatedTextBox zoomControl;
+	private PatternKind2 viewMode;
+	private SegmentCollection pageList;
+	private CellViewport canvasViewport;
+	private CellViewport overlay;
+	private CellStyle11 renderer;
+	private bool isPrinting;
+	private bool isGridVisible;
+	private bool allowZoom;
+	private LayoutElement toolbar;
+	private LogarithmicAxis cornerBar;
+	private int zoomWidth;
+	private int zoomHeight;
+	private int gapVertical;
+	private int borderSize;
+	private int shadowSize;
+	private int pageSpacing;
+	private ShapeStyle headerBand;
+	private ShapeStyle footerBand;
+	private ShapeStyle bodyBand;
+	private BrushPenHolder brushHolder;
+	private bool isDirty;
+	private bool isScrollable;
+	private bool showGuides;
+	private bool isReadOnly;
+	private string statusText;
+	private EntryCollection4 pages;
+	private bool isEnabled;
+	private int activePage;
+	private ContextHolder styleSet;
+	private int offsetX;
+	private int offsetY;
+	private FormatContext rendererHost;
+	private ElementCollection4 layoutEngine;
+	private int dpiValue;
+	private int deviceDpi;
+	private int screenDpi;
+	private RectangleF viewBounds;
+	private float scaleFactor;
+	internal bool PendingLayout;
+	internal LogarithmicAxis ActiveBar;
+	internal double ScrollX;
+	internal double ScrollY;
+	internal int ClipX;
+	internal int ClipY;
+	internal int ClipWidth;
+	internal int ClipHeight;
+	internal bool ClipEnabled;
+	private bool renderPending;
+	private bool disposed;
+
+	public PagePreview()
+		: this(null, Color.Empty)
+	{
+	}
+
+	public PagePreview(Font font, Color color)
+	{
+		activePage = 2;
+		styleSet = new ContextHolder();
+		canvasViewport = new CellViewport(this, this, AreaKind.Canvas, BrushStyle.Canvas);
+		canvasViewport.__ne7f6c011776e8db7cd330b54(480);
+		canvasViewport.__n6b86b273ff34fce19d6b804e(288);
+		canvasViewport.__n4e07408562bedb8b60ce05c1();
+		canvasViewport.gau(font);
+		if (!color.IsEmpty)
+		{
+			canvasViewport.gau(color);
+		}
+
+		horizontalBar = new LogarithmicAxis(this, ElementKind.HorizontalBar);
+		verticalBar = new LogarithmicAxis(this, ElementKind.VerticalBar);
+		verticalBar.IsVisible = false;
+		rulerTop = new LogarithmicAxis(this, ElementKind.RulerTop);
+		rulerLeft = new LogarithmicAxis(this, ElementKind.RulerLeft);
+		rulerLeft.IsVisible = false;
+		cornerBar = new LogarithmicAxis(this, ElementKind.CornerBar);
+		cornerBar.IsVisible = false;
+		renderer = new CellStyle11(this);
+		isPrinting = false;
+		isGridVisible = true;
+		allowZoom = true;
+		toolbar = new LayoutElement(this, this, AreaKind.Toolbar);
+		pageList = new SegmentCollection(this);
+		overlay = new CellViewport(this, this, AreaKind.Overlay, BrushStyle.Overlay);
+		zoomControl = new RotatedTextBox(this, this, AreaKind.ZoomControl, BrushStyle.ZoomControl);
+		viewMode = PatternKind2.Standard;
+		zoomWidth = 100;
+		zoomHeight = 150;
+		gapVertical = 150;
+		pageSpacing = 100;
+		borderSize = 15;
+		shadowSize = 20;
+		headerBand = new ShapeStyle(this);
+		footerBand = new ShapeStyle(this);
+		bodyBand = new ShapeStyle(this);
+		brushHolder = new BrushPenHolder(this);
+		layoutEngine = new ElementCollection4(this);
+		isDirty = false;
+		isScrollable = true;
+		showGuides = true;
+		isReadOnly = false;
+		statusText = RecordTableEnumerator.b("", 9);
+		pages = new EntryCollection4();
+		isEnabled = true;
+		rendererHost = new FormatContext();
+	}
+
+	public int Width
+	{
+		get
+		{
+			if (canvasViewport.__n4523540f1504cd17100c4835() == 0)
+				return 1;
+
+			return canvasViewport.__n4523540f1504cd17100c4835();
+		}
+		set
+		{
+			if (value < 1)
+				throw new Exception(RecordTableEnumerator.b("E40A3AA628A096705201972763A229E6BC59", 10));
+
+			canvasViewport.__ne7f6c011776e8db7cd330b54(value);
+		}
+	}
+
+	public int Height
+	{
+		get
+		{
+			if (canvasViewport.__n535fa30d7e25dd8a49f15367() == 0)
+				return 1;
+
+			return canvasViewport.__n535fa30d7e25dd8a49f15367();
+		}
+		set
+		{
+			if (value < 1)
+				throw new Exception(RecordTableEnumerator.b("F81A045760AAEBFC8739B85D5384EF340390BE65DEFB7D5945A32F359D3E82", 13));
+
+			canvasViewport.__n6b86b273ff34fce19d6b804e(value);
+		}
+	}
+
+	public int OffsetX
+	{
+		get { return offsetX; }
+		set { offsetX = value; }
+	}
+
+	public int OffsetY
+	{
+		get { return offsetY; }
+		set { offsetY = value; }
+	}
+
+	internal LogarithmicAxis HorizontalBar
+	{
+		get { return horizontalBar; }
+	}
+
+	public CellWriter2 HorizontalBarView
+	{
+		get { return horizontalBar; }
+	}
+
+	internal LogarithmicAxis VerticalBar
+	{
+		get { return verticalBar; }
+	}
+
+	public CellWriter2 VerticalBarView
+	{
+		get { return verticalBar; }
+	}
+
+	internal CellViewport CanvasHost
+	{
+		get { return canvasViewport; }
+	}
+
+	public ITextLayout CanvasView
+	{
+		get { return canvasViewport; }
+	}
+
+	internal CellStyle11 RendererStyle
+	{
+		get { return renderer; }
+	}
+
+	public ControlBase RendererView
+	{
+		get { return renderer; }
+	}
+
+	public int ZoomWidth
+	{
+		get { return zoomWidth; }
+		set
+		{
+			if (value < 20 || value > 2000)
+				return;
+
+			zoomWidth = value;
+		}
+	}
+
+	public int ZoomHeight
+	{
+		get { return zoomHeight; }
+		set
+		{
+			if (value < 0 || value > 500)
+				return;
+
+			zoomHeight = value;
+		}
+	}
+
+	public int GapVertical
+	{
+		get { return gapVertical; }
+		set
+		{
+			if (value < 0 || value > 500)
+				return;
+
+			gapVertical = value;
+			foreach (ChartSeries2 series in pageList)
+			{
+				series.GapWidth = value;
+			}
+		}
+	}
+
+	public int BorderSize
+	{
+		get { return borderSize; }
+		set { borderSize = value; }
+	}
+
+	public int PageSpacing
+	{
+		get { return pageSpacing; }
+	}
+
+	public void set_BorderWidth(int value)
+	{
+		pageSpacing = value;
+	}
+
+	public bool ShowGuides
+	{
+		get { return showGuides; }
+		set { showGuides = value; }
+	}
+
+	public bool IsScrollable
+	{
+		get { return isScrollable; }
+		set { isScrollable = value; }
+	}
+
+	internal BrushPenHolder BrushHolder
+	{
+		get { return brushHolder; }
+	}
+
+	public IWorkbookPart GetLegendStyleBase()
+	{
+		return brushHolder;
+	}
+
+	public bool IsPrinting
+	{
+		get { return isPrinting; }
+		set { isPrinting = value; }
+	}
+
+	public bool IsGridVisible
+	{
+		get { return isGridVisible; }
+		set { isGridVisible = value; }
+	}
+
+	public bool AllowZoom
+	{
+		get { return allowZoom; }
+		set { allowZoom = value; }
+	}
+
+	internal LayoutElement ToolbarHost
+	{
+		get { return toolbar; }
+	}
+
+	public IPropertyHolder ToolbarView
+	{
+		get { return toolbar; }
+	}
+
+	internal SegmentCollection PageListHost
+	{
+		get { return pageList; }
+	}
+
+	public IRecordCollection PageListView
+	{
+		get { return pageList; }
+	}
+
+	internal CellViewport OverlayHost
+	{
+		get { return overlay; }
+	}
+
+	public ITextLayout OverlayView
+	{
+		get { return overlay; }
+	}
+
+	public bool IsReadOnly
+	{
+		get { return isReadOnly; }
+		set { isReadOnly = value; }
+	}
+
+	public int ShadowSize
+	{
+		get { return shadowSize; }
+	}
+
+	public void SetDpi(int value)
+	{
+		shadowSize = value;
+	}
+
+	internal LogarithmicAxis RulerTopHost
+	{
+		get { return rulerTop; }
+	}
+
+	public CellWriter2 RulerTopView
+	{
+		get { return rulerTop; }
+	}
+
+	internal LogarithmicAxis RulerLeftHost
+	{
+		get { return rulerLeft; }
+	}
+
+	public CellWriter2 RulerLeftView
+	{
+		get { return rulerLeft; }
+	}
+
+	internal LogarithmicAxis CornerBarHost
+	{
+		get { return cornerBar; }
+	}
+
+	public CellWriter2 CornerBarView
+	{
+		get { return cornerBar; }
+	}
+
+	internal RotatedTextBox ZoomControlHost
+	{
+		get { return zoomControl; }
+	}
+
+	public IDocumentSession ZoomControlView
+	{
+		get { return zoomControl; }
+	}
+
+	public PatternKind2 ViewModeValue
+	{
+		get { return viewMode; }
+		set { viewMode = value; }
+	}
+
+	internal ShapeStyle HeaderBandHost
+	{
+		get { return headerBand; }
+	}
+
+	public ISessionHost HeaderBandView
+	{
+		get { return headerBand; }
+	}
+
+	internal ShapeStyle FooterBandHost
+	{
+		get { return footerBand; }
+	}
+
+	public ISessionHost FooterBandView
+	{
+		get { return footerBand; }
+	}
+
+	internal ShapeStyle BodyBandHost
+	{
+		get { return bodyBand; }
+	}
+
+	public ISessionHost BodyBandView
+	{
+		get { return bodyBand; }
+	}
+
+	public bool IsDirty
+	{
+		get { return isDirty; }
+		set { isDirty = value; }
+	}
+
+	public string StatusText
+	{
+		get { return statusText; }
+	}
+
+	public void SetStatusText(string value)
+	{
+		statusText = value;
+	}
+
+	public bool IsEnabled
+	{
+		get { return isEnabled; }
+	}
+
+	public void SetEnabled(bool value)
+	{
+		isEnabled = value;
+	}
+
+	public ICellCollection PageCollection
+	{
+		get { return pages; }
+	}
+
+	public int ActivePage
+	{
+		get { return activePage; }
+		set { activePage = value; }
+	}
+
+	internal ContextHolder StyleSetHost
+	{
+		get { return styleSet; }
+	}
+
+	public void SetPalette(Color[] colors)
+	{
+		styleSet.Context.akiw(colors);
+	}
+
+	internal bool CanRenderPage()
+	{
+		PatternKind2 style = ViewModeValue;
+		switch (style)
+		{
+			case (PatternKind2)3:
+			case (PatternKind2)4:
+			case (PatternKind2)5:
+			case (PatternKind2)9:
+			case (PatternKind2)10:
+			case (PatternKind2)11:
+			case (PatternKind2)17:
+			case (PatternKind2)18:
+			case (PatternKind2)19:
+			case (PatternKind2)20:
+			case (PatternKind2)21:
+			case (PatternKind2)22:
+			case (PatternKind2)23:
+			case (PatternKind2)24:
+			case (PatternKind2)25:
+			case (PatternKind2)26:
+			case (PatternKind2)27:
+			case (PatternKind2)28:
+			case (PatternKind2)29:
+			case (PatternKind2)30:
+			case (PatternKind2)31:
+			case (PatternKind2)32:
+			case (PatternKind2)33:
+			case (PatternKind2)34:
+			case (PatternKind2)43:
+			case (PatternKind2)45:
+			case (PatternKind2)48:
+			case (PatternKind2)50:
+			case (PatternKind2)51:
+			case (PatternKind2)52:
+			case (PatternKind2)53:
+			case (PatternKind2)54:
+			case (PatternKind2)55:
+			case (PatternKind2)56:
+			case (PatternKind2)69:
+			case (PatternKind2)70:
+			case (PatternKind2)71:
+			case (PatternKind2)72:
+				return true;
+
+			case (PatternKind2)6:
+			case (PatternKind2)7:
+			case (PatternKind2)8:
+			case (PatternKind2)12:
+			case (PatternKind2)13:
+			case (PatternKind2)14:
+			case (PatternKind2)15:
+			case (PatternKind2)16:
+			case (PatternKind2)35:
+			case (PatternKind2)36:
+			case (PatternKind2)37:
+			case (PatternKind2)38:
+			case (PatternKind2)39:
+			case (PatternKind2)40:
+			case (PatternKind2)41:
+			case (PatternKind2)42:
+			case (PatternKind2)44:
+			case (PatternKind2)46:
+			case (PatternKind2)47:
+			case (PatternKind2)49:
+			case (PatternKind2)57:
+			case (PatternKind2)58:
+			case (PatternKind2)59:
+			case (PatternKind2)60:
+			case (PatternKind2)61:
+			case (PatternKind2)62:
+			case (PatternKind2)63:
+			case (PatternKind2)64:
+			case (PatternKind2)65:
+			case (PatternKind2)66:
+			case (PatternKind2)67:
+			case (PatternKind2)68:
+				return false;
+
+			default:
+				return false;
+		}
+	}
+
+	internal ElementCollection4 LayoutEngineHost
+	{
+		get { return layoutEngine; }
+		set { layoutEngine = value; }
+	}
+
+	internal Font FontValue
+	{
+		get { return canvasViewport.__n670671cd97404156226e5079(); }
+	}
+
+	internal Color ColorValue
+	{
+		get { return canvasViewport.__n4e07408562bedb8b60ce05c1(); }
+	}
+
+	internal int DpiValueHost
+	{
+		get { return dpiValue; }
+		set { dpiValue = value; }
+	}
+
+	internal int DeviceDpi
+	{
+		get { return deviceDpi; }
+		set { deviceDpi = value; }
+	}
+
+	internal int ScreenDpiHost
+	{
+		get { return screenDpi; }
+		set { screenDpi = value; }
+	}
+
+	internal RectangleF ViewBounds
+	{
+		get { return viewBounds; }
+		set { viewBounds = value; }
+	}
+
+	internal float ScaleFactor
+	{
+		get { return scaleFactor; }
+		set { scaleFactor = value; }
+	}
+
+	internal Rectangle PageBounds
+	{
+		get
+		{
+			return new Rectangle((int)(ClipX * 4000f / Width + 0.5), (int)(ClipY * 4000f / Height + 0.5),
+				(int)(ClipWidth * 4000f / Width + 0.5), (int)(ClipHeight * 4000f / Height + 0.5));
+		}
+	}
+
+	internal void SetClipBounds(int x, int y, int width, int height)
+	{
+		ClipX = x;
+		ClipY = y;
+		ClipWidth = width;
+		ClipHeight = height;
+	}
+
+	public Size PageSize
+	{
+		get
+		{
+			CanvasHost.gat().aelo();
+			int snapRectangle = CanvasHost.gat().__n6b86b273ff34fce19d6b804e();
+			if (snapRectangle > 1)
+			{
+				return new Size(Width + snapRectangle, Height + snapRectangle);
+			}
+
+			return new Size(Width, Height);
+		}
+	}
+
+	internal Rectangle CenteredBounds
+	{
+		get
+		{
+			CanvasHost.gat().aelo();
+			int snapRectangle = CanvasHost.gat().__n6b86b273ff34fce19d6b804e();
+			int scaleWidth = snapRectangle / 2;
+			int originRectangle = scaleWidth;
+
+			return new Rectangle(scaleWidth, originRectangle, Width, Height);
+		}
+	}
+
+	internal void AdjustRectBorderLimit(ref RectangleF rect)
+	{
+		if (rect.X < 0f)
+			rect.X = 0f;
+
+		if (rect.Y < 0f)
+			rect.Y = 0f;
+
+		if (rect.Right > Width)
+			rect.X = Width - rect.Width;
+
+		if (rect.Bottom > Height)
+			rect.Y = Height - rect.Height;
+	}
+
+	public FormatContext RendererHost
+	{
+		get { return rendererHost; }
+		set { rendererHost = value; }
+	}
+
+	public void RenderPreview()
+	{
+		CanvasHost.gat().aelo();
+		CanvasHost.gas().aimf();
+		renderPending = true;
+		if (CanRenderPage())
+			LayoutPlanner.RenderElement(this);
+		else
+			ArrayConstantReader.PaintLayout(this);
+		renderPending = false;
+	}
+
+	internal bool IsRenderPending
+	{
+		get { return renderPending; }
+	}
+
+	public Canvas Canvas
+	{
+		get { return canvas; }
+		set { canvas = value; }
+	}
+
+	public void RefreshPreview()
+	{
+		PrepareFastExport();
+		if (CanRenderPage())
+			LayoutPlanner.RenderElement(this);
+		else
+			ArrayConstantReader.PaintLayout(this);
+
+		LayoutEngineHost.ApplyToAll(Canvas);
+		SavePicture();
+	}
+
+	private void PrepareFastExport()
+	{
+		RectangleF rtImg;
+		int snapRectangle;
+		Size imgSize;
+		Rectangle clipRect;
+		float w, h;
+
+		snapRectangle = CanvasHost.gat().__n6b86b273ff34fce19d6b804e();
+		CanvasHost.gat().aelo();
+		CanvasHost.gas().aimf();
+		imgSize = PageSize;
+		clipRect = new Rectangle(0, 0, imgSize.Width, imgSize.Height);
+
+		if (snapRectangle > 1)
+		{
+			w = Width;
+			h = Height;
+			rtImg = new RectangleF(snapRectangle / 2f, snapRectangle / 2f, w, h);
+		}
+		else
+		{
+			w = Width - 1;
+			h = Height - 1;
+			rtImg = new RectangleF(0f, 0f, w, h);
+		}
+
+		if (AllowZoom)
+		{
+			CanvasHost.gas().__n5feceb66ffc86f38d952786c(clipRect);
+			CanvasHost.gat().aelk(rtImg);
+			return;
+		}
+
+		DrawRoundedFrame(rtImg.X, rtImg.Y, rtImg.Width, rtImg.Height, 13f);
+	}
+
+	private void DrawRoundedFrame(float x, float y, float width, float height, float r)
+	{
+		GraphicsPath path = new GraphicsPath();
+		path.AddLine(x + r, y, x + width - r * 2, y);
+		path.AddArc(x + width - r * 2, y, r * 2, r * 2, 270f, 90f);
+		path.AddLine(x + width, y + r, x + width, y + height - r * 2);
+		path.AddArc(x + width - r * 2, y + height - r * 2, r * 2, r * 2, 0f, 90f);
+		path.AddLine(x + width - r * 2, y + height, x + r, y + height);
+		path.AddArc(x, y + height - r * 2, r * 2, r * 2, 90f, 90f);
+		path.AddLine(x, y + height - r * 2, x, y + r);
+		path.AddArc(x, y, r * 2, r * 2, 180f, 90f);
+		path.CloseFigure();
+		CanvasHost.gas().__n5feceb66ffc86f38d952786c(path);
+		CanvasHost.gat().aelk(path);
+	}
+
+	private void SavePicture()
+	{
+		for (int im = 0; im < PageCollection.Count; im++)
+		{
+			PagePreview bg = pages.GetEntry(im);
+			using (MemoryStream strEmf = new MemoryStream())
+			{
+				int dpi = EmfExportFactory.ExportModeFlag;
+				Size size = bg.PageSize;
+				int width = size.Width;
+				Size heightSize = bg.PageSize;
+				Canvas emfCanvas = EmfExportFactory.CreateExport(dpi, width, heightSize.Height,
+					ImageFormat.Emf, null, strEmf, bg);
+				emfCanvas.Prepare();
+
+				if (strEmf.Length == 0L)
+					continue;
+
+				strEmf.Seek(0L, SeekOrigin.Begin);
+				using (Image emfImage = Image.FromStream(strEmf))
+				{
+					Canvas.__n5feceb66ffc86f38d952786c(emfImage, bg.OffsetX, bg.OffsetY, bg.Width, bg.Height);
+				}
+			}
+		}
+	}
+
+	#region IDisposable Members
+	~PagePreview()
+	{
+		Dispose(false);
+	}
+
+	public void Dispose()
+	{
+		Dispose(true);
+		GC.SuppressFinalize(this);
+	}
+
+	protected virtual void Dispose(bool isDisposing)
+	{
+		if (disposed)
+			return;
+
+		if (isDisposing)
+		{
+			if (zoomControl != null)
+				zoomControl.Dispose();
+
+			if (overlay != null)
+				overlay.Dispose();
+
+			if (canvasViewport != null)
+				canvasViewport.Dispose();
+
+			if (toolbar != null)
+				toolbar.Dispose();
+
+			if (renderer != null)
+				renderer.Dispose();
+
+			if (headerBand != null)
+				headerBand.Dispose();
+
+			if (footerBand != null)
+				footerBand.Dispose();
+
+			if (bodyBand != null)
+				bodyBand.Dispose();
+
+			if (brushHolder != null)
+				brushHolder.Dispose();
+
+			if (horizontalBar != null)
+				horizontalBar.Dispose();
+
+			if (verticalBar != null)
+				verticalBar.Dispose();
+
+			if (rulerTop != null)
+				rulerTop.Dispose();
+
+			if (rulerLeft != null)
+				rulerLeft.Dispose();
+
+			if (cornerBar != null)
+				cornerBar.Dispose();
+
+			if (pageList != null)
+			{
+				for (int i = 0; i < pageList.Count; i++)
+				{
+					ChartSeries2 series = pageList.SegmentAt(i);
+					if (series != null)
+						series.Dispose();
+				}
+			}
+
+			if (pages != null)
+			{
+				for (int i = 0; i < pages.Count; i++)
+				{
+					PagePreview page = pages.GetEntry(i);
+					if (page != null)
+						page.Dispose();
+				}
+			}
+		}
+
+		disposed = true;
+	}
+	#endregion
+}

@@ -1,0 +1,17 @@
+using System;
+
+[Serializable]
+internal partial class ParseException : ApplicationException
+{
+	public ParseException()
+		: this("")
+	{
+	}
+
+	public ParseException(
+		string message, 
+		Exception innerException)
+		: base(message, innerException)
+	{
+	}
+}

@@ -1,0 +1,8 @@
+internal class ParsedEntry
+{
+	internal string Key;
+
+	internal string Value;
+
+	internal string Text;
+}

@@ -1,0 +1,6 @@
+internal class PartInfo
+{
+	internal string Name;
+
+	internal string Content;
+}

@@ -1,0 +1,38 @@
+internal class PartProperties
+{
+	private string m_title;
+	private string m_description;
+	private string m_caption;
+	private DataLabelPosition m_style;
+	private BorderStyle3 m_layout;
+
+	internal string Title
+	{
+		get { return m_title; }
+		set { m_title = value; }
+	}
+
+	internal string Description
+	{
+		get { return m_description; }
+		set { m_description = value; }
+	}
+
+	internal string Caption
+	{
+		get { return m_caption; }
+		set { m_caption = value; }
+	}
+
+	internal DataLabelPosition Style
+	{
+		get { return m_style; }
+		set { m_style = value; }
+	}
+
+	internal BorderStyle3 Layout
+	{
+		get { return m_layout; }
+		set { m_layout = value; }
+	}
+}

@@ -1,0 +1,36 @@
+internal class PayloadMessage : RecordBase
+{
+	internal PayloadMessage()
+	{
+		SetCode((short)144);
+	}
+
+	private byte[] payload;
+	internal byte[] Payload
+	{
+		get
+		{
+			return payload;
+		}
+		set
+		{
+			payload = value;
+		}
+	}
+
+	internal override void WriteTo(RecordWriter5 writer)
+	{
+		base.WriteTo(writer);
+
+		if(payload != null)
+		{
+			// The payload is written only when set, preceded by a marker and a 16-bit length, so
+			// payloads over 32767 bytes overflow the length.
+			writer.WriteShort(0x0200);
+
+			writer.Write((short) payload.Length);
+
+			writer.Write(payload);
+		} 
+	}
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// Values run 0 to 7 without gaps. default(PenStyleKind) is Kind0.
+/// </summary>
+internal enum PenStyleKind
+{
+    Kind0 = 0,
+    Kind1 = 1,
+    Kind2 = 2,
+    Kind3 = 3,
+    Kind4 = 4,
+    Kind5 = 5,
+    Kind6 = 6,
+    Kind7 = 7,
+}

@@ -1,0 +1,704 @@
+using System;
+using System.Collections;
+using System.Xml;
+using MellaRio.Core;
+using MellaRio.Core.Spreadsheet;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core.Converter.Spreadsheet.PivotTable;
+
+using System.Globalization;
+
+internal class PivotCacheWriter
+	{
+		private ArrayTable cache;
+
+		internal PivotCacheWriter(ArrayTable cache)
+		{
+			this.cache = cache;
+		}
+
+		internal void WriteDocument(XmlTextWriter writer)
+		{
+			writer.WriteStartDocument(true);
+			writer.WriteStartElement(RecordTableEnumerator.b("窻凹冐冃凅刋冞冿凱刡凿函凡冄刎冂冾刃冘凕", 15));
+			writer.WriteAttributeString(RecordTableEnumerator.b("泦泛注測洷汽沱沩欜欙", 15), CellTokenMapper.akna);
+			WriteRootAttributes(writer);
+			WriteCacheSource(writer);
+			WriteCacheFields(writer);
+			WriteFormulaItems(writer);
+			if (cache.ajln != null)
+			{
+				writer.WriteRaw(cache.ajln);
+			}
+			writer.WriteEndElement();
+			writer.WriteEndDocument();
+			writer.Flush();
+		}
+
+		private void WriteRootAttributes(XmlTextWriter writer)
+		{
+			writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), (string)null, RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0));
+			if (cache.ajkt != null)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0));
+			}
+			if (cache.ajlh != -1)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), CellTokenMapper.ToInvariantString(cache.ajlh));
+			}
+			writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), cache.ajld);
+			if (cache.ajlu())
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0));
+			}
+			if (!cache.ajlq(1) || cache.ajkt == null)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0));
+			}
+			writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), CellTokenMapper.ToInvariantString(cache.ajks));
+		}
+
+		private void WriteFormulaItems(XmlTextWriter writer)
+		{
+			int num = 0;
+			EntryCollection4 formulas;
+			int i;
+			Formula4 formula;
+			if (cache.ajlb != null)
+			{
+				num = cache.ajlb.Count;
+				if (num == 0)
+				{
+					return;
+				}
+				writer.WriteStartElement(RecordTableEnumerator.b("爮爊爫牅牢爨爪牱牬牧牮牣牢牜牠牜牱牯玊牱牟牟牣牢牡牯牖", 6));
+				writer.WriteAttributeString(RecordTableEnumerator.b("爮爊爫牅牢爨爪牱牬牧牮牣牢牜牠牜牱牯玊牱牟牟牣牢牡牯牖", 6), CellTokenMapper.ToInvariantString(num));
+				formulas = cache.ajlb;
+				for (i = 0; i < formulas.Count; i++)
+				{
+					formula = formulas[i];
+					WriteFormulaItem(writer, formula);
+				}
+				writer.WriteEndElement();
+			}
+		}
+
+		private void WriteFormulaItem(XmlTextWriter writer, Formula4 formula)
+		{
+			string text;
+			BorderSettings settings;
+			ArrayList items;
+			int count;
+			PivotGroupItem item;
+			int num;
+			settings = formula.formulaRecord;
+			items = settings.alsp;
+			count = items.Count;
+			if (count == 0)
+			{
+				return;
+			}
+			writer.WriteStartElement(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12));
+			text = formula.FormulaText();
+			if (text.StartsWith(RecordTableEnumerator.b("煆熆熗燇熗燌煍煎燧燊燕熑煎煃煒燇煓煍煗熚燚揞搊搊握捳揞", 12)))
+			{
+				text = text.Substring(1);
+			}
+			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), text);
+			writer.WriteStartElement(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12));
+			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), CellTokenMapper.ToInvariantString(settings.altb() ? 1 : 0));
+			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), CellTokenMapper.ToInvariantString(settings.altd() ? 1 : 0));
+			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), CellTokenMapper.ToDisplayName(settings.alsl));
+			writer.WriteStartElement(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12));
+			writer.WriteAttributeString(RecordTableEnumerator.b("摜摌摘摏摇摢摦搃搰搮搧", 12), CellTokenMapper.ToInvariantString(count));
+			for (num = 0; num < count; num++)
+			{
+				item = (PivotGroupItem)items[num];
+				WriteGroupItem(writer, item);
+			}
+			writer.WriteEndElement();
+			writer.WriteEndElement();
+			writer.WriteEndElement();
+		}
+
+		private void WriteGroupItem(XmlTextWriter writer, PivotGroupItem item)
+		{
+			int i;
+			int num;
+			ArrayList values;
+			values = item.hzq;
+			num = values.Count;
+			if (num == 0)
+			{
+				return;
+			}
+			writer.WriteStartElement(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19));
+			writer.WriteAttributeString(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19), CellTokenMapper.ToInvariantString((int)item.iah()));
+			writer.WriteAttributeString(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19), CellTokenMapper.ToInvariantString(num));
+			for (i = 0; i < num; i++)
+			{
+				writer.WriteStartElement(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19));
+				writer.WriteAttributeString(RecordTableEnumerator.b("瀈瀋瀁瀄瀌瀅瀊瀎瀕瀙瀋瀉瀌瀅瀂瀒瀅瀕瀖瀋瀉瀌瀕瀙瀔碹碏碼碈碙", 19), CellTokenMapper.ToInvariantString((int)item.hzq[i]));
+				writer.WriteEndElement();
+			}
+			writer.WriteEndElement();
+		}
+
+		private void WriteCacheFields(XmlTextWriter writer)
+		{
+			int i;
+			ArrayList fields;
+			int count;
+			SharedFormulaRecord field;
+			writer.WriteStartElement(RecordTableEnumerator.b("穫穭穳積穡穣稈稖稊稐稖積穭稆稈穽穻", 3));
+			if (cache.ajkv != null)
+			{
+				count = cache.ajkv.Count;
+				writer.WriteAttributeString(RecordTableEnumerator.b("穫穭穳積穡穣稈稖稊稐稖積穭稆稈穽穻", 3), CellTokenMapper.ToInvariantString(count));
+				fields = cache.ajkv;
+				for (i = 0; i < fields.Count; i++)
+				{
+					field = (SharedFormulaRecord)fields[i];
+					WriteCacheField(writer, field);
+				}
+			}
+			writer.WriteEndElement();
+		}
+
+		private void WriteSharedItem(XmlTextWriter writer, object value)
+		{
+			if (value == null)
+			{
+				return;
+			}
+			StateHolder holder = (StateHolder)value;
+			object payload = holder.Payload;
+			bool isDirty = holder.IsDirty;
+			if (payload == null)
+			{
+				writer.WriteElementString(RecordTableEnumerator.b("夬央夨夷夞夫央大尾夼夷夵尦夭央大", 11), (string)null);
+				return;
+			}
+			if (payload is string)
+			{
+				string text = (string)payload;
+				string encoded = CellTokenMapper.EncodeName(text);
+				int index;
+				if (encoded != null && FunctionTable.azjb != null && FunctionTable.azjb.TryGetValue(encoded, out index))
+				{
+					writer.WriteStartElement(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+					writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), encoded);
+					if (isDirty)
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+					}
+					writer.WriteEndElement();
+				}
+				else
+				{
+					writer.WriteStartElement(RecordTableEnumerator.b("夬央夨夷夞夫央大尾夼夷夵尦夭央大", 11));
+					writer.WriteAttributeString(RecordTableEnumerator.b("夬央夨夷夞夫央大尾夼夷夵尦夭央大", 11), encoded);
+					if (isDirty)
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("夬央夨夷夞夫央大尾夼夷夵尦夭央大", 11), RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+					}
+					writer.WriteEndElement();
+				}
+			}
+			else if (payload is double)
+			{
+				string value2 = CellTokenMapper.ToInvariantString((double)payload);
+				writer.WriteStartElement(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+				writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), value2);
+				if (isDirty)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+				}
+				writer.WriteEndElement();
+			}
+			else if (payload is decimal)
+			{
+				decimal num = (decimal)payload;
+				string value3 = num.ToString(CultureInfo.InvariantCulture);
+				writer.WriteStartElement(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+				writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), value3);
+				if (isDirty)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+				}
+				writer.WriteEndElement();
+			}
+			else if (payload is int)
+			{
+				string value4 = CellTokenMapper.ToInvariantString((int)payload);
+				writer.WriteStartElement(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+				writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), value4);
+				if (isDirty)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+				}
+				writer.WriteEndElement();
+			}
+			else if (payload is DateTime)
+			{
+				string value5 = ((DateTime)payload).ToString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), CultureInfo.InvariantCulture);
+				writer.WriteStartElement(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+				writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), value5);
+				if (isDirty)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+				}
+				writer.WriteEndElement();
+			}
+			else if (payload is bool)
+			{
+				string value6 = ((bool)payload) ? RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11) : RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11);
+				writer.WriteStartElement(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+				writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), value6);
+				if (isDirty)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11), RecordTableEnumerator.b("壹夣壷壺壨壥壢夣本壥壿壱", 11));
+				}
+				writer.WriteEndElement();
+			}
+		}
+
+		private void WriteGroupValue(XmlTextWriter writer, object value)
+		{
+			string text;
+			StateHolder obj;
+			object payload;
+			bool isDirty;
+			if (value == null)
+			{
+				return;
+			}
+			obj = (StateHolder)value;
+			payload = obj.Payload;
+			isDirty = obj.IsDirty;
+			if (payload == null)
+			{
+				writer.WriteElementString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), (string)null);
+				return;
+			}
+			if (payload is string)
+			{
+				text = (string)payload;
+				writer.WriteStartElement(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5));
+				writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), text);
+				if (isDirty)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), RecordTableEnumerator.b("檱檳檵檸檵檵", 5));
+				}
+				writer.WriteEndElement();
+			}
+			else if (payload is double)
+			{
+				string value2 = CellTokenMapper.ToInvariantString((double)payload);
+				writer.WriteStartElement(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5));
+				writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), value2);
+				if (isDirty)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), RecordTableEnumerator.b("檱檳檵檸檵檵", 5));
+				}
+				writer.WriteEndElement();
+			}
+			else if (payload is int)
+			{
+				string value5 = CellTokenMapper.ToInvariantString((int)payload);
+				writer.WriteStartElement(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5));
+				writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), value5);
+				if (isDirty)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), RecordTableEnumerator.b("檱檳檵檸檵檵", 5));
+				}
+				writer.WriteEndElement();
+			}
+			else if (payload is short)
+			{
+				string value4 = CellTokenMapper.ToInvariantString((short)payload);
+				writer.WriteStartElement(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5));
+				writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), value4);
+				if (isDirty)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), RecordTableEnumerator.b("檱檳檵檸檵檵", 5));
+				}
+				writer.WriteEndElement();
+			}
+			else if (payload is DateTime)
+			{
+				string value6 = ((DateTime)payload).ToString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), CultureInfo.InvariantCulture);
+				writer.WriteStartElement(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5));
+				writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), value6);
+				if (isDirty)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), RecordTableEnumerator.b("檱檳檵檸檵檵", 5));
+				}
+				writer.WriteEndElement();
+			}
+			else if (payload is bool)
+			{
+				string value3 = ((bool)payload) ? RecordTableEnumerator.b("檱檳檵檸檵檵", 5) : RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5);
+				writer.WriteStartElement(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5));
+				writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), value3);
+				if (isDirty)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 5), RecordTableEnumerator.b("檱檳檵檸檵檵", 5));
+				}
+				writer.WriteEndElement();
+			}
+		}
+
+		private void WriteCacheField(XmlTextWriter writer, SharedFormulaRecord field)
+		{
+			writer.WriteStartElement(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6));
+			writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), field.name);
+			if (field.Text() != null)
+			{
+				cache.ajlo = field;
+				writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), CellTokenMapper.NormalizeFormula(field.Text()));
+				writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+			}
+			else
+			{
+				if (field.anre)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+				}
+				writer.WriteStartElement(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6));
+				if (field.HasSingleEntry())
+				{
+					if (field.IsDirty())
+					{
+						if (!field.IsPending())
+						{
+							writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+						}
+						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+					}
+					writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+					writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+				}
+				else
+				{
+					if (!field.IsComplete())
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+					}
+					if (field.IsDirty())
+					{
+						if (!field.IsPending())
+						{
+							writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+						}
+						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+					}
+					if (!field.IsReadOnly())
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+					}
+					if (field.HasEmptyValues())
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+					}
+					if (field.NeedsRefresh())
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+					}
+					else
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+					}
+					if (field.IsSelected())
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+						if (field.items != null)
+						{
+							field.SetGrouped(true);
+							foreach (StateHolder entry in field.items)
+							{
+								if (!(entry.Payload is int) && !(entry.Payload is double))
+								{
+									continue;
+								}
+								string text = "";
+								if (entry.Payload is int)
+								{
+									text = CellTokenMapper.ToInvariantString((int)entry.Payload);
+								}
+								else
+								{
+									text = CellTokenMapper.ToInvariantString((double)entry.Payload);
+								}
+								if (text.IndexOf('.') != -1)
+								{
+									field.SetGrouped(false);
+									field.SetCollapsed(true);
+									break;
+								}
+							}
+						}
+					}
+					if (field.IsGrouped())
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+					}
+					if (field.isLocked)
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
+					}
+				}
+				if (field.items != null)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), CellTokenMapper.ToInvariantString(field.items.Count));
+					foreach (object current in field.items)
+					{
+						WriteSharedItem(writer, current);
+					}
+				}
+				writer.WriteEndElement();
+			}
+			if (field.anrc != null)
+			{
+				WriteFieldGroup(writer, field);
+			}
+			writer.WriteEndElement();
+		}
+
+		private void WriteFieldGroup(XmlTextWriter writer, SharedFormulaRecord field)
+		{
+			int i;
+			SxRng range = field.anrc;
+			writer.WriteStartElement(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
+			if (range.evnelin != -1)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.evnelin));
+			}
+			if (range.ddd != -1)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.ddd));
+			}
+			if (range.ddk != null)
+			{
+				writer.WriteStartElement(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
+				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.ddk.Count));
+				for (i = 0; i < range.ddk.Count; i++)
+				{
+					writer.WriteStartElement(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), (string)range.ddk[i]);
+					writer.WriteEndElement();
+				}
+				writer.WriteEndElement();
+			}
+			else if (range.dcu != null)
+			{
+				writer.WriteStartElement(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
+				writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToDisplayName(range.dct));
+				if (range.dcs)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
+				}
+				else
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
+				}
+				if (range.dcr)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
+				}
+				else
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
+				}
+				if ((int)range.dct != 0)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), range.dcw.ToString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CultureInfo.InvariantCulture));
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), range.dcx.ToString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CultureInfo.InvariantCulture));
+				}
+				else
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.dcy));
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.ddb));
+				}
+				if (range.ddc != 1d)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CellTokenMapper.ToInvariantString(range.ddc));
+				}
+				writer.WriteEndElement();
+			}
+			if (range.dcu != null)
+			{
+				WriteGroupItems(writer, range);
+			}
+			writer.WriteEndElement();
+		}
+
+		private void WriteGroupItems(XmlTextWriter writer, SxRng range)
+		{
+			writer.WriteStartElement(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 11));
+			writer.WriteAttributeString(RecordTableEnumerator.b("檉檼檾檹檽涍檶檤檾檺檭檧", 11), CellTokenMapper.ToInvariantString(range.dcu.Count));
+			foreach (object item in range.dcu)
+			{
+				WriteGroupValue(writer, item);
+			}
+			writer.WriteEndElement();
+		}
+
+		private void WriteCacheSource(XmlTextWriter writer)
+		{
+			CacheSourceType sourceType;
+			writer.WriteStartElement(RecordTableEnumerator.b("殒毓毋毉毉殚毕毎毐毎殡毆殗毩", 17));
+			sourceType = cache.ajkj;
+			writer.WriteAttributeString(RecordTableEnumerator.b("殒毓毋毉毉殚毕毎毐毎殡毆殗毩", 17), CellTokenMapper.GetPatternLabel(sourceType));
+			if (sourceType == CacheSourceType.Worksheet)
+			{
+				WriteWorksheetSource(writer);
+			}
+			else if (sourceType == CacheSourceType.Consolidation)
+			{
+				WriteConsolidation(writer);
+			}
+			writer.WriteEndElement();
+		}
+
+		private void WriteConsolidation(XmlTextWriter writer)
+		{
+			writer.WriteStartElement(RecordTableEnumerator.b("扛扣扦批扑扎扐扳扎扉扎扏扌扗扛扞扅扛扅扊扞杍扎手手", 9));
+			if (!cache.ajkn)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("扛扣扦批扑扎扐扳扎扉扎扏扌扗扛扞扅扛扅扊扞杍扎手手", 9), RecordTableEnumerator.b("扛扣扦批扑扎扐扳扎扉扎扏扌扗扛扞扅扛扅扊扞杍扎手手", 9));
+			}
+			if (cache.ajkl != null)
+			{
+				WritePages(writer);
+			}
+			if (cache.ajkm != null)
+			{
+				WriteRangeSets(writer);
+			}
+			writer.WriteEndElement();
+		}
+
+		private void WritePages(XmlTextWriter writer)
+		{
+			int num;
+			string[] array;
+			writer.WriteStartElement(RecordTableEnumerator.b("扩扎扠扒扐扑扣扚", 19));
+			writer.WriteAttributeString(RecordTableEnumerator.b("扩扎扠扒扐扑扣扚", 19), CellTokenMapper.ToInvariantString(cache.ajkl.Length));
+			num = 0;
+			while (num < cache.ajkl.Length)
+			{
+				array = cache.ajkl[num];
+				WritePageItems(writer, array);
+				num++;
+			}
+			writer.WriteEndElement();
+		}
+
+		private void WritePageItems(XmlTextWriter writer, string[] items)
+		{
+			string text;
+			writer.WriteStartElement(RecordTableEnumerator.b("扩扎扣扱扰扠扮扬扦扡扰扭扖扤扏扴扪扣扱扰扠", 16));
+			writer.WriteAttributeString(RecordTableEnumerator.b("扩扎扣扱扰扠扮扬扦扡扰扭扖扤扏扴扪扣扱扰扠", 16), CellTokenMapper.ToInvariantString(items.Length));
+			for (int num = 0; num < items.Length; num++)
+			{
+				text = items[num];
+				writer.WriteStartElement(RecordTableEnumerator.b("扩扎扣扱扰扠扮扬扦扡扰扭扖扤扏扴扪扣扱扰扠", 16));
+				writer.WriteAttributeString(RecordTableEnumerator.b("扩扎扣扱扰扠扮扬扦扡扰扭扖扤扏扴扪扣扱扰扠", 16), text);
+				writer.WriteEndElement();
+			}
+			writer.WriteEndElement();
+		}
+
+		private void WriteRangeSets(XmlTextWriter writer)
+		{
+			int[] array;
+			writer.WriteStartElement(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0));
+			writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), CellTokenMapper.ToInvariantString(cache.ajkm.Length));
+			for (int num = 0; num < cache.ajkm.Length; num++)
+			{
+				array = cache.ajkm[num];
+				WriteRangeSet(writer, array, cache.ajkk[num]);
+			}
+			writer.WriteEndElement();
+		}
+
+		private void WriteRangeSet(XmlTextWriter writer, int[] indexes, CellFormula source)
+		{
+			writer.WriteStartElement(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9));
+			if (indexes.Length >= 4)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), CellTokenMapper.ToInvariantString(indexes[3]));
+			}
+			if (indexes.Length >= 3)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), CellTokenMapper.ToInvariantString(indexes[2]));
+			}
+			if (indexes.Length >= 2 && indexes[1] != -1)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), CellTokenMapper.ToInvariantString(indexes[1]));
+			}
+			if (indexes.Length >= 1)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), CellTokenMapper.ToInvariantString(indexes[0]));
+			}
+			if (source.Range != null)
+			{
+				if (source.Range.jzq() != null && source.Range.jzq().Length > 0)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Range.jzq());
+				}
+				else
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Range.jzr());
+				}
+			}
+			if (source.Sheet != null)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("斢斔料斾斖斣料斲斒斣斕斤斠斜斘斪斝斾斔斒斗斚斣斞斒", 9), source.Sheet.jsx());
+			}
+			writer.WriteEndElement();
+		}
+
+		private void WriteWorksheetSource(XmlTextWriter writer)
+		{
+			if (cache.ajkk != null)
+			{
+				CellFormula source = cache.ajkk[0];
+				writer.WriteStartElement(RecordTableEnumerator.b("横檶檼橅橄橛橘橎檂檾檰橃橅橂橑橄橊橑橍橝檲檾檹檸橚橐橄橛橍", 1));
+				if (source.Range != null)
+				{
+					if (source.Range.jzq() != null && source.Range.jzq().Length > 0)
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Range.jzq());
+					}
+					else
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), source.Range.jzr());
+					}
+				}
+				else if (source.OtherRange != null)
+				{
+					if (source.OtherRange.jzq() != null && source.OtherRange.jzq().Length > 0)
+					{
+						writer.WriteAttributeString(RecordTableEnumerator.b("檕檳檺橏檰檲檼檵檎橆檴檸檱檽檱檳檵檸檵檵", 1), source.OtherRange.jzq());
+					}
+				}
+				if (source.Sheet != null && !source.IsTableRef)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("檇檹檅橏檼橃橑橞檾檲檹檸", 1), source.Sheet.jsx());
+				}
+				if (source.Caption != null)
+				{
+					writer.WriteAttributeString(RecordTableEnumerator.b("橉檿檶檯檽檾檹檸檀檽檶橇檼檰檳檹檾檰檲檼檵檎橆檴檸檱檽纊", 1), source.Caption);
+				}
+				writer.WriteEndElement();
+			}
+			else if (cache.ajlj != null)
+			{
+				writer.WriteStartElement(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1));
+				writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), cache.ajlj);
+				writer.WriteEndElement();
+			}
+		}
+	}

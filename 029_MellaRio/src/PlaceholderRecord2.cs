@@ -1,0 +1,35 @@
+using System;
+using MellaRio;
+using MellaRio.Core.Parser.Biff_Records;
+
+[CLSCompliant(false)]
+[RecordType(TBIFFRecord.FilterMode)]
+internal class PlaceholderRecord2 : RawDataRecord
+{
+	[System.Runtime.CompilerServices.SpecialName]
+	public override int GetMinimumSize()
+	{
+		return 0;
+	}
+
+	public PlaceholderRecord2()
+	{
+	}
+
+	public PlaceholderRecord2(System.IO.Stream stream, out int itemSize) : base(stream, out itemSize)
+	{
+	}
+
+	public PlaceholderRecord2(int recordCode) : base(recordCode)
+	{
+	}
+
+	public override void Reset()
+	{
+	}
+
+	public override void PrepareData(ExcelVersion version)
+	{
+		m_iLength = 0;
+	}
+}

@@ -1,0 +1,152 @@
+using System;
+using System.Drawing.Drawing2D;
+using System.Drawing;
+
+/// <summary>
+/// Preset arch drawn through a coordinate space of 21600 by 21600, with two adjustment values
+/// feeding the formula table.
+/// </summary>
+internal class PresetGeometryShape : ShapeRenderer2
+{
+    #region field
+
+    internal const int VAL = -2147483648;
+
+    private static readonly System.Drawing.Point[] vertices = new System.Drawing.Point[]
+    {
+        new System.Drawing.Point(0, 0),
+        new System.Drawing.Point(21600, 21600),
+        new System.Drawing.Point(-2147483644, -2147483645),
+        new System.Drawing.Point(-2147483646, -2147483645),
+        new System.Drawing.Point(-2147483643, -2147483643),
+        new System.Drawing.Point(-2147483642, -2147483642),
+        new System.Drawing.Point(-2147483646, -2147483645),
+        new System.Drawing.Point(-2147483644, -2147483645),
+        new System.Drawing.Point(0, 0),
+        new System.Drawing.Point(21600, 21600)
+    };
+    private static readonly ushort[] segments = new ushort[]
+    {
+        41988,
+        42244,
+        24576,
+        32768
+    };
+    private static readonly System.Drawing.Point[] gluePoints = new System.Drawing.Point[]
+    {
+        new System.Drawing.Point(10800, -2147483633),
+        new System.Drawing.Point(-2147483636, -2147483635),
+        new System.Drawing.Point(10800, -2147483632),
+        new System.Drawing.Point(-2147483634, -2147483635)
+    };
+    private static readonly PathSegment2[] formulas = new PathSegment2[]
+    {
+        new PathSegment2(16394, 10800, 327, 0),
+        new PathSegment2(16393, 10800, 327, 0),
+        new PathSegment2(8192, 1024, 10800, 0),
+        new PathSegment2(8192, 1025, 10800, 0),
+        new PathSegment2(32768, 21600, 0, 1026),
+        new PathSegment2(32768, 10800, 0, 328),
+        new PathSegment2(16384, 10800, 328, 0),
+        new PathSegment2(24586, 1029, 327, 0),
+        new PathSegment2(24585, 1029, 327, 0),
+        new PathSegment2(24586, 1035, 327, 0),
+        new PathSegment2(24585, 1035, 327, 0),
+        new PathSegment2(16386, 10800, 328, 0),
+        new PathSegment2(8192, 1033, 10800, 0),
+        new PathSegment2(8192, 1034, 10800, 0),
+        new PathSegment2(32768, 21600, 0, 1036),
+        new PathSegment2(8198, 1024, 21600, 0),
+        new PathSegment2(
+            57350, 1024, 1030, 1029)
+    };
+    /// <summary>
+    /// Defaults used when the shape stores no adjustment entries; the same pair is substituted per
+    /// slot when an entry is missing.
+    /// </summary>
+    private int[] adjustValues = new int[2]
+    {
+        11796480,
+        5400
+    };
+
+    #endregion
+    #region method
+    internal PresetGeometryShape(RenderContext shape, float x1, float y1, ShapeNode pen)
+		: base(shape, x1, y1, pen)
+	{
+	}
+
+    internal override void __n5feceb66ffc86f38d952786c()
+    {
+        // Bounds are truncated to whole units before building rect, so fractional positions are
+        // dropped.
+        int left = (int)Item.apvh();
+        int top = (int)Item.apvj();
+        int width = (int)Item.apve();
+        int height = (int)Item.apvg();
+        RectangleF rect = new RectangleF((float)left, (float)top, (float)width, (float)height);
+        Canvas.__nb17ef6d19c7a5b1ee83b907c();
+        Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+        int adjust1 = 0;
+        int adjust2 = 0;
+        // With no stored entries the earlier adjustValues stay in place; otherwise they are
+        // replaced by the pair chosen below.
+        if (Item.Cursor.aire.Count > 0)
+        {
+            int count = Item.Cursor.aire.Count;
+            // An entry tagged 327 sets the first value and 328 sets the second; the other slot
+            // keeps its default.
+            if (count == 1)
+            {
+                if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327)
+                {
+                    adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[0]).ayos());
+                    adjust2 = 5400;
+                }
+                else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 328)
+                {
+                    adjust1 = 11796480;
+                    adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[0]).ayos());
+                }
+            }
+            else if (count == 2)
+            {
+                if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 328)
+                {
+                    adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[0]).ayos());
+                    adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[1]).ayos());
+                }
+                else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 327 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 329)
+                {
+                    adjust1 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[0]).ayos());
+                    adjust2 = 5400;
+                }
+                else if (((PathCommand)Item.Cursor.aire[0]).ayot() == 328 && ((PathCommand)Item.Cursor.aire[1]).ayot() == 329)
+                {
+                    adjust1 = 11796480;
+                    adjust2 = Convert.ToInt32(((PathCommand)Item.Cursor.aire[0]).ayos());
+                }
+            }
+            else
+            {
+                adjust1 = 11796480;
+                adjust2 = 5400;
+            }
+            this.adjustValues = new int[] { adjust1, adjust2 };
+        }
+        ShapeGeometry geometry = new ShapeGeometry(vertices, segments, formulas, this.adjustValues, (TextRect[])null, 21600, 21600, int.MinValue, int.MinValue, gluePoints);
+        // When apvm().qtg() reports true, the fill colour is forced to white before the renderer
+        // reads it.
+        if (Item.apvm().qtg())
+        {
+            Item.apvm().qte(Color.White);
+        }
+        ShapeRenderer3 renderer = new ShapeRenderer3(ShapeKind.BlockArc, left, top, width, height, Item.apvf().afur(), Item.apvf().afuv(), Item.apvm().qte(), geometry);
+        // The line width must be set before drawing, because the following call renders onto the
+        // canvas.
+        renderer.afxm((float)Item.apvk());
+        renderer.afxm(Canvas, Item, rect);
+    }
+    #endregion
+}

@@ -1,0 +1,180 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using System.Drawing.Text;
+
+internal class PresetShape4 : ShapeRenderer2
+{
+	internal PresetShape4(RenderContext context, float offsetX, float offsetY, ShapeNode shape) : base(context, offsetX, offsetY, shape)
+	{
+	}
+	
+	internal override void __n5feceb66ffc86f38d952786c()
+	{
+		int num = (int)Item.apvh();
+		int num2 = (int)Item.apvj();
+		int num3 = (int)Item.apve();
+		int num4 = (int)Item.apvg();
+		RectangleF destRect = new RectangleF(num, num2, num3, num4);
+		Canvas.__nb17ef6d19c7a5b1ee83b907c();
+		Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		ArrayList aire = Item.Cursor.aire;
+		int num5 = 23400;
+		int num6 = 24400;
+		int num7 = 25200;
+		int num8 = 21600;
+		int num9 = 25200;
+		int num10 = 4050;
+		int num11 = 23400;
+		int num12 = 4050;
+		if (Item.Cursor.aire.Count > 0)
+		{
+			foreach (object obj in aire)
+			{
+				PathCommand spr = (PathCommand)obj;
+				if (spr.ayot() == 334)
+				{
+					// Convert.ToInt32 throws on a value that is not numeric or lies outside the
+					// int range, which aborts the whole draw.
+					num12 = Convert.ToInt32(spr.ayos());
+					continue;
+				}
+				if (spr.ayot() == 328)
+				{
+					num6 = Convert.ToInt32(spr.ayos());
+					continue;
+				}
+				if (spr.ayot() == 329)
+				{
+					num7 = Convert.ToInt32(spr.ayos());
+					continue;
+				}
+				if (spr.ayot() == 330)
+				{
+					num8 = Convert.ToInt32(spr.ayos());
+					continue;
+				}
+				if (spr.ayot() == 331)
+				{
+					num9 = Convert.ToInt32(spr.ayos());
+					continue;
+				}
+				if (spr.ayot() == 332)
+				{
+					num10 = Convert.ToInt32(spr.ayos());
+					continue;
+				}
+				if (spr.ayot() == 333)
+				{
+					num11 = Convert.ToInt32(spr.ayos());
+					continue;
+				}
+				if (spr.ayot() == 327)
+				{
+					num5 = Convert.ToInt32(spr.ayos());
+					continue;
+				}
+			}
+			// The array is replaced only when the shape carries at least one adjustment entry;
+			// otherwise the field initializer defaults stay. Entries for properties 327 to 334
+			// fill slots 0 to 7 in that order, a later duplicate overwrites an earlier one, and
+			// any other property is ignored.
+			this.Adjustments = new int[]
+			{
+				num5,
+				num6,
+				num7,
+				num8,
+				num9,
+				num10,
+				num11,
+				num12
+			};
+		}
+		// Geometry runs in a 21600 by 21600 coordinate space, so 10800 is the midpoint of each
+		// side.
+		ShapeGeometry a_ = new ShapeGeometry(Vertices, SegmentInfo, Formulas, this.Adjustments, TextRects, 21600, 21600, -2147483648, -2147483648, ConnectionPoints);
+		// Only when the shape asks for a fill is its fill colour forced to white before the
+		// renderer reads it.
+		if (Item.apvm().qtg())
+		{
+			Item.apvm().qte(Color.White);
+		}
+		ShapeRenderer3 spr2 = new ShapeRenderer3((ShapeKind)46, num, num2, num3, num4, Item.apvf().afur(), Item.apvf().afuv(), Item.apvm().qte(), a_);
+		spr2.afxm((float)Item.apvk());
+		spr2.afxm(Canvas, Item, destRect);
+		base.RenderItem();
+	}
+
+	static PresetShape4()
+	{
+		Vertices = new Point[]
+		{
+			new Point(0, 0),
+			new Point(21600, 0),
+			new Point(21600, 21600),
+			new Point(0, 21600),
+			new Point(0, 0),
+			new Point(int.MinValue, -2147483647),
+			new Point(-2147483646, -2147483645),
+			new Point(-2147483644, -2147483643),
+			new Point(-2147483642, -2147483641),
+			new Point(-2147483642, 0),
+			new Point(-2147483642, 21600)
+		};
+		// Vertices at or near int.MinValue are not literal positions; like Unset, they fall in the
+		// reserved range far outside the 0 to 21600 space.
+		SegmentInfo = new ushort[] { 4, 24576, 32784, 3, 43520, 32768, 1, 43520, 32803 };
+		ConnectionPoints = new Point[]
+		{
+			new Point(10800, 0),
+			new Point(0, 10800),
+			new Point(10800, 21600),
+			new Point(21600, 10800),
+			new Point(int.MinValue, -2147483647)
+		};
+		// Each formula reads one adjustment property, 327 through 334, in the same order as the
+		// Adjustments slots.
+		Formulas = new PathSegment2[]
+		{
+			new PathSegment2(8192, 327, 0, 0),
+			new PathSegment2(8192, 328, 0, 0),
+			new PathSegment2(8192, 329, 0, 0),
+			new PathSegment2(8192, 330, 0, 0),
+			new PathSegment2(8192, 331, 0, 0),
+			new PathSegment2(8192, 332, 0, 0),
+			new PathSegment2(8192, 333, 0, 0),
+			new PathSegment2(8192, 334, 0, 0)
+		};
+		TextRects = new TextRect[] { new TextRect(0, 0, 21600, 21600) };
+	}
+
+	internal const int Unset = -2147483648;
+
+	private static readonly Point[] Vertices;
+
+	private static readonly ushort[] SegmentInfo;
+
+	private static readonly Point[] ConnectionPoints;
+
+	private static readonly PathSegment2[] Formulas;
+
+	/// <summary>
+	/// These defaults must stay aligned with the fallback values in the draw method, slot for slot.
+	/// </summary>
+	private int[] Adjustments = new int[]
+	{
+		23400,
+		24400,
+		25200,
+		21600,
+		25200,
+		4050,
+		23400,
+		4050
+	};
+
+	private static readonly TextRect[] TextRects;
+}

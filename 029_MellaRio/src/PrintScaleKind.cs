@@ -1,0 +1,17 @@
+/// <summary>
+/// There is a gap from 10 to 99; 100 is the only code above 9.
+/// </summary>
+internal enum PrintScaleKind : int
+{
+    Scale0 = 0,
+    Scale1 = 1,
+    Scale2 = 2,
+    Scale3 = 3,
+    Scale4 = 4,
+    Scale5 = 5,
+    Scale6 = 6,
+    Scale7 = 7,
+    Scale8 = 8,
+    Scale9 = 9,
+    Scale100 = 100
+}

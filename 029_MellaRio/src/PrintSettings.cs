@@ -1,0 +1,109 @@
+internal class PrintSettings
+{
+	internal string Caption;
+
+	internal PaperSize3 Format = (PaperSize3)9;
+
+	internal double Width;
+
+	internal double Height;
+
+	internal int Copies;
+
+	internal FlagKind Mode = (FlagKind)1;
+
+	internal double LeftMargin = 0.7874;
+
+	internal double RightMargin = 0.7874;
+
+	internal double TopMargin = 0.7874;
+
+	internal double BottomMargin = 0.7874;
+
+	internal double HeaderMargin = 0.2953;
+
+	internal double FooterMargin = 0.2953;
+
+	internal double GutterMargin = 0.0984;
+
+	internal double GutterOffset = 0.0984;
+
+	internal int PageIndex = -1;
+
+	internal bool Repeating = true;
+
+	internal bool PrintAll = true;
+
+	internal double Percent = 100.0;
+
+	internal double TopOffset;
+
+	internal double LeftOffset;
+
+	internal bool AutoFit;
+
+	internal bool Centered;
+
+	internal VisibilityState2 Template;
+
+	internal bool PrintInReverse;
+
+	internal bool Collated;
+
+	internal bool Draft;
+
+	internal bool Enabled;
+
+	internal void ComputeOrientation()
+	{
+		// When Mode is 0, height and width are passed in swapped order, so the paper size is
+		// looked up with the dimensions transposed.
+		if (Mode == (FlagKind)0)
+		{
+			Format = SpreadsheetUtilities.GetPaperSizeFromDimensions(Height, Width);
+		}
+		else
+		{
+			Format = SpreadsheetUtilities.GetPaperSizeFromDimensions(Width, Height);
+		}
+	}
+
+	internal void WriteTo(PageSetup2 A_0)
+	{
+		// Only one scaling form is written: the percent when PrintAll is set, otherwise the two
+		// offsets.
+		if (PrintAll)
+		{
+			// The cast truncates toward zero, so 99.9 percent is written as 99.
+			A_0.tzx((int)Percent);
+		}
+		else
+		{
+			A_0.tzv((int)LeftOffset);
+			A_0.tzl((int)TopOffset);
+		}
+		A_0.tzj(Format);
+		A_0.tzj(Mode);
+		A_0.tzj(Template);
+		A_0.tzm(AutoFit);
+		A_0.tzw(Centered);
+		A_0.tzy(RightMargin);
+		A_0.tzk(BottomMargin);
+		A_0.tzs(LeftMargin);
+		A_0.tzj(TopMargin);
+		// The values sent here are sums, not the header and footer margins alone; with defaults,
+		// 0.7874 + 0.2953 = 1.0827.
+		A_0.tzm(LeftMargin + HeaderMargin);
+		A_0.tzo(TopMargin + FooterMargin);
+		A_0.uaa(Draft);
+		// The page index is written only when Repeating is false.
+		if (!Repeating)
+		{
+			A_0.uam(PageIndex);
+		}
+		// Enabled maps inversely: true gives 0, false gives 1.
+		A_0.tzj((Alignment5)(Enabled ? 0 : 1));
+		A_0.uaj(Collated);
+		A_0.uak(PrintInReverse);
+	}
+}

@@ -1,0 +1,19 @@
+internal enum PropertyKey
+{
+    Key0,
+    Key1,
+    Key2,
+    Key3,
+    Key4,
+    Key5,
+    Key6,
+    Key7,
+    Key8,
+    Key9,
+    Key10,
+    Key11,
+    Key12,
+    Key13,
+    Key14,
+    Key15
+}

@@ -1,0 +1,410 @@
+using System.Collections;
+
+internal class RecordCollection4 : CollectionBase
+{
+	private WorkbookContext workbook;
+
+	internal RecordCollection4(WorkbookContext workbook)
+	{
+		this.workbook = workbook;
+	}
+
+	public CellFormat7 this[int index]
+	{
+		get
+		{
+			return (CellFormat7)base.InnerList[index];
+		}
+		set
+		{
+			base.InnerList[index] = value;
+		}
+	}
+
+	internal int Append(CellFormat7 item)
+	{
+		base.InnerList.Add(item);
+		return Count - 1;
+	}
+
+	internal CellFormat7 FindByName(string name)
+	{
+		for (int i = 0; i < Count; i++)
+		{
+			CellFormat7 format = (CellFormat7)base.InnerList[i];
+			if (format.Text == name)
+			{
+				return format;
+			}
+		}
+		return null;
+	}
+
+	internal int FindOrInsertAt(CellFormat7 value, int index)
+	{
+		bool wasMerged = value.IsMerged;
+		value.SetMerged(true);
+		for (int i = index + 1; i < Count; i++)
+		{
+			CellFormat7 format = (CellFormat7)base.InnerList[i];
+			if (value == format)
+			{
+				return i;
+			}
+			if (index != format.SheetIndex)
+			{
+				continue;
+			}
+			if (value.MatchesStyle(format))
+			{
+				return i;
+			}
+		}
+		CellFormat7 inserted = new CellFormat7(workbook);
+		inserted.CopyFrom(value);
+		inserted.SheetIndex = index;
+		base.InnerList.Add(inserted);
+		value.SetMerged(wasMerged);
+		return Count - 1;
+	}
+
+	internal int LastIndexOfRecord(CellFormat7 value)
+	{
+		for (int i = base.InnerList.Count - 1; i >= 16; i--)
+		{
+			if (value.MatchesStyle((CellFormat7)base.InnerList[i]))
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	public int UpsertRecord(CellFormat7 value)
+	{
+		if (value.SheetIndex > 0 && value.SheetIndex != 4095)
+		{
+			if (value.Workbook == workbook)
+			{
+				for (int i = value.SheetIndex + 1; i < InnerList.Count; i++)
+				{
+					CellFormat7 format = (CellFormat7)InnerList[i];
+					if (value == format)
+					{
+						return i;
+					}
+					if (value.SheetIndex == format.SheetIndex && value.MatchesStyle(format))
+					{
+						return i;
+					}
+				}
+				CellFormat7 copy = new CellFormat7(workbook);
+				copy.CopyFrom(value);
+				InnerList.Add(copy);
+				return InnerList.Count - 1;
+			}
+
+			CellFormat7 parent = value.Workbook.GetCellFormats()[value.SheetIndex];
+			bool parentFound = false;
+			int parentIndex = 0;
+			for (; parentIndex < InnerList.Count; parentIndex++)
+			{
+				CellFormat7 format = (CellFormat7)InnerList[parentIndex];
+				if (format != null && format.Text == parent.Text)
+				{
+					parentFound = true;
+					break;
+				}
+			}
+			if (!parentFound)
+			{
+				CellFormat7 parentCopy = new CellFormat7(workbook);
+				parentCopy.CopyFrom(parent);
+				parentCopy.SetText(parent.Text);
+				parentCopy.SetMerged(false);
+				InnerList.Add(parentCopy);
+				CellFormat7 child = new CellFormat7(workbook);
+				child.CopyFrom(value);
+				child.SetMerged(true);
+				child.SheetIndex = InnerList.Count - 1;
+				InnerList.Add(child);
+				return InnerList.Count - 1;
+			}
+			for (int i = parentIndex + 1; i < InnerList.Count; i++)
+			{
+				CellFormat7 format = (CellFormat7)InnerList[i];
+				if (value == format)
+				{
+					return i;
+				}
+				if (parentIndex == format.SheetIndex && value.MatchesStyle(format))
+				{
+					return i;
+				}
+			}
+			CellFormat7 inserted = new CellFormat7(workbook);
+			inserted.CopyFrom(value);
+			inserted.SheetIndex = parentIndex;
+			InnerList.Add(inserted);
+			return InnerList.Count - 1;
+		}
+
+		if (value.Text != null && value.Text != "")
+		{
+			bool found = false;
+			int styleIndex = 0;
+			for (; styleIndex < InnerList.Count; styleIndex++)
+			{
+				CellFormat7 format = (CellFormat7)InnerList[styleIndex];
+				if (format == null)
+				{
+					continue;
+				}
+				if (format == value || format.Text == value.Text)
+				{
+					if (format != value)
+					{
+						InnerList[styleIndex] = value;
+					}
+					found = true;
+					break;
+				}
+			}
+			if (!found)
+			{
+				value.SetMerged(false);
+				InnerList.Add(value);
+				CellFormat7 child = new CellFormat7(workbook);
+				child.CopyFrom(value);
+				child.SetMerged(true);
+				child.Flags = 0;
+				child.SheetIndex = InnerList.Count - 1;
+				InnerList.Add(child);
+				return InnerList.Count - 1;
+			}
+			int parentIndex = styleIndex;
+			value.SetMerged(true);
+			byte flags = value.Flags;
+			for (int i = styleIndex + 1; i < InnerList.Count; i++)
+			{
+				CellFormat7 format = (CellFormat7)InnerList[i];
+				if (format != null && format.SheetIndex == parentIndex && format.MatchesMask(value, flags))
+				{
+					value.SetMerged(false);
+					return i;
+				}
+			}
+			CellFormat7 inserted = new CellFormat7(workbook);
+			inserted.CopyFrom(value);
+			inserted.SetMerged(true);
+			inserted.Flags = 0;
+			inserted.SheetIndex = parentIndex;
+			InnerList.Add(inserted);
+			value.SetMerged(false);
+			value.Flags = flags;
+			return InnerList.Count - 1;
+		}
+
+		if (value.MatchesStyle((CellFormat7)InnerList[15]))
+		{
+			return 15;
+		}
+		for (int i = InnerList.Count - 1; i >= 16; i--)
+		{
+			CellFormat7 format = (CellFormat7)InnerList[i];
+			if (format.SheetIndex == 0 && value.MatchesStyle(format))
+			{
+				return i;
+			}
+		}
+		CellFormat7 added = new CellFormat7(workbook);
+		added.CopyFrom(value);
+		InnerList.Add(added);
+		return InnerList.Count - 1;
+	}
+
+	internal int AppendDetached(CellFormat7 item)
+	{
+		item.SetMerged(false);
+		base.InnerList.Add(item);
+		return Count - 1;
+	}
+
+	internal int FindOrAppendReference(CellFormat7 value)
+	{
+		value.SetMerged(false);
+		for (int i = 0; i < InnerList.Count; i++)
+		{
+			CellFormat7 format = (CellFormat7)InnerList[i];
+			if (format == null)
+			{
+				continue;
+			}
+			if (format == value)
+			{
+				return i;
+			}
+			if (format.Text == value.Text)
+			{
+				InnerList[i] = value;
+				return i;
+			}
+		}
+		InnerList.Add(value);
+		return Count - 1;
+	}
+
+	internal int FindOrAppendKey(CellFormat7 value)
+	{
+		value.SetMerged(false);
+		for (int i = 0; i < InnerList.Count; i++)
+		{
+			CellFormat7 format = (CellFormat7)InnerList[i];
+			if (format == null)
+			{
+				continue;
+			}
+			if (format == value || format.Text == value.Text)
+			{
+				return i;
+			}
+		}
+		InnerList.Add(value);
+		return Count - 1;
+	}
+
+	internal int FindOrAppendValue(CellFormat7 value)
+	{
+		value.SetMerged(false);
+		for (int i = 0; i < InnerList.Count; i++)
+		{
+			CellFormat7 format = (CellFormat7)InnerList[i];
+			if (format == null)
+			{
+				continue;
+			}
+			if (format == value)
+			{
+				return i;
+			}
+			if (format.Text == value.Text)
+			{
+				InnerList[i] = value;
+				return i;
+			}
+		}
+		InnerList.Add(value);
+		return Count - 1;
+	}
+
+	internal void CopyFrom(RecordCollection4 src)
+	{
+		for (int i = 0; i < src.Count; i++)
+		{
+			CellFormat7 copy = new CellFormat7(workbook);
+			CellFormat7 source = (CellFormat7)src.InnerList[i];
+			copy.CopyFrom(source);
+			copy.SetText(source.Text);
+			InnerList.Add(copy);
+		}
+	}
+
+	internal void InitializeHeaders()
+	{
+		for (int i = 0; i < 5; i++)
+		{
+			FontInfo2 font = new FontInfo2(workbook, null, false);
+			font.Index = i;
+			workbook.GetFonts().Add(font);
+		}
+	}
+
+	internal void BuildRecords()
+	{
+		for (int i = 0; i < 5; i++)
+		{
+			FontInfo2 font = new FontInfo2(workbook, null, false);
+			font.Index = i;
+			workbook.GetFonts().Add(font);
+		}
+
+		CellFormat7 format = new CellFormat7(workbook);
+		format.SetMerged(false);
+		format.SetText("");
+		format.Rules.Index = 0;
+		format.OutlineLevel = 0;
+		format.Flags = 252;
+		InnerList.Add(format);
+
+		for (int i = 0; i < 2; i++)
+		{
+			format = new CellFormat7(workbook);
+			format.SetMerged(false);
+			format.Rules.Index = 1;
+			format.OutlineLevel = 0;
+			format.Flags = 8;
+			InnerList.Add(format);
+		}
+
+		for (int i = 0; i < 2; i++)
+		{
+			format = new CellFormat7(workbook);
+			format.SetMerged(false);
+			format.Rules.Index = 2;
+			format.OutlineLevel = 0;
+			format.Flags = 8;
+			InnerList.Add(format);
+		}
+
+		for (int i = 0; i < 16; i++)
+		{
+			format = new CellFormat7(workbook);
+			format.Rules.Index = 0;
+			format.SetMerged(i == 10);
+			switch (i)
+			{
+			case 10:
+				format.Flags = 0;
+				break;
+			case 11:
+				format.OutlineLevel = 9;
+				format.SetText("");
+				format.Flags = 4;
+				break;
+			case 12:
+				format.OutlineLevel = 44;
+				format.SetText("");
+				format.Flags = 4;
+				break;
+			case 13:
+				format.OutlineLevel = 42;
+				format.SetText("");
+				format.Flags = 4;
+				break;
+			case 14:
+				format.OutlineLevel = 43;
+				format.SetText("");
+				format.Flags = 4;
+				break;
+			case 15:
+				format.OutlineLevel = 41;
+				format.SetText("");
+				format.Flags = 4;
+				break;
+			default:
+				format.Flags = 8;
+				break;
+			}
+			InnerList.Add(format);
+		}
+
+		for (int i = 0; i < InnerList.Count; i++)
+		{
+			format = (CellFormat7)InnerList[i];
+			if (format.GetText() != null && format.GetText() != "")
+			{
+				workbook.GetNamedStyles().Register(format);
+			}
+		}
+	}
+}

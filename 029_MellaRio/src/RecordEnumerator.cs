@@ -1,0 +1,93 @@
+using System;
+
+/// <summary>
+/// A maintainable record enumerator
+/// </summary>
+internal class RecordEnumerator
+{
+	private const string SharedStringsKey = "SharedStringTable";
+
+	internal Workbook2 table;
+
+	/// <summary>
+	/// Class constructor
+	/// </summary>
+	internal RecordEnumerator(Workbook2 workbook)
+	{
+		this.table = workbook;
+	}
+
+	internal bool HasMoreRecords
+	{
+		get
+		{
+			CompoundDocument2 storage = this.table.Sheets.GetStorage();
+			if (storage != null)
+			{
+				return storage.Root.ContainsKey(SharedStringsKey);
+			}
+
+			if (!this.table.Document.UsesStorage())
+			{
+				return false;
+			}
+
+			if (this.table.Sheets.GetStorage() != null)
+			{
+				return this.table.Sheets.GetStorage().Root.Find(SharedStringsKey) != null;
+			}
+
+			if (this.table.externalLinks == null)
+			{
+				return false;
+			}
+
+			foreach (LinkInfo link in this.table.externalLinks.items)
+			{
+				if (link.Text.Equals(SharedStringsKey))
+				{
+					return true;
+				}
+			}
+
+			return false;
+		}
+	}
+
+	internal bool IsEmptyRecord
+	{
+		get
+		{
+			this.table.Sheets.GetStorage();
+			return false;
+		}
+	}
+
+	internal void SetEmptyRecord(bool value)
+	{
+	}
+
+	internal void ResetRecords()
+	{
+		this.table.Document.SetUsesStorage(false);
+
+		CompoundDocument2 storage = this.table.Sheets.GetStorage();
+
+		if (storage == null)
+		{
+			return;
+		}
+
+		storage.Root.Remove(SharedStringsKey);
+		storage.Root.Remove(SharedStringsKey);
+		this.table.Sheets.GetEmbeddedItems().Clear();
+		this.table.Sheets.SetHasStorage(false);
+		this.table.Document.SetModified(false);
+
+		for (int i = 0; i < this.table.Sheets.Count; i++)
+		{
+			Worksheet2 sheet = this.table.Sheets.GetWorksheet(i);
+			sheet.Merges.Clear();
+		}
+	}
+}

@@ -1,0 +1,104 @@
+using System;
+
+internal class RecordGroup : RecordBase
+{
+	private RecordBase[] records;
+
+	internal RecordGroup()
+	{
+		base.eml(2174);
+	}
+
+	internal override void __n5feceb66ffc86f38d952786c(RecordWriter5 writer)
+	{
+		base.__n5feceb66ffc86f38d952786c(writer);
+		if (this.records != null)
+		{
+			RecordBase[] array = this.records;
+			for (int i = 0; i < array.Length; i++)
+			{
+				RecordBase record = array[i];
+				record.__n5feceb66ffc86f38d952786c(writer);
+			}
+		}
+	}
+
+	internal void WriteRecordList(SheetCellState state)
+	{
+		this.records = null;
+		ElementCollection3 elements = (ElementCollection3)state.Content();
+		this.emh(60);
+		this.emd = new byte[this.emg()];
+		int num = this.WriteHeader(state);
+		this.emd[num] = (byte)state.Depth();
+		num += 2;
+		if (state.Suppressed())
+		{
+			this.emd[num] = 1;
+		}
+		num += 4;
+		num += 8;
+		int count = elements.Count;
+		int elementCount = 0;
+		foreach (object item in elements)
+		{
+			if (item is Element2)
+			{
+				elementCount++;
+			}
+		}
+		count -= elementCount;
+		if (elements.IsActive())
+		{
+			count++;
+		}
+		Array.Copy(BitConverter.GetBytes(count), 0, this.emd, num, 4);
+		num += 4;
+		Array.Copy(BitConverter.GetBytes(elementCount), 0, this.emd, num, 4);
+		num += 4;
+		this.emd[num] = 8;
+		num++;
+		num += 5;
+		Array.Copy(BitConverter.GetBytes(-1), 0, this.emd, num, 4);
+		this.records = new RecordBase[count + elementCount];
+		int index = 0;
+		foreach (object item in elements)
+		{
+			if (!(item is Element2))
+			{
+				SubRecord record = new SubRecord();
+				record.ldu(state, item);
+				this.records[index++] = record;
+			}
+		}
+		if (elements.IsActive())
+		{
+			SubRecord record = new SubRecord();
+			record.ldu(state);
+			this.records[index++] = record;
+		}
+		foreach (object item in elements)
+		{
+			Element2 element = item as Element2;
+			if (element != null)
+			{
+				SubRecord record = new SubRecord();
+				record.ldu(state, element);
+				this.records[index++] = record;
+			}
+		}
+	}
+
+	private int WriteHeader(SheetCellState state)
+	{
+		this.emd[0] = 126;
+		this.emd[1] = 8;
+		this.emd[2] = 1;
+		CellRange7 range = state.Context().aolm().aecr();
+		Array.Copy(BitConverter.GetBytes(range.StartRow), 0, this.emd, 4, 2);
+		Array.Copy(BitConverter.GetBytes(range.StartColumn), 0, this.emd, 6, 2);
+		Array.Copy(BitConverter.GetBytes(range.EndRow), 0, this.emd, 8, 2);
+		Array.Copy(BitConverter.GetBytes(range.EndColumn), 0, this.emd, 10, 2);
+		return 12;
+	}
+}

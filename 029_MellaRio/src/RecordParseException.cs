@@ -1,0 +1,8 @@
+using System;
+
+internal class RecordParseException : Exception
+{
+    public RecordParseException()
+    {
+    }
+}

@@ -1,0 +1,11 @@
+internal class RecordWrapper : ExtendedFormat
+{
+    #region Constructor
+
+    internal RecordWrapper(SpreadsheetFactory factory, object parent)
+        : base(factory, parent)
+    {
+    }
+
+    #endregion
+}

@@ -1,0 +1,7 @@
+internal class RecordWrapper : XfRecordCollection
+{
+    internal RecordWrapper(ExcelObjectFactory sheets, object item)
+        : base(sheets, item)
+    {
+    }
+}

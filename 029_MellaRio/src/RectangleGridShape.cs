@@ -1,0 +1,36 @@
+internal class RectangleGridShape : ShapeRenderer3 {
+    internal RectangleGridShape(RenderContext context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
+    {
+    }
+
+    internal override void __n5feceb66ffc86f38d952786c()
+    {
+        float left = StartX;
+        float top = StartY;
+        System.Drawing.RectangleF widthBounds = Shape.OffsetBounds();
+        float width = widthBounds.Width;
+        System.Drawing.RectangleF heightBounds = Shape.OffsetBounds();
+        float height = heightBounds.Height;
+        System.Drawing.RectangleF rectangle = new System.Drawing.RectangleF(left, top, width, height);
+        System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
+        path.AddRectangle(rectangle);
+        System.Drawing.Brush brush = GeometryHelper3.mxo(Shape.LayoutHandler(), path);
+        System.Drawing.Drawing2D.SmoothingMode previousMode = Target.__nb17ef6d19c7a5b1ee83b907c();
+        Target.__n5feceb66ffc86f38d952786c(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
+        System.Drawing.Pen pen = GeometryHelper3.mxo(Shape.PaddingCalc());
+        if (!Shape.LayoutHandler().abqf())
+        {
+            Target.__n6b86b273ff34fce19d6b804e(brush, rectangle);
+        }
+
+        if (!Shape.PaddingCalc().aiey())
+        {
+            Target.__nd4735e3a265e16eee03f5971(pen, left, top, width, height);
+            Target.__n6b86b273ff34fce19d6b804e(pen, left + width / 8f, top, left + width / 8f, top + height);
+            Target.__n6b86b273ff34fce19d6b804e(pen, left, top + height / 8f, left + width, top + height / 8f);
+        }
+
+        base.RenderContent();
+        Target.__n5feceb66ffc86f38d952786c(previousMode);
+    }
+}

@@ -1,0 +1,26 @@
+/// <summary>
+/// Points 2 and 3 are assigned in crossed order, so the polygon joins the top-right corner to the
+/// bottom-left corner and forms an hourglass rather than a rectangle.
+/// </summary>
+internal class RectanglePolygonShape : ShapeRenderer4
+{
+	internal RectanglePolygonShape(Canvas canvas, float startX, float startY, Shape shape) : base(canvas, startX, startY, shape)
+	{
+	}
+
+	internal override System.Drawing.Drawing2D.GraphicsPath CreatePath(System.Drawing.RectangleF bounds)
+	{
+		float x = bounds.X;
+		float y = bounds.Y;
+		float width = bounds.Width;
+		float height = bounds.Height;
+		System.Drawing.PointF[] points = new System.Drawing.PointF[4];
+		points[0] = new System.Drawing.PointF(x, y);
+		points[1] = new System.Drawing.PointF(x + width, y);
+		points[3] = new System.Drawing.PointF(x + width, y + height);
+		points[2] = new System.Drawing.PointF(x, y + height);
+		System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
+		graphicsPath.AddPolygon(points);
+		return graphicsPath;
+	}
+}

@@ -1,0 +1,7 @@
+internal class ReferenceHolder : StyleCollection
+{
+    internal ReferenceHolder(NativeHandle handle, object parent)
+        : base(handle, parent)
+    {
+    }
+}

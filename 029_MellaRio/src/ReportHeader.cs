@@ -1,0 +1,6 @@
+internal class ReportHeader
+{
+    internal string Caption;
+
+    internal string Footer;
+}

@@ -1,0 +1,10 @@
+internal abstract class ResolverBase
+{
+    public SheetReader2 context = null;
+
+    public abstract NameReference ResolveReference(ref string name);
+
+    protected ResolverBase()
+    {
+    }
+}

@@ -1,0 +1,5 @@
+internal class ResultHolder
+{
+    internal Sequence Sequence;
+    internal object Tag;
+}

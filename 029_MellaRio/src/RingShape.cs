@@ -1,0 +1,33 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+internal class RingShape : ShapeRenderer2
+{
+    internal RingShape(RenderContext context, float x, float y, ShapeNode node)
+        : base(context, x, y, node)
+    {
+    }
+    internal override GraphicsPath
+__n5feceb66ffc86f38d952786c(RectangleF bounds)
+    {
+        float left = CurrentX, top = CurrentY;
+        float width = Item.apvl().Width, height = Item.apvl().Height;
+        float ratio = 0f;
+        if (Item.Cursor.aire.Count > 0)
+        {
+            ratio = Convert.ToSingle(((PathCommand)Item.Cursor.aire[0]).ayos()) /
+                21600f;
+        }
+        else
+        {
+            ratio = 0.25f;
+        }
+        GraphicsPath path = new GraphicsPath();
+        RectangleF ellipse = new RectangleF(left, top, width, height);
+        path.AddEllipse(ellipse);
+        ellipse.Inflate(-ratio * width, -ratio * height);
+        path.AddEllipse(ellipse);
+        return path;
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+
+internal class RoundingNumberFormatter : NumberPatternFormatter
+{
+    internal RoundingNumberFormatter(ColorParser colorParser, string numberFormat)
+        : base(colorParser, numberFormat)
+    { }
+
+    #region Overrides
+
+    protected override double adjustValue(double value)
+    {
+        return (Math.Round(value));
+    }
+
+    protected override char[] transform(char[] text, int[] escapePositions, int[] lastCharacters)
+    {
+        return (text);
+    }
+
+    protected override void handleSpecialCharacters(char[] text, int pos, int nextPos, SegmentBuilder builder)
+    {
+        state.SetIndex(-1);
+        while (pos < nextPos)
+        {
+            pos = handleDateCharacters(text, pos, nextPos, builder);
+        }
+
+        builder.CloseGroup(false, 0);
+    }
+    #endregion Overrides
+}

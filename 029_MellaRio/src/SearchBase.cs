@@ -1,0 +1,4 @@
+internal interface SearchBase
+{
+    int Find(string name, bool ignoreCase);
+}

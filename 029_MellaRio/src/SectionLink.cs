@@ -1,0 +1,20 @@
+internal class SectionLink : DrawingObject
+{
+    #region Constructors
+
+    internal SectionLink(ShapeCollection book)
+        : base(book, ShapeKind.Link, book)
+    {
+    }
+
+    #endregion
+
+    #region Methods
+
+    internal void LinkTo(SectionLink format, PropertyBag range)
+    {
+        CopyFrom(format, range);
+    }
+
+    #endregion
+}

@@ -1,0 +1,3 @@
+internal class SectorStream : NumberFormatCollection {
+    public SectorStream(SpreadsheetFactory factory, object parent) : base(factory, parent) { }
+}

@@ -1,0 +1,3 @@
+internal class SectorWriter : SectorWriterBase {
+    internal SectorWriter(SpreadsheetFactory factory, object parent) : base(factory, parent) { }
+}

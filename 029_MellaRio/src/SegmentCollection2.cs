@@ -1,0 +1,891 @@
+using System;
+using System.Collections;
+
+internal class SegmentCollection2 : CollectionBase
+{
+    private SheetContext _context;
+
+    internal SegmentCollection2(SheetContext context)
+    {
+        _context = context;
+    }
+
+    internal SheetContext GetOwner()
+    {
+        return _context;
+    }
+
+    public int AddItem(TokenKind3 kind, int left, int top, int width, int height)
+    {
+        Worksheet2 item = new Worksheet2(_context, kind);
+
+        InnerList.Add(item);
+        _context.GetStyles().Register(item.PageSetup());
+
+        if (_context.GetChartFlag() != ChartFlag.Legacy)
+        {
+            item.PageSetup().GetView().GetLayout().SetAlignment(Alignment5.None);
+            item.PageSetup().GetView().GetLayout().SetTop(top);
+            item.PageSetup().GetView().GetLayout().SetLeft(left);
+            item.PageSetup().GetView().GetLayout().SetWidth(width);
+            item.PageSetup().GetView().GetLayout().SetHeight(height);
+        }
+        else
+        {
+            item.PageSetup().GetView().GetLayout().SetAlignment(Alignment5.None);
+            item.PageSetup().GetView().GetLayout().SetTop(0);
+            item.PageSetup().GetView().GetLayout().SetLeft(0);
+            item.PageSetup().GetView().GetLayout().SetWidth(900);
+            item.PageSetup().GetView().GetLayout().SetHeight(600);
+        }
+        return Count - 1;
+    }
+
+    public int AddPositionedItem(TokenKind3 kind, int firstRow, int firstColumn, int lastRow, int lastColumn)
+    {
+        Worksheet2 item = new Worksheet2(_context, kind);
+
+        InnerList.Add(item);
+        _context.GetStyles().Register(item.PageSetup());
+
+        if (_context.GetChartFlag() != ChartFlag.Legacy)
+        {
+            item.PageSetup().SetCellRegion(firstRow, firstColumn, lastRow, lastColumn);
+        }
+        else
+        {
+            item.PageSetup().GetView().GetLayout().SetAlignment(Alignment5.None);
+            item.PageSetup().GetView().GetLayout().SetTop(0);
+            item.PageSetup().GetView().GetLayout().SetLeft(0);
+            item.PageSetup().GetView().GetLayout().SetWidth(900);
+            item.PageSetup().GetView().GetLayout().SetHeight(600);
+        }
+        return Count - 1;
+    }
+
+    public Worksheet2 this[int index]
+    {
+        get { return (Worksheet2)InnerList[index]; }
+    }
+
+    internal void RenderItems()
+    {
+        foreach (Worksheet2 sheet in this)
+        {
+            foreach (SheetCell cell in sheet.Cells())
+            {
+                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                    cell.FormulaObject().Dispose();
+
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                    cell.DisplayFormulaObject().Dispose();
+
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                    cell.ArrayFormulaObject().Dispose();
+            }
+        }
+    }
+
+    internal void RenderItemsTo(int row, int column, SheetContext context, bool adjust)
+    {
+        byte[] data = null;
+        foreach (Worksheet2 sheet in this)
+        {
+            foreach (SheetCell cell in sheet.Cells())
+            {
+                object raw = cell.RawValue();
+                if (raw is byte[])
+                {
+                    data = (byte[])raw;
+                    BinaryFieldCodec.WriteFields(context, adjust, row, column, 0, 0, -1, -1, data);
+                }
+
+                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                {
+                    data = cell.FormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteFields(context, adjust, row, column, 0, 0, -1, -1, data);
+                    if (cell.FormulaObject().GetReferenceList() != null && cell.FormulaObject().HasReferenceList())
+                        cell.FormulaObject().SetReferenceList(null);
+                }
+
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.DisplayFormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteFields(context, adjust, row, column, 0, 0, -1, -1, data);
+                    if (cell.DisplayFormulaObject().GetReferenceList() != null && cell.DisplayFormulaObject().HasReferenceList())
+                        cell.DisplayFormulaObject().SetReferenceList(null);
+                }
+
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.ArrayFormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteFields(context, adjust, row, column, 0, 0, -1, -1, data);
+                }
+            }
+        }
+    }
+
+    internal void Reset(SegmentCollection2 source, int row, int column, int count)
+    {
+    }
+
+    internal void RenderItemsWithOffset(int row, int column, SheetContext context, bool adjust)
+    {
+        byte[] data = null;
+        foreach (Worksheet2 sheet in this)
+        {
+            foreach (SheetCell cell in sheet.Cells())
+            {
+                object raw = cell.RawValue();
+                if (raw is byte[])
+                {
+                    data = (byte[])raw;
+                    BinaryFieldCodec.WriteFieldsChecked(context, adjust, row, column, 0, 0, -1, -1, data);
+                }
+
+                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                {
+                    data = cell.FormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteFieldsChecked(context, adjust, row, column, 0, 0, -1, -1, data);
+                }
+
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.DisplayFormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteFieldsChecked(context, adjust, row, column, 0, 0, -1, -1, data);
+                }
+
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.ArrayFormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteFieldsChecked(context, adjust, row, column, 0, 0, -1, -1, data);
+                }
+            }
+        }
+    }
+
+    internal void RenderItemsWithAnchor(CellRange7 range, int index, Anchor4 anchor, SheetContext context, bool adjust)
+    {
+        byte[] data = null;
+        foreach (Worksheet2 sheet in this)
+        {
+            foreach (SheetCell cell in sheet.Cells())
+            {
+                object raw = cell.RawValue();
+                if (raw is byte[])
+                {
+                    data = (byte[])raw;
+                    BinaryFieldCodec.DispatchWrite(range, index, anchor, context, adjust, data, -1, -1, 0, 0, 0, 0);
+                }
+
+                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                {
+                    data = cell.FormulaObject().GetBytes();
+                    BinaryFieldCodec.DispatchWrite(range, index, anchor, context, adjust, data, -1, -1, 0, 0, 0, 0);
+                }
+
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.DisplayFormulaObject().GetBytes();
+                    BinaryFieldCodec.DispatchWrite(range, index, anchor, context, adjust, data, -1, -1, 0, 0, 0, 0);
+                }
+
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.ArrayFormulaObject().GetBytes();
+                    BinaryFieldCodec.DispatchWrite(range, index, anchor, context, adjust, data, -1, -1, 0, 0, 0, 0);
+                }
+            }
+        }
+    }
+
+    internal void ExportItems(Hashtable table)
+    {
+        byte[] data = null;
+        foreach (Worksheet2 sheet in this)
+        {
+            foreach (SheetCell cell in sheet.Cells())
+            {
+                object raw = cell.RawValue();
+                if (raw is byte[])
+                {
+                    data = (byte[])raw;
+                    BinaryFieldCodec.WriteHashtable(data, -1, -1, table, _context.GetCodecState());
+                }
+
+                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                {
+                    data = cell.FormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteHashtable(data, -1, -1, table, _context.GetCodecState());
+                }
+
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.DisplayFormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteHashtable(data, -1, -1, table, _context.GetCodecState());
+                }
+
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.ArrayFormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteHashtable(data, -1, -1, table, _context.GetCodecState());
+                }
+            }
+        }
+    }
+
+    internal bool ContainsValue(int value)
+    {
+        byte[] data = null;
+        foreach (Worksheet2 sheet in this)
+        {
+            foreach (SheetCell cell in sheet.Cells())
+            {
+                object raw = cell.RawValue();
+                if (raw is byte[])
+                {
+                    data = (byte[])raw;
+                    if (BinaryFieldCodec.ReadBooleanAt(data, -1, -1, value, _context.GetCodecState()))
+                        return true;
+                }
+
+                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                {
+                    data = cell.FormulaObject().GetBytes();
+                    if (BinaryFieldCodec.ReadBooleanAt(data, -1, -1, value, _context.GetCodecState()))
+                        return true;
+                }
+
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.DisplayFormulaObject().GetBytes();
+                    if (BinaryFieldCodec.ReadBooleanAt(data, -1, -1, value, _context.GetCodecState()))
+                        return true;
+                }
+
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.ArrayFormulaObject().GetBytes();
+                    if (BinaryFieldCodec.ReadBooleanAt(data, -1, -1, value, _context.GetCodecState()))
+                        return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    internal bool HasSortedMatch(SortedList list)
+    {
+        byte[] data = null;
+        foreach (Worksheet2 sheet in this)
+        {
+            foreach (SheetCell cell in sheet.Cells())
+            {
+                object raw = cell.RawValue();
+                if (raw is byte[])
+                {
+                    data = (byte[])raw;
+                    BinaryFieldCodec.WriteSortedList(data, -1, -1, list, _context.GetCodecState());
+                }
+
+                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                {
+                    data = cell.FormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteSortedList(data, -1, -1, list, _context.GetCodecState());
+                }
+
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.DisplayFormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteSortedList(data, -1, -1, list, _context.GetCodecState());
+                }
+
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.ArrayFormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteSortedList(data, -1, -1, list, _context.GetCodecState());
+                }
+            }
+        }
+        return false;
+    }
+
+    internal bool HasFlaggedMatch(bool[] flags)
+    {
+        byte[] data = null;
+        foreach (Worksheet2 sheet in this)
+        {
+            foreach (SheetCell cell in sheet.Cells())
+            {
+                object raw = cell.RawValue();
+                if (raw is byte[])
+                {
+                    data = (byte[])raw;
+                    BinaryFieldCodec.WriteBooleans(data, -1, -1, flags, _context.GetCodecState());
+                }
+
+                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                {
+                    data = cell.FormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteBooleans(data, -1, -1, flags, _context.GetCodecState());
+                }
+
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.DisplayFormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteBooleans(data, -1, -1, flags, _context.GetCodecState());
+                }
+
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                {
+                    data = cell.ArrayFormulaObject().GetBytes();
+                    BinaryFieldCodec.WriteBooleans(data, -1, -1, flags, _context.GetCodecState());
+                }
+            }
+        }
+        return false;
+    }
+
+    internal void AppendItem(Worksheet2 item)
+    {
+        InnerList.Add(item);
+    }
+
+    internal void RemoveItem(Worksheet2 item)
+    {
+        InnerList.Remove(item);
+    }
+
+    internal void RemoveAllItems()
+    {
+        InnerList.Clear();
+    }
+
+    internal static bool IsSelectableKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Default3:
+            case TokenKind3.Default6:
+            case TokenKind3.Margin3:
+            case TokenKind3.Margin6:
+            case TokenKind3.Spacing3:
+            case TokenKind3.Spacing7:
+            case TokenKind3.Cell3:
+            case TokenKind3.Cell6:
+            case TokenKind3.Range3:
+            case TokenKind3.Range6:
+            case TokenKind3.Filter3:
+            case TokenKind3.Filter6:
+            case TokenKind3.Shape3:
+            case TokenKind3.Shape6:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsNumericCode(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Default4:
+            case TokenKind3.Default5:
+            case TokenKind3.Default6:
+            case TokenKind3.Margin4:
+            case TokenKind3.Margin5:
+            case TokenKind3.Margin6:
+            case TokenKind3.Print2:
+            case TokenKind3.Spacing4:
+            case TokenKind3.Spacing5:
+            case TokenKind3.Spacing6:
+            case TokenKind3.Spacing7:
+            case TokenKind3.Cell1:
+            case TokenKind3.Cell2:
+            case TokenKind3.Cell3:
+            case TokenKind3.Cell4:
+            case TokenKind3.Cell5:
+            case TokenKind3.Cell6:
+            case TokenKind3.Cell7:
+            case TokenKind3.Range1:
+            case TokenKind3.Range2:
+            case TokenKind3.Range3:
+            case TokenKind3.Range4:
+            case TokenKind3.Range5:
+            case TokenKind3.Range6:
+            case TokenKind3.Range7:
+            case TokenKind3.Filter7:
+            case TokenKind3.Border2:
+            case TokenKind3.Border5:
+            case TokenKind3.Shape1:
+            case TokenKind3.Shape2:
+            case TokenKind3.Shape3:
+            case TokenKind3.Shape4:
+            case TokenKind3.Shape5:
+            case TokenKind3.Shape6:
+            case TokenKind3.Shape7:
+            case TokenKind3.High1:
+            case TokenKind3.High2:
+            case TokenKind3.High3:
+            case TokenKind3.High4:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool AreEquivalent(TokenKind3 first, TokenKind3 second)
+    {
+        if (first == second)
+            return true;
+
+        switch (first)
+        {
+            case TokenKind3.Default1:
+            case TokenKind3.Default2:
+            case TokenKind3.Default3:
+            case TokenKind3.Default4:
+            case TokenKind3.Default5:
+            case TokenKind3.Default6:
+                return IsDefaultKind(second);
+            case TokenKind3.Margin1:
+            case TokenKind3.Margin2:
+            case TokenKind3.Margin3:
+            case TokenKind3.Margin4:
+            case TokenKind3.Margin5:
+            case TokenKind3.Margin6:
+                return IsMarginKind(second);
+            case TokenKind3.Print1:
+            case TokenKind3.Print2:
+                return IsPrintKind(second);
+            case TokenKind3.Spacing1:
+            case TokenKind3.Spacing2:
+            case TokenKind3.Spacing3:
+            case TokenKind3.Spacing4:
+            case TokenKind3.Spacing5:
+            case TokenKind3.Spacing6:
+            case TokenKind3.Spacing7:
+                return second >= TokenKind3.Spacing1 && second <= TokenKind3.Spacing7;
+            case TokenKind3.Cell1:
+            case TokenKind3.Cell2:
+            case TokenKind3.Cell3:
+            case TokenKind3.Cell4:
+            case TokenKind3.Cell5:
+            case TokenKind3.Cell6:
+            case TokenKind3.Cell7:
+                return second >= TokenKind3.Cell1 && second <= TokenKind3.Cell7;
+            case TokenKind3.Range1:
+            case TokenKind3.Range2:
+            case TokenKind3.Range3:
+            case TokenKind3.Range4:
+            case TokenKind3.Range5:
+            case TokenKind3.Range6:
+            case TokenKind3.Range7:
+                return second >= TokenKind3.Range1 && second <= TokenKind3.Range7;
+            case TokenKind3.Format1:
+            case TokenKind3.Format2:
+                return IsFormatKind(second);
+            case TokenKind3.Filter1:
+            case TokenKind3.Filter2:
+            case TokenKind3.Filter3:
+            case TokenKind3.Filter4:
+            case TokenKind3.Filter5:
+            case TokenKind3.Filter6:
+            case TokenKind3.Filter7:
+                return IsFilterKind(second);
+            case TokenKind3.Border1:
+            case TokenKind3.Border2:
+            case TokenKind3.Border3:
+            case TokenKind3.Border4:
+            case TokenKind3.Border5:
+            case TokenKind3.Border6:
+                return IsBorderKind(second);
+            case TokenKind3.Shape1:
+            case TokenKind3.Shape2:
+            case TokenKind3.Shape3:
+            case TokenKind3.Shape4:
+            case TokenKind3.Shape5:
+            case TokenKind3.Shape6:
+            case TokenKind3.Shape7:
+                return second >= TokenKind3.Shape1 && second <= TokenKind3.Shape7;
+            case TokenKind3.Group1:
+            case TokenKind3.Group2:
+            case TokenKind3.Group3:
+                return IsGroupKind(second);
+            case TokenKind3.Link1:
+            case TokenKind3.Link2:
+            case TokenKind3.Link3:
+            case TokenKind3.Link4:
+            case TokenKind3.Link5:
+                return IsLinkKind(second);
+            case TokenKind3.Visible1:
+            case TokenKind3.Visible2:
+            case TokenKind3.Visible3:
+            case TokenKind3.Visible4:
+                return IsVisibleKind(second);
+            case TokenKind3.High1:
+            case TokenKind3.High2:
+            case TokenKind3.High3:
+            case TokenKind3.High4:
+                return IsHighKind(second);
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsInRange(TokenKind3 kind, TokenKind3 other)
+    {
+        if (kind == other)
+            return true;
+
+        if (IsNumericCode(kind))
+            throw new ArgumentException();
+
+        switch (kind)
+        {
+            case TokenKind3.Default1:
+            case TokenKind3.Default2:
+            case TokenKind3.Default3:
+            case TokenKind3.Spacing1:
+            case TokenKind3.Spacing2:
+            case TokenKind3.Spacing3:
+            case TokenKind3.Filter1:
+            case TokenKind3.Filter2:
+            case TokenKind3.Filter3:
+            case TokenKind3.Filter4:
+            case TokenKind3.Filter5:
+            case TokenKind3.Filter6:
+            case TokenKind3.Link1:
+            case TokenKind3.Link2:
+            case TokenKind3.Link3:
+            case TokenKind3.Link4:
+            case TokenKind3.Link5:
+                switch (other)
+                {
+                    case TokenKind3.Default1:
+                    case TokenKind3.Default2:
+                    case TokenKind3.Default3:
+                    case TokenKind3.Spacing1:
+                    case TokenKind3.Spacing2:
+                    case TokenKind3.Spacing3:
+                    case TokenKind3.Filter1:
+                    case TokenKind3.Filter2:
+                    case TokenKind3.Filter3:
+                    case TokenKind3.Filter4:
+                    case TokenKind3.Filter5:
+                    case TokenKind3.Filter6:
+                    case TokenKind3.Link1:
+                    case TokenKind3.Link2:
+                    case TokenKind3.Link3:
+                    case TokenKind3.Link4:
+                    case TokenKind3.Link5:
+                        return true;
+                    default:
+                        return false;
+                }
+            case TokenKind3.Margin1:
+            case TokenKind3.Margin2:
+            case TokenKind3.Margin3:
+                return other == TokenKind3.Margin1 || other == TokenKind3.Margin2 || other == TokenKind3.Margin3;
+            case TokenKind3.Format1:
+            case TokenKind3.Format2:
+                return other == TokenKind3.Format1 || other == TokenKind3.Format2;
+            case TokenKind3.Border1:
+            case TokenKind3.Border3:
+            case TokenKind3.Border6:
+                return other == TokenKind3.Border1 || other == TokenKind3.Border3 || other == TokenKind3.Border6;
+            case TokenKind3.Group1:
+            case TokenKind3.Group2:
+                return other == TokenKind3.Group1 || other == TokenKind3.Group2;
+            case TokenKind3.Group3:
+                return other == TokenKind3.Group3;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsBorderKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Border1:
+            case TokenKind3.Border2:
+            case TokenKind3.Border3:
+            case TokenKind3.Border4:
+            case TokenKind3.Border5:
+            case TokenKind3.Border6:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsTextKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Format1:
+            case TokenKind3.Format2:
+            case TokenKind3.Border1:
+            case TokenKind3.Border2:
+            case TokenKind3.Border3:
+            case TokenKind3.Border4:
+            case TokenKind3.Border5:
+            case TokenKind3.Border6:
+                return false;
+            default:
+                return true;
+        }
+    }
+
+    internal static bool IsHighKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.High1:
+            case TokenKind3.High2:
+            case TokenKind3.High3:
+            case TokenKind3.High4:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsFixedKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Default4:
+            case TokenKind3.Spacing4:
+            case TokenKind3.Cell7:
+            case TokenKind3.Range7:
+            case TokenKind3.Filter7:
+            case TokenKind3.Shape7:
+            case TokenKind3.High1:
+            case TokenKind3.High2:
+            case TokenKind3.High3:
+            case TokenKind3.High4:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsSpacingKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Margin1:
+            case TokenKind3.Margin2:
+            case TokenKind3.Margin3:
+            case TokenKind3.Margin4:
+            case TokenKind3.Margin5:
+            case TokenKind3.Margin6:
+            case TokenKind3.Spacing1:
+            case TokenKind3.Spacing2:
+            case TokenKind3.Spacing3:
+            case TokenKind3.Spacing4:
+            case TokenKind3.Spacing5:
+            case TokenKind3.Spacing6:
+            case TokenKind3.Spacing7:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsMarginKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Margin1:
+            case TokenKind3.Margin2:
+            case TokenKind3.Margin3:
+            case TokenKind3.Margin4:
+            case TokenKind3.Margin5:
+            case TokenKind3.Margin6:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsLayoutKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Default2:
+            case TokenKind3.Default5:
+            case TokenKind3.Margin2:
+            case TokenKind3.Margin5:
+            case TokenKind3.Spacing2:
+            case TokenKind3.Spacing6:
+            case TokenKind3.Cell2:
+            case TokenKind3.Cell5:
+            case TokenKind3.Range2:
+            case TokenKind3.Range5:
+            case TokenKind3.Filter2:
+            case TokenKind3.Filter5:
+            case TokenKind3.Shape2:
+            case TokenKind3.Shape5:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsHiddenKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Margin4:
+            case TokenKind3.Margin5:
+            case TokenKind3.Margin6:
+            case TokenKind3.Spacing4:
+            case TokenKind3.Spacing5:
+            case TokenKind3.Spacing6:
+            case TokenKind3.Spacing7:
+            case TokenKind3.Cell1:
+            case TokenKind3.Cell2:
+            case TokenKind3.Cell3:
+            case TokenKind3.Cell4:
+            case TokenKind3.Cell5:
+            case TokenKind3.Cell6:
+            case TokenKind3.Cell7:
+            case TokenKind3.Range1:
+            case TokenKind3.Range2:
+            case TokenKind3.Range3:
+            case TokenKind3.Range4:
+            case TokenKind3.Range5:
+            case TokenKind3.Range6:
+            case TokenKind3.Range7:
+            case TokenKind3.Shape1:
+            case TokenKind3.Shape2:
+            case TokenKind3.Shape3:
+            case TokenKind3.Shape4:
+            case TokenKind3.Shape5:
+            case TokenKind3.Shape6:
+            case TokenKind3.Shape7:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsLinkKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Link1:
+            case TokenKind3.Link2:
+            case TokenKind3.Link3:
+            case TokenKind3.Link4:
+            case TokenKind3.Link5:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsStyleKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Print1:
+            case TokenKind3.Print2:
+            case TokenKind3.Link1:
+            case TokenKind3.Link2:
+            case TokenKind3.Link3:
+            case TokenKind3.Link4:
+            case TokenKind3.Link5:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsFormatKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Format1:
+            case TokenKind3.Format2:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsFilterKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Filter1:
+            case TokenKind3.Filter2:
+            case TokenKind3.Filter3:
+            case TokenKind3.Filter4:
+            case TokenKind3.Filter5:
+            case TokenKind3.Filter6:
+            case TokenKind3.Filter7:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsGroupKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Group1:
+            case TokenKind3.Group2:
+            case TokenKind3.Group3:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsDefaultKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Default1:
+            case TokenKind3.Default2:
+            case TokenKind3.Default3:
+            case TokenKind3.Default4:
+            case TokenKind3.Default5:
+            case TokenKind3.Default6:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsPrintKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Print1:
+            case TokenKind3.Print2:
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    internal static bool IsVisibleKind(TokenKind3 kind)
+    {
+        switch (kind)
+        {
+            case TokenKind3.Visible1:
+            case TokenKind3.Visible2:
+            case TokenKind3.Visible3:
+            case TokenKind3.Visible4:
+                return true;
+            default:
+                return false;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+#pragma warning disable
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+/// <summary>
+/// A rectangle split by two dividers at 1/8 and 7/8 of its width, with text in the middle area.
+/// </summary>
+internal class SegmentedBar : ShapeRenderer2
+{
+	internal SegmentedBar(RenderContext context, float x, float y, ShapeNode node)
+		: base(context, x, y, node)
+	{
+	}
+
+	internal override void Render()
+	{
+		float x = CurrentX;
+		float y = CurrentY;
+		float width = Item.GetBounds().Width;
+		float height = Item.GetBounds().Height;
+		RectangleF rect = new RectangleF(x, y, width, height);
+		SmoothingMode smoothingMode = Canvas.GetSmoothingMode();
+		// The previous smoothing mode is restored at the end of Render, after the text is drawn.
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
+		GraphicsPath graphicsPath = new GraphicsPath();
+		graphicsPath.AddRectangle(rect);
+		Brush brush = PaintFactory.CreateBrush(Item.GetFill(), graphicsPath);
+		Pen pen = PaintFactory.CreatePen(Item.GetLine());
+		if (!Item.GetFill().IsEmpty())
+		{
+			Canvas.FillRectangle(brush, rect);
+		}
+		if (!Item.GetLine().IsEmpty())
+		{
+			Canvas.DrawRectangle(pen, x, y, width, height);
+			Canvas.DrawLine(pen, x + width / 8f, y, x + width / 8f, y + height);
+			Canvas.DrawLine(pen, x + 7f * width / 8f, y, x + 7f * width / 8f, y + height);
+		}
+		RenderItem();
+		Canvas.SetSmoothingMode(smoothingMode);
+	}
+
+	internal override void RenderItem()
+	{
+		Canvas.Reset();
+		// The text box spans 3/4 of the width and is later moved right by 1/8, so it fills the
+		// middle segment between the dividers; for a width of 80 it runs from 10 to 70.
+		RectangleF rectangleF = new RectangleF(Item.GetBounds().X, Item.GetBounds().Y, Item.GetBounds().Width * 3f / 4f, Item.GetBounds().Height);
+		if (!Item.GetLine().IsEmpty())
+		{
+			rectangleF.Inflate(0f - Item.GetLine().GetWidth() / 2f, 0f - Item.GetLine().GetWidth() / 2f);
+		}
+		float num = PaintFactory.GetIndent(Item.GetFont());
+		if (Item.GetHorizontalAlignment() == ShapeKind2.Left || Item.GetHorizontalAlignment() == ShapeKind2.Distributed)
+		{
+			rectangleF.X += num;
+		}
+		else if (Item.GetHorizontalAlignment() == ShapeKind2.General || Item.GetHorizontalAlignment() == ShapeKind2.Right)
+		{
+			rectangleF.Width -= num;
+		}
+		rectangleF.X += (float)Item.GetMargins().GetLeft() + Item.GetWidth() / 8f;
+		rectangleF.Y += (float)Item.GetMargins().GetTop();
+		// When the box is shorter than one line of text, it is grown to the font height around its
+		// centre; for a height 10 and font 16 it moves up by 3.
+		if (rectangleF.Height < Item.GetFont().Height)
+		{
+			float num3 = ((float)Item.GetFont().Height - rectangleF.Height) / 2f;
+			rectangleF = new RectangleF(rectangleF.X, rectangleF.Y - num3, rectangleF.Width, Item.GetFont().Height);
+		}
+		PaintFactory.DrawText(Canvas, Item, rectangleF, Item.GetText(), Item.GetTextFill(), Item.GetFont(), Item.GetVerticalAlignment(), Item.GetHorizontalAlignment(), Item.GetTextDirection());
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Holds a color kind together with an untyped owner reference.
+/// </summary>
+internal class SessionState
+{
+	private ColorKind color;
+
+	private object owner;
+}

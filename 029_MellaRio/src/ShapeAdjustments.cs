@@ -1,0 +1,8 @@
+internal class ShapeAdjustments {
+    public System.Collections.ArrayList Values;
+
+    internal ShapeAdjustments()
+    {
+        Values = new System.Collections.ArrayList();
+    }
+}

@@ -1,0 +1,7 @@
+internal class ShapeFillAdapter : XfCollection
+{
+    internal ShapeFillAdapter(ServiceHandle handle, object parent)
+        : base(handle, parent)
+    {
+    }
+}

@@ -1,0 +1,51 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+internal class ShapeItemPainter : ShapeRenderer4 {
+internal ShapeItemPainter(Canvas canvas, float startX, float startY, Shape shape) : base(canvas, startX, startY, shape) { }
+
+private static void DrawFrame(Canvas canvas, Shape shape) {
+    if (!shape.getSelectionHandler().isEmpty()) {
+        GraphicsPath a = new GraphicsPath();
+        a.AddRectangle(shape.getBoundsRect());
+        Brush b = GraphicsHelper.CreateFillBrushForPath(shape.getSelectionHandler(), a);
+        canvas.FillRectangle(b, shape.getBoundsRect());
+    }
+    // Arrow heads are cleared while the pen is built so the ellipse outline carries none, then
+    // restored so the border keeps them.
+    if (!shape.getBorder().isHidden()) {
+        PaperSize2 c = shape.getBorder().getBeginArrow();
+        PaperSize2 d = shape.getBorder().getEndArrow();
+        shape.getBorder().setBeginArrow(default(PaperSize2));
+        shape.getBorder().setEndArrow(default(PaperSize2));
+        Pen e = GraphicsHelper.CreatePen(shape.getBorder());
+        canvas.DrawEllipse(e, shape.getX(), shape.getY(), shape.getWidth(), shape.getHeight());
+        shape.getBorder().setBeginArrow(c);
+        shape.getBorder().setEndArrow(d);
+    }
+}
+
+internal override void ArrangeContent() {
+    DrawFrame(Canvas, Shape);
+    RectangleF a = Shape.getBoundsRect();
+    // Shrinks the text area by half the border weight so the label stays inside the stroke.
+    if (!Shape.getBorder().isHidden()) {
+        a.Inflate(-(Shape.getBorder().getWeight() / 2F), -(Shape.getBorder().getWeight() / 2F));
+    }
+    float b = GraphicsHelper.GetFontScale(Shape.getFont());
+    if (Shape.getStartCap() == ShapeStyleKind.Left || Shape.getStartCap() == ShapeStyleKind.Distributed) {
+        a.X += b;
+    } else if (Shape.getStartCap() == ShapeStyleKind.General || Shape.getStartCap() == ShapeStyleKind.Right) {
+        a.Width -= b + 5F;
+    }
+    a.X += (float)Shape.getTextOffset().getOffsetX();
+    a.Y += (float)Shape.getTextOffset().getOffsetY();
+    // A box shorter than one line of the font is grown to the font height, kept centred on its old
+    // middle.
+    if (a.Height < Shape.getFont().Height) {
+        float c = (Shape.getFont().Height - a.Height) / 2F;
+        a = new RectangleF(a.X, a.Y - c, a.Width, Shape.getFont().Height);
+    }
+    GraphicsHelper.DrawTextInBounds(Canvas, Shape, a, Shape.getLabel(), Shape.getAlignment(), Shape.getFont(), Shape.getColor(), Shape.getStartCap(), Shape.getEndCap());
+}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+internal class ShapeList : List<PivotCacheFieldInfo>
+{
+    public void AddShape(PivotCacheFieldInfo shape)
+    {
+        Add(shape);
+    }
+}

@@ -1,0 +1,1157 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+
+internal class ShapeNode : ConverterContext
+{
+    private Font font = PaintFactory.DefaultFont;
+
+    private Color foreColor = Color.Black;
+
+    private ShapeKind2 startKind = ShapeKind2.Standard;
+
+    private ShapeKind2 endKind = ShapeKind2.Extended;
+
+    private ResizeMode resizeMode = ResizeMode.Both;
+
+    private float width;
+
+    private float height;
+
+    private float x;
+
+    private float y;
+
+    private ShapeCollection2 collection;
+
+    private bool enabled = true;
+
+    private string text = "";
+
+    private ArrayList segments = new ArrayList();
+
+    private float marginLeft;
+
+    private float marginTop;
+
+    private float marginRight;
+
+    private float marginBottom;
+
+    private Brush2 brush;
+
+    private PointF anchor = PointF.Empty;
+
+    /// <summary>
+    /// PrimaryList, SecondaryList and Items start empty rather than null, so callers can enumerate
+    /// them without checking.
+    /// </summary>
+    private IList primaryList = new ArrayList();
+
+    private IList secondaryList = new ArrayList();
+
+    private string caption = "";
+
+    private int rotation;
+
+    private int index;
+
+    public int Level = 1;
+
+    public ArrayList Items = new ArrayList();
+
+    public PointF StartPoint = PointF.Empty;
+
+    public PointF EndPoint = PointF.Empty;
+
+    private bool boundsDirty = true;
+
+    private bool isChecked;
+
+    private bool highlighted;
+
+    private FillSource fill;
+
+    private BorderStyle border;
+
+    private Pen2 pen;
+
+    private ShapeStyle2 style;
+
+    private TextLabel4 label;
+
+    private Marker marker;
+
+    public ShapeNode Parent;
+
+    public bool Embedded;
+
+    public bool RenderAsImage;
+
+    public bool Linked;
+
+    public SheetModel Exporter;
+
+    public BorderSettings BorderSettings;
+
+    private RectangleF outerBounds;
+
+    public CursorShape Cursor;
+
+    private ShapeData kind;
+
+    private Hyperlink hyperlink;
+
+    private CommandId command;
+
+    private RenderContext context;
+
+    /// <summary>
+    /// Fill and border are always created here, so ComputeBounds can read border.Width without a
+    /// null check. Collection may be null when the single-argument constructor is used.
+    /// </summary>
+    public ShapeNode(ShapeCollection2 collection, ShapeData kind)
+    {
+        this.collection = collection;
+        this.kind = kind;
+        fill = new FillSource(this);
+        border = new BorderStyle(this);
+    }
+
+    public ShapeNode(ShapeData kind)
+        : this((ShapeCollection2)null, kind)
+    {
+    }
+
+    internal Pen2 Pen
+    {
+        get { return pen; }
+        set { pen = value; }
+    }
+
+    internal ShapeStyle2 Style
+    {
+        get { return style; }
+        set { style = value; }
+    }
+
+    internal TextLabel4 Label
+    {
+        get { return label; }
+        set { label = value; }
+    }
+
+    internal Marker Marker
+    {
+        get { return marker; }
+        set { marker = value; }
+    }
+
+    public ShapeCollection2 Collection
+    {
+        get { return collection; }
+    }
+
+    public ShapeData Kind
+    {
+        get { return kind; }
+    }
+
+    public float Width
+    {
+        get { return width; }
+        set { width = value; }
+    }
+
+    public float Height
+    {
+        get { return height; }
+        set { height = value; }
+    }
+
+    public float X
+    {
+        get { return x; }
+        set { x = value; }
+    }
+
+    public float Y
+    {
+        get { return y; }
+        set { y = value; }
+    }
+
+    /// <summary>
+    /// Keeps rotation within 0 to 360. For example, -90 becomes 270 and 450 becomes 90. 360 itself
+    /// is kept as 360, and a negative multiple of 360 such as -360 becomes 360 rather than 0.
+    /// </summary>
+    public int Rotation
+    {
+        get { return rotation; }
+        set
+        {
+            if (value < 0)
+            {
+                rotation = 360 + value % 360;
+            }
+            else if (value <= 360)
+            {
+                rotation = value;
+            }
+            else
+            {
+                rotation = value % 360;
+            }
+        }
+    }
+
+    public RectangleF Bounds
+    {
+        get { return new RectangleF(x, y, width, height); }
+    }
+
+    public FillSource Fill
+    {
+        get { return fill; }
+        set { fill = value; }
+    }
+
+    public BorderStyle Border
+    {
+        get { return border; }
+        set { border = value; }
+    }
+
+    public Font Font
+    {
+        get { return font; }
+        set { font = value; }
+    }
+
+    public Color ForeColor
+    {
+        get { return foreColor; }
+        set { foreColor = value; }
+    }
+
+    public ShapeKind2 StartKind
+    {
+        get { return startKind; }
+        set { startKind = value; }
+    }
+
+    public ShapeKind2 EndKind
+    {
+        get { return endKind; }
+        set { endKind = value; }
+    }
+
+    public Brush2 Brush
+    {
+        get { return brush; }
+        set { brush = value; }
+    }
+
+    public ResizeMode ResizeMode
+    {
+        get { return resizeMode; }
+        set { resizeMode = value; }
+    }
+
+    private bool Enabled
+    {
+        get { return enabled; }
+        set { enabled = value; }
+    }
+
+    public float MarginLeft
+    {
+        get { return marginLeft; }
+        set { marginLeft = value; }
+    }
+
+    public float MarginTop
+    {
+        get { return marginTop; }
+        set { marginTop = value; }
+    }
+
+    public float MarginRight
+    {
+        get { return marginRight; }
+        set { marginRight = value; }
+    }
+
+    public float MarginBottom
+    {
+        get { return marginBottom; }
+        set { marginBottom = value; }
+    }
+
+    public string Text
+    {
+        get { return text; }
+        set { text = value; }
+    }
+
+    public ArrayList Segments
+    {
+        get { return segments; }
+    }
+
+    public Hyperlink Hyperlink
+    {
+        get { return hyperlink; }
+        set { hyperlink = value; }
+    }
+
+    public IList PrimaryList
+    {
+        get { return primaryList; }
+        set { primaryList = value; }
+    }
+
+    public int Index
+    {
+        get { return index; }
+        set { index = value; }
+    }
+
+    public IList SecondaryList
+    {
+        get { return secondaryList; }
+        set { secondaryList = value; }
+    }
+
+    public string Caption
+    {
+        get { return caption; }
+        set { caption = value; }
+    }
+
+    public bool Checked
+    {
+        get { return isChecked; }
+        set { isChecked = value; }
+    }
+
+    public bool Highlighted
+    {
+        get { return highlighted; }
+        set { highlighted = value; }
+    }
+
+    /// <summary>
+    /// Computed lazily. The first read fills the cache, which later reads return unchanged.
+    /// </summary>
+    internal RectangleF OuterBounds
+    {
+        get
+        {
+            if (boundsDirty)
+            {
+                ComputeBounds();
+            }
+            return outerBounds;
+        }
+    }
+
+    public CommandId Command
+    {
+        get { return command; }
+        set { command = value; }
+    }
+
+    public RenderContext Context
+    {
+        get { return context; }
+        set { context = value; }
+    }
+
+    /// <summary>
+    /// Paints the shape by its kind. Auto shapes are then handled by their Command, and anything
+    /// left over is painted as a text box if it has label runs. Bounds are made current first,
+    /// because ApplyOffset and the painters read OuterBounds. When applyOffset is true the shape's
+    /// X and Y are moved for good, so calling Draw twice with true shifts the shape again each
+    /// time.
+    /// </summary>
+    public virtual void Draw(RenderContext context, bool applyOffset)
+    {
+        if (boundsDirty)
+        {
+            ComputeBounds();
+        }
+        if (applyOffset)
+        {
+            ApplyOffset();
+        }
+        // The context state is reset before each shape, so clipping or transforms left by the
+        // previous shape do not leak in.
+        context.ResetState();
+        switch (Kind)
+        {
+            case ShapeData.Group:
+                for (int i = 0; i < Items.Count; i++)
+                {
+                    ShapeNode item = (ShapeNode)Items[i];
+                    // Children are drawn with applyOffset false, so a child's position is used as
+                    // stored and is not shifted.
+                    if (!item.RenderAsImage)
+                    {
+                        item.Draw(context, false);
+                    }
+                    else
+                    {
+                        // Children marked RenderAsImage are exported to an EMF in memory and
+                        // stretched over the child's plain Bounds, not its outer bounds. Exporter
+                        // must be set for such children.
+                        SheetModel exporter = item.Exporter;
+                        MemoryStream memoryStream = new MemoryStream();
+                        exporter.SaveToStream(memoryStream, System.Drawing.Imaging.ImageFormat.Emf);
+                        Image image = Image.FromStream(memoryStream);
+                        RectangleF srcRect = new RectangleF(0f, 0f, image.Width, image.Height);
+                        RectangleF rectangleF = item.Bounds;
+                        context.DrawImage(image, rectangleF, srcRect, GraphicsUnit.Pixel);
+                        // The stream and image are released for every child, so memory does not
+                        // build up across large groups. If DrawImage throws, neither is released.
+                        memoryStream.Close();
+                        image.Dispose();
+                    }
+                }
+                return;
+            case ShapeData.ArrowConnector:
+                CellPainter.PaintArrowConnector(context, this);
+                return;
+            case ShapeData.GroupBox:
+                CellPainter.PaintGroupBox(context, this);
+                return;
+            case ShapeData.LabelCell:
+                CellPainter.PaintLabelCell(context, this);
+                return;
+            case ShapeData.HeaderCell:
+                CellPainter.PaintHeaderCell(context, this);
+                return;
+            case ShapeData.BevelFrame:
+                CellPainter.PaintBevelFrame(context, this);
+                return;
+            case ShapeData.Picture:
+                CellPainter.PaintPicture(context, this);
+                return;
+            case ShapeData.TextBox:
+                CellPainter.PaintTextBox(context, this);
+                return;
+            case ShapeData.CheckBox:
+                CellPainter.PaintCheckBox(context, this);
+                return;
+            case ShapeData.RadioButton:
+                CellPainter.PaintRadioButton(context, this);
+                return;
+            case ShapeData.PlainCell:
+                CellPainter.PaintPlainCell(context, this);
+                return;
+            case ShapeData.ListGrid:
+                CellPainter.PaintListGrid(context, this);
+                return;
+            case ShapeData.DimensionLine:
+                CellPainter.PaintDimensionLine(context, this);
+                return;
+            case ShapeData.ComboBox:
+                CellPainter.PaintComboBox(context, this);
+                return;
+            case ShapeData.EmbeddedImage:
+                CellPainter.PaintEmbeddedImage(context, this);
+                return;
+            case ShapeData.ArrowLine:
+                CellPainter.PaintArrowLine(context, this);
+                return;
+            case ShapeData.AutoShape:
+                // Only AutoShape goes on to the Command switch. Every other kind not listed above
+                // draws nothing.
+                break;
+            default:
+                return;
+        }
+        switch (Command)
+        {
+            case CommandId.TextBox:
+                CellPainter.PaintTextBox(context, this);
+                return;
+            case CommandId.FooterCell:
+                CellPainter.PaintFooterCell(context, this);
+                return;
+            case CommandId.Shape2:
+                CellPainter.PaintShape2(context, this);
+                return;
+            case CommandId.Shape3:
+                CellPainter.PaintShape3(context, this);
+                return;
+            case CommandId.Shape4:
+                CellPainter.PaintShape4(context, this);
+                return;
+            case CommandId.Shape5:
+                CellPainter.PaintShape5(context, this);
+                return;
+            case CommandId.Shape6:
+                CellPainter.PaintShape6(context, this);
+                return;
+            case CommandId.Shape7:
+                CellPainter.PaintShape7(context, this);
+                return;
+            case CommandId.Shape8:
+                CellPainter.PaintShape8(context, this);
+                return;
+            case CommandId.Shape9:
+                CellPainter.PaintShape9(context, this);
+                return;
+            case CommandId.Shape10:
+                CellPainter.PaintShape10(context, this);
+                return;
+            case CommandId.Shape11:
+                CellPainter.PaintShape11(context, this);
+                return;
+            case CommandId.Shape12:
+                CellPainter.PaintShape12(context, this);
+                return;
+            case CommandId.Shape13:
+                CellPainter.PaintShape13(context, this);
+                return;
+            case CommandId.Shape15:
+                CellPainter.PaintShape15(context, this);
+                return;
+            case CommandId.Shape16:
+                CellPainter.PaintShape16(context, this);
+                return;
+            case CommandId.Shape19:
+                CellPainter.PaintShape19(context, this);
+                return;
+            case CommandId.ArrowConnector:
+                CellPainter.PaintArrowConnector(context, this);
+                return;
+            case CommandId.Shape21:
+                CellPainter.PaintShape21(context, this);
+                return;
+            case CommandId.Shape22:
+                CellPainter.PaintShape22(context, this);
+                return;
+            case CommandId.Shape23:
+                CellPainter.PaintShape23(context, this);
+                return;
+            case CommandId.ShapeA:
+                CellPainter.PaintShapeA(context, this);
+                return;
+            case CommandId.Shape33:
+                CellPainter.PaintShape33(context, this);
+                return;
+            case CommandId.Shape34:
+                CellPainter.PaintShape34(context, this);
+                return;
+            case CommandId.Shape35:
+                CellPainter.PaintShape35(context, this);
+                return;
+            case CommandId.Shape36:
+                CellPainter.PaintShape36(context, this);
+                return;
+            case CommandId.Shape37:
+                CellPainter.PaintShape37(context, this);
+                return;
+            case CommandId.Shape38:
+                CellPainter.PaintShape38(context, this);
+                return;
+            case CommandId.Shape39:
+                CellPainter.PaintShape39(context, this);
+                return;
+            case CommandId.Shape40:
+                CellPainter.PaintShape40(context, this);
+                return;
+            case CommandId.Shape41:
+                CellPainter.PaintShape41(context, this);
+                return;
+            case CommandId.Shape42:
+                CellPainter.PaintShape42(context, this);
+                return;
+            case CommandId.Shape43:
+                CellPainter.PaintShape43(context, this);
+                return;
+            case CommandId.Shape44:
+                CellPainter.PaintShape44(context, this);
+                return;
+            case CommandId.Shape45:
+                CellPainter.PaintShape45(context, this);
+                return;
+            case CommandId.Shape46:
+                CellPainter.PaintShape46(context, this);
+                return;
+            case CommandId.Shape47:
+                CellPainter.PaintShape47(context, this);
+                return;
+            case CommandId.Shape48:
+                CellPainter.PaintShape48(context, this);
+                return;
+            case CommandId.Shape49:
+                CellPainter.PaintShape49(context, this);
+                return;
+            case CommandId.Shape50:
+                CellPainter.PaintShape50(context, this);
+                return;
+            case CommandId.Shape51:
+                CellPainter.PaintShape51(context, this);
+                return;
+            case CommandId.Shape52:
+                CellPainter.PaintShape52(context, this);
+                return;
+            case CommandId.Shape53:
+                CellPainter.PaintShape53(context, this);
+                return;
+            case CommandId.Shape54:
+                CellPainter.PaintShape54(context, this);
+                return;
+            case CommandId.Shape55:
+                CellPainter.PaintShape55(context, this);
+                return;
+            case CommandId.Shape56:
+                CellPainter.PaintShape56(context, this);
+                return;
+            case CommandId.Shape57:
+                CellPainter.PaintShape57(context, this);
+                return;
+            case CommandId.Shape58:
+                CellPainter.PaintShape58(context, this);
+                return;
+            case CommandId.Shape59:
+                CellPainter.PaintShape59(context, this);
+                return;
+            case CommandId.Shape60:
+                CellPainter.PaintShape60(context, this);
+                return;
+            case CommandId.Shape61:
+                CellPainter.PaintShape61(context, this);
+                return;
+            case CommandId.Shape62:
+                CellPainter.PaintShape62(context, this);
+                return;
+            case CommandId.Shape63:
+                CellPainter.PaintShape63(context, this);
+                return;
+            case CommandId.Shape64:
+                CellPainter.PaintShape64(context, this);
+                return;
+            case CommandId.Shape65:
+                CellPainter.PaintShape65(context, this);
+                return;
+            case CommandId.Shape66:
+                CellPainter.PaintShape66(context, this);
+                return;
+            case CommandId.Shape67:
+                CellPainter.PaintShape67(context, this);
+                return;
+            case CommandId.Shape68:
+                CellPainter.PaintShape68(context, this);
+                return;
+            case CommandId.Shape69:
+                CellPainter.PaintShape69(context, this);
+                return;
+            case CommandId.Shape70:
+                CellPainter.PaintShape70(context, this);
+                return;
+            case CommandId.Shape71:
+                CellPainter.PaintShape71(context, this);
+                return;
+            case CommandId.Shape72:
+                CellPainter.PaintShape72(context, this);
+                return;
+            case CommandId.Shape73:
+                CellPainter.PaintShape73(context, this);
+                return;
+            case CommandId.Shape74:
+                CellPainter.PaintShape74(context, this);
+                return;
+            case CommandId.Shape76:
+                CellPainter.PaintShape76(context, this);
+                return;
+            case CommandId.Shape77:
+                CellPainter.PaintShape77(context, this);
+                return;
+            case CommandId.Shape78:
+                CellPainter.PaintShape78(context, this);
+                return;
+            case CommandId.Shape79:
+                CellPainter.PaintShape79(context, this);
+                return;
+            case CommandId.Shape80:
+                CellPainter.PaintShape80(context, this);
+                return;
+            case CommandId.Shape81:
+                CellPainter.PaintShape81(context, this);
+                return;
+            case CommandId.Shape82:
+                CellPainter.PaintShape82(context, this);
+                return;
+            case CommandId.Shape83:
+                CellPainter.PaintShape83(context, this);
+                return;
+            case CommandId.Shape84:
+                CellPainter.PaintShape84(context, this);
+                return;
+            case CommandId.Shape85:
+                CellPainter.PaintShape85(context, this);
+                return;
+            case CommandId.Shape86:
+                CellPainter.PaintShape86(context, this);
+                return;
+            case CommandId.Shape87:
+                CellPainter.PaintShape87(context, this);
+                return;
+            case CommandId.Shape88:
+                CellPainter.PaintShape88(context, this);
+                return;
+            case CommandId.Shape89:
+                CellPainter.PaintShape89(context, this);
+                return;
+            case CommandId.Shape90:
+                CellPainter.PaintShape90(context, this);
+                return;
+            case CommandId.Shape91:
+                CellPainter.PaintShape91(context, this);
+                return;
+            case CommandId.Shape92:
+                CellPainter.PaintShape92(context, this);
+                return;
+            case CommandId.Shape93:
+                CellPainter.PaintShape93(context, this);
+                return;
+            case CommandId.Shape94:
+                CellPainter.PaintShape94(context, this);
+                return;
+            case CommandId.Shape95:
+                CellPainter.PaintShape95(context, this);
+                return;
+            case CommandId.Shape96:
+                CellPainter.PaintShape96(context, this);
+                return;
+            case CommandId.Shape97:
+                CellPainter.PaintShape97(context, this);
+                return;
+            case CommandId.Shape98:
+                CellPainter.PaintShape98(context, this);
+                return;
+            case CommandId.Shape99:
+                CellPainter.PaintShape99(context, this);
+                return;
+            case CommandId.Shape101:
+                CellPainter.PaintShape101(context, this);
+                return;
+            case CommandId.Shape102:
+                CellPainter.PaintShape102(context, this);
+                return;
+            case CommandId.Shape103:
+                CellPainter.PaintShape103(context, this);
+                return;
+            case CommandId.Shape104:
+                CellPainter.PaintShape104(context, this);
+                return;
+            case CommandId.Shape105:
+                CellPainter.PaintShape105(context, this);
+                return;
+            case CommandId.Shape106:
+                CellPainter.PaintShape106(context, this);
+                return;
+            case CommandId.Shape107:
+                CellPainter.PaintShape107(context, this);
+                return;
+            case CommandId.Shape108:
+                CellPainter.PaintShape108(context, this);
+                return;
+            case CommandId.Shape109:
+                CellPainter.PaintShape109(context, this);
+                return;
+            case CommandId.Shape110:
+                CellPainter.PaintShape110(context, this);
+                return;
+            case CommandId.Shape111:
+                CellPainter.PaintShape111(context, this);
+                return;
+            case CommandId.Shape112:
+                CellPainter.PaintShape112(context, this);
+                return;
+            case CommandId.Shape113:
+                CellPainter.PaintShape113(context, this);
+                return;
+            case CommandId.Shape114:
+                CellPainter.PaintShape114(context, this);
+                return;
+            case CommandId.Shape115:
+                CellPainter.PaintShape115(context, this);
+                return;
+            case CommandId.Shape116:
+                CellPainter.PaintShape116(context, this);
+                return;
+            case CommandId.Shape117:
+                CellPainter.PaintShape117(context, this);
+                return;
+            case CommandId.Shape118:
+                CellPainter.PaintShape118(context, this);
+                return;
+            case CommandId.Shape119:
+                CellPainter.PaintShape119(context, this);
+                return;
+            case CommandId.Shape120:
+                CellPainter.PaintShape120(context, this);
+                return;
+            case CommandId.Shape121:
+                CellPainter.PaintShape121(context, this);
+                return;
+            case CommandId.Shape122:
+                CellPainter.PaintShape122(context, this);
+                return;
+            case CommandId.Shape123:
+                CellPainter.PaintShape123(context, this);
+                return;
+            case CommandId.Shape124:
+                CellPainter.PaintShape124(context, this);
+                return;
+            case CommandId.Shape125:
+                CellPainter.PaintShape125(context, this);
+                return;
+            case CommandId.Shape126:
+                CellPainter.PaintShape126(context, this);
+                return;
+            case CommandId.Shape127:
+                CellPainter.PaintShape127(context, this);
+                return;
+            case CommandId.Shape128:
+                CellPainter.PaintShape128(context, this);
+                return;
+            case CommandId.Shape130:
+                CellPainter.PaintShape130(context, this);
+                return;
+            case CommandId.Shape131:
+                CellPainter.PaintShape131(context, this);
+                return;
+            case CommandId.Shape132:
+                CellPainter.PaintShape132(context, this);
+                return;
+            case CommandId.Shape133:
+                CellPainter.PaintShape133(context, this);
+                return;
+            case CommandId.Shape134:
+                CellPainter.PaintShape134(context, this);
+                return;
+            case CommandId.Shape135:
+                CellPainter.PaintShape135(context, this);
+                return;
+            case CommandId.Shape136:
+            // Shape172 shares the Shape136 painter.
+            case CommandId.Shape172:
+                CellPainter.PaintShape136(context, this);
+                return;
+            case CommandId.Shape176:
+                CellPainter.PaintShape176(context, this);
+                return;
+            case CommandId.Shape177:
+                CellPainter.PaintShape177(context, this);
+                return;
+            case CommandId.Shape178:
+                CellPainter.PaintShape178(context, this);
+                return;
+            case CommandId.Shape179:
+                CellPainter.PaintShape179(context, this);
+                return;
+            case CommandId.Shape180:
+                CellPainter.PaintShape180(context, this);
+                return;
+            case CommandId.Shape181:
+                CellPainter.PaintShape181(context, this);
+                return;
+            case CommandId.Shape182:
+                CellPainter.PaintShape182(context, this);
+                return;
+            case CommandId.Shape183:
+                CellPainter.PaintShape183(context, this);
+                return;
+            case CommandId.Shape184:
+                CellPainter.PaintShape184(context, this);
+                return;
+            case CommandId.Shape185:
+                CellPainter.PaintShape185(context, this);
+                return;
+            case CommandId.Shape186:
+                CellPainter.PaintShape186(context, this);
+                return;
+            case CommandId.Shape187:
+                CellPainter.PaintShape187(context, this);
+                return;
+            case CommandId.Shape188:
+                CellPainter.PaintShape188(context, this);
+                return;
+            case CommandId.HeaderCell:
+                CellPainter.PaintHeaderCell(context, this);
+                return;
+        }
+        // Fallback for an auto shape with an unlisted Command. It is drawn as a text box only when
+        // it has a label with at least one run, and otherwise nothing is drawn.
+        if (Label == null)
+        {
+            return;
+        }
+        if (Label.Runs.Count <= 0)
+        {
+            return;
+        }
+        CellPainter.PaintTextBox(context, this);
+    }
+
+    /// <summary>
+    /// Works out the rectangle the shape really covers once its border, extra text room or rotation
+    /// is taken into account, and caches it in outerBounds. Kinds without a case keep the plain
+    /// Bounds. Nothing in this class sets boundsDirty back to true, so later changes to size,
+    /// position, border or rotation are not picked up by a second call.
+    /// </summary>
+    private void ComputeBounds()
+    {
+        outerBounds = Bounds;
+        switch (Kind)
+        {
+            case ShapeData.Group:
+            case ShapeData.GroupBox:
+                // The border width is added to the size and then half of it is added on every
+                // side, so a 100 x 50 group with a border of 2 covers 104 x 54, starting 1 unit up
+                // and to the left.
+                outerBounds = new RectangleF(x, y, width + border.Width, height + border.Width);
+                outerBounds.Inflate(border.Width / 2f, border.Width / 2f);
+                break;
+            case ShapeData.ArrowConnector:
+                outerBounds = PaintFactory.GetConnectorBounds(this);
+                break;
+            case ShapeData.LabelCell:
+            case ShapeData.HeaderCell:
+            case ShapeData.CheckBox:
+            case ShapeData.RadioButton:
+                // Controls with no border keep their plain bounds. Otherwise half the border width
+                // goes on each side, because the stroke is centred on the edge.
+                if (!Border.IsNone)
+                {
+                    outerBounds.Inflate(border.Width / 2f, border.Width / 2f);
+                }
+                break;
+            case ShapeData.BevelFrame:
+            case ShapeData.ListGrid:
+            case ShapeData.ComboBox:
+                outerBounds = new RectangleF(x, y, width + border.Width, height + border.Width);
+                // These kinds grow by the border width and then by a fixed half unit on each side,
+                // whatever the border width is.
+                outerBounds.Inflate(0.5f, 0.5f);
+                break;
+            case ShapeData.Picture:
+            case ShapeData.EmbeddedImage:
+                if (!Border.IsNone)
+                {
+                    // Pictures inflate by the full border width on each side, not half, so a
+                    // border of 2 adds 4 to each dimension.
+                    outerBounds.Inflate(border.Width, border.Width);
+                }
+                break;
+            case ShapeData.DimensionLine:
+                {
+                    // A dimension line with text gets 12 units of extra height, half above and
+                    // half below, before the shift. Null and empty text both count as no text.
+                    float textOffset = 0f;
+                    if (Text != null && Text != "")
+                    {
+                        textOffset = 12f;
+                    }
+                    outerBounds = new RectangleF(x, y, width + border.Width, height + border.Width);
+                    outerBounds.Inflate(0.5f, 0.5f);
+                    // Y moves up by 6 but Height grows by only 6 as well, so the rectangle gains
+                    // room above while its bottom edge stays where it was after inflating.
+                    outerBounds.Y -= textOffset / 2f;
+                    outerBounds.Height += textOffset / 2f;
+                    break;
+                }
+            case ShapeData.AutoShape:
+                {
+                    CommandId id = Command;
+                    RectangleF rect;
+                    // This relies on the numeric order of CommandId. Every id after Shape68 takes
+                    // one of the three branches below, and the switch handles only ids up to
+                    // Shape68.
+                    if (id > CommandId.Shape68)
+                    {
+                        if (id == CommandId.Shape136)
+                        {
+                            // The extra 25 units of width are added on the right only, with no
+                            // inflation.
+                            rect = new RectangleF(x, y, width + border.Width + 25f, height + border.Width);
+                        }
+                        else if (id == CommandId.Shape180)
+                        {
+                            rect = PaintFactory.GetCurveBounds(this);
+                        }
+                        else
+                        {
+                            outerBounds = new RectangleF(x, y, width + border.Width, height + border.Width);
+                            outerBounds.Inflate(border.Width / 2f, border.Width / 2f);
+                            rect = outerBounds;
+                        }
+                    }
+                    else
+                    {
+                        switch (id)
+                        {
+                            case CommandId.ShapeA:
+                                // A line with a border of 1 or less uses the thin-line bounds. A
+                                // thicker line uses the connector bounds.
+                                if (border.Width <= 1f)
+                                {
+                                    rect = PaintFactory.GetThinLineBounds(this);
+                                }
+                                else
+                                {
+                                    rect = PaintFactory.GetConnectorBounds(this);
+                                }
+                                break;
+                            case CommandId.Shape33:
+                            case CommandId.Shape34:
+                            case CommandId.Shape35:
+                            case CommandId.Shape36:
+                                // Shapes 1 unit wide or less are widened by 2 so that they have
+                                // area. This changes the stored width and height, so the shape is
+                                // drawn larger from here on.
+                                if (Width <= 1f)
+                                {
+                                    width += 2f;
+                                }
+                                if (Height <= 1f)
+                                {
+                                    height += 2f;
+                                }
+                                // Rotation is kept in the range 0 to 360, so "<= 0" only matches
+                                // 0. A rotation of 0 or 180 leaves the axis-aligned box unchanged,
+                                // and any other angle uses the rotated bounds.
+                                if (Rotation <= 0 || Rotation == 180)
+                                {
+                                    rect = PaintFactory.GetBoxBounds(this);
+                                }
+                                else
+                                {
+                                    rect = PaintFactory.GetRotatedBounds(this);
+                                }
+                                break;
+                            case CommandId.Shape37:
+                            case CommandId.Shape38:
+                            case CommandId.Shape39:
+                            case CommandId.Shape40:
+                                if (Width <= 1f)
+                                {
+                                    width += 2f;
+                                }
+                                if (Height <= 1f)
+                                {
+                                    height += 2f;
+                                }
+                                if (Rotation <= 0 || Rotation == 180)
+                                {
+                                    rect = PaintFactory.GetFrameBounds(this);
+                                }
+                                else
+                                {
+                                    rect = PaintFactory.GetRotatedBounds(this);
+                                }
+                                break;
+                            case CommandId.Shape61:
+                            case CommandId.Shape62:
+                            case CommandId.Shape63:
+                                rect = PaintFactory.GetArcBounds(this);
+                                break;
+                            case CommandId.Shape66:
+                            case CommandId.Shape67:
+                            case CommandId.Shape68:
+                                // These three shapes add the border width to the size but do not
+                                // inflate around the origin.
+                                rect = new RectangleF(x, y, width + border.Width, height + border.Width);
+                                break;
+                            default:
+                                outerBounds = new RectangleF(x, y, width + border.Width, height + border.Width);
+                                outerBounds.Inflate(border.Width / 2f, border.Width / 2f);
+                                rect = outerBounds;
+                                break;
+                        }
+                    }
+                    outerBounds = rect;
+                    break;
+                }
+        }
+        // Runs on every path, including kinds with no case, so the cache is not computed again
+        // until boundsDirty is set.
+        boundsDirty = false;
+    }
+
+    /// <summary>
+    /// Shifts the shape so its outer bounds start where the shape itself started, by moving X and Y
+    /// by the gap between the two. With X = 10 and an outer X of 8.5 (a border of width 3 inflated
+    /// by half), the offset is 1.5, so X becomes 11.5 and the outer X becomes 10. The outer
+    /// rectangle is moved by hand rather than marked dirty, so it keeps its size and is not
+    /// recomputed.
+    /// </summary>
+    private void ApplyOffset()
+    {
+        // OuterBounds may run ComputeBounds here, so the offset is always measured against current
+        // bounds rather than stale ones.
+        float offsetX = X - OuterBounds.X;
+        float offsetY = Y - OuterBounds.Y;
+        X = X + offsetX;
+        Y = Y + offsetY;
+        // This writes the cached field directly; going through OuterBounds would not move the
+        // cached rectangle.
+        outerBounds.X += offsetX;
+        outerBounds.Y += offsetY;
+    }
+
+    public void UpdateBounds()
+    {
+        if (boundsDirty)
+        {
+            ComputeBounds();
+        }
+    }
+
+    /// <summary>
+    /// Draws on the stored Context and applies the offset, so every Repaint moves X and Y again by
+    /// the current gap. Context must be set before this is called.
+    /// </summary>
+    public void Repaint()
+    {
+        if (!IsDrawable())
+        {
+            return;
+        }
+        Draw(Context, true);
+    }
+
+    /// <summary>
+    /// Connector lines and ShapeA are always drawn, because a straight line can have a zero width
+    /// or height. Any other shape is skipped when its outer bounds have no width or no height.
+    /// </summary>
+    internal bool IsDrawable()
+    {
+        if (Command == CommandId.ArrowConnector)
+        {
+            return true;
+        }
+        if (Command == CommandId.ShapeA)
+        {
+            return true;
+        }
+        RectangleF widthBounds = OuterBounds;
+        if (widthBounds.Width <= 0f)
+        {
+            return false;
+        }
+        RectangleF heightBounds = OuterBounds;
+        if (heightBounds.Height <= 0f)
+        {
+            return false;
+        }
+        return true;
+    }
+}

@@ -1,0 +1,406 @@
+using System;
+
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+internal class ShapeRenderer2 : IDisposable
+{
+    protected const float ArcMinutesPerTurn = 21600;
+
+    protected RenderContext Canvas;
+
+    protected bool IsDisposed;
+
+    protected float OriginX = 0;
+
+    protected float OriginY = 0;
+
+    protected ShapeNode Item;
+
+    protected float Offset = 0;
+
+    protected float CurrentX = 0;
+
+    protected float CurrentY = 0;
+
+    internal ShapeRenderer2()
+    {
+    }
+
+    internal ShapeRenderer2(RenderContext canvas, float originX, float originY, ShapeNode item)
+    {
+        Offset = 0;
+        Canvas = canvas;
+        Item = item;
+        OriginX = originX;
+        OriginY = originY;
+        CurrentX = OriginX;
+        CurrentY = OriginY;
+
+        switch (Item.apwj())
+        {
+            case CommandId.VerticalText:
+                if (Item.apvk() == 270)
+                {
+                    Rotate(180);
+                    return;
+                }
+                // Any VerticalText angle other than 270 rotates by the shape's own angle; 270 is
+                // replaced by a half turn about the center.
+                Rotate(item.apvk());
+                return;
+            case CommandId.RoundRectangle:
+            case CommandId.Oval:
+                // A shape is rotated about its center only when its apvg extent is no larger than
+                // the outline width; next, if apve is no larger, it is mirrored instead; otherwise
+                // the rotation matrix that swaps center axes is used.
+                if (Item.apvg() <= Item.apvf().afuv())
+                {
+                    Rotate(Item.apvk());
+                    return;
+                }
+                if (Item.apve() <= Item.apvf().afuv())
+                {
+                    Canvas.__n6b86b273ff34fce19d6b804e(CreateFlipMatrix(Item));
+                    return;
+                }
+                Canvas.__n6b86b273ff34fce19d6b804e(CreateRotationMatrix(Item));
+                return;
+            case CommandId.Line:
+            case CommandId.Triangle:
+            case CommandId.RightTriangle:
+            case CommandId.Diamond:
+            case CommandId.Callout1:
+            case CommandId.Callout2:
+            case CommandId.Callout3:
+            case CommandId.Callout4:
+                Canvas.__n6b86b273ff34fce19d6b804e(CreateOrientationMatrix(Item));
+                return;
+            case CommandId.VerticalUpText:
+                if (Item.apwf())
+                {
+                    if (Item.apvk() > 0)
+                    {
+                        Rotate(Item.apvk());
+                    }
+                    return;
+                }
+                // Writes the shape's angle back as angle plus 180 before rotating, so the node
+                // keeps the adjusted value after construction.
+                Item.apuy(Item.apvk() + 180);
+                Rotate(Item.apvk());
+                return;
+            case CommandId.RLVerticalText:
+                if (Item.apwf())
+                {
+                    // Same half-turn adjustment as VerticalUpText, but applied when apwf is set
+                    // rather than when it is clear.
+                    Item.apuy(Item.apvk() + 180);
+                    Rotate(Item.apvk());
+                    return;
+                }
+                if (Item.apvk() > 0)
+                {
+                    Rotate(Item.apvk());
+                }
+                return;
+            default:
+                // Zero or negative angles leave the canvas untransformed.
+                if (Item.apvk() <= 0)
+                {
+                    return;
+                }
+                if (Item.apul || Item.apun)
+                {
+                    Rotate(item.apvk());
+                    return;
+                }
+                Canvas.__n6b86b273ff34fce19d6b804e(CreateRotationMatrix(Item));
+                return;
+        }
+    }
+
+    internal virtual GraphicsPath CreatePath(RectangleF bounds)
+    {
+        return new GraphicsPath();
+    }
+
+    internal virtual void DrawShape(
+        RenderContext graphics,
+        float x, float y, float width, float height)
+    {
+        RectangleF bounds = new RectangleF(x, y, width, height);
+        GraphicsPath path = this.CreatePath(bounds);
+        Pen pen = PaintFactory.auev(Item.apvf());
+        SmoothingMode previousMode = graphics.__nb17ef6d19c7a5b1ee83b907c();
+        // Smoothing is switched on only for outlines wider than 2; the earlier mode is read first
+        // and restored after drawing so later shapes are unaffected.
+        if (Item.apvf().afuv() > 2)
+        {
+            graphics.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+            graphics.__n5feceb66ffc86f38d952786c(SmoothingMode.HighQuality);
+        }
+        graphics.__n5feceb66ffc86f38d952786c(pen, path);
+        graphics.__n5feceb66ffc86f38d952786c(previousMode);
+    }
+
+    internal virtual void FillShape(
+        RenderContext graphics,
+        float x, float y, float width, float height)
+    {
+        RectangleF bounds = new RectangleF(x, y, width, height);
+        GraphicsPath path = this.CreatePath(bounds);
+        // The brush is built from the path, so the path must exist before the brush is requested.
+        Brush brush = PaintFactory.auev(Item.apvm(), path);
+        SmoothingMode previousMode = graphics.__nb17ef6d19c7a5b1ee83b907c();
+        if (Item.apvf().afuv() > 2)
+        {
+            graphics.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+            graphics.__n5feceb66ffc86f38d952786c(SmoothingMode.HighQuality);
+        }
+        graphics.__n5feceb66ffc86f38d952786c(brush, path);
+        graphics.__n5feceb66ffc86f38d952786c(previousMode);
+    }
+
+    internal GraphicsPath CreateCapsulePath(RectangleF bounds)
+    {
+        GraphicsPath path = new GraphicsPath();
+        try
+        {
+            // A square box gives a circle; otherwise two half-circles of the shorter side's
+            // diameter cap the long axis, e.g. 100x40 gives arcs of 40x40 at x and at x+60.
+            if (bounds.Width == bounds.Height)
+            {
+                path.AddEllipse(bounds);
+            }
+            else if (bounds.Width > bounds.Height)
+            {
+                float diameter = bounds.Height;
+                SizeF arcSize = new SizeF(diameter, diameter);
+                RectangleF arcBounds = new RectangleF(bounds.Location, arcSize);
+                path.AddArc(arcBounds, 90, 180);
+                arcBounds.X = bounds.Right - diameter;
+                path.AddArc(arcBounds, 270, 180);
+            }
+            else
+            {
+                float diameter = bounds.Width;
+                SizeF arcSize = new SizeF(diameter, diameter);
+                RectangleF arcBounds = new RectangleF(bounds.Location, arcSize);
+                path.AddArc(arcBounds, 180, 180);
+                arcBounds.Y = bounds.Bottom - diameter;
+                path.AddArc(arcBounds, 0, 180);
+            }
+        }
+        catch
+        {
+            path.AddEllipse(bounds);
+        }
+        finally
+        {
+            // The figure is closed on every path, including the fallback, so the two arcs join
+            // into one outline.
+            path.CloseFigure();
+        }
+        return path;
+    }
+
+    internal virtual void Render()
+    {
+        // Fill runs before the outline so the stroke is painted over the fill edge.
+        if (!Item.apvm().qtd())
+        {
+            this.FillShape(Canvas,
+                OriginX,
+                OriginY,
+                Item.apvl().Width,
+                Item.apvl().Height);
+        }
+        if (!Item.apvf().afuo())
+        {
+            this.DrawShape(Canvas,
+                OriginX,
+                OriginY,
+                Item.apvl().Width,
+                Item.apvl().Height);
+        }
+        this.RenderItem();
+    }
+
+    internal virtual void RenderItem()
+    {
+        Canvas.__n4e07408562bedb8b60ce05c1();
+        RectangleF textBounds = Item.apvl();
+        if (!Item.apvf().afuo())
+        {
+            // The text area shrinks by half the outline width on each side so text does not sit
+            // under the stroke.
+            textBounds.Inflate(-(Item.apvf().afuv() / 2),
+                -(Item.apvf().afuv() / 2));
+        }
+        float indent = PaintFactory.auev(Item.apvn());
+        switch (Item.apvp())
+        {
+            case ShapeKind2.ExplosionBack1:
+            case ShapeKind2.ExplosionBack3:
+                textBounds.X += indent;
+                break;
+            case ShapeKind2.Default:
+            case ShapeKind2.ExplosionBack2:
+                textBounds.Width -= indent;
+                break;
+        }
+
+        textBounds.X += Item.apvb().aira();
+        textBounds.Y += Item.apvb().airc();
+        textBounds.Width -= Item.apvb().airb();
+        textBounds.Height -= Item.apvb().aird();
+
+        // When the inner area is shorter than the text block, it is grown to the text height and
+        // moved up by half the shortfall to stay centered; e.g. area 20 and text 30 shift Y up by
+        // 5.
+        if (textBounds.Height < Item.apvn().Height)
+        {
+            float shift = (Item.apvn().Height - textBounds.Height) / 2;
+            textBounds = new RectangleF(textBounds.X,
+                textBounds.Y - shift,
+                textBounds.Width,
+                Item.apvn().Height);
+        }
+        PaintFactory.auev(Canvas, Item,
+            textBounds,
+            Item.apvy(),
+            Item.apvt(),
+            Item.apvn(),
+            Item.apvo(),
+            Item.apvp(),
+            Item.apvq());
+    }
+
+    /// <summary>
+    /// Rotation is about the shape's center: translate to the center, rotate, translate back, each
+    /// applied to the canvas in turn.
+    /// </summary>
+    private void Rotate(int angle)
+    {
+        RectangleF bounds = new RectangleF(OriginX,
+            OriginY,
+            Item.apvl().Width,
+            Item.apvl().Height);
+        PointF center = new PointF(bounds.X + (bounds.Width / 2),
+            bounds.Y + (bounds.Height / 2));
+        Canvas.__n4e07408562bedb8b60ce05c1(center.X,
+            center.Y);
+        Canvas.__n5feceb66ffc86f38d952786c(angle);
+        Canvas.__n4e07408562bedb8b60ce05c1(-center.X,
+            -center.Y);
+    }
+
+    private Matrix CreateRotationMatrix(ShapeNode node)
+    {
+        Matrix matrix = new Matrix();
+        int angle;
+        angle = node.apvk();
+        float centerX;
+        float centerY;
+        // For angles near 90 or 270 the center coordinates use swapped extents, since the rotated
+        // box occupies the transposed space; all other angles use the unswapped center.
+        if (angle < 45 || (angle >= 135 && angle < 225) || angle >= 315)
+        {
+            centerX = node.apvh() + node.apve() / 2;
+            centerY = node.apvj() + node.apvg() / 2;
+        }
+        else
+        {
+            centerX = node.apvj() + node.apvg() / 2;
+            centerY = node.apvh() + node.apve() / 2;
+        }
+
+        matrix.RotateAt(angle, new PointF(centerX, centerY));
+        // After a quarter-turn-like rotation, shifting by half the difference of the two extents
+        // realigns the rotated box with the original origin.
+        if ((angle >= 45 && angle < 135) || (angle >= 225 && angle < 315))
+        {
+            matrix.Translate((node.apvg() / 2) - (node.apve() / 2),
+                (node.apve() / 2) - (node.apvg() / 2));
+        }
+        return matrix;
+    }
+
+    internal static Matrix CreateOrientationMatrix(ShapeNode node)
+    {
+        float centerX;
+        float centerY;
+        int angle;
+        angle = node.apvk();
+        if ((angle >= 45 && angle < 135) || (angle >= 225 && angle < 315))
+        {
+            centerX = node.apvj() + node.apvg() / 2;
+            centerY = node.apvh() + node.apve() / 2;
+        }
+        else
+        {
+            centerX = node.apvh() + node.apve() / 2;
+            centerY = node.apvj() + node.apvg() / 2;
+        }
+
+        // A flip is a scale of -1 on that axis plus a translation of twice the center, which
+        // mirrors across the center line rather than across the origin.
+        Matrix matrix = new Matrix
+        (
+             node.apwg() ? -1 : 1, 0,
+             0, node.apwf() ? -1 : 1,
+             node.apwg() ? centerX * 2 : 0,
+             node.apwf() ? centerY * 2 : 0
+        );
+        matrix.
+            RotateAt
+            (
+                (node.apwg() ^ node.apwf()) ? -node.apvk() : node.apvk(),
+                new PointF(centerX, centerY)
+            );
+
+        if ((angle >= 45 && angle < 135) || (angle >= 225 && angle < 315))
+        {
+            matrix.Translate((node.apvg() / 2) - (node.apve() / 2),
+                (node.apve() / 2) - (node.apvg() / 2));
+        }
+        return matrix;
+    }
+
+    private Matrix CreateFlipMatrix(ShapeNode node)
+    {
+        Matrix matrix = new Matrix(
+            node.apwg() ? -1 : 1, 0,
+            0, node.apwf() ? -1 : 1,
+            node.apwg() ? node.apwh().Width : 0,
+            node.apwf() ? node.apwh().Height : 0
+        );
+
+        return matrix;
+    }
+
+    #region IDisposable Members
+
+    public void Dispose()
+    {
+        Dispose(true);
+        GC.SuppressFinalize(this);
+    }
+
+    protected virtual void Dispose(bool disposing)
+    {
+        if (!IsDisposed)
+        {
+            IsDisposed = true;
+        }
+    }
+
+    #endregion
+
+    ~ShapeRenderer2()
+    {
+        // The finalizer passes true, the same as an explicit Dispose.
+        Dispose(true);
+    }
+}

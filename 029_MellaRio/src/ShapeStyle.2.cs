@@ -1,0 +1,96 @@
+using System.Drawing;
+
+internal class ShapeStyle
+{
+    private ColorSpec fill;
+    private FlagState border;
+    private ColorSpec shadow;
+    private FlagState outline;
+    private Workbook3 workbook;
+    internal ShapeStyle(ArrayToken token) 
+    {
+        shadow = new ColorSpec(false);
+        fill = new ColorSpec(false);
+        workbook = token.Workbook;
+    }
+
+    internal void CopyFrom(ShapeStyle style)
+    {
+        this.workbook = style.workbook;
+        this.fill = style.fill;
+        this.border = style.border;
+        this.shadow = style.shadow;
+        this.outline = style.outline;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal ColorSpec FillStyle()
+    {
+        return this.fill;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void FillStyle(ColorSpec spec)
+    {
+        this.fill = spec;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public Color FillColor()
+    {
+        return this.fill.ToColor(this.workbook);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void FillColor(Color color)
+    {
+        this.fill.SetMode(ColorMode.Rgb, color.ToArgb());
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public FlagState Border()
+    {
+        return this.border;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void Border(FlagState state)
+    {
+        this.border = state;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal ColorSpec ShadowStyle()
+    {
+        return this.shadow;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void ShadowStyle(ColorSpec spec)
+    {
+        this.shadow = spec;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public Color ShadowColor()
+    {
+        return this.shadow.ToColor(this.workbook);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void ShadowColor(Color color)
+    {
+        this.shadow.SetMode(ColorMode.Rgb, color.ToArgb());
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public FlagState Outline()
+    {
+        return this.outline;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void Outline(FlagState state)
+    {
+        this.outline = state;
+    }
+}

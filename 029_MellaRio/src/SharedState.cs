@@ -1,0 +1,5 @@
+internal class SharedState
+{
+    internal object Payload;
+    internal bool IsActive;
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// This enum has five codes, 0 to 4.
+/// </summary>
+internal enum SheetProtectionMode : int
+{
+    Mode0 = 0,
+    Mode1 = 1,
+    Mode2 = 2,
+    Mode3 = 3,
+    Mode4 = 4
+}

@@ -1,0 +1,531 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+internal class SheetSerializer
+{
+    private Workbook2 workbook;
+    private WorkbookContext context;
+    private StoragePathBuilder pathBuilder;
+    private readonly int sheetCount;
+
+    public SheetSerializer(Workbook2 workbook, StoragePathBuilder pathBuilder)
+    {
+        this.workbook = workbook;
+        context = workbook.Sheets();
+        sheetCount = context.Count;
+        this.pathBuilder = pathBuilder;
+    }
+
+    internal void WriteSheetRecords(BinaryStreamWriter writer, int[] sheetOffsets)
+    {
+        int stringKey = 5;
+
+        CipherHeader header = new CipherHeader(context.Header());
+        header.Serialize(writer);
+
+        if (workbook.Document().HasValue())
+            writer.Write(134);
+
+        if (context.EncryptionKeys() != null)
+        {
+            LoginPacket keys = new LoginPacket();
+            keys.WriteKeys(context.EncryptionKeys());
+            keys.Serialize(writer);
+        }
+        else if (workbook.Document().ActiveSheetName() != null && workbook.Document().ActiveSheetName() != "")
+        {
+            if (workbook.ExportFormat() == EncryptionMode.Xor)
+            {
+                LoginPacket plain = new LoginPacket();
+                plain.WriteName(workbook.Document().ActiveSheetName());
+                plain.Serialize(writer);
+            }
+            else
+            {
+                PasswordCipher cipher = PasswordCipher.Create(workbook.Document().ActiveSheetName(), workbook.ExportFormat(), workbook.BlockSize());
+                LoginPacket login = new LoginPacket();
+                login.WriteBody(cipher);
+                login.Serialize(writer);
+                context.SetCipher(cipher);
+            }
+        }
+
+        if (workbook.Document().HasValue())
+        {
+            StringRecord stringRecord = new StringRecord(workbook);
+            stringRecord.Serialize(writer);
+        }
+
+        if (context.RawExtension() != null && context.RawExtension().RawRecords() != null && context.RawExtension().RawRecords().Count != 0)
+        {
+            for (int i = 0; i < context.RawExtension().RawRecords().Count; i++)
+            {
+                byte[] raw = (byte[])context.RawExtension().RawRecords()[i];
+                writer.Write(raw);
+            }
+        }
+
+        byte[] widthRecord = new byte[] { 66, 0, 2, 0, 176, 4 };
+        Array.Copy(BitConverter.GetBytes(workbook.Document().DefaultWidth), 0, widthRecord, 4, 2);
+        writer.Write(widthRecord);
+
+        if (context.HasMacros())
+        {
+            writer.Write(211);
+            if (context.HasMacroSignature())
+                writer.Write(445);
+        }
+
+        if (context.CodeName() != null)
+        {
+            NameWriter nameWriter = new NameWriter();
+            nameWriter.WriteName(context.CodeName());
+            nameWriter.Serialize(writer);
+        }
+
+        if (sheetCount < 4113)
+        {
+            writer.WriteInt16(317);
+            writer.WriteInt16(2 * sheetCount);
+            for (int r = 1; r <= sheetCount; r++)
+                writer.WriteInt16(r);
+        }
+
+        if (context.RangeBounds() != null)
+        {
+            ChartRecord chart = new ChartRecord((RangeBounds)context.RangeBounds());
+            chart.Serialize(writer);
+        }
+
+        if (context.HasWindowProtection())
+        {
+            writer.WriteInt16(25);
+            writer.WriteInt16(2);
+            writer.WriteInt16(context.ProtectsWindows() ? 1 : 0);
+
+            writer.WriteInt16(18);
+            writer.WriteInt16(2);
+            writer.WriteInt16(context.ProtectsStructure() ? 1 : 0);
+
+            writer.WriteInt16(19);
+            writer.WriteInt16(2);
+            if (context.PasswordHash() != 0)
+                writer.Write(context.PasswordHash());
+            else
+                writer.WriteInt16(0);
+        }
+
+        if (context.RawExtension() != null)
+            context.RawExtension().WritePrefix(writer);
+
+        WriteWindowSettings(writer);
+
+        StringRecordSerializer fontSerializer = new StringRecordSerializer();
+        Hashtable fontEntries = new Hashtable();
+        for (int x = 0; x < context.Fonts().Count; x++)
+        {
+            FontInfo2 font = (FontInfo2)context.Fonts()[x];
+            EntryCollection5 entries = fontSerializer.BuildRecord(font, Session.Biff8);
+            if (entries != null && entries.Count != 0)
+            {
+                int tag;
+                if (x >= 4)
+                    tag = x + 1;
+                else
+                    tag = x;
+                fontEntries[tag] = entries;
+            }
+            fontSerializer.Serialize(writer);
+        }
+
+        for (int cr = 0; cr < context.DefinedNames().Count; cr++)
+        {
+            DefinedNameRecord3 definedName = (DefinedNameRecord3)context.DefinedNames()[cr];
+            definedName.Serialize(writer);
+        }
+
+        LegacyFrameHeader frame = new LegacyFrameHeader();
+        Hashtable formatEntries = new Hashtable();
+        Crc32Calculator2 crc = new Crc32Calculator2();
+        for (int index = 0; index < context.Formats().Count; index++)
+        {
+            CellFormat7 format = context.Formats().GetItem(index);
+            WriteFormat(format, index, frame, crc, fontEntries, formatEntries);
+            frame.Serialize(writer);
+        }
+
+        if (formatEntries.Count != 0)
+        {
+            StatusPacket status = new StatusPacket();
+            status.SetStatus(context.Formats().Count, crc.Checksum());
+            status.Serialize(writer);
+            for (int index = 0; index < context.Formats().Count; index++)
+            {
+                EntryCollection5 entries = (EntryCollection5)formatEntries[index];
+                if (entries != null)
+                {
+                    FilterRecord filter = new FilterRecord();
+                    filter.BuildPacket(index, entries);
+                    filter.Serialize(writer);
+                }
+            }
+        }
+
+        WriteExtendedFormats(writer);
+
+        for (int tr = 0; tr < context.Formats().Count; tr++)
+        {
+            CellFormat7 format = context.Formats().GetItem(tr);
+            if (format.Text() == null || format.Text() == "")
+                continue;
+
+            PropertyRecord property = new PropertyRecord();
+            string name = format.Text();
+            bool isBuiltIn = false;
+            byte builtInId = 0;
+            if (name != null)
+            {
+                if (LookupTables.LookupTable193 == null)
+                {
+                    Dictionary<string, int> builtInNames = new Dictionary<string, int>(6);
+                    builtInNames.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringKey), 0);
+                    builtInNames.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringKey), 1);
+                    builtInNames.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringKey), 2);
+                    builtInNames.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringKey), 3);
+                    builtInNames.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringKey), 4);
+                    builtInNames.Add(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", stringKey), 5);
+                    LookupTables.LookupTable193 = builtInNames;
+                }
+
+                int builtInIndex;
+                if (LookupTables.LookupTable193.TryGetValue(name, out builtInIndex))
+                {
+                    switch (builtInIndex)
+                    {
+                        case 0:
+                            builtInId = 0;
+                            isBuiltIn = true;
+                            break;
+                        case 1:
+                            builtInId = 3;
+                            isBuiltIn = true;
+                            break;
+                        case 2:
+                            builtInId = 4;
+                            isBuiltIn = true;
+                            break;
+                        case 3:
+                            builtInId = 5;
+                            isBuiltIn = true;
+                            break;
+                        case 4:
+                            builtInId = 6;
+                            isBuiltIn = true;
+                            break;
+                        case 5:
+                            builtInId = 7;
+                            isBuiltIn = true;
+                            break;
+                    }
+                }
+            }
+
+            if (isBuiltIn)
+                property.SetValue((ushort)tr, builtInId);
+            else
+                property.SetValue((ushort)tr, format.Text());
+            property.Serialize(writer);
+        }
+
+        WriteNamedStyles(writer);
+
+        SortedIndexRecord sortedIndex = new SortedIndexRecord();
+        sortedIndex.WriteSortedIndexes(context.SortedIndexes());
+        sortedIndex.Serialize(writer);
+
+        if (context.UserViews() != null)
+        {
+            ArrayList userViews = context.UserViews();
+            if (userViews.Count > 0)
+            {
+                for (int avg = 0; avg < userViews.Count; avg++)
+                {
+                    byte[] view = (byte[])userViews[avg];
+                    writer.WriteInt16(425);
+                    writer.Write((short)view.Length);
+                    writer.Write(view);
+                }
+
+                writer.WriteInt16(352);
+                writer.WriteInt16(2);
+                writer.WriteInt16(context.UsesSelfReferences() ? 1 : 0);
+            }
+        }
+
+        if (context.PivotCaches() != null && context.PivotCaches().Count != 0)
+        {
+            foreach (PivotCache2 cache in context.PivotCaches())
+                cache.Write(writer);
+        }
+
+        if (context.UsesSelfReferences())
+        {
+            writer.WriteInt16(352);
+            writer.WriteInt16(2);
+            writer.WriteInt16(1);
+        }
+
+        for (int dbl = 0; dbl < sheetCount; dbl++)
+        {
+            sheetOffsets[dbl] = (int)(writer.GetPosition() + 4L);
+            Worksheet2 sheet = context.GetSheet(dbl);
+            string sheetName = sheet.SheetName();
+            short options = sheet.Alignment();
+            if (sheet.PrintMode() == ErrorKind.Module)
+                options += 1536;
+            else if (sheet.PrintMode() == ErrorKind.Chart)
+                options += 512;
+            else if (sheet.PrintMode() == ErrorKind.MacroSheet)
+                options += 256;
+
+            StringRecord2 sheetRecord = new StringRecord2(options, sheetName, Session.Biff8);
+            sheetRecord.Serialize(writer);
+        }
+
+        LcidRecord lcid = new LcidRecord(workbook.Document().FormatRules(), workbook.Document().ActiveFormat());
+        lcid.Serialize(writer);
+        int nameIndex = -1;
+
+        if (context.Names() != null && context.Names().Count != 0)
+        {
+            for (int i = 0; i < context.Names().Count; i++)
+            {
+                Hyperlink3 link = context.Names().GetEntry(i);
+                NameTableRecord nameRecord = new NameTableRecord();
+                nameRecord.WriteRecord(link, sheetCount);
+                nameRecord.WriteTo(writer);
+
+                for (int log = 0; log < link.Entries().Count; log++)
+                {
+                    DataRecordWriter dataWriter = new DataRecordWriter();
+                    dataWriter.WriteRecord((CellRecord3)link.Entries()[log]);
+                    dataWriter.Serialize(writer);
+                }
+
+                if (link.Details() != null)
+                {
+                    ArrayList details = link.Details();
+                    for (int mso = 0; mso < details.Count; mso++)
+                    {
+                        SortedRecordList2 pages = (SortedRecordList2)details[mso];
+                        if (pages != null && pages.HasRecords())
+                            WritePageRecords(writer, pages, mso);
+                    }
+                }
+            }
+        }
+
+        WriteNameTable(writer, nameIndex);
+        WriteNotes(writer, nameIndex);
+
+        WindowRecord window = new WindowRecord(Session.Biff8);
+        window.Serialize(writer);
+
+        if (context.Drawings() != null && context.Drawings().Items().Count != 0)
+        {
+            FragmentedFrame fragments = new FragmentedFrame();
+            fragments.ConfigureFragments(context, context.Drawings());
+            fragments.WriteFragments(writer);
+        }
+
+        if (context.Metadata() != null)
+        {
+            PageWriter2 pageWriter = new PageWriter2(context, 0);
+            pageWriter.WriteEntry(context.Metadata());
+            pageWriter.Serialize(writer);
+        }
+
+        SharedStringWriter sharedStrings = new SharedStringWriter();
+        sharedStrings.Initialize(context.StringTable);
+        sharedStrings.Finish(writer, context);
+
+        if (context.RawExtension() != null)
+        {
+            context.RawExtension().WriteHeader(writer);
+            context.RawExtension().WriteRawRecords(writer);
+        }
+
+        if (workbook.ChartOptions.IsEnabled())
+        {
+            ChartSheetRecord chartSheet = new ChartSheetRecord();
+            chartSheet.Initialize(workbook);
+            chartSheet.WriteTo(writer);
+        }
+
+        IdentifierPacket identifier = new IdentifierPacket(0, context.Workbook().Document().IsPrepared());
+        identifier.Serialize(writer);
+        EmptyPacket2 end = new EmptyPacket2();
+        end.Serialize(writer);
+    }
+
+    private void WriteExtendedFormats(BinaryStreamWriter writer)
+    {
+        ObjectNameCollection styles = workbook.Sheets().NamedStyles();
+        if (styles == null)
+            return;
+        if (styles.Count == 0)
+            return;
+
+        ElementCollection3 formats = workbook.Sheets().ExtendedFormats();
+        int count = formats.Count;
+        if (count == 0)
+            return;
+
+        for (int i = 0; i < formats.Count; i++)
+        {
+            CellFormat7 format = formats.GetItem(i);
+            RecordEncoder2 encoder = new RecordEncoder2();
+            encoder.EncodeRecords(format, false, workbook);
+            encoder.Serialize(writer);
+        }
+    }
+
+    private void WriteNamedStyles(BinaryStreamWriter writer)
+    {
+        ObjectNameCollection styles = workbook.Sheets().NamedStyles();
+        if (styles == null)
+            return;
+
+        int count = styles.Count;
+        if (count == 0)
+            return;
+
+        StringHeaderRecord header = new StringHeaderRecord(styles);
+        header.Serialize(writer);
+        for (int i = 0; i < count; i++)
+        {
+            NamedStyle style = styles.GetItem(i);
+            WriteNamedStyle(style, writer);
+        }
+    }
+
+    private void WriteNamedStyle(NamedStyle style, BinaryStreamWriter writer)
+    {
+        CreateFileCommand command = new CreateFileCommand(style);
+        command.Serialize(writer);
+        int count = style.Entries().Count;
+        for (int i = 0; i < count; i++)
+        {
+            CellReference2 reference = style.Entries().GetItem(i);
+            InfoPacket info = new InfoPacket(reference);
+            info.Serialize(writer);
+        }
+    }
+
+    private void WriteWindowSettings(BinaryStreamWriter writer)
+    {
+        WorkbookOptions2 options = workbook.Document();
+        if (context.UpperIndex() - context.LowerIndex() > 10)
+            context.SetIndexOffset(context.UpperIndex() - 10);
+
+        SheetViewRecord2 view = new SheetViewRecord2(context);
+        view.Serialize(writer);
+
+        writer.WriteInt16(64);
+        writer.WriteInt16(2);
+        writer.WriteInt16(0);
+
+        writer.WriteInt16(141);
+        writer.WriteInt16(2);
+        switch (options.SaveMode())
+        {
+            case ObjectType.ShowAll:
+                writer.WriteInt16(0);
+                break;
+            case ObjectType.ShowPlaceholders:
+                writer.WriteInt16(1);
+                break;
+            case ObjectType.HideAll:
+                writer.WriteInt16(2);
+                break;
+            default:
+                writer.WriteInt16(0);
+                break;
+        }
+
+        writer.WriteInt16(34);
+        writer.WriteInt16(2);
+        writer.WriteInt16(options.IsReadOnly() ? 1 : 0);
+
+        writer.WriteInt16(14);
+        writer.WriteInt16(2);
+        writer.WriteInt16(options.IsRecalcPending() ? 0 : 1);
+
+        writer.WriteInt16(439);
+        writer.WriteInt16(2);
+        writer.WriteInt16(0);
+
+        writer.WriteInt16(218);
+        writer.WriteInt16(2);
+        writer.Write(context.BookOptions());
+    }
+
+    private void WritePageRecords(BinaryStreamWriter writer, SortedRecordList2 pages, int pageIndex)
+    {
+        byte[] header = new byte[8];
+        header[0] = 89;
+        header[2] = 4;
+        Array.Copy(BitConverter.GetBytes((ushort)pages.Records.Count), 0, header, 4, 2);
+        Array.Copy(BitConverter.GetBytes((ushort)pageIndex), 0, header, 6, 2);
+        writer.Write(header);
+
+        for (int i = 0; i < pages.Records.Count; i++)
+        {
+            Packet packet = (Packet)pages.Records[i];
+            if (packet.HasPayload())
+            {
+                PageTableBuilder builder = new PageTableBuilder();
+                builder.WriteRecords(packet);
+                builder.Serialize(writer);
+            }
+        }
+    }
+
+    private void WriteNotes(BinaryStreamWriter writer, int nameIndex)
+    {
+        NamedRangeCollection cells = context.NoteCells();
+        for (int i = 0; i < cells.Count; i++)
+        {
+            CellRecord cell = cells.GetItem(i);
+            CommentRecord comment = new CommentRecord(cell);
+            comment.Serialize(writer);
+            if (cell.Note() != null && cell.Note() != "")
+            {
+                ExtendedRecord2 extended = new ExtendedRecord2();
+                extended.SetSource(cell);
+                extended.Serialize(writer);
+            }
+        }
+    }
+
+    private void WriteNameTable(BinaryStreamWriter writer, int nameIndex)
+    {
+        ChunkedListPacket packet = new ChunkedListPacket(context.Header());
+        context.ReferenceTable().CopyTo(packet.Entries);
+        packet.Serialize(writer);
+    }
+
+    private void WriteFormat(CellFormat7 format, int index, LegacyFrameHeader frame, Crc32Calculator2 crc, Hashtable fontEntries, Hashtable formatEntries)
+    {
+        frame.ResetBuffer();
+        frame.SetFirstWord((ushort)format.Rules().Index());
+        EntryCollection5 entries = frame.BuildDescriptor(format, index);
+        crc.Update(frame.Payload());
+        EntryCollection5 fontRuns = (EntryCollection5)fontEntries[format.Rules().Index()];
+        if (fontRuns != null)
+            entries.AddRange(fontRuns);
+        if (entries.Count != 0)
+            formatEntries[index] = entries;
+    }
+}

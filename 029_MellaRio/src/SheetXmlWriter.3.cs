@@ -1,0 +1,239 @@
+using System;
+using System.Xml;
+
+internal partial class SheetXmlWriter
+{
+    private void WriteNode(XmlTextWriter writer, CellEntry entry, int refreshFlag)
+    {
+        FunctionId functionId = entry.CurrentRecord().GetFunctionId();
+        bool isConnector = ShapeCollection2.IsConnector(functionId) || ShapeCollection2.IsPictureLike(functionId);
+        bool isLegacy = ShapeCollection2.IsLegacyDrawing(functionId) || ShapeCollection2.IsTextBox(functionId);
+        bool isText = ShapeCollection2.IsTextBased(functionId) || ShapeCollection2.IsCommentShape(functionId);
+        bool isWordArt = ShapeCollection2.IsWordArt(functionId);
+        bool isFormControl = ShapeCollection2.IsFormControl(functionId);
+        bool isBasic = EnumTextConverter2.IsBasicToken(functionId);
+        bool isAutoShape = ShapeCollection2.IsAutoShapeType(functionId);
+        bool isForm = ShapeCollection2.IsFormType(functionId);
+        ShapeCollection2.IsGroupType(functionId);
+        writer.WriteStartElement("pivotCacheDefinition", null);
+        this.WriteValueElement(writer, "saveData", EnumTextConverter2.ToInvariantString(entry.RowIndex()));
+        this.WriteValueElement(writer, "refreshOnLoad", EnumTextConverter2.ToInvariantString(refreshFlag));
+        this.WriteCell(writer, entry);
+        if (functionId == FunctionId.ExternalSource || functionId == FunctionId.ExternalConnection)
+        {
+            entry.DependencyHandler().Refresh();
+        }
+        this.WriteExtensionLink(writer, entry.DependencyHandler());
+        if (isText)
+        {
+            this.WriteValueElement(writer, "level", EnumTextConverter2.ToInvariantString(entry.IndentLevel()));
+        }
+        if (isConnector || isAutoShape)
+        {
+            this.WriteValueElement(writer, "enableRefresh", entry.FormatData().IsShared() ? "1" : "0");
+            if (entry.FormatData().IsShared() && entry.extensionData.rawXml != null)
+            {
+                writer.WriteRaw(entry.extensionData.rawXml);
+            }
+        }
+        if (isConnector || isWordArt)
+        {
+            this.WriteFormulaNode(writer, entry);
+        }
+        if ((isLegacy || isFormControl || isBasic) && entry.ResolveFormatProperties() != null)
+        {
+            this.WriteShapeElement(writer, entry.FormatProperties(), entry.IsLocked(), entry);
+        }
+        if (entry.PeekTextRun() != null)
+        {
+            ItemList4 items = entry.TextRun();
+            for (int num = 0; num < items.Count(); num++)
+            {
+                TabState item = items.GetAt(num);
+                if (item.IsDirty())
+                {
+                    continue;
+                }
+                writer.WriteStartElement("cacheField", null);
+                this.WriteValueElement(writer, "name", EnumTextConverter2.ToInvariantString(item.Version));
+                if (isText && item.ItemCount() != entry.IndentLevel())
+                {
+                    this.WriteValueElement(writer, "autoGrouped", EnumTextConverter2.ToInvariantString(item.ItemCount()));
+                }
+                if (isConnector)
+                {
+                    this.WriteValueElement(writer, "databaseField", item.Anchor().IsShared() ? "1" : "0");
+                }
+                this.WriteElementContent(writer, item.Observers());
+                if ((isLegacy || isFormControl || isBasic) && item.FindAppearance() != null)
+                {
+                    this.WriteShapeElement(writer, item.Appearance(), item.IsEnabled(), item);
+                }
+                writer.WriteEndElement();
+            }
+        }
+        this.WriteNode(writer, entry);
+        if (!isText && !isBasic && entry.PeekStyleList() != null && entry.StyleList().Count > 0)
+        {
+            this.WriteRows(writer, entry.StyleList());
+        }
+        if (!isText && !isBasic && entry.PeekSecondaryFormula() != null && entry.SecondaryFormula().Kind() != ValueKind9.Empty)
+        {
+            this.WriteRecordGroups(writer, entry.SecondaryFormula());
+        }
+        if (isFormControl && entry.PeekPrimaryFormula() != null && entry.PrimaryFormula().Kind() != ValueKind9.Empty)
+        {
+            this.WriteRecordGroups(writer, entry.PrimaryFormula());
+        }
+        if (isFormControl || isAutoShape)
+        {
+            if (entry.LowerBoundFormula() != null)
+            {
+                writer.WriteStartElement("extLst", null);
+                this.WriteRecordElement(writer, entry.LowerBoundFormula(), true, false);
+                writer.WriteEndElement();
+            }
+            if (entry.Formula() != null)
+            {
+                writer.WriteStartElement("fieldGroup", null);
+                this.WriteRecordElement(writer, entry.Formula(), false, false);
+                writer.WriteEndElement();
+            }
+        }
+        else
+        {
+            this.WriteOptionalNode(writer, entry);
+            this.WriteOptionalSection(writer, entry);
+        }
+        if (isAutoShape)
+        {
+            if (entry.UpperBoundFormula() != null)
+            {
+                writer.WriteStartElement("extLst", null);
+                this.WriteRecordElement(writer, entry.UpperBoundFormula(), false, false);
+                writer.WriteEndElement();
+            }
+            if (entry.IsMergeTarget())
+            {
+                this.WriteValueElement(writer, "upgradeOnRefresh", "1");
+            }
+        }
+        if (isLegacy || isFormControl)
+        {
+            if (entry.IsFilled())
+            {
+                this.WriteValueElement(writer, "count", "0");
+            }
+            else
+            {
+                this.WriteValueElement(writer, "count", "1");
+            }
+        }
+        if (isConnector && isForm)
+        {
+            string text = EnumTextConverter2.ToText(entry.Alignment());
+            if (text != null)
+            {
+                this.WriteValueElement(writer, "type", text);
+            }
+        }
+        writer.WriteEndElement();
+    }
+    private void WriteFormulaNode(XmlTextWriter writer, CellEntry entry)
+    {
+        if (entry.PeekFormatData() == null)
+        {
+            return;
+        }
+        if (entry.FormatData().Alignment() != Alignment4.Center)
+        {
+            return;
+        }
+        if (entry.FormatData().Settings().FillKind() != FillKind4.Solid)
+        {
+            return;
+        }
+        WorkbookEncryption encryption = entry.FormatData().Settings().Encryption();
+        if (encryption.IsAgileEncryption())
+        {
+            return;
+        }
+        CellFormat4 current = encryption.GetStandardInfo();
+        writer.WriteStartElement("cacheHierarchy", null);
+        if (!current.IsItalic())
+        {
+            this.WriteWrappedValueElement(writer, "set", "val", "0");
+        }
+        if (!current.IsLocked())
+        {
+            this.WriteWrappedValueElement(writer, "measure", "val", "0");
+        }
+        if (!current.IsWrapped())
+        {
+            this.WriteWrappedValueElement(writer, "parentSet", "val", "0");
+        }
+        string fill = EnumTextConverter2.ToText(current.Fill());
+        this.WriteWrappedValueElement(writer, "uniqueName", "val", fill);
+        if (current.Fill() == AlignmentMode2.Custom)
+        {
+            this.WriteWrappedValueElement(writer, "caption", "val", EnumTextConverter2.ToInvariantString(current.Scale()));
+        }
+        writer.WriteEndElement();
+    }
+    private void WriteSharedItems(XmlTextWriter writer)
+    {
+        FormulaBase formula = null;
+        foreach (CellEntry current in this.chartModel.GetEntries())
+        {
+            if (current.IsWrapped())
+            {
+                continue;
+            }
+            formula = current.LowerBoundFormula();
+            break;
+        }
+        if (formula != null)
+        {
+            writer.WriteStartElement("formula", null);
+            this.WriteRecordElement(writer, formula, true, false);
+            writer.WriteEndElement();
+        }
+    }
+    private void WriteOptionalNode(XmlTextWriter writer, CellEntry entry)
+    {
+        FormulaBase formula = entry.LowerBoundFormula();
+        if (formula == null)
+        {
+            return;
+        }
+        writer.WriteStartElement("formula", null);
+        bool b = FormulaHelpers2.MatchesFormulaTokens(formula, this.chartModel.GetFormulaTokens());
+        this.WriteRecordElement(writer, formula, true, b);
+        writer.WriteEndElement();
+    }
+    private string NormalizeReference(FormulaBase formula)
+    {
+        string text = formula.GetText();
+        if (text == null)
+        {
+            return null;
+        }
+        if (formula.ReferenceKind() == ValueKind4.Formula && text.IndexOf('!') == -1)
+        {
+            if (text[0] != '=')
+            {
+                text = "=" + text;
+            }
+            else
+            {
+                text = "=" + text.Substring(1);
+            }
+        }
+        text = EnumTextConverter2.NormalizeFormulaText(text);
+        if ((formula.ReferenceKind() == ValueKind4.Reference || formula.ReferenceKind() == ValueKind4.Union) && text[0] != '(' && text.IndexOf(',') != -1 && text[0] != '{')
+        {
+            text = "(" + text + ")";
+        }
+        return text;
+    }
+}

@@ -1,0 +1,238 @@
+using System.Collections;
+using System.Xml;
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal partial class SheetXmlWriter
+{
+    private readonly SheetContext chartModel;
+
+    private readonly Workbook2 styleSheet;
+
+    private readonly PictureContext workbookContext;
+
+    private Hashtable cellIndex;
+
+    internal SheetXmlWriter(PictureContext parent)
+    {
+        workbookContext =parent;
+        chartModel =parent.Shape;
+        styleSheet =parent.Owner.Workbook;
+    }
+
+    private void BuildCellIndex()
+    {
+        if (this.chartModel.GetSource().GetData() == null)
+        {
+            this.cellIndex = null;
+            return;
+        }
+        Hashtable index = this.cellIndex = new Hashtable();
+        int position = 0;
+        int extraPosition = this.chartModel.GetEntries().Count;
+        GroupItemCollection groups = this.chartModel.GetGroups();
+        for (int groupIndex = 0; groupIndex < groups.Count; ++groupIndex)
+        {
+            ChartOptions group = groups.GetItem(groupIndex);
+            for (int entryIndex = 0; entryIndex < this.chartModel.GetEntries().Count; ++entryIndex)
+            {
+                CellEntry entry = this.chartModel.GetEntries().GetEntry(entryIndex);
+                if (entry.CurrentRecord() != group || entry.ValueKind() != group.Kind())
+                    continue;
+                index.Add(entryIndex, position);
+                entry.ResolvedIndex(position);
+                ++position;
+                if (entry.PeekStyleList() != null && entry.PeekStyleList().Count > 0)
+                {
+                    for (int styleIndex = 0; styleIndex < entry.StyleList().Count; ++styleIndex)
+                        index.Add(entry.StyleList().GetStyle(styleIndex).GetIndex() + this.chartModel.GetEntries().Count, extraPosition++);
+                }
+            }
+        }
+    }
+
+    internal void WriteWorksheet(XmlTextWriter io_xmlWriter)
+    {
+        this.BuildCellIndex();
+        io_xmlWriter.WriteStartDocument(true);
+        io_xmlWriter.WriteStartElement("html", (string)null);
+        io_xmlWriter.WriteAttributeString("xmlns", "v", (string)null, "urn:schemas-microsoft-com:vml");
+        io_xmlWriter.WriteAttributeString("xmlns", "o", (string)null, "urn:schemas-microsoft-com:office:office");
+        io_xmlWriter.WriteAttributeString("xmlns", "x", (string)null, "urn:schemas-microsoft-com:office:excel");
+        this.WriteValueElement(io_xmlWriter, RecordTableEnumerator.b("", 8), this.chartModel.IsCompact() ? RecordTableEnumerator.b("", 8) : RecordTableEnumerator.b("", 8));
+        this.WriteRawHeader(io_xmlWriter);
+        if (this.chartModel.GetEmptyNotice() != null)
+            this.WriteStringValue(io_xmlWriter);
+        this.WriteBodyElements(io_xmlWriter);
+        this.WriteElementContent(io_xmlWriter, this.chartModel.GetView().GetTransition());
+        if (this.chartModel.GetView().ResolveDisplay() != null)
+            this.WriteCellValue(io_xmlWriter, this.chartModel.GetView().ResolveDisplay(), false, 0, null);
+        this.WriteEmptyTag(io_xmlWriter);
+        this.WriteRawContent(io_xmlWriter);
+        io_xmlWriter.WriteEndElement();
+        io_xmlWriter.WriteEndDocument();
+        io_xmlWriter.Flush();
+        this.chartModel.SetChanged(false);
+    }
+
+    private void WriteRawHeader(XmlTextWriter io_writer)
+    {
+        if (this.chartModel.RawMarkup != null && this.chartModel.RawMarkup.Header != null)
+        {
+            io_writer.WriteRaw(this.chartModel.RawMarkup.Header);
+            return;
+        }
+        int index = this.chartModel.GetTitleIndex();
+        if (index == -1)
+            return;
+        io_writer.WriteStartElement("meta");
+        io_writer.WriteAttributeString("charset", "UTF-8");
+        io_writer.WriteStartElement("title");
+        io_writer.WriteAttributeString("charset", string.Empty);
+        io_writer.WriteAttributeString(RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6));
+        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 6), EnumTextConverter2.ToInvariantString(index + 100));
+        io_writer.WriteEndElement();
+        io_writer.WriteStartElement("title");
+        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 6), EnumTextConverter2.ToInvariantString(index));
+        io_writer.WriteEndElement();
+        io_writer.WriteEndElement();
+    }
+
+    private void WriteRawContent(XmlTextWriter io_writer)
+    {
+        if (this.chartModel.RawMarkup == null)
+            return;
+        if (this.chartModel.RawMarkup.Content != null)
+        {
+            io_writer.WriteRaw(this.chartModel.RawMarkup.Content);
+        }
+    }
+
+    private void WriteStringValue(XmlTextWriter io_writer)
+    {
+        io_writer.WriteStartElement("p", (string)null);
+        io_writer.WriteStartElement("font", (string)null);
+        io_writer.WriteString("This sheet does not have any contents at present.\n" + this.chartModel.GetEmptyNotice());
+        io_writer.WriteEndElement();
+        io_writer.WriteEndElement();
+    }
+
+    private void WriteEmptyTag(XmlTextWriter io_writer)
+    {
+        if (this.workbookContext.Cache == null)
+            return;
+        io_writer.WriteStartElement("title", (string)null);
+        io_writer.WriteAttributeString("charset", "");
+        io_writer.WriteEndElement();
+    }
+
+    private void WriteBodyElements(XmlTextWriter io_writer)
+    {
+        io_writer.WriteStartElement("head", (string)null);
+        if (this.chartModel.GetBody() != null)
+            this.WriteNode(io_writer, this.chartModel.GetBody(), true);
+        this.WriteSectionGroup(io_writer);
+        this.WriteRecordContent(io_writer);
+        this.WriteSeriesCollection(io_writer);
+        if (this.chartModel.IsHidden())
+            this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
+        else
+            this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
+        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 12), EnumTextConverter2.ToInvariantString(this.chartModel.GetZoom()));
+        io_writer.WriteEndElement();
+    }
+
+    private void WriteSectionGroup(XmlTextWriter io_writer)
+    {
+        if (!this.HasPrintableCells())
+            return;
+        this.WriteFlagElements(io_writer);
+        this.WriteThirdFormat(io_writer);
+        this.WriteFirstFormat(io_writer);
+        this.WriteSecondFormat(io_writer);
+    }
+
+    private void WriteFirstFormat(XmlTextWriter io_writer)
+    {
+        ThemedPanel format = this.chartModel.GetFirstFormat();
+        if (format == null)
+            return;
+        io_writer.WriteStartElement(RecordTableEnumerator.b("", 12), (string)null);
+        this.WriteStringValue(io_writer, format.GetOverlay());
+        io_writer.WriteEndElement();
+    }
+
+    private void WriteSecondFormat(XmlTextWriter io_writer)
+    {
+        ThemedPanel format = this.chartModel.GetSecondFormat();
+        if (format == null)
+            return;
+        io_writer.WriteStartElement(RecordTableEnumerator.b("", 8), (string)null);
+        this.WriteStringValue(io_writer, format.GetOverlay());
+        io_writer.WriteEndElement();
+    }
+
+    private void WriteThirdFormat(XmlTextWriter io_writer)
+    {
+        ControlHost format = this.chartModel.GetThirdFormat();
+        if (format == null)
+            return;
+        io_writer.WriteStartElement(RecordTableEnumerator.b("", 16), (string)null);
+        this.WriteStringValue(io_writer, format.GetOverlay());
+        io_writer.WriteEndElement();
+    }
+
+    private void WriteFlagElements(XmlTextWriter io_writer)
+    {
+        io_writer.WriteStartElement(RecordTableEnumerator.b("", 5), (string)null);
+        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.GetFlags()));
+        if (!this.chartModel.HasDefaultSize())
+            this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.GetSize()));
+        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.GetFirstValue()));
+        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.GetSecondValue()));
+        if (this.chartModel.IsLocked())
+            this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5));
+        else
+            this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5));
+        this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 5), EnumTextConverter2.ToInvariantString(this.chartModel.GetScaleFactor()));
+        io_writer.WriteEndElement();
+    }
+
+    private bool HasPrintableCells()
+    {
+        GroupItemCollection groups = this.chartModel.GetGroups();
+        for (int index = 0; index < groups.Count; ++index)
+        {
+            FunctionId kind = groups.GetItem(index).Kind();
+            if (ShapeCollection2.IsFormType(kind) && kind != FunctionId.Comment)
+                return true;
+        }
+        return false;
+    }
+
+    private void WriteNode(XmlTextWriter io_writer, TextBlock2 io_text, bool asWrapped)
+    {
+        if (asWrapped)
+            this.WriteWrappedValueElement(io_writer, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15), io_text.GetTextLocked() ? RecordTableEnumerator.b("", 15) : RecordTableEnumerator.b("", 15));
+        if (io_text.GetTextLocked())
+            return;
+        io_writer.WriteStartElement(RecordTableEnumerator.b("", 15), (string)null);
+        if (io_text.GetText() != null)
+            this.WriteFormula(io_writer, io_text);
+        bool fixedSize = io_text.GetIsAutoSized() && io_text.GetIsFixedCore();
+        string tagName = RecordTableEnumerator.b("", 15);
+        if (io_text.GetIsPinnedCore() && io_text.GetIsExpandedCore())
+            tagName = RecordTableEnumerator.b("", 15);
+        this.WriteShapeAnchor(io_writer, io_text, tagName, true, fixedSize, io_text.GetIsCollapsed());
+        if (io_text.IsTracked)
+        {
+            if (io_text.GetModified())
+                this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15));
+            else
+                this.WriteValueElement(io_writer, RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15));
+        }
+        this.WriteElementContent(io_writer, io_text.GetTransition());
+        if ((io_text.GetText() == null || io_text.ExportText() != null) && io_text.ResolveDisplay() != null)
+            this.WriteCellValue(io_writer, io_text.BuildDisplay(), false, io_text.GetRotation(), null);
+        io_writer.WriteEndElement();
+    }
+}

@@ -1,0 +1,293 @@
+using System;
+using System.Collections;
+using System.Xml;
+
+internal partial class SheetXmlWriter10
+{
+    private void WriteSheetPart()
+    {
+        if (this.sheet.pvi() != null)
+        {
+            this.writer.WriteStartElement("item");
+            XmlTextWriter xmlWriter = this.writer;
+            string localName = "item";
+            string ns = "";
+            string idPrefix = DefaultTexts.anct;
+            this.idCounter++;
+            xmlWriter.WriteAttributeString(localName, ns, null, idPrefix + this.idCounter);
+            this.writer.WriteAttributeString("item", "item", null, "item");
+            this.WriteOptionalElement(this.sheet.pvi().mxe(), this.sheet.pvi().mxq(), this.sheet.pvi().mxi());
+            this.writer.WriteEndElement();
+            this.attributeValues.Add(this.FooterKey, DefaultTexts.anct + this.idCounter);
+        }
+    }
+
+    private void WriteSheetItems()
+    {
+        ChartElementFormat firstPart = this.sheet.pun();
+        ChartElementFormat secondPart = this.sheet.puo();
+        ChartElementFormat thirdPart = this.sheet.pur();
+        ChartElementFormat fourthPart = this.sheet.puq();
+        ChartElementFormat fifthPart = this.sheet.pup();
+        if (firstPart.IsFilled())
+        {
+            this.WriteRangeEntry(firstPart, this.definedNameKey);
+            if (firstPart.SecondLine().aoll() != FillPatternMode.mnm)
+            {
+                this.WriteTypedNode(firstPart.SecondLine(), this.shapeKey, true);
+            }
+            if (firstPart.LineOrCreate().aoll() != FillPatternMode.mnm)
+            {
+                this.WriteTypedNode(firstPart.LineOrCreate(), this.referenceKey, true);
+            }
+            this.WriteRangeNode(firstPart.TextFormat(), this.firstKey);
+        }
+        if (secondPart.IsFilled() || SpreadsheetHelpers.IsBlankCategory(this.currentChar))
+        {
+            this.WriteRangeNode(secondPart, this.footerKey);
+            if (secondPart.SecondLine().aoll() != FillPatternMode.mnm)
+            {
+                this.WriteTypedNode(secondPart.SecondLine(), this.CountKey, true);
+            }
+            if (secondPart.LineOrCreate().aoll() != FillPatternMode.mnm)
+            {
+                this.WriteTypedNode(secondPart.LineOrCreate(), this.PageKey, true);
+            }
+            this.WriteRangeNode(secondPart.TextFormat(), this.rowKey);
+        }
+        if (thirdPart.IsFilled())
+        {
+            this.WriteRangeNode(thirdPart, this.labelKey);
+            if (thirdPart.SecondLine().aoll() != FillPatternMode.mnm)
+            {
+                this.WriteTypedNode(thirdPart.SecondLine(), this.CountKey, true);
+            }
+            if (thirdPart.LineOrCreate().aoll() != FillPatternMode.mnm)
+            {
+                this.WriteTypedNode(thirdPart.LineOrCreate(), this.PageKey, true);
+            }
+            this.WriteRangeNode(thirdPart.TextFormat(), this.fifthKey);
+        }
+        if (fourthPart.IsFilled())
+        {
+            this.WriteRangeEntry(fourthPart, this.footerKey2);
+            if (fourthPart.SecondLine().aoll() != FillPatternMode.mnm)
+            {
+                this.WriteTypedNode(fourthPart.SecondLine(), this.commentKey, true);
+            }
+            if (fourthPart.LineOrCreate().aoll() != FillPatternMode.mnm)
+            {
+                this.WriteTypedNode(fourthPart.LineOrCreate(), this.linkKey, true);
+            }
+            this.WriteRangeNode(fourthPart.TextFormat(), this.columnKey);
+        }
+        if (fifthPart.IsFilled())
+        {
+            this.WriteRangeNode(fifthPart, this.altTextKey);
+            if (fifthPart.SecondLine().aoll() != FillPatternMode.mnm)
+            {
+                this.WriteTypedNode(fifthPart.SecondLine(), this.chartKey, true);
+            }
+            if (fifthPart.LineOrCreate().aoll() != FillPatternMode.mnm)
+            {
+                this.WriteTypedNode(fifthPart.LineOrCreate(), this.imageKey, true);
+            }
+            this.WriteRangeNode(fifthPart.TextFormat(), this.formulaKey);
+        }
+    }
+
+    private void WriteRangeEntry(ChartElementFormat format, string key)
+    {
+        this.writer.WriteStartElement("c");
+        XmlTextWriter xmlWriter = this.writer;
+        string localName = "r";
+        string ns = "";
+        string idPrefix = DefaultTexts.anct;
+        this.idCounter++;
+        xmlWriter.WriteAttributeString(localName, ns, null, idPrefix + this.idCounter);
+        this.writer.WriteAttributeString("t", "t", null, "t");
+        this.writer.WriteAttributeString("t", "t", null, this.nodeTypeNameA);
+        this.WritePrintOptions(format);
+        this.WriteOptionalElement(format.Fill().mxe(), format.Border(), format.Fill().mxi());
+        this.WriteCellContent(format.Glow().BuildRecords());
+        this.writer.WriteEndElement();
+        this.attributeValues.Add(key, DefaultTexts.anct + this.idCounter);
+    }
+
+    private void WriteRangeNode(ChartElementFormat format, string key)
+    {
+        this.writer.WriteStartElement("v");
+        XmlTextWriter xmlWriter = this.writer;
+        string localName = "r";
+        string ns = "";
+        string idPrefix = DefaultTexts.anct;
+        this.idCounter++;
+        xmlWriter.WriteAttributeString(localName, ns, null, idPrefix + this.idCounter);
+        this.writer.WriteAttributeString("t", "t", null, "t");
+        this.writer.WriteAttributeString("t", "t", null, this.mergeKey);
+        this.WriteSheetOptions(format);
+        this.WriteOptionalElement(format.Fill().mxe(), format.Border(), format.Fill().mxi());
+        this.WriteCellContent(format.Glow().BuildRecords());
+        this.writer.WriteEndElement();
+        this.attributeValues.Add(key, DefaultTexts.anct + this.idCounter);
+    }
+
+    private void WriteTypedNode(ElementRecord record, string key, bool flag)
+    {
+        this.writer.WriteStartElement("t");
+        XmlTextWriter xmlWriter = this.writer;
+        string localName = "r";
+        string ns = "";
+        string idPrefix = DefaultTexts.anct;
+        this.idCounter++;
+        xmlWriter.WriteAttributeString(localName, ns, null, idPrefix + this.idCounter);
+        this.writer.WriteAttributeString("t", "t", null, "t");
+        this.WriteRecordContent(record.aolc(), record, null, flag);
+        this.writer.WriteEndElement();
+        this.attributeValues.Add(key, DefaultTexts.anct + this.idCounter);
+    }
+
+    private void WriteEmptyEntry(CellEditor editor)
+    {
+        this.writer.WriteStartElement("t");
+        this.writer.WriteAttributeString("t", "t", null, this.nodeTypeNameA);
+        this.WriteDimension(2, 1);
+        this.writer.WriteEndElement();
+    }
+
+    private string WriteEntryTree(CellEditor editor)
+    {
+        string str = editor.aicc();
+        if (str != null)
+        {
+            ArrayList list = this.ParseReferenceList(editor.aick(), str);
+            str = null;
+            foreach (FormulaParser2 parser in list)
+            {
+                this.writer.WriteStartElement("e" + SpreadsheetHelpers.GetValueMessage(parser.State) + "");
+                this.writer.WriteAttributeString("t", "t", null, parser.Reference);
+                if (str == null)
+                {
+                    str = parser.Reference;
+                }
+                foreach (ItemGroup group in parser.Tokens)
+                {
+                    string text = group.ance;
+                    this.writer.WriteStartElement("v" + SpreadsheetHelpers.GetValueMessage(group.ancc));
+                    foreach (string[] strArray in group.ancd)
+                    {
+                        this.writer.WriteAttributeString("t", strArray[0], null, strArray[1]);
+                    }
+                    if (text != null)
+                    {
+                        this.writer.WriteString(text);
+                    }
+                    this.writer.WriteEndElement();
+                }
+                this.writer.WriteEndElement();
+            }
+        }
+        return str;
+    }
+
+    private void WriteNameParts(CellEditor editor)
+    {
+        this.writer.WriteStartElement("a");
+        char[] separator = new char[] { '-' };
+        string[] strArray = this.sheetProvider.GetSheetLayout().jvg().adat().xjy().Name.Split(separator);
+        this.writer.WriteAttributeString("a", "a", null, this.selectionKey);
+        this.writer.WriteAttributeString("a", "a", null, strArray[0]);
+        this.writer.WriteAttributeString("a", "a", null, strArray[1]);
+        this.WriteDimension(2, 1);
+        this.writer.WriteEndElement();
+    }
+
+    private void WriteDimension(int first, int second)
+    {
+        this.writer.WriteStartElement("m");
+        if (first > 0)
+        {
+            this.writer.WriteAttributeString("m", "m", null, first.ToString());
+        }
+        if (second > 0)
+        {
+            this.writer.WriteAttributeString("m", "m", null, second.ToString());
+        }
+        this.writer.WriteEndElement();
+    }
+
+    private void WriteText(string text)
+    {
+        this.writer.WriteStartElement("f");
+        this.writer.WriteString(text);
+        this.writer.WriteEndElement();
+    }
+
+    private void WriteOptionalElement(string name, string value, bool flag)
+    {
+        this.writer.WriteStartElement("i" + name);
+        if ((value != null) && (value != ""))
+        {
+            this.writer.WriteAttributeString("i", "i", null, value);
+        }
+        if (flag)
+        {
+            this.writer.WriteAttributeString("i", "i", null, "i");
+        }
+        this.writer.WriteEndElement();
+    }
+
+    private ArrayList ParseReferenceList(int index, string text)
+    {
+        ArrayList list = new ArrayList();
+        if (SpreadsheetHelpers.IsEmpty(text) && (index > 0))
+        {
+            text = StyleBuilders.GetLabelText(index);
+        }
+        if (SpreadsheetHelpers.IsEmpty(text))
+        {
+            if (index > 0)
+            {
+                FormulaParser2 reference = new FormulaParser2();
+                reference.BuildReference(index);
+                list.Add(reference);
+            }
+            return list;
+        }
+        if (text.IndexOf("a") != -1)
+        {
+            this.FillReferenceList(index, list);
+            return list;
+        }
+        string[] strArray = SpreadsheetHelpers.SplitQuotedList(text);
+        if (strArray.Length <= 1)
+        {
+            FormulaParser2 item = new FormulaParser2();
+            item.ParseFormula("a" + index, index, text);
+            list.Add(item);
+            return list;
+        }
+        FormulaParser2 current = null;
+        for (int i = 0; i < strArray.Length; i++)
+        {
+            string name;
+            if (i == (strArray.Length - 1))
+            {
+                name = "a" + index;
+            }
+            else
+            {
+                name = "" + index + "" + i;
+            }
+            current = new FormulaParser2();
+            current.ParseFormula(name, index, strArray[i]);
+            if (i != (strArray.Length - 1))
+            {
+                current.Notes.Add(new string[] { "a", "a" });
+            }
+            list.Add(current);
+        }
+        current.BuildRangeTokens(strArray.Length);
+        return list;
+    }
+}

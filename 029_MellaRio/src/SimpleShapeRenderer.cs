@@ -1,0 +1,53 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+internal class SimpleShapeRenderer : ShapeRenderer7
+{
+	internal SimpleShapeRenderer(Canvas canvas, float x, float y, ShapeStyle5 shape) : base(canvas, x, y, shape)
+	{
+	}
+
+	internal override void Draw()
+	{
+		NamedValue[] values = new NamedValue[0];
+		FormulaToken5[] formulas = new FormulaToken5[0];
+		PathGeometry[] paths = new PathGeometry[1];
+		paths[0] = new PathGeometry(new PathPointType[] { PathPointType.MoveTo, PathPointType.LineTo, PathPointType.LineTo }, new long[] { -27273042329608L, -27273042329609L, -27273042329610L, -27273042329609L, -27273042329610L, -27273042329611L }, 0L, 0L, FillMode2.Normal, true, true);
+		PresetGeometry geometry = new PresetGeometry(values, formulas, null, null, paths, new SegmentBounds(-27273042329608L, -27273042329609L), new SegmentBounds(-27273042329610L, -27273042329611L));
+		geometry.Kind(RenderFlags.None);
+		float left = 0f;
+		float top = 0f;
+		if (this.Shape.isInGroup || this.Shape.isRotatable)
+		{
+			left = this.OriginalLeft;
+			top = this.OriginalTop;
+		}
+		else
+		{
+			left = -this.Shape.GroupBounds().X;
+			top = -this.Shape.GroupBounds().Y;
+		}
+		RectangleF bounds = new RectangleF(left, top, this.Shape.Bounds().Width, this.Shape.Bounds().Height);
+		SmoothingMode smoothingMode = this.Canvas.SmoothingMode();
+		this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
+		GraphicsPath rectanglePath = new GraphicsPath();
+		rectanglePath.AddRectangle(bounds);
+		CapRenderer.CreatePathBrush(this.Shape.Fill(), rectanglePath);
+		Pen pen = CapRenderer.CreatePen(this.Shape.Line());
+		GraphicsPath[] outlines = geometry.BuildPaths(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+		int count = outlines.Length;
+		if (count == 0)
+		{
+			return;
+		}
+		for (int i = 0; i < count; i++)
+		{
+			if (!this.Shape.Line().IsNone())
+			{
+				this.Canvas.DrawPath(pen, outlines[i]);
+			}
+		}
+		base.DrawLabel();
+		this.Canvas.SetSmoothingMode(smoothingMode);
+	}
+}

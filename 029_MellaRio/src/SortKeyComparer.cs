@@ -1,0 +1,16 @@
+using System.Collections;
+
+internal class SortKeyComparer : IComparer
+{
+	int IComparer.Compare(object x, object y)
+	{
+		int left = ((Segment)x).ajsc();
+		int right = ((Segment)y).ajsc();
+		// Plain subtraction can overflow when the keys are far apart in sign.
+		return left - right;
+	}
+
+	public SortKeyComparer()
+	{
+	}
+}

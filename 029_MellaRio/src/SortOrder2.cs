@@ -1,0 +1,9 @@
+/// <summary>
+/// This enum has three codes, 0 to 2.
+/// </summary>
+internal enum SortOrder2 : int
+{
+    Order0 = 0,
+    Order1 = 1,
+    Order2 = 2
+}

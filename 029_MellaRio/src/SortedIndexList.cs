@@ -1,0 +1,4 @@
+internal partial class SortedIndexList : System.Collections.SortedList
+{
+    public SortedIndexList() : this(true) { }
+}

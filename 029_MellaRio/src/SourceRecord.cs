@@ -1,0 +1,10 @@
+internal class SourceRecord
+{
+	internal PictureShape Source;
+
+	internal string Address;
+
+	internal string Caption;
+
+	internal string Detail;
+}

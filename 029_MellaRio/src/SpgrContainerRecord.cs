@@ -1,0 +1,25 @@
+using System;
+
+using MsoRecords = MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecords;
+
+[CLSCompliant(false), MsoRecordAttribute(MsoRecords.msofbtSpgrContainer)]
+internal class SpgrContainerRecord : ContainerRecordBase
+{
+	#region Initialization
+
+	public SpgrContainerRecord(MsoRecordBase parent)
+		: base(parent)
+	{
+		ery(15);
+	}
+	public SpgrContainerRecord(MsoRecordBase parent, byte[] arrRecordData, int iOffset)
+		: base(parent, arrRecordData, iOffset)
+	{
+	}
+	public SpgrContainerRecord(MsoRecordBase parent, byte[] arrRecordData, int iOffset, BlipOptions delegOnGetRecords)
+		: base(parent, arrRecordData, iOffset, delegOnGetRecords)
+	{
+	}
+
+	#endregion
+}

@@ -1,0 +1,26 @@
+/// <summary>
+/// No member is 0, so default(ContentKind) and uninitialized fields hold an unnamed value.
+/// </summary>
+internal enum ContentKind
+{
+	Step1=0x1,
+	Step2=0x2,
+	Step3=0x3,
+	Step4=0x4,
+	Step5=0x5,
+	Step6=0x6,
+	Step7=0x7,
+	Step8=0x8,
+	Step9=0x9,
+	Step10=0xa,
+}
+
+/// <summary>
+/// No member is 0, so default(ValueRange) has no name either.
+/// </summary>
+internal enum ValueRange
+{
+	Value1=0x1,
+	Value2=0x2,
+	Value3=0x3,
+}

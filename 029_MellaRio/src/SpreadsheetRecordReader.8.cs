@@ -1,0 +1,90 @@
+using System;
+
+internal partial class SpreadsheetRecordReader
+{
+    private void ValidateOperation(ChartOptions options, ViewState2 viewState) {
+        // A missing layout counts as plain, and a missing presenter counts as visible.
+        bool isPlain = viewState.GetLayoutDirect() == null
+            || viewState.GetLayout().GetWeight() != FontWeight.Bold;
+        bool isVisible = viewState.GetPresenterDirect() == null
+            || viewState.GetPresenter().IsVisible();
+        bool isLocked = viewState.GetLocked();
+
+        // A hidden presenter wins over weight and locking, so a concealed element never becomes
+        // weighted or locked.
+        if (!isVisible) {
+            options.SetKind(FunctionId.Concealed);
+            return;
+        }
+        if (isPlain) {
+            if (isLocked)
+                options.SetKind(FunctionId.LockedDefault);
+            else
+                options.SetKind(FunctionId.Default);
+        }
+        else {
+            if (isLocked)
+                options.SetKind(FunctionId.LockedWeighted);
+            else
+                options.SetKind(FunctionId.Weighted);
+        }
+    }
+
+    private void ProcessRequest(ChartOptions options)     {
+        ViewState2 details = options.GetDetails();
+        // With no details on the options, a workbook with exactly one sheet lends that sheet's
+        // view state; with several sheets nothing is resolved.
+        if (details == null && Workbook.GetSheets().Count == 1) {
+            details = Workbook.GetSheets().GetAt(0).GetViewState();
+        }
+        if (details == null) {
+            return;
+        }
+
+        FunctionId kind = options.Kind();
+        // Kinds ordered after Box are control kinds; only Flags and Default act here, and any
+        // other kind past Box writes nothing.
+        if (kind > FunctionId.Box) {
+            if (kind == FunctionId.Flags) {
+                WriteFlagRecords(options);
+            }
+            else if (kind == FunctionId.Default) {
+                // Default is not written directly: it is replaced by a concrete kind from the view
+                // state, and no records are written in this call.
+                this.ValidateOperation(options, details);
+            }
+            return;
+        }
+
+        switch (kind) {
+            case FunctionId.Sum:
+            case FunctionId.Count:
+            case FunctionId.Average:
+            case FunctionId.Min:
+            case FunctionId.Max:
+            case FunctionId.Product:
+            case FunctionId.StdDev:
+            case FunctionId.StdDevP:
+            case FunctionId.Var:
+            case FunctionId.VarP:
+            case FunctionId.Median:
+            case FunctionId.Mode:
+            case FunctionId.CountNumbers:
+                WriteDataRecords(options);
+                break;
+            case FunctionId.Terminate:
+                WriteEndRecords(options);
+                break;
+            case FunctionId.Frame:
+            case FunctionId.Outline:
+            case FunctionId.Box:
+                WriteBorderRecords(options);
+                break;
+            case FunctionId.Label:
+            case FunctionId.Caption:
+            case FunctionId.Title:
+                WriteTextRecords(options);
+                break;
+        }
+    }
+}

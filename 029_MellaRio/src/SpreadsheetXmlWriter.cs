@@ -1,0 +1,281 @@
+using System;
+using System.Xml;
+using System.Collections;
+
+
+internal class SpreadsheetXmlWriter
+{
+	private XmlTextWriter writer;
+	private SheetExporter exporter;
+
+
+	public SpreadsheetXmlWriter(SheetExporter doc)
+	{
+		exporter = doc;
+	}
+
+
+	/// <summary>
+	/// Save from the Book
+	/// </summary>
+	internal void WriteDocument(ArrayList sheetBaseStreams, PackageWriter3 workbookStream)
+	{
+		writer = SpreadsheetWriter.CreateXmlPart("", workbookStream);
+		TextPair workbookBaseStream = new TextPair("", "");
+		sheetBaseStreams.Add(workbookBaseStream);
+		writer.WriteStartDocument();
+        writer.WriteStartElement("");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+        writer.WriteAttributeString("", "", null, "");
+		WriteColumnGroups();
+		WriteShapes();
+		SheetXmlWriter7 sheetWriter = new SheetXmlWriter7(this.exporter);
+		sheetWriter.WriteSheet(writer);
+		PageWriter pageWriter = new PageWriter(this.exporter);
+		pageWriter.WriteDocument(writer);
+		writer.WriteEndElement();
+		writer.WriteEndDocument();
+		writer.Flush();
+	}
+
+
+    private void WriteColumnGroups()
+    {
+		writer.WriteStartElement("");
+        foreach (SessionInfo group in this.exporter.ColumnGroups)
+		{
+			this.WriteColumnGroup(group);
+		}
+		writer.WriteEndElement();
+    }
+
+
+	private void WriteShapes()
+	{
+		writer.WriteStartElement("");
+		foreach (FormulaParser2 shape in this.exporter.Rows)
+		{
+			this.WriteShape(shape);
+		}
+
+		SheetXmlWriter3 filterWriter = new SheetXmlWriter3(this.exporter, writer);
+		foreach (RecordCursor cursor in this.exporter.Formulas)
+		{
+			if (cursor.Record.GetFilter() != null)
+			{
+				filterWriter.WriteFilter(cursor);
+			}
+		}
+
+		if (this.exporter.Workbook.GetSheets() != null && this.exporter.Workbook.GetSheets().Count > 0)
+		{
+			foreach (Worksheet2 sheet in this.exporter.Workbook.GetSheets())
+			{
+				if (sheet.Sorting() == null || sheet.Sorting().Count <= 0)
+					continue;
+				foreach (DrawingObject drawing in sheet.Sorting())
+				{
+					this.WriteDrawing(drawing);
+				}
+			}
+		}
+		writer.WriteEndElement();
+	}
+
+
+	private void WriteDrawing(DrawingObject drawing)
+	{
+		if (drawing == null)
+			return;
+		writer.WriteStartElement("");
+		int index = drawing.GetSheetLayout().RowCount() + drawing.FindIndex() + 1;
+		writer.WriteAttributeString("", "", null, "" + index);
+		FillFormat3 fill = drawing.Fill();
+		CellFlags3 crop = fill.Crop();
+		if (crop == CellFlags3.Image)
+		{
+			writer.WriteAttributeString("", "", null, fill.ImagePath());
+		}
+		writer.WriteAttributeString("", "", null, "");
+		writer.WriteAttributeString("", "", null, "");
+		writer.WriteEndElement();
+	}
+
+
+	private void WriteColumnGroup(SessionInfo group)
+	{
+		writer.WriteStartElement("");
+		writer.WriteAttributeString("", "", null, group.Token());
+		writer.WriteAttributeString("", "", null, group.Token());
+		if (!SpreadsheetHelpers.IsEmpty(group.Path()))
+		{
+			writer.WriteAttributeString("", "", null, group.Path());
+		}
+		if (!SpreadsheetHelpers.IsEmpty(group.Owner()))
+		{
+			writer.WriteAttributeString("", "", null, group.Owner());
+		}
+		writer.WriteEndElement();
+	}
+
+
+	private void WriteItems(ItemGroup group, string prefix)
+	{
+		for (int i = 0; i < group.Items.Count; i++)
+		{
+			string[] pair = (string[])group.Items[i];
+			writer.WriteAttributeString(prefix, pair[0], null, pair[1]);
+		}
+	}
+
+
+	private void WriteShape(FormulaParser2 shape)
+	{
+		string tag = null;
+		switch (shape.State)
+		{
+			case ProtectionFlags.Shape:
+				tag = "";
+				break;
+			case ProtectionFlags.ShapeType:
+				tag = "";
+				break;
+			case ProtectionFlags.Rect:
+				tag = "";
+				break;
+			case ProtectionFlags.RoundRect:
+				tag = "";
+				break;
+			case ProtectionFlags.Oval:
+				tag = "";
+				break;
+			case ProtectionFlags.Line:
+				tag = "";
+				break;
+			case ProtectionFlags.Group:
+				tag = "";
+				break;
+			case ProtectionFlags.Image:
+				tag = "";
+				break;
+		}
+
+		writer.WriteStartElement(tag);
+		writer.WriteAttributeString("", "", null, shape.Reference);
+		for (int i = 0; i < shape.Notes.Count; i++)
+		{
+			string[] attribute = (string[])shape.Notes[i];
+			char[] chars = { ':' };
+			string[] prefixStrs = attribute[0].Split(chars);
+			writer.WriteAttributeString(prefixStrs[0], prefixStrs[1], null, attribute[1]);
+		}
+
+		for (int i = 0; i < shape.Tokens.Count; i++)
+		{
+			ItemGroup child = (ItemGroup)shape.Tokens[i];
+			switch (child.Kind)
+			{
+				case ShapeKind6.Text:
+					writer.WriteStartElement("");
+					if (!SpreadsheetHelpers.IsEmpty(child.Text))
+					{
+						writer.WriteString(child.Text);
+					}
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Empty:
+					writer.WriteStartElement("");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Fill:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Lock:
+					writer.WriteStartElement("");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Stroke:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Shadow:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Path:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.TextPath:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.ImageData:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Formulas:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Handles:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Textbox:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Skew:
+					writer.WriteStartElement("");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Extrusion:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.Callout:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+				case ShapeKind6.ClientData:
+					writer.WriteStartElement("");
+					this.WriteItems(child, "");
+					writer.WriteEndElement();
+					break;
+			}
+		}
+		writer.WriteEndElement();
+	}
+}

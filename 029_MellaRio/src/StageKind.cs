@@ -1,0 +1,14 @@
+internal enum StageKind : int
+{
+    Stage0 = 0,
+
+    Stage1 = 1,
+
+    Stage2 = 2,
+
+    Stage3 = 3,
+
+    Stage4 = 4,
+
+    Stage5 = 5
+}

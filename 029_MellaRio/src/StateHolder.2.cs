@@ -1,0 +1,6 @@
+internal class StateHolder
+{
+	internal object Payload;
+
+	internal bool IsDirty;
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Text;
+
+internal class StatsPacket : PacketBase
+{
+    internal StatsPacket(FormatDescriptor descriptor)
+    {
+        base.ftx(290);
+        base.ftt(12);
+        base.ftp = new byte[12];
+        // Layout is an 8-byte date number followed by a 4-byte entry count, 12 bytes in all.
+        double num = DateConverter.anfe(descriptor.git, false);
+        Array.Copy(BitConverter.GetBytes(num), 0, base.ftp, 0, 8);
+        int count;
+        // A missing collection is written as a zero count rather than failing.
+        if (descriptor.giw == null)
+        {
+            count = 0;
+        }
+        else
+        {
+            count = descriptor.giw.Count;
+        }
+        Array.Copy(BitConverter.GetBytes(count), 0, base.ftp, 8, 4);
+    }
+}

@@ -1,0 +1,23 @@
+using System.Drawing;
+using System.IO;
+
+internal class StreamImage : PositionedElement
+{
+    private MemoryStream imageStream;
+    private SizeF imageSize;
+
+    public StreamImage(MemoryStream stream, SizeF size)
+    {
+        OffsetX = size.Height;
+        OffsetY = size.Width;
+        imageStream = stream;
+        imageSize = size;
+    }
+
+    public override void Translate(ref RenderContext2 context, PointF location)
+    {
+        PointF position = new PointF(location.X, location.Y - imageSize.Height);
+        CachedImage image = CachedImage.Create(position, imageSize, imageStream);
+        ((ShapeContainer)context).AddShape((ChartPageData)image);
+    }
+}

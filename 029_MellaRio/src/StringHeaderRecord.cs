@@ -1,0 +1,31 @@
+using System;
+
+internal class StringHeaderRecord : PacketBase
+{
+  internal StringHeaderRecord(ObjectNameCollection names)
+  {
+    this.Tag((short) 2190);
+    this.Size((short) 20);
+    if (names.Text() != null)
+      this.Size((short) ((int) this.Size() + names.Text().Length * 2));
+    if (names.BaseName() != null)
+      this.Size((short) ((int) this.Size() + names.BaseName().Length * 2));
+    this.data = new byte[(int) this.Size()];
+    this.data[0] = (byte) 142;
+    this.data[1] = (byte) 8;
+    this.data[12] = (byte) 145;
+    int offset = 20;
+    if (names.Text() != null)
+    {
+      this.data[16] = (byte) names.Text().Length;
+      byte[] bytes = System.Text.Encoding.Unicode.GetBytes(names.Text());
+      Array.Copy((Array) bytes, 0, (Array) this.data, offset, bytes.Length);
+      offset += bytes.Length;
+    }
+    if (names.BaseName() == null)
+      return;
+    this.data[18] = (byte) names.BaseName().Length;
+    byte[] bytes1 = System.Text.Encoding.Unicode.GetBytes(names.BaseName());
+    Array.Copy((Array) bytes1, 0, (Array) this.data, offset, bytes1.Length);
+  }
+}

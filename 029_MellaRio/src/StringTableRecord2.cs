@@ -1,0 +1,44 @@
+using System;
+
+internal class StringTableRecord2 : PacketBase
+{
+  public StringTableRecord2()
+  {
+    this.Tag((short) 2152);
+  }
+
+  internal void WriteStringTable(NameDefinition name)
+  {
+    this.Size((short) (27 + name.get_Areas().Count * 8 + 8 + 3 + name.get_Name().Length * 2));
+    if (name.RawData != null)
+      this.Size((short) ((int) this.Size() + name.RawData.Length));
+    this.data = new byte[(int) this.Size()];
+    this.data[0] = (byte) 104;
+    this.data[1] = (byte) 8;
+    this.data[12] = (byte) 2;
+    int offset = 19;
+    Array.Copy((Array) BitConverter.GetBytes((ushort) name.get_Areas().Count), 0, (Array) this.data, offset, 2);
+    offset += 8;
+    for (int index = 0; index < name.get_Areas().Count; ++index)
+    {
+      RangeBounds bounds = (RangeBounds) name.get_Areas()[index];
+      Array.Copy((Array) BitConverter.GetBytes((ushort) bounds.FirstX), 0, (Array) this.data, offset, 2);
+      Array.Copy((Array) BitConverter.GetBytes((ushort) bounds.LastX), 0, (Array) this.data, offset + 2, 2);
+      Array.Copy((Array) BitConverter.GetBytes((ushort) bounds.FirstY), 0, (Array) this.data, offset + 4, 2);
+      Array.Copy((Array) BitConverter.GetBytes((ushort) bounds.LastY), 0, (Array) this.data, offset + 6, 2);
+      offset += 8;
+    }
+    if (name.RawData != null)
+      this.data[offset] = (byte) 1;
+    offset += 4;
+    Array.Copy((Array) BitConverter.GetBytes(name.get_SheetIndex()), 0, (Array) this.data, offset, 2);
+    offset += 4;
+    Array.Copy((Array) BitConverter.GetBytes((ushort) name.get_Name().Length), 0, (Array) this.data, offset, 2);
+    this.data[offset + 2] = (byte) 1;
+    offset += 3;
+    Array.Copy((Array) System.Text.Encoding.Unicode.GetBytes(name.get_Name()), 0, (Array) this.data, offset, name.get_Name().Length * 2);
+    offset += name.get_Name().Length * 2;
+    if (name.RawData != null)
+      Array.Copy((Array) name.RawData, 0, (Array) this.data, offset, name.RawData.Length);
+  }
+}

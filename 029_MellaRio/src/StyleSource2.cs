@@ -1,0 +1,691 @@
+using System;
+using System.Drawing;
+
+internal class StyleSource2
+{
+    protected object Content;
+
+    private Worksheet2 m_Sheet;
+
+    private EntryCollection5 m_Entries;
+
+    internal ColorSpec Colors;
+
+    /// <summary>
+    /// Line width in EMU
+    /// </summary>
+    private int m_LineWidth;
+
+    private int m_Flags;
+
+    private FillStyle m_Fill;
+
+    internal object CurrValue
+    {
+        get
+        {
+            return Content;
+        }
+        set
+        {
+            Content = value;
+        }
+    }
+
+    internal StyleSource2(Worksheet2 Sheet, object Value)
+    {
+        Content = Value;
+        m_Sheet = Sheet;
+        Colors = new ColorSpec(true);
+    }
+
+    internal EntryCollection5 ExistingEntries()
+    {
+        return m_Entries;
+    }
+
+    internal EntryCollection5 Entries
+    {
+        get
+        {
+            if (m_Entries == null)
+            {
+                m_Entries = new EntryCollection5();
+            }
+            return m_Entries;
+        }
+    }
+
+    internal FlagKind Compound
+    {
+        get
+        {
+            if (m_Entries == null)
+            {
+                return FlagKind.Single;
+            }
+            object value = m_Entries.GetValue(LookupKey.Compound);
+            if (value == null)
+            {
+                return FlagKind.Single;
+            }
+            return (FlagKind)value;
+        }
+        set
+        {
+            Entries.Put(LookupKey.Compound, value);
+            Invalidate();
+        }
+    }
+
+    internal AlignmentKind6 DashType
+    {
+        get
+        {
+            object value = Entries.GetValue(LookupKey.DashType);
+            if (value != null)
+            {
+                return (AlignmentKind6)value;
+            }
+            return AlignmentKind6.Default;
+        }
+        set
+        {
+            Entries.Put(LookupKey.DashType, value);
+            Invalidate();
+        }
+    }
+
+    internal ModeKind JoinType
+    {
+        get
+        {
+            object value = Entries.GetValue(LookupKey.JoinType);
+            if (value != null)
+            {
+                return (ModeKind)value;
+            }
+            return ModeKind.Round;
+        }
+        set
+        {
+            Entries.Put(LookupKey.JoinType, value);
+            Invalidate();
+        }
+    }
+
+    internal CapStyle CapType
+    {
+        get
+        {
+            object value = Entries.GetValue(LookupKey.CapType);
+            if (value == null)
+            {
+                return CapStyle.Flat;
+            }
+            return (CapStyle)value;
+        }
+        set
+        {
+            Entries.Put(LookupKey.CapType, value);
+            Invalidate();
+        }
+    }
+
+    internal AlignmentKind7 HeadArrowType
+    {
+        get
+        {
+            object value = Entries.GetValue(LookupKey.HeadArrowType);
+            if (value != null)
+            {
+                return (AlignmentKind7)value;
+            }
+            return AlignmentKind7.None;
+        }
+        set
+        {
+            Entries.Put(LookupKey.HeadArrowType, value);
+        }
+    }
+
+    internal AlignmentKind7 TailArrowType
+    {
+        get
+        {
+            object value = Entries.GetValue(LookupKey.TailArrowType);
+            if (value != null)
+            {
+                return (AlignmentKind7)value;
+            }
+            return AlignmentKind7.None;
+        }
+        set
+        {
+            Entries.Put(LookupKey.TailArrowType, value);
+        }
+    }
+
+    internal AngleValue HeadArrowLength
+    {
+        get
+        {
+            object value = Entries.GetValue(LookupKey.HeadArrowLength);
+            if (value == null)
+            {
+                return AngleValue.Short;
+            }
+            return (AngleValue)value;
+        }
+        set
+        {
+            Entries.Put(LookupKey.HeadArrowLength, value);
+        }
+    }
+
+    internal AngleValue TailArrowLength
+    {
+        get
+        {
+            object value = Entries.GetValue(LookupKey.TailArrowLength);
+            if (value == null)
+            {
+                return AngleValue.Short;
+            }
+            return (AngleValue)value;
+        }
+        set
+        {
+            Entries.Put(LookupKey.TailArrowLength, value);
+        }
+    }
+
+    internal ArrowWidth HeadArrowWidth
+    {
+        get
+        {
+            object value = Entries.GetValue(LookupKey.HeadArrowWidth);
+            if (value != null)
+            {
+                return (ArrowWidth)value;
+            }
+            return ArrowWidth.Narrow;
+        }
+        set
+        {
+            Entries.Put(LookupKey.HeadArrowWidth, value);
+        }
+    }
+
+    internal ArrowWidth TailArrowWidth
+    {
+        get
+        {
+            object value = Entries.GetValue(LookupKey.TailArrowWidth);
+            if (value != null)
+            {
+                return (ArrowWidth)value;
+            }
+            return ArrowWidth.Narrow;
+        }
+        set
+        {
+            Entries.Put(LookupKey.TailArrowWidth, value);
+        }
+    }
+
+    public Color LineColor
+    {
+        get
+        {
+            return Colors.ToColor(m_Sheet.Workbook.rdq());
+        }
+        set
+        {
+            if (value.IsEmpty)
+            {
+                Colors.SetMode(ColorMode.None, 0);
+            }
+            else
+            {
+                Colors.SetMode(ColorMode.Rgb, value.ToArgb());
+                if (LineColorType == ColorType.None || LineColorType == ColorType.Automatic)
+                {
+                    LineColorType = ColorType.Solid;
+                }
+            }
+            Invalidate();
+            m_Flags |= 1024;
+        }
+    }
+
+    internal void SetColorValue(Color value)
+    {
+        if (value.IsEmpty)
+        {
+            Colors.SetMode(ColorMode.None, 0);
+        }
+        else
+        {
+            Colors.SetMode(ColorMode.Rgb, value.ToArgb());
+        }
+        Invalidate();
+        m_Flags |= 1024;
+    }
+
+    /// <summary>
+    /// Opacity in percent
+    /// </summary>
+    internal int Alpha
+    {
+        get
+        {
+            object value = Entries.GetValue(LookupKey.Alpha);
+            if (value != null)
+            {
+                return (int)value / 1000;
+            }
+            return 100;
+        }
+        set
+        {
+            TaggedValue entry = Entries.pkn(LookupKey.Alpha);
+            if (entry == null)
+            {
+                Entries.Put(LookupKey.Alpha, value * 1000);
+                return;
+            }
+            entry.Tag = value * 1000;
+        }
+    }
+
+    public double Transparency
+    {
+        get
+        {
+            return Math.Round((100 - Alpha) / 100d, 2);
+        }
+        set
+        {
+            if (value < 0d || value > 1d)
+            {
+                throw new RecordException(ErrorCode.InvalidArgument, "");
+            }
+            Alpha = 100 - (int)(value * 100d);
+        }
+    }
+
+    internal void Invalidate()
+    {
+        if (Content != null)
+        {
+            if (Content is LayerState)
+            {
+                ((LayerState)Content).ResetLoaded(null);
+            }
+            else if (Content is CellRecord2)
+            {
+                ((CellRecord2)Content).mwm((object)null);
+            }
+        }
+        if (LineColorType == ColorType.Automatic)
+        {
+            LineColorType = ColorType.Solid;
+        }
+    }
+
+    public CellStyleKind DashStyle
+    {
+        get
+        {
+            if (ExistingEntries() != null && DashType != AlignmentKind6.Default)
+            {
+                switch (DashType)
+                {
+                    case AlignmentKind6.Solid:
+                    case AlignmentKind6.Thin:
+                    case AlignmentKind6.Thick:
+                        return CellStyleKind.Solid;
+                    case AlignmentKind6.RoundDot:
+                        return CellStyleKind.RoundDot;
+                    case AlignmentKind6.Dash:
+                        return CellStyleKind.Dash;
+                    case AlignmentKind6.SquareDot:
+                    case AlignmentKind6.LongSquareDot:
+                        return CellStyleKind.SquareDot;
+                }
+            }
+            switch ((m_Flags & 240) >> 4)
+            {
+                case 1:
+                    return CellStyleKind.Solid;
+                case 2:
+                    return CellStyleKind.SquareDot;
+                case 3:
+                    return CellStyleKind.RoundDot;
+                case 4:
+                    return CellStyleKind.Dash;
+                case 6:
+                    return CellStyleKind.DashDotDot;
+                case 7:
+                    return CellStyleKind.LongDash;
+                case 8:
+                    return CellStyleKind.LongDashDot;
+                default:
+                    return CellStyleKind.None;
+            }
+        }
+        set
+        {
+            m_Flags &= -241;
+            if (ExistingEntries() != null && DashType != AlignmentKind6.Default)
+            {
+                DashType = AlignmentKind6.Default;
+            }
+            Visible = true;
+            switch (value)
+            {
+                case CellStyleKind.Solid:
+                    m_Flags |= 16;
+                    DashType = AlignmentKind6.Solid;
+                    break;
+                case CellStyleKind.SquareDot:
+                    m_Flags |= 32;
+                    DashType = AlignmentKind6.SquareDot;
+                    break;
+                case CellStyleKind.RoundDot:
+                    m_Flags |= 48;
+                    DashType = AlignmentKind6.RoundDot;
+                    break;
+                case CellStyleKind.Dash:
+                    m_Flags |= 64;
+                    DashType = AlignmentKind6.Dash;
+                    break;
+                case CellStyleKind.DashDotDot:
+                    m_Flags |= 96;
+                    break;
+                case CellStyleKind.LongDash:
+                    m_Flags |= 112;
+                    break;
+                case CellStyleKind.LongDashDot:
+                    m_Flags |= 128;
+                    break;
+            }
+            Invalidate();
+            m_Flags |= 2048;
+        }
+    }
+
+    internal void SetDashStyle(CellStyleKind value)
+    {
+        m_Flags &= -241;
+        if (ExistingEntries() != null && DashType != AlignmentKind6.Default)
+        {
+            DashType = AlignmentKind6.Default;
+        }
+        switch (value)
+        {
+            case CellStyleKind.Solid:
+                m_Flags |= 16;
+                DashType = AlignmentKind6.Solid;
+                break;
+            case CellStyleKind.SquareDot:
+                m_Flags |= 32;
+                DashType = AlignmentKind6.SquareDot;
+                break;
+            case CellStyleKind.RoundDot:
+                m_Flags |= 48;
+                DashType = AlignmentKind6.RoundDot;
+                break;
+            case CellStyleKind.Dash:
+                m_Flags |= 64;
+                DashType = AlignmentKind6.Dash;
+                break;
+            case CellStyleKind.DashDotDot:
+                m_Flags |= 96;
+                break;
+            case CellStyleKind.LongDash:
+                m_Flags |= 112;
+                break;
+            case CellStyleKind.LongDashDot:
+                m_Flags |= 128;
+                break;
+        }
+        m_Flags |= 2048;
+    }
+
+    public LineThickness Weight
+    {
+        get
+        {
+            if (m_LineWidth <= 3175)
+            {
+                return LineThickness.Hairline;
+            }
+            if (m_LineWidth <= 12700)
+            {
+                return LineThickness.Thin;
+            }
+            if (m_LineWidth <= 25400)
+            {
+                return LineThickness.Medium;
+            }
+            return LineThickness.Thick;
+        }
+        set
+        {
+            switch (value)
+            {
+                case LineThickness.Hairline:
+                    m_LineWidth = 3175;
+                    break;
+                case LineThickness.Thin:
+                    m_LineWidth = 12700;
+                    break;
+                case LineThickness.Medium:
+                    m_LineWidth = 25400;
+                    break;
+                case LineThickness.Thick:
+                    m_LineWidth = 38100;
+                    break;
+            }
+            Invalidate();
+            m_Flags |= 512;
+        }
+    }
+
+    /// <summary>
+    /// Line width in points
+    /// </summary>
+    public double Width
+    {
+        get
+        {
+            return m_LineWidth / SpreadsheetConstants.EmusPerPoint;
+        }
+        set
+        {
+            m_LineWidth = (int)(value * SpreadsheetConstants.EmusPerPoint + 0.5);
+            Invalidate();
+            m_Flags |= 512;
+        }
+    }
+
+    internal ColorType LineColorType
+    {
+        get
+        {
+            switch (m_Flags & 15)
+            {
+                case 1:
+                    return ColorType.None;
+                case 2:
+                    return ColorType.Solid;
+                case 3:
+                    return ColorType.Fill;
+                default:
+                    return ColorType.Automatic;
+            }
+        }
+        set
+        {
+            m_Flags &= -16;
+            switch (value)
+            {
+                case ColorType.Solid:
+                    m_Flags |= 2;
+                    break;
+                case ColorType.None:
+                    m_Flags |= 1;
+                    break;
+                case ColorType.Fill:
+                    m_Flags |= 3;
+                    break;
+            }
+            m_Flags |= 256;
+        }
+    }
+
+    internal bool IsColorTypeSet
+    {
+        get
+        {
+            return (m_Flags & 256) != 0;
+        }
+    }
+
+    internal bool IsWidthSet
+    {
+        get
+        {
+            return (m_Flags & 512) != 0;
+        }
+    }
+
+    internal bool IsColorSet
+    {
+        get
+        {
+            return (m_Flags & 1024) != 0;
+        }
+        set
+        {
+            if (value)
+            {
+                m_Flags |= 1024;
+                return;
+            }
+            m_Flags &= -1025;
+        }
+    }
+
+    internal bool IsDashStyleSet
+    {
+        get
+        {
+            return (m_Flags & 2048) != 0;
+        }
+    }
+
+    internal bool HasChanges
+    {
+        get
+        {
+            if ((m_Flags & 3840) == 0)
+            {
+                return false;
+            }
+            if (m_Entries == null)
+            {
+                return false;
+            }
+            return m_Entries.Count > 0;
+        }
+        set
+        {
+            m_Flags &= -3841;
+            if (value)
+            {
+                m_Flags = 256;
+            }
+        }
+    }
+
+    public bool IsColorDefault
+    {
+        get
+        {
+            return (m_Flags & 1024) == 0;
+        }
+    }
+
+    internal void ClearDashFlags()
+    {
+        m_Flags &= 65295;
+    }
+
+    public bool Visible
+    {
+        get
+        {
+            return LineColorType != ColorType.None;
+        }
+        set
+        {
+            LineColorType = value ? ColorType.Automatic : ColorType.None;
+            Invalidate();
+        }
+    }
+
+    public bool IsAutomatic
+    {
+        get
+        {
+            return LineColorType == ColorType.Automatic;
+        }
+        set
+        {
+            LineColorType = value ? ColorType.Automatic : ColorType.Solid;
+        }
+    }
+
+    public FillStyle Fill
+    {
+        get
+        {
+            if (LineColorType != ColorType.Fill)
+            {
+                return null;
+            }
+            if (m_Fill == null)
+            {
+                m_Fill = new FillStyle(this, m_Sheet.Workbook.rdq());
+            }
+            return m_Fill;
+        }
+    }
+
+    internal void CopyFrom(StyleSource2 source)
+    {
+        if (source.Colors.Mode == ColorMode.Rgb && source.m_Sheet.Workbook != m_Sheet.Workbook)
+        {
+            Colors.SetMode(ColorMode.Rgb, source.Colors.ToRgb(source.m_Sheet.Workbook.rdq()));
+        }
+        else
+        {
+            Colors.CopyFrom(source.Colors);
+        }
+        if (source.m_Entries != null)
+        {
+            m_Entries = new EntryCollection5();
+            m_Entries.CopyFrom(source.m_Entries);
+        }
+        if (source.m_Fill != null)
+        {
+            m_Fill = new FillStyle(this, m_Sheet.Workbook.rdq());
+            m_Fill.CopyFrom(source.m_Fill);
+        }
+        m_LineWidth = source.m_LineWidth;
+        m_Flags = source.m_Flags;
+    }
+}

@@ -1,0 +1,6 @@
+internal class StyleSourceHolder
+{
+    public StyleSourceHolder(IStringList source)
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+[Serializable]
+internal partial class TableLoadException : ApplicationException
+{
+	public TableLoadException()
+		: this("")
+	{
+	}
+
+	public TableLoadException(string message, Exception innerException)
+		: base(message, innerException)
+	{
+	}
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Drawing;
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal class TextBlockElement : PositionedElement
+{
+	private SplitSegment segment;
+
+	public TextBlockElement(SplitSegment source)
+	{
+		SizeF sizeF;
+		segment = source;
+		if (segment.Text == RecordTableEnumerator.GetString("", 15))
+		{
+			segment.Text = RecordTableEnumerator.GetString("", 15);
+			sizeF = MeasureText(segment);
+			segment.Text = "";
+			sizeF.Width = 0f;
+		}
+		else
+		{
+			sizeF = MeasureText(source);
+		}
+		OffsetX = sizeF.Height;
+		OffsetY = sizeF.Width;
+	}
+
+	public override void Translate(ref RenderContext2 context, PointF location)
+	{
+		float x = location.X;
+		float y = location.Y;
+		DrawText(ref context, segment, new PointF(x, y));
+	}
+
+	private SizeF MeasureText(SplitSegment source)
+	{
+		FontDescriptor font = CreateFont(source);
+		TextElement2 element = new TextElement2(font.ToFont(), Color.Black, new PointF(0f, 0f), source.Text, source.Owner.IsSuperscript(), source.Owner.IsSubscript());
+		SizeF sizeF = element.Measure();
+		float width = sizeF.Width;
+		Size size = TextMetrics.MeasureTextSize(font.Name(), (int)font.Size(), RecordTableEnumerator.GetString("", 17), font.Style());
+		return new SizeF(width, size.Height);
+	}
+
+	private void DrawText(ref RenderContext2 context, SplitSegment source, PointF location)
+	{
+		FontDescriptor font = CreateFont(source);
+		if (source.Text.Length <= 0)
+		{
+			return;
+		}
+		Color color = Color.FromArgb(255, source.Owner.Color().R, source.Owner.Color().G, source.Owner.Color().B);
+		source.Text = source.Text.Replace('\r', ' ');
+		TextElement2 element = new TextElement2(font.ToFont(), color, new PointF(location.X, location.Y - font.Ascent()), source.Text, source.Owner.IsSuperscript(), source.Owner.IsSubscript());
+		element.FamilyIndex = (int)source.Owner.FontFamily();
+		((ShapeContainer)context).Add(element);
+	}
+
+	private FontDescriptor CreateFont(SplitSegment source)
+	{
+		float size = Math.Max(1f, (float)source.Owner.FontSizePoints());
+		FontStyle style = (source.Owner.IsBold() ? FontStyle.Bold : FontStyle.Regular)
+			| (source.Owner.IsItalic() ? FontStyle.Italic : FontStyle.Regular)
+			| (source.Owner.HasNoOutline() ? FontStyle.Strikeout : FontStyle.Regular)
+			| (((int)source.Owner.FontFamily() != 0) ? FontStyle.Underline : FontStyle.Regular);
+		return FontDescriptor.Create(source.Owner.FontName(), size, style);
+	}
+}

@@ -1,0 +1,23 @@
+using System.Drawing;
+
+/// <summary>
+/// Holds horizontal and vertical string alignment. Both default to StringAlignment.Near, the enum's
+/// zero value.
+/// </summary>
+internal class TextFormat
+{
+    private StringAlignment alignment;
+    private StringAlignment lineAlignment;
+
+    public StringAlignment Alignment
+    {
+        get { return this.alignment; }
+        set { this.alignment = value; }
+    }
+
+    public StringAlignment LineAlignment
+    {
+        get { return this.lineAlignment; }
+        set { this.lineAlignment = value; }
+    }
+}

@@ -1,0 +1,4 @@
+internal class TextHolder
+{
+	internal string Label;
+}

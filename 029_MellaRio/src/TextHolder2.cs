@@ -1,0 +1,4 @@
+internal class TextHolder2
+{
+	internal string Text;
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Drawing;
+
+internal class TextLabel2 : ReportElement
+{
+	internal DisplayMode StyleMode;
+
+	internal RectangleF Bounds = new RectangleF(0f, 0f, 0f, 0f);
+
+	internal SizeF MeasuredSize;
+
+	private Font font;
+
+	private string text = "";
+
+	private Color color;
+
+	private bool disposed;
+
+	public DisplayMode Mode
+	{
+		get
+		{
+			return this.StyleMode;
+		}
+		set
+		{
+			this.StyleMode = value;
+		}
+	}
+
+	public string Text
+	{
+		get
+		{
+			return this.text;
+		}
+		set
+		{
+			this.text = value;
+		}
+	}
+
+	public Font LabelFont
+	{
+		get
+		{
+			return this.font;
+		}
+		set
+		{
+			this.font = value;
+		}
+	}
+
+	public Color TextColor
+	{
+		get
+		{
+			return this.color;
+		}
+		set
+		{
+			this.color = value;
+		}
+	}
+
+	internal TextLabel2(string text, Font font, Color color, DisplayMode mode)
+	{
+		this.text = text;
+		this.font = font;
+		this.color = color;
+		this.StyleMode = mode;
+		// A Custom label with null or empty text falls back to Auto, so Custom always carries
+		// text.
+		if (mode == DisplayMode.Custom && (text == null || text == ""))
+		{
+			this.Mode = DisplayMode.Auto;
+		}
+	}
+
+	~TextLabel2()
+	{
+		this.Dispose(false);
+	}
+
+	public void Dispose()
+	{
+		this.Dispose(true);
+		GC.SuppressFinalize(this);
+	}
+
+	/// <summary>
+	/// The font is disposed only on an explicit Dispose; the finalizer path leaves it alone because
+	/// the Font may already be finalized.
+	/// </summary>
+	protected virtual void Dispose(bool disposing)
+	{
+		// Running twice never disposes the font again, since disposed is set on the first call.
+		if (!this.disposed && disposing && this.font != null)
+		{
+			this.font.Dispose();
+		}
+		this.disposed = true;
+	}
+}

@@ -1,0 +1,10 @@
+using MellaRio;
+
+internal class TextLocation
+{
+    #region Fields
+    internal int Offset;
+    internal string Label;
+    internal string Text;
+    #endregion
+}

@@ -1,0 +1,791 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal class TextMetrics
+{
+	private FontFile fontSource;
+	private string fontName;
+	private string styleName;
+	private string familyName;
+	private string fullName;
+	private string filePath;
+	private IndexedCellTable glyphMapper;
+	private FontStyle style;
+	private int emSize;
+	private int ascent;
+	private int descent;
+	private int cellSize;
+	private int originX;
+	private int originY;
+	private int clipLeft;
+	private int clipTop;
+	private int clipRight;
+	private int clipBottom;
+	private int paddingLeft;
+	private int paddingTop;
+	private int paddingRight;
+	private int paddingBottom;
+	private int weight;
+	private float scaleFactor;
+	private int cacheVersion;
+	private ushort glyphCount;
+	private FileHeader2 cmapTable;
+	private FileHeader2 kernTable;
+	private LookupIndex lookupIndex;
+	private bool isVertical;
+	private EntryTable glyphOutlines;
+	private bool isLoaded;
+	private RecordTable4 headerTable;
+	private bool hasHinting;
+	private bool usesSubpixel;
+	private int[] glyphOffsets;
+	private static Hashtable widthCache;
+	private static Hashtable fontDataCache;
+
+	internal ArrayList contourList = new ArrayList();
+
+	public string FontName
+	{
+		get { return fontName; }
+		set { fontName = value; }
+	}
+
+	public string StyleName
+	{
+		get { return styleName; }
+		set { styleName = value; }
+	}
+
+	public string FamilyName
+	{
+		get { return familyName; }
+		set { familyName = value; }
+	}
+
+	public string FullName
+	{
+		get { return fullName; }
+		set { fullName = value; }
+	}
+
+	public string FilePath
+	{
+		get { return filePath; }
+		set { filePath = value; }
+	}
+
+	public IndexedCellTable GlyphMapper
+	{
+		get { return glyphMapper; }
+		set { glyphMapper = value; }
+	}
+
+	public FontStyle Style
+	{
+		get { return style; }
+		set { style = value; }
+	}
+
+	public int EmSize
+	{
+		get { return emSize; }
+		set { emSize = value; }
+	}
+
+	public int Ascent
+	{
+		get { return ascent; }
+		set { ascent = value; }
+	}
+
+	public int Descent
+	{
+		get { return descent; }
+		set { descent = value; }
+	}
+
+	public int LineHeight
+	{
+		get { return ascent + descent; }
+	}
+
+	public int CellSize
+	{
+		get { return cellSize; }
+		set { cellSize = value; }
+	}
+
+	public float ScaleCellSize(float size)
+	{
+		return ConvertUnits((float)CellSize, size);
+	}
+
+	public int OriginX
+	{
+		get { return originX; }
+		set { originX = value; }
+	}
+
+	public float ScaleDescent(float size)
+	{
+		return ConvertUnits((float)Descent, size);
+	}
+
+	public int ClipLeft
+	{
+		get { return clipLeft; }
+		set { clipLeft = value; }
+	}
+
+	public int ClipTop
+	{
+		get { return clipTop; }
+		set { clipTop = value; }
+	}
+
+	public int ClipRight
+	{
+		get { return clipRight; }
+		set { clipRight = value; }
+	}
+
+	public int ClipBottom
+	{
+		get { return clipBottom; }
+		set { clipBottom = value; }
+	}
+
+	public int OriginY
+	{
+		get { return originY; }
+		set { originY = value; }
+	}
+
+	public int PaddingLeft
+	{
+		get { return paddingLeft; }
+		set { paddingLeft = value; }
+	}
+
+	internal RecordTable4 HeaderTable
+	{
+		get { return headerTable; }
+		set { headerTable = value; }
+	}
+
+	public int PaddingTop
+	{
+		get { return paddingTop; }
+		set { paddingTop = value; }
+	}
+
+	public int PaddingRight
+	{
+		get { return paddingRight; }
+		set { paddingRight = value; }
+	}
+
+	public int PaddingBottom
+	{
+		get { return paddingBottom; }
+		set { paddingBottom = value; }
+	}
+
+	public int Weight
+	{
+		get { return weight; }
+		set { weight = value; }
+	}
+
+	public float ScaleFactor
+	{
+		get { return scaleFactor; }
+		set { scaleFactor = value; }
+	}
+
+	public int GetGlyphIndex(char ch)
+	{
+		return glyphMapper.Find((int)ch).Top;
+	}
+
+	public int MeasureStringWidth(string text)
+	{
+		int width = 0;
+		for (int i = 0; i < text.Length; i++)
+		{
+			PageMargins margins = glyphMapper.Find((int)text[i]);
+			width += margins.Right;
+		}
+		return width;
+	}
+
+	public float GetCharWidth(char ch, float size)
+	{
+		PageMargins margins = glyphMapper.Find((int)ch);
+		return (float)margins.Right * size / (float)EmSize * 1.3334f;
+	}
+
+	public float MeasureChar(char ch, float size)
+	{
+		int dpi = 96;
+		int pixelSize = (int)((size * 20f * dpi + 720f) / 1440f);
+		pixelSize = ~pixelSize + 1;
+		return ComputeGlyphMetrics(-pixelSize, ch, (int)size).audj;
+	}
+
+	public float MeasureString(string text, float size)
+	{
+		int dpi = 96;
+		int pixelSize = (int)((size * 20f * dpi + 720f) / 1440f);
+		pixelSize = ~pixelSize + 1;
+		int width = 0;
+		for (int i = 0; i < text.Length; i++)
+		{
+			char ch = text[i];
+			GlyphInfo glyph = ComputeGlyphMetrics(-pixelSize, ch, (int)size);
+			width += glyph.audj;
+		}
+		return width / 1.3333f;
+	}
+
+	public int MeasureStringInt(string text, float size)
+	{
+		int dpi = 96;
+		int pixelSize = (int)((size * 20f * dpi + 720f) / 1440f);
+		pixelSize = ~pixelSize + 1;
+		int width = 0;
+		for (int i = 0; i < text.Length; i++)
+		{
+			char ch = text[i];
+			GlyphInfo glyph = ComputeGlyphMetrics(-pixelSize, ch, (int)size);
+			width += glyph.audj;
+		}
+		return width;
+	}
+
+	public float ScaleStringWidth(string text, float size)
+	{
+		return ConvertUnits((float)MeasureStringWidth(text), size);
+	}
+
+	public float ConvertUnits(float value, float size)
+	{
+		float unitsPerPoint = (float)EmSize / size;
+		return value / unitsPerPoint;
+	}
+
+	public FontFile FontSource
+	{
+		get { return fontSource; }
+		set { fontSource = value; }
+	}
+
+	public int CacheVersion
+	{
+		get { return cacheVersion; }
+		set { cacheVersion = value; }
+	}
+
+	public ushort GlyphCount
+	{
+		get { return glyphCount; }
+		set { glyphCount = value; }
+	}
+
+	internal EntryTable GlyphOutlines
+	{
+		get { return glyphOutlines; }
+		set { glyphOutlines = value; }
+	}
+
+	internal LookupIndex LookupIndex
+	{
+		get { return lookupIndex; }
+		set { lookupIndex = value; }
+	}
+
+	internal bool IsVertical
+	{
+		get { return isVertical; }
+		set { isVertical = value; }
+	}
+
+	internal FileHeader2 CmapTable
+	{
+		get { return cmapTable; }
+		set { cmapTable = value; }
+	}
+
+	internal FileHeader2 KernTable
+	{
+		get { return kernTable; }
+		set { kernTable = value; }
+	}
+
+	internal bool IsLoaded
+	{
+		get { return isLoaded; }
+		set { isLoaded = value; }
+	}
+
+	internal void ApplyGlyphVisitor(GlyphVisitor visitor)
+	{
+	}
+
+	internal GlyphInfo ComputeGlyphMetrics(int pixelSize, char ch, int pointSize)
+	{
+		GlyphInfo result = default(GlyphInfo);
+		int xSize = pixelSize;
+		int ySize = pixelSize;
+		if (xSize >= 65535)
+		{
+			xSize = 65535;
+		}
+		if (ySize >= 65535)
+		{
+			ySize = 65535;
+		}
+		xSize <<= 6;
+		ySize <<= 6;
+		int units = EmSize;
+		result.audd = FixedPointMath.FixedDivide(xSize, units);
+		result.aude = FixedPointMath.FixedDivide(ySize, units);
+		result.audb = (ushort)(xSize + 32 >> 6);
+		result.audc = (ushort)(ySize + 32 >> 6);
+		result.audf = FixedPointMath.CeilTo64(FixedPointMath.FixedMultiply(Ascent, result.aude));
+		result.audg = FixedPointMath.AlignDown64(FixedPointMath.FixedMultiply(-Descent, result.aude));
+		result.audh = FixedPointMath.RoundTo64(FixedPointMath.FixedMultiply(LineHeight, result.aude));
+		result.audi = FixedPointMath.RoundTo64(FixedPointMath.FixedMultiply(CacheVersion, result.audd));
+		int glyphIndex = GetGlyphIndex(ch);
+		int advance = FindLookupValue(glyphIndex, pixelSize, LookupIndex);
+		if (advance > 0)
+		{
+			int width = advance << 6;
+			width = FixedPointMath.RoundTo64(width);
+			result.audj = width + 63 >> 6;
+		}
+		else
+		{
+			PageMargins margins = GlyphMapper.Find((int)ch);
+			int width = margins.Right;
+			width = FixedPointMath.FixedMultiply(width, result.audd);
+			width = FixedPointMath.RoundTo64(width);
+			result.audj = width + 63 >> 6;
+			byte[] adjustments = GetFontBytes(FontName, pointSize, Style);
+			if (adjustments != null && adjustments.Length > 0 && ch <= '\u007f' && ch >= ' ')
+			{
+				int adjustment = adjustments[(pointSize - 2) * 96 + ch - 32];
+				if (adjustment > 128)
+				{
+					adjustment -= 256;
+				}
+				result.audj += adjustment;
+			}
+		}
+		result.audf = result.audf + 32 >> 6;
+		result.audg = Math.Abs(result.audg) + 32 >> 6;
+		result.audh = result.audf + result.audg + 1;
+		return result;
+	}
+
+	internal static Size MeasureTextSize(string fontName, int size, string text, FontStyle style)
+	{
+		int dpi = 96;
+		int pixelSize = (size * 20 * dpi + 720) / 1440;
+		pixelSize = ~pixelSize + 1;
+		TextMetrics metrics = FontRegistry.aoci(fontName, style, false);
+		Size result = default(Size);
+		for (int i = 0; i < text.Length; i++)
+		{
+			char ch = text[i];
+			GlyphInfo glyph = metrics.ComputeGlyphMetrics(-pixelSize, ch, size);
+			result.Width += glyph.audj;
+			int cachedHeight = -1;
+			if (metrics.TryGetCachedWidth(fontName, size, style, ref cachedHeight))
+			{
+				glyph.audh = cachedHeight;
+			}
+			else
+			{
+				glyph.audh = (int)(metrics.ConvertUnits((float)metrics.CellSize, (float)size) * 1.3333f);
+			}
+			if (result.Height < glyph.audh)
+			{
+				result.Height = glyph.audh;
+			}
+		}
+		return result;
+	}
+
+	internal bool TryGetCachedWidth(string fontName, int size, FontStyle style, ref int width)
+	{
+		if (size < 2 || size > 33)
+		{
+			return false;
+		}
+		string key = fontName + size + style;
+		lock (widthCache)
+		{
+			object cached = widthCache[key];
+			if (cached != null)
+			{
+				if ((int)cached == -1)
+				{
+					return false;
+				}
+				width = (int)widthCache[key];
+				return true;
+			}
+			SequenceUpdater fontFile = null;
+			if (FontRegistry.defaultOverride != null)
+			{
+				fontFile = FontRegistry.defaultOverride.fcw(fontName + RecordTableEnumerator.b(string.Empty, 16));
+			}
+			if (fontFile == null)
+			{
+				widthCache[key] = -1;
+				return false;
+			}
+			BinaryReader reader = new BinaryReader(FontRegistry.defaultOverride.fcd(fontFile));
+			int offset = 0;
+			if ((style & FontStyle.Bold) != 0)
+			{
+				offset = 32;
+			}
+			byte[] data = reader.ReadBytes(64);
+			width = data[size + offset - 2];
+			widthCache[key] = width;
+			return true;
+		}
+	}
+
+	private byte[] GetFontBytes(string fontName, int size, FontStyle style)
+	{
+		if (size < 2 || size > 33)
+		{
+			return null;
+		}
+		if (style == FontStyle.Regular)
+		{
+			fontName += RecordTableEnumerator.b(string.Empty, 13);
+		}
+		else if (style == FontStyle.Bold)
+		{
+			fontName += RecordTableEnumerator.b(string.Empty, 13);
+		}
+		else if (style == FontStyle.Italic)
+		{
+			fontName += RecordTableEnumerator.b(string.Empty, 13);
+		}
+		else if (style == (FontStyle.Bold | FontStyle.Italic))
+		{
+			fontName += RecordTableEnumerator.b(string.Empty, 13);
+		}
+		lock (fontDataCache)
+		{
+			if (fontDataCache[fontName] != null)
+			{
+				return (byte[])fontDataCache[fontName];
+			}
+			SequenceUpdater fontFile = null;
+			if (FontRegistry.defaultOverride != null)
+			{
+				fontFile = FontRegistry.defaultOverride.fcw(fontName);
+			}
+			byte[] data;
+			if (fontFile != null)
+			{
+				BinaryReader reader = new BinaryReader(FontRegistry.defaultOverride.fcd(fontFile));
+				data = new byte[(int)fontFile.fgn()];
+				reader.Read(data, 0, data.Length);
+				fontDataCache[fontName] = data;
+				return data;
+			}
+			data = new byte[0];
+			fontDataCache[fontName] = data;
+			return data;
+		}
+	}
+
+	private static ShapeAnchor2 CreateAnchor(GlyphOutline outline, ColumnInfo column)
+	{
+		ShapeAnchor2 anchor = new ShapeAnchor2();
+		anchor.TopLeft.X = outline.audq - column.tzh;
+		anchor.TopLeft.Y = 0;
+		anchor.TopRight.X = anchor.TopLeft.X + column.tzg;
+		anchor.TopRight.Y = 0;
+		return anchor;
+	}
+
+	private static int FindLookupValue(int glyphIndex, int pixelSize, LookupIndex lookup)
+	{
+		if (lookup.ycq == null)
+		{
+			return -1;
+		}
+		if (lookup.ycq.Length <= 0)
+		{
+			return -1;
+		}
+		LookupSubtable[] subtables = lookup.ycq;
+		for (int i = 0; i < subtables.Length; i++)
+		{
+			LookupSubtable subtable = subtables[i];
+			if (subtable.ahqx == pixelSize && glyphIndex < subtable.ahqz.Length)
+			{
+				return subtable.ahqz[glyphIndex];
+			}
+		}
+		return -1;
+	}
+
+	private static int GetCompositeArgumentSize(CompositeFlags flags)
+	{
+		int result = 0;
+		if ((flags & CompositeFlags.ArgsAreWords) != 0)
+		{
+			result = 4;
+		}
+		else
+		{
+			result = 2;
+		}
+		if ((flags & CompositeFlags.WeHaveAScale) != 0)
+		{
+			result += 2;
+		}
+		else if ((flags & CompositeFlags.XAndYScale) != 0)
+		{
+			result += 4;
+		}
+		else if ((flags & CompositeFlags.TwoByTwo) != 0)
+		{
+			result += 8;
+		}
+		return result;
+	}
+
+	private GlyphOutline LoadGlyphOutline(char ch, int xScale, int yScale)
+	{
+		GlyphOutline outline = default(GlyphOutline);
+		Stream stream = File.OpenRead(FilePath);
+		try
+		{
+			BinaryStreamReader2 reader = new BinaryStreamReader2(stream);
+			reader.Source().Position = (long)CmapTable.Length;
+			if (!isVertical)
+			{
+				int count = CmapTable.Checksum / 2;
+				glyphOffsets = new int[count];
+				for (int i = 0; i < count; i++)
+				{
+					glyphOffsets[i] = reader.ReadUShort() * 2;
+				}
+			}
+			else
+			{
+				int count = CmapTable.Checksum / 4;
+				glyphOffsets = new int[count];
+				for (int i = 0; i < count; i++)
+				{
+					glyphOffsets[i] = reader.ReadInt();
+				}
+			}
+			int glyphIndex = GetGlyphIndex(ch);
+			reader.Source().Position = (long)(KernTable.Length + glyphOffsets[glyphIndex]);
+			int remaining = glyphOffsets[glyphIndex + 1] - glyphOffsets[glyphIndex];
+			short contourCount = reader.ReadShort();
+			if (remaining <= 0)
+			{
+				return default(GlyphOutline);
+			}
+			if (contourCount > 0)
+			{
+				reader.Source().Position -= 2L;
+				return ReadSimpleGlyph(reader, xScale, yScale);
+			}
+			outline.audq = reader.ReadShort();
+			outline.audr = reader.ReadShort();
+			outline.auds = reader.ReadShort();
+			outline.audt = reader.ReadShort();
+			CompositeFlags flags;
+			do
+			{
+				flags = (CompositeFlags)reader.ReadUShort();
+				remaining -= 2;
+				reader.ReadUShort();
+				byte[] arguments = reader.ReadBytes(GetCompositeArgumentSize(flags));
+				remaining -= 2;
+				remaining -= arguments.Length;
+			}
+			while ((flags & CompositeFlags.MoreComponents) != 0);
+			if ((flags & CompositeFlags.WeHaveInstructions) != 0)
+			{
+				int instructionLength = reader.ReadUShort();
+				reader.ReadBytes(instructionLength);
+			}
+			if (remaining > 0)
+			{
+				reader.ReadBytes(remaining);
+			}
+			return outline;
+		}
+		finally
+		{
+			if (stream != null)
+			{
+				((IDisposable)stream).Dispose();
+			}
+		}
+	}
+
+	private GlyphOutline ReadSimpleGlyph(BinaryStreamReader2 reader, int xScale, int yScale)
+	{
+		GlyphOutline result = default(GlyphOutline);
+		int contourCount = reader.ReadShort();
+		result.audq = reader.ReadShort();
+		result.audr = reader.ReadShort();
+		result.auds = reader.ReadShort();
+		result.audt = reader.ReadShort();
+		ushort[] endPoints = new ushort[contourCount];
+		for (int i = 0; i < contourCount; i++)
+		{
+			endPoints[i] = reader.ReadUShort();
+		}
+		ushort instructionLength = reader.ReadUShort();
+		byte[] instructions = new byte[(int)instructionLength];
+		for (int k = 0; k < instructionLength; k++)
+		{
+			instructions[k] = reader.ReadByte();
+		}
+		int lastPoint = endPoints[endPoints.Length - 1];
+		byte[] flags = new byte[lastPoint + 1];
+		int index = 0;
+		while (index <= lastPoint)
+		{
+			flags[index] = reader.ReadByte();
+			if ((flags[index] & 8) != 0)
+			{
+				byte repeated = flags[index];
+				int repeatCount = reader.ReadByte();
+				while (repeatCount > 0)
+				{
+					flags[index] = repeated;
+					index++;
+					repeatCount--;
+				}
+			}
+			index++;
+		}
+		Point[] points = new Point[lastPoint + 1];
+		int coordinate = 0;
+		int point = 0;
+		while (point <= lastPoint)
+		{
+			int delta = 0;
+			byte flag = flags[point];
+			if ((flag & 2) != 0)
+			{
+				delta = reader.ReadByte();
+				if ((flag & 0x10) == 0)
+				{
+					delta = -delta;
+				}
+			}
+			else if ((flag & 0x10) == 0)
+			{
+				delta = reader.ReadShort();
+			}
+			coordinate += delta;
+			points[point].X = FixedPointMath.FixedMultiply(coordinate, xScale);
+			flags[point] = (byte)(flag & ~0x12);
+			point++;
+		}
+		coordinate = 0;
+		point = 0;
+		while (point <= lastPoint)
+		{
+			int delta = 0;
+			byte flag = flags[point];
+			if ((flag & 4) != 0)
+			{
+				delta = reader.ReadByte();
+				if ((flag & 0x20) == 0)
+				{
+					delta = -delta;
+				}
+			}
+			else if ((flag & 0x20) == 0)
+			{
+				delta = reader.ReadShort();
+			}
+			coordinate += delta;
+			points[point].Y = FixedPointMath.FixedMultiply(coordinate, yScale);
+			flags[point] = (byte)(flag & ~0x12);
+			point++;
+		}
+		Point first = points[0];
+		result.audq = result.auds = first.X;
+		result.audr = result.audt = first.Y;
+		for (int n = 0; n < points.Length; n++)
+		{
+			Point current = points[n];
+			if (current.X > result.auds)
+			{
+				result.auds = current.X;
+			}
+			if (current.X < result.audq)
+			{
+				result.audq = current.X;
+			}
+			if (current.Y > result.audt)
+			{
+				result.audt = current.Y;
+			}
+			if (current.Y < result.audr)
+			{
+				result.audr = current.Y;
+			}
+		}
+		int start = 0;
+		for (int contour = 0; contour < endPoints.Length; contour++)
+		{
+			int end = endPoints[contour] - 1;
+			Point[] contourPoints = new Point[end - start + 1];
+			for (int p = end; p >= start; p--)
+			{
+				contourPoints[p - start] = points[p];
+			}
+			start = endPoints[contour] - 1;
+			contourList.Add(contourPoints);
+		}
+		return result;
+	}
+
+	internal bool HasHinting
+	{
+		get { return hasHinting; }
+		set { hasHinting = value; }
+	}
+
+	internal bool UsesSubpixel
+	{
+		get { return usesSubpixel; }
+		set { usesSubpixel = value; }
+	}
+
+	public int EmSize2
+	{
+		get { return emSize; }
+		set { emSize = value; }
+	}
+
+	static TextMetrics()
+	{
+		widthCache = Hashtable.Synchronized(new Hashtable());
+		fontDataCache = Hashtable.Synchronized(new Hashtable());
+	}
+}

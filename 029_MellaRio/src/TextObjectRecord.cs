@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+
+using MellaRio;
+using MellaRio.Core.Parser.Biff_Records;
+
+[CLSCompliant(false)]
+[RecordType(TBIFFRecord.TextObject)]
+internal class TextObjectRecord : RawDataRecord
+{
+    #region Fields
+
+    private ushort options;
+    private bool isLocked;
+    private ushort rotation;
+    private uint textSize;
+    private ushort fontIndex;
+    private ushort textLength;
+    private ushort formatRunCount;
+    private uint reserved;
+
+    #endregion
+
+    #region Properties
+
+    public CommentHAlignType HorizontalAlignment
+    {
+        get { return (CommentHAlignType)(BiffRecordRaw.dsi(options, (ushort)0x000E) >> 1); }
+        set { BiffRecordRaw.dsi(ref options, (ushort)0x000E, (ushort)((ushort)value << 1)); }
+    }
+
+    public CommentVAlignType VerticalAlignment
+    {
+        get { return (CommentVAlignType)(BiffRecordRaw.dsi(options, (ushort)0x0070) >> 4); }
+        set { BiffRecordRaw.dsi(ref options, (ushort)0x0070, (ushort)((ushort)value << 4)); }
+    }
+
+    public bool IsLocked
+    {
+        get { return isLocked; }
+        set { isLocked = value; }
+    }
+
+    public TextRotationType TextRotation
+    {
+        get { return (TextRotationType)rotation; }
+        set { rotation = (ushort)value; }
+    }
+
+    public ushort TextLength
+    {
+        get { return textLength; }
+        set { textLength = value; }
+    }
+
+    public ushort FormatRunCount
+    {
+        get { return formatRunCount; }
+        set { formatRunCount = value; }
+    }
+
+    public uint TextSize
+    {
+        get { return textSize; }
+    }
+
+    public ushort FontIndex
+    {
+        get { return fontIndex; }
+    }
+
+    public uint Reserved
+    {
+        get { return reserved; }
+    }
+
+    public override int GetRecordSize
+    {
+        get { return 18; }
+    }
+
+    public override int GetDataLength
+    {
+        get { return 18; }
+    }
+
+    #endregion
+
+    public TextObjectRecord()
+    {
+    }
+
+    public TextObjectRecord(Stream stream, out int itemSize)
+        : base(stream, out itemSize)
+    {
+    }
+
+    public TextObjectRecord(int iReserve)
+        : base(iReserve)
+    {
+    }
+
+    #region Methods
+
+    public override void InitializeFields()
+    {
+        options = __n6b51d431df5d7f141cbececc(0);
+        isLocked = ReadBit(1, 1);
+        rotation = __n6b51d431df5d7f141cbececc(2);
+        textSize = ReadUInt32(4);
+        fontIndex = __n6b51d431df5d7f141cbececc(8);
+        textLength = __n6b51d431df5d7f141cbececc(10);
+        formatRunCount = __n6b51d431df5d7f141cbececc(12);
+        reserved = ReadUInt32(14);
+        Data = new byte[0];
+    }
+
+    public override void WriteRecordData(ExcelVersion version)
+    {
+        m_iLength = MinimumRecordSize;
+        Data = new byte[m_iLength];
+        __n5feceb66ffc86f38d952786c(0, options);
+        __n5feceb66ffc86f38d952786c(1, isLocked, 2);
+        __n5feceb66ffc86f38d952786c(1, isLocked, 1);
+        __n5feceb66ffc86f38d952786c(2, rotation);
+        __n5feceb66ffc86f38d952786c(4, textSize);
+        __n5feceb66ffc86f38d952786c(8, fontIndex);
+        __n5feceb66ffc86f38d952786c(10, textLength);
+        __n5feceb66ffc86f38d952786c(12, formatRunCount);
+        __n5feceb66ffc86f38d952786c(14, reserved);
+    }
+
+    #endregion
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Values 0 to 5, with Value0 as default.
+/// </summary>
+internal enum TypeKind
+{
+	Value0 = 0,
+	Value1,
+	Value2,
+	Value3,
+	Value4,
+	Value5
+}

@@ -1,0 +1,9 @@
+internal class TypedObjectBoundCallback : CacheFieldCollection
+{
+    /// <summary>
+    /// The base constructor takes an AppHost, so the factory must convert to one.
+    /// </summary>
+    internal TypedObjectBoundCallback(SpreadsheetFactory factory, object parent) : base((AppHost)factory, parent)
+    {
+    }
+}

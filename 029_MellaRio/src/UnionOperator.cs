@@ -1,0 +1,35 @@
+using System;
+using System.Text;
+
+internal class UnionOperator : ReducibleNode
+{
+    public override byte Root()
+    {
+        return 0x11;
+    }
+
+    public override void __n5feceb66ffc86f38d952786c(System.Text.StringBuilder sb, FormulaCell referenceSheet)
+    {
+        const string Flag = "$1:$1";
+        sb.Append(Flag);
+    }
+
+    public override int __n5feceb66ffc86f38d952786c()
+    {
+        return 1;
+    }
+
+    protected override IRangeFormatter __n5feceb66ffc86f38d952786c(CellRange3 first, CellRange3 last, CellAddress thisSheet, FormulaCell refSheet)
+    {
+        if (first.IsSingleCell() && last.IsSingleCell())
+        {
+            return new AreaReferenceToken(new CellRange3(thisSheet,
+                    Math.Min(first.FirstRow(), last.FirstRow()),
+                    Math.Min(first.FirstColumn(), last.FirstColumn()),
+                    Math.Max(first.LastRow(), last.LastRow()),
+                    Math.Max(first.LastColumn(), last.LastColumn())));
+        }
+
+        return ErrorToken.RefError;
+    }
+}

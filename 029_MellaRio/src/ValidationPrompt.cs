@@ -1,0 +1,6 @@
+internal class ValidationPrompt
+{
+	internal CellStyle8 Rule;
+
+	internal string Message;
+}

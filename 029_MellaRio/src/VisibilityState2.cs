@@ -1,0 +1,8 @@
+/// <summary>
+/// This enum has two codes, 0 and 1.
+/// </summary>
+internal enum VisibilityState2 : int
+{
+    State0 = 0,
+    State1 = 1
+}

@@ -1,0 +1,6 @@
+internal struct WeightedPosition
+{
+    internal double Weight;
+
+    internal int Position;
+}

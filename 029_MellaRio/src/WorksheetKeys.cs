@@ -1,0 +1,985 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Spire.CompoundFile.XLS.Native;
+
+/// <summary>
+/// The values are sparse fixed codes, so new members must take explicit values and must not reuse
+/// existing ones.
+/// </summary>
+internal enum CellKind
+{
+    Code0 = 0,
+    Code1 = 1,
+    Code2 = 2,
+    Code3 = 3,
+    Code7 = 7,
+    Code20 = 20,
+    Code30 = 30,
+    Code31 = 0x1f,
+    Code32 = 0x20,
+    Code33 = 0x21,
+    Code34 = 0x22,
+    Code36 = 0x24,
+    Code39 = 0x27,
+    Code41 = 0x29,
+    Code43 = 0x2b,
+    Code44 = 0x2c,
+    Code45 = 0x2d,
+    Code46 = 0x2e,
+    Code47 = 0x2f,
+    Code48 = 0x30,
+    Code49 = 0x31,
+    Code52 = 0x34,
+    Code55 = 0x37,
+    Code61 = 0x3d,
+    Code64 = 0x40,
+    Code66 = 0x42,
+    Code81 = 0x51,
+    Code82 = 0x52,
+    Code84 = 0x54,
+    Code86 = 0x56,
+    Code90 = 90,
+    Code91 = 0x5b,
+    Code213 = 0xd5,
+    Code216 = 0xd8,
+    Code218 = 0xda,
+    Code351 = 0x15f,
+    Code354 = 0x162,
+    Code358 = 0x166,
+    Code420 = 0x1a4,
+    Code886 = 0x376,
+    Code961 = 0x3c1,
+    Code962 = 0x3c2,
+    Code963 = 0x3c3,
+    Code964 = 0x3c4,
+    Code965 = 0x3c5,
+    Code966 = 0x3c6,
+    Code971 = 0x3cb,
+    Code972 = 0x3cc,
+    Code974 = 0x3ce,
+    Code981 = 0x3d5
+}
+
+/// <summary>
+/// Marked non-CLS-compliant because it exposes an unsigned ushort.
+/// </summary>
+[CLSCompliant(false)]
+internal interface ExternalReferencePtg
+{
+    ushort Identifier { get; }
+}
+
+internal enum BlendDirection
+{
+    None,
+    Horizontal,
+    Vertical,
+    ForwardDiagonal,
+    BackwardDiagonal
+}
+
+internal enum DataSourceInfo
+{
+    Source0,
+    Source1,
+    Source2,
+    Source3,
+    Source4,
+    Source5
+}
+
+internal enum ValueKind
+{
+    Kind0,
+    Kind1,
+    Kind2,
+    Kind3,
+    Kind4,
+    Kind5
+}
+
+internal enum OperandKind
+{
+    Reference,
+    Value,
+    Array
+}
+
+internal enum FitMode
+{
+    None,
+    FitWidth,
+    FitPage
+}
+
+internal enum ValueKind2
+{
+    Kind0,
+    Kind1,
+    Kind2,
+    Kind3,
+    Kind4,
+    Kind5,
+    Kind6,
+    Kind7,
+    Kind8,
+    Kind9
+}
+
+/// <summary>
+/// Pairs a numeric value with an index, presumably so the position survives when entries are
+/// reordered.
+/// </summary>
+internal struct ValueEntry
+{
+    internal double Value;
+    internal int Index;
+}
+
+internal enum ElementKind
+{
+    Element0,
+    Element1,
+    Element2,
+    Element3,
+    Element4
+}
+
+/// <summary>
+/// Values are distinct single bits, so members can be combined with bitwise OR even without a Flags
+/// attribute.
+/// </summary>
+internal enum SourceKind : byte
+{
+    First = 1,
+    Second = 2,
+    Third = 4,
+    Fourth = 8
+}
+
+internal enum PatternType
+{
+    Pattern0,
+    Pattern1,
+    Pattern2,
+    Pattern3,
+    Pattern4,
+    Pattern5
+}
+
+/// <summary>
+/// Several members share a value, for example State2, State6 and State20 are all 5, and State22 and
+/// State23 are both 16. Enum.ToString and parsing therefore cannot tell these aliases apart, and a
+/// switch cannot have cases for both names.
+/// </summary>
+internal enum Session
+{
+    State1 = 1,
+    State2 = 5,
+    State3 = 2,
+    State4 = 3,
+    State5 = 4,
+    State6 = 5,
+    State7 = 6,
+    State8 = 6,
+    State9 = 7,
+    State10 = 7,
+    State11 = 8,
+    State12 = 8,
+    State13 = 9,
+    State14 = 9,
+    State15 = 10,
+    State16 = 11,
+    State17 = 17,
+    State18 = 13,
+    State19 = 14,
+    State20 = 5,
+    State21 = 15,
+    State22 = 0x10,
+    State23 = 0x10,
+    /// <summary>
+    /// The value 255 breaks the otherwise small sequence, so the enum must not be treated as a
+    /// contiguous range.
+    /// </summary>
+    State24 = 255,
+    State25 = 0x14,
+    State26 = 0x15,
+    State27 = 0x16,
+    State28 = 0x17,
+    State29 = 0x18,
+    State30 = 0x19,
+    State31 = 0x1a,
+    State32 = 0x1b,
+    State33 = 0x1c,
+    State34 = 30
+}
+
+internal enum StrikeMode
+{
+    None,
+    Single,
+    Double
+}
+
+internal enum FormatInfo
+{
+    Format0,
+    Format1,
+    Format2,
+    Format3,
+    Format4,
+    Format5
+}
+
+internal enum AlignmentMode
+{
+    Left,
+    Center,
+    Right
+}
+
+internal enum CellArea
+{
+    Inside,
+    Outside
+}
+
+internal enum BorderSideKind
+{
+    None,
+    Left,
+    Top,
+    Right,
+    Bottom,
+    DiagonalDown,
+    DiagonalUp
+}
+
+internal enum RelationKind
+{
+    First = 1,
+    Second
+}
+
+internal enum CfvoKind
+{
+    Min,
+    Max
+}
+
+internal enum AlignmentMode2
+{
+    Near,
+    Center,
+    Far
+}
+
+internal interface BitSource : IAttachmentList
+{
+    int Width { get; }
+    int Height { get; }
+    bool IsScaled { get; }
+}
+
+internal enum Alignment5
+{
+    Near,
+    Center,
+    Far
+}
+
+internal interface CountSourceBase
+{
+    int GetCount(string name, bool ignoreCase);
+}
+
+internal interface ControlBase : IDisposable
+{
+    Font Font { get; set; }
+
+    Color ForeColor { get; set; }
+
+    BorderWriter Alignment { get; }
+
+    bool IsItalic { get; }
+
+    bool Locked { set; }
+
+    bool Wrapped { get; set; }
+
+    bool IsUnderlined { get; }
+}
+
+internal enum CellStyle3
+{
+    Style0,
+    Style1,
+    Style2
+}
+
+internal interface IChartAreaFlags
+{
+    bool IsEnabled { get; set; }
+
+    bool IsReadOnly { get; }
+}
+
+internal interface CellItem : IDisposable
+{
+    int ZOrder { get; }
+    IWorkbookStream Stream { get; }
+    SeriesBase FillFormatRef { get; }
+    SeriesBase BorderFormatRef { get; }
+    BorderWriter MarkerFormatRef { get; }
+    BrushHost ErrorBarsRef { get; }
+    IStreamReader ShapePropertiesRef { get; }
+    string Name { get; }
+    bool IsSmooth { get; }
+    IFormulaCollection PointsRef { get; }
+    bool HasShadow { get; }
+    PatternKind2 NextToken { get; }
+    DataSourceInfo DataSource { get; }
+    bool IsInvertedFlag { get; }
+    int GapWidth { get; }
+    int Overlap { get; set; }
+    bool IsHidden { get; }
+    bool IsExploded { get; set; }
+    bool IsPlotOrderFixed { get; }
+    bool IsEnabled { get; }
+    bool IsDirty { get; }
+    List<string> Categories { get; }
+    BorderWriter AreaFormatRef { get; }
+    ITextLayout CategoryLabelsRef { get; }
+    ITextLayout ValueLabelsRef { get; }
+    int Rotation { get; }
+    int HoleSize { get; set; }
+    int SecondPlotSize { get; }
+    bool ShowLeaderLines { get; }
+    BorderWriter SurfaceFormatRef { get; }
+    int DepthPercent { get; }
+    bool ShowDropLines { get; set; }
+    ToggleKind Layout { get; }
+    int Order { get; }
+    bool IsSelected { get; set; }
+    float Transparency { get; }
+    ErrorCode7 MarkerShape { get; }
+    double BubbleSize { get; }
+    bool IsReversed { get; set; }
+}
+
+internal enum Placement
+{
+    Top,
+    Bottom,
+    Left,
+    Right
+}
+
+internal enum PropertyKind
+{
+    Kind0,
+    Kind1,
+    Kind2,
+    Kind3,
+    Kind4,
+    Kind5
+}
+
+internal enum AnchorType
+{
+    Anchor0,
+    Anchor1,
+    Anchor2,
+    Anchor3,
+    Anchor4,
+    Anchor5,
+    Anchor6
+}
+
+internal enum ColorIndexKind
+{
+    /// <summary>
+    /// The values are explicit indexes declared out of numeric order; only the numbers matter, not
+    /// the member order.
+    /// </summary>
+    Index136 = 0x88,
+    Index137 = 0x89,
+    Index138 = 0x8a,
+    Index139 = 0x8b,
+    Index140 = 140,
+    Index141 = 0x8d,
+    Index142 = 0x8e,
+    Index143 = 0x8f,
+    Index144 = 0x90,
+    Index145 = 0x91,
+    Index146 = 0x92,
+    Index147 = 0x93,
+    Index148 = 0x94,
+    Index149 = 0x95,
+    Index150 = 150,
+    Index151 = 0x97,
+    Index152 = 0x98,
+    Index153 = 0x99,
+    Index174 = 0xae,
+    Index175 = 0xaf,
+    Index156 = 0x9c,
+    Index157 = 0x9d,
+    Index158 = 0x9e,
+    Index159 = 0x9f,
+    Index160 = 160,
+    Index161 = 0xa1,
+    Index162 = 0xa2,
+    Index163 = 0xa3,
+    Index164 = 0xa4,
+    Index165 = 0xa5,
+    Index166 = 0xa6,
+    Index167 = 0xa7,
+    Index168 = 0xa8,
+    Index169 = 0xa9,
+    Index170 = 170,
+    Index171 = 0xab,
+    Index172 = 0xac,
+    Index173 = 0xad,
+    Index154 = 0x9a,
+    Index155 = 0x9b,
+    /// <summary>
+    /// Index255 stands apart from the 136 to 175 block.
+    /// </summary>
+    Index255 = 0xff,
+}
+
+internal enum LogicalOperator
+{
+    And,
+    Or,
+    Not,
+    Xor
+}
+
+internal enum BorderEdge
+{
+    /// <summary>
+    /// Six single bits from 1 to 32 make up AllEdges (0x3f = 63). Edge64 lies outside that mask, so
+    /// it is not part of AllEdges.
+    /// </summary>
+    Edge8 = 8,
+    Edge16 = 0x10,
+    Edge32 = 0x20,
+    Edge1 = 1,
+    Edge2 = 2,
+    Edge4 = 4,
+    AllEdges = 0x3f,
+    Edge64 = 0x40
+}
+
+internal enum ExtendedRecordId
+{
+    Record1950 = 0x79e,
+    Record1951 = 0x79f,
+    Record1952 = 0x7a0
+}
+
+internal interface IChartRangeRecord
+{
+    bool IsDefault { get; set; }
+}
+
+internal enum LayoutMode
+{
+    Mode0,
+    Mode1,
+    Mode2,
+    Mode3,
+    Mode4,
+    Mode5,
+    Mode6,
+    Mode7,
+    Mode8,
+    Mode9,
+    Mode10,
+    Mode11,
+    Mode12,
+    Mode13,
+    Mode14,
+    Mode15,
+    Mode16,
+    Mode17,
+    Mode18,
+    Mode19,
+    Mode20,
+    Mode21,
+    Mode22,
+    Mode23,
+    Mode24,
+    Mode25,
+    Mode26,
+    Mode27,
+    Mode28,
+    Mode29,
+    Mode30,
+    Mode31,
+    Mode32,
+    Mode33,
+    Mode34,
+    Mode35,
+    Mode36,
+    Mode37,
+    Mode38,
+    Mode39,
+    Mode40,
+    Mode41,
+    Mode42,
+    Mode43,
+    Mode44,
+    Mode45,
+    Mode46,
+    Mode47,
+    Mode48,
+    Mode49
+}
+
+internal enum ContrastMode
+{
+    Mode0,
+    Mode1,
+    Mode2,
+    Mode3,
+    Mode4,
+    Mode5,
+    Mode6,
+    Mode7,
+    Mode8,
+    Mode9
+}
+
+/// <summary>
+/// False is 0, so default(TriState) is False, not Mixed.
+/// </summary>
+internal enum TriState
+{
+    True = 1,
+    False = 0,
+    Mixed = 2
+}
+
+internal enum SheetState
+{
+    Visible,
+    Hidden,
+    VeryHidden
+}
+
+internal enum ValueKind3
+{
+    Kind0,
+    Kind1,
+    Kind2,
+    Kind3,
+    Kind4,
+    Kind5,
+    Kind6,
+    Kind7
+}
+
+internal enum ArrangementKind
+{
+    Kind0,
+    Kind1,
+    Kind2,
+    Kind3,
+    Kind4,
+    Kind5
+}
+
+internal enum StreamKind
+{
+    Kind0,
+    Kind1,
+    Kind2,
+    Kind3,
+    Kind4
+}
+
+/// <summary>
+/// Laid out to match a COM storage-medium record: a TYMED tag, a data handle and a release pointer.
+/// The field order must not change because it is passed by reference to native code.
+/// </summary>
+internal struct ComStreamRef
+{
+    public TYMED Tymed;
+    public IntPtr Data;
+    public IntPtr ReleaseObject;
+}
+
+internal interface SeriesBase
+{
+    BorderWriter Border { get; }
+
+    CellItem Owner { get; }
+
+    double Weight { get; }
+
+    ChartKind Kind { get; }
+
+    IList Items { get; set; }
+
+    IList Values { get; }
+
+    IList SetValues { set; }
+
+    StepKind2 Bounds { get; }
+
+    bool IsEmpty { get; }
+
+    bool IsLocked { get; }
+}
+
+internal enum AlignMode
+{
+    Mode0,
+    Mode1,
+    Mode2
+}
+
+/// <summary>
+/// Mirrors the COM STATSTG layout used for storage and stream statistics. The field order and types
+/// must match the native structure, and the name is marshalled as a wide string pointer.
+/// </summary>
+[CLSCompliant(false)]
+internal struct ComBuffer
+{
+    [MarshalAs(UnmanagedType.LPWStr)]
+    public string Name;
+    internal STGTY Type;
+    public ulong Size;
+    public System.Runtime.InteropServices.ComTypes.FILETIME ModifiedTime;
+    public System.Runtime.InteropServices.ComTypes.FILETIME CreatedTime;
+    public System.Runtime.InteropServices.ComTypes.FILETIME AccessedTime;
+    public uint Mode;
+    public LOCKTYPE LocksSupported;
+    public Guid ClassId;
+    public uint StateBits;
+    public uint Reserved;
+}
+
+internal enum OrientationType
+{
+    Horizontal = 1,
+    Vertical = 2
+}
+
+/// <summary>
+/// The GUID is that of the COM IDataObject interface, so the vtable order of these methods must
+/// match it exactly. Reordering them would call the wrong native slot.
+/// </summary>
+[ComImport, Guid("0000010e-0000-0000-C000-000000000046"),
+InterfaceType(ComInterfaceType.InterfaceIsIUnknown), CLSCompliant(false)]
+internal interface IRootStorage
+{
+    /// <summary>
+    /// PreserveSig makes each method return the raw HRESULT instead of throwing, so callers must
+    /// check the result themselves.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    uint QueryGetData(ref ClipboardData2 format);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    uint GetCanonicalFormatEtc(ref ClipboardData2 format, ref ClipboardData2 canonicalFormat);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    uint SetData(ref ClipboardData2 format, ref ComStreamRef medium, int release);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    uint EnumFormatEtc(uint direction, ref IEntryCollection enumerator);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    uint DAdvise(ref ClipboardData2 format, uint advise, IntPtr sink, ref uint connection);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    uint DUnadvise(uint connection);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    uint EnumDAdvise(ref IntPtr enumerator);
+}
+
+internal enum RecordKind
+{
+    Record0,
+    Record1,
+    Record2,
+    Record3,
+    Record4,
+    Record5,
+    Record6,
+    Record7,
+    Record8,
+    Record9,
+    Record10,
+    Record11,
+    Record12,
+    Record13,
+    Record14,
+    Record15,
+    Record16,
+    Record17
+}
+
+internal interface ItemList2
+{
+    IValueHolder this[int index] { get; }
+
+    int Count { get; }
+
+    IValueHolder Find(object key);
+
+    void Add(params object[] items);
+}
+
+internal enum Anchor
+{
+    Start,
+    Middle,
+    End
+}
+
+internal enum CopyFlag
+{
+    Flag0,
+    Flag1,
+    Flag2,
+    Flag3,
+    Flag4,
+    Flag5
+}
+
+internal enum DataValidationType
+{
+    AnyValue,
+    WholeNumber,
+    Decimal,
+    List,
+    Date,
+    Time,
+    TextLength,
+    Custom
+}
+
+internal interface INamedRecord
+{
+    string Name { get; }
+}
+
+internal interface IPageSetupTarget
+{
+    string Name { get; }
+
+    string Label { get; }
+
+    string Caption { get; }
+
+    string Description { get; }
+
+    string Prefix { get; }
+
+    string Suffix { get; }
+
+    string Code { get; }
+
+    string Key { get; }
+}
+
+internal enum ChartKind
+{
+    Kind0,
+    Kind1,
+    Kind2,
+    Kind3
+}
+
+/// <summary>
+/// The Description attribute holds each operator's symbol, which callers can read by reflection;
+/// changing a string changes the symbol they see.
+/// </summary>
+internal enum OptionKind
+{
+    [Description(">")]
+    GreaterThan,
+    [Description(">=")]
+    GreaterOrEqual,
+    [Description("<")]
+    LessThan,
+    [Description("<=")]
+    LessOrEqual,
+    [Description("=")]
+    Equal,
+    [Description("!=")]
+    NotEqual
+}
+
+internal enum ColorValue
+{
+    Value0,
+    Value1,
+    Value2,
+    Value3
+}
+
+internal enum FillMode2 : byte
+{
+    Mode0,
+    Mode1,
+    Mode2,
+    Mode3,
+    Mode4,
+    Mode5
+}
+
+internal enum PresetKind
+{
+    Code2 = 2,
+    Code3 = 3,
+    Code4 = 4,
+    Code5 = 5,
+    Code6 = 6,
+    Code7 = 7,
+    Code8 = 8,
+    Code9 = 9,
+    Code10 = 10,
+    Code11 = 11,
+    Code12 = 12,
+    Code13 = 13,
+    Code14 = 14,
+    Code15 = 15,
+    Code20 = 20,
+    Code16 = 0x10,
+    Code19 = 0x13,
+    Code17 = 0x11,
+    Code22 = 0x16,
+    Code23 = 0x17,
+    Code24 = 0x18
+}
+
+/// <summary>
+/// All is 0xffff, which covers bits 0 through 15, a superset of the thirteen bits defined below.
+/// </summary>
+internal enum ChangeFlag : uint
+{
+    All = 0xffff,
+    Bit0 = 1,
+    Bit1 = 2,
+    Bit2 = 4,
+    Bit3 = 8,
+    Bit4 = 0x10,
+    Bit5 = 0x20,
+    Bit6 = 0x40,
+    Bit7 = 0x80,
+    Bit8 = 0x100,
+    Bit9 = 0x200,
+    Bit10 = 0x400,
+    Bit11 = 0x800,
+    Bit12 = 0x1000
+}
+
+internal enum FillInfo
+{
+    Info0,
+    Info1,
+    Info2
+}
+
+internal enum BorderKind
+{
+    Kind0,
+    Kind1,
+    Kind2,
+    Kind3,
+    Kind4,
+    Kind5,
+    Kind6,
+    Kind7,
+    Kind8,
+    Kind9,
+    Kind10,
+    Kind11,
+    Kind12,
+    Kind13,
+    Kind14,
+    Kind15,
+    Kind16,
+    Kind17,
+    Kind18,
+    Kind19,
+    Kind20,
+    Kind21
+}
+
+internal enum LayoutMode2
+{
+    Mode0,
+    Mode1,
+    Mode2,
+    Mode3,
+    Mode4,
+    Mode5
+}
+
+internal enum DashStyleKind
+{
+    Solid,
+    Dash,
+    Dot,
+    DashDot,
+    DashDotDot,
+    LongDash,
+    LongDashDot,
+    LongDashDotDot
+}
+
+/// <summary>
+/// Values are explicit and non-contiguous, ending with 255, so new members must not rely on
+/// implicit numbering.
+/// </summary>
+internal enum FileFormat2
+{
+    Format0,
+    Format1,
+    Format6 = 6,
+    Format11 = 11,
+    Format12 = 12,
+    Format13 = 13,
+    Format14 = 14,
+    Format5 = 5,
+    Format15 = 15,
+    Format16 = 0x10,
+    Format255 = 0xff
+}
+
+[Flags]
+internal enum EditFlags
+{
+    None = 0,
+    Flag1 = 1,
+    Flag2 = 2,
+    Flag4 = 4,
+    Flag8 = 8
+}
+
+/// <summary>
+/// Serializable is declared, but the class adds no serialization constructor.
+/// </summary>
+[Serializable]
+internal class XmlFormatException : ApplicationException
+{
+    private const string DefaultMessage = "Error occured when parse.";
+}
+
+internal enum AxisKind
+{
+    Primary = 1,
+    Secondary = 2
+}

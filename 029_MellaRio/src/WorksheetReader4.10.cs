@@ -1,0 +1,290 @@
+using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core.Spreadsheet;
+using MellaRio.Core.Spreadsheet.Collections;
+using System;
+using System.Globalization;
+using System.Xml;
+using MellaRio.Core;
+using System.Drawing;
+
+internal partial class WorksheetReader4 : XlsObject
+{
+	#region <BaseClasses>
+
+	/// <summary>
+	/// Reads the content of the current element into the rich text.
+	/// </summary>
+	/// <param name="reader">Input data to read from.</param>
+	/// <param name="nameID">The index to read at.</param>
+	/// <param name="text">The rich text to fill.</param>
+	private void ReadElementContent(System.Xml.XmlReader reader, int nameID, RichTextString2 text)
+	{
+		if (reader == null)
+			throw new ArgumentNullException("Parameter 'reader' must be not empty.");
+		reader.MoveToElement();
+		if (reader.IsEmptyElement)
+			return;
+
+		this.ReadRichTextRun(reader, nameID, text);
+	}
+
+	/// <summary>
+	/// Parses the XML file.
+	/// </summary>
+	/// <param name="textReader">The text reader.</param>
+	/// <param name="workSheet">The work sheet.</param>
+	public void ReadWorkbook(System.Xml.XmlReader textReader, XlsWorkbook workSheet)
+	{
+		if (textReader == null)
+			throw new ArgumentNullException("Parameter 'reader' must be not empty.");
+		if (workSheet == null)
+			throw new ArgumentNullException(RecordTableEnumerator.b("", 19));
+
+		bool flag = false;
+
+		if (textReader.EOF)
+		{
+			flag = true;
+		}
+		else
+		{
+			textReader.Read();
+			if (textReader.NodeType == System.Xml.XmlNodeType.XmlDeclaration)
+				flag = textReader.Name != RecordTableEnumerator.b("", 19);
+			else
+				flag = true;
+
+			if (textReader.MoveToAttribute(RecordTableEnumerator.b("", 19)))
+				flag |= XmlConvert.DecodeName(textReader.Value) != RecordTableEnumerator.b("", 19);
+		}
+
+		if (textReader.EOF)
+		{
+			flag = true;
+		}
+		else
+		{
+			textReader.Read();
+			if (textReader.NodeType == System.Xml.XmlNodeType.Whitespace)
+				textReader.Read();
+
+			if (textReader.NodeType == System.Xml.XmlNodeType.Element)
+			{
+				flag = flag || textReader.LocalName != RecordTableEnumerator.b("", 19);
+			}
+			else if (flag || textReader.NodeType != System.Xml.XmlNodeType.ProcessingInstruction)
+			{
+				flag = true;
+			}
+			else
+			{
+				flag = textReader.Name != RecordTableEnumerator.b("", 19)
+					|| XmlConvert.DecodeName(textReader.Value) != RecordTableEnumerator.b("", 19);
+			}
+		}
+
+		if (flag)
+			throw new ReaderException("The document is corrupted.", "The document is corrupted.");
+
+		this.ReadWorkbookBody(textReader, workSheet);
+	}
+
+	private void ReadWorkbookBody(System.Xml.XmlReader textReader, XlsWorkbook workSheet)
+	{
+		if (textReader == null)
+			throw new ArgumentNullException("Parameter 'reader' must be not empty.");
+		if (workSheet == null)
+			throw new ArgumentNullException(RecordTableEnumerator.b("", 11));
+
+		this.workbook = workSheet;
+		this.formulaUtil = new FormulaUtil((AppHost)workSheet.AppImplementation, workSheet, NumberFormatInfo.InvariantInfo, ',', ';');
+
+		textReader.MoveToContent();
+		if (textReader.LocalName != "workbook")
+			throw new ReaderException("The document is corrupted.", "The document is corrupted.");
+		if (textReader.IsEmptyElement)
+			throw new ReaderException("The document is corrupted.", "The document is corrupted.");
+
+		textReader.Read();
+		bool flag = false;
+		this.PendingNames.Clear();
+		int activeSheetIndex = 0;
+		int displayedTab = 0;
+
+		while (textReader.NodeType != System.Xml.XmlNodeType.EndElement)
+		{
+			if (textReader.LocalName == RecordTableEnumerator.b("", 11)
+				&& textReader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2006/main")
+			{
+				textReader.MoveToElement();
+				if (!textReader.IsEmptyElement)
+				{
+					textReader.Read();
+					while (textReader.NodeType != System.Xml.XmlNodeType.EndElement)
+					{
+						if (textReader.LocalName == "workbookView"
+							&& textReader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2006/main")
+						{
+							textReader.Read();
+							activeSheetIndex = XmlConvert.ToInt32(textReader.Value);
+							textReader.Skip();
+						}
+
+						if (textReader.LocalName == RecordTableEnumerator.b("", 11)
+							&& textReader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2006/main")
+						{
+							textReader.Read();
+							displayedTab = XmlConvert.ToInt32(textReader.Value);
+							textReader.Skip();
+						}
+
+						textReader.Skip();
+					}
+				}
+			}
+
+			if (textReader.LocalName == "sheets"
+				&& textReader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2006/main")
+			{
+				this.ReadWorksheet(textReader, workSheet);
+				flag = true;
+			}
+
+			if (textReader.LocalName == RecordTableEnumerator.b("", 11)
+				&& textReader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2006/main")
+			{
+				this.ReadWorksheet2(textReader, workSheet);
+			}
+
+			if (textReader.LocalName == "definedNames"
+				&& textReader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2006/main")
+			{
+				this.ReadAutoFilterName(textReader, workSheet.Names, 0);
+			}
+
+			textReader.Skip();
+		}
+
+		if (!flag)
+			throw new ReaderException("The document is corrupted.", "The document is corrupted.");
+
+		this.LoadDefinedNames(workSheet);
+		this.ApplyDeferredCells(workSheet);
+		workSheet.ActiveSheetIndex = activeSheetIndex;
+		workSheet.DisplayedTab = displayedTab;
+	}
+
+	private ExtendedFormat GetOrCreateFormat(StyleCollection style, string name, string builtInName, string idKey)
+	{
+		ExtendedFormat record;
+		if (name == "")
+			throw new ReaderException("The document is corrupted.", "The document is corrupted.");
+
+		if (name == RecordTableEnumerator.b("", 15))
+		{
+			this.NameIndexMap.Add(RecordTableEnumerator.b("", 15), style.GetWorkbook().DefaultXFIndex);
+			return style[0];
+		}
+
+		if (idKey != null)
+		{
+			int index = this.NameIndexMap[idKey];
+
+			ExtendedFormat xf1 = style[index];
+			record = (ExtendedFormat)xf1.CloneFormat();
+			record.SetXfIndex(index);
+		}
+		else
+		{
+			if (builtInName == null)
+				record = (ExtendedFormat)this.workbook.CreateExtFormat(false);
+			else
+			{
+				record = (ExtendedFormat)style[0].CloneFormat();
+				record.SetXfIndex(record.GetEditableFormatCore().MaxXFCount);
+			}
+		}
+
+		record.__n5feceb66ffc86f38d952786c(builtInName != null && builtInName != RecordTableEnumerator.b("", 15)
+			? XfRecord.TXFType.XF_STYLE
+			: XfRecord.TXFType.XF_CELL);
+		return record;
+	}
+
+	private void RegisterStyle(XlsWorkbook workbook, StyleCollection _records, ExtendedFormat format, string desName, string idKey)
+	{
+		if (workbook == null)
+			throw new ArgumentNullException(RecordTableEnumerator.b("", 9));
+		if (format == null)
+			throw new ArgumentNullException("Parameter 'reader' must be not empty.");
+		if (_records == null)
+			throw new ArgumentNullException(RecordTableEnumerator.b("", 9));
+
+		if (desName == "workbook")
+			return;
+
+		format = _records.InternItem(format);
+		this.NameIndexMap.Add(desName, format.__n6b51d431df5d7f141cbececc());
+
+		if (format.GetTxfType() != XfRecord.TXFType.XF_STYLE)
+			return;
+
+		XlsStylesCollection styleOld = workbook.InnerStyles;
+		XlsStyle style;
+		AddtionalFormatWrapper style1;
+		if (styleOld.mu(idKey))
+		{
+			style = (XlsStyle)styleOld[idKey];
+			ExtendedFormat oldFormat = _records[style.Index];
+			format.CopyFontFrom(oldFormat);
+			style1 = (AddtionalFormatWrapper)styleOld[idKey];
+			style1.UpdateFont();
+			return;
+		}
+
+		StyleOptions styleRecord = (StyleOptions)RecordFactory2.ltt(TBIFFRecord.Style);
+		styleRecord.luc((ushort)format.__n6b51d431df5d7f141cbececc());
+		styleRecord.luc(idKey);
+		XlsStyle XLSStyleRecord = AppImplementation.tcj(workbook, styleRecord);
+		styleOld.Add(XLSStyleRecord);
+	}
+
+	private Color ParseColor(string sValue)
+	{
+		int indexOf;
+		int value;
+		Color color;
+
+		if (sValue == null)
+			throw new ArgumentNullException("Value");
+		if (sValue.Length == 0)
+			throw new ArgumentNullException("Value");
+
+		indexOf = sValue.IndexOf("#");
+		if (indexOf != -1)
+		{
+			sValue = sValue.Substring(indexOf + 1);
+			value = int.Parse(sValue, NumberStyles.HexNumber);
+			color = PresetColors.FromArgb(value);
+			return color;
+		}
+
+		return Color.FromName(sValue);
+	}
+
+	private IFont ApplyVerticalAlign(IFont font, string fontStyle)
+	{
+		if (font == null)
+			throw new ArgumentNullException("Value");
+
+		if (fontStyle == "sub")
+			font.IsSubscript = true;
+		else if (fontStyle == "super")
+		{
+			font.IsSuperscript = true;
+		}
+
+		return font;
+	}
+	#endregion
+}

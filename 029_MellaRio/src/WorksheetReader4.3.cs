@@ -1,0 +1,176 @@
+using System;
+using System.Xml;
+using MellaRio;
+using MellaRio.Core.Spreadsheet;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core.Spreadsheet.XmlSerialization;
+
+internal partial class WorksheetReader4 : XlsObject
+{
+	private string ReadCellData(XmlReader reader, XlsCellRecordCollection records, int xfIndex, out XmlSerializationCellType cellType, out RichTextString2 richText)
+	{
+		int key = 17;
+		if (reader == null)
+		{
+			throw new ArgumentNullException("reader");
+		}
+		string result = null;
+		_ = workbook.InnerFonts;
+		int fontIndex = workbook.InnerExtFormats[xfIndex].GetFontIndex();
+		richText = new RichTextString2(fontIndex);
+		if (!reader.MoveToAttribute("Type", "2009/9/main"))
+		{
+			throw new ReaderException(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
+		}
+		string text = reader.Value;
+		cellType = (XmlSerializationCellType)Enum.Parse(typeof(XmlSerializationCellType), text, ignoreCase: true);
+		reader.MoveToElement();
+		if (!reader.IsEmptyElement)
+		{
+			result = ReadRichTextRun(reader, xfIndex, richText);
+		}
+		return result;
+	}
+
+	private int ReadMergedCells(XmlReader reader, XlsWorksheet sheet, int row, int column, int xfIndex)
+	{
+		if (reader == null)
+		{
+			throw new ArgumentNullException("reader");
+		}
+		int width = 0;
+		int height = 0;
+		if (reader.MoveToAttribute("Width", "2009/9/main"))
+		{
+			width = XmlConvert.ToInt32(reader.Value);
+		}
+		if (reader.MoveToAttribute("Height", "2009/9/main"))
+		{
+			height = XmlConvert.ToInt32(reader.Value);
+		}
+		if (width == 0 && height == 0)
+		{
+			return width;
+		}
+		XlsCellRecordCollection records = sheet.CellRecords;
+		sheet.MergeCells.lne(row, row + height, column, column + width, MergeOperationType.Leave);
+		for (int currentRow = row; currentRow <= row + height; currentRow++)
+		{
+			for (int currentColumn = column; currentColumn <= column + width; currentColumn++)
+			{
+				records.SetBlank(currentRow + 1, currentColumn + 1, xfIndex);
+			}
+		}
+		records.Remove(row + 1, column + 1);
+		return width;
+	}
+
+	private void ReadWorksheet2(XmlReader reader, XlsWorkbook book)
+	{
+		if (reader == null)
+		{
+			throw new ArgumentNullException("reader");
+		}
+		if (book == null)
+		{
+			throw new ArgumentNullException("wb");
+		}
+		if (reader.IsEmptyElement)
+		{
+			return;
+		}
+		reader.Read();
+		while (reader.NodeType != XmlNodeType.EndElement)
+		{
+			if (reader.LocalName == "cellXfs" && reader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2009/9/main")
+			{
+				ReadCellFormats(reader, book);
+			}
+			reader.Skip();
+		}
+	}
+
+	private void ReadCellFormats(XmlReader reader, XlsWorkbook book)
+	{
+		int key = 8;
+		if (reader == null)
+		{
+			throw new ArgumentNullException("reader");
+		}
+		if (book == null)
+		{
+			throw new ArgumentNullException("wb");
+		}
+		StyleCollection formats = book.InnerExtFormats;
+		string name = null;
+		string parent = null;
+		string value = null;
+		if (reader.MoveToAttribute("name", "2009/9/main"))
+		{
+			name = reader.Value;
+		}
+		if (reader.MoveToAttribute("value", "2009/9/main"))
+		{
+			value = reader.Value;
+		}
+		if (reader.MoveToAttribute("builtinId", "2009/9/main"))
+		{
+			parent = reader.Value;
+		}
+		ExtendedFormat format = GetOrCreateFormat(formats, name, parent, value);
+		if (name == RecordTableEnumerator.b("", key))
+		{
+			format.__n5feceb66ffc86f38d952786c(XfRecord.TXFType.XF_STYLE);
+		}
+		reader.MoveToElement();
+		if (reader.IsEmptyElement)
+		{
+			RegisterStyle(book, formats, format, name, parent);
+			return;
+		}
+		reader.Read();
+		if (parent != null)
+		{
+			format.__n2c624232cdd221771294dfbb(true);
+			format.__n19581e27de7ced00ff1ce50b(true);
+			format.__n3fdba35f04dc8c462986c992(true);
+			format.jeb(true);
+			format.__n4fc82b26aecb47d2868c4efb(true);
+			format.__n4a44dc15364204a80fe80e90(true);
+		}
+		while (reader.NodeType != XmlNodeType.EndElement)
+		{
+			if (reader.LocalName == RecordTableEnumerator.b("", key) && reader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2009/9/main")
+			{
+				ReadAlignment(reader, format);
+			}
+			if (reader.LocalName == RecordTableEnumerator.b("", key) && reader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2009/9/main")
+			{
+				ReadFont(reader, format);
+			}
+			if (reader.LocalName == RecordTableEnumerator.b("", key) && reader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2009/9/main")
+			{
+				ReadFill(reader, format);
+			}
+			if (reader.LocalName == RecordTableEnumerator.b("", key) && reader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2009/9/main")
+			{
+				ReadStyleName(reader, format);
+			}
+			if (reader.LocalName == RecordTableEnumerator.b("", key) && reader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2009/9/main")
+			{
+				ReadBoolAttributes(reader, format);
+			}
+			if (reader.LocalName == RecordTableEnumerator.b("", key) && reader.NamespaceURI == "http://schemas.openxmlformats.org/spreadsheetml/2009/9/main")
+			{
+				ReadBorderElements(reader, format);
+			}
+			reader.Skip();
+		}
+		if (name != RecordTableEnumerator.b("", key))
+		{
+			RegisterStyle(book, formats, format, name, parent);
+			return;
+		}
+		format.__n5feceb66ffc86f38d952786c(XfRecord.TXFType.XF_CELL);
+	}
+}

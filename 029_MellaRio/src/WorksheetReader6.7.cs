@@ -1,0 +1,307 @@
+using System;
+using System.Xml;
+using MellaRio.Core;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core.Spreadsheet;
+
+internal partial class WorksheetReader6
+{
+    private void ReadWorkbookElements(XmlTextReader reader)
+    {
+        PageSetup2 pageSetup = Context.ActiveCell();
+        if (reader.HasAttributes)
+        {
+            while (reader.MoveToNextAttribute())
+            {
+                if (reader.LocalName == "")
+                {
+                    if (reader.Value == "")
+                    {
+                        pageSetup.ubd(true);
+                    }
+                }
+                else if (reader.LocalName == "")
+                {
+                    if (reader.Value == "")
+                    {
+                        pageSetup.tzv(true);
+                    }
+                }
+                else if (reader.LocalName == "")
+                {
+                    if (reader.Value == "")
+                    {
+                        pageSetup.uax(false);
+                    }
+                }
+                else if (reader.LocalName == "")
+                {
+                    if (reader.Value == "")
+                    {
+                        pageSetup.tzj(false);
+                    }
+                }
+            }
+            reader.MoveToElement();
+        }
+        if (reader.IsEmptyElement)
+        {
+            reader.Skip();
+            return;
+        }
+        reader.Read();
+        while (reader.NodeType != XmlNodeType.EndElement)
+        {
+            reader.MoveToContent();
+            if (reader.NodeType != XmlNodeType.Element || !object.ReferenceEquals((object)reader.NamespaceURI, (object)namespaceUri))
+            {
+                reader.Skip();
+                continue;
+            }
+            if (reader.LocalName == "")
+            {
+                string[] sections = SplitEscapedValues(reader.ReadElementString().Replace(string.Empty, string.Empty));
+                for (int index = 0; index < 3; index++)
+                {
+                    if (sections[index] != null)
+                    {
+                        pageSetup.uac(index, sections[index]);
+                    }
+                }
+            }
+            else if (reader.LocalName == "")
+            {
+                string[] sections = SplitEscapedValues(reader.ReadElementString().Replace(string.Empty, string.Empty));
+                for (int index = 0; index < 3; index++)
+                {
+                    if (sections[index] != null)
+                    {
+                        pageSetup.tzj(index, sections[index]);
+                    }
+                }
+            }
+            else if (reader.LocalName == "")
+            {
+                string[] sections = SplitEscapedValues(reader.ReadElementString().Replace(string.Empty, string.Empty));
+                for (int index = 0; index < 3; index++)
+                {
+                    if (sections[index] != null)
+                    {
+                        pageSetup.tzo(index, sections[index]);
+                    }
+                }
+            }
+            else if (reader.LocalName == "")
+            {
+                string[] sections = SplitEscapedValues(reader.ReadElementString().Replace(string.Empty, string.Empty));
+                for (int index = 0; index < 3; index++)
+                {
+                    if (sections[index] != null)
+                    {
+                        pageSetup.uaj(index, sections[index]);
+                    }
+                }
+            }
+            else if (reader.LocalName == "")
+            {
+                string[] sections = SplitEscapedValues(reader.ReadElementString().Replace(string.Empty, string.Empty));
+                for (int index = 0; index < 3; index++)
+                {
+                    if (sections[index] != null)
+                    {
+                        pageSetup.tzm(index, sections[index]);
+                    }
+                }
+            }
+            else if (reader.LocalName == "")
+            {
+                string[] sections = SplitEscapedValues(reader.ReadElementString().Replace(string.Empty, string.Empty));
+                for (int index = 0; index < 3; index++)
+                {
+                    if (sections[index] != null)
+                    {
+                        pageSetup.tzq(index, sections[index]);
+                    }
+                }
+            }
+            else
+            {
+                reader.Skip();
+            }
+        }
+        reader.ReadEndElement();
+    }
+    private static string[] SplitEscapedValues(string text)
+    {
+        string[] sections = new string[3];
+        int current = 1;
+        int start = 0;
+        for (int index = 0; index < text.Length; index++)
+        {
+            if (text[index] != '&' || index + 1 >= text.Length)
+            {
+                continue;
+            }
+            char code = text[index + 1];
+            int next;
+            switch (code)
+            {
+                case '&':
+                    index++;
+                    continue;
+                case 'L':
+                case 'l':
+                    next = 0;
+                    break;
+                case 'C':
+                case 'c':
+                    next = 1;
+                    break;
+                case 'R':
+                case 'r':
+                    next = 2;
+                    break;
+                default:
+                    continue;
+            }
+            if (index - start > 0)
+            {
+                sections[current] = text.Substring(start, index - start);
+            }
+            current = next;
+            start = index + 2;
+        }
+        if (start < text.Length)
+        {
+            sections[current] = text.Substring(start);
+        }
+        return sections;
+    }
+    private void ReadRecordAttributes(XmlTextReader reader)
+    {
+        if (!reader.HasAttributes)
+        {
+            reader.Skip();
+            return;
+        }
+        PageSetup2 pageSetup = Context.ActiveCell();
+        ApplyDefaultSettings(pageSetup);
+        bool useFirstPageNumber = false;
+        string firstPageNumber = null;
+        while (reader.MoveToNextAttribute())
+        {
+            if (reader.LocalName == "")
+            {
+                Context2.Description = reader.Value;
+            }
+            else if (reader.NamespaceURI == "")
+            {
+                if (reader.LocalName == "" && reader.Value == "")
+                {
+                    pageSetup.tzt(true);
+                }
+                else if (reader.LocalName == "")
+                {
+                    pageSetup.tzj(EnumTextConverter2.ParseReferenceStyle(reader.Value));
+                }
+                else if (reader.LocalName == "" && reader.Value == "")
+                {
+                    pageSetup.uaa(true);
+                }
+                else if (reader.LocalName == "")
+                {
+                    pageSetup.tzj(EnumTextConverter2.ParseAnchorMode(reader.Value));
+                }
+                else if (reader.LocalName == "")
+                {
+                    useFirstPageNumber = EnumTextConverter2.IsBooleanText(reader.Value);
+                }
+                else if (reader.LocalName == "")
+                {
+                    firstPageNumber = reader.Value;
+                }
+                else if (reader.LocalName == "")
+                {
+                    pageSetup.uan(EnumTextConverter2.ParseInt(reader.Value));
+                }
+                else if (reader.LocalName == "")
+                {
+                    pageSetup.uai(EnumTextConverter2.ParseInt(reader.Value));
+                }
+                else if (reader.LocalName == "")
+                {
+                    ApplyShortValue(pageSetup, reader.Value);
+                }
+                else if (reader.LocalName == "")
+                {
+                    ApplyShortValue(pageSetup, reader.Value);
+                }
+                else if (reader.LocalName == "")
+                {
+                    pageSetup.tzj(EnumTextConverter2.ParseReferenceKind(reader.Value));
+                }
+                else if (reader.LocalName == "")
+                {
+                    pageSetup.tzj(EnumTextConverter2.ParseSheetScope(reader.Value));
+                }
+                else if (reader.LocalName == "")
+                {
+                    pageSetup.tzj((PaperSize3)EnumTextConverter2.ParseInt(reader.Value));
+                }
+                else if (reader.LocalName == "")
+                {
+                    int scale = EnumTextConverter2.ParseInt(reader.Value);
+                    if (scale >= 10 && scale <= 400)
+                    {
+                        pageSetup.tzy(scale);
+                    }
+                }
+            }
+        }
+        reader.MoveToElement();
+        reader.Skip();
+        if (useFirstPageNumber && firstPageNumber != null)
+        {
+            try
+            {
+                pageSetup.uam(EnumTextConverter2.ParseInt(firstPageNumber));
+            }
+            catch
+            {
+            }
+        }
+    }
+    private void ApplyShortValue(PageSetup2 pageSetup, string value)
+    {
+        if (value.Length <= 5)
+        {
+            try
+            {
+                pageSetup.tzs(EnumTextConverter2.ParseInt(value));
+            }
+            catch
+            {
+            }
+        }
+    }
+    private void ApplyDefaultSettings(PageSetup2 pageSetup)
+    {
+        pageSetup.tzt(false);
+        pageSetup.tzj(Alignment5.Top);
+        pageSetup.uaa(false);
+        pageSetup.tzj(HAlign.Center);
+        pageSetup.uam(1);
+        pageSetup.uad(true);
+        pageSetup.tzs(600);
+        pageSetup.tzj(VisibilityState2.Visible);
+        pageSetup.tzj(PaperSize3.Letter);
+        pageSetup.uax(true);
+        pageSetup.tzj(true);
+        pageSetup.ubd(false);
+        pageSetup.tzv(false);
+        if (pageSetup.tzy())
+        {
+            pageSetup.tzx(100);
+        }
+    }
+}

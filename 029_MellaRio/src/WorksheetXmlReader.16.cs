@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+
+using MellaRio.Core;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core.Spreadsheet;
+using MellaRio = MellaRio;
+
+internal partial class WorksheetXmlReader
+{
+    private List<int> BuildDefaultXfList()
+    {
+        List<int> AF = new List<int>();
+        ExtendedFormat2 s_XF = new ExtendedFormat2((IApplicationContext)aprt.AppImplementation, aprt);
+        s_XF.SetIsStyleRecord(true);
+        ExtendedFormatRecord rv = s_XF.GetFormatRecord();
+        rv.acyj((ushort)aprt.MaxXFCount);
+        rv.acyh(ExtendedFormatRecord.TXFType.XF_CELL);
+        s_XF = aprt.InnerExtFormats.jnf(s_XF);
+        AF.Add(s_XF.GetExtendedIndex());
+        return AF;
+    }
+
+    private ExtendedFormat2 ReadCellFormat(XmlReader reader, List<int> Fonts, List<XlsFill> Fills, List<XlsBordersCollection> Borders, List<int> StyleXfIndexes, Nullable<bool> Hidden, string name)
+    {
+        if (reader == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 2));
+        if (Fonts == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 2));
+        if (Fills == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 2));
+        if (Borders == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 2));
+        if (reader.NodeType != XmlNodeType.Element)
+            throw new XmlException(RecordTableEnumerator.b("", 2) + reader.LocalName);
+        if (reader.LocalName != RecordTableEnumerator.b("", 2))
+            throw new XmlException(RecordTableEnumerator.b("", 2) + reader.LocalName);
+
+        ExtendedFormat2 xf = new ExtendedFormat2((IApplicationContext)aprt.AppImplementation, aprt);
+        xf.SetIsStyleRecord(true);
+        ExtendedFormatRecord rvXF = xf.GetFormatRecord();
+
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 2)))
+        {
+            int styleIndex = XmlConvert.ToUInt16(reader.Value);
+            if (StyleXfIndexes != null)
+                rvXF.acyj((ushort)StyleXfIndexes[styleIndex]);
+            rvXF.acyh(ExtendedFormatRecord.TXFType.XF_STYLE);
+        }
+        else if (StyleXfIndexes != null)
+        {
+            rvXF.acyj((ushort)StyleXfIndexes[0]);
+            rvXF.acyh(ExtendedFormatRecord.TXFType.XF_STYLE);
+        }
+        else
+        {
+            rvXF.acyj((ushort)aprt.MaxXFCount);
+            rvXF.acyh(ExtendedFormatRecord.TXFType.XF_CELL);
+        }
+
+        this.ReadStyleFlags(reader, xf, Hidden);
+        this.ReadCellFormat(reader, xf, Fonts, Fills, Borders);
+
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 2)))
+        {
+            if (xf.IsExtendedFormatShared())
+                xf.jgs(true);
+
+            short nFormatId = 0;
+            short.TryParse(reader.Value, out nFormatId);
+            rvXF.acyd(Convert.ToUInt16(nFormatId));
+
+            for (int i = 0; i < aprt.InnerFormats.aswq.Count; i++)
+            {
+                if ((ushort)aprt.InnerFormats.aswq[i] == rvXF.acyc())
+                {
+                    rvXF.acyd((ushort)aprt.InnerFormats.aswp[i]);
+                    break;
+                }
+            }
+        }
+
+        this.ReadStyleElement(reader, rvXF);
+
+        if (xf.IsExtendedFormatShared() && !xf.__naea92132c4cbeb263e6ac2bf())
+            xf.__n2c624232cdd221771294dfbb(true);
+
+        return xf;
+    }
+
+    private void ReadStyleElement(XmlReader reader, ExtendedFormatRecord rvXF)
+    {
+        if (reader == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 0));
+        if (rvXF == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 0));
+
+        reader.MoveToElement();
+        if (reader.IsEmptyElement)
+            return;
+
+        reader.Read();
+        while (reader.NodeType != XmlNodeType.EndElement)
+        {
+            if (reader.NodeType == XmlNodeType.Element)
+            {
+                string localName = reader.LocalName;
+                if (localName == RecordTableEnumerator.b("", 0))
+                    this.ReadAlignment(reader, rvXF);
+                else if (localName == RecordTableEnumerator.b("", 0))
+                    this.ReadFormatFlags(reader, rvXF);
+                else
+                    throw new NotImplementedException(reader.LocalName);
+            }
+            reader.Skip();
+        }
+    }
+
+    private void ReadAlignment(XmlReader reader, ExtendedFormatRecord rvXF)
+    {
+        string strVerticalAlignment;
+        string strHorizontalAlignment;
+
+        if (reader == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 17));
+        if (rvXF == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 17));
+        if (reader.NodeType != XmlNodeType.Element)
+            throw new XmlException();
+        if (reader.LocalName != RecordTableEnumerator.b("", 17))
+            throw new XmlException();
+
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
+        {
+            strHorizontalAlignment = reader.Value;
+            rvXF.acyh((MellaRio.HorizontalAlignType)Enum.Parse(typeof(MellaRio.XLSXHAlign), strHorizontalAlignment, true));
+        }
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
+            rvXF.acyh(XmlConvert.ToByte(reader.Value));
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
+            rvXF.acyg(XmlConvert.ToBoolean(reader.Value));
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
+            rvXF.acyt(XmlConvert.ToUInt16(reader.Value));
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
+            rvXF.acyq(XmlConvert.ToBoolean(reader.Value));
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
+            rvXF.acyk(XmlConvert.ToUInt16(reader.Value));
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
+            rvXF.acyd(XmlConvert.ToBoolean(reader.Value));
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
+        {
+            strVerticalAlignment = reader.Value;
+            rvXF.acyh((MellaRio.VerticalAlignType)Enum.Parse(typeof(MellaRio.XLSXVAlign), strVerticalAlignment, true));
+        }
+    }
+
+    private void ReadFormatFlags(XmlReader reader, ExtendedFormatRecord rvXF)
+    {
+        if (reader == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 16));
+        if (rvXF == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 16));
+        if (reader.NodeType != XmlNodeType.Element)
+            throw new XmlException(RecordTableEnumerator.b("", 16));
+        if (reader.LocalName != RecordTableEnumerator.b("", 16))
+            throw new XmlException(RecordTableEnumerator.b("", 16));
+
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 16)))
+            rvXF.acyc(XmlConvert.ToBoolean(reader.Value));
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 16)))
+            rvXF.acyf(XmlConvert.ToBoolean(reader.Value));
+    }
+
+    private void ReadStyleFlags(XmlReader reader, ExtendedFormat2 xf, Nullable<bool> Hidden)
+    {
+        if (reader == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 8));
+        if (xf == null)
+            throw new ArgumentNullException(RecordTableEnumerator.b("", 8));
+
+        ExtendedFormatRecord rvXF = xf.GetFormatRecord();
+        if (Hidden.HasValue)
+            Hidden = new Nullable<bool>(true);
+
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
+            xf.__n2c624232cdd221771294dfbb(XmlConvert.ToBoolean(reader.Value));
+        else if (Hidden.HasValue)
+            rvXF.acyr(Hidden.Value);
+
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
+            xf.__n4a44dc15364204a80fe80e90(XmlConvert.ToBoolean(reader.Value));
+        else if (Hidden.HasValue)
+            rvXF.acyx(Hidden.Value);
+
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
+            xf.__n19581e27de7ced00ff1ce50b(XmlConvert.ToBoolean(reader.Value));
+        else if (Hidden.HasValue)
+            rvXF.acyw(Hidden.Value);
+
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
+            xf.jgs(XmlConvert.ToBoolean(reader.Value));
+        else if (Hidden.HasValue)
+            rvXF.acyk(Hidden.Value);
+
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
+            xf.__n3fdba35f04dc8c462986c992(XmlConvert.ToBoolean(reader.Value));
+        else if (Hidden.HasValue)
+            rvXF.acyt(Hidden.Value);
+
+        if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
+            xf.__n4fc82b26aecb47d2868c4efb(XmlConvert.ToBoolean(reader.Value));
+        else if (Hidden.HasValue)
+            rvXF.acza(Hidden.Value);
+    }
+}

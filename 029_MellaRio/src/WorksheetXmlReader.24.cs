@@ -1,0 +1,349 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using MellaRio;
+using MellaRio.Core;
+using MellaRio.Core.Interfaces;
+using MellaRio.Core.Spreadsheet;
+
+internal partial class WorksheetXmlReader
+{
+    #region cf
+    private void ReadColorScale(XmlReader reader, IColorScale value, XlsWorkbook book)
+    {
+        if (reader == null)
+        {
+            throw new ArgumentNullException(Record.cfvo);
+        }
+        if (value == null)
+        {
+            throw new ArgumentNullException(Record.cfvo);
+        }
+        if (reader.LocalName != Record.colorScale)
+        {
+            throw new XmlException();
+        }
+
+        IList<IColorConditionValue> conditionValues = value.Criteria;
+        conditionValues.Clear();
+
+        if (!reader.IsEmptyElement)
+        {
+            reader.Read();
+            int index = 0;
+            while (reader.NodeType != XmlNodeType.EndElement)
+            {
+                if (reader.NodeType != XmlNodeType.Element)
+                {
+                    reader.Read();
+                    continue;
+                }
+
+                string nodeLocalName = reader.LocalName;
+                if (nodeLocalName == Record.cfvo)
+                {
+                    var colorValue = new ColorConditionValue();
+                    this.ReadConditionValue(reader, book, colorValue);
+                    conditionValues.Add(colorValue);
+                }
+                else if (nodeLocalName == Record.color)
+                {
+                    conditionValues[index].FormatColor = this.ReadColor(reader).ToColor(book);
+                    index++;
+                }
+                else
+                {
+                    reader.Skip();
+                }
+            }
+        }
+        reader.Read();
+    }
+
+    private void ReadIconCriteria(XmlReader reader, IconCriteria2 criteria, IWorkbook book)
+    {
+        if (reader == null)
+        {
+            throw new ArgumentNullException(Record.cfIcon);
+        }
+        if (criteria == null)
+        {
+            throw new ArgumentNullException(Record.cfIcon);
+        }
+        if (reader.LocalName != Record.cfIcon)
+        {
+            throw new XmlException();
+        }
+
+        if (reader.MoveToAttribute(Record.iconSet))
+        {
+            criteria.SetIconSet(XmlConvert.ToInt32(reader.Value));
+        }
+        if (reader.MoveToAttribute(Record.iconId))
+        {
+            criteria.SetIconId(XmlConvert.ToInt32(reader.Value));
+        }
+        if (reader.MoveToAttribute(Record.custom))
+        {
+            criteria.SetCustom(XmlConvert.ToBoolean(reader.Value));
+        }
+        reader.MoveToElement();
+
+        if (!reader.IsEmptyElement)
+        {
+            reader.Read();
+            int index = 0;
+            while (reader.NodeType != XmlNodeType.EndElement)
+            {
+                if (reader.NodeType != XmlNodeType.Element)
+                {
+                    reader.Read();
+                    continue;
+                }
+
+                string nodeLocalName = reader.LocalName;
+                if (nodeLocalName == Record.cfvo)
+                {
+                    var conditionValue = new ConditionValueBase();
+                    this.ReadConditionValue(reader, book, conditionValue);
+                    if (index == 0)
+                    {
+                        criteria.SetFirstValue(conditionValue);
+                    }
+                    else if (index == 1)
+                    {
+                        criteria.SetSecondValue(conditionValue);
+                    }
+                    else
+                    {
+                        throw new XmlException();
+                    }
+                    index++;
+                }
+                else if (nodeLocalName == Record.color)
+                {
+                    criteria.SetColor(this.ReadColor(reader).ToColor(book));
+                }
+                else
+                {
+                    reader.Skip();
+                }
+            }
+        }
+        reader.Read();
+    }
+
+    private void ReadIconSet(XmlReader reader, IIconSet iconSet, IWorkbook book)
+    {
+        if (reader == null)
+        {
+            throw new ArgumentNullException(Record.iconSet);
+        }
+        if (iconSet == null)
+        {
+            throw new ArgumentNullException(Record.iconSet);
+        }
+        if (reader.LocalName != Record.iconSet)
+        {
+            throw new XmlException();
+        }
+
+        if (reader.MoveToAttribute(Record.iconSet))
+        {
+            iconSet.IconSet = (IconSetType)Array.IndexOf(ConditionalFormatNames.IconSetTypes, reader.Value);
+        }
+        else
+        {
+            iconSet.IconSet = IconSetType.None;
+        }
+        if (reader.MoveToAttribute(Record.percent))
+        {
+            iconSet.PercentileValues = XmlConvert.ToBoolean(reader.Value);
+        }
+        if (reader.MoveToAttribute(Record.reverse))
+        {
+            iconSet.IsReverseOrder = XmlConvert.ToBoolean(reader.Value);
+        }
+        if (reader.MoveToAttribute(Record.showValue))
+        {
+            iconSet.ShowIconOnly = !XmlConvert.ToBoolean(reader.Value);
+        }
+        reader.MoveToElement();
+
+        IList<IConditionValue> conditionValues = iconSet.IconCriteria;
+        if (!reader.IsEmptyElement)
+        {
+            reader.Read();
+            int index = 0;
+            while (reader.NodeType != XmlNodeType.EndElement)
+            {
+                if (reader.NodeType != XmlNodeType.Element)
+                {
+                    reader.Read();
+                    continue;
+                }
+
+                string nodeLocalName = reader.LocalName;
+                if (nodeLocalName == Record.cfvo)
+                {
+                    var conditionValue = new ConditionValueBase();
+                    this.ReadConditionValue(reader, book, conditionValue);
+                    conditionValues[index] = conditionValue;
+                    index++;
+                }
+                else
+                {
+                    reader.Skip();
+                }
+            }
+        }
+        reader.Read();
+    }
+
+    private void ReadConditionValue(XmlReader reader, IWorkbook book, ConditionValueBase value)
+    {
+        if (reader == null)
+        {
+            throw new ArgumentNullException(Record.cfvo);
+        }
+        if (book == null)
+        {
+            throw new ArgumentNullException(Record.cfvo);
+        }
+        if (reader.LocalName != Record.cfvo)
+        {
+            throw new XmlException();
+        }
+
+        string value1 = null;
+        string value2 = null;
+        string value3 = null;
+
+        if (reader.MoveToAttribute(Record.type))
+        {
+            value1 = reader.Value;
+        }
+
+        if (reader.MoveToAttribute(Record.val))
+        {
+            value2 = reader.Value;
+        }
+
+        if (reader.MoveToAttribute(Record.gte))
+        {
+            value3 = reader.Value;
+        }
+
+        ConditionValueType valueType = this.ParseConditionValueType(value1);
+        value.SetType(valueType);
+        value.SetValue(value2);
+        if (value3 == Record.zero)
+        {
+            value.SetIsGTE(false);
+        }
+    }
+
+    private ConditionValueType ParseConditionValueType(string type)
+    {
+        return (ConditionValueType)Array.IndexOf(ConditionalFormatNames.ConditionValueTypes, type);
+    }
+
+    private void ReadConditionalFormat(XmlReader reader, XlsConditionalFormat conditionalFormat)
+    {
+        if (reader == null)
+        {
+            throw new ArgumentNullException(Record.rule);
+        }
+
+        if (conditionalFormat == null)
+        {
+            throw new ArgumentNullException(Record.rule);
+        }
+
+        if (reader.LocalName == Record.rule)
+        {
+            reader.Read();
+            conditionalFormat.AddCondition(this.apru, reader.Value, true);       // formula
+            reader.Skip();
+            reader.Skip();
+        }
+
+        if (reader.LocalName == Record.rule)
+        {
+            reader.Read();
+            conditionalFormat.AddCondition(this.apru, reader.Value, false);   // formula
+            reader.Skip();
+            reader.Skip();
+        }
+    }
+    #endregion
+
+    #region page setup
+    internal static void ReadPrintOptions(XmlReader reader, IPageSetupBase pageSetup)
+    {
+        if (reader == null)
+        {
+            throw new ArgumentNullException(Record.pageSetup);
+        }
+
+        if (pageSetup == null)
+        {
+            throw new ArgumentNullException(Record.pageSetup);
+        }
+
+        if (reader.LocalName != Record.pageSetup)
+        {
+            throw new XmlException(Record.pageSetup);
+        }
+
+        XlsPageSetup base1 = pageSetup as XlsPageSetup;
+
+        if (base1 != null)
+        {
+            base1.IsPrintGridlines = (reader.MoveToAttribute(Record.gridLines) ? XmlConvert.ToBoolean(reader.Value) : false);
+            base1.IsPrintGridlines = (reader.MoveToAttribute(Record.gridLines) ? XmlConvert.ToBoolean(reader.Value) : false);
+            base1.IsPrintHeadings = (reader.MoveToAttribute(Record.headings) ? XmlConvert.ToBoolean(reader.Value) : false);
+        }
+
+        pageSetup.CenterHorizontally = (reader.MoveToAttribute(Record.horizontalCentered) ? XmlConvert.ToBoolean(reader.Value) : false);
+        pageSetup.CenterVertically = (reader.MoveToAttribute(Record.verticalCentered) ? XmlConvert.ToBoolean(reader.Value) : false);
+
+        reader.Read();
+    }
+
+    internal static void ReadPageMargins(XmlReader reader, IPageSetupBase pageSetup, IPageSetupTarget record)
+    {
+        if (reader == null) throw new ArgumentNullException(Record.pageMargins);
+        if (pageSetup == null) throw new ArgumentNullException(Record.pageMargins);
+        if (reader.LocalName != record.Name()) throw new XmlException(Record.pageMargins);
+
+        IPageSetupBase pageSetup2 = pageSetup;
+        if (reader.MoveToAttribute(record.Label()))
+        {
+            pageSetup2.LeftMargin = XmlConvert.ToDouble(reader.Value);
+        }
+        if (reader.MoveToAttribute(record.Caption()))
+        {
+            pageSetup2.RightMargin = XmlConvert.ToDouble(reader.Value);
+        }
+        if (reader.MoveToAttribute(record.Title()))
+        {
+            pageSetup2.TopMargin = XmlConvert.ToDouble(reader.Value);
+        }
+        if (reader.MoveToAttribute(record.Prefix()))
+        {
+            pageSetup2.BottomMargin = XmlConvert.ToDouble(reader.Value);
+        }
+        if (reader.MoveToAttribute(record.Heading()))
+        {
+            pageSetup2.HeaderMarginInch = XmlConvert.ToDouble(reader.Value);
+        }
+        if (reader.MoveToAttribute(record.Code()))
+        {
+            pageSetup2.FooterMarginInch = XmlConvert.ToDouble(reader.Value);
+        }
+        reader.MoveToElement();
+        reader.Skip();
+    }
+    #endregion
+}

@@ -1,0 +1,19 @@
+internal class WrapperRecord
+{
+	internal bool Enabled;
+
+	internal SheetShape Source;
+
+	internal FontFormat Snapshot
+	{
+		get
+		{
+			return Source.ChildShapes;
+		}
+	}
+
+	internal WrapperRecord(Workbook2 book)
+	{
+		Source = new SheetShape(book);
+	}
+}

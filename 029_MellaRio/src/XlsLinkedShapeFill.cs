@@ -1,0 +1,7 @@
+internal class XlsLinkedShapeFill : StyleCollection
+{
+    internal XlsLinkedShapeFill(ContextHandle context, object owner)
+        : base(context, owner)
+    {
+    }
+}

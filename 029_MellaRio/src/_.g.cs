@@ -1,0 +1,423 @@
+internal partial class ImageRenderer : CanvasTarget {
+	private static int FindRecordIndex(System.Collections.ArrayList records, CellRange4 range) {
+		int result;
+		result = -1;
+		System.Collections.IEnumerator enumerator = records.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				PageLayout record = (PageLayout)enumerator.Current;
+				result++;
+				if (record.Flags == range.Shape().Context().Document().Count())
+				{
+					if (record.Options.StartRow <= range.Row2())
+					{
+						if (record.Options.EndRow >= range.Row2())
+						{
+							if (record.Options.StartCol <= range.Column())
+							{
+								if (record.Options.EndCol >= range.Column())
+								{
+									return result;
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+		finally
+		{
+			System.IDisposable disposable = enumerator as System.IDisposable;
+			if (!ReferenceEquals(disposable, null))
+			{
+				disposable.Dispose();
+			}
+		}
+		return 0;
+	}
+	private void RenderCell(CellRange4 range) {
+		CellFormat7 format;
+		System.Drawing.Color color;
+		Margins.Height = (float)range.SumValues(this.Book, range.Row2(), this.ayre.RowEnd, range.Span()) * (float)this.pageScale[1];
+		Margins.GapY = range.CountValues(this.Book, range.Row2(), this.ayre.RowEnd, range.Span());
+		Margins.CurrentSide = range.Format();
+		Margins.AnchorSide = range.Parent().Alignment();
+		if (this.Book.ActiveCell().tzt())
+		{
+			this.Margins.IsPreview = true;
+		}
+		else if (this.ConverterSettings != null)
+		{
+			this.Margins.IsPreview = this.ConverterSettings.la;
+		}
+		else
+		{
+			this.Margins.IsPreview = false;
+		}
+		format = range.Parent();
+		if (format == null)
+		{
+			return;
+		}
+		color = ColorConverter2.zro(format);
+		if (range.Provider() != null)
+		{
+			if (this.ayse != null && this.ayse.ContainsKey(range.Provider()))
+			{
+				Cell imgObj;
+				imgObj = (Cell)this.ayse[range.Provider()];
+				if (range.Shape() == null)
+				{
+					range.Shape(this.aysd.GetCellFlagged(range.Row2(), range.Column(), false));
+				}
+				this.aysh[range.Shape()] = imgObj;
+				System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.Margins.X, this.Margins.Y, this.Margins.Width, this.Margins.Height);
+				LabelElement label = new LabelElement(bounds, string.Concat(new object[]  {
+					"CDataType:",
+					range.Shape().Context().Document().RowCount(),
+					";DataIndex:",
+					range.Shape().Row(),
+					";Row:",
+					range.Shape().Column()
+				}));
+				this.aysf[range.Shape()] = label;
+				((PaintTarget)this.Margins.OutputGroup).__n16dc368a89b428b248548431(label);
+			}
+			else
+			{
+				int nIndex;
+				nIndex = range.Provider().aufa(this.ayrd.Sheets());
+				switch (nIndex)
+				{
+				case 0:
+				case 1:
+					this.Margins.NeedsRedraw = true;
+					this.Margins.Label = range.Provider().aufc();
+					break;
+				}
+			}
+		}
+		this.Margins.BorderColor = color;
+		if (format.Rotation() != 255)
+		{
+			this.Margins.RotationAngle = format.Rotation();
+		}
+	}
+	private void RenderSheetImage(Worksheet2 sheet) {
+		System.IO.MemoryStream stream;
+		SheetContext context;
+		PageSetup2 pageSetup;
+		this.Margins.OutputGroup = new ShapeGroup();
+		context = this.Book.Children().ajws(0);
+		pageSetup = this.Book.Children().ajws(0).pvw();
+		this.Margins.TextMeasurer = this.Book.Context();
+		this.Margins.ResetDrawState();
+		this.Margins.EnsureOverlay();
+		this.Margins.Segments = null;
+		this.Margins.OffsetX = 0f;
+		this.Margins.avye = 0f;
+		this.Margins.avys = this.pageScale;
+		float ptfEme = (float)(context.ptf().eme() * this.pageScale[0]);
+		float ptfEmj = (float)(context.ptf().emj() * this.pageScale[1]);
+		float vSizeRatio = (float)System.Math.Min((this.aysr[0] - (pageSetup.uah() + pageSetup.uak()) * 72d) / ptfEme, (this.aysr[1] - (pageSetup.tzw() + pageSetup.uan()) * 72d) / ptfEmj);
+		this.Margins.Width = ptfEme * vSizeRatio;
+		this.Margins.Height = ptfEmj * vSizeRatio;
+		this.ayre.Scale = this.aysr[0];
+		this.ayre.Zoom = this.aysr[1];
+		if (this.Margins.Height * this.Margins.Width != 0f)
+		{
+			stream = new System.IO.MemoryStream();
+			context.ptd(stream, this.aysw.__nb17ef6d19c7a5b1ee83b907c);
+			stream.Seek(0L, System.IO.SeekOrigin.Begin);
+			if (stream.Length > 0L)
+			{
+				this.Margins.AddImage(stream);
+			}
+		}
+		this.Margins.RenderPages();
+		this.Margins.Render(0f, 0f);
+	}
+	public ShapeGroup RenderSheetPreview() {
+		this.aysd = this.Book.Context();
+		PageLayout layout = this.ayre;
+		this.layoutMode = layout.Flags;
+		this.Book = this.ayrd.Sheets().rgm(this.layoutMode);
+		this.pageScale = layout.Values;
+		this.aysl = layout.Options.StartRow;
+		this.aysm = layout.Options.EndRow;
+		this.aysn = layout.Options.StartCol;
+		this.aysp = layout.Options.StartRow;
+		this.LeftMargin = layout.Width;
+		this.ayrm = layout.Height;
+		this.ayrn = layout.Scale;
+		this.ayro = layout.Zoom;
+		this.ayrt = layout.FirstPage;
+		this.Bottom = layout.LastPage;
+		this.ClipStartColumn = layout.PageCount;
+		this.ClipEndColumn = layout.PageIndex;
+		this.ayry = layout.Breaks;
+		this.ayrs = layout.Pages;
+		float y = layout.Bounds.Y;
+		float x = layout.Bounds.X;
+		if (this.Book.PrintMode() == ErrorKind.agp)
+		{
+			try
+			{
+				this.RenderSheetImage(this.Book);
+				return this.Margins.OutputGroup;
+			}
+			catch
+			{
+			}
+		}
+		CellRange5 range = new CellRange5(this.aysl, this.aysn, this.aysm, layout.Options.EndCol);
+		this.ayte(range, x, y);
+		return this.Margins.OutputGroup;
+	}
+	public ShapeGroup RenderRange() {
+		this.aysd = this.Book.Context();
+		PageLayout layout = this.ayre;
+		this.layoutMode = layout.Flags;
+		this.Book = this.ayrd.Sheets().rgm(this.layoutMode);
+		this.pageScale = layout.Values;
+		this.aysl = layout.Options.StartRow;
+		this.aysm = layout.Options.EndRow;
+		this.aysn = System.Math.Min(layout.Options.StartCol, this.aysn);
+		this.aysp = System.Math.Min(layout.Options.StartRow, this.aysp);
+		this.LeftMargin = layout.Width;
+		this.ayrm = layout.Height;
+		this.ayrn = layout.Scale;
+		this.ayro = layout.Zoom;
+		this.ayrt = layout.FirstPage;
+		this.Bottom = layout.LastPage;
+		this.ClipStartColumn = layout.PageCount;
+		this.ClipEndColumn = layout.PageIndex;
+		this.ayry = layout.Breaks;
+		this.ayrs = layout.Pages;
+		this.aysl = layout.Options.StartRow;
+		this.aysm = layout.Options.EndRow;
+		float y = layout.Bounds.Y;
+		float x = layout.Bounds.X;
+		if (this.Book.PrintMode() == ErrorKind.agp)
+		{
+			try
+			{
+				this.RenderSheetImage(this.Book);
+				return this.Margins.OutputGroup;
+			}
+			catch
+			{
+			}
+		}
+		CellRange5 range;
+		range = new CellRange5(this.aysl, layout.Options.StartCol, this.aysm, layout.Options.EndCol);
+		this.ayte(range, x, y);
+		return this.Margins.OutputGroup;
+	}
+	public ShapeGroup Render() {
+		if (this.Book.ActiveCell().ubg() != null && this.Book.ActiveCell().ubg().Length > 0)
+		{
+			return this.RenderSheetPreview();
+		}
+		return this.RenderRange();
+	}
+	public ShapeGroup RenderWithLayoutWriter() {
+		this.Margins.OutputGroup = new ShapeGroup();
+		this.Margins.ResetCaches();
+		this.Margins.CreateFrameGroup();
+		this.Margins.ResetDrawState();
+		this.Margins.EnsureOverlay();
+		this.ayrr = new FormatBuilder(this.ayrd, this.Margins);
+		this.ayrr.ApplyRecord(this.Book, this.PageNumber, this.ayrg, this.ayre);
+		this.Margins.FlushOutput();
+		this.Margins.FlushFrame();
+		this.Margins.RenderPages();
+		return this.Margins.OutputGroup;
+	}
+	public ShapeGroup LayoutRows(ref System.Drawing.RectangleF bounds) {
+		float totalWidth;
+		float totalHeight;
+		ShapeGroup group;
+		totalWidth = 0f;
+		totalHeight = 0f;
+		group = new ShapeGroup();
+		this.Margins.OutputGroup = group;
+		this.ayri = 0f;
+		this.originX = 0f;
+		this.Margins.X = 0f;
+		this.Margins.Y = 0f;
+		bounds.Width = 0f;
+		bounds.Height = 0f;
+		if (this.ClipStartColumn < 0 || this.ClipEndColumn < 0 || this.ClipStartColumn >= this.ayst.StartCol)
+		{
+			return group;
+		}
+		for (int j = this.ClipStartColumn; j <= this.ClipEndColumn; j++)
+		{
+			totalWidth += (float)(this.Book.Context().GetColumnWidthInches(j) * 72.0 * this.pageScale[0]);
+		}
+		for (int k = this.ayst.StartRow; k <= this.ayst.EndRow; k++)
+		{
+			totalHeight += (float)(this.Book.Context().GetRowHeight(k) * this.pageScale[1]);
+		}
+		for (int i = this.ayrt; i <= this.Bottom && i >= 0; i++)
+		{
+			if (i < this.ayst.StartRow || i > this.ayst.EndRow)
+			{
+				totalHeight += (float)(this.Book.Context().GetWidthInInches(i) * 72.0 * this.pageScale[1]);
+			}
+		}
+		this.Margins.StartRow = this.ayst.StartRow;
+		this.Margins.StartColumn = System.Math.Min(this.ayst.StartCol, this.ClipStartColumn);
+		this.Margins.EndRow = this.ayst.EndRow;
+		this.Margins.EndColumn = System.Math.Max(this.ayst.EndCol, this.ClipEndColumn);
+		this.Margins.TextMeasurer = this.Book.Context();
+		this.Margins.ResetCaches();
+		this.Margins.CreateFrameGroup();
+		this.Margins.ResetDrawState();
+		this.Margins.EnsureOverlay();
+		this.Margins.IsPrinting = true;
+		this.ayri = 0f;
+		this.originX = 0f;
+		this.Margins.avys = this.pageScale;
+		for (int row = this.ayrt; row <= this.Bottom && row >= 0; row++)
+		{
+			if (row < this.ayst.StartRow || row > this.ayst.EndRow)
+			{
+				double rowHeight = this.Book.Context().GetWidthInInches(row);
+				this.LayoutPageSpan(row, this.ayst.StartRow, this.ClipStartColumn, this.ayst.EndRow, this.ClipEndColumn);
+				this.Margins.Y += (float)(rowHeight * 72.0 * this.pageScale[1]);
+			}
+		}
+		for (int row = this.ayst.StartRow; row <= this.ayst.EndRow; row++)
+		{
+			double rowHeight = this.Book.Context().GetWidthInInches(row);
+			this.LayoutPageSpan(row, this.ayst.StartRow, this.ClipStartColumn, this.ayst.EndRow, this.ClipEndColumn);
+			this.Margins.Y += (float)(rowHeight * 72.0 * this.pageScale[1]);
+		}
+		for (int column = this.ClipStartColumn; column <= this.ClipEndColumn; column++)
+		{
+			this.aysw.__n8527a891e224136950ff32ca.Add(column);
+		}
+		bounds.X = 0f;
+		bounds.Y = 0f;
+		bounds.Width = totalWidth;
+		bounds.Height = totalHeight;
+		CellRange5 range = new CellRange5(this.Margins.StartRow, this.Margins.StartColumn, this.Margins.EndRow, this.Margins.EndColumn);
+		this.LayoutCells(range, true);
+		this.Margins.LayoutCells(this.originX, this.ayri, this);
+		this.Margins.LayoutRows(this.originX, this.ayri, this);
+		this.Margins.FlushOutput();
+		this.Margins.FlushFrame();
+		this.Margins.Render(0f, 0f);
+		this.Margins.RenderPages();
+		this.Margins.IsPrinting = false;
+		return group;
+	}
+	public ShapeGroup LayoutColumns(ref System.Drawing.RectangleF bounds) {
+		float totalWidth;
+		float totalHeight;
+		ShapeGroup group;
+		totalWidth = 0f;
+		totalHeight = 0f;
+		group = new ShapeGroup();
+		this.Margins.OutputGroup = group;
+		this.ayri = 0f;
+		this.originX = 0f;
+		this.Margins.X = 0f;
+		this.Margins.Y = 0f;
+		bounds.Width = 0f;
+		bounds.Height = 0f;
+		if (this.ayrt < 0 || this.Bottom < 0 || this.ayrt >= this.ayst.StartRow)
+		{
+			return group;
+		}
+		for (int j = this.ayst.StartCol; j <= this.ayst.EndCol; j++)
+		{
+			totalWidth += (float)(this.Book.Context().GetColumnWidthInches(j) * 72.0 * this.pageScale[0]);
+		}
+		for (int j = this.ClipStartColumn; j <= this.ClipEndColumn && j >= 0; j++)
+		{
+			totalWidth += (float)(this.Book.Context().GetColumnWidthInches(j) * 72.0 * this.pageScale[0]);
+		}
+		for (int k = this.ayrt; k <= this.Bottom && k >= 0; k++)
+		{
+			totalHeight += (float)(this.Book.Context().GetWidthInInches(k) * 72.0 * this.pageScale[1]);
+		}
+		bounds.X = 0f;
+		bounds.Y = 0f;
+		bounds.Width = totalWidth;
+		bounds.Height = totalHeight;
+		this.Margins.StartRow = System.Math.Min(this.ayrt, this.ayst.StartRow);
+		this.Margins.StartColumn = this.ayst.StartCol;
+		this.Margins.EndRow = System.Math.Max(this.Bottom, this.ayst.EndRow);
+		this.Margins.EndColumn = this.ayst.EndCol;
+		this.Margins.TextMeasurer = this.Book.Context();
+		this.Margins.ResetCaches();
+		this.Margins.CreateFrameGroup();
+		this.Margins.ResetDrawState();
+		this.Margins.EnsureOverlay();
+		this.originX = 0f;
+		this.ayri = 0f;
+		this.Margins.avys = this.pageScale;
+		this.Margins.IsPrinting = true;
+		for (int row = this.ayrt; row <= this.Bottom; row++)
+		{
+			double rowHeight = this.Book.Context().GetWidthInInches(row);
+			this.aysw.__ne629fa6598d732768f7c726b.Add(row);
+			this.LayoutPageSpan(row, this.ayrt, this.ayst.StartCol, this.Bottom, this.ayst.EndCol);
+			this.Margins.Y += (float)(rowHeight * 72.0 * this.pageScale[1]);
+		}
+		bounds.Width = totalWidth;
+		bounds.Height = totalHeight;
+		CellRange5 range = new CellRange5(this.Margins.StartRow, this.Margins.StartColumn, this.Margins.EndRow, this.Margins.EndColumn);
+		this.LayoutCells(range, true);
+		this.Margins.LayoutCells(this.originX, this.ayri, this);
+		this.Margins.LayoutRows(this.originX, this.ayri, this);
+		this.Margins.FlushOutput();
+		this.Margins.FlushFrame();
+		this.Margins.Render(0f, 0f);
+		this.Margins.RenderPages();
+		this.Margins.IsPrinting = false;
+		return group;
+	}
+	public ClipRegion GetPageSize() {
+		ClipRegion result = new ClipRegion(this.ayre.Bounds);
+		return result;
+	}
+	private sealed partial class ItemIterator : System.Collections.Generic.IEnumerable<CellLayout>, System.Collections.Generic.IEnumerator<CellLayout> {
+		private CellLayout current;
+		private int state;
+		private int initialThreadId;
+		public ImageRenderer owner;
+		public System.Collections.ArrayList Items;
+		public System.Collections.ArrayList SourceItems;
+		public CellLayout item;
+		public CellLayout nextItem;
+		public System.Collections.IEnumerator listEnumerator;
+		public System.IDisposable Disposable;
+		public System.Collections.Generic.IEnumerator<CellLayout> NodeEnumerator;
+		[System.Diagnostics.DebuggerHidden]
+		System.Collections.Generic.IEnumerator<CellLayout> System.Collections.Generic.IEnumerable<CellLayout>.GetEnumerator() {
+			ImageRenderer.ItemIterator result;
+			if (this.state == -2 && System.Threading.Thread.CurrentThread.ManagedThreadId == this.initialThreadId)
+			{
+				this.state = 0;
+				result = this;
+			}
+			else
+			{
+				result = new ImageRenderer.ItemIterator(0);
+				result.owner = this.owner;
+			}
+			result.Items = this.SourceItems;
+			return result;
+		}
+		[System.Diagnostics.DebuggerHidden]
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
+			return ((System.Collections.Generic.IEnumerable<CellLayout>)this).GetEnumerator();
+		}
+	}
+}

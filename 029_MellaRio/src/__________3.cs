@@ -1,0 +1,1 @@
+internal delegate void RecordChangedHandler(object sender, FormulaInfoEventArgs args);

@@ -1,0 +1,622 @@
+using System;
+using System.Drawing;
+
+/// <summary>
+/// Page-setup accessors. SpecialName marks each method as accessor-like for tools that honor the
+/// flag. C# still calls them as plain methods, so BlackAndWhite() and BlackAndWhite(bool) are
+/// ordinary overloads, one to read and one to write.
+/// </summary>
+internal interface CellWriter2 : IDisposable
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    bool BlackAndWhite();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    void BlackAndWhite(bool value);
+
+    [System.Runtime.CompilerServices.SpecialName]
+    double Zoom();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    bool FitToPage();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    bool ShowGridlines();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    BorderWriter Header();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    BorderWriter Footer();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    double TopMargin();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    ValueRange PaperSize();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    double LeftMargin();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    PaneKind PrintRange();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    double RightMargin();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    ValueRange PaperSource();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    double BottomMargin();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    Alignment6 Scaling();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    IDisplayItem Printer();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    int Copies();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    bool CenterHorizontally();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    int FirstPageNumber();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    bool PrintComments();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    void CenterVertically(bool value);
+
+    [System.Runtime.CompilerServices.SpecialName]
+    bool CenterVertically();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    void ZoomEnabled(bool value);
+
+    [System.Runtime.CompilerServices.SpecialName]
+    bool PrintGridlines();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    void FitToPageEnabled(bool value);
+
+    [System.Runtime.CompilerServices.SpecialName]
+    bool DraftQuality();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    void ShowGridlinesEnabled(bool value);
+
+    [System.Runtime.CompilerServices.SpecialName]
+    IDocumentReader PageBreaks();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    string HeaderText();
+}
+
+/// <summary>
+/// Each value is a single bit, so members combine with |, for example Flag1 | Flag8 = 9. There is
+/// no Flags attribute, so ToString prints 9 rather than member names, and 0 has no name.
+/// </summary>
+internal enum ViewFlags
+{
+    Flag1 = 1,
+    Flag2 = 2,
+    Flag4 = 4,
+    Flag8 = 8,
+    Flag16 = 16,
+    Flag32 = 32
+}
+
+/// <summary>
+/// Value is typed object, so value types are boxed on set and must be unboxed to their exact type
+/// on get.
+/// </summary>
+internal interface IValueHolder2
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    object Value();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    void Value(object value);
+}
+
+internal enum ResultKind2
+{
+    Kind0,
+    Kind1,
+    Kind2,
+    Kind3
+}
+
+internal enum StepKind2
+{
+    Step0,
+    Step1,
+    Step2,
+    Step3,
+    Step4
+}
+
+[CLSCompliant(false)]
+internal interface IFormulaRenderer : ExternalReferencePtg
+{
+    string Render(MellaRio.Core.Spreadsheet.FormulaUtil formulaUtil, int firstIndex, int secondIndex, bool flag);
+}
+
+[CLSCompliant(false)]
+internal interface ISizeSetter
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    void SetSize(int size);
+}
+
+/// <summary>
+/// Flag0 to Flag4 take 0 through 4 in sequence and Flag8 is set to 8, which leaves 5 to 7 unnamed.
+/// Values overlap bitwise (Flag3 is 3, the same as Flag1 | Flag2), so these do not act as
+/// independent bits.
+/// </summary>
+internal enum CellFlags3
+{
+    Flag0,
+    Flag1,
+    Flag2,
+    Flag3,
+    Flag4,
+    Flag8 = 8
+}
+
+internal enum ItemStyle
+{
+    Style0,
+    Style1,
+    Style2,
+    Style3,
+    Style4,
+    Style5,
+    Style6,
+    Style7,
+    Style8,
+    Style9,
+    Style10,
+    Style11,
+    Style12
+}
+
+internal enum ShapeKind6
+{
+    Kind0,
+    Kind1,
+    Kind2,
+    Kind3,
+    Kind4,
+    Kind5,
+    Kind6,
+    Kind7,
+    Kind8,
+    Kind9,
+    Kind10,
+    Kind11,
+    Kind12,
+    Kind13,
+    Kind14,
+    Kind15
+}
+
+internal enum AlignmentMode4
+{
+    Mode0,
+    Mode1,
+    Mode2
+}
+
+/// <summary>
+/// Declared as IUnknown-based, so member order fixes each method's vtable slot. Reordering,
+/// inserting or removing a member sends calls to the wrong native method. The Guid selects the
+/// native interface for QueryInterface and must stay as given.
+/// </summary>
+[System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
+[System.Runtime.InteropServices.Guid("0000000d-0000-0000-C000-000000000046")]
+[CLSCompliant(false)]
+internal interface IEnumUnknown
+{
+    /// <summary>
+    /// Under the COM enumerator pattern, fetched can come back lower than count when the sequence
+    /// runs out, so callers should read fetched rather than assume count items arrived.
+    /// </summary>
+    int Next(uint count, ref ComBuffer item, ref uint fetched);
+
+    int Skip(uint count);
+
+    int Reset();
+
+    int Clone(ref IEnumUnknown clone);
+}
+
+internal enum FillMode3
+{
+    Mode0,
+    Mode1,
+    Mode2,
+    Mode3,
+    Mode4,
+    Mode5,
+    Mode6,
+    Mode7,
+    Mode8
+}
+
+internal enum BorderStyle5
+{
+    Style0,
+    Style1,
+    Style2,
+    Style3,
+    Style4,
+    Style5,
+    Style6,
+    Style7,
+    Style8,
+    Style9,
+    Style10,
+    Style11,
+    Style12,
+    Style13,
+    Style14,
+    Style15,
+    Style16,
+    Style17,
+    Style18,
+    Style19,
+    Style20,
+    Style21,
+    Style22,
+    Style23,
+    Style24
+}
+
+internal enum LinkMode
+{
+    Mode0,
+    Mode1
+}
+
+internal enum RowLayout2
+{
+    Layout0,
+    Layout1,
+    Layout2,
+    Layout3
+}
+
+/// <summary>
+/// GetItem returns object, so callers cast the result to the type they expect.
+/// </summary>
+internal interface IWorkbookView
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    int Index();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    int Count();
+
+    object GetItem(int first, int second);
+
+    void Refresh();
+
+    bool Validate();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    object Parent();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    int Left();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    int Top();
+
+    [System.Runtime.CompilerServices.SpecialName]
+    bool IsVisible();
+}
+
+internal enum PatternKind2
+{
+    Kind0,
+    Kind1,
+    Kind2,
+    Kind3,
+    Kind4,
+    Kind5,
+    Kind6,
+    Kind7,
+    Kind8,
+    Kind9,
+    Kind10,
+    Kind11,
+    Kind12,
+    Kind13,
+    Kind14,
+    Kind15,
+    Kind16,
+    Kind17,
+    Kind18,
+    Kind19,
+    Kind20,
+    Kind21,
+    Kind22,
+    Kind23,
+    Kind24,
+    Kind25,
+    Kind26,
+    Kind27,
+    Kind28,
+    Kind29,
+    Kind30,
+    Kind31,
+    Kind32,
+    Kind33,
+    Kind34,
+    Kind35,
+    Kind36,
+    Kind37,
+    Kind38,
+    Kind39,
+    Kind40,
+    Kind41,
+    Kind42,
+    Kind43,
+    Kind44,
+    Kind45,
+    Kind46,
+    Kind47,
+    Kind48,
+    Kind49,
+    Kind50,
+    Kind51,
+    Kind52,
+    Kind53,
+    Kind54,
+    Kind55,
+    Kind56,
+    Kind57,
+    Kind58,
+    Kind59,
+    Kind60,
+    Kind61,
+    Kind62,
+    Kind63,
+    Kind64,
+    Kind65,
+    Kind66,
+    Kind67,
+    Kind68,
+    Kind69,
+    Kind70,
+    Kind71,
+    Kind72
+}
+
+internal enum DataType2
+{
+    Type0,
+    Type1,
+    Type2,
+    Type3,
+    Type4,
+    Type5
+}
+
+internal enum PrintScale
+{
+    Scale0,
+    Scale1,
+    Scale2,
+    Scale3,
+    Scale4,
+    Scale5,
+    Scale6,
+    Scale7,
+    Scale8,
+    Scale9
+}
+
+internal enum ZoomLevel2
+{
+    Level0,
+    Level1,
+    Level2
+}
+
+internal enum TextAlign
+{
+    Align0,
+    Align1,
+    Align2,
+    Align3,
+    Align4,
+    Align5
+}
+
+internal enum ChartType3
+{
+    Type0,
+    Type1,
+    Type2,
+    Type3,
+    Type4,
+    Type5,
+    Type6,
+    Type7,
+    Type8,
+    Type9,
+    Type10,
+    Type11,
+    Type12,
+    Type13,
+    Type14,
+    Type15
+}
+
+/// <summary>
+/// IUnknown-based, so the order of these members defines the native vtable and must not change. The
+/// Guid identifies the native interface and must stay as given.
+/// </summary>
+[System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
+[System.Runtime.InteropServices.Guid("0000000b-0000-0000-C000-000000000046")]
+[CLSCompliant(false)]
+internal interface IStorageCompound
+{
+    /// <summary>
+    /// The reserved arguments are part of the native signature and keep their slots even when
+    /// unused.
+    /// </summary>
+    int CreateStream(
+        [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string name,
+        Spire.CompoundFile.XLS.Native.STGM mode,
+        uint reserved1,
+        uint reserved2,
+        ref IStreamWriter stream);
+
+    /// <summary>
+    /// Parameter order differs from CreateStream: reserved1 comes before mode here, matching the
+    /// native slot. Arguments must not be lined up with CreateStream's order.
+    /// </summary>
+    int OpenStream(
+        [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string name,
+        uint reserved1,
+        Spire.CompoundFile.XLS.Native.STGM mode,
+        uint reserved2,
+        out IStreamWriter stream);
+
+    int CreateStorage(
+        [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string name,
+        Spire.CompoundFile.XLS.Native.STGM mode,
+        uint reserved1,
+        uint reserved2,
+        out IStorageCompound storage);
+
+    /// <summary>
+    /// priority and exclude are raw pointers, and IntPtr.Zero passes null for either.
+    /// </summary>
+    int OpenStorage(
+        [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string name,
+        IntPtr priority,
+        Spire.CompoundFile.XLS.Native.STGM mode,
+        IntPtr exclude,
+        uint reserved,
+        out IStorageCompound storage);
+
+    int CopyTo(uint excludeCount, IntPtr excludeIds, IntPtr excludeNames, IStorageCompound destination);
+
+    int MoveElementTo(string name, IStorageCompound destination, string newName, uint flags);
+
+    int Commit(uint flags);
+
+    int Revert();
+
+    int EnumElements(uint reserved1, IntPtr reserved2, uint reserved3, ref IEnumUnknown enumerator);
+
+    int DestroyElement(string name);
+
+    int RenameElement(string oldName, string newName);
+
+    int SetElementTimes(
+        string name,
+        ref System.Runtime.InteropServices.ComTypes.FILETIME created,
+        ref System.Runtime.InteropServices.ComTypes.FILETIME accessed,
+        ref System.Runtime.InteropServices.ComTypes.FILETIME modified);
+
+    int SetClass(ref Guid classId);
+
+    int SetStateBits(uint stateBits, uint mask);
+
+    int Stat(ref ComBuffer statistics, uint flags);
+}
+
+internal interface IDisposeHandle
+{
+    void Release();
+}
+
+internal enum HorizontalAlign
+{
+    Align0,
+    Align1,
+    Align2,
+    Align3,
+    Align4,
+    Align5,
+    Align6,
+    Align7
+}
+
+internal enum ViewMode4
+{
+    Mode0,
+    Mode1,
+    Mode2,
+    Mode3
+}
+
+/// <summary>
+/// Both fields are pointer-sized, so the struct is 8 bytes in a 32-bit process and 16 bytes in a
+/// 64-bit one. Code that assumes a fixed size gives different results across platforms.
+/// </summary>
+[CLSCompliant(false)]
+internal struct ChartPoint
+{
+    public IntPtr X;
+    public IntPtr Y;
+}
+
+/// <summary>
+/// AddGroup takes the concrete SparklineGroup, while the inherited IList Add accepts any
+/// ISparklineGroup, so the two entry points do not take the same inputs.
+/// </summary>
+internal interface ISparklineList : System.Collections.Generic.IList<MellaRio.Core.Spreadsheet.ISparklineGroup>
+{
+    void AddGroup(MellaRio.SparklineGroup group);
+
+    MellaRio.SparklineGroup CreateGroup();
+}
+
+internal interface IGraphicsCanvas
+{
+    void SetAntialias(bool enabled);
+
+    void DrawBorder(System.Drawing.Color firstColor, System.Drawing.Color secondColor, int size);
+
+    void DrawBorderBrush(System.Drawing.Brush brush, System.Drawing.Color color, int size);
+
+    void DrawLine(System.Drawing.Color firstColor, System.Drawing.Color secondColor, int size);
+
+    void DrawLineBrush(System.Drawing.Brush brush, System.Drawing.Color color, int size);
+
+    void DrawGradient(System.Drawing.Color firstColor, System.Drawing.Color secondColor, System.Drawing.Color thirdColor, int firstSize, int secondSize);
+
+    void DrawGradientBrush(System.Drawing.Brush brush, System.Drawing.Color firstColor, System.Drawing.Color secondColor, int firstSize, int secondSize);
+
+    void DrawBitmap(System.Drawing.Bitmap bitmap);
+
+    void DrawPoint(System.Drawing.Color color, int firstSize, int secondSize);
+
+    void Flush();
+
+    void SetClip(bool enabled);
+
+    void DrawMarker(System.Drawing.Color color, int size, System.Drawing.Point location);
+
+    /// <summary>
+    /// The four DrawText overloads differ by Point or Rectangle placement and by the trailing width
+    /// and height. Because those are ref arguments, they must be assigned before the call.
+    /// </summary>
+    bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Point location, System.Drawing.StringFormat format);
+
+    bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Rectangle bounds, System.Drawing.StringFormat format);
+
+    bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Point location, System.Drawing.StringFormat format, ref float width, ref float height);
+
+    bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Rectangle bounds, System.Drawing.StringFormat format, ref float width, ref float height);
+}

@@ -1,0 +1,20 @@
+using Brinotro.Service.CalriRiaor.Domain.DataFiles;
+using Brinotro.Service.CalriRiaor.Domain.UnitOfWorks;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+
+namespace Brinotro.Service.CalriRiaor.Domain.AvailabilityAndReliabilityReport
+{
+    /// <summary>
+    /// File lookup for availability reports. It only passes its settings to the shared base.
+    /// </summary>
+    public class SearchFileService : SearchFileServiceBase
+    {
+        public SearchFileService(IUnitOfWork unitOfWork,
+            ILogger<SearchFileService> logger,
+            IOptions<AvailabilityAndReliabilityReportConfigurations> configurations
+            ) : base(unitOfWork, logger, configurations.Value)
+        {
+        }
+    }
+}

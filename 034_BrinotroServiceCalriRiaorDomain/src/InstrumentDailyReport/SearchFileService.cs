@@ -1,0 +1,23 @@
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+using Brinotro.Service.CalriRiaor.Domain.DataFiles;
+using Brinotro.Service.CalriRiaor.Domain.UnitOfWorks;
+
+namespace Brinotro.Service.CalriRiaor.Domain.InstrumentDailyReport;
+
+/// <summary>
+/// Represents a service that searching files to process from specified path.
+/// </summary>
+public class SearchFileService : SearchFileServiceBase
+{
+    /// <summary>
+    /// Initializes a new instance of the <see cref="SearchFileService"/> class.
+    /// </summary>
+    /// <param name="unitOfWork"></param>
+    /// <param name="logger"></param>
+    /// <param name="configurations"></param>
+    public SearchFileService(IUnitOfWork unitOfWork, ILogger<SearchFileService> logger, IOptions<InstrumentDailyReportConfigurations> configurations)
+        : base(unitOfWork, logger, configurations.Value)
+    {
+    }
+}

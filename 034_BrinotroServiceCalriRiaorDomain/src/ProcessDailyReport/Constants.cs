@@ -1,0 +1,9 @@
+namespace Brinotro.Service.CalriRiaor.Domain.ProcessDailyReport
+{
+    public static class Constants
+    {
+        public const string CoolingMediumSampling = "Cooling Medium Sampling";
+
+        public const string SayboltColor = "Saybolt Color";
+    }
+}

@@ -1,0 +1,17 @@
+using Brinotro.Service.CalriRiaor.Domain.Excels;
+
+namespace Brinotro.Service.CalriRiaor.Domain.ProcessDailyReport;
+
+public class CoolingMediumSampling
+{
+    [Column("Salinity, QT-6901", columnHeaderRowIndex: 12, dataRowIndex: 13, stringComparingMode: StringComparingMode.Contains)]
+    public string? SalinityQT_6901 { get; set; }
+    [Column("pH ( Innopro GH 855 )", columnHeaderRowIndex: 12, dataRowIndex: 13, stringComparingMode: StringComparingMode.Contains)]
+    public string? PH_InnoproGH855 { get; set; }
+    [Column("Nitrite (NALCO-8338 )", columnHeaderRowIndex: 12, dataRowIndex: 13, stringComparingMode: StringComparingMode.Contains)]
+    public string? NitriteNALCO_8338 { get; set; }
+    [Column("Iron Count", columnHeaderRowIndex: 12, dataRowIndex: 13, stringComparingMode: StringComparingMode.Contains)]
+    public string? IronCount { get; set; }
+    [Column("S-6970, DP", columnHeaderRowIndex: 12, dataRowIndex: 13, stringComparingMode: StringComparingMode.Contains)]
+    public string? S_6970_DP { get; set; }
+}

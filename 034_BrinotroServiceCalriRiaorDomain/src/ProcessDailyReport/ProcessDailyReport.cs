@@ -1,0 +1,13 @@
+using Brinotro.Service.CalriRiaor.Domain.Excels;
+
+namespace Brinotro.Service.CalriRiaor.Domain.ProcessDailyReport;
+
+public class ProcessDailyReport
+{
+    public string? FilePath {get;set;}
+    [Column("Date", columnHeaderRowIndex: 8, dataRowIndex: 11, stringComparingMode: StringComparingMode.Contains)]
+    public string? Date {get;set;}
+    public string? MessageIdentifier {get;set;}
+    public SayboltColour SayboltColour {get;set;} = new SayboltColour();
+    public CoolingMediumSampling CoolingMediumSampling {get;set;} = new CoolingMediumSampling();
+}

@@ -1,0 +1,13 @@
+using Brinotro.Service.CalriRiaor.Domain.DataFiles;
+using Brinotro.Service.CalriRiaor.Domain.UnitOfWorks;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+
+namespace Brinotro.Service.CalriRiaor.Domain.ProcessDailyReport;
+
+public class SearchFileService : SearchFileServiceBase
+{
+    public SearchFileService(IUnitOfWork unitOfWork, ILogger<SearchFileService> logger, IOptions<ProcessDailyReportConfigurations> configurations) : base(unitOfWork, logger, configurations.Value)
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using Brinotro.Service.CalriRiaor.Domain.DataFiles;
+using Brinotro.Service.CalriRiaor.Domain.UnitOfWorks;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+
+namespace Brinotro.Service.CalriRiaor.Domain.RawWellTestReport;
+
+public class SearchFileService : SearchFileServiceBase
+{
+    public SearchFileService(IUnitOfWork unitOfWork, ILogger<SearchFileService> logger, IOptions<RawWellTestReportConfigurations> configurations) : base(unitOfWork, logger, configurations.Value)
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using Brinotro.Service.CalriRiaor.Domain.DataFiles;
+using Brinotro.Service.CalriRiaor.Domain.UnitOfWorks;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+
+namespace Brinotro.Service.CalriRiaor.Domain.SK10DailyProductionOperationsReport;
+
+/// <summary>
+/// All search behaviour comes from the base class, driven by this report's configuration.
+/// </summary>
+public class SearchFileService : SearchFileServiceBase
+{
+    public SearchFileService(
+        IUnitOfWork unitOfWork,
+        ILogger<SearchFileService> logger,
+        IOptions<SK10DailyProductionOperationsReportConfigurations> configurations)
+        : base(unitOfWork, logger, configurations.Value)
+    {
+    }
+}

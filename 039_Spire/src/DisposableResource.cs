@@ -1,0 +1,5 @@
+using System;
+
+[Serializable]
+internal class DisposableResource : DisposableBase
+{ }

@@ -1,0 +1,7 @@
+using Spire.Spreadsheet.Cells;
+
+namespace Spire.Spreadsheet
+{
+    internal class ExcelSpreadCellData : RowColumnIndexValueArray<SpreadsheetGridStyleInfoStore>
+    { }
+}

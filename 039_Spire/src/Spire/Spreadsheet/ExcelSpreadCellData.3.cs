@@ -1,0 +1,11 @@
+using Spire.Spreadsheet.Cells;
+
+namespace Spire.Spreadsheet
+{
+	internal class ExcelSpreadCellData : RowColumnIndexValueArray<SpreadsheetGridStyleInfoStore>
+	{
+		public ExcelSpreadCellData()
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using Spire.Spreadsheet.Cells;
+
+namespace Spire.Spreadsheet;
+
+internal class ExcelSpreadCellData : RowColumnIndexValueArray<SpreadsheetGridStyleInfoStore>
+{
+	public ExcelSpreadCellData()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Spire.Spreadsheet.Grid
+{
+	/// <summary>
+	/// Handler for cut, copy, paste, clear, move, insert and delete actions.
+	/// </summary>
+	internal delegate void GridCutPasteEventHandler(object sender, GridCutPasteEventArgs e);
+}

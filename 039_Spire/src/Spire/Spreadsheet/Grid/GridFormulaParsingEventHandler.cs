@@ -1,0 +1,7 @@
+namespace Spire.Spreadsheet.Grid
+{
+	/// <summary>
+	/// Handler called while formula text is being parsed.
+	/// </summary>
+	internal delegate void GridFormulaParsingEventHandler(object sender, GridFormulaParsingEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace Spire.Spreadsheet.Grid
+{
+	/// <summary>
+	/// Handler called before a cell is rendered.
+	/// </summary>
+	internal delegate void GridPrepareRenderCellEventHandler(object sender, GridPrepareRenderCellEventArgs e);
+}

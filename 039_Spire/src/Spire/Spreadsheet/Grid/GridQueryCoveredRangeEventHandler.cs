@@ -1,0 +1,7 @@
+namespace Spire.Spreadsheet.Grid
+{
+	/// <summary>
+	/// Handler that supplies the covered range that contains a cell.
+	/// </summary>
+	internal delegate void GridQueryCoveredRangeEventHandler(object sender, GridQueryCoveredRangeEventArgs e);
+}

@@ -1,0 +1,13 @@
+namespace Spire.Spreadsheet.Grid
+{
+	/// <summary>
+	/// MultiExtended allows Shift and Ctrl range extension; MultiSimple toggles single items.
+	/// </summary>
+	public enum GridSelectionMode
+	{
+		None,
+		One,
+		MultiSimple,
+		MultiExtended
+	}
+}

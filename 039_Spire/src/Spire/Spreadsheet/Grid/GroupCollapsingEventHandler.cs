@@ -1,0 +1,7 @@
+namespace Spire.Spreadsheet.Grid
+{
+	/// <summary>
+	/// Handler called before a group collapses.
+	/// </summary>
+	internal delegate void GroupCollapsingEventHandler(object sender, GroupCollapsingEventArgs e);
+}

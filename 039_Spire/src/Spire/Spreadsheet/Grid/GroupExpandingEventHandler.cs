@@ -1,0 +1,7 @@
+namespace Spire.Spreadsheet.Grid
+{
+	/// <summary>
+	/// Handler called before a group expands.
+	/// </summary>
+	internal delegate void GroupExpandingEventHandler(object sender, GroupExpandingEventArgs e);
+}

@@ -1,0 +1,8 @@
+using Spire.Spreadsheet.Cells;
+
+
+namespace Spire.Spreadsheet.Grid
+{
+    internal class SpreadCellData : RowColumnIndexValueArray<GridStyleInfoStore>
+    { }
+}

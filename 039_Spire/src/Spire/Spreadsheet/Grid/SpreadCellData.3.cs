@@ -1,0 +1,11 @@
+using Spire.Spreadsheet.Cells;
+
+namespace Spire.Spreadsheet.Grid
+{
+	internal class SpreadCellData : RowColumnIndexValueArray<GridStyleInfoStore>
+	{
+		public SpreadCellData()
+		{
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using OldtimerPrinterService;
+using System;
+using System.ServiceProcess;
+
+namespace OldtimerPrinterService
+{
+    static class Program
+    {
+        static void Main()
+        {
+            ServiceBase[] services = 
+            { 
+                new OldtimerPrinterService() 
+            };
+
+            if (Environment.UserInteractive)
+            {
+                var found = false;
+                foreach (var service in ServiceController.GetServices())
+                {
+                    if (service.ServiceName.Equals(services[0].ServiceName))
+                    {
+                        found = true;
+                    }
+                }
+
+                if (!found)
+                {
+                    var controller = new ServiceController(services[0].ServiceName);
+                    controller.Start();
+                }
+                else
+                {
+                    var controller = new ServiceController(services[0].ServiceName);
+                    if (controller.Status != ServiceControllerStatus.Stopped)
+                    {
+                        controller.Stop();
+                        controller.WaitForStatus(ServiceControllerStatus.Stopped);
+                    }
+                }
+            }
+            else
+            {
+                ServiceBase.Run(services);
+            }
+        }
+    }
+}

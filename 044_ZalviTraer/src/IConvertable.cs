@@ -1,0 +1,7 @@
+namespace ZalviTraer
+{
+    public interface IConvertable
+    {
+        void Convert(string fileFullName);
+    }
+}

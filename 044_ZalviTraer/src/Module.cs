@@ -1,0 +1,6 @@
+using System.Drawing;
+
+namespace ZalviTraer
+{
+    public delegate void MoveByHandler(object sender, Point e);
+}

@@ -1,0 +1,6 @@
+internal class BlankRun : ModelBase
+{
+    public BlankRun()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Runtime.CompilerServices;
+using System.Resources;
+
+class ConverterBase
+{
+    public ConverterBase()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Common base type for field descriptions such as HeaderFooterFieldInfo.
+/// </summary>
+internal class FieldBase
+{
+}

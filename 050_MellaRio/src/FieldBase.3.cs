@@ -1,0 +1,9 @@
+using MellaRio;
+using MellaRio.Charts;
+
+class FieldBase
+{
+    public FieldBase()
+    {
+    }
+}

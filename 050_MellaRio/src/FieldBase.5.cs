@@ -1,0 +1,6 @@
+internal class FieldBase
+{
+    public FieldBase()
+    {
+    }
+}

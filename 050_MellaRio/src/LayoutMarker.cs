@@ -1,0 +1,6 @@
+/// <summary>
+/// Type that holds no members and declares no behaviour.
+/// </summary>
+internal class LayoutMarker
+{
+}

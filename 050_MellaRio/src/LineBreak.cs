@@ -1,0 +1,6 @@
+internal class LineBreak : ElementBase
+{
+    public LineBreak()
+    {
+    }
+}

@@ -1,0 +1,5 @@
+internal class LineBreakElement : HeaderFooterElement
+{
+	public LineBreakElement()
+	{ }
+}

@@ -1,0 +1,6 @@
+internal class ModelBase
+{
+    public ModelBase()
+    {
+    }
+}

@@ -1,0 +1,3 @@
+internal class PlaceholderBase {
+  public PlaceholderBase() { }
+}

@@ -1,0 +1,6 @@
+internal class ReservedType
+{
+    public ReservedType()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Declares no members; its default constructor does nothing.
+/// </summary>
+internal class UnusedMarker
+{
+    public UnusedMarker()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Raw record kept as its bytes; adds no behaviour of its own.
+/// </summary>
+internal class AckPacket : DataRecord
+{
+	// Constructors
+	public AckPacket( ExportSessionBase session, ushort recordCode, ushort length, byte[] data ) : base( session, recordCode, length, data )
+	{
+	}
+}

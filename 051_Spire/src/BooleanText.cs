@@ -1,0 +1,10 @@
+internal abstract class BooleanText
+{
+	public const string TrueText = "True";
+
+	public const string FalseText = "False";
+
+	protected BooleanText()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+internal class CellRecord : BiffRecord
+{
+    public CellRecord(DataSourceSession session, ushort code, ushort length, byte[] data) : base(session, code, length, data)
+    {
+    }
+}

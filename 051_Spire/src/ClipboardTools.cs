@@ -1,0 +1,4 @@
+internal abstract class ClipboardTools
+{
+    public const string ClipboardExeName = "Clipbrd.exe";
+}

@@ -1,0 +1,11 @@
+using Spire.DataExport.Common;
+
+internal class DefaultUShortPair : UShortPair
+{
+
+    public DefaultUShortPair(ushort first, ushort second)
+        : base(first, second)
+    {
+    }
+
+}

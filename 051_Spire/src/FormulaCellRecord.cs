@@ -1,0 +1,13 @@
+class FormulaCellRecord : IndexedRecord
+{
+    #region Constructors
+
+    public FormulaCellRecord(ExportSessionBase workbook, ushort rowIndex, ushort columnIndex, byte[] data)
+        : base(workbook, rowIndex, columnIndex,  data)
+    {
+
+    }
+    #endregion
+
+
+}

@@ -1,0 +1,7 @@
+internal class ShapeRecord : IndexedBiffRecord
+{
+    public ShapeRecord(DataSourceSession session, ushort id, ushort length, byte[] data)
+        : base(session, id, length, data)
+    {
+    }
+}

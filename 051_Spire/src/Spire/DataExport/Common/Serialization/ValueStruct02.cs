@@ -1,0 +1,8 @@
+namespace Spire.DataExport.Common.Serialization
+{
+    internal struct ValueStruct02
+    {
+        public ushort First;
+        public ushort Second;
+    }
+}

@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+namespace Spire.DataExport.Common.Serialization
+{
+    [StructLayout(LayoutKind.Sequential, Pack = 2)]
+    internal struct ValueStruct07
+    {
+        public ushort Word1;
+        public ushort Word2;
+        public WordTripleAltRecord Cell;
+        public ushort Word3;
+        public ushort Word4;
+        public uint UInt1;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Spire.DataExport.Common.Serialization
+{
+    internal struct ValueStruct16
+    {
+        public ushort Word1;
+        public ushort Word2;
+        public ushort Word3;
+        public ushort Word4;
+    }
+}

@@ -1,0 +1,16 @@
+using System.Runtime.InteropServices;
+
+namespace Spire.DataExport.Common.Serialization
+{
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    internal struct ValueStruct18
+    {
+        public uint UInt1;
+        public uint UInt2;
+        public uint UInt3;
+        public uint UInt4;
+        public byte Byte1;
+        public byte Byte2;
+        public ushort Word1;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Spire.DataExport.Common.Serialization
+{
+    internal struct ValueStruct19
+    {
+        public ushort Word1;
+    }
+}

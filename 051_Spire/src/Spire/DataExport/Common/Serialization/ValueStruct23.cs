@@ -1,0 +1,7 @@
+namespace Spire.DataExport.Common.Serialization
+{
+    internal struct ValueStruct23
+    {
+        public ushort Word1;
+    }
+}

@@ -1,0 +1,14 @@
+using System.Runtime.InteropServices;
+
+namespace Spire.DataExport.Common.Serialization
+{
+    [StructLayout(LayoutKind.Sequential, Pack = 2)]
+    internal struct ValueStruct24
+    {
+        public uint UInt1;
+        public ushort Word1;
+        public ushort Word2;
+        public ushort Word3;
+        public ushort Word4;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Spire.DataExport.Common.Serialization
+{
+    internal struct ValueStruct26
+    {
+        public ushort Word1;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Spire.DataExport.Common.Serialization
+{
+    internal struct ValueStruct42
+    {
+        public ushort Word1;
+        public ushort Word2;
+        public ushort Word3;
+        public ushort Word4;
+        public ushort Word5;
+    }
+}

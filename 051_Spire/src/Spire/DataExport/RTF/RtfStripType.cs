@@ -1,0 +1,9 @@
+namespace Spire.DataExport.RTF
+{
+	public enum RtfStripType
+	{
+		None,
+		Col,
+		Row
+	}
+}

@@ -1,0 +1,6 @@
+internal struct WordPairRecord
+{
+	public ushort Low;
+
+	public ushort High;
+}

@@ -1,0 +1,8 @@
+internal struct WordTripleRecord
+{
+	public ushort Left;
+
+	public ushort Top;
+
+	public ushort Width;
+}

@@ -1,0 +1,4 @@
+namespace Spire.Designer
+{
+    internal delegate void MouseComponentEventHandler(object sender, MouseDesignEventArgs e);
+}

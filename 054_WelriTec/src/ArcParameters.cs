@@ -1,0 +1,6 @@
+internal class ArcParameters
+{
+    internal int Left;
+    internal int Top;
+    internal int Width;
+}

@@ -1,0 +1,15 @@
+using WelriTec.Documents;
+using WelriTec.Collections;
+using WelriTec.Fields;
+using spr=WelriTec;
+
+/// <summary>
+/// Control properties that always report SdtType.Bibliography. The type is fixed and has no setter.
+/// </summary>
+internal class BibliographySdtProperties:SdtControlProperties
+{
+    internal override SdtType __n5feceb66ffc86f38d952786c
+    {
+        get { return SdtType.Bibliography; }
+    }
+}

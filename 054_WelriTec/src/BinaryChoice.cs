@@ -1,0 +1,5 @@
+internal enum BinaryChoice
+{
+	Option0 = 0,
+	Option1 = 1
+}

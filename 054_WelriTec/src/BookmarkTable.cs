@@ -1,0 +1,8 @@
+using System.Collections;
+
+internal partial class BookmarkTable : SortedList
+{
+    public BookmarkTable() : this(true)
+    {
+    }
+}

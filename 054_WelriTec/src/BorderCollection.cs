@@ -1,0 +1,124 @@
+using System;
+
+[CLSCompliant(false)]
+internal class BorderCollection
+{
+	private BorderData[] borders = new BorderData[6];
+
+	internal BorderData this[int index]
+	{
+		get
+		{
+			return borders[index];
+		}
+		set
+		{
+			borders[index] = value;
+		}
+	}
+
+	internal BorderData Left
+	{
+		get
+		{
+			return borders[1];
+		}
+		set
+		{
+			borders[1] = value;
+		}
+	}
+
+	internal BorderData Right
+	{
+		get
+		{
+			return borders[3];
+		}
+		set
+		{
+			borders[3] = value;
+		}
+	}
+
+	internal BorderData Top
+	{
+		get
+		{
+			return borders[0];
+		}
+		set
+		{
+			borders[0] = value;
+		}
+	}
+
+	internal BorderData Bottom
+	{
+		get
+		{
+			return borders[2];
+		}
+		set
+		{
+			borders[2] = value;
+		}
+	}
+
+	internal BorderData Horizontal
+	{
+		get
+		{
+			return borders[4];
+		}
+		set
+		{
+			borders[4] = value;
+		}
+	}
+
+	internal BorderData Vertical
+	{
+		get
+		{
+			return borders[5];
+		}
+		set
+		{
+			borders[5] = value;
+		}
+	}
+
+	internal BorderCollection()
+	{
+		this.InitializeBorders();
+	}
+
+	internal BorderCollection(PropertyStore store)
+	{
+		if (store != null)
+		{
+			byte[] array = store.aeqs(54789);
+			if (array == null)
+			{
+				array = new byte[24];
+			}
+			int num = 0;
+			while (num < 6)
+			{
+				borders[num] = new BorderData(array, num * 4);
+				num++;
+			}
+			return;
+		}
+		this.InitializeBorders();
+	}
+
+	private void InitializeBorders()
+	{
+		for (int i = 0; i < 6; i++)
+		{
+			borders[i] = new BorderData();
+		}
+	}
+}

@@ -1,0 +1,10 @@
+[System.Flags]
+internal enum BorderFlags : int {
+    Bit6 = 64,
+    Bit5 = 32,
+    Bit4 = 16,
+    Bit3 = 8,
+    Bit2 = 4,
+    Bit1 = 2,
+    Bit0 = 1,
+}

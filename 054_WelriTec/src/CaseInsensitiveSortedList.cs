@@ -1,0 +1,6 @@
+internal partial class CaseInsensitiveSortedList : System.Collections.SortedList
+{
+	public CaseInsensitiveSortedList() : this(true)
+	{
+	}
+}

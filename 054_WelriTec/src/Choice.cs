@@ -1,0 +1,4 @@
+internal enum Choice : int {
+    No = 0,
+    Yes = 1,
+}

@@ -1,0 +1,8 @@
+internal class ClientDataRecord : BinaryBlob
+{
+	internal ClientDataRecord(WelriTec.Document doc) : base(doc)
+	{
+		// Tags the header with the client-data record type at construction.
+		GetHeader().ovz(WelriTec.Core.Escher.MSOFBT.msofbtClientData);
+	}
+}

@@ -1,0 +1,32 @@
+using System;
+
+internal class CloneableWrapper : PropertyBase, ICopyable
+{
+	private readonly RevisionKind source;
+	internal CloneableWrapper(RevisionKind kind) : this(kind,"",DateTime.MinValue)
+	{
+	}
+
+	internal CloneableWrapper(RevisionKind kind, string author, DateTime dateTime) : base(author,dateTime)
+	{
+		source = kind;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal RevisionKind GetSource()
+	{
+		return source;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public bool __n5feceb66ffc86f38d952786c()
+	{
+		return false;
+	}
+
+	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+	ICopyable ICopyable.__n6b86b273ff34fce19d6b804e()
+	{
+		return (CloneableWrapper)this.MemberwiseClone();
+	}
+}

@@ -1,0 +1,10 @@
+internal class CodeSetting
+{
+	internal CodeSetting()
+	{
+	}
+
+	internal short Code { get; set; }
+
+	internal bool IsEnabled { get; set; }
+}

@@ -1,0 +1,231 @@
+internal partial class ColumnBalancer : LayoutBase
+{
+  protected DocumentSource Document
+  {
+    get
+    {
+      return eir as DocumentSource;
+    }
+  }
+
+  /// <summary>
+  /// Returns the item at the current index, with two substitutions: an unknown field with code text
+  /// and no following field mark becomes a text range showing that code; a field start mark whose
+  /// result is hidden skips ahead past its end mark.
+  /// </summary>
+  protected LayoutItem BuildFieldTextRange
+  {
+    get
+    {
+      // An index outside 0..count-1 yields null rather than throwing.
+      LayoutItem item = hty > -1 && hty < Document.__nd4735e3a265e16eee03f5971()
+        ? Document.__n5feceb66ffc86f38d952786c(hty)
+        : null;
+
+      WelriTec.Fields.Field field = item as WelriTec.Fields.Field;
+      if (field != null
+          && field.Type == WelriTec.FieldType.FieldUnknown
+          && !string.IsNullOrEmpty(field.Code)
+          && !(field.NextSibling is WelriTec.Fields.FieldMark))
+      {
+        // The new range copies the field's text formatting and owner so it lays out in place of
+        // the field.
+        WelriTec.Fields.TextRange textRange = new WelriTec.Fields.TextRange(field.Document);
+        textRange.Text = field.Code;
+        textRange.ApplyCharacterFormat(field.CharacterFormat);
+        textRange.IsFieldToTextRange = true;
+        textRange.FieldOwner = field.Owner;
+        if (field.adn != null)
+        {
+          textRange.adn = field.adn;
+        }
+
+        return textRange;
+      }
+
+      WelriTec.Fields.FieldMark mark = item as WelriTec.Fields.FieldMark;
+      // Only a start mark (type 0) that does not directly follow a field is a candidate for
+      // skipping.
+      if (mark == null || mark.Type != 0 || mark.PreviousSibling is WelriTec.Fields.Field)
+      {
+        return item;
+      }
+
+      WelriTec.Fields.TextRange nextRange = mark.NextSibling as WelriTec.Fields.TextRange;
+      if (nextRange == null
+          || nextRange.DocumentObjectType != WelriTec.Documents.DocumentObjectType.TextRange
+          || nextRange.adn == null
+          || !nextRange.adn.__n6b86b273ff34fce19d6b804e())
+      {
+        return item;
+      }
+
+      // Searches forward for the first field mark after the start; if that is not a field end,
+      // nothing is skipped.
+      int count = Document.__nd4735e3a265e16eee03f5971();
+      WelriTec.Fields.FieldMark endMark = null;
+      int index;
+      for (index = hty + 1; index < count; index++)
+      {
+        endMark = Document.__n5feceb66ffc86f38d952786c(index) as WelriTec.Fields.FieldMark;
+        if (endMark != null)
+        {
+          break;
+        }
+      }
+
+      if (endMark == null || endMark.Type != WelriTec.Documents.FieldMarkType.FieldEnd)
+      {
+        return item;
+      }
+
+      // Moves the current index past the end mark, so the hidden result is consumed; null if the
+      // end mark was the last item.
+      hty = index + 1;
+      if (hty >= count)
+      {
+        return null;
+      }
+
+      return Document.__n5feceb66ffc86f38d952786c(hty);
+    }
+  }
+
+  private LayoutItem PeekNextItem()
+  {
+    // Looks one item ahead without moving the current index.
+    if (hty + 1 > -1 && hty + 1 < Document.__nd4735e3a265e16eee03f5971())
+    {
+      return Document.__n5feceb66ffc86f38d952786c(hty + 1);
+    }
+
+    return null;
+  }
+
+  internal int CurrentIndex
+  {
+    get
+    {
+      return hty;
+    }
+  }
+
+  internal void SetCurrentIndex(int index)
+  {
+    hty = index;
+  }
+
+  public ColumnBalancer(DocumentSource source, ILayoutListener2 listener) : base(source, listener)
+  {
+  }
+
+  public override LayoutBlock Layout(System.Drawing.RectangleF bounds)
+  {
+    // The block counts as first unless an earlier block already ends exactly where these bounds
+    // begin.
+    bool isFirstBlock = true;
+    if (eje().hyw().Count > 1 && eje().hzj() != null && eje().hzj().vkc().Count >= 2)
+    {
+      System.Drawing.RectangleF firstBounds = eje().hzj().vkc()[0].Bounds();
+      if (firstBounds.Bottom == bounds.Top)
+      {
+        isFirstBlock = false;
+      }
+    }
+
+    this.ejl(bounds, isFirstBlock);
+    this.ejl(bounds.Location, isFirstBlock);
+
+    while (true)
+    {
+      LayoutBase layouter = LayoutObject();
+      if (layouter == null)
+      {
+        if (hub)
+        {
+          bool breaked = false;
+          if (PageBounds.Owner() is WelriTec.Section && htz is WelriTec.Documents.Paragraph)
+          {
+            WelriTec.Documents.Paragraph.k pendingInfo = htz.__n6b86b273ff34fce19d6b804e() as WelriTec.Documents.Paragraph.k;
+            breaked = pendingInfo != null && pendingInfo.cct();
+          }
+
+          if (!breaked && PageBounds.Owner() is WelriTec.Documents.Paragraph)
+          {
+            WelriTec.Documents.Paragraph.k ownerInfo = PageBounds.Owner().__n6b86b273ff34fce19d6b804e() as WelriTec.Documents.Paragraph.k;
+            breaked = ownerInfo != null && ownerInfo.cct() && ownerInfo.cdw();
+          }
+
+          // With no items left, the state is Breaked only when the pending paragraph info reports
+          // a break, otherwise Fitted.
+          eip = breaked ? Spire.Layouting.LayoutState.Breaked : Spire.Layouting.LayoutState.Fitted;
+        }
+
+        break;
+      }
+
+      layouter.ejl(ejk());
+
+      if (layouter.eji() is WelriTec.Fields.TextRange
+          || layouter.eji() is TextSegment
+          || layouter.eji() is WelriTec.BookmarkStart
+          || layouter.eji() is WelriTec.BookmarkEnd
+          || layouter.eji() is WelriTec.Break)
+      {
+        float lineOffset = 0f;
+        WelriTec.Fields.ParagraphBase paragraphItem = layouter.eji() as WelriTec.Fields.ParagraphBase;
+        if (paragraphItem != null && paragraphItem.OwnerParagraph != null)
+        {
+          lineOffset = (((LayoutItem) paragraphItem.OwnerParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).ccz();
+        }
+
+        System.Drawing.RectangleF clientArea = ejd().hvp();
+        System.Drawing.SizeF itemSize = MeasureElementSize(layouter);
+        System.Drawing.RectangleF itemRect = new System.Drawing.RectangleF(clientArea.Location, new System.Drawing.SizeF(bounds.Width, itemSize.Height));
+        ShapeRegion region = eje().hzj().vkg(itemRect, layouter.eji());
+
+        // Each pass shifts the item rectangle past the floating shape it overlaps and tests again,
+        // until no overlap remains or no room is left.
+        while (!region.GetBounds().IsEmpty)
+        {
+          System.Drawing.RectangleF wrapped = ComputeWrappedRectangle(region, ejd().hvp(), bounds, lineOffset);
+          if (wrapped.IsEmpty)
+          {
+            // No room beside the shape: clearing the region ends the loop and leaves the item
+            // where it is.
+            region = new ShapeRegion();
+            continue;
+          }
+
+          ejr(wrapped);
+          // When the free space lies left of the shape, the width narrows to that space; otherwise
+          // only the position moves.
+          if (wrapped.Left < region.GetBounds().Left)
+          {
+            itemRect = new System.Drawing.RectangleF(wrapped.Location, new System.Drawing.SizeF(wrapped.Width, itemRect.Height));
+          }
+          else
+          {
+            itemRect = new System.Drawing.RectangleF(wrapped.Location, itemRect.Size);
+          }
+
+          region = eje().hzj().vkg(itemRect, layouter.eji());
+        }
+      }
+
+      layouter.ejc().__n4b227777d4dd1fc61c6f884f(ejc().__ne7f6c011776e8db7cd330b54());
+      layouter.eje().rqy(ejd());
+      ProcessLayouter(layouter);
+      DispatchLayoutState(layouter);
+
+      // Any state other than 0 stops placing further items.
+      if (ejb() != 0)
+      {
+        break;
+      }
+    }
+
+    BalanceColumns();
+    return PageBounds;
+  }
+}

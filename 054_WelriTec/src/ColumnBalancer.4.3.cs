@@ -1,0 +1,317 @@
+using System.Drawing;
+using Spire.CompoundFile.Doc;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
+using Spire.Layouting;
+
+internal partial class ColumnBalancer : LayoutBase
+{
+    protected virtual LayoutBase LayoutObject()
+    {
+        while (true)
+        {
+            LayoutItem item = BuildFieldTextRange();
+            htz = item;
+            if (item == null)
+            {
+                return null;
+            }
+
+            if (item.GetLayoutInfo() != null && item.GetLayoutInfo().__n6b86b273ff34fce19d6b804e()
+                && !(PeekNextItem() is Table && (PeekNextItem() as Table).TableFormat.WrapTextAround))
+            {
+                if (MoveNextFrame())
+                {
+                    continue;
+                }
+                hub = true;
+                return null;
+            }
+
+            Field field = item as Field;
+            if (field != null && field.Type == FieldType.FieldHyperlink && field.NextSibling is FieldMark
+                && (field.NextSibling as FieldMark).Type == FieldMarkType.FieldEnd)
+            {
+                if (MoveNextFrame())
+                {
+                    continue;
+                }
+                hub = true;
+                return null;
+            }
+
+            if (field != null && field.Type == FieldType.FieldNumPages && field.NextSibling is FieldMark
+                && (field.NextSibling as FieldMark).Type == default(FieldMarkType)
+                && field.NextSibling.NextSibling is TextRange
+                && field.NextSibling.NextSibling.NextSibling is FieldMark
+                && (field.NextSibling.NextSibling.NextSibling as FieldMark).Type == FieldMarkType.FieldEnd
+                && !field.IsLocked)
+            {
+                TextRange pageText = field.NextSibling.NextSibling as TextRange;
+                string year = pageText.Text;
+                if (year.Length < 4)
+                {
+                    pageText.Text = year.PadRight(3, '0');
+                }
+                else
+                {
+                    pageText.Text = year.Substring(0, 3);
+                }
+            }
+
+            ShapeItem shape = item as ShapeItem;
+            if (shape != null && shape.DocumentObjectType == DocumentObjectType.TextBox)
+            {
+                foreach (object shapeTextBox in shape.GetTextBoxes())
+                {
+                    (shapeTextBox as ParagraphBase).ada(shape.OwnerBase);
+                    return LayoutBase.ejl(shapeTextBox as LayoutItem, eix, eiw.hvg());
+                }
+            }
+
+            XmlParagraphItem2 xmlItem = item as XmlParagraphItem2;
+            if (xmlItem != null && xmlItem.Picture != null && xmlItem.Drawing == null)
+            {
+                Paragraph interParagraph = xmlItem.OwnerParagraph;
+                item = xmlItem.Picture;
+                (item as DocPicture).ada(interParagraph);
+            }
+
+            LayoutParagraph(item);
+
+            Paragraph paragraph = item as Paragraph;
+            if (paragraph != null)
+            {
+                bool htzisHidden = false;
+                bool hasFrame = false;
+                if (paragraph.BreakCharacterFormat != null)
+                {
+                    htzisHidden = paragraph.BreakCharacterFormat.Hidden;
+                    hasFrame = paragraph.cbm();
+                }
+
+                if (!__n4e07408562bedb8b60ce05c1(paragraph))
+                {
+                    ParagraphLayoutInfo partTemp = item.GetLayoutInfo() as ParagraphLayoutInfo;
+                    RectangleF newHvpms = eiw.hvp();
+                    partTemp.cdm(newHvpms.Y);
+                }
+                else
+                {
+                    RectangleF objSize = this.ejl((DocumentObject)paragraph, eiw.hvp());
+                    ParagraphLayoutInfo partTemp = item.GetLayoutInfo() as ParagraphLayoutInfo;
+                    partTemp.cdm(objSize.Y);
+                    partTemp.cdo(objSize.X);
+                }
+
+                bool skipParagraph = htzisHidden && hasFrame && !eje().hze().IsHidden
+                    && !(PeekNextItem() is Table && (PeekNextItem() as Table).TableFormat.WrapTextAround);
+                if (skipParagraph || eiw.hvp().Width - paragraph.Format.LeftIndent < 0f)
+                {
+                    if (MoveNextFrame())
+                    {
+                        continue;
+                    }
+                    hub = true;
+                    return null;
+                }
+            }
+
+            Table table = item as Table;
+            if (table != null && IsStandaloneTable(table))
+            {
+                this.ejl((DocumentObject)table, eiw.hvp());
+            }
+
+            TextRange textRange = item as TextRange;
+            if (textRange != null)
+            {
+                bool isHidden = false;
+                if (textRange.CharacterFormat != null)
+                {
+                    bool isNoProof = textRange.CharacterFormat.IsNoProof;
+                    bool isWebHidden = textRange.CharacterFormat.IsWebHidden;
+                    if (!(item is TextFormField))
+                    {
+                        isHidden = textRange.CharacterFormat.Hidden;
+                    }
+                    else if (textRange.CharacterFormat.Hidden)
+                    {
+                        isHidden = true;
+                    }
+                    else
+                    {
+                        TextFormField formField = item as TextFormField;
+                        isHidden = formField.TextRange != null && formField.TextRange.CharacterFormat.Hidden;
+                    }
+                }
+
+                if (isHidden && !eje().hze().IsHidden)
+                {
+                    if (MoveNextFrame())
+                    {
+                        continue;
+                    }
+                    hub = true;
+                    Paragraph emptyParagraph = textRange.OwnerEmptyParagraph != null ? textRange.OwnerEmptyParagraph : textRange.aez();
+                    if (emptyParagraph != null && emptyParagraph.NextSibling is Table
+                        && (emptyParagraph.NextSibling as Table).TableFormat.WrapTextAround)
+                    {
+                        return LayoutBase.ejl(item, eix, eiw.hvi());
+                    }
+                    return null;
+                }
+
+                if (textRange.OwnerParagraph == null)
+                {
+                    item.GetLayoutInfo().__n5feceb66ffc86f38d952786c(ejc().__n5feceb66ffc86f38d952786c());
+                }
+                else
+                {
+                    item.GetLayoutInfo().__n5feceb66ffc86f38d952786c(((LayoutItem)textRange.OwnerParagraph).GetLayoutInfo().__n5feceb66ffc86f38d952786c());
+                }
+            }
+
+            if (item is ShapeItem || item is FieldSeparatorNode || item is GroupedShapeObject || item is XmlParagraphItem2)
+            {
+                return LayoutBase.ejl(item, eix, eiw.hvg(), ejk());
+            }
+
+            TextBox textBox = item as TextBox;
+            if (textBox == null || textBox.Format.ShapeTypeId == 202 || textBox.ShapeInfo == null)
+            {
+                return LayoutBase.ejl(item, eix, eiw.hvi());
+            }
+
+            textBox.ShapeInfo.ada(textBox.Owner);
+            textBox.ShapeInfo.SetParentObject(textBox);
+            return LayoutBase.ejl((LayoutItem)textBox.ShapeInfo, eix, eiw.hvg(), ejk());
+        }
+    }
+
+    private void LayoutParagraph(LayoutItem A_0)
+    {
+        if (A_0 is Paragraph)
+        {
+            (A_0.GetLayoutInfo() as ParagraphLayoutInfo).ceg(true);
+            if (!__n4e07408562bedb8b60ce05c1(A_0 as Paragraph))
+            {
+                ParagraphLayoutInfo partTemp = A_0.GetLayoutInfo() as ParagraphLayoutInfo;
+                RectangleF newHvpms = eiw.hvp();
+                partTemp.cdm(newHvpms.Y);
+            }
+            else
+            {
+                RectangleF objSize = this.ejl((DocumentObject)(A_0 as Paragraph), eiw.hvp());
+                (A_0.GetLayoutInfo() as ParagraphLayoutInfo).cdm(objSize.Y);
+            }
+        }
+
+        ChildWindow window = A_0 as ChildWindow;
+        if (window == null || !(window.GetRoot() is Paragraph))
+        {
+            return;
+        }
+
+        Paragraph paragraph = window.GetRoot() as Paragraph;
+        int num = paragraph.ChildObjects.Count;
+        if (num > window.__n4e07408562bedb8b60ce05c1()
+            && paragraph.ChildObjects[num - 1 - window.__n4e07408562bedb8b60ce05c1()].DocumentObjectType.ToString() == ClipboardData.b("hbmnnlgmdg", 12))
+        {
+            DocumentObject temp = paragraph.ChildObjects[num - 1 - window.__n4e07408562bedb8b60ce05c1()];
+            Break textPartTemp = temp as Break;
+            if (textPartTemp.BreakType == default(BreakType) || textPartTemp.BreakType == BreakType.ColumnBreak)
+            {
+                ParagraphLayoutInfo p29hvazf = paragraph.adn as ParagraphLayoutInfo;
+                RectangleF newHvpms = eiw.hvp();
+                p29hvazf.cdm(newHvpms.Y);
+            }
+            return;
+        }
+
+        if (eje().hzj().vkc().Count == 2)
+        {
+            float remainLength = (paragraph.adn as ParagraphLayoutInfo).cdl();
+            RectangleF newHvpms = eiw.hvp();
+            if (remainLength > newHvpms.Y)
+            {
+                ParagraphLayoutInfo p29hvazf = paragraph.adn as ParagraphLayoutInfo;
+                RectangleF newHvpms2 = eiw.hvp();
+                p29hvazf.cdm(newHvpms2.Y);
+            }
+        }
+    }
+
+    protected virtual void LayoutRemainingItems(LayoutBase A_0)
+    {
+        eiy = A_0.ejj();
+        if (TrySplitLastElement())
+        {
+            return;
+        }
+
+        if (!hub)
+        {
+            eip = LayoutState.NotFitted;
+            return;
+        }
+
+        __n4e07408562bedb8b60ce05c1(BuildFieldTextRange());
+        ParagraphLayoutInfo b17hv334 = ejc() as ParagraphLayoutInfo;
+        if (b17hv334 != null)
+        {
+            UpdateBreakState(A_0, b17hv334);
+        }
+
+        eip = LayoutState.Splitted;
+    }
+
+    private bool IsBreakInCell(LayoutItem A_0)
+    {
+        if (A_0 is Break)
+        {
+            Break obj = A_0 as Break;
+            if (obj.OwnerParagraph != null && obj.OwnerParagraph.IsInCell)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    private void AttachFloatingObjects(LayoutBlock A_0, bool attachToCurrent)
+    {
+        foreach (LayoutBlock rc in A_0.Children())
+        {
+            bool isFloating = false;
+            if (rc.Owner() is Table && (rc.Owner() as Table).IsTextBox)
+            {
+                isFloating = (rc.Owner() as Table).TextBoxFormat.TextWrappingStyle == TextWrappingStyle.Behind
+                    || (rc.Owner() as Table).TextBoxFormat.TextWrappingStyle == TextWrappingStyle.InFrontOfText;
+            }
+
+            if (!isFloating && rc.Owner() is DocPicture)
+            {
+                isFloating = (rc.Owner() as DocPicture).TextWrappingStyle == TextWrappingStyle.InFrontOfText
+                    || (rc.Owner() as DocPicture).TextWrappingStyle == TextWrappingStyle.Behind;
+            }
+
+            if (!isFloating)
+            {
+                AttachFloatingObjects(rc, attachToCurrent);
+            }
+            else if (attachToCurrent)
+            {
+                eje().hzj().vkr(rc);
+                eje().hzj().vkl(rc);
+            }
+            else
+            {
+                eje().hyw()[eje().hyw().Count - 2].vkr(rc);
+                eje().hyw()[eje().hyw().Count - 2].vkl(rc);
+            }
+        }
+    }
+}

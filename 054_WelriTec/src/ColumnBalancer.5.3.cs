@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+internal partial class ColumnBalancer : LayoutBase
+{
+  protected virtual void SplitElement(LayoutBase element)
+  {
+    if (element.CurrentBlock().IsFloating())
+    {
+      this.state = Spire.Layouting.LayoutState.Breaked;
+      return;
+    }
+    this.RelayoutSections(element);
+    bool movedToNextFrame = this.MoveNextFrame();
+    if (this.Context().History().Count > 1 && this.Context().CurrentSection().Columns().Count == 2 && element.Item() is ChildWindow && (element.Item() as ChildWindow).GetRoot() is WelriTec.Documents.Paragraph && (element.Item().GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).IsContinuation())
+    {
+      LayoutBlock previousBlock = this.Context().History()[this.Context().History().Count - 2].Block();
+      if (previousBlock != null)
+      {
+        int count = previousBlock.Children().Count;
+        LayoutBlock lastBlock = previousBlock.Children()[count - 1];
+        WelriTec.Documents.Paragraph paragraph = (element.Item() as ChildWindow).GetRoot() as WelriTec.Documents.Paragraph;
+        WelriTec.Documents.Paragraph lastParagraph = null;
+        if (lastBlock.Owner() is WelriTec.Documents.Paragraph)
+          lastParagraph = lastBlock.Owner() as WelriTec.Documents.Paragraph;
+        else if (lastBlock.Owner() is ChildWindow)
+          lastParagraph = (lastBlock.Owner() as ChildWindow).GetRoot() as WelriTec.Documents.Paragraph;
+        if (lastParagraph != null && lastParagraph == paragraph && lastBlock.Bounds().Width > 1f && lastBlock.Bounds().Height > 1f && !lastBlock.HasPageBreak())
+        {
+          WelriTec.Section section = null;
+          if (previousBlock.Owner() is WelriTec.Section)
+            section = previousBlock.Owner() as WelriTec.Section;
+          else if (previousBlock.Owner() is ChildWindow)
+            section = (previousBlock.Owner() as ChildWindow).GetRoot() as WelriTec.Section;
+          int currentCount = element.CurrentBlock().Children().Count;
+          int lastCount = lastBlock.Children().Count;
+          if (currentCount == 1 || lastCount == 1)
+          {
+            LayoutItem movedItem = lastBlock.Owner();
+            if (lastBlock.Children().Count >= 3)
+            {
+              movedItem = lastBlock.Children()[lastBlock.Children().Count - 1].Owner();
+              lastBlock.Children().RemoveAt(lastBlock.Children().Count - 1);
+              ChildWindow window = new ChildWindow((DocumentSource) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
+              System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.pageBlock.Bounds().Location, element.Area().Bounds().Size);
+              this.startWindow = window;
+              this.nextWindow = window;
+              this.SetCurrentIndex(0);
+              this.state = Spire.Layouting.LayoutState.Unknown;
+              this.pageBlock = null;
+              this.Relayout(bounds);
+              return;
+            }
+            float height = element.CurrentBlock().Bounds().Height + lastBlock.Bounds().Height;
+            if (height < element.Area().Bounds().Height)
+            {
+              previousBlock.Children().RemoveAt(count - 1);
+              this.AttachFloatingObjects(lastBlock, false);
+              count = previousBlock.Children().Count;
+              List<LayoutBlock> keptBlocks = new List<LayoutBlock>();
+              float keptHeight = 0.0f;
+              for (int index = count - 1; index >= 0; --index)
+              {
+                LayoutBlock candidate = previousBlock.Children()[index];
+                WelriTec.Documents.Paragraph.LayoutInfo info = candidate.Owner().GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo;
+                if (info == null || !info.IsKeepWithNext())
+                  break;
+                keptBlocks.Add(candidate);
+                keptHeight += candidate.Bounds().Height;
+              }
+              if (keptBlocks.Count > 0 && height + keptHeight < element.Area().Bounds().Height)
+              {
+                LayoutBlock firstKept = keptBlocks[keptBlocks.Count - 1];
+                if (firstKept.Owner() is WelriTec.Documents.Paragraph)
+                  lastParagraph = firstKept.Owner() as WelriTec.Documents.Paragraph;
+                else if (firstKept.Owner() is ChildWindow)
+                  lastParagraph = (firstKept.Owner() as ChildWindow).GetRoot() as WelriTec.Documents.Paragraph;
+                else
+                  lastParagraph = null;
+                movedItem = firstKept.Owner();
+                foreach (LayoutBlock keptBlock in keptBlocks)
+                {
+                  previousBlock.Children().Remove(keptBlock);
+                  this.AttachFloatingObjects(keptBlock, false);
+                }
+                height += keptHeight;
+              }
+              keptBlocks.Clear();
+              if (height < element.Area().Bounds().Height)
+              {
+                ChildWindow window = new ChildWindow((DocumentSource) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
+                (movedItem.GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).SetSplit(true);
+                System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.pageBlock.Bounds().Location, element.Area().Bounds().Size);
+                this.startWindow = window;
+                this.nextWindow = window;
+                this.SetCurrentIndex(0);
+                this.state = Spire.Layouting.LayoutState.Unknown;
+                this.pageBlock = null;
+                this.Relayout(bounds);
+                return;
+              }
+            }
+          }
+        }
+      }
+    }
+    if (this.Document() is ChildWindow && (this.Document() as ChildWindow).GetRoot() is WelriTec.TableCell && !movedToNextFrame)
+      this.nextWindow = null;
+    if (element.LayoutInfo().IsBreakable() && this.BuildFieldTextRange() != null)
+    {
+      this.pageBlock.Label(Spire.CompoundFile.Doc.ClipboardData.GetString("", 18));
+      this.Reschedule(this.BuildFieldTextRange());
+      this.state = Spire.Layouting.LayoutState.Splitted;
+      return;
+    }
+    if (element.LayoutInfo().IsSplittable() && !this.IsBreakInCell(element.Item()) && (element.Item() is WelriTec.Break || element.Item() is WelriTec.Table))
+    {
+      if (this.BuildFieldTextRange() == null)
+        this.nextWindow = new ChildWindow(this.Document(), element.Item(), this.Document().Count() - 1);
+      else
+        this.Reschedule(this.BuildFieldTextRange());
+      if (this.BuildFieldTextRange() != null && (this.BuildFieldTextRange() as WelriTec.DocumentObject).PreviousSibling is WelriTec.Table)
+      {
+        this.state = Spire.Layouting.LayoutState.Splitted;
+        return;
+      }
+      this.state = Spire.Layouting.LayoutState.Breaked;
+      return;
+    }
+    if (this.BuildFieldTextRange() is WelriTec.Documents.Paragraph && this.Reschedule(this.BuildFieldTextRange() as WelriTec.Documents.Paragraph))
+    {
+      System.Drawing.RectangleF frameBounds = this.Relayout((WelriTec.DocumentObject) (this.BuildFieldTextRange() as WelriTec.Documents.Paragraph), this.geometry.ClientBounds());
+      if (this.ExceedsPageBounds(frameBounds) && !this.Context().IsAtEnd())
+      {
+        (this.parentLayouter as SectionLayouter).ClipBounds(new System.Drawing.RectangleF());
+        this.Reschedule(this.BuildFieldTextRange());
+        this.state = Spire.Layouting.LayoutState.Splitted;
+      }
+      return;
+    }
+    if (!this.retryPending)
+      this.retryPending = true;
+  }
+
+  private bool ExceedsPageBounds(System.Drawing.RectangleF bounds)
+  {
+    if (System.Math.Round((double) bounds.Height, 2) > System.Math.Round((double) this.geometry.ClientBounds().Height, 2))
+      return System.Math.Round((double) bounds.Bottom, 2) > System.Math.Round((double) this.geometry.ClientBounds().Bottom, 2);
+    return false;
+  }
+
+  private void UpdateBreakState(LayoutBase element, ParagraphLayoutInfo info)
+  {
+    if (info == null || !info.IsSplit())
+      return;
+    info.SetSplit(false);
+    if (element.CurrentBlock() != null)
+      element.CurrentBlock().IsRoot(true);
+  }
+
+  protected virtual void LayoutRemainder(LayoutBase element)
+  {
+    this.clientArea = element.ClientArea();
+    ParagraphLayoutInfo info = this.LayoutInfo() as ParagraphLayoutInfo;
+    if (info != null)
+    {
+      if (info.PendingHeight() > 0f)
+        info.Reset();
+      if (info.IsSplit() && element.CurrentBlock().Bounds().Width > 0f)
+        this.UpdateBreakState(element, info);
+    }
+    if (element.CurrentBlock().Owner() is WelriTec.Documents.Paragraph && element.CurrentBlock().Bounds().Height == 0f && this.pageBlock.Children().Count > 0)
+    {
+      System.Drawing.RectangleF currentBounds = element.CurrentBlock().Bounds();
+      LayoutBlock lastChild = this.pageBlock.Children()[this.pageBlock.Children().Count - 1];
+      if (currentBounds.Top > lastChild.Bounds().Bottom)
+      {
+        LayoutBlock currentBlock = element.CurrentBlock();
+        currentBlock.Bounds(new System.Drawing.RectangleF(new System.Drawing.PointF(element.CurrentBlock().Bounds().X, lastChild.Bounds().Bottom), new System.Drawing.SizeF()));
+      }
+    }
+    this.RelayoutSections(element);
+    this.Reschedule(element.NextItem());
+    this.state = Spire.Layouting.LayoutState.Splitted;
+  }
+
+  protected virtual void FindSplitPosition(LayoutBase element)
+  {
+    this.RelayoutSections(element);
+    LayoutBlock lastPage = this.pageBlock.Children()[this.pageBlock.Children().Count - 1];
+    if (lastPage != null && lastPage.Children().Count > 0)
+    {
+      LayoutBlock lastBlock = lastPage.Children()[lastPage.Children().Count - 1];
+      if (lastBlock != null)
+      {
+        LayoutItem item = lastBlock.Owner();
+        if (item is WelriTec.Fields.DocPicture && (item as WelriTec.Fields.DocPicture).ShapeInfo != null && (item as WelriTec.Fields.DocPicture).ShapeInfo.GetTextBox() != null)
+          item = (item as WelriTec.Fields.DocPicture).ShapeInfo.GetTextBox() as LayoutItem;
+        else if (item is WelriTec.Table && (item as WelriTec.Table).IsTextBox && (item as WelriTec.Table).TextBox != null)
+          item = (item as WelriTec.Table).TextBox as LayoutItem;
+        for (int index = 0; index < this.Document().Count(); ++index)
+        {
+          if (this.Document().GetItem(index) == item)
+          {
+            this.splitIndex = index;
+            break;
+          }
+        }
+      }
+    }
+    this.MoveNextFrame();
+    if (this.BuildFieldTextRange() != null)
+    {
+      this.Reschedule(this.BuildFieldTextRange());
+      this.state = Spire.Layouting.LayoutState.Splitted;
+      return;
+    }
+    this.state = Spire.Layouting.LayoutState.Breaked;
+  }
+}

@@ -1,0 +1,358 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Formatting;
+using Spire.Layouting;
+
+internal partial class ColumnBalancer : LayoutBase
+{
+	private void LayoutFrameElements(FrameLayoutState A_0, LayoutBlock A_1)
+	{
+		if (A_1 == null)
+		{
+			return;
+		}
+		if (A_0 == FrameLayoutState.Undefined)
+		{
+			return;
+		}
+		Paragraph LParagraph;
+		if (A_1.Owner() is Paragraph)
+		{
+			LParagraph = A_1.Owner() as Paragraph;
+		}
+		else if (A_1.Owner() is ChildWindow && (A_1.Owner() as ChildWindow).GetRoot() is Paragraph)
+		{
+			LParagraph = (A_1.Owner() as ChildWindow).GetRoot() as Paragraph;
+		}
+		else
+		{
+			LParagraph = null;
+		}
+		if (A_1.Owner() is Table)
+		{
+			LParagraph = (A_1.Owner() as Table).Rows[0].Cells[0].Paragraphs[0];
+		}
+		Layouter().ActiveWidget().AddChild(A_1);
+		if (A_1.Children().Count > 0
+			&& A_1.Children()[0].Owner() is Paragraph
+			&& LParagraph != null
+			&& LParagraph.Format.IsFrame
+			&& LParagraph.Format.FrameHeightRule == FrameSizeRule.Exact)
+		{
+			RectangleF LBounds = Layouter().ActiveWidget().GetBounds();
+			if (Math.Round((double)LBounds.Height, 2) > Math.Round((double)LParagraph.Format.FrameHeightEx, 2))
+			{
+				float LHeight = LParagraph.Format.FrameHeightEx - Layouter().ActiveWidget().GetBounds().Height;
+				int LCount = A_1.Children().Count;
+				for (int i = 0; i < LCount; i++)
+				{
+					LayoutBlock LChild = A_1.Children()[i];
+					RectangleF LChildBounds = LChild.Bounds();
+					LChild.Bounds(new RectangleF(LChildBounds.Location, new SizeF(LChildBounds.Width, LHeight)));
+				}
+			}
+		}
+		if (A_0 == FrameLayoutState.Layouted && LParagraph != null && LParagraph.Format.IsFrame)
+		{
+			ApplyFrameHeight(LParagraph);
+		}
+	}
+
+	private void WrapFrameParagraph(Paragraph A_0, RectangleF A_1)
+	{
+		if (A_0 == null)
+		{
+			return;
+		}
+		frameBounds.Add(A_1);
+		if (A_0.Format.WrapFrameAround)
+		{
+			wrapStyles.Add(TextWrappingStyle.Square);
+		}
+		else
+		{
+			wrapStyles.Add(TextWrappingStyle.TopAndBottom);
+		}
+		DocumentObject LOwner = A_0;
+		if (A_0.IsInCell)
+		{
+			while (LOwner != null && !(LOwner is Table))
+			{
+				LOwner = LOwner.Owner;
+			}
+			if (!(LOwner is Table))
+			{
+				return;
+			}
+			if ((LOwner as Table).TableFormat.WrapTextAround)
+			{
+				return;
+			}
+		}
+		ParagraphFormat LFormat = A_0.Format;
+		RectangleF LFrame = GetFrameBounds(A_0, A_1);
+		if (A_0.Format.FrameWidthRule == FrameSizeRule.Exact)
+		{
+			if (!A_0.IsInCell)
+			{
+				A_1 = new RectangleF(new PointF(LFrame.X, A_1.Y), new SizeF(LFrame.Width, A_1.Height));
+			}
+			else
+			{
+				A_1 = new RectangleF(A_1.Location, new SizeF(LFrame.Width, A_1.Height));
+			}
+		}
+		ShapeRegion LRegion = new ShapeRegion();
+		RectangleF LWrapped = A_1;
+		float LLeftDistance;
+		if (LFormat.FrameHorizontalDistanceFromText != 0)
+		{
+			LLeftDistance = LFormat.FrameHorizontalDistanceFromText / 20f;
+		}
+		else
+		{
+			LLeftDistance = 0f;
+		}
+		float LTopDistance;
+		if (LFormat.FrameVerticalDistanceFromText != 0)
+		{
+			LTopDistance = LFormat.FrameVerticalDistanceFromText / 20f;
+		}
+		else
+		{
+			LTopDistance = 0f;
+		}
+		LWrapped = new RectangleF(LWrapped.X - LLeftDistance, LWrapped.Y - LTopDistance, LWrapped.Width + LLeftDistance * 2f, LWrapped.Height + LTopDistance * 2f);
+		LRegion.SetBounds(LWrapped);
+		LRegion.SetIsVisible(true);
+		if (LFormat.WrapFrameAround
+			&& (A_0.Format.FrameWidthRule != FrameSizeRule.AtLeast || A_0.Format.DropCapPosition != DropCapType.None))
+		{
+			LRegion.GetStyle().SetWrapping(TextWrappingStyle.Square);
+			LRegion.GetStyle().SetWrapping(TextWrappingType.Both);
+		}
+		else
+		{
+			LRegion.GetStyle().SetWrapping(TextWrappingStyle.TopAndBottom);
+			LRegion.GetStyle().SetWrapping(TextWrappingType.Both);
+		}
+		Layouter().WrapRegions().Update(LRegion);
+	}
+
+	protected virtual void ResetFrameOffset(short A_0)
+	{
+	}
+
+	private void ApplyFrameHeight(Paragraph A_0)
+	{
+		RectangleF LBBOX = Layouter().ActiveWidget().GetBounds();
+		ParagraphFormat LFormat = A_0.Format;
+		float LFrameHeight;
+		if (LFormat.IsFrame && LFormat.FrameHeightRule == FrameSizeRule.Exact)
+		{
+			LFrameHeight = LFormat.FrameHeightEx;
+		}
+		else
+		{
+			LFrameHeight = LBBOX.Height;
+		}
+		short LFrameY = LFormat.FrameY;
+		if (LFrameY == -20 || LFrameY == -12)
+		{
+			Layouter().ActiveWidget().ShiftBy(0d, (double)(-LFrameHeight), true, true);
+		}
+		else if (LFrameY == -8)
+		{
+			Layouter().ActiveWidget().ShiftBy(0d, (double)(-LFrameHeight / 2f), true, true);
+		}
+		WrapFrameParagraph(A_0, Layouter().ActiveWidget().GetBounds());
+	}
+
+	private void ApplyFrameOffset(short A_0)
+	{
+		RectangleF LBBOX = layoutedBlock.Bounds();
+		if (A_0 == -20 || A_0 == -12)
+		{
+			layoutedBlock.Shift(0d, (double)(-LBBOX.Height), true);
+		}
+		else if (A_0 == -8)
+		{
+			layoutedBlock.Shift(0d, (double)(-LBBOX.Height / 2f), true);
+		}
+	}
+
+	protected virtual void FinishLayout()
+	{
+	}
+
+	protected bool MoveNextFrame()
+	{
+		if (frameIndex <= -1 || frameIndex >= Document().Count() - 1)
+		{
+			frameIndex = -1;
+			return false;
+		}
+		frameIndex++;
+		return true;
+	}
+
+	protected void CreateLayoutArea(LayoutItem A_0)
+	{
+		childArea = new ChildWindow(Document(), A_0, frameIndex);
+	}
+
+	protected void DispatchLayoutState(LayoutBase A_0)
+	{
+		int LLabelKey = 10;
+		LayoutState LLS = A_0.GetState();
+		switch (LLS)
+		{
+			case LayoutState.NotFitted:
+				CreateLayoutArea(A_0);
+				currentWidget.Label(Spire.CompoundFile.Doc.ClipboardData.b("", LLabelKey));
+				break;
+			case LayoutState.Fitted:
+				SplitElement(A_0);
+				break;
+			case LayoutState.Splitted:
+				currentWidget.Label(Spire.CompoundFile.Doc.ClipboardData.b("", LLabelKey));
+				LayoutRemainder(A_0);
+				break;
+			case LayoutState.Unknown:
+				layoutState = LayoutState.Unknown;
+				break;
+			case LayoutState.Breaked:
+				FindSplitPosition(A_0);
+				break;
+		}
+	}
+
+	protected virtual void ProcessLayouter(LayoutBase A_0)
+	{
+		RectangleF LBounds = clientArea.GetBounds();
+		bool LStandalone = (A_0.GetLayoutedObject() is Paragraph && IsStandaloneParagraph(A_0.GetLayoutedObject() as Paragraph))
+			|| (A_0.GetLayoutedObject() is Table && IsStandaloneTable(A_0.GetLayoutedObject() as Table));
+		if (LStandalone)
+		{
+			LBounds = (ownerLayouter as SectionLayouter).ClipBounds();
+		}
+		if (A_0 is PictureLayouter)
+		{
+			(A_0 as PictureLayouter).Target(this);
+		}
+		layoutedBlock = A_0.PerformLayout(LBounds);
+	}
+
+	protected void RelayoutSections(LayoutBase A_0)
+	{
+		if (!layoutedBlock.IsLocked())
+		{
+			LayoutCurrentElement(A_0);
+			return;
+		}
+		bool LInSection = currentWidget.Owner() is Section
+			|| (currentWidget.Owner() is ChildWindow && (currentWidget.Owner() as ChildWindow).GetRoot() is Section);
+		if (!LInSection)
+		{
+			LayoutCurrentElement(A_0);
+			return;
+		}
+
+		List<LayoutBlock> LListWEInHeaders = new List<LayoutBlock>();
+		for (int Num = currentWidget.Children().Count - 1; Num >= 0; Num--)
+		{
+			if (Layouter().WrapRegions().Update(currentWidget.Children()[Num].Bounds()))
+			{
+				LListWEInHeaders.Add(currentWidget.Children()[Num]);
+			}
+		}
+		if (LListWEInHeaders.Count <= 0)
+		{
+			layoutedBlock.IsLocked(false);
+			LayoutCurrentElement(A_0);
+			return;
+		}
+
+		int LFirstIndex = currentWidget.Children().IndexOf(LListWEInHeaders[0]);
+		int LLastIndex = currentWidget.Children().IndexOf(LListWEInHeaders[LListWEInHeaders.Count - 1]);
+		int LStartIndex;
+		if (LFirstIndex == currentWidget.Children().Count - 1)
+		{
+			LStartIndex = LFirstIndex;
+		}
+		else
+		{
+			LStartIndex = currentWidget.Children().Count - 1;
+		}
+		LListWEInHeaders.Clear();
+		for (int Num = LStartIndex; Num >= LLastIndex; Num--)
+		{
+			LListWEInHeaders.Add(currentWidget.Children()[Num]);
+		}
+
+		RectangleF LBBOX = currentWidget.Bounds();
+		float LBottom = LBBOX.Bottom;
+		RectangleF LLastLWEInHeaderBBOX = LListWEInHeaders[LListWEInHeaders.Count - 1].Bounds();
+		float LRemovedHeight = LBottom - LLastLWEInHeaderBBOX.Top;
+		foreach (LayoutBlock LWEInHeader in LListWEInHeaders)
+		{
+			currentWidget.Children().Remove(LWEInHeader);
+		}
+
+		SetCurrentIndex(CurrentIndex() - LListWEInHeaders.Count);
+		RectangleF LWEInHeaderBBOX = LListWEInHeaders[LListWEInHeaders.Count - 1].Bounds();
+		PointF LLocation = LWEInHeaderBBOX.Location;
+		RectangleF LWidgetBBOX = currentWidget.Bounds();
+		PointF LWidgetLocation = LWidgetBBOX.Location;
+		float LLeftLimit = LWidgetLocation.X;
+		float LTop;
+		if (currentWidget.Children().Count == 0 && LLocation.Y < LWidgetLocation.Y)
+		{
+			LTop = LWidgetLocation.Y;
+		}
+		else
+		{
+			LTop = LLocation.Y;
+		}
+
+		float LUsedHeight;
+		if (!currentWidget.IsHidden())
+		{
+			LUsedHeight = currentWidget.Bounds().Height - LRemovedHeight;
+		}
+		else
+		{
+			LUsedHeight = 0f;
+		}
+		if (LUsedHeight <= 0f)
+		{
+			LUsedHeight = 0f;
+		}
+
+		SizeF LSize = new SizeF((float)GetClientArea().GetWidth(), (float)(GetClientArea().GetHeight() - LUsedHeight));
+		RectangleF LArea = new RectangleF(new PointF(LLeftLimit, LTop), LSize);
+		layoutState = LayoutState.Unknown;
+		LListWEInHeaders.Clear();
+		LListWEInHeaders = null;
+
+		List<RectangleF> LWrappedFrames = new List<RectangleF>();
+		for (int Num = frameBounds.Count - 1; Num >= 0; Num--)
+		{
+			if (Layouter().WrapRegions().Update(frameBounds[Num]))
+			{
+				LWrappedFrames.Add(frameBounds[Num]);
+			}
+		}
+		foreach (RectangleF LFrame in LWrappedFrames)
+		{
+			frameBounds.Remove(LFrame);
+		}
+		LWrappedFrames.Clear();
+		LWrappedFrames = null;
+		currentWidget.IsHidden(true);
+		PerformLayout(LArea);
+	}
+}

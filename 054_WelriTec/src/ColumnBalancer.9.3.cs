@@ -1,0 +1,364 @@
+using System;
+using System.Drawing;
+using Spire.CompoundFile.Doc;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
+using Spire.Layouting;
+
+internal partial class ColumnBalancer : LayoutBase
+{
+    private const int MeasureTextKey = 9;
+
+    private void ArrangeFrame(LayoutBase element)
+    {
+        float contentHeight = 0f;
+        RectangleF frame = PageBounds.Bounds;
+        bool fitsContent = false;
+        FrameLayoutState state = FrameLayoutState.None;
+        double rightSpacing = IgnoreSpacing ? 0.0 : element.GetRightSpacing();
+        double bottomSpacing = IgnoreSpacing ? 0.0 : element.GetBottomSpacing();
+        PrepareFrame();
+
+        if (element.GetElement() is Paragraph)
+        {
+            Paragraph paragraph = element.GetElement() as Paragraph;
+            if (paragraph.IsInCell && string.IsNullOrEmpty(paragraph.Text) && HasOnlyEmptyContent())
+            {
+                ExpandContentBlock(MeasureLineHeight(paragraph.BreakCharacterFormat.Font));
+                TableCell cell = paragraph.Owner as TableCell;
+                if (cell != null && cell.LastParagraph.Equals(paragraph) && cell.CharacterFormat.HasValue(3))
+                {
+                    ExpandContentBlock(MeasureLineHeight(cell.CharacterFormat.Font));
+                }
+            }
+        }
+
+        if (PageBounds.Owner is Paragraph && !(element.GetElement() is ParagraphBase) && IsFrameContent(PageBounds.Owner as Paragraph))
+        {
+            LayoutBlock lastLine = PageBounds.Children[PageBounds.Children.Count - 1];
+            Paragraph frameParagraph = PageBounds.Owner as Paragraph;
+            LayoutItem lastItem = lastLine.Owner;
+            if (lastLine.Children.Count > 0)
+            {
+                lastItem = lastLine.Children[lastLine.Children.Count - 1].Owner;
+            }
+            if (lastItem is TextSegment)
+            {
+                lastItem = (lastItem as TextSegment).GetParent();
+            }
+            if (lastItem is ParagraphBase)
+            {
+                int index = frameParagraph.ChildObjects.IndexOf(lastItem as DocumentObject);
+                int lastIndex = frameParagraph.ChildObjects.Count - 1;
+                for (int i = index + 1; i < frameParagraph.ChildObjects.Count && (frameParagraph.ChildObjects[i] as LayoutItem).GetLayoutInfo().IsHidden(); i++)
+                {
+                    lastIndex--;
+                }
+                if (index == lastIndex)
+                {
+                    state = LayoutFrameParagraph(frameParagraph);
+                }
+            }
+        }
+
+        RectangleF content = ContentBlock.Bounds;
+        double right = Math.Max(content.Right + rightSpacing, (double)frame.Right);
+        double bottom = 0.0;
+        if (PageBounds.Owner is Paragraph || (PageBounds.Owner is ChildWindow && (PageBounds.Owner as ChildWindow).GetRoot() is Paragraph))
+        {
+            contentHeight = MeasureContentHeight(PageBounds, ref fitsContent);
+        }
+        float overflow = contentHeight;
+        if (contentHeight > frame.Height && frame.Height != 0f)
+        {
+            overflow -= frame.Height;
+        }
+
+        if (frame.Bottom >= content.Bottom && frame.X <= content.X)
+        {
+            if (contentHeight > frame.Height && frame.Height != 0f)
+            {
+                bottom = Math.Max(content.Bottom + bottomSpacing, (double)(frame.Bottom + (contentHeight - frame.Height)));
+            }
+            else
+            {
+                bottom = Math.Max(content.Bottom + bottomSpacing, (double)frame.Bottom);
+            }
+        }
+        else if (fitsContent && frame.Height == 0f && contentHeight > 0f)
+        {
+            bottom = Math.Max(frame.Bottom + contentHeight, content.Bottom + (contentHeight - content.Height));
+        }
+        else if (fitsContent)
+        {
+            bottom = content.Y + contentHeight;
+        }
+        else if (contentHeight > frame.Height)
+        {
+            bottom = Math.Max(content.Bottom + bottomSpacing, (double)(frame.Bottom + overflow));
+        }
+        else
+        {
+            bottom = Math.Max(content.Bottom + bottomSpacing, (double)frame.Bottom);
+        }
+
+        if (ContentBlock.IsSelected)
+        {
+            bottom = content.Bottom;
+        }
+        SizeF size = new SizeF((float)(right - frame.Left), (float)(bottom - frame.Top));
+
+        Paragraph borderParagraph = null;
+        if (element.GetElement() is Paragraph)
+        {
+            borderParagraph = element.GetElement() as Paragraph;
+        }
+        else if (element.GetElement() is ChildWindow && (element.GetElement() as ChildWindow).GetRoot() is Paragraph)
+        {
+            borderParagraph = (element.GetElement() as ChildWindow).GetRoot() as Paragraph;
+        }
+        if (borderParagraph != null)
+        {
+            ParagraphStyle style = borderParagraph.GetStyle();
+            bool hasBorder = !borderParagraph.Format.Borders.NoBorder
+                || (style != null && style.ParagraphFormat != null && !style.ParagraphFormat.Borders.NoBorder)
+                || (style != null && style.BaseStyle != null && style.BaseStyle.ParagraphFormat != null && !style.BaseStyle.ParagraphFormat.Borders.NoBorder);
+            if (hasBorder)
+            {
+                size.Width = LayoutGeometry.GetClientBounds().Width;
+            }
+        }
+
+        if (element.GetElement() is DocPicture)
+        {
+            DocPicture picture = element.GetElement() as DocPicture;
+            Paragraph pictureParagraph = picture.OwnerParagraph;
+            TextWrappingStyle wrapping = picture.TextWrappingStyle;
+            if (wrapping == TextWrappingStyle.InFrontOfText || wrapping == TextWrappingStyle.Behind)
+            {
+                if (pictureParagraph != null && pictureParagraph.ChildObjects.Count == 1 && PageBounds.Bounds.Height == 0f)
+                {
+                    size.Height = GetBreakLineHeight(pictureParagraph, size.Height);
+                }
+                else
+                {
+                    size.Height = PageBounds.Bounds.Height;
+                }
+            }
+            else if (wrapping == TextWrappingStyle.Inline && pictureParagraph != null && pictureParagraph.Format.LineSpacingRule == LineSpacingRule.Multiple)
+            {
+                size.Height += (float)Math.Round((double)(overflow * ((pictureParagraph.Format.LineSpacing - 12f) / 12f)));
+            }
+
+            if (wrapping != TextWrappingStyle.Inline)
+            {
+                WrapBounds.Add(ContentBlock.Bounds);
+                WrapStyles.Add(wrapping);
+            }
+            if (pictureParagraph == null)
+            {
+                pictureParagraph = GetOwningParagraph(picture);
+            }
+            Table textBoxTable = pictureParagraph.OwnerTextBody.Owner.Owner as Table;
+            if (textBoxTable != null && textBoxTable.IsTextBox)
+            {
+                size.Height = MeasureLineHeight(GetContext().GetFont(pictureParagraph.BreakCharacterFormat));
+            }
+
+            if (wrapping != TextWrappingStyle.Inline && wrapping != TextWrappingStyle.InFrontOfText && wrapping != TextWrappingStyle.Behind)
+            {
+                FloatBottom = 0.0;
+                size.Height = (float)FloatBottom - frame.Y < 0f ? 0f : (float)FloatBottom - frame.Y;
+                if (size.Height == 0f)
+                {
+                    size.Height = MeasureLineHeight(GetContext().GetFont(pictureParagraph.BreakCharacterFormat));
+                }
+            }
+        }
+
+        FloatBottom = bottom;
+
+        if (element.GetElement() is Table)
+        {
+            Table table = element.GetElement() as Table;
+            if (table.IsTextBox)
+            {
+                TextWrappingStyle tableWrapping = table.TextBoxFormat.TextWrappingStyle;
+                if (tableWrapping == TextWrappingStyle.InFrontOfText || tableWrapping == TextWrappingStyle.Behind)
+                {
+                    Paragraph frameOwner = PageBounds.Owner as Paragraph;
+                    if (frameOwner != null && PageBounds.Bounds.Height == 0f && frameOwner.Text == string.Empty)
+                    {
+                        size.Height = GetBreakLineHeight(frameOwner, size.Height);
+                    }
+                    else
+                    {
+                        size.Height = PageBounds.Bounds.Height;
+                    }
+                }
+                if (tableWrapping != TextWrappingStyle.Inline && tableWrapping != TextWrappingStyle.InFrontOfText && tableWrapping != TextWrappingStyle.Behind)
+                {
+                    FloatBottom = 0.0;
+                    size.Height = (float)FloatBottom - frame.Y < 0f ? 0f : (float)FloatBottom - frame.Y;
+                    if (size.Height == 0f)
+                    {
+                        Paragraph emptyOwner = PageBounds.Owner as Paragraph;
+                        if (emptyOwner != null && PageBounds.Bounds.Height == 0f && emptyOwner.Text == string.Empty)
+                        {
+                            size.Height = MeasureLineHeight(GetContext().GetFont(emptyOwner.BreakCharacterFormat));
+                        }
+                        else
+                        {
+                            size.Height = PageBounds.Bounds.Height;
+                        }
+                    }
+                    if (table.TextBoxFormat.IsAllowInCell && content.Width < LayoutGeometry.GetClientBounds().Width)
+                    {
+                        RectangleF textBoxBounds = GetContentBounds();
+                        if (!textBoxBounds.IsEmpty)
+                        {
+                            AddWrapBounds(textBoxBounds, table);
+                        }
+                    }
+                }
+            }
+            else if ((element.GetElement() as FrameLayoutItem).GetPositioning().UseAbsolutePosition)
+            {
+                RectangleF tableBounds = GetContentBounds();
+                if (!tableBounds.IsEmpty)
+                {
+                    AddWrapBounds(tableBounds, table);
+                }
+            }
+
+            if (IsStandaloneTable(table) && !GetContext().IsCompactMode())
+            {
+                LayoutFrameTable(table);
+            }
+        }
+
+        if (PageBounds.Owner is Paragraph
+            && PageBounds.Children.Count == 1
+            && PageBounds.Children[0].Owner is Paragraph
+            && PageBounds.Children[0].Children.Count == 1
+            && PageBounds.Children[0].Children[0].Owner is Break
+            && (PageBounds.Children[0].Children[0].Owner as Break).BreakType == BreakType.ColumnBreak)
+        {
+            size = SizeF.Empty;
+        }
+
+        if (IsExactHeightTopAligned())
+        {
+            PageBounds.Bounds = new RectangleF(frame.Location, new SizeF(size.Width, size.Height + 0.5f));
+        }
+        else
+        {
+            RectangleF requested = new RectangleF(frame.Location, size);
+            ShapeRegion region = GetContext().GetShapeRegions().AddRegion(requested, PageBounds.Owner);
+            TextWrappingStyle regionWrapping = region.GetStyle().GetTextWrapping();
+            if (region.GetBounds().IsEmpty
+                || regionWrapping == TextWrappingStyle.Inline
+                || regionWrapping == TextWrappingStyle.Behind
+                || regionWrapping == TextWrappingStyle.InFrontOfText
+                || regionWrapping == TextWrappingStyle.TopAndBottom)
+            {
+                PageBounds.Bounds = new RectangleF(frame.Location, size);
+            }
+            else
+            {
+                float width = requested.Width;
+                if (PageBounds.Owner is DocPicture)
+                {
+                    width = region.GetBounds().X - frame.X;
+                }
+                PageBounds.Bounds = new RectangleF(frame.Location, new SizeF(width, size.Height));
+            }
+        }
+
+        if (!(PageBounds.Owner is Paragraph)
+            && element.GetElement() is Paragraph
+            && (element.GetElement() as Paragraph).Format.IsFrame
+            && element.GetElement().GetLayoutInfo().IsFloating()
+            && GetContext().IsCompactMode())
+        {
+            PageBounds.Bounds = new RectangleF(frame.Location, new SizeF(frame.Width, 0f));
+        }
+        LayoutFrameElements(state, PageBounds);
+
+        Paragraph ownerParagraph = PageBounds.Owner as Paragraph;
+        if (ownerParagraph == null
+            || ownerParagraph.IsInCell
+            || PageBounds.Children.Count != 1
+            || !(PageBounds.Children[0].Owner is Paragraph)
+            || ownerParagraph.HasRelayout
+            || !ownerParagraph.Format.IsFrame
+            || ownerParagraph.Format.FrameVerticalPos != 2
+            || ownerParagraph.Format.FrameYEx >= 0)
+        {
+            return;
+        }
+        object next = ownerParagraph.NextSibling;
+        bool relayout = next == null
+            || (next is Paragraph && !(next as Paragraph).Format.IsFrame)
+            || (next is Table && !(next as Table).IsFrame);
+        if (relayout)
+        {
+            Document document = ownerParagraph.Document;
+            if (document != null && !document.DocObject.Contains(ownerParagraph))
+            {
+                document.DocObject.Add(ownerParagraph);
+            }
+            ownerParagraph.HasRelayout = true;
+            PageBounds.IsLocked = true;
+        }
+    }
+
+    private float MeasureLineHeight(Font font)
+    {
+        return GetContext().MeasureString(ClipboardData.DecodeString("", MeasureTextKey), font, (StringFormat)null).Height;
+    }
+
+    private float GetBreakLineHeight(Paragraph paragraph, float height)
+    {
+        float lineHeight = MeasureLineHeight(GetContext().GetFont(paragraph.BreakCharacterFormat));
+        switch (paragraph.Format.LineSpacingRule)
+        {
+            case LineSpacingRule.AtLeast:
+                return lineHeight > paragraph.Format.LineSpacing ? lineHeight : paragraph.Format.LineSpacing;
+            case LineSpacingRule.Exactly:
+                return Math.Abs(paragraph.Format.LineSpacing);
+            case LineSpacingRule.Multiple:
+                return paragraph.Format.LineSpacing != 0f ? lineHeight * (paragraph.Format.LineSpacing / 12f) : lineHeight;
+            default:
+                return height;
+        }
+    }
+
+    private void ExpandContentBlock(float height)
+    {
+        if (height > ContentBlock.Bounds.Height)
+        {
+            ContentBlock.Bounds = new RectangleF(ContentBlock.Bounds.Location, new SizeF(ContentBlock.Bounds.Width, height));
+        }
+    }
+
+    private RectangleF GetContentBounds()
+    {
+        if (ContentBlock.Children.Count > 0)
+        {
+            return new RectangleF(ContentBlock.Children[0].Bounds.X, ContentBlock.Children[0].Bounds.Y, ContentBlock.Bounds.Width, ContentBlock.Bounds.Height);
+        }
+        return ContentBlock.Bounds;
+    }
+
+    private void AddWrapBounds(RectangleF bounds, Table table)
+    {
+        float left = bounds.Left - table.TableFormat.Positioning.DistanceFromLeft;
+        float top = bounds.Top - table.TableFormat.Positioning.DistanceFromTop;
+        float width = bounds.Width + table.TableFormat.Positioning.DistanceFromLeft + table.TableFormat.Positioning.DistanceFromRight;
+        float height = bounds.Height + table.TableFormat.Positioning.DistanceFromTop + table.TableFormat.Positioning.DistanceFromBottom;
+        WrapBounds.Add(new RectangleF(left, top, width, height));
+        WrapStyles.Add(TextWrappingStyle.Square);
+    }
+}

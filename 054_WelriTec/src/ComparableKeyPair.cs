@@ -1,0 +1,13 @@
+/// <summary>
+/// Sorted dictionary whose keys are comparable.
+/// </summary>
+internal class ComparableKeyPair<TKey, TValue> : ArraySortedDictionary<TKey, TValue>
+    where TKey : System.IComparable
+{
+    #region Constructors
+
+    public ComparableKeyPair()
+    {
+    }
+    #endregion Constructors
+}

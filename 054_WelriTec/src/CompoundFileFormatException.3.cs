@@ -1,0 +1,9 @@
+using System;
+[Serializable]
+internal class CompoundFileFormatException : Exception
+{
+    private const string DefaultMessage = "Unable to parse compound file. Wrong file format.";
+    public CompoundFileFormatException(string message) : base(message)
+    {
+    }
+}

@@ -1,0 +1,10 @@
+[System.Serializable]
+internal class CompoundFileFormatException : System.Exception {
+
+    private const string DefaultMessage =
+        "Unable to parse compound file. Wrong file format.";
+
+    public CompoundFileFormatException(string message) : base(message) {
+
+    }
+}

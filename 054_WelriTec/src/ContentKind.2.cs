@@ -1,0 +1,6 @@
+internal enum ContentKind
+{
+	Kind0 = 0,
+	Kind1 = 1,
+	Kind2 = 2
+}

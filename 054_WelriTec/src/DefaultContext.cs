@@ -1,0 +1,4 @@
+internal class DefaultContext : RecordBase2 {
+    internal DefaultContext() : base(0) {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+internal class DefaultSortedKeyMap<TKey, TValue> : SortedDictionaryBase<TKey, TValue> where TKey : IComparable
+{
+	public DefaultSortedKeyMap()
+	{
+	}
+}

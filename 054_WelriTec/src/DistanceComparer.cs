@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+
+ /// <summary>
+ /// Ascending DistanceX for non-generic sorts; null or other types throw.
+ /// </summary>
+ internal class DistanceComparer : IComparer {
+
+	public int Compare(object x, object y) {
+return (x as LayoutElement).DistanceX().CompareTo((y as LayoutElement).DistanceX()); }}

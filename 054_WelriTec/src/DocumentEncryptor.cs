@@ -1,0 +1,372 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using WelriTec;
+
+internal class DocumentEncryptor
+{
+    internal void CheckPassword(CompoundStorage storage, string tableStreamName, string password)
+    {
+        Stream stream = storage.ahci().aeyp(tableStreamName);
+        BinaryReader binaryReader = new BinaryReader(stream);
+        EncryptionVersion version = (EncryptionVersion)binaryReader.ReadInt32();
+        if (version == EncryptionVersion.Rc4)
+        {
+            if (this.VerifyPassword(binaryReader, password))
+            {
+                this.EncryptStreams(storage, tableStreamName);
+                return;
+            }
+            throw new Exception("無法支援的加密版本... " + password + "。加密被損壞或不支持");
+        }
+        if (version == EncryptionVersion.CryptoApi2 || version == EncryptionVersion.CryptoApi3 || version == EncryptionVersion.CryptoApi4)
+        {
+            throw new NotSupportedException("無法支援RC4 CryptoAPI");
+        }
+        throw new InvalidOperationException("無法支援的加密版本。加密被損壞或不支持");
+    }
+
+    internal void TransformDocumentStreams(CompoundStorage storage, DocumentContext5 context, string password)
+    {
+        string tableName = context.rdq();
+        Stream stream = null;
+        Stream stream2 = null;
+        Stream stream3 = null;
+        if (storage.ahci().ContainsKey(tableName))
+        {
+            stream = storage.ahci().aeyp(context.rdq());
+        }
+        if (storage.ahci().ContainsKey("WordDocument"))
+        {
+            stream2 = storage.ahci().aeyp("WordDocument");
+        }
+        if (storage.ahci().ContainsKey("1Table"))
+        {
+            stream3 = storage.ahci().aeyp("1Table");
+        }
+        if (context.rbt)
+        {
+            PasswordKeyDeriver deriver = new PasswordKeyDeriver();
+            if (!deriver.acay(password, (uint)context.rbv))
+            {
+                this.ThrowPasswordError(password);
+                return;
+            }
+            this.DecryptStream(stream, false, password);
+            this.DecryptStream(stream2, true, password);
+            this.DecryptStream(stream3, false, password);
+            return;
+        }
+        BinaryReader binaryReader = new BinaryReader(stream);
+        EncryptionVersion version = (EncryptionVersion)binaryReader.ReadInt32();
+        if (version == EncryptionVersion.Rc4)
+        {
+            if (!this.VerifyPassword(binaryReader, password))
+            {
+                this.ThrowPasswordError(password);
+                return;
+            }
+            this.EncryptStreams(storage, tableName);
+            return;
+        }
+        switch (version)
+        {
+            case EncryptionVersion.CryptoApi2:
+            case EncryptionVersion.CryptoApi3:
+            case EncryptionVersion.CryptoApi4:
+                break;
+            default:
+                throw new InvalidOperationException("無法支援的加密版本。加密被損壞或不支持");
+        }
+        stream.Position = 0L;
+        if (context.rbv < 0 || context.rbv > stream.Length)
+        {
+            throw new InvalidOperationException("無法支援的加密版本。加密被損壞或不支持");
+        }
+        byte[] array = new byte[context.rbv];
+
+        stream.Read(array, 0, context.rbv);
+
+        EncryptionHeader header = null;
+        MemoryStream headerStream = new MemoryStream(array);
+
+        try
+        {
+            header = new EncryptionHeader(headerStream);
+        }
+        finally
+        {
+            if (headerStream != null)
+                ((IDisposable)headerStream).Dispose();
+        }
+        if (!this.VerifyCryptoApiPassword(password, header))
+        {
+            this.ThrowPasswordError(password);
+            return;
+        }
+        storage.ahci()[tableName] = this.DecryptCryptoApiStream(stream, password, header);
+        storage.ahci()["WordDocument"] = this.DecryptCryptoApiStream(stream2, password, header);
+        if (stream3 == null)
+        {
+            return;
+        }
+        storage.ahci()["1Table"] = this.DecryptCryptoApiStream(stream3, password, header);
+    }
+
+    private void ThrowPasswordError(string password)
+    {
+        throw new PasswordErrorException("文件需要輸入密碼打開: " + password + "請重新輸入密碼。");
+    }
+
+    private bool VerifyCryptoApiPassword(string password, EncryptionHeader header)
+    {
+        CryptoProvider provider = new CryptoProvider(header.acea(), header.acee());
+        bool valid;
+
+        try
+        {
+            valid = provider.__n5feceb66ffc86f38d952786c(password);
+        }
+        finally
+        {
+            if (provider != null)
+            {
+                ((IDisposable)provider).Dispose();
+            }
+        }
+        return valid;
+    }
+
+    private void DecryptStream(Stream stream, bool isWordDocument, string password)
+    {
+        if (stream == null)
+        {
+            return;
+        }
+        PasswordKeyDeriver deriver = new PasswordKeyDeriver();
+        byte[] key = deriver.acba(password);
+        int size;
+        if (isWordDocument)
+        {
+            size = 68;
+        }
+        else
+        {
+            size = 0;
+        }
+        deriver.acay(key, stream, size);
+    }
+
+    private MemoryStream DecryptCryptoApiStream(Stream source, string password, EncryptionHeader header)
+    {
+        byte[] array = new byte[16];
+        MemoryStream stream = new MemoryStream();
+        long length = source.Length;
+        int position = 0;
+        source.Position = position;
+        uint block = 0U;
+        CryptoProvider provider = new CryptoProvider(header.acea(), header.acee());
+        try
+        {
+            CryptoKeyInfo keyInfo = header.acee();
+            CryptoAlgorithmInfo algorithm = header.acea();
+            IntPtr key = provider.__n5feceb66ffc86f38d952786c(password, keyInfo.acct(), block, algorithm.acdr());
+            while ((long)position < length)
+            {
+                int read = source.Read(array, 0, 16);
+                if (read < 16)
+                {
+                    while (read < 16)
+                    {
+                        array[read] = 1;
+                        read++;
+                    }
+                }
+                array = provider.__n5feceb66ffc86f38d952786c(key, array);
+                stream.Write(array, 0, 16);
+                position += 16;
+                if (position % 512 == 0)
+                {
+                    block += 1U;
+                    NativeCryptoApi.CryptDestroyKey(key);
+                    key = provider.__n5feceb66ffc86f38d952786c(password, keyInfo.acct(), block, algorithm.acdr());
+                }
+            }
+            NativeCryptoApi.CryptDestroyKey(key);
+        }
+        finally
+        {
+            if (provider != null)
+            {
+                ((IDisposable)provider).Dispose();
+            }
+        }
+        stream.Position = 0L;
+        return stream;
+    }
+
+    internal void WriteEncryptionHeader(BinaryWriter writer, string password)
+    {
+        writer.Write(0x00010001U);
+        this.WriteVerifier(writer, password);
+    }
+
+    internal void ApplyEncryption(CompoundStorage storage, string tableStreamName)
+    {
+        this.EncryptStreams(storage, tableStreamName);
+    }
+
+    private void EncryptStreams(CompoundStorage storage, string tableStreamName)
+    {
+        Rc4Cipher cipher = new Rc4Cipher();
+        this.EncryptStream(cipher, storage, tableStreamName, 52);
+        this.EncryptStream(cipher, storage, "WordDocument", 68);
+        this.EncryptStream(cipher, storage, "1Table", 0);
+    }
+
+    private void EncryptStream(Rc4Cipher cipher, CompoundStorage storage, string streamName, int headerSize)
+    {
+        Stream stream = (MemoryStream)storage.ahci()[streamName];
+        if (stream == null)
+        {
+            return;
+        }
+        byte[] array = new byte[headerSize];
+        stream.Position = 0L;
+        stream.Read(array, 0, headerSize);
+        this.TransformStream(cipher, stream);
+        stream.Position = 0L;
+        stream.Write(array, 0, headerSize);
+    }
+
+    private void TransformStream(Rc4Cipher cipher, Stream stream)
+    {
+        if (stream == null)
+        {
+            return;
+        }
+        stream.Position = 0L;
+        uint block = 0U;
+        this.ResetKey(cipher, block);
+        byte[] array = new byte[16];
+        int processed = 0;
+        while (processed < stream.Length)
+        {
+            int read = stream.Read(array, 0, array.Length);
+            cipher.ahmj(array, read);
+            stream.Position -= (long)read;
+            stream.Write(array, 0, read);
+            processed += read;
+            if (processed % 512 == 0)
+            {
+                block++;
+                this.ResetKey(cipher, block);
+            }
+        }
+        stream.Position = 0L;
+    }
+
+    private void ResetKey(Rc4Cipher cipher, uint block)
+    {
+        byte[] array = new byte[16];
+        Array.Copy(this.passwordKey, 0, array, 0, 5);
+        Array.Copy(BitConverter.GetBytes(block), 0, array, 5, 4);
+        byte[] array2 = DocumentEncryptor.ComputeDigest(array, 9);
+        cipher.ahmk(array2);
+    }
+
+    private Rc4Cipher CreateCipher(string password, byte[] salt)
+    {
+        Encoding unicode = Encoding.Unicode;
+        string s;
+        if (password == null)
+        {
+            s = "";
+        }
+        else
+        {
+            s = password;
+        }
+        byte[] bytes = unicode.GetBytes(s);
+        this.passwordKey = DocumentEncryptor.ComputeDigest(bytes);
+        byte[] array = new byte[336L];
+        for (int j = 0; j < 16; j++)
+        {
+            Array.Copy(this.passwordKey, 0, array, j * 21, 5);
+            Array.Copy(salt, 0, array, j * 21 + 5, 16);
+        }
+        this.passwordKey = DocumentEncryptor.ComputeDigest(array);
+        Rc4Cipher cipher = new Rc4Cipher();
+        this.ResetKey(cipher, 0U);
+        return cipher;
+    }
+
+    private bool VerifyPassword(BinaryReader reader, string password)
+    {
+        byte[] salt = reader.ReadBytes(16);
+        byte[] encryptedVerifier = reader.ReadBytes(16);
+        byte[] encryptedVerifierHash = reader.ReadBytes(16);
+        Rc4Cipher cipher = this.CreateCipher(password, salt);
+        cipher.ahmj(encryptedVerifier, 16);
+        cipher.ahmj(encryptedVerifierHash, 16);
+        byte[] verifierHash = DocumentEncryptor.ComputeDigest(encryptedVerifier);
+        return CryptoUtil.deo(verifierHash, encryptedVerifierHash, 16);
+    }
+
+    private void WriteVerifier(BinaryWriter writer, string password)
+    {
+        byte[] array = this.GenerateRandomBytes(16);
+        byte[] array2 = this.GenerateRandomBytes(16);
+        Rc4Cipher cipher = this.CreateCipher(password, array);
+        byte[] data = new byte[16];
+        byte[] data2 = new byte[16];
+        cipher.ahmj(array2, data);
+        cipher.ahmj(DocumentEncryptor.ComputeDigest(array2), data2);
+        writer.Write(array);
+        writer.Write(data);
+        writer.Write(data2);
+    }
+
+    private byte[] GenerateRandomBytes(int count)
+    {
+        byte[] array = new byte[count];
+        this.random.GetBytes(array);
+        return array;
+    }
+
+    private static byte[] ComputeDigest(byte[] data)
+    {
+        DigestComputer digest = new DigestComputer();
+        digest.HashCore(data, data.Length);
+        digest.HashFinal();
+        return digest.Hash();
+    }
+
+    private static byte[] ComputeDigest(byte[] data, int count)
+    {
+        DigestComputer digest = new DigestComputer();
+        digest.HashCore(data, count);
+        digest.HashFinal();
+        return digest.Hash();
+    }
+
+    public DocumentEncryptor()
+    {
+    }
+
+
+    private const string WordDocumentStreamName = "WordDocument";
+
+    private const string DataStreamName = "Data";
+
+    private const string TableStreamName = "1Table";
+
+    private const string SummaryInformationStreamName = "\u0005SummaryInformation";
+
+    private const string DocumentSummaryInformationStreamName = "\u0005DocumentSummaryInformation";
+
+    private readonly RandomNumberGenerator random = RandomNumberGenerator.Create();
+
+    private byte[] passwordKey;
+}

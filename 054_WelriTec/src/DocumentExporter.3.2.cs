@@ -1,0 +1,368 @@
+using System;
+using System.Collections;
+using Spire.CompoundFile.Doc;
+using WelriTec;
+using WelriTec.Collections;
+using WelriTec.Core;
+using WelriTec.Documents;
+using WelriTec.Fields;
+using WelriTec.Interface;
+
+internal sealed partial class DocumentExporter
+{
+	private void FillHeadersFooters()
+	{
+		if (this.document.Sections.Count == 0)
+		{
+			this.document.AddSection();
+		}
+		IEnumerator enumerator = this.document.Sections.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				Section section2 = (Section)enumerator.Current;
+				for (int i = 0; i < 6; i++)
+				{
+					if (section2.HeadersFooters[i].ChildObjects.Count == 0)
+					{
+						Paragraph item = new Paragraph(this.document);
+						section2.HeadersFooters[i].ChildObjects.Add(item);
+					}
+				}
+			}
+		}
+		finally
+		{
+			IDisposable disposable;
+			if ((disposable = (enumerator as IDisposable)) != null)
+			{
+				disposable.Dispose();
+			}
+		}
+	}
+
+	private void ProcessTextRange(TextRange textRange)
+	{
+		this.WriteBookmark(textRange.CharacterFormat.CharStyleName, false);
+		CharacterFormatApplier.ung(textRange.CharacterFormat, this.Context().Target());
+		MergeField mergeField = textRange as MergeField;
+		bool convertedText = mergeField != null && mergeField.ConvertedToText && textRange.Text.Trim().Length > 0;
+		if (convertedText && mergeField.IsToTextOfMergeFieldEvent)
+		{
+			this.WriteMergeFieldText(textRange);
+		}
+		else if (convertedText)
+		{
+			this.ProcessMergeFieldRange(textRange);
+		}
+		else if (textRange.Text != ControlCodes.StartOfTextValue)
+		{
+			this.WriteText(textRange.Text, textRange.SafeText);
+		}
+		else
+		{
+			this.Context().__n5feceb66ffc86f38d952786c(WordChunkType.Footnote);
+		}
+		this.Context().Target().eel().vgs();
+	}
+
+	private void WriteText(string text, bool safeText)
+	{
+		if (safeText)
+		{
+			this.Context().InsertText(text);
+			return;
+		}
+		this.Context().__n5feceb66ffc86f38d952786c(text);
+	}
+
+	private void ProcessField(Field field)
+	{
+		this.fieldStack.Push(field);
+		if (field is IfField)
+		{
+			(field as IfField).cuc();
+		}
+		this.WriteBookmark(field.CharacterFormat.CharStyleName, false);
+		CharacterFormatApplier.ung(field.CharacterFormat, this.Context().Target());
+		string switches = field.ConvertSwitchesToString();
+		string fieldName = this.GetMergeFieldName(field);
+		string fieldValue = this.GetFieldValue(field, fieldName);
+		string text;
+		if (field.Type != FieldType.FieldHyperlink && !string.IsNullOrEmpty(field.Code))
+		{
+			text = field.Code;
+		}
+		else
+		{
+			text = this.scw(field, fieldName, fieldValue, switches);
+		}
+		if (field.Type == FieldType.FieldIndexEntry)
+		{
+			this.Context().__n4e07408562bedb8b60ce05c1(text);
+			return;
+		}
+		if (field.Type == FieldType.FieldTOCEntry)
+		{
+			this.WriteFieldBegin(text);
+			return;
+		}
+		bool addSpace = field.Type == FieldType.FieldMergeField || field.Type == FieldType.FieldNext;
+		this.Context().__n5feceb66ffc86f38d952786c(text, field, addSpace);
+		if (!addSpace)
+		{
+			return;
+		}
+		MergeField mergeField = field as MergeField;
+		if (mergeField != null && mergeField.TextItems.Count > 0)
+		{
+			TextRange textRange = null;
+			int num = 0;
+			int count = mergeField.TextItems.Count;
+			while (num < count)
+			{
+				textRange = (mergeField.TextItems[num] as TextRange);
+				CharacterFormatApplier.ung(textRange.CharacterFormat, this.Context().Target());
+				this.Context().__n5feceb66ffc86f38d952786c(textRange.Text);
+				num++;
+			}
+		}
+		else
+		{
+			CharacterFormatApplier.ung(field.CharacterFormat, this.Context().Target());
+			this.Context().InsertText(fieldValue);
+		}
+		this.Context().IsEmpty();
+		if (this.fieldStack.Count > 0)
+		{
+			this.fieldStack.Pop();
+		}
+	}
+
+	private void ProcessOleField(Field field)
+	{
+		DocOleObject docOleObject = field.Owner as DocOleObject;
+		if (docOleObject == null)
+		{
+			return;
+		}
+		int embedStoreID = 0;
+		if (int.TryParse(docOleObject.OleStorageName, out embedStoreID))
+		{
+			this.Context().Target().ees(embedStoreID);
+			this.Context().Target().efb(true);
+		}
+		else
+		{
+			this.Context().Target().efb(true);
+		}
+	}
+
+	private void WriteMergeFieldText(ITextRange textRange)
+	{
+		bool found = this.Context().Target().egg();
+		this.Context().Target().ego(true);
+		MergeField mergeField = textRange as MergeField;
+		if (mergeField.TextBefore != null && mergeField.TextBefore != "")
+		{
+			this.Context().__n5feceb66ffc86f38d952786c(mergeField.TextBefore);
+		}
+		this.Context().__n5feceb66ffc86f38d952786c(mergeField.Text);
+		if (mergeField.TextAfter != null && mergeField.TextAfter != "")
+		{
+			this.Context().__n5feceb66ffc86f38d952786c(mergeField.TextAfter);
+		}
+		this.Context().Target().ego(found);
+	}
+
+	private void ProcessMergeFieldRange(ITextRange textRange)
+	{
+		bool found = this.Context().Target().egg();
+		this.Context().Target().ego(true);
+		MergeField mergeField = textRange as MergeField;
+		if (mergeField.TextBefore != null && mergeField.TextBefore != "")
+		{
+			this.Context().__n5feceb66ffc86f38d952786c(mergeField.TextBefore);
+		}
+		try
+		{
+			mergeField.Text = mergeField.dfe();
+			this.Context().__n5feceb66ffc86f38d952786c(mergeField.Text);
+		}
+		catch
+		{
+			this.Context().__n5feceb66ffc86f38d952786c(mergeField.Text);
+		}
+		if (mergeField.TextAfter != null && mergeField.TextAfter != "")
+		{
+			this.Context().__n5feceb66ffc86f38d952786c(mergeField.TextAfter);
+		}
+		this.Context().Target().ego(found);
+	}
+
+	private void ProcessFormField(FormField formField)
+	{
+		this.fieldStack.Push(formField);
+		FormFieldData formFieldData = null;
+		if (formField.HasFFData)
+		{
+			formFieldData = new FormFieldData(formField.Type);
+			FormFieldFiller.unv(formFieldData, formField);
+		}
+		string text = FieldTypeNames.edy(formField.Type);
+		CharacterFormatApplier.ung(formField.CharacterFormat, this.Context().Target());
+		string value = formField.ConvertSwitchesToString();
+		if (formField.Value != null && formField.Value.Length > 0)
+		{
+			string text2 = text;
+			text = string.Concat(new string[]
+			{
+				text2,
+				ClipboardData.b("", 8),
+				formField.Value,
+				ClipboardData.b("", 8),
+				value
+			});
+		}
+		text = ClipboardData.b("", 8) + text + ClipboardData.b("", 8);
+		this.Context().__n5feceb66ffc86f38d952786c(text, formFieldData);
+		if (formFieldData != null && formField.FormFieldType == FormFieldType.TextInput)
+		{
+			TextRange textRange = (formField as TextFormField).TextRange;
+			if ((textRange.Text.Length == 0 || textRange.Text == ClipboardData.b("", 8)) && formFieldData.qxt().Length > 0)
+			{
+				textRange.Text = formFieldData.qxt();
+			}
+		}
+	}
+
+	private void ProcessTable(ITable table)
+	{
+		this.Context().__n4e07408562bedb8b60ce05c1().mfu().vgs();
+		if (table != null)
+		{
+			if (!string.IsNullOrEmpty((table as Table).TableStyleName))
+			{
+				(table as Table).bhn();
+			}
+			int rowCount = table.Rows.Count;
+			for (int i = 0; i < rowCount; i++)
+			{
+				this.bookmarkId++;
+				TableRow row = table.Rows[i];
+				int count = row.Cells.Count;
+				for (int j = 0; j < count; j++)
+				{
+					TableCell tableCell = row.Cells[j];
+					this.Context().Target().eel().vgs();
+					this.Context().__n4e07408562bedb8b60ce05c1().mgi(this.bookmarkId);
+					this.WriteRegionItems(tableCell.ChildObjects, true);
+					CharacterFormatApplier.ung(tableCell.CharacterFormat, this.Context().Target());
+					this.WriteBookmark(tableCell.CharacterFormat.CharStyleName, false);
+					this.Context().__n4e07408562bedb8b60ce05c1().mgi(this.bookmarkId);
+					this.Context().__n6b86b273ff34fce19d6b804e(this.bookmarkId);
+				}
+				if (this.bookmarkId == 1)
+				{
+					this.Context().__n4e07408562bedb8b60ce05c1().mid(true);
+					this.Context().__n4e07408562bedb8b60ce05c1().mfx(true);
+					this.Context().__n4e07408562bedb8b60ce05c1().mgi(this.bookmarkId);
+				}
+				else
+				{
+					this.Context().__n4e07408562bedb8b60ce05c1().mid(true);
+					this.Context().__n4e07408562bedb8b60ce05c1().mgi(this.bookmarkId);
+					this.Context().__n4e07408562bedb8b60ce05c1().mga(true);
+					this.Context().__n4e07408562bedb8b60ce05c1().mfw(true);
+				}
+				this.ProcessRow(this.Context(), row, table);
+				this.Context().__n5feceb66ffc86f38d952786c(this.bookmarkId, count);
+				this.FlushTextBuffer();
+				this.bookmarkNames.Clear();
+				this.bookmarkId--;
+			}
+		}
+		this.Context().__n4e07408562bedb8b60ce05c1().mfu().vgs();
+		this.Context().__n4b227777d4dd1fc61c6f884f().eel().vgs();
+		this.Context().Target().eel().vgs();
+	}
+
+	private void FlushTextBuffer()
+	{
+		for (int i = 0; i < this.associatedStrings.Count; i++)
+		{
+			this.Context().__n6b86b273ff34fce19d6b804e(this.associatedStrings[i]);
+		}
+		this.associatedStrings.Clear();
+	}
+
+	private void ProcessRow(IDocumentEditor editor, TableRow row, ITable table)
+	{
+		if (row.RowFormat.Sprms != null && !row.RowFormat.HasInvalidSprms)
+		{
+			RowFormatApplier.unn(this.Context().__n4e07408562bedb8b60ce05c1(), row.RowFormat);
+			CharacterFormatApplier.ung(row.CharacterFormat, editor.Target());
+			return;
+		}
+		this.WriteTableRow(this.Context(), row, table, row.RowFormat.RowDescriptor != null);
+		editor.__n4e07408562bedb8b60ce05c1().mgi(this.bookmarkId);
+	}
+
+	private void ProcessPicture(IPicture picture)
+	{
+		DocPicture docPicture = picture as DocPicture;
+		docPicture.IsHeaderPicture = this.Context() is HeaderFooterDocument || this.Context() is HeaderTextBoxWriter;
+		int num = (int)Math.Round((double)(picture.Height * 20f));
+		int num2 = (int)Math.Round((double)(picture.Width * 20f));
+		if (docPicture.TextWrappingStyle == TextWrappingStyle.Inline && (docPicture.ShapeBase == null || docPicture.ShapeBase.lnk().hoj() == TextWrappingStyle.Inline))
+		{
+			this.WritePicture(docPicture, num, num2);
+		}
+		else
+		{
+			this.WritePicture2(docPicture, num, num2);
+		}
+	}
+
+	private void WritePicture2(DocPicture picture, int height, int width)
+	{
+		this.WriteParagraphBase(picture);
+		int num = (int)Math.Round((double)(picture.VerticalPosition * 20f));
+		int num2 = (int)Math.Round((double)(picture.HorizontalPosition * 20f));
+		PictureFormat pictureFormat = new PictureFormat();
+		pictureFormat.hoh(picture.HorizontalOrigin);
+		pictureFormat.hoh(picture.VerticalOrigin);
+		pictureFormat.hny(num2);
+		pictureFormat.hoa(num);
+		pictureFormat.hop((int)((float)width / 100f * picture.WidthScale));
+		pictureFormat.hon((int)((float)height / 100f * picture.HeightScale));
+		pictureFormat.hoh(picture.TextWrappingType);
+		if (picture.TextWrappingStyle == TextWrappingStyle.Behind)
+		{
+			pictureFormat.hon(true);
+		}
+		else
+		{
+			pictureFormat.hon(picture.IsUnderText);
+		}
+		if (picture.TextWrappingStyle == TextWrappingStyle.Inline && picture.ShapeBase != null && picture.ShapeBase.lnk().hoj() != TextWrappingStyle.Inline)
+		{
+			pictureFormat.hoh(picture.ShapeBase.lnk().hoj());
+		}
+		else
+		{
+			pictureFormat.hoh(picture.TextWrappingStyle);
+		}
+		pictureFormat.SetHorizontalAlignment(picture.HorizontalAlignment);
+		pictureFormat.SetVerticalAlignment(picture.VerticalAlignment);
+		pictureFormat.hnw(picture.ShapeId);
+		pictureFormat.hoh(0);
+		pictureFormat.SetPictureName(picture.AlternativeText);
+		this.Context().__n5feceb66ffc86f38d952786c(picture, pictureFormat);
+		if (picture.EmbedBody != null)
+		{
+			this.WriteBodyItems(picture.EmbedBody, pictureFormat.hnv());
+		}
+	}
+}

@@ -1,0 +1,363 @@
+using System;
+using System.Collections.Generic;
+using WelriTec;
+using WelriTec.Core.Biff_Records;
+using WelriTec.Documents;
+using WelriTec.Formatting;
+using WelriTec.Interface;
+
+internal sealed partial class DocumentExporter
+{
+    private void AssignListPictureBullets()
+    {
+        foreach (ListStyle listStyle in document.ListStyles)
+        {
+            if (listStyle == null || listStyle.Levels == null)
+            {
+                return;
+            }
+
+            int num = listStyle.Levels.Count;
+            for (int i = 0; i < num; i++)
+            {
+                ListLevel listLevel = listStyle.Levels[i];
+                if (listLevel == null || listLevel.PicBullet == null)
+                {
+                    continue;
+                }
+
+                Pictures().Add(listLevel.PicBullet);
+                // The bullet was just appended, so its index is the last one in the list. For
+                // example, the third picture gets index 2.
+                int item = Pictures().Count - 1;
+                listLevel.CharacterFormat.ListPictureIndex = item;
+                listLevel.CharacterFormat.ListHasPicture = true;
+            }
+        }
+    }
+
+    private void ClearListFormat(ListFormat listFormat)
+    {
+    }
+
+    private void WriteParagraphFormat(IParagraph paragraph)
+    {
+        sdr(paragraph.ListFormat, (IDocumentEditor)(Context() as ChunkWriter));
+        SprmWriter.WriteParagraphProperties(Context().__n4e07408562bedb8b60ce05c1(), paragraph.Format, paragraph as Paragraph);
+        Context().__n4b227777d4dd1fc61c6f884f().eel().vgs();
+        WriteBookmark(paragraph.BreakCharacterFormat.CharStyleName, true);
+        CharacterFormatApplier.ung(paragraph.BreakCharacterFormat, Context().__n4b227777d4dd1fc61c6f884f());
+        WriteListLevelOfParagraph(Context(), paragraph);
+    }
+
+    private void WriteListLevelOfParagraph(IDocumentEditor editor, IParagraph paragraph)
+    {
+        string styleName = paragraph.StyleName;
+        if (string.IsNullOrEmpty(styleName))
+        {
+            // A paragraph with no style name is written against style index 0.
+            editor.__n5feceb66ffc86f38d952786c(0);
+            return;
+        }
+
+        int styleIndex = editor.__n5feceb66ffc86f38d952786c().nhc(styleName, false);
+        // A name that is not in the style sheet leaves the current style index unchanged.
+        if (styleIndex > -1)
+        {
+            editor.__n5feceb66ffc86f38d952786c(styleIndex);
+        }
+    }
+
+    private void WriteTableRow(IDocumentEditor editor, TableRow row, ITable table, bool reuseDescriptor)
+    {
+        CharPosition position = null;
+        if (reuseDescriptor)
+        {
+            // When the descriptor is reused, it is not rebuilt from the row or section, and only
+            // the width, spacing and borders below are applied to it again.
+            position = row.RowFormat.RowDescriptor;
+        }
+        else
+        {
+            row.RowFormat.qm();
+            // The row descriptor is sized by the number of cells in the row.
+            position = (editor as ChunkWriter).CharPositionAt(row.Cells.Count);
+            RowFormatApplier.unn(position, row);
+            RowFormatApplier.unn(position, row, section);
+        }
+
+        if (table is Table)
+        {
+            Table docTable = table as Table;
+            position.ebr(docTable.PreferredTableWidth.bij());
+            FtsWidth widthType = docTable.PreferredTableWidth.bij();
+            switch (widthType)
+            {
+                case FtsWidth.None:
+                // An automatic or unset width sets the auto flag and stores a width of 0.
+                case FtsWidth.Auto:
+                    position.ebr(true);
+                    position.ebs((short)0);
+                    break;
+
+                case FtsWidth.Percentage:
+                    // Percentage widths are stored in fiftieths of a percent, so 100% becomes
+                    // 5000.
+                    position.ebs((short)(docTable.PreferredTableWidth.bih() * 50f));
+                    break;
+
+                case FtsWidth.Point:
+                    position.ebs((short)docTable.PreferredTableWidth.bih());
+                    break;
+            }
+        }
+
+        position.ebp((int)table.TableFormat.CellSpacing);
+        StyleSet borderSet = (editor as ChunkWriter).NewRevisionMarker();
+        CollectRowSprms(editor.__n4e07408562bedb8b60ce05c1(), row.RowFormat);
+
+        // Borders come from the row. If the row has none, they come from the table format, and if
+        // that also has none, from the table's Docx format when it has one.
+        RowFormat rowFormat = row.RowFormat.Borders.NoBorder ? table.TableFormat : row.RowFormat;
+        if (table is Table && rowFormat.Borders.NoBorder && (table as Table).DocxTableFormat.HasFormat)
+        {
+            rowFormat = (table as Table).DocxTableFormat.Format;
+        }
+
+        RowFormatApplier.unn(borderSet, rowFormat);
+        editor.__n4e07408562bedb8b60ce05c1().Borders(borderSet);
+        editor.__n4e07408562bedb8b60ce05c1().CellBorders(borderSet);
+        editor.__n4e07408562bedb8b60ce05c1().Outline(position);
+
+        // The row's revision state is copied onto its character format so that the call at the end
+        // of the method writes it.
+        if (row.IsDeleteRevision)
+        {
+            row.CharacterFormat.IsDeleteRevision = true;
+        }
+
+        if (row.IsInsertRevision)
+        {
+            row.CharacterFormat.IsInsertRevision = true;
+        }
+
+        SprmWriter.WriteRowProperties(editor.__n4e07408562bedb8b60ce05c1(), row);
+        CharacterFormatApplier.ung(row.CharacterFormat, editor.Target());
+    }
+
+    private void CollectRowSprms(ParagraphProperties2 properties, RowFormat rowFormat)
+    {
+        // This single sprm is carried over only when the row's own sprm set contains it.
+        if (rowFormat.Sprms != null && rowFormat.Sprms.vgr(29801))
+        {
+            properties.Sprms().Add(rowFormat.Sprms[29801]);
+        }
+    }
+
+    private void WriteStyles(IDocumentHost host)
+    {
+        IParentNode styleSheet = ((IDocumentEditor)host).__n5feceb66ffc86f38d952786c();
+        // The default paragraph style is applied before any slots are allocated.
+        ApplyDefaultParagraphStyle();
+        List<string> names = new List<string>();
+        List<int> styleDocIds = new List<int>();
+        Style style = null;
+        int count = document.Styles.Count;
+
+        for (int i = 0; i < count; i++)
+        {
+            style = document.Styles[i] as Style;
+            ParagraphStyle paragraphStyle = style as ParagraphStyle;
+            CharacterStyle2 characterStyle = style as CharacterStyle2;
+            bool isCharacterStyle = style.StyleType == StyleType.CharacterStyle;
+            int styleIndex;
+            SectionInfo entry;
+
+            // A blank name or a repeated name gets -1 and so always receives a new slot. The name
+            // is still recorded, so a third copy is treated the same way.
+            if (style.Name.Trim().Length <= 0 || names.Contains(style.Name))
+            {
+                styleIndex = -1;
+            }
+            else
+            {
+                styleIndex = styleSheet.nhd(style.Name, isCharacterStyle);
+            }
+
+            names.Add(style.Name);
+
+            int docId = style.StyleDocId;
+            // Documents with built-in ids 1 to 9, 105 or 107 take fixed slots rather than the next
+            // free one. The styleDocIds list ensures each id claims its slot only once, so a later
+            // style with the same id falls through to normal allocation.
+            bool isFixedStyle = (docId > 0 && docId < 10) || docId == 105 || docId == 107;
+
+            if (isFixedStyle && !styleDocIds.Contains(docId))
+            {
+                entry = new SectionInfo(styleSheet, style.Name);
+                entry.ec(docId);
+                // Ids 1 to 9 map to the slot with the same number. Id 105 maps to slot 11 and id
+                // 107 to slot 12.
+                if (docId > 0 && docId < 10)
+                {
+                    styleSheet.nhb(entry.ef());
+                    styleSheet.nhb(entry.ef(), entry);
+                }
+                else if (docId == 105)
+                {
+                    styleSheet.nhb(11);
+                    styleSheet.nhb(11, entry);
+                }
+                else if (docId == 107)
+                {
+                    styleSheet.nhb(12);
+                    styleSheet.nhb(12, entry);
+                }
+
+                styleDocIds.Add(docId);
+            }
+            else if (styleIndex >= 0)
+            {
+                entry = styleSheet.nhd(styleIndex);
+            }
+            else
+            {
+                styleIndex = styleSheet.nhb();
+                // Slots 13 and 14 are reserved. Each is filled with the document's own name for it
+                // when one is set, and otherwise with the default entry, before this style is
+                // placed after them.
+                if (styleIndex == 13)
+                {
+                    if (document.Styles.FixedIndex13HasStyle
+                        && document.Styles.FixedIndex13StyleName != null
+                        && document.Styles.FixedIndex13StyleName != string.Empty)
+                    {
+                        entry = styleSheet.nhb(document.Styles.FixedIndex13StyleName, isCharacterStyle);
+                        entry.ec(docId);
+                    }
+                    else
+                    {
+                        entry = SectionInfo.dr;
+                        styleSheet.nhb(13, entry);
+                        styleIndex = styleSheet.nhb();
+                        if (document.Styles.FixedIndex14HasStyle
+                            && document.Styles.FixedIndex14StyleName != null
+                            && document.Styles.FixedIndex14StyleName != string.Empty)
+                        {
+                            continue;
+                        }
+
+                        entry = SectionInfo.dr;
+                        styleSheet.nhb(14, entry);
+                        styleIndex = styleSheet.nhb();
+                        entry = styleSheet.nhb(style.Name, isCharacterStyle);
+                        entry.ec(docId);
+                        entry.ec(style.StyleId);
+                    }
+                }
+                else if (styleIndex == 14)
+                {
+                    if (document.Styles.FixedIndex14HasStyle
+                        && document.Styles.FixedIndex14StyleName != null
+                        && document.Styles.FixedIndex14StyleName != string.Empty)
+                    {
+                        entry = styleSheet.nhb(document.Styles.FixedIndex14StyleName, isCharacterStyle);
+                        entry.ec(docId);
+                        if (document.Styles.FixedIndex14StyleName != style.Name)
+                        {
+                            // Slot 14 has just been given to the reserved style name rather than
+                            // this style, so stepping the counter back makes the next pass handle
+                            // this same style again, now landing in an ordinary slot.
+                            i--;
+                        }
+                    }
+                    else
+                    {
+                        entry = SectionInfo.dr;
+                        styleSheet.nhb(14, entry);
+                        styleIndex = styleSheet.nhb();
+                        entry = styleSheet.nhb(style.Name, isCharacterStyle);
+                        entry.ec(docId);
+                        entry.ec(style.StyleId);
+                    }
+                }
+                else
+                {
+                    styleIndex = styleSheet.nhb();
+                    entry = styleSheet.nhb(style.Name, isCharacterStyle);
+                    entry.ec(docId);
+                    entry.ec(style.StyleId);
+                }
+            }
+
+            if (paragraphStyle != null)
+            {
+                WriteListLevelOfParagraph((IDocumentEditor)host, paragraphStyle);
+                SprmWriter.WriteParagraphProperties(entry.ek(), paragraphStyle.ParagraphFormat, (Paragraph)null);
+                entry.ec(paragraphStyle.StyleId);
+            }
+
+            // Key 68 or sprm 19023 on the style's character format causes sprm 19023 to be added
+            // to the entry's character properties before the format is applied.
+            if (style.CharacterFormat.HasKey(68)
+                || (style.CharacterFormat.Sprms != null && style.CharacterFormat.Sprms[19023] != null))
+            {
+                entry.ej().eel().vgn(19023);
+            }
+
+            CharacterFormatApplier.ung(style.CharacterFormat, entry.ej());
+            entry.ei(style.IsPrimaryStyle);
+            entry.ec(style.IsSemiHidden);
+            entry.ef(style.UnhideWhenUsed);
+            entry.ec(style.TypeCode);
+
+            if (style.TableStyleData != null && style.TypeCode == WordStyleType.TableStyle)
+            {
+                // The raw table style data is copied into a new buffer of the same length. This
+                // keeps the entry from sharing the style's array.
+                entry.ec(new byte[style.TableStyleData.Length]);
+                Buffer.BlockCopy(style.TableStyleData, 0, entry.eb(), 0, style.TableStyleData.Length);
+            }
+
+            // Only the first character style with a given name is recorded, together with the slot
+            // it received.
+            if (characterStyle != null && !bookmarkIds.ContainsKey(style.Name))
+            {
+                bookmarkIds.Add(style.Name, styleIndex);
+            }
+        }
+
+        int styleCount = document.Styles.Count;
+        // Base, next and linked styles are resolved in a second pass so that a style may refer to
+        // one that appears later in the list. By then every name already has a slot.
+        for (int j = 0; j < styleCount; j++)
+        {
+            style = document.Styles[j] as Style;
+            if (string.IsNullOrEmpty(style.Name))
+            {
+                continue;
+            }
+
+            bool isCharStyle = style.StyleType == StyleType.CharacterStyle;
+            int ownIndex = styleSheet.nhd(style.Name, isCharStyle);
+
+            if (style.BaseStyle != null)
+            {
+                int baseIndex = styleSheet.nhd(style.BaseStyle.Name, isCharStyle);
+                styleSheet.nhd(ownIndex).ef(baseIndex);
+            }
+
+            if (style.NextStyle != null)
+            {
+                int nextIndex = styleSheet.nhd(style.NextStyle, isCharStyle);
+                styleSheet.nhd(ownIndex).ei(nextIndex);
+            }
+
+            if (!string.IsNullOrEmpty(style.LinkStyle))
+            {
+                int linkIndex = styleSheet.nhc(style.LinkStyle);
+                styleSheet.nhd(ownIndex).eh(linkIndex);
+            }
+        }
+    }
+}

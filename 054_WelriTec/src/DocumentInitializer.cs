@@ -1,0 +1,10 @@
+internal class DocumentInitializer
+{
+	private DocumentInitializer()
+	{
+	}
+
+	internal static void ApplyDefaults(DocumentModel model, LoadContext context)
+	{
+	}
+}

@@ -1,0 +1,5 @@
+internal enum DocumentOperation
+{
+	Operation0 = 0,
+	Operation1 = 0x1
+}

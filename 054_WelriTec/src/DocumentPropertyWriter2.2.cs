@@ -1,0 +1,203 @@
+using System;
+using System.Text;
+using WelriTec;
+
+internal class DocumentPropertyWriter2
+{
+	private DocumentPropertyWriter2() {}
+
+	internal static void WriteDocumentProperties(Document document, ContentWriter writer, bool normalize)
+	{
+		WriteBuiltinProperties(document.BuiltinDocumentProperties, writer, normalize);
+		WriteCustomProperties(document.CustomDocumentProperties, writer, normalize);
+	}
+
+	private static void WriteBuiltinProperties(BuiltinDocumentProperties properties, ContentWriter writer, bool normalize)
+	{
+		string tagName = BookmarkStart.b("",18);
+		writer.jha(tagName);
+		WriteTextProperty(writer,tagName,properties.Title,normalize);
+		WriteTextProperty(writer,tagName,properties.Subject,normalize);
+		WriteTextProperty(writer,tagName,properties.Author,normalize);
+		WriteTextProperty(writer,tagName,properties.Keywords,normalize);
+		WriteTextProperty(writer,tagName,properties.Comments,normalize);
+		WriteTextProperty(writer,tagName,properties.LastAuthor,normalize);
+		writer.jhh(tagName,properties.RevisionNumber);
+		writer.jgx(tagName,properties.LastPrinted);
+		writer.jgx(tagName,properties.CreateDate);
+		writer.jgx(tagName,properties.LastSaveDate);
+		writer.jhi(tagName,properties.PageCount);
+		writer.jhi(tagName,properties.WordCount);
+		writer.jhi(tagName,properties.CharCount);
+		WriteTextProperty(writer,tagName,properties.Category,normalize);
+		WriteTextProperty(writer,tagName,properties.Manager,normalize);
+		WriteTextProperty(writer,tagName,properties.Company,normalize);
+		if (properties.BytesCount > 0)
+		{
+			writer.jhi(tagName,properties.BytesCount);
+		}
+		writer.jhi(tagName,properties.LinesCount);
+		writer.jhi(tagName,properties.ParagraphCount);
+		writer.jhb();
+	}
+
+	private static void WriteTextProperty(ContentWriter writer, string tagName, string value, bool normalize)
+	{
+		writer.jgy(tagName,PrepareText(value,normalize));
+	}
+
+	private static string PrepareText(string text, bool normalize)
+	{
+		if (!normalize)
+		{
+			return text;
+		}
+		return 
+			text.Replace(BookmarkStart.b("",5),BookmarkStart.b("",5));
+	}
+
+	private static void WriteCustomProperties(CustomDocumentProperties properties, ContentWriter writer, bool normalize)
+	{
+		if (!HasWritableProperties(properties))
+		{
+			return;
+		}
+		writer.jha(BookmarkStart.b("",14));
+		int num = 0;
+		int count = properties.Count;
+		while (num < count)
+		{
+			DocumentProperty property = properties[num];
+			if (IsSerializable(property))
+			{
+				WriteCustomProperty(property,writer,normalize);
+			}
+			num++;
+		}
+		writer.jhb();
+	}
+
+	private static void WriteCustomProperty(DocumentProperty property, ContentWriter writer, bool normalize)
+	{
+		PropertyValueType valueType = property.ValueType;
+		writer.jha(EncodeName(property.Name));
+		switch (valueType)
+		{
+		case PropertyValueType.String:
+			writer.jhf(BookmarkStart.b("",2),BookmarkStart.b("",2));
+			writer.WriteStringValue(BookmarkStart.b("",2),property.LinkSource);
+			writer.jhh(PrepareText(property.ToString(),normalize));
+			break;
+		case PropertyValueType.Boolean:
+			writer.jhf(BookmarkStart.b("",2),BookmarkStart.b("",2));
+			writer.jhh(property.ToBool()?BookmarkStart.b("",2):BookmarkStart.b("",2));
+			break;
+		case PropertyValueType.Date:
+			writer.jhf(BookmarkStart.b("",2),BookmarkStart.b("",2));
+			writer.jhh(
+				ValueConverter2.FormatDateLong(property.ToDateTime()));
+			break;
+		case PropertyValueType.Double:
+			writer.jhf(BookmarkStart.b("",2),BookmarkStart.b("",2));
+			writer.jhh(
+				ValueConverter2.FormatDoubleInvariant(property.ToDouble()));
+			break;
+		case PropertyValueType.Float:
+		case PropertyValueType.Int:
+			writer.jhf(BookmarkStart.b("",2),BookmarkStart.b("",2));
+			writer.jhh(property.ToString());
+			break;
+		default:
+			throw new InvalidOperationException(BookmarkStart.b("",2));
+		}
+		writer.jhb();
+	}
+
+	private static string EncodeName(string name)
+	{
+		StringBuilder stringBuilder = new StringBuilder(BookmarkStart.b("",2));
+		int num = 0;
+		while (true)
+		{
+			int length = name.Length;
+			while (num >= length)
+			{
+				return stringBuilder.ToString();
+			}
+			char c = name[num];
+			if (char.IsLetter(c) || c == '_' || c == '-')
+			{
+				stringBuilder.Append(c);
+			}
+			else
+			{
+				stringBuilder.Append(BookmarkStart.b("",2));
+				stringBuilder.Append(
+					ValueConverter2.FormatIntegerPadEight((int)c));
+				stringBuilder.Append('_');
+			}
+			num++;
+		}
+	}
+
+	internal static bool HasWritableProperties(CustomDocumentProperties properties)
+	{
+		if (properties == null)
+		{
+			return false;
+		}
+		int num = 0;
+		int count = properties.Count;
+		while (true)
+		{
+			while (!(num >= count))
+			{
+				DocumentProperty property = properties[num];
+				if (!IsSerializable(property))
+				{
+					num++;
+					continue;
+				}
+				return true;
+			}
+			return false;
+		}
+	}
+
+	internal static bool IsSerializable(DocumentProperty property)
+	{
+		if (property.Name.StartsWith(BookmarkStart.b("",4)))
+		{
+			return false;
+		}
+		return IsSupportedType(property.ValueType);
+	}
+
+	private static bool IsSupportedType(PropertyValueType valueType)
+	{
+		switch (valueType)
+		{
+		case PropertyValueType.Boolean:
+		case PropertyValueType.Date:
+		case PropertyValueType.Float:
+		case PropertyValueType.Double:
+		case PropertyValueType.Int:
+		case PropertyValueType.String:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	internal static void WriteLinkTargets(DocumentSettings settings, ContentWriter writer, string target)
+	{
+		if (StringHelper.nns(settings.languageTag))
+		{
+			writer.WriteProperties(BookmarkStart.b("",8),new object[] {BookmarkStart.b("",8),target,BookmarkStart.b("",8),settings.languageTag});
+		}
+		if (StringHelper.nns(settings.fontFamily))
+		{
+			writer.WriteProperties(BookmarkStart.b("",8),new object[] {BookmarkStart.b("",8),target,BookmarkStart.b("",8),settings.fontFamily});
+		}
+	}
+}

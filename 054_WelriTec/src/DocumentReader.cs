@@ -1,0 +1,675 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+using System.Text;
+using System.IO;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Formatting;
+using WelriTec.Fields;
+using System.Globalization;
+
+internal class DocumentReader : ContentReaderBase
+{
+    internal bool isMarked;
+    private readonly StringBuilder _buffer = new StringBuilder();
+    private Stack<byte[]> _hexStringStack;
+    private readonly Stack _fieldState = new Stack();
+    private bool _dontPushChild;
+    private int _fieldDepth;
+    private Document _document;
+    private Paragraph _paragraph;
+    private Stack<Field> _fields = new Stack<Field>();
+    internal DocumentReader(Stream input)
+        : base(input)
+    {
+    }
+    internal DocumentReader(Document document)
+    {
+        _document = document;
+    }
+    internal DocumentReader(string str, Hashtable symTable)
+        : base(str, symTable)
+    {
+    }
+    #region Methods
+    public override void Parse()
+    {
+
+    }
+    internal void Finish()
+    {
+        base.jht();
+    }
+    internal virtual bool IsSupported
+    {
+        get { throw new InvalidOperationException(RTFHelper.NotSupportedError); }
+    }
+    #endregion
+
+    #region Parse Values
+    internal string ReadText()
+    {
+        return jhm(RTFHelper.Text, (string)null);
+    }
+    internal string ReadValue()
+    {
+        return jhm(RTFHelper.Gr, (string)null);
+    }
+    internal int ReadInt()
+    {
+        string str = ReadValue();
+        if (Utilities.IsNonEmptyString(str))
+        {
+            return NumberParser.adfn(str);
+        }
+        return 0;
+    }
+    internal long ReadLong()
+    {
+        string str = ReadValue();
+        if (Utilities.IsNonEmptyString(str))
+        {
+            return long.Parse(str, NumberStyles.Integer, CultureInfo.InvariantCulture);
+        }
+        return 0;
+    }
+    internal bool ReadBool()
+    {
+        string str = ReadValue();
+        if (Utilities.IsNonEmptyString(str))
+        {
+            return IsOnValue(str);
+        }
+        return true;
+    }
+    internal AttrValue ReadOnOff()
+    {
+        string str = ReadValue();
+        if (Utilities.IsNonEmptyString(str))
+        {
+            return AttrValue.pxr(IsOnValue(str));
+        }
+        return AttrValue.pxo;
+    }
+    internal bool ReadToggle(bool defaultValue)
+    {
+        string str = jhx();
+        if (str != null)
+        {
+            if (str == RTFHelper.True || str == RTFHelper.One)
+                return true;
+            if (str == RTFHelper.False || str == RTFHelper.Zero)
+                return false;
+        }
+        return defaultValue;
+    }
+
+    internal char ParseSymbol(CharacterFormat charFormat)
+    {
+        char c = '\xF0FF';
+        string fontName = RTFHelper.Symbol;
+        while (jhw())
+        {
+            string name = jhl();
+            if (name == null)
+                continue;
+            if (name == RTFHelper.F)
+            {
+                fontName = jhn();
+                continue;
+            }
+            if (name == RTFHelper.Char)
+            {
+                c = (char)MeasureConverter.din(jhn());
+            }
+        }
+
+        charFormat.FontName = fontName;
+        return c;
+    }
+
+    internal Border ParseBorderValue(Border aBorder)
+    {
+        return ParseBorderValue(true, aBorder);
+    }
+    internal Border ReadShadowBorder(Border aBorder)
+    {
+        return ParseBorderValue(false, aBorder);
+    }
+    private Border ParseBorderValue(bool addBottomBorderValue, Border aBorder)
+    {
+        bool hasSpaceToken = false;
+        bool zeroSize = false;
+        float tempBorderWidthFloatValue;
+        float tempBorderSpaceValue;
+        float tempBorderSizeFloatValue;
+        while (jhw())
+        {
+            string name = jhl();
+            if (name == null)
+                continue;
+            switch (name)
+            {
+                case RTFHelper.Brdrs:
+                    aBorder.BorderType = ReadBorderStyle();
+                    hasSpaceToken = jhn() == RTFHelper.Brsp;
+                    aBorder.IsChanged = true;
+                    break;
+                case RTFHelper.BrdrWidth:
+                    tempBorderWidthFloatValue = DecodeWidth(8.0f);
+                    if (tempBorderWidthFloatValue != float.MaxValue)
+                    {
+                        aBorder.LineWidth = tempBorderWidthFloatValue;
+                        aBorder.IsChanged = true;
+                    }
+                    break;
+                case RTFHelper.BrdrSp:
+                    tempBorderSpaceValue = DecodeWidth(1.0f);
+                    if (tempBorderSpaceValue != float.MaxValue)
+                    {
+                        aBorder.Space = tempBorderSpaceValue;
+                        aBorder.IsChanged = true;
+                    }
+                    break;
+                case RTFHelper.BrdrColor:
+                    aBorder.Color = MeasureConverter.dip(jhn());
+                    aBorder.IsChanged = true;
+                    break;
+                case RTFHelper.BrdrShadow:
+                    aBorder.Shadow = ReadShadowFlag();
+                    break;
+                case RTFHelper.BrdrTbl:
+                    break;
+                case RTFHelper.BrdrThemeColor:
+                    aBorder.ColorShemeName = jhn();
+                    break;
+                case RTFHelper.BrdrThemeShade:
+                    aBorder.ShadeTheme = jhn();
+                    break;
+                case RTFHelper.BrdrTint:
+                    break;
+                case RTFHelper.BrdrSz:
+                    tempBorderSizeFloatValue = DecodeWidth(20.0f);
+                    aBorder.LineWidth = tempBorderSizeFloatValue;
+                    zeroSize = jho() == 0;
+                    break;
+                default:
+                    break;
+            }
+        }
+        if (addBottomBorderValue && hasSpaceToken && !zeroSize)
+            return null;
+        return aBorder;
+    }
+
+
+
+    internal void ParseBorderValue(Border aBorder, bool addBottomBorderValue)
+    {
+        float tempBorderLineWidth, tempBorderSpaceValue;
+        while (jhw())
+        {
+            string name = jhl();
+            if (name == null)
+                continue;
+            switch (name)
+            {
+                case RTFHelper.Brdrs:
+                    aBorder.BorderType = ReadBorderStyle();
+                    jhn();
+                    break;
+                case RTFHelper.BrdrWidth:
+                    tempBorderLineWidth = DecodeWidth(8);
+                    if (tempBorderLineWidth != float.MaxValue)
+                        aBorder.LineWidth = tempBorderLineWidth;
+                    break;
+                case RTFHelper.BrdrSp:
+                    tempBorderSpaceValue = DecodeWidth(1);
+                    if (tempBorderSpaceValue != float.MaxValue)
+                        aBorder.Space = tempBorderSpaceValue;
+                    break;
+                case RTFHelper.BrdrColor:
+                    aBorder.Color = MeasureConverter.dip(jhn());
+                    break;
+                case RTFHelper.BrdrShadow:
+                    aBorder.Shadow = ReadShadowFlag();
+                    break;
+                case RTFHelper.BrdrTbl:
+                    break;
+                case RTFHelper.BrdrThemeColor:
+                    aBorder.ColorShemeName = jhn();
+                    break;
+                case RTFHelper.BrdrThemeShade:
+                    aBorder.ShadeTheme = jhn();
+                    break;
+                case RTFHelper.BrdrTint:
+                    break;
+                case RTFHelper.BrdrSz:
+                    jho();
+                    break;
+                default:
+                    break;
+            }
+        }
+    }
+
+    internal ColorBorder ReadShadingProperties()
+    {
+        ColorBorder shading = new ColorBorder();
+        while (jhw())
+        {
+            string name = jhl();
+            if (name == null)
+                continue;
+            switch (name)
+            {
+                case RTFHelper.ShdVal:
+                    shading.SetAttr(1, AttributeParser.jrj(jhn()));
+                    break;
+                case RTFHelper.ShdColor:
+                    shading.SetColor(MeasureConverter.dip(jhn()));
+                    break;
+                case RTFHelper.ShdFill:
+                    shading.adlv(MeasureConverter.dip(jhn()));
+                    break;
+                case RTFHelper.ShdThemeFill:
+                    shading.adlv(jhn());
+                    break;
+                case RTFHelper.ShdThemeFillShade:
+                    shading.adly(jhn());
+                    break;
+                case RTFHelper.ShdThemeColor:
+                    shading.SetColor(jhn());
+                    break;
+                case RTFHelper.ShdThemeFillTint:
+                    shading.adlx(jhn());
+                    break;
+                case RTFHelper.ShdThemeShade:
+                    shading.adlr(jhn());
+                    break;
+                case RTFHelper.ShdThemeTint:
+                    shading.adme(jhn());
+                    break;
+                default:
+                    break;
+            }
+        }
+        return shading;
+    }
+
+    internal int ReadPreferredWidthValue()
+    {
+        return ReadPreferredWidth().Value;
+    }
+    internal float ReadPointsValue()
+    {
+        return float.Parse(ReadPreferredWidth().Value.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture) / 20f;
+    }
+    internal float ReadLineWidth()
+    {
+        float lineWidth;
+        string value = jhm(RTFHelper.W, string.Empty);
+        string type = jhm(RTFHelper.Type, string.Empty);
+        if (type == RTFHelper.Pt)
+            lineWidth = float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
+        else
+            lineWidth = float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture) / 20f;
+        return lineWidth;
+    }
+
+    internal PreferredWidth2 ReadTableWidth()
+    {
+        int tableWidth = 0;
+        WidthType2 unitType = WidthType2.Auto;
+        bool isPercent = false;
+        while (jhw())
+        {
+            string name = jhl();
+            if (name == null)
+                continue;
+            if (name == RTFHelper.TblW)
+            {
+                isPercent = IsPercentage(jhn());
+                tableWidth = ParseTwips(jhn());
+                continue;
+            }
+            if (name == RTFHelper.TblWDef)
+            {
+                unitType = AttributeParser.jrh(jhn());
+            }
+        }
+        if (unitType == WidthType2.Percentage && !isPercent)
+        {
+            tableWidth /= 50;
+        }
+        return new PreferredWidth2(unitType, tableWidth);
+    }
+    internal PreferredWidth ReadPreferredWidth()
+    {
+        Int16 tableWidth = 0;
+        WidthType unitType = WidthType.Auto;
+        bool isPercent = false;
+        while (jhw())
+        {
+            string name = jhl();
+            if (name == null)
+                continue;
+            if (name == RTFHelper.TblW)
+            {
+                isPercent = IsPercentage(jhn());
+                tableWidth = (Int16)ParseTwips(jhn());
+                continue;
+            }
+            if (name == RTFHelper.TblWDef)
+            {
+                unitType = AttributeParser.jri(jhn());
+            }
+        }
+        if (unitType == WidthType.Percentage && !isPercent)
+        {
+            tableWidth /= 50;
+        }
+        return new PreferredWidth(unitType, tableWidth);
+
+    }
+    internal void ParseCellWidth(CellFormat cellFormat)
+    {
+        PreferredWidth2 preferredWidth = ReadTableWidth();
+        cellFormat.PreferredWidth = preferredWidth;
+        switch (preferredWidth.vqc())
+        {
+            case WidthType2.Auto:
+                cellFormat.WidthUnit = WidthType2.Auto;
+                cellFormat.CellWidth = 0f;
+                return;
+            case WidthType2.Undefined:
+                cellFormat.WidthUnit = WidthType2.Undefined;
+                cellFormat.CellWidth = 0f;
+                return;
+            case WidthType2.Percentage:
+                cellFormat.WidthUnit = WidthType2.Percentage;
+                cellFormat.CellScaling = preferredWidth.vqb() / 50.0f;
+                return;
+            case WidthType2.FixedValue:
+                cellFormat.WidthUnit = WidthType2.FixedValue;
+                cellFormat.CellWidth = (float)preferredWidth.vqb() / 20.0f;
+                return;
+        }
+
+    }
+    internal void ParseTableWidth(RowFormat rowFormat)
+    {
+        PreferredWidth2 preferredWidth = ReadTableWidth();
+        PreferredWidth2 rWidth = rowFormat.TablePreferredWidthInfo;
+        switch (preferredWidth.vqc())
+        {
+            case WidthType2.Auto:
+                rWidth.vqd(WidthType2.Auto);
+                rWidth.vqb(0f);
+                break;
+            case WidthType2.Undefined:
+                rWidth.vqd(WidthType2.Undefined);
+                rWidth.vqb(0f);
+                break;
+            case WidthType2.Percentage:
+                rWidth.vqd(WidthType2.Percentage);
+                rWidth.vqb(preferredWidth.vqb());
+                break;
+            case WidthType2.FixedValue:
+                rWidth.vqd(WidthType2.FixedValue);
+                rWidth.vqb(preferredWidth.vqb());
+                break;
+        }
+    }
+
+    internal int ReadLeftMargin()
+    {
+        return RoundOff(ParseMeasure(ReadValue(), MeasureUnit.HalfPoint));
+    }
+
+    internal int ReadRightMargin()
+    {
+        return RoundOff(ParseMeasure(ReadValue(), MeasureUnit.Twip));
+    }
+
+    internal double ParseMeasure(string str, MeasureUnit defaultUnit)
+    {
+        double result = 0d;
+        if (str != string.Empty)
+        {
+            double scaleFactor;
+            MeasureUnit unitType;
+
+            #region Parse Factor and Units
+            int val;
+            for (val = str.Length - 1; val >= 0; val--)
+            {
+                if (str[val] <= '9' && str[val] >= '0')
+                    break;
+            }
+            scaleFactor = NumberParser.adfm(str.Substring(0, val + 1));
+            unitType = ParseUnitType(
+                str.Substring(val + 1, str.Length - val - 1), defaultUnit);
+
+            #endregion
+            if (!Double.IsNaN(scaleFactor))
+            {
+                result = (float)ConvertMeasure(scaleFactor, unitType, defaultUnit);
+            }
+        }
+        return result;
+    }
+    internal int ParseTwips(string str)
+    {
+        if (IsPercentage(str))
+        {
+            return (int)NumberParser.adfp(str.Substring(0, str.Length - 1));
+        }
+        return NumberParser.adfn(str);
+    }
+    protected virtual BorderStyle ReadBorderStyle()
+    {
+        return BorderStyle.None;
+    }
+    private static bool IsPercentage(string str)
+    {
+        if (str.Length >= 1)
+        {
+            return str[str.Length - 1] == '%';
+        }
+        return false;
+    }
+    private static double ConvertMeasure(double value, MeasureUnit unitType, MeasureUnit targetUnit)
+    {
+        double scaleFactor = value;
+        if (unitType == targetUnit)
+            return scaleFactor;
+        switch (unitType)
+        {
+            case MeasureUnit.Pica:
+                scaleFactor *= 12.0;
+                break;
+            case MeasureUnit.Point:
+                break;
+            case MeasureUnit.Inch:
+                scaleFactor = UnitConverter2.abox(value);
+                break;
+            case MeasureUnit.Centimeter:
+                scaleFactor = UnitConverter2.aboz(value);
+                break;
+            case MeasureUnit.Millimeter:
+                scaleFactor = UnitConverter2.abpg(value);
+                break;
+            default:
+                throw new InvalidOperationException(RTFHelper.DefaultUnitTypeError);
+        }
+        scaleFactor *= GetConversionFactor(targetUnit);
+        return scaleFactor;
+    }
+    private static float GetConversionFactor(MeasureUnit unitType)
+    {
+        switch (unitType)
+        {
+            case MeasureUnit.HalfPoint:
+                return 2f;
+            case MeasureUnit.Twip:
+                return 20f;
+            default:
+                return 1f;
+        }
+    }
+    private static MeasureUnit ParseUnitType(string str, MeasureUnit defaultUnit)
+    {
+        switch (str)
+        {
+            case RTFHelper.UnitIn:
+                return MeasureUnit.Inch;
+            case RTFHelper.UnitPt:
+                return MeasureUnit.Point;
+            case RTFHelper.UnitCm:
+                return MeasureUnit.Centimeter;
+            case RTFHelper.UnitMm:
+                return MeasureUnit.Millimeter;
+            case RTFHelper.UnitPc:
+            case RTFHelper.UnitPi:
+                return MeasureUnit.Pica;
+            case "":
+                return defaultUnit;
+            default:
+                throw new ArgumentOutOfRangeException(string.Format("Not Supported...", str));
+        }
+    }
+    private static int RoundOff(double d)
+    {
+        return (int)Math.Round(d);
+    }
+
+
+    #endregion
+
+    #region Properties
+
+    internal StringBuilder TextBuffer
+    {
+        get { return _buffer; }
+    }
+    internal Stack FieldCharStack
+    {
+        get { return _fieldState; }
+    }
+    internal FieldCharType CurrentFieldCharType
+    {
+        get
+        {
+            if (_fieldState != null && _fieldState.Count > 0)
+                return (FieldCharType)_fieldState.Peek();
+            return FieldCharType.Unknown;
+        }
+    }
+
+    internal Stack<Field> FieldStack
+    {
+        get { return _fields; }
+    }
+    internal bool IsFlagged
+    {
+        get { return _dontPushChild; }
+    }
+    internal void SetFlagged(bool value)
+    {
+        _dontPushChild = value;
+    }
+
+    internal Field CurrentField
+    {
+        get
+        {
+            if (_fields != null && _fields.Count > 0)
+                return _fields.Peek();
+            return null;
+        }
+    }
+    internal int Level
+    {
+        get { return _fieldDepth; }
+        set { _fieldDepth = value; }
+    }
+
+    internal int ReadLeftMarginRaw()
+    {
+        return RoundOff(ParseMeasure(jhn(), MeasureUnit.HalfPoint));
+    }
+    internal int ReadRightMarginRaw()
+    {
+        return RoundOff(ParseMeasure(jhn(), MeasureUnit.Twip));
+    }
+
+    internal float ReadSpacingPoints()
+    {
+        if (!string.IsNullOrEmpty(jhn()))
+            return float.Parse(jhn(), NumberStyles.Float, CultureInfo.InvariantCulture) / 20f;
+        return float.MaxValue;
+    }
+    internal bool ReadShadowFlag()
+    {
+        return IsOnValue(jhn());
+    }
+
+    internal Paragraph CurrentParagraph
+    {
+        get { return _paragraph; }
+        set { _paragraph = value; }
+    }
+    internal Document Document
+    {
+        get { return _document; }
+    }
+    internal byte[] TopBytes
+    {
+        get
+        {
+            if (_hexStringStack == null || _hexStringStack.Count == 0)
+                return null;
+            return _hexStringStack.Peek();
+        }
+    }
+    internal Stack<byte[]> ByteStack
+    {
+        get
+        {
+            if (_hexStringStack == null)
+                _hexStringStack = new Stack<byte[]>();
+            return _hexStringStack;
+        }
+    }
+
+    internal float DecodeWidth(float defaultWidth)
+    {
+        if (!float.IsNaN(defaultWidth))
+        {
+            if (!string.IsNullOrEmpty(jhn()))
+                return (float)(float.Parse(jhn(), NumberStyles.Float, CultureInfo.InvariantCulture) / defaultWidth);
+        }
+        return float.MaxValue;
+    }
+    #endregion
+    internal bool IsOnValue(string val)
+    {
+        switch (val)
+        {
+            case RTFHelper.D:
+            case RTFHelper.One:
+            case RTFHelper.True:
+            case RTFHelper.On:
+                return true;
+            case RTFHelper.Zero:
+            case RTFHelper.False:
+            case RTFHelper.Off:
+            case RTFHelper.None:
+                return false;
+            default:
+                throw new InvalidOperationException(RTFHelper.InvalidBooleanError);
+        }
+    }
+}

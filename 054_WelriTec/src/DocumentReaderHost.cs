@@ -1,0 +1,70 @@
+using System;
+using System.Runtime.CompilerServices;
+using WelriTec;
+
+/// <summary>
+/// Owns the parsing objects the reader shares; all four are built from one file information block.
+/// </summary>
+[CLSCompliant(false)]
+internal class DocumentReaderHost
+{
+	[SpecialName]
+	internal FileInformationBlock Model()
+	{
+		return this.fileInformationBlock;
+	}
+
+	[SpecialName]
+	internal WordBinaryDocument Styles()
+	{
+		return this.binaryDocument;
+	}
+
+	[SpecialName]
+	internal ChunkReader Navigator()
+	{
+		return this.chunkReader;
+	}
+
+	[SpecialName]
+	internal ImageStreamWriter Parser()
+	{
+		return this.imageStreamWriter;
+	}
+
+	internal ChunkStream CreateChunkStream(CompoundStorage storage, int offset, Document document)
+	{
+		return new ChunkStream(storage.dug(), offset, document);
+	}
+
+	/// <summary>
+	/// Resets the style document's state before dropping the references; after this call every
+	/// accessor returns null.
+	/// </summary>
+	internal void Release()
+	{
+		this.binaryDocument.ResetState();
+		this.binaryDocument = null;
+		this.fileInformationBlock = null;
+		this.chunkReader = null;
+		this.imageStreamWriter = null;
+	}
+
+	internal DocumentReaderHost(CompoundStorage storage)
+	{
+		this.fileInformationBlock = new FileInformationBlock();
+		// The style document and chunk reader both take the same file information block, so they
+		// read one consistent header.
+		this.binaryDocument = new WordBinaryDocument(this.fileInformationBlock);
+		this.chunkReader = new ChunkReader(this.fileInformationBlock, this.binaryDocument);
+		this.imageStreamWriter = new ImageStreamWriter(storage.dug());
+	}
+
+	private FileInformationBlock fileInformationBlock;
+
+	private WordBinaryDocument binaryDocument;
+
+	private ChunkReader chunkReader;
+
+	private ImageStreamWriter imageStreamWriter;
+}

@@ -1,0 +1,264 @@
+using System;
+using WelriTec;
+using WelriTec.Collections;
+using WelriTec.Documents;
+using WelriTec.Formatting;
+
+internal partial class DocxPackageWriter : IDisposable
+{
+    private void WriteDate(SdtDate sdtdate)
+    {
+        writer.aezt("w", tagNames["w-content"]);
+        if (sdtdate.FullDate != DateTime.MinValue)
+            writer.aezq("w", "fullDate", tagNames["w-namespace"], SdtDate.aizf(sdtdate.FullDate));
+        if (sdtdate.CalendarType != CalendarType.None)
+        {
+            writer.aezt("w", tagNames["w-calendar"]);
+            writer.aezq("w", "val", tagNames["w-namespace"], GetCalendarName(sdtdate.CalendarType));
+            writer.aezq();
+        }
+        if (!string.IsNullOrEmpty(sdtdate.DateFormat))
+        {
+            writer.aezt("w", tagNames["w-dateFormat"]);
+            writer.aezq("w", "val", tagNames["w-namespace"], sdtdate.DateFormat);
+            writer.aezq();
+        }
+        if (sdtdate.Lid != -1)
+        {
+            writer.aezt("w", tagNames["w-lid"]);
+            writer.aezq("w", "val", tagNames["w-namespace"], FormatLocaleId(sdtdate.Lid));
+            writer.aezq();
+        }
+        writer.aezq();
+    }
+
+    private string GetCalendarName(CalendarType calendarType)
+    {
+        switch (calendarType)
+        {
+            case CalendarType.Default:
+                return "gregorian";
+            case CalendarType.GregorianArabic:
+                return "arabic";
+            case CalendarType.GregorianMiddleEastFrench:
+                return "hebrew";
+            case CalendarType.GregorianEnglish:
+                return "taiwan";
+            case CalendarType.GregorianTransliteratedEnglish:
+                return "english";
+            case CalendarType.GregorianTransliteratedFrench:
+                return "xlitEnglish";
+            case CalendarType.Hebrew:
+                return "xlitFrench";
+            case CalendarType.Hijri:
+                return "saka";
+            case CalendarType.Japan:
+                return "japan";
+            case CalendarType.Korean:
+                return "korea";
+            case CalendarType.Saka:
+                return "thai";
+            case CalendarType.Taiwan:
+                return "hijri";
+            case CalendarType.Thai:
+                return "none";
+            case CalendarType.None:
+            default:
+                return null;
+        }
+    }
+
+    private void WriteBody(Body body)
+    {
+        writer.aezt("w", tagNames["w-body"]);
+        BodyRegion item = null;
+        if (body != null)
+        {
+            PermissionStart permissionStart = body.auh() as PermissionStart;
+            if (permissionStart != null)
+            {
+                inPermissionRange = true;
+                WritePermissionStart(permissionStart);
+            }
+        }
+        for (int i = 0; i < body.Items.Count; i++)
+        {
+            item = body.Items[i];
+            WriteRegion(item, false);
+        }
+        if (body != null)
+        {
+            PermissionEnd permissionEnd = body.aui() as PermissionEnd;
+            if (permissionEnd != null)
+                WritePermissionEnd(permissionEnd);
+        }
+        inPermissionRange = false;
+        writer.aezq();
+    }
+
+    private void WriteTable(Table table)
+    {
+        if (table == null)
+            return;
+        if (table.Rows.Count <= 0)
+            return;
+        table.bzp();
+        writer.aezt("w", tagNames["w-tbl"]);
+        if (!table.IsHasCaculatedCellWidth)
+            table.bzh();
+        WriteRowFormat(table.TableFormat, table);
+        WriteTableGrid(table);
+        WriteRows(table.Rows);
+        writer.aezq();
+    }
+
+    private void WriteRows(RowCollection rows)
+    {
+        if (rows.Count <= 0)
+            return;
+        bool isCellInsertRevision = rows[0].OwnerTable == null ? false : rows[0].OwnerTable.IsInsertRevision;
+        bool isCellDeleteRevision = rows[0].OwnerTable == null ? false : rows[0].OwnerTable.IsDeleteRevision;
+        foreach (TableRow row in rows)
+        {
+            if (row is StructureDocumentTagRow)
+                WriteSdtRow((StructureDocumentTagRow)row, isCellInsertRevision, isCellDeleteRevision);
+            else
+                WriteRow(row, isCellInsertRevision, isCellDeleteRevision);
+            FlushPendingProperties();
+            cellBookmarkIds.Clear();
+        }
+    }
+
+    private void WriteSdtRow(StructureDocumentTagRow structureRow, bool IsRowInsertRevision, bool IsRowDeleteRevision)
+    {
+        if (structureRow == null)
+            return;
+        writer.aezt("w", tagNames["w-sdt"]);
+        WriteSdtProperties(structureRow.SDTProperties);
+        if (structureRow.BreakCharacterFormat != null)
+        {
+            if (!structureRow.BreakCharacterFormat.IsDefault)
+            {
+                writer.aezt("w", tagNames["w-sdtEndPr"]);
+                WriteRunProperties(structureRow.BreakCharacterFormat);
+                writer.aezq();
+            }
+        }
+        writer.aezt("w", tagNames["w-sdtContent"]);
+        if (structureRow.SdtRows.Count <= 0)
+            WriteRow(structureRow, IsRowInsertRevision, IsRowDeleteRevision);
+        else
+            WriteRow(structureRow.SdtRows.dsa(0), IsRowInsertRevision, IsRowDeleteRevision);
+        writer.aezq();
+        writer.aezq();
+    }
+
+    private void FlushPendingProperties()
+    {
+        if (orderedIds.Count > 0)
+        {
+            int begin = 0, end;
+            end = orderedIds.Count;
+            for (int i = begin; i < end; i++)
+            {
+                WriteTableGridCol(orderedIds[i]);
+            }
+            orderedIds.Clear();
+        }
+    }
+
+    private void WriteRow(TableRow row, bool IsRowInsertRevision, bool IsRowDeleteRevision)
+    {
+        writer.aezt("w", tagNames["w-tr"]);
+        WriteTableRowProperties(row);
+        WriteCells(row.Cells);
+        writer.aezq();
+    }
+
+    private void WriteCells(CellCollection cells)
+    {
+        foreach (TableCell cell in cells)
+        {
+            if (cell is StructureDocumentTagCell)
+                WriteSdtCell((StructureDocumentTagCell)cell);
+            else
+                WriteCell(cell);
+        }
+    }
+
+    private void WriteSdtCell(StructureDocumentTagCell structureCell)
+    {
+        if (structureCell == null)
+            return;
+        if (structureCell.SDTProperties.SDTTypeEx != SdtType.None
+            && structureCell.SDTProperties.SDTTypeEx != SdtType.RichText)
+        {
+            BookmarkStart bookmarkStart = structureCell.ayx() as BookmarkStart;
+            if (bookmarkStart != null)
+            {
+                fieldActive = true;
+                WriteBookmarkStart(bookmarkStart);
+            }
+        }
+        writer.aezt("w", tagNames["w-sdt"]);
+        WriteSdtProperties(structureCell.SDTProperties);
+        if (structureCell.BreakCharacterFormat != null)
+        {
+            writer.aezt("w", tagNames["w-sdtEndPr"]);
+            WriteRunProperties(structureCell.BreakCharacterFormat);
+            writer.aezq();
+        }
+        writer.aezt("w", tagNames["w-sdtContent"]);
+        WriteCell(structureCell);
+        writer.aezq();
+        writer.aezq();
+        if (structureCell.SDTProperties.SDTTypeEx != SdtType.None
+            && structureCell.SDTProperties.SDTTypeEx != SdtType.RichText)
+        {
+            BookmarkEnd bookmarkEnd = structureCell.ayz() as BookmarkEnd;
+            if (bookmarkEnd != null)
+                TrackBookmark(bookmarkEnd);
+        }
+        fieldActive = false;
+    }
+
+    private void WriteCell(TableCell cell)
+    {
+        int itemCount;
+        BodyRegion item = null;
+        writer.aezt("w", tagNames["w-tc"]);
+        WriteCellFormat(cell.CellFormat);
+        if (cell.Items.Count <= 0)
+        {
+            writer.aezt("w", tagNames["w-p"]);
+            writer.aezt("w", tagNames["w-r"]);
+            writer.aezt("w", tagNames["w-t"]);
+            writer.aezq("xml", "space", tagNames["space_attr"], "preserve");
+            writer.aezq();
+            WriteRunProperties(cell.CharacterFormat);
+            writer.aezq();
+            writer.aezq();
+        }
+        else
+        {
+            itemCount = 0;
+            item = null;
+            while (itemCount < cell.Items.Count)
+            {
+                item = cell.Items[itemCount];
+                WriteRegion(item, false);
+                itemCount++;
+            }
+            if (cell.Items.LastItem.DocumentObjectType == DocumentObjectType.Table)
+            {
+                writer.aezt("w", tagNames["w-p"]);
+                writer.aezq();
+            }
+        }
+        writer.aezq();
+    }
+
+    private void CompareCharacterFormats(CharacterFormat format, CharacterFormat other)
+    {
+    }
+}

@@ -1,0 +1,532 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+
+using Spire.Compression;
+using WelriTec;
+using WelriTec.Fields;
+
+internal partial class DocxPackageWriter : IDisposable
+{
+    #region Constructor, destructor
+
+    public DocxPackageWriter()
+    {
+        adis = new PackageArchive();
+        adis.afjk(CompressionLevel.Normal);
+    }
+
+    /// <summary>
+    /// Releases the archive first, then empties and drops every working table; each field is
+    /// null-checked so a second call does nothing.
+    /// </summary>
+    public void Dispose()
+    {
+        if (adis != null)
+        {
+            adis.afjt();
+            adis.Dispose();
+            adis = null;
+        }
+
+        if (levelNames != null)
+        {
+            levelNames.Clear();
+            levelNames = null;
+        }
+
+        if (partCache != null)
+        {
+            partCache.Clear();
+            partCache = null;
+        }
+
+        if (endnoteIds != null)
+        {
+            endnoteIds.Clear();
+            endnoteIds = null;
+        }
+
+        if (columnIndexes != null)
+        {
+            columnIndexes.Clear();
+            columnIndexes = null;
+        }
+
+        if (headerParts != null)
+        {
+            headerParts.Clear();
+            headerParts = null;
+        }
+
+        if (footerParts != null)
+        {
+            footerParts.Clear();
+            footerParts = null;
+        }
+
+        if (imageParts != null)
+        {
+            imageParts.Clear();
+            imageParts = null;
+        }
+
+        if (themeParts != null)
+        {
+            themeParts.Clear();
+            themeParts = null;
+        }
+
+        if (imageRelationships != null)
+        {
+            imageRelationships.Clear();
+            imageRelationships = null;
+        }
+
+        if (bookmarkIds != null)
+        {
+            bookmarkIds.Clear();
+            bookmarkIds = null;
+        }
+
+        if (pendingBookmarkIds != null)
+        {
+            pendingBookmarkIds.Clear();
+            pendingBookmarkIds = null;
+        }
+
+        if (cellGroupBookmarkIds != null)
+        {
+            cellGroupBookmarkIds.Clear();
+            cellGroupBookmarkIds = null;
+        }
+
+        if (headerFooters != null)
+        {
+            headerFooters.Clear();
+            headerFooters = null;
+        }
+
+        if (fontNames != null)
+        {
+            fontNames.Clear();
+            fontNames = null;
+        }
+
+        if (fieldStack != null)
+        {
+            fieldStack.Clear();
+            fieldStack = null;
+        }
+
+        if (adke != null)
+        {
+            adke.Clear();
+            adke = null;
+        }
+
+        if (streamsByName != null)
+        {
+            streamsByName.Clear();
+            streamsByName = null;
+        }
+
+        if (nestedStreams != null)
+        {
+            nestedStreams.Clear();
+            nestedStreams = null;
+        }
+
+        if (pendingPaths != null)
+        {
+            pendingPaths.Clear();
+            pendingPaths = null;
+        }
+
+        if (entriesByName != null)
+        {
+            entriesByName.Clear();
+            entriesByName = null;
+        }
+
+        if (bookmarkNames != null)
+        {
+            bookmarkNames.Clear();
+            bookmarkNames = null;
+        }
+
+        if (commentsByKey != null)
+        {
+            commentsByKey.Clear();
+            commentsByKey = null;
+        }
+
+        if (endnotesById != null)
+        {
+            endnotesById.Clear();
+            endnotesById = null;
+        }
+
+        if (endnotes != null)
+        {
+            endnotes.Clear();
+            endnotes = null;
+        }
+
+        if (themeXml != null)
+        {
+            themeXml.Clear();
+            themeXml = null;
+        }
+
+        if (settingsXml != null)
+        {
+            settingsXml.Clear();
+            settingsXml = null;
+        }
+
+        if (coreProperties != null)
+        {
+            coreProperties.Clear();
+            coreProperties = null;
+        }
+
+        if (adky != null)
+        {
+            adky.Clear();
+            adky = null;
+        }
+
+        if (fontXml != null)
+        {
+            fontXml.Clear();
+            fontXml = null;
+        }
+
+        if (adla != null)
+        {
+            adla.Clear();
+            adla = null;
+        }
+
+        if (tableXml != null)
+        {
+            tableXml.Clear();
+            tableXml = null;
+        }
+
+        if (bookmarkMap != null)
+        {
+            bookmarkMap.Clear();
+            bookmarkMap = null;
+        }
+
+        if (adle != null)
+        {
+            adle.Clear();
+            adle = null;
+        }
+
+        if (adlg != null)
+        {
+            adlg.Clear();
+            adlg = null;
+        }
+
+        if (adls != null)
+        {
+            adls.Clear();
+            adls = null;
+        }
+
+        // Only the reference is dropped here; no Clear is called on this field.
+        if (adlk != null)
+        {
+            adlk = null;
+        }
+
+        if (hyperlinkTargets != null)
+        {
+            hyperlinkTargets.Clear();
+            hyperlinkTargets = null;
+        }
+
+        adme = null;
+        commentAuthors = null;
+        idGenerator = null;
+    }
+    #endregion
+
+    #region internal Variables
+
+    internal readonly string BackSlashString = '\\'.ToString();
+    internal readonly string QuoteString = '"'.ToString();
+    internal readonly string NullString = '\0'.ToString();
+    /// <summary>
+    /// Hyperlink ids start at 2 and footnote ids at 1; both are running counters for the ids handed
+    /// out while writing.
+    /// </summary>
+    private int _currentHyperlinkId = 2;
+    private int _currentFootnoteId = 1;
+    private int _maxObjectId = 1024;
+    private int hashBucketCount = 307;
+    private System.Collections.Generic.List<int> endnoteIds = new List<int>();
+    private System.Collections.Generic.List<int> columnIndexes = new List<int>();
+    private Dictionary<string, int> bookmarkIds = new Dictionary<string, int>();
+    private List<int> pendingBookmarkIds = new List<int>();
+    private List<int> cellGroupBookmarkIds = new List<int>();
+    private int noteCounter = 2;
+    private String imageKey = String.Empty;
+    #endregion
+
+    #region Private Variables
+
+    /// <summary>
+    /// Unseeded, so ids drawn from it differ between saves of the same document.
+    /// </summary>
+    private Random idGenerator = new Random();
+
+    #endregion
+
+    internal void SaveDocxToFile(string OutputFile, Document Document)
+    {
+        using (FileStream fileStream = new FileStream(OutputFile, FileMode.Create))
+        {
+            // The namespace flag is set before any part is written, because every part below is
+            // produced under the chosen setting.
+            if (Document.baq() == 15)
+                Document.DocxNameSpace.aelc(true);
+            else
+                Document.DocxNameSpace.aelc(false);
+            SaveDocxToStream(fileStream, Document);
+            fileStream.Close();
+        }
+    }
+
+    internal void SaveDocxToStream(Stream OutputStream, Document Document)
+    {
+        // Repeated here because this method is also called directly, not only through
+        // SaveDocxToFile.
+        if (Document.baq() == 15)
+            Document.DocxNameSpace.aelc(true);
+        else
+            Document.DocxNameSpace.aelc(false);
+        WriteDocumentParts(Document);
+
+        // The unencrypted package is first written to memory so the encryptor can read it from the
+        // start; only the encrypted result reaches OutputStream.
+        if (Document.IsEncrypted)
+        {
+            MemoryStream cloneStream = new MemoryStream();
+            this.adis.afjk(cloneStream, false);
+            EncryptionSession session = Document.bao();
+            // The session is disposed even when encryption or output throws, so its resources are
+            // not held after a failed save.
+            try
+            {
+                Encryptor enStream = new Encryptor();
+                // Rewind after writing, otherwise the encryptor would read from the end of the
+                // buffer and see no package bytes.
+                cloneStream.Position = 0;
+                string pwd = Document.ara;
+                enStream.kyx(cloneStream, pwd, session.__n5feceb66ffc86f38d952786c());
+                session.__n5feceb66ffc86f38d952786c(OutputStream);
+            }
+            finally
+            {
+                if (session != null)
+                    session.Dispose();
+            }
+        }
+        else
+        {
+            this.adis.afjk(OutputStream, false);
+        }
+    }
+
+    /// <summary>
+    /// Writes every part into the archive held in adis; nothing reaches the output until
+    /// SavePackage at the end and the archive is flushed by the caller.
+    /// </summary>
+    private void WriteDocumentParts(Document doc)
+    {
+        this.adit = doc;
+
+        WriteMainDocument();
+        WriteStylesPart2();
+        WriteNumbering();
+        WriteSettingsPart();
+        WriteWebSettingsPart();
+        WriteCorePropertiesPart();
+        WriteDocumentProperties();
+        SaveEmbeddedFonts();
+        WriteThemePart();
+
+        if (adit.CustomDocumentProperties != null && adit.CustomDocumentProperties.Count > 0)
+        {
+            WriteCustomProperties();
+        }
+
+        // Macro parts are written only when the document both contains macros and has them
+        // enabled; the same test guards the relationships part near the end, so the two stay in
+        // step.
+        if (adit.IsContainMacro && adit.IsMacroEnabled)
+        {
+            WriteVbaProject();
+            WriteDocumentParts();
+        }
+
+        CopyPackageParts();
+        CopyPackageParts2();
+
+        if (adng().Count > 0)
+        {
+            WriteNumberingPart();
+        }
+
+        WriteAllHeaderFooters();
+
+        // Comment styles are written only when the comments pass has produced at least one entry
+        // in one of the three collections checked below.
+        if (commentsChanged)
+        {
+            WriteDocumentComments();
+            if (adnx().Count > 0 || admq().Count > 0 || adnc().Count > 0)
+            {
+                WriteStylesPart();
+            }
+            WriteCommentsPart();
+        }
+
+        // SavePackage(true) runs for headers and SavePackage(false) for footers; each follow-up
+        // part is written only if that pass produced entries.
+        if (adnl())
+        {
+            SavePackage(true);
+            if (adnw().Count > 0 || admt().Count > 0 || adne().Count > 0)
+            {
+                WriteHeaderPart();
+            }
+        }
+
+        if (adnj())
+        {
+            SavePackage(false);
+            if (adnv().Count > 0 || adms().Count > 0 || adnd().Count > 0)
+            {
+                WriteFooterPart();
+            }
+        }
+
+        if (adld)
+        {
+            WriteStylesPart(adit.DocxPackage);
+        }
+
+        WriteAllParts();
+
+        if (admk().Count > 0)
+        {
+            WriteFooterContent(adit.DocxPackage);
+        }
+
+        if (admj().Count > 0)
+        {
+            WriteNumberingPart(adit.DocxPackage);
+        }
+
+        if (adit.CustomUIPartContainer != null)
+        {
+            WriteOptionalPart(adit.CustomUIPartContainer);
+        }
+
+        if (adit.CustomXMLContainer != null)
+        {
+            WriteOptionalPart(adit.CustomXMLContainer);
+        }
+
+        // The glossary part is kept only when saving as a template, so a normal document save
+        // drops it even if present.
+        if (adit.IsSaveTemplate && adit.GlossaryContainer != null)
+        {
+            WriteOptionalPart(adit.GlossaryContainer);
+        }
+
+        WriteCustomPart();
+
+        if (adit.IsContainMacro && adit.IsMacroEnabled)
+        {
+            WriteRelationshipsPart();
+        }
+
+        // Must stay last, after every part has been added to the archive.
+        SavePackage();
+    }
+
+    internal void ExportToFile(string OutputFile, Document Document)
+    {
+        // FileMode.Create truncates an existing file, so a failed export leaves the previous
+        // contents lost.
+        using (FileStream fileStream = new FileStream(OutputFile, FileMode.Create))
+        {
+            WriteManifest(fileStream, Document);
+            fileStream.Close();
+        }
+    }
+
+    #region Field Level Accessors
+
+    /// <summary>
+    /// Lazily creates the footnote table so callers never see null, including after Dispose set it
+    /// to null.
+    /// </summary>
+    private Dictionary<int, Footnote> EnsureFootnotes()
+    {
+        if (this.endnotes == null)
+        {
+            endnotes = new Dictionary<int, Footnote>();
+        }
+
+        return this.endnotes;
+    }
+
+    internal Dictionary<string, Dictionary<string, BlipImage>> EnsurePartsByFolder()
+    {
+        if (imageRelationships == null)
+        {
+            imageRelationships = new Dictionary<string, Dictionary<string, BlipImage>>();
+        }
+        return imageRelationships;
+    }
+
+    private Stack<Field> EnsureFieldStack()
+    {
+        if (fieldStack == null)
+        {
+            fieldStack = new Stack<Field>();
+        }
+
+        return fieldStack;
+    }
+
+    private Stack<Field> EnsurePendingFields()
+    {
+        if (adls == null)
+        {
+            adls = new Stack<Field>();
+        }
+        return adls;
+    }
+
+    /// <summary>
+    /// Returns null when no field is pending, rather than letting Stack.Peek throw on an empty
+    /// stack.
+    /// </summary>
+    private Field CurrentField()
+    {
+        if (adls == null || adls.Count <= 0)
+            return null;
+        return adls.Peek();
+    }
+    #endregion
+}

@@ -1,0 +1,276 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using System.Collections.Generic;
+using WelriTec;
+using WelriTec.Documents;
+
+internal partial class DocxPackageWriter : IDisposable
+{
+    #region Methods
+    void WriteEmbeddedFiles(Dictionary<string, byte[]> fonts)
+    {
+
+        if (fonts == null || fonts.Count <= 0)
+            return;
+        namespaceMap = document.DocxNameSpace.GetNamespaces()[""];
+        MemoryStream fontStream = new MemoryStream();
+        writer = CreateXmlWriter(fontStream);
+        writer.WriteStartElement("", namespaceMap[""]);
+        byte[] fontObfuscatedData;
+        string fontName;
+        foreach (string fontPath in fonts.Keys)
+        {
+            fontObfuscatedData = fonts[fontPath];
+            fontName = "" + fontPath.Replace("/", string.Empty) + "/";
+
+            WriteRelationship(fontStream, fontPath, "/", fontName.Replace("/", string.Empty));
+            if (archive.IndexOf(fontName.Replace("/", "\\")) != -1)
+                continue;
+            archive.Write(fontName, new MemoryStream(fontObfuscatedData), false, FileAttributes.Archive);
+        }
+        writer.WriteEndElement();
+        writer.Flush();
+        archive.Write("", fontStream, false, FileAttributes.Archive);
+    }
+
+    private void WriteFontRecord(EmbeddedFont font)
+    {
+        writer.WriteStartElement("", namespaceMap[""]);
+        writer.WriteAttributeString("", namespaceMap[""], font.GetName());
+
+        if (font.HasKey(1))
+        {
+            writer.WriteStartElement("", namespaceMap[""]);
+            string altName = font.GetAltName();
+            if (altName.IndexOf("") >= 0)
+                altName = altName.Substring(0, altName.IndexOf(""));
+            altName = altName.Replace('\0', ';');
+            writer.WriteAttributeString("", namespaceMap[""], altName);
+            writer.WriteEndElement();
+        }
+
+        if (font.HasKey(2))
+        {
+            writer.WriteStartElement("", namespaceMap[""]);
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHex(font.GetPanose()));
+            writer.WriteEndElement();
+        }
+
+        if (!font.IsTrueType())
+        {
+            writer.WriteStartElement("", namespaceMap[""]);
+            writer.WriteEndElement();
+        }
+
+        if (font.HasKey(3))
+        {
+            writer.WriteStartElement("", namespaceMap[""]);
+            writer.WriteAttributeString("", namespaceMap[""], FormatNumber(font.GetCharset()));
+            writer.WriteEndElement();
+        }
+
+        if (font.HasKey(4))
+        {
+            writer.WriteStartElement("", namespaceMap[""]);
+            writer.WriteAttributeString("", namespaceMap[""], FontFamilyName(font.GetFamily()));
+            writer.WriteEndElement();
+        }
+
+        if (font.HasKey(5))
+        {
+            writer.WriteStartElement("", namespaceMap[""]);
+            writer.WriteAttributeString("", namespaceMap[""], FontPitchName(font.GetPitch()));
+            writer.WriteEndElement();
+        }
+
+        if (font.HasKey(6))
+        {
+            writer.WriteStartElement("", namespaceMap[""]);
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 0, 4, true));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 4, 4, true));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 8, 4, true));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 12, 4, true));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 16, 4, true));
+            writer.WriteAttributeString("", namespaceMap[""], BytesToHexRange(font.GetSignature(), 20, 4, true));
+            writer.WriteEndElement();
+        }
+
+        DocumentPart[] parts = font.GetParts(EmbeddedFontFormat.OpenType);
+        if (parts != null)
+            WriteParts(parts);
+
+        writer.WriteEndElement();
+    }
+
+    private string IndexToString(int value)
+    {
+        return value.ToString(CultureInfo.InvariantCulture);
+    }
+
+    private string FormatNumber(int value)
+    {
+        return value.ToString("", CultureInfo.InvariantCulture);
+    }
+
+    private string BytesToHex(byte[] bytes)
+    {
+        return BytesToHexRange(bytes, 0, bytes.Length, false);
+    }
+
+    private string BytesToHexRange(byte[] bytes, int start, int length, bool reverse)
+    {
+        StringBuilder builder = new StringBuilder(length * 2);
+        int step = reverse ? -1 : 1;
+        if (reverse)
+            start += length - 1;
+        for (int i = 0; i < length; i++)
+        {
+            builder.Append(ByteToHexChars(bytes[start]));
+            start += step;
+        }
+        return builder.ToString();
+    }
+
+    private char[] ByteToHexChars(byte value)
+    {
+        char[] chars = new char[2];
+        chars[0] = HexDigits[value >> 4 & 15];
+        chars[1] = HexDigits[value & 15];
+        return chars;
+    }
+
+    private string FontFamilyName(FontFamily family)
+    {
+        switch (family)
+        {
+            case FontFamily.Roman:
+                return "";
+            case FontFamily.Swiss:
+                return "";
+            case FontFamily.Decorative:
+                return "";
+            case FontFamily.Modern:
+                return "";
+            case FontFamily.Script:
+                return "";
+            default:
+                return "";
+        }
+    }
+
+    private string FontPitchName(FontPitch pitch)
+    {
+        switch (pitch)
+        {
+            case FontPitch.Fixed:
+                return "";
+            case FontPitch.Variable:
+                return "";
+            default:
+                return "";
+        }
+    }
+
+    private void WriteParts(DocumentPart[] parts)
+    {
+        foreach (DocumentPart part in parts)
+        {
+            if (part == null)
+                continue;
+            string id = "" + IndexToString(indexCounter++) + "";
+            WritePart(part, id);
+        }
+    }
+
+    private void WritePart(DocumentPart part, string id)
+    {
+        using (MemoryStream stream = new MemoryStream())
+        {
+            string partName = NextPartName();
+            string fontKey = PartSerializer.Serialize(part, stream);
+            GetEmbeddedFiles().Add(partName, stream.ToArray());
+            writer.WriteStartElement("", FontStyleName(part.GetStyle()), namespaceMap[""]);
+            writer.WriteAttributeString("", "", namespaceMap[""], partName);
+            if (part.IsSubsetted())
+                writer.WriteAttributeString("", "", namespaceMap[""], "");
+            writer.WriteAttributeString("", "", namespaceMap[""], fontKey);
+            writer.WriteEndElement();
+            hasContent = true;
+        }
+    }
+
+    private void ResetPartCounter()
+    {
+        partCounter = 0;
+    }
+
+    private string NextPartName()
+    {
+        partCounter = partCounter + 1;
+        return string.Format("", partCounter);
+    }
+
+    private string FontStyleName(EmbeddedFontStyle style)
+    {
+        switch (style)
+        {
+            case EmbeddedFontStyle.Regular:
+                return "";
+            case EmbeddedFontStyle.Bold:
+                return "";
+            case EmbeddedFontStyle.Italic:
+                return "";
+            case EmbeddedFontStyle.BoldItalic:
+                return "";
+            default:
+                throw new ArgumentException("");
+        }
+    }
+
+    private void WriteMainDocument()
+    {
+        namespaceMap = document.DocxNameSpace.GetNamespaces()[""];
+        MemoryStream stream = new MemoryStream(5000);
+        writer = CreateXmlWriter(stream);
+        writer.WriteStartElement("", "", namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        if (document.GetCompatibilityVersion() == 15)
+            writer.WriteAttributeString("", "", null, namespaceMap[""]);
+        string ignorable = document.GetCompatibilityVersion() == 15 ? "" : "";
+        writer.WriteAttributeString("", "", null, ignorable);
+        WriteBackground(document.Background);
+        WriteDocumentSections();
+        writer.WriteEndElement();
+        writer.Flush();
+        archive.Write("", stream, false, FileAttributes.Archive);
+    }
+
+    private void WriteRelationshipsPart()
+    {
+        namespaceMap = document.DocxNameSpace.GetNamespaces()[""];
+        MemoryStream stream = new MemoryStream();
+        writer = CreateXmlWriter(stream);
+        writer.WriteStartElement("", namespaceMap[""]);
+        WriteRelationship(stream, NextNumberedId(), "", "");
+        writer.WriteEndElement();
+        writer.Flush();
+        archive.Write("", stream, false, FileAttributes.Archive);
+    }
+    #endregion
+}

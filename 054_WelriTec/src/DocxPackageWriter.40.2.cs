@@ -1,0 +1,211 @@
+using WelriTec;
+
+internal partial class DocxPackageWriter : System.IDisposable {
+	private void WriteGridSettings(WelriTec.Section section) {
+		SectionProperties sectPr = inRevision2 ? section.SectPr.FormatRevision.abui() as SectionProperties : section.SectPr;
+		if (!(sectPr.agur() > 0f)) {
+			return;
+		}
+		writer.aexu(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)]);
+		switch (sectPr.agvq()) {
+		case WelriTec.Documents.GridPitchType.CharsAndLine:
+			writer.aexr(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)], BookmarkStart.b("", 9));
+			break;
+		case WelriTec.Documents.GridPitchType.LinesOnly:
+			writer.aexr(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)], BookmarkStart.b("", 9));
+			break;
+		case WelriTec.Documents.GridPitchType.SnapToChars:
+			writer.aexr(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)], BookmarkStart.b("", 9));
+			break;
+		}
+		ushort num = (ushort)System.Math.Round(sectPr.agur() * 20f);
+		writer.aexr(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)], num.ToString());
+		if (sectPr.agvp() != 0) {
+			writer.aexr(BookmarkStart.b("", 9), namespaceMap[BookmarkStart.b("", 9)], sectPr.agvp().ToString());
+		}
+		writer.aexs();
+	}
+
+	private void WriteFormProtection(WelriTec.Section section) {
+		bool flag = inRevision2 ? (section.SectPr.FormatRevision.abui() as SectionProperties).agus() : !section.ProtectForm;
+		if (!flag) {
+			return;
+		}
+		writer.aext(BookmarkStart.b("", 13), BookmarkStart.b("", 13), namespaceMap[BookmarkStart.b("", 13)]);
+		writer.aexs(BookmarkStart.b("", 13), BookmarkStart.b("", 13), namespaceMap[BookmarkStart.b("", 13)], BookmarkStart.b("", 13));
+		writer.aexs();
+	}
+
+	private void WriteTextDirection(WelriTec.Section section) {
+		WelriTec.Documents.TextDirection textDirection = inRevision2 ? (section.SectPr.FormatRevision.abui() as SectionProperties).agvr() : section.TextDirection;
+		if (textDirection == WelriTec.Documents.TextDirection.TopToBottom) {
+			return;
+		}
+		writer.aext(BookmarkStart.b("", 13), BookmarkStart.b("", 13), namespaceMap[BookmarkStart.b("", 13)]);
+		if (textDirection == WelriTec.Documents.TextDirection.RightToLeft) {
+			writer.aexr(BookmarkStart.b("", 13), namespaceMap[BookmarkStart.b("", 13)], BookmarkStart.b("", 13));
+		} else if (textDirection == WelriTec.Documents.TextDirection.TopToBottomRotated) {
+			writer.aexr(BookmarkStart.b("", 13), namespaceMap[BookmarkStart.b("", 13)], BookmarkStart.b("", 13));
+		} else {
+			writer.aexr(BookmarkStart.b("", 13), namespaceMap[BookmarkStart.b("", 13)], BookmarkStart.b("", 13));
+		}
+		writer.aexs();
+	}
+
+	private void WriteColumns(WelriTec.Section section) {
+		SectionProperties sectPr = inRevision2 ? section.SectPr.FormatRevision.abui() as SectionProperties : section.SectPr;
+		WelriTec.Collections.ColumnCollection columns = sectPr.agvm();
+		writer.aexu(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)]);
+		if (columns.Count > 0) {
+			writer.aexr(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)], columns.Count.ToString());
+		}
+		if (sectPr.ague()) {
+			writer.aexr(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)], BookmarkStart.b("", 3));
+		}
+		if (sectPr.agvk()) {
+			writer.aexr(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)], BookmarkStart.b("", 3));
+			if (columns.Count > 0) {
+				writer.aexr(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)], RoundToIntegerText(columns[0].Space * 20f));
+			}
+		} else if (columns.Count > 0) {
+			writer.aexr(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)], BookmarkStart.b("", 3));
+			foreach (WelriTec.Column column in columns) {
+				writer.aexu(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)]);
+				writer.aexr(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)], RoundToIntegerText(column.Width * 20f));
+				writer.aexr(BookmarkStart.b("", 3), namespaceMap[BookmarkStart.b("", 3)], RoundToIntegerText(column.Space * 20f));
+				writer.aexs();
+			}
+		}
+		writer.aexs();
+	}
+
+	private void WritePageBorders(SectionProperties sectPr) {
+		if (sectPr.agva() != WelriTec.PageBorderOffsetFrom.PageEdge && sectPr.agux() != WelriTec.PageBordersApplyType.FirstPage && sectPr.aguy() && sectPr.agtu().IsDefault) {
+			return;
+		}
+		writer.aexu(BookmarkStart.b("", 10), namespaceMap[BookmarkStart.b("", 10)]);
+		if (sectPr.agva() == WelriTec.PageBorderOffsetFrom.PageEdge) {
+			writer.aexr(BookmarkStart.b("", 10), namespaceMap[BookmarkStart.b("", 10)], BookmarkStart.b("", 10));
+		}
+		if (sectPr.agux() == WelriTec.PageBordersApplyType.FirstPage) {
+			writer.aexr(BookmarkStart.b("", 10), namespaceMap[BookmarkStart.b("", 10)], BookmarkStart.b("", 10));
+		}
+		if (!sectPr.aguy()) {
+			writer.aexr(BookmarkStart.b("", 10), namespaceMap[BookmarkStart.b("", 10)], BookmarkStart.b("", 10));
+		}
+		if (!sectPr.agtu().IsDefault) {
+			WriteBorders(sectPr.agtu(), 8);
+		}
+		writer.aexs();
+	}
+
+	private void WriteSectionProperties(SectionProperties sectPr) {
+		WritePageSize(sectPr);
+		WritePageMargins(sectPr);
+		WritePageBorders(sectPr);
+		WriteLineNumbering(sectPr);
+		WriteSectionLayout(sectPr);
+	}
+
+	private void WriteBorders(WelriTec.Documents.Borders borders, int width) {
+		WriteBorder(borders.Top, BookmarkStart.b("", 12), width);
+		WriteBorder(borders.Left, BookmarkStart.b("", 12), width);
+		WriteBorder(borders.Bottom, BookmarkStart.b("", 12), width);
+		WriteBorder(borders.Right, BookmarkStart.b("", 12), width);
+		WriteBorder(borders.Horizontal, BookmarkStart.b("", 12), 8);
+		WriteBorder(borders.Vertical, BookmarkStart.b("", 12), 8);
+		WriteBorder(borders.DiagonalDown, BookmarkStart.b("", 12), 8);
+		WriteBorder(borders.DiagonalUp, BookmarkStart.b("", 12), 8);
+	}
+
+	private void WritePageMargins(SectionProperties sectPr) {
+		writer.aexu(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)]);
+		int value = (int)System.Math.Round(sectPr.agtv().Top * 20f);
+		writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], value.ToString());
+		value = (int)System.Math.Round(sectPr.agtv().Right * 20f);
+		writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], value.ToString());
+		value = (int)System.Math.Round(sectPr.agtv().Bottom * 20f);
+		writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], value.ToString());
+		value = (int)System.Math.Round(sectPr.agtv().Left * 20f);
+		writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], value.ToString());
+		if (sectPr.HasKey(2330)) {
+			writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], RoundToIntegerText(sectPr.aguz() * 20f));
+		}
+		if (sectPr.HasKey(2320)) {
+			writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], RoundToIntegerText(sectPr.agvh() * 20f));
+		}
+		value = (int)System.Math.Round(sectPr.agtv().Gutter * 20f);
+		writer.aexr(BookmarkStart.b("", 5), namespaceMap[BookmarkStart.b("", 5)], value.ToString());
+		writer.aexs();
+	}
+
+	private void WritePageSize(SectionProperties sectPr) {
+		bool landscape = sectPr.aguw() == WelriTec.Documents.PageOrientation.Landscape;
+		float pageWidth = sectPr.agvb() * 20f;
+		float pageHeight = sectPr.agvc() * 20f;
+		float width = pageWidth;
+		float height = pageHeight;
+		if (landscape && pageWidth < pageHeight) {
+			width = pageHeight;
+			height = pageWidth;
+		}
+		writer.aexu(BookmarkStart.b("", 12), namespaceMap[BookmarkStart.b("", 12)]);
+		writer.aexr(BookmarkStart.b("", 12), namespaceMap[BookmarkStart.b("", 12)], RoundToIntegerText(width));
+		writer.aexr(BookmarkStart.b("", 12), namespaceMap[BookmarkStart.b("", 12)], RoundToIntegerText(height));
+		if (landscape) {
+			writer.aexr(BookmarkStart.b("", 12), namespaceMap[BookmarkStart.b("", 12)], BookmarkStart.b("", 12));
+		}
+		writer.aexs();
+	}
+
+	private void WriteSectionLayout(SectionProperties sectPr) {
+		writer.aexu(BookmarkStart.b("", 19), namespaceMap[BookmarkStart.b("", 19)]);
+		string format = PageNumberStyleToText(sectPr.agtx());
+		writer.aexr(BookmarkStart.b("", 19), namespaceMap[BookmarkStart.b("", 19)], format);
+		if (sectPr.aguc()) {
+			int num = sectPr.aguv();
+			writer.aexr(BookmarkStart.b("", 19), namespaceMap[BookmarkStart.b("", 19)], num.ToString());
+		}
+		writer.aexs();
+	}
+
+	private void WriteLineNumbering(SectionProperties sectPr) {
+		bool hasLineNumbering = sectPr.agvm().OwnerSection.PageSetup.HasLineNumbering
+			|| sectPr.agum() != WelriTec.LineNumberingRestartMode.None
+			|| (sectPr.agtw() != 0 && sectPr.agun() != 0)
+			|| sectPr.agvn() != 0f;
+		if (!hasLineNumbering) {
+			return;
+		}
+		writer.aexu(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)]);
+		if (sectPr.agtw() != 0) {
+			int countBy = sectPr.agtw() - 1;
+			writer.aexr(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)], countBy.ToString());
+		}
+		if (sectPr.agvn() != 0f) {
+			writer.aexr(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)], RoundToIntegerText(sectPr.agvn() * 20f));
+		}
+		if (sectPr.agun() != 0) {
+			int num = sectPr.agun();
+			writer.aexr(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)], num.ToString());
+		}
+		switch (sectPr.agum()) {
+		case WelriTec.LineNumberingRestartMode.RestartPage:
+			writer.aexr(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)], BookmarkStart.b("", 11));
+			break;
+		case WelriTec.LineNumberingRestartMode.RestartSection:
+			writer.aexr(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)], BookmarkStart.b("", 11));
+			break;
+		case WelriTec.LineNumberingRestartMode.Continuous:
+			writer.aexr(BookmarkStart.b("", 11), namespaceMap[BookmarkStart.b("", 11)], BookmarkStart.b("", 11));
+			break;
+		}
+		writer.aexs();
+	}
+
+	private void WriteSectionBreak(WelriTec.Documents.SectionBreakType breakType) {
+		writer.aext(BookmarkStart.b("", 4), BookmarkStart.b("", 4), namespaceMap[BookmarkStart.b("", 4)]);
+		writer.aexs(BookmarkStart.b("", 4), BookmarkStart.b("", 4), namespaceMap[BookmarkStart.b("", 4)], GetSectionBreakBookmark(breakType));
+		writer.aexs();
+	}
+}

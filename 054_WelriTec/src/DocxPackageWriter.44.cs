@@ -1,0 +1,241 @@
+using System;
+using System.IO;
+using WelriTec;
+using WelriTec.Collections;
+
+internal partial class DocxPackageWriter : IDisposable
+{
+	private void WriteProtection(ProtectionType protectionType, bool enforce)
+	{
+		string editMode = string.Empty;
+		switch (protectionType)
+		{
+		case ProtectionType.NoProtection:
+			break;
+		case ProtectionType.AllowOnlyRevisions:
+			editMode = BookmarkStart.Decode("ﵧ搫薭樯⹱", 14);
+			break;
+		case ProtectionType.AllowOnlyComments:
+			editMode = BookmarkStart.Decode("ﵧ搫薭樯⹱", 14);
+			break;
+		case ProtectionType.AllowOnlyFormFields:
+			editMode = BookmarkStart.Decode("ﵧ搫薭樯⹱", 14);
+			break;
+		case ProtectionType.AllowOnlyReading:
+			editMode = BookmarkStart.Decode("ﵧ搫薭樯⹱", 14);
+			break;
+		}
+		if (editMode != string.Empty)
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)]);
+			this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], editMode);
+			this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], enforce ? BookmarkStart.Decode("ﵧ搫薭樯⹱", 14) : BookmarkStart.Decode("ﵧ搫薭樯⹱", 14));
+			if (this.document.LegacyHash != 0u)
+			{
+				PasswordHasher hasher = new PasswordHasher();
+				this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], BookmarkStart.Decode("ﵧ搫薭樯⹱", 14));
+				this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], BookmarkStart.Decode("ﵧ搫薭樯⹱", 14));
+				this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], BookmarkStart.Decode("ﵧ搫薭樯⹱", 14));
+				this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], 4.ToString());
+				this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], 100000.ToString());
+				byte[] salt = hasher.GenerateSalt(16);
+				byte[] hash = hasher.ComputeHash(salt, this.document.LegacyHash);
+				this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], Convert.ToBase64String(hash));
+				this.writer.WriteAttributeString(BookmarkStart.Decode("ﵧ搫薭樯⹱", 14), (string)this.tagNames[BookmarkStart.Decode("ﵧ搫薭樯⹱", 14)], Convert.ToBase64String(salt));
+			}
+			this.writer.WriteEndElement();
+		}
+	}
+
+	private void WriteVariables(VariableCollection variables)
+	{
+		string value = string.Empty;
+		this.writer.WriteStartElement(BookmarkStart.Decode("璿墝", 16), (string)this.tagNames[BookmarkStart.Decode("璿墝", 16)]);
+		foreach (string name in variables.Items.Keys)
+		{
+			if (variables.Items.ContainsKey(name))
+			{
+				value = variables.Items[name];
+			}
+			this.writer.WriteStartElement(BookmarkStart.Decode("璿墝", 16), (string)this.tagNames[BookmarkStart.Decode("璿墝", 16)]);
+			this.writer.WriteAttributeString(BookmarkStart.Decode("璿墝", 16), (string)this.tagNames[BookmarkStart.Decode("璿墝", 16)], name);
+			this.writer.WriteAttributeString(BookmarkStart.Decode("璿墝", 16), (string)this.tagNames[BookmarkStart.Decode("璿墝", 16)], value);
+			this.writer.WriteEndElement();
+		}
+		this.writer.WriteEndElement();
+	}
+
+	private void WriteEmptySection()
+	{
+		this.WriteSection((Section)null, false);
+	}
+
+	private void WriteEndnoteOptions()
+	{
+		if (this.document.EndnoteOptions.Position == default(FootnotePosition))
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("錧捩緫峭", 2), (string)this.tagNames[BookmarkStart.Decode("錧捩緫峭", 2)]);
+			this.writer.WriteAttributeString(BookmarkStart.Decode("錧捩緫峭", 2), (string)this.tagNames[BookmarkStart.Decode("錧捩緫峭", 2)], BookmarkStart.Decode("錧捩緫峭", 2));
+			this.writer.WriteEndElement();
+		}
+	}
+
+	private void WriteFootnoteOptions()
+	{
+		if (this.document.FootnoteOptions.Position == FootnotePosition.PrintImmediatelyBeneathText)
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("錧捩緫峭", 16), (string)this.tagNames[BookmarkStart.Decode("錧捩緫峭", 16)]);
+			this.writer.WriteAttributeString(BookmarkStart.Decode("錧捩緫峭", 16), (string)this.tagNames[BookmarkStart.Decode("錧捩緫峭", 16)], BookmarkStart.Decode("錧捩緫峭", 16));
+			this.writer.WriteEndElement();
+			return;
+		}
+		if (this.document.FootnoteOptions.Position == default(FootnotePosition))
+		{
+			this.WriteEndnoteOptions();
+		}
+	}
+
+	private void WriteToggleSetting(bool isSet, int value)
+	{
+		string name = (!isSet) ? BookmarkStart.Decode("钧朩筫", 0) : BookmarkStart.Decode("钧朩筫", 0);
+		this.writer.WriteStartElement(name, (string)this.tagNames[BookmarkStart.Decode("钧朩筫", 0)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("钧朩筫", 0), (string)this.tagNames[BookmarkStart.Decode("钧朩筫", 0)], value.ToString());
+		this.writer.WriteEndElement();
+	}
+
+	private void WriteSettings2()
+	{
+		this.tagNames = this.document.DocxNameSpace.GetNamespaceMaps()[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)];
+		MemoryStream memoryStream = new MemoryStream();
+		this.writer = this.CreateXmlWriter(memoryStream);
+		this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), null, (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), null, (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), null, (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), null, (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), null, (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), null, BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8));
+		if (this.document.WebSettings.GetDivs().Count > 0)
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+			foreach (BorderBox div in this.document.WebSettings.GetDivs())
+			{
+				this.WriteSectionTree(div);
+			}
+			this.writer.WriteEndElement();
+		}
+		if (this.document.WebSettings.OptimizeForBrowser())
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+			if (this.document.WebSettings.GetBrowserTarget() != default(ThemeAttributeKind))
+			{
+				this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)], this.ToXmlValue(this.document.WebSettings.GetBrowserTarget()));
+			}
+			this.writer.WriteEndElement();
+		}
+		if (this.document.WebSettings.RelyOnVml())
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+			this.writer.WriteEndElement();
+		}
+		if (this.document.WebSettings.AllowPng())
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+			this.writer.WriteEndElement();
+		}
+		if (this.document.WebSettings.DoNotRelyOnCss())
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+			this.writer.WriteEndElement();
+		}
+		if (this.document.WebSettings.DoNotSaveAsSingleFile())
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+			this.writer.WriteEndElement();
+		}
+		if (this.document.WebSettings.DoNotOrganizeInFolder())
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+			this.writer.WriteEndElement();
+		}
+		if (this.document.WebSettings.PixelsPerInch() != 96)
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+			this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), this.document.WebSettings.PixelsPerInch().ToString());
+			this.writer.WriteEndElement();
+		}
+		if (this.document.WebSettings.TargetScreenSize() != LineStyle2.Default)
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
+			this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), this.document.WebSettings.GetScreenSizeText(this.document.WebSettings.TargetScreenSize()));
+			this.writer.WriteEndElement();
+		}
+		this.writer.WriteEndElement();
+		this.writer.Flush();
+		this.packageWriter.AddEntry(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), memoryStream, false, FileAttributes.Archive);
+	}
+
+	private void WriteSectionTree(BorderBox box)
+	{
+		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], box.GetId().ToString());
+		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.FormatFloat(box.GetMargins().Left * 20f));
+		this.writer.WriteEndElement();
+		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.FormatFloat(box.GetMargins().Right * 20f));
+		this.writer.WriteEndElement();
+		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.FormatFloat(box.GetMargins().Top * 20f));
+		this.writer.WriteEndElement();
+		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
+		this.writer.WriteAttributeString(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)], this.FormatFloat(box.GetMargins().Bottom * 20f));
+		this.writer.WriteEndElement();
+		this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
+		this.WriteBorder(box.GetBorders().Top, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
+		this.WriteBorder(box.GetBorders().Left, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
+		this.WriteBorder(box.GetBorders().Bottom, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
+		this.WriteBorder(box.GetBorders().Right, BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), 8);
+		this.writer.WriteEndElement();
+		if (box.GetChildren().Count > 0)
+		{
+			this.writer.WriteStartElement(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7), (string)this.tagNames[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 7)]);
+			foreach (BorderBox child in box.GetChildren())
+			{
+				this.WriteSectionTree(child);
+			}
+			this.writer.WriteEndElement();
+		}
+		this.writer.WriteEndElement();
+	}
+
+	private void WriteDocxParts()
+	{
+		FolderNode folder = null;
+		if (this.document.DocxPackage != null)
+		{
+			folder = this.document.DocxPackage.GetFolder(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16));
+			if (folder.Links().ContainsKey(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16)))
+			{
+				EntryLink link = folder.Links()[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16)];
+				this.packageWriter.AddEntry(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16), link.GetStream(), false, FileAttributes.Archive);
+			}
+		}
+	}
+
+	private string ToXmlValue(ThemeAttributeKind kind)
+	{
+		switch (kind)
+		{
+		case ThemeAttributeKind.First:
+			return BookmarkStart.Decode("䷾⹀ⱂ", 13);
+		case ThemeAttributeKind.Second:
+			return BookmarkStart.Decode("䷾⹀ⱂ", 13);
+		case ThemeAttributeKind.Third:
+			return BookmarkStart.Decode("䷾⹀ⱂ", 13);
+		case ThemeAttributeKind.Fourth:
+			return BookmarkStart.Decode("䷾⹀ⱂ", 13);
+		}
+		return "";
+	}
+}

@@ -1,0 +1,150 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+
+internal partial class DocxPackageWriter : IDisposable
+{
+    private void RegisterUniqueName(string name, string value)
+    {
+        string key = name;
+        if (key == null)
+            return;
+        if (key != WelriTec.BookmarkStart.b("", 0x0))
+            return;
+        if (UniqueNames().ContainsKey(WelriTec.BookmarkStart.b("", 0x0)))
+            return;
+        if (!value.Contains(WelriTec.BookmarkStart.b("", 0x0)))
+            return;
+        UniqueNames().Add(name, WelriTec.BookmarkStart.b("", 0x0));
+    }
+
+    private void ReadAttributeMap(XmlReader reader, Dictionary<string, DictionaryEntry> map)
+    {
+        reader.MoveToContent();
+        if (reader.LocalName != WelriTec.BookmarkStart.b("", 0xF))
+        {
+            reader.ReadInnerXml();
+            return;
+        }
+        do
+        {
+            reader.Read();
+            string key = reader.GetAttribute(WelriTec.BookmarkStart.b("", 0xF));
+            string first = reader.GetAttribute(WelriTec.BookmarkStart.b("", 0xF));
+            string second = reader.GetAttribute(WelriTec.BookmarkStart.b("", 0xF));
+            if (key != null && first != null && second != null)
+            {
+                DictionaryEntry entry = new DictionaryEntry(second, first);
+                map.Add(key, entry);
+            }
+        }
+        while (reader.LocalName != WelriTec.BookmarkStart.b("", 0xF));
+    }
+
+    private void WriteNode(FolderTree tree)
+    {
+        if (tree == null)
+            return;
+        WriteNode(tree, null);
+    }
+
+    private void WriteNode(FolderNode node, string path)
+    {
+        path += node.GetName();
+
+        foreach (ContentPart file in node.Files().Values)
+        {
+            string entryName = path + file.GetName();
+            if (file.GetName().StartsWith(WelriTec.BookmarkStart.b("", 0xF)) && !WrittenEntries().Contains(entryName))
+                WrittenEntries().Add(entryName);
+            RecordNameMapping(entryName, file.GetName());
+            if (packageWriter.IndexOf(entryName) == -1 && file.GetData() != null)
+                packageWriter.AddEntry(entryName, file.GetData() as MemoryStream, false, FileAttributes.Archive);
+        }
+
+        foreach (EntryLink link in node.Links().Values)
+        {
+            if (packageWriter.IndexOf(link.GetName()) == -1 && link.GetData() != null && IsNamed(link.GetName()))
+                packageWriter.AddEntry(link.GetName(), link.GetData() as MemoryStream, false, FileAttributes.Archive);
+        }
+
+        foreach (FolderNode folder in node.Folders().Values)
+        {
+            if (IncludedFolders().Count > 0
+                && (folder.GetName() == WelriTec.BookmarkStart.b("", 0xF)
+                    || folder.GetName() == WelriTec.BookmarkStart.b("", 0xF)
+                    || folder.GetName() == WelriTec.BookmarkStart.b("", 0xF)))
+            {
+                WriteNode(folder, path);
+            }
+        }
+    }
+
+    private void RecordNameMapping(string name, string value)
+    {
+        if (NameMappings().ContainsKey(name))
+            return;
+        if (name.ToLower().Contains(WelriTec.BookmarkStart.b("", 0x1)))
+            NameMappings().Add(name, WelriTec.BookmarkStart.b("", 0x1));
+        else if (name.ToLower().Contains(WelriTec.BookmarkStart.b("", 0x1)))
+            NameMappings().Add(name, WelriTec.BookmarkStart.b("", 0x1));
+    }
+
+    private bool IsNamed(string name)
+    {
+        if (name == WelriTec.BookmarkStart.b("", 0))
+            return false;
+        return true;
+    }
+
+    private void WritePrimaryPart()
+    {
+        this.tagNames = document.DocxNameSpace.GetNamespaces()[WelriTec.BookmarkStart.b("", 0x7)];
+
+        MemoryStream stream = new MemoryStream();
+        writer = CreateWriter(stream);
+        writer.WriteStartElement(WelriTec.BookmarkStart.b("", 0x7), this.tagNames[WelriTec.BookmarkStart.b("", 0x7)]);
+
+        WriteDictionaryEntries(stream, GetPrimaryEntries());
+        WriteDictionaryParts(stream, GetPrimaryParts());
+        WriteDictionaryEntries(stream, GetPrimaryExtras());
+        writer.WriteEndElement();
+        writer.Flush();
+        packageWriter.AddEntry(WelriTec.BookmarkStart.b("", 0x7), stream, false, FileAttributes.Archive);
+    }
+
+    private void WriteSecondaryPart()
+    {
+        this.tagNames = document.DocxNameSpace.GetNamespaces()[WelriTec.BookmarkStart.b("", 0x13)];
+
+        MemoryStream stream = new MemoryStream();
+        writer = CreateWriter(stream);
+        writer.WriteStartElement(WelriTec.BookmarkStart.b("", 0x13), this.tagNames[WelriTec.BookmarkStart.b("", 0x13)]);
+
+        WriteDictionaryEntries(stream, GetSecondaryEntries());
+        WriteDictionaryParts(stream, GetSecondaryParts());
+        WriteDictionaryEntries(stream, GetSecondaryExtras());
+        writer.WriteEndElement();
+        writer.Flush();
+        packageWriter.AddEntry(WelriTec.BookmarkStart.b("", 0x13), stream, false, FileAttributes.Archive);
+    }
+
+    private void WriteTertiaryPart()
+    {
+        this.tagNames = document.DocxNameSpace.GetNamespaces()[WelriTec.BookmarkStart.b("", 0x3)];
+
+        MemoryStream stream = new MemoryStream();
+        writer = CreateWriter(stream);
+        writer.WriteStartElement(WelriTec.BookmarkStart.b("", 0x3), this.tagNames[WelriTec.BookmarkStart.b("", 0x3)]);
+
+        WriteDictionaryEntries(stream, GetTertiaryEntries());
+        WriteDictionaryParts(stream, GetTertiaryParts());
+        WriteDictionaryEntries(stream, GetTertiaryExtras());
+
+        writer.WriteEndElement();
+        writer.Flush();
+        packageWriter.AddEntry(WelriTec.BookmarkStart.b("", 0x3), stream, false, FileAttributes.Archive);
+    }
+}

@@ -1,0 +1,242 @@
+using System;
+using System.Drawing;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Formatting;
+
+internal partial class DocxPackageWriter : IDisposable
+{
+    private void WriteFrame(ParagraphFormat format, bool isStyle)
+    {
+        int key = 6;
+        this.writer.aexu(BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)]);
+        if (format.HasKey(1440) && format.DropCapPosition != 0)
+        {
+            string dropCap;
+            if (format.DropCapPosition == AttributeValue2.Normal)
+            {
+                dropCap = BookmarkStart.b("", key);
+            }
+            else
+            {
+                dropCap = BookmarkStart.b("", key);
+            }
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], dropCap);
+        }
+        if (format.HasKey(1450) && format.DropCapLinesToDrop > 0)
+        {
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], format.DropCapLinesToDrop.ToString());
+        }
+        if (format.Frame.HasKey(11))
+        {
+            string horizontalAnchor;
+            if (format.FrameHorizontalAnchor != 0)
+            {
+                horizontalAnchor = AlignmentHelper.abhk(format.FrameHorizontalAnchor).ToLower();
+            }
+            else
+            {
+                horizontalAnchor = BookmarkStart.b("", key);
+            }
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], horizontalAnchor);
+        }
+        if (format.Frame.HasKey(12))
+        {
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], AlignmentHelper.abhk(format.FrameVerticalAnchor).ToLower());
+        }
+        if (format.Frame.HasKey(3))
+        {
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameX));
+        }
+        if (format.Frame.HasKey(8))
+        {
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], AlignmentHelper.abhk(format.FrameHorizontalPosition).ToLower());
+        }
+        if (format.Frame.HasKey(4))
+        {
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameY));
+        }
+        if (format.Frame.HasKey(15))
+        {
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], AlignmentHelper.abhk(format.FrameVerticalPosition).ToLower());
+        }
+        if (format.Frame.HasKey(17))
+        {
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameWidth));
+        }
+        if (format.Frame.HasKey(6))
+        {
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameHeight));
+        }
+        if (format.Frame.HasKey(7))
+        {
+            FrameHeightRule2 heightRule = format.Frame.ncb();
+            switch (heightRule)
+            {
+                case FrameHeightRule2.Auto:
+                    this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], BookmarkStart.b("", key));
+                    break;
+
+                case FrameHeightRule2.AtLeast:
+                    this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], BookmarkStart.b("", key));
+                    break;
+
+                case FrameHeightRule2.Exact:
+                    this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], BookmarkStart.b("", key));
+                    break;
+            }
+        }
+        string wrap = string.Empty;
+        if (format.Frame.HasKey(18))
+        {
+            switch (format.FrameWrapType)
+            {
+                case WrapType.Auto:
+                    wrap = BookmarkStart.b("", key);
+                    break;
+
+                case WrapType.NotBeside:
+                    wrap = BookmarkStart.b("", key);
+                    break;
+
+                case WrapType.Around:
+                    wrap = BookmarkStart.b("", key);
+                    break;
+
+                case WrapType.Tight:
+                    wrap = BookmarkStart.b("", key);
+                    break;
+
+                case WrapType.Through:
+                    wrap = BookmarkStart.b("", key);
+                    break;
+
+                case WrapType.None:
+                    wrap = BookmarkStart.b("", key);
+                    break;
+            }
+        }
+        if (!string.IsNullOrEmpty(wrap))
+        {
+            this.writer.aexr(BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], wrap);
+        }
+        if (format.Frame.HasKey(9))
+        {
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameHorizontalDistanceFromText));
+        }
+        if (format.Frame.HasKey(16))
+        {
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameVerticalDistanceFromText));
+        }
+        if (format.Frame.HasKey(5))
+        {
+            string anchorLock;
+            if (format.FrameAnchorLock)
+            {
+                anchorLock = BookmarkStart.b("", key);
+            }
+            else
+            {
+                anchorLock = BookmarkStart.b("", key);
+            }
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], anchorLock);
+        }
+        this.writer.aexs();
+    }
+
+    private void WriteBorder(Border border, string elementName, int widthScale)
+    {
+        BorderStyle borderType = border.BorderType;
+        int sz = (int) (border.LineWidth * widthScale);
+        float space = border.Space;
+        System.Drawing.Color color = border.Color;
+        if (border.IsDefault)
+        {
+            return;
+        }
+        if (borderType == BorderStyle.Cleared)
+        {
+            this.writer.aexu(elementName, this.namespaceMap[Constants.val]);
+            this.writer.aexs(Constants.val, Constants.val, this.namespaceMap[Constants.val], Constants.nil);
+            this.writer.aexs();
+            return;
+        }
+        this.writer.aexu(elementName, this.namespaceMap[Constants.val]);
+        this.writer.aexs(Constants.Attr_type, Constants.Attr_type, this.namespaceMap[Constants.Attr_type], this.GetBorderStyleValue(borderType));
+        this.writer.aexr(Constants.Attr_width, this.namespaceMap[Constants.Attr_width], sz.ToString());
+        this.writer.aexr(Constants.Attr_space, this.namespaceMap[Constants.Attr_space], space.ToString());
+        if (color.IsEmpty || border.Color == System.Drawing.Color.Black)
+        {
+            this.writer.aexr(Constants.Attr_color, this.namespaceMap[Constants.Attr_color], "auto");
+        }
+        else
+        {
+            this.writer.aexr(Constants.Attr_color, this.namespaceMap[Constants.Attr_color], this.ColorToHex(border.Color));
+        }
+        if (border.Shadow)
+        {
+            this.writer.aexr(Constants.Attr_shadow, this.namespaceMap[Constants.Attr_shadow], Constants.nil);
+        }
+        this.writer.aexs();
+    }
+
+    private void WriteLocaleIds(CharacterFormat format)
+    {
+        this.writer.aexu(Constants.rFonts, this.namespaceMap[Constants.rFonts]);
+        if (format.HasValue(380))
+        {
+            string str = this.LocaleIdToName((int) format.LocaleIdASCII);
+            this.writer.aexs(Constants.Attr_eastAsia, Constants.Attr_eastAsia, this.namespaceMap[Constants.Attr_eastAsia], str);
+        }
+        if (format.HasValue(390))
+        {
+            string str2 = this.LocaleIdToName((int) format.LocaleIdFarEast);
+            this.writer.aexs(Constants._hAnsi, Constants._hAnsi, this.namespaceMap[Constants.Attr_eastAsia], str2);
+        }
+        if (format.HasValue(340))
+        {
+            string str3 = this.LocaleIdToName((int) format.LocaleIdBi);
+            this.writer.aexs(Constants.Attr_cs, Constants.Attr_cs, this.namespaceMap[Constants.Attr_eastAsia], str3);
+        }
+        this.writer.aexs();
+    }
+
+    private void WriteLanguage(LocaleSettings settings)
+    {
+        int key = 7;
+        this.writer.aexu(BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)]);
+        string first = this.LocaleIdToName((int) settings.lnt());
+        this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], first);
+        string second = this.LocaleIdToName((int) settings.lnu());
+        this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], second);
+        string third = this.LocaleIdToName((int) settings.lns());
+        this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], third);
+        this.writer.aexs();
+    }
+
+    private string LocaleIdToName(int localeId)
+    {
+        if (localeId == 0x40a)
+        {
+            return "en-US";
+        }
+        return AlignmentHelper.abhk((LocaleIDs) localeId);
+    }
+
+    private void WriteCharacterFlag(short key, string elementName, CharacterFormat format)
+    {
+        bool flag = format.ajns(key);
+        if (flag)
+        {
+            this.writer.aexu(elementName, this.namespaceMap[BookmarkStart.b("", 18)]);
+            this.writer.aexs();
+            return;
+        }
+        if (format.HasValue(key))
+        {
+            this.writer.aexu(elementName, this.namespaceMap[Constants.pprTab]);
+            this.writer.aexr(Constants.pprTabVal, this.namespaceMap[Constants.pprTabVal], Constants.start);
+            this.writer.aexs();
+        }
+    }
+}

@@ -1,0 +1,246 @@
+internal partial class DocxPackageWriter : System.IDisposable
+{
+	/// <summary>
+	/// Write frame formatting attributes
+	/// </summary>
+	/// <param name="paragraphFormat"></param>
+	private void WriteFrame(WelriTec.Formatting.ParagraphFormat paragraphFormat, bool isStyle)
+	{
+		string text;
+		string text2;
+		writer.WriteStartElement(WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)]);
+		if (paragraphFormat.HasKey(1440) && paragraphFormat.DropCapPosition != DropCapKind.None)
+		{
+			string a = (paragraphFormat.DropCapPosition == DropCapKind.Drop) ? WelriTec.BookmarkStart.b("", 3) : WelriTec.BookmarkStart.b("", 3);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], a);
+		}
+		if (paragraphFormat.HasKey(1450) && paragraphFormat.DropCapLinesToDrop > 0)
+		{
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], paragraphFormat.DropCapLinesToDrop.ToString());
+		}
+		if (paragraphFormat.Frame.HasKey(11))
+		{
+			text = (paragraphFormat.FrameHorizontalAnchor != WelriTec.Documents.HorizontalAnchor.None) ? AlignmentFormatter.GetName(paragraphFormat.FrameHorizontalAnchor).ToLower() : WelriTec.BookmarkStart.b("", 3);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], text);
+		}
+		if (paragraphFormat.Frame.HasKey(12))
+		{
+			string a = AlignmentFormatter.GetName(paragraphFormat.FrameVerticalAnchor).ToLower();
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], a);
+		}
+		if (paragraphFormat.Frame.HasKey(3))
+		{
+			string a = ToTwips(paragraphFormat.FrameX);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], a);
+		}
+		if (paragraphFormat.Frame.HasKey(8))
+		{
+			string a = AlignmentFormatter.GetName(paragraphFormat.FrameHorizontalPosition).ToLower();
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], a);
+		}
+		if (paragraphFormat.Frame.HasKey(4))
+		{
+			string a = ToTwips(paragraphFormat.FrameY);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], a);
+		}
+		if (paragraphFormat.Frame.HasKey(15))
+		{
+			string a = AlignmentFormatter.GetName(paragraphFormat.FrameVerticalPosition).ToLower();
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], a);
+		}
+		if (paragraphFormat.Frame.HasKey(17))
+		{
+			string a = ToTwips(paragraphFormat.FrameWidth);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], a);
+		}
+		if (paragraphFormat.Frame.HasKey(6))
+		{
+			text = ToTwips(paragraphFormat.FrameHeight);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], text);
+		}
+		if (paragraphFormat.Frame.HasKey(7))
+		{
+			switch (paragraphFormat.Frame.GetHeightRule())
+			{
+			case FrameHeightRule2.Auto:
+			{
+				writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], WelriTec.BookmarkStart.b("", 3));
+				break;
+			}
+			case FrameHeightRule2.AtLeast:
+			{
+				writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], WelriTec.BookmarkStart.b("", 3));
+				break;
+			}
+			case FrameHeightRule2.Exact:
+			{
+				writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], WelriTec.BookmarkStart.b("", 3));
+				break;
+			}
+			}
+		}
+		text2 = string.Empty;
+		if (paragraphFormat.Frame.HasKey(18))
+		{
+			switch (paragraphFormat.FrameWrapType)
+			{
+			case FrameWrapType2.Auto:
+				text2 = WelriTec.BookmarkStart.b("", 3);
+				break;
+			case FrameWrapType2.NotBeside:
+				text2 = WelriTec.BookmarkStart.b("", 3);
+				break;
+			case FrameWrapType2.Around:
+				text2 = WelriTec.BookmarkStart.b("", 3);
+				break;
+			case FrameWrapType2.Tight:
+				text2 = WelriTec.BookmarkStart.b("", 3);
+				break;
+			case FrameWrapType2.Through:
+				text2 = WelriTec.BookmarkStart.b("", 3);
+				break;
+			case FrameWrapType2.None:
+				text2 = WelriTec.BookmarkStart.b("", 3);
+				break;
+			}
+		}
+		if (!string.IsNullOrEmpty(text2))
+		{
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], text2);
+		}
+		if (paragraphFormat.Frame.HasKey(9))
+		{
+			string a = ToTwips(paragraphFormat.FrameHorizontalDistanceFromText);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], a);
+		}
+		if (paragraphFormat.Frame.HasKey(16))
+		{
+			string a = ToTwips(paragraphFormat.FrameVerticalDistanceFromText);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], a);
+		}
+		if (paragraphFormat.Frame.HasKey(5))
+		{
+			string a = paragraphFormat.FrameAnchorLock ? WelriTec.BookmarkStart.b("", 3) : WelriTec.BookmarkStart.b("", 3);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3), tagNames[WelriTec.BookmarkStart.b("", 3)], a);
+		}
+		writer.WriteEndElement();
+	}
+
+	/// <summary>
+	/// Write the border formatting
+	/// </summary>
+	/// <param name="border"></param>
+	/// <param name="borderType"></param>
+	/// <param name="scaleBorderWidthFactor"></param>
+	private void WriteBorder(WelriTec.Formatting.Border border, string borderType, int scaleBorderWidthFactor)
+	{
+		if (border.IsDefault)
+		{
+			return;
+		}
+		WelriTec.Documents.BorderStyle borderStyle = border.BorderType;
+		int num = (int)(border.LineWidth * (float)scaleBorderWidthFactor);
+		float space = border.Space;
+		if (borderStyle == WelriTec.Documents.BorderStyle.Cleared)
+		{
+			writer.WriteStartElement(borderType, tagNames[WelriTec.BookmarkStart.b("", 2)]);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 2), WelriTec.BookmarkStart.b("", 2), tagNames[WelriTec.BookmarkStart.b("", 2)], WelriTec.BookmarkStart.b("", 2));
+			writer.WriteEndElement();
+			return;
+		}
+		writer.WriteStartElement(borderType, tagNames[WelriTec.BookmarkStart.b("", 2)]);
+		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 2), WelriTec.BookmarkStart.b("", 2), tagNames[WelriTec.BookmarkStart.b("", 2)], GetBorderStyleName(borderStyle));
+		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 2), tagNames[WelriTec.BookmarkStart.b("", 2)], num.ToString());
+		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 2), tagNames[WelriTec.BookmarkStart.b("", 2)], space.ToString());
+		if (!border.Color.IsEmpty && !(border.Color == System.Drawing.Color.Black))
+		{
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 2), tagNames[WelriTec.BookmarkStart.b("", 2)], ColorToHex(border.Color));
+		}
+		else
+		{
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 2), tagNames[WelriTec.BookmarkStart.b("", 2)], WelriTec.BookmarkStart.b("", 2));
+		}
+		if (border.Shadow)
+		{
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 2), tagNames[WelriTec.BookmarkStart.b("", 2)], WelriTec.BookmarkStart.b("", 2));
+		}
+		writer.WriteEndElement();
+	}
+
+	/// <summary>
+	/// write the Language tag.
+	/// </summary>
+	/// <param name="characterFormat"></param>
+	private void WriteLocales(WelriTec.Formatting.CharacterFormat characterFormat)
+	{
+		writer.WriteStartElement(WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)]);
+		if (characterFormat.HasValue(380))
+		{
+			string text = FormatLocaleId((int)characterFormat.LocaleIdASCII);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text);
+		}
+		if (characterFormat.HasValue(390))
+		{
+			string text2 = FormatLocaleId((int)characterFormat.LocaleIdFarEast);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text2);
+		}
+		if (characterFormat.HasValue(340))
+		{
+			string text3 = FormatLocaleId((int)characterFormat.LocaleIdBi);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text3);
+		}
+		writer.WriteEndElement();
+	}
+
+	/// <summary>
+	/// Write the language values
+	/// </summary>
+	/// <param name="locales"></param>
+	private void WriteSpacingValues(LocaleFormatSetter locales)
+	{
+		writer.WriteStartElement(WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)]);
+		string text = FormatLocaleId((int)locales.GetLocaleIdAscii());
+		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text);
+		string text2 = FormatLocaleId((int)locales.GetLocaleIdFarEast());
+		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text2);
+		string text3 = FormatLocaleId((int)locales.GetLocaleIdBi());
+		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text3);
+		writer.WriteEndElement();
+	}
+
+	/// <summary>
+	/// Converts the locale id to its string representation
+	/// </summary>
+	/// <param name="value"></param>
+	/// <returns></returns>
+	private string FormatLocaleId(int value)
+	{
+		if (value != 1034)
+		{
+			return AlignmentFormatter.GetName((WelriTec.LocaleIDs)value);
+		}
+		return WelriTec.BookmarkStart.b("", 16);
+	}
+
+	/// <summary>
+	/// Writes a toggle character property
+	/// </summary>
+	/// <param name="key"></param>
+	/// <param name="tag"></param>
+	/// <param name="characterFormat"></param>
+	private void WriteCharacterProperty(short key, string tag, WelriTec.Formatting.CharacterFormat characterFormat)
+	{
+		if (characterFormat.GetToggleValue(key))
+		{
+			writer.WriteStartElement(tag, tagNames[WelriTec.BookmarkStart.b("", 9)]);
+			writer.WriteEndElement();
+			return;
+		}
+		if (characterFormat.HasValue(key))
+		{
+			writer.WriteStartElement(tag, tagNames[WelriTec.BookmarkStart.b("", 9)]);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 9), tagNames[WelriTec.BookmarkStart.b("", 9)], WelriTec.BookmarkStart.b("", 9));
+			writer.WriteEndElement();
+		}
+	}
+}

@@ -1,0 +1,225 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using WelriTec;
+using WelriTec.Documents;
+
+/// <summary>
+/// Represents the docx writer.
+/// </summary>
+internal partial class DocxPackageWriter : IDisposable
+{
+    #region Methods
+
+    /// <summary>
+    /// Writes the main document.
+    /// </summary>
+    private void ExportDocument()
+    {
+        int stringKey = 14;
+        tagNames = document.DocxNameSpace.GetNewRelations()[BookmarkStart.b("", stringKey)];
+
+        MemoryStream docMemoryStream = new MemoryStream();
+
+        writer = GetXmlWriter(docMemoryStream);
+
+        writer.WriteRelation(BookmarkStart.b("", stringKey), tagNames[BookmarkStart.b("", stringKey)]);
+
+        WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+
+        if (HasCommentParts())
+        {
+            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        }
+
+        if (emitCustomXmlParts)
+        {
+            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        }
+
+        if (hasWebSettingsParts)
+        {
+            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        }
+
+        if (HasFootnoteParts())
+        {
+            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        }
+
+        if (HasEndnoteParts())
+        {
+            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        }
+
+        WriteHeaderFooterParts(docMemoryStream);
+
+        if (HasNumberingParts())
+        {
+            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        }
+
+        if (HasThemeParts())
+        {
+            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        }
+
+        WriteDictionaryEntries(docMemoryStream, GetDocumentImages());
+        WriteDictionaryEntries(docMemoryStream, GetSectionImages());
+
+        if (hasHyperlink && GetHyperlinks().Count > 0)
+        {
+            WriteDictionaryParts(docMemoryStream, GetHyperlinks());
+        }
+
+        WriteParts(GetPendingParts());
+        WriteDictionaryEntries(docMemoryStream, GetEmbeddedImages());
+
+        if (document.CustomXMLContainer != null)
+        {
+            int ok;
+            string[] ns;
+            string name;
+            ns = new string[document.CustomXMLContainer.GetParts().Count];
+            document.CustomXMLContainer.GetParts().Keys.CopyTo(ns, 0);
+            for (ok = 0; ok < ns.Length; ok++)
+            {
+                name = document.CustomXMLContainer.GetParts()[ns[ok]].GetId();
+                if (name.StartsWith(BookmarkStart.b("", stringKey)))
+                {
+                    name = name.Replace(BookmarkStart.b("", stringKey), string.Empty);
+                }
+
+                if (!name.Contains(BookmarkStart.b("", stringKey)))
+                {
+                    WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey) + name);
+                }
+            }
+        }
+
+        if (document.IsSaveTemplate && document.GlossaryContainer != null)
+        {
+            string[] keys = new string[document.GlossaryContainer.GetParts().Count];
+            document.GlossaryContainer.GetParts().Keys.CopyTo(keys, 0);
+            for (int i = 0; i < keys.Length; i++)
+            {
+                if (keys[i].ToLower() == BookmarkStart.b("", stringKey))
+                {
+                    WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+                    break;
+                }
+            }
+        }
+
+        if (document.IsContainMacro && document.IsMacroEnabled)
+        {
+            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        }
+
+        writer.WriteEndDocument();
+        writer.Flush();
+
+        //Writes into new package.
+        packageWriter.AddEntry(BookmarkStart.b("", stringKey), docMemoryStream, false, FileAttributes.Archive);
+    }
+
+    /// <summary>
+    /// Writes the package relationships of the images.
+    /// </summary>
+    private void ExportPackage()
+    {
+        int stringKey = 3;
+        tagNames = document.DocxNameSpace.GetNewRelations()[BookmarkStart.b("", stringKey)];
+
+        MemoryStream packageMemoryStream = new MemoryStream();
+
+        writer = GetXmlWriter(packageMemoryStream);
+
+        writer.WriteRelation(BookmarkStart.b("", stringKey), tagNames[BookmarkStart.b("", stringKey)]);
+
+        WriteDictionaryEntries(packageMemoryStream, GetPackageImages());
+
+        writer.WriteEndDocument();
+        writer.Flush();
+
+        //Writes into new package.
+        packageWriter.AddEntry(BookmarkStart.b("", stringKey), packageMemoryStream, false, FileAttributes.Archive);
+    }
+
+    private void WriteDictionaryParts(MemoryStream memoryStream, Dictionary<string, string> parts)
+    {
+        int stringKey = 17;
+        if (parts == null)
+        {
+            return;
+        }
+
+        string target = string.Empty;
+        foreach (string key in parts.Keys)
+        {
+            target = parts[key];
+            WriteRelationship(memoryStream, key, BookmarkStart.b("", stringKey), target);
+        }
+    }
+
+    private void WriteDictionaryEntries(MemoryStream memoryStream, Dictionary<string, ImageData2> images)
+    {
+        int stringKey = 4;
+        if (images == null)
+        {
+            return;
+        }
+
+        if (documentVariables == null)
+        {
+            documentVariables = new Dictionary<string, string>();
+        }
+
+        string target = string.Empty;
+        foreach (string key in images.Keys)
+        {
+            ImageData2 image = images[key];
+            if (image == null)
+            {
+                target = BookmarkStart.b("", stringKey);
+                WriteRelationship(memoryStream, key, BookmarkStart.b("", stringKey), target.Replace(BookmarkStart.b("", stringKey), ""));
+                continue;
+            }
+
+            string hash = ImageHash.Compute(image.GetImageBytes());
+            if (documentVariables.ContainsKey(hash))
+            {
+                target = documentVariables[hash];
+            }
+            else if (image.GetImageBytes() != null)
+            {
+                string prefix = BookmarkStart.b("", stringKey);
+                string name = key.Replace(BookmarkStart.b("", stringKey), "");
+                string extension = image.IsMetafile() ? BookmarkStart.b("", stringKey) : BookmarkStart.b("", stringKey);
+                target = prefix + name + extension;
+                documentVariables.Add(hash, target);
+
+                if (packageWriter.IndexOf(target.Replace(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey))) == -1)
+                {
+                    packageWriter.AddEntry(target, new MemoryStream(image.GetImageBytes()), false, FileAttributes.Archive);
+                }
+            }
+
+            WriteRelationship(memoryStream, key, BookmarkStart.b("", stringKey), target.Replace(BookmarkStart.b("", stringKey), ""));
+        }
+    }
+
+    private void WriteHeaderFooterParts(MemoryStream memoryStream)
+    {
+        WriteHeaderFooter(HeaderFooterType.FooterEven, memoryStream);
+        WriteHeaderFooter(HeaderFooterType.HeaderEven, memoryStream);
+        WriteHeaderFooter(HeaderFooterType.FooterFirstPage, memoryStream);
+        WriteHeaderFooter(HeaderFooterType.HeaderFirstPage, memoryStream);
+        WriteHeaderFooter(HeaderFooterType.FooterOdd, memoryStream);
+        WriteHeaderFooter(HeaderFooterType.HeaderOdd, memoryStream);
+    }
+
+    #endregion Methods
+}

@@ -1,0 +1,228 @@
+using System;
+using System.IO;
+using System.Xml;
+using WelriTec;
+using WelriTec.Drawing.Charts.Config;
+using WelriTec.Drawing.Charts;
+using WelriTec.Drawing.Ooxml;
+using WelriTec.Drawing;
+using WelriTec.Escher;
+using WelriTec.Collections;
+using WelriTec.Documents;
+using WelriTec.Fields.Shapes;
+using WelriTec.Fields.Shapes.Charts;
+using WelriTec.Fields;
+using WelriTec.Formatting;
+using WelriTec.Public;
+using WelriTec.Rendering;
+
+internal partial class DocxReader : IDisposable
+{
+    private bool ReadCompatibilityElement(XmlReader reader)
+    {
+        switch (reader.LocalName)
+        {
+            case "compatSetting":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.OrigWordTableRules, ParseBoolValue(reader));
+                return false;
+            case "overrideTableStyle":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.WPJust, ParseBoolValue(reader));
+                return false;
+            case "usePrinterMetrics":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.NoTabForInd, ParseBoolValue(reader));
+                return false;
+            case "doNotWrapTextWithPunct":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.NoExtLeading, ParseBoolValue(reader));
+                return false;
+            case "doNotUseEastAsianBreakRules":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontMakeSpaceForUL, ParseBoolValue(reader));
+                return false;
+            case "useWord2002TableStyleRules":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.NoColumnBalance, ParseBoolValue(reader));
+                return false;
+            case "useWord97LineBreakRules":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontBlnSbDbWid, ParseBoolValue(reader));
+                return false;
+            case "doNotUseAbsoluteRowPosition":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.ExactOnTop, ParseBoolValue(reader));
+                return false;
+            case "doNotBreakWrappedTables":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.LeaveBackslashAlone, ParseBoolValue(reader));
+                return false;
+            case "doNotAutofitConstrainedTables":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontULTrlSpc, ParseBoolValue(reader));
+                return false;
+            case "doNotSnapToGridInCell":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.ExpShRtn, ParseBoolValue(reader));
+                return false;
+            case "doNotUseHTMLParagraphAutoSpacing":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.TruncDxaExpand, ParseBoolValue(reader));
+                return false;
+            case "layoutRawTableWidth":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.LineWrapLikeWord6, ParseBoolValue(reader));
+                return false;
+            case "layoutTableRowsApart":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.PrintBodyBeforeHdr, ParseBoolValue(reader));
+                return false;
+            case "showBreaksInFrames":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.MapPrintTextColor, ParseBoolValue(reader));
+                return false;
+            case "anchorLockedAsCharacter":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.WPSpace, ParseBoolValue(reader));
+                return false;
+            case "punctuationKerning":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.ShowBreaksInFrames, ParseBoolValue(reader));
+                return false;
+            case "printColBlack":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.SubOnSize, ParseBoolValue(reader));
+                return false;
+            case "noColumnBalance":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.ExtraAfter, ParseBoolValue(reader));
+                return false;
+            case "convMailMergeEsc":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.SuppressTopSpacing, ParseBoolValue(reader));
+                return false;
+            case "expandShiftReturn":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.SuppressTopSpacingMac5, ParseBoolValue(reader));
+                return false;
+            case "balanceSingleByteDoubleByteWidth":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.F2ptExtLeadingOnly, ParseBoolValue(reader));
+                return false;
+            case "doNotLeaveBackslashAlone":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.SuppressSpBfAfterPgBrk, ParseBoolValue(reader));
+                return false;
+            case "splitPgBreakAndParaMark":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.SwapBordersFacingPgs, ParseBoolValue(reader));
+                return false;
+            case "doNotVertAlignCellWithSp":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.ConvMailMergeEsc, ParseBoolValue(reader));
+                return false;
+            case "doNotUseIndentAsNumberingTabStop":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.TruncFontHeight, ParseBoolValue(reader));
+                return false;
+            case "doNotUseNormalStyleForList":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.MWSmallCaps, ParseBoolValue(reader));
+                return false;
+            case "uiCompat97To2003":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.PrintMet, ParseBoolValue(reader));
+                return false;
+            case "alignTablesRowByRow":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.WW6BorderRules, ParseBoolValue(reader));
+                return false;
+            case "autofitToFirstFixedWidthCell":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.WrapTrailSpaces, ParseBoolValue(reader));
+                return false;
+            case "underlineTrailingSpaces":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.FtnLayoutLikeWW8, ParseBoolValue(reader));
+                return false;
+            case "doNotBreakConstrainedForcedTable":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.SpLayoutLikeWW8, ParseBoolValue(reader));
+                return false;
+            case "ignoreVerticalAlignmentInTextBoxes":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.AlignTablesRowByRow, ParseBoolValue(reader));
+                return false;
+            case "useFELayout":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.ForgetLastTabAlign, ParseBoolValue(reader));
+                return false;
+            case "useLongFileNames":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontAdjustLineHeightInTable, !ParseBoolValue(reader));
+                return false;
+            case "useNumberingMargins":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.UseAutospaceForFullWidthAlpha, ParseBoolValue(reader));
+                return false;
+            case "useNormalStyleForList":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.NoSpaceRaiseLower, ParseBoolValue(reader));
+                return false;
+            case "overrideTableStyleHps":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontUseHTMLParagraphAutoSpacing, ParseBoolValue(reader));
+                return false;
+            case "autospaceLikeWord":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.LayoutRawTableWidth, ParseBoolValue(reader));
+                return false;
+            case "alternateHyphenWordBreak":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.LayoutTableRowsApart, ParseBoolValue(reader));
+                return false;
+            case "alternateKerningWordBreak":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.UseWord97LineBreakingRules, ParseBoolValue(reader));
+                return false;
+            case "allowHangingPunctuation":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontBreakWrappedTables, ParseBoolValue(reader));
+                return false;
+            case "allowSpacingFollowingFloatingTableRow":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontSnapToGridInCell, ParseBoolValue(reader));
+                return false;
+            case "allowSpaceOfSameStyleInTable":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontAllowFieldEndSelect, ParseBoolValue(reader));
+                return false;
+            case "suppressTopSpacingWP":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.ApplyBreakingRules, ParseBoolValue(reader));
+                return false;
+            case "suppressSpBfAfterPgBrk":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontWrapTextWithPunct, ParseBoolValue(reader));
+                return false;
+            case "swapBordersFacingPages":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontUseAsianBreakRules, ParseBoolValue(reader));
+                return false;
+            case "convertMailMergeEsc":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.UseWord2002TableStyleRules, ParseBoolValue(reader));
+                return false;
+            case "truncateFontHeightsLikeWP6":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.GrowAutoFit, ParseBoolValue(reader));
+                return false;
+            case "mwSmallCaps":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.UseNormalStyleForList, ParseBoolValue(reader));
+                return false;
+            case "suppressTopSpacing":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontUseIndentAsNumberingTabStop, ParseBoolValue(reader));
+                return false;
+            case "footnoteLayoutLikeWW8":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.FELineBreak11, ParseBoolValue(reader));
+                return false;
+            case "shapeLayoutLikeWW8":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.AllowSpaceOfSameStyleInTable, ParseBoolValue(reader));
+                return false;
+            case "wpSpaceWidth":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.WW11IndentRules, ParseBoolValue(reader));
+                return false;
+            case "wrapTrailSpaces":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontAutofitConstrainedTables, ParseBoolValue(reader));
+                return false;
+            case "printBodyTextBeforeHeader":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.AutofitLikeWW11, ParseBoolValue(reader));
+                return false;
+            case "wpJustification":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.UnderlineTabInNumList, ParseBoolValue(reader));
+                return false;
+            case "doNotExpandShiftReturn":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.HangulWidthLikeWW11, ParseBoolValue(reader));
+                return false;
+            case "lineWrapLikeWord6":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.SplitPgBreakAndParaMark, ParseBoolValue(reader));
+                return false;
+            case "printMetricsLikeWord6":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontVertAlignCellWithSp, ParseBoolValue(reader));
+                return false;
+            case "noSpaceRaiseLower":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontBreakConstrainedForcedTables, ParseBoolValue(reader));
+                return false;
+            case "suppressSpdfAfterPageBreak":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.DontVertAlignInTxbx, ParseBoolValue(reader));
+                return false;
+            case "mapPrintTextColor":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.Word11KerningPairs, ParseBoolValue(reader));
+                return false;
+            case "useVerticalFormattingForWord95":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.CachedColBalance, ParseBoolValue(reader));
+                return false;
+            case "noLeading":
+                document.Settings.GetCompatibilityOptions().SetOption(CompatibilityOptions.UseFELayout, ParseBoolValue(reader));
+                return false;
+            case "spanUnderlines":
+                ReadCompatSetting(reader);
+                return false;
+            default:
+                document.DocxPropsCompat2010.Add((Stream)CaptureNodeToStream(reader));
+                return true;
+        }
+    }
+}

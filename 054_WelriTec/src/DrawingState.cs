@@ -1,0 +1,25 @@
+using System;
+
+internal class DrawingState
+{
+    internal DrawingObject Owner;
+    internal int Flags;
+    internal int PositionX;
+    internal int PositionY;
+    internal int Order;
+
+    internal bool IsVisible()
+    {
+        return !((Flags & 32) == 0);
+    }
+
+    internal bool IsLocked()
+    {
+        return !((Flags & 64) == 0);
+    }
+
+    internal bool IsSelected()
+    {
+        return !((Flags & 128) == 0);
+    }
+}

@@ -1,0 +1,7 @@
+internal enum EdgeState
+{
+	/// <summary>
+	/// Values 0 to 3 are implicit, and the zero default is Value0.
+	/// </summary>
+	Value0, Value1, Value2, Value3
+}

@@ -1,0 +1,6 @@
+internal enum EffectType
+{
+	Type0 = 0,
+	Type1 = 1,
+	Type2 = 2
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+internal class ElementList:List<ElementItem>
+{
+	public ElementList()
+		:base()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Two members, 0 and 1; the zero default is Value0.
+/// </summary>
+internal enum ElementType2
+{
+	Value0,
+	Value1
+}

@@ -1,0 +1,278 @@
+using System;
+using System.IO;
+using System.Text;
+using WelriTec.Documents;
+
+internal class FontTableSerializer
+{
+	private const string DefaultFontName = "Times New Roman";
+
+	private static readonly Encoding TextEncoding;
+
+	private static readonly byte[] DefaultPanose;
+
+	private static readonly byte[] DefaultSignature;
+
+	private FontTableSerializer()
+	{
+	}
+
+	internal static void ReadFontEntries(FontCollection fonts, FileInformationBlock fib, BinaryReader tableReader, BinaryReader dataReader)
+	{
+		tableReader.BaseStream.Position = fib.oql();
+		ReadFontTable(fonts, tableReader, fib.oqg());
+		tableReader.BaseStream.Position = fib.osx();
+		ReadEmbeddedFonts(fonts, tableReader, fib.onj(), dataReader);
+	}
+
+	private static void ReadFontTable(FontCollection fonts, BinaryReader reader, int length)
+	{
+		if (length != 0)
+		{
+			int count = reader.ReadInt32();
+			for (int i = 0; i < count; i++)
+			{
+				fonts.ikm(ReadFont(reader));
+			}
+		}
+	}
+
+	private static void ReadEmbeddedFonts(FontCollection fonts, BinaryReader reader, int length, BinaryReader dataReader)
+	{
+		if (length == 0)
+		{
+			return;
+		}
+		reader.ReadInt16();
+		int count = reader.ReadInt16();
+		reader.ReadInt32();
+		reader.ReadInt16();
+		long dataLength = dataReader.BaseStream.Length;
+		for (int i = 0; i < count; i++)
+		{
+			int offset = reader.ReadInt32();
+			int fontIndex = reader.ReadInt16();
+			EmbeddedFontStyle embeddedFontStyle = (EmbeddedFontStyle)(reader.ReadInt16() & 3);
+			bool isCFF = reader.ReadUInt32() != uint.MaxValue;
+			if (offset < 0 || offset > dataLength - 4 || fontIndex < 0 || fontIndex >= fonts.ikk())
+			{
+				continue;
+			}
+			dataReader.BaseStream.Position = offset;
+			int count2 = dataReader.ReadInt32();
+			if (count2 < 0 || count2 > dataLength - offset)
+			{
+				continue;
+			}
+			dataReader.BaseStream.Position = offset;
+			fonts.ikm(fontIndex).vqt(dataReader.ReadBytes(count2), EmbeddedFontFormat.EmbeddedOpenType, embeddedFontStyle, isCFF);
+		}
+	}
+
+	internal static void WriteFontEntries(FontCollection fonts, FileInformationBlock fib, BinaryWriter tableWriter, BinaryWriter dataWriter)
+	{
+		fib.oql((int)tableWriter.BaseStream.Position);
+		fib.oqm(WriteFontTable(fonts, tableWriter));
+		fib.otk((int)tableWriter.BaseStream.Position);
+		fib.otl(WriteEmbeddedFonts(fonts, tableWriter, dataWriter));
+	}
+
+	private static int WriteFontTable(FontCollection fonts, BinaryWriter writer)
+	{
+		int start = (int)writer.BaseStream.Position;
+		writer.Write(fonts.ikk());
+		foreach (EmbeddedFont item in fonts)
+		{
+			WriteFont(item, writer);
+		}
+		return (int)writer.BaseStream.Position - start;
+	}
+
+	private static int WriteEmbeddedFonts(FontCollection fonts, BinaryWriter writer, BinaryWriter dataWriter)
+	{
+		int start = (int)writer.BaseStream.Position;
+		writer.Write((short)0);
+		writer.Write((short)CountEmbeddedFonts(fonts));
+		writer.Write(64);
+		writer.Write((short)26);
+		int entryIndex = 0;
+		for (int i = 0; i < fonts.ikk(); i++)
+		{
+			ByteSource[] array = fonts.ikm(i).vqt(EmbeddedFontFormat.EmbeddedOpenType);
+			if (array == null)
+			{
+				continue;
+			}
+			ByteSource[] array2 = array;
+			foreach (ByteSource source in array2)
+			{
+				if (source != null)
+				{
+					WriteEmbeddedFontEntry(source, i, entryIndex, writer, dataWriter);
+					entryIndex++;
+				}
+			}
+		}
+		return (int)writer.BaseStream.Position - start;
+	}
+
+	private static void WriteEmbeddedFontEntry(ByteSource source, int fontIndex, int entryIndex, BinaryWriter writer, BinaryWriter dataWriter)
+	{
+		writer.Write((int)dataWriter.BaseStream.Position);
+		writer.Write((short)fontIndex);
+		writer.Write((short)source.rxt());
+		writer.Write((uint)(source.rxu() ? entryIndex : (-1)));
+		dataWriter.Write(source.rxr());
+	}
+
+	private static int CountEmbeddedFonts(FontCollection fonts)
+	{
+		int count = 0;
+		foreach (EmbeddedFont item in fonts)
+		{
+			ByteSource[] array = item.vqt(EmbeddedFontFormat.EmbeddedOpenType);
+			if (array == null)
+			{
+				continue;
+			}
+			ByteSource[] array2 = array;
+			foreach (ByteSource source in array2)
+			{
+				if (source != null)
+				{
+					count++;
+				}
+			}
+		}
+		return count;
+	}
+
+	private static EmbeddedFont ReadFont(BinaryReader reader)
+	{
+		EmbeddedFont font = new EmbeddedFont();
+		int start = (int)reader.BaseStream.Position;
+		int length = reader.ReadByte();
+		int flags = reader.ReadByte();
+		font.vqt((FontPitch)(flags & 3));
+		font.vqt((flags & 4) != 0);
+		font.vqt((FontFamily)((flags & 0x70) >> 4));
+		font.vqu(reader.ReadInt16());
+		font.vqt(reader.ReadByte());
+		reader.ReadByte();
+		font.vqt(new byte[10]);
+		reader.Read(font.vqv(), 0, font.vqv().Length);
+		font.vqu(new byte[24]);
+		reader.Read(font.vqt(), 0, font.vqt().Length);
+		int headerSize = (int)reader.BaseStream.Position - start;
+		string text = string.Empty;
+		if (length > 41)
+		{
+			text = ReadFixedString(reader, length - headerSize + 1);
+		}
+		int separator = text.IndexOf('\0');
+		if (separator < 0)
+		{
+			if (string.IsNullOrEmpty(text))
+			{
+				text = Spire.CompoundFile.Doc.ClipboardData.b("", 5);
+			}
+			font.__nd4735e3a265e16eee03f5971(text);
+			return font;
+		}
+		string name = text.Substring(0, separator);
+		string altName = text.Substring(separator + 1);
+		if (string.IsNullOrEmpty(name))
+		{
+			name = !string.IsNullOrEmpty(altName) ? altName : Spire.CompoundFile.Doc.ClipboardData.b("", 5);
+		}
+		font.__nd4735e3a265e16eee03f5971(name);
+		font.vqu(altName);
+		return font;
+	}
+
+	internal static string ReadFixedString(BinaryReader reader, int length)
+	{
+		if (length == 0)
+		{
+			return string.Empty;
+		}
+		byte[] bytes = reader.ReadBytes(length);
+		return TextEncoding.GetString(bytes, 0, Math.Max(bytes.Length - 2, 0));
+	}
+
+	internal static int WriteUnicodeString(string text, BinaryWriter writer)
+	{
+		byte[] array = new byte[GetUnicodeByteCount(text)];
+		TextEncoding.GetBytes(text, 0, text.Length, array, 0);
+		writer.Write(array);
+		return array.Length;
+	}
+
+	internal static void WriteLengthPrefixedString(string text, BinaryWriter writer)
+	{
+		writer.Write(GetUnicodeByteCount(text));
+		WriteUnicodeString(text, writer);
+	}
+
+	internal static int GetUnicodeByteCount(string text)
+	{
+		return GetCharCountWithNull(text) * 2;
+	}
+
+	internal static int GetCharCountWithNull(string text)
+	{
+		return text.Length + 1;
+	}
+
+	private static void WriteFont(EmbeddedFont font, BinaryWriter writer)
+	{
+		int start = (int)writer.BaseStream.Position;
+		writer.Write((byte)0);
+		int flags = 0;
+		flags |= (int)font.vqy();
+		flags |= (font.vqz() ? 4 : 0);
+		flags |= (int)((int)font.vqx() << 4);
+		writer.Write((byte)flags);
+		writer.Write((short)font.vra());
+		writer.Write((byte)font.vqw());
+		int altNameOffset = string.IsNullOrEmpty(font.vqu()) ? 0 : (font.vqs().Length + 1);
+		writer.Write((byte)altNameOffset);
+		writer.Write((font.vqv() != null) ? font.vqv() : DefaultPanose);
+		writer.Write((font.vqt() != null) ? font.vqt() : DefaultSignature);
+		WriteUnicodeString(font.vqs(), writer);
+		if (!string.IsNullOrEmpty(font.vqu()))
+		{
+			WriteUnicodeString(font.vqu(), writer);
+		}
+		int end = (int)writer.BaseStream.Position;
+		int value = end - start - 1;
+		writer.BaseStream.Seek(start, SeekOrigin.Begin);
+		writer.Write((byte)value);
+		writer.BaseStream.Seek(end, SeekOrigin.Begin);
+	}
+
+	static FontTableSerializer()
+	{
+		TextEncoding = Encoding.Unicode;
+		DefaultPanose = new byte[10];
+		DefaultSignature = new byte[24];
+	}
+}
+[CLSCompliant(false)]
+internal abstract class ComponentBase
+{
+	protected ShapeAlignmentBase Owner;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal ShapeAlignmentBase GetOwner()
+	{
+		return Owner;
+	}
+
+	internal ComponentBase()
+	{
+		Initialize();
+	}
+
+	protected internal abstract void Initialize();
+}

@@ -1,0 +1,321 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using Spire.Compression.Zip;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
+
+internal class EmbeddedObjectExporter : IPicturePartContext
+{
+    private readonly IExportOptions options;
+
+    internal readonly Hashtable imageCache;
+
+    private readonly IExportContext context;
+
+    private readonly IPackageWriter writer;
+
+    private readonly StyleTable styles;
+
+    private readonly Document document;
+
+    private MemoryStream archive;
+
+    private ArrayList parts;
+
+    private int partIndex;
+
+    private Hashtable shapeNames;
+
+    private bool isActive;
+
+    internal EmbeddedObjectExporter(IExportContext exportContext, IPackageWriter packageWriter)
+    {
+        imageCache = new Hashtable();
+        partIndex = 1;
+        context = exportContext;
+        writer = packageWriter;
+        styles = new StyleTable(context.Document.Styles);
+    }
+
+    internal EmbeddedObjectExporter(IExportContext exportContext, Document sourceDocument, IPackageWriter packageWriter)
+    {
+        imageCache = new Hashtable();
+        partIndex = 1;
+        context = exportContext;
+        document = sourceDocument;
+        writer = packageWriter;
+        styles = new StyleTable(document.Styles);
+    }
+
+    internal EmbeddedObjectExporter(IExportContext exportContext, Document sourceDocument, IPackageWriter packageWriter, IExportOptions exportOptions)
+    {
+        imageCache = new Hashtable();
+        partIndex = 1;
+        context = exportContext;
+        document = sourceDocument;
+        writer = packageWriter;
+        options = exportOptions;
+        if (exportOptions == null)
+        {
+            styles = new StyleTable(document.Styles);
+        }
+    }
+
+    internal Document SourceDocument
+    {
+        get { return document; }
+    }
+
+    internal DocumentHost HostContext
+    {
+        get { return context.Host; }
+    }
+
+    internal IPackageWriter Writer
+    {
+        get { return writer; }
+    }
+
+    internal IExportOptions Options
+    {
+        get { return options; }
+    }
+
+    internal string ResolveStyle(int index)
+    {
+        return styles.GetStyleName(index);
+    }
+
+    internal string ResolveStyle(string name)
+    {
+        return styles.GetStyleName(name);
+    }
+
+    internal MemoryStream Archive
+    {
+        get
+        {
+            if (archive == null)
+            {
+                BuildArchive();
+            }
+            return archive;
+        }
+    }
+
+    private void BuildArchive()
+    {
+        DocumentContext2 storageContext = new DocumentContext2(Guid.Empty);
+        IEnumerator<KeyValuePair<string, DocOleObject>> enumerator = context.Document.DocOleObjects.GetEnumerator();
+        try
+        {
+            while (enumerator.MoveNext())
+            {
+                KeyValuePair<string, DocOleObject> current = enumerator.Current;
+                string key = current.Key;
+                DocOleObject value = current.Value;
+                Guid classId = OleHelper.GetClassId(value.ObjectType);
+                CompoundStorage storage = OleHelper.CreateStorage(classId, value.ObjectType, value, value.DisplayAsIcon);
+                storageContext.Streams.Add(key, PackStorage(storage));
+            }
+        }
+        finally
+        {
+            enumerator.Dispose();
+        }
+        if (storageContext.Streams.Count > 0)
+        {
+            archive = new MemoryStream();
+            storageContext.Save(archive);
+        }
+    }
+
+    private static MemoryStream PackStorage(CompoundStorage storage)
+    {
+        DocumentContext2 storageContext = new DocumentContext2(storage);
+        MemoryStream memoryStream = new MemoryStream();
+        storageContext.Save(memoryStream);
+        memoryStream.Position = 0L;
+        MemoryStream memoryStream2 = new MemoryStream();
+        uint length = (uint)memoryStream.Length;
+        Utilities2.WriteUInt32ToStream(length, memoryStream2);
+        ZipCompressionHelper.CompressStreamInto(memoryStream, memoryStream2, CompressionMethod.Stored);
+        return memoryStream2;
+    }
+
+    public IExportContext Source
+    {
+        get { return context; }
+    }
+
+    IExportContext IPicturePartContext.Source
+    {
+        get { return Source; }
+    }
+
+    public string PicturePrefix
+    {
+        get
+        {
+            if (options != null)
+            {
+                return BookmarkStart.b("", 4);
+            }
+            return BookmarkStart.b("", 4);
+        }
+    }
+
+    string IPicturePartContext.PicturePrefix
+    {
+        get { return PicturePrefix; }
+    }
+
+    public string PictureExtension
+    {
+        get
+        {
+            if (options != null)
+            {
+                return BookmarkStart.b("", 7);
+            }
+            return BookmarkStart.b("", 7);
+        }
+    }
+
+    string IPicturePartContext.PictureExtension
+    {
+        get { return PictureExtension; }
+    }
+
+    ArrayList IPicturePartContext.Parts
+    {
+        get
+        {
+            if (parts == null)
+            {
+                parts = new ArrayList();
+            }
+            return parts;
+        }
+    }
+
+    string IPicturePartContext.GetShapeName(int shapeId)
+    {
+        if (shapeNames == null)
+        {
+            shapeNames = new Hashtable();
+            foreach (ShapeObject item in SourceDocument.GetChildElements(DocumentObjectType.Shape, true))
+            {
+                string name = item.Name;
+                if (name.StartsWith(BookmarkStart.b("", 9)))
+                {
+                    shapeNames[CoordinateFormatter.ParseShapeId(name)] = name;
+                }
+            }
+        }
+        return shapeNames[shapeId] as string;
+    }
+
+    string IPicturePartContext.ResolveName(string name)
+    {
+        return name;
+    }
+
+    string IPicturePartContext.AddImage(byte[] imageBytes)
+    {
+        Guid key = GuidFactory.FromBytes(imageBytes);
+        if (imageCache.ContainsKey(key))
+        {
+            return (string)imageCache[key];
+        }
+        ImageFormat imageFormat = BlipDecoder.GetImageFormat(imageBytes);
+        byte[] data = imageBytes;
+        string text;
+        string text2;
+        switch (imageFormat)
+        {
+            case ImageFormat.Emf:
+                text = BookmarkStart.b("", 5);
+                text2 = BookmarkStart.b("", 5);
+                data = CoordinateFormatter.ConvertMetafile(imageBytes);
+                break;
+            case ImageFormat.Gif:
+                text = BookmarkStart.b("", 5);
+                text2 = BookmarkStart.b("", 5);
+                break;
+            case ImageFormat.Jpeg:
+                text = BookmarkStart.b("", 5);
+                text2 = BookmarkStart.b("", 5);
+                break;
+            case ImageFormat.Png:
+                text = BookmarkStart.b("", 5);
+                text2 = BookmarkStart.b("", 5);
+                break;
+            case ImageFormat.Tiff:
+                text = BookmarkStart.b("", 5);
+                text2 = BookmarkStart.b("", 5);
+                break;
+            case ImageFormat.Wmf:
+                text = BookmarkStart.b("", 5);
+                text2 = BookmarkStart.b("", 5);
+                data = CoordinateFormatter.ConvertMetafile(imageBytes);
+                break;
+            case ImageFormat.Bmp:
+                text = BookmarkStart.b("", 5);
+                text2 = BookmarkStart.b("", 5);
+                break;
+            case ImageFormat.Icon:
+            default:
+                throw new InvalidOperationException(BookmarkStart.b("", 5));
+        }
+        string text3 = this.AddPart(text, text2, data);
+        imageCache.Add(key, text3);
+        return text3;
+    }
+
+    bool IPicturePartContext.IsActive
+    {
+        get { return isActive; }
+        set { isActive = value; }
+    }
+
+    internal string AddShapeImage(byte[] imageBytes, ShapeObject shape)
+    {
+        if (imageBytes == null)
+        {
+            return null;
+        }
+        DocPicture docPicture = new DocPicture(shape.Document);
+        docPicture.LoadImage(imageBytes);
+        docPicture.OwnerBase = shape.Owner;
+        return AddPicture(docPicture);
+    }
+
+    public string AddPicture(DocPicture picture)
+    {
+        return Options.ExportPicture(picture, false, null);
+    }
+
+    internal string AddPart(string prefix, string extension, MemoryStream stream)
+    {
+        return AddPart(prefix, extension, stream.ToArray());
+    }
+
+    private string AddPart(string prefix, string extension, byte[] data)
+    {
+        string text = NumberFormatter.ToName(partIndex);
+        partIndex++;
+        string text2 = string.Format(BookmarkStart.b("", 12), prefix, text, extension);
+        if (options == null)
+        {
+            writer.WriteStartElement(BookmarkStart.b("", 12));
+            writer.WriteAttributeString(BookmarkStart.b("", 12), text2);
+            writer.WriteBase64(data, 0, data.Length);
+            writer.WriteEndElement();
+        }
+        return text2;
+    }
+}

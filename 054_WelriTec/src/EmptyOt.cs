@@ -1,0 +1,6 @@
+internal class EmptyOt : ot
+{
+    public EmptyOt()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using WelriTec.Documents;
+
+internal class EmptySdtProperties : SdtControlProperties
+{
+    override internal SdtType ControlType()
+    {
+        return SdtType.None;
+    }
+}

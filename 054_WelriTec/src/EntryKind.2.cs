@@ -1,0 +1,6 @@
+internal enum EntryKind
+{
+	Kind0 = 0,
+	Kind1 = 1,
+	Kind2 = 2
+}

@@ -1,0 +1,12 @@
+internal class EquationControlProperties : WelriTec.Documents.SdtControlProperties
+{
+  [System.Runtime.CompilerServices.SpecialName]
+  internal override WelriTec.Documents.SdtType ControlType()
+  {
+    return WelriTec.Documents.SdtType.Equation;
+  }
+
+  public EquationControlProperties()
+  {
+  }
+}

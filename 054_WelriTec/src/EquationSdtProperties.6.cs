@@ -1,0 +1,13 @@
+using WelriTec.Collections;
+using WelriTec.Documents;
+
+internal class EquationSdtProperties : SdtControlProperties
+{
+    internal override SdtType GetSdtType
+    {
+        get
+        {
+            return SdtType.Equation;
+        }
+    }
+}

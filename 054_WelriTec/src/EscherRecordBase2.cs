@@ -1,0 +1,68 @@
+using WelriTec;
+using WelriTec.Core.Escher;
+using System;
+using System.IO;
+
+internal abstract class EscherRecordBase2 : RecordBase3
+{
+    private spr1920 header;
+    internal Document ownerDocument;
+
+    internal EscherRecordBase2(Document document)
+    {
+        this.ownerDocument = document;
+        this.header = new spr1920(document);
+    }
+
+    internal EscherRecordBase2(MSOFBT rt, int instance, Document document) : this(document)
+    {
+        this.header.hec(rt);
+        this.header.hea(instance);
+    }
+
+    internal bool ReadRecord(spr1920 header, Stream stream)
+    {
+        this.header = header;
+        int position = (int) stream.Position;
+        this.ReadContent(stream);
+        int num2 = ((int) stream.Position) - position;
+        return (num2 == this.header.hed());
+    }
+
+    internal void Write(Stream stream)
+    {
+        spr1920 header = new spr1920(stream, this.ownerDocument);
+        this.ReadRecord(header, stream);
+    }
+
+    internal int WriteRecord(Stream stream)
+    {
+        int position = Convert.ToInt32(stream.Position);
+        this.GetHeader().hec(stream);
+        int num2 = Convert.ToInt32(stream.Position);
+        this.WriteContent(stream);
+        int num3 = Convert.ToInt32(stream.Position);
+        this.GetHeader().hec(num3 - num2);
+        stream.Position = position;
+        this.GetHeader().hec(stream);
+        stream.Position = num3;
+        return (num3 - position);
+    }
+
+    internal spr1920 GetHeader()
+    {
+        return this.header;
+    }
+
+    internal void SetHeader(spr1920 value)
+    {
+        this.header = value;
+    }
+
+    protected abstract void ReadContent(Stream stream);
+    protected abstract void WriteContent(Stream stream);
+    internal abstract EscherRecordBase2 CloneRecord();
+    internal virtual void Initialize()
+    {
+    }
+}

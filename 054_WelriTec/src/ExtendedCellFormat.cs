@@ -1,0 +1,130 @@
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Formatting;
+using WelriTec.Interface;
+using System.Drawing;
+
+internal class ExtendedCellFormat : CellFormat
+{
+    /// <summary>
+    /// Gets or sets back ground color
+    /// </summary>
+    internal Color BackgroundColor
+    {
+        get
+        {
+            return Shading.BackColor;
+        }
+        set
+        {
+            Shading.BackgroundPatternColor = value;
+        }
+    }
+
+    /// <summary>
+    /// Gets or sets shading foreground color
+    /// </summary>
+    internal Color ForegroundColor
+    {
+        get
+        {
+            return Shading.ForeColor;
+        }
+        set
+        {
+            Shading.ForegroundPatternColor = value;
+        }
+    }
+
+    /// <summary>
+    /// Gets or sets texture style
+    /// </summary>
+    internal TextureStyle Texture
+    {
+        get
+        {
+            return Shading.TextureStyle;
+        }
+        set
+        {
+            Shading.Texture = value;
+        }
+    }
+
+    #region Misc
+
+    internal Borders Borders
+    {
+        get { return GetAttribute(1) as Borders; }
+    }
+
+    internal Paddings Paddings
+    {
+        get { return GetAttribute(2) as Paddings; }
+    }
+
+    internal WelriTec.Documents.VerticalAlignment VerticalAlignment
+    {
+        get
+        {
+            return (WelriTec.Documents.VerticalAlignment)GetAttribute(3060);
+        }
+        set
+        {
+            SetAttribute(3060, value);
+        }
+    }
+
+    internal bool Wrap
+    {
+        get
+        {
+            return (bool)this[3180];
+        }
+        set
+        {
+            this[3180] = value;
+        }
+    }
+    #endregion
+
+    #region Constructor
+
+    internal ExtendedCellFormat(IDocument doc)
+    {
+
+    }
+
+    #endregion
+
+    #region Properties
+
+    internal object GetAttribute(int code)
+    {
+        MarkUpdated(code);
+        return this[code];
+    }
+
+    internal void SetAttribute(int code, object val)
+    {
+        this[code] = val;
+    }
+
+    #endregion
+
+
+    internal void MarkUpdated(int code)
+    {
+        this.IsPropertyUpdated(code);
+    }
+
+    override internal bool HasValue(int code)
+    {
+        if (this.HasKey(code))
+            return true;
+
+        return false;
+    }
+
+
+}// end of the ExtendedCellFormat class

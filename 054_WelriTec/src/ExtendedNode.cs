@@ -1,0 +1,6 @@
+internal class ExtendedNode : BaseNode
+{
+    public ExtendedNode()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+internal class FactoryProvider : BlockStreamWriter
+{
+    protected override BlockBuffer CreateBuffer()
+    {
+        return new ByteValueFactory();
+    }
+    public FactoryProvider()
+    {
+    }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Six sequential values starting at zero.
+/// </summary>
+internal enum FieldKind
+{
+	Value0 = 0,
+	Value1 = 1,
+	Value2 = 2,
+	Value3 = 3,
+	Value4 = 4,
+	Value5 = 5
+}

@@ -1,0 +1,273 @@
+internal class FieldTextProcessor
+{
+	private bool preserveSpaces;
+
+	private bool textSuppressed;
+
+	private bool hasInsertRevision;
+
+	private bool hasDeleteRevision;
+
+	private WelriTec.FootnoteType footnoteType;
+
+	private readonly DocumentContext9 context;
+
+	private readonly RtfContentWriter writer;
+
+	private static readonly System.Text.RegularExpressions.Regex tokenRegex;
+
+	internal bool GetTextSuppressed()
+	{
+		return textSuppressed;
+	}
+
+	internal void SetTextSuppressed(bool value)
+	{
+		textSuppressed = value;
+	}
+
+	internal WelriTec.FootnoteType GetFootnoteType()
+	{
+		return footnoteType;
+	}
+
+	internal void SetFootnoteType(WelriTec.FootnoteType value)
+	{
+		footnoteType = value;
+	}
+
+	internal FieldTextProcessor(DocumentContext9 documentContext)
+	{
+		context = documentContext;
+		writer = (RtfContentWriter)documentContext.__n6f4b6612125fb3a0daecd279();
+	}
+
+	internal void ProcessTextRange(WelriTec.Fields.TextRange textRange, bool keepSpaces)
+	{
+		preserveSpaces = keepSpaces;
+		WriteTextRange(textRange);
+	}
+
+	private void WriteTextRange(WelriTec.Fields.TextRange textRange)
+	{
+		string text = textRange.Text;
+		if (!Utilities.IsNonEmptyString(text))
+		{
+			return;
+		}
+		if ((int)text[0] == 1)
+		{
+			return;
+		}
+		bool flag = CharClassifier.sam(text[0]);
+		bool flag2 = textRange.CharacterFormat.HasKey(230);
+		if (flag && flag2)
+		{
+			int num2 = 0;
+			while (num2 < text.Length)
+			{
+				BeginRun(textRange);
+				writer.pwg(WelriTec.BookmarkStart.b("מجऌ", 17), new object[4]
+				{
+					WelriTec.BookmarkStart.b("מجऌ", 17),
+					textRange.CharacterFormat.FontNameNonFarEast,
+					WelriTec.BookmarkStart.b("מجऌ", 17),
+					NumberParser.adfg((int)text[num2])
+				});
+				ResetRevisionFlags();
+				num2++;
+			}
+			return;
+		}
+		int num = text.IndexOf(WelriTec.BookmarkStart.b("מجऌ", 17));
+		if (num != -1 && textRange.OwnerParagraph != null)
+		{
+			string p = text.Substring(0, num);
+			string s = text.Substring(num + 1);
+			textRange.Text = p;
+			text = p;
+			WelriTec.Documents.Paragraph paragraph = new WelriTec.Documents.Paragraph(context.__n4523540f1504cd17100c4835());
+			WelriTec.Fields.TextRange newRange = new WelriTec.Fields.TextRange(context.__n4523540f1504cd17100c4835());
+			WelriTec.Documents.Paragraph ownerParagraph = textRange.OwnerParagraph;
+			WelriTec.Body body = ownerParagraph.Owner as WelriTec.Body;
+			paragraph.Format.ImportContainer(ownerParagraph.Format);
+			paragraph.Format.jea(ownerParagraph.Format);
+			paragraph.ListFormat.ImportContainer(ownerParagraph.ListFormat);
+			if (ownerParagraph.StyleName != null)
+			{
+				paragraph.ApplyStyle(ownerParagraph.StyleName);
+			}
+			paragraph.BreakCharacterFormat.ImportContainer(ownerParagraph.BreakCharacterFormat);
+			paragraph.BreakCharacterFormat.jea(ownerParagraph.BreakCharacterFormat);
+			int index = ownerParagraph.aps() + 1;
+			body.ChildObjects.Insert(index, paragraph);
+			newRange.Text = s;
+			newRange.CharacterFormat.ImportContainer(textRange.CharacterFormat);
+			newRange.CharacterFormat.jea(textRange.CharacterFormat);
+			paragraph.Items.Insert(0, newRange);
+			MoveTrailingItems(paragraph, ownerParagraph, textRange.aps() + 1);
+		}
+		BeginRun(textRange);
+		foreach (System.Text.RegularExpressions.Match match in tokenRegex.Matches(text))
+		{
+			string value = match.Groups[10].Value;
+			if (Utilities.IsNonEmptyString(value))
+			{
+				WriteText(value);
+				continue;
+			}
+			value = match.Groups[1].Value;
+			if (Utilities.IsNonEmptyString(value))
+			{
+				WriteFootnoteMark();
+				continue;
+			}
+			value = match.Groups[2].Value;
+			if (Utilities.IsNonEmptyString(value))
+			{
+				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+				continue;
+			}
+			value = match.Groups[3].Value;
+			if (Utilities.IsNonEmptyString(value))
+			{
+				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+				continue;
+			}
+			value = match.Groups[4].Value;
+			if (Utilities.IsNonEmptyString(value))
+			{
+				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+				continue;
+			}
+			value = match.Groups[5].Value;
+			if (Utilities.IsNonEmptyString(value))
+			{
+				WriteSeparator();
+				continue;
+			}
+			value = match.Groups[6].Value;
+			if (Utilities.IsNonEmptyString(value))
+			{
+				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+				continue;
+			}
+			value = match.Groups[7].Value;
+			if (Utilities.IsNonEmptyString(value))
+			{
+				continue;
+			}
+			value = match.Groups[9].Value;
+			if (Utilities.IsNonEmptyString(value))
+			{
+				if (!text.StartsWith(FieldKeys.uvs))
+				{
+					ResetRevisionFlags();
+					BeginRun(textRange);
+				}
+				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+				continue;
+			}
+			value = match.Groups[8].Value;
+			if (Utilities.IsNonEmptyString(value))
+			{
+				if (!text.StartsWith(FieldKeys.uvj))
+				{
+					ResetRevisionFlags();
+					BeginRun(textRange);
+				}
+				writer.jio(WelriTec.BookmarkStart.b("מجऌ", 17));
+			}
+		}
+		ResetRevisionFlags();
+	}
+
+	private void MoveTrailingItems(WelriTec.Documents.Paragraph target, WelriTec.Documents.Paragraph source, int startIndex)
+	{
+		int num = source.Items.Count - startIndex;
+		for (int i = 0; i < num; i++)
+		{
+			WelriTec.Interface.IDocumentObject documentObject = source.ChildObjects[startIndex];
+			if ((documentObject is WelriTec.Fields.Field && !(documentObject is WelriTec.Fields.MergeField)) || documentObject is WelriTec.Fields.FormField)
+			{
+				target.ChildObjects.InnerList.Add(documentObject);
+				source.ChildObjects.InnerList.RemoveAt(startIndex);
+				target.LastChild.apb(target);
+				int startPos = ((target.ChildObjects.Count <= 1) ? 0 : ((target.ChildObjects.InnerList[target.ChildObjects.InnerList.Count - 2] as WelriTec.Fields.ParagraphBase).EndPos));
+				(documentObject as WelriTec.Fields.ParagraphBase).StartPos = startPos;
+				continue;
+			}
+			target.ChildObjects.Add(documentObject);
+		}
+	}
+
+	private void BeginRun(WelriTec.Fields.ParagraphBase item)
+	{
+		ApplyRunFormatting(item.CharacterFormat, (WelriTec.Documents.IRunAttrSource)item, false);
+	}
+
+	internal bool ApplyRunFormatting(WelriTec.Formatting.CharacterFormat format, WelriTec.Documents.IRunAttrSource source, bool flag)
+	{
+		hasInsertRevision = format.HasInsertRevision;
+		hasDeleteRevision = format.HasDeleteRevision;
+		writer.jii(writer.pwo() ? WelriTec.BookmarkStart.b("מجऌ", 5) : WelriTec.BookmarkStart.b("मّऌ", 5));
+		return CharacterFormatWriter.TryWriteRunFormat(format, source, flag, (IDocumentContext)context);
+	}
+
+	internal void ResetRevisionFlags()
+	{
+		writer.jik(writer.pwo() ? WelriTec.BookmarkStart.b("मّऌ", 14) : WelriTec.BookmarkStart.b("मट", 14));
+		if (hasInsertRevision)
+		{
+			hasInsertRevision = false;
+		}
+		if (hasDeleteRevision)
+		{
+			hasDeleteRevision = false;
+		}
+	}
+
+	private void WriteFootnoteMark()
+	{
+		string doc = ((footnoteType != 0) ? WelriTec.BookmarkStart.b("कॐःऌ", 18) : WelriTec.BookmarkStart.b("कॐऌ", 18));
+		writer.jio(doc);
+	}
+
+	private void WriteText(string value)
+	{
+		if (!Utilities.IsNonEmptyString(value))
+		{
+			return;
+		}
+		string text;
+		if (textSuppressed)
+		{
+			text = ((!hasDeleteRevision) ? WelriTec.BookmarkStart.b("मो", 12) : WelriTec.BookmarkStart.b("मो", 12));
+		}
+		else if (hasDeleteRevision)
+		{
+			text = WelriTec.BookmarkStart.b("मो", 12);
+		}
+		else
+		{
+			text = ((!writer.pwo()) ? WelriTec.BookmarkStart.b("मयडऌ", 12) : WelriTec.BookmarkStart.b("मरऌ", 12));
+		}
+		writer.jii(text);
+		if (value.Trim(' ').Length != value.Length && preserveSpaces)
+		{
+			writer.jin(WelriTec.BookmarkStart.b("मयडऌ", 12), WelriTec.BookmarkStart.b("मयडऌ", 12));
+		}
+		writer.jip(value);
+		writer.jij();
+	}
+
+	private void WriteSeparator()
+	{
+		writer.jio(WelriTec.BookmarkStart.b("मصऌ", 14));
+	}
+
+	static FieldTextProcessor()
+	{
+		tokenRegex = new System.Text.RegularExpressions.Regex(WelriTec.BookmarkStart.b("कथऌ", 10), System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.Singleline);
+	}
+}

@@ -1,0 +1,4 @@
+internal enum Flag : int {
+    Off = 0,
+    On = 254,
+}

@@ -1,0 +1,22 @@
+internal partial class FloatingLayoutChecker : LayoutBase {
+	public FloatingLayoutChecker(LayoutElement owner, DocumentContext context) : base(owner, context) {
+		string patternText = "";
+		int patternKey = 3;
+		rco = new System.Text.RegularExpressions.Regex(WelriTec.BookmarkStart.b(patternText, patternKey));
+	}
+
+	public LayoutElement Owner {
+		get {
+			return jeq as LayoutElement;
+		}
+	}
+
+	internal BodyLayouter Target {
+		get {
+			return rcp;
+		}
+		set {
+			rcp = value;
+		}
+	}
+}

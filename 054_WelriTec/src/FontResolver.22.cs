@@ -1,0 +1,279 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Formatting;
+
+internal partial class FontResolver : DocumentPaginator, IDisposable
+{
+  #region Methods
+  internal virtual void DrawCellBorders(TableCell cell, LayoutNode node)
+  {
+    RectangleF rect = node.itw();
+    if (rect.IsEmpty)
+      return;
+    Borders borders = cell.CellFormat.Borders;
+    RowFormat tableFormat = cell.OwnerRow.OwnerTable.TableFormat;
+    Borders rowBorders;
+    if (cell.OwnerRow.HasTblPrEx
+      && (!cell.OwnerRow.RowFormat.Borders.NoBorder
+      || cell.OwnerRow.RowFormat.Borders.HasBorderTypeValue))
+      rowBorders = cell.OwnerRow.RowFormat.Borders;
+    else
+      rowBorders = tableFormat.Borders;
+    LayoutNode rowNode = FindRowContainer(node);
+    LayoutNode tableNode = rowNode.ity();
+    Section section = cell.aow();
+    bool alignBordersAndEdges = section.PageSetup.AlignBordersAndEdges;
+    GraphicsState state = null;
+    if (alignBordersAndEdges)
+    {
+      MeasureColumnEdges(section, node);
+      float clipLeft = (leftBorderX == float.MinValue) ? -1f : leftBorderX;
+      float clipRight = (rightBorderX == float.MinValue) ? ema().Width + 1f : rightBorderX;
+      RectangleF clip = new RectangleF(clipLeft, -1f, clipRight - clipLeft, ema().Height);
+      if (GetUsePsConversion())
+      {
+        elu().hfs();
+        elu().hfr(clip);
+      }
+      else
+      {
+        state = eml().Save();
+        eml().SetClip(clip);
+      }
+    }
+
+    Border mergedBottom = null;
+    bool isMergedDown = false;
+    bool leftNeighbourCleared = false;
+    bool rightSideOpen = false;
+    bool hasCellSpacing = cell.OwnerRow.OwnerTable.TableFormat.CellSpacing > 0f;
+    int cellIndex = ((object)((IHasIdentity)cell).Identity() as CellPropertyHolder).agye();
+    int rowIndex = ((object)((IHasIdentity)cell.OwnerRow).Identity() as CellLayout2).peg();
+    int lastCellIndex = cell.OwnerRow.Cells.Count - 1;
+    for (int i = lastCellIndex; i >= 0 && cell.OwnerRow.Cells[i].CellFormat.HorizontalMerge == CellMerge.Continue; i--)
+      lastCellIndex--;
+
+    int lastRowIndex = cell.OwnerRow.OwnerTable.Rows.Count - 1;
+    int nextCellIndex = cellIndex;
+    int mergeEndRow = rowIndex;
+    for (int i = cellIndex + 1; i < lastCellIndex + 1; i++)
+    {
+      if (cell.OwnerRow.Cells[i].CellFormat.HorizontalMerge != CellMerge.Continue)
+      {
+        nextCellIndex = i;
+        break;
+      }
+    }
+    for (int r = rowIndex + 1; r < lastRowIndex + 1; r++)
+    {
+      int index = GetCellIndexByWidth(cell, cellIndex, r);
+      TableRow row = cell.OwnerRow.OwnerTable.Rows[r];
+      if (index >= row.Cells.Count
+        || row.Cells[index].CellFormat.VerticalMerge != CellMerge.Continue)
+      {
+        mergeEndRow = r;
+        break;
+      }
+      if (index > 0
+        && row.Cells[index - 1].CellFormat.Borders.Right.BorderType == BorderStyle.Cleared)
+        leftNeighbourCleared = true;
+      if (index < row.Cells.Count - 1)
+      {
+        BorderStyle rightType = row.Cells[index].CellFormat.Borders.Right.BorderType;
+        if (rightType == BorderStyle.None || rightType == BorderStyle.Cleared)
+        {
+          BorderStyle nextLeftType = row.Cells[index + 1].CellFormat.Borders.Left.BorderType;
+          if (nextLeftType == BorderStyle.None || nextLeftType == BorderStyle.Cleared)
+            rightSideOpen = true;
+        }
+      }
+      if (row.Cells[index].CellFormat.Borders.Bottom.BorderType == BorderStyle.None
+        && r == lastRowIndex)
+        mergedBottom = rowBorders.Bottom;
+      else
+        mergedBottom = row.Cells[index].CellFormat.Borders.Bottom;
+      isMergedDown = true;
+    }
+
+    Border nextLeft = cell.OwnerRow.Cells[nextCellIndex].CellFormat.Borders.Left;
+    CellLayout2 layout = (object)node.iua().Identity() as CellLayout2;
+    CellPropertyHolder props = (object)node.iua().Identity() as CellPropertyHolder;
+    CellPropertyHolder layoutProps = (object)layout as CellPropertyHolder;
+    bool isSplitted = ((object)tableNode.iua() as TableModel).__n4e07408562bedb8b60ce05c1().IsSplitted;
+    bool isRowHead = ((object)rowNode.iua().Identity() as CellLayout2).pfc();
+    bool isRowTail = ((object)rowNode.iua().Identity() as CellLayout2).pfe();
+
+    bool skipTop = props.agyg() && (!isRowHead || !isSplitted);
+    bool skipBottom = props.agyh() && (!isRowTail || isRowHead || !isSplitted);
+    bool skipLeft = props.agyi();
+    bool skipRight = props.agyk();
+    skipRight &= nextLeft.BorderType != BorderStyle.Cleared;
+    if (nextCellIndex == cellIndex)
+      skipRight = false;
+
+    if (skipBottom && isMergedDown)
+    {
+      if (mergeEndRow == rowIndex)
+        skipBottom = false;
+      else
+      {
+        int endIndex = GetCellIndexByWidth(cell, cellIndex, mergeEndRow);
+        if (cell.OwnerRow.OwnerTable.Rows[mergeEndRow].Cells[endIndex].CellFormat.Borders.Top.BorderType == BorderStyle.Cleared
+          && mergedBottom.BorderType != BorderStyle.None)
+          skipBottom = false;
+      }
+    }
+    if (skipBottom && isMergedDown
+      && (borders.Bottom.BorderType == BorderStyle.None
+      || borders.Bottom.BorderType == BorderStyle.Cleared))
+      skipBottom = mergedBottom.BorderType == BorderStyle.None
+        || mergedBottom.BorderType == BorderStyle.Cleared;
+
+    if (node.itu() == BookmarkStart.b("", 0) && rect.Width > 0f)
+    {
+      rect.Width = rect.Width - (rect.Right - node.isz());
+      skipRight = true;
+    }
+
+    if (!skipLeft)
+    {
+      Border left;
+      if (borders.Left.BorderType != BorderStyle.None || !borders.Left.EqualsDefined)
+        left = borders.Left;
+      else if (cellIndex == 0)
+        left = hasCellSpacing ? rowBorders.Vertical : rowBorders.Left;
+      else
+        left = (borders.Vertical.BorderType != BorderStyle.None) ? borders.Vertical : rowBorders.Vertical;
+      if (left.BorderType != BorderStyle.None)
+      {
+        if (cell.CellFormat.VerticalMerge == CellMerge.Start
+          && leftNeighbourCleared
+          && cellIndex > 0
+          && node.isv().Count > 0)
+        {
+          int count = node.isv().Count;
+          for (int k = 0; k < count; k++)
+          {
+            RectangleF part = node.isv()[k];
+            this.elx(left, new PointF(part.Left, part.Top), new PointF(part.Left, part.Bottom));
+          }
+        }
+        else
+          this.elx(left, new PointF(rect.Left, rect.Top), new PointF(rect.Left, rect.Bottom));
+        if (layoutProps != null)
+        {
+          layoutProps.agyf(left.LineWidth);
+          layoutProps.agyf(true);
+        }
+      }
+    }
+
+    if (!skipTop)
+    {
+      Border top;
+      if (borders.Top.BorderType != BorderStyle.None || !borders.Top.EqualsDefined)
+        top = borders.Top;
+      else if (rowIndex == 0 || (isSplitted && isRowHead))
+        top = hasCellSpacing ? rowBorders.Horizontal : rowBorders.Top;
+      else
+        top = (borders.Horizontal.BorderType != BorderStyle.None) ? borders.Horizontal : rowBorders.Horizontal;
+      if (top.BorderType != BorderStyle.None)
+      {
+        this.elx(top, new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Top));
+        if (layoutProps != null)
+        {
+          layoutProps.agyb(top.LineWidth);
+          layoutProps.agym(true);
+        }
+      }
+    }
+
+    if (!skipRight)
+    {
+      Border right;
+      if (borders.Right.BorderType != BorderStyle.None || !borders.Right.EqualsDefined)
+        right = borders.Right;
+      else if (cellIndex == lastCellIndex)
+        right = hasCellSpacing ? rowBorders.Vertical : rowBorders.Right;
+      else
+        right = (borders.Vertical.BorderType != BorderStyle.None) ? borders.Vertical : rowBorders.Vertical;
+      if (right.BorderType != BorderStyle.None)
+      {
+        if (cell.CellFormat.VerticalMerge == CellMerge.Start
+          && rightSideOpen
+          && cellIndex != lastCellIndex
+          && node.isv().Count > 0)
+        {
+          int r = rowIndex;
+          int count = node.isv().Count;
+          for (int k = 0; k < count; k++, r++)
+          {
+            int index = GetCellIndexByWidth(cell, cellIndex, r);
+            TableRow row = cell.OwnerRow.OwnerTable.Rows[r];
+            BorderStyle nextType = row.Cells[index + 1].CellFormat.Borders.Left.BorderType;
+            bool nextVisible = nextType != BorderStyle.Cleared && nextType != BorderStyle.None;
+            if (nextVisible || right.BorderPosition == Border.ef.Right)
+            {
+              RectangleF part = node.isv()[k];
+              this.elx(right, new PointF(part.Right, part.Top), new PointF(part.Right, part.Bottom));
+            }
+          }
+        }
+        else
+          this.elx(right, new PointF(rect.Right, rect.Top), new PointF(rect.Right, rect.Bottom));
+        if (layoutProps != null)
+        {
+          layoutProps.agyl(right.LineWidth);
+          layoutProps.agyv(true);
+        }
+      }
+    }
+
+    if (!skipBottom)
+    {
+      Border bottom = isMergedDown ? mergedBottom : borders.Bottom;
+      if (bottom.BorderType == BorderStyle.None && bottom.EqualsDefined)
+      {
+        if (rowIndex == lastRowIndex
+          || (isSplitted && !isRowHead && isRowTail)
+          || ReachesLastRowInMerge(cell, rowIndex))
+          bottom = hasCellSpacing ? rowBorders.Horizontal : rowBorders.Bottom;
+        else
+          bottom = (borders.Horizontal.BorderType != BorderStyle.None) ? borders.Horizontal : rowBorders.Horizontal;
+      }
+      if (bottom.BorderType != BorderStyle.None)
+      {
+        this.elx(bottom, new PointF(rect.Left, rect.Bottom), new PointF(rect.Right, rect.Bottom));
+        if (layoutProps != null)
+        {
+          layoutProps.agyj(bottom.LineWidth);
+          layoutProps.agys(true);
+        }
+      }
+    }
+
+    Border diagonalDown = (borders.DiagonalDown.BorderType != BorderStyle.None) ? borders.DiagonalDown : rowBorders.DiagonalDown;
+    if (diagonalDown.BorderType != BorderStyle.None)
+      this.elx(diagonalDown, new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Bottom));
+    Border diagonalUp = (borders.DiagonalUp.BorderType != BorderStyle.None) ? borders.DiagonalUp : rowBorders.DiagonalUp;
+    if (diagonalUp.BorderType != BorderStyle.None)
+      this.elx(diagonalUp, new PointF(rect.Left, rect.Bottom), new PointF(rect.Right, rect.Top));
+
+    if (!alignBordersAndEdges)
+      return;
+    if (GetUsePsConversion())
+    {
+      elu().hfu();
+      elu().hft();
+    }
+    else if (state != null)
+    {
+      eml().ResetClip();
+      eml().Restore(state);
+    }
+  }
+  #endregion
+}

@@ -1,0 +1,266 @@
+using WelriTec.Collections;
+using WelriTec.Fields;
+using WelriTec.Interface;
+using System;
+using System.Drawing;
+
+internal partial class FontResolver : DocumentPaginator, IDisposable
+{
+    /// <summary>
+    /// Climbs the Owner chain to the nearest Section or TableCell, and returns null if neither is
+    /// found.
+    /// </summary>
+    private WelriTec.DocumentObject FindAncestorBlock(WelriTec.DocumentObject obj)
+    {
+        while ((obj != null) && !(obj is WelriTec.Section) && !(obj is WelriTec.TableCell))
+        {
+            obj = obj.Owner;
+        }
+        return obj;
+    }
+
+    internal bool IsLeadingLineBreak(LayoutNode node)
+    {
+        if (node == null)
+        {
+            return false;
+        }
+        // Only the first child's items are examined; a node without children cannot start with a
+        // break.
+        if (node.iub().Count <= 0)
+        {
+            return false;
+        }
+        for (int i = 0; i < node.iub().iuu(0).iub().Count; i++)
+        {
+            LayoutNode item = node.iub().iuu(0).iub().iuu(i);
+            WelriTec.Break lineBreak = item.iua() as WelriTec.Break;
+            // A non-line break (page or column) outside a table cell that comes before any visible
+            // content marks the line as starting with a break.
+            if ((lineBreak != null) && (lineBreak.BreakType != WelriTec.Documents.BreakType.LineBreak) && !lineBreak.he().IsInCell)
+            {
+                return true;
+            }
+            System.Drawing.RectangleF f = item.itw();
+            // Widths are rounded to two decimals, so near-zero items and other breaks do not end
+            // the search.
+            if ((Math.Round((double) f.Width, 2) > 0.0) && (item.iua() != null) && !(item.iua() is WelriTec.Break))
+            {
+                return false;
+            }
+        }
+        return false;
+    }
+
+    internal void ArrangeWrappedObjects(LayoutNode node)
+    {
+        if (node == null)
+        {
+            return;
+        }
+        System.Drawing.RectangleF bounds;
+        WelriTec.Section section;
+        float shift = 0f;
+        int groupStart = 0;
+        bool groupClosed = true;
+        for (int index = 0; index < node.iub().Count; index++)
+        {
+            TabStopLayout tab = node.iub().iuu(index).iua().__n6b86b273ff34fce19d6b804e() as TabStopLayout;
+            bool inGroup = (node.iub().iuu(index).itn() == CpuTier.const_2) && (tab == null);
+            // The first pass handles items whose itn() is const_2. A group needs a preceding item
+            // (index >= 1) because the width of the item at groupStart - 1 is rewritten.
+            if (inGroup && groupClosed && (index >= 1))
+            {
+                groupStart = index;
+                groupClosed = false;
+                TabStopLayout previousTab = node.iub().iuu(index - 1).iua().__n6b86b273ff34fce19d6b804e() as TabStopLayout;
+                if (previousTab == null)
+                {
+                    shift = 0f;
+                }
+                else
+                {
+                    int lastIndex = this.FindLastItemIndex(node, groupStart);
+                    float groupWidth = node.iub().iuu(lastIndex).itw().Right - node.iub().iuu(groupStart).itw().X;
+                    section = this.CurrentParagraph.adoe();
+                    int compatibility = section.Document.Settings.zje();
+                    float rightEdge = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
+                    // From compatibility level 15 on, a tab stop past the right edge of the text
+                    // area is clamped so the gap it reserves ends at that edge.
+                    if ((compatibility >= 15) && (previousTab.currentStop.evt() > rightEdge))
+                    {
+                        previousTab.Margin(rightEdge - node.iub().iuu(groupStart).itw().X);
+                    }
+                    // A non-zero Margin on the tab overrides the distance from the group start to
+                    // the tab stop position.
+                    float space = (previousTab.Margin() != 0f) ? previousTab.Margin() : (previousTab.currentStop.evt() - node.iub().iuu(groupStart).itw().X);
+                    // The tab item is widened to fill the gap when the group fits inside the
+                    // space, or when the group already reaches the right edge. For example, space
+                    // 40 and group width 25 give a tab width of 15 and a shift of 15.
+                    if ((Math.Round((double) groupWidth, 2) <= Math.Round((double) space, 2)) || (Math.Round((double) rightEdge) <= Math.Round((double) node.iub().iuu(lastIndex).itw().Right)))
+                    {
+                        shift = ((space - groupWidth) >= 0f) ? (space - groupWidth) : 0f;
+                        bounds = node.iub().iuu(groupStart - 1).itw();
+                        node.iub().iuu(groupStart - 1).isl(new System.Drawing.RectangleF(bounds.X, bounds.Y, shift, bounds.Height));
+                    }
+                    else if (space > 0f)
+                    {
+                        shift = space;
+                        bounds = node.iub().iuu(groupStart - 1).itw();
+                        node.iub().iuu(groupStart - 1).isl(new System.Drawing.RectangleF(bounds.X, bounds.Y, shift, bounds.Height));
+                    }
+                    else
+                    {
+                        shift = 0f;
+                    }
+                }
+            }
+            bool isLast = index == (node.iub().Count - 1);
+            if (!inGroup || isLast)
+            {
+                // Every item from groupStart through index is moved by the current shift, so the
+                // order matters: shift must be final before the group closes.
+                while (groupStart <= index)
+                {
+                    LayoutNode item = node.iub().iuu(groupStart);
+                    if ((item.itn() == CpuTier.const_2) && !(item.iua().__n6b86b273ff34fce19d6b804e() is TabStopLayout))
+                    {
+                        WelriTec.Fields.DocPicture picture = item.iua() as WelriTec.Fields.DocPicture;
+                        // Pictures placed in front of or behind text keep their position and are
+                        // not moved with the group.
+                        if ((picture == null) || ((picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText) && (picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind)))
+                        {
+                            bounds = item.itw();
+                            item.isl(new System.Drawing.RectangleF(bounds.X + shift, bounds.Y, bounds.Width, bounds.Height));
+                        }
+                    }
+                    groupClosed = true;
+                    groupStart++;
+                }
+            }
+            // A tab that ends the line and has no content after it is stretched to reach its own
+            // stop position.
+            if (isLast && (tab != null) && (tab.currentStop.evs() == CpuTier.const_2))
+            {
+                bounds = node.iub().iuu(index).itw();
+                node.iub().iuu(index).isl(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.evt() - bounds.X, bounds.Height));
+            }
+        }
+        groupClosed = true;
+        groupStart = 0;
+        // The second pass repeats this for const_1 items, centring the group on the tab stop: it
+        // shifts by the space minus half the group width.
+        for (int index = 0; index < node.iub().Count; index++)
+        {
+            TabStopLayout tab = node.iub().iuu(index).iua().__n6b86b273ff34fce19d6b804e() as TabStopLayout;
+            bool inGroup = (node.iub().iuu(index).itn() == CpuTier.const_1) && (tab == null);
+            if (inGroup && groupClosed)
+            {
+                groupStart = index;
+                groupClosed = false;
+                // Unlike the first pass, this pass reads previousTab without a null check, so the
+                // item before a group is expected to carry a TabStopLayout.
+                if (index > 0)
+                {
+                    TabStopLayout previousTab = node.iub().iuu(index - 1).iua().__n6b86b273ff34fce19d6b804e() as TabStopLayout;
+                    int lastIndex = this.FindLastItemIndex(node, groupStart);
+                    float halfWidth = (node.iub().iuu(lastIndex).itw().Right - node.iub().iuu(groupStart).itw().X) / 2f;
+                    float space = previousTab.currentStop.evt() - node.iub().iuu(groupStart).itw().X;
+                    if (halfWidth < space)
+                    {
+                        shift = space - halfWidth;
+                        section = this.CurrentParagraph.adoe();
+                        float rightEdge = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
+                        // For a stop left of the right edge, the limit is reduced by the value
+                        // read from ipv().
+                        if (previousTab.currentStop.evt() < rightEdge)
+                        {
+                            rightEdge -= (float) node.iua().__n6b86b273ff34fce19d6b804e().__nc6f3ac57944a531490cd3990().ipv();
+                        }
+                        float groupRight = node.iub().iuu(lastIndex).itw().Right + shift;
+                        // If the shifted group would pass the limit, the shift is cut back, never
+                        // below zero. For example, shift 30 with an overflow of 50 becomes 0.
+                        if (groupRight > rightEdge)
+                        {
+                            shift -= groupRight - rightEdge;
+                            if (shift < 0f)
+                            {
+                                shift = 0f;
+                            }
+                        }
+                        bounds = node.iub().iuu(groupStart - 1).itw();
+                        node.iub().iuu(groupStart - 1).isl(new System.Drawing.RectangleF(bounds.X, bounds.Y, shift, bounds.Height));
+                    }
+                }
+            }
+            bool isLast = index == (node.iub().Count - 1);
+            if (!inGroup || isLast)
+            {
+                while (groupStart <= index)
+                {
+                    LayoutNode item = node.iub().iuu(groupStart);
+                    if ((item.itn() == CpuTier.const_1) && !(item.iua().__n6b86b273ff34fce19d6b804e() is TabStopLayout))
+                    {
+                        bounds = item.itw();
+                        item.isl(new System.Drawing.RectangleF(bounds.X + shift, bounds.Y, bounds.Width, bounds.Height));
+                    }
+                    groupStart++;
+                }
+                groupClosed = true;
+            }
+            if (isLast && (tab != null) && (tab.currentStop.evs() == CpuTier.const_1))
+            {
+                bounds = node.iub().iuu(index).itw();
+                node.iub().iuu(index).isl(new System.Drawing.RectangleF(bounds.X, bounds.Y, tab.currentStop.evt() - bounds.X, bounds.Height));
+            }
+        }
+        // Line tabs, paragraph tabs and centring run only after both group passes have placed the
+        // items.
+        this.LayoutLineTabs(node);
+        this.LayoutParagraphTabs(node);
+        this.AdjustCenteredParagraph(node);
+    }
+
+    private void AdjustCenteredParagraph(LayoutNode node)
+    {
+        WelriTec.Documents.Paragraph paragraph = null;
+        if (node.iua() is WelriTec.Documents.Paragraph)
+        {
+            WelriTec.Documents.Paragraph p = node.iua() as WelriTec.Documents.Paragraph;
+            paragraph = p;
+        }
+        else if (node.iua() is ParagraphHolder)
+        {
+            WelriTec.Documents.Paragraph paragraph2 = (node.iua() as ParagraphHolder).cqq() as WelriTec.Documents.Paragraph;
+            if (paragraph2 != null)
+            {
+                paragraph = paragraph2;
+            }
+        }
+        if (paragraph != null)
+        {
+            // Only paragraphs whose adoc() returns true are shifted.
+            if (!paragraph.adoc())
+            {
+                return;
+            }
+            double num = this.MeasureRemainingSpace(node);
+            switch (paragraph.Format.HorizontalAlignment)
+            {
+                case WelriTec.Documents.HorizontalAlignment.Center:
+                    // Centring moves the line by half the remaining space, while right alignment
+                    // passes the whole space to isl.
+                    num /= 2.0;
+                    node.ShiftLayout(num, 0.0, true);
+                    break;
+
+                case WelriTec.Documents.HorizontalAlignment.Right:
+                    node.isl(this, num);
+                    break;
+
+                default:
+                    break;
+            }
+        }
+    }
+}

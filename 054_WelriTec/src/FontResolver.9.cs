@@ -1,0 +1,343 @@
+using System;
+using WelriTec;
+using WelriTec.Documents;
+using System.Drawing;
+using WelriTec.Formatting;
+using WelriTec.Fields;
+
+internal partial class FontResolver : DocumentPaginator, IDisposable
+{
+    private void WrapParagraphText(Paragraph A_0, ParagraphLayoutInfo A_1, float A_2, float A_3, float A_4)
+    {
+        float line_width = 0;
+        string buf = null;
+        int loop_count = 0;
+        int count = 0;
+        string text_for_bookmark;
+        text_for_bookmark = GetFieldText(A_1);
+        if (text_for_bookmark != string.Empty)
+        {
+            SizeF count_buf;
+
+            if (GetUsePsConversion())
+                count_buf = MeasureText(text_for_bookmark, ema(A_1.pct()), null);
+            else
+                count_buf = MeasureFormattedText(text_for_bookmark, A_1.pct().Font, null);
+
+            float leader_width = count_buf.Width;
+            line_width = A_1.pce() - (float)Math.Ceiling(A_2 / leader_width) * leader_width;
+            buf = string.Empty;
+            loop_count = (int)Math.Floor(line_width / leader_width);
+            count = 0;
+            while (count < loop_count)
+            {
+                buf += text_for_bookmark;
+                count++;
+            }
+
+            SizeF s;
+
+            if (GetUsePsConversion())
+                s = MeasureText(buf, ema(A_1.pct()), null);
+            else
+                s = MeasureFormattedText(buf, A_1.pct().Font, null);
+
+            DrawText(buf, A_1.pct(), A_0.Format, new RectangleF(A_3 - line_width, A_4, s.Width, s.Height), s.Width, new RenderState() { erw = TextWrapSide.TopToBottom });
+        }
+    }
+
+    private string GetFieldText(ParagraphLayoutInfo A_0)
+    {
+        string ret = string.Empty;
+
+        switch (A_0.pcx().evu())
+        {
+            case PageNumberStyle2.emi:
+                ret = WelriTec.BookmarkStart.b("", 12);
+                break;
+
+            case PageNumberStyle2.ems:
+                ret = WelriTec.BookmarkStart.b("", 12);
+                break;
+
+            case PageNumberStyle2.ejz:
+                ret = WelriTec.BookmarkStart.b("", 12);
+                break;
+        }
+
+        return ret;
+    }
+
+    private float MeasureContainerWidth(LayoutNode A_0)
+    {
+        LayoutNode item;
+        int item_count = 0;
+        for (item_count = 0; item_count < A_0.iub().Count; item_count++)
+        {
+            item = A_0.iub().iuu(item_count);
+
+            if (item.iua() is TextRange)
+                return item.itw().Y;
+
+            if (item.iua() is FieldWrapper)
+                return item.itw().Y;
+
+            if ((item.iua() is DocPicture) && (item.iua() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline)
+                return item.itw().Y;
+
+            if ((item.iua() is Table) && (item.iua() as Table).IsTextBox && (item.iua() as Table).TextBoxFormat.TextWrappingStyle == TextWrappingStyle.Inline)
+                return item.itw().Y;
+
+            if (item.iua() is Paragraph)
+                return MeasureContainerWidth(item);
+        }
+
+        return A_0.itw().Y;
+    }
+
+    internal bool IsEmptyParagraph(Paragraph A_0)
+    {
+        bool ret = false;
+
+        if (A_0 == null)
+            return ret;
+
+        if (A_0.Text != "")
+            return ret;
+
+        if (A_0.Items.Count == 0)
+            return true;
+
+        return ret;
+    }
+
+    internal void RenderTextRange(TextRange A_0, LayoutNode A_1, string A_2)
+    {
+        SelectedRange = A_0;
+        TextDirection cell_direction = TextDirection.TopToBottom;
+        VerticalAlignment evv = VerticalAlignment.Top;
+        HorizontalAlignment eow = HorizontalAlignment.Left;
+        bool in_cell = false;
+        RectangleF cell_bounds = new RectangleF();
+        TextDirection section_direction = TextDirection.TopToBottom;
+        bool has_section = false;
+        bool para_bidi = false;
+        RenderState format = new RenderState();
+
+        if (A_1.iua() is FieldWrapper)
+            format.esf = (A_1.iua() as FieldWrapper).mlu();
+        else if (((A_1.iua() as TextRange).hk as BlockSpacing).evo())
+            format.esf = ((A_1.iua() as TextRange).hk as BlockSpacing).evn();
+
+        if (A_0.Owner is Paragraph && (A_0.Owner as Paragraph).Owner is TableCell)
+        {
+            TableCell cell = (A_0.Owner as Paragraph).Owner as TableCell;
+            cell_direction = cell.CellFormat.TextDirection;
+            cell_bounds = cell.Bounds;
+            evv = cell.CellFormat.VerticalAlignment;
+            eow = (A_0.Owner as Paragraph).Format.HorizontalAlignment;
+            in_cell = true;
+            format.esd = GetCellPaddings(cell);
+        }
+
+        Section sec = A_0.aow();
+        if (sec != null)
+        {
+            section_direction = sec.TextDirection;
+            has_section = true;
+        }
+
+        if (has_section)
+        {
+            switch (section_direction)
+            {
+                case TextDirection.TopToBottom:
+                    format.erw = TextWrapSide.TopToBottom;
+                    break;
+                case TextDirection.RightToLeft:
+                    format.erw = TextWrapSide.RightToLeft;
+                    break;
+                case TextDirection.LeftToRight:
+                    format.erw = TextWrapSide.LeftToRight;
+                    break;
+                case TextDirection.TopToBottomRotated:
+                    format.erw = TextWrapSide.TopToBottomRotated;
+                    break;
+                case TextDirection.RightToLeftRotated:
+                    format.erw = TextWrapSide.RightToLeftRotated;
+                    break;
+            }
+        }
+
+        if (in_cell)
+        {
+            switch (cell_direction)
+            {
+                case TextDirection.TopToBottom:
+                    format.erw = TextWrapSide.TopToBottom;
+                    format.erx = cell_bounds;
+                    format.erz = eow;
+                    format.ery = evv;
+                    break;
+                case TextDirection.RightToLeft:
+                    format.erw = TextWrapSide.RightToLeftRotated;
+                    format.erx = cell_bounds;
+                    format.erz = eow;
+                    format.ery = evv;
+                    break;
+                case TextDirection.LeftToRight:
+                    format.erw = TextWrapSide.LeftToRight;
+                    format.erx = cell_bounds;
+                    format.erz = eow;
+                    format.ery = evv;
+                    break;
+                case TextDirection.TopToBottomRotated:
+                    format.erw = TextWrapSide.TopToBottomRotated;
+                    format.erx = cell_bounds;
+                    format.erz = eow;
+                    format.ery = evv;
+                    break;
+                case TextDirection.RightToLeftRotated:
+                    format.erw = TextWrapSide.RightToLeft;
+                    format.erx = cell_bounds;
+                    format.erz = eow;
+                    format.ery = evv;
+                    break;
+            }
+        }
+
+        if (A_0.Owner is Paragraph && !(A_0.Owner as Paragraph).IsInCell)
+        {
+            Paragraph c = A_0.Owner as Paragraph;
+            para_bidi = c.Format.IsBidi;
+            if (para_bidi)
+            {
+                format.erw = TextWrapSide.Bidi;
+                format.erx = A_1.itw();
+                if (c.Owner is Body && c.Owner.Owner is Section)
+                    format.esa = (c.Owner.Owner as Section).PageSetup;
+            }
+        }
+
+        RectangleF t = A_1.itw();
+        float left = t.Left;
+        float top = t.Top;
+        float height = t.Height;
+        TabStopLayout tab = A_0.hk as TabStopLayout;
+        float tab_margin = 0f;
+        if (tab != null)
+        {
+            DrawRun(A_0, A_1, ref A_2);
+            A_0.Text = WelriTec.BookmarkStart.b("", 12);
+            if (tab.CurrentLeader() == 0)
+                tab_margin = (float)tab.Margin();
+        }
+
+        CharacterFormat fc = A_0.CharacterFormat;
+        ((IContentProvider)fc).__n5feceb66ffc86f38d952786c();
+        RectangleF bounds = A_1.itw();
+        StringFormat x = null;
+        Font w = null;
+        ResolvedFont wordsize = null;
+
+        if (GetUsePsConversion())
+        {
+            wordsize = elx(A_0, ref bounds);
+        }
+        else
+        {
+            w = emg(A_0, ref bounds);
+            x = CreateStringFormat(A_0.CharacterFormat);
+        }
+
+        SizeF size = elx(A_0, A_2);
+        top = bounds.Y;
+        RectangleF word_bounds = new RectangleF(left, top, size.Width + A_1.itr() + tab_margin, height);
+        ParagraphFormat pf = null;
+        if (A_0.OwnerParagraph != null)
+            pf = A_0.OwnerParagraph.Format;
+
+        if (A_1.itb() > 0f)
+        {
+            if (A_1.itw().Width < A_1.itb())
+                return;
+
+            A_2 = WrapText(A_0, A_1, ref word_bounds);
+        }
+
+        int a = elx(A_0, ref A_2, true);
+        if (a > 0)
+        {
+            float space_width;
+            if (GetUsePsConversion())
+                space_width = MeasureText(carriedText, wordsize, x).Width * 0.95f;
+            else
+                space_width = MeasureFormattedText(carriedText, w, x).Width * 0.95f;
+
+            size.Width += space_width * a;
+        }
+
+        bool justify = A_1.its() == TableAlignment.Distribute || A_1.its() == TableAlignment.Justify;
+
+        if (A_0.IsAddForEmptyPara)
+            A_2 = string.Empty;
+
+        if (!justify || A_1.itp())
+        {
+            if (A_1.its() != TableAlignment.Distribute && !IsEmptyBookmarkParagraph(A_2))
+            {
+                if (A_1.itp() && tab == null)
+                    word_bounds = new RectangleF(left, top, size.Width, height);
+
+                DrawText(A_2, fc, pf, word_bounds, A_1.itw().Width, format);
+            }
+        }
+
+        if (justify)
+            elx(A_2, fc, pf, word_bounds, A_1, format);
+
+        DrawRangeBorders(A_0, A_1);
+
+        if (A_1.isi() != null)
+            CollectHyperlink(new Hyperlink(A_1.isi()), A_1.itw());
+    }
+
+    private void DrawRangeBorders(TextRange A_0, LayoutNode A_1)
+    {
+        Border border = A_0.CharacterFormat.Border;
+        if (border.BorderType == BorderStyle.None)
+            return;
+        if (border.BorderType == BorderStyle.Cleared)
+            return;
+
+        RectangleF cloB = A_1.itw();
+        if (cloB.Width == 0)
+            return;
+
+        TextRange prev_TextRange = A_0.PreviousSibling as TextRange;
+        TextRange next_TextRange = A_0.NextSibling as TextRange;
+        bool link_prev = false;
+        bool link_next = false;
+
+        if (prev_TextRange != null
+            && prev_TextRange.CharacterFormat.Border.BorderType != BorderStyle.None
+            && prev_TextRange.CharacterFormat.Border.BorderType != BorderStyle.Cleared
+            && !A_1.itj())
+            link_prev = true;
+
+        if (next_TextRange != null
+            && next_TextRange.CharacterFormat.Border.BorderType != BorderStyle.None
+            && next_TextRange.CharacterFormat.Border.BorderType != BorderStyle.Cleared
+            && !A_1.isx())
+            link_next = true;
+
+        if (!link_prev)
+            elx(border, new PointF(cloB.X, cloB.Y), new PointF(cloB.X, cloB.Bottom));
+
+        if (!link_next)
+            elx(border, new PointF(cloB.Right, cloB.Y), new PointF(cloB.Right, cloB.Bottom));
+
+        elx(border, new PointF(cloB.X, cloB.Y), new PointF(cloB.Right, cloB.Y));
+        elx(border, new PointF(cloB.X, cloB.Bottom), new PointF(cloB.Right, cloB.Bottom));
+    }
+}

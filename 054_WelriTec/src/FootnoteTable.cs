@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using WelriTec;
+
+internal class FootnoteTable
+{
+	private readonly FootnoteType noteType;
+
+	private readonly EntryCollection references;
+
+	private readonly DefaultRecord positions;
+
+	internal FootnoteTable(FootnoteType type)
+	{
+		noteType = type;
+		references = new EntryCollection();
+		positions = new DefaultRecord();
+	}
+
+	internal FootnoteTable(FootnoteType type, DocumentContext5 fib, BinaryReader stream)
+		: this(type)
+	{
+		bool num = type == FootnoteType.Footnote;
+		EntryCollection fileSpecialCharactersEnd = references;
+		BinaryReader reader = stream;
+		int refTableOffset;
+		if (num)
+		{
+			refTableOffset = fib.rdk.ody;
+		}
+		else
+		{
+			refTableOffset = fib.rdk.ofq;
+		}
+		fileSpecialCharactersEnd.dnl(reader, refTableOffset);
+		DefaultRecord footnoteReferenceCharacterPositions = positions;
+		BinaryReader reader2 = stream;
+		int refTableOffset2 = (num ? fib.rdk.odz : fib.rdk.ofr);
+		footnoteReferenceCharacterPositions.dnl(reader2, refTableOffset2);
+	}
+
+	internal void WritePositions(DocumentContext5 fib, BinaryWriter stream)
+	{
+		int position = (int)stream.BaseStream.Position;
+		int num = references.dnk(stream);
+		IntPairRecord2 item = new IntPairRecord2(position, num);
+		position = (int)stream.BaseStream.Position;
+		num = positions.dnk(stream);
+		IntPairRecord2 item2 = new IntPairRecord2(position, num);
+		switch (noteType)
+		{
+		case FootnoteType.Footnote:
+			fib.rdk.ody = item;
+			fib.rdk.odz = item2;
+			return;
+		case FootnoteType.Endnote:
+			fib.rdk.ofq = item;
+			fib.rdk.ofr = item2;
+			return;
+		default:
+			throw new InvalidOperationException(BookmarkStart.b("", 3));
+		}
+	}
+
+	internal NoteReference GetNoteReference(int cpOffset)
+	{
+		int num = references.dmu(cpOffset);
+		if (num < 0)
+		{
+			return null;
+		}
+		return new NoteReference(positions.dnf(num), positions.dnf(num + 1), references.adrl(num).adrn);
+	}
+
+	internal void SetAutoNumbered(int cp, bool automatic)
+	{
+		references.dmz(cp, new FlagRecord
+		{
+			adrn = automatic
+		});
+	}
+
+	internal void ClearNoteText(int cp)
+	{
+		positions.dmz(cp, null);
+	}
+
+	internal void RemovePosition(int offset)
+	{
+		positions.dnb(offset);
+	}
+
+	internal static ContainerKind GetNumberFormat(FootnoteType type)
+	{
+		if (type != FootnoteType.Footnote)
+		{
+			return ContainerKind.lkt;
+		}
+		return ContainerKind.lku;
+	}
+
+	internal FootnoteType NoteType
+	{
+		get
+		{
+			return noteType;
+		}
+	}
+
+	internal EntryCollection ReferenceMap
+	{
+		get
+		{
+			return references;
+		}
+	}
+
+	internal DefaultRecord PositionMap
+	{
+		get
+		{
+			return positions;
+		}
+	}
+}

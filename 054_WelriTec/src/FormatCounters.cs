@@ -1,0 +1,6 @@
+internal class FormatCounters
+{
+	internal int pageCount;
+	internal int lineCount;
+	internal int wordCount;
+}

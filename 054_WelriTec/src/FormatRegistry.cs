@@ -1,0 +1,141 @@
+internal class FormatRegistry
+{
+    // Fields
+    private static readonly IndexedValueStore extensions;
+    private static readonly EntryMap formatsByMimeType;
+    private static readonly EntryMap formatsByImageExtension;
+    private static readonly IndexedValueStore mimeTypes;
+    private static readonly IndexedValueStore imageExtensions;
+
+    // Static constructor
+    static FormatRegistry()
+    {
+        extensions = new IndexedValueStore(50);
+        formatsByMimeType = new EntryMap(false);
+        formatsByImageExtension = new EntryMap(false);
+        mimeTypes = new IndexedValueStore();
+        imageExtensions = new IndexedValueStore();
+        Register(WelriTec.FileFormat.Xml, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), null, WelriTec.FileFormat.Xml, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), null, WelriTec.FileFormat.Html, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Html, WelriTec.Collections.ColumnCollection.b("", 8), null, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Html, WelriTec.Collections.ColumnCollection.b("", 8), null, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Txt, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Doc, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Dot, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Docx, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Docm, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Dotx, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.FileFormat.Dotm, WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8));
+    }
+
+    // Constructor
+    private FormatRegistry()
+    {
+    }
+
+    // Methods
+    public static WelriTec.FileFormat GetFileFormat(string mimeType)
+    {
+        object format = null;
+
+        if (StringHelper.gnq(mimeType))
+        {
+            format = formatsByMimeType[(object)mimeType];
+
+            if (format == null)
+            {
+                return WelriTec.FileFormat.Auto;
+            }
+
+            return (WelriTec.FileFormat)format;
+        }
+        else
+        {
+            return WelriTec.FileFormat.Auto;
+        }
+    }
+
+    public static WelriTec.Documents.ImageFormat GetImageFormat(string extension)
+    {
+        object format = null;
+
+        if (StringHelper.gnq(extension))
+        {
+            if (extension.StartsWith(WelriTec.Collections.ColumnCollection.b("", 6)))
+            {
+                extension = extension.Substring(1);
+            }
+
+            format = formatsByImageExtension[(object)extension];
+
+            if (format == null)
+            {
+                return WelriTec.Documents.ImageFormat.Unknown;
+            }
+
+            return (WelriTec.Documents.ImageFormat)format;
+        }
+        else
+        {
+            return WelriTec.Documents.ImageFormat.Unknown;
+        }
+    }
+
+    public static string GetMimeType(WelriTec.FileFormat format)
+    {
+        string mimeType = (string)mimeTypes.mdz((int)format);
+
+        return mimeType;
+    }
+
+    public static string GetImageExtension(WelriTec.Documents.ImageFormat format)
+    {
+        string extension = (string)imageExtensions.mdz((int)format);
+
+        return extension;
+    }
+
+    public static string GetExtension(WelriTec.FileFormat format)
+    {
+        string extension = (string)extensions.mdz((int)format);
+
+        return extension;
+    }
+
+    private static void Register(params object[] entries)
+    {
+        WelriTec.FileFormat format = default;
+        string extension = default, mimeType = default, imageExtension = default;
+
+        for (int index = 0; index < entries.Length; index += 4)
+        {
+            format = (WelriTec.FileFormat)entries[index];
+            extension = (string)entries[index + 1];
+            mimeType = (string)entries[index + 2];
+            imageExtension = (string)entries[index + 3];
+
+            if (!extensions.meb((int)format))
+            {
+                extensions.mdw((int)format, extension);
+            }
+
+            if (mimeType != null)
+            {
+                if (!mimeTypes.meb((int)format))
+                {
+                    mimeTypes.mdw((int)format, mimeType);
+                }
+
+                if (!formatsByMimeType.Contains((object)mimeType))
+                {
+                    formatsByMimeType.Add((object)mimeType, (object)format);
+                }
+            }
+
+            if (imageExtension == null)
+            {
+                continue;
+            }
+
+            if (!imageExtensions.meb((int)format))
+            {
+                imageExtensions.mdw((int)format, imageExtension);
+            }
+
+            if (!formatsByImageExtension.Contains((object)imageExtension))
+            {
+                formatsByImageExtension.Add((object)imageExtension, (object)format);
+            }
+        }
+    }
+}

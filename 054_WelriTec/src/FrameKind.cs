@@ -1,0 +1,9 @@
+/// <summary>
+/// Three sequential values starting at zero.
+/// </summary>
+internal enum FrameKind
+{
+	Value0 = 0,
+	Value1 = 1,
+	Value2 = 2
+}

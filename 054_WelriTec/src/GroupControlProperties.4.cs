@@ -1,0 +1,13 @@
+using WelriTec.Interface;
+using WelriTec.Documents;
+
+internal class GroupControlProperties : SdtControlProperties
+{
+    internal override SdtType GetSdtType()
+    {
+	return SdtType.Group;
+    }
+
+    public GroupControlProperties()
+    { }
+}

@@ -1,0 +1,20 @@
+using WelriTec.Documents;
+
+///	<summary>
+///	Represents the properties of a group content control.
+///	</summary>
+internal class GroupSdtControlProperties : SdtControlProperties
+{
+	/// <summary>
+	/// Overrides the base kind query so this control always reports itself as a group.
+	/// </summary>
+	[global::System.Runtime.CompilerServices.SpecialName]		
+	internal override WelriTec.Documents.SdtType __n5feceb66ffc86f38d952786c() { return SdtType.Group; }
+
+	/// <summary>
+	/// Takes no settings, since a group control carries only its kind.
+	/// </summary>
+	public GroupSdtControlProperties()
+	{
+	}
+}

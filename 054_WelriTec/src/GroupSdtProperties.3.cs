@@ -1,0 +1,11 @@
+/// <summary>
+/// Properties for a group content control. They only report the Group type.
+/// </summary>
+internal class GroupSdtProperties : WelriTec.Documents.SdtControlProperties {
+    [System.Runtime.CompilerServices.SpecialName]
+    internal override WelriTec.Documents.SdtType __n5feceb66ffc86f38d952786c() {
+        return WelriTec.Documents.SdtType.Group;
+    }
+    public GroupSdtProperties() {
+    }
+}

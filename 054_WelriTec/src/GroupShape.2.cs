@@ -1,0 +1,59 @@
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
+using Spire.Layouting;
+
+internal class GroupShape : ShapeObject
+{
+	public GroupShape(Document document)
+		: base(document)
+	{
+		SetShapeType(ShapeType.Group);
+	}
+
+	/// <summary>
+	/// Reported as a shape group, not a plain shape, even though the shape type is Group.
+	/// </summary>
+	public override DocumentObjectType GetObjectType()
+	{
+		return DocumentObjectType.ShapeGroup;
+	}
+
+	internal override bool Accept(ContextBase visitor)
+	{
+		return anq(visitor);
+	}
+
+	internal override VisitorAction AcceptStart(ContextBase visitor)
+	{
+		return visitor.__n5feceb66ffc86f38d952786c(this);
+	}
+
+	internal override VisitorAction AcceptEnd(ContextBase visitor)
+	{
+		return visitor.__n6b86b273ff34fce19d6b804e(this);
+	}
+
+	protected override void CreateLayoutInfo()
+	{
+		// Children of a group are laid out side by side in one horizontal run, never wrapped onto
+		// a new line.
+		ft = new LayoutContainer2(ChildrenLayoutDirection.Horizontal);
+		ft.IsWrapping = false;
+		ft.__n5feceb66ffc86f38d952786c(false);
+	}
+
+	/// <summary>
+	/// Edit mode is kept as a stored property under key 1280; getter and setter must use the same
+	/// key.
+	/// </summary>
+	internal EditAs GetEditAs()
+	{
+		return (EditAs)__nd4735e3a265e16eee03f5971(1280);
+	}
+
+	internal void SetEditAs(EditAs value)
+	{
+		__n5feceb66ffc86f38d952786c(1280, value);
+	}
+}

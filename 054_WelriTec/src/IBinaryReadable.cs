@@ -1,0 +1,3 @@
+internal interface IBinaryReadable {
+    void Read(System.IO.BinaryReader reader, int offset, int length);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Reports how many items are present.
+/// </summary>
+internal interface ICounted
+{
+    int Count();
+}

@@ -1,0 +1,7 @@
+#nullable disable
+
+internal interface IHasCollection
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    ItemList Items();
+}

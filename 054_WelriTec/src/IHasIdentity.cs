@@ -1,0 +1,7 @@
+internal interface IHasIdentity
+{
+	ISettings Identity
+	{
+		get;
+	}
+}

@@ -1,0 +1,7 @@
+#nullable disable
+
+internal interface IHasSource
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    DocumentLayouter Source();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Exposes the cell layout context that is used for indexing.
+/// </summary>
+internal interface IIndexable
+{
+    CellLayoutContext Indexer();
+}

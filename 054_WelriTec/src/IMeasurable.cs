@@ -1,0 +1,3 @@
+internal interface IMeasurable : IHasIdentity {
+    System.Drawing.SizeF Measure(FontResolver resolver);
+}

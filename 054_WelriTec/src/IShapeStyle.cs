@@ -1,0 +1,25 @@
+internal interface IShapeStyle {
+    float Scale {
+        get;
+        set;
+    }
+    ScaleKind ScaleKind {
+        get;
+        set;
+    }
+    float Spacing {
+        get;
+        set;
+    }
+    System.Drawing.RectangleF GetBounds(object shape);
+    System.Drawing.RectangleF GetInnerBounds(object shape);
+    System.Drawing.RectangleF GetOuterBounds(object shape);
+    System.Drawing.PointF GetOrigin(object shape);
+    int GetCount(object shape);
+    object Create(WelriTec.Fields.ShapeObject shape, IShapeMeasurer measurer);
+    CompositeShape Build(object shape, System.Drawing.SizeF size, float width, System.Drawing.Color color);
+    bool IsSupported(WelriTec.Fields.ShapeObject shape);
+    bool IsEnabled {
+        get;
+    }
+}

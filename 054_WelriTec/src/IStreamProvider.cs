@@ -1,0 +1,3 @@
+internal interface IStreamProvider {
+    System.IO.Stream GetStream(SignatureBlock block);
+}

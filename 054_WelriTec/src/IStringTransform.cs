@@ -1,0 +1,7 @@
+/// <summary>
+/// Maps a string to a transformed string.
+/// </summary>
+internal interface IStringTransform
+{
+    string Transform(string value);
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Table made of rows and cells, with a layout and an indexer.
+/// </summary>
+internal interface ITableModel : IIndexable
+{
+    ITableLayout Layout();
+    int RowCount();
+    int ColumnCount();
+    int CellCount();
+    CellLayout2 GetCell(int row, int column);
+    IIndexable GetRow(int index);
+}

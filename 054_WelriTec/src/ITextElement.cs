@@ -1,0 +1,20 @@
+using Spire.Layouting.Shapes;
+using Spire.Layouting;
+using Spire.Layouting.Layout;
+using Spire.Layouting.Intefaces;
+using Spire.Layouting.Blocks;
+
+internal interface ITextElement : ElementLayout, TextMeasurer
+{
+    string Text {
+        get;
+        set;
+    }
+    void Draw(DocumentPainter painter, LayoutBlock block, string text);
+    /// <summary>
+    /// Returns how many characters of text fit within width at x, y; nextText is passed alongside.
+    /// </summary>
+    int GetFittingLength(DocumentPainter painter, double width, string text, string nextText, float x, float y);
+    double GetHeight(DocumentPainter painter);
+    FontMetrics CreateRange(DocumentPainter painter);
+}

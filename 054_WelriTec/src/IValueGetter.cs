@@ -1,0 +1,7 @@
+/// <summary>
+/// Returns the value held at a position.
+/// </summary>
+internal interface IValueGetter
+{
+    object GetValue(int index);
+}

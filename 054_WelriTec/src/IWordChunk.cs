@@ -1,0 +1,23 @@
+using System;
+
+/// <summary>
+/// A chunk of document text, with its owner, range and neighbouring chunks.
+/// </summary>
+[CLSCompliant(false)]
+internal interface IWordChunk
+{
+    bool IsEmpty();
+    IParentNode Owner();
+    WelriTec.Core.WordChunkType ChunkType();
+    string Text();
+    void SetText(string text);
+    BookmarkRef Range();
+    /// <summary>
+    /// Returns the properties of the adjacent chunks, not the chunks themselves.
+    /// </summary>
+    ParagraphProperties2 PreviousChunk();
+    ParagraphProperties2 NextChunk();
+    ChunkBlock[] Children();
+    WelriTec.Core.WordChunkType Kind();
+    ComponentBase Component();
+}

@@ -1,0 +1,6 @@
+internal class IntTriple
+{
+  internal int FirstValue;
+  internal int SecondValue;
+  internal int ThirdValue;
+}

@@ -1,0 +1,6 @@
+internal class IntValueSet
+{
+    internal int FirstValue;
+    internal int SecondValue;
+    internal int ThirdValue;
+}

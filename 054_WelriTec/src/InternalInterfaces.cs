@@ -1,0 +1,129 @@
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using WelriTec;
+using WelriTec.Formatting;
+using WelriTec.Interface;
+
+internal interface IFlagged
+{
+	bool IsActive { get; }
+	/// <summary>
+	/// Returns the next element in the chain.
+	/// </summary>
+	IFlagged Chain();
+}
+
+internal interface IValueSource
+{
+	ValueWrapper Value { get; }
+}
+
+/// <summary>
+/// Indexing returns surfaces by position. IndexOf locates an item within the same ordering.
+/// </summary>
+internal interface IIndexedCollection : IRenderSurface
+{
+	int Count { get; }
+	IRenderSurface this[int index] { get; }
+	int IndexOf(IDocumentObject item);
+}
+
+internal interface IAttributeApplier
+{
+	void ApplyAttribute(AttrCollection attributes, int key, object value);
+}
+
+internal interface IDocumentPart
+{
+	Document ActiveDocument { get; }
+	FieldValueWriter Owner { get; }
+	bool IsLinked { get; set; }
+	string GetTextAt(int index);
+	string ResolveText(string text);
+	int Length();
+	void ApplyHeaderFooter(HeaderFooter headerFooter);
+	void ApplyAttributes(AttrCollection attributes, bool inherit);
+}
+
+internal interface ISplittable : ILayoutWidget
+{
+	/// <summary>
+	/// Splits the widget at the given offset and height into pieces that fit the available size.
+	/// </summary>
+	ISplittable[] Split(LayoutContext context, SizeF size, float offset, float height);
+}
+
+internal interface ILookupCollection : IEnumerable
+{
+	bool Contains(object item);
+}
+
+internal interface IBinarySerializable
+{
+	void WriteTo(BinaryWriter writer);
+}
+
+internal interface IChainedFlag : IFlagged
+{
+	/// <summary>
+	/// Merge returns the combined flag, while Apply modifies this one.
+	/// </summary>
+	IChainedFlag Merge(IChainedFlag other);
+	void Apply(IChainedFlag other);
+}
+
+internal interface IRenderSurface
+{
+	LayoutParent Parent { get; }
+	void Render(LayoutContext context, LayoutElement element);
+	void Arrange(LayoutContext context, LayoutElement element);
+}
+
+internal interface IDataStore
+{
+	object GetData(int key);
+	object GetDataByName(int key);
+	object GetDefault(int key);
+	void SetData(int key, object value);
+	void RemoveData(int key);
+}
+
+internal interface ITextMeasurer
+{
+	SizeF MeasureText(LayoutContext context, string text);
+}
+
+internal interface ITextWidget : ISplittable, ITextMeasurer
+{
+	string Text { get; set; }
+	void Draw(LayoutContext context, LayoutElement element, string text);
+	/// <summary>
+	/// Fit returns an int count for the text that fits within width.
+	/// </summary>
+	int Fit(LayoutContext context, double width, string text, string suffix, float offset, float height, bool wrap);
+	double GetBaseline(LayoutContext context);
+	TextMetrics GetMetrics(LayoutContext context);
+	TextMetrics GetMetrics(LayoutContext context, bool includeSpacing);
+}
+
+internal interface IContentFormatter
+{
+	string FormatIndex(int index);
+	string FormatBytes(byte[] data);
+	string FormatText(string text);
+	ArrayList Items { get; }
+	DocumentWriter2 Source { get; }
+	string Title { get; }
+	string Description { get; }
+	bool IsReadOnly { get; set; }
+}
+
+internal interface IFloatingItem
+{
+	LayoutContext Shape { get; }
+	RectangleF Bounds { get; set; }
+	FloatingContainer ParentContainer { get; }
+	int ZOrder { get; set; }
+	void Attach(LayoutElement element);
+}

@@ -1,0 +1,3 @@
+#nullable disable
+
+internal delegate void ItemEventHandler(object sender, ItemEventArgs e);

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+internal class ItemList : List<LayoutContext3>
+{
+	public ItemList()
+		: base()
+	{
+	}
+}

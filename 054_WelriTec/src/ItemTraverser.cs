@@ -1,0 +1,18 @@
+internal class ItemTraverser : PageIterator
+{
+	protected override void Process(DocumentContext5 context, int index)
+	{
+		DocumentPart documentPart = context.tfg();
+		LabelText labelText = (LabelText)documentPart.accs().dlr(index);
+		int num = 19;
+		if (labelText.Text == null)
+		{
+			return;
+		}
+		if (labelText.Text == WelriTec.BookmarkStart.DecryptString("", num))
+		{
+			context.SetLoading(false);
+		}
+		context.Context2().Process(labelText.Text);
+	}
+}

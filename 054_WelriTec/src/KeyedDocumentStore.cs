@@ -1,0 +1,8 @@
+internal partial class KeyedDocumentStore : KeyedStore
+{
+    #region Constructors
+
+    public KeyedDocumentStore() : this(true) { }
+
+    #endregion
+}

@@ -1,0 +1,5 @@
+internal enum Layout2 : int {
+    Auto = 0,
+    Fixed = 1,
+    Flow = 2,
+}

@@ -1,0 +1,231 @@
+using WelriTec;
+using WelriTec.Fields;
+using System;
+using System.Collections.Generic;
+
+internal partial class LayoutBlock : IDisposable
+{
+    /// <summary>
+    /// Returns half the summed width of the marks that survive pruning across this block's
+    /// children, counting the shape's marks only when a shape is present.
+    /// </summary>
+    internal float MeasureWidth(TextRange textRange, ParagraphLayouter paragraphLayouter)
+    {
+        List<TextRange> list = new List<TextRange>();
+        DrawingShape shape = null;
+        float num;
+        float num4;
+
+        int currentPosition = Depth();
+        // Text form fields whose Range holds more than two items are skipped; only the last
+        // DrawingShape seen is kept.
+        while (currentPosition < Children().Count)
+        {
+            LayoutBlock fieldIterator = Children().ᜀ(currentPosition);
+            if (fieldIterator.Owner() is TextRange
+                && !(fieldIterator.Owner() is TextFormField && (fieldIterator.Owner() as TextFormField).Range.Count > 2))
+            {
+                TextRange nextRange = fieldIterator.Owner() as TextRange;
+                list.Add(nextRange);
+            }
+            else if (fieldIterator.Owner() is DrawingShape)
+            {
+                shape = fieldIterator.Owner() as DrawingShape;
+            }
+            currentPosition++;
+        }
+
+        CompressRuns(list, shape, paragraphLayouter);
+        if (textRange != null)
+        {
+            // The caller's range is measured after the children, so its leading marks are pruned
+            // against the last child text range, or against the shape when there is no text.
+            textRange.ᜀ(paragraphLayouter, true);
+            MergeSequentialMarks(textRange.CompressedPunctuations, textRange.TextLength);
+            if (list.Count > 0)
+            {
+                TrimBoundaryPunctuation(list[list.Count - 1], textRange);
+            }
+            else if (shape != null)
+            {
+                TrimLeadingPunctuation(shape, textRange);
+            }
+        }
+        else if (list.Count > 0 && shape == null)
+        {
+            TextRange obj = list[list.Count - 1];
+            // With no following range, a mark at the very end of the last run is dropped, so
+            // trailing punctuation on the line is never counted.
+            if ((((DocumentBase)obj).ᜀ as LayoutElement).cfu().Count > 0
+                && obj.TextLength > 0
+                && CharClassifier.ᜂ(obj.Text[obj.TextLength - 1]))
+            {
+                (((DocumentBase)obj).ᜀ as LayoutElement).cfu().RemoveAt((((DocumentBase)obj).ᜀ as LayoutElement).cfu().Count - 1);
+            }
+        }
+
+        if (shape != null)
+        {
+            num4 = shape.ᜀ();
+        }
+        else
+        {
+            num4 = 0f;
+        }
+        num = num4;
+        for (int i = 0; i < list.Count; i++)
+        {
+            // Shape width is the starting total, e.g. shape 4 plus runs 3 and 5 gives 12, returned
+            // as 6.
+            num += list[i].ᝅ();
+        }
+        return num / 2f;
+    }
+
+    private void CompressRuns(List<TextRange> list, DrawingShape fieldResult, ParagraphLayouter paragraphLayouter)
+    {
+        // When the shape has marks, the first text range is measured and trimmed here against the
+        // shape, so the loop below starts at index 1 to avoid measuring it twice.
+        if (fieldResult != null && fieldResult.ᜃ().Count > 0)
+        {
+            MergeSequentialMarks(fieldResult.ᜃ(), fieldResult.ᜅ().Length);
+            if (list.Count > 0)
+            {
+                list[0].ᜀ(paragraphLayouter, true);
+                MergeSequentialMarks(list[0].CompressedPunctuations, list[0].TextLength);
+                TrimLeadingPunctuation(fieldResult, list[0]);
+            }
+        }
+
+        int start = (fieldResult != null && fieldResult.ᜃ().Count > 0) ? 1 : 0;
+        for (int j = start; j < list.Count; j++)
+        {
+            list[j].ᜀ(paragraphLayouter, true);
+            MergeSequentialMarks(list[j].CompressedPunctuations, list[j].TextLength);
+            if (j > 0)
+            {
+                // Each range is measured before it is compared with its predecessor, because the
+                // boundary checks read its CompressedPunctuations.
+                TrimBoundaryPunctuation(list[j - 1], list[j]);
+            }
+        }
+    }
+
+    private void TrimLeadingPunctuation(DrawingShape fieldResult, TextRange firstTextRange)
+    {
+        if (fieldResult == null)
+        {
+            return;
+        }
+        // The shape's trailing mark is dropped unless the following text also starts with a mark
+        // of the same kind.
+        if (!string.IsNullOrEmpty(fieldResult.ᜅ())
+            && CharClassifier.ᜀ(fieldResult.ᜅ()[fieldResult.ᜅ().Length - 1])
+            && !CharClassifier.ᜂ(firstTextRange.Text[0])
+            && fieldResult.ᜃ().Count > 0)
+        {
+            fieldResult.ᜃ().RemoveAt(fieldResult.ᜃ().Count - 1);
+        }
+        if (!string.IsNullOrEmpty(fieldResult.ᜅ())
+            && !CharClassifier.ᜁ(fieldResult.ᜅ()[fieldResult.ᜅ().Length - 1])
+            && CharClassifier.ᜁ(firstTextRange.Text[0])
+            && (((DocumentBase)firstTextRange).ᜀ as LayoutElement).cfu().Count > 0)
+        {
+            (((DocumentBase)firstTextRange).ᜀ as LayoutElement).cfu().RemoveAt(0);
+        }
+    }
+
+    private void TrimBoundaryPunctuation(TextRange firstRange, TextRange nextRange)
+    {
+        if (firstRange == null)
+        {
+            return;
+        }
+        // The previous run's last mark is removed when its final character is followed by a
+        // different kind of character, or when the next run has no marks at all.
+        if ((((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().Count > 0)
+        {
+            if (nextRange.Text.Length > 0
+                && firstRange.TextLength > 0
+                && CharClassifier.ᜂ(firstRange.Text[firstRange.TextLength - 1])
+                && !CharClassifier.ᜂ(nextRange.Text[0]))
+            {
+                (((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().RemoveAt((((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().Count - 1);
+            }
+            else if (CharClassifier.ᜂ(firstRange.Text[firstRange.TextLength - 1])
+                && nextRange.CompressedPunctuations.Count == 0)
+            {
+                (((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().RemoveAt((((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().Count - 1);
+            }
+        }
+        if ((((DocumentBase)nextRange).ᜀ as LayoutElement).cfu().Count > 0
+            && firstRange.TextLength > 0
+            && !CharClassifier.ᜁ(firstRange.Text[firstRange.TextLength - 1])
+            && CharClassifier.ᜁ(nextRange.Text[0]))
+        {
+            (((DocumentBase)nextRange).ᜀ as LayoutElement).cfu().RemoveAt(0);
+        }
+    }
+
+    private void MergeSequentialMarks(List<Cell2> lists, int textCount)
+    {
+        // A single mark survives only when it sits on the last character, e.g. textCount 5 needs
+        // position 4.
+        if (lists.Count == 1 && lists[0].ᜂ() != textCount - 1)
+        {
+            RemoveMark(lists[0]);
+            return;
+        }
+        if (lists.Count <= 1)
+        {
+            return;
+        }
+        // Each removal steps the index back so the shifted element is examined, and the first/last
+        // tests are re-evaluated against the shrunken list.
+        for (int num = 0; num < lists.Count; num++)
+        {
+            if (num == 0 && lists[num].ᜂ() != 0 && CharClassifier.ᜁ(lists[num].ᜁ()))
+            {
+                RemoveMark(lists[num]);
+                lists.RemoveAt(num);
+                num--;
+            }
+            else if (num == lists.Count - 1 && lists[num].ᜂ() != textCount - 1 && CharClassifier.ᜀ(lists[num].ᜁ()))
+            {
+                RemoveMark(lists[num]);
+                lists.RemoveAt(num);
+                num--;
+            }
+            else if (num > 0 && CharClassifier.ᜁ(lists[num].ᜁ()) && lists[num - 1].ᜂ() + 1 != lists[num].ᜂ())
+            {
+                RemoveMark(lists[num]);
+                lists.RemoveAt(num);
+                num--;
+            }
+            else if (num < lists.Count - 1 && CharClassifier.ᜀ(lists[num].ᜁ()) && lists[num].ᜂ() + 1 != lists[num + 1].ᜂ())
+            {
+                RemoveMark(lists[num]);
+                lists.RemoveAt(num);
+                num--;
+            }
+        }
+    }
+
+    /// <summary>
+    /// A mark is removed from whichever owner holds it; one with an owner of any other type is left
+    /// in place.
+    /// </summary>
+    private void RemoveMark(Cell2 firstList)
+    {
+        if (firstList.ᜄ() is TextRange
+            && (((DocumentBase)(firstList.ᜄ() as TextRange)).ᜀ as LayoutElement).cfu().Count > 0)
+        {
+            (((DocumentBase)(firstList.ᜄ() as TextRange)).ᜀ as LayoutElement).cfu().Remove(firstList);
+            return;
+        }
+        if (firstList.ᜄ() is DrawingShape && (firstList.ᜄ() as DrawingShape).ᜃ().Count > 0)
+        {
+            (firstList.ᜄ() as DrawingShape).ᜃ().Remove(firstList);
+        }
+    }
+}

@@ -1,0 +1,283 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using WelriTec;
+using WelriTec.Documents;
+
+internal partial class LayoutNode : IDisposable {
+    /// <summary>
+    /// 渲染
+    /// </summary>
+    public void Render(FontResolver paintContext) {
+        if (IsSkipped()) {
+            Table textBoxTable = contentNode as Table;
+            if (textBoxTable == null || !textBoxTable.IsTextBox) {
+                return;
+            }
+            WelriTec.Fields.TextBox textBox = textBoxTable.TextBox as WelriTec.Fields.TextBox;
+            if (textBox.ShapeInfo == null || textBox.ShapeInfo.TextWrappingStyle != TextWrappingStyle.Inline) {
+                return;
+            }
+            if (!paintContext.GetUsePsConversion()) {
+                savedClipBounds = paintContext.GetGraphics().ClipBounds;
+            }
+            return;
+        }
+
+        contentNode.RenderBefore(paintContext, this);
+        if (contentNode is Section && GetKind() == BookmarkStart.b("", 15)) {
+            paintContext.RegisterNode(this);
+        }
+
+        for (int i = 0, arrLen = GetChildren().Count; i < arrLen; i++) {
+            LayoutNode item = GetChildren().GetAt(i);
+            if (item == null) {
+                continue;
+            }
+            object owner = item.GetContent();
+
+            if (contentNode is ParagraphHolder && i == 0 && owner is Table && item.GetChildren().Count > 0) {
+                LayoutNode rowNode = item.GetChildren().GetAt(0);
+                if (rowNode.GetContent() is TableRow && rowNode.GetChildren().Count > 0 && rowNode.GetChildren().GetAt(0).GetContent() is TableCell) {
+                    foreach (LayoutNode cellItem in rowNode.GetChildren()) {
+                        if (cellItem.GetContent() is TableCell) {
+                            cellItem.SetIsHeaderCell(true);
+                        }
+                    }
+                }
+            }
+
+            if (owner is Table) {
+                Table tar = owner as Table;
+                float rotate = 0f;
+                if (tar.TextBoxFormat != null && tar.TextBoxFormat.Rotation != 0f && tar.TextBoxFormat.TextboxRotateText) {
+                    rotate = tar.TextBoxFormat.Rotation;
+                }
+                if (rotate == 0f) {
+                    item.Render(paintContext);
+                    continue;
+                }
+
+                GraphicsState state = null;
+                RectangleF itemBounds = item.GetBounds();
+                float centerX = itemBounds.X + itemBounds.Width / 2f;
+                float centerY = itemBounds.Y + itemBounds.Height / 2f;
+                if (paintContext.GetUsePsConversion()) {
+                    paintContext.GetPsRenderer().SaveState();
+                    TransformMatrix matrix = new TransformMatrix();
+                    matrix.Translate(centerX, centerY);
+                    matrix.Rotate(rotate);
+                    matrix.Translate(-centerX, -centerY);
+                    ((GraphicsContext)paintContext.GetPsRenderer().GetContext()).GetCurrentState().GetTransform().Multiply(matrix.GetM11(), matrix.GetM12(), matrix.GetM21(), matrix.GetM22(), matrix.GetOffsetX(), matrix.GetOffsetY());
+                } else {
+                    state = paintContext.GetGraphics().Save();
+                    paintContext.GetGraphics().TranslateTransform(centerX, centerY);
+                    paintContext.GetGraphics().RotateTransform(rotate);
+                    paintContext.GetGraphics().TranslateTransform(-centerX, -centerY);
+                }
+                item.Render(paintContext);
+                if (paintContext.GetUsePsConversion()) {
+                    paintContext.GetPsRenderer().RestoreState();
+                } else {
+                    paintContext.GetGraphics().Restore(state);
+                }
+                continue;
+            }
+
+            if (owner is TableRow && (owner as TableRow).OwnerTable.IsFrame && !GetBounds().IsEmpty) {
+                RectangleF rowBounds = item.GetBounds();
+                Table frameTable = (owner as TableRow).OwnerTable;
+                bool adjusted = false;
+                if (frameTable.FrameFormat.FrameHeightRule == ScanMode.Exact && frameTable.FrameFormat.FrameHeightEx < rowBounds.Height) {
+                    rowBounds.Height = frameTable.FrameFormat.FrameHeightEx;
+                    adjusted = true;
+                }
+                if (rowBounds.X >= frameTable.TableBounds.Right) {
+                    adjusted = true;
+                    rowBounds.X = frameTable.TableBounds.X;
+                }
+                if (rowBounds.Y >= frameTable.TableBounds.Bottom) {
+                    adjusted = true;
+                    rowBounds.Y = frameTable.TableBounds.Y;
+                }
+                if (!adjusted) {
+                    item.Render(paintContext);
+                    continue;
+                }
+
+                var rowPaddings = contentNode.GetLayoutInfo().GetPaddings();
+                rowBounds = new RectangleF((float)(rowBounds.X + rowPaddings.GetLeft()), (float)(rowBounds.Y + rowPaddings.GetTop()), (float)(rowBounds.Width - rowPaddings.GetRight()), (float)(rowBounds.Height - rowPaddings.GetBottom()));
+                if (paintContext.GetUsePsConversion()) {
+                    paintContext.GetPsRenderer().SaveState();
+                    paintContext.GetPsRenderer().SetClip(rowBounds);
+                    item.Render(paintContext);
+                    paintContext.GetPsRenderer().ResetClip();
+                    paintContext.GetPsRenderer().RestoreState();
+                } else {
+                    GraphicsState old = paintContext.GetGraphics().Save();
+                    paintContext.GetGraphics().SetClip(rowBounds, CombineMode.Intersect);
+                    item.Render(paintContext);
+                    paintContext.GetGraphics().ResetClip();
+                    paintContext.GetGraphics().Restore(old);
+                }
+                continue;
+            }
+
+            TableCell tc = contentNode as TableCell;
+            if (tc != null && owner is TableCell && tc.OwnerRow != null && !GetBounds().IsEmpty && !tc.OwnerRow.OwnerTable.IsSDTTable) {
+                RectangleF cellBounds = GetBounds();
+                if (tc.OwnerRow.HeightType == TableRowHeightType.Exactly) {
+                    float rowHeight = Math.Abs(tc.OwnerRow.Height);
+                    if (cellBounds.Height > rowHeight && rowHeight != 0f && (owner as TableCell).CellFormat.VerticalMerge != CellMerge.Start) {
+                        cellBounds = new RectangleF(cellBounds.X, cellBounds.Y, cellBounds.Width, rowHeight);
+                    }
+                }
+
+                if (item.GetBounds().IsEmpty && tc.OwnerRow.OwnerTable.IsTextBox) {
+                    float minLeft = item.GetMinLeft();
+                    if (FloatComparer.Compare(minLeft, cellBounds.X, 0.005f) < 0) {
+                        float delta = cellBounds.X - minLeft;
+                        cellBounds.X = minLeft;
+                        cellBounds.Width += delta;
+                    }
+                }
+
+                if (tc.OwnerRow.OwnerTable.TextBoxFormat != null) {
+                    var cellPaddings = contentNode.GetLayoutInfo().GetPaddings();
+                    if (cellPaddings != null && cellBounds.Width - (cellPaddings.GetRight() + cellPaddings.GetLeft()) > 0d && cellBounds.Height - (cellPaddings.GetTop() + cellPaddings.GetBottom()) > 0d) {
+                        cellBounds = new RectangleF(cellBounds.X, cellBounds.Y, (float)(cellBounds.Width - cellPaddings.GetRight()), (float)(cellBounds.Height - cellPaddings.GetBottom()));
+                    }
+                }
+
+                if (paintContext.GetUsePsConversion()) {
+                    paintContext.GetPsRenderer().SaveState();
+                    paintContext.GetPsRenderer().SetClip(cellBounds);
+                    item.Render(paintContext);
+                    contentNode.RenderAfter(paintContext, this);
+                    paintContext.GetPsRenderer().ResetClip();
+                    paintContext.GetPsRenderer().RestoreState();
+                } else {
+                    GraphicsState old = paintContext.GetGraphics().Save();
+                    paintContext.GetGraphics().SetClip(cellBounds, CombineMode.Intersect);
+                    item.Render(paintContext);
+                    paintContext.GetGraphics().ResetClip();
+                    paintContext.GetGraphics().Restore(old);
+                }
+                continue;
+            }
+
+            Paragraph framePara = owner as Paragraph;
+            if (framePara == null && owner is ParagraphHolder) {
+                framePara = (owner as ParagraphHolder).GetParagraph() as Paragraph;
+            }
+            if (item.GetChildren().Count > 0 && !(item.GetChildren().GetAt(0).GetContent() is Paragraph) && framePara != null && framePara.Format.IsFrame && !framePara.IsInCell) {
+                item.ClampWidth();
+                RectangleF floatingBounds;
+                if (item.GetParent() != null) {
+                    floatingBounds = new RectangleF(item.GetBounds().Location, new SizeF(Math.Max(item.GetParent().GetBounds().Width, item.GetBounds().Width), item.GetBounds().Height));
+                } else {
+                    floatingBounds = item.GetBounds();
+                }
+
+                var framePaddings = contentNode.GetLayoutInfo().GetPaddings();
+                floatingBounds = new RectangleF((float)(floatingBounds.X + framePaddings.GetLeft()), floatingBounds.Y, (float)(floatingBounds.Width - framePaddings.GetRight()), floatingBounds.Height);
+                if (item.IsFirst()) {
+                    floatingBounds = new RectangleF(floatingBounds.X, (float)(floatingBounds.Y + framePaddings.GetTop()), floatingBounds.Width, floatingBounds.Height);
+                }
+                if (item.IsLast()) {
+                    floatingBounds = new RectangleF(floatingBounds.X, floatingBounds.Y, floatingBounds.Width, (float)(floatingBounds.Height - framePaddings.GetBottom()));
+                }
+
+                if (paintContext.GetUsePsConversion()) {
+                    paintContext.GetPsRenderer().SaveState();
+                    paintContext.GetPsRenderer().SetClip(floatingBounds);
+                    item.Render(paintContext);
+                    paintContext.GetPsRenderer().ResetClip();
+                    paintContext.GetPsRenderer().RestoreState();
+                } else {
+                    GraphicsState old = paintContext.GetGraphics().Save();
+                    paintContext.GetGraphics().SetClip(floatingBounds, CombineMode.Intersect);
+                    item.Render(paintContext);
+                    paintContext.GetGraphics().ResetClip();
+                    paintContext.GetGraphics().Restore(old);
+                }
+                continue;
+            }
+
+            bool holdsLines = false;
+            if (item.GetChildren().Count > 0) {
+                object firstOwner = item.GetChildren().GetAt(0).GetContent();
+                if (owner is Paragraph) {
+                    holdsLines = !(firstOwner is Paragraph);
+                } else if (owner is ParagraphHolder && (owner as ParagraphHolder).GetParagraph() is Paragraph) {
+                    holdsLines = !(firstOwner is ParagraphHolder);
+                }
+            }
+            if (!holdsLines || (item.GetContent().GetLayoutInfo() as ParagraphLayoutInfo).GetLineSpacingRule() != LineSpacingRule.Exactly) {
+                item.Render(paintContext);
+                continue;
+            }
+
+            ParagraphLayoutInfo para = item.GetContent().GetLayoutInfo() as ParagraphLayoutInfo;
+            float lineHeight = Math.Abs(para.GetLineSpacing());
+            float spaceAfter = para.GetSpaceAfter();
+            float spaceBefore = para.GetSpaceBefore();
+            item.ClampWidth();
+            float minTop = item.GetMinParagraphTop();
+            RectangleF lineBounds;
+            if (item.GetParent() != null) {
+                lineBounds = new RectangleF(item.GetBounds().Location, new SizeF(Math.Max(item.GetParent().GetBounds().Width, item.GetBounds().Width), item.GetBounds().Height));
+            } else {
+                lineBounds = item.GetBounds();
+            }
+            if (minTop != float.MaxValue && minTop - lineBounds.Top > lineHeight) {
+                lineBounds = new RectangleF(new PointF(lineBounds.X, minTop), lineBounds.Size);
+            }
+
+            float clipHeight;
+            if (item.IsFirst() && !item.IsLast()) {
+                lineBounds.Y = lineBounds.Y - spaceBefore;
+                clipHeight = lineHeight + spaceBefore + (float)contentNode.GetLayoutInfo().GetPaddings().GetTop();
+            } else if (!item.IsFirst() && item.IsLast()) {
+                clipHeight = lineHeight + spaceAfter;
+            } else if (item.IsFirst() && item.IsLast()) {
+                lineBounds.Y = lineBounds.Y - spaceBefore;
+                clipHeight = lineHeight + spaceBefore + (float)contentNode.GetLayoutInfo().GetPaddings().GetTop() + spaceAfter;
+            } else {
+                clipHeight = lineHeight;
+            }
+            lineBounds = new RectangleF(lineBounds.X, lineBounds.Y, lineBounds.Width, clipHeight);
+
+            Paragraph p = owner as Paragraph;
+            if (p != null && p.IsInCell) {
+                TableCell ownerCell = p.Owner as TableCell;
+                LayoutNode cellNode = item.GetParent().GetParent().GetParent();
+                RectangleF ownerCellBounds = cellNode.GetContent() is TableCell ? cellNode.GetBounds() : default(RectangleF);
+                RectangleF parentBounds = item.GetParent().GetBounds();
+                float left = !parentBounds.IsEmpty ? parentBounds.X : lineBounds.X;
+                switch (ownerCell.CellFormat.TextDirection) {
+                    case TextDirection.RightToLeft:
+                    case TextDirection.LeftToRight:
+                        lineBounds = new RectangleF(new PointF(left, lineBounds.Y), new SizeF(lineBounds.Height, Math.Max(lineBounds.Width, ownerCellBounds.Height)));
+                        break;
+                }
+            }
+
+            if (paintContext.GetUsePsConversion()) {
+                paintContext.GetPsRenderer().SaveState();
+                paintContext.GetPsRenderer().SetClip(lineBounds);
+                item.Render(paintContext);
+                paintContext.GetPsRenderer().ResetClip();
+                paintContext.GetPsRenderer().RestoreState();
+            } else {
+                GraphicsState old = paintContext.GetGraphics().Save();
+                paintContext.GetGraphics().SetClip(lineBounds, CombineMode.Intersect);
+                item.Render(paintContext);
+                paintContext.GetGraphics().ResetClip();
+                paintContext.GetGraphics().Restore(old);
+            }
+        }
+
+        contentNode.RenderAfter(paintContext, this);
+    }
+}

@@ -1,0 +1,5 @@
+internal enum Level : int {
+    Low = 0,
+    Medium = 1,
+    High = 2,
+}

@@ -1,0 +1,6 @@
+internal enum LineCapStyle
+{
+	Style0 = 0,
+	Style1 = 1,
+	Style2 = 2
+}

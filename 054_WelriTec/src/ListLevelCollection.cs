@@ -1,0 +1,38 @@
+using System.Collections;
+using System.Collections.Generic;
+
+internal class ListLevelCollection : IEnumerable
+{
+	private readonly IDictionary entries;
+
+	public int Count
+	{
+		get
+		{
+			return entries.Count;
+		}
+	}
+
+	public ListLevelCollection()
+	{
+		entries = CaseInsensitiveTableFactory.CreateCaseInsensitiveTable();
+	}
+
+	public void Add(FieldEntry A)
+	{
+		entries.Add(A.GetName(), A);
+	}
+
+	public FieldEntry this[string A]
+	{
+		get
+		{
+			return (FieldEntry)entries[A];
+		}
+	}
+
+	public IEnumerator GetEnumerator()
+	{
+		return entries.Values.GetEnumerator();
+	}
+}

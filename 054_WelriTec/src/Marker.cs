@@ -1,0 +1,3 @@
+internal enum Marker : int {
+    Default = 4,
+}

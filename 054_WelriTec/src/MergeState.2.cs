@@ -1,0 +1,10 @@
+internal enum MergeState : int
+{
+	/// <summary>
+	/// None is -1, so an unset state is distinct from Value0.
+	/// </summary>
+	None = -1,
+	Value0 = 0,
+	Value1 = 1,
+	Value2 = 2
+}

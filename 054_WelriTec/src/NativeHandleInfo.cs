@@ -1,0 +1,12 @@
+#nullable disable
+using System;
+
+[CLSCompliant(false)]
+internal struct NativeHandleInfo
+{
+    public uint Kind;
+
+    public uint Size;
+
+    public IntPtr Handle;
+}

@@ -1,0 +1,6 @@
+internal class NoOpVisitor: NodeVisitor
+{
+	protected override void Visit(DocumentContext5 context, int index)
+	{
+	}
+}

@@ -1,0 +1,13 @@
+using WelriTec.Documents;
+
+internal class NoneSdtControlProperties : SdtControlProperties
+{
+    #region ParentImplementation
+    internal override SdtType GetSdtType()
+    {
+        return SdtType.None;
+    }
+
+    #endregion
+
+}

@@ -1,0 +1,13 @@
+using WelriTec.Documents;
+
+class NoneSdtControlProperties
+    : SdtControlProperties
+{
+    internal override SdtType ControlType
+    {
+        get
+        {
+            return SdtType.None;
+        }
+    }
+}

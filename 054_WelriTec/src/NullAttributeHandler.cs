@@ -1,0 +1,9 @@
+/// <summary>
+/// Visits each shape and does nothing.
+/// </summary>
+internal class NullAttributeHandler : ShapeVisitor
+{
+    protected override void VisitShape(ShapeContext context, int index)
+    {
+    }
+}

@@ -1,0 +1,80 @@
+using System.IO;
+using WelriTec.Fields.Shape;
+
+internal class OdtDrawFrame : IOdtImport
+{
+	private readonly OdtPersist1 persist1;
+
+	private readonly OdtPersist2 persist2;
+
+	private readonly OdtClipboardFormat clipboardFormat;
+
+	internal OdtPersist1 Persist1
+	{
+		get
+		{
+			return persist1;
+		}
+	}
+
+	internal OdtPersist2 Persist2
+	{
+		get
+		{
+			return persist2;
+		}
+	}
+
+	internal OdtClipboardFormat ClipboardFormat
+	{
+		get
+		{
+			return clipboardFormat;
+		}
+	}
+
+	internal bool DisplayAsIcon
+	{
+		get
+		{
+			return (Persist1 & OdtPersist1.Icon) != 0;
+		}
+	}
+
+	internal OdtDrawFrame(OdtPersist1 persist1, OdtPersist2 persist2, OdtClipboardFormat clipboardFormat)
+	{
+		this.persist1 = persist1;
+		this.persist2 = persist2;
+		this.clipboardFormat = clipboardFormat;
+	}
+
+	internal OdtDrawFrame(OdtReadingContext context)
+	{
+		MemoryStream memoryStream = context.GetStream(string.Empty);
+		if (memoryStream != null)
+		{
+			BinaryReader binaryReader = new BinaryReader(memoryStream);
+			persist1 = (OdtPersist1)binaryReader.ReadUInt16();
+			clipboardFormat = (OdtClipboardFormat)binaryReader.ReadUInt16();
+			if (PersistExtension.Attribute(binaryReader, 2))
+			{
+				persist2 = (OdtPersist2)(binaryReader.ReadUInt16() & 0xF);
+			}
+		}
+	}
+
+	void IOdtImport.Write(BinaryWriter writer)
+	{
+		writer.Write((ushort)persist1);
+		writer.Write((ushort)clipboardFormat);
+		writer.Write((ushort)persist2);
+	}
+
+	string IOdtImport.Name
+	{
+		get
+		{
+			return string.Empty;
+		}
+	}
+}

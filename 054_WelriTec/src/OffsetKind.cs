@@ -1,0 +1,58 @@
+/// <summary>
+/// Value0 = -10 is negative, so an unchecked cast to byte gives 246.
+/// </summary>
+internal enum OffsetKind
+{
+	Value0 = -10,
+	Value1 = 0,
+	Value2 = 1,
+	Value3 = 2,
+	Value4 = 3,
+	Value5 = 4,
+	Value6 = 5,
+	Value7 = 6,
+	Value8 = 7,
+	/// <summary>
+	/// The numbers 8 and 9 have no member. Value48 = 255 is byte.MaxValue.
+	/// </summary>
+	Value9 = 10,
+	Value10 = 11,
+	Value11 = 12,
+	Value12 = 13,
+	Value13 = 14,
+	Value14 = 15,
+	Value15 = 16,
+	Value16 = 17,
+	Value17 = 18,
+	Value18 = 19,
+	Value19 = 20,
+	Value20 = 21,
+	Value21 = 22,
+	Value22 = 23,
+	Value23 = 24,
+	Value24 = 25,
+	Value25 = 26,
+	Value26 = 27,
+	Value27 = 28,
+	Value28 = 29,
+	Value29 = 30,
+	Value30 = 31,
+	Value31 = 32,
+	Value32 = 33,
+	Value33 = 34,
+	Value34 = 35,
+	Value35 = 36,
+	Value36 = 37,
+	Value37 = 38,
+	Value38 = 39,
+	Value39 = 40,
+	Value40 = 41,
+	Value41 = 42,
+	Value42 = 43,
+	Value43 = 44,
+	Value44 = 45,
+	Value45 = 46,
+	Value46 = 47,
+	Value47 = 48,
+	Value48 = byte.MaxValue
+}

@@ -1,0 +1,9 @@
+using System.Collections;
+
+internal partial class OrdinalSortedList : SortedList
+{
+	public OrdinalSortedList()
+		: this(true)
+	{
+	}
+}

@@ -1,0 +1,342 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
+
+internal partial class PageLayoutCalculator : IDisposable
+{
+	internal float LayoutParagraph(Paragraph paragraph, PointF location, FontResolver renderer, PointF limit, ref bool isWrapped, DocumentObject previousItem)
+	{
+		if (renderer.IsLayoutSuppressed())
+		{
+			return 0f;
+		}
+		float offset = 0f;
+		TextRange range = paragraph.GetFirstTextRange();
+		if (range == null)
+		{
+			range = new TextRange(paragraph.Document);
+			range.ApplyCharacterFormat(paragraph.BreakCharacterFormat);
+		}
+		string text = range.Text;
+		string[] words = text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length > 0)
+		{
+			text = words[0];
+		}
+		else
+		{
+			text = BookmarkStart.b("", 9);
+		}
+		text = text.Replace(BookmarkStart.b("", 9), BookmarkStart.b("", 9));
+		SizeF size;
+		if (renderer.IsCanvasOutput())
+		{
+			size = renderer.MeasureText(text, renderer.CreateTextFont(range.CharacterFormat), null);
+		}
+		else
+		{
+			size = renderer.MeasureFormattedText(text, renderer.CreateFont(range.CharacterFormat), null);
+		}
+		Section section = paragraph.GetOwnerSection();
+		float left = section.PageSetup.Margins.Left;
+		float right = left + section.PageSetup.ClientWidth - size.Width;
+		location = new PointF(left, location.Y);
+		RectangleF bounds = new RectangleF(location, size);
+		CellLayout layout = GetLayoutForElement(bounds, (IHasIdentity)range);
+		while (true)
+		{
+			bool arrange = false;
+			RectangleF layoutBounds = layout.Bounds();
+			if (!layoutBounds.IsEmpty)
+			{
+				TextWrappingStyle wrapping = layout.Style().GetTextWrappingStyle();
+				if (wrapping == TextWrappingStyle.Square || wrapping == TextWrappingStyle.Through || wrapping == TextWrappingStyle.Tight)
+				{
+					arrange = true;
+					object owner = layout.Owner();
+					if (owner != null && owner is ParagraphBase && paragraph.Items.Contains((DocumentObject)owner))
+					{
+						isWrapped = true;
+						if (previousItem != null && paragraph.Items.InnerList.IndexOf(owner) > paragraph.Items.InnerList.IndexOf(previousItem))
+						{
+							offset = 0f;
+							arrange = false;
+						}
+					}
+				}
+			}
+			if (arrange)
+			{
+				RectangleF arranged = ArrangeWrappedObject(layout, location, left, right, size, ref offset);
+				if (arranged.IsEmpty)
+				{
+					layout = new CellLayout();
+				}
+				else
+				{
+					layout = GetLayoutForElement(arranged, (IHasIdentity)range);
+				}
+				continue;
+			}
+			if (limit.IsEmpty || FloatComparer.Compare(location.Y, limit.Y, 0.05f) >= 0)
+			{
+				return offset;
+			}
+			RectangleF nextBounds = new RectangleF(new PointF(offset, limit.Y), size);
+			layout = GetLayoutForElement(nextBounds, (IHasIdentity)range);
+			RectangleF nextLayoutBounds = layout.Bounds();
+			if (nextLayoutBounds.IsEmpty)
+			{
+				return offset;
+			}
+			location = nextBounds.Location;
+			bounds = nextBounds;
+			layout = GetLayoutForElement(bounds, (IHasIdentity)range);
+		}
+	}
+
+	private RectangleF ArrangeWrappedObject(CellLayout layout, PointF location, float left, float right, SizeF size, ref float offset)
+	{
+		if (right < 0f)
+		{
+			offset = 0f;
+			return default(RectangleF);
+		}
+		RectangleF bounds = layout.Bounds();
+		if (location.X >= bounds.X && location.X < bounds.Right && bounds.Right < right)
+		{
+			offset = layout.Bounds().Right;
+			return new RectangleF(new PointF(offset, location.Y), size);
+		}
+		if (offset >= right)
+		{
+			offset = 0f;
+			location.Y += size.Height;
+			return new RectangleF(new PointF(left, location.Y), size);
+		}
+		offset = 0f;
+		return default(RectangleF);
+	}
+
+	public void DrawPage(FontResolver renderer)
+	{
+		if (GetPageSetup().Document.ViewSetup.DisplayBackgroundShape)
+		{
+			if (backgroundImage != null)
+			{
+				renderer.DrawPageImage(backgroundImage, GetPageSetup());
+			}
+			SizeF pageSize = GetPageSetup().PageSize;
+			int width = (int)pageSize.Width;
+			SizeF pageHeight = GetPageSetup().PageSize;
+			renderer.FillBackground(backgroundColor, width, (int)pageHeight.Height);
+		}
+		if (GetLayoutNodes().Count > 2)
+		{
+			renderer.DrawWatermark(GetDocument().Watermark, this);
+		}
+		if (!GetPageSetup().IsFrontPageBorder)
+		{
+			DrawBorders(this, renderer);
+		}
+		RenderShapes(GetHeaderFooterShapes(), renderer, true);
+		for (int index = 0; index < GetLayoutNodes().Count; index++)
+		{
+			LayoutNode node = GetLayoutNodes().ItemAt(index);
+			if (index < 1)
+			{
+				layoutState = TextAnchor2.Top;
+			}
+			else if (index == 1)
+			{
+				layoutState = TextAnchor2.Middle;
+			}
+			else
+			{
+				layoutState = TextAnchor2.Bottom;
+			}
+			node.Render(renderer);
+			if (index == 1)
+			{
+				RenderShapes(GetBodyShapes(), renderer, true);
+				RenderShapes(GetFloatingShapes(), renderer, true);
+				RenderShapes(GetHeaderFooterShapes(), renderer, false);
+			}
+		}
+		RenderShapes(GetBodyShapes(), renderer, false);
+		RenderShapes(GetFloatingShapes(), renderer, false);
+		if (GetPageSetup().IsFrontPageBorder)
+		{
+			DrawBorders(this, renderer);
+		}
+		DrawHeaderLines(renderer);
+		DrawFooterLines(renderer);
+	}
+
+	private void DrawHeaderLines(FontResolver renderer)
+	{
+		if (GetFootnoteNodes().Count <= 0)
+		{
+			return;
+		}
+		RectangleF firstBounds = GetFootnoteNodes().ItemAt(0).GetBounds();
+		float startX = firstBounds.Location.X;
+		RectangleF firstTop = GetFootnoteNodes().ItemAt(0).GetBounds();
+		PointF start = new PointF(startX, firstTop.Y - 6f);
+		PointF end = new PointF(start.X + 144f, start.Y);
+		if (GetFootnoteNodes().ItemAt(0).GetOwner() is ParagraphHolder)
+		{
+			end = new PointF(start.X + GetPageSetup().ClientWidth, start.Y);
+		}
+		if (renderer.IsCanvasOutput())
+		{
+			using (Pen pen = new Pen(Color.Black, 0.5f))
+			{
+				renderer.GetCanvas().DrawLine(pen, start, end);
+			}
+		}
+		else
+		{
+			using (Pen pen = new Pen(Color.Black, 0.5f))
+			{
+				renderer.GetGraphics().DrawLine(pen, start, end);
+			}
+		}
+		foreach (LayoutNode node in GetFootnoteNodes())
+		{
+			node.Render(renderer);
+		}
+	}
+
+	private void DrawFooterLines(FontResolver renderer)
+	{
+		if (GetEndnoteNodes().Count <= 0)
+		{
+			return;
+		}
+		RectangleF firstBounds = GetEndnoteNodes().ItemAt(0).GetBounds();
+		float startX = firstBounds.Location.X;
+		RectangleF firstTop = GetEndnoteNodes().ItemAt(0).GetBounds();
+		PointF start = new PointF(startX, firstTop.Y - 6f);
+		PointF end = new PointF(start.X + 144f, start.Y);
+		if (renderer.IsCanvasOutput())
+		{
+			using (Pen pen = new Pen(Color.Black, 0.5f))
+			{
+				renderer.GetCanvas().DrawLine(pen, start, end);
+			}
+		}
+		else
+		{
+			using (Pen pen = new Pen(Color.Black, 0.5f))
+			{
+				renderer.GetGraphics().DrawLine(pen, start, end);
+			}
+		}
+		foreach (LayoutNode node in GetEndnoteNodes())
+		{
+			node.Render(renderer);
+		}
+	}
+
+	internal void RenderShapes(ShapeList shapes, FontResolver renderer, bool behindText)
+	{
+		if (shapes.Count <= 0)
+		{
+			return;
+		}
+		shapes.SortByZOrder();
+		int count = shapes.Count;
+		for (int index = 0; index < count; index++)
+		{
+			ShapeEntry entry = shapes[index];
+			if (entry.IsBehindText() != behindText)
+			{
+				continue;
+			}
+			if (entry.GetShape() != null && entry.GetShape().HasImage)
+			{
+				renderer.RenderShapeImage(entry.GetShape(), entry.GetNode(), entry.GetImageMode());
+				continue;
+			}
+			if (entry.GetShape() != null && entry.GetShape().ShapeInfo != null && entry.GetShape().ShapeInfo is ShapeGroup)
+			{
+				renderer.RenderShapeGroup(entry.GetShape().ShapeInfo, entry.GetNode());
+				continue;
+			}
+			if (entry.GetShape() != null)
+			{
+				renderer.RenderShape2((ShapeObject)entry.GetShape(), entry.GetNode());
+				continue;
+			}
+			if (entry.GetNode() == null)
+			{
+				continue;
+			}
+			if (!(entry.GetNode().GetOwner() is Table))
+			{
+				entry.GetNode().Render(renderer);
+				continue;
+			}
+			Table table = entry.GetNode().GetOwner() as Table;
+			entry.GetNode().SetClipped(false);
+			GraphicsState state = null;
+			if (renderer.IsCanvasOutput())
+			{
+				renderer.GetCanvas().SaveState();
+			}
+			else
+			{
+				state = renderer.GetGraphics().Save();
+			}
+			RectangleF? clip = entry.GetNode().GetClipBounds();
+			if (clip.HasValue)
+			{
+				if (renderer.IsCanvasOutput())
+				{
+					GraphicsCanvas canvas = renderer.GetCanvas();
+					RectangleF? canvasClip = entry.GetNode().GetClipBounds();
+					canvas.SetClip(canvasClip.Value);
+				}
+				else
+				{
+					Graphics graphics = renderer.GetGraphics();
+					RectangleF? graphicsClip = entry.GetNode().GetClipBounds();
+					graphics.SetClip(graphicsClip.Value, CombineMode.Intersect);
+				}
+			}
+			if (table.IsTextBox && table.TextBoxFormat.Rotation != 0f && !renderer.IsCanvasOutput())
+			{
+				RectangleF nodeBounds = entry.GetNode().GetBounds();
+				renderer.GetGraphics().TranslateTransform(nodeBounds.X + nodeBounds.Width / 2f, nodeBounds.Y + nodeBounds.Height / 2f);
+				renderer.GetGraphics().RotateTransform(table.TextBoxFormat.Rotation);
+				renderer.GetGraphics().TranslateTransform(-(nodeBounds.X + nodeBounds.Width / 2f), -(nodeBounds.Y + nodeBounds.Height / 2f));
+			}
+			entry.GetNode().Render(renderer);
+			entry.GetNode().SetClipped(true);
+			RectangleF? renderedClip = entry.GetNode().GetClipBounds();
+			if (renderedClip.HasValue)
+			{
+				if (renderer.IsCanvasOutput())
+				{
+					renderer.GetCanvas().ResetClip();
+				}
+				else
+				{
+					renderer.GetGraphics().ResetClip();
+				}
+			}
+			if (renderer.IsCanvasOutput())
+			{
+				renderer.GetCanvas().RestoreState();
+			}
+			else
+			{
+				renderer.GetGraphics().Restore(state);
+			}
+		}
+	}
+}

@@ -1,0 +1,329 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+using System.Drawing;
+using WelriTec;
+using WelriTec.Documents;
+using System.Drawing.Imaging;
+using WelriTec.Fields;
+using WelriTec.Collections;
+using WelriTec.Interface;
+
+internal partial class PageLayoutCalculator : IDisposable {
+
+    internal void WriteFloatingShapes(SortedList<int, ShapeEntry> shapes, FontResolver resolver, bool behindText)
+    {
+        foreach (KeyValuePair<int, ShapeEntry> app in shapes)
+        {
+            ShapeEntry behindPara = app.Value;
+            // Only shapes on the requested side of the text are drawn, so callers make one pass
+            // for behind-text shapes and another for the rest.
+            if (behindPara.esw() != behindText)
+            {
+                continue;
+            }
+            // The order matters: pictures first, then groups, then other shapes. Entries with no
+            // esr fall back to rendering est, and are skipped when est is null.
+            if (behindPara.esr() != null && behindPara.esr().HasImage)
+            {
+                resolver.RenderPicture(behindPara.esr(), behindPara.est(), behindPara.esu());
+                continue;
+            }
+            if (behindPara.esr() != null && behindPara.esr().ShapeInfo is ShapeGroup)
+            {
+                resolver.RenderShape2(behindPara.esr().ShapeInfo, behindPara.est());
+                continue;
+            }
+            if (behindPara.esr() != null)
+            {
+                resolver.RenderShape2(behindPara.esr() as ShapeObject, behindPara.est());
+                continue;
+            }
+            if (behindPara.est() == null)
+            {
+                continue;
+            }
+            behindPara.est().Render(resolver);
+        }
+    }
+
+
+
+    /// <summary>
+    /// 字段更新
+    /// </summary>
+    public void RefreshFields(int pageNumber)
+    {
+        this.UpdatePageFields(pageNumber, false);
+    }
+
+
+
+    /// <summary>
+    /// 字段更新
+    /// </summary>
+    public void UpdatePageFields(int pageNumber, bool sectionPages)
+    {
+        List<IField> realStyleRef;
+        if (sectionPages)
+        {
+            realStyleRef = this.lhx();
+        }
+        else
+        {
+            realStyleRef = this.lhw();
+        }
+        FieldType type = sectionPages ? FieldType.FieldSectionPages : FieldType.FieldNumPages;
+        for (int i = 0; i < realStyleRef.Count; i++)
+        {
+            WelriTec.Interface.IField realStyleRefField = realStyleRef[i];
+            if (realStyleRefField == null || realStyleRefField.Type != type)
+            {
+                continue;
+            }
+            // Locked fields keep their existing result.
+            if ((realStyleRefField as Field).IsLocked)
+            {
+                continue;
+            }
+            foreach (LayoutNode item_info in this.lhz())
+            {
+                IField para = null;
+                if (item_info.iua() is IField)
+                {
+                    para = item_info.iua() as IField;
+                }
+                else if (item_info.iua() is FieldWrapper)
+                {
+                    para = (item_info.iua() as FieldWrapper).mlt() as IField;
+                }
+                if (realStyleRefField != para)
+                {
+                    continue;
+                }
+                // A section-pages field is only filled in on nodes whose owning section matches
+                // the current one. Nodes with an empty itu value are always filled in.
+                if (realStyleRefField.Type == FieldType.FieldSectionPages
+                    && this.lih() != null
+                    && realStyleRefField.OwnerParagraph != null
+                    && !string.IsNullOrEmpty(item_info.itu())
+                    && this.lih() != realStyleRefField.OwnerParagraph.adoe())
+                {
+                    continue;
+                }
+                item_info.Equals((realStyleRefField as Field).oz(pageNumber.ToString(), (realStyleRefField as Field).FormattingString, this.lih().PageSetup.PageNumberStyle));
+            }
+        }
+    }
+
+
+
+    internal void UpdateFieldResults(DocumentPaginator paginator)
+    {
+        List<IField> realStyleRef = this.lhy();
+
+        for (int num = 0; num < realStyleRef.Count; num++)
+        {
+            WelriTec.Interface.IField realStyleRefField = realStyleRef[num];
+            if (realStyleRefField == null)
+            {
+                continue;
+            }
+            if (realStyleRefField.Type != FieldType.FieldPageRef)
+            {
+                continue;
+            }
+            if (((realStyleRefField as Field).IsLocked))
+            {
+                continue;
+            }
+            string bookMk = (realStyleRefField as Field).pi();
+            string[] numArray = bookMk.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            // The field code needs at least two space-separated tokens, and the second is taken as
+            // the bookmark name. A shorter code throws here.
+            bookMk = numArray[1];
+            // A bookmark that is not found in the paginator falls back to page 1.
+            int pageNo = 1;
+            if (paginator.bookmarkIndices.ContainsKey(bookMk))
+            {
+                pageNo = paginator.bookmarkIndices[bookMk];
+            }
+            foreach (LayoutNode itemInfo in this.lhz())
+            {
+                IField para = null;
+                if (itemInfo.iua() is WelriTec.Interface.IField)
+                {
+                    para = itemInfo.iua() as WelriTec.Interface.IField;
+                }
+                else if (itemInfo.iua() is FieldWrapper)
+                {
+                    para = (itemInfo.iua() as FieldWrapper).mlt() as IField;
+                }
+                // A node matches a field either directly or through a FieldWrapper, and matching
+                // is by reference.
+                if (realStyleRefField == para)
+                {
+                    itemInfo.Equals((realStyleRefField as Field).oz(pageNo.ToString(), (realStyleRefField as Field).FormattingString, this.lih().PageSetup.PageNumberStyle));
+                }
+            }
+        }
+    }
+
+
+
+    internal float MeasureContentHeight()
+    {
+        float height = 0f;
+        foreach (LayoutNode current in this.lho())
+        {
+            height += current.itw().Height;
+        }
+        if (height == 0f)
+        {
+            return height;
+        }
+        // The 12-point allowance is added only when something was measured. For items of 30 and
+        // 20, the result is 62; with no items, it is 0.
+        return height + 12f;
+    }
+
+
+
+    /// <summary>
+    /// 文字向下移动，
+    /// </summary>
+    /// <returns></returns>
+    internal float ArrangeLayoutItems()
+    {
+        float min;
+        float psaceAsBlank = 0f;
+        if (this.lho().Count > 0)
+        {
+            // The target bottom is whichever is higher: item 1's top, or the bottom of the client
+            // area below the top margin.
+            min = Math.Min(this.lhn().iuu(1).itw().Y, (this.pageSetup.ClientHeight + this.lif().Margins.Top));
+            psaceAsBlank = this.lho().iuq().itw().Height;
+            // The last item moves so that its bottom lands on the target. The items before it then
+            // move up by its height, which keeps the stack packed above it.
+            this.lho().iuq().ShiftLayout(0.0, (min - this.lho().iuq().itw().Y - psaceAsBlank), true);
+            for (int i = 0; i <= this.lho().Count - 2; i++)
+            {
+                this.lho().iuu(i).ShiftLayout(0.0, -psaceAsBlank, true);
+            }
+        }
+        // Returns the height of the last item, or 0 when there are no items.
+        return psaceAsBlank;
+    }
+
+
+
+    internal void AddLayoutItem(LayoutNode node)
+    {
+        this.lhz().Add(node);
+    }
+
+
+#pragma warning disable 0108
+    public void AddMainField(IField field)
+#pragma warning restore 0108
+    {
+        this.lhw().Add(field);
+    }
+
+#pragma warning disable 0108
+    public void AddSecondaryField(IField field)
+#pragma warning restore 0108
+    {
+        this.lhx().Add(field);
+    }
+
+
+
+    protected internal RectangleF GetBodyBounds()
+    {
+        float marginLeft = 0f;
+        float marginRight = 0f;
+        float marginTop = 0f;
+        float marginBottom = 0f;
+        MarginsF margins = this.pageSetup.Margins;
+        // On odd page indices, when the document setting zff is on, the left and right margins
+        // swap sides so facing pages mirror each other.
+        if (this.lii() % 2 == 1 && this.section.Document.Settings.zff)
+        {
+            // A margin of -0.05 is treated as unset and counts as zero instead of being subtracted
+            // from the page size.
+            if (margins.Right != -0.05f)
+            {
+                marginLeft = margins.Right;
+            }
+        }
+        else if (margins.Left != -0.05f)
+        {
+            marginLeft = margins.Left;
+        }
+        if (this.lii() % 2 == 1 && this.section.Document.Settings.zff)
+        {
+            if (margins.Left != -0.05f)
+            {
+                marginRight = margins.Left;
+            }
+        }
+        else if (margins.Right != -0.05f)
+        {
+            marginRight = margins.Right;
+        }
+        if (this.pageSetup.Margins.Top != -0.05f)
+        {
+            marginTop = this.pageSetup.Margins.Top;
+        }
+        if (this.pageSetup.Margins.Bottom != -0.05f)
+        {
+            marginBottom = this.pageSetup.Margins.Bottom;
+        }
+        float headerDistance;
+        if (this.pageSetup.OwnerSection.SectPr.HasKey(2320))
+        {
+            headerDistance = this.pageSetup.HeaderDistance;
+        }
+        else
+        {
+            headerDistance = 36f;
+        }
+        float width = this.pageSetup.PageSize.Width;
+        float height = this.pageSetup.PageSize.Height;
+        float gutter = margins.Gutter;
+        // This writes back to the page setup, so later readers of HeaderDistance see 36 whenever
+        // key 2320 is absent.
+        if (!this.pageSetup.OwnerSection.SectPr.HasKey(2320))
+        {
+            this.pageSetup.HeaderDistance = 36f;
+        }
+        // The gutter goes to the top when GutterAtTop is set. Otherwise it goes to the left,
+        // except with different odd and even headers, where even indices take it on the left and
+        // odd indices on the right.
+        if (gutter > 0f)
+        {
+            if (this.pageSetup.GutterAtTop)
+            {
+                marginTop = marginTop + gutter;
+            }
+            else if (!this.pageSetup.DifferentOddAndEvenPagesHeaderFooter)
+            {
+                marginLeft = marginLeft + gutter;
+            }
+            else if ((this.lii() + 1) % 2 == 1)
+            {
+                marginLeft = marginLeft + gutter;
+            }
+            else
+            {
+                marginRight = marginRight + gutter;
+            }
+        }
+
+        // Y is the header distance rather than the top margin, while the height still takes off
+        // both margins. With a width of 612, left and right margins of 72 and a gutter of 18 added
+        // on the left, the width is 612 - 162 = 450.
+        return new RectangleF(marginLeft, headerDistance, width - (marginLeft + marginRight), height - (marginTop + marginBottom));
+    }
+}

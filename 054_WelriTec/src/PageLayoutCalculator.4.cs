@@ -1,0 +1,401 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using WelriTec;
+using WelriTec.Interface;
+using WelriTec.Fields;
+using WelriTec.Documents;
+using WelriTec.Documents.Rendering;
+
+#pragma warning disable
+internal partial class PageLayoutCalculator : IDisposable
+{
+    /// <summary>
+    /// Gets the horizontal offset at which the first word of a paragraph fits beside wrapped shapes.
+    /// </summary>
+    internal float MeasureParagraphHeight(Paragraph paragraph, PointF position, ParagraphLayouter layouter, PointF limit, ref bool hasWrappedShape, DocumentObject lastItem)
+    {
+        if (layouter.cba())
+        {
+            return 0f;
+        }
+
+        float offset = 0f;
+        TextRange range = paragraph.ksc();
+        if (range == null)
+        {
+            range = new TextRange((IDocument)paragraph.Document);
+            range.ApplyCharacterFormat(paragraph.BreakCharacterFormat);
+        }
+
+        string text = range.Text;
+        string[] words = text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length > 0)
+        {
+            text = words[0];
+        }
+        else
+        {
+            text = BookmarkStart.b("", 4);
+        }
+        text = text.Replace(BookmarkStart.b("", 4), BookmarkStart.b("", 4));
+
+        SizeF size;
+        if (layouter.byx())
+        {
+            size = layouter.MeasureString7(text, layouter.GetAsciiFormat(range.CharacterFormat), (StringFormat)null);
+        }
+        else
+        {
+            size = layouter.MeasureStringWithFont(text, layouter.GetFont(range.CharacterFormat), (StringFormat)null);
+        }
+
+        Section section = paragraph.ᝎ();
+        float left = section.PageSetup.Margins.Left;
+        float right = left + section.PageSetup.ClientWidth - size.Width;
+        position = new PointF(left, position.Y);
+        RectangleF bounds = new RectangleF(position, size);
+        WrapShape shape = FindTopLayoutItem(bounds, (LayoutElement2)range);
+
+        while (true)
+        {
+            RectangleF shapeBounds = shape.Bounds();
+            if (!shapeBounds.IsEmpty)
+            {
+                TextWrappingStyle style = shape.Format().ᜁ();
+                if (style == TextWrappingStyle.Square || style == TextWrappingStyle.Through || style == TextWrappingStyle.Tight)
+                {
+                    bool place = true;
+                    object parent = shape.Parent();
+                    if (parent != null && parent is ParagraphBase && paragraph.Items.Contains((DocumentObject)parent))
+                    {
+                        hasWrappedShape = true;
+                        if (lastItem != null && paragraph.Items.InnerList.IndexOf(parent) > paragraph.Items.InnerList.IndexOf(lastItem))
+                        {
+                            offset = 0f;
+                            place = false;
+                        }
+                    }
+
+                    if (place)
+                    {
+                        RectangleF placed = PlaceWrappedShape(shape, position, left, right, size, ref offset);
+                        if (placed.IsEmpty)
+                        {
+                            shape = new WrapShape();
+                        }
+                        else
+                        {
+                            shape = FindTopLayoutItem(placed, (LayoutElement2)range);
+                        }
+                        continue;
+                    }
+                }
+            }
+
+            if (limit.IsEmpty)
+            {
+                return offset;
+            }
+            if (FloatComparer.ᜀ(position.Y, limit.Y, 0.05f) >= 0)
+            {
+                return offset;
+            }
+
+            RectangleF next = new RectangleF(new PointF(offset, limit.Y), size);
+            shape = FindTopLayoutItem(next, (LayoutElement2)range);
+            RectangleF nextBounds = shape.Bounds();
+            if (nextBounds.IsEmpty)
+            {
+                return offset;
+            }
+
+            position = next.Location;
+            bounds = next;
+            shape = FindTopLayoutItem(bounds, (LayoutElement2)range);
+        }
+    }
+
+    /// <summary>
+    /// Places a text rectangle to the right of a wrapped shape or on the next line.
+    /// </summary>
+    private RectangleF PlaceWrappedShape(WrapShape shape, PointF position, float left, float right, SizeF size, ref float offset)
+    {
+        if (right < 0f)
+        {
+            offset = 0f;
+            return default(RectangleF);
+        }
+
+        RectangleF shapeBounds = shape.Bounds();
+        if (position.X >= shapeBounds.X && position.X < shape.Bounds().Right && shape.Bounds().Right < right)
+        {
+            offset = shape.Bounds().Right;
+            return new RectangleF(new PointF(offset, position.Y), size);
+        }
+
+        if (offset >= right)
+        {
+            offset = 0f;
+            position.Y += size.Height;
+            return new RectangleF(new PointF(left, position.Y), size);
+        }
+
+        offset = 0f;
+        return default(RectangleF);
+    }
+
+    /// <summary>
+    /// Draws the whole page.
+    /// </summary>
+    public void DrawPage(ParagraphLayouter layouter)
+    {
+        if (Layout().Document.ViewSetup.DisplayBackgroundShape)
+        {
+            if (backgroundImage != null)
+            {
+                layouter.DrawBackgroundImage(backgroundImage, Layout());
+            }
+            layouter.FillBackground(backgroundColor, (int)Layout().PageSize.Width, (int)Layout().PageSize.Height);
+        }
+
+        if (HeaderFooters().Count > 2)
+        {
+            layouter.DrawWatermark(CurrentHeaderFooter().Watermark, this);
+        }
+
+        if (!Layout().IsFrontPageBorder)
+        {
+            ApplyPageBorders(this, layouter);
+        }
+
+        DrawShapes(BorderSetPrimary(), layouter, true);
+        for (int i = 0; i < HeaderFooters().Count; i++)
+        {
+            LayoutBlock block = HeaderFooters().ᜀ(i);
+            if (i < 1)
+            {
+                drawState = DrawPageState.DrawHeader;
+            }
+            else if (i == 1)
+            {
+                drawState = DrawPageState.DrawFooter;
+            }
+            else
+            {
+                drawState = DrawPageState.DrawBody;
+            }
+
+            block.Render(layouter);
+            if (i == 1)
+            {
+                DrawShapes(BorderSetEven(), layouter, true);
+                DrawShapes(BorderSetFirst(), layouter, true);
+                DrawShapes(BorderSetPrimary(), layouter, false);
+            }
+        }
+
+        DrawShapes(BorderSetEven(), layouter, false);
+        DrawShapes(BorderSetFirst(), layouter, false);
+        if (Layout().IsFrontPageBorder)
+        {
+            ApplyPageBorders(this, layouter);
+        }
+
+        DrawColumnLines(layouter);
+        DrawPageLines(layouter);
+    }
+
+    /// <summary>
+    /// Draws the separator line above the first footer blocks and renders them.
+    /// </summary>
+    private void DrawColumnLines(ParagraphLayouter layouter)
+    {
+        if (FirstPageFooters().Count <= 0)
+        {
+            return;
+        }
+
+        RectangleF firstBounds = FirstPageFooters().ᜀ(0).Bounds();
+        float x = firstBounds.Location.X;
+        RectangleF topBounds = FirstPageFooters().ᜀ(0).Bounds();
+        PointF start = new PointF(x, topBounds.Y - 6f);
+        PointF end = new PointF(start.X + 144f, start.Y);
+
+        object owner = FirstPageFooters().ᜀ(0).Owner();
+        if (owner is sprẎ)
+        {
+            end = new PointF(start.X + Layout().ClientWidth, start.Y);
+        }
+
+        if (!layouter.byx())
+        {
+            using (Pen pen = new Pen(Color.Black, 0.5f))
+            {
+                layouter.ᜐ().DrawLine(pen, start, end);
+            }
+        }
+        else
+        {
+            using (Pen pen = new Pen(Color.Black, 0.5f))
+            {
+                layouter.ᜍ().ᜀ(pen, start, end);
+            }
+        }
+
+        foreach (LayoutBlock block in FirstPageFooters())
+        {
+            block.Render(layouter);
+        }
+    }
+
+    /// <summary>
+    /// Draws the separator line above the first header blocks and renders them.
+    /// </summary>
+    private void DrawPageLines(ParagraphLayouter layouter)
+    {
+        if (FirstPageHeaders().Count <= 0)
+        {
+            return;
+        }
+
+        RectangleF firstBounds = FirstPageHeaders().ᜀ(0).Bounds();
+        float x = firstBounds.Location.X;
+        RectangleF topBounds = FirstPageHeaders().ᜀ(0).Bounds();
+        PointF start = new PointF(x, topBounds.Y - 6f);
+        PointF end = new PointF(start.X + 144f, start.Y);
+
+        if (!layouter.byx())
+        {
+            using (Pen pen = new Pen(Color.Black, 0.5f))
+            {
+                layouter.ᜐ().DrawLine(pen, start, end);
+            }
+        }
+        else
+        {
+            using (Pen pen = new Pen(Color.Black, 0.5f))
+            {
+                layouter.ᜍ().ᜀ(pen, start, end);
+            }
+        }
+
+        foreach (LayoutBlock block in FirstPageHeaders())
+        {
+            block.Render(layouter);
+        }
+    }
+
+    /// <summary>
+    /// Draws the floating shapes that lie in front of or behind the text.
+    /// </summary>
+    internal void DrawShapes(sprᰤ shapes, ParagraphLayouter layouter, bool behindText)
+    {
+        if (shapes.Count <= 0)
+        {
+            return;
+        }
+
+        shapes.ᜀ();
+        int count = shapes.Count;
+        for (int i = 0; i < count; i++)
+        {
+            sprᩪ entry = shapes[i];
+            if (entry.ᜁ() != behindText)
+            {
+                continue;
+            }
+
+            if (entry.ᜂ() != null && entry.ᜂ().HasImage)
+            {
+                layouter.ᜀ(entry.ᜂ(), entry.ᜄ(), entry.ᜅ());
+                continue;
+            }
+
+            if (entry.ᜂ() != null && entry.ᜂ().ShapeInfo != null && entry.ᜂ().ShapeInfo is ShapeGroup)
+            {
+                layouter.ᜀ(entry.ᜂ().ShapeInfo, entry.ᜄ());
+                continue;
+            }
+
+            if (entry.ᜂ() != null)
+            {
+                layouter.ᜀ((ShapeObject)entry.ᜂ(), entry.ᜄ());
+                continue;
+            }
+
+            if (entry.ᜄ() == null)
+            {
+                continue;
+            }
+
+            object owner = entry.ᜄ().Owner();
+            if (!(owner is Table))
+            {
+                entry.ᜄ().Render(layouter);
+                continue;
+            }
+
+            Table table = owner as Table;
+            entry.ᜄ().IsLastOnLine(false);
+            GraphicsState state = null;
+            if (!layouter.byx())
+            {
+                state = layouter.ᜐ().Save();
+            }
+            else
+            {
+                layouter.ᜍ().ᜀ();
+            }
+
+            RectangleF? clip = entry.ᜄ().ClipRegion();
+            if (clip.HasValue)
+            {
+                if (!layouter.byx())
+                {
+                    Graphics graphics = layouter.ᜐ();
+                    RectangleF? region = entry.ᜄ().ClipRegion();
+                    graphics.SetClip(region.Value, CombineMode.Intersect);
+                }
+                else
+                {
+                    ClipController clipController = layouter.ᜍ();
+                    RectangleF? region = entry.ᜄ().ClipRegion();
+                    clipController.ᜀ(region.Value);
+                }
+            }
+
+            if (table.IsTextBox && table.TextBoxFormat.Rotation != 0f && !layouter.byx())
+            {
+                RectangleF blockBounds = entry.ᜄ().Bounds();
+                layouter.ᜐ().TranslateTransform(blockBounds.X + blockBounds.Width / 2f, blockBounds.Y + blockBounds.Height / 2f);
+                layouter.ᜐ().RotateTransform(table.TextBoxFormat.Rotation);
+                layouter.ᜐ().TranslateTransform(-(blockBounds.X + blockBounds.Width / 2f), -(blockBounds.Y + blockBounds.Height / 2f));
+            }
+
+            entry.ᜄ().Render(layouter);
+            entry.ᜄ().IsLastOnLine(true);
+            RectangleF? drawnClip = entry.ᜄ().ClipRegion();
+            if (drawnClip.HasValue)
+            {
+                if (!layouter.byx())
+                {
+                    layouter.ᜐ().ResetClip();
+                }
+                else
+                {
+                    layouter.ᜍ().ᜄ();
+                }
+            }
+
+            if (!layouter.byx())
+            {
+                layouter.ᜐ().Restore(state);
+            }
+            else
+            {
+                layouter.ᜍ().ᜃ();
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// There are two implicit values, and Value0 = 0 is the default.
+/// </summary>
+internal enum PairKind
+{
+	Value0,
+	Value1
+}

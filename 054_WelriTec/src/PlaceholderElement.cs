@@ -1,0 +1,6 @@
+internal class PlaceholderElement : TextBase
+{
+  public PlaceholderElement()
+  {
+  }
+}

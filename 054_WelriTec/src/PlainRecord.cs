@@ -1,0 +1,6 @@
+internal class PlainRecord : og
+{
+	public PlainRecord()
+	{
+	}
+}

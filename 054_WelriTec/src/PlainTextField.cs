@@ -1,0 +1,6 @@
+internal class PlainTextField : TextField
+{
+	public PlainTextField()
+	{
+	}
+}

@@ -1,0 +1,5 @@
+internal enum Priority : int {
+    Low = 0,
+    Normal = 1,
+    High = 2,
+}

@@ -1,0 +1,50 @@
+using System;
+
+internal class PropertyPair
+{
+private readonly string key;
+
+private readonly string value;
+
+internal PropertyPair(string key, string value)
+{
+    this.key = key;
+    this.value = value;
+}
+
+
+internal static PropertyPair Parse(string text)
+{
+    // This splits on every colon and keeps only the first two parts, so "a: b: c" gives ("a",
+    // "b"). A null text throws.
+    string[] array = text.Split(':');
+    if (array.Length < 2)
+    {
+        return null;
+    }
+    string text1 = array[0].Trim();
+    string text2 = array[1].Trim();
+    // A part that is blank after trimming yields null rather than a pair.
+    if (!string.IsNullOrEmpty(text1) && !string.IsNullOrEmpty(text2))
+    {
+        return new PropertyPair(text1, text2);
+    }
+    return null;
+}
+
+internal string Key
+{
+    get
+    {
+        return this.key;
+    }
+}
+
+internal string Value
+{
+    get
+    {
+        return this.value;
+    }
+}
+}

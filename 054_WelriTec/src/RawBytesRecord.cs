@@ -1,0 +1,42 @@
+using System.IO;
+using WelriTec.Documents.Converters.BinaryDoc.Shapes;
+
+internal class RawBytesRecord : RecordBase
+{
+    #region Constructors
+    internal RawBytesRecord(int sprmId, int opType)
+        : base(sprmId, opType)
+    {
+    }
+
+    internal RawBytesRecord(int sprmId, byte[] data)
+        : base(sprmId, data.Length)
+    {
+        this.data = data;
+    }
+    #endregion
+
+    internal override void Read(BinaryReader reader)
+    {
+        data = reader.ReadBytes(ᜊ());
+    }
+
+    internal override void Write(BinaryWriter writer)
+    {
+        writer.Write(data);
+    }
+
+    #region Properties
+    internal byte[] Data
+    {
+        get
+        {
+            return data;
+        }
+    }
+    #endregion
+
+    #region Fields
+    private byte[] data;
+    #endregion
+}

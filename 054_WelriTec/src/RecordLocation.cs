@@ -1,0 +1,8 @@
+internal class RecordLocation
+{
+    internal int Offset;
+
+    internal int Length;
+
+    internal int Index;
+}

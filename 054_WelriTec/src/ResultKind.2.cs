@@ -1,0 +1,5 @@
+internal enum ResultKind : int {
+    Unknown = 0,
+    Success = 1,
+    Failure = 2,
+}

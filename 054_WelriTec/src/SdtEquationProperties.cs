@@ -1,0 +1,9 @@
+using WelriTec.Documents;
+
+internal class SdtEquationProperties : SdtControlProperties
+{
+	internal override SdtType SdtKind
+	{
+		get { return SdtType.Equation; }
+	}
+}

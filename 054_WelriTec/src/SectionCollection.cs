@@ -1,0 +1,19 @@
+using System.Collections;
+
+internal class SectionCollection : ArrayList
+{
+    internal Run this[string name]
+    {
+        get
+        {
+            foreach (Run run in this)
+            {
+                if (run.bqf() == name)
+                {
+                    return run;
+                }
+            }
+            return null;
+        }
+    }
+}

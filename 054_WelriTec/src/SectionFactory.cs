@@ -1,0 +1,7 @@
+internal class SectionFactory : bd
+    {
+        protected override be Create()
+        {
+            return new sprᢘ();
+        }
+    }

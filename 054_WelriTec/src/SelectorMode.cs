@@ -1,0 +1,8 @@
+internal enum SelectorMode
+{
+	Mode0 = 0,
+	Mode1 = 1,
+	Mode2 = 2,
+	Mode3 = 3,
+	Mode4 = 4,
+}

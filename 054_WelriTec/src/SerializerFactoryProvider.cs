@@ -1,0 +1,11 @@
+internal class SerializerFactoryProvider : SerializerProviderBase
+{
+	protected override SerializerFactory CreateFactory()
+	{
+		return new ByteSerializerFactory();
+	}
+
+	public SerializerFactoryProvider()
+	{
+	}
+}

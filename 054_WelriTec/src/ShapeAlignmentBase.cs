@@ -1,0 +1,34 @@
+using System;
+using WelriTec;
+
+[CLSCompliant(false)]
+internal class ShapeAlignmentBase : ShapeProperties2
+{
+	protected ShapeHorizontalAlignment horizontalAlignment;
+
+	protected ShapeVerticalAlignment verticalAlignment;
+
+	internal ShapeAlignmentBase()
+	{
+	}
+
+	internal ShapeHorizontalAlignment GetHorizontalAlignment()
+	{
+		return horizontalAlignment;
+	}
+
+	internal void SetHorizontalAlignment(ShapeHorizontalAlignment value)
+	{
+		horizontalAlignment = value;
+	}
+
+	internal ShapeVerticalAlignment GetVerticalAlignment()
+	{
+		return verticalAlignment;
+	}
+
+	internal void SetVerticalAlignment(ShapeVerticalAlignment value)
+	{
+		verticalAlignment = value;
+	}
+}

@@ -1,0 +1,25 @@
+using WelriTec.Documents.Converters.BinaryDoc.evnelin;
+
+/// <summary>
+/// Shape container record.
+/// </summary>
+internal class ShapeContainerRecord : EscherRecord
+{
+	/// <summary>
+	/// Initializes a new instance of the ShapeContainerRecord class.
+	/// </summary>
+	internal ShapeContainerRecord() : base(EscherRecordType.ShapeContainer) {}
+
+	#region Properties
+
+
+	/// <summary>
+	/// Gets shape properties.
+	/// </summary>
+	/// <value>Shape properties.</value>
+	internal ShapeProperties2 Properties()
+	{
+		return (ShapeProperties2)FindChildRecord(typeof(ShapeProperties2));
+	}
+	#endregion // Properties
+}

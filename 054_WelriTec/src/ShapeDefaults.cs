@@ -1,0 +1,8 @@
+class ShapeDefaults
+{
+	private ShapeDefaults() { }
+
+	internal static void ApplyDefaults(DocumentImporter importer, ShapeSettings settings)
+	{
+	}
+}

@@ -1,0 +1,499 @@
+using System;
+using System.Drawing;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
+using Shape = WelriTec.Fields.Shape;
+
+internal class ShapeGeometry
+{
+    internal static void BuildGeometry(sprῢ shape)
+    {
+        if (shape.ᜉ() == null)
+            throw new System.ArgumentNullException();
+
+        ShapeObject shapeObject = shape.ᜉ();
+
+        int[] adjustmentValues = EvaluateFormulas(shapeObject);
+        Vertex[] vertices = shapeObject.Vertices;
+        PointF[] points = ConvertVertices(vertices, adjustmentValues);
+
+        shape.ᜀ(GetTextRectangle(shapeObject, adjustmentValues));
+        ApplyPath(shape, points);
+    }
+
+    internal static PointF[] ConvertVertices(Vertex[] vertices)
+    {
+        return ConvertVertices(vertices, null);
+    }
+
+    private static PointF[] ConvertVertices(Vertex[] vertices, int[] formulaValues)
+    {
+        PointF[] result = null;
+        if (vertices != null)
+        {
+            result = new PointF[vertices.Length];
+            int index = 0;
+            for (; index < vertices.Length; ++index)
+            {
+                Vertex xy = vertices[index];
+                int x = xy.ᜂ().ᜂ();
+                int y = xy.ᜁ().ᜂ();
+                if (formulaValues != null)
+                {
+                    if (xy.ᜁ().ᜁ())
+                    {
+                        y = formulaValues[xy.ᜁ().ᜂ()];
+                    }
+                    if (xy.ᜂ().ᜁ())
+                    {
+                        x = formulaValues[xy.ᜂ().ᜂ()];
+                    }
+                }
+                result[index] = new PointF(x, y);
+            }
+        }
+        return result;
+    }
+
+    private static RectangleF GetTextRectangle(ShapeObject shapeObject, int[] formulaValues)
+    {
+        RectangleF T;
+        bool isHorizontal = IsHorizontalLayout(shapeObject);
+        sprẛ[] textBoxRects = shapeObject.TextBoxRects;
+        switch (textBoxRects.Length)
+        {
+            case 1:
+                T = GetRectangle(textBoxRects[0], formulaValues);
+                break;
+            case 2:
+                {
+                    sprẛ dataRect;
+                    if (isHorizontal)
+                    {
+                        dataRect = textBoxRects[0];
+                        T = GetRectangle(dataRect, formulaValues);
+                    }
+                    else
+                    {
+                        dataRect = textBoxRects[1];
+                        T = GetRectangle(dataRect, formulaValues);
+                    }
+                    break;
+                }
+            case 3:
+                T = GetInterpolatedRectangle(shapeObject, textBoxRects, formulaValues);
+                break;
+            case 6:
+                T = GetInterpolatedRectangle(shapeObject, textBoxRects, formulaValues);
+                break;
+            default:
+                return new RectangleF(0f, 0f, shapeObject.CoordSizeWidth, shapeObject.CoordSizeHeight);
+        }
+        return T;
+    }
+
+    private static RectangleF GetInterpolatedRectangle(ShapeObject shapeObject, sprẛ[] textBoxRects, int[] formulaValues)
+    {
+        int startIndex = 0;
+        if (textBoxRects.Length == 6 && !IsHorizontalLayout(shapeObject))
+        {
+            startIndex = 3;
+        }
+        if (shapeObject.Handles == null || shapeObject.Handles.Length == 0)
+        {
+            return GetRectangle(textBoxRects[startIndex], formulaValues);
+        }
+
+        sprᨛ textBoxAdjustHandle = shapeObject.Handles[0];
+        int adjustValue = shapeObject.ᜅ(1);
+        float rangeStart;
+        float rangeEnd;
+        if (textBoxAdjustHandle.ᜇ.ᜂ() == Shape.HandlePositionType.Adjust && textBoxAdjustHandle.ᜇ.ᜀ() == 0)
+        {
+            rangeStart = GetHandleValue(textBoxAdjustHandle.ᜋ, formulaValues);
+            rangeEnd = GetHandleValue(textBoxAdjustHandle.ᜌ, formulaValues);
+        }
+        else
+        {
+            rangeStart = GetHandleValue(textBoxAdjustHandle.ᜍ, formulaValues);
+            rangeEnd = GetHandleValue(textBoxAdjustHandle.ᜎ, formulaValues);
+        }
+        float middle = rangeStart + (rangeEnd - rangeStart) / 2f;
+
+        RectangleF fromRect;
+        RectangleF toRect;
+        float percent;
+        if (adjustValue < middle)
+        {
+            fromRect = GetRectangle(textBoxRects[startIndex], formulaValues);
+            toRect = GetRectangle(textBoxRects[startIndex + 1], formulaValues);
+            percent = GetRatio(rangeStart, middle, adjustValue);
+        }
+        else
+        {
+            fromRect = GetRectangle(textBoxRects[startIndex + 1], formulaValues);
+            toRect = GetRectangle(textBoxRects[startIndex + 2], formulaValues);
+            percent = GetRatio(middle, rangeEnd, adjustValue - middle);
+        }
+        return Interpolate(fromRect, toRect, percent);
+    }
+
+    private static bool IsHorizontalLayout(ShapeObject shapeObject)
+    {
+        return shapeObject.TextBox.ᜀ() == Shape.LayoutFlow.Horizontal || shapeObject.TextBox.ᜀ() == Shape.LayoutFlow.HorizontalIdeographic;
+    }
+
+    private static float GetRatio(float start, float end, float value)
+    {
+        return value / (end - start);
+    }
+
+    private static RectangleF Interpolate(RectangleF from, RectangleF to, float percent)
+    {
+        float X = Interpolate(from.X, to.X, percent);
+        float Y = Interpolate(from.Y, to.Y, percent);
+        float width = Interpolate(from.Right, to.Right, percent) - X;
+        float height = Interpolate(from.Bottom, to.Bottom, percent) - Y;
+        return new RectangleF(X, Y, width, height);
+    }
+
+    private static float Interpolate(float from, float to, float percent)
+    {
+        return from + (float)((to - from) * percent);
+    }
+
+    private static RectangleF GetRectangle(sprẛ rect, int[] formulaValues)
+    {
+        float X = GetCoordinateValue(rect.ᜀ, formulaValues);
+        float Y = GetCoordinateValue(rect.ᜁ, formulaValues);
+        float width = GetCoordinateValue(rect.ᜂ, formulaValues) - X;
+        float height = GetCoordinateValue(rect.ᜃ, formulaValues) - Y;
+        return new RectangleF(X, Y, width, height);
+    }
+
+    private static void ApplyPath(sprῢ shape, PointF[] points)
+    {
+        switch (shape.ᜉ().ShapeType)
+        {
+            case ShapeType.Rectangle:
+                SetRectanglePath(shape);
+                return;
+            case ShapeType.RoundRectangle:
+                {
+                    Size coordSize = shape.ᜉ().CoordSize;
+                    int radius = shape.ᜉ().ᜅ(1);
+                    if (radius != 0)
+                    {
+                        SetRoundRectanglePath(shape, radius, coordSize);
+                    }
+                    else
+                    {
+                        SetRectanglePath(shape);
+                    }
+                    return;
+                }
+            case ShapeType.Ellipse:
+                shape.ᜀ(SetEllipsePath(shape));
+                return;
+            case ShapeType.Line:
+                SetLinePath(shape);
+                return;
+        }
+        shape.ᜀ(shape.ᜉ().SegmentInfo);
+        shape.ᜀ(points);
+    }
+
+    private static void SetRectanglePath(sprῢ shape)
+    {
+        Size coordSize = shape.ᜉ().CoordSize;
+        shape.ᜀ(new PathSegment[3]
+        {
+            new PathSegment(Shape.PathType.MoveTo, 0),
+            new PathSegment(Shape.PathType.LineTo, 3),
+            new PathSegment(Shape.PathType.Close, 0)
+        });
+        shape.ᜀ(new PointF[4]
+        {
+            PointF.Empty,
+            PointF.Empty,
+            PointF.Empty,
+            PointF.Empty
+        });
+        shape.ᜆ()[0] = new PointF(0, 0);
+        shape.ᜆ()[1] = new PointF(coordSize.Width, 0);
+        shape.ᜆ()[2] = new PointF(coordSize.Width, coordSize.Height);
+        shape.ᜆ()[3] = new PointF(0, coordSize.Height);
+    }
+
+    private static void SetLinePath(sprῢ shape)
+    {
+        Size coordSize = shape.ᜉ().CoordSize;
+        shape.ᜀ(new PathSegment[2]
+        {
+            new PathSegment(Shape.PathType.MoveTo, 0),
+            new PathSegment(Shape.PathType.LineTo, 1)
+        });
+        shape.ᜀ(new PointF[2]
+        {
+            PointF.Empty,
+            PointF.Empty
+        });
+        shape.ᜆ()[1] = new PointF(coordSize.Width, coordSize.Height);
+    }
+
+    private static RectangleF SetEllipsePath(sprῢ shape)
+    {
+        Size coordSize = shape.ᜉ().CoordSize;
+        shape.ᜀ(new PathSegment[2]
+        {
+            new PathSegment(Shape.PathType.AngleEllipse, 3),
+            new PathSegment(Shape.PathType.Close, 0)
+        });
+        shape.ᜀ(new PointF[3]
+        {
+            PointF.Empty,
+            PointF.Empty,
+            PointF.Empty
+        });
+        float width = (float)coordSize.Width * 0.5f;
+        float height = (float)coordSize.Height * 0.5f;
+        shape.ᜆ()[0] = new PointF(width, height);
+        shape.ᜆ()[1] = new PointF(width, height);
+        shape.ᜆ()[2] = new PointF(0f, -23592960f);
+        return GetInscribedRectangle(coordSize);
+    }
+
+    private static RectangleF GetInscribedRectangle(Size size)
+    {
+        float aspect = (float)size.Height / (float)size.Width;
+        float halfWidth = (float)size.Width * 0.5f;
+        float halfHeight = (float)size.Height * 0.5f;
+        float halfHeightSquared = halfHeight * halfHeight;
+        float halfWidthSquared = halfWidth * halfWidth;
+        float offsetX = (float)Math.Sqrt((double)(float)(halfWidthSquared * halfHeightSquared / (float)(halfHeightSquared + (float)(aspect * aspect) * halfWidthSquared)));
+        float offsetY = aspect * offsetX;
+        float negativeOffsetX = -offsetX;
+        float negativeOffsetY = aspect * negativeOffsetX;
+        PointF pointF1 = new PointF(negativeOffsetX + halfWidth, negativeOffsetY + halfHeight);
+        PointF pointF2 = new PointF(offsetX + halfWidth, offsetY + halfHeight);
+        SizeF sizeF = new SizeF(pointF2.X - pointF1.X, pointF2.Y - pointF1.Y);
+        return new RectangleF(pointF1, sizeF);
+    }
+
+    private static void SetRoundRectanglePath(sprῢ shape, int radius, Size coordSize)
+    {
+        int radiusX;
+        int radiusY;
+        if (shape.ᜌ().Width > shape.ᜌ().Height)
+        {
+            radiusY = radius;
+            radiusX = (int)(shape.ᜌ().Height / shape.ᜌ().Width * radius);
+        }
+        else
+        {
+            radiusX = radius;
+            radiusY = (int)(shape.ᜌ().Width / shape.ᜌ().Height * radius);
+        }
+        shape.ᜀ(new PathSegment[10]
+        {
+            new PathSegment(Shape.PathType.MoveTo, 0),
+            new PathSegment(Shape.PathType.EllipticalQuadrantY, 1),
+            new PathSegment(Shape.PathType.LineTo, 1),
+            new PathSegment(Shape.PathType.EllipticalQuadrantX, 1),
+            new PathSegment(Shape.PathType.LineTo, 1),
+            new PathSegment(Shape.PathType.EllipticalQuadrantY, 1),
+            new PathSegment(Shape.PathType.LineTo, 1),
+            new PathSegment(Shape.PathType.EllipticalQuadrantX, 1),
+            new PathSegment(Shape.PathType.Close, 1),
+            new PathSegment(Shape.PathType.End, 0)
+        });
+        shape.ᜀ(new PointF[8]
+        {
+            PointF.Empty,
+            PointF.Empty,
+            PointF.Empty,
+            PointF.Empty,
+            PointF.Empty,
+            PointF.Empty,
+            PointF.Empty,
+            PointF.Empty
+        });
+        shape.ᜆ()[0] = new PointF(0f, radiusY);
+        shape.ᜆ()[1] = new PointF(radiusX, 0f);
+        shape.ᜆ()[2] = new PointF(coordSize.Width - radiusX, 0f);
+        shape.ᜆ()[3] = new PointF(coordSize.Width, radiusY);
+        shape.ᜆ()[4] = new PointF(coordSize.Width, coordSize.Height - radiusY);
+        shape.ᜆ()[5] = new PointF(coordSize.Width - radiusX, coordSize.Height);
+        shape.ᜆ()[6] = new PointF(radiusX, coordSize.Height);
+        shape.ᜆ()[7] = new PointF(0f, coordSize.Height - radiusY);
+    }
+
+    private static float GetHandleValue(sprῬ value, int[] formulaValues)
+    {
+        float result;
+        if (value.ᜁ())
+        {
+            result = formulaValues[value.ᜂ() - 3];
+        }
+        else
+        {
+            result = value.ᜂ();
+        }
+        return result;
+    }
+
+    private static float GetCoordinateValue(sprῬ value, int[] formulaValues)
+    {
+        float result = 0f;
+        if (value.ᜁ())
+        {
+            if (formulaValues != null)
+            {
+                result = formulaValues[value.ᜂ()];
+            }
+        }
+        else
+        {
+            result = value.ᜂ();
+        }
+        return result;
+    }
+
+    internal static int[] EvaluateFormulas(ShapeObject shape)
+    {
+        ShapeOperationState[] formulaList = shape.Formulas;
+        if (formulaList == null || formulaList.Length == 0)
+        {
+            return null;
+        }
+        int[] array = new int[formulaList.Length];
+        for (int i = 0; i < formulaList.Length; ++i)
+        {
+            ShapeOperationState formula = formulaList[i];
+            int first = formula.IsFlipped() ? ResolveArgument(shape, array, formula.Length) : formula.Length;
+            int second = formula.IsReversed() ? ResolveArgument(shape, array, formula.Column) : formula.Column;
+            int third = formula.IsLocked() ? ResolveArgument(shape, array, formula.Row) : formula.Row;
+            int result;
+            switch (formula.Kind)
+            {
+                case Shape.Operation.Sum:
+                    result = first + second - third;
+                    break;
+                case Shape.Operation.Prod:
+                    result = first * second;
+                    if (third != 0)
+                    {
+                        result /= third;
+                    }
+                    break;
+                case Shape.Operation.Mid:
+                    result = (first + second) / 2;
+                    break;
+                case Shape.Operation.Abs:
+                    result = Math.Abs(first);
+                    break;
+                case Shape.Operation.Min:
+                    result = Math.Min(first, second);
+                    break;
+                case Shape.Operation.Max:
+                    result = Math.Max(first, second);
+                    break;
+                case Shape.Operation.If:
+                    result = first > 0 ? second : third;
+                    break;
+                case Shape.Operation.Mod:
+                    result = (int)Math.Sqrt((double)(first * first + second * second + third * third));
+                    break;
+                case Shape.Operation.Atan2:
+                    result = (int)(sprỶ.ᜃ(Math.Atan2((double)second, (double)first)) * 65536d);
+                    break;
+                case Shape.Operation.Sin:
+                    result = (int)(first * Math.Sin(sprỶ.ᜄ(second / 65536f)));
+                    break;
+                case Shape.Operation.Cos:
+                    result = (int)(first * Math.Cos(sprỶ.ᜄ(second / 65536f)));
+                    break;
+                case Shape.Operation.CosAtan2:
+                    result = (int)(first * Math.Cos(Math.Atan2((double)third, (double)second)));
+                    break;
+                case Shape.Operation.SinAtan2:
+                    result = (int)(first * Math.Sin(Math.Atan2((double)third, (double)second)));
+                    break;
+                case Shape.Operation.Sqrt:
+                    result = (int)Math.Floor(Math.Sqrt((double)first));
+                    break;
+                case Shape.Operation.SumAngle:
+                    result = first + second * 65536 - third * 65536;
+                    break;
+                case Shape.Operation.Ellipse:
+                    result = (int)(third * Math.Sqrt(1.0 - Math.Pow((double)first / (double)second, 2.0)));
+                    break;
+                case Shape.Operation.Tan:
+                    result = (int)(first * Math.Tan(sprỶ.ᜄ(second / 65536f)));
+                    break;
+                default:
+                    throw new System.ArgumentOutOfRangeException();
+            }
+            array[i] = result;
+        }
+        return array;
+    }
+
+    private static int ResolveArgument(ShapeObject shapeObject, int[] formulaValues, int value)
+    {
+        if (value >= 1024 && value <= 1151)
+        {
+            return formulaValues[value - 1024];
+        }
+        switch (value)
+        {
+            case 320:
+                return shapeObject.CoordOriginX + shapeObject.CoordSizeWidth / 2;
+            case 321:
+                return shapeObject.CoordOriginY + shapeObject.CoordSizeHeight / 2;
+            case 322:
+                return shapeObject.CoordSizeWidth;
+            case 323:
+                return shapeObject.CoordSizeHeight;
+            case 327:
+                return shapeObject.ᜅ(1);
+            case 328:
+                return shapeObject.ᜅ(2);
+            case 329:
+                return shapeObject.ᜅ(3);
+            case 330:
+                return shapeObject.ᜅ(4);
+            case 331:
+                return shapeObject.ᜅ(5);
+            case 332:
+                return shapeObject.ᜅ(6);
+            case 333:
+                return shapeObject.ᜅ(7);
+            case 334:
+                return shapeObject.ᜅ(8);
+            case 339:
+                return shapeObject.LimoX;
+            case 340:
+                return shapeObject.LimoY;
+            case 508:
+                return shapeObject.IsStroked ? 1 : 0;
+            case 1271:
+                return (int)UnitConverter.ᜉ((int)shapeObject.LineWidth);
+            case 1272:
+                return (int)TwipConverter.ᜄ(shapeObject.Width);
+            case 1273:
+                return (int)TwipConverter.ᜄ(shapeObject.Height);
+            case 1276:
+                return UnitConverter.ᜈ(shapeObject.Width);
+            case 1277:
+                return UnitConverter.ᜈ(shapeObject.Height);
+            case 1278:
+                return UnitConverter.ᜈ(shapeObject.Width * 0.5);
+            case 1279:
+                return UnitConverter.ᜈ(shapeObject.Height * 0.5);
+            default:
+                throw new System.ArgumentOutOfRangeException(BookmarkStart.b("", 8), string.Format(BookmarkStart.b("", 8), value));
+        }
+    }
+}

@@ -1,0 +1,442 @@
+using System;
+using System.Collections.Generic;
+
+using WelriTec;
+using WelriTec.Formatting;
+using WelriTec.Documents;
+using WelriTec.Fields.Shape;
+using WelriTec.Fields;
+
+internal partial class ShapeImporter
+{
+    private static BorderStyle2[] ParseStyleEntries(string text)
+    {
+        string[] parts;
+        int index;
+        string firstPart = "";
+        LayoutContext context;
+        string[] entries;
+        BorderStyle2[] result;
+
+        entries = text.Split(';');
+
+        result = new BorderStyle2[entries.Length];
+
+        for (index = 0; index < entries.Length; index++)
+        {
+            parts = entries[index].Split(' ');
+
+            firstPart = parts[0];
+            context = new LayoutContext(firstPart);
+            if (context.wsw())
+            {
+                BorderStyle2 entry = new BorderStyle2();
+                entry.abak = context.wtf();
+                entry.abaj = (CssColorCodec.ParseColor(parts[1]));
+                result[index] = (entry);
+            } 
+            else 
+                return null;
+        }
+
+        return result;
+    }
+
+    private static void ApplyTextWrapping(ShapeBase shape, DocumentReader reader)
+    {
+        string value;
+        string name;
+        TextWrappingStyle wrappingStyle;
+
+        while (reader.jhw())
+        {
+            value = reader.jhn();
+
+            if ((name = reader.jhl()) == null)
+                continue;
+
+            if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 7))
+            {
+                wrappingStyle = EnumFormatter.aexo(value);
+                if (!shape.ShapePr.jdq(4097) || wrappingStyle != TextWrappingStyle.Inline)
+                {
+                    shape.ShapePr.Remove(954);
+                    shape.__n5feceb66ffc86f38d952786c(4097, (object)wrappingStyle);
+                }
+            }
+            else if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 7))
+            {
+                shape.__n5feceb66ffc86f38d952786c(4098, (object)(EnumFormatter.aexs(value)));
+            }
+        }
+    }
+
+    private static void ApplyBorder(ShapeBase shape, int key, DocumentReader reader)
+    {
+        string value;
+        string name;
+        Border border;
+
+        border = (Border)(shape.ShapePr.dck(key));
+
+        while (reader.jhw())
+        {
+            value = reader.jhn();
+
+            if ((name = reader.jhl()) == null)
+                continue;
+
+            if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 19))
+                border.SetAttr(2, (object)(EnumFormatter.aewy(value)));
+            else if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 19))
+                border.LineWidth = (NumberParser.adfp(value) / 8f);
+            else if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 19))
+                border.Shadow = (value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 19));
+        }
+    }
+
+    private static void SetBooleanAttribute(ShapeBase shape, int key, string text)
+    {
+        string value;
+        value = text;
+
+        if (value == null)
+            return;
+
+        if ((value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11))
+            || (value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11))
+            || (value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11)))
+            shape.__n5feceb66ffc86f38d952786c(key, (object)(true));
+        else if ((value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11))
+            || (value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11))
+            || (value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11)))
+            shape.__n5feceb66ffc86f38d952786c(key, (object)(false));
+    }
+
+    private static void SetFlagByMatch(ShapeBase shape, int key, string trueValue, string falseValue, string value)
+    {
+        if (value == trueValue)
+            shape.__n5feceb66ffc86f38d952786c(key, (object)(true));
+        else if (value == falseValue)
+            shape.__n5feceb66ffc86f38d952786c(key, (object)(false));
+    }
+
+    private static BorderFormat2 CreateStyleValue(string text)
+    {
+        BorderFormat2 result;
+        result = new BorderFormat2();
+        result.acwa((CssColorCodec.ParseColor(text)));
+        return result;
+    }
+
+
+    private static void SetTextAttribute(ShapeBase shape, int key, string text)
+    {
+        SetValueAttribute(shape, key, new LayoutContext(text));
+    }
+
+    private static void SetValueAttribute(ShapeBase shape, int key, LayoutContext context)
+    {
+        if (context.wsv())
+            shape.__n5feceb66ffc86f38d952786c(key, (object)context.wta());
+    }
+
+    private static void SetParsedAttribute(ShapeBase shape, int key, string text)
+    {
+        SetOptionalAttribute(shape, key, new LayoutContext(text));
+    }
+
+    private static void SetOptionalAttribute(ShapeBase shape, int key, LayoutContext context)
+    {
+        if (context.wsw())
+            shape.__n5feceb66ffc86f38d952786c(key, (object)context.wtf());
+    }
+
+    private static void SetAlternateAttribute(ShapeBase shape, int key, string text)
+    {
+        LayoutContext context;
+
+        context = new LayoutContext(text);
+
+        if (context.wsx())
+            shape.__n5feceb66ffc86f38d952786c(key, (object)(context.wte()));
+    }
+
+    private static void SetMeasuredAttribute(ShapeBase shape, int key, string text)
+    {
+        if (!Utilities.IsNonEmptyString(text))
+            return;
+
+        if (key == 915)
+            shape.__n5feceb66ffc86f38d952786c(key, (object)(NumberParser.adfp(text)));
+        else
+            shape.__n5feceb66ffc86f38d952786c(key, (object)(NumberParser.adfw(text)));
+    }
+
+    private static int[] ParseRoundedInts(string text)
+    {
+        string[] parts;
+        int[] result;
+        int index;
+        string part;
+
+        parts = text.Split(',');
+
+        result = new int[parts.Length];
+        for (index = 0; index < parts.Length; index++)
+        {
+            part = parts[index];
+            result[index] = (int)System.Math.Round(NumberParser.adfo(part));
+        }
+        return result;
+    }
+
+    private static void ApplyIndexedAttributes(ShapeBase shape, string text)
+    {
+        string[] parts;
+        int index;
+        string part;
+
+        if (Utilities.IsNonEmptyString(text))
+        {
+            parts = text.Split(',');
+            for (index = 0; index < parts.Length; index++)
+            {
+                part = parts[index];
+                if (part != "")
+                    shape.__n5feceb66ffc86f38d952786c(0x147 + index, (object)(NumberParser.adfw(part)));
+            }
+        }
+    }
+
+    private static void ApplyPositionAttributes(ShapeBase shape, string text)
+    {
+        if (Utilities.IsNonEmptyString(text))
+        {
+            SpecFormatter formatter = new SpecFormatter(text);
+            shape.__n5feceb66ffc86f38d952786c(0x146, (formatter.Tokens()));
+            shape.__n5feceb66ffc86f38d952786c(0x145, (formatter.Spans()));
+        }
+    }
+
+    private static void ApplyCoordinateList(ShapeBase shape, string text)
+    {
+        LayoutContext[] values;
+        PathPoint2[] points;
+        int index;
+        PathSegment[] segments;
+        int segmentIndex;
+
+        if (!Utilities.IsNonEmptyString(text))
+            return;
+
+        values = ParseValueList(text);
+        points = new PathPoint2[values.Length / 2];
+        for (index = 0; index < points.Length; index++)
+        {
+            points[index] = new PathPoint2(values[2 * index].wtc(), values[2 * index + 1].wtc());
+        }
+
+        shape.__n5feceb66ffc86f38d952786c(0x145, (points));
+        segments = new PathSegment[points.Length * 2 + 1];
+        segments[0] = new PathSegment(PathSegmentType.MoveTo, 0x00);
+        for (segmentIndex = 1; segmentIndex < segments.Length - 1; segmentIndex++)
+        {
+            if (Utilities.IsOddNumber(segmentIndex) == false)
+            {
+                segments[segmentIndex] = new PathSegment(PathSegmentType.LineTo, 0x01);
+                continue;
+            }
+
+            segments[segmentIndex] = new PathSegment(PathSegmentType.AutoLine, 0x00);
+        }
+
+        segments[segments.Length - 1] = new PathSegment(PathSegmentType.End, 0x00);
+        shape.__n5feceb66ffc86f38d952786c(0x146, (segments));
+    }
+
+    private static void ApplyRangeList(ShapeBase shape, string text)
+    {
+        string[] parts;
+        int index;
+        int key;
+        string value;
+
+        parts = text.Split(',');
+
+        index = 0;
+        for (key = 0x209; key <= 0x20C && index < parts.Length; key++)
+        {
+            SetParsedAttribute(shape, key, parts[index]);
+            index++;
+        }
+
+        for (key = 0x20D; key <= 0x20E && index < parts.Length; key++)
+        {
+            value = parts[index];
+            if (value != "")
+                shape.__n5feceb66ffc86f38d952786c(key, (object)(StringEncoder.ryr(value)));
+            index++;
+        }
+    }
+
+    private static void ApplyNumberedList(ShapeBase shape, string text)
+    {
+        string[] parts;
+        int index;
+        int key;
+
+        parts = text.Split(',');
+        index = 0;
+        for (key = 0x81; key <= 0x84 && index < parts.Length; key++)
+        {
+            SetTextAttribute(shape, key, parts[index]);
+            index++;
+        }
+    }
+
+    private static void ApplyThreeValues(ShapeBase shape, string text)
+    {
+        LayoutContext[] values;
+
+        values = ParseValueList(text);
+        SetOptionalAttribute(shape, 0x2c6, values[0]);
+        if (values.Length > 1)
+        {
+            SetOptionalAttribute(shape, 0x2c7, values[1]);
+            if (values.Length > 2)
+                SetValueAttribute(shape, 0x2c8, values[2]);
+        }
+    }
+
+    private static void ApplyTripleMapping(ShapeBase shape, int firstKey, int secondKey, int thirdKey, string text)
+    {
+        string[] parts;
+
+        parts = text.Split(',');
+        SetMeasuredAttribute(shape, firstKey, parts[0]);
+        if (parts.Length > 1)
+        {
+            SetMeasuredAttribute(shape, secondKey, parts[1]);
+            if (parts.Length > 2)
+                SetMeasuredAttribute(shape, thirdKey, parts[2]);
+        }
+    }
+
+    private static void ApplyTripleList(ShapeBase shape, int firstKey, int secondKey, int thirdKey, string text)
+    {
+        LayoutContext[] values;
+        values = ParseValueList(text);
+        SetValueAttribute(shape, firstKey, values[0]);
+        if (values.Length > 1)
+        {
+            SetValueAttribute(shape, secondKey, values[1]);
+            if (values.Length > 2)
+                SetValueAttribute(shape, thirdKey, values[2]);
+        }
+    }
+
+    private static void ApplyPairMapping(ShapeBase shape, int firstKey, int secondKey, string text)
+    {
+        LayoutContext[] values;
+
+        values = ParseValueList(text);
+        SetValueAttribute(shape, firstKey, values[0]);
+        if (values.Length > 1)
+            SetValueAttribute(shape, secondKey, values[1]);
+    }
+
+    private static void ApplyPairList(ShapeBase shape, int firstKey, int secondKey, string text)
+    {
+        LayoutContext[] values;
+
+        values = ParseValueList(text);
+        SetOptionalAttribute(shape, firstKey, values[0]);
+        if (values.Length > 1)
+            SetOptionalAttribute(shape, secondKey, values[1]);
+    }
+
+    private static double ParseDoubleOrDefault(string text, double defaultValue)
+    {
+        LayoutContext context;
+
+        context = new LayoutContext(text);
+        if (context.wsv() == false)
+        {
+            return defaultValue;
+        }
+
+        return context.wtb();
+    }
+
+    private static int ParseIntOrZero(string text)
+    {
+        LayoutContext context;
+
+        context = new LayoutContext(text);
+        if (context.wsu() == false)
+        {
+            return 0;
+        }
+
+        return context.wtd();
+    }
+
+    private static LayoutContext[] ParseValueList(string text)
+    {
+        string[] parts;
+        LayoutContext[] result;
+        int index;
+
+        parts = text.Split(',');
+        result = new LayoutContext[parts.Length];
+        for (index = 0; index < parts.Length; index++)
+        {
+            result[index] = new LayoutContext(parts[index]);
+        }
+        return result;
+    }
+
+    private static ItemValue[] ParseItemList(string text)
+    {
+        string[] parts;
+        ItemValue[] items;
+        int index;
+
+        parts = text.Split(';');
+        items = new ItemValue[parts.Length];
+
+        for (index = 0; index < parts.Length; index++)
+        {
+            items[index] = ItemValue.zpf(parts[index]);
+        }
+
+        return RemoveNullItems(items);
+    }
+
+    private static ItemValue[] RemoveNullItems(ItemValue[] items)
+    {
+        int count;
+        int index;
+        ItemValue[] result;
+        int copyIndex;
+
+        count = 0;
+        for (index = 0; index < items.Length; index++)
+        {
+            if (items[index] != null)
+            {
+                items[count++] = items[index];
+            }
+        }
+
+        result = new ItemValue[count];
+
+        for (copyIndex = 0; copyIndex < result.Length; copyIndex++)
+        {
+            result[copyIndex] = items[copyIndex];
+        }
+
+        return result;
+    }
+}

@@ -1,0 +1,170 @@
+using System;
+
+/// <summary>
+/// Представляет свойства фигурного текста
+/// </summary>
+internal class ShapeProperties
+{
+	PropertyWriter writer;
+	int propertyCount = 0;
+	object textPathOn;
+	string fitPath;
+	string fitShape;
+	string trim;
+	string xScale;
+	string text;
+	string fontFamily;
+	string fontSize;
+	string fontWeight;
+	string fontStyle;
+	string fontVariant;
+	string alignment;
+	string spacing;
+	string reverseRows;
+	string rotateLetters;
+	string kerning;
+	string tight;
+	string normalize;
+	string shadow;
+	string textDecoration;
+
+	/// <summary>
+	/// Конструктор, создатель объекта
+	/// </summary>
+	/// <param name="writer"></param>
+	internal ShapeProperties(PropertyWriter writer)
+	{
+		this.writer = writer;
+	}
+
+	/// <summary>
+	/// Запоминает значение свойства
+	/// </summary>
+	/// <param name="propertyID">Индентификатор свойства</param>
+	/// <param name="propValue">Значение свойства</param>
+	internal void SetAttribute(int propertyID, object propValue)
+	{
+		propertyCount++;
+		switch (propertyID)
+		{
+			case 192:
+				this.text = (string)propValue;
+				break;
+			case 193:
+				break;
+			case 194:
+				this.alignment = EnumConverter.ToStyleValue((WelriTec.Fields.Shape.TextPathAlignment)propValue);
+				break;
+			case 195:
+				this.fontSize = ValueFormatter.FormatFixed16((Int32)propValue) + Spire.CompoundFile.Doc.ClipboardData.b("", 17);
+				break;
+			case 196:
+				this.spacing = ValueFormatter.FormatFixed16((Int32)propValue);
+				break;
+			case 197:
+				this.fontFamily = (string)propValue;
+				break;
+			case 240:
+				this.reverseRows = ValueFormatter.FormatBoxedBool(propValue);
+				break;
+			case 241:
+				this.textPathOn = ValueFormatter.FormatBoxedBool(propValue);
+				break;
+			case 242:
+				this.rotateLetters = ValueFormatter.FormatBoxedBool(propValue);
+				break;
+			case 243:
+				this.kerning = ValueFormatter.FormatBoxedBool(propValue);
+				break;
+			case 244:
+				if ((bool)propValue)
+					this.tight = Spire.CompoundFile.Doc.ClipboardData.b("", 17);
+				break;
+			case 245:
+				this.fitPath = ValueFormatter.FormatBoxedBool(propValue);
+				break;
+			case 246:
+				this.fitShape = ValueFormatter.FormatBoxedBool(propValue);
+				break;
+			case 247:
+				this.trim = ValueFormatter.FormatBoxedBool(propValue);
+				break;
+			case 248:
+				this.normalize = ValueFormatter.FormatBoxedBool(propValue);
+				break;
+			case 249:
+				this.xScale = ValueFormatter.FormatBoxedBool(propValue);
+				break;
+			case 250:
+				if ((bool)propValue)
+					this.fontWeight = Spire.CompoundFile.Doc.ClipboardData.b("", 17);
+				break;
+			case 251:
+				if ((bool)propValue)
+					this.fontStyle = Spire.CompoundFile.Doc.ClipboardData.b("", 17);
+				break;
+			case 252:
+				if ((bool)propValue)
+					this.textDecoration = Spire.CompoundFile.Doc.ClipboardData.b("", 17);
+				break;
+			case 253:
+				if ((bool)propValue)
+					this.shadow = Spire.CompoundFile.Doc.ClipboardData.b("", 17);
+				break;
+			case 254:
+				if ((bool)propValue)
+					this.fontVariant = Spire.CompoundFile.Doc.ClipboardData.b("", 17);
+				break;
+			case 255:
+				if ((bool)propValue)
+					this.textDecoration = Spire.CompoundFile.Doc.ClipboardData.b("", 17);
+				break;
+			default:
+				break;
+		}
+	}
+
+	/// <summary>
+	/// Записывает свойства
+	/// </summary>
+	internal void Commit()
+	{
+		SettingsStore tmpExtraction;
+
+		if (this.propertyCount <= 0)
+			return;
+
+		//Сохраняем свойства
+		writer.WriteStartElement(Spire.CompoundFile.Doc.ClipboardData.b("", 7));
+		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.textPathOn, Spire.CompoundFile.Doc.ClipboardData.b("", 7));
+
+		tmpExtraction = new SettingsStore();
+		if (TextHelper.HasValue(this.fontFamily))
+		{
+			tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), string.Format(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontFamily));
+		}
+
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontSize);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontWeight);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontStyle);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.fontVariant);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.alignment);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.spacing);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.reverseRows);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.rotateLetters);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.kerning);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.tight);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.normalize);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.shadow);
+		tmpExtraction.SetEncodedValue(Spire.CompoundFile.Doc.ClipboardData.b("", 7), this.textDecoration);
+
+		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), ValueFormatter.FormatSpan(tmpExtraction));
+		writer.WriteAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.fitPath, Spire.CompoundFile.Doc.ClipboardData.b("", 7));
+
+		writer.WriteOptionalAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.fitShape);
+		writer.WriteOptionalAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.trim);
+		writer.WriteOptionalAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.xScale);
+		writer.WriteOptionalAttribute(Spire.CompoundFile.Doc.ClipboardData.b("", 7), (object)this.text);
+		writer.WriteEndElement();
+	}
+}

@@ -1,0 +1,582 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Text;
+using WelriTec;
+
+internal class ShapeSerializer {
+    private ShapeSerializer() {
+    }
+    internal static void WriteShapeWithDefaults(WelriTec.Fields.Shape.ShapeBase shape, ContentWriter writer, ShapeContext2 context) {
+        WriteShapeContent(shape, false, writer, context);
+    }
+    internal static void WriteShapeContent(WelriTec.Fields.Shape.ShapeBase shape, bool isChild, ContentWriter writer, ShapeContext2 context) {
+        int stringKey = 17;
+        string elementName = BookmarkStart.b("", stringKey);
+        string shapeTypeId = null;
+        bool customType = false;
+        switch (shape.ShapeType) {
+            case WelriTec.Documents.ShapeType.OleObject:
+            shapeTypeId = string.Format(BookmarkStart.b("", stringKey), 75);
+            customType = true;
+            break;
+            case WelriTec.Documents.ShapeType.Group:
+            elementName = BookmarkStart.b("", stringKey);
+            break;
+            case WelriTec.Documents.ShapeType.NonPrimitive:
+            elementName = BookmarkStart.b("", stringKey);
+            break;
+            case WelriTec.Documents.ShapeType.Rectangle:
+            elementName = BookmarkStart.b("", stringKey);
+            break;
+            case WelriTec.Documents.ShapeType.RoundRectangle:
+            elementName = BookmarkStart.b("", stringKey);
+            break;
+            case WelriTec.Documents.ShapeType.Ellipse:
+            elementName = BookmarkStart.b("", stringKey);
+            break;
+            case WelriTec.Documents.ShapeType.Line:
+            elementName = BookmarkStart.b("", stringKey);
+            break;
+            default:
+            shapeTypeId = string.Format(BookmarkStart.b("", stringKey), (int)shape.ShapeType);
+            customType = true;
+            break;
+        }
+        if (isChild) {
+            elementName = BookmarkStart.b("", stringKey);
+        }
+        FillFormat fill = new FillFormat(shape, writer, context);
+        ShapeWriter2 shapeWriter = new ShapeWriter2(shape, writer, context);
+        ShapeTransform transform = new ShapeTransform(shape, writer, context);
+        ShapeEffects effects = new ShapeEffects(writer);
+        ShadowFormat shadow = new ShadowFormat(writer);
+        ShapeTextFormat textFormat = new ShapeTextFormat(shape, writer);
+        PropertyRecord record = new PropertyRecord(writer);
+        BookmarkEntryWriter bookmarkWriter = new BookmarkEntryWriter(writer);
+        InkFormat ink = new InkFormat(context, writer);
+        GeometryFormat geometry = new GeometryFormat(writer);
+        TextFrameFormat textFrame = new TextFrameFormat(writer);
+        string adjustValue = null;
+        string secondAdjustValue = null;
+        Hashtable properties = new Hashtable();
+        ShapeAttributes attributes = shape.ShapePr;
+        for (int i = 0; i < attributes.Count; i++) {
+            int key = attributes.jcq(i);
+            object value = attributes.jcr(i);
+            switch (key & -64) {
+                case 64:
+                bookmarkWriter.SetAttribute(key, value);
+                continue;
+                case 192:
+                record.ApplyProperty(key, value);
+                continue;
+                case 256:
+                transform.htg(key, value);
+                continue;
+                case 320:
+                textFormat.fcw(key, value);
+                continue;
+                case 384:
+                fill.abki(key, value);
+                continue;
+                case 448:
+                if (key != 507) {
+                    shapeWriter.ApplyAttribute(key, value);
+                } else {
+                    textFormat.fcw(key, value);
+                }
+                continue;
+                case 512:
+                effects.wqs(key, value);
+                continue;
+                case 640:
+                case 704:
+                shadow.fey(key, value);
+                continue;
+                case 832:
+                geometry.ugk(key, value);
+                continue;
+                case 1280:
+                ink.adcf(key, value);
+                continue;
+            }
+            switch (key) {
+                case 133:
+                properties[key] = EnumFormatter.aeuu((FlagValue)value);
+                break;
+                case 135:
+                properties[key] = EnumFormatter.aeuu((ConnectorSetting)value);
+                break;
+                case 190:
+                if ((bool)value) {
+                    properties[key] = BookmarkStart.b("", stringKey);
+                }
+                break;
+                case 771:
+                properties[key] = EnumFormatter.aeuu((AnchorKind)value);
+                break;
+                case 772:
+                case 773:
+                case 774:
+                properties[key] = EnumFormatter.aeuu((FieldCode)value);
+                break;
+                case 777:
+                adjustValue = ValueConverter2.FormatIntegerDefault((int)value);
+                break;
+                case 778:
+                secondAdjustValue = ValueConverter2.FormatIntegerDefault((int)value);
+                break;
+                case 828:
+                bookmarkWriter.SetAttribute(key, value);
+                break;
+                case 900:
+                case 901:
+                case 902:
+                case 903:
+                properties[key] = UnitConverter2.abnm((int)value);
+                break;
+                case 911:
+                if ((WelriTec.HorizontalPosition)value != WelriTec.HorizontalPosition.None) {
+                    properties[key] = ColorFormatter.jpl((WelriTec.HorizontalPosition)value);
+                }
+                break;
+                case 912:
+                if ((WelriTec.Documents.HorizontalOrigin)value != WelriTec.Documents.HorizontalOrigin.Column) {
+                    properties[key] = ColorFormatter.jpl((WelriTec.Documents.HorizontalOrigin)value);
+                }
+                break;
+                case 913:
+                if ((WelriTec.VerticalPosition)value != WelriTec.VerticalPosition.None) {
+                    properties[key] = ColorFormatter.jpl((WelriTec.VerticalPosition)value);
+                }
+                break;
+                case 914:
+                if ((WelriTec.Documents.VerticalOrigin)value != WelriTec.Documents.VerticalOrigin.Paragraph) {
+                    properties[key] = ColorFormatter.jpl((WelriTec.Documents.VerticalOrigin)value);
+                }
+                break;
+                case 916:
+                if ((WelriTec.ShapeHorizontalAlignment)value != WelriTec.ShapeHorizontalAlignment.Left) {
+                    properties[key] = EnumFormatter.aeuu((WelriTec.ShapeHorizontalAlignment)value);
+                }
+                break;
+                case 1921:
+                case 1922:
+                case 1923:
+                case 1924:
+                case 1925:
+                case 1926:
+                case 1927:
+                case 1928:
+                case 1980:
+                case 1981:
+                case 1982:
+                case 1983:
+                textFrame.wpx(key, value);
+                break;
+                case 1984:
+                case 1985:
+                case 1986:
+                case 1987:
+                properties[key] = ValueConverter2.FormatIntegerInvariant((int)(float)value);
+                break;
+                case 1988:
+                properties[key] = ColorFormatter.jpl((CharacterSpacing2)value);
+                break;
+                case 1989:
+                properties[key] = ColorFormatter.jpl((ThemeColor)value);
+                break;
+                case 4096:
+                properties[key] = EnumFormatter.aeuu((FlipMode2)value);
+                break;
+                case 4102:
+                case 4103:
+                case 4104:
+                transform.htg(key, value);
+                break;
+                case 4110:
+                shapeWriter.ApplyAttribute(key, value);
+                break;
+                case 4111:
+                fill.abki(key, value);
+                break;
+                case 4125:
+                case 4126:
+                case 4127:
+                case 4128:
+                properties[key] = (int)value;
+                break;
+                default:
+                properties[key] = value;
+                break;
+            }
+        }
+        if (!context.__n4b227777d4dd1fc61c6f884f() && properties[952] != null && (bool)properties[952]) {
+            string text;
+            if (properties[922] != null) {
+                text = properties[922] as string;
+            } else {
+                text = EnumFormatter.aeuu(properties[920]);
+            }
+            writer.jha(BookmarkStart.b("", stringKey));
+            writer.jhh(BookmarkStart.b("", stringKey), text);
+            writer.jhh(BookmarkStart.b("", stringKey), properties[919] as string);
+            writer.jhh(BookmarkStart.b("", stringKey), properties[910] as string);
+            return;
+        }
+        if (!context.__n4b227777d4dd1fc61c6f884f() && customType && !context.__n5feceb66ffc86f38d952786c().Contains(shapeTypeId)) {
+            context.__n5feceb66ffc86f38d952786c().Add(shapeTypeId);
+            string definition = ShapeTypeInfo.nmy(shape.ShapeType);
+            if (StringHelper.nns(definition)) {
+                writer.jhf(BookmarkStart.b("", stringKey));
+                writer.jhf(definition);
+                writer.jhf(BookmarkStart.b("", stringKey));
+            }
+        }
+        if (transform.hti() != null) {
+            transform.hth(context.__n5feceb66ffc86f38d952786c(transform.hti()));
+            if (StringHelper.nns(transform.htj()) && transform.htj() != transform.htg()) {
+                transform.htg(context.__n5feceb66ffc86f38d952786c(transform.htj()));
+            }
+        } else if (StringHelper.nns(transform.htj())) {
+            transform.hth(context.__n5feceb66ffc86f38d952786c(transform.htj()));
+        }
+        if (fill.abkl() != null) {
+            fill.abki(context.__n5feceb66ffc86f38d952786c(fill.abkl()));
+        }
+        if (shapeWriter.ImageBytes != null) {
+            shapeWriter.ShapeName = context.__n5feceb66ffc86f38d952786c(shapeWriter.ImageBytes);
+        }
+        writer.jha(elementName);
+        if (shape.ShapeType == WelriTec.Documents.ShapeType.CustomShape) {
+            string name = (string)properties[896];
+            if (!StringHelper.nns(name)) {
+                writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
+            } else if (!(shape is WelriTec.Fields.DocOleObject)) {
+                writer.WriteTypedValue(BookmarkStart.b("", stringKey), name);
+                writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
+            } else {
+                string shapeName = PropertyFormatter.NameShape(shape);
+                writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeName);
+                writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeName);
+            }
+            if (shapeWriter.Description == null) {
+                shapeWriter.Description = BookmarkStart.b("", stringKey);
+            }
+            if (properties[4127] == null) {
+                properties[4127] = shape.CoordSizeWidth;
+            }
+            if (properties[4128] == null) {
+                properties[4128] = shape.CoordSizeHeight;
+            }
+        } else if (!StringHelper.nns((string)properties[896])) {
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeTypeId);
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), ink.adcf());
+        } else {
+            if (!(shape is WelriTec.Fields.DocOleObject)) {
+                writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[896]);
+                writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.NameShape(shape));
+            } else {
+                string shapeName = PropertyFormatter.NameShape(shape);
+                writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeName);
+                writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeName);
+            }
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), shapeTypeId);
+        }
+        if (shape.IsInline && shape.IsImage) {
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[897]);
+        } else {
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[898]);
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[4120]);
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[909]);
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[897]);
+        }
+        if (!isChild) {
+            PropertyList style = new PropertyList();
+            if (!shape.IsInline) {
+                style.SetParsed(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+            }
+            string prefix = "";
+            if (shape.IsTopLevel) {
+                prefix = BookmarkStart.b("", stringKey);
+            }
+            if (shape.ShapeType != WelriTec.Documents.ShapeType.Line) {
+                if (!shape.IsInline) {
+                    if (shape.IsTopLevel || shape.Left != 0d) {
+                        style.SetParsed(string.Concat(prefix, BookmarkStart.b("", stringKey)), PropertyFormatter.FormatDoubleValue(shape.Left, shape.IsTopLevel));
+                    }
+                    if (shape.IsTopLevel || shape.Top != 0d) {
+                        style.SetParsed(string.Concat(prefix, BookmarkStart.b("", stringKey)), PropertyFormatter.FormatDoubleValue(shape.Top, shape.IsTopLevel));
+                    }
+                }
+                if (shape.ShapeType == WelriTec.Documents.ShapeType.Image || shape.ShapeType == WelriTec.Documents.ShapeType.OleObject) {
+                    WelriTec.Fields.DocPicture picture = (shape as WelriTec.Fields.ShapeObject).ImageData;
+                    float widthScale = picture.WidthScale / 100f;
+                    float heightScale = picture.HeightScale / 100f;
+                    style.SetParsed(BookmarkStart.b("", stringKey), PropertyFormatter.FormatDoubleValue(shape.Width * widthScale, shape.IsTopLevel));
+                    style.SetParsed(BookmarkStart.b("", stringKey), PropertyFormatter.FormatDoubleValue(shape.Height * heightScale, shape.IsTopLevel));
+                } else {
+                    style.SetParsed(BookmarkStart.b("", stringKey), PropertyFormatter.FormatDoubleValue(shape.Width, shape.IsTopLevel));
+                    style.SetParsed(BookmarkStart.b("", stringKey), PropertyFormatter.FormatDoubleValue(shape.Height, shape.IsTopLevel));
+                }
+            }
+            object rotation = properties[4];
+            if (rotation != null) {
+                style.SetParsed(BookmarkStart.b("", stringKey), PropertyFormatter.FormatIntOrDecimal(Convert.ToInt32(rotation)));
+            }
+            if (StringHelper.nns((string)properties[4096])) {
+                style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[4096]);
+            }
+            if (shape.IsTopLevel && !shape.IsInline) {
+                if (shape.BehindText && shape.ZOrder > 0L) {
+                    style.SetDouble(BookmarkStart.b("", stringKey), (double)shape.ZOrderEx);
+                } else {
+                    style.SetDouble(BookmarkStart.b("", stringKey), (double)shape.ZOrder);
+                }
+            }
+            if (properties[958] != null) {
+                style.SetParsed(BookmarkStart.b("", stringKey), (bool)properties[958] ? BookmarkStart.b("", stringKey) : BookmarkStart.b("", stringKey));
+            }
+            if (properties[953] != null) {
+                style.SetParsed(BookmarkStart.b("", stringKey), (bool)properties[953] ? "" : BookmarkStart.b("", stringKey));
+            }
+            style.SetParsed(BookmarkStart.b("", stringKey), PropertyFormatter.FormatNullableDouble(properties[900], shape.IsTopLevel));
+            style.SetParsed(BookmarkStart.b("", stringKey), PropertyFormatter.FormatNullableDouble(properties[901], shape.IsTopLevel));
+            style.SetParsed(BookmarkStart.b("", stringKey), PropertyFormatter.FormatNullableDouble(properties[902], shape.IsTopLevel));
+            style.SetParsed(BookmarkStart.b("", stringKey), PropertyFormatter.FormatNullableDouble(properties[903], shape.IsTopLevel));
+            style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[911]);
+            style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[912]);
+            style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[913]);
+            style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[914]);
+            if (context.__n4b227777d4dd1fc61c6f884f()) {
+                style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[1986]);
+                style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[1987]);
+                style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[1984]);
+                style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[1985]);
+                style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[1988]);
+                style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[1989]);
+            }
+            style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[133]);
+            style.SetParsed(BookmarkStart.b("", stringKey), (string)properties[135]);
+            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatStyleProperty(style));
+        }
+        if (properties[780] != null) {
+            writer.WriteStringValue(BookmarkStart.b("", stringKey), Encoding.UTF8.GetString((byte[])properties[780]));
+        }
+        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[4147]);
+        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[4148]);
+        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[4149]);
+        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[772]);
+        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[773]);
+        writer.WriteAnyValue(BookmarkStart.b("", stringKey), properties[774]);
+        if (!isChild) {
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[826]);
+        }
+        if (shape.IsInline && shape.IsOle) {
+            writer.jhf(BookmarkStart.b("", stringKey), "");
+        }
+        if (shape.IsInline) {
+            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4106]));
+            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4107]));
+            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4108]));
+            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFillColor((BorderSettings2)properties[4109]));
+        }
+        if (shape.ShapeType == WelriTec.Documents.ShapeType.RoundRectangle) {
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatFixed16Value(GetArcSize(shape)));
+        } else if (shape.ShapeType == WelriTec.Documents.ShapeType.Line) {
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatDoublePair(shape.Left, shape.Top, shape.IsTopLevel));
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatDoublePair(shape.Left + shape.Width, shape.Top + shape.Height, shape.IsTopLevel));
+        }
+        WritePointAttribute(writer, properties, 4125, 4126, BookmarkStart.b("", stringKey));
+        WritePointAttribute(writer, properties, 4127, 4128, BookmarkStart.b("", stringKey));
+        writer.WriteIfDifferent(BookmarkStart.b("", stringKey), properties[944], true);
+        writer.WriteIfDifferent(BookmarkStart.b("", stringKey), properties[950], true);
+        if (shape.ShapeType == WelriTec.Documents.ShapeType.CustomShape) {
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        }
+        if (adjustValue != null) {
+            writer.WriteStringValue(BookmarkStart.b("", stringKey), adjustValue);
+        }
+        if (secondAdjustValue != null) {
+            writer.WriteStringValue(BookmarkStart.b("", stringKey), secondAdjustValue);
+        }
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[771]);
+        textFormat.fcx();
+        textFormat.fcy();
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[827]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[956]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[915]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[916]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[946]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[947]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[948]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), properties[945]);
+        WriteCoordinatePairs(writer, (CoordinatePair[])properties[899]);
+        fill.abkj();
+        if (!isChild) {
+            shapeWriter.WriteMainProperties();
+        }
+        fill.abkk();
+        shapeWriter.WriteAllProperties();
+        transform.hth();
+        effects.wqt();
+        shadow.fey();
+        if (elementName == BookmarkStart.b("", stringKey)) {
+            textFormat.fda();
+            textFormat.fdb();
+            record.Commit();
+            textFormat.fdd();
+        }
+        if (!isChild) {
+            bookmarkWriter.Commit();
+        }
+        if (shape.InkData != null) {
+            writer.jha(BookmarkStart.b("", stringKey));
+            writer.WriteBytesValue(BookmarkStart.b("", stringKey), shape.InkData);
+            writer.WriteTypedValue(BookmarkStart.b("", stringKey), shape.InkAnnotation);
+            writer.jhb();
+        }
+        textFrame.wpx();
+        ink.adcg();
+        geometry.ugk();
+        WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4106], writer);
+        WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4107], writer);
+        WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4108], writer);
+        WriteBorderElement(BookmarkStart.b("", stringKey), shape.ShapePr[4109], writer);
+        bool isLinkedTextBox = context.__n6b86b273ff34fce19d6b804e().aaap.__n5feceb66ffc86f38d952786c(shape.Id);
+        if (shape.IsGroup) {
+            return;
+        }
+        if (!shape.HasChildElements && !isLinkedTextBox && shape.ShapeType != WelriTec.Documents.ShapeType.TextBox) {
+            return;
+        }
+        writer.jha(BookmarkStart.b("", stringKey));
+        PropertyList textBoxStyle = new PropertyList();
+        if (properties.Contains(136)) {
+            WelriTec.Fields.Shape.LayoutFlow flow = (WelriTec.Fields.Shape.LayoutFlow)properties[136];
+            if (flow != WelriTec.Fields.Shape.LayoutFlow.BottomToTop) {
+                textBoxStyle.SetParsed(BookmarkStart.b("", stringKey), EnumFormatter.aevr(flow));
+            } else {
+                textBoxStyle.SetParsed(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+                textBoxStyle.SetParsed(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+            }
+        }
+        int nextShapeId = shape.TextboxNextShapeId;
+        if (nextShapeId != 0 && context.__n6b86b273ff34fce19d6b804e().aaao.ContainsKey(nextShapeId)) {
+            WelriTec.Fields.ShapeObject nextShape = (WelriTec.Fields.ShapeObject)context.__n6b86b273ff34fce19d6b804e().aaao[nextShapeId];
+            string link;
+            if (StringHelper.nns(nextShape.Name)) {
+                link = string.Format(BookmarkStart.b("", stringKey), nextShape.Name);
+            } else {
+                link = string.Format(BookmarkStart.b("", stringKey), nextShapeId);
+            }
+            textBoxStyle.SetParsed(BookmarkStart.b("", stringKey), link);
+        }
+        textBoxStyle.SetParsed(BookmarkStart.b("", stringKey), (string)properties[190]);
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatStyleProperty(textBoxStyle));
+        writer.WriteTypedValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatHashtableIds(properties));
+        writer.jha(BookmarkStart.b("", stringKey));
+        if (!shape.HasChildElements && isLinkedTextBox) {
+            writer.jhc(BookmarkStart.b("", stringKey));
+            writer.jhc(BookmarkStart.b("", stringKey));
+        }
+    }
+    private static void WriteCoordinatePairs(ContentWriter writer, CoordinatePair[] pairs) {
+        int stringKey = 4;
+        if (pairs != null && pairs.Length > 0) {
+            writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatCoordinatePairs(pairs, ' ', ' '));
+        }
+    }
+    private static void WritePointAttribute(ContentWriter writer, Hashtable properties, int xKey, int yKey, string name) {
+        object x = properties[xKey];
+        object y = properties[yKey];
+        if (x != null && y != null) {
+            writer.WriteTypedValue(name, PropertyFormatter.FormatPoint(new Point((int)x, (int)y)));
+        }
+    }
+    internal static void WriteShapeLayout(WelriTec.Fields.Shape.ShapeBase shape, ContentWriter writer) {
+        int stringKey = 19;
+        ShapeAttributes attributes = shape.ShapePr;
+        string wrapStyle;
+        if (attributes.HasKey(4097)) {
+            wrapStyle = EnumFormatter.aeuu((WelriTec.Documents.TextWrappingStyle)attributes[4097]);
+        } else {
+            wrapStyle = "";
+        }
+        if (shape.ShapePr.HasKey(4097)) {
+            string horizontal = ColorFormatter.jpl(shape.HorizontalOrigin);
+            if (horizontal == BookmarkStart.b("", stringKey)) {
+                horizontal = "";
+            }
+            string vertical = ColorFormatter.jpl(shape.VerticalOrigin);
+            if (vertical == BookmarkStart.b("", stringKey)) {
+                vertical = "";
+            }
+            string wrapType;
+            if (attributes.HasKey(4098)) {
+                wrapType = EnumFormatter.aeuu(shape.TextWrappingType);
+            } else {
+                wrapType = "";
+            }
+            if (!shape.IsInline) {
+                if (StringHelper.nns(wrapStyle)) {
+                    writer.jha(BookmarkStart.b("", stringKey));
+                    writer.WriteTypedValue(BookmarkStart.b("", stringKey), wrapStyle);
+                    writer.WriteTypedValue(BookmarkStart.b("", stringKey), wrapType);
+                    writer.jhb();
+                } else if (StringHelper.nns(horizontal) || StringHelper.nns(vertical)) {
+                    writer.jha(BookmarkStart.b("", stringKey));
+                    writer.WriteTypedValue(BookmarkStart.b("", stringKey), wrapType);
+                    if (IsKnownOrigin(horizontal)) {
+                        writer.WriteTypedValue(BookmarkStart.b("", stringKey), horizontal);
+                    }
+                    if (IsKnownOrigin(vertical)) {
+                        writer.WriteTypedValue(BookmarkStart.b("", stringKey), vertical);
+                    }
+                    writer.jhb();
+                }
+            } else if (horizontal == BookmarkStart.b("", stringKey) && vertical == BookmarkStart.b("", stringKey)) {
+                writer.jha(BookmarkStart.b("", stringKey));
+                writer.WriteTypedValue(BookmarkStart.b("", stringKey), wrapStyle);
+                writer.jhb();
+            }
+        }
+        if (shape.AnchorLocked) {
+            writer.jhg(BookmarkStart.b("", stringKey));
+        }
+    }
+    private static bool IsKnownOrigin(string value) {
+        int stringKey = 1;
+        if (value == BookmarkStart.b("", stringKey)) {
+            return true;
+        }
+        if (value == BookmarkStart.b("", stringKey)) {
+            return true;
+        }
+        return value == BookmarkStart.b("", stringKey);
+    }
+    private static void WriteBorderElement(string name, object value, ContentWriter writer) {
+        int stringKey = 5;
+        if (value is WelriTec.Formatting.Border) {
+            WelriTec.Formatting.Border border = (WelriTec.Formatting.Border)value;
+            if (!border.IsDefault) {
+                writer.jha(name);
+                writer.WriteStringValue(BookmarkStart.b("", stringKey), EnumFormatter.aeuu(border.BorderType));
+                writer.WriteStringValue(BookmarkStart.b("", stringKey), ValueConverter2.FormatDoubleWidthFour((double)(border.LineWidth * 8f)));
+                writer.WriteStringValue(BookmarkStart.b("", stringKey), PropertyFormatter.FormatChangedBool(border.Shadow, false));
+                writer.jhb();
+            }
+        }
+    }
+    private static int GetArcSize(WelriTec.Fields.Shape.ShapeBase shape) {
+        object value = shape.__n5feceb66ffc86f38d952786c(327);
+        if (value != null) {
+            int arc = (int)value;
+            double ratio = (double)arc / (double)shape.CoordSizeWidth;
+            return UnitConverter2.abmx(ratio);
+        }
+        return 10923;
+    }
+}

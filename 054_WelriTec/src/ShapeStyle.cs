@@ -1,0 +1,8 @@
+using System.Drawing;
+
+internal class ShapeStyle
+{
+	internal Color fillColor;
+
+	internal int lineWidth;
+}

@@ -1,0 +1,38 @@
+using System.Drawing;
+
+internal struct ShortPoint
+{
+	public short X;
+
+	public short Y;
+
+	public ShortPoint(short x, short y)
+	{
+		X = x;
+		Y = y;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public static Point ToPoint(ShortPoint point)
+	{
+		return new Point(point.X, point.Y);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public static PointF ToPointF(ShortPoint point)
+	{
+		return new PointF(point.X, point.Y);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public static ShortPoint FromPoint(Point point)
+	{
+		return new ShortPoint((short)point.X, (short)point.Y);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public static ShortPoint FromPointF(PointF point)
+	{
+		return new ShortPoint((short)point.X, (short)point.Y);
+	}
+}

@@ -1,0 +1,5 @@
+internal enum SortOrder : int {
+    Descending = -1,
+    None = 0,
+    Ascending = 1,
+}

@@ -1,0 +1,9 @@
+using System.Collections;
+
+internal partial class SortedIndexList : SortedList
+{
+	public SortedIndexList()
+		: this(true)
+	{
+	}
+}

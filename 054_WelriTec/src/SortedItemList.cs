@@ -1,0 +1,8 @@
+using System.Collections;
+
+internal partial class SortedItemList : SortedList
+{
+    public SortedItemList() : this(true)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+internal partial class SortedStringList : System.Collections.SortedList
+{
+	public SortedStringList()
+		: this(true)
+	{
+	}
+}

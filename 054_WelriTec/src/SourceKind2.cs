@@ -1,0 +1,9 @@
+/// <summary>
+/// Values 0 to 2 are implicit, and the zero default is Value0.
+/// </summary>
+internal enum SourceKind2
+{
+	Value0,
+	Value1,
+	Value2
+}

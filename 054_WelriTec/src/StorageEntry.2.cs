@@ -1,0 +1,39 @@
+using Spire.CompoundFile.Doc.Native;
+
+internal class StorageEntry
+{
+    private sprṲ entry;
+    private StorageStream document;
+    private DATADIR directoryType;
+
+    public sprṲ Entry
+    {
+        get
+        {
+            return this.entry;
+        }
+    }
+
+    public StorageStream Document
+    {
+        get
+        {
+            return this.document;
+        }
+    }
+
+    public DATADIR DirectoryType
+    {
+        get
+        {
+            return this.directoryType;
+        }
+    }
+
+    public StorageEntry(DATADIR directoryType, sprṲ entry, StorageStream document)
+    {
+        this.entry = entry;
+        this.document = document;
+        this.directoryType = directoryType;
+    }
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Globalization;
+
+internal class StringHelper
+{
+	private StringHelper()
+	{
+	}
+
+	public static bool EqualsSubstring(string strA, int indexA, string strB, int indexB, int length)
+	{
+		return string.Compare(strA, indexA, strB, indexB, length) == 0;
+	}
+
+	public static bool EqualsIgnoreCase(string strA, string strB)
+	{
+		return string.Compare(strA, strB, true) == 0;
+	}
+
+	public static bool StartsWithPrefix(string strA, string strB)
+	{
+		return EqualsIgnoreCaseUpTo(strA, strB, int.MaxValue);
+	}
+
+	public static bool StartsWithIgnoreCase(string value, string prefix)
+	{
+		return EqualsIgnoreCaseUpTo(value, prefix, prefix.Length);
+	}
+
+	private static bool EqualsIgnoreCaseUpTo(string strA, string strB, int length)
+	{
+		if (object.ReferenceEquals(strA, strB))
+		{
+			return true;
+		}
+		if (strA == null || strB == null)
+		{
+			return false;
+		}
+		int num = Math.Min(strA.Length, length);
+		int num2 = Math.Min(strB.Length, length);
+		if (num != num2)
+		{
+			return false;
+		}
+		for (int i = 0, j = 0; i < num && j < num2; i++, j++)
+		{
+			int num3 = strA[i];
+			int num4 = strB[j];
+			if ((num3 | num4) > 127)
+			{
+				if (num3 != num4)
+				{
+					num3 = char.ToUpper((char)num3, CultureInfo.InvariantCulture);
+					num4 = char.ToUpper((char)num4, CultureInfo.InvariantCulture);
+					if (num3 != num4)
+					{
+						num3 = char.ToLower((char)num3, CultureInfo.InvariantCulture);
+						num4 = char.ToLower((char)num4, CultureInfo.InvariantCulture);
+						if (num3 != num4)
+						{
+							return false;
+						}
+					}
+				}
+			}
+			else
+			{
+				if (num3 >= 97 && num3 <= 122)
+				{
+					num3 ^= 32;
+				}
+				if (num4 >= 97 && num4 <= 122)
+				{
+					num4 ^= 32;
+				}
+				if (num3 != num4)
+				{
+					return false;
+				}
+			}
+		}
+		return true;
+	}
+
+	public static int CompareCulture(string strA, string strB)
+	{
+		CompareInfo compareInfo = CultureInfo.CurrentCulture.CompareInfo;
+		return compareInfo.Compare(strA, strB, CompareOptions.StringSort);
+	}
+
+	public static string InsertAt(string text, string value, int index)
+	{
+		if (text == null)
+		{
+			throw new NullReferenceException();
+		}
+		if (value == null)
+		{
+			throw new NullReferenceException();
+		}
+		if (index < 0)
+		{
+			throw new ArgumentOutOfRangeException();
+		}
+		if (index <= text.Length)
+		{
+			return text.Insert(index, value);
+		}
+		throw new ArgumentOutOfRangeException();
+	}
+
+	public static string RemoveRange(string text, int startIndex, int count)
+	{
+		if (text == null)
+		{
+			throw new NullReferenceException();
+		}
+		if (startIndex < 0 || startIndex > text.Length)
+		{
+			throw new ArgumentOutOfRangeException();
+		}
+		if (count < 0)
+		{
+			throw new ArgumentOutOfRangeException();
+		}
+		if (startIndex + count > text.Length)
+		{
+			throw new ArgumentOutOfRangeException();
+		}
+		return text.Remove(startIndex, count);
+	}
+}

@@ -1,0 +1,63 @@
+using System.Collections.Specialized;
+using System.IO;
+
+internal class StringListRecord : BinaryRecordBase
+{
+	private readonly StringCollection strings;
+
+	internal StringListRecord(StringCollection strings)
+	{
+		this.strings = strings;
+	}
+
+	internal static void ReadFrom(BinaryReader reader, FileBlockInfo block, StringCollection strings)
+	{
+		ReadFrom(reader, block.ldp, block.ᜁ, strings);
+	}
+
+	internal static void ReadFrom(BinaryReader reader, int offset, int length, StringCollection strings)
+	{
+		StringListRecord record = new StringListRecord(strings);
+		record.ReadEntries(reader, offset, length);
+	}
+
+	internal static void ReadFrom(BinaryReader reader, StringCollection strings)
+	{
+		StringListRecord record = new StringListRecord(strings);
+		record.ReadItems(reader);
+	}
+
+	internal static int WriteTo(BinaryWriter writer, StringCollection strings)
+	{
+		return WriteTo(writer, strings, doWrite: false);
+	}
+
+	internal static int WriteTo(BinaryWriter writer, StringCollection strings, bool doWrite)
+	{
+		StringListRecord record = new StringListRecord(strings);
+		return record.WriteEntry(writer, doWrite);
+	}
+
+	protected override void ProcessString(string value, BinaryReader reader)
+	{
+		strings.Add(value);
+	}
+
+	protected override int GetSize()
+	{
+		return strings.Count;
+	}
+
+	protected override int GetCode()
+	{
+		return 0;
+	}
+
+	protected override void WriteData(BinaryWriter writer)
+	{
+		foreach (string item in strings)
+		{
+			BinaryRecordBase.WriteString(item, writer);
+		}
+	}
+}

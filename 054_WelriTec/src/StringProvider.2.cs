@@ -1,0 +1,3 @@
+#nullable disable
+
+internal delegate string StringProvider();

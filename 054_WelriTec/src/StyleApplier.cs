@@ -1,0 +1,12 @@
+using WelriTec.Documents;
+
+internal class StyleApplier
+{
+	private StyleApplier()
+	{
+	}
+
+	internal static void Apply(RtfDocumentReader reader, CommentNode node)
+	{
+	}
+}

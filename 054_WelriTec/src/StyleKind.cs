@@ -1,0 +1,13 @@
+/// <summary>
+/// Seven sequential values starting at zero.
+/// </summary>
+internal enum StyleKind
+{
+	Value0 = 0,
+	Value1 = 1,
+	Value2 = 2,
+	Value3 = 3,
+	Value4 = 4,
+	Value5 = 5,
+	Value6 = 6
+}

@@ -1,0 +1,138 @@
+using System;
+
+[CLSCompliant(false)]
+internal class StyleSet
+{
+    private BorderFormat[] styles = new BorderFormat[6];
+
+    internal StyleSet()
+    {
+
+        Initialize();
+    }
+
+    internal StyleSet(PropertyCollection properties)
+    {
+        byte[] data;
+
+        if (properties == null)
+        {
+            Initialize();
+            return;
+        }
+        else
+        {
+            data = properties.GetBytes(54789);
+            if (data == null)
+                data = new byte[24];
+        }
+
+        for (int iIndex = 0; iIndex < 6; iIndex++)
+        {
+            styles[iIndex] = new BorderFormat(data, iIndex * 4);
+        }
+    }
+
+    internal BorderFormat this[int index]
+    {
+        get
+        {
+            return styles[index];
+        }
+
+        set
+        {
+            styles[index] = value;
+        }
+    }
+
+    internal BorderFormat LineStyle
+    {
+        get
+        {
+            return styles[1];
+        }
+
+        set
+        {
+            styles[1] = value;
+        }
+    }
+
+    internal BorderFormat TextStyle
+    {
+        get
+        {
+            return styles[3];
+        }
+
+        set
+        {
+            styles[3] = value;
+        }
+    }
+
+    internal BorderFormat FillStyle
+    {
+        get
+        {
+            return styles[0];
+        }
+
+        set
+        {
+            styles[0] = value;
+        }
+    }
+
+    internal BorderFormat EffectStyle
+    {
+        get
+        {
+            return styles[2];
+        }
+
+        set
+        {
+            styles[2] = value;
+        }
+    }
+
+
+    internal BorderFormat BackgroundStyle
+    {
+        get
+        {
+            return styles[4];
+        }
+
+        set
+        {
+            styles[4] = value;
+        }
+    }
+
+    internal BorderFormat ObjectStyle
+    {
+        get
+        {
+            return styles[5];
+        }
+
+        set
+        {
+            styles[5] = value;
+        }
+    }
+
+    /// <summary>
+    /// Initial this object
+    /// </summary>
+    void Initialize()
+    {
+        for (int index = 0; index < 6; index++)
+        {
+            styles[index] = new BorderFormat();
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+using WelriTec.Core;
+
+[CLSCompliant(false)]
+internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
+{
+    protected int PieceIndex;
+    protected HeaderType HeaderKind2;
+    protected int ChunkIndex2;
+    private bool pieceAdvanced;
+    private CompoundDocumentFile document;
+
+    public SubdocumentReader(CompoundDocumentFile document) : base(document.FileStream)
+    {
+        this.document = document;
+        this.TextStore = ((DocumentChunkReader) document).Owner();
+        this.CharacterOffset = document.GetCharacterOffset();
+        this.document.ResetPosition();
+        this.Setup();
+    }
+
+    public WordSubdocument SubdocumentType
+    {
+        get
+        {
+            return this.Subdocument;
+        }
+    }
+
+    public HeaderType HeaderKind
+    {
+        get
+        {
+            return this.HeaderKind2;
+        }
+    }
+
+    public int ChunkIndex
+    {
+        get
+        {
+            return this.ChunkIndex2;
+        }
+    }
+
+    public RangeCursorBase Cursor
+    {
+        get
+        {
+            return this.PieceDescriptors;
+        }
+    }
+
+    internal bool HasAdvanced
+    {
+        get
+        {
+            return this.pieceAdvanced;
+        }
+    }
+
+    public override ChunkInfo GetCurrentChunk()
+    {
+        int position = this.GetCharacterPosition(this.Cursor.GetAnchor(), 1);
+        return this.Context.GetFileInfo().GetChunkTable().FindChunk(this.Subdocument, position);
+    }
+
+    public virtual void Initialize()
+    {
+        this.Context = this.document.Context;
+        this.Reset();
+        this.ReadText();
+        this.ReadChunk();
+    }
+
+    public virtual void SelectPiece(int index)
+    {
+        this.ChunkIndex2 = index;
+        this.MoveToPiece();
+    }
+
+    protected virtual void Reset()
+    {
+        this.SelectPiece(0);
+    }
+
+    protected override long ClampLength(long length)
+    {
+        long limited = base.LimitLength(length);
+        return Math.Min(limited, (long) this.Cursor.GetEndOffset());
+    }
+
+    protected override void Setup()
+    {
+        this.Initialize();
+    }
+
+    protected virtual void MoveToPiece()
+    {
+        this.FileStream.GetStream().Position = (long) this.Cursor.GetAdjustment(this.ChunkIndex2);
+    }
+
+    protected override void MoveTo(long offset)
+    {
+        this.pieceAdvanced = false;
+        base.Advance(offset);
+        if (this.Subdocument == WordSubdocument.HeaderFooter)
+        {
+            if ((this.Cursor as HeaderCursor).IsHeaderEnd(offset, this.HeaderKind2))
+            {
+                this.HeaderKind2++;
+            }
+        }
+        else if (this.Cursor.ContainsOffset(offset))
+        {
+            this.ChunkIndex2++;
+            this.pieceAdvanced = true;
+        }
+        this.ReadText();
+        this.ReadChunk();
+    }
+
+    public override void Release()
+    {
+        this.document.ResetPosition();
+        base.Release();
+    }
+}

@@ -1,0 +1,463 @@
+using System.Collections.Generic;
+using WelriTec.Documents;
+using WelriTec.Fields;
+using WelriTec.Interface;
+
+internal partial class SubdocumentWriters : DocumentWriterBase
+{
+    internal partial class HeaderFooterWriter : SubdocumentWriter
+    {
+        /// <summary>
+        /// Null until WriteContent finds a header text-box subdocument, so callers must handle a
+        /// missing writer.
+        /// </summary>
+        internal HeaderTextBoxWriter CurrentTextBoxWriter
+        {
+            get
+            {
+                return textBoxWriter;
+            }
+        }
+
+        internal override void WriteContent(DocumentContext context)
+        {
+            // The iterator is attached to the main stream before any text box is read, so header
+            // text boxes are built first and later header bodies can pick them up by shape id.
+            HeaderFooterSubdocument iterator = context.CreateIterator(WelriTec.Core.WordSubdocument.HeaderFooter) as HeaderFooterSubdocument;
+            iterator.Attach(context.GetMainStream());
+            if (context.GetReader().HasSubdocument(WelriTec.Core.WordSubdocument.HeaderTextBox))
+            {
+                SwitchSubdocument(context, WelriTec.Core.WordSubdocument.HeaderTextBox);
+            }
+
+            int sectionCount = document.Sections.Count;
+            WelriTec.Interface.ISection section = null;
+            paragraphStarted = false;
+            // Sections are numbered from 1 for the iterator but from 0 in the document model.
+            for (int i = 0; i < sectionCount; i++)
+            {
+                iterator.SetSectionIndex(i + 1);
+                // Each pass fills one header or footer slot; IsSubdocumentEnd advances
+                // headerFooterIndex, so the body chosen here changes between passes.
+                while (!isDocumentEnd)
+                {
+                    WelriTec.Body body = document.Sections[i].HeadersFooters[headerFooterIndex];
+                    ReadBody(iterator, body);
+                }
+                // Both counters are reset so the next section starts again at slot 0 and does not
+                // inherit the end-of-document flag.
+                isDocumentEnd = false;
+                headerFooterIndex = 0;
+                section = document.Sections[i];
+                // Runs after every slot of the section has been read, so only the trailing empty
+                // paragraph of a finished body is removed.
+                ClearHeaderFooter(section);
+            }
+        }
+
+        protected override bool IsSubdocumentEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+        {
+            // The index is capped at 5 so it never leaves the six slots; further end-of-text
+            // chunks keep writing into the last slot.
+            headerFooterIndex += ((chunkType == WelriTec.Core.WordChunkType.EndOfSubdocText && headerFooterIndex < 5) ? 1 : 0);
+            isDocumentEnd = chunkType == WelriTec.Core.WordChunkType.DocumentEnd;
+            if (chunkType == WelriTec.Core.WordChunkType.DocumentEnd)
+            {
+                return true;
+            }
+            return chunkType == WelriTec.Core.WordChunkType.EndOfSubdocText;
+        }
+
+        protected override void WriteTextBox(ContentChunk chunk, ShapeProperties2 shape)
+        {
+            // Version values above 193 select the newer text-box format rules.
+            bool isNewerFormat = chunk.GetReader().GetFib().GetVersion() > 193;
+            if (textBoxWriter == null)
+            {
+                return;
+            }
+            WelriTec.Fields.TextBox textBox = textBoxWriter.GetTextBox(shape, isNewerFormat);
+            if (textBox == null)
+            {
+                return;
+            }
+            // The order index comes from the drawing containers by shape id, which keeps the text
+            // box's stacking order.
+            textBox.Format.OrderIndex = GetOrderIndex(document.Escher.GetContainers(), shape.GetShapeId());
+            CharacterSprmHelper.ApplyFromPropertyContainer(chunk, textBox.CharacterFormat);
+            CurrentParagraph().Items.Add(textBox);
+        }
+
+        protected override bool CanWrite(ContentChunk chunk)
+        {
+            return chunk.CanWriteTo(document);
+        }
+
+        protected override void AddTextBox(int childId, ShapeItem shapeItem)
+        {
+            if (textBoxWriter == null)
+            {
+                return;
+            }
+            WelriTec.Fields.TextBox textBox = textBoxWriter.GetTextBox(childId);
+            if (textBox == null)
+            {
+                return;
+            }
+            // A shape that owns a text box is marked fixed before the box is attached.
+            shapeItem.SetIsFixed(true);
+            shapeItem.GetTextBoxes().Add(textBox);
+        }
+
+        protected override void ApplyPictureBody(PartBase part, WelriTec.Fields.DocPicture docPicture)
+        {
+            if (textBoxWriter == null)
+            {
+                return;
+            }
+            WelriTec.Fields.TextBox textBox = textBoxWriter.GetTextBox(part.ParentPart.GetShapeId());
+            if (textBox == null)
+            {
+                return;
+            }
+            // The picture shares the text box body rather than a copy of it.
+            docPicture.EmbedBody = textBox.Body;
+        }
+
+        private void SwitchSubdocument(DocumentContext context, WelriTec.Core.WordSubdocument subdocument)
+        {
+            SubdocumentWriters.SubdocumentWriter writer = null;
+            if (subdocument == WelriTec.Core.WordSubdocument.HeaderTextBox)
+            {
+                // The writer is kept in a field so WriteTextBox, AddTextBox and ApplyPictureBody
+                // can reach its boxes later.
+                textBoxWriter = new SubdocumentWriters.HeaderTextBoxWriter();
+                writer = textBoxWriter;
+            }
+            if (writer != null)
+            {
+                writer.WriteWithDocument(context, document);
+            }
+        }
+
+        private void ClearHeaderFooter(WelriTec.Interface.ISection section)
+        {
+            WelriTec.Collections.BodyRegionCollection bodyRegionCollection = null;
+            WelriTec.Interface.IParagraph paragraph = null;
+            // Six header and footer slots per section, indices 0 to 5, matching the cap in
+            // IsSubdocumentEnd.
+            for (int j = 0; j < 6; j++)
+            {
+                bodyRegionCollection = section.HeadersFooters[j].Items;
+                paragraph = bodyRegionCollection.LastItem as WelriTec.Interface.IParagraph;
+                if (paragraph == null)
+                {
+                    continue;
+                }
+                // Only a last paragraph with no items is removed; non-paragraph items and filled
+                // paragraphs are left alone.
+                if (paragraph.Items.Count != 0)
+                {
+                    continue;
+                }
+                bodyRegionCollection.Remove(paragraph);
+            }
+        }
+    }
+
+    internal partial class CommentWriter : SubdocumentWriter
+    {
+        internal WelriTec.Fields.Comment CurrentComment
+        {
+            get
+            {
+                if (commentIndex < comments.Count)
+                {
+                    return comments[commentIndex];
+                }
+                return null;
+            }
+        }
+
+        internal List<WelriTec.Fields.Comment> Comments
+        {
+            get
+            {
+                return comments;
+            }
+        }
+
+        public CommentWriter()
+        {
+            comments = new List<WelriTec.Fields.Comment>();
+        }
+
+        internal override void WriteContent(DocumentContext context)
+        {
+            CommentSubdocument iterator = context.CreateIterator(WelriTec.Core.WordSubdocument.Annotation) as CommentSubdocument;
+            iterator.Attach(context.GetMainStream());
+            // Runs at least once, so a comment is created even when the first chunk is already the
+            // end of the document.
+            do
+            {
+                AddComment(iterator);
+                ReadBody(iterator, lastComment.Body);
+                commentIndex++;
+            }
+            while (iterator.PeekChunkType() != WelriTec.Core.WordChunkType.DocumentEnd);
+            // Reset so NextComment and CurrentComment then walk the comments from the start.
+            commentIndex = 0;
+        }
+
+        internal WelriTec.Fields.Comment NextComment()
+        {
+            if (commentIndex < comments.Count)
+            {
+                return comments[commentIndex++];
+            }
+            return null;
+        }
+
+        private void AddComment(CommentSubdocument iterator)
+        {
+            lastComment = new WelriTec.Fields.Comment(document);
+            ApplyCommentFormat(iterator, lastComment.Format);
+            comments.Add(lastComment);
+        }
+
+        protected override bool IsSubdocumentEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+        {
+            // A body ends when the iterator moves on to a different comment index, not only at the
+            // end of the document.
+            if (((chunk as CommentSubdocument).GetCurrentIndex() != commentIndex) || (chunkType == WelriTec.Core.WordChunkType.DocumentEnd))
+            {
+                return true;
+            }
+            return false;
+        }
+
+        private void ApplyCommentFormat(CommentSubdocument iterator, WelriTec.Formatting.CommentFormat commentFormat)
+        {
+            CommentMarkInfo markInfo = iterator.GetCommentMark();
+            // With no mark, the comment keeps default format, including no author or position.
+            if (markInfo == null)
+            {
+                return;
+            }
+            commentFormat.Initial = markInfo.GetInitial();
+            commentFormat.Author = iterator.GetAuthor();
+            commentFormat.BookmarkStartOffset = iterator.GetBookmarkStartOffset();
+            commentFormat.BookmarkEndOffset = iterator.GetBookmarkEndOffset();
+            commentFormat.Position = iterator.GetPosition();
+            commentFormat.TagBkmk = markInfo.GetTagBookmark();
+        }
+    }
+
+    internal partial class FootnoteWriter : SubdocumentWriter
+    {
+        public FootnoteWriter()
+        {
+            footnotes = new List<WelriTec.Fields.Footnote>();
+        }
+
+        internal override void WriteContent(DocumentContext context)
+        {
+            ChunkIteratorBase iterator = CreateFootnoteSubdocument(context);
+            iterator.Attach(context.GetMainStream());
+            // footnoteCount is the table count minus one, for example 4 entries give 3 notes; an
+            // empty table gives -1 and the loop does not run.
+            for (int i = 0; i < footnoteCount; i++)
+            {
+                CreateFootnote((NoteSubdocumentBase)iterator);
+                // Seeking by index before each body keeps a short or long body from spilling into
+                // the next note.
+                iterator.SeekTo(footnoteIndex);
+                ReadBody(iterator, currentFootnote.TextBody);
+                footnoteIndex++;
+            }
+            // Reset so NextFootnote hands out notes from the first one.
+            footnoteIndex = 0;
+        }
+
+        internal WelriTec.Fields.Footnote NextFootnote()
+        {
+            if (footnoteIndex < footnotes.Count)
+            {
+                return footnotes[footnoteIndex++];
+            }
+            return null;
+        }
+
+        protected virtual ChunkIteratorBase CreateFootnoteSubdocument(DocumentContext context)
+        {
+            footnoteCount = context.GetReader().GetFootnoteTable().GetCount() - 1;
+            return context.CreateIterator(WelriTec.Core.WordSubdocument.Footnote) as FootnoteChunkIterator;
+        }
+
+        protected virtual void CreateFootnote(NoteSubdocumentBase noteSubdocument)
+        {
+            currentFootnote = new WelriTec.Fields.Footnote(document);
+            currentFootnote.FootnoteType = WelriTec.FootnoteType.Footnote;
+            footnotes.Add(currentFootnote);
+        }
+
+        protected override bool IsSubdocumentEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+        {
+            // While still on the same note only the end of the document ends it; moving to another
+            // index always ends it.
+            if ((chunk as FootnoteChunkIterator).GetCurrentIndex() == footnoteIndex)
+            {
+                return chunkType == WelriTec.Core.WordChunkType.DocumentEnd;
+            }
+            return true;
+        }
+    }
+
+    internal class EndnoteWriter : FootnoteWriter
+    {
+        protected override ChunkIteratorBase CreateFootnoteSubdocument(DocumentContext context)
+        {
+            footnoteCount = context.GetReader().GetEndnoteTable().GetCount() - 1;
+            return context.CreateIterator(WelriTec.Core.WordSubdocument.Endnote) as EndnoteChunkIterator;
+        }
+
+        protected override void CreateFootnote(NoteSubdocumentBase noteSubdocument)
+        {
+            currentFootnote = new WelriTec.Fields.Footnote(document);
+            currentFootnote.FootnoteType = WelriTec.FootnoteType.Endnote;
+            footnotes.Add(currentFootnote);
+        }
+    }
+
+    internal partial class TextBoxWriter : SubdocumentWriter
+    {
+        public TextBoxWriter()
+        {
+            textBoxes = new WelriTec.Collections.ShapeObjectTextCollection();
+        }
+
+        internal override void WriteContent(DocumentContext context)
+        {
+            ChunkIteratorBase iterator = CreateTextBoxSubdocument(context);
+            iterator.Attach(context.GetMainStream());
+            paragraphStarted = false;
+            // The last table entry is not read as a box, for example 5 entries give 4 boxes.
+            for (int i = 0; i < textBoxCount - 1; i++)
+            {
+                // Entries with shape id 0 get no text box, but the index still advances so the
+                // rest stay aligned.
+                if (CreateTextBox(context))
+                {
+                    iterator.SeekTo(textBoxIndex);
+                    ReadBody(iterator, currentTextBox.Body);
+                    // Pending items from one box are dropped so they never land in the next one.
+                    pendingItems.Clear();
+                    // Header text boxes lose a trailing empty paragraph, but only when another
+                    // child remains, so the body is never emptied.
+                    if (iterator.GetSubdocumentType() == WelriTec.Core.WordSubdocument.HeaderTextBox
+                        && currentTextBox.Body.ChildObjects.Count > 1
+                        && currentTextBox.Body.ChildObjects.LastItem is WelriTec.Documents.Paragraph
+                        && (currentTextBox.Body.ChildObjects.LastItem as WelriTec.Documents.Paragraph).Items.Count == 0)
+                    {
+                        currentTextBox.Body.ChildObjects.RemoveAt(currentTextBox.Body.ChildObjects.Count - 1);
+                    }
+                }
+                textBoxIndex++;
+            }
+        }
+
+        protected override bool IsSubdocumentEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+        {
+            if (chunkType != WelriTec.Core.WordChunkType.DocumentEnd)
+            {
+                return textBoxIndex != (chunk as TextBoxChunkIterator).GetCurrentIndex();
+            }
+            return true;
+        }
+
+        protected virtual ChunkIteratorBase CreateTextBoxSubdocument(DocumentContext context)
+        {
+            if (context.GetReader().GetTextBoxTable().GetTextBoxes() != null)
+            {
+                // If the table has no list, textBoxCount keeps its earlier value.
+                textBoxCount = context.GetReader().GetTextBoxTable().GetTextBoxes().Count;
+            }
+            subdocumentType = WelriTec.Core.WordSubdocument.TextBox;
+            return context.CreateIterator(WelriTec.Core.WordSubdocument.TextBox) as TextBoxChunkIterator;
+        }
+
+        private bool CreateTextBox(ContentChunk chunk)
+        {
+            bool result = false;
+            int shapeId = chunk.GetReader().GetTextBoxTable().GetShapeId(subdocumentType, textBoxIndex);
+            if (shapeId != 0)
+            {
+                currentTextBox = new WelriTec.Fields.TextBox(document);
+                textBoxes.AddTextBox(shapeId, currentTextBox);
+                result = true;
+            }
+            return result;
+        }
+
+        internal WelriTec.Fields.TextBox GetTextBox(ShapeProperties2 shape, bool isNewerFormat)
+        {
+            WelriTec.Fields.TextBox textBox = textBoxes.GetTextBox(shape.GetShapeId());
+            if (textBox == null)
+            {
+                return null;
+            }
+            ShapeContainer container = null;
+            if (document.Escher.GetContainers().ContainsKey(shape.GetShapeId()))
+            {
+                container = document.Escher.GetContainers()[shape.GetShapeId()] as ShapeContainer;
+            }
+            ShapeFormatHelper.ApplyTextBoxFormat(container, shape, textBox.Format, isNewerFormat);
+            return textBox;
+        }
+
+        internal WelriTec.Fields.TextBox GetTextBox(int shapeId)
+        {
+            return textBoxes.GetTextBox(shapeId);
+        }
+
+        internal WelriTec.Fields.TextBox FetchTextBox(int shapeId, ShapeItem shapeItem)
+        {
+            WelriTec.Fields.TextBox textBox = textBoxes.GetTextBox(shapeId);
+            if (textBox == null)
+            {
+                return textBox;
+            }
+            ShapeContainer container = null;
+            if (document.Escher.GetContainers().ContainsKey(shapeId))
+            {
+                container = document.Escher.GetContainers()[shapeId] as ShapeContainer;
+            }
+            // Always uses the newer format rules, unlike the overload that checks the file
+            // version.
+            ShapeFormatHelper.ApplyTextBoxFormat(container, shapeItem.GetFormat(), textBox.Format, true);
+            return textBox;
+        }
+    }
+
+    internal class HeaderTextBoxWriter : TextBoxWriter
+    {
+        protected override ChunkIteratorBase CreateTextBoxSubdocument(DocumentContext context)
+        {
+            if (context.GetReader().GetTextBoxTable().GetHeaderTextBoxes() != null)
+            {
+                textBoxCount = context.GetReader().GetTextBoxTable().GetHeaderTextBoxes().Count;
+            }
+            subdocumentType = WelriTec.Core.WordSubdocument.HeaderTextBox;
+            return context.CreateIterator(WelriTec.Core.WordSubdocument.HeaderTextBox) as HeaderTextBoxChunkIterator;
+        }
+
+        protected override bool IsSubdocumentEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+        {
+            if (chunkType != WelriTec.Core.WordChunkType.DocumentEnd)
+            {
+                return textBoxIndex != (chunk as HeaderTextBoxChunkIterator).GetCurrentIndex();
+            }
+            return true;
+        }
+    }
+}

@@ -1,0 +1,787 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+
+internal partial class SubdocumentWriters : DocumentWriterBase
+{
+	public void ConvertDocument(DocumentContext context, WelriTec.Document document)
+	{
+		ListNameRegistry.mze().mzg().Clear();
+		ListNameRegistry.mze().mzf().Clear();
+		this.nae(document);
+		this.WriteFontTable(context);
+		context.__nd4735e3a265e16eee03f5971(document);
+		document.WriteProtected = context.jtf().GetFib().oup();
+		document.HasPicture = context.jtf().GetFib().osx();
+		if (context.jtf().GetFib().onf() > 0)
+			document.WordVersion = context.jtf().GetFib().onf();
+		else
+			document.WordVersion = context.jtf().GetFib().opg();
+		this.WriteDocumentOptions(context);
+		document.arp = true;
+		this.WriteStyles(context);
+		this.WriteDefaultFonts(document, context.jtf());
+		document.FontSubstitutionTable = ((ContentChunk)context).__n6b86b273ff34fce19d6b804e().GetProperties();
+		this.WriteEscherData(context);
+		this.ResetState();
+		this.WriteSubdocument(context, WelriTec.Core.WordSubdocument.Footnote);
+		this.WriteSubdocument(context, WelriTec.Core.WordSubdocument.Annotation);
+		this.WriteSubdocument(context, WelriTec.Core.WordSubdocument.Endnote);
+		this.WriteSubdocument(context, WelriTec.Core.WordSubdocument.TextBox);
+		WelriTec.Interface.ISection section;
+		do
+		{
+			section = document.AddSection();
+			this.nae((ContentChunk)context, section.Body);
+			this.WriteSectionContent(context, section);
+		}
+		while (context.__n4e07408562bedb8b60ce05c1() != WelriTec.Core.WordChunkType.DocumentEnd);
+		this.WriteSubdocument(context, WelriTec.Core.WordSubdocument.HeaderFooter);
+		this.WriteViewAndSettings(context);
+		this.WriteWatermark(document.Sections[0]);
+		if (this.mzz.azs())
+		{
+			this.WriteListPictureBullets();
+		}
+		context.__nc2356069e9d1e79ca9243781();
+		document.arp = false;
+	}
+
+	private void WriteDefaultFonts(WelriTec.Document document, TableStream tableStream)
+	{
+		if (document.Styles != null
+			&& document.Styles.Count > 0
+			&& document.Styles[0].Name == Spire.CompoundFile.Doc.ClipboardData.b("", 16)
+			&& document.Styles[0].StyleType == WelriTec.Documents.StyleType.ParagraphStyle
+			&& (document.Styles[0] as WelriTec.Documents.ParagraphStyle).CharacterFormat != null)
+		{
+			document.DefaultFontNameTable.lxr((document.Styles[0] as WelriTec.Documents.ParagraphStyle).CharacterFormat.FontNameAscii);
+			document.DefaultFontNameTable.lxs((document.Styles[0] as WelriTec.Documents.ParagraphStyle).CharacterFormat.FontNameFarEast);
+			document.DefaultFontNameTable.lxt((document.Styles[0] as WelriTec.Documents.ParagraphStyle).CharacterFormat.FontNameBidi);
+			document.DefaultFontNameTable.lxq((document.Styles[0] as WelriTec.Documents.ParagraphStyle).CharacterFormat.FontNameNonFarEast);
+		}
+		else
+		{
+			document.DefaultFontNameTable.lxr(tableStream.GetTitle());
+			document.DefaultFontNameTable.lxs(tableStream.GetAuthor());
+			document.DefaultFontNameTable.lxt(tableStream.GetKeywords());
+			document.DefaultFontNameTable.lxq(tableStream.GetSubject());
+		}
+	}
+
+	private void WriteFontTable(DocumentContext context)
+	{
+		if (this.mzz.azq() != null && this.mzz.azq() != string.Empty)
+		{
+			context.__n6b86b273ff34fce19d6b804e(new TextProvider(this.mzz.azq));
+		}
+	}
+
+	private void WriteStyles(DocumentContext context)
+	{
+		StyleSheet2 styleSheet = ((ContentChunk)context).__n6b86b273ff34fce19d6b804e();
+		int styleCount = styleSheet.GetStyleCount();
+		Dictionary<string, int> nameCounts = new Dictionary<string, int>();
+		for (int i = 0; i < styleCount; i++)
+		{
+			ListOverrideHandle styleInfo = styleSheet.GetStyle(i);
+			if (i == 13)
+			{
+				styleSheet.IsPrimary = true;
+				styleSheet.StyleId = styleInfo.ei();
+			}
+			if (i == 14)
+			{
+				styleSheet.IsCustom = true;
+				styleSheet.StyleName = styleInfo.ei();
+			}
+			if (styleInfo.ei() == null)
+			{
+				continue;
+			}
+			if (styleInfo.ef() == 0 && styleInfo.ei() != Spire.CompoundFile.Doc.ClipboardData.b("", 3))
+			{
+				styleInfo.eh(Spire.CompoundFile.Doc.ClipboardData.b("", 3));
+			}
+			string name = styleInfo.ei();
+			if (!nameCounts.ContainsKey(styleInfo.ei()))
+			{
+				nameCounts.Add(styleInfo.ei(), 0);
+			}
+			else
+			{
+				string key = styleInfo.ei();
+				name = styleInfo.ei() + Convert.ToChar(13).ToString() + nameCounts[styleInfo.ei()].ToString();
+				nameCounts[key] = nameCounts[key] + 1;
+			}
+			styleSheet.GetNamesByIndex().Add(i, name);
+			if (styleInfo.eg())
+			{
+				DocCharacterStyle characterStyle = (DocCharacterStyle)this.mzz.awj(WelriTec.Documents.StyleType.CharacterStyle, name);
+				characterStyle.StyleDocId = styleInfo.ef();
+				characterStyle.IsPrimaryStyle = styleInfo.eo();
+				characterStyle.IsSemiHidden = styleInfo.em();
+				characterStyle.UnhideWhenUsed = styleInfo.ep();
+				characterStyle.TypeCode = styleInfo.ed();
+				if (styleInfo.ed() == WelriTec.Core.Biff_Records.WordStyleType.TableStyle && styleInfo.eb() != null)
+				{
+					WelriTec.Documents.Style tableStyle = characterStyle;
+					tableStyle.TableStyleData = new byte[styleInfo.eb().Length];
+					Buffer.BlockCopy(styleInfo.eb(), 0, tableStyle.TableStyleData, 0, styleInfo.eb().Length);
+				}
+				CharacterSprmHelper.ApplyStylePropertiesWithFlag(styleInfo.ej(), characterStyle.CharacterFormat, true);
+				this.nae(characterStyle.CharacterFormat);
+			}
+			else
+			{
+				WelriTec.Interface.IStyle style = this.mzz.awj(WelriTec.Documents.StyleType.ParagraphStyle, name);
+				WelriTec.Documents.ParagraphStyle paragraphStyle = style as WelriTec.Documents.ParagraphStyle;
+				paragraphStyle.StyleDocId = styleInfo.ef();
+				paragraphStyle.IsPrimaryStyle = styleInfo.eo();
+				paragraphStyle.IsSemiHidden = styleInfo.em();
+				paragraphStyle.UnhideWhenUsed = styleInfo.ep();
+				(style as WelriTec.Documents.Style).TypeCode = styleInfo.ed();
+				if (styleInfo.ed() == WelriTec.Core.Biff_Records.WordStyleType.TableStyle && styleInfo.eb() != null)
+				{
+					WelriTec.Documents.Style tableStyle = style as WelriTec.Documents.Style;
+					tableStyle.TableStyleData = new byte[styleInfo.eb().Length];
+					Buffer.BlockCopy(styleInfo.eb(), 0, tableStyle.TableStyleData, 0, styleInfo.eb().Length);
+				}
+				BorderConverter.uny(styleInfo.ek(), paragraphStyle.ParagraphFormat);
+				CharacterSprmHelper.ApplyStyleProperties(styleInfo.ej(), paragraphStyle.CharacterFormat);
+				this.nae(paragraphStyle.CharacterFormat);
+				int baseIndex = styleInfo.ee();
+				if (baseIndex != 4095)
+				{
+					ListOverrideHandle baseInfo = styleSheet.GetStyle(baseIndex);
+					WelriTec.Interface.IStyle baseStyle = this.mzz.Styles.FindByName(baseInfo.ei(), WelriTec.Documents.StyleType.ParagraphStyle);
+					if (!string.IsNullOrEmpty(baseInfo.ei()) && baseStyle != null)
+					{
+						paragraphStyle.ApplyBaseStyle(baseInfo.ei());
+					}
+				}
+				if (context.jts())
+				{
+					int listId = styleInfo.ek().mhn();
+					int levelNumber = styleInfo.ek().mhq();
+					ListStyleCopier.uoh(listId, levelNumber, paragraphStyle.ListFormat, (ContentChunk)context);
+					if (paragraphStyle.ListFormat.CurrentListLevel != null)
+					{
+						paragraphStyle.ListFormat.CurrentListLevel.ParaStyleName = paragraphStyle.StyleId.Replace(Convert.ToChar(13).ToString(), string.Empty);
+					}
+					else if (levelNumber > 0)
+					{
+						WelriTec.Documents.ListStyle listStyle = this.FindBaseListStyle(paragraphStyle);
+						if (listStyle != null && listStyle.Levels.Count > levelNumber)
+						{
+							listStyle.Levels[levelNumber].ParaStyleName = paragraphStyle.StyleId.Replace(Convert.ToChar(13).ToString(), string.Empty);
+							paragraphStyle.ListFormat.ListLevelNumber = levelNumber;
+						}
+					}
+				}
+			}
+		}
+		int count = this.mzz.Styles.Count;
+		for (int j = 0; j < count; j++)
+		{
+			WelriTec.Documents.Style style = this.mzz.Styles[j] as WelriTec.Documents.Style;
+			if (string.IsNullOrEmpty(style.Name))
+			{
+				continue;
+			}
+			int index = styleSheet.IndexOfStyle(style.Name, style.StyleType == WelriTec.Documents.StyleType.CharacterStyle);
+			int baseIndex = styleSheet.GetStyle(index).ee();
+			if (baseIndex != 4095)
+			{
+				ListOverrideHandle baseInfo = styleSheet.GetStyle(baseIndex);
+				if (baseInfo.ei() != null)
+				{
+					style.ApplyBaseStyle(baseInfo.ei());
+				}
+			}
+			else if (style.BaseStyle != null && style is WelriTec.Documents.ParagraphStyle)
+			{
+				style.brr();
+			}
+			int nextIndex = styleSheet.GetStyle(index).ec();
+			if (nextIndex != 4095)
+			{
+				ListOverrideHandle nextInfo = styleSheet.GetStyle(nextIndex);
+				if (nextInfo != null)
+				{
+					style.NextStyle = nextInfo.ei();
+				}
+			}
+			int linkIndex = styleSheet.GetStyle(index).en();
+			if (linkIndex != 4095 && linkIndex != 0)
+			{
+				ListOverrideHandle linkInfo = styleSheet.GetStyle(linkIndex);
+				if (linkInfo != null)
+				{
+					style.LinkStyle = linkInfo.ei();
+				}
+			}
+		}
+		this.mzz.Styles.FixedIndex13HasStyle = styleSheet.IsPrimary;
+		this.mzz.Styles.FixedIndex14HasStyle = styleSheet.IsCustom;
+		this.mzz.Styles.FixedIndex13StyleName = styleSheet.StyleId;
+		this.mzz.Styles.FixedIndex14StyleName = styleSheet.StyleName;
+	}
+
+	private WelriTec.Documents.ListStyle FindBaseListStyle(WelriTec.Documents.ParagraphStyle paragraphStyle)
+	{
+		WelriTec.Documents.ParagraphStyle baseStyle = paragraphStyle.BaseStyle;
+		while (baseStyle != null)
+		{
+			if (baseStyle.ListFormat.CurrentListStyle != null)
+			{
+				return baseStyle.ListFormat.CurrentListStyle;
+			}
+			baseStyle = baseStyle.BaseStyle;
+		}
+		return null;
+	}
+
+	private void WriteEscherData(DocumentContext context)
+	{
+		if (context.jtd() != null)
+		{
+			this.mzz.Escher = context.jtd();
+		}
+	}
+
+	private void ResetState()
+	{
+		this.mzz.azr();
+	}
+
+	private void WriteSubdocument(DocumentContext context, WelriTec.Core.WordSubdocument subdocument)
+	{
+		if (!this.HasSubdocument(context, subdocument))
+		{
+			return;
+		}
+		SubdocumentWriter writer = null;
+		switch (subdocument)
+		{
+			case WelriTec.Core.WordSubdocument.Footnote:
+			{
+				this.nbj = new FootnoteWriter();
+				writer = this.nbj;
+				break;
+			}
+			case WelriTec.Core.WordSubdocument.HeaderFooter:
+			{
+				this.nbm = new HeaderFooterWriter();
+				writer = this.nbm;
+				break;
+			}
+			case WelriTec.Core.WordSubdocument.Endnote:
+			{
+				this.nbk = new EndnoteWriter();
+				writer = this.nbk;
+				break;
+			}
+			case WelriTec.Core.WordSubdocument.Annotation:
+			{
+				this.nbi = new CommentWriter();
+				writer = this.nbi;
+				break;
+			}
+			case WelriTec.Core.WordSubdocument.TextBox:
+			{
+				this.nbl = new TextBoxWriter();
+				writer = this.nbl;
+				break;
+			}
+		}
+		if (writer != null)
+		{
+			writer.WriteWithDocument(context, this.mzz);
+		}
+	}
+
+	private void WriteSectionContent(DocumentContext context, WelriTec.Interface.ISection section)
+	{
+		if (context.__n4e07408562bedb8b60ce05c1() != WelriTec.Core.WordChunkType.DocumentEnd)
+		{
+			this.nae((ContentChunk)context, this.naa().ListFormat);
+			this.nae((ContentChunk)context, this.naa().BreakCharacterFormat);
+			this.nae((ContentChunk)context, (WelriTec.Interface.IParagraph)this.naa());
+			this.nae((WelriTec.Interface.IParagraph)this.naa(), (ContentChunk)context);
+		}
+		HeaderFooterPropagator.unz(context.__nf5ca38f748a1d6eaf726b8a4(), section as WelriTec.Section, true);
+		this.mzj = null;
+	}
+
+	private void WriteViewAndSettings(DocumentContext context)
+	{
+		this.WriteBuiltInProperties(context);
+		this.mzz.arx = context.__n4523540f1504cd17100c4835();
+		this.mzz.IsEncrypted = context.ptd();
+		if (context.pss() != null)
+		{
+			this.mzz.MacrosData = context.pss().GetBuffer();
+		}
+		if (context.pst() != null)
+		{
+			this.mzz.DigitalSignatures = context.pst();
+		}
+		if (context.psw() != null)
+		{
+			this.mzz.Variables.bkm(context.psw());
+		}
+		if (context.psu() != null)
+		{
+			this.mzz.MacroCommands = context.psu();
+		}
+		if (context.pte() != null)
+		{
+			this.mzz.AssociatedStrings = context.pte();
+		}
+		if (context.psx() != null)
+		{
+			this.mzz.ObjectPool = context.psx().GetBuffer();
+		}
+		if (context.psy() != null)
+		{
+			this.mzz.GrammarSpellingData = context.psy();
+		}
+		if (context.__n535fa30d7e25dd8a49f15367() != null)
+		{
+			if (context.__n535fa30d7e25dd8a49f15367().rcp() != WelriTec.ProtectionType.NoProtection)
+			{
+				this.mzz.ProtectionType = context.__n535fa30d7e25dd8a49f15367().rcp();
+			}
+			this.mzz.Sections[0].PageSetup.DifferentOddAndEvenPagesHeaderFooter = context.__n535fa30d7e25dd8a49f15367().rcq();
+		}
+		if (context.__n535fa30d7e25dd8a49f15367().rcr() != 1)
+		{
+			this.mzz.ViewSetup.DocumentViewType = (WelriTec.DocumentViewType)context.__n535fa30d7e25dd8a49f15367().rcr();
+		}
+		if (context.__n535fa30d7e25dd8a49f15367().rcu() != 0)
+		{
+			this.mzz.ViewSetup.ZoomType = (WelriTec.ZoomType)context.__n535fa30d7e25dd8a49f15367().rcu();
+		}
+		if (context.__n535fa30d7e25dd8a49f15367().rct() != 0 && context.__n535fa30d7e25dd8a49f15367().rct() != 100)
+		{
+			this.mzz.ViewSetup.ln((int)context.__n535fa30d7e25dd8a49f15367().rct());
+		}
+		this.mzz.StandardAsciiFont = context.psz();
+		this.mzz.StandardFarEastFont = context.pta();
+		this.mzz.StandardNonFarEastFont = context.ptb();
+		this.mzz.StandardBidiFont = context.ptc();
+		this.mzz.Properties.bad(context.jtl());
+	}
+
+	private void WriteBuiltInProperties(DocumentContext context)
+	{
+		this.mzz.arw.ParagraphCount = context.__n6f4b6612125fb3a0daecd279().ParagraphCount;
+		if (context.__n6f4b6612125fb3a0daecd279().ApplicationName != null)
+		{
+			this.mzz.arw.ApplicationName = context.__n6f4b6612125fb3a0daecd279().ApplicationName.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().Author != null)
+		{
+			this.mzz.arw.Author = context.__n6f4b6612125fb3a0daecd279().Author.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().LastAuthor != null)
+		{
+			this.mzz.arw.LastAuthor = context.__n6f4b6612125fb3a0daecd279().LastAuthor.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().Category != null)
+		{
+			this.mzz.arw.Category = context.__n6f4b6612125fb3a0daecd279().Category.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().Comments != null)
+		{
+			this.mzz.arw.Comments = context.__n6f4b6612125fb3a0daecd279().Comments.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().Keywords != null)
+		{
+			this.mzz.arw.Keywords = context.__n6f4b6612125fb3a0daecd279().Keywords.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().Title != null)
+		{
+			this.mzz.arw.Title = context.__n6f4b6612125fb3a0daecd279().Title.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().Subject != null)
+		{
+			this.mzz.arw.Subject = context.__n6f4b6612125fb3a0daecd279().Subject.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().Template != null)
+		{
+			this.mzz.arw.Template = context.__n6f4b6612125fb3a0daecd279().Template.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().Company != null)
+		{
+			this.mzz.arw.Company = context.__n6f4b6612125fb3a0daecd279().Company.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().Manager != null)
+		{
+			this.mzz.arw.Manager = context.__n6f4b6612125fb3a0daecd279().Manager.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().RevisionNumber != null)
+		{
+			this.mzz.arw.RevisionNumber = context.__n6f4b6612125fb3a0daecd279().RevisionNumber.ToString();
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().Thumbnail != null)
+		{
+			this.mzz.arw.Thumbnail = context.__n6f4b6612125fb3a0daecd279().Thumbnail;
+		}
+		this.mzz.arw.CharCount = context.__n6f4b6612125fb3a0daecd279().CharCount;
+		if (context.__n6f4b6612125fb3a0daecd279().CreateDate.CompareTo(new DateTime(1900, 12, 31)) > 0)
+		{
+			this.mzz.arw.CreateDate = context.__n6f4b6612125fb3a0daecd279().CreateDate;
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().LastPrinted.CompareTo(new DateTime(1900, 12, 31)) > 0)
+		{
+			this.mzz.arw.LastPrinted = context.__n6f4b6612125fb3a0daecd279().LastPrinted;
+		}
+		if (context.__n6f4b6612125fb3a0daecd279().LastSaveDate.CompareTo(new DateTime(1900, 12, 31)) > 0)
+		{
+			this.mzz.arw.LastSaveDate = context.__n6f4b6612125fb3a0daecd279().LastSaveDate;
+		}
+		this.mzz.arw.DocSecurity = context.__n6f4b6612125fb3a0daecd279().DocSecurity;
+		this.mzz.arw.TotalEditingTime = context.__n6f4b6612125fb3a0daecd279().TotalEditingTime;
+		this.mzz.arw.WordCount = context.__n6f4b6612125fb3a0daecd279().WordCount;
+		this.mzz.arw.BytesCount = context.__n6f4b6612125fb3a0daecd279().BytesCount;
+		this.mzz.arw.HiddenCount = context.__n6f4b6612125fb3a0daecd279().HiddenCount;
+		this.mzz.arw.LinesCount = context.__n6f4b6612125fb3a0daecd279().LinesCount;
+		this.mzz.arw.NoteCount = context.__n6f4b6612125fb3a0daecd279().NoteCount;
+		this.mzz.arw.PageCount = context.__n6f4b6612125fb3a0daecd279().PageCount;
+		this.mzz.arw.SlideCount = context.__n6f4b6612125fb3a0daecd279().SlideCount;
+	}
+
+	private void WriteDocumentOptions(DocumentContext context)
+	{
+		if (context.__n535fa30d7e25dd8a49f15367() != null)
+		{
+			this.mzz.DOP = context.__n535fa30d7e25dd8a49f15367();
+		}
+	}
+
+	private bool HasSubdocument(DocumentContext context, WelriTec.Core.WordSubdocument subdocument)
+	{
+		return context.jtf().HasSubdocument(subdocument);
+	}
+
+	protected override bool IsSectionEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+	{
+		return chunkType == WelriTec.Core.WordChunkType.SectionEnd || chunkType == WelriTec.Core.WordChunkType.DocumentEnd;
+	}
+
+	protected override void WriteComments(ContentChunk chunk)
+	{
+		if (this.nbi != null)
+		{
+			WelriTec.Fields.Comment comment = this.nbi.__n5feceb66ffc86f38d952786c();
+			if (comment != null)
+			{
+				if (comment.Format.TagBkmk == -1)
+				{
+					comment.Format.acl();
+				}
+				this.AddCommentMarks(comment);
+				this.naa().Items.Add(comment);
+			}
+		}
+	}
+
+	protected override void WriteFootnotes(ContentChunk chunk)
+	{
+		WelriTec.Fields.Footnote footnote = null;
+		DocumentContext context = chunk as DocumentContext;
+		bool flag = true;
+		string text = string.Empty;
+		while (context != null && flag)
+		{
+			footnote = null;
+			text = chunk.__nef2d127de37b942baad06145();
+			if (context.__n4523540f1504cd17100c4835())
+			{
+				footnote = this.nbj.__n5feceb66ffc86f38d952786c();
+			}
+			else if (context.__n4ec9599fc203d176a301536c())
+			{
+				footnote = this.nbk.__n5feceb66ffc86f38d952786c();
+			}
+			flag = this.ResolveFootnoteMarker(ref text, context, footnote);
+			if (footnote == null)
+			{
+				continue;
+			}
+			this.naa().Items.Add(footnote);
+			if (chunk.__n4e07408562bedb8b60ce05c1() != WelriTec.Core.WordChunkType.Footnote)
+			{
+				footnote.CustomMarker = text;
+				footnote.IsAutoNumbered = false;
+			}
+			if (chunk.__n4e07408562bedb8b60ce05c1() == WelriTec.Core.WordChunkType.Symbol)
+			{
+				ByteBlob symbol = chunk.__ne7f6c011776e8db7cd330b54().ego();
+				footnote.SymbolCode = symbol.mfp();
+				footnote.SymbolFontName = chunk.__n6b86b273ff34fce19d6b804e().GetNames()[(int)symbol.mfn()];
+			}
+			this.nae(chunk, footnote.MarkerCharacterFormat);
+			this.nae(chunk, (WelriTec.Interface.IParagraph)this.naa());
+			if (footnote.FootnoteType == WelriTec.FootnoteType.Endnote)
+			{
+				this.mzz.Endnotes.Add(footnote);
+			}
+			else
+			{
+				this.mzz.Footnotes.Add(footnote);
+			}
+		}
+	}
+
+	private bool ResolveFootnoteMarker(ref string marker, DocumentContext context, WelriTec.Fields.Footnote footnote)
+	{
+		string text = context.__nef2d127de37b942baad06145();
+		if (footnote == null)
+		{
+			return false;
+		}
+		if (footnote.TextBody.Paragraphs[0].Text.StartsWith(text))
+		{
+			return false;
+		}
+		marker = text[0].ToString();
+		for (int i = 1; i < text.Length; i++)
+		{
+			if (!footnote.TextBody.Paragraphs[0].Text.StartsWith(marker + text[i].ToString()))
+			{
+				break;
+			}
+			marker += text[i].ToString();
+		}
+		text = text.Replace(marker, string.Empty);
+		WelriTec.Documents.Paragraph paragraph = null;
+		if (context.__n4523540f1504cd17100c4835() && this.nbj.ncf < this.nbj.ncd.Count)
+		{
+			paragraph = this.nbj.ncd[this.nbj.ncf].TextBody.Paragraphs[0];
+		}
+		else if (context.__n4ec9599fc203d176a301536c() && this.nbk.ncf < this.nbk.ncd.Count)
+		{
+			paragraph = this.nbk.ncd[this.nbk.ncf].TextBody.Paragraphs[0];
+		}
+		if (paragraph != null && paragraph.Text.StartsWith(text))
+		{
+			((ContentChunk)context).__n5feceb66ffc86f38d952786c(text);
+			return true;
+		}
+		marker = context.__nef2d127de37b942baad06145();
+		return false;
+	}
+
+	protected override void SkipChunk(ContentChunk chunk)
+	{
+	}
+
+	protected override void WriteTextBox(ContentChunk chunk, ShapeProperties2 properties)
+	{
+		bool flag = chunk.jtf().GetFib().onf() > 193;
+		WelriTec.Fields.TextBox textBox = this.nbl.__n5feceb66ffc86f38d952786c(properties, flag);
+		if (textBox != null)
+		{
+			textBox.Format.OrderIndex = this.nae(this.mzz.Escher.mew(), properties.hoj());
+			CharacterSprmHelper.ApplyFromPropertyContainer((PropertyContainer)chunk, textBox.CharacterFormat);
+			this.naa().Items.Add(textBox);
+		}
+	}
+
+	protected override void WritePictureBody(PartBase part, WelriTec.Fields.DocPicture picture)
+	{
+		if (this.nbl == null)
+		{
+			return;
+		}
+		WelriTec.Fields.TextBox textBox = this.nbl.__n5feceb66ffc86f38d952786c(part.ParentPart.hoj());
+		if (textBox != null)
+		{
+			picture.EmbedBody = textBox.Body;
+		}
+	}
+
+	protected override void WriteShape(int shapeIndex, ShapeItem shape)
+	{
+		if (this.nbl != null)
+		{
+			WelriTec.Fields.TextBox textBox = null;
+			if (shape.GetFormat().hoj() > 0)
+			{
+				textBox = this.nbl.__n5feceb66ffc86f38d952786c(shape.GetFormat(), false);
+			}
+			else
+			{
+				textBox = this.nbl.FetchTextBox(shapeIndex, shape);
+			}
+			if (textBox != null)
+			{
+				shape.SetIsFixed(false);
+				textBox.CharacterFormat.ApplyBase(shape.GetCharFormat());
+				shape.GetTextBoxes().Add(textBox);
+			}
+		}
+	}
+
+	protected override void WriteParagraph(ContentChunk chunk, WelriTec.Documents.Paragraph paragraph)
+	{
+		if (!(chunk is DocumentContext) || this.nbi == null || paragraph == null)
+		{
+			return;
+		}
+		if (paragraph.Items.Count == 0)
+		{
+			return;
+		}
+		if (this.nbi.Comments() == null || this.nbi.Comments().Count == 0)
+		{
+			return;
+		}
+		WelriTec.Fields.Comment comment = this.nbi.CurrentComment();
+		if (comment == null)
+		{
+			return;
+		}
+		if (chunk.jtp() >= comment.Format.StartTextPos && chunk.jtq() <= comment.Format.Position)
+		{
+			comment.Items.Add(paragraph.LastItem);
+			return;
+		}
+		if (!(paragraph.LastItem is WelriTec.Fields.TextRange))
+		{
+			return;
+		}
+		if (comment.Format.StartTextPos > chunk.jtq())
+		{
+			return;
+		}
+		if (chunk.jtp() < comment.Format.StartTextPos && chunk.jtq() <= comment.Format.Position)
+		{
+			this.AppendTextRange(paragraph, chunk.jtp(), comment.Format.StartTextPos);
+			comment.Items.Add(paragraph.LastItem);
+			return;
+		}
+		if (chunk.jtp() > comment.Format.StartTextPos && chunk.jtq() > comment.Format.Position && chunk.jtp() < comment.Format.Position)
+		{
+			this.AppendTextRange(paragraph, chunk.jtp(), comment.Format.Position);
+			comment.Items.Add(paragraph.LastItem.PreviousSibling as WelriTec.Fields.ParagraphBase);
+			return;
+		}
+		if (chunk.jtp() < comment.Format.StartTextPos && chunk.jtq() > comment.Format.Position)
+		{
+			this.AppendTextRange(paragraph, chunk.jtp(), comment.Format.StartTextPos);
+			this.AppendTextRange(paragraph, chunk.jtp(), comment.Format.Position);
+			comment.Items.Add(paragraph.LastItem.PreviousSibling as WelriTec.Fields.ParagraphBase);
+		}
+	}
+
+	private void AppendTextRange(WelriTec.Documents.Paragraph paragraph, int start, int end)
+	{
+		if (end > start)
+		{
+			WelriTec.Fields.TextRange textRange = paragraph.LastItem as WelriTec.Fields.TextRange;
+			string text = textRange.Text;
+			int num = end - start;
+			textRange.Text = text.Substring(0, num);
+			if (num <= text.Length)
+			{
+				string value = text.Substring(num, text.Length - num);
+				WelriTec.Interface.ITextRange textRange2 = paragraph.AppendText(value);
+				textRange2.ApplyCharacterFormat(textRange.CharacterFormat);
+			}
+		}
+	}
+
+	private void AddCommentMarks(WelriTec.Fields.Comment comment)
+	{
+		if (comment.Items.Count == 0)
+		{
+			return;
+		}
+		WelriTec.Documents.CommentMark value = new WelriTec.Documents.CommentMark(this.mzz, comment.Format.TagBkmk);
+		WelriTec.Documents.CommentMark commentMark = new WelriTec.Documents.CommentMark(this.mzz, comment.Format.TagBkmk, WelriTec.Documents.CommentMarkType.CommentEnd);
+		WelriTec.Fields.ParagraphBase paragraphBase = comment.Items[0];
+		if (paragraphBase.PreviousSibling != null)
+		{
+			int index = paragraphBase.adh();
+			paragraphBase.OwnerParagraph.Items.Insert(index, value);
+		}
+		else
+		{
+			paragraphBase.OwnerParagraph.Items.Insert(0, value);
+		}
+		WelriTec.Fields.ParagraphBase paragraphBase2 = comment.Items[comment.Items.Count - 1];
+		if (paragraphBase2.NextSibling != null)
+		{
+			int index2 = paragraphBase2.adh();
+			paragraphBase2.OwnerParagraph.Items.Insert(index2 + 1, commentMark);
+		}
+		else
+		{
+			paragraphBase2.OwnerParagraph.Items.Add(commentMark);
+		}
+	}
+
+	private void WriteListPictureBullets()
+	{
+		foreach (WelriTec.Documents.ListStyle listStyle in this.mzz.ListStyles)
+		{
+			int i = 0;
+			int count = listStyle.Levels.Count;
+			while (i < count)
+			{
+				WelriTec.Documents.ListLevel listLevel = listStyle.Levels[i];
+				int picIndex = listLevel.PicIndex;
+				if (picIndex >= 0 && picIndex != int.MaxValue)
+				{
+					if (picIndex > this.nad().Count - 1)
+					{
+						WelriTec.Fields.DocPicture docPicture = new WelriTec.Fields.DocPicture(this.mzz);
+						Bitmap image = new Bitmap(3, 3);
+						docPicture.LoadImage(image);
+						listLevel.PicBullet = docPicture;
+						listLevel.IsEmptyPicture = true;
+					}
+					else
+					{
+						WelriTec.Fields.DocPicture picBullet = this.nad()[picIndex];
+						listLevel.PicBullet = picBullet;
+					}
+				}
+				i++;
+			}
+		}
+	}
+
+	private void WriteWatermark(WelriTec.Section section)
+	{
+		if (section.Document.Watermark.Type == WelriTec.Documents.WatermarkType.NoWatermark)
+		{
+			return;
+		}
+		if (section.HeadersFooters.OddHeader.WriteWatermark)
+		{
+			return;
+		}
+		if (section.HeadersFooters.FirstPageHeader.WriteWatermark)
+		{
+			return;
+		}
+		section.Document.awj(WelriTec.Documents.WatermarkType.NoWatermark);
+	}
+
+	internal abstract class SubdocumentWriter : DocumentWriterBase
+	{
+		internal abstract void WriteBody(DocumentContext context);
+
+		internal void WriteWithDocument(DocumentContext context, WelriTec.Document document)
+		{
+			this.nae(document);
+			this.WriteBody(context);
+			context.__ne629fa6598d732768f7c726b();
+		}
+	}
+}

@@ -1,0 +1,355 @@
+using System;
+using System.Collections.Generic;
+
+internal partial class TableLayoutEngine : LayoutBase
+{
+    private void ComputeCellWidths(WelriTec.Table table, LayoutStateScope scope, float availableWidth)
+    {
+        if (table == null)
+            throw new System.NullReferenceException(Spire.CompoundFile.Doc.ClipboardData.b("", 5));
+
+        if (scope == null)
+            throw new System.NullReferenceException(Spire.CompoundFile.Doc.ClipboardData.b("", 5));
+
+        int rowCount = table.Rows.Count;
+
+        for (int rowIndex = 0; rowIndex < rowCount; rowIndex++)
+        {
+            CellCollection cells = new CellCollection(scope);
+
+            WelriTec.TableRow row = table.Rows[rowIndex];
+
+            if (row.RowFormat.GridBefore > 0)
+                cells.SetLeftIndent(new int?(row.RowFormat.GridBefore));
+
+            if (row.RowFormat.GridAfter > 0)
+                cells.SetRightIndent(new int?(row.RowFormat.GridAfter));
+
+            WelriTec.Formatting.Paddings rowPaddings = row.RowFormat.Paddings;
+
+            short gridColumn = 0;
+
+            float spacing = table.TableFormat.CellSpacing;
+
+            if (row.RowFormat != null && row.RowFormat.CellSpacing != -1f)
+                spacing = row.RowFormat.CellSpacing;
+
+            spacing = spacing > 0f ? spacing : 0f;
+
+            int cellCount = row.Cells.Count;
+
+            for (int cellIndex = 0; cellIndex < cellCount; cellIndex++)
+            {
+                WelriTec.TableCell cell = row.Cells[cellIndex];
+                float paddingWidth = 0f;
+
+                if (!cell.CellFormat.SamePaddingsAsTable)
+                {
+                    paddingWidth = cell.CellFormat.Paddings.PaddingWidth;
+                }
+                else if (!rowPaddings.IsEmpty)
+                {
+                    paddingWidth = rowPaddings.PaddingWidth;
+                }
+                else if (!table.TableFormat.Paddings.IsEmpty)
+                {
+                    paddingWidth = table.TableFormat.Paddings.PaddingWidth;
+                }
+                else if (rowPaddings.IsDefault && table.TableFormat.Paddings.IsDefault)
+                {
+                    paddingWidth = 10.8f;
+                }
+
+                paddingWidth += spacing * 2f;
+
+                if (cellIndex == 0 && (row.RowFormat.GridBeforeWidth.bii() || row.RowFormat.GridBefore > 0))
+                {
+                    Cell gridBeforeCell = new Cell(cells);
+
+                    gridBeforeCell.qhb((int)gridColumn);
+                    gridBeforeCell.qhd(row.RowFormat.GridBefore);
+
+                    if (row.RowFormat.GridBeforeWidth.bii())
+                    {
+                        gridBeforeCell.qhd(row.RowFormat.GridBeforeWidth.bij());
+
+                        if (row.RowFormat.GridBeforeWidth.bij() == WelriTec.FtsWidth.Point)
+                            gridBeforeCell.qgx(row.RowFormat.GridBeforeWidth.bik());
+                    }
+                    else if (row.RowFormat.GridBefore > 0)
+                    {
+                        gridBeforeCell.qhd(WelriTec.FtsWidth.Point);
+                    }
+
+                    cells.AddMergedCell(gridColumn, gridBeforeCell, -1);
+
+                    int gridBeforeIndex = gridColumn;
+                    gridColumn++;
+
+                    for (int fillIndex = 1; fillIndex < row.RowFormat.GridBefore; fillIndex++)
+                    {
+                        Cell fillCell = new Cell(cells);
+
+                        fillCell.qhb(WelriTec.Documents.CellMerge.Continue);
+                        fillCell.qhb((int)gridColumn);
+
+                        cells.AddMergedCell(gridColumn, fillCell, gridBeforeIndex);
+                        gridColumn++;
+                    }
+                }
+
+                Cell layoutCell = new Cell(cells);
+
+                if (cell.WidthType == WelriTec.FtsWidth.Percentage)
+                {
+                    float tableWidth = availableWidth;
+
+                    if (table.PreferredTableWidth.bij() == WelriTec.FtsWidth.Percentage)
+                        tableWidth = table.bhp();
+
+                    layoutCell.qgx(tableWidth * cell.Scaling / 100f);
+                    cell.LayoutWidth = layoutCell.qgw();
+                }
+                else if (cell.WidthType != WelriTec.FtsWidth.None && cell.WidthType != WelriTec.FtsWidth.Auto)
+                {
+                    layoutCell.qgx(cell.LayoutWidth);
+                }
+                else if (table.TableFormat.LayoutType != WelriTec.Documents.LayoutType.Fixed)
+                {
+                    layoutCell.qgx(0f);
+                }
+                else
+                {
+                    int tableRowIndex = row.adw();
+                    int tableCellIndex = cell.GetCellIndex();
+
+                    layoutCell.qgx(GetSpannedCellWidth(table, tableRowIndex, tableCellIndex));
+                }
+
+                layoutCell.qgz(layoutCell.qgw());
+                layoutCell.qhb(cell.CellFormat.HorizontalMerge);
+                layoutCell.qhd(cell.CellFormat.VerticalMerge);
+                layoutCell.qhd((int)cell.GridSpan);
+                layoutCell.qhd(cell.WidthType);
+                layoutCell.qha(paddingWidth);
+                layoutCell.qhd(spacing);
+                layoutCell.qhb(cell.Tables.Count > 0);
+                layoutCell.qhb((int)gridColumn);
+
+                if (cell.Scaling != 100f || cell.WidthType == WelriTec.FtsWidth.Percentage)
+                    layoutCell.qhe(cell.Scaling / 100f);
+
+                WelriTec.Documents.TextDirection textDirection = cell.CellFormat.TextDirection;
+                bool isHorizontalText = textDirection == WelriTec.Documents.TextDirection.TopToBottom
+                    || textDirection == WelriTec.Documents.TextDirection.TopToBottomRotated;
+
+                if (cell.Items.Count > 0)
+                {
+                    float minWidth = 0f;
+                    float maxLineWidth = 0f;
+                    float totalWidth = 0f;
+                    float maxWordWidth = 0f;
+
+                    foreach (WelriTec.BodyRegion bodyItem in cell.Items)
+                    {
+                        if (bodyItem is WelriTec.Documents.Paragraph)
+                        {
+                            WelriTec.Documents.Paragraph paragraph = bodyItem as WelriTec.Documents.Paragraph;
+
+                            if (paragraph.Items.Count > 0)
+                            {
+                                WelriTec.Fields.TextRange firstRange = paragraph.cak();
+
+                                if (firstRange != null)
+                                {
+                                    if (isHorizontalText)
+                                        minWidth = ((LayoutItem)firstRange).__nd4735e3a265e16eee03f5971(eiq()).Width;
+                                }
+                                else if (paragraph.WidgetCollection[0] is WelriTec.Fields.DocPicture)
+                                {
+                                    WelriTec.Fields.DocPicture picture = paragraph.WidgetCollection[0] as WelriTec.Fields.DocPicture;
+
+                                    if (picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText
+                                        && picture.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind)
+                                    {
+                                        minWidth = eiq().rqn(picture).Width;
+                                    }
+                                }
+                                else if (paragraph.WidgetCollection[0] is ContentWrapper)
+                                {
+                                    ContentWrapper wrapper = paragraph.WidgetCollection[0] as ContentWrapper;
+
+                                    if (wrapper.umy() != null
+                                        && wrapper.umy().TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText
+                                        && wrapper.umy().TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind)
+                                    {
+                                        minWidth = eiq().rqn(wrapper.umy()).Width;
+                                    }
+                                    else if (wrapper.umz() != null
+                                        && wrapper.umz().erk() != WelriTec.Documents.TextWrappingStyle.Behind
+                                        && wrapper.umz().erk() != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
+                                    {
+                                        minWidth = eiq().rqj(wrapper.umz() as ShapeGroup2).Width;
+                                    }
+                                }
+                                else if (paragraph.WidgetCollection[0] is ShapeGroup2)
+                                {
+                                    ShapeGroup2 shape = paragraph.WidgetCollection[0] as ShapeGroup2;
+
+                                    if (shape.erk() != WelriTec.Documents.TextWrappingStyle.Behind
+                                        && shape.erk() != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
+                                    {
+                                        minWidth = eiq().rqj(shape).Width;
+                                    }
+                                }
+                                else if (paragraph.WidgetCollection[0] is LayoutItem)
+                                {
+                                    minWidth = (paragraph.WidgetCollection[0] as LayoutItem).__nd4735e3a265e16eee03f5971(eiq()).Width;
+                                }
+
+                                float contentWidth = 0f;
+                                float unusedWidth = 0f;
+
+                                List<List<WelriTec.DocumentObject>> lines = paragraph.bzu(eiq(), out unusedWidth);
+
+                                foreach (List<WelriTec.DocumentObject> line in lines)
+                                {
+                                    float lineWidth = 0f;
+
+                                    foreach (WelriTec.DocumentObject lineItem in line)
+                                    {
+                                        if (lineItem is WelriTec.Fields.TextRange)
+                                        {
+                                            lineWidth += (lineItem as LayoutItem).__nd4735e3a265e16eee03f5971(eiq()).Width;
+                                            maxWordWidth = System.Math.Max(maxWordWidth, eiq().rqj(lineItem as WelriTec.Fields.TextRange, Spire.CompoundFile.Doc.ClipboardData.b("", 5)).Width);
+                                        }
+                                        else if (lineItem is WelriTec.Fields.DocPicture)
+                                        {
+                                            lineWidth = eiq().rqn(lineItem as WelriTec.Fields.DocPicture).Width;
+                                        }
+                                        else if (lineItem is WelriTec.Fields.TextBox)
+                                        {
+                                            lineWidth = (lineItem as WelriTec.Fields.TextBox).Format.Width;
+                                        }
+                                        else if (lineItem is ShapeGroup2)
+                                        {
+                                            lineWidth = eiq().rqj(lineItem as ShapeGroup2).Width;
+                                        }
+                                    }
+
+                                    if (isHorizontalText)
+                                    {
+                                        maxLineWidth = System.Math.Max(maxLineWidth, lineWidth);
+                                        contentWidth += lineWidth;
+                                    }
+                                }
+
+                                if (lines != null && lines.Count > 0)
+                                    lines.Clear();
+
+                                if (contentWidth == 0f)
+                                    contentWidth = minWidth;
+
+                                if (maxLineWidth == 0f)
+                                    maxLineWidth = minWidth;
+
+                                totalWidth = System.Math.Max(totalWidth, contentWidth);
+                            }
+                        }
+                        else if (bodyItem is WelriTec.Table)
+                        {
+                            WelriTec.Table nestedTable = bodyItem as WelriTec.Table;
+
+                            nestedTable.bhn();
+
+                            float nestedWidth = cell.LayoutWidth;
+
+                            if (cell.CellFormat.HorizontalMerge == WelriTec.Documents.CellMerge.Start)
+                            {
+                                WelriTec.TableCell nextCell = cell.NextSibling as WelriTec.TableCell;
+
+                                while (nextCell != null && nextCell.CellFormat.HorizontalMerge == WelriTec.Documents.CellMerge.Continue)
+                                {
+                                    nestedWidth += nextCell.LayoutWidth;
+                                    nextCell = nextCell.NextSibling as WelriTec.TableCell;
+                                }
+                            }
+
+                            if (nestedWidth <= 0f)
+                                nestedWidth = availableWidth;
+
+                            float nestedTableWidth = EnsureTableWidth(nestedTable, nestedWidth);
+
+                            minWidth = System.Math.Max(minWidth, nestedTableWidth);
+                            maxLineWidth = System.Math.Max(maxLineWidth, nestedTableWidth);
+                            totalWidth = System.Math.Max(totalWidth, nestedTableWidth);
+                        }
+
+                        layoutCell.qhb(System.Math.Max(layoutCell.qha(), (float)System.Math.Round(minWidth, 2) + paddingWidth));
+                        layoutCell.qhj(System.Math.Max(layoutCell.qhi(), (float)System.Math.Round(maxLineWidth) + paddingWidth));
+                        layoutCell.qhm(System.Math.Max(layoutCell.qhp(), (float)System.Math.Round(totalWidth, 2)));
+                        layoutCell.qhc(System.Math.Max(layoutCell.qhr(), (float)System.Math.Round(maxWordWidth, 2)));
+                    }
+                }
+
+                if (cell.GridSpan > 1)
+                    layoutCell.qhb(WelriTec.Documents.CellMerge.Start);
+
+                cells.AddCell(gridColumn, layoutCell);
+
+                int spanStart = gridColumn;
+                gridColumn++;
+
+                for (int spanIndex = 1; spanIndex < cell.GridSpan; spanIndex++)
+                {
+                    Cell spanCell = new Cell(cells);
+
+                    spanCell.qhb(WelriTec.Documents.CellMerge.Continue);
+                    spanCell.qhb((int)gridColumn);
+
+                    cells.AddMergedCell(gridColumn, spanCell, spanStart);
+                    gridColumn++;
+                }
+
+                if (cellIndex + 1 == cellCount && (row.RowFormat.GridAfterWidth.bii() || row.RowFormat.GridAfter > 0))
+                {
+                    Cell gridAfterCell = new Cell(cells);
+
+                    gridAfterCell.qhd(row.RowFormat.GridAfter);
+                    gridAfterCell.qhb((int)gridColumn);
+
+                    if (row.RowFormat.GridAfterWidth.bii())
+                    {
+                        gridAfterCell.qhd(row.RowFormat.GridAfterWidth.bij());
+
+                        if (row.RowFormat.GridAfterWidth.bij() == WelriTec.FtsWidth.Point)
+                            gridAfterCell.qgx(row.RowFormat.GridAfterWidth.bik());
+                    }
+                    else if (row.RowFormat.GridAfter > 0)
+                    {
+                        gridAfterCell.qhd(WelriTec.FtsWidth.Point);
+                    }
+
+                    cells.AddMergedCell(gridColumn, gridAfterCell, -1);
+
+                    int gridAfterIndex = gridColumn;
+                    gridColumn++;
+
+                    for (int fillIndex = 1; fillIndex < row.RowFormat.GridAfter; fillIndex++)
+                    {
+                        Cell fillCell = new Cell(cells);
+
+                        fillCell.qhb(WelriTec.Documents.CellMerge.Continue);
+                        fillCell.qhb((int)gridColumn);
+
+                        cells.AddMergedCell(gridColumn, fillCell, gridAfterIndex);
+                        gridColumn++;
+                    }
+                }
+            }
+
+            if (cells.GetCount() > 0)
+                scope.qdw(rowIndex, cells);
+        }
+    }
+}

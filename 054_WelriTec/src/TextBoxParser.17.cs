@@ -1,0 +1,365 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using System.IO;
+using WelriTec;
+using WelriTec.Fields;
+using WelriTec.Collections;
+using WelriTec.Documents;
+using WelriTec.Interface;
+
+internal partial class TextBoxParser : IDisposable
+{
+	private RevisionType GetContentKind(string tagName)
+	{
+		switch (tagName)
+		{
+			case "footnote":
+				{
+					return RevisionType.Insertion;
+				}
+
+			case "endnote":
+				return RevisionType.Deletion;
+
+			case "tc":
+				return RevisionType.FormatChange;
+
+			case "hlinkClick":
+				return RevisionType.StyleDefinitionChange;
+
+			case "m:oMath":
+				return RevisionType.MoveFrom;
+
+			case "m:oMathPara":
+				return RevisionType.None;
+
+			default:
+				break;
+		}
+		return RevisionType.None;
+	}
+
+	private void ReadParagraphBody(XmlReader node, RubyText ruby, ParagraphItemCollection ownerBase)
+	{
+		if (node.IsEmptyElement)
+		{
+			return;
+		}
+		string endTagName = node.LocalName;
+		node.Read();
+		SkipWhitespace(node);
+		while (node.LocalName != endTagName)
+		{
+			if (node.LocalName == "")
+			{
+				ReadParagraphContent(node, ownerBase, true, false, ruby);
+			}
+			node.Read();
+		}
+	}
+
+	private void ReadParagraphItems(XmlReader node, RubyText ruby, ParagraphItemCollection ownerBase)
+	{
+		if (node.IsEmptyElement)
+		{
+			return;
+		}
+		string endTagName = node.LocalName;
+		node.Read();
+		SkipWhitespace(node);
+		while (node.LocalName != endTagName)
+		{
+			if (node.LocalName == "")
+			{
+				ReadParagraphContent(node, ownerBase, false, true, ruby);
+			}
+			node.Read();
+		}
+	}
+
+	private void ProcessFieldInstruction(XmlReader node, ParagraphItemCollection OwnerBase)
+	{
+		string fieldText = node.ReadString();
+		if (fieldText == null || fieldText == string.Empty)
+		{
+			return;
+		}
+
+		Field newField = CreateField(fieldText);
+		if (fieldBegun || CurrentField() == null || (IsFormField() && newField == CurrentField()))
+		{
+			if (newField.Type == FieldType.FieldMergeField)
+			{
+				fieldCodeBuilder.Remove(0, fieldCodeBuilder.Length);
+				if (characterFormat != null)
+				{
+					newField.ApplyCharacterFormat(characterFormat);
+				}
+				newField.IsLocked = isEscaped;
+				isEscaped = false;
+				AppendParagraphItem(newField, OwnerBase);
+				FieldStack().Push(newField);
+				return;
+			}
+
+			newField.Code = fieldText;
+			FormField lastFormField = OwnerBase.LastItem as FormField;
+			if (lastFormField != null && lastFormField.Type == newField.Type && lastFormField.Code != newField.Code)
+			{
+				lastFormField.Code = lastFormField.Code + newField.Code;
+				return;
+			}
+
+			fieldCodeBuilder.Remove(0, fieldCodeBuilder.Length);
+			if (characterFormat != null)
+			{
+				newField.ApplyCharacterFormat(characterFormat);
+			}
+			newField.IsLocked = isEscaped;
+			isEscaped = false;
+			AppendParagraphItem(newField, OwnerBase);
+			ApplyRevisionMarks(newField);
+			if (!(newField is FormField))
+			{
+				FieldStack().Push(newField);
+			}
+			return;
+		}
+
+		ParagraphBase lastItem = OwnerBase.LastItem as ParagraphBase;
+		IDocumentObject bookmarkEnds = SkipBookmarks(CurrentField().NextSibling);
+		int fieldIndex = -1;
+		if (CurrentField() != null && bookmarkEnds == null)
+		{
+			lastItem = CurrentField();
+			if (CurrentField().NextSibling == null)
+			{
+				fieldIndex = OwnerBase.IndexOf(CurrentField());
+			}
+			else
+			{
+				fieldIndex = OwnerBase.IndexOf(OwnerBase.LastItem);
+			}
+		}
+
+		if ((currentFieldCharType == FieldCharType.Seperate || currentFieldCharType == FieldCharType.SimpleField)
+			&& lastItem is MergeField)
+		{
+			Field mergeField = CurrentField();
+			mergeField.Text = mergeField.Text + fieldText;
+			if (characterFormat != null)
+			{
+				CurrentField().ApplyCharacterFormat(characterFormat);
+			}
+			return;
+		}
+
+		if (CurrentField() != null
+			&& ((fieldIndex >= 0 && fieldIndex == OwnerBase.Count - 1) || IsFormField())
+			&& currentFieldCharType != FieldCharType.Seperate
+			&& ((characterFormat != null && CurrentField().CharacterFormat.IsEqualTo(characterFormat))
+				|| string.IsNullOrEmpty(CurrentField().Code)
+				|| CurrentField().Type == FieldType.FieldMergeField
+				|| CurrentField().Type == FieldType.FieldTOC))
+		{
+			Field currentField = CurrentField();
+			currentField.Code = currentField.Code + fieldText;
+			if (CurrentField().Type != FieldType.FieldUnknown)
+			{
+				if (IsFormField())
+				{
+					OwnerBase.Add(CurrentField());
+				}
+				return;
+			}
+
+			Field replacedField = FieldStack().Pop();
+			OwnerBase.Remove(replacedField);
+			replacedField = CreateField(replacedField.Code);
+			if (characterFormat != null)
+			{
+				replacedField.ApplyCharacterFormat(characterFormat);
+			}
+			replacedField.IsLocked = isEscaped;
+			isEscaped = false;
+			OwnerBase.Add(replacedField);
+			if (CurrentField() != replacedField)
+			{
+				FieldStack().Push(replacedField);
+			}
+			return;
+		}
+
+		if (CurrentField() != null && currentFieldCharType != FieldCharType.Seperate)
+		{
+			Field previousField = CurrentField();
+			string fieldCode = previousField.GetFieldCode() + fieldText;
+			if (CurrentField().Type == FieldType.FieldUnknown)
+			{
+				Field replacedField = FieldStack().Pop();
+				int insertIndex = replacedField.GetIndexInOwner();
+				ParagraphItemCollection ownerItems = replacedField.OwnerParagraph.Items;
+				ownerItems.Remove(replacedField);
+				replacedField = CreateField(fieldCode);
+				replacedField.Code = previousField.Code;
+				replacedField.CharacterFormat = previousField.CharacterFormat;
+				replacedField.IsLocked = isEscaped;
+				isEscaped = false;
+				ownerItems.Insert(insertIndex, replacedField);
+				if (CurrentField() != replacedField)
+				{
+					FieldStack().Push(replacedField);
+				}
+			}
+		}
+
+		if (CurrentField().Type == FieldType.FieldMergeField)
+		{
+			CurrentField().Code += fieldText;
+			int startIndex = CurrentField().GetIndexInOwner();
+			if (OwnerBase.Count > startIndex + 1)
+			{
+				OwnerBase.RemoveAt(startIndex + 1);
+			}
+			return;
+		}
+
+		TextRange textRange = new TextRange(document);
+		if (characterFormat != null)
+		{
+			textRange.ApplyCharacterFormat(characterFormat);
+		}
+		textRange.Text = fieldText;
+		AppendParagraphItem(textRange, OwnerBase);
+	}
+
+	private IDocumentObject SkipBookmarks(IDocumentObject item)
+	{
+		while (item is BookmarkEnd || item is BookmarkStart)
+		{
+			item = item.NextSibling;
+		}
+		return item;
+	}
+
+	private void ProcessFieldElement(XmlReader node, ParagraphItemCollection OwnerBase)
+	{
+		string attrValue = node.GetAttribute("w:name", (namespaceUris[""]));
+		string lockValue = node.GetAttribute("w:name", (namespaceUris[""]));
+
+		if (attrValue == "" && lockValue != null)
+		{
+			isEscaped = IsKnownTableElement(lockValue);
+		}
+
+		if (attrValue == null)
+		{
+			return;
+		}
+
+		Stream content = CopyNodeToStream(node);
+		if (HasTocElement(content))
+		{
+			XmlReader contentReader = DocumentIoHelpers.CreateXmlReader(content);
+			ReadFieldElements(contentReader, OwnerBase);
+			return;
+		}
+
+		if (attrValue == "")
+		{
+			BeginField();
+		}
+		else if (attrValue == "separate")
+		{
+			ProcessTocField(OwnerBase);
+		}
+		else if (attrValue == "")
+		{
+			ProcessFieldItems(OwnerBase);
+		}
+	}
+
+	private bool HasTocElement(Stream stream)
+	{
+		XmlReader reader = DocumentIoHelpers.CreateXmlReader(stream);
+		while (reader.Read())
+		{
+			if (reader.LocalName == "")
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private void ProcessTocField(ParagraphItemCollection OwnerBase)
+	{
+		fieldBegun = false;
+		currentFieldCharType = FieldCharType.Seperate;
+		ParagraphBase tempF = OwnerBase.LastItem as ParagraphBase;
+		if (CurrentField() != null)
+		{
+			tempF = CurrentField();
+		}
+
+		if ((tempF is Field || tempF is TextRange) && !(tempF is MergeField))
+		{
+			bool isToc = tempF is Field && (tempF as Field).Type == FieldType.FieldTOC;
+			bool isText = tempF is TextRange;
+			string fieldCode = fieldCodeBuilder.ToString();
+
+			if (isToc)
+			{
+				if (tempF.Owner == null)
+				{
+					return;
+				}
+				Field paragraphB = tempF as Field;
+				paragraphB.ParseFieldCode(paragraphB.GetFieldCode());
+				TableOfContent toc = new TableOfContent(document, CurrentField().FormattingString);
+				document.TOC = toc;
+				toc.FormattingString = CurrentField().FormattingString;
+				OwnerBase.Remove(tempF);
+				AppendParagraphItem(toc, OwnerBase);
+				if (OwnerBase.OwnerBase is Paragraph)
+				{
+					(OwnerBase.OwnerBase as Paragraph).IsTOCPara = true;
+				}
+				else
+				{
+					(OwnerBase.OwnerBase as ParagraphBase).OwnerParagraph.IsTOCPara = true;
+				}
+				tempF = toc.TOCField;
+			}
+			else if (!isText)
+			{
+				Field field = tempF as Field;
+				if (field != null && field.FormattingString.Contains(fieldCode))
+				{
+					field.m_formattingString = field.m_formattingString + fieldCodeBuilder;
+				}
+			}
+
+			FieldMark separator = new FieldMark(document, FieldMarkType.FieldSeparator);
+			AddParagraphItem(separator, OwnerBase);
+			if (tempF is Field)
+			{
+				(tempF as Field).Separator = separator;
+			}
+			return;
+		}
+
+		if (tempF is MergeField && fieldCodeBuilder.Length > 0)
+		{
+			MergeField tempMergeField = tempF as MergeField;
+			string mergeFieldName = tempMergeField.FieldName;
+			tempMergeField.ParseFieldCode(tempMergeField.Value + fieldCodeBuilder.ToString());
+			if (!string.IsNullOrEmpty(mergeFieldName))
+			{
+				tempMergeField.FieldName = mergeFieldName;
+			}
+			fieldCodeBuilder.Remove(0, fieldCodeBuilder.Length);
+		}
+	}
+}

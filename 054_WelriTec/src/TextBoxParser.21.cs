@@ -1,0 +1,261 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
+using WelriTec.Formatting;
+using RPA = WelriTec.Documents;
+using RPE = WelriTec.Fields;
+using System.Drawing;
+using System.Xml;
+using System.Text.RegularExpressions;
+using RPS = WelriTec.Fields.Shape;
+
+internal partial class TextBoxParser : IDisposable
+	{
+		internal DocumentPart LookupValue(string key)
+		{
+			bool useOwnPart = partName.StartsWith(BookmarkStart.b("스킻郭挱", 12)) || partName.StartsWith(BookmarkStart.b("슥킠郘挜牞冄䅢", 12));
+			string text = null;
+			if (useOwnPart)
+			{
+				Dictionary<string, DictionaryEntry> dictionary5 = LoadPartAttributes(partName);
+				DictionaryEntry dictionaryEntry5 = dictionary5[key];
+				text = (string)dictionaryEntry5.Value;
+			}
+			else if (partName.StartsWith(BookmarkStart.b("スキ郰挙牓再䅦", 12)))
+			{
+				Dictionary<string, DictionaryEntry> dictionary2 = LoadPartAttributes(BookmarkStart.b("スキ", 12));
+				DictionaryEntry dictionaryEntry2 = dictionary2[key];
+				text = (string)dictionaryEntry2.Value;
+			}
+			else if (partName.StartsWith(BookmarkStart.b("슥킠", 12)))
+			{
+				Dictionary<string, DictionaryEntry> dictionary3 = LoadPartAttributes(BookmarkStart.b("슰", 12));
+				DictionaryEntry dictionaryEntry3 = dictionary3[key];
+				text = (string)dictionaryEntry3.Value;
+			}
+			else if (partName.StartsWith(BookmarkStart.b("スキ", 12)))
+			{
+				Dictionary<string, DictionaryEntry> dictionary4 = LoadPartAttributes(BookmarkStart.b("슬", 12));
+				DictionaryEntry dictionaryEntry4 = dictionary4[key];
+				text = (string)dictionaryEntry4.Value;
+			}
+			else
+			{
+				text = EntryTable[key].Value.ToString();
+			}
+			if (text == null)
+			{
+				return null;
+			}
+			text = text.Replace(BookmarkStart.b("슥キ", 12), null);
+			return FindPackagePart(BookmarkStart.b("슥", 12), text);
+		}
+
+		internal string StripMarkers(string key)
+		{
+			DictionaryEntry dictionaryEntry = EntryTable[key];
+			string text = dictionaryEntry.Value.ToString();
+			Regex regex = new Regex(BookmarkStart.b("郪挗牝冉䅡", 18), RegexOptions.IgnoreCase);
+			if (text != null)
+			{
+				if (text.Contains(BookmarkStart.b("スキ", 18)))
+				{
+					return text.Replace(BookmarkStart.b("スキ", 18), string.Empty);
+				}
+				return regex.Replace(text, string.Empty);
+			}
+			return null;
+		}
+
+		internal bool IsEmbeddedOleType(OleObjectType type)
+		{
+			if (type == OleObjectType.Excel_97_2003_Worksheet || type == OleObjectType.ExcelBinaryWorksheet || type == OleObjectType.ExcelChart || type == OleObjectType.ExcelMacroWorksheet || type == OleObjectType.ExcelWorksheet || type == OleObjectType.PowerPoint_97_2003_Presentation || type == OleObjectType.PowerPoint_97_2003_Slide || type == OleObjectType.PowerPointMacroPresentation || type == OleObjectType.PowerPointMacroSlide || type == OleObjectType.PowerPointPresentation || type == OleObjectType.PowerPointSlide || type == OleObjectType.VisioDrawing || type == OleObjectType.Word_97_2003_Document || type == OleObjectType.WordDocument || type == OleObjectType.WordMacroDocument || type == OleObjectType.VisioDrawing_2013)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		private bool HasRootElement(Stream stream, string localName)
+		{
+			stream.Position = 0L;
+			XmlReader xmlReader = DocumentIoHelpers.CreateXmlReader(stream);
+			while (xmlReader.Read())
+			{
+				if (xmlReader.LocalName == localName)
+				{
+					stream.Position = 0L;
+					return true;
+				}
+			}
+			stream.Position = 0L;
+			return false;
+		}
+
+		private ParagraphBase ReadShapeParagraph(XmlReader reader, WelriTec.Collections.ParagraphItemCollection items, MemoryStream textBoxStream, XmlParagraphItem paragraphItem)
+		{
+			return ReadShapeParagraphWithFormat(reader, items, textBoxStream, paragraphItem, null);
+		}
+
+		private ParagraphBase ReadShapeParagraphWithFormat(XmlReader reader, WelriTec.Collections.ParagraphItemCollection items, MemoryStream textBoxStream, XmlParagraphItem paragraphItem, CharacterFormat characterFormat)
+		{
+			if (reader.LocalName != BookmarkStart.b("キ", 18))
+			{
+				throw new XmlException(BookmarkStart.b("キ", 18));
+			}
+			MemoryStream stream = CopyNodeToStream(reader);
+			stream.Position = 0L;
+			RPS.ShapeBase shapeBase = ReadShapeBase(stream);
+			if (shapeBase == null)
+			{
+				return null;
+			}
+			bool isVisible = paragraphItem == null ? true : !paragraphItem.ymz();
+			shapeBase.SetShapeAttr(189, isVisible);
+			if (paragraphItem != null)
+			{
+				ShapeObject shapeObject = shapeBase as ShapeObject;
+				shapeObject.Fill.Stretch = paragraphItem.ymx();
+				shapeObject.Fill.Tiled = paragraphItem.ymu();
+				shapeObject.Fill.Tile = paragraphItem.ymw();
+				if (!string.IsNullOrEmpty(paragraphItem.ymv()))
+				{
+					shapeObject.AlternativeText = paragraphItem.ymv();
+				}
+				if (!string.IsNullOrEmpty(paragraphItem.ymy()))
+				{
+					shapeObject.SetShapeAttr(4103, paragraphItem.ymy());
+				}
+			}
+			if (shapeBase.ShapeType == ShapeType.OleObject)
+			{
+				DocOleObject oleFormat = (shapeBase as ShapeObject).OleFormat;
+				return oleFormat;
+			}
+			if (shapeBase is ShapeObject && shapeBase.ShapeType == ShapeType.TextBox && (shapeBase as ShapeObject).HasInternalTextbox)
+			{
+				TextBox internerTextbox = (shapeBase as ShapeObject).InternerTextbox;
+				if (textBoxStream != null)
+				{
+					textBoxStream.Position = 0L;
+					reader = DocumentIoHelpers.CreateXmlReader(textBoxStream);
+					ReadTextBoxFormat(reader, internerTextbox);
+				}
+				return internerTextbox;
+			}
+			HeaderFooter headerFooter = items.aov();
+			if (headerFooter != null && (headerFooter.Type == HeaderFooterType.HeaderOdd || headerFooter.Type == HeaderFooterType.HeaderFirstPage || headerFooter.Type == HeaderFooterType.HeaderEven) && shapeBase.ShapePr.jcv(192) && shapeBase.Name.StartsWith(BookmarkStart.b("キ", 18)))
+			{
+				if (document.Watermark.Type == WatermarkType.NoWatermark)
+				{
+					headerFooter.WriteWatermark = true;
+				}
+				headerFooter.Watermark = (shapeBase as ShapeObject).to();
+				return null;
+			}
+			if (shapeBase.ShapeType != ShapeType.Image && shapeBase.ShapeType != ShapeType.NonPrimitive && shapeBase.ShapeType != ShapeType.CustomShape)
+			{
+				return shapeBase;
+			}
+			if (!(shapeBase as ShapeObject).HasImage)
+			{
+				return shapeBase;
+			}
+			if (headerFooter != null && shapeBase.Name.StartsWith(BookmarkStart.b("キ", 18)) && (headerFooter.Type == HeaderFooterType.HeaderEven || headerFooter.Type == HeaderFooterType.HeaderOdd || headerFooter.Type == HeaderFooterType.HeaderFirstPage))
+			{
+				if (document.Watermark.Type == WatermarkType.NoWatermark)
+				{
+					headerFooter.WriteWatermark = true;
+				}
+				headerFooter.Watermark = (shapeBase as ShapeObject).tp();
+				return null;
+			}
+			DocPicture imageData = (shapeBase as ShapeObject).ImageData;
+			imageData.IsShape = true;
+			if (characterFormat != null)
+			{
+				imageData.ApplyCharacterFormat(characterFormat);
+			}
+			return imageData;
+		}
+
+		private RPS.ShapeBase ReadShapeBase(MemoryStream stream)
+		{
+			stream.Position = 0L;
+			RPS.ShapeBase result = ShapeImporter2.ImportShapeElement(new ShapeImporter(stream, document, this));
+			return result;
+		}
+
+		private ParagraphBase ReadFirstShapeParagraph(MemoryStream stream)
+		{
+			stream.Position = 0L;
+			XmlReader xmlReader = DocumentIoHelpers.CreateXmlReader(stream);
+			if (xmlReader.LocalName != BookmarkStart.b("キ", 3))
+			{
+				SeekElement(xmlReader, BookmarkStart.b("キ", 3), BookmarkStart.b("キ", 3));
+			}
+			if (xmlReader.EOF)
+			{
+				return null;
+			}
+			RPS.ShapeBase property = ReadShapeBase(stream);
+			stream.Position = 0L;
+			XmlParagraphItem paragraphItem = ReadShapeContent(stream, true);
+			paragraphItem.yms(property);
+			return paragraphItem;
+		}
+
+		private void ApplyWatermark(MemoryStream stream, WelriTec.Collections.ParagraphItemCollection items)
+		{
+			WatermarkBase textWatermark = null;
+			string text = GetAttributeFromStream(stream, BookmarkStart.b("キ", 8), BookmarkStart.b("キ", 8), null);
+			if (text != null && text.StartsWith(BookmarkStart.b("スキ", 8)))
+			{
+				textWatermark = LoadTextWatermark(stream);
+			}
+			else if (text != null && text.StartsWith(BookmarkStart.b("郳挔牓冓䅦", 8)))
+			{
+				textWatermark = ReadPictureWatermark(stream);
+			}
+			if (textWatermark == null)
+			{
+				return;
+			}
+			HeaderFooter ownerHeaderFooter = items.aov();
+			if (ownerHeaderFooter != null && !ownerHeaderFooter.HasWatermark)
+			{
+				if (document.Watermark.Type == WatermarkType.NoWatermark)
+				{
+					ownerHeaderFooter.WriteWatermark = true;
+				}
+				if (ownerHeaderFooter.Type == HeaderFooterType.HeaderEven || ownerHeaderFooter.Type == HeaderFooterType.HeaderOdd || ownerHeaderFooter.Type == HeaderFooterType.HeaderFirstPage)
+				{
+					ownerHeaderFooter.Watermark = textWatermark;
+				}
+			}
+		}
+
+		private WatermarkBase ReadPictureWatermark(MemoryStream stream)
+		{
+			PictureWatermark pictureWatermark = new PictureWatermark(document);
+			string text = GetAttributeFromStream(stream, BookmarkStart.b("キ", 8), BookmarkStart.b("キ", 8), namespaceUris[BookmarkStart.b("キ", 8)]);
+			DocPicture wordPicture = new DocPicture(document);
+			LoadPictureImage(wordPicture, text, true, false);
+			pictureWatermark.WordPicture = wordPicture;
+			string width = GetAttributeFromStream(stream, BookmarkStart.b("スキ", 8), BookmarkStart.b("キ", 8), null);
+			string height = GetAttributeFromStream(stream, BookmarkStart.b("スキ", 8), BookmarkStart.b("キ", 8), null);
+			if (width == null && height == null)
+			{
+				pictureWatermark.IsWashout = false;
+			}
+			stream.Position = 0L;
+			XmlReader xmlReader = DocumentIoHelpers.CreateXmlReader(stream);
+			ReadPictureWatermark(xmlReader, pictureWatermark);
+			return pictureWatermark;
+		}
+	}

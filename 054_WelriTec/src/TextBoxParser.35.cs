@@ -1,0 +1,453 @@
+using System;
+using System.IO;
+using System.Xml;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Globalization;
+using WelriTec;
+using WelriTec.Collections;
+using WelriTec.Documents;
+using WelriTec.Fields;
+using WelriTec.Formatting;
+using WelriTec.Fields.Shape;
+
+/// <summary>
+/// Reads a word document in WordML format into an instance of the Document class.
+/// </summary>
+internal partial class TextBoxParser : IDisposable
+{
+	#region Private methods
+	/// <summary>
+	/// Method converts a vertical position attribute value to a VerticalOrigin.
+	/// </summary>
+	/// <param name="text">Attribute value.</param>
+	/// <returns>The matching origin, or Margin if the value is unknown.</returns>
+	private VerticalOrigin ParseVerticalOrigin(string text)
+	{
+		switch (text)
+		{
+			case "page":
+				return VerticalOrigin.Page;
+			case "text":
+				return VerticalOrigin.Paragraph;
+			case "margin":
+			case "inner-margin-area":
+				return VerticalOrigin.InnerMarginArea;
+			case "line":
+				return VerticalOrigin.Line;
+			case "top-margin-area":
+				return VerticalOrigin.TopMarginArea;
+			case "outer-margin-area":
+				return VerticalOrigin.OuterMarginArea;
+			case "bottom-margin-area":
+				return VerticalOrigin.BottomMarginArea;
+		}
+		return VerticalOrigin.Margin;
+
+	}
+
+	/// <summary>
+	/// Method moves to the expected element and checks its attribute against the namespace map.
+	/// </summary>
+	/// <param name="reader">Input reader.</param>
+	/// <returns>True if the attribute value equals the mapped namespace.</returns>
+	private bool SkipElement(XmlReader reader)
+	{
+		SeekElement(reader, NameOf.Element, NameOf.Element);
+		if (reader.LocalName != NameOf.Element)
+			return false;
+		String result = reader.GetAttribute(NameOf.Value);
+		SeekElement(reader, NameOf.Element, NameOf.Element);
+		if (result == null)
+			return false;
+		return result == namespaceUris[NameOf.Value];
+	}
+	/// <summary>
+	/// Method appends a break element to the current container, or keeps it for later if there is none.
+	/// </summary>
+	/// <param name="reader"></param>
+	/// <param name="container"></param>
+    void ReadBreak(XmlReader reader, ParagraphItemCollection container)
+	{
+		Break result = null;
+
+		if (reader.LocalName != NameOf.Break && reader.LocalName != NameOf.CarriageReturn)
+			throw new XmlException(NameOf.Break);
+
+		string type = reader.GetAttribute(NameOf.Type, namespaceUris[NameOf.Type]);
+		if (type == NameOf.Column)
+		{
+			result = new Break(document, BreakType.ColumnBreak);
+		}
+		else if (type == NameOf.Page)
+		{
+			result = new Break(document, BreakType.PageBreak);
+		}
+		else
+		{
+			result = new Break(document, BreakType.LineBreak);
+			result.TextRange.Text = NameOf.Break;
+			if (reader.LocalName == NameOf.CarriageReturn)
+			{
+				result.IsCrBreak = true;
+			}
+			string clear = reader.GetAttribute(NameOf.Clear, namespaceUris[NameOf.Clear]);
+			result.ClearType = ParseClearType(clear);
+			if (characterFormat != null)
+			{
+				result.TextRange.ApplyCharacterFormat(characterFormat);
+			}
+		}
+		if (container != null)
+		{
+			AddParagraphItem((ParagraphBase)result, container);
+
+			return;
+		}
+		//Stock the break tag
+		breaks.Add(result);
+	}
+
+    void FlushPendingBreaks(ParagraphItemCollection container)
+    {
+        for (int i = 0; i < breaks.Count; )
+        {
+            AddParagraphItem((ParagraphBase)breaks[i++], container);
+        }
+        breaks.Clear();
+    }
+
+    /// <summary>
+    /// Method reads a symbol element and returns it as a symbol or, for wide characters, as a text range.
+    /// </summary>
+    /// <param name="reader">XML reader to use.</param>
+    /// <param name="childObjects">Document Fields collection to use.</param>
+    ParagraphBase ReadRunContent(XmlReader reader, ParagraphItemCollection childObjects)
+    {
+        string fontName = null;
+        string character = null;
+        int unicode = 0;
+
+        Symbol symbol = null;
+        TextRange text = null;
+
+        if (reader.LocalName != NameOf.Symbol)
+            throw new XmlException(NameOf.Symbol);
+
+        if (reader.AttributeCount == 2)
+        {
+            fontName = reader.GetAttribute(NameOf.Font, namespaceUris[NameOf.Font]);
+            character = reader.GetAttribute(NameOf.Char, namespaceUris[NameOf.Char]);
+        }
+        else
+        {
+            return null;
+        }
+        if (fontName == null)
+        {
+            return null;
+        }
+        if (character == null)
+        {
+            return null;
+        }
+
+        unicode = int.Parse(character, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+
+        if (character.StartsWith("00"))
+        {
+            unicode -= 0xF000;
+        }
+
+        if (unicode > 255)
+        {
+            text = new TextRange(document);
+            if (characterFormat != null)
+            {
+                text.CharacterFormat.ImportContainer(characterFormat);
+            }
+            text.CharacterFormat.FontName = fontName;
+            text.Text = Convert.ToString((char)unicode);
+            return text;
+        }
+
+        symbol = new Symbol(document);
+        symbol.CharacterCode = (byte)unicode;
+        symbol.FontName = fontName;
+        if (characterFormat != null)
+        {
+            symbol.CharacterFormat.ImportContainer(characterFormat);
+        }
+        return symbol;
+    }
+
+	/// <summary>
+	/// Method sets foremost text characteristics for text.
+	/// </summary>
+	/// <param name="range"></param>
+	/// <param name="text"></param>
+	/// <param name="format"></param>
+	void ApplyTextAndFormat(TextRange range, string text, CharacterFormat format)
+	{
+		range.ApplyCharacterFormat(format);
+		range.Text = text;
+
+	}
+	/// <summary>
+	/// Method converts an XmlReader to a TextRange, taking the last text formatting previously parsed..
+	/// </summary>
+	/// <param name="reader">The XmlReader to convert into a TextRange.</param>
+	/// <param name="childObjects"></param> 
+	/// <returns></returns>
+	TextRange ReadTextRun(XmlReader reader, ParagraphItemCollection childObjects)
+	{
+		return ReadStyledTextRun(reader, childObjects, null, false, false);
+	}
+	/// <summary>
+	/// Method converts an XmlReader to a TextRange.
+	/// </summary>
+	/// <param name="reader">The XmlReader to convert into a TextRange.</param>
+	/// <param name="childObjects"></param>
+        /// <param name="range">Ruby text that receives the text, or null for a plain text range.</param>
+        /// <param name="applyToBase">Whether the text goes to the base range of the ruby text.</param>
+        /// <param name="applyToRuby">Whether the text goes to the ruby text itself.</param>
+        /// <returns></returns>
+	TextRange ReadStyledTextRun(XmlReader reader, ParagraphItemCollection childObjects, RubyText range, bool applyToBase, bool applyToRuby)
+	{
+		TextRange tr = null;
+            if (CurrentField() is MergeField)
+            {
+                tr = CurrentField();
+                string value = ReadElementText(reader);
+                if (characterFormat != null && characterFormat.Bidi && value != null)
+                {
+                    value = ReverseString(value);
+                    characterFormat.Bidi = false;
+                }
+                if (tr.Text == string.Empty)
+                {
+                    tr.Text = value;
+                    if (tr.CharacterFormat.IsDefault)
+                    {
+                        tr.ApplyCharacterFormat(characterFormat);
+                    }
+                }
+                else
+                {
+                    tr.Text += value;
+                }
+                return null;
+            }
+            if (fieldBegun)
+            {
+                ProcessFieldInstruction(reader, childObjects);
+                fieldBegun = false;
+                return tr;
+            }
+            string text = ReadElementText(reader);
+            if (text.Length > 0)
+            {
+                text = text.Replace(NameOf.Delete, "").Replace(NameOf.Modified, "");
+            }
+            if (text.Contains(NameOf.LineSeparator))
+            {
+                string[] lines = text.Split(new char[] { '\u000B' });
+                for (int i = 0; i < lines.Length; i++)
+                {
+                    if (!string.IsNullOrEmpty(lines[i]))
+                    {
+                        tr = new TextRange(document);
+                        if (characterFormat != null)
+                        {
+                            tr.ApplyCharacterFormat(characterFormat);
+                        }
+                        tr.Text = lines[i];
+                        AddParagraphItem(tr, childObjects);
+                    }
+                    if (i + 1 < lines.Length)
+                    {
+                        Break lineBreak = new Break(document, BreakType.LineBreak);
+                        lineBreak.TextRange.Text = NameOf.Break;
+                        if (characterFormat != null)
+                        {
+                            lineBreak.TextRange.ApplyCharacterFormat(characterFormat);
+                        }
+                        AddParagraphItem(lineBreak, childObjects);
+                    }
+                }
+                return null;
+            }
+            if (range == null)
+            {
+                tr = new TextRange(document);
+                if (characterFormat != null)
+                {
+                    tr.ApplyCharacterFormat(characterFormat);
+                }
+                tr.Text = text;
+                return tr;
+            }
+            if (applyToBase)
+            {
+                range.BaseRange().ApplyCharacterFormat(characterFormat);
+                range.BaseRange().Text = text;
+            }
+            if (applyToRuby)
+            {
+                range.ApplyCharacterFormat(characterFormat);
+                range.Text = text;
+            }
+            return range;
+	}
+        /// <summary>
+        /// This method collects the text of an element, including the text of its nested elements,
+        /// needing to be combined to get the complete string
+        /// while within this some filtering is needed.
+        /// </summary>
+        /// <param name="reader"></param>
+        /// <returns></returns>
+        private string ReadElementText(XmlReader reader)
+        {
+            bool blobContainsLogicalSpaces = false;
+            int depth = 0;
+            string b = string.Empty;
+            
+            if (reader.IsEmptyElement)
+            {
+                return b;
+            }
+
+            blobContainsLogicalSpaces = IsLogicalSpace(reader);
+            depth = 0;
+            reader.Read();
+            SkipWhitespace(reader);
+
+            for (; ; )
+            {
+                string str;
+                if (depth == 0 && reader.NodeType == XmlNodeType.EndElement)
+                {
+                    break;
+                }
+                switch (reader.NodeType)
+                {
+                    case XmlNodeType.Text:
+                    case XmlNodeType.SignificantWhitespace:
+                        b += reader.Value;
+                        break;
+                    case XmlNodeType.Element:
+                        if (!reader.IsEmptyElement)
+                        {
+                            depth++;
+                            str = ReadElementText(reader);
+                            str = str.Replace(Markers.FieldMark, NameOf.Delete);
+                            str = str.Replace(Markers.ParagraphMark, NameOf.Modified);
+                            str = str.Replace('\n', ' ');
+                            b += str;
+                        }
+                        else if (reader.LocalName == NameOf.Tab)
+                        {
+                            b += Markers.TabMark;
+                        }
+                        break;
+                }
+                if (reader.NodeType == XmlNodeType.EndElement)
+                {
+                    if (depth == 0)
+                    {
+                        break;
+                    }
+                    depth--;
+                }
+                reader.Read();
+                SkipWhitespace(reader);
+            }
+
+            if (!isFirstParagraph || !blobContainsLogicalSpaces)
+            {
+                return b;
+            }
+            return b.Trim(new char[] { ' ' });
+        }
+        /// <summary>
+        /// This method is used to process the text in reverse.
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        private string ReverseString(string value)
+        {
+            char[] charRight = value.ToCharArray();
+            string strReurn = string.Empty;
+            int charIndex = charRight.Length - 1;
+            while (charIndex >= 0)
+            {
+                strReurn = strReurn + charRight[charIndex].ToString();
+                charIndex = charIndex - 1;
+            }
+            return strReurn;
+        }
+        /// <summary>
+        /// Replaces legacy quotation mark codes with their Unicode characters.
+        /// </summary>
+        /// <param name="str"></param>
+        /// <returns></returns>
+        private string UnescapeText(string str)
+        {
+            str = str.Replace("\u0091", "\u2018");
+            str = str.Replace("\u0092", "\u2019");
+            str = str.Replace("\u0093", "\u201c");
+            return str;
+        }
+        
+	/// <summary>
+	/// Method converts a w:background Element to a Document's Background instance.
+	/// </summary>
+	/// <param name="reader"></param>
+	void ReadBackground(XmlReader reader)
+	{
+		if (reader.LocalName != NameOf.Background)
+			throw new XmlException(NameOf.Background);
+
+            Stream stream = CopyNodeToStream(reader);
+            document.Background = new Background(document, (ShapeBase)ShapeImporter2.ImportRectangle(new ShapeImporter(stream, document, this)));
+	}
+
+        /// <summary>
+        /// Method reads the picture of a background and applies it to the given Background instance.
+        /// </summary>
+        /// <param name="reader"></param>
+        /// <param name="background"></param>
+        void ReadBackgroundImage(XmlReader reader, Background background)
+	{
+		string color = null;
+		string id = null;
+		string type = null;
+            id = reader.GetAttribute(NameOf.Type);
+            type = reader.GetAttribute(NameOf.Type, namespaceUris[NameOf.Type]);
+            if (id == null)
+            {
+                return;
+            }
+            if (type == null)
+            {
+                return;
+            }
+            if (id == NameOf.Texture)
+            {
+                background.Type = BackgroundType.Texture;
+            }
+            else
+            {
+                background.Type = BackgroundType.Picture;
+            }
+            color = LookupValue(type, false, false);
+            if (IndexCounts().ContainsKey(color))
+            {
+                background.ImageRecord = document.Images.GetImage(IndexCounts()[color]);
+                return;
+            }
+            background.ImageBytes = DecodeImageData(color);
+            IndexCounts().Add(color, background.ImageRecord.GetImageKey());
+	}
+	#endregion
+}

@@ -1,0 +1,348 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Xml;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
+using WelriTec.Fields.Shapes;
+using WelriTec.Formatting;
+using WelriTec.Interface;
+
+internal partial class TextBoxParser : IDisposable
+{
+    private void ReadTabs(XmlReader reader, ParagraphFormat format)
+    {
+        if (reader.LocalName != "tab")
+        {
+            throw new XmlException("");
+        }
+        if (reader.IsEmptyElement)
+        {
+            return;
+        }
+        string localName = reader.LocalName;
+        reader.Read();
+        this.SkipWhitespace(reader);
+        while (reader.LocalName != localName && !reader.EOF)
+        {
+            if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "tab")
+            {
+                Tab tab = null;
+                float num = this.ReadTwipsAttribute(reader, "pos", this.namespaceUris["pos"]);
+                string text2 = reader.GetAttribute("val", this.namespaceUris["val"]);
+                if (num != float.MaxValue)
+                {
+                    IEnumerator enumerator = format.Tabs.GetEnumerator();
+                    try
+                    {
+                        while (enumerator.MoveNext())
+                        {
+                            Tab current = (Tab) enumerator.Current;
+                            if (current.Position == num)
+                            {
+                                tab = current;
+                                break;
+                            }
+                        }
+                    }
+                    finally
+                    {
+                        IDisposable disposable;
+                        if ((disposable = enumerator as IDisposable) != null)
+                        {
+                            disposable.Dispose();
+                        }
+                    }
+                    if (tab == null)
+                    {
+                        tab = format.Tabs.AddTab();
+                    }
+                    if (text2 == "clear")
+                    {
+                        tab.Justification = TabJustification.Left;
+                        tab.DeletePosition = num * 20f;
+                        tab.Position = 0f;
+                    }
+                    else
+                    {
+                        tab.Position = num;
+                    }
+                }
+                if (text2 != null && text2 != "clear")
+                {
+                    tab.Justification = this.ParseTabJustification(text2);
+                }
+                string str2 = reader.GetAttribute("pos", this.namespaceUris["pos"]);
+                if (str2 != null)
+                {
+                    tab.TabLeader = this.ParseTabLeader(str2);
+                }
+            }
+            reader.Read();
+            this.SkipWhitespace(reader);
+        }
+    }
+
+    private TabJustification ParseTabJustification(string value)
+    {
+        string key;
+        if ((key = value) != null)
+        {
+            if (key == "right")
+            {
+                return TabJustification.Right;
+            }
+            if (key == "bar")
+            {
+                return TabJustification.Bar;
+            }
+            if (key == "decimal")
+            {
+                return TabJustification.Decimal;
+            }
+            if (key == "list")
+            {
+                return TabJustification.List;
+            }
+            if (key == "center")
+            {
+                return TabJustification.Centered;
+            }
+        }
+        return TabJustification.Left;
+    }
+
+    private ReadingOrder ParseOnOff(string value)
+    {
+        string text = value;
+        if (text != null)
+        {
+            while (true)
+            {
+                if (text != "right")
+                {
+                    break;
+                }
+                return ReadingOrder.LeftToRight;
+            }
+            if (text == "center")
+            {
+                return ReadingOrder.RightToLeft;
+            }
+        }
+        return ReadingOrder.LeftToRight;
+    }
+
+    private TabLeader ParseTabLeader(string value)
+    {
+        string str = value;
+        if (str != null)
+        {
+            while (true)
+            {
+                if (str != "dot")
+                {
+                    break;
+                }
+                return TabLeader.Hyphenated;
+            }
+            if (str != "heavy")
+            {
+                if (str == "middleDot")
+                {
+                    return TabLeader.MiddleDot;
+                }
+            }
+            else
+            {
+                return TabLeader.Heavy;
+            }
+            if (str == "hyphen")
+            {
+                return TabLeader.Single;
+            }
+            if (str == "underscore")
+            {
+                return TabLeader.Dotted;
+            }
+        }
+        return TabLeader.NoLeader;
+    }
+
+    private void ReadParagraphRevision(XmlReader reader, ParagraphFormat format)
+    {
+        format.IsChangedFormat = true;
+        ParagraphFormat revisionFormat = new ParagraphFormat(this.document);
+        string author = reader.GetAttribute("", this.namespaceUris[""]);
+        DateTime date = ValueConverter.aden(reader.GetAttribute("", this.namespaceUris[""]));
+        FormatRevision2 revision = new FormatRevision2(revisionFormat, author, date);
+        format.FormatRevision = revision;
+        ListFormat listFormat = null;
+        if (format.OwnerBase is Paragraph)
+        {
+            Paragraph paragraph = format.OwnerBase as Paragraph;
+            listFormat = new ListFormat(paragraph);
+            paragraph.ListFormat.IsChangedFormat = true;
+            paragraph.ListFormat.FormatRevision = new FormatRevision2(listFormat, author, date);
+        }
+        else if (format.OwnerBase is ParagraphStyle)
+        {
+            ParagraphStyle style = format.OwnerBase as ParagraphStyle;
+            listFormat = new ListFormat(this.document, style);
+            style.ListFormat.IsChangedFormat = true;
+            style.ListFormat.FormatRevision = new FormatRevision2(listFormat, author, date);
+        }
+        revisionFormat.aou(format.OwnerBase);
+        if (reader.IsEmptyElement)
+        {
+            return;
+        }
+        this.SkipWhitespace(reader);
+        this.ReadParagraphFormat(reader, revisionFormat);
+    }
+
+    private void ApplyRevisionMarks(ParagraphBase item)
+    {
+        if (this.contextStack == null || this.contextStack.Count <= 0)
+        {
+            return;
+        }
+        if (this.contextStack.Peek().xaz() == Lighting.Deletion)
+        {
+            item.gr(true);
+            item.CharacterFormat.DeleteRevision = this.contextStack.Peek();
+            return;
+        }
+        if (this.contextStack.Peek().xaz() == Lighting.Insertion)
+        {
+            item.gq(true);
+            item.CharacterFormat.InsertRevision = this.contextStack.Peek();
+        }
+    }
+
+    private void ReadBorders(XmlReader reader, IDocumentObject owner)
+    {
+        Borders borders = null;
+        if (owner is Table)
+        {
+            Table table = owner as Table;
+            if (!this.inFormatRevision)
+            {
+                borders = table.TableFormat.Borders;
+            }
+            else
+            {
+                borders = (table.TableFormat.FormatRevision.GetAttributes() as RowFormat).Borders;
+            }
+        }
+        else if (owner is TableRow)
+        {
+            TableRow row = owner as TableRow;
+            if (this.isInRevision || this.inFormatRevision)
+            {
+                borders = (row.RowFormat.FormatRevision.GetAttributes() as RowFormat).Borders;
+            }
+            else
+            {
+                borders = row.RowFormat.Borders;
+            }
+        }
+        else if (owner is TableCell)
+        {
+            TableCell cell = owner as TableCell;
+            if (!this.cellBordersEnabled)
+            {
+                borders = cell.CellFormat.Borders;
+            }
+            else
+            {
+                borders = (cell.CellFormat.FormatRevision.GetAttributes() as CellFormat).Borders;
+            }
+        }
+        else if (owner is Section)
+        {
+            Section section = owner as Section;
+            if (!this.ignoreRevisions)
+            {
+                borders = section.PageSetup.Borders;
+            }
+            else
+            {
+                borders = (section.SectPr.FormatRevision.GetAttributes() as SectionProperties).agux();
+            }
+        }
+        else if (owner is Paragraph)
+        {
+            Paragraph paragraph = owner as Paragraph;
+            if (!paragraph.Format.IsChangedFormat)
+            {
+                borders = paragraph.Format.Borders;
+            }
+            else
+            {
+                borders = (paragraph.Format.FormatRevision.GetAttributes() as ParagraphFormat).Borders;
+            }
+        }
+        if (borders != null)
+        {
+            this.ReadBorders(reader, borders, owner);
+        }
+    }
+
+    private void ReadBorderSides(XmlReader reader, Borders borders)
+    {
+        if (borders == null)
+        {
+            throw new ArgumentException("");
+        }
+        if (reader.IsEmptyElement)
+        {
+            return;
+        }
+        string localName = reader.LocalName;
+        reader.Read();
+        this.SkipWhitespace(reader);
+        while (reader.LocalName != localName && !reader.EOF)
+        {
+            if (reader.NodeType == XmlNodeType.Element)
+            {
+                string name = reader.LocalName;
+                if (name == "")
+                {
+                    this.ReadBorder(reader, borders.Top);
+                }
+                else if (name == "")
+                {
+                    this.ReadBorder(reader, borders.Left);
+                }
+                else if (name == "")
+                {
+                    this.ReadBorder(reader, borders.Bottom);
+                }
+                else if (name == "")
+                {
+                    this.ReadBorder(reader, borders.Right);
+                }
+                else if (name == "" || name == "")
+                {
+                    this.ReadBorder(reader, borders.Horizontal);
+                }
+                else if (name == "" || name == "")
+                {
+                    this.ReadBorder(reader, borders.Vertical);
+                }
+                else if (name == "")
+                {
+                    this.ReadBorder(reader, borders.DiagonalDown);
+                }
+                else if (name == "")
+                {
+                    this.ReadBorder(reader, borders.DiagonalUp);
+                }
+            }
+            reader.Read();
+            this.SkipWhitespace(reader);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// There are five implicit values, 0 to 4. A zeroed field reads as Value0.
+/// </summary>
+internal enum TextKind
+{
+	Value0,
+	Value1,
+	Value2,
+	Value3,
+	Value4
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Supplies text on demand, producing a value only when invoked.
+/// </summary>
+internal delegate string TextProvider();

@@ -1,0 +1,242 @@
+using System;
+using System.Drawing;
+
+internal class TextSegment : BlockLayout
+{
+    private DocumentNode _tstr;
+    private string _text;
+
+    public TextSegment(DocumentNode tstr, string Text)
+    {
+        _tstr = tstr;
+        _text = Text;
+    }
+    public TextSegment(DocumentNode tstr, TextSpan strLine, bool isBeforeLine)
+    {
+        string strText = string.Empty; ;
+
+        strText = (tstr as WelriTec.Fields.TextRange).TextToSplit;
+        _tstr = tstr;
+        string _Text;
+        if (isBeforeLine)
+            _Text = strText.Substring(0, strLine.GetEndPos());
+        else
+            _Text = strText.Substring(strLine.GetStartPos());
+
+        _text = _Text;
+    }
+
+
+    public string Text
+    {
+        get
+        {
+
+            return this._text;
+        }
+        set
+        {
+
+            this._text = value;
+        }
+    }
+
+    public DocumentNode Source
+    {
+        get
+        {
+
+            return this._tstr;
+        }
+    }
+
+
+    public string GetText()
+    {
+
+        return this.Text;
+    }
+
+    public CellLayoutContext Layout
+    {
+        get
+        {
+            return ((IIndexable)_tstr).Indexer;
+        }
+    }
+
+    public void Render(LayoutContext2 context, LayoutElement element)
+    {
+        if (Source is WelriTec.Fields.Field && this.Text != null && this.Text != string.Empty)
+        {
+            string temptext = (Source as WelriTec.Fields.Field).Text;
+            (Source as WelriTec.Fields.Field).Text = this.Text;
+            ((IIndexable)Source).Draw(context, element);
+            (Source as WelriTec.Fields.Field).Text = temptext;
+        }
+        else
+            _tstr.Draw(context, element, this.Text);
+    }
+
+    public void Draw(LayoutContext2 context, LayoutElement element)
+    {
+    }
+
+    public BlockLayout[] Wrap(LayoutContext2 context, SizeF size, float left_pos, float right_pos)
+    {
+        return SplitToWidth(context, size.Width, _tstr, this.Text, left_pos, right_pos);
+    }
+
+    public SizeF Measure(LayoutContext2 context)
+    {
+        return ((ITextMeasurer)_tstr).Measure(context, GetText());
+    }
+
+    /// <summary>
+    /// split text into lines
+    /// </summary>
+    public static BlockLayout[] SplitToWidth(LayoutContext2 context, double Page_Width, DocumentNode tstr, string text, float left_pos, float right_pos)
+    {
+        int key = 10;
+        StringFormat strFormat = new StringFormat(StringFormat.GenericTypographic);
+        strFormat.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
+        strFormat.FormatFlags |= StringFormatFlags.NoClip;
+        strFormat.Trimming = StringTrimming.Word;
+
+        string strText = String.Empty;
+        if (text != null)
+            strText = text;
+        else
+            strText = tstr.Text;
+
+        if (tstr is WelriTec.Fields.Field)
+        {
+            if ((tstr as WelriTec.Fields.Field).CharacterFormat.AllCaps)
+                strText = strText.ToUpper();
+        }
+        else
+        {
+            if ((tstr as WelriTec.Fields.TextRange).CharacterFormat.AllCaps)
+                strText = strText.ToUpper();
+        }
+
+        Font font;
+        if (tstr is WelriTec.Fields.Field)
+            font = context.CreateFont((tstr as WelriTec.Fields.Field).CharacterFormat);
+        else
+            font = context.CreateFont(tstr as WelriTec.Fields.TextRange);
+
+        TextMeasurer measurer = new TextMeasurer();
+        measurer.Layout(context);
+        measurer.IsCompact(context.UsesCompactLayout(tstr as WelriTec.Fields.TextRange));
+        measurer.AttachHost((IIndexable)tstr);
+        LineInfo lines = measurer.Measure(strText, context.GetGraphics(), font, strFormat, new SizeF((float)Page_Width, float.MaxValue));
+        if (font != null)
+        {
+            font.Dispose();
+            font = null;
+        }
+
+        if (lines.Lines.Length <= 0)
+        {
+            if (tstr.Text == null || tstr.Text == string.Empty)
+                return null;
+            (tstr as WelriTec.Fields.TextRange).TextToSplit = lines.Text;
+            SizeF textSize = context.MeasureText(tstr as WelriTec.Fields.TextRange, (tstr as WelriTec.Fields.TextRange).TextToSplit);
+            if (textSize.Width > Page_Width)
+            {
+                return SplitAt(context, Page_Width, tstr, null, left_pos, right_pos);
+            }
+            BlockLayout[] tes = new BlockLayout[2];
+            tes[0] = new TextSegment(tstr, string.Empty);
+            tes[1] = new TextSegment(tstr, lines.Text);
+            return tes;
+        }
+
+        BlockLayout[] resultArray = new BlockLayout[2];
+        resultArray[0] = new TextSegment(tstr, lines.Lines[0].Text);
+        string rest = string.Empty;
+        if (lines.Text != null || lines.Lines.Length <= 1)
+        {
+            rest = lines.Text;
+        }
+        else
+        {
+            for (int i = 1; i < lines.GetLineCount(); i++)
+            {
+                if (lines.Lines[i].Text == Spire.CompoundFile.Doc.ClipboardData.GetString("", key))
+                    rest += Spire.CompoundFile.Doc.ClipboardData.GetString("", key);
+                else
+                    rest = string.Concat(rest, Spire.CompoundFile.Doc.ClipboardData.GetString("", key), lines.Lines[i].Text);
+            }
+        }
+
+        if (rest == Spire.CompoundFile.Doc.ClipboardData.GetString("", key) || rest == Spire.CompoundFile.Doc.ClipboardData.GetString("", key))
+            rest = Spire.CompoundFile.Doc.ClipboardData.GetString("", key);
+
+        if (rest != null)
+        {
+            if (rest.StartsWith(Spire.CompoundFile.Doc.ClipboardData.GetString("", key)) || rest.StartsWith(Spire.CompoundFile.Doc.ClipboardData.GetString("", key)))
+                rest = rest.Remove(0, 1).TrimStart();
+        }
+
+        resultArray[1] = new TextSegment(tstr, rest);
+        return resultArray;
+    }
+
+    public static BlockLayout[] SplitAt(LayoutContext2 context, double Page_Width, DocumentNode tstr, TextSpan strLine, float left_pos, float right_pos)
+    {
+        string strText = String.Empty;
+
+        strText = (tstr as WelriTec.Fields.TextRange).TextToSplit;
+        if (strLine == null)
+        {
+            strLine = new TextSpan(0, strText.Length - 1);
+        }
+
+        int pos = tstr.MeasureString(context, Page_Width, strLine.GetText(strText), strText, left_pos, right_pos);
+        if (pos > -1 && pos < strLine.GetLength())
+        {
+            BlockLayout[] tes = new BlockLayout[2];
+            if (strText.Length != (tstr as WelriTec.Fields.TextRange).Text.Length)
+            {
+                tes[0] = new TextSegment(tstr, strText.Substring(0, pos));
+                tes[1] = new TextSegment(tstr, strText.Substring(pos));
+            }
+            else
+            {
+                tes[0] = new TextSegment(tstr, strLine.Before(pos), true);
+                tes[1] = new TextSegment(tstr, strLine.After(pos), false);
+            }
+
+            (tstr as WelriTec.Fields.TextRange).TextToSplit = (tstr as WelriTec.Fields.TextRange).TextToSplit.Remove(0, pos);
+            return tes;
+        }
+
+        BlockLayout[] resultArray = new BlockLayout[2];
+        int pos1;
+        if (pos < 0)
+            pos1 = 0;
+        else if (pos == strText.Length)
+            pos1 = pos - 1;
+        else
+            pos1 = pos;
+        pos = pos1;
+
+        if (pos == 0 && tstr is WelriTec.Fields.TextRange && (tstr as WelriTec.Fields.TextRange).Document != null)
+        {
+            WelriTec.Fields.TextRange tempStr = new WelriTec.Fields.TextRange((tstr as WelriTec.Fields.TextRange).Document);
+            tempStr.SetOwner((tstr as WelriTec.Fields.TextRange).Owner);
+            tempStr.CharacterFormat.Font = (tstr as WelriTec.Fields.TextRange).CharacterFormat.Font;
+            tempStr.CharacterFormat.FontSize = (tstr as WelriTec.Fields.TextRange).CharacterFormat.FontSize;
+            resultArray[0] = new TextSegment((DocumentNode)tempStr, string.Empty);
+        }
+
+        if (resultArray[0] == null)
+        {
+            resultArray[0] = new TextSegment(tstr, strLine.Before(pos), true);
+        }
+        resultArray[1] = new TextSegment(tstr, strLine.After(pos), false);
+        return resultArray;
+    }
+}

@@ -1,0 +1,3 @@
+using System.Collections.Generic;
+using WelriTec.Documents;
+internal class TextSelectionList:List<TextSelection>{public TextSelectionList(){}}

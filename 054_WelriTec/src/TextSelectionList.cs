@@ -1,0 +1,5 @@
+using System.Collections.Generic;
+using WelriTec.Documents;
+internal class TextSelectionList : List<TextSelection> {
+	public TextSelectionList() : base() { }
+}

@@ -1,0 +1,6 @@
+internal partial class UniqueDocumentList : KeyedStore
+{
+    #region Constructor
+    public UniqueDocumentList() : this(true) { }
+    #endregion
+}

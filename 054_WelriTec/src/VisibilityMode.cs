@@ -1,0 +1,4 @@
+internal enum VisibilityMode : int {
+    Hidden = 0,
+    Visible = 1,
+}

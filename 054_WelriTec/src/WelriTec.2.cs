@@ -1,0 +1,305 @@
+internal enum ToggleState
+{
+	Zero,
+	One
+}
+internal enum ColorMode
+{
+	Zero,
+	One,
+	Two,
+	Three
+}
+internal enum SwitchState
+{
+	Zero,
+	One
+}
+internal enum ZoomLevel
+{
+	Zero,
+	One,
+	Two,
+	Three
+}
+internal enum SortOrder
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four
+}
+internal enum AlignMode
+{
+	Zero,
+	One,
+	Two,
+	Three
+}
+internal enum ErrorCode
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four,
+	Five
+}
+internal enum PriorityLevel
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four
+}
+internal enum SeverityLevel
+{
+	One = 1,
+	Two,
+	Three,
+	/// <summary>
+	/// TwoAgain is assigned 2, so it equals Two; Three stays 3 and no member is 0, so
+	/// default(SeverityLevel) has no named member.
+	/// </summary>
+	TwoAgain = 2
+}
+internal enum DisplayMode
+{
+	Zero,
+	One,
+	Two,
+	Three
+}
+internal enum ViewMode
+{
+	Zero,
+	One,
+	Two,
+	Three
+}
+internal enum RenderQuality
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four
+}
+internal enum ConnectionState
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four,
+	Five
+}
+internal enum PaymentMethod
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four
+}
+internal enum DirectionKind
+{
+	Zero,
+	One,
+	Two,
+	Three
+}
+internal enum ShippingSpeed
+{
+	Zero,
+	One,
+	Two
+}
+internal enum WeekDay
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four,
+	Five,
+	Six
+}
+internal enum LogLevel
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four,
+	Five
+}
+internal enum TextAlignment3
+{
+	Zero,
+	One,
+	Two
+}
+internal enum ExitStatus
+{
+	Zero,
+	One,
+	Two,
+	/// <summary>
+	/// Four is set to 4, so no member has the value 3.
+	/// </summary>
+	Four = 4,
+	/// <summary>
+	/// Unset is assigned 0 and aliases Zero; Enum.ToString and parsing treat the two as one value.
+	/// </summary>
+	Unset = 0
+}
+internal enum ScreenSize
+{
+	Zero,
+	One,
+	Two,
+	Three
+}
+internal enum FilterMode
+{
+	Zero,
+	One
+}
+internal enum CacheTier
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four,
+	Five
+}
+internal enum AudioChannel
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four
+}
+internal enum PageSide
+{
+	/// <summary>
+	/// Numbering starts at 5 and Six is 6; default(PageSide) is 0, which matches no member.
+	/// </summary>
+	Five = 5,
+	Six
+}
+internal enum VisibilityMode
+{
+	Zero,
+	One
+}
+internal enum ThemeStyle
+{
+	Zero,
+	One,
+	Two,
+	Three
+}
+internal enum BorderStyle2
+{
+	Zero,
+	One,
+	Two,
+	Three
+}
+internal enum CursorMode
+{
+	Zero,
+	One
+}
+internal enum StatusCode
+{
+	Zero,
+	/// <summary>
+	/// StatusCode values are sparse: they skip 1, 3-5, 7-9, 32 and 40-69, so a cast from an int in
+	/// a gap yields an unnamed value.
+	/// </summary>
+	Two = 2,
+	Six = 6,
+	Ten = 10,
+	Eleven,
+	Twelve,
+	Thirteen,
+	Fourteen,
+	Fifteen,
+	Sixteen,
+	Seventeen,
+	Eighteen,
+	Nineteen,
+	Twenty,
+	TwentyOne,
+	TwentyTwo,
+	TwentyThree,
+	TwentyFour,
+	TwentyFive,
+	TwentySix,
+	TwentySeven,
+	TwentyEight,
+	TwentyNine,
+	Thirty,
+	ThirtyOne,
+	ThirtyThree = 33,
+	ThirtyFour,
+	ThirtyFive,
+	ThirtySix,
+	ThirtySeven,
+	ThirtyEight,
+	ThirtyNine,
+	Seventy = 70,
+	SeventyOne,
+	SeventyTwo
+}
+internal enum UploadStage
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four,
+	Five
+}
+internal enum ProxyKind
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four
+}
+internal enum CompressionLevel
+{
+	Zero,
+	One,
+	Two,
+	Three,
+	Four,
+	Five
+}
+internal enum BufferMode
+{
+	Zero,
+	One,
+	Two
+}
+internal enum RetryPolicy
+{
+	Zero,
+	One,
+	Two,
+	Three
+}
+internal enum LockMode
+{
+	Zero,
+	One
+}

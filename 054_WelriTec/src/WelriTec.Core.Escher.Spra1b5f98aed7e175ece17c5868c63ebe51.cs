@@ -1,0 +1,543 @@
+using System;
+using System.IO;
+using WelriTec.Core.Escher;
+using EscherShapeType = WelriTec.Core.DataStreamParser.Escher.EscherShapeType;
+
+#region IMPLEMENTATION
+internal class BlipShape : EscherBlipRecord
+{
+    private int uncompressedSize;
+    private int boundsLeft;
+    private int boundsTop;
+    private int boundsRight;
+    private int boundsBottom;
+    private int sizeX;
+    private int sizeY;
+    private byte filter;
+    private BlipImage blipImage;
+
+    internal override WelriTec.Fields.Shape.PresetTexture __n5feceb66ffc86f38d952786c() { return WelriTec.Fields.Shape.PresetTexture.Custom; }
+
+    internal CompressionMethod Compression() { return CompressionMethod.msocompressionZip; }
+
+    internal override byte[] GetPictureData()
+    {
+        if (this.blipImage == null)
+            return null;
+        return this.blipImage.hrw();
+    }
+
+    internal override void __n5feceb66ffc86f38d952786c(byte[] data)
+    {
+        this.blipImage = this.ownerDocument.Images.oto(data, false);
+        if (this.blipImage != null)
+        {
+            BlipImage image = this.blipImage;
+            // The image store call registers another use of the image, and this decrement offsets
+            // it. Removing it leaves the shared image with a usage count one too high.
+            image.hrz(image.hry() - 1);
+        }
+    }
+
+    internal override BlipImage GetBlipRecord() { return this.blipImage; }
+
+    internal override void __n5feceb66ffc86f38d952786c(BlipImage image) { this.blipImage = image; }
+
+    protected override void __n5feceb66ffc86f38d952786c(Stream stream)
+    {
+        byte[] tmp = null;
+        Guid guid = this.GetPrimaryGuid();
+        tmp = guid.ToByteArray();
+        stream.Write(tmp, 0, tmp.Length);
+
+        // The secondary GUID is written only when ValidateHeader succeeds, so the number of bytes
+        // before the size fields is either 16 or 32 and must match what ReadGuids expects on read.
+        if (this.ValidateHeader())
+        {
+            tmp = this.GetSecondaryGuid().ToByteArray();
+            stream.Write(tmp, 0, tmp.Length);
+        }
+
+        RecordBase3.cjg(stream, this.uncompressedSize);
+        RecordBase3.cjg(stream, this.boundsLeft);
+        RecordBase3.cjg(stream, this.boundsTop);
+        RecordBase3.cjg(stream, this.boundsRight);
+        RecordBase3.cjg(stream, this.boundsBottom);
+        RecordBase3.cjg(stream, this.sizeX);
+        RecordBase3.cjg(stream, this.sizeY);
+        // The saved size is the length of the stored image bytes, not uncompressedSize; the two
+        // fields are independent on write.
+        RecordBase3.cjg(stream, this.GetBlipRecord().hrm.Length);
+        // The compression byte is always written as zero here, while ReadContent treats only the
+        // zip value as compressed. A record read as compressed is written back marked with this
+        // zero value even though Compression() reports zip.
+        stream.WriteByte((byte)0);
+        stream.WriteByte(this.filter);
+        stream.Write(this.GetBlipRecord().hrm, 0, this.GetBlipRecord().hrm.Length);
+    }
+
+    protected override void ReadContent(Stream stream)
+    {
+        int startPosition = (int)stream.Position;
+        this.ReadGuids(stream);
+        this.uncompressedSize = RecordBase3.cjg(stream);
+        this.boundsLeft = RecordBase3.cjg(stream);
+        this.boundsTop = RecordBase3.cjg(stream);
+        this.boundsRight = RecordBase3.cjg(stream);
+        this.boundsBottom = RecordBase3.cjg(stream);
+        this.sizeX = RecordBase3.cjg(stream);
+        this.sizeY = RecordBase3.cjg(stream);
+        int savedSize = RecordBase3.cjg(stream);
+        // Only the zip value is treated as compressed; every other byte value, including unknown
+        // ones, is passed to the image store as uncompressed.
+        CompressionMethod compression = (CompressionMethod)stream.ReadByte();
+        this.filter = (byte)stream.ReadByte();
+        // Rejects a negative size or one larger than what remains in the stream before allocating,
+        // so a corrupt length cannot force a huge allocation or a read past the end.
+        if (savedSize < 0 || savedSize > stream.Length - stream.Position)
+            throw new InvalidDataException("Blip data size exceeds the available stream data.");
+        var data = new byte[savedSize];
+        stream.Read(data, 0, savedSize);
+
+        if (compression != CompressionMethod.msocompressionZip)
+            this.blipImage = this.ownerDocument.Images.oto(data, false);
+        else
+            this.blipImage = this.ownerDocument.Images.oto(data, true);
+
+        // Resynchronizes on the header's length rather than on what was read, so any bytes after
+        // the picture data inside the record are skipped and the next record starts where the
+        // header says it does.
+        stream.Position = (long)(startPosition + this.GetHeader().hed());
+    }
+
+    internal override EscherRecordBase2 CloneRecord()
+    {
+        // MemberwiseClone shares the header and GUID references, so each of them is replaced
+        // below. Otherwise the clone and the source would write through the same objects.
+        var clone = (BlipShape)this.MemberwiseClone();
+
+        if (this.blipImage != null)
+        {
+            // Copies the image so changes to the clone's picture do not reach the source record.
+            clone.blipImage = this.blipImage.hru();
+        }
+
+        clone.SetHeader(this.GetHeader().heg());
+
+        var primaryGuid = this.GetPrimaryGuid();
+        clone.__n5feceb66ffc86f38d952786c(new Guid(primaryGuid.ToByteArray()));
+
+        var secondaryGuid = this.GetSecondaryGuid();
+        clone.SetSecondaryGuid(new Guid(secondaryGuid.ToByteArray()));
+
+        clone.ownerDocument = this.ownerDocument;
+
+        return clone;
+    }
+
+    internal override void Initialize()
+    {
+        base.Initialize();
+    }
+
+    internal BlipShape(BlipImage image, WelriTec.Document document)
+        : base(document)
+    {
+        if (image != null)
+        {
+            this.GetHeader().hec(MSOFBT.msofbtBlipEMF);
+            this.GetHeader().heb(980);
+            this.__n5feceb66ffc86f38d952786c(System.Guid.NewGuid());
+            // A new picture uses the same GUID for both slots.
+            this.SetSecondaryGuid(this.GetPrimaryGuid());
+            this.blipImage = image;
+            this.uncompressedSize = this.blipImage.hsc();
+            this.filter = 254;
+            this.boundsRight = image.hrz().Width;
+            this.boundsBottom = image.hrz().Height;
+            // Converts pixels at 96 per inch to EMU: 72/96 turns pixels into points and each point
+            // is 12700 EMU. For example, 100 px gives 100*12700*72/96 = 952500. The product is
+            // formed before the division, so widths beyond roughly 2348 px overflow int.
+            this.sizeX = image.hrz().Width * 12700 * 72 / 96;
+            this.sizeY = image.hrz().Height * 12700 * 72 / 96;
+        }
+    }
+
+    internal BlipShape(WelriTec.Document document)
+        : base(document) { }
+
+}
+internal class GroupShape2 : EscherRecordBase2
+{
+    private EscherRecordCollection children;
+
+    /// <summary>
+    /// Gets the children records of this EscherRecord.
+    /// </summary>
+    internal EscherRecordCollection Children() { return children; }
+
+    internal GroupShape2(WelriTec.Document document)
+        : base(document)
+    {
+        children = new EscherRecordCollection(document);
+    }
+
+
+    internal GroupShape2(MSOFBT recordType, WelriTec.Document document)
+        : base(document)
+    {
+        children = new EscherRecordCollection(document);
+        GetHeader().hec(true);
+        GetHeader().hec(recordType);
+    }
+
+    /// <summary>
+    /// Depth-first search that removes the first PictureShape3 whose shape atom instance equals
+    /// shapeId. Returns true once something is removed, and the loop stops as soon as found is set,
+    /// including after a nested group succeeds.
+    /// </summary>
+    internal static bool FindAndRemove(GroupShape2 container, int shapeId)
+    {
+        bool found = false;
+        EscherRecordBase2 item = null;
+        int index = 0;
+        for (int count = container.Children().Count; index < count; ++index)
+        {
+            item = container.Children()[index] as EscherRecordBase2;
+            if (!found)
+            {
+                if (item is PictureShape3)
+                {
+                    if ((item as PictureShape3).get_ShapeAtom().Instance() == shapeId)
+                    {
+                        container.Children().Remove(item);
+                        found = true;
+                        break;
+                    }
+                    else
+                        continue;
+                }
+                if (item is GroupShape2)
+                {
+                    found = FindAndRemove(item as GroupShape2, shapeId);
+                    continue;
+                }
+            }
+            else
+                break;
+        }
+        return found;
+    }
+
+    /// <summary>
+    /// Walks children in order and threads the counters by ref through nested groups, so numbering
+    /// continues across the whole tree. The order of children therefore decides which shape gets
+    /// which id.
+    /// </summary>
+    internal void AssignShapeIds(WelriTec.Collections.TextBoxItemCollection textBoxes, ref int shapeId, ref int pictureId, ref int textIndex, ref int textBoxIndex)
+    {
+        EscherRecordBase2 item = null;
+        int index = 0;
+        for (int count = Children().Count; index < count; ++index)
+        {
+            item = Children()[index] as EscherRecordBase2;
+            if (item is EscherShapeProperties)
+                this.AssignShapeId(item as EscherShapeProperties, textBoxes, ref shapeId, ref pictureId, ref textBoxIndex);
+            else if (item is GroupShape2)
+                (item as GroupShape2).AssignShapeIds(textBoxes, ref shapeId, ref pictureId, ref textIndex, ref textBoxIndex);
+            else if (item is PropertyRecord)
+                UpdateTextboxIds(item as PropertyRecord, ref textIndex);
+            else if (item is TextboxData)
+                (item as TextboxData).TextIndex(textIndex);
+        }
+    }
+
+    /// <summary>
+    /// Returns the instance of the first shape properties record found, searching nested groups in
+    /// order. It is not a count, and the result is zero only when no nonzero instance exists.
+    /// </summary>
+    internal int CountShapes()
+    {
+        int result = 0;
+        EscherRecordBase2 item = null;
+        int index = 0;
+        for (int count = Children().Count; index < count; ++index)
+        {
+            item = Children()[index] as EscherRecordBase2;
+            if (item is EscherShapeProperties)
+            {
+                result = (item as EscherShapeProperties).Instance();
+                break;
+            }
+            if (item is GroupShape2)
+                result = (item as GroupShape2).CountShapes();
+            if (result == 0)
+                continue;
+            else
+                break;
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Writes shapeId into the first shape properties record found depth-first and stops. Returns
+    /// false when the tree holds none.
+    /// </summary>
+    internal bool TrySetShapeId(int shapeId)
+    {
+        bool found = false;
+        EscherRecordBase2 item = null;
+        int index = 0;
+        for (int count = Children().Count; index < count; ++index)
+        {
+            item = Children()[index] as EscherRecordBase2;
+            if (found)
+                break;
+            if (item is GroupShape2)
+            {
+                found = (item as GroupShape2).TrySetShapeId(shapeId);
+                continue;
+            }
+            if (!(item is EscherShapeProperties))
+                continue;
+            else
+            {
+                (item as EscherShapeProperties).Instance(shapeId);
+                found = true;
+                break;
+            }
+        }
+        return found;
+    }
+
+    /// <summary>
+    /// Searches direct children only, not nested groups, and returns the first match by header
+    /// record type.
+    /// </summary>
+    internal EscherRecordBase2 FindByRecordType(MSOFBT recordType)
+    {
+        int index = 0;
+        int count = children.Count;
+        while (true)
+        {
+            if (index < count)
+            {
+                var record = children[index] as EscherRecordBase2;
+                if (record.GetHeader().hee() == recordType)
+                    return record;
+                else
+                    index++;
+            }
+            else
+                break;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Direct children only. The match is on the exact runtime type, so subclasses of recordType
+    /// are not found.
+    /// </summary>
+    internal EscherRecordBase2 FindByType(Type recordType)
+    {
+        int index = 0;
+        for (int count = children.Count; index < count; ++index)
+        {
+            var record = children[index] as EscherRecordBase2;
+            if (record.GetType() == recordType)
+                return record;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Returns the direct container of child anywhere below this group, or null when it is not
+    /// present. The comparison is by reference.
+    /// </summary>
+    internal GroupShape2 FindParent(GroupShape2 child)
+    {
+        GroupShape2 result = null;
+        int index = 0;
+        for (int count = children.Count; index < count; ++index)
+        {
+            var record = children[index] as GroupShape2;
+            if (record == child)
+            {
+                return this;
+            }
+
+            if (record != null)
+            {
+                var spLimit = record.FindParent(child);
+
+                if (spLimit != null)
+                {
+                    result = spLimit;
+                    break;
+                }
+            }
+        }
+        return (result);
+    }
+
+    protected override void ReadContent(Stream stream)
+    {
+        this.children.abxk(stream, this.GetHeader().hed());
+    }
+
+    protected override void WriteContent2(Stream stream)
+    {
+        this.children.abxk(stream);
+    }
+
+    /// <summary>
+    /// The header factory creates an empty record of the same kind, and deep clones of the children
+    /// are appended in their original order.
+    /// </summary>
+    internal override EscherRecordBase2 CloneRecord()
+    {
+        EscherRecordBase2 clone = this.GetHeader().hef();
+        foreach (EscherRecordBase2 escherRecord in Children())
+        {
+            EscherRecordBase2 childRecord = escherRecord.GetHeader().hef();
+            childRecord.SetHeader(escherRecord.GetHeader().heg());
+            (clone as GroupShape2).Children().Add(escherRecord.CloneRecord());
+        }
+        clone.ownerDocument = this.ownerDocument;
+        return (clone);
+    }
+
+    internal virtual void InitializeFor(WelriTec.Document document) { }
+
+    /// <summary>
+    /// Recurses into nested groups and resets flags only on pictures whose shape atom Flag4 is set.
+    /// </summary>
+    internal void RefreshShapes()
+    {
+        EscherRecordBase2 item = null;
+        int index = 0;
+        for (int count = Children().Count; index < count; ++index)
+        {
+            item = Children()[index] as EscherRecordBase2;
+            if (item is PictureShape3)
+            {
+                if ((item as PictureShape3).get_ShapeAtom().Flag4())
+                {
+                    PictureShape3 local = item as PictureShape3;
+                    local.ResetShapeFlags();
+                    continue;
+                }
+                else
+                    continue;
+            }
+            if (item is GroupShape2)
+            {
+                (item as GroupShape2).RefreshShapes();
+                continue;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Property 128 always advances textIndex by 65536 before storing it. Property 267 on a host
+    /// control reuses that value when 128 already advanced it, and advances only if 128 was absent.
+    /// Property 138 is dropped.
+    /// </summary>
+    private void UpdateTextboxIds(PropertyRecord properties, ref int textIndex)
+    {
+        int startIndex = textIndex;
+
+        FlagsRecord propertyValue = null;
+        if (properties.hew().ContainsKey(128))
+        {
+            propertyValue = properties.hew()[128] as FlagsRecord;
+            textIndex = textIndex + 65536;
+            propertyValue.ieg((uint)textIndex);
+        }
+
+        if (properties.hew().ContainsKey(267)
+            && (this as PictureShape3).get_ShapeAtom().ShapeType() == EscherShapeType.msosptHostControl)
+        {
+            propertyValue = properties.hew()[267] as FlagsRecord;
+            if (startIndex == textIndex)
+                textIndex = textIndex + 65536;
+            propertyValue.ieg((uint)textIndex);
+        }
+
+        if (properties.hew().ContainsKey(138))
+        {
+            propertyValue = properties.hew()[138] as FlagsRecord;
+            properties.hew().Remove(138);
+        }
+    }
+
+    /// <summary>
+    /// Picture frames take ids from the picture sequence and never consume a text box. Every other
+    /// shape takes the next shapeId and may assign it to the next text box in collection order.
+    /// </summary>
+    private void AssignShapeId(EscherShapeProperties shape, WelriTec.Collections.TextBoxItemCollection textBoxes, ref int shapeId, ref int pictureId, ref int textBoxIndex)
+    {
+        if (shape.ShapeType() == EscherShapeType.msosptPictureFrame)
+        {
+            shape.Instance(pictureId);
+            pictureId += 1;
+            return;
+        }
+
+        shape.Instance(shapeId);
+        shapeId += 1;
+
+        PictureShape3 pictureShape = this as PictureShape3;
+        // textBoxIndex is not checked against textBoxes.Count, so more qualifying shapes than text
+        // boxes would index past the end.
+        if (textBoxes != null && pictureShape != null && pictureShape.get_PropertyRecord() != null
+            && (pictureShape.get_PropertyRecord().hev() != null
+                || pictureShape.get_ShapeAtom().ShapeType() == EscherShapeType.msosptHostControl)
+            && textBoxes.Count > 0)
+        {
+            (textBoxes[textBoxIndex] as WelriTec.Fields.TextBox).Spid = shape.Instance();
+            textBoxIndex += 1;
+        }
+    }
+
+    /// <summary>
+    /// An empty child list is set to null, so Children() can return null after Initialize and
+    /// callers iterating it must allow for that.
+    /// </summary>
+    internal override void Initialize()
+    {
+        if (this.children != null && this.children.Count != 0)
+        {
+            object escherRecord = null;
+            int index = 0;
+            for (int count = this.children.Count; index < count; ++index)
+            {
+                escherRecord = this.children[index];
+                if (escherRecord is GroupShape2)
+                    (escherRecord as GroupShape2).Initialize();
+                else if (escherRecord is EscherRecordBase2)
+                    (escherRecord as EscherRecordBase2).Initialize();
+                else if (escherRecord is RecordBase3)
+                    (escherRecord as RecordBase3).Initialize();
+            }
+        }
+        else
+            this.children = null;
+    }
+
+}
+internal class DrawingGroupContainer : GroupShape2
+{
+
+    internal DefaultBlipRecord DrawingGroup() { return this.FindByType(typeof(DefaultBlipRecord)) as DefaultBlipRecord; }
+
+    internal BlipStoreRecord BlipStore() { return this.FindByType(typeof(BlipStoreRecord)) as BlipStoreRecord; }
+
+    #region CONSTRUCTORS
+    internal DrawingGroupContainer(WelriTec.Document document)
+        : base(MSOFBT.msofbtDggContainer, document) { }
+
+    #endregion
+
+}
+#endregion

@@ -1,0 +1,608 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using WelriTec;
+using WelriTec.Collections;
+using WelriTec.Documents;
+using WelriTec.Interface;
+using WelriTec.Fields;
+using WelriTec.Fields.Shape;
+using WelriTec.Formatting;
+
+internal partial class ShapeObject2 : ShapeElement, LayoutElement
+{
+    public override DocumentObjectType ObjectKind()
+    {
+        return DocumentObjectType.Shape;
+    }
+
+    internal ShapeFormat FormatData()
+    {
+        return formatData;
+    }
+
+    internal void FormatData(ShapeFormat value)
+    {
+        formatData = value;
+    }
+
+    internal TextBoxItemCollection TextBoxes()
+    {
+        return textBoxes;
+    }
+
+    internal bool IsAnchored()
+    {
+        return isAnchored;
+    }
+
+    internal void IsAnchored(bool value)
+    {
+        isAnchored = value;
+    }
+
+    internal CharacterFormat CharFormat()
+    {
+        return m_charFormat;
+    }
+
+    internal DocumentObject HostObject()
+    {
+        return host;
+    }
+
+    internal void HostObject(DocumentObject value)
+    {
+        host = value;
+    }
+
+    internal PointF Location()
+    {
+        return location;
+    }
+
+    internal void Location(PointF value)
+    {
+        location = value;
+    }
+
+    internal ShapeObject2(IDocument document) : base((Document)document)
+    {
+        formatData = new ShapeFormat();
+        textBoxes = new TextBoxItemCollection(document);
+        m_charFormat = new CharacterFormat(document);
+        hqf(ShapeType.Group);
+    }
+
+    internal ShapeObject2(IDocument document, ShapeType shapeType) : base((Document)document)
+    {
+        formatData = new ShapeFormat();
+        textBoxes = new TextBoxItemCollection(document);
+        m_charFormat = new CharacterFormat(document);
+        hqf(shapeType);
+    }
+
+    internal override void Attach(Paragraph paragraph, int index)
+    {
+        base.Attach(paragraph, index);
+    }
+
+    internal override void CloneRelationsTo(Document document, OwnerHolder ownerHolder)
+    {
+        foreach (TextBox textBox in TextBoxes())
+        {
+            foreach (DocumentObject child in textBox.ChildObjects)
+            {
+                child.CloneRelationsTo(document, ownerHolder);
+                child.jo(document);
+            }
+        }
+
+        Document.afc(document, this);
+        isDirty = false;
+    }
+
+    protected override object CloneImpl()
+    {
+        ShapeObject2 obj = (ShapeObject2)base.CloneImpl();
+        obj.textBoxes = new TextBoxItemCollection(Document);
+        textBoxes.aul(obj.textBoxes);
+
+        if (FormatData() != null)
+        {
+            obj.formatData = FormatData().fri();
+        }
+
+        obj.isDirty = true;
+        return obj;
+    }
+
+    protected override void CreateLayoutInfo()
+    {
+        kg = new LayoutContainer(Spire.Layouting.ChildrenLayoutDirection.Horizontal);
+        kg.__n6b86b273ff34fce19d6b804e(false);
+        kg.__n5feceb66ffc86f38d952786c(false);
+    }
+
+    void DocumentItem.__n5feceb66ffc86f38d952786c(ILayoutEngine engine, LayoutNode node)
+    {
+        engine.cvl(this, node);
+    }
+
+    void DocumentItem.__n6b86b273ff34fce19d6b804e(ILayoutEngine engine, LayoutNode node)
+    {
+    }
+
+    protected override void WriteXmlAttributes(IXDLSAttributeWriter writer)
+    {
+        int key = 1;
+        base.WriteXmlAttributes(writer);
+        writer.WriteValue(BookmarkStart.b("<;", key), ParagraphItemType.ShapeObject);
+        writer.WriteValue(BookmarkStart.b("LHL\u0002", key), formatData.fqj());
+        writer.WriteValue(BookmarkStart.b("LHl/MS", key), formatData.frb());
+        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.fqv());
+        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.fqw());
+        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.fqx());
+        writer.WriteValue(BookmarkStart.b("\u0001\u0002", key), formatData.fqy());
+        writer.WriteValue(BookmarkStart.b("LHL\u0004", key), formatData.fql());
+        writer.WriteValue(BookmarkStart.b("LHp\u0002", key), formatData.fqn());
+        writer.WriteValue(BookmarkStart.b("LHBl", key), formatData.fre());
+        writer.WriteValue(BookmarkStart.b("LHsS", key), formatData.frf());
+        writer.WriteValue(BookmarkStart.b("LHSl", key), formatData.frg());
+        writer.WriteValue(BookmarkStart.b("LHsl<S", key), isAnchored);
+    }
+
+    protected override void ReadXmlAttributes(IXDLSAttributeReader reader)
+    {
+        int key = 13;
+        base.ReadXmlAttributes(reader);
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            formatData.fqk(reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key)));
+        }
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            formatData.fqk(reader.ReadBoolean(BookmarkStart.b("\u000e\u0010\u0012", key)));
+        }
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            formatData.fqs((HorizontalOrigin)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(HorizontalOrigin)));
+        }
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            formatData.fqs((VerticalOrigin)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(VerticalOrigin)));
+        }
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            formatData.fqs((TextWrappingStyle)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(TextWrappingStyle)));
+        }
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            formatData.fqs((TextWrappingType)reader.ReadEnum(BookmarkStart.b("\u000e\u0010\u0012", key), typeof(TextWrappingType)));
+        }
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            formatData.fqm(reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key)));
+        }
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            formatData.fqo(reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key)));
+        }
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            formatData.fra(reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key)));
+        }
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            formatData.fqu(reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key)));
+        }
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            formatData.frh(reader.ReadInt(BookmarkStart.b("\u000e\u0010\u0012", key)));
+        }
+
+        if (reader.HasAttribute(BookmarkStart.b("\u000e\u0010\u0012", key)))
+        {
+            isAnchored = reader.ReadBoolean(BookmarkStart.b("\u000e\u0010\u0012", key));
+        }
+    }
+
+    protected override void InitXDLSHolder()
+    {
+        int key = 16;
+        base.InitXDLSHolder();
+        XDLSHolder.AddElement(BookmarkStart.b("sBtD\u007F\u007Frg\u0001|Hjw\u0004{", key), textBoxes);
+        XDLSHolder.AddElement(BookmarkStart.b("wDjMs:_9]:", key), m_charFormat);
+    }
+
+    SizeF LayoutElement.__nd4735e3a265e16eee03f5971(ILayoutEngine engine)
+    {
+        return engine.cvd(this);
+    }
+
+    internal DocPicture CreatePicture(bool pictureOnly)
+    {
+        Paragraph paragraph = Owner as Paragraph;
+        Document document = Document;
+
+        if (hry() != null && (int)hry() > 0)
+        {
+            float height = ResolveRelative(hsa(), (float)(int)hry());
+            if (height > 0f && hro() != height)
+            {
+                __n4b227777d4dd1fc61c6f884f((double)height);
+            }
+        }
+
+        if (hrx() != null && (int)hrx() > 0)
+        {
+            float width = ResolveRelative(hrz(), (float)(int)hrx());
+            if (width > 0f && width != hrn())
+            {
+                __n4a44dc15364204a80fe80e90((double)width);
+            }
+        }
+
+        if (hrv() != null && (int)hrv() != 0)
+        {
+            float horizontal = ResolveRelative(hse(), (float)(int)hrv());
+            if (horizontal != 0f && hrj() != horizontal)
+            {
+                __n4fc82b26aecb47d2868c4efb((double)horizontal);
+            }
+        }
+
+        if (hrw() != null && (int)hrw() != 0)
+        {
+            float vertical = ResolveRelative(hsf(), (float)(int)hrw());
+            if (vertical != 0f && hrk() != vertical)
+            {
+                ((IShapeTarget)this).__nd4735e3a265e16eee03f5971((double)vertical);
+            }
+        }
+
+        if (!pictureOnly)
+        {
+            int index = (HostObject() != null
+                ? paragraph.Items.IndexOf(HostObject())
+                : paragraph.Items.IndexOf(this)) + 1;
+            int start = index;
+            InsertGroupTextBoxes(paragraph, this, ref index);
+            if (start != index)
+            {
+                document.DocObject.Add(paragraph);
+            }
+        }
+
+        DocPicture picture = new DocPicture(Document);
+        picture.ShapeInfo = this;
+        picture.jo(Owner);
+        picture.Height = (float)hro();
+        picture.Width = (float)hrn();
+        picture.HorizontalPosition = (Owner.DocumentObjectType == DocumentObjectType.ShapeGroup) ? ((float)hrj() / 20f) : ((float)hrj());
+        picture.VerticalPosition = (Owner.DocumentObjectType == DocumentObjectType.ShapeGroup) ? ((float)hrk() / 20f) : ((float)hrk());
+
+        if (hqz())
+        {
+            DocumentObject owner = Owner;
+            while (owner != null && !(owner is Section))
+            {
+                owner = owner.Owner;
+            }
+
+            Section section = owner as Section;
+            if (section != null)
+            {
+                float clientWidth = section.PageSetup.ClientWidth;
+                if (hvq().jjn() > 0d)
+                {
+                    float width = (float)(clientWidth * hvq().jjn() / 100d);
+                    picture.Width = width;
+                    __n4a44dc15364204a80fe80e90((double)width);
+                }
+
+                switch (hvq().jjo())
+                {
+                    case ShapeHorizontalAlignment.Center:
+                        picture.HorizontalPosition = (clientWidth - picture.Width) / 2f;
+                        break;
+                    case ShapeHorizontalAlignment.Right:
+                        picture.HorizontalPosition = clientWidth - picture.Width;
+                        break;
+                }
+            }
+        }
+
+        picture.TextWrappingStyle = hsi();
+        picture.TextWrappingType = hsj();
+        picture.HorizontalAlignment = (ShapeHorizontalAlignment)hsg();
+        picture.VerticalAlignment = (ShapeVerticalAlignment)hsh();
+        picture.HorizontalOrigin = (HorizontalOrigin)hse();
+        picture.VerticalOrigin = (VerticalOrigin)hsf();
+        picture.LayoutInCell = hsn();
+        return picture;
+    }
+
+    private Section FindOwnerSection()
+    {
+        DocumentObject documentObject = Owner;
+        while (documentObject != null && !(documentObject is Section))
+        {
+            documentObject = documentObject.Owner;
+        }
+
+        return documentObject as Section;
+    }
+
+    private float ResolveRelative(RelativeHorizontalPosition position, float value)
+    {
+        float pageWidth = 0f;
+        float clientWidth = 0f;
+        Section section = FindOwnerSection();
+        if (section != null)
+        {
+            pageWidth = section.PageSetup.PageSize.Width;
+            clientWidth = section.PageSetup.ClientWidth;
+        }
+
+        switch (position)
+        {
+            case RelativeHorizontalPosition.Page:
+                return pageWidth * value / 1000f;
+            case RelativeHorizontalPosition.Margin:
+                return clientWidth * value / 1000f;
+            default:
+                if (Owner.DocumentObjectType == DocumentObjectType.ShapeGroup)
+                {
+                    return (float)hrj() / 20f;
+                }
+
+                return (float)hrj();
+        }
+    }
+
+    private float ResolveRelative(RelativeVerticalPosition position, float value)
+    {
+        float pageHeight = 0f;
+        float clientHeight = 0f;
+        Section section = FindOwnerSection();
+        if (section != null)
+        {
+            pageHeight = section.PageSetup.PageSize.Height;
+            clientHeight = section.PageSetup.ClientHeight;
+        }
+
+        switch (position)
+        {
+            case RelativeVerticalPosition.Page:
+                return pageHeight * value / 1000f;
+            case RelativeVerticalPosition.Margin:
+                return clientHeight * value / 1000f;
+            default:
+                return (float)hrk();
+        }
+    }
+
+    private float ResolveRelative(RelativeHeight relativeTo, float value)
+    {
+        float pageHeight = 0f;
+        float clientHeight = 0f;
+        Section section = FindOwnerSection();
+        if (section != null)
+        {
+            pageHeight = section.PageSetup.PageSize.Height;
+            clientHeight = section.PageSetup.ClientHeight;
+        }
+
+        switch (relativeTo)
+        {
+            case RelativeHeight.Page:
+                return pageHeight * value / 1000f;
+            case RelativeHeight.Margin:
+                return clientHeight * value / 1000f;
+            default:
+                return (float)hro();
+        }
+    }
+
+    private float ResolveRelative(RelativeWidth relativeTo, float value)
+    {
+        float pageWidth = 0f;
+        float clientWidth = 0f;
+        Section section = FindOwnerSection();
+        if (section != null)
+        {
+            pageWidth = section.PageSetup.PageSize.Width;
+            clientWidth = section.PageSetup.ClientWidth;
+        }
+
+        switch (relativeTo)
+        {
+            case RelativeWidth.Page:
+                return pageWidth * value / 1000f;
+            case RelativeWidth.Margin:
+                return clientWidth * value / 1000f;
+            default:
+                return (float)hrn();
+        }
+    }
+
+    internal TextBox BuildTextBox()
+    {
+        if (TextBoxes().Count <= 0)
+        {
+            return null;
+        }
+
+        TextBox textBox = TextBoxes()[0].Clone() as TextBox;
+        textBox.jo(FindOwnerParagraph());
+        textBox.Format.Width = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)hrn()) : ((float)hrn() / 20f));
+        textBox.Format.Height = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)hro()) : ((float)hro() / 20f));
+        textBox.Format.TextWrappingStyle = hsi();
+        textBox.Format.TextWrappingType = hsj();
+        textBox.Format.HorizontalAlignment = (ShapeHorizontalAlignment)hsg();
+        textBox.Format.VerticalAlignment = (ShapeVerticalAlignment)hsh();
+        textBox.Format.HorizontalOrigin = (HorizontalOrigin)hse();
+        textBox.Format.VerticalOrigin = (VerticalOrigin)hsf();
+        textBox.Format.HorizontalPosition = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)hrj()) : ((float)hrj() / 20f));
+        textBox.Format.VerticalPosition = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)hrk()) : ((float)hrk() / 20f));
+        textBox.Format.OrderIndex = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? hsw() : ((ShapeGroup2)Owner).hsw());
+        textBox.Format.NoLine = true;
+        textBox.Format.FillColor = Color.Empty;
+        textBox.Format.LineWidth = 0f;
+        textBox.Format.LineColor = Color.Empty;
+        textBox.Format.FillEfects.Type = BackgroundType.NoBackground;
+        textBox.Format.IsInShape = true;
+        return textBox;
+    }
+
+    private void InsertGroupTextBoxes(Paragraph paragraph, ShapeObject2 shape, ref int index)
+    {
+        if (paragraph == null)
+        {
+            return;
+        }
+
+        if (shape.DocumentObjectType != DocumentObjectType.ShapeGroup)
+        {
+            TextBox shapeTextBox = CreateTextBox(shape);
+            if (shapeTextBox != null)
+            {
+                paragraph.Items.InnerList.Insert(index, shapeTextBox);
+                index++;
+            }
+
+            return;
+        }
+
+        int count = shape.__n6c658ee83fb7e812482494f3().Count;
+        for (int i = 0; i < count; i++)
+        {
+            DocumentObject child = shape.__n6c658ee83fb7e812482494f3()[i];
+            if (child is ShapeObject2 && child.DocumentObjectType == DocumentObjectType.ShapeGroup)
+            {
+                InsertGroupTextBoxes(paragraph, (ShapeObject2)child, ref index);
+                continue;
+            }
+
+            TextBox textBox = CreateTextBox(child as ShapeObject2);
+            if (textBox != null)
+            {
+                paragraph.Items.InnerList.Insert(index, textBox);
+                index++;
+            }
+        }
+    }
+
+    private TextBox CreateTextBox(ShapeObject2 shape)
+    {
+        if (shape == null || shape.TextBoxes().Count <= 0)
+        {
+            return null;
+        }
+
+        TextBox textBox = shape.TextBoxes()[0].Clone() as TextBox;
+        DocumentObject documentObject = shape.Owner;
+        ShapeGroup2 group = null;
+        List<PointF> list = new List<PointF>();
+        list.Add(shape.hrq().Location);
+        while (documentObject != null && !(documentObject is Paragraph))
+        {
+            if (documentObject is ShapeGroup2)
+            {
+                group = (ShapeGroup2)documentObject;
+                list.Add(group.hrq().Location);
+            }
+
+            documentObject = documentObject.Owner;
+        }
+
+        PointF offset = default(PointF);
+        if (list.Count > 1)
+        {
+            for (int i = 1; i < list.Count; i++)
+            {
+                PointF previous = list[i - 1];
+                PointF current = list[i];
+                offset.X += previous.X - current.X;
+                offset.Y += previous.Y - current.Y;
+            }
+        }
+
+        bool inGroup = group != null && group.DocumentObjectType == DocumentObjectType.ShapeGroup;
+        textBox.jo(documentObject);
+        textBox.Format.Width = shape.hrq().Width;
+        textBox.Format.Height = shape.hrq().Height;
+        textBox.Format.TextWrappingStyle = shape.hsi();
+        textBox.Format.TextWrappingType = shape.hsj();
+        textBox.Format.HorizontalAlignment = (ShapeHorizontalAlignment)shape.hsg();
+        textBox.Format.VerticalAlignment = (ShapeVerticalAlignment)shape.hsh();
+        textBox.Format.HorizontalOrigin = (HorizontalOrigin)shape.hse();
+        textBox.Format.VerticalOrigin = (VerticalOrigin)shape.hsf();
+        textBox.Format.HorizontalPosition = (inGroup ? offset.X : ((float)shape.hrj()));
+        textBox.Format.VerticalPosition = (inGroup ? offset.Y : ((float)shape.hrk()));
+        textBox.Format.OrderIndex = (inGroup ? group.hsw() : shape.hsw());
+        textBox.Format.NoLine = true;
+        textBox.Format.FillColor = Color.Empty;
+        textBox.Format.LineWidth = 0f;
+        textBox.Format.LineColor = Color.Empty;
+        textBox.Format.FillEfects.Type = BackgroundType.NoBackground;
+        textBox.Format.IsInShape = true;
+        textBox.ShapeInfo = (inGroup ? ((IShapeTarget)group) : ((IShapeTarget)shape));
+        textBox.Format.IsInGroupShape = inGroup;
+
+        if (shape.hvn() != null)
+        {
+            textBox.Format.TextAnchor = ToVerticalAlignment(shape.hvn().rlo());
+            textBox.Format.TextBoxWrapMode = shape.hvn().rln();
+            textBox.Format.IsFitShapeToText = shape.hvn().rlm();
+            textBox.Format.InternalMargin.cix((float)shape.hvn().rll());
+            textBox.Format.InternalMargin.ciu((float)shape.hvn().rlh());
+            textBox.Format.InternalMargin.civ((float)shape.hvn().rlj());
+            textBox.Format.InternalMargin.ciw((float)shape.hvn().rlk());
+            textBox.Format.LayoutFlowAlt = (TextDirection)shape.hvn().rli();
+        }
+
+        return textBox;
+    }
+
+    private ShapeVerticalAlignment ToVerticalAlignment(TextBoxAnchor anchor)
+    {
+        switch (anchor)
+        {
+            case TextBoxAnchor.Middle:
+                return ShapeVerticalAlignment.Center;
+            case TextBoxAnchor.Bottom:
+                return ShapeVerticalAlignment.Bottom;
+            default:
+                return ShapeVerticalAlignment.Top;
+        }
+    }
+
+    private DocumentObject FindOwnerParagraph()
+    {
+        DocumentObject documentObject = Owner;
+        while (documentObject != null)
+        {
+            if (documentObject is Paragraph)
+            {
+                break;
+            }
+
+            documentObject = documentObject.Owner;
+        }
+
+        return documentObject;
+    }
+}

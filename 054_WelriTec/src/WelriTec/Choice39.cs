@@ -1,0 +1,14 @@
+namespace WelriTec
+{
+	/// <summary>
+	/// Five values from 0 to 4. Value0 is the default.
+	/// </summary>
+	internal enum Choice39
+	{
+		Value0,
+		Value1,
+		Value2,
+		Value3,
+		Value4
+	}
+}

@@ -1,0 +1,13 @@
+namespace WelriTec
+{
+	/// <summary>
+	/// Four values from 0 to 3. Value0 is the default.
+	/// </summary>
+	internal enum Choice398
+	{
+		Value0,
+		Value1,
+		Value2,
+		Value3
+	}
+}

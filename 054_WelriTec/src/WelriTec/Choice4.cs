@@ -1,0 +1,11 @@
+namespace WelriTec;
+
+/// <summary>
+/// Three values from 0 to 2. Value0 is the default.
+/// </summary>
+internal enum Choice4
+{
+	Value0,
+	Value1,
+	Value2
+}

@@ -1,0 +1,12 @@
+namespace WelriTec
+{
+	/// <summary>
+	/// Three values from 0 to 2. Value0 is the default.
+	/// </summary>
+	internal enum Choice424
+	{
+		Value0,
+		Value1,
+		Value2
+	}
+}

@@ -1,0 +1,16 @@
+using WelriTec.Documents;
+namespace WelriTec.Documents.Converters.BinaryDoc.evnelin
+{
+	internal class EquationSdtProperties
+		: WelriTec.Documents.SdtControlProperties
+	{
+		[System.Runtime.CompilerServices.SpecialName]
+		internal override WelriTec.Documents.SdtType __n5feceb66ffc86f38d952786c()
+		{
+			return WelriTec.Documents.SdtType.Equation;
+		}
+		public EquationSdtProperties()
+		{
+		}
+	}
+}

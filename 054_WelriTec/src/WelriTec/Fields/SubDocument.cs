@@ -1,0 +1,47 @@
+using WelriTec.Documents;
+using System.Drawing.Imaging;
+using System.Windows.Forms;
+using WelriTec.Interface;
+using WelriTec.Collections;
+using System.Security.Cryptography;
+using WelriTec.Fields;
+
+namespace WelriTec.Fields
+{
+    internal class SubDocument : ParagraphBase, IDocumentObject
+    {
+        private string text;
+
+        internal SubDocument(WelriTec.Document doc, string text)
+            : base(doc)
+        {
+            SetText(text);
+        }
+
+        internal string GetText()
+        {
+            return text;
+        }
+
+        internal void SetText(string value)
+        {
+            StringHelper.ValidateArgument(value, "");
+            text = value;
+        }
+
+        public override WelriTec.Documents.DocumentObjectType DocumentObjectType
+        {
+            get
+            {
+                return WelriTec.Documents.DocumentObjectType.SubDocument;
+            }
+        }
+        internal override bool Accept(IDocumaentObjectVisitor visitor)
+        {
+            return HandleVisitResult(visitor.VisitSubDocument(this));
+        }
+        protected override void CreateLayoutInfo()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace WelriTec
+{
+    public enum UnitGraphics
+    {
+        Point,
+        Inch,
+        Millimeter,
+        Centimeter,
+        Presentation
+    }
+}

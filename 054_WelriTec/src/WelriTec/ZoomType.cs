@@ -1,0 +1,25 @@
+namespace WelriTec
+{
+    /// <summary>
+    /// Zoom type in form.
+    /// </summary>
+    public enum ZoomType
+    {
+            /// <summary>
+            /// None type;
+            /// </summary>
+            None,
+            /// <summary>
+            /// Showing whole page;
+            /// </summary>
+            FullPage,
+            /// <summary>
+            /// Showing full of page width.
+            /// </summary>
+            PageWidth,
+            /// <summary>
+            /// Content will zoom under current percentage. 
+            /// </summary>
+            TextFit
+    }
+}

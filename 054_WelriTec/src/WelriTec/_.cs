@@ -1,0 +1,26 @@
+using WelriTec.Documents;
+
+namespace WelriTec
+{
+	internal  class PictureSdtProperties : SdtControlProperties
+	{
+        /// <summary>
+        /// A picture content control always reports the Picture type.
+        /// </summary>
+        internal override SdtType GetPictureSdtType()
+        {
+            return SdtType.Picture;
+        }
+    }
+
+    internal class GroupSdtProperties : SdtControlProperties
+    {
+        /// <summary>
+        /// A group content control always reports the Group type.
+        /// </summary>
+        internal override SdtType GetGroupSdtType()
+        {
+            return SdtType.Group;
+        }
+    }
+}

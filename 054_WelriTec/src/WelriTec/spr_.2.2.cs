@@ -1,0 +1,112 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using WelriTec;
+
+namespace WelriTec
+{
+    internal partial class spr᪺ : ck, System.IDisposable
+    {
+        /// <summary>
+        /// Draws background of table cell.
+        /// </summary>
+        /// <param name="cell"></param>
+        /// <param name="cellbkColor"></param>
+        /// <param name="foreColor"></param>
+        /// <param name="rect"></param>
+        private void ᜀ(TableCell cell, System.Drawing.Color cellbkColor, System.Drawing.Color foreColor, System.Drawing.RectangleF rect)
+		{
+			// An unset background falls back to white or black, chosen by ᜦ.ᜀ on the foreground,
+			// so every fill below gets a definite color.
+			if (cellbkColor.IsEmpty)
+			{
+				if (ᜦ.ᜀ(foreColor))
+				{
+					cellbkColor = System.Drawing.Color.White;
+				}
+				else
+				{
+					cellbkColor = System.Drawing.Color.Black;
+				}
+			}
+
+			WelriTec.TextureStyle textureStyle = cell.TextureStyle;
+
+			// Only solid shading goes through the rectangle helper, which skips empty areas and
+			// can hand drawing to ᜍ().
+			if (textureStyle == TextureStyle.TextureSolid)
+            {
+				ᜀ(cellbkColor, rect);
+				return;
+            }
+
+			// Texture styles not listed here leave the cell unpainted.
+			switch (textureStyle)
+			{
+				case TextureStyle.TextureDarkHorizontal:
+						ᜐ().FillRectangle(new HatchBrush(HatchStyle.Horizontal, cellbkColor, foreColor), rect);
+					break;
+				case TextureStyle.TextureDarkVertical:
+						ᜐ().FillRectangle(new HatchBrush(HatchStyle.DarkVertical, cellbkColor, foreColor), rect);
+					break;
+				case TextureStyle.TextureDarkDiagonalDown:
+						ᜐ().FillRectangle(new HatchBrush(System.Drawing.Drawing2D.HatchStyle.DarkDownwardDiagonal, cellbkColor, foreColor), rect);
+					break;
+				case TextureStyle.TextureDarkDiagonalUp:
+						ᜐ().FillRectangle(new HatchBrush(HatchStyle.DarkUpwardDiagonal, cellbkColor, foreColor), rect);
+					break;
+				// Dark and plain diagonal cross both use HatchStyle.DiagonalCross, so they render
+				// alike.
+				case TextureStyle.TextureDarkDiagonalCross:
+						ᜐ().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, cellbkColor, foreColor), rect);
+					break;
+
+
+				case TextureStyle.TextureHorizontal:
+						ᜐ().FillRectangle(new HatchBrush(HatchStyle.LightHorizontal, cellbkColor, foreColor), rect);
+					break;
+				case TextureStyle.TextureVertical:
+						ᜐ().FillRectangle(new HatchBrush(HatchStyle.LightVertical, cellbkColor, foreColor), rect);
+					break;
+				case TextureStyle.TextureDiagonalDown:
+						ᜐ().FillRectangle(new HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightDownwardDiagonal, cellbkColor, foreColor), rect);
+					break;
+				case TextureStyle.TextureDiagonalUp:
+						ᜐ().FillRectangle(new HatchBrush(HatchStyle.LightUpwardDiagonal, cellbkColor, foreColor), rect);
+					break;
+				case TextureStyle.TextureCross:
+						ᜐ().FillRectangle(new HatchBrush(HatchStyle.Cross, cellbkColor, foreColor), rect);
+					break;
+				case TextureStyle.TextureDiagonalCross:
+						ᜐ().FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, cellbkColor, foreColor), rect);
+					break;
+			}
+		}
+
+        /// <summary>
+        /// Draws rectangle.
+        /// </summary>
+        /// <param name="color">Brush color.</param>
+        /// <param name="rect">Rectangle area.</param>
+        private void ᜀ(System.Drawing.Color color, System.Drawing.RectangleF rect)
+        {
+            // RectangleF.IsEmpty is true when width or height is zero or less, so a 0 x 12 area
+            // draws nothing.
+            if (!rect.IsEmpty)
+            {
+                // When bya() holds, ᜍ() paints the area and no brush is created here.
+                if (bya())
+                {
+                    ᜍ().ᜀ(color, rect);
+                    return;
+                }
+
+                // The brush is disposed as soon as the fill ends.
+                using (SolidBrush solidBrush = ᜀ(color))
+                {
+                    ᜐ().FillRectangle(solidBrush, rect);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,303 @@
+using WelriTec.Documents;
+using WelriTec.Fields;
+using WelriTec.Formatting;
+using System;
+using System.Drawing;
+
+namespace WelriTec
+{
+	internal partial class spr᪺ : ck, IDisposable
+	{
+		internal __ndf9c5f253ebabc29df565b46 ᜀ(TextRange textRange, CharacterFormat format, ref RectangleF bounds, bool isMeasuring)
+		{
+			int topBottomMargins = 10;
+			if (format == null && textRange == null)
+			{
+				throw new NullReferenceException(BookmarkStart.b("", topBottomMargins));
+			}
+			sprᲆ formatData = ((sprឋ)format).ᜀ() as sprᲆ;
+			if (textRange == null)
+			{
+				return this.ᜂ(format);
+			}
+			Paragraph paragraph = textRange.OwnerParagraph;
+			if (paragraph == null && !string.IsNullOrEmpty(formatData.ᜄ()) && textRange.OwnerEmptyParagraph != null)
+			{
+				return this.ᜂ(format);
+			}
+			__ndf9c5f253ebabc29df565b46 font = null;
+			CharacterFormat runFormat = textRange.CharacterFormat;
+			if (runFormat == null)
+			{
+				font = this.ᜀ(formatData.ᜄ(), formatData.ᜈ(), formatData.ᜇ());
+			}
+			else
+			{
+				sprᲆ fontData = ((sprឋ)format).ᜀ() as sprᲆ;
+				font = this.ᜀ(fontData.ᜄ(), fontData.ᜈ(), fontData.ᜇ());
+				FontStyle style = font.ᜂ();
+				FontTypeHint hint = fontData.ᜅ();
+				string fontName = this.ᜀ(fontData, hint);
+				float fontSize = this.ᜀ(fontData.ᜑ(), font, ref bounds, isMeasuring);
+				string charStyleName = textRange.CharacterFormat.CharStyleName;
+				if (!(charStyleName == BookmarkStart.b("", topBottomMargins) && this.ᜄ(textRange)))
+				{
+					if (textRange.CharacterFormat.CharStyle != null)
+					{
+						CharacterFormat styleFormat = textRange.CharacterFormat.CharStyle.CharacterFormat;
+						if (styleFormat.FontTypeHint == FontTypeHint.EastAsia && styleFormat.HasValue(235))
+						{
+							fontName = styleFormat.FontNameFarEast;
+						}
+						else if (styleFormat.FontTypeHint == FontTypeHint.ComplexScript && styleFormat.HasValue(270))
+						{
+							fontName = styleFormat.FontNameBidi;
+						}
+						else if (styleFormat.HasValue(2))
+						{
+							fontName = styleFormat.FontName;
+						}
+						if (styleFormat.HasValue(190))
+						{
+							fontSize = styleFormat.FontSize;
+						}
+					}
+					if (runFormat.HasValue(190))
+					{
+						fontSize = fontData.ᜈ();
+					}
+					if (textRange is Field)
+					{
+						fontSize = fontData.ᜈ();
+					}
+					if (hint == FontTypeHint.EastAsia)
+					{
+						if (runFormat.HasValue(235))
+						{
+							fontName = fontData.ᜌ();
+						}
+					}
+					else if (runFormat.HasValue(2))
+					{
+						fontName = fontData.ᜄ();
+					}
+				}
+				CharacterCategory category = textRange.CharacterCategory;
+				switch (category)
+				{
+					case CharacterCategory.Ascii:
+						fontName = fontData.fcv();
+						break;
+					case CharacterCategory.FarEast:
+						fontName = fontData.ᜌ();
+						break;
+					case CharacterCategory.ComplexScript:
+						fontName = fontData.ᜐ();
+						break;
+					default:
+						if (category == CharacterCategory.Other && !runFormat.IdctHint)
+						{
+							fontName = fontData.ᜃ();
+						}
+						break;
+				}
+				if (this.ᜄ(textRange))
+				{
+					if (textRange.OwnerParagraph.ParaStyle != null)
+					{
+						style = textRange.OwnerParagraph.ParaStyle.CharacterFormat.Font.Style;
+					}
+					else
+					{
+						style = runFormat.Font.Style;
+					}
+				}
+				if (!(runFormat.CharStyleName != null && runFormat.CharStyleName == BookmarkStart.b("", topBottomMargins) && this.ᜄ(textRange)))
+				{
+					if (formatData.ᜑ() != 0 && !isMeasuring)
+					{
+						RectangleF area = bounds;
+						fontSize = this.ᜀ(textRange, format, ref area);
+					}
+				}
+				if (runFormat.CharStyleName != null && runFormat.CharStyleName.ToLower().Equals(BookmarkStart.b("", topBottomMargins)) && !this.ᜄ(textRange) && !format.HasKey(140))
+				{
+					style |= FontStyle.Underline;
+				}
+				if (formatData.ᜎ() != 0 || formatData.fcw())
+				{
+					if (textRange.Text.Trim(' ') == string.Empty && !(((sprᯊ)textRange).ᜁ() is sprᾩ))
+					{
+						if (textRange.NextSibling == null)
+						{
+							style &= ~FontStyle.Strikeout;
+							style &= ~FontStyle.Underline;
+						}
+						else
+						{
+							DocumentObject sibling = textRange.NextSibling as DocumentObject;
+							while (sibling is TextRange && ((TextRange)sibling).Text.Trim(' ') == string.Empty)
+							{
+								sibling = sibling.NextSibling as DocumentObject;
+							}
+							if (!(sibling is TextRange))
+							{
+								style &= ~FontStyle.Strikeout;
+								style &= ~FontStyle.Underline;
+							}
+						}
+					}
+				}
+				if (fontSize == 0f)
+				{
+					fontSize = 0.5f;
+				}
+				font = this.ᜁ(fontName, fontSize, style, format);
+				if (fontData.ᜍ() && !string.IsNullOrEmpty(fontData.ᜐ()) && fontData.ᜄ() != fontData.ᜐ())
+				{
+					return this.ᜀ(runFormat.FontNameBidi, fontSize, runFormat.FontStyle);
+				}
+			}
+			if (textRange.CharacterCategory == CharacterCategory.FarEast && !this.ᜀ(font))
+			{
+				__ndf9c5f253ebabc29df565b46 farEastFont = this.ᜀ(textRange, font);
+				if (farEastFont != null)
+				{
+					font = farEastFont;
+				}
+			}
+			return font;
+		}
+
+		private bool ᜀ(__ndf9c5f253ebabc29df565b46 font)
+		{
+			if (font == null)
+			{
+				return false;
+			}
+			return font.ᜊ().ᜄ().ᜃ();
+		}
+
+		private __ndf9c5f253ebabc29df565b46 ᜀ(TextRange textRange, __ndf9c5f253ebabc29df565b46 baseFont)
+		{
+			if (textRange == null || baseFont == null)
+			{
+				return null;
+			}
+			__ndf9c5f253ebabc29df565b46 font = null;
+			if (textRange.CharacterFormat.CharStyle != null && textRange.CharacterFormat.CharStyle.CharacterFormat.HasKey(235))
+			{
+				string fontNameFarEast = textRange.CharacterFormat.CharStyle.CharacterFormat.FontNameFarEast;
+				font = this.ᜀ(fontNameFarEast, baseFont.ᜑ(), baseFont.ᜂ());
+				if (this.ᜀ(font))
+				{
+					return font;
+				}
+			}
+			Paragraph paragraph;
+			if (textRange.OwnerParagraph != null)
+			{
+				paragraph = textRange.OwnerParagraph;
+			}
+			else if (textRange.OwnerEmptyParagraph != null)
+			{
+				paragraph = textRange.OwnerEmptyParagraph;
+			}
+			else
+			{
+				paragraph = null;
+			}
+			if (paragraph != null)
+			{
+				if (paragraph.ParaStyle != null)
+				{
+					ParagraphStyle baseStyle = paragraph.ParaStyle;
+					if (baseStyle.BaseStyle == null)
+					{
+						if (baseStyle.CharacterFormat.HasKey(235))
+						{
+							string styleFontName = baseStyle.CharacterFormat.FontNameFarEast;
+							font = this.ᜀ(styleFontName, baseFont.ᜑ(), baseFont.ᜂ());
+							if (this.ᜀ(font))
+							{
+								return font;
+							}
+						}
+					}
+					else
+					{
+						while (baseStyle.BaseStyle != null)
+						{
+							if (baseStyle.CharacterFormat.HasKey(235))
+							{
+								string styleFontName = baseStyle.CharacterFormat.FontNameFarEast;
+								font = this.ᜀ(styleFontName, baseFont.ᜑ(), baseFont.ᜂ());
+								if (this.ᜀ(font))
+								{
+									return font;
+								}
+							}
+							baseStyle = baseStyle.BaseStyle;
+						}
+					}
+				}
+				if (paragraph.BreakCharacterFormat.HasKey(235))
+				{
+					string breakFontName = paragraph.BreakCharacterFormat.FontNameFarEast;
+					font = this.ᜀ(breakFontName, baseFont.ᜑ(), baseFont.ᜂ());
+					if (this.ᜀ(font))
+					{
+						return font;
+					}
+				}
+			}
+			if (textRange.Document != null && textRange.Document.DefCharFormat != null && textRange.Document.DefCharFormat.HasKey(235))
+			{
+				string defaultFontName = textRange.Document.DefCharFormat.FontNameFarEast;
+				font = this.ᜀ(defaultFontName, baseFont.ᜑ(), baseFont.ᜂ());
+			}
+			return font;
+		}
+
+		private __ndf9c5f253ebabc29df565b46 ᜀ(CharacterFormat format, __ndf9c5f253ebabc29df565b46 baseFont)
+		{
+			if (format == null || baseFont == null)
+			{
+				return null;
+			}
+			__ndf9c5f253ebabc29df565b46 font = null;
+			if (format.CharStyle != null && format.CharStyle.CharacterFormat.HasKey(235))
+			{
+				string styleFontName = format.CharStyle.CharacterFormat.FontNameFarEast;
+				font = this.ᜀ(styleFontName, baseFont.ᜑ(), baseFont.ᜂ());
+				if (this.ᜀ(font))
+				{
+					return font;
+				}
+			}
+			if (format.BaseFormat != null)
+			{
+				CharacterFormat baseFormat = format.BaseFormat as CharacterFormat;
+				while (baseFormat != null)
+				{
+					if (baseFormat.HasKey(235))
+					{
+						string baseFontName = baseFormat.FontNameFarEast;
+						font = this.ᜀ(baseFontName, baseFont.ᜑ(), baseFont.ᜂ());
+						if (this.ᜀ(font))
+						{
+							return font;
+						}
+					}
+					baseFormat = baseFormat.BaseFormat as CharacterFormat;
+				}
+			}
+			if (format.Document != null && format.Document.DefCharFormat != null && format.Document.DefCharFormat.HasKey(235))
+			{
+				string defaultFontName = format.Document.DefCharFormat.FontNameFarEast;
+				font = this.ᜀ(defaultFontName, baseFont.ᜑ(), baseFont.ᜂ());
+			}
+			return font;
+		}
+	}
+}

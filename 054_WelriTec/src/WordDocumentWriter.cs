@@ -1,0 +1,464 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Runtime.InteropServices;
+using WelriTec;
+using WelriTec.Core;
+using WelriTec.Formatting;
+
+[CLSCompliant(false)]
+internal class WordDocumentWriter : ChunkWriter, IDocumentHost
+{
+	private bool _isDocWriting;
+	private bool _isMainStarted;
+	private SectionFormat _sectionFormat;
+	private ISubdocumentEditor _subdocWriter;
+	private BuiltinDocumentProperties _builtinProperties = new BuiltinDocumentProperties();
+	private CustomDocumentProperties _customProperties = new CustomDocumentProperties();
+	private bool _isModified;
+	private bool _isLoaded;
+	private bool _isReadOnly;
+
+	public WordDocumentWriter(Stream stream)
+	{
+		Streams = new CompoundStorage(stream, true);
+		OnInitialize();
+	}
+
+	public WordDocumentWriter(string fileName)
+	{
+		Streams = new CompoundStorage(fileName, true);
+		OnInitialize();
+	}
+
+	public SectionFormat CustomProps()
+	{
+		return _sectionFormat;
+	}
+
+	public BuiltinDocumentProperties BuiltIn()
+	{
+		return _builtinProperties;
+	}
+
+	public void SetBuiltinProperties(BuiltinDocumentProperties properties)
+	{
+		_builtinProperties = properties;
+	}
+
+	public CustomDocumentProperties CustomProperties()
+	{
+		return _customProperties;
+	}
+
+	public void SetCustomProperties(CustomDocumentProperties properties)
+	{
+		_customProperties = properties;
+	}
+
+	public ContextSource Holder()
+	{
+		return Model.Styles().GetTextBuffer();
+	}
+
+	public void SetTextBuffer(ContextSource source)
+	{
+		Model.Styles().SetTextBuffer(source);
+	}
+
+	public IndexTable GetFontTable()
+	{
+		return Model.Styles().GetFontTable();
+	}
+
+	public void SetFontTable(IndexTable table)
+	{
+		Model.Styles().SetFontTable(table);
+	}
+
+	public MemoryStream GetMainStream()
+	{
+		return Streams.GetMainStream();
+	}
+
+	public void SetMainStream(MemoryStream stream)
+	{
+		Streams.SetMainStream(stream);
+	}
+
+	public MemoryStream GetDataStream()
+	{
+		return Streams.GetDataStream();
+	}
+
+	public void SetDataStream(MemoryStream stream)
+	{
+		Streams.SetDataStream(stream);
+	}
+
+	public byte[] GetRawBytes()
+	{
+		return Model.Styles().GetRawBytes();
+	}
+
+	public void SetRawBytes(byte[] bytes)
+	{
+		Model.Styles().SetRawBytes(bytes);
+	}
+
+	public byte[] GetTrailerBytes()
+	{
+		return Model.Styles().GetTrailerBytes();
+	}
+
+	public void SetTrailerBytes(byte[] bytes)
+	{
+		Model.Styles().SetTrailerBytes(bytes);
+	}
+
+	public string GetFileName()
+	{
+		return Model.Styles().GetFileName();
+	}
+
+	public void SetFileName(string fileName)
+	{
+		Model.Styles().SetFileName(fileName);
+	}
+
+	public string GetLabel()
+	{
+		return Model.Styles().GetLabel();
+	}
+
+	public void SetLabel(string label)
+	{
+		Model.Styles().SetLabel(label);
+	}
+
+	public string GetDescription()
+	{
+		return Model.Styles().GetDescription();
+	}
+
+	public void SetDescription(string description)
+	{
+		Model.Styles().SetDescription(description);
+	}
+
+	public string GetKeywords()
+	{
+		return Model.Styles().GetKeywords();
+	}
+
+	public void SetKeywords(string keywords)
+	{
+		Model.Styles().SetKeywords(keywords);
+	}
+
+	internal bool GetIsModified()
+	{
+		return _isModified;
+	}
+
+	internal void SetIsModified(bool value)
+	{
+		_isModified = value;
+	}
+
+	public byte[] GetSignature()
+	{
+		return Model.Styles().GetSignature();
+	}
+
+	public void SetSignature(byte[] signature)
+	{
+		Model.Styles().SetSignature(signature);
+	}
+
+	internal bool GetIsLoaded()
+	{
+		return _isLoaded;
+	}
+
+	internal void SetIsLoaded(bool value)
+	{
+		_isLoaded = value;
+	}
+
+	internal bool GetIsReadOnly()
+	{
+		return _isReadOnly;
+	}
+
+	internal void SetIsReadOnly(bool value)
+	{
+		_isReadOnly = value;
+	}
+
+	public void Save()
+	{
+		_isDocWriting = true;
+		Holder().SetDefaultTabStop(CustomProps().DefaultTabStop());
+		Holder().SetHasChanges(CustomProps().HasChanges());
+		EndSection();
+	}
+
+	public ISubdocumentEditor GetSubdocument(WordSubdocument wordSubdocument)
+	{
+		if (!_isDocWriting)
+			throw new InvalidOperationException();
+		if (!_isMainStarted)
+		{
+			WriteChunk(WordChunkType.ParagraphEnd);
+			_isMainStarted = true;
+		}
+		switch (wordSubdocument)
+		{
+			case WordSubdocument.Footnote:
+				_subdocWriter = new FootnoteSubdocument(this);
+				return _subdocWriter;
+			case WordSubdocument.HeaderFooter:
+				_subdocWriter = new HeaderFooterDocument(this);
+				return _subdocWriter;
+			case WordSubdocument.Endnote:
+				_subdocWriter = new EndnoteSubdocument(this);
+				return _subdocWriter;
+			case WordSubdocument.Annotation:
+				_subdocWriter = new AnnotationSubdocument(this);
+				return _subdocWriter;
+			case WordSubdocument.TextBox:
+				_subdocWriter = new ChunkWriterBase(this);
+				return _subdocWriter;
+			case WordSubdocument.HeaderTextBox:
+				_subdocWriter = new HeaderTextBoxWriter(this);
+				return _subdocWriter;
+			default:
+				return null;
+		}
+	}
+
+	public override void WriteText2(string text)
+	{
+		if (!_isDocWriting)
+			throw new InvalidOperationException();
+		base.WriteString(text);
+	}
+
+	public override void AppendText(string text)
+	{
+		if (!_isDocWriting)
+			throw new InvalidOperationException();
+		base.InsertText(text);
+	}
+
+	public override void WriteChunk(WordChunkType chunkType)
+	{
+		if (!_isDocWriting)
+			throw new InvalidOperationException();
+		base.WriteChunk(chunkType);
+		switch (chunkType)
+		{
+			case WordChunkType.SectionEnd:
+				WriteCharChunk('\f');
+				EndSection();
+				return;
+			case WordChunkType.ColumnBreak:
+				WriteCharChunk('\u000e');
+				break;
+		}
+	}
+
+	public void SetFlag(string password, bool encrypt)
+	{
+		Model.Model().SetModified(_isModified);
+		Model.Model().SetLoadedState(GetIsLoaded());
+		FillDataToEnd();
+		if (!string.IsNullOrEmpty(password) && encrypt)
+		{
+			byte[] zerosToEnd = new byte[52];
+			Streams.TableStream().Position = 0;
+			Streams.TableStream().Write(zerosToEnd, 0, zerosToEnd.Length);
+			Model.Model().SetEncrypted(true);
+		}
+		SaveFontTable();
+		SaveFileInformation();
+		SaveSummaryProperties();
+		if (!string.IsNullOrEmpty(password) && encrypt)
+		{
+			DocumentStreamWriter encryptor = new DocumentStreamWriter(Streams.TableStream(), Streams.WordStream(), Streams.ObjectStream(), Model.Model());
+			encryptor.Encrypt(password);
+			Streams.ReplaceStreams(encryptor.EncryptedTable(), encryptor.EncryptedWord(), encryptor.EncryptedData());
+		}
+		Streams.Commit();
+	}
+
+	public void WriteComment(WelriTec.Formatting.CommentFormat format)
+	{
+		AnnotationItem annotation = new AnnotationItem();
+		int authorIndex = Model.Styles().Annotations().Add(format.Author);
+		int offset = CurrentCharOffset();
+		annotation.Assign(format.Initial);
+		annotation.SetAuthorIndex((short)authorIndex);
+		annotation.Assign(format.TagBkmk);
+		Model.Styles().Annotations().Add(annotation, offset, offset - format.BookmarkStartOffset, offset + format.BookmarkEndOffset);
+		WriteChunk(WordChunkType.Annotation);
+	}
+
+	public void WriteFootnote(WelriTec.Fields.Footnote footnote)
+	{
+		int offset = CurrentCharOffset();
+		if (footnote.FootnoteType == FootnoteType.Footnote)
+		{
+			Model.Styles().Footnotes().AddReference(offset, footnote.IsAutoNumbered);
+		}
+		else
+		{
+			Model.Styles().Endnotes().AddReference(offset, footnote.IsAutoNumbered);
+		}
+		if (footnote.IsAutoNumbered)
+		{
+			WriteChunk(WordChunkType.Footnote);
+			return;
+		}
+		if (footnote.CustomMarkerIsSymbol)
+		{
+			Target().Apply(footnote.SymbolFontName);
+			FrameHeader symbol = new FrameHeader();
+			symbol.Flags = footnote.SymbolCode;
+			symbol.Identifier = (short)GetPieces().IndexOf(footnote.SymbolFontName);
+			Target().Apply(symbol);
+			WriteChunk(WordChunkType.Symbol);
+			return;
+		}
+		WriteText(footnote.CustomMarker);
+	}
+
+	public void Close()
+	{
+		Stream stream = Streams.WordStream();
+		byte[] formFeed = Model.Model().TextEncoding().GetBytes(ControlCodes.FormFeedValue);
+		stream.Write(formFeed, 0, formFeed.Length);
+		TrailingData(false);
+		WriteChunk(1);
+	}
+
+	private void FillDataToEnd()
+	{
+		if (_subdocWriter != null)
+			((IDocumentEditor)_subdocWriter).WriteChunk(WordChunkType.ParagraphEnd);
+		if (!_isMainStarted)
+		{
+			WriteChunk(WordChunkType.ParagraphEnd);
+			_isMainStarted = true;
+		}
+		Model.Model().CloseText();
+		while (Streams.WordStream().Position < Model.Model().MinStreamLength())
+		{
+			Streams.Writer().Write((byte)0);
+		}
+		uint lengthData = (uint)(StreamBase + Model.Model().TextLength() * Model.Model().CharSize());
+		Model.Navigator().SetTextEnd(lengthData);
+		Model.Navigator().AddPosition(lengthData);
+		Model.Navigator().WriteTo(Streams.WordStream());
+		if (TrailingData() != null)
+			TrailingData().WriteTo(Streams.WordStream());
+		Model.Model().SetEndPosition((int)Streams.WordStream().Position);
+	}
+
+	private void SaveFontTable()
+	{
+		Model.Styles().SetPieces(GetPieces());
+		Model.Styles().SaveTables(Streams.TableStream(), _subdocWriter != null);
+	}
+
+	private void SaveFileInformation()
+	{
+		Streams.WordStream().Position = 0;
+		Model.Model().Write(Streams.WordStream());
+	}
+
+	private void SaveSummaryProperties()
+	{
+		Guid summaryFormatId = FormatIDType.SummaryInformationPropertySectionFormatID;
+		Guid docSummaryFormatId = FormatIDType.DocumentSummaryInformationPropertySectionFormatID;
+		Guid userDefinedFormatId = FormatIDType.UserDefinedPropertySectionFormatID;
+		PropertySet summaryInformationStream = new PropertySet();
+		PropertyDefinition summarySection = new PropertyDefinition(summaryFormatId, -1);
+		summaryInformationStream.Sections().Add(summarySection);
+		PropertySet docSummaryInformationStream = new PropertySet();
+		PropertyDefinition userDefinedSection = new PropertyDefinition(userDefinedFormatId, -1);
+		PropertyDefinition docSummarySection = new PropertyDefinition(docSummaryFormatId, -1);
+		docSummaryInformationStream.Sections().Add(docSummarySection);
+		docSummaryInformationStream.Sections().Add(userDefinedSection);
+		WriteNamedProperties(summarySection, _builtinProperties.SummaryHash.Values);
+		WriteNamedProperties(docSummarySection, _builtinProperties.DocumentHash.Values);
+		WriteNamedProperties(userDefinedSection, _customProperties.CustomHash.Values);
+		summaryInformationStream.Save(GetStreams().SummaryInformationStream());
+		docSummaryInformationStream.Save(GetStreams().DocumentSummaryInformationStream());
+	}
+
+	private void WriteNamedProperties(PropertyDefinition section, ICollection properties)
+	{
+		int propertyID = 2;
+		foreach (DocumentProperty property in properties)
+		{
+			PropertyValue value = CreateProperty(property, propertyID);
+			section.Properties().Add(value);
+			propertyID++;
+		}
+	}
+
+	private PropertyValue CreateProperty(DocumentProperty property, int propertyID)
+	{
+		PropertyValue value = new PropertyValue();
+		property.FillValue((IVariantValue)value, propertyID);
+		if (property.Value != null && property.PropertyType == default(PropertyType) && property.Value is string)
+		{
+			value.VarType(VarEnum.VT_LPWSTR);
+		}
+		if (property.InternalName != null)
+		{
+			value.Label(property.InternalName);
+		}
+		return value;
+	}
+
+	private void EndSection()
+	{
+		int offset = CurrentCharOffset();
+		DocumentProperties properties = CustomProps().DetachProperties();
+		Model.Navigator().AddSection(offset, properties);
+		_sectionFormat = new SectionFormat();
+	}
+
+	internal void ReleaseResources()
+	{
+		_builtinProperties = null;
+		_customProperties = null;
+		_sectionFormat = null;
+		Model.Release();
+		Model = null;
+		Pieces = null;
+		Props = null;
+		Format = null;
+		OtherProps = null;
+		Styles = null;
+	}
+
+	protected override void OnInitialize()
+	{
+		base.InitializeLayout();
+		Subdocument2 = WordSubdocument.Main;
+		_sectionFormat = new SectionFormat();
+		Model = new DocumentReaderHost(Streams);
+		Streams.WordStream().Seek((long)Model.Model().TextStart(), SeekOrigin.Begin);
+		StreamBase = (int)Streams.WordStream().Position;
+	}
+
+	protected override void AdvancePosition(int bytesToAdd)
+	{
+		FileInformationBlock fib = Model.Model();
+		fib.SetTextLength(fib.TextLength() + bytesToAdd);
+	}
+}

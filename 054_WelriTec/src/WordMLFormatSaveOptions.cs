@@ -1,0 +1,22 @@
+using System;
+using WelriTec;
+
+/// <summary>
+/// Always reports WordML.
+/// </summary>
+internal class WordMLFormatSaveOptions : spr㐃
+{
+    public override FileFormat get_FileFormat()
+    {
+        return FileFormat.WordML;
+    }
+
+    public override void set_FileFormat(FileFormat format)
+    {
+        // Nothing is stored. Any format other than WordML throws ArgumentException.
+        if (format != FileFormat.WordML)
+        {
+            throw new ArgumentException("An invalid SaveFormat for this options type was chosen.");
+        }
+    }
+}

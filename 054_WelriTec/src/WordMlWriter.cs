@@ -1,0 +1,1988 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using WelriTec;
+using WelriTec.Collections;
+using WelriTec.Core.Biff_Records;
+using WelriTec.Documents;
+using WelriTec.Fields;
+using WelriTec.Fields.Shape;
+using WelriTec.Formatting;
+using WelriTec.Interface;
+
+internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWriterContext
+{
+    #region Fields
+    private int pictureCounter;
+    private bool shapeRunOpened;
+    private RunFormatWriter runFormatWriter;
+    internal EmbeddedObjectExporter documentContext;
+    private IPackageWriter writer;
+    private Dictionary<string, int> listOverrideIds;
+    private Paragraph lastSectionParagraph;
+    private Section currentSection;
+    private IDictionary bookmarkIds;
+    private IDictionary columnBookmarks;
+    private Stack fieldMarkStack;
+    private int fieldDepth;
+    private Document document;
+    private int docPropsId;
+
+    /// <summary>
+    /// Current list text while the paragraph properties are written.
+    /// </summary>
+    private string listText;
+    /// <summary>
+    /// Current list font name while the paragraph properties are written.
+    /// </summary>
+    private string listFontName;
+
+    private bool isOoxmlControl;
+    private bool suppressOutput;
+    private bool inWpgGroup;
+    private Dictionary<string, DocumentImage> pictures = new Dictionary<string, DocumentImage>();
+    private Stack<bool> shapeRunStack = new Stack<bool>();
+    private Dictionary<string, int> permissionIds = new Dictionary<string, int>();
+    private List<int> cellGroupBookmarkIds = new List<int>();
+    private readonly Hashtable commentIds = new Hashtable();
+    internal readonly string backslash = '\\'.ToString();
+    internal readonly string quote = '"'.ToString();
+    private int permissionCounter = 1;
+    #endregion
+
+    public WordMlWriter()
+    {
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="WordMlWriter"/> class.
+    /// </summary>
+    /// <param name="doc">Document to serialize.</param>
+    /// <param name="stream">Stream to serialize to.</param>
+    /// <param name="options">Export options.</param>
+    public WordMlWriter(Document doc, Stream stream, IExportOptions options)
+    {
+        FormatHandler format = FormatHandler.CreateFor(FileFormat.WordML);
+        IExportContext context = new IExportContext(doc, stream, string.Empty, format);
+        context.ᜃ();
+        document = doc;
+        writer = new IPackageWriter(stream, context.jjs.ᜈ());
+        documentContext = new EmbeddedObjectExporter(context, doc, writer, options);
+        ((sprṨ)documentContext).ᜀ(true);
+        runFormatWriter = new RunFormatWriter(this);
+        fieldMarkStack = new Stack();
+        fieldDepth = 0;
+        columnBookmarks = CollectionFactory.ᜀ();
+        bookmarkIds = CollectionFactory.ᜀ();
+    }
+
+    #region Save
+    ConvertedResult IWordMlConverter.ᜀ(IExportContext context)
+    {
+        context.ᜃ();
+        document = context.jjp;
+        writer = new IPackageWriter(context.jjq, context.jjs.ᜈ());
+        documentContext = new EmbeddedObjectExporter(context, writer);
+        runFormatWriter = new RunFormatWriter(this);
+        fieldMarkStack = new Stack();
+        fieldDepth = 0;
+        columnBookmarks = CollectionFactory.ᜀ();
+        bookmarkIds = CollectionFactory.ᜀ();
+        WriteDocument();
+        return new ConvertedResult(BookmarkStart.b("", 7));
+    }
+
+    /// <summary>
+    /// Saves the specified document as WordML to a stream.
+    /// </summary>
+    /// <param name="doc">The document to serialize.</param>
+    /// <param name="stream">The stream to serialize to.</param>
+    public void SaveDocument(Document doc, Stream stream)
+    {
+        FormatHandler format = FormatHandler.CreateFor(FileFormat.WordML);
+        IExportContext context = new IExportContext(doc, stream, string.Empty, format);
+        context.ᜃ();
+        document = doc;
+        writer = new IPackageWriter(stream, context.jjs.ᜈ());
+        documentContext = new EmbeddedObjectExporter(context, doc, writer);
+        runFormatWriter = new RunFormatWriter(this);
+        fieldMarkStack = new Stack();
+        fieldDepth = 0;
+        columnBookmarks = CollectionFactory.ᜀ();
+        bookmarkIds = CollectionFactory.ᜀ();
+        WriteDocument();
+    }
+
+    /// <summary>
+    /// Saves the specified document as WordML to a file.
+    /// </summary>
+    /// <param name="doc">The document to serialize.</param>
+    /// <param name="filename">The file to serialize to.</param>
+    public void SaveDocumentToFile(Document doc, string filename)
+    {
+        using (FileStream stream = new FileStream(filename, FileMode.Create, FileAccess.Write))
+        {
+            SaveDocument(doc, (Stream)stream);
+            stream.Flush();
+        }
+    }
+
+    private void WriteDocument()
+    {
+        writer.ᜀ();
+        writer.ᜏ().ᜄ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜏ().ᜄ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜏ().ᜄ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜏ().ᜄ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜏ().ᜄ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜏ().ᜄ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜏ().ᜄ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜏ().ᜄ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        if (SuppressOutput)
+        {
+            writer.ᜏ().ᜄ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+            writer.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        }
+        WriteNamespaces();
+        writer.ᜇ(BookmarkStart.b("", 13), HasEmbeddedData(document) ? BookmarkStart.b("", 13) : BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), documentContext.SourceDocument.HasDocOleObject ? BookmarkStart.b("", 13) : BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), documentContext.Source.ᜈ ? BookmarkStart.b("", 13) : BookmarkStart.b("", 13));
+        writer.ᜏ().ᜄ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        writer.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13));
+        if (documentContext.HostContext.ᜊ())
+        {
+            writer.ᜏ().ᜃ(string.Format(BookmarkStart.b("", 13), (object)BookmarkStart.b("", 13)));
+        }
+        vk.ᜀ(document, (BookmarkWriter2)writer, false);
+        sprᤚ.ᜀ(document, writer);
+        vj.ᜀ(document, (BookmarkWriter2)writer, false);
+        WriteNumbering();
+        ᜄ();
+        WriteOleData();
+        WriteCustomData();
+        WriteBackground(document.Background, (BookmarkWriter2)writer, (sprṨ)documentContext);
+        fm.ᜀ(this);
+        writer.ᜊ(BookmarkStart.b("", 13));
+        DocumentObject child = document.FirstChild;
+        while (child != null)
+        {
+            WriteSection((Section)child);
+            child = (DocumentObject)child.NextSibling;
+        }
+        writer.ᜐ();
+        writer.ᜎ();
+    }
+
+    private void WriteNamespaces()
+    {
+        foreach (DictionaryEntry entry in documentContext.Source.listCountBase)
+        {
+            string key = (string)entry.Key;
+            int value = (int)entry.Value;
+            string prefix = documentContext.Source.styleIndexByName[key] != null
+                ? BookmarkStart.b("", 7)
+                : BookmarkStart.b("", 7);
+            writer.ᜇ(string.Format(BookmarkStart.b("", 7), prefix, value), key);
+        }
+    }
+
+    private void WriteSection(Section section)
+    {
+        currentSection = section;
+        lastSectionParagraph = section.Body.LastParagraph as Paragraph;
+        writer.ᜊ(BookmarkStart.b("", 3));
+        section.Body.Accept(this);
+        if (currentSection.IsLastChild)
+        {
+            sprḴ.ᜁ(currentSection, this);
+        }
+        writer.ᜐ();
+    }
+    #endregion
+
+    #region Visit functions
+
+    public override VisitorAction VisitTable(Table table)
+    {
+        if (!string.IsNullOrEmpty(table.TableStyleName))
+        {
+            table.bfv();
+        }
+        writer.ᜊ(BookmarkStart.b("", 9));
+        xh.ᜀ(table.TableFormat, true, false, (IWriterContext)this);
+        spr᷎.ᜀ((BookmarkWriter2)writer, table);
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction LeaveTable(Table table)
+    {
+        writer.ᜐ();
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitTableRow(TableRow tableRow)
+    {
+        writer.ᜊ(BookmarkStart.b("", 13));
+        xh.ᜀ(tableRow.RowFormat, false, false, (IWriterContext)this);
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction LeaveTableRow(TableRow tableRow)
+    {
+        writer.ᜐ();
+        WriteCellGroupBookmarkEnds();
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitTableCell(TableCell tableCell)
+    {
+        writer.ᜊ(BookmarkStart.b("", 7));
+        mf.ᜀ(tableCell.CellFormat, (IWriterContext)this);
+        return VisitorAction.Continue;
+    }
+
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public override VisitorAction VisitIgnoredElement(OfficeMathObject element)
+    {
+        return VisitorAction.Continue;
+    }
+
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public override VisitorAction LeaveIgnoredElement(OfficeMathObject element)
+    {
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction LeaveTableCell(TableCell tableCell)
+    {
+        if (tableCell.Count == 0)
+        {
+            writer.ᜊ(BookmarkStart.b("", 8));
+            writer.ᜊ(BookmarkStart.b("", 8));
+            writer.ᜊ(BookmarkStart.b("", 8));
+            writer.ᜃ(BookmarkStart.b("", 8), BookmarkStart.b("", 8));
+            writer.ᜐ();
+            hv.ᜀ(tableCell.CharacterFormat, (IRunAttrSource)null, (IWriterContext)this);
+            writer.ᜐ();
+            writer.ᜐ();
+        }
+        writer.ᜐ();
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitStructureCell(StructureDocumentTagCell sdtCell)
+    {
+        sdtCell.UpdateDataBinding();
+        writer.ᜊ(BookmarkStart.b("", 14));
+        mf.ᜀ(sdtCell.CellFormat, (IWriterContext)this);
+        return base.VisitStructureCell(sdtCell);
+    }
+
+    public override VisitorAction LeaveStructureCell(StructureDocumentTagCell sdtCell)
+    {
+        writer.ᜐ();
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitStructureRow(StructureDocumentTagRow sdtRow)
+    {
+        sdtRow.UpdateDataBinding();
+        if (sdtRow.ChildObjects.Count > 0 && !(sdtRow.ChildObjects[0] is StructureDocumentTagRow))
+        {
+            writer.ᜊ(BookmarkStart.b("", 8));
+            xh.ᜀ(sdtRow.RowFormat, false, false, (IWriterContext)this);
+        }
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction LeaveStructureRow(StructureDocumentTagRow sdtRow)
+    {
+        if (sdtRow.ChildObjects.Count > 0 && !(sdtRow.ChildObjects[0] is StructureDocumentTagRow))
+        {
+            writer.ᜐ();
+        }
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitStructureInline(StructureDocumentTagInline inlineSdt)
+    {
+        inlineSdt.UpdateDataBinding();
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitStructureTag(StructureDocumentTag sdt)
+    {
+        sdt.UpdateDataBinding();
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitParagraph(Paragraph para)
+    {
+        writer.ᜊ(BookmarkStart.b("", 4));
+        WriteParagraphFormatting(para);
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction LeaveParagraph(Paragraph para)
+    {
+        writer.ᜐ();
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitField(Field field)
+    {
+        if (documentContext != null && ((sprṨ)documentContext).ᜄ() && documentContext.Options != null)
+        {
+            documentContext.Options.ᜉ((ParagraphBase)field);
+            if (field.Type == FieldType.FieldHyperlink)
+            {
+                foreach (ParagraphBase item in field.Range)
+                {
+                    item.SkipDocxItem = true;
+                }
+            }
+            return VisitorAction.Continue;
+        }
+
+        FieldType type = field.Type;
+        if (type == FieldType.FieldMergeField)
+        {
+            WriteMergeField(field as MergeField);
+        }
+        else if (type == FieldType.FieldHyperlink)
+        {
+            WriteHyperlinkField(field);
+        }
+        else
+        {
+            WriteFieldMark((FieldMark)null, field);
+        }
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitFieldMark(FieldMark fldChar)
+    {
+        if (documentContext != null && ((sprṨ)documentContext).ᜄ() && documentContext.Options != null)
+        {
+            documentContext.Options.ᜉ((ParagraphBase)fldChar);
+        }
+        else
+        {
+            WriteFieldMark(fldChar, (Field)null);
+        }
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitBreak(Break br)
+    {
+        WriteBreak(br);
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitSymbol(Symbol symbol)
+    {
+        WriteSymbol(symbol);
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitBookmarkStart(BookmarkStart bookmarkStart)
+    {
+        if (documentContext.Options != null)
+        {
+            documentContext.Options.ᜀ(bookmarkStart);
+            return VisitorAction.Continue;
+        }
+
+        int id = ((IWriterContext)this).ᜃ();
+        if (bookmarkIds.Contains(bookmarkStart.Name))
+        {
+            bookmarkIds[bookmarkStart.Name] = id;
+        }
+        else
+        {
+            bookmarkIds.Add(bookmarkStart.Name, id);
+        }
+        writer.ᜊ(BookmarkStart.b("", 8));
+        writer.ᜀ(BookmarkStart.b("", 8), id);
+        writer.ᜃ(BookmarkStart.b("", 8), BookmarkStart.b("", 8));
+        writer.ᜇ(BookmarkStart.b("", 8), bookmarkStart.Name);
+        if (bookmarkStart.IsTableColumnBookmark)
+        {
+            columnBookmarks.Add(bookmarkStart.Name, bookmarkStart);
+            writer.ᜀ(BookmarkStart.b("", 8), bookmarkStart.ColumnFirst);
+            writer.ᜀ(BookmarkStart.b("", 8), bookmarkStart.ColumnLast);
+        }
+        writer.ᜐ();
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitBookmarkEnd(BookmarkEnd bookmarkEnd)
+    {
+        if (documentContext.Options != null)
+        {
+            documentContext.Options.ᜀ(bookmarkEnd);
+            return VisitorAction.Continue;
+        }
+
+        if (bookmarkEnd.IsCellGroupBkmk)
+        {
+            cellGroupBookmarkIds.Add((int)bookmarkIds[bookmarkEnd.Name]);
+            return VisitorAction.Continue;
+        }
+
+        if (!bookmarkIds.Contains(bookmarkEnd.Name))
+        {
+            return VisitorAction.Continue;
+        }
+
+        writer.ᜊ(BookmarkStart.b("", 14));
+        writer.ᜀ(BookmarkStart.b("", 14), (int)bookmarkIds[bookmarkEnd.Name]);
+        writer.ᜃ(BookmarkStart.b("", 14), BookmarkStart.b("", 14));
+        BookmarkStart bookmarkStart = (BookmarkStart)columnBookmarks[bookmarkEnd.Name];
+        if (bookmarkStart != null)
+        {
+            writer.ᜀ(BookmarkStart.b("", 14), bookmarkStart.ColumnFirst);
+            writer.ᜀ(BookmarkStart.b("", 14), bookmarkStart.ColumnLast);
+        }
+        writer.ᜐ();
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitPermissionStart(PermissionStart permStart)
+    {
+        if (documentContext.Options != null)
+        {
+            documentContext.Options.ᜀ(permStart);
+            return VisitorAction.Continue;
+        }
+
+        string id = permStart.Id;
+        int pIndex = NextPermissionId();
+        if (permissionIds.ContainsKey(permStart.Id))
+        {
+            permissionIds[id] = pIndex;
+        }
+        else
+        {
+            permissionIds.Add(id, pIndex);
+        }
+        writer.ᜊ(BookmarkStart.b("", 17));
+        writer.ᜃ(BookmarkStart.b("", 17), pIndex.ToString());
+        if (permStart.EditorGroup != EditingGroup.None)
+        {
+            writer.ᜃ(BookmarkStart.b("", 17), GetEditingGroupName(permStart.EditorGroup));
+        }
+        if (permStart.DisplacedByCustomXml != DisplacedByCustomXml.None)
+        {
+            writer.ᜃ(BookmarkStart.b("", 17), GetDisplacedName(permStart.DisplacedByCustomXml));
+        }
+        if (!string.IsNullOrEmpty(permStart.Editor) && !permStart.Editor.Equals(""))
+        {
+            writer.ᜃ(BookmarkStart.b("", 17), permStart.Editor);
+        }
+        if (permStart.ColumnFirst >= 0)
+        {
+            writer.ᜀ(BookmarkStart.b("", 17), permStart.ColumnFirst);
+        }
+        if (permStart.ColumnLast >= 0)
+        {
+            writer.ᜀ(BookmarkStart.b("", 17), permStart.ColumnLast);
+        }
+        writer.ᜐ();
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitPermissionEnd(PermissionEnd permEnd)
+    {
+        if (documentContext.Options != null)
+        {
+            documentContext.Options.ᜀ(permEnd);
+            return VisitorAction.Continue;
+        }
+
+        if (!permissionIds.ContainsKey(permEnd.Id))
+        {
+            return VisitorAction.Continue;
+        }
+
+        writer.ᜊ(BookmarkStart.b("", 19));
+        writer.ᜀ(BookmarkStart.b("", 19), permissionIds[permEnd.Id]);
+        if (permEnd.DisplacedByCustomXml != DisplacedByCustomXml.None)
+        {
+            writer.ᜃ(BookmarkStart.b("", 19), GetDisplacedName(permEnd.DisplacedByCustomXml));
+        }
+        writer.ᜐ();
+        return VisitorAction.Continue;
+    }
+
+    private int NextPermissionId()
+    {
+        return permissionCounter = permissionCounter + 1;
+    }
+
+    private string GetEditingGroupName(EditingGroup group)
+    {
+        switch (group)
+        {
+            case EditingGroup.Administrators:
+                return BookmarkStart.b("", 4);
+            case EditingGroup.Contributors:
+                return BookmarkStart.b("", 4);
+            case EditingGroup.Current:
+                return BookmarkStart.b("", 4);
+            case EditingGroup.Editors:
+                return BookmarkStart.b("", 4);
+            case EditingGroup.Everyone:
+                return BookmarkStart.b("", 4);
+            case EditingGroup.Owners:
+                return BookmarkStart.b("", 4);
+        }
+        return "";
+    }
+
+    private string GetDisplacedName(DisplacedByCustomXml displaced)
+    {
+        switch (displaced)
+        {
+            case DisplacedByCustomXml.Next:
+                return BookmarkStart.b("", 19);
+            case DisplacedByCustomXml.Prev:
+                return BookmarkStart.b("", 19);
+        }
+        return "";
+    }
+
+    public override VisitorAction VisitShapeGroup(ShapeGroup shape)
+    {
+        shape.ឞ();
+        if (shape.IsTopLevel)
+        {
+            OpenShapeRun((ShapeObject)shape);
+        }
+        yx.ᜀ((ShapeBase)shape, (BookmarkWriter2)writer, (sprṨ)documentContext);
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction LeaveShapeGroup(ShapeGroup shape)
+    {
+        yx.ᜀ((ShapeBase)shape, (BookmarkWriter2)writer);
+        if (shape.HasChildElements && !shape.IsGroup && !documentContext.Source.ᜎ.ᜁ(shape.Id))
+        {
+            writer.ᜐ();
+            writer.ᜐ();
+        }
+        writer.ᜐ();
+        if (shape.IsTopLevel)
+        {
+            CloseShapeRun();
+        }
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitShapeObject(ShapeObject shape)
+    {
+        WriteRevisionStart(shape.CharacterFormat);
+        if (shape.IsOoxmlControl)
+        {
+            isOoxmlControl = true;
+            shape.SetShapeAttribute(4155, ShapeType.Image);
+        }
+        else
+        {
+            isOoxmlControl = false;
+        }
+        shape.ឞ();
+        if (shape.IsHyperlinkedInline)
+        {
+            WriteShapeHyperlink(shape);
+        }
+        if (shape.IsTopLevel)
+        {
+            OpenShapeRun(shape);
+        }
+        if (!IsInlineOleControl(shape))
+        {
+            yx.ᜀ((ShapeBase)shape, (BookmarkWriter2)writer, (sprṨ)documentContext);
+        }
+        if (shape.HasChildElements && documentContext != null && ((sprṨ)documentContext).ᜄ() && documentContext.Options != null)
+        {
+            documentContext.Options.ᜀ(shape.ChildObjects as BodyRegionCollection, false);
+            LeaveShapeObject(shape);
+            return VisitorAction.SkipThisElement;
+        }
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction LeaveShapeObject(ShapeObject shape)
+    {
+        if (shape.HasChildElements || shape.ShapeType == ShapeType.TextBox)
+        {
+            writer.ᜐ();
+            writer.ᜐ();
+        }
+        if (!IsInlineOleControl(shape))
+        {
+            yx.ᜀ((ShapeBase)shape, (BookmarkWriter2)writer);
+            writer.ᜐ();
+        }
+        if (shape.IsOle)
+        {
+            WriteOleObject(shape);
+        }
+        if (shape.IsTopLevel)
+        {
+            CloseShapeRun();
+        }
+        if (shape.IsHyperlinkedInline)
+        {
+            WriteHyperlinkEnd();
+        }
+        if (isOoxmlControl)
+        {
+            shape.SetShapeAttribute(4155, ShapeType.OleControl);
+        }
+        WriteRevisionEnd(shape.CharacterFormat);
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitTextRange(TextRange textRange)
+    {
+        WriteRevisionStart(textRange.aib());
+        runFormatWriter.ᜀ(textRange, ((IWriterContext)this).ᜂ());
+        WriteRevisionEnd(textRange.aib());
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction VisitComment(Comment comment)
+    {
+        WriteRevisionStart(comment.CharacterFormat);
+        runFormatWriter.ᜀ(comment.CharacterFormat, (IRunAttrSource)comment.OwnerParagraph, false);
+        writer.ᜊ(BookmarkStart.b("", 10));
+        writer.ᜀ(BookmarkStart.b("", 10), GetCommentId(comment.Format.CommentId));
+        writer.ᜃ(BookmarkStart.b("", 10), comment.Format.Author);
+        writer.ᜂ(BookmarkStart.b("", 10), (object)comment.Format.DateTime);
+        writer.ᜃ(BookmarkStart.b("", 10), BookmarkStart.b("", 10));
+        writer.ᜃ(BookmarkStart.b("", 10), comment.Format.Initial);
+        writer.ᜊ(BookmarkStart.b("", 10));
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction LeaveComment(Comment comment)
+    {
+        writer.ᜐ();
+        writer.ᜐ();
+        runFormatWriter.ᜃ();
+        WriteRevisionEnd(comment.aib());
+        return VisitorAction.Continue;
+    }
+
+    internal override VisitorAction VisitCommentMark(CommentMark mark)
+    {
+        writer.ᜊ(BookmarkStart.b("", 11));
+        writer.ᜀ(BookmarkStart.b("", 11), GetCommentId(mark.CommentId));
+        writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+        writer.ᜐ();
+        return VisitorAction.Continue;
+    }
+
+    internal override VisitorAction LeaveCommentMark(CommentMark mark)
+    {
+        writer.ᜊ(BookmarkStart.b("", 3));
+        writer.ᜀ(BookmarkStart.b("", 3), GetCommentId(mark.CommentId));
+        writer.ᜃ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+        writer.ᜐ();
+        return VisitorAction.Continue;
+    }
+
+    private int GetCommentId(int commentId)
+    {
+        object existing = commentIds[commentId];
+        if (existing != null)
+        {
+            return (int)existing;
+        }
+        int id = ((IWriterContext)this).ᜃ();
+        commentIds[commentId] = id;
+        return id;
+    }
+
+    public override VisitorAction VisitFootnote(Footnote footnote)
+    {
+        WriteRevisionStart(footnote.aib());
+        runFormatWriter.ᜀ(footnote.aib(), (IRunAttrSource)footnote.OwnerParagraph, false);
+        switch (footnote.FootnoteType)
+        {
+            case FootnoteType.Footnote:
+                runFormatWriter.ᜀ(FootnoteType.Footnote);
+                writer.ᜊ(BookmarkStart.b("", 8));
+                break;
+            case FootnoteType.Endnote:
+                runFormatWriter.ᜀ(FootnoteType.Endnote);
+                writer.ᜊ(BookmarkStart.b("", 8));
+                break;
+            default:
+                throw new InvalidOperationException(BookmarkStart.b("", 8));
+        }
+        writer.ᜃ(BookmarkStart.b("", 8), !footnote.IsAutoNumbered);
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction LeaveFootnote(Footnote footnote)
+    {
+        writer.ᜐ();
+        runFormatWriter.ᜃ();
+        WriteRevisionEnd(footnote.aib());
+        return VisitorAction.Continue;
+    }
+
+    private string QualifyName(string qualifier, string namespaceUri, string localName)
+    {
+        object prefix = documentContext.Source.listCountBase[namespaceUri];
+        if (prefix == null)
+        {
+            return localName;
+        }
+        return string.Format(BookmarkStart.b("", 14), qualifier, prefix, localName);
+    }
+
+    public override VisitorAction VisitAttributedElement(MarkupLevelProvider element)
+    {
+        writer.ᜊ(QualifyName(BookmarkStart.b("", 7), element.ᜅ(), element.ᜀ()));
+        if (Utilities2.HasText(element.ᜂ()))
+        {
+            writer.ᜃ(BookmarkStart.b("", 7), element.ᜂ());
+        }
+        foreach (LinkInfo attribute in element.ᜃ())
+        {
+            writer.ᜃ(QualifyName(BookmarkStart.b("", 7), attribute.Title, attribute.Name), attribute.Target);
+        }
+        return VisitorAction.Continue;
+    }
+
+    public override VisitorAction LeaveAttributedElement(MarkupLevelProvider element)
+    {
+        writer.ᜐ();
+        return VisitorAction.Continue;
+    }
+    #endregion
+
+    #region Background
+    private void WriteBackground(Background background, BookmarkWriter2 output, sprṨ context)
+    {
+        if (background.Type == BackgroundType.NoBackground)
+        {
+            return;
+        }
+
+        output.ᜊ(BookmarkStart.b("", 2));
+        switch (background.Type)
+        {
+            case BackgroundType.Gradient:
+                {
+                    BackgroundGradient gradient = background.Gradient;
+                    output.ᜊ(BookmarkStart.b("", 2));
+                    output.ᜇ(BookmarkStart.b("", 2), ColorConverter.ᜀ(gradient.Color1, false, true));
+                    output.ᜐ();
+                    WriteGradient(gradient, output);
+                    break;
+                }
+            case BackgroundType.Picture:
+            case BackgroundType.Texture:
+                {
+                    DocPicture picture = new DocPicture((IDocument)background.Document);
+                    picture.LoadImage(background.ImageBytes);
+                    if (ShapeObject.ᜁ((ShapeObject)picture))
+                    {
+                        output.ᜊ(BookmarkStart.b("", 2));
+                        output.ᜇ(BookmarkStart.b("", 2), ColorConverter.ᜀ(picture.Fill.ColorInternal, false, true));
+                        yx.ᜀ((ShapeBase)picture, true, output, context);
+                        output.ᜐ();
+                        output.ᜐ();
+                    }
+                    break;
+                }
+            case BackgroundType.Color:
+                output.ᜊ(BookmarkStart.b("", 2));
+                output.ᜇ(BookmarkStart.b("", 2), ColorConverter.ᜀ(background.Color, false, true));
+                output.ᜐ();
+                break;
+        }
+        output.ᜐ();
+    }
+
+    private void WriteGradient(BackgroundGradient gradient, BookmarkWriter2 output)
+    {
+        output.ᜊ(BookmarkStart.b("", 13));
+        if (gradient.Color1 != System.Drawing.Color.White)
+        {
+            output.ᜇ(BookmarkStart.b("", 13), BookmarkStart.b("", 13) + ColorConverter.ᜁ(gradient.Color1));
+        }
+        output.ᜊ(BookmarkStart.b("", 13));
+        WriteGradientColors(gradient, output);
+        WriteGradientShading(gradient, output);
+        output.ᜐ();
+        output.ᜐ();
+    }
+
+    private void WriteGradientShading(BackgroundGradient gradient, BookmarkWriter2 output)
+    {
+        switch (gradient.ShadingStyle)
+        {
+            case GradientShadingStyle.Vertical:
+                output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+                break;
+            case GradientShadingStyle.DiagonalUp:
+                output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+                break;
+            case GradientShadingStyle.DiagonalDown:
+            case GradientShadingStyle.FromCorner:
+            case GradientShadingStyle.FromCenter:
+                output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+                break;
+        }
+        output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+
+        if (gradient.ShadingStyle == GradientShadingStyle.FromCorner)
+        {
+            output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+        }
+        else if (gradient.ShadingVariant == GradientShadingVariant.ShadingMiddle)
+        {
+            output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+        }
+        else if (gradient.ShadingVariant == GradientShadingVariant.ShadingOut)
+        {
+            output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+        }
+        else if (gradient.ShadingVariant == GradientShadingVariant.ShadingUp)
+        {
+            output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+        }
+
+        if (gradient.ShadingStyle == GradientShadingStyle.FromCenter)
+        {
+            output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+        }
+        else
+        {
+            output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+        }
+
+        bool focusAtOrigin = gradient.FocusLeft == 0d && gradient.FocusTop == 0d;
+        if (gradient.ShadingStyle == GradientShadingStyle.FromCenter
+            || (gradient.ShadingStyle == GradientShadingStyle.FromCorner && !focusAtOrigin))
+        {
+            if (gradient.ShadingStyle != GradientShadingStyle.FromCorner)
+            {
+                output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+            }
+            else if (gradient.FocusLeft == 1d && gradient.FocusTop == 1d)
+            {
+                output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+            }
+            else if (gradient.FocusLeft == 1d)
+            {
+                output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+            }
+            else if (gradient.FocusTop == 1d)
+            {
+                output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+            }
+            output.ᜇ(BookmarkStart.b("", 3), "");
+        }
+
+        if (gradient.ShadingStyle == GradientShadingStyle.FromCorner
+            || (gradient.ShadingStyle == GradientShadingStyle.FromCenter && gradient.ShadingVariant == GradientShadingVariant.ShadingDown))
+        {
+            output.ᜊ(BookmarkStart.b("", 3));
+            output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+            output.ᜇ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+            output.ᜐ();
+        }
+    }
+
+    private void WriteGradientColors(BackgroundGradient gradient, BookmarkWriter2 output)
+    {
+        if (gradient.Color2 != System.Drawing.Color.White)
+        {
+            System.Drawing.Color color = gradient.Color2;
+            if (color.Name[0] != 'e')
+            {
+                output.ᜇ(BookmarkStart.b("", 2), BookmarkStart.b("", 2) + ColorConverter.ᜁ(gradient.Color2));
+            }
+            else
+            {
+                int colorValue = int.Parse(gradient.Color2.Name.Substring(6), NumberStyles.HexNumber);
+                if (gradient.Color2.Name[5] != '1')
+                {
+                    output.ᜇ(BookmarkStart.b("", 2), string.Concat(BookmarkStart.b("", 2), colorValue, BookmarkStart.b("", 2)));
+                }
+                else
+                {
+                    output.ᜇ(BookmarkStart.b("", 2), string.Concat(BookmarkStart.b("", 2), colorValue, BookmarkStart.b("", 2)));
+                }
+            }
+        }
+    }
+    #endregion
+
+    #region Embedded data
+    private void WriteOleData()
+    {
+        if (!documentContext.SourceDocument.HasDocOleObject)
+            return;
+
+        writer.ᜊ(BookmarkStart.b("", 3));
+        writer.ᜊ(BookmarkStart.b("", 3));
+        writer.ᜃ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+        writer.ᜀ((Stream)documentContext.Archive);
+        writer.ᜐ();
+        writer.ᜐ();
+    }
+
+    private void WriteCustomData()
+    {
+        if (!HasEmbeddedData(document))
+        {
+            return;
+        }
+
+        writer.ᜊ(BookmarkStart.b("", 4));
+        writer.ᜊ(BookmarkStart.b("", 4));
+        writer.ᜃ(BookmarkStart.b("", 4), BookmarkStart.b("", 4));
+        MemoryStream stream = new MemoryStream();
+        Utilities2.WriteAsciiString(BookmarkStart.b("", 4), stream);
+        Utilities2.WriteUInt32ToStream(4026597376u, stream);
+        Utilities2.WriteUInt32ToStream(4u, stream);
+        Utilities2.WriteUInt32ToStream(uint.MaxValue, stream);
+        if (HasEmbeddedData(document))
+        {
+            Utilities2.WriteUInt32ToStream(4027383808u, stream);
+            byte[] record = BuildLanguageRecord();
+            Utilities2.WriteUInt32ToStream((uint)record.Length, stream);
+            stream.Write(record, 0, record.Length);
+        }
+        Utilities2.WriteUInt32ToStream(4027252736u, stream);
+        Utilities2.WriteUInt32ToStream(4u, stream);
+        Utilities2.WriteUInt32ToStream(2018915346u, stream);
+        writer.ᜀ((Stream)stream);
+        writer.ᜐ();
+        writer.ᜐ();
+    }
+
+    private static bool HasEmbeddedData(Document doc)
+    {
+        return false;
+    }
+
+    private byte[] BuildLanguageRecord()
+    {
+        MemoryStream stream = new MemoryStream();
+        stream.Position = 16L;
+        stream.Position = 0L;
+        Utilities2.WriteUInt32ToStream(268u, stream);
+        Utilities2.WriteUInt32ToStream(0u, stream);
+        Utilities2.WriteUInt32ToStream(1033u, stream);
+        return stream.ToArray();
+    }
+    #endregion
+
+    #region Numbering
+    private void WriteNumbering()
+    {
+        if (document.ListStyles.Count == 0)
+            return;
+
+        listOverrideIds = new Dictionary<string, int>();
+        writer.ᜊ(BookmarkStart.b("", 4));
+        WritePictureBullets();
+        WriteListDefinitions();
+        WriteListOverrides();
+        writer.ᜐ();
+    }
+
+    internal int GetListStyleId(ListFormat listFormat)
+    {
+        int id = 0;
+        if (!string.IsNullOrEmpty(listFormat.CurrentListStyle.Name))
+        {
+            foreach (KeyValuePair<string, string> entry in ((IWriterContext)this).ᜀ().ListStyles.ListStyleNames)
+            {
+                if (entry.Value == listFormat.CustomStyleName)
+                {
+                    break;
+                }
+                id++;
+            }
+        }
+        if (string.IsNullOrEmpty(listFormat.LFOStyleName))
+        {
+            id++;
+        }
+        else if (listOverrideIds.ContainsKey(listFormat.LFOStyleName))
+        {
+            id = listOverrideIds[listFormat.LFOStyleName];
+        }
+        return id;
+    }
+
+    private void WritePictureBullets()
+    {
+        foreach (ListStyle listStyle in document.ListStyles)
+        {
+            for (int i = 0, count = listStyle.Levels.Count; i < count; i++)
+            {
+                ListLevel level = listStyle.Levels[i];
+                if (level.PicBullet == null)
+                {
+                    continue;
+                }
+                string pictureId = RegisterPicture(pictures, level.PicBullet.ImageRecord);
+                if (string.IsNullOrEmpty(pictureId))
+                {
+                    continue;
+                }
+                writer.ᜊ(BookmarkStart.b("", 9));
+                writer.ᜀ(BookmarkStart.b("", 9), (int)level.PicBulletId);
+                writer.ᜊ(BookmarkStart.b("", 9));
+                yx.ᜀ((ShapeBase)level.PicBullet, (BookmarkWriter2)writer, (sprṨ)documentContext);
+                writer.ᜐ();
+                writer.ᜐ();
+                writer.ᜐ();
+            }
+        }
+    }
+
+    private string RegisterPicture(Dictionary<string, DocumentImage> images, DocumentImage image)
+    {
+        string id = string.Empty;
+        if (!images.ContainsValue(image))
+        {
+            int number = NextPictureId();
+            id = number.ToString();
+            images.Add(id, image);
+        }
+        return id;
+    }
+
+    private int NextPictureId()
+    {
+        return pictureCounter = pictureCounter + 1;
+    }
+
+    private void WriteListDefinitions()
+    {
+        for (int i = 0; i < document.ListStyles.Count; i++)
+        {
+            ListStyle listStyle = document.ListStyles[i];
+            writer.ᜊ(BookmarkStart.b("", 14));
+            writer.ᜀ(BookmarkStart.b("", 14), i);
+            writer.ᜂ(BookmarkStart.b("", 14), i);
+            writer.ᜆ(BookmarkStart.b("", 14), iw.ᜀ(listStyle.ListLevelsType));
+            writer.ᜆ(BookmarkStart.b("", 14), sprᩬ.ᜁ(listStyle.TemplateCode));
+            writer.ᜆ(BookmarkStart.b("", 14), listStyle.Name);
+            for (int levelIndex = 0; levelIndex < listStyle.Levels.Count; levelIndex++)
+            {
+                WriteListLevel(listStyle.Levels[levelIndex], levelIndex);
+            }
+            writer.ᜐ();
+        }
+    }
+
+    private void WriteListOverrides()
+    {
+        int overrideIndex = 1;
+        foreach (string styleName in document.ListStyles.ListStyleNames.Values)
+        {
+            int listIndex = document.ListStyles.ᜀ(styleName);
+            if (listIndex < 0)
+            {
+                continue;
+            }
+            writer.ᜊ(BookmarkStart.b("", 1));
+            writer.ᜀ(BookmarkStart.b("", 1), overrideIndex);
+            writer.ᜂ(BookmarkStart.b("", 1), listIndex);
+            sprី listOverride = document.ListOverrides.ᜁ(overrideIndex);
+            if (listOverride != null)
+            {
+                foreach (KeyValuePair<int, int> entry in listOverride.ᜅ().ᜂ())
+                {
+                    OverrideLevelFormat levelFormat = listOverride.ᜅ().ᜀ(entry.Key);
+                    writer.ᜊ(BookmarkStart.b("", 1));
+                    writer.ᜀ(BookmarkStart.b("", 1), entry.Key);
+                    if (levelFormat.OverrideStartAtValue)
+                    {
+                        writer.ᜆ(BookmarkStart.b("", 1), levelFormat.StartAt.ToString());
+                    }
+                    if (levelFormat.OverrideFormatting)
+                    {
+                        WriteListLevel(levelFormat.OverrideListLevel, entry.Key);
+                    }
+                    writer.ᜐ();
+                }
+                listOverrideIds.Add(listOverride.Name, overrideIndex);
+            }
+            writer.ᜐ();
+            overrideIndex++;
+        }
+    }
+
+    private void WriteListLevel(ListLevel listLevel, int levelIndex)
+    {
+        writer.ᜊ(BookmarkStart.b("", 14));
+        writer.ᜀ(BookmarkStart.b("", 14), listLevel.LevelNumber);
+        writer.ᜃ(BookmarkStart.b("", 14), false);
+        writer.ᜂ(BookmarkStart.b("", 14), listLevel.StartAt);
+
+        if (!string.IsNullOrEmpty(listLevel.ParaStyleName) && ((IWriterContext)this).ᜀ().StyleNameIds.ContainsKey(listLevel.ParaStyleName))
+        {
+            IParagraphStyle paraStyle = ((IWriterContext)this).ᜀ().Styles.FindByName(((IWriterContext)this).ᜀ().StyleNameIds[listLevel.ParaStyleName], StyleType.ParagraphStyle) as IParagraphStyle;
+            if (paraStyle != null)
+            {
+                string styleId = documentContext.ResolveStyle((paraStyle as Style).Istd);
+                writer.ᜊ(BookmarkStart.b("", 14));
+                writer.ᜇ(BookmarkStart.b("", 14), styleId);
+                writer.ᜐ();
+            }
+        }
+
+        if (listLevel.PatternType != ListPatternType.Arabic)
+        {
+            writer.ᜂ(BookmarkStart.b("", 14), (int)listLevel.PatternType);
+        }
+        if (listLevel.NoRestartByHigher)
+        {
+            writer.ᜂ(BookmarkStart.b("", 14), 0);
+        }
+        writer.ᜂ(BookmarkStart.b("", 14), false);
+        if (listLevel.FollowCharacter != FollowCharacterType.Tab)
+        {
+            writer.ᜆ(BookmarkStart.b("", 14), iw.ᜀ(listLevel.FollowCharacter));
+        }
+
+        if (listLevel.NumberPrefix != null || listLevel.NumberSufix != null || listLevel.BulletCharacter != null)
+        {
+            writer.ᜊ(BookmarkStart.b("", 14));
+            if (listLevel.PatternType == ListPatternType.Bullet)
+            {
+                writer.ᜃ(BookmarkStart.b("", 14), listLevel.BulletCharacter);
+            }
+            else
+            {
+                string prefix = string.Empty;
+                if (listLevel.NumberPrefix != null && listLevel.NumberPrefix.Length > 0)
+                {
+                    prefix = sprᩬ.ᜈ(listLevel.NumberPrefix);
+                }
+                string lvlText = prefix;
+                if (!listLevel.NoLevelText && listLevel.NumberSufix != null)
+                {
+                    char levelNumber = GetLevelNumberChar(listLevel.LevelNumber);
+                    listLevel.NumberSufix = listLevel.NumberSufix.Replace(levelNumber.ToString(), string.Empty);
+                    char[] charsToTrim = new char[1];
+                    lvlText = string.Concat(lvlText, BookmarkStart.b("", 14), (levelIndex + 1).ToString(), listLevel.NumberSufix.Trim(charsToTrim));
+                }
+                else if (listLevel.PatternType == ListPatternType.None)
+                {
+                    lvlText = listLevel.LevelText;
+                }
+                writer.ᜃ(BookmarkStart.b("", 14), lvlText);
+            }
+            writer.ᜐ();
+        }
+
+        if (!listLevel.IsEmptyPicture)
+        {
+            writer.ᜂ(BookmarkStart.b("", 14), (int)listLevel.PicBulletId);
+        }
+        writer.ᜆ(BookmarkStart.b("", 14), iw.ᜀ(listLevel.NumberAlignment));
+        sprḛ.WriteParagraphFormat(listLevel.ParagraphFormat, this);
+        Paragraph owner = listLevel.OwnerBase as Paragraph;
+        hv.ᜀ(listLevel.CharacterFormat, (IRunAttrSource)owner, (IWriterContext)this);
+        writer.ᜐ();
+    }
+
+    private char GetLevelNumberChar(int levelNumber)
+    {
+        switch (levelNumber)
+        {
+            case 1:
+                return '\0';
+            case 2:
+                return '\u0001';
+            case 3:
+                return '\u0002';
+            case 4:
+                return '\u0003';
+            case 5:
+                return '\u0004';
+            case 6:
+                return '\u0005';
+            case 7:
+                return '\u0006';
+            case 8:
+                return '\u0007';
+        }
+        return '\u0008';
+    }
+    #endregion
+
+    #region Styles
+    private void WriteLatentStyles()
+    {
+        Document sourceDocument = documentContext.SourceDocument;
+        sprỷ latentStyles = sourceDocument.Styles.LatentStyles;
+        writer.ᜊ(BookmarkStart.b("", 15));
+        writer.ᜀ(BookmarkStart.b("", 15), latentStyles.ᜅ());
+        writer.ᜀ(BookmarkStart.b("", 15), latentStyles.ᜇ());
+        for (int i = 0; i < latentStyles.ᜄ().ᜀ(); i++)
+        {
+            LatentStyleException latentStyle = latentStyles.ᜄ().ᜀ(i);
+            string name = BorderTypeConverter.ᜀ(latentStyle.ᜄ(), "");
+            if (Utilities2.HasText(name) && latentStyle.ᜆ() != latentStyles.ᜅ())
+            {
+                writer.ᜊ(BookmarkStart.b("", 15));
+                writer.ᜇ(BookmarkStart.b("", 15), name);
+                writer.ᜀ(BookmarkStart.b("", 15), latentStyle.ᜆ());
+                writer.ᜐ();
+            }
+        }
+        writer.ᜐ();
+    }
+
+    private string GetStyleTypeName(Style style)
+    {
+        string name = style.Name;
+        string typeName = string.Empty;
+        switch (style.TypeCode)
+        {
+            case WordStyleType.TableStyle:
+                if (name == BookmarkStart.b("", 18)
+                    || name == BookmarkStart.b("", 18)
+                    || name == BookmarkStart.b("", 18)
+                    || name == BookmarkStart.b("", 18))
+                {
+                    return typeName;
+                }
+                typeName = BookmarkStart.b("", 18);
+                break;
+            case WordStyleType.ListStyle:
+                typeName = BookmarkStart.b("", 18);
+                break;
+            default:
+                typeName = BorderMapper2.ᜀ(style.StyleType);
+                break;
+        }
+        return typeName;
+    }
+
+    private void WriteStyle(Style style)
+    {
+        if (style.Name == BookmarkStart.b("", 2))
+        {
+            if (((IWriterContext)this).ᜀ().DefCharFormat != null)
+            {
+                ((FormatBase)style.CharacterFormat).ᜄ(((IWriterContext)this).ᜀ().DefCharFormat);
+            }
+            if (((IWriterContext)this).ᜀ().DefParaFormat != null)
+            {
+                ((FormatBase)style.ParaPr).ᜄ(((IWriterContext)this).ᜀ().DefParaFormat);
+            }
+        }
+
+        writer.ᜊ(BookmarkStart.b("", 2));
+        writer.ᜇ(BookmarkStart.b("", 2), GetStyleTypeName(style));
+        switch (style.StyleIdentifier)
+        {
+            case StyleIdentifier.Normal:
+            case StyleIdentifier.DefaultParagraphFont:
+            case StyleIdentifier.TableNormal:
+            case StyleIdentifier.NoList:
+                writer.ᜇ(BookmarkStart.b("", 2), BookmarkStart.b("", 2));
+                break;
+        }
+
+        writer.ᜇ(BookmarkStart.b("", 2), documentContext.ResolveStyle(style.StyleDocId));
+        string builtinName = BorderTypeConverter.ᜀ(style.StyleIdentifier, style.Name);
+        writer.ᜆ(BookmarkStart.b("", 2), builtinName);
+        if (style.Name != builtinName)
+        {
+            writer.ᜆ(BookmarkStart.b("", 2), style.Name);
+        }
+        if (style.BaseStyle != null)
+        {
+            writer.ᜆ(BookmarkStart.b("", 2), documentContext.ResolveStyle(style.Document.Styles.DocStyleCollection.ᜁ(style.BaseStyle as Style)));
+        }
+        if (!string.IsNullOrEmpty(style.NextStyle))
+        {
+            string nextStyle = style.NextStyle.Replace(BookmarkStart.b("", 2), string.Empty);
+            writer.ᜆ(BookmarkStart.b("", 2), nextStyle);
+        }
+        if (!string.IsNullOrEmpty(style.LinkStyle))
+        {
+            string linkStyle = style.LinkStyle.Replace(BookmarkStart.b("", 2), string.Empty);
+            writer.ᜆ(BookmarkStart.b("", 2), linkStyle);
+        }
+        writer.ᜂ(BookmarkStart.b("", 2), style.AutomaticallyUpdate);
+        writer.ᜂ(BookmarkStart.b("", 2), style.Hidden);
+        writer.ᜂ(BookmarkStart.b("", 2), style.IsSemiHidden);
+        writer.ᜂ(BookmarkStart.b("", 2), style.Locked);
+        writer.ᜂ(BookmarkStart.b("", 2), style.Personal);
+        writer.ᜂ(BookmarkStart.b("", 2), style.PersonalCompose);
+        writer.ᜂ(BookmarkStart.b("", 2), style.PersonalReply);
+        if (style.Rsid != 0)
+        {
+            writer.ᜆ(BookmarkStart.b("", 2), sprᩬ.ᜁ(style.Rsid));
+        }
+
+        switch (style.StyleType)
+        {
+            case StyleType.ParagraphStyle:
+                sprḛ.WriteParagraphFormat((style as ParagraphStyle).ParagraphFormat, this);
+                hv.ᜀ((style as ParagraphStyle).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
+                break;
+            case StyleType.CharacterStyle:
+                hv.ᜀ((style as sprᴋ).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
+                break;
+            case StyleType.TableStyle:
+                sprḛ.WriteParagraphFormat((style as TableStyle2).ᜀ(), this);
+                hv.ᜀ((style as TableStyle2).CharacterFormat, (IRunAttrSource)style, (IWriterContext)this);
+                break;
+        }
+
+        if (style.StyleType == StyleType.TableStyle)
+        {
+            TableStyle2 tableStyle = (TableStyle2)style;
+            if (!tableStyle.ᜉ().IsDefault)
+            {
+                xh.ᜀ((RowFormat)tableStyle.ᜉ(), true, true, (IWriterContext)this);
+            }
+            if (!tableStyle.ᜋ().IsDefault)
+            {
+                xh.ᜀ((RowFormat)tableStyle.ᜋ(), false, true, (IWriterContext)this);
+            }
+            if (!tableStyle.ᜃ().IsDefault)
+            {
+                mf.ᜀ((CellFormat)tableStyle.ᜃ(), (IWriterContext)this);
+            }
+            foreach (KeyValuePair<ConditionalFormattingCode, ConditionalFormats> entry in tableStyle.ᜄ())
+            {
+                WriteConditionalStyle(entry.Key, entry.Value);
+            }
+        }
+        writer.ᜐ();
+    }
+
+    private void WriteConditionalStyle(ConditionalFormattingCode conditionType, ConditionalFormats formats)
+    {
+        writer.ᜊ(BookmarkStart.b("", 2));
+        writer.ᜃ(BookmarkStart.b("", 2), BorderTypeConverter.ᜀ(conditionType));
+        if (!formats.ᜁ().IsDefault)
+        {
+            sprḛ.WriteParagraphFormat(formats.ᜁ(), this);
+        }
+        if (!formats.CharacterFormat.IsDefault)
+        {
+            hv.ᜀ(formats.CharacterFormat, (IRunAttrSource)formats, (IWriterContext)this);
+        }
+        if (!formats.ᜈ().IsDefault)
+        {
+            xh.ᜀ((RowFormat)formats.ᜈ(), true, true, (IWriterContext)this);
+        }
+        if (!formats.ᜉ().IsDefault)
+        {
+            xh.ᜀ((RowFormat)formats.ᜉ(), false, true, (IWriterContext)this);
+        }
+        if (!formats.ᜄ().IsDefault)
+        {
+            mf.ᜀ((CellFormat)formats.ᜄ(), (IWriterContext)this);
+        }
+        writer.ᜐ();
+    }
+    #endregion
+
+    #region Shapes
+    private void WriteOleObject(ShapeObject shape)
+    {
+        ShapeType shapeType = shape.ShapeType;
+        if (shapeType == ShapeType.OleObject)
+        {
+            WriteEmbeddedOle(shape);
+            return;
+        }
+        if (shapeType == ShapeType.OleControl)
+        {
+            WriteOleControl(shape);
+        }
+    }
+
+    private void WriteEmbeddedOle(ShapeObject shape)
+    {
+        if (documentContext.Options != null && shape.mzf != null)
+        {
+            DocOleObject oleFormat = shape.OleFormat;
+            documentContext.Options.ᜀ(oleFormat, CoordinateFormatter.ᜀ((ShapeBase)shape));
+            return;
+        }
+
+        DocOleObject oleObject = shape.OleFormat;
+        writer.ᜊ(BookmarkStart.b("", 16));
+        writer.ᜃ(BookmarkStart.b("", 16), oleObject.IsLink ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
+        writer.ᜃ(BookmarkStart.b("", 16), oleObject.ObjectType);
+        writer.ᜃ(BookmarkStart.b("", 16), CoordinateFormatter.ᜀ((ShapeBase)shape));
+        writer.ᜃ(BookmarkStart.b("", 16), oleObject.DisplayAsIcon ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
+        if (oleObject.IsLink)
+        {
+            writer.ᜃ(BookmarkStart.b("", 16), BookmarkStart.b("", 16));
+            writer.ᜂ(BookmarkStart.b("", 16), false);
+            writer.ᜈ(BookmarkStart.b("", 16), string.Concat(BookmarkStart.b("", 16), '\\'.ToString(), '\\'.ToString(), BookmarkStart.b("", 16)));
+        }
+        else
+        {
+            writer.ᜃ(BookmarkStart.b("", 16), BookmarkStart.b("", 16) + oleObject.OleStorageName);
+        }
+        writer.ᜐ();
+    }
+
+    private void WriteOleControl(ShapeObject shape)
+    {
+        DocOleObject oleObject = shape.OleFormat;
+        if (oleObject == null)
+        {
+            return;
+        }
+
+        MemoryStream stream = new MemoryStream();
+        stream.Write(oleObject.OlePicture.ImageBytes, 0, oleObject.OlePicture.ImageBytes.Length);
+        string partName = documentContext.AddPart(BookmarkStart.b("", 11), BookmarkStart.b("", 11), stream);
+        writer.ᜊ(BookmarkStart.b("", 11));
+        writer.ᜃ(BookmarkStart.b("", 11), partName);
+        if (!shape.IsInline)
+        {
+            writer.ᜃ(BookmarkStart.b("", 11), CoordinateFormatter.ᜁ((ShapeBase)shape));
+            writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+        }
+        writer.ᜀ(BookmarkStart.b("", 11), UnitConverter.PointsToDefaultPixels(shape.Width));
+        writer.ᜀ(BookmarkStart.b("", 11), UnitConverter.PointsToDefaultPixels(shape.Height));
+        writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+        writer.ᜐ();
+    }
+
+    private void WriteShapeHyperlink(ShapeObject shape)
+    {
+        WriteHyperlinkStart(shape.HyperlinkAddress, shape.HyperlinkSubAddress, shape.Target, shape.ScreenTip);
+    }
+
+    private void WriteHyperlinkStart(string address, string subAddress, string target, string screenTip)
+    {
+        writer.ᜊ(BookmarkStart.b("", 16));
+        writer.ᜃ(BookmarkStart.b("", 16), address);
+        writer.ᜃ(BookmarkStart.b("", 16), subAddress);
+        writer.ᜃ(BookmarkStart.b("", 16), target);
+        writer.ᜃ(BookmarkStart.b("", 16), screenTip);
+    }
+
+    private void WriteHyperlinkEnd()
+    {
+        writer.ᜇ(BookmarkStart.b("", 0));
+    }
+
+    private void OpenShapeRun(ShapeObject shape)
+    {
+        shapeRunOpened = false;
+        if (!((sprṨ)documentContext).ᜄ()
+            || (shape.ShapeType != ShapeType.Image && shape.ShapeType != ShapeType.TextBox))
+        {
+            shapeRunOpened = true;
+            runFormatWriter.ᜀ(shape.CharacterFormat, (IRunAttrSource)shape, false);
+        }
+        shapeRunStack.Push(shapeRunOpened);
+        writer.ᜊ(BookmarkStart.b("", 10));
+    }
+
+    private void CloseShapeRun()
+    {
+        writer.ᜐ();
+        shapeRunOpened = shapeRunStack.Pop();
+        if (shapeRunOpened)
+        {
+            runFormatWriter.ᜃ();
+        }
+    }
+
+    private static bool IsInlineOleControl(ShapeObject shape)
+    {
+        if (!shape.IsInline)
+        {
+            return false;
+        }
+        if (!shape.IsOleControl)
+        {
+            return false;
+        }
+        return shape.OleFormat.OleObject != null;
+    }
+    #endregion
+
+    #region Fields and runs
+    private void WriteFieldMark(FieldMark mark, Field field)
+    {
+        if (mark != null)
+        {
+            WriteRevisionStart(mark.CharacterFormat);
+            runFormatWriter.ᜀ(mark.CharacterFormat, (IRunAttrSource)mark, false);
+        }
+        else
+        {
+            WriteRevisionStart(field.CharacterFormat);
+            runFormatWriter.ᜀ(field.CharacterFormat, (IRunAttrSource)mark, false);
+        }
+
+        string markType = BookmarkStart.b("", 2);
+        if (mark != null)
+        {
+            switch (mark.Type)
+            {
+                case FieldMarkType.FieldSeparator:
+                    markType = BookmarkStart.b("", 2);
+                    if (fieldMarkStack.Count > 0)
+                    {
+                        fieldMarkStack.Pop();
+                    }
+                    fieldMarkStack.Push(markType);
+                    fieldDepth--;
+                    break;
+                case FieldMarkType.FieldEnd:
+                    markType = BookmarkStart.b("", 2);
+                    if (fieldMarkStack.Count > 0 && (string)fieldMarkStack.Pop() == BookmarkStart.b("", 2))
+                    {
+                        fieldDepth--;
+                    }
+                    break;
+            }
+        }
+        else
+        {
+            markType = BookmarkStart.b("", 2);
+            fieldMarkStack.Push(markType);
+            fieldDepth++;
+        }
+
+        runFormatWriter.ᜀ(fieldDepth != 0);
+        writer.ᜁ(BookmarkStart.b("", 2), new object[] { BookmarkStart.b("", 2), markType });
+        if (mark == null && documentContext.Options == null)
+        {
+            writer.ᜃ(BookmarkStart.b("", 2), field.IsDirty);
+            writer.ᜃ(BookmarkStart.b("", 2), field.IsLocked);
+        }
+        WriteFormFieldData(field);
+        writer.ᜐ();
+        runFormatWriter.ᜃ();
+
+        if (mark != null)
+        {
+            WriteRevisionEnd(mark.CharacterFormat);
+            return;
+        }
+
+        if (field.Type == FieldType.FieldTOC)
+        {
+            field.Text = string.Concat(BookmarkStart.b("", 2), field.FormattingString);
+        }
+        else if (field.Type != FieldType.FieldFormTextInput)
+        {
+            field.Text = field.Code;
+        }
+
+        if (field.Type != FieldType.FieldFormTextInput)
+        {
+            VisitTextRange(field);
+        }
+        else
+        {
+            TextRange codeRange = new TextRange((IDocument)field.Document, field.Code, field.CharacterFormat);
+            VisitTextRange(codeRange);
+        }
+    }
+
+    private void WriteFormFieldData(Field field)
+    {
+        FormField formField = field as FormField;
+        if (formField == null)
+        {
+            return;
+        }
+        writer.ᜊ(BookmarkStart.b("", 9));
+        MemoryStream data = formField.ᜄ();
+        writer.ᜀ((Stream)data);
+        writer.ᜐ();
+    }
+
+    private void WriteBreak(Break br)
+    {
+        writer.ᜊ(BookmarkStart.b("", 11));
+        if (br.IsCrBreak)
+        {
+            writer.ᜊ(BookmarkStart.b("", 11));
+            writer.ᜐ();
+            writer.ᜐ();
+            return;
+        }
+
+        writer.ᜊ(BookmarkStart.b("", 11));
+        switch (br.BreakType)
+        {
+            case BreakType.PageBreak:
+                writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+                break;
+            case BreakType.ColumnBreak:
+                writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+                break;
+            case BreakType.LineBreak:
+                if (br.ClearType != BreakClearType.None)
+                {
+                    writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+                    writer.ᜃ(BookmarkStart.b("", 11), LocaleParser.ᜀ(br.ClearType));
+                }
+                break;
+        }
+        writer.ᜐ();
+        writer.ᜐ();
+    }
+
+    private void WriteSymbol(Symbol symbol)
+    {
+        WriteRevisionStart(symbol.CharacterFormat);
+        runFormatWriter.ᜀ(symbol.CharacterFormat, (IRunAttrSource)symbol.OwnerParagraph, false);
+        writer.ᜊ(BookmarkStart.b("", 3));
+        writer.ᜃ(BookmarkStart.b("", 3), symbol.FontName);
+        writer.ᜃ(BookmarkStart.b("", 3), Convert.ToString((int)symbol.Text, 16).ToUpper());
+        writer.ᜐ();
+        runFormatWriter.ᜃ();
+        WriteRevisionEnd(symbol.aib());
+    }
+
+    private void WriteCellGroupBookmarkEnds()
+    {
+        if (cellGroupBookmarkIds.Count > 0)
+        {
+            for (int i = 0; i < cellGroupBookmarkIds.Count; i++)
+            {
+                writer.ᜊ(BookmarkStart.b("", 18));
+                writer.ᜃ(BookmarkStart.b("", 18), cellGroupBookmarkIds[i].ToString());
+                writer.ᜃ(BookmarkStart.b("", 18), BookmarkStart.b("", 18));
+                writer.ᜐ();
+            }
+            cellGroupBookmarkIds.Clear();
+        }
+    }
+
+    private void WriteMergeField(MergeField field)
+    {
+        string code = BuildMergeFieldCode(field);
+        bool opened = writer.ᜁ(BookmarkStart.b("", 15), new object[] { BookmarkStart.b("", 15), code });
+        if (field.TextItems.Count <= 0)
+        {
+            TextRange range = new TextRange((IDocument)field.Document);
+            range.ApplyCharacterFormat(field.CharacterFormat);
+            range.Text = field.Text;
+            VisitTextRange(range);
+        }
+        else
+        {
+            for (int i = 0, count = field.TextItems.Count; i < count; i++)
+            {
+                VisitTextRange(field.TextItems[i] as TextRange);
+            }
+        }
+        if (opened)
+        {
+            writer.ᜐ();
+        }
+    }
+
+    private void WriteHyperlinkField(Field field)
+    {
+        string value = BookmarkStart.b("", 11) + field.Value;
+        WriteFieldMark((FieldMark)null, field);
+        runFormatWriter.ᜀ(field.CharacterFormat, (IRunAttrSource)null, false);
+        if (string.IsNullOrEmpty(field.Code))
+        {
+            writer.ᜈ(BookmarkStart.b("", 11), value);
+        }
+        runFormatWriter.ᜃ();
+    }
+
+    private string BuildMergeFieldCode(MergeField field)
+    {
+        StringBuilder builder = new StringBuilder();
+        builder.Append(field.Code);
+        if (field.Prefix != string.Empty)
+        {
+            builder.AppendFormat(field.Prefix, new object[0]);
+            builder.Append(BookmarkStart.b("", 4));
+        }
+        if (field.TextBefore != string.Empty)
+        {
+            builder.Append(BookmarkStart.b("", 4) + backslash + BookmarkStart.b("", 4));
+            builder.Append(field.TextBefore);
+        }
+        if (field.TextAfter != string.Empty)
+        {
+            builder.Append(BookmarkStart.b("", 4) + backslash + BookmarkStart.b("", 4));
+            builder.Append(field.TextAfter);
+        }
+        if (!string.IsNullOrEmpty(field.DateFormat))
+        {
+            builder.Append(BookmarkStart.b("", 4) + backslash + BookmarkStart.b("", 4));
+            builder.Append(quote + field.DateFormat + quote);
+        }
+        if (!string.IsNullOrEmpty(field.NumberFormat))
+        {
+            builder.Append(BookmarkStart.b("", 4) + backslash + BookmarkStart.b("", 4));
+            builder.Append(quote + field.NumberFormat + quote);
+        }
+        if (field.TextFormat != TextFormat.None)
+        {
+            builder.Append(BookmarkStart.b("", 4) + backslash + BookmarkStart.b("", 4));
+            builder.Append(GetTextFormatSwitch(field.TextFormat));
+        }
+        builder.Append(field.FormattingString);
+        return builder.ToString();
+    }
+
+    private string GetTextFormatSwitch(TextFormat textFormat)
+    {
+        string result = "";
+        switch (textFormat)
+        {
+            case TextFormat.Uppercase:
+                result = BookmarkStart.b("", 15);
+                break;
+            case TextFormat.Lowercase:
+                result = BookmarkStart.b("", 15);
+                break;
+            case TextFormat.FirstCapital:
+                result = BookmarkStart.b("", 15);
+                break;
+            case TextFormat.Titlecase:
+                result = BookmarkStart.b("", 15);
+                break;
+        }
+        return result;
+    }
+
+    private void WriteParagraphFormatting(Paragraph paragraph)
+    {
+        ParagraphFormat format = paragraph.Format;
+        TableCell cell = paragraph.ᜏ();
+        if (cell != null)
+        {
+            format = paragraph.Format.Clone() as ParagraphFormat;
+            ((OwnerHolder)format).ᜀ(paragraph);
+            if (cell.Owner.Owner is Table && (cell.Owner.Owner as Table).TableStyle != null)
+            {
+                ag tableStyle = (cell.Owner.Owner as Table).TableStyle;
+                if (!paragraph.Format.HasKey(1220) && tableStyle.ᜀ().HasValue(1220))
+                {
+                    format.AfterSpacing = tableStyle.ᜀ().AfterSpacing;
+                }
+                if (!paragraph.Format.HasKey(1200) && tableStyle.ᜀ().HasValue(1200))
+                {
+                    format.BeforeSpacing = tableStyle.ᜀ().BeforeSpacing;
+                }
+                if (!paragraph.Format.HasKey(1650) && tableStyle.ᜀ().HasValue(1650))
+                {
+                    format.LineSpacing = tableStyle.ᜀ().LineSpacing;
+                    format.LineSpacingRule = tableStyle.ᜀ().LineSpacingRule;
+                }
+                if (paragraph.ParaStyle != null)
+                {
+                    IParagraphStyle paraStyle = paragraph.ParaStyle;
+                    if (!paragraph.Format.HasKey(1220) && paraStyle.ParagraphFormat.HasValue(1220))
+                    {
+                        format.AfterSpacing = paraStyle.ParagraphFormat.AfterSpacing;
+                    }
+                    if (!paragraph.Format.HasKey(1200) && paraStyle.ParagraphFormat.HasValue(1200))
+                    {
+                        format.BeforeSpacing = paraStyle.ParagraphFormat.BeforeSpacing;
+                    }
+                    if (!paragraph.Format.HasKey(1650) && paraStyle.ParagraphFormat.HasValue(1650))
+                    {
+                        format.LineSpacing = paraStyle.ParagraphFormat.LineSpacing;
+                        format.LineSpacingRule = paraStyle.ParagraphFormat.LineSpacingRule;
+                    }
+                }
+            }
+        }
+
+        if (paragraph.ListFormat.ListType != ListType.NoList
+            && paragraph.ListFormat.CurrentListLevel != null
+            && paragraph.ListFormat.CurrentListLevel.PicBullet == null)
+        {
+            listText = paragraph.ListText;
+            listFontName = paragraph.ListFormat.CurrentListLevel.CharacterFormat.FontName;
+        }
+
+        bool written = sprḛ.WriteParagraphProperties(format, (IWriterContext)this);
+        listText = null;
+        listFontName = null;
+        bool breakWritten = hv.ᜀ(paragraph.BreakCharacterFormat, (IRunAttrSource)paragraph, !written, (IWriterContext)this);
+        written = written || breakWritten;
+
+        if (paragraph == lastSectionParagraph && !currentSection.IsLastChild)
+        {
+            if (!written)
+            {
+                writer.ᜊ(BookmarkStart.b("", 14));
+                written = true;
+            }
+            sprḴ.ᜁ(currentSection, this);
+        }
+        if (written)
+        {
+            writer.ᜇ(BookmarkStart.b("", 14));
+        }
+    }
+
+    private void WriteRevisionStart(CharacterFormat format)
+    {
+        bool flag = ((IWriterContext)this).ᜂ();
+        if (format.HasInsertRevision)
+        {
+            string id = flag ? documentContext.Options.ᝫ() : ((IWriterContext)this).ᜃ().ToString();
+            writer.ᜀ(format.InsertRevision, id, flag);
+        }
+        if (format.HasDeleteRevision)
+        {
+            string id = flag ? documentContext.Options.ᝫ() : ((IWriterContext)this).ᜃ().ToString();
+            writer.ᜀ(format.DeleteRevision, id, flag);
+        }
+    }
+
+    private void WriteRevisionEnd(CharacterFormat format)
+    {
+        if (format.HasInsertRevision)
+        {
+            writer.ᜀ(format.InsertRevision.ᜂ(), ((IWriterContext)this).ᜂ());
+        }
+        if (format.HasDeleteRevision)
+        {
+            writer.ᜀ(format.DeleteRevision.ᜂ(), ((IWriterContext)this).ᜂ());
+        }
+    }
+    #endregion
+
+    #region IWriterContext Members
+    string IWriterContext.ᜀ(int styleIndex)
+    {
+        return documentContext.ResolveStyle(styleIndex);
+    }
+
+    string IWriterContext.ᜀ(string styleName)
+    {
+        return documentContext.ResolveStyle(styleName);
+    }
+
+    BookmarkWriter2 IWriterContext.ᜁ()
+    {
+        return writer;
+    }
+
+    bool IWriterContext.ᜂ()
+    {
+        return inWpgGroup;
+    }
+
+    void IWriterContext.ᜀ(bool value)
+    {
+        inWpgGroup = value;
+    }
+
+    Document IWriterContext.ᜀ()
+    {
+        return document;
+    }
+
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    int IWriterContext.ᜃ()
+    {
+        return docPropsId++;
+    }
+
+    void IWriterContext.ᜀ(HeaderFooter headerFooter)
+    {
+        writer.ᜊ(headerFooter.IsHeader ? BookmarkStart.b("", 9) : BookmarkStart.b("", 9));
+        writer.ᜃ(BookmarkStart.b("", 9), EnumLabels.ᜀ(headerFooter.Type, false));
+        headerFooter.Accept(this);
+        writer.ᜐ();
+    }
+
+    /// <summary>
+    /// Writes footnote or endnote options.
+    /// </summary>
+    /// <param name="attr">Footnote/endnote options or a section format holding them.</param>
+    /// <param name="isImplicit"><b>True</b> for implicit update; <b>false</b> otherwise.</param>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public void WriteAttributes(AttrCollection attr, bool isImplicit)
+    {
+        if (attr is FootEndnoteOptions)
+        {
+            FootEndnoteOptions option = attr as FootEndnoteOptions;
+            if (!attr.IsDefault && option.OptionsType == FootnoteType.Footnote)
+            {
+                adt.ᜀ(this, FootnoteType.Footnote, attr, isImplicit);
+            }
+            if (!attr.IsDefault && option.OptionsType == FootnoteType.Endnote)
+            {
+                adt.ᜀ(this, FootnoteType.Endnote, attr, isImplicit);
+            }
+        }
+        else if (attr is SectionFormat)
+        {
+            FootEndnoteOptions footnoteOptions = (attr as SectionFormat).lsf();
+            if (!footnoteOptions.IsDefault && footnoteOptions.OptionsType == FootnoteType.Footnote)
+            {
+                adt.ᜀ(this, FootnoteType.Footnote, (AttrCollection)footnoteOptions, isImplicit);
+            }
+            FootEndnoteOptions endnoteOptions = (attr as SectionFormat).ᜯ();
+            if (!endnoteOptions.IsDefault && endnoteOptions.OptionsType == FootnoteType.Endnote)
+            {
+                adt.ᜀ(this, FootnoteType.Endnote, (AttrCollection)endnoteOptions, isImplicit);
+            }
+        }
+    }
+
+    internal string ListText
+    {
+        get { return listText; }
+    }
+
+    internal string ListFontName
+    {
+        get { return listFontName; }
+    }
+
+    internal void SetSuppressOutput(bool value)
+    {
+        suppressOutput = value;
+    }
+
+    internal bool SuppressOutput
+    {
+        get { return suppressOutput; }
+    }
+    #endregion
+}

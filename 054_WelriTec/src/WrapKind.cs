@@ -1,0 +1,9 @@
+/// <summary>
+/// Three values from zero; zero is the default.
+/// </summary>
+internal enum WrapKind : int
+{
+	Value0 = 0,
+	Value1 = 1,
+	Value2 = 2 
+}

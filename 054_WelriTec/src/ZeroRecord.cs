@@ -1,0 +1,7 @@
+internal class ZeroRecord : RecordBase2
+{
+	internal ZeroRecord()
+		: base(0)
+	{
+	}
+}

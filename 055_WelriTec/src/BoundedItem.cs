@@ -1,0 +1,6 @@
+using System.Drawing;
+
+internal sealed class BoundedItem
+{
+  public Rectangle Bounds() { return new Rectangle(); }
+}

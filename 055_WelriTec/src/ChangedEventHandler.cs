@@ -1,0 +1,1 @@
+internal delegate void ChangedEventHandler(object sender, ChangedEventArgs args);

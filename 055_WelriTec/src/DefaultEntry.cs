@@ -1,0 +1,6 @@
+internal class DefaultEntry : ContentHasher
+{
+    public DefaultEntry()
+    {
+    }
+}

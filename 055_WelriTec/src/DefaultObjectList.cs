@@ -1,0 +1,7 @@
+internal class DefaultObjectList : ObjectList
+{
+  internal DefaultObjectList()
+    : base(0)
+  {
+  }
+}

@@ -1,0 +1,8 @@
+using System.IO;
+
+internal class EmptyRecord
+{
+	internal void Read(BinaryReader reader)
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using System.Runtime.CompilerServices;
+using WelriTec.Documents;
+
+internal class EquationControlProperties : SdtControlProperties
+{
+	[SpecialName]
+	internal override SdtType GetSdtType()
+	{
+		return SdtType.Equation;
+	}
+}

@@ -1,0 +1,186 @@
+using System.IO;
+using WelriTec;
+using WelriTec.Core.Escher;
+
+/// <summary>
+/// Option escher record: this contains the property table for a single shape.
+/// </summary>
+internal partial class EscherOptRecord : EscherRecord
+{
+    private PropertyTable properties;
+
+    private PropertyFlagsRecord flagsRecord;
+
+    /// <summary>
+    /// Gets the flags record of the property table.
+    /// </summary>
+    internal PropertyFlagsRecord GetFlagsRecord()
+    {
+        if (this.flagsRecord == null)
+        {
+            this.flagsRecord = new PropertyFlagsRecord(this.properties, 511);
+        }
+        return this.flagsRecord;
+    }
+
+    /// <summary>
+    /// Gets the blip property, or null if there is none.
+    /// </summary>
+    internal FlaggedRecord GetBlipPropertyOrNull()
+    {
+        if (this.properties.ContainsKey(260))
+        {
+            return this.properties[260] as FlaggedRecord;
+        }
+        return null;
+    }
+
+    internal FlaggedRecord GetPropertyOrNull()
+    {
+        FlaggedRecord result = null;
+        if (this.properties.ContainsKey(this.selectedPropertyId))
+        {
+            result = this.properties[this.selectedPropertyId] as FlaggedRecord;
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Gets the properties.
+    /// </summary>
+    internal PropertyTable GetProperties()
+    {
+        return this.properties;
+    }
+
+    /// <summary>
+    /// Sets the properties.
+    /// </summary>
+    internal void SetProperties(PropertyTable table)
+    {
+        this.properties = table;
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="T:EscherOptRecord"/> class.
+    /// </summary>
+    /// <param name="document">The document.</param>
+    internal EscherOptRecord(Document document)
+        : base(MSOFBT.msofbtOPT, 3, document)
+    {
+        this.properties = new PropertyTable();
+    }
+
+    /// <summary>
+    /// Called when [load].
+    /// </summary>
+    /// <param name="stream">The stream.</param>
+    protected override void ReadData(Stream stream)
+    {
+        this.properties.Clear();
+        this.properties.Read(stream, this.GetHeader().GetInstance(), this.GetHeader().GetLength());
+    }
+
+    /// <summary>
+    /// Called when [save].
+    /// </summary>
+    /// <param name="stream">The stream.</param>
+    protected override void WriteData(Stream stream)
+    {
+        this.GetHeader().SetInstance(this.GetPropertyCount());
+        this.properties.Write(stream);
+    }
+
+    /// <summary>
+    /// Clones this instance.
+    /// </summary>
+    /// <returns></returns>
+    internal override EscherRecord Clone()
+    {
+        EscherOptRecord clone = new EscherOptRecord(this.document);
+        foreach (EscherPropertyBase property in this.properties.Values)
+        {
+            clone.properties.AddProperty(property);
+        }
+        clone.document = this.document;
+        return clone;
+    }
+
+    /// <summary>
+    /// Disposes this instance.
+    /// </summary>
+    internal override void ReleaseResources()
+    {
+        base.ReleaseResources();
+        if (this.properties != null)
+        {
+            this.properties.Clear();
+            this.properties = null;
+        }
+    }
+
+    /// <summary>
+    /// Gets the property value.
+    /// </summary>
+    /// <param name="propertyId">The property id.</param>
+    /// <returns></returns>
+    public uint GetPropertyValue(int propertyId)
+    {
+        if (this.GetProperties().ContainsKey(propertyId))
+        {
+            FlaggedRecord record = this.GetProperties()[propertyId] as FlaggedRecord;
+            if (record != null)
+            {
+                return record.FlagValue;
+            }
+        }
+        return uint.MaxValue;
+    }
+
+    /// <summary>
+    /// Sets the property value.
+    /// </summary>
+    /// <param name="propertyId">The property id.</param>
+    /// <param name="value">The value.</param>
+    internal void SetPropertyValue(int propertyId, uint value)
+    {
+        if (this.properties.ContainsKey(propertyId))
+        {
+            (this.properties[propertyId] as FlaggedRecord).FlagValue = value;
+            return;
+        }
+        this.properties.Add(propertyId, new FlaggedRecord(propertyId, false, value));
+    }
+
+    /// <summary>
+    /// Gets the property as its raw value.
+    /// </summary>
+    /// <param name="propertyId">The property id.</param>
+    /// <returns></returns>
+    public byte[] GetPropertyBytes(int propertyId)
+    {
+        if (this.GetProperties().ContainsKey(propertyId))
+        {
+            BinaryPropertyData data = (BinaryPropertyData)this.GetProperties()[propertyId];
+            return data.GetData();
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Gets the property count.
+    /// </summary>
+    /// <returns></returns>
+    private int GetPropertyCount()
+    {
+        int num = 0;
+        foreach (EscherPropertyBase property in this.properties.Values)
+        {
+            if (property.GetId() < 10000)
+            {
+                num++;
+            }
+        }
+        return num;
+    }
+}

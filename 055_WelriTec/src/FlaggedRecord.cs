@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+
+internal class FlaggedRecord : EscherPropertyBase
+{
+	private UInt32 flagValue;
+	internal UInt32 FlagValue()
+	{
+		return flagValue;
+	}
+	internal void FlagValue(UInt32 value)
+	{
+		flagValue = value;
+	}
+	internal FlaggedRecord(int id, bool isBlipId, UInt32 value)
+		: base(id, isBlipId)
+	{
+		flagValue = value;
+	}
+	internal override void Write(Stream stream)
+	{
+		int header = this.Id();
+		if(this.IsBlipId())
+		{
+			header |= 16384;
+		}
+		LittleEndianWriter.Write(stream, (Int16)header);
+		LittleEndianWriter.Write(stream, flagValue);
+	}
+	internal override EscherPropertyBase Clone()
+	{
+		FlaggedRecord copy = new FlaggedRecord(this.Id(), this.IsBlipId(), flagValue);
+		return copy;
+	}
+}

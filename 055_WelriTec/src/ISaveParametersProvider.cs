@@ -1,0 +1,4 @@
+internal interface ISaveParametersProvider
+{
+	WelriTec.Documents.Convertors.SaveOutputParameters GetSaveParameters(SaveOptions options);
+}

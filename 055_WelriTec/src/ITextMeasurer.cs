@@ -1,0 +1,6 @@
+using System.Drawing;
+
+internal interface ITextMeasurer
+{
+	SizeF MeasureString(FontData font, string text);
+}

@@ -1,0 +1,5 @@
+internal abstract class IndexEntryBase
+{
+    internal int Position;
+    internal int Data;
+}

@@ -1,0 +1,8 @@
+internal class IntTriplet
+{
+    internal int First;
+
+    internal int Second;
+
+    internal int Third;
+}

@@ -1,0 +1,6 @@
+internal class ItemList : System.Collections.Generic.List<ParagraphPositioner>
+{
+    public ItemList()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System.Collections;
+
+internal partial class OrdinalSortedList : SortedList
+{
+    public OrdinalSortedList() : this(true)
+    {
+    }
+}

@@ -1,0 +1,6 @@
+internal class RecordProcessor : sprᾈ
+{
+    protected override void ProcessEntry(DocumentContext context, int index)
+    {
+    }
+}

@@ -1,0 +1,300 @@
+using WelriTec;
+using WelriTec.Documents;
+using System.Xml;
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+internal partial class sprᵮ : IDisposable
+{
+    /// <summary>
+    /// Reads one compatibility setting element into the document settings.
+    /// </summary>
+    /// <param name="reader">The reader.</param>
+    /// <returns>True if the element was not recognised and was stored as raw compatibility data.</returns>
+    private bool ReadCompatElement(XmlReader reader)
+    {
+        String localName = reader.LocalName;
+        int index;
+        if (localName != null)
+        {
+            if (LookupTables.pci == null)
+            {
+                Dictionary<String, int> names = new Dictionary<String, int>(66);
+                names.Add("FootnoteFontSize", 0);
+                names.Add("EndnoteFontSize", 1);
+                names.Add("ClassName", 2);
+                names.Add("UseFormFieldShading", 3);
+                names.Add("NumberingStyleLink", 4);
+                names.Add("StyleLink", 5);
+                names.Add("BasedOnSyle", 6);
+                names.Add("Leading", 7);
+                names.Add("MaximumWidth", 8);
+                names.Add("FontName", 9);
+                names.Add("FontSize", 10);
+                names.Add("Bold", 11);
+                names.Add("Italic", 12);
+                names.Add("Color", 13);
+                names.Add("Underline", 14);
+                names.Add("Strikethrough", 15);
+                names.Add("FontScaling", 16);
+                names.Add("TemplateName", 17);
+                names.Add("Measurement", 18);
+                names.Add("IncludeHeaderAndFooter", 19);
+                names.Add("AppendStyle", 20);
+                names.Add("TabSet", 21);
+                names.Add("Tab", 22);
+                names.Add("HyphenationZone", 23);
+                names.Add("TextHyphenation", 24);
+                names.Add("ConsecutiveHyphen", 25);
+                names.Add("Table", 26);
+                names.Add("Zoom", 27);
+                names.Add("Percentage", 28);
+                names.Add("Language", 29);
+                names.Add("Value", 30);
+                names.Add("Offset", 31);
+                names.Add("FrameFitText", 32);
+                names.Add("Type", 33);
+                names.Add("W", 34);
+                names.Add("H", 35);
+                names.Add("Shadow", 36);
+                names.Add("Border", 37);
+                names.Add("Top", 38);
+                names.Add("Right", 39);
+                names.Add("Bottom", 40);
+                names.Add("BorderOffest", 41);
+                names.Add("BorderOffsetFrom", 42);
+                names.Add("PositionHorizontal", 43);
+                names.Add("AbsoluteHPosition", 44);
+                names.Add("HorizontalRelation", 45);
+                names.Add("WrapAroundText", 46);
+                names.Add("Color1", 47);
+                names.Add("Color2", 48);
+                names.Add("BalanceSingleByteDoubleByteWidth", 49);
+                names.Add("DoNotSuppressIndentation", 50);
+                names.Add("DoNotAutofitConstrainedTables", 51);
+                names.Add("DoNotVertAlignInTxbx", 52);
+                names.Add("UseAnsiKerningPairs", 53);
+                names.Add("CachedColBalance", 54);
+                names.Add("PrintColBlack", 55);
+                names.Add("WordPerfectSpaceWidth", 56);
+                names.Add("ShowBreaksInFrames", 57);
+                names.Add("ErFacingEdgeEtcIncludingSubDocs", 58);
+                names.Add("GrowAutofit", 59);
+                names.Add("UseFarEastLineBreakingRules", 60);
+                names.Add("UnderlineTrailingSpaces", 61);
+                names.Add("GenerateUsingWord6Rules", 62);
+                names.Add("UnderlineSpace", 63);
+                names.Add("ListAlterapply", 64);
+                names.Add("ApplyFontHeightToEmptyLines", 65);
+                LookupTables.pci = names;
+            }
+            if (LookupTables.pci.TryGetValue(localName, out index))
+            {
+                switch (index)
+                {
+                    case 0:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.OrigWordTableRules, ReadFlagElement(reader));
+                        return false;
+                    case 1:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.WPJust, ReadFlagElement(reader));
+                        return false;
+                    case 2:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.NoTabForInd, ReadFlagElement(reader));
+                        return false;
+                    case 3:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.NoExtLeading, ReadFlagElement(reader));
+                        return false;
+                    case 4:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontMakeSpaceForUL, !ReadFlagElement(reader));
+                        return false;
+                    case 5:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.NoColumnBalance, ReadFlagElement(reader));
+                        return false;
+                    case 6:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontBlnSbDbWid, !ReadFlagElement(reader));
+                        return false;
+                    case 7:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.ExactOnTop, ReadFlagElement(reader));
+                        return false;
+                    case 8:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.LeaveBackslashAlone, ReadFlagElement(reader));
+                        return false;
+                    case 9:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontULTrlSpc, !ReadFlagElement(reader));
+                        return false;
+                    case 10:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.ExpShRtn, !ReadFlagElement(reader));
+                        return false;
+                    case 11:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.TruncDxaExpand, ReadFlagElement(reader));
+                        return false;
+                    case 12:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.LineWrapLikeWord6, ReadFlagElement(reader));
+                        return false;
+                    case 13:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.PrintBodyBeforeHdr, ReadFlagElement(reader));
+                        return false;
+                    case 14:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.MapPrintTextColor, ReadFlagElement(reader));
+                        return false;
+                    case 15:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.WPSpace, ReadFlagElement(reader));
+                        return false;
+                    case 16:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.ShowBreaksInFrames, ReadFlagElement(reader));
+                        return false;
+                    case 17:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.SubOnSize, ReadFlagElement(reader));
+                        return false;
+                    case 18:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.ExtraAfter, ReadFlagElement(reader));
+                        return false;
+                    case 19:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.SuppressTopSpacing, ReadFlagElement(reader));
+                        return false;
+                    case 20:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.SuppressTopSpacingMac5, ReadFlagElement(reader));
+                        return false;
+                    case 21:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.F2ptExtLeadingOnly, ReadFlagElement(reader));
+                        return false;
+                    case 22:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.SuppressSpBfAfterPgBrk, ReadFlagElement(reader));
+                        return false;
+                    case 23:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.SwapBordersFacingPgs, ReadFlagElement(reader));
+                        return false;
+                    case 24:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.ConvMailMergeEsc, ReadFlagElement(reader));
+                        return false;
+                    case 25:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.TruncFontHeight, ReadFlagElement(reader));
+                        return false;
+                    case 26:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.MWSmallCaps, ReadFlagElement(reader));
+                        return false;
+                    case 27:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.PrintMet, ReadFlagElement(reader));
+                        return false;
+                    case 28:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.WW6BorderRules, ReadFlagElement(reader));
+                        return false;
+                    case 29:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.WrapTrailSpaces, ReadFlagElement(reader));
+                        return false;
+                    case 30:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.FtnLayoutLikeWW8, ReadFlagElement(reader));
+                        return false;
+                    case 31:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.SpLayoutLikeWW8, ReadFlagElement(reader));
+                        return false;
+                    case 32:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.AlignTablesRowByRow, ReadFlagElement(reader));
+                        return false;
+                    case 33:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.ForgetLastTabAlign, ReadFlagElement(reader));
+                        return false;
+                    case 34:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontAdjustLineHeightInTable, !ReadFlagElement(reader));
+                        return false;
+                    case 35:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.UseAutospaceForFullWidthAlpha, ReadFlagElement(reader));
+                        return false;
+                    case 36:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.NoSpaceRaiseLower, ReadFlagElement(reader));
+                        return false;
+                    case 37:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontUseHTMLParagraphAutoSpacing, ReadFlagElement(reader));
+                        return false;
+                    case 38:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.LayoutRawTableWidth, ReadFlagElement(reader));
+                        return false;
+                    case 39:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.LayoutTableRowsApart, ReadFlagElement(reader));
+                        return false;
+                    case 40:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.UseWord97LineBreakingRules, ReadFlagElement(reader));
+                        return false;
+                    case 41:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontBreakWrappedTables, ReadFlagElement(reader));
+                        return false;
+                    case 42:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontSnapToGridInCell, ReadFlagElement(reader));
+                        return false;
+                    case 43:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontAllowFieldEndSelect, ReadFlagElement(reader));
+                        return false;
+                    case 44:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.ApplyBreakingRules, ReadFlagElement(reader));
+                        return false;
+                    case 45:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontWrapTextWithPunct, ReadFlagElement(reader));
+                        return false;
+                    case 46:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontUseAsianBreakRules, ReadFlagElement(reader));
+                        return false;
+                    case 47:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.UseWord2002TableStyleRules, ReadFlagElement(reader));
+                        return false;
+                    case 48:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.GrowAutoFit, ReadFlagElement(reader));
+                        return false;
+                    case 49:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.UseNormalStyleForList, ReadFlagElement(reader));
+                        return false;
+                    case 50:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontUseIndentAsNumberingTabStop, ReadFlagElement(reader));
+                        return false;
+                    case 51:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.FELineBreak11, ReadFlagElement(reader));
+                        return false;
+                    case 52:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.AllowSpaceOfSameStyleInTable, ReadFlagElement(reader));
+                        return false;
+                    case 53:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.WW11IndentRules, ReadFlagElement(reader));
+                        return false;
+                    case 54:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontAutofitConstrainedTables, ReadFlagElement(reader));
+                        return false;
+                    case 55:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.AutofitLikeWW11, ReadFlagElement(reader));
+                        return false;
+                    case 56:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.UnderlineTabInNumList, ReadFlagElement(reader));
+                        return false;
+                    case 57:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.HangulWidthLikeWW11, ReadFlagElement(reader));
+                        return false;
+                    case 58:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.SplitPgBreakAndParaMark, ReadFlagElement(reader));
+                        return false;
+                    case 59:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontVertAlignCellWithSp, ReadFlagElement(reader));
+                        return false;
+                    case 60:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontBreakConstrainedForcedTables, ReadFlagElement(reader));
+                        return false;
+                    case 61:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.DontVertAlignInTxbx, ReadFlagElement(reader));
+                        return false;
+                    case 62:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.Word11KerningPairs, ReadFlagElement(reader));
+                        return false;
+                    case 63:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.CachedColBalance, ReadFlagElement(reader));
+                        return false;
+                    case 64:
+                        document.Settings.ᜃ().ᜁ(CompatibilityOptions.UseFELayout, ReadFlagElement(reader));
+                        return false;
+                    case 65:
+                        ReadCompatibilityOptions(reader);
+                        return false;
+                }
+            }
+        }
+        document.DocxPropsCompat2010.Add((Stream)CopyNodeToStream(reader));
+        return true;
+    }
+}

@@ -1,0 +1,8 @@
+internal class TextRange
+{
+    internal int StartIndex;
+
+    internal int EndIndex;
+
+    internal int Length;
+}

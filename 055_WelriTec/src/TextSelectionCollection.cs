@@ -1,0 +1,5 @@
+using System.Collections.Generic;
+
+internal class TextSelectionCollection : List<WelriTec.Documents.TextSelection>
+{
+}

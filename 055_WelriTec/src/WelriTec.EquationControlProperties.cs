@@ -1,0 +1,13 @@
+#region Namespaces
+
+using WelriTec.Documents;
+
+#endregion
+#pragma warning disable 0109
+internal class EquationControlProperties : SdtControlProperties
+{
+    internal override SdtType ControlType
+    {
+        get { return SdtType.Equation; }
+    }
+}

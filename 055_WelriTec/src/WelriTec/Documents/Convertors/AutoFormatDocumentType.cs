@@ -1,0 +1,8 @@
+namespace WelriTec.Documents.Convertors;
+
+internal enum AutoFormatDocumentType
+{
+	Normal,
+	Letter,
+	Email
+}

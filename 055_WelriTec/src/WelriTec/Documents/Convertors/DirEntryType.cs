@@ -1,0 +1,11 @@
+namespace WelriTec.Documents.Convertors;
+
+internal enum DirEntryType
+{
+	Invalid,
+	Storage,
+	Stream,
+	LockBytes,
+	Property,
+	Root
+}

@@ -1,0 +1,7 @@
+namespace WelriTec.Documents.Convertors;
+
+internal enum EditRevisionType
+{
+	Insertion,
+	Deletion
+}

@@ -1,0 +1,11 @@
+namespace WelriTec
+{
+	internal class SdtEquationProperties : WelriTec.Documents.SdtControlProperties
+	{
+		[System.Runtime.CompilerServices.SpecialName]
+		internal override WelriTec.Documents.SdtType GetSdtType()
+		{
+			return WelriTec.Documents.SdtType.Equation;
+		}
+	}
+}

@@ -1,0 +1,3 @@
+using System;
+
+internal delegate void NotifyEventHandler(object sender, EventArgs e);

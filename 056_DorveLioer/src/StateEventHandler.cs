@@ -1,0 +1,3 @@
+using System;
+
+internal delegate void StateEventHandler(object sender, System.EventArgs e);

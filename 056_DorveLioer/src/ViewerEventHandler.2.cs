@@ -1,0 +1,3 @@
+using Spire.DorveLioer.Forms;
+
+internal delegate void ViewerEventHandler(object sender, sprᾹ e);

@@ -1,0 +1,3 @@
+using System;
+
+internal delegate void ViewerEventHandler(object sender, EventArgs e);

@@ -1,0 +1,16 @@
+#region NameSpaces
+
+
+#endregion
+
+namespace Spire.DorveLioer.Wpf.Graphics
+{
+    sealed class StateHolder
+    {
+        internal GraphicsState State;
+
+        internal StateHolder()
+        {
+        }
+    }
+}

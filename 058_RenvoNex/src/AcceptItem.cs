@@ -1,0 +1,15 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+[GeneratedCode("System.Xml", "2.0.50727.3053"), DesignerCategory("code"), Serializable, XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
+[DebuggerStepThrough]
+internal class AcceptItem : ChangeEntity
+{
+    // Methods
+    public AcceptItem()
+    {
+    }
+}

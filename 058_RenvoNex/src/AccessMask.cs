@@ -1,0 +1,58 @@
+using Spire.License;
+
+/// <summary>
+/// Masks mix single bits with combined masks. For example, gec is 0x80000000 plus 0x10, the values
+/// of gdq and gfa. gee and gen share 0xFF1AFB, so they are indistinguishable at run time.
+/// </summary>
+[System.Flags()]
+internal enum AccessMask : uint
+{
+    gdp = 0x8,
+    gdq = 0x80000000,
+    gdr = 0x400,
+    gds = 0x20,
+    gdt = 0x180000,
+    gdu = 0x10000,
+    gdv = 0x1000,
+    gdw = 0x2,
+    gdx = 0x80000,
+    gdy = 0x4000,
+    gdz = 0x80,
+    gea = 0x8000,
+    geb = 0x100,
+    gec = 0x80000010,
+    ged = 0xFFFC7B,
+    gee = 0xFF1AFB,
+    gef = 0x384,
+    geg = 0x104,
+    geh = 0x304,
+    gei = 0x18,
+    gej = 0xFFF3BB,
+    gek = 0x84,
+    gel = 0xFF1C7B,
+    gem = 0xFF1BFF,
+    gen = 0xFF1AFB,
+    geo = 0xFF1CBB,
+    gep = 0x40000000,
+    geq = 0xFFFCFB,
+    ger = 0x0,
+    ges = 0x40,
+    geu = 0x800,
+    gev = 0xFFF7F9,
+    gew = 0x3BC540,
+    gex = 0xFFF7FB,
+    gey = 0xC432BB,
+    gez = 0x1,
+    gfa = 0x10,
+    gfb = 0xFF000000,
+    gfc = 0x40000,
+    gfd = 0xE000,
+    gfe = 0x20000000,
+    gff = 0x2000,
+    gfg = 0x200,
+    gfh = 0x100000,
+    gfi = 0x200000,
+    gfj = 0xFFFFFF,
+    gfk = 0x20000,
+    gfl = 0x4,
+}

@@ -1,0 +1,11 @@
+internal abstract class BaseSource
+{
+    /// <summary>
+    /// Each concrete source supplies its HtmlToken through this.
+    /// </summary>
+    internal abstract HtmlToken ActiveReader();
+
+    protected BaseSource()
+    {
+    }
+}

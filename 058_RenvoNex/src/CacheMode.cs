@@ -1,0 +1,11 @@
+/// <summary>
+/// Not Flags, so the values are distinct modes and should not be combined.
+/// </summary>
+internal enum CacheMode
+{
+    Mode1 = 1,
+    None = 0,
+    Mode4 = 4,
+    Mode2 = 2,
+    Mode3 = 3,
+}

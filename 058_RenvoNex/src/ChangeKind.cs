@@ -1,0 +1,10 @@
+using Spire.License;
+
+[System.Xml.Serialization.XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
+[System.Serializable()]
+[System.CodeDom.Compiler.GeneratedCode("System.Xml", "2.0.50727.3053")]
+internal enum ChangeKind
+{
+    urc = 0,
+    urd = 1,
+}

@@ -1,0 +1,4 @@
+using Spire.License;
+
+[System.CodeDom.Compiler.GeneratedCode("wsdl", "2.0.50727.42")]
+internal delegate void AttachmentEventHandler(object sender, AttachmentEventArgs e);

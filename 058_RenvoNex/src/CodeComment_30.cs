@@ -1,0 +1,4 @@
+using Spire.License;
+
+[System.CodeDom.Compiler.GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void MeetingEventHandler(object sender, FindCompletedEventArgs e);

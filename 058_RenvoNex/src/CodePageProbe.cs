@@ -1,0 +1,342 @@
+using System;
+using System.IO;
+using System.Security.Permissions;
+/// <summary>
+/// Tallies characters by table class, then intersects each class's code-page bit mask to find code
+/// pages that can show every counted character.
+/// </summary>
+internal struct CodePageProbe
+{
+	internal static uint ExcludedMask;
+	private int[] counts;
+	private int[] scores;
+	public void InitializeCounts()
+	{
+		// One counter per table class; call before any Count method, or counts is null.
+		counts = new int[CodePageTables.CharacterFlagTable.Length];
+	}
+	public static bool IsAllowedCodePage(int codePage, bool restrictToMask)
+	{
+		// Code pages are hashed by modulo into PrimaryCodeBytes, so the table entry must be
+		// checked for the same page; 255 means no entry.
+		byte b = CodePageTables.PrimaryCodeBytes[codePage % CodePageTables.PrimaryCodeBytes.Length];
+		if (b == 255)
+		{
+			return false;
+		}
+		int tableCodePage = CodePageTables.CodePageTable[(int)b].CodePage;
+		// 28598 shares the 38598 entry and 54936 shares the 936 entry, so each is accepted for the
+		// other's slot.
+		if (tableCodePage != codePage
+			&& !(tableCodePage == 38598 && codePage == 28598)
+			&& !(tableCodePage == 936 && codePage == 54936))
+		{
+			return false;
+		}
+		if (!restrictToMask)
+		{
+			return true;
+		}
+		// ExcludedMask holds only pages whose charset reports IsDetectable.
+		return 0u != (CodePageProbe.ExcludedMask & CodePageTables.CodePageTable[(int)b].Mask);
+	}
+	public static char[] CloneCharTable()
+	{
+		return (char[])CodePageTables.ExtendedSymbolChars.Clone();
+	}
+	public static int[] GetCodePageValues()
+	{
+		int[] array = new int[CodePageTables.CodePageTable.Length];
+		for (int i = 0; i < CodePageTables.CodePageTable.Length; i++)
+		{
+			array[i] = CodePageTables.CodePageTable[i].CodePage;
+		}
+		return array;
+	}
+	public void ResetCounts()
+	{
+		for (int i = 0; i < this.counts.Length; i++)
+		{
+			this.counts[i] = 0;
+		}
+	}
+	public void CountChar(char value)
+	{
+		this.counts[(int)CodePageTables.SecondaryCodeBytes[(int)value]]++;
+	}
+	public void CountChars(char[] buffer, int offset, int count)
+	{
+		// Pre-increment so the pre-decrement loop runs exactly count times; count of zero adds
+		// nothing.
+		count++;
+		while ((count = count - 1) != 0)
+		{
+			this.counts[(int)CodePageTables.SecondaryCodeBytes[(int)buffer[offset]]]++;
+			offset++;
+		}
+	}
+	public void CountString(string text, int offset, int count)
+	{
+		count++;
+		while ((count = count - 1) != 0)
+		{
+			this.counts[(int)CodePageTables.SecondaryCodeBytes[(int)text[offset]]]++;
+			offset++;
+		}
+	}
+	public void CountReader(TextReader reader, int count)
+	{
+		char[] array = new char[1024];
+		int num;
+		while (count != 0)
+		{
+			// Reads at most 1024 chars per pass and stops early when the reader returns 0.
+			num = Math.Min(array.Length, count);
+			int num2 = reader.Read(array, 0, num);
+			if (num2 == 0)
+			{
+				break;
+			}
+			int num3 = 0;
+			count -= num2;
+			num2++;
+			while ((num2 = num2 - 1) != 0)
+			{
+				this.counts[(int)CodePageTables.SecondaryCodeBytes[(int)array[num3]]]++;
+				num3++;
+			}
+		}
+	}
+	public int GetCodePages(int[] preferred, bool allowMarkedExtensions, bool allowExtensions, bool restrictToMask)
+	{
+		// Starts with every bit set, so with no counted characters every candidate stays.
+		uint num = 4294967295u;
+		for (int i = 0; i < this.counts.Length; i++)
+		{
+			if (this.counts[i] != 0)
+			{
+				uint num2 = CodePageTables.CharacterFlagTable[i];
+				if (allowExtensions || (allowMarkedExtensions && (CodePageTables.SecondaryFlagTable[i] & 1u) != 0u))
+				{
+					// Bit 0 of SecondaryFlagTable only marks the extension as allowed and is
+					// masked out of the code-page bits.
+					num2 |= (CodePageTables.SecondaryFlagTable[i] & 4294967294u);
+				}
+				num &= num2;
+				if (num == 0u)
+				{
+					// Once empty the intersection cannot grow, so the scan stops.
+					break;
+				}
+			}
+		}
+		if (restrictToMask)
+		{
+			num &= CodePageProbe.ExcludedMask;
+		}
+		return CodePageProbe.ExtractCodePage(ref num, preferred);
+	}
+	internal static int ExtractCodePage(ref uint mask, int[] preferred)
+	{
+		if (mask != 0u)
+		{
+			if (preferred != null)
+			{
+				for (int i = 0; i < preferred.Length; i++)
+				{
+					byte b = CodePageTables.PrimaryCodeBytes[preferred[i] % CodePageTables.PrimaryCodeBytes.Length];
+					if (b != 255)
+					{
+						if ((mask & CodePageTables.CodePageTable[(int)b].Mask) != 0u)
+						{
+							int tableCodePage = CodePageTables.CodePageTable[(int)b].CodePage;
+							if (tableCodePage == preferred[i]
+								|| (tableCodePage == 38598 && preferred[i] == 28598)
+								|| (tableCodePage == 936 && preferred[i] == 54936))
+							{
+								// Clears the returned page's bits so repeated calls yield each
+								// page once.
+								mask &= ~CodePageTables.CodePageTable[(int)b].Mask;
+								return preferred[i];
+							}
+						}
+					}
+				}
+			}
+			for (int i = 0; i < CodePageTables.CodePageTable.Length; i++)
+			{
+				if ((mask & CodePageTables.CodePageTable[i].Mask) != 0u)
+				{
+					mask &= ~CodePageTables.CodePageTable[i].Mask;
+					return CodePageTables.CodePageTable[i].CodePage;
+				}
+			}
+		}
+		// With no candidate left, 65001 is returned.
+		return 65001;
+	}
+	internal static int CountTrailingZeros(uint value)
+	{
+		// Starts at 1 and adds one per set bit, so the result is one more than the bit count.
+		// ScoreCodePages relies on this for the 65001 slot.
+		int num = 1;
+		while (value != 0u)
+		{
+			if ((value & 1u) != 0u)
+			{
+				num++;
+			}
+			value >>= 1;
+		}
+		return num;
+	}
+	public int[] ScoreCodePages(int[] preferred, bool allowMarkedExtensions, bool allowExtensions, bool restrictToMask)
+	{
+		uint num = 4294967295u;
+		for (int i = 0; i < this.counts.Length; i++)
+		{
+			if (this.counts[i] != 0)
+			{
+				uint num2 = CodePageTables.CharacterFlagTable[i];
+				if (allowExtensions || (allowMarkedExtensions && (CodePageTables.SecondaryFlagTable[i] & 1u) != 0u))
+				{
+					num2 |= (CodePageTables.SecondaryFlagTable[i] & 4294967294u);
+				}
+				num &= num2;
+				if (num == 0u)
+				{
+					break;
+				}
+			}
+		}
+		if (restrictToMask)
+		{
+			num &= CodePageProbe.ExcludedMask;
+		}
+		// Example: three candidate bits give an array of four, the last filled with 65001.
+		int[] array = new int[CodePageProbe.CountTrailingZeros(num)];
+		int num4 = 0;
+		while (num != 0u)
+		{
+			array[num4++] = CodePageProbe.ExtractCodePage(ref num, preferred);
+		}
+		array[num4] = 65001;
+		return array;
+	}
+	public int GetConfidence(int codePage)
+	{
+		uint num = 0u;
+		int i = 0;
+		int num2 = 0;
+		byte b = CodePageTables.PrimaryCodeBytes[codePage % CodePageTables.PrimaryCodeBytes.Length];
+		if (b == 255)
+		{
+			return 0;
+		}
+		int tableCodePage = CodePageTables.CodePageTable[(int)b].CodePage;
+		if (tableCodePage == codePage
+			|| (tableCodePage == 38598 && codePage == 28598)
+			|| (tableCodePage == 936 && codePage == 54936))
+		{
+			num = CodePageTables.CodePageTable[(int)b].Mask;
+		}
+		if (num != 0u)
+		{
+			for (int j = 0; j < this.counts.Length; j++)
+			{
+				// A class counts toward the page only if it carries all of the page's mask bits.
+				if ((CodePageTables.CharacterFlagTable[j] & num) == num)
+				{
+					num2 += this.counts[j];
+				}
+				i += this.counts[j];
+			}
+		}
+		if (i == 0)
+		{
+			return 0;
+		}
+		// Percent of counted characters the page can show; the long product avoids int overflow.
+		// Example: 45 of 60 gives 75.
+		return (int)((long)num2 * 100L / (long)i);
+	}
+	public int DetectCodePage(bool allowMarkedExtensions, bool allowExtensions)
+	{
+		if (this.scores == null)
+		{
+			this.scores = new int[CodePageTables.CodePageTable.Length + 1];
+		}
+		else
+		{
+			for (int i = 0; i < this.scores.Length; i++)
+			{
+				this.scores[i] = 0;
+			}
+		}
+		for (int i = 0; i < this.counts.Length; i++)
+		{
+			if (this.counts[i] != 0)
+			{
+				uint num = CodePageTables.CharacterFlagTable[i];
+				if (allowExtensions || (allowMarkedExtensions && (CodePageTables.SecondaryFlagTable[i] & 1u) != 0u))
+				{
+					num |= (CodePageTables.SecondaryFlagTable[i] & 4294967294u);
+				}
+				// Only candidates inside 260038656 are scored; scores are indexed by bit position,
+				// which this loop takes to match the table index.
+				num &= 260038656u;
+				int bit = 0;
+				while (num != 0u)
+				{
+					if ((num & 1u) != 0u)
+					{
+						this.scores[bit] += this.counts[i];
+					}
+					bit++;
+					num >>= 1;
+				}
+			}
+		}
+		int num2 = 0;
+		int num3 = 0;
+		uint num4 = 260038656u;
+		for (int j = 0; num4 != 0u; j++)
+		{
+			// Only preferred pages can take the lead on a higher score; on an equal score 1252
+			// wins the tie.
+			if (CodePageTables.CodePageTable[j].IsPreferred && this.scores[j] > num2)
+			{
+				num2 = this.scores[j];
+				num3 = j;
+			}
+			else if (this.scores[j] == num2 && CodePageTables.CodePageTable[j].CodePage == 1252)
+			{
+				num3 = j;
+			}
+			// Runs until every bit of 260038656 has been cleared by some entry's mask.
+			num4 &= ~CodePageTables.CodePageTable[j].Mask;
+		}
+		return CodePageTables.CodePageTable[num3].CodePage;
+	}
+	private static uint ComputeExcludedMask()
+	{
+		uint num = 0u;
+		for (int i = 0; i < CodePageTables.CodePageTable.Length; i++)
+		{
+			CharsetResolver resolver;
+			if (!CharsetResolver.TryGetCharset((int)CodePageTables.CodePageTable[i].CodePage, out resolver))
+			{
+				continue;
+			}
+			if (resolver.IsDetectable())
+			{
+				num |= CodePageTables.CodePageTable[i].Mask;
+			}
+		}
+		return num;
+	}
+	static CodePageProbe()
+	{
+		CodePageProbe.ExcludedMask = CodePageProbe.ComputeExcludedMask();
+	}
+}

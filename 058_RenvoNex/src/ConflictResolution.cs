@@ -1,0 +1,11 @@
+using Spire.License;
+
+[System.Serializable()]
+[System.Xml.Serialization.XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
+[System.CodeDom.Compiler.GeneratedCode("System.Xml", "2.0.50727.3053")]
+internal enum ConflictResolution
+{
+    abwg = 0,
+    abwh = 1,
+    abwi = 2,
+}

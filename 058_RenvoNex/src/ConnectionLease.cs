@@ -1,0 +1,14 @@
+using System;
+internal class ConnectionLease : Channel2 {
+    internal bool isDetached;
+    internal ICredentialProvider poolEntry;
+    internal ConnectionLease(CacheEntry entry, TimeSpan timeout, bool useTimeout) : base(entry, timeout, useTimeout) {
+    }
+    /// <summary>
+    /// Clears the pool entry and resets isDetached to false.
+    /// </summary>
+    internal void Detach() {
+        poolEntry = null;
+        isDetached = false;
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Adds no members of its own.
+/// </summary>
+internal class DefaultSession : IEMailAddressFormatValidator, IEMailAddressSyntaxValidator
+{
+    public DefaultSession()
+    {
+    }
+}

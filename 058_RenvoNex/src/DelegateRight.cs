@@ -1,0 +1,11 @@
+using Spire.License;
+
+[System.Xml.Serialization.XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
+[System.Serializable()]
+[System.CodeDom.Compiler.GeneratedCode("System.Xml", "2.0.50727.3053")]
+internal enum DelegateRight
+{
+    kue = 0,
+    kuf = 1,
+    kug = 2,
+}

@@ -1,0 +1,46 @@
+using System.CodeDom.Compiler;
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void ResolveCompletedHandler(object sender, ResolveCompletedEventArgs e);
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void SyncCompletedHandler(object sender, SyncCompletedEventArgs e);
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void FindCompletedHandler(object sender, FindCompletedEventArgs e);
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void MoveCompletedHandler(object sender, MoveCompletedEventArgs e);
+
+[GeneratedCode("wsdl", "2.0.50727.42")]
+internal delegate void CopyCompletedHandler(object sender, CopyCompletedEventArgs e);
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void GetCompletedHandler(object sender, CreateCompletedEventArgs e);
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void DeleteCompletedHandler(object sender, DeleteCompletedEventArgs e);
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void UpdateCompletedHandler(object sender, UpdateCompletedEventArgs e);
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void SendCompletedHandler(object sender, SendCompletedEventArgs e);
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void GetCompletedHandler2(object sender, ResultSetCompletedEventArgs e);
+
+internal delegate void StateChangedHandler2(object sender, object state);
+
+internal delegate Operand ResultSelector(CharSegment segment, BaseCodec codec);
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void ExpandCompletedHandler(object sender, ExpandCompletedEventArgs e);
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void ArchiveCompletedHandler(object sender, ArchiveCompletedEventArgs e);
+
+[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
+internal delegate void ReplyCompletedHandler(object sender, ReplyCompletedEventArgs e);
+
+internal delegate Operand ResultMapper(CharSegment segment, BaseCodec codec);

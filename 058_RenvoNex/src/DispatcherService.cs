@@ -1,0 +1,15 @@
+internal class DispatcherService : CommandBase
+{
+    internal DispatcherService()
+    {
+    }
+
+    internal override string GetVerb(SaslSessionClient session, string argument)
+    {
+        string result = "REST";
+        // This only queues the command and CRLF; this class parses no reply.
+        session.GetWriteBuffer().xiz(ProtocolRegistry.RsetCommand);
+        session.GetWriteBuffer().xiz(ProtocolRegistry.CrLfBytes);
+        return result;
+    }
+}

@@ -1,0 +1,339 @@
+using System;
+
+#if !UNCOMPRESSEDFIELDS
+#pragma warning disable CS0675
+#pragma warning disable CS0679
+#endif
+internal class DocumentWriter2 : spr8701
+{
+    protected PageTable state;
+    protected int ItemLimit;
+    protected int RecordLimit;
+    internal DocumentWriter2(char[] buffer, int itemLimit, int recordLimit, int length)
+        : base(new PageTable(), buffer, length)
+    {
+        state = (PageTable)eas();
+        int initialEntryCapacity = 16;
+        int initialTagCapacity = 16;
+        ItemLimit = itemLimit;
+        RecordLimit = recordLimit;
+        state.Entries = new PageTable.EntryRecord[initialEntryCapacity];
+        state.Tags = new PageTable.TagRecord[initialTagCapacity];
+    }
+    internal void StartEntry()
+    {
+        AddRecordSlot();
+        AddRecord(0, (short)0);
+    }
+    internal bool HasItemRoom()
+    {
+        return state.EntryCount - state.BaseIndex < ItemLimit;
+    }
+    internal bool HasRecordRoom()
+    {
+        return state.TagCount - state.TagBaseIndex < RecordLimit;
+    }
+    internal void ProcessInput()
+    {
+        if (ean == 44)
+        {
+            state.Entries[state.EntryCount].KeyRange.End = state.Range.End;
+            SetEntryName(0, (short)0);
+        }
+        else if (ean == 46)
+        {
+            state.Entries[state.EntryCount].ValueRange.End = state.Range.End;
+            FinishEntry();
+        }
+        if (ean == 45 || ean == 47)
+        {
+            MarkEntryDone();
+        }
+        ean = 43;
+        state.StateBits = (PageTable.StateMask)(byte)((byte)state.StateBits | 6);
+        eaq = true;
+    }
+    internal void MarkEntryDone()
+    {
+        state.Entries[state.EntryCount].FlagBitsValue = (PageTable.FlagKind)(byte)((byte)state.Entries[state.EntryCount].FlagBitsValue | 6);
+        state.EntryCount++;
+        if (state.EntryCount < state.Entries.Length)
+        {
+            state.Entries[state.EntryCount].FlagBitsValue = 0;
+            state.Entries[state.EntryCount].KindBits = 0;
+        }
+        if (state.FlagBits == (PageTable.EntryMask)24)
+        {
+            state.FlagBits = (PageTable.EntryMask)128;
+        }
+        else if (state.FlagBits == (PageTable.EntryMask)16)
+        {
+            state.FlagBits = (PageTable.EntryMask)48;
+        }
+        else
+        {
+            state.FlagBits = (PageTable.EntryMask)(byte)((byte)state.FlagBits | 128);
+        }
+        ean = 43;
+    }
+    internal void SetEntryName(int length, short hash)
+    {
+        state.Entries[state.EntryCount].KeyRange.End = state.Range.End;
+        state.Entries[state.EntryCount].KindBits = (PageTable.EntryKind)(byte)((byte)state.Entries[state.EntryCount].KindBits | 6);
+        if (state.Entries[state.EntryCount].HasValue())
+        {
+            state.Entries[state.EntryCount].KeyHash = LookupCode(length, hash, state.Entries[state.EntryCount].KeyRange);
+        }
+        ean = 45;
+    }
+    internal void FinishEntry()
+    {
+        state.Entries[state.EntryCount].ValueRange.End = state.Range.End;
+        state.Entries[state.EntryCount].KindBits = (PageTable.EntryKind)(byte)((byte)state.Entries[state.EntryCount].KindBits | 48);
+        ean = 47;
+    }
+    internal void ParseDocument()
+    {
+        if (ean >= 43)
+        {
+            ProcessInput();
+        }
+        eaq = true;
+        ean = 6;
+        eap.Position.jzy(eap.Range);
+    }
+    internal void SetRecordMark()
+    {
+        state.Tags[state.TagCount].TagValueRange.End = state.Range.End;
+        ean = 27;
+    }
+    internal void AddRecord(int length, short hash)
+    {
+        state.Tags[state.TagCount].TagKeyRange.End = state.Range.End;
+        state.Tags[state.TagCount].Owner = LookupTypeCode(length, hash, state.Tags[state.TagCount].TagKeyRange);
+        ean = 25;
+    }
+    internal void AdvanceRecord()
+    {
+        state.TagCount++;
+    }
+    internal void WriteItem(uint tag)
+    {
+        int index = eap.Range.End;
+        do
+        {
+            index--;
+            TextNodeReader.TextNode node = eap.NodeArray[index];
+            if ((uint)node.Kind() != 0)
+            {
+                if (tag == node.PayloadTag())
+                {
+                    eap.NodeArray[index].Initialize((ProtectionMask)0u, node.Flags(), node.PayloadTag(), node.Length(), node.Value());
+                }
+                return;
+            }
+        }
+        while (index > 0);
+    }
+    internal ushort LookupCode(int length, short hash, TextNodeReader.NodeRange range)
+    {
+        if (length > 26)
+        {
+            return 0;
+        }
+        int index = spr11891.uby.uca()[(int)hash];
+        if (index <= 0)
+        {
+            return 0;
+        }
+        while (true)
+        {
+            string name = spr11891.uby.ucc()[index].uck;
+            if (name.Length == length && eap.MatchesAt(range.Offset, name, 0))
+            {
+                return (ushort)index;
+            }
+            index++;
+            if (spr11891.uby.ucc()[index].ucj != hash)
+            {
+                return 0;
+            }
+        }
+    }
+    internal ContentType2 LookupTypeCode(int length, short hash, TextNodeReader.NodeRange range)
+    {
+        if (length > 14)
+        {
+            return (ContentType2)6;
+        }
+        int index = (byte)NameTable.owz[(int)hash];
+        if (index <= 0)
+        {
+            return (ContentType2)6;
+        }
+        while (true)
+        {
+            string name = NameTable.oxa[index].oyf;
+            if (name.Length == length)
+            {
+                if (range.End != range.Start + 1)
+                {
+                    if (eap.MatchKeyword(ref range, name))
+                    {
+                        return (ContentType2)(byte)index;
+                    }
+                }
+                else if (name[0] == CharClassifier.ToAsciiLower(eap.Chars[range.Offset])
+                    && (length == 1 || eap.MatchesAt(range.Offset + 1, name, 1)))
+                {
+                    return (ContentType2)(byte)index;
+                }
+            }
+            index++;
+            if (NameTable.oxa[index].oyc != hash)
+            {
+                return (ContentType2)6;
+            }
+        }
+    }
+    internal byte ToByteValue(byte value)
+    {
+        return (byte)eas((Priority2)value);
+    }
+    internal void CloseItem()
+    {
+        state.Entries[state.EntryCount].SetHighBit(true);
+    }
+    internal bool MatchOffset(uint tag, int start, int end)
+    {
+        if (end != start)
+        {
+            if (!eav(1))
+            {
+                return false;
+            }
+            eas((ProtectionMask)(uint)(tag == 0u ? 0 : int.MinValue), (FlagMask)(uint)(tag == 134217728u ? 134217728 : 805306368), tag, start, end, 0);
+        }
+        return true;
+    }
+    public override void FinishParsing()
+    {
+        if (ean >= 6)
+        {
+            state.Reset2();
+        }
+        base.__n6b86b273ff34fce19d6b804e();
+    }
+    internal void SetEntryChar(char value)
+    {
+        state.Entries[state.EntryCount].SetMarked(true);
+        state.Entries[state.EntryCount].LengthByte = (byte)value;
+    }
+    internal void SetRecordValue(SortOrder2 value, bool previous)
+    {
+        int index = state.TagCount;
+        if (previous)
+        {
+            index--;
+        }
+        state.Tags[index].TagData = value;
+    }
+    internal void StartSegment(int offset)
+    {
+        ean = 43;
+        if ((byte)state.Context == 0)
+        {
+            state.Context = (Priority2)5;
+        }
+        state.StateBits = (PageTable.StateMask)3;
+        state.FlagBits = 0;
+        state.Range.Offset = offset;
+        eao = offset;
+    }
+    internal void AddItem()
+    {
+        if (state.EntryCount == state.Entries.Length)
+        {
+            int newSize;
+            if (ItemLimit / 2 <= state.Entries.Length)
+            {
+                newSize = ItemLimit;
+            }
+            else
+            {
+                newSize = state.Entries.Length * 2;
+            }
+            PageTable.EntryRecord[] grown;
+            grown = new PageTable.EntryRecord[newSize];
+            Array.Copy(state.Entries, 0, grown, 0, state.EntryCount);
+            state.Entries = grown;
+        }
+        if ((byte)state.FlagBits == 0)
+        {
+            state.FlagBits = (PageTable.EntryMask)24;
+        }
+        state.Entries[state.EntryCount].KeyHash = 0;
+        state.Entries[state.EntryCount].FlagBitsValue = (PageTable.FlagKind)3;
+        state.Entries[state.EntryCount].KindBits = (PageTable.EntryKind)3;
+        state.Entries[state.EntryCount].LengthByte = 0;
+        state.Entries[state.EntryCount].KeyRange.SetRange(state.Range.End, eao);
+        state.Entries[state.EntryCount].ValueRange.Clear();
+        ean = 44;
+    }
+    internal void SetItemValue()
+    {
+        state.Entries[state.EntryCount].ValueRange.SetRange(state.Range.End, eao);
+        state.Entries[state.EntryCount].KindBits = (PageTable.EntryKind)(byte)((byte)state.Entries[state.EntryCount].KindBits | 24);
+        ean = 46;
+    }
+    internal void SetMode(int offset, byte mode)
+    {
+        ean = 23;
+        state.Context = (Priority2)mode;
+        state.Range.Offset = offset;
+        eao = offset;
+    }
+    internal void SetRecordFlag(byte flags)
+    {
+        state.Tags[state.TagCount].TagValueRange.SetRange(state.Range.End, eao);
+        state.Tags[state.TagCount].TagFlags = flags;
+        ean = 26;
+    }
+    internal void AddRecordSlot()
+    {
+        if (state.TagCount == state.Tags.Length)
+        {
+            int newSize;
+            if (RecordLimit / 2 <= state.Tags.Length)
+            {
+                newSize = RecordLimit;
+            }
+            else
+            {
+                newSize = state.Tags.Length * 2;
+            }
+            PageTable.TagRecord[] grown;
+            grown = new PageTable.TagRecord[newSize];
+            Array.Copy(state.Tags, 0, grown, 0, state.TagCount);
+            state.Tags = grown;
+        }
+        state.Tags[state.TagCount].Owner = (ContentType2)6;
+        state.Tags[state.TagCount].TagKeyRange.SetRange(state.Range.End, eao);
+        state.Tags[state.TagCount].TagValueRange.Clear();
+        ean = 24;
+    }
+    internal bool Finished
+    {
+        get
+        {
+            return ean > 10;
+        }
+    }
+    internal PageTable State
+    {
+        get
+        {
+            return state;
+        }
+    }
+}

@@ -1,0 +1,352 @@
+using System;
+using System.IO;
+
+/// <summary>
+/// Tracks how many characters of each character class were seen and turns those counts into
+/// candidate code pages, using one mask bit per code page from CodePageTables.
+/// </summary>
+internal struct EncodingDetector
+{
+	internal static uint FlagMask;
+
+	private int[] counts;
+
+	private int[] scores;
+
+	public void AllocateCounts()
+	{
+		// Counts must be allocated before any Count or Detect call; one slot per character class.
+		counts = new int[CodePageTables.ClassCodePageMasks.Length];
+	}
+
+	public static bool IsCandidate(int codePage, bool onlyValidCodePages)
+	{
+		// A hash slot of 255 means no table entry; a hit still has to be checked because different
+		// code pages can share a slot.
+		byte index = CodePageTables.CodePageHash[codePage % CodePageTables.CodePageHash.Length];
+		if (index == 255)
+		{
+			return false;
+		}
+		int tableCodePage = CodePageTables.CodePages[index].CodePage;
+		// 28598 is accepted for the 38598 entry and 54936 for the 936 entry, so each pair shares
+		// one mask bit.
+		if (tableCodePage != codePage
+			&& !(tableCodePage == 38598 && codePage == 28598)
+			&& !(tableCodePage == 936 && codePage == 54936))
+		{
+			return false;
+		}
+		if (!onlyValidCodePages)
+		{
+			return true;
+		}
+		// With onlyValidCodePages, a code page is a candidate only if its bit is in FlagMask.
+		return (FlagMask & CodePageTables.CodePages[index].Mask) != 0;
+	}
+
+	public static char[] GetCharTable()
+	{
+		return CodePageTables.CharTable.Clone() as char[];
+	}
+
+	public static int[] GetCodePages()
+	{
+		int[] array = new int[CodePageTables.CodePages.Length];
+		for (int i = 0; i < CodePageTables.CodePages.Length; i++)
+		{
+			array[i] = CodePageTables.CodePages[i].CodePage;
+		}
+		return array;
+	}
+
+	public void ClearCounts()
+	{
+		for (int i = 0; i < counts.Length; i++)
+		{
+			counts[i] = 0;
+		}
+	}
+
+	public void CountChar(char ch)
+	{
+		counts[CodePageTables.CharClasses[ch]]++;
+	}
+
+	public void CountChars(char[] buffer, int offset, int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			counts[CodePageTables.CharClasses[buffer[offset]]]++;
+			offset++;
+		}
+	}
+
+	public void CountString(string text, int offset, int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			counts[CodePageTables.CharClasses[text[offset]]]++;
+			offset++;
+		}
+	}
+
+	public void CountReader(TextReader reader, int maxChars)
+	{
+		char[] array = new char[1024];
+		while (maxChars != 0)
+		{
+			// Reads at most maxChars in total; a zero read ends counting early at end of input.
+			int read = reader.Read(array, 0, Math.Min(array.Length, maxChars));
+			if (read == 0)
+			{
+				return;
+			}
+			maxChars -= read;
+			for (int i = 0; i < read; i++)
+			{
+				counts[CodePageTables.CharClasses[array[i]]]++;
+			}
+		}
+	}
+
+	public int DetectCodePage(int[] preferredCodePages, bool allowCommonFallbacks, bool allowAnyFallbacks, bool onlyValidCodePages)
+	{
+		// Starts with every code page possible; each class seen at least once narrows the set to
+		// pages that can encode it.
+		uint num = uint.MaxValue;
+		for (int i = 0; i < counts.Length; i++)
+		{
+			if (counts[i] == 0)
+			{
+				continue;
+			}
+			uint num2 = CodePageTables.ClassCodePageMasks[i];
+			// Bit 0 of a fallback mask marks a common fallback and is not a code page, so it is
+			// stripped before merging.
+			if (allowAnyFallbacks || (allowCommonFallbacks && (CodePageTables.ClassFallbackMasks[i] & 1u) != 0))
+			{
+				num2 |= CodePageTables.ClassFallbackMasks[i] & 0xFFFFFFFEu;
+			}
+			num &= num2;
+			// Once no code page is left, further classes cannot add one back.
+			if (num == 0)
+			{
+				break;
+			}
+		}
+		if (onlyValidCodePages)
+		{
+			num &= FlagMask;
+		}
+		return ResolveCodePage(ref num, preferredCodePages);
+	}
+
+	internal static int ResolveCodePage(ref uint mask, int[] preferredCodePages)
+	{
+		// An empty mask yields 65001 as the answer.
+		if (mask == 0)
+		{
+			return 65001;
+		}
+		if (preferredCodePages != null)
+		{
+			for (int i = 0; i < preferredCodePages.Length; i++)
+			{
+				byte index = CodePageTables.CodePageHash[preferredCodePages[i] % CodePageTables.CodePageHash.Length];
+				if (index == 255)
+				{
+					continue;
+				}
+				if ((mask & CodePageTables.CodePages[index].Mask) == 0)
+				{
+					continue;
+				}
+				int tableCodePage = CodePageTables.CodePages[index].CodePage;
+				if (tableCodePage == preferredCodePages[i]
+					|| (tableCodePage == 38598 && preferredCodePages[i] == 28598)
+					|| (tableCodePage == 936 && preferredCodePages[i] == 54936))
+				{
+					// Clears the chosen bit so repeated calls return each code page once.
+					mask &= ~CodePageTables.CodePages[index].Mask;
+					return preferredCodePages[i];
+				}
+			}
+		}
+		// Without a matching preference, the first table entry whose bit is set wins, so table
+		// order sets priority.
+		for (int j = 0; j < CodePageTables.CodePages.Length; j++)
+		{
+			if ((mask & CodePageTables.CodePages[j].Mask) != 0)
+			{
+				mask &= ~CodePageTables.CodePages[j].Mask;
+				return CodePageTables.CodePages[j].CodePage;
+			}
+		}
+		return 65001;
+	}
+
+	internal static int GetBitLength(uint value)
+	{
+		// Starts at 1 and adds one per set bit, so the array also has room for the trailing 65001;
+		// for 0b1011 it returns 4.
+		int num = 1;
+		while (value != 0)
+		{
+			if ((value & 1u) != 0)
+			{
+				num++;
+			}
+			value >>= 1;
+		}
+		return num;
+	}
+
+	public int[] DetectCodePages(int[] preferredCodePages, bool allowCommonFallbacks, bool allowAnyFallbacks, bool onlyValidCodePages)
+	{
+		uint num = uint.MaxValue;
+		for (int i = 0; i < counts.Length; i++)
+		{
+			if (counts[i] == 0)
+			{
+				continue;
+			}
+			uint num2 = CodePageTables.ClassCodePageMasks[i];
+			if (allowAnyFallbacks || (allowCommonFallbacks && (CodePageTables.ClassFallbackMasks[i] & 1u) != 0))
+			{
+				num2 |= CodePageTables.ClassFallbackMasks[i] & 0xFFFFFFFEu;
+			}
+			num &= num2;
+			if (num == 0)
+			{
+				break;
+			}
+		}
+		if (onlyValidCodePages)
+		{
+			num &= FlagMask;
+		}
+		int[] array = new int[GetBitLength(num)];
+		int count = 0;
+		while (num != 0)
+		{
+			array[count++] = ResolveCodePage(ref num, preferredCodePages);
+		}
+		// The list always ends with 65001, even when no other code page qualified.
+		array[count] = 65001;
+		return array;
+	}
+
+	public int GetConfidencePercent(int codePage)
+	{
+		uint num = 0u;
+		int num2 = 0;
+		int num3 = 0;
+		byte index = CodePageTables.CodePageHash[codePage % CodePageTables.CodePageHash.Length];
+		if (index != 255)
+		{
+			int tableCodePage = CodePageTables.CodePages[index].CodePage;
+			if (tableCodePage == codePage
+				|| (tableCodePage == 38598 && codePage == 28598)
+				|| (tableCodePage == 936 && codePage == 54936))
+			{
+				num = CodePageTables.CodePages[index].Mask;
+			}
+		}
+		if (num != 0)
+		{
+			for (int i = 0; i < counts.Length; i++)
+			{
+				// A class counts as covered only when it allows every bit of this code page's
+				// mask.
+				if (num == (CodePageTables.ClassCodePageMasks[i] & num))
+				{
+					num2 += counts[i];
+				}
+				num3 += counts[i];
+			}
+		}
+		if (num3 == 0)
+		{
+			return 0;
+		}
+		// Multiplies as long so large counts cannot overflow; 30 covered of 40 gives 75.
+		return (int)(num2 * 100L / num3);
+	}
+
+	public int SelectCodePage(bool allowCommonFallbacks, bool allowAnyFallbacks)
+	{
+		if (scores == null)
+		{
+			// One extra slot past the table length; scores are reused and cleared on later calls.
+			scores = new int[CodePageTables.CodePages.Length + 1];
+		}
+		else
+		{
+			for (int i = 0; i < scores.Length; i++)
+			{
+				scores[i] = 0;
+			}
+		}
+		for (int j = 0; j < counts.Length; j++)
+		{
+			if (counts[j] == 0)
+			{
+				continue;
+			}
+			uint num = CodePageTables.ClassCodePageMasks[j];
+			if (allowAnyFallbacks || (allowCommonFallbacks && (CodePageTables.ClassFallbackMasks[j] & 1u) != 0))
+			{
+				num |= CodePageTables.ClassFallbackMasks[j] & 0xFFFFFFFEu;
+			}
+			// Only the code pages inside this fixed mask are scored.
+			num &= 260038656u;
+			for (int bit = 0; num != 0; bit++)
+			{
+				if ((num & 1u) != 0)
+				{
+					scores[bit] += counts[j];
+				}
+				num >>= 1;
+			}
+		}
+		int bestScore = 0;
+		int result = 0;
+		uint remaining = 260038656u;
+		// Walks table entries until every bit of the fixed mask has been visited.
+		for (int k = 0; remaining != 0; k++)
+		{
+			if (CodePageTables.CodePages[k].IsPreferred && scores[k] > bestScore)
+			{
+				bestScore = scores[k];
+				result = k;
+			}
+			else if (scores[k] == bestScore && CodePageTables.CodePages[k].CodePage == 1252)
+			{
+				result = k;
+			}
+			remaining &= ~CodePageTables.CodePages[k].Mask;
+		}
+		return CodePageTables.CodePages[result].CodePage;
+	}
+
+	static EncodingDetector()
+	{
+		FlagMask = ComputeFlagMask();
+	}
+
+	private static uint ComputeFlagMask()
+	{
+		// Bits are set only for code pages whose encoding is both found and usable.
+		uint num = 0u;
+		for (int i = 0; i < CodePageTables.CodePages.Length; i++)
+		{
+			CodePageLookup lookup;
+			if (CodePageLookup.TryGetByCodePage(CodePageTables.CodePages[i].CodePage, out lookup) && lookup.CanUseEncoding())
+			{
+				num |= CodePageTables.CodePages[i].Mask;
+			}
+		}
+		return num;
+	}
+}

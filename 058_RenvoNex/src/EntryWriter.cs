@@ -1,0 +1,23 @@
+internal abstract class EntryWriter : PropertyValue {
+	public abstract PropertyValue CreateCopy();
+
+	public abstract string EntryName();
+
+	public abstract long EntrySize();
+
+	public EntryWriter() {
+	}
+
+	public virtual void Write(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage storage) {
+		byte[] data = new byte[entry.ContentLength()];
+		// Reads once into a buffer sized from the entry; the length is cast to int, so entries
+		// over int.MaxValue bytes cannot be held here.
+		storage.GetStream(entry.Name()).Read(data, 0, (int)entry.ContentLength());
+		this.Write(data, writer);
+	}
+
+	protected virtual void Write(byte[] data, PropertyWriter2 writer) {
+		// The declared size comes from EntrySize, not from the bytes read.
+		writer.Write(new PropertyItem(this.EntrySize(), PropertyItem.DefaultTypeCode, data), PropertyItem.DefaultTypeCode, this.EntrySize());
+	}
+}

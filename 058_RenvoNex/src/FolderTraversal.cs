@@ -1,0 +1,14 @@
+/// <summary>
+/// Serialized by name; Traversal0 is 0 and therefore the default.
+/// </summary>
+[global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.3053")]
+[global::System.SerializableAttribute()]
+[global::System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
+internal enum FolderTraversal
+{
+    Traversal0,
+    Traversal1,
+    Traversal2,
+    Traversal3,
+    Traversal4,
+}

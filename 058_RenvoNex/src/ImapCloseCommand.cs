@@ -1,0 +1,46 @@
+using RenvoNex;
+using RenvoNex.IMap;
+
+internal class ImapCloseCommand
+{
+	internal ImapResponse ExecuteCommand(MailConnection connection, int timeout)
+	{
+		string tag = WriteCommand(connection);
+		return CheckResponse(ReservedWordTables.SharedInstance14.cqr(connection, tag, timeout));
+	}
+
+	/// <summary>
+	/// Writes the tag, a space, ReservedWordBytes05 and ReservedWordBytes21; the tag is returned so
+	/// the replies can be matched to this command.
+	/// </summary>
+	private static string WriteCommand(MailConnection connection)
+	{
+		string text = connection.GetResponseBuffer().ueb();
+		connection.gyk().xiz(text);
+		connection.gyk().xiz((byte)32);
+		connection.gyk().xiz(ReservedWordTables.ReservedWordBytes05);
+		connection.gyk().xiz(ReservedWordTables.ReservedWordBytes21);
+		return text;
+	}
+
+	private static ImapResponse CheckResponse(ImapResponse[] responses)
+	{
+		// A null or empty reply list throws.
+		if (responses == null)
+		{
+			throw new ImapException("Invalid response for CLOSE command");
+		}
+		if (responses.Length < 1)
+		{
+			throw new ImapException("Invalid response for CLOSE command");
+		}
+		// Only the last reply decides the outcome; any kind other than tng throws with that kind
+		// and keyword.
+		ImapResponse response = responses[responses.Length - 1];
+		if (response.Kind() != ServiceOperation.tng)
+		{
+			throw new ImapException(response.Kind(), response.Keyword());
+		}
+		return response;
+	}
+}

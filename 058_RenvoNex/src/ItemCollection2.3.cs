@@ -1,0 +1,11 @@
+using System.Collections.ObjectModel;
+
+/// <summary>
+/// Ordered, index-based list of contact addresses that allows duplicates.
+/// </summary>
+internal sealed class ItemCollection2 : Collection<VCardAddress>
+{
+    public ItemCollection2()
+    {
+    }
+}

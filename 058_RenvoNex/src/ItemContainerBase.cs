@@ -1,0 +1,18 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+[Serializable]
+[DebuggerStepThrough]
+[DesignerCategory("code")]
+[XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
+[GeneratedCode("System.Xml", "2.0.50727.3053")]
+internal class ItemContainerBase : ChangeDescription
+{
+    // Methods
+    public ItemContainerBase()
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+/// <summary>
+/// Adds nothing to FolderSource; it gives this response its own type in the messages namespace.
+/// </summary>
+[Serializable, DebuggerStepThrough, DesignerCategory("code"), GeneratedCode("System.Xml", "2.0.50727.3053"), XmlType(Namespace="http://schemas.microsoft.com/exchange/services/2006/messages")]
+internal class ItemResponseMessage : FolderSource
+{
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Collections;
+
+internal class NameNode : MsgEntryBase, IRemoteEntity
+{
+	public NameNode()
+	{
+	}
+
+	protected override void WriteEntries(IRangeCursor cursor, EntryDescriptor descriptor, ItemCollection items, CompoundStorage storage)
+	{
+		// Null and empty lists write nothing.
+		if (items == null)
+		{
+			return;
+		}
+		if (items.Count <= 0)
+		{
+			return;
+		}
+		NamedPropertyStore store = new NamedPropertyStore();
+		IEnumerator enumerator = items.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				EntryDescriptor entry = (EntryDescriptor)enumerator.Current;
+				// Each entry goes to the handler the store picks for its key.
+				IRemoteEntity entity = store.eyi(entry.__nef2d127de37b942baad06145());
+				entity.__n5feceb66ffc86f38d952786c(store, entry, storage);
+			}
+		}
+		finally
+		{
+			IDisposable disposable = enumerator as IDisposable;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+		// Unlike RecipientNode, the store is written even when no entries ended up in it.
+		cursor.__n5feceb66ffc86f38d952786c(store);
+	}
+
+	public override IRemoteEntity Create()
+	{
+		return new NameNode();
+	}
+
+	public override string ElementName
+	{
+		get { return "Name"; }
+	}
+
+	public override long EntryTypeId
+	{
+		get { return 9223372036854774805L; }
+	}
+}

@@ -1,0 +1,24 @@
+internal class PasswordCommand : CommandBase
+{
+	internal PasswordCommand()
+	{
+	}
+
+	/// <summary>
+	/// Writes the password command.
+	/// </summary>
+	/// <param name="session">session</param>
+	/// <param name="password">password</param>
+	/// <returns>the name of the command.</returns>
+	internal override string DoAuthentication(SaslSessionClient session, string password)
+	{
+		string text = "PASS";
+		// Writes the command, a space (byte 32), the password and CRLF; the password is sent as
+		// given.
+		session.GetWriteBuffer().WriteByte(ProtocolRegistry.PassCommand);
+		session.GetWriteBuffer().WriteByte((byte)32);
+		session.GetWriteBuffer().WriteByte(password);
+		session.GetWriteBuffer().WriteByte(ProtocolRegistry.CrLfBytes);
+		return text;
+	}
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Xml.Serialization;
+using System.Diagnostics;
+using RenvoNex.Implementation.Webservice;
+
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.3053")]
+[System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/exchange/services/2006/types")]
+internal class StringValueType {
+    
+    private string value;
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string Value {
+        get {
+            return this.value;
+        }
+        set {
+            this.value = value;
+        }
+    }
+}

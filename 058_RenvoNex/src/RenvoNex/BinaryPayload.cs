@@ -1,0 +1,42 @@
+using System.IO;
+
+namespace RenvoNex
+{
+    internal abstract class BinaryPayload : IRemoteEntity
+    {
+        public abstract IRemoteEntity Clone();
+
+        public abstract string EntityName();
+
+        public abstract long EntityVersion();
+
+        /// <summary>
+        /// Reads the whole named stream into memory, so the entry size must fit an int array
+        /// length.
+        /// </summary>
+        public virtual void Load(IRangeCursor A_0, EntryDescriptor A_1, CompoundStorage A_2)
+        {
+            long size = A_1.Size();
+            // A negative size or one above int.MaxValue cannot size a byte array, so it is
+            // rejected before allocating.
+            if (size < 0L || size > int.MaxValue)
+            {
+                throw new InvalidDataException("Entry size is out of range.");
+            }
+            byte[] array = new byte[(int)size];
+            // A single Read call fills the buffer; a stream returning fewer bytes leaves the tail
+            // zeroed.
+            A_2.GetStream(A_1.StreamName()).Read(array, 0, (int)size);
+            Load(array, A_0);
+            array = null;
+        }
+
+        /// <summary>
+        /// Wraps the raw bytes as one value tagged with this entity's version.
+        /// </summary>
+        protected virtual void Load(byte[] A_0, IRangeCursor A_1)
+        {
+            A_1.Rewind(new PropertyValue(EntityVersion(), PropertyValue.DefaultKind, A_0), PropertyValue.DefaultKind, EntityVersion());
+        }
+    }
+}

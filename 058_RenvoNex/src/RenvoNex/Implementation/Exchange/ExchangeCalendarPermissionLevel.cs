@@ -1,0 +1,60 @@
+using RenvoNex.Implementation.Data;
+
+
+namespace RenvoNex.Implementation.Exchange
+{
+	/// <summary>
+    /// Represents the level of access that is granted to a user for a Calendar folder.
+	/// </summary>
+    internal enum ExchangeCalendarPermissionLevel
+    {
+        /// <summary>
+        /// No access was granted to the user for the Calendar.
+        /// </summary>
+        None = 0x0,
+        /// <summary>
+        /// The user has owner access to the Calendar.
+        /// </summary>
+        Owner = 0x3d7,
+        /// <summary>
+        /// The user has publishing editor access to the Calendar.
+        /// </summary>
+        PublishingEditor = 0xd7,
+        /// <summary>
+        /// The user has editor access to the Calendar.
+        /// </summary>
+        Editor = 0x57,
+        /// <summary>
+        /// The user has publishing author access to the Calendar.
+        /// </summary>
+        PublishingAuthor = 0xaf,
+        /// <summary>
+        /// The user has author access to the Calendar.
+        /// </summary>
+        Author = 0x2f,
+        /// <summary>
+        /// The user has noneditingAuthor access to the Calendar.
+        /// </summary>
+        NoneditingAuthor = 0xf,
+        /// <summary>
+        /// The user has robvovia access to the Calendar.
+        /// </summary>
+        Robvovia = 0x3,
+        /// <summary>
+        /// The user has contributor access to the Calendar.
+        /// </summary>
+        Contributor = 0x5,
+        /// <summary>
+        /// The access level for this user is FreeBusyTimeOnly.
+        /// </summary>
+        FreeBusyTimeOnly = 0x400,
+        /// <summary>
+        /// The access level for this user is FreeBusyTimeAndSubjectAndLocation.
+        /// </summary>
+        FreeBusyTimeAndSubjectAndLocation = 0x800,
+        /// <summary>
+        /// The Calendar permission level is unrecognized by the library. This value is used for unrecognized exceptions to avoid modification of other properties.
+        /// </summary>
+        Custom = 0x40000000
+    }
+}

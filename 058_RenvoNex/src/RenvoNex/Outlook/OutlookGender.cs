@@ -1,0 +1,12 @@
+namespace RenvoNex.Outlook
+{
+	/// <summary>
+	/// None is zero, so an unset gender is None.
+	/// </summary>
+	public enum OutlookGender
+	{
+		None,
+		Female,
+		Male
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Maps a CacheEntry to a Channel2.
+/// </summary>
+internal delegate Channel2 ResolverDelegate(CacheEntry entry);

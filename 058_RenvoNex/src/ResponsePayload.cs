@@ -1,0 +1,21 @@
+using System;
+using System.Xml.Serialization;
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.3053")]
+[System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/exchange/services/2006/messages")]
+internal class ResponsePayload : BaseItemMessage {
+
+	private ResponseBody payloadField;
+	
+	public ResponseBody Payload {
+		get {
+			return this.payloadField;
+		}
+		set {
+			this.payloadField = value;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The only value is 0, the default.
+/// </summary>
+internal enum SingleMode
+{
+    Default = 0,
+}

@@ -1,0 +1,25 @@
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Holds a keyed collection of values, either created empty or supplied by the caller and shared.
+/// </summary>
+internal class StorageItem : IItemProvider
+{
+	private ComponentKeyedCollection values;
+
+	[SpecialName]
+	public ComponentKeyedCollection GetValues()
+	{
+		return values;
+	}
+
+	public StorageItem()
+	{
+		values = new ComponentKeyedCollection();
+	}
+
+	internal StorageItem(ComponentKeyedCollection values)
+	{
+		this.values = values;
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// Adds nothing to AbstractTask; all arguments go to the base constructor.
+/// </summary>
+internal class TimedSession : AbstractTask
+{
+	/// <summary>
+	/// Constructor
+	/// </summary>
+	internal TimedSession(CacheEntry entry, TimeSpan timeout, bool loginTask)
+		: base(entry, timeout, loginTask)
+	{
+	}
+}

@@ -1,0 +1,465 @@
+using System;
+using RenvoNex.Outlook;
+
+/// <summary>
+/// Contact details read from an Outlook message, a property table, a contact record or vCard lines.
+/// Absent values stay null, and Gender defaults to the enum's zero value.
+/// </summary>
+internal sealed class VCardContact2
+{
+    private string interests;
+
+    private string fullName;
+
+    private string nickname;
+
+    private string homePage;
+
+    private string note;
+
+    private string title;
+
+    private string imAddress;
+
+    private string email;
+
+    private string phone;
+
+    private string address;
+
+    private string website;
+
+    private string spouse;
+
+    private string organization;
+
+    private string businessHomePage;
+
+    private string birthday;
+
+    private string anniversary;
+
+    private RenvoNex.Outlook.OutlookGender gender;
+
+    private string photo;
+
+    public VCardContact2()
+    {
+    }
+
+    /// <summary>
+    /// Every field is read unconditionally. Some keys are resolved at run time through
+    /// ReadPropertyLong instead of fixed table constants.
+    /// </summary>
+    internal VCardContact2(OutlookMessage2 message)
+    {
+        interests = message.eyi(ConstantTable.zdy);
+        fullName = message.eyi(ConstantTable.zvx);
+        nickname = message.eyi(ConstantTable.zhm);
+        homePage = message.eyi(ConstantTable.zom);
+        note = message.__n25fc0e7096fc653718202dc3();
+        title = message.eyi(ConstantTable.zhx);
+        imAddress = message.eyi(message.ReadPropertyLong((EncodingCode)32866));
+        email = message.eyi(ConstantTable.zkj);
+        phone = message.eyi(ConstantTable.zan);
+        address = message.eyi(ConstantTable.zdt);
+        website = message.eyi(message.ReadPropertyLong((EncodingCode)32984));
+        spouse = message.eyi(ConstantTable.yuh);
+        organization = message.eyi(message.ReadPropertyLong((EncodingCode)32811));
+        businessHomePage = message.eyi(ConstantTable.yxn);
+        birthday = message.eyi(ConstantTable.zdj);
+        anniversary = message.eyi(ConstantTable.yyr);
+        // Gender is mapped through ReadGender, not stored as the raw number.
+        gender = ReadGender(message);
+        photo = message.eyi(ConstantTable.zsg);
+    }
+
+    /// <summary>
+    /// Only keys present in the table are copied, so missing ones leave fields at their defaults.
+    /// </summary>
+    public VCardContact2(LongKeyDictionary properties)
+    {
+        if (properties.ContainsKey(ConstantTable.zdy))
+        {
+            interests = properties.GetEntry(ConstantTable.zdy).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.zvx))
+        {
+            fullName = properties.GetEntry(ConstantTable.zvx).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.zhm))
+        {
+            nickname = properties.GetEntry(ConstantTable.zhm).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.zom))
+        {
+            homePage = properties.GetEntry(ConstantTable.zom).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.zhx))
+        {
+            title = properties.GetEntry(ConstantTable.zhx).ToString();
+        }
+        if (properties.ContainsKey(2153906206L))
+        {
+            imAddress = properties.GetEntry(2153906206L).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.zkj))
+        {
+            email = properties.GetEntry(ConstantTable.zkj).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.zan))
+        {
+            phone = properties.GetEntry(ConstantTable.zan).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.zdt))
+        {
+            address = properties.GetEntry(ConstantTable.zdt).ToString();
+        }
+        if (properties.ContainsKey(2161639454L))
+        {
+            website = properties.GetEntry(2161639454L).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.yuh))
+        {
+            spouse = properties.GetEntry(ConstantTable.yuh).ToString();
+        }
+        if (properties.ContainsKey(2150301726L))
+        {
+            organization = properties.GetEntry(2150301726L).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.yxn))
+        {
+            businessHomePage = properties.GetEntry(ConstantTable.yxn).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.zdj))
+        {
+            birthday = properties.GetEntry(ConstantTable.zdj).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.yyr))
+        {
+            anniversary = properties.GetEntry(ConstantTable.yyr).ToString();
+        }
+        if (properties.ContainsKey(ConstantTable.zdm))
+        {
+            // The stored integer is cast straight to OutlookGender, without the 1/2 mapping that
+            // ReadGender applies.
+            gender = (RenvoNex.Outlook.OutlookGender)properties.GetEntry(ConstantTable.zdm).__n19581e27de7ced00ff1ce50b();
+        }
+        if (properties.ContainsKey(ConstantTable.zsg))
+        {
+            photo = properties.GetEntry(ConstantTable.zsg).ToString();
+        }
+    }
+
+    internal VCardContact2(ContactRecord record)
+    {
+        fullName = record.vxc();
+        if (record.bop() != null)
+        {
+            note = record.bop().Value;
+        }
+        // Only the first IM address is kept. A null or empty array leaves imAddress null.
+        if (record.ImAddresses != null && record.ImAddresses.Length > 0)
+        {
+            imAddress = record.ImAddresses[0].Value;
+        }
+        organization = record.BusinessHomePage;
+        businessHomePage = record.BusinessHomePage;
+    }
+
+    /// <summary>
+    /// Where several header names map to one field, the checks run in order and the last present
+    /// header wins. For example, X-MS-INTERESTS overrides X-INTERESTS.
+    /// </summary>
+    internal VCardContact2(HeaderList headers)
+    {
+        if (headers.Contains("X-INTERESTS"))
+        {
+            Interests = headers.GetHeader("X-INTERESTS").GetEncodedValue();
+        }
+        if (headers.Contains("X-MS-INTERESTS"))
+        {
+            Interests = headers.GetHeader("X-MS-INTERESTS").GetEncodedValue();
+        }
+        if (headers.Contains("X-SPOUSE"))
+        {
+            FullName = headers.GetHeader("X-SPOUSE").GetEncodedValue();
+        }
+        if (headers.Contains("X-MS-SPOUSE"))
+        {
+            FullName = headers.GetHeader("X-MS-SPOUSE").GetEncodedValue();
+        }
+        if (headers.Contains("X-EVOLUTION-SPOUSE"))
+        {
+            FullName = headers.GetHeader("X-EVOLUTION-SPOUSE").GetEncodedValue();
+        }
+        if (headers.Contains("X-KADDRESSBOOK-X-SpouseName"))
+        {
+            FullName = headers.GetHeader("X-KADDRESSBOOK-X-SpouseName").GetEncodedValue();
+        }
+        if (headers.Contains("NOTE"))
+        {
+            Note = headers.GetHeader("NOTE").GetEncodedValue();
+        }
+        if (headers.Contains("X-MS-IMADDRESS"))
+        {
+            IMAddress = headers.GetHeader("X-MS-IMADDRESS").GetEncodedValue();
+        }
+        if (headers.Contains("X-KADDRESSBOOK-X-IMAddress"))
+        {
+            IMAddress = headers.GetHeader("X-KADDRESSBOOK-X-IMAddress").GetEncodedValue();
+        }
+        if (headers.Contains("X-GENDER"))
+        {
+            // Any value other than "Male", compared case-insensitively, becomes Female, including
+            // an empty one.
+            if (headers.GetHeader("X-GENDER").GetEncodedValue().Equals("Male", StringComparison.OrdinalIgnoreCase))
+            {
+                Gender = RenvoNex.Outlook.OutlookGender.Male;
+            }
+            else
+            {
+                Gender = RenvoNex.Outlook.OutlookGender.Female;
+            }
+        }
+
+        // With no URL lines the constructor stops here, leaving both home page fields unset.
+        VCardProperty[] urls = headers.__n5feceb66ffc86f38d952786c("URL");
+        if (urls == null)
+        {
+            return;
+        }
+        foreach (VCardProperty url in urls)
+        {
+            if (url.GetValues() == null)
+            {
+                continue;
+            }
+            bool isWork = false;
+            bool isHome = false;
+            foreach (string value in url.GetValues())
+            {
+                if (string.IsNullOrEmpty(value))
+                {
+                    continue;
+                }
+                string[] types;
+                // A parameter is either "TYPE=HOME,WORK" or a bare "HOME". Without '=', IndexOf
+                // gives -1, so the whole "TYPE" text is kept and matches neither case.
+                if (value.StartsWith("TYPE", StringComparison.OrdinalIgnoreCase))
+                {
+                    string typeList = value.Substring(value.IndexOf("=") + 1);
+                    types = typeList.Split(new char[] { ',' });
+                }
+                else
+                {
+                    types = new string[] { value };
+                }
+                foreach (string type in types)
+                {
+                    switch (type.ToUpper())
+                    {
+                        case "WORK":
+                            isWork = true;
+                            break;
+                        case "HOME":
+                            isHome = true;
+                            break;
+                    }
+                }
+            }
+            // A URL tagged both HOME and WORK fills both fields. A later URL of the same type
+            // overwrites the earlier one.
+            if (isHome)
+            {
+                HomePage = url.GetEncodedValue();
+            }
+            if (isWork)
+            {
+                BusinessHomePage = url.GetEncodedValue();
+            }
+            // An untyped URL fills BusinessHomePage first, and later untyped ones go to HomePage.
+            // For untyped A, B, C this gives Business=A and Home=C.
+            if (!isWork && !isHome)
+            {
+                if (!string.IsNullOrEmpty(BusinessHomePage))
+                {
+                    HomePage = url.GetEncodedValue();
+                }
+                else
+                {
+                    BusinessHomePage = url.GetEncodedValue();
+                }
+            }
+        }
+    }
+
+    public string FullName
+    {
+        get { return fullName; }
+        set { fullName = value; }
+    }
+
+    public string HomePage
+    {
+        get { return homePage; }
+        set { homePage = value; }
+    }
+
+    public string Nickname
+    {
+        get { return nickname; }
+        set { nickname = value; }
+    }
+
+    public string Note
+    {
+        get { return note; }
+        set { note = value; }
+    }
+
+    public string Interests
+    {
+        get { return interests; }
+        set { interests = value; }
+    }
+
+    public string Title
+    {
+        get { return title; }
+        set { title = value; }
+    }
+
+    public string IMAddress
+    {
+        get { return imAddress; }
+        set { imAddress = value; }
+    }
+
+    public string Email
+    {
+        get { return email; }
+        set { email = value; }
+    }
+
+    public string Phone
+    {
+        get { return phone; }
+        set { phone = value; }
+    }
+
+    public string Address
+    {
+        get { return address; }
+        set { address = value; }
+    }
+
+    public string Website
+    {
+        get { return website; }
+        set { website = value; }
+    }
+
+    public string Spouse
+    {
+        get { return spouse; }
+        set { spouse = value; }
+    }
+
+    public string Organization
+    {
+        get { return organization; }
+        set { organization = value; }
+    }
+
+    public string BusinessHomePage
+    {
+        get { return businessHomePage; }
+        set { businessHomePage = value; }
+    }
+
+    public string Birthday
+    {
+        get { return birthday; }
+        set { birthday = value; }
+    }
+
+    public string Anniversary
+    {
+        get { return anniversary; }
+        set { anniversary = value; }
+    }
+
+    public RenvoNex.Outlook.OutlookGender Gender
+    {
+        get { return gender; }
+        set { gender = value; }
+    }
+
+    public string Photo
+    {
+        get { return photo; }
+        set { photo = value; }
+    }
+
+    /// <summary>
+    /// Writes lines that the HeaderList constructor reads back into the same fields. TYPE=HOME and
+    /// TYPE=WORK map to HomePage and BusinessHomePage, X-MS-SPOUSE to FullName, and X-MS-INTERESTS
+    /// to Interests. Null or empty values are skipped.
+    /// </summary>
+    internal void WriteProperties(HeaderList headers)
+    {
+        if (!string.IsNullOrEmpty(HomePage))
+        {
+            VCardProperty homeUrl = new VCardProperty();
+            homeUrl.SetName("URL");
+            homeUrl.SetValues(new string[] { "TYPE=HOME" });
+            homeUrl.SetEncodedValue(HomePage);
+            headers.Add(homeUrl);
+        }
+        if (!string.IsNullOrEmpty(BusinessHomePage))
+        {
+            VCardProperty workUrl = new VCardProperty();
+            workUrl.SetName("URL");
+            workUrl.SetValues(new string[] { "TYPE=WORK" });
+            workUrl.SetEncodedValue(BusinessHomePage);
+            headers.Add(workUrl);
+        }
+        if (!string.IsNullOrEmpty(FullName))
+        {
+            VCardProperty spouseProperty = new VCardProperty();
+            spouseProperty.SetName("X-MS-SPOUSE");
+            spouseProperty.SetValues(new string[] { "TYPE=N" });
+            spouseProperty.SetEncodedValue(FullName);
+            headers.Add(spouseProperty);
+        }
+        if (!string.IsNullOrEmpty(Interests))
+        {
+            VCardProperty interestsProperty = new VCardProperty();
+            interestsProperty.SetName("X-MS-INTERESTS");
+            interestsProperty.SetEncodedValue(Interests);
+            headers.Add(interestsProperty);
+        }
+    }
+
+    /// <summary>
+    /// A missing property and any value other than 1 or 2 both give None.
+    /// </summary>
+    private RenvoNex.Outlook.OutlookGender ReadGender(OutlookMessage2 message)
+    {
+        int value = 0;
+        if (!message.eyg(ConstantTable.zdm, ref value))
+        {
+            return OutlookGender.None;
+        }
+        if (value == 1)
+        {
+            return OutlookGender.Female;
+        }
+        if (value == 2)
+        {
+            return OutlookGender.Male;
+        }
+        return OutlookGender.None;
+    }
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Handler taking WriteCompletedEventArgs, in the standard event signature.
+/// </summary>
+[global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
+internal delegate void WriteEventHandler(object sender, WriteCompletedEventArgs e);

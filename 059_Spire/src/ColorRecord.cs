@@ -1,0 +1,20 @@
+using System;
+internal class ColorRecord
+{
+  public System.Drawing.Color Value;
+  public ColorRecord(System.Drawing.Color value)
+  {
+    this.Value = value;
+  }
+  /// <summary>
+  /// RGB only. The colour's alpha is never written.
+  /// </summary>
+  public Array Serialize()
+  {
+    BitWriter writer = new BitWriter();
+    writer.WriteByte((uint) this.Value.R);
+    writer.WriteByte((uint) this.Value.G);
+    writer.WriteByte((uint) this.Value.B);
+    return BitWriter.EncodeVariableLength(9u, writer.Buffer);
+  }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Inner or outer region.
+/// </summary>
+internal enum Region
+{
+	Inner,
+	Outer
+}

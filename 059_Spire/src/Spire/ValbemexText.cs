@@ -1,0 +1,217 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace Spire
+{
+    /// <summary>
+    /// Text placed in an exported frame, either as a rasterized bitmap shape or as a live text
+    /// field; its size is remeasured whenever the text or font changes.
+    /// </summary>
+    public class ValbemexText : ValbemexComponent
+    {
+        internal double MeasuredWidth = 0d;
+        internal double MeasuredHeight = 0d;
+        internal string Content = "";
+        internal Font FontFace = new Font("Arial", 8f);
+        internal Color TextColor = Color.Black;
+        internal bool IsBitmap = false;
+
+        /// <summary>
+        /// Setting the font remeasures, so the bitmap size and text field bounds follow the new
+        /// font.
+        /// </summary>
+        public Font Font
+        {
+            get { return FontFace; }
+            set
+            {
+                FontFace = value;
+                UpdateSize();
+            }
+        }
+        /// <summary>
+        /// Changing the colour does not remeasure, since size depends only on text and font.
+        /// </summary>
+        public Color Color
+        {
+            get { return TextColor; }
+            set { TextColor = value; }
+        }
+        public string Text
+        {
+            get { return Content; }
+            set
+            {
+                Content = value;
+                UpdateSize();
+            }
+        }
+        internal bool AsBitmap
+        {
+            get { return IsBitmap; }
+            set { IsBitmap = value; }
+        }
+
+        public ValbemexText(string s, double x, double y)
+        {
+            Content = s;
+            base.e = x;
+            base.f = y;
+            UpdateSize();
+        }
+
+        /// <summary>
+        /// The font and colour are set before measuring, so the size reflects the given font rather
+        /// than the default Arial 8.
+        /// </summary>
+        public ValbemexText(string Text, double x, double y, Font font, Color color)
+        {
+            Content = Text;
+            base.e = x;
+            base.f = y;
+            this.FontFace = font;
+            this.TextColor = color;
+            UpdateSize();
+        }
+        /// <summary>
+        /// Sizes are truncated to whole pixels, e.g. a measured width of 41.7 becomes 41, and the
+        /// last fraction of a glyph may be clipped in the bitmap.
+        /// </summary>
+        internal void UpdateSize()
+        {
+            Graphics g = Graphics.FromImage(new Bitmap(1, 1, PixelFormat.Format32bppArgb));
+            MeasuredWidth = (int)g.MeasureString(Content, FontFace).Width;
+            MeasuredHeight = (int)g.MeasureString(Content, FontFace).Height;
+        }
+        /// <summary>
+        /// Moves a channel by one step while staying in 0..255, so 255 becomes 254 and every other
+        /// value goes up by one.
+        /// </summary>
+        private static int NudgeChannel(int value)
+        {
+            return value < 255 ? value + 1 : value - 1;
+        }
+        /// <summary>
+        /// The bitmap is sized from the truncated measurements; empty text or a width above 65535
+        /// leaves a size the Bitmap constructor rejects.
+        /// </summary>
+        internal bool Rasterize(ref ExportTag tag, ushort id)
+        {
+            ushort num = (ushort)MeasuredWidth;
+            ushort num2 = (ushort)MeasuredHeight;
+            Bitmap image = new Bitmap(num, num2, PixelFormat.Format32bppArgb);
+            Graphics graphics = Graphics.FromImage(image);
+            Color transparent = Color.FromArgb(0x00, 0, 0, 0);
+            for (int i = 0; i < num2; i++)
+            {
+                for (int j = 0; j < num; j++)
+                {
+                    image.SetPixel(j, i, transparent);
+                }
+            }
+            // Single-bit rendering without antialiasing keeps edge pixels either fully inked or
+            // left transparent.
+            graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
+            graphics.DrawString( Content, FontFace, new SolidBrush(TextColor), 0f, 0f );
+            tag = new ExportTag(id, num, num2);
+            int counter = 0;
+            for (int y = 0; y < num2; y++)
+            {
+                for (int x = 0; x < num; x++)
+                {
+                    Color pixel = image.GetPixel(x, y);
+                    int red = pixel.R;
+                    int green = pixel.G;
+                    int blue = pixel.B;
+                    // The colour channels take turns by pixel order: the first pixel changes red,
+                    // the second green, the third blue, and then the cycle repeats. Alpha is left
+                    // as it is.
+                    switch (counter % 3)
+                    {
+                        case 0:
+                            red = NudgeChannel(red);
+                            break;
+                        case 1:
+                            green = NudgeChannel(green);
+                            break;
+                        default:
+                            blue = NudgeChannel(blue);
+                            break;
+                    }
+                    tag.il[x, y] = Color.FromArgb(pixel.A, red, green, blue);
+                    counter++;
+                }
+            }
+            return true;
+        }
+        /// <summary>
+        /// Work happens only while kk is still 0, so a second call adds nothing to the frame.
+        /// </summary>
+        internal override void Initialize(FlashFrame frame)
+        {
+            ushort tmpPicID = 0;
+            ExportTag pic = null;
+            // 为注册文本分配ID
+            if (kk == 0)
+            {
+                kk = frame.kg.b();
+                // 位图文本
+                if (this.IsBitmap)
+                {
+                    tmpPicID = frame.kg.b();
+                    // 添加位图
+                    if (Rasterize(ref pic, tmpPicID))
+                    {
+                        // 添加到数据帧
+                        frame.a(pic);
+                        // 添加图形定义
+                        ChannelState cxf = new ChannelState();
+                        // The fill is added after the bitmap it refers to, so its id is already
+                        // defined in the frame.
+                        cxf.Offset = -0.5;
+                        cxf.Scale = -0.5;
+                        cxf.Low = 20.0;
+                        cxf.Mid = 20.0;
+                        var bzs = new LineRecord(kk);
+                        bzs.SetBounds(0.0, frame.kg.Width, 0.0, frame.kg.Height);
+                        bzs.Fill.a(tmpPicID, cxf, FillMode.Solid);
+                        // The outline starts at the origin and traces a closed rectangle of the
+                        // measured size, down, right, up, then left.
+                        bzs.Endpoints.b(1u);
+                        bzs.Endpoints.b(0.0, 0.0);
+                        bzs.Endpoints.a(0.0, MeasuredHeight);
+                        bzs.Endpoints.a(MeasuredWidth, 0.0);
+                        bzs.Endpoints.a(0.0, -MeasuredHeight);
+                        bzs.Endpoints.a(-MeasuredWidth, 0.0);
+                        frame.a(bzs);
+                    }
+                }
+                // 动态文本
+                else
+                {
+                    ushort typefaceId = frame.kg.b();
+                    TextRecord typefaceCase = new TextRecord(typefaceId, FontFace.Name);
+                    typefaceCase.IsLocked = FontFace.Bold;
+                    typefaceCase.IsVisible = FontFace.Italic;
+
+                    TextStyleRecord tmp = new TextStyleRecord(kk,typefaceId);
+                    tmp.Text = Content;
+                    tmp.Color = TextColor;
+
+                    // Font height is given in pixels at 96 dpi and converted to points, e.g. 16 px
+                    // becomes 12 pt.
+                    tmp.p = (FontFace.Height * 72.0 / 96.0);
+                    tmp.Margin.hy = 0.0;
+                    tmp.Margin.ia = 0.0;
+                    tmp.Margin.hz = MeasuredWidth;
+                    // Two extra units of height are added so the field is taller than the measured
+                    // text.
+                    tmp.Margin.d = MeasuredHeight + 2.0;
+
+                    frame.a(typefaceCase);
+                    frame.a(tmp);
+                }
+            }
+        }
+    }
+}

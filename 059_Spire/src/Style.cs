@@ -1,0 +1,10 @@
+/// <summary>
+/// Plain, bold and italic, with BoldItalic as a separate value rather than flags.
+/// </summary>
+internal enum Style : uint
+{
+    Plain,
+    Bold,
+    Italic,
+    BoldItalic
+}

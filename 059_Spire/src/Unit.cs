@@ -1,0 +1,8 @@
+/// <summary>
+/// Unit of measure stored as uint.
+/// </summary>
+internal enum Unit : uint
+{
+    Pixel,
+    Twip
+}

@@ -1,0 +1,3 @@
+using System;
+
+internal delegate void FoundCharHandler(object sender, EventArgs e);

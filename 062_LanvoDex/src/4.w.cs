@@ -1,0 +1,7 @@
+internal class DefaultSourceProvider : SourceProvider
+{
+	public DataSource Source()
+	{
+		return new DefaultDataSource();
+	}
+}

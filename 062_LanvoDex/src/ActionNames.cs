@@ -1,0 +1,31 @@
+internal class ActionNames : spr᷑
+{
+	public override string PrintActionName()
+	{
+		return LanvoDex.Actions.PdfNamedAction.DecryptString("", 19);
+	}
+
+
+	public string FirstPageName()
+	{
+		return LanvoDex.Actions.PdfNamedAction.DecryptString("", 1);
+	}
+
+
+	public string GoToPageName()
+	{
+		return LanvoDex.Actions.PdfNamedAction.DecryptString("", 12);
+	}
+
+
+	public string NextPageName()
+	{
+		return LanvoDex.Actions.PdfNamedAction.DecryptString("", 6);
+	}
+
+
+	public string PrevPageName()
+	{
+		return LanvoDex.Actions.PdfNamedAction.DecryptString("", 19);
+	}
+}

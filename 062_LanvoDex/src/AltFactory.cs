@@ -1,0 +1,7 @@
+internal class AltFactory : BaseTransform
+{
+  public override sprḧ Create()
+  {
+    return (sprḧ) new AltFactory();
+  }
+}

@@ -1,0 +1,65 @@
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
+
+internal class BarChartGroup : ChartGroup, IAxisProvider
+{
+	internal override DmlChartType ChartType()
+	{
+		return DmlChartType.BarChart;
+	}
+
+	internal BarDirection GetBarDirection()
+	{
+		return (BarDirection)this.GetAttributes().ᜀ(DmlChartAttrs.BarDir);
+	}
+
+	internal void SetBarDirection(BarDirection value)
+	{
+		this.GetAttributes().ᜀ(DmlChartAttrs.BarDir, value);
+	}
+
+	internal int GetGapWidth()
+	{
+		return (int)this.GetAttributes().ᜀ(DmlChartAttrs.GapWidth);
+	}
+
+	internal void SetGapWidth(int value)
+	{
+		this.GetAttributes().ᜀ(DmlChartAttrs.GapWidth, value);
+	}
+
+	internal Grouping GetGrouping()
+	{
+		return (Grouping)this.GetAttributes().ᜀ(DmlChartAttrs.Grouping);
+	}
+
+	internal void SetGrouping(Grouping value)
+	{
+		this.GetAttributes().ᜀ(DmlChartAttrs.Grouping, value);
+	}
+
+	internal int GetOverlap()
+	{
+		return (int)this.GetAttributes().ᜀ(DmlChartAttrs.Overlap);
+	}
+
+	internal void SetOverlap(int value)
+	{
+		this.GetAttributes().ᜀ(DmlChartAttrs.Overlap, value);
+	}
+
+	internal SeriesStyle GetSeriesLines()
+	{
+		return (SeriesStyle)this.GetAttributes().ᜀ(DmlChartAttrs.SerLines);
+	}
+
+	public sprṌ XAxis()
+	{
+		return this.GetAxes().ᜀ((int)this.GetAttributes().ᜀ(DmlChartAttrs.AxIdX));
+	}
+
+	public sprṌ YAxis()
+	{
+		return this.GetAxes().ᜀ((int)this.GetAttributes().ᜀ(DmlChartAttrs.AxIdY));
+	}
+}

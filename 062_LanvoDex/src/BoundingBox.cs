@@ -1,0 +1,6 @@
+internal class BoundingBox {
+  public long XMin;
+  public long YMin;
+  public long XMax;
+  public long YMax;
+}

@@ -1,0 +1,6 @@
+internal class BoundingRange
+{
+    public double Minimum;
+    public double Maximum;
+    public long Offset = long.MinValue;
+}

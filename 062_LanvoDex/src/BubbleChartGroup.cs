@@ -1,0 +1,64 @@
+internal class BubbleChartGroup : ChartGroupBase, IAxisProvider {
+
+    internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType ChartType {
+        get {
+            return LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.BubbleChart;
+        }
+    }
+
+    internal bool Bubble3D {
+        get {
+            return (bool)GetAttributes().Get(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Bubble3D);
+        }
+        set {
+            GetAttributes().Set(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Bubble3D, value);
+        }
+    }
+
+    internal int BubbleScale {
+        get {
+            return (int)GetAttributes().Get(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.BubbleScale);
+        }
+        set {
+            GetAttributes().Set(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.BubbleScale, value);
+        }
+    }
+
+    internal bool ShowNegBubbles {
+        get {
+            return (bool)GetAttributes().Get(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.ShowNegBubbles);
+        }
+        set {
+            GetAttributes().Set(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.ShowNegBubbles, value);
+        }
+    }
+
+    internal LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.SizeRepresents BubbleSizeBasis {
+        get {
+            return (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.SizeRepresents)GetAttributes().Get(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.SizeRepresents);
+        }
+        set {
+            GetAttributes().Set(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.SizeRepresents, value);
+        }
+    }
+
+    public ChartAxis XAxis {
+        get {
+            return Axes().GetById((int)GetAttributes().Get(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdX));
+        }
+    }
+
+    ChartAxis IAxisProvider.GetXAxis() {
+        return this.XAxis;
+    }
+
+    public ChartAxis YAxis {
+        get {
+            return Axes().GetById((int)GetAttributes().Get(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdY));
+        }
+    }
+
+    ChartAxis IAxisProvider.GetYAxis() {
+        return this.YAxis;
+    }
+}

@@ -1,0 +1,38 @@
+using System.IO;
+
+internal class ByteArraySource : StreamSource
+{
+	private readonly byte[] data;
+
+	public ByteArraySource(byte[] data)
+	{
+		this.data = data;
+	}
+
+	public byte[] Data
+	{
+		get
+		{
+			return this.data;
+		}
+	}
+
+	public override Stream OpenStream()
+	{
+		return new MemoryStream(Data);
+	}
+
+	public override int Length()
+	{
+		if (!HasContent())
+		{
+			return 0;
+		}
+		return Data.Length;
+	}
+
+	public override bool HasContent()
+	{
+		return Data != null;
+	}
+}

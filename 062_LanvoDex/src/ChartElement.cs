@@ -1,0 +1,133 @@
+using System.Drawing;
+
+internal class ChartElement
+{
+	private readonly IProviderSource owner;
+
+	private readonly ReaderContext readerContext;
+
+	private readonly ShapeStyle context;
+
+	private ShapeFill fill;
+
+	private RectangleF bounds;
+
+	private double margin;
+
+	private double spacing;
+
+	private double padding;
+
+	private GeometryPath layout;
+
+	public ChartElement(IProviderSource owner, ReaderContext readerContext, ShapeStyle context)
+	{
+		this.context = context;
+		this.owner = owner;
+		this.readerContext = readerContext;
+	}
+
+	public ConversionOptions Palette
+	{
+		get
+		{
+			return readerContext.Outline;
+		}
+	}
+
+	public IProviderSource Owner
+	{
+		get
+		{
+			return owner;
+		}
+	}
+
+	public ThemeData Theme
+	{
+		get
+		{
+			return readerContext.Fill;
+		}
+	}
+
+	public ShapeFill Fill
+	{
+		get
+		{
+			return fill;
+		}
+		set
+		{
+			fill = value;
+		}
+	}
+
+	public RectangleF Bounds
+	{
+		get
+		{
+			return bounds;
+		}
+		set
+		{
+			bounds = value;
+		}
+	}
+
+	public double Margin
+	{
+		get
+		{
+			return margin;
+		}
+		set
+		{
+			margin = value;
+		}
+	}
+
+	public double Spacing
+	{
+		get
+		{
+			return spacing;
+		}
+		set
+		{
+			spacing = value;
+		}
+	}
+
+	public double Padding
+	{
+		get
+		{
+			return padding;
+		}
+		set
+		{
+			padding = value;
+		}
+	}
+
+	public GeometryPath Layout
+	{
+		get
+		{
+			return layout;
+		}
+		set
+		{
+			layout = value;
+		}
+	}
+
+	public ShapeStyle Context
+	{
+		get
+		{
+			return context;
+		}
+	}
+}

@@ -1,0 +1,75 @@
+using System;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes;
+
+internal abstract class ChartValue : IComparable
+{
+    private readonly int index;
+
+    private readonly DmlChartValueType valueKind;
+
+    internal abstract string Text { get; }
+
+    internal abstract float Value { get; }
+
+    internal abstract bool HasValue { get; }
+
+    internal ChartValue(int order, DmlChartValueType chartValueType)
+    {
+        index = order;
+        valueKind = chartValueType;
+    }
+
+    internal int Index
+    {
+        get
+        {
+            return index;
+        }
+    }
+
+    internal DmlChartValueType ValueKind
+    {
+        get
+        {
+            return valueKind;
+        }
+    }
+
+    public int CompareTo(object other)
+    {
+        return Value.CompareTo(((ChartValue)other).Value);
+    }
+
+    internal PlacedShape CreateElement(float width, spr᳨ font, SeriesStyle style, ChartContext2 context)
+    {
+        spr᷐ document = sprᾫ.CreateDocumentFromItems(GetLabelLines());
+        return PlacedShape.Create(document, font, style, context.StyleResolver.ᜑ().ᜀ(), width, context,
+            (ThemedShapeBase)context.StyleResolver.ᜊ(), false);
+    }
+
+    protected virtual string[] GetLabelLines()
+    {
+        int spaceIndex = Text.IndexOf(' ');
+        if (spaceIndex >= 22)
+        {
+            return new[] { sprᾫ.TruncateLabel(this) };
+        }
+
+        if (spaceIndex >= 0)
+        {
+            return new[] { Text };
+        }
+
+        if (Text.Length > 22)
+        {
+            return new[] { sprᾫ.TruncateLabel(this) };
+        }
+
+        return new[] { Text };
+    }
+
+    internal ChartValue Clone()
+    {
+        return (ChartValue)MemberwiseClone();
+    }
+}

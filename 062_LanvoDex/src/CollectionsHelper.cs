@@ -1,0 +1,14 @@
+using System.Collections;
+using System.Collections.Specialized;
+
+internal class CollectionsHelper
+{
+    private CollectionsHelper()
+    {
+    }
+
+    public static IDictionary CreateCaseInsensitiveTable()
+    {
+        return (CollectionsUtil.CreateCaseInsensitiveHashtable());
+    }
+}

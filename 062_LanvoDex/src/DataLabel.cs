@@ -1,0 +1,229 @@
+internal class DataLabel {
+    private readonly sprᷡ attributes;
+
+    internal DataLabel(sprᷡ source) {
+        this.attributes = new sprᷡ(source);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal bool GetDelete() {
+        return (bool)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.Delete);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetDelete(bool value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.Delete, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition GetPosition() {
+        return (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.DLblPos);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetPosition(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.DLblPos, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal int GetIndex() {
+        return (int)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.Idx);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetIndex(int value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.Idx, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal LayoutSettings GetLayout() {
+        return (LayoutSettings)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.Layout);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetLayout(LayoutSettings value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.Layout, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal LabelOptions GetNumberFormat() {
+        return (LabelOptions)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.NumFmt);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetNumberFormat(LabelOptions value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.NumFmt, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal string GetSeparator() {
+        return (string)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.Separator);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetSeparator(string value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.Separator, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal bool GetShowBubbleSize() {
+        return (bool)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowBubbleSize);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetShowBubbleSize(bool value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowBubbleSize, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal bool GetShowCatName() {
+        return (bool)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowCatName);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetShowCatName(bool value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowCatName, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal bool GetShowLegendKey() {
+        return (bool)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowLegendKey);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetShowLegendKey(bool value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowLegendKey, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal bool GetShowPercent() {
+        return (bool)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowPercent);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetShowPercent(bool value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowPercent, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal bool GetShowSerName() {
+        return (bool)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowSerName);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetShowSerName(bool value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowSerName, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal bool GetShowVal() {
+        return (bool)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowVal);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetShowVal(bool value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.ShowVal, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal SeriesStyle GetShapeProperties() {
+        if (this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.SpPr) == null) {
+            this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.SpPr, new SeriesStyle());
+        }
+        return (SeriesStyle)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.SpPr);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal spr᷐ GetText() {
+        return (spr᷐)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.Tx);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetText(spr᷐ value) {
+        this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.Tx, value);
+        return;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal spr᳨ GetTextProperties() {
+        if (this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.TxPr) == null) {
+            this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.TxPr, new spr᳨());
+        }
+        return (spr᳨)this.attributes.ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartDataLabelAttrs.TxPr);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal sprᷡ GetAttributes() {
+        return this.attributes;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    private string GetFormatCode() {
+        if (this.GetNumberFormat() == null) {
+            return "";
+        }
+        return this.GetNumberFormat().get_Name();
+    }
+
+    internal void ApplyDataSource(ChartModel chart) {
+        if (this.GetText() == null) {
+            this.SetText(sprᾫ.CreateDocument(this.BuildText(chart)));
+        }
+        return;
+    }
+
+    private string BuildText(ChartModel chart) {
+        var builder = new System.Text.StringBuilder();
+        if (this.GetShowSerName()) {
+            this.AppendSeparator(builder);
+            builder.Append(chart.Label());
+        }
+        if (this.GetShowCatName()) {
+            this.AppendSeparator(builder);
+            builder.Append(chart.PrimarySeries().ᜀ(this.GetIndex()).ᜁ());
+        }
+        if (this.GetShowVal()) {
+            this.AppendSeparator(builder);
+            var value = sprᾘ.IsNotNullOrEmpty(this.GetFormatCode()) ? chart.TertiarySeries().ᜀ(this.GetIndex()).ᜀ().ToString(this.GetFormatCode()) : chart.TertiarySeries().ᜀ(this.GetIndex()).ᜁ();
+            builder.Append(value);
+        }
+        if (this.GetShowBubbleSize()) {
+            this.AppendSeparator(builder);
+            var bubbleSize = chart.MainSeries().ᜀ(this.GetIndex()).ᜁ();
+            builder.Append(bubbleSize);
+        }
+        if (this.GetShowPercent()) {
+            this.AppendSeparator(builder);
+            var index = 0;
+            var total = 0f;
+            while (index < chart.PointCount()) {
+                total += chart.TertiarySeries().ᜀ(index).ᜀ();
+                ++index;
+            }
+            var percent = chart.TertiarySeries().ᜀ(this.GetIndex()).ᜀ() / total;
+            builder.AppendFormat("{0:0.0%}", percent);
+        }
+        return builder.ToString();
+    }
+
+    private void AppendSeparator(System.Text.StringBuilder builder) {
+        if (builder.Length > 0) {
+            builder.Append(this.GetSeparator());
+            builder.Append(" ");
+        }
+        return;
+    }
+}

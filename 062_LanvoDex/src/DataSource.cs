@@ -1,0 +1,3 @@
+internal abstract class DataSource {
+    internal abstract DataItem[] GetItems();
+}

@@ -1,0 +1,6 @@
+internal class DefaultEffectRenderer : EffectRendererBase
+{
+	public DefaultEffectRenderer(DocumentTheme theme) : base(theme)
+	{
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// It adds nothing to TextAttributeBase.
+/// </summary>
+internal class DefaultFontDescriptor : TextAttributeBase
+{
+
+}

@@ -1,0 +1,7 @@
+internal class DefaultLoggerProvider : LoggerProvider
+{
+    public IMessageLog Items()
+    {
+        return new MessageLogger();
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+
+internal class DrawingContext
+{
+    private TokenRuleCollection tokenRules;
+    private Glyph glyph;
+
+    public DrawingContext(Glyph glyph)
+    {
+        tokenRules = new TokenRuleCollection();
+        this.glyph = glyph;
+        glyph.Flags = 1000;
+    }
+
+    public Glyph Surface
+    {
+        get
+        {
+            return glyph;
+        }
+    }
+
+    public void SetPosition(double x, double y)
+    {
+        glyph.MinX = x;
+        glyph.MinY = y;
+    }
+
+    public void SetScale(double advance, double ascent)
+    {
+        glyph.Advance = advance;
+        glyph.Ascent = ascent;
+    }
+
+    public void Flush()
+    {
+        if (tokenRules != null)
+        {
+            glyph.Metrics.Merge(tokenRules);
+        }
+        tokenRules = null;
+    }
+
+    public void AddPoint(PointOffset offset)
+    {
+        ICloneableSink point = new Vertex(offset.OffsetX, offset.OffsetY);
+        point.SetPoint(tokenRules);
+        glyph.Contours.Current.Add(point);
+    }
+
+    public void AddMarker(Point2D marker)
+    {
+        ICloneableSink point = new MovablePoint(marker.X, marker.Y);
+        point.SetPoint(tokenRules);
+        glyph.Contours.Current.Add(point);
+    }
+
+    public void AddCurve(ReadOnlyMatrix matrix)
+    {
+        ICloneableSink point = new AffineMatrix(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.Dx, matrix.Dy);
+        point.SetPoint(tokenRules);
+        glyph.Contours.Current.Add(point);
+    }
+
+    public void AddText(Bounds2 bounds)
+    {
+        ICloneableSink point = new SegmentPoint(bounds.GetMin(), bounds.GetMax());
+        point.SetPoint(tokenRules);
+        glyph.Contours.Current.Add(point);
+    }
+
+    internal void AddRange(PointList points)
+    {
+        foreach (ICloneableSink point in points.Storage)
+        {
+            glyph.Contours.Current.Add(point);
+        }
+    }
+
+    internal void AddRangeTranslated(PointList points, double dx, double dy)
+    {
+        foreach (ICloneableSink point in points.Storage)
+        {
+            ICloneableSink copy = point.Copy();
+            copy.MoveTo(dx, dy);
+            glyph.Contours.Current.Add(copy);
+        }
+    }
+}

@@ -1,0 +1,239 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Text;
+using LanvoDex.Actions;
+using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
+using FontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle;
+
+internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnumerable
+{
+	internal ElementGroup()
+	{
+		this.elements = new PageElementList();
+	}
+
+	internal ElementGroup(LayoutItem item) : this()
+	{
+		this.Add(item);
+	}
+
+	internal virtual void AddRange(ElementGroup group)
+	{
+		foreach (LayoutItem item in group)
+		{
+			this.Add(item);
+		}
+	}
+
+	internal void Add(LayoutItem item)
+	{
+		if (this.elements.ContainsElement(item))
+		{
+			return;
+		}
+		this.elements.AddElement(item);
+		this.PropagateUp();
+	}
+
+	internal override void Accept(LayoutVisitor visitor)
+	{
+	}
+
+	internal override void PropagateUp()
+	{
+		this.isDirty = true;
+		base.PropagateUp();
+	}
+
+	public override void Reset()
+	{
+		this.itemEnumerator = this.elements.GetEnumerator();
+	}
+
+	void IEnumerator.Reset()
+	{
+		this.Reset();
+	}
+
+	public override bool MoveNext()
+	{
+		return this.itemEnumerator.MoveNext();
+	}
+
+	bool IEnumerator.MoveNext()
+	{
+		return this.MoveNext();
+	}
+
+	public override IEnumerator GetEnumerator3()
+	{
+		IEnumerator enumerator = this;
+		enumerator.Reset();
+		return enumerator;
+	}
+
+	void Cursor2.Source()
+	{
+		this.cursor = this.elements.WithDefaultSort();
+		this.cursor.Source();
+	}
+
+	bool Cursor2.HasFormattedElements()
+	{
+		return this.cursor.HasFormattedElements();
+	}
+
+	bool Cursor2.Location()
+	{
+		return this.cursor.Location();
+	}
+
+	private void Recalculate()
+	{
+		this.isDirty = false;
+		this.elements.SetSortOrder(PageElementSortDimensionEnum.Default, false);
+		this.bounds = this.ComputeBounds();
+		this.margin = ElementGroup2.ComputeCoverage(this, this.Bounds().Width, this.Bounds().Height);
+		this.spacing = ElementGroup2.ComputeAverageHeight(this);
+		this.origin = ElementGroup2.ComputeCentroid(this);
+		this.textStyle = ElementGroup2.ComputeFontStyle(this);
+		this.location = default(PointF);
+		foreach (LayoutItem item in this)
+		{
+			this.location = item.GetElement().Location();
+			break;
+		}
+	}
+
+	private RectangleF ComputeBounds()
+	{
+		RectangleF result = default(RectangleF);
+		foreach (LayoutItem item in this.elements)
+		{
+			if (!result.IsEmpty)
+			{
+				result = RectangleF.Union(result, item.GetElement().Bounds());
+			}
+			else
+			{
+				result = item.GetElement().Bounds();
+			}
+		}
+		return result;
+	}
+
+	private string BuildText()
+	{
+		StringBuilder stringBuilder = new StringBuilder();
+		this.elements.SetSortOrder(PageElementSortDimensionEnum.Default, false);
+		foreach (LayoutItem item in this.elements)
+		{
+			stringBuilder.Append(item.GetElement().Text());
+		}
+		return stringBuilder.ToString();
+	}
+
+	internal override PointF Location()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.location;
+	}
+
+	internal override void Location(PointF value)
+	{
+		throw new InvalidOperationException(PdfNamedAction.DecryptString("", 3));
+	}
+
+	internal override RectangleF Bounds()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.bounds;
+	}
+
+	internal override string Text()
+	{
+		return this.BuildText();
+	}
+
+	internal override PointF Origin()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.origin;
+	}
+
+	internal override float Spacing()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.spacing;
+	}
+
+	internal override FontStyle TextStyle()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.textStyle;
+	}
+
+	internal override float Margin()
+	{
+		if (this.isDirty)
+		{
+			this.Recalculate();
+		}
+		return this.margin;
+	}
+
+	internal override float Ascent()
+	{
+		float result = 0f;
+		foreach (LayoutItem item in this)
+		{
+			result += item.GetElement().Ascent();
+		}
+		if (this.ElementCount() == 0)
+		{
+			return 0f;
+		}
+		return result / this.ElementCount();
+	}
+
+	public override object Current4()
+	{
+		return this.itemEnumerator.Current;
+	}
+
+	LayoutItem Cursor2.AllValid()
+	{
+		return this.cursor.AllValid();
+	}
+
+	internal int ElementCount()
+	{
+		return this.elements.Count();
+	}
+
+	internal override bool IsContainer()
+	{
+		return true;
+	}
+
+	internal override bool IsVisible()
+	{
+		throw new InvalidOperationException("");
+	}
+}

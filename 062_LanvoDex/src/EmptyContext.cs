@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no members; only the type itself is used.
+/// </summary>
+class EmptyContext
+{
+}

@@ -1,0 +1,9 @@
+using LanvoDex.Functions;
+
+internal class EmptyPdfFunction : PdfFunction
+{
+	internal EmptyPdfFunction()
+		: base(new PdfDictionary())
+	{
+	}
+}

@@ -1,0 +1,6 @@
+internal class EmptyRecord
+{
+    public EmptyRecord()
+    {
+    }
+}

@@ -1,0 +1,3 @@
+internal class EmptyResource : ResourceBase
+{
+}

@@ -1,0 +1,7 @@
+	internal class EmptyTextRenderer:TextRenderer
+	{
+	  public string Render(CompositeTokenParser parser)
+	  {
+		return string.Empty; 
+	  }
+	}

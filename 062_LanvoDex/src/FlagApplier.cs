@@ -1,0 +1,10 @@
+/// <summary>
+/// Always marks the figure closed; the shape argument is ignored.
+/// </summary>
+internal class FlagApplier : ITableWriter
+{
+    public void WriteTable(ShapeElement shape, PathFigure2 figure)
+    {
+        figure.set_IsClosed(true);
+    }
+}

@@ -1,0 +1,21 @@
+internal class FontMatrixHolder
+{
+    private double[] values;
+
+    public double[] Values
+    {
+        get
+        {
+            return values;
+        }
+
+        set
+        {
+            values = value;
+        }
+    }
+
+    public FontMatrixHolder()
+    {
+    }
+}

@@ -1,0 +1,5 @@
+internal class FontResolution {
+    public const int DefaultDpi = 72;
+    public FontResolution() {
+    }
+}

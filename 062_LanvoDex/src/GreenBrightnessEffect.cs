@@ -1,0 +1,9 @@
+internal class GreenBrightnessEffect : ColorEffect {
+    public override ArgbColor Apply(ArgbColor A_0) {
+        return new ArgbColor(A_0.Alpha(), A_0.Red() + MathUtil.RoundToInt(255.0 * Amount().Ratio()), A_0.Green(), A_0.Blue());
+    }
+
+    protected override ColorEffect CreateInstance() {
+        return new GreenBrightnessEffect();
+    }
+}

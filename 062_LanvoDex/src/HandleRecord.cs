@@ -1,0 +1,9 @@
+/// <summary>
+/// Same layout as TypedHandle.
+/// </summary>
+internal struct HandleRecord
+{
+	public int Kind;
+
+	public nint Handle;
+}

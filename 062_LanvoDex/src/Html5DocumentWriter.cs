@@ -1,0 +1,31 @@
+using LanvoDex.Actions;
+using LanvoDex.Implementation.Exporting.PdfToHtml.Html;
+
+internal class Html5DocumentWriter : HtmlWriter
+{
+    public Html5DocumentWriter(HtmlDocumentBase document, string fileName, string resourcePath)
+        : base(document, fileName, resourcePath)
+    {
+    }
+
+    public Html5DocumentWriter(HtmlDocumentBase document, string fileName)
+        : base(document, fileName)
+    {
+    }
+
+    protected override void BeginPage()
+    {
+        int page = 2;
+        PageBuilder().WriteDocType(PdfNamedAction.DecryptString(string.Empty, page), null, null, null);
+    }
+
+    protected override void Save()
+    {
+        PageBuilder().StartElement(HtmlElementTag.Meta).AddAttribute(HtmlElement.CharSet, PageBuilder().GetEncoding().WebName).Close();
+    }
+
+    protected override string EndPage()
+    {
+        return null;
+    }
+}

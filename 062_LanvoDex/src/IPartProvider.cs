@@ -1,0 +1,7 @@
+/// <summary>
+/// Returns an array of parts.
+/// </summary>
+internal interface IPartProvider
+{
+	PartInfo[] Parts();
+}

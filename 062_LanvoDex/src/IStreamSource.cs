@@ -1,0 +1,8 @@
+/// <summary>
+/// Exposes a bitmap source as its stream.
+/// </summary>
+internal interface IStreamSource : ISourceBase
+{
+	[System.Runtime.CompilerServices.SpecialName]
+	IBitmapSource Stream();
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Text output sink.
+/// </summary>
+internal interface ITextSink
+{
+	void Write(string text);
+
+	void WriteLine(string text);
+}

@@ -1,0 +1,6 @@
+internal class IndexedWeight
+{
+    // Fields
+    public int Index;
+    public double Weight;
+}

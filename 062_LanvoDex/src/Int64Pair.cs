@@ -1,0 +1,9 @@
+/// <summary>
+/// Two 64-bit values.
+/// </summary>
+internal struct Int64Pair
+{
+	public long First;
+
+	public long Second;
+}

@@ -1,0 +1,452 @@
+using System;
+using System.Collections;
+using System.Drawing;
+
+internal interface ICodeLookup
+{
+	FontData Lookup(FontFile file);
+}
+
+internal interface IPaintSink
+{
+	void Paint(IHierarchy hierarchy);
+}
+
+internal interface IGlyphProvider
+{
+	IDrawTarget GetGlyph(DocumentContext2 context);
+}
+
+internal interface IBinaryOperation
+{
+	double Apply(double first, double second);
+}
+
+internal interface IPathSource
+{
+	ContainerNode Owner { get; }
+	PathShape Path { get; }
+}
+
+internal interface IContentItemSource
+{
+	ContentItem GetItem();
+}
+
+/// <summary>
+/// AppendPath takes another builder and Append takes raw geometry; Clone returns a builder the
+/// caller then holds apart from this one.
+/// </summary>
+internal interface IPathBuilder : IRenderable
+{
+	void Append(IPathGeometry geometry);
+	void AppendPath(IPathBuilder path);
+	IPathBuilder Clone();
+}
+
+/// <summary>
+/// Exposes both ICloneable and IDisposable, so every clone a caller makes is its own to dispose.
+/// </summary>
+internal interface IClonableSegment : IDisposableStream, ICloneable, IDisposable
+{
+	bool IsClosed { get; }
+	bool IsEmpty { get; }
+	IClonableSegment Next();
+	IClonableSegment Previous();
+}
+
+internal interface IStyleHost
+{
+	StyleItems GetItems { get; }
+	ArgbColor GetOwner { get; }
+	ArgbColor Background { get; }
+	ScaledFont Palette { get; }
+}
+
+internal interface IResolver2
+{
+	PathFill2 Resolve(ResourceKey key);
+}
+
+internal interface IPenFactory
+{
+	PenInfo Create(RenderOptions options);
+	IPenFactory Clone();
+}
+
+internal interface IDistanceMetric
+{
+	double Distance(VectorPoint first, VectorPoint second);
+}
+
+/// <summary>
+/// Count, Scale and Ascent pair read-only properties with explicit setters, so only those three can
+/// change after creation.
+/// </summary>
+internal interface IMetricsSource
+{
+	bool IsValid { get; }
+	BoundingBox Extent { get; }
+	TransformMatrix2 Origin { get; }
+	uint Count { get; }
+	void SetCount(uint value);
+	double Scale { get; }
+	void SetScale(double value);
+	double Ascent { get; }
+	double Descent { get; }
+	void SetAscent(double value);
+	double LineGap { get; }
+	double XHeight { get; }
+	double CapHeight { get; }
+	/// <summary>
+	/// Takes two glyph keys, so the result depends on the pair and its order.
+	/// </summary>
+	double Measure(EquatableKey first, EquatableKey second);
+	double MeasureGlyph(EquatableKey key);
+	BoundingBox GetMetrics(EquatableKey key);
+	double ScaleBy(double value);
+	double OffsetBy(double value);
+	double Round(double value);
+	double Clamp(double value);
+	double Normalize(double value);
+}
+
+internal interface IErrorFactory
+{
+	object CreateError(int code, Exception innerException);
+}
+
+internal interface IBlobLoader
+{
+	LoadedBlob Load(ResourceKey key);
+}
+
+internal interface IRawImage
+{
+	int Width { get; }
+	int Height { get; }
+	byte[] Data { get; }
+}
+
+internal interface IListTransform
+{
+	ArrayList Transform(ArrayList items, ListRange range);
+}
+
+internal interface IArcBuilder : IRenderable, IDisposable
+{
+	IByteProperty Current { get; }
+	void ArcTo(IPathGeometry geometry, float x, float y);
+}
+
+internal interface IEnumerableWrapper : IEnumerable
+{
+	bool Contains(object item);
+}
+
+internal interface IDimensions : IRenderable
+{
+	float Width { get; }
+	float Height { get; }
+}
+
+internal interface IMeasureSource
+{
+	double Measure(ColorSource source);
+	MeasureValue Convert(MeasureValue value);
+}
+
+internal interface IBlend
+{
+	double Blend(double first, double second, double amount);
+}
+
+internal interface IProviderSource
+{
+	LoadedBlob Provide();
+}
+
+internal interface IColorSourceList
+{
+	ColorSource[] Sources { get; }
+	IAnchorSettings Anchor { get; }
+}
+
+internal interface IContainerVisitor
+{
+	void Visit(ContainerNode node);
+}
+
+internal interface IFontFace
+{
+	FontLocator Name { get; }
+	/// <summary>
+	/// Ascent and Descent return CultureNameTable and Metrics returns IEncoding; callers go by
+	/// these declared types, not the member names.
+	/// </summary>
+	string FamilyName { get; }
+	LanvoDex.General.Paper.Font.Common.FontStyle Style { get; }
+	string PostScriptName { get; }
+	string FullName { get; }
+	CultureNameTable Ascent { get; }
+	CultureNameTable Descent { get; }
+	IEncoding Metrics { get; }
+	IMetricsSource Encoding { get; }
+	GlyphCollection Glyphs { get; }
+	GlyphOutline GetGlyph(EquatableKey key);
+	EquatableKey[] GlyphNames();
+	LanvoDex.General.Paper.Font.Common.GlyphIDTypeEnum GlyphIdType { get; }
+	FontData Charset { get; }
+	double Measure(string text, double size);
+}
+
+internal interface IObjectSink
+{
+	void Accept(object item);
+}
+
+internal interface IImagePaint : IPaintStyle
+{
+	IBitmapSource Palette { get; }
+	double[] Values { get; }
+}
+
+internal interface IItemReporter
+{
+	void Report(object sender, ItemEventArgs e);
+}
+
+internal interface IAttributeOwner
+{
+	AttributeBag Stream { get; }
+}
+
+/// <summary>
+/// Every creation path returns an IFontFace; CreateDerived takes an existing face as its base.
+/// </summary>
+internal interface IFontFaceFactory
+{
+	IFontFace Create(FontData data);
+	IFontFace CreateWithOptions(FontData data, BigEndianReader reader);
+	IFontFace CreateFromFile(FontLocator locator, FontFile file);
+	IFontFace CreateFromPath(FontLocator locator);
+	IFontFace CreateDerived(FontLocator locator, IFontFace baseFace, FlagHolder flags);
+	IFontFace CreateFromSource(FindCriteria criteria);
+}
+
+internal interface ICloneableSink : ICloneable
+{
+	TokenRuleCollection Point { get; }
+	void SetPoint(TokenRuleCollection value);
+	ICloneableSink Copy();
+	void MoveTo(double x, double y);
+	void Add(TransformMatrix2 matrix);
+}
+
+/// <summary>
+/// Write takes the encryption handler and an object number together, so each object is written
+/// under its own number.
+/// </summary>
+internal interface IBoolLong
+{
+	bool GetStatus { get; }
+	bool IsModified { get; }
+	void Write(EncryptionHandler handler, long objectNumber);
+}
+
+internal interface IListProvider
+{
+	IListTransform List();
+}
+
+internal interface IFontLoader
+{
+	IFontFace Load(FontData data);
+	IFontFace LoadWithOptions(FontData data, BigEndianReader reader);
+}
+
+internal interface ITableWriter
+{
+	void WriteTable(IShapeNode node, PathFigure2 figure);
+}
+
+internal interface IShapeNode
+{
+	PointF Location { get; }
+	void SetLocation(PointF location);
+	EvaluationContext Style { get; }
+	double Scale { get; }
+	double Rotation { get; }
+	bool IsVisible { get; }
+	void SetVisible(bool visible);
+	PointF Hit(HitPoint point);
+	double Measure(NamedAction action, bool flag);
+	void Move(double x, double y);
+	PenInfo Brush();
+	PsBrush Draw(IColorMapper mapper, PathShape shape);
+}
+
+internal interface ISourceProvider
+{
+	SourceData Source();
+}
+
+internal interface IEffectFinder
+{
+	IDmlEffect Find(ResourceKey key);
+}
+
+internal interface IGdiObject
+{
+	LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects.MfGdiObjectType ObjectType { get; }
+	int Handle { get; }
+	void SetHandle(int handle);
+}
+
+internal interface IByteProperty : IRenderable
+{
+	byte Value { get; }
+	void SetValue(byte value);
+	IByteProperty Clone();
+}
+
+internal interface IElementSink
+{
+	void Accept(RenderElement element);
+}
+
+internal interface IFontDataFinder
+{
+	FontData Find(FindCriteria criteria);
+	FontData Find(FontLocator[] locators, FindCriteria criteria);
+}
+
+internal interface IIndexedPaint : IPaintStyle
+{
+	int[] Indices { get; }
+}
+
+internal interface IColorModelSource
+{
+	ColorModel Model { get; }
+}
+
+/// <summary>
+/// Drawing calls use the current point, read through CurrentX and CurrentY.
+/// </summary>
+internal interface IPathGeometry : IRenderable
+{
+	/// <summary>
+	/// The six floats are two control points then the end point.
+	/// </summary>
+	void CurveTo(float x1, float y1, float x2, float y2, float x3, float y3);
+	void AddLine(float x1, float y1, float x2, float y2);
+	void AddRectangle(float x, float y, float width, float height);
+	void AddEllipse(float x, float y, float width, float height);
+	void AddPath(IPathGeometry path);
+	void MoveTo(float x, float y);
+	void LineTo(float x, float y);
+	void Transform(MatrixValue matrix);
+	void CloseFigure();
+	IPathGeometry Clone();
+	float CurrentX { get; }
+	float CurrentY { get; }
+	/// <summary>
+	/// FillMode is read-write, so it can change between Contains calls and give different answers
+	/// for the same point.
+	/// </summary>
+	LanvoDex.General.Render.ViewLayer.Entities.FillMode FillMode { get; set; }
+	PathBounds GetBounds();
+	bool Contains(float x, float y);
+	bool IsEmpty();
+	bool IsClosed();
+}
+
+internal interface IDmlEffect
+{
+	LanvoDex.General.Paper.Drawing.Rendering.Dml.Effects.DmlEffectOrder Order { get; }
+	void Apply(ImageExporter exporter, LanvoDex.General.Paper.Base.FileFormat format, IColorMapper mapper);
+	void ApplyTo(PathShape shape, IColorMapper mapper);
+}
+
+internal interface ILayoutSource
+{
+	FormLayout GetLayout();
+}
+
+/// <summary>
+/// Begin and End calls come in pairs: BeginPage and EndPage, Save and Restore, BeginText and
+/// EndText, BeginGroup and EndGroup.
+/// </summary>
+internal interface IFlowWriter
+{
+	void BeginPage();
+	void EndPage();
+	void MoveTo(float x, float y);
+	void DrawLine(float x, float y, FormatAttributes attributes);
+	void Save();
+	void DrawRect(float x, float y, float width, float height);
+	void SetBrush(FormatAttributes attributes);
+	void Restore();
+	void ClipRect(RectangleF rect);
+	void BeginText();
+	void WriteList(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.ListType type, string text);
+	void EndText();
+	void SetPen(FormatAttributes attributes);
+	void BeginGroup();
+	void SetWidth(float width, FormatAttributes attributes);
+	void EndGroup();
+	void SetDash(float value, FormatAttributes attributes, bool enabled);
+	void BeginLayer();
+	void SetIndex(int index, FormatAttributes attributes);
+	void DrawTextRun(string text, string fontName, float size, bool bold, bool italic, Color color, int flags);
+	void DrawTextLine(string text, string fontName, float size, bool bold, bool italic, Color color, int flags);
+	void DrawTextBlock(string text, string fontName, float size, bool bold, bool italic, Color color, int flags);
+	void DrawLabel(string text, ScaledFont font, Color color, int flags);
+	void DrawCaption(string text, ScaledFont font, Color color, int flags);
+	void DrawHeading(string text, ScaledFont font, Color color, int flags);
+	/// <summary>
+	/// The three unnamed booleans are passed by position only, so callers must keep the argument
+	/// order.
+	/// </summary>
+	void DrawImage(PointF location, SizeF size, byte[] data, bool first, bool second, bool third, FormatAttributes attributes);
+	void ApplyProperties(DocumentNode node, Hashtable properties);
+}
+
+internal interface IColorMapper
+{
+	ArgbColor GetBrush(ArgbColor color);
+	IColorMapper Clone();
+}
+
+internal interface IStyleHostSource
+{
+	IStyleHost GetItems { get; }
+}
+
+internal interface IErrorReporterSource
+{
+	ErrorReporter Items();
+}
+
+internal interface IFileLocator
+{
+	LocatedFile Locate(string name, string directory);
+	ArrayList Files();
+}
+
+/// <summary>
+/// The buffer mode is set before Decode runs; data is indexed in three levels.
+/// </summary>
+internal interface IJpegDecoder
+{
+	void SetBufferMode(LanvoDex.General.Render.Decode.Jpeg.Classic.Internal.J_BUF_MODE mode);
+	bool Decode(byte[][][] data);
+}
+
+internal interface IAnchorSettings
+{
+	LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAnchoringType GetItems { get; }
+	int GetOwner { get; }
+	double Background { get; }
+}

@@ -1,0 +1,16 @@
+using System.Drawing.Drawing2D;
+using LanvoDex.General.Render.Font;
+
+internal delegate int SampleCallback(FontRecord record);
+
+internal delegate Type3FontGraphics FontContext(PdfObject glyph, PdfDictionary resources, Matrix matrix, Type3FontGraphics graphics);
+
+internal delegate string StringTransform(string value);
+
+internal delegate void UrlActionEventHandler(object sender, UrlActionEventArgs e);
+
+internal delegate IByteProperty ObjectSource(double x, double y, object[] arguments, object state);
+
+internal delegate int CharMapTable(FontRecord record, CharMapContext context);
+
+internal delegate int OffsetTable(ulong code, char[] buffer);

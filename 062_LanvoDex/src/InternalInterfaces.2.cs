@@ -1,0 +1,330 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+
+/// <summary>
+/// GetCharWidth and GetTextWidth return int, so any fractional width is lost before it reaches
+/// callers.
+/// </summary>
+internal interface IFontAdapter
+{
+    System.Drawing.Font Font { get; }
+    float FontSize { get; }
+    TextRunMetrics FontFormat { get; }
+    GlyphMetrics2 Metrics { get; }
+    PdfObject Encoding();
+    bool Matches(LanvoDex.Graphics.PdfFontBase font);
+    void Reset();
+    int GetCharWidth(char symbol);
+    int GetTextWidth(string text);
+    bool IsSupportedChar(char symbol);
+    bool IsSupportedText(string text);
+    void Flush();
+}
+
+internal interface IRenderContext
+{
+    EmptyContext GetStream();
+    ItemList GetItemList();
+    ResourceHolder IsOpen { get; }
+    OperandStack Transform { get; }
+    Placeholder Clip { get; }
+    IErrorReporter Layer { get; }
+    RenderMode Mode { get; }
+    void ApplyState(SegmentedByteArray data);
+}
+
+internal interface IErrorReporter
+{
+    void ReportError(string message, Exception exception);
+    void ReportException(Exception exception);
+}
+
+internal delegate void PageNodeHandler(PageNode node);
+
+internal interface IFontResolver
+{
+    ScaledFont Resolve(RunProperties properties);
+}
+
+/// <summary>
+/// Width and Height are read-only here; Resize is the only size-changing member this interface
+/// offers.
+/// </summary>
+internal interface ISizedElement : IMeasurable
+{
+    double Width { get; }
+    double Height { get; }
+    void Resize(double value);
+}
+
+internal interface IObjectWriter
+{
+    void WriteObject(NodeContext context, ContainerNode node);
+    void WriteObjectWithOptions(NodeContext context, ShapeNodeBase node);
+}
+
+/// <summary>
+/// Position, Length and WriteInteger use long, so offsets past 2 GB fit without overflow.
+/// </summary>
+internal interface BrilaLioWriter
+{
+    long Position { get; }
+    void WriteInteger(long value);
+    long Length { get; }
+    LanvoDex.PdfDocumentBase Document { get; }
+    void SetDocument(LanvoDex.PdfDocumentBase document);
+    void WriteEncoded(PdfObject value);
+    void Seek(long position);
+    void WriteNumber(float value);
+    void WriteName(string value);
+    void WriteChars(char[] value);
+    void WriteBytes(byte[] value);
+}
+
+internal interface INamedItemSource : IItemSource
+{
+    string GetOwner();
+}
+
+internal interface IBoundsMeasurer
+{
+    RectangleF MeasureBounds(Transformable element);
+}
+
+internal interface IAcceptor
+{
+    void Accept(object value);
+}
+
+/// <summary>
+/// Split must assign both family and style on every return path, as out parameters require.
+/// </summary>
+internal interface IFontFinder
+{
+    ICompositeFontFace Find(IFontFace face);
+    void Split(string name, out string family, out string style);
+}
+
+/// <summary>
+/// Extends IDisposable; release it with Dispose or a using block once writing ends.
+/// </summary>
+internal interface IPageContentWriter : IDisposableStream, IDisposable
+{
+    bool IsOpen { get; }
+    int Offset { get; }
+    int Count { get; }
+    void Commit();
+    void WriteText(string text);
+    void WriteTextEncoded(string text, TextEncoder encoder);
+    void WriteStream(Stream stream);
+    void WriteStreamEncoded(Stream stream, TextEncoder encoder);
+    FilterSettings Filter { get; }
+    IGraphicsState Compression { get; }
+    ResourceMap Resources { get; }
+    LanvoDex.General.Render.ViewLayer.LayerType Layer { get; }
+    ILayerRegistry Options { get; }
+    void BeginPage();
+    void EndPage();
+    void BeginText();
+    void EndText();
+    void SaveState();
+    void RestoreState();
+    void ClosePath();
+    void StrokePath();
+    void FillRectangle();
+    void DrawEllipse();
+    void ClipToRect();
+    void SetDashPattern();
+    void ShowText();
+    void MoveTo();
+    void LineTo();
+    void CurveTo();
+    /// <summary>
+    /// The six values follow System.Drawing's Matrix element order; a pure shift by (10, 20) is (1,
+    /// 0, 0, 1, 10, 20).
+    /// </summary>
+    void SetMatrix(float m11, float m12, float m21, float m22, float offsetX, float offsetY);
+    void ResetTransform();
+    void ApplyRenderMode();
+    void WriteImage(IColorSpaceInfo info);
+    void WriteForm(IColorSpaceInfo info);
+    void WriteShading(IColorSpaceInfo info);
+    void WriteFont(IColorSpaceInfo info);
+    void EndGroup();
+    void Translate(float x, float y);
+    /// <summary>
+    /// Same element order as SetMatrix.
+    /// </summary>
+    void ConcatMatrix(float m11, float m12, float m21, float m22, float offsetX, float offsetY);
+    void Scale(float x, float y);
+    void SetClipRect(float x, float y, float width, float height);
+    void DrawPage(IGlyphNode page);
+    void SetTextPosition(float x, float y);
+    void SetColor(IBitmapSource color);
+    void SetPattern(PatternBrush pattern);
+}
+
+internal interface ICompositeFontFace : IFontFace
+{
+    ObservableItemList Target { get; }
+    IFontFace Source { get; }
+}
+
+/// <summary>
+/// Level is a CompressionType filter kind such as Zlib or ASCIIHex, not a 0 to 9 compression level.
+/// </summary>
+internal interface ICompressor
+{
+    LanvoDex.CompressionType Level { get; }
+    string Name { get; }
+    byte[] Compress(byte[] data);
+    byte[] CompressText(string text);
+    Stream CompressStream(Stream stream);
+    byte[] DecompressText(string text);
+    byte[] Decompress(byte[] data);
+    Stream DecompressStream(Stream stream);
+}
+
+/// <summary>
+/// IsVisible is read-only; Clone returns IRenderable, so callers cast to reach the concrete type.
+/// </summary>
+internal interface IRenderable
+{
+    bool IsVisible { get; }
+    IRenderable Clone();
+    GradientStopSet Render(RectangleF bounds, ChartElement element, bool flag);
+}
+
+internal interface IThemeResolver
+{
+    string ResolveFont(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeFont font);
+    IHierarchy ResolveColor(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color);
+    FillFormat GetFormatScheme(int index);
+    FillFormat GetFillStyle(int index);
+    LineFormat GetEffectStyle(int index);
+}
+
+internal interface IGlyphNode
+{
+    IGlyphNode Parent { get; }
+    string Name { get; }
+    byte[] Data { get; }
+    EquatableKey[] Children { get; }
+    int Depth { get; }
+    IFontFace Owner { get; }
+    double Opacity { get; }
+    bool IsHidden { get; }
+    /// <summary>
+    /// Non-generic Hashtable: keys and values are object, reads need casts, and a missing key
+    /// returns null.
+    /// </summary>
+    Hashtable Properties { get; }
+    double OffsetX { get; }
+    double OffsetY { get; }
+    AffineMatrix2 StartPoint { get; }
+    AffineMatrix2 EndPoint { get; }
+    LanvoDex.General.Render.ViewLayer.Entities.FontFlags Flags { get; }
+    double Width { get; }
+    double Height { get; }
+    IGlyphSequence Style { get; }
+    ICursor GetChild(int index);
+}
+
+internal interface ITextLayout
+{
+    ColorSource Colors { get; }
+    void Fit(double width);
+    void Render(ILayoutItem item);
+    RunEnumerator EnumerateRuns();
+    void ApplyAlignment();
+}
+
+internal interface IImageCommand
+{
+    void Execute(ImageState state, ChartElement element, ImageBounds bounds);
+    IImageCommand Clone();
+}
+
+internal interface IStackSerializer
+{
+    void Serialize(Stack<object> stack);
+}
+
+internal interface IItemReporter
+{
+    void Report(object sender, ItemEventArgs args);
+}
+
+internal interface ISpan
+{
+    void SetSpanWidth(double value);
+    double SpanWidth { get; }
+    LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType SpanType { get; }
+    double SpanHeight { get; }
+    void SetSpanHeight(double value);
+    DocumentNode Content();
+}
+
+internal interface IBlockFormat
+{
+    LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAlignment GetItems();
+    double GetOwner();
+    double Background { get; }
+    double Palette { get; }
+    IMeasureSource LeftBorder { get; }
+    IMeasureSource RightBorder { get; }
+    IMeasureSource TopBorder { get; }
+}
+
+internal interface ILayoutFactory
+{
+    ConversionOptions List();
+    IFontResolver CreateSpan();
+    LineBuilder CreateLine();
+}
+
+/// <summary>
+/// Declared as a method, so implementers need a method named get_Start; a C# property Start does
+/// not satisfy it.
+/// </summary>
+internal interface IStartProvider
+{
+    double get_Start();
+}
+
+internal interface IIntCounter
+{
+    int Count { get; }
+    int Capacity { get; }
+    int Limit { get; }
+}
+
+internal delegate void ItemInfoHandler(LongQuad key, ItemInfo info);
+
+internal interface IActionLookup
+{
+    ActionBase2 Lookup(string name);
+}
+
+internal interface IBinder
+{
+    ArrangedElement Bind(NodeContext context);
+}
+
+/// <summary>
+/// Uses the non-generic Stack, a different type from the Stack&lt;object&gt; taken by
+/// IStackSerializer.
+/// </summary>
+internal interface IStackProperty
+{
+    Stack Stack { get; }
+    void SetStack(Stack stack);
+}
+
+internal interface IResolver
+{
+    PathBuilder Resolve(NodeContext context);
+}

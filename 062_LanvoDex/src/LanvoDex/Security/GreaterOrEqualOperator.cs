@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+
+namespace LanvoDex.Security
+{
+    internal class GreaterOrEqualOperator : PostScriptOperator, IPostScriptOperator
+    {
+        public override void Execute(Stack<object> stack)
+        {
+            // The top of the stack is the right-hand operand, so the result is next-to-top >= top,
+            // pushed as a bool.
+            double a = ToDouble(stack.Pop());
+            double b = ToDouble(stack.Pop());
+            stack.Push(b >= a);
+        }
+
+        /// <summary>
+        /// The interface call forwards to the override.
+        /// </summary>
+        void IPostScriptOperator.Execute(Stack<object> stack)
+        {
+            ((PostScriptOperator)this).Execute(stack);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+/// <summary>
+/// Adds an integer level to ResourceHolder2; the value is stored unchecked.
+/// </summary>
+class LevelResourceHolder
+    : ResourceHolder2
+{
+    private int _level;
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public int Level()
+    {
+        return _level;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void set_Level(int value)
+    {
+        _level = value;
+    }
+}

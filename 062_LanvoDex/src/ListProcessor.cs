@@ -1,0 +1,6 @@
+using System.Collections;
+
+internal abstract class ListProcessor
+{
+    internal abstract void Process(ArrayList items);
+}

@@ -1,0 +1,27 @@
+class LongQuad
+{
+public long First ;
+public long Second ;
+public long Third ;
+public long Fourth ;
+}
+/// <summary>
+/// Orders pairs by the second field, then by the first.
+/// </summary>
+class PairComparer : System . Collections . IComparer
+{
+int System . Collections . IComparer . Compare ( object x , object y )
+{
+int result ;
+int firstX = ( ( sprᰬ ) x ) . ᜀ ;
+int secondX = ( ( sprᰬ ) x ) . ᜁ ;
+int firstY = ( ( sprᰬ ) y ) . ᜀ ;
+int secondY = ( ( sprᰬ ) y ) . ᜁ ;
+if ( ( result = secondX - secondY ) == 0 ) {
+// Equal pairs return -1 instead of 0, so the comparer never reports two items as equal.
+if ( ( result = firstX - firstY ) == 0 ) return - 1 ;
+return result ;
+}
+return result ;
+}
+}

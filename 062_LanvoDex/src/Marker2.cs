@@ -1,0 +1,8 @@
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Carries no members, so it holds no state and exposes no behaviour.
+/// </summary>
+internal class Marker2
+{
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Empty marker type; TextBodyProperties uses it as the default AutoFit.
+/// </summary>
+class NoAutoFit
+    : ResourceBase
+{
+    public NoAutoFit()
+    {
+    }
+}

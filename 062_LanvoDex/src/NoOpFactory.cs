@@ -1,0 +1,7 @@
+internal class NoOpFactory : BaseTransform
+{
+  public override sprḧ Create()
+  {
+    return ((sprḧ) new NoOpFactory());
+  }
+}

@@ -1,0 +1,7 @@
+internal class ObjectFactory : IListProvider
+{
+	public IListTransform List()
+	{
+		return new LineWrapper();
+	}
+}

@@ -1,0 +1,7 @@
+internal class OffsetCalculator : IBlend
+{
+    public double Blend(double first, double second, double third)
+    {
+        return first + second - third;
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections;
+
+internal partial class OrderedList : SortedList
+{
+    public OrderedList()
+        : this(true)
+    {
+    }
+}

@@ -1,0 +1,464 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Drawing.Text;
+using LanvoDex;
+using LanvoDex.General.Render;
+using LanvoDex.General.Render.ColorSpace;
+using LanvoDex.General.Render.Font.OpenTypeFile.Table_glyf;
+using LanvoDex.General.Render.Font;
+using LanvoDex.General.Render.Shading;
+using LanvoDex.General.Render.ViewLayer.Entities;
+using LanvoDex.General.Render.ViewLayer.IndependentLayer;
+using LanvoDex.General.Render.ViewLayer;
+using LanvoDex.General.Render.ViewLayer.NewEntities;
+using LanvoDex.Decompress;
+using LanvoDex.General.Find;
+internal class PageContentWriter
+{
+  private sprἙ layer;
+  private bool visible;
+  internal sprἙ Layer()
+  {
+    return layer;
+  }
+
+  internal void SetLayer(sprἙ value)
+  {
+    layer = value;
+  }
+
+  internal IGraphicsState Content()
+  {
+    return Layer().Compression();
+  }
+
+  internal FilterSettings Filter()
+  {
+    return Layer().Filter();
+  }
+
+  internal bool Visible()
+  {
+    return visible;
+  }
+
+  internal void SetVisible(bool value)
+  {
+    visible = value;
+  }
+
+  internal PDFColorSpace StrokeColorSpace()
+  {
+    return (PDFColorSpace) Layer().Compression().StrokeColorSpace();
+  }
+
+  internal void SetStrokeColorSpace(PDFColorSpace colorSpace)
+  {
+    Layer().Compression().StrokeColorSpace((IColorSpace) colorSpace);
+  }
+
+  internal PDFColorSpace FillColorSpace()
+  {
+    return (PDFColorSpace) Layer().Compression().FillColorSpace();
+  }
+
+  internal void SetFillColorSpace(PDFColorSpace colorSpace)
+  {
+    Layer().Compression().FillColorSpace((IColorSpace) colorSpace);
+  }
+
+  public PageContentWriter(sprẌ page, ILayerRegistry registry, bool render)
+  {
+    float scale = 1f;
+    if (render)
+    {
+      double width;
+      double height;
+      AffineMatrix2 pageMatrix;
+      ComputeTransform(page, registry, new sprᷚ(72f, 72f), 0.0f, 0.0f, true, 0, out width, out height, out pageMatrix);
+      AffineMatrix2 matrix = sprḢ.ᜀ((float) pageMatrix.M11() * scale, pageMatrix.M12(), pageMatrix.M21(), (float) pageMatrix.M22() * scale, pageMatrix.OffsetX(), pageMatrix.OffsetY(), registry.LayerType());
+      registry.Register((spr᷵) new PageCoordinate((int) (width * scale), (int) (height * scale)));
+      if (matrix == null)
+        matrix = sprḢ.ᜀ(1f, 0.0f, 0.0f, 1f, 0.0f, 0.0f, registry.LayerType());
+      SetLayer(sprḢ.ᜀ(registry, matrix));
+      RectangleF clipRect = page.CropBox();
+      spr᷹ graphicsPath = sprḢ.ᜁ(registry.LayerType());
+      graphicsPath.ᜁ((float) clipRect.Left, (float) clipRect.Top);
+      graphicsPath.ᜂ((float) clipRect.Left, (float) clipRect.Bottom);
+      graphicsPath.ᜂ((float) clipRect.Right, (float) clipRect.Bottom);
+      graphicsPath.ᜂ((float) clipRect.Right, (float) clipRect.Top);
+      graphicsPath.ᜂ((float) clipRect.Left, (float) clipRect.Top);
+      graphicsPath.__n31947bfb9e0da96472aaac41();
+      Layer().Scale((float) clipRect.Left, (float) clipRect.Top);
+      Layer().Resources().ᜁ(graphicsPath);
+      Layer().__n7d47d6f177ecfcc035affa0d();
+    }
+  }
+
+  private void ComputeTransform(sprẌ page, ILayerRegistry registry, sprᷚ resolution, float offsetX, float offsetY, bool landscape, int extraRotation, out double width, out double height, out AffineMatrix2 matrix)
+  {
+    double angle = 0.0;
+    RectangleF cropBox = page.CropBox();
+    float right = (float) Math.Max(cropBox.Right, cropBox.Left);
+    float bottom = (float) Math.Max(cropBox.Bottom, cropBox.Top);
+    float left = (float) Math.Min(cropBox.Left, cropBox.Right);
+    float top = (float) Math.Min(cropBox.Top, cropBox.Bottom);
+    float boxWidth = right - left;
+    float boxHeight = bottom - top;
+    PdfPageRotateAngle rotation = page.Rotation();
+    if (rotation != PdfPageRotateAngle.RotateAngle0)
+    {
+      angle = (int) rotation * 90;
+      while (angle < 0.0)
+        angle += 360.0;
+      while (angle >= 360.0)
+        angle -= 360.0;
+    }
+    if (extraRotation != 0)
+    {
+      for (int index = 0; (double) index < angle / 90.0; ++index)
+      {
+        float swap = boxWidth;
+        boxWidth = boxHeight;
+        boxHeight = swap;
+      }
+      if (landscape ? boxWidth > boxHeight : boxHeight > boxWidth)
+        angle += (double) extraRotation;
+    }
+    AffineMatrix2 rotationMatrix;
+    if (angle != 0.0)
+      rotationMatrix = CreateRotationMatrix(angle, right, bottom, registry.LayerType());
+    else
+      rotationMatrix = sprḢ.ᜀ(1f, 0.0f, 0.0f, 1f, 0.0f, 0.0f, registry.LayerType());
+    rotationMatrix.ᜂ(left, top, out left, out top);
+    rotationMatrix.ᜂ(right, bottom, out right, out bottom);
+    float maxX = Math.Max(right, left);
+    float maxY = Math.Max(bottom, top);
+    float minX = Math.Min(left, right);
+    float minY = Math.Min(top, bottom);
+    double extentX = (double) maxX - (double) minX;
+    double extentY = (double) maxY - (double) minY;
+    width = resolution.ᜀ * extentX / 72.0;
+    height = resolution.ᜁ * extentY / 72.0;
+    float scaleX = (float) (width / extentX);
+    float scaleY = (float) (height / extentY);
+    matrix = sprḢ.ᜀ(scaleX, 0.0f, 0.0f, scaleY, offsetX, offsetY, registry.LayerType());
+    matrix.Translate(-minX, -minY);
+    matrix.ᜀ(rotationMatrix);
+  }
+
+  private AffineMatrix2 CreateRotationMatrix(double angle, float width, float height, LayerType layerType)
+  {
+    double[] numArray = PageContentWriter.GetRotationMatrix(angle, width, height);
+    return sprḢ.ᜀ((float) numArray[0], (float) numArray[1], (float) numArray[2], (float) numArray[3], (float) numArray[4], (float) numArray[5], layerType);
+  }
+
+  internal static double[] GetRotationMatrix(double angle, float width, float height)
+  {
+    while (angle < 0.0)
+      angle += 360.0;
+    while (angle >= 360.0)
+      angle -= 360.0;
+    double radians = angle * Math.PI / 180.0;
+    float offsetX = 0.0f;
+    float offsetY = 0.0f;
+    switch ((int) angle)
+    {
+      case 90:
+        offsetY = width;
+        break;
+      case 180:
+        offsetX = width;
+        offsetY = height;
+        break;
+      case 270:
+        offsetX = height;
+        break;
+    }
+    return new double[6]
+    {
+      (double) (float) Math.Cos(radians),
+      -(double) (float) Math.Sin(radians),
+      (double) (float) Math.Sin(radians),
+      (double) (float) Math.Cos(radians),
+      (double) offsetX,
+      (double) offsetY
+    };
+  }
+
+  public void EndPath()
+  {
+    Layer().__n7d47d6f177ecfcc035affa0d();
+  }
+
+  public void ClosePath()
+  {
+    Layer().CurveTo();
+  }
+
+  public void SetStrokeColor(Color color)
+  {
+    IByteProperty paint = new RgbColor(color);
+    Layer().Compression().StrokePaint(paint);
+  }
+
+  public void SetFillColor(Color color)
+  {
+    IByteProperty paint = new RgbColor(color);
+    Layer().Compression().FillPaint(paint);
+  }
+
+  internal PDFColorSpace GetColorSpace()
+  {
+    return (PDFColorSpace) Layer().Compression().FillColorSpace();
+  }
+
+  internal void ApplyFillColorSpace(IColorSpace colorSpace)
+  {
+    Layer().Compression().FillColorSpace(colorSpace);
+  }
+
+  internal PDFColorSpace GetFillColorSpace()
+  {
+    return (PDFColorSpace) Layer().Compression().StrokeColorSpace();
+  }
+
+  internal void ApplyStrokeColorSpace(IColorSpace colorSpace)
+  {
+    Layer().Compression().StrokeColorSpace(colorSpace);
+  }
+
+  public void SetMatrix(Matrix matrix)
+  {
+    Layer().SetMatrix(matrix.Elements[0], matrix.Elements[1], matrix.Elements[2], matrix.Elements[3], matrix.Elements[4], matrix.Elements[5]);
+  }
+
+  internal void SetClipRect(float x, float y, float width, float height)
+  {
+    Layer().SetClipRect(x, y, width, height);
+  }
+
+  internal void WriteImage(IColorSpaceInfo image)
+  {
+    Layer().WriteImage(image);
+  }
+
+  internal void WriteForm(IColorSpaceInfo form)
+  {
+    Layer().WriteForm(form);
+  }
+
+  public void Stroke()
+  {
+    Layer().EndPage();
+  }
+
+  public void Fill()
+  {
+    Layer().BeginPage();
+  }
+
+  public void SetFlatness(float tolerance)
+  {
+    Layer().Compression().FlatnessTolerance(tolerance);
+  }
+
+  public void SetLineCap(int lineCap)
+  {
+    Layer().Compression().LineCapStyle((LineCap) lineCap);
+  }
+
+  public void SetDashPattern(float[] pattern)
+  {
+    if (pattern.Length > 0)
+      Layer().Compression().DashPattern(pattern);
+    else
+      Layer().Compression().DashPattern((float[]) null);
+  }
+
+  public void SetLineJoin(int lineJoin)
+  {
+    Layer().Compression().LineJoinStyle((LineJoin) lineJoin);
+  }
+
+  public void SetMiterLimit(float limit)
+  {
+    Layer().Compression().MiterLimit(limit);
+    Layer().Compression().Stroking(true);
+  }
+
+  public void SetLineWidth(float width)
+  {
+    Layer().Compression().LineWidth(width);
+  }
+
+  public void Scale(float[] values)
+  {
+    Layer().Scale(values[0], values[1]);
+  }
+
+  public void Save()
+  {
+    Layer().SaveState();
+  }
+
+  public void Restore()
+  {
+    Layer().RestoreState();
+    Layer().Commit();
+  }
+
+  public void BeginText()
+  {
+    Layer().ClosePath();
+    Layer().Commit();
+  }
+
+  public void EndText()
+  {
+    Layer().StrokePath();
+    Layer().Commit();
+  }
+
+  public void BeginClip()
+  {
+    Layer().FillRectangle();
+  }
+
+  public void SetFontSize()
+  {
+    Layer().DrawEllipse();
+    Layer().Commit();
+  }
+
+  public void ShowText()
+  {
+    Layer().ClipToRect();
+    Layer().Commit();
+  }
+
+  public void ApplyDashPattern()
+  {
+    Layer().SetDashPattern();
+    Layer().Commit();
+  }
+
+  public void SetDash()
+  {
+    Layer().MoveTo();
+    Layer().Commit();
+  }
+
+  public void SetTextMatrix()
+  {
+    Layer().ShowText();
+    Layer().Commit();
+  }
+
+  public void SetNoFill()
+  {
+    Layer().ResetTransform();
+    Layer().Compression().Stroking(false);
+  }
+
+  public void NewPath()
+  {
+    Layer().ApplyRenderMode();
+  }
+
+  public void Translate(float[] values)
+  {
+    Layer().Translate(values[0], values[1]);
+  }
+
+  public void MoveTextPosition(float[] values)
+  {
+    float x = values[0];
+    float y = values[1];
+    Layer().Filter().SetLeading(-(double) y);
+    Layer().Translate(x, y);
+  }
+
+  public void MoveToOrigin()
+  {
+    float leading = (float) Layer().Filter().TextMatrix();
+    Layer().Translate(0.0f, -leading);
+  }
+
+  public void ConcatMatrix(float[] values)
+  {
+    Layer().ConcatMatrix(values[0], values[1], values[2], values[3], values[4], values[5]);
+  }
+
+  public void SetCharacterSpacing(double spacing)
+  {
+    Layer().Filter().ᜀ(spacing);
+  }
+
+  public void SetFontSize(double size)
+  {
+    Layer().Filter().SetFontSize(size);
+  }
+
+  internal void SetRenderingMode(int mode)
+  {
+    Layer().Filter().SetRenderingMode((TextRenderingMode) mode);
+  }
+
+  internal void SetRenderingIntent(string intentName)
+  {
+    int intent;
+    if (int.TryParse(intentName, out intent))
+    {
+      Layer().Compression().RenderingIntent((RenderingIntents) intent);
+      return;
+    }
+    if (intentName == null)
+      Layer().Compression().RenderingIntent(RenderingIntents.RelativeColorimetric);
+    else if (intentName == LanvoDex.Actions.PdfNamedAction.DecryptString("远所红待开刻府胖能", 12))
+      Layer().Compression().RenderingIntent(RenderingIntents.AbsoluteColorimetric);
+    else if (intentName == LanvoDex.Actions.PdfNamedAction.DecryptString("远所红待开刻府胖能", 12))
+      Layer().Compression().RenderingIntent(RenderingIntents.RelativeColorimetric);
+    else if (intentName == LanvoDex.Actions.PdfNamedAction.DecryptString("远所红待开刻府胖能", 12))
+      Layer().Compression().RenderingIntent(RenderingIntents.Saturation);
+    else if (intentName == LanvoDex.Actions.PdfNamedAction.DecryptString("远所红待开刻府胖能", 12))
+      Layer().Compression().RenderingIntent(RenderingIntents.Perceptual);
+    else
+      Layer().Compression().RenderingIntent(RenderingIntents.RelativeColorimetric);
+  }
+
+  public void SetFont(sprἊ font, float size)
+  {
+    Layer().Filter().SetTag((object) font);
+    Layer().Filter().SetWordSpacing((double) size);
+  }
+
+  public void SetLeading(float leading)
+  {
+    Layer().Filter().SetLeading((double) leading);
+  }
+
+  public void SetRise(float rise)
+  {
+    Layer().Filter().SetRise((double) rise);
+  }
+
+  public void SetHorizontalScaling(float scaling)
+  {
+    Layer().Filter().ᜅ((double) scaling);
+  }
+
+  public void DrawBitmap(Bitmap bitmap, bool preserveAlpha)
+  {
+    IBitmapSource source = sprḢ.ᜀ(Layer().Layer(), bitmap, preserveAlpha);
+    Layer().SetColor(source);
+  }
+
+  public void DrawImage(Image image, bool preserveAlpha)
+  {
+    IBitmapSource source = sprḢ.ᜀ(Layer().Layer(), image as Bitmap, preserveAlpha);
+    Layer().SetColor(source);
+  }
+}

@@ -1,0 +1,194 @@
+using System;
+using System.Drawing;
+using LanvoDex.General.Render.ViewLayer.Entities;
+
+internal partial class PathBuilder : IPath
+{
+    private PointF currentPoint;
+    private PathFigure2 currentFigure;
+    private PathGeometry geometry;
+    public PathBuilder()
+    {
+        this.geometry = new PathGeometry();
+    }
+    public PathBuilder(float x, float y) : this()
+    {
+        this.currentPoint = new PointF(x, y);
+    }
+    private PathBuilder(PathGeometry geometry, float x, float y)
+    {
+        this.geometry = geometry;
+        this.currentPoint = new PointF(x, y);
+    }
+    private void AddElement(GraphicsElement element)
+    {
+        if (this.currentFigure == null)
+        {
+            this.currentFigure = new PathFigure2();
+            this.geometry.Add3(this.currentFigure);
+        }
+        ((ContentGroup)this.currentFigure).Add3(element);
+    }
+    public object Segments
+    {
+        get
+        {
+            return this.geometry;
+        }
+        set
+        {
+            this.geometry = (value as PathGeometry);
+        }
+    }
+    public void AddShape(AffineMatrix2 matrix)
+    {
+        if (matrix == null)
+        {
+            return;
+        }
+        this.geometry.AssignOwner(RenderConverter.ToFontInfo(matrix));
+    }
+    void IPath.AddShape(AffineMatrix2 matrix)
+    {
+        this.AddShape(matrix);
+    }
+    public void CloseSegment()
+    {
+        if (this.currentFigure != null)
+        {
+            this.currentFigure.IsClosed = true;
+            this.currentFigure = null;
+        }
+    }
+    public IPath Duplicate()
+    {
+        return new PathBuilder(this.geometry.Copy(), this.CurrentX, this.CurrentY);
+    }
+    public void CurveTo(float x1, float y1, float x2, float y2, float x3, float y3)
+    {
+        CubicBezier curve = default(CubicBezier);
+        curve.FirstControl = new PointF(x1, y1);
+        curve.SecondControl = new PointF(x2, y2);
+        curve.EndPoint = new PointF(x3, y3);
+        curve.StartPoint = this.currentPoint;
+        BezierShape bezier = new BezierShape(curve);
+        this.AddElement(bezier);
+        this.currentPoint.X = x3;
+        this.currentPoint.Y = y3;
+    }
+    void IPath.CurveTo(float x1, float y1, float x2, float y2, float x3, float y3)
+    {
+        this.CurveTo(x1, y1, x2, y2, x3, y3);
+    }
+    public void QuadraticTo(float x2, float y2, float x3, float y3)
+    {
+        this.CurveTo(this.CurrentX, this.CurrentY, x2, y2, x3, y3);
+    }
+    void IPath.QuadraticTo(float x2, float y2, float x3, float y3)
+    {
+        this.QuadraticTo(x2, y2, x3, y3);
+    }
+    public void SmoothCurveTo(float x1, float y1, float x3, float y3)
+    {
+        this.CurveTo(x1, y1, x3, y3, x3, y3);
+    }
+    void IPath.SmoothCurveTo(float x1, float y1, float x3, float y3)
+    {
+        this.SmoothCurveTo(x1, y1, x3, y3);
+    }
+    public void AddRectangle(float x, float y, float width, float height)
+    {
+        this.LineTo(x + width, y);
+        this.LineTo(x + width, y + height);
+        this.LineTo(x, y + height);
+    }
+    void IPath.AddRectangle(float x, float y, float width, float height)
+    {
+        this.AddRectangle(x, y, width, height);
+    }
+    public void MoveTo(float x, float y)
+    {
+        this.currentPoint.X = x;
+        this.currentPoint.Y = y;
+    }
+    void IPath.MoveTo(float x, float y)
+    {
+        this.MoveTo(x, y);
+    }
+    public void LineTo(float x, float y)
+    {
+        Polyline line = new Polyline(new float[]{this.CurrentX, this.CurrentY, x, y});
+        this.AddElement(line);
+        this.currentPoint.X = x;
+        this.currentPoint.Y = y;
+    }
+    public void AppendPath(IPath path)
+    {
+        PathGeometry other = (PathGeometry)path.Segments;
+        for (int i = 0; i < other.GetCount(); i++)
+        {
+            this.geometry.Add3(((ContentGroup)other).GetItem(i));
+        }
+    }
+    void IPath.AppendPath(IPath path)
+    {
+        this.AppendPath(path);
+    }
+    public float CurrentY
+    {
+        get
+        {
+            return this.currentPoint.Y;
+        }
+    }
+    public float CurrentX
+    {
+        get
+        {
+            return this.currentPoint.X;
+        }
+    }
+    public FillMode FillRule
+    {
+        get
+        {
+            switch (this.geometry.FillMode)
+            {
+                case System.Drawing.Drawing2D.FillMode.Alternate:
+                {
+                    FillMode result = FillMode.Alternate;
+                    return result;
+                }
+                case System.Drawing.Drawing2D.FillMode.Winding:
+                {
+                    FillMode result = FillMode.Winding;
+                    return result;
+                }
+                default:
+                    throw new ArgumentOutOfRangeException();
+            }
+        }
+        set
+        {
+            switch (value)
+            {
+                case FillMode.Alternate:
+                    this.geometry.FillMode = System.Drawing.Drawing2D.FillMode.Alternate;
+                    break;
+                case FillMode.Winding:
+                    this.geometry.FillMode = System.Drawing.Drawing2D.FillMode.Winding;
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException("fillMode");
+            }
+        }
+    }
+    public bool IsClosed()
+    {
+        return false;
+    }
+    public bool IsEmpty()
+    {
+        return this.geometry.GetCount() == 0;
+    }
+}

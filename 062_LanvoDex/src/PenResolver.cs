@@ -1,0 +1,28 @@
+internal class PenResolver : IColorResolver
+{
+	private readonly ChartElement element;
+
+	public PenResolver(ChartElement element)
+	{
+		this.element = element;
+	}
+
+	public ArgbColor ResolveFill(RunProperties properties)
+	{
+		return properties.Fill().GetColor(element);
+	}
+
+	ArgbColor IColorResolver.Resolve(RunProperties properties)
+	{
+		return ResolveFill(properties);
+	}
+
+	public ArgbColor ResolveOutline(RunProperties properties)
+	{
+		if (properties.Outline().GetFill() == null)
+		{
+			return ArgbColor.PredefinedColor142;
+		}
+		return properties.Outline().GetFill().GetColor(element);
+	}
+}

@@ -1,0 +1,16 @@
+internal class Point2D : sprỆ {
+    private double x;
+    private double y;
+    public Point2D(double x, double y) {
+        this.x = x;
+        this.y = y;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public double X() {
+        return x;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    public double Y() {
+        return y;
+    }
+}

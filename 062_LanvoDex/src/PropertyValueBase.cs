@@ -1,0 +1,4 @@
+internal abstract class PropertyValueBase
+{
+    public abstract IMeasureSource CreateValue();
+}

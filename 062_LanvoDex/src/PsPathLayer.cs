@@ -1,0 +1,56 @@
+using System;
+using System.Drawing.Drawing2D;
+internal class PsPathLayer : IArcBuilder
+{
+    private readonly IByteProperty property;
+
+    private PsBrush brush;
+
+    private sprỸ painter;
+
+    public PsPathLayer(IByteProperty source, double opacity)
+    {
+        property = source;
+        if (source is RgbColor)
+        {
+            brush = new SolidBrush2(sprὊ.ToColor(source, opacity));
+            return;
+        }
+        throw new NotSupportedException();
+    }
+
+    public PsPathLayer(IByteProperty source, double opacity, sprἙ writer)
+    {
+        property = source;
+        if (source is RgbColor)
+        {
+            brush = new SolidBrush2(sprὊ.ToColor(source, opacity));
+            return;
+        }
+        throw new NotSupportedException();
+    }
+
+    public object GetState()
+    {
+        return brush;
+    }
+
+    public void SetState(object state)
+    {
+        brush = (PsBrush)state;
+    }
+
+    public IByteProperty Current()
+    {
+        return property;
+    }
+
+    void IArcBuilder.ArcTo(spr᷹ target, float x, float y)
+    {
+        throw new NotSupportedException();
+    }
+
+    public void Dispose()
+    {
+    }
+}

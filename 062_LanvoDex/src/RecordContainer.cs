@@ -1,0 +1,71 @@
+using System;
+using System.Collections;
+using System.IO;
+
+internal class RecordContainer
+{
+    public sprỪ SizeInfo
+    {
+        get { return sizeInfo; }
+        set { sizeInfo = value; }
+    }
+
+    public ArrayList Entries
+    {
+        get { return entries; }
+    }
+
+    public static MatchCriteria CreateTerminator()
+    {
+        MatchCriteria result = new MatchCriteria();
+        result.SetShortFlag(15);
+        result.SetIntId(61445);
+        return result;
+    }
+
+    public void Deserialize(BinaryReader reader)
+    {
+        if (!MatchCriteria.Matches(CreateTerminator(), reader))
+        {
+            throw new Exception(LanvoDex.Actions.PdfNamedAction.DecryptString("", 8));
+        }
+
+        SizeInfo.ᜉ(reader);
+
+        for (int i = 0; i < SizeInfo.Level; i++)
+        {
+            sprᾪ entry = new sprᾪ();
+            entry.ᜉ(reader);
+            Entries.Add(entry);
+        }
+    }
+
+    public void Serialize(BinaryWriter writer)
+    {
+        this.SizeInfo = CreateTerminator().BuildEntry();
+        this.SizeInfo.Level = (short)this.Entries.Count;
+
+        long num = writer.BaseStream.Position;
+        this.SizeInfo.ᜉ(writer);
+
+        foreach (object item in this.Entries)
+        {
+            sprᾪ entry = (sprᾪ)item;
+            entry.ᜉ(writer);
+        }
+
+        long position = writer.BaseStream.Position;
+        writer.BaseStream.Position = num;
+        this.SizeInfo.Offset = position - num - 8;
+        this.SizeInfo.ᜉ(writer);
+        writer.BaseStream.Position = position;
+    }
+
+    private sprỪ sizeInfo = new sprỪ();
+
+    private ArrayList entries = new ArrayList();
+
+    public RecordContainer()
+    {
+    }
+}

@@ -1,0 +1,17 @@
+internal class ResourceWrapper : DisposableBase, IStreamSource
+{
+    private readonly IBitmapSource m_tilingBrush;
+
+    public ResourceWrapper(IBitmapSource tilingBrush)
+    {
+        m_tilingBrush = tilingBrush;
+    }
+
+    /// <summary>
+    /// Gets the wrapped bitmap source.
+    /// </summary>
+    public IBitmapSource Stream
+    {
+        get { return m_tilingBrush; }
+    }
+}

@@ -1,0 +1,16 @@
+internal class SampleTable
+{
+    private double[] samples;
+
+    public double[] Samples
+    {
+        get
+        {
+            return samples;
+        }
+        set
+        {
+            samples = value;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+internal class ScaleBlend : IBlend
+{
+	public double Blend(double value, double numerator, double denominator)
+	{
+		return value * numerator / denominator;
+	}
+}

@@ -1,0 +1,129 @@
+internal class ServiceRegistry : IServiceRegistry
+{
+    private static ServiceRegistry instance;
+
+    static ServiceRegistry()
+    {
+        instance = new ServiceRegistry();
+    }
+
+    public static ServiceRegistry Instance()
+    {
+        return instance;
+    }
+
+    private ServiceRegistry()
+    {
+    }
+
+    public sprᴫ Factory()
+    {
+        if (factory == null)
+        {
+            factory = new ObjectFactory2();
+        }
+        return factory;
+    }
+
+    sprᴫ IServiceRegistry.Instance()
+    {
+        return this.Factory();
+    }
+
+    public void Factory(sprᴫ value)
+    {
+        factory = value;
+    }
+
+    public sprᜲ Resolver()
+    {
+        if (resolver == null)
+        {
+            resolver = new sprᠸ();
+        }
+        return resolver;
+    }
+
+    sprᜲ IServiceRegistry.Parser()
+    {
+        return this.Resolver();
+    }
+
+    public void Resolver(sprᜲ value)
+    {
+        resolver = value;
+    }
+
+    public sprἌ Parser()
+    {
+        if (parser == null)
+        {
+            parser = new sprᯢ();
+        }
+        return parser;
+    }
+
+    public void Parser(sprἌ value)
+    {
+        parser = value;
+    }
+
+    public spr᷄ Catalog()
+    {
+        if (catalog == null)
+        {
+            catalog = new FinderFactory();
+        }
+        return catalog;
+    }
+
+    spr᷄ IServiceRegistry.Resolver()
+    {
+        return this.Catalog();
+    }
+
+    public void Catalog(spr᷄ value)
+    {
+        catalog = value;
+    }
+
+    public IGlyphProvider Options()
+    {
+        if (options == null)
+        {
+            options = new sprᡯ();
+        }
+        return options;
+    }
+
+    public void Options(IGlyphProvider value)
+    {
+        options = value;
+    }
+
+    private sprᴫ factory;
+
+    private spr᷄ catalog;
+
+    private sprᜲ resolver;
+
+    private sprἌ parser;
+
+    private IGlyphProvider options;
+
+    private sprដ storage;
+
+    public void Storage(sprដ value)
+    {
+        storage = value;
+    }
+
+    public sprដ Storage()
+    {
+        if (storage == null)
+        {
+            storage = new xf();
+        }
+        return storage;
+    }
+}

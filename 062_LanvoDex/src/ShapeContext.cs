@@ -1,0 +1,53 @@
+internal class ShapeContext : IRenderContext, IListProvider
+{
+    private readonly ShapeScaler scaler;
+
+    private readonly ReaderContext context;
+
+    private readonly IPenResolver penResolver;
+
+    private readonly IColorResolver colorResolver;
+
+    public ShapeContext(ReaderContext context, ShapeScaler scaler)
+    {
+        this.context = context;
+        this.scaler = scaler;
+        colorResolver = new ColorResolver(context.get_Outline());
+        penResolver = new PenResolver(scaler.Shape());
+    }
+
+    public IListTransform CreateSpan()
+    {
+        return new LineBreaker();
+    }
+
+    IListTransform IListProvider.List()
+    {
+        return CreateSpan();
+    }
+
+    public ConversionOptions GetSource()
+    {
+        return context.get_Outline();
+    }
+
+    ConversionOptions IRenderContext.List()
+    {
+        return GetSource();
+    }
+
+    public IColorResolver List()
+    {
+        return colorResolver;
+    }
+
+    IColorResolver IRenderContext.CreateSpan()
+    {
+        return List();
+    }
+
+    public IPenResolver CreateLine()
+    {
+        return penResolver;
+    }
+}

@@ -1,0 +1,20 @@
+using LanvoDex.Lists;
+using System.IO;
+using LanvoDex.Actions;
+using LanvoDex.General;
+using LanvoDex.Graphics.Structures;
+using LanvoDex.Graphics.Layer;
+using LanvoDex.Fields.Constraints;
+
+internal abstract class StreamSource
+{
+    public abstract Stream OpenStream();
+    public abstract object Clone();
+    public virtual bool IsAvailable() { return true; }
+
+    public long Length() { return this.length; }
+
+    public void SetLength(long value) { this.length = value; }
+
+    private long length;
+}

@@ -1,0 +1,7 @@
+internal class SubtreeProcessor : PageLayoutElement
+{
+	internal SubtreeProcessor(LayoutContext context)
+		: base(context)
+	{
+	}
+}

@@ -1,0 +1,243 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Text;
+using Spire.License;
+using LanvoDex.Actions;
+using LanvoDex.General.Paper.Word.ToFlowDoucment;
+using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
+using LanvoDex.General.Paper.Word.ToFlowDoucment.Vml;
+using FontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle;
+
+class TextElement {
+	private class LineHeightComparer : IComparer {
+		public int Compare(object A_0, object A_1) {
+			TextElement first = A_0 as TextElement;
+			TextElement second = A_1 as TextElement;
+			float left = 0f;
+			float right = 0f;
+			if (first != null) {
+				left = first.get_Offset();
+			} else {
+				sprẎ element = A_0 as sprẎ;
+				if (element == null) {
+					throw new ArgumentException(PdfNamedAction.DecryptString("", 10));
+				}
+				left = element.ᜆ().X;
+			}
+			if (second != null) {
+				right = second.get_Offset();
+			} else {
+				sprẎ element2 = A_1 as sprẎ;
+				if (element2 == null) {
+					throw new ArgumentException(PdfNamedAction.DecryptString("", 10));
+				}
+				right = element2.ᜆ().X;
+			}
+			if (LayoutGeometry.IsNearlyEqual(left, right)) {
+				return 0;
+			}
+			if (left < right) {
+				return -1;
+			}
+			return 1;
+		}
+	}
+
+	private SizeF size;
+
+	private string text;
+
+	private float offset;
+
+	private SuperscriptStateEnum superscript;
+
+	private float baseline;
+
+	private string fontName;
+
+	private ScaledFont font;
+
+	private FontStyle style;
+
+	private RectangleF area;
+
+	private ArgbColor color;
+
+	private int order;
+
+	public SizeF get_Size() {
+		return size;
+	}
+
+	public void set_Size(SizeF A_0) {
+		size = A_0;
+	}
+
+	internal int get_Order() {
+		return order;
+	}
+
+	internal void set_Order(int A_0) {
+		order = A_0;
+	}
+
+	internal TextElement(sprᬀ A_0, bool A_1, SuperscriptStateEnum A_2) {
+		size = SizeF.Empty;
+		text = A_0.ᜋ();
+		offset = A_0.ᜂ().X;
+		superscript = A_2;
+		if (A_1) {
+			font = A_0.nhm();
+		} else {
+			fontName = A_0.ᜏ();
+			style = A_0.ᜈ();
+			baseline = A_0.ᜍ();
+		}
+		area = A_0.ᜆ();
+		color = A_0.ᜇ();
+		if (A_1) {
+			size = A_0.nhm().MeasureText(A_0.ᜋ());
+			if (size.Width > area.Size.Width) {
+				size = area.Size;
+			}
+		} else {
+			size = area.Size;
+		}
+	}
+
+	internal bool MatchesObject(object A_0) {
+		TextElement textElement = A_0 as TextElement;
+		if (textElement == null) {
+			return false;
+		}
+		return IsSameAs(textElement);
+	}
+
+	internal bool IsSameAs(TextElement A_0) {
+		if (get_Superscript() != A_0.get_Superscript()) {
+			return false;
+		}
+		if (!sprᝓ.ᜀ(get_Font(), A_0.get_Font())) {
+			return false;
+		}
+		if (get_Baseline() != A_0.get_Baseline()) {
+			return false;
+		}
+		if (get_FontName() != A_0.get_FontName()) {
+			return false;
+		}
+		if (get_Style() != A_0.get_Style()) {
+			return false;
+		}
+		return ArgbColor.Equality(color, A_0.color);
+	}
+
+	internal static IComparer CreateComparer() {
+		return new LineHeightComparer();
+	}
+
+	internal string get_Text() {
+		return text;
+	}
+
+	internal void set_Text(string A_0) {
+		text = A_0;
+	}
+
+	internal float get_Offset() {
+		return offset;
+	}
+
+	internal SuperscriptStateEnum get_Superscript() {
+		return superscript;
+	}
+
+	internal float get_Baseline() {
+		return baseline;
+	}
+
+	internal void set_Baseline(float A_0) {
+		baseline = A_0;
+	}
+
+	internal string get_FontName() {
+		return fontName;
+	}
+
+	internal ScaledFont get_Font() {
+		return font;
+	}
+
+	internal FontStyle get_Style() {
+		return style;
+	}
+
+	internal RectangleF get_Area() {
+		return area;
+	}
+
+	internal ArgbColor get_Format() {
+		return color;
+	}
+
+	internal bool IsLayoutEqual(TextElement A_0) {
+		if (!sprᝓ.ᜀ(A_0.get_Font(), get_Font())) {
+			return false;
+		}
+		return sprᝓ.ᜀ(A_0.get_Area(), get_Area(), get_Font());
+	}
+
+	internal string WrapText(float A_0, float A_1, ref float A_2) {
+		StringBuilder stringBuilder = new StringBuilder();
+		float num = get_Offset() - A_0;
+		float num2 = MeasureWidth();
+		if (num / num2 > 0.6f && (A_2 + num) / num2 > 0.6f) {
+			num += A_2;
+			A_2 = 0f;
+		}
+		double num3 = num / num2;
+		int num4 = 0;
+		if (num3 > 0.6000000238418579) {
+			int num5 = (int)Math.Floor(num3);
+			if (A_1 != -1f) {
+				if (num3 - num5 > 0.6000000238418579 && num2 * (num5 + 1) + get_Offset() + get_Size().Width < A_1) {
+					num4 = num5 + 1;
+				} else {
+					num4 = num5;
+				}
+			} else if (num3 - num5 > 0.6000000238418579) {
+				num4 = num5 + 1;
+			} else {
+				num4 = num5;
+			}
+			for (int i = 0; i < num4; i++) {
+				stringBuilder.Append(' ');
+			}
+		}
+		if (num > 0f) {
+			A_2 = A_2 - (num4 * num2 - num);
+		}
+		return stringBuilder.ToString();
+	}
+
+	internal float MeasureWidth() {
+		System.Drawing.FontStyle fontStyle = System.Drawing.FontStyle.Regular;
+		if ((get_Style() & FontStyle.Bold) == FontStyle.Bold) {
+			fontStyle |= System.Drawing.FontStyle.Bold;
+		}
+		if ((get_Style() & FontStyle.Italic) == FontStyle.Italic) {
+			fontStyle |= System.Drawing.FontStyle.Italic;
+		}
+		ScaledFont scaledFont;
+		if (font != null) {
+			scaledFont = font;
+		} else {
+			scaledFont = ((sprᵽ)FontProvider.ᜁ()).CreateFont(get_FontName(), get_Baseline(), fontStyle);
+		}
+		SizeF sizeF = scaledFont.MeasureText(PdfNamedAction.DecryptString("", 14));
+		return sizeF.Width;
+	}
+}

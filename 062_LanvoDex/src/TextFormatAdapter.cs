@@ -1,0 +1,58 @@
+using LanvoDex.General.Paper.Compatibility;
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Text;
+
+internal class TextFormatAdapter : IParagraphFormat {
+    
+    private readonly DmlParagraphProperties properties;
+    
+    public TextFormatAdapter(DmlParagraphProperties properties) {
+        this.properties = properties;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    TextAlignment IParagraphFormat.GetItems() {
+        return ConvertAlignment(properties.Alignment());
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    double IParagraphFormat.GetOwner() {
+        return properties.Indent();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    double IParagraphFormat.Background() {
+        return properties.LeftMargin();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    double IParagraphFormat.Palette() {
+        return properties.RightMargin();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    IMeasureSource IParagraphFormat.LeftBorder() {
+        return properties.LeftBorderLine().ToMeasureSource();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    IMeasureSource IParagraphFormat.RightBorder() {
+        return properties.RightBorderLine().ToMeasureSource();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    IMeasureSource IParagraphFormat.TopBorder() {
+        return properties.TopBorderLine().ToMeasureSource();
+    }
+    private static TextAlignment ConvertAlignment(DmlTextAlignment alignment) {
+        switch (alignment)
+		{
+		case DmlTextAlignment.Left:
+			return TextAlignment.Left;
+		case DmlTextAlignment.Center:
+			return TextAlignment.Center;
+		case DmlTextAlignment.Right:
+			return TextAlignment.Right;
+		case DmlTextAlignment.Justified:
+			return TextAlignment.Justified;
+		case DmlTextAlignment.JustifiedLow:
+		case DmlTextAlignment.Distributed:
+		case DmlTextAlignment.ThaiDistributed:
+			return TextAlignment.Justified;
+		}
+		return TextAlignment.Left;
+    }
+}

@@ -1,0 +1,21 @@
+internal class TextItem
+{
+	private string text;
+
+	public string Text
+	{
+		get
+		{
+			return this.text;
+		}
+		set
+		{
+			this.text = value;
+		}
+	}
+
+	public TextItem(string text)
+	{
+		this.text = text;
+	}
+}

@@ -1,0 +1,35 @@
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes;
+
+internal class UnlabeledChartValue : ChartValue
+{
+    private readonly float value;
+
+    public UnlabeledChartValue(int order, float value) : base(order, DmlChartValueType.None)
+    {
+        this.value = value;
+    }
+
+    internal override string Text
+    {
+        get
+        {
+            return "";
+        }
+    }
+
+    internal override float Value
+    {
+        get
+        {
+            return value;
+        }
+    }
+
+    internal override bool HasValue
+    {
+        get
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Single-field wrapper.
+/// </summary>
+internal struct ValueBox
+{
+	public TransformMatrix4 Value;
+}

@@ -1,0 +1,19 @@
+internal abstract class ValueOperand : BinaryRecord
+{
+    protected ValueOperand()
+    {
+    }
+
+    protected override void Read(System.IO.BinaryReader reader)
+    {
+        this.SetValue(BinaryHelper.ReadUInt16(reader));
+    }
+
+    protected override void Write(System.IO.BinaryWriter writer)
+    {
+        BinaryHelper.WriteUInt16(writer, this.GetValue());
+    }
+
+    protected abstract int GetValue();
+    protected abstract void SetValue(int value);
+}

@@ -1,0 +1,25 @@
+/// <summary>
+/// Every step is an empty hook, so subclasses override only what they need.
+/// </summary>
+internal class Visitor
+{
+    public virtual void Visit(VisitItem actionInfo)
+    {
+    }
+
+    public virtual void Process(VisitItem actionInfo)
+    {
+    }
+
+    public virtual void Process(VisitNode actionInfo)
+    {
+    }
+
+    public virtual void Visit(VisitNode actionInfo)
+    {
+    }
+
+    public virtual void Visit(RotatedNode actionInfo)
+    {
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+
+internal class WidthTable
+{
+	internal WidthTable(BigEndianReader2 reader, int entryCount, int totalCount)
+	{
+		if (entryCount < 0)
+		{
+			throw new ArgumentOutOfRangeException("entryCount");
+		}
+		this.entries = new GlyphInfo[entryCount];
+		for (int i = 0; i < this.entries.Length; i++)
+		{
+			this.entries[i] = new GlyphInfo(reader);
+		}
+		this.offsets = new short[Math.Max(totalCount - entryCount, 0)];
+		for (int i = 0; i < this.offsets.Length; i++)
+		{
+			this.offsets[i] = reader.ReadInt16();
+		}
+	}
+
+	internal GlyphInfo GetEntry(int index)
+	{
+		if (index < 0 || index >= this.entries.Length + this.offsets.Length || this.entries.Length == 0)
+		{
+			throw new ArgumentOutOfRangeException("index");
+		}
+		if (index >= this.entries.Length)
+		{
+			GlyphInfo last = this.entries[this.entries.Length - 1];
+			short num = this.offsets[index - this.entries.Length];
+			return new GlyphInfo(last.mpf, num);
+		}
+		return this.entries[index];
+	}
+
+	internal GlyphInfo[] entries;
+
+	internal short[] offsets;
+}

@@ -1,0 +1,12 @@
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+
+internal class WordSpanLayout : sprṔ
+{
+  public override BasicLayoutSpanType SpanType
+  {
+    get
+    {
+      return BasicLayoutSpanType.Word;
+    }
+  }
+}

@@ -1,0 +1,1 @@
+using System;using System.Collections.Generic;using System.Collections;using System.Drawing;using System.Text;using System.Windows.Forms;using System.ComponentModel ;internal interface IPageView{void LoadPage(LanvoDex.PdfPageBase page);void SetZoom(float zoom);}

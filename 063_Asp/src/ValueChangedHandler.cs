@@ -1,0 +1,1 @@
+using System.Collections.ObjectModel;using LanvoDex;using Spire.PdfViewer.Win32Utilities;using LanvoDex.Annotations;using LanvoDex.Widget;using System;using System.Text;using System.Collections;using System.ComponentModel;using System.Diagnostics;using System.Diagnostics.CodeAnalysis;using System.Drawing;internal delegate void ValueChangedHandler(object sender,EventArgs e);

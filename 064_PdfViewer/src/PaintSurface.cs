@@ -1,0 +1,71 @@
+using System;
+using System.Windows.Forms;
+
+internal class PaintSurface
+{
+    private int scrollpos, scrollMaximum;
+    private PaintEventHandler paintHandler;
+
+    /// <summary>
+    /// Lock-free add: retries the compare-exchange until no other thread replaced the delegate
+    /// between read and write.
+    /// </summary>
+    public void AddPaint(PaintEventHandler value)
+    {
+        PaintEventHandler handler;
+        PaintEventHandler prev;
+        handler = paintHandler;
+        do
+        {
+            prev = handler;
+            handler = System.Threading.Interlocked.CompareExchange<PaintEventHandler>(ref paintHandler, (PaintEventHandler)System.Delegate.Combine(prev, value), prev);
+        } while (handler != prev);
+    }
+
+    /// <summary>
+    /// Same retry loop as AddPaint; removing a handler that is not present leaves the list
+    /// unchanged.
+    /// </summary>
+    public void RemovePaint(PaintEventHandler value)
+    {
+        PaintEventHandler handler;
+        PaintEventHandler prev;
+        handler = paintHandler;
+        do
+        {
+            prev = handler;
+            handler = System.Threading.Interlocked.CompareExchange<PaintEventHandler>(ref paintHandler, (PaintEventHandler)System.Delegate.Remove(prev, value), prev);
+        } while (handler != prev);
+    }
+
+    public int GetOffsetX()
+    {
+        return scrollpos;
+    }
+
+    public void SetOffsetX(int value)
+    {
+        scrollpos = value;
+    }
+
+    /// <summary>
+    /// Returns the field set by SetOffsetY; the two offsets are independent.
+    /// </summary>
+    public int GetOffsetY()
+    {
+        return scrollMaximum;
+    }
+
+    public void SetOffsetY(int value)
+    {
+        scrollMaximum = value;
+    }
+
+    public void RaisePaint(PaintEventArgs pe)
+    {
+        // The field is read twice, so a concurrent RemovePaint between check and call can leave it
+        // null.
+        if (paintHandler != null)
+            paintHandler.Invoke(this, pe);
+    }
+}

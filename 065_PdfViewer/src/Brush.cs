@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no members, so it carries no colour or fill data by itself.
+/// </summary>
+internal class Brush
+{
+}

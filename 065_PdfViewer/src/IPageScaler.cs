@@ -1,0 +1,14 @@
+using LanvoDex;
+
+/// <summary>
+/// Scales pages for display
+/// </summary>
+internal interface IPageScaler
+{
+    void FitToPage(PdfPageBase page);
+
+    /// <summary>
+    /// Takes a float, whereas BrilaLioDocumentViewer.ZoomTo takes an int percentage.
+    /// </summary>
+    void SetZoom(float zoom);
+}

@@ -1,0 +1,8 @@
+namespace Spire.PdfViewer.Decode.Tiff.Classic
+{
+    internal enum YCbCrPosition
+    {
+        CENTERED = 1,
+        COSITED = 2,
+    }
+}

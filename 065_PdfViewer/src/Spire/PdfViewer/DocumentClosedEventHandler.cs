@@ -1,0 +1,9 @@
+using System;
+
+namespace Spire.PdfViewer
+{
+    /// <summary>
+    /// Represents the method that will handle the event raised when a document is closed.
+    /// </summary>
+    public delegate void DocumentClosedEventHandler(object sender, EventArgs args);
+}

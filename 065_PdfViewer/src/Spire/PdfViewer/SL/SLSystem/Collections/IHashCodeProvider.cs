@@ -1,0 +1,7 @@
+namespace Spire.PdfViewer.SL.SLSystem.Collections
+{
+    public interface IHashCodeProvider
+    {
+        int GetHashCode(object obj);
+    }
+}
