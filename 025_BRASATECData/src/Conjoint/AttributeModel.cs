@@ -664,6 +664,7 @@ namespace BRASATEC.Data.Conjoint
 
 			switch (attcoding)
 			{
+				case AttributeCodingMethod.Qualitative:
 				case AttributeCodingMethod.PartWorth:
 				case AttributeCodingMethod.Piecewise:
 					// Example: a Part Worth attribute with 4 levels codes 3 parameters, or 4 when
@@ -796,7 +797,7 @@ namespace BRASATEC.Data.Conjoint
 								// the loop stops there.
 								if (string.IsNullOrEmpty(att[j].Label))
 								{
-									eq.Add("Error: '{0}' [Part Worth], level {0} has a blank level label.", att.Label);
+									eq.Add("Error: '{0}' [Part Worth], level {1} has a blank level label.", att.Label, j + 1);
 									break;
 								}
 							}

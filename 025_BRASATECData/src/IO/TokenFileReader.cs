@@ -137,7 +137,7 @@ namespace BRASATEC.Data.IO
 			// End of file is marked with NaN.
 			if (token == null) return double.NaN;
 			if (!token.IsNumber(locale, false)) throw new Exception(string.Format("The {3} ({0}) on line {1}, position {2} is not valid.", token, reader.Line, reader.Token, strErrorField));
-			return Convert.ToDouble(token);
+			return Convert.ToDouble(token, locale);
 		}
 	}
 }
