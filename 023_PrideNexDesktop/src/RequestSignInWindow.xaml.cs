@@ -127,6 +127,34 @@ namespace PrideNex.Desktop
 
         }
 
+        /// <summary>
+        /// The server ends the old session and answers the sign-in by sending the browser to the
+        /// callback URI: the first starts the sign-in, the second hands the answer on and closes.
+        /// </summary>
+        private void WebView_Navigating(object sender, NavigatingCancelEventArgs e)
+        {
+            if (e.Uri == null || !e.Uri.AbsoluteUri.StartsWith(callbackUri.AbsoluteUri, StringComparison.OrdinalIgnoreCase))
+                return;
+            e.Cancel = true;
+            if (isSignOutRequest)
+            {
+                isSignOutRequest = false;
+                webView.Navigate(startUri);
+                return;
+            }
+            onAuthorizeResponseDoneTask = onAuthorizeResponseDone?.Invoke(new AuthorizeResponse(e.Uri.AbsoluteUri));
+            Close();
+        }
+
+        private void WebView_LoadCompleted(object sender, NavigationEventArgs e)
+        {
+            if (webView.Document is HTMLDocumentEvents2_Event document)
+            {
+                document.oncontextmenu -= Document_oncontextmenu;
+                document.oncontextmenu += Document_oncontextmenu;
+            }
+        }
+
         private void Dispose()
         {
             try

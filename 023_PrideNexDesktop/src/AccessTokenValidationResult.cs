@@ -1,0 +1,9 @@
+namespace PrideNex.Desktop
+{
+    public enum AccessTokenValidationResult
+    {
+        Valid,
+        Refreshed,
+        Invalid
+    }
+}

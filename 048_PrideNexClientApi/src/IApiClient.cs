@@ -1,0 +1,9 @@
+using System;
+
+namespace PrideNex.ClientApi
+{
+    public interface IApiClient
+    {
+        TimeSpan Timeout { get; set; }
+    }
+}
