@@ -26,6 +26,15 @@ namespace Debbuger
 			return base.IsInputKey(keyData);
 		}
 
+		/// <summary>
+		/// The position of the bound list, -1 while it has no rows, as the callers expect. Mono's
+		/// DataGrid reports row 0 for an empty list.
+		/// </summary>
+		internal new int CurrentRowIndex
+		{
+			get { return ListManager == null ? -1 : ListManager.Position; }
+		}
+
 		internal void setclickable(bool clickable)
 		{
 			this.clickable = clickable;

@@ -79,7 +79,7 @@ namespace Debbuger
             string Answer = "Пусто";
             // SendGetData takes the prepared request by ref and leaves the result in the same
             // variable. On failure that text is shown to the user as is.
-            Answer = HttpClient.PrepareRequest(HttpClient.Sotrudnik, "GetOperations", "empty");
+            Answer = HttpClient.PrepareRequest(HttpClient.Sotrudnik, "GetOperations", "empty", "", null);
             if (HttpClient.SendGetData(ref Answer))
             {
                 string[] OperationItems = JsonConvert.DeserializeObject<string[]>(Answer);
@@ -138,7 +138,7 @@ namespace Debbuger
             // Cleared first so that widgets from an earlier operation do not mix with the new
             // layout.
             TableWithCodes.Clear();
-            Answer = HttpClient.PrepareRequest(HttpClient.Sotrudnik, "GetForm", CurrentForm);
+            Answer = HttpClient.PrepareRequest(HttpClient.Sotrudnik, "GetForm", CurrentForm, "", null);
 
             if (HttpClient.SendGetData(ref Answer))
             {

@@ -21,8 +21,7 @@ namespace Mellator.Mail
 
             var msg = new ExtendedMailMessage();
 
-            // A null From fails here with a null reference before this check can run.
-            if (string.IsNullOrWhiteSpace(From.Address))
+            if (From == null || string.IsNullOrWhiteSpace(From.Address))
                 throw new Exception("The 'From' address must be set when sending an email via SMTP.");
 
             msg.From = From;
@@ -62,10 +61,10 @@ namespace Mellator.Mail
 
             foreach (MailAttachment attachment in Attachments.Values)
             {
-                // Every attachment goes as application/unknown, not inline, under the file's own
-                // name.
+                // Every attachment goes as application/unknown, not inline, under its chosen name.
                 var att = new System.Net.Mail.Attachment(attachment.File.FullName, new System.Net.Mime.ContentType("application/unknown"));
-                att.ContentDisposition.FileName = attachment.File.Name;
+                att.ContentDisposition.FileName = attachment.Name;
+                att.Name = attachment.Name;
                 att.ContentDisposition.Inline = false;
                 
                 msg.Attachments.Add(att);

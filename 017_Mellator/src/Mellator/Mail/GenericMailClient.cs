@@ -8,7 +8,7 @@ namespace Mellator.Mail
     /// This is a handler to data that will be provided for the email file.
     /// </summary>
 
-    class GenericMailClient
+    public class GenericMailClient
     {
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Mellator.Mail
         public int Port { get; set; } = 25;
 
         /// <summary>
-        /// Send uses only RetryIntervals for retrying.
+        /// The SMTPRETRY text; MailProcessor turns it into RetryIntervals, which Send uses.
         /// </summary>
         public string Retry { get; set; }
         private double[] _RetryIntervals;

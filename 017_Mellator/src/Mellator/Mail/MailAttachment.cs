@@ -5,7 +5,7 @@ namespace Mellator.Mail
     /// <summary>
     /// One file to attach, with the name it is shown under.
     /// </summary>
-    class MailAttachment
+    public class MailAttachment
     {
 
         private FileInfo _File;

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace Mellator.Mail
 {
-    class MailAttachments : Dictionary<string, MailAttachment>
+    public class MailAttachments : Dictionary<string, MailAttachment>
     {
         public static string GetKey(MailAttachment attachment) { return attachment.File.FullName; }
 

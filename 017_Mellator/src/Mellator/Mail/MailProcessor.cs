@@ -118,7 +118,7 @@ namespace Mellator.Mail {
     /// leaves the caller to choose a default.
     /// </summary>
     static bool IsBoolean(string s, out bool value) {
-      switch (s.ToLower()) {
+      switch (s?.ToLower()) {
         case "1":
         case "yes":
         case "true":
@@ -656,9 +656,9 @@ namespace Mellator.Mail {
     /// </summary>
     public static void ProcessCommandLine(string[] args, DirectoryInfo currentDirectoryInfo, ShowProgressDelegate showProgress, ShowResultDelegate showResult, bool showProgressDefault, bool showResultDefault) {
       // Drops a leading argument that names this executable, so args work whether or not the
-      // program name is included.
+      // program name is included. A host with no entry assembly, such as a COM client, drops none.
       if (args.Length != 0) {
-        var fullPath = Assembly.GetEntryAssembly().Location.ToUpper();
+        var fullPath = Assembly.GetEntryAssembly()?.Location.ToUpper();
         var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(args[0].ToUpper());
         var expected = Path.GetFileNameWithoutExtension(fullPath);
         if (fileNameWithoutExtension == expected) {
@@ -693,11 +693,11 @@ namespace Mellator.Mail {
 
         MailClientType clientType;
         if (!Enum.TryParse(jv.ClientType, true, out clientType)) {
-          clientType = MailClientType.Unknown;
+          clientType = MailClientType.Auto;
         }
 
         // An empty or unrecognised CLIENTTYPE falls back to detection.
-        if (clientType == MailClientType.Unknown) {
+        if (clientType == MailClientType.Auto) {
           clientType = MailHelper.DetectClientType();
         }
 
@@ -707,15 +707,15 @@ namespace Mellator.Mail {
             mail = new OutlookMail();
             break;
 
-          case MailClientType.Mapi:
+          case MailClientType.MAPI:
             mail = new MapiMail();
             break;
 
-          case MailClientType.Smtp:
+          case MailClientType.SMTP:
             mail = new SmtpMail();
             break;
 
-          case MailClientType.Mailto:
+          case MailClientType.MailTo:
             mail = new MailtoMail();
             break;
 
@@ -744,6 +744,10 @@ namespace Mellator.Mail {
 
         foreach (var attachment in jv.Attachments) {
           mail.Attachments.Add(attachment.FileName);
+          MailAttachment added;
+          if (mail.Attachments.TryGetValue(attachment.FileName, out added)) {
+            added.Name = attachment.Name;
+          }
         }
 
         mail.Subject = BuildBody(jv.Subject);
@@ -754,15 +758,17 @@ namespace Mellator.Mail {
         mail.Hidden = jv.Hidden;
         mail.EmbedFiles = jv.EmbedFiles;
         mail.Modal = jv.Modal;
+        mail.SetPriority(jv.Priority);
 
         // SMTP settings are copied only for the SMTP client and are ignored for the others.
-        if (clientType == MailClientType.Smtp) {
+        if (clientType == MailClientType.SMTP) {
           mail.Server = jv.SmtpServer;
           mail.Port = jv.SmtpPort;
           mail.User = jv.SmtpUser;
           mail.Password = jv.SmtpPassword;
           mail.UseSsl = jv.SmtpSSL;
           mail.Retry = jv.SmtpRetry;
+          mail.RetryIntervals = (jv.SmtpRetry ?? "").Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(r => double.Parse(r, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
         }
 
         if (jv.ShowProgress) {
@@ -770,6 +776,13 @@ namespace Mellator.Mail {
         }
 
         mail.Send();
+
+        // Files marked for cleanup are deleted once the mail is sent.
+        foreach (var file in jv.Attachments.Where(a => a.Cleanup).Select(a => a.FileName)
+          .Concat(jv.TextBody.Concat(jv.HtmlBody).Concat(jv.Subject).Where(b => b.Cleanup && b.Type == JobValues.BodyType.File).Select(b => b.Value))
+          .Concat(jv.ParameterFile.Where(p => p.Cleanup).Select(p => p.FileName))) {
+          File.Delete(file);
+        }
 
         if (jv.ShowResult) {
           // Unlike showProgress, this delegate is invoked without a null check.
