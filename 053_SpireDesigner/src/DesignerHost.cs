@@ -56,6 +56,15 @@ namespace Spire.Designer
 			return hostControl;
 		}
 
+		// While designing, the designed form is the root component that mirrors the host control.
+		internal ContainerControl DesignedForm => rootComponent != null ? rootComponent : hostControl;
+
+		internal int UndoCount => GetUndoCount();
+
+		internal IComponent GetRootComponent() => rootComponent;
+
+		internal IContainer GetContainer() => this;
+
 		internal void SetHostControl(ContainerControl control)
 		{
 			if (this.hostControl != null) {
@@ -425,7 +434,7 @@ namespace Spire.Designer
 			serviceContainer.AddService(typeof(IUIService), this);
 			serviceContainer.AddService(typeof(IDesignerSerializationManager), new DesignerSerializationManager(this));
 			serviceContainer.AddService(typeof(IDesignerSerializationService), new DesignerSerializationService(this));
-			serviceContainer.AddService(typeof(IEventBindingService), new EventBindingService(this));
+			serviceContainer.AddService(typeof(IEventBindingService), new FormEventBindingService(this));
 
 			/**
 			 * Add built-in extenders 
@@ -1110,7 +1119,7 @@ namespace Spire.Designer
 				rootComponent.Name = Module.DecryptString("", 19);
 				Add(rootComponent, rootComponent.Name);
 				IRootDesigner rootDesigner = (IRootDesigner)GetDesigner(rootComponent);
-				rootView = (Control)rootDesigner.GetView(ViewTechnology.WindowsForms);
+				rootView = (Control)rootDesigner.GetView(ViewTechnology.Default);
 				rootView.Dock = DockStyle.Fill;
 				rootComponent.Location = new Point(0, 0);
 				rootComponent.Size = hostControl.ClientSize;
@@ -1166,7 +1175,7 @@ namespace Spire.Designer
 			rootComponent.Name = Module.DecryptString("", 8);
 			Add(rootComponent, rootComponent.Name);
 			IRootDesigner rootDesigner = (IRootDesigner)GetDesigner(rootComponent);
-			rootView = (Control)rootDesigner.GetView(ViewTechnology.WindowsForms);
+			rootView = (Control)rootDesigner.GetView(ViewTechnology.Default);
 			rootView.Dock = DockStyle.Fill;
 			rootComponent.Location = new Point(0, 0);
 			rootComponent.Size = hostControl.ClientSize;

@@ -42,7 +42,7 @@ namespace Spire.Designer
         ComponentRenameEventHandler componentRename;
         EventHandler selectionChanged;
         EventHandler selectionChanging;
-        internal DesignerMessageHandle messageHandle=new DesignerMessageHandle();
+        internal DesignerMessageHandle messageHandle;
         bool isQuiteMode=false;
         bool isDirty=false;
         PropertyGrid propertyGrid;
@@ -53,6 +53,13 @@ namespace Spire.Designer
         System.ComponentModel.License license;
         bool allowEdit;
         #endregion
+
+        public FormDesigner()
+        {
+            core=new DesignerHost();
+            core.SetFormDesigner(this);
+            verified=new ArrayList();
+        }
 
         #region Designer Property
         [Browsable(false)]

@@ -325,7 +325,7 @@ namespace Spire.Designer
             _tooltip = new ToolTip();
             _tooltip.InitialDelay = 50;
             _tooltip.ShowAlways = true;
-            _keyboardController.SetTargetControl((Control)((IRootDesigner)this).GetView(ViewTechnology.WindowsForms));
+            _keyboardController.SetTargetControl((Control)((IRootDesigner)this).GetView(ViewTechnology.Default));
             _mouseMonitor.Attach();
             _keyboardController.AddKeyDown(new KeyEventHandler(DesignerControl_KeyDown));
             _mouseMonitor.AddMouseMove(new MouseComponentEventHandler(RaiseClick));

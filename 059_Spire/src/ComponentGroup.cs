@@ -142,7 +142,7 @@ internal class ComponentGroup : ValbemexComponent
 		}
 
 		// Set reference ID.
-		this.kk = movie.kg.b();
+		this.kk = movie.movie.NextCharacterId();
 
 		// Push a sprite.
 		ContainerRecord sprite;
@@ -184,7 +184,7 @@ internal class ComponentGroup : ValbemexComponent
 			sprite.IsSupportedChild(@object);
 		}
 
-		movie.a(sprite);
+		movie.placeObject(sprite);
 	}
 
 	#endregion

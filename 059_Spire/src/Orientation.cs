@@ -4,6 +4,7 @@
 internal enum Orientation : uint
 {
     Horizontal,
+    Default = Horizontal,
     Vertical,
     Diagonal
 }

@@ -47,8 +47,8 @@ internal class ShapeRecord
     styles.WriteBytes(this.Outline.ToArray());
     // The bit widths come from the style counts and must be set before StartPoint is serialized in
     // either copy.
-    this.StartPoint.FillBits = BitWriter.GetBitWidth(this.Fill.Count(), 0u);
-    this.StartPoint.LineBits = BitWriter.GetBitWidth(this.Outline.Count(), 0u);
+    this.StartPoint.FillBits = BitWriter.GetBitWidth(this.Fill.Count, 0u);
+    this.StartPoint.LineBits = BitWriter.GetBitWidth(this.Outline.Count, 0u);
     styles.WriteBytes(this.StartPoint.Serialize());
     writer.WriteUInt32((uint) styles.Buffer.Count);
     writer.WriteBytes(this.Fill.ToArray());

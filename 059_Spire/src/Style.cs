@@ -4,6 +4,7 @@
 internal enum Style : uint
 {
     Plain,
+    Standard = Plain,
     Bold,
     Italic,
     BoldItalic

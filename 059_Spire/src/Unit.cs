@@ -4,5 +4,6 @@
 internal enum Unit : uint
 {
     Pixel,
+    Default = Pixel,
     Twip
 }

@@ -149,27 +149,27 @@ namespace Spire
 			{
 				return;
 			}
-			BitStreamWriter Stream = new BitStreamWriter();
+			BitWriter Stream = new BitWriter();
 
 			IEnumerator myEnumerator = FlashFrameArray.GetEnumerator();
 			myEnumerator.Reset();
 			// The enumerator is positioned on the first frame, which receives the background and
 			// protection tags ahead of its own content.
 			myEnumerator.MoveNext();
-			BackgroundColorTag background = new BackgroundColorTag(BackgroundColor);
-			((FlashFrame)myEnumerator.Current).GetCode(background);
+			ColorRecord background = new ColorRecord(BackgroundColor);
+			((FlashFrame)myEnumerator.Current).placeObject(background);
 			if (Uncopyable)
 			{
-				EndTag Protection = new EndTag();
-				((FlashFrame)myEnumerator.Current).GetCode(Protection);
+				EndRecord Protection = new EndRecord();
+				((FlashFrame)myEnumerator.Current).placeObject(Protection);
 			}
 
-			BitStreamWriter TempStream = new BitStreamWriter();
+			BitWriter TempStream = new BitWriter();
 			// Rewind so that every frame, including the first, is encoded in order.
 			myEnumerator.Reset();
 			while (myEnumerator.MoveNext())
 			{
-				TempStream.WriteBytes(((FlashFrame)myEnumerator.Current).Encode());
+				TempStream.WriteBytes(((FlashFrame)myEnumerator.Current).build());
 			}
 	
 			Stream.WriteByte((UInt32)'F');
@@ -183,14 +183,14 @@ namespace Spire
 			// below 32767.
 			Stream.WriteBits(15,5);  //Nbits
 			Stream.WriteBits(0,15);  //X
-			Stream.WriteBits((UInt32)BitStreamWriter.ToTwipsInt(width),15);
+			Stream.WriteBits((UInt32)BitWriter.ToTwipsInt(width),15);
 			Stream.WriteBits(0,15);  //Y
-			Stream.WriteBits((UInt32)BitStreamWriter.ToTwipsInt(height),15);
+			Stream.WriteBits((UInt32)BitWriter.ToTwipsInt(height),15);
 			// The rectangle takes 5 + 4 × 15 = 65 bits. Flush pads it to a byte boundary (9 bytes)
 			// before the byte-aligned fields that follow.
 			Stream.Flush();
 			// Frame rate is written as 8.8 fixed point, for example 25 becomes 25 × 256 = 6400.
-			Stream.WriteUInt16((UInt32)BitStreamWriter.ToFixed8(frameRate));
+			Stream.WriteUInt16((UInt32)BitWriter.ToFixed8(frameRate));
 			Stream.WriteUInt16((UInt32)FlashFrameArray.Count);
 
 			Stream.WriteBytes(TempStream.Buffer.ToArray());
@@ -214,25 +214,25 @@ namespace Spire
 			if (FlashFrameArray.Count == 0)
 				return;
 
-			BitStreamWriter Stream = new BitStreamWriter();
+			BitWriter Stream = new BitWriter();
 
 			//Process the SetBackgroundColor;
 			IEnumerator myEnumerator = FlashFrameArray.GetEnumerator();
 			myEnumerator.Reset();
 			myEnumerator.MoveNext();
-			BackgroundColorTag background = new BackgroundColorTag(BackgroundColor);
-			((FlashFrame)myEnumerator.Current).GetCode(background);
+			ColorRecord background = new ColorRecord(BackgroundColor);
+			((FlashFrame)myEnumerator.Current).placeObject(background);
 			if (Uncopyable)
 			{
-				EndTag Protection = new EndTag();
-				((FlashFrame)myEnumerator.Current).GetCode(Protection);
+				EndRecord Protection = new EndRecord();
+				((FlashFrame)myEnumerator.Current).placeObject(Protection);
 			}
 
-			BitStreamWriter TempStream = new BitStreamWriter();
+			BitWriter TempStream = new BitWriter();
 			myEnumerator.Reset();
 			while (myEnumerator.MoveNext())
 			{
-				TempStream.WriteBytes(((FlashFrame)myEnumerator.Current).Encode());
+				TempStream.WriteBytes(((FlashFrame)myEnumerator.Current).build());
 			}
 
 			Stream.WriteByte((UInt32)'F');
@@ -242,11 +242,11 @@ namespace Spire
 			Stream.WriteUInt32((UInt32)(23+TempStream.Buffer.Count));
 			Stream.WriteBits(15,5);  //Nbits
 			Stream.WriteBits(0,15);  //X
-			Stream.WriteBits((UInt32)BitStreamWriter.ToTwipsInt(width),15);
+			Stream.WriteBits((UInt32)BitWriter.ToTwipsInt(width),15);
 			Stream.WriteBits(0,15);  //Y
-			Stream.WriteBits((UInt32)BitStreamWriter.ToTwipsInt(height),15);
+			Stream.WriteBits((UInt32)BitWriter.ToTwipsInt(height),15);
 			Stream.Flush();
-			Stream.WriteUInt16((UInt32)BitStreamWriter.ToFixed8(frameRate));
+			Stream.WriteUInt16((UInt32)BitWriter.ToFixed8(frameRate));
 			Stream.WriteUInt16((UInt32)FlashFrameArray.Count);
 
 			Stream.WriteBytes(TempStream.Buffer.ToArray());

@@ -154,16 +154,16 @@ namespace Spire
             // 为注册文本分配ID
             if (kk == 0)
             {
-                kk = frame.kg.b();
+                kk = frame.movie.NextCharacterId();
                 // 位图文本
                 if (this.IsBitmap)
                 {
-                    tmpPicID = frame.kg.b();
+                    tmpPicID = frame.movie.NextCharacterId();
                     // 添加位图
                     if (Rasterize(ref pic, tmpPicID))
                     {
                         // 添加到数据帧
-                        frame.a(pic);
+                        frame.placeObject(pic);
                         // 添加图形定义
                         ChannelState cxf = new ChannelState();
                         // The fill is added after the bitmap it refers to, so its id is already
@@ -173,7 +173,7 @@ namespace Spire
                         cxf.Low = 20.0;
                         cxf.Mid = 20.0;
                         var bzs = new LineRecord(kk);
-                        bzs.SetBounds(0.0, frame.kg.Width, 0.0, frame.kg.Height);
+                        bzs.SetBounds(0.0, frame.movie.Width, 0.0, frame.movie.Height);
                         bzs.Fill.a(tmpPicID, cxf, FillMode.Solid);
                         // The outline starts at the origin and traces a closed rectangle of the
                         // measured size, down, right, up, then left.
@@ -183,13 +183,13 @@ namespace Spire
                         bzs.Endpoints.a(MeasuredWidth, 0.0);
                         bzs.Endpoints.a(0.0, -MeasuredHeight);
                         bzs.Endpoints.a(-MeasuredWidth, 0.0);
-                        frame.a(bzs);
+                        frame.placeObject(bzs);
                     }
                 }
                 // 动态文本
                 else
                 {
-                    ushort typefaceId = frame.kg.b();
+                    ushort typefaceId = frame.movie.NextCharacterId();
                     TextRecord typefaceCase = new TextRecord(typefaceId, FontFace.Name);
                     typefaceCase.IsLocked = FontFace.Bold;
                     typefaceCase.IsVisible = FontFace.Italic;
@@ -200,16 +200,16 @@ namespace Spire
 
                     // Font height is given in pixels at 96 dpi and converted to points, e.g. 16 px
                     // becomes 12 pt.
-                    tmp.p = (FontFace.Height * 72.0 / 96.0);
-                    tmp.Margin.hy = 0.0;
-                    tmp.Margin.ia = 0.0;
-                    tmp.Margin.hz = MeasuredWidth;
+                    tmp.FontHeight = (FontFace.Height * 72.0 / 96.0);
+                    tmp.Margin.XMin = 0.0;
+                    tmp.Margin.YMin = 0.0;
+                    tmp.Margin.XMax = MeasuredWidth;
                     // Two extra units of height are added so the field is taller than the measured
                     // text.
-                    tmp.Margin.d = MeasuredHeight + 2.0;
+                    tmp.Margin.YMax = MeasuredHeight + 2.0;
 
-                    frame.a(typefaceCase);
-                    frame.a(tmp);
+                    frame.placeObject(typefaceCase);
+                    frame.placeObject(tmp);
                 }
             }
         }
