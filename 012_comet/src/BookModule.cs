@@ -12,7 +12,6 @@ namespace comet {
     using System.Windows.Markup;
     using System.Windows.Media.Animation;
     using comet.Msgbox;
-    using CCSDKHelp;
     using System.Windows.Forms;
     
     

@@ -294,6 +294,15 @@ namespace comet
         [DllImport("CameraPro.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int MergeImages(byte[] desPath, int direction, int sp);
 
+        /// <summary>
+        /// Joins the front and back card images, queued before with AddMergeImagePath, into
+        /// desPath, with the spacing the card combine uses.
+        /// </summary>
+        public static int fun_IdentifyAppendImageEx(byte[] aPath, byte[] bPath, string desPath, int direction)
+        {
+            return MergeImages(System.Text.Encoding.Default.GetBytes(desPath), direction, 20);
+        }
+
         //二维码条形码
         [DllImport("CameraPro.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void SetRecogBarQrCode(int camid, int type);

@@ -3,9 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using RisCaptureLib;
-using RisCaptureLib.Model;
-using RisCaptureLib.Utility;
-using RisCaptureLib.Excute;
 
 namespace comet
 {

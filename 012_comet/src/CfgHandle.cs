@@ -18,8 +18,6 @@ using System.Text.RegularExpressions;
 
 
 using comet.Object;
-using comet.ModModule;
-using comet.Dialog;
 
 namespace comet
 {
@@ -103,6 +101,16 @@ namespace comet
         /// click dispatch in SetControlValueInit shows.
         /// </summary>
         public static int iModuleType = 1;
+
+        /// <summary>Values of iModuleType, as the tool bar names them.</summary>
+        public enum ModuleType
+        {
+            ModulePhoto = comet.Enums.ModuleType.Shoot,
+            ModuleDoc = comet.Enums.ModuleType.Document,
+            ModuleBook = comet.Enums.ModuleType.Book,
+            ModuleCert = comet.Enums.ModuleType.Cert,
+            ModuleBarQr = comet.Enums.ModuleType.Barcode
+        }
 
         public static string EncodType = "";
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using RISCAPTURELIB;
 using comet.Msgbox;
 using System.Collections;
 using System.Drawing.Imaging;

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using comet.Msgbox;
-using CometCodecApi;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.IO;
 using System.Windows.Threading;
 using System.Media;
-using IwImgMgrDll;
-using AcquireUtils;
 
 namespace comet
 {

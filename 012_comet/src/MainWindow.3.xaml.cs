@@ -20,7 +20,6 @@ using System.Windows.Documents;
 using Microsoft.Win32;
 using System.Windows.Markup;
 using System.Diagnostics.Eventing.Reader;
-using Channels = LanvoDex.Exporting.XPS.Schema.Channels;
 using Color = System.Windows.Media.Color;
 using ColorConverter = System.Windows.Media.ColorConverter;
 using SolidColorBrush = System.Windows.Media.SolidColorBrush;

@@ -11,7 +11,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using Microsoft.Win32;
 using System.Windows.Interop;
-using comet.Function;
 using LanvoDex;
 using LanvoDex.Graphics;
 using LanvoDex.General;
@@ -97,7 +96,7 @@ namespace comet
                 int curpos = 0;
                 int destpos = 0;
 
-                Object obj = ((ListBoxItem)PhotoList.ContainerFromElement((Button)sender)).Content;
+                object obj = ((ListBoxItem)PhotoList.ContainerFromElement((Button)sender)).Content;
                 PreviewItem pitem = (PreviewItem)obj;
                 String fname = pitem.FilePath;
                 // Items are matched by FilePath, so two items with the same path resolve to the
@@ -146,7 +145,7 @@ namespace comet
             {
                 int curpos = 0;
                 int destpos = 0;
-                Object obj = ((ListBoxItem)PhotoList.ContainerFromElement((Button)sender)).Content;
+                object obj = ((ListBoxItem)PhotoList.ContainerFromElement((Button)sender)).Content;
                 PreviewItem pitem = (PreviewItem)obj;
                 String fname = pitem.FilePath;
                 for (int i = 0; i < PhotoList.Items.Count; i++)
@@ -214,7 +213,7 @@ namespace comet
             if (spm < 600)
                 return;
 
-            Object obj = ((ListBoxItem)PhotoList.ContainerFromElement((Button)sender)).Content;
+            object obj = ((ListBoxItem)PhotoList.ContainerFromElement((Button)sender)).Content;
             PreviewItem pitem = (PreviewItem)obj;
             String fname = pitem.FilePath;
             int curpos = 0;
@@ -262,7 +261,7 @@ namespace comet
             if (spm < 600)
                 return;
 
-            Object obj = ((ListBoxItem)PhotoList.ContainerFromElement((Button)sender)).Content;
+            object obj = ((ListBoxItem)PhotoList.ContainerFromElement((Button)sender)).Content;
             PreviewItem pitem = (PreviewItem)obj;
             String fname = pitem.FilePath;
             int curpos = 0;
@@ -294,7 +293,7 @@ namespace comet
         {
             try
             {
-                Object obj = ((ListBoxItem)PhotoList.ContainerFromElement((Button)sender)).Content;
+                object obj = ((ListBoxItem)PhotoList.ContainerFromElement((Button)sender)).Content;
                 PreviewItem pitem = (PreviewItem)obj;
                 String fname = pitem.FilePath;
                 PhotoList.Items.Remove(pitem);

@@ -41,20 +41,36 @@ namespace comet
     {
         #region 委托声明
         private delegate void StillShootProDelegate(IntPtr buf, int format);
-        private delegate void UsbCheckProDelegate(int in_out, int deviceType);
-        private delegate void RecordProDelegate(int pts);
-        private delegate void VideoStreamProDelegate(IntPtr buf, int w, int h);
-        private delegate void WiseCaptureProDelegate(int SteadyFlag, int SteadyCount,
-            int cmpFrame);
 
         private delegate void HidDeviceCmdDelegate(int cmd);
-        private delegate void ZhanpingProDelegate(int result, int bSingleDouble,
-            IntPtr leftPath, IntPtr rightPath, int format);
         private delegate void PdfProDelegate(string path, bool isOver);
         private delegate void MultiCutProDelegate(IntPtr buf);
 
-        private delegate void MyInvoke();
         #endregion
+
+        /// <summary>Device scan shortly after start and after a USB insert.</summary>
+        private void DispatcherTimer_HiggsBoom(object sender, EventArgs e)
+        {
+            new OpenDeviceState { timer = sender as DispatcherTimer ?? new DispatcherTimer(), owner = this }.OnTick(sender, e);
+        }
+
+        /// <summary>Capture when the steadiness countdown has run out.</summary>
+        private void MainWindow_WiseCaptureTimerEvent(object sender, EventArgs e)
+        {
+            new AutoCaptureState { timer = (DispatcherTimer)sender, owner = this }.OnTick(sender, e);
+        }
+
+        private void UdiskWaitTimer_Tick(DispatcherTimer timer, int changeType)
+        {
+            new UdiskWaitState { timer = timer, owner = this, changeType = changeType }.OnTick(timer, EventArgs.Empty);
+        }
+
+        /// <summary>After an insert, scrolls the photo list once the new items are generated.</summary>
+        private void DispatcherTimer_InsertImage(object sender, EventArgs e)
+        {
+            ((DispatcherTimer)sender).Stop();
+            PhotoList.ScrollIntoView(PhotoList.Items[PhotoList.Items.Count - 1]);
+        }
 
         private void ItemOrder_Changed(object sender, EventArgs e)
         {
