@@ -171,11 +171,11 @@ namespace BRASATEC.Application
 		public double[] Utilities { get; set; }
 	}
 
-	public interface IUtilityFileDataProvider
+	/// <summary>A utility source read from a file; the simulator (049) knows it as IUtilityDataProvider.</summary>
+	public interface IUtilityFileDataProvider : BRASATEC.Analysis.IUtilityDataProvider
 	{
 		string Name { get; }
 		UtilityProviderType ProviderType { get; }
-		UtilityType UtilityType { get; }
 		bool SupportsFitStatistic { get; }
 		int UtilityCount { get; }
 		string FileFilter { get; }
@@ -205,6 +205,15 @@ namespace BRASATEC.Application
 		bool IsRespondentAvailable(string strID);
 		UtilityRecord GetDraw(string strID, int draw);
 		UtilityRecord GetDraw(int idx, int draw);
+	}
+}
+
+namespace BRASATEC.Analysis
+{
+	/// <summary>Any source of utilities the simulator can run on (049).</summary>
+	public interface IUtilityDataProvider
+	{
+		BRASATEC.Application.UtilityType UtilityType { get; }
 	}
 }
 

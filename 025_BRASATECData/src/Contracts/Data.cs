@@ -71,6 +71,15 @@ namespace BRASATEC.Data
 		string RespondentIDLabel { get; }
 	}
 
+	public static class DemographicExtensions
+	{
+		/// <summary>The variables' labels, in order: the columns of a respondent's values (049).</summary>
+		public static IEnumerable<string> GetVariableLabels(this IDemographicVariableInfo info)
+		{
+			return info.DemographicVariables.Select(v => v.Label);
+		}
+	}
+
 	/// <summary>Typed front of System.Xml.Serialization.XmlSerializer; the string is the default XML namespace.</summary>
 	public static class XmlSerializer<T>
 	{

@@ -9,6 +9,8 @@ using BRASATEC.Windows.Application;
 using BRASATEC.Data;
 using BRASATEC.Application;
 
+using BRASATEC.Windows.Simulation.Conjoint;
+
 namespace BRASATEC.Windows.Simulation
 {
     /// <summary>

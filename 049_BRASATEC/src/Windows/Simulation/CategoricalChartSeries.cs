@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
 
+using BRASATEC.Windows.Simulation.Conjoint;
+
 namespace BRASATEC.Windows.Simulation
 {
     public class CategoricalChartDataItem

@@ -1,6 +1,8 @@
 using System.Windows;
 using Infragistics.Controls.Charts;
 
+using BRASATEC.Windows.Simulation.Conjoint;
+
 namespace BRASATEC.Windows.Simulation
 {
     /// <summary>

@@ -698,7 +698,7 @@ namespace BRASATEC.Analysis.Simulation.Conjoint
                 // Archives without demographics get an empty entry and a new provider, so
                 // DemographicProvider is never null after Open.
                 ret.archive.AddFile(DemographicsInternalFile, string.Empty, System.Text.Encoding.UTF8);
-                ret.DemographicProvider = SDFDemographicProvider.CreateNew(ret.archive.GetWorkingPath(DemographicsInternalFile));
+                ret.DemographicProvider = SDFDemographicProvider.CreateNew(ret.archive.GetWorkingPath(DemographicsInternalFile), null);
             }
 
             ret.Permissions = info.Permissions;

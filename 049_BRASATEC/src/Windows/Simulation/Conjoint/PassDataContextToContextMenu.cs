@@ -15,8 +15,6 @@ using BRASATEC.Applications.WPF;
 using BRASATEC.Data;
 using BRASATEC.DataAccess;
 using BRASATEC.DataManagement.Development;
-using BRASATEC.Licensing;
-using BRASATEC.Licensing.WPF;
 using BRASATEC.Simulation;
 using BRASATEC.Simulation.Data3;
 using BRASATEC.Simulation.Data3.Analysis;

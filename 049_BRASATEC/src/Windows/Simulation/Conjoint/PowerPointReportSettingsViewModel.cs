@@ -73,7 +73,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
         public ObservableCollection<SegmentsViewModel> SegmentOptions { get; set; }
         public ObservableCollection<CheckBoxOption> WeightOptions { get; set; }
 
-        public BRASATEC.Analysis.UtilityConversionType ScalingMethod { get; set; }
+        public BRASATEC.Data.UtilityConversionType ScalingMethod { get; set; }
         /// <summary>
         /// Maps a checkbox onto ScalingMethod: checked means ZeroCentered, unchecked means
         /// RawScoreUnstandardized. Any other ScalingMethod value reads as false.

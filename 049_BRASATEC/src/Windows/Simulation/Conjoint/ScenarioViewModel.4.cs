@@ -9,7 +9,7 @@ using BRASATEC.Analysis.Simulation.Conjoint;
 using BRASATEC.Data.Conjoint;
 using BRASATEC.Windows.Application;
 using BRASATEC.Windows.Controls;
-using Time=BRASATEC.Windows.Controls.Charts.Time;
+using Time=BRASATEC.Windows.Simulation.Conjoint;
 
 namespace BRASATEC.Windows.Simulation.Conjoint
 {
