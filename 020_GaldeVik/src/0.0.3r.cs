@@ -39,17 +39,17 @@ internal class ShapeOutlines
         bool steep = Math.Abs(angle) > 0.7853981633974483;
         if (steep)
         {
-            shape.TopEdge = GeometryUtils.PerpendicularLine(angle, node.Extremes.Top);
-            shape.RightEdge = GeometryUtils.PerpendicularLine(angle, node.Extremes.Right);
-            shape.BottomEdge = GeometryUtils.LineAtAngle(angle, node.Extremes.Bottom);
-            shape.LeftEdge = GeometryUtils.LineAtAngle(angle, node.Extremes.Left);
+            shape.TopEdge = GeometryUtils.PerpendicularLine(angle, node.Extremes.MinYPoint);
+            shape.RightEdge = GeometryUtils.PerpendicularLine(angle, node.Extremes.MaxXPoint);
+            shape.BottomEdge = GeometryUtils.LineAtAngle(angle, node.Extremes.MaxYPoint);
+            shape.LeftEdge = GeometryUtils.LineAtAngle(angle, node.Extremes.MinXPoint);
         }
         else
         {
-            shape.TopEdge = GeometryUtils.LineAtAngle(angle, node.Extremes.Top);
-            shape.RightEdge = GeometryUtils.LineAtAngle(angle, node.Extremes.Right);
-            shape.BottomEdge = GeometryUtils.PerpendicularLine(angle, node.Extremes.Bottom);
-            shape.LeftEdge = GeometryUtils.PerpendicularLine(angle, node.Extremes.Left);
+            shape.TopEdge = GeometryUtils.LineAtAngle(angle, node.Extremes.MinYPoint);
+            shape.RightEdge = GeometryUtils.LineAtAngle(angle, node.Extremes.MaxXPoint);
+            shape.BottomEdge = GeometryUtils.PerpendicularLine(angle, node.Extremes.MaxYPoint);
+            shape.LeftEdge = GeometryUtils.PerpendicularLine(angle, node.Extremes.MinXPoint);
         }
 
         GeometryUtils.TryIntersect(shape.TopEdge, shape.BottomEdge, out shape.Origin2);

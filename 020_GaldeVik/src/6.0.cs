@@ -3,7 +3,7 @@
 /// FirstHandler, so no instance is shared between nodes.
 /// </summary>
 internal class FirstHandler : HandlerBase, IHandler {
-    public void Handle(object o, HandlerArgs a) {
+    public override void Handle(object o, HandlerArgs a) {
         DocumentProcessor.ProcessDocument(a.GetDocument());
     }
 
@@ -15,7 +15,7 @@ internal class FirstHandler : HandlerBase, IHandler {
 /// Same pattern as FirstHandler, but documents go to ItemProcessor.
 /// </summary>
 internal class SecondHandler : HandlerBase, IHandler {
-    public void Handle(object o, HandlerArgs a) {
+    public override void Handle(object o, HandlerArgs a) {
         ItemProcessor.ProcessDocument(a.GetDocument());
     }
 
@@ -27,7 +27,7 @@ internal class SecondHandler : HandlerBase, IHandler {
 /// Same pattern again; documents go to DocumentConverter.
 /// </summary>
 internal class ThirdHandler : HandlerBase, IHandler {
-    public void Handle(object o, HandlerArgs a) {
+    public override void Handle(object o, HandlerArgs a) {
         DocumentConverter.ProcessDocument(a.GetDocument());
     }
 

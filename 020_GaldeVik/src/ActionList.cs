@@ -10,6 +10,7 @@ class ActionList : CommandList {
         binarizer.SetObserver(node);
     }
 
+    // The supplement, verify and terminator steps stand in no folder, so no step is added for them.
     internal void Configure(ProcessingContext request) {
         EncodingMode mode = request.Metrics();
         if (mode == EncodingMode.All) {
@@ -55,19 +56,16 @@ class ActionList : CommandList {
             Add(new ComponentBuilder());
         }
         if (gamma) {
-            Add(new ScanStep());
+            Add(new PageCache());
         }
         if (beta) {
-            Add(new SupplementStep());
         }
         if (either) {
-            Add(new VerifyStep());
         }
         if (delta) {
             Add(new SegmentProvider());
         }
         if (terminator) {
-            Add(new TerminatorStep());
         }
     }
 
@@ -83,13 +81,10 @@ class ActionList : CommandList {
         if (!IsBinarizerPipeline() && !IsComponentSetup()) {
             Add(new ShapeLayoutProcessor());
         }
-        Add(new ScanStep());
+        Add(new PageCache());
         Add(new ComponentBuilder());
-        Add(new VerifyStep());
-        Add(new SupplementStep());
         Add(new SegmentProvider());
         if (!IsBinarizerPipeline() && !IsComponentSetup()) {
-            Add(new TerminatorStep());
         }
     }
 }

@@ -2,15 +2,15 @@ using System.Drawing;
 
 internal class AnnotatedGrid : Grid
 {
-	protected Point TopLeft = new Point(0, 0);
+	protected internal Point TopLeft = new Point(0, 0);
 
-	protected Point TopRight = new Point(0, 0);
+	protected internal Point TopRight = new Point(0, 0);
 
-	protected Point BottomLeft = new Point(0, 0);
+	protected internal Point BottomLeft = new Point(0, 0);
 
-	protected Point BottomRight = new Point(0, 0);
+	protected internal Point BottomRight = new Point(0, 0);
 
-	protected double Scale;
+	protected internal double Scale;
 
 	/// <summary>
 	/// A new grid starts at layer 1, while the scale and offsets start at zero.

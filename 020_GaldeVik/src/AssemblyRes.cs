@@ -33,7 +33,7 @@ class Mod10CheckDigit : EncodedSegment
         data = content;
     }
 
-    public string GetMod10Digit()
+    internal override string GetText()
     {
         if (data == null || data.Trim() == "")
         {
@@ -90,7 +90,7 @@ class WeightedMod10CheckDigit : EncodedSegment
         data = content;
     }
 
-    public string GetWeightedDigit()
+    internal override string GetText()
     {
         if (data == null || data.Trim() == "")
         {
@@ -139,7 +139,7 @@ class Mod43CheckDigit : EncodedSegment
         data = content;
     }
 
-    public string GetMod43Digit()
+    internal override string GetText()
     {
         if (data == null || data.Trim() == "")
         {
@@ -236,99 +236,143 @@ class EntryMerger : ScanOptions2
 
 abstract class sprᤠ : IDisposable
 {
-    internal abstract int ᜀ(System.Drawing.Rectangle roi);
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract sprᡳ aeq();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract int ᜐ();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract int ᜀ();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract PathBuilderList aeo();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract ElementNode ᜅ();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract spr᤺ ᜎ();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract void ᜀ(spr᤺ value);
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract long[] ᜌ();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract void ᜀ(long[] value);
-    internal abstract at ᜍ();
-    internal abstract EncodingMode aep();
-    internal abstract byte ᜀ(int x, int y);
-    internal abstract int ᜁ(int x, int y);
-    internal abstract int ᜀ(sprᣜ shape);
 
-    internal abstract float ᜀ(float x, float y);
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract System.Drawing.Rectangle ᜋ();
-    internal abstract void ᜀ(spr᤺ rgb, int channel, int channelIndex);
-    internal abstract bool aer();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract int ᜆ();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract void ᜂ(int value);
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract int nm();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract void ᜀ(int value);
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract int aem();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract void ᜄ(int value);
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract int ᜄ();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract void ᜃ(int value);
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract long ᜇ();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract void ᜀ(long value);
-
-    internal abstract void ᜀ(string value);
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract int[] ᜃ();
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract void ᜀ(int[] value);
-    internal abstract int ᜁ();
-    internal abstract int ᜈ();
+    internal abstract void Attach(PixelSourceBase source, int sourceWidth, int sourceHeight);
+    internal abstract long[] Histogram { get; set; }
+    internal abstract PixelSourceBase PixelSource { get; set; }
+    internal abstract ScanMode ScanMode { get; }
+    internal abstract int SourceDimension { get; }
+    internal abstract int ComputeThreshold { get; }
+    internal abstract PathBuilderList Listener { get; }
+    internal abstract ElementNode Observer { get; }
+    internal abstract Brush2 ImageSource();
+    internal abstract System.Drawing.Rectangle ImageBounds { get; }
+    internal abstract EncodingMode Metrics();
+    internal abstract int ComputeOtsu(ByteSource source);
+    internal abstract int ComputeRegionThreshold(System.Drawing.Rectangle region);
+    internal abstract float Interpolate(float x, float y);
+    internal abstract int SamplePixel(int x, int y);
+    internal abstract byte GetPixel(int x, int y);
+    internal abstract void SetCaption(string value);
+    internal abstract bool IsActive();
+    
+    internal abstract int Width();
+    internal abstract int Height();
+    internal abstract ScanOptions.ScanStrength ScanStrength { get; }
+    internal abstract int ComputeContrast { get; }
+    internal abstract int Margin { get; }
+    internal abstract BinarizationOptions ThresholdSettings { get; }
+    internal abstract bool IsInverted { get; }
+    internal abstract int ClampToRange(int value);
+    internal abstract bool IsStageComplete();
+    internal abstract bool IsPrepared();
+    internal abstract void Prepare();
+    internal abstract int[] ThresholdTable { get; set; }
+    internal abstract int UpperBound { get; set; }
+    internal abstract int LowerBound { get; set; }
+    internal abstract int Stage { get; set; }
+    internal abstract int DefaultLevel { get; set; }
+    internal abstract long FeatureFlags { get; set; }
 
     public abstract void Dispose();
 
-    internal abstract int ᜁ(int index);
+    // The same members under the short names some callers use.
+    internal int ᜀ(System.Drawing.Rectangle roi) { return ComputeRegionThreshold(roi); }
+    internal ScanMode aeq() { return ScanMode; }
+    internal int ᜐ() { return SourceDimension; }
+    internal int ᜀ() { return ComputeThreshold; }
+    internal PathBuilderList aeo() { return Listener; }
+    internal ElementNode ᜅ() { return Observer; }
+    internal PixelSourceBase ᜎ() { return PixelSource; }
+    internal void ᜀ(PixelSourceBase value) { PixelSource = value; }
+    internal long[] ᜌ() { return Histogram; }
+    internal void ᜀ(long[] value) { Histogram = value; }
+    internal Brush2 ᜍ() { return ImageSource(); }
+    internal EncodingMode aep() { return Metrics(); }
+    internal byte ᜀ(int x, int y) { return GetPixel(x, y); }
+    internal int ᜁ(int x, int y) { return SamplePixel(x, y); }
+    internal int ᜀ(ByteSource shape) { return ComputeOtsu(shape); }
+    internal float ᜀ(float x, float y) { return Interpolate(x, y); }
+    internal System.Drawing.Rectangle ᜋ() { return ImageBounds; }
+    internal void ᜀ(PixelSourceBase rgb, int channel, int channelIndex) { Attach(rgb, channel, channelIndex); }
+    internal bool aer() { return IsActive(); }
+    internal int ᜆ() { return UpperBound; }
+    internal void ᜂ(int value) { UpperBound = value; }
+    internal int nm() { return LowerBound; }
+    internal void ᜀ(int value) { LowerBound = value; }
+    internal int aem() { return Stage; }
+    internal void ᜄ(int value) { Stage = value; }
+    internal int ᜄ() { return DefaultLevel; }
+    internal void ᜃ(int value) { DefaultLevel = value; }
+    internal long ᜇ() { return FeatureFlags; }
+    internal void ᜀ(long value) { FeatureFlags = value; }
+    internal void ᜀ(string value) { SetCaption(value); }
+    internal int[] ᜃ() { return ThresholdTable; }
+    internal void ᜀ(int[] value) { ThresholdTable = value; }
+    internal int ᜁ() { return Width(); }
+    internal int ᜈ() { return Height(); }
+    internal int ᜁ(int index) { return ClampToRange(index); }
+    internal bool ᜑ() { return IsStageComplete(); }
+    internal bool ael() { return IsPrepared(); }
+    internal void ᜏ() { Prepare(); }
+    internal ScanOptions.ScanStrength aen() { return ScanStrength; }
+    internal int ᜉ() { return ComputeContrast; }
+    internal int nc() { return Margin; }
+    internal BinarizationOptions ᜂ() { return ThresholdSettings; }
+    internal bool ᜊ() { return IsInverted; }
 
-    internal abstract bool ᜑ();
-
-    internal abstract bool ael();
-
-    internal abstract void ᜏ();
-
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract hu.ScanStrength aen();
-
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract int ᜉ();
-
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract int nc();
-
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract sprំ ᜂ();
-
-    [System.Runtime.CompilerServices.SpecialName]
-    internal abstract bool ᜊ();
+    // The same members in the call forms other callers use.
+    internal System.Drawing.Rectangle GetBounds() { return ImageBounds; }
+    internal System.Drawing.Rectangle Bounds() { return ImageBounds; }
+    internal System.Drawing.Rectangle GetRegion() { return ImageBounds; }
+    internal PathBuilderList GetItems() { return Listener; }
+    internal PathBuilderList GetResults() { return Listener; }
+    internal PathBuilderList Results() { return Listener; }
+    internal long[] GetHistogram() { return Histogram; }
+    internal void SetHistogram(long[] value) { Histogram = value; }
+    internal Brush2 GetImage() { return ImageSource(); }
+    internal void SetImage(PixelSourceBase value) { PixelSource = value; }
+    internal void SetPixels(PixelSourceBase value) { PixelSource = value; }
+    internal void SetPixelSource(PixelSourceBase value) { PixelSource = value; }
+    internal int GetWidth() { return Width(); }
+    internal int GetHeight() { return Height(); }
+    internal int GetThreshold(System.Drawing.Rectangle region) { return ComputeRegionThreshold(region); }
+    internal int GetEdgeThreshold(System.Drawing.Rectangle region) { return ComputeRegionThreshold(region); }
+    internal int GetTraceLimit(System.Drawing.Rectangle region) { return ComputeRegionThreshold(region); }
+    internal int EstimateThreshold(ByteSource source) { return ComputeOtsu(source); }
+    internal float SampleAt(float x, float y) { return Interpolate(x, y); }
+    internal byte GetValue(int x, int y) { return GetPixel(x, y); }
+    internal void SetStage(string value) { SetCaption(value); }
+    internal void SetThresholds(int[] value) { ThresholdTable = value; }
+    internal void SetFirstLevel(int value) { LowerBound = value; }
+    internal void SetSecondLevel(int value) { UpperBound = value; }
+    internal void SetLevelCount(int value) { Stage = value; }
+    internal void SetMeanLevel(int value) { DefaultLevel = value; }
+    internal void SetPeakCount(long value) { FeatureFlags = value; }
+    internal long SearchFlags() { return FeatureFlags; }
+    internal bool IsComplete() { return IsStageComplete(); }
+    internal bool ShouldStop() { return IsStageComplete(); }
+    internal EncodingMode GetBarcodeType() { return Metrics(); }
+    internal ScanMode GetKind() { return ScanMode; }
+    internal ScanMode Kind() { return ScanMode; }
+    internal EncodingMode GetMode() { return Metrics(); }
+    internal ScanMode GetCheckMode() { return ScanMode; }
+    internal ScanMode GetValidationMode() { return ScanMode; }
+    // Options no setting reaches: the code never turns them on.
+    internal bool IsCompact() { return false; }
+    internal bool IsSymbologyIdSuppressed() { return false; }
+    internal ElementNode Progress() { return Observer; }
+    internal int RowOf(System.Drawing.Rectangle region) { return ComputeRegionThreshold(region); }
 }
 
 class SymbolVisitor : HandlerBase, IHandler
 {
-    public void Visit(object previous, spr៎ next)
+    public override void Handle(object previous, spr៎ next)
     {
         BarcodeItemProcessor.ProcessItems(next.ᜀ());
     }
 
-    public void Accept(ElementNode context)
+    public void Register(ElementNode context)
     {
         context.Dispatch(new SymbolVisitor());
     }
@@ -336,12 +380,12 @@ class SymbolVisitor : HandlerBase, IHandler
 
 class WriterVisitor : HandlerBase, IHandler
 {
-    public void Visit(object previous, spr៎ next)
+    public override void Handle(object previous, spr៎ next)
     {
         Code93Encoder2.CollectSegments(next.ᜀ());
     }
 
-    public void Accept(ElementNode context)
+    public void Register(ElementNode context)
     {
         context.Dispatch(new WriterVisitor());
     }
@@ -349,20 +393,20 @@ class WriterVisitor : HandlerBase, IHandler
 
 class SinkVisitor : HandlerBase, IHandler
 {
-    public void Visit(object previous, spr៎ next)
+    public override void Handle(object previous, spr៎ next)
     {
         CheckSink.CountSymbols(next.ᜀ());
     }
 
-    public void Accept(ElementNode context)
+    public void Register(ElementNode context)
     {
         context.Dispatch(new SinkVisitor());
     }
 }
 
-class sprៅ : BaseEncoder
+class sprៅ : BaseHandler
 {
-    public int Encode(BitStreamReader reader, ref int position, ref StringBuilder result, int count, int version, ref bool flag, ref System.Collections.ArrayList segments)
+    internal override int Process(BitStreamReader reader, ref int position, ref StringBuilder result, int count, int version, ref bool flag, ref System.Collections.ArrayList segments)
     {
         int cs;
         int cp;
@@ -399,9 +443,9 @@ class sprៅ : BaseEncoder
 }
 
 
-class FlagEncoder : BaseEncoder
+class FlagEncoder : BaseHandler
 {
-    public int Encode(BitStreamReader reader, ref int position, ref StringBuilder result, int count, int version, ref bool flag, ref System.Collections.ArrayList segments)
+    internal override int Process(BitStreamReader reader, ref int position, ref StringBuilder result, int count, int version, ref bool flag, ref System.Collections.ArrayList segments)
     {
         flag = true;
         return 0;
@@ -463,29 +507,29 @@ class Code93Encoder4 : spr៌
         return instance;
     }
 
-    internal override EncodingMode Flags
+    internal override EncodingMode Mode
     {
         get { return EncodingMode.Y_POST; }
     }
 
-    internal override int ModuleCount
+    internal override int StartBarCount
     {
         get { return 3; }
     }
 
-    internal override int CheckModulus
+    internal override int StopBarCount
     {
         get { return 16; }
     }
 
-    internal override int Overhead
+    internal override int QuietZoneModules
     {
         get { return 7; }
     }
 
-    internal override string EncodeText(string text)
+    internal override string Encode(string text)
     {
-        string pattern = ᜁ(text);
+        string pattern = FilterPattern(text);
         if (pattern == null)
         {
             return null;

@@ -96,34 +96,34 @@ internal class BarCodeEncoder : EncoderBase
 		customerInfo = "";
 		parityText = "";
 		kind = BarKind.Start2;
-		Kind = Palette();
+		Kind = Palette;
 	}
 
 	internal override void RenderPrimary()
 	{
-		float width = GraphicsUnitConverter.FromMillimeters(Source().Unit, Source().Resolution.DpiX(), Source().NarrowBarWidth);
+		float width = GraphicsUnitConverter.FromMillimeters(Source.Unit, Source.Resolution.Width, Source.NarrowBarWidth);
 		GraphicsUnit unit = GraphicsUnit.Millimeter;
 		if (width < 0.4f || width > 0.6f)
 		{
-			Layout().SetBarWidth((int)(GraphicsUnitConverter.ToPixels(unit, Source().Resolution.DpiX(), 0.5f) + 0.5));
+			Layout.SetBarWidth((int)(GraphicsUnitConverter.ToPixels(unit, Source.Resolution.Width, 0.5f) + 0.5));
 			return;
 		}
-		Layout().SetBarWidth((int)(GraphicsUnitConverter.ToPixels(unit, Source().Resolution.DpiX(), width) + 0.5));
+		Layout.SetBarWidth((int)(GraphicsUnitConverter.ToPixels(unit, Source.Resolution.Width, width) + 0.5));
 	}
 
 	internal override void WriteOutput()
 	{
-		float height = GraphicsUnitConverter.FromMillimeters(Source().Unit, Source().Resolution.DpiY(), Source().QuietZoneTop);
+		float height = GraphicsUnitConverter.FromMillimeters(Source.Unit, Source.Resolution.Height, Source.QuietZoneTop);
 		GraphicsUnit unit = GraphicsUnit.Millimeter;
 		if (height < 4.2f || height > 5.8f)
 		{
-			Layout().SetBarHeight((int)(GraphicsUnitConverter.ToPixels(unit, Source().Resolution.DpiY(), 5f) + 0.5));
+			Layout.SetBarHeight((int)(GraphicsUnitConverter.ToPixels(unit, Source.Resolution.Height, 5f) + 0.5));
 		}
 		else
 		{
-			Layout().SetBarHeight((int)(GraphicsUnitConverter.ToPixels(unit, Source().Resolution.DpiY(), height) + 0.5));
+			Layout.SetBarHeight((int)(GraphicsUnitConverter.ToPixels(unit, Source.Resolution.Height, height) + 0.5));
 		}
-		Layout().SetShortBarOffset(Layout().GetBarHeight() - (int)((float)Layout().GetBarHeight() * 3.15f / 5f + 0.5));
+		Layout.SetShortBarOffset(Layout.GetBarHeight() - (int)((float)Layout.GetBarHeight() * 3.15f / 5f + 0.5));
 	}
 
 	internal override string Decode(string text)

@@ -99,7 +99,7 @@ internal class BarCodeHtmlEncoder
 		}
 		item.Category = EncodingMode.Extended;
 		item.Text(stringBuilder.ToString());
-		if (((object)document as ShapeElement).Projection.GetMode() == ProjectionMode.Plain)
+		if (((object)document as ShapeElement).Projection.GetKind() == ProjectionMode.Plain)
 		{
 			return true;
 		}

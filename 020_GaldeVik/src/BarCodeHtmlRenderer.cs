@@ -122,24 +122,24 @@ internal class BarCodeHtmlRenderer : EncoderBase
     internal override void RenderPrimary()
     {
         const float threshhold = 0.4F;
-        float relativeWidth = GraphicsUnitConverter.FromMillimeters(Source().Unit, Source().Resolution.DpiX, Source().NarrowBarWidth);
+        float relativeWidth = GraphicsUnitConverter.FromMillimeters(Source.Unit, Source.Resolution.Width, Source.NarrowBarWidth);
         if (relativeWidth < threshhold)
-            Layout().X = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source().Resolution.DpiX, 0.5F) + 0.5);
+            Layout.NarrowBarWidth = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source.Resolution.Width, 0.5F) + 0.5);
         else if (relativeWidth > 0.6F)
-            Layout().X = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source().Resolution.DpiX, 0.5F) + 0.5);
+            Layout.NarrowBarWidth = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source.Resolution.Width, 0.5F) + 0.5);
         else
-            Layout().X = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source().Resolution.DpiX, relativeWidth) + 0.5);
+            Layout.NarrowBarWidth = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source.Resolution.Width, relativeWidth) + 0.5);
     }
     internal override void WriteOutput()
     {
-        float relativeHeight = GraphicsUnitConverter.FromMillimeters(Source().Unit, Source().Resolution.DpiY, Source().QuietZoneTop);
+        float relativeHeight = GraphicsUnitConverter.FromMillimeters(Source.Unit, Source.Resolution.Height, Source.QuietZoneTop);
         if (relativeHeight < 4.2F)
-            Layout().Y = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source().Resolution.DpiY, 5F) + 0.5);
+            Layout.BarHeight = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source.Resolution.Height, 5F) + 0.5);
         else if (relativeHeight > 5.8F)
-            Layout().Y = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source().Resolution.DpiY, 5F) + 0.5);
+            Layout.BarHeight = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source.Resolution.Height, 5F) + 0.5);
         else
-            Layout().Y = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source().Resolution.DpiY, relativeHeight) + 0.5);
-        Layout().Height = Layout().Height - (int)((Layout().Height * 3.15F / 5) + 0.5);
+            Layout.BarHeight = (int)(GraphicsUnitConverter.ToPixels(GraphicsUnit.Millimeter, Source.Resolution.Height, relativeHeight) + 0.5);
+        Layout.AscenderHeight = Layout.BarHeight - (int)((Layout.BarHeight * 3.15F / 5) + 0.5);
     }
     private class PatternTable
     {

@@ -397,7 +397,7 @@ internal class BarCodeTables
                 continue;
             }
             visited.SetBit(index, true);
-            if (prober.IsForeground(neighbour.X, neighbour.Y, threshold, image) != target)
+            if (prober.IsBelowLimit(neighbour.X, neighbour.Y, threshold, image) != target)
             {
                 continue;
             }
@@ -436,7 +436,7 @@ internal class BarCodeTables
                 continue;
             }
             visited.SetBit(index, true);
-            if (prober.IsForeground(neighbour.X, neighbour.Y, threshold, image) != target)
+            if (prober.IsBelowLimit(neighbour.X, neighbour.Y, threshold, image) != target)
             {
                 continue;
             }

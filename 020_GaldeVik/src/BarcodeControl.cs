@@ -82,10 +82,10 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
         this.codeText = string.Empty;
         this.displayText = string.Empty;
         this.rawData = string.Empty;
-        this.foreColor = ColorPalette.BlackTone();
-        this.textColor = ColorPalette.BlackTone();
-        this.backColor = ColorPalette.WhiteTone();
-        this.borderColor = ColorPalette.BlackTone();
+        this.foreColor = ColorPalette.BlackTone;
+        this.textColor = ColorPalette.BlackTone;
+        this.backColor = ColorPalette.WhiteTone;
+        this.borderColor = ColorPalette.BlackTone;
         this.frame = BarcodeDashType.Solid;
         this.textAlignment = StringAlignment.Center;
         this.showLabel = true;
@@ -114,10 +114,10 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
         this.borderPadding = 4F;
         this.font = new System.Drawing.Font("Arial", 8F);
         this.margins = new Margins(4F, 4F, 1F, 1F);
-        this.mainLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
-        this.upperLabel = new BarCodeLabelStyle("Arial", true, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
-        this.lowerLabel = new BarCodeLabelStyle("Arial", false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
-        this.footerLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
+        this.mainLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
+        this.upperLabel = new BarCodeLabelStyle("Arial", true, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
+        this.lowerLabel = new BarCodeLabelStyle("Arial", false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
+        this.footerLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
         this.unit = GraphicsUnit.Millimeter;
         this.resolution = new ResolutionSize(96F, 96F, ResolutionType.Graphics);
         this.SubscribeMargins();
@@ -129,10 +129,10 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
         this.codeText = string.Empty;
         this.displayText = string.Empty;
         this.rawData = string.Empty;
-        this.foreColor = ColorPalette.BlackTone();
-        this.textColor = ColorPalette.BlackTone();
-        this.backColor = ColorPalette.WhiteTone();
-        this.borderColor = ColorPalette.BlackTone();
+        this.foreColor = ColorPalette.BlackTone;
+        this.textColor = ColorPalette.BlackTone;
+        this.backColor = ColorPalette.WhiteTone;
+        this.borderColor = ColorPalette.BlackTone;
         this.frame = BarcodeDashType.Solid;
         this.textAlignment = StringAlignment.Center;
         this.showLabel = true;
@@ -161,10 +161,10 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
         this.borderPadding = 4F;
         this.font = new System.Drawing.Font("Arial", 8F);
         this.margins = new Margins(4F, 4F, 1F, 1F);
-        this.mainLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
-        this.upperLabel = new BarCodeLabelStyle("Arial", true, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
-        this.lowerLabel = new BarCodeLabelStyle("Arial", false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
-        this.footerLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
+        this.mainLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
+        this.upperLabel = new BarCodeLabelStyle("Arial", true, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
+        this.lowerLabel = new BarCodeLabelStyle("Arial", false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
+        this.footerLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
         this.unit = GraphicsUnit.Millimeter;
         this.resolution = new ResolutionSize(96F, 96F, ResolutionType.Graphics);
         this.CodeText = codeText;
@@ -177,10 +177,10 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
         this.codeText = string.Empty;
         this.displayText = string.Empty;
         this.rawData = string.Empty;
-        this.foreColor = ColorPalette.BlackTone();
-        this.textColor = ColorPalette.BlackTone();
-        this.backColor = ColorPalette.WhiteTone();
-        this.borderColor = ColorPalette.BlackTone();
+        this.foreColor = ColorPalette.BlackTone;
+        this.textColor = ColorPalette.BlackTone;
+        this.backColor = ColorPalette.WhiteTone;
+        this.borderColor = ColorPalette.BlackTone;
         this.frame = BarcodeDashType.Solid;
         this.textAlignment = StringAlignment.Center;
         this.showLabel = true;
@@ -209,10 +209,10 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
         this.borderPadding = 4F;
         this.font = new System.Drawing.Font("Arial", 8F);
         this.margins = new Margins(4F, 4F, 1F, 1F);
-        this.mainLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
-        this.upperLabel = new BarCodeLabelStyle("Arial", true, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
-        this.lowerLabel = new BarCodeLabelStyle("Arial", false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
-        this.footerLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone(), new System.Drawing.Font("Arial", 8F));
+        this.mainLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
+        this.upperLabel = new BarCodeLabelStyle("Arial", true, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
+        this.lowerLabel = new BarCodeLabelStyle("Arial", false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
+        this.footerLabel = new BarCodeLabelStyle(string.Empty, false, StringAlignment.Near, 0.0F, ColorPalette.BlackTone, new System.Drawing.Font("Arial", 8F));
         this.unit = GraphicsUnit.Millimeter;
         this.resolution = new ResolutionSize(96F, 96F, ResolutionType.Graphics);
         this.CodeText = codeText;
@@ -389,6 +389,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public StringAlignment TextAlignment
     {
+        get { return this.textAlignment; }
         set { this.textAlignment = value; }
     }
 
@@ -399,6 +400,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public float Rotation
     {
+        get { return this.rotation; }
         set { this.rotation = value % 360f; }
     }
 
@@ -438,6 +440,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public BarCodeLabelStyle FooterLabel
     {
+        get { return this.footerLabel; }
         set
         {
             if (value != null)
@@ -487,6 +490,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public DrawOption DrawOption
     {
+        get { return this.drawOption; }
         set { this.drawOption = value; }
     }
 
@@ -560,6 +564,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public float ModuleWidth
     {
+        get { return this.moduleWidth; }
         set
         {
             if (value < 0f)
@@ -680,6 +685,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public float TextSpacing
     {
+        get { return this.textSpacing; }
         set
         {
             if (value < 0f)
@@ -702,6 +708,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public float LabelSpacing
     {
+        get { return this.labelSpacing; }
         set
         {
             if (value < 0f)
@@ -724,6 +731,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public float BorderWidth
     {
+        get { return this.borderWidth; }
         set
         {
             if (value < 0f)
@@ -762,6 +770,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public Color BorderColor
     {
+        get { return this.borderColor; }
         set { this.borderColor = value; }
     }
 
@@ -777,6 +786,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public BorderStyle BorderStyle
     {
+        get { return this.borderStyle; }
         set { this.borderStyle = value; }
     }
 
@@ -849,6 +859,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public Color TextColor
     {
+        get { return this.textColor; }
         set { this.textColor = value; }
     }
 
@@ -859,6 +870,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public Color BackColor
     {
+        get { return this.backColor; }
         set { this.backColor = value; }
     }
 
@@ -958,6 +970,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     public float WideNarrowRatio
     {
+        get { return this.wideNarrowRatio; }
         set
         {
             if (value <= 0f)
@@ -1040,7 +1053,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
     [EditorBrowsable(EditorBrowsableState.Never)]
     public void SaveImage(string fileName)
     {
-        this.nc().Save(fileName);
+        this.RenderBitmap().Save(fileName);
     }
 
     internal void LoadLicense()
@@ -1049,7 +1062,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
         {
             return;
         }
-        this.mainLabel = new BarCodeLabelStyle(BarCodeHtmlHelper.DecodeString("", 4), true, StringAlignment.Near, 0f, ColorPalette.BlackTone(), new System.Drawing.Font(BarCodeHtmlHelper.DecodeString("", 4), 9f));
+        this.mainLabel = new BarCodeLabelStyle(BarCodeHtmlHelper.DecodeString("", 4), true, StringAlignment.Near, 0f, ColorPalette.BlackTone, new System.Drawing.Font(BarCodeHtmlHelper.DecodeString("", 4), 9f));
     }
 
     void IDisposable.Dispose()
@@ -1103,7 +1116,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
     {
         this.PrepareRender();
         MemoryStream stream = new MemoryStream();
-        this.Painter.ᜀ(null, new EmfRenderer(), true, stream, new ImageFileWriter(), fileName);
+        this.Painter.Paint(null, new EmfRenderer(), true, stream, new ImageFileWriter(), fileName);
     }
 
     /// <summary>
@@ -1114,7 +1127,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
     {
         this.PrepareRender();
         MemoryStream buffer = new MemoryStream();
-        Graphics graphics = this.Painter.ᜀ(null, new EmfRenderer(), true, buffer, new ImageFileWriter());
+        Graphics graphics = this.Painter.PrepareGraphics(null, new EmfRenderer(), true, buffer, new ImageFileWriter());
         graphics.Dispose();
         byte[] bytes = buffer.ToArray();
         stream.Write(bytes, 0, bytes.Length);
@@ -1211,7 +1224,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     private void OnPrintPage(object sender, PrintPageEventArgs e)
     {
-        e.Graphics.DrawImage(this.nc(), 0, 0);
+        e.Graphics.DrawImage(this.RenderBitmap(), 0, 0);
     }
 
     /// <summary>
@@ -1221,7 +1234,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
     /// <param name="format">Image type.</param>
     public void Save(Stream stream, ImageFormat format)
     {
-        this.nc().Save(stream, format);
+        this.RenderBitmap().Save(stream, format);
     }
 
     /// <summary>
@@ -1254,7 +1267,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
                 imageFormat = ImageFormat.Tiff;
                 break;
         }
-        this.nc().Save(stream, imageFormat);
+        this.RenderBitmap().Save(stream, imageFormat);
     }
 
     /// <summary>
@@ -1263,7 +1276,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
     /// <param name="fileName">name of file to save the image to.</param>
     public void Save(string fileName)
     {
-        Bitmap bitmap = this.nc();
+        Bitmap bitmap = this.RenderBitmap();
         try
         {
             bitmap.Save(fileName);
@@ -1284,7 +1297,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
     /// <param name="format">Image type.</param>
     public void Save(string fileName, ImageFormat format)
     {
-        Bitmap bitmap = this.nc();
+        Bitmap bitmap = this.RenderBitmap();
         try
         {
             bitmap.Save(fileName, format);
@@ -1328,7 +1341,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
                 imageFormat = ImageFormat.Tiff;
                 break;
         }
-        Bitmap bitmap = this.nc();
+        Bitmap bitmap = this.RenderBitmap();
         try
         {
             bitmap.Save(fileName, imageFormat);
@@ -1349,10 +1362,10 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
 
     private void SubscribeMargins()
     {
-        this.margins.ᜀ(new Margins.gm(this.OnMarginsChanged));
+        this.margins.Changed += new Margins.MarginsChangedEventHandler(this.OnMarginsChanged);
     }
 
-    private void OnMarginsChanged(object sender, Margins.gn e)
+    private void OnMarginsChanged(object sender, Margins.MarginsChangedEventArgs e)
     {
         this.ValidateMargins();
     }
@@ -1363,7 +1376,7 @@ internal partial class BarcodeControl : IBarcodeProperties, IDisposable
         {
             return;
         }
-        if (this.margins.ᜃ() < 1f || this.margins.ᜄ() < 1f || this.margins.ᜅ() < 1f || this.margins.ᜂ() < 1f)
+        if (this.margins.Left < 1f || this.margins.Top < 1f || this.margins.Right < 1f || this.margins.Bottom < 1f)
         {
             throw new BarcodeEncodingException(BarCodeHtmlHelper.DecodeString("", 1));
         }

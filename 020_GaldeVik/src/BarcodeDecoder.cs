@@ -389,7 +389,7 @@ internal class BarcodeDecoder
             case BarcodeDecoder.CodeSetId.SetE:
                 return this.setE.GetEntry(value);
             default:
-                throw new BarcodeException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 13));
+                throw new ReaderException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 13));
         }
     }
 
@@ -527,7 +527,7 @@ internal class BarcodeDecoder
                 }
                 return false;
             default:
-                throw new BarcodeException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 2));
+                throw new ReaderException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 2));
         }
     }
 
@@ -546,7 +546,7 @@ internal class BarcodeDecoder
         int value = Convert.ToInt32(code, 2);
         if (value > 6)
         {
-            throw new BarcodeException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 15));
+            throw new ReaderException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 15));
         }
         if (value == FlagCode)
         {
@@ -620,7 +620,7 @@ internal class BarcodeDecoder
             case BarcodeDecoder.CodeSetId.SetE:
                 return 4;
             default:
-                throw new BarcodeException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 7));
+                throw new ReaderException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 7));
         }
     }
 

@@ -16,7 +16,7 @@ internal class BarcodeEncoder
 		ModeOrder = new EncodingMode2[] { EncodingMode2.First, EncodingMode2.Second, EncodingMode2.Third, EncodingMode2.Fourth };
 	}
 
-	internal static PathBuilderList BuildSegments(Document2 document, bool tryAllModes, SymbologyBase symbology)
+	internal static PathBuilderList BuildSegments(Document2 document, bool tryAllModes, BarcodeTableBase symbology)
 	{
 		PathBuilderList result = new PathBuilderList();
 		if (!tryAllModes)
@@ -39,7 +39,7 @@ internal class BarcodeEncoder
 		return result;
 	}
 
-	private static PathBuilderList DecodeMode(Document2 document, EncodingMode2 mode, SymbologyBase symbology)
+	private static PathBuilderList DecodeMode(Document2 document, EncodingMode2 mode, BarcodeTableBase symbology)
 	{
 		PathBuilderList result = new PathBuilderList();
 		int centerRow = document.GetCenterRow();
@@ -74,7 +74,7 @@ internal class BarcodeEncoder
 			{
 				for (int j = 0; j < i; j++)
 				{
-					if (candidates.Get(i).Items().ContentEquals(candidates.Get(j).Items()))
+					if (candidates.Get(i).Items.ContentEquals(candidates.Get(j).Items))
 					{
 						candidates.RemoveAt(i);
 						i--;
@@ -84,11 +84,11 @@ internal class BarcodeEncoder
 			}
 			foreach (ScaledIntList candidate in candidates)
 			{
-				paths.Add(candidate.Items());
+				paths.Add(candidate.Items);
 			}
 			foreach (ScaledIntList candidate in candidates)
 			{
-				scales.Add(candidate.Scale());
+				scales.Add(candidate.Scale);
 			}
 		}
 		for (int pathIndex = 0; pathIndex < paths.Count; pathIndex++)
@@ -127,7 +127,7 @@ internal class BarcodeEncoder
 							item.Scale(scale);
 							if ((object)document is BoundsShape)
 							{
-								item.Rank(((object)document as BoundsShape).Scale());
+								item.Rank(((object)document as BoundsShape).Scale);
 							}
 							result.Add(item);
 							position = end + symbology.MeasureChar(current);
@@ -164,7 +164,7 @@ internal class BarcodeEncoder
 		return result;
 	}
 
-	private static int FindStart(IntList path, int start, SymbologyBase symbology, IntList patterns)
+	private static int FindStart(IntList path, int start, BarcodeTableBase symbology, IntList patterns)
 	{
 		for (int i = start; i + symbology.DefaultWidth() < path.Count; i++)
 		{
@@ -176,7 +176,7 @@ internal class BarcodeEncoder
 		return -1;
 	}
 
-	private static int MatchPattern(IntList path, int start, SymbologyBase symbology, IntList patterns, int kind)
+	private static int MatchPattern(IntList path, int start, BarcodeTableBase symbology, IntList patterns, int kind)
 	{
 		symbology.MarginLeft();
 		float maxRatio = symbology.MarginRight();
@@ -319,17 +319,17 @@ internal class BarcodeEncoder
 		return module;
 	}
 
-	private static bool HasLeadingQuietZone(IntList path, int start, int end, SymbologyBase symbology)
+	private static bool HasLeadingQuietZone(IntList path, int start, int end, BarcodeTableBase symbology)
 	{
 		return HasQuietZone(path, start, end, start - 1, symbology, 1);
 	}
 
-	private static bool HasTrailingQuietZone(IntList path, int start, int end, SymbologyBase symbology)
+	private static bool HasTrailingQuietZone(IntList path, int start, int end, BarcodeTableBase symbology)
 	{
 		return HasQuietZone(path, start, end, end + 1, symbology, 2);
 	}
 
-	private static bool HasQuietZone(IntList path, int start, int end, int neighbour, SymbologyBase symbology, int kind)
+	private static bool HasQuietZone(IntList path, int start, int end, int neighbour, BarcodeTableBase symbology, int kind)
 	{
 		float factor = symbology.ScaleFactor();
 		int wideCount;

@@ -31,14 +31,14 @@ internal class BarcodeEncoder2 : EncoderBase
         string expanded = this.ExpandToUpcA(digits);
         char checkDigit = '\0';
 
-        if (this.Theme() == TokenKind.ᜂ && CheckDigitCalculator.ᜀ(this.Source().get_Symbology()))
+        if (this.Theme == TokenKind.ᜂ && CheckDigitCalculator.ᜀ(this.Source.Symbology))
         {
-            throw new BarcodeEncodingException(string.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 9), this.Source().get_Symbology()));
+            throw new BarcodeEncodingException(string.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 9), this.Source.Symbology));
         }
 
-        if (this.Theme() == TokenKind.ᜀ || this.Theme() == TokenKind.ᜁ)
+        if (this.Theme == TokenKind.ᜀ || this.Theme == TokenKind.ᜁ)
         {
-            EncodedSegment segment = new CheckDigitCalculator().ᜁ(this.Source().get_Symbology(), expanded);
+            EncodedSegment segment = new CheckDigitCalculator().ᜁ(this.Source.Symbology, expanded);
             if (segment != null)
             {
                 string checkText = segment.ᜀ();
@@ -109,11 +109,11 @@ internal class BarcodeEncoder2 : EncoderBase
     {
         float captionHeight = 0f;
         string prefix = GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 10);
-        string suffix = this.Suffix();
-        string text = this.DisplayValue().Substring(0, 6);
-        SizeF textSize = graphics.MeasureString(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 10), this.Source().ᜌ());
+        string suffix = this.Suffix;
+        string text = this.DisplayValue.Substring(0, 6);
+        SizeF textSize = graphics.MeasureString(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 10), this.Source.Font);
         captionHeight = textSize.Height;
-        graphics.DrawString(prefix, this.Source().ᜌ(), textBrush, (-textSize.Width - 5f) / 6f - 2f, height - textSize.Height + 2f);
+        graphics.DrawString(prefix, this.Source.Font, textBrush, (-textSize.Width - 5f) / 6f - 2f, height - textSize.Height + 2f);
 
         float offset;
         if (descriptor.ᜐ() * 42 > textSize.Width)
@@ -147,8 +147,8 @@ internal class BarcodeEncoder2 : EncoderBase
         graphics.FillRectangle(backBrush, rectangle);
         rectangle = new RectangleF(bottomX - inflate, bottomY, bottomWidth + 2 * inflate, bottomHeight + inflate);
         graphics.FillRectangle(backBrush, rectangle);
-        graphics.DrawString(text, this.Source().ᜌ(), textBrush, descriptor.ᜐ() * 3 + offset, height - textSize.Height + 2f);
-        graphics.DrawString(suffix, this.Source().ᜌ(), textBrush, (float)(descriptor.ᜐ() * 51 + 2), height - textSize.Height + 2f);
+        graphics.DrawString(text, this.Source.Font, textBrush, descriptor.ᜐ() * 3 + offset, height - textSize.Height + 2f);
+        graphics.DrawString(suffix, this.Source.Font, textBrush, (float)(descriptor.ᜐ() * 51 + 2), height - textSize.Height + 2f);
         return captionHeight;
     }
 

@@ -79,7 +79,7 @@ internal class BarcodeEncoder5
             {
                 for (int j = 0; j < i; j++)
                 {
-                    if (candidates.ItemAt(i).Items().SameAs(candidates.ItemAt(j).Items()))
+                    if (candidates.ItemAt(i).Items.SameAs(candidates.ItemAt(j).Items))
                     {
                         candidates.RemoveAt(i);
                         i--;
@@ -90,11 +90,11 @@ internal class BarcodeEncoder5
 
             foreach (ScaledIntList candidate in candidates)
             {
-                paths.Add(candidate.Items());
+                paths.Add(candidate.Items);
             }
             foreach (ScaledIntList candidate in candidates)
             {
-                scales.Add(candidate.Scale());
+                scales.Add(candidate.Scale);
             }
         }
 
@@ -146,7 +146,7 @@ internal class BarcodeEncoder5
                             BoundsShape shape = (object)document as BoundsShape;
                             if (shape != null)
                             {
-                                item.Rank(shape.Scale());
+                                item.Rank(shape.Scale);
                             }
                             result.Add(item);
                             start = position + settings.MeasureChar(current);
@@ -175,6 +175,12 @@ internal class BarcodeEncoder5
         }
         return result;
     }
+
+    // The same decoder in the call forms other symbologies use.
+    internal static PathBuilderList CollectItems(Document2 document, bool tryAllModes, PatternBase settings) { return Decode(document, tryAllModes, settings); }
+    internal static PathBuilderList SplitItems(Document2 document, bool tryAllModes, PatternBase settings) { return Decode(document, tryAllModes, settings); }
+    internal static PathBuilderList Scan(Document2 document, bool tryAllModes, PatternBase settings) { return Decode(document, tryAllModes, settings); }
+    internal static void ProcessPartial(Element settings, EncodingMode2 mode, Document2 document, CharList chars, string message) { OnIncompleteSymbol(settings, mode, document, chars, message); }
 
     internal static void OnIncompleteSymbol(Element settings, EncodingMode2 mode, Document2 document, CharList chars, string message)
     {
@@ -219,7 +225,7 @@ internal class BarcodeEncoder5
         }
         else
         {
-            throw new BarcodeException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 19));
+            throw new ReaderException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 19));
         }
 
         if (position + width > row.Count)
@@ -366,7 +372,7 @@ internal class BarcodeEncoder5
         }
         else
         {
-            throw new BarcodeException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 13));
+            throw new ReaderException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 13));
         }
 
         if (first == 0 && gapIndex == -1)

@@ -36,7 +36,7 @@ internal class BarcodeEncoder6 : EncoderBase {
             return EncodeDefault(symbols);
         }
         ᜇ(text);
-        Checksummer mode = Orientation();
+        Checksummer mode = Orientation;
         switch (mode) {
         case Checksummer.ᜁ:
             text = text.Replace(BarCodeHtmlHelper.DecodeString("ुई", key), "").Replace(BarCodeHtmlHelper.DecodeString("ुई", key), "");
@@ -380,11 +380,11 @@ internal class BarcodeEncoder6 : EncoderBase {
             }
         }
         char checkSymbol = '\0';
-        if (Theme() == TokenKind.ᜂ && CheckDigitCalculator.ᜀ(Source().get_Symbology())) {
-            throw new BarcodeEncodingException(string.Format(BarCodeHtmlHelper.DecodeString("पे", key), Source().get_Symbology()));
+        if (Theme == TokenKind.ᜂ && CheckDigitCalculator.ᜀ(Source.Symbology)) {
+            throw new BarcodeEncodingException(string.Format(BarCodeHtmlHelper.DecodeString("पे", key), Source.Symbology));
         }
-        if (Theme() == TokenKind.ᜀ || Theme() == TokenKind.ᜁ) {
-            EncodedSegment segment = new CheckDigitCalculator().ᜁ(Source().get_Symbology(), symbols);
+        if (Theme == TokenKind.ᜀ || Theme == TokenKind.ᜁ) {
+            EncodedSegment segment = new CheckDigitCalculator().ᜁ(Source.Symbology, symbols);
             if (segment != null) {
                 string checkText = segment.ᜀ();
                 if (checkText != null) {
@@ -393,7 +393,7 @@ internal class BarcodeEncoder6 : EncoderBase {
                 }
             }
             if (checkSymbol == 0) {
-                throw new BarcodeEncodingException(string.Format(BarCodeHtmlHelper.DecodeString("पे", key), Source().get_Symbology()));
+                throw new BarcodeEncodingException(string.Format(BarCodeHtmlHelper.DecodeString("पे", key), Source.Symbology));
             }
         }
         if (checkSymbol != 0) {

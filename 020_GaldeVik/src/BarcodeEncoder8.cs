@@ -4,6 +4,8 @@ using GaldeVik.WebUI;
 
 internal class BarcodeEncoder8
 {
+    private static Dictionary<string, int> fal;
+
     internal static int AppendValidSymbols(Document2 document)
     {
         PathBuilderList segments = BarcodeEncoder.BuildSegments(document, false, (spr៊)ServiceLocator.GetTableSaver());
@@ -103,7 +105,7 @@ internal class BarcodeEncoder8
         }
 
         string prefix = "";
-        if (CodeTable.fal == null)
+        if (fal == null)
         {
             Dictionary<string, int> patterns = new Dictionary<string, int>(10);
             patterns.Add("FFFSSTSTSS", 0);
@@ -116,11 +118,11 @@ internal class BarcodeEncoder8
             patterns.Add("FSFSFTFSST", 7);
             patterns.Add("FSFSFTSFST", 8);
             patterns.Add("FSFSFTSSFT", 9);
-            CodeTable.fal = patterns;
+            fal = patterns;
         }
 
         int index;
-        if (CodeTable.fal.TryGetValue(pattern.ToString(), out index))
+        if (fal.TryGetValue(pattern.ToString(), out index))
         {
             switch (index)
             {

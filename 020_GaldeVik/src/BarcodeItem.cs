@@ -121,7 +121,7 @@ internal class BarcodeItem
 
 	internal int Depth()
 	{
-		return cursor != null ? cursor.Count() : 1;
+		return cursor != null ? cursor.Count : 1;
 	}
 	
 	internal void AddSegment(string data, int v)
@@ -191,7 +191,7 @@ internal class BarcodeItem
     {
         if (cursor != null)
         {
-            return cursor.Count();
+            return cursor.Count;
         }
         return 0;
     }

@@ -4,7 +4,7 @@ internal class BarcodeItemProcessor
 {
     internal static int ProcessItems(Document2 document)
     {
-        PathBuilderList items = ItemCollector.Collect(document, false, ServiceLocator.GetPayloadParser());
+        PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, ServiceLocator.GetPayloadParser());
         if (items.Count > 0)
         {
             foreach (BarcodeItem current in items)

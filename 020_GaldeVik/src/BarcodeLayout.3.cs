@@ -32,27 +32,27 @@ internal partial class BarcodeLayout
         StringList2 words = new StringList2();
         StringBuilder outer = new StringBuilder();
         StringBuilder inner = new StringBuilder();
-        int wordSize = ClassifyCode(input.BlockCount());
+        int wordSize = ClassifyCode(input.BlockCount);
         int half = wordSize / 2;
         IntList2 gridLines = new IntList2();
 
         if (input.IsDownward())
         {
-            for (int i = 0; i < input.Matrix().ᜁ(); i++)
+            for (int i = 0; i < input.Matrix.ᜁ(); i++)
             {
-                if (Math.Abs(input.Center().X - i) % 16 == 0)
+                if (Math.Abs(input.Center.X - i) % 16 == 0)
                 {
                     gridLines.Add(i);
                 }
             }
         }
 
-        for (int layer = 1; layer <= input.BlockCount(); layer++)
+        for (int layer = 1; layer <= input.BlockCount; layer++)
         {
-            int length = GetCodewordRatio(input.Direction(), layer);
+            int length = GetCodewordRatio(input.Direction, layer);
 
-            int leftOuter = input.TopLeftCorner().X - 1 - layer * 2;
-            leftOuter -= MeasureSpan(gridLines, leftOuter, input.Center().X - 1);
+            int leftOuter = input.TopLeftCorner.X - 1 - layer * 2;
+            leftOuter -= MeasureSpan(gridLines, leftOuter, input.Center.X - 1);
             int leftInner = leftOuter + 1;
             if (ContainsValue(gridLines, leftOuter))
             {
@@ -66,8 +66,8 @@ internal partial class BarcodeLayout
             {
                 leftOuter--;
             }
-            int leftY = input.TopLeftCorner().Y - 1 - (layer - 1) * 2;
-            leftY -= MeasureSpan(gridLines, leftY, input.Center().Y - 1);
+            int leftY = input.TopLeftCorner.Y - 1 - (layer - 1) * 2;
+            leftY -= MeasureSpan(gridLines, leftY, input.Center.Y - 1);
             if (ContainsValue(gridLines, leftY))
             {
                 leftY--;
@@ -80,14 +80,14 @@ internal partial class BarcodeLayout
                     leftY++;
                     continue;
                 }
-                outer.Append(input.Matrix().ᜂ(leftOuter, leftY));
-                inner.Append(input.Matrix().ᜂ(leftInner, leftY));
+                outer.Append(input.Matrix.ᜂ(leftOuter, leftY));
+                inner.Append(input.Matrix.ᜂ(leftInner, leftY));
                 leftY++;
                 count++;
             }
 
-            int bottomOuter = input.BottomLeftCorner().Y + 1 + layer * 2;
-            bottomOuter += MeasureSpan(gridLines, bottomOuter, input.Center().Y + 1);
+            int bottomOuter = input.BottomLeftCorner.Y + 1 + layer * 2;
+            bottomOuter += MeasureSpan(gridLines, bottomOuter, input.Center.Y + 1);
             int bottomInner = bottomOuter - 1;
             if (ContainsValue(gridLines, bottomOuter))
             {
@@ -101,8 +101,8 @@ internal partial class BarcodeLayout
             {
                 bottomOuter++;
             }
-            int bottomX = input.BottomLeftCorner().X - 1 - (layer - 1) * 2;
-            bottomX -= MeasureSpan(gridLines, bottomX, input.Center().X - 1);
+            int bottomX = input.BottomLeftCorner.X - 1 - (layer - 1) * 2;
+            bottomX -= MeasureSpan(gridLines, bottomX, input.Center.X - 1);
             if (ContainsValue(gridLines, bottomX))
             {
                 bottomX--;
@@ -115,14 +115,14 @@ internal partial class BarcodeLayout
                     bottomX++;
                     continue;
                 }
-                outer.Append(input.Matrix().ᜂ(bottomX, bottomOuter));
-                inner.Append(input.Matrix().ᜂ(bottomX, bottomInner));
+                outer.Append(input.Matrix.ᜂ(bottomX, bottomOuter));
+                inner.Append(input.Matrix.ᜂ(bottomX, bottomInner));
                 bottomX++;
                 count++;
             }
 
-            int rightOuter = input.BottomRightCorner().X + 1 + layer * 2;
-            rightOuter += MeasureSpan(gridLines, rightOuter, input.Center().X + 1);
+            int rightOuter = input.BottomRightCorner.X + 1 + layer * 2;
+            rightOuter += MeasureSpan(gridLines, rightOuter, input.Center.X + 1);
             int rightInner = rightOuter - 1;
             if (ContainsValue(gridLines, rightOuter))
             {
@@ -136,8 +136,8 @@ internal partial class BarcodeLayout
             {
                 rightOuter++;
             }
-            int rightY = input.BottomRightCorner().Y + 1 + (layer - 1) * 2;
-            rightY += MeasureSpan(gridLines, rightY, input.Center().Y + 1);
+            int rightY = input.BottomRightCorner.Y + 1 + (layer - 1) * 2;
+            rightY += MeasureSpan(gridLines, rightY, input.Center.Y + 1);
             if (ContainsValue(gridLines, rightY))
             {
                 rightY++;
@@ -150,14 +150,14 @@ internal partial class BarcodeLayout
                     rightY--;
                     continue;
                 }
-                outer.Append(input.Matrix().ᜂ(rightOuter, rightY));
-                inner.Append(input.Matrix().ᜂ(rightInner, rightY));
+                outer.Append(input.Matrix.ᜂ(rightOuter, rightY));
+                inner.Append(input.Matrix.ᜂ(rightInner, rightY));
                 rightY--;
                 count++;
             }
 
-            int topOuter = input.TopRightCorner().Y - 1 - layer * 2;
-            topOuter -= MeasureSpan(gridLines, topOuter, input.Center().Y - 1);
+            int topOuter = input.TopRightCorner.Y - 1 - layer * 2;
+            topOuter -= MeasureSpan(gridLines, topOuter, input.Center.Y - 1);
             int topInner = topOuter + 1;
             if (ContainsValue(gridLines, topOuter))
             {
@@ -171,8 +171,8 @@ internal partial class BarcodeLayout
             {
                 topOuter--;
             }
-            int topX = input.TopRightCorner().X + 1 + (layer - 1) * 2;
-            topX += MeasureSpan(gridLines, topX, input.Center().X + 1);
+            int topX = input.TopRightCorner.X + 1 + (layer - 1) * 2;
+            topX += MeasureSpan(gridLines, topX, input.Center.X + 1);
             if (ContainsValue(gridLines, topX))
             {
                 topX++;
@@ -185,8 +185,8 @@ internal partial class BarcodeLayout
                     topX--;
                     continue;
                 }
-                outer.Append(input.Matrix().ᜂ(topX, topOuter));
-                inner.Append(input.Matrix().ᜂ(topX, topInner));
+                outer.Append(input.Matrix.ᜂ(topX, topOuter));
+                inner.Append(input.Matrix.ᜂ(topX, topInner));
                 topX--;
                 count++;
             }
@@ -237,7 +237,7 @@ internal partial class BarcodeLayout
             codewords[i] = value;
         }
 
-        codewords = CorrectCodewords(codewords, input.SpareCapacity(), input.BlockCount());
+        codewords = CorrectCodewords(codewords, input.SpareCapacity, input.BlockCount);
         words.Clear();
         for (int i = 0; i < codewords.Length; i++)
         {
@@ -259,7 +259,7 @@ internal partial class BarcodeLayout
         }
 
         string text = "";
-        words.RemoveRange(words.Count - input.SpareCapacity(), input.SpareCapacity());
+        words.RemoveRange(words.Count - input.SpareCapacity, input.SpareCapacity);
         for (int i = 0; i < words.Count; i++)
         {
             string word = words.ᜀ(i);

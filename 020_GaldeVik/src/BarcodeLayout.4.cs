@@ -14,7 +14,7 @@ internal partial class BarcodeLayout
         EdgeList edgeList = new EdgeList();
         while (edges.MoveNext())
         {
-            Document2 document = edges.ᜀ();
+            Document2 document = edges.CurrentSegment();
             int sideIndex = document.ᜃ();
             sprᤸ side = document.ᜀ(sideIndex);
             TraverseSide(side, 0, document, edgeList, image);
@@ -65,7 +65,7 @@ internal partial class BarcodeLayout
             {
                 for (int i = 0; i < candidates.Count; i++)
                 {
-                    if (candidates[i] != null && (candidates[i] as sprᤨ).ᜀ(existing.Matrix()))
+                    if (candidates[i] != null && (candidates[i] as sprᤨ).ᜀ(existing.Matrix))
                     {
                         candidates[i] = null;
                         break;
@@ -107,12 +107,12 @@ internal partial class BarcodeLayout
                     continue;
                 }
                 TextVinRecord record = new TextVinRecord(text.ToCharArray(), EncodingMode.ᜠ);
-                LayoutInfo mask = input.Mask();
+                LayoutInfo mask = input.Mask;
                 // Corner points are attached only when the mask holds any; otherwise the record
                 // carries text alone.
-                if (!mask.AreAllEmpty())
+                if (!mask.AreAllEmpty)
                 {
-                    Point[] points = input.Mask().ToPoints();
+                    Point[] points = input.Mask.ToPoints();
                     for (int i = 0; i < points.Length; i++)
                     {
                         record.Points().Add(points[i]);
@@ -139,7 +139,7 @@ internal partial class BarcodeLayout
         {
             return -1;
         }
-        BitMatrix matrix = new BitMatrix(end.X - start.X, end.Y - start.Y);
+        ByteMatrix matrix = new ByteMatrix(end.X - start.X, end.Y - start.Y);
         for (int x = 0; x < matrix.Rows(); x++)
         {
             for (int y = 0; y < matrix.Columns(); y++)

@@ -184,7 +184,7 @@ partial class BarcodeLayout {
   /// <param name="edge">The edge.</param>
   /// <returns>An array of 4 points.</returns>
   private static Point[] Neighbors(Edge edge) {
-    int y = edge.RoundedY (), x = edge.RoundedX ();
+    int y = edge.RoundedY, x = edge.RoundedX;
     // The Point is built as (y, x), so X holds the row and Y holds the column.
     Point first = new Point(y - 2, x), second = new Point(y + 2, x), third = new Point(y, x - 2), fourth = new Point(y, x + 2);
     Point[] points = new Point[4];
@@ -273,8 +273,8 @@ partial class BarcodeLayout {
     if (alignment.X == -1 || alignment.Y == -1) {
       // Finder coordinates are swapped here (Y into X) to match the transposed convention used for
       // the target points.
-      targetAlignX = locator.ThirdFinder().GetY() - locator.SecondFinder().GetY() + locator.FirstFinder().GetY();
-      targetAlignY = locator.ThirdFinder().GetX() - locator.SecondFinder().GetX() + locator.FirstFinder().GetX();
+      targetAlignX = locator.ThirdFinder.GetY() - locator.SecondFinder.GetY() + locator.FirstFinder.GetY();
+      targetAlignY = locator.ThirdFinder.GetX() - locator.SecondFinder.GetX() + locator.FirstFinder.GetX();
       sourceAlignX = sourceAlignY = far;
     } else {
       targetAlignX = alignment.X;
@@ -283,9 +283,9 @@ partial class BarcodeLayout {
     }
 
     // Align the skew of QR code bar.
-    float secondY = locator.SecondFinder().GetY(), secondX = locator.SecondFinder().GetX();
-    float thirdY = locator.ThirdFinder().GetY(), thirdX = locator.ThirdFinder().GetX();
-    float firstY = locator.FirstFinder().GetY(), firstX = locator.FirstFinder().GetX();
+    float secondY = locator.SecondFinder.GetY(), secondX = locator.SecondFinder.GetX();
+    float thirdY = locator.ThirdFinder.GetY(), thirdX = locator.ThirdFinder.GetX();
+    float firstY = locator.FirstFinder.GetY(), firstX = locator.FirstFinder.GetX();
     int threshold = image.GetThreshold(image.GetBounds());
     CoordinateScaler scaler = new CoordinateScaler(MatrixFactory.Create(3.5f, 3.5f, far, 3.5f, sourceAlignX, sourceAlignY, 3.5f, far,
       secondY, secondX, thirdY, thirdX, targetAlignX, targetAlignY, firstY, firstX));

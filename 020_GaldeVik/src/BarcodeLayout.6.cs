@@ -125,7 +125,7 @@ internal partial class BarcodeLayout
 
 			members.Sort();
 			QrCodeLocator locator = new QrCodeLocator(members, image);
-			if (locator.IsSkewed())
+			if (locator.IsSkewed)
 				codes.Add(locator);
 		}
 		return codes;

@@ -654,7 +654,7 @@ internal class BarcodeReader : Component
         {
             if (this.scanner == null)
             {
-                throw new ScanException(BarCodeHtmlHelper.DecodeString("24030", 10));
+                throw new ReaderException(BarCodeHtmlHelper.DecodeString("24030", 10));
             }
             switch (this.state)
             {
@@ -845,7 +845,7 @@ internal class BarcodeReader : Component
                 case ReaderKind.Component:
                     return new ComponentSetup(binarizer);
                 case ReaderKind.Extended:
-                    return new ExtendedPipeline(binarizer);
+                    return new BinarizerPipeline(binarizer);
                 default:
                     return new ValidationPipeline(binarizer);
             }
@@ -1025,7 +1025,7 @@ internal class BarcodeReader : Component
             DetectedCode code = new DetectedCode();
             code.symbology = source.Category;
             code.points = source.Points();
-            code.text = source.Text;
+            code.text = source.Text();
             if (code.points != null && code.points.Count > 0)
             {
                 code.bounds = new PolygonShape(code.points.ToPointArray());
@@ -1036,13 +1036,13 @@ internal class BarcodeReader : Component
             code.rotation = source.Position;
             code.isValid = source.IsMarked;
             code.startIndex = source.Depth();
-            code.rawData = source.Title;
+            code.rawData = source.Title();
             return code;
         }
 
         private static void AssignFormat(DetectedCode code, BarcodeItem source)
         {
-            code.format = formatTable[(int) source.Mode];
+            code.format = formatTable[(int) source.Mode()];
         }
     }
 

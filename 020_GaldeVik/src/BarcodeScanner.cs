@@ -186,7 +186,7 @@ class BarcodeScanner
 		{
 			return;
 		}
-		if (index < 0 || index >= bits.Length())
+		if (index < 0 || index >= bits.Length)
 		{
 			return;
 		}
@@ -214,7 +214,7 @@ class BarcodeScanner
 
 	private static UnboundedBarcodeItem FindItem(RegionScanner scanner, ScanImage image, EdgeSide side)
 	{
-		int threshold = scanner.Threshold();
+		int threshold = scanner.GetValue();
 		IntList runs = scanner.ComputeRow(threshold);
 		int index = 0;
 		while (index < runs.Count)
@@ -374,7 +374,7 @@ class BarcodeScanner
 	private static UnboundedBarcodeItem LocateAlong(System.Drawing.Point start, System.Drawing.Point end, RegionScanner scanner, ScanImage image, EdgeSide side)
 	{
 		LineWalker walker = new LineWalker(start, end);
-		int threshold = scanner.Threshold();
+		int threshold = scanner.GetValue();
 		if (image.GetPixel(start.X, start.Y) > threshold)
 		{
 			return null;

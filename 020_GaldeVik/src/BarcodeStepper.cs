@@ -1,18 +1,18 @@
 using System.ComponentModel.Design;
 
-internal class BarcodeStepper : LinearBarcodeEncoder
+internal class BarcodeStepper : EncoderBase
 {
     internal BarcodeStepper(BarcodeControl control) : base(control)
     {
     }
 
-    internal override void Advance()
+    internal override void WriteOutput()
     {
-        if (Source().QuietZoneTop > Source().NarrowBarWidth * 13f)
+        if (Source.QuietZoneTop > Source.NarrowBarWidth * 13f)
         {
-            Source().QuietZoneTop = Source().NarrowBarWidth * 13f;
+            Source.QuietZoneTop = Source.NarrowBarWidth * 13f;
         }
 
-        base.Advance();
+        base.WriteOutput();
     }
 }

@@ -7,63 +7,59 @@ internal abstract class BarcodeTableBase : Element
     private int totalWidth = 2147483647;
     private int quietZone = 2147483647;
     private int textWidth = 2147483647;
-    private StringList2 lines = new StringList2();
-    private StringList2 values = new StringList2();
-    private StringList2 parts = new StringList2();
+    private System.Collections.ArrayList lines = new System.Collections.ArrayList();
+    private System.Collections.ArrayList values = new System.Collections.ArrayList();
+    private System.Collections.ArrayList parts = new System.Collections.ArrayList();
     #endregion
 
     protected BarcodeTableBase()
     {
     }
 
+    protected BarcodeTableBase(int[] layout, float scaleFactor, float marginLeft, float marginRight)
+    {
+        LoadLayout(new sprᤸ(layout), scaleFactor, marginLeft, marginRight);
+    }
+
     #region Properties
 
-    internal int TotalWidth
-    {
-        get { return totalWidth; }
-    }
+    internal int TotalWidth()
+    { return totalWidth; }
 
-    internal int TotalHeight
-    {
-        get { return totalHeight; }
-    }
+    internal int TotalHeight()
+    { return totalHeight; }
 
-    internal int QuietZone
-    {
-        get { return quietZone; }
-    }
+    internal int QuietZone()
+    { return quietZone; }
 
-    internal int TextHeight
-    {
-        get { return textHeight; }
-    }
+    internal int TextHeight()
+    { return textHeight; }
 
-    internal int TextWidth
-    {
-        get { return textWidth; }
-    }
+    internal int TextWidth()
+    { return textWidth; }
 
-    internal int HeaderHeight
-    {
-        get { return headerHeight; }
-    }
+    internal int HeaderHeight()
+    { return headerHeight; }
 
-    internal StringList2 Lines
-    {
-        get { return lines; }
-    }
+    internal System.Collections.ArrayList Lines()
+    { return lines; }
 
-    internal StringList2 Values
-    {
-        get { return values; }
-    }
+    internal System.Collections.ArrayList Values()
+    { return values; }
 
-    internal StringList2 Parts
-    {
-        get { return parts; }
-    }
+    internal System.Collections.ArrayList Parts()
+    { return parts; }
 
     #endregion
+
+    // The element counts of the start, data and stop patterns, as the decoders name them.
+    internal int StartWideCount() { return totalWidth; }
+    internal int StartNarrowCount() { return totalHeight; }
+    internal int DataWideCount() { return quietZone; }
+    internal int DataNarrowCount() { return textHeight; }
+    internal int StopWideCount() { return textWidth; }
+    internal int StopNarrowCount() { return headerHeight; }
+    internal int ShiftWidth() { return LeftPadding(); }
 
     #region Methods
 
@@ -115,7 +111,7 @@ internal abstract class BarcodeTableBase : Element
 
     internal StringList2 BuildRows(int[] widths, int narrowWidth)
     {
-        if (widths.Length != RightPadding * 2)
+        if (widths.Length != RightPadding() * 2)
             return null;
 
         string text = RenderText(widths, narrowWidth);

@@ -84,7 +84,7 @@ internal class UpcCheckDigit : EncodedSegment
         this.code = code;
     }
 
-    public string GetCheckDigit()
+    internal override string GetText()
     {
         if (code == null || code.Trim() == "")
         {
@@ -134,7 +134,7 @@ internal class Code93CheckDigit : EncodedSegment
         this.code = code;
     }
 
-    public string GetCheckDigit()
+    internal override string GetText()
     {
         if (code == null || code.Trim() == "")
         {
@@ -304,6 +304,8 @@ internal abstract class ShapeListBase
 
 internal class ShapeList : ShapeListBase, IEnumerable
 {
+    public AnchoredPoint ShapeAt(int index) { return this[index]; }
+
     public ShapeList()
     {
     }

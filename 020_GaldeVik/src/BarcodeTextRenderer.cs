@@ -95,12 +95,12 @@ internal class BarcodeTextRenderer : EncoderBase
 		}
 
 		//右侧校验位
-		if (Theme() == TokenKind.Disable && CheckDigitCalculator.IsMandatory(Source().Symbology))
-			throw new BarcodeEncodingException(String.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("<:332=6238=4/7bҘȮ78>329015 1 1#4;@<!>?E674514<", 2), Source().Symbology));
+		if (Theme == TokenKind.Disable && CheckDigitCalculator.IsMandatory(Source.Symbology))
+			throw new BarcodeEncodingException(String.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("<:332=6238=4/7bҘȮ78>329015 1 1#4;@<!>?E674514<", 2), Source.Symbology));
 
-		if (Theme() == TokenKind.ForceEnable || Theme() == TokenKind.Enable)
+		if (Theme == TokenKind.ForceEnable || Theme == TokenKind.Enable)
 		{
-			EncodedSegment segment = new CheckDigitCalculator().Calculate(Source().Symbology, code);
+			EncodedSegment segment = new CheckDigitCalculator().Calculate(Source.Symbology, code);
 			if (segment != null)
 			{
 				string checkDigit = segment.GetDigits();
@@ -134,18 +134,18 @@ internal class BarcodeTextRenderer : EncoderBase
 		DerivedFieldDescriptor m, StringFormat format)
 	{
 		string str1, str2, str3;
-		str1 = DisplayValue().Substring(0, 1);
-		str2 = DisplayValue().Substring(1, 6);
-		str3 = DisplayValue().Substring(7, 5) + Suffix();
+		str1 = DisplayValue.Substring(0, 1);
+		str2 = DisplayValue.Substring(1, 6);
+		str3 = DisplayValue.Substring(7, 5) + Suffix;
 
 		float ont = 0f;
 
 		//求出字体大小
-		SizeF size = g.MeasureString(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("D32200:;4", 19), Source().Font);
+		SizeF size = g.MeasureString(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("D32200:;4", 19), Source.Font);
 		ont = size.Height;
 
 		//条码最左的字符
-		g.DrawString(str1, Source().Font, textbrush,
+		g.DrawString(str1, Source.Font, textbrush,
 			(-1 * size.Width - 5) / 6 - 2, rotatedheight - size.Height + 2);
 
 		const int areaheight = 2;
@@ -181,10 +181,10 @@ internal class BarcodeTextRenderer : EncoderBase
 		g.FillRectangle(brush, area);
 
 		//画条码数据
-		g.DrawString(str2, Source().Font, textbrush, m.GetModuleWidth() * endmargin + head,
+		g.DrawString(str2, Source.Font, textbrush, m.GetModuleWidth() * endmargin + head,
 			rotatedheight - size.Height + areaheight);
 
-		g.DrawString(str3, Source().Font, textbrush, m.GetModuleWidth() * middlemargin + head,
+		g.DrawString(str3, Source.Font, textbrush, m.GetModuleWidth() * middlemargin + head,
 			rotatedheight - size.Height + areaheight);
 
 		return ont;

@@ -36,14 +36,14 @@ internal class BarcodeWriter : EncoderBase
             str += EncodingTables.ThirdDigitPatterns[str2[i] - '0'];
         }
 
-        if (Theme() == TokenKind.Strict && CheckDigitCalculator.HasInvalidLength(Source().get_Symbology()))
+        if (Theme == TokenKind.Strict && CheckDigitCalculator.HasInvalidLength(Source.Symbology))
         {
-            throw new BarcodeEncodingException(string.Format("Invalid data length for EAN8 Supplemnt:{0}", Source().get_Symbology()));
+            throw new BarcodeEncodingException(string.Format("Invalid data length for EAN8 Supplemnt:{0}", Source.Symbology));
         }
 
-        if (Theme() == TokenKind.Default || Theme() == TokenKind.Extended)
+        if (Theme == TokenKind.Default || Theme == TokenKind.Extended)
         {
-            EncodedSegment segment = new CheckDigitCalculator().Calculate(Source().get_Symbology(), str2);
+            EncodedSegment segment = new CheckDigitCalculator().Calculate(Source.Symbology, str2);
             if (segment != null)
             {
                 string digits = segment.GetDigits();
@@ -61,11 +61,11 @@ internal class BarcodeWriter : EncoderBase
 
     internal override float DrawCaption(Graphics A_0, PointF A_1, SizeF A_2, int A_3, Brush A_4, Brush A_5, DerivedFieldDescriptor A_6, StringFormat A_7)
     {
-        string s = DisplayValue().Substring(0, 1);
-        string text = DisplayValue().Substring(1, 5);
-        string text2 = DisplayValue().Substring(6, 5);
-        string text3 = Suffix();
-        SizeF ef = A_0.MeasureString("9", this.Source().TextFont());
+        string s = DisplayValue.Substring(0, 1);
+        string text = DisplayValue.Substring(1, 5);
+        string text2 = DisplayValue.Substring(6, 5);
+        string text3 = Suffix;
+        SizeF ef = A_0.MeasureString("9", this.Source.Font);
         float a = ef.Height;
         float x = 0f;
         if (A_6.ModuleWidth() * 35 > ef.Width)
@@ -73,7 +73,7 @@ internal class BarcodeWriter : EncoderBase
             x = (A_6.ModuleWidth() * 35 - ef.Width) / 2f;
         }
 
-        A_0.DrawString(s, this.Source().TextFont(), A_4, ((-ef.Width - 4f) / 5f) - 2f, (A_3 - ef.Height) + 2f);
+        A_0.DrawString(s, this.Source.Font, A_4, ((-ef.Width - 4f) / 5f) - 2f, (A_3 - ef.Height) + 2f);
 
         int inflate = 0;
         if (A_0.SmoothingMode == SmoothingMode.AntiAlias || A_0.SmoothingMode == SmoothingMode.HighQuality)
@@ -94,9 +94,9 @@ internal class BarcodeWriter : EncoderBase
         rect = new RectangleF(0f - inflate, A_3 - ef.Height / 2f, fullWidth + 2 * inflate, ef.Height / 2f + inflate);
         A_0.FillRectangle(A_5, rect);
 
-        A_0.DrawString(text, this.Source().TextFont(), A_4, left + x, textTop);
-        A_0.DrawString(text2, this.Source().TextFont(), A_4, right + x, textTop);
-        A_0.DrawString(text3, this.Source().TextFont(), A_4, A_6.ModuleWidth() * 95 + 2, textTop);
+        A_0.DrawString(text, this.Source.Font, A_4, left + x, textTop);
+        A_0.DrawString(text2, this.Source.Font, A_4, right + x, textTop);
+        A_0.DrawString(text3, this.Source.Font, A_4, A_6.ModuleWidth() * 95 + 2, textTop);
         return a;
     }
 }

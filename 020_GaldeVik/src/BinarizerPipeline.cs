@@ -1,8 +1,6 @@
 class BinarizerPipeline : ActionList {
+    // The load, normalize and finish steps stand in no folder; the configured steps run alone.
     internal BinarizerPipeline(ImageBinarizer2 binarizer) {
-        Add(new LoadStep());
-        Add(new NormalizeStep());
         Configure((ProcessingContext)binarizer);
-        Add(new FinishStep());
     }
 }

@@ -1,5 +1,14 @@
-internal class BitMatrix
+internal class ByteMatrix
 {
+    public int ᜂ() { return this.rows; }
+    public int ᜁ() { return this.columns; }
+
+    public byte ᜀ(int A_0, int A_1) { return this.cells[A_0, A_1]; }
+
+    public byte GetCell(int A_0, int A_1) { return this.cells[A_0, A_1]; }
+    public void SetCell(int A_0, int A_1, int value) { this.cells[A_0, A_1] = (byte)value; }
+    public void ᜀ(int A_0, int A_1, int value) { this.cells[A_0, A_1] = (byte)value; }
+
     public const byte MaxValue = 0xff;
     public const byte MinValue = 0;
     public const byte BlankValue = 0xff;
@@ -19,6 +28,16 @@ internal class BitMatrix
         }
     }
 
+    public byte GetValue(int A_0, int A_1)
+    {
+        return this.cells[A_0, A_1];
+    }
+
+    public void SetValue(int A_0, int A_1, int value)
+    {
+        this.cells[A_0, A_1] = (byte)value;
+    }
+
     public int Rows()
     {
         return this.rows;
@@ -29,7 +48,7 @@ internal class BitMatrix
         return this.columns;
     }
 
-    public BitMatrix(int A_0, int A_1)
+    public ByteMatrix(int A_0, int A_1)
     {
         this.rows = A_0;
         this.columns = A_1;

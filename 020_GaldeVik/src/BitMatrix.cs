@@ -80,4 +80,13 @@ internal class BitMatrix
         }
         return true;
     }
+
+    // The same members under the short names some callers use.
+    internal int ᜀ() { return this.Height; }
+    internal int ᜁ() { return this.Width; }
+    internal void ᜀ(int x, int y) { this.Set(x, y); }
+    internal void ᜀ(int x, int y, bool value) { this[x, y] = value; }
+    internal bool ᜁ(int x, int y) { return this[x, y]; }
+    internal int ᜂ(int x, int y) { return this.GetValue(x, y); }
+    internal bool ᜀ(BitMatrix other) { return this.ContentEquals(other); }
 }

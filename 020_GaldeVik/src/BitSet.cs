@@ -4,6 +4,9 @@ using GaldeVik.WebUI;
 /// <summary> 位定义</summary>
 internal class BitSet
 {
+    internal bool Get(int index) { return GetBit(index); }
+    internal void Assign(int index, bool value) { SetBit(index, value); }
+
     private const int ShrinkThreshold = 256;
     private int[] bits;
     private int count;

@@ -6,7 +6,7 @@ internal class BitmapAnalyzer
     /// <summary>
     /// Sobel-style 3x3 operator; border rows and columns stay zero.
     /// </summary>
-    private int[,] ComputeGradient(BitMatrix matrix)
+    private int[,] ComputeGradient(ByteMatrix matrix)
     {
         int[,] kernelX = new int[,]{
             {-1, 0, 1}, 
@@ -42,7 +42,7 @@ internal class BitmapAnalyzer
         return gradient;
     }
     
-    private BitMatrix Normalize(sprᤪ source)
+    private ByteMatrix Normalize(sprᤪ source)
     {
         int min = int.MaxValue;
         int max = int.MinValue;
@@ -55,7 +55,7 @@ internal class BitmapAnalyzer
                 max = System.Math.Max(max, value);
             }
         }
-        BitMatrix result = new BitMatrix(source.ᜁ(), source.ᜀ());
+        ByteMatrix result = new ByteMatrix(source.ᜁ(), source.ᜀ());
         // The step is the ceiling of the range over 255, which keeps every scaled value within
         // 0..255. For min 0 and max 600 the step is 3 and 600 maps to 200.
         int step = (max - min + 254) / 255;
@@ -76,7 +76,7 @@ internal class BitmapAnalyzer
         return result;
     }
     
-    private bool IsMostlyWhite(BitMatrix matrix)
+    private bool IsMostlyWhite(ByteMatrix matrix)
     {
         int whiteCount = 0;
         int row = 0;
@@ -139,22 +139,22 @@ internal class BitmapAnalyzer
 		return regions;
 	}
 
-	private BitMatrix Preprocess(BitMatrix matrix)
+	private ByteMatrix Preprocess(ByteMatrix matrix)
 	{
 		int[,] gradient = this.ComputeGradient(matrix);
 		// The gradient is filtered with a threshold of 30, the same value as EdgeThreshold, before
 		// it is rescaled to bytes and binarized.
 		sprᤪ filtered = ImageBinarizer.ᜃ(new sprᤪ(gradient, matrix.Rows(), matrix.Columns()), 30);
-		BitMatrix result = this.Normalize(filtered);
+		ByteMatrix result = this.Normalize(filtered);
 		result = ImageBinarizer.ᜀ(result);
 		this.Enabled(false);
 		return result;
 	}
         
-	private System.Drawing.Rectangle[] FindRegions(BitMatrix matrix)
+	private System.Drawing.Rectangle[] FindRegions(ByteMatrix matrix)
 	{
-		spr᤻ tracer = new spr᤻();
-		System.Collections.ArrayList components = tracer.ᜀ(matrix);
+		RegionFinder tracer = new RegionFinder();
+		System.Collections.ArrayList components = tracer.FindRegions(matrix);
 		// Rows are passed as maxX and columns as maxY, so the clip limits follow the matrix's row
 		// and column counts in that order.
 		System.Collections.ArrayList regions = BuildRegions(components, matrix.Rows(), matrix.Columns(), 60);
@@ -269,9 +269,9 @@ internal class BitmapAnalyzer
     /// The order matters: edges are extracted and binarized, boxes are built around connected
     /// components, and then boxes lying inside other boxes are removed.
     /// </summary>
-    public System.Drawing.Rectangle[] Detect(BitMatrix matrix)
+    public System.Drawing.Rectangle[] Detect(ByteMatrix matrix)
     {
-        BitMatrix edges = this.Preprocess(matrix);
+        ByteMatrix edges = this.Preprocess(matrix);
         System.Drawing.Rectangle[] array = this.FindRegions(edges);
         array = RemoveNested(array);
         return array;

@@ -252,7 +252,7 @@ internal class BitmapGrayscaleConverter : AsyncOperation
 		{
 			return;
 		}
-		Bitmap bitmap = image.Picture();
+		Bitmap bitmap = image.Picture;
 		Rectangle bounds = context.GetBounds();
 		int boundsWidth = bounds.Width;
 		Rectangle heightBounds = context.GetBounds();
@@ -264,7 +264,7 @@ internal class BitmapGrayscaleConverter : AsyncOperation
 		long[] histogram = new long[256];
 		if (!IsSupportedFormat(bitmap.PixelFormat))
 		{
-			throw new ImageProcessingException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString(string.Empty, messageId));
+			throw new ReaderException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString(string.Empty, messageId));
 		}
 		BitmapData data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, bitmap.PixelFormat);
 		int stride = data.Stride;
@@ -311,7 +311,7 @@ internal class BitmapGrayscaleConverter : AsyncOperation
 			Convert8bppIndexed(grayscale, pixels, stride, width, height, bitmap.Palette.Entries, histogram);
 			break;
 		default:
-			throw new ImageProcessingException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString(string.Empty, messageId));
+			throw new ReaderException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString(string.Empty, messageId));
 		}
 		bitmap.UnlockBits(data);
 		context.SetPixels(new PixelBuffer(grayscale, width, height));

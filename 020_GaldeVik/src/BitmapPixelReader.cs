@@ -15,7 +15,7 @@ internal class BitmapPixelReader : AsyncOperation
         if (image == null)
             return;
 
-        Bitmap bitmap = image.Picture();
+        Bitmap bitmap = image.Picture;
 
         var rect = context.GetBounds();
         int width = rect.Width;
@@ -28,7 +28,7 @@ internal class BitmapPixelReader : AsyncOperation
         long[] written = new long[256];
 
         if (!IsSupported(bitmap.PixelFormat))
-            throw new BitmapFormatException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("sep_mes_channel_bitmap_invalid_bitdepth", 10));
+            throw new ReaderException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("sep_mes_channel_bitmap_invalid_bitdepth", 10));
 
         BitmapData bitmapdata = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, width1, height1), ImageLockMode.ReadOnly, bitmap.PixelFormat);
         int stride = bitmapdata.Stride;
@@ -98,7 +98,7 @@ internal class BitmapPixelReader : AsyncOperation
                 }
             default:
                 {
-                    throw new BitmapFormatException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("sep_mes_channel_bitmap_invalid_bitdepth", 10));
+                    throw new ReaderException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("sep_mes_channel_bitmap_invalid_bitdepth", 10));
                 }
         }
 

@@ -162,10 +162,10 @@ internal class BoundsShape : ShapeElement
 	/// </summary>
 	protected override void BuildPath(BarcodeItem item)
 	{
-		item.Points.Clear();
-		item.Points.Add(TopLeft);
-		item.Points.Add(TopRight);
-		item.Points.Add(BottomLeft);
-		item.Points.Add(BottomRight);
+		item.Points().Clear();
+		item.Points().Add(TopLeft);
+		item.Points().Add(TopRight);
+		item.Points().Add(BottomLeft);
+		item.Points().Add(BottomRight);
 	}
 }

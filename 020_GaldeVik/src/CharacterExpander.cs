@@ -1,6 +1,6 @@
 internal class CharacterExpander : BaseHandler
 {
-    public int ExpandEscapes(BitStreamReader reader, ref int position, ref System.Text.StringBuilder result, int mode, int version, ref bool fnc1InEffect, ref System.Collections.ArrayList segments)
+    internal override int Process(BitStreamReader reader, ref int position, ref System.Text.StringBuilder result, int mode, int version, ref bool fnc1InEffect, ref System.Collections.ArrayList segments)
     {
         // The width of the character count field depends on the symbol version, so the same mode
         // reads a different number of bits.

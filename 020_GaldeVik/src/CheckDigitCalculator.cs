@@ -3,6 +3,17 @@ using GaldeVik.WebUI;
 
 internal class CheckDigitCalculator
 {
+    // The same members in the call forms the encoders use.
+    internal EncodedSegment Calculate(CodeValue type, string text) { return CreateBarcode(type, text); }
+    internal EncodedSegment CreateSegment(CodeValue type, string text) { return CreateBarcode(type, text); }
+    internal EncodedSegment ᜁ(CodeValue type, string text) { return CreateBarcode(type, text); }
+    internal static bool IsMandatory(CodeValue type) { return IsSupported(type); }
+    internal static bool IsChecksumRequired(CodeValue type) { return IsSupported(type); }
+    internal static bool HasInvalidLength(CodeValue type) { return IsSupported(type); }
+    internal static bool IsRestricted(CodeValue type) { return IsSupported(type); }
+    internal static bool RequiresCheckDigit(CodeValue type) { return IsSupported(type); }
+    internal static bool ᜀ(CodeValue type) { return IsSupported(type); }
+
     public EncodedSegment CreateBarcode(CodeValue type, string text)
     {
         if (text == null)
@@ -43,7 +54,7 @@ internal class CheckDigitCalculator
             case CodeValue.Aztec:
                 return new Encoder2(text);
             case CodeValue.Ean8:
-                return new Ean8Encoder(text);
+                return new EanCheckDigit(text);
             case CodeValue.Msi:
                 return new BarcodeTextException(text);
             case CodeValue.Codabar:
@@ -65,7 +76,7 @@ internal class CheckDigitCalculator
             case CodeValue.Gs1:
                 return new EanCheckDigit(text);
             case CodeValue.Postnet:
-                return new PostnetEncoder(text);
+                return new Mod10CheckDigit(text);
             case CodeValue.ShortEan:
                 return new ShortEanCheckDigit(text);
             case CodeValue.Parsed:

@@ -10,7 +10,7 @@ internal class CheckDigitCalculator2 : CheckDigitBase
 		this.data = data;
 	}
 
-	public string ComputeCheckDigit()
+	internal override string Compute()
 	{
 		if (data == null || data.Trim() == "")
 		{

@@ -9,7 +9,7 @@ internal class CheckDigitCalculator3 : CheckDigitBase
 		this.value = value;
 	}
 
-	public string ComputeCheckDigit()
+	internal override string Compute()
 	{
 		// Null, empty or whitespace-only input gives null instead of a digit.
 		if (value == null || value.Trim() == "")

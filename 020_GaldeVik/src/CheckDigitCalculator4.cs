@@ -12,7 +12,7 @@ internal class CheckDigitCalculator4 : CheckDigitBase {
         this.data = data;
     }
 
-    public string GetCheckDigit() {
+    internal override string Compute() {
         if (data == null || data.Trim() == "") {
             return null;
         }

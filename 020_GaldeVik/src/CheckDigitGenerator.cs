@@ -13,7 +13,7 @@ class CheckDigitGenerator : EncodedSegment
 	}
 
 	//Restituisce il carattere di controllo, null se il valore è vuoto
-	public string GetValidatedText()
+	internal override string GetText()
 	{
 		return (m_value == null || m_value.Trim() == "") ? null : ComputeCheckDigit(m_value);
 	}

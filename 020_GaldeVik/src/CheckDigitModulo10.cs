@@ -23,7 +23,7 @@ internal class Mod10Checksum : CheckDigitBase
     /// Gets the parity character
     /// </summary>
     /// <returns>The parity character</returns>
-    public string ComputeCheckDigit()
+    internal override string Compute()
     {
         if (data == null || data.Trim() == "")
             return null;

@@ -10,7 +10,7 @@ internal class ChecksumBarcode : EncodedSegment
         data = value;
     }
 
-    public string GetDisplayText()
+    internal override string GetText()
     {
         if (data == null)
         {

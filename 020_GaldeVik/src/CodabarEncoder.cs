@@ -31,7 +31,7 @@ internal class CodabarEncoder : EncoderBase
 	{
 		data = EncodingTables.KeepCharsIn(data, BarCodeHtmlHelper.DecodeString("", 14));
 		ᜇ(data);
-		data = string.Concat(StartCharacter(), data, StopCharacter());
+		data = string.Concat(StartCharacter, data, StopCharacter);
 		StringBuilder stringBuilder = new StringBuilder();
 		foreach (char ch in data)
 		{

@@ -6,7 +6,7 @@ public Code11CheckDigit(string value)
 {
 this.text = value;
 }
-public string CheckDigit()
+internal override string Compute()
 {
 if(text == null)
 {

@@ -33,7 +33,7 @@ internal class Code128Encoder : EncoderBase
 	internal override string Decode(string text)
 	{
 		CheckInput(text);
-		return Encode(text, (int)Code128Mode());
+		return Encode(text, (int)Code128Mode);
 	}
 
 	internal string EncodeWithMode(string text, GaldeVik.Code128SetMode mode)
@@ -188,16 +188,16 @@ internal class Code128Encoder : EncoderBase
 				}
 			}
 		}
-		CodeValue symbology = Source().get_Symbology();
+		CodeValue symbology = Source.Symbology;
 		if (symbology == CodeValue.Standard)
 		{
 			symbology = CodeValue.Extended;
 		}
-		if (Theme() == TokenKind.Strict && CheckDigitCalculator.IsRestricted(Source().get_Symbology()))
+		if (Theme == TokenKind.Strict && CheckDigitCalculator.IsRestricted(Source.Symbology))
 		{
-			throw new BarcodeEncodingException(string.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("p\ub36d\uaccf\ud9d1\ue093\uc655\ubad7\ud0f9\uba9b\ubc5d\ud899\u87fb\uc03d\ub93f\ucc41\ub4c3\ud7c5\u8a07\ub949\u8ecb\ue51d\ud01f\ubd11\u6213\ufc15", 18), Source().get_Symbology()));
+			throw new BarcodeEncodingException(string.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("p\ub36d\uaccf\ud9d1\ue093\uc655\ubad7\ud0f9\uba9b\ubc5d\ud899\u87fb\uc03d\ub93f\ucc41\ub4c3\ud7c5\u8a07\ub949\u8ecb\ue51d\ud01f\ubd11\u6213\ufc15", 18), Source.Symbology));
 		}
-		if (Theme() == TokenKind.Primary || Theme() == TokenKind.Secondary)
+		if (Theme == TokenKind.Primary || Theme == TokenKind.Secondary)
 		{
 			EncodedSegment segment = new CheckDigitCalculator().Calculate(symbology, encoded);
 			if (segment != null)

@@ -3,6 +3,9 @@ using GaldeVik.WebUI;
 
 internal partial class Code128Symbology : BarcodeTableBase
 {
+    private static Code128Symbology adk;
+    private PathList adl;
+
 	internal static Code128Symbology GetInstance()
 	{
 		if (adk == null)

@@ -9,7 +9,7 @@ internal class Code39Encoder : CheckDigitBase
         this.text = text;
     }
 
-    public string GetEncodedText()
+    internal override string Compute()
     {
         if (text != null && text.Trim() != "")
         {

@@ -154,9 +154,9 @@ internal class Code39Encoder2 : EncoderBase
         this.CheckInput(value);
         string bars = "";
         string text = this.StartChar + Code39Encoder2.ToExtended(value);
-        if (this.Theme() == TokenKind.CheckDigit)
+        if (this.Theme == TokenKind.CheckDigit)
         {
-            EncodedSegment segment = new CheckDigitCalculator().Calculate(this.Source().Symbology, value);
+            EncodedSegment segment = new CheckDigitCalculator().Calculate(this.Source.Symbology, value);
             if (segment != null)
             {
                 string checkText = segment.GetValue();

@@ -2,6 +2,9 @@ using GaldeVik;
 
 internal partial class Code39Symbology2 : BarcodeTableBase
 {
+    private static Code39Symbology2 agj;
+    private PathList agk;
+
 	internal static Code39Symbology2 GetInstance()
 	{
 		if (agj == null)

@@ -128,9 +128,9 @@ internal class Code93Barcode : EncoderBase
 		string result = "";
 		int stringKey = 18;
 		value = EncodingTables.StripAndPad(value, GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", stringKey), 6);
-		if (Theme() == TokenKind.Default || Theme() == TokenKind.Enabled)
+		if (Theme == TokenKind.Default || Theme == TokenKind.Enabled)
 		{
-			segment = new CheckDigitCalculator().Calculate(Source().Symbology, value);
+			segment = new CheckDigitCalculator().Calculate(Source.Symbology, value);
 			if (segment != null)
 			{
 				checkDigit = segment.Digits();
@@ -140,10 +140,10 @@ internal class Code93Barcode : EncoderBase
 				}
 			}
 		}
-		SetDisplayText(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", stringKey) + value + Suffix());
+		SetDisplayText(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", stringKey) + value + Suffix);
 		value = GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", stringKey) + value;
 		string text = startCharacter + value;
-		text += Suffix();
+		text += Suffix;
 		text += stopCharacter;
 		for (int i = 0; i < text.Length; i++)
 		{

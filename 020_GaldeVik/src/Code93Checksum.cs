@@ -10,7 +10,7 @@ internal class Code93Checksum : CheckDigitBase
 		this.data = data;
 	}
 
-	public string ComputeChecksum()
+	internal override string Compute()
 	{
 		if (data == null || data.Trim() == "")
 		{

@@ -16,7 +16,7 @@ internal class Code93ChecksumEncoder : Code93Encoder3
         content = content.Replace(BarCodeHtmlHelper.DecodeString("", index), BarCodeHtmlHelper.DecodeString("", index));
         content = content.Replace(BarCodeHtmlHelper.DecodeString("", index), BarCodeHtmlHelper.DecodeString("", index));
 
-        EncodedSegment segment = new CheckDigitCalculator().Calculate(Source().Symbology, content);
+        EncodedSegment segment = new CheckDigitCalculator().Calculate(Source.Symbology, content);
         if (segment != null)
         {
             string checkSum = segment.ToSelfString();

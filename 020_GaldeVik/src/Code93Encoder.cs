@@ -6,7 +6,7 @@ public Code93Encoder(string value)
 {
 this.text = value;
 }
-public string Encode()
+internal override string Compute()
 {
 if(text == null)
 {

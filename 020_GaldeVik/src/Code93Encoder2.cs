@@ -59,7 +59,7 @@ internal class Code93Encoder2
 			{
 				return false;
 			}
-			throw new EncodingException("The data contains characters that cannot be encoded.");
+			throw new BarcodeEncodingException("The data contains characters that cannot be encoded.");
 		}
 		item.Category = EncodingMode.Code93;
 		if ((document as ShapeElement).Projection.GetCheckMode() == ChecksumMode.None)

@@ -72,9 +72,9 @@ internal class Code93Encoder3 : EncoderBase
         string content = EncodingTables.KeepCharsIn(text, BarCodeHtmlHelper.DecodeString("", 0));
         string encoded = startPattern + content;
 
-        if (Theme() == TokenKind.Enable && Source().Symbology != CodeValue.Code32)
+        if (Theme == TokenKind.Enable && Source.Symbology != CodeValue.Code32)
         {
-            EncodedSegment segment = new CheckDigitCalculator().Calculate(Source().Symbology, content);
+            EncodedSegment segment = new CheckDigitCalculator().Calculate(Source.Symbology, content);
             if (segment != null)
             {
                 string checkSum = segment.ToSelfString();

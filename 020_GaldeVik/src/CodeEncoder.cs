@@ -24,22 +24,22 @@ class CodeEncoder : BarcodeEncoderBase
         return instance;
     }
 
-    internal override EncodingMode Alphabet()
+    internal override EncodingMode GetRegion()
     {
         return EncodingMode.ᜬ;
     }
 
-    internal override int BlockSize()
+    internal override int Size()
     {
         return 23;
     }
 
-    internal override int RowCount()
+    internal override int Offset()
     {
         return 6;
     }
 
-    internal override string Decode(string bits)
+    internal override string Canonicalize(string bits)
     {
         string result = "";
         char linkageFlag = bits[0];
@@ -667,7 +667,7 @@ class CodeEncoder : BarcodeEncoderBase
             day.ToString().PadLeft(2, '0')));
     }
 
-    internal override string Encode(sprᤸ widths)
+    internal override string FormatSamples(IntegerList widths)
     {
         leadingGuard = new sprᤸ();
         leadingGuard.Add(widths[0]);
@@ -718,14 +718,14 @@ class CodeEncoder : BarcodeEncoderBase
         {
             dataGroups[i].Reverse();
         }
-        checkGroup = this.ᜃ(checkGroup);
+        checkGroup = this.ComputeQuotients(checkGroup);
         for (int i = 0; i < dataGroups.Count; i++)
         {
-            dataGroups[i] = this.ᜃ(dataGroups[i]);
+            dataGroups[i] = this.ComputeQuotients(dataGroups[i]);
         }
         for (int i = 0; i < finderGroups.Count; i++)
         {
-            finderGroups[i] = this.ᜃ(finderGroups[i]);
+            finderGroups[i] = this.ComputeQuotients(finderGroups[i]);
         }
 
         sprᤸ values = new sprᤸ();
@@ -791,8 +791,8 @@ class CodeEncoder : BarcodeEncoderBase
         {
             return -1;
         }
-        int oddValue = this.ᜀ(odd.ᜂ(), 4, entry.ecWordCount, 0);
-        int evenValue = this.ᜀ(even.ᜂ(), 4, entry.eccLevel, 1);
+        int oddValue = this.CountPaths(odd.ᜂ(), 4, entry.ecWordCount, 0);
+        int evenValue = this.CountPaths(even.ᜂ(), 4, entry.eccLevel, 1);
         return entry.ComputeIndex(oddValue, evenValue);
     }
 
@@ -815,7 +815,7 @@ class CodeEncoder : BarcodeEncoderBase
                 }
             }
         }
-        sums = this.ᜀ(sums, 17, 4);
+        sums = this.ReconstructForward(sums, 17, 4);
         return sums;
     }
 

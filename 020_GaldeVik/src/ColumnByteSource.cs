@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 
 internal class ColumnByteSource : ByteSource
 {
-	private readonly ByteMatrix matrix;
+	private readonly PixelSource matrix;
 
 	private int width;
 
@@ -10,7 +10,7 @@ internal class ColumnByteSource : ByteSource
 
 	private int line;
 
-	public ColumnByteSource(ByteMatrix matrix, int line, int width, int height)
+	public ColumnByteSource(PixelSource matrix, int line, int width, int height)
 	{
 		this.matrix = matrix;
 		this.width = width;
@@ -21,7 +21,7 @@ internal class ColumnByteSource : ByteSource
 	[SpecialName]
 	public override byte ByteAt(int index)
 	{
-		return matrix.GetValue(index, line);
+		return matrix.GetPixel(index, line);
 	}
 
 	[SpecialName]

@@ -3,7 +3,7 @@ internal class ComponentRegistrar : HandlerBase, IHandler
     /// <summary>
     /// Passes every item from the event to PrimaryValidator.
     /// </summary>
-    public void Register(object sender, RegistrationEventArgs args)
+    public override void Handle(object sender, RegistrationEventArgs args)
     {
         PrimaryValidator.ProcessItems(args.GetItems());
     }

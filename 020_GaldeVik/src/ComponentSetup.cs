@@ -7,7 +7,7 @@ internal class ComponentSetup : ActionList
     {
         this.Add(new BitmapGrayscaleConverter());
         this.Add(new PredictiveEncoder());
-        this.Add(binarizer);
+        this.Add(new BinarizerPipeline(binarizer));
         this.Add(new ConnectorRouter());
     }
 }

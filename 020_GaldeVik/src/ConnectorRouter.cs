@@ -3,6 +3,11 @@ using System.Drawing;
 
 internal class ConnectorRouter : AsyncOperation
 {
+	internal override AsyncOperationBase Clone()
+	{
+		return new ConnectorRouter();
+	}
+
 	internal override void Invoke(ScanContext context)
 	{
 		RemoveMixedMarkers(context);
@@ -34,7 +39,7 @@ internal class ConnectorRouter : AsyncOperation
 	private void ExtendItem(BarcodeItem item, ScanContext context)
 	{
 		// One threshold for the whole region, taken from its bounds, is used for both edges.
-		int threshold = context.ComputeThreshold(item.GetBounds());
+		int threshold = context.ComputeRegionThreshold(item.GetBounds());
 		ExtendEdge(threshold, item.Points(), 0, 3, context);
 		ExtendEdge(threshold, item.Points(), 1, 2, context);
 	}

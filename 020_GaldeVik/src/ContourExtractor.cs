@@ -67,7 +67,7 @@ internal class ContourExtractor
 			}
 		}
 
-		Document2 IEdgeEnumerator.GetCurrent()
+		Document2 IEdgeEnumerator.CurrentSegment()
 		{
 			return GetSegment();
 		}
@@ -92,12 +92,12 @@ internal class ContourExtractor
 
 	private int step = ScanDefaults.PrimaryMode;
 
-	internal ContourExtractor(PixelSource source)
+	internal ContourExtractor(sprᤠ source)
 		: base(source)
 	{
 		int width = source.GetWidth();
 		int height = source.GetHeight();
-		BitMatrix matrix = new BitMatrix(width, height);
+		ByteMatrix matrix = new ByteMatrix(width, height);
 		for (int i = 0; i < width; i++)
 		{
 			for (int j = 0; j < height; j++)
@@ -113,7 +113,7 @@ internal class ContourExtractor
 		if (matrix.Rows() * matrix.Columns() > MaxPixelCount)
 		{
 			double factor = ComputeScaleFactor(matrix.Rows(), matrix.Columns());
-			BitMatrix reduced = ImageBinarizer.Resize(matrix, 1.0 / factor);
+			ByteMatrix reduced = ImageBinarizer.Resize(matrix, 1.0 / factor);
 			areas = analyzer.Detect(reduced);
 			areas = ScaleRectangles(areas, factor);
 		}
@@ -149,7 +149,7 @@ internal class ContourExtractor
 				shapes.Add(outlines[m]);
 				// The X and width come from BottomRight and BottomLeft because FindShapes stores
 				// the region's left corner as BottomRight and its right corner as BottomLeft.
-				Rectangle rect = new Rectangle(outlines[m].BottomRight().X, outlines[m].TopLeft().Y, outlines[m].BottomLeft().X - outlines[m].BottomRight().X + 1, outlines[m].BottomRight().Y - outlines[m].TopLeft().Y + 1);
+				Rectangle rect = new Rectangle(outlines[m].BottomRight.X, outlines[m].TopLeft.Y, outlines[m].BottomLeft.X - outlines[m].BottomRight.X + 1, outlines[m].BottomRight.Y - outlines[m].TopLeft.Y + 1);
 				groups[m] = new SegmentCursor(rect, shapes);
 			}
 		}
@@ -173,9 +173,9 @@ internal class ContourExtractor
 		}
 	}
 
-	private ScanResult FindOutlines(BitMatrix matrix, PixelSource source)
+	private ScanResult FindOutlines(ByteMatrix matrix, sprᤠ source)
 	{
-		BitMatrix binary = ImageBinarizer.Binarize(matrix);
+		ByteMatrix binary = ImageBinarizer.Binarize(matrix);
 		byte[,] cells = new byte[matrix.Rows(), matrix.Columns()];
 		for (int x = 0; x < binary.Rows(); x++)
 		{
@@ -214,7 +214,7 @@ internal class ContourExtractor
 			{
 				area.Height = matrix.Columns() - area.Y;
 			}
-			BitMatrix crop = ImageBinarizer.Crop(matrix, area);
+			ByteMatrix crop = ImageBinarizer.Crop(matrix, area);
 			byte threshold = ImageBinarizer.ComputeThreshold(crop);
 			ArrayList balances = new ArrayList();
 			int levelStep = 50;
@@ -306,7 +306,7 @@ internal class ContourExtractor
 				{
 					BoundsShape shape = nestedOutlines[k];
 					// Nested shapes are tagged with the 1-based index of the bound they came from.
-					shape.Scale(i + 1);
+					shape.Scale = i + 1;
 					found.Add(shape);
 				}
 			}
@@ -325,33 +325,33 @@ internal class ContourExtractor
 		return result;
 	}
 
-	private ScanResult FindShapes(Grid grid, PixelSource source)
+	private ScanResult FindShapes(Grid grid, sprᤠ source)
 	{
 		return FindShapes(grid, source, 0, 0);
 	}
 
-	private ScanResult FindShapes(Grid grid, PixelSource source, int offsetX, int offsetY)
+	private ScanResult FindShapes(Grid grid, sprᤠ source, int offsetX, int offsetY)
 	{
 		RegionMap map = new RegionMap(grid);
 		ArrayList shapes = new ArrayList();
-		Rectangle[] bounds = new Rectangle[map.ShapeCount()];
-		for (int i = 0; i < map.ShapeCount(); i++)
+		Rectangle[] bounds = new Rectangle[map.ShapeCount];
+		for (int i = 0; i < map.ShapeCount; i++)
 		{
 			LineSolver solver = new LineSolver();
 			ArrayList alternatives = solver.CollectAlternatives(map.GetRegion(i));
 			IndexRange range = EdgeSolver.Rasterize(map.GetRegion(i), grid);
-			int left = Math.Min(map.GetRegion(i).BottomLeft().X, map.GetRegion(i).TopLeft().X);
-			int right = Math.Max(map.GetRegion(i).BottomRight().X, map.GetRegion(i).TopRight().X);
-			int top = Math.Min(map.GetRegion(i).TopLeft().Y, map.GetRegion(i).TopRight().Y);
-			int bottom = Math.Max(map.GetRegion(i).BottomLeft().Y, map.GetRegion(i).BottomRight().Y);
+			int left = Math.Min(map.GetRegion(i).BottomLeft.X, map.GetRegion(i).TopLeft.X);
+			int right = Math.Max(map.GetRegion(i).BottomRight.X, map.GetRegion(i).TopRight.X);
+			int top = Math.Min(map.GetRegion(i).TopLeft.Y, map.GetRegion(i).TopRight.Y);
+			int bottom = Math.Max(map.GetRegion(i).BottomLeft.Y, map.GetRegion(i).BottomRight.Y);
 			bounds[i] = new Rectangle(left, top, right - left + 1, bottom - top + 1);
 			for (int j = 0; j < alternatives.Count; j++)
 			{
 				int[] line = (int[])alternatives[j];
-				int x1 = (map.GetRegion(i).BottomLeft().X + map.GetRegion(i).TopLeft().X) / 2;
-				int y1 = (map.GetRegion(i).BottomLeft().Y + map.GetRegion(i).TopLeft().Y) / 2;
-				int x2 = (map.GetRegion(i).BottomRight().X + map.GetRegion(i).TopRight().X) / 2;
-				int y2 = (map.GetRegion(i).BottomRight().Y + map.GetRegion(i).TopRight().Y) / 2;
+				int x1 = (map.GetRegion(i).BottomLeft.X + map.GetRegion(i).TopLeft.X) / 2;
+				int y1 = (map.GetRegion(i).BottomLeft.Y + map.GetRegion(i).TopLeft.Y) / 2;
+				int x2 = (map.GetRegion(i).BottomRight.X + map.GetRegion(i).TopRight.X) / 2;
+				int y2 = (map.GetRegion(i).BottomRight.Y + map.GetRegion(i).TopRight.Y) / 2;
 				// The second half of the alternatives runs right to left, so the ends of the
 				// midline are swapped.
 				if (j * 2 >= alternatives.Count)
@@ -376,14 +376,14 @@ internal class ContourExtractor
 					values[range.Start + line.Length + k] = 255;
 				}
 				BoundsShape shape = new BoundsShape(x1 + offsetX, y1 + offsetY, x2 + offsetX, y2 + offsetY, source, new EntryMerger(ObjectTable), this, values);
-				shape.Scale(i + 1);
+				shape.Scale = i + 1;
 				// The corners are stored mirrored: the region's left corner goes into BottomRight
 				// and its right corner into BottomLeft. The constructor reads them back with that
 				// swap. All are shifted by the offset into full-image coordinates.
-				shape.BottomRight(Translate(map.GetRegion(i).BottomLeft(), offsetX, offsetY));
-				shape.BottomLeft(Translate(map.GetRegion(i).BottomRight(), offsetX, offsetY));
-				shape.TopLeft(Translate(map.GetRegion(i).TopLeft(), offsetX, offsetY));
-				shape.TopRight(Translate(map.GetRegion(i).TopRight(), offsetX, offsetY));
+				shape.BottomRight = Translate(map.GetRegion(i).BottomLeft, offsetX, offsetY);
+				shape.BottomLeft = Translate(map.GetRegion(i).BottomRight, offsetX, offsetY);
+				shape.TopLeft = Translate(map.GetRegion(i).TopLeft, offsetX, offsetY);
+				shape.TopRight = Translate(map.GetRegion(i).TopRight, offsetX, offsetY);
 				shapes.Add(shape);
 			}
 		}

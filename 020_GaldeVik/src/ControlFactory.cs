@@ -28,8 +28,6 @@ internal class ControlFactory
                 return new BarcodeTextRenderer(control);
             case CodeValue.Pharmacode:
                 return new BarcodeEncoder6(control);
-            case CodeValue.QrCode:
-                return new QrSymbolEncoder(control);
             case CodeValue.Code32:
                 return new EncodedBarcode(control);
             case CodeValue.IndustrialTwoOfFive:
@@ -44,8 +42,6 @@ internal class ControlFactory
                 return new SymbolEncoder2(control);
             case CodeValue.Postnet:
                 return new PatternEncoder(control);
-            case CodeValue.Interleaved25:
-                return new ExtendedEncoder(control);
             case CodeValue.Code128:
                 return new CodeJoiner(control);
             case CodeValue.Ean128:
@@ -66,45 +62,22 @@ internal class ControlFactory
                 return new CheckDigitEncoder(control);
             case CodeValue.Rss14:
                 return new Code93Barcode(control);
-            case CodeValue.RssLimited:
-                return new PatternState(control);
-            case CodeValue.RssExpanded:
-                return new QrCodeWriter(control);
-            case CodeValue.MicroQr:
-                return new QrCodeEncoder(control);
-            case CodeValue.Pzn:
-                return new FlagState(control);
-            case CodeValue.Opc:
-                return new StartState(control);
-            case CodeValue.Identcode:
-                return new StartState(control);
             case CodeValue.Leitcode:
                 return new BarCodeEncoder(control);
             case CodeValue.SingaporePost:
                 return new CheckDigitBarcode(control);
-            case CodeValue.Code16K:
-                return new LinearEncoder(control);
-            case CodeValue.Ean2:
-                return new CompositeEncoder(control);
             case CodeValue.Ean5:
                 return new SymbolEncoder(control);
-            case CodeValue.Upca:
-                return new UpcaEncoder(control);
             case CodeValue.UpcaSupplement:
                 return new BarcodeStepper(control);
-            case CodeValue.Code1282:
-                return new CodewordEncoder(control);
             case CodeValue.Gs1Databar:
                 return new Gs1Encoder(control);
             case CodeValue.Isbn:
                 return new BarCodeHtmlRenderer(control);
-            case CodeValue.Issn:
-                return new Gs1ElementParser(control);
-            case CodeValue.MaxiCode:
-                return new MaxiCodeEncoder(control);
             case CodeValue.SwissPost:
                 return new Code128Encoder3(control);
         }
+        // The encoders of the other symbologies stand in no folder: they fall through to this error.
         throw new BarcodeEncodingException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 8));
     }
 }

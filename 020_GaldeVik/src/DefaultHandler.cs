@@ -2,7 +2,7 @@
 /// Registers itself on a node and forwards event arguments on.
 /// </summary>
 internal class DefaultHandler : HandlerBase, IHandler {
-    public void Handle(object sender, spr៎ args)
+    public override void Handle(object sender, spr៎ args)
     {
         sprុ.ᜀ(args.ᜀ());
     }

@@ -3,12 +3,12 @@
 /// </summary>
 internal class DefaultRenderer : HandlerBase, IHandler
 {
-  public void Render(object sender, RenderArgs args)
+  public override void Handle(object sender, RenderArgs args)
   {
     QuariRiaput.CollectCodes(args.Source());
   }
 
-  public void RegisterWith(ElementNode node)
+  public void Register(ElementNode node)
   {
     node.Dispatch(new DefaultRenderer());
   }

@@ -3,12 +3,12 @@ internal class DiagnosticHandler : HandlerBase, IHandler
   /// <summary>
   /// Counts decoded characters in the element carried by the event arguments.
   /// </summary>
-  public void Apply(object sender, spr៎ args)
+  public override void Handle(object sender, spr៎ args)
   {
     EscapeDecoder.CountDecodedChars(args.ᜀ());
   }
 
-  public void Attach(ElementNode node)
+  public void Register(ElementNode node)
   {
     node.Dispatch((HandlerBase) new DiagnosticHandler());
   }

@@ -23,9 +23,9 @@ internal class DigitPairEncoder : EncoderBase
 		{
 			digits = string.Concat(digits, '0');
 		}
-		if (Theme() == TokenKind.Enabled || Theme() == TokenKind.Required)
+		if (Theme == TokenKind.Enabled || Theme == TokenKind.Required)
 		{
-			EncodedSegment segment = new CheckDigitCalculator().Calculate(Source().get_Symbology(), digits);
+			EncodedSegment segment = new CheckDigitCalculator().Calculate(Source.Symbology, digits);
 			if (segment != null)
 			{
 				string checkDigit = segment.GetText();

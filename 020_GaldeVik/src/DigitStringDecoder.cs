@@ -6,7 +6,7 @@ using System.Text;
 /// a remaining pair in 7 bits and a single digit in 4 bits.
 /// </summary>
 internal class DigitStringDecoder : BaseHandler {
-    public int Decode(BitStreamReader stream, ref int index, ref StringBuilder result, int mode, int version, ref bool flag, ref ArrayList segments) {
+    internal override int Process(BitStreamReader stream, ref int index, ref StringBuilder result, int mode, int version, ref bool flag, ref ArrayList segments) {
         int count = stream.ReadBits(StreamCodec.SelectCode(1, version));
         while (count >= 3) {
             int triple = stream.ReadBits(10);

@@ -5,7 +5,7 @@ internal class DocumentProcessor
 {
   internal static int ProcessDocument(Document2 document)
   {
-    List<BarcodeItem> itemList = sprᤢ.ᜀ(document, false, (BarcodeTableBase) ServiceLocator.GetPayloadParser());
+    List<BarcodeItem> itemList = BarcodeEncoder.BuildSegments(document, false, (BarcodeTableBase) ServiceLocator.GetPayloadParser());
     using (List<BarcodeItem>.Enumerator enumerator = itemList.GetEnumerator())
     {
       while (enumerator.MoveNext())

@@ -3,7 +3,7 @@ using System.Text;
 
 internal class DoubleByteEncoder : BaseHandler
 {
-    public int EncodeText(BitStreamReader reader, ref int position, ref StringBuilder result, int mode, int version, ref bool flag, ref ArrayList segments)
+    internal override int Process(BitStreamReader reader, ref int position, ref StringBuilder result, int mode, int version, ref bool flag, ref ArrayList segments)
     {
         int count = reader.ReadBits(StreamCodec.SelectCode(8, version));
         char[] chars = new char[2 * count];

@@ -34,13 +34,13 @@ internal class Ean8Barcode : EncoderBase
 		{
 			text += EncodingTables.ThirdDigitPatterns[digits[i] - 48];
 		}
-		if (Theme() == TokenKind.Disabled && CheckDigitCalculator.IsMandatory(Source().Symbology))
+		if (Theme == TokenKind.Disabled && CheckDigitCalculator.IsMandatory(Source.Symbology))
 		{
-			throw new BarcodeEncodingException(string.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 10), Source().Symbology));
+			throw new BarcodeEncodingException(string.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 10), Source.Symbology));
 		}
-		if (Theme() == TokenKind.Default || Theme() == TokenKind.Enabled)
+		if (Theme == TokenKind.Default || Theme == TokenKind.Enabled)
 		{
-			EncodedSegment segment = new CheckDigitCalculator().Calculate(Source().Symbology, digits);
+			EncodedSegment segment = new CheckDigitCalculator().Calculate(Source.Symbology, digits);
 			if (segment != null)
 			{
 				string checkDigit = segment.Digits();
@@ -58,9 +58,9 @@ internal class Ean8Barcode : EncoderBase
 	internal override float DrawCaption(Graphics graphics, PointF location, SizeF size, int baseline, Brush textBrush, Brush backBrush, DerivedFieldDescriptor descriptor, StringFormat format)
 	{
 		float offset = 0f;
-		string text = DisplayValue().Substring(0, 4);
-		string text2 = DisplayValue().Substring(4, 3) + Suffix();
-		SizeF sizeF = graphics.MeasureString(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 18), Source().CaptionFont());
+		string text = DisplayValue.Substring(0, 4);
+		string text2 = DisplayValue.Substring(4, 3) + Suffix;
+		SizeF sizeF = graphics.MeasureString(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 18), Source.Font);
 		float height = 0f;
 		height = sizeF.Height;
 		if (descriptor.ModuleWidth() * 28 > sizeF.Width)
@@ -78,8 +78,8 @@ internal class Ean8Barcode : EncoderBase
 		graphics.FillRectangle(backBrush, rect2);
 		RectangleF rect3 = new RectangleF(0f - overlap, (float)baseline - sizeF.Height / 2f, descriptor.ModuleWidth() * 67 + 2 * overlap, sizeF.Height / 2f + overlap);
 		graphics.FillRectangle(backBrush, rect3);
-		graphics.DrawString(text, Source().CaptionFont(), textBrush, descriptor.ModuleWidth() * 3 + offset, (float)baseline - sizeF.Height + 2f);
-		graphics.DrawString(text2, Source().CaptionFont(), textBrush, descriptor.ModuleWidth() * 36 + offset, (float)baseline - sizeF.Height + 2f);
+		graphics.DrawString(text, Source.Font, textBrush, descriptor.ModuleWidth() * 3 + offset, (float)baseline - sizeF.Height + 2f);
+		graphics.DrawString(text2, Source.Font, textBrush, descriptor.ModuleWidth() * 36 + offset, (float)baseline - sizeF.Height + 2f);
 		return height;
 	}
 }

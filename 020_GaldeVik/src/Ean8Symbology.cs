@@ -1,8 +1,8 @@
 using GaldeVik;
 
-internal partial class Ean8Symbology : SymbologyBase
+internal partial class Ean8Symbology : BarcodeTableBase
 {
-	internal override EncodingMode Kind()
+	internal override EncodingMode Orientation()
 	{
 		return EncodingMode.Ean8;
 	}
@@ -21,8 +21,8 @@ internal partial class Ean8Symbology : SymbologyBase
 	{
 		LeftGroup().Clear();
 		LeftGroup().Add(new BarPath(new int[3] { 1, 1, 1 }));
-		QuietZone().Clear();
-		QuietZone().Add(new BarPath(new int[5] { 1, 1, 1, 1, 1 }));
+		Values().Clear();
+		Values().Add(new BarPath(new int[5] { 1, 1, 1, 1, 1 }));
 		CenterGroup().Clear();
 		CenterGroup().Add(new BarPath(new int[3] { 1, 1, 1 }));
 		Parts().Clear();
@@ -57,32 +57,32 @@ internal partial class Ean8Symbology : SymbologyBase
 		}
 	}
 
-	internal override int Ratio()
+	internal override int LeftIndex()
 	{
 		return 3;
 	}
 
-	internal override int Margin()
+	internal override int LeftPadding()
 	{
 		return 5;
 	}
 
-	internal override int Width()
+	internal override int RightPadding()
 	{
 		return 3;
 	}
 
-	internal override int Height()
+	internal override int TopPadding()
 	{
 		return 4;
 	}
 
-	internal override int Padding()
+	internal override int BottomPadding()
 	{
 		return 7;
 	}
 
-	internal override int Offset()
+	internal override int Revision()
 	{
 		return 4;
 	}

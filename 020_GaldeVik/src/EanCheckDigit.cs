@@ -10,7 +10,7 @@ internal class EanCheckDigit : EncodedSegment
         this.digits = digits;
     }
 
-    public string GetEanCheckDigit()
+    internal override string GetText()
     {
         if ((this.digits == null) || (this.digits.Trim() == ""))
         {

@@ -6,6 +6,12 @@ using System.Collections.Generic;
 
 internal class EdgeList : List<Edge>
 {
+    internal void SetItem(int index, Edge edge) { this[index] = edge; }
+    internal Edge ᜀ(int index) { return this[index]; }
+
+    internal Edge GetEdge(int index) { return this[index]; }
+    internal Edge GetItem(int index) { return this[index]; }
+
 	internal EdgeList() { }
 
 	internal EdgeList(int A_0) : base(A_0) { }

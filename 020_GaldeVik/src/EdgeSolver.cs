@@ -23,21 +23,21 @@ internal class EdgeSolver {
         if (0.7853981633974483 < Math.Abs(shape.Weight2))
         {
             Point point = GeometryUtils.IntersectCircleAndLine(distance, shape.TopEdge, shape.Origin2, shape.Center, true);
-            LineVector line = GeometryUtils.PerpendicularLine(shape.TopEdge.Angle(), point);
+            LineVector line = GeometryUtils.PerpendicularLine(shape.TopEdge.Angle, point);
             GeometryUtils.TryIntersect(shape.TopEdge, line, out pair.Start);
             GeometryUtils.TryIntersect(shape.RightEdge, line, out pair.End);
         }
         else if (shape.Weight2 < 0d)
         {
             Point point = GeometryUtils.IntersectCircleAndLine(distance, shape.BottomEdge, shape.Origin2, shape.Anchor, true);
-            LineVector line = GeometryUtils.PerpendicularLine(shape.BottomEdge.Angle(), point);
+            LineVector line = GeometryUtils.PerpendicularLine(shape.BottomEdge.Angle, point);
             GeometryUtils.TryIntersect(shape.LeftEdge, line, out pair.Start);
             GeometryUtils.TryIntersect(shape.BottomEdge, line, out pair.End);
         }
         else
         {
             Point point = GeometryUtils.IntersectCircleAndLine(distance, shape.BottomEdge, shape.Anchor, shape.Origin2, true);
-            LineVector line = GeometryUtils.PerpendicularLine(shape.BottomEdge.Angle(), point);
+            LineVector line = GeometryUtils.PerpendicularLine(shape.BottomEdge.Angle, point);
             GeometryUtils.TryIntersect(shape.BottomEdge, line, out pair.Start);
             GeometryUtils.TryIntersect(shape.LeftEdge, line, out pair.End);
         }
@@ -53,21 +53,21 @@ internal class EdgeSolver {
         if (0.7853981633974483 < Math.Abs(shape.Weight2))
         {
             Point point = GeometryUtils.IntersectCircleAndLine(distance, shape.TopEdge, shape.Center, shape.Origin2, true);
-            LineVector line = GeometryUtils.PerpendicularLine(shape.TopEdge.Angle(), point);
+            LineVector line = GeometryUtils.PerpendicularLine(shape.TopEdge.Angle, point);
             GeometryUtils.TryIntersect(shape.TopEdge, line, out pair.Start);
             GeometryUtils.TryIntersect(shape.RightEdge, line, out pair.End);
         }
         else if (shape.Weight2 < 0d)
         {
             Point point = GeometryUtils.IntersectCircleAndLine(distance, shape.BottomEdge, shape.Anchor, shape.Origin2, true);
-            LineVector line = GeometryUtils.PerpendicularLine(shape.BottomEdge.Angle(), point);
+            LineVector line = GeometryUtils.PerpendicularLine(shape.BottomEdge.Angle, point);
             GeometryUtils.TryIntersect(shape.LeftEdge, line, out pair.Start);
             GeometryUtils.TryIntersect(shape.BottomEdge, line, out pair.End);
         }
         else
         {
             Point point = GeometryUtils.IntersectCircleAndLine(distance, shape.BottomEdge, shape.Origin2, shape.Anchor, true);
-            LineVector line = GeometryUtils.PerpendicularLine(shape.BottomEdge.Angle(), point);
+            LineVector line = GeometryUtils.PerpendicularLine(shape.BottomEdge.Angle, point);
             GeometryUtils.TryIntersect(shape.BottomEdge, line, out pair.Start);
             GeometryUtils.TryIntersect(shape.LeftEdge, line, out pair.End);
         }

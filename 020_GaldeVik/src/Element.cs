@@ -26,104 +26,83 @@ internal abstract class Element
 
     #region Properties
 
-    internal abstract EncodingMode Orientation { get; }
+    internal abstract EncodingMode Orientation();
 
-    internal abstract PathList RangeSet { get; }
+    internal abstract PathList RangeSet();
 
-    internal int StartIndex
-    {
-        get { return startIndex; }
-    }
+    internal int StartIndex()
+    { return startIndex; }
 
-    internal int BarWidth
-    {
-        get { return barWidth; }
-    }
+    internal int BarWidth()
+    { return barWidth; }
 
-    internal float ScaleFactor
-    {
-        get { return scaleFactor; }
-    }
+    internal float ScaleFactor()
+    { return scaleFactor; }
 
-    internal float MarginLeft
-    {
-        get { return marginLeft; }
-    }
+    internal float MarginLeft()
+    { return marginLeft; }
 
-    internal float MarginRight
-    {
-        get { return marginRight; }
-    }
+    internal float MarginRight()
+    { return marginRight; }
 
     internal virtual int MeasureChar(char character)
     {
-        return BarWidth;
+        return BarWidth();
     }
 
-    internal virtual int DefaultWidth
-    {
-        get { return BarWidth; }
-    }
+    internal virtual int DefaultWidth()
+    { return BarWidth(); }
 
-    internal virtual int ModuleWidth
-    {
-        get { return BarWidth; }
-    }
+    internal virtual int ModuleWidth()
+    { return BarWidth(); }
 
     internal virtual PathEntry GetLeftData(char character)
     {
-        return RangeSet.GetEntry(1);
+        return RangeSet().GetEntry(1);
     }
 
     internal virtual PathEntry GetRightData(char character)
     {
-        return RangeSet.GetEntry(2);
+        return RangeSet().GetEntry(2);
     }
 
-    internal virtual int Revision
+    // Shift patterns and their values, in the rows after the stop values where a table has them.
+    internal virtual PathEntry GetShiftPatterns(char character)
     {
-        get { return 1; }
+        return RangeSet().Count > 7 ? RangeSet().GetEntry(7) : new PathEntry();
     }
 
-    internal PathList LeftGroup
+    internal virtual PathEntry GetShiftData(char character)
     {
-        get { return leftGroup; }
+        return RangeSet().Count > 8 ? RangeSet().GetEntry(8) : new PathEntry();
     }
 
-    internal PathList CenterGroup
-    {
-        get { return centerGroup; }
-    }
+    internal virtual int Revision()
+    { return 1; }
 
-    internal PathList RightGroup
-    {
-        get { return rightGroup; }
-    }
+    internal PathList LeftGroup()
+    { return leftGroup; }
 
-    internal virtual int LeftIndex
-    {
-        get { return leftIndex; }
-    }
+    internal PathList CenterGroup()
+    { return centerGroup; }
 
-    internal virtual int LeftPadding
-    {
-        get { return leftPadding; }
-    }
+    internal PathList RightGroup()
+    { return rightGroup; }
 
-    internal virtual int RightPadding
-    {
-        get { return rightPadding; }
-    }
+    internal virtual int LeftIndex()
+    { return leftIndex; }
 
-    internal virtual int TopPadding
-    {
-        get { return topPadding; }
-    }
+    internal virtual int LeftPadding()
+    { return leftPadding; }
 
-    internal virtual int BottomPadding
-    {
-        get { return bottomPadding; }
-    }
+    internal virtual int RightPadding()
+    { return rightPadding; }
+
+    internal virtual int TopPadding()
+    { return topPadding; }
+
+    internal virtual int BottomPadding()
+    { return bottomPadding; }
 
     #endregion
 

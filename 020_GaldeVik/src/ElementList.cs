@@ -4,6 +4,9 @@ using GaldeVik.WebUI;
 [System.Reflection.DefaultMember("Item")]
 internal class ElementList : List<ScaledIntList>
 {
+    internal ScaledIntList Get(int index) { return GetItem(index); }
+    internal ScaledIntList ItemAt(int index) { return GetItem(index); }
+
     internal ElementList()
     {
     }
@@ -34,7 +37,7 @@ internal class ElementList : List<ScaledIntList>
         ElementList list = new ElementList();
         foreach (ScaledIntList item in this)
         {
-            ScaledIntList copy = new ScaledIntList(item.Items());
+            ScaledIntList copy = new ScaledIntList(item.Items);
             list.Add(copy);
         }
 

@@ -1,5 +1,7 @@
 internal class ElementNode : NodeBase
 {
+    internal void Report(Document2 document) { Dispatch(document); }
+
 	private ImageBinarizer2 content;
 
 	internal IListenerList listeners = new HandlerList();
@@ -30,7 +32,7 @@ internal class ElementNode : NodeBase
 	{
 		if (listeners != null)
 		{
-			((HandlerBase)listeners).Invoke(this, new NodeEventArgs(this, document));
+			listeners.Invoke(this, new NodeEventArgs(this, document));
 		}
 	}
 }

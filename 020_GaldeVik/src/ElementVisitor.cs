@@ -2,12 +2,12 @@ using GaldeVik;
 
 internal class ElementVisitor : HandlerBase, IHandler
 {
-	public void LogElement(object sender, ElementEventArgs args)
+	public override void Handle(object sender, ElementEventArgs args)
 	{
 		TableDecoder.CountEntries(args.GetDocument());
 	}
 
-	public void Accept(ElementNode node)
+	public void Register(ElementNode node)
 	{
 		node.Dispatch(new ElementVisitor());
 	}

@@ -1,5 +1,7 @@
-internal class EncodedBarcode : sprᤳ
+internal class EncodedBarcode : BarcodeEncoder6
 {
+	private int yo;
+
 	internal EncodedBarcode(BarcodeControl A_0)
 		: base(A_0)
 	{
@@ -19,8 +21,8 @@ internal class EncodedBarcode : sprᤳ
 		return text;
 	}
 
-	internal override string Encode(string A_0)
+	internal override string Decode(string A_0)
 	{
-		return ᜀ(Normalize(A_0), true);
+		return Transform(Normalize(A_0), true);
 	}
 }

@@ -47,11 +47,11 @@ internal class EncodedTextDecoder : EncoderBase {
 			}
 			index++;
 		}
-		if (this.Theme() == TokenKind.ForceDisable && CheckDigitCalculator.IsSupported(this.Source().Symbology))
+		if (this.Theme == TokenKind.ForceDisable && CheckDigitCalculator.IsSupported(this.Source.Symbology))
 		{
-			throw new BarcodeEncodingException(string.Format(BarCodeHtmlHelper.DecodeString("", 6), this.Source().Symbology));
+			throw new BarcodeEncodingException(string.Format(BarCodeHtmlHelper.DecodeString("", 6), this.Source.Symbology));
 		}
-		if (this.Theme() == TokenKind.Auto || this.Theme() == TokenKind.ForceEnable)
+		if (this.Theme == TokenKind.Auto || this.Theme == TokenKind.ForceEnable)
 		{
 			segment = new CheckDigitCalculator().CreateBarcode(CodeValue.Aztec, checksumText);
 			if (segment != null)

@@ -7,7 +7,7 @@ internal class Encoder2 : EncodedSegment {
         this.content = content;
     }
 
-    public string Encode() {
+    internal override string GetText() {
         if (content == null) {
             return null;
         }

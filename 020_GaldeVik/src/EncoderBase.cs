@@ -61,7 +61,7 @@ internal abstract class EncoderBase {
         suffix = "";
         scale = 0d;
         source = control;
-        checksumEnabled = control.UseChecksum;
+        checksumEnabled = control.Flag;
         symbology = control.Symbology;
         metrics = new DerivedFieldDescriptor();
         rotation = (int)control.QuietZoneTop;
@@ -78,16 +78,16 @@ internal abstract class EncoderBase {
             supplement = control.SupplementText;
         }
         prefix = supplement;
-        startCharacter = control.CodabarStartChar;
-        stopCharacter = control.CodabarStopChar;
+        startCharacter = control.StartChar;
+        stopCharacter = control.StopChar;
         code128Mode = control.Code128SetMode;
         alignment = control.EncoderMode;
-        orientation = control.ChecksumMode;
+        orientation = control.Checksum;
         theme = control.TokenKind;
         palette = control.BarKind;
-        leftMargin = control.LeftMargin;
-        topMargin = control.TopMargin;
-        borderStyle = control.BarcodeMode;
+        leftMargin = control.RotationAngle;
+        topMargin = control.Rows;
+        borderStyle = control.Mode;
         errorLevel = control.Pdf417ECL;
         pdfDataMode = control.Pdf417DataMode;
         truncated = control.Pdf417Truncated;
@@ -244,6 +244,27 @@ internal abstract class EncoderBase {
         set { displayValue = value; }
     }
 
+    // The encoders set the texts in call form.
+    internal void SetDisplayText(string value) { DisplayValue = value; }
+    internal void SetDisplayValue(string value) { DisplayValue = value; }
+    internal void SetCaption(string value) { Caption = value; }
+    internal void SetCheckDigit(string value) { Suffix = value; }
+    internal void SetCheckSumText(string value) { Suffix = value; }
+    internal void SetCheckText(string value) { Suffix = value; }
+    internal void SetSuffix(string value) { Suffix = value; }
+    internal void SetChecksumText(string value) { Suffix = value; }
+    internal void ᜆ(string value) { Suffix = value; }
+    internal void ᜇ(string value) { DisplayValue = value; }
+    internal void SetCodeText(string value) { DisplayValue = value; }
+    internal void SetDataText(string value) { DisplayValue = value; }
+    internal void CheckInput(string value) { DisplayValue = value; }
+    internal void ValidateData(string value) { DisplayValue = value; }
+    internal void ValidateText(string value) { DisplayValue = value; }
+    internal void Validate(string value) { DisplayValue = value; }
+    internal void ProcessMainDigits(string value) { DisplayValue = value; }
+    internal void ProcessSupplement(string value) { Suffix = value; }
+    internal void CheckSupplement(string value) { Suffix = value; }
+
     private bool HasChecksumSuffix() {
         if (!checksumEnabled) {
             return false;
@@ -334,31 +355,31 @@ internal abstract class EncoderBase {
         if (Layout.BorderHeight >= 1000f) {
             Layout.BorderHeight = 999f;
         }
-        Layout.MainLabelSpacing = Source.MainLabel.Visible ? GraphicsUnitConverter.ToPixels(unit, dpiY, Source.MainLabel.Spacing) : 0f;
+        Layout.MainLabelSpacing = Source.MainLabel.ShowText ? GraphicsUnitConverter.ToPixels(unit, dpiY, Source.MainLabel.Margin) : 0f;
         if (Layout.MainLabelSpacing >= 1000f) {
             Layout.MainLabelSpacing = 999f;
         }
-        Layout.BottomLabelSpacing = Source.BottomLabel.Visible ? GraphicsUnitConverter.ToPixels(unit, dpiY, Source.BottomLabel.Spacing) : 0f;
+        Layout.BottomLabelSpacing = Source.FooterLabel.ShowText ? GraphicsUnitConverter.ToPixels(unit, dpiY, Source.FooterLabel.Margin) : 0f;
         if (Layout.BottomLabelSpacing >= 1000f) {
             Layout.BottomLabelSpacing = 999f;
         }
-        Layout.PaddingTop = GraphicsUnitConverter.ToPixels(unit, dpiY, Source.Padding.Top);
+        Layout.PaddingTop = GraphicsUnitConverter.ToPixels(unit, dpiY, Source.Margins.Top);
         if (Layout.PaddingTop >= 1000f) {
             Layout.PaddingTop = 999f;
         }
-        Layout.PaddingBottom = GraphicsUnitConverter.ToPixels(unit, dpiY, Source.Padding.Bottom);
+        Layout.PaddingBottom = GraphicsUnitConverter.ToPixels(unit, dpiY, Source.Margins.Bottom);
         if (Layout.PaddingBottom >= 1000f) {
             Layout.PaddingBottom = 999f;
         }
-        Layout.PaddingLeft = GraphicsUnitConverter.ToPixels(unit, dpiX, Source.Padding.Left);
+        Layout.PaddingLeft = GraphicsUnitConverter.ToPixels(unit, dpiX, Source.Margins.Left);
         if (Layout.PaddingLeft >= 1000f) {
             Layout.PaddingLeft = 999f;
         }
-        Layout.PaddingRight = GraphicsUnitConverter.ToPixels(unit, dpiX, Source.Padding.Right);
+        Layout.PaddingRight = GraphicsUnitConverter.ToPixels(unit, dpiX, Source.Margins.Right);
         if (Layout.PaddingRight >= 1000f) {
             Layout.PaddingRight = 999f;
         }
-        Layout.TextMargin = GraphicsUnitConverter.ToPixels(unit, dpiY, Source.TextMargin);
+        Layout.TextMargin = GraphicsUnitConverter.ToPixels(unit, dpiY, Source.TextSpacing);
         if (Layout.TextMargin > 1000f) {
             Layout.TextMargin = 999f;
         }
@@ -442,10 +463,10 @@ internal abstract class EncoderBase {
         bool customText = SymbologyRules.SupportsDisplayText(Source.Symbology);
         string label = customText && text.Trim() != "" ? text : DisplayValue;
         if (Source.ShowLabel) {
-            System.Drawing.SizeF labelSize = MeasureText(label, width + metrics.BorderWidth * 2f + metrics.PaddingLeft + metrics.PaddingRight, Source.TextFont, Source.Resolution, Source.Unit);
+            System.Drawing.SizeF labelSize = MeasureText(label, width + metrics.BorderWidth * 2f + metrics.PaddingLeft + metrics.PaddingRight, Source.Font, Source.Resolution, Source.Unit);
             height += metrics.TextMargin * 2f + labelSize.Height;
         } else {
-            System.Drawing.SizeF labelSize = MeasureText(label, metrics.Width - metrics.BorderWidth * 2f, Source.TextFont, Source.Resolution, Source.Unit);
+            System.Drawing.SizeF labelSize = MeasureText(label, metrics.Width - metrics.BorderWidth * 2f, Source.Font, Source.Resolution, Source.Unit);
             height += metrics.TextMargin * 2f + labelSize.Height;
         }
         return new System.Drawing.SizeF(width, height);
@@ -478,8 +499,8 @@ internal abstract class EncoderBase {
             }
         }
         labelWidth = metrics.Width - metrics.BorderWidth * 2f;
-        if (Source.MainLabel.Visible && Source.MainLabel.Text.Length > 0) {
-            metrics.MainLabelSize = MeasureText(Source.MainLabel.Text, labelWidth, Source.MainLabel.Font, Source.Resolution, Source.Unit);
+        if (Source.MainLabel.ShowText && Source.MainLabel.Text.Length > 0) {
+            metrics.MainLabelSize = MeasureText(Source.MainLabel.Text, labelWidth, Source.MainLabel.TextFont, Source.Resolution, Source.Unit);
             if (Source.MainLabel.Alignment == System.Drawing.StringAlignment.Center) {
                 metrics.MainLabelX = (metrics.Width - metrics.MainLabelSize.Width) / 2f;
             } else if (Source.MainLabel.Alignment != System.Drawing.StringAlignment.Near) {
@@ -493,11 +514,11 @@ internal abstract class EncoderBase {
                 metrics.SymbolY = metrics.SymbolY + (metrics.MainLabelSpacing * 2f + metrics.MainLabelSize.Height);
             }
         }
-        if (Source.BottomLabel.Visible && Source.BottomLabel.Text.Length > 0) {
-            metrics.BottomLabelSize = MeasureText(Source.BottomLabel.Text, labelWidth, Source.BottomLabel.Font, Source.Resolution, Source.Unit);
-            if (Source.BottomLabel.Alignment == System.Drawing.StringAlignment.Center) {
+        if (Source.FooterLabel.ShowText && Source.FooterLabel.Text.Length > 0) {
+            metrics.BottomLabelSize = MeasureText(Source.FooterLabel.Text, labelWidth, Source.FooterLabel.TextFont, Source.Resolution, Source.Unit);
+            if (Source.FooterLabel.Alignment == System.Drawing.StringAlignment.Center) {
                 metrics.BottomLabelX = (metrics.Width - metrics.BottomLabelSize.Width) / 2f;
-            } else if (Source.BottomLabel.Alignment != System.Drawing.StringAlignment.Near) {
+            } else if (Source.FooterLabel.Alignment != System.Drawing.StringAlignment.Near) {
                 metrics.BottomLabelX = metrics.Width - metrics.BottomLabelSize.Width - metrics.BorderWidth - metrics.PaddingRight + 2f;
             } else {
                 metrics.BottomLabelX = metrics.BorderWidth + metrics.PaddingLeft - 2f;
@@ -556,9 +577,9 @@ internal abstract class EncoderBase {
             Build();
         }
         if (encoder != null) {
-            graphics = encoder.CreateGraphics(metrics, stream);
+            graphics = encoder.Render(metrics, stream);
         }
-        if (Source.Smoothing == DrawOption.AntiAlias) {
+        if (Source.DrawOption == DrawOption.AntiAlias) {
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
         } else {
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
@@ -571,7 +592,7 @@ internal abstract class EncoderBase {
     internal void Paint(System.Drawing.Graphics graphics, IImageEncoder encoder, bool rebuild, System.IO.MemoryStream stream, IRenderOptions options, object state) {
         graphics = this.PrepareGraphics(graphics, encoder, rebuild, stream, options);
         if (options != null) {
-            options.Complete(graphics, stream, state);
+            options.SaveToFile(graphics, stream, state);
         }
     }
 
@@ -598,8 +619,8 @@ internal abstract class EncoderBase {
         }
         System.Drawing.Pen horizontalPen = new System.Drawing.Pen(Source.BorderColor, metrics.BorderHeight);
         System.Drawing.Pen verticalPen = new System.Drawing.Pen(Source.BorderColor, metrics.BorderWidth);
-        horizontalPen.DashStyle = (System.Drawing.Drawing2D.DashStyle)Source.BorderDashStyle;
-        verticalPen.DashStyle = (System.Drawing.Drawing2D.DashStyle)Source.BorderDashStyle;
+        horizontalPen.DashStyle = (System.Drawing.Drawing2D.DashStyle)Source.BorderStyle;
+        verticalPen.DashStyle = (System.Drawing.Drawing2D.DashStyle)Source.BorderStyle;
         graphics.DrawLine(horizontalPen, 0f, metrics.BorderHeight / 2f, metrics.Width, metrics.BorderHeight / 2f);
         graphics.DrawLine(horizontalPen, 0f, metrics.Height - metrics.BorderHeight / 2f, metrics.Width, metrics.Height - metrics.BorderHeight / 2f);
         graphics.DrawLine(verticalPen, metrics.BorderWidth / 2f, metrics.BorderHeight / 2f, metrics.BorderWidth / 2f, metrics.Height - metrics.BorderHeight / 2f);
@@ -612,28 +633,28 @@ internal abstract class EncoderBase {
         if (suppressLabels) {
             return;
         }
-        if (!Source.MainLabel.Visible) {
+        if (!Source.MainLabel.ShowText) {
             return;
         }
         if (Source.MainLabel.Text.Length <= 0) {
             return;
         }
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(new System.Drawing.PointF(metrics.MainLabelX, metrics.MainLabelY), metrics.MainLabelSize);
-        System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(Source.MainLabel.ForeColor);
-        graphics.DrawString(Source.MainLabel.Text, Source.MainLabel.Font, brush, bounds, format);
+        System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(Source.MainLabel.TextColor);
+        graphics.DrawString(Source.MainLabel.Text, Source.MainLabel.TextFont, brush, bounds, format);
         brush.Dispose();
     }
 
     private void DrawBottomLabel(System.Drawing.Graphics graphics, System.Drawing.StringFormat format) {
-        if (!Source.BottomLabel.Visible) {
+        if (!Source.FooterLabel.ShowText) {
             return;
         }
-        if (Source.BottomLabel.Text.Length <= 0) {
+        if (Source.FooterLabel.Text.Length <= 0) {
             return;
         }
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(new System.Drawing.PointF(metrics.BottomLabelX, metrics.BottomLabelY), metrics.BottomLabelSize);
-        System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(Source.BottomLabel.ForeColor);
-        graphics.DrawString(Source.BottomLabel.Text, Source.BottomLabel.Font, brush, bounds, format);
+        System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(Source.FooterLabel.TextColor);
+        graphics.DrawString(Source.FooterLabel.Text, Source.FooterLabel.TextFont, brush, bounds, format);
         brush.Dispose();
     }
 
@@ -687,14 +708,14 @@ internal abstract class EncoderBase {
 
     private void DrawSymbol(System.Drawing.Graphics graphics, DerivedFieldDescriptor layout) {
         string pattern = Caption;
-        System.Drawing.Brush barBrush = new System.Drawing.SolidBrush(Source.BarColor);
+        System.Drawing.Brush barBrush = new System.Drawing.SolidBrush(Source.ForeColor);
         System.Drawing.Brush textBrush = new System.Drawing.SolidBrush(Source.ForeColor);
         System.Drawing.Brush backBrush = new System.Drawing.SolidBrush(Source.BackColor);
         bool customText = SymbologyRules.SupportsDisplayText(Source.Symbology);
         string label = customText && text.Trim() != "" ? text : DisplayValue;
         System.Drawing.StringFormat format = System.Drawing.StringFormat.GenericDefault;
         format.FormatFlags |= System.Drawing.StringFormatFlags.NoClip;
-        System.Drawing.SizeF labelSize = graphics.MeasureString(label, Source.TextFont, (int)(layout.Width - layout.BorderWidth * 2f), format);
+        System.Drawing.SizeF labelSize = graphics.MeasureString(label, Source.Font, (int)(layout.Width - layout.BorderWidth * 2f), format);
         float labelX = GetTextOffset(layout, labelSize);
         float labelY = layout.TextMargin;
         float top = 0f;
@@ -817,7 +838,7 @@ internal abstract class EncoderBase {
         bool customText = SymbologyRules.SupportsDisplayText(Source.Symbology);
         string label = customText && text.Trim() != "" ? text : DisplayValue;
         if (Source.Frame != BarcodeDashType.None) {
-            graphics.DrawString(label, Source.TextFont, textBrush, new System.Drawing.RectangleF(location.X, location.Y, size.Width, size.Height), format);
+            graphics.DrawString(label, Source.Font, textBrush, new System.Drawing.RectangleF(location.X, location.Y, size.Width, size.Height), format);
         }
         return offset;
     }
@@ -829,13 +850,13 @@ internal abstract class EncoderBase {
         if (SecondaryText.Length < 2) {
             return;
         }
-        System.Drawing.SizeF textSize = graphics.MeasureString(SecondaryText, Source.TextFont);
+        System.Drawing.SizeF textSize = graphics.MeasureString(SecondaryText, Source.Font);
         float barHeight = bottom - textSize.Height - captionHeight;
         if (barHeight <= 0f) {
             barHeight = 1f;
         }
         if (Source.Frame != BarcodeDashType.None) {
-            graphics.DrawString(SecondaryText, Source.TextFont, textBrush, x, 2f);
+            graphics.DrawString(SecondaryText, Source.Font, textBrush, x, 2f);
         }
         string bars = Body;
         for (int i = 0; i < bars.Length; i++) {

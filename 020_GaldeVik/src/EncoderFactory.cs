@@ -36,8 +36,6 @@ if(a == EncodingMode.ᜫ)
 return new DerivedCheckDigitCalculator(text);
 if(a == EncodingMode.Default2)
 return new Gs1CheckDigit(text);
-if(a == EncodingMode.ᜃ)
-return new spr៉(text);
 if(a == EncodingMode.ᜬ)
 return new SimpleEncoder(text);
 if(a == EncodingMode.ᜇ)
@@ -60,8 +58,6 @@ if(a == EncodingMode.ᜌ)
 return new ExtendedStringInput(text);
 if(a == EncodingMode.ᜉ)
 return new Mod103CheckCharacterAlias(text);
-if(a == EncodingMode.ᜎ)
-return new sprᢆ(text);
 if(a == EncodingMode.ᜊ)
 return new StringInputBase(text);
 if(a == EncodingMode.ᜋ)
@@ -72,8 +68,6 @@ if(a == (EncodingMode)4L)
 return new Code39Encoder(text);
 if(a == (EncodingMode)262144L)
 return new WrappedStringInput(text);
-if(a == (EncodingMode)524288L)
-return new sprឿ(text);
 if(a == (EncodingMode)1048576L)
 return new Ean13Checksum(text);
 if(a == (EncodingMode)2097152L)

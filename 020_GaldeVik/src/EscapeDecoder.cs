@@ -25,9 +25,9 @@ internal class EscapeDecoder
             }
             char c = b.GetChars()[0];
             if (c == EscapeDecoder.fnc1 || c == EscapeDecoder.fnc2 || c == EscapeDecoder.fnc3) {
-                b.Text = b.Text.Remove(0, 1);
+                b.Text(b.Text().Remove(0, 1));
                 if (c == EscapeDecoder.fnc1 && !(A_0 as ShapeElement).Projection.IsSymbologyIdSuppressed()) {
-                    b.Text = GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 7) + b.Text;
+                    b.Text(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 7) + b.Text());
                 }
                 b.Category = EncodingMode.Gs1128;
             }
@@ -42,14 +42,14 @@ internal class EscapeDecoder
         PathBuilderList result = new PathBuilderList();
         foreach (BarcodeItem b in found) {
             if ((A_0 as ShapeElement).Projection.GetValidationMode() != ValidationMode.Raw) {
-                if (!EscapeDecoder.HasStartCode(b.Text)) {
-                    b.Text = b.startDelimiter + b.Text;
+                if (!EscapeDecoder.HasStartCode(b.Text())) {
+                    b.Text(b.startDelimiter + b.Text());
                 }
                 if (!EscapeDecoder.VerifyCheckDigit(b)) {
                     continue;
                 }
-                if (EscapeDecoder.HasStartCode(b.Text)) {
-                    b.Text = b.Text.Remove(0, 1);
+                if (EscapeDecoder.HasStartCode(b.Text())) {
+                    b.Text(b.Text().Remove(0, 1));
                 }
             }
             if (EscapeDecoder.DecodeCodeSets(b)) {
@@ -121,7 +121,7 @@ internal class EscapeDecoder
 
     private static bool VerifyCheckDigit(BarcodeItem A_0)
     {
-        string text = A_0.Text;
+        string text = A_0.Text();
         string a = text.Substring(text.Length - 1, 1);
         string text2 = null;
         string text3 = text.Substring(0, text.Length - 1);
@@ -134,8 +134,8 @@ internal class EscapeDecoder
         {
             if (!(text2 != a))
             {
-                A_0.Title = text2;
-                A_0.Text = text3;
+                A_0.Title(text2);
+                A_0.Text(text3);
                 return true;
             }
         }

@@ -16,7 +16,7 @@ internal class ForwardingNode : ElementNode
 	{
 		if (sink != null)
 		{
-			((HandlerBase)sink).Invoke(this, new NodeEventArgs(this, document));
+			sink.Invoke(this, new NodeEventArgs(this, document));
 		}
 	}
 }

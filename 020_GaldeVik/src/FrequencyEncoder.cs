@@ -132,7 +132,12 @@ internal partial class FrequencyEncoder : Border
       builders = new PathBuilderList();
       this.ObjectTable.ᜁ((object) item.Category, (object) builders);
     }
-    this.ᜀ(builders, item);
+    this.Merge(builders, item);
+  }
+
+  internal virtual void Merge(PathBuilderList items, BarcodeItem item)
+  {
+    items.Add(item);
   }
 
   internal sprោ Cache()

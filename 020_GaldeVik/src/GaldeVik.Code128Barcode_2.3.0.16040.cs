@@ -37,9 +37,9 @@ internal class BarcodeEncoder3 : EncoderBase
         string data = EncodingTables.KeepCharsIn(text, EncodingTables.StartPattern);
         this.SetDataText(data);
         string result = BarCodeHtmlHelper.DecodeString("", 0);
-        if (this.Theme() == TokenKind.Enable)
+        if (this.Theme == TokenKind.Enable)
         {
-            EncodedSegment checkSegment = new CheckDigitCalculator().Calculate(this.Source().get_Symbology(), data);
+            EncodedSegment checkSegment = new CheckDigitCalculator().Calculate(this.Source.Symbology, data);
             if (checkSegment != null)
             {
                 string checkDigits = checkSegment.GetValue();
@@ -253,9 +253,9 @@ internal class AnchoredPoint : GraphNode
 
 internal class ResultSink : HandlerBase, IHandler
 {
-    public void Dispatch(object sender, ScanEventArgs args)
+    public override void Handle(object sender, ScanEventArgs args)
     {
-        Dispatcher.Publish(args.GetResult());
+        Dispatcher.ValidateAll(args.GetResult());
     }
 
     public void Register(ElementNode node)

@@ -123,4 +123,10 @@ internal class GaloisField2
         Field285 = new GaloisField2(285);
         Field301 = new GaloisField2(301);
     }
+
+    /// <summary>The field QR codes use (x^8 + x^4 + x^3 + x^2 + 1).</summary>
+    internal static GaloisField2 QrCodeField
+    {
+        get { return Field285; }
+    }
 }

@@ -69,8 +69,8 @@ internal class GeometryUtils
 		public static double SignedDistanceToLine(Point point, LineVector line)
 		{
 			double result = 0.0;
-			double normalAngle = line.Angle() + 1.5707963267948966;
-			double offset = line.Rise() * Math.Cos(line.Angle());
+			double normalAngle = line.Angle + 1.5707963267948966;
+			double offset = line.Rise * Math.Cos(line.Angle);
 			result = (double)point.X * Math.Cos(normalAngle) + (double)point.Y * Math.Sin(normalAngle) - offset;
 			return result;
 		}
@@ -84,8 +84,8 @@ internal class GeometryUtils
 			ArrayList projections = new ArrayList();
 			if (points.Count >= 1)
 			{
-				double normalAngle = line.Angle() + 1.5707963267948966;
-				double offset = line.Rise() * Math.Cos(line.Angle());
+				double normalAngle = line.Angle + 1.5707963267948966;
+				double offset = line.Rise * Math.Cos(line.Angle);
 				double cosine = Math.Cos(normalAngle);
 				double sine = Math.Sin(normalAngle);
 				IEnumerator enumerator = points.GetEnumerator();
@@ -122,8 +122,8 @@ internal class GeometryUtils
 		public static double SignedDistanceToLine(PointF point, LineVector line)
 		{
 			double result = 0.0;
-			double normalAngle = line.Angle() + 1.5707963267948966;
-			double offset = line.Rise() * Math.Cos(line.Angle());
+			double normalAngle = line.Angle + 1.5707963267948966;
+			double offset = line.Rise * Math.Cos(line.Angle);
 			result = (double)point.X * Math.Cos(normalAngle) + (double)point.Y * Math.Sin(normalAngle) - offset;
 			return result;
 		}
@@ -136,8 +136,8 @@ internal class GeometryUtils
 			ArrayList projections = new ArrayList();
 			if (points.Count >= 1)
 			{
-				double normalAngle = line.Angle() + 1.5707963267948966;
-				double offset = line.Rise() * Math.Cos(line.Angle());
+				double normalAngle = line.Angle + 1.5707963267948966;
+				double offset = line.Rise * Math.Cos(line.Angle);
 				double cosine = Math.Cos(normalAngle);
 				double sine = Math.Sin(normalAngle);
 				IEnumerator enumerator = points.GetEnumerator();
@@ -187,7 +187,7 @@ internal class GeometryUtils
 		/// </summary>
 		public static double AngleBetweenLines(LineVector first, LineVector second)
 		{
-			double angle = second.Angle() - first.Angle();
+			double angle = second.Angle - first.Angle;
 			angle = Math.Abs(angle);
 			if (1.5707963267948966 < angle)
 			{
@@ -234,13 +234,13 @@ internal class GeometryUtils
 		public static bool TryIntersect(LineVector first, LineVector second, out PointF intersection)
 		{
 			intersection = new PointF(-1000000f, -1000000f);
-			double denominator = second.Run() - first.Run();
+			double denominator = second.Run - first.Run;
 			if (denominator == 0.0)
 			{
 				return false;
 			}
-			double x = (first.Rise() - second.Rise()) / denominator;
-			double y = (second.Run() * first.Rise() - first.Run() * second.Rise()) / denominator;
+			double x = (first.Rise - second.Rise) / denominator;
+			double y = (second.Run * first.Rise - first.Run * second.Rise) / denominator;
 			intersection.X = (float)x;
 			intersection.Y = (float)y;
 			return true;
@@ -402,7 +402,7 @@ internal class GeometryUtils
 			double result = 1000000000.0;
 			LineVector segmentLine = new LineVector(segmentStart, segmentEnd);
 			double segmentLength = Distance(segmentStart, segmentEnd);
-			LineVector perpendicular = PerpendicularLine(segmentLine.Angle(), point);
+			LineVector perpendicular = PerpendicularLine(segmentLine.Angle, point);
 			PointF foot;
 			if (TryIntersect(segmentLine, perpendicular, out foot))
 			{
@@ -448,8 +448,8 @@ internal class GeometryUtils
 			}
 			// Otherwise, normals at both ends of segment 1 are intersected with line 2. A missing
 			// foot keeps the 1e9 marker, which makes every test it takes part in fail.
-			LineVector perpendicularAtStart = PerpendicularLine(line1.Angle(), start1);
-			LineVector perpendicularAtEnd = PerpendicularLine(line1.Angle(), end1);
+			LineVector perpendicularAtStart = PerpendicularLine(line1.Angle, start1);
+			LineVector perpendicularAtEnd = PerpendicularLine(line1.Angle, end1);
 			PointF footAtStart = new PointF(1000000000f, 1000000000f);
 			PointF footAtEnd = new PointF(1000000000f, 1000000000f);
 			if (TryIntersect(perpendicularAtStart, line2, out intersection))
@@ -531,7 +531,7 @@ internal class GeometryUtils
 		public static PointF IntersectCircleAndLine(double radius, LineVector line, PointF center, PointF reference, bool outside)
 		{
 			PointF result = new PointF(0f, 0f);
-			double angle = AngleDifference(line.Angle(), 1.5707963267948966);
+			double angle = AngleDifference(line.Angle, 1.5707963267948966);
 			double slope = Math.Tan(angle);
 			double referenceDistance = Distance(center, reference);
 			// From offsetX = slope * offsetY and offsetX² + offsetY² = radius², so each candidate

@@ -5,6 +5,12 @@ using System.Runtime.InteropServices;
 
 internal sealed class GrayscaleImage
 {
+    internal int GetWidth() { return width; }
+    internal int GetHeight() { return height; }
+    internal byte[] GetPixels() { return grayPixels; }
+    internal long[] GetHistogram() { return histogram; }
+    internal Bitmap GetImage() { return source; }
+
 	private Bitmap source;
 	private byte[] grayPixels;
 	private int height;

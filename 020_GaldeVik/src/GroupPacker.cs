@@ -43,8 +43,8 @@ class GroupPacker
         {
             return false;
         }
-        LayoutMetrics.ComputeBounds(level, width, height);
-        LayoutMetrics.ComputeMargins(level, width, height);
+        sprᤷ.ᜀ(level, width, height);
+        sprᤷ.ᜁ(level, width, height);
         foreach (LayoutNode node in level.Items)
         {
             ShapeOutlines.ProjectCorners(node, level.Weight2, width, height);
@@ -167,8 +167,8 @@ class GroupPacker
     }
     public static bool MergeLevel(MarginNode level, ArrayList results, int width, int height)
     {
-        LayoutMetrics.ComputeBounds(level, width, height);
-        LayoutMetrics.ComputeMargins(level, width, height);
+        sprᤷ.ᜀ(level, width, height);
+        sprᤷ.ᜁ(level, width, height);
         foreach (LayoutNode node in level.Items)
         {
             ShapeOutlines.ProjectCorners(node, level.Weight2, width, height);
@@ -233,8 +233,8 @@ class GroupPacker
         {
             return false;
         }
-        LayoutMetrics.ComputeBounds(level, width, height);
-        LayoutMetrics.ComputeMargins(level, width, height);
+        sprᤷ.ᜀ(level, width, height);
+        sprᤷ.ᜁ(level, width, height);
         ShapeOutlines.CenterShapes(level.Items);
         ArrayList groups = new ArrayList();
         for (int i = 0; i < level.Items.Count; i++)
@@ -290,14 +290,14 @@ class GroupPacker
         }
         MarginNode other = new MarginNode();
         other.Items = rest;
-        LayoutMetrics.ComputeBounds(other, width, height);
-        LayoutMetrics.ComputeMargins(other, width, height);
+        sprᤷ.ᜀ(other, width, height);
+        sprᤷ.ᜁ(other, width, height);
         results.Add(other);
         // The best group's Members list becomes the level's Items. Bounds and margins are worked
         // out again for both halves, because the callers read them afterwards.
         level.Items = best.Members;
-        LayoutMetrics.ComputeBounds(level, width, height);
-        LayoutMetrics.ComputeMargins(level, width, height);
+        sprᤷ.ᜀ(level, width, height);
+        sprᤷ.ᜁ(level, width, height);
         return true;
     }
     public static void Rebalance(MarginNode level, int width, int height)
@@ -306,8 +306,8 @@ class GroupPacker
         {
             return;
         }
-        LayoutMetrics.ComputeBounds(level, width, height);
-        LayoutMetrics.ComputeMargins(level, width, height);
+        sprᤷ.ᜀ(level, width, height);
+        sprᤷ.ᜁ(level, width, height);
         double density = 0.0;
         foreach (LayoutNode node in level.Items)
         {
@@ -336,8 +336,8 @@ class GroupPacker
         {
             return;
         }
-        LayoutMetrics.ComputeBounds(candidate, width, height);
-        LayoutMetrics.ComputeMargins(candidate, width, height);
+        sprᤷ.ᜀ(candidate, width, height);
+        sprᤷ.ᜁ(candidate, width, height);
         // Dropping the large shapes must not shrink the row's length by more than a factor of 1.2,
         // or the level is left unchanged.
         if (candidate.MaxValue * 1.2 < level.MaxValue)
@@ -357,8 +357,8 @@ class GroupPacker
             return;
         }
         level.Items = candidate.Items;
-        LayoutMetrics.ComputeBounds(level, width, height);
-        LayoutMetrics.ComputeMargins(level, width, height);
+        sprᤷ.ᜀ(level, width, height);
+        sprᤷ.ᜁ(level, width, height);
     }
     public static void ResetGrid(MarginNode level, int[,] grid, int width, int height)
     {

@@ -1024,7 +1024,7 @@ internal class Gs1Encoder : EncoderBase {
             int key = 2;
             CodewordTables tables = Instance;
             int sum = 0;
-            for (int i = 0; i < character.Size(); i++) {
+            for (int i = 0; i < character.Size; i++) {
                 int weight = tables.LookupCodeword(characters.IndexOf(character) + 1, i, characters.Count);
                 if (weight == -1) {
                     throw new BarcodeEncodingException(string.Format(BarCodeHtmlHelper.DecodeString("", key), CodeValue.DataBarExpanded));

@@ -4,6 +4,8 @@ using System.Drawing;
 
 internal class RegionMap
 {
+    public AnnotatedGrid GetRegion(int index) { return this[index]; }
+
     protected int MaxRegionArea = 2097151;
     private const int DistanceLimit = 2000000000;
     protected byte[,] Grid;
@@ -48,9 +50,9 @@ internal class RegionMap
         {
             while (enumerator.MoveNext())
             {
-                AnchoredPoint point = enumerator.CurrentShape();
-                int shiftedX = point.Position().X + x;
-                point.Position(new Point(shiftedX, point.Position().Y + y));
+                AnchoredPoint point = enumerator.CurrentShape;
+                int shiftedX = point.Position.X + x;
+                point.Position = new Point(shiftedX, point.Position.Y + y);
             }
         }
         finally
@@ -67,28 +69,28 @@ internal class RegionMap
     {
         AnchoredPoint item = null;
         int index = 0;
-        while (index < shapes.ElementCount())
+        while (index < shapes.ElementCount)
         {
             item = shapes.ShapeAt(index);
-            if (item.Neighbors().Count == 2)
+            if (item.Neighbors.Count == 2)
             {
-                double angle = GeometryUtils.AbsoluteAngleAtVertex(item.Position(), ((AnchoredPoint) item.Neighbors()[0]).Position(), ((AnchoredPoint) item.Neighbors()[1]).Position());
+                double angle = GeometryUtils.AbsoluteAngleAtVertex(item.Position, ((AnchoredPoint) item.Neighbors[0]).Position, ((AnchoredPoint) item.Neighbors[1]).Position);
                 // 2.443460952792061 radians is 140 degrees. A vertex this close to straight adds
                 // little to the outline, so it is merged into its first neighbor.
                 if (2.443460952792061 <= angle)
                 {
-                    shapes.AppendChildrenTo(item, (AnchoredPoint) item.Neighbors()[0]);
+                    shapes.AppendChildrenTo(item, (AnchoredPoint) item.Neighbors[0]);
                     // The index is not advanced, so the same position is examined again after the
                     // merge.
                     continue;
                 }
-                double first = GeometryUtils.Distance(item.Position(), ((AnchoredPoint) item.Neighbors()[0]).Position());
-                double second = GeometryUtils.Distance(item.Position(), ((AnchoredPoint) item.Neighbors()[1]).Position());
+                double first = GeometryUtils.Distance(item.Position, ((AnchoredPoint) item.Neighbors[0]).Position);
+                double second = GeometryUtils.Distance(item.Position, ((AnchoredPoint) item.Neighbors[1]).Position);
                 // Vertices with a neighbor closer than 2.9 cells are merged the same way, removing
                 // jitter along short edges.
                 if (Math.Min(first, second) < 2.9)
                 {
-                    shapes.AppendChildrenTo(item, (AnchoredPoint) item.Neighbors()[0]);
+                    shapes.AppendChildrenTo(item, (AnchoredPoint) item.Neighbors[0]);
                     continue;
                 }
             }
@@ -160,7 +162,7 @@ internal class RegionMap
         ShapeOutlines.TraceRegions(node, mask, margin);
         ModuleGrid moduleGrid = new ModuleGrid();
         moduleGrid.LoadFrom(mask);
-        node.Owner = moduleGrid.PathSet();
+        node.Owner = moduleGrid.PathSet;
         moduleGrid = null;
         // Simplification runs before the shift, and both run before the extreme points are found
         // from the final positions.
@@ -246,7 +248,7 @@ internal class RegionMap
     protected void BuildShapePolygon(BranchNode shape)
     {
         PolygonLayout.ArrangeShape(shape, this.Width, this.Height);
-        foreach (LayoutNode node in shape.Nodes())
+        foreach (LayoutNode node in shape.Nodes)
         {
             node.Entries = new ArrayList();
         }
@@ -278,12 +280,12 @@ internal class RegionMap
         // 0.39269908169872414 is pi/8 radians (22.5 degrees), passed as the angle tolerance for
         // grouping regions into shapes.
         ArrayList clusters = ShapeGrouper.GroupShapes(this.Regions, this.Grid, this.Width, this.Height, 0.39269908169872414, true);
-        ClusterNormalizer.Normalize(clusters, this.Width, this.Height);
+        sprᤷ.ᜀ(clusters, this.Width, this.Height);
         foreach (MarginNode cluster in clusters)
         {
             BranchNode shape = new BranchNode();
             ((ShapeBase) shape).Weight2 = ((ShapeBase) cluster).Weight2;
-            shape.Nodes().AddRange(cluster.Items);
+            shape.Nodes.AddRange(cluster.Items);
             PolygonLayout.ComputeCentroid(shape);
             this.Shapes.Add(shape);
         }

@@ -8,12 +8,12 @@ using GaldeVik.WebUI;
 /// <summary>
 /// 与图像相关的一些方法的集合。
 /// </summary>
-class ImageBinarizer
+partial class ImageBinarizer
 {
 	/// <summary>
 	/// 统计灰度直方图，并用Otsu方法求阈值
 	/// </summary>
-	public static byte GetOtsuThreshold(BitMatrix image)
+	public static byte GetOtsuThreshold(ByteMatrix image)
 	{
 		int[] histogram = new int[256];
 		for (int lhg = 0; lhg < image.Rows(); lhg++)
@@ -478,9 +478,9 @@ class ImageBinarizer
 	/// <summary>
 	/// 黑白反转
 	/// </summary>
-	internal static BitMatrix Invert(BitMatrix image)
+	internal static ByteMatrix Invert(ByteMatrix image)
 	{
-		BitMatrix resultImg = new BitMatrix(image.Rows(), image.Columns());
+		ByteMatrix resultImg = new ByteMatrix(image.Rows(), image.Columns());
 		for (int i = 0; i < image.Rows(); i++)
 		{
 			for (int j = 0; j < image.Columns(); j++)
@@ -494,9 +494,9 @@ class ImageBinarizer
 	/// <summary>
 	/// 局部Otsu二值化
 	/// </summary>
-	public static BitMatrix LocalOtsuBinarize(BitMatrix image, int radius)
+	public static ByteMatrix LocalOtsuBinarize(ByteMatrix image, int radius)
 	{
-		BitMatrix resultImg = new BitMatrix(image.Rows(), image.Columns());
+		ByteMatrix resultImg = new ByteMatrix(image.Rows(), image.Columns());
 		int dis_x, dis_y;
 
 		for (int i = 0; i < image.Rows(); i++)
@@ -533,7 +533,7 @@ class ImageBinarizer
 					}
 				}
 
-				BitMatrix dadilate = new BitMatrix(abc.Count, 1);
+				ByteMatrix dadilate = new ByteMatrix(abc.Count, 1);
 				for (int count = 0; count < abc.Count; count++)
 				{
 					dadilate.SetValue(count, 0, (byte)abc[count]);
@@ -562,10 +562,10 @@ class ImageBinarizer
 	/// <summary>
 	/// 图像腐蚀/膨胀，逐点比较求邻域最小值与最大值
 	/// </summary>
-	private static BitMatrix[] MinMaxFilter(BitMatrix image, int radius)
+	private static ByteMatrix[] MinMaxFilter(ByteMatrix image, int radius)
 	{
-		BitMatrix lErode = new BitMatrix(image.Rows(), image.Columns());
-		BitMatrix lDilate = new BitMatrix(image.Rows(), image.Columns());
+		ByteMatrix lErode = new ByteMatrix(image.Rows(), image.Columns());
+		ByteMatrix lDilate = new ByteMatrix(image.Rows(), image.Columns());
 
 		int dis_x;
 		int dis_y;
@@ -613,7 +613,7 @@ class ImageBinarizer
 			}
 		}
 
-		BitMatrix[] lOut = new BitMatrix[2];
+		ByteMatrix[] lOut = new ByteMatrix[2];
 		lOut[0] = lErode;
 		lOut[1] = lDilate;
 
@@ -623,10 +623,10 @@ class ImageBinarizer
 	/// <summary>
 	/// 图像腐蚀/膨胀，用有序集合求邻域最小值与最大值
 	/// </summary>
-	private static BitMatrix[] MinMaxFilterByTree(BitMatrix image, int radius)
+	private static ByteMatrix[] MinMaxFilterByTree(ByteMatrix image, int radius)
 	{
-		BitMatrix lErode = new BitMatrix(image.Rows(), image.Columns());
-		BitMatrix lDilate = new BitMatrix(image.Rows(), image.Columns());
+		ByteMatrix lErode = new ByteMatrix(image.Rows(), image.Columns());
+		ByteMatrix lDilate = new ByteMatrix(image.Rows(), image.Columns());
 
 		//计算每行窗口内的最大值与最小值
 		ByteRangeTree[] lCath = new ByteRangeTree[image.Rows()];
@@ -681,7 +681,7 @@ class ImageBinarizer
 			}
 		}
 
-		BitMatrix[] lOut = new BitMatrix[2];
+		ByteMatrix[] lOut = new ByteMatrix[2];
 		lOut[0] = lErode;
 		lOut[1] = lDilate;
 		return lOut;
@@ -690,10 +690,10 @@ class ImageBinarizer
 	/// <summary>
 	/// 图像腐蚀/膨胀，用缓存的行最小值与最大值求邻域最小值与最大值
 	/// </summary>
-	private static BitMatrix[] MinMaxFilterByBuffer(BitMatrix image, int radius)
+	private static ByteMatrix[] MinMaxFilterByBuffer(ByteMatrix image, int radius)
 	{
-		BitMatrix lErode = new BitMatrix(image.Rows(), image.Columns());
-		BitMatrix lDilate = new BitMatrix(image.Rows(), image.Columns());
+		ByteMatrix lErode = new ByteMatrix(image.Rows(), image.Columns());
+		ByteMatrix lDilate = new ByteMatrix(image.Rows(), image.Columns());
 		byte[] lLineMin = new byte[radius * 2 + 1];
 		byte[] lLineMax = new byte[radius * 2 + 1];
 		int dis_y;
@@ -782,7 +782,7 @@ class ImageBinarizer
 			}
 		}
 
-		BitMatrix[] lOut = new BitMatrix[2];
+		ByteMatrix[] lOut = new ByteMatrix[2];
 		lOut[0] = lErode;
 		lOut[1] = lDilate;
 		return lOut;
@@ -791,14 +791,14 @@ class ImageBinarizer
 	/// <summary>
 	/// 基于邻域最大值与最小值的二值化
 	/// </summary>
-	public static BitMatrix BinarizeByRange(BitMatrix image, int radius)
+	public static ByteMatrix BinarizeByRange(ByteMatrix image, int radius)
 	{
-		BitMatrix[] lLt_iInput = MinMaxFilterByTree(image, radius);
-		BitMatrix lLt_iDv = lLt_iInput[0];
-		BitMatrix lLt_iDu = lLt_iInput[1];
+		ByteMatrix[] lLt_iInput = MinMaxFilterByTree(image, radius);
+		ByteMatrix lLt_iDv = lLt_iInput[0];
+		ByteMatrix lLt_iDu = lLt_iInput[1];
 
-		BitMatrix lLt_iDq_ = new BitMatrix(image.Rows(), image.Columns());
-		BitMatrix lLt_iCha = new BitMatrix(image.Rows(), image.Columns());
+		ByteMatrix lLt_iDq_ = new ByteMatrix(image.Rows(), image.Columns());
+		ByteMatrix lLt_iCha = new ByteMatrix(image.Rows(), image.Columns());
 
 		for (int lhg = 0; lhg < image.Rows(); lhg++)
 		{
@@ -812,7 +812,7 @@ class ImageBinarizer
 		byte lMeanThreshold = GetOtsuThreshold(lLt_iDq_);
 		byte lChaThreshold = GetOtsuThreshold(lLt_iCha);
 
-		BitMatrix resultImg = new BitMatrix(image.Rows(), image.Columns());
+		ByteMatrix resultImg = new ByteMatrix(image.Rows(), image.Columns());
 		for (int lhg = 0; lhg < image.Rows(); lhg++)
 		{
 			for (int lJJ = 0; lJJ < image.Columns(); lJJ++)
@@ -841,9 +841,9 @@ class ImageBinarizer
 	/// <summary>
 	/// 均值滤波
 	/// </summary>
-	private static BitMatrix MeanFilter(BitMatrix image, int radius)
+	private static ByteMatrix MeanFilter(ByteMatrix image, int radius)
 	{
-		BitMatrix resultImg = new BitMatrix(image.Rows(), image.Columns());
+		ByteMatrix resultImg = new ByteMatrix(image.Rows(), image.Columns());
 		double lSum;
 		int lCount;
 		int dis_x;
@@ -883,10 +883,10 @@ class ImageBinarizer
 	/// <summary>
 	/// 快速均值滤波，按实际像素个数求平均
 	/// </summary>
-	private static BitMatrix FastMeanFilter(BitMatrix image, int radius)
+	private static ByteMatrix FastMeanFilter(ByteMatrix image, int radius)
 	{
 		int w = image.Rows(), h = image.Columns();
-		BitMatrix resultImg = new BitMatrix(w, h);
+		ByteMatrix resultImg = new ByteMatrix(w, h);
 		int[] lineSums = new int[h];
 		int[] lineCounts = new int[h];
 		int dis_y;
@@ -967,10 +967,10 @@ class ImageBinarizer
 	/// <summary>
 	/// 基于局部均值的二值化
 	/// </summary>
-	public static BitMatrix BinarizeByMean(BitMatrix image, int radius)
+	public static ByteMatrix BinarizeByMean(ByteMatrix image, int radius)
 	{
-		BitMatrix lMean = FastMeanFilter(image, radius);
-		BitMatrix lDiff = new BitMatrix(image.Rows(), image.Columns());
+		ByteMatrix lMean = FastMeanFilter(image, radius);
+		ByteMatrix lDiff = new ByteMatrix(image.Rows(), image.Columns());
 
 		for (int i = 0; i < image.Rows(); i++)
 		{
@@ -990,7 +990,7 @@ class ImageBinarizer
 		byte lMeanThreshold = GetOtsuThreshold(lMean);
 		byte lDiffThreshold = GetOtsuThreshold(lDiff);
 
-		BitMatrix resultImg = new BitMatrix(image.Rows(), image.Columns());
+		ByteMatrix resultImg = new ByteMatrix(image.Rows(), image.Columns());
 		for (int i = 0; i < image.Rows(); i++)
 		{
 			for (int z = 0; z < image.Columns(); z++)
@@ -1020,7 +1020,7 @@ class ImageBinarizer
 	/// <summary>
 	/// 基于局部均值的二值化，窗口半径为5
 	/// </summary>
-	public static BitMatrix BinarizeByMean(BitMatrix image)
+	public static ByteMatrix BinarizeByMean(ByteMatrix image)
 	{
 		return BinarizeByMean(image, 5);
 	}
@@ -1028,9 +1028,9 @@ class ImageBinarizer
 	/// <summary>
 	/// Otsu法全局二值化
 	/// </summary>
-	public static BitMatrix BinarizeByOtsu(BitMatrix image)
+	public static ByteMatrix BinarizeByOtsu(ByteMatrix image)
 	{
-		BitMatrix resultImg = new BitMatrix(image.Rows(), image.Columns());
+		ByteMatrix resultImg = new ByteMatrix(image.Rows(), image.Columns());
 		byte lter = GetOtsuThreshold(image);
 		if (lter == 0)
 		{
@@ -1057,7 +1057,7 @@ class ImageBinarizer
 	/// <summary>
 	/// 缩放图像
 	/// </summary>
-	public static BitMatrix Scale(BitMatrix image, double scale)
+	public static ByteMatrix Scale(ByteMatrix image, double scale)
 	{
 		if (scale <= 0)
 		{
@@ -1092,7 +1092,7 @@ class ImageBinarizer
 			}
 		}
 
-		BitMatrix newImage = new BitMatrix(w, h);
+		ByteMatrix newImage = new ByteMatrix(w, h);
 
 		for (i = 0; i < w; i++)
 		{
@@ -1109,7 +1109,7 @@ class ImageBinarizer
 	/// <summary>
 	/// 执行剪裁
 	/// </summary>
-	internal static BitMatrix Crop(BitMatrix image, Rectangle rect)
+	internal static ByteMatrix Crop(ByteMatrix image, Rectangle rect)
 	{
 		// 如果剪裁的范围超出原始图像范围，则抛异常
 		if (rect.X < 0
@@ -1120,7 +1120,7 @@ class ImageBinarizer
 			throw new ArgumentException(BarCodeHtmlHelper.DecodeString("", 10));
 		}
 
-		BitMatrix b = new BitMatrix(rect.Width, rect.Height);
+		ByteMatrix b = new ByteMatrix(rect.Width, rect.Height);
 		int lhg, l_j;
 
 		for (lhg = 0; lhg < rect.Width; lhg++)

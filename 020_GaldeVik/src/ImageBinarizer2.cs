@@ -59,7 +59,7 @@ internal class ImageBinarizer2 : BinarizerBase, IDisposable
 	internal ImageBinarizer2(ScannerSettingsWrapper settings, PathBuilderList listeners)
 	{
 		this.settings = settings;
-		int delay = settings.Width;
+		int delay = settings.Width();
 		if (delay > 0)
 		{
 			timer = new Timer(OnTimeout, null, delay, 2000);
@@ -147,7 +147,7 @@ internal class ImageBinarizer2 : BinarizerBase, IDisposable
 	{
 		get
 		{
-			return settings.Count;
+			return settings.Count();
 		}
 	}
 
@@ -200,7 +200,7 @@ internal class ImageBinarizer2 : BinarizerBase, IDisposable
 	internal override int ComputeOtsu(ByteSource source)
 	{
 		int start = 0;
-		int count = source.Count;
+		int count = source.Count();
 		int[] levels = new int[256];
 		for (int i = start; i < count; i++)
 		{
@@ -424,7 +424,7 @@ internal class ImageBinarizer2 : BinarizerBase, IDisposable
 	{
 		get
 		{
-			int level = settings.Height;
+			int level = settings.Height();
 			if (level <= 0)
 			{
 				return 1;
@@ -466,7 +466,7 @@ internal class ImageBinarizer2 : BinarizerBase, IDisposable
 	{
 		get
 		{
-			return settings.Margin;
+			return settings.Margin();
 		}
 	}
 
@@ -482,7 +482,7 @@ internal class ImageBinarizer2 : BinarizerBase, IDisposable
 	{
 		get
 		{
-			return settings.IsEnabled;
+			return settings.IsEnabled();
 		}
 	}
 

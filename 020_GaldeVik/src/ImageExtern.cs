@@ -39,7 +39,7 @@ internal class BitmapImage : Brush2
                 throw new ArgumentException("Invalid rotate degree. Supported degree values are 90, -90, 270, -270, 180, -180 and 360.", "degree");
         }
 
-        Frame = (System.Drawing.Bitmap)BarCodeHelper.RotateDirection(degree, Frame);
+        Frame = (System.Drawing.Bitmap)ImageRotator.Rotate(degree, Frame);
     }
 
     public void Dispose()
@@ -94,7 +94,7 @@ internal class RegionImage : Brush2
                 throw new ArgumentException("Invalid rotate degree. Supported degree values are 90, -90, 180, -180, 270, -270 and 360.", "degree");
         }
 
-        batmap = (System.Drawing.Bitmap)BarCodeHelper.RotateDirection(degree, Region.GetImage());
+        batmap = (System.Drawing.Bitmap)ImageRotator.Rotate(degree, Region.GetImage());
         barCodeImage = new GrayscaleImage(batmap, new Rectangle(0, 0, batmap.Width, batmap.Height));
     }
 

@@ -1,5 +1,5 @@
 class ImageHandler : HandlerBase, IHandler {
-    public void Handle(object sender, HandlerEventArgs args) {
+    public override void Handle(object sender, HandlerEventArgs args) {
         SymbolFilter.FilterSymbols(args.GetDocument());
     }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class IntList : List<int>
+internal partial class IntList : List<int>
 {
     internal IntList()
     {

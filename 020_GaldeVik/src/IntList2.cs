@@ -3,6 +3,11 @@ using System.Collections.Generic;
 
 internal class IntList2 : List<int>
 {
+    internal int ValueAt(int index) { return this[index]; }
+    internal int ᜀ(int index) { return this[index]; }
+
+    internal int Get(int index) { return this[index]; }
+
     internal IntList2()
     {
     }

@@ -2,6 +2,12 @@
 /// A two-dimensional grid of integers.
 /// </summary>
 internal class IntMatrix {
+    public int Width() { return rowCount; }
+    public int Height() { return columnCount; }
+
+    public int GetValue(int row, int column) { return values[row, column]; }
+    public void SetValue(int row, int column, int value) { values[row, column] = value; }
+
     private int[,] values;
     private int rowCount;
     private int columnCount;

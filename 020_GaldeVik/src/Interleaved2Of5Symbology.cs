@@ -2,6 +2,9 @@ using GaldeVik;
 
 internal partial class Interleaved2Of5Symbology : BarcodeTableBase
 {
+    private static Interleaved2Of5Symbology ye;
+    private PathList yf;
+
 	internal static Interleaved2Of5Symbology GetInstance()
 	{
 		if (ye == null)

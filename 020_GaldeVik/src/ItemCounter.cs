@@ -10,7 +10,7 @@ internal class ItemCounter
     /// </summary>
     internal static int CountSegments(Document2 document)
     {
-        PathBuilderList items = CodeTextPointListGenerator.Generate(document, false, (BarcodeTableBase)ServiceLocator.GetPayloadParser());
+        PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, (BarcodeTableBase)ServiceLocator.GetPayloadParser());
         if (items.Count > 0)
         {
             foreach (BarcodeItem item in items)

@@ -9,7 +9,7 @@ using System.Web;
 internal class ItemProcessor : DocumentProcessor {
     internal static int ProcessDocument(Document2 A_0) {
         BarcodeItem b = null;
-        PathBuilderList items = ItemCollector.Collect(A_0, false, (BarcodeTableBase) ServiceLocator.GetPayloadParser());
+        PathBuilderList items = BarcodeEncoder.BuildSegments(A_0, false, (BarcodeTableBase) ServiceLocator.GetPayloadParser());
         foreach (BarcodeItem a in items) {
             b = a;
             b.Category = EncodingMode.Binary;
@@ -18,7 +18,7 @@ internal class ItemProcessor : DocumentProcessor {
 
             // In flat projection an item whose check digit fails or cannot be computed is skipped,
             // yet still counted in the returned total.
-            if (((A_0 as ShapeElement).Projection.GetMode() == ProjectionMode.Flat) && !SplitCheckDigit(b)) continue;
+            if (((A_0 as ShapeElement).Projection.GetKind() == ProjectionMode.Flat) && !SplitCheckDigit(b)) continue;
 
             A_0.Render(b);
         }

@@ -2,7 +2,7 @@ internal class ItemProcessor2
 {
 	internal static int ProcessItems(Document2 A_0)
 	{
-		PathBuilderList items = ItemScanner.Scan(A_0, false, (BarcodeTableBase)ServiceLocator.GetTextNormalizer());
+		PathBuilderList items = BarcodeEncoder.BuildSegments(A_0, false, (BarcodeTableBase)ServiceLocator.GetTextNormalizer());
 		foreach (BarcodeItem item in items)
 		{
 			if ((A_0 as ShapeElement).Projection.GetCheckMode() != CheckMode.Strict || ValidateCheckDigit(item))
@@ -15,7 +15,7 @@ internal class ItemProcessor2
 
 	private static bool ValidateCheckDigit(BarcodeItem A_0)
 	{
-		string text = A_0.Text;
+		string text = A_0.Text();
 		string text2 = text.Substring(text.Length - 1, 1);
 		string text3 = null;
 		string text4 = text.Substring(0, text.Length - 1);
@@ -34,8 +34,8 @@ internal class ItemProcessor2
 		{
 			return false;
 		}
-		A_0.Title = text3;
-		A_0.Text = text4;
+		A_0.Title(text3);
+		A_0.Text(text4);
 		return true;
 	}
 }

@@ -12,7 +12,7 @@ internal class ItemResolver
         {
             try
             {
-                item.Text(ServiceLocator.GetFrameWriter().Transform(item.Text()));
+                item.Text(ServiceLocator.GetFrameWriter().Canonicalize(item.Text()));
             }
             catch
             {

@@ -3,7 +3,7 @@ internal class ItemValidator {
     {
         BarcodeItem item;
         PathBuilderList items;
-        items = sprᤢ.ᜀ(document, false, ServiceLocator.GetStringBuilder());
+        items = BarcodeEncoder.BuildSegments(document, false, ServiceLocator.GetStringBuilder());
         using (System.Collections.Generic.List<BarcodeItem>.Enumerator enumerator = items.GetEnumerator())
         {
             while (enumerator.MoveNext())
@@ -26,7 +26,7 @@ internal class ItemValidator {
         string checkChar;
         string computedCheckChar;
         CheckDigitBase checkDigit;
-        text = item.Text;
+        text = item.Text();
         checkChar = text.Substring(text.Length - 1, 1);
         computedCheckChar = null;
         string data = text.Substring(0, text.Length - 1);
@@ -40,8 +40,8 @@ internal class ItemValidator {
         {
             return false;
         }
-        item.Title = computedCheckChar;
-        item.Text = data;
+        item.Title(computedCheckChar);
+        item.Text(data);
         return true;
     }
 }

@@ -8,6 +8,8 @@ using System.Drawing;
 /// </summary>
 internal class LineEnumerator : IPointEnumerator
 {
+    internal Point CurrentPoint() { return Current; }
+
     private int startX;
     private int endX;
     private int startY;

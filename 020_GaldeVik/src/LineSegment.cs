@@ -47,7 +47,7 @@ internal class LineSegment
 	{
 		get
 		{
-			return Line.Angle();
+			return Line.Angle;
 		}
 	}
 

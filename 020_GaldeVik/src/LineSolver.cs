@@ -475,8 +475,8 @@ partial class LineSolver
                 inRange = false;
             }
         }
-        leftLine = NormalizeLine(leftLine);
-        rightLine = NormalizeLine(rightLine);
+        leftLine = RefineLine(leftLine);
+        rightLine = RefineLine(rightLine);
         result.Add(leftLine);
         result.Add(rightLine);
         return result;

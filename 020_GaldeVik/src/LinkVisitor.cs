@@ -3,12 +3,12 @@ using System;
 internal sealed class LinkVisitor : HandlerBase, IHandler
 {
 
-    public void Visit(Object sender, spr៎ e)
+    public override void Handle(Object sender, spr៎ e)
     {
         ItemResolver.ResolveItems(e.ᜀ());
     }
 
-    public void Visit(ElementNode node)
+    public void Register(ElementNode node)
     {
         node.Dispatch(new LinkVisitor());
     }

@@ -10,7 +10,7 @@ internal class LuhnCheckDigit : EncodedSegment
         this.digits = digits;
     }
 
-    public string GetLuhnCheckDigit()
+    internal override string GetText()
     {
         if ((this.digits == null) || (this.digits.Trim() == ""))
         {

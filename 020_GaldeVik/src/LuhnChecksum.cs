@@ -21,7 +21,7 @@ internal class LuhnChecksum : CheckDigitBase
     /// Gets the parity character
     /// </summary>
     /// <returns>The parity character</returns>
-    public string ComputeCheckDigit()
+    internal override string Compute()
     {
         if (data == null || data.Trim() == "")
             return null;

@@ -7,7 +7,7 @@ internal class Mod103Checksum : EncodedSegment
 		this.data = data;
 	}
 
-	public string GetChecksum()
+	internal override string GetText()
 	{
 		if (data != null && data.Trim() != "")
 		{

@@ -20,7 +20,7 @@ internal class Mod11CheckDigit : CheckDigitBase
     /// <returns>
     /// 校验位；文本为空时返回 null.
     /// </returns>
-    public string Compute()
+    internal override string Compute()
     {
         if (text != null)
         {

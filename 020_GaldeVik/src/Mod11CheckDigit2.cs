@@ -9,7 +9,7 @@ internal class Mod11CheckDigit2 : EncodedSegment
         this.digits = digits;
     }
 
-    public string GetMod11CheckDigit()
+    internal override string GetText()
     {
         if ((this.digits == null) || (this.digits.Trim() == ""))
         {

@@ -7,7 +7,7 @@ internal class Mod11CheckDigit3 : CheckDigitBase
     {
         this.data = data;
     }
-    public string GetCheckDigit()
+    internal override string Compute()
     {
         if (data != null && !(data.Trim() == ""))
         {

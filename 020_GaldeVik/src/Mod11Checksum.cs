@@ -9,7 +9,7 @@ internal class Mod11Checksum : EncodedSegment
 		this.data = data;
 	}
 
-	public string GetChecksum()
+	internal override string GetText()
 	{
 		if (data != null && data.Trim() != "")
 		{

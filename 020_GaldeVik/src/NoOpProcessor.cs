@@ -3,7 +3,7 @@ using System.Text;
 
 internal class NoOpProcessor : BaseHandler
 {
-    public int Process(BitStreamReader reader, ref int position, ref StringBuilder result, int start, int end, ref bool done, ref ArrayList items)
+    internal override int Process(BitStreamReader reader, ref int position, ref StringBuilder result, int start, int end, ref bool done, ref ArrayList items)
     {
         return 0;
     }

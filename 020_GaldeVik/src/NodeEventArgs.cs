@@ -2,6 +2,7 @@ using System;
 
 internal class NodeEventArgs : EventArgs
 {
+
 	private ElementNode node;
 
 	private Document2 document;
@@ -27,4 +28,13 @@ internal class NodeEventArgs : EventArgs
 			return document;
 		}
 	}
+
+	// The document under the names the handlers read it by.
+	internal Document2 ᜀ() { return document; }
+	internal Document2 GetDocument() { return document; }
+	internal Document2 GetItems() { return document; }
+	internal Document2 GetContent() { return document; }
+	internal Document2 GetCodes() { return document; }
+	internal Document2 GetResult() { return document; }
+	internal Document2 Source() { return document; }
 }

@@ -1,5 +1,5 @@
 class NoopHandler : HandlerBase, IHandler {
-    public void Handle(object sender, HandlerEventArgs args) {
+    public override void Handle(object sender, HandlerEventArgs args) {
         ContentRewriter.RewriteTags(args.GetDocument());
     }
 

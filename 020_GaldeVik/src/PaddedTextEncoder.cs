@@ -1,6 +1,6 @@
 using GaldeVik.WebUI;
 
-internal class PaddedTextEncoder : sprច {
+internal class PaddedTextEncoder : BarcodeEncoder6 {
 	internal int totalLength;
 
 	internal PaddedTextEncoder(BarcodeControl control) : base(control) {
@@ -13,7 +13,7 @@ internal class PaddedTextEncoder : sprច {
 		return text.Insert(3, BarCodeHtmlHelper.DecodeString("", 12));
 	}
 
-	internal override string Encode(string value) {
-		return ᜀ(PrepareText(value), true);
+	internal override string Decode(string value) {
+		return Transform(PrepareText(value), true);
 	}
 }

@@ -93,10 +93,10 @@ internal sealed class PaddingConverter : ExpandableObjectConverter
                 TypeConverter converter = TypeDescriptor.GetConverter(typeof(float));
                 string[] array = new string[4];
                 int num = 0;
-                array[num++] = converter.ConvertToString(context, culture, margins.ᜃ());
-                array[num++] = converter.ConvertToString(context, culture, margins.ᜅ());
-                array[num++] = converter.ConvertToString(context, culture, margins.ᜄ());
-                array[num++] = converter.ConvertToString(context, culture, margins.ᜂ());
+                array[num++] = converter.ConvertToString(context, culture, margins.Left);
+                array[num++] = converter.ConvertToString(context, culture, margins.Right);
+                array[num++] = converter.ConvertToString(context, culture, margins.Top);
+                array[num++] = converter.ConvertToString(context, culture, margins.Bottom);
                 result = string.Join(text, array);
             }
             else
@@ -116,10 +116,10 @@ internal sealed class PaddingConverter : ExpandableObjectConverter
                 {
                     object[] arguments = new object[]
                     {
-                        margins.ᜃ(),
-                        margins.ᜅ(),
-                        margins.ᜄ(),
-                        margins.ᜂ()
+                        margins.Left,
+                        margins.Right,
+                        margins.Top,
+                        margins.Bottom
                     };
                     result = new InstanceDescriptor(constructor, arguments);
                 }

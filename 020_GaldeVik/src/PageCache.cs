@@ -21,9 +21,9 @@ internal class PageCache : AsyncOperation
         break;
     }
 
-    foreach (object key in rowSweep.Groups().Keys())
+    foreach (object key in rowSweep.Cache().Keys)
     {
-      PathBuilderList group = (PathBuilderList)rowSweep.Groups().Get(key);
+      PathBuilderList group = (PathBuilderList)rowSweep.Cache().Get(key);
       // The group's items are copied into a new list before extending, so the AddRange below adds
       // from that copy rather than from the sweep's own list.
       PathBuilderList copy = new PathBuilderList();
@@ -42,14 +42,14 @@ internal class PageCache : AsyncOperation
       ScanSequence columnScan = new ScanSequence(context);
       while (columnScan.MoveNext())
       {
-        context.Progress().Report(columnScan.CurrentScanLine());
+        context.Progress().Report(columnScan.CurrentScanLine);
         if (context.ShouldStop())
           break;
       }
 
-      foreach (object key in columnScan.Groups().Keys())
+      foreach (object key in columnScan.Cache().Keys)
       {
-        PathBuilderList group = (PathBuilderList)columnScan.Groups().Get(key);
+        PathBuilderList group = (PathBuilderList)columnScan.Cache().Get(key);
         for (int i = 0; i < group.Count; i++)
           ExtendHorizontally(group.ItemAt(i), context);
         result.AddRange(group);

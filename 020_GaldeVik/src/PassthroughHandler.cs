@@ -1,10 +1,10 @@
 internal class PassthroughHandler : HandlerBase, IHandler {
-    public void Process(object sender, spr៎ args)
+    public override void Handle(object sender, spr៎ args)
     {
         sprᤫ.ᜀ(args.ᜀ());
     }
 
-    public void Dispatch(ElementNode node)
+    public void Register(ElementNode node)
     {
         node.Dispatch(new PassthroughHandler());
     }

@@ -5,6 +5,10 @@ using System.Collections.Generic;
 /// </summary>
 internal class PathBuilderList : System.Collections.Generic.List<BarcodeItem>
 {
+    internal BarcodeItem GetItem(int index) { return this[index]; }
+    internal BarcodeItem ItemAt(int index) { return this[index]; }
+    internal void SetItem(int index, BarcodeItem item) { this[index] = item; }
+
 	internal PathBuilderList()
 	{
 	}

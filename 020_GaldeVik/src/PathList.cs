@@ -3,6 +3,15 @@ using System.Collections.Generic;
 
 internal class PathList : List<sprᤸ>
 {
+    internal sprᤸ GetAt(int index) { return this[index]; }
+    internal sprᤸ GetEntry(int index) { return this[index]; }
+
+    internal sprᤸ GetPath(int index) { return this[index]; }
+    internal sprᤸ PathAt(int index) { return this[index]; }
+    internal sprᤸ TableAt(int index) { return this[index]; }
+    internal sprᤸ GetTable(int index) { return this[index]; }
+    internal sprᤸ ᜀ(int index) { return this[index]; }
+
     internal PathList()
     {
     }

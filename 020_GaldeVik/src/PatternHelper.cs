@@ -28,7 +28,7 @@ internal class PatternHelper
 
 	private static void FixCheckDigit(BarcodeItem item)
 	{
-		string text = item.Text;
+		string text = item.Text();
 		string checkDigit = null;
 		string body = text.Substring(0, text.Length - 1);
 		CheckDigitBase encoder = new EncoderFactory().CreateEncoder(item.Category, body);
@@ -40,19 +40,19 @@ internal class PatternHelper
 				checkDigit = computed;
 			}
 		}
-		item.Title = checkDigit;
-		item.Text = body.Substring(0, 7) + checkDigit;
+		item.Title(checkDigit);
+		item.Text(body.Substring(0, 7) + checkDigit);
 	}
 
 	private static bool TrimPrefix(BarcodeItem item)
 	{
-		string text = item.Text;
+		string text = item.Text();
 		item.SetChars(text.ToCharArray());
 		if (text.Length >= 13)
 		{
 			if (text.IndexOf(BarCodeHtmlHelper.DecodeString("", 9)) == 0)
 			{
-				item.Text = item.Text.Substring(3, 8);
+				item.Text(item.Text().Substring(3, 8));
 				return true;
 			}
 			return false;

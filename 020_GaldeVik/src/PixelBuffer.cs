@@ -2,6 +2,9 @@ using System;
 
 internal class PixelBuffer : PixelSource
 {
+    public override int GetWidth() { return this.width; }
+    public override int GetHeight() { return this.height; }
+
     private byte[] pixels;
 
     private int width;

@@ -2,6 +2,9 @@ using System;
 
 internal class PixelSource : IDisposable
 {
+    public virtual int GetWidth() { return 0; }
+    public virtual int GetHeight() { return 0; }
+
     public virtual byte GetPixel(int x, int y)
     {
         return 255;

@@ -7,7 +7,7 @@ internal class ParseHandler : BaseHandler
     {
     }
 
-    public int Process(BitStreamReader reader, ref int position, ref StringBuilder result, int start, int end, ref bool done, ref ArrayList items)
+    internal override int Process(BitStreamReader reader, ref int position, ref StringBuilder result, int start, int end, ref bool done, ref ArrayList items)
     {
         // Sets done and consumes no input; start, end, reader, position, result and items are left
         // untouched, so this step only ends decoding.

@@ -38,7 +38,7 @@ internal class PointEnumerator : sprឹ, IEnumerator
 	/// </summary>
 	public override Point Current()
 	{
-		return this.points.ᜀ();
+		return this.points.GetCurrent();
 	}
 
 	#endregion

@@ -3,6 +3,8 @@ using System.Drawing;
 
 internal class PointList4 : List<Point>
 {
+    internal Point PointAt(int index) { return this[index]; }
+
 	internal PointList4()
 	{
 	}

@@ -12,7 +12,7 @@ internal class PolygonLayout
         int levelSum = 0;
         double scoreSum = 0.0;
         double prioritySum = 0.0;
-        foreach (LayoutNode node in branch.Nodes())
+        foreach (LayoutNode node in branch.Nodes)
         {
             levelSum += node.Level;
             scoreSum += node.Score;
@@ -20,8 +20,8 @@ internal class PolygonLayout
         }
         // With no nodes this divides by zero and stores NaN in Gap and Span. Level is summed, not
         // averaged, so Revision holds the total.
-        scoreSum /= branch.Nodes().Count;
-        prioritySum /= branch.Nodes().Count;
+        scoreSum /= branch.Nodes.Count;
+        prioritySum /= branch.Nodes.Count;
         branch.Revision = levelSum;
         branch.Gap = scoreSum;
         branch.Span = prioritySum;
@@ -135,16 +135,16 @@ internal class PolygonLayout
             // TryIntersect results above are not checked, so the corners fed in here are whatever
             // the out parameters hold.
             var point = GeometryUtils.IntersectCircleAndLine(firstDistance, branch.BottomEdge, branch.Origin2, branch.Anchor, true);
-            branch.TopEdge = GeometryUtils.PerpendicularLine(branch.BottomEdge.Angle(), point);
+            branch.TopEdge = GeometryUtils.PerpendicularLine(branch.BottomEdge.Angle, point);
             point = GeometryUtils.IntersectCircleAndLine(secondDistance, branch.BottomEdge, branch.Anchor, branch.Origin2, true);
-            branch.RightEdge = GeometryUtils.PerpendicularLine(branch.BottomEdge.Angle(), point);
+            branch.RightEdge = GeometryUtils.PerpendicularLine(branch.BottomEdge.Angle, point);
         }
         else
         {
             var point = GeometryUtils.IntersectCircleAndLine(firstDistance, branch.BottomEdge, branch.Anchor, branch.Origin2, true);
-            branch.RightEdge = GeometryUtils.PerpendicularLine(branch.BottomEdge.Angle(), point);
+            branch.RightEdge = GeometryUtils.PerpendicularLine(branch.BottomEdge.Angle, point);
             point = GeometryUtils.IntersectCircleAndLine(secondDistance, branch.BottomEdge, branch.Origin2, branch.Anchor, true);
-            branch.TopEdge = GeometryUtils.PerpendicularLine(branch.BottomEdge.Angle(), point);
+            branch.TopEdge = GeometryUtils.PerpendicularLine(branch.BottomEdge.Angle, point);
         }
     }
 
@@ -155,21 +155,21 @@ internal class PolygonLayout
         // Points at firstDistance and secondDistance along TopEdge, measured from opposite
         // corners, anchor the new Bottom and Left sides.
         var point = GeometryUtils.IntersectCircleAndLine(firstDistance, branch.TopEdge, branch.Origin2, branch.Center, true);
-        branch.BottomEdge = GeometryUtils.PerpendicularLine(branch.TopEdge.Angle(), point);
+        branch.BottomEdge = GeometryUtils.PerpendicularLine(branch.TopEdge.Angle, point);
         point = GeometryUtils.IntersectCircleAndLine(secondDistance, branch.TopEdge, branch.Center, branch.Origin2, true);
-        branch.LeftEdge = GeometryUtils.PerpendicularLine(branch.TopEdge.Angle(), point);
+        branch.LeftEdge = GeometryUtils.PerpendicularLine(branch.TopEdge.Angle, point);
     }
 
     public static void ClipAgainstEdges(BranchNode branch, int width, int height)
     {
         // With no nodes, all edges keep their previous values.
-        if (branch.Nodes().Count < 1)
+        if (branch.Nodes.Count < 1)
         {
             return;
         }
 
         var extremesList = new ArrayList();
-        foreach (LayoutNode node in branch.Nodes())
+        foreach (LayoutNode node in branch.Nodes)
         {
             extremesList.Add(node.Extremes);
         }
@@ -218,7 +218,7 @@ internal class PolygonLayout
         bestPoint = new PointF(1e9f, 1e9f);
         // Tries a line through each of the node's rightmost-per-row pixels and keeps the one
         // crossing the top border furthest left as BottomEdge.
-        foreach (Point point in ShapeOutlines.CollectRightmostByRow((LayoutNode)branch.Nodes()[selected]))
+        foreach (Point point in ShapeOutlines.CollectRightmostByRow((LayoutNode)branch.Nodes[selected]))
         {
             PointF hit;
             var line = GeometryUtils.LineAtAngle(branch.Weight2, point);
@@ -244,7 +244,7 @@ internal class PolygonLayout
         bestPoint = new PointF(-1e9f, -1e9f);
         // Mirror of the step above: the node with the largest MaxX supplies LeftEdge, chosen by
         // the rightmost top-border crossing.
-        foreach (Point point in ShapeOutlines.CollectLeftmostByRow((LayoutNode)branch.Nodes()[selected]))
+        foreach (Point point in ShapeOutlines.CollectLeftmostByRow((LayoutNode)branch.Nodes[selected]))
         {
             PointF hit;
             var line = GeometryUtils.LineAtAngle(branch.Weight2, point);
@@ -262,13 +262,13 @@ internal class PolygonLayout
     /// </summary>
     public static void ClipToBounds(BranchNode branch, int width, int height)
     {
-        if (branch.Nodes().Count < 1)
+        if (branch.Nodes.Count < 1)
         {
             return;
         }
 
         var extremesList = new ArrayList();
-        foreach (LayoutNode node in branch.Nodes())
+        foreach (LayoutNode node in branch.Nodes)
         {
             extremesList.Add(node.Extremes);
         }
@@ -310,7 +310,7 @@ internal class PolygonLayout
         bestPoint = new PointF(1e9f, 1e9f);
         // Scans the topmost-per-column pixels of the node with the smallest MinY. The highest
         // left-border crossing becomes TopEdge.
-        foreach (Point point in ShapeOutlines.CollectTopmostByColumn((LayoutNode)branch.Nodes()[selected]))
+        foreach (Point point in ShapeOutlines.CollectTopmostByColumn((LayoutNode)branch.Nodes[selected]))
         {
             PointF hit;
             var line = GeometryUtils.LineAtAngle(branch.Weight2, point);
@@ -336,7 +336,7 @@ internal class PolygonLayout
         bestPoint = new PointF(-1e9f, -1e9f);
         // Likewise, the node with the largest MaxY supplies RightEdge, chosen by the lowest
         // left-border crossing.
-        foreach (Point point in ShapeOutlines.CollectBottommostByColumn((LayoutNode)branch.Nodes()[selected]))
+        foreach (Point point in ShapeOutlines.CollectBottommostByColumn((LayoutNode)branch.Nodes[selected]))
         {
             PointF hit;
             var line = GeometryUtils.LineAtAngle(branch.Weight2, point);

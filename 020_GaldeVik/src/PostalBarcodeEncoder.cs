@@ -27,27 +27,27 @@ internal partial class PostalBarcodeEncoder : BarcodeEncoderBase
         return instance;
     }
 
-    internal override EncodingMode NullSymbol()
+    internal override EncodingMode GetRegion()
     {
         return EncodingMode.ᜩ;
     }
 
-    internal override int QuietZoneWidth()
+    internal override int Size()
     {
         return 23;
     }
 
-    internal override int GuardWidth()
+    internal override int Offset()
     {
         return 6;
     }
 
-    internal override string WrapText(string text)
+    internal override string Canonicalize(string text)
     {
         return GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", 16) + text;
     }
 
-    internal override string EncodeDigits(sprᤸ widths)
+    internal override string FormatSamples(IntegerList widths)
     {
         leadingWidths = new sprᤸ();
         leadingWidths.Add(widths[0]);
@@ -93,12 +93,12 @@ internal partial class PostalBarcodeEncoder : BarcodeEncoderBase
         secondCharacter.Reverse();
         thirdCharacter.Reverse();
         rightFinder.Reverse();
-        leftFinder = ᜃ(leftFinder);
-        rightFinder = ᜃ(rightFinder);
-        firstCharacter = ᜃ(firstCharacter);
-        secondCharacter = ᜃ(secondCharacter);
-        thirdCharacter = ᜃ(thirdCharacter);
-        fourthCharacter = ᜃ(fourthCharacter);
+        leftFinder = ComputeQuotients(leftFinder);
+        rightFinder = ComputeQuotients(rightFinder);
+        firstCharacter = ComputeQuotients(firstCharacter);
+        secondCharacter = ComputeQuotients(secondCharacter);
+        thirdCharacter = ComputeQuotients(thirdCharacter);
+        fourthCharacter = ComputeQuotients(fourthCharacter);
         int num2 = -1;
         int num3 = -1;
         int num4 = -1;
@@ -167,8 +167,8 @@ internal partial class PostalBarcodeEncoder : BarcodeEncoderBase
         {
             return -1;
         }
-        int num = ᜀ(oddModules.ᜂ(), 4, entry.Shift, (outside ? 1 : 0));
-        int num2 = ᜀ(evenModules.ᜂ(), 4, entry.Radix, (outside ? 0 : 1));
+        int num = CountPaths(oddModules.ᜂ(), 4, entry.Shift, (outside ? 1 : 0));
+        int num2 = CountPaths(evenModules.ᜂ(), 4, entry.Radix, (outside ? 0 : 1));
         return entry.ComputeIndex(num, num2);
     }
 
@@ -192,6 +192,6 @@ internal partial class PostalBarcodeEncoder : BarcodeEncoderBase
                 }
             }
         }
-        return ᜁ(sums, moduleCount, 4);
+        return ReconstructBackward(sums, moduleCount, 4);
     }
 }

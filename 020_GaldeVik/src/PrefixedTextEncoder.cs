@@ -16,7 +16,7 @@ internal class PrefixedTextEncoder : PaddedTextEncoder {
 		return text.Insert(3, BarCodeHtmlHelper.DecodeString("", 5));
 	}
 
-	internal override string Encode(string value) {
-		return base.Encode(PrepareWithPrefix(value));
+	internal override string Decode(string value) {
+		return base.Decode(PrepareWithPrefix(value));
 	}
 }

@@ -2,7 +2,7 @@ using GaldeVik;
 
 internal class ProcessingVisitor : HandlerBase, IHandler
 {
-    public void ForwardReply(object sender, ReplyMessage reply)
+    public override void Handle(object sender, ReplyMessage reply)
     {
         DocumentProcessor.Process(reply.GetDocument());
     }
@@ -10,7 +10,7 @@ internal class ProcessingVisitor : HandlerBase, IHandler
     /// <summary>
     /// Each visit hands the node a fresh visitor, so no state carries over between nodes.
     /// </summary>
-    public void ForwardVisit(ElementNode node)
+    public void Register(ElementNode node)
     {
         node.Dispatch(new ProcessingVisitor());
     }

@@ -16,7 +16,7 @@ internal class QrCodeEncoder : EncoderBase
     {
       this.version = 0;
       this.errorCorrectionLevel = QRCodeECL.L;
-      this.errorCorrectionLevel = this.ErrorCorrection();
+      this.errorCorrectionLevel = this.ErrorCorrection;
       this.dataMode = this.DataMode();
     }
 
@@ -33,7 +33,7 @@ internal class QrCodeEncoder : EncoderBase
 
     internal override void WriteOutput()
     {
-      this.Layout().ApplyImage(this.Layout().RenderBitmap());
+      this.Layout.SetBarHeight(this.Layout.NarrowBarWidth);
     }
 
     internal override string Decode(string value)

@@ -33,10 +33,10 @@ internal class QrCodeWriter:EncoderBase
     this.symbolShape = QrCodeWriter.ModeAlphanumeric;
     this.sizeIndex = -1;
     this.content = string.Empty;
-    this.mode = control.arg();
-    if (control.ᜡ() == 0 && control.RotationAngle == 0)
+    this.mode = control.Mode;
+    if (control.Rows == 0 && control.RotationAngle == 0)
       return;
-    this.symbolRows = control.ᜡ();
+    this.symbolRows = control.Rows;
     this.symbolColumns = control.RotationAngle;
     this.sizeIndex = QrCodeWriter.CodecTables.CountBlocks(this.symbolRows, this.symbolColumns);
     if (this.sizeIndex == -1)
@@ -45,7 +45,7 @@ internal class QrCodeWriter:EncoderBase
   }
   internal override void WriteOutput()
   {
-    this.Layout().ᜃ(this.Layout().RenderBitmap());
+    this.Layout.ᜃ(this.Layout.NarrowBarWidth);
   }
   internal 
   override string Decode(string text)

@@ -24,7 +24,7 @@ internal class QrEncoder
         CandidateList candidates = new CandidateList();
         while (edges.MoveNext())
         {
-            Document2 line = edges.CurrentLine();
+            Document2 line = edges.CurrentSegment();
             int row = line.RowIndex();
             IntList runs = line.GetRuns(row);
             ScanRow(runs, 0, line, candidates, image);

@@ -14,12 +14,12 @@ internal class RegionScanner : RegionTracer
 	/// </summary>
 	private void Setup(ScanContext context, BitSet mask, CellMatcher matcher)
 	{
-		this.width = context.ImageBounds().Width;
-		this.height = context.ImageBounds().Height;
+		this.width = context.ImageBounds.Width;
+		this.height = context.ImageBounds.Height;
 		bool flag = mask != null;
 		if (flag)
 		{
-			this.points = new PointList4(Math.Max(context.ImageBounds().Width, context.ImageBounds().Height));
+			this.points = new PointList4(Math.Max(context.ImageBounds.Width, context.ImageBounds.Height));
 			this.hasMask = (mask != null);
 			this.mask = mask;
 		}
@@ -49,17 +49,17 @@ internal class RegionScanner : RegionTracer
 		else
 		{
 			SimpleByteList list = new SimpleByteList();
-			this.PointCursor.Reset();
-			while (this.PointCursor.MoveNext())
+			this.Enumerator.Reset();
+			while (this.Enumerator.MoveNext())
 			{
-				Point point = this.PointCursor.CurrentPoint();
+				Point point = this.Enumerator.CurrentPoint();
 				list.Add(this.Projection.GetPixel(point.X, point.Y));
 				if (this.points != null)
 				{
 					this.points.Add(point);
 				}
 			}
-			this.ResultRegion = new ByteArraySource(list.ToByteArray());
+			this.ResultRegion = new ArrayByteSource(list.ToByteArray());
 			result = this.ResultRegion;
 		}
 		return result;
@@ -84,7 +84,7 @@ internal class RegionScanner : RegionTracer
 		}
 		else
 		{
-			RunList runs = new RunList(Math.Max(this.Projection.ImageBounds().Height, this.Projection.ImageBounds().Width));
+			RunList runs = new RunList(Math.Max(this.Projection.ImageBounds.Height, this.Projection.ImageBounds.Width));
 			runs.Set(0, 0);
 			int num = 0;
 			bool flag2 = true;

@@ -28,13 +28,13 @@ internal class RegionTracer : ShapeElement
             SimpleByteList list = new SimpleByteList();
             // The enumerator is rewound first so that each sampling starts from the first point of
             // the path.
-            this.afu.Reset();
-            while (this.afu.MoveNext())
+            this.Enumerator.Reset();
+            while (this.Enumerator.MoveNext())
             {
-                System.Drawing.Point point = this.afu.ᜀ();
+                System.Drawing.Point point = this.Enumerator.ᜀ();
                 list.Add(this.Projection.ᜀ(point.X, point.Y));
             }
-            this.ResultRegion = new spr់(list.ToByteArray());
+            this.ResultRegion = new ArrayByteSource(list.ToByteArray());
             return this.ResultRegion;
 		}
 
@@ -44,11 +44,11 @@ internal class RegionTracer : ShapeElement
 		/// </summary>
 		internal override sprᤸ ComputeRow(int threshold)
 		{
-			if (this.CurrentRow != null && this.Filter() == threshold)
+			if (this.CurrentRow != null && this.Filter == threshold)
 			{
 				return this.CurrentRow;
 			}
-			this.Filter(threshold);
+			this.Filter = threshold;
 			// The row is sized by the longer side of the projection area, which bounds the number
 			// of runs a path through it can produce.
 			sprᤸ row = new sprᤸ(System.Math.Max(this.Projection.ᜋ().Height, this.Projection.ᜋ().Width));

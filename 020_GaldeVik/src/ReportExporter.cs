@@ -3,7 +3,7 @@
 /// </summary>
 internal class ReportExporter : HandlerBase, IHandler
 {
-	public void WriteTo(object sender, ExportArgs args)
+	public override void Handle(object sender, ExportArgs args)
 	{
 		BarcodeEncoder8.AppendValidSymbols(args.GetContent());
 	}
@@ -11,7 +11,7 @@ internal class ReportExporter : HandlerBase, IHandler
 	/// <summary>
 	/// Dispatches a new exporter rather than this one, so each visit starts without shared state.
 	/// </summary>
-	public void Visit(ElementNode node)
+	public void Register(ElementNode node)
 	{
 		node.Dispatch(new ReportExporter());
 	}

@@ -119,9 +119,9 @@ internal sealed class ResolutionSettingConverter : ExpandableObjectConverter
       int j = 0;
 
       ResolutionSize value2 = (ResolutionSize)value;
-      array[j++] = converter.ConvertToString(context, culture, value2.Width());
-      array[j++] = converter.ConvertToString(context, culture, value2.Height());
-      array[j++] = Enum.GetName(typeof(ResolutionType), value2.Resolution());
+      array[j++] = converter.ConvertToString(context, culture, value2.Width);
+      array[j++] = converter.ConvertToString(context, culture, value2.Height);
+      array[j++] = Enum.GetName(typeof(ResolutionType), value2.Resolution);
       return string.Join(text, array);
     }
     else
@@ -137,7 +137,7 @@ internal sealed class ResolutionSettingConverter : ExpandableObjectConverter
           {
             return new InstanceDescriptor(constructor, new object[]
               {
-                size.Width(), size.Height(), size.Resolution()
+                size.Width, size.Height, size.Resolution
               });
           }
         }

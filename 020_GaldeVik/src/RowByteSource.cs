@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 
 internal class RowByteSource : ByteSource
 {
-	private readonly ByteMatrix matrix;
+	private readonly PixelSource matrix;
 
 	private int width;
 
@@ -10,7 +10,7 @@ internal class RowByteSource : ByteSource
 
 	private int line;
 
-	public RowByteSource(ByteMatrix matrix, int line, int width, int height)
+	public RowByteSource(PixelSource matrix, int line, int width, int height)
 	{
 		this.matrix = matrix;
 		this.width = width;
@@ -21,7 +21,7 @@ internal class RowByteSource : ByteSource
 	[SpecialName]
 	public override byte ByteAt(int index)
 	{
-		return matrix.GetValue(line, index);
+		return matrix.GetPixel(line, index);
 	}
 
 	[SpecialName]

@@ -1,5 +1,5 @@
 internal class SampleHandler : HandlerBase, IHandler {
-    public void Handle(object sender, HandlerEventArgs args) {
+    public override void Handle(object sender, HandlerEventArgs args) {
         PatternEncoder2.EncodeRows(args.GetDocument());
     }
 

@@ -41,6 +41,11 @@ internal class ScanSequence : SegmentMerger, IEdgeEnumerator
 	/// <summary>
 	/// 当前扫描线，无效时为null
 	/// </summary>
+	public Document2 CurrentSegment()
+	{
+		return CurrentScanLine;
+	}
+
 	public Document2 CurrentScanLine
 	{
 		get

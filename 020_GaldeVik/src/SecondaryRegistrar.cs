@@ -1,6 +1,6 @@
 internal class SecondaryRegistrar : HandlerBase, IHandler
 {
-    public void Register(object sender, RegistrationEventArgs args)
+    public override void Handle(object sender, RegistrationEventArgs args)
     {
         // Passes every item from the event to BarcodeValidator.
         BarcodeValidator.ProcessItems(args.GetItems());

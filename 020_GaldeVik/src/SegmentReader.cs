@@ -17,26 +17,26 @@ internal class SegmentReader
         PathBuilderList list = new PathBuilderList();
         int j = A_0.GetCurrentRowIndex();
         IntSequence row = A_0.GetRow(j);
-        if (A_1.GetMode() == EncodingMode.VariableLength)
+        if (A_1.GetRegion() == EncodingMode.VariableLength)
         {
-            if (row.Count < A_1.GetElementCount())
+            if (row.Count < A_1.Size())
             {
                 return null;
             }
         }
-        else if (row.Count != A_1.GetElementCount())
+        else if (row.Count != A_1.Size())
         {
             return null;
         }
         int k = row.GetTotal();
-        if (!A_1.IsValidFrame(row.Get(0), row.Get(row.Count - 1), k))
+        if (!A_1.CanPlace(row.Get(0), row.Get(row.Count - 1), k))
         {
             return null;
         }
         string text = "";
         try
         {
-            text = A_1.DecodeRow(row);
+            text = A_1.FormatSamples(row);
         }
         catch
         {
@@ -48,13 +48,13 @@ internal class SegmentReader
         }
         if ((A_0 as ShapeElement).Projection.GetValidationMode() != ValidationMode.Raw)
         {
-            if (!A_1.Validate())
+            if (!A_1.IsValid())
             {
                 return null;
             }
         }
-        BarcodeItem item = new BarcodeItem(text.ToCharArray(), 2, row.Count - 3, '\0', '\0', A_1.GetMode());
-        item.Scale = 100f;
+        BarcodeItem item = new BarcodeItem(text.ToCharArray(), 2, row.Count - 3, '\0', '\0', A_1.GetRegion());
+        item.Scale(100f);
         list.Add(item);
         return list;
     }

@@ -4,15 +4,6 @@
 /// </summary>
 class ServiceLocator
 {
-	/// <summary>
-	/// This forwards to sprᝲ.ᜁ rather than to a GetInstance method.
-	/// </summary>
-	[System.Runtime.CompilerServices.SpecialName]
-	internal static sprᝲ GetTableLoader()
-	{
-		return sprᝲ.ᜁ();
-	}
-
 	[System.Runtime.CompilerServices.SpecialName]
 	internal static UpcEanSymbology GetTableSaver()
 	{
@@ -59,9 +50,9 @@ class ServiceLocator
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static sprᝒ GetTextNormalizer()
+	internal static StandardCodeSet GetTextNormalizer()
 	{
-		return sprᝒ.ᜁ();
+		return StandardCodeSet.Instance();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -131,15 +122,6 @@ class ServiceLocator
 	internal static PostalBarcodeEncoder GetLineReader()
 	{
 		return PostalBarcodeEncoder.GetInstance();
-	}
-
-	/// <summary>
-	/// This forwards to sprᤤ.ᜄ, whose return value is used as it stands.
-	/// </summary>
-	[System.Runtime.CompilerServices.SpecialName]
-	internal static sprᤤ GetHeaderReader()
-	{
-		return sprᤤ.ᜄ();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

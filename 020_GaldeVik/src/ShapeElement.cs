@@ -8,6 +8,8 @@ internal class ShapeElement : Document2
 
 	protected internal ImageProjection Projection;
 
+	protected internal PointEnumerator Enumerator;
+
 	protected int StartX;
 
 	protected int StartY;
@@ -61,7 +63,7 @@ internal class ShapeElement : Document2
 		if (scanOptions != null)
 		{
 			BuildPath(item);
-			scanOptions.Apply(item);
+			scanOptions.MergeEntry(item);
 			builders.Add(item);
 		}
 	}
@@ -91,11 +93,11 @@ internal class ShapeElement : Document2
 			System.Drawing.Point point2 = new System.Drawing.Point(StartX, start + length);
 			System.Drawing.Point point3 = new System.Drawing.Point(point2.X, point2.Y);
 			System.Drawing.Point point4 = new System.Drawing.Point(point.X, point.Y);
-			item.Points.Clear();
-			item.Points.Add(point);
-			item.Points.Add(point2);
-			item.Points.Add(point3);
-			item.Points.Add(point4);
+			item.Points().Clear();
+			item.Points().Add(point);
+			item.Points().Add(point2);
+			item.Points().Add(point3);
+			item.Points().Add(point4);
 		}
 		else if (StartY == EndY)
 		{
@@ -103,11 +105,11 @@ internal class ShapeElement : Document2
 			System.Drawing.Point point6 = new System.Drawing.Point(start + length, StartY);
 			System.Drawing.Point point7 = new System.Drawing.Point(point6.X, point6.Y);
 			System.Drawing.Point point8 = new System.Drawing.Point(point5.X, point5.Y);
-			item.Points.Clear();
-			item.Points.Add(point5);
-			item.Points.Add(point6);
-			item.Points.Add(point7);
-			item.Points.Add(point8);
+			item.Points().Clear();
+			item.Points().Add(point5);
+			item.Points().Add(point6);
+			item.Points().Add(point7);
+			item.Points().Add(point8);
 		}
 	}
 
@@ -142,11 +144,11 @@ internal class ShapeElement : Document2
 		}
 		if (StartX == EndX)
 		{
-			ResultRegion = new RowByteSource(Projection.GetImage(), StartX, Projection.GetBounds().Width, Projection.GetBounds().Height);
+			ResultRegion = new RowByteSource(Projection.PixelSource, StartX, Projection.GetBounds().Width, Projection.GetBounds().Height);
 		}
 		else if (StartY == EndY)
 		{
-			ResultRegion = new ColumnByteSource(Projection.GetImage(), StartY, Projection.GetBounds().Width, Projection.GetBounds().Height);
+			ResultRegion = new ColumnByteSource(Projection.PixelSource, StartY, Projection.GetBounds().Width, Projection.GetBounds().Height);
 		}
 		else
 		{
@@ -194,7 +196,7 @@ internal class ShapeElement : Document2
 		bool dark = true;
 		ByteSource source = ComputeRegion();
 		int from = 0;
-		int to = source.Count;
+		int to = source.Count();
 		int length = to;
 		if (StartX == EndX)
 		{
@@ -208,26 +210,26 @@ internal class ShapeElement : Document2
 			to = EndX;
 			length = System.Math.Abs(StartX - EndX);
 		}
-		if (source.Count > from)
+		if (source.Count() > from)
 		{
 			// The first run counts pixels at or above the threshold, so runs alternate starting
 			// from the colour of the first pixel.
 			dark = source.GetAt(from) >= threshold;
 		}
 		int position = from;
-		for (int step = 0; position < source.Count && step <= length; step++)
+		for (int step = 0; position < source.Count() && step <= length; step++)
 		{
 			// Walks forward or backward depending on line direction; positions outside the source
 			// are skipped but still use up a step.
 			position = from < to ? from + step : from - step;
-			if (position < 0 || position >= source.Count)
+			if (position < 0 || position >= source.Count())
 			{
 				continue;
 			}
 			int value = source.GetAt(position);
 			if (feedBorder)
 			{
-				border.Record(value);
+				border.Add(value);
 			}
 			if ((value >= threshold) != dark)
 			{

@@ -213,8 +213,8 @@ internal class ShapeGrouper
                     // is compared.
                     if (0.7853981633974483 < Math.Abs(group.Weight2))
                     {
-                        double bottomGap = GeometryUtils.Distance(candidate.Center, current.BottomEdge);
-                        double leftGap = GeometryUtils.Distance(candidate.Origin2, current.LeftEdge);
+                        double bottomGap = GeometryUtils.DistanceToLine(candidate.Center, current.BottomEdge);
+                        double leftGap = GeometryUtils.DistanceToLine(candidate.Origin2, current.LeftEdge);
                         if (reach * 2.0 < bottomGap && reach * 2.0 < leftGap)
                         {
                             continue;
@@ -238,8 +238,8 @@ internal class ShapeGrouper
                     }
                     else
                     {
-                        double topGap = GeometryUtils.Distance(candidate.Offset, current.TopEdge);
-                        double rightGap = GeometryUtils.Distance(candidate.Center, current.RightEdge);
+                        double topGap = GeometryUtils.DistanceToLine(candidate.Offset, current.TopEdge);
+                        double rightGap = GeometryUtils.DistanceToLine(candidate.Center, current.RightEdge);
                         if (reach * 2.0 < topGap && reach * 2.0 < rightGap)
                         {
                             continue;

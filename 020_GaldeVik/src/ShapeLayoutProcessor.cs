@@ -26,15 +26,15 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 	{
 		PathBuilderList items = new PathBuilderList();
 		ContourExtractor extractor = new ContourExtractor(context);
-		EncodingMode modes = extractor.GetOptions().GetModes();
-		ContourExtractor.SegmentCursor[] cursors = extractor.Groups;
+		EncodingMode modes = extractor.Source().Metrics();
+		ContourExtractor.SegmentCursor[] cursors = extractor.Groups();
 		for (int i = 0; i < cursors.Length; i++)
 		{
 			ContourExtractor.SegmentCursor cursor = cursors[i];
 			int maxBuilders = 0;
 			while (cursor.MoveNext())
 			{
-				context.GetRegions().Register(cursor.GetSegment());
+				context.Progress().Report(cursor.GetSegment());
 				if (cursor.GetSegment().Builders.Count > maxBuilders)
 				{
 					maxBuilders = cursor.GetSegment().Builders.Count;
@@ -43,7 +43,7 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 				{
 					for (int j = 0; j < cursor.GetSegment().Builders.Count; j++)
 					{
-						cursor.GetSegment().Builders.GetItem(j).IsEnabled = true;
+						cursor.GetSegment().Builders.GetItem(j).IsEnabled(true);
 					}
 				}
 				if (context.IsComplete())
@@ -58,8 +58,7 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 		{
 			BarcodeEncoder5.UseFallbackMode = true;
 			BarcodeEncoder.UseFallback = true;
-			RecognitionSettings.UseFallback = true;
-			ContourExtractor.SegmentCursor[] retryCursors = extractor.Groups;
+			ContourExtractor.SegmentCursor[] retryCursors = extractor.Groups();
 			for (int i = 0; i < retryCursors.Length; i++)
 			{
 				ContourExtractor.SegmentCursor cursor = retryCursors[i];
@@ -74,7 +73,7 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 				}
 				foreach (ShapeElement shape in shapes)
 				{
-					context.GetRegions().Register(shape);
+					context.Progress().Report(shape);
 					if (context.IsComplete())
 					{
 						break;
@@ -83,12 +82,11 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 			}
 			BarcodeEncoder5.UseFallbackMode = false;
 			BarcodeEncoder.UseFallback = false;
-			RecognitionSettings.UseFallback = false;
 		}
 
-		foreach (object key in extractor.GetClusters().GetKeys())
+		foreach (object key in extractor.Cache().Keys)
 		{
-			PathBuilderList cluster = (PathBuilderList)extractor.GetClusters().GetCluster(key);
+			PathBuilderList cluster = (PathBuilderList)extractor.Cache().Get(key);
 			PathBuilderList copy = new PathBuilderList();
 			for (int i = 0; i < cluster.Count; i++)
 			{
@@ -124,16 +122,16 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 				{
 					continue;
 				}
-				double firstArea = PolygonGeometry.PolygonArea(firstItem.Points);
-				double secondArea = PolygonGeometry.PolygonArea(secondItem.Points);
+				double firstArea = PolygonGeometry.PolygonArea(firstItem.Points());
+				double secondArea = PolygonGeometry.PolygonArea(secondItem.Points());
 				if (firstItem.Category == secondItem.Category)
 				{
-					if (firstItem.Text.IndexOf(secondItem.Text) != -1)
+					if (firstItem.Text().IndexOf(secondItem.Text()) != -1)
 					{
 						keep[second] = false;
 						continue;
 					}
-					if (secondItem.Text.IndexOf(firstItem.Text) != -1)
+					if (secondItem.Text().IndexOf(firstItem.Text()) != -1)
 					{
 						keep[first] = false;
 						continue;
@@ -143,9 +141,9 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 				{
 					continue;
 				}
-				if (firstItem.IsEnabled ^ secondItem.IsEnabled)
+				if (firstItem.IsEnabled() ^ secondItem.IsEnabled())
 				{
-					if (firstItem.IsEnabled)
+					if (firstItem.IsEnabled())
 					{
 						keep[second] = false;
 					}
@@ -231,17 +229,17 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 			bool sameShape = true;
 			int smallest = int.MaxValue;
 			double total = 0d;
-			if (first.Points.Count != second.Points.Count)
+			if (first.Points().Count != second.Points().Count)
 			{
 				sameShape = false;
 			}
 			else
 			{
 				bool vertical = first.GetBounds().Height >= first.GetBounds().Width;
-				for (int i = 0; i < first.Points.Count; i++)
+				for (int i = 0; i < first.Points().Count; i++)
 				{
-					Point firstPoint = first.Points[i];
-					Point secondPoint = second.Points[i];
+					Point firstPoint = first.Points()[i];
+					Point secondPoint = second.Points()[i];
 					if (firstPoint.X != secondPoint.X || firstPoint.Y != secondPoint.Y)
 					{
 						sameShape = false;
@@ -285,23 +283,23 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 			{
 				if (!sameShape)
 				{
-					if (first.Text == names[i][0] && second.Text == names[i][1])
+					if (first.Text() == names[i][0] && second.Text() == names[i][1])
 					{
 						found = true;
 						removedText = names[i][1];
 						break;
 					}
 				}
-				else if (first.Text == names[i][1] && second.Text == names[i][0])
+				else if (first.Text() == names[i][1] && second.Text() == names[i][0])
 				{
 					found = true;
-					if (first.Mode == ItemMode.Primary || first.Mode == ItemMode.None)
+					if (first.Mode() == ItemMode.Primary || first.Mode() == ItemMode.None)
 					{
-						removedText = first.Text;
+						removedText = first.Text();
 					}
 					else
 					{
-						removedText = second.Text;
+						removedText = second.Text();
 					}
 					break;
 				}
@@ -313,7 +311,7 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 		}
 		for (int i = 0; i < items.Count; i++)
 		{
-			if (items.GetItem(i).Category == EncodingMode.Supplement && items.GetItem(i).Text == removedText)
+			if (items.GetItem(i).Category == EncodingMode.Supplement && items.GetItem(i).Text() == removedText)
 			{
 				items.RemoveAt(i);
 				return;
@@ -330,7 +328,7 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 		PathBuilderList unranked = new PathBuilderList();
 		foreach (BarcodeItem item in items)
 		{
-			if (item.Rank <= 0)
+			if (item.Rank() <= 0)
 			{
 				unranked.Add(item);
 			}
@@ -339,9 +337,9 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 		int maxRank = 1;
 		foreach (BarcodeItem item in items)
 		{
-			if (item.Rank >= maxRank)
+			if (item.Rank() >= maxRank)
 			{
-				maxRank = item.Rank;
+				maxRank = item.Rank();
 			}
 		}
 		for (int rank = 1; rank <= maxRank; rank++)
@@ -349,7 +347,7 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 			PathBuilderList sameRank = new PathBuilderList();
 			foreach (BarcodeItem item in items)
 			{
-				if (item.Rank == rank)
+				if (item.Rank() == rank)
 				{
 					sameRank.Add(item);
 				}
@@ -384,15 +382,15 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 			float maxScale = 0f;
 			foreach (BarcodeItem candidate in candidates)
 			{
-				if (maxScale < candidate.Scale)
+				if (maxScale < candidate.Scale())
 				{
-					maxScale = candidate.Scale;
+					maxScale = candidate.Scale();
 				}
 			}
 			PathBuilderList best = new PathBuilderList();
 			foreach (BarcodeItem candidate in candidates)
 			{
-				if (Math.Abs(candidate.Scale - maxScale) <= 1f)
+				if (Math.Abs(candidate.Scale() - maxScale) <= 1f)
 				{
 					best.Add(candidate);
 				}
@@ -403,7 +401,7 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 		{
 			for (int i = 0; i < unranked.Count; i++)
 			{
-				if (item.Text == unranked.GetItem(i).Text && item.Category == unranked.GetItem(i).Category)
+				if (item.Text() == unranked.GetItem(i).Text() && item.Category == unranked.GetItem(i).Category)
 				{
 					unranked.RemoveAt(i);
 					i--;
@@ -417,31 +415,31 @@ internal partial class ShapeLayoutProcessor : AsyncOperation
 
 	private static void AdjustCorners(BarcodeItem item, RecognitionContext context)
 	{
-		if (item.Points.Count < 2)
+		if (item.Points().Count < 2)
 		{
 			return;
 		}
-		Point first = item.Points[0];
-		Point second = item.Points[1];
+		Point first = item.Points()[0];
+		Point second = item.Points()[1];
 		Point third = second;
 		Point fourth = first;
-		if (item.Points.Count == 4)
+		if (item.Points().Count == 4)
 		{
-			third = item.Points[2];
-			fourth = item.Points[3];
+			third = item.Points()[2];
+			fourth = item.Points()[3];
 		}
 		else
 		{
-			item.Points.Clear();
-			item.Points.Add(first);
-			item.Points.Add(second);
-			item.Points.Add(third);
-			item.Points.Add(fourth);
+			item.Points().Clear();
+			item.Points().Add(first);
+			item.Points().Add(second);
+			item.Points().Add(third);
+			item.Points().Add(fourth);
 		}
 		int threshold = context.GetEdgeThreshold(item.GetBounds());
-		item.Points[0] = PointGeometry.TraceRight(first, -1, context, threshold);
-		item.Points[3] = PointGeometry.TraceRight(fourth, 1, context, threshold);
-		item.Points[1] = PointGeometry.TraceRight(second, -1, context, threshold);
-		item.Points[2] = PointGeometry.TraceRight(third, 1, context, threshold);
+		item.Points()[0] = PointGeometry.TraceRight(first, -1, context, threshold);
+		item.Points()[3] = PointGeometry.TraceRight(fourth, 1, context, threshold);
+		item.Points()[1] = PointGeometry.TraceRight(second, -1, context, threshold);
+		item.Points()[2] = PointGeometry.TraceRight(third, 1, context, threshold);
 	}
 }

@@ -5,6 +5,10 @@ using System.Collections.Generic;
 /// </summary>
 internal class ShapeList2 : System.Collections.Generic.List<ShapeElement>
 {
+    internal ShapeElement GetAt(int index) { return this[index]; }
+    internal ShapeElement GetItem(int index) { return this[index]; }
+    internal ShapeElement ItemAt(int index) { return this[index]; }
+
 	internal ShapeList2()
 	{
 	}

@@ -140,7 +140,7 @@ internal class StreamCodec
 			BaseHandler handler = this.handlers[this.stageIndex];
 			if (handler != null)
 			{
-				this.stageIndex = handler.ᜀ(A_0, ref A_1, ref this.output, this.stageIndex, this.limit, ref this.flag, ref this.items);
+				this.stageIndex = handler.Process(A_0, ref A_1, ref this.output, this.stageIndex, this.limit, ref this.flag, ref this.items);
 			}
 		}
 	}

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 
 internal class StringList2 : List<string>
 {
+    internal string ᜀ(int index) { return this[index]; }
+
     internal StringList2()
     {
     }

@@ -3,12 +3,12 @@ using System.Threading;
 
 internal class DefaultHandler2 : HandlerBase, IHandler
 {
-	public void HandleResponse(object sender, ResponseEventArgs e)
+	public override void Handle(object sender, ResponseEventArgs e)
 	{
 		BarcodeWriter2.WriteCodes(e.GetCodes());
 	}
 
-	public void RegisterWith(ElementNode node)
+	public void Register(ElementNode node)
 	{
 		node.Dispatch(new DefaultHandler2());
 	}

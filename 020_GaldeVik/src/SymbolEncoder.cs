@@ -49,29 +49,29 @@ internal class SymbolEncoder : EncoderBase
 
 	internal override void RenderPrimary()
 	{
-		float num = GraphicsUnitConverter.FromMillimeters(Source().Unit, Source().Resolution.ᜄ(), Source().NarrowBarWidth);
+		float num = GraphicsUnitConverter.FromMillimeters(Source.Unit, Source.Resolution.Width, Source.NarrowBarWidth);
 		GraphicsUnit graphicsUnit = GraphicsUnit.Millimeter;
 		if (num < 0.38f || num > 0.63f)
 		{
-			Layout().ᜄ((int)(GraphicsUnitConverter.ToPixels(graphicsUnit, Source().Resolution.ᜄ(), 0.55f) + 0.5));
+			Layout.ᜄ((int)(GraphicsUnitConverter.ToPixels(graphicsUnit, Source.Resolution.Width, 0.55f) + 0.5));
 			return;
 		}
-		Layout().ᜄ((int)(GraphicsUnitConverter.ToPixels(graphicsUnit, Source().Resolution.ᜄ(), num) + 0.5));
+		Layout.ᜄ((int)(GraphicsUnitConverter.ToPixels(graphicsUnit, Source.Resolution.Width, num) + 0.5));
 	}
 
 	internal override void WriteOutput()
 	{
-		float num = GraphicsUnitConverter.FromMillimeters(Source().Unit, Source().Resolution.ᜀ(), Source().QuietZoneTop);
+		float num = GraphicsUnitConverter.FromMillimeters(Source.Unit, Source.Resolution.Height, Source.QuietZoneTop);
 		GraphicsUnit graphicsUnit = GraphicsUnit.Millimeter;
 		if (num < 4.22f || num > 5.84f)
 		{
-			Layout().ᜃ((int)(GraphicsUnitConverter.ToPixels(graphicsUnit, Source().Resolution.ᜀ(), 5.03f) + 0.5));
+			Layout.ᜃ((int)(GraphicsUnitConverter.ToPixels(graphicsUnit, Source.Resolution.Height, 5.03f) + 0.5));
 		}
 		else
 		{
-			Layout().ᜃ((int)(GraphicsUnitConverter.ToPixels(graphicsUnit, Source().Resolution.ᜀ(), num) + 0.5));
+			Layout.ᜃ((int)(GraphicsUnitConverter.ToPixels(graphicsUnit, Source.Resolution.Height, num) + 0.5));
 		}
-		Layout().ᜂ(Layout().ᜍ() - (int)(Layout().ᜍ() * 3.15f / 5.03f + 0.5));
+		Layout.ᜂ(Layout.ᜍ() - (int)(Layout.ᜍ() * 3.15f / 5.03f + 0.5));
 	}
 
 	internal override string Decode(string data)

@@ -16,14 +16,14 @@ internal class SymbolEncoder2:EncoderBase
 		text=EncodingTables.KeepCharsIn(data,EncodingTables.StartPattern);
 		this.SetCodeText(text);
 		result=this.LeadingCode();
-		charSet=base.Source().Symbology==CodeValue.Char8;
-		if (base.Theme()==TokenKind.ForceDisable && charSet && CheckDigitCalculator.IsChecksumRequired(base.Source().Symbology))
+		charSet=base.Source.Symbology==CodeValue.Char8;
+		if (base.Theme==TokenKind.ForceDisable && charSet && CheckDigitCalculator.IsChecksumRequired(base.Source.Symbology))
 		{
-			throw new BarcodeEncodingException(String.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("",len),base.Source().Symbology));
+			throw new BarcodeEncodingException(String.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("",len),base.Source.Symbology));
 		}
-		if (base.Theme()==TokenKind.ForceEnable || (charSet && base.Theme()==TokenKind.Auto))
+		if (base.Theme==TokenKind.ForceEnable || (charSet && base.Theme==TokenKind.Auto))
 		{
-			segment=new CheckDigitCalculator().CreateSegment(base.Source().Symbology,text);
+			segment=new CheckDigitCalculator().CreateSegment(base.Source.Symbology,text);
 			if (segment!=null)
 			{
 				checksum=segment.GetChecksum();

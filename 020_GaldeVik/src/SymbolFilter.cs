@@ -2,10 +2,10 @@ internal class SymbolFilter
 {
     internal static int FilterSymbols(Document2 document)
     {
-        PathBuilderList items = SymbolScanner.Scan(document, false, (BarcodeTableBase)ServiceLocator.GetBufferPool());
+        PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, (BarcodeTableBase)ServiceLocator.GetBufferPool());
         foreach (BarcodeItem item in items)
         {
-            if (item.Text == null || item.Text.Trim() == "")
+            if (item.Text() == null || item.Text().Trim() == "")
                 continue;
             if (((object)document as ShapeElement).Projection.GetKind() == ProjectionKind.Vertical && !ValidateCheckDigit(item))
                 continue;
@@ -16,7 +16,7 @@ internal class SymbolFilter
 
     private static bool ValidateCheckDigit(BarcodeItem item)
     {
-        string text = item.Text;
+        string text = item.Text();
         string checkDigit = text.Substring(text.Length - 1, 1);
         string computed = null;
         string body = text.Substring(0, text.Length - 1);
@@ -31,8 +31,8 @@ internal class SymbolFilter
         if (computed == null || computed != checkDigit)
             return false;
 
-        item.Title = computed;
-        item.Text = body;
+        item.Title(computed);
+        item.Text(body);
         return true;
     }
 }

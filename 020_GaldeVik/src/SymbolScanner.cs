@@ -73,12 +73,12 @@ internal class SymbolScanner
 		StringBuilder symbols = new StringBuilder();
 		while (true)
 		{
-			int symbol = LookupSymbol(ServiceLocator.GetTableSaver().GetHashTable('\u0080'), widths, offset, 4, module);
+			int symbol = LookupSymbol(ServiceLocator.GetTableSaver().GetLeftData('\u0080'), widths, offset, 4, module);
 			if (symbol < 0)
 			{
 				return null;
 			}
-			symbols.Append((char)ServiceLocator.GetTableSaver().GetSymbolTable('\u0080').Get(symbol));
+			symbols.Append((char)ServiceLocator.GetTableSaver().GetRightData('\u0080').Get(symbol));
 			offset += 4;
 			if (symbols.Length == 2 && widths.Get(offset) > module * 6f)
 			{

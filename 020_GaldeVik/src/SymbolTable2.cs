@@ -102,7 +102,7 @@ internal class SymbolTable2 : PatternBase {
         rangeSet = new PathList();
         for (int num2 = 0; num2 < 7; num2++)
         {
-            rangeSet.Add(new Path());
+            rangeSet.Add(new sprᤸ());
             rangeSet.GetPath(num2).AddRange(array2[num2]);
         }
         // Path 0 is passed to Load together with the fixed size values. The guard groups are set
@@ -110,14 +110,14 @@ internal class SymbolTable2 : PatternBase {
         Load(rangeSet.GetPath(0), 4f, 1.7f, 5.2f);
         // Each group is cleared before filling, so the table holds only the entries added here.
         LeftGroup().Clear();
-        LeftGroup().Add(new Path(new int[]
+        LeftGroup().Add(new sprᤸ(new int[]
         {
             1,
             1,
             1
         }));
         CenterGroup().Clear();
-        CenterGroup().Add(new Path(new int[]
+        CenterGroup().Add(new sprᤸ(new int[]
         {
             1,
             1,
@@ -129,26 +129,26 @@ internal class SymbolTable2 : PatternBase {
         RightGroup().Clear();
         // Twenty digit patterns. The list index is the lookup key, so their order must not change.
         // Each pattern has four widths that add up to 7, for example 3+2+1+1.
-        RightGroup().Add(new Path(new int[] { 3, 2, 1, 1 }));
-        RightGroup().Add(new Path(new int[] { 2, 2, 2, 1 }));
-        RightGroup().Add(new Path(new int[] { 2, 1, 2, 2 }));
-        RightGroup().Add(new Path(new int[] { 1, 4, 1, 1 }));
-        RightGroup().Add(new Path(new int[] { 1, 1, 3, 2 }));
-        RightGroup().Add(new Path(new int[] { 1, 2, 3, 1 }));
-        RightGroup().Add(new Path(new int[] { 1, 1, 1, 4 }));
-        RightGroup().Add(new Path(new int[] { 1, 3, 1, 2 }));
-        RightGroup().Add(new Path(new int[] { 1, 2, 1, 3 }));
-        RightGroup().Add(new Path(new int[] { 3, 1, 1, 2 }));
-        RightGroup().Add(new Path(new int[] { 1, 1, 2, 3 }));
-        RightGroup().Add(new Path(new int[] { 1, 2, 2, 2 }));
-        RightGroup().Add(new Path(new int[] { 2, 2, 1, 2 }));
-        RightGroup().Add(new Path(new int[] { 1, 1, 4, 1 }));
-        RightGroup().Add(new Path(new int[] { 2, 3, 1, 1 }));
-        RightGroup().Add(new Path(new int[] { 1, 3, 2, 1 }));
-        RightGroup().Add(new Path(new int[] { 4, 1, 1, 1 }));
-        RightGroup().Add(new Path(new int[] { 2, 1, 3, 1 }));
-        RightGroup().Add(new Path(new int[] { 3, 1, 2, 1 }));
-        RightGroup().Add(new Path(new int[] { 2, 1, 1, 3 }));
+        RightGroup().Add(new sprᤸ(new int[] { 3, 2, 1, 1 }));
+        RightGroup().Add(new sprᤸ(new int[] { 2, 2, 2, 1 }));
+        RightGroup().Add(new sprᤸ(new int[] { 2, 1, 2, 2 }));
+        RightGroup().Add(new sprᤸ(new int[] { 1, 4, 1, 1 }));
+        RightGroup().Add(new sprᤸ(new int[] { 1, 1, 3, 2 }));
+        RightGroup().Add(new sprᤸ(new int[] { 1, 2, 3, 1 }));
+        RightGroup().Add(new sprᤸ(new int[] { 1, 1, 1, 4 }));
+        RightGroup().Add(new sprᤸ(new int[] { 1, 3, 1, 2 }));
+        RightGroup().Add(new sprᤸ(new int[] { 1, 2, 1, 3 }));
+        RightGroup().Add(new sprᤸ(new int[] { 3, 1, 1, 2 }));
+        RightGroup().Add(new sprᤸ(new int[] { 1, 1, 2, 3 }));
+        RightGroup().Add(new sprᤸ(new int[] { 1, 2, 2, 2 }));
+        RightGroup().Add(new sprᤸ(new int[] { 2, 2, 1, 2 }));
+        RightGroup().Add(new sprᤸ(new int[] { 1, 1, 4, 1 }));
+        RightGroup().Add(new sprᤸ(new int[] { 2, 3, 1, 1 }));
+        RightGroup().Add(new sprᤸ(new int[] { 1, 3, 2, 1 }));
+        RightGroup().Add(new sprᤸ(new int[] { 4, 1, 1, 1 }));
+        RightGroup().Add(new sprᤸ(new int[] { 2, 1, 3, 1 }));
+        RightGroup().Add(new sprᤸ(new int[] { 3, 1, 2, 1 }));
+        RightGroup().Add(new sprᤸ(new int[] { 2, 1, 1, 3 }));
     }
     internal override int LeftIndex()
     {

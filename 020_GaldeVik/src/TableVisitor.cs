@@ -2,12 +2,12 @@ using System;
 
 internal sealed class TableVisitor : HandlerBase, IHandler
 {
-    public void Visit(Object sender, spr៎ e)
+    public override void Handle(Object sender, spr៎ e)
     {
         ItemProcessor2.ProcessItems(e.ᜀ());
     }
 
-    public void Visit(ElementNode node)
+    public void Register(ElementNode node)
     {
         node.Dispatch(new TableVisitor());
     }

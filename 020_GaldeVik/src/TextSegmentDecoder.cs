@@ -3,7 +3,7 @@ using System.Text;
 
 internal class TextSegmentDecoder : BaseHandler
 {
-    public int ReadEncodedText(BitStreamReader reader, ref int position, ref StringBuilder output, int mode, int version, ref bool done, ref ArrayList segments)
+    internal override int Process(BitStreamReader reader, ref int position, ref StringBuilder output, int mode, int version, ref bool done, ref ArrayList segments)
     {
         int num = reader.ReadBits(StreamCodec.SelectCode(4, version));
         char[] array = new char[num];

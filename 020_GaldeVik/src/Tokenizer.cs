@@ -4,6 +4,9 @@ using System.Text;
 
 internal class Tokenizer
 {
+    private static Dictionary<string, int> ezu;
+    private static Dictionary<string, int> ezv;
+
 	private static Tokenizer instance;
 
 	private string input;
@@ -129,7 +132,7 @@ internal class Tokenizer
 		int prefixIndex;
 		if (name != null)
 		{
-			if (CodeTable.ezu == null)
+			if (ezu == null)
 			{
 				Dictionary<string, int> names = new Dictionary<string, int>(20);
 				names.Add(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", key), 0);
@@ -152,9 +155,9 @@ internal class Tokenizer
 				names.Add(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", key), 17);
 				names.Add(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", key), 18);
 				names.Add(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", key), 19);
-				CodeTable.ezu = names;
+				ezu = names;
 			}
-			if (CodeTable.ezu.TryGetValue(name, out nameIndex))
+			if (ezu.TryGetValue(name, out nameIndex))
 			{
 				switch (nameIndex)
 				{
@@ -224,7 +227,7 @@ internal class Tokenizer
 		string prefix = name.Substring(0, 2);
 		if (prefix != null)
 		{
-			if (CodeTable.ezv == null)
+			if (ezv == null)
 			{
 				Dictionary<string, int> prefixes = new Dictionary<string, int>(12);
 				prefixes.Add(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", key), 0);
@@ -239,9 +242,9 @@ internal class Tokenizer
 				prefixes.Add(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", key), 9);
 				prefixes.Add(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", key), 10);
 				prefixes.Add(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", key), 11);
-				CodeTable.ezv = prefixes;
+				ezv = prefixes;
 			}
-			if (CodeTable.ezv.TryGetValue(prefix, out prefixIndex))
+			if (ezv.TryGetValue(prefix, out prefixIndex))
 			{
 				switch (prefixIndex)
 				{

@@ -2,7 +2,9 @@ using GaldeVik;
 
 internal partial class UpcESymbology : UpcEanSymbology
 {
-	internal override EncodingMode Kind()
+    private static UpcESymbology zz;
+
+	internal override EncodingMode Orientation()
 	{
 		return EncodingMode.UpcE;
 	}

@@ -1,8 +1,16 @@
 using GaldeVik;
 
-internal partial class UpcEanSymbology : SymbologyBase
+internal partial class UpcEanSymbology : BarcodeTableBase
 {
-	internal override EncodingMode Kind()
+    private static UpcEanSymbology zy;
+
+	// The UPC/EAN patterns are the ones of the shared UPC-E table: the same L and G codes and guards.
+	internal override PathList RangeSet()
+	{
+		return SymbolTable2.GetInstance().RangeSet();
+	}
+
+	internal override EncodingMode Orientation()
 	{
 		return EncodingMode.UpcEan;
 	}
@@ -21,8 +29,8 @@ internal partial class UpcEanSymbology : SymbologyBase
 	{
 		LeftGroup().Clear();
 		LeftGroup().Add(new BarPath(new int[3] { 1, 1, 1 }));
-		QuietZone().Clear();
-		QuietZone().Add(new BarPath(new int[5] { 1, 1, 1, 1, 1 }));
+		Values().Clear();
+		Values().Add(new BarPath(new int[5] { 1, 1, 1, 1, 1 }));
 		CenterGroup().Clear();
 		CenterGroup().Add(new BarPath(new int[3] { 1, 1, 1 }));
 		Parts().Clear();
@@ -67,32 +75,32 @@ internal partial class UpcEanSymbology : SymbologyBase
 		}
 	}
 
-	internal override int Ratio()
+	internal override int LeftIndex()
 	{
 		return 3;
 	}
 
-	internal override int Margin()
+	internal override int LeftPadding()
 	{
 		return 5;
 	}
 
-	internal override int Width()
+	internal override int RightPadding()
 	{
 		return 3;
 	}
 
-	internal override int Height()
+	internal override int TopPadding()
 	{
 		return 4;
 	}
 
-	internal override int Padding()
+	internal override int BottomPadding()
 	{
 		return 7;
 	}
 
-	internal override int Offset()
+	internal override int Revision()
 	{
 		return 4;
 	}

@@ -1,9 +1,9 @@
 internal class ValidationHandler : HandlerBase, IHandler {
-    public void Process(object sender, spr៎ args) {
+    public override void Handle(object sender, spr៎ args) {
         ItemValidator.CountValidItems(args.ᜀ());
     }
 
-    public void Dispatch(ElementNode node) {
+    public void Register(ElementNode node) {
         node.Dispatch(new ValidationHandler());
     }
 }

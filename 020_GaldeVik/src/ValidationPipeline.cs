@@ -18,7 +18,7 @@ internal class ValidationPipeline : ActionList
 			this.Add(new MedianFilter4());
 		}
 		this.Add(new PredictiveEncoder());
-		this.Add(binarizer);
+		this.Add(new BinarizerPipeline(binarizer));
 		this.Add(new ConnectorRouter());
 	}
 }

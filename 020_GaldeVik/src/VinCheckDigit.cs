@@ -46,7 +46,7 @@ internal class VinCheckDigit : CheckDigitBase
         this.vin = vin;
     }
 
-    public string CalculateCheckDigit()
+    internal override string Compute()
     {
         // Null, empty or all-whitespace input yields null rather than a digit.
         if (this.vin == null || this.vin.Trim() == "")

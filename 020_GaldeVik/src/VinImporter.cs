@@ -8,7 +8,7 @@ internal class VinImporter
 	/// </summary>
 	internal static int ImportValid(Document2 document)
 	{
-		List<BarcodeItem> list = BarcodeCollector.Collect(document, false, ServiceLocator.GetRangeTable());
+		List<BarcodeItem> list = BarcodeEncoder.BuildSegments(document, false, ServiceLocator.GetRangeTable());
 		int result;
 		if (list.Count <= 0)
 		{
@@ -41,7 +41,7 @@ internal class VinImporter
 						{
 							item.Category = EncodingMode.Vin;
 							// With no threshold mode, the check digit is not verified.
-							bool flag5 = ((object)document as ShapeElement).Projection.ThresholdSettings() == ThresholdMode.None;
+							bool flag5 = ((object)document as ShapeElement).Projection.ThresholdSettings == ThresholdMode.None;
 							if (flag5 || VinImporter.HasValidCheckDigit(item))
 							{
 								document.AddResult(item);

@@ -11,10 +11,10 @@ internal class GraphClusterer
 		{
 			while (enumerator.MoveNext())
 			{
-				AnchoredPoint current = enumerator.CurrentShape();
-				foreach (AnchoredPoint item in current.Neighbors())
+				AnchoredPoint current = enumerator.CurrentShape;
+				foreach (AnchoredPoint item in current.Neighbors)
 				{
-					LineSegment segment = new LineSegment(current.Position(), item.Position());
+					LineSegment segment = new LineSegment(current.Position, item.Position);
 					if (0.1 <= segment.Distance)
 					{
 						edges.Add(segment);
@@ -46,7 +46,7 @@ internal class GraphClusterer
 			{
 				double mergedWeight = 0.0;
 				double mergedMargin = 0.0;
-				if (GeometryUtils.TryGetCircleTangent(edge.Length(), edge.Distance, candidate.Weight2, candidate.LeftMargin, 0.5235987755982988, out mergedWeight, out mergedMargin))
+				if (GeometryUtils.TryGetCircleTangent(edge.Length, edge.Distance, candidate.Weight2, candidate.LeftMargin, 0.5235987755982988, out mergedWeight, out mergedMargin))
 				{
 					candidate.Weight2 = mergedWeight;
 					candidate.LeftMargin = mergedMargin;
@@ -58,7 +58,7 @@ internal class GraphClusterer
 			if (!merged)
 			{
 				MarginNode group = new MarginNode();
-				group.Weight2 = edge.Length();
+				group.Weight2 = edge.Length;
 				group.LeftMargin = edge.Distance;
 				group.Items.Add(edge);
 				groups.Add(group);

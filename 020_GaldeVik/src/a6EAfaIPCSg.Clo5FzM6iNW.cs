@@ -28,11 +28,11 @@ internal class BarcodeTextEncoder : EncoderBase
 			text += current;
 			result += patterns[characterSet.IndexOf(current)];
 		}
-		if (Theme() == TokenKind.Disable && CheckDigitCalculator.RequiresCheckDigit(Source().Symbology))
+		if (Theme == TokenKind.Disable && CheckDigitCalculator.RequiresCheckDigit(Source.Symbology))
 		{
-			throw new BarcodeEncodingException(string.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", stringKey), Source().Symbology));
+			throw new BarcodeEncodingException(string.Format(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", stringKey), Source.Symbology));
 		}
-		if (Theme() == TokenKind.Auto || Theme() == TokenKind.Enable)
+		if (Theme == TokenKind.Auto || Theme == TokenKind.Enable)
 		{
 			EncodedSegment checkSegment = new CheckDigitCalculator().Calculate(CodeValue.Code93, text);
 			if (checkSegment != null)

@@ -12,7 +12,7 @@ internal class Code128Symbology2 : UpcEanSymbology
 	private static Code128Symbology2 instance;
 
 	[SpecialName]
-	internal override EncodingMode Kind() { 
+	internal override EncodingMode Orientation() { 
 	
         return EncodingMode.Default2; 
     }
@@ -29,8 +29,8 @@ internal class Code128Symbology2 : UpcEanSymbology
 		LeftGroup().Clear();
 		LeftGroup().Add(new BarPattern(new int[] { 1, 1, 1 }));
 
-		QuietZone().Clear();
-		QuietZone().Add(new BarPattern(new int[] { 1, 1, 1, 1, 1 }));
+		Values().Clear();
+		Values().Add(new BarPattern(new int[] { 1, 1, 1, 1, 1 }));
 
 		CenterGroup().Clear();
 		CenterGroup().Add(new BarPattern(new int[] { 1, 1, 1 }));
@@ -66,18 +66,18 @@ internal class Code128Symbology2 : UpcEanSymbology
 	}
 		
 	[SpecialName]
-	internal override int Ratio() { return 3; }
+	internal override int LeftIndex() { return 3; }
 	[SpecialName]
-	internal override int Margin() { return 5; }
+	internal override int LeftPadding() { return 5; }
 	[SpecialName]
-	internal override int Width() { return 3; }
+	internal override int RightPadding() { return 3; }
 
 	[SpecialName]
-	internal override int Height() { return 4; }
+	internal override int TopPadding() { return 4; }
 	[SpecialName]
-	internal override int Padding() { return 7; }
+	internal override int BottomPadding() { return 7; }
 	[SpecialName]
-	internal override int Offset() { return 4; }
+	internal override int Revision() { return 4; }
 }
 
 internal class Code39Symbology : BarcodeTableBase

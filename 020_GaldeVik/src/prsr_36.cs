@@ -509,7 +509,7 @@ internal sealed class StreamWrapper : System.IO.Stream
 	public StreamWrapper(string name, System.IO.Stream stream)
 	{
 		int num = 6;
-		if (sprᠲ.ᜀ(name))
+		if (AppConstants.IsBlank(name))
 		{
 			throw new System.ArgumentNullException(BarCodeHtmlHelper.b("鐃ꄍ䗏琑絓ᭅ", num));
 		}

@@ -33,13 +33,13 @@ internal class VinCodeEncoder : EncoderBase
 
         A_0 = EncodingTables.KeepCharsIn(A_0, "18");
         ᜇ(A_0);
-        if (Theme() == TokenKind.ᜂ && CheckDigitCalculator.ᜀ(this.Source().get_Symbology()))
+        if (Theme == TokenKind.ᜂ && CheckDigitCalculator.ᜀ(this.Source.Symbology))
         {
-            throw new BarcodeEncodingException(string.Format("", this.Source().get_Symbology()));
+            throw new BarcodeEncodingException(string.Format("", this.Source.Symbology));
         }
-        if (Theme() == TokenKind.ᜀ || Theme() == TokenKind.ᜁ)
+        if (Theme == TokenKind.ᜀ || Theme == TokenKind.ᜁ)
         {
-            a = new CheckDigitCalculator().ᜁ(this.Source().get_Symbology(), A_0);
+            a = new CheckDigitCalculator().ᜁ(this.Source.Symbology, A_0);
         }
         if (a != null)
         {
@@ -181,7 +181,7 @@ internal class VinValidator : EncodedSegment
         charWeights.Add(new CharWeight('Z', 9));
     }
 
-    public string Normalize()
+    internal override string GetText()
     {
         if (code != null && !(code.Trim() == ""))
         {

@@ -32,28 +32,27 @@ using System.Xml.Serialization;
 
 using System.Resources;
 
-using GaldeVik.BarcodeRecognition;
 
 internal class sprᤷ
 {
     public static void ᜀ(ArrayList groups, int width, int height)
     {
-        foreach (sprᣙ group in groups)
+        foreach (MarginNode group in groups)
         {
             ᜀ(group, width, height);
         }
     }
 
-    public static void ᜁ(sprᣙ group, int width, int height)
+    public static void ᜁ(MarginNode group, int width, int height)
     {
         // A group with no lines is left unchanged.
-        if (group.ᜀ.Count < 1)
+        if (group.Items.Count < 1)
         {
             return;
         }
 
-        spr᥈ leftBorder = new spr᥈(new Point(0, 0), new Point(0, height - 1));
-        spr᥈ topBorder = new spr᥈(new Point(0, 0), new Point(width - 1, 0));
+        LineVector leftBorder = new LineVector(new Point(0, 0), new Point(0, height - 1));
+        LineVector topBorder = new LineVector(new Point(0, 0), new Point(width - 1, 0));
         // These sentinels are far outside any image, so the first real crossing always replaces
         // them. When a border is never crossed, the group keeps the values copied from the first
         // sorted line.
@@ -62,122 +61,122 @@ internal class sprᤷ
         PointF minTop = new PointF(1E+09f, 1E+09f);
         PointF maxTop = new PointF(-1E+09f, -1E+09f);
 
-        foreach (ht line in group.ᜀ)
+        foreach (LayoutNode line in group.Items)
         {
-            spr៣.ᜁ(line, ((sprᢔ)group).ᜀ, width, height);
-            spr៣.ᜀ(line, ((sprᢔ)group).ᜀ, width, height);
+            ShapeOutlines.AlignToEdge(line, group.Weight2, width, height);
+            ShapeOutlines.ProjectCorners(line, group.Weight2, width, height);
         }
 
         // After sorting, the first line supplies defaults for all four outer edges before the
         // border scan overrides them.
-        group.ᜀ.Sort();
-        ((sprᢔ)group).ᜃ = ((sprᢔ)(ht)group.ᜀ[0]).ᜃ;
-        ((sprᢔ)group).ᜁ = ((sprᢔ)(ht)group.ᜀ[0]).ᜁ;
-        ((sprᢔ)group).ᜄ = ((sprᢔ)(ht)group.ᜀ[0]).ᜄ;
-        ((sprᢔ)group).ᜂ = ((sprᢔ)(ht)group.ᜀ[0]).ᜂ;
+        group.Items.Sort();
+        group.BottomEdge = ((LayoutNode)group.Items[0]).BottomEdge;
+        group.TopEdge = ((LayoutNode)group.Items[0]).TopEdge;
+        group.LeftEdge = ((LayoutNode)group.Items[0]).LeftEdge;
+        group.RightEdge = ((LayoutNode)group.Items[0]).RightEdge;
 
-        foreach (ht line in group.ᜀ)
+        foreach (LayoutNode line in group.Items)
         {
             PointF crossing;
-            if (sprᣪ.ᜀ(((sprᢔ)line).ᜁ, leftBorder, out crossing) && crossing.Y < minLeft.Y)
+            if (GeometryUtils.TryIntersect(line.TopEdge, leftBorder, out crossing) && crossing.Y < minLeft.Y)
             {
                 minLeft = crossing;
-                ((sprᢔ)group).ᜁ = ((sprᢔ)line).ᜁ;
+                group.TopEdge = line.TopEdge;
             }
-            if (sprᣪ.ᜀ(((sprᢔ)line).ᜂ, leftBorder, out crossing) && maxLeft.Y < crossing.Y)
+            if (GeometryUtils.TryIntersect(line.RightEdge, leftBorder, out crossing) && maxLeft.Y < crossing.Y)
             {
                 maxLeft = crossing;
-                ((sprᢔ)group).ᜂ = ((sprᢔ)line).ᜂ;
+                group.RightEdge = line.RightEdge;
             }
-            if (sprᣪ.ᜀ(((sprᢔ)line).ᜃ, topBorder, out crossing) && crossing.X < minTop.X)
+            if (GeometryUtils.TryIntersect(line.BottomEdge, topBorder, out crossing) && crossing.X < minTop.X)
             {
                 minTop = crossing;
-                ((sprᢔ)group).ᜃ = ((sprᢔ)line).ᜃ;
+                group.BottomEdge = line.BottomEdge;
             }
-            if (sprᣪ.ᜀ(((sprᢔ)line).ᜄ, topBorder, out crossing) && maxTop.X < crossing.X)
+            if (GeometryUtils.TryIntersect(line.LeftEdge, topBorder, out crossing) && maxTop.X < crossing.X)
             {
                 maxTop = crossing;
-                ((sprᢔ)group).ᜄ = ((sprᢔ)line).ᜄ;
+                group.LeftEdge = line.LeftEdge;
             }
         }
 
-        sprᣪ.ᜀ(((sprᢔ)group).ᜁ, ((sprᢔ)group).ᜃ, out ((sprᢔ)group).ᜅ);
-        sprᣪ.ᜀ(((sprᢔ)group).ᜁ, ((sprᢔ)group).ᜄ, out group.ᜆ);
-        sprᣪ.ᜀ(((sprᢔ)group).ᜂ, ((sprᢔ)group).ᜃ, out group.ᜇ);
-        sprᣪ.ᜀ(((sprᢔ)group).ᜂ, ((sprᢔ)group).ᜄ, out group.ᜈ);
+        GeometryUtils.TryIntersect(group.TopEdge, group.BottomEdge, out group.Origin2);
+        GeometryUtils.TryIntersect(group.TopEdge, group.LeftEdge, out group.Center);
+        GeometryUtils.TryIntersect(group.RightEdge, group.BottomEdge, out group.Anchor);
+        GeometryUtils.TryIntersect(group.RightEdge, group.LeftEdge, out group.Offset);
 
         // Past 45 degrees the roles of the two extents swap, so ᜉ and ᜊ keep the same meaning
         // whichever way the lines run.
-        if (Math.PI / 4.0 < Math.Abs(((sprᢔ)group).ᜀ))
+        if (Math.PI / 4.0 < Math.Abs(group.Weight2))
         {
-            group.ᜉ = sprᣪ.ᜀ(((sprᢔ)group).ᜅ, group.ᜇ);
-            group.ᜊ = sprᣪ.ᜀ(((sprᢔ)group).ᜅ, group.ᜆ);
+            group.MinValue = GeometryUtils.Distance(group.Origin2, group.Anchor);
+            group.MaxValue = GeometryUtils.Distance(group.Origin2, group.Center);
             return;
         }
-        group.ᜉ = sprᣪ.ᜀ(((sprᢔ)group).ᜅ, group.ᜆ);
-        group.ᜊ = sprᣪ.ᜀ(((sprᢔ)group).ᜅ, group.ᜇ);
+        group.MinValue = GeometryUtils.Distance(group.Origin2, group.Center);
+        group.MaxValue = GeometryUtils.Distance(group.Origin2, group.Anchor);
     }
 
-    public static void ᜀ(sprᣙ group, int width, int height)
+    public static void ᜀ(MarginNode group, int width, int height)
     {
         int tolerance = 5;
         // This is π/12 rad, which is 15 degrees.
         double maxDeviation = 0.2617993877991494;
-        ((sprᢔ)group).ᜀ = 0.0;
-        group.ᜁ = 0.0;
+        group.Weight2 = 0.0;
+        group.LeftMargin = 0.0;
 
-        foreach (ht line in group.ᜀ)
+        foreach (LayoutNode line in group.Items)
         {
             double angle = 0.0;
             double weight = 0.0;
             // Each line folds into a running angle and weight, so the result depends on every line
             // in order and starts from zero.
-            if (sprᣪ.ᜀ(line.ᜀ, ((sprᢔ)line).ᜉ, ((sprᢔ)group).ᜀ, group.ᜁ, Math.PI, out angle, out weight))
+            if (GeometryUtils.TryGetCircleTangent(line.Weight2, line.MinValue, group.Weight2, group.LeftMargin, Math.PI, out angle, out weight))
             {
-                ((sprᢔ)group).ᜀ = angle;
-                group.ᜁ = weight;
+                group.Weight2 = angle;
+                group.LeftMargin = weight;
             }
         }
 
         // Refining needs at least two lines. With fewer, the group keeps the weighted estimate.
-        if (group.ᜀ.Count < 2)
+        if (group.Items.Count < 2)
         {
             return;
         }
 
-        spr᥈ leftBorder = new spr᥈(new Point(0, 0), new Point(0, height - 1));
-        spr᥈ topBorder = new spr᥈(new Point(0, 0), new Point(width - 1, 0));
+        LineVector leftBorder = new LineVector(new Point(0, 0), new Point(0, height - 1));
+        LineVector topBorder = new LineVector(new Point(0, 0), new Point(width - 1, 0));
 
-        foreach (ht line in group.ᜀ)
+        foreach (LayoutNode line in group.Items)
         {
             // Line end points are recomputed against the group angle before sorting, because the
             // sort and the border crossings use these updated values.
-            spr៣.ᜁ(line, ((sprᢔ)group).ᜀ, width, height);
-            spr៣.ᜀ(line, ((sprᢔ)group).ᜀ, width, height);
+            ShapeOutlines.AlignToEdge(line, group.Weight2, width, height);
+            ShapeOutlines.ProjectCorners(line, group.Weight2, width, height);
         }
 
-        group.ᜀ.Sort();
+        group.Items.Sort();
 
         // Above 45 degrees in magnitude, crossings are taken on the left border and compared by Y.
         // Otherwise they are taken on the top border and compared by X.
-        if (Math.PI / 4.0 < Math.Abs(((sprᢔ)group).ᜀ))
+        if (Math.PI / 4.0 < Math.Abs(group.Weight2))
         {
             Point crossing;
 
             int minY = -1000000;
-            ht minFirst = (ht)group.ᜀ[0];
-            ht minLast = (ht)group.ᜀ[0];
-            if (sprᣪ.ᜀ(((sprᢔ)minFirst).ᜁ, leftBorder, out crossing))
+            LayoutNode minFirst = (LayoutNode)group.Items[0];
+            LayoutNode minLast = (LayoutNode)group.Items[0];
+            if (GeometryUtils.TryIntersect(minFirst.TopEdge, leftBorder, out crossing))
             {
                 minY = crossing.Y;
             }
-            foreach (ht line in group.ᜀ)
+            foreach (LayoutNode line in group.Items)
             {
                 int y = -1000000;
                 // The slack is the smaller of the tolerance and the truncated ᜉ of the current
                 // run's first line, so for ᜉ = 3.7 it is 3, and for any ᜉ of 5 or more it is 5.
-                int slack = Math.Min(tolerance, (int)((sprᢔ)minFirst).ᜉ);
-                if (sprᣪ.ᜀ(((sprᢔ)line).ᜁ, leftBorder, out crossing))
+                int slack = Math.Min(tolerance, (int)minFirst.MinValue);
+                if (GeometryUtils.TryIntersect(line.TopEdge, leftBorder, out crossing))
                 {
                     y = crossing.Y;
                 }
@@ -197,17 +196,17 @@ internal class sprᤷ
             }
 
             int maxY = -1000000;
-            ht maxFirst = (ht)group.ᜀ[0];
-            ht maxLast = (ht)group.ᜀ[0];
-            if (sprᣪ.ᜀ(((sprᢔ)maxFirst).ᜂ, leftBorder, out crossing))
+            LayoutNode maxFirst = (LayoutNode)group.Items[0];
+            LayoutNode maxLast = (LayoutNode)group.Items[0];
+            if (GeometryUtils.TryIntersect(maxFirst.RightEdge, leftBorder, out crossing))
             {
                 maxY = crossing.Y;
             }
-            foreach (ht line in group.ᜀ)
+            foreach (LayoutNode line in group.Items)
             {
                 int y = -1000000;
-                int slack = Math.Min(tolerance, (int)((sprᢔ)maxFirst).ᜉ);
-                if (sprᣪ.ᜀ(((sprᢔ)line).ᜂ, leftBorder, out crossing))
+                int slack = Math.Min(tolerance, (int)maxFirst.MinValue);
+                if (GeometryUtils.TryIntersect(line.RightEdge, leftBorder, out crossing))
                 {
                     y = crossing.Y;
                 }
@@ -229,12 +228,12 @@ internal class sprᤷ
             // Each refit line joins one end point of the run's first line to the matching end
             // point of its last line, so the angle comes from the run's spread rather than from a
             // single line.
-            spr᥈ firstLine = new spr᥈(((sprᢔ)minFirst).ᜅ, ((sprᢔ)minLast).ᜆ);
-            spr᥈ secondLine = new spr᥈(((sprᢔ)maxFirst).ᜇ, ((sprᢔ)maxLast).ᜈ);
-            double firstAngle = sprᣪ.ᜀ(firstLine.ᜀ());
-            double secondAngle = sprᣪ.ᜀ(secondLine.ᜀ());
-            double firstDelta = sprᣪ.ᜀ(((sprᢔ)group).ᜀ, firstAngle);
-            double secondDelta = sprᣪ.ᜀ(((sprᢔ)group).ᜀ, secondAngle);
+            LineVector firstLine = new LineVector(minFirst.Origin2, minLast.Center);
+            LineVector secondLine = new LineVector(maxFirst.Anchor, maxLast.Offset);
+            double firstAngle = GeometryUtils.PerpendicularAngle(firstLine.Angle);
+            double secondAngle = GeometryUtils.PerpendicularAngle(secondLine.Angle);
+            double firstDelta = GeometryUtils.AngleDifference(group.Weight2, firstAngle);
+            double secondDelta = GeometryUtils.AngleDifference(group.Weight2, secondAngle);
             // The angle is replaced only when a refit stays within 15 degrees (π/12 rad) of the
             // estimate, and then the closer refit is used. If both deviate more, the weighted
             // estimate is kept.
@@ -242,11 +241,11 @@ internal class sprᤷ
             {
                 if (firstDelta < secondDelta)
                 {
-                    ((sprᢔ)group).ᜀ = firstAngle;
+                    group.Weight2 = firstAngle;
                 }
                 else
                 {
-                    ((sprᢔ)group).ᜀ = secondAngle;
+                    group.Weight2 = secondAngle;
                 }
             }
         }
@@ -255,17 +254,17 @@ internal class sprᤷ
             Point crossing;
 
             int minX = -1000000;
-            ht minFirst = (ht)group.ᜀ[0];
-            ht minLast = (ht)group.ᜀ[0];
-            if (sprᣪ.ᜀ(((sprᢔ)minFirst).ᜃ, topBorder, out crossing))
+            LayoutNode minFirst = (LayoutNode)group.Items[0];
+            LayoutNode minLast = (LayoutNode)group.Items[0];
+            if (GeometryUtils.TryIntersect(minFirst.BottomEdge, topBorder, out crossing))
             {
                 minX = crossing.X;
             }
-            foreach (ht line in group.ᜀ)
+            foreach (LayoutNode line in group.Items)
             {
                 int x = -1000000;
-                int slack = Math.Min(tolerance, (int)((sprᢔ)minFirst).ᜉ);
-                if (sprᣪ.ᜀ(((sprᢔ)line).ᜃ, topBorder, out crossing))
+                int slack = Math.Min(tolerance, (int)minFirst.MinValue);
+                if (GeometryUtils.TryIntersect(line.BottomEdge, topBorder, out crossing))
                 {
                     x = crossing.X;
                 }
@@ -283,17 +282,17 @@ internal class sprᤷ
             }
 
             int maxX = -1000000;
-            ht maxFirst = (ht)group.ᜀ[0];
-            ht maxLast = (ht)group.ᜀ[0];
-            if (sprᣪ.ᜀ(((sprᢔ)maxFirst).ᜄ, topBorder, out crossing))
+            LayoutNode maxFirst = (LayoutNode)group.Items[0];
+            LayoutNode maxLast = (LayoutNode)group.Items[0];
+            if (GeometryUtils.TryIntersect(maxFirst.LeftEdge, topBorder, out crossing))
             {
                 maxX = crossing.X;
             }
-            foreach (ht line in group.ᜀ)
+            foreach (LayoutNode line in group.Items)
             {
                 int x = -1000000;
-                int slack = Math.Min(tolerance, (int)((sprᢔ)maxFirst).ᜉ);
-                if (sprᣪ.ᜀ(((sprᢔ)line).ᜄ, topBorder, out crossing))
+                int slack = Math.Min(tolerance, (int)maxFirst.MinValue);
+                if (GeometryUtils.TryIntersect(line.LeftEdge, topBorder, out crossing))
                 {
                     x = crossing.X;
                 }
@@ -310,21 +309,21 @@ internal class sprᤷ
                 }
             }
 
-            spr᥈ firstLine = new spr᥈(((sprᢔ)minFirst).ᜅ, ((sprᢔ)minLast).ᜇ);
-            spr᥈ secondLine = new spr᥈(((sprᢔ)maxFirst).ᜆ, ((sprᢔ)maxLast).ᜈ);
-            double firstAngle = sprᣪ.ᜀ(firstLine.ᜀ());
-            double secondAngle = sprᣪ.ᜀ(secondLine.ᜀ());
-            double firstDelta = sprᣪ.ᜀ(((sprᢔ)group).ᜀ, firstAngle);
-            double secondDelta = sprᣪ.ᜀ(((sprᢔ)group).ᜀ, secondAngle);
+            LineVector firstLine = new LineVector(minFirst.Origin2, minLast.Anchor);
+            LineVector secondLine = new LineVector(maxFirst.Center, maxLast.Offset);
+            double firstAngle = GeometryUtils.PerpendicularAngle(firstLine.Angle);
+            double secondAngle = GeometryUtils.PerpendicularAngle(secondLine.Angle);
+            double firstDelta = GeometryUtils.AngleDifference(group.Weight2, firstAngle);
+            double secondDelta = GeometryUtils.AngleDifference(group.Weight2, secondAngle);
             if (Math.Min(firstDelta, secondDelta) <= maxDeviation)
             {
                 if (firstDelta < secondDelta)
                 {
-                    ((sprᢔ)group).ᜀ = firstAngle;
+                    group.Weight2 = firstAngle;
                 }
                 else
                 {
-                    ((sprᢔ)group).ᜀ = secondAngle;
+                    group.Weight2 = secondAngle;
                 }
             }
         }

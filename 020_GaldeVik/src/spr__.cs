@@ -67,7 +67,7 @@ internal class Code128Encoder3 : Code128Encoder
                 letter = GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("", key);
             }
             text = EncodingTables.StripAndPad(A_0, GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("\x0005", key), 8);
-            EncodedSegment segment = new CheckDigitCalculator().Calculate(Source().get_Symbology(), text);
+            EncodedSegment segment = new CheckDigitCalculator().Calculate(Source.Symbology, text);
             if (segment != null)
             {
                 string checkDigit = segment.GetText();
@@ -167,10 +167,10 @@ internal class PatternEncoder : EncoderBase
         int key = 14;
         string text = Pad(A_0);
         SetDisplayText(text);
-        bool flag = Source().get_Symbology() == (CodeValue)4194304L;
-        bool flag2 = Source().get_Symbology() == (CodeValue)2097152L;
-        bool flag3 = Source().get_Symbology() == (CodeValue)134217728L;
-        bool withCheckDigit = Theme() == TokenKind.Enable || ((flag2 || flag3) && Theme() == TokenKind.Auto);
+        bool flag = Source.Symbology == (CodeValue)4194304L;
+        bool flag2 = Source.Symbology == (CodeValue)2097152L;
+        bool flag3 = Source.Symbology == (CodeValue)134217728L;
+        bool withCheckDigit = Theme == TokenKind.Enable || ((flag2 || flag3) && Theme == TokenKind.Auto);
         if (flag)
         {
             withCheckDigit = false;
@@ -182,7 +182,7 @@ internal class PatternEncoder : EncoderBase
         }
         if (withCheckDigit)
         {
-            EncodedSegment segment = new CheckDigitCalculator().Calculate(Source().get_Symbology(), text);
+            EncodedSegment segment = new CheckDigitCalculator().Calculate(Source.Symbology, text);
             if (segment != null)
             {
                 string checkDigit = segment.GetText();
@@ -193,7 +193,7 @@ internal class PatternEncoder : EncoderBase
                 }
             }
         }
-        SetDisplayText(Combine(DisplayValue(), Suffix()));
+        SetDisplayText(Combine(DisplayValue, Suffix));
         string result = "";
         for (int i = 0; i < text.Length; i += 2)
         {
@@ -234,24 +234,24 @@ internal class BarcodeDrawer : PatternEncoder
 
     internal override void Draw(Graphics A_0)
     {
-        float num = Layout().Top();
-        if ((int)Source().get_Frame() == 0)
+        float num = Layout.Top();
+        if ((int)Source.Frame == 0)
         {
-            num += Layout().TotalSize().Height - Layout().BarHeight();
+            num += Layout.TotalSize().Height - Layout.BarHeight;
         }
         Pen pen;
-        if (Source().get_Symbol() == BarcodeLineType.HorizontalBars)
+        if (Source.Symbol == BarcodeLineType.HorizontalBars)
         {
-            pen = new Pen(Source().BearerColor(), Layout().BearerWidth());
-            A_0.DrawLine(pen, 0f, (int)(num + Layout().BearerWidth() / 2 - 1f), Layout().Width(), (int)(num + Layout().BearerWidth() / 2 - 1f));
-            A_0.DrawLine(pen, 0f, (int)(num + Layout().BarHeight() - Layout().BearerWidth() / 2 + 1f), Layout().Width(), (int)(num + Layout().BarHeight() - Layout().BearerWidth() / 2 + 1f));
+            pen = new Pen(Source.BorderColor, Layout.BearerWidth());
+            A_0.DrawLine(pen, 0f, (int)(num + Layout.BearerWidth() / 2 - 1f), Layout.Width, (int)(num + Layout.BearerWidth() / 2 - 1f));
+            A_0.DrawLine(pen, 0f, (int)(num + Layout.BarHeight - Layout.BearerWidth() / 2 + 1f), Layout.Width, (int)(num + Layout.BarHeight - Layout.BearerWidth() / 2 + 1f));
             pen.Dispose();
             return;
         }
-        if (Source().get_Symbol() == BarcodeLineType.Frame)
+        if (Source.Symbol == BarcodeLineType.Frame)
         {
-            pen = new Pen(Source().BearerColor(), Layout().BearerWidth());
-            A_0.DrawRectangle(pen, Layout().BearerWidth() / 2, (int)(num + Layout().BearerWidth() / 2 - 1f), Layout().Width() - Layout().BearerWidth(), Layout().BarHeight() - Layout().BearerWidth() + 2);
+            pen = new Pen(Source.BorderColor, Layout.BearerWidth());
+            A_0.DrawRectangle(pen, Layout.BearerWidth() / 2, (int)(num + Layout.BearerWidth() / 2 - 1f), Layout.Width - Layout.BearerWidth(), Layout.BarHeight - Layout.BearerWidth() + 2);
             pen.Dispose();
         }
     }
@@ -336,7 +336,7 @@ internal class BarPatternConverter
                 }
                 else
                 {
-                    throw new BarcodeException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("\x0007\x0005\x0006\x0004\x0004\x0004\x0004\x0007\x0006\x0007\x0006\x0003\x0004\x0004\x0004\x0005\x0006\x0004\x0006\x0007\x0004\x0006\x0005\x0003\x0006\x0004\x0007\x0007\x0004\x0003\x0004", key));
+                    throw new BarcodeEncodingException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("\x0007\x0005\x0006\x0004\x0004\x0004\x0004\x0007\x0006\x0007\x0006\x0003\x0004\x0004\x0004\x0005\x0006\x0004\x0006\x0007\x0004\x0006\x0005\x0003\x0006\x0004\x0007\x0007\x0004\x0003\x0004", key));
                 }
             }
             else if (c == 'n')
@@ -349,7 +349,7 @@ internal class BarPatternConverter
             }
             else
             {
-                throw new BarcodeException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("\x0007\x0005\x0006\x0004\x0004\x0004\x0004\x0007\x0006\x0007\x0006\x0003\x0004\x0004\x0004\x0005\x0006\x0004\x0006\x0007\x0004\x0006\x0005\x0003\x0006\x0004\x0007\x0007\x0004\x0003\x0004", key));
+                throw new BarcodeEncodingException(GaldeVik.WebUI.BarCodeHtmlHelper.DecodeString("\x0007\x0005\x0006\x0004\x0004\x0004\x0004\x0007\x0006\x0007\x0006\x0003\x0004\x0004\x0004\x0005\x0006\x0004\x0006\x0007\x0004\x0006\x0005\x0003\x0006\x0004\x0007\x0007\x0004\x0003\x0004", key));
             }
             flag = !flag;
         }

@@ -79,77 +79,77 @@ namespace GaldeVik
 
         private void ApplySettings()
         {
-            this.control.SetType(ToEncodeFormat(this.settings.Type));
-            this.control.SetUnit(this.settings.Unit);
-            this.control.SetTextRenderingHint(this.settings.TextRenderingHint);
-            this.control.SetAutoResize(this.settings.AutoResize);
-            this.control.SetBarHeight(this.settings.BarHeight);
-            this.control.SetData(this.settings.Data);
-            this.control.SetData2D(this.settings.Data2D);
-            this.control.get_TopLabel().SetText(this.settings.TopText);
-            this.control.get_TopLabel().SetFont(this.settings.TopTextFont);
-            this.control.get_TopLabel().SetColor(this.settings.TopTextColor);
-            this.control.get_TopLabel().SetVisible(this.settings.ShowTopText);
-            this.control.get_TopLabel().SetAlignment(this.settings.TopTextAligment);
-            this.control.SetRotate(this.settings.Rotate);
-            this.control.get_Margins().SetLeft(this.settings.LeftMargin);
-            this.control.get_Margins().SetRight(this.settings.RightMargin);
-            this.control.get_Margins().SetTop(this.settings.TopMargin);
-            this.control.get_Margins().SetBottom(this.settings.BottomMargin);
-            this.control.SetTextMargin(this.settings.TextMargin);
-            this.control.SetForeColor(this.settings.ForeColor);
-            this.control.SetBackColor(this.settings.BackColor);
+            this.control.Symbology = ToEncodeFormat(this.settings.Type);
+            this.control.Unit = this.settings.Unit;
+            this.control.TextRenderingHint = this.settings.TextRenderingHint;
+            this.control.ShowLabel = this.settings.AutoResize;
+            this.control.QuietZoneTop = this.settings.BarHeight;
+            this.control.CodeText = this.settings.Data;
+            this.control.DisplayText = this.settings.Data2D;
+            this.control.TopLabel.Text = this.settings.TopText;
+            this.control.TopLabel.TextFont = this.settings.TopTextFont;
+            this.control.TopLabel.TextColor = this.settings.TopTextColor;
+            this.control.TopLabel.ShowText = this.settings.ShowTopText;
+            this.control.TopLabel.Alignment = this.settings.TopTextAligment;
+            this.control.Rotation = this.settings.Rotate;
+            this.control.Margins.Left = this.settings.LeftMargin;
+            this.control.Margins.Right = this.settings.RightMargin;
+            this.control.Margins.Top = this.settings.TopMargin;
+            this.control.Margins.Bottom = this.settings.BottomMargin;
+            this.control.TextSpacing = this.settings.TextMargin;
+            this.control.ForeColor = this.settings.ForeColor;
+            this.control.BackColor = this.settings.BackColor;
             if (this.settings.ShowText)
             {
                 if (this.settings.ShowTextOnBottom)
                 {
-                    this.control.SetTextPosition(BarcodeDashType.Bottom);
+                    this.control.Frame = BarcodeDashType.Bottom;
                 }
                 else
                 {
-                    this.control.SetTextPosition(BarcodeDashType.Top);
+                    this.control.Frame = BarcodeDashType.Top;
                 }
             }
             else
             {
-                this.control.SetTextPosition(BarcodeDashType.None);
+                this.control.Frame = BarcodeDashType.None;
             }
-            this.control.SetTextAlignment(this.settings.TextAlignment);
-            this.control.SetTextFont(this.settings.TextFont);
-            this.control.SetTextColor(this.settings.TextColor);
-            this.control.SetChecksum((TokenKind)this.settings.UseChecksum);
+            this.control.TextAlignment = this.settings.TextAlignment;
+            this.control.Font = this.settings.TextFont;
+            this.control.TextColor = this.settings.TextColor;
+            this.control.TokenKind = (TokenKind)this.settings.UseChecksum;
             if (this.settings.UseAntiAlias)
             {
-                this.control.SetDrawOption(DrawOption.AntiAlias);
+                this.control.DrawOption = DrawOption.AntiAlias;
             }
-            this.control.SetImageHeight(this.settings.ImageHeight);
-            this.control.SetImageWidth(this.settings.ImageWidth);
-            this.control.SetColumnCount(this.settings.ColumnCount);
-            this.control.SetRowCount(this.settings.RowCount);
-            this.control.get_Resolution().SetDpiX(this.settings.DpiX);
-            this.control.get_Resolution().SetDpiY(this.settings.DpiY);
-            this.control.get_Resolution().SetResolutionType(this.settings.ResolutionType);
-            this.control.SetShowCheckSumChar(this.settings.ShowCheckSumChar);
-            this.control.SetCodabarStartChar(this.settings.CodabarStartChar);
-            this.control.SetCodabarStopChar(this.settings.CodabarStopChar);
-            this.control.SetSupData(this.settings.SupData);
-            this.control.SetSupSpace(this.settings.SupSpace);
-            this.control.SetWideNarrowRatio(this.settings.WideNarrowRatio);
-            this.control.SetHasBorder(this.settings.HasBorder);
-            this.control.SetBorderWidth(this.settings.BorderWidth);
-            this.control.SetBorderColor(this.settings.BorderColor);
-            this.control.SetBorderStyle((BorderStyle)this.settings.BorderDashStyle);
-            this.control.SetX(this.settings.X);
-            this.control.SetY(this.settings.Y);
-            this.control.SetXYRatio(this.settings.XYRatio);
-            this.control.SetCode128SetMode(this.settings.Code128SetMode);
-            this.control.SetPdf417DataMode(this.settings.Pdf417DataMode);
-            this.control.SetPdf417ECL(this.settings.Pdf417ECL);
-            this.control.SetPdf417Truncated(this.settings.Pdf417Truncated);
-            this.control.SetMacroFileIndex(this.settings.MacroFileIndex);
-            this.control.SetMacroSegmentIndex(this.settings.MacroSegmentIndex);
-            this.control.SetQRCodeDataMode(this.settings.QRCodeDataMode);
-            this.control.SetQRCodeECL(this.settings.QRCodeECL);
+            this.control.Height = this.settings.ImageHeight;
+            this.control.Width = this.settings.ImageWidth;
+            this.control.Columns = this.settings.ColumnCount;
+            this.control.Rows = this.settings.RowCount;
+            this.control.Resolution.Width = this.settings.DpiX;
+            this.control.Resolution.Height = this.settings.DpiY;
+            this.control.Resolution.Resolution = this.settings.ResolutionType;
+            this.control.HumanReadable = this.settings.ShowCheckSumChar;
+            this.control.StartChar = this.settings.CodabarStartChar;
+            this.control.StopChar = this.settings.CodabarStopChar;
+            this.control.SupplementText = this.settings.SupData;
+            this.control.BorderPadding = this.settings.SupSpace;
+            this.control.WideNarrowRatio = this.settings.WideNarrowRatio;
+            this.control.ShowBorder = this.settings.HasBorder;
+            this.control.BorderWidth = this.settings.BorderWidth;
+            this.control.BorderColor = this.settings.BorderColor;
+            this.control.BorderStyle = (BorderStyle)this.settings.BorderDashStyle;
+            this.control.NarrowBarWidth = this.settings.X;
+            this.control.QuietZoneLeft = this.settings.Y;
+            this.control.Dpi = this.settings.XYRatio;
+            this.control.Code128SetMode = this.settings.Code128SetMode;
+            this.control.Pdf417DataMode = this.settings.Pdf417DataMode;
+            this.control.Pdf417ECL = this.settings.Pdf417ECL;
+            this.control.Pdf417Truncated = this.settings.Pdf417Truncated;
+            this.control.MacroFileIndex = this.settings.MacroFileIndex;
+            this.control.MacroSegmentIndex = this.settings.MacroSegmentIndex;
+            this.control.QrMode = this.settings.QRCodeDataMode;
+            this.control.QRCodeECL = this.settings.QRCodeECL;
         }
 
         public static void CopySettings(IBarcodeSettings srcSetting, IBarcodeSettings settingsCopyTo)

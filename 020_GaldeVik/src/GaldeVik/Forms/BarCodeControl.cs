@@ -139,7 +139,7 @@ namespace GaldeVik.Forms
         [Category("Appearance")]
         [DefaultValue(typeof(Font), "Verdana, 8pt")]
         [Description("The font of the barcode text.")]
-        public Font TextFont { get { return settings.TextFont; } set { settings.TextFont = value; Invalidate(); } }
+        public Font TextFont { get { return settings.Font; } set { settings.Font = value; Invalidate(); } }
 
         /// <summary>
         /// Gets or sets the barcode text alignment.
@@ -162,7 +162,7 @@ namespace GaldeVik.Forms
         [Category("Behavior")]
         [Bindable(true)]
         [DefaultValue(false)]
-        public CheckSumMode UseChecksum { get { return (CheckSumMode)settings.UseChecksum; } set { settings.UseChecksum = (TokenKind)value; Invalidate(); } }
+        public CheckSumMode UseChecksum { get { return (CheckSumMode)settings.TokenKind; } set { settings.TokenKind = (TokenKind)value; Invalidate(); } }
 
         #endregion
         /// <summary>
@@ -203,7 +203,7 @@ namespace GaldeVik.Forms
         /// <param name="e"></param>
         protected override void OnPaint(PaintEventArgs e)
         {
-            settings.EncodeFormat = BarCodeGenerator.ToEncodeFormat(Type);
+            settings.Symbology = BarCodeGenerator.ToEncodeFormat(Type);
             DrawBarCode(e.Graphics);
         }
         /// <summary>
@@ -267,8 +267,8 @@ namespace GaldeVik.Forms
         [Bindable(true)]
         public string TopText
         {
-            get { return settings.TopText.Text; }
-            set { settings.TopText.Text = value; Invalidate(); }
+            get { return settings.TopLabel.Text; }
+            set { settings.TopLabel.Text = value; Invalidate(); }
         }
         /// <summary>
         /// Gets or sets Top text's color of barcode image. 
@@ -280,8 +280,8 @@ namespace GaldeVik.Forms
         [Description("Text above barcode style.")]
         public Color TopTextColor
         {
-            get { return settings.TopText.Color; }
-            set { settings.TopText.Color = value; Invalidate(); }
+            get { return settings.TopLabel.TextColor; }
+            set { settings.TopLabel.TextColor = value; Invalidate(); }
         }
         /// <summary>
         /// Gets or sets top text's font of barcode image. 
@@ -293,8 +293,8 @@ namespace GaldeVik.Forms
         [Bindable(true)]
         public Font TopTextFont
         {
-            get { return settings.TopText.Font; }
-            set { settings.TopText.Font = value; Invalidate(); }
+            get { return settings.TopLabel.TextFont; }
+            set { settings.TopLabel.TextFont = value; Invalidate(); }
         }
         /// <summary>
         /// Gets or sets whether to show top text.
@@ -306,8 +306,8 @@ namespace GaldeVik.Forms
         [DefaultValue(false)]
         public bool ShowTopText
         {
-            get { return settings.TopText.Show; }
-            set { settings.TopText.Show = value; Invalidate(); }
+            get { return settings.TopLabel.ShowText; }
+            set { settings.TopLabel.ShowText = value; Invalidate(); }
         }
         
         /// <summary>
@@ -335,8 +335,8 @@ namespace GaldeVik.Forms
         [Localizable(true)]
         public float Rotate
         {
-            get { return settings.RotationAngle; }
-            set { settings.RotationAngle = value; Invalidate(); }
+            get { return settings.Rotation; }
+            set { settings.Rotation = value; Invalidate(); }
         }
         /// <summary>
         /// Gets or sets the foreColor of barcode image.
@@ -349,8 +349,8 @@ namespace GaldeVik.Forms
         [Localizable(true)]
         public Color ForeColor
         {
-            get { return settings.ImageForeColor; }
-            set { settings.ImageForeColor = value; Invalidate(); }
+            get { return settings.ForeColor; }
+            set { settings.ForeColor = value; Invalidate(); }
         }
         /// <summary>
         /// Gets or sets whether to show the text.
@@ -403,8 +403,8 @@ namespace GaldeVik.Forms
         [DefaultValue(1.0f)]
         public float TextMargin
         {
-            get { return settings.TextMargin; }
-            set { settings.TextMargin = value; Invalidate(); }
+            get { return settings.TextSpacing; }
+            set { settings.TextSpacing = value; Invalidate(); }
         }
         /// <summary>
         /// Gets or sets right margin.
@@ -429,8 +429,8 @@ namespace GaldeVik.Forms
         [Localizable(true)]
         public bool UseAntiAlias
         {
-            get { return settings.SmoothingMode == DrawOption.AntiAlias; }
-            set { settings.SmoothingMode = value ? DrawOption.AntiAlias : DrawOption.None; Invalidate(); }
+            get { return settings.DrawOption == DrawOption.AntiAlias; }
+            set { settings.DrawOption = value ? DrawOption.AntiAlias : DrawOption.None; Invalidate(); }
         }
         #endregion
         #region Dimensions
@@ -489,12 +489,12 @@ namespace GaldeVik.Forms
         [Localizable(true)]
         public int ColumnCount
         {
-            get { return settings.ColumnCount; }
+            get { return settings.MacroSegmentIndex; }
             set
             {
                 if (value >= 0)
                 {
-                    settings.ColumnCount = value;
+                    settings.MacroSegmentIndex = value;
                     Invalidate();
                 }
             }
@@ -510,12 +510,12 @@ namespace GaldeVik.Forms
         [Bindable(true)]
         public int RowCount
         {
-            get { return settings.RowCount; }
+            get { return settings.Rows; }
             set
             {
                 if (value >= 0)
                 {
-                    settings.RowCount = value;
+                    settings.Rows = value;
                     Invalidate();
                 }
             }
@@ -595,8 +595,8 @@ namespace GaldeVik.Forms
         [Bindable(true)]
         public bool ShowCheckSumChar
         {
-            get { return settings.ShowCheckSumChar; }
-            set { settings.ShowCheckSumChar = value; Invalidate(); }
+            get { return settings.HumanReadable; }
+            set { settings.HumanReadable = value; Invalidate(); }
         }
         /// <summary>
         /// Gets or sets start character of Codabar.
@@ -609,8 +609,8 @@ namespace GaldeVik.Forms
         [Bindable(true)]
         public CodabarChar CodabarStartChar
         {
-            get { return settings.CodabarStartChar; }
-            set { settings.CodabarStartChar = value; Invalidate(); }
+            get { return settings.StartChar; }
+            set { settings.StartChar = value; Invalidate(); }
         }
         /// <summary>
         /// Gets or sets stop character of Codabar.
@@ -623,8 +623,8 @@ namespace GaldeVik.Forms
         [DefaultValue(CodabarChar.A)]
         public CodabarChar CodabarStopChar
         {
-            get { return settings.CodabarStopChar; }
-            set { settings.CodabarStopChar = value; Invalidate(); }
+            get { return settings.StopChar; }
+            set { settings.StopChar = value; Invalidate(); }
         }
         /// <summary>
         /// Gets or sets supplement data.
@@ -637,8 +637,8 @@ namespace GaldeVik.Forms
         [Browsable(true)]
         public string SupData
         {
-            get { return settings.SupData; }
-            set { settings.SupData = value; Invalidate(); }
+            get { return settings.SupplementText; }
+            set { settings.SupplementText = value; Invalidate(); }
         }
         /// <summary>
         /// Gets or sets space of supplement and main data.
@@ -696,8 +696,8 @@ namespace GaldeVik.Forms
         [Localizable(true)]
         public bool HasBorder
         {
-            get { return settings.HasBorder; }
-            set { settings.HasBorder = value; Invalidate(); }
+            get { return settings.ShowBorder; }
+            set { settings.ShowBorder = value; Invalidate(); }
         }
         /// <summary>
         /// Gets or sets width of border.
@@ -744,8 +744,8 @@ namespace GaldeVik.Forms
         [Description("Border's Dash style.")]
         public DashStyle BorderDashStyle
         {
-            get { return (DashStyle)settings.ShowText; }
-            set { settings.ShowText = (global::BorderStyle)value; Invalidate(); }
+            get { return (DashStyle)settings.BorderStyle; }
+            set { settings.BorderStyle = (global::BorderStyle)value; Invalidate(); }
         }
         #endregion
         #region Core
@@ -886,12 +886,12 @@ namespace GaldeVik.Forms
         [DefaultValue(0)]
         public int MacroSegmentIndex
         {
-            get { return settings.Columns; }
+            get { return settings.MacroSegmentIndex; }
             set
             {
                 if (value > 0)
                 {
-                    settings.Columns = value;
+                    settings.MacroSegmentIndex = value;
                     Invalidate();
                 }
             }
@@ -924,7 +924,7 @@ namespace GaldeVik.Forms
         /// <returns></returns>
         public Bitmap GenerateImage()
         {
-            return settings.Draw();
+            return settings.RenderBitmap();
         }
         /// <summary>
         /// Save image to file.
@@ -932,7 +932,7 @@ namespace GaldeVik.Forms
         /// <param name="filename">path of image.</param>
         public void SaveToFile(String filename)
         {
-            settings.Draw().Save(filename);
+            settings.RenderBitmap().Save(filename);
         }
         /// <summary>
         /// Save image to stream.
@@ -941,7 +941,7 @@ namespace GaldeVik.Forms
         /// <param name="format">image format.</param>
         public void SaveToStream(Stream stream, ImageFormat format)
         {
-            settings.Draw().Save(stream, format);
+            settings.RenderBitmap().Save(stream, format);
         }
         /// <summary>
         /// Save image to file.
@@ -950,7 +950,7 @@ namespace GaldeVik.Forms
         /// <param name="format">image format.</param>
         public void SaveToFile(string filename, ImageFormat format)
         {
-            settings.Draw().Save(filename, format);
+            settings.RenderBitmap().Save(filename, format);
         }
 
         /// <summary>
@@ -960,14 +960,14 @@ namespace GaldeVik.Forms
 		public void print(string printName)
         {
             settings.PrinterName = printName;
-            settings.PrintImage();
+            settings.Print();
         }
         /// <summary>
         /// 打印条码
         /// </summary>
         public void print()
         {
-            settings.PrintImage();
+            settings.Print();
         }
         #endregion
     }

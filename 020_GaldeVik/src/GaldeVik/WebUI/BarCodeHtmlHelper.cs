@@ -66,6 +66,11 @@ namespace GaldeVik.WebUI
             return string.Format(BarCodeHtmlHelper.DecodeString("",16),barCodeHandlerUrl, QueryStringSerializer.ToQueryString(settings));
         }
 
+        internal static string b(string text, int key)
+        {
+            return text;
+        }
+
         internal static string DecodeString(string s1, int key)
         {
             char[] chars = s1.ToCharArray();

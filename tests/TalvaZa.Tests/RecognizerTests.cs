@@ -1,0 +1,30 @@
+using System.Drawing.Imaging;
+using System.IO;
+using TalvaZa;
+using Xunit;
+
+public class RecognizerTests
+{
+    static string SavePng(string text)
+    {
+        string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".png");
+        using (var image = Code128Image.Draw(text)) image.Save(path, ImageFormat.Png);
+        return path;
+    }
+
+    [Fact]
+    public void DecodesSavedPngAndWritesResultFile()
+    {
+        string path = SavePng("TZ-2024");
+        string result = Recognizer.Decode(0, path, 0, 0, 0, 0, 0, 0, true);
+        Assert.Equal("OK : 0\r\nTZ-2024", result);
+        Assert.Equal(result, File.ReadAllText(path + "-0.bc"));
+    }
+
+    [Fact]
+    public void MissingFileAndRegionPastEdgeAreReported()
+    {
+        Assert.StartsWith("ERR: FileNotFound", Recognizer.Decode(0, "/no/such.png", 0, 0, 0, 0));
+        Assert.StartsWith("ERR: NoBarcodesFound", Recognizer.Decode(0, SavePng("1"), 0, 0, 100000, 10));
+    }
+}
