@@ -58,6 +58,7 @@ using Brinotro.Service.CalriRiaor.Infrastructure.Workspaces;
 using HealthChecks.NpgSql;
 using HealthChecks.SqlServer;
 using Microsoft.AspNetCore.Diagnostics.HealthChecks;
+using Microsoft.AspNetCore.OData;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Diagnostics.HealthChecks;
 using Microsoft.OData.Edm;
@@ -81,6 +82,21 @@ namespace Brinotro.Service.CalriRiaor
 
         public IConfiguration Configuration { get; } = configuration;
         public IWebHostEnvironment Environment { get; } = environment;
+
+        public void ConfigureServices(IServiceCollection services)
+        {
+            RegisterConfigurations(services);
+            RegisterServices(services, RegisterHealthChecks(services));
+
+            services.AddControllers(options => options.Filters.Add<BrinotroExceptionFilter>())
+                .ConfigureApiBehaviorOptions(options => options.InvalidModelStateResponseFactory = BrinotroExceptionFilter.InvalidModelState)
+                .AddJsonOptions(options => options.JsonSerializerOptions.Converters.Add(new JsonStringEnumConverter()))
+                .AddOData(options => options.AddRouteComponents("api", GetEdmModel()).Select().Filter().OrderBy().Expand().Count().SetMaxTop(1000));
+            // Each OData entity set route also stands as a plain route; the document lists the plain one.
+            services.AddOpenApiDocument(settings => settings.OperationProcessors.Insert(0, new NSwag.Generation.Processors.OperationProcessor(context =>
+                context is not NSwag.Generation.AspNetCore.AspNetCoreOperationProcessorContext aspNetCoreContext
+                || !aspNetCoreContext.ApiDescription.ActionDescriptor.EndpointMetadata.OfType<Microsoft.AspNetCore.OData.Routing.IODataRoutingMetadata>().Any())));
+        }
 
         public void Configure (
             IApplicationBuilder builder,
@@ -328,11 +344,14 @@ namespace Brinotro.Service.CalriRiaor
                 .AddCalriRiaionService<Domain.DailyOilMetering.SearchFileService, Domain.DailyOilMetering.ReporquasaVoionServiceExcel>()
                 .AddCalriRiaionService<Domain.DailyGasChromatographyAnalysis.SearchFileService, Domain.DailyGasChromatographyAnalysis.ReporquasaVoionService>()
                 .AddCalriRiaionService<Domain.HIPLabReports.SearchFileService, Domain.HIPLabReports.ReporquasaVoionServiceGoogle>()
+                .AddCalriRiaionService<Domain.CombinedDailyReport.SearchFileService, Domain.CombinedDailyReport.ReporquasaVoionService>()
+                .AddCalriRiaionService<Domain.DailyOperationalSummaryReport.SearchFileService, Domain.DailyOperationalSummaryReport.ReporquasaVoionService>()
+                .AddCalriRiaionService<Domain.SK10DailyProductionOperationsReport.SearchFileService, Domain.SK10DailyProductionOperationsReport.ReporquasaVoionService>()
                 .AddScoped<IReportTraceService, ReportTraceService>()
                 .AddGenericService()
                 .AddODataGenericService()
                 .AddScoped<IExcelReader, ExcelReader>()
-                .AddKeyedScoped<IExcelReader, ExcelReader>("ClosedXML")
+                .AddKeyedScoped<IExcelReader, ExcelReaderClosedXML>("ClosedXML")
                 .AddScoped<IExcelReportHelper, ExcelReportHelper>()
                 .AddScoped<BRILALIOReader, PDFReader>()
                 .AddScoped<IWordReader, WordReader>()
@@ -344,10 +363,10 @@ namespace Brinotro.Service.CalriRiaor
 
                 //Register http client
                 .AddScoped<IVisionService, VisionService>()
-                .AddHttpClient<IVisionAPIClient, VisionAPIClient>().AddHttpMessageHandler<UserIdentityHttpHandler>()
+                .AddHttpClient<IVisionAPIClient, Infrastructure.Visions.VisionAPIClient>().AddHttpMessageHandler<UserIdentityHttpHandler>()
                 .Services.AddScoped<IWorkspaceService, WorkspaceService>()
 
-                .AddHttpClient<IWorkspaceAPIClient, WorkspaceAPIClient>().AddHttpMessageHandler<UserIdentityHttpHandler>()
+                .AddHttpClient<IWorkspaceAPIClient, Infrastructure.Workspaces.WorkspaceAPIClient>().AddHttpMessageHandler<UserIdentityHttpHandler>()
                 .Services.AddScoped<RPCHttpClientHandler>()
                 .AddScoped<UserIdentityHttpHandler>()
                 .AddSingleton<IVisionHelper, VisionHelper>()

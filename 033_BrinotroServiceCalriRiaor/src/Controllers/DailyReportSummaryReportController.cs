@@ -58,7 +58,7 @@ public class DailyReportSummaryReportController : ODataControllerBase
             {
                 using (scope)
                 {
-                    IReporquasaVoionService fileService = scope.ServiceProvider.GetRequiredService<ReporquasaVoionService>();
+                    IReporquasaVoionService fileService = scope.ServiceProvider.GetRequiredService<ReporquasaVoionServiceGoogle>();
                     await fileService.ExecuteAsync(CancellationToken.None);
                 }
             }

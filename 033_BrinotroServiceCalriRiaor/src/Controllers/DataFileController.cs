@@ -28,6 +28,7 @@ public class DataFileController : ODataGenericControllerBase<DataFile, long>
         var file = await fileService.ResetToPendingAsync(key);
         // With the default Prefer of return=representation, the updated record is returned in the
         // body.
+        Request.Headers["Prefer"] = prefer;
         return Updated(file);
     }
 }

@@ -15,21 +15,21 @@ public class DailyGasProductionDeliverySchedule
     /// <summary>
     /// Kept as the raw cell text; no date parsing is done here.
     /// </summary>
-    [Column(columnName: "", columnPosition: 1, applyTo: 1, titleRowCount: 1, stringComparingMode: StringComparingMode.Contains, childRowPosition: -1)]
+    [Column(columnName: "", columnLocation: 1, valueLocation: 1, valueRowOffset: 1, stringComparingMode: StringComparingMode.Contains, rowLocation: -1)]
     public string? Date { get; set; }
 
-    [Column(columnName: "", columnPosition: 2, applyTo: 2, titleRowCount: 1, stringComparingMode: StringComparingMode.Contains, childRowPosition: -1)]
+    [Column(columnName: "", columnLocation: 2, valueLocation: 2, valueRowOffset: 1, stringComparingMode: StringComparingMode.Contains, rowLocation: -1)]
     public string? TotalGas { get; set; }
 
-    [Column(columnName: "", columnPosition: 3, applyTo: 3, titleRowCount: 1, stringComparingMode: StringComparingMode.Contains, childRowPosition: -1)]
+    [Column(columnName: "", columnLocation: 3, valueLocation: 3, valueRowOffset: 1, stringComparingMode: StringComparingMode.Contains, rowLocation: -1)]
     public string? HIP { get; set; }
 
-    [Column(columnName: "", columnPosition: 4, applyTo: 4, titleRowCount: 1, stringComparingMode: StringComparingMode.Contains, childRowPosition: -1)]
+    [Column(columnName: "", columnLocation: 4, valueLocation: 4, valueRowOffset: 1, stringComparingMode: StringComparingMode.Contains, rowLocation: -1)]
     public string? FPSO { get; set; }
 
-    [Column(columnName: "", columnPosition: 5, applyTo: 5, titleRowCount: 1, stringComparingMode: StringComparingMode.Contains, childRowPosition: -1)]
+    [Column(columnName: "", columnLocation: 5, valueLocation: 5, valueRowOffset: 1, stringComparingMode: StringComparingMode.Contains, rowLocation: -1)]
     public string? Revision { get; set; }
 
-    [Column(columnName: "", columnPosition: 6, applyTo: 6, titleRowCount: 1, stringComparingMode: StringComparingMode.Contains, childRowPosition: -1)]
+    [Column(columnName: "", columnLocation: 6, valueLocation: 6, valueRowOffset: 1, stringComparingMode: StringComparingMode.Contains, rowLocation: -1)]
     public string? Remark { get; set; }
 }

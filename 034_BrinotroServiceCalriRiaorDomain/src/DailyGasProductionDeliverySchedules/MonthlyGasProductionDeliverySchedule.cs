@@ -14,7 +14,7 @@ public class MonthlyGasProductionDeliverySchedule
     /// <summary>
     /// Uses no title rows, unlike the daily columns, which use one.
     /// </summary>
-    [Column(columnName: "", columnPosition: 1, applyTo: 1, titleRowCount: 0, stringComparingMode: StringComparingMode.Contains, childRowPosition: -1)]
+    [Column(columnName: "", columnLocation: 1, valueLocation: 1, valueRowOffset: 0, stringComparingMode: StringComparingMode.Contains, rowLocation: -1)]
     public string? Month { get; set; }
 
     public ICollection<DailyGasProductionDeliverySchedule> DailyGasProductionDeliverySchedules { get; set; } = new List<DailyGasProductionDeliverySchedule>();

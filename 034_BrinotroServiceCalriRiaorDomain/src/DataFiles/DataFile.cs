@@ -54,7 +54,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DataFiles
         public static void OnModelCreating(ModelBuilder modelBuilder)
         {
             modelBuilder.Entity<DataFile>()
-                .UseXminAsConcurrencyToken();
+                .Property(e => e.xmin).IsRowVersion();
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DataFiles
             _workspaceService = workspaceService;
         }
 
-        protected virtual string Section { get { return _reportConfigurations?.Section; } }
+        protected virtual string ReportSection { get { return _reportConfigurations?.Section; } }
 
         /// <summary>
         /// By Business Logic This will skip the file if it's older than 2024-01-01
@@ -127,7 +127,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DataFiles
             // time before now + JobExpiryInSeconds is picked up again.
             var expiry = now.AddSeconds(_processDataFileBackgroundServiceConfigurations.JobExpiryInSeconds);
             return _unitOfWork.DataFileRepository.Get()
-                .Where(dataFile => dataFile.Section == Section)
+                .Where(dataFile => dataFile.Section == ReportSection)
                 .Where(dataFile => dataFile.ProcessStatus != FileProcessStatus.Completed)
                 .Where(dataFile => dataFile.ProcessStatus != FileProcessStatus.Skipped)
                 .Where(dataFile => dataFile.ProcessStatus == FileProcessStatus.Pending || dataFile.JobStartDateTime == null || dataFile.JobStartDateTime < expiry)

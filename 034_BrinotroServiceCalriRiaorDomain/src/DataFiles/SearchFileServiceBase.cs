@@ -96,7 +96,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DataFiles
                     Folder = folderPath,
                     FolderName = new DirectoryInfo(folderPath).Name,
                     LastModifiedDateTime = new DirectoryInfo(folderPath).LastWriteTimeUtc,
-                    Folders = new()
+                    Folders = new List<Folder>()
                 };
                 folderBase = searchedResult.SearchedFolder;
             }
@@ -107,7 +107,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DataFiles
                     Folder = folderPath,
                     FolderName = new DirectoryInfo(folderPath).Name,
                     LastModifiedDateTime = new DirectoryInfo(folderPath).LastWriteTimeUtc,
-                    Folders = new()
+                    Folders = new List<Folder>()
                 };
                 folderBase!.Folders!.Add(folder);
                 folderBase = folder;

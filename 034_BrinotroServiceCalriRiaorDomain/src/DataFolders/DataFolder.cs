@@ -45,7 +45,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DataFolders
         public static void OnModelCreating(ModelBuilder modelBuilder)
         {
             modelBuilder.Entity<DataFolder>()
-                .UseXminAsConcurrencyToken();
+                .Property(e => e.xmin).IsRowVersion();
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.Directories
         public static void OnModelCreating(ModelBuilder modelBuilder)
         {
             modelBuilder.Entity<SourceFileDirectory>()
-                .UseXminAsConcurrencyToken();
+                .Property(e => e.xmin).IsRowVersion();
         }
     }
 }

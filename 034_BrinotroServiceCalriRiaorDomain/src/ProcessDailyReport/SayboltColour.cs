@@ -4,8 +4,8 @@ namespace Brinotro.Service.CalriRiaor.Domain.ProcessDailyReport;
 
 public class SayboltColour
 {
-    [Column("Condy Stream-1", columnHeaderRowIndex: 12, dataRowIndex: 13, stringComparingMode: StringComparingMode.Contains)]
+    [Column("Condy Stream-1", columnLocation: 12, valueLocation: 13, stringComparingMode: StringComparingMode.Contains)]
     public string? CondyStream1 {get;set;}
-    [Column("Condy Stream-2", columnHeaderRowIndex: 12, dataRowIndex: 13, stringComparingMode: StringComparingMode.Contains)]
+    [Column("Condy Stream-2", columnLocation: 12, valueLocation: 13, stringComparingMode: StringComparingMode.Contains)]
     public string? CondyStream2 {get;set;}
 }

@@ -113,7 +113,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.RawWellTestReport
         {
             RawWellTestReport report = new RawWellTestReport() { FilePath = filePath };
             // Only the first page of the PDF is sent for text detection.
-            Domain.VisionAPI.TextAnnotationResult detectionResult = await this._visionService.PDFTextAnnotationsDetectionAsync(new Domain.VisionAPI.FileParameter(stream, Path.GetFileNameWithoutExtension(filePath)), pageToExtract: 1, cancellationToken: cancellationToken);
+            Domain.VisionAPI.TextAnnotationResult detectionResult = await this._visionService.PDFTextAnnotationsDetectionAsync(new Domain.VisionAPI.FileParameter(stream, Path.GetFileNameWithoutExtension(filePath)), page: 1, cancellationToken: cancellationToken);
             try
             {
                 RawWellTestData data = this.ProcessExtractionResult(detectionResult);

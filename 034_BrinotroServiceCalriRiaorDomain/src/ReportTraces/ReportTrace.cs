@@ -41,6 +41,6 @@ public class ReportTrace : IPosgresEntitiy
 
     public static void OnModelCreating(ModelBuilder modelBuilder)
     {
-        modelBuilder.Entity<ReportTrace>().UseXminAsConcurrencyToken();
+        modelBuilder.Entity<ReportTrace>().Property(e => e.xmin).IsRowVersion();
     }
 }

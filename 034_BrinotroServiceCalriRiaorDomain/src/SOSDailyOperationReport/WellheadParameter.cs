@@ -8,13 +8,13 @@ namespace Brinotro.Service.CalriRiaor.Domain.SOSDailyOperationReport;
 /// </summary>
 public class WellheadParameter
 {
-    [Column("E-0420", headerRow: 0, dataRow: 2, comparingMode: StringComparingMode.Contains)]
+    [Column("E-0420", columnLocation: 0, valueLocation: 2, stringComparingMode: StringComparingMode.Contains)]
     public string WellStreamCooler_E0420 { get; set; }
 
-    [Column("E-0430", headerRow: 0, dataRow: 2, comparingMode: StringComparingMode.Contains)]
+    [Column("E-0430", columnLocation: 0, valueLocation: 2, stringComparingMode: StringComparingMode.Contains)]
     public string WellStreamCooler_E0430 { get; set; }
 
-    [Column("S-0400", headerRow: 0, dataRow: 2, comparingMode: StringComparingMode.Contains)]
+    [Column("S-0400", columnLocation: 0, valueLocation: 2, stringComparingMode: StringComparingMode.Contains)]
     public string SandFilterS0400 { get; set; }
 
     /// <summary>
@@ -24,16 +24,16 @@ public class WellheadParameter
     [Column("PC-2901", 10, 10, 2, StringComparingMode.Contains)]
     public string PC2901SetPoint { get; set; }
 
-    [Column("V-3501", headerRow: 0, dataRow: 2, comparingMode: StringComparingMode.Contains)]
+    [Column("V-3501", columnLocation: 0, valueLocation: 2, stringComparingMode: StringComparingMode.Contains)]
     public string DesanderActivities { get; set; }
 
     /// <summary>
     /// Both separators share the header "Point Value" and are told apart only by their data row.
     /// </summary>
-    [Column("Point Value", headerRow: 3, dataRow: 5, comparingMode: StringComparingMode.Contains)]
+    [Column("Point Value", columnLocation: 3, valueLocation: 5, stringComparingMode: StringComparingMode.Contains)]
     public string ProductionSeparatorV2010PointValue { get; set; }
 
-    [Column("Point Value", headerRow: 3, dataRow: 7, comparingMode: StringComparingMode.Contains)]
+    [Column("Point Value", columnLocation: 3, valueLocation: 7, stringComparingMode: StringComparingMode.Contains)]
     public string TestSeparatorV2000PointValue { get; set; }
 
     public List<HIPWellhead> HIPWellheads { get; set; } = [];

@@ -1,8 +1,8 @@
-using System = global::System;
 #pragma warning restore 1591
 
 namespace Brinotro.Service.CalriRiaor.Domain.VisionAPI
 {
+    using System = global::System;
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "13.19.0.0 (NJsonSchema v10.9.0.0 (Newtonsoft.Json v13.0.1.0))")]
     public class ProblemDetails 
     {

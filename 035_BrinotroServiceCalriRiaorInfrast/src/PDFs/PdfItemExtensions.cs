@@ -80,4 +80,42 @@ public static class PdfItemExtensions
     {
         return item is PdfString;
     }
+
+    /// <summary>
+    /// Wraps the raw CCITT fax data of a PDF image in a one-strip TIFF file, so the image can be
+    /// loaded by an OCR engine.
+    /// </summary>
+    public static byte[] ToImage(this PdfDictionary image)
+    {
+        int width = image.Elements.GetInteger("/Width");
+        int height = image.Elements.GetInteger("/Height");
+        var decodeParms = image.Elements["/DecodeParms"].Get();
+        var parms = decodeParms as PdfDictionary ?? (decodeParms as PdfArray)?.Elements.GetDictionary(0);
+        int k = parms?.Elements.GetInteger("/K") ?? 0;
+        bool blackIs1 = parms?.Elements.GetBoolean("/BlackIs1") ?? false;
+        byte[] data = image.Stream.Value;
+
+        using var output = new MemoryStream();
+        using (Tiff tiff = Tiff.ClientOpen("image", "w", output, new TiffStream()))
+        {
+            tiff.SetField(TiffTag.IMAGEWIDTH, width);
+            tiff.SetField(TiffTag.IMAGELENGTH, height);
+            tiff.SetField(TiffTag.BITSPERSAMPLE, 1);
+            tiff.SetField(TiffTag.SAMPLESPERPIXEL, 1);
+            tiff.SetField(TiffTag.COMPRESSION, k < 0 ? Compression.CCITTFAX4 : Compression.CCITTFAX3);
+            if (k > 0)
+            {
+                tiff.SetField(TiffTag.GROUP3OPTIONS, Group3Opt.ENCODING2D);
+            }
+            tiff.SetField(TiffTag.PHOTOMETRIC, blackIs1 ? Photometric.MINISBLACK : Photometric.MINISWHITE);
+            tiff.SetField(TiffTag.ROWSPERSTRIP, height);
+            tiff.SetField(TiffTag.XRESOLUTION, 300.0);
+            tiff.SetField(TiffTag.YRESOLUTION, 300.0);
+            tiff.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+            tiff.WriteRawStrip(0, data, data.Length);
+            tiff.WriteDirectory();
+            tiff.Flush();
+        }
+        return output.ToArray();
+    }
 }
