@@ -33,8 +33,7 @@ namespace ActualizadorDB
         /// Main catalog that holds contracts, versions, companies and the script error log. Each
         /// company database is reached through its own instance record.
         /// </summary>
-        private const string MainConn =
-            "Data Source=sqlserver.example,57209;Initial Catalog=AutoServicio;User ID=sa;Password=CHANGE_ME;";
+        private static string MainConn => Properties.Settings.Default.MainConn;
 
         private System.ComponentModel.IContainer components = null;
 

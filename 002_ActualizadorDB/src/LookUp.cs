@@ -25,12 +25,7 @@ namespace ActualizadorDB
         /// descripcionContrato, and any other value leaves the query unfiltered.
         /// </summary>
         private int colum = 0;
-        private string connectionString = "Data Source = db.example,57209; " +
-                                       "Min Pool Size = 0; Max Pool Size = 10024; " +
-                                       "Pooling = true; Initial Catalog = AutoServicio; " +
-                                       "Persist Security Info = False; User ID = sa; " +
-                                       "Password = <PASSWORD>; " +
-                                       "Connect Timeout = 40";
+        private string connectionString = Properties.Settings.Default.LookUpConn;
         /// <summary>
         /// Picked contract number, read by the caller after the form closes. 0 means nothing was
         /// picked.

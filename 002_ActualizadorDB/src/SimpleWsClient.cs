@@ -5,6 +5,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using RestSharp;
 
 namespace ActualizadorDB
 {
@@ -26,7 +27,7 @@ namespace ActualizadorDB
         /// </summary>
         public async Task<string> ObtenerTokenAsync(string mail, string contraseña)
         {
-            var client = new RestSharp.RestClient("https://auth.example/oauth2/v2/client_credentials/get_token");
+            var client = new RestSharp.RestClient(Properties.Settings.Default.AuthUrl + "/oauth2/v2/client_credentials/get_token");
             var request = new RestSharp.RestRequest();
             request.Method = RestSharp.Method.Post;
             request.AddHeader("Content-Type", "application/json");
@@ -55,7 +56,7 @@ namespace ActualizadorDB
 
             HttpClient client = new HttpClient();
 
-            string url = string.Format("https://api.example/updater/updater1/{0}/{1}", contrato, version);
+            string url = string.Format(Properties.Settings.Default.ApiUrl + "/updater/updater1/{0}/{1}", contrato, version);
 
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
             HttpResponseMessage response = await client.GetAsync(url);
@@ -83,7 +84,7 @@ namespace ActualizadorDB
 
             HttpClient client = new HttpClient();
 
-            string url = string.Format("https://api.example/deleted/deletedbdrut1/{0}/{1}", contrato, dbempresa);
+            string url = string.Format(Properties.Settings.Default.ApiUrl + "/deleted/deletedbdrut1/{0}/{1}", contrato, dbempresa);
 
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
             HttpResponseMessage response = await client.GetAsync(url);
