@@ -1,4 +1,4 @@
-internal struct AngleSectorFinder
+internal partial struct AngleSectorFinder
 {
     private static int FindSectorIndex(double[] startAngles, double[] sweepAngles, double angle)
     {

@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class AnimationPresetFactory
+internal partial class AnimationPresetFactory
 {
 	internal static NamedStyle CreateSpinPreset(WorkbookContext workbook)
 	{

@@ -1,7 +1,7 @@
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class AnimationPresetFactory
+internal partial class AnimationPresetFactory
 {
     internal static NamedStyle CreateNeutralPreset(WorkbookContext context)
     {

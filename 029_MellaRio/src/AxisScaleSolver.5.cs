@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class AxisScaleSolver
+internal partial class AxisScaleSolver
 {
 	/// <summary>
 	/// Assigns palette colours and marker styles to every series and point; explicit

@@ -1,4 +1,4 @@
-internal struct BarChartLayout {
+internal partial struct BarChartLayout {
     /// <summary>
     /// Draws an eight-corner box: points[0..3] form one face and points[4..7] the opposite face,
     /// with points[i] joined to points[i+4]. The array must hold at least four points, and eight

@@ -1,4 +1,4 @@
-class BinaryPart {
+partial class BinaryPart {
 	internal string  title;
 	internal string  contentType;
 	internal string  fileName;

@@ -10,7 +10,7 @@ using MellaRio.Core.Converter.Security;
 using MellaRio.Core.Spreadsheet.QueryTables;
 using MellaRio.Core.Spreadsheet.Styles;
 
-internal class BinaryPart : ViewNode
+internal partial class BinaryPart : ViewNode
 {
 	private AlignmentKind mode = AlignmentKind.Right;
 	internal byte[] RawHeader;

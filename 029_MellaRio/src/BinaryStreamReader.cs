@@ -2,7 +2,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.IO;
 
-internal class BinaryStreamReader
+internal partial class BinaryStreamReader
 {
 
     internal MemoryStream Source;

@@ -1,4 +1,4 @@
-internal class BorderFormat
+internal partial class BorderFormat
 {
     internal int Index;
 

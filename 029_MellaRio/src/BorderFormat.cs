@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 
 [Serializable]
-internal class BorderFormat
+internal partial class BorderFormat
 {
     private CellBorders owner;
     internal ColorValue2 line;

@@ -1,6 +1,6 @@
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal class BorderLayoutFactory
+internal partial class BorderLayoutFactory
 {
 	internal static TableStyle CreateDefaultTableStyle(Workbook2 workbook)
 	{

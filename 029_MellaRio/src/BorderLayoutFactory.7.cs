@@ -1,4 +1,4 @@
-internal class BorderLayoutFactory
+internal partial class BorderLayoutFactory
 {
     internal static TableStyle CreatePositiveTintStyles(Workbook2 workbook)
     {

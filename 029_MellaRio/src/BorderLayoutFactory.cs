@@ -13,7 +13,7 @@ using LanvoDex.Security;
 /// <summary>
 /// Builds predefined table styles whose fills, fonts and borders use theme colors
 /// </summary>
-internal class BorderLayoutFactory
+internal partial class BorderLayoutFactory
 {
     /// <summary>
     /// Builds the table style with shaded stripes in theme color 0 and borders in theme color 1

@@ -13,7 +13,7 @@ using MellaRio.Core.Converter.Office.Security;
 using MellaRio.Core.Converter.Office.DrawingML.Diagram;
 using MellaRio.Core.Converter.Spreadsheet.NonStandard;
 
-internal class ByteBuffer
+internal partial class ByteBuffer
 {
 	private byte[] data;
 

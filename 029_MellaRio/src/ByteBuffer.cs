@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ByteBuffer {
+internal partial class ByteBuffer {
     // Fields
     private const int INIT_SIZE = 0x200;
     private const int INIT_STRING_SIZE = 0x200;

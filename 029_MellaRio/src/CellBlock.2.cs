@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 
-internal class CellBlock : ICloneable, IDisposable {
+internal partial class CellBlock : ICloneable, IDisposable {
   private int count;
   private RecordList2 cells = new RecordList2();
   private int firstIndex = -1;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class CellBlock
+internal partial class CellBlock
 {
 	internal ArrayList rows;
 

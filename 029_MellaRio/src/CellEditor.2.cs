@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class CellEditor : CellBase
+internal partial class CellEditor : CellBase
 {
 	private PageRenderer2 renderer;
 

@@ -8,7 +8,7 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 /// Holds the lazily created font, border, fill, details and shadow formats for one source object,
 /// whose concrete type is selected by kind.
 /// </summary>
-internal class CellFormat
+internal partial class CellFormat
 {
   private EvaluationContext context;
   internal object source;

@@ -1,4 +1,4 @@
-internal class CellFormat4
+internal partial class CellFormat4
 {
 	internal CellFormat4(bool visible, string label, string tag, int start, int end)
 	{

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Holds format flags, a fill and scaled measurements.
 /// </summary>
-internal class CellFormat4
+internal partial class CellFormat4
 {
 	#region Fields
 

@@ -1,4 +1,4 @@
-internal class CellFormatOptions
+internal partial class CellFormatOptions
 {
     // Fields
     private CellStyle2 style;

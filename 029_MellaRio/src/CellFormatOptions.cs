@@ -1,6 +1,6 @@
 using System;
 
-internal class CellFormatOptions : DrawingObject
+internal partial class CellFormatOptions : DrawingObject
 {
 	internal CellFormatOptions(ShapeCollection shapes)
 		: base(shapes, (ShapeKind)1, (object)shapes)

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal struct CellPainter {
+internal partial struct CellPainter {
 
     internal static void PaintHeaderCell(RenderContext context, ShapeNode node) {
         PaintBackground(context, node);

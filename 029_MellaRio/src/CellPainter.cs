@@ -1,4 +1,4 @@
-internal struct CellPainter {
+internal partial struct CellPainter {
    internal static void DrawTextCell(Canvas canvas, Shape shape) {
       DrawBackground(canvas, shape);
       System.Drawing.RectangleF bounds = shape.GetBounds();

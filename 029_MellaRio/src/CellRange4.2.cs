@@ -1,4 +1,4 @@
-internal class CellRange4
+internal partial class CellRange4
 {
 	private int firstRow;
 

@@ -1,7 +1,7 @@
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellRange4
+internal partial class CellRange4
 {
 	private string text;
 

@@ -7,7 +7,7 @@ using System.Collections;
 using System.Runtime;
 
 
-internal class CellRange6
+internal partial class CellRange6
 {
     private string
         label;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Text;
 
-internal class CellRange6
+internal partial class CellRange6
 {
     private const int MaxRowIndex = 1048575;
     private const int DefaultFormatIndex = 15;

@@ -3,7 +3,7 @@ using System;
 using System.Globalization;
 using System.Text;
 
-internal class CellRecordWriter
+internal partial class CellRecordWriter
 {
 	private int maxRow;
 	private int maxColumn;

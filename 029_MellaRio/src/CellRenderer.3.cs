@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class CellRenderer
+internal partial class CellRenderer
 {
 	public CellRenderer()
 	{

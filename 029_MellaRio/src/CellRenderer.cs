@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class CellRenderer : IDocumentReader
+internal partial class CellRenderer : IDocumentReader
 {
     private CellViewport viewport;
     private ErrorCode5 status;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct CellRenderer2
+internal partial struct CellRenderer2
 {
     internal static int Margin;
     internal static float LineHeightRatio;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal struct CellRenderer2
+internal partial struct CellRenderer2
 {
     internal static int CellMargin = 3;
 

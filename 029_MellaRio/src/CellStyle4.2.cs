@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-class CellStyle4
+partial class CellStyle4
 {
     private string caption;
     private string comment;

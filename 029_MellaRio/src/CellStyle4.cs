@@ -1,4 +1,4 @@
-internal class CellStyle4
+internal partial class CellStyle4
 {
     private OutlineFormat owner;
     private MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor color;

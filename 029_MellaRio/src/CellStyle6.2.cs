@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class CellStyle6 : IScroller
+internal partial class CellStyle6 : IScroller
 {
     private PageRenderer2 sheet;
     private System.Drawing.Font font;

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Holds fill, font, borders and number format of a style.
 /// </summary>
-internal class CellStyle6
+internal partial class CellStyle6
 {
     #region Fields
 

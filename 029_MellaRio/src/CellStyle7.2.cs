@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-class CellStyle7
+partial class CellStyle7
 {
 
     internal int Row;

@@ -6,7 +6,7 @@ using System.Collections;
 /// set, so every instance built on the same shape sees the same offsets; the remaining values are
 /// held per instance.
 /// </summary>
-internal class CellStyle7
+internal partial class CellStyle7
 {
     private PropertySet2 properties;
 

@@ -1,4 +1,4 @@
-internal class CellTokenMapper {
+internal partial class CellTokenMapper {
     /// <summary>
     /// Gets OperatorType by custom string.
     /// </summary>

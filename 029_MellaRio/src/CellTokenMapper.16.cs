@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellTokenMapper
+internal partial class CellTokenMapper
 {
     internal static Alignment7 ParseTokenKind3(string A_0)
     {

@@ -1,4 +1,4 @@
-internal class CellTokenMapper
+internal partial class CellTokenMapper
 {
 	internal static ParentRecord ParseTokenKind5(string A_0)
 	{

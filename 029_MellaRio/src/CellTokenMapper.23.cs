@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellTokenMapper
+internal partial class CellTokenMapper
 {
     internal static Definition ClassifyStatus(string name)
     {

@@ -4,7 +4,7 @@
 /// 37 pairs plus more, so any change to a basic pair has to be made in all three methods to keep
 /// them in step.
 /// </summary>
-internal class CellTokenMapper
+internal partial class CellTokenMapper
 {
   /// <summary>
   /// Any AlphaSetting not listed returns 4095. No listed case yields 4095, so callers can use it to

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellWriter
+internal partial class CellWriter
 {
     private int m_maxRowIndex;
     private int m_maxColumnIndex;

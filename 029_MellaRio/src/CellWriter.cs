@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellWriter : PacketBase
+internal partial class CellWriter : PacketBase
 {
   private ChildrenRecord children;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct ChartLayout2
+internal partial struct ChartLayout2
 {
     #region Internal
 

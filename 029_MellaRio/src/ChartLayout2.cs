@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Drawing;
 
-internal struct ChartLayout2
+internal partial struct ChartLayout2
 {
     internal static void ApplyBorderInset(PagePreview style, ref Rectangle rect, ChartSeries2 shapeFormat)
     {

@@ -1,6 +1,6 @@
 using System;
 
-internal struct ChartLayoutHelper {
+internal partial struct ChartLayoutHelper {
     internal static void InsetRectangle(ChartData A_0, ref System.Drawing.Rectangle A_1) {
         if (A_1.Width <= 0 || A_1.Height <= 0)
             return;

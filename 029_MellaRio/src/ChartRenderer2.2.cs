@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct ChartRenderer2
+internal partial struct ChartRenderer2
 {
 	/// <summary>
 	/// Draws each visible bubble of the series and returns one object[4] per drawn bubble, holding

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct ChartRenderer2
+internal partial struct ChartRenderer2
 {
     /// <summary>
     /// Places the bubbles and error bars of a series group in the plot area.

@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ChartStyleFactory
+internal partial class ChartStyleFactory
 {
 	internal static NamedStyle BuildSeriesSetA(WorkbookContext context)
 	{

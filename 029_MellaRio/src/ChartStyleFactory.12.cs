@@ -1,4 +1,4 @@
-internal class ChartStyleFactory
+internal partial class ChartStyleFactory
 {
     private const double Tint80 = 0.7999816888943144;
     private const double Tint60 = 0.5999938962981048;

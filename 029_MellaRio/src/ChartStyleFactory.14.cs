@@ -1,4 +1,4 @@
-internal class ChartStyleFactory
+internal partial class ChartStyleFactory
 {
     internal static NamedStyle CreateBarChartTemplate(WorkbookContext context)
     {

@@ -1,7 +1,7 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
 
-internal class ChartStyleFactory
+internal partial class ChartStyleFactory
 {
 	internal static NamedStyle BuildTableStyle1(WorkbookContext workbook)
 	{

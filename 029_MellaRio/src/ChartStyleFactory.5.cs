@@ -4,7 +4,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// Class designed with an intent to hold effect lists for the intenal predefined 
 /// chart styles.
 /// </summary>
-internal class ChartStyleFactory
+internal partial class ChartStyleFactory
 {
 	#region Static Fields and Methods
 

@@ -1,5 +1,5 @@
 using System.Drawing;
-internal class ChartStyleFactory {
+internal partial class ChartStyleFactory {
     internal static NamedStyle BuildBlackBorderSet(WorkbookContext context) {
         CellFormat7 format;
         CellFormat7[] formats;

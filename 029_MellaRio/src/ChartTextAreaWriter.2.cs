@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using MellaRio;
 using MellaRio.Core;
 
-internal class ChartTextAreaWriter
+internal partial class ChartTextAreaWriter
 {
     public static System.Collections.Generic.Dictionary<MellaRio.ChartLinePatternType, System.Collections.Generic.KeyValuePair<string, string>> LinePatternNames; public static string[][] LinePatternLabelsB; public static string[][] LinePatternLabelsC; public static string[][] EffectValues; public static string[][] LinePatternLabelsE; public static string[][] LinePatternLabelsF; public static string[][] LightingNames;
 

@@ -1,6 +1,6 @@
 using System.Xml;
 
-internal class ChartXmlWriter
+internal partial class ChartXmlWriter
 {
     #region Fields
     private WorkbookModel workbook;

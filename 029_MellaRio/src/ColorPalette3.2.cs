@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Globalization;
 
-internal class ColorPalette3
+internal partial class ColorPalette3
 {
     private Color[] colors = new Color[12];
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Named colors as ARGB values
 /// </summary>
-internal class ColorPalette3
+internal partial class ColorPalette3
 {
     internal const int AliceBlue = -984833;
     internal const int AntiqueWhite = -332841;

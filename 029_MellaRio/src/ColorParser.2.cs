@@ -1,7 +1,7 @@
 using System.Text;
 using System.Drawing;
 
-internal class ColorParser
+internal partial class ColorParser
 {
     private System.Drawing.Color tint = System.Drawing.Color.Empty;
     private string label;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Xml;
 using MellaRio.Core.Converter.Spreadsheet;
 
-internal class ColorParser
+internal partial class ColorParser
 {
     private RecordIndex recordIndex;
 

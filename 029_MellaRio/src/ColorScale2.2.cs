@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-internal class ColorScale2 : IColorScale, IOptimizedUpdate
+internal partial class ColorScale2 : IColorScale, IOptimizedUpdate
 {
     private  ConditionalFormatWrapper m_parentWrapper;
     private List<IColorConditionValue> m_criteria = new List<IColorConditionValue>();

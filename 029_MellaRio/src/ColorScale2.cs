@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 
 
-internal class ColorScale2
+internal partial class ColorScale2
 {
     private Color tint;
 

@@ -1,7 +1,7 @@
 using System.Globalization;
 using System.Text;
 
-internal class ColorTagParser
+internal partial class ColorTagParser
 {
     private System.String text;
     private LocaleFormatter formatter;

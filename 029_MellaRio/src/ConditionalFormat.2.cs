@@ -1,4 +1,4 @@
-internal class ConditionalFormat
+internal partial class ConditionalFormat
 {
     private string title;
     private Container parent;

@@ -2,7 +2,7 @@
 /// Every read goes to the sheet's collection at call time, so values follow changes made there;
 /// this object caches nothing but its priority.
 /// </summary>
-internal class ConditionalFormat : MellaRio.Core.Spreadsheet.XlsObject, MellaRio.Core.IConditionalFormat
+internal partial class ConditionalFormat : MellaRio.Core.Spreadsheet.XlsObject, MellaRio.Core.IConditionalFormat
 {
     #region Constructor
 

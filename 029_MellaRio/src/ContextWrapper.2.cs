@@ -1,7 +1,7 @@
 /// <summary>
 /// Adds no state; every constructor argument goes straight to CellFormat.
 /// </summary>
-internal class ContextWrapper:CellFormat
+internal partial class ContextWrapper:CellFormat
 {
 	/// <summary>
 	/// Represents the constructor of ContextWrapper class

@@ -1,4 +1,4 @@
-internal class ContextWrapper
+internal partial class ContextWrapper
 {
 	internal bool IsEnabled;
 

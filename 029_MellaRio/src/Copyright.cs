@@ -25,7 +25,7 @@ internal class CellAddress
         return SheetIndex == other.SheetIndex;
     }
 }
-internal class CellRecordWriter
+internal partial class CellRecordWriter
 {
     private int anchorRow;
     private int anchorColumn;

@@ -1,6 +1,6 @@
 using System;
 
-internal class CountRecord : BiffRecord
+internal partial class CountRecord : BiffRecord
 {
 	internal CountRecord(SheetContext trendlines)
 	{

@@ -1,6 +1,6 @@
 using System.Globalization;
 
-internal class CultureResolver
+internal partial class CultureResolver
 {
 	internal static CultureInfo ResolveCulture(BorderStyle2 style)
 	{

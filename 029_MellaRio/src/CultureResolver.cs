@@ -2,7 +2,7 @@ using System.Globalization;
 
 
 #pragma warning disable 1591
-internal class CultureResolver
+internal partial class CultureResolver
 {
 	// Methods
 	internal static CultureInfo ResolveCulture(CellKind record)

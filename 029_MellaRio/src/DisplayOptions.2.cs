@@ -1,4 +1,4 @@
-internal class DisplayOptions
+internal partial class DisplayOptions
 {
 	private bool isVisible;
 

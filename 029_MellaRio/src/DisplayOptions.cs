@@ -1,4 +1,4 @@
-internal class DisplayOptions
+internal partial class DisplayOptions
 {
 	private PasteType _target;
 	private bool _isLocked;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Reflection;
 
 [DefaultMember("Item")]
-internal class ElementCollection2 : CollectionBase
+internal partial class ElementCollection2 : CollectionBase
 {
     private SheetModel owner;
 

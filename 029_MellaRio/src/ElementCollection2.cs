@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ElementCollection2 : CollectionBase, IElementSet
+internal partial class ElementCollection2 : CollectionBase, IElementSet
 {
     private ChartView view;
 

@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// Kind with a list of items
 /// </summary>
-internal class ElementCollection3
+internal partial class ElementCollection3
 {
     private SegmentKind2 _sheet;
 

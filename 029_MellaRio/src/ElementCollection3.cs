@@ -16,7 +16,7 @@ using System.Drawing.Text;
 
 
 
-internal class ElementCollection3 : System.Collections.CollectionBase {
+internal partial class ElementCollection3 : System.Collections.CollectionBase {
     private bool active;
 
     internal string label;

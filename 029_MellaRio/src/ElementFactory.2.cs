@@ -1,4 +1,4 @@
-internal class ElementFactory
+internal partial class ElementFactory
 {
 	public static ElementBase Create(ElementKind kind, System.Drawing.Font font, System.Drawing.Color color)
 	{

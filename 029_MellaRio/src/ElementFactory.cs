@@ -1,4 +1,4 @@
-internal class ElementFactory
+internal partial class ElementFactory
 {
     public static IRecordReader Create(ViewKind kind, System.Drawing.Font font, System.Drawing.Color color)
     {

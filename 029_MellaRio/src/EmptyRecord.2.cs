@@ -1,3 +1,3 @@
-internal class EmptyRecord
+internal partial class EmptyRecord
 {
 }

@@ -1,4 +1,4 @@
-internal class EmptyRecord : ConfigBase
+internal partial class EmptyRecord : ConfigBase
 {
     public EmptyRecord()
     {

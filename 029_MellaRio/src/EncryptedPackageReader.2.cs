@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal class EncryptedPackageReader {
+internal partial class EncryptedPackageReader {
 	private DataSpaceInfo dataSpaceInfo;
 	protected CryptoApiEncryptor EncryptionInfo;
 	private CompoundStorage storage;

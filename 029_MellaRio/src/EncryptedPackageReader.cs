@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
 
-internal class EncryptedPackageReader
+internal partial class EncryptedPackageReader
 {
 	internal static bool VerifyHashIterations(string password, string algorithmName, byte[] expectedHash, byte[] salt, int iterations)
 	{

@@ -1,7 +1,7 @@
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Collections;
 using System.Collections;
-internal class EntryCollection : CollectionBase
+internal partial class EntryCollection : CollectionBase
 {
 	internal Worksheet3 sheet;
 

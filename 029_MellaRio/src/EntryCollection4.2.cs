@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class EntryCollection4 : CollectionBase
+internal partial class EntryCollection4 : CollectionBase
 {
 	internal EntryCollection4()
 	{

@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 
 [DefaultMember("Item")]
-internal class EntryCollection4 : CollectionBase, ICellCollection
+internal partial class EntryCollection4 : CollectionBase, ICellCollection
 {
 	[SpecialName]
 	public IRecordReader __n5feceb66ffc86f38d952786c(int A_0)

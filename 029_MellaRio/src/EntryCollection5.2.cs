@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class EntryCollection5 : CollectionBase
+internal partial class EntryCollection5 : CollectionBase
 {
     internal int AddEntry(TaggedValue entry)
     {

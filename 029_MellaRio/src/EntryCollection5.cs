@@ -4,7 +4,7 @@ using System.Collections;
 /// Ordered list of keyed formatting values taken from a cell format and written back later; entries
 /// keep insertion order and duplicate keys are allowed.
 /// </summary>
-internal class EntryCollection5 : CollectionBase
+internal partial class EntryCollection5 : CollectionBase
 {
     public void AddRange(EntryCollection5 other)
     {

@@ -1,4 +1,4 @@
-internal abstract class EntryCollection7 : System.Collections.IEnumerable
+internal abstract partial class EntryCollection7 : System.Collections.IEnumerable
 {
 	private System.Collections.ArrayList entries = new System.Collections.ArrayList();
 

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class EnumTextConverter
+internal partial class EnumTextConverter
 {
     internal static BorderStyle5[] BuildValueCodes()
     {

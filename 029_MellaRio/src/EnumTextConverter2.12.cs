@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class EnumTextConverter2
+internal partial class EnumTextConverter2
 {
   internal static string ToText(Flag A_0)
   {

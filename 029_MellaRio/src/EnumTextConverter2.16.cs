@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal class EnumTextConverter2
+internal partial class EnumTextConverter2
 {
     internal static bool IsSkippableCell(DrawingObject drawingObject)
     {

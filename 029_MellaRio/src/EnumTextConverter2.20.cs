@@ -1,5 +1,5 @@
 internal
-class EnumTextConverter2
+partial class EnumTextConverter2
 {
 internal static ConverterMode ParseKind3(string value)
 {

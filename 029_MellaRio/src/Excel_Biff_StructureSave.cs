@@ -246,7 +246,7 @@ internal class BinaryPayload2
     #endregion
 }
 /// <exclude />
-internal class CellStyle9
+internal partial class CellStyle9
 {
     #region Fields
     private CellFormat format;

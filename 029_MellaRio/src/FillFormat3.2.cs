@@ -15,7 +15,7 @@ using MellaRio.Core.Converter.Office.Security;
 using MellaRio.Core.Converter.Office.DrawingML.Diagram;
 using MellaRio.Core.Converter.Spreadsheet.NonStandard;
 
-internal class FillFormat3
+internal partial class FillFormat3
 {
 	private CellFillStyle fillStyle;
 

@@ -4,7 +4,7 @@ using System.Drawing;
 
 
 
-internal class FillFormat3
+internal partial class FillFormat3
 
 {
 

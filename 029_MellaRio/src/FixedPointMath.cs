@@ -1,4 +1,4 @@
-    internal class FixedPointMath
+    internal partial class FixedPointMath
     {
         internal static int Multiply(int left, int right)
         {

@@ -2,7 +2,7 @@
 /// Holds twenty-eight independent booleans with no validation or coupling between them. Setting one
 /// flag never changes another, and nothing here resets them once the instance exists.
 /// </summary>
-internal class FlagHolder
+internal partial class FlagHolder
 {
 	/// <summary>
 	/// Every field starts false because C# zero-initializes bool fields and the class declares no

@@ -1,4 +1,4 @@
-internal class FlagHolder
+internal partial class FlagHolder
 {
     private uint flags;
     internal bool HasFlag(ChangeFlag flag)

@@ -3,7 +3,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.Collections;
 using System.Drawing;
-internal class FontCache
+internal partial class FontCache
 {
     private readonly string fontName;
 

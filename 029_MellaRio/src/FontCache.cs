@@ -4,7 +4,7 @@ using System.Drawing.Text;
 
 
 
-internal class FontCache
+internal partial class FontCache
 {
     #region Fields
 

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class FormatRecord
+internal partial class FormatRecord
 {
 	internal uint Signature;
 

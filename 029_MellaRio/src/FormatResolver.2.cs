@@ -1,4 +1,4 @@
-internal class FormatResolver
+internal partial class FormatResolver
 {
 	private FormulaEvaluator7 evaluator = new FormulaEvaluator7();
 

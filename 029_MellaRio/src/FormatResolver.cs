@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class FormatResolver
+internal partial class FormatResolver
 {
   internal static Session MapKindToFormat(BuiltinFormat kind, Session fallback)
   {

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FormulaCodec
+internal partial class FormulaCodec
 {
     internal static string DescribeRecord(WorkbookContext context, Cell cell, byte[] data, int offset, int row, int column)
     {

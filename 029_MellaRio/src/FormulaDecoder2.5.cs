@@ -5,7 +5,7 @@ using System.Text;
 /// <summary>
 /// 调用XLS Parser
 /// </summary>
-internal class FormulaDecoder2
+internal partial class FormulaDecoder2
 {
     private ParseContext m_iVersion = null;
     private RecordReader2 m_iCONTXLSParser = null;

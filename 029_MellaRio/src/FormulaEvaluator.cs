@@ -1,6 +1,6 @@
 using System;
 
-internal class FormulaEvaluator
+internal partial class FormulaEvaluator
 {
     internal static object EvaluateNode(FormulaEvaluator3 evaluator, DocumentNode node, Cell cell)
     {

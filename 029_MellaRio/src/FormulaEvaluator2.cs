@@ -1,6 +1,6 @@
 using System;
 
-internal class FormulaEvaluator2
+internal partial class FormulaEvaluator2
 {
 	internal static object EvaluateFunction(FormulaEvaluator3 evaluator, DocumentNode node, Cell cell)
 	{

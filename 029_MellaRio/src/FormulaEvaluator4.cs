@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FormulaEvaluator4
+internal partial class FormulaEvaluator4
 {
 	internal static object EvaluateFunction(FormulaEvaluator7 evaluator, DocumentNode node, Cell cell)
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-internal abstract class FormulaEvaluator5
+internal abstract partial class FormulaEvaluator5
 {
     public static Expression SliceValue(ArrayRange range, ParseContext context, ValueKind kind, int row, int column)
     {

@@ -1,6 +1,6 @@
 using System;
 
-internal class FormulaEvaluator5
+internal partial class FormulaEvaluator5
 {
     internal static object EvaluateFunction(FormulaEvaluator7 evaluator, DocumentNode node, Cell cell)
     {

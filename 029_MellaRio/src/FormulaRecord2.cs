@@ -3,7 +3,7 @@ using System.Collections;
 using System.Data;
 using System.IO;
 using System.Text;
-internal class FormulaRecord2
+internal partial class FormulaRecord2
 {
     internal RecordList Sheet;
     internal ValueKind10 KindValue;

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class FormulaToken3 : ExprNode
+internal partial class FormulaToken3 : ExprNode
 {
     private byte[] data;
     private int offset;

@@ -1,4 +1,4 @@
-class FormulaWriter
+partial class FormulaWriter
 {
 
     private SheetPartWriter partWriter;

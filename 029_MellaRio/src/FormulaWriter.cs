@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 using System.Text;
 
-internal class FormulaWriter
+internal partial class FormulaWriter
 {
 
 	internal int SortIndex = -1;

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class FractionalSecondsFormatter : PrefixSuffixFormatter
+internal partial class FractionalSecondsFormatter : PrefixSuffixFormatter
 {
     internal FractionalSecondsFormatter(ColorParser colorParser, string prefix, string suffix, int digitCount)
         : base(colorParser, prefix, suffix)

@@ -1,7 +1,7 @@
 /// <summary>
 /// Fixed 64-byte record with tag 426, filled with constant values.
 /// </summary>
-internal class HandshakePacket : PacketBase
+internal partial class HandshakePacket : PacketBase
 {
     public HandshakePacket()
     {

@@ -1,4 +1,4 @@
-internal class HeaderRecord
+internal partial class HeaderRecord
 {
 	internal uint signature;
 

@@ -1,6 +1,6 @@
 using System;
 
-internal class HeaderRecord : BiffRecord
+internal partial class HeaderRecord : BiffRecord
 {
 	internal HeaderRecord()
 	{

@@ -1,6 +1,6 @@
 using System;
 
-internal class HyperlinkRecord2 : BiffRecord
+internal partial class HyperlinkRecord2 : BiffRecord
 {
 	#region Constructors
 	internal HyperlinkRecord2()

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Holds two cell references and a byte of flags, convertible to and from a 10-byte header.
 /// </summary>
-internal class HyperlinkRecord2
+internal partial class HyperlinkRecord2
 {
     /// <summary>
     /// The range bounds.

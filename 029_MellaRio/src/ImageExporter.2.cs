@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using MellaRio.Core.Converter.Exporting.EMF;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ImageExporter : ImageExporterBase
+internal partial class ImageExporter : ImageExporterBase
 {
 	private Bitmap image;
 	private ImageFormat imageFormat;

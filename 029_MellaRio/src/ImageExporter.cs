@@ -2,7 +2,7 @@
 /// Renders one drawing shape through a canvas from EmfExportFactory, to a file, a stream or a
 /// bitmap.
 /// </summary>
-internal class ImageExporter
+internal partial class ImageExporter
 {
     public static void SaveToFile(string fileName, SheetContext2 sheetContext, DrawingShape shape, int width, int height)
     {

@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using MellaRio.Core.Converter.Exporting.EMF;
 
-internal class ImageExporter2
+internal partial class ImageExporter2
 {
     internal static readonly int PrimaryMode;
 

@@ -1,4 +1,4 @@
-internal class ImageExporter2
+internal partial class ImageExporter2
 {
     public static void SaveImageFile(string fileName, SheetContext2 context,
                                      DrawingShape shape, int columnPixels, int rowPixels)

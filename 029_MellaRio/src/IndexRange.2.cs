@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-internal class IndexRange : FunctionExpression {
+internal partial class IndexRange : FunctionExpression {
     private readonly ItemHolderBase holder;
 
     private readonly byte firstIndex;

@@ -1,4 +1,4 @@
-internal class IndexRange
+internal partial class IndexRange
 {
     internal string Label;
     internal int FirstIndex;

@@ -1,4 +1,4 @@
-internal class IndexRangeRecord
+internal partial class IndexRangeRecord
 {
     /// <summary>
     /// Bytes 0-1 hold the first index and bytes 2-3 the last.

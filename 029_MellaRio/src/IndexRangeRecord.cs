@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class IndexRangeRecord : PacketBase
+internal partial class IndexRangeRecord : PacketBase
 {
 	internal IndexRangeRecord()
 	{

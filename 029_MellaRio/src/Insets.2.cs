@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds four edge offsets; all start at zero.
 /// </summary>
-internal class Insets
+internal partial class Insets
 {
 		internal int Left;
 		internal int Top;

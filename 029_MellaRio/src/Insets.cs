@@ -2,7 +2,7 @@
 /// Holds four margin values with no validation, so negative or unordered values are stored as
 /// given.
 /// </summary>
-internal class Insets
+internal partial class Insets
 {
     private double left;
     private double top;

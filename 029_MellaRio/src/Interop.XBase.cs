@@ -99,7 +99,7 @@ internal class TextPacket : PacketBase
 	}
 }
 
-internal class RangeRecord : PacketBase
+internal partial class RangeRecord : PacketBase
 {
 	internal RangeRecord()
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class ItemCollection2
+internal partial class ItemCollection2
 {
 	private Hashtable keys = new Hashtable(8);
 

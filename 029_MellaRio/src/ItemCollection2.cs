@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// Items are kept in insertion order; AddItem and InsertItem do not check for a duplicate id.
 /// </summary>
-internal class ItemCollection2: CollectionBase, IElementSet
+internal partial class ItemCollection2: CollectionBase, IElementSet
 {
 	private PagePreview preview;
 

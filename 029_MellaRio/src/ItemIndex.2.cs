@@ -1,6 +1,6 @@
 using System;
 
-internal class ItemIndex
+internal partial class ItemIndex
 {
 	internal ushort Level;
 

@@ -1,7 +1,7 @@
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ItemIndex
+internal partial class ItemIndex
 {
 	internal int Revision;
 

@@ -1,4 +1,4 @@
-internal class ItemListRecord : PacketBase
+internal partial class ItemListRecord : PacketBase
 {
 	private PropertyRecord5 properties;
 

@@ -1,4 +1,4 @@
-internal class ItemOrderComparer : System.Collections.IComparer {
+internal partial class ItemOrderComparer : System.Collections.IComparer {
     public int Compare(object x, object y)
     {
         GradientStop first = (GradientStop)x;

@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// Orders cell references by row only; cells in the same row compare equal.
 /// </summary>
-internal class ItemOrderComparer : IComparer
+internal partial class ItemOrderComparer : IComparer
 {
 	int IComparer.Compare(object x, object y)
 	{

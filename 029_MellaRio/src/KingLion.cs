@@ -1,4 +1,4 @@
-internal class MonthInitialFormatter : PrefixSuffixFormatter {
+internal partial class MonthInitialFormatter : PrefixSuffixFormatter {
     internal MonthInitialFormatter(ColorParser parser, System.String prefix,
         System.String suffix) :
         base(parser, prefix, suffix)

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Text;
 
-internal struct LabelLayout
+internal partial struct LabelLayout
 {
 	private const int Margin = 10;
 	private const int TitleSpacing = 8;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using MellaRio;
 
-internal struct LabelLayout2
+internal partial struct LabelLayout2
 {
 	internal static ArrayList LayoutItems(RenderContext A_0, PageRenderer2 A_1, DataSeries2 A_2, Rectangle A_3, int A_4)
 	{

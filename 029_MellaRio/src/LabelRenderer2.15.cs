@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal struct LabelRenderer2
+internal partial struct LabelRenderer2
 {
     /// <summary>
     /// Draws major and minor tick marks along the axis between two plot corners. offset, when

@@ -1,4 +1,4 @@
-internal struct LayoutEngine {
+internal partial struct LayoutEngine {
 	private static int OuterMargin;
 	private static int TitleGap;
 	private static int InnerMargin;

@@ -5,7 +5,7 @@ using System.Collections;
 /// Flattens the ranges joined under a formula node into one column of cells addressed by running
 /// index.
 /// </summary>
-internal class LayoutGroup : ArrayRange
+internal partial class LayoutGroup : ArrayRange
 {
     private readonly ArrayRange[] _Readers;
     private readonly int[] _NumberOfPageRenderers;

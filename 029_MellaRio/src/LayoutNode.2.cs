@@ -1,6 +1,6 @@
 using System.Drawing.Drawing2D;
 
-internal class LayoutNode : CellValue2
+internal partial class LayoutNode : CellValue2
 {
 	private object data;
 

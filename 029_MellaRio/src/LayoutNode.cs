@@ -5,7 +5,7 @@ using System.Drawing;
 /// Chart node that holds geometry, text and state flags, and owns its line, symbol and brush
 /// helpers. It adapts line-end size and symbol shape to the kind of its parent series.
 /// </summary>
-internal class LayoutNode : IWorkbookObject
+internal partial class LayoutNode : IWorkbookObject
 {
     private SampleCollection2 parentHost;
     private PagePreview context;

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct LineStyleRenderer
+internal partial struct LineStyleRenderer
 {
 	/// <summary>
 	/// Nothing is drawn when the style is inactive. A new pen is created for each call and disposed

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 /// Static helpers that draw through a pen built from an ElementStyle; nothing is drawn when the
 /// style reports no mode.
 /// </summary>
-internal struct LineStyleRenderer
+internal partial struct LineStyleRenderer
 {
 	public static void DrawLineCoords(Canvas canvas, float x1, float y1, float x2, float y2, ElementStyle style)
 	{

@@ -9,7 +9,7 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 
-internal class TextHolder
+internal partial class TextHolder
 {
     private string text;
 

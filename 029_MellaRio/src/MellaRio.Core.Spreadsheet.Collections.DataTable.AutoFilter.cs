@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class EntryCollection
+internal partial class EntryCollection
 {
 	internal bool isEnabled = false;
 

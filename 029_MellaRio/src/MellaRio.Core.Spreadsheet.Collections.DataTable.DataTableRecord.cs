@@ -2,7 +2,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.Collections;
 
-internal class FormulaRecord2 : DrawingObject
+internal partial class FormulaRecord2 : DrawingObject
 {
 	private byte[] encodedFormula;
 

@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Serialization of TextBoxShape
 /// </summary>
-abstract internal class ShapeXmlWriter2 : ShapeXmlWriter
+abstract internal partial class ShapeXmlWriter2 : ShapeXmlWriter
 {
   /// <summary>
   /// Shape type number

@@ -572,7 +572,7 @@ class NumberRecord2 : BiffRecord
 			System.Array.Copy(System.BitConverter.GetBytes((double)A_0.pea), 0, payload, 4, 8);
 		}
 	}
-class ReferenceRecord : BiffRecord
+partial class ReferenceRecord : BiffRecord
 	{
 
 		internal ReferenceRecord()

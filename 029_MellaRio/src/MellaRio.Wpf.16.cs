@@ -128,7 +128,7 @@ internal class TextStyle3
 
     internal System.Collections.ArrayList Items = new System.Collections.ArrayList();
 }
-internal class ShapeRecord
+internal partial class ShapeRecord
 {
     private RangeBounds range;
 

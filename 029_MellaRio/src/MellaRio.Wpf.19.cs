@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Text;
 
-internal class ColorTagParser
+internal partial class ColorTagParser
 {
     private string title;
     private FormatContext source;

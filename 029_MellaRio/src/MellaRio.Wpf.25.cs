@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class ShapeLayout : IPropertyHolder
+internal partial class ShapeLayout : IPropertyHolder
 {
     private TextBoxLayout layout;
 
@@ -378,7 +378,7 @@ internal class ShapeLayout : IPropertyHolder
     }
 }
 
-internal class TextFormat : IDocumentReader
+internal partial class TextFormat : IDocumentReader
 {
     private TextBoxLayout layout;
 

@@ -5,7 +5,7 @@ using System.Drawing;
 /// <summary>
 /// Values and colours of a three-colour scale.
 /// </summary>
-internal class CellStyle4
+internal partial class CellStyle4
 {
 	/// Value of the first point.
 	internal CellValue3 NormalStyleValue;
@@ -245,7 +245,7 @@ internal class CellStyle4
 /// <summary>
 /// Chart sheet properties record.
 /// </summary>
-internal class StyleRecord : PacketBase
+internal partial class StyleRecord : PacketBase
 {
 	internal long offset;
 

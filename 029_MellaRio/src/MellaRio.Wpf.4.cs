@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetReader2
+internal partial class SheetReader2
 {
     private RecordIndex document;
     private ItemIndex itemIndex;

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 /// Parses user-typed cell input and converts decimal and list separators between the user's locale
 /// and the invariant form.
 /// </summary>
-internal class RecordParser3
+internal partial class RecordParser3
 {
 	/// <summary>
 	/// A number is tried first; only if that fails is the text parsed as a date. A date whose

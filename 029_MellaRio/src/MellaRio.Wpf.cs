@@ -27,7 +27,7 @@ class VerticalAxisSettings : IAxisSettings
       axisType = value;
     }
 }
-class PivotCacheFieldEntry : INamedItem
+partial class PivotCacheFieldEntry : INamedItem
 {
 
   private string fieldName;
@@ -258,7 +258,7 @@ class PivotFieldSettings
     AreaType (MellaRio.PivotAreaType.None);
   }
 }
-class PlotLayout
+partial class PlotLayout
 {
   private int rowIndex;
 

@@ -310,7 +310,7 @@ internal class PageHeaderRecord : BiffRecord
 	}
 }
 
-internal class CountRecord : BiffRecord
+internal partial class CountRecord : BiffRecord
 {
 	internal CountRecord()
 	{

@@ -192,7 +192,7 @@ internal class BiffRecordRawCollection : CollectionBase
 	}
 }
 
-internal class SortKeyComparer : IComparer, IComparer<FieldLayoutAttribute>
+internal partial class SortKeyComparer : IComparer, IComparer<FieldLayoutAttribute>
 {
 	public int Compare(object x, object y)
 	{

@@ -55,7 +55,7 @@ internal class ConnectRequestPacket : PacketBase
     Array.Copy((Array) BitConverter.GetBytes(range.lastRow), 0, (Array) this.Data, 26, 4);
   }
 }
-internal class HandshakePacket : PacketBase
+internal partial class HandshakePacket : PacketBase
 {
   internal HandshakePacket(SheetContext context)
   {
@@ -69,7 +69,7 @@ internal class HandshakePacket : PacketBase
     this.Data[6] = (byte) 1;
   }
 }
-internal class ValuePacket : PacketBase
+internal partial class ValuePacket : PacketBase
 {
   internal ValuePacket()
   {

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class MonthInitialFormatter : ISegment
+internal partial class MonthInitialFormatter : ISegment
 {
 	private LocaleDateFormatter m_dateConvertor;
 

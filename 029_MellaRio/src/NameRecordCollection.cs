@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-abstract class RecordKinds
+abstract partial class RecordKinds
 {
     public const byte Kind03 = 3;
     public const byte Kind04 = 4;
@@ -23,7 +23,7 @@ abstract class RecordKinds
     public const byte Kind21 = 0x15;
     public const byte Kind22 = 0x16;
 }
-class FixedPointMath
+partial class FixedPointMath
 {
     internal static int FixedMultiply(int A_0, int A_1)
     {

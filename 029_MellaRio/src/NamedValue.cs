@@ -1,4 +1,4 @@
-internal class NamedValue
+internal partial class NamedValue
 {
     internal string Name;
     private long offset;

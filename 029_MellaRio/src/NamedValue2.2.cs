@@ -1,4 +1,4 @@
-internal class NamedValue2
+internal partial class NamedValue2
 {
     private FieldType kind = FieldType.Text;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class NestedItemEnumerator : IBlockSource
+internal partial class NestedItemEnumerator : IBlockSource
 {
 	private IEnumerator rowEnumerator;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class NestedItemEnumerator : IEnumerator {
+internal partial class NestedItemEnumerator : IEnumerator {
     private bool finished;
     private RangeBounds range;
     private ArrayList cells;

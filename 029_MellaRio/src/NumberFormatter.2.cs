@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 
-internal class NumberFormatter
+internal partial class NumberFormatter
 {
     internal static readonly string[] BuiltInFormats = new string[]
     {

@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 
 
-internal class NumberFormatter
+internal partial class NumberFormatter
 {
     internal static Regex TextFormatPattern;
     internal static Regex ConditionPattern;

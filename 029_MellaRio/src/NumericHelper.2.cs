@@ -1,6 +1,6 @@
 using System;
 
-internal class NumericHelper
+internal partial class NumericHelper
 {
     public static double Truncate(double value)
     {

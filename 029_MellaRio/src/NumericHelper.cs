@@ -4,7 +4,7 @@ using System;
 using System.Globalization;
 
 
-internal class NumericHelper
+internal partial class NumericHelper
 {
 	private NumericHelper()
 	{

@@ -4,7 +4,7 @@ using System.IO;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class PackageWriter
+internal partial class PackageWriter
 {
     #region Fields
 

@@ -4,7 +4,7 @@ using System.IO;
 /// Writes one sheet part into a memory buffer as records between 129 and 130, then passes the
 /// buffer to the package.
 /// </summary>
-internal class PackageWriter
+internal partial class PackageWriter
 {
     private PackageWriter5 owner;
     private Workbook2 workbook;

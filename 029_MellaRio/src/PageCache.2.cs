@@ -1,4 +1,4 @@
-internal class PageCache : BorderSettings
+internal partial class PageCache : BorderSettings
 {
     private bool dirty = false;
     private bool locked = false;

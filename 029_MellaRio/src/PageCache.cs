@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class PageCache
+internal partial class PageCache
 {
 	private ushort version = 14;
 

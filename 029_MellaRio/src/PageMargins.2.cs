@@ -1,4 +1,4 @@
-internal class PageMargins
+internal partial class PageMargins
 {
     private readonly int left;
     private readonly int top;

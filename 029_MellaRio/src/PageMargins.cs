@@ -1,4 +1,4 @@
-internal class PageMargins
+internal partial class PageMargins
 {
 	private DrawingObject owner;
 	private PropertySet2 store;

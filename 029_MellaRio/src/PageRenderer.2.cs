@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class PageRenderer
+internal partial class PageRenderer
 {
 	internal void RenderPage(Worksheet2 sheet, bool flag)
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class PageRenderer : IRenderHost
+internal partial class PageRenderer : IRenderHost
 {
 	private PlotContext sheet;
 

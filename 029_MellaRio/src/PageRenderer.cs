@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class PageRenderer
+internal partial class PageRenderer
 {
     internal void RenderPage(SheetContext context, bool flag)
     {

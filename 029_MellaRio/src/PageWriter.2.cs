@@ -6,7 +6,7 @@ using System.IO;
 /// Writes a worksheet's rows as cell records, grouped in blocks of 32 rows, each followed by a
 /// block index record.
 /// </summary>
-internal class PageWriter
+internal partial class PageWriter
 {
 	private SheetContext context;
 

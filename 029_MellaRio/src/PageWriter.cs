@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Xml;
 
-class PageWriter
+partial class PageWriter
 {
     XmlTextWriter _writer;
     SheetExporter _book;

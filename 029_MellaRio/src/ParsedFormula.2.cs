@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ParsedFormula
+internal partial class ParsedFormula
 {
 	private FormulaOwner owner;
 	private ArrayList tokens;

@@ -3,7 +3,7 @@ using System.Text;
 using System.Collections;
 
 
-internal class ParsedFormula
+internal partial class ParsedFormula
 {
     #region Methods
 

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 /// <summary>
 /// Parsed tokens and constant values of a name formula.
 /// </summary>
-internal class ParsedFormula : FormulaBase
+internal partial class ParsedFormula : FormulaBase
 {
     #region Fields
     private WorkbookContext m_book;

@@ -1,4 +1,4 @@
-internal class PartInfo
+internal partial class PartInfo
 {
     internal string Title;
     internal string Author;

@@ -2,7 +2,7 @@ using System;
 
 #pragma warning disable CS0618
 
-internal struct PieChartRenderer
+internal partial struct PieChartRenderer
 {
   internal static System.Drawing.SizeF MeasureText(Canvas A_0, SegmentCollection A_1, int A_2, int A_3, double A_4, float A_5, float A_6, double A_7)
   {

@@ -1,4 +1,4 @@
-internal struct PieChartRenderer
+internal partial struct PieChartRenderer
 {
     private static int FindArcIndex(double[] starts, double[] sweeps, double angle)
     {

@@ -6,7 +6,7 @@ using MellaRio;
 /// <summary>
 /// Represents grouping parameters and item data of a <see cref="MellaRio.Core.Spreadsheet.PivotTables.XlsPivotCacheField"/>.
 /// </summary>
-internal class PivotCacheFieldEntry 
+internal partial class PivotCacheFieldEntry 
 {
 
     /// <summary>

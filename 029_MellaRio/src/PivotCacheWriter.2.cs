@@ -8,7 +8,7 @@ using MellaRio.Core.Converter.Spreadsheet.PivotTable;
 
 using System.Globalization;
 
-internal class PivotCacheWriter
+internal partial class PivotCacheWriter
 	{
 		private ArrayTable cache;
 

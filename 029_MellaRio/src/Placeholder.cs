@@ -1,3 +1,3 @@
-internal class Placeholder
+internal partial class Placeholder
 {
 }

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Drawing;
-class PlotLayout
+partial class PlotLayout
 {
 
     public int Id;

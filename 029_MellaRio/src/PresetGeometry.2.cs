@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Brace pair drawn from a geometry table in a 21600 by 21600 coordinate space. Entries near
 /// int.MinValue refer to formula results rather than literal coordinates.
 /// </summary>
-internal class PresetGeometry : ElementRenderer
+internal partial class PresetGeometry : ElementRenderer
 {
 	internal const int FormulaBase = int.MinValue;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing.Drawing2D;
 using System.Xml;
 
-internal class PresetGeometry
+internal partial class PresetGeometry
 {
 	private const double AngleUnitToRadians = 2.9088820866572157e-07;
 	internal const int ReservedGuideCount = 11;

@@ -1,4 +1,4 @@
-internal class RangeCursor : IRowCollection
+internal partial class RangeCursor : IRowCollection
 {
     private readonly int firstRow;
     private readonly int lastRow;

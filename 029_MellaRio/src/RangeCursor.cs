@@ -1,6 +1,6 @@
 using System;
 
-internal class RangeCursor
+internal partial class RangeCursor
 {
     internal CellRange7 Range;
     internal int Remaining;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RangeFormat : Book2
+internal partial class RangeFormat : Book2
 {
     private object parent;
     private byte flags;

@@ -1,4 +1,4 @@
-internal class RangeFormat
+internal partial class RangeFormat
 {
 	internal int Priority;
 

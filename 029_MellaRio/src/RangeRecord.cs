@@ -1,4 +1,4 @@
-internal class RangeRecord : PacketBase {
+internal partial class RangeRecord : PacketBase {
     private int firstRow;
     private int lastRow;
     private ushort firstColumn;

@@ -1,6 +1,6 @@
 using System;
 
-internal class RangeRecordWriter : PacketBase {
+internal partial class RangeRecordWriter : PacketBase {
     internal RangeRecordWriter() {
         Tag((short)2169);
     }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal class RecordCollection2
+internal partial class RecordCollection2
 {
     private const int DefaultHeaderSize = 8;
     private int headerSize = DefaultHeaderSize;

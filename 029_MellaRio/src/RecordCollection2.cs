@@ -1,4 +1,4 @@
-internal class RecordCollection2 : global::System.Collections.CollectionBase
+internal partial class RecordCollection2 : global::System.Collections.CollectionBase
 {
 	private ShapeCollection shapes;
 

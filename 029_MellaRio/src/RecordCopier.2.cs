@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordCopier
+internal partial class RecordCopier
 {
     public static CopyResult ResolveChain(SheetContext context, Cell3 cell, SheetShape shape, bool copyShape)
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class RecordCopier
+internal partial class RecordCopier
 {
     public static Bridge BuildResult(Worksheet2 sheet, Cell cell, CellFormat7 format, bool copyFormat)
     {

@@ -1,6 +1,6 @@
 using System;
 
-internal class RecordEncoder : RecordBase2
+internal partial class RecordEncoder : RecordBase2
 {
     internal RecordEncoder()
     {

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Runtime.ConstrainedExecution;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorksheetReader4
+internal partial class WorksheetReader4
 {
    private RecordIndex recordIndex;
 
@@ -261,7 +261,7 @@ internal class NameSegmentParser : NameResolver
       return ParseResult.Completed;
    }
 }
-internal class LayoutGroup
+internal partial class LayoutGroup
 {
    private System.Collections.ArrayList children;
 

@@ -1,4 +1,4 @@
-internal class RecordKinds
+internal partial class RecordKinds
 {
 	internal const int KindOne = 1;
 

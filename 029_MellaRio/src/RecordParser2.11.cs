@@ -1,7 +1,7 @@
 using System.Collections;
 using System;
 
-internal class RecordParser2
+internal partial class RecordParser2
 {
     /// <summary>
     /// Walks a formula token stream and returns true as soon as a token refers to a sheet index

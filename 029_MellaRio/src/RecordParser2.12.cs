@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordParser2
+internal partial class RecordParser2
 {
     /// <summary>
     /// Returns true at the first name token whose stored index minus one equals index; returns

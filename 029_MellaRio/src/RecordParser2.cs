@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordParser2
+internal partial class RecordParser2
 {
     #region Declaration
     private WorkbookPackageReader packageReader;

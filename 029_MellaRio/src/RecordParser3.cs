@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 
-internal class RecordParser3
+internal partial class RecordParser3
 {
 	#region Fields
 	private ByteReader m_reader;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordPatcher
+internal partial class RecordPatcher
 {
 	/// <summary>
 	/// Rewrites sheet and name references in place while walking the tokens. A -1 start means the

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordPatcher {
+internal partial class RecordPatcher {
     /// <summary>
     /// Walks the token stream and returns true only when a ref token whose byte at +4 has bit 0x80
     /// set has a nonzero row that, after adding rowOffset, lands within bounds.FirstX..bounds.LastX

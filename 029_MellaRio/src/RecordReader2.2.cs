@@ -4,7 +4,7 @@ using System;
 /// Reads one chart sheet's records into the target workbook context. Record fields are read at
 /// fixed byte offsets, so a record that is too short makes BitConverter throw.
 /// </summary>
-internal class RecordReader2
+internal partial class RecordReader2
 {
     private EvaluationContext evaluationContext;
     private RecordSource recordSource;

@@ -1,4 +1,4 @@
-internal class RecordReader2 
+internal partial class RecordReader2 
 { 
 	private Hyperlink3 target; 
 	private BinaryBufferReader reader; 

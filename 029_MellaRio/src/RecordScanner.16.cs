@@ -4,7 +4,7 @@ using System;
 /// Walks a compiled formula token stream and moves column parts of cell and area references by a
 /// given amount; also works out what is left of a range when part of it is deleted.
 /// </summary>
-internal class RecordScanner
+internal partial class RecordScanner
 {
     private const int MaxColumn = 16383;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordScanner
+internal partial class RecordScanner
 {
 	/// <summary>
 	/// A position of -1 means the whole stream, with the length read from its header. Otherwise

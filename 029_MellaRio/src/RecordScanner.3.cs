@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class RecordScanner
+internal partial class RecordScanner
 {
     internal static void WalkRecords(byte[] data, int offset, int end, Cell dependent)
     {

@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 
 [CLSCompliant(false),
 MsoRecordTypeAttribute(MsoRecords.msofbtClientTextbox)]
-internal class RecordTable : MsoRecordBase
+internal partial class RecordTable : MsoRecordBase
 {
     #region Поля
     private List<BiffRecordRaw> m_arrMembers = new List<BiffRecordRaw>(3);

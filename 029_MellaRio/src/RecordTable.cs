@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordTable
+internal partial class RecordTable
 {
     internal RowCollection Book;
     private ArrayList records;

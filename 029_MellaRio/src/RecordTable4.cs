@@ -5,7 +5,7 @@ using System.IO;
 /// <summary>
 /// Table of entries stored in a binary stream.
 /// </summary>
-internal class RecordTable4
+internal partial class RecordTable4
 {
 	#region Private constants
 	/// <summary>

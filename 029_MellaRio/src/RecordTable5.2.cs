@@ -4,7 +4,7 @@ using System.Collections;
 /// Wraps a caller-supplied table. The constructor replaces the default empty table, so the table
 /// passed in is the one read from.
 /// </summary>
-internal class RecordTable5 {
+internal partial class RecordTable5 {
 	private const int Key0 = 0;
 	private const int Key1 = 1;
 	private const int Key1200 = 1200;

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Reads and writes the character to glyph mapping table of a font.
 /// </summary>
-internal class RecordTable5 : RecordSerializerBase
+internal partial class RecordTable5 : RecordSerializerBase
 {
     private int recordKind;
     private int recordSubKind;

@@ -200,7 +200,7 @@ internal class RecordTableReader2
 		}
 	}
 }
-internal class UnicodeStringRecord3 : BiffRecord
+internal partial class UnicodeStringRecord3 : BiffRecord
 {
 	internal UnicodeStringRecord3(CellRecord4 cell)
 	{

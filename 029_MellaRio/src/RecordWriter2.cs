@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class RecordWriter2 : RecordBase2
+internal partial class RecordWriter2 : RecordBase2
 {
     internal RecordWriter2()
     {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class RecordWriter5
+internal partial class RecordWriter5
 {
     protected Stream baseStream;
     protected byte[] buffer;

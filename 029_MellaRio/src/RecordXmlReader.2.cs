@@ -4,7 +4,7 @@ using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
 
-internal class RecordXmlReader
+internal partial class RecordXmlReader
 {
 	private static String RelNamespace;
 	private static IComparer FileVersionComparer = new RecordComparer();

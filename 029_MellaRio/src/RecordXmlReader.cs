@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-internal class RecordXmlReader
+internal partial class RecordXmlReader
 {
 	private RecordIndex record;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Reflection;
 
 [DefaultMember("Item")]
-internal class ReferenceCollection : CollectionBase
+internal partial class ReferenceCollection : CollectionBase
 {
 	[System.Runtime.CompilerServices.SpecialName]
 	public ExternalLink GetItem(int index)

@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// A collection of cell ranges.
 /// </summary>
-internal class ReferenceCollection : CollectionBase
+internal partial class ReferenceCollection : CollectionBase
 {
     /// <summary>
     /// The document associated to this collection.

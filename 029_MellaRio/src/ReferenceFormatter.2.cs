@@ -3,7 +3,7 @@ using System.Text;
 
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ReferenceFormatter
+internal partial class ReferenceFormatter
 {
 	internal ReferenceFormatter()
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 #pragma warning disable
 #pragma warning restore
-internal class ReferenceFormatter
+internal partial class ReferenceFormatter
 {
     public static void AppendRange(CellAddress A_0, StringBuilder A_1)
     {

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ReferenceRecord
+internal partial class ReferenceRecord
 {
 	internal string Address;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Text.RegularExpressions;
 
-internal class RichTextLayout
+internal partial class RichTextLayout
 {
     private RenderContext context;
     private RectangleF area;

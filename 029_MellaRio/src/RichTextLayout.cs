@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RichTextLayout
+internal partial class RichTextLayout
 {
     internal float PrimaryExtent;
     internal float SecondaryExtent;

@@ -1,7 +1,7 @@
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SectionReader
+internal partial class SectionReader
 {
     private RecordIndex index;
     private string namespaceUri;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class SegmentCollection : System.Collections.CollectionBase, ISegmentContainer
+internal partial class SegmentCollection : System.Collections.CollectionBase, ISegmentContainer
 {
 	private PageRenderer2 renderer;
 

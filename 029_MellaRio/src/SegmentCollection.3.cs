@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class SegmentCollection : System.Collections.CollectionBase, ISegmentList
+internal partial class SegmentCollection : System.Collections.CollectionBase, ISegmentList
 {
     private PlotContext context;
 

@@ -1,4 +1,4 @@
-internal class SegmentReader
+internal partial class SegmentReader
 {
     internal byte[] Data;
     internal FormulaRecord2 Source;

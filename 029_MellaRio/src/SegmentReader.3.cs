@@ -1,6 +1,6 @@
 using System;
 
-internal class SegmentReader
+internal partial class SegmentReader
 {
 	public SegmentReader()
 	{

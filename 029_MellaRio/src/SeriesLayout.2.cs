@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Collections;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
-internal struct SeriesLayout
+internal partial struct SeriesLayout
 {
     internal static System.Collections.ArrayList BuildSeriesLayout(RenderContext context, DataSeries3 series, System.Drawing.Rectangle bounds, float baseY, double baseValue, int pointCount)
     {

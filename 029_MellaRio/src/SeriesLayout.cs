@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal struct SeriesLayout
+internal partial struct SeriesLayout
 {
     /// <summary>
     /// Maps each shown point to plot coordinates, feeds error bars, draws the line and markers, and

@@ -8,7 +8,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [RecordType(TBIFFRecord.ChartSeries)]
 [CLSCompliant(false)]
-internal class SeriesRecord : BiffRecordRaw, IRecordStorage
+internal partial class SeriesRecord : BiffRecordRaw, IRecordStorage
 {
     #region Fields
 

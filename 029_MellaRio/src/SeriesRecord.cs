@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class SeriesRecord
+internal partial class SeriesRecord
 {
 	internal NumericEntry Info;
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds a color kind together with an untyped owner reference.
 /// </summary>
-internal class SessionState
+internal partial class SessionState
 {
 	private ColorKind color;
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds an image layer and a ColorValue2 option set for one session.
 /// </summary>
-internal class SessionState
+internal partial class SessionState
 {
 	internal ImageLayer store;
 

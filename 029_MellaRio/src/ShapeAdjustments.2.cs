@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds the adjustment values for a shape together with a scale and offset.
 /// </summary>
-internal class ShapeAdjustments
+internal partial class ShapeAdjustments
 {
     private System.Collections.ArrayList adjustments;
     private long scale;

@@ -1,4 +1,4 @@
-internal class ShapeAdjustments {
+internal partial class ShapeAdjustments {
     public System.Collections.ArrayList Values;
 
     internal ShapeAdjustments()

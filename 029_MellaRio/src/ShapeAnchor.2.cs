@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class ShapeAnchor
+internal partial class ShapeAnchor
 {
 	private RecordKind kind = RecordKind.OfficeDrawing;
 

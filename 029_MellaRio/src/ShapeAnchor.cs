@@ -2,7 +2,7 @@ using System;
 
 
 
-internal class ShapeAnchor
+internal partial class ShapeAnchor
 
 {
 

@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 /// The default member lets the collection be indexed through GetItem.
 /// </summary>
 [DefaultMember("Item")]
-internal class ShapeCollection2 : CollectionBase
+internal partial class ShapeCollection2 : CollectionBase
 {
 	private object owner;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class ShapeCollection2 : CollectionBase
+internal partial class ShapeCollection2 : CollectionBase
 {
 	private Worksheet2 worksheet;
 

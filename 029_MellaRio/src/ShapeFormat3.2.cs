@@ -1,4 +1,4 @@
-internal class ShapeFormat3
+internal partial class ShapeFormat3
 {
 	private CellStyle9 cellStyle;
 

@@ -3,7 +3,7 @@ using System.Drawing;
 /// <summary>
 /// Fill and outline state for a shape, used to decide what renderers paint.
 /// </summary>
-internal class ShapeFormat3
+internal partial class ShapeFormat3
 {
     public bool IsVisible
     {

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Outline built from three adjust values in a 21600 by 21600 coordinate space; the geometry tables
 /// are shared by every instance and only the adjust values vary per shape.
 /// </summary>
-internal class ShapeLayout : ElementRenderer
+internal partial class ShapeLayout : ElementRenderer
 {
 	internal const int NoLimit = -2147483648;
 

@@ -1,4 +1,4 @@
-internal class ShapeProperties : BorderSettings
+internal partial class ShapeProperties : BorderSettings
 {
     internal ShapeProperties(CellBuffer buffer) : base(buffer, NodeKind2.Shape, buffer)
     {

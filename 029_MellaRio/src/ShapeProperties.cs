@@ -2,7 +2,7 @@
 /// Plain style record filled from a FontFormat. Each field is a straight copy with no conversion,
 /// so the record does not follow later changes to the font.
 /// </summary>
-internal class ShapeProperties
+internal partial class ShapeProperties
 {
     private System.Drawing.Color tint;
     private bool isLocked;

@@ -10,7 +10,7 @@ using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 /// </summary>
 [MsoRecord(MsoRecords.msofbtSp)]
 [CLSCompliant(false)]
-internal class ShapeRecord : MsoRecordBase
+internal partial class ShapeRecord : MsoRecordBase
 {
     private int m_shapeId;
     private uint m_flags;

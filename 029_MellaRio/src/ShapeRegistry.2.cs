@@ -4,7 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-internal class ShapeRegistry
+internal partial class ShapeRegistry
 {
 	private Dictionary<int, Dictionary<Type, object>> entries = new Dictionary<int, Dictionary<Type, object>>();
 

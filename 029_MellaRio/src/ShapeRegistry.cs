@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 
-internal class ShapeRegistry
+internal partial class ShapeRegistry
 {
 	/// <summary>
 	/// Examines the specified shape, and associates its type with its shape instance.

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-internal class ShapeRenderer3 : System.IDisposable
+internal partial class ShapeRenderer3 : System.IDisposable
 {
     protected const float MaxExtent = 100000;
 

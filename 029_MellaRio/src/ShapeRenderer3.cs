@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Draws a block arc whose geometry is defined in a 21600 by 21600 coordinate space. It is driven
 /// by two adjustment values, the start angle and the thickness.
 /// </summary>
-internal class ShapeRenderer3 : ShapeRenderer4
+internal partial class ShapeRenderer3 : ShapeRenderer4
 {
     /// <summary>
     /// The int minimum is passed for both optional geometry limits. Vertex entries near

@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using MellaRio.Core.Converter.Exporting.EMF;
 
-internal class ShapeRenderer4
+internal partial class ShapeRenderer4
 {
     internal static RectangleF GetBounds(CellStyle9 element)
     {

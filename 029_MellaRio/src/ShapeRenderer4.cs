@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Base renderer: the constructor applies a shape-specific transform to the canvas, then Render
 /// fills, outlines and lays out text in that transformed space.
 /// </summary>
-internal class ShapeRenderer4 : IDisposable
+internal partial class ShapeRenderer4 : IDisposable
 {
 	#region Fields
 

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ShapeRenderer6
+internal partial class ShapeRenderer6
 {
     // Fields
     internal int[] Offsets;

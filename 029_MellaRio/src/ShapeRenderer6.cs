@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class ShapeRenderer6 : ShapeRenderer4
+internal partial class ShapeRenderer6 : ShapeRenderer4
 {
 	internal const int NoValue = -2147483648;
 

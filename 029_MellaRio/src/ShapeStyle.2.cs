@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class ShapeStyle
+internal partial class ShapeStyle
 {
     private ColorSpec fill;
     private FlagState border;

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class ShapeStyle : ISessionHost
+internal partial class ShapeStyle : ISessionHost
 {
     private PagePreview host;
     private BrushFactory brush;

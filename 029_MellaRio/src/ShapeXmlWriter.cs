@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-internal class ShapeXmlWriter : ShapeXmlWriter3 {
+internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
   public override void DoProcess(System.Xml.XmlWriter writer, MellaRio.Core.Spreadsheet.Shapes.XlsShape shape, WorksheetPartWriter partWriter, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations) {
     System.IO.Stream dataStream;
     if (writer == null) {

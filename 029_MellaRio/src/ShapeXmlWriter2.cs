@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ShapeXmlWriter2
+internal partial class ShapeXmlWriter2
 {
     #region Field
 

@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 
-internal class ShapeXmlWriter3 : ShapeXmlWriter
+internal partial class ShapeXmlWriter3 : ShapeXmlWriter
 {
     public override void __n5feceb66ffc86f38d952786c(XmlWriter writer, XlsShape shape, SpreadsheetPartWriter partWriter, RelationsCollection relations)
     {

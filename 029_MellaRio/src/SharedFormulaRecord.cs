@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using MellaRio.Core.Converter.Spreadsheet.PivotTable;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SharedFormulaRecord
+internal partial class SharedFormulaRecord
 {
   private ArrayTable owner;
   internal string name;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.IO;
 
-internal class SheetExporter
+internal partial class SheetExporter
 {
     internal string PartName;
     internal string PartKey;

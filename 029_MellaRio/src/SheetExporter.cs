@@ -1,4 +1,4 @@
-internal class SheetExporter {
+internal partial class SheetExporter {
   internal Workbook2 Workbook;
 
   internal System.Collections.ArrayList ColumnGroups;

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 
-internal class SheetImageRenderer
+internal partial class SheetImageRenderer
 {
     public NameResolver ContentHandlerField;
     public NameResolver CellHandlerField;

@@ -7,7 +7,7 @@ using System.Text;
 
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetPartWriter
+internal partial class SheetPartWriter
 {
     internal SheetContext Source;
     internal Workbook3 Formatter;

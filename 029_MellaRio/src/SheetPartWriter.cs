@@ -1,4 +1,4 @@
-internal class SheetPartWriter 
+internal partial class SheetPartWriter 
 { 
 	private Hyperlink3 hyperlink; 
 	private System.IO.MemoryStream stream; 

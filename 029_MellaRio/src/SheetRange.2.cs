@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class SheetRange : CellStyle9
+internal partial class SheetRange : CellStyle9
 {
 	internal SheetRange(SheetContext2 A_0) : base(A_0, RecordKind.Range, A_0)
 	{

@@ -2,7 +2,7 @@
 /// Row span on one sheet; CopyFrom copies all three fields, so the two ranges stay independent
 /// afterwards.
 /// </summary>
-internal class SheetRange
+internal partial class SheetRange
 {
 	internal int SheetIndex;
 

@@ -8,7 +8,7 @@ using MellaRio;
 using Spire.License;
 
 
-internal class SheetRangeWriter
+internal partial class SheetRangeWriter
 
 {
     private CellRange7 area;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class SheetRangeWriter
+internal partial class SheetRangeWriter
 {
 	public static bool TryLoadIndexTable(INamedCollection source, int firstColumn, ParameterSet parameters)
 	{

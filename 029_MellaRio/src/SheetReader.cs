@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 
-internal class SheetReader
+internal partial class SheetReader
 {
     private RecordIndex recordIndex;
 

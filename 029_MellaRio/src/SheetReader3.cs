@@ -1,4 +1,4 @@
-internal class SheetReader3
+internal partial class SheetReader3
 {
     private System.Xml.XmlTextReader reader;
     private WorkbookContext2 context;

@@ -1,6 +1,6 @@
 using System;
 
-internal class SheetRecord : PacketBase
+internal partial class SheetRecord : PacketBase
 {
 	internal SheetRecord()
 	{

@@ -4,7 +4,7 @@ using System.Globalization;
 using MellaRio.Core.Converter.Spreadsheet.PivotTable;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetRecord
+internal partial class SheetRecord
 {
     /// <summary>
     /// The <see cref="PivotCache2" /> object containing the cache definition.

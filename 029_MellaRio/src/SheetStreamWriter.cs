@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 /// Streams one worksheet's rows and cells as records, grouping rows into 32-row blocks, each
 /// followed by an index record whose start offset is kept in blockOffsets.
 /// </summary>
-class SheetStreamWriter
+partial class SheetStreamWriter
 {
     private WorkbookContext sheet;
     private WorkbookWriter workbookWriter;

@@ -4,7 +4,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.ConditionalFormats;
 using MellaRio.Core.Spreadsheet.DataModel;
 using System.Collections;
-internal class SheetWriter
+internal partial class SheetWriter
 {
     internal EntryCollection7 owner;
 

@@ -8,7 +8,7 @@ using System.Text;
 /// Serialises one sheet's cells as 32-row blocks: each block holds its row records, then its cell
 /// records, then an offset table.
 /// </summary>
-internal class SheetWriter {
+internal partial class SheetWriter {
 	private Worksheet2 _globalSubSheet;
 	private StoragePathBuilder _workBook;
 	internal int rowStart;

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 #pragma warning disable 282
 #pragma warning disable 108
 
-internal class SheetXmlReader
+internal partial class SheetXmlReader
 {
 	private SheetRegistry registry;
 	private string rootNamespace;

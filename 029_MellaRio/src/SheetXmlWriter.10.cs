@@ -76,7 +76,7 @@ class ItemPair {
 	internal ReaderSettings Body;
 }
 
-class RecordWriter2 {
+partial class RecordWriter2 {
 	internal string Title;
 	internal string LookupKey;
 	internal bool HasRecords = false;

@@ -1,7 +1,7 @@
 using System.Xml;
 using System.Collections;
 
-internal class SheetXmlWriter
+internal partial class SheetXmlWriter
 {
     private XmlTextWriter writer;
 

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal class SheetXmlWriter
+internal partial class SheetXmlWriter
 {
 	private WorkbookModel m_book;
 	private CellFormula m_styleData;

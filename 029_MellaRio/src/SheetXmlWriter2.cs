@@ -2,7 +2,7 @@ using System.Xml;
 
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlWriter2
+internal partial class SheetXmlWriter2
 {
 	private Workbook2 workbook;
 

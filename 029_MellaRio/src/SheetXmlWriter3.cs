@@ -1,4 +1,4 @@
-internal class SheetXmlWriter3
+internal partial class SheetXmlWriter3
 {
  private System.Xml.XmlTextWriter writer;
  private SheetExporter exporter;

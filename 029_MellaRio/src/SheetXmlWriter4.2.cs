@@ -1,6 +1,6 @@
 using System.Xml;
 
-internal class SheetXmlWriter4
+internal partial class SheetXmlWriter4
 {
     #region Fields
     private Workbook3 innerWorkbook;

@@ -1,6 +1,6 @@
 using RecordTableEnumerator = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator;
 
-internal class SheetXmlWriter4
+internal partial class SheetXmlWriter4
 {
     private PackageWriter4 packageWriter;
     private SheetRegion region;

@@ -1,4 +1,4 @@
-internal class SheetXmlWriter5
+internal partial class SheetXmlWriter5
 {
 	private SheetPartWriter partWriter;
 

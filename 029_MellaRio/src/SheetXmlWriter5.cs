@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Writes the columns, rows and cells of a single worksheet as XML.
 /// </summary>
-internal class SheetXmlWriter5
+internal partial class SheetXmlWriter5
 {
     private SheetCacheBuilder builder;
     private Worksheet2 sheet;

@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 using SheetStreamWriterImpl = System.Xml.XmlTextWriter;
 
-internal class SheetXmlWriter6
+internal partial class SheetXmlWriter6
 {
     Workbook3 _size;
     Workbook4 _sheets;

@@ -4,7 +4,7 @@ using System.Text;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlWriter7
+internal partial class SheetXmlWriter7
 {
 	private XmlTextWriter writer;
 

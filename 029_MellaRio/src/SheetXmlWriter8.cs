@@ -5,7 +5,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlWriter8
+internal partial class SheetXmlWriter8
 {
 	internal static void WriteRecord(XmlWriter writer, RangeSegmenter segmenter, string style)
 	{

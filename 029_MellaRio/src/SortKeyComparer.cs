@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class SortKeyComparer : IComparer
+internal partial class SortKeyComparer : IComparer
 {
 	int IComparer.Compare(object x, object y)
 	{

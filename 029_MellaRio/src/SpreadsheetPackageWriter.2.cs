@@ -1,6 +1,6 @@
 using System.IO;
 
-internal class SpreadsheetPackageWriter
+internal partial class SpreadsheetPackageWriter
 {
     WorkbookContext4 context;
     EvaluationContext evaluationContext;

@@ -5,7 +5,7 @@ using System.Text;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SpreadsheetPackageWriter
+internal partial class SpreadsheetPackageWriter
 {
    private Workbook2 workbook;
    private Stream outputStream;

@@ -5,7 +5,7 @@ using System.Text;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SpreadsheetXmlWriter
+internal partial class SpreadsheetXmlWriter
 
 {
 

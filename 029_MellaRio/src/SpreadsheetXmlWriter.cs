@@ -3,7 +3,7 @@ using System.Xml;
 using System.Collections;
 
 
-internal class SpreadsheetXmlWriter
+internal partial class SpreadsheetXmlWriter
 {
 	private XmlTextWriter writer;
 	private SheetExporter exporter;

@@ -1,4 +1,4 @@
-internal class StateHolder
+internal partial class StateHolder
 {
 	internal object Payload;
 

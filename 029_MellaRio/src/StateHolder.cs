@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// Pairs a PathCommand style with an untyped list of items; both are null until set.
 /// </summary>
-internal class StateHolder
+internal partial class StateHolder
 {
     private PathCommand style;
     private ArrayList items;

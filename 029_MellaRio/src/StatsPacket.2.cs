@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class StatsPacket : PacketBase
+internal partial class StatsPacket : PacketBase
 {
     internal StatsPacket(FormatDescriptor descriptor)
     {

@@ -1,6 +1,6 @@
 using System;
 
-internal class StatsPacket : PacketBase
+internal partial class StatsPacket : PacketBase
 {
 	/// <summary>
 	/// Writes 12 bytes: the last refresh time as an 8-byte serial date double, then a 4-byte item

@@ -1,4 +1,4 @@
-class StringPacket : BiffRecord
+partial class StringPacket : BiffRecord
 {
     internal StringPacket(string name)
     {

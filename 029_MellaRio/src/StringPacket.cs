@@ -1,6 +1,6 @@
 using System;
 
-internal class StringPacket : BiffRecord
+internal partial class StringPacket : BiffRecord
 {
     internal StringPacket()
     {

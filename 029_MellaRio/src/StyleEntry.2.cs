@@ -2,7 +2,7 @@
 using System;
 #endregion
 
-internal class StyleEntry
+internal partial class StyleEntry
 {
 	internal int Index;
 	internal RecordPayload Payload;

@@ -1,4 +1,4 @@
-internal class StyleEntry
+internal partial class StyleEntry
 {
 	internal StyleEntry(string name)
 	{

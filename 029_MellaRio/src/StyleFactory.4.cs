@@ -1,7 +1,7 @@
 using System.Drawing;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class StyleFactory
+internal partial class StyleFactory
 {
 	internal static int FirstColumn;
 

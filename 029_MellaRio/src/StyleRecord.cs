@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class StyleRecord
+internal partial class StyleRecord
 {
 	internal uint Signature;
 

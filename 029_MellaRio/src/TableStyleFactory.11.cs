@@ -1,6 +1,6 @@
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal class TableStyleFactory
+internal partial class TableStyleFactory
 {
     internal static TableStyle BuildDefaultBorderRows(Workbook2 workbook)
     {

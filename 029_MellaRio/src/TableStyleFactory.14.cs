@@ -1,4 +1,4 @@
-internal class TableStyleFactory
+internal partial class TableStyleFactory
 {
 	internal static TableStyle BuildFirstThemeStyles(Workbook2 workbook)
 	{

@@ -1,5 +1,5 @@
 using ExcelStyle = MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
-internal class TableStyleFactory
+internal partial class TableStyleFactory
 {
 	internal static TableStyle CreateHeaderStyles(Workbook2 workbook)
 	{

@@ -1,6 +1,6 @@
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal class TableStyleFactory
+internal partial class TableStyleFactory
 {
     internal static TableStyle CreateAccent1Style(Workbook2 workbook)
     {

@@ -1,7 +1,7 @@
 using System.Drawing;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal class TableStyleFactory {
+internal partial class TableStyleFactory {
 	internal static TableStyle CreateTableStyleVariant1(Workbook2 workbook) {
 		CellFormat7 format;
 		CellFormat7[] formats;

@@ -3,7 +3,7 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 /// <summary>
 /// Builds the built-in table styles of a workbook.
 /// </summary>
-internal class TableStyleFactory
+internal partial class TableStyleFactory
 {
     #region Initializing Methods
 

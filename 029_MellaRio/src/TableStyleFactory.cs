@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class TableStyleFactory
+internal partial class TableStyleFactory
 {
     internal static TableStyle CreateHeaderRowStyle(Workbook2 workbook)
     {

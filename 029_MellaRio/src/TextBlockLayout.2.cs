@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Text.RegularExpressions;
 
-internal class TextBlockLayout
+internal partial class TextBlockLayout
 {
     //Fields
     private RenderContext m_graphics;

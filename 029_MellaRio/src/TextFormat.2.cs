@@ -4,7 +4,7 @@ using System.Drawing;
 /// Holds horizontal and vertical string alignment. Both default to StringAlignment.Near, the enum's
 /// zero value.
 /// </summary>
-internal class TextFormat
+internal partial class TextFormat
 {
     private StringAlignment alignment;
     private StringAlignment lineAlignment;

@@ -1,4 +1,4 @@
-internal class TextHolder
+internal partial class TextHolder
 {
 	internal string Label;
 }

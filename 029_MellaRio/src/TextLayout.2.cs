@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class TextLayout
+internal partial class TextLayout
 {
     private static readonly string HiddenText = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", 3);
 

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 /// <summary>
 /// Deal with the text display
 /// </summary>
-internal class TextLayout
+internal partial class TextLayout
 {
     private Canvas graph;
     private RectangleF _container;

@@ -4,7 +4,7 @@ using System;
 /// Measures text for one cell, using the sheet's column widths and comparing the cell's font with
 /// the workbook's normal-style font.
 /// </summary>
-internal class TextMeasurer : CalculationBase
+internal partial class TextMeasurer : CalculationBase
 {
     private Cell3 cell;
 

@@ -5,7 +5,7 @@ using System.Drawing;
 /// Measures spacing from a font that is lazily cloned from the owner, and disposes that font and
 /// its items when released.
 /// </summary>
-internal class TextPainter : IScroller
+internal partial class TextPainter : IScroller
 {
     private ChartData owner;
 

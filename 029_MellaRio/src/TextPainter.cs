@@ -2,7 +2,7 @@
 /// Paints text as a path: the outline is stroked first, then the fill is drawn over it, hiding its
 /// inner half.
 /// </summary>
-internal class TextPainter : TextEffectBase
+internal partial class TextPainter : TextEffectBase
 {
     protected System.Drawing.Color FillColor;
 

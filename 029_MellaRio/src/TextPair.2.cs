@@ -1,4 +1,4 @@
-internal class TextPair
+internal partial class TextPair
 {
 	public string First;
 

@@ -2,7 +2,7 @@
 /// Both values are set together by the constructor and each can be replaced alone later; null is
 /// stored as given, since nothing here checks it.
 /// </summary>
-internal class TextPair
+internal partial class TextPair
 {
     private global::System.String firstText;
     private global::System.String secondText;

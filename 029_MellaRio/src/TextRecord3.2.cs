@@ -1,6 +1,6 @@
 using System;
 
-internal class TextRecord3 : BiffRecord
+internal partial class TextRecord3 : BiffRecord
 {
 	#region Constructors
 	internal TextRecord3()

@@ -1,4 +1,4 @@
-internal class TextRecord3 : BiffRecord
+internal partial class TextRecord3 : BiffRecord
 {
     internal TextRecord3(CellRecord3 cell)
     {

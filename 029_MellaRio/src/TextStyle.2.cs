@@ -4,7 +4,7 @@ using System;
 /// Style record for chart and drawing text that can be compared field by field and copied with
 /// Clone.
 /// </summary>
-internal class TextStyle : ICloneable, IDisplayState
+internal partial class TextStyle : ICloneable, IDisplayState
 {
     #region Fields
     private double _transparency;

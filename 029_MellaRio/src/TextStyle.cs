@@ -2,7 +2,7 @@
 /// Depth has an automatic mode. While autoDepth is true, GetDepth returns 0 whatever value is
 /// stored.
 /// </summary>
-internal class TextStyle : IDisplayItem
+internal partial class TextStyle : IDisplayItem
 {
 	private ChartLayout owner;
 

@@ -1,4 +1,4 @@
-internal class UnicodeStringRecord3 : BiffRecord
+internal partial class UnicodeStringRecord3 : BiffRecord
 {
 	internal UnicodeStringRecord3(string value)
 	{

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ValueComparer : IComparer
+internal partial class ValueComparer : IComparer
 {
     /// <summary>
     /// Orders by primary key ascending, then by secondary key ascending; points equal in both keys

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ValueComparer : IComparer
+internal partial class ValueComparer : IComparer
 {
    int IComparer.Compare(object x, object y)
    {

@@ -1,4 +1,4 @@
-internal class ValueConverter2
+internal partial class ValueConverter2
 {
 	internal static long ToLong(object value)
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal class ValueConverter2
+internal partial class ValueConverter2
 {
     internal const string StylesContentType = "application/vnd.ms-excel.styles";
 

@@ -4,7 +4,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 
-internal class ValueConverter2
+internal partial class ValueConverter2
 {
     private static readonly string[] integerTemplates;
 

@@ -1,6 +1,6 @@
 using System;
 
-internal class ValuePacket : PacketBase
+internal partial class ValuePacket : PacketBase
 {
     public ValuePacket(int A_0)
     {

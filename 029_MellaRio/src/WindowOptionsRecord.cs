@@ -1,6 +1,6 @@
 using System;
 
-internal class WindowOptionsRecord : BiffRecord
+internal partial class WindowOptionsRecord : BiffRecord
 {
     internal WindowOptionsRecord(Workbook2 workbook)
     {

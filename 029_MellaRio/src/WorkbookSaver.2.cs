@@ -1,7 +1,7 @@
 using System.IO;
 
 
-internal class WorkbookSaver
+internal partial class WorkbookSaver
 {
 	internal static void SaveWorkbook(Workbook3 workbook, Stream stream, RecordContext context, ConverterOptionsBase options)
 	{

@@ -1,6 +1,6 @@
 using System.IO;
 
-class WorkbookSaver
+partial class WorkbookSaver
 {
     private SheetRegion region;
     private MemoryStream stream;

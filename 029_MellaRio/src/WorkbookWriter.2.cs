@@ -1,4 +1,4 @@
-internal class WorkbookWriter
+internal partial class WorkbookWriter
 {
     private BinaryStreamReader2 reader;
     private bool shortOffsets;

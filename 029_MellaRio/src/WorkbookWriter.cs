@@ -1,5 +1,5 @@
 using System;
-internal class WorkbookWriter {
+internal partial class WorkbookWriter {
     internal WorkbookWriter(SpreadsheetPackageWriter A_0, PackageWriter4 A_1) {
         packageWriter = A_0;
         parts = A_1;

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorksheetReader
+internal partial class WorksheetReader
 {
 	private SheetRegistry registry;
 

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Xml;
 using Excel = MellaRio.Core.Spreadsheet;
 
-internal class WorksheetReader
+internal partial class WorksheetReader
 {
     private RecordIndex recordIndex;
     private string m_mainNamespace;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Xml;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal class WorksheetXmlWriter {
+internal partial class WorksheetXmlWriter {
     private ChunkInfo context;
     private string relativePath;
 

@@ -1,7 +1,7 @@
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorksheetXmlWriter
+internal partial class WorksheetXmlWriter
 {
     private Workbook2 workbook;
     private Worksheet2 worksheet;

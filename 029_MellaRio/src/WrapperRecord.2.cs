@@ -1,4 +1,4 @@
-internal class WrapperRecord
+internal partial class WrapperRecord
 {
 	internal bool Enabled;
 

@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordTypeAttribute(TBIFFRecord.ChartWrapper)]
-internal class WrapperRecord : BiffRecordRaw, ICloneable, IRecordStorage
+internal partial class WrapperRecord : BiffRecordRaw, ICloneable, IRecordStorage
 {
 
     #region Constants

@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetStreamWriter
+internal partial class SheetStreamWriter
 {
 	private Workbook2 workbook;
 	private MemoryStream stream;
@@ -54,7 +54,7 @@ internal class SheetStreamWriter
 	}
 }
 
-internal class BinaryStreamReader
+internal partial class BinaryStreamReader
 {
 	private Workbook2 workbook;
 
@@ -74,7 +74,7 @@ internal class BinaryStreamReader
 	}
 }
 
-internal class WindowOptionsRecord : BiffRecord
+internal partial class WindowOptionsRecord : BiffRecord
 {
 	internal WindowOptionsRecord(WorkbookContext context)
 	{
@@ -173,7 +173,7 @@ internal class UnicodeStringRecord2 : BiffRecord
 	}
 }
 
-internal class SharedFormulaRecord : BiffRecord
+internal partial class SharedFormulaRecord : BiffRecord
 {
 	internal SharedFormulaRecord()
 	{

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-internal abstract class XmlHelper
+internal abstract partial class XmlHelper
 {
     internal static string CleanText(string text)
     {

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Xml;
 
-internal class XmlHelper
+internal partial class XmlHelper
 {
 	internal static XmlDocument LoadFromFile(string path)
 	{

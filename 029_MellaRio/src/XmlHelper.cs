@@ -1,4 +1,4 @@
-internal class XmlHelper
+internal partial class XmlHelper
 {
     private XmlHelper()
     {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-internal class XmlPartWriter : PacketBase
+internal partial class XmlPartWriter : PacketBase
 {
 	internal XmlPartWriter()
 	{

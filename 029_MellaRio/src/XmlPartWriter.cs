@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-internal class XmlPartWriter
+internal partial class XmlPartWriter
 {
     private PackageWriter5 packageWriter;
 

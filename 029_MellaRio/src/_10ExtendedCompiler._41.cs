@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal class EnumTextConverter
+internal partial class EnumTextConverter
 {
     internal static string Format(ListMode value)
     {

@@ -110,7 +110,7 @@ class ColumnWriter2 : RecordBase {
     }
   }
 }
-class EntryCollection7 : System.Collections.CollectionBase {
+partial class EntryCollection7 : System.Collections.CollectionBase {
     internal SheetContext sheetContext;
     internal Worksheet3 worksheet;
 

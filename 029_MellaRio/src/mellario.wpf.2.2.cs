@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FormulaCodec
+internal partial class FormulaCodec
 {
 	internal const byte KindOne = 1;
 

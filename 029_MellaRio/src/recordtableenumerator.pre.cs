@@ -2,7 +2,7 @@
 /// Reads formula tokens from a part of a record data table.
 /// Tokens are read by their offsets in the table.
 /// </summary>
-internal abstract class RecordReader2 {
+internal abstract partial class RecordReader2 {
 	
 	/// <summary>
 	/// Index of the current position in the record table.

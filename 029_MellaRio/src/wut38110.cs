@@ -248,7 +248,7 @@ return range.artg;
 return -1;
 }
 }
-internal class	NamedValue{string label;Object value;public string GetLabel(){return label;}public void SetLabel(string text){label=text;}public string GetValue(){return value.ToString();}public void SetValue(string text){value=text;}public string GetDisplay(){return value.ToString();}public void SetDisplay(string text){value=text;}}
+internal partial class	NamedValue{string label;Object value;public string GetLabel(){return label;}public void SetLabel(string text){label=text;}public string GetValue(){return value.ToString();}public void SetValue(string text){value=text;}public string GetDisplay(){return value.ToString();}public void SetDisplay(string text){value=text;}}
 internal class DefinedName2
 {
 internal string ColorName;

@@ -1,0 +1,9 @@
+// Interface held by no folder: written from the explicit implementations of its members in this
+// library's classes, with the signatures they declare.
+
+
+internal interface IChartAreaOptions
+{
+    bool IsAutoFill();
+    bool IsAutoFormat();
+}

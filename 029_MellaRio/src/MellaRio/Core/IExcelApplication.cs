@@ -1,0 +1,16 @@
+// Interface held by no folder: written from the explicit implementations of its members in this
+// library's classes, with the signatures they declare.
+using MellaRio.Core.Spreadsheet;
+using MellaRio.Core;
+using MellaRio;
+using System.Collections.Generic;
+using System.Drawing;
+using System;
+
+namespace MellaRio.Core
+{
+    public interface IExcelApplication
+    {
+        object Parent { get; }
+    }
+}

@@ -1,0 +1,14 @@
+// Interface held by no folder: written from the explicit implementations of its members in this
+// library's classes, with the signatures they declare.
+using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core;
+using System.IO;
+using System;
+
+namespace MellaRio.Core
+{
+    public interface ILabeledRecord
+    {
+        string Label();
+    }
+}

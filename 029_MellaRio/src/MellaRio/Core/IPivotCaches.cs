@@ -1,0 +1,18 @@
+// Interface held by no folder: written from the explicit implementations of its members in this
+// library's classes, with the signatures they declare.
+using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core.Spreadsheet.PivotTables;
+using MellaRio.Core.Spreadsheet;
+using MellaRio.Core;
+using System.Collections.Generic;
+using System.Collections;
+using System;
+
+namespace MellaRio.Core
+{
+    public interface IPivotCaches
+    {
+        IPivotCache this[int id] { get; }
+    }
+}

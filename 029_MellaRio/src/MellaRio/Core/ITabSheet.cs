@@ -1,0 +1,46 @@
+// Interface held by no folder: written from the explicit implementations of its members in this
+// library's classes, with the signatures they declare.
+using MellaRio.Charts;
+using MellaRio.Collections;
+using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
+using MellaRio.Core.Spreadsheet.Charts;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core.Spreadsheet.Shapes;
+using MellaRio.Core.Spreadsheet;
+using MellaRio.Core;
+using MellaRio;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing.Imaging;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using System;
+
+namespace MellaRio.Core
+{
+    public interface ITabSheet
+    {
+        ICheckBoxes CheckBoxes { get; }
+        IComboBoxes ComboBoxes { get; }
+        bool IsPasswordProtected { get; }
+        bool IsRightToLeft { get; set; }
+        bool IsSelected { get; }
+        string Name { get; set; }
+        IPictures Pictures { get; }
+        bool ProtectContents { get; }
+        bool ProtectDrawingObjects { get; }
+        SheetProtectionType Protection { get; }
+        bool ProtectScenarios { get; }
+        IRadioButtons RadioButtons { get; }
+        Color TabColor { get; set; }
+        int TabIndex { get; }
+        ExcelColors TabKnownColor { get; set; }
+        ITextBoxes TextBoxes { get; }
+        WorksheetVisibility Visibility { get; set; }
+        IWorkbook Workbook { get; }
+    }
+}

@@ -1,0 +1,29 @@
+// Interface held by no folder: written from the explicit implementations of its members in this
+// library's classes, with the signatures they declare. The sheet groups implement IWorksheet through it.
+using MellaRio.Charts;
+using MellaRio.Collections;
+using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
+using MellaRio.Core.Spreadsheet.Charts;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core.Spreadsheet.Shapes;
+using MellaRio.Core.Spreadsheet;
+using MellaRio.Core;
+using MellaRio;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing.Imaging;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using System;
+
+namespace MellaRio.Core
+{
+    public interface IWorksheetGroup : IWorksheet
+    {
+        bool IsEmpty { get; }
+    }
+}
