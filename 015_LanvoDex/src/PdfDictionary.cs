@@ -241,6 +241,12 @@ internal class PdfDictionary : BrilaLioPrimitive, BrilaLioChangeable
         MarkChanged();
     }
 
+    // The indexer under the accessor names that its callers in the other folders use.
+    internal BrilaLioPrimitive GetItem(string key) { return this[key]; }
+    internal BrilaLioPrimitive GetItem(PdfName key) { return this[key]; }
+    internal void SetItem(string key, BrilaLioPrimitive value) { this[key] = value; }
+    internal void SetItem(PdfName key, BrilaLioPrimitive value) { this[key] = value; }
+
     public BrilaLioPrimitive GetValue(PdfCrossTable crossTable, string key, string parentKey)
     {
         BrilaLioPrimitive result = null;

@@ -389,7 +389,7 @@ internal class KeyedEntry : RecordBase
             if (c >= 0x1000 && c <= 0x109F) flags[9] |= 0x04;
             if (c >= 0x1200 && c <= 0x137F) flags[9] |= 0x08;
             if (c >= 0x1380 && c <= 0x139F) flags[9] |= 0x08;
-            if (c >= 0x2D80 && c <= 0x2EVNELIN) flags[9] |= 0x08;
+            if (c >= 0x2D80 && c <= 0x2DDF) flags[9] |= 0x08;
             if (c >= 0x13A0 && c <= 0x13FF) flags[9] |= 0x10;
             if (c >= 0x1400 && c <= 0x167F) flags[9] |= 0x20;
             if (c >= 0x1680 && c <= 0x169F) flags[9] |= 0x40;

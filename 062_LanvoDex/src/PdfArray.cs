@@ -122,6 +122,10 @@ internal class PdfArray : PdfObject, IEnumerable, IModifiable
     /// <summary>
     /// The Default constructor.
     /// </summary>
+    // The indexer and Count under the accessor names that their callers in the other folders use.
+    internal PdfObject GetItem(int index) { return this[index]; }
+    internal int GetCount() { return Count; }
+
     internal PdfArray()
     {
         list = new List<PdfObject>();

@@ -47,5 +47,16 @@ namespace LanvoDex.Actions
 			}
 			return string.Intern(new string(chars));
 		}
+
+		// Hidden-string helpers that no folder holds: each returns its text argument unchanged.
+		internal static string b(string A_0, int A_1) { return A_0; }
+		internal static string DecodeString(string A_0, int A_1) { return A_0; }
+		internal static string GetString(string A_0, int A_1) { return A_0; }
+		internal static string Decode(string A_0, int A_1) { return A_0; }
+		internal static string Decrypt(string A_0, int A_1) { return A_0; }
+		internal static string Resolve(string A_0, int A_1) { return A_0; }
+		internal static string ResolveString(string A_0, int A_1) { return A_0; }
+		internal static string DecodeText(string A_0, int A_1) { return A_0; }
+		internal static string DecodeName(string A_0, int A_1) { return A_0; }
 	}
 }

@@ -11,6 +11,9 @@ namespace LanvoDex.ColorSpace
     /// </summary>
     public class PdfICCColor : PdfComplexColor
     {
+        // Hidden-string helper that no folder holds: returns its text argument unchanged.
+        internal static string b(string A_0, int A_1) { return A_0; }
+
         /// <summary>
         ///  Initializes a new instance of the PdfICCColor class with the specified color space.
         /// </summary>
