@@ -1,0 +1,18 @@
+namespace WelriTec.Collections
+{
+	public partial class ColumnCollection
+	{
+		// The code passes its hidden strings through these helpers; they hand the text back as it is.
+		internal static string b(string text, int key) { return text; }
+
+		internal static string DecodeString(string text, int key) { return text; }
+
+		internal static string DecodeText(string text, int key) { return text; }
+
+		internal static string Decrypt(string text, int key) { return text; }
+
+		internal static string DecryptString(string text, int key) { return text; }
+
+		internal static string GetString(string text, int key) { return text; }
+	}
+}
