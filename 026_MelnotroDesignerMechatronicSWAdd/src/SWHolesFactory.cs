@@ -2,7 +2,6 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
     using SolidWorks.Interop.sldworks;
     using global::Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
-    using global::Melnotro.Designer.Mechatronic.HostingServices;
 
     /// <summary>
     /// Creates holes objects for "ICE" type of feature.

@@ -7,17 +7,14 @@ using System.Runtime.CompilerServices;
 using System.Windows.Media;
 
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Geometry;
-using Melnotro.Designer.Mechatronic.Contracts.Settings.Caching;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
-using Melnotro.Designer.Mechatronic.SWAddIn.Geometry;
 using System.IO;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
-    internal class SwParts
+    internal static class SwParts
     {
         #region Constants
 
@@ -418,7 +415,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         }
 
         [MethodImpl(MethodImplOptions.NoOptimization)]
-        public static Feature FindRefPlaneByType(ModelDoc2 doc, RefPlaneType refPlaneType)
+        public static Feature FindRefPlaneByType(this ModelDoc2 doc, RefPlaneType refPlaneType)
         {
             var feat = doc.FirstFeature();
 
@@ -465,7 +462,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             return null;
         }
 
-        public static Feature FindFirstRefPlane(ModelDoc2 doc, Func<Feature, bool> predicate = null)
+        public static Feature FindFirstRefPlane(this ModelDoc2 doc, Func<Feature, bool> predicate = null)
         {
             var feat = doc.FirstFeature();
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Melnotro.Designer.Mechatronic.Core;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.RigidFlex20;
-using Melnotro.Designer.Mechatronic.SWAddIn.Utility;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 

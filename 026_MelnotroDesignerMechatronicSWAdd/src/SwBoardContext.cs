@@ -1,7 +1,4 @@
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Solid.CAD.DesignInterface;
-using Melnotro.Designer.Mechatronic.Solid.Contracts;
-using Melnotro.Designer.Mechatronic.Solid.Contracts.Boards;
 using SolidWorks.Interop.sldworks;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn

@@ -2,12 +2,9 @@
 
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Board;
-using Melnotro.Designer.Mechatronic.Contracts.Settings.Caching;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.Core;
-using Melnotro.Designer.Mechatronic.Core.Mba;
 using Melnotro.Designer.Mechatronic.Design;
-using Melnotro.Designer.Mechatronic.Design.Model;
 using Melnotro.Designer.Mechatronic.SWAddIn;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;

@@ -7,6 +7,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Attribute = SolidWorks.Interop.sldworks.Attribute;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {

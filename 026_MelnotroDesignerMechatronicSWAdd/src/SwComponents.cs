@@ -1,4 +1,5 @@
 using System;
+using LogEntry = Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Diagnostics;
@@ -10,17 +11,14 @@ using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Board;
-using Melnotro.Designer.Mechatronic.Contracts.Settings.Caching;
 using Melnotro.Designer.Mechatronic.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
 using Melnotro.Designer.Mechatronic.SWAddIn.Serialization;
-using Melnotro.Designer.Mechatronic.SWAddIn.Utilities;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.Plugin.Common;
-using LogEntry = Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {

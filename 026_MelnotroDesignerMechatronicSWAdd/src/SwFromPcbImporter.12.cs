@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Commands;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
-using Melnotro.Designer.Mechatronic.Core.Common;
 using Melnotro.Designer.Mechatronic.Plugin.Common;
-using Melnotro.Designer.Mechatronic.SWAddIn.AssemblyModification;
-using Melnotro.Designer.Mechatronic.SWAddIn.CommonUtils;
-using Melnotro.Designer.Mechatronic.SWAddIn.Document;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
 using SolidWorks.Interop.sldworks;
 

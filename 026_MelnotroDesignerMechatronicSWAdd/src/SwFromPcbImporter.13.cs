@@ -1,9 +1,9 @@
 using System.IO;
+using Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using System;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Sketches;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.SmartSketches;
@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Serialization;
-using Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 using Feature = SolidWorks.Interop.sldworks.Feature;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn

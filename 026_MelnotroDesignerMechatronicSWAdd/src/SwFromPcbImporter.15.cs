@@ -6,19 +6,15 @@ using System.IO;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Board;
-using Melnotro.Designer.Mechatronic.Contracts.Settings.Caching;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.Plugin.Common;
-using Melnotro.Designer.Mechatronic.Plugin.Common.Server;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
-using Melnotro.Designer.Mechatronic.SWAddIn.Extensions.Gateways;
 using Melnotro.Designer.Mechatronic.SWAddIn.Serialization;
 using LinearAlgebra.Matricies;
 using Newtonsoft.Json;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
-using ContractResources = Melnotro.Designer.Mechatronic.Contracts.Properties;
 using SwAddInUiResources = Melnotro.Designer.Mechatronic.SWAddIn.Properties;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn

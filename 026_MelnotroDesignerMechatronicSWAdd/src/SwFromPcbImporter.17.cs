@@ -1,10 +1,10 @@
 using System;
+using Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using SolidWorks.Interop.sldworks;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using LinearAlgebra.Matricies;
 using Component = SolidWorks.Interop.sldworks.Component2;

@@ -1,22 +1,12 @@
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.EditInPlaceImportStreamers;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.EditInPlaceSameDocImportStreamers;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.MultiRegionAssemblyStreamers;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.Streamer;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Validate;
-using Melnotro.Designer.Mechatronic.SWAddIn.ExportToPcb;
-using Melnotro.Designer.Mechatronic.SWAddIn.ExportToPcb.Export;
-using Melnotro.Designer.Mechatronic.SWAddIn.ExportToPcb.Export.MultiRegionAssembly;
 using Melnotro.Designer.Mechatronic.SWAddIn.Serialization;
 using Newtonsoft.Json;
 using SolidWorks.Interop.sldworks;
-using MellaRio;
 using System.Collections.Concurrent;
 using System.Windows.Forms;
 using static Melnotro.Designer.Mechatronic.Core.Server.Net.CommonExceptions;
 using Newtonsoft.Json.Linq;
-using FlexStreamer = Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.Streamer.FlexStreamer;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
@@ -37,7 +27,14 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             /// board, in either direction.
             /// </summary>
             UpdateOneToMultiRegional,
-            UpdateMultiToOneRegional
+            UpdateMultiToOneRegional,
+            // The rigid-flex 2.0 flow names its cases by the board kind before and after.
+            AddFromRigidBoard,
+            AddFromInvalid,
+            UpdateToRigid,
+            UpdateToRF,
+            UpdateRigidToRF,
+            UpdateRFToRigid
         }
     }
 }

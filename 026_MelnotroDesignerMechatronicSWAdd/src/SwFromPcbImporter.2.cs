@@ -1,17 +1,15 @@
 using System;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Extensions;
 using Melnotro.Designer.Mechatronic.Design;
 using Melnotro.Designer.Mechatronic.Plugin.Common;
-using Melnotro.Designer.Mechatronic.SolidSDK.SolidAddIn.SolidWorks;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
-using Melnotro.Designer.Mechatronic.SWAddIn.Util;
 using SolidWorks.Interop.sldworks;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;

@@ -1,15 +1,8 @@
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Core.Helpers;
-using Melnotro.Designer.Mechatronic.Plugin.Common.Extensions;
-using Melnotro.Designer.Mechatronic.Remoting.Utilities;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.SolidSDK;
-using Melnotro.Designer.Mechatronic.SWAddIn.CircuitLayout;
-using Melnotro.Designer.Mechatronic.SWAddIn.Delegates;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
-using Melnotro.Designer.Mechatronic.SWAddIn.Send;
-using Melnotro.Designer.Mechatronic.SWAddIn.Sw2d;
-using Melnotro.Designer.Mechatronic.SWSubAddIn;
 using NLog;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;

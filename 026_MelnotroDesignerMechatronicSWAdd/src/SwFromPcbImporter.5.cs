@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Board;
-using Melnotro.Designer.Mechatronic.Contracts.Structures.Design;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.SmartSketches;
-using Melnotro.Designer.Mechatronic.SWAddIn.Services;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {

@@ -1,33 +1,14 @@
 using System;
+using Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 using System.Collections.Generic;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Composition;
-using Melnotro.Designer.Mechatronic.Contracts.Entities.Exceptions;
-using Melnotro.Designer.Mechatronic.Contracts.Interactive;
-using Melnotro.Designer.Mechatronic.Contracts.LogEntry;
-using Melnotro.Designer.Mechatronic.Contracts.LogEntry.AddLogEntry;
-using Melnotro.Designer.Mechatronic.Contracts.Settings.Caching;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.CompositeBoard;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Features;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Features.Parameters.Feature;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.OuterContour;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Settings;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Settings.CrossSections;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Vcut;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
-using Melnotro.Designer.Mechatronic.SWAddIn.Structures;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using SolidWorksTools;
-using Melnotro.Designer.Mechatronic.SWAddIn.Enums;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.ComponentProperties;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Consts;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.ICore;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.BigAssemblyModeling;
-using Melnotro.Designer.Mechatronic.SWAddIn.Helpers;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {

@@ -1,4 +1,5 @@
 using System;
+using static Melnotro.Designer.Mechatronic.Contracts.Design.Board.MultiRegionUtils;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Drawing;
@@ -6,20 +7,11 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Analitycs;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Board.MultiRegionUtils;
-using Melnotro.Designer.Mechatronic.Contracts.Infrastructure;
-using Melnotro.Designer.Mechatronic.Contracts.Logger;
-using Melnotro.Designer.Mechatronic.Contracts.Settings.Caching;
-using Melnotro.Designer.Mechatronic.Contracts.Sketches;
 using Melnotro.Designer.Mechatronic.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Interfaces;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
-using Melnotro.Designer.Mechatronic.SWAddIn.Import.SwPcbImporter.Region;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
 using Melnotro.Designer.Mechatronic.SWAddIn.Serialization;
-using Mechatronic.Import.Bom.Entities.Constants;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 

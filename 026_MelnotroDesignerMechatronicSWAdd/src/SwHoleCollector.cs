@@ -1,11 +1,9 @@
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.Design;
-using Melnotro.Designer.Mechatronic.Design.Path;
 using Melnotro.Designer.Mechatronic.Plugin.Common;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.Unfolding;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
 using Melnotro.Designer.Mechatronic.SWAddIn.Serialization;
 using SolidWorks.Interop.sldworks;

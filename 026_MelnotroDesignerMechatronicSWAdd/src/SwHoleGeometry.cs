@@ -1,4 +1,5 @@
 using Melnotro.Designer.Mechatronic.Contracts;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using SolidWorks.Interop.sldworks;
 using System;
 

@@ -1,5 +1,5 @@
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
-using Melnotro.Designer.Mechatronic.SWAddIn.Units.Distance;
+using Melnotro.Designer.Mechatronic.Contracts;
 using SolidWorks.Interop.sldworks;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn

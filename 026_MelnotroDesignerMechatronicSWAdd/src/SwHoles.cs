@@ -1,14 +1,10 @@
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
-    using ASTools.SolidworksUtilities;
     using global::Melnotro.Designer.Mechatronic.Contracts;
     using global::Melnotro.Designer.Mechatronic.Core;
-    using global::Melnotro.Designer.Mechatronic.Ecad.Pcb;
     using global::Melnotro.Designer.Mechatronic.SWAddIn.Design;
     using System;
-    using global::Melnotro.Designer.Mechatronic.Ecad.Footprint;
-    using global::Melnotro.Designer.Mechatronic.SWAddIn.Common;
-    using global::Melnotro.Designer.Mechatronic.HostingServices;
+    using Melnotro.Designer.Mechatronic.Contracts.Utilities;
     using global::Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
 
     public class SwHoleInfo

@@ -2,11 +2,9 @@ using System;
 using System.ComponentModel.Composition;
 using System.Windows.Forms;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Hosting;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.SolidSDK;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
-using Melnotro.Designer.Mechatronic.SWAddIn.Services;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 

@@ -1,5 +1,5 @@
-using Melnotro.Designer.Mechatronic.SolidSDK.SolidAddIn.SolidWorks;
 using SolidWorks.Interop.sldworks;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using System;
 using System.Windows.Media.Media3D;
 
@@ -53,7 +53,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             return Math.Sqrt(xRes + yRes);
         }
 
-        public static double Distance(double x1, double y1, double x2, double y2)
+        public static double Distance(this double x1, double y1, double x2, double y2)
         {
             return GetLineLength(x1,y1,x2,y2);
         }
@@ -65,12 +65,12 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
         }
 
-        public static double Get2dLineLength(SketchPoint startPoint, SketchPoint endPoint)
+        public static double Get2dLineLength(this SketchPoint startPoint, SketchPoint endPoint)
         {
             return GetLineLength(startPoint.X, startPoint.Y, endPoint.X, endPoint.Y);
         }
 
-        public static double Get2dLineLength(IMathPoint startPoint, IMathPoint endPoint)
+        public static double Get2dLineLength(this IMathPoint startPoint, IMathPoint endPoint)
         {
             
             // ArrayData is read twice per point; any Z entry is ignored.

@@ -1,7 +1,6 @@
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
 using SolidWorks.Interop.sldworks;
-using MellaRio;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

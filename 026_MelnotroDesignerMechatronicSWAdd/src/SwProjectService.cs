@@ -5,14 +5,9 @@ using System.ComponentModel.Composition;
 using Melnotro.Designer.Mechatronic.Core;
 using Melnotro.Designer.Mechatronic.Contracts;
 
-using Melnotro.Designer.Mechatronic.Plugin.Server.Server; 
-using Melnotro.Designer.Mechatronic.UI2.ViewModels;
 using Melnotro.Designer.Mechatronic.Plugin.Common;
 using System.Windows.Forms; 
 
-using Melnotro.Designer.Mechatronic.Contracts.Analitycs;
-using Melnotro.Designer.Mechatronic.Interfaces;
-using Melnotro.Designer.Mechatronic.Contracts.Server;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {

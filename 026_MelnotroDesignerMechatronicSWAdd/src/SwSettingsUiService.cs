@@ -1,9 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Analitycs;
-using Melnotro.Designer.Mechatronic.Contracts.Server;
-using Melnotro.Designer.Mechatronic.Plugin.Common.UI.UserControls;
 using Melnotro.Designer.Mechatronic.Plugin.Common.UI.ViewModels;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn

@@ -3,9 +3,9 @@ using System.ComponentModel.Composition;
 using System.Configuration;
 using System.IO;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Core.Interfaces;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
 using SolidWorks.Interop.sldworks;
+using ConfigurationManager = System.Configuration.ConfigurationManager;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {

@@ -11,7 +11,7 @@ using Vertex = SolidWorks.Interop.sldworks.Vertex;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
-	public partial class SwShapeFactory
+	public static partial class SwShapeFactory
 	{
 		private static ShapeBoundsHash GetBoundsFromEdges(object[] edges)
 		{

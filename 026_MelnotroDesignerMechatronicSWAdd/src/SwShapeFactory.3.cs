@@ -1,4 +1,5 @@
 using System;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;
@@ -8,7 +9,7 @@ using SolidWorks.Interop.swconst;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
-    public partial class SwShapeFactory
+    public static partial class SwShapeFactory
     {
         #region Get Board Shape from Sketch
 

@@ -1,4 +1,5 @@
 using System;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;
@@ -13,7 +14,7 @@ using Vertex = SolidWorks.Interop.sldworks.Vertex;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn;
 
-public partial class SwShapeFactory
+public static partial class SwShapeFactory
 {
     public static SwHoleGeometry TryRecognizeCutout(object[] sketchSegments, ISketchContour sketchContour)
     {

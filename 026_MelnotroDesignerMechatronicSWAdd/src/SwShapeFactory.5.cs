@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
-    public partial class SwShapeFactory
+    public static partial class SwShapeFactory
     {
         private static Melnotro.Designer.Mechatronic.Contracts.GeometricShape GetBSplineShape(Curve curve, CurveParamData curveParams, bool closed)
         {

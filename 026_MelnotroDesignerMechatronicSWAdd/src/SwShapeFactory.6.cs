@@ -1,17 +1,12 @@
 using System;
-using Melnotro.Designer.Mechatronic.Core.Constants;
-using Melnotro.Designer.Mechatronic.Core.Events;
-using Melnotro.Designer.Mechatronic.Core.Extensions;
-using Melnotro.Designer.Mechatronic.Core.Primitives;
-using Melnotro.Designer.Mechatronic.Core.Utilities;
-using Melnotro.Designer.Mechatronic.Core.Utilities.Common;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Newtonsoft.Json;
 using NLog;
 using SolidWorks.Interop.sldworks;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
-    public partial class SwShapeFactory
+    public static partial class SwShapeFactory
     {
         /// <summary>
         /// Returns the point on the sketch segment nearest to (x, y, z); returns null when the

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
-    public partial class SwShapeFactory
+    public static partial class SwShapeFactory
     {
         #region ShapeMatch by bounds
         private class ShapeBoundsHash

@@ -7,7 +7,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
     using System.Collections.Generic;
     using System.Linq;
 
-    public partial class SwShapeFactory
+    public static partial class SwShapeFactory
     {
         /// <summary>
         /// Builds the board shape from the sketch regions; a single region is handled directly,
@@ -70,7 +70,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// Returns null if the contour cannot be made valid or if inflating it does not give
         /// exactly one shape, for example when the offset splits or merges outlines.
         /// </summary>
-        public static GeometricShape SimplifyAndInflateShape(GeometricShape shape, int offset)
+        public static GeometricShape SimplifyAndInflateShape(this GeometricShape shape, int offset)
         {
             bool flag = default(bool);
             // The contour is repaired before inflating because the inflated copy is taken from the

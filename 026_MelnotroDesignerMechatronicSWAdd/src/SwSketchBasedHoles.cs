@@ -1,6 +1,5 @@
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Assembly;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;

@@ -1,12 +1,11 @@
 #region
 
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Plugin.Common.Utilities;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
-using Melnotro.Designer.Mechatronic.Utils;
 using NLog;
 using SolidWorks.Interop.sldworks;
+using SolidWorks.Interop.swconst;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +18,6 @@ using static Melnotro.Designer.Mechatronic.Contracts.Utilities.TopologyHelper;
 using static Melnotro.Designer.Mechatronic.Contracts.ShapeComparisonUtility;
 using Melnotro.Designer.Mechatronic.Design;
 using System.IO;
-using Melnotro.Designer.Mechatronic.Plugin.Server.Services;
 using static Melnotro.Designer.Mechatronic.SWAddIn.SwShapeFactory;
 using System.ComponentModel.Composition;
 
@@ -139,7 +137,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// Creates a new sketch, by default on the front plane, and draws the shape as one closed
         /// contour. Returns the sketch name, or null if no sketch became active.
         /// </summary>
-        public static string CreateComplexSketch(
+        public static string CreateComplexSketch(this 
             ModelDoc2 modelDoc,
             GeometricShape shape,
             ref bool skippedGraphics,

@@ -13,12 +13,9 @@ using static Melnotro.Designer.Mechatronic.Contracts.ShapeComparisonUtility;
 using Melnotro.Designer.Mechatronic.Design;
 using System.Data;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Sketches;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.SmartSketches;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.Utils;
 using static Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.RegionsExporter;
 using System.ComponentModel.Composition;
-using Melnotro.Designer.Mechatronic.SWAddIn.Components;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {

@@ -1,6 +1,7 @@
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
     using LinearAlgebra.Matricies;
+    using Melnotro.Designer.Mechatronic.Contracts.Utilities;
     using SolidWorks.Interop.sldworks;
     using System;
 
@@ -8,7 +9,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
     /// Converts between SolidWorks MathTransform data and 4x4 DoubleMatrix values, keeping rotation
     /// in rows 0-2 and translation in row 3.
     /// </summary>
-    internal class SwTransform
+    internal static class SwTransform
     {
         /// <summary>
         /// Expects at least 12 values: nine rotation entries row by row, then three translation
@@ -36,14 +37,14 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         public static DoubleMatrix ConvertMathTransformToDoubleMatrix(MathTransform mathTransform) => 
             ConvertMathTransformArrayToDoubleMatrix(mathTransform.ArrayData as double[]);
 
-        public static Melnotro.Designer.Mechatronic.Contracts.Design.Board.BodyTransformation ConvertMathTransformToTransformation(MathTransform mathTransform) =>
+        public static Melnotro.Designer.Mechatronic.Contracts.Design.Board.BodyTransformation ConvertMathTransformToTransformation(this MathTransform mathTransform) =>
             Melnotro.Designer.Mechatronic.Contracts.Design.Board.BodyTransformation.FromTransformationMatrix(ConvertMathTransformToDoubleMatrix(mathTransform));
 
         /// <summary>
         /// Writes the 16-value layout for CreateTransform: nine rotation entries, three translation
         /// entries, the scale, then three zeros. Column 3 of the matrix is never read.
         /// </summary>
-        public static MathTransform ConvertDoubleMatrixToMathTransform(DoubleMatrix transformationMatrix, double scale = 1.0)
+        public static MathTransform ConvertDoubleMatrixToMathTransform(this DoubleMatrix transformationMatrix, double scale = 1.0)
         {
             double[] dataArray = new double[] { transformationMatrix[0, 0], transformationMatrix[0, 1], transformationMatrix[0, 2], transformationMatrix[1, 0], transformationMatrix[1, 1], transformationMatrix[1, 2], transformationMatrix[2, 0], transformationMatrix[2, 1], transformationMatrix[2, 2], transformationMatrix[3, 0], transformationMatrix[3, 1], transformationMatrix[3, 2], scale, 0.0, 0.0, 0.0 };
             return SwHostingService.SwHostApp.MathUtility.UnsafeObject.CreateTransform(dataArray) as MathTransform;

@@ -1,11 +1,11 @@
 using SolidWorks.Interop.sldworks;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolidWorks.Interop.swconst;
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Plugin.Common;
-using Melnotro.Designer.Mechatronic.Plugin.Common.SWProperties;
 using Melnotro.Designer.Mechatronic.SolidSDK;
 using Attribute = SolidWorks.Interop.sldworks.Attribute;
 
@@ -213,7 +213,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design
             return FindFirstFaceWithNormal(boardExtrusion, 0.0, 0.0, 1.0);
         }
 
-        public static Feature GetBoardExtrusionFeature(ModelDoc2 modelDoc)
+        public static Feature GetBoardExtrusionFeature(this ModelDoc2 modelDoc)
         {
             return GetDocumentFeatures(modelDoc).FirstOrDefault(x => IsBoardExtrusionFeature(x));
         }
@@ -306,7 +306,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design
             return result;
         }
 
-        public static Entity GetSketchReferencePlane(Sketch sketch)
+        public static Entity GetSketchReferencePlane(this Sketch sketch)
         {
             int status = (int)swSelectType_e.swSelDATUMPLANES;
             var plane = sketch.GetReferenceEntity(ref status);
@@ -516,7 +516,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design
 
         }
 
-        public static uint GetExtrusionColor(Feature extrusion)
+        public static uint GetExtrusionColor(this Feature extrusion)
         {
             return GetMaterialPropertyValuesFromArray(extrusion.GetMaterialPropertyValues2((int)swInConfigurationOpts_e.swAllConfiguration, null));
         }
@@ -618,12 +618,12 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design
         }
 
 
-        public static Face2 FindFirstFaceWithNormal(Feature feature, double normalX, double normalY, double normalZ)
+        public static Face2 FindFirstFaceWithNormal(this Feature feature, double normalX, double normalY, double normalZ)
         {
             return FindAllFacesWithNormal(feature, normalX, normalY, normalZ).FirstOrDefault();
         }
 
-        public static IEnumerable<Face2> FindAllFacesWithNormal(Feature feature, double normalX, double normalY, double normalZ)
+        public static IEnumerable<Face2> FindAllFacesWithNormal(this Feature feature, double normalX, double normalY, double normalZ)
         {
             foreach (Face2 face in GetFeatureFaces(feature))
             {
@@ -721,7 +721,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design
         /// </summary>
         /// <param name="extrusionFeature"></param>
         /// <returns></returns>
-        public static BoardZRange GetExtrusionZRange(Feature extrusionFeature)
+        public static BoardZRange GetExtrusionZRange(this Feature extrusionFeature)
         {
             var extrusionParameter = (ExtrudeFeatureData2)extrusionFeature.GetDefinition();
             // A reversed start offset places the extrusion start below the sketch plane. For
@@ -734,7 +734,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design
             return new BoardZRange(top: toZ, bottom: fromZ);
         }
 
-        public static BoardZRange GetBoardExtrusionZRange(ModelDoc2 outlinePart)
+        public static BoardZRange GetBoardExtrusionZRange(this ModelDoc2 outlinePart)
         {
             var boardExtrusion = outlinePart == null ? null : GetBoardExtrusionFeature(outlinePart);
             if (boardExtrusion == null)

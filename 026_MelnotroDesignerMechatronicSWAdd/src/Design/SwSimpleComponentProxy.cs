@@ -1,4 +1,3 @@
-using Melnotro.Designer.Mechatronic.Plugin.Common.Design.Serialization;
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.SolidSDK;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;

@@ -1,13 +1,8 @@
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Core.Enums;
-using Melnotro.Designer.Mechatronic.Core.Interfaces;
 using Melnotro.Designer.Mechatronic.Design;
 using Melnotro.Designer.Mechatronic.SolidSDK;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.MultiBody;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Viaducts;
-using Melnotro.Designer.Mechatronic.Utils;
 using Newtonsoft.Json;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
@@ -147,7 +142,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Extensions
         /// Layers with the same Name in one storage string are merged into the first one seen, and
         /// their models are appended. A null string or null layer list gives an empty result.
         /// </summary>
-        public static IEnumerable<BoardCopperLayer> GetCopperLayerFromStorage(string s)
+        public static IEnumerable<BoardCopperLayer> GetCopperLayerFromStorage(this string s)
         {
             var layers = new List<BoardCopperLayer>();
             var storage = JsonConvert.DeserializeObject<CopperLayerDM_Storage>(s);

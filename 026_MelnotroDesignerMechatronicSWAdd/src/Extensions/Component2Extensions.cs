@@ -1,5 +1,4 @@
 using Melnotro.Designer.Mechatronic.SolidSDK;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.MultiBody;
 using Newtonsoft.Json;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;

@@ -1,4 +1,5 @@
 using System;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -6,18 +7,14 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using Melnotro.Designer.Mechatronic.Contracts.DataTransferObjects.McadModel;
-using Melnotro.Designer.Mechatronic.Contracts.DataTransferObjects.McadModel2;
 using Melnotro.Designer.Mechatronic.Core;
 using Melnotro.Designer.Mechatronic.Plugin.Common;
 using Melnotro.Designer.Mechatronic.SolidSDK;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
-using Melnotro.Designer.Mechatronic.SWAddIn.Services.Interfaces;
 using Newtonsoft.Json;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
-using SolidWorks.Interop.swcommands;
 using Attribute = SolidWorks.Interop.sldworks.Attribute;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Extensions

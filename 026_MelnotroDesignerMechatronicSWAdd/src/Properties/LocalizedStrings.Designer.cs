@@ -11,7 +11,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Properties {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "18.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class LocalizedStrings {
+    internal partial class LocalizedStrings {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

@@ -1,7 +1,5 @@
 using System;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Plugin.Common.Design;
-using Melnotro.Designer.Mechatronic.Plugin.Common.Design.Serialization;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
 using SolidWorks.Interop.sldworks;
 

@@ -1,4 +1,3 @@
-using Melnotro.Designer.Mechatronic.Plugin.Common.Design.Serialization;
 using SolidWorks.Interop.sldworks;
 using Melnotro.Designer.Mechatronic.Contracts;
 using System;

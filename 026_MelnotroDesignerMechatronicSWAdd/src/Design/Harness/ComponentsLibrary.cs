@@ -1,6 +1,5 @@
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Harness;
-using Melnotro.Designer.Mechatronic.Contracts.Settings.Caching;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.Design;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;

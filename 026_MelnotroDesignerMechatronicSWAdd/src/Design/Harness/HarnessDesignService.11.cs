@@ -5,28 +5,19 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Windows.Media.Media3D;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Common;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Harness;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
 using NLog;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
-using SolidWorks.Interop.SWRouting;
 using SolidWorks.Interop.SWRoutingLib;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
-using Melnotro.Designer.Mechatronic.SWAddIn.Utility;
 using Los = Melnotro.Designer.Mechatronic.Contracts.Design.Library.ComponentLibrary;
 using SwConst = SolidWorks.Interop.swconst;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Library;
 using Melnotro.Designer.Mechatronic.Contracts.Design;
-using MellaRio;
-using SolidWorks.Interop.swcommands;
-using Melnotro.Designer.Mechatronic.SWAddIn.Dialogs;
 using Melnotro.Designer.Mechatronic.Core;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Metadata;
-using Melnotro.Designer.Mechatronic.Contracts.Design.HarnessDefiner;
-using Melnotro.Designer.Mechatronic.Contracts.Design.HarnessDefiner.Net;
 #endregion
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness

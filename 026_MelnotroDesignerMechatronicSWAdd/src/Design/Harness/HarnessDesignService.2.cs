@@ -1,28 +1,16 @@
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Component;
 using Melnotro.Designer.Mechatronic.Contracts.Design;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Harness;
-using Melnotro.Designer.Mechatronic.Contracts.Epm.Bom;
 using Melnotro.Designer.Mechatronic.Contracts.Harness;
-using Melnotro.Designer.Mechatronic.Contracts.Harness.Protection;
-using Melnotro.Designer.Mechatronic.Contracts.Harness.Schematic;
-using Melnotro.Designer.Mechatronic.Contracts.Harness.Schematic.Protection;
-using Melnotro.Designer.Mechatronic.Contracts.Harness.Tasks;
-using Melnotro.Designer.Mechatronic.SWAddIn.Data;
-using Melnotro.Designer.Mechatronic.SWAddIn.Data.Conversion;
-using Melnotro.Designer.Mechatronic.SWAddIn.Data.TypeMapping;
-using Melnotro.Designer.Mechatronic.SWAddIn.SwHosting;
 using Newtonsoft.Json;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
-using SolidWorks.Interop.swcablediagram;
 using SolidWorks.Interop.SWRoutingLib;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using SwRouteUtils = Melnotro.Designer.Mechatronic.SWAddIn.Data.RouteUtils;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
 {

@@ -10,34 +10,18 @@ using System.Windows.Forms;
 
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Harness;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Harness.ModelOperations;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Status;
-using Melnotro.Designer.Mechatronic.Contracts.DesignRules.Harness;
-using Melnotro.Designer.Mechatronic.Contracts.Extensions;
 using Melnotro.Designer.Mechatronic.Contracts.Harness;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
-using Melnotro.Designer.Mechatronic.Contracts.Settings.Caching;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Schematic;
 using Melnotro.Designer.Mechatronic.SolidSDK;
 using IWithProperties = Melnotro.Designer.Mechatronic.Contracts.Design.IWithProperties;
 using NLog;
 using SolidWorks.Interop.sldworks;
-using MellaRio;
 
 using Melnotro.Designer.Mechatronic.Design;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Changes;
-using Melnotro.Designer.Mechatronic.Contracts.Harness.Routing;
 
-using Melnotro.Designer.Mechatronic.Contracts.Extensions.String;
 
-using Melnotro.Designer.Mechatronic.Contracts.Settings;
-using Melnotro.Designer.Mechatronic.Contracts.Tasks;
-using Melnotro.Designer.Mechatronic.Plugin.Common.Harness;
-using Melnotro.Designer.Mechatronic.SWAddin.Design;
-using Melnotro.Designer.Mechatronic.SWAddin.Design.Harness;
 
-using Range = MellaRio.Range;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
 {

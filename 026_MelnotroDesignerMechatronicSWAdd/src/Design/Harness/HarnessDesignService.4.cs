@@ -5,24 +5,11 @@ using System.Linq;
 using System.Reflection;
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Harness;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Harness.CablesNaming;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Harness.Comparison;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Harness.ConnectorCoversNaming;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Harness.Wires;
 using Melnotro.Designer.Mechatronic.Contracts.Harness;
-using Melnotro.Designer.Mechatronic.Contracts.Logging;
-using Melnotro.Designer.Mechatronic.Contracts.PcbToMech.Serializable;
-using Melnotro.Designer.Mechatronic.Contracts.Settings.Caching;
-using Melnotro.Designer.Mechatronic.Contracts.SolidWorksContracts;
-using Melnotro.Designer.Mechatronic.Contracts.SolidWorksContracts.Connector;
-using Melnotro.Designer.Mechatronic.Contracts.SolidWorksContracts.ScopesReporting;
 using Melnotro.Designer.Mechatronic.Contracts.UiDesignService;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.Design;
 using Melnotro.Designer.Mechatronic.Design.Harness;
-using Melnotro.Designer.Mechatronic.PreDrcServer;
-using Melnotro.Designer.Mechatronic.SWAddIn.Server;
-using Melnotro.Designer.Mechatronic.UI;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using SolidWorks.Interop.SWRoutingLib;
@@ -32,13 +19,11 @@ using ConnectorType = Melnotro.Designer.Mechatronic.Contracts.Harness.ConnectorT
 using HarnessUtils = Melnotro.Designer.Mechatronic.Contracts.Design.Harness.HarnessUtils;
 using ICable = SolidWorks.Interop.SWRoutingLib.ICable;
 using IWire = SolidWorks.Interop.SWRoutingLib.IWire;
-using MechatronicAddin = Melnotro.Designer.Mechatronic.Contracts.MechatronicAddin;
 using UnfoldRouteMode = SolidWorks.Interop.SWRoutingLib.swRouteUnfoldRouteMode_e;
 using UnfoldRouteModeOld = SolidWorks.Interop.SWRoutingLib.swUnfoldRouteMode_e;
 using Utilities = Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using swConnectorOrientation_e = SolidWorks.Interop.SWRoutingLib.swConnectorOrientation_e;
 using swConnectorVariableSizeEffect_e = SolidWorks.Interop.SWRoutingLib.swConnectorVariableSizeEffect_e;
-using SolidWorks.Interop.swcommands;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
 {

@@ -1,16 +1,12 @@
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Changes;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Harness;
 using Melnotro.Designer.Mechatronic.Contracts.Harness;
-using Melnotro.Designer.Mechatronic.Contracts.Harness.Data;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.Plugin.Common;
-using Melnotro.Designer.Mechatronic.SWAddIn.Design.Converters;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
 
 using NLog;
 
-using MellaRio;
 
 using System;
 using System.Collections.Generic;

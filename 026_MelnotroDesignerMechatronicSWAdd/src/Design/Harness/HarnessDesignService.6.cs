@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Harness;
-using Melnotro.Designer.Mechatronic.Contracts.Extensions;
 using Melnotro.Designer.Mechatronic.Contracts.Harness;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using SolidWorks.Interop.swconst;
@@ -13,7 +12,6 @@ using ModelDoc2 = SolidWorks.Interop.sldworks.ModelDoc2;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
 {
-    [Export(typeof(IHarnessDesignService))]
     public partial class HarnessDesignService : IHarnessDesignService, IApplicationSpecific
     {
         private HarnessContext context;

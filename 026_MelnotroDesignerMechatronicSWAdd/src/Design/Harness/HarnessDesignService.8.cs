@@ -1,12 +1,11 @@
 using Melnotro.Designer.Mechatronic.Contracts;
+using Melnotro.Designer.Mechatronic.Plugin.Common.Properties;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Board;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Harness;
 using Melnotro.Designer.Mechatronic.Contracts.Harness;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.Design;
-using Melnotro.Designer.Mechatronic.Properties;
 using Melnotro.Designer.Mechatronic.SolidSDK;
-using Melnotro.Designer.Mechatronic.SwEDM;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using System;

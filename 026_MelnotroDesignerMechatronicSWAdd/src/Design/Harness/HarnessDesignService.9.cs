@@ -1,24 +1,13 @@
-using Melnotro.Designer.Mechatronic.Core.Application.ApplicationComponents;
-using Melnotro.Designer.Mechatronic.Core.Application.Services.Design;
-using Melnotro.Designer.Mechatronic.Core.Application.Services.Error;
-using Melnotro.Designer.Mechatronic.Core.Development;
 using Melnotro.Designer.Mechatronic.Core.Server.Net;
-using Melnotro.Designer.Mechatronic.Core.Services.Logging;
-using Melnotro.Designer.Mechatronic.Core.Services.Trace;
 using Melnotro.Designer.Mechatronic.Core.Utils;
-using Melnotro.Designer.Mechatronic.Core.Utils.IO;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Common;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Harness;
 using Melnotro.Designer.Mechatronic.Contracts.Harness;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
-using Melnotro.Designer.Mechatronic.Core.ApplicationComponents.Design.Harness.LineHarness;
 using Newtonsoft.Json;
-using MellaRio;
 using SolidWorksTools;
 using SolidWorksTools.File;
 using System.Linq;
-using Melnotro.Designer.Mechatronic.Core.Chirality.SolidWorks;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using System;
@@ -31,7 +20,6 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness
 {
     public partial class HarnessDesignService : IHarnessDesignService, IApplicationSpecific
     {
-        private HarnessContext context;
 
         public List<ConnectionLineDescriptor> GetConnectionLineDescriptors()
         {

@@ -2,7 +2,6 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Harness;
 
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Design;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Changes;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Harness;
 using Melnotro.Designer.Mechatronic.Contracts.Harness;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;

@@ -9,13 +9,9 @@ using SolidWorks.Interop.swconst;
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Design;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Board;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Changes;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.Core;
-using Melnotro.Designer.Mechatronic.Core.Interfaces;
-using Melnotro.Designer.Mechatronic.Core.Mba;
 using Melnotro.Designer.Mechatronic.SolidSDK;
-using Melnotro.Designer.Mechatronic.SolidSDK.Wrappers;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.Mba

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Core.Interfaces;
 using Melnotro.Designer.Mechatronic.Contracts.Design.Board;
 using Melnotro.Designer.Mechatronic.Plugin.Common.Properties;
 using SolidWorks.Interop.sldworks;

@@ -6,7 +6,6 @@ using Microsoft.CSharp.RuntimeBinder;
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.Design;
-using Melnotro.Designer.Mechatronic.SolidSDK.SolidAddIn.SolidWorks;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;

@@ -1,5 +1,4 @@
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Assert;
 using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.Design;
 using Melnotro.Designer.Mechatronic.Plugin.Common;

@@ -210,7 +210,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
                 .ToDictionary(x => x.RegionName, x => x.Component);
         }
 
-        public static List<SwAssemblyComponent> CollectSwAssemblyComponents(AssemblyDoc rootAssembly,
+        public static List<SwAssemblyComponent> CollectSwAssemblyComponents(this AssemblyDoc rootAssembly,
             Serialization.SerializedSwComponentsStorage serializedSwComponentsStorage)
         {
             using (new ScopesLogger(MechatronicAddin.ErrorHandlingService))
@@ -1548,7 +1548,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
             return regionParts;
         }
 
-        public static IEnumerable<SwAssemblyComponent> CollectSwAssemblyComponentsRF20(AssemblyDoc rootAssembly,
+        public static IEnumerable<SwAssemblyComponent> CollectSwAssemblyComponentsRF20(this AssemblyDoc rootAssembly,
             Serialization.SerializedSwComponentsStorage serializedSwComponentsStorage)
         {
             // This is a lazy iterator: the assembly is only walked when enumerated, so changes

@@ -6,7 +6,6 @@ using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
 using ClipperLib;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
-using TriangulationLib;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
 {

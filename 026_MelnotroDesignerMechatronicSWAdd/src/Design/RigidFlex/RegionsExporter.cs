@@ -1,4 +1,5 @@
 using System;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;

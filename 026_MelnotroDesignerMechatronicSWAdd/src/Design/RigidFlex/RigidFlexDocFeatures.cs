@@ -16,12 +16,12 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
         private const string REGION_BLOCK_PREFIX = "Region_";
         private const string EXTRUSION_FEATURE_PREFIX = "RFRegion_";
 
-        public static IEnumerable<Feature> GetRegionExtrusionFeatures(ModelDoc2 modelDoc)
+        public static IEnumerable<Feature> GetRegionExtrusionFeatures(this ModelDoc2 modelDoc)
         {
             return SwDocFeatures.GetDocumentFeatures(modelDoc).Where(x => IsRegionExtrusionFeature(x));
         }
 
-        public static IEnumerable<Feature> GetBendFeatures(ModelDoc2 modelDoc)
+        public static IEnumerable<Feature> GetBendFeatures(this ModelDoc2 modelDoc)
         {
             // The result is materialised with ToList so callers can delete bends while enumerating
             // without the feature list changing under them.
@@ -136,7 +136,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
             return new Contours(shape).SubContours[0];
         }
 
-        public static Contour GetSketchRegionContour(GeometricShape shape)
+        public static Contour GetSketchRegionContour(this GeometricShape shape)
         {
             return new Contours(shape).SubContours[0];
         }
@@ -240,7 +240,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
             return feature?.GetTypeName2() == "SolidToSheetMetal";
         }
 
-        public static IEnumerable<Feature> GetSpliLineFeatures(ModelDoc2 modelDoc)
+        public static IEnumerable<Feature> GetSpliLineFeatures(this ModelDoc2 modelDoc)
         {
             return SwDocFeatures.GetDocumentFeatures(modelDoc).Where(x => IsSpliLineFeature(x));
         }
@@ -267,7 +267,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
             return result;
         }
 
-        public static Feature? GetRegionExtrusionFeature(ModelDoc2 outlinePart, string boardRegionName)
+        public static Feature? GetRegionExtrusionFeature(this ModelDoc2 outlinePart, string boardRegionName)
         {
             return GetRegionExtrusionFeatures(outlinePart).FirstOrDefault(x => boardRegionName == GetRegionNameForExtrusion(x));
         }
@@ -494,12 +494,12 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
             return rangeZ;
         }
 
-        public static List<double> GetFlexRegionThicknessRange(ModelDoc2 currDoc)
+        public static List<double> GetFlexRegionThicknessRange(this ModelDoc2 currDoc)
         {
             return GetAdRegionThicknessRange(currDoc, true);
         }
 
-        public static List<double> GetRigidRegionThicknessRange(ModelDoc2 currDoc)
+        public static List<double> GetRigidRegionThicknessRange(this ModelDoc2 currDoc)
         {
             return GetAdRegionThicknessRange(currDoc, false);
         }

@@ -1,20 +1,12 @@
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Plugin.Common.Infrastructure.Logging;
-using Melnotro.Designer.Mechatronic.Plugin.Common.Infrastructure.Notifications;
-using Melnotro.Designer.Mechatronic.Plugin.Common.Infrastructure.Stat;
-using Melnotro.Designer.Mechatronic.Plugin.Common.Services;
-using Melnotro.Designer.Mechatronic.Services.ErrorHandling;
 using Melnotro.Designer.Mechatronic.SolidSDK;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
-using Melnotro.Mechatronic.Alfw.SolidProxy.Common;
-using Melnotro.Mechatronic.Alfw.SolidProxy.SwProxies;
 using Newtonsoft.Json;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Melnotro.Designer.Mechatronic.SolidResources;
 using NLog;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
@@ -165,7 +157,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
                 MechatronicAddin.ErrorHandlingService.LogWarning(string.Format(LocalizedStrings.MessageUnableBuildSplitLineTryAdjust, splitLine.LeftRegionName, splitLine.RightRegionName));
         }
 
-        public static Vertex[] GetSplitLineVertices(SwBoardContext boardContext, SplitLine splitLine,
+        public static Vertex[] GetSplitLineVertices(this SwBoardContext boardContext, SplitLine splitLine,
             string regionName, out ModelDoc2 verticesModelDoc, out bool verticesWereCorrected)
         {
             var assemblyModelDoc2 = (ModelDoc2)boardContext.Assembly;

@@ -1,4 +1,5 @@
 using System;
+using SolidWorks.Interop.swconst;
 using System.Collections.Generic;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Design;

@@ -1,9 +1,7 @@
 #region using Directives
 
-using Melnotro.Designer.Mechatronic.SWAddIn.Error;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
-using SolidWorks.Interop.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

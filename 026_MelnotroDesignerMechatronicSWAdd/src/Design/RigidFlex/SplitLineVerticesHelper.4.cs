@@ -1,11 +1,12 @@
 using System.Linq;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using SolidWorks.Interop.sldworks;
 using System;
 using Melnotro.Designer.Mechatronic.Design;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
 {
-    public static class SplitLineVerticesHelper
+    public static partial class SplitLineVerticesHelper
     {
         #region Vertex Selection Set Utils
 

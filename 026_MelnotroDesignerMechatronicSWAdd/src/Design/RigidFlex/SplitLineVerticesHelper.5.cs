@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Plugin.Common;
-using Melnotro.Designer.Mechatronic.Plugin.Common.Interfaces.RigidFlex;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 

@@ -5,7 +5,7 @@ using SolidWorks.Interop.sldworks;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
 {
-    public static class SplitLineVerticesHelper
+    public static partial class SplitLineVerticesHelper
     {
         private static void TryToGetHorizontalVerticalEdges(Vertex[] vertices, int validVertexIndex, 
             Dictionary<Edge, double> edges, out Edge horizontalEdge, out Edge verticalEdge)

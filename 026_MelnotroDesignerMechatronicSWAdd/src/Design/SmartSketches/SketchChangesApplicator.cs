@@ -1,4 +1,5 @@
 using System;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -8,8 +9,6 @@ using System.Windows;
 using System.Windows.Media.Media3D;
 using Melnotro.Designer.Mechatronic.Contracts;
 using Melnotro.Designer.Mechatronic.Contracts.Design;
-using Melnotro.Designer.Mechatronic.Contracts.Design.Sketches;
-using Melnotro.Designer.Mechatronic.Contracts.Sketches;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 

@@ -1,8 +1,6 @@
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.Contracts.Exceptions.Assembler;
-using Melnotro.Designer.Mechatronic.Contracts.Services;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.Topology;
-using Melnotro.Designer.Mechatronic.SWAddIn.Exceptions;
 using Melnotro.Designer.Mechatronic.SWAddIn.Serialization;
 using NLog;
 using SolidWorks.Interop.sldworks;

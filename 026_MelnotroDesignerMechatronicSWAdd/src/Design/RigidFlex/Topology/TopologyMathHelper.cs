@@ -1,5 +1,5 @@
 using Melnotro.Designer.Mechatronic.Contracts;
-using Melnotro.Designer.Mechatronic.SWAddIn.Exceptions.Topology;
+using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using SolidWorks.Interop.sldworks;
 using System;
 using System.Collections.Generic;

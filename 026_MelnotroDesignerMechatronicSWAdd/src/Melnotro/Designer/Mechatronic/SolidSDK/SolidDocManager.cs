@@ -1,5 +1,5 @@
-using Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 using Melnotro.Designer.Mechatronic.SWAddIn;
+using Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
 using SolidWorks.Interop.swdocumentmgr;
 using SolidWorks.Interop.swpublished;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Melnotro.Designer.Mechatronic.Contracts.Core;
 using SolidWorks.Interop.swconst;
 
 namespace Melnotro.Designer.Mechatronic.SolidSDK
@@ -105,7 +104,7 @@ namespace Melnotro.Designer.Mechatronic.SolidSDK
     /// Zero when there is no active view, so a closed or hidden document yields a null handle
     /// instead of throwing.
     /// </summary>
-    public nint Handle => new nint(UnsafeObject.IActiveView?.GetViewHWndx64() ?? 0);
+    public nint Handle => (nint)(UnsafeObject.IActiveView?.GetViewHWndx64() ?? 0);
 
     public string CustomProperty(string name)
     {

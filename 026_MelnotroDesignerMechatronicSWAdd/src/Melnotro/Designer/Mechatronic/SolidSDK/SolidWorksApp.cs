@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using Melnotro.Designer.Mechatronic.SWAddIn;
-using Melnotro.Designer.Mechatronic.SWAddIn.SwHostingService;
-using Melnotro.Designer.Mechatronic.SWAddIn.SwUI;
-using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
 using Melnotro.Designer.Mechatronic.Contracts.LogEntry;
+using static Melnotro.Designer.Mechatronic.SWAddIn.SwHostingService;
+using Melnotro.Designer.Mechatronic.SWAddIn;
+using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
 using static Melnotro.Designer.Mechatronic.SWAddIn.MechatronicAddin;
 
 namespace Melnotro.Designer.Mechatronic.SolidSDK

@@ -1,0 +1,541 @@
+// Missing part of the program (Melnotro.Designer.Mechatronic.Contracts): the board design model that the ECAD side
+// and the add-in exchange, written from the add-in's callers. Coordinates are whole board units.
+using SolidWorks.Interop.sldworks;
+using LinearAlgebra.Matricies;
+using Melnotro.Designer.Mechatronic.Contracts;
+using Melnotro.Designer.Mechatronic.Contracts.Harness;
+using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
+using Melnotro.Designer.Mechatronic.SWAddIn.Serialization;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Melnotro.Designer.Mechatronic.Contracts.Design.Board;
+using Melnotro.Designer.Mechatronic.SWAddIn;
+
+namespace Melnotro.Designer.Mechatronic.Contracts
+{
+    public enum BoardObjectType
+    {
+        Board,
+        Region,
+        Component,
+        Hole,
+        Cutout,
+        BoardArea
+    }
+
+    public enum BoardComponentPlacement
+    {
+        TopSide,
+        BottomSide,
+        TwoSided,
+        BottomAndTopSide,
+        Top,
+        Bottom,
+        Both
+    }
+
+    /// <summary>Anything the design names by designator.</summary>
+    public class DesignatedObject
+    {
+        public string Designator { get; set; }
+    }
+
+    public class BoardObject : DesignatedObject
+    {
+        public virtual BoardObjectType ObjectType { get; set; }
+
+        public string UniqueID { get; set; }
+
+        public BoardPoint Location { get; set; }
+
+        public virtual BoardObject Clone()
+        {
+            return (BoardObject)MemberwiseClone();
+        }
+    }
+
+    /// <summary>Common part of holes and cutouts.</summary>
+    public class BoardCutAbstruct : BoardObject
+    {
+        public string AssociatedComponentDesignator { get; set; }
+
+        public string OriginalDesignator { get; set; }
+
+        public int MultiHoleSketchId { get; set; }
+    }
+
+    public class BoardArea : BoardObject
+    {
+        public BoardArea()
+        {
+            ObjectType = BoardObjectType.BoardArea;
+        }
+
+        public string Comment { get; set; }
+
+        public BoardComponentPlacement Placement { get; set; }
+
+        public bool RestrictsCopper { get; set; }
+
+        public bool RestrictsSMDPad { get; set; }
+
+        public bool RestrictsTHPad { get; set; }
+
+        public bool RestrictsTrack { get; set; }
+
+        public bool RestrictsVia { get; set; }
+
+        public GeometricShape Shape { get; set; }
+    }
+
+    public class BoardComponent : BoardObject
+    {
+        public BoardComponent()
+        {
+            ObjectType = BoardObjectType.Component;
+        }
+
+        public string Id { get; set; }
+
+        public string BoardRegionName { get; set; }
+
+        public object Component { get; set; }
+
+        public BoardComponentType ComponentType { get; set; }
+
+        public bool HasConstraints { get; set; }
+
+        public bool IsFree3DBody { get; set; }
+
+        public bool IsLocked { get; set; }
+
+        public bool IsMcadUsesOwn3dBody { get; set; }
+
+        public bool PartOfEnclosure { get; set; }
+
+        public double[] ModelInComponentTransform { get; set; }
+
+        public double Rotation { get; set; }
+
+        public BoardComponentPlacement Placement { get; set; }
+
+        public string GetPlacementInfoString()
+        {
+            return $"{Designator} at {Location} in region '{BoardRegionName}'";
+        }
+    }
+
+    public class BoardComponentType
+    {
+        public string Id { get; set; }
+
+        public string CompanyComponentId { get; set; }
+
+        public string DMSComponentName { get; set; }
+
+        public string ItemGuid { get; set; }
+
+        public string RevisionGuid { get; set; }
+
+        public bool HasCCID => !string.IsNullOrEmpty(CompanyComponentId);
+
+        public ComponentBodyShape BodyShape { get; set; }
+
+        public List<BoardComponent> Components { get; set; } = new List<BoardComponent>();
+
+        public Tuple<string, string>[] Properties { get; set; }
+    }
+
+    public class ComponentBodyShape
+    {
+        public GeometricShape Shape { get; set; }
+
+        public int Height { get; set; }
+
+        public Board3dBodyModelData ModelData { get; set; }
+    }
+
+    public class Board3dBodyModelData
+    {
+        public string ModelIdOnServer { get; set; }
+
+        public string ModelDisplayName { get; set; }
+
+        public string ModelFileHash { get; set; }
+
+        public string ModelFilePath { get; set; }
+
+        public string ModelFileExtension { get; set; }
+
+        public string ModelPartName { get; set; }
+
+        public uint Color { get; set; }
+
+        public double Opacity { get; set; }
+    }
+
+    public class BoardLayer
+    {
+        public string Name { get; set; }
+
+        public BoardLayerType LayerType { get; set; }
+
+        public int PlatformLayerID { get; set; }
+
+        public int Thickness { get; set; }
+    }
+
+    /// <summary>
+    /// A layer of the board stack that the add-in may build as geometry. Layer IDs: 1 top copper, 2-31 inner
+    /// copper, 32 bottom copper; side layers are the side's base (100 top, 200 bottom) plus 1 silkscreen,
+    /// 2 paste, 3 solder mask. Coverlays are told by name.
+    /// </summary>
+    public class BoardCopperLayer : BoardLayer
+    {
+        public const int UnsetLayerId = 0;
+        public const int TopLayerId = 1;
+        public const int BottomLayerId = 32;
+        private const int TopSideBase = 100;
+        private const int BottomSideBase = 200;
+        private const int Silkscreen = 1;
+        private const int Paste = 2;
+        private const int Solder = 3;
+
+        public List<object> Models { get; set; } = new List<object>();
+
+        public static bool IsTopLayer(int layerId) => layerId == TopLayerId || layerId > TopSideBase && layerId < BottomSideBase;
+
+        public static bool IsBottomLayer(int layerId) => layerId == BottomLayerId || layerId > BottomSideBase;
+
+        public static bool IsSilkscreen(int layerId) => layerId % 100 == Silkscreen && layerId > TopSideBase;
+
+        public static bool IsPaste(int layerId) => layerId % 100 == Paste && layerId > TopSideBase;
+
+        public static bool IsSolder(int layerId) => layerId % 100 == Solder && layerId > TopSideBase;
+
+        public static bool IsTrueCopper(int layerId) => layerId >= TopLayerId && layerId <= BottomLayerId;
+
+        public bool IsTopLayer() => IsTopLayer(PlatformLayerID);
+
+        public bool IsBottomLayer() => IsBottomLayer(PlatformLayerID);
+
+        public bool IsSilkscreen() => IsSilkscreen(PlatformLayerID);
+
+        public bool IsPaste() => IsPaste(PlatformLayerID);
+
+        public bool IsSolder() => IsSolder(PlatformLayerID);
+
+        public bool IsTrueCopper() => IsTrueCopper(PlatformLayerID);
+
+        public bool IsBikiniCoverlay() => Name != null && Name.IndexOf("Coverlay", StringComparison.OrdinalIgnoreCase) >= 0;
+
+        /// <summary>Layers built when copper collaboration is on: the copper, solder mask and silkscreen of either side.</summary>
+        public bool IsCopperCollaborationLayer() => IsTrueCopper() || IsSolder() || IsSilkscreen();
+
+        /// <summary>The name as it may stand in a file or body name.</summary>
+        public string GetUiFriendlyName()
+        {
+            var name = string.IsNullOrEmpty(Name) ? "Layer" + PlatformLayerID : Name;
+            return new string(name.Select(c => char.IsLetterOrDigit(c) ? c : '_').ToArray());
+        }
+    }
+
+    public class BoardVia : BoardObject
+    {
+        public string StartLayerName { get; set; }
+
+        public string EndLayerName { get; set; }
+
+        public int HoleDiameter { get; set; }
+    }
+
+    public class BendingLine
+    {
+        public BendingLine()
+        {
+        }
+
+        public BendingLine(BoardPoint startPoint, BoardPoint endPoint)
+        {
+            StartPoint = startPoint;
+            EndPoint = endPoint;
+        }
+
+        public BoardPoint StartPoint { get; set; }
+
+        public BoardPoint EndPoint { get; set; }
+
+        public BoardPoint MiddlePoint => new BoardLine(StartPoint, EndPoint).MiddlePoint;
+
+        public double Angle { get; set; }
+
+        public int Radius { get; set; }
+
+        public int FoldIndex { get; set; }
+
+        public List<string> AffectedRegions { get; set; } = new List<string>();
+
+        public void AddRegion(string regionName)
+        {
+            if (!AffectedRegions.Contains(regionName))
+                AffectedRegions.Add(regionName);
+        }
+    }
+
+    public class BoardVariant
+    {
+        public string Name { get; set; }
+
+        public string Description { get; set; }
+
+        public IEnumerable<ComponentVariation> Variations { get; set; }
+    }
+
+    public class ComponentVariation
+    {
+        public enum Kind
+        {
+            BaseVisible,
+            BaseHidden,
+            VariantVisible,
+            VariantHidden
+        }
+
+        public string Designator { get; set; }
+
+        public string ComponentTypeId { get; set; }
+
+        public Kind VariantKind { get; set; }
+
+        public BoardPoint Location { get; set; }
+
+        public double Rotation { get; set; }
+
+        public BoardComponentPlacement Placement { get; set; }
+    }
+
+    public class BoardVariants
+    {
+        public List<BoardComponentType> ComponentTypeVariantLibrary { get; set; } = new List<BoardComponentType>();
+
+        public IEnumerable<BoardVariant> Variants { get; set; }
+    }
+
+    /// <summary>The board design as a whole: outline, stack, regions and the objects placed on it.</summary>
+    public class BoardDesignData : IDesignData
+    {
+        public BoardDesignData()
+        {
+        }
+
+        /// <summary>A design over the given objects; with validateDesignators, designators used twice are logged.</summary>
+        public BoardDesignData(IEnumerable<BoardComponentType> componentTypes, IEnumerable<BoardHole> holes, IEnumerable<BoardCutout> cutouts,
+            IEnumerable<BoardArea> boardAreas, bool validateDesignators, IErrorHandlingService errorHandlingService,
+            bool isRF20Design = false, BoardVariants variants = null)
+        {
+            ComponentTypes = componentTypes.ToList();
+            Holes = holes.ToList();
+            Cutouts = cutouts.ToList();
+            BoardAreas = boardAreas.ToList();
+            IsRF20Design = isRF20Design;
+            Variants = variants;
+            if (validateDesignators)
+            {
+                var designators = ComponentTypes.SelectMany(c => c.Components).Cast<BoardObject>().Concat(Holes).Concat(Cutouts).Concat(BoardAreas)
+                    .Select(o => o.Designator).Where(d => !string.IsNullOrEmpty(d));
+                foreach (var duplicate in designators.GroupBy(d => d).Where(g => g.Count() > 1))
+                    errorHandlingService.LogWarning($"Designator '{duplicate.Key}' is used more than once.");
+            }
+        }
+
+        public string DesignFileName { get; set; }
+
+        public string DesignVariantId { get; set; }
+
+        public string DesignVariantName { get; set; }
+
+        public BoardUnitType Unit { get; set; }
+
+        public ComplexShape BoardOutline { get; set; }
+
+        public BoardPoint BoardOrigin { get; set; }
+
+        public BoardPoint BoardOffsetMcadToEcadOrigin { get; set; }
+
+        public int BoardThickness { get; set; }
+
+        public uint? BoardColor { get; set; }
+
+        public uint? BoardCoreColor { get; set; }
+
+        public bool IsRF20Design { get; set; }
+
+        public int MinimalHeightComponentsShown { get; set; }
+
+        public BoardLayer[] BoardLayers { get; set; }
+
+        public List<BoardCopperLayer> CopperLayers { get; set; }
+
+        public Dictionary<string, int> CopperLayersOffsets { get; set; }
+
+        public Dictionary<string, BoardRegion> BoardRegions { get; set; }
+
+        public List<SplitLine> BoardSplitLines { get; set; }
+
+        public List<BendingLine> BoardBendingLines { get; set; }
+
+        public List<BoardComponentType> ComponentTypes { get; set; } = new List<BoardComponentType>();
+
+        public List<BoardHole> Holes { get; set; } = new List<BoardHole>();
+
+        public List<BoardCutout> Cutouts { get; set; } = new List<BoardCutout>();
+
+        public List<BoardArea> BoardAreas { get; set; } = new List<BoardArea>();
+
+        public BoardVia[] Vias { get; set; }
+
+        public List<PointTransformSet> PointTransformSets { get; set; }
+
+        public BoardVariants Variants { get; set; }
+
+        public Tuple<string, string>[] Properties { get; set; }
+
+        public List<string> Messages { get; set; } = new List<string>();
+
+        public object CoordinateSystemTranslation { get; set; }
+
+        public virtual object Clone()
+        {
+            return MemberwiseClone();
+        }
+
+        public bool IsMultiRegion() => MultiRegionUtils.IsMultiRegion(this);
+
+        public bool IsRf20Model() => MultiRegionUtils.IsRf20Model(this);
+
+        public List<MultiRegionUtils.RegionInfo> GetFlattenRegionTree() => MultiRegionUtils.GetFlattenRegionTree(this);
+
+        public BoardComponentType GetComponentTypeById(string id)
+        {
+            return ComponentTypes.FirstOrDefault(t => t.Id == id);
+        }
+
+        /// <summary>Searches components, holes, cutouts and board areas; a unique ID, when given, must match too.</summary>
+        public BoardObject GetBoardObjectByDesignator(string designator, string uniqueId = null)
+        {
+            IEnumerable<BoardObject> all = ComponentTypes.SelectMany(t => t.Components).Cast<BoardObject>()
+                .Concat(Holes).Concat(Cutouts).Concat(BoardAreas);
+            return all.FirstOrDefault(o => o.Designator == designator && (uniqueId == null || o.UniqueID == uniqueId));
+        }
+
+        /// <summary>The Z range of the named region, or of the whole board when the name is empty or unknown.</summary>
+        public BoardZRange GetBoardRegionZRange(string regionName)
+        {
+            if (!string.IsNullOrEmpty(regionName) && BoardRegions != null && BoardRegions.TryGetValue(regionName, out var region))
+                return new BoardZRange(region.RegionLayerZTop, region.RegionLayerZBottom);
+            return new BoardZRange(BoardThickness, 0);
+        }
+
+        public IEnumerable<BoardCopperLayer> GetCopperLayersByRegion(string regionName)
+        {
+            if (!string.IsNullOrEmpty(regionName) && BoardRegions != null && BoardRegions.TryGetValue(regionName, out var region) && region.Layers != null)
+                return CopperLayers?.Where(l => region.Layers.Contains(l.Name)) ?? Enumerable.Empty<BoardCopperLayer>();
+            return CopperLayers ?? Enumerable.Empty<BoardCopperLayer>();
+        }
+
+        public IEnumerable<Board3dBodyModelData> GetAll3dBodyModels(bool includeFreeBodies = true)
+        {
+            return ComponentTypes.Where(t => t.BodyShape?.ModelData != null
+                                             && (includeFreeBodies || !t.Components.All(c => c.IsFree3DBody)))
+                .Select(t => t.BodyShape.ModelData);
+        }
+
+        /// <summary>The models of the component types placed in the variant, ignoring types lower than minSize.</summary>
+        public IEnumerable<Board3dBodyModelData> GetAll3dBodyModelsForVariantId(string variantId, int minSize)
+        {
+            return ComponentTypes.Where(t => t.BodyShape?.ModelData != null && t.BodyShape.Height >= minSize)
+                .Select(t => t.BodyShape.ModelData);
+        }
+    }
+}
+
+namespace Melnotro.Designer.Mechatronic.SWAddIn
+{
+    using Melnotro.Designer.Mechatronic.Contracts;
+
+    public class BoardHole : BoardCutAbstruct
+    {
+        public BoardHole()
+        {
+            ObjectType = BoardObjectType.Hole;
+        }
+
+        public HoleType HoleType { get; set; }
+
+        public BoardPoint Size { get; set; }
+
+        public int Diameter { get; set; }
+
+        public bool IsPlated { get; set; }
+
+        public double Rotation { get; set; }
+
+        public CounterType CounterType { get; set; }
+
+        /// <summary>Designator and unique ID together name one hole.</summary>
+        public string UniqueKey => Designator + "|" + UniqueID;
+    }
+
+    public class BoardCutout : BoardCutAbstruct
+    {
+        public BoardCutout()
+        {
+            ObjectType = BoardObjectType.Cutout;
+        }
+
+        public GeometricShape Shape { get; set; }
+
+        public bool NeedUpdate { get; set; }
+    }
+
+    public class BoardRegion
+    {
+        public string Name { get; set; }
+
+        public uint Color { get; set; }
+
+        public bool IsFlex { get; set; }
+
+        public bool IsLocked3d { get; set; }
+
+        public bool IsRebuildNeeded { get; set; }
+
+        public List<string> Layers { get; set; }
+
+        public int RegionLayerZTop { get; set; }
+
+        public int RegionLayerZBottom { get; set; }
+
+        public ComplexShape Shape { get; set; }
+    }
+
+    public enum HoleType
+    {
+        Round,
+        Circle,
+        Hole,
+        HoleNoCircle,
+        Slot,
+        Oblong,
+        Rect,
+        Rectangle,
+        Rectangular,
+        Polygon,
+        Cutout,
+        CutOut,
+        PhysicalPad,
+        VirtualPad,
+        LaserCutoutComponentAssociated
+    }
+}

@@ -1,0 +1,6 @@
+// Stand-in for SolidWorksTools from the SolidWorks API SDK.
+using System;
+
+namespace SolidWorksTools
+{
+}
