@@ -29,6 +29,12 @@ namespace BRASATEC.Application.Licensing
 		public static DateTime? SignInExpiration { get { return null; } }
 		public static CultureInfo Locale { get { return CultureInfo.CurrentCulture; } }
 
+		/// <summary>Whether the signed-in user's current licence is for the product with this code: never.</summary>
+		public static bool IsCurrentProduct(string productCode) { return false; }
+
+		/// <summary>The size (edition) of the signed-in user's current licence: none.</summary>
+		public static string LicenseSize { get { return null; } }
+
 		/// <summary>Always fails: the sign-in service is not available.</summary>
 		public static void SignIn(Window owner)
 		{

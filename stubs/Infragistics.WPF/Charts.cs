@@ -78,7 +78,7 @@ namespace Infragistics.Controls.Charts
 
 	public abstract class HorizontalAnchoredCategorySeries : AnchoredCategorySeries
 	{
-		public CategoryXAxis XAxis { get; set; }
+		public CategoryAxisBase XAxis { get; set; }
 		public NumericYAxis YAxis { get; set; }
 	}
 

@@ -82,6 +82,7 @@ namespace Infragistics.Windows.DataPresenter
 	{
 		public static readonly RoutedCommand EndEditModeAndCommitRecord = new RoutedCommand("EndEditModeAndCommitRecord", typeof(DataPresenterBase));
 		public static readonly RoutedCommand Paste = ApplicationCommands.Paste;
+		public static readonly RoutedCommand StartEditMode = new RoutedCommand("StartEditMode", typeof(DataPresenterBase));
 	}
 
 	public abstract class DataPresenterBase : DataGrid
@@ -148,6 +149,7 @@ namespace Infragistics.Windows.DataPresenter
 		public bool ExecuteCommand(RoutedCommand command)
 		{
 			if (command == DataPresenterCommands.EndEditModeAndCommitRecord) return CommitEdit();
+			if (command == DataPresenterCommands.StartEditMode) return BeginEdit();
 			return false;
 		}
 	}

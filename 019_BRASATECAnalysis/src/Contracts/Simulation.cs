@@ -295,6 +295,13 @@ namespace BRASATEC.Analysis.Simulation.Conjoint
 		IList<int> EnabledPriceAttributes { get; }
 		void GetTable(int idx, out int priceidx, out int[] attidx, out int[][] attlvl, out double[] price, out string[] descr);
 		void AddTable(int priceidx, int[] attidx, int[][] attlvl, double[] price, string[] descr);
+		void RemoveTable(int idx);
+		/// <summary>
+		/// The rows of table <paramref name="idx"/> whose levels of the attributes other than the
+		/// price equal <paramref name="tuple"/> (one 1-based level an exercise attribute, 0 for none):
+		/// their level combinations, prices and descriptions, in table order.
+		/// </summary>
+		void GetTupleMatches(int idx, int[] tuple, ref int[][] attlvl, ref double[] price, ref string[] descr);
 		bool IsTableEnabled(int idx);
 		void SetTableEnabled(int idx, bool enabled);
 		bool IsMissingsIncluded(int idx);
@@ -333,6 +340,19 @@ namespace BRASATEC.Analysis.Simulation.Conjoint
 		public void AddTable(int priceidx, int[] attidx, int[][] attlvl, double[] price, string[] descr)
 		{
 			Tables.Add(new Table { PriceAttribute = priceidx, Attributes = attidx, Levels = attlvl, Prices = price, Descriptions = descr });
+		}
+
+		public void RemoveTable(int idx) { Tables.RemoveAt(idx); }
+
+		public void GetTupleMatches(int idx, int[] tuple, ref int[][] attlvl, ref double[] price, ref string[] descr)
+		{
+			var t = Tables[idx];
+			var rows = Enumerable.Range(0, t.Levels.Length)
+				.Where(r => Enumerable.Range(0, t.Attributes.Length).All(k => t.Attributes[k] == t.PriceAttribute || t.Levels[r][k] == tuple[t.Attributes[k]]))
+				.ToArray();
+			attlvl = rows.Select(r => t.Levels[r]).ToArray();
+			price = rows.Select(r => t.Prices[r]).ToArray();
+			descr = rows.Select(r => t.Descriptions[r]).ToArray();
 		}
 
 		public bool IsTableEnabled(int idx) { return Tables[idx].Enabled; }
@@ -413,7 +433,7 @@ namespace BRASATEC.Analysis.Simulation.Conjoint
 	}
 
 	/// <summary>A product of a scenario: its label and one level text (or value) an attribute.</summary>
-	public class ScenarioOption
+	public partial class ScenarioOption
 	{
 		public string Label { get; set; }
 		public string[] Variables { get; set; }

@@ -63,7 +63,7 @@ namespace BRASATEC.Data.Conjoint
 		bool SetAttributeIsPrice(int iAtt, bool isprice);
 		int GetAttributeLevelCount(int iAtt);
 		IEnumerable<string> GetAttributeLevelLabels(int iAtt);
-		IEnumerable<double> GetAttributeLevelValues(int iAtt, bool bCenter);
+		IEnumerable<double> GetAttributeLevelValues(int iAtt, bool bCenter = false);
 		string GetAttributeLevelLabel(int iAtt, int iLev);
 		bool SetAttributeLevelLabel(int iAtt, int iLev, string strLabel);
 		double GetAttributeLevelValue(int iAtt, int iLev, bool bCenter);

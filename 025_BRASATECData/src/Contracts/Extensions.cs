@@ -88,6 +88,12 @@ namespace BRASATEC
 			return a.Length == b.Length && a.SequenceEqual(b);
 		}
 
+		/// <summary>True when both sequences hold equal elements in the same order (049's sensitivity report).</summary>
+		public static bool CompareTo<T>(this IEnumerable<T> a, IEnumerable<T> b)
+		{
+			return a.SequenceEqual(b);
+		}
+
 		/// <summary>The elements from <paramref name="start"/> to the end.</summary>
 		public static T[] Subset<T>(this T[] array, int start)
 		{
@@ -119,6 +125,20 @@ namespace BRASATEC
 
 	public static class StringExtensions
 	{
+		/// <summary>A copy of the text, null staying null (049 copies labels this way).</summary>
+		public static string Copy(this string s) { return s == null ? null : new string(s.ToCharArray()); }
+
+		/// <summary>Elapsed time in words, for example "1 hour, 2 minutes, 3 seconds" (049's report footers).</summary>
+		public static string ToFriendlyTimeString(this TimeSpan span)
+		{
+			var parts = new List<string>();
+			if (span.Days > 0) parts.Add(span.Days + (span.Days == 1 ? " day" : " days"));
+			if (span.Hours > 0) parts.Add(span.Hours + (span.Hours == 1 ? " hour" : " hours"));
+			if (span.Minutes > 0) parts.Add(span.Minutes + (span.Minutes == 1 ? " minute" : " minutes"));
+			if (span.Seconds > 0 || parts.Count == 0) parts.Add(span.Seconds + (span.Seconds == 1 ? " second" : " seconds"));
+			return string.Join(", ", parts);
+		}
+
 		/// <summary>Trim that passes null through.</summary>
 		public static string SafeTrim(this string s) { return s == null ? null : s.Trim(); }
 
@@ -149,6 +169,16 @@ namespace BRASATEC
 
 		/// <summary>Rounds up to a multiple of <paramref name="step"/>.</summary>
 		public static double Ceiling(this double d, double step) { return Math.Ceiling(d / step) * step; }
+
+		/// <summary>The number of decimals the value shows, for example 2 for 3.14 (049's chart axes).</summary>
+		public static int GetPrecision(this double d)
+		{
+			if (!IsValid(d)) return 0;
+			string text = d.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+			if (text.Contains("E")) text = ((decimal)d).ToString(System.Globalization.CultureInfo.InvariantCulture);
+			int dot = text.IndexOf('.');
+			return dot < 0 ? 0 : text.Length - dot - 1;
+		}
 	}
 
 	public static class Statistics

@@ -1,6 +1,10 @@
 // Namespaces the simulator's files import from the BRASATEC framework, where none of the types
 // they use are left to write (the types stand in the other files of src/Framework).
 namespace BRASATEC.Simulation { }
+namespace BRASATEC.Simulation.Data3 { }
+namespace BRASATEC.Simulation.Data3.Analysis { }
+namespace BRASATEC.Simulation.Data3.Analysis.Conjoint { }
+namespace BRASATEC.Simulation.Data3.Analysis.Latent { }
 namespace BRASATEC.Simulation.Shared { }
 namespace BRASATEC.Simulation.PowerPoint { }
 namespace BRASATEC.Simulation.Drawing { }
@@ -20,6 +24,7 @@ namespace BRASATEC.Windows.WPF.Controls.Charts { }
 namespace BRASATEC.Windows.Simulation.Conjoint.Sensitivity.Report { }
 namespace BRASATEC.Windows.Resources { }
 namespace BRASATEC.Windows.Conjoint { }
+namespace BRASATEC.Windows.Conjoint.Reports { }
 namespace BRASATEC.Windows.Analysis.Utilities.ViewModel { }
 namespace BRASATEC.OpenId { }
 namespace BRASATEC.Grids { }

@@ -1,22 +1,10 @@
-// The segment choices of a scenario and the segmentation contracts, which no part holds, written
-// from ScenarioViewModel.UpdateSegmentAndWeightInfo and SegmentationProvider (049).
+// The segment choices of a scenario, which no part holds, written from
+// ScenarioViewModel.UpdateSegmentAndWeightInfo and SegmentationProvider (049).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using BRASATEC.Windows.Application;
-
-namespace BRASATEC.Analysis.Simulation
-{
-	/// <summary>Splits respondents into result columns: Total first, then the segments.</summary>
-	public interface ISegmentationProvider
-	{
-		int SegmentCount { get; }
-		IEnumerable<string> SegmentLabels { get; }
-		/// <summary>One flag a segment: whether the respondent belongs to it.</summary>
-		bool[] GetRespSegments(string id);
-	}
-}
 
 namespace BRASATEC.Windows.Simulation.Conjoint
 {

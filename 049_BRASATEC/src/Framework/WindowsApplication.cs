@@ -31,9 +31,9 @@ namespace BRASATEC.Windows.Application
 	public class BasicCommand : ICommand
 	{
 		private readonly Action<object> execute;
-		private readonly Func<object, bool> canexecute;
+		private readonly Predicate<object> canexecute;
 
-		public BasicCommand(Action<object> execute, Func<object, bool> canExecute = null)
+		public BasicCommand(Action<object> execute, Predicate<object> canExecute = null)
 		{
 			this.execute = execute;
 			canexecute = canExecute;
@@ -375,5 +375,37 @@ namespace BRASATEC.Application
 		public void Enqueue(Action action) { actions.Add(action); }
 
 		public void Dispose() { actions.CompleteAdding(); }
+	}
+}
+
+namespace BRASATEC.Windows
+{
+	/// <summary>Shows a number already on the percent scale with a percent sign, for example 12.5 as "12.50 %".</summary>
+	public class PercentageConverter : System.Windows.Data.IValueConverter
+	{
+		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			return value is double ? string.Format(culture, "{0:F2} %", value) : value;
+		}
+
+		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			throw new NotSupportedException();
+		}
+	}
+
+	/// <summary>Hands a sequence on in reverse order.</summary>
+	public class ReverseOrderConverter : System.Windows.Data.IValueConverter
+	{
+		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			var items = value as System.Collections.IEnumerable;
+			return items == null ? value : items.Cast<object>().Reverse().ToList();
+		}
+
+		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			throw new NotSupportedException();
+		}
 	}
 }

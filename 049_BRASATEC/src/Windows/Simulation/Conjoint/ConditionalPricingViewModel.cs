@@ -118,7 +118,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                 double[] values = default(double[]);
                 string[] labels = default(string[]);
 
-                cpinfo.GetTable(i, ref priceattidx, ref participatingattidxs, ref tuples, ref values, ref labels);
+                cpinfo.GetTable(i, out priceattidx, out participatingattidxs, out tuples, out values, out labels);
 
                 ConditionalPricingTableViewModel vm = ConditionalPricingTableViewModel.FromModel(
                     this,

@@ -60,7 +60,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
 				// In the unsegmented summary, respondent count, weighted total and effective
 				// sample size appear only for allocation-experiment utilities. The segmented view
 				// always shows the count.
-				if(utilityprovider.UtilityType == Analysis.UtilityType.AllocationExperiment)
+				if(utilityprovider.UtilityType == BRASATEC.Application.UtilityType.AllocationExperiment)
 				{
 					report.LineFeed();
 					report.Write("Respondent Count", ReportGridAlignment.Right, ReportGridFontStyle.Normal, _resultlabel);

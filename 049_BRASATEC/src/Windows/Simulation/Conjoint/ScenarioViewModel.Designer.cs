@@ -28,7 +28,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
             bool none,
             SimulationResult simresult,
             string segment,
-            ref string[] labels, ref double[] shares, ref double[] stderrs)
+            out string[] labels, out double[] shares, out double[] stderrs)
         {
             var shareinfo = simresult.SegmentResults[segment];
             List<string> labels_list = new List<string>(optionlabels);
@@ -97,7 +97,7 @@ namespace BRASATEC.Windows.Simulation.Conjoint
             SimulationResult simresult,
             string segment,
             string nettedvariable,
-            ref string[] labels, ref double[] shares, ref double[] stderrs)
+            out string[] labels, out double[] shares, out double[] stderrs)
         {
             var shareinfo = simresult.SegmentResults[segment];
             if (!scenario.Settings.NettedShareVariables.ContainsKey(nettedvariable))
