@@ -524,11 +524,6 @@ internal enum ConnectionState3 {
     Option5,
     Option6,
 }
-[System.FlagsAttribute()]
-internal enum Permissions2 {
-    Read = 1,
-    Write = 2,
-}
 internal enum PageLayout {
     Option4 = 4,
     Option3 = 3,

@@ -4,22 +4,10 @@ using System.CodeDom.Compiler;
 internal delegate void ResolveCompletedHandler(object sender, ResolveCompletedEventArgs e);
 
 [GeneratedCode("System.Web.Services", "2.0.50727.3053")]
-internal delegate void SyncCompletedHandler(object sender, SyncCompletedEventArgs e);
-
-[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal delegate void FindCompletedHandler(object sender, FindCompletedEventArgs e);
 
 [GeneratedCode("System.Web.Services", "2.0.50727.3053")]
-internal delegate void MoveCompletedHandler(object sender, MoveCompletedEventArgs e);
-
-[GeneratedCode("wsdl", "2.0.50727.42")]
-internal delegate void CopyCompletedHandler(object sender, CopyCompletedEventArgs e);
-
-[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal delegate void GetCompletedHandler(object sender, CreateCompletedEventArgs e);
-
-[GeneratedCode("System.Web.Services", "2.0.50727.3053")]
-internal delegate void DeleteCompletedHandler(object sender, DeleteCompletedEventArgs e);
 
 [GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal delegate void UpdateCompletedHandler(object sender, UpdateCompletedEventArgs e);

@@ -142,21 +142,6 @@ internal enum ErrorSeverity
     Value9B = 9,
 }
 
-/// <summary>
-/// Value9 is Value8 | Value1 (8 + 1 = 9), a combination rather than its own bit, so HasFlag(Value9)
-/// is true only when both of those bits are set.
-/// </summary>
-[Flags]
-internal enum ExtendedFlags
-{
-    Value9 = 9,
-    Value8 = 8,
-    Value16 = 16,
-    Value1 = 1,
-    Value0 = 0,
-    Value4 = 4,
-    Value2 = 2,
-}
 
 internal enum DisplayMode
 {
@@ -222,13 +207,6 @@ internal enum ViewType
     Value2 = 2,
 }
 
-[Flags]
-internal enum SearchFlags
-{
-    Value1 = 1,
-    Value2 = 2,
-    Value4 = 4,
-}
 
 /// <summary>
 /// Value1073741824 is bit 30 alone, while the other non-zero values stay below 1024, so that member

@@ -329,34 +329,6 @@ internal class RepeatProperty : CalendarProperty
 	}
 }
 
-internal class LastModifiedProperty : DateTimeProperty
-{
-	public LastModifiedProperty()
-		: base("LAST-MODIFIED")
-	{
-	}
-
-	public LastModifiedProperty(NamedNodeList A_0, string A_1)
-		: base("LAST-MODIFIED", A_0)
-	{
-		SetValueText(A_1);
-	}
-
-	public LastModifiedProperty(DateTimeValue A_0)
-		: base("LAST-MODIFIED")
-	{
-		// The passed value is switched to UTC in place, so the caller's object changes too.
-		A_0.SetUtc(true);
-		((ComponentProperty)this).SetValue(A_0);
-	}
-
-	public LastModifiedProperty(NamedNodeList A_0, DateTimeValue A_1)
-		: base("LAST-MODIFIED", A_0)
-	{
-		A_1.SetUtc(true);
-		((ComponentProperty)this).SetValue(A_1);
-	}
-}
 
 internal abstract class CalendarPropertyFactory
 {

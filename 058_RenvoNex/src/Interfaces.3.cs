@@ -8,10 +8,6 @@ internal interface IPathResolver
     PropertyValue Resolve(string path);
 }
 
-internal interface IChainable
-{
-    IChainable Next();
-}
 
 internal interface IDisplayName
 {
@@ -25,15 +21,6 @@ internal interface IExtendedStore : EntryBase
     int Revision { get; }
 }
 
-/// <summary>
-/// The reader hands out a window into its buffer; Consume then advances past the bytes just used.
-/// </summary>
-internal interface IBufferReader
-{
-    bool ReadBuffer(out byte[] buffer, out int offset, out int count);
-
-    void Consume(int count);
-}
 
 internal interface ICurrentItem
 {

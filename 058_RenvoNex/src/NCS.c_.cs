@@ -1,4 +1,3 @@
-[System.ComponentModel.LicenseProviderAttribute(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, IMailAddressInfo, System.ICloneable, System.IDisposable, RenvoNex.Outlook.IOutlookMessageImpl
     {
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 
-[System.ComponentModel.LicenseProvider(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, IAttachmentHost, ICloneable, IDisposable, RenvoNex.Outlook.IOutlookMessageImpl
 {
     private void WriteAttachments(StreamStorage storage, EmbeddedStreamProperty property)

@@ -5,7 +5,6 @@ using System.ComponentModel;
 
 using RenvoNex.Outlook;
 
-[LicenseProvider(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, IAttachmentHost, ICloneable, IDisposable, IOutlookMessageImpl
 {
 	internal static void SaveUnicodeCopy(string A_0)

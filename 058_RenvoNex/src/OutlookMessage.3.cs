@@ -1,4 +1,3 @@
-[System.ComponentModel.LicenseProviderAttribute(typeof(Spire.License.LicenseProvider))]
 internal
 sealed
 partial

@@ -4,7 +4,6 @@ using System.Text;
 using RenvoNex;
 using Outlook = RenvoNex.Outlook;
 
-[System.ComponentModel.LicenseProvider(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, IAttachmentHost, ICloneable, IDisposable, Outlook.IOutlookMessageImpl
 {
     #region Methods

@@ -3,7 +3,6 @@ using RenvoNex.Outlook;
 using System;
 using System.IO;
 
-[System.ComponentModel.LicenseProvider(typeof(Spire.License.LicenseProvider))]
 sealed partial class OutlookMessage : RecordTableBase, IPathResolver, IAttachmentHost, System.ICloneable, System.IDisposable, RenvoNex.Outlook.IOutlookMessageImpl
 {
     static OutlookMessage FillOutlookMessage(MailMessage2 message, OutlookMessage target, AttachmentKind kind)

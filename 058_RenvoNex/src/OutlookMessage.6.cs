@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using RenvoNex.Outlook;
 
-[System.ComponentModel.LicenseProvider(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, IAttachmentHost, ICloneable, IDisposable, IOutlookMessageImpl
 {
     #region String property conversion

@@ -5,7 +5,6 @@ using System.IO;
 using System.Text;
 using RenvoNex.Outlook;
 
-[LicenseProvider(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, IAttachmentHost, ICloneable, IDisposable, IOutlookMessageImpl
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 
-[System.ComponentModel.LicenseProvider(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, IAttachmentHost, ICloneable, IDisposable, RenvoNex.Outlook.IOutlookMessageImpl
 {
 	// -------------------------------------------------------------------

@@ -1,4 +1,3 @@
-[System.ComponentModel.LicenseProviderAttribute(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, IAttachmentHost, System.ICloneable, System.IDisposable, RenvoNex.Outlook.IOutlookMessageImpl {
 	private void WriteHeaders(MailMessage2 message, AttachmentKind format) {
 		int typeOffset = 0;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Text;
 using RenvoNex.Outlook;
 
-[LicenseProvider(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, IMailAddressInfo, ICloneable, IDisposable, IOutlookMessageImpl
 {
     /// <summary>

@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using RenvoNex;
 using Outlook = RenvoNex.Outlook;
 
-[LicenseProvider(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, IMailAddressInfo, Outlook.IOutlookMessageImpl, ICloneable, IDisposable
 {
 	#region IOutlookMessageImpl Members

@@ -6,7 +6,6 @@ using System.Text;
 /// <summary>
 /// Outlook message implementation backed by MAPI properties.
 /// </summary>
-[LicenseProvider( typeof( Spire.License.LicenseProvider ) )]
 internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, IMailAddressInfo, ICloneable, IDisposable, RenvoNex.Outlook.IOutlookMessageImpl
 {
 	/// <summary>

@@ -6,7 +6,6 @@ using System.Text;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-[System.ComponentModel.LicenseProvider(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, IMailAddressInfo, System.ICloneable, System.IDisposable, RenvoNex.Outlook.IOutlookMessageImpl
 {
 

@@ -6,7 +6,6 @@ using System.Text;
 using RenvoNex;
 using RenvoNex.Outlook;
 
-[LicenseProvider(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, IMailAddressInfo, ICloneable, IDisposable, IOutlookMessageImpl
 {
     internal long ReadPropertyLong(EncodingCode id)

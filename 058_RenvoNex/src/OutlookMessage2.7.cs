@@ -5,7 +5,6 @@ using System.Collections;
 using System.IO;
 using System.Text;
 
-[System.ComponentModel.LicenseProvider(typeof(LicenseProvider))]
 internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, IMailAddressInfo, ICloneable, IDisposable, IOutlookMessageImpl
 {
 	private static void WriteObjectProperties(LongKeyDictionary properties, VersionedPropertyStore store)

@@ -5,7 +5,6 @@ using System.Data;
 using System.ComponentModel;
 using System.Text;
 
-[LicenseProviderAttribute(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, IMailAddressInfo, ICloneable, IDisposable, IOutlookMessageImpl
 {
     private static OutlookMessage2 CreateFromMime(CalendarObject message, ResultOrder format, string addr)

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using RenvoNex;
 using RenvoNex.Outlook;
 
-[LicenseProvider(typeof(Spire.License.LicenseProvider))]
 internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, IAttachmentHost, ICloneable, IDisposable, IOutlookMessageImpl
 {
     public string GetSubject()

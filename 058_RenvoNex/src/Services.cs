@@ -28,21 +28,3 @@ internal class ResponseCompletedEventArgs3 : System.ComponentModel.AsyncComplete
 
 /// <remarks/>
 
-[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-[System.ComponentModel.DesignerCategoryAttribute("code")]
-[System.Diagnostics.DebuggerStepThroughAttribute()]
-internal class ServiceCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-    
-    private object[] results;
-    
-    internal ServiceCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-            base(exception, cancelled, userState) {
-        this.results = results;
-    }
-    
-    /// <remarks/>
-    public FolderMessageResponse Result() {
-        this.RaiseExceptionIfNecessary();
-        return ((FolderMessageResponse)(this.results[0]));
-    }
-}

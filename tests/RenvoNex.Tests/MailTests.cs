@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Xunit;
+
+namespace RenvoNex.Tests
+{
+    // Inside the namespace, so these win over same-named internal classes of the global namespace.
+    using RenvoNex.IMap;
+    using RenvoNex.Pop3;
+    using RenvoNex.Smtp;
+
+    // The mail servers are the ones mail/start.sh starts (SMTP, POP3 and IMAP on this machine);
+    // RENVONEX_MAIL_HOST and the *_PORT variables point the tests elsewhere.
+    static class Server
+    {
+        public static string Host => Setting("RENVONEX_MAIL_HOST", "127.0.0.1");
+        public static int Smtp => int.Parse(Setting("RENVONEX_SMTP_PORT", "10025"));
+        public static int Pop3 => int.Parse(Setting("RENVONEX_POP3_PORT", "10110"));
+        public static int Imap => int.Parse(Setting("RENVONEX_IMAP_PORT", "10143"));
+        public const string User = "test", Password = "secret";
+        static string Setting(string name, string fallback) => Environment.GetEnvironmentVariable(name) ?? fallback;
+
+        public static MailMessage Build(string subject)
+        {
+            var message = new MailMessage(new MailAddress("sender@example.test"),
+                new[] { new MailAddress("one@example.test"), new MailAddress("two@example.test") });
+            message.Subject = subject;
+            message.BodyText = "plain body";
+            message.Attachments.Add(new Attachment(new MemoryStream(Encoding.ASCII.GetBytes("attached text")), "note.txt"));
+            return message;
+        }
+
+        public static string Send(string subject)
+        {
+            new SmtpClient(Host, Smtp).SendOne(Build(subject));
+            return subject;
+        }
+
+        public static void AssertSame(MailMessage message, string subject)
+        {
+            Assert.Equal(subject, message.Subject);
+            Assert.Equal(new[] { "one@example.test", "two@example.test" }, message.To.Select(a => a.Address).ToArray());
+            var attachment = Assert.Single(message.Attachments);
+            Assert.Equal("note.txt", attachment.FileName);
+            Assert.Equal("attached text", new StreamReader(attachment.Data).ReadToEnd());
+        }
+    }
+
+    public class MailMessageFileTests
+    {
+        [Theory]
+        [InlineData(MailMessageFormat.Eml)]
+        [InlineData(MailMessageFormat.Msg)]
+        public void SavedMessageLoadsBack(MailMessageFormat format)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + "." + format.ToString().ToLowerInvariant());
+            Server.Build("file " + format).Save(path, format);
+            Server.AssertSame(MailMessage.Load(path, format), "file " + format);
+            File.Delete(path);
+        }
+    }
+
+    public class MailServerTests
+    {
+        [Fact]
+        public void SentMessageIsFetchedAndDeletedOverPop3()
+        {
+            string subject = Server.Send("pop3 " + Guid.NewGuid());
+            using (var pop3 = new Pop3Client(Server.Host, Server.Pop3, Server.User, Server.Password))
+            {
+                pop3.Connect();
+                pop3.Login();
+                int number = Enumerable.Range(1, pop3.GetMessageCount()).Single(i => pop3.GetMessage(i).Subject == subject);
+                Server.AssertSame(pop3.GetMessage(number), subject);
+                pop3.DeleteMessage(number);
+                pop3.Logout();
+            }
+            using (var pop3 = new Pop3Client(Server.Host, Server.Pop3, Server.User, Server.Password))
+            {
+                pop3.Connect();
+                pop3.Login();
+                Assert.DoesNotContain(Enumerable.Range(1, pop3.GetMessageCount()), i => pop3.GetMessage(i).Subject == subject);
+                pop3.Logout();
+            }
+        }
+
+        [Fact]
+        public void SentMessageIsFetchedAndDeletedOverImap()
+        {
+            string subject = Server.Send("imap " + Guid.NewGuid());
+            var imap = new ImapClient(Server.Host, Server.Imap, Server.User, Server.Password, ConnectionProtocols.None);
+            imap.Connect();
+            imap.Login();
+            imap.Select("INBOX");
+            int number = Enumerable.Range(1, imap.GetMessageCount("INBOX")).Single(i => imap.GetFullMessage(i).Subject == subject);
+            Server.AssertSame(imap.GetFullMessage(number), subject);
+            imap.MarkAsDeleted(number.ToString());
+            imap.DeleteMarkedMessages();
+            Assert.DoesNotContain(Enumerable.Range(1, imap.GetMessageCount("INBOX")), i => imap.GetFullMessage(i).Subject == subject);
+            imap.Disconnect();
+        }
+
+        [Fact]
+        public void SendToClosedPortFails()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Assert.ThrowsAny<Exception>(() => new SmtpClient(Server.Host, port).SendOne(Server.Build("nowhere")));
+        }
+    }
+}
