@@ -34,31 +34,31 @@ internal class AxisTickRecord : BiffRecordRaw, IRecordStorage
     #endregion
 
     #region Fields
-    [RecordField(0, 1)]
+    [FieldLayout(0, 1)]
     private byte major = 2;
-    [RecordField(1, 1)]
+    [FieldLayout(1, 1)]
     private byte minor;
-    [RecordField(2, 1)]
+    [FieldLayout(2, 1)]
     private byte label = 3;
-    [RecordField(3, 1)]
+    [FieldLayout(3, 1)]
     private byte background = 1;
-    [RecordField(4, 4)]
+    [FieldLayout(4, 4)]
     private uint _ticColor;
-    [RecordField(24, 2)]
+    [FieldLayout(24, 2)]
     private ushort _options;
-    [RecordField(24, 0, TFieldType.Bit)]
+    [FieldLayout(24, 0, TFieldType.Bit)]
     private bool _autocolor = true;
-    [RecordField(24, 1, TFieldType.Bit)]
+    [FieldLayout(24, 1, TFieldType.Bit)]
     private bool _autotextcolor = true;
-    [RecordField(24, 5, TFieldType.Bit)]
+    [FieldLayout(24, 5, TFieldType.Bit)]
     private bool _autozeropos = true;
-    [RecordField(25, 6, TFieldType.Bit)]
+    [FieldLayout(25, 6, TFieldType.Bit)]
     private bool _show_vert_lbl;
-    [RecordField(25, 7, TFieldType.Bit)]
+    [FieldLayout(25, 7, TFieldType.Bit)]
     private bool _backmode;
-    [RecordField(26, 2)]
+    [FieldLayout(26, 2)]
     private ushort _fontColor;
-    [RecordField(28, 2, true)]
+    [FieldLayout(28, 2, true)]
     private short _rotation;
     #endregion
 

@@ -136,7 +136,7 @@ internal class BitmapShapeXmlWriter : ShapeXmlWriter {
         partWriter.Package.AddImageFormat(imageFormat);
         string imageFileName = xls3Package.SaveImage(image, imageFormat, null);
         string id = relations.GenerateRelationId();
-        relations[id] = new RelationEntry(("/" + imageFileName), RecordTableEnumerator.b(((short)(1710)), 5));
+        relations[id] = new NamedFlag(("/" + imageFileName), RecordTableEnumerator.b(((short)(1710)), 5));
         return id;
     }
     

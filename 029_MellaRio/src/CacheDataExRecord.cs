@@ -61,7 +61,7 @@ internal class CacheDataExRecord : BiffRecordRaw, IRecordStorage
         m_iLength = 12;
     }
 
-    public override int GetRecordSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 12;
     }

@@ -255,7 +255,7 @@ internal class CacheDataRecord : BiffRecordRaw, IRecordStorage
 		this.m_iLength = iOffset - size00;
 	}
 
-	public override int GetSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		int itemSize = _strServerClass_Buffer.Length;
 		int iOffset = DEF_RECORD_SIZE + itemSize + 1;

@@ -9,13 +9,13 @@ internal class ChartAreaRecord : BiffRecordRaw, IChartAreaSettings, IRecordStora
 {
     private const int DefaultRecordSize = 2;
 
-    [RecordField(0, 2)]
+    [FieldLayout(0, 2)]
     private ushort m_usFlags;
-    [RecordField(0, 0, TFieldType.Bit)]
+    [FieldLayout(0, 0, TFieldType.Bit)]
     private bool m_bLocked;
-    [RecordField(0, 1, TFieldType.Bit)]
+    [FieldLayout(0, 1, TFieldType.Bit)]
     private bool m_bDefault;
-    [RecordField(0, 2, TFieldType.Bit)]
+    [FieldLayout(0, 2, TFieldType.Bit)]
     private bool m_bFilled;
 
     public ChartAreaRecord()

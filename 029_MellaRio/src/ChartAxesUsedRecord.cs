@@ -47,5 +47,5 @@ internal class ChartAxesUsedRecord : BiffRecordRaw, IRecordStorage
         m_iLength = 2;
     }
 
-    public override int GetRecordSize(ExcelVersion version) => 2;
+    public override int GetStoreSize(ExcelVersion version) => 2;
 }

@@ -18,7 +18,7 @@ internal class ChartAxisOffsetRecord : BiffRecordRaw , IRecordStorage
 	/// <summary>
 	/// The offset sits four bytes into the data, after the id and length fields.
 	/// </summary>
-	[RecordField(4, 2)]
+	[FieldLayout(4, 2)]
 	private ushort m_axisOffset;
 	#endregion
 

@@ -185,7 +185,7 @@ using MellaRio.Core.Parser.Biff_Records;
             this.m_iLength = ChunkSize;
         }
 
-        public override int GetSize(ExcelVersion version)
+        public override int GetStoreSize(ExcelVersion version)
         {
             return ChunkSize;
         }

@@ -126,5 +126,5 @@ internal class ChartCategoryRangeRecord : BiffRecordRaw, IChartRangeRecord, IRec
         provider.WriteBit(offset, stacked, 2);
     }
 
-    public override int GetRecordSize(ExcelVersion version) => 8;
+    public override int GetStoreSize(ExcelVersion version) => 8;
 }

@@ -47,7 +47,7 @@ using System.Drawing;
                     if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8), RecordTableEnumerator.b("", 8)))
                     {
                         string relationId = reader.Value;
-                        RelationEntry relation = relations[relationId];
+                        NamedFlag relation = relations[relationId];
                         string path = relations.ItemPath;
                         int index = path.LastIndexOf('/');
                         path = path.Substring(0, index);

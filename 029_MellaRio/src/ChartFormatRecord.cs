@@ -7,19 +7,19 @@ using MellaRio.Core.Parser.Biff_Records;
 internal class ChartFormatRecord : BiffRecordRaw, IRecordStorage
 {
     private const int DataSize = 20;
-    [RecordField(0, 4, true)]
+    [FieldLayout(0, 4, true)]
     private int left;
-    [RecordField(4, 4, true)]
+    [FieldLayout(4, 4, true)]
     private int top;
-    [RecordField(8, 4, true)]
+    [FieldLayout(8, 4, true)]
     private int right;
-    [RecordField(12, 4, true)]
+    [FieldLayout(12, 4, true)]
     private int bottom;
-    [RecordField(16, 2)]
+    [FieldLayout(16, 2)]
     private ushort flags;
-    [RecordField(16, 0, TFieldType.Bit)]
+    [FieldLayout(16, 0, TFieldType.Bit)]
     private bool autoSize;
-    [RecordField(18, 2)]
+    [FieldLayout(18, 2)]
     private ushort style;
     public int Left
     {

@@ -9,43 +9,43 @@ internal class ChartLegendRecord : BiffRecordRaw, IRecordStorage
 {
     private const int DefaultRecordSize = 20;
 
-    [RecordField(0, 4, true)]
+    [FieldLayout(0, 4, true)]
     private int m_iLeft;
 
-    [RecordField(4, 4, true)]
+    [FieldLayout(4, 4, true)]
     private int m_iTop;
 
-    [RecordField(8, 4, true)]
+    [FieldLayout(8, 4, true)]
     private int m_iWidth;
 
-    [RecordField(12, 4, true)]
+    [FieldLayout(12, 4, true)]
     private int m_iHeight;
 
-    [RecordField(16, 1)]
+    [FieldLayout(16, 1)]
     private byte m_position = 3;
 
-    [RecordField(17, 1)]
+    [FieldLayout(17, 1)]
     private byte m_spacing = 1;
 
-    [RecordField(18, 2)]
+    [FieldLayout(18, 2)]
     private ushort m_usOptions;
 
-    [RecordField(18, 0, TFieldType.Bit)]
+    [FieldLayout(18, 0, TFieldType.Bit)]
     private bool m_bIncludeInLayout = true;
 
-    [RecordField(18, 1, TFieldType.Bit)]
+    [FieldLayout(18, 1, TFieldType.Bit)]
     private bool m_bIsAutoPosition = true;
 
-    [RecordField(18, 2, TFieldType.Bit)]
+    [FieldLayout(18, 2, TFieldType.Bit)]
     private bool m_bIsDocked = true;
 
-    [RecordField(18, 3, TFieldType.Bit)]
+    [FieldLayout(18, 3, TFieldType.Bit)]
     private bool m_bIsVisible = true;
 
-    [RecordField(18, 4, TFieldType.Bit)]
+    [FieldLayout(18, 4, TFieldType.Bit)]
     private bool m_bIsTextWrapped = true;
 
-    [RecordField(18, 5, TFieldType.Bit)]
+    [FieldLayout(18, 5, TFieldType.Bit)]
     private bool m_bIsOverlay;
 
     public int GetLeft()

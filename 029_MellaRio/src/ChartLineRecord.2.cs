@@ -52,7 +52,7 @@ internal class ChartLineRecord : BiffRecordRaw, IRecordStorage
 		m_iLength = 2;
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 2;
 	}

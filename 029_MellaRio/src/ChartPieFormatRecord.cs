@@ -9,7 +9,7 @@ internal class ChartPieFormatRecord : BiffRecordRaw, IRecordStorage
 {
     public const int FieldSize = 2;
 
-    [RecordField(0, 2)]
+    [FieldLayout(0, 2)]
     private ushort m_usFormatIndex;
 
     public ushort GetFormatIndex()

@@ -106,5 +106,5 @@ internal class ChartPosRecord : BiffRecordRaw, IRecordStorage
         provider.WriteInt32(offset, height);
     }
 
-    public override int GetRecordSize(ExcelVersion version) => 20;
+    public override int GetStoreSize(ExcelVersion version) => 20;
 }

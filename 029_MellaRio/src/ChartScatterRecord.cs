@@ -94,5 +94,5 @@ internal class ChartScatterRecord : BiffRecordRaw, IRecordStorage
         m_iLength = 6;
     }
 
-    public override int GetRecordSize(ExcelVersion version) => 6;
+    public override int GetStoreSize(ExcelVersion version) => 6;
 }

@@ -11,19 +11,19 @@ internal class ChartSeriesRecord : BiffRecordRaw, IChartSeriesRecord, IRecordSto
     private const int MaxValue = 31999;
     private const int DefaultRecordSize = 8;
 
-    [RecordField(0, 2)]
+    [FieldLayout(0, 2)]
     private ushort m_usSeriesStart = 1;
-    [RecordField(2, 2)]
+    [FieldLayout(2, 2)]
     private ushort m_usCategoryStart = 1;
-    [RecordField(4, 2)]
+    [FieldLayout(4, 2)]
     private ushort m_usSeriesEnd = 1;
-    [RecordField(6, 2)]
+    [FieldLayout(6, 2)]
     private ushort m_usCategoryEnd = 1;
-    [RecordField(6, 0, TFieldType.Bit)]
+    [FieldLayout(6, 0, TFieldType.Bit)]
     private bool m_bAutoScale = true;
-    [RecordField(6, 1, TFieldType.Bit)]
+    [FieldLayout(6, 1, TFieldType.Bit)]
     private bool m_bMaxCross;
-    [RecordField(6, 2, TFieldType.Bit)]
+    [FieldLayout(6, 2, TFieldType.Bit)]
     private bool m_bShowValues;
 
     public ChartSeriesRecord()

@@ -138,7 +138,7 @@ internal class ChartSeriesTextRecord : BiffRecordRaw, IRecordStorage
 	/// </summary>
 	/// <param name="version">The excel version of this record.</param>
 	/// <returns>Record length</returns>
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 4 + m_strText.Length * 2;
 	}

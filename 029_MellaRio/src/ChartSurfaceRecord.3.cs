@@ -7,11 +7,11 @@ internal class ChartSurfaceRecord : BiffRecordRaw
 {
 	public const int DefaultSize = 2;
 
-	[RecordField(0, 2)]
+	[FieldLayout(0, 2)]
 	private ushort m_flags;
-	[RecordField(0, 0, TFieldType.Bit)]
+	[FieldLayout(0, 0, TFieldType.Bit)]
 	private bool m_flagA;
-	[RecordField(0, 1, TFieldType.Bit)]
+	[FieldLayout(0, 1, TFieldType.Bit)]
 	private bool m_flagB;
 
 	public ushort Flags()

@@ -16,80 +16,80 @@ internal class ChartTextRecord : BiffRecordRaw
     #endregion
 
     #region RecordInternalData
-    [RecordField(0x04, 4)]
+    [FieldLayout(0x04, 4)]
     private uint m_left;
 
-    [RecordField(0x08, 4)]
+    [FieldLayout(0x08, 4)]
     private uint m_top;
 
-    [RecordField(0x0C, 4)]
+    [FieldLayout(0x0C, 4)]
     private uint m_width;
 
-    [RecordField(0x10, 4)]
+    [FieldLayout(0x10, 4)]
     private uint m_height;
 
-    [RecordField(0x14, 4)]
+    [FieldLayout(0x14, 4)]
     private uint m_reserved;
 
-    [RecordField(0x18, 2)]
+    [FieldLayout(0x18, 2)]
     private ushort m_flags;
 
-    [RecordField(0x1A, 2)]
+    [FieldLayout(0x1A, 2)]
     private ushort m_fillColor;
 
-    [RecordField(0x1C, 2)]
+    [FieldLayout(0x1C, 2)]
     private ushort m_positionCode;
     #endregion
 
     #region RecordBitsData
-    [RecordField(0x00, 0x01)]
+    [FieldLayout(0x00, 0x01)]
     private byte m_horizontalAlignment = 0x01;
 
-    [RecordField(0x01, 0x01)]
+    [FieldLayout(0x01, 0x01)]
     private byte m_verticalAlignment = 0x01;
 
-    [RecordField(0x02, 0x02)]
+    [FieldLayout(0x02, 0x02)]
     private ushort m_backgroundMode = 0x0001;
 
-    [RecordField(0x18, 0, TFieldType.Bit)]
+    [FieldLayout(0x18, 0, TFieldType.Bit)]
     private bool m_isAutomatic = true;
 
-    [RecordField(0x18, 1, TFieldType.Bit)]
+    [FieldLayout(0x18, 1, TFieldType.Bit)]
     private bool m_isBordered;
 
-    [RecordField(0x18, 2, TFieldType.Bit)]
+    [FieldLayout(0x18, 2, TFieldType.Bit)]
     private bool m_isRounded;
 
-    [RecordField(0x18, 3, TFieldType.Bit)]
+    [FieldLayout(0x18, 3, TFieldType.Bit)]
     private bool m_isAttached;
 
-    [RecordField(0x18, 4, TFieldType.Bit)]
+    [FieldLayout(0x18, 4, TFieldType.Bit)]
     private bool m_isHidden = true;
 
-    [RecordField(0x18, 5, TFieldType.Bit)]
+    [FieldLayout(0x18, 5, TFieldType.Bit)]
     private bool m_isLocked = true;
 
-    [RecordField(0x18, 6, TFieldType.Bit)]
+    [FieldLayout(0x18, 6, TFieldType.Bit)]
     private bool m_showValue;
 
-    [RecordField(0x18, 7, TFieldType.Bit)]
+    [FieldLayout(0x18, 7, TFieldType.Bit)]
     private bool m_isDefault = true;
 
-    [RecordField(0x19, 3, TFieldType.Bit)]
+    [FieldLayout(0x19, 3, TFieldType.Bit)]
     private bool m_showLegendKey;
 
-    [RecordField(0x19, 4, TFieldType.Bit)]
+    [FieldLayout(0x19, 4, TFieldType.Bit)]
     private bool m_showCategory;
 
-    [RecordField(0x19, 5, TFieldType.Bit)]
+    [FieldLayout(0x19, 5, TFieldType.Bit)]
     private bool m_showSeriesName;
 
-    [RecordField(0x19, 6, TFieldType.Bit)]
+    [FieldLayout(0x19, 6, TFieldType.Bit)]
     private bool m_showPercentage;
     #endregion
 
     #region OtherData
-    [RecordField(0x1E, 2, true)]
+    [FieldLayout(0x1E, 2, true)]
     private System.Nullable<short> m_optionalValue;
     #endregion
 
@@ -346,19 +346,19 @@ internal class ChartTextRecord : BiffRecordRaw
     }
     public TRotation Rotation
     {
-        get { return (TRotation)(BiffRecordRaw.eqb(m_flags, (ushort)0x0700) >> 8); }
-        set { BiffRecordRaw.eqb(ref m_flags, (ushort)0x0700, (ushort)(((ushort)value) << 8)); }
+        get { return (TRotation)(BiffRecordRaw.GetBits(m_flags, (ushort)0x0700) >> 8); }
+        set { BiffRecordRaw.SetBits(ref m_flags, (ushort)0x0700, (ushort)(((ushort)value) << 8)); }
     }
 
     public DataLabelPositionType LabelPosition
     {
         get
         {
-            return (DataLabelPositionType)BiffRecordRaw.eqb(m_positionCode, (ushort)0x0F);
+            return (DataLabelPositionType)BiffRecordRaw.GetBits(m_positionCode, (ushort)0x0F);
         }
         set
         {
-            BiffRecordRaw.eqb(ref m_positionCode, (ushort)0x0F, (ushort)value);
+            BiffRecordRaw.SetBits(ref m_positionCode, (ushort)0x0F, (ushort)value);
         }
     }
 

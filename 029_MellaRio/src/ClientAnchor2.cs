@@ -180,14 +180,14 @@ internal partial class ClientAnchor2 : EscherRecord
         uint num2 = 0u;
         uint num3 = 0u;
         uint num4 = 0u;
-        BiffRecordRaw.dsi(ref num, 65535u, (uint)this.ajbb);
-        BiffRecordRaw.dsi(ref num, 4294901760u, (uint)(this.ajbc << 16));
-        BiffRecordRaw.dsi(ref num2, 65535u, (uint)this.ajbd);
-        BiffRecordRaw.dsi(ref num2, 4294901760u, (uint)(this.ajbe << 16));
-        BiffRecordRaw.dsi(ref num3, 65535u, (uint)this.ajbf);
-        BiffRecordRaw.dsi(ref num3, 4294901760u, (uint)(this.ajbg << 16));
-        BiffRecordRaw.dsi(ref num4, 65535u, (uint)this.ajbh);
-        BiffRecordRaw.dsi(ref num4, 4294901760u, (uint)(this.ajbi << 16));
+        BiffRecordRaw.SetBits(ref num, 65535u, (uint)this.ajbb);
+        BiffRecordRaw.SetBits(ref num, 4294901760u, (uint)(this.ajbc << 16));
+        BiffRecordRaw.SetBits(ref num2, 65535u, (uint)this.ajbd);
+        BiffRecordRaw.SetBits(ref num2, 4294901760u, (uint)(this.ajbe << 16));
+        BiffRecordRaw.SetBits(ref num3, 65535u, (uint)this.ajbf);
+        BiffRecordRaw.SetBits(ref num3, 4294901760u, (uint)(this.ajbg << 16));
+        BiffRecordRaw.SetBits(ref num4, 65535u, (uint)this.ajbh);
+        BiffRecordRaw.SetBits(ref num4, 4294901760u, (uint)(this.ajbi << 16));
         if (!this.ajba)
         {
             this.m_iLength = 18;
@@ -227,14 +227,14 @@ internal partial class ClientAnchor2 : EscherRecord
             num4 = EscherRecord.ReadUInt32(stream);
             num2 = EscherRecord.ReadUInt32(stream);
         }
-        this.ajbb = (int)BiffRecordRaw.dsi(num, 65535u);
-        this.ajbc = (int)(BiffRecordRaw.dsi(num, 4294901760u) >> 16);
-        this.ajbd = (int)BiffRecordRaw.dsi(num2, 65535u);
-        this.ajbe = (int)(BiffRecordRaw.dsi(num2, 4294901760u) >> 16);
-        this.ajbf = (int)BiffRecordRaw.dsi(num3, 65535u);
-        this.ajbg = (int)(BiffRecordRaw.dsi(num3, 4294901760u) >> 16);
-        this.ajbh = (int)BiffRecordRaw.dsi(num4, 65535u);
-        this.ajbi = (int)(BiffRecordRaw.dsi(num4, 4294901760u) >> 16);
+        this.ajbb = (int)BiffRecordRaw.GetBits(num, 65535u);
+        this.ajbc = (int)(BiffRecordRaw.GetBits(num, 4294901760u) >> 16);
+        this.ajbd = (int)BiffRecordRaw.GetBits(num2, 65535u);
+        this.ajbe = (int)(BiffRecordRaw.GetBits(num2, 4294901760u) >> 16);
+        this.ajbf = (int)BiffRecordRaw.GetBits(num3, 65535u);
+        this.ajbg = (int)(BiffRecordRaw.GetBits(num3, 4294901760u) >> 16);
+        this.ajbh = (int)BiffRecordRaw.GetBits(num4, 65535u);
+        this.ajbi = (int)(BiffRecordRaw.GetBits(num4, 4294901760u) >> 16);
     }
 
     public override int GetSizeForVersion(ExcelVersion version)

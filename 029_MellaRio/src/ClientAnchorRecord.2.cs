@@ -179,14 +179,14 @@ internal partial class ClientAnchorRecord : MsoRecordBase
 		uint num2 = 0u;
 		uint num3 = 0u;
 		uint num4 = 0u;
-		BiffRecordRaw.eqb(ref num, 65535u, (uint)this.esq);
-		BiffRecordRaw.eqb(ref num, 4294901760u, (uint)(this.esr << 16));
-		BiffRecordRaw.eqb(ref num2, 65535u, (uint)this.ess);
-		BiffRecordRaw.eqb(ref num2, 4294901760u, (uint)(this.est << 16));
-		BiffRecordRaw.eqb(ref num3, 65535u, (uint)this.esu);
-		BiffRecordRaw.eqb(ref num3, 4294901760u, (uint)(this.esv << 16));
-		BiffRecordRaw.eqb(ref num4, 65535u, (uint)this.esw);
-		BiffRecordRaw.eqb(ref num4, 4294901760u, (uint)(this.esx << 16));
+		BiffRecordRaw.SetBits(ref num, 65535u, (uint)this.esq);
+		BiffRecordRaw.SetBits(ref num, 4294901760u, (uint)(this.esr << 16));
+		BiffRecordRaw.SetBits(ref num2, 65535u, (uint)this.ess);
+		BiffRecordRaw.SetBits(ref num2, 4294901760u, (uint)(this.est << 16));
+		BiffRecordRaw.SetBits(ref num3, 65535u, (uint)this.esu);
+		BiffRecordRaw.SetBits(ref num3, 4294901760u, (uint)(this.esv << 16));
+		BiffRecordRaw.SetBits(ref num4, 65535u, (uint)this.esw);
+		BiffRecordRaw.SetBits(ref num4, 4294901760u, (uint)(this.esx << 16));
 		if (!this.esp)
 		{
 			this.m_iLength = 18;
@@ -228,14 +228,14 @@ internal partial class ClientAnchorRecord : MsoRecordBase
 			num4 = MsoRecordBase.esg(stream);
 			num2 = MsoRecordBase.esg(stream);
 		}
-		this.esq = (int)BiffRecordRaw.eqb(num, 65535u);
-		this.esr = (int)(BiffRecordRaw.eqb(num, 4294901760u) >> 16);
-		this.ess = (int)BiffRecordRaw.eqb(num2, 65535u);
-		this.est = (int)(BiffRecordRaw.eqb(num2, 4294901760u) >> 16);
-		this.esu = (int)BiffRecordRaw.eqb(num3, 65535u);
-		this.esv = (int)(BiffRecordRaw.eqb(num3, 4294901760u) >> 16);
-		this.esw = (int)BiffRecordRaw.eqb(num4, 65535u);
-		this.esx = (int)(BiffRecordRaw.eqb(num4, 4294901760u) >> 16);
+		this.esq = (int)BiffRecordRaw.GetBits(num, 65535u);
+		this.esr = (int)(BiffRecordRaw.GetBits(num, 4294901760u) >> 16);
+		this.ess = (int)BiffRecordRaw.GetBits(num2, 65535u);
+		this.est = (int)(BiffRecordRaw.GetBits(num2, 4294901760u) >> 16);
+		this.esu = (int)BiffRecordRaw.GetBits(num3, 65535u);
+		this.esv = (int)(BiffRecordRaw.GetBits(num3, 4294901760u) >> 16);
+		this.esw = (int)BiffRecordRaw.GetBits(num4, 65535u);
+		this.esx = (int)(BiffRecordRaw.GetBits(num4, 4294901760u) >> 16);
 	}
 
 	public override int GetRecordSize(ExcelVersion version)

@@ -12,7 +12,7 @@ internal class ColumnGridRecord : BiffRecordRaw, IRecordStorage
 	#endregion
 	#region Fields
 
-	[RecordField(0, 2)]
+	[FieldLayout(0, 2)]
 	private UInt16 m_icvHeaderGrid = 2340;
 	#endregion 
 

@@ -253,7 +253,7 @@ internal class ColumnInfoRecord : BiffRecordRaw, IComparable, IColumnInfo, IReco
 		provider.WriteUInt16(offset + 10, m_extraValue);
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 12;
 	}

@@ -339,7 +339,7 @@ internal class ColumnInfoRecord : BiffRecordRaw, ICloneableCell, IComparable, IR
 	/// </summary>
 	/// <param name="version">The excel version of this record.</param>
 	/// <returns>Record length</returns>
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 12;
 	}

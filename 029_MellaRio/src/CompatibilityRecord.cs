@@ -40,7 +40,7 @@ internal class CompatibilityRecord : BiffRecordRaw, IRecordStorage
 		provider.WriteUInt32(iOffset + 12, checksum);
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 16;
 	}

@@ -459,11 +459,11 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 	{
 		get
 		{
-			return (LineStyleType)BiffRecordRaw.dsi(m_lineStyles, (UInt16)15);
+			return (LineStyleType)BiffRecordRaw.GetBits(m_lineStyles, (UInt16)15);
 		}
 		set
 		{
-			BiffRecordRaw.dsi(ref m_lineStyles, (UInt16)15, (UInt16)value);
+			BiffRecordRaw.SetBits(ref m_lineStyles, (UInt16)15, (UInt16)value);
 		}
 	}
 
@@ -471,11 +471,11 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 	{
 		get
 		{
-			return (LineStyleType)(BiffRecordRaw.dsi(m_lineStyles, (UInt16)240) >> 4);
+			return (LineStyleType)(BiffRecordRaw.GetBits(m_lineStyles, (UInt16)240) >> 4);
 		}
 		set
 		{
-			BiffRecordRaw.dsi(ref m_lineStyles, (UInt16)240, (UInt16)((Int32)value << 4));
+			BiffRecordRaw.SetBits(ref m_lineStyles, (UInt16)240, (UInt16)((Int32)value << 4));
 		}
 	}
 
@@ -483,11 +483,11 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 	{
 		get
 		{
-			return (LineStyleType)(BiffRecordRaw.dsi(m_lineStyles, (UInt16)3840) >> 8);
+			return (LineStyleType)(BiffRecordRaw.GetBits(m_lineStyles, (UInt16)3840) >> 8);
 		}
 		set
 		{
-			BiffRecordRaw.dsi(ref m_lineStyles, (UInt16)3840, (UInt16)((Int32)value << 8));
+			BiffRecordRaw.SetBits(ref m_lineStyles, (UInt16)3840, (UInt16)((Int32)value << 8));
 		}
 	}
 
@@ -495,11 +495,11 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 	{
 		get
 		{
-			return (LineStyleType)(BiffRecordRaw.dsi(m_lineStyles, (UInt16)61440) >> 12);
+			return (LineStyleType)(BiffRecordRaw.GetBits(m_lineStyles, (UInt16)61440) >> 12);
 		}
 		set
 		{
-			BiffRecordRaw.dsi(ref m_lineStyles, (UInt16)61440, (UInt16)((Int32)value << 12));
+			BiffRecordRaw.SetBits(ref m_lineStyles, (UInt16)61440, (UInt16)((Int32)value << 12));
 		}
 	}
 
@@ -507,11 +507,11 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 	{
 		get
 		{
-			return BiffRecordRaw.dsi(m_borderColors, 127u);
+			return BiffRecordRaw.GetBits(m_borderColors, 127u);
 		}
 		set
 		{
-			BiffRecordRaw.dsi(ref m_borderColors, 127u, value);
+			BiffRecordRaw.SetBits(ref m_borderColors, 127u, value);
 		}
 	}
 
@@ -519,11 +519,11 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 	{
 		get
 		{
-			return BiffRecordRaw.dsi(m_borderColors, 16256u) >> 7;
+			return BiffRecordRaw.GetBits(m_borderColors, 16256u) >> 7;
 		}
 		set
 		{
-			BiffRecordRaw.dsi(ref m_borderColors, 16256u, value << 7);
+			BiffRecordRaw.SetBits(ref m_borderColors, 16256u, value << 7);
 		}
 	}
 
@@ -531,11 +531,11 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 	{
 		get
 		{
-			return BiffRecordRaw.dsi(m_borderColors, 8323072u) >> 16;
+			return BiffRecordRaw.GetBits(m_borderColors, 8323072u) >> 16;
 		}
 		set
 		{
-			BiffRecordRaw.dsi(ref m_borderColors, 8323072u, value << 16);
+			BiffRecordRaw.SetBits(ref m_borderColors, 8323072u, value << 16);
 		}
 	}
 
@@ -543,11 +543,11 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 	{
 		get
 		{
-			return BiffRecordRaw.dsi(m_borderColors, 1065353216u) >> 23;
+			return BiffRecordRaw.GetBits(m_borderColors, 1065353216u) >> 23;
 		}
 		set
 		{
-			BiffRecordRaw.dsi(ref m_borderColors, 1065353216u, value << 23);
+			BiffRecordRaw.SetBits(ref m_borderColors, 1065353216u, value << 23);
 		}
 	}
 
@@ -555,11 +555,11 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 	{
 		get
 		{
-			return (ExcelPatternType)(BiffRecordRaw.dsi(m_patternStyle, (UInt16)64512) >> 10);
+			return (ExcelPatternType)(BiffRecordRaw.GetBits(m_patternStyle, (UInt16)64512) >> 10);
 		}
 		set
 		{
-			BiffRecordRaw.dsi(ref m_patternStyle, (UInt16)64512, (UInt16)((Int32)value << 10));
+			BiffRecordRaw.SetBits(ref m_patternStyle, (UInt16)64512, (UInt16)((Int32)value << 10));
 		}
 	}
 
@@ -567,11 +567,11 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 	{
 		get
 		{
-			return BiffRecordRaw.dsi(m_patternColors, (UInt16)127);
+			return BiffRecordRaw.GetBits(m_patternColors, (UInt16)127);
 		}
 		set
 		{
-			BiffRecordRaw.dsi(ref m_patternColors, (UInt16)127, value);
+			BiffRecordRaw.SetBits(ref m_patternColors, (UInt16)127, value);
 		}
 	}
 
@@ -579,11 +579,11 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 	{
 		get
 		{
-			return (UInt16)(BiffRecordRaw.dsi(m_patternColors, (UInt16)16256) >> 7);
+			return (UInt16)(BiffRecordRaw.GetBits(m_patternColors, (UInt16)16256) >> 7);
 		}
 		set
 		{
-			BiffRecordRaw.dsi(ref m_patternColors, (UInt16)16256, (UInt16)(value << 7));
+			BiffRecordRaw.SetBits(ref m_patternColors, (UInt16)16256, (UInt16)(value << 7));
 		}
 	}
 

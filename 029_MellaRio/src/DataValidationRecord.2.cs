@@ -51,11 +51,11 @@ internal class DataValidationRecord : BiffRecordBase3, ICloneable
     {
         get
         {
-            return (CellDataType)BiffRecordRaw.dpu(m_header, 0xfu);
+            return (CellDataType)BiffRecordRaw.GetBits(m_header, 0xfu);
         }
         set
         {
-            BiffRecordRaw.dpu(ref m_header, 0xfu, (uint)value);
+            BiffRecordRaw.SetBits(ref m_header, 0xfu, (uint)value);
         }
     }
 
@@ -63,11 +63,11 @@ internal class DataValidationRecord : BiffRecordBase3, ICloneable
     {
         get
         {
-            return (AlertStyleType)(BiffRecordRaw.dpu(m_header, 0x70u) >> 4);
+            return (AlertStyleType)(BiffRecordRaw.GetBits(m_header, 0x70u) >> 4);
         }
         set
         {
-            BiffRecordRaw.dpu(ref m_header, 0x70u, (uint)value << 4);
+            BiffRecordRaw.SetBits(ref m_header, 0x70u, (uint)value << 4);
         }
     }
 
@@ -75,11 +75,11 @@ internal class DataValidationRecord : BiffRecordBase3, ICloneable
     {
         get
         {
-            return (ValidationComparisonOperator)(BiffRecordRaw.dpu(m_header, 0xf00000u) >> 20);
+            return (ValidationComparisonOperator)(BiffRecordRaw.GetBits(m_header, 0xf00000u) >> 20);
         }
         set
         {
-            BiffRecordRaw.dpu(ref m_header, 0xf00000u, (uint)value << 20);
+            BiffRecordRaw.SetBits(ref m_header, 0xf00000u, (uint)value << 20);
         }
     }
 

@@ -19,15 +19,15 @@ internal class DconRefRecord : BiffRecordRaw, IRecordStorage
 {
     #region Fields
 
-    [RecordField(0, 2)]
+    [FieldLayout(0, 2)]
     private ushort m_column;
-    [RecordField(2, 2)]
+    [FieldLayout(2, 2)]
     private ushort m_row;
-    [RecordField(4, 1)]
+    [FieldLayout(4, 1)]
     private byte m_level;
-    [RecordField(5, 1)]
+    [FieldLayout(5, 1)]
     private byte m_nTw;
-    [RecordField(6, TFieldType.String16Bit)]
+    [FieldLayout(6, TFieldType.String16Bit)]
     private string m_filename;
 
     #endregion

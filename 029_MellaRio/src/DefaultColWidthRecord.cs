@@ -53,7 +53,7 @@ internal class DefaultColWidthRecord : BiffRecordRaw, IRecordStorage
 		provider.WriteUInt16(offset, this.columnWidth);
 		this.m_iLength = 2;
 	}
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 2;
 	}

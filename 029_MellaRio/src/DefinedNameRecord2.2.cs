@@ -169,14 +169,14 @@ internal class DefinedNameRecord2 : BiffRecordRaw, IRecordStorage, ICloneable
 
 	public ushort GetIndex()
 	{
-		return (ushort)(BiffRecordRaw.dpu(options, Scope1) >> 6);
+		return (ushort)(BiffRecordRaw.GetBits(options, Scope1) >> 6);
 	}
 
 	public void SetIndex(ushort value)
 	{
 		if (value > 63)
 			throw new ArgumentOutOfRangeException(RecordTableEnumerator.b("", 18));
-		BiffRecordRaw.dpu(ref options, Scope1, (ushort)(value << 6));
+		BiffRecordRaw.SetBits(ref options, Scope1, (ushort)(value << 6));
 	}
 
 	public byte GetTypeCode()

@@ -38,7 +38,7 @@ internal class EofRecord : BiffRecordRaw, IRecordStorage
 		m_iLength = 0;
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 0;
 	}

@@ -83,7 +83,7 @@ internal class EofRecord : BiffRecordRaw, IRecordStorage
 	/// </summary>
 	/// <param name="version">The excel version of this record.</param>
 	/// <returns>Record length</returns>
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 0;
 	}

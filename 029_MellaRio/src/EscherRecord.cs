@@ -104,8 +104,8 @@ internal abstract class EscherRecord : RawDataRecord, ICloneable
     /// </summary>
     public int Version
     {
-        get { return BiffRecordRaw.dsi(VersionAndInstance, MASK_VERSION); }
-        set { BiffRecordRaw.dsi(ref VersionAndInstance, MASK_VERSION, (ushort)value); }
+        get { return BiffRecordRaw.GetBits(VersionAndInstance, MASK_VERSION); }
+        set { BiffRecordRaw.SetBits(ref VersionAndInstance, MASK_VERSION, (ushort)value); }
     }
 
     /// <summary>
@@ -113,8 +113,8 @@ internal abstract class EscherRecord : RawDataRecord, ICloneable
     /// </summary>
     public int Instance
     {
-        get { return BiffRecordRaw.dsi(VersionAndInstance, MASK_INSTANCE) >> MASK_INSTANCE_SHIFT; }
-        set { BiffRecordRaw.dsi(ref VersionAndInstance, MASK_INSTANCE, (ushort)(value << MASK_INSTANCE_SHIFT)); }
+        get { return BiffRecordRaw.GetBits(VersionAndInstance, MASK_INSTANCE) >> MASK_INSTANCE_SHIFT; }
+        set { BiffRecordRaw.SetBits(ref VersionAndInstance, MASK_INSTANCE, (ushort)(value << MASK_INSTANCE_SHIFT)); }
     }
 
     /// <summary>

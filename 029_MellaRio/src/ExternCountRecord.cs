@@ -11,7 +11,7 @@ internal class ExternCountRecord : BiffRecordRaw, IRecordStorage
 {
 	private const int DefaultRecordSize = 2;
 
-	[RecordFieldAttribute(0, 2)]
+	[FieldLayoutAttribute(0, 2)]
 	private ushort m_count;
 
 	[SpecialName]

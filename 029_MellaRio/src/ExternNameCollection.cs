@@ -139,7 +139,7 @@ internal class ExternNameCollection : CollectionExtended<ExternName>, IClonePare
         return index;
     }
 
-    public override object Clone6(object parent)
+    public override object Clone(object parent)
     {
         ExternNameCollection clone = (ExternNameCollection)base.Clone(parent);
         IList<int> keys = this.reservedIndexes.Keys;

@@ -9,9 +9,9 @@ internal partial class FormatRecord : BiffRecordRaw, IRecordStorage
 {
 	private string m_text = string.Empty;
 
-	[RecordField(0, 2)]
+	[FieldLayout(0, 2)]
 	private ushort m_code;
-	[RecordField(2, 2)]
+	[FieldLayout(2, 2)]
 	private ushort m_textLength;
 
 	public int Code()

@@ -15,7 +15,7 @@ internal class GapWidthRecord : BiffRecordRaw, IRecordStorage
     #endregion
 
     #region Fields
-    [RecordField(0, 2)]
+    [FieldLayout(0, 2)]
     private ushort m_gapWidth;
     #endregion
 

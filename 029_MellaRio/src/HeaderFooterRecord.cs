@@ -197,7 +197,7 @@ internal class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
 			}
 		}
 	}
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		// 38 bytes is the fixed part. Each non-empty string adds 2 count bytes, 1 flag byte and
 		// two bytes per character; for example "Page" adds 3 + 4*2 = 11.

@@ -19,7 +19,7 @@ using MellaRio.Core.Parser;
 
     #region Fields
     
-    [RecordFieldAttribute(0, 2)]
+    [FieldLayoutAttribute(0, 2)]
     private ushort recordData;
     #endregion
     #region Property

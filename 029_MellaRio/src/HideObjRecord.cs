@@ -60,7 +60,7 @@ internal class HideObjRecord : BiffRecordRaw, IRecordStorage
 		m_iLength = DEF_RECORD_SIZE;
 	}
 
-	public override int GetSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 2;
 	}

@@ -96,7 +96,7 @@ internal class IgnoreErrorCollection : CollectionExtended<IgnoredErrorRanges>,IC
 
 	#region Public methods
 
-	public override object Clone7(object parent)
+	public override object Clone(object parent)
 	{
 	    IgnoreErrorCollection col = (IgnoreErrorCollection)base.Clone(parent);
 		Dictionary<IgnoreErrorType, IgnoredErrorRanges> copy = new Dictionary<IgnoreErrorType, IgnoredErrorRanges>();

@@ -26,7 +26,7 @@ internal class InterfaceHeaderRecord : BiffRecordRaw, IRecordStorage
 
     #region Fields
 
-    [RecordField(0, 2)]
+    [FieldLayout(0, 2)]
     private UInt16 iCodepage = 1200;
 
     #endregion

@@ -80,7 +80,7 @@ internal class UShortRecord : BiffRecordRaw, IRecordStorage
         this.m_iLength = 2;
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 2;
     }
@@ -140,7 +140,7 @@ internal class DoubleRecord2 : BiffRecordRaw, IValueHolder2, IRecordStorage
         this.m_iLength = this.recordSize;
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return this.recordSize;
     }
@@ -386,7 +386,7 @@ internal class ConditionalFormatRecord2 : BiffRecordRaw, ICloneable, IRecordStor
         }
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 14 + this.ranges.Count * 8;
     }
@@ -486,7 +486,7 @@ internal class SeriesIndexRecord : BiffRecordRaw, IRecordStorage, ICloneable
         }
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 2 + 2 * this.count;
     }
@@ -598,7 +598,7 @@ internal class PlotGrowthRecord : BiffRecordRaw, IRecordStorage
         data.WriteUInt32(iOffset, this.growthY);
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 8;
     }

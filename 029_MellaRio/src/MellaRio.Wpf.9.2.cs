@@ -626,7 +626,7 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 		offset = offset + 2;
 	}
 
-	public override int GetDataSize(MellaRio.ExcelVersion version)
+	public override int GetStoreSize(MellaRio.ExcelVersion version)
 	{
 		int size = FixedSize;
 		if (ShowBorder2)

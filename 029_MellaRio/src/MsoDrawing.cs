@@ -151,14 +151,14 @@ internal class ClientAnchorRecord : MsoRecordBase
         uint right = 0;
         uint bottom = 0;
 
-        BiffRecordRaw.AssignValue32(ref left, 0x0000FFFF, (uint)_leftColumn);
-        BiffRecordRaw.AssignValue32(ref left, 0xFFFF0000, (uint)(_leftOffset << 16));
-        BiffRecordRaw.AssignValue32(ref top, 0x0000FFFF, (uint)_topRow);
-        BiffRecordRaw.AssignValue32(ref top, 0xFFFF0000, (uint)(_topOffset << 16));
-        BiffRecordRaw.AssignValue32(ref right, 0x0000FFFF, (uint)_rightColumn);
-        BiffRecordRaw.AssignValue32(ref right, 0xFFFF0000, (uint)(_rightOffset << 16));
-        BiffRecordRaw.AssignValue32(ref bottom, 0x0000FFFF, (uint)_bottomRow);
-        BiffRecordRaw.AssignValue32(ref bottom, 0xFFFF0000, (uint)(_bottomOffset << 16));
+        BiffRecordRaw.SetBits(ref left, 0x0000FFFF, (uint)_leftColumn);
+        BiffRecordRaw.SetBits(ref left, 0xFFFF0000, (uint)(_leftOffset << 16));
+        BiffRecordRaw.SetBits(ref top, 0x0000FFFF, (uint)_topRow);
+        BiffRecordRaw.SetBits(ref top, 0xFFFF0000, (uint)(_topOffset << 16));
+        BiffRecordRaw.SetBits(ref right, 0x0000FFFF, (uint)_rightColumn);
+        BiffRecordRaw.SetBits(ref right, 0xFFFF0000, (uint)(_rightOffset << 16));
+        BiffRecordRaw.SetBits(ref bottom, 0x0000FFFF, (uint)_bottomRow);
+        BiffRecordRaw.SetBits(ref bottom, 0xFFFF0000, (uint)(_bottomOffset << 16));
 
         if (_isShortForm)
         {
@@ -204,17 +204,17 @@ internal class ClientAnchorRecord : MsoRecordBase
             top = ReadLong(stream);
         }
 
-        _leftColumn = (int)BiffRecordRaw.GetValue32(left, 0x0000FFFF);
-        _leftOffset = (int)((BiffRecordRaw.GetValue32(left, 0xFFFF0000)) >> 16);
+        _leftColumn = (int)BiffRecordRaw.GetBits(left, 0x0000FFFF);
+        _leftOffset = (int)((BiffRecordRaw.GetBits(left, 0xFFFF0000)) >> 16);
 
-        _topRow = (int)BiffRecordRaw.GetValue32(top, 0x0000FFFF);
-        _topOffset = (int)((BiffRecordRaw.GetValue32(top, 0xFFFF0000)) >> 16);
+        _topRow = (int)BiffRecordRaw.GetBits(top, 0x0000FFFF);
+        _topOffset = (int)((BiffRecordRaw.GetBits(top, 0xFFFF0000)) >> 16);
 
-        _rightColumn = (int)BiffRecordRaw.GetValue32(right, 0x0000FFFF);
-        _rightOffset = (int)((BiffRecordRaw.GetValue32(right, 0xFFFF0000)) >> 16);
+        _rightColumn = (int)BiffRecordRaw.GetBits(right, 0x0000FFFF);
+        _rightOffset = (int)((BiffRecordRaw.GetBits(right, 0xFFFF0000)) >> 16);
 
-        _bottomRow = (int)BiffRecordRaw.GetValue32(bottom, 0x0000FFFF);
-        _bottomOffset = (int)((BiffRecordRaw.GetValue32(bottom, 0xFFFF0000)) >> 16);
+        _bottomRow = (int)BiffRecordRaw.GetBits(bottom, 0x0000FFFF);
+        _bottomOffset = (int)((BiffRecordRaw.GetBits(bottom, 0xFFFF0000)) >> 16);
     }
 
     public override int GetRecordSize(ExcelVersion version)

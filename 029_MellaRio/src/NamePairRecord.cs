@@ -117,7 +117,7 @@ internal class NamePairRecord : BiffRecordRaw, IRecordStorage
         m_iLength = iSize;
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return iSize;
     }

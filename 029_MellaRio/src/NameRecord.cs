@@ -390,7 +390,7 @@ internal partial class NameRecord : BiffRecordRaw, IRecordStorage, ICloneable
 		m_iField18Ln = iter.ReadByte(iOffset + 13);
 	}
 
-	public override int GetSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		int result;
 		bool isCompressed;

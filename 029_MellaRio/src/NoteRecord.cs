@@ -12,17 +12,17 @@ internal class NoteRecord : BiffRecordRaw, IRecordStorage
 
     private const int HeaderSize = 10;
 
-    [RecordField(0, 2)]
+    [FieldLayout(0, 2)]
     private ushort m_row = 0;
-    [RecordField(2, 2)]
+    [FieldLayout(2, 2)]
     private ushort m_column = 0;
-    [RecordField(4, 2)]
+    [FieldLayout(4, 2)]
     private ushort m_flags = 0;
-    [RecordField(4, 1, TFieldType.Bit)]
+    [FieldLayout(4, 1, TFieldType.Bit)]
     private bool m_isHidden = false;
-    [RecordField(6, 2)]
+    [FieldLayout(6, 2)]
     private ushort m_shapeId = 0;
-    [RecordField(8, 2)]
+    [FieldLayout(8, 2)]
     private ushort m_authorLength = 0;
 
     private string m_author = string.Empty;

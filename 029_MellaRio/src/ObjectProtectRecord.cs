@@ -92,7 +92,7 @@ internal class ObjectProtectRecord : MellaRio.Core.Parser.Biff_Records.BiffRecor
         m_iLength = ObjectProtectRecord.DefaultRecordSize;
     }
 
-    public override int GetSize(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         return ObjectProtectRecord.DefaultRecordSize;
     }

@@ -7,15 +7,15 @@ internal class OleSizeRecord : BiffRecordRaw, IRecordStorage
 {
 	private const int DefaultSize = 8;
 
-	[RecordField(0, 2)]
+	[FieldLayout(0, 2)]
 	private ushort m_firstWord;
-	[RecordField(2, 2)]
+	[FieldLayout(2, 2)]
 	private ushort m_secondWord;
-	[RecordField(4, 2)]
+	[FieldLayout(4, 2)]
 	private ushort m_thirdWord;
-	[RecordField(6, 1)]
+	[FieldLayout(6, 1)]
 	private byte m_firstByte;
-	[RecordField(7, 1)]
+	[FieldLayout(7, 1)]
 	private byte m_secondByte;
 
 	public ushort FirstWord()

@@ -119,7 +119,7 @@ internal class OleSizeRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, 
         m_iLength = 0x08;
     }
 
-    public override int GetSize(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         return OleSizeRecord.DefaultRecordSize;
     }

@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 [RecordTypeAttribute(TBIFFRecord.HCenter)]
 internal class PageCenteringRecord : BiffRecordRaw
 {
-	[RecordFieldAttribute(0, 2)]
+	[FieldLayoutAttribute(0, 2)]
 	private ushort m_flags;
 
 	[SpecialName]

@@ -4,7 +4,7 @@ using System;
 [System.CLSCompliant(false)]
 internal class PaletteRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.Core.Parser.Biff_Records.IRecordStorage
 {
-    [RecordFieldAttribute(0, 2)]
+    [FieldLayoutAttribute(0, 2)]
     private ushort m_colorCount = 0x38;
     private PaletteColor[] m_colors;
 
@@ -106,7 +106,7 @@ internal class PaletteRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, 
             }
         }
     }
-    public override int GetDataSize(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         unchecked
         {

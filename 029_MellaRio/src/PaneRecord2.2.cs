@@ -24,15 +24,15 @@ internal class PaneRecord2 : BiffRecordRaw, IRecordStorage
 
     #region Fields
 
-    [RecordField(0, 2)]
+    [FieldLayout(0, 2)]
     private int m_iXmm;
-    [RecordField(2, 2)]
+    [FieldLayout(2, 2)]
     private int m_iYmm;
-    [RecordField(4, 2)]
+    [FieldLayout(4, 2)]
     private int m_iWActive;
-    [RecordField(6, 2)]
+    [FieldLayout(6, 2)]
     private int m_iPane;
-    [RecordField(8, 2)]
+    [FieldLayout(8, 2)]
     private UInt16 m_iPnNum;
 
     #endregion

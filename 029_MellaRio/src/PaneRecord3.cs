@@ -121,7 +121,7 @@ internal class PaneRecord3 : BiffRecordRaw, IRecordStorage
         m_iLength = iSize;
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return iSize;
     }

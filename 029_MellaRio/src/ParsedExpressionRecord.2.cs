@@ -66,7 +66,7 @@ internal class ParsedExpressionRecord : BiffRecordRaw, IRecordStorage
         m_iLength += data.Length + HeaderSize;
     }
 
-    public override int GetDataSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return data.Length + HeaderSize;
     }

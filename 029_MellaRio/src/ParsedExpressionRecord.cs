@@ -92,7 +92,7 @@ class ParsedExpressionRecord : BiffRecordRaw, IRecordStorage
         m_iLength += m_arrBytes.Length + 0x04;
     }
 
-    public override int GetDataSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return m_arrBytes.Length + 0x04; }
 

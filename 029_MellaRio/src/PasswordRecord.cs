@@ -14,7 +14,7 @@ using MellaRio.Core.Parser.Biff_Records;
 [CLSCompliant(false)]
   internal class PasswordRecord : BiffRecordRaw
   {
-    [RecordFieldAttribute(0, 2)]
+    [FieldLayoutAttribute(0, 2)]
     private ushort recordData;
 
     /// <summary>

@@ -217,7 +217,7 @@ internal class PictureShapeParser : ShapeParser
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("", 18), RecordTableEnumerator.b("", 18)))
 		{
 			string text = reader.Value;
-			RelationEntry relation = relations[text];
+			NamedFlag relation = relations[text];
 			if (relation == null)
 			{
 				throw new XmlException(RecordTableEnumerator.b("", 18));

@@ -114,7 +114,7 @@ internal class PivotCacheXmlParser
 		if(relations == null)
 			throw new ArgumentNullException("relations");
 		
-		RelationEntry relation = relations[rsId];
+		NamedFlag relation = relations[rsId];
 		relation.Validate();
 		
 		return book.DataHolder.CreateReader(relation, itemPath, out preservedRelationId);

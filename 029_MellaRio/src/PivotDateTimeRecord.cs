@@ -167,7 +167,7 @@ internal class PivotDateTimeRecord : BiffRecordRaw, IValueHolder2, IRecordStorag
         m_iLength = 8;
     }
 
-    public override int GetRecordSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 8;
     }

@@ -41,7 +41,7 @@ internal class PivotEmptyRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRa
         // No bytes are written, so the length is reset to zero.
         m_iLength = 0;
     }
-    public override int __n5feceb66ffc86f38d952786c(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         return 0;
     }

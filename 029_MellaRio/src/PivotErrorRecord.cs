@@ -57,7 +57,7 @@ internal class PivotErrorRecord : BiffRecordRaw, IValueHolder2, IRecordStorage
         m_iLength = 2;
     }
 
-    public override int GetRecordSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 2;
     }

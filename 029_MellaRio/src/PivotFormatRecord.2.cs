@@ -50,7 +50,7 @@ internal class PivotFormatRecord : BiffRecordRaw, IRecordStorage
         m_iLength = DataSize;
     }
 
-    public override int GetDataSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return DataSize;
     }

@@ -69,7 +69,7 @@ internal class PivotFormatRecord : BiffRecordRaw, IRecordStorage
         m_iLength = 4;
     }
 
-    public override int GetDataSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 4; }
 

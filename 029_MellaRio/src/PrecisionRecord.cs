@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records;
 internal class PrecisionRecord : BiffRecordRaw, IRecordStorage
 {
     private const int DataSize = 2;
-    [RecordField(0, 2)]
+    [FieldLayout(0, 2)]
     private ushort precision = 1;
     public ushort Precision
     {

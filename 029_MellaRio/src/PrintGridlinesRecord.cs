@@ -7,7 +7,7 @@ internal class PrintGridlinesRecord : BiffRecordRaw, IRecordStorage
 {
 	private const int DefaultSize = 2;
 
-	[RecordField(0, 2)]
+	[FieldLayout(0, 2)]
 	private ushort m_flags;
 
 	public ushort Flags()

@@ -8,7 +8,7 @@ using MellaRio;
 internal class PrintedChartSizeRecord : BiffRecordRaw, IRecordStorage
 {
     public const int DataSize = 2;
-    [RecordField(0, 2)]
+    [FieldLayout(0, 2)]
     private ushort sizeType = 3;
     public PrintedChartSizeType SizeType
     {
@@ -45,7 +45,7 @@ internal class PrintedChartSizeRecord : BiffRecordRaw, IRecordStorage
         provider.WriteUInt16(offset, sizeType);
         m_iLength = 2;
     }
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 2;
     }

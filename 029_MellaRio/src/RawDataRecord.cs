@@ -1364,7 +1364,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
 		this.Data = destination;
             this.NeedInfill = needToParse;
 	}
-        public override int GetRecordSize(ExcelVersion version)
+        public override int GetStoreSize(ExcelVersion version)
         {
             int minimumSize = MinimumRecordSize;
 

@@ -17,7 +17,7 @@ using MellaRio.Core.Parser.Biff_Records;
     private const int DEFAULT_RECORD_LENGTH = 2;
     
 #region Fields
-    [RecordFieldAttribute(0, 2)]
+    [FieldLayoutAttribute(0, 2)]
     private ushort recordData = 1;
 #endregion
 

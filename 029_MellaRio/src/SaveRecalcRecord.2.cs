@@ -11,7 +11,7 @@ internal class SaveRecalcRecord : BiffRecordRaw
 	/// </summary>
 	private const int RecordSize = 2;
 
-	[RecordField(0, RecordSize)]
+	[FieldLayout(0, RecordSize)]
 	ushort m_recalcFlag = 1;
 
     /// <summary>

@@ -24,9 +24,9 @@ internal class ScalePairRecord : BiffRecordRaw
 
     #region Fields
 
-    [RecordField(0, 4, true)]
+    [FieldLayout(0, 4, true)]
     private int m_iReclType;
-    [RecordField(4, 4, true)]
+    [FieldLayout(4, 4, true)]
     private int m_iReclCode;
 
     #endregion

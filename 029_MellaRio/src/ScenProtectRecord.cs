@@ -68,7 +68,7 @@ internal class ScenProtectRecord : BiffRecordRaw, IRecordStorage
         m_iLength = 2;
     }
 
-    public override int GetDataSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 2; }
 

@@ -17,17 +17,17 @@ internal partial class SeriesRecord : BiffRecordRaw, IRecordStorage
     /// </summary>
     public const int RecordSize = 12;
 
-    [RecordField(0, 2)]
+    [FieldLayout(0, 2)]
     private ushort m_xType;
-    [RecordField(2, 2)]
+    [FieldLayout(2, 2)]
     private ushort m_yType;
-    [RecordField(4, 2)]
+    [FieldLayout(4, 2)]
     private ushort m_pointCount;
-    [RecordField(6, 2)]
+    [FieldLayout(6, 2)]
     private ushort m_index;
-    [RecordField(8, 2)]
+    [FieldLayout(8, 2)]
     private ushort m_valuesType;
-    [RecordField(10, 2)]
+    [FieldLayout(10, 2)]
     private ushort m_reserved;
 
     #endregion

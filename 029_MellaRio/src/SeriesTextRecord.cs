@@ -103,7 +103,7 @@ internal class SeriesTextRecord : BiffRecordRaw, IRecordStorage
 		m_iLength = offset - start;
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 4 + this.m_text.Length * 2;
 	}

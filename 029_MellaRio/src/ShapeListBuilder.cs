@@ -101,11 +101,11 @@ internal class ShapeListBuilder : BitmapShapeXmlWriter
 		if (target.StartsWith(RecordTableEnumerator.b("", key)))
 		{
 			target = target.Replace(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
-			relations[relationId] = new RelationEntry(target, RecordTableEnumerator.b("", key));
+			relations[relationId] = new NamedFlag(target, RecordTableEnumerator.b("", key));
 		}
 		else
 		{
-			relations[relationId] = new RelationEntry('/' + target, RecordTableEnumerator.b("", key));
+			relations[relationId] = new NamedFlag('/' + target, RecordTableEnumerator.b("", key));
 		}
 		return relationId;
 	}

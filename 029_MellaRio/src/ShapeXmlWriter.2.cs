@@ -213,7 +213,7 @@ internal abstract partial class ShapeXmlWriter
 		string text = texture.ToString().Replace('_', ' ').Trim();
 		string text2 = package.AddImage(image, null);
 		string text3 = relations.GenerateRelationId();
-		relations[text3] = new RelationEntry("/" + text2, "t");
+		relations[text3] = new NamedFlag("/" + text2, "t");
 		writer.WriteAttributeString("t", "t", text3);
 		writer.WriteAttributeString("t", "t", text);
 	}
@@ -267,7 +267,7 @@ internal abstract partial class ShapeXmlWriter
 		string pictureName = shape.Fill.PictureName;
 		string text = package.AddImage(picture, null);
 		string text2 = relations.GenerateRelationId();
-		relations[text2] = new RelationEntry("/" + text, "t");
+		relations[text2] = new NamedFlag("/" + text, "t");
 		writer.WriteAttributeString("t", "t", text2);
 		writer.WriteAttributeString("t", "t", pictureName);
 	}
@@ -410,7 +410,7 @@ internal abstract partial class ShapeXmlWriter
 		string text = GetPatternName(pattern);
 		string text2 = package.AddImage(image, null);
 		string text3 = relations.GenerateRelationId();
-		relations[text3] = new RelationEntry("/" + text2, "t");
+		relations[text3] = new NamedFlag("/" + text2, "t");
 		writer.WriteAttributeString("t", "t", text3);
 		writer.WriteAttributeString("t", "t", text);
 	}

@@ -143,7 +143,7 @@ internal class SharedFormulaRecord2 : BiffRecordRaw, ISizeSetter, IRecordStorage
 		m_iLength = iOffset + _tokensSize;
 	}
 
-	public override int GetSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		int iTokensCount = _tokensSize;
 		int iOffset = 10 + iTokensCount;

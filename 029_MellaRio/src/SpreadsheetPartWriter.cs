@@ -47,7 +47,7 @@ internal class SpreadsheetPartWriter : IDisposable
 
     #region Constructors
 
-    public SpreadsheetPartWriter(AnchorInfo dataHolder, RelationEntry relation, string itemPath)
+    public SpreadsheetPartWriter(AnchorInfo dataHolder, NamedFlag relation, string itemPath)
     {
         if (dataHolder == null)
             throw new ArgumentNullException(RecordTableEnumerator.Decode("", 14));
@@ -183,7 +183,7 @@ internal class SpreadsheetPartWriter : IDisposable
         _pivotRelations = new Dictionary<string, RelationsCollection>();
 
         RelationsCollection folder = new RelationsCollection();
-        foreach (KeyValuePair<string, RelationEntry> relation in _sheetRelations)
+        foreach (KeyValuePair<string, NamedFlag> relation in _sheetRelations)
         {
             if (relation.Value.RelationshipType == RecordTableEnumerator.Decode("", 7))
                 folder.Add(relation.Value);
@@ -264,7 +264,7 @@ internal class SpreadsheetPartWriter : IDisposable
             blipStream = (MemoryStream)CreateEmbeddingStream(oleObject, writer);
 
         _package.GetArchive().CreateFile(path, blipStream, true, FileAttributes.Archive);
-        SheetRelations[oleObject.GetRelationId()] = new RelationEntry(string.Concat('/', path), oleObject.GetRelationType());
+        SheetRelations[oleObject.GetRelationId()] = new NamedFlag(string.Concat('/', path), oleObject.GetRelationType());
         _package.PartContentTypes()[string.Concat('/', path)] = oleObject.GetObjectType();
     }
 
@@ -324,7 +324,7 @@ internal class SpreadsheetPartWriter : IDisposable
         if (relations == null)
             return shapeRelations;
 
-        RelationEntry relation = relations[relationId];
+        NamedFlag relation = relations[relationId];
         if (relation == null)
             throw new ArgumentException(RecordTableEnumerator.Decode("", 1));
 
@@ -349,7 +349,7 @@ internal class SpreadsheetPartWriter : IDisposable
         if (count <= 0)
             return shapeRelations;
 
-        RelationEntry commentsRelation = _sheetRelations.FindRelation(RecordTableEnumerator.Decode("", 1), out _commentsRelationId);
+        NamedFlag commentsRelation = _sheetRelations.FindRelation(RecordTableEnumerator.Decode("", 1), out _commentsRelationId);
         if (commentsRelation != null)
         {
             reader = _package.CreateReader(commentsRelation, folder);
@@ -370,7 +370,7 @@ internal class SpreadsheetPartWriter : IDisposable
         if (_sheetRelations == null)
             return;
 
-        RelationEntry relation = _sheetRelations[relationId];
+        NamedFlag relation = _sheetRelations[relationId];
         if (relation == null)
             throw new ArgumentException(RecordTableEnumerator.Decode("", 19));
 
@@ -399,11 +399,11 @@ internal class SpreadsheetPartWriter : IDisposable
         if (_sheetRelations == null)
             return;
 
-        RelationEntry relation = _sheetRelations[relationId];
+        NamedFlag relation = _sheetRelations[relationId];
         WritePartWithProperties(sheet, relation, vmlShapesDict);
     }
 
-    public void WritePartWithProperties(XlsWorksheetBase sheet, RelationEntry relation, Dictionary<string, object> vmlShapesDict)
+    public void WritePartWithProperties(XlsWorksheetBase sheet, NamedFlag relation, Dictionary<string, object> vmlShapesDict)
     {
         if (relation == null)
             throw new ArgumentException(RecordTableEnumerator.Decode("", 4));
@@ -478,7 +478,7 @@ internal class SpreadsheetPartWriter : IDisposable
 
         string itemPath = CreateDrawingPath();
         string itemId = SheetRelations.GenerateRelationId();
-        _sheetRelations[itemId] = new RelationEntry(string.Concat('/', itemPath), RecordTableEnumerator.Decode("", 5));
+        _sheetRelations[itemId] = new NamedFlag(string.Concat('/', itemPath), RecordTableEnumerator.Decode("", 5));
         _package.PartContentTypes()[string.Concat('/', itemPath)] = RecordTableEnumerator.Decode("", 5);
 
         ChartSeriesXmlWriter serializator = new ChartSeriesXmlWriter();
@@ -501,7 +501,7 @@ internal class SpreadsheetPartWriter : IDisposable
     private void WriteChartPart(XlsChart chart, RelationsCollection relations, string relationId)
     {
         string path = ChartNamer.GetChartPath(this, chart);
-        relations[relationId] = new RelationEntry(path, RecordTableEnumerator.Decode("", 16));
+        relations[relationId] = new NamedFlag(path, RecordTableEnumerator.Decode("", 16));
         _package.PartContentTypes()[path] = RecordTableEnumerator.Decode("", 16);
 
         MemoryStream stream = new MemoryStream();
@@ -739,12 +739,12 @@ internal class SpreadsheetPartWriter : IDisposable
         writer.Flush();
         _package.GetArchive().CreateFile(path, stream, true, FileAttributes.Archive);
         _package.AddContentType(path, RecordTableEnumerator.Decode("", 8));
-        SheetRelations[relationId] = new RelationEntry(string.Concat('/', path), RecordTableEnumerator.Decode("", 8));
+        SheetRelations[relationId] = new NamedFlag(string.Concat('/', path), RecordTableEnumerator.Decode("", 8));
 
         RelationsCollection relations = new RelationsCollection();
         string cacheRelationId = relations.GenerateRelationId();
         string cachePath = pcPaths[pivotTable.Cache];
-        relations[cacheRelationId] = new RelationEntry(string.Concat('/', cachePath), RecordTableEnumerator.Decode("", 8));
+        relations[cacheRelationId] = new NamedFlag(string.Concat('/', cachePath), RecordTableEnumerator.Decode("", 8));
         _package.AddPartRelations(path, relations);
 
         if (!_pivotTableParts.ContainsKey(pivotTable.Name))
@@ -848,7 +848,7 @@ internal class SpreadsheetPartWriter : IDisposable
         string itemPath = CreateDrawingPath();
         _package.GetArchive().CreateFile(itemPath, stream, true, FileAttributes.Archive);
         string relationPath = string.Concat('/', itemPath);
-        relations[relationId] = new RelationEntry(relationPath, relationType);
+        relations[relationId] = new NamedFlag(relationPath, relationType);
         _package.PartContentTypes()[relationPath] = contentType;
 
         if (_shapeRelations != null && _shapeRelations.Count > 0)
@@ -918,7 +918,7 @@ internal class SpreadsheetPartWriter : IDisposable
 
                             if (shapeId == int.Parse(shapeIdValue))
                             {
-                                SheetRelations[relationId] = new RelationEntry(string.Concat('/', path), RecordTableEnumerator.Decode("", 14));
+                                SheetRelations[relationId] = new NamedFlag(string.Concat('/', path), RecordTableEnumerator.Decode("", 14));
                                 break;
                             }
                         }
@@ -961,7 +961,7 @@ internal class SpreadsheetPartWriter : IDisposable
         stream.Flush();
 
         _package.GetArchive().CreateFile(itemPath, stream, true, FileAttributes.Archive);
-        SheetRelations[_vmlRelationId] = new RelationEntry('/' + itemPath, cvmlExt);
+        SheetRelations[_vmlRelationId] = new NamedFlag('/' + itemPath, cvmlExt);
         WriteRelationsFile(relations, itemPath);
     }
 
@@ -997,7 +997,7 @@ internal class SpreadsheetPartWriter : IDisposable
         stream.Flush();
 
         _package.GetArchive().CreateFile(itemPath, stream, true, FileAttributes.Archive);
-        relations[_drawingRelationId] = new RelationEntry('/' + itemPath, RecordTableEnumerator.Decode("", 12));
+        relations[_drawingRelationId] = new NamedFlag('/' + itemPath, RecordTableEnumerator.Decode("", 12));
         WriteRelationsFile(_headerFooterRelations, itemPath);
     }
 
@@ -1075,7 +1075,7 @@ internal class SpreadsheetPartWriter : IDisposable
         _package.GetArchive().CreateFile(comPath, stream, true, FileAttributes.Archive);
 
         SheetRelations[_commentsRelationId] =
-            new RelationEntry(string.Concat('/', comPath), RecordTableEnumerator.Decode("", 0));
+            new NamedFlag(string.Concat('/', comPath), RecordTableEnumerator.Decode("", 0));
 
         _package.PartContentTypes()[string.Concat('/', comPath)] = RecordTableEnumerator.Decode("", 0);
     }
@@ -1136,13 +1136,13 @@ internal class SpreadsheetPartWriter : IDisposable
     private string AddTableRelation(IListObject listObject)
     {
         string path = _package.GetTablePath(listObject);
-        RelationEntry relation = new RelationEntry(string.Concat('/', path), RecordTableEnumerator.Decode("", 5));
+        NamedFlag relation = new NamedFlag(string.Concat('/', path), RecordTableEnumerator.Decode("", 5));
         return SheetRelations.Add(relation);
     }
 
     internal void ReadPartXml(IWorksheet worksheet, string relationId, string folder)
     {
-        RelationEntry relation = _sheetRelations[relationId];
+        NamedFlag relation = _sheetRelations[relationId];
         if (relation == null)
             throw new XmlException();
 
@@ -1161,7 +1161,7 @@ internal class SpreadsheetPartWriter : IDisposable
         string itemPath = null;
         PivotTableCollection pivotTables = worksheet.PivotTables;
 
-        foreach (KeyValuePair<string, RelationEntry> relation in relations)
+        foreach (KeyValuePair<string, NamedFlag> relation in relations)
         {
             if (relation.Value.RelationshipType == RecordTableEnumerator.Decode("", 14))
             {

@@ -87,7 +87,7 @@ internal class StringRecord7 : BiffRecordRaw, IValueHolder2, IRecordStorage
         }
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         int nstrLength;
         nstrLength = m_bWrite ? m_str16bit.Length : Encoding.Unicode.GetByteCount(m_str16bit);

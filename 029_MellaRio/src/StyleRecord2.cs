@@ -167,7 +167,7 @@ internal class StyleRecord2 : BiffRecordRaw, INamedObject, IRecordStorage
         provider.WriteBytes(offset + 5, nameBytes, 0, nameBytes.Length);
     }
 
-    public override int GetRecordSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         if (m_isBuiltIn)
         {

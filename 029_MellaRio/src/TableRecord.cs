@@ -107,7 +107,7 @@ internal class TableRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw
     {
         // dsi takes options with the bit count 12, and the result is shifted right by 2 to drop
         // the two flag bits.
-        return (ushort)(MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.dsi(options,
+        return (ushort)(MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.GetBits(options,
                             (ushort)12) >>
                   2);
     }
@@ -120,7 +120,7 @@ internal class TableRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw
             throw new System.ArgumentOutOfRangeException();
         }
         // The value is shifted past the two flag bits before dsi combines it into options.
-        MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.dsi(ref options,
+        MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.SetBits(ref options,
                   (ushort)12,
                   (ushort)(value << 2));
     }

@@ -4,22 +4,22 @@ internal partial class TextObjectFormat : BiffRecordBase2
 {
     public MellaRio.CommentHAlignType HorizontalAlignment()
     {
-        return (MellaRio.CommentHAlignType)(MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.eqb(agzs,
+        return (MellaRio.CommentHAlignType)(MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.GetBits(agzs,
             (ushort)14) >> 1);
     }
     public void SetHorizontalAlignment(MellaRio.CommentHAlignType value)
     {
-        MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.eqb(ref agzs,
+        MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.SetBits(ref agzs,
             (ushort)14, (ushort)(((int)value) << 1));
     }
     public MellaRio.CommentVAlignType VerticalAlignment()
     {
-        return (MellaRio.CommentVAlignType)(MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.eqb(agzs,
+        return (MellaRio.CommentVAlignType)(MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.GetBits(agzs,
             (ushort)112) >> 4);
     }
     public void SetVerticalAlignment(MellaRio.CommentVAlignType value)
     {
-        MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.eqb(ref agzs,
+        MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.SetBits(ref agzs,
             (ushort)112, (ushort)(((int)value) << 4));
     }
     public bool IsFlagSet()

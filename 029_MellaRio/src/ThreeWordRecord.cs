@@ -7,9 +7,9 @@ internal class ThreeWordRecord : BiffRecordRaw
 {
 	private const ushort DefaultSecondWord = 0x37;
 
-	[RecordField(0, 2)]
+	[FieldLayout(0, 2)]
 	private ushort m_firstWord;
-	[RecordField(4, 2)]
+	[FieldLayout(4, 2)]
 	private ushort m_thirdWord;
 
 	public ushort FirstWord()
@@ -52,7 +52,7 @@ internal class ThreeWordRecord : BiffRecordRaw
 		return 6;
 	}
 
-	[RecordField(2, 2)]
+	[FieldLayout(2, 2)]
 	private ushort m_secondWord = DefaultSecondWord;
 
 	public ThreeWordRecord()

@@ -112,12 +112,12 @@ internal partial class ViewExtendedInfoRecord : BiffRecordBase2
 
     public ushort TabIndex()
     {
-        return (ushort)(BiffRecordRaw.eqb(optionFlags, (ushort)30) >> 1);
+        return (ushort)(BiffRecordRaw.GetBits(optionFlags, (ushort)30) >> 1);
     }
 
     public void SetTabIndex(ushort value)
     {
-        BiffRecordRaw.eqb(ref optionFlags, (ushort)30, (ushort)(value << 1));
+        BiffRecordRaw.SetBits(ref optionFlags, (ushort)30, (ushort)(value << 1));
     }
 
     public ushort Selection()

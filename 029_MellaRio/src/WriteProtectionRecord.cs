@@ -35,7 +35,7 @@ internal class WriteProtectionRecord : MellaRio.Core.Parser.Biff_Records.BiffRec
         // The length is reset because no bytes are written for this record.
         m_iLength = 0;
     }
-    public override int __n5feceb66ffc86f38d952786c(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         return 0;
     }

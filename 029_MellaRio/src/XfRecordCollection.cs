@@ -313,7 +313,7 @@ internal class XfRecordCollection : CollectionExtended<ExtendedFormat2>, ICloneP
 		return dictionary;
 	}
 
-	public override object CloneCollection(object parent)
+	public override object Clone(object parent)
 	{
 		if (parent == null)
 		{

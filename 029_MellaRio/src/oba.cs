@@ -306,13 +306,13 @@ internal class PrintSetupRecord : BiffRecordRaw, IRecordStorage
         {
             // Bits 10 and 11 of the options word hold the print-errors mode, so the masked value
             // is shifted down by 10; a stored 0x0800 gives mode 2.
-            return (MellaRio.PrintErrorsType)(BiffRecordRaw.dsi(this.m_options, 0x0C00) >> 10);
+            return (MellaRio.PrintErrorsType)(BiffRecordRaw.GetBits(this.m_options, 0x0C00) >> 10);
         }
         set
         {
             // The value is shifted up into bits 10 and 11 and only those bits are replaced; a
             // value above 3 has bits outside the 0x0C00 mask.
-            BiffRecordRaw.dsi(ref this.m_options, 0x0C00, (ushort)((int)value << 10));
+            BiffRecordRaw.SetBits(ref this.m_options, 0x0C00, (ushort)((int)value << 10));
             m_unchanged = false;
         }
     }

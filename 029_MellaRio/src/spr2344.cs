@@ -14,11 +14,11 @@ internal partial class TextObjectRecord : BiffRecordBase3
 	{
 		get
 		{
-			return (CommentHAlignType)(BiffRecordRaw.dpu(wvt, 14) >> 1);
+			return (CommentHAlignType)(BiffRecordRaw.GetBits(wvt, 14) >> 1);
 		}
 		set
 		{
-			BiffRecordRaw.dpu(ref wvt, 14, (ushort)((ushort)value << 1));
+			BiffRecordRaw.SetBits(ref wvt, 14, (ushort)((ushort)value << 1));
 		}
 	}
 
@@ -26,11 +26,11 @@ internal partial class TextObjectRecord : BiffRecordBase3
 	{
 		get
 		{
-			return (CommentVAlignType)(BiffRecordRaw.dpu(wvt, 112) >> 4);
+			return (CommentVAlignType)(BiffRecordRaw.GetBits(wvt, 112) >> 4);
 		}
 		set
 		{
-			BiffRecordRaw.dpu(ref wvt, 112, (ushort)((ushort)value << 4));
+			BiffRecordRaw.SetBits(ref wvt, 112, (ushort)((ushort)value << 4));
 		}
 	}
 

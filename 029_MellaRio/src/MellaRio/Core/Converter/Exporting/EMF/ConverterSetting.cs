@@ -1,0 +1,45 @@
+// Class held by no folder: the settings a workbook hands to its image, print and page converters, written from the
+// members the converters read and the callers set (resolution, image format and quality, paging, fitting a sheet
+// to one page, and what to draw).
+using System.Drawing.Imaging;
+using System.Drawing.Printing;
+
+namespace MellaRio.Core.Converter.Exporting.EMF
+{
+    public class ConverterSetting
+    {
+        public int XDpi { get; set; } = 96;
+
+        public int YDpi { get; set; } = 96;
+
+        public ImageFormat ImageFormat { get; set; } = ImageFormat.Png;
+
+        public int JPEGQuality { get; set; } = 100;
+
+        public bool IsPaginated { get; set; }
+
+        public bool SheetFitToPage { get; set; }
+
+        public bool IsRegionClip { get; set; }
+
+        public bool BlackAndWhite { get; set; }
+
+        public bool ResampleAtDpi { get; set; }
+
+        public bool IncludeBehindSheetObjects { get; set; } = true;
+
+        public bool IsReCalculateOnConvert { get; set; }
+
+        public bool UseMetafile { get; set; }
+
+        public bool ConvertToProfessional { get; set; }
+
+        public bool UseStandardPrintController { get; set; }
+
+        public bool ImageWysiwyg { get; set; }
+
+        public bool ClearCacheOnConverted { get; set; }
+
+        public PrintPageEventHandler PrintPageEventHandler { get; set; }
+    }
+}
