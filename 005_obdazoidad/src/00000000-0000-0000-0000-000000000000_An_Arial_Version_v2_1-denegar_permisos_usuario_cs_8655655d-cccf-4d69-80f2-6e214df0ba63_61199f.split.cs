@@ -6,6 +6,8 @@ using Telerik.WinControls;
 using Telerik.WinControls.UI;
 using System.Data.SqlClient;
 
+namespace obdazoidad
+{
 public partial class denegar_permisos_usuario : RadForm
 {
     /// <summary>
@@ -194,4 +196,5 @@ public partial class denegar_permisos_usuario : RadForm
 
         this.Close();
     }
+}
 }

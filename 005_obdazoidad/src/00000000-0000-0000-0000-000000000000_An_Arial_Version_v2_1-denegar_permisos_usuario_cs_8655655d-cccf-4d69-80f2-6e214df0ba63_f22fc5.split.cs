@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
 
+namespace obdazoidad
+{
 public partial class denegar_permisos_usuario
 {
     /// <summary>
@@ -91,4 +93,5 @@ public partial class denegar_permisos_usuario
         ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
         this.ResumeLayout(false);
     }
+}
 }

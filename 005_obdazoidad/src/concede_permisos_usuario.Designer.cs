@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
 
+namespace obdazoidad
+{
 public partial class concede_permisos_usuario : RadForm
 {
     private funciones_publicas funciones_publicas;
@@ -157,4 +159,5 @@ public partial class concede_permisos_usuario : RadForm
         }
         Close();
     }
+}
 }

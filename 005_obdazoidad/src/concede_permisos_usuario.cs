@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
 
+namespace obdazoidad
+{
 public partial class concede_permisos_usuario : RadForm
 {
     /// <summary>
@@ -89,4 +91,5 @@ public partial class concede_permisos_usuario : RadForm
         this.ResumeLayout(false);
 
     }
+}
 }

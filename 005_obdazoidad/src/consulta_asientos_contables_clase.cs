@@ -8,6 +8,8 @@ using Telerik.WinControls;
 using Telerik.WinControls.UI;
 
 
+namespace obdazoidad
+{
 /// <summary>
 /// Loads journal entries from the accounting database named by the "base_obdazoidad" setting, for
 /// the current fiscal year and company held in Globales. Each entry line gets a full account path
@@ -403,4 +405,5 @@ class consulta_asientos_contables_clase
         return var_MyDataTable_5;
     }
 
+}
 }

@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Data.SqlClient;
 
+namespace obdazoidad
+{
 /// <summary>
 /// Looks up one ledger account by its code and exposes the full path description, last-level
 /// description, currency data and parallel-posting settings; results go through properties, and
@@ -353,4 +355,5 @@ class consulta_cuenta_contable_por_codigo
             }
         }
     }
+}
 }

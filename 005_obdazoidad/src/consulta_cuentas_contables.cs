@@ -7,6 +7,8 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 
+namespace obdazoidad
+{
 public class consulta_cuentas_contables : RadForm
 {
 	private string codigo;
@@ -602,4 +604,5 @@ public class consulta_cuentas_contables : RadForm
 		((ISupportInitialize)this).EndInit();
 		ResumeLayout(false);
 	}
+}
 }

@@ -38,6 +38,8 @@ using NPOI.SS.UserModel;
 using NPOI.HSSF.UserModel;
 using NPOI.XSSF.UserModel;
 
+namespace obdazoidad
+{
 public partial class funciones_publicas
 {
     public string meses_numero_a_nombre(int par_mes)
@@ -145,7 +147,9 @@ public partial class funciones_publicas
     }
     public string obtiene_version_aplicacion()
     {
-        string path = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.Trim();
+        // The program's own file: under Mono the process's main module is the runtime, which has no
+        // file version.
+        string path = System.Reflection.Assembly.GetExecutingAssembly().Location.Trim();
         System.Diagnostics.FileVersionInfo.GetVersionInfo(Path.Combine(Environment.SystemDirectory, path));
         System.Diagnostics.FileVersionInfo myFileVersionInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(path);
         string VersionNumber = myFileVersionInfo.FileVersion.Trim();
@@ -754,7 +758,7 @@ public partial class funciones_publicas
         return NOMBRE_CAMPOS2;
 
     }
-    public RadSpinEditor crea_rad_spineditor(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, decimal par_valor, decimal par_minimo, decimal par_maximo, int par_decimales, string par_nombre_fte, float par_tamaño_fte, FontStyle par_estilo_fte, bool par_habilita_separador_miles, System.Windows.Forms.HorizontalAlignment par_alineacion_texto, bool par_mostrar_botones_arriba_abajo)
+    public RadSpinEditor crea_rad_spineditor(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, decimal par_valor, decimal par_minimo, decimal par_maximo, int par_decimales, string par_nombre_fte, float par_tamaño_fte, FontStyle par_estilo_fte, bool par_habilita_separador_miles, System.Windows.Forms.HorizontalAlignment par_alineacion_texto, bool par_mostrar_botones_arriba_abajo = false)
     {
         Telerik.WinControls.UI.RadSpinEditor spin1 = new RadSpinEditor();
         spin1.Name = par_name;
@@ -855,4 +859,5 @@ public partial class funciones_publicas
 
     }
 
+}
 }

@@ -6,6 +6,8 @@ using System.Data;
 using Telerik.WinControls;
 using System.Data.SqlClient;
 
+namespace obdazoidad
+{
 public partial class funciones_publicas
 {
     /// <summary>
@@ -169,4 +171,5 @@ public partial class funciones_publicas
         obj_RadPageView.ThemeName = Globales.var_tema;
         return obj_RadPageView;
     }
+}
 }

@@ -24,6 +24,8 @@ using LanvoDex;
 using LanvoDex.Graphics;
 using System.Net.Mime;
 
+namespace obdazoidad
+{
 public partial class funciones_publicas
 {
 
@@ -1194,4 +1196,5 @@ public partial class funciones_publicas
     }
 
     //FIN UTILIDADES
+}
 }

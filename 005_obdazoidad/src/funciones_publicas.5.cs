@@ -11,6 +11,8 @@ using System.Text;
 using System.IO;
 using System.IO.Compression;
 
+namespace obdazoidad
+{
 public partial class funciones_publicas
 {
     /// <summary>
@@ -818,7 +820,7 @@ public partial class funciones_publicas
     /// Takes its theme from Globales.var_tema. Equal MinSize and MaxSize hold the image at exactly
     /// 5 pixels less than the button in each direction, so a 100×30 button shows a 95×25 image.
     /// </summary>
-    public RadButton crea_rad_button(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, string par_texto, string par_nombre_fte, float par_tamaño_fte, System.Drawing.FontStyle par_estilo_fte, ContentAlignment par_alineacion, System.Drawing.Image par_imagen = null)
+    public RadButton crea_rad_button(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, string par_texto, string par_nombre_fte, float par_tamaño_fte, System.Drawing.FontStyle par_estilo_fte, ContentAlignment par_alineacion = ContentAlignment.MiddleCenter, System.Drawing.Image par_imagen = null)
     {
         RadButton rad = new RadButton();
         rad.Location = new Point(par_izquierda, par_arriba);
@@ -859,7 +861,7 @@ public partial class funciones_publicas
         return my;
     }
 
-    public RadPanel crea_radpanel(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, Telerik.WinControls.ElementVisibility par_visibilidad_linea)
+    public RadPanel crea_radpanel(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, Telerik.WinControls.ElementVisibility par_visibilidad_linea = Telerik.WinControls.ElementVisibility.Visible)
     {
         RadPanel panel = new RadPanel();
         panel.Name = par_name;
@@ -931,7 +933,7 @@ public partial class funciones_publicas
         return my;
     }
 
-    public RadTextBox crea_rad_textbox(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, string par_texto, int par_maximo, string par_nombre_fte, float par_tamaño_fte, System.Drawing.FontStyle par_estilo_fte, HorizontalAlignment par_alineacion, bool par_multiline)
+    public RadTextBox crea_rad_textbox(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, string par_texto, int par_maximo, string par_nombre_fte, float par_tamaño_fte, System.Drawing.FontStyle par_estilo_fte, HorizontalAlignment par_alineacion, bool par_multiline = false)
     {
         RadTextBox my = new RadTextBox();
         my.AutoSize = false;
@@ -982,4 +984,5 @@ public partial class funciones_publicas
             return null;
         }
     }
+}
 }

@@ -12,6 +12,8 @@ using Telerik.WinControls;
 using Telerik.WinControls.Localization;
 using Telerik.WinControls.UI;
 using Telerik.WinControls.UI.Localization;
+namespace obdazoidad
+{
 public partial class funciones_publicas
 {
 	#region controles telerik
@@ -31,7 +33,7 @@ public partial class funciones_publicas
 		picturebox.ImageLayout = par_RadImageLayout;
 		return picturebox;
 	}
-	public RadMaskedEditBox crea_rad_mask_editbox(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, string par_texto, MaskType par_tipo_mascara, string par_mascara, string par_nombre_fte, float par_tamaño_fte, FontStyle par_estilo_fte, HorizontalAlignment par_alineacion, ImeMode par_imemode, bool par_multiline, char par_prompt_char)
+	public RadMaskedEditBox crea_rad_mask_editbox(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, string par_texto, MaskType par_tipo_mascara, string par_mascara, string par_nombre_fte, float par_tamaño_fte, FontStyle par_estilo_fte, HorizontalAlignment par_alineacion, ImeMode par_imemode, bool par_multiline = false, char par_prompt_char = '_')
 	{
 		RadMaskedEditBox txt = new RadMaskedEditBox();
 
@@ -354,7 +356,8 @@ public partial class funciones_publicas
 		// X\bin\Debug gives X\data.resx. This file on disk is edited, not the copy embedded in the
 		// assembly, so lee_recursos sees the new value only after a rebuild.
 		string resource = Directory.GetParent(Directory.GetCurrentDirectory()).Parent.FullName.Trim() + "\\data.resx";
-		ResXResourceWriter writer = new ResXResourceWriter(resource);
+		// The nodes are read before the writer opens the file, which Mono opens at once.
+		var nodes = new System.Collections.Generic.List<ResXDataNode>();
 		using ( ResXResourceReader reader = new ResXResourceReader(resource) { UseResXDataNodes = true } )
 		{
 			// The whole file is rewritten. Every node except the one named par_key is copied, and
@@ -369,9 +372,12 @@ public partial class funciones_publicas
 				if ( String.CompareOrdinal( par_key, node.Name ) == 0 )
 					continue;
 
-				writer.AddResource(node);
+				nodes.Add(node);
 			}
 		}
+		ResXResourceWriter writer = new ResXResourceWriter(resource);
+		foreach (ResXDataNode node in nodes)
+			writer.AddResource(node);
 		writer.AddResource(new ResXDataNode(par_key, par_valor));
 		// Nothing reaches the disk until Generate runs.
 		writer.Generate();
@@ -472,4 +478,5 @@ public partial class funciones_publicas
 
 
 	#endregion	
+}
 }

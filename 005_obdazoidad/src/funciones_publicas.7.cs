@@ -13,6 +13,8 @@ using System.Reflection;
 using System.Linq;
 using System.Net.Sockets;
 
+namespace obdazoidad
+{
 public partial class funciones_publicas
 {
 
@@ -596,7 +598,7 @@ public partial class funciones_publicas
     }
 
     //-----------------------
-    public object lee_configuracion_sistema(string par_campo)
+    public dynamic lee_configuracion_sistema(string par_campo)
     {
         try
         {
@@ -956,4 +958,5 @@ public partial class funciones_publicas
     }
 
 
+}
 }

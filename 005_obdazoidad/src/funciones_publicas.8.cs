@@ -1,5 +1,7 @@
 using Telerik.WinControls;
 
+namespace obdazoidad
+{
 public partial class funciones_publicas
 {
 	/// <summary>
@@ -32,4 +34,5 @@ public partial class funciones_publicas
 			return base.GetLocalizedString(id);
 		}
 	}
+}
 }

@@ -12,6 +12,8 @@ using Telerik.WinControls.Localization;
 using Telerik.WinControls.UI;
 using XmlRender;
 
+namespace obdazoidad
+{
 public partial class funciones_publicas
 {
 	private List<Stream> m_streams;
@@ -657,7 +659,7 @@ public partial class funciones_publicas
 		return vRadPdfViewerNavigator;
 	}
 
-	public RadPdfViewer crea_rad_pdfviewer(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, bool par_EnableThumbnails)
+	public RadPdfViewer crea_rad_pdfviewer(string par_name, int par_tabindex, int par_ancho, int par_alto, int par_arriba, int par_izquierda, bool par_EnableThumbnails = false)
 	{
 		RadPdfViewer vRadPdfViewer = new RadPdfViewer()
 		{
@@ -809,4 +811,5 @@ public partial class funciones_publicas
         ((System.Windows.Forms.Form)radMessageBoxForm).TopMost = true;
         ((System.Windows.Forms.Form)radMessageBoxForm).StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
     }
+}
 }

@@ -2,6 +2,8 @@ using System;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
 
+namespace obdazoidad
+{
 public partial class galtenix_modificacion_asientos_contables : RadForm
 {
 
@@ -131,4 +133,5 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
             txt_fecha_asiento_remoto.Focus();
         }
     }
+}
 }

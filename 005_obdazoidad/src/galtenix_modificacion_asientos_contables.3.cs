@@ -4,10 +4,10 @@ using System.Windows.Forms;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
 using Telerik.WinControls.Data;
-using obdazoidad.Modelo.obdazoidad.galtenix_modif_asientos;
-using obdazoidad.Modelo.globales;
 
 
+namespace obdazoidad
+{
 public partial class galtenix_modificacion_asientos_contables : RadForm
 {
     /// <summary>
@@ -207,4 +207,5 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
         // anything placed below on this tab.
         var_arriba = var_arriba + 260;
     }
+}
 }

@@ -14,50 +14,10 @@ using Telerik.WinControls.Data;
 using Telerik.WinControls.Enumerations;
 using Telerik.Reporting;
 
+namespace obdazoidad
+{
 public partial class galtenix_modificacion_asientos_contables : Telerik.WinControls.UI.RadForm
 {
-    //en globales esta las variables globales de todo el prorama
-    funciones_publicas funciones_publicas;
-
-    Int32 var_tab_index = 0;
-    Int32 var_arriba = 0;
-
-    DataTable obj_datatable_asientos_remoto;
-
-    // controles subpagina_asiento_paralelo_remoto
-    RadPageView page_asientos;
-    RadPageViewPage subpagina_asiento_paralelo_remoto;
-    RadSpinEditor txt_tipo_cambio;
-    RadDropDownList drop_tipo_asiento;
-    RadSpinEditor txt_numero_cuenta;
-    RadTextBox txt_detalle_cuenta;
-    RadTextBox txt_descripcion;
-    RadSpinEditor txt_cantidad;
-    RadSpinEditor txt_debito;
-    RadSpinEditor txt_credito;
-    RadSpinEditor txt_tipo_cambio_local;
-    RadSpinEditor txt_numero_cuenta_local;
-    RadTextBox txt_detalle_cuenta_local;
-    RadTextBox txt_descripcion_local;
-    RadSpinEditor txt_cantidad_local;
-    RadSpinEditor txt_debito_local;
-    RadSpinEditor txt_credito_local;
-    RadDateTimePicker txt_fecha_asiento_remoto;
-    RadSpinEditor txt_tipo_cambio_remoto;
-    RadSpinEditor txt_numero_cuenta_remoto;
-    RadTextBox txt_detalle_cuenta_remoto;
-    RadTextBox txt_detalle_moneda_remoto;
-    RadTextBox txt_descripcion_remoto;
-    RadSpinEditor txt_cantidad_remoto;
-    RadSpinEditor txt_debito_remoto;
-    RadSpinEditor txt_credito_remoto;
-    RadGridView grd_asientos_remoto;
-    RadButton cmd_agregar_remoto;
-    RadButton cmd_borrar_remoto;
-    RadButton cmd_modificar_remoto;
-    RadButton cmd_acepta_modif_remoto;
-    RadButton cmd_cancelar_modif_remoto;
-    RadButton cmd_buscar_cuenta_remoto;
 
     /// <summary>
     /// Builds the parallel remote entry tab once. If a page with this name already exists the
@@ -463,4 +423,5 @@ public partial class galtenix_modificacion_asientos_contables : Telerik.WinContr
         return true;
     }
 
+}
 }

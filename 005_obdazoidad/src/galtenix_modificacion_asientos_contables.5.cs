@@ -1,5 +1,3 @@
-using ef;
-using ef.Properties;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -9,6 +7,8 @@ using System.IO;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
 
+namespace obdazoidad
+{
 public partial class galtenix_modificacion_asientos_contables : Telerik.WinControls.UI.RadForm
 {
     /// <summary>
@@ -869,4 +869,5 @@ public partial class galtenix_modificacion_asientos_contables : Telerik.WinContr
             this.txt_archivo_adjuntar.Text = "";
         }
     }
+}
 }

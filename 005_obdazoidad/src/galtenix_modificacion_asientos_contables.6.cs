@@ -16,10 +16,11 @@ using Telerik.WinControls.Layouts;
 using Telerik.WinControls.Enumerations;
 using Telerik.Reporting;
 using Telerik.Reporting.Drawing;
-using Insumos;
 
 
 
+namespace obdazoidad
+{
 public partial class galtenix_modificacion_asientos_contables : RadForm
 {
 	public int guarda_asiento_principal(string par_fecha_hora_actual, SqlCommand par_sql_command, int par_mes_asiento, string par_fecha_asiento, int par_tipo_asiento, string par_id_grupo_comprobantes, DataTable par_obj_datatable_asientos_principal)
@@ -259,4 +260,5 @@ public partial class galtenix_modificacion_asientos_contables : RadForm
 		((ISupportInitialize)this).EndInit();
 		this.ResumeLayout(false);
 	}
+}
 }

@@ -8,6 +8,8 @@ using Telerik.WinControls;
 
 using System.Data.SqlClient;
 
+namespace obdazoidad
+{
 public partial class galtenix_modificacion_asientos_contables : Telerik.WinControls.UI.RadForm
 {
     private funciones_publicas funciones_publicas;
@@ -387,4 +389,5 @@ public partial class galtenix_modificacion_asientos_contables : Telerik.WinContr
             funciones_publicas.mensaje_error(f.Message, "");
         }
     }
+}
 }

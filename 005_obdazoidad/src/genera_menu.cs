@@ -7,6 +7,8 @@ using Telerik.WinControls;
 using Telerik.WinControls.Primitives;
 using Telerik.WinControls.UI;
 
+namespace obdazoidad
+{
 public class genera_menu : RadForm
 {
     private RadTreeView tree_menu;
@@ -518,4 +520,5 @@ public class genera_menu : RadForm
         ((System.ComponentModel.ISupportInitialize)this).EndInit();
         ResumeLayout(performLayout: false);
     }
+}
 }

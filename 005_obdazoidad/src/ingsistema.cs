@@ -10,6 +10,8 @@ using Telerik.WinControls.UI.Localization;
 using System.Globalization;
 using Telerik.WinControls;
 
+namespace obdazoidad
+{
 public class ingresa_texto_1 : Telerik.WinControls.UI.RadForm
 {
     private Telerik.WinControls.UI.RadTextBox txt_texto;
@@ -540,4 +542,5 @@ public class ingreso_sistema : Telerik.WinControls.UI.RadForm
         ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
         this.ResumeLayout(false);
     }
+}
 }

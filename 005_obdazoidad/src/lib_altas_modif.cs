@@ -9,9 +9,11 @@ using Telerik.WinControls.UI;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using App1;
+using Telerik.WinControls;
 
 
+namespace obdazoidad
+{
 public class lib_altas_modif : Telerik.WinControls.UI.RadForm
 {
     funciones_publicas funciones_publicas;
@@ -1177,4 +1179,5 @@ public class lib_altas_modif : Telerik.WinControls.UI.RadForm
 
     }
     #endregion
+}
 }

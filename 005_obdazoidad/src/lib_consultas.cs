@@ -9,6 +9,8 @@ using Telerik.WinControls.Data;
 using System.Data.SqlClient;
 using Telerik.WinControls.Layouts;
 
+namespace obdazoidad
+{
 public class lib_consultas : Telerik.WinControls.UI.RadForm
 {
 	public DataTable datatable_resultado { get; set; }
@@ -1493,4 +1495,5 @@ public class lib_consultas : Telerik.WinControls.UI.RadForm
 			}
 		}
 	}
+}
 }

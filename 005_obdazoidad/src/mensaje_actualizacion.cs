@@ -5,6 +5,8 @@ using System.Threading;
 using System.Diagnostics;
 using System.Drawing;
 
+namespace obdazoidad
+{
 partial class mensaje_actualizacion
 {
     funciones_publicas funciones_publicas;
@@ -12,6 +14,7 @@ partial class mensaje_actualizacion
     System.Threading.Timer obj_timer;
     RadDesktopAlert obj_alerta;
     bool var_mostro_mensaje;
+    delegate void MyDelegado();
 
     /// <summary>
     /// Prepares the restart alert and starts the first version check after
@@ -82,4 +85,5 @@ partial class mensaje_actualizacion
         obj_alerta = new RadDesktopAlert();
         var_mostro_mensaje = false;
     }
+}
 }

@@ -6,6 +6,8 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.IO;
 
+namespace obdazoidad
+{
 //***********************************************************************************************
 // CREA EL MENU DEL SISTEMA
 //***********************************************************************************************
@@ -389,4 +391,5 @@ class menu
         var_base_configuracion = "";
         var_deshabilita_menu_al_seleccionar = false;
     }
+}
 }

@@ -11,6 +11,8 @@ using NPOI.SS.UserModel;
 using NPOI.HSSF.Util;
 using System.Globalization;
 
+namespace obdazoidad
+{
 class npoi_excel
     {
     private funciones_publicas funciones_publicas = new funciones_publicas();
@@ -324,3 +326,4 @@ class npoi_excel
        }
       
     }
+}

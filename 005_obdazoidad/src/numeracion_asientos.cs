@@ -5,6 +5,8 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Data.SqlClient;
 
+namespace obdazoidad
+{
 class numeracion_asientos {
 
         private funciones_publicas funciones_publicas = new funciones_publicas();
@@ -77,3 +79,4 @@ class numeracion_asientos {
            }
 
         }
+}

@@ -8,6 +8,8 @@ using Telerik.WinControls.UI;
 using Telerik.WinControls.Export;
 using System.IO;
 
+namespace obdazoidad
+{
 public class permisos : Telerik.WinControls.UI.RadForm
 {
     // Instancio clase funciones
@@ -1257,4 +1259,5 @@ public class permisos : Telerik.WinControls.UI.RadForm
         }
     }
 
+}
 }

@@ -9,6 +9,8 @@ using Telerik.ReportViewer.WinForms;
 using System.ComponentModel;
 using System.IO;
 using System.Drawing.Printing;
+namespace obdazoidad
+{
   /// <summary>
   /// Report preview window. Loads the report from an instance or a packaged file, binds data tables
   /// and parameters, and can redirect printing to a named printer.
@@ -227,3 +229,4 @@ using System.Drawing.Printing;
     }
 
   }
+}

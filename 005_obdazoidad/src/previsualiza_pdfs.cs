@@ -10,6 +10,8 @@ using LanvoDex;
 using System.IO;
 
 
+namespace obdazoidad
+{
     /// <summary>
     /// Shows the first scanned voucher of the given table in a PDF viewer with no save, open or
     /// context menu.
@@ -135,3 +137,4 @@ using System.IO;
             this.ResumeLayout(false);
         }
     }
+}

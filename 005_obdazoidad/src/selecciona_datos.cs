@@ -7,6 +7,8 @@ using System.Data;
 using System.Data.SqlClient;
 using System.ComponentModel;
 
+namespace obdazoidad
+{
     /// <summary>
     /// Modal picker that returns the chosen index, code and display text through its properties.
     /// Index 0 with empty strings means nothing was chosen.
@@ -178,3 +180,4 @@ using System.ComponentModel;
       }
 
     }
+}

@@ -7,6 +7,8 @@ using System.Data;
 using System.Data.SqlClient;
 using System.ComponentModel;
 
+namespace obdazoidad
+{
     /// <summary>
     /// Lets the user preview a visual theme and save it to their user record in the configuration
     /// database.
@@ -208,3 +210,4 @@ using System.ComponentModel;
         this.ResumeLayout(false);
       }
     }
+}

@@ -186,6 +186,15 @@ namespace SqlServer
                 if (i + 2 < t.Count && t[i].Is("dbo") && t[i + 1].IsSym(".") && t[i + 2].IsName && !(i > 0 && t[i - 1].IsSym(".")))
                 { t.RemoveRange(i, 2); i--; continue; }
             }
+            // UPDATE t SET t.col = ... -> SET col = ... (SQLite takes no qualified SET targets).
+            if (t.Count > 0 && t[0].Is("UPDATE"))
+                for (int i = 1, d = 0; i + 3 < t.Count; i++)
+                {
+                    if (t[i].IsSym("(")) d++; else if (t[i].IsSym(")")) d--;
+                    if (d == 0 && (t[i].Is("WHERE") || t[i].Is("FROM"))) break;
+                    if (d == 0 && (t[i - 1].Is("SET") || t[i - 1].IsSym(",")) && t[i].IsName && t[i + 1].IsSym(".") && t[i + 2].IsName && t[i + 3].IsSym("="))
+                        t.RemoveRange(i, 2);
+                }
             // Table positions get the current database.
             int fromDepth = -1, depth = 0;
             for (int i = 0; i < t.Count; i++)
@@ -272,6 +281,8 @@ namespace SqlServer
                     else t.InsertRange(i, new[] { new Tok(K.Word, "PRIMARY"), new Tok(K.Word, "KEY"), new Tok(K.Word, "AUTOINCREMENT") });
                     i--;
                 }
+                else if (k.Is("COLLATE") && i + 1 < t.Count && t[i + 1].Text.StartsWith("SQL_", StringComparison.OrdinalIgnoreCase))
+                    t[i + 1] = new Tok(K.Word, t[i + 1].Text.IndexOf("_CS_", StringComparison.OrdinalIgnoreCase) >= 0 ? "BINARY" : "TSQL"); // named SQL Server collations
                 else if (ddl && (k.Is("CLUSTERED") || k.Is("NONCLUSTERED"))) { t.RemoveAt(i); i--; }
                 else if (ddl && k.Is("ON") && i + 1 < t.Count && t[i + 1].Is("PRIMARY")) { t.RemoveRange(i, 2); i--; }
                 else if (ddl && k.Kind == K.Word && TextTypes.Contains(k.Text) && i > 0 && (t[i - 1].IsName || t[i - 1].Is("ADD")))

@@ -24,7 +24,8 @@ namespace obdazoidad
         //datos del usuario
         public static int var_id_usuario = 0;
         public static string var_det_usuario = "";
-        public static bool var_ejecucion_modulo_usuario = true;
+        // true only while a module runs on the user's behalf; then the menu is built without permissions
+        public static bool var_ejecucion_modulo_usuario = false;
         public static string var_contraseña_usuario = "";
         
         //detalles del sistema

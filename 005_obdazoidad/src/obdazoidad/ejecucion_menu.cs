@@ -84,6 +84,13 @@ namespace obdazoidad
 			var_permisos.ShowDialog();
 		}
 		/// <summary>
+		///Editor del menu del sistema
+		/// </summary>
+		public void genera_menu(RadForm par_radform_mdi)
+		{
+			funciones_publicas.hab_des_form(par_radform_mdi, new genera_menu(), true, "Editor del menu");
+		}
+		/// <summary>
 		///Opción de menú
 		/// </summary>
 		public void altas_bajas_modificaciones_cuentas_contables(RadForm par_radform_mdi)

@@ -7,19 +7,13 @@ using System.Windows;
 using Telerik.WinControls.UI;
 using Telerik.WinControls.UI.Docking;
 
-using com.qsDataSet;
-using com.qsFunciones;
-using com.qsManejoArchivosConfig;
 
 using Telerik.Reporting;
 using Telerik.WinControls.UI.Export;
-using TelerikExport;
 using Newtonsoft.Json.Linq;
 
-using n_FuncionesPublicas;
-using DataGridViewTelerikFunciones;
 
-namespace Obdazoidad
+namespace obdazoidad
 {
 	public partial class galtenix_modificacion_asientos_contables : Telerik.WinControls.UI.RadForm
 	{

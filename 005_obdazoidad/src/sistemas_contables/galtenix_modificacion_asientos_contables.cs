@@ -1,11 +1,10 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
-using ReglasNegocio;
 using Telerik.WinControls.Data;
 using Telerik.WinControls.UI;
 
-namespace sistemas_contables {
+namespace obdazoidad {
     public partial class galtenix_modificacion_asientos_contables : Telerik.WinControls.UI.RadForm {
         /// <summary>
         /// Saves the main-entry line being edited, then mirrors it with debit and credit swapped
