@@ -24,7 +24,7 @@ internal class AlignContentProperty : CssStructValue<AlignContent>
     }
 
 
-    protected override CssPropertyValue<StructValue<AlignContent>> CreateProperty()
+    protected override CssPropertyValue<StructValue<AlignContent>> CreateInstance()
     {
         return new AlignContentProperty();
     }

@@ -9,14 +9,14 @@ internal class AlignSelfProperty : CssPropertyValue<AlignItemsValue>
         : base(PropertyType.AlignSelf, value) { }
     private AlignSelfProperty() { }
 
-    internal override AlignItemsValue CreateValue(IList<Token> tokens)
+    internal override AlignItemsValue ParseValue(IList<Token> tokens)
     {
         var r = new DeclarationValues(Reader(), tokens);
         r.Validate();
         return new AlignItemsValue(r.FirstValue());
     }
 
-    protected override CssPropertyValue<AlignItemsValue> CreateEmpty()
+    protected override CssPropertyValue<AlignItemsValue> CreateInstance()
     {
         return new AlignSelfProperty();
     }

@@ -31,7 +31,7 @@ internal class AlignmentAdjustProperty : CssPropertyValue<AlignmentStyle>
     }
 
 
-    protected override CssPropertyValue<AlignmentStyle> CreateProperty()
+    protected override CssPropertyValue<AlignmentStyle> CreateInstance()
     {
         return new AlignmentAdjustProperty();
     }

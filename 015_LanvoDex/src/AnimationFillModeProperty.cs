@@ -8,7 +8,7 @@ internal class AnimationFillModeProperty : CssStructValue<AnimationFillMode>
     private AnimationFillModeProperty() { }
     internal AnimationFillModeProperty(AnimationFillMode AnimationFillMode) : base(PropertyType.AnimationFillMode, AnimationFillMode) { }
 
-    protected override CssPropertyValue<StructValue<AnimationFillMode>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<AnimationFillMode>> CreateInstance()
     {
         return new AnimationFillModeProperty();
     }

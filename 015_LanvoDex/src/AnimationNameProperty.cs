@@ -12,7 +12,7 @@ internal class AnimationNameProperty : CssPropertyValue<AnimationSet> {
 	{
 		return new AnimationSet(tokens[0]);
 	}
-	protected override CssPropertyValue<AnimationSet> CreateEmpty()
+	protected override CssPropertyValue<AnimationSet> CreateInstance()
 	{
 		return new AnimationNameProperty();
 	}

@@ -19,7 +19,7 @@ internal class AnimationTimingFunctionProperty : CssPropertyValue<TimingFunction
         return new TimingFunctionValue(values);
     }
 
-    protected override CssPropertyValue<TimingFunctionValue> CreateEmpty()
+    protected override CssPropertyValue<TimingFunctionValue> CreateInstance()
     {
         return new AnimationTimingFunctionProperty();
     }

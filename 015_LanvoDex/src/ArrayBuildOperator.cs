@@ -4,7 +4,7 @@ using LanvoDex.Actions;
 
 internal class ArrayBuildOperator : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(Stack<object> stack)
+	public override void ProcessStack(Stack<object> stack)
 	{
 		object top = stack.Pop();
 		int count;

@@ -20,7 +20,7 @@ internal class BackfaceVisibilityProperty : CssStructValue<BackfaceVisibility>
     {
     }
 
-    protected override CssPropertyValue<StructValue<BackfaceVisibility>> CreateProperty()
+    protected override CssPropertyValue<StructValue<BackfaceVisibility>> CreateInstance()
     {
         return new BackfaceVisibilityProperty();
     }

@@ -23,7 +23,7 @@ internal class BackgroundClipProperty : CssStructValue<Box>
 
     #region Overrided members
 
-    protected override CssPropertyValue<StructValue<Box>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<Box>> CreateInstance()
     {
         return new BackgroundClipProperty();
     }

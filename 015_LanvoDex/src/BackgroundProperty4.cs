@@ -137,7 +137,7 @@ internal class BackgroundProperty4 : MultiValueProperty {
             BackgroundPositionProperty.DefaultValue(),
         };
     }
-    protected override CssPropertyValue<ValueListFormatter> CreateEmpty() {
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance() {
         return new BackgroundProperty4();
     }
 }

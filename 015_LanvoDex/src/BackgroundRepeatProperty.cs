@@ -21,7 +21,7 @@ internal class BackgroundRepeatProperty : CssStructValue<RepeatType>
         : base(PropertyType.BackgroundRepeat, val)
     {
     }
-    protected override CssPropertyValue<StructValue<RepeatType>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<RepeatType>> CreateInstance()
     {
         return new BackgroundRepeatProperty();
     }

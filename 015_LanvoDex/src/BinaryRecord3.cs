@@ -12,13 +12,13 @@ internal partial class BinaryRecord3 : SerializableBase
 		payload = value;
 	}
 
-	protected override void Read(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		Payload().ReadFrom(reader);
 		reader.ReadBytes(2);
 	}
 
-	protected override void Write12(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		Payload().Write(writer);
 		BinaryHelper.WriteInt16FromInt(writer, 0);

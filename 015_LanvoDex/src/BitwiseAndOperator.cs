@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal class BitwiseAndOperator : ArgumentConverterBase, IStackVisitor
 {
-    public override void Execute(Stack<object> stack)
+    public override void ProcessStack(Stack<object> stack)
     {
         object right = stack.Pop();
         object left = stack.Pop();

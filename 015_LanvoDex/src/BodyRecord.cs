@@ -5,12 +5,12 @@ internal partial class BodyRecord : SerializableBase {
         get { return body; }
         set { body = value; }
     }
-    protected override void ReadPayload(System.IO.BinaryReader reader) {
+    protected override void SerializeBody(System.IO.BinaryReader reader) {
         flags = reader.ReadUInt16();
         body.Flags = flags;
         body.Read(reader);
     }
-    protected override void WritePayload(System.IO.BinaryWriter writer) {
+    protected override void SerializeBody(System.IO.BinaryWriter writer) {
         writer.Write(flags);
         body.Write(writer);
     }

@@ -25,7 +25,7 @@ internal class BookmarkLabelProperty : CssPropertyValue<ContentValueList2>
         return new ContentValueList2(tokens);
     }
 
-    protected override CssPropertyValue<ContentValueList2> CreateDefaultProperty()
+    protected override CssPropertyValue<ContentValueList2> CreateInstance()
     {
         return new BookmarkLabelProperty();
     }

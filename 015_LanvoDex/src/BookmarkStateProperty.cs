@@ -21,7 +21,7 @@ internal class BookmarkStateProperty : CssStructValue<BookmarkState>
     {
     }
 
-    protected override CssPropertyValue<StructValue<BookmarkState>> CreateDefaultProperty()
+    protected override CssPropertyValue<StructValue<BookmarkState>> CreateInstance()
     {
         // Gives the base class an empty instance built without a token or a value.
         return new BookmarkStateProperty();

@@ -12,7 +12,7 @@ internal class BookmarkTargetProperty : CssPropertyValue<UrlValue>
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
         return new UrlValue(parser.FirstValue());
     }
-    protected override CssPropertyValue<UrlValue> CreateEmpty()
+    protected override CssPropertyValue<UrlValue> CreateInstance()
     {
         return new BookmarkTargetProperty();
     }

@@ -35,7 +35,7 @@ internal class BorderBottomRightRadiusProperty : CssPropertyValue<ValuePair>
     }
 
 
-    protected override CssPropertyValue<ValuePair> CreateProperty()
+    protected override CssPropertyValue<ValuePair> CreateInstance()
     {
         return new BorderBottomRightRadiusProperty();
     }

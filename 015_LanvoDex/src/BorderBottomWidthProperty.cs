@@ -24,7 +24,7 @@ internal class BorderBottomWidthProperty : CssPropertyValue<BorderWidthProperty>
     }
 
 
-    protected override CssPropertyValue<BorderWidthProperty> CreateProperty()
+    protected override CssPropertyValue<BorderWidthProperty> CreateInstance()
     {
         return new BorderBottomWidthProperty();
     }

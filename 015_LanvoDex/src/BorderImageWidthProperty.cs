@@ -22,7 +22,7 @@ internal class BorderImageWidthProperty : CssPropertyValue<BorderImageWidthValue
 
     #region Overriden members
 
-    internal override BorderImageWidthValues Parse(IList<Token> expression)
+    internal override BorderImageWidthValues ParseValue(IList<Token> expression)
     {
         if (expression.Count == 0)
         {
@@ -32,7 +32,7 @@ internal class BorderImageWidthProperty : CssPropertyValue<BorderImageWidthValue
         return new BorderImageWidthValues(expression);
     }
 
-    protected override CssPropertyValue<BorderImageWidthValues> CreateEmpty()
+    protected override CssPropertyValue<BorderImageWidthValues> CreateInstance()
     {
         return new BorderImageWidthProperty();
     }

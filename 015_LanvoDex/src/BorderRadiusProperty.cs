@@ -11,7 +11,7 @@ internal class BorderRadiusProperty : MultiValueProperty
 
     private BorderRadiusProperty() { }
 
-    protected override ComponentList ParseValues(IList<Token> r, ComponentList resultCollector)
+    protected override ComponentList ParseValue(IList<Token> r, ComponentList resultCollector)
     {
         if (r.Count == 0)
         {

@@ -43,7 +43,7 @@ internal partial class BorderRecord : SerializableBase
         pcd = new ByteQuad();
     }
 
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         Header.__n5feceb66ffc86f38d952786c(reader);
         ColorIndex = BinaryHelper.ReadByteAsShort(reader);
@@ -54,7 +54,7 @@ internal partial class BorderRecord : SerializableBase
         IsPatterned = ((flags >> 6) & 1) == 1;
     }
 
-    protected override void Write6(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         Header.Write(writer);
         BinaryHelper.WriteByteFromShort(writer, ColorIndex);

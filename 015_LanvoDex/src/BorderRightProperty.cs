@@ -19,7 +19,7 @@ internal class BorderRightProperty : MultiValueProperty
 
     #region Overriden members
 
-    protected override ComponentList ParseValues(IList<Token> expression, ComponentList shache)
+    protected override ComponentList ParseValue(IList<Token> expression, ComponentList shache)
     {
         var termsCollection = CssParsingHelper.SplitTokenGroups(expression);
 
@@ -77,7 +77,7 @@ internal class BorderRightProperty : MultiValueProperty
         return result;
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateEmpty()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new BorderRightProperty();
     }

@@ -23,7 +23,7 @@ internal class BorderRightStyleProperty : CssStructValue<BorderStyle>
 
     #region Overrided members
 
-    protected override CssPropertyValue<StructValue<BorderStyle>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<BorderStyle>> CreateInstance()
     {
         return new BorderRightStyleProperty();
     }

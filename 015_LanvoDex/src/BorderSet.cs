@@ -98,7 +98,7 @@ internal class BorderSet : SerializableBase
 		rightBorder = value;
 	}
 
-	protected override void ReadContent(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		SetIndex(reader.ReadInt16());
 		SetStyle(reader.ReadInt16());
@@ -112,7 +112,7 @@ internal class BorderSet : SerializableBase
 		reader.ReadBytes(4);
 	}
 
-	protected override void WriteContent(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		writer.Write(GetIndex());
 		writer.Write(GetStyle());

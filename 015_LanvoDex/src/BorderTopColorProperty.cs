@@ -25,7 +25,7 @@ internal class BorderTopColorProperty : CssPropertyValue<ColorPropertyValue> {
         return new BorderTopColorProperty(new ColorValue());
     }
 
-    protected override CssPropertyValue<ColorPropertyValue> CreateEmpty()
+    protected override CssPropertyValue<ColorPropertyValue> CreateInstance()
     {
         return new BorderTopColorProperty();
     }

@@ -26,7 +26,7 @@ internal class BorderTopProperty : MultiValueProperty
     private BorderTopProperty()
     { }
 
-    protected override ComponentList ParseValues(IList<Token> tokens, ComponentList additionalProperties)
+    protected override ComponentList ParseValue(IList<Token> tokens, ComponentList additionalProperties)
     {
         // Each group is classified by its first token alone; the parts may come in any order, and
         // a later group of the same kind is added after an earlier one.
@@ -101,7 +101,7 @@ internal class BorderTopProperty : MultiValueProperty
         return additionalProperties;
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateDefaultProperty()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new BorderTopProperty();
     }

@@ -15,7 +15,7 @@ internal class BottomProperty : CssPropertyValue<NullableLengthValue>
     {
     }
 
-    protected override CssPropertyValue<NullableLengthValue> CreateEmpty()
+    protected override CssPropertyValue<NullableLengthValue> CreateInstance()
     {
         return new BottomProperty();
     }

@@ -14,7 +14,7 @@ internal class BoxSizingProperty : CssStructValue<LanvoDex.General.Paper.Css.Mod
     {
     }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.BoxSizing>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.BoxSizing>> CreateInstance()
     {
         return new BoxSizingProperty();
     }

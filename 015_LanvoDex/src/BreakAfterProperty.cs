@@ -21,7 +21,7 @@ internal class BreakAfterProperty : CssStructValue<Break>
     {
     }
 
-    protected override CssPropertyValue<StructValue<Break>> CreateDefaultProperty()
+    protected override CssPropertyValue<StructValue<Break>> CreateInstance()
     {
         // Gives the base class an empty instance built without a token or a value.
         return new BreakAfterProperty();

@@ -22,7 +22,7 @@ internal class CaptionSideProperty : CssStructValue<CaptionSide>
     {
     }
 
-    protected override CssPropertyValue<StructValue<CaptionSide>> CreateDefaultProperty()
+    protected override CssPropertyValue<StructValue<CaptionSide>> CreateInstance()
     {
         // Gives the base class an empty instance built without a token or a value.
         return new CaptionSideProperty();

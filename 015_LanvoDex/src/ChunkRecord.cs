@@ -13,7 +13,7 @@ class ChunkRecord : SerializableBase
         Pen = new BorderSet();
     }
 
-    protected override void ReadContent(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         Offset = reader.ReadInt32();
         Code = reader.ReadInt16();
@@ -28,7 +28,7 @@ class ChunkRecord : SerializableBase
         reader.ReadInt16();
     }
 
-    protected override void WriteContent(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         writer.Write(Offset);
         writer.Write(Code);

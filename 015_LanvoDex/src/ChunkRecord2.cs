@@ -13,7 +13,7 @@ internal class ChunkRecord2 : SerializableBase
     { }
 
     // Methods
-    protected override void Read(System.IO.BinaryReader binaryReader)
+    protected override void SerializeBody(System.IO.BinaryReader binaryReader)
     {
         this.Id = binaryReader.ReadInt32();
         uint num = binaryReader.ReadUInt32();
@@ -32,7 +32,7 @@ internal class ChunkRecord2 : SerializableBase
         }
     }
 
-    protected override void Write19(System.IO.BinaryWriter binaryWriter)
+    protected override void SerializeBody(System.IO.BinaryWriter binaryWriter)
     {
         binaryWriter.Write(this.Id);
         // Repacks the same layout as read; Level above 15 would overwrite the flag bits.

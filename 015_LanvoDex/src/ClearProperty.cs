@@ -14,7 +14,7 @@ internal class ClearProperty : CssStructValue<LanvoDex.General.Paper.Css.Model.C
     {
     }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.ClearType>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.ClearType>> CreateInstance()
     {
         return new ClearProperty();
     }

@@ -57,7 +57,7 @@ internal class CmapHeader : EncryptionEntry
         return ((short) tx);
     }
 
-    protected override void Read(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         int z = 0xF;
 

@@ -14,7 +14,7 @@ internal class ColumnFillProperty : CssStructValue<LanvoDex.General.Paper.Css.Mo
     {
     }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.ColumnFill>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.ColumnFill>> CreateInstance()
     {
         return new ColumnFillProperty();
     }

@@ -21,7 +21,7 @@ internal class ColumnGapProperty : CssPropertyValue<ColumnGapValue> {
         return new ColumnGapValue(declaration.FirstValue());
     }
 
-    protected override CssPropertyValue<ColumnGapValue> CreateEmpty()
+    protected override CssPropertyValue<ColumnGapValue> CreateInstance()
     {
         return new ColumnGapProperty();
     }

@@ -16,7 +16,7 @@ internal class ColumnRuleProperty : MultiValueProperty
 	/// <summary>
 	/// An empty token list throws before any component is added.
 	/// </summary>
-	protected override ComponentList ParseValues(IList<Token> tokens, ComponentList items)
+	protected override ComponentList ParseValue(IList<Token> tokens, ComponentList items)
 	{
 		if (tokens.Count == 0)
 		{
@@ -92,7 +92,7 @@ internal class ColumnRuleProperty : MultiValueProperty
 		}
 	}
 
-	protected override CssPropertyValue<ValueListFormatter> CreateEmpty()
+	protected override CssPropertyValue<ValueListFormatter> CreateInstance()
 	{
 		return new ColumnRuleProperty();
 	}

@@ -24,7 +24,7 @@ internal class ColumnRuleStyleProperty : CssStructValue<BorderStyle>
     }
 
 
-    protected override CssPropertyValue<StructValue<BorderStyle>> CreateProperty()
+    protected override CssPropertyValue<StructValue<BorderStyle>> CreateInstance()
     {
         return new ColumnRuleStyleProperty();
     }

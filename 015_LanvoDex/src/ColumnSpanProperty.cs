@@ -21,7 +21,7 @@ internal class ColumnSpanProperty : CssStructValue<ColumnSpan>
     /// <summary>
     /// Gives the base class an empty instance of this same type to fill.
     /// </summary>
-    protected override CssPropertyValue<StructValue<ColumnSpan>> CreateProperty()
+    protected override CssPropertyValue<StructValue<ColumnSpan>> CreateInstance()
     {
         return new ColumnSpanProperty();
     }

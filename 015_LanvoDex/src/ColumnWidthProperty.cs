@@ -26,7 +26,7 @@ internal class ColumnWidthProperty : CssPropertyValue<NumberProperty>
         return new NumberProperty(extractor.FirstValue());
     }
 
-    protected override CssPropertyValue<NumberProperty> CreateDefaultProperty()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new ColumnWidthProperty();
     }

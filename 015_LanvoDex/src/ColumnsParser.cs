@@ -18,7 +18,7 @@ internal class ColumnsParser : MultiValueProperty
     {
     }
 
-    protected override ComponentList ParseValues(IList<Token> values, ComponentList result)
+    protected override ComponentList ParseValue(IList<Token> values, ComponentList result)
     {
         if (values.Count == 0)
             throw new UnexpectedTokenException(Reader());

@@ -19,13 +19,13 @@ internal abstract class CommandBase : SerializableBase
         this.inner = inner;
     }
 
-    protected override void ReadFields(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         this.Configure(CommandBase.PeekLength(reader));
         this.inner.Read(reader);
     }
 
-    protected override void WriteFields(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         if (this.inner != null)
         {

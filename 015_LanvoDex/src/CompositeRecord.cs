@@ -36,7 +36,7 @@ internal partial class CompositeRecord : SerializableBase
 		return obj;
 	}
 
-	protected override void ReadBody(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		if (!ValueStore.ReadAndMatch(CreateTag(), reader))
 		{
@@ -47,7 +47,7 @@ internal partial class CompositeRecord : SerializableBase
 		GetOffsets().__n5feceb66ffc86f38d952786c(reader);
 	}
 
-	protected override void WriteBody(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		SetHeader(CreateTag().BuildValueRecord());
 		GetHeader().Category((short)GetOffsets().Records().Count);

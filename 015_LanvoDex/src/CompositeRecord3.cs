@@ -57,7 +57,7 @@ internal class CompositeRecord3 : SerializableBase
     /// Reads the record.
     /// </summary>
     /// <param name="reader">The reader.</param>
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         Tag.Load(reader);
         Flags = reader.ReadInt16();
@@ -70,7 +70,7 @@ internal class CompositeRecord3 : SerializableBase
     /// Writes the record.
     /// </summary>
     /// <param name="writer">The writer.</param>
-    protected override void Write24(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         Tag.Write(writer);
         writer.Write(pFlags);

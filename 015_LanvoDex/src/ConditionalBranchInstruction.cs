@@ -1,6 +1,6 @@
 internal class ConditionalBranchInstruction : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(global::System.Collections.Generic.Stack<object> stack)
+	public override void ProcessStack(global::System.Collections.Generic.Stack<object> stack)
 	{
 		object obj = stack.Pop();
 		object obj2 = stack.Pop();

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal class ConditionalOperator : ArgumentConverterBase, IStackVisitor
 {
-    public override void Execute(Stack<object> stack)
+    public override void ProcessStack(Stack<object> stack)
     {
         object procedure = stack.Pop();
         object value = stack.Pop();

@@ -35,7 +35,7 @@ abstract partial class ContainerRecord4 : SerializableBase
         children = new ArrayList();
     }
 
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         // Read element type
         ReadBody(reader);
@@ -56,7 +56,7 @@ abstract partial class ContainerRecord4 : SerializableBase
         }
     }
 
-    protected override void Write4(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
 
         Header = mnh();

@@ -27,7 +27,7 @@ internal partial class ContainerRecord5 : SerializableBase
   abfz = A_0;
  }
 
- protected override void ReadBody(BinaryReader A_0)
+ protected override void SerializeBody(BinaryReader A_0)
  {
   Properties().Read(A_0);
   ushort num = Properties().Payload().anpt().agcv();
@@ -40,7 +40,7 @@ internal partial class ContainerRecord5 : SerializableBase
   }
  }
 
- protected override void WriteBody(BinaryWriter A_0)
+ protected override void SerializeBody(BinaryWriter A_0)
  {
   Properties().Write(A_0);
   foreach (HeaderRecord4 spr in Children())

@@ -29,7 +29,7 @@ internal partial class ContainerRecord6 : SerializableBase
         this.zwp = new ArrayList();
     }
 
-    protected override void ReadFields(BinaryReader A_0)
+    protected override void SerializeBody(BinaryReader A_0)
     {
         this.Size = BinaryHelper.ReadByteAsShort(A_0);
         long k = A_0.BaseStream.Position + this.Size;
@@ -42,7 +42,7 @@ internal partial class ContainerRecord6 : SerializableBase
         }
     }
 
-    protected override void WriteFields(BinaryWriter A_0)
+    protected override void SerializeBody(BinaryWriter A_0)
     {
         BinaryHelper.WriteByteFromShort(A_0, this.Size);
         foreach (Sprm2 l in this.Children)

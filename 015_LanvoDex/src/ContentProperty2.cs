@@ -67,7 +67,7 @@ internal class ContentProperty2 : CssPropertyValue<GeneratedContent>
 		return content;
 	}
 
-	protected override CssPropertyValue<GeneratedContent> CreateEmpty()
+	protected override CssPropertyValue<GeneratedContent> CreateInstance()
 	{
 		return new ContentProperty2();
 	}

@@ -14,12 +14,12 @@ internal class CountedValueRecord : SerializableBase
     {
         amount = value;
     }
-    protected override void ReadBody(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         Amount(reader.ReadInt32() & 0x3fffff);
     }
 
-    protected override void WriteBody(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         writer.Write(Amount());
     }

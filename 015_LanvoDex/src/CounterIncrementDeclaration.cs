@@ -16,7 +16,7 @@ internal class CounterIncrementDeclaration : CssPropertyValue<CounterSet>
     {
     }
 
-    internal override CounterSet Parse(IList<Token> tokens)
+    internal override CounterSet ParseValue(IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
         if (values.FirstValue().Kind() == TokenType.KeywordNone)

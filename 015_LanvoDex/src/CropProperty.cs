@@ -21,7 +21,7 @@ internal class CropProperty : CssPropertyValue<CropValue> {
         return new CropValue(declaration.FirstValue());
     }
 
-    protected override CssPropertyValue<CropValue> CreateEmpty()
+    protected override CssPropertyValue<CropValue> CreateInstance()
     {
         return new CropProperty();
     }

@@ -13,7 +13,7 @@ internal class CueProperty : MultiValueProperty
     private CueProperty()
     { }
 
-    protected override ComponentList ParseValues(IList<Token> tokens, ComponentList additionalProperties)
+    protected override ComponentList ParseValue(IList<Token> tokens, ComponentList additionalProperties)
     {
         // The shorthand takes one or two tokens. With one, for example "cue: x", both cue-before
         // and cue-after get x; with two, the first is before and the second is after.
@@ -56,7 +56,7 @@ internal class CueProperty : MultiValueProperty
         return additionalProperties;
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateDefaultProperty()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new CueProperty();
     }

@@ -15,7 +15,7 @@ internal class DisplayDeclaration : CssPropertyValue<DisplayValue>
     {
     }
 
-    internal override DisplayValue Parse(IList<Token> tokens)
+    internal override DisplayValue ParseValue(IList<Token> tokens)
     {
         return new DisplayValue(tokens);
     }

@@ -18,7 +18,7 @@ internal class DominantBaselineProperty : CssStructValue<DominantBaseline>
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<DominantBaseline>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<DominantBaseline>> CreateInstance()
 	{
 		return new DominantBaselineProperty();
 	}

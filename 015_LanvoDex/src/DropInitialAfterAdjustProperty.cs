@@ -21,7 +21,7 @@ internal class DropInitialAfterAdjustProperty : CssPropertyValue<InitialLetterAl
         return new InitialLetterAlignment(rulePropertyValidation.FirstValue());
     }
 
-    protected override CssPropertyValue<InitialLetterAlignment> CreateEmpty()
+    protected override CssPropertyValue<InitialLetterAlignment> CreateInstance()
     {
         return new DropInitialAfterAdjustProperty();
     }

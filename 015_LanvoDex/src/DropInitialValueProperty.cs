@@ -23,7 +23,7 @@ internal class DropInitialValueProperty : CssPropertyValue<IntegerOrAutoValue>
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<IntegerOrAutoValue> CreateEmpty()
+    protected override CssPropertyValue<IntegerOrAutoValue> CreateInstance()
     {
         return new DropInitialValueProperty();
     }

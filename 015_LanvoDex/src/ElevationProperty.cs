@@ -16,7 +16,7 @@ internal class ElevationProperty : CssPropertyValue<ElevationValue>
     {
     }
 
-    internal override ElevationValue Parse(IList<Token> tokens)
+    internal override ElevationValue ParseValue(IList<Token> tokens)
     {
         Elevation val;
         CssLength cssValue;
@@ -59,7 +59,7 @@ internal class ElevationProperty : CssPropertyValue<ElevationValue>
         return new ElevationValue(declarationValues.FirstValue(), cssValue);
     }
 
-    protected override CssPropertyValue<ElevationValue> CreateEmpty()
+    protected override CssPropertyValue<ElevationValue> CreateInstance()
     {
         return new ElevationProperty();
     }

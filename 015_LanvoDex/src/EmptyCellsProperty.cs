@@ -14,7 +14,7 @@ internal class EmptyCellsProperty : CssStructValue<LanvoDex.General.Paper.Css.Mo
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.EmptyCells>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.EmptyCells>> CreateInstance()
 	{
 		return new EmptyCellsProperty();
 	}

@@ -18,7 +18,7 @@ internal class EntryCollection : BinaryRecord
         return Entries.Add(new NamedEntry(entry));
     }
 
-    protected override void ReadEntries(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         Entries.Clear();
         short count = reader.ReadInt16();
@@ -32,7 +32,7 @@ internal class EntryCollection : BinaryRecord
         }
     }
 
-    protected override void WriteEntries(BinaryWriter writer)
+    protected override void WriteContent(BinaryWriter writer)
     {
         BinaryUtil.Write(writer, Entries.Count);
         BinaryUtil.Write(writer, 0);

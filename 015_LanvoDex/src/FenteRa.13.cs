@@ -202,11 +202,11 @@ return code;
 internal void SetCode(short value) {
 code = value;
 }
-protected override void ReadFields(System.IO.BinaryReader reader) {
+protected override void ReadContent(System.IO.BinaryReader reader) {
 SetCode(reader.ReadInt16());
 reader.ReadBytes(6);
 }
-protected override void WriteFields(System.IO.BinaryWriter writer) {
+protected override void WriteContent(System.IO.BinaryWriter writer) {
 writer.Write(GetCode());
 writer.Write(new byte[6]);
 }
@@ -221,12 +221,12 @@ return payload;
 public void SetPayload(RecordPayload value) {
 payload = value;
 }
-protected override void ReadFields(System.IO.BinaryReader reader) {
+protected override void ReadContent(System.IO.BinaryReader reader) {
 objectType = reader.ReadUInt16();
 payload.SetObjectType(objectType);
 payload.Read(reader);
 }
-protected override void WriteFields(System.IO.BinaryWriter writer) {
+protected override void WriteContent(System.IO.BinaryWriter writer) {
 writer.Write(objectType);
 payload.Write(writer);
 }

@@ -35,7 +35,7 @@ internal class FileHeader : BinaryRecord
         }
     }
 
-    protected override void ReadBody(System.IO.BinaryReader reader)
+    protected override void ReadContent(System.IO.BinaryReader reader)
     {
         Root().Read(reader);
         Validate();
@@ -43,7 +43,7 @@ internal class FileHeader : BinaryRecord
         SetLength(StreamHelper.ReadInt64(reader));
     }
 
-    protected override void WriteBody(System.IO.BinaryWriter writer)
+    protected override void WriteContent(System.IO.BinaryWriter writer)
     {
         Root().Write(writer);
         StreamHelper.WriteInt64(writer, Offset());

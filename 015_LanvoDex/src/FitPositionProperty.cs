@@ -9,12 +9,12 @@ internal class FitPositionProperty : CssPropertyValue<BackgroundPosition3>
         : base(PropertyType.FitPosition, value) { }
     private FitPositionProperty() { }
 
-    internal override BackgroundPosition3 CreateValue(IList<Token> tokens)
+    internal override BackgroundPosition3 ParseValue(IList<Token> tokens)
     {
         return new BackgroundPosition3(tokens);
     }
 
-    protected override CssPropertyValue<BackgroundPosition3> CreateEmpty()
+    protected override CssPropertyValue<BackgroundPosition3> CreateInstance()
     {
         return new FitPositionProperty();
     }

@@ -61,7 +61,7 @@ internal class FlagField : SerializableBase
     /// <summary>
     /// For the word 0x2102, flag1 and flag8 are true, every other flag is false, and highBits is 1.
     /// </summary>
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         ushort bits = reader.ReadUInt16();
         flag0 = (bits & 1) == 1;
@@ -82,7 +82,7 @@ internal class FlagField : SerializableBase
         highBits = (short)(bits >> 13);
     }
 
-    protected override void Write17(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         // highBits only ever holds 0 to 7 after Read, so the shift by 13 stays within the 16 bits
         // of the cast.

@@ -36,7 +36,7 @@ internal class FlaggedRecord2 : SerializableBase
     }
     #endregion
 
-    protected override void ReadFields(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         IsPresent = reader.ReadByte() == 1 ? true : false;
 
@@ -47,7 +47,7 @@ internal class FlaggedRecord2 : SerializableBase
         }
     }
 
-    protected override void WriteFields(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         writer.Write((byte)(IsPresent ? 1 : 0));
         if (Payload != null)

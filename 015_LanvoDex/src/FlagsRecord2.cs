@@ -88,7 +88,7 @@ internal class FlagsRecord2 : SerializableBase
         this.flags = A_0;
     }
 
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         this.SetKind(BinaryHelper.ReadByteAsShort(reader));
         this.SetLevel(BinaryHelper.ReadByteAsShort(reader));
@@ -98,7 +98,7 @@ internal class FlagsRecord2 : SerializableBase
         this.SetIsEnabled((tx << 3 & 1) == 8);
     }
 
-    protected override void Write18(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         BinaryHelper.WriteByteFromShort(writer, this.GetKind());
         BinaryHelper.WriteByteFromShort(writer, this.GetLevel());

@@ -16,14 +16,14 @@ internal class FlexBasisProperty : CssPropertyValue<NumberProperty>
 	{
 	}
 
-	internal override NumberProperty CreateFromTokens(IList<Token> tokens)
+	internal override NumberProperty ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues declarationValues = new DeclarationValues(Reader(), tokens);
 		declarationValues.Validate();
 		return new NumberProperty(declarationValues.FirstValue());
 	}
 
-	protected override CssPropertyValue<NumberProperty> CreateEmpty()
+	protected override CssPropertyValue<NumberProperty> CreateInstance()
 	{
 		return new FlexBasisProperty();
 	}

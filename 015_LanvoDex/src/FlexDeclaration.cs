@@ -12,7 +12,7 @@ internal class FlexDeclaration : MultiValueProperty
     {
     }
 
-    protected override ComponentList ParseValues(IList<Token> tokens, ComponentList components)
+    protected override ComponentList ParseValue(IList<Token> tokens, ComponentList components)
     {
         IEnumerator<Token> enumerator = tokens.GetEnumerator();
         if (!enumerator.MoveNext())

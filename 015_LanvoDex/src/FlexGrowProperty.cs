@@ -34,7 +34,7 @@ internal class FlexGrowProperty : CssPropertyValue<NumberProperty>
 		return result;
 	}
 
-	protected override CssPropertyValue<NumberProperty> CreateEmpty()
+	protected override CssPropertyValue<NumberProperty> CreateInstance()
 	{
 		return new FlexGrowProperty();
 	}

@@ -27,7 +27,7 @@ internal class FlexShrinkProperty : CssPropertyValue<NumberProperty> {
         return length;
     }
 
-    protected override CssPropertyValue<NumberProperty> CreateEmpty()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new FlexShrinkProperty();
     }

@@ -7,7 +7,7 @@ internal class FloatProperty : CssStructValue<FloatType>
     internal FloatProperty(Token expression, IList<Token> original) : base(PropertyType.Float, expression, original) { }
     internal FloatProperty(FloatType Float) : base(PropertyType.Float, Float) { }
     private FloatProperty() { }
-    protected override CssPropertyValue<StructValue<FloatType>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<FloatType>> CreateInstance()
     {
         return new FloatProperty();
     }

@@ -15,13 +15,13 @@ internal class FontSizeAdjustProperty : CssPropertyValue<NumberProperty>
     {
     }
 
-    internal override NumberProperty Parse(IList<Token> tokens)
+    internal override NumberProperty ParseValue(IList<Token> tokens)
     {
         DeclarationValues declarationValues = new DeclarationValues(Reader(), tokens);
         return new NumberProperty(declarationValues.FirstValue());
     }
 
-    protected override CssPropertyValue<NumberProperty> CreateEmpty()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new FontSizeAdjustProperty();
     }

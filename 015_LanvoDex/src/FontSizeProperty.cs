@@ -16,7 +16,7 @@ internal class FontSizeProperty : CssPropertyValue<FontSizeValue>
     {
     }
 
-    internal override FontSizeValue Parse(IList<Token> tokens)
+    internal override FontSizeValue ParseValue(IList<Token> tokens)
     {
         Token token;
         TokenType tokenType;
@@ -60,7 +60,7 @@ internal class FontSizeProperty : CssPropertyValue<FontSizeValue>
         }
     }
 
-    protected override CssPropertyValue<FontSizeValue> CreateEmpty()
+    protected override CssPropertyValue<FontSizeValue> CreateInstance()
     {
         return new FontSizeProperty();
     }

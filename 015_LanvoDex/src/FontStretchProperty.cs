@@ -23,7 +23,7 @@ internal class FontStretchProperty : CssStructValue<FontStretch>
     /// <summary>
     /// Gives the base class an empty instance of this same type to fill.
     /// </summary>
-    protected override CssPropertyValue<StructValue<FontStretch>> CreateProperty()
+    protected override CssPropertyValue<StructValue<FontStretch>> CreateInstance()
     {
         return new FontStretchProperty();
     }

@@ -21,7 +21,7 @@ internal class FontStyleProperty : CssStructValue<FontStyle>
     {
     }
 
-    protected override CssPropertyValue<StructValue<FontStyle>> CreateDefaultProperty()
+    protected override CssPropertyValue<StructValue<FontStyle>> CreateInstance()
     {
         // Gives the base class an empty instance built without a token or a value.
         return new FontStyleProperty();

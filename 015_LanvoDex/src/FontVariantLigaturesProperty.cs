@@ -22,7 +22,7 @@ internal class FontVariantLigaturesProperty : CssStructValue<FontVariantLigature
     {
     }
 
-    protected override CssPropertyValue<StructValue<FontVariantLigatures>> CreateDefaultProperty()
+    protected override CssPropertyValue<StructValue<FontVariantLigatures>> CreateInstance()
     {
         // Returns an empty instance through the private constructor, so the base class can build a
         // fresh default without a token or a value.

@@ -14,7 +14,7 @@ internal class FontVariantPositionProperty : CssStructValue<LanvoDex.General.Pap
     {
     }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.FontVariantPosition>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.FontVariantPosition>> CreateInstance()
     {
         return new FontVariantPositionProperty();
     }

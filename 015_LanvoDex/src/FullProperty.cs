@@ -7,7 +7,7 @@ internal class MaxHeightProperty : CssPropertyValue<OptionalValue>
     internal MaxHeightProperty(Token expression, IList<Token> original) : base(PropertyType.MaxHeight, expression, original) { }
     internal MaxHeightProperty(OptionalValue length) : base(PropertyType.MaxHeight, length) { }
     private MaxHeightProperty() { }
-    protected override CssPropertyValue<OptionalValue> CreateEmpty()
+    protected override CssPropertyValue<OptionalValue> CreateInstance()
     {
         return new MaxHeightProperty();
     }
@@ -47,7 +47,7 @@ internal class MarqueePlayCountProperty : CssPropertyValue<NumberProperty>
             throw new UnexpectedTokenException(parser.FirstValue());
         }
     }
-    protected override CssPropertyValue<NumberProperty> CreateEmpty()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new MarqueePlayCountProperty();
     }

@@ -24,7 +24,7 @@ internal class GridColumnAlignProperty : CssStructValue<GridAlign>
     {
     }
 
-    protected override CssPropertyValue<StructValue<GridAlign>> CreateProperty()
+    protected override CssPropertyValue<StructValue<GridAlign>> CreateInstance()
     {
         return new GridColumnAlignProperty();
     }

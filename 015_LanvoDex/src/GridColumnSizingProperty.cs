@@ -12,7 +12,7 @@ internal class GridColumnSizingProperty : CssPropertyValue<NumberProperty>
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
         return new NumberProperty(parser.FirstValue());
     }
-    protected override CssPropertyValue<NumberProperty> CreateEmpty()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new GridColumnSizingProperty();
     }

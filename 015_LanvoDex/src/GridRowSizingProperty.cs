@@ -20,13 +20,13 @@ internal class GridRowSizingProperty : CssPropertyValue<NumberProperty>
         return new GridRowSizingProperty(new NumberProperty(Token.CreateEmpty(), LengthOrKeyword.Auto()));
     }
 
-    internal override NumberProperty Parse(IList<Token> tokens)
+    internal override NumberProperty ParseValue(IList<Token> tokens)
     {
         DeclarationValues declarationValues = new DeclarationValues(Reader(), tokens);
         return new NumberProperty(declarationValues.FirstValue());
     }
 
-    protected override CssPropertyValue<NumberProperty> CreateEmpty()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new GridRowSizingProperty();
     }

@@ -16,7 +16,7 @@ internal class GridRowSpanDeclaration : CssPropertyValue<NumberProperty>
     {
     }
 
-    internal override NumberProperty Parse(IList<Token> tokens)
+    internal override NumberProperty ParseValue(IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
         if (values.FirstValue().Kind() == TokenType.Integer)

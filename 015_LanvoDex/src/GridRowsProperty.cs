@@ -14,7 +14,7 @@ internal class GridRowsProperty : CssPropertyValue<GridTrackValues> {
         return new GridTrackValues(tokens);
     }
 
-    protected override CssPropertyValue<GridTrackValues> CreateEmpty() {
+    protected override CssPropertyValue<GridTrackValues> CreateInstance() {
         return new GridRowsProperty();
     }
 

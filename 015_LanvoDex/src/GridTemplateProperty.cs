@@ -22,7 +22,7 @@ internal class GridTemplateProperty : CssPropertyValue<StringListValue>
 		return new StringListValue(tokens);
 	}
 
-	protected override CssPropertyValue<StringListValue> CreateEmpty()
+	protected override CssPropertyValue<StringListValue> CreateInstance()
 	{
 		return new GridTemplateProperty();
 	}

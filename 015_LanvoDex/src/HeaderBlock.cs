@@ -89,7 +89,7 @@ internal partial class HeaderBlock : SerializableBase
 		this.flags = A_0;
 	}
 
-	protected override void ReadFields(BinaryReader A_0)
+	protected override void SerializeBody(BinaryReader A_0)
 	{
 		ushort num = A_0.ReadUInt16();
 		this.Id((ushort)(num & 4095));
@@ -103,7 +103,7 @@ internal partial class HeaderBlock : SerializableBase
 		this.Flags().Read(A_0);
 	}
 
-	protected override void WriteFields(BinaryWriter A_0)
+	protected override void SerializeBody(BinaryWriter A_0)
 	{
 		A_0.Write(this.Id());
 		ushort num = (ushort)(this.Version() | this.Depth() << 4);

@@ -57,7 +57,7 @@ internal class HeaderRecord3 : SerializableBase
     /// Reads the record.
     /// </summary>
     /// <param name="reader">The reader.</param>
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         if (!ValueStore.ReadAndMatch(CreateDefaultHeader(), reader))
             throw new Exception("Invalid record header.");
@@ -75,7 +75,7 @@ internal class HeaderRecord3 : SerializableBase
     /// Writes the record.
     /// </summary>
     /// <param name="writer">The writer.</param>
-    protected override void Write16(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         HeaderInfo = CreateDefaultHeader().BuildValueRecord();
         HeaderInfo.Category = (short)Children.Count;

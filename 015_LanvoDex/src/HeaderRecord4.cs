@@ -30,7 +30,7 @@ internal partial class HeaderRecord4 : SerializableBase
 	#endregion
 
 	#region Overrides
-	protected override void ReadContent(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		TypeCode = reader.ReadInt16();
 		if (TypeCode != 0)
@@ -40,7 +40,7 @@ internal partial class HeaderRecord4 : SerializableBase
 		}
 	}
 
-	protected override void WriteContent(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		writer.Write(TypeCode);
 		if (TypeCode != 0)

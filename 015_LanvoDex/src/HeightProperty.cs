@@ -11,7 +11,7 @@ internal class HeightProperty : CssPropertyValue<NullableLengthValue> {
 	private HeightProperty() {
 	}
 
-	protected override CssPropertyValue<NullableLengthValue> CreateEmpty() {
+	protected override CssPropertyValue<NullableLengthValue> CreateInstance() {
 		return new HeightProperty();
 	}
 

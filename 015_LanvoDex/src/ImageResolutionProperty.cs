@@ -16,7 +16,7 @@ internal class ImageResolutionProperty : CssPropertyValue<ResolutionProperty>
 	{
 	}
 
-	internal override ResolutionProperty CreateFromTokens(IList<Token> tokens)
+	internal override ResolutionProperty ParseValue(IList<Token> tokens)
 	{
 		if (tokens.Count == 0)
 		{
@@ -25,7 +25,7 @@ internal class ImageResolutionProperty : CssPropertyValue<ResolutionProperty>
 		return new ResolutionProperty(tokens);
 	}
 
-	protected override CssPropertyValue<ResolutionProperty> CreateEmpty()
+	protected override CssPropertyValue<ResolutionProperty> CreateInstance()
 	{
 		return new ImageResolutionProperty();
 	}

@@ -18,7 +18,7 @@ internal class ImeModeProperty : CssStructValue<ImeMode>
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<ImeMode>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<ImeMode>> CreateInstance()
 	{
 		return new ImeModeProperty();
 	}

@@ -24,7 +24,7 @@ internal class InlineBoxAlignProperty : CssPropertyValue<AutoKeywordStyle>
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<AutoKeywordStyle> CreateEmpty()
+    protected override CssPropertyValue<AutoKeywordStyle> CreateInstance()
     {
         return new InlineBoxAlignProperty();
     }

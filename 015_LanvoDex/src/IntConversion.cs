@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal class IntConversion : ArgumentConverterBase, IStackVisitor
 {
-    public override void Execute(Stack<object> stack)
+    public override void ProcessStack(Stack<object> stack)
     {
         stack.Push((int)ConvertNumeric(stack.Pop()));
     }

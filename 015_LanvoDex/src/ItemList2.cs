@@ -17,7 +17,7 @@ internal class ItemList2 : SerializableBase
 		items = value;
 	}
 
-	protected override void ReadContent(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		count = reader.ReadInt16();
 		for (int i = 0; i < count; i++)
@@ -37,7 +37,7 @@ internal class ItemList2 : SerializableBase
 		}
 	}
 
-	protected override void WriteContent(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		writer.Write(count);
 		foreach (ShapeGroupRecord group in items)

@@ -40,7 +40,7 @@ internal class ItemListRecord : SerializableBase
     {
         code = value;
     }
-    protected override void ReadBody(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         Int64 end = reader.BaseStream.Position + Code();
         tag = reader.ReadUInt16();
@@ -57,7 +57,7 @@ internal class ItemListRecord : SerializableBase
         }
     }
 
-    protected override void WriteBody(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         Int64 start;
         start = writer.BaseStream.Position;

@@ -44,7 +44,7 @@ internal class ItemPairRecord : SerializableBase
     /// Reads the record.
     /// </summary>
     /// <param name="reader">The reader.</param>
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         pLeft.Load(reader);
         pRight.Load(reader);
@@ -54,7 +54,7 @@ internal class ItemPairRecord : SerializableBase
     /// Writes the record.
     /// </summary>
     /// <param name="writer">The writer.</param>
-    protected override void Write25(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         pLeft.Write(writer);
         pRight.Write(writer);

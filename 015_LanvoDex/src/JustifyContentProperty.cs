@@ -11,7 +11,7 @@ internal class JustifyContentProperty : CssStructValue<LanvoDex.General.Paper.Cs
 	private JustifyContentProperty() {
 	}
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.JustifyContent>> CreateEmpty() {
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.JustifyContent>> CreateInstance() {
 		return new JustifyContentProperty();
 	}
 

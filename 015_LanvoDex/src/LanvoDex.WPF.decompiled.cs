@@ -8,7 +8,7 @@ internal class ItemList3 : SerializableBase
         set { items = value; }
     }
 
-    protected override void ReadFields(System.IO.BinaryReader reader)
+    protected override void SerializeBody(System.IO.BinaryReader reader)
     {
         int size = BinaryHelper.ReadUInt16Value(reader);
         long end = reader.BaseStream.Position + size;
@@ -20,7 +20,7 @@ internal class ItemList3 : SerializableBase
         }
     }
 
-    protected override void WriteFields(System.IO.BinaryWriter writer)
+    protected override void SerializeBody(System.IO.BinaryWriter writer)
     {
         int size = 0;
         foreach (Sprm2 sprm in Items)
@@ -160,13 +160,13 @@ internal class IntPair3 : SerializableBase
         set { second = value; }
     }
 
-    protected override void ReadFields(System.IO.BinaryReader reader)
+    protected override void SerializeBody(System.IO.BinaryReader reader)
     {
         First = reader.ReadInt32();
         Second = reader.ReadInt32();
     }
 
-    protected override void WriteFields(System.IO.BinaryWriter writer)
+    protected override void SerializeBody(System.IO.BinaryWriter writer)
     {
         writer.Write(First);
         writer.Write(Second);
@@ -200,7 +200,7 @@ internal class DocumentRecord : SerializableBase
         return store;
     }
 
-    protected override void ReadFields(System.IO.BinaryReader reader)
+    protected override void SerializeBody(System.IO.BinaryReader reader)
     {
         if (!ValueStore.ReadAndMatch(CreateDefault(), reader))
         {
@@ -215,7 +215,7 @@ internal class DocumentRecord : SerializableBase
         }
     }
 
-    protected override void WriteFields(System.IO.BinaryWriter writer)
+    protected override void SerializeBody(System.IO.BinaryWriter writer)
     {
         Header = CreateDefault().BuildValueRecord();
         Header.Write(writer);
@@ -266,7 +266,7 @@ internal class StreamHeader : ContainerRecord4
         return store;
     }
 
-    protected override void ReadBody(System.IO.BinaryReader reader)
+    protected override void SerializeBody(System.IO.BinaryReader reader)
     {
         if (!ValueStore.ReadAndMatch(CreateTemplate(), reader))
         {
@@ -331,7 +331,7 @@ internal class ReferenceRecord : SerializableBase
         return store;
     }
 
-    protected override void ReadFields(System.IO.BinaryReader reader)
+    protected override void SerializeBody(System.IO.BinaryReader reader)
     {
         if (!ValueStore.ReadAndMatch(CreateDefault(), reader))
         {
@@ -343,7 +343,7 @@ internal class ReferenceRecord : SerializableBase
         Length = BinaryHelper.ReadUInt32AsLong(reader);
     }
 
-    protected override void WriteFields(System.IO.BinaryWriter writer)
+    protected override void SerializeBody(System.IO.BinaryWriter writer)
     {
         if (Flags == -1)
         {
@@ -410,7 +410,7 @@ internal class MetaRecord : SerializableBase
         return store;
     }
 
-    protected override void ReadFields(System.IO.BinaryReader reader)
+    protected override void SerializeBody(System.IO.BinaryReader reader)
     {
         ValueStore.ReadAndMatch(CreateDefault(), reader);
         Name.Read(reader);
@@ -420,7 +420,7 @@ internal class MetaRecord : SerializableBase
         ThirdValue = reader.ReadInt32();
     }
 
-    protected override void WriteFields(System.IO.BinaryWriter writer)
+    protected override void SerializeBody(System.IO.BinaryWriter writer)
     {
         CreateHeader().Write(writer);
         writer.Write(FirstValue);

@@ -14,7 +14,7 @@ internal class LeftProperty : CssPropertyValue<NullableLengthValue> {
     {
     }
 
-    protected override CssPropertyValue<NullableLengthValue> CreateEmpty()
+    protected override CssPropertyValue<NullableLengthValue> CreateInstance()
     {
         return new LeftProperty();
     }

@@ -1,6 +1,6 @@
 internal class LessOrEqualInstruction : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(global::System.Collections.Generic.Stack<object> stack)
+	public override void ProcessStack(global::System.Collections.Generic.Stack<object> stack)
 	{
 		double a = ConvertNumeric(stack.Pop());
 		double a2 = ConvertNumeric(stack.Pop());

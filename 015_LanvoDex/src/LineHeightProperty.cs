@@ -17,7 +17,7 @@ internal class LineHeightProperty : CssPropertyValue<ExpressionValue>
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<ExpressionValue> CreateEmpty()
+    protected override CssPropertyValue<ExpressionValue> CreateInstance()
     {
         return new LineHeightProperty();
     }

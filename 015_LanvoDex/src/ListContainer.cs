@@ -24,7 +24,7 @@ internal class ListContainer : SerializableBase
 		items = new ArrayList();
 	}
 
-	protected override void ReadContent(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		GetHeader().Read(reader);
 		while (reader.BaseStream.Position < reader.BaseStream.Length)
@@ -42,7 +42,7 @@ internal class ListContainer : SerializableBase
 		}
 	}
 
-	protected override void WriteContent(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		GetHeader().Write(writer);
 		foreach (ValueReader2 item in GetItems())

@@ -17,7 +17,7 @@ internal class ListStyleImageProperty : CssPropertyValue<UrlValue>
 	{
 	}
 
-	protected override CssPropertyValue<UrlValue> CreateEmpty()
+	protected override CssPropertyValue<UrlValue> CreateInstance()
 	{
 		return new ListStyleImageProperty();
 	}

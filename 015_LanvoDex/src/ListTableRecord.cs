@@ -23,7 +23,7 @@ internal partial class ListTableRecord : SerializableBase
 		}
 	}
 
-	protected override void ReadFields(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		reader.ReadUInt16();
 		int count = akyb;
@@ -36,7 +36,7 @@ internal partial class ListTableRecord : SerializableBase
 		}
 	}
 
-	protected override void WriteFields(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		writer.Write((ushort)4);
 		foreach (FlagWord item in Levels)

@@ -32,7 +32,7 @@ internal class LongRecord : SerializableBase
 		payload = new ListRecord();
 	}
 
-	protected override void ReadFrom(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		if (2 != reader.ReadByte())
 		{
@@ -43,7 +43,7 @@ internal class LongRecord : SerializableBase
 		GetPayload().Read(reader);
 	}
 
-	protected override void WriteTo(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		if (GetPayload() == null)
 		{

@@ -17,7 +17,7 @@ internal class MarginTopProperty : CssPropertyValue<ZeroableLength>
 	{
 	}
 
-	protected override CssPropertyValue<ZeroableLength> CreateEmpty()
+	protected override CssPropertyValue<ZeroableLength> CreateInstance()
 	{
 		return new MarginTopProperty();
 	}

@@ -38,7 +38,7 @@ internal class MarqueeLoopProperty : CssPropertyValue<NumberProperty> {
         throw new UnexpectedTokenException(rulePropertyValidation.FirstValue());
     }
 
-    protected override CssPropertyValue<NumberProperty> CreateEmpty()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new MarqueeLoopProperty();
     }

@@ -14,7 +14,7 @@ internal class MarqueeSpeedProperty : CssStructValue<LanvoDex.General.Paper.Css.
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.MarqueeSpeed>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.MarqueeSpeed>> CreateInstance()
 	{
 		return new MarqueeSpeedProperty();
 	}

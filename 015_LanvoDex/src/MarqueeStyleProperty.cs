@@ -18,7 +18,7 @@ internal class MarqueeStyleProperty : CssStructValue<MarqueeStyle>
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<MarqueeStyle>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<MarqueeStyle>> CreateInstance()
 	{
 		return new MarqueeStyleProperty();
 	}

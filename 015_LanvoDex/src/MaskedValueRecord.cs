@@ -14,12 +14,12 @@ internal class MaskedValueRecord : SerializableBase
     {
         value = newValue;
     }
-    protected override void ReadBody(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         Value(reader.ReadInt32() & 0x3fffff);
     }
 
-    protected override void WriteBody(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         writer.Write(Value());
     }

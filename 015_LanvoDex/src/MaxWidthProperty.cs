@@ -11,7 +11,7 @@ internal class MaxWidthProperty : CssPropertyValue<OptionalValue> {
 	private MaxWidthProperty() {
 	}
 
-	protected override CssPropertyValue<OptionalValue> CreateEmpty() {
+	protected override CssPropertyValue<OptionalValue> CreateInstance() {
 		return new MaxWidthProperty();
 	}
 

@@ -22,7 +22,7 @@ internal class MinHeightProperty : CssPropertyValue<NumberProperty>
     /// <summary>
     /// Gives the base class an empty instance of this same type to fill.
     /// </summary>
-    protected override CssPropertyValue<NumberProperty> CreateProperty()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new MinHeightProperty();
     }

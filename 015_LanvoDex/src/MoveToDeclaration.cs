@@ -15,7 +15,7 @@ internal class MoveToDeclaration : CssPropertyValue<StringOrKeyword>
     {
     }
 
-    internal override StringOrKeyword Parse(IList<Token> tokens)
+    internal override StringOrKeyword ParseValue(IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
         values.Validate();

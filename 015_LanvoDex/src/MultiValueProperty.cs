@@ -50,7 +50,7 @@ internal abstract class MultiValueProperty : CssPropertyValue<ValueListFormatter
 	/// </summary>
 	/// <param name="tokens">The tokens of the property.</param>
 	/// <returns>The new instance.</returns>
-	internal override ValueListFormatter Parse(IList<Token> tokens)
+	internal override ValueListFormatter ParseValue(IList<Token> tokens)
 	{
 		var rule = CreateItems();
 

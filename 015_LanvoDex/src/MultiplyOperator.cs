@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal class MultiplyOperator : ArgumentConverterBase, IStackVisitor
 {
-    public override void Execute(Stack<object> stack)
+    public override void ProcessStack(Stack<object> stack)
     {
         double right = ConvertNumeric(stack.Pop());
         double left = ConvertNumeric(stack.Pop());

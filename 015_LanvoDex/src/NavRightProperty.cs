@@ -27,7 +27,7 @@ internal class NavRightProperty : CssPropertyValue<ContentProperty>
 		return new ContentProperty(values.FirstValue());
 	}
 
-	protected override CssPropertyValue<ContentProperty> CreateEmpty()
+	protected override CssPropertyValue<ContentProperty> CreateInstance()
 	{
 		return new NavRightProperty();
 	}

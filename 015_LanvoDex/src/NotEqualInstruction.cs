@@ -1,6 +1,6 @@
 internal class NotEqualInstruction : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(global::System.Collections.Generic.Stack<object> stack)
+	public override void ProcessStack(global::System.Collections.Generic.Stack<object> stack)
 	{
 		stack.Push(!stack.Pop().Equals(stack.Pop()));
 	}

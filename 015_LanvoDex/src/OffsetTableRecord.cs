@@ -26,7 +26,7 @@ internal partial class OffsetTableRecord : SerializableBase
 
 	#region Overrides
 
-	protected override void ReadContent(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		reader.BaseStream.Position += 511L;
 		EntryCount = BinaryHelper.ReadByteAsShort(reader);
@@ -41,7 +41,7 @@ internal partial class OffsetTableRecord : SerializableBase
 		}
 	}
 
-	protected override void WriteContent(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		if (LongOffsets.Count - 1 != ShortOffsets.Count)
 			throw new Exception(PdfNamedAction.b("", 13));

@@ -18,7 +18,7 @@ internal class OpacityProperty : CssPropertyValue<NumberProperty>
 	{
 	}
 
-	protected override CssPropertyValue<NumberProperty> CreateEmpty()
+	protected override CssPropertyValue<NumberProperty> CreateInstance()
 	{
 		return new OpacityProperty();
 	}

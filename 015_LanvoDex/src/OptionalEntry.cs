@@ -38,7 +38,7 @@ internal class OptionalEntry : SerializableBase
 		payload = value;
 	}
 
-	protected override void ReadContent(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		int flags = BinaryHelper.ReadUInt16Value(reader);
 		SetDescriptor(new PackedFlags());
@@ -56,7 +56,7 @@ internal class OptionalEntry : SerializableBase
 		GetPayload().Read(reader);
 	}
 
-	protected override void WriteContent(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		int flags = 0;
 		if (!GetHasTail())

@@ -21,7 +21,7 @@ internal class OverflowStyleProperty : CssPropertyValue<OverflowStyleList>
     /// <summary>
     /// The whole token list becomes one OverflowStyleList instead of being read token by token.
     /// </summary>
-    internal override OverflowStyleList CreateValue(IList<Token> tokens)
+    internal override OverflowStyleList ParseValue(IList<Token> tokens)
     {
         return new OverflowStyleList(tokens);
     }

@@ -11,7 +11,7 @@ internal class OverflowWrapProperty : CssStructValue<LanvoDex.General.Paper.Css.
 	private OverflowWrapProperty() {
 	}
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.OverflowWrap>> CreateEmpty() {
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.OverflowWrap>> CreateInstance() {
 		return new OverflowWrapProperty();
 	}
 

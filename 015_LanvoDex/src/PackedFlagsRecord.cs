@@ -43,12 +43,12 @@ internal partial class PackedFlagsRecord : SerializableBase
 
 	#region Overrides
 
-	protected override void ReadContent(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		Unpack(reader.ReadInt32());
 	}
 
-	protected override void WriteContent(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		int value = StartColumn | EndColumn << 8 | Border.Level << 16 | Spacing << 24 | (IsHidden ? 536870912 : 0) | (IsSummary ? 1073741824 : 0);
 		writer.Write(value);

@@ -19,7 +19,7 @@ class PacketHeader : SerializableBase
     }
     #endregion
 
-    protected override void ReadContent(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         Size = reader.ReadInt32();
         Payload.Read(reader);
@@ -36,7 +36,7 @@ class PacketHeader : SerializableBase
         reader.ReadInt32();
     }
 
-    protected override void WriteContent(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         writer.Write(Size);
         Payload.Write(writer);
@@ -59,7 +59,7 @@ class PacketHeader : SerializableBase
         internal int Width { get; set; }
         internal int Height { get; set; }
 
-        protected override void ReadContent(BinaryReader reader)
+        protected override void SerializeBody(BinaryReader reader)
         {
             Left = reader.ReadInt32();
             Top = reader.ReadInt32();
@@ -67,7 +67,7 @@ class PacketHeader : SerializableBase
             Height = reader.ReadInt32();
         }
 
-        protected override void WriteContent(BinaryWriter writer)
+        protected override void SerializeBody(BinaryWriter writer)
         {
             writer.Write(Left);
             writer.Write(Top);

@@ -14,13 +14,13 @@ internal class PaddedShort : SerializableBase
 		value = newValue;
 	}
 
-	protected override void ReadContent(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		SetValue(BinaryHelper.ReadByteAsShort(reader));
 		reader.ReadBytes(12);
 	}
 
-	protected override void WriteContent(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		BinaryHelper.WriteByteFromShort(writer, GetValue());
 		writer.Write(new byte[12]);

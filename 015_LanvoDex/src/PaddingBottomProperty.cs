@@ -17,7 +17,7 @@ internal class PaddingBottomProperty : CssPropertyValue<NumberProperty>
 	{
 	}
 
-	protected override CssPropertyValue<NumberProperty> CreateEmpty()
+	protected override CssPropertyValue<NumberProperty> CreateInstance()
 	{
 		return new PaddingBottomProperty();
 	}

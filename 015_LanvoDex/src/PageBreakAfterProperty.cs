@@ -23,7 +23,7 @@ internal class PageBreakAfterProperty : CssStructValue<PageBreak>
     /// <summary>
     /// Gives the base class an empty instance of this same type to fill.
     /// </summary>
-    protected override CssPropertyValue<StructValue<PageBreak>> CreateProperty()
+    protected override CssPropertyValue<StructValue<PageBreak>> CreateInstance()
     {
         return new PageBreakAfterProperty();
     }

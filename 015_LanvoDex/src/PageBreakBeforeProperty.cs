@@ -21,7 +21,7 @@ internal class PageBreakBeforeProperty : CssStructValue<LanvoDex.General.Paper.C
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.PageBreak>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.PageBreak>> CreateInstance()
     {
         return new PageBreakBeforeProperty();
     }

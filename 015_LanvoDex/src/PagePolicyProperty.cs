@@ -18,7 +18,7 @@ internal class PagePolicyProperty : CssStructValue<LanvoDex.General.Paper.Css.Mo
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.PagePolicy>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.PagePolicy>> CreateInstance()
     {
         return new PagePolicyProperty();
     }

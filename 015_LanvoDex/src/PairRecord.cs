@@ -6,11 +6,11 @@ internal partial class PairRecord : SerializableBase {
     internal FlaggedRecord2 Second {
         get { return second; }
     }
-    protected override void ReadPayload(System.IO.BinaryReader reader) {
+    protected override void SerializeBody(System.IO.BinaryReader reader) {
         first.Read(reader);
         second.Read(reader);
     }
-    protected override void WritePayload(System.IO.BinaryWriter writer) {
+    protected override void SerializeBody(System.IO.BinaryWriter writer) {
         first.Write(writer);
         second.Write(writer);
     }

@@ -27,7 +27,7 @@ internal class PauseAfterProperty : CssPropertyValue<NumberProperty>
 		return new NumberProperty(values.FirstValue(), length);
 	}
 
-	protected override CssPropertyValue<NumberProperty> CreateEmpty()
+	protected override CssPropertyValue<NumberProperty> CreateInstance()
 	{
 		return new PauseAfterProperty();
 	}

@@ -16,12 +16,12 @@ internal class PerspectiveOriginProperty : CssPropertyValue<PositionProperty2>
 	{
 	}
 
-	internal override PositionProperty2 CreateFromTokens(IList<Token> tokens)
+	internal override PositionProperty2 ParseValue(IList<Token> tokens)
 	{
 		return new PositionProperty2(tokens);
 	}
 
-	protected override CssPropertyValue<PositionProperty2> CreateEmpty()
+	protected override CssPropertyValue<PositionProperty2> CreateInstance()
 	{
 		return new PerspectiveOriginProperty();
 	}

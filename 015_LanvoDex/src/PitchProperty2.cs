@@ -23,7 +23,7 @@ internal class PitchProperty2 : CssPropertyValue<PitchProperty>
     /// also parse as a Pitch. Any other token must be a number in Hz or kHz. Everything else throws
     /// UnexpectedTokenException.
     /// </summary>
-    internal override PitchProperty ParseValues(IList<Token> tokens)
+    internal override PitchProperty ParseValue(IList<Token> tokens)
     {
         CssLength number;
         Pitch pitch;

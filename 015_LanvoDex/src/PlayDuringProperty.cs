@@ -22,7 +22,7 @@ internal class PlayDuringProperty : CssPropertyValue<CssUrlValue>
     /// Accepts none, auto, or a URL optionally followed by one attribute keyword. A trailing
     /// !important is not read as that keyword.
     /// </summary>
-    internal override CssUrlValue CreateValue(IList<Token> tokens)
+    internal override CssUrlValue ParseValue(IList<Token> tokens)
     {
         string opts = null;
         var tokenReader = new DeclarationValues(Reader, tokens);
@@ -63,7 +63,7 @@ internal class PlayDuringProperty : CssPropertyValue<CssUrlValue>
         return new CssUrlValue(tokenReader.FirstValue, opts);
     }
 
-    protected override CssPropertyValue<CssUrlValue> CreateProperty()
+    protected override CssPropertyValue<CssUrlValue> CreateInstance()
     {
         return new PlayDuringProperty();
     }

@@ -14,7 +14,7 @@ internal class PositionProperty : CssStructValue<LanvoDex.General.Paper.Css.Mode
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.PositionType>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.PositionType>> CreateInstance()
 	{
 		return new PositionProperty();
 	}

@@ -106,7 +106,7 @@ internal class ClipProperty : CssPropertyValue<ClipValue>
         return res;
     }
 
-    protected override CssPropertyValue<ClipValue> CreateEmpty()
+    protected override CssPropertyValue<ClipValue> CreateInstance()
     {
         return new ClipProperty();
     }

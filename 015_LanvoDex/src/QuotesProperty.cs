@@ -22,7 +22,7 @@ internal class QuotesProperty : CssPropertyValue<QuotesValue>
     /// Every token must be a Quotes token holding two quoted strings, an opening mark and a closing
     /// mark. Each pair keeps its order in the list.
     /// </summary>
-    internal override QuotesValue CreateValue(IList<Token> tokens)
+    internal override QuotesValue ParseValue(IList<Token> tokens)
     {
         IList<QuotesValue.QuotePair> values = null;
 
@@ -56,7 +56,7 @@ internal class QuotesProperty : CssPropertyValue<QuotesValue>
         return new QuotesValue(tokens, values);
     }
 
-    protected override CssPropertyValue<QuotesValue> CreateProperty()
+    protected override CssPropertyValue<QuotesValue> CreateInstance()
     {
         return new QuotesProperty();
     }

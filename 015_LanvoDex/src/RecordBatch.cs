@@ -47,7 +47,7 @@ internal class RecordBatch : BinaryRecord
     {
     }
 
-    protected override void ReadFrom(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         // TotalSize must already hold this batch's byte length; the revision and all children are
         // read until the stream reaches that end, so a stale size reads too far or stops short.
@@ -64,7 +64,7 @@ internal class RecordBatch : BinaryRecord
         }
     }
 
-    protected override void WriteTo(BinaryWriter writer)
+    protected override void WriteContent(BinaryWriter writer)
     {
         // When isComplete is set the revision is not written, so a batch written that way does not
         // carry its revision.

@@ -869,7 +869,7 @@ internal partial class RecordEntry2 : SerializableBase
 	/// shifts every later byte. The base layout takes 32 + 2 + 28 + 2 + 88 + 2 + 744 = 898 bytes,
 	/// before any version-gated extension.
 	/// </summary>
-	protected override void Deserialize(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		ReadHeader(reader);
 		// The count is read at this exact point between the header and the short group, and it is
@@ -916,7 +916,7 @@ internal partial class RecordEntry2 : SerializableBase
 	/// bytes. Changing zic between read and write changes which tables are emitted. A raised zic
 	/// would write tables that were never read, using whatever values their fields hold.
 	/// </summary>
-	protected override void Serialize(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		WriteHeader(writer);
 		BinaryHelper.WriteInt16FromInt(writer, zim);

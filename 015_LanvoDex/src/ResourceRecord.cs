@@ -11,7 +11,7 @@ class ResourceRecord : SerializableBase
     private byte type;
     #endregion
 
-    protected override void ReadContent(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         ItemCount = reader.ReadInt32();
         reader.ReadBytes(8);
@@ -21,7 +21,7 @@ class ResourceRecord : SerializableBase
         Items = new ChunkRecord2[Channels];
     }
 
-    protected override void WriteContent(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         writer.Write(ItemCount);
         writer.Write(0);

@@ -13,7 +13,7 @@ internal class ResourceRecord2 : ContainerRecord4
         return store;
     }
 
-    protected override void ReadBody(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         if (ValueStore.ReadAndMatch(CreateContainer(), reader) == false)
         {

@@ -16,14 +16,14 @@ internal class RestBeforeProperty : CssPropertyValue<LengthProperty2>
 	{
 	}
 
-	internal override LengthProperty2 CreateFromTokens(IList<Token> tokens)
+	internal override LengthProperty2 ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues declarationValues = new DeclarationValues(Reader(), tokens);
 		declarationValues.Validate();
 		return new LengthProperty2(declarationValues.FirstValue());
 	}
 
-	protected override CssPropertyValue<LengthProperty2> CreateEmpty()
+	protected override CssPropertyValue<LengthProperty2> CreateInstance()
 	{
 		return new RestBeforeProperty();
 	}

@@ -16,7 +16,7 @@ using LanvoDex.General.Paper.Css.Model;
         }
         internal RotationProperty(OrientationValue item) : base(PropertyType.Rotation, item) { }
 
-        internal override OrientationValue CreateFromValues(IList<Token> tokens)
+        internal override OrientationValue ParseValue(IList<Token> tokens)
         {
             // Tokens are checked before use, and only the first parsed value sets the orientation.
             DeclarationValues temp = new DeclarationValues(Reader(), tokens);

@@ -14,7 +14,7 @@ internal class RubyOverhangProperty : CssStructValue<LanvoDex.General.Paper.Css.
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.RubyOverhang>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.RubyOverhang>> CreateInstance()
 	{
 		return new RubyOverhangProperty();
 	}

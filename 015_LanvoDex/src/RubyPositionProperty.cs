@@ -11,7 +11,7 @@ internal class RubyPositionProperty : CssStructValue<LanvoDex.General.Paper.Css.
 	private RubyPositionProperty() {
 	}
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.RubyPosition>> CreateEmpty() {
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.RubyPosition>> CreateInstance() {
 		return new RubyPositionProperty();
 	}
 

@@ -6,7 +6,7 @@ internal class FlexFlowProperty : MultiValueProperty
 {
     internal FlexFlowProperty(Token expression, IList<Token> original) : base(PropertyType.FlexFlow, expression, original) { }
     private FlexFlowProperty() { }
-    protected override ComponentList ParseValues(IList<Token> expressions, ComponentList value)
+    protected override ComponentList ParseValue(IList<Token> expressions, ComponentList value)
     {
         foreach (Token package in expressions)
         {
@@ -42,7 +42,7 @@ internal class FlexFlowProperty : MultiValueProperty
         list.Add(FlexWrapProperty.CreateDefault());
         return list;
     }
-    protected override CssPropertyValue<ValueListFormatter> CreateEmpty()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new FlexFlowProperty();
     }
@@ -52,7 +52,7 @@ internal class FitProperty : CssStructValue<Fit>
     internal FitProperty(Token expression, IList<Token> original) : base(PropertyType.Fit, expression, original) { }
     internal FitProperty(Fit Fit) : base(PropertyType.Fit, Fit) { }
     private FitProperty() { }
-    protected override CssPropertyValue<StructValue<Fit>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<Fit>> CreateInstance()
     {
         return new FitProperty();
     }
@@ -86,7 +86,7 @@ internal class CueAfterProperty : CssPropertyValue<UrlValue>
         }
         throw new UnexpectedTokenException(Reader());
     }
-    protected override CssPropertyValue<UrlValue> CreateEmpty()
+    protected override CssPropertyValue<UrlValue> CreateInstance()
     {
         return new CueAfterProperty();
     }
@@ -112,7 +112,7 @@ internal class BoxShadowProperty : CssPropertyValue<ValuePair>
             return new ValuePair(expressions);
         }
     }
-    protected override CssPropertyValue<ValuePair> CreateEmpty()
+    protected override CssPropertyValue<ValuePair> CreateInstance()
     {
         return new BoxShadowProperty();
     }

@@ -16,7 +16,7 @@ class SectionTable : SerializableBase
 
     private int Length => 3 + ShortValues.Count * 2 + Sections.Count * 20;
 
-    protected override void ReadContent(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         ShortValues.Clear();
         Sections.Clear();
@@ -37,7 +37,7 @@ class SectionTable : SerializableBase
         }
     }
 
-    protected override void WriteContent(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         //Header
         BinaryHelper.WriteInt16FromInt(writer, Length - 1);

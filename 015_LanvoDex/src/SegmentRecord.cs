@@ -21,7 +21,7 @@ internal class SegmentRecord : SerializableBase
 		Header = new PackedHeader();
 	}
 
-	protected override void Read(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		Header.Load(reader);
 		StartOffset = BinaryHelper.ReadUInt32AsLong(reader);
@@ -32,7 +32,7 @@ internal class SegmentRecord : SerializableBase
 		PageIndex = BinaryHelper.ReadUInt32AsLong(reader);
 	}
 
-	protected override void Write9(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		Header.Write(writer);
 		BinaryHelper.WriteInt32FromLong(writer, StartOffset);

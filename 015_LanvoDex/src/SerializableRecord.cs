@@ -70,7 +70,7 @@ internal class SerializableRecord : SerializableBase
         appendix = value;
     }
 
-    protected override void ReadFields(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         Header(new CellProperties());
         Header().Read(reader);
@@ -85,7 +85,7 @@ internal class SerializableRecord : SerializableBase
         Appendix().Read(reader);
     }
 
-    protected override void WriteFields(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         Header().Write(writer);
         BinaryHelper.WriteInt16FromInt(writer, Version());

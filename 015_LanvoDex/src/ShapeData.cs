@@ -140,7 +140,7 @@ internal partial class ShapeData : SerializableBase
         return header;
     }
 
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         if (!ValueStore.ReadAndMatch(CreateHeader(), reader))
         {
@@ -168,7 +168,7 @@ internal partial class ShapeData : SerializableBase
         IsPicture = (flags & 2048L) == 2048L;
     }
 
-    protected override void Write8(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         Anchor = CreateHeader().BuildValueRecord();
         Anchor.Category = (short)ShapeType;

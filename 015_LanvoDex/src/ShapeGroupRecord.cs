@@ -87,7 +87,7 @@ internal class ShapeGroupRecord : SerializableBase
 		}
 	}
 
-	protected override void Read(System.IO.BinaryReader reader)
+	protected override void SerializeBody(System.IO.BinaryReader reader)
 	{
 		childCount = reader.ReadInt32();
 		shapeId = reader.ReadUInt32();
@@ -114,7 +114,7 @@ internal class ShapeGroupRecord : SerializableBase
 		trailingByte = reader.ReadByte();
 	}
 
-	protected override void Write30(System.IO.BinaryWriter writer)
+	protected override void SerializeBody(System.IO.BinaryWriter writer)
 	{
 		writer.Write(childCount);
 		writer.Write(shapeId);

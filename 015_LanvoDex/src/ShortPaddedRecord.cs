@@ -12,13 +12,13 @@ internal partial class ShortPaddedRecord : SerializableBase
 		hlg = value;
 	}
 
-	protected override void ReadBody(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		SetValue(reader.ReadInt16());
 		reader.ReadBytes(6);
 	}
 
-	protected override void WriteBody(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		writer.Write(GetValue());
 		BinaryWriter binaryWriter = writer;

@@ -8,7 +8,7 @@ internal partial class SignedRecord : SerializableBase {
         signature.ReplaceInt(61442);
         return signature;
     }
-    protected override void ReadPayload(System.IO.BinaryReader reader) {
+    protected override void SerializeBody(System.IO.BinaryReader reader) {
         int key = 2;
         if (!ValueStore.ReadAndMatch(CreateSignature(), reader)) {
             throw new System.Exception(LanvoDex.Actions.PdfNamedAction.b("", key));
@@ -39,7 +39,7 @@ internal partial class SignedRecord : SerializableBase {
             itemTable.ReadFrom(reader);
         }
     }
-    protected override void WritePayload(System.IO.BinaryWriter writer) {
+    protected override void SerializeBody(System.IO.BinaryWriter writer) {
         header = CreateSignature().BuildValueRecord();
         long start = writer.BaseStream.Position;
         header.Write(writer);

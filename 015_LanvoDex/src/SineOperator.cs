@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal class SineOperator : ArgumentConverterBase, IStackVisitor
 {
-	public override void Apply(Stack<object> stack)
+	public override void ProcessStack(Stack<object> stack)
 	{
 		double num = base.ConvertNumeric(stack.Pop());
 		stack.Push(Math.Sin(num / 57.29577951308232));

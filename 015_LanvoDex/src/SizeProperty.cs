@@ -21,7 +21,7 @@ using LanvoDex.General.Paper.Css.Model;
         {
         }
 
-        internal override PageDescriptor CreateFromValues(IList<Token> tokens)
+        internal override PageDescriptor ParseValue(IList<Token> tokens)
         {
             return new PageDescriptor(tokens);
         }

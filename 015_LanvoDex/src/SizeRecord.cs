@@ -8,11 +8,11 @@ internal partial class SizeRecord : SerializableBase {
         get { return height; }
         set { height = value; }
     }
-    protected override void ReadPayload(System.IO.BinaryReader reader) {
+    protected override void SerializeBody(System.IO.BinaryReader reader) {
         Width = BinaryHelper.ReadUInt16Value(reader);
         Height = BinaryHelper.ReadUInt16Value(reader);
     }
-    protected override void WritePayload(System.IO.BinaryWriter writer) {
+    protected override void SerializeBody(System.IO.BinaryWriter writer) {
         BinaryHelper.WriteInt16FromInt(writer, Width);
         BinaryHelper.WriteInt16FromInt(writer, Height);
     }

@@ -33,7 +33,7 @@ internal class SizedBytesRecord : SerializableBase
     /// Reads the record.
     /// </summary>
     /// <param name="reader">The reader.</param>
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         Size = BinaryHelper.ReadUInt16Value(reader);
         Data = reader.ReadBytes(Size * 2);
@@ -43,7 +43,7 @@ internal class SizedBytesRecord : SerializableBase
     /// Writes the record.
     /// </summary>
     /// <param name="writer">The writer.</param>
-    protected override void Write26(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         BinaryHelper.WriteInt16FromInt(writer, Size);
         writer.Write(Data);

@@ -17,7 +17,7 @@ internal class SpeakAsProperty : CssStructValue<Model.SpeakAs>
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<Model.SpeakAs>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<Model.SpeakAs>> CreateInstance()
 	{
 		return new SpeakAsProperty();
 	}

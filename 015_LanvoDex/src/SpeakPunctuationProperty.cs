@@ -18,7 +18,7 @@ internal class SpeakPunctuationProperty : CssStructValue<SpeakPunctuation>
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<SpeakPunctuation>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<SpeakPunctuation>> CreateInstance()
 	{
 		return new SpeakPunctuationProperty();
 	}

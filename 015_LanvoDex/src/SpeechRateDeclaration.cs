@@ -16,7 +16,7 @@ internal class SpeechRateDeclaration : CssPropertyValue<SpeechRateValue>
     {
     }
 
-    internal override SpeechRateValue Parse(IList<Token> tokens)
+    internal override SpeechRateValue ParseValue(IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
         if (values.FirstValue().Kind() == TokenType.Number)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal class StackRepeatOperator : ArgumentConverterBase, IStackVisitor
 {
-    public override void Execute(Stack<object> stack)
+    public override void ProcessStack(Stack<object> stack)
     {
         object top = stack.Pop();
         int count;

@@ -5,7 +5,7 @@ using LanvoDex.Actions;
 internal class StackSorter : ArgumentConverterBase, IStackVisitor
 {
     // Methods
-    public override void __n5feceb66ffc86f38d952786c(Stack<object> A_0)
+    public override void ProcessStack(Stack<object> A_0)
     {
         object shiftValue = A_0.Pop();
         object countValue = A_0.Pop();

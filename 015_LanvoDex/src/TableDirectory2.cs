@@ -61,7 +61,7 @@ internal class TableDirectory2 : SerializableBase
     }
 
     #region protected override
-    protected override void ReadFields(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         if (!ValueStore.ReadAndMatch(CreateHeader(), reader))
         {
@@ -72,7 +72,7 @@ internal class TableDirectory2 : SerializableBase
         Trailer.Read(reader);
     }
 
-    protected override void WriteFields(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         Root = CreateHeader().BuildValueRecord();
         Root.Offset = 16L + (SectionIndex.ModifiedTicks - 1L) * 8L;

@@ -25,7 +25,7 @@ internal class TableHeader : SerializableBase
         return tx;
     }
 
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         int a = 0x3;
 
@@ -38,7 +38,7 @@ internal class TableHeader : SerializableBase
         this.length = BinaryHelper.ReadUInt32AsLong(reader);
     }
 
-    protected override void Write28(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         this.header = CreateDefault().BuildValueRecord();
         this.header.__n353767b239099863e13ca954(writer);

@@ -36,7 +36,7 @@ internal class TableRecord3 : SerializableBase
     /// Reads the record.
     /// </summary>
     /// <param name="reader">The reader.</param>
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         pItemCount = reader.ReadUInt32();
         for (int i = 0; i < pItemCount; i++)
@@ -62,7 +62,7 @@ internal class TableRecord3 : SerializableBase
     /// Writes the record.
     /// </summary>
     /// <param name="writer">The writer.</param>
-    protected override void Write22(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         writer.Write(pItemCount);
         foreach (ResourceRecord record in pItems)

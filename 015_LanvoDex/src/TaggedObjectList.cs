@@ -181,7 +181,7 @@ class TaggedObjectList
 		return store;
 	}
 
-	protected override void Deserialize(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		if (!ValueStore.ReadAndMatch(CreateDefault(), reader))
 		{
@@ -246,7 +246,7 @@ class TaggedObjectList
 		}
 	}
 
-	protected override void Serialize(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		this.Origin(CreateDefault().BuildValueRecord());
 		long start = writer.BaseStream.Position;

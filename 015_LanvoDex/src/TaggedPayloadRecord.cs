@@ -13,14 +13,14 @@ internal class TaggedPayloadRecord : SerializableBase
         get { return dangerSaveXor; }
     }
 
-    protected override void ReadContent(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         // The leading word is kept only so WriteContent can emit it back unchanged.
         this.protEditWord = reader.ReadUInt16();
         this.dangerSaveXor.Read(reader);
     }
 
-    protected override void WriteContent(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         writer.Write(this.protEditWord);
         this.dangerSaveXor.Write(writer);

@@ -21,14 +21,14 @@ internal class TargetNameProperty : CssPropertyValue<TargetNameValue>
     /// <summary>
     /// Only the first value becomes the target name. Any later tokens are ignored.
     /// </summary>
-    internal override TargetNameValue CreateValue(IList<Token> tokens)
+    internal override TargetNameValue ParseValue(IList<Token> tokens)
     {
         var parser = new DeclarationValues(Reader, tokens);
 
         return new TargetNameValue(parser.FirstValue);
     }
 
-    protected override CssPropertyValue<TargetNameValue> CreateProperty()
+    protected override CssPropertyValue<TargetNameValue> CreateInstance()
     {
         return new TargetNameProperty();
     }

@@ -17,7 +17,7 @@ internal class TargetNewProperty : CssStructValue<Model.TargetNew>
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<Model.TargetNew>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<Model.TargetNew>> CreateInstance()
 	{
 		return new TargetNewProperty();
 	}

@@ -10,7 +10,7 @@ internal class TargetPositionProperty : CssStructValue<LanvoDex.General.Paper.Cs
     private TargetPositionProperty() {
     }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TargetPosition>> CreateEmpty() {
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TargetPosition>> CreateInstance() {
         return new TargetPositionProperty();
     }
 

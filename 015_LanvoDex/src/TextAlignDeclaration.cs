@@ -11,7 +11,7 @@ internal class TextAlignProperty2 : CssStructValue<LanvoDex.General.Paper.Css.Mo
  
     private TextAlignProperty2() {
     }
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextAlign>> CreateEmpty() {
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextAlign>> CreateInstance() {
         return new TextAlignProperty2();
     }
  

@@ -14,7 +14,7 @@ internal class TextDecorationColorProperty : CssPropertyValue<ColorPropertyValue
 	private TextDecorationColorProperty(System.Drawing.Color color) : base(LanvoDex.General.Paper.Css.Model.PropertyType.TextDecorationColor, new ColorPropertyValue(Token.CreateEmpty(), color)) {
 	}
 
-	protected override CssPropertyValue<ColorPropertyValue> CreateEmpty() {
+	protected override CssPropertyValue<ColorPropertyValue> CreateInstance() {
 		return new TextDecorationColorProperty();
 	}
 

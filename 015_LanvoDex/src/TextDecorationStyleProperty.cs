@@ -19,7 +19,7 @@ internal class TextDecorationStyleProperty : CssStructValue<LanvoDex.General.Pap
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextDecorationStyle>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextDecorationStyle>> CreateInstance()
     {
         return new TextDecorationStyleProperty();
     }

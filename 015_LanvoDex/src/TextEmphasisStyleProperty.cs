@@ -23,7 +23,7 @@ internal class TextEmphasisStyleProperty : CssPropertyValue<TextEmphasisValue>
 		return new TextEmphasisValue(values.FirstValue());
 	}
 
-	protected override CssPropertyValue<TextEmphasisValue> CreateEmpty()
+	protected override CssPropertyValue<TextEmphasisValue> CreateInstance()
 	{
 		return new TextEmphasisStyleProperty();
 	}

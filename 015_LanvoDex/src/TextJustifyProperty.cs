@@ -10,7 +10,7 @@ internal class TextJustifyProperty : CssStructValue<LanvoDex.General.Paper.Css.M
     private TextJustifyProperty() {
     }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextJustify>> CreateEmpty() {
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextJustify>> CreateInstance() {
         return new TextJustifyProperty();
     }
 

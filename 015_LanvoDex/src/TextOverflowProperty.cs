@@ -19,7 +19,7 @@ internal class TextOverflowProperty : CssPropertyValue<ValueList2>
 		return new ValueList2(values);
 	}
 
-	protected override CssPropertyValue<ValueList2> CreateEmpty()
+	protected override CssPropertyValue<ValueList2> CreateInstance()
 	{
 		return new TextOverflowProperty();
 	}

@@ -23,7 +23,7 @@ internal class TextShadowProperty : CssPropertyValue<CssBorderValue>
 		return new CssBorderValue(values);
 	}
 
-	protected override CssPropertyValue<CssBorderValue> CreateEmpty()
+	protected override CssPropertyValue<CssBorderValue> CreateInstance()
 	{
 		return new TextShadowProperty();
 	}

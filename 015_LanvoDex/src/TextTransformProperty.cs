@@ -17,7 +17,7 @@ internal class TextTransformProperty : CssStructValue<Model.TextTransform>
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<Model.TextTransform>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<Model.TextTransform>> CreateInstance()
 	{
 		return new TextTransformProperty();
 	}

@@ -23,7 +23,7 @@ internal class TextUnderlinePositionProperty : CssStructValue<TextUnderlinePosit
     /// <summary>
     /// Gives the base class an empty instance of this same type to fill.
     /// </summary>
-    protected override CssPropertyValue<StructValue<TextUnderlinePosition>> CreateProperty()
+    protected override CssPropertyValue<StructValue<TextUnderlinePosition>> CreateInstance()
     {
         return new TextUnderlinePositionProperty();
     }

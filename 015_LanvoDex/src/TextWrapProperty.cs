@@ -17,7 +17,7 @@ internal class TextWrapProperty : CssStructValue<LanvoDex.General.Paper.Css.Mode
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextWrap>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextWrap>> CreateInstance()
     {
         return new TextWrapProperty();
     }

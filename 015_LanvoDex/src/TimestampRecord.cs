@@ -50,7 +50,7 @@ internal partial class TimestampRecord : SerializableBase
   abia = A_0;
  }
 
- protected override void ReadFields(BinaryReader A_0)
+ protected override void SerializeBody(BinaryReader A_0)
  {
   ChangedTicks(BinaryHelper.ReadUInt32AsLong(A_0));
   ModifiedTicks(BinaryHelper.ReadUInt32AsLong(A_0));
@@ -58,7 +58,7 @@ internal partial class TimestampRecord : SerializableBase
   CreatedTicks(BinaryHelper.ReadUInt32AsLong(A_0));
  }
 
- protected override void WriteFields(BinaryWriter A_0)
+ protected override void SerializeBody(BinaryWriter A_0)
  {
   BinaryHelper.WriteInt32FromLong(A_0, ChangedTicks());
   BinaryHelper.WriteInt32FromLong(A_0, ModifiedTicks());

@@ -1,6 +1,6 @@
 internal class ToDoubleInstruction : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(global::System.Collections.Generic.Stack<object> stack)
+	public override void ProcessStack(global::System.Collections.Generic.Stack<object> stack)
 	{
 		stack.Push(ConvertNumeric(stack.Pop()));
 	}

@@ -17,7 +17,7 @@ internal class TopProperty : CssPropertyValue<NullableLengthValue>
 	{
 	}
 
-	protected override CssPropertyValue<NullableLengthValue> CreateEmpty()
+	protected override CssPropertyValue<NullableLengthValue> CreateInstance()
 	{
 		return new TopProperty();
 	}

@@ -14,7 +14,7 @@ internal class TransformStyleProperty : CssStructValue<LanvoDex.General.Paper.Cs
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TransformStyle>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TransformStyle>> CreateInstance()
 	{
 		return new TransformStyleProperty();
 	}

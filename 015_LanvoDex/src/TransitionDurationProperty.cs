@@ -19,7 +19,7 @@ internal class TransitionDurationProperty : CssPropertyValue<AuralTime>
 		return new AuralTime(values[0]);
 	}
 
-	protected override CssPropertyValue<AuralTime> CreateEmpty()
+	protected override CssPropertyValue<AuralTime> CreateInstance()
 	{
 		return new TransitionDurationProperty();
 	}

@@ -18,7 +18,7 @@ internal class TransitionPropertyValue : CssPropertyValue<AnimationSet>
     /// <summary>
     /// Only the first token is used; any later tokens are ignored here.
     /// </summary>
-    internal override AnimationSet CreateFromValues(IList<Token> tokens)
+    internal override AnimationSet ParseValue(IList<Token> tokens)
     {
         return new AnimationSet(tokens[0]);
     }

@@ -14,7 +14,7 @@ internal partial class TransitionShorthandProperty : MultiValueProperty
 	{
 	}
 
-	protected override ComponentList ParseValues(IList<Token> tokens, ComponentList components)
+	protected override ComponentList ParseValue(IList<Token> tokens, ComponentList components)
 	{
 		if (tokens.Count == 0)
 		{
@@ -71,7 +71,7 @@ internal partial class TransitionShorthandProperty : MultiValueProperty
 		throw new UnexpectedTokenException(token);
 	}
 
-	protected override CssPropertyValue<ValueListFormatter> CreateEmpty()
+	protected override CssPropertyValue<ValueListFormatter> CreateInstance()
 	{
 		return new TransitionShorthandProperty();
 	}

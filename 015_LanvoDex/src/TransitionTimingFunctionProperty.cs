@@ -17,12 +17,12 @@ internal class TransitionTimingFunctionProperty : CssPropertyValue<TimingFunctio
 	{
 	}
 
-	internal override TimingFunctionValue CreateValue(IList<Token> tokens)
+	internal override TimingFunctionValue ParseValue(IList<Token> tokens)
 	{
 		return new TimingFunctionValue(tokens);
 	}
 
-	protected override CssPropertyValue<TimingFunctionValue> CreateEmpty()
+	protected override CssPropertyValue<TimingFunctionValue> CreateInstance()
 	{
 		return new TransitionTimingFunctionProperty();
 	}

@@ -21,7 +21,7 @@ internal class UnicodeBidiProperty : CssStructValue<LanvoDex.General.Paper.Css.M
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.UnicodeBidi>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.UnicodeBidi>> CreateInstance()
     {
         return new UnicodeBidiProperty();
     }

@@ -19,7 +19,7 @@ internal class VoiceBalanceProperty : CssPropertyValue<VoiceBalanceValue>
 		return new VoiceBalanceValue(new DeclarationValues(this.Reader(), values).FirstValue());
 	}
 
-	protected override CssPropertyValue<VoiceBalanceValue> CreateEmpty()
+	protected override CssPropertyValue<VoiceBalanceValue> CreateInstance()
 	{
 		return new VoiceBalanceProperty();
 	}

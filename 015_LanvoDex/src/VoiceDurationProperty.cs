@@ -20,14 +20,14 @@ internal class VoiceDurationProperty : CssPropertyValue<AuralTime>
     /// <summary>
     /// Only the first value is used. Any later tokens are ignored here.
     /// </summary>
-    internal override AuralTime CreateValue(IList<Token> tokens)
+    internal override AuralTime ParseValue(IList<Token> tokens)
     {
         var parser = new DeclarationValues(Reader, tokens);
 
         return new AuralTime(parser.FirstValue);
     }
 
-    protected override CssPropertyValue<AuralTime> CreateProperty()
+    protected override CssPropertyValue<AuralTime> CreateInstance()
     {
         return new VoiceDurationProperty();
     }

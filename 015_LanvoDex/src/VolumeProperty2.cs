@@ -32,7 +32,7 @@ internal class VolumeProperty2 : CssPropertyValue<VolumeRule> {
         else
             throw new UnexpectedTokenException(declaration.FirstValue());
     }
-    protected override CssPropertyValue<VolumeRule> CreateEmpty() {
+    protected override CssPropertyValue<VolumeRule> CreateInstance() {
         return new VolumeProperty2();
     }
  

@@ -23,7 +23,7 @@ internal class WhiteSpaceProperty2 : CssStructValue<WhiteSpace>
     /// <summary>
     /// Gives the base class an empty instance of this same type to fill.
     /// </summary>
-    protected override CssPropertyValue<StructValue<WhiteSpace>> CreateProperty()
+    protected override CssPropertyValue<StructValue<WhiteSpace>> CreateInstance()
     {
         return new WhiteSpaceProperty2();
     }

@@ -14,7 +14,7 @@ internal class WidowsProperty : CssPropertyValue<NumberProperty>
     {
     }
 
-    protected override CssPropertyValue<NumberProperty> CreateEmpty()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         WidowsProperty property = new WidowsProperty();
         return property;

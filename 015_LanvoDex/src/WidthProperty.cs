@@ -17,7 +17,7 @@ internal class WidthProperty : CssPropertyValue<NullableLengthValue>
 	/// <summary>
 	/// Used by the base class to obtain a blank instance of the same concrete type.
 	/// </summary>
-	protected override CssPropertyValue<NullableLengthValue> CreateEmpty()
+	protected override CssPropertyValue<NullableLengthValue> CreateInstance()
 	{
 		return new WidthProperty();
 	}    

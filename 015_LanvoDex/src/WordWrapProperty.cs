@@ -23,7 +23,7 @@ internal class WordWrapProperty : CssStructValue<WordWrap>
     /// <summary>
     /// Gives the base class an empty instance of this same type to fill.
     /// </summary>
-    protected override CssPropertyValue<StructValue<WordWrap>> CreateProperty()
+    protected override CssPropertyValue<StructValue<WordWrap>> CreateInstance()
     {
         return new WordWrapProperty();
     }

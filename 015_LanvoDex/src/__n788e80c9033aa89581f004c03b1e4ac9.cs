@@ -10,7 +10,7 @@ using LanvoDex.General.Render.Decode.JBIG2;
 internal class TruncateOperation : ArgumentConverterBase, IStackVisitor
 {
 #region IStackVisitor Members
-    public override void __n5feceb66ffc86f38d952786c(Stack<object> stack)
+    public override void ProcessStack(Stack<object> stack)
     {
         stack.Push(Math.Truncate(ConvertNumeric(stack.Pop())));
     }
@@ -28,7 +28,7 @@ internal class ModuloOperation : ArgumentConverterBase, IStackVisitor
     /// </para>
     /// </summary>
     /// <param name="stack">The operand stack.</param>
-    public override void __n5feceb66ffc86f38d952786c(Stack<object> stack)
+    public override void ProcessStack(Stack<object> stack)
     {
         double divisor = ConvertNumeric(stack.Pop());
         double dividend = ConvertNumeric(stack.Pop());
@@ -378,7 +378,7 @@ internal class NameTableRecord : SerializableBase
     {
         names = value;
     }
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         if (BinaryHelper.ReadUInt16Value(reader) != 65535
             || BinaryHelper.ReadUInt16Value(reader) != 18
@@ -396,7 +396,7 @@ internal class NameTableRecord : SerializableBase
             }
         }
     }
-    protected override void Write11(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         BinaryHelper.WriteInt16FromInt(writer, 65535);
         BinaryHelper.WriteInt16FromInt(writer, 18);
@@ -442,14 +442,14 @@ internal class MetadataRecord : SerializableBase
         version = value;
     }
     #region Overrides
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         primaryCode = BinaryHelper.ReadUInt16Value(reader);
         Version(reader.ReadInt32());
         secondaryCode = BinaryHelper.ReadUInt16Value(reader);
         tagValue = BinaryHelper.ReadUInt32AsLong(reader);
     }
-    protected override void Write5(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         BinaryHelper.WriteInt16FromInt(writer, primaryCode);
         writer.Write(Version());
@@ -478,7 +478,7 @@ internal class EntryListRecord : SerializableBase
     }
     #endregion
     #region Overrides
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         short length = reader.ReadInt16();
         long end = reader.BaseStream.Position + length;
@@ -489,7 +489,7 @@ internal class EntryListRecord : SerializableBase
             Children().Add(record);
         }
     }
-    protected override void Write3(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         long start = writer.BaseStream.Position;
         writer.Write((short)0);
@@ -516,7 +516,7 @@ internal class WrapperRecord : SerializableBase
     {
         this.payload = value;
     }
-    protected override void Read(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         if (1 != reader.ReadByte())
         {
@@ -524,7 +524,7 @@ internal class WrapperRecord : SerializableBase
         }
         Payload().__n5feceb66ffc86f38d952786c(reader);
     }
-    protected override void Write7(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         if (Payload() == null)
         {

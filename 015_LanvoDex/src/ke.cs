@@ -31,7 +31,7 @@ internal class ListRecord : BinaryRecord
         return 3 + this.ShortValues.Count * 2 + this.Items.Count * 20;
     }
 
-    protected override void Read(BinaryReader aReader)
+    protected override void ReadContent(BinaryReader aReader)
     {
         this.ShortValues.Clear();
         this.Items.Clear();
@@ -52,7 +52,7 @@ internal class ListRecord : BinaryRecord
         }
     }
 
-    protected override void Write(BinaryWriter aWriter)
+    protected override void WriteContent(BinaryWriter aWriter)
     {
         StreamUtil.Write(aWriter, this.GetLength() - 1);
         StreamUtil.Write(aWriter, this.Flags);
@@ -104,7 +104,7 @@ internal class HeaderedRecord : BinaryRecord
         set { _body = value; }
     }
 
-    protected override void Read(BinaryReader aReader)
+    protected override void ReadContent(BinaryReader aReader)
     {
         this.RecordId = aReader.ReadInt32();
         this.Kind = aReader.ReadInt16();
@@ -114,7 +114,7 @@ internal class HeaderedRecord : BinaryRecord
         aReader.ReadInt16();
     }
 
-    protected override void Write(BinaryWriter aWriter)
+    protected override void WriteContent(BinaryWriter aWriter)
     {
         aWriter.Write(this.RecordId);
         aWriter.Write(this.Kind);
@@ -157,7 +157,7 @@ internal class PropertyRecord : BinaryRecord
         set { EntryArray = value; }
     }
 
-    protected override void Read(BinaryReader aReader)
+    protected override void ReadContent(BinaryReader aReader)
     {
         this._rgfc = aReader.ReadInt32();
         aReader.ReadBytes(8);
@@ -169,7 +169,7 @@ internal class PropertyRecord : BinaryRecord
         this.EntryArray = new BlockItem[this._crun];
     }
 
-    protected override void Write(BinaryWriter aWriter)
+    protected override void WriteContent(BinaryWriter aWriter)
     {
         aWriter.Write(this._rgfc);
         aWriter.Write(0);//Set to 0

@@ -12,7 +12,7 @@ internal class TextSpaceCollapseProperty : CssStructValue<LanvoDex.General.Paper
 	private TextSpaceCollapseProperty() {
 	}
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextSpaceCollapse>> CreateEmpty() {
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextSpaceCollapse>> CreateInstance() {
 		return new TextSpaceCollapseProperty();
 	}
 

@@ -18,14 +18,14 @@ internal class FlaggedBlock : BinaryRecord
     {
         flag = A_0;
     }
-    protected override void Read(BinaryReader A_0)
+    protected override void ReadContent(BinaryReader A_0)
     {
         GetMarker().Load(A_0);
         BoolHolder a = A_0 as BoolHolder;
         GetFlag().SetValue(a.GetValue());
         GetFlag().Load(A_0);
     }
-    protected override void Write(BinaryWriter A_0)
+    protected override void WriteContent(BinaryWriter A_0)
     {
         GetMarker().Save(A_0);
         GetFlag().Save(A_0);

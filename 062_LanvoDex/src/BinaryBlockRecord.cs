@@ -22,13 +22,13 @@ internal class BinaryBlockRecord : BinaryRecord
 		this.data = value;
 	}
 
-	protected override void Read(BinaryReader reader)
+	protected override void ReadContent(BinaryReader reader)
 	{
 		this.Length(BinaryHelper.ReadUInt16(reader));
 		this.Data(reader.ReadBytes(this.Length() * 2));
 	}
 
-	protected override void Write(BinaryWriter writer)
+	protected override void WriteContent(BinaryWriter writer)
 	{
 		BinaryHelper.WriteUInt16(writer, this.Length());
 		writer.Write(this.Data());

@@ -9,7 +9,7 @@ internal class CombinedFlags : BinaryRecord
     private HeaderFlags headerFlags = new HeaderFlags();
     private ExtendedFlags extendedFlags = new ExtendedFlags();
 
-    protected override void Read(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         headerFlags.Load(reader);
         extendedFlags.Load(reader);

@@ -35,7 +35,7 @@ internal class ContainerRecord:
 		return record;
 	}
 
-	protected override void ReadBody(BinaryReader reader)
+	protected override void ReadContent(BinaryReader reader)
 	{
 		int id = 1;
 		while (true)
@@ -50,7 +50,7 @@ internal class ContainerRecord:
 		}			
 	}
 
-	protected override void WriteBody(BinaryWriter writer)
+	protected override void WriteContent(BinaryWriter writer)
 	{
 		Header(CreateSignature().BuildEntry());
 		Header().Level((short)Body().Items().Count);

@@ -8,7 +8,7 @@ internal class DocumentPropertyBlock : BinaryRecord
     private PropertyTable thirdTable;
     private PropertyTable fourthTable;
 
-    protected override void Read(System.IO.BinaryReader reader)
+    protected override void ReadContent(System.IO.BinaryReader reader)
     {
         this.Header = new PropertyHeader();
         this.Header.Load(reader);
@@ -23,7 +23,7 @@ internal class DocumentPropertyBlock : BinaryRecord
         this.FourthTable.Load(reader);
     }
 
-    protected override void Write(System.IO.BinaryWriter writer)
+    protected override void WriteContent(System.IO.BinaryWriter writer)
     {
         this.Header.Save(writer);
         BinaryHelper.WriteUInt16(writer, this.StructCount);

@@ -105,7 +105,7 @@ internal class DocumentStream : BinaryRecord
         return criteria;
     }
 
-    protected override void Read(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         if (!MatchCriteria.Matches(CreateDefaults(), reader))
         {
@@ -183,7 +183,7 @@ internal class DocumentStream : BinaryRecord
         }
     }
 
-    protected override void Write(BinaryWriter writer)
+    protected override void WriteContent(BinaryWriter writer)
     {
         Preamble = CreateDefaults().BuildEntry();
         long start = writer.BaseStream.Position;

@@ -39,7 +39,7 @@ internal class ElementHeader:
 		Elements=input;
 	}
 
-	protected override void ReadBody(BinaryReader reader)
+	protected override void ReadContent(BinaryReader reader)
 	{
 		_ikey=reader.ReadInt32();
 		reader.ReadBytes(8);
@@ -49,7 +49,7 @@ internal class ElementHeader:
 		Elements = new ShapeInfoRecord[_bFormat];
 	}
 
-	protected override void WriteBody(BinaryWriter writer)
+	protected override void WriteContent(BinaryWriter writer)
 	{
 		writer.Write(_ikey);
 		writer.Write((int)0);

@@ -28,7 +28,7 @@ internal class Envelope : BinaryRecord {
 		}
 	}
 
-	protected override void Read(BinaryReader reader) {
+	protected override void ReadContent(BinaryReader reader) {
         Trailer.Load(reader);
         Code = reader.ReadInt16();
         header.Level = Trailer.Level;
@@ -36,7 +36,7 @@ internal class Envelope : BinaryRecord {
         sections.Load(reader);
 	}
 
-	protected override void Write(BinaryWriter writer) {
+	protected override void WriteContent(BinaryWriter writer) {
         Trailer.Save(writer);
         writer.Write(code);
         header.Save(writer);

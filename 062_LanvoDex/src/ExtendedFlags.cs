@@ -24,7 +24,7 @@ internal class ExtendedFlags : BinaryRecord
     private bool bit15;
     private StatusFlags status = new StatusFlags();
 
-    protected override void Read(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         uint bits;
 

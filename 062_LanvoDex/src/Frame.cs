@@ -32,7 +32,7 @@ internal class Frame : BinaryRecord {
 		return criteria;
 	}
 
-	protected override void Read(BinaryReader reader) {
+	protected override void ReadContent(BinaryReader reader) {
 		if (!MatchCriteria.Matches(CreateSignature(), reader)) {
 			throw new Exception(PdfNamedAction.DecryptString("", 12));
 		}
@@ -46,7 +46,7 @@ internal class Frame : BinaryRecord {
 		}
 	}
 
-	protected override void Write(BinaryWriter writer) {
+	protected override void WriteContent(BinaryWriter writer) {
 		Extent = CreateSignature().BuildEntry();
 		Extent.Level = (short)Segments.Count;
 		Extent.Offset = (long)(Segments.Count * 4);

@@ -100,7 +100,7 @@ internal class HeaderFlags : BinaryRecord
         return (value >> start) & ((1 << count) - 1);
     }
 
-    protected override void Read(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         uint bits;
 

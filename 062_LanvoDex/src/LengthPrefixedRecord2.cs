@@ -2,7 +2,7 @@ using System.IO;
 
 internal class LengthPrefixedRecord2 : BinaryRecord
 {
-	protected override void Read(BinaryReader reader)
+	protected override void ReadContent(BinaryReader reader)
 	{
 		uint length = reader.ReadUInt32();
 		long end = reader.BaseStream.Position + (long)((ulong)length);
@@ -13,7 +13,7 @@ internal class LengthPrefixedRecord2 : BinaryRecord
 		}
 	}
 
-	protected override void Write(BinaryWriter writer)
+	protected override void WriteContent(BinaryWriter writer)
 	{
 		writer.Write(0);
 	}

@@ -28,13 +28,13 @@ internal class ObjectReference : BinaryRecord
 		set { this.generation = value; }
 	}
 
-	protected override void ReadFields(BinaryReader reader)
+	protected override void ReadContent(BinaryReader reader)
 	{
 		this.ObjectNumber = reader.ReadInt32();
 		this.Generation = reader.ReadInt32();
 	}
 
-	protected override void WriteFields(BinaryWriter writer)
+	protected override void WriteContent(BinaryWriter writer)
 	{
 		writer.Write(this.ObjectNumber);
 		writer.Write(this.Generation);

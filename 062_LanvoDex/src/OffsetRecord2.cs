@@ -37,7 +37,7 @@ internal class OffsetRecord2 : BinaryRecord
 		return criteria;
 	}
 
-	protected override void ReadBody(BinaryReader reader)
+	protected override void ReadContent(BinaryReader reader)
 	{
 		if (!MatchCriteria.Matches(OffsetRecord2.CreateFilter(), reader))
 		{
@@ -49,7 +49,7 @@ internal class OffsetRecord2 : BinaryRecord
 		this.Length = BinaryHelper.ReadUInt32(reader);
 	}
 
-	protected override void WriteBody(BinaryWriter writer)
+	protected override void WriteContent(BinaryWriter writer)
 	{
 		if (this.Index == -1)
 		{

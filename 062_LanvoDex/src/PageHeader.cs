@@ -37,7 +37,7 @@ internal class PageHeader : BinaryRecord
     private short value10;
     private CombinedFlags flags = new CombinedFlags();
 
-    protected override void Read(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         uint bits;
 

@@ -32,7 +32,7 @@ internal class QuadByteRecord : BaseRecord
         set { delta = value; }
     }
 
-    protected override void ReadFields(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         Alpha = reader.ReadByte();
         Beta = reader.ReadByte();
@@ -40,7 +40,7 @@ internal class QuadByteRecord : BaseRecord
         Delta = reader.ReadByte();
     }
 
-    protected override void WriteFields(BinaryWriter writer)
+    protected override void WriteContent(BinaryWriter writer)
     {
         writer.Write(Alpha);
         writer.Write(Beta);

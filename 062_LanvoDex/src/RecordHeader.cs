@@ -48,7 +48,7 @@ class RecordHeader : BinaryRecord
         this.style = A_0;
     }
 
-    protected override void Read(System.IO.BinaryReader A_0)
+    protected override void ReadContent(System.IO.BinaryReader A_0)
     {
         long rec = BinaryUtil.ReadUInt32(A_0);
         this.Style((short)(rec & 0xF));
@@ -57,7 +57,7 @@ class RecordHeader : BinaryRecord
         this.Offset(BinaryUtil.ReadUInt32(A_0));
     }
 
-    protected override void Write(System.IO.BinaryWriter A_0)
+    protected override void WriteContent(System.IO.BinaryWriter A_0)
     {
         long rec = Extent() << 16 | Level() << 4 | Style();
         BinaryUtil.WriteUInt32(A_0, rec);

@@ -17,7 +17,7 @@ class RecordList : BinaryRecord
         this.items = new System.Collections.ArrayList();
     }
 
-    protected override void Read(System.IO.BinaryReader A_0)
+    protected override void ReadContent(System.IO.BinaryReader A_0)
     {
         try
         {
@@ -33,7 +33,7 @@ class RecordList : BinaryRecord
         }
     }
 
-    protected override void Write(System.IO.BinaryWriter A_0)
+    protected override void WriteContent(System.IO.BinaryWriter A_0)
     {
         foreach (ActionRecord i in this.Items())
         {

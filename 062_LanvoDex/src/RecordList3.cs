@@ -11,7 +11,7 @@ internal class RecordList3 : BinaryRecord
         set { this.records = value; }
     }
 
-    protected override void Read(System.IO.BinaryReader reader)
+    protected override void ReadContent(System.IO.BinaryReader reader)
     {
         this.count = reader.ReadInt16();
         for (int i = 0; i < this.count; i++)
@@ -31,7 +31,7 @@ internal class RecordList3 : BinaryRecord
         }
     }
 
-    protected override void Write(System.IO.BinaryWriter writer)
+    protected override void WriteContent(System.IO.BinaryWriter writer)
     {
         writer.Write(this.count);
         foreach (RecordEntry entry in this.records)

@@ -19,12 +19,12 @@ internal class SectionPair : BinaryRecord {
 		}
 	}
 
-	protected override void Read(BinaryReader reader) {
+	protected override void ReadContent(BinaryReader reader) {
         first.Load(reader);
         second.Load(reader);
 	}
 
-	protected override void Write(BinaryWriter writer) {
+	protected override void WriteContent(BinaryWriter writer) {
         first.Save(writer);
         second.Save(writer);
 	}

@@ -44,7 +44,7 @@ internal class ShapeHeader : BinaryRecord
         set { angle = value; }
     }
 
-    protected override void Read(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         Identifier = reader.ReadUInt16();
         flags = reader.ReadUInt16();
@@ -57,7 +57,7 @@ internal class ShapeHeader : BinaryRecord
         Angle = reader.ReadInt16();
     }
 
-    protected override void Write(BinaryWriter writer)
+    protected override void WriteContent(BinaryWriter writer)
     {
         writer.Write(Identifier);
         writer.Write(Flags);

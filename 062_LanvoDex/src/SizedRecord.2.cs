@@ -19,7 +19,7 @@ internal class SizedRecord : BinaryRecord {
         return criteria;
     }
 
-    protected override void Read(System.IO.BinaryReader reader) {
+    protected override void ReadContent(System.IO.BinaryReader reader) {
         int key = 0;
         if (!MatchCriteria.Matches(CreateDefault(), reader)) {
             throw new System.Exception(LanvoDex.Actions.PdfNamedAction.DecryptString("", key));
@@ -29,7 +29,7 @@ internal class SizedRecord : BinaryRecord {
         Payload.ReadFrom(reader);
     }
 
-    protected override void Write(System.IO.BinaryWriter writer) {
+    protected override void WriteContent(System.IO.BinaryWriter writer) {
         Header = CreateDefault().BuildEntry();
         Header.Level = (short)Payload.Items.Count;
         long start = writer.BaseStream.Position;

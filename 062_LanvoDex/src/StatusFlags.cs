@@ -26,7 +26,7 @@ internal class StatusFlags : BinaryRecord
     /// <summary>
     /// Consumes exactly two bytes; every bit is kept, so nothing in this word is ignored.
     /// </summary>
-    protected override void Read(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         uint bits;
 

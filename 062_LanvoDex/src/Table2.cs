@@ -11,7 +11,7 @@ internal class Table2 : BinaryRecord {
 		}
 	}
 
-	protected override void Read(BinaryReader reader) {
+	protected override void ReadContent(BinaryReader reader) {
 		count = reader.ReadUInt32();
 		for (uint num = (uint)0; num < count; num += (uint)0x1L) {
 			ElementHeader header = new ElementHeader();
@@ -31,7 +31,7 @@ internal class Table2 : BinaryRecord {
 		}
 	}
 
-	protected override void Write(BinaryWriter writer) {
+	protected override void WriteContent(BinaryWriter writer) {
 		writer.Write(count);
 		foreach (ElementHeader header in items) {
 			header.Save(writer);

@@ -4,12 +4,12 @@ internal abstract class ValueOperand : BinaryRecord
     {
     }
 
-    protected override void Read(System.IO.BinaryReader reader)
+    protected override void ReadContent(System.IO.BinaryReader reader)
     {
         this.SetValue(BinaryHelper.ReadUInt16(reader));
     }
 
-    protected override void Write(System.IO.BinaryWriter writer)
+    protected override void WriteContent(System.IO.BinaryWriter writer)
     {
         BinaryHelper.WriteUInt16(writer, this.GetValue());
     }

@@ -17,14 +17,14 @@ internal class ValueRecord:
 		_text = text;
 	}
 
-	protected override void ReadBody(BinaryReader reader)
+	protected override void ReadContent(BinaryReader reader)
 	{
 		_seriesIndex = reader.ReadUInt16();
 		_text.SetIndex(_seriesIndex);
 		_text.ReadFrom(reader);
 	}
 
-	protected override void WriteBody(BinaryWriter writer)
+	protected override void WriteContent(BinaryWriter writer)
 	{
 		writer.Write(_seriesIndex);
 		_text.WriteTo(writer);
