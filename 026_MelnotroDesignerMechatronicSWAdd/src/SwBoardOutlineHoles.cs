@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Attribute = SolidWorks.Interop.sldworks.Attribute;
+using LogEntry = Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {

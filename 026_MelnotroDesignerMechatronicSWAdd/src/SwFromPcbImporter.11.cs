@@ -10,6 +10,7 @@ using Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex;
 using Melnotro.Designer.Mechatronic.SWAddIn.Extensions;
 using Melnotro.Designer.Mechatronic.SWAddIn.Properties;
 using SldWrks = SolidWorks.Interop.sldworks;
+using LogEntry = Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 using SwConst = SolidWorks.Interop.swconst;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn

@@ -16,7 +16,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
     /// </summary>
     [Export(typeof(ISwHostingService))]
     [Export(typeof(IHostingEnvironmentService))]
-    internal class SwHostingService : ISwHostingService, ISettingsCallableHostingService
+    internal partial class SwHostingService : ISwHostingService, ISettingsCallableHostingService
     {
         [Import]
         private IUiService uiService;

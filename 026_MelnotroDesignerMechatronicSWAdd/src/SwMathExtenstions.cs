@@ -59,7 +59,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         }
 
 
-        public static double Get2dLineLength(double[] startPoint, double[] endPoint)
+        public static double Get2dLineLength(this double[] startPoint, double[] endPoint)
         {
             return GetLineLength(startPoint[0], startPoint[1], endPoint[0], endPoint[1]);
 
@@ -94,7 +94,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// <summary>
         /// Needs at least three entries in each array; a 2D point throws IndexOutOfRangeException.
         /// </summary>
-        public static double SwPointToPointDistance(double[] a, double[] b)
+        public static double SwPointToPointDistance(this double[] a, double[] b)
         {
             var x = a[0] - b[0];
             var y = a[1] - b[1];
@@ -103,11 +103,16 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             return Math.Sqrt(x * x + y * y + z * z);
         }
 
-        public static bool SwPointsAreClose(double[] a, double[] b)
+        public static bool SwPointsAreClose(this double[] a, double[] b)
         {
             // Unlike IsClose this uses full 3D distance with a strict comparison, so a distance of
             // exactly 1e-6 is not close.
             return SwPointToPointDistance(a, b) < SwPointsAreCloseEpsilon;
+        }
+
+        public static double[] Transform2D(this double[] transformData, double x, double y)
+        {
+            return SwHoleWzdSketch.Transform2D(transformData, x, y);
         }
 
         public static bool IsCloseTo(this SketchPoint point1, double[] point2)

@@ -16,6 +16,7 @@ using Melnotro.Designer.Mechatronic.Contracts.Utilities;
 using Melnotro.Designer.Mechatronic.SWAddIn.Design.SmartSketches;
 using static Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex.RegionsExporter;
 using System.ComponentModel.Composition;
+using LogEntry = Melnotro.Designer.Mechatronic.Contracts.LogEntry;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {

@@ -54,7 +54,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// Works on a copy so the caller's matrix is unchanged. Only the translation row is
         /// converted; rotation entries are left as they are.
         /// </summary>
-        public static DoubleMatrix TranslationPcbToSw(DoubleMatrix transformationMatrix)
+        public static DoubleMatrix TranslationPcbToSw(this DoubleMatrix transformationMatrix)
         {
             DoubleMatrix matrix = transformationMatrix.Copy;
             // Convert.ToInt32 rounds to the nearest integer, with halves going to even, and throws

@@ -54,12 +54,17 @@ namespace SolidWorks.Interop.SWRoutingLib
 
         double GetCuttingLength();
 
-        object[] GetCores();
+        /// <summary>The cores as IWire objects (late bound, as the interop hands them).</summary>
+        dynamic GetCores();
     }
 
     public interface WireProperty
     {
         string Name { get; }
+
+        string Size { get; }
+
+        string PartNumber { get; }
     }
 
     public interface CableProperty

@@ -6,6 +6,12 @@ namespace SolidWorks.Interop.sldworks
 {
     public interface AssemblyDoc
     {
+        /// <summary>Raised after the user changes the selection in the assembly.</summary>
+        event SldWorksNotifyHandler UserSelectionPostNotify;
+
+        /// <summary>Raised after components are moved; components holds the moved Component2 objects.</summary>
+        event ComponentMoveNotifyHandler ComponentMoveNotify;
+
         bool ReorganizeComponents(object p0, object p1);
 
         bool TryFindBoardOutlinePart(out object p0, out object p1);
@@ -86,7 +92,7 @@ namespace SolidWorks.Interop.sldworks
 
         object[] GetFeatures();
 
-        object[] GetVertices();
+        dynamic GetVertices();
 
         bool Select2(bool append, object data);
 
@@ -95,11 +101,13 @@ namespace SolidWorks.Interop.sldworks
 
     public interface Component2
     {
+        bool Select(bool append);
+
         ModelDoc2 EnsureComponentResolved(bool p0);
 
         object[] GetBodies2 { get; }
 
-        object Transform { get; }
+        MathTransform Transform { get; }
 
         string Name { get; set; }
 
@@ -179,7 +187,7 @@ namespace SolidWorks.Interop.sldworks
 
     public interface CurveParamData
     {
-        bool CurveType { get; }
+        int CurveType { get; }
 
         bool Sense { get; }
 
@@ -215,6 +223,8 @@ namespace SolidWorks.Interop.sldworks
 
     public interface Entity
     {
+        bool Select(bool append);
+
         object FindAttribute(object attributeDef, int whichOne);
 
         object GetComponent();
@@ -245,7 +255,7 @@ namespace SolidWorks.Interop.sldworks
     {
         Body2 GetBody();
 
-        bool GetMaterialPropertyValues();
+        dynamic GetMaterialPropertyValues();
 
         void DeleteTopBottomFaceAttributesFromFeature();
 
@@ -255,7 +265,7 @@ namespace SolidWorks.Interop.sldworks
 
         object GetChildren();
 
-        object GetDefinition();
+        dynamic GetDefinition();
 
         int GetErrorCode();
 
@@ -364,6 +374,8 @@ namespace SolidWorks.Interop.sldworks
 
     public interface ISketch
     {
+        bool Select(bool append);
+
         MathTransform ModelToSketchTransform { get; set; }
 
         object[] GetSketchSegments();
@@ -371,6 +383,8 @@ namespace SolidWorks.Interop.sldworks
 
     public interface ISketchContour
     {
+        bool Select(bool append, int mark);
+
         object[] GetEdges();
 
         object[] GetSketchSegments();
@@ -395,6 +409,8 @@ namespace SolidWorks.Interop.sldworks
 
     public interface ISketchPoint
     {
+        bool Select(bool append);
+
         double X { get; set; }
 
         double Y { get; set; }
@@ -404,10 +420,12 @@ namespace SolidWorks.Interop.sldworks
 
     public interface ISketchSegment
     {
+        bool Select(bool append);
+
         /// <summary>The segment kind (swSketchSegments_e).</summary>
         new int GetType();
 
-        object GetSketchSlot();
+        SketchSlot GetSketchSlot();
 
         Curve IGetCurve();
 
@@ -446,8 +464,6 @@ namespace SolidWorks.Interop.sldworks
     /// <summary>An open document: part or assembly.</summary>
     public interface ModelDoc2 : IModelDoc2
     {
-        bool GetDocumentCustomProperty(object p0);
-
         bool IsRegionEntity();
 
         bool SelectByRay(object p0, int p1);
@@ -468,7 +484,7 @@ namespace SolidWorks.Interop.sldworks
 
         SelectionMgr ISelectionManager { get; }
 
-        object SelectionManager { get; }
+        SelectionMgr SelectionManager { get; }
 
         ModelView IActiveView { get; }
 
@@ -504,7 +520,7 @@ namespace SolidWorks.Interop.sldworks
 
         void ClearSelection();
 
-        void ClearSelection2(bool all);
+        void ClearSelection2(bool bAlwaysDeselectBeforeSelect);
 
         bool DeleteSelection(bool confirm);
 
@@ -579,7 +595,7 @@ namespace SolidWorks.Interop.sldworks
 
         void SuspendSelectionList();
 
-        object GetSelectedObject6(int index, int mark);
+        dynamic GetSelectedObject6(int index, int mark);
     }
 
     public interface OneBendFeatureData
@@ -600,7 +616,7 @@ namespace SolidWorks.Interop.sldworks
 
     public interface RefPlane
     {
-        object GetRefPlaneParams();
+        double[] GetRefPlaneParams();
     }
 
     public interface RefPlaneFeatureData
@@ -626,7 +642,7 @@ namespace SolidWorks.Interop.sldworks
 
         object GetSketchReferencePlane();
 
-        object[] GetSketchRegions();
+        dynamic GetSketchRegions();
 
         bool IsDerived();
     }
@@ -687,6 +703,10 @@ namespace SolidWorks.Interop.sldworks
     public interface SketchSlot
     {
         SketchPoint GetCenterPointHandle();
+
+        double Length { get; }
+
+        double Width { get; }
     }
 
     public interface SketchSpline
@@ -712,9 +732,11 @@ namespace SolidWorks.Interop.sldworks
 
     public interface Attribute
     {
+        string GetName();
+
         bool Delete(bool recordAttribute);
 
-        object GetDefinition();
+        dynamic GetDefinition();
 
         bool GetEntityState(int whichState);
 
@@ -739,6 +761,8 @@ namespace SolidWorks.Interop.sldworks
     public delegate int SldWorksNotifyHandler();
 
     public delegate int FileOpenPostNotifyHandler(string fileName);
+
+    public delegate int ComponentMoveNotifyHandler(ref object components);
 
     /// <summary>The host application.</summary>
     public interface SldWorks
@@ -907,11 +931,14 @@ namespace SolidWorks.Interop.sldworks
 
     public interface ModelDocExtension
     {
+        /// <summary>The custom properties of the named configuration ("" for the document's own).</summary>
+        CustomPropertyManager this[string configName] { get; }
+
         bool AddDecal(object p0, out int p1);
 
         bool SelectByID(object p0, string p1, int p2, int p3, int p4, bool p5, int p6, object p7);
 
-        object CreateDecal();
+        Decal CreateDecal();
 
         CustomPropertyManagerIndexer CustomPropertyManager { get; }
 
@@ -966,7 +993,7 @@ namespace SolidWorks.Interop.sldworks
 
         bool DisplayWhenAdded { get; set; }
 
-        object Create3PointCornerRectangle(object p0, object p1, int p2, object p3, object p4, int p5, object p6, object p7, int p8);
+        object[] Create3PointCornerRectangle(double x1, double y1, double z1, double x2, double y2, double z2, double x3, double y3, double z3);
 
         void CreateCenterLine(object p0, object p1, int p2, object p3, object p4, int p5);
 
@@ -1169,14 +1196,14 @@ namespace SolidWorks.Interop.sldworks
 
     public interface IRefPlane
     {
-        object GetRefPlaneParams();
+        double[] GetRefPlaneParams();
     }
 
     public interface ISimpleFilletFeatureData2
     {
         bool AsymmetricFillet { get; }
 
-        bool ConicTypeForCrossSectionProfile { get; }
+        int ConicTypeForCrossSectionProfile { get; }
 
         bool CurvatureContinuous { get; }
 
@@ -1225,6 +1252,20 @@ namespace SolidWorks.Interop.sldworks
         string GetTitle();
     }
 
+    public interface Decal
+    {
+        int DecalID { get; }
+
+        bool Hidden { get; set; }
+
+        int MaskType { get; set; }
+    }
+
+    public interface SplineHandle
+    {
+        bool Editable { get; set; }
+    }
+
     public interface RenderMaterial
     {
         bool AddEntity(object p0);
@@ -1263,7 +1304,7 @@ namespace SolidWorks.Interop.sldworks
     {
         int IsCircle();
 
-        object GetCenterPoint2();
+        SketchPoint GetCenterPoint2();
 
         SketchPoint GetEndPoint2();
 

@@ -100,7 +100,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
         public string BoardRegionName { get; set; }
 
-        public object Component { get; set; }
+        public ISwComponentProxy Component { get; set; }
 
         public BoardComponentType ComponentType { get; set; }
 
@@ -123,6 +123,50 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public string GetPlacementInfoString()
         {
             return $"{Designator} at {Location} in region '{BoardRegionName}'";
+        }
+    }
+
+    /// <summary>
+    /// Placement transforms of board objects in board units: rotation about Z, then a flip for the
+    /// bottom side, then the location at the surface of the side the object stands on.
+    /// </summary>
+    public static class BoardObjectTransformations
+    {
+        public static DoubleMatrix GetComponentTransformationOnBoard(this BoardComponent component, BoardZRange boardZRange)
+        {
+            bool bottom = component.Placement == BoardComponentPlacement.BottomSide;
+            return Utilities.MathUtilities.GetTransformationMatrix(0, bottom ? 180 : 0, component.Rotation,
+                component.Location.X, component.Location.Y, bottom ? boardZRange.ZBottom : boardZRange.ZTop, 1, 1, 1);
+        }
+
+        /// <summary>The model's own transform inside the component, then the component's placement.</summary>
+        public static DoubleMatrix GetInnerBodyTransformationOnBoard(this BoardComponent component, BoardZRange boardZRange,
+            IErrorHandlingService errorHandlingService)
+        {
+            var componentTransform = component.GetComponentTransformationOnBoard(boardZRange);
+            if (component.ModelInComponentTransform == null)
+            {
+                return componentTransform;
+            }
+
+            if (component.ModelInComponentTransform.Length < 16)
+            {
+                errorHandlingService?.LogWarning($"Model transform of component {component.Designator} is incomplete; the component transform is used.");
+                return componentTransform;
+            }
+
+            return (DoubleMatrix)component.ModelInComponentTransform * componentTransform;
+        }
+
+        public static DoubleMatrix GetBoardObjectTransformation(this BoardObject boardObject, BoardZRange boardZRange)
+        {
+            if (boardObject is BoardComponent component)
+            {
+                return component.GetComponentTransformationOnBoard(boardZRange);
+            }
+
+            return Utilities.MathUtilities.GetTransformationMatrix(0, 0, 0, boardObject.Location.X, boardObject.Location.Y,
+                boardZRange.ZTop, 1, 1, 1);
         }
     }
 
@@ -154,6 +198,9 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public int Height { get; set; }
 
         public Board3dBodyModelData ModelData { get; set; }
+
+        /// <summary>True when the body has no instance in the assembly to show.</summary>
+        public bool IsHidden { get; set; }
     }
 
     public class Board3dBodyModelData
@@ -173,6 +220,16 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public uint Color { get; set; }
 
         public double Opacity { get; set; }
+
+        /// <summary>True when the ECAD side sends the raw 3D model, so the footprint's transform still applies to it.</summary>
+        public bool IsEcadProvidesRaw3dModel { get; set; }
+
+        public BoardBodyModelType BodyModelType { get; set; } = BoardBodyModelType.Step;
+
+        public BoardBodyModelType ModelType() => BodyModelType;
+
+        /// <summary>A decal model is an image laid on the board's faces (a .png file).</summary>
+        public bool IsDecalModel() => string.Equals(ModelFileExtension?.TrimStart('.'), "png", StringComparison.OrdinalIgnoreCase);
     }
 
     public class BoardLayer
@@ -202,7 +259,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         private const int Paste = 2;
         private const int Solder = 3;
 
-        public List<object> Models { get; set; } = new List<object>();
+        public List<Board3dBodyModelData> Models { get; set; } = new List<Board3dBodyModelData>();
 
         public static bool IsTopLayer(int layerId) => layerId == TopLayerId || layerId > TopSideBase && layerId < BottomSideBase;
 
@@ -373,7 +430,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
         public int MinimalHeightComponentsShown { get; set; }
 
-        public BoardLayer[] BoardLayers { get; set; }
+        public List<BoardLayer> BoardLayers { get; set; }
 
         public List<BoardCopperLayer> CopperLayers { get; set; }
 
@@ -403,7 +460,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
         public List<string> Messages { get; set; } = new List<string>();
 
-        public object CoordinateSystemTranslation { get; set; }
+        public BoardPoint CoordinateSystemTranslation { get; set; }
 
         public virtual object Clone()
         {

@@ -33,6 +33,25 @@ namespace Melnotro.Designer.Mechatronic.Contracts
             return (GeometricShape)MemberwiseClone();
         }
 
+        /// <summary>Moves the shape in place: every point it is defined by (parts of a complex shape too) moves by dx, dy.</summary>
+        public void Translate(int dx, int dy)
+        {
+            foreach (var property in GetType().GetProperties().Where(p => p.CanRead && p.CanWrite))
+            {
+                var value = property.GetValue(this);
+                if (value is BoardPoint point)
+                    property.SetValue(this, new BoardPoint(point.X + dx, point.Y + dy, point.Z));
+                else if (value is BoardPoint[] points)
+                    property.SetValue(this, points.Select(p => new BoardPoint(p.X + dx, p.Y + dy, p.Z)).ToArray());
+                else if (value is GeometricShape[] shapes)
+                    foreach (var shape in shapes)
+                        shape.Translate(dx, dy);
+                else if (value is BSplineShapeHandle[] handles)
+                    foreach (var handle in handles.Where(h => h != null))
+                        handle.Point = new BoardPoint(handle.Point.X + dx, handle.Point.Y + dy, handle.Point.Z);
+            }
+        }
+
         /// <summary>The same shape, ready for the host: a complex shape with its parts in order; others as they are.</summary>
         public virtual GeometricShape Correct()
         {

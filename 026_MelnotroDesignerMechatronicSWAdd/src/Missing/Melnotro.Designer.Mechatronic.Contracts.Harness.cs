@@ -12,6 +12,12 @@ using System.Collections.Generic;
 
 namespace Melnotro.Designer.Mechatronic.Contracts.Harness
 {
+    /// <summary>Name and value pairs in their order; a name reads the value of its first pair, or null.</summary>
+    public class ParameterList : List<Tuple<string, string>>
+    {
+        public string this[string name] => this.FirstOrDefault(p => p.Item1 == name)?.Item2;
+    }
+
     /// <summary>A harness item with an ID in the design.</summary>
     public interface HarnessObject
     {
@@ -19,8 +25,10 @@ namespace Melnotro.Designer.Mechatronic.Contracts.Harness
     }
 
     /// <summary>A wire or cable of the harness, between two connectors; Cid is its ID in the design.</summary>
-    public class HarnessLink : DesignatedObject, HarnessObject
+    public class HarnessLink : DesignatedObject, HarnessObject, IWithParameters
     {
+        IEnumerable<Tuple<string, string>> IWithParameters.Parameters => Parameters.Select(p => Tuple.Create(p.Key, p.Value));
+
         public string Cid { get; set; }
 
         public string DesignatorFrom { get; set; }
@@ -71,6 +79,8 @@ namespace Melnotro.Designer.Mechatronic.Contracts.Harness
     {
         public string Cid { get; set; }
 
+        public string Id { get; set; }
+
         public string TypeId { get; set; }
 
         public ConnectorType Type { get; set; }
@@ -81,7 +91,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts.Harness
 
         public Board3dBodyModelData ModelData { get; set; }
 
-        public Tuple<string, string>[] Parameters { get; set; }
+        public ParameterList Parameters { get; set; } = new ParameterList();
 
         public List<Pin> Pins { get; set; } = new List<Pin>();
     }
@@ -89,6 +99,9 @@ namespace Melnotro.Designer.Mechatronic.Contracts.Harness
     public class ConnectionPoint : DesignatedObject
     {
         public string Cid { get; set; }
+
+        /// <summary>The point's designator, or its ID when it has none.</summary>
+        public string NameForUI => string.IsNullOrEmpty(Designator) ? Id : Designator;
 
         public string Id { get; set; }
 
@@ -116,7 +129,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts.Harness
 
         public string EndCPId { get; set; }
 
-        public List<string> ConnectionPoints { get; set; } = new List<string>();
+        public List<ConnectionPoint> ConnectionPoints { get; set; } = new List<ConnectionPoint>();
 
         public List<string> WireIds { get; set; } = new List<string>();
 

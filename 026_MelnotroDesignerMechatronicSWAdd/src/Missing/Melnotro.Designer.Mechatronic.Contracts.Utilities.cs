@@ -77,6 +77,8 @@ namespace Melnotro.Designer.Mechatronic.Contracts.Utilities
             return degrees < 0 ? degrees + 360.0 : degrees;
         }
 
+        public static double GetDistanceBetweenPoints(BoardPoint a, BoardPoint b) => a.Distance(b);
+
         public static double GetDistanceBetweenPoints(double x1, double y1, double x2, double y2)
         {
             double dx = x2 - x1, dy = y2 - y1;

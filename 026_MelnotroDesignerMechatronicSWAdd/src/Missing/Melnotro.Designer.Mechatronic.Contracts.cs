@@ -122,6 +122,17 @@ namespace Melnotro.Designer.Mechatronic.Contracts
             return Math.Abs(cross) / length <= tolerance;
         }
 
+        /// <summary>Distance in the XY plane.</summary>
+        public double Distance(BoardPoint other)
+        {
+            double dx = (double)X - other.X, dy = (double)Y - other.Y;
+            return Math.Sqrt(dx * dx + dy * dy);
+        }
+
+        public BoardPoint Inversed() => new BoardPoint(-X, -Y, -Z);
+
+        public bool IsCloseTo(BoardPoint other, int tolerance = 0) => Distance(other) <= tolerance;
+
         public bool Equals(BoardPoint other) => X == other.X && Y == other.Y && Z == other.Z;
 
         public override bool Equals(object obj) => obj is BoardPoint other && Equals(other);
@@ -287,8 +298,20 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
         public object NewObject { get; set; }
 
+        /// <summary>For a design variant change: the variant's name (its ID is UniqueID).</summary>
+        public string VariantName { get; set; }
+
+        /// <summary>The child objects the change carries along, such as the wires and cables of a changed connection.</summary>
+        public List<object> AffectedChildren { get; set; }
+
         /// <summary>The board object the change is about: the new one, or the old one for a removal.</summary>
-        public BoardObject BoardObject => (NewObject ?? OldObject) as BoardObject;
+        public BoardObject BoardObject
+        {
+            get => boardObject ?? (NewObject ?? OldObject) as BoardObject;
+            set => boardObject = value;
+        }
+
+        private BoardObject boardObject;
 
         public BoardComponentType BoardComponentType { get; set; }
 
@@ -384,7 +407,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IAnalyticselneTra
     {
-        bool IsEnabled { get; }
+        bool IsEnabled { get; set; }
 
         string MCADType { get; set; }
 
@@ -401,12 +424,12 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IApplicationSpecificServiceFactory
     {
-        object GetService { get; }
+        T GetService<T>(HostingApplicationType applicationType) where T : class;
     }
 
     public interface IAutoTestCommunicationService
     {
-        object IsEnabled { get; }
+        bool IsEnabled();
     }
 
     public interface IBoardDesignService
@@ -501,6 +524,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IDesignShapeService
     {
+        GeometricShape PreprocessShape(GeometricShape shape);
     }
 
     public interface IDocumentService
@@ -514,21 +538,37 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     {
         NLog.ILogger Logger { get; }
 
-        IReadOnlyList<string> WarningsAndErrors { get; }
+        IReadOnlyList<ErrorEntry> WarningsAndErrors { get; }
 
         void ConfigureLogging(string logFileName);
 
         void SetProductInformation(string productInformation, string shortProductInformation);
 
-        void LogError(string message, Exception exception = null);
+        void LogError(string message, Exception exception = null, LogEntry.LogType logType = LogEntry.LogType.Error);
 
-        void LogWarning(string message);
+        void LogWarning(string message, LogEntry.LogType logType = LogEntry.LogType.Warning, string source = null, string objectName = null, string details = null);
 
         void ClearLog();
 
         string CreateShortReport();
 
         string CreateDetailReport();
+    }
+
+    /// <summary>One warning or error kept by the error handling service.</summary>
+    public class ErrorEntry
+    {
+        public ErrorEntry(LogEntry.LogType logType, string message)
+        {
+            LogType = logType;
+            Message = message;
+        }
+
+        public LogEntry.LogType LogType { get; }
+
+        public string Message { get; }
+
+        public override string ToString() => LogType + ": " + Message;
     }
 
     public interface IHarnessDesignService
@@ -618,7 +658,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     {
         bool UseNativeMCADModels { get; }
 
-        object DMSComponentName { get; }
+        string DMSComponentName { get; }
 
         string CompanyComponentId { get; }
 
@@ -663,7 +703,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
         string ActiveMultiboardProjectId { get; }
 
-        DocumentProjectData ActiveProjectContext { get; }
+        DocumentProjectData ActiveProjectContext { get; set; }
 
         DateTime ActiveProjectLastAcknowledgement { get; set; }
 
@@ -696,7 +736,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     {
         AssemblyDoc GetCurrentAssembly();
 
-        // MISSING Initialize
+        void Initialize(Melnotro.Designer.Mechatronic.SolidSDK.SolidWorksApp solidWorks);
     }
 
     public interface ISwSettingselneTra
@@ -740,7 +780,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     {
         void Initialize(HostingApplicationType hostingApplication);
 
-        void ShowWarning(string message, string details);
+        void ShowWarning(string message, string details = null);
 
         void ShowDefaultErrorUi(string shortReport, string detailReport, bool isModal);
 
@@ -760,7 +800,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IUpdateService
     {
-        bool IsEnabled { get; }
+        bool IsEnabled { get; set; }
 
         void SetMcadAlias(string alias);
     }
@@ -774,7 +814,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IWithParameters
     {
-        object Parameters { get; }
+        IEnumerable<Tuple<string, string>> Parameters { get; }
     }
 
     /// <summary>The two designs a change preview compares.</summary>
@@ -788,7 +828,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     /// <summary>How an indication body is shown: colour (0xAABBGGRR), scale and transparency.</summary>
     public class IndicationMaterial
     {
-        public int Color { get; set; }
+        public uint Color { get; set; }
 
         public double Scale { get; set; }
 
@@ -928,6 +968,11 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         {
             foreach (var pair in values)
                 properties[pair.Key] = pair.Value;
+        }
+
+        public void SetProperty(string name, string value)
+        {
+            SetPropertyInternal(name, value);
         }
 
         protected void SetPropertyInternal(string name, string value)
@@ -1119,6 +1164,20 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     public static class ShapeComparisonUtility
     {
         /// <summary>Two bend lines are equal when their ends match within tolerance, in either direction.</summary>
+        /// <summary>Two shapes are equal when they are of one kind and have the same outline points.</summary>
+        public static bool Equal(GeometricShape a, GeometricShape b, IDesignShapeService designShapeService)
+        {
+            if (a == null || b == null)
+                return a == b;
+            return a.GetType() == b.GetType() && a.GetPoints().SequenceEqual(b.GetPoints());
+        }
+
+        /// <summary>Two split lines are equal when their ends match within tolerance, in either direction.</summary>
+        public static bool Equal(BoardLine a, BoardLine b, int tolerance)
+        {
+            return Equal(new BendingLine(a.StartPoint, a.EndPoint), new BendingLine(b.StartPoint, b.EndPoint), tolerance);
+        }
+
         public static bool Equal(BendingLine a, BendingLine b, int tolerance)
         {
             bool Close(BoardPoint p, BoardPoint q) => Math.Abs(p.X - q.X) <= tolerance && Math.Abs(p.Y - q.Y) <= tolerance;
@@ -1157,8 +1216,28 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     {
     }
 
+    /// <summary>Moves an indication from one transform to another: each value of the transform array goes linearly.</summary>
     public class SwTransformController
     {
+        private readonly double[] from;
+        private readonly double[] to;
+
+        public SwTransformController(MathTransform oldTransform, MathTransform newTransform)
+        {
+            from = oldTransform.ArrayData;
+            to = newTransform.ArrayData;
+        }
+
+        /// <summary>The transform at the animation parameter (0 to 1); done is set once the end is reached.</summary>
+        public MathTransform GetTransform(double animationParameter, out bool done)
+        {
+            double t = Math.Max(0, Math.Min(1, animationParameter));
+            done = t >= 1;
+            var data = new double[from.Length];
+            for (int i = 0; i < data.Length; i++)
+                data[i] = from[i] + (to[i] - from[i]) * t;
+            return Melnotro.Designer.Mechatronic.SWAddIn.SwHostingService.SwHostApp.MathUtility.UnsafeObject.CreateTransform(data) as MathTransform;
+        }
     }
 
     /// <summary>Progress of a long job as the UI shows it: a caption and a step count.</summary>
@@ -1229,6 +1308,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 {
     public enum BoardBodyModelType
     {
+        Step,
         StepSvgCollection
     }
 
@@ -1256,9 +1336,9 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     /// <summary>An axis-aligned box in host units.</summary>
     public class BoundingBox
     {
-        public System.Windows.Media.Media3D.Point3D Min { get; set; }
+        public BoardPoint Min { get; set; }
 
-        public System.Windows.Media.Media3D.Point3D Max { get; set; }
+        public BoardPoint Max { get; set; }
     }
 
     public enum CableType
@@ -1349,8 +1429,49 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         Splice
     }
 
-    public class CopperLayerUtils
+    public static class CopperLayerUtils
     {
+        /// <summary>
+        /// Thicknesses of the outer copper layers and of the solder masks over them; a layer the stack does
+        /// not hold counts 0.
+        /// </summary>
+        public static void GetCollaborationLayersThickness(this IEnumerable<BoardCopperLayer> layers, out int topCopper,
+            out int bottomCopper, out int topSolder, out int bottomSolder)
+        {
+            var list = layers?.ToList() ?? new List<BoardCopperLayer>();
+            topCopper = list.FirstOrDefault(l => l.PlatformLayerID == BoardCopperLayer.TopLayerId)?.Thickness ?? 0;
+            bottomCopper = list.FirstOrDefault(l => l.PlatformLayerID == BoardCopperLayer.BottomLayerId)?.Thickness ?? 0;
+            topSolder = list.FirstOrDefault(l => l.IsTopLayer() && l.IsSolder())?.Thickness ?? 0;
+            bottomSolder = list.FirstOrDefault(l => l.IsBottomLayer() && l.IsSolder())?.Thickness ?? 0;
+        }
+
+        /// <summary>The layer's name as the UI and the layer components show it.</summary>
+        public static string GetUiFriendlyName(BoardLayer layer) => (layer as BoardCopperLayer)?.GetUiFriendlyName() ?? layer.Name;
+
+        public static bool HasLayerWithIdAndName(this IEnumerable<BoardLayer> layers, int layerId, string name)
+        {
+            return layers.Any(l => l.PlatformLayerID == layerId && l.Name == name);
+        }
+    }
+
+    public static class DesignChangeItemExtensions
+    {
+        /// <summary>The changes of silkscreen layers.</summary>
+        public static List<DesignChangeItem> GetSilkscreenLayerChanges(this IEnumerable<DesignChangeItem> changes)
+        {
+            return changes.Where(c => (c.NewObject ?? c.OldObject) is BoardCopperLayer layer && BoardCopperLayer.IsSilkscreen(layer.PlatformLayerID))
+                .ToList();
+        }
+    }
+
+    public static class ListExtensions
+    {
+        public static void Swap<T>(this IList<T> list, int first, int second)
+        {
+            var item = list[first];
+            list[first] = list[second];
+            list[second] = item;
+        }
     }
 
     public enum CounterType
@@ -1427,6 +1548,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IMcadComponentProxy<T>
     {
+        T Instance { get; }
     }
 
     public interface IUiFactoryEx
@@ -1534,8 +1656,13 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     {
     }
 
-    public class MultiRegionUtilities
+    public static class MultiRegionUtilities
     {
+        /// <summary>A design is multi-region when it holds more than one board region.</summary>
+        public static bool IsMultiRegion(IDesignData design)
+        {
+            return design?.BoardRegions != null && design.BoardRegions.Count > 1;
+        }
     }
 
     public enum ProjectType
@@ -1543,6 +1670,27 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         Board,
         MultiBoard,
         PCB
+    }
+
+    /// <summary>String helpers the add-in uses on texts, file names and paths.</summary>
+    public static class StringExtensions
+    {
+        public static string FormatString(this string format, params object[] args) => string.Format(format, args);
+
+        /// <summary>The text with the characters a file name or path may not hold removed.</summary>
+        public static string RemoveIllegalPathChars(this string text)
+        {
+            var illegal = System.IO.Path.GetInvalidFileNameChars().Concat(System.IO.Path.GetInvalidPathChars()).ToArray();
+            return new string(text.Where(c => !illegal.Contains(c)).ToArray());
+        }
+
+        public static bool IsEmptyFile(this string filePath) => new System.IO.FileInfo(filePath).Length == 0;
+
+        /// <summary>The project type a stored name stands for (case ignored); Board when the name is unknown.</summary>
+        public static ProjectType ProjectTypeFromString(this string text)
+        {
+            return Enum.TryParse(text, true, out ProjectType type) ? type : ProjectType.Board;
+        }
     }
 
     public static class ProjectUtilities
@@ -1721,9 +1869,6 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public const string SolidPartFileExtension = ".sldprt";
     }
 
-    public class SplineHandle
-    {
-    }
 
     public static class StringUtilities
     {
@@ -1844,8 +1989,32 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public const int Metric = 1;
     }
 
+    /// <summary>A 2D vector.</summary>
     public class Vec2
     {
+        public Vec2(double x, double y)
+        {
+            X = x;
+            Y = y;
+        }
+
+        public double X { get; set; }
+
+        public double Y { get; set; }
+
+        public double Length => Math.Sqrt(X * X + Y * Y);
+
+        /// <summary>Scales the vector to unit length; a zero vector stays as it is.</summary>
+        public void Normalize()
+        {
+            double length = Length;
+            if (length == 0)
+                return;
+            X /= length;
+            Y /= length;
+        }
+
+        public static Vec2 operator *(Vec2 v, double factor) => new Vec2(v.X * factor, v.Y * factor);
     }
 
 }

@@ -55,13 +55,13 @@ namespace Melnotro.Designer.Mechatronic.Core
     [Export(typeof(IErrorHandlingService))]
     public class ErrorHandlingService : IErrorHandlingService
     {
-        private readonly List<string> warningsAndErrors = new List<string>();
+        private readonly List<ErrorEntry> warningsAndErrors = new List<ErrorEntry>();
         private string productInformation = "";
         private string shortProductInformation = "";
 
         public ILogger Logger { get; private set; } = LogManager.GetLogger("Melnotro");
 
-        public IReadOnlyList<string> WarningsAndErrors => warningsAndErrors;
+        public IReadOnlyList<ErrorEntry> WarningsAndErrors => warningsAndErrors;
 
         /// <summary>Writes the log to the given file name in the temporary folder.</summary>
         public void ConfigureLogging(string logFileName)
@@ -83,15 +83,15 @@ namespace Melnotro.Designer.Mechatronic.Core
             this.shortProductInformation = shortProductInformation;
         }
 
-        public void LogError(string message, Exception exception = null)
+        public void LogError(string message, Exception exception = null, Contracts.LogEntry.LogType logType = Contracts.LogEntry.LogType.Error)
         {
-            warningsAndErrors.Add("Error: " + message);
+            warningsAndErrors.Add(new ErrorEntry(logType, message));
             Logger.Error(exception, message);
         }
 
-        public void LogWarning(string message)
+        public void LogWarning(string message, Contracts.LogEntry.LogType logType = Contracts.LogEntry.LogType.Warning, string source = null, string objectName = null, string details = null)
         {
-            warningsAndErrors.Add("Warning: " + message);
+            warningsAndErrors.Add(new ErrorEntry(logType, message));
             Logger.Warn(message);
         }
 
@@ -110,7 +110,7 @@ namespace Melnotro.Designer.Mechatronic.Core
             var report = new StringBuilder();
             report.AppendLine(productInformation);
             foreach (var line in warningsAndErrors)
-                report.AppendLine(line);
+                report.AppendLine(line.ToString());
             return report.ToString();
         }
     }

@@ -26,6 +26,10 @@ namespace Melnotro.Designer.Mechatronic.Plugin.Common.Properties
 
         public static string BoardTypeChanged => ResourceManager.GetString("BoardTypeChanged", Culture);
 
+        public static string ErrorNoBoardOutlineWasFound => ResourceManager.GetString("ErrorNoBoardOutlineWasFound", Culture);
+
+        public static string WarningHarnessDesignEmbed3DModel => ResourceManager.GetString("WarningHarnessDesignEmbed3DModel", Culture);
+
         public static string Component_0_located_out_of_board_in_negative_coordinates => ResourceManager.GetString("Component_0_located_out_of_board_in_negative_coordinates", Culture);
 
         public static string Creating_holes_cutouts_for_RF_requires_manual_acions => ResourceManager.GetString("Creating_holes_cutouts_for_RF_requires_manual_acions", Culture);

@@ -12,8 +12,31 @@ using System.Collections.Generic;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn.Extensions
 {
-    public class Decal
+    public static class SwComponentProxyExtensions
     {
+        /// <summary>The document's own custom property, or null when it is not set.</summary>
+        public static string GetDocumentCustomProperty(this ModelDoc2 modelDoc, string property)
+        {
+            return SwDocumentService.GetDocumentCustomProperty(modelDoc, property);
+        }
+
+        /// <summary>The first face that carries an attribute of the definition, or null.</summary>
+        public static Face2 TryFindFaceWithAttribute(this IEnumerable<Face2> faces, AttributeDef attributeDef)
+        {
+            return faces.FirstOrDefault(f => f.FindAttribute(attributeDef, 0) != null);
+        }
+
+        /// <summary>The features that carry an attribute of the definition.</summary>
+        public static IEnumerable<Feature> TryFindFeaturesWithAttribute(this IEnumerable<Feature> features, AttributeDef attributeDef)
+        {
+            return features.Where(f => f.FindAttribute(attributeDef, 0) != null);
+        }
+
+        /// <summary>Whether the component's model came from the library, read from its SOLIDWORKS instance.</summary>
+        public static bool GetIsUses3dModelFromAdLibrary(this ISwComponentProxy component)
+        {
+            return component.Instance.GetIsUses3dModelFromAdLibrary();
+        }
     }
 
 }

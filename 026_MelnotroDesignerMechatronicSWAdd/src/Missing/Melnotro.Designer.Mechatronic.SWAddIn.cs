@@ -24,7 +24,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
     /// <summary>Converts between board coordinates and host meters; SwUnitConverter holds one of each.</summary>
     public delegate double CoordsToMetersNoRound(double coords);
 
-    public interface ISwComponentProxy
+    public interface ISwComponentProxy : IMcadComponentProxy<Component2>
     {
         string BoardRegion { get; }
 
@@ -35,8 +35,6 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         string GetProperty(string key);
 
         int Height { get; }
-
-        Component2 Instance { get; }
 
         bool IsLocked { get; }
 
@@ -125,7 +123,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         {
         }
 
-        public SplitLine(BoardPoint startPoint, BoardPoint endPoint, string name) : base(startPoint, endPoint)
+        public SplitLine(BoardPoint startPoint, BoardPoint endPoint, string name = null) : base(startPoint, endPoint)
         {
             Name = name;
         }

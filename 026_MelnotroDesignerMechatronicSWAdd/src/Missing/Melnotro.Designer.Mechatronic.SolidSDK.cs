@@ -43,8 +43,12 @@ namespace Melnotro.Designer.Mechatronic.SolidSDK
             return new TWrapper { UnsafeObject = obj, IsExtenral = isExternal };
         }
 
+        /// <summary>True once Dispose has started, so event handlers can leave the host alone.</summary>
+        public bool IsDisposing { get; private set; }
+
         public virtual void Dispose()
         {
+            IsDisposing = true;
             if (!IsExtenral && UnsafeObject != null && Marshal.IsComObject(UnsafeObject))
                 Marshal.ReleaseComObject(UnsafeObject);
             UnsafeObject = null;
