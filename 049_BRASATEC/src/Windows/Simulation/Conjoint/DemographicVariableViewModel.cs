@@ -38,7 +38,10 @@ namespace BRASATEC.Windows.Simulation.Conjoint
                 foreach (var kv in values.Where(kv => table.Columns.Contains(kv.Key) && kv.Key != "ID")) row[kv.Key] = kv.Value;
                 table.Rows.Add(row);
             }
+            Respondents = table.DefaultView;
         }
+
+        public bool HasVariables { get { return Variables.Count > 0; } }
 
         public List<DemographicVariableViewModel> Variables { get; private set; }
         public DataView Respondents { get; private set; }
