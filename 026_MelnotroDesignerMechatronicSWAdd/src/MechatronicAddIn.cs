@@ -169,7 +169,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         {
             bitmapHandler.Dispose();
             commnadManager.RemoveCommandGroup(MainCmdGroupID);
-            Marshal.ReleaseComObject(commnadManager);
+            if (Marshal.IsComObject(commnadManager))
+                Marshal.ReleaseComObject(commnadManager);
             commnadManager = null;
         }
 
@@ -737,13 +738,13 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         {
             var catalog = new AggregateCatalog();
 
-            catalog.Catalogs.Add(new AssemblyCatalog(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Contracts.dll")));
-            catalog.Catalogs.Add(new AssemblyCatalog(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Core.dll")));
-            catalog.Catalogs.Add(new AssemblyCatalog(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Core.Server.Net.dll")));
-            catalog.Catalogs.Add(new AssemblyCatalog(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Core.Windows.dll")));
-            catalog.Catalogs.Add(new AssemblyCatalog(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Plugin.Common.dll")));
-            catalog.Catalogs.Add(new AssemblyCatalog(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Plugin.Server.Net.dll")));
-            catalog.Catalogs.Add(new AssemblyCatalog(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.SWAddIn.dll")));
+            catalog.Catalogs.Add(CatalogOf(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Contracts.dll")));
+            catalog.Catalogs.Add(CatalogOf(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Core.dll")));
+            catalog.Catalogs.Add(CatalogOf(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Core.Server.Net.dll")));
+            catalog.Catalogs.Add(CatalogOf(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Core.Windows.dll")));
+            catalog.Catalogs.Add(CatalogOf(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Plugin.Common.dll")));
+            catalog.Catalogs.Add(CatalogOf(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.Plugin.Server.Net.dll")));
+            catalog.Catalogs.Add(CatalogOf(Path.Combine(AssemblyDirectory, "Melnotro.Designer.Mechatronic.SWAddIn.dll")));
             // The second argument makes the container thread-safe, because parts may be resolved
             // from callbacks that arrive on threads other than the one running startup.
             var container = new CompositionContainer(catalog, true);

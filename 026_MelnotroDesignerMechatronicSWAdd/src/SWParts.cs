@@ -51,7 +51,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             return part;
         }
 
-        public static PartDoc Import3dModelIntoPart(Board3dBodyModelData modelData, string targetPartPath, swSaveAsmAsPartOptions_e exportOptions, GeometricShape fallbackShape, int fallbackShapeHeight, bool forceExShape = false, double[] rgb = null)
+        public static PartDoc Import3dModelIntoPart(Board3dBodyModelData modelData, string targetPartPath, swSaveAsmAsPartOptions_e exportOptions, GeometricShape fallbackShape, int fallbackShapeHeight = 0, bool forceExShape = false, double[] rgb = null)
         {
             int exportErrors = 0;
             int exportWarnings = 0;

@@ -31,7 +31,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
     {
       this.partModelDoc = modelDoc;
       this.profileFeature = SwDocFeatures.GetSketchSubFeature(extrusion);
-      Attribute specificAttribute = SwDocFeatures.GetSpecificAttribute(this.profileFeature, (string) null);
+      Attribute specificAttribute = SwDocFeatures.GetSpecificAttribute(this.profileFeature, (Func<Attribute, bool>) null);
       // Hole records load only when the sketch's attribute has the registered hole definition.
       // Otherwise the part starts with no records and all sketch holes stay unmatched.
       if (specificAttribute != null && (object) (AttributeDef) specificAttribute.GetDefinition() == (object) SwHostingService.RegisteredAttributes.HoleExtrudedCutFeatureAttributeDef.UnsafeObject)

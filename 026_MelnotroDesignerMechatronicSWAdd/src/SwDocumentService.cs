@@ -28,7 +28,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
 	[Export(typeof(IDocumentService))]
 	[Export(typeof(ISwDocumentService))]
-	internal class SwDocumentService : ISwDocumentService, IDocumentService, INotifyPropertyChanged
+	internal partial class SwDocumentService : ISwDocumentService, IDocumentService, INotifyPropertyChanged
 	{
 		[Import] private ISwHostingService hostingService;
 
@@ -42,7 +42,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
 		[Import] private ISwDocumentService documentService;
 
-		[Import] private IHarnessDesignService harnessDesignService;
+		[Import(AllowDefault = true)] private IHarnessDesignService harnessDesignService;
 
 		[Import] private IServerSettingselneTra serverSettingselneTra;
 
@@ -87,6 +87,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
 		public void RaiseCurrentDocumentChanged(string document)
 		{
+			SetCurrentDocument(document);
 			CurrentDocumentChanged?.Invoke(this, document);
 		}
 

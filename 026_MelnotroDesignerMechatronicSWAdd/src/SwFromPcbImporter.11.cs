@@ -81,7 +81,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                        y,
                        errorHandlingService,
                        RefPlaneType.TopRefPlane,
-                       partDoc: sldPart);
+                       partModelDoc: sldPart);
                     var boardHoleProfile = counterHole.GetProfileForRevolve(coreThickness, coreBottomZ, 10000);
                     // If the plane cannot be made or selected, only this hole is skipped and the
                     // loop goes on to the next one.

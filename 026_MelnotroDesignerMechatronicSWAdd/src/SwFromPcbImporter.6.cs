@@ -21,7 +21,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             compositionService.SatisfyImportsOnce(this);
             this.boardContext = boardContext;
             // Whether the board is multi-region is decided once, when the importer is created.
-            isMultiRegion = RigidFlexHelper.IsMultiRegionBoard(boardContext.BoardData, boardContext.BoardOutlinePart);
+            isMultiRegion = RigidFlexHelper.IsMultiRegionBoard(boardContext.BoardData, (ModelDoc2)boardContext.BoardOutlinePart);
             this.serverSettingsCache = serverSettingsCache;
             isRF20ModelFromEcad = boardContext.IsRF20Model;
         }

@@ -283,7 +283,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             var geometricShapes = new Dictionary<string, GeometricShape>();
             foreach (var kv in regionsComponents.Where(c => c.Value.Name2 != outlineComponent.Name2))
             {
-                List<Feature> cutFeatures = SwDocFeatures.GetCutoutFeatures(kv.Value.IGetModelDoc());
+                List<Feature> cutFeatures = SwDocFeatures.GetCutoutFeatures(kv.Value.IGetModelDoc()).ToList();
                 foreach (var feature in cutFeatures)
                 {
                     dynamic obj = feature.IGetFirstSubFeature()?.GetSpecificFeature2();

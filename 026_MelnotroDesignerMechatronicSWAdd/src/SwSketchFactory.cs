@@ -25,7 +25,7 @@ using System.ComponentModel.Composition;
 
 namespace Melnotro.Designer.Mechatronic.SWAddIn
 {
-    public static class SwSketchFactory
+    public static partial class SwSketchFactory
     {
         #region defs
         private const double CloseEpsilon = 0.0000001; //0,0000001
@@ -39,7 +39,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// <summary>
         /// Runs an action inside a sketch, optionally opening the given sketch for edit first.
         /// </summary>
-        public static void ExecuteSketchAction(Action action, Sketch sketch, ModelDoc2 modelDoc, bool selectSketch, bool insertSketch)
+        public static void ExecuteSketchAction(Action action, Sketch sketch, ModelDoc2 modelDoc, bool selectSketch = false, bool insertSketch = false)
         {
             ExecuteSketchActionInternal(modelDoc, action,
                 () =>
@@ -58,7 +58,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         /// Same as above but opens the sketch by selecting it by its full selection path; a missing
         /// sketch ends with an InformationMessageException.
         /// </summary>
-        public static void ExecuteSketchAction(Action action, string sketchSelectionPath, ModelDoc2 modelDoc, bool selectSketch, bool insertSketch)
+        public static void ExecuteSketchAction(Action action, string sketchSelectionPath, ModelDoc2 modelDoc, bool selectSketch = true, bool insertSketch = true)
         {
             ExecuteSketchActionInternal(modelDoc, action,
                 () =>

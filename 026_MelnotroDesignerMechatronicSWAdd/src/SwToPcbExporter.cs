@@ -243,11 +243,11 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 // The height setting is in millimetres and is converted to board coordinates.
                 designData.MinimalHeightComponentsShown = measurementUnitselneTra.UnitToCoord(BoardUnitType.Mm, settingselneTra.IgnoreComponentsSmallerThanHeight);
 
-                var refPlaneX = SwParts.FindFirstRefPlane(boardContext.Assembly, (feature) =>
+                var refPlaneX = SwParts.FindFirstRefPlane((ModelDoc2)boardContext.Assembly, (feature) =>
                 {
                     return feature.Name == DesignConstants.EcadOriginRefPlaneNameX;
                 });
-                var refPlaneY = SwParts.FindFirstRefPlane(boardContext.Assembly, (feature) =>
+                var refPlaneY = SwParts.FindFirstRefPlane((ModelDoc2)boardContext.Assembly, (feature) =>
                 {
                     return feature.Name == DesignConstants.EcadOriginRefPlaneNameY;
                 });
@@ -297,7 +297,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         private IEnumerable<BoardArea> GetBoardAreas(SwBoardContext boardContext, bool showErrors)
         {
             var swBoardAreasHandler = new SwBoardAreasHandler((ModelDoc2)boardContext.BoardOutlinePart);
-            var result = swBoardAreasHandler.GetBoardAreas(includeGeometry: false, exceptNotPlaced: true, showErrors: showErrors);
+            var result = swBoardAreasHandler.GetBoardAreas(includeGeometry: false, showErrors: showErrors);
             // Areas whose sketch is open are reported here and then left out, because only closed
             // contours can be exported. The Where is evaluated twice, so IsClosed runs twice for
             // each area.
@@ -710,7 +710,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                         if (!swComponent.GetIsUses3dModelFromAdLibrary())
                         {
                             SwComponents.Export3dBodyPart(exportedPartsFolderPath,
-                                swComponent, componentVariant.BodyShape.ModelData, componentVariant.Id);
+                                swComponent, componentVariant.BodyShape.ModelData, componentVariant.Id, false);
                         }
 
                         compTypeLib.Add(componentVariant);
@@ -1195,7 +1195,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
                 BoardColor = GetBoardPartColor((ModelDoc2)boardContext.BoardOutlinePart, allRegionInfos.ToDictionary(r => r.BoardRegion, r => r.Extrusion)),
                 CoordinateSystemTranslation = GetActiveProjectCoorinateSystemTranslation(currDoc),
 
-                CopperLayersOffsets = boardContext.Assembly.GetCopperLayersZOffsets(includeRegions: true),
+                CopperLayersOffsets = boardContext.Assembly.GetCopperLayersZOffsets(isRigidFlex: true),
                 ComponentTypes = SwComponents.GetBoardComponents(
                         boardContext, errorHandlingService, serverSettingsCache, designChangesPolicy, boardGeometryService, documentService, settingselneTra, componentsStorage),
                 IsRF20Design = true,
@@ -1229,7 +1229,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             foreach (var boardRF20RegionPart in boardContext.MultiRegionContext.RigidRegionParts20)
             {
                 var boardAreasHandler = new SwBoardAreasHandler(boardRF20RegionPart.IGetModelDoc());
-                var areas = boardAreasHandler.GetBoardAreas(includeGeometry: false, exceptNotPlaced: true, showErrors: showErrors);
+                var areas = boardAreasHandler.GetBoardAreas(includeGeometry: false, showErrors: showErrors);
                 foreach (var boardArea in areas)
                 {
                     var existBoardArea = result.FirstOrDefault(x => x.UniqueID == boardArea.UniqueID && x.Designator == boardArea.Designator);

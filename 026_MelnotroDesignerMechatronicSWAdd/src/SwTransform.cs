@@ -34,7 +34,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
             return matrix;
         }
 
-        public static DoubleMatrix ConvertMathTransformToDoubleMatrix(MathTransform mathTransform) => 
+        public static DoubleMatrix ConvertMathTransformToDoubleMatrix(this MathTransform mathTransform) => 
             ConvertMathTransformArrayToDoubleMatrix(mathTransform.ArrayData as double[]);
 
         public static Melnotro.Designer.Mechatronic.Contracts.Design.Board.BodyTransformation ConvertMathTransformToTransformation(this MathTransform mathTransform) =>

@@ -75,5 +75,16 @@ namespace SolidWorks.Interop.SWRoutingLib
     public interface AutoRoute
     {
         void ShowGuidelines();
+
+        void ClearPoints();
+
+        /// <summary>A sketch point or line end the route passes through.</summary>
+        bool AddPoint(object point);
+
+        /// <summary>Routes through the points added; false when no route is found.</summary>
+        bool Route();
+
+        /// <summary>The names of the route segments the last route took, joined; null before a route.</summary>
+        string GetRoutePath();
     }
 }

@@ -105,7 +105,7 @@ namespace SolidWorks.Interop.sldworks
 
         ModelDoc2 EnsureComponentResolved(bool p0);
 
-        object[] GetBodies2 { get; }
+        object GetBodies2(int bodyType);
 
         MathTransform Transform { get; }
 
@@ -176,7 +176,7 @@ namespace SolidWorks.Interop.sldworks
 
         object GetEllipseParams();
 
-        object GetPCurveParams2();
+        PCurveParamData GetPCurveParams2();
 
         bool IsBcurve();
 
@@ -385,6 +385,8 @@ namespace SolidWorks.Interop.sldworks
     {
         bool Select(bool append, int mark);
 
+        bool Select(bool append);
+
         object[] GetEdges();
 
         object[] GetSketchSegments();
@@ -434,7 +436,7 @@ namespace SolidWorks.Interop.sldworks
 
     public interface Loop2
     {
-        object EnumEdges();
+        EnumEdges EnumEdges();
 
         object[] GetEdges();
 
@@ -456,7 +458,7 @@ namespace SolidWorks.Interop.sldworks
 
     public interface MateEntity2
     {
-        bool ReferenceComponent { get; }
+        Component2 ReferenceComponent { get; }
 
         object Reference { get; }
     }
@@ -467,10 +469,6 @@ namespace SolidWorks.Interop.sldworks
         bool IsRegionEntity();
 
         bool SelectByRay(object p0, int p1);
-
-        object GetOutlineDerivedSketchFeatures();
-
-        object GetRegionCopperLayers();
 
         object SetDocumentCustomProperty(object p0, object p1);
 
@@ -566,7 +564,7 @@ namespace SolidWorks.Interop.sldworks
 
         bool Save3(int options, ref int errors, ref int warnings);
 
-        int SaveAs(string newName);
+        bool SaveAs(string newName);
     }
 
     public interface ConfigurationManager
@@ -621,7 +619,7 @@ namespace SolidWorks.Interop.sldworks
 
     public interface RefPlaneFeatureData
     {
-        bool Distance { get; set; }
+        double Distance { get; set; }
 
         bool ReverseDirection { get; }
 
@@ -682,6 +680,8 @@ namespace SolidWorks.Interop.sldworks
     {
         Sketch Sketch { get; }
 
+        bool Select(bool append, object data);
+
         Loop2 GetFirstLoop();
     }
 
@@ -728,6 +728,9 @@ namespace SolidWorks.Interop.sldworks
     public interface WizardHoleFeatureData2
     {
         object GetSketchPoints();
+
+        /// <summary>The hole's diameter in meters.</summary>
+        double HoleDiameter { get; set; }
     }
 
     public interface Attribute
@@ -869,10 +872,6 @@ namespace SolidWorks.Interop.sldworks
 
     public interface MathTransform
     {
-        object ConvertMathTransformToDoubleMatrix();
-
-        object ConvertMathTransformToTransformation();
-
         double[] ArrayData { get; set; }
 
         MathTransform Inverse();
@@ -914,7 +913,7 @@ namespace SolidWorks.Interop.sldworks
 
         int GetAll3(ref object names, ref object types, ref object values, ref object resolved, ref object linkToProperty);
 
-        object Count { get; }
+        int Count { get; }
 
         void Delete(object p0);
 
@@ -976,7 +975,21 @@ namespace SolidWorks.Interop.sldworks
 
         bool SelectByID2(string name, string type, double x, double y, double z, bool append, int mark, object callout, int selectOption);
 
+        bool SelectByRay(double pointX, double pointY, double pointZ, double vectorX, double vectorY, double vectorZ, double radius, int typeWanted, bool append, int mark, int option);
+
         CustomPropertyManager get_CustomPropertyManager(string configName);
+    }
+
+    /// <summary>The parameters of a parametric curve: GetSegments hands out the segment data as one double array.</summary>
+    public interface PCurveParamData
+    {
+        bool GetSegments(out object segments);
+    }
+
+    /// <summary>Walks the edges of a loop: Next hands out up to celt edges and sets how many it fetched (0 at the end).</summary>
+    public interface EnumEdges
+    {
+        void Next(int celt, out Edge rgelt, ref int pceltFetched);
     }
 
     public interface SketchManager
@@ -1054,7 +1067,7 @@ namespace SolidWorks.Interop.sldworks
 
         object GetFlatPatternFolder();
 
-        object InsertConvertToSheetMetal2(object p0, bool p1, bool p2, double p3, double p4, int p5, double p6, int p7, double p8, bool p9);
+        bool InsertConvertToSheetMetal2(double p0, bool p1, bool p2, double p3, double p4, int p5, double p6, double p7, double p8, bool p9);
 
         Feature InsertCoordinateSystem(bool p0, object p1, object p2);
 
@@ -1069,6 +1082,12 @@ namespace SolidWorks.Interop.sldworks
         void InsertConnectionPoint(int p0, int p1, bool p2, double p3, double p4, int p5, int p6, double p7, object p8, int p9, int p10, bool p11, string p12, string p13);
 
         bool EnableFeatureTree { get; set; }
+
+        /// <summary>A hole wizard feature on the selected face or plane, at the selected point; null when it can not be made.</summary>
+        Feature HoleWizard5(int genericHoleType, int standardIndex, int fastenerTypeIndex, string size, short endType, double diameter, double depth, double length,
+            double value1, double value2, double value3, double value4, double value5, double value6, double value7, double value8, double value9, double value10,
+            double value11, double value12, object threadClass, bool revDir, bool featureScope, bool autoSelect, bool assemblyFeatureScope, bool autoSelectComponents,
+            bool propagateFeatureToParts);
     }
 
     public interface SplineParamData
@@ -1140,11 +1159,11 @@ namespace SolidWorks.Interop.sldworks
     {
         object[] Contours { get; }
 
-        object FromOffsetDistance { get; set; }
+        double FromOffsetDistance { get; set; }
 
-        object FromOffsetReverse { get; }
+        bool FromOffsetReverse { get; }
 
-        object GetDepth(bool p0);
+        double GetDepth(bool p0);
 
         void AccessSelections(object p0, object p1);
 
@@ -1191,7 +1210,7 @@ namespace SolidWorks.Interop.sldworks
 
     public interface IFlatPatternFolder
     {
-        object GetFlatPatterns { get; }
+        object GetFlatPatterns();
     }
 
     public interface IRefPlane
@@ -1211,7 +1230,7 @@ namespace SolidWorks.Interop.sldworks
 
         bool IsMultipleRadius { get; }
 
-        bool Type { get; }
+        int Type { get; }
 
         double DefaultRadius { get; }
 
@@ -1244,7 +1263,7 @@ namespace SolidWorks.Interop.sldworks
     {
         bool BothDirections { get; }
 
-        object ReverseDirection { get; }
+        bool ReverseDirection { get; }
     }
 
     public interface ModelDoc
@@ -1308,9 +1327,9 @@ namespace SolidWorks.Interop.sldworks
 
         SketchPoint GetEndPoint2();
 
-        object GetRadius();
+        double GetRadius();
 
-        object GetRotationDir();
+        int GetRotationDir();
 
         SketchPoint GetStartPoint2();
     }
@@ -1323,7 +1342,7 @@ namespace SolidWorks.Interop.sldworks
 
         object GetEntitiesType();
 
-        object GetRelationType();
+        int GetRelationType();
     }
 
     public interface SketchedBendFeatureData
@@ -1332,14 +1351,14 @@ namespace SolidWorks.Interop.sldworks
 
         double BendAngle { get; set; }
 
-        object BendRadius { get; set; }
+        double BendRadius { get; set; }
     }
 
     public interface UserUnit
     {
         double GetConversionFactor();
 
-        object GetUnitsString(bool p0);
+        string GetUnitsString(bool p0);
     }
 
 }

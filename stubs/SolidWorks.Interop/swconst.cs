@@ -333,4 +333,25 @@ namespace SolidWorks.Interop.swconst
     {
         swLengthUnit
     }
+
+    public enum swWzdGeneralHoleTypes_e
+    {
+        swWzdCounterBore = 0,
+        swWzdCounterSink = 1,
+        swWzdHole = 2,
+        swWzdPipeTap = 3,
+        swWzdTap = 4,
+        swWzdLegacy = 5
+    }
+
+    public enum swWzdHoleStandards_e
+    {
+        swStandardAnsiInch = 0,
+        swStandardAnsiMetric = 1
+    }
+
+    public enum swWzdHoleStandardFastenerTypes_e
+    {
+        swStandardAnsiMetricDrillSizes = 39
+    }
 }

@@ -221,7 +221,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design
             // The RF-2 shape is cloned but not mirrored, whatever the placement.
             var flippedBA = boardArea.Shape.Clone();
 
-            var sketchName = SwSketchFactory.CreateComplexSketch(activeModelDoc, flippedBA, ref graphicsSkipped, out var sketch, zeroAboveXAxis: false);
+            var sketchName = SwSketchFactory.CreateComplexSketch(activeModelDoc, flippedBA, ref graphicsSkipped, out var sketch, onFrontPlane: false);
             if (sketchName == null)
             {
                 MechatronicAddin.ErrorHandlingService.Logger.Debug($"Can't create sketch for board area '{boardAreaName}'.");
@@ -350,7 +350,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design
             if(!topPlane)
                 flippedBA.MirrorAgainstYAxis();
 
-            var sketchName = SwSketchFactory.CreateComplexSketch(modelDoc, flippedBA, ref graphicsSkipped, out Sketch sketch, zeroAboveXAxis:false);
+            var sketchName = SwSketchFactory.CreateComplexSketch(modelDoc, flippedBA, ref graphicsSkipped, out Sketch sketch, onFrontPlane:false);
             if(sketchName == null)
             {
                 MechatronicAddin.ErrorHandlingService.Logger.Debug($"Can't create sketch for board area '{boardAreaName}'.");

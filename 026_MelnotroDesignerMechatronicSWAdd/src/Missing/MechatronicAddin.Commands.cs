@@ -21,6 +21,39 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         private const int MenuAndToolbarItem = 3;
 
         /// <summary>
+        /// The parts of one of the product's assemblies beside the add-in: its classes that carry an export. The
+        /// program's own contracts and core are compiled into the add-in assembly, so an assembly of the list that is not
+        /// there adds no parts. Only the exporting classes are looked into, so the other classes of the assembly need
+        /// not load (where WPF is not installed, those that name WPF types in their members do not).
+        /// </summary>
+        private static System.ComponentModel.Composition.Primitives.ComposablePartCatalog CatalogOf(string assemblyPath)
+        {
+            if (!System.IO.File.Exists(assemblyPath))
+                return new System.ComponentModel.Composition.Hosting.TypeCatalog();
+            var assembly = System.Reflection.Assembly.LoadFrom(assemblyPath);
+            return new System.ComponentModel.Composition.Hosting.TypeCatalog(
+                assembly.GetTypes().Where(t => t.IsDefined(typeof(System.ComponentModel.Composition.ExportAttribute), false) && CanBeInspected(t)));
+        }
+
+        /// <summary>False (logged) for a part whose members name types of an assembly this machine does not have.</summary>
+        private static bool CanBeInspected(Type partType)
+        {
+            try
+            {
+                const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic
+                                                           | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
+                foreach (var member in partType.GetMembers(all))
+                    member.IsDefined(typeof(System.ComponentModel.Composition.ImportAttribute), true);
+                return true;
+            }
+            catch (Exception e) when (e is System.IO.FileNotFoundException || e is TypeLoadException)
+            {
+                NLog.LogManager.GetCurrentClassLogger().Warn($"The part {partType.FullName} is left out: {e.Message}");
+                return false;
+            }
+        }
+
+        /// <summary>
         /// Creates the command group with the six commands (callbacks by method name) and a tab for parts and
         /// assemblies. Data the host kept from an earlier session is ignored when its IDs differ from these.
         /// </summary>

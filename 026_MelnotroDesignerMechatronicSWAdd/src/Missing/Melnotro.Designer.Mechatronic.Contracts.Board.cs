@@ -39,6 +39,9 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     public class DesignatedObject
     {
         public string Designator { get; set; }
+
+        /// <summary>The ID changes name the object by: a harness item's ID in the design, else its designator.</summary>
+        public string ObjectId => (this as Harness.HarnessObject)?.Cid ?? Designator;
     }
 
     public class BoardObject : DesignatedObject
@@ -217,9 +220,9 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
         public string ModelPartName { get; set; }
 
-        public uint Color { get; set; }
+        public uint? Color { get; set; }
 
-        public double Opacity { get; set; }
+        public float? Opacity { get; set; }
 
         /// <summary>True when the ECAD side sends the raw 3D model, so the footprint's transform still applies to it.</summary>
         public bool IsEcadProvidesRaw3dModel { get; set; }
@@ -258,6 +261,22 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         private const int Silkscreen = 1;
         private const int Paste = 2;
         private const int Solder = 3;
+
+        public BoardCopperLayer()
+        {
+        }
+
+        public BoardCopperLayer(string name, int platformLayerId, int thickness, int? zOffset, IEnumerable<Board3dBodyModelData> models)
+        {
+            Name = name;
+            PlatformLayerID = platformLayerId;
+            Thickness = thickness;
+            ZOffset = zOffset;
+            Models = models?.ToList() ?? new List<Board3dBodyModelData>();
+        }
+
+        /// <summary>The layer's height in the stack, when known.</summary>
+        public int? ZOffset { get; set; }
 
         public List<Board3dBodyModelData> Models { get; set; } = new List<Board3dBodyModelData>();
 
@@ -307,23 +326,15 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public int HoleDiameter { get; set; }
     }
 
-    public class BendingLine
+    public class BendingLine : BoardLine
     {
         public BendingLine()
         {
         }
 
-        public BendingLine(BoardPoint startPoint, BoardPoint endPoint)
+        public BendingLine(BoardPoint startPoint, BoardPoint endPoint) : base(startPoint, endPoint)
         {
-            StartPoint = startPoint;
-            EndPoint = endPoint;
         }
-
-        public BoardPoint StartPoint { get; set; }
-
-        public BoardPoint EndPoint { get; set; }
-
-        public BoardPoint MiddlePoint => new BoardLine(StartPoint, EndPoint).MiddlePoint;
 
         public double Angle { get; set; }
 
@@ -374,6 +385,31 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public class BoardVariants
     {
+        /// <summary>Between the base designator and the variant name in the reference of a variant component.</summary>
+        public const string VariantSeparator = "@";
+
+        /// <summary>True for a variant reference ("R1@Variant"): base designator and variant name are split from it.</summary>
+        public static bool VariantNameFromReference(string reference, bool ignoreCase, out string baseDesignator, out string variantName)
+        {
+            int index = reference?.IndexOf(VariantSeparator, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal) ?? -1;
+            if (index <= 0)
+            {
+                baseDesignator = reference;
+                variantName = null;
+                return false;
+            }
+            baseDesignator = reference.Substring(0, index);
+            variantName = reference.Substring(index + VariantSeparator.Length);
+            return true;
+        }
+
+        /// <summary>The base designator of a reference; with trim, surrounding spaces go.</summary>
+        public static string ExtractDesignatorFromReference(string reference, bool trim)
+        {
+            VariantNameFromReference(reference, false, out var baseDesignator, out _);
+            return trim ? baseDesignator?.Trim() : baseDesignator;
+        }
+
         public List<BoardComponentType> ComponentTypeVariantLibrary { get; set; } = new List<BoardComponentType>();
 
         public IEnumerable<BoardVariant> Variants { get; set; }
@@ -422,7 +458,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
         public int BoardThickness { get; set; }
 
-        public uint? BoardColor { get; set; }
+        public uint BoardColor { get; set; }
 
         public uint? BoardCoreColor { get; set; }
 
@@ -497,7 +533,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public IEnumerable<BoardCopperLayer> GetCopperLayersByRegion(string regionName)
         {
             if (!string.IsNullOrEmpty(regionName) && BoardRegions != null && BoardRegions.TryGetValue(regionName, out var region) && region.Layers != null)
-                return CopperLayers?.Where(l => region.Layers.Contains(l.Name)) ?? Enumerable.Empty<BoardCopperLayer>();
+                return CopperLayers?.Where(l => region.Layers.Any(r => r.Name == l.Name)) ?? Enumerable.Empty<BoardCopperLayer>();
             return CopperLayers ?? Enumerable.Empty<BoardCopperLayer>();
         }
 
@@ -540,6 +576,19 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
         public CounterType CounterType { get; set; }
 
+        /// <summary>
+        /// The half cross-section of the hole, to be revolved about its axis: a rectangle from the axis out to the
+        /// radius, over the core from bottomZ up through thickness, reaching margin further at both ends so the cut clears it.
+        /// </summary>
+        public PolylineShape GetProfileForRevolve(int thickness, int bottomZ, int margin)
+        {
+            int x = Location.X, radius = Diameter / 2, low = bottomZ - margin, high = bottomZ + thickness + margin;
+            return new PolylineShape
+            {
+                Points = new[] { new BoardPoint(x, low), new BoardPoint(x + radius, low), new BoardPoint(x + radius, high), new BoardPoint(x, high), new BoardPoint(x, low) }
+            };
+        }
+
         /// <summary>Designator and unique ID together name one hole.</summary>
         public string UniqueKey => Designator + "|" + UniqueID;
     }
@@ -554,6 +603,12 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         public GeometricShape Shape { get; set; }
 
         public bool NeedUpdate { get; set; }
+
+        /// <summary>Read back from the document and not yet built into the board.</summary>
+        public bool NotApplied { get; set; }
+
+        /// <summary>Made by the ECAD side from the board's route tool path.</summary>
+        public bool IsRouteToolPath { get; set; }
     }
 
     public class BoardRegion
@@ -568,13 +623,33 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
 
         public bool IsRebuildNeeded { get; set; }
 
-        public List<string> Layers { get; set; }
+        public List<BoardLayer> Layers { get; set; }
 
         public int RegionLayerZTop { get; set; }
 
         public int RegionLayerZBottom { get; set; }
 
         public ComplexShape Shape { get; set; }
+
+        /// <summary>A point inside the region: the middle of the first inside span of the outline on the line through its middle height.</summary>
+        public BoardPoint InternalPoint
+        {
+            get
+            {
+                var points = Shape.GetPoints();
+                double y = (points.Min(p => (double)p.Y) + points.Max(p => (double)p.Y)) / 2 + 0.5;
+                var crossings = new List<double>();
+                for (int i = 0; i < points.Count; i++)
+                {
+                    BoardPoint a = points[i], b = points[(i + 1) % points.Count];
+                    if ((a.Y > y) != (b.Y > y))
+                        crossings.Add(a.X + (y - a.Y) * (b.X - a.X) / ((double)b.Y - a.Y));
+                }
+                crossings.Sort();
+                double x = crossings.Count >= 2 ? (crossings[0] + crossings[1]) / 2 : points.Average(p => (double)p.X);
+                return new BoardPoint((int)Math.Round(x), (int)Math.Round(y));
+            }
+        }
     }
 
     public enum HoleType

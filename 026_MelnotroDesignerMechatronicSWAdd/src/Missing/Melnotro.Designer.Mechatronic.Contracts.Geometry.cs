@@ -52,6 +52,29 @@ namespace Melnotro.Designer.Mechatronic.Contracts
             }
         }
 
+        /// <summary>Mirrors the shape in place about the Y axis: every X changes sign, and the direction of travel is kept by reversing.</summary>
+        public void MirrorAgainstYAxis()
+        {
+            foreach (var property in GetType().GetProperties().Where(p => p.CanRead && p.CanWrite))
+            {
+                var value = property.GetValue(this);
+                if (value is BoardPoint point)
+                    property.SetValue(this, new BoardPoint(-point.X, point.Y, point.Z));
+                else if (value is BoardPoint[] points)
+                    property.SetValue(this, points.Select(p => new BoardPoint(-p.X, p.Y, p.Z)).ToArray());
+                else if (value is GeometricShape[] shapes)
+                    foreach (var shape in shapes)
+                        shape.MirrorAgainstYAxis();
+                else if (value is BSplineShapeHandle[] handles)
+                    foreach (var handle in handles.Where(h => h != null))
+                        handle.Point = new BoardPoint(-handle.Point.X, handle.Point.Y, handle.Point.Z);
+                else if (value is bool clockwise && property.Name == "Clockwise")
+                    property.SetValue(this, !clockwise);
+                else if (value is double angle && (property.Name == "StartAngle" || property.Name == "EndAngle"))
+                    property.SetValue(this, 180 - angle);
+            }
+        }
+
         /// <summary>The same shape, ready for the host: a complex shape with its parts in order; others as they are.</summary>
         public virtual GeometricShape Correct()
         {

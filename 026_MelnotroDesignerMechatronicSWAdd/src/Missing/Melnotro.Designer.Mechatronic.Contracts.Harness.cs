@@ -59,14 +59,19 @@ namespace Melnotro.Designer.Mechatronic.Contracts.Harness
 
         public List<Wire> Wires { get; set; } = new List<Wire>();
 
-        /// <summary>The cable runs between the ends its first connected core runs between.</summary>
-        public void AssignDesignatorFromToByWires(IEnumerable<Wire> connected)
+        /// <summary>
+        /// The cable runs between the components its cores run between: the first core end among the connected
+        /// components is its start, the first other one its end; without such ends the first core's ends are taken.
+        /// </summary>
+        public void AssignDesignatorFromToByWires(IEnumerable<string> connected)
         {
-            var wire = connected?.FirstOrDefault(w => Wires.Any(c => c.Designator == w.Designator)) ?? Wires.FirstOrDefault();
-            if (wire == null)
+            var first = Wires.FirstOrDefault();
+            if (first == null)
                 return;
-            DesignatorFrom = wire.DesignatorFrom;
-            DesignatorTo = wire.DesignatorTo;
+            var ends = Wires.SelectMany(w => new[] { w.DesignatorFrom, w.DesignatorTo })
+                .Where(d => !string.IsNullOrEmpty(d) && (connected == null || connected.Contains(d))).Distinct().ToList();
+            DesignatorFrom = ends.Count > 0 ? ends[0] : first.DesignatorFrom;
+            DesignatorTo = ends.Count > 1 ? ends[1] : first.DesignatorTo;
         }
     }
 

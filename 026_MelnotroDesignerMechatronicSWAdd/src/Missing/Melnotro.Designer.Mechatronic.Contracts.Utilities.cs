@@ -55,6 +55,11 @@ namespace Melnotro.Designer.Mechatronic.Contracts.Utilities
     {
         public const double DefaultEpsilon = 1e-6;
 
+        public static bool AreClose(BoardPoint a, BoardPoint b, int tolerance)
+        {
+            return a.IsCloseTo(b, tolerance);
+        }
+
         public static bool AreClose(double a, double b, double epsilon = DefaultEpsilon)
         {
             return Math.Abs(a - b) <= epsilon;
@@ -180,6 +185,30 @@ namespace Melnotro.Designer.Mechatronic.Contracts.Utilities
     }
 
     /// <summary>Topology answers over board shapes: lines, containment, shared edges and merged outlines.</summary>
+    public static class BoardLineExtensions
+    {
+        /// <summary>True when one of the lines crosses an edge of the shape; touching counts only with includeTouching.</summary>
+        public static bool HasIntersections(this List<BoardLine> lines, GeometricShape shape, bool includeTouching)
+        {
+            var edges = TopologyHelper.ExtractLines(shape);
+            return lines.Any(l => edges.Any(e => l.Intersection(e, includeTouching)));
+        }
+
+        /// <summary>True when a line of the first set crosses one of the second; point is the first crossing found.</summary>
+        public static bool AreLinesSetsIntersected(this List<BoardLine> lines, List<BoardLine> others, out BoardPoint point)
+        {
+            foreach (var line in lines)
+                foreach (var other in others)
+                    if (line.Intersection(other, true))
+                    {
+                        point = line.IntersectionPoint(other);
+                        return true;
+                    }
+            point = BoardPoint.NoPoint;
+            return false;
+        }
+    }
+
     public class TopologyHelper
     {
         public static List<BoardLine> ExtractLines(GeometricShape shape, bool closeContour = true)
@@ -207,6 +236,12 @@ namespace Melnotro.Designer.Mechatronic.Contracts.Utilities
         public static bool HasIntersections(GeometricShape shape, GeometricShape other)
         {
             return shape.IsShapeIntersectedWith(other);
+        }
+
+        /// <summary>True when an edge of one shape crosses an edge of the other; touching counts only with includeTouching.</summary>
+        public static bool HasIntersections(GeometricShape shape, GeometricShape other, bool includeTouching)
+        {
+            return ExtractLines(shape).HasIntersections(other, includeTouching);
         }
 
         public static bool IsBoardHoleInShape(ComplexShape shape, BoardHole hole, IBoardGeometryService boardGeometryService)

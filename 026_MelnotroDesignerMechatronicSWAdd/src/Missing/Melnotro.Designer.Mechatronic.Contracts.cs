@@ -12,13 +12,46 @@ using System.Collections.Generic;
 
 namespace Melnotro.Designer.Mechatronic.Contracts
 {
+    /// <summary>Blinks an indication: visible in the first half of each period of the animation parameter.</summary>
+    /// <summary>Lists kept as JSON text in document properties.</summary>
+    public static class JsonListExtensions
+    {
+        public static string Serialize<T>(this List<T> items)
+        {
+            return Newtonsoft.Json.JsonConvert.SerializeObject(items);
+        }
+
+        public static List<T> Deserialize<T>(this string json)
+        {
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<List<T>>(json) ?? new List<T>();
+        }
+    }
+
     public class BlinkController
     {
+        private const double Period = 0.25;
+
+        public bool GetVisiblity(double animationParameter)
+        {
+            return animationParameter % Period < Period / 2;
+        }
     }
 
     /// <summary>A pocket cut into the board from one side: Bottom is its floor height, Height its depth.</summary>
-    public class BoardCavity : BoardCutAbstruct
+    public class BoardCavity : BoardCutout
     {
+        public BoardCavity()
+        {
+        }
+
+        /// <summary>A cavity of the shape between the bottom and top heights.</summary>
+        public BoardCavity(GeometricShape shape, int bottom, int top)
+        {
+            Shape = shape;
+            Bottom = bottom;
+            Height = top - bottom;
+        }
+
         public int Height { get; set; }
 
         public int Bottom { get; set; }
@@ -45,12 +78,12 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
         public BoardPoint EndPoint { get; set; }
 
-        public double Length
+        public int Length
         {
             get
             {
                 double dx = (double)EndPoint.X - StartPoint.X, dy = (double)EndPoint.Y - StartPoint.Y;
-                return Math.Sqrt(dx * dx + dy * dy);
+                return (int)Math.Round(Math.Sqrt(dx * dx + dy * dy));
             }
         }
 
@@ -155,16 +188,12 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     }
 
     /// <summary>A height range across the board (top and bottom Z).</summary>
-    public class BoardZRange
+    public struct BoardZRange
     {
-        public BoardZRange()
+        public BoardZRange(double top, double bottom)
         {
-        }
-
-        public BoardZRange(double zTop, double zBottom)
-        {
-            ZTop = zTop;
-            ZBottom = zBottom;
+            ZTop = top;
+            ZBottom = bottom;
         }
 
         public double ZTop { get; set; }
@@ -177,6 +206,11 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public BoardZRange Convert(Func<double, double> conversion)
         {
             return new BoardZRange(conversion(ZTop), conversion(ZBottom));
+        }
+
+        public BoardZRange Convert(Melnotro.Designer.Mechatronic.SWAddIn.MetersToCoords conversion)
+        {
+            return Convert(new Func<double, double>(value => conversion(value)));
         }
     }
 
@@ -335,8 +369,10 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public List<DesignChangeItem> Changes { get; set; } = new List<DesignChangeItem>();
     }
 
+    /// <summary>What a design read is asked for; the host's own part is ApplicationSpecificConfiguration.</summary>
     public class DesignDataConfiguration
     {
+        public object ApplicationSpecificConfiguration { get; set; }
     }
 
     /// <summary>A board project found in the open documents: its IDs, and the documents holding it.</summary>
@@ -418,8 +454,10 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         void TrackEvent(string eventName);
     }
 
+    /// <summary>A service made for some host applications only.</summary>
     public interface IApplicationSpecific
     {
+        bool SupportsApplication(HostingApplicationType application);
     }
 
     public interface IApplicationSpecificServiceFactory
@@ -432,8 +470,12 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         bool IsEnabled();
     }
 
+    /// <summary>The board design of the host: read from the model, and ECAD changes applied to it.</summary>
     public interface IBoardDesignService
     {
+        IDesignData GetDesignData(DesignDataConfiguration configuration, ServerSettingsLazyCache serverSettingsCache, UiProgressData progressData);
+
+        IDesignData GetDesignDataForProject(ProjectData project, ServerSettingsLazyCache serverSettingsCache, bool forceModelsUpdate, UiProgressData progressData);
     }
 
     public interface IBoardGeometryService
@@ -474,7 +516,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IDesignChangeDetectionService
     {
-        object DetectDesignChanges(object p0, object p1, object p2);
+        List<DesignChangeItemsViewModel> DetectDesignChanges(IDesignData oldDesign, IDesignData newDesign, ServerSettingsLazyCache serverSettingsCache);
     }
 
     /// <summary>Which design changes are detected and which may be transferred, with the reason shown for a refused one.</summary>
@@ -578,7 +620,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IHashingService
     {
-        object CalculateStringHash(object p0);
+        string CalculateStringHash(string text);
     }
 
     public interface IHostingEnvironmentService
@@ -602,7 +644,9 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IMeasurementUnitselneTra
     {
-        object UnitToCoord(object p0, object p1);
+        int UnitToCoord(BoardUnitType unit, double value);
+
+        int UnitToCoord(BoardUnitType unit, decimal value);
     }
 
     public interface IMultiboardDesignService
@@ -611,6 +655,10 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface INotificationService
     {
+        /// <summary>Change notifications of the project (by ID) start coming.</summary>
+        void Subscribe(string projectId);
+
+        void Unsubscribe(string projectId);
     }
 
     public interface IProjectService
@@ -645,6 +693,20 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         void DownloadMissing3dBodyModels(object p0, object p1, object p2, object p3);
 
         void Push3dBodyModels(object p0, object p1, bool p2 = default);
+
+        /// <summary>The projects of the connection's workspace that the user may open.</summary>
+        ProjectData[] GetProjects(ServerConnectionData connection, UiProgressData progress);
+
+        ProjectData GetProject(ServerConnectionData connection, string guid);
+
+        /// <summary>The version-control repositories a new project may be created in.</summary>
+        List<string> GetVcsRepositories(ServerConnectionData connection);
+
+        void CreateProject(ServerConnectionData connection, ProjectData project, string repository);
+
+        string GetWebViewerUrl(ServerConnectionData connection, ProjectData project);
+
+        System.Threading.Tasks.Task<List<Projects.ProjectRevisionData>> GetHistory(ServerConnectionData connection, ProjectData project);
     }
 
     public interface IServerConnectionService
@@ -667,7 +729,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         bool EnableComponentsRecognition { get; }
     }
 
-    public interface ISettingsCallableHostingService
+    public interface ISettingsCallableHostingService : IHostingEnvironmentService
     {
     }
 
@@ -688,7 +750,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         bool ModifySketch(object p0, object p1, object p2, object p3);
     }
 
-    public interface ISwBoardDesignService
+    public interface ISwBoardDesignService : IBoardDesignService
     {
         event SwDesignChangedHandler DesignChanged;
 
@@ -697,7 +759,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
             SerializedSwComponentsStorage storage, List<SwAssemblyComponent> swassemblyComponentsCached = null);
     }
 
-    public interface ISwDocumentService
+    public interface ISwDocumentService : IDocumentService
     {
         bool ActiveDocNotificationSuspended { get; set; }
 
@@ -716,6 +778,8 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         string ActiveProjectVariantId { get; }
 
         string ActiveProjectVariantName { get; }
+
+        IHarnessDesign GetSavedHarnessDesign(ProjectData project, bool createIfNotExist, bool forceUpdate);
 
         void AddEnclosureCommandExecute(bool silent = false);
 
@@ -741,9 +805,9 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface ISwSettingselneTra
     {
-        object ApplicationSpecificDesignDataConfiguration(ProjectData project, bool localFilesTestMode,
+        object ApplicationSpecificDesignDataConfiguration(ProjectData project, bool localFilesTestMode = false,
 
-            IDesignData currentDesign);
+            IDesignData currentDesign = null);
 
         void ApplyOnDCP(IDesignChangesPolicy dcp);
 
@@ -807,7 +871,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IUserActionselneTra
     {
-        object CheckoutPcbByManagedProjectGuid(object p0, object p1, object p2, object p3, ref int p4, bool p5);
+        bool CheckoutPcbByManagedProjectGuid(string managedProjectGuid, ProjectData[] availableProjects, UiProgressData progressData, string pcbVariant, ref string fullPcbPath, bool silent);
 
         void ApplyCopperVisibility();
     }
@@ -882,7 +946,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
         public PartDoc SketchPart { get; set; }
 
-        public Feature SketchFeature { get; set; }
+        public Sketch SketchFeature { get; set; }
 
         public List<PointBasedTransform> Transforms { get; set; } = new List<PointBasedTransform>();
 
@@ -924,6 +988,95 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public abstract ILocalSettings LocalSettings { get; }
 
         public abstract ProjectData CurrentProject { get; set; }
+
+        /// <summary>Feature the server's licence must allow for pulling from and pushing to a project.</summary>
+        public const string PullPushFeature = "Melnotro_AFS_MCAD_PullPush";
+
+        /// <summary>Feature the server's licence must allow for pulling an earlier revision.</summary>
+        public const string PullPreviousRevisionFeature = "Melnotro_AFS_MCAD_PullPreviousRevision";
+
+        protected List<string> GetVcsRepositories(ServerConnectionData connection)
+        {
+            return RepositoryService.GetVcsRepositories(connection);
+        }
+
+        /// <summary>Two projects are the same when both are missing, or when ID, name and type match.</summary>
+        protected static bool ProjectEquals(ProjectData a, ProjectData b)
+        {
+            if (a == null || b == null)
+                return a == b;
+            return a.ID == b.ID && a.Name == b.Name && a.ProjectType == b.ProjectType;
+        }
+
+        /// <summary>Moves the change notifications from the old project to the new one in the background; a failure is logged.</summary>
+        protected System.Threading.Tasks.Task ResubscribeNotificationsAsync(INotificationService notificationService, ProjectData oldProject, ProjectData newProject)
+        {
+            if (notificationService == null)
+                return System.Threading.Tasks.Task.CompletedTask;
+            return System.Threading.Tasks.Task.Run(() =>
+            {
+                try
+                {
+                    if (!string.IsNullOrEmpty(oldProject?.ID))
+                        notificationService.Unsubscribe(oldProject.ID);
+                    if (!string.IsNullOrEmpty(newProject?.ID))
+                        notificationService.Subscribe(newProject.ID);
+                }
+                catch (Exception e)
+                {
+                    ErrorHandlingService?.Logger.Error(e, "Project notifications can not be moved");
+                }
+            });
+        }
+
+        protected ProjectData[] GetAvailableProjects(ServerConnectionData connection, UiProgressData progress)
+        {
+            return RepositoryService.GetProjects(connection, progress) ?? new ProjectData[0];
+        }
+
+        protected ProjectData GetProjectByGUID(ServerConnectionData connection, string guid)
+        {
+            return RepositoryService.GetProject(connection, guid);
+        }
+
+        /// <summary>The first pull of a project is done: its notifications are taken from now on.</summary>
+        protected void OnInitialPullFinished(ServerConnectionData connection, ProjectData project)
+        {
+            project.LastChangeNotificationAcknowledgement = DateTime.Now;
+            AnalyticselneTra?.TrackEvent("CoDesigner.MCAD.Project.InitialPull");
+        }
+
+        /// <summary>After a login the notifications of the current project are taken again.</summary>
+        protected void OnLoginFinished(ServerConnectionData connection)
+        {
+            ResubscribeNotificationsAsync(NotificationService, null, CurrentProject);
+        }
+
+        /// <summary>Another workspace holds other projects: the current one's notifications are taken again.</summary>
+        protected void OnWorkspaceChanged(ServerConnectionData connection)
+        {
+            ResubscribeNotificationsAsync(NotificationService, CurrentProject, CurrentProject);
+        }
+
+        protected string GetWebViewerUrl(ServerConnectionData connection, ProjectData project)
+        {
+            return RepositoryService.GetWebViewerUrl(connection, project);
+        }
+
+        protected System.Threading.Tasks.Task<List<Projects.ProjectRevisionData>> GetHistory(ServerConnectionData connection, ProjectData project)
+        {
+            return RepositoryService.GetHistory(connection, project);
+        }
+
+        protected bool IsPullPushActionAvailableByLicense(ProjectData project, IDesignData designData)
+        {
+            return ServerConnectionService.IsFeatureAllowed(PullPushFeature);
+        }
+
+        protected bool IsPullFromPreviousRevisionAvailableByLicense()
+        {
+            return ServerConnectionService.IsFeatureAllowed(PullPreviousRevisionFeature);
+        }
     }
 
     public enum RepositoryDomain
@@ -953,6 +1106,9 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public DoubleMatrix Transformation { get; set; }
 
         public virtual int Height => 0;
+
+        /// <summary>A component kept only in the document's storage has no instance whose model could come from the library.</summary>
+        public virtual bool GetIsUses3dModelFromAdLibrary() => false;
 
         public string GetProperty(string name)
         {
@@ -995,7 +1151,7 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
         private Dictionary<string, TSerialized> components;
 
-        protected TDocument Part { get; }
+        public TDocument Part { get; set; }
 
         protected IErrorHandlingService ErrorHandlingService { get; }
 
@@ -1165,6 +1321,21 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     {
         /// <summary>Two bend lines are equal when their ends match within tolerance, in either direction.</summary>
         /// <summary>Two shapes are equal when they are of one kind and have the same outline points.</summary>
+        public static bool Equal(GeometricShape a, GeometricShape b)
+        {
+            return Equal(a, b, (IDesignShapeService)null);
+        }
+
+        /// <summary>Two shapes are equal when their outline points match pairwise within tolerance.</summary>
+        public static bool Equal(GeometricShape a, GeometricShape b, IDesignShapeService designShapeService, int tolerance)
+        {
+            if (a == null || b == null)
+                return a == b;
+            var pa = a.GetPoints();
+            var pb = b.GetPoints();
+            return pa.Count == pb.Count && pa.Zip(pb, (p, q) => p.IsCloseTo(q, tolerance)).All(x => x);
+        }
+
         public static bool Equal(GeometricShape a, GeometricShape b, IDesignShapeService designShapeService)
         {
             if (a == null || b == null)
@@ -1211,10 +1382,6 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     }
 
     public delegate void SwDesignChangedHandler(AssemblyDoc assembly);
-
-    public class SwHoleWizard
-    {
-    }
 
     /// <summary>Moves an indication from one transform to another: each value of the transform array goes linearly.</summary>
     public class SwTransformController
@@ -1266,6 +1433,17 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         {
             Caption = caption;
         }
+
+        /// <summary>A new caption; a value of -1 keeps the step count (indeterminate shows no count).</summary>
+        public void Update(string caption, bool isIndeterminate, int value)
+        {
+            Caption = caption;
+            IsIndeterminate = isIndeterminate;
+            if (value >= 0)
+                Value = Math.Min(value, Maximum);
+        }
+
+        public bool IsIndeterminate { get; private set; }
     }
 
 }
@@ -1312,12 +1490,82 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         StepSvgCollection
     }
 
-    public class BoardComponentTypeUtils
+    /// <summary>Names and rules for the host models of component types.</summary>
+    public static class BoardComponentTypeUtils
     {
+        /// <summary>
+        /// The model name of a component type: the company component ID when the server recognises components by it,
+        /// else the model's part name, display name or the type ID; withId adds the type ID, withRevision the revision.
+        /// </summary>
+        public static string GenerateMcadModelName(this BoardComponentType componentType, ServerSettingsLazyCache serverSettingsCache,
+            IErrorHandlingService errorHandlingService, bool withRevision = false, bool withId = false)
+        {
+            var model = componentType.BodyShape?.ModelData;
+            string name = componentType.HasCCID && serverSettingsCache?.EnableComponentsRecognition == true
+                ? componentType.CompanyComponentId
+                : FirstNonEmpty(model?.ModelPartName, model?.ModelDisplayName, componentType.Id);
+            if (withId && name != componentType.Id && !string.IsNullOrEmpty(componentType.Id))
+                name += "_" + componentType.Id;
+            if (withRevision && !string.IsNullOrEmpty(componentType.RevisionGuid))
+                name += "_" + componentType.RevisionGuid;
+            if (string.IsNullOrEmpty(name))
+                errorHandlingService?.LogWarning("A component type has no name for its model.");
+            return name ?? string.Empty;
+        }
+
+        /// <summary>The model name of a harness connector: its model's display name or its type ID, with its ID when asked.</summary>
+        public static string GenerateMcadModelName(this Connector connector, ServerSettingsLazyCache serverSettingsCache,
+            IErrorHandlingService errorHandlingService, bool withRevision = false, bool withId = false)
+        {
+            var name = FirstNonEmpty(connector.ModelData?.ModelPartName, connector.ModelData?.ModelDisplayName, connector.TypeId);
+            if (withId && !string.IsNullOrEmpty(connector.TypeId) && name != connector.TypeId)
+                name += "_" + connector.TypeId;
+            return name ?? string.Empty;
+        }
+
+        /// <summary>A type is hidden when its body is lower than the height the settings ignore.</summary>
+        public static bool IsComponentTypeToBeHidden(BoardComponentType componentType, ISwSettingselneTra settings,
+            IMeasurementUnitselneTra measurementUnits)
+        {
+            if (componentType.BodyShape == null)
+                return true;
+            return componentType.BodyShape.IsHidden
+                   || componentType.BodyShape.Height < measurementUnits.UnitToCoord(BoardUnitType.Mm, settings.IgnoreComponentsSmallerThanHeight);
+        }
+
+        /// <summary>The vault path of the type's model, named by the DMS component name; null when it has none.</summary>
+        public static string GetDmsModelPathName(BoardComponentType componentType, ServerSettingsLazyCache serverSettingsCache)
+        {
+            return string.IsNullOrEmpty(componentType.DMSComponentName) ? null : componentType.DMSComponentName;
+        }
+
+        /// <summary>A type with no body model to send (none, or a decal) cannot be uploaded.</summary>
+        public static bool IsMcadComponentTypeModelUnableToUpload(BoardComponentType componentType)
+        {
+            var model = componentType.BodyShape?.ModelData;
+            return model == null || model.IsDecalModel();
+        }
+
+        private static string FirstNonEmpty(params string[] values)
+        {
+            return values.FirstOrDefault(v => !string.IsNullOrEmpty(v));
+        }
     }
 
-    public class BoardCutoutExtension
+    public static class BoardCutoutExtension
     {
+        /// <summary>Writes the shape's outline as SVG path data: M to the first point, L to each next, Z when closed.</summary>
+        public static void GenerateSvgPath(GeometricShape shape, System.Text.StringBuilder builder)
+        {
+            var points = shape.GetPoints();
+            if (points.Count == 0)
+                return;
+            builder.Append("M").Append(points[0].X).Append(' ').Append(points[0].Y);
+            foreach (var point in points.Skip(1))
+                builder.Append(" L").Append(point.X).Append(' ').Append(point.Y);
+            if (shape.IsClosed())
+                builder.Append(" Z");
+        }
     }
 
     public enum BoardLayerType
@@ -1351,6 +1599,20 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     /// <summary>Comparisons the change detection makes between an old and a new design.</summary>
     public static class ChangeDetectionHelper
     {
+        /// <summary>The new regions whose outline differs from the old region of the same name, each with that old region.</summary>
+        public static List<Tuple<BoardRegion, BoardRegion>> CompareRegionsShapes(List<BoardRegion> oldRegions, List<BoardRegion> newRegions,
+            IDesignShapeService designShapeService)
+        {
+            var result = new List<Tuple<BoardRegion, BoardRegion>>();
+            foreach (var newRegion in newRegions)
+            {
+                var oldRegion = oldRegions.FirstOrDefault(r => r.Name == newRegion.Name);
+                if (oldRegion != null && !ShapeComparisonUtility.Equal(oldRegion.Shape, newRegion.Shape, designShapeService))
+                    result.Add(Tuple.Create(newRegion, oldRegion));
+            }
+            return result;
+        }
+
         public static bool AreHolesPlacementEqual(BoardHole a, BoardHole b)
         {
             return a.Location == b.Location && Math.Abs(a.Rotation - b.Rotation) < 1e-6;
@@ -1372,10 +1634,15 @@ namespace Melnotro.Designer.Mechatronic.Contracts
             return newRegion.Color != oldRegion.Color
                    && newRegion.IsFlex == oldRegion.IsFlex && newRegion.IsLocked3d == oldRegion.IsLocked3d
                    && newRegion.RegionLayerZTop == oldRegion.RegionLayerZTop && newRegion.RegionLayerZBottom == oldRegion.RegionLayerZBottom
-                   && (newRegion.Layers ?? new List<string>()).SequenceEqual(oldRegion.Layers ?? new List<string>());
+                   && (newRegion.Layers ?? new List<BoardLayer>()).Select(l => l.Name).SequenceEqual((oldRegion.Layers ?? new List<BoardLayer>()).Select(l => l.Name));
         }
 
         /// <summary>True when the top or the bottom copper layer differs in name or thickness.</summary>
+        public static bool HasTopBottomChange(BoardRegion newRegion, BoardRegion oldRegion)
+        {
+            return newRegion.RegionLayerZTop != oldRegion.RegionLayerZTop || newRegion.RegionLayerZBottom != oldRegion.RegionLayerZBottom;
+        }
+
         public static bool HasTopBottomChange(IEnumerable<BoardCopperLayer> newLayers, IEnumerable<BoardCopperLayer> oldLayers)
         {
             BoardCopperLayer Find(IEnumerable<BoardCopperLayer> layers, int id) => layers?.FirstOrDefault(l => l.PlatformLayerID == id);
@@ -1407,6 +1674,9 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public class CollaborationUiConfiguration
     {
+        public HostingApplicationType HostApplication { get; set; }
+
+        public RepositoryDomain RepositoryDomain { get; set; }
     }
 
     public enum ComponentRecognitionType
@@ -1479,8 +1749,14 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         None
     }
 
+    /// <summary>The new-project form: the repositories to choose from, and the project the user filled in (null until then).</summary>
     public class CreateProjectVM
     {
+        public List<string> Repositories { get; set; } = new List<string>();
+
+        public string SelectedRepository { get; set; }
+
+        public ProjectData CreateProject { get; set; }
     }
 
     public enum DataChangeSubType
@@ -1493,12 +1769,76 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     {
     }
 
-    public class EnclosureUtils
+    /// <summary>The enclosure bodies of a project, kept as JSON in a document property.</summary>
+    public static class EnclosureUtils
     {
+        /// <summary>The bodies read from the JSON text; empty text or unreadable JSON (logged) gives none.</summary>
+        public static List<EnclosureBody> DeserializeFromString(string text, IErrorHandlingService errorHandlingService)
+        {
+            if (string.IsNullOrWhiteSpace(text))
+                return new List<EnclosureBody>();
+            try
+            {
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<List<EnclosureBody>>(text) ?? new List<EnclosureBody>();
+            }
+            catch (Newtonsoft.Json.JsonException e)
+            {
+                errorHandlingService?.LogError("Enclosure bodies can not be read", e);
+                return new List<EnclosureBody>();
+            }
+        }
+
+        public static string SerializeToString(List<EnclosureBody> bodies)
+        {
+            return Newtonsoft.Json.JsonConvert.SerializeObject(bodies ?? new List<EnclosureBody>());
+        }
+
+        /// <summary>A name met again gets " (2)", " (3)" and so on, so every body's name is unique.</summary>
+        public static void ResolveNamesDuplication(List<EnclosureBody> bodies)
+        {
+            var used = new HashSet<string>();
+            foreach (var body in bodies ?? new List<EnclosureBody>())
+            {
+                var name = body.Name;
+                for (int i = 2; !used.Add(name); i++)
+                    name = $"{body.Name} ({i})";
+                body.Name = name;
+            }
+        }
     }
 
-    public class ExportUtils
+    /// <summary>Harness lengths the user set by hand in the host (Length), checked against the routed ones (CalculatedLength).</summary>
+    public static class ExportUtils
     {
+        /// <summary>
+        /// The length the user set on each wire and cable of the saved design goes to the same-designated object of
+        /// the new design; with keepOnlyValid, a length shorter than the routed one is not taken.
+        /// </summary>
+        public static void UpdateDesignWithUserLengths(IHarnessDesign design, IHarnessDesign savedDesign, bool keepOnlyValid)
+        {
+            if (design == null || savedDesign == null)
+                return;
+            var targets = Links(design).ToList();
+            foreach (var saved in Links(savedDesign).Where(l => l.Length > 0))
+            {
+                var target = targets.FirstOrDefault(t => t.Designator == saved.Designator);
+                if (target == null || keepOnlyValid && saved.Length < target.CalculatedLength)
+                    continue;
+                target.Length = saved.Length;
+            }
+        }
+
+        /// <summary>Warns about every wire or cable whose set length is shorter than its routed length.</summary>
+        public static void ShowWarningsForWrongCustomLengths(IHarnessDesign design, IErrorHandlingService errorHandlingService)
+        {
+            foreach (var link in Links(design).Where(l => l.Length > 0 && l.Length < l.CalculatedLength))
+                errorHandlingService.LogWarning($"The length of {link.Designator} is shorter than its routed length.");
+        }
+
+        private static IEnumerable<HarnessLink> Links(IHarnessDesign design)
+        {
+            return (design.Wires ?? Enumerable.Empty<Wire>()).Cast<HarnessLink>().Concat(design.Cables ?? Enumerable.Empty<Cable>());
+        }
     }
 
     public enum GeometricShapeType
@@ -1514,12 +1854,24 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         Spline
     }
 
-    public class GeometryUtilitiesWin
+    public static class GeometryUtilitiesWin
     {
-    }
-
-    public class Hooks
-    {
+        /// <summary>Where segment a1-a2 crosses segment b1-b2; false when they are parallel or do not meet.</summary>
+        public static bool IntersectionPoint(System.Windows.Point a1, System.Windows.Point a2, System.Windows.Point b1, System.Windows.Point b2,
+            out double x, out double y)
+        {
+            x = y = 0;
+            double d = (a2.X - a1.X) * (b2.Y - b1.Y) - (a2.Y - a1.Y) * (b2.X - b1.X);
+            if (Math.Abs(d) < 1e-12)
+                return false;
+            double t = ((b1.X - a1.X) * (b2.Y - b1.Y) - (b1.Y - a1.Y) * (b2.X - b1.X)) / d;
+            double u = ((b1.X - a1.X) * (a2.Y - a1.Y) - (b1.Y - a1.Y) * (a2.X - a1.X)) / d;
+            if (t < -1e-9 || t > 1 + 1e-9 || u < -1e-9 || u > 1 + 1e-9)
+                return false;
+            x = a1.X + t * (a2.X - a1.X);
+            y = a1.Y + t * (a2.Y - a1.Y);
+            return true;
+        }
     }
 
     /// <summary>An item of a multi-board assembly: a board or a mechanical body, placed by Transform.</summary>
@@ -1556,8 +1908,60 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         object CreateCollaborationUiEx(object p0, object p1, bool p2);
     }
 
-    public class ImagingUtils
+    /// <summary>Joins layer images into one decal image (System.Drawing).</summary>
+    public static class ImagingUtils
     {
+        /// <summary>The layer images drawn in order over the base colour, at the size of the first, saved as PNG.</summary>
+        public static void CombineImages(List<string> imageFiles, System.Drawing.Color baseFillColor, string resultFile, IErrorHandlingService errorHandlingService)
+        {
+            var first = imageFiles.FirstOrDefault(System.IO.File.Exists);
+            if (first == null)
+            {
+                errorHandlingService.LogWarning("No layer image to combine into " + resultFile);
+                return;
+            }
+            System.Drawing.Size size;
+            using (var image = System.Drawing.Image.FromFile(first))
+                size = image.Size;
+            CombineImages(imageFiles, baseFillColor, resultFile, new System.Drawing.Rectangle(System.Drawing.Point.Empty, size),
+                new System.Drawing.Rectangle(System.Drawing.Point.Empty, size), errorHandlingService);
+        }
+
+        /// <summary>The part source of each layer image drawn in order over the base colour; the result is the size of source.</summary>
+        public static void CombineImages(List<string> imageFiles, System.Drawing.Color baseFillColor, string resultFile,
+            System.Drawing.Rectangle drawLocation, System.Drawing.Rectangle source, IErrorHandlingService errorHandlingService)
+        {
+            using (var result = new System.Drawing.Bitmap(Math.Max(1, source.Width), Math.Max(1, source.Height)))
+            {
+                using (var graphics = System.Drawing.Graphics.FromImage(result))
+                {
+                    graphics.Clear(baseFillColor);
+                    foreach (var file in imageFiles)
+                    {
+                        if (!System.IO.File.Exists(file))
+                        {
+                            errorHandlingService.LogWarning("Layer image not found: " + file);
+                            continue;
+                        }
+                        using (var image = System.Drawing.Image.FromFile(file))
+                            graphics.DrawImage(image, new System.Drawing.Rectangle(0, 0, source.Width, source.Height),
+                                new System.Drawing.Rectangle(drawLocation.X, drawLocation.Y, drawLocation.Width, drawLocation.Height), System.Drawing.GraphicsUnit.Pixel);
+                    }
+                }
+                result.Save(resultFile, System.Drawing.Imaging.ImageFormat.Png);
+            }
+        }
+
+        /// <summary>
+        /// Where the region's part starts in the board image: its offset from the board's left and top edges, in the
+        /// image's pixels (one pixel for each 10000 board units, as the callers size the part).
+        /// </summary>
+        public static System.Drawing.Point GetStartDecalsPositionForRigidFlex(System.Drawing.Bitmap boardImage, BoardRect boardBox, BoardRect regionBox)
+        {
+            int x = (regionBox.Location.X - boardBox.Location.X) / 10000;
+            int y = (boardBox.Location.Y + boardBox.Size.Y - (regionBox.Location.Y + regionBox.Size.Y)) / 10000;
+            return new System.Drawing.Point(Math.Max(0, Math.Min(x, boardImage.Width - 1)), Math.Max(0, Math.Min(y, boardImage.Height - 1)));
+        }
     }
 
     public static class IoUtilities
@@ -1587,8 +1991,11 @@ namespace Melnotro.Designer.Mechatronic.Contracts
     {
     }
 
-    public class LocalSettingsUtils
+    /// <summary>Switches read from the user's local settings (environment variables named after them).</summary>
+    public static class LocalSettingsUtils
     {
+        /// <summary>Repair of rigid-flex sketches; on unless MELNOTRO_SW_FIX_RIGIDFLEX_SKETCHES is "0".</summary>
+        public static bool SWFixRigidFlexSketches => Environment.GetEnvironmentVariable("MELNOTRO_SW_FIX_RIGIDFLEX_SKETCHES") != "0";
     }
 
     /// <summary>The multi-board assembly design: the boards and bodies placed in it.</summary>
@@ -1648,8 +2055,23 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public bool HasConstraints { get; set; }
     }
 
-    public class McadProjectUtils
+    public static class McadProjectUtils
     {
+        /// <summary>The name with each character a file name can not hold made "_", trimmed.</summary>
+        public static string ReplaceInvalidProjectNameChars(string name, IHostingEnvironmentService hostingEnvironmentService)
+        {
+            if (string.IsNullOrEmpty(name))
+                return name;
+            var invalid = System.IO.Path.GetInvalidFileNameChars();
+            return new string(name.Select(c => invalid.Contains(c) ? '_' : c).ToArray()).Trim();
+        }
+
+        /// <summary>The file name of the project's top assembly: its name made valid, or its ID when it has no name.</summary>
+        public static string GenerateMcadProjectAssemblyName(ProjectData project, IHostingEnvironmentService hostingEnvironmentService)
+        {
+            var name = ReplaceInvalidProjectNameChars(project.Name, hostingEnvironmentService);
+            return string.IsNullOrEmpty(name) ? project.ID : name;
+        }
     }
 
     public class MelnotroMechatronicFileDescriptor
@@ -1708,20 +2130,140 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public List<BoardCutout> RouteToolPathCutouts { get; set; }
     }
 
-    public class RouteToolPathUtils
+    /// <summary>Cutouts the ECAD side made from the route tool path of the board.</summary>
+    public static class RouteToolPathUtils
     {
+        public static List<BoardCutout> GetRouteToolPathCutouts(BoardDesignData boardData)
+        {
+            return boardData.Cutouts.Where(c => c.IsRouteToolPath).ToList();
+        }
+
+        public static void DisplayRouteToolPathInfo(IErrorHandlingService errorHandlingService, BoardDesignData boardData)
+        {
+            int count = boardData.Cutouts.Count(c => c.IsRouteToolPath);
+            if (count > 0)
+                errorHandlingService.LogWarning($"{count} cutout(s) come from the route tool path of the board.", LogEntry.LogType.CutoutWarning);
+        }
     }
 
     public class SCommon
     {
     }
 
-    public class SVGModelFactory
+    /// <summary>A layer drawing read from an SVG file: each group of paths is one body.</summary>
+    public class SVGModel
     {
+        // Kept untyped so that the type loads (and MEF can scan the add-in) where WPF is not installed.
+        private readonly List<object> bodies = new List<object>();
+
+        public IEnumerable<List<System.Windows.Media.GeometryDrawing>> Geometry => bodies.Cast<List<System.Windows.Media.GeometryDrawing>>();
+
+        public void AddBody(List<System.Windows.Media.GeometryDrawing> body)
+        {
+            bodies.Add(body);
+        }
     }
 
+    /// <summary>Reads layer SVG files (path, polygon and rect elements) into WPF drawings and renders them to PNG.</summary>
+    public static class SVGModelFactory
+    {
+        /// <summary>The drawing of the SVG file; null (logged) when it can not be read. With groupBodies, each top-level group is a body.</summary>
+        public static SVGModel LoadSVGModel(string filePath, bool groupBodies, IErrorHandlingService errorHandlingService)
+        {
+            try
+            {
+                var document = System.Xml.Linq.XDocument.Load(filePath);
+                var model = new SVGModel();
+                var root = document.Root;
+                var groups = groupBodies ? root.Elements().Where(e => e.Name.LocalName == "g").ToList() : new List<System.Xml.Linq.XElement>();
+                if (groups.Count == 0)
+                    groups.Add(root);
+                foreach (var group in groups)
+                    model.AddBody(group.DescendantsAndSelf().Select(ToDrawing).Where(d => d != null).ToList());
+                return model;
+            }
+            catch (Exception e) when (e is System.IO.IOException || e is System.Xml.XmlException || e is FormatException)
+            {
+                errorHandlingService.LogError("Can not read the SVG file " + filePath, e);
+                return null;
+            }
+        }
+
+        /// <summary>Renders the layer's SVG to a PNG beside the callers' path, one pixel for each 10000 board units.</summary>
+        public static void ConvertLayerModelSvgToPng(Board3dBodyModelData modelData, BoardCopperLayer layer, string imageFilePath,
+            bool convertIfAlreadyExist, IErrorHandlingService errorHandlingService)
+        {
+            if (!convertIfAlreadyExist && System.IO.File.Exists(imageFilePath))
+                return;
+            var svg = LoadSVGModel(modelData.ModelFilePath, false, errorHandlingService);
+            if (svg == null)
+                return;
+            var group = new System.Windows.Media.DrawingGroup();
+            foreach (var drawing in svg.Geometry.SelectMany(b => b))
+                group.Children.Add(drawing);
+            var bounds = group.Bounds;
+            int width = Math.Max(1, (int)Math.Ceiling(bounds.Width / 10000)), height = Math.Max(1, (int)Math.Ceiling(bounds.Height / 10000));
+            var visual = new System.Windows.Media.DrawingVisual();
+            using (var context = visual.RenderOpen())
+            {
+                context.PushTransform(new System.Windows.Media.ScaleTransform(width / Math.Max(1, bounds.Width), height / Math.Max(1, bounds.Height)));
+                context.PushTransform(new System.Windows.Media.TranslateTransform(-bounds.X, -bounds.Y));
+                context.DrawDrawing(group);
+            }
+            var bitmap = new System.Windows.Media.Imaging.RenderTargetBitmap(width, height, 96, 96, System.Windows.Media.PixelFormats.Pbgra32);
+            bitmap.Render(visual);
+            var encoder = new System.Windows.Media.Imaging.PngBitmapEncoder();
+            encoder.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(bitmap));
+            using (var stream = System.IO.File.Create(imageFilePath))
+                encoder.Save(stream);
+        }
+
+        private static System.Windows.Media.GeometryDrawing ToDrawing(System.Xml.Linq.XElement element)
+        {
+            string data;
+            switch (element.Name.LocalName)
+            {
+                case "path":
+                    data = (string)element.Attribute("d");
+                    break;
+                case "polygon":
+                    data = "M" + ((string)element.Attribute("points"))?.Trim() + "Z";
+                    break;
+                case "rect":
+                    double x = (double?)element.Attribute("x") ?? 0, y = (double?)element.Attribute("y") ?? 0;
+                    double w = (double?)element.Attribute("width") ?? 0, h = (double?)element.Attribute("height") ?? 0;
+                    data = FormattableString.Invariant($"M{x},{y} H{x + w} V{y + h} H{x} Z");
+                    break;
+                default:
+                    return null;
+            }
+            if (string.IsNullOrWhiteSpace(data))
+                return null;
+            var geometry = System.Windows.Media.PathGeometry.CreateFromGeometry(System.Windows.Media.Geometry.Parse(data));
+            return new System.Windows.Media.GeometryDrawing(System.Windows.Media.Brushes.Black, null, geometry);
+        }
+    }
+
+    /// <summary>The project selection form: the projects offered and the one chosen.</summary>
     public class SelectProjectVM
     {
+        public SelectProjectVM(ProjectData[] availableProjects, bool allowCreateNewProject, List<string> workspaces, int workspaceIndex)
+        {
+            AvailableProjects = availableProjects ?? new ProjectData[0];
+            AllowCreateNewProject = allowCreateNewProject;
+            Workspaces = workspaces;
+            WorkspaceIndex = workspaceIndex;
+        }
+
+        public ProjectData[] AvailableProjects { get; }
+
+        public bool AllowCreateNewProject { get; }
+
+        public List<string> Workspaces { get; }
+
+        public int WorkspaceIndex { get; set; }
+
+        public ProjectData SelectedProject { get; set; }
     }
 
     public enum SelectedObjectMarkType
@@ -1767,24 +2309,97 @@ namespace Melnotro.Designer.Mechatronic.Contracts
         public bool AutoUpdatesEnabled { get; set; }
     }
 
-    /// <summary>The settings dialog in its plainest form: a window over the settings view model.</summary>
-    public class SettingsWindow : System.Windows.Window
+    /// <summary>
+    /// The settings dialog in its plainest form: the settings view model in a property grid, with OK and Cancel.
+    /// Made with WinForms, so the add-in's types also load where WPF is not installed.
+    /// </summary>
+    public class SettingsWindow : System.Windows.Forms.Form
     {
-        private SettingsViewModel settingsViewModel;
+        private readonly System.Windows.Forms.PropertyGrid grid = new System.Windows.Forms.PropertyGrid { Dock = System.Windows.Forms.DockStyle.Fill };
+
+        public SettingsWindow()
+        {
+            Text = "Settings";
+            var buttons = new System.Windows.Forms.FlowLayoutPanel { Dock = System.Windows.Forms.DockStyle.Bottom, FlowDirection = System.Windows.Forms.FlowDirection.RightToLeft, Height = 36 };
+            var cancel = new System.Windows.Forms.Button { Text = "Cancel", DialogResult = System.Windows.Forms.DialogResult.Cancel };
+            var ok = new System.Windows.Forms.Button { Text = "OK", DialogResult = System.Windows.Forms.DialogResult.OK };
+            buttons.Controls.Add(cancel);
+            buttons.Controls.Add(ok);
+            Controls.Add(grid);
+            Controls.Add(buttons);
+            AcceptButton = ok;
+            CancelButton = cancel;
+        }
 
         public SettingsViewModel SettingsViewModel
         {
-            get => settingsViewModel;
-            set
-            {
-                settingsViewModel = value;
-                DataContext = value;
-            }
+            get => (SettingsViewModel)grid.SelectedObject;
+            set => grid.SelectedObject = value;
+        }
+
+        /// <summary>True when the user confirmed the settings with OK.</summary>
+        public new bool? ShowDialog()
+        {
+            return base.ShowDialog() == System.Windows.Forms.DialogResult.OK;
         }
     }
 
-    public class ShapeChecker
+    /// <summary>Repairs outlines before they go to the host: repeated points dropped, open contours closed.</summary>
+    public static class ShapeChecker
     {
+        /// <summary>The polyline without repeated points; null (and the part kept in invalidParts) when under two points are left.</summary>
+        public static GeometricShape ValidPolyline(PolylineShape polyline, bool removeRepeatedPoints, List<PolylineShape> invalidParts, ref bool isShapeCorrected)
+        {
+            var points = polyline.Points.ToList();
+            if (removeRepeatedPoints)
+                points = points.Where((p, i) => i == 0 || p != points[i - 1]).ToList();
+            if (points.Count < 2)
+            {
+                invalidParts?.Add(polyline);
+                isShapeCorrected = true;
+                return null;
+            }
+            if (points.Count != polyline.Points.Length)
+            {
+                isShapeCorrected = true;
+                return new PolylineShape { Points = points.ToArray(), Preprocessed = polyline.Preprocessed };
+            }
+            return polyline;
+        }
+
+        /// <summary>The spline as it is; null (and its control polygon kept in invalidParts) when it has under two control points.</summary>
+        public static GeometricShape ValidBSpline(BSplineShape spline, List<PolylineShape> invalidParts, ref bool isShapeCorrected)
+        {
+            if (spline.ControlPoints == null || spline.ControlPoints.Length < 2)
+            {
+                invalidParts?.Add(new PolylineShape { Points = spline.GetPoints().ToArray() });
+                isShapeCorrected = true;
+                return null;
+            }
+            return spline;
+        }
+
+        /// <summary>
+        /// The outline as a closed contour: an open one gets a straight closing part (isCorrected tells so); null when the
+        /// shape has no length. The points where the contour crosses itself go to selfIntersections when it is given.
+        /// </summary>
+        public static GeometricShape MakeValidContour(GeometricShape shape, out bool isCorrected, List<BoardPoint> selfIntersections)
+        {
+            isCorrected = false;
+            if (shape == null || shape.GetPoints().Distinct().Count() < 2)
+                return null;
+            var result = shape;
+            if (!shape.IsClosed())
+            {
+                var complex = shape as ComplexShape ?? new ComplexShape { Shapes = new[] { shape } };
+                var closing = new PolylineShape { Points = new[] { complex.GetEndPoint(), complex.GetStartPoint() } };
+                result = new ComplexShape { Shapes = complex.Shapes.Concat(new[] { closing }).ToArray(), IsHole = complex.IsHole };
+                isCorrected = true;
+            }
+            if (selfIntersections != null && result.HasSelfIntersections(out var point))
+                selfIntersections.Add(point);
+            return result;
+        }
     }
 
     public static class ShapeUtils
@@ -1917,6 +2532,33 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public static class SwMathUtil
     {
+        /// <summary>
+        /// Scales the ellipse about its centre (axis points move with it) so that the two end points lie on it as
+        /// nearly as one scale allows: the scale is the mean of the two points' elliptic radii.
+        /// </summary>
+        public static void MakeEllipticalArcConsistent(double x1, double y1, double x2, double y2, ref double cx, ref double cy,
+            ref double majorX, ref double majorY, ref double minorX, ref double minorY)
+        {
+            double ox = cx, oy = cy;
+            double ux = majorX - ox, uy = majorY - oy, vx = minorX - ox, vy = minorY - oy;
+            double a = Math.Sqrt(ux * ux + uy * uy), b = Math.Sqrt(vx * vx + vy * vy);
+            if (a == 0 || b == 0)
+                return;
+            double EllipticRadius(double px, double py)
+            {
+                double dx = px - ox, dy = py - oy;
+                double u = (dx * ux + dy * uy) / a, v = (dx * vx + dy * vy) / b;
+                return Math.Sqrt(u * u / (a * a) + v * v / (b * b));
+            }
+            double scale = (EllipticRadius(x1, y1) + EllipticRadius(x2, y2)) / 2;
+            if (scale <= 0)
+                return;
+            majorX = cx + ux * scale;
+            majorY = cy + uy * scale;
+            minorX = cx + vx * scale;
+            minorY = cy + vy * scale;
+        }
+
         /// <summary>The 2x2 determinant a*d - b*c.</summary>
         public static decimal Det(decimal a, decimal b, decimal c, decimal d)
         {

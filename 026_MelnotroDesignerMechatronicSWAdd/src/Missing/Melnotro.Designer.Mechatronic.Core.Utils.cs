@@ -29,8 +29,22 @@ namespace Melnotro.Designer.Mechatronic.Core.Utils
 
 namespace Melnotro.Designer.Mechatronic.Core.Utils
 {
-    public class FileUtils
+    public static class FileUtils
     {
+        private static readonly char[] ModelNameIllegalChars = { '/', '\\', ':', '*', '?', '"', '<', '>', '|', '@' };
+
+        /// <summary>
+        /// The name with every character a model file name can not hold made "_"; spaces too with replaceSpaces;
+        /// cut to maxLength characters when maxLength is not negative.
+        /// </summary>
+        public static string RemoveIllegalCharactersInModelName(string name, bool replaceSpaces, int maxLength)
+        {
+            if (string.IsNullOrEmpty(name))
+                return name;
+            var chars = name.Select(c => ModelNameIllegalChars.Contains(c) || char.IsControl(c) || replaceSpaces && c ==  ' ' ? '_' : c).ToArray();
+            var result = new string(chars);
+            return maxLength >= 0 && result.Length > maxLength ? result.Substring(0, maxLength) : result;
+        }
     }
 
 }

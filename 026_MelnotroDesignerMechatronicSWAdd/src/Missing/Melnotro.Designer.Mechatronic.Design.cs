@@ -49,6 +49,11 @@ namespace Melnotro.Designer.Mechatronic.Design
             return a.IntersectionPoint(b);
         }
 
+        public static bool IsPointOnLineSegment2d(BoardPoint point, BoardLine line, int tolerance)
+        {
+            return point.IsPointOnLineSegment2d(line, tolerance);
+        }
+
         public static bool IsPointOnLineSegment2d(double[] point, double[] start, double[] end, double tolerance)
         {
             double dx = end[0] - start[0], dy = end[1] - start[1], length = Math.Sqrt(dx * dx + dy * dy);

@@ -12,8 +12,34 @@ using System.Collections.Generic;
 
 namespace Melnotro.Designer.Mechatronic.Plugin.Common.UI.ViewModels
 {
+    /// <summary>The project browser: the workspaces of the connection and the project picked in them.</summary>
     public class ProjectsBrowserViewModel
     {
+        public ProjectsBrowserViewModel(ServerConnectionData connection, IProjectService projectService, IRepositoryService repositoryService,
+            IDesignImportService designImportService, IErrorHandlingService errorHandlingService, IAnalyticselneTra analyticselneTra, bool isMultiboard)
+        {
+            Connection = connection;
+            ProjectService = projectService;
+            IsMultiboard = isMultiboard;
+        }
+
+        public ServerConnectionData Connection { get; }
+
+        public IProjectService ProjectService { get; }
+
+        public bool IsMultiboard { get; }
+
+        public List<string> Workspaces { get; set; } = new List<string>();
+
+        public int WorkspaceIndex { get; set; }
+
+        public ProjectItemViewModel SelectedProject { get; set; }
+    }
+
+    /// <summary>One project in the browser.</summary>
+    public class ProjectItemViewModel
+    {
+        public ProjectData ProjectData { get; set; }
     }
 
 }

@@ -27,15 +27,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Extensions
         }
 
         /// <summary>The features that carry an attribute of the definition.</summary>
-        public static IEnumerable<Feature> TryFindFeaturesWithAttribute(this IEnumerable<Feature> features, AttributeDef attributeDef)
+        public static IEnumerable<KeyValuePair<Feature, SolidWorks.Interop.sldworks.Attribute>> TryFindFeaturesWithAttribute(this IEnumerable<Feature> features, AttributeDef attributeDef)
         {
-            return features.Where(f => f.FindAttribute(attributeDef, 0) != null);
-        }
-
-        /// <summary>Whether the component's model came from the library, read from its SOLIDWORKS instance.</summary>
-        public static bool GetIsUses3dModelFromAdLibrary(this ISwComponentProxy component)
-        {
-            return component.Instance.GetIsUses3dModelFromAdLibrary();
+            return features.Select(f => new KeyValuePair<Feature, SolidWorks.Interop.sldworks.Attribute>(f, f.FindAttribute(attributeDef, 0) as SolidWorks.Interop.sldworks.Attribute))
+                .Where(pair => pair.Value != null);
         }
     }
 

@@ -110,3 +110,18 @@ namespace Melnotro.Designer.Mechatronic.SolidSDK
 
     public class SolidSketchSpline : SolidSDKObject<SketchSpline> { }
 }
+
+namespace Melnotro.Designer.Mechatronic.SolidSDK
+{
+    public partial class SolidWorksApp
+    {
+        /// <summary>Relays the host application's notifications to this wrapper's events (the Obj_ handlers).</summary>
+        public void AttachHostEvents()
+        {
+            UnsafeObject.DestroyNotify += Obj_DestroyNotify;
+            UnsafeObject.FileOpenPostNotify += Obj_FileOpenPostNotify;
+            UnsafeObject.OnIdleNotify += Obj_OnIdleNotify;
+            UnsafeObject.ActiveDocChangeNotify += Obj_ActiveDocChangeNotify;
+        }
+    }
+}

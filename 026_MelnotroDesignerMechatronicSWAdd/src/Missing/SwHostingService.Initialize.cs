@@ -12,8 +12,10 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn
         public void Initialize(SolidWorksApp solidWorks)
         {
             SwHostApp = solidWorks;
+            Melnotro.Designer.Mechatronic.Core.MeasurementUnitsService.SetHostConversions();
             RegisterAttributes();
             docCount = solidWorks.DocumentCount;
+            solidWorks.AttachHostEvents();
 
             solidWorks.ActiveDocChangeNotify += On_ActiveDocChangeNotifyEventHandler;
             solidWorks.OnIdleNotify += On_IdleNotifyEventHandler;

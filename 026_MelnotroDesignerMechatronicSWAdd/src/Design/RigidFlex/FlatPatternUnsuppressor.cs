@@ -5,7 +5,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
     public class FlatPatternUnsuppressor : FeatureSuppressChanger
     {
         private readonly Feature flatPatternFeature;
-        public FlatPatternUnsuppressor(ModelDoc2 modelDoc, Feature flatPatternFeature) : base(modelDoc, flatPatternFeature)
+        public FlatPatternUnsuppressor(ModelDoc2 modelDoc, Feature flatPatternFeature) : base(modelDoc, flatPatternFeature, false, true)
         {
             this.flatPatternFeature = flatPatternFeature;
         }

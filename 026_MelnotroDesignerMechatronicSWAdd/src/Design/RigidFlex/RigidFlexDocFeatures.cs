@@ -96,7 +96,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
             return false;
         }
 
-        public static IEnumerable<Feature> GetOutlineDerivedSketchFeatures(ModelDoc2 modelDoc)
+        public static IEnumerable<Feature> GetOutlineDerivedSketchFeatures(this ModelDoc2 modelDoc)
         {
             return SwDocFeatures.GetProfileFeatures(modelDoc).Where(x => x.Name == "BOARD_OUTLINE");
         }
@@ -406,7 +406,7 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
             return layers;
         }
 
-        public static List<BoardCopperLayer> GetRegionCopperLayers(ModelDoc2? doc)
+        public static List<BoardCopperLayer> GetRegionCopperLayers(this ModelDoc2? doc)
         {
 
             if (doc == null) { return new List<BoardCopperLayer>(); }

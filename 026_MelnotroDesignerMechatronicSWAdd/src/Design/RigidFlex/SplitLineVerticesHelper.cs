@@ -53,8 +53,8 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Design.RigidFlex
 
         public static void RestoreSplitLineVertices(SwBoardContext boardContext)
         {
-            ModelDoc2 assembly = boardContext.Assembly;
-            ModelDoc2 boardOutlinePart = boardContext.BoardOutlinePart;
+            ModelDoc2 assembly = (ModelDoc2)boardContext.Assembly;
+            ModelDoc2 boardOutlinePart = (ModelDoc2)boardContext.BoardOutlinePart;
             using (var scope = new ScopesLogger(MechatronicAddin.ErrorHandlingService, false))
             {
                 var splitLineVertices = boardContext.MultiRegionContext.SplitLineVertices;

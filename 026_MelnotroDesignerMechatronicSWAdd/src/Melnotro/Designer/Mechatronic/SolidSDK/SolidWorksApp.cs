@@ -7,7 +7,7 @@ using static Melnotro.Designer.Mechatronic.SWAddIn.MechatronicAddin;
 
 namespace Melnotro.Designer.Mechatronic.SolidSDK
 {
-	public class SolidWorksApp : SolidSDKObject<SolidWorks.Interop.sldworks.SldWorks>
+	public partial class SolidWorksApp : SolidSDKObject<SolidWorks.Interop.sldworks.SldWorks>
 	{
         /// <summary>
         /// Host preference identifiers kept in one place for callers.
