@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class AlignContentCssParser : ValueParser2<AlignContent>
 {
-    public override string Convert(AlignContent input)
+    public override string Format(AlignContent input)
     {
         switch (input)
         {
@@ -63,7 +63,7 @@ internal class AlignContentCssParser : ValueParser2<AlignContent>
         throw new ArgumentException(Specification.EOOPS);
     }
 
-    public override bool TryGetValue(Token input, out AlignContent value)
+    public override bool TryParse(Token input, out AlignContent value)
     {
         switch (input.Kind())
         {

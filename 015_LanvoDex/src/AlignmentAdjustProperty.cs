@@ -24,7 +24,7 @@ internal class AlignmentAdjustProperty : CssPropertyValue<AlignmentStyle>
     }
 
 
-    internal override AlignmentStyle CreateProperty(IList<Token> tokens)
+    internal override AlignmentStyle ParseValue(IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
         return new AlignmentStyle(values.FirstValue());

@@ -12,7 +12,7 @@ internal class AlignmentBaselineProperty : CssStructValue<LanvoDex.General.Paper
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.AlignmentBaseline>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.AlignmentBaseline>> CreateInstance()
 	{
 		return new AlignmentBaselineProperty();
 	}

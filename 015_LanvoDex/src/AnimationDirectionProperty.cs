@@ -9,7 +9,7 @@ internal class AnimationDirectionProperty : CssStructValue<LanvoDex.General.Pape
 
     internal AnimationDirectionProperty(LanvoDex.General.Paper.Css.Model.AnimationDirection value) : base(PropertyType.AnimationDirection, value) { }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.AnimationDirection>> CreateBlank()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.AnimationDirection>> CreateInstance()
     {
         return new AnimationDirectionProperty();
     }

@@ -8,7 +8,7 @@ internal class AnimationNameProperty : CssPropertyValue<AnimationSet> {
 	internal AnimationNameProperty(AnimationSet value) : base(LanvoDex.General.Paper.Css.Model.PropertyType.AnimationName, value)
 	{
 	}
-	internal override AnimationSet CreateValue(System.Collections.Generic.IList<Token> tokens)
+	internal override AnimationSet ParseValue(System.Collections.Generic.IList<Token> tokens)
 	{
 		return new AnimationSet(tokens[0]);
 	}

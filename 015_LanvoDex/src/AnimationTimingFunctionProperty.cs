@@ -14,7 +14,7 @@ internal class AnimationTimingFunctionProperty : CssPropertyValue<TimingFunction
     {
     }
 
-    internal override TimingFunctionValue Parse(System.Collections.Generic.IList<Token> values)
+    internal override TimingFunctionValue ParseValue(System.Collections.Generic.IList<Token> values)
     {
         return new TimingFunctionValue(values);
     }

@@ -12,7 +12,7 @@ internal class AzimuthProperty : CssPropertyValue<AzimuthValue>
     internal AzimuthProperty(AzimuthValue param) : base(PropertyType.Azimuth, param)
     { }
 
-    internal override AzimuthValue ParseAzimuth(IList<Token> param)
+    internal override AzimuthValue ParseValue(IList<Token> param)
     {
         CssLength angle = null;
         bool behind = false;
@@ -80,7 +80,7 @@ internal class AzimuthProperty : CssPropertyValue<AzimuthValue>
 
 
 
-    protected override CssPropertyValue<AzimuthValue> CreateInstance32() { return new AzimuthProperty() { }; }
+    protected override CssPropertyValue<AzimuthValue> CreateInstance() { return new AzimuthProperty() { }; }
 
     public static AzimuthProperty CreateDefaultAzimuth() { return new AzimuthProperty(AzimuthValue.CreateDefault()); }
 

@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class BackfaceVisibilityCssParser : ValueParser2<BackfaceVisibility>
 {
-    public override string Convert(BackfaceVisibility input)
+    public override string Format(BackfaceVisibility input)
     {
         switch (input)
         {
@@ -35,7 +35,7 @@ internal class BackfaceVisibilityCssParser : ValueParser2<BackfaceVisibility>
         throw new ArgumentException(Specification.EOOPS);
     }
 
-    public override bool TryGetValue(Token input, out BackfaceVisibility value)
+    public override bool TryParse(Token input, out BackfaceVisibility value)
     {
         switch (input.Kind())
         {

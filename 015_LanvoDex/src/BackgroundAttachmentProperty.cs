@@ -11,7 +11,7 @@ internal class BackgroundAttachmentProperty : CssStructValue<AttachmentType>
 
     private BackgroundAttachmentProperty(AttachmentType param) : base(PropertyType.BackgroundAttachment, param) { }
 
-    protected override CssPropertyValue<StructValue<AttachmentType>> CreateInstance8() { return new BackgroundAttachmentProperty() { }; }
+    protected override CssPropertyValue<StructValue<AttachmentType>> CreateInstance() { return new BackgroundAttachmentProperty() { }; }
 
     public static BackgroundAttachmentProperty CreateScrolling() { return new BackgroundAttachmentProperty(AttachmentType.Scroll); }
 }

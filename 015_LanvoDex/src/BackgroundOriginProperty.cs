@@ -33,7 +33,7 @@ internal class BackgroundOriginProperty : CssStructValue<Box>
     {
     }
 
-    protected override CssPropertyValue<StructValue<Box>> CreateInstance51()
+    protected override CssPropertyValue<StructValue<Box>> CreateInstance()
     {
         return new BackgroundOriginProperty();
     }

@@ -80,7 +80,7 @@ internal class BackgroundProperty3 : MultiValueProperty {
 		return a;
 	}
 
-	protected override CssPropertyValue<ValueListFormatter> CreateEmpty() {
+	protected override CssPropertyValue<ValueListFormatter> CreateInstance() {
 		return new BackgroundProperty3();
 	}
 }

@@ -9,7 +9,7 @@ internal class BackgroundSizeProperty : CssPropertyValue<BackgroundSizeValue>
 
     private BackgroundSizeProperty() { }
 
-    internal override BackgroundSizeValue Parse(IList<Token> tokens)
+    internal override BackgroundSizeValue ParseValue(IList<Token> tokens)
     {
         if (tokens.Count == 0)
             throw new UnexpectedTokenException(Reader());
@@ -17,7 +17,7 @@ internal class BackgroundSizeProperty : CssPropertyValue<BackgroundSizeValue>
         return new BackgroundSizeValue(tokens);
     }
 
-    protected override CssPropertyValue<BackgroundSizeValue> CreateBlank()
+    protected override CssPropertyValue<BackgroundSizeValue> CreateInstance()
     {
         return new BackgroundSizeProperty();
     }

@@ -7,7 +7,7 @@ using LanvoDex.General.Paper.Css.Parser;
 /// </summary>
 class BaselineShiftCssConverter : ValueParser2<BaselineShift>
 {
-    public override string ToString(BaselineShift value)
+    public override string Format(BaselineShift value)
     {
         switch (value)
         {
@@ -22,7 +22,7 @@ class BaselineShiftCssConverter : ValueParser2<BaselineShift>
         }
     }
 
-    public override bool TryBuild(Token token, out BaselineShift value)
+    public override bool TryParse(Token token, out BaselineShift value)
     {
         switch (token.Kind())
         {
@@ -48,7 +48,7 @@ class BaselineShiftCssConverter : ValueParser2<BaselineShift>
         }
     }
 
-    public override bool TryBuild(string value, out BaselineShift v)
+    public override bool TryParse(string value, out BaselineShift v)
     {
         string s = value.ToLower();
 

@@ -10,13 +10,13 @@ internal class BleedProperty : CssPropertyValue<NumberProperty>
     private BleedProperty()
     { }
 
-    internal override NumberProperty Create(System.Collections.Generic.IList<Token> tokens)
+    internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
         return new NumberProperty(values.FirstValue());
     }
 
-    protected override CssPropertyValue<NumberProperty> Create()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new BleedProperty();
     }

@@ -18,7 +18,7 @@ internal class BookmarkLabelProperty : CssPropertyValue<ContentValueList2>
     private BookmarkLabelProperty()
     { }
 
-    internal override ContentValueList2 ParseBookmarkLabel(IList<Token> tokens)
+    internal override ContentValueList2 ParseValue(IList<Token> tokens)
     {
         // All tokens go to the content list unchanged; no check is made here, so an empty list is
         // passed on as it is.

@@ -9,13 +9,13 @@ internal class BookmarkLevelProperty : CssPropertyValue<NumberProperty>
 
     private BookmarkLevelProperty() { }
 
-    internal override NumberProperty Parse(IList<Token> tokens)
+    internal override NumberProperty ParseValue(IList<Token> tokens)
     {
         var value = new DeclarationValues(Reader(), tokens);
         return new NumberProperty(value.FirstValue());
     }
 
-    protected override CssPropertyValue<NumberProperty> CreateBlank()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new BookmarkLevelProperty();
     }

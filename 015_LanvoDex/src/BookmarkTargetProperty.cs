@@ -7,7 +7,7 @@ internal class BookmarkTargetProperty : CssPropertyValue<UrlValue>
     internal BookmarkTargetProperty(Token expression, IList<Token> original) : base(PropertyType.BookmarkTarget, expression, original) { }
     internal BookmarkTargetProperty(UrlValue icon) : base(PropertyType.BookmarkTarget, icon) { }
     private BookmarkTargetProperty() { }
-    internal override UrlValue ParseValue5(IList<Token> expressions)
+    internal override UrlValue ParseValue(IList<Token> expressions)
     {
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
         return new UrlValue(parser.FirstValue());

@@ -12,7 +12,7 @@ internal class BorderBottomLeftRadiusProperty : CssPropertyValue<ValuePair>
     }
 
 
-    internal override ValuePair CreateProperty(IList<Token> tokens)
+    internal override ValuePair ParseValue(IList<Token> tokens)
     {
         if (tokens.Count == 0)
         {

@@ -18,7 +18,7 @@ internal class BorderBottomStyleValue : CssStructValue<BorderStyle>
     {
     }
 
-    protected override CssPropertyValue<StructValue<BorderStyle>> CreateParser()
+    protected override CssPropertyValue<StructValue<BorderStyle>> CreateInstance()
     {
         return new BorderBottomStyleValue();
     }

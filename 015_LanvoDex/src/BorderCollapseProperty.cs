@@ -17,7 +17,7 @@ internal class BorderCollapseProperty : CssStructValue<BorderCollapse>
     : base(PropertyType.BorderCollapse, value)
     { }
 
-    protected override CssPropertyValue<StructValue<BorderCollapse>> CreateInstance44()
+    protected override CssPropertyValue<StructValue<BorderCollapse>> CreateInstance()
     {
         return new BorderCollapseProperty();
     }

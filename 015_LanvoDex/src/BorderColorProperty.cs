@@ -52,7 +52,7 @@ internal class BorderColorProperty : MultiValueProperty
 		return items;
 	}
 
-	protected override CssPropertyValue<ValueListFormatter> CreateEmpty()
+	protected override CssPropertyValue<ValueListFormatter> CreateInstance()
 	{
 		return new BorderColorProperty();
 	}

@@ -1,5 +1,5 @@
 internal class BorderImageRepeatConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.BorderImageRepeat> {
-    public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.BorderImageRepeat A_0) {
+    public override string Format(LanvoDex.General.Paper.Css.Model.BorderImageRepeat A_0) {
         switch (A_0) {
         case LanvoDex.General.Paper.Css.Model.BorderImageRepeat.Stretch:
             return LanvoDex.Actions.PdfNamedAction.b("", 3);
@@ -12,7 +12,7 @@ internal class BorderImageRepeatConverter : ValueParser2<LanvoDex.General.Paper.
         }
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 3));
     }
-    public override bool __n5feceb66ffc86f38d952786c(string A_0, out LanvoDex.General.Paper.Css.Model.BorderImageRepeat A_1) {
+    public override bool TryParse(string A_0, out LanvoDex.General.Paper.Css.Model.BorderImageRepeat A_1) {
         string a;
         if ((a = A_0.ToLower()) != null) {
             if (a == LanvoDex.Actions.PdfNamedAction.b("", 9)) {
@@ -34,7 +34,7 @@ internal class BorderImageRepeatConverter : ValueParser2<LanvoDex.General.Paper.
         }
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 9));
     }
-    public override bool __n5feceb66ffc86f38d952786c(Token A_0, out LanvoDex.General.Paper.Css.Model.BorderImageRepeat A_1) {
+    public override bool TryParse(Token A_0, out LanvoDex.General.Paper.Css.Model.BorderImageRepeat A_1) {
         LanvoDex.General.Paper.Css.Parser.TokenType a = A_0.Kind();
         switch (a) {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordStretch:

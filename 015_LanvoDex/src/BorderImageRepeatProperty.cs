@@ -12,7 +12,7 @@ internal class BorderImageRepeatProperty : CssPropertyValue<BorderImageRepeatVal
 	{
 	}
 
-	internal override BorderImageRepeatValue ParseValue7(System.Collections.Generic.IList<Token> tokens)
+	internal override BorderImageRepeatValue ParseValue(System.Collections.Generic.IList<Token> tokens)
 	{
 		if (tokens.Count == 0)
 		{
@@ -21,7 +21,7 @@ internal class BorderImageRepeatProperty : CssPropertyValue<BorderImageRepeatVal
 		return new BorderImageRepeatValue(tokens);
 	}
 
-	protected override CssPropertyValue<BorderImageRepeatValue> CreateEmpty()
+	protected override CssPropertyValue<BorderImageRepeatValue> CreateInstance()
 	{
 		return new BorderImageRepeatProperty();
 	}

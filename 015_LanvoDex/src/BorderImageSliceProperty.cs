@@ -13,7 +13,7 @@ internal class BorderImageSliceProperty : CssPropertyValue<BorderImageSliceValue
     private BorderImageSliceProperty() { }
 
 
-    internal override BorderImageSliceValue BuildValue(IList<Token> param)
+    internal override BorderImageSliceValue ParseValue(IList<Token> param)
     {
         if (param.Count == 0)
         {
@@ -26,7 +26,7 @@ internal class BorderImageSliceProperty : CssPropertyValue<BorderImageSliceValue
     }
 
 
-    protected override CssPropertyValue<BorderImageSliceValue> CreateInstance19() { return new BorderImageSliceProperty() { }; }
+    protected override CssPropertyValue<BorderImageSliceValue> CreateInstance() { return new BorderImageSliceProperty() { }; }
 
     public static BorderImageSliceProperty CreateDefault() { return new BorderImageSliceProperty(BorderImageSliceValue.CreateDefaultValue()); }
 }

@@ -24,7 +24,7 @@ internal class BorderLeftColorValue : CssPropertyValue<ColorPropertyValue>
     {
     }
 
-    protected override CssPropertyValue<ColorPropertyValue> CreateParser()
+    protected override CssPropertyValue<ColorPropertyValue> CreateInstance()
     {
         return new BorderLeftColorValue();
     }

@@ -74,7 +74,7 @@ internal class BorderLeftShorthand : MultiValueProperty
         };
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateInstance73()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new BorderLeftShorthand();
     }

@@ -21,7 +21,7 @@ internal class BorderParser : MultiValueProperty
 
     #endregion
 
-    protected override ComponentList ParseValue(IList<Token> values, ComponentList result)
+    protected override ComponentList ParseValues(IList<Token> values, ComponentList result)
     {
         foreach (var item in values)
         {
@@ -101,7 +101,7 @@ internal class BorderParser : MultiValueProperty
         };
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateParser()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new BorderParser();
     }

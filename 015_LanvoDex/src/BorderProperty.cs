@@ -21,7 +21,7 @@ internal class BorderProperty : MultiValueProperty
 
     #region Methods
 
-    protected override ComponentList ParseValue(IList<Token> tokens, ComponentList components)
+    protected override ComponentList ParseValues(IList<Token> tokens, ComponentList components)
     {
         // An empty declaration is rejected at once, before any component is added.
         if (tokens.Count == 0)
@@ -90,7 +90,7 @@ internal class BorderProperty : MultiValueProperty
         return data;
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateInstance41()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new BorderProperty();
     }

@@ -11,7 +11,7 @@ internal class BorderRadiusProperty : MultiValueProperty
 
     private BorderRadiusProperty() { }
 
-    protected override ComponentList ParseValue(IList<Token> r, ComponentList resultCollector)
+    protected override ComponentList ParseValues(IList<Token> r, ComponentList resultCollector)
     {
         if (r.Count == 0)
         {
@@ -94,7 +94,7 @@ internal class BorderRadiusProperty : MultiValueProperty
     }
 
 
-    protected override ComponentList BuildCornerProperties()
+    protected override ComponentList CreateItems()
     {
         var output = new ComponentList();
         output.Add(BoxShadowProperty.CreateDefault());

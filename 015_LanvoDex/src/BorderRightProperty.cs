@@ -19,7 +19,7 @@ internal class BorderRightProperty : MultiValueProperty
 
     #region Overriden members
 
-    protected override ComponentList ParseValue(IList<Token> expression, ComponentList shache)
+    protected override ComponentList ParseValues(IList<Token> expression, ComponentList shache)
     {
         var termsCollection = CssParsingHelper.SplitTokenGroups(expression);
 

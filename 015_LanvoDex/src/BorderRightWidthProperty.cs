@@ -22,7 +22,7 @@ internal class BorderRightWidthProperty : CssPropertyValue<BorderWidthProperty> 
     /*
      * Create a property parser for border width
      */
-    protected override CssPropertyValue<BorderWidthProperty> CreateInstance72()
+    protected override CssPropertyValue<BorderWidthProperty> CreateInstance()
     {
         return new BorderRightWidthProperty();
     }

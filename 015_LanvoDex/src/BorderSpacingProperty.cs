@@ -23,7 +23,7 @@ internal class BorderSpacingProperty : CssPropertyValue<BorderSpacingProperty2>
 
     #region Overriden members
 
-    internal override BorderSpacingProperty2 Parse(IList<Token> expression)
+    internal override BorderSpacingProperty2 ParseValue(IList<Token> expression)
     {
         switch (expression.Count)
         {
@@ -55,7 +55,7 @@ internal class BorderSpacingProperty : CssPropertyValue<BorderSpacingProperty2>
        
     }
 
-    protected override CssPropertyValue<BorderSpacingProperty2> CreateEmpty()
+    protected override CssPropertyValue<BorderSpacingProperty2> CreateInstance()
     {
         return new BorderSpacingProperty();
     }

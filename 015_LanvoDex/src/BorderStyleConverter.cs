@@ -1,5 +1,5 @@
 internal class BorderStyleConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.BorderStyle> {
-    public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.BorderStyle A_0) {
+    public override string Format(LanvoDex.General.Paper.Css.Model.BorderStyle A_0) {
         switch (A_0) {
         case LanvoDex.General.Paper.Css.Model.BorderStyle.None:
             return LanvoDex.Actions.PdfNamedAction.b("", 12);
@@ -24,7 +24,7 @@ internal class BorderStyleConverter : ValueParser2<LanvoDex.General.Paper.Css.Mo
         }
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 12));
     }
-    public override bool __n5feceb66ffc86f38d952786c(string A_0, out LanvoDex.General.Paper.Css.Model.BorderStyle A_1) {
+    public override bool TryParse(string A_0, out LanvoDex.General.Paper.Css.Model.BorderStyle A_1) {
         string a;
         if ((a = A_0.ToLower()) != null) {
             int b;
@@ -79,7 +79,7 @@ internal class BorderStyleConverter : ValueParser2<LanvoDex.General.Paper.Css.Mo
         }
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 10));
     }
-    public override bool __n5feceb66ffc86f38d952786c(Token A_0, out LanvoDex.General.Paper.Css.Model.BorderStyle A_1) {
+    public override bool TryParse(Token A_0, out LanvoDex.General.Paper.Css.Model.BorderStyle A_1) {
         LanvoDex.General.Paper.Css.Parser.TokenType a = A_0.Kind();
         switch (a) {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone:

@@ -67,7 +67,7 @@ internal class BorderStyleShorthand : MultiValueProperty
         };
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateInstance11()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new BorderStyleShorthand();
     }

@@ -26,7 +26,7 @@ internal class BorderTopProperty : MultiValueProperty
     private BorderTopProperty()
     { }
 
-    protected override ComponentList ParseValue(IList<Token> tokens, ComponentList additionalProperties)
+    protected override ComponentList ParseValues(IList<Token> tokens, ComponentList additionalProperties)
     {
         // Each group is classified by its first token alone; the parts may come in any order, and
         // a later group of the same kind is added after an earlier one.

@@ -22,7 +22,7 @@ internal class BorderTopStyleProperty : CssStructValue<BorderStyle> {
     {
     }
 
-    protected override CssPropertyValue<StructValue<BorderStyle>> CreateInstance54()
+    protected override CssPropertyValue<StructValue<BorderStyle>> CreateInstance()
     {
         return new BorderTopStyleProperty();
     }

@@ -15,7 +15,7 @@ internal class BorderTopWidthProperty : CssPropertyValue<BorderWidthProperty>
     {
     }
 
-    protected override CssPropertyValue<BorderWidthProperty> CreateEmpty()
+    protected override CssPropertyValue<BorderWidthProperty> CreateInstance()
     {
         return new BorderTopWidthProperty();
     }

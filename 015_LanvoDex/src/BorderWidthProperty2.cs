@@ -20,7 +20,7 @@ internal class BorderWidthProperty2 : MultiValueProperty
     /// every side. Two values set top and bottom, then left and right. Three values set top, then
     /// left and right, then bottom.
     /// </summary>
-    protected override ComponentList ParseValue(IList<Token> tokens, ComponentList values)
+    protected override ComponentList ParseValues(IList<Token> tokens, ComponentList values)
     {
         switch (tokens.Count)
         {

@@ -80,10 +80,10 @@ internal partial class BoxLayout : EffectBase, IStyleable
 		this.ApplyScale(brush, layout);
 		return brush;
 	}
-	public override void Apply2(IColorScheme scheme)
+	public override void Apply(IColorScheme scheme)
 	{
 	}
-	public override EffectBase Clone5()
+	public override EffectBase Clone()
 	{
 		BoxLayout boxLayout = new BoxLayout();
 		boxLayout.SetOpacity(this.GetOpacity());

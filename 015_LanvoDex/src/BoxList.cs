@@ -327,7 +327,7 @@ internal partial class BoxList : DrawableElement
         return second <= high;
     }
 
-    internal override void DrawIndices(Graphics A_0, PointF A_1)
+    internal override void Draw(Graphics A_0, PointF A_1)
     {
         for (int i = 0; i < Count(); i++)
         {

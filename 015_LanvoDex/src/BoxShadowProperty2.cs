@@ -14,7 +14,7 @@ internal class BoxShadowProperty2 : CssPropertyValue<ShadowList>
     {
     }
 
-    internal override ShadowList Create(System.Collections.Generic.IList<Token> tokens)
+    internal override ShadowList ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         if (tokens.Count == 0)
         {
@@ -23,7 +23,7 @@ internal class BoxShadowProperty2 : CssPropertyValue<ShadowList>
         return new ShadowList(tokens);
     }
 
-    protected override CssPropertyValue<ShadowList> Create()
+    protected override CssPropertyValue<ShadowList> CreateInstance()
     {
         return new BoxShadowProperty2();
     }

@@ -22,7 +22,7 @@ internal class BreakBeforeProperty : CssStructValue<Break> {
     /*
      * Create a property parser for break before
      */
-    protected override CssPropertyValue<StructValue<Break>> CreateInstance33()
+    protected override CssPropertyValue<StructValue<Break>> CreateInstance()
     {
         return new BreakBeforeProperty();
     }

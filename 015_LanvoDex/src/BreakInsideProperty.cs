@@ -9,7 +9,7 @@ internal class BreakInsideProperty : CssStructValue<Break>
         : base(PropertyType.BreakInside, value) { }
     private BreakInsideProperty() { }
 
-    protected override CssPropertyValue<StructValue<Break>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<Break>> CreateInstance()
     {
         return new BreakInsideProperty();
     }

@@ -14,7 +14,7 @@ internal class ColumnGapProperty : CssPropertyValue<ColumnGapValue> {
     {
     }
 
-    internal override ColumnGapValue Parse(System.Collections.Generic.IList<Token> values)
+    internal override ColumnGapValue ParseValue(System.Collections.Generic.IList<Token> values)
     {
         DeclarationValues declaration = new DeclarationValues(Reader(), values);
         declaration.Validate();

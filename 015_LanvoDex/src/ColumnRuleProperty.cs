@@ -16,7 +16,7 @@ internal class ColumnRuleProperty : MultiValueProperty
 	/// <summary>
 	/// An empty token list throws before any component is added.
 	/// </summary>
-	protected override ComponentList ParseValue(IList<Token> tokens, ComponentList items)
+	protected override ComponentList ParseValues(IList<Token> tokens, ComponentList items)
 	{
 		if (tokens.Count == 0)
 		{

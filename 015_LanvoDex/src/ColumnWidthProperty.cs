@@ -17,7 +17,7 @@ internal class ColumnWidthProperty : CssPropertyValue<NumberProperty>
     private ColumnWidthProperty()
     { }
 
-    internal override NumberProperty ParseColumnWidth(IList<Token> tokens)
+    internal override NumberProperty ParseValue(IList<Token> tokens)
     {
         DeclarationValues extractor = new DeclarationValues(Reader(), tokens);
         // Validate runs before FirstValue, so only the first value is kept once the declaration

@@ -177,7 +177,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	{
 		return this.items.MoveToNextElement();
 	}
-	public override bool HasNextElement()
+	public override bool MoveNext()
 	{
 		bool flag = this.items.MoveToNextElement();
 		while (!flag && this.items.MoveToNextLine())
@@ -832,7 +832,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		this.items.Line(index, row.Flatten());
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override RectangleF Bounds3()
+	internal override RectangleF Bounds()
 	{
 		if (this.isDirty)
 		{
@@ -841,7 +841,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		return this.items.Bounds();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override string Name()
+	internal override string Caption()
 	{
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 		for (int i = 0; i < this.items.LineCount(); i++)
@@ -869,17 +869,17 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		return stringBuilder.ToString();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override RectangleF FirstBounds()
+	internal override RectangleF GetArea()
 	{
 		System.Collections.ArrayList arrayList = this.items.Line(0);
 		return (arrayList[0] as LayoutElement).InnerBounds();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override void SetBounds(RectangleF bounds)
+	internal override void SetArea(RectangleF bounds)
 	{
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override PointF Origin()
+	internal override PointF Anchor()
 	{
 		if (this.isDirty)
 		{
@@ -906,7 +906,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		return this.location;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override void SetLocation(PointF value)
+	internal override void SetPosition(PointF value)
 	{
 		this.location = value;
 	}
@@ -954,7 +954,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		return num;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override bool IsEnabled()
+	internal override bool IsSelected()
 	{
 		return true;
 	}

@@ -12,7 +12,7 @@ internal class ContentProperty2 : CssPropertyValue<GeneratedContent>
 	{
 	}
 
-	internal override GeneratedContent ParseContent(System.Collections.Generic.IList<Token> tokens)
+	internal override GeneratedContent ParseValue(System.Collections.Generic.IList<Token> tokens)
 	{
 		Token first = tokens[0];
 		if (first.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)

@@ -26,7 +26,7 @@ internal class CounterIncrementDeclaration : CssPropertyValue<CounterSet>
         return new CounterSet(tokens);
     }
 
-    protected override CssPropertyValue<CounterSet> CreateInstance24()
+    protected override CssPropertyValue<CounterSet> CreateInstance()
     {
         return new CounterIncrementDeclaration();
     }

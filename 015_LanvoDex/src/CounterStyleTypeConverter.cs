@@ -4,7 +4,7 @@ using LanvoDex.Actions;
 
 internal class CounterStyleTypeConverter : ValueParser2<CounterStyle2.CounterStyleType>
 {
-	public override string __n5feceb66ffc86f38d952786c(CounterStyle2.CounterStyleType value)
+	public override string Format(CounterStyle2.CounterStyleType value)
 	{
 		switch (value)
 		{
@@ -26,12 +26,12 @@ internal class CounterStyleTypeConverter : ValueParser2<CounterStyle2.CounterSty
 		throw new ArgumentException(PdfNamedAction.b("", 6));
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Token token, out CounterStyle2.CounterStyleType result)
+	public override bool TryParse(Token token, out CounterStyle2.CounterStyleType result)
 	{
 		throw new NotSupportedException();
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(string value, out CounterStyle2.CounterStyleType result)
+	public override bool TryParse(string value, out CounterStyle2.CounterStyleType result)
 	{
 		string lower = value.ToLower();
 		if (SymbolTables.aplx == null)

@@ -14,7 +14,7 @@ internal class CropProperty : CssPropertyValue<CropValue> {
     {
     }
 
-    internal override CropValue Parse(System.Collections.Generic.IList<Token> values)
+    internal override CropValue ParseValue(System.Collections.Generic.IList<Token> values)
     {
         DeclarationValues declaration = new DeclarationValues(Reader(), values);
         declaration.Validate();

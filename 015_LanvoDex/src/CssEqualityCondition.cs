@@ -8,7 +8,7 @@ internal class CssEqualityCondition : CssActionBase, ICondition
         Expected = new CssValueParser().ParseLength(token);
     }
 
-    public override bool Evaluate(MediaContext element)
+    public override bool Matches(MediaContext element)
     {
         return element.Resolution().Value() == Expected.Value();
     }

@@ -8,11 +8,6 @@ using LanvoDex.General.Paper.Css.Parser;
 /// </summary>
 internal abstract partial class CssPropertyDefinition
 {
-	/// <summary>
-	/// Computes the value of the property from the parsed tokens.
-	/// </summary>
-	public abstract CssProperty ComputeValue(Token token, IList<Token> tokens, ReportDocument document);
-
 	#region Private methods
 
 	/// <summary>

@@ -20,4 +20,15 @@ abstract class CssStructValue<T0> : CssPropertyValue<StructValue<T0>>
 
 		protected CssStructValue()
 		{ }
+
+		internal override StructValue<T0> ParseValue(IList<Token> located)
+		{
+			// A keyword that does not map onto T0 is rejected with the offending token.
+			T0 value;
+			if (!CssConverterRegistry.GetConverter<T0>().TryParse(located[0], out value))
+			{
+				throw new UnexpectedTokenException(located[0]);
+			}
+			return new StructValue<T0>(located[0], value);
+		}
 	}

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 internal class CssUnitTypeConverter : ValueParser2<CssUnitType>
 {
-    public override string __n5feceb66ffc86f38d952786c(CssUnitType value)
+    public override string Format(CssUnitType value)
     {
         switch (value)
         {
@@ -54,7 +54,7 @@ internal class CssUnitTypeConverter : ValueParser2<CssUnitType>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out CssUnitType result)
+    public override bool TryParse(Token token, out CssUnitType result)
     {
         switch (token.Kind())
         {
@@ -124,7 +124,7 @@ internal class CssUnitTypeConverter : ValueParser2<CssUnitType>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string text, out CssUnitType result)
+    public override bool TryParse(string text, out CssUnitType result)
     {
         string key = text.ToLower();
         if (SymbolTables.NameIndex88 == null)

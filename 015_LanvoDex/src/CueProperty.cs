@@ -13,7 +13,7 @@ internal class CueProperty : MultiValueProperty
     private CueProperty()
     { }
 
-    protected override ComponentList ParseValue(IList<Token> tokens, ComponentList additionalProperties)
+    protected override ComponentList ParseValues(IList<Token> tokens, ComponentList additionalProperties)
     {
         // The shorthand takes one or two tokens. With one, for example "cue: x", both cue-before
         // and cue-after get x; with two, the first is before and the second is after.

@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 using LanvoDex.Native;
 
 
-internal class DeviceContext : IDisposable {
+internal partial class DeviceContext : IDisposable {
     
     private const float HiMetricPerInch = 2540;
     

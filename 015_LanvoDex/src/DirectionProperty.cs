@@ -23,7 +23,7 @@ internal class DirectionProperty : CssStructValue<Direction> {
     /*
      * Create a new Direction parser
      */
-    protected override CssPropertyValue<StructValue<Direction>> CreateInstance76()
+    protected override CssPropertyValue<StructValue<Direction>> CreateInstance()
     {
         return new DirectionProperty();
     }

@@ -20,7 +20,7 @@ internal class DisplayDeclaration : CssPropertyValue<DisplayValue>
         return new DisplayValue(tokens);
     }
 
-    protected override CssPropertyValue<DisplayValue> CreateInstance2()
+    protected override CssPropertyValue<DisplayValue> CreateInstance()
     {
         return new DisplayDeclaration();
     }

@@ -89,7 +89,7 @@ internal sealed partial class DomAttribute : DomNode2
 		owner.Prefix(owner.Context().GetNameTable().Add(token));
 	}
 
-	public override LanvoDex.General.Paper.Dom.NodeType GetNodeType3()
+	public override LanvoDex.General.Paper.Dom.NodeType GetNodeType()
 	{
 		return LanvoDex.General.Paper.Dom.NodeType.Attribute;
 	}

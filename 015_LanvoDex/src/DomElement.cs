@@ -143,7 +143,7 @@ internal partial class DomElement : DomNode2, ISizeSource
     public override string NodeName() { return UpperTagName(); }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override LanvoDex.General.Paper.Dom.NodeType NodeType() 
+    public override LanvoDex.General.Paper.Dom.NodeType GetNodeType() 
         { return LanvoDex.General.Paper.Dom.NodeType.Element; }
 
     public override DomNode2 CloneNode(bool deep)

@@ -6,7 +6,7 @@ internal class DominantBaselineConverter : ValueParser2<DominantBaseline> {
 	/// <summary>
 	/// Get string from given enum value.
 	/// </summary>
-	public override string GetString(DominantBaseline value) {
+	public override string Format(DominantBaseline value) {
 		switch (value) {
 			case DominantBaseline.Auto:
 				return util.TXT("auto");
@@ -40,7 +40,7 @@ internal class DominantBaselineConverter : ValueParser2<DominantBaseline> {
 	/// <summary>
 	/// Parse an enum value from token type
 	/// </summary>
-	public override bool GetValue(Token end, out DominantBaseline value) {
+	public override bool TryParse(Token end, out DominantBaseline value) {
 		TokenType tokenType = end.Kind();
 		switch (tokenType) {
 			case TokenType.KeywordAuto:
@@ -88,7 +88,7 @@ internal class DominantBaselineConverter : ValueParser2<DominantBaseline> {
 	/// <summary>
 	/// Convert string.
 	/// </summary>
-	public override bool GetValue(string value, out DominantBaseline result) {
+	public override bool TryParse(string value, out DominantBaseline result) {
 		string text = value.ToLower();
 		if (text != null) {
 			if (SymbolTables.NameIndex38 == null) {

@@ -14,7 +14,7 @@ internal class DropInitialAfterAdjustProperty : CssPropertyValue<InitialLetterAl
     {
     }
 
-    internal override InitialLetterAlignment Parse(System.Collections.Generic.IList<Token> values)
+    internal override InitialLetterAlignment ParseValue(System.Collections.Generic.IList<Token> values)
     {
         DeclarationValues rulePropertyValidation = new DeclarationValues(Reader(), values);
         rulePropertyValidation.Validate();

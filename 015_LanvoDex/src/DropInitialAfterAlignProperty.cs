@@ -12,7 +12,7 @@ internal class DropInitialAfterAlignProperty : CssStructValue<LanvoDex.General.P
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.AlignmentBaseline>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.AlignmentBaseline>> CreateInstance()
 	{
 		return new DropInitialAfterAlignProperty();
 	}

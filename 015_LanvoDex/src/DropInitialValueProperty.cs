@@ -14,7 +14,7 @@ internal class DropInitialValueProperty : CssPropertyValue<IntegerOrAutoValue>
     /// <summary>
     /// Only the first value is used, and the declaration is not validated before it is read.
     /// </summary>
-    internal override IntegerOrAutoValue ParseValue9(IList<Token> values)
+    internal override IntegerOrAutoValue ParseValue(IList<Token> values)
     {
         DeclarationValues declaration = new DeclarationValues(this.Reader, values);
         return new IntegerOrAutoValue(declaration.FirstValue);

@@ -185,7 +185,7 @@ internal class EditablePdfDocument : PdfDocumentBase, IDisposable
     /// <summary>
     /// Gets or sets the conformance level of the document.
     /// </summary>
-    public override PdfConformanceLevel ConformanceLevel
+    public override PdfConformanceLevel Conformance
     {
         get
         {
@@ -307,7 +307,7 @@ internal class EditablePdfDocument : PdfDocumentBase, IDisposable
         }
     }
 
-    internal override bool IsEncrypted
+    internal override bool WasEncrypted
     {
         get { return isEncrypted; }
     }

@@ -29,7 +29,7 @@ internal class ElementBase : LayoutElement, IEnumerable, IEnumerator
     }
 
     [SpecialName]
-    internal override void SetLocation(PointF location)
+    internal override void SetPosition(PointF location)
     {
         bounds.Location = location;
     }
@@ -71,7 +71,7 @@ internal class ElementBase : LayoutElement, IEnumerable, IEnumerator
     }
 
     [SpecialName]
-    internal override string Tag()
+    internal override string Caption()
     {
         return "";
     }

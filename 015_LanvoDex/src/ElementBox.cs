@@ -52,7 +52,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		this.enumerator = this.children.GetEnumerator();
 	}
 
-	public override bool AdvanceCursor()
+	public override bool MoveNext()
 	{
 		return this.enumerator.MoveNext();
 	}
@@ -125,7 +125,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 	}
 
 	[SpecialName]
-	internal override PointF IsActive()
+	internal override PointF IsEnabled()
 	{
 		if (this.dirty)
 		{
@@ -135,7 +135,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 	}
 
 	[SpecialName]
-	internal override void SetLocation(PointF A_0)
+	internal override void SetPosition(PointF A_0)
 	{
 		throw new InvalidOperationException(PdfNamedAction.b("", 10));
 	}
@@ -157,18 +157,18 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 	}
 
 	[SpecialName]
-	internal override RectangleF ClipBounds()
+	internal override RectangleF GetArea()
 	{
 		return Rectangle.Empty;
 	}
 
 	[SpecialName]
-	internal override void SetBounds(RectangleF A_0)
+	internal override void SetArea(RectangleF A_0)
 	{
 	}
 
 	[SpecialName]
-	internal override PointF Origin()
+	internal override PointF Anchor()
 	{
 		if (this.dirty)
 		{
@@ -241,7 +241,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 	}
 
 	[SpecialName]
-	internal override bool IsEnabled()
+	internal override bool IsSelected()
 	{
 		return true;
 	}

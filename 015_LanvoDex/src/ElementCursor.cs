@@ -18,7 +18,7 @@ internal class ElementCursor : LayoutElement, IEnumerable, IEnumerator
 		return this.bounds.Location;
 	}
 
-	internal override void SetLocation(PointF A_0)
+	internal override void SetPosition(PointF A_0)
 	{
 		this.bounds.Location = A_0;
 	}
@@ -33,12 +33,12 @@ internal class ElementCursor : LayoutElement, IEnumerable, IEnumerator
 		return "";
 	}
 
-	internal override RectangleF OuterBounds()
+	internal override RectangleF GetArea()
 	{
 		return Rectangle.Empty;
 	}
 
-	internal override void SetBounds(RectangleF A_0)
+	internal override void SetArea(RectangleF A_0)
 	{
 	}
 
@@ -73,7 +73,7 @@ internal class ElementCursor : LayoutElement, IEnumerable, IEnumerator
 		return 1f;
 	}
 
-	public override IEnumerator GetEnumerator3()
+	public override IEnumerator GetEnumerator()
 	{
 		return this.GetEntries().GetEnumerator();
 	}
@@ -83,7 +83,7 @@ internal class ElementCursor : LayoutElement, IEnumerable, IEnumerator
 		throw new InvalidOperationException(PdfNamedAction.DecryptString("ocɱ\u06f5Üh\uf6fcÚ쑸\ud7cb\ue5bbᯯ힜ǌǒ\ubdc0땀ﯴ눟", 14));
 	}
 
-	public override void Reset4()
+	public override void Reset()
 	{
 		throw new InvalidOperationException(PdfNamedAction.DecryptString("ocּե䡤뾫렙\ue11d벱䇉Ŗ\uf384", 11));
 	}

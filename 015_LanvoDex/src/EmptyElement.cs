@@ -40,7 +40,7 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// Always new PointF().
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override System.Drawing.PointF Origin()
+	internal override System.Drawing.PointF IsEnabled()
 	{
 		return emptyPoint;
 	}
@@ -49,7 +49,7 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// Nothing to do.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override void SetOrigin(System.Drawing.PointF value)
+	internal override void SetPosition(System.Drawing.PointF value)
 	{
 	}
 
@@ -75,7 +75,7 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// Always new RectangleF().
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override System.Drawing.RectangleF Area()
+	internal override System.Drawing.RectangleF Bounds()
 	{
 		return emptyRectangle;
 	}
@@ -84,7 +84,7 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// Always new RectangleF().
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override System.Drawing.RectangleF Box()
+	internal override System.Drawing.RectangleF GetArea()
 	{
 		return System.Drawing.Rectangle.Empty;
 	}
@@ -93,7 +93,7 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// Nothing to do.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override void SetBox(System.Drawing.RectangleF value)
+	internal override void SetArea(System.Drawing.RectangleF value)
 	{
 	}
 
@@ -135,7 +135,7 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// Always "".
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override string Tag()
+	internal override string Caption()
 	{
 		return "";
 	}

@@ -1,6 +1,6 @@
 internal class EmptyStyle : EffectBase, IStyleable
 {
-	public override void Apply5(IColorScheme scheme)
+	public override void Apply(IColorScheme scheme)
 	{
 	}
 

@@ -52,7 +52,7 @@ internal class FileRecord : SerializableBase
 	}
 }
 
-internal class BinaryHelper
+internal partial class BinaryHelper
 {
 	internal enum ByteOrder
 	{

@@ -6,7 +6,7 @@ internal class FillStyle2 : EffectBase, IStyleable
 		return effect.GetDefault(layout);
 	}
 
-	public override void Apply4(IColorScheme scheme)
+	public override void Apply(IColorScheme scheme)
 	{
 	}
 

@@ -12,7 +12,7 @@ internal class FlexDeclaration : MultiValueProperty
     {
     }
 
-    protected override ComponentList ParseValue(IList<Token> tokens, ComponentList components)
+    protected override ComponentList ParseValues(IList<Token> tokens, ComponentList components)
     {
         IEnumerator<Token> enumerator = tokens.GetEnumerator();
         if (!enumerator.MoveNext())
@@ -56,7 +56,7 @@ internal class FlexDeclaration : MultiValueProperty
         return components;
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateInstance60()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new FlexDeclaration();
     }

@@ -2,7 +2,7 @@ using System;
 
 internal class FlexDirectionConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.FlexDirection>
 {
-    public override string __n5feceb66ffc86f38d952786c(
+    public override string Format(
       LanvoDex.General.Paper.Css.Model.FlexDirection value)
     {
       switch (value)
@@ -20,7 +20,7 @@ internal class FlexDirectionConverter : ValueParser2<LanvoDex.General.Paper.Css.
       }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(
+    public override bool TryParse(
       string text,
       out LanvoDex.General.Paper.Css.Model.FlexDirection result)
     {
@@ -48,7 +48,7 @@ internal class FlexDirectionConverter : ValueParser2<LanvoDex.General.Paper.Css.
       throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 18));
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(
+    public override bool TryParse(
       Token token,
       out LanvoDex.General.Paper.Css.Model.FlexDirection result)
     {

@@ -18,7 +18,7 @@ internal class FlexDirectionProperty : CssStructValue<LanvoDex.General.Paper.Css
 
 	// Protected Methods
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.FlexDirection>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.FlexDirection>> CreateInstance()
 	{
 		return new FlexDirectionProperty();
 	}

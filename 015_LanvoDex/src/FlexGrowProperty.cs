@@ -22,7 +22,7 @@ internal class FlexGrowProperty : CssPropertyValue<NumberProperty>
 	/// Negative numbers are rejected after parsing, so 0 and 2.5 pass but -1 throws with the first
 	/// token.
 	/// </summary>
-	internal override NumberProperty ParseValue21(IList<Token> tokens)
+	internal override NumberProperty ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues values = new DeclarationValues(Reader(), tokens);
 		values.Validate();

@@ -14,7 +14,7 @@ internal class FlexShrinkProperty : CssPropertyValue<NumberProperty> {
     {
     }
 
-    internal override NumberProperty Parse(System.Collections.Generic.IList<Token> values)
+    internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> values)
     {
         DeclarationValues declaration = new DeclarationValues(Reader(), values);
         declaration.Validate();

@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class FlexWrapConverter : ValueParser2<FlexWrap>
 {
-    public override string __n5feceb66ffc86f38d952786c(FlexWrap value)
+    public override string Format(FlexWrap value)
     {
         switch (value)
         {
@@ -20,7 +20,7 @@ internal class FlexWrapConverter : ValueParser2<FlexWrap>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string value, out FlexWrap result)
+    public override bool TryParse(string value, out FlexWrap result)
     {
         string keyword = value.ToLower();
         if (keyword == Keywords.Nowrap)
@@ -41,7 +41,7 @@ internal class FlexWrapConverter : ValueParser2<FlexWrap>
         throw new ArgumentException(Keywords.Nowrap);
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out FlexWrap result)
+    public override bool TryParse(Token token, out FlexWrap result)
     {
         TokenType type = token.Kind();
         switch (type)

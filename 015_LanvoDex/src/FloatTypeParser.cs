@@ -5,7 +5,7 @@ using System;
 /// </summary>
 internal class FloatTypeParser : ValueParser2<LanvoDex.General.Paper.Css.Model.FloatType>
 {
-    public override string MapSingle(LanvoDex.General.Paper.Css.Model.FloatType floatType)
+    public override string Format(LanvoDex.General.Paper.Css.Model.FloatType floatType)
     {
         switch (floatType)
         {
@@ -23,7 +23,7 @@ internal class FloatTypeParser : ValueParser2<LanvoDex.General.Paper.Css.Model.F
         }
     }
 
-    public override bool TryMap(Token token, out LanvoDex.General.Paper.Css.Model.FloatType value)
+    public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.FloatType value)
     {
         switch (token.Kind())
         {
@@ -45,7 +45,7 @@ internal class FloatTypeParser : ValueParser2<LanvoDex.General.Paper.Css.Model.F
         }
     }
 
-    public override bool TryMap(string keyword, out LanvoDex.General.Paper.Css.Model.FloatType floatType)
+    public override bool TryParse(string keyword, out LanvoDex.General.Paper.Css.Model.FloatType floatType)
     {
         switch (keyword.ToLower())
         {

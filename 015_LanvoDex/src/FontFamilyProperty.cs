@@ -23,7 +23,7 @@ internal class FontFamilyProperty : CssPropertyValue<FontFamilyValue>
     {
     }
 
-    internal override FontFamilyValue ParseFamilyNames(IList<Token> tokens)
+    internal override FontFamilyValue ParseValue(IList<Token> tokens)
     {
         if (tokens.Count == 0)
         {
@@ -36,7 +36,7 @@ internal class FontFamilyProperty : CssPropertyValue<FontFamilyValue>
         return new FontFamilyValue(tokens);
     }
 
-    protected override CssPropertyValue<FontFamilyValue> CreateDefaultProperty()
+    protected override CssPropertyValue<FontFamilyValue> CreateInstance()
     {
         return new FontFamilyProperty();
     }

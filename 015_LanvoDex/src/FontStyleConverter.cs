@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class FontStyleConverter : ValueParser2<FontStyle>
 {
-	public override string ToString(FontStyle value)
+	public override string Format(FontStyle value)
 	{
 		switch (value)
 		{

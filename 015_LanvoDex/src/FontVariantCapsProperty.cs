@@ -25,7 +25,7 @@ internal class FontVariantCapsProperty : CssStructValue<FontVariantCaps>
 
 	private FontVariantCapsProperty() { }
 
-	protected override CssPropertyValue<StructValue<FontVariantCaps>> CreateEmptyFontVariantCaps()
+	protected override CssPropertyValue<StructValue<FontVariantCaps>> CreateInstance()
 	{
 		return new FontVariantCapsProperty();
 	}

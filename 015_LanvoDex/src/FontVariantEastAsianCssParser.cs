@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class FontVariantEastAsianCssParser : ValueParser2<FontVariantEastAsian>
 {
-    public override string Convert(FontVariantEastAsian input)
+    public override string Format(FontVariantEastAsian input)
     {
         switch (input)
         {
@@ -91,7 +91,7 @@ internal class FontVariantEastAsianCssParser : ValueParser2<FontVariantEastAsian
         throw new ArgumentException(Specification.EOOPS);
     }
 
-    public override bool TryGetValue(Token input, out FontVariantEastAsian value)
+    public override bool TryParse(Token input, out FontVariantEastAsian value)
     {
         switch (input.Kind())
         {

@@ -25,7 +25,7 @@ internal class FontVariantNumericProperty : CssStructValue<FontVariantNumeric>
 
 	private FontVariantNumericProperty() { }
 
-	protected override CssPropertyValue<StructValue<FontVariantNumeric>> CreateEmptyFontVariantNumeric()
+	protected override CssPropertyValue<StructValue<FontVariantNumeric>> CreateInstance()
 	{
 		return new FontVariantNumericProperty();
 	}

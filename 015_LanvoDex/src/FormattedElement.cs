@@ -10,7 +10,7 @@ class FormattedElement : FormatContainer
 
 	private readonly bool secondOption;
 
-	internal override void __n5feceb66ffc86f38d952786c(IDocumentWriter writer)
+	internal override void Write(IDocumentWriter writer)
 	{
 		writer.__n5feceb66ffc86f38d952786c(new System.Drawing.PointF(ajns.Bounds().Left, ajns.Bounds().Top), ajns.Bounds().Size, ajns.GetData(), firstOption, secondOption, thirdOption, attributes);
 	}

@@ -64,7 +64,7 @@ class FormattedTextElement : FormatContainer
         this.superscriptState = superscriptState;
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(IDocumentWriter writer)
+    internal override void Write(IDocumentWriter writer)
     {
         bool isBold = (fontStyle & LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Bold) == LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Bold;
         bool isItalic = (fontStyle & LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Italic) == LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Italic;

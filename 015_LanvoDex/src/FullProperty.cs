@@ -22,7 +22,7 @@ internal class MarqueePlayCountProperty : CssPropertyValue<NumberProperty>
     internal MarqueePlayCountProperty(Token expression, IList<Token> original) : base(PropertyType.MarqueePlayCount, expression, original) { }
     internal MarqueePlayCountProperty(NumberProperty MarqueePlayCount) : base(PropertyType.MarqueePlayCount, MarqueePlayCount) { }
     private MarqueePlayCountProperty() { }
-    internal override NumberProperty ParseValue27(IList<Token> expressions)
+    internal override NumberProperty ParseValue(IList<Token> expressions)
     {
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
         TokenType type = parser.FirstValue().Kind();

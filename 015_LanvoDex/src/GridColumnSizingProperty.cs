@@ -7,7 +7,7 @@ internal class GridColumnSizingProperty : CssPropertyValue<NumberProperty>
     internal GridColumnSizingProperty(Token expression, IList<Token> original) : base(PropertyType.GridColumnSizing, expression, original) { }
     private GridColumnSizingProperty(NumberProperty GridColumnSizing) : base(PropertyType.GridColumnSizing, GridColumnSizing) { }
     private GridColumnSizingProperty() { }
-    internal override NumberProperty ParseValue15(IList<Token> expressions)
+    internal override NumberProperty ParseValue(IList<Token> expressions)
     {
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
         return new NumberProperty(parser.FirstValue());

@@ -26,7 +26,7 @@ internal class GridRowSpanDeclaration : CssPropertyValue<NumberProperty>
         throw new UnexpectedTokenException(values.FirstValue());
     }
 
-    protected override CssPropertyValue<NumberProperty> CreateInstance45()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new GridRowSpanDeclaration();
     }

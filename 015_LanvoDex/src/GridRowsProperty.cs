@@ -10,7 +10,7 @@ internal class GridRowsProperty : CssPropertyValue<GridTrackValues> {
     private GridRowsProperty() {
     }
 
-    internal override GridTrackValues CreateValue(System.Collections.Generic.IList<Token> tokens) {
+    internal override GridTrackValues ParseValue(System.Collections.Generic.IList<Token> tokens) {
         return new GridTrackValues(tokens);
     }
 

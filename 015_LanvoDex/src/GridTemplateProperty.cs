@@ -17,7 +17,7 @@ internal class GridTemplateProperty : CssPropertyValue<StringListValue>
 	{
 	}
 
-	internal override StringListValue ParseValue26(IList<Token> tokens)
+	internal override StringListValue ParseValue(IList<Token> tokens)
 	{
 		return new StringListValue(tokens);
 	}

@@ -16,7 +16,7 @@ internal class GroupNode2 : FormatContainer
     /// Opens the group on the writer, emits every child in enumeration order, then closes it, so
     /// child output always sits between the open and close calls.
     /// </summary>
-    internal override void __n5feceb66ffc86f38d952786c(IDocumentWriter writer)
+    internal override void Write(IDocumentWriter writer)
     {
         writer.__n5feceb66ffc86f38d952786c(level, GetAttributes(), enabled);
         IEnumerator enumerator = GetEnumerator();

@@ -15,7 +15,7 @@ internal class HangingPunctuationDeclaration : CssStructValue<HangingPunctuation
     {
     }
 
-    protected override CssPropertyValue<StructValue<HangingPunctuation>> CreateInstance28()
+    protected override CssPropertyValue<StructValue<HangingPunctuation>> CreateInstance()
     {
         return new HangingPunctuationDeclaration();
     }

@@ -24,7 +24,7 @@ internal class HyphensProperty : CssStructValue<Hyphens>
 
 	private HyphensProperty() { }
 
-	protected override CssPropertyValue<StructValue<Hyphens>> CreateEmptyHyphens()
+	protected override CssPropertyValue<StructValue<Hyphens>> CreateInstance()
 	{
 		return new HyphensProperty();
 	}

@@ -15,7 +15,7 @@ internal class InlineBoxAlignProperty : CssPropertyValue<AutoKeywordStyle>
     /// Only the first value is used, and unlike the pause-after parser this one does not call
     /// Validate.
     /// </summary>
-    internal override AutoKeywordStyle ParseValue14(IList<Token> values)
+    internal override AutoKeywordStyle ParseValue(IList<Token> values)
     {
         DeclarationValues declaration = new DeclarationValues(this.Reader, values);
         return new AutoKeywordStyle(declaration.FirstValue);

@@ -48,12 +48,12 @@ internal class LayoutElementGroup : LayoutElement, IEnumerable, IEnumerator
         return "";
     }
 
-    internal override RectangleF ClipBounds()
+    internal override RectangleF GetArea()
     {
         return Rectangle.Empty;
     }
 
-    internal override void Bounds(RectangleF value)
+    internal override void SetArea(RectangleF value)
     {
     }
 

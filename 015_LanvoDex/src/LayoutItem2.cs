@@ -30,12 +30,12 @@ internal class LayoutItem2 : LayoutElement, IEnumerable, IEnumerator
         bounds = new RectangleF(source.GetLocation(), size);
     }
 
-    internal override PointF IsActive()
+    internal override PointF IsEnabled()
     {
         return bounds.Location;
     }
 
-    internal override void SetLocation(PointF location)
+    internal override void SetPosition(PointF location)
     {
         bounds.Location = location;
     }
@@ -45,17 +45,17 @@ internal class LayoutItem2 : LayoutElement, IEnumerable, IEnumerator
         return bounds;
     }
 
-    internal override string Name()
+    internal override string Caption()
     {
         return "";
     }
 
-    internal override RectangleF ClipBounds()
+    internal override RectangleF GetArea()
     {
         return (RectangleF)Rectangle.Empty;
     }
 
-    internal override void SetClipBounds(RectangleF clip)
+    internal override void SetArea(RectangleF clip)
     {
     }
 
@@ -64,7 +64,7 @@ internal class LayoutItem2 : LayoutElement, IEnumerable, IEnumerator
         return 0f;
     }
 
-    internal override PointF Origin()
+    internal override PointF Anchor()
     {
         RectangleF rect = Bounds();
         return new PointF((rect.Width / 2) + Bounds().X,
@@ -91,7 +91,7 @@ internal class LayoutItem2 : LayoutElement, IEnumerable, IEnumerator
         return 1f;
     }
 
-    public override IEnumerator GetEnumerator6()
+    public override IEnumerator GetEnumerator()
     {
         throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 13));
     }
@@ -101,7 +101,7 @@ internal class LayoutItem2 : LayoutElement, IEnumerable, IEnumerator
         throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 14));
     }
 
-    public override void Reset6()
+    public override void Reset()
     {
         throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 17));
     }
@@ -114,7 +114,7 @@ internal class LayoutItem2 : LayoutElement, IEnumerable, IEnumerator
         shape.AddElement(new EmbeddedImage(image.GetLocation(), size, image.GetData()));
     }
 
-    internal override bool IsEnabled()
+    internal override bool IsSelected()
     {
         return false;
     }

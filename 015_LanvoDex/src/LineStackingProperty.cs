@@ -53,7 +53,7 @@ internal class LineStackingProperty : MultiValueProperty {
 		return a;
 	}
 
-	protected override CssPropertyValue<ValueListFormatter> CreateEmpty() {
+	protected override CssPropertyValue<ValueListFormatter> CreateInstance() {
 		return new LineStackingProperty();
 	}
 }

@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class LineStackingRubyParser : ValueParser2<LineStackingRuby>
 {
-    public override string Write(LineStackingRuby ruby)
+    public override string Format(LineStackingRuby ruby)
     {
         switch (ruby)
         {
@@ -15,7 +15,7 @@ internal class LineStackingRubyParser : ValueParser2<LineStackingRuby>
                 throw new System.ArgumentException();
         }
     }
-    public override bool TryGetValue(Token key, out LineStackingRuby value)
+    public override bool TryParse(Token key, out LineStackingRuby value)
     {
         var kind = key.Kind();
         switch (kind)
@@ -33,7 +33,7 @@ internal class LineStackingRubyParser : ValueParser2<LineStackingRuby>
 
     }
 
-    public override bool TryGetValue(string key, out LineStackingRuby value)
+    public override bool TryParse(string key, out LineStackingRuby value)
     {
         switch (key.ToLower())
         {

@@ -7,7 +7,7 @@ using LanvoDex.General.Paper.Css.Parser;
     internal class LineStackingShiftCodec : ValueParser2<LineStackingShift>
     {
 
-        public override string ToValueString(LineStackingShift value)
+        public override string Format(LineStackingShift value)
         {
 
             switch (value)
@@ -23,7 +23,7 @@ using LanvoDex.General.Paper.Css.Parser;
             }
         }
 
-        public override bool TryTransform(Token token, out LineStackingShift result)
+        public override bool TryParse(Token token, out LineStackingShift result)
         {
             switch (token.Kind())
             {
@@ -42,7 +42,7 @@ using LanvoDex.General.Paper.Css.Parser;
             }
         }
 
-        public override bool TryTransform(string value, out LineStackingShift result)
+        public override bool TryParse(string value, out LineStackingShift result)
         {
             string arg;
 

@@ -25,7 +25,7 @@ internal class LineStackingStrategyProperty : CssStructValue<LineStackingStrateg
 
 	private LineStackingStrategyProperty() { }
 
-	protected override CssPropertyValue<StructValue<LineStackingStrategy>> CreateEmptyLineStackingStrategy()
+	protected override CssPropertyValue<StructValue<LineStackingStrategy>> CreateInstance()
 	{
 		return new LineStackingStrategyProperty();
 	}

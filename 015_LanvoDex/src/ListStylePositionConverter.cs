@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class ListStylePositionConverter : ValueParser2<ListStylePosition>
 {
-    public override string __n5feceb66ffc86f38d952786c(ListStylePosition value)
+    public override string Format(ListStylePosition value)
     {
         switch (value)
         {
@@ -18,7 +18,7 @@ internal class ListStylePositionConverter : ValueParser2<ListStylePosition>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string value, out ListStylePosition result)
+    public override bool TryParse(string value, out ListStylePosition result)
     {
         string keyword = value.ToLower();
         if (keyword == Keywords.Outside)
@@ -35,7 +35,7 @@ internal class ListStylePositionConverter : ValueParser2<ListStylePosition>
         throw new ArgumentException(Keywords.Outside);
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out ListStylePosition result)
+    public override bool TryParse(Token token, out ListStylePosition result)
     {
         TokenType type = token.Kind();
         switch (type)

@@ -17,7 +17,7 @@ internal class ListStyleProperty : MultiValueProperty
 	/// Each token is matched to the image, position or type component by its kind alone, so tokens
 	/// may come in any order.
 	/// </summary>
-	protected override ComponentList ParseValue(IList<Token> tokens, ComponentList items)
+	protected override ComponentList ParseValues(IList<Token> tokens, ComponentList items)
 	{
 		// An empty item list means CreateItems gave no defaults, which is treated as a parse
 		// error.

@@ -5,7 +5,7 @@ using System;
 /// </summary>
 internal class ListStyleTypeParser : ValueParser2<LanvoDex.General.Paper.Css.Model.ListStyleType>
 {
-    public override string MapSingle(LanvoDex.General.Paper.Css.Model.ListStyleType listStyleType)
+    public override string Format(LanvoDex.General.Paper.Css.Model.ListStyleType listStyleType)
     {
         switch (listStyleType)
         {
@@ -59,7 +59,7 @@ internal class ListStyleTypeParser : ValueParser2<LanvoDex.General.Paper.Css.Mod
         }
     }
 
-    public override bool TryMap(Token token, out LanvoDex.General.Paper.Css.Model.ListStyleType value)
+    public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.ListStyleType value)
     {
         switch (token.Kind())
         {
@@ -129,7 +129,7 @@ internal class ListStyleTypeParser : ValueParser2<LanvoDex.General.Paper.Css.Mod
         }
     }
 
-    public override bool TryMap(string keyword, out LanvoDex.General.Paper.Css.Model.ListStyleType listStyleType)
+    public override bool TryParse(string keyword, out LanvoDex.General.Paper.Css.Model.ListStyleType listStyleType)
     {
         switch (keyword.ToLower())
         {

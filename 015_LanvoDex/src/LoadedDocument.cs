@@ -49,7 +49,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
         }
     }
 
-    public override PdfPageNumber PageNumber
+    public override PdfPageNumber PageLabel
     {
         get
         {
@@ -172,7 +172,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
         }
     }
 
-    public override PdfConformanceLevel ConformanceLevel
+    public override PdfConformanceLevel Conformance
     {
         get
         {
@@ -874,7 +874,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
     /// <summary>
     /// Gets the encryption enabled flag.
     /// </summary>
-    internal override bool IsEncrypted
+    internal override bool WasEncrypted
     {
         get
         {

@@ -56,7 +56,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
     /// </summary>
     /// <value></value>
     /// <remarks></remarks>
-    public override PdfPageNumber PageNumber
+    public override PdfPageNumber PageLabel
     {
         get
         {
@@ -204,7 +204,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
     /// </summary>
     /// <value></value>
     /// <remarks></remarks>
-    public override PdfConformanceLevel ConformanceLevel
+    public override PdfConformanceLevel Conformance
     {
         get
         {
@@ -694,7 +694,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
     /// <summary>
     /// Gets a value indicating whether the document is encrypted.
     /// </summary>
-    internal override bool IsEncrypted
+    internal override bool WasEncrypted
     {
         get
         {

@@ -6,7 +6,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class MarginBoxConverter : ValueParser2<MarginBox>
 {
-	public override string ToString(MarginBox value)
+	public override string Format(MarginBox value)
 	{
 		switch (value)
 		{

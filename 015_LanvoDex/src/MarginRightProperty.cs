@@ -9,7 +9,7 @@ internal class MarginRightProperty : CssPropertyValue<ZeroableLength>
 
     private MarginRightProperty() { }
 
-    protected override CssPropertyValue<ZeroableLength> CreateBlank()
+    protected override CssPropertyValue<ZeroableLength> CreateInstance()
     {
         return new MarginRightProperty();
     }

@@ -15,7 +15,7 @@ internal class MarksDeclaration : CssStructValue<Marks>
     {
     }
 
-    protected override CssPropertyValue<StructValue<Marks>> CreateInstance78()
+    protected override CssPropertyValue<StructValue<Marks>> CreateInstance()
     {
         return new MarksDeclaration();
     }

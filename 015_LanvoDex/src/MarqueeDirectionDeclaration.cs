@@ -15,7 +15,7 @@ internal class MarqueeDirectionDeclaration : CssStructValue<MarqueeDirection>
     {
     }
 
-    protected override CssPropertyValue<StructValue<MarqueeDirection>> CreateInstance74()
+    protected override CssPropertyValue<StructValue<MarqueeDirection>> CreateInstance()
     {
         return new MarqueeDirectionDeclaration();
     }

@@ -14,7 +14,7 @@ internal class MarqueeLoopProperty : CssPropertyValue<NumberProperty> {
     {
     }
 
-    internal override NumberProperty Parse(System.Collections.Generic.IList<Token> values)
+    internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> values)
     {
         DeclarationValues rulePropertyValidation = new DeclarationValues(Reader(), values);
         LanvoDex.General.Paper.Css.Parser.TokenType current = rulePropertyValidation.FirstValue().Kind();

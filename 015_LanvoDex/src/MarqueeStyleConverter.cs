@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class MarqueeStyleConverter : ValueParser2<MarqueeStyle>
 {
-    public override string ToString(MarqueeStyle value)
+    public override string Format(MarqueeStyle value)
     {
         switch (value)
         {

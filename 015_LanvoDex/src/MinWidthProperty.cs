@@ -9,7 +9,7 @@ internal class MinWidthProperty : CssPropertyValue<NumberProperty>
 
     private MinWidthProperty() { }
 
-    protected override CssPropertyValue<NumberProperty> CreateBlank()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new MinWidthProperty();
     }

@@ -22,7 +22,7 @@ internal class MoveToDeclaration : CssPropertyValue<StringOrKeyword>
         return new StringOrKeyword(values.FirstValue());
     }
 
-    protected override CssPropertyValue<StringOrKeyword> CreateInstance43()
+    protected override CssPropertyValue<StringOrKeyword> CreateInstance()
     {
         return new MoveToDeclaration();
     }

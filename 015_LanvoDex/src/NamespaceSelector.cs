@@ -62,7 +62,7 @@ internal class NamespaceSelector : AttributeSequence
 		}
 	}
 
-	internal override bool Matches2(MatchContext context)
+	internal override bool Matches(MatchContext context)
 	{
 		return MatchesNode(context.GetElement(), context);
 	}

@@ -9,13 +9,13 @@ internal class NavLeftProperty : CssPropertyValue<ContentProperty>
 
     private NavLeftProperty() { }
 
-    internal override ContentProperty Parse(IList<Token> tokens)
+    internal override ContentProperty ParseValue(IList<Token> tokens)
     {
         var value = new DeclarationValues(Reader(), tokens);
         return new ContentProperty(value.FirstValue());
     }
 
-    protected override CssPropertyValue<ContentProperty> CreateBlank()
+    protected override CssPropertyValue<ContentProperty> CreateInstance()
     {
         return new NavLeftProperty();
     }

@@ -21,7 +21,7 @@ internal class NavRightProperty : CssPropertyValue<ContentProperty>
 	/// <summary>
 	/// Only the first declared value is kept; any further tokens are ignored rather than rejected.
 	/// </summary>
-	internal override ContentProperty ParseValue17(IList<Token> tokens)
+	internal override ContentProperty ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues values = new DeclarationValues(Reader(), tokens);
 		return new ContentProperty(values.FirstValue());

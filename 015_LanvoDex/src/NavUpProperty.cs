@@ -18,7 +18,7 @@ internal class NavUpProperty : CssPropertyValue<ContentProperty>
     /// <summary>
     /// Only the first value is kept. Any further tokens in the declaration are not used here.
     /// </summary>
-    internal override ContentProperty ParseValues(IList<Token> tokens)
+    internal override ContentProperty ParseValue(IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
         return new ContentProperty(values.FirstValue());

@@ -7,7 +7,7 @@ internal class ObjectFitProperty : CssStructValue<ObjectFit>
     internal ObjectFitProperty(Token expression, IList<Token> original) : base(PropertyType.ObjectFit, expression, original) { }
     internal ObjectFitProperty(ObjectFit ObjectFit) : base(PropertyType.ObjectFit, ObjectFit) { }
     private ObjectFitProperty() { }
-    protected override CssPropertyValue<StructValue<ObjectFit>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<ObjectFit>> CreateInstance()
     {
         return new ObjectFitProperty();
     }

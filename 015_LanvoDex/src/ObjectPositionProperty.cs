@@ -14,14 +14,14 @@ internal class ObjectPositionProperty : CssPropertyValue<BackgroundPosition2> {
 	/// <summary>
 	/// An empty token list throws. Otherwise the whole list is passed to BackgroundPosition2 as-is.
 	/// </summary>
-	internal override BackgroundPosition2 ParseValue24(System.Collections.Generic.IList<Token> tokens) {
+	internal override BackgroundPosition2 ParseValue(System.Collections.Generic.IList<Token> tokens) {
 		if (tokens.Count == 0) {
 			throw new UnexpectedTokenException(Reader());
 		}
 		return new BackgroundPosition2(tokens);
 	}
 
-	protected override CssPropertyValue<BackgroundPosition2> CreateEmpty() {
+	protected override CssPropertyValue<BackgroundPosition2> CreateInstance() {
 		return new ObjectPositionProperty();
 	}
 

@@ -22,14 +22,14 @@ internal class OrderProperty : CssPropertyValue<NumberProperty>
     /// The tokens are validated first and only the first value is kept, so any later values are
     /// ignored.
     /// </summary>
-    internal override NumberProperty Build(IList<Token> tokens)
+    internal override NumberProperty ParseValue(IList<Token> tokens)
     {
         DeclarationValues value = new DeclarationValues(Reader, tokens);
         value.Validate();
         return new NumberProperty(value.FirstValue);
     }
 
-    protected override CssPropertyValue<NumberProperty> CreateInstance39()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new OrderProperty();
     }

@@ -15,7 +15,7 @@ internal class OutlineStyleDeclaration : CssStructValue<BorderStyle>
     {
     }
 
-    protected override CssPropertyValue<StructValue<BorderStyle>> CreateInstance66()
+    protected override CssPropertyValue<StructValue<BorderStyle>> CreateInstance()
     {
         return new OutlineStyleDeclaration();
     }

@@ -9,7 +9,7 @@ internal class OutlineWidthProperty : CssPropertyValue<BorderWidthProperty>
 
     private OutlineWidthProperty() { }
 
-    protected override CssPropertyValue<BorderWidthProperty> CreateBlank()
+    protected override CssPropertyValue<BorderWidthProperty> CreateInstance()
     {
         return new OutlineWidthProperty();
     }

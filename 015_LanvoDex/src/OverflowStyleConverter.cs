@@ -5,7 +5,7 @@ using Parser = LanvoDex.General.Paper.Css.Parser;
 
 class OverflowStyleConverter : ValueParser2<OverflowStyle>
 {
-    public override string __n5feceb66ffc86f38d952786c(OverflowStyle value)
+    public override string Format(OverflowStyle value)
     {
         switch(value)
         {
@@ -26,7 +26,7 @@ class OverflowStyleConverter : ValueParser2<OverflowStyle>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string text, out OverflowStyle result)
+    public override bool TryParse(string text, out OverflowStyle result)
     {
         switch((text = text.ToLower()))
         {
@@ -51,7 +51,7 @@ class OverflowStyleConverter : ValueParser2<OverflowStyle>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out OverflowStyle result)
+    public override bool TryParse(Token token, out OverflowStyle result)
     {
         switch(token.Kind())
         {

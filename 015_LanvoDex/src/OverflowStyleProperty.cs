@@ -26,7 +26,7 @@ internal class OverflowStyleProperty : CssPropertyValue<OverflowStyleList>
         return new OverflowStyleList(tokens);
     }
 
-    protected override CssPropertyValue<OverflowStyleList> CreateInstance63()
+    protected override CssPropertyValue<OverflowStyleList> CreateInstance()
     {
         return new OverflowStyleProperty();
     }

@@ -20,7 +20,7 @@ using LanvoDex.General.Paper.Css.Model;
         {
         }
 
-        protected override CssPropertyValue<StructValue<Overflow>> CreateInstance57()
+        protected override CssPropertyValue<StructValue<Overflow>> CreateInstance()
         {
             return new OverflowXProperty2();
         }

@@ -21,7 +21,7 @@ internal class OverflowYProperty : CssStructValue<Overflow>
     /// <summary>
     /// Used by the base class to get a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<StructValue<Overflow>> CreateInstance48()
+    protected override CssPropertyValue<StructValue<Overflow>> CreateInstance()
     {
         return new OverflowYProperty();
     }

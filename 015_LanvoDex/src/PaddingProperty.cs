@@ -16,7 +16,7 @@ internal class PaddingProperty : MultiValueProperty
     /// Expands 1 to 4 value groups into the four sides. Components are always added in top, bottom,
     /// left, right order, whatever order the values have in the source.
     /// </summary>
-    protected override ComponentList ParseValue(IList<Token> values, ComponentList result)
+    protected override ComponentList ParseValues(IList<Token> values, ComponentList result)
     {
         // An empty list is rejected before splitting, so the switch below never sees zero groups
         // from it.

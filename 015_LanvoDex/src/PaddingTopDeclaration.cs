@@ -15,7 +15,7 @@ internal class PaddingTopDeclaration : CssPropertyValue<NumberProperty>
     {
     }
 
-    protected override CssPropertyValue<NumberProperty> CreateInstance12()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new PaddingTopDeclaration();
     }

@@ -34,7 +34,7 @@ internal class PageElementBox : LayoutElement, System.Collections.IEnumerable, S
 		return bounds.Location;
 	}
 
-	internal override void SetLocation(System.Drawing.PointF location)
+	internal override void SetPosition(System.Drawing.PointF location)
 	{
 		bounds.Location = location;
 	}
@@ -49,12 +49,12 @@ internal class PageElementBox : LayoutElement, System.Collections.IEnumerable, S
 		return "";
 	}
 
-	internal override System.Drawing.RectangleF ClipRectangle()
+	internal override System.Drawing.RectangleF GetArea()
 	{
 		return global::System.Drawing.Rectangle.Empty;
 	}
 
-	internal override void SetClipRectangle(System.Drawing.RectangleF rectangle)
+	internal override void SetArea(System.Drawing.RectangleF rectangle)
 	{
 	}
 
@@ -89,17 +89,17 @@ internal class PageElementBox : LayoutElement, System.Collections.IEnumerable, S
 		return 1f;
 	}
 
-	public override System.Collections.IEnumerator GetEnumerator2()
+	public override System.Collections.IEnumerator GetEnumerator()
 	{
 		throw new System.InvalidOperationException(LanvoDex.Actions.PdfNamedAction.DecodeString("", 17));
 	}
 
-	public override bool MoveNext2()
+	public override bool MoveNext()
 	{
 		throw new System.InvalidOperationException(LanvoDex.Actions.PdfNamedAction.DecodeString("", 4));
 	}
 
-	public override void Reset2()
+	public override void Reset()
 	{
 		throw new System.InvalidOperationException(LanvoDex.Actions.PdfNamedAction.DecodeString("", 12));
 	}

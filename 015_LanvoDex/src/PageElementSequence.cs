@@ -159,7 +159,7 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 		throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 8) + ToString());
 	}
 
-	public override void Reset4()
+	public override void Reset()
 	{
 		throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 11) + ToString());
 	}

@@ -17,7 +17,7 @@ internal class PauseProperty : MultiValueProperty
     /// One value applies to both before and after; two values map to before then after. Any other
     /// count, including zero, throws.
     /// </summary>
-    protected override ComponentList ParseValue(IList<Token> values, ComponentList result)
+    protected override ComponentList ParseValues(IList<Token> values, ComponentList result)
     {
         switch (values.Count)
         {

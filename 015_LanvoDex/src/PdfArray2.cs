@@ -5,7 +5,7 @@ using System.Drawing;
 using LanvoDex.IO;
 using LanvoDex.Widget;
 
-internal class PdfArray2 : IEnabledState, IEnumerable, IFlagged
+internal partial class PdfArray2 : IEnabledState, IEnumerable, IFlagged
 {
 	#region Constructors
 

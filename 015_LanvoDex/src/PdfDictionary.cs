@@ -1,4 +1,4 @@
-internal class PdfDictionary : BrilaLioPrimitive, BrilaLioChangeable
+internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
 {
     private bool m_isLocal = true;
 
@@ -733,12 +733,9 @@ internal class PdfDictionary : BrilaLioPrimitive, BrilaLioChangeable
         }
     }
 
-    bool BrilaLioChangeable.Changed
+    bool IModifiable.GetStatus()
     {
-        get
-        {
-            return Changed2;
-        }
+        return Changed2;
     }
 
     private bool ChildrenChanged()
@@ -747,9 +744,9 @@ internal class PdfDictionary : BrilaLioPrimitive, BrilaLioChangeable
 
         foreach (BrilaLioPrimitive primitive in Values)
         {
-            BrilaLioChangeable changeable = primitive as BrilaLioChangeable;
+            IModifiable changeable = primitive as IModifiable;
 
-            if (changeable != null && changeable.Changed)
+            if (changeable != null && changeable.GetStatus())
             {
                 changed = true;
                 break;

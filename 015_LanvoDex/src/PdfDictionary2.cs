@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using LanvoDex.IO;
 using LanvoDex.Security;
 
-internal class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
+internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
 {
     /// <summary>
     /// Opening delimiter of a dictionary.

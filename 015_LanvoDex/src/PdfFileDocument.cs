@@ -262,7 +262,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         this.m_conformanceLevel = value;
     }
 
-    public override PdfConformanceLevel ConformanceLevel
+    public override PdfConformanceLevel Conformance
     {
         get
         {
@@ -1214,7 +1214,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
     }
 
-    internal override bool IsEncrypted
+    internal override bool WasEncrypted
     {
         get
         {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 
-internal class PdfObjectDictionary : IEnabledState, IFlagged
+internal partial class PdfObjectDictionary : IEnabledState, IFlagged
 {
     private const string StartMark = "<<";
 

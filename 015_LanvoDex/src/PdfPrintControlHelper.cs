@@ -57,7 +57,7 @@ internal class PdfActionState : IEnabledState
     }
 }
 
-internal class Transform2 : ICloneable, IDisposable
+internal partial class Transform2 : ICloneable, IDisposable
 {
     private const double DegreesToRadians = 0.017453292519943295;
     private const double RadiansToDegrees = 57.29577951308232;

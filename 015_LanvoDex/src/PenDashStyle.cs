@@ -10,7 +10,7 @@ internal partial class PenDashStyle : DocumentHolder {
         }
     }
 
-    public override void ApplyTo(PenSettings pen) {
+    public override void SetDocument(PenSettings pen) {
         switch (this.DashType) {
         case LanvoDex.General.Paper.Drawing.Rendering.Dml.Outlines.DmlPresetDashType.Solid:
             pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
@@ -49,7 +49,7 @@ internal partial class PenDashStyle : DocumentHolder {
         throw new ArgumentOutOfRangeException();
     }
 
-    public override DocumentHolder Clone() {
+    public override DocumentHolder GetDocument() {
         PenDashStyle result = new PenDashStyle();
         result.DashType = this.DashType;
         return result;

@@ -25,14 +25,14 @@ internal class PerspectiveProperty : CssPropertyValue<NumberProperty>
 
 	private PerspectiveProperty() { }
 
-	internal override NumberProperty ParsePerspective(IList<Token> list)
+	internal override NumberProperty ParseValue(IList<Token> list)
 	{
 		var dim = new DeclarationValues(Reader(), list);
 
 		return new NumberProperty(dim.FirstValue());
 	}
 
-	protected override CssPropertyValue<NumberProperty> CreateEmptyPerspective()
+	protected override CssPropertyValue<NumberProperty> CreateInstance()
 	{
 		return new PerspectiveProperty();
 	}

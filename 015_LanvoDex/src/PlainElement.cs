@@ -11,7 +11,7 @@ internal class PlainElement : LineEndStyle2
 		pen.Transform().akeq(this.ToPostScriptStyle());
 	}
 
-	public override LineEndStyle2 __n4e07408562bedb8b60ce05c1()
+	public override LineEndStyle2 Clone()
 	{
 		PlainElement copy = new PlainElement();
 		this.CopyTo(copy);

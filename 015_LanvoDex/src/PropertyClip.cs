@@ -25,7 +25,7 @@ internal class ClipProperty : CssPropertyValue<ClipValue>
 
     }
     #region override
-    internal override ClipValue ParseValue18(IList<Token> terms)
+    internal override ClipValue ParseValue(IList<Token> terms)
     {
         if (terms.Count == 0)
         {
@@ -257,7 +257,7 @@ internal class ClipValue : CssExpression
     #endregion
 
     #region string
-    protected override string ToCssString()
+    protected override string BuildText()
     {
         var res = new System.Text.StringBuilder();
         res.AppendFormat(SR.DependencyObject_ClipTop, IsTopSet() ? SR.DependencyObject_Auto : TopSpec().ToString());

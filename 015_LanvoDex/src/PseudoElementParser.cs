@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Css.Model;
 
 internal class PseudoElementParser : ValueParser2<PseudoElementType>
 {
-    public override string Write(PseudoElementType type)
+    public override string Format(PseudoElementType type)
     {
         switch (type)
         {
@@ -44,7 +44,7 @@ internal class PseudoElementParser : ValueParser2<PseudoElementType>
         }
     }
 
-    public override bool TryGetValue(string key, out PseudoElementType value)
+    public override bool TryParse(string key, out PseudoElementType value)
     {
         Dictionary<string, int> list;
         int v;

@@ -17,7 +17,7 @@ internal partial class ReferenceNode : EffectBase, IStyleable {
         ArgbColor color = CreateFor(layout);
         return new SolidPaintBrush(color);
     }
-    public override void Attach(IColorScheme scheme) {
+    public override void Apply(IColorScheme scheme) {
         Target.Apply(scheme);
     }
     public override EffectBase Clone() {

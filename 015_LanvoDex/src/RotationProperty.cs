@@ -23,7 +23,7 @@ using LanvoDex.General.Paper.Css.Model;
             temp.Validate();
             return new OrientationValue(temp.FirstValue());
         }
-        protected override CssPropertyValue<OrientationValue> CreateInstance4()
+        protected override CssPropertyValue<OrientationValue> CreateInstance()
         {
             return new RotationProperty();
         }

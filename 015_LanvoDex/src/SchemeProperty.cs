@@ -6,7 +6,7 @@ internal class FlexFlowProperty : MultiValueProperty
 {
     internal FlexFlowProperty(Token expression, IList<Token> original) : base(PropertyType.FlexFlow, expression, original) { }
     private FlexFlowProperty() { }
-    protected override ComponentList ParseValue(IList<Token> expressions, ComponentList value)
+    protected override ComponentList ParseValues(IList<Token> expressions, ComponentList value)
     {
         foreach (Token package in expressions)
         {
@@ -67,7 +67,7 @@ internal class CueAfterProperty : CssPropertyValue<UrlValue>
     internal CueAfterProperty(Token expression, IList<Token> original) : base(PropertyType.CueAfter, expression, original) { }
     private CueAfterProperty() { }
     internal CueAfterProperty(UrlValue icon) : base(PropertyType.CueAfter, icon) { }
-    internal override UrlValue ParseValue29(IList<Token> expressions)
+    internal override UrlValue ParseValue(IList<Token> expressions)
     {
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
         Token detail = parser.FirstValue();
@@ -101,7 +101,7 @@ internal class BoxShadowProperty : CssPropertyValue<ValuePair>
     internal BoxShadowProperty(Token expression, IList<Token> original) : base(PropertyType.BoxShadow, expression, original) { }
     internal BoxShadowProperty(ValuePair shadow) : base(PropertyType.BoxShadow, shadow) { }
     private BoxShadowProperty() { }
-    internal override ValuePair ParseValue23(IList<Token> expressions)
+    internal override ValuePair ParseValue(IList<Token> expressions)
     {
         if (expressions.Count == 0)
         {

@@ -10,7 +10,7 @@ internal class SeriesLayout : CMapSubtable
         return false;
     }
 
-    protected override Envelope2[] __nef2d127de37b942baad06145()
+    protected override Envelope2[] GetRecords()
     {
         Envelope2[] records = new Envelope2[2];
         records[0] = new TableRecord2(3, 10, table, format);

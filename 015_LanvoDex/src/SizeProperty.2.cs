@@ -24,7 +24,7 @@ internal class AspectRatioCondition : CssActionBase, ICondition
         }
     }
 
-    public override bool Test(MediaContext context)
+    public override bool Matches(MediaContext context)
     {
         return ratioWidth / ratioHeight == ((float)context.PaperSize().Width / (float)context.PaperSize().Height);
     }
@@ -33,7 +33,7 @@ internal class AspectRatioCondition : CssActionBase, ICondition
 internal class MinWidthCondition : WidthCondition
 {
     public MinWidthCondition(Token property, Token original) : base(property, original) { }
-    public override bool Test(MediaContext context)
+    public override bool Matches(MediaContext context)
     {
         return Limit().Value() >= context.ScreenSize().Width;
     }

@@ -26,7 +26,7 @@ using LanvoDex.General.Paper.Css.Model;
             return new PageDescriptor(tokens);
         }
 
-        protected override CssPropertyValue<PageDescriptor> CreateInstance30()
+        protected override CssPropertyValue<PageDescriptor> CreateInstance()
         {
             return new SizeProperty();
         }

@@ -18,7 +18,7 @@ internal class SpeakHeaderProperty : CssStructValue<SpeakHeader>
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<SpeakHeader>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<SpeakHeader>> CreateInstance()
 	{
 		return new SpeakHeaderProperty();
 	}

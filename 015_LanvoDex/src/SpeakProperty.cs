@@ -20,7 +20,7 @@ using LanvoDex.General.Paper.Css.Model;
         {
         }
 
-        protected override CssPropertyValue<StructValue<Speak>> CreateInstance27()
+        protected override CssPropertyValue<StructValue<Speak>> CreateInstance()
         {
             return new SpeakProperty();
         }

@@ -36,7 +36,7 @@ internal class SpeechRateDeclaration : CssPropertyValue<SpeechRateValue>
         throw new UnexpectedTokenException(values.FirstValue());
     }
 
-    protected override CssPropertyValue<SpeechRateValue> CreateInstance79()
+    protected override CssPropertyValue<SpeechRateValue> CreateInstance()
     {
         return new SpeechRateDeclaration();
     }

@@ -18,7 +18,7 @@ internal class SpeechRateProperty : TypedProperty<PropertyValue>
     {
     }
 
-    internal override PropertyValue Parse(IList<TokenReader> list)
+    internal override PropertyValue Header(IList<TokenReader> list)
     {
         var box = new TokenStream(GetPropertyName(), list);
 

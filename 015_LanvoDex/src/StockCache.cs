@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 using LanvoDex.Native;
 
-    internal class StockCache {
+    internal partial class StockCache {
         /************************************************************************************************************************/
 // Fields
 

@@ -16,7 +16,7 @@ internal class StreamBlock : Expression
 		}
 	}
 
-	public override int GetLength(int fileAlignment)
+	public override int GetValue(int fileAlignment)
 	{
 		return fileAlignment;
 	}

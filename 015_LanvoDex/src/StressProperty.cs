@@ -17,7 +17,7 @@ internal class StressProperty : CssPropertyValue<NumberProperty>
 	{
 	}
 
-	internal override NumberProperty ParseValue25(IList<Token> tokens)
+	internal override NumberProperty ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues values = new DeclarationValues(Reader(), tokens);
 		if (!new CssValueParser(true).TryParse(values.FirstValue(), out var length))

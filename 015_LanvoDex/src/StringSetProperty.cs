@@ -17,12 +17,12 @@ internal class StringSetProperty : CssPropertyValue<ContentValueList>
     {
     }
 
-    internal override ContentValueList ParseValue28(IList<Token> values)
+    internal override ContentValueList ParseValue(IList<Token> values)
     {
         return new ContentValueList(values);
     }
 
-    protected override CssPropertyValue<ContentValueList> CreateDefault()
+    protected override CssPropertyValue<ContentValueList> CreateInstance()
     {
         return new StringSetProperty();
     }

@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 internal class TableLayoutParser : ValueParser2<TableLayout>
 {
 
-    public override string Write(TableLayout layout)
+    public override string Format(TableLayout layout)
     {
         switch (layout)
         {
@@ -16,7 +16,7 @@ internal class TableLayoutParser : ValueParser2<TableLayout>
                 throw new System.ArgumentException();
         }
     }
-    public override bool TryGetValue(Token key, out TableLayout value)
+    public override bool TryParse(Token key, out TableLayout value)
     {
         var kind = key.Kind();
         switch (kind)
@@ -33,7 +33,7 @@ internal class TableLayoutParser : ValueParser2<TableLayout>
         }
     }
 
-    public override bool TryGetValue(string key, out TableLayout value)
+    public override bool TryParse(string key, out TableLayout value)
     {
         switch (key.ToLower())
         {

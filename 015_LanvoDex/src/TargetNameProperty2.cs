@@ -18,7 +18,7 @@ internal class TargetNameProperty2 : ValueParser2<TargetName>
     /// </summary>
     /// <param name="value">The value to represent.</param>
     /// <returns>The string representatin of the value.</returns>
-    public override string ToCss(TargetName value)
+    public override string Format(TargetName value)
     {
         int code = 10;
 
@@ -44,7 +44,7 @@ internal class TargetNameProperty2 : ValueParser2<TargetName>
     /// <param name="token">The token holding the value.</param>
     /// <param name="result">The parsed value.</param>
     /// <returns>true, if the value could be parsed; false otherwise.</returns>
-    public override bool TryParseValue(Token token, out TargetName result)
+    public override bool TryParse(Token token, out TargetName result)
     {
         switch (token.Kind)
         {
@@ -74,7 +74,7 @@ internal class TargetNameProperty2 : ValueParser2<TargetName>
     /// <param name="value">The css representation of the value.</param>
     /// <param name="result">The parsed value.</param>
     /// <returns>true, if the value could be parsed; otherwise an exception is thrown.</returns>
-    public override bool TryParseValue(string value, out TargetName result)
+    public override bool TryParse(string value, out TargetName result)
     {
         int code = 3;
         string lower = value.ToLower();

@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Model;
 
 class TextAlignLastParser : ValueParser2<TextAlignLast>
 {
-    public override string ConvertToString(TextAlignLast value)
+    public override string Format(TextAlignLast value)
     {
         switch (value)
         {
@@ -27,7 +27,7 @@ class TextAlignLastParser : ValueParser2<TextAlignLast>
         }
     }
 
-    public override bool TryConvertFromString(String value, out TextAlignLast result)
+    public override bool TryParse(String value, out TextAlignLast result)
     {
         var iv = value.ToLower();
 
@@ -70,7 +70,7 @@ class TextAlignLastParser : ValueParser2<TextAlignLast>
         throw new ArgumentException(CssKeywords.Auto);
     }
 
-    public override bool TryConvertFromToken(Token type, out TextAlignLast result)
+    public override bool TryParse(Token type, out TextAlignLast result)
     {
         result = TextAlignLast.Auto;
 

@@ -17,7 +17,7 @@ internal class TextAlignLastProperty : CssStructValue<TextAlignLast>
     {
     }
 
-    protected override CssPropertyValue<StructValue<TextAlignLast>> CreateDefault()
+    protected override CssPropertyValue<StructValue<TextAlignLast>> CreateInstance()
     {
         return new TextAlignLastProperty();
     }

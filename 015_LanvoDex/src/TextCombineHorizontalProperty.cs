@@ -20,7 +20,7 @@ internal class TextCombineHorizontalProperty : CssPropertyValue<TextCombinePrope
     /// <summary>
     /// An empty token list throws. Otherwise all tokens are handed to TextCombineProperty together.
     /// </summary>
-    internal override TextCombineProperty ParseValues(IList<Token> tokens)
+    internal override TextCombineProperty ParseValue(IList<Token> tokens)
     {
         if (tokens.Count == 0)
         {

@@ -5,7 +5,7 @@ using Parser = LanvoDex.General.Paper.Css.Parser;
 
 class TextDecorationSkipConverter : ValueParser2<TextDecorationSkip>
 {
-    public override string __n5feceb66ffc86f38d952786c(TextDecorationSkip value)
+    public override string Format(TextDecorationSkip value)
     {
         switch(value)
         {
@@ -29,7 +29,7 @@ class TextDecorationSkipConverter : ValueParser2<TextDecorationSkip>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string text, out TextDecorationSkip result)
+    public override bool TryParse(string text, out TextDecorationSkip result)
     {
         switch((text = text.ToLower()))
         {
@@ -58,7 +58,7 @@ class TextDecorationSkipConverter : ValueParser2<TextDecorationSkip>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out TextDecorationSkip result)
+    public override bool TryParse(Token token, out TextDecorationSkip result)
     {
         switch(token.Kind())
         {

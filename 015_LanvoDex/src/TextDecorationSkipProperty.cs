@@ -20,7 +20,7 @@ using LanvoDex.General.Paper.Css.Model;
         {
         }
 
-        protected override CssPropertyValue<StructValue<TextDecorationSkip>> CreateInstance37()
+        protected override CssPropertyValue<StructValue<TextDecorationSkip>> CreateInstance()
         {
             return new TextDecorationSkipProperty();
         }

@@ -9,7 +9,7 @@ internal class TextEmphasisPositionProperty : CssPropertyValue<TextEmphasisPosit
 
     private TextEmphasisPositionProperty() { }
 
-    internal override TextEmphasisPositionValue Parse(IList<Token> tokens)
+    internal override TextEmphasisPositionValue ParseValue(IList<Token> tokens)
     {
         if (tokens.Count != 2)
             throw new UnexpectedTokenException(Reader());
@@ -17,7 +17,7 @@ internal class TextEmphasisPositionProperty : CssPropertyValue<TextEmphasisPosit
         return new TextEmphasisPositionValue(tokens[0], tokens[1]);
     }
 
-    protected override CssPropertyValue<TextEmphasisPositionValue> CreateBlank()
+    protected override CssPropertyValue<TextEmphasisPositionValue> CreateInstance()
     {
         return new TextEmphasisPositionProperty();
     }

@@ -17,7 +17,7 @@ internal class TextEmphasisStyleProperty : CssPropertyValue<TextEmphasisValue>
 	{
 	}
 
-	internal override TextEmphasisValue ParseValue20(IList<Token> tokens)
+	internal override TextEmphasisValue ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues values = new DeclarationValues(Reader(), tokens);
 		return new TextEmphasisValue(values.FirstValue());

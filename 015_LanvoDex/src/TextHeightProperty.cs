@@ -9,7 +9,7 @@ internal class TextHeightProperty : CssStructValue<LanvoDex.General.Paper.Css.Mo
 
     private TextHeightProperty() { }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextHeight>> CreateBlank()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextHeight>> CreateInstance()
     {
         return new TextHeightProperty();
     }

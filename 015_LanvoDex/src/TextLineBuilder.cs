@@ -5,7 +5,7 @@ internal class TextLineBuilder : CounterStyle3
 {
     public TextLineBuilder(CounterStyle2 rule) : base(rule) { }
 
-    public override string GetCounterText(int value)
+    public override string Format(int value)
     {
         if (value < 0)
             return GetRule().ResolveAction().Format(value);

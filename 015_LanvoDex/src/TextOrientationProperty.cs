@@ -17,7 +17,7 @@ internal class TextOrientationProperty : CssStructValue<TextOrientation>
     {
     }
 
-    protected override CssPropertyValue<StructValue<TextOrientation>> CreateDefault()
+    protected override CssPropertyValue<StructValue<TextOrientation>> CreateInstance()
     {
         return new TextOrientationProperty();
     }

@@ -14,7 +14,7 @@ internal class TextOverflowProperty : CssPropertyValue<ValueList2>
 	{
 	}
 
-	internal override ValueList2 Parse(System.Collections.Generic.IList<Token> values)
+	internal override ValueList2 ParseValue(System.Collections.Generic.IList<Token> values)
 	{
 		return new ValueList2(values);
 	}

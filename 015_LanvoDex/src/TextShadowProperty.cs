@@ -14,7 +14,7 @@ internal class TextShadowProperty : CssPropertyValue<CssBorderValue>
 	{
 	}
 
-	internal override CssBorderValue Parse(System.Collections.Generic.IList<Token> values)
+	internal override CssBorderValue ParseValue(System.Collections.Generic.IList<Token> values)
 	{
 		if (values.Count == 0)
 		{

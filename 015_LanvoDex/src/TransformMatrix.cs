@@ -1,4 +1,4 @@
-internal class TransformMatrix : TransformBase
+internal partial class TransformMatrix : TransformBase
 {
 public TransformMatrix(double m11, double m12, double m21, double m22, double offsetX, double offsetY)
 {

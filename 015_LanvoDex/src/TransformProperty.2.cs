@@ -214,7 +214,7 @@
         /// Serialises the property by delegating to the context's own text form.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected override string GetValueText()
+        protected override string RenderText()
         {
             return non.ToString();
         }

@@ -14,7 +14,7 @@ internal class TransitionDurationProperty : CssPropertyValue<AuralTime>
 	{
 	}
 
-	internal override AuralTime Parse(System.Collections.Generic.IList<Token> values)
+	internal override AuralTime ParseValue(System.Collections.Generic.IList<Token> values)
 	{
 		return new AuralTime(values[0]);
 	}

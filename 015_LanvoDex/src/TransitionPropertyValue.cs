@@ -22,7 +22,7 @@ internal class TransitionPropertyValue : CssPropertyValue<AnimationSet>
     {
         return new AnimationSet(tokens[0]);
     }
-    protected override CssPropertyValue<AnimationSet> CreateInstance16()
+    protected override CssPropertyValue<AnimationSet> CreateInstance()
     {
         return new TransitionPropertyValue();
     }

@@ -14,7 +14,7 @@ internal partial class TransitionShorthandProperty : MultiValueProperty
 	{
 	}
 
-	protected override ComponentList ParseValue(IList<Token> tokens, ComponentList components)
+	protected override ComponentList ParseValues(IList<Token> tokens, ComponentList components)
 	{
 		if (tokens.Count == 0)
 		{

@@ -14,7 +14,7 @@ internal class VisibilityProperty : CssStructValue<Visibility>
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<Visibility>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<Visibility>> CreateInstance()
 	{
 		return new VisibilityProperty();
 	}

@@ -14,7 +14,7 @@ internal class VoiceBalanceProperty : CssPropertyValue<VoiceBalanceValue>
 	{
 	}
 
-	internal override VoiceBalanceValue Parse(System.Collections.Generic.IList<Token> values)
+	internal override VoiceBalanceValue ParseValue(System.Collections.Generic.IList<Token> values)
 	{
 		return new VoiceBalanceValue(new DeclarationValues(this.Reader(), values).FirstValue());
 	}

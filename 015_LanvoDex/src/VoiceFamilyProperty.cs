@@ -9,7 +9,7 @@ internal class VoiceFamilyProperty : CssPropertyValue<CssValueList>
 
     private VoiceFamilyProperty() { }
 
-    internal override CssValueList Parse(IList<Token> tokens)
+    internal override CssValueList ParseValue(IList<Token> tokens)
     {
         if (tokens.Count == 0)
             return new CssValueList(Token.CreateEmpty(), new CssValueList.ListItem2[0]);
@@ -17,7 +17,7 @@ internal class VoiceFamilyProperty : CssPropertyValue<CssValueList>
             return new CssValueList(tokens[0], new VoiceFamilyParser(tokens).ParseVoiceNames());
     }
 
-    protected override CssPropertyValue<CssValueList> CreateBlank()
+    protected override CssPropertyValue<CssValueList> CreateInstance()
     {
         return new VoiceFamilyProperty();
     }

@@ -12,7 +12,7 @@ internal class VolumeProperty2 : CssPropertyValue<VolumeRule> {
     private VolumeProperty2() {
     }
  
-    internal override VolumeRule Parse(System.Collections.Generic.IList<Token> values) {
+    internal override VolumeRule ParseValue(System.Collections.Generic.IList<Token> values) {
         DeclarationValues declaration = new DeclarationValues(this.Reader(), values);
         LanvoDex.General.Paper.Css.Parser.TokenType kind = declaration.FirstValue().Kind();
         // Numbers and percentages take the numeric path; every other token kind must be a known

@@ -9,7 +9,7 @@ internal class WhiteSpaceProperty : ValueParser2<WhiteSpace>
     {
     }
 
-    public override string ToCss(WhiteSpace value)
+    public override string Format(WhiteSpace value)
     {
         int code = 7;
 
@@ -29,7 +29,7 @@ internal class WhiteSpaceProperty : ValueParser2<WhiteSpace>
         throw new ArgumentException(PdfNamedAction.b("", code));
     }
 
-    public override bool TryParseValue(Token token, out WhiteSpace result)
+    public override bool TryParse(Token token, out WhiteSpace result)
     {
         switch (token.Kind)
         {
@@ -53,7 +53,7 @@ internal class WhiteSpaceProperty : ValueParser2<WhiteSpace>
         return false;
     }
 
-    public override bool TryParseValue(string value, out WhiteSpace result)
+    public override bool TryParse(string value, out WhiteSpace result)
     {
         int code = 8;
         string lower = value.ToLower();

@@ -20,7 +20,7 @@ using LanvoDex.General.Paper.Css.Model;
         {
         }
 
-        protected override CssPropertyValue<StructValue<WordBreak>> CreateInstance6()
+        protected override CssPropertyValue<StructValue<WordBreak>> CreateInstance()
         {
             return new WordBreakProperty();
         }

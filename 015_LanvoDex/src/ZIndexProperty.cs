@@ -21,7 +21,7 @@ internal class ZIndexProperty : CssPropertyValue<NullableLengthValue>
     /// <summary>
     /// Used by the base class to get a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<NullableLengthValue> CreateInstance46()
+    protected override CssPropertyValue<NullableLengthValue> CreateInstance()
     {
         return new ZIndexProperty();
     }

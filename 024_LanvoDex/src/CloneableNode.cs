@@ -1,11 +1,11 @@
 internal class CloneableNode : LineEndStyleBase
 {
-    public override void __n4e07408562bedb8b60ce05c1(Pen2 pen)
+    public override void ApplyTo(Pen2 pen)
     {
         pen.yzt().apbn(this.ToPsLineStyle());
     }
 
-    public override LineEndStyleBase __n4e07408562bedb8b60ce05c1()
+    public override LineEndStyleBase Clone()
     {
         CloneableNode clone = new CloneableNode();
         this.__n4e07408562bedb8b60ce05c1(clone);

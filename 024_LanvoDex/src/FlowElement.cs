@@ -23,13 +23,13 @@ internal class FlowElement : LayoutElement, IEnumerable, IEnumerator
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override void SetLocation(PointF location)
+    internal override void SetPosition(PointF location)
     {
         this.currentBounds.Location = location;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override RectangleF CurrentBounds()
+    internal override RectangleF Bounds()
     {
         return this.currentBounds;
     }
@@ -41,13 +41,13 @@ internal class FlowElement : LayoutElement, IEnumerable, IEnumerator
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override RectangleF EmptyArea()
+    internal override RectangleF GetArea()
     {
         return (RectangleF) Rectangle.Empty;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override void SetBounds(RectangleF bounds)
+    internal override void SetArea(RectangleF bounds)
     {
     }
 
@@ -71,7 +71,7 @@ internal class FlowElement : LayoutElement, IEnumerable, IEnumerator
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle TextStyle()
+    internal override LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle Style()
     {
         return LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
     }

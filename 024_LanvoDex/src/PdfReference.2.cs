@@ -5,7 +5,7 @@ using LanvoDex.IO;
 /// <summary>
 /// Reference to an indirect object of the document.
 /// </summary>
-internal class PdfReference : PdfObject
+internal partial class PdfReference : PdfObject
 {
 	private PdfObject target;
 	private PdfFileWriter crossTable;

@@ -18,7 +18,7 @@ internal class PropertyList : RecordBase2
             this.items = value;
         }
     }
-	protected override void ReadFrom(BinaryReader reader)
+	protected override void ReadCore(BinaryReader reader)
 	{
 		IEnumerator enumerator;
 		IDisposable disposable;
@@ -58,7 +58,7 @@ internal class PropertyList : RecordBase2
 			}
 		}
 	}
-	protected override void WriteTo(BinaryWriter writer)
+	protected override void WriteCore(BinaryWriter writer)
 	{
 		IEnumerator enumerator;
 		IDisposable disposable;

@@ -27,7 +27,7 @@ internal class StyleMetrics : ValueBase
         this.style = style;
     }
 
-    protected override string RenderValue()
+    protected override string ToString()
     {
         if (this.HasText())
         {

@@ -106,7 +106,7 @@ internal class StyleRecord : RecordBase2
 		}
 	}
 
-	protected override void ReadFrom(BinaryReader A_0)
+	protected override void ReadCore(BinaryReader A_0)
 	{
 		this.identifier = A_0.ReadInt32();
 		this.kind = A_0.ReadByte();
@@ -131,7 +131,7 @@ internal class StyleRecord : RecordBase2
 		this.extra2 = A_0.ReadByte();
 	}
 
-	protected override void WriteTo(BinaryWriter A_0)
+	protected override void WriteCore(BinaryWriter A_0)
 	{
 		A_0.Write(this.identifier);
 		A_0.Write(this.kind);

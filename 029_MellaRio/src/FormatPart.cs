@@ -17,12 +17,12 @@ internal abstract class FormatPart : ICloneable
 
     public virtual String FormatText(String value)
     {
-        return FormatText(value, false);
+        return ApplyFormat(value, false);
     }
 
     public virtual String FormatNumber(ref Double value)
     {
-        return FormatNumber(ref value, false, null, null);
+        return ApplyFormat(ref value, false, null, null);
     }
 
     public object Clone()
@@ -91,11 +91,11 @@ internal abstract class FormatPart : ICloneable
 
     public abstract int Parse(String format, int start);
 
-    public abstract String FormatNumber(ref Double value, Boolean ignoreTrailingZeroes, CultureInfo ci, NumberFormat2 numberFormat);
+    public abstract String ApplyFormat(ref Double value, Boolean ignoreTrailingZeroes, CultureInfo ci, NumberFormat2 numberFormat);
 
-    public abstract String FormatText(String format, Boolean ignoreTrailingZeroes);
+    public abstract String ApplyFormat(String format, Boolean ignoreTrailingZeroes);
 
-    internal abstract TokenType Type { get; }
+    internal abstract TokenType TokenType { get; }
     #endregion
 
     #region Attributes

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-[StructLayout(LayoutKind.Sequential)]
+[StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 internal abstract class RecordBase
 {
     public const int ChunkHeaderSize = 0x0004;
@@ -9,9 +9,78 @@ internal abstract class RecordBase
 
     #region 库
 
-    internal abstract void Serialize(byte[] pData, int pOffset);
-    internal abstract Int32 Parse(byte[] pData, int pOffset);
-    internal abstract Int32 Size { get; }
+    // Record number, declared data length and data of a record whose subclass keeps it as raw bytes
+    // (the subclasses set them with eml / emh and fill emd).
+    private short m_code;
+    private short m_length;
+    internal byte[] emd;
+    internal RecordContext emc;
+
+    internal void eml(short code)
+    {
+        m_code = code;
+    }
+
+    internal short emk()
+    {
+        return m_code;
+    }
+
+    internal void emh(short length)
+    {
+        m_length = length;
+    }
+
+    internal short emg()
+    {
+        return m_length;
+    }
+
+    internal byte[] emj()
+    {
+        return emd;
+    }
+
+    // The record as it stands in the stream: number and length (two bytes each), then the data.
+    internal virtual void Serialize(RecordWriter5 writer)
+    {
+        WriteTo(writer);
+    }
+
+    internal virtual void WriteTo(RecordWriter5 writer)
+    {
+        WriteChunks(writer);
+    }
+
+    internal virtual void WriteChunks(RecordWriter5 writer)
+    {
+        writer.Write(emk());
+        writer.Write(emg());
+        if (emd != null)
+        {
+            writer.Write(emd);
+        }
+    }
+
+    internal virtual void Serialize(byte[] pData, int pOffset)
+    {
+        if (emd != null)
+        {
+            Array.Copy(emd, 0, pData, pOffset, emd.Length);
+        }
+    }
+
+    internal virtual Int32 Parse(byte[] pData, int pOffset)
+    {
+        emd = new byte[emg()];
+        Array.Copy(pData, pOffset, emd, 0, emd.Length);
+        return emd.Length;
+    }
+
+    internal virtual Int32 Size
+    {
+        get { return emd == null ? 0 : emd.Length; }
+    }
     internal static Int16 ReadInt16(byte[] pData, ref int pOffset)
     {
         Int16 value = BitConverter.ToInt16(pData, pOffset);

@@ -459,6 +459,11 @@ internal enum SyncState3 {
     Option1 = 1,
     Option5 = 5,
     Option6 = 6,
+    // The content transfer encodings the attachment code names.
+    QuotedPrintable = Option0,
+    Base64 = Option1,
+    SevenBit = Option2,
+    EightBit = Option3,
 }
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
 internal delegate void SessionEventHandler2(object sender, SessionEventArgs2 e);
@@ -511,6 +516,18 @@ internal enum RetryPolicy3 {
     Option1 = 1,
     Option5 = 5,
     Option6 = 6,
+    // The Content-Transfer-Encoding values the MIME reader and writer name (QEncoding is the "Q" of encoded words).
+    Unknown = Invalid,
+    Unspecified = Invalid,
+    QuotedPrintable = Option0,
+    Base64 = Option1,
+    SevenBit = Option2,
+    EightBit = Option3,
+    Binary = Option4,
+    UUEncode = Option5,
+    UuEncode = Option5,
+    BinHex = Option6,
+    QEncoding = 7,
 }
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
 internal delegate void StatusEventHandler2(object sender, StatusEventArgs2 e);
@@ -647,6 +664,11 @@ internal enum PriorityLevel3 {
     Option0,
     Option1,
     Option2,
+    // The message priorities the header code names; None means no priority header at all.
+    Normal = Option0,
+    Low = Option1,
+    High = Option2,
+    None = -1,
 }
 [System.FlagsAttribute()]
 internal enum FieldFlags {

@@ -113,8 +113,8 @@ internal partial class Base64Decoder : EncoderBase
             break;
         }
 
-        state.SetHeight(outpos - state.Height());
-        state.SetWidth(offset - state.Width());
+        state.SetHeight(outpos - state.Height);
+        state.SetWidth(offset - state.Width);
         // Completion requires all input consumed and no pending bytes or partial quantum.
         state.SetVisible(offset == end && pendingBytes == 0 && quantumCount == 0);
     }

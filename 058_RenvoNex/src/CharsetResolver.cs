@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Collects character counts from appended text, then chooses the code pages that can represent it.
 /// </summary>
-internal class CharsetResolver {
+internal partial class CharsetResolver {
     private EncodingDetector detector;
 
     public CharsetResolver() {

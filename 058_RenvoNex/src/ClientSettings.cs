@@ -737,7 +737,7 @@ internal sealed class ClientSettings : SmtpHostSettings
         // which may be null.
         if (this.password != null && this.username != null)
         {
-            this.handler.Credentials = new LoginCredential(this.password, this.username);
+            this.handler.Credentials = new LoginCredential(this.username, this.password);
         }
     }
 
@@ -758,7 +758,7 @@ internal sealed class ClientSettings : SmtpHostSettings
         {
             if (this.handler.Credentials == null && this.password != null)
             {
-                this.handler.Credentials = new LoginCredential(this.password, this.username);
+                this.handler.Credentials = new LoginCredential(this.username, this.password);
             }
 
             this.handler.Connect(this.host, this.port, secure);

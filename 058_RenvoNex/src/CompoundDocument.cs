@@ -37,7 +37,7 @@ class CompoundDocument
 		smtSecTable.Load();
 		smtMiniTable = new UInt32Table(mthSearch(m_apsHeader.MiniFatStart, m_apsHeader.MiniFatSize, true));
 		mrvSection();
-		DirectoryEntry rootEntry = smtEntryTable.GetEntry(0);
+		DirectoryEntry rootEntry = smtEntryTable.GetEntryOrNull(0);
 		if (rootEntry.StartSector != uint.MaxValue) {
 			m_stmMiniStreamContainer = mthSearch(rootEntry.StartSector, (int)rootEntry.StreamSize, true);
 		}
@@ -59,9 +59,9 @@ class CompoundDocument
 		smtEntryTable = new DirectoryEntryList();
 		mthSave(m_cepRoot, null);
 		if (m_stmMiniStreamContainer.Length > 0) {
-			smtEntryTable.GetEntry(0).StartSector = mthSearch(m_stmMiniStreamContainer, true);
-			smtEntryTable.GetEntry(0).StreamSize = m_stmMiniStreamContainer.Length;
-			m_apsHeader.MiniFatStart = mthSearch(smtMiniTable.SerializeToStream(), true, out m_apsHeader.MiniFatSectorCount);
+			smtEntryTable.GetEntryOrNull(0).StartSector = mthSearch(m_stmMiniStreamContainer, true);
+			smtEntryTable.GetEntryOrNull(0).StreamSize = m_stmMiniStreamContainer.Length;
+			m_apsHeader.MiniFatStart = mthSearch(smtMiniTable.SerializeToStream(), true, out m_apsHeader.miniFatSectorCount);
 		}
 		else {
 			m_apsHeader.MiniFatStart = ENDOFCHAIN;
@@ -72,10 +72,8 @@ class CompoundDocument
 		m_apsHeader.Write(new BinaryWriter(m_rootEntry, Encoding.Unicode));
 		m_rootEntry.Position = m_rootEntry.Length;
 	}
-	public CompoundStorage Root {
-		get {
-			return m_cepRoot;
-		}
+	public CompoundStorage Root() {
+		return m_cepRoot;
 	}
 	internal IndexedTable Sectors {
 		get {
@@ -162,7 +160,7 @@ class CompoundDocument
 			for (int i = 0; i < intSecEntCount; i++) {
 				smtEntryTable.Add(new DirectoryEntry(objReader));
 			}
-			numSID = smtSecTable.GetNextSector(numSID);
+			numSID = smtSecTable[numSID];
 		}
 	}
 	private MemoryStream mthSearch(uint SID, int intSize, bool boolOpen) {
@@ -199,7 +197,7 @@ class CompoundDocument
 			objStorage.Read(stmData.GetBuffer(), intPosStart, intStreamLength);
 			intPosStart += intStreamLength;
 			intPosEnd += intStreamLength;
-			intSID = objTable.GetNextSector(intSID);
+			intSID = objTable[intSID];
 		}
 		return (stmData);
 	}

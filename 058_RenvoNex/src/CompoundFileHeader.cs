@@ -4,7 +4,7 @@ using System;
 /// Fixed-layout header of a compound storage file; field order in the reader and in Write must
 /// match the on-disk layout exactly.
 /// </summary>
-internal class CompoundFileHeader
+internal partial class CompoundFileHeader
 {
 	internal const int ReservedSizeA = 109;
 
@@ -71,7 +71,7 @@ internal class CompoundFileHeader
 		// depends on the last header read.
 		if (majorVersion == 4)
 		{
-			BlockMath.SetBlockSize(BlockMath.BlockSize.Size4096);
+			BlockMath.SetBlockSize(BlockMath.BlockSizeKind.Large);
 		}
 		else
 		{
@@ -79,7 +79,7 @@ internal class CompoundFileHeader
 			{
 				throw new NotSupportedException("This structured storage version is not supported.");
 			}
-			BlockMath.SetBlockSize(BlockMath.BlockSize.Size512);
+			BlockMath.SetBlockSize(BlockMath.BlockSizeKind.Small);
 		}
 		// Fields skipped here are not kept, so Write emits fixed values for them instead of the
 		// ones read.
@@ -137,6 +137,6 @@ internal class CompoundFileHeader
 	/// </summary>
 	internal int MiniFatByteLength()
 	{
-		return miniFatSectorCount * BlockMath.get_BlockSize();
+		return miniFatSectorCount * BlockMath.BlockSize;
 	}
 }

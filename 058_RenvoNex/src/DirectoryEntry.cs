@@ -16,7 +16,7 @@ internal class DirectoryEntry
 
     internal EntryKind EntryKind;
 
-    internal LogLevel2 NodeColor;
+    internal DirEntryColor NodeColor;
 
     internal uint LeftSiblingId;
 
@@ -41,7 +41,7 @@ internal class DirectoryEntry
     internal DirectoryEntry()
     {
         this.EntryKind = EntryKind.Empty;
-        this.NodeColor = LogLevel2.Black;
+        this.NodeColor = DirEntryColor.Black;
         // Unset links use the all-ones NoStreamId, meaning no sibling or child.
         this.LeftSiblingId = 4294967295u;
         this.RightSiblingId = 4294967295u;
@@ -100,7 +100,7 @@ internal class DirectoryEntry
             reader.BaseStream.Position = (long)(position + 128);
             return;
         }
-        this.NodeColor = (LogLevel2)reader.ReadByte();
+        this.NodeColor = (DirEntryColor)reader.ReadByte();
         this.LeftSiblingId = reader.ReadUInt32();
         this.RightSiblingId = reader.ReadUInt32();
         this.ChildId = reader.ReadUInt32();

@@ -537,8 +537,8 @@ internal class EncodedWordDecoder : EncoderBase
 					break;
 
 				case DecodeState.Finish:
-					progress.SetWidth(inputOffset - progress.Width());
-					progress.SetHeight(outputOffset - progress.Height());
+					progress.SetWidth(inputOffset - progress.Width);
+					progress.SetHeight(outputOffset - progress.Height);
 					// The call counts as complete once all input is consumed. When flushing,
 					// nothing may be held back either, and only then does the state reset for the
 					// next header.

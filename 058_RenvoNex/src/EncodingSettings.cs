@@ -25,6 +25,11 @@ internal class EncodingSettings : IMailMessage
         }
     }
 
+    public System.Text.Encoding GetEncoding()
+    {
+        return this.encoding;
+    }
+
     static EncodingSettings()
     {
         EncodingSettings.Instance = new EncodingSettings();

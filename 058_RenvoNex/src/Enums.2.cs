@@ -168,6 +168,12 @@ internal enum SyncFlags
 	Value2 = 2,
 	Value4 = 4,
 	Value134217728 = 134217728,
+	// The delivery notification options the message code names.
+	None = Value0,
+	OnSuccess = Value1,
+	OnFailure = Value2,
+	Delay = Value4,
+	Never = Value134217728,
 }
 
 [System.Flags]
@@ -176,6 +182,10 @@ internal enum NotifyFlags
 	Value1 = 1,
 	Value2 = 2,
 	Value4 = 4,
+	// The load and save options the message code names.
+	Reinitialize = Value1,
+	PreserveEmbedded = Value2,
+	Live = Value4,
 }
 
 internal enum ByteStatus : byte

@@ -198,6 +198,10 @@ internal enum ResponseStatus
     Value2 = 2,
     Value3 = 3,
     ValueMinus1 = -1,
+    // The multipart kinds MimeBundle is built with.
+    Mixed = Value0,
+    Alternative = Value1,
+    Related = Value3,
 }
 
 internal enum ViewType

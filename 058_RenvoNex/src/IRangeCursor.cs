@@ -2,7 +2,7 @@
 /// Cursor over a range. Each MoveTo overload takes start and end bounds as longs, next to a
 /// property value, store or position.
 /// </summary>
-internal interface IRangeCursor : ILookupService
+internal partial interface IRangeCursor : ILookupService
 {
     LongKeyDictionary Entries { get; }
 

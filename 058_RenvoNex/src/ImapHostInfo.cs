@@ -443,7 +443,7 @@ internal sealed class ImapHostInfo : MailTransport2 {
         RequireConnection();
         using (System.IO.MemoryStream stream = new System.IO.MemoryStream()) {
             message.WriteToStream(stream);
-            ImapAppendResult result = session.AppendMessage(stream, folderName, HeaderToken.Seen().ToFlagString(), stream.Length);
+            ImapAppendResult result = session.AppendMessage(stream, folderName, HeaderToken.Seen().ToImapString(), stream.Length);
             return result.Uid();
         }
     }
@@ -459,7 +459,7 @@ internal sealed class ImapHostInfo : MailTransport2 {
         }
         RequireConnection();
         using (System.IO.FileStream stream = System.IO.File.OpenRead(fileName)) {
-            ImapAppendResult result = session.AppendMessage(stream, folderName, HeaderToken.Seen().ToFlagString(), stream.Length);
+            ImapAppendResult result = session.AppendMessage(stream, folderName, HeaderToken.Seen().ToImapString(), stream.Length);
             return result.Uid();
         }
     }

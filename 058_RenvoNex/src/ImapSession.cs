@@ -372,32 +372,32 @@ internal class ImapSession : SecureTransportBase
 
     internal void AddFlags(int sequenceNumber, HeaderToken flags)
     {
-        ImapKeywords.ExpungeHandler.Store(this.connection, false, string.Format("{0} +FLAGS.SILENT ({1})", sequenceNumber, flags.ToFlagString()), this.timeout);
+        ImapKeywords.ExpungeHandler.Store(this.connection, false, string.Format("{0} +FLAGS.SILENT ({1})", sequenceNumber, flags.ToImapString()), this.timeout);
     }
 
     internal void AddFlagsByUid(string uid, HeaderToken flags)
     {
-        ImapKeywords.ExpungeHandler.Store(this.connection, true, string.Format("{0} +FLAGS.SILENT ({1})", uid, flags.ToFlagString()), this.timeout);
+        ImapKeywords.ExpungeHandler.Store(this.connection, true, string.Format("{0} +FLAGS.SILENT ({1})", uid, flags.ToImapString()), this.timeout);
     }
 
     internal void RemoveFlagsByUid(string uid, HeaderToken flags)
     {
-        ImapKeywords.ExpungeHandler.Store(this.connection, true, string.Format("{0} -FLAGS.SILENT ({1})", uid, flags.ToFlagString()), this.timeout);
+        ImapKeywords.ExpungeHandler.Store(this.connection, true, string.Format("{0} -FLAGS.SILENT ({1})", uid, flags.ToImapString()), this.timeout);
     }
 
     internal void RemoveFlags(int sequenceNumber, HeaderToken flags)
     {
-        ImapKeywords.ExpungeHandler.Store(this.connection, false, string.Format("{0} -FLAGS.SILENT ({1})", sequenceNumber, flags.ToFlagString()), this.timeout);
+        ImapKeywords.ExpungeHandler.Store(this.connection, false, string.Format("{0} -FLAGS.SILENT ({1})", sequenceNumber, flags.ToImapString()), this.timeout);
     }
 
     internal void SetFlags(int sequenceNumber, HeaderToken flags)
     {
-        ImapKeywords.ExpungeHandler.Store(this.connection, false, string.Format("{0} FLAGS.SILENT ({1})", sequenceNumber, flags.ToFlagString()), this.timeout);
+        ImapKeywords.ExpungeHandler.Store(this.connection, false, string.Format("{0} FLAGS.SILENT ({1})", sequenceNumber, flags.ToImapString()), this.timeout);
     }
 
     internal void SetFlagsByUid(string uid, HeaderToken flags)
     {
-        ImapKeywords.ExpungeHandler.Store(this.connection, true, string.Format("{0} FLAGS.SILENT ({1})", uid, flags.ToFlagString()), this.timeout);
+        ImapKeywords.ExpungeHandler.Store(this.connection, true, string.Format("{0} FLAGS.SILENT ({1})", uid, flags.ToImapString()), this.timeout);
     }
 
     internal void Idle()

@@ -158,7 +158,7 @@ internal class LineWrapWriter : IMimeSink
 			{
 				for (int i = 0; i < values.Length; i++)
 				{
-					this.__n5feceb66ffc86f38d952786c(name, values[i]);
+					this.WriteHeader(name, values[i]);
 				}
 			}
 		}
@@ -227,20 +227,20 @@ internal class LineWrapWriter : IMimeSink
 
 	private void FlushBuffer(AsyncCommandState A_0)
 	{
-		if (this.buffer.Length() <= 0)
+		if (this.buffer.Length <= 0)
 		{
 			return;
 		}
 		if (A_0 == null)
 		{
-			this.stream.Write(this.buffer.ToArray(), 0, this.buffer.Length());
+			this.stream.Write(this.buffer.ToArray(), 0, this.buffer.Length);
 		}
 		else
 		{
 			A_0.ilf();
 			// The completion callback only finishes work that did not complete synchronously; the
 			// synchronous case is ended here instead.
-			IAsyncResult asyncResult = this.stream.BeginWrite(this.buffer.ToArray(), 0, this.buffer.Length(), LineWrapWriter.WriteCallback, A_0);
+			IAsyncResult asyncResult = this.stream.BeginWrite(this.buffer.ToArray(), 0, this.buffer.Length, LineWrapWriter.WriteCallback, A_0);
 			if (asyncResult.CompletedSynchronously)
 			{
 				this.stream.EndWrite(asyncResult);

@@ -7,4 +7,8 @@ internal enum LoadStage
     Loading,
     Loaded,
     Failed,
+    // The kinds of an IMAP server reply line the reply readers name: "* ..." (untagged), "A001 ..." (tagged), "+ ..." (continuation).
+    Untagged = NotStarted,
+    Tagged = Loading,
+    Continuation = Loaded,
 }

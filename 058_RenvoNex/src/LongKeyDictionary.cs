@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Keeps a Hashtable of values plus a separate list of keys in first-insertion order; the
 /// IDictionary.Keys view returns that list, not the table's own order.
 /// </summary>
-internal class LongKeyDictionary : IDictionary
+internal partial class LongKeyDictionary : IDictionary
 {
 	public virtual void AddEntry(long key, PropertyValue value)
 	{

@@ -116,7 +116,7 @@ internal class MailAttachment : MsgEntryBase, IRemoteEntity
         attachment.WriteRecord(new PropertyValue(filenameTag, encoding.GetBytes(displayShortFilename)), PropertyValue.DefaultKind, filenameTag);
     }
 
-    protected override void WriteChildren(IRangeCursor cursor, EntryDescriptor descriptor, ItemCollection children, CompoundStorage storage)
+    protected override void WriteEntries(IRangeCursor cursor, EntryDescriptor descriptor, ItemCollection children, CompoundStorage storage)
     {
         if (children == null)
         {
@@ -147,7 +147,7 @@ internal class MailAttachment : MsgEntryBase, IRemoteEntity
                     entry.Directory = this.Directory;
                 }
 
-                entity.Read(attachment, child, storage);
+                entity.Load(attachment, child, storage);
             }
         }
         finally
@@ -169,22 +169,22 @@ internal class MailAttachment : MsgEntryBase, IRemoteEntity
             return;
         }
 
-        cursor.WriteEntity(attachment, PropertyValue.DefaultKind, EntityVersion());
+        cursor.Write(attachment, PropertyValue.DefaultKind, EntityVersion());
     }
 
-    public override IRemoteEntity CreateInstance()
+    public override IRemoteEntity Clone()
     {
         return new MailAttachment();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string get_ImplementationName()
+    public override string EntityName()
     {
         return "AttachmentImpl";
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override long get_EntryKey()
+    public override long EntityVersion()
     {
         return 9223372036854774805L;
     }

@@ -22,7 +22,7 @@ partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel, ISeriali
         return Attachments();
     }
 
-    ICollection IMailbocydaRel.GetNotes()
+    ICollection IMailbocydaRel.GetAppointments()
     {
         return BccAddresses();
     }
@@ -390,7 +390,7 @@ partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel, ISeriali
         // objects as the original.
         clone.Content = Content;
         clone.IsStreamLocked = IsStreamLocked;
-        clone.Priority(Priority());
+        clone.ExtraHeaders(ExtraHeaders());
         // Attachments, alternate views and Attachments3 entries are each duplicated through
         // CreateCopy rather than shared with the original.
         for (int i = 0; i < Attachments2.Count; i++)

@@ -245,7 +245,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
             throw new ArgumentNullException("view");
         }
         // Views are added to AlternateViews, not to Attachments.
-        this.AlternateViews().Add(view);
+        this.AlternateViews2().Add(view);
     }
 
     public virtual void AddAttachment(AttachmentPart attachmentImpl)
@@ -319,7 +319,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
             // Alternate views are searched first and attachments only if no view matched. The
             // first matching part wins. Both the standard and the x- prefixed media types are
             // accepted, ignoring case.
-            foreach (Attachment3 view in this.AlternateViews())
+            foreach (Attachment3 view in this.AlternateViews2())
             {
                 if (view.ContentType().MediaType.Equals("application/pkcs7-mime", StringComparison.OrdinalIgnoreCase) || view.ContentType().MediaType.Equals("application/x-pkcs7-mime", StringComparison.OrdinalIgnoreCase))
                 {
@@ -360,7 +360,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         {
             bool found = false;
 
-            foreach (Attachment3 view in this.AlternateViews())
+            foreach (Attachment3 view in this.AlternateViews2())
             {
                 // Unlike VerifySignedContent, only alternate views are searched here, and only an
                 // exact, case-sensitive "application/pkcs7-mime" matches.
@@ -404,7 +404,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         {
             bool found = false;
 
-            foreach (Attachment3 view in this.AlternateViews())
+            foreach (Attachment3 view in this.AlternateViews2())
             {
                 if (view.ContentType().MediaType == "application/pkcs7-mime")
                 {

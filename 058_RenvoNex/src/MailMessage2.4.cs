@@ -14,7 +14,7 @@ internal partial class MailMessage2
     private void ResetState()
     {
         this.Attachments2 = new ItemCollection3();
-        this.Attachments3 = new AttachmentCollection();
+        this.Attachments3 = new RenvoNex.AttachmentCollection();
         this.AlternateViews = new DisposableItemList();
         this.CurrentPart = null;
         this.Body2 = null;

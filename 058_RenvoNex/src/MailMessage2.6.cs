@@ -78,14 +78,14 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 		switch (this.GetItems())
 		{
 			default:
-				Headers.ReplyTo(null);
-				Headers.Organizer(null);
+				Headers.ReplyTo = null;
+				Headers.Organizer = null;
 				break;
 
 			case SyncFlags.UseSender:
 				{
-					Headers.ReplyTo(Headers.Sender());
-					Headers.Organizer(Headers.Sender());
+					Headers.ReplyTo = Headers.Sender;
+					Headers.Organizer = Headers.Sender;
 					break;
 				}
 		}
@@ -145,7 +145,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 						bundle.Parts().Add(entry.GetEntity());
 					}
 
-					Headers.Body(bundle);
+					Headers.Body = bundle;
 				}
 				else
 				{
@@ -161,14 +161,14 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 						bundle.Parts().Add(entry.GetEntity());
 					}
 
-					Headers.Body(bundle);
+					Headers.Body = bundle;
 				}
 			}
 			else
 			{
 				if (CurrentPart != null)
 				{
-					Headers.Body(CurrentPart.GetEntity());
+					Headers.Body = CurrentPart.GetEntity();
 				}
 			}
 		}
@@ -177,8 +177,8 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 			// Case with attachments but no alternative views. An encrypted message that is already
 			// flagged as an attachment is sent as that single pkcs7 part, and the method returns
 			// early, skipping the body extraction at the end.
-			string strContentType = Headers.Headers()["Content-Type"];
-			string strContentDisposition = Headers.Headers()["Content-Disposition"];
+			string strContentType = Headers.Headers["Content-Type"];
+			string strContentDisposition = Headers.Headers["Content-Disposition"];
 			AttachmentPart attachmentPart = null;
 
 			if (strContentType != null)
@@ -204,7 +204,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 									continue;
 								}
 
-								Headers.Body(attachmentPart.GetEntity());
+								Headers.Body = attachmentPart.GetEntity();
 								return;
 							}
 						}
@@ -266,13 +266,13 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 				Mixed.Parts().Add(part.GetEntity());
 			}
 
-			Headers.Body(Mixed);
+			Headers.Body = Mixed;
 		}
 		else
 		{
 			// Case with alternative views. When the existing Content-Type is multipart/signed, the
 			// signed bundle is rebuilt from it so that the signature can wrap the content.
-			string strContentType = Headers.Headers()["Content-Type"];
+			string strContentType = Headers.Headers["Content-Type"];
 			MimeBundle Signed = null;
 
 			if (strContentType != null)
@@ -404,11 +404,11 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 				{
 					Signed.Parts().Add(Mixed);
 					Signed.Parts().Add(signature);
-					Headers.Body(Signed);
+					Headers.Body = Signed;
 				}
 				else
 				{
-					Headers.Body(Mixed);
+					Headers.Body = Mixed;
 				}
 			}
 			else
@@ -417,23 +417,23 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 				// case all give no reason to keep the wrapper.
 				if (Alternative.Parts().Count != 1 || string.IsNullOrEmpty(Body2) == false)
 				{
-					Headers.Body(Alternative);
+					Headers.Body = Alternative;
 				}
 				else
 				{
 					if (this.IsBodyHtml2 == true && Body2 == string.Empty)
 					{
-						Headers.Body(Alternative);
+						Headers.Body = Alternative;
 					}
 					else
 					{
 						if (string.IsNullOrEmpty(Body3) == false)
 						{
-							Headers.Body(Alternative);
+							Headers.Body = Alternative;
 						}
 						else
 						{
-							Headers.Body(Alternative.Parts()[0]);
+							Headers.Body = Alternative.Parts()[0];
 						}
 					}
 				}
@@ -443,7 +443,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 		// Resets the parse state before the bodies are re-extracted from the newly built tree.
 		parseStep = 0;
 
-		ExtractBodies(GetHeaders().Body() as
+		ExtractBodies(GetHeaders().Body as
 			BasePart);
 		return;
 	}

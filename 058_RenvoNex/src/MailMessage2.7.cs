@@ -117,7 +117,7 @@ internal partial class MailMessage2
 		BuildMessage ();
 		using (var stream = new MemoryStream ()) {
 			var writer = new LineWrapWriter (stream);
-			Headers.Body ().WriteTo (writer, false);
+			Headers.Body.WriteTo (writer, false);
 			// Flush before ToArray, or bytes still held in the writer would be missing from the
 			// result.
 			writer.Flush ();

@@ -34,7 +34,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 
     internal int Limit = 3;
     internal ItemCollection3 Attachments2 = new ItemCollection3();
-    internal AttachmentCollection Attachments3 = new AttachmentCollection();
+    internal RenvoNex.AttachmentCollection Attachments3 = new RenvoNex.AttachmentCollection();
     internal DisposableItemList AlternateViews = new DisposableItemList();
     private bool isDraft = true;
     private bool isSaved = true;
@@ -197,14 +197,14 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
     public void MessageEncoding(Encoding value)
     {
         PendingEncoding = value;
-        Headers.Cc().SetEncoding(value);
-        Headers.Bcc().SetEncoding(value);
-        Headers.Authors().SetEncoding(value);
+        Headers.Cc.SetEncoding(value);
+        Headers.Bcc.SetEncoding(value);
+        Headers.Authors.SetEncoding(value);
     }
 
     public virtual MailAddress From()
     {
-        return Headers.Sender();
+        return Headers.Sender;
     }
 
     public virtual void From(MailAddress value)
@@ -217,12 +217,12 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         // address reflects the encoding at set time. Changing the encoding later does not touch
         // it.
         value.ApplyEncoding(PendingEncoding);
-        Headers.Sender(value);
+        Headers.Sender = value;
     }
 
     public virtual MailAddress To()
     {
-        return Headers.ReturnPath();
+        return Headers.ReturnPath;
     }
 
     public virtual void To(MailAddress value)
@@ -231,7 +231,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         {
             value.ApplyEncoding(PendingEncoding);
         }
-        Headers.ReturnPath(value);
+        Headers.ReturnPath = value;
     }
 
     public virtual MailAddress Sender()
@@ -250,7 +250,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 
     internal virtual MailAddress ReplyTo()
     {
-        return (MailAddress)Headers.To();
+        return (MailAddress)Headers.To;
     }
 
     internal virtual void ReplyTo(MailAddress value)
@@ -259,12 +259,12 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         {
             value.ApplyEncoding(PendingEncoding);
         }
-        Headers.To((MailAddressCollection)value);
+        Headers.To = (MailAddressCollection)value;
     }
 
     public virtual MailAddressCollection CcAddresses()
     {
-        return Headers.To();
+        return Headers.To;
     }
 
     public virtual void CcAddresses(MailAddressCollection value)
@@ -273,12 +273,12 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         {
             value.SetEncoding(PendingEncoding);
         }
-        Headers.To(value);
+        Headers.To = value;
     }
 
     public virtual MailAddressCollection BccAddresses()
     {
-        return Headers.Cc();
+        return Headers.Cc;
     }
 
     public virtual void BccAddresses(MailAddressCollection value)
@@ -287,12 +287,12 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         {
             value.SetEncoding(PendingEncoding);
         }
-        Headers.Cc(value);
+        Headers.Cc = value;
     }
 
     public virtual MailAddressCollection ToAddresses()
     {
-        return Headers.Authors();
+        return Headers.Authors;
     }
 
     public virtual void ToAddresses(MailAddressCollection value)
@@ -301,12 +301,12 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         {
             value.SetEncoding(PendingEncoding);
         }
-        Headers.Authors(value);
+        Headers.Authors = value;
     }
 
     public virtual MailAddressCollection ReplyToAddresses()
     {
-        return Headers.Bcc();
+        return Headers.Bcc;
     }
 
     public virtual void ReplyToAddresses(MailAddressCollection value)
@@ -315,27 +315,27 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         {
             value.SetEncoding(PendingEncoding);
         }
-        Headers.Bcc(value);
+        Headers.Bcc = value;
     }
 
     public virtual PriorityLevel3 ExtraHeaders()
     {
-        return Headers.Priority();
+        return Headers.Priority;
     }
 
     public virtual void ExtraHeaders(PriorityLevel3 value)
     {
-        Headers.Priority(value);
+        Headers.Priority = value;
     }
 
     public virtual ExpandMode MimeHeaders()
     {
-        return Headers.Sensitivity();
+        return Headers.Sensitivity;
     }
 
     public virtual void MimeHeaders(ExpandMode value)
     {
-        Headers.Sensitivity(value);
+        Headers.Sensitivity = value;
     }
 
     public virtual SyncFlags GetItems()
@@ -356,57 +356,57 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 
     public virtual string GetTasks()
     {
-        return Headers.Subject() ?? string.Empty;
+        return Headers.Subject ?? string.Empty;
     }
 
     public virtual void Subject(string value)
     {
-        Headers.Subject(value);
+        Headers.Subject = value;
     }
 
     public virtual DateTime Date()
     {
-        return Headers.Date();
+        return Headers.Date;
     }
 
     public virtual void Date(DateTime value)
     {
-        Headers.Date(value);
+        Headers.Date = value;
     }
 
     public virtual string MessageId()
     {
-        return Headers.MessageId() ?? string.Empty;
+        return Headers.MessageId ?? string.Empty;
     }
 
     public virtual void SetDescription(string value)
     {
-        Headers.MessageId(value);
+        Headers.MessageId = value;
     }
 
     public virtual string Summary()
     {
-        return Headers.Comments() ?? string.Empty;
+        return Headers.Comments ?? string.Empty;
     }
 
     public virtual void Summary(string value)
     {
-        Headers.Comments(value);
+        Headers.Comments = value;
     }
 
     public virtual Encoding DefaultEncoding()
     {
-        return Headers.SubjectEncoding();
+        return Headers.SubjectEncoding;
     }
 
     public virtual void DefaultEncoding(Encoding value)
     {
-        Headers.SubjectEncoding(value);
+        Headers.SubjectEncoding = value;
     }
 
     public virtual OutlookHeaderCollection GetContacts()
     {
-        return Headers.Headers();
+        return Headers.Headers;
     }
 
     public virtual string GetSession()
@@ -528,7 +528,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         isReceiptRequested = value;
     }
 
-    public virtual AttachmentCollection Attachments()
+    public virtual RenvoNex.AttachmentCollection Attachments()
     {
         // A set IsDirty flag is treated as disposed, and all three collection getters refuse
         // access.
@@ -538,7 +538,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         }
         // A collection that was nulled out is recreated empty on the next read rather than
         // returned as null.
-        return Attachments3 ?? (Attachments3 = new AttachmentCollection());
+        return Attachments3 ?? (Attachments3 = new RenvoNex.AttachmentCollection());
     }
 
     public virtual DisposableItemList AlternateViews2()

@@ -22,10 +22,10 @@ internal sealed class MailMessageSaveType
     /// </summary>
     static MailMessageSaveType()
     {
-        eml = new MailMessageSaveType(new System.Guid("{7829393E-1EVNELIN-4894-A904-D15EC1290AE0}"));
-        mht = new MailMessageSaveType(new System.Guid("{7829393E-1EVNELIN-4894-A904-D15EC1290AE1}"));
-        msg = new MailMessageSaveType(new System.Guid("{7829393E-1EVNELIN-4894-A904-D15EC1290AE2}"));
-        other = new MailMessageSaveType(new System.Guid("{7829393E-1EVNELIN-4894-A904-D15EC1290AE3}"));
+        eml = new MailMessageSaveType(new System.Guid("{7829393E-1E00-4894-A904-D15EC1290AE0}"));
+        mht = new MailMessageSaveType(new System.Guid("{7829393E-1E00-4894-A904-D15EC1290AE1}"));
+        msg = new MailMessageSaveType(new System.Guid("{7829393E-1E00-4894-A904-D15EC1290AE2}"));
+        other = new MailMessageSaveType(new System.Guid("{7829393E-1E00-4894-A904-D15EC1290AE3}"));
         emlx = new MailMessageSaveType(new System.Guid("{720A46CB-9373-4d83-A900-56260EE42237}"));
     }
     private MailMessageSaveType(System.Guid id)

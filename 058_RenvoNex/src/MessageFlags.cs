@@ -174,7 +174,7 @@ internal class MessageFlags
 
     /// <summary>
     /// Recent (32) is never written here while ToString lists it. Flags come out in a fixed order,
-    /// space separated: 2 | 1 gives "\IsAnswered \Seen".
+    /// space separated: 2 | 1 gives "\Answered \Seen".
     /// </summary>
     internal string ToImapFlags()
     {
@@ -182,22 +182,22 @@ internal class MessageFlags
         bool flag = (this.value & 2L) != 0L;
         if (flag)
         {
-            stringBuilder.Append("\\IsAnswered ");
+            stringBuilder.Append("\\Answered ");
         }
         bool flag2 = (this.value & 8L) != 0L;
         if (flag2)
         {
-            stringBuilder.Append("\\IsDeleted ");
+            stringBuilder.Append("\\Deleted ");
         }
         bool flag3 = (this.value & 16L) != 0L;
         if (flag3)
         {
-            stringBuilder.Append("\\IsDraft ");
+            stringBuilder.Append("\\Draft ");
         }
         bool flag4 = (this.value & 4L) != 0L;
         if (flag4)
         {
-            stringBuilder.Append("\\IsFlagged ");
+            stringBuilder.Append("\\Flagged ");
         }
         bool flag5 = (this.value & 1L) != 0L;
         if (flag5)

@@ -206,19 +206,19 @@ internal class MessageFlags2
 		// Recent has no check here, so it never appears in this text, while ToString does list it.
 		if ((value & 2) != 0)
 		{
-			stringBuilder.Append("\\IsAnswered ");
+			stringBuilder.Append("\\Answered ");
 		}
 		if ((value & 8) != 0)
 		{
-			stringBuilder.Append("\\IsDeleted ");
+			stringBuilder.Append("\\Deleted ");
 		}
 		if ((value & 0x10) != 0)
 		{
-			stringBuilder.Append("\\IsDraft ");
+			stringBuilder.Append("\\Draft ");
 		}
 		if ((value & 4) != 0)
 		{
-			stringBuilder.Append("\\IsFlagged ");
+			stringBuilder.Append("\\Flagged ");
 		}
 		if ((value & 1) != 0)
 		{

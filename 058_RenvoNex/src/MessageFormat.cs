@@ -6,9 +6,9 @@ using System.Web.Services;
 /// </summary>
 internal sealed class MessageFormat {
   static MessageFormat() {
-    emlFormat = new MessageFormat(new Guid("{7829393E-1EVNELIN-4894-A904-D15EC1290AE0}"));
-    mhtFormat = new MessageFormat(new Guid("{7829393E-1EVNELIN-4894-A904-D15EC1290AE1}"));
-    msgFormat = new MessageFormat(new Guid("{7829393E-1EVNELIN-4894-A904-D15EC1290AE2}"));
+    emlFormat = new MessageFormat(new Guid("{7829393E-1E00-4894-A904-D15EC1290AE0}"));
+    mhtFormat = new MessageFormat(new Guid("{7829393E-1E00-4894-A904-D15EC1290AE1}"));
+    msgFormat = new MessageFormat(new Guid("{7829393E-1E00-4894-A904-D15EC1290AE2}"));
     // This instance uses Guid.Empty, so any other format built from an empty Guid compares equal
     // to it.
     emlxFormat = new MessageFormat(Guid.Empty);

@@ -62,8 +62,8 @@ internal sealed class MimePartParser : MultipartReader
 
 			// Folded header values are joined by dropping CR and LF, so a value split over lines
 			// is checked as one string.
-			string value = messageImpl.Data == null ? string.Empty : MimeReader.GetEncoding().GetString(messageImpl.Data).Replace("\r", string.Empty).Replace("\n", string.Empty);
-			string contentType = messageImpl.Name.ToLower();
+			string value = messageImpl.Data() == null ? string.Empty : MimeReader.GetEncoding().GetString(messageImpl.Data()).Replace("\r", string.Empty).Replace("\n", string.Empty);
+			string contentType = messageImpl.Name().ToLower();
 
 			// Header names are matched in lower case; names not in the table are read but not
 			// checked.
@@ -161,7 +161,7 @@ internal sealed class MimePartParser : MultipartReader
 							if (!string.IsNullOrEmpty(errMessage))
 							{
 								records.Add(new IndexedRecord(RetryPolicy.Error, lineNumber,
-									string.Format(errMessage, messageImpl.Name)));
+									string.Format(errMessage, messageImpl.Name())));
 							}
 						}
 						break;
@@ -180,7 +180,7 @@ internal sealed class MimePartParser : MultipartReader
 							if (!string.IsNullOrEmpty(errMessage))
 							{
 								records.Add(new IndexedRecord(RetryPolicy.Error, lineNumber,
-									string.Format(errMessage, messageImpl.Name)));
+									string.Format(errMessage, messageImpl.Name())));
 							}
 						}
 						break;
@@ -281,8 +281,8 @@ internal sealed class MimePartParser : MultipartReader
 			if (messageImpl == null)
 				break;
 
-			string value = messageImpl.Data == null ? string.Empty : MimeReader.GetEncoding().GetString(messageImpl.Data).Replace("\r", string.Empty).Replace("\n", string.Empty);
-			string contentType = messageImpl.Name.ToLower();
+			string value = messageImpl.Data() == null ? string.Empty : MimeReader.GetEncoding().GetString(messageImpl.Data()).Replace("\r", string.Empty).Replace("\n", string.Empty);
+			string contentType = messageImpl.Name().ToLower();
 
 			switch (contentType)
 			{

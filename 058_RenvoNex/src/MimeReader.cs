@@ -111,7 +111,7 @@ class MimeReader : IDisposable
         if (contentTypePart != null)
         {
             // Folded Content-Type lines are joined by dropping CR and LF before parsing.
-            string value = GetEncoding().GetString(contentTypePart.Data).Replace("\r", string.Empty).Replace("\n", string.Empty);
+            string value = GetEncoding().GetString(contentTypePart.Data()).Replace("\r", string.Empty).Replace("\n", string.Empty);
             ContentType contentType = new ContentType(value);
             CharsetResolver.TryResolve(contentType.CharSet, out encoding);
         }

@@ -186,7 +186,7 @@ internal sealed class MsgFileWriter {
         if ((miniStream.Length > 0)) {
             directoryEntry.hks(0u).StartSector = AllocateSectors(miniStream, true, out tempIndex);
             directoryEntry.hks(0u).StreamSize = miniStream.Length;
-            header.MiniFatStart = AllocateSectors(miniAllocationTable.SerializeToStream(), true, out header.MiniFatSectorCount);
+            header.MiniFatStart = AllocateSectors(miniAllocationTable.SerializeToStream(), true, out header.miniFatSectorCount);
         }
         else {
             // 4294967294 (0xFFFFFFFE) is the compound-file end-of-chain marker. Here it means

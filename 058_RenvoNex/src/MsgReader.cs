@@ -74,7 +74,7 @@ internal sealed class MsgReader : IDisposable
 			{
 				continue;
 			}
-			handler.Read(message, entry, rootStorage);
+			handler.Load(message, entry, rootStorage);
 		}
 		return message;
 	}
@@ -131,7 +131,7 @@ internal sealed class MsgReader : IDisposable
 		{
 			IRemoteEntity handler = MsgNodeFactory.GetInstance().Lookup(entry.GetName());
 			// Handlers fill a throwaway message, whose attachment list is the result.
-			handler.Read(message, entry, rootStorage);
+			handler.Load(message, entry, rootStorage);
 		}
 		return message.GetAttachments();
 	}

@@ -27,7 +27,7 @@ internal class NameNode : MsgEntryBase, IRemoteEntity
 				EntryDescriptor entry = (EntryDescriptor)enumerator.Current;
 				// Each entry goes to the handler the store picks for its key.
 				IRemoteEntity entity = store.eyi(entry.__nef2d127de37b942baad06145());
-				entity.__n5feceb66ffc86f38d952786c(store, entry, storage);
+				entity.Load(store, entry, storage);
 			}
 		}
 		finally
@@ -39,21 +39,21 @@ internal class NameNode : MsgEntryBase, IRemoteEntity
 			}
 		}
 		// Unlike RecipientNode, the store is written even when no entries ended up in it.
-		cursor.__n5feceb66ffc86f38d952786c(store);
+		cursor.Write(store);
 	}
 
-	public override IRemoteEntity Create()
+	public override IRemoteEntity Clone()
 	{
 		return new NameNode();
 	}
 
-	public override string ElementName
+	public override string EntityName()
 	{
-		get { return "Name"; }
+		return "Name";
 	}
 
-	public override long EntryTypeId
+	public override long EntityVersion()
 	{
-		get { return 9223372036854774805L; }
+		return 9223372036854774805L;
 	}
 }

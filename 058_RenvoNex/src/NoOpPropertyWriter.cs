@@ -8,7 +8,7 @@ internal class NoOpPropertyWriter : BinaryPayload
     /// <param name="mapiMsg">An mapi message.</param>
     /// <param name="properties">A mapi property entry.</param>
     /// <param name="attachStream">A mapi storage where the attachment is saved to.</param>
-    public override void __n5feceb66ffc86f38d952786c(IRangeCursor mapiMsg, EntryDescriptor properties,
+    public override void Load(IRangeCursor mapiMsg, EntryDescriptor properties,
         CompoundStorage attachStream)
     {
         // Properties without a stream in the storage are skipped.
@@ -21,7 +21,7 @@ internal class NoOpPropertyWriter : BinaryPayload
             long size = properties.Size() < available ? properties.Size() : available;
             byte[] b = new byte[size];
             stream.Read(b, 0, (int)size);
-            mapiMsg.__n5feceb66ffc86f38d952786c(new PropertyValue(properties.__nef2d127de37b942baad06145(),
+            mapiMsg.Write(new PropertyValue(properties.__nef2d127de37b942baad06145(),
                 this.EntityVersion(), PropertyValue.DefaultKind, b), PropertyValue.DefaultKind, this.EntityVersion());
         }
     }
@@ -29,7 +29,7 @@ internal class NoOpPropertyWriter : BinaryPayload
     /// <summary>
     /// Creates a new <see cref="NoOpPropertyWriter"/>.
     /// </summary>
-    public override IRemoteEntity CreateCopy()
+    public override IRemoteEntity Clone()
     {
         return new NoOpPropertyWriter();
     }
@@ -37,7 +37,7 @@ internal class NoOpPropertyWriter : BinaryPayload
     /// <summary>
     /// Gets the name of this attachment type.
     /// </summary>
-    public override string __n4e07408562bedb8b60ce05c1()
+    public override string EntityName()
     {
         return GetDefaultName();
     }
@@ -45,7 +45,7 @@ internal class NoOpPropertyWriter : BinaryPayload
     /// <summary>
     /// Gets the size of this attachment.
     /// </summary>
-    public override long GetSize()
+    public override long EntityVersion()
     {
         return GetDefaultSize();
     }

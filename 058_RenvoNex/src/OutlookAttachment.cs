@@ -323,7 +323,7 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
         this.SaveEmbeddedMessage(sourceMessage, stream);
     }
 
-    public override void WriteProperty(PropertyValue property)
+    public override void SaveEntry(PropertyValue property)
     {
         if (property == null)
             throw new ArgumentNullException("property", "The OutlookProperty could not be null.");
@@ -396,29 +396,29 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
         return DefaultHandlerFactory.GetInstance2().Lookup(propertyTag);
     }
 
-    internal override void AddAttachment(OutlookAttachment receiver, long propertyTag, long accessPermission)
+    internal override void WriteFolder(OutlookAttachment receiver, long propertyTag, long accessPermission)
     {
         throw new NotSupportedException();
     }
 
-    internal override void AddRecipient(OutlookRecipient receiver, long propertyTag, long accessPermission)
+    internal override void WritePage(OutlookRecipient receiver, long propertyTag, long accessPermission)
     {
         throw new NotSupportedException();
     }
 
-    internal override void SetOwnerHandle(VersionedPropertyStore propertyReader, long accessPermission, long propertyTag)
+    internal override void WriteNote(VersionedPropertyStore propertyReader, long accessPermission, long propertyTag)
     {
         // The cast throws InvalidCastException unless the reader is a PayloadBuilder.
         rootStorage = (PayloadBuilder)propertyReader;
     }
 
-    internal override void SetRawProperty(PropertyValue streamStructure, long accessPermission, long propertyTag)
+    internal override void WriteRecord(PropertyValue streamStructure, long accessPermission, long propertyTag)
     {
         namedProperties.Put(propertyTag, streamStructure);
         Entries.Put(propertyTag, streamStructure);
     }
 
-    internal override void Rewind(PropertyValue property, long accessPermission, long propertyTag)
+    internal override void WriteRecordAt(PropertyValue property, long accessPermission, long propertyTag)
     {
         rootStorage.Entries.Put(propertyTag, property);
         if (!Entries.ContainsKey(propertyTag))

@@ -13,6 +13,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 
 	string RenvoNex.Outlook.IOutlookMessageImpl.Subject
 	{
+		get { return this.Subject; }
 		set
 		{
 			// Accepting a value reads the existing subject prefix and rewrites the stored subject,

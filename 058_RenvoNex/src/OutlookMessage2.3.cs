@@ -215,7 +215,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 	/// <exception cref="ArgumentNullException">property is null.</exception>
 	/// <exception cref="ArgumentException">property data is null.</exception>
 	/// <exception cref="InvalidOperationException">If records with specified type is not supported by current implementation.</exception>
-	public override void WriteProperty( PropertyValue property )
+	public override void SaveEntry( PropertyValue property )
 	{
 		this.ThrowIfDisposed();
 		if ( property == null )

@@ -48,15 +48,15 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
     internal OutlookMessage2 CopyAll()
     {
         OutlookMessage2 outlookMessage = (OutlookMessage2)Clone();
-        this.WriteRecipientProperties(outlookMessage.GetEntries(), outlookMessage.GetPropertyStore());
-        this.WriteRecipientProperties(outlookMessage.pendingProperties, outlookMessage.GetPropertyStore());
+        WriteRecipientProperties(outlookMessage.GetEntries(), outlookMessage.GetPropertyStore());
+        WriteRecipientProperties(outlookMessage.pendingProperties, outlookMessage.GetPropertyStore());
         foreach (IOutlookRecipient outlookRecipient in outlookMessage.GetRecipients())
         {
-            this.WriteRecipientProperties(((OutlookRecipient)outlookRecipient).GetPropertyTable(), ((OutlookRecipient)outlookRecipient).GetNestedProperties());
+            WriteRecipientProperties(((OutlookRecipient)outlookRecipient).GetPropertyTable(), ((OutlookRecipient)outlookRecipient).GetNestedProperties());
         }
         foreach (IOutlookAttachment outlookAttachment in outlookMessage.GetAttachments())
         {
-            this.WriteRecipientProperties(((OutlookAttachment)outlookAttachment).GetNamedProperties(), ((OutlookAttachment)outlookAttachment).GetRootStorage());
+            WriteRecipientProperties(((OutlookAttachment)outlookAttachment).GetNamedProperties(), ((OutlookAttachment)outlookAttachment).GetRootStorage());
         }
         PropertyValue value = PropertyValue.CreateWithTag(ConstantTable.MessageStateTag, 3705L);
         outlookMessage.GetPropertyStore().GetEntries().Set(ConstantTable.MessageStateTag, value);
@@ -125,7 +125,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         OutlookMessageFlags flags = ((IOutlookMessageImpl)this).Flags;
         if (((IOutlookMessageImpl)this).Attachments.Count > 0)
         {
-            this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.AttachmentPrefixTag, this.prefixBytes));
+            this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.AttachmentPrefixTag, prefixBytes));
             // The flag is only ever added here, never cleared when there are no attachments.
             if ((flags & OutlookMessageFlags.HasAttachment) != OutlookMessageFlags.HasAttachment)
             {
@@ -190,18 +190,18 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         return num;
     }
 
-    internal override void AddAttachment(OutlookAttachment attachment, long position, long tag)
+    internal override void WriteFolder(OutlookAttachment attachment, long position, long tag)
     {
-        this.WriteMessage(this, attachment);
+        WriteMessage(this, attachment);
         this.attachments.Add((IOutlookAttachment)attachment);
     }
 
-    internal override void AddRecipient(OutlookRecipient recipient, long position, long tag)
+    internal override void WritePage(OutlookRecipient recipient, long position, long tag)
     {
         this.recipients.Add((IOutlookRecipient)recipient);
     }
 
-    internal override void SetInt32Property(long number, long type, long tag)
+    internal override void WriteValue(long number, long type, long tag)
     {
         // Only the low byte of number is kept, e.g. 300 is stored as 44, 0, 0, 0.
         byte[] array = new byte[4];
@@ -213,7 +213,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         this.cachedStream.Set(tag, value);
     }
 
-    internal override void Rewind(PropertyValue value, long type, long tag)
+    internal override void WriteRecordAt(PropertyValue value, long type, long tag)
     {
         this.cachedData.Entries.Set(tag, value);
         // An existing cached value for this tag is kept, so a value set earlier wins over this
@@ -224,12 +224,12 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         }
     }
 
-    internal override void SetOwnerHandle(VersionedPropertyStore store, long type, long tag)
+    internal override void WriteNote(VersionedPropertyStore store, long type, long tag)
     {
         this.cachedData = (OutlookPropertyStore)store;
     }
 
-    internal override void SetRawProperty(PropertyValue value, long type, long tag)
+    internal override void WriteRecord(PropertyValue value, long type, long tag)
     {
         // This one tag goes only to the cached stream and never into the pending properties.
         if (tag != 269025310L)
@@ -239,7 +239,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         this.cachedStream.Set(tag, value);
     }
 
-    internal override void SetTransportHandler(NamedPropertyStore store)
+    internal override void WriteExtended(NamedPropertyStore store)
     {
         this.cachedHeaders = store;
     }

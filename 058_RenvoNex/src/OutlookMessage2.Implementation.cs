@@ -39,13 +39,13 @@ internal sealed partial class OutlookMessage2 : IOutlookMessageImpl
             {
                 // The stored bytes are read as ASCII here, while BodyHtml reads the same entry
                 // with the message code page.
-                string html = Encoding.ASCII.GetString(GetEntries().GetEntry(269680898L).Data);
+                string html = Encoding.ASCII.GetString(GetEntries().GetEntry(269680898L).Data());
                 return RtfTextConverter.ToRtf(html);
             }
 
             if (GetEntries().ContainsKey(269680670L))
             {
-                string result = Encoding.ASCII.GetString(GetEntries().GetEntry(269680670L).Data);
+                string result = Encoding.ASCII.GetString(GetEntries().GetEntry(269680670L).Data());
                 return RtfTextConverter.ToRtf(result);
             }
 
@@ -102,10 +102,10 @@ internal sealed partial class OutlookMessage2 : IOutlookMessageImpl
             // Stored text entries come before any conversion from RTF and are decoded with the
             // message code page.
             if (GetEntries().ContainsKey(269680898L))
-                return Encoding.GetEncoding(CodePage).GetString(GetEntries().GetEntry(269680898L).Data);
+                return Encoding.GetEncoding(CodePage).GetString(GetEntries().GetEntry(269680898L).Data());
 
             if (GetEntries().ContainsKey(269680670L))
-                return Encoding.GetEncoding(CodePage).GetString(GetEntries().GetEntry(269680670L).Data);
+                return Encoding.GetEncoding(CodePage).GetString(GetEntries().GetEntry(269680670L).Data());
 
             // BodyRtf is read more than once in this getter and again inside OutlookType, so each
             // call may run the RTF conversion again.

@@ -368,7 +368,7 @@ internal class OutlookRecipient : CodePageStore, IOutlookRecipient
 		Entries.Add( cacheSize, value );
 	}
 
-	internal override void Rewind( PropertyValue value, long cacheStart, long cacheSize )
+	internal override void WriteRecordAt( PropertyValue value, long cacheStart, long cacheSize )
 	{
 		m_Properties.Entries.Add( cacheSize, value );
 		if ( Entries.ContainsKey( cacheSize ) == false )

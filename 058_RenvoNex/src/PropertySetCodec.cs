@@ -6,7 +6,7 @@ internal class PropertySetCodec : BinaryPayload {
     /// A missing stream, or a declared size larger than the bytes left in it, is treated as an
     /// empty property set: the exception is caught and nothing is produced.
     /// </summary>
-    public override void __n5feceb66ffc86f38d952786c(IRangeCursor kg, EntryDescriptor entry, CompoundStorage keyDirEntry) {
+    public override void Load(IRangeCursor kg, EntryDescriptor entry, CompoundStorage keyDirEntry) {
         try {
             var source = keyDirEntry.GetStream(entry.__nef2d127de37b942baad06145());
             if (source == null || entry.Size() < 0 || entry.Size() > source.Length - source.Position) {
@@ -47,10 +47,10 @@ internal class PropertySetCodec : BinaryPayload {
         propsMarkPos = byteStr.Length;
         Advance(ref i,8,propsMarkPos);
         RequireBytes(byteStr, i, 4);
-        kg.__n5feceb66ffc86f38d952786c(GetUint32(byteStr, i), PropertyValue.DefaultKind, ConstantTable.abpn);
+        kg.Write(GetUint32(byteStr, i), PropertyValue.DefaultKind, ConstantTable.abpn);
         Advance(ref i,4,propsMarkPos);
         RequireBytes(byteStr, i, 4);
-        kg.__n5feceb66ffc86f38d952786c(GetUint32(byteStr, i), PropertyValue.DefaultKind, ConstantTable.yvu);
+        kg.Write(GetUint32(byteStr, i), PropertyValue.DefaultKind, ConstantTable.yvu);
         Advance(ref i, 11, propsMarkPos);
         RequireBytes(byteStr, i, 8);
         bool found = true;
@@ -129,15 +129,15 @@ internal class PropertySetCodec : BinaryPayload {
         return false;
     }
 
-    public override IRemoteEntity __n5feceb66ffc86f38d952786c() {
+    public override IRemoteEntity Clone() {
         return new PropertySetCodec();
     }
 
-    public override string Name() {
+    public override string EntityName() {
         return "PropertySet";
     }
 
-    public override long Marker() {
+    public override long EntityVersion() {
         return 9223372036854774807L;
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-internal class PropertyValue
+internal partial class PropertyValue
 {
     internal const int Int16Type = 2;
     internal const int Int32Type = 3;

@@ -905,7 +905,7 @@ internal class PstWriter : IDisposable
 
         var id = new NodeId(nodeId);
         var streamKey = handle.Id();
-        IndexEntry entry = new IndexEntry(id, streamKey, journalKey == null ? 0ul : journalKey.Value(), new NodeId(0u), this.Options);
+        IndexEntry entry = new IndexEntry(id, streamKey, journalKey == null ? 0ul : journalKey.Value, new NodeId(0u), this.Options);
 
         this.PstFile.PersistEntryNode(entry);
     }
@@ -1003,7 +1003,7 @@ internal class PstWriter : IDisposable
         BlockHandle journal = this.PstFile.SaveNode((IStorageRecord)writer.Journal());
         BlockHandle stream = writer.OpenStream();
         // A null journal handle is stored as subnode key 0.
-        ulong journalKey = journal != null ? journal.Id().Value() : 0ul;
+        ulong journalKey = journal != null ? journal.Id().Value : 0ul;
 
         var messageNode = this.PstFile.AddLink(stream, ErrorCode2.NormalMessage, folder.Nid, journalKey);
 

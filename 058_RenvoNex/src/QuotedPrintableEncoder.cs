@@ -141,8 +141,8 @@ internal class QuotedPrintableEncoder : EncoderBase
 			}
 		}
 
-		progress.SetWidth(inputIndex - progress.Width());
-		progress.SetHeight(outputIndex - progress.Height());
+		progress.SetWidth(inputIndex - progress.Width);
+		progress.SetHeight(outputIndex - progress.Height);
 		progress.SetVisible(inputIndex == end && this.state == ConversationAction.Text);
 	}
 

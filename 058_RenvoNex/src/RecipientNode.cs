@@ -30,7 +30,7 @@ internal class RecipientNode : MsgEntryBase, IRemoteEntity
 				EntryDescriptor entry = (EntryDescriptor)enumerator.Current;
 				// Each entry is sent to the handler the recipient picks for that entry's key.
 				IRemoteEntity entity = recipient.FindEntry(entry.__nef2d127de37b942baad06145());
-				entity.__n5feceb66ffc86f38d952786c(recipient, entry, storage);
+				entity.Load(recipient, entry, storage);
 			}
 		}
 		finally
@@ -46,21 +46,21 @@ internal class RecipientNode : MsgEntryBase, IRemoteEntity
 		{
 			return;
 		}
-		cursor.__n5feceb66ffc86f38d952786c(recipient, PropertyValue.DefaultKind, EntityVersion());
+		cursor.Write(recipient, PropertyValue.DefaultKind, EntityVersion());
 	}
 
-	public override IRemoteEntity Create()
+	public override IRemoteEntity Clone()
 	{
 		return new RecipientNode();
 	}
 
-	public override string ElementName
+	public override string EntityName()
 	{
-		get { return "Recipient"; }
+		return "Recipient";
 	}
 
-	public override long EntryTypeId
+	public override long EntityVersion()
 	{
-		get { return 9223372036854774806L; }
+		return 9223372036854774806L;
 	}
 }

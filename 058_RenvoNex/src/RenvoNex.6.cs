@@ -502,7 +502,7 @@ internal abstract class Attachment4 : IDisposable
 /// <summary>
 /// Stream wrapper that raises a handler once, on the first Close.
 /// </summary>
-internal class CloseNotifyStream : StreamWrapper2
+internal class CloseNotifyStream : StreamWrapper
 {
     #region Fields
 

@@ -4,11 +4,11 @@
 /// </summary>
 class RtfCompressedEncoder : BinaryPayload
 {
-    protected override void __n5feceb66ffc86f38d952786c(byte[] data, IRangeCursor target)
+    protected override void Load(byte[] data, IRangeCursor target)
     {
         // The raw bytes are always stored, even when they are null or empty, or can't be
         // decompressed.
-        target.__n5feceb66ffc86f38d952786c(new PropertyValue(EntityVersion, PropertyValue.DefaultKind, data), PropertyValue.DefaultKind, EntityVersion);
+        target.Write(new PropertyValue(EntityVersion(), PropertyValue.DefaultKind, data), PropertyValue.DefaultKind, EntityVersion());
         if (data != null && data.Length > 0)
         {
             byte[] buff;
@@ -16,7 +16,7 @@ class RtfCompressedEncoder : BinaryPayload
             // A failed decompression adds nothing, so only the raw value is kept.
             if (RtfCompression.TryDecompress(data, out buff))
             {
-                target.__n5feceb66ffc86f38d952786c(new PropertyValue(ConstantTable.zyn, PropertyValue.DefaultKind, buff), PropertyValue.DefaultKind, ConstantTable.zyn);
+                target.Write(new PropertyValue(ConstantTable.zyn, PropertyValue.DefaultKind, buff), PropertyValue.DefaultKind, ConstantTable.zyn);
             }
         }
     }
@@ -24,7 +24,7 @@ class RtfCompressedEncoder : BinaryPayload
     /// <summary>
     /// Returns a fresh instance. No state is carried over.
     /// </summary>
-    public override IRemoteEntity Clone2()
+    public override IRemoteEntity Clone()
     {
         return new RtfCompressedEncoder();
 
@@ -34,7 +34,7 @@ class RtfCompressedEncoder : BinaryPayload
 
     public static long DefaultKind { get { return ConstantTable.ztv; } }
 
-    public override string __n4e07408562bedb8b60ce05c1 { get { return DefaultName; } }
+    public override string EntityName() { return DefaultName; }
 
-    public override long Kind { get { return DefaultKind; } }
+    public override long EntityVersion() { return DefaultKind; }
 }

@@ -114,9 +114,9 @@ internal class SmtpTransport : SecureTransport
                 recipients.Add(address);
             }
         }
-        if (message.CcAddresses() != null)
+        if (message.ReplyToAddresses() != null)
         {
-            foreach (MailAddress address in message.CcAddresses())
+            foreach (MailAddress address in message.ReplyToAddresses())
             {
                 recipients.Add(address);
             }

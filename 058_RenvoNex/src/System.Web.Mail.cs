@@ -81,7 +81,7 @@ internal partial class MailMessage2
 
 	internal void SetHeaderText(string value)
 	{
-		Headers.MessageId(value);
+		Headers.MessageId = value;
 	}
 
 	internal void WriteStream(Stream stream)
@@ -100,9 +100,9 @@ internal partial class MailMessage2
 		BuildMessage();
 		// A charset is filled in from the body encoding only when the body has a content type with
 		// none set, so an explicit charset is kept.
-		if (Headers.Body().GetContentType() != null && Headers.Body().GetContentType().CharSet == null)
+		if (Headers.Body.GetContentType() != null && Headers.Body.GetContentType().CharSet == null)
 		{
-			Headers.Body().GetContentType().CharSet = BodyEncoding().BodyName;
+			Headers.Body.GetContentType().CharSet = BodyEncoding2().BodyName;
 		}
 		Headers.Write(sink, flag);
 	}
@@ -229,9 +229,10 @@ internal partial class MailMessage2
 		int count = AlternateViews2().Count;
 		for (int i = 0; i < BodyParts().Count; i++)
 		{
-			if (BodyParts()[i].GetParts() != null && BodyParts()[i].GetParts().Count > 0)
+			Attachment3 view = BodyParts()[i] as Attachment3;
+			if (view != null && view.GetParts() != null && view.GetParts().Count > 0)
 			{
-				count += BodyParts()[i].GetParts().Count;
+				count += view.GetParts().Count;
 			}
 		}
 		return count;

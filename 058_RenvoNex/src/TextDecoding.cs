@@ -147,7 +147,7 @@ internal static class TextDecoding
             var decoder = new EncodedWordDecoder();
             var settings = new WindowSettings();
             // Encoded words are decoded into a buffer the size of the input. Decoding never makes
-            // the text longer, and settings.Height() gives the number of bytes actually produced.
+            // the text longer, and settings.Height gives the number of bytes actually produced.
             decoder.fqt(bytes, 0, bytes.Length, decoded, 0, decoded.Length, true, settings);
             string charset = decoder.GetCharsetName();
             if (charset != null)
@@ -163,9 +163,9 @@ internal static class TextDecoding
                     return TryDecodeBytes(bytes, info.Source(), out result);
                 }
 
-                if (settings.Height() != 0)
+                if (settings.Height != 0)
                 {
-                    result = encoding.GetString(decoded, 0, settings.Height());
+                    result = encoding.GetString(decoded, 0, settings.Height);
                 }
                 else
                 {
@@ -325,10 +325,10 @@ internal static class TextDecoding
         {
             encoder.fqt();
             encoder.fqt(bytes, 0, bytes.Length, (byte[])null, 0, 0, true, settings);
-            output = new byte[settings.Height()];
+            output = new byte[settings.Height];
             encoder.fqt(bytes, 0, bytes.Length, output, 0, output.Length, true, settings);
         }
-        return new ByteSegment(output, 0, settings.Height());
+        return new ByteSegment(output, 0, settings.Height);
     }
 
     internal static ByteSegment EncodeEncodedWord(string text, System.Text.Encoding encoding, string charset)

@@ -246,7 +246,7 @@ internal sealed class TnefMessage
     {
         foreach (AttributeRecord item in messageAttributes)
         {
-            if (item.GetAttributeCode() != Win32ErrorCode.MapiProperties)
+            if (item.GetAttributeCode() != Win32ErrorCode.MsgProps)
             {
                 continue;
             }
@@ -280,7 +280,7 @@ internal sealed class TnefMessage
     {
         foreach (AttributeRecord item in messageAttributes)
         {
-            if (item.GetAttributeCode() != Win32ErrorCode.MapiProperties)
+            if (item.GetAttributeCode() != Win32ErrorCode.MsgProps)
             {
                 continue;
             }
@@ -415,7 +415,7 @@ internal sealed class TnefMessage
         }
         foreach (AttributeRecord item2 in messageAttributes)
         {
-            if (item2.GetAttributeCode() != Win32ErrorCode.MapiProperties)
+            if (item2.GetAttributeCode() != Win32ErrorCode.MsgProps)
             {
                 continue;
             }
@@ -769,7 +769,7 @@ internal sealed class TnefMessage
                 case Win32ErrorCode.Body:
                     body = item.GetAttributeData();
                     break;
-                case Win32ErrorCode.MapiProperties:
+                case Win32ErrorCode.MsgProps:
                     {
                         ArrayList arrayList = ParseProperties(item.GetAttributeData());
                         foreach (MapiProperty property in arrayList)
@@ -792,7 +792,7 @@ internal sealed class TnefMessage
                         properties.Set(ConstantTable.StoreSupportMask, PropertyValue.CreateWithDataPair(ConstantTable.StoreSupportMask, (long)storeSupportMask, 0L));
                         break;
                     }
-                case Win32ErrorCode.RecipientTable:
+                case Win32ErrorCode.RecipTable:
                     recipients = RecipientCollectionReader.ParseRecipients(item.GetAttributeData());
                     break;
             }
@@ -860,7 +860,7 @@ internal sealed class TnefMessage
                 messageAttributes.Add(attribute);
                 return;
             case MoveDirection.Attachment:
-                if (attribute.GetAttributeCode() == Win32ErrorCode.AttachRenderData)
+                if (attribute.GetAttributeCode() == Win32ErrorCode.AttachRendData)
                 {
                     currentAttachment.Clear();
                     attachmentList.Add(new List<AttributeRecord>());
@@ -912,7 +912,7 @@ internal sealed class TnefMessage
             string value4 = this.ToHexString(msg.ReadBytes(ConstantTable.SearchKey));
             messageAttributes.Add(new AttributeRecord(Win32ErrorCode.MessageId, MoveDirection.Message, this.ToAnsiZ(value4)));
         }
-        messageAttributes.Add(new AttributeRecord(Win32ErrorCode.MapiProperties, MoveDirection.Message, this.SerializeMessageProperties(msg)));
+        messageAttributes.Add(new AttributeRecord(Win32ErrorCode.MsgProps, MoveDirection.Message, this.SerializeMessageProperties(msg)));
     }
 
     private void BuildAttachmentAttributes(OutlookMessage2 msg)
@@ -938,7 +938,7 @@ internal sealed class TnefMessage
         byte[] value2 = new byte[14];
         BitConverter.GetBytes((short)1).CopyTo(value2, 0);
         BitConverter.GetBytes(-1).CopyTo(value2, 2);
-        result.Add(new AttributeRecord(Win32ErrorCode.AttachRenderData, MoveDirection.Attachment, value2));
+        result.Add(new AttributeRecord(Win32ErrorCode.AttachRendData, MoveDirection.Attachment, value2));
         result.Add(new AttributeRecord(Win32ErrorCode.AttachData, MoveDirection.Attachment, att.GetData()));
         if (!string.IsNullOrEmpty(att.GetFileName()))
         {

@@ -180,8 +180,8 @@ internal class UuEncoder : EncoderBase {
     }
 
     private void UpdateProgress(int inputOffset, int inputCount, int outputOffset, bool flush, WindowSettings progress) {
-        progress.SetWidth(inputOffset - progress.Width());
-        progress.SetHeight(outputOffset - progress.Height());
+        progress.SetWidth(inputOffset - progress.Width);
+        progress.SetHeight(outputOffset - progress.Height);
         // The call is reported complete only when all input is consumed and, when flushing, no
         // buffered line remains.
         progress.SetVisible(inputCount == 0 && (!flush || 0 == this.lineLength));

@@ -9,7 +9,7 @@ using System.Text;
 /// Holds only the two standard content-disposition values; the private constructor keeps it from
 /// being instantiated.
 /// </summary>
-internal sealed class ContentDisposition {
+internal sealed partial class ContentDisposition {
     public const string Attachment = "attachment";
     public const string Inline = "inline";
 

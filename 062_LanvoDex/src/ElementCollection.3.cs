@@ -67,14 +67,14 @@ internal class ElementCollection : LayoutElement, System.Collections.IEnumerable
 
     [System.Runtime.CompilerServices.SpecialName]
     
-    internal override LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle TextStyle()
+    internal override LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle Style()
     {
         return LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
 
-    internal override string FontName()
+    internal override string Caption()
     {
         return "";
     }

@@ -927,7 +927,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override PointF Centroid()
+	internal override PointF IsEnabled()
 	{
 		if (layoutDirty)
 		{
@@ -937,7 +937,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override float AverageArea()
+	internal override float Width()
 	{
 		if (layoutDirty)
 		{
@@ -957,13 +957,13 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override void Anchor(PointF value)
+	internal override void SetPosition(PointF value)
 	{
 		anchorPoint = value;
 	}
 
 	[SpecialName]
-	internal override float Density()
+	internal override float Scale()
 	{
 		if (layoutDirty)
 		{
@@ -1012,13 +1012,13 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override bool IsValid()
+	internal override bool IsVisible()
 	{
 		return true;
 	}
 
 	[SpecialName]
-	internal override float MaximumSize()
+	internal override float Opacity()
 	{
 		float maximum = float.NegativeInfinity;
 		for (int i = 0; i < Count(); i++)
@@ -1069,7 +1069,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override float MeanLength()
+	internal override float Weight()
 	{
 		float total = 0f;
 		for (int i = 0; i < Count(); i++)
@@ -1084,7 +1084,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override bool HasContent()
+	internal override bool IsSelected()
 	{
 		return true;
 	}

@@ -744,7 +744,7 @@ internal class ElementGroup : LayoutElement,
     return stringBuilder.ToString();
   }
 
-  internal override PointF Centroid()
+  internal override PointF IsEnabled()
   {
     if (isDirty)
     {
@@ -753,7 +753,7 @@ internal class ElementGroup : LayoutElement,
     return centroid;
   }
 
-  internal override float AverageHeight()
+  internal override float Width()
   {
     if (isDirty)
     {
@@ -762,7 +762,7 @@ internal class ElementGroup : LayoutElement,
     return averageHeight;
   }
 
-  internal override PointF Position()
+  internal override PointF Anchor()
   {
     if (isDirty)
     {
@@ -776,7 +776,7 @@ internal class ElementGroup : LayoutElement,
     position = value;
   }
 
-  internal override float FillRatio()
+  internal override float Scale()
   {
     if (isDirty)
     {
@@ -824,7 +824,7 @@ internal class ElementGroup : LayoutElement,
     return true;
   }
 
-  internal override float MaxHeight()
+  internal override float Opacity()
   {
     float max = float.NegativeInfinity;
     for (int row = 0; row < ElementCount(); row++)
@@ -865,7 +865,7 @@ internal class ElementGroup : LayoutElement,
     return text;
   }
 
-  internal override float AverageWidth()
+  internal override float Weight()
   {
     float sum = 0f;
     for (int row = 0; row < ElementCount(); row++)

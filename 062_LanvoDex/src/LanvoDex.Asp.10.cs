@@ -22,7 +22,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             set { this.fkg = value; }
         }
 
-        public override PdfPageNumber PageNumber
+        public override PdfPageNumber PageLabel
         {
             get { return this.fkd; }
             set
@@ -140,7 +140,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             }
         }
 
-        public override PdfConformanceLevel ConformanceLevel
+        public override PdfConformanceLevel Conformance
         {
             set { this.fki = value; }
             get
@@ -811,7 +811,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             }
         }
 
-        internal override bool IsEncrypted
+        internal override bool WasEncrypted
         {
             get { return this.fjt; }
         }

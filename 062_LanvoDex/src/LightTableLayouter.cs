@@ -46,7 +46,7 @@ internal class LightTableLayouter : ElementLayouter
         Layout(param);
     }
 
-    protected override PdfLayoutResult Layout(PdfLayoutParams param)
+    protected override PdfLayoutResult LayoutInternal(PdfLayoutParams param)
     {
         if (param == null)
             throw new ArgumentNullException("PdfCanvas");

@@ -1,7 +1,7 @@
 using LanvoDex.General.Paper.Font.PostScript.Objects;
 using System;
 
-internal class OperandStack {
+internal partial class OperandStack {
   private double[] reals;
   private int realTop;
   private int[] ints;

@@ -9,7 +9,7 @@ using LanvoDex.Widget;
 /// <summary>
 /// 	PDF array object.
 /// </summary>
-internal class PdfArray : PdfObject, IEnumerable, IModifiable
+internal partial class PdfArray : PdfObject, IEnumerable, IModifiable
 {
     #region Fields
 

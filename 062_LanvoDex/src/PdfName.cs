@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Represents the PDF Name primitive.
 /// </summary>
-internal class PdfName
+internal partial class PdfName
 :
 PdfObject
 {

@@ -58,7 +58,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     /// <summary>
     /// get or set document page numbers.
     /// </summary>
-    public override PdfPageNumber PageNumber
+    public override PdfPageNumber PageLabel
     {
         get
         {
@@ -150,7 +150,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     /// <summary>
     /// get document interactive form
     /// </summary>
-    public override PdfForm InteractiveForm
+    public override PdfForm Form
     {
         get
         {
@@ -210,7 +210,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     /// <summary>
     /// get or set document conformance level
     /// </summary>
-    public override PdfConformanceLevel ConformanceLevel
+    public override PdfConformanceLevel Conformance
     {
         get
         {
@@ -298,7 +298,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     /// <summary>
     /// evaluate document information and returns it
     /// </summary>
-    public override PdfDocumentInformation Info
+    public override PdfDocumentInformation DocumentInformation
     {
         get
         {
@@ -321,7 +321,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     /// <summary>
     /// get is encryption dictionary exists
     /// </summary>
-    internal override bool IsEncrypted
+    internal override bool WasEncrypted
     {
         get
         {

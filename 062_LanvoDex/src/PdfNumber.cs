@@ -4,7 +4,7 @@ using System.Globalization;
 /// <summary>
 /// Represents a numeric PDF primitive.
 /// </summary>
-internal class PdfNumber : PdfObject
+internal partial class PdfNumber : PdfObject
 {
     #region Private Fields
     private int intValue;

@@ -8,7 +8,7 @@ using LanvoDex.General.Render;
 using LanvoDex.IO;
 using LanvoDex.Security;
 
-internal class PdfString : PdfObject, IBoolLong
+internal partial class PdfString : PdfObject, IBoolLong
 {
     #region Constants
     public const string EmptyParens = "()";

@@ -21,7 +21,7 @@ internal class ShapeWidgetLayouter : ElementLayouter
 		return base.Widget() as PdfShapeWidget;
 	}
 
-	protected override PdfLayoutResult Layout(PdfLayoutParams param)
+	protected override PdfLayoutResult LayoutInternal(PdfLayoutParams param)
 	{
 		PdfPageBase pdfPageBase = null;
 		RectangleF bounds = default(RectangleF);
@@ -74,7 +74,7 @@ internal class ShapeWidgetLayouter : ElementLayouter
 		return result;
 	}
 
-	protected override PdfLayoutResult LayoutHtml(HtmlToPdfLayoutParams param)
+	protected override PdfLayoutResult LayoutInternal(HtmlToPdfLayoutParams param)
 	{
 		PdfLayoutParams pdfLayoutParams = null;
 		PdfPageBase pdfPageBase = null;

@@ -17,7 +17,7 @@ internal class TextLayouter : ElementLayouter
 		return base.GetWidget() as PdfTextWidget;
 	}
 
-	protected override PdfLayoutResult Layout(PdfLayoutParams param)
+	protected override PdfLayoutResult LayoutInternal(PdfLayoutParams param)
 	{
 		if (param == null)
 		{

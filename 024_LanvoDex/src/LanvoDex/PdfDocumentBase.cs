@@ -322,11 +322,11 @@ namespace LanvoDex
         {
             get
             {
-                if (catalog.ViewerPreferences() == null)
+                if (catalog.GetViewerPreferences() == null)
                 {
                     catalog.SetViewerPreferences(new PdfViewerPreferences(catalog));
                 }
-                return catalog.ViewerPreferences();
+                return catalog.GetViewerPreferences();
             }
             set
             {
@@ -519,12 +519,6 @@ namespace LanvoDex
         /// </summary>
         /// <returns>Object</returns>
         public abstract object Clone();
-
-        /// <summary>
-        /// Save PDF document to the specified stream.
-        /// </summary>
-        /// <param name="stream">The output stream.</param>
-        public abstract void Save(System.IO.Stream stream);
 
         /// <summary>
         /// Gets the PdfForm of this document.

@@ -1,6 +1,6 @@
 namespace RenvoNex
 {
-    internal abstract class EntryDescriptor : IRecordHeader
+    internal abstract partial class EntryDescriptor : IRecordHeader
     {
         private NativeFileInfo fileInfo;
 

@@ -32,7 +32,7 @@ namespace RenvoNex
             }
             this.inner = new MailMessage2();
             this.inner.From(addressFrom);
-            this.inner.SetToAddresses(addrTo);
+            this.inner.BccAddresses(addrTo);
         }
         internal MailMessage(MailMessage2 source)
         {
@@ -111,7 +111,7 @@ namespace RenvoNex
         {
             get
             {
-                return this.inner.GetBodyEncoding();
+                return this.inner.BodyEncoding2();
             }
             set
             {
@@ -126,7 +126,7 @@ namespace RenvoNex
         {
             get
             {
-                return this.inner.GetCc();
+                return this.inner.ReplyToAddresses();
             }
             set
             {
@@ -230,7 +230,7 @@ namespace RenvoNex
                 return this.inner.BccAddresses();
             }
             set{
-                this.inner.SetToAddresses(value);
+                this.inner.BccAddresses(value);
             }
         }
         #region load email message from file

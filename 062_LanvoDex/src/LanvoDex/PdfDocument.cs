@@ -19,7 +19,7 @@ using System.Web.UI;
 
 namespace LanvoDex
 {
-    public class PdfDocument : IDisposable
+    public partial class PdfDocument : IDisposable
     {
         #region 属性
 
@@ -502,8 +502,8 @@ namespace LanvoDex
         {
             LanvoDex.HtmlConverter.PdfHtmlLayoutFormat format = new LanvoDex.HtmlConverter.PdfHtmlLayoutFormat();
             PdfSection section = Sections.Add(setting);
-            section.PrepareHtmlLayout(format, autoDetectPageBreak);
-            section.LoadHtml(Url, enableJavaScript, enableHyperlinks, autoDetectPageBreak, format);
+            section.ConfigureHtmlLayout(format, autoDetectPageBreak);
+            section.ConvertHtml(Url, enableJavaScript, enableHyperlinks, autoDetectPageBreak, format);
         }
 
         /// <summary>
@@ -519,8 +519,8 @@ namespace LanvoDex
                 throw (new Exception(PdfNamedAction.DecryptString("㓼奪കਤ൰\u0d29乨副拪എ业けരⴲ\u0de1了刼拪㐯弱ത\u0dc7乨副拪ജഥ", 16)));
             }
             PdfSection section = Sections.Add(setting);
-            section.PrepareHtmlLayout(layoutFormat, autoDetectPageBreak);
-            section.LoadHtml(Url, enableJavaScript, enableHyperlinks, autoDetectPageBreak, layoutFormat);
+            section.ConfigureHtmlLayout(layoutFormat, autoDetectPageBreak);
+            section.ConvertHtml(Url, enableJavaScript, enableHyperlinks, autoDetectPageBreak, layoutFormat);
         }
         /// <summary>
         /// Load  html
@@ -533,9 +533,9 @@ namespace LanvoDex
                 throw (new Exception(PdfNamedAction.DecryptString("㓼奪കਤ൰\u0d29乨副拪എ业けരⴲ\u0de1了刼拪㐯弱ത\u0dc7乨副拪ജഥ",10)));
             }
             PdfSection section = Sections.Add(setting);
-            section.PrepareHtmlLayout(layoutFormat, autoDetectPageBreak);
+            section.ConfigureHtmlLayout(layoutFormat, autoDetectPageBreak);
             layoutFormat.HtmlType = LanvoDex.HtmlConverter.LoadHtmlType.SourceCode;
-            section.LoadHtml(htmlSourceCode, true, true, autoDetectPageBreak, layoutFormat);
+            section.ConvertHtml(htmlSourceCode, true, true, autoDetectPageBreak, layoutFormat);
         }
         /// <summary>
         /// Load  html
@@ -683,15 +683,15 @@ namespace LanvoDex
         }
         public System.Drawing.Image SaveAsImage(int pageIndex, int dpiX, int dpiY)
         {
-            return this.AllocatedDocument.RenderPageImage(pageIndex, dpiX, dpiY);
+            return this.AllocatedDocument.RenderPageImageAtDpi(pageIndex, dpiX, dpiY);
         }
         public System.Drawing.Image SaveAsImage(int pageIndex, PdfImageType type)
         {
-            return this.AllocatedDocument.RenderPageImage(pageIndex, type);
+            return this.AllocatedDocument.RenderImageOfType(pageIndex, type);
         }
         public System.Drawing.Image SaveAsImage(int pageIndex, PdfImageType type, int dpiX, int dpiY)
         {
-            return this.AllocatedDocument.RenderPageImage(pageIndex, type, dpiX, dpiY);
+            return this.AllocatedDocument.RenderImageOfTypeSized(pageIndex, type, dpiX, dpiY);
         }
 
         public void SaveToHttpResponse(string fileName, HttpResponse response, HttpReadType type)
@@ -760,15 +760,15 @@ namespace LanvoDex
         }
         public static PdfDocumentBase MergeFiles(string[] InputFiles)
         {
-            return PdfDocumentBase.MergeDocuments(InputFiles);
+            return PdfDocumentBase.MergeFiles(InputFiles);
         }
         public static PdfDocumentBase MergeFiles(Stream[] streams)
         {
-            return PdfDocumentBase.MergeDocuments(streams);
+            return PdfDocumentBase.MergeStreams(streams);
         }
         public static PdfDocumentBase MergeFiles(string firstInputFile, string secInputFile)
         {
-            return PdfDocumentBase.MergeDocuments(new string[] { firstInputFile, secInputFile });
+            return PdfDocumentBase.MergeFiles(new string[] { firstInputFile, secInputFile });
         }
 
         internal static PdfDocumentBase MergeWithDocument(PdfDocumentBase dest, LoadedDocument source)

@@ -9,7 +9,7 @@ namespace LanvoDex
 	/// <summary>
 	/// The abstract base class that defines a pdf page
 	/// </summary>
-	public abstract partial class PdfPageBase : sprᷦ
+	public abstract partial class PdfPageBase : BrilaLioWrapper
     {
 		/// <summary>
 		/// Collects the resource entries used by the page's layers

@@ -9,7 +9,7 @@ using LanvoDex.Exporting;
 
 namespace LanvoDex
 {
-    public abstract partial class PdfPageBase : BrilaLioPage
+    public abstract partial class PdfPageBase : BrilaLioWrapper
     {
         private void ProcessContent(ElementList A_0, PdfPageResources A_1)
         {

@@ -327,7 +327,7 @@ namespace LanvoDex.Graphics
 			pdfLinearGradientBrush.SetCoordinates(pdfLinearGradientBrush.startPoint, pdfLinearGradientBrush.endPoint);
 			if (base.Matrix != null)
 			{
-				pdfLinearGradientBrush.Matrix = base.Matrix.Clone();
+				pdfLinearGradientBrush.Matrix = base.Matrix.Duplicate();
 			}
 			if (this.linearColors != null)
 			{

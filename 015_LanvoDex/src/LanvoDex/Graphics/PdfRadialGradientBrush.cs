@@ -299,7 +299,7 @@ namespace LanvoDex.Graphics
             brush.InitColorBlend(Function.FunctionType.IntValue());
             brush.InitShadingDictionary(_startPoint, _endPoint, _startRadius, _endRadius);
             if (Matrix != null)
-                brush.Matrix = Matrix.Clone();
+                brush.Matrix = Matrix.Duplicate();
             if (_linearColors != null)
                 brush._linearColors = this._linearColors.Clone() as PdfRGBColor[];
             if (Blend != null)

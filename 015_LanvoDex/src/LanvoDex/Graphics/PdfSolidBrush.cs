@@ -159,7 +159,7 @@ namespace LanvoDex.Graphics
 
 		#region Methods
 
-		internal override bool MonitorChanges(PdfBrush brush, ContentStreamWriter3 streamWriter, PdfCanvas.ResourceLookup getResources, bool saveChanges, PdfColorSpace currentColorSpace)
+		internal override bool MonitorChanges(PdfBrush brush, PdfStreamWriter streamWriter, PdfCanvas.ResourceLookup getResources, bool saveChanges, PdfColorSpace currentColorSpace)
 		{
 			bool result = false;
 
@@ -172,7 +172,7 @@ namespace LanvoDex.Graphics
 
 			if (brush == null)
 			{
-				streamWriter.WriteFillColor(this.m_color, currentColorSpace, false);
+				streamWriter.SetFillColor(this.m_color, currentColorSpace, false);
 				result = true;
 			}
 			else
@@ -183,56 +183,19 @@ namespace LanvoDex.Graphics
 				if (currentBrush == null)
 				{
 					brush.ResetChanges(streamWriter);
-					streamWriter.WriteFillColor(this.m_color, currentColorSpace, false);
+					streamWriter.SetFillColor(this.m_color, currentColorSpace, false);
 					result = true;
 				}
 				else if (currentBrush.Color != Color || currentBrush.cs != currentColorSpace)
 				{
 					result = true;
-					streamWriter.WriteFillColor(this.m_color, currentColorSpace, false);
+					streamWriter.SetFillColor(this.m_color, currentColorSpace, false);
 				}
 			}
 
 			return result;
 		}
-		internal override bool MonitorChanges(PdfBrush brush, ContentStreamWriter3 streamWriter, PdfCanvas.ResourceLookup getResources, bool saveChanges, PdfColorSpace currentColorSpace, Boolean check)
-
-		{
-			bool result = false;
-
-			PdfSolidBrush currentBrush = brush as PdfSolidBrush;
-
-			if (streamWriter == null)
-				throw new ArgumentNullException("streamWriter");
-			if (getResources == null)
-				throw new ArgumentNullException("getResources");
-
-			if (brush == null)
-			{
-				streamWriter.WriteStrokeColor(this.m_color, currentColorSpace, false, false);
-				result = true;
-			}
-			else
-			{
-				if (this == brush)
-					return false;
-
-				if (currentBrush == null)
-				{
-					brush.ResetChanges(streamWriter);
-					streamWriter.WriteFillColor(this.m_color, currentColorSpace, false);
-					result = true;
-				}
-				else if (currentBrush.Color != Color || currentBrush.cs != currentColorSpace)
-				{
-					result = true;
-					streamWriter.WriteStrokeColor(this.m_color, currentColorSpace, false, false);
-				}
-			}
-
-			return result;
-		}
-		internal override bool MonitorChanges(PdfBrush brush, ContentStreamWriter3 streamWriter, PdfCanvas.ResourceLookup getResources, bool saveChanges, PdfColorSpace currentColorSpace, Boolean check, Boolean iccbased)
+		internal override bool MonitorChanges(PdfBrush brush, PdfStreamWriter streamWriter, PdfCanvas.ResourceLookup getResources, bool saveChanges, PdfColorSpace currentColorSpace, Boolean check)
 
 		{
 			bool result = false;
@@ -246,7 +209,7 @@ namespace LanvoDex.Graphics
 
 			if (brush == null)
 			{
-				streamWriter.WriteColorSpace(this.m_color, currentColorSpace, false, false, false);
+				streamWriter.SetStrokeColor(this.m_color, currentColorSpace, false, false);
 				result = true;
 			}
 			else
@@ -257,19 +220,19 @@ namespace LanvoDex.Graphics
 				if (currentBrush == null)
 				{
 					brush.ResetChanges(streamWriter);
-					streamWriter.WriteFillColor(this.m_color, currentColorSpace, false);
+					streamWriter.SetFillColor(this.m_color, currentColorSpace, false);
 					result = true;
 				}
 				else if (currentBrush.Color != Color || currentBrush.cs != currentColorSpace)
 				{
 					result = true;
-					streamWriter.WriteColorSpace(this.m_color, currentColorSpace, false, false, false);
+					streamWriter.SetStrokeColor(this.m_color, currentColorSpace, false, false);
 				}
 			}
 
 			return result;
 		}
-		internal override bool MonitorChanges(PdfBrush brush, ContentStreamWriter3 streamWriter, PdfCanvas.ResourceLookup getResources, bool saveChanges, PdfColorSpace currentColorSpace, Boolean check, Boolean iccbased, Boolean indexed)
+		internal override bool MonitorChanges(PdfBrush brush, PdfStreamWriter streamWriter, PdfCanvas.ResourceLookup getResources, bool saveChanges, PdfColorSpace currentColorSpace, Boolean check, Boolean iccbased)
 
 		{
 			bool result = false;
@@ -283,7 +246,7 @@ namespace LanvoDex.Graphics
 
 			if (brush == null)
 			{
-				streamWriter.WriteColorWithAlpha(this.m_color, currentColorSpace, false, false, false, false);
+				streamWriter.SetColorWithAlpha(this.m_color, currentColorSpace, false, false, false);
 				result = true;
 			}
 			else
@@ -294,21 +257,58 @@ namespace LanvoDex.Graphics
 				if (currentBrush == null)
 				{
 					brush.ResetChanges(streamWriter);
-					streamWriter.WriteFillColor(this.m_color, currentColorSpace, false);
+					streamWriter.SetFillColor(this.m_color, currentColorSpace, false);
 					result = true;
 				}
 				else if (currentBrush.Color != Color || currentBrush.cs != currentColorSpace)
 				{
 					result = true;
-					streamWriter.WriteColorWithAlpha(this.m_color, currentColorSpace, false, false, false, false);
+					streamWriter.SetColorWithAlpha(this.m_color, currentColorSpace, false, false, false);
 				}
 			}
 
 			return result;
 		}
-		internal override void ResetChanges(ContentStreamWriter3 streamWriter)
+		internal override bool MonitorChanges(PdfBrush brush, PdfStreamWriter streamWriter, PdfCanvas.ResourceLookup getResources, bool saveChanges, PdfColorSpace currentColorSpace, Boolean check, Boolean iccbased, Boolean indexed)
+
 		{
-			streamWriter.WriteFillColor(new PdfRGBColor((byte)0, (byte)0, (byte)0), PdfColorSpace.RGB, false);
+			bool result = false;
+
+			PdfSolidBrush currentBrush = brush as PdfSolidBrush;
+
+			if (streamWriter == null)
+				throw new ArgumentNullException("streamWriter");
+			if (getResources == null)
+				throw new ArgumentNullException("getResources");
+
+			if (brush == null)
+			{
+				streamWriter.SetColorWithFlags(this.m_color, currentColorSpace, false, false, false, false);
+				result = true;
+			}
+			else
+			{
+				if (this == brush)
+					return false;
+
+				if (currentBrush == null)
+				{
+					brush.ResetChanges(streamWriter);
+					streamWriter.SetFillColor(this.m_color, currentColorSpace, false);
+					result = true;
+				}
+				else if (currentBrush.Color != Color || currentBrush.cs != currentColorSpace)
+				{
+					result = true;
+					streamWriter.SetColorWithFlags(this.m_color, currentColorSpace, false, false, false, false);
+				}
+			}
+
+			return result;
+		}
+		internal override void ResetChanges(PdfStreamWriter streamWriter)
+		{
+			streamWriter.SetFillColor(new PdfRGBColor((byte)0, (byte)0, (byte)0), PdfColorSpace.RGB, false);
 		}
 		public override PdfBrush Clone()
 		{

@@ -54,7 +54,7 @@ namespace RenvoNex.Outlook
 			OutlookRecipient recipient = new OutlookRecipient(address, displayName, recipientType, this.Count, stringFormat, codePage);
 			Add(recipient);
 			if (header != null)
-				header.WriteProperty(recipient.GetEncoded());
+				header.SaveEntry(recipient.GetEncoded());
 			return recipient;
 		}
 
@@ -84,7 +84,7 @@ namespace RenvoNex.Outlook
 			OutlookRecipient recipient = new OutlookRecipient(address, displayName, recipientType, this.Count, stringFormat, codePage);
 			Add(recipient);
 			if (header != null)
-				header.WriteProperty(recipient.GetEncoded());
+				header.SaveEntry(recipient.GetEncoded());
 			return recipient;
 		}
 
@@ -99,7 +99,7 @@ namespace RenvoNex.Outlook
 			if (header != null)
 			{
 				OutlookRecipient recipient = item as OutlookRecipient;
-				recipient.SetHeader(header);
+				recipient.SetMessage(header);
 			}
 			base.Add(item);
 		}

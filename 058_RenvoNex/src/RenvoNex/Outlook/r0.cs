@@ -803,7 +803,7 @@ namespace RenvoNex.Outlook {
         /// given message. A null message throws NullReferenceException.
         /// </summary>
         public OutlookAttachmentCollection(OutlookMessage message) {
-            ownerMessage = message.ug;
+            ownerMessage = message.message;
         }
 
         /// <summary>

@@ -131,22 +131,22 @@ namespace RenvoNex.Pop3
 
 		public void Connect()
 		{
-			this.settings.kht();
+			this.settings.Disconnect(this.settings.UseSsl);
 		}
 
 		public void Disconnect()
 		{
-			this.settings.kit();
+			this.settings.CloseSession();
 		}
 
 		public virtual void DeleteMessage(int serialNumber)
 		{
-			this.settings.kir(serialNumber);
+			this.settings.DeleteMessage(serialNumber);
 		}
 
 		public virtual void DeleteAllMessages()
 		{
-			this.settings.kis();
+			this.settings.DeleteAllMessages();
 		}
 
 		public virtual void EndRecv(IAsyncResult asyncResult)
@@ -156,7 +156,7 @@ namespace RenvoNex.Pop3
 
 		public virtual Pop3MessageInfoCollection GetAllMessages()
 		{
-			return this.settings.kiq();
+			return this.settings.ListMessages();
 		}
 
 		public virtual string GetMessagesUid(int serialNumber)
@@ -168,22 +168,22 @@ namespace RenvoNex.Pop3
 		{
 			// The result is always wrapped in a new MailMessage, so each call gives a separate
 			// object.
-			return new MailMessage(this.settings.khu(serialNumber));
+			return new MailMessage(this.settings.RetrieveMessage(serialNumber));
 		}
 
 		public int GetMessageCount()
 		{
-			return this.settings.kip().ucw();
+			return this.settings.GetMessageCount();
 		}
 
 		public long GetSize()
 		{
-			return this.settings.kip().ucx();
+			return this.settings.GetMailboxSize();
 		}
 
 		public virtual void Login()
 		{
-			this.settings.kig();
+			this.settings.Connect();
 		}
 
 		public virtual void Login(AuthenticationType authenticationType)
@@ -221,17 +221,17 @@ namespace RenvoNex.Pop3
 
 		public virtual void Logout()
 		{
-			this.settings.kii();
+			this.settings.Quit();
 		}
 
 		public void Noop()
 		{
-			this.settings.kie();
+			this.settings.Noop();
 		}
 
 		public virtual void Reset()
 		{
-			this.settings.khw();
+			this.settings.ResetSession();
 		}
 
         internal void StoreMessageUid(int serialNumber, string uid)

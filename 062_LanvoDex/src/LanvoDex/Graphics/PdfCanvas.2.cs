@@ -112,8 +112,8 @@ namespace LanvoDex.Graphics
             {
                 item = resourceEntries[key];
             }
-            sprិ name = resourceProvider.Invoke().GetResourceName((sprᷦ)item);
-            sprḰ streamWriter = StreamWriter;
+            sprិ name = resourceProvider.Invoke().GetResourceName((BrilaLioWrapper)item);
+            PdfStreamWriter streamWriter = StreamWriter;
             streamWriter.WriteNameChecked(name);
         }
 
@@ -282,7 +282,7 @@ namespace LanvoDex.Graphics
             }
             if (forceApply || font != currentFont || superScript != script2)
             {
-                sprិ name = resourceProvider.Invoke().GetResourceName((sprᷦ)font);
+                sprិ name = resourceProvider.Invoke().GetResourceName((BrilaLioWrapper)font);
                 currentFont = font;
                 stringFormat = format;
                 float size = font.Metrics.ᜃ(format);
@@ -293,8 +293,8 @@ namespace LanvoDex.Graphics
         {
             if (colorSpaces != null)
             {
-                sprḅ reference = resourceProvider.Invoke();
-                sprិ name = reference.GetResourceName((sprᷦ)colorSpaces);
+                PdfResources reference = resourceProvider.Invoke();
+                sprិ name = reference.GetResourceName((BrilaLioWrapper)colorSpaces);
                 this.contentStream.SetColorSpace(colorSpaces, name);
             }
         }

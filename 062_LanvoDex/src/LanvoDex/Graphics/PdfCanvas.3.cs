@@ -23,8 +23,8 @@ namespace LanvoDex.Graphics
 			PdfGradientBrush pdfGradientBrush = pdfBrush as PdfGradientBrush;
 			if (pdfGradientBrush != null)
 			{
-				TransformMatrix matrix = pdfGradientBrush.Matrix;
-				TransformMatrix matrix2 = Matrix.Duplicate();
+				Transform2 matrix = pdfGradientBrush.Matrix;
+				Transform2 matrix2 = Matrix.Duplicate();
 				if (matrix != null)
 				{
 					matrix.Multiply(matrix2);
@@ -267,7 +267,7 @@ namespace LanvoDex.Graphics
 			{
 				if (needClosing)
 				{
-					StreamWriter.Position();
+					StreamWriter.CloseAndStrokePath();
 				}
 				else
 				{

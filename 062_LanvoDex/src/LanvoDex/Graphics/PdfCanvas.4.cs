@@ -163,7 +163,7 @@ namespace LanvoDex.Graphics
         /// </summary>
         private void FlipVertically()
         {
-            TransformMatrix transformationMatrix = new TransformMatrix();
+            Transform2 transformationMatrix = new Transform2();
             transformationMatrix.Translate(0, Size.Height);
             transformationMatrix.Scale(1, -1);
             contentStream.WriteOperandChecked(transformationMatrix);
@@ -174,7 +174,7 @@ namespace LanvoDex.Graphics
         /// </summary>
         private void FlipHorizontally()
         {
-            TransformMatrix transformationMatrix = new TransformMatrix();
+            Transform2 transformationMatrix = new Transform2();
             transformationMatrix.Translate(Size.Width, 0);
             transformationMatrix.Scale(-1, 1);
             contentStream.WriteOperandChecked(transformationMatrix);
@@ -187,9 +187,9 @@ namespace LanvoDex.Graphics
         /// <param name="offsetY">The off Y.</param>
         /// <param name="matrix">The matrix.</param>
         /// <returns>The matrix.</returns>
-        private TransformMatrix TranslateMatrix(float offsetX, float offsetY, TransformMatrix matrix)
+        private Transform2 TranslateMatrix(float offsetX, float offsetY, Transform2 matrix)
         {
-            if (matrix == null) matrix = new TransformMatrix();
+            if (matrix == null) matrix = new Transform2();
             matrix.Translate(offsetX, Negate(offsetY));
             return matrix;
         }
@@ -201,9 +201,9 @@ namespace LanvoDex.Graphics
         /// <param name="scaleY">The scale Y.</param>
         /// <param name="matrix">The matrix.</param>
         /// <returns>The matrix.</returns>
-        private TransformMatrix ScaleMatrix(float scaleX, float scaleY, TransformMatrix matrix)
+        private Transform2 ScaleMatrix(float scaleX, float scaleY, Transform2 matrix)
         {
-            if (matrix == null) matrix = new TransformMatrix();
+            if (matrix == null) matrix = new Transform2();
             matrix.Scale(scaleX, scaleY);
             return matrix;
         }
@@ -214,9 +214,9 @@ namespace LanvoDex.Graphics
         /// <param name="angle">The angle.</param>
         /// <param name="matrix">The matrix.</param>
         /// <returns>The matrix.</returns>
-        private TransformMatrix RotateMatrix(float angle, TransformMatrix matrix)
+        private Transform2 RotateMatrix(float angle, Transform2 matrix)
         {
-            if (matrix == null) matrix = new TransformMatrix();
+            if (matrix == null) matrix = new Transform2();
             matrix.Rotate(Negate(angle));
             return matrix;
         }
@@ -228,9 +228,9 @@ namespace LanvoDex.Graphics
         /// <param name="point">The point.</param>
         /// <param name="matrix">The matrix.</param>
         /// <returns>The matrix.</returns>
-        private TransformMatrix ApplyMatrixOffset(float angle, PointF point, TransformMatrix matrix)
+        private Transform2 ApplyMatrixOffset(float angle, PointF point, Transform2 matrix)
         {
-            if (matrix == null) matrix = new TransformMatrix();
+            if (matrix == null) matrix = new Transform2();
             matrix.RotateAt(Negate(angle), point);
             return matrix;
         }
@@ -242,9 +242,9 @@ namespace LanvoDex.Graphics
         /// <param name="angleY">The angle Y.</param>
         /// <param name="matrix">The matrix.</param>
         /// <returns>The matrix.</returns>
-        private TransformMatrix SkewMatrix(float angleX, float angleY, TransformMatrix matrix)
+        private Transform2 SkewMatrix(float angleX, float angleY, Transform2 matrix)
         {
-            if (matrix == null) matrix = new TransformMatrix();
+            if (matrix == null) matrix = new Transform2();
             matrix.Skew(Negate(angleX), Negate(angleY));
             return matrix;
         }

@@ -475,7 +475,7 @@ namespace LanvoDex.Graphics
 		/// <param name="offsetY">Translation on Y axis.</param>
 		public void TranslateTransform(float offsetX, float offsetY)
 		{
-			TransformMatrix m = new TransformMatrix();
+			Transform2 m = new Transform2();
 			this.TranslateMatrix(offsetX, offsetY, m);
 			this.contentStream.WriteOperandChecked(m);
 			this.Matrix.Multiply(m);
@@ -487,7 +487,7 @@ namespace LanvoDex.Graphics
 		/// <param name="scaleY">Scale on Y axis.</param>
 		public void ScaleTransform(float scaleX, float scaleY)
 		{
-			TransformMatrix m = new TransformMatrix();
+			Transform2 m = new Transform2();
 			this.ScaleMatrix(scaleX, scaleY, m);
 			this.contentStream.WriteOperandChecked(m);
 			this.Matrix.Multiply(m);
@@ -498,7 +498,7 @@ namespace LanvoDex.Graphics
 		/// <param name="angle">Angle in degrees.</param>
 		public void RotateTransform(float angle)
 		{
-			TransformMatrix m = new TransformMatrix();
+			Transform2 m = new Transform2();
 			this.RotateMatrix(angle, m);
 			this.contentStream.WriteOperandChecked(m);
 			this.Matrix.Multiply(m);
@@ -510,12 +510,12 @@ namespace LanvoDex.Graphics
 		/// <param name="angleY">Angle on Y axis.</param>
 		public void SkewTransform(float angleX, float angleY)
 		{
-			TransformMatrix m = new TransformMatrix();
+			Transform2 m = new Transform2();
 			this.SkewMatrix(angleX, angleY, m);
 			this.contentStream.WriteOperandChecked(m);
 			this.Matrix.Multiply(m);
 		}
-		internal void ApplyMatrix(TransformMatrix matrix)
+		internal void ApplyMatrix(Transform2 matrix)
 		{
 			this.contentStream.WriteOperandChecked(matrix);
 		}
@@ -608,7 +608,7 @@ namespace LanvoDex.Graphics
 				}
 			}
 			PdfGraphicsState state = this.Save();
-			TransformMatrix matrix = new TransformMatrix();
+			Transform2 matrix = new Transform2();
 			if (this.pageLayer == null)
 			{
 				this.TranslateMatrix(location.X, location.Y + size.Height, matrix);

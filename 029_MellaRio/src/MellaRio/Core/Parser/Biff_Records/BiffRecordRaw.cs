@@ -13,7 +13,64 @@ namespace MellaRio.Core.Parser.Biff_Records
         protected int m_iLength;
         protected byte[] m_data = new byte[0];
 
+        private static readonly System.Collections.Hashtable s_codes = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable());
+
+        // The record number is the one the class's RecordType attribute names.
+        protected BiffRecordRaw()
+        {
+            m_iCode = CodeOf(GetType());
+        }
+
+        protected BiffRecordRaw(int length) : this()
+        {
+            m_iLength = length;
+        }
+
+        // Reads one record from the stream: type and size (two bytes each), then its data, which the record parses.
+        protected BiffRecordRaw(Stream stream, out int itemSize) : this()
+        {
+            byte[] header = new byte[4];
+            ReadFully(stream, header, 4);
+            m_iCode = BitConverter.ToUInt16(header, 0);
+            m_iLength = BitConverter.ToUInt16(header, 2);
+            byte[] data = new byte[m_iLength];
+            ReadFully(stream, data, m_iLength);
+            itemSize = m_iLength + 4;
+            using (DataProvider provider = new DataProvider(data))
+            {
+                ParseStructure(provider, 0, m_iLength, ExcelVersion.Version97to2003);
+            }
+        }
+
+        private static void ReadFully(Stream stream, byte[] buffer, int count)
+        {
+            int read = 0;
+            while (read < count)
+            {
+                int n = stream.Read(buffer, read, count - read);
+                if (n <= 0)
+                {
+                    throw new EndOfStreamException();
+                }
+                read += n;
+            }
+        }
+
+        private static int CodeOf(Type type)
+        {
+            object code = s_codes[type];
+            if (code == null)
+            {
+                RecordTypeAttribute[] attributes = (RecordTypeAttribute[])type.GetCustomAttributes(typeof(RecordTypeAttribute), true);
+                code = attributes.Length > 0 ? (int)attributes[0].RecordType : 0;
+                s_codes[type] = code;
+            }
+            return (int)code;
+        }
+
         public virtual int RecordCode => m_iCode;
+
+        public TBIFFRecord TypeCode => (TBIFFRecord)m_iCode;
 
         public int Length
         {

@@ -12,7 +12,7 @@ using System;
 
 namespace MellaRio.Core.Parser.Biff_Records
 {
-    internal interface IRecordStorage
+    public interface IRecordStorage
     {
         bool NeedDataArray { get; }
         int RecordCode { get; }

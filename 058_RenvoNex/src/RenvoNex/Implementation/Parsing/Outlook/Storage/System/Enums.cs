@@ -44,7 +44,13 @@ namespace RenvoNex.Implementation.Parsing.Outlook.Storage.System
         /// <summary>
         /// This directory entry is the root storage object.
         /// </summary>
-        Root = 0x05
+        Root = 0x05,
+
+        // The names CompoundDocument, DirectoryEntry and MsgFileWriter use (as EntryKind).
+        Empty = Invalid,
+        STGTY_STORAGE = Storage,
+        STGTY_STREAM = Stream,
+        STGTY_ROOT = Root
     }
     
     /// <summary>

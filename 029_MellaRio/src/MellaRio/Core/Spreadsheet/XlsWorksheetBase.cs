@@ -1,0 +1,119 @@
+// Class held by no folder: the base of the sheet classes (worksheet and chart sheet), written from what
+// XlsChart overrides and uses of it: the two constructors (new, or read from a record reader), protection,
+// tab colour, the records kept as they were read, and the parse and save steps the sheets fill in.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core.Spreadsheet.Security;
+
+namespace MellaRio.Core.Spreadsheet
+{
+    public abstract class XlsWorksheetBase : XlsObject
+    {
+        internal BofRecord m_bof;
+        protected int m_iMsoStartIndex = -1;
+        protected ExcelParseOptions m_parseOptions;
+        protected RecordArrayList m_preservedRecords = new RecordArrayList();
+        protected string m_strCodeName;
+        private BiffRecordReader2 m_reader;
+        private Dictionary<int, int> m_dictUpdatedSSTIndexes;
+        private IDecryptor m_decryptor;
+        private SheetProtectionType m_protection = SheetProtectionType.None;
+        private ExcelColors m_tabColor;
+
+        internal bool KeepRecord;
+
+        internal XlsWorksheetBase(IApplicationContext application, object parent)
+            : base(application, parent)
+        {
+            InitializeCollections();
+        }
+
+        internal XlsWorksheetBase(IApplicationContext application, object parent, BiffRecordReader2 reader, ExcelParseOptions options,
+                                  bool skipParsing, Dictionary<int, int> dictUpdatedSSTIndexes, IDecryptor decryptor)
+            : base(application, parent)
+        {
+            m_reader = reader;
+            m_parseOptions = options;
+            m_dictUpdatedSSTIndexes = dictUpdatedSSTIndexes;
+            m_decryptor = decryptor;
+            InitializeCollections();
+            if (!skipParsing)
+            {
+                Parse();
+            }
+        }
+
+        internal BiffRecordReader2 Reader => m_reader;
+
+        internal IDecryptor Decryptor => m_decryptor;
+
+        internal SheetProtectionType InnerProtection
+        {
+            get { return m_protection; }
+            set { m_protection = value; }
+        }
+
+        public virtual SheetProtectionType Protection
+        {
+            get { return m_protection; }
+            set { m_protection = PrepareProtectionOptions(value); }
+        }
+
+        public virtual bool ProtectDrawingObjects
+        {
+            get { return (m_protection & SheetProtectionType.Objects) != 0; }
+        }
+
+        public virtual bool ProtectScenarios
+        {
+            get { return (m_protection & SheetProtectionType.Scenarios) != 0; }
+        }
+
+        protected abstract SheetProtectionType DefaultProtectionOptions { get; }
+
+        protected virtual SheetProtectionType PrepareProtectionOptions(SheetProtectionType options)
+        {
+            return options;
+        }
+
+        public virtual ExcelColors TabKnownColor
+        {
+            get { return m_tabColor; }
+            set { m_tabColor = value; }
+        }
+
+        internal abstract XlsPageSetupBase PageSetupBase { get; }
+
+        protected virtual void InitializeCollections()
+        {
+            m_preservedRecords = new RecordArrayList();
+        }
+
+        public virtual object Clone(object parent)
+        {
+            XlsWorksheetBase copy = (XlsWorksheetBase)MemberwiseClone();
+            copy.SetParent(parent);
+            copy.m_preservedRecords = new RecordArrayList();
+            copy.m_preservedRecords.AddRange(m_preservedRecords);
+            return copy;
+        }
+
+        // Reads the sheet's records (from the reader it was made with).
+        public virtual void Parse()
+        {
+            ParseData(m_dictUpdatedSSTIndexes);
+        }
+
+        protected internal abstract void ParseData(Dictionary<int, int> dictUpdatedSSTIndexes);
+
+        public abstract void SerializeDataToList(RecordArrayList records);
+
+        public abstract void UpdateFormula(int iCurIndex, int iSourceIndex, Rectangle sourceRect, int iDestIndex, Rectangle destRect);
+
+        public abstract void MarkUsedReferences(bool[] usedItems);
+
+        public abstract void UpdateReferenceIndexes(int[] arrUpdatedIndexes);
+    }
+}

@@ -1,0 +1,44 @@
+// Gap written from its callers (ImapFetchParser, ImapFolderImpl): one message summary of an IMAP FETCH reply.
+using System;
+
+namespace RenvoNex.IMap
+{
+	public class ImapMessage
+	{
+		internal MailMessage2 message = new MailMessage2();
+		internal string uid;
+		internal int size;
+		internal MessageFlags2 flags;
+		private readonly int sequenceNumber;
+
+		internal ImapMessage(int sequenceNumber)
+		{
+			this.sequenceNumber = sequenceNumber;
+		}
+
+		public int SequenceNumber
+		{
+			get { return this.sequenceNumber; }
+		}
+
+		public string Uid
+		{
+			get { return this.uid; }
+		}
+
+		public int Size
+		{
+			get { return this.size; }
+		}
+
+		public string Subject
+		{
+			get { return this.message.GetTasks(); }
+		}
+
+		public DateTime Date
+		{
+			get { return this.message.Date(); }
+		}
+	}
+}

@@ -1,0 +1,9 @@
+// Gap written from its callers (ImapFetchParser, ImapSession, ImapFolderImpl, ImapClient): the message summaries of a folder.
+using System.Collections.Generic;
+
+namespace RenvoNex.IMap
+{
+	public class ImapMessageCollection : List<ImapMessage>
+	{
+	}
+}

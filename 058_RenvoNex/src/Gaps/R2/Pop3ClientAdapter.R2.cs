@@ -1,0 +1,20 @@
+// Members of the POP3 session (Pop3ClientAdapter.cs) that its base SecureTransport requires and no chosen copy declares.
+using System;
+using System.Runtime.Remoting.Messaging;
+
+internal partial class Pop3ClientAdapter
+{
+	/// <summary>
+	/// Connects on a pool thread; EndConnect waits for it and rethrows its error.
+	/// </summary>
+	internal override IAsyncResult BeginConnect(string host, int port, ConnectState state, AsyncCallback callback, object asyncState)
+	{
+		Action connect = delegate { Connect(host, port); };
+		return connect.BeginInvoke(callback, asyncState);
+	}
+
+	internal override void EndConnect(IAsyncResult result)
+	{
+		((Action)((AsyncResult)result).AsyncDelegate).EndInvoke(result);
+	}
+}

@@ -1,0 +1,105 @@
+// The PDF dictionary under the member names that its callers in the other renderings of this
+// library use (062, 024 and the obfuscated ones). Each member forwards to the member of this
+// copy (015) that does the same work; the copies in 024 (PdfDictionary*.cs) show which is which.
+internal partial class PdfDictionary
+{
+    // PdfObject (the primitive as 062 names it): status, indirect flag and object number.
+    LanvoDex.IO.PrimitiveStatus PdfObject.GetStatus() { return Status; }
+    void PdfObject.SetStatus(LanvoDex.IO.PrimitiveStatus status) { Status = status; }
+    bool PdfObject.IsModified() { return Locked; }
+    void PdfObject.SetModified(bool value) { Locked = value; }
+    int PdfObject.GetIndex() { return Priority; }
+    void PdfObject.SetIndex(int index) { Priority = index; }
+
+    // IModifiable: the change flag is frozen by its owner.
+    void IModifiable.SetValue(object value) { FreezeChanges(value); }
+
+    // The indexer read by key.
+    internal BrilaLioPrimitive ᜈ(string key) { return this[key]; }
+    internal BrilaLioPrimitive ᜈ(PdfName key) { return this[key]; }
+    internal BrilaLioPrimitive jrm(string key) { return this[key]; }
+    internal BrilaLioPrimitive Get(string key) { return this[key]; }
+    internal BrilaLioPrimitive Get(PdfName key) { return this[key]; }
+    internal BrilaLioPrimitive fgo(string key) { return this[key]; }
+    internal BrilaLioPrimitive bsm(string key) { return this[key]; }
+    internal BrilaLioPrimitive jrd(string key) { return this[key]; }
+    internal BrilaLioPrimitive kiu(string key) { return this[key]; }
+    internal BrilaLioPrimitive izy(string key) { return this[key]; }
+    internal BrilaLioPrimitive GetProperty(string key) { return this[key]; }
+    internal BrilaLioPrimitive GetProperty(PdfName key) { return this[key]; }
+    internal BrilaLioPrimitive GetEntry(string key) { return this[key]; }
+    internal BrilaLioPrimitive GetEntry(PdfName key) { return this[key]; }
+
+    // The key test.
+    internal bool ᜆ(string key) { return ContainsKey(key); }
+    internal bool ᜆ(PdfName key) { return ContainsKey(key); }
+    internal bool jrx(string key) { return ContainsKey(key); }
+    internal bool jro(string key) { return ContainsKey(key); }
+    internal bool fgz(string key) { return ContainsKey(key); }
+    internal bool ContainsName(string key) { return ContainsKey(key); }
+    internal bool ContainsEntry(PdfName key) { return ContainsKey(key); }
+    internal bool HasName(string key) { return ContainsKey(key); }
+    internal bool HasKey(PdfName key) { return ContainsKey(key); }
+    internal bool ContainsKey2(string key) { return ContainsKey(key); }
+    internal bool ContainsKey3(PdfName key) { return ContainsKey(key); }
+    internal bool ContainsItem(string key) { return ContainsKey(key); }
+
+    // The entries themselves.
+    internal System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> GetItems() { return GetElements; }
+    internal System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> Items() { return GetElements; }
+    internal System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> GetEntries() { return GetElements; }
+    internal System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> jrw() { return GetElements; }
+    internal System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> dmh() { return GetElements; }
+    internal System.Collections.ICollection GetKeys() { return Keys; }
+    internal System.Collections.ICollection GetValues() { return Values; }
+    internal int ItemCount() { return Count; }
+
+    // The indexer written by key.
+    internal void ᜀ(string key, BrilaLioPrimitive value) { this[key] = value; }
+    internal void ᜀ(PdfName key, BrilaLioPrimitive value) { this[key] = value; }
+    internal void fgn(string key, BrilaLioPrimitive value) { this[key] = value; }
+    internal void jrl(PdfName key, BrilaLioPrimitive value) { this[key] = value; }
+    internal void jru(string key, BrilaLioPrimitive value) { this[key] = value; }
+    internal void PutEntry(string key, BrilaLioPrimitive value) { this[key] = value; }
+    internal void Add(string key, BrilaLioPrimitive value) { this[key] = value; }
+    internal void Set(string key, BrilaLioPrimitive value) { this[key] = value; }
+    internal void Set(PdfName key, BrilaLioPrimitive value) { this[key] = value; }
+
+    // Set, or remove when the value is null.
+    internal void SetOrRemove(string key, BrilaLioPrimitive value) { SetProperty(key, value); }
+    internal void SetValue(string key, BrilaLioPrimitive value) { SetProperty(key, value); }
+    internal void SetEntry(string key, BrilaLioPrimitive value) { SetProperty(key, value); }
+    internal void Update(string key, BrilaLioPrimitive value) { SetProperty(key, value); }
+
+    // Typed setters.
+    internal void SetInteger(string key, int value) { SetNumber(key, value); }
+    internal void SetInt(string key, int value) { SetNumber(key, value); }
+    internal void acyw(string key, int value) { SetNumber(key, value); }
+    internal void SetFloat(string key, float value) { SetNumber(key, value); }
+    internal void SetReal(string key, float value) { SetNumber(key, value); }
+    internal void izq(string key, float value) { SetNumber(key, value); }
+    internal void izq(string key, string value) { SetName(key, value); }
+    internal void acyx(string key, string value) { SetName(key, value); }
+    internal void SetText(string key, string value) { SetString(key, value); }
+    internal void SetDate(string key, System.DateTime value) { SetDateTime(key, value); }
+    internal PdfString GetString(string key) { return GetDictionary(key); }
+
+    // Removal.
+    internal void Remove(string key) { RemoveByName(key); }
+    internal void RemoveName(string key) { RemoveByName(key); }
+    internal void RemoveItem(string key) { RemoveByName(key); }
+    internal void RemoveKey(PdfName key) { Remove(key); }
+    internal void RemoveKey(string key) { RemoveByName(key); }
+
+    // Flags: whether the strings of the dictionary are encrypted on save, local, read-only, changed.
+    internal void SetAutoSave(bool value) { IsModified = value; }
+    internal void SetEncrypted(bool value) { IsModified = value; }
+    internal void ᜃ(bool value) { IsModified = value; }
+    internal void fgu(bool value) { IsModified = value; }
+    internal void SetTracked(bool value) { IsLocal = value; }
+    internal bool GetFrozen() { return IsReadOnly; }
+    internal void MarkModified() { MarkChanged(); }
+    internal void SetChanged() { MarkChanged(); }
+    internal void SetChanged(bool value) { Changed2 = value; }
+    internal void NotifyChanged() { OnChanged(); }
+}

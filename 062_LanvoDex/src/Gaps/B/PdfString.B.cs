@@ -1,0 +1,19 @@
+// The PDF string (062 copy) under the member names its callers in the other renderings use;
+// each forwards to the member of this copy doing that work (Text, GetBytes, ForcedEncoding,
+// Compare, RequiresUnicode, FormatDate).
+using System;
+
+internal partial class PdfString
+{
+    internal string Value { get { return Text; } }
+    internal string GetText() { return Text; }
+    internal string GetValue() { return Text; }
+    internal string ReadText() { return Text; }
+    internal void SetText(string value) { Text = value; }
+    internal void SetValue(string value) { Text = value; }
+    internal byte[] GetCachedBytes() { return GetBytes(); }
+    internal void SetEncoding(ForceEncoding encoding) { ForcedEncoding = encoding; }
+    internal static int CompareBytes(PdfString first, PdfString second) { return Compare(first, second); }
+    internal static bool HasNonAsciiChars(string value) { return RequiresUnicode(value); }
+    internal static string FromDate(DateTime date) { return FormatDate(date); }
+}

@@ -1,0 +1,10 @@
+// CSS keyword set BaselineShift, with the members its callers name (order as in BaselineShiftCssConverter.cs).
+namespace LanvoDex.General.Paper.Css.Model
+{
+    internal enum BaselineShift
+    {
+        Sub,
+        Baseline,
+        Super
+    }
+}

@@ -1,0 +1,9 @@
+// CSS keyword set CaptionSide, with the members its callers name (order as in PrivateImplementationDetails.cs).
+namespace LanvoDex.General.Paper.Css.Model
+{
+    internal enum CaptionSide
+    {
+        Top,
+        Bottom
+    }
+}

@@ -1,0 +1,18 @@
+// Slice C (CSS): property classes that one rendering names X and the chosen copy names Y. Each pair
+// parses the same CSS property (same PropertyType, same value kind); the copy written against the
+// other naming of the CSS model stays out of the build (LanvoDex.C.props).
+global using HangingPunctuationProperty = global::HangingPunctuationDeclaration;
+global using MarksProperty = global::MarksDeclaration;
+global using MoveToProperty = global::MoveToDeclaration;
+global using OverflowYDeclaration = global::OverflowYProperty;
+global using SpeechRateProperty = global::SpeechRateDeclaration;
+// The layouter of a shape widget: 024 holds six copies named PdfShapeWidgetLayouter, 062 one named
+// ShapeWidgetLayouter (same constructor, same base ElementLayouter, same HTML offsets path).
+global using PdfShapeWidgetLayouter = global::ShapeWidgetLayouter;
+// The computed style of an element (one accessor per CSS property, 115 of them, in the same order)
+// stands three times in 015 under three namings; ElementStyle is the copy the callers use most.
+global using ComputedStyle = global::ElementStyle;
+global using PseudoElementStyle = global::ElementStyle;
+// The line-by-line element flow (same members in the same order) stands twice in 015; TextFlow
+// is the copy more callers use.
+global using ElementFlow = global::TextFlow;
