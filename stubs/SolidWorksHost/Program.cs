@@ -1,6 +1,6 @@
 // Example for the stand-in SolidWorks host: it does the host's part for the 026 add-in. It creates the add-in,
 // connects it to the stand-in application, runs each command with no document and then on a board assembly,
-// reaches the add-in's services, and disconnects. Start: xvfb-run -a mono SolidWorksHost.exe
+// reaches the add-in's services (board outline and holes export, outline preview, multiboard), and disconnects. Start: xvfb-run -a mono SolidWorksHost.exe
 using System;
 using System.Linq;
 using Melnotro.Designer.Mechatronic.Contracts;
@@ -43,6 +43,29 @@ namespace SolidWorksHost
             var settings = services.Resolve<ISwSettingselneTra>();
             Console.WriteLine("Ignore components lower than (mm): " + settings.IgnoreComponentsSmallerThanHeight);
 
+            // The board part's outline (100 x 50 mm, 1.6 mm, a 3 mm hole) and a hole wizard, exported as the PCB side gets them.
+            var part = board.Components[0].Model;
+            StandInBoardPart.AddBoardOutline(host, part, 0.1, 0.05, 0.0016, new[] { 0.01, 0.02, 0.003 });
+            StandInBoardPart.AddHoleWizard(host, part, 0.0032, new[] { 0.095, 0.045 });
+            var outline = SwToPcbExporter.GetSingleRegionBoardOutline((SolidWorks.Interop.sldworks.AssemblyDoc)board.Proxy, (SolidWorks.Interop.sldworks.PartDoc)part.Proxy,
+                services.Resolve<IErrorHandlingService>(), out var zRange, true);
+            Console.WriteLine("Board outline: " + string.Join(" ", outline.Shapes.Cast<PolylineShape>().Select(p => "(" + p.Points[0].X + "," + p.Points[0].Y + ")")) + ", thickness " + zRange.Thickness);
+            for (int read = 1; read <= 2; read++)
+            {
+                var collector = new SwHoleCollector((SolidWorks.Interop.sldworks.ModelDoc2)part.Proxy, (SolidWorks.Interop.sldworks.AssemblyDoc)board.Proxy, (SolidWorks.Interop.sldworks.Component2)board.Components[0].Proxy, false, null, null);
+                var designators = new System.Collections.Generic.HashSet<string>();
+                collector.CollectDesignators(designators);
+                collector.DesignateUnrecognizedEntities(designators);
+                Console.WriteLine((read == 1 ? "Holes: " : "Holes read back: ") + string.Join(", ", collector.RetrieveHoles().Select(h => h.Designator + " at (" + h.Location.X + "," + h.Location.Y + ") d " + h.Diameter)));
+            }
+            var preview = services.Resolve<IBoardIndicationService>().CreateIndicationItemForObject(new IndicationContext
+            {
+                CurrentDesignData = new SwBoardDesignData(new SwBoardContext { Assembly = (SolidWorks.Interop.sldworks.AssemblyDoc)board.Proxy, BoardOutlinePart = (SolidWorks.Interop.sldworks.PartDoc)part.Proxy },
+                    new BoardComponentType[0], new BoardHole[0], new BoardCutout[0], new BoardArea[0], services.Resolve<IErrorHandlingService>()),
+                NewDesignData = new BoardDesignData { BoardOutline = outline, BoardThickness = 16000 }
+            }, null, new DesignChangeItem { ChangeType = DataChangeType.Outline }, null);
+            Console.WriteLine("Outline change preview: " + preview?.GetType().Name + ", body of " + host.Bodies.Last().Edges.Count + " edges shown in " + string.Join(", ", host.Bodies.Last().ShownIn));
+
             var designService = services.Resolve<ISwBoardDesignService>();
             var cache = new ServerSettingsLazyCache(services.Resolve<IServerSettingselneTra>(), services.Resolve<IServerConnectionService>(), services.Resolve<IErrorHandlingService>(), false);
             try
@@ -55,6 +78,21 @@ namespace SolidWorksHost
                 Console.WriteLine("Board design: stops at " + e.GetBaseException().GetType().Name + " (" + e.GetBaseException().Message + ")");
             }
             host.Close(board);
+
+            // A multiboard assembly holding the board project, placed 20 mm, 10 mm off its origin.
+            var system = new StandInDocument("System.SLDASM", StandInSolidWorks.DocAssembly);
+            system.Properties["ManagedMbaProjectGuid"] = "22222222-0000-0000-0000-000000000002";
+            system.Properties["ManagedProjectName"] = "System";
+            system.AddComponent(board).Offset = new[] { 0.02, 0.01, 0.0 };
+            board.Properties["ManagedProjectType"] = "PCB";
+            host.Documents.Add(board);
+            host.Open(system);
+            var mba = (MbaDesignData)services.Resolve<IMultiboardDesignService>()
+                .GetDesignData(new ProjectData { ID = "22222222-0000-0000-0000-000000000002", Name = "System" },
+                    new System.Collections.Generic.List<ProjectData> { new ProjectData { ID = "7d6c2c1e-3f0a-4b8e-9a51-2f1d8c4b7e01", Name = "Demo board" } });
+            Console.WriteLine("Multiboard: " + string.Join(", ", mba.Children.OfType<MbaPartPcb>().Select(c => c.Name + " at (" + c.Transform[3, 0] + "," + c.Transform[3, 1] + ")")));
+            host.Close(system);
+            host.Documents.Remove(board);
             Console.WriteLine("Active project after close: " + (documents.ActiveProjectContext?.Name ?? "none"));
             Console.WriteLine("DisconnectFromSW: " + addin.DisconnectFromSW());
             return 0;

@@ -37,6 +37,9 @@ namespace SolidWorksHost
 
         public object Proxy { get; private set; }
 
+        /// <summary>Data the stand-in host keeps with the object (a feature's sub-features).</summary>
+        public object Tag { get; set; }
+
         public string TypeName { get; set; }
 
         public static StandIn Create(string name, params Type[] interfaces)

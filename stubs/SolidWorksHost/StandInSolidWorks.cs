@@ -1,7 +1,8 @@
 // Stand-in for the SolidWorks application (SldWorks) that hosts the 026 add-in: it keeps documents in memory (path,
 // type, custom properties, components), a command manager whose command callbacks it can run by name as the host
 // does, a task pane that creates its control by ProgId, user preferences and attribute definitions, and raises the
-// host's notifications. No geometry: feature, sketch and body calls answer "none".
+// host's notifications. No geometry kernel: the modeler keeps the curves and depth it is given as plain records, and
+// a part has only the feature tree StandInBoardPart gives it; other feature, sketch and body calls answer "none".
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +19,7 @@ namespace SolidWorksHost
         public const int CommandAccepted = -2;
 
         private readonly Dictionary<int, object> preferences = new Dictionary<int, object>();
+        private readonly Dictionary<string, StandIn> attributeDefs = new Dictionary<string, StandIn>();
 
         public StandInSolidWorks()
         {
@@ -38,8 +40,7 @@ namespace SolidWorksHost
                 .On("CloseDoc", a => { Close(Find((string)a[0])); return null; })
                 .On("QuitDoc", a => { Close(Documents.FirstOrDefault(d => d.Title == (string)a[0])); return null; })
                 .On("DocumentVisible", a => null)
-                .On("DefineAttribute", a => StandIn.Create("AttributeDef " + a[0], typeof(AttributeDef))
-                    .On("AddParameter", x => true).On("Register", x => true).Proxy)
+                .On("DefineAttribute", a => AttributeDef((string)a[0]).Proxy)
                 .On("GetUserPreferenceToggle", a => Preference((int)a[0], false))
                 .On("SetUserPreferenceToggle", a => { preferences[(int)a[0]] = a[1]; return null; })
                 .On("GetUserPreferenceIntegerValue", a => Preference((int)a[0], 0))
@@ -48,6 +49,33 @@ namespace SolidWorksHost
                 .On("SetUserPreferenceDoubleValue", a => { preferences[(int)a[0]] = a[1]; return true; })
                 .On("GetUserPreferenceStringValue", a => Preference((int)a[0], ""));
             CommandManager = CreateCommandManager();
+            App.On("GetMathUtility", a => StandIn.Create("MathUtility", typeof(MathUtility))
+                    .On("CreateTransform", x => StandIn.Create("MathTransform", typeof(MathTransform)).Set("ArrayData", x[0]).Proxy)
+                    .On("CreateVector", x => StandIn.Create("MathVector", typeof(MathVector)).Set("ArrayData", x[0]).Proxy).Proxy)
+                .On("GetModeler", a => CreateModeler().Proxy);
+        }
+
+        /// <summary>The bodies the add-in had the modeler make, in order.</summary>
+        public List<StandInBody> Bodies { get; } = new List<StandInBody>();
+
+        /// <summary>
+        /// The host's modeler as plain records: a line is its start and end once trimmed, a sheet is the curves it
+        /// is bounded by on a plane, an extruded body is that sheet with the depth. No solid is computed.
+        /// </summary>
+        private StandIn CreateModeler()
+        {
+            return StandIn.Create("Modeler", typeof(Modeler))
+                .On("CreateLine", a => StandIn.Create("Line", typeof(Curve))
+                    .On("CreateTrimmedCurve2", x => StandIn.Create("TrimmedLine", typeof(Curve)).Set("Ends", x.Cast<double>().ToArray()).Proxy).Proxy)
+                .On("CreatePlanarSurface2", a => StandIn.Create("PlanarSurface", typeof(Surface))
+                    .On("CreateTrimmedSheet4", x => new StandInBody(((double[])a[0])[2], ((object[])x[0]).Select(c => (double[])StandIn.Of(c).Values["Ends"]).ToList()).Body.Proxy).Proxy)
+                .On("CreateExtrudedBody", a =>
+                {
+                    var sheet = (StandInBody)StandIn.Of(a[0]).Tag;
+                    var body = new StandInBody(sheet.Z, sheet.Edges) { Depth = (double)a[2] };
+                    Bodies.Add(body);
+                    return body.Body.Proxy;
+                });
         }
 
         public StandIn App { get; }
@@ -120,6 +148,48 @@ namespace SolidWorksHost
         public void RaiseDestroy()
         {
             App.Raise("DestroyNotify");
+        }
+
+        /// <summary>The attribute definition of that name, one per name as the host keeps them.</summary>
+        public StandIn AttributeDef(string name)
+        {
+            if (attributeDefs.TryGetValue(name, out var definition))
+                return definition;
+            definition = StandIn.Create("AttributeDef " + name, typeof(SolidWorks.Interop.sldworks.AttributeDef))
+                .On("AddParameter", x => true).On("Register", x => true);
+            // An instance made on a feature becomes a sub-feature of it, as the host shows it in the tree.
+            definition.On("CreateInstance5", x =>
+            {
+                var attribute = CreateAttribute(name, (string)x[2]);
+                var owner = StandIn.Of(x[1]);
+                if (owner?.Tag is List<StandIn>)
+                    StandInBoardPart.AddSubFeature(owner, StandInBoardPart.Feature(this, (string)x[2], "Attribute", null).On("GetSpecificFeature", y => attribute.Proxy));
+                return attribute.Proxy;
+            });
+            attributeDefs[name] = definition;
+            return definition;
+        }
+
+        /// <summary>An attribute of the named definition whose parameters keep the values set.</summary>
+        public StandIn CreateAttribute(string definitionName, string name)
+        {
+            var parameters = new Dictionary<string, StandIn>();
+            Func<object[], object> parameter = x =>
+            {
+                if (!parameters.TryGetValue((string)x[0], out var p))
+                {
+                    var values = new Dictionary<string, object>();
+                    p = parameters[(string)x[0]] = StandIn.Create("Parameter " + x[0], typeof(Parameter))
+                        .On("SetStringValue", y => { values["s"] = y[0]; return true; })
+                        .On("GetStringValue", y => values.TryGetValue("s", out var v) ? v : null)
+                        .On("SetDoubleValue", y => { values["d"] = y[0]; return true; })
+                        .On("GetDoubleValue", y => values.TryGetValue("d", out var v) ? v : 0.0);
+                }
+                return p.Proxy;
+            };
+            return StandIn.Create("Attribute " + name, typeof(SolidWorks.Interop.sldworks.Attribute))
+                .On("GetName", x => name).On("GetDefinition", x => AttributeDef(definitionName).Proxy)
+                .On("GetParameter", parameter).On("IGetParameter", parameter);
         }
 
         private object Preference(int id, object defaultValue)
@@ -339,6 +409,8 @@ namespace SolidWorksHost
                 .On("GetSelectByIDString", a => SelectByIdString)
                 .On("Select", a => true)
                 .On("Select4", a => true)
+                .On("get_Transform2", a => StandIn.Create("MathTransform", typeof(MathTransform))
+                    .Set("ArrayData", new[] { 1.0, 0, 0, 0, 1, 0, 0, 0, 1, Offset[0], Offset[1], Offset[2], 1, 0, 0, 0 }).Proxy)
                 .On("GetSuppression", a => 2)
                 .On("IsFixed", a => false);
         }
@@ -352,5 +424,33 @@ namespace SolidWorksHost
         public string Name { get; }
 
         public string SelectByIdString { get; }
+
+        /// <summary>Where the component is placed in the assembly (metres); it is not rotated.</summary>
+        public double[] Offset { get; set; } = { 0, 0, 0 };
+    }
+
+    /// <summary>A body the stand-in modeler made: its edges (x1, y1, z1, x2, y2, z2), plane height and depth, and the documents it is shown in.</summary>
+    public sealed class StandInBody
+    {
+        public StandInBody(double z, List<double[]> edges)
+        {
+            Z = z;
+            Edges = edges;
+            Body = StandIn.Create("Body", typeof(Body2))
+                .On("ApplyTransform", a => true)
+                .On("Display3", a => { ShownIn.Add(StandIn.Of(a[0])?.Name); return 0; })
+                .On("Hide", a => ShownIn.Remove(StandIn.Of(a[0])?.Name));
+            Body.Tag = this;
+        }
+
+        public StandIn Body { get; }
+
+        public double Z { get; }
+
+        public double Depth { get; set; }
+
+        public List<double[]> Edges { get; }
+
+        public List<string> ShownIn { get; } = new List<string>();
     }
 }

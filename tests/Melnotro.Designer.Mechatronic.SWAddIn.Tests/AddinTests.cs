@@ -169,6 +169,98 @@ namespace Melnotro.Designer.Mechatronic.SWAddIn.Tests
         }
 
         [Fact]
+        public void The_board_outline_and_its_holes_are_exported_and_the_holes_read_back_by_designator()
+        {
+            var board = OpenBoard();
+            var part = board.Components[0];
+            StandInBoardPart.AddBoardOutline(fixture.Host, part.Model, 0.1, 0.05, 0.0016, new[] { 0.01, 0.02, 0.003 });
+
+            var outline = SwToPcbExporter.GetSingleRegionBoardOutline((SolidWorks.Interop.sldworks.AssemblyDoc)board.Proxy, (SolidWorks.Interop.sldworks.PartDoc)part.Model.Proxy,
+                fixture.Resolve<IErrorHandlingService>(), out var zRange, true);
+            var holes = ExportHoles(board);
+            var readBack = ExportHoles(board);
+
+            Assert.Equal(16000, zRange.Thickness);
+            Assert.Equal(new[] { "0,0", "1000000,0", "1000000,500000", "0,500000" },
+                outline.Shapes.Cast<PolylineShape>().Select(s => s.Points[0].X + "," + s.Points[0].Y));
+            var hole = Assert.Single(holes);
+            Assert.StartsWith("Free-Pad", hole.Designator);
+            Assert.Equal(new BoardPoint(100000, 200000), hole.Location);
+            Assert.Equal(30000, hole.Diameter);
+            Assert.Equal(hole.Designator, Assert.Single(readBack).Designator);
+        }
+
+        [Fact]
+        public void The_points_of_a_hole_wizard_are_exported_as_round_holes_of_its_diameter()
+        {
+            var board = OpenBoard();
+            StandInBoardPart.AddBoardOutline(fixture.Host, board.Components[0].Model, 0.1, 0.05, 0.0016);
+            StandInBoardPart.AddHoleWizard(fixture.Host, board.Components[0].Model, 0.0032, new[] { 0.005, 0.005 }, new[] { 0.095, 0.045 });
+
+            var holes = ExportHoles(board);
+
+            Assert.Equal(new[] { new BoardPoint(50000, 50000), new BoardPoint(950000, 450000) }, holes.Select(h => h.Location));
+            Assert.All(holes, h => Assert.Equal(32000, h.Diameter));
+            Assert.Equal(holes.Select(h => h.Designator), ExportHoles(board).Select(h => h.Designator));
+        }
+
+        /// <summary>The holes of the board part as the exporter collects them: designators kept, new entities named.</summary>
+        private static List<BoardHole> ExportHoles(StandInDocument board)
+        {
+            var collector = new SwHoleCollector((SolidWorks.Interop.sldworks.ModelDoc2)board.Components[0].Model.Proxy, (SolidWorks.Interop.sldworks.AssemblyDoc)board.Proxy,
+                (SolidWorks.Interop.sldworks.Component2)board.Components[0].Proxy, false, null, null);
+            var designators = new HashSet<string>();
+            collector.CollectDesignators(designators);
+            collector.DesignateUnrecognizedEntities(designators);
+            return collector.RetrieveHoles().ToList();
+        }
+
+        [Fact]
+        public void The_multiboard_design_lists_the_placed_PCB_projects_it_is_asked_for()
+        {
+            var board = new StandInDocument("Controller.SLDASM", StandInSolidWorks.DocAssembly);
+            board.Properties["ManagedProjectGuid"] = "11111111-0000-0000-0000-000000000001";
+            board.Properties["ManagedProjectName"] = "Controller";
+            board.Properties["ManagedProjectType"] = "PCB";
+            var system = new StandInDocument("System.SLDASM", StandInSolidWorks.DocAssembly);
+            system.Properties["ManagedMbaProjectGuid"] = "22222222-0000-0000-0000-000000000002";
+            system.Properties["ManagedProjectName"] = "System";
+            system.AddComponent(board).Offset = new[] { 0.02, 0.01, 0.0 };
+            fixture.Host.Documents.Add(board);
+            fixture.Host.Open(system);
+            var service = fixture.Resolve<IMultiboardDesignService>();
+
+            var design = (MbaDesignData)service.GetDesignData(new ProjectData { ID = "22222222-0000-0000-0000-000000000002", Name = "System" },
+                new List<ProjectData> { new ProjectData { ID = "11111111-0000-0000-0000-000000000001", Name = "Controller" } });
+
+            Assert.Equal("22222222-0000-0000-0000-000000000002", design.ProjectId);
+            var pcb = Assert.IsType<MbaPartPcb>(Assert.Single(design.Children));
+            Assert.Equal("Controller", pcb.Name);
+            Assert.Equal(new[] { 200000.0, 100000.0 }, new[] { pcb.Transform[3, 0], pcb.Transform[3, 1] });
+        }
+
+        [Fact]
+        public void A_changed_board_outline_is_previewed_as_a_body_above_the_board()
+        {
+            var board = OpenBoard();
+            var context = new SwBoardContext { Assembly = (SolidWorks.Interop.sldworks.AssemblyDoc)board.Proxy, BoardOutlinePart = (SolidWorks.Interop.sldworks.PartDoc)board.Components[0].Model.Proxy };
+            var current = new SwBoardDesignData(context, new BoardComponentType[0], new BoardHole[0], new BoardCutout[0], new BoardArea[0], fixture.Resolve<IErrorHandlingService>());
+            var outline = new PolylineShape { Points = new[] { new BoardPoint(0, 0), new BoardPoint(1000000, 0), new BoardPoint(1000000, 500000), new BoardPoint(0, 500000) } };
+            var changed = new BoardDesignData { BoardOutline = new ComplexShape { Shapes = new GeometricShape[] { outline } }, BoardThickness = 16000 };
+            int before = fixture.Host.Bodies.Count;
+
+            var item = fixture.Resolve<IBoardIndicationService>().CreateIndicationItemForObject(
+                new IndicationContext { CurrentDesignData = current, NewDesignData = changed }, null, new DesignChangeItem { ChangeType = DataChangeType.Outline }, null);
+
+            Assert.IsType<SwBlinkedIndicationItem>(item);
+            var body = Assert.Single(fixture.Host.Bodies.Skip(before));
+            Assert.Equal(0.001605, body.Z, 9);
+            Assert.Equal(0.0016, body.Depth, 9);
+            Assert.Equal(new[] { "0,0", "0.1,0", "0.1,0.05", "0,0.05" }, body.Edges.Select(e => e[0] + "," + e[1]));
+            Assert.Equal(new[] { "Board_BOARD.SLDPRT" }, body.ShownIn);
+        }
+
+        [Fact]
         public void A_setting_is_kept_in_the_settings_file_and_announced()
         {
             var settings = fixture.Resolve<ISwSettingselneTra>();

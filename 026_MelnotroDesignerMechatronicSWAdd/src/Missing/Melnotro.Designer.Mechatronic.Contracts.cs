@@ -499,6 +499,8 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IBoardIndicationService
     {
+        /// <summary>The preview of one change of the design, shown in the host; null when the change has none.</summary>
+        IChangeIndicationItem CreateIndicationItemForObject(IndicationContext dataContext, BoardObject boardObject, DesignChangeItem changeItem, ServerSettingsLazyCache serverSettingsCache);
     }
 
     public interface IChangeIndicationItem
@@ -651,6 +653,8 @@ namespace Melnotro.Designer.Mechatronic.Contracts
 
     public interface IMultiboardDesignService
     {
+        /// <summary>The multiboard design of the project: its placed PCB projects (those asked for) and enclosure bodies.</summary>
+        IMbaDesignData GetDesignData(ProjectData project, List<ProjectData> childPcbProjects, UiProgressData progressData = null);
     }
 
     public interface INotificationService

@@ -414,9 +414,12 @@ namespace Melnotro.Designer.Mechatronic.Core
     [Export(typeof(IRepositoryService))]
     public class RepositoryService : IRepositoryService
     {
+        /// <summary>Models (p1) whose file is not on this machine come from the server; with none missing nothing is fetched.</summary>
         public void DownloadMissing3dBodyModels(object p0, object p1, object p2, object p3)
         {
-            throw NotConnected();
+            var models = (p1 as IEnumerable<Board3dBodyModelData>) ?? Enumerable.Empty<Board3dBodyModelData>();
+            if (models.Any(m => string.IsNullOrEmpty(m.ModelFilePath) || !System.IO.File.Exists(m.ModelFilePath)))
+                throw NotConnected();
         }
 
         public void Push3dBodyModels(object p0, object p1, bool p2 = default)
