@@ -4,7 +4,7 @@ using System.IO;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core;
 
-internal class MetafileImage: IDisposable
+internal partial class MetafileImage: IDisposable
 {
     public MetafileImage(byte[] imageData)
         : this(new MemoryStream(imageData))

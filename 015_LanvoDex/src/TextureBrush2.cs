@@ -1,7 +1,7 @@
 using System.Drawing;
 using LanvoDex.General.Paper.Drawing;
 
-internal class TextureBrush2 : TransformedBrush
+internal partial class TextureBrush2 : TransformedBrush
 {
     #region Fields
     private byte[] imageData;

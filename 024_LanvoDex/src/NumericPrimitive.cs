@@ -56,7 +56,7 @@ internal class NumericPrimitive : IStatusHolder
 		return status;
 	}
 
-	PrimitiveStatus IStatusHolder.IntValue()
+	PrimitiveStatus IStatusHolder.GetStatus()
 	{
 		return IsFlagged();
 	}
@@ -66,12 +66,17 @@ internal class NumericPrimitive : IStatusHolder
 		status = value;
 	}
 
+	void IStatusHolder.SetStatus(PrimitiveStatus value)
+	{
+		Status(value);
+	}
+
 	public bool IsSaved()
 	{
 		return isSaved;
 	}
 
-	bool IStatusHolder.IsFlagged()
+	bool IStatusHolder.IsModified()
 	{
 		return IsSaved();
 	}
@@ -81,7 +86,7 @@ internal class NumericPrimitive : IStatusHolder
 		isSaved = value;
 	}
 
-	void IStatusHolder.IsFlagged(bool value)
+	void IStatusHolder.SetModified(bool value)
 	{
 		IsSaved(value);
 	}
@@ -91,7 +96,7 @@ internal class NumericPrimitive : IStatusHolder
 		return index;
 	}
 
-	int IStatusHolder.Priority()
+	int IStatusHolder.GetIndex()
 	{
 		return Index();
 	}
@@ -101,7 +106,7 @@ internal class NumericPrimitive : IStatusHolder
 		index = value;
 	}
 
-	void IStatusHolder.Priority(int value)
+	void IStatusHolder.SetIndex(int value)
 	{
 		Index(value);
 	}
@@ -142,6 +147,11 @@ internal class NumericPrimitive : IStatusHolder
 	{
 		float num = Math.Max(first, second);
 		return Math.Max(third, num);
+	}
+
+	void IStatusHolder.Accept(PdfWriter writer)
+	{
+		Attach(writer);
 	}
 
 	public void Attach(BrilaLioStream stream)

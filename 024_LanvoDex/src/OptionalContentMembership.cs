@@ -60,6 +60,20 @@ internal class OptionalContentMembership : IStatusHolder {
         return !(left == right);
     }
 
+    PrimitiveStatus IStatusHolder.GetStatus() { return Status; }
+
+    void IStatusHolder.SetStatus(PrimitiveStatus value) { Status = value; }
+
+    bool IStatusHolder.IsModified() { return IsFlagged; }
+
+    void IStatusHolder.SetModified(bool value) { IsFlagged = value; }
+
+    int IStatusHolder.GetIndex() { return Priority; }
+
+    void IStatusHolder.SetIndex(int value) { Priority = value; }
+
+    void IStatusHolder.Accept(PdfWriter writer) { Attach(writer); }
+
     public void Attach(BrilaLioStream stream) {
         stream.WriteString(ToString());
     }

@@ -538,7 +538,7 @@ internal class PdfCrossTable : IDisposable
         for (int i = 0; i < this.DocumentObjects.Count; i++)
         {
             PdfObjectTable.RegistryEntry entry = this.DocumentObjects.ᜀ(i);
-            entry.Primitive.IsFlagged = false;
+            entry.Primitive.SetModified(false);
         }
     }
 
@@ -563,7 +563,7 @@ internal class PdfCrossTable : IDisposable
             obj = ((PdfReference)obj).get_ResolvedObject();
             if (this.document is PdfNewDocument)
             {
-                obj.IsFlagged = true;
+                obj.SetModified(true);
             }
         }
 
@@ -574,15 +574,15 @@ internal class PdfCrossTable : IDisposable
 
         OptionalContentMembership reference = null;
         bool registered;
-        if (!obj.IsFlagged)
+        if (!obj.IsModified())
         {
             reference = this.Document.PdfObjects.FindReference(obj, out registered);
         }
-        else if (this.objects.Count > 0 && obj.Priority > 0 && this.objects.Count > obj.Priority - 1)
+        else if (this.objects.Count > 0 && obj.GetIndex() > 0 && this.objects.Count > obj.GetIndex() - 1)
         {
-            if (this.objects.ᜀ(obj.Priority - 1).Equals(obj))
+            if (this.objects.ᜀ(obj.GetIndex() - 1).Equals(obj))
             {
-                reference = this.Document.PdfObjects.GetReferenceAt(obj.Priority - 1);
+                reference = this.Document.PdfObjects.GetReferenceAt(obj.GetIndex() - 1);
             }
             else
             {
@@ -590,7 +590,7 @@ internal class PdfCrossTable : IDisposable
             }
         }
 
-        bool needsRegistration = reference == null && obj.IntValue != PrimitiveStatus.Referenced;
+        bool needsRegistration = reference == null && obj.GetStatus() != PrimitiveStatus.Referenced;
 
         if (this.rebuild)
         {
@@ -631,8 +631,8 @@ internal class PdfCrossTable : IDisposable
                 this.Document.PdfObjects.Add(obj);
             }
             this.Document.PdfObjects.TryRegister(obj, reference, out registered);
-            obj.Priority = (int)reference.FirstValue;
-            obj.Status = PrimitiveStatus.None;
+            obj.SetIndex((int)reference.FirstValue);
+            obj.SetStatus(PrimitiveStatus.None);
             assigned = true;
         }
 
@@ -949,7 +949,7 @@ internal class PdfCrossTable : IDisposable
 
             if (this.Document is PdfNewDocument)
             {
-                primitive.IsFlagged = true;
+                primitive.SetModified(true);
             }
 
             if (primitive is PdfCatalog && PdfNewDocument.ConformanceLevel == PdfConformanceLevel.Pdf_A1A)
@@ -1143,7 +1143,7 @@ internal class PdfCrossTable : IDisposable
         writer.ᜀ(PdfNamedAction.DecodeString("", 16));
         writer.ᜀ(PdfNamedAction.DecodeString("", 16));
         writer.ᜀ(PdfNamedAction.DecodeString("", 16));
-        obj.Attach((BrilaLioStream)writer);
+        obj.Accept(writer);
 
         if (obj is PdfName || obj is NumericPrimitive || obj is PdfNullValue || obj is PdfArray
             || this.Document.Conformance == PdfConformanceLevel.Pdf_A1B)

@@ -13,7 +13,7 @@ internal class PdfNullValue : IStatusHolder
 		return this.status;
 	}
 
-	PrimitiveStatus IStatusHolder.IntValue()
+	PrimitiveStatus IStatusHolder.GetStatus()
 	{
 		return this.Priority();
 	}
@@ -38,7 +38,7 @@ internal class PdfNullValue : IStatusHolder
 		return this.priority;
 	}
 
-	int IStatusHolder.Priority()
+	int IStatusHolder.GetIndex()
 	{
 		return this.IntValue();
 	}
@@ -50,6 +50,31 @@ internal class PdfNullValue : IStatusHolder
 
 	public PdfNullValue()
 	{
+	}
+
+	void IStatusHolder.SetStatus(PrimitiveStatus value)
+	{
+		this.Status(value);
+	}
+
+	bool IStatusHolder.IsModified()
+	{
+		return this.IsFlagged();
+	}
+
+	void IStatusHolder.SetModified(bool value)
+	{
+		this.IsFlagged(value);
+	}
+
+	void IStatusHolder.SetIndex(int value)
+	{
+		this.Priority(value);
+	}
+
+	void IStatusHolder.Accept(PdfWriter writer)
+	{
+		this.Attach(writer);
 	}
 
 	public void Attach(BrilaLioStream stream)

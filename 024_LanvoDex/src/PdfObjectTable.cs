@@ -167,7 +167,7 @@ internal class PdfObjectTable : IDisposable
 		}
 		entries.Add(new RegistryEntry(obj));
 		currentIndex = entries.Count - 1;
-		obj.Status = PrimitiveStatus.Referenced;
+		obj.SetStatus(PrimitiveStatus.Referenced);
 	}
 
 	internal void AddReference(IStatusHolder obj, OptionalContentMembership objReference)

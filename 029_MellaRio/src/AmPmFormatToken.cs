@@ -17,7 +17,7 @@ internal class AmPmFormatToken : FormatPartBase
 
 	private static readonly int PmLength = "tt".Length;
 
-	public override int FindEndTextPosition(string text, int startIndex)
+	public override int Parse(string text, int startIndex)
 	{
 		if (text == null)
 		{
@@ -40,7 +40,7 @@ internal class AmPmFormatToken : FormatPartBase
 		return startIndex;
 	}
 
-	public override string Format(ref double value, bool is24Hour, CultureInfo culture, FormatOptions2 provider)
+	public override string ApplyFormat(ref double value, bool is24Hour, CultureInfo culture, FormatOptions2 provider)
 	{
 		DateTime dateTime;
 		if (value > 2958465.999999942)
@@ -63,7 +63,7 @@ internal class AmPmFormatToken : FormatPartBase
 		return culture.DateTimeFormat.AMDesignator;
 	}
 
-	public override string Format(string numberFormat, bool is24Hour)
+	public override string ApplyFormat(string numberFormat, bool is24Hour)
 	{
 		throw new NotSupportedException();
 	}
@@ -76,7 +76,7 @@ internal class AmPmFormatToken : FormatPartBase
 		}
 		CultureInfo currentCulture = Thread.CurrentThread.CurrentCulture;
 		int startIndex = new LeadingScanner().FindEndTextPosition(format, 0);
-		int index = new MinuteFormatPart().FindEndTextPosition(format, startIndex);
+		int index = new MinuteFormatPart().Parse(format, startIndex);
 		int val = new NumberFormatPart12().FindEndTextPosition(format, index);
 		bool flag = startIndex != 0 || index != 0 || val != 0;
 		if (!flag)
@@ -94,7 +94,7 @@ internal class AmPmFormatToken : FormatPartBase
 		return format.Replace(AmPmToken, AmToken);
 	}
 
-	internal override TokenType Type
+	internal override TokenType TokenType
 	{
 		get
 		{

@@ -10,7 +10,7 @@ internal partial class AmPmToken : AffixedFormulaPart
         ewy = A_4;
     }
 
-    protected override void AppendValue(ParseSettings A_0, DateTime A_1, double A_2, StringBuilder A_3)
+    protected override void __n5feceb66ffc86f38d952786c(ParseSettings A_0, DateTime A_1, double A_2, StringBuilder A_3)
     {
         if (A_1.Hour < 12)
             A_3.Append(ewx);

@@ -22,7 +22,7 @@ internal class AmPmToken2 : FormatPart
     {
     }
 
-    public override int TryParse(string format, int index)
+    public override int Parse(string format, int index)
     {
         if (format == null)
         {
@@ -81,7 +81,7 @@ internal class AmPmToken2 : FormatPart
         }
         CultureInfo currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
         int num = new PercentPart().TryParse(format, 0);
-        int num2 = new MinuteToken().TryParse(format, num);
+        int num2 = new MinuteToken().Parse(format, num);
         int num3 = new DigitPlaceholderPart().TryParse(format, num2);
         bool flag = num != 0 || num2 != 0 || num3 != 0;
         if (!flag)

@@ -20,12 +20,12 @@ internal class AreaReferenceToken : NodeBase
         return address != null && address.ColumnIndex != cell.FormatVersion();
     }
 
-    public override SlotKind Items()
+    public override SlotKind DataType()
     {
         return SlotKind.apfl;
     }
 
-    public override object __n4e07408562bedb8b60ce05c1()
+    public override object Value()
     {
         return khx;
     }
@@ -35,7 +35,7 @@ internal class AreaReferenceToken : NodeBase
         return 0;
     }
 
-    public override byte Root()
+    public override byte TokenCode()
     {
         return 255;
     }
@@ -275,7 +275,7 @@ internal class AreaReferenceToken : NodeBase
         }
     }
 
-    public override void AppendTo3(StringBuilder builder, FormulaCell cell)
+    public override void AppendTo(StringBuilder builder, FormulaCell cell)
     {
         int key = 2;
         if (khx.Key() != null)

@@ -14,12 +14,12 @@ internal class ArrayConstant2 : NodeBase
         return values;
     }
 
-    public override SlotKind Root()
+    public override SlotKind DataType()
     {
         return SlotKind.Array;
     }
 
-    public override object Items()
+    public override object Value()
     {
         return values;
     }
@@ -53,7 +53,7 @@ internal class ArrayConstant2 : NodeBase
         return values[row][column];
     }
 
-    public override void AppendText(StringBuilder builder, FormulaCell cell)
+    public override void AppendTo(StringBuilder builder, FormulaCell cell)
     {
         builder.Append('{');
         if (values != null)

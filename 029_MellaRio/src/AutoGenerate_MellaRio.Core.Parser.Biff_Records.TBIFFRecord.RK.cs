@@ -102,7 +102,7 @@ internal partial class RkNumberRecord : ChartCoordinateRecordBase, IBiffRecord2,
     /// <param name="provider">Data reader/writer.</param>
     /// <param name="offset">Stream offset.</param>
     /// <param name="version">Excel version owner of stream.</param>
-    protected override void ReadFields(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version)
+    protected override void ReadExtraData(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version)
     {
         this.lvf = provider.ReadInt32(offset);
         this.lvh = provider.ReadBit(offset, 0x01);
@@ -114,7 +114,7 @@ internal partial class RkNumberRecord : ChartCoordinateRecordBase, IBiffRecord2,
     /// <param name="provider">Data reader/writer.</param>
     /// <param name="offset">Offset in stream.</param>
     /// <param name="version">Excel version.</param>
-    protected override void WriteFields(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version)
+    protected override void WriteExtraData(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version)
     {
         provider.WriteInt32(offset, this.lvf);
         provider.WriteBit(offset, this.lvh, 0x01);

@@ -300,7 +300,7 @@ internal class BiffFormulaReader : RecordReader2
                 }
             }
         }
-    public override string ReadString()
+    public override string GetFormula()
         {
             const int messageId = 12;
             byte token = data[offset];

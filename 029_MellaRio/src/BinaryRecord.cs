@@ -19,7 +19,7 @@ internal class BinaryRecord : RawDataRecord, IIndexSetter
     /// <summary>
     /// Parses the data.
     /// </summary>
-    public override void ParseRecord()
+    public override void AfterDataLoaded()
     {
     }
 
@@ -27,7 +27,7 @@ internal class BinaryRecord : RawDataRecord, IIndexSetter
     /// Serializes the record.
     /// </summary>
     /// <param name="version">The version.</param>
-    public override void Serialize(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         if (m_iLength <= 0)
         {
@@ -40,7 +40,7 @@ internal class BinaryRecord : RawDataRecord, IIndexSetter
     /// </summary>
     /// <param name="version">The version.</param>
     /// <returns>The length of the record.</returns>
-    public override int GetRecordSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return m_iLength;
     }

@@ -15,7 +15,7 @@ class BitmapShapeSerializer : ShapeXmlWriter3
 {
     static string[] formulas;
 
-    public override void __n5feceb66ffc86f38d952786c(
+    public override void Serialize(
         System.Xml.XmlWriter writer, MellaRio.Core.Spreadsheet.Shapes.XlsShape shape, WorksheetPartWriter partWriter, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations)
     {
         if (writer == null)
@@ -39,7 +39,7 @@ class BitmapShapeSerializer : ShapeXmlWriter3
         writer.WriteEndElement();
     }
 
-    public override void __n5feceb66ffc86f38d952786c(
+    public override void Deserialize(
         System.Xml.XmlWriter writer, System.Type shapeType)
     {
         if (writer == null)

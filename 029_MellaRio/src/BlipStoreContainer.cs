@@ -24,7 +24,7 @@ internal class BlipStoreContainer : RecordContainer2
     {
     }
 
-    public override void __n5feceb66ffc86f38d952786c(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
+    public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
     {
         this.Instance(this.ToChildArray().Length);
         base.WriteTo(stream, offset, breaks, records);

@@ -138,7 +138,7 @@ internal class BlipStoreEntry : EscherRecord
   [SpecialName]
   public void LinkPath(string value) => this.m_linkPath = value;
 
-  public override void WriteTo(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
+  public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
   {
     // The file size and name length are reset on every write, so the name is never written and the
     // size field holds 0 until a picture is written.
@@ -183,7 +183,7 @@ internal class BlipStoreEntry : EscherRecord
     }
   }
 
-  public override void ReadFrom(Stream stream)
+  public override void WriteContent(Stream stream)
   {
     this.m_win32BlipType = (byte) stream.ReadByte();
     this.m_macBlipType = (byte) stream.ReadByte();
@@ -218,9 +218,9 @@ internal class BlipStoreEntry : EscherRecord
     }
   }
 
-  protected override object CloneInternal()
+  protected override object CloneImpl()
   {
-    BlipStoreEntry clone = (BlipStoreEntry) base.CloneInternal();
+    BlipStoreEntry clone = (BlipStoreEntry) base.CloneImpl();
     // The cloned picture is re-parented to the clone, so the two entries never share a picture
     // record.
     if (this.m_blip != null)

@@ -36,7 +36,7 @@ internal class BondYieldFunction : NewtonRootSolver
 		delta = step;
 	}
 
-	public override double __n5feceb66ffc86f38d952786c(double yield)
+	public override double Derivative(double yield)
 	{
 		return (Value(yield + delta) - Value(yield - delta)) / (2.0 * delta);
 	}

@@ -26,9 +26,9 @@ internal class BoolToken : NodeBase
 
     #endregion
 
-    public override SlotKind Root
+    public override SlotKind DataType()
     {
-        get { return SlotKind.Boolean; }
+        return SlotKind.Boolean;
     }
 
     public override object Items
@@ -36,9 +36,9 @@ internal class BoolToken : NodeBase
         get { return m_value; }
     }
 
-    public override byte TokenCode
+    public override byte TokenCode()
     {
-        get { return 29; }
+        return 29;
     }
 
     public override bool ConvertPtg(Cell cell)
@@ -75,7 +75,7 @@ internal class BoolToken : NodeBase
         return new TextCriteria(FormulaParserConst.BoolToString(m_value));
     }
 
-    public override void ToString(StringBuilder resultString, FormulaCell cell)
+    public override void AppendTo(StringBuilder resultString, FormulaCell cell)
     {
         resultString.Append(FormulaParserConst.BoolToString(m_value));
     }

@@ -3,7 +3,7 @@ using System.Text;
 
 internal class BufferCursor : FormulaParserBase
 {
-  public override void Initialize(byte[] data, int offset, int endOffset)
+  public override void Load(byte[] data, int offset, int endOffset)
   {
     this.buffer = data;
     if (endOffset < 0)
@@ -290,7 +290,7 @@ internal class BufferCursor : FormulaParserBase
     }
   }
 
-  public override string ReadString()
+  public override string GetFormulaText()
   {
     byte token = this.buffer[this.position];
     if (token == 23)

@@ -101,7 +101,7 @@ internal class CellImageRenderer : CfThresholdBase
         return result;
     }
 
-    public override RenderContext2 Render(RectangleF bounds, double[] scale, Alignment7 verticalAlignment)
+    public override RenderContext2 __n5feceb66ffc86f38d952786c(RectangleF bounds, double[] scale, Alignment7 verticalAlignment)
     {
         int count = m_iconSet.Items.Count;
         int index = GetIconIndex();

@@ -13,14 +13,14 @@ internal class CharTokenizer : NumberPatternFormatter
 	{
 	}
 
-	protected override double ScaleValue(double dValue)
+	protected override double __n5feceb66ffc86f38d952786c(double dValue)
 	{
 		if (dValue == 0d)
 			return 0d;
 		return NumberHelper.RoundHalfAwayFromZero(dValue, state.aaxf());
 	}
 
-	protected override char[] LocateSeparator(char[] arrChars, int[] arrStarts, int[] arrCounts)
+	protected override char[] ProcessText(char[] arrChars, int[] arrStarts, int[] arrCounts)
 	{
 		for (int i = 0; i < arrChars.Length; i++)
 		{
@@ -34,7 +34,7 @@ internal class CharTokenizer : NumberPatternFormatter
 		return arrChars;
 	}
 
-	protected override void BuildSegments(char[] arrChars, int iStart, int iEnd, SegmentBuilder builder)
+	protected override void ParsePattern(char[] arrChars, int iStart, int iEnd, SegmentBuilder builder)
 	{
 		state.aaxd(-1);
 		while (iStart < iEnd)

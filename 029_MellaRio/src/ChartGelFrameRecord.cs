@@ -82,7 +82,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
         }
     }
 
-    public override void ApplyVersion(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
     }
 

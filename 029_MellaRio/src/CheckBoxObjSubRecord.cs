@@ -42,7 +42,7 @@ internal class CheckBoxObjSubRecord : ObjSubRecord
     {
     }
 
-    protected override void ParseData(byte[] data)
+    protected override void ParseBits(byte[] data)
     {
         if (data == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 11));
@@ -50,7 +50,7 @@ internal class CheckBoxObjSubRecord : ObjSubRecord
         isTriState = data[6] != 3;
     }
 
-    public override void WriteData(DataProvider provider, int offset)
+    public override void WriteBody(DataProvider provider, int offset)
     {
         provider.WriteInt16(offset, (short)SubRecordType());
         offset += 2;
@@ -70,7 +70,7 @@ internal class CheckBoxObjSubRecord : ObjSubRecord
         offset++;
     }
 
-    public override int GetDataLength(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 12;
     }

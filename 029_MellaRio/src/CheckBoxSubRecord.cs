@@ -30,7 +30,7 @@ internal partial class CheckBoxSubRecord : ObjSubRecord
     {
     }
 
-    protected override void ParseBody(byte[] data)
+    protected override void ParseBits(byte[] data)
     {
         if (data == null)
         {
@@ -40,7 +40,7 @@ internal partial class CheckBoxSubRecord : ObjSubRecord
         anmi = data[0];
     }
 
-    public override void WriteBody3(DataProvider provider, int offset)
+    public override void WriteBody(DataProvider provider, int offset)
     {
         provider.WriteInt16(offset, (short)SubRecordType());
         offset += 2;
@@ -66,7 +66,7 @@ internal partial class CheckBoxSubRecord : ObjSubRecord
         ++offset;
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 16;
     }

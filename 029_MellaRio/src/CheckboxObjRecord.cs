@@ -42,7 +42,7 @@ internal class CheckboxObjRecord : ObjSubRecord
 	{
 	}
 
-	protected override void ParseData(byte[] data)
+	protected override void ParseBits(byte[] data)
 	{
 		if (data == null)
 		{
@@ -52,7 +52,7 @@ internal class CheckboxObjRecord : ObjSubRecord
 		this.isChecked = (data[6] != 3);
 	}
 
-	public override void WriteData(DataProvider buffer, int offset)
+	public override void WriteBody(DataProvider buffer, int offset)
 	{
 		buffer.WriteInt16(offset, (short)this.SubRecordType);
 		offset += 2;
@@ -72,7 +72,7 @@ internal class CheckboxObjRecord : ObjSubRecord
 		offset++;
 	}
 
-	public override int GetDataSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 12;
 	}

@@ -69,12 +69,12 @@ internal partial class ChildResolver : PatternMatcher
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override SlotKind Category()
+    public override SlotKind Kind()
     {
         return SlotKind.Function;
     }
 
-    protected override IRangeFormatter CreateSlice(int A_0, int A_1, HandlerBinding A_2)
+    protected override IRangeFormatter Evaluate(int A_0, int A_1, HandlerBinding A_2)
     {
         IRangeFormatter[] items = new IRangeFormatter[this.Elements.Length];
         for (int i = 0; i < items.Length; i++)
@@ -89,7 +89,7 @@ internal partial class ChildResolver : PatternMatcher
         return constant;
     }
 
-    protected override IRangeFormatter CreateContainer(IRangeFormatter[] A_0, HandlerBinding A_1)
+    protected override IRangeFormatter Evaluate(IRangeFormatter[] A_0, HandlerBinding A_1)
     {
         ArrayConstant constant = new ArrayConstant(this.pdu);
         if (A_0 == null)

@@ -174,7 +174,7 @@ internal partial class ClientAnchor2 : EscherRecord
     {
     }
 
-    public override void WriteRecordData(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
+    public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
     {
         uint num = 0u;
         uint num2 = 0u;
@@ -205,7 +205,7 @@ internal partial class ClientAnchor2 : EscherRecord
         EscherRecord.WriteUInt32(stream, num);
     }
 
-    public override void ReadRecordData(Stream stream)
+    public override void WriteContent(Stream stream)
     {
         uint num = 0u;
         uint num2 = 0u;
@@ -237,7 +237,7 @@ internal partial class ClientAnchor2 : EscherRecord
         this.ajbi = (int)(BiffRecordRaw.GetBits(num4, 4294901760u) >> 16);
     }
 
-    public override int GetSizeForVersion(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         if (!this.ajba)
         {

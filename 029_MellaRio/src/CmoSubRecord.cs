@@ -117,7 +117,7 @@ internal class CmoSubRecord : ObjSubRecord, ICloneable
         reservedData = new byte[12];
     }
 
-    protected override void ParseData(byte[] arrData)
+    protected override void ParseBits(byte[] arrData)
     {
         if (arrData != null)
         {
@@ -144,7 +144,7 @@ internal class CmoSubRecord : ObjSubRecord, ICloneable
 
     #region Methods
 
-    public override void WriteData(DataProvider provider, int iOffset)
+    public override void WriteBody(DataProvider provider, int iOffset)
     {
         if (!hasRawData)
         {
@@ -172,7 +172,7 @@ internal class CmoSubRecord : ObjSubRecord, ICloneable
     /// Creates a deep copy of this object.
     /// </summary>
     /// <returns></returns>
-    public override object Clone2()
+    public override object Clone()
     {
         CmoSubRecord res = (CmoSubRecord)base.Clone();
         res.reservedData = ArrayCloner.CloneByteArray(reservedData);
@@ -180,7 +180,7 @@ internal class CmoSubRecord : ObjSubRecord, ICloneable
         return res;
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         if (hasRawData)
         {

@@ -45,7 +45,7 @@ internal class CodeNameRecord : RawDataRecord
     /// <summary>
     /// Parses the data.
     /// </summary>
-    public override void ParseRecord()
+    public override void AfterDataLoaded()
     {
         if (Length <= 0)
             return;
@@ -65,7 +65,7 @@ internal class CodeNameRecord : RawDataRecord
     /// Serializes the record.
     /// </summary>
     /// <param name="version">The version.</param>
-    public override void Serialize(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         m_iLength = GetStoreSize(ExcelVersion.Version97to2003);
 
@@ -82,7 +82,7 @@ internal class CodeNameRecord : RawDataRecord
     /// </summary>
     /// <param name="version">The version.</param>
     /// <returns>The size in bytes.</returns>
-    public override int GetRecordSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         if (m_strName == null)
             return 0;

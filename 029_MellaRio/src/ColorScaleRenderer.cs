@@ -111,7 +111,7 @@ internal class ColorScaleRenderer : CellContent
 		}
 	}
 
-	public override ShapeGroup Render(RectangleF rect, double[] values, ItemKind kind)
+	public override ShapeGroup CreateShapes(RectangleF rect, double[] values, ItemKind kind)
 	{
 		try
 		{
@@ -128,7 +128,7 @@ internal class ColorScaleRenderer : CellContent
 		}
 	}
 
-	public override bool CanRender()
+	public override bool HasContent()
 	{
 		return true;
 	}

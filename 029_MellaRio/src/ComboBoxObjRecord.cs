@@ -183,7 +183,7 @@ internal partial class ComboBoxObjRecord : ObjSubRecord, System.ICloneable
 		ParseRecordData(A_2);
 	}
 
-	protected override void ParseData(byte[] A_0)
+	protected override void ParseBits(byte[] A_0)
 	{
 		m_data = (byte[])A_0.Clone();
 		int num = 0;
@@ -240,7 +240,7 @@ internal partial class ComboBoxObjRecord : ObjSubRecord, System.ICloneable
 		return A_1;
 	}
 
-	public override object DeepClone()
+	public override object Clone()
 	{
 		ComboBoxObjRecord obj = (ComboBoxObjRecord)base.Clone();
 		obj.m_data = ArrayCloner.CloneByteArray(m_data);
@@ -250,7 +250,7 @@ internal partial class ComboBoxObjRecord : ObjSubRecord, System.ICloneable
 		return obj;
 	}
 
-	public override int GetRecordSize(MellaRio.ExcelVersion A_0)
+	public override int GetStoreSize(MellaRio.ExcelVersion A_0)
 	{
 		int num = DataValidationRecord.GetFormulasSize(m_formulas, MellaRio.ExcelVersion.Version97to2003, false);
 		if (num % 2 != 0)
@@ -277,7 +277,7 @@ internal partial class ComboBoxObjRecord : ObjSubRecord, System.ICloneable
 		return num;
 	}
 
-	protected override void WriteBody2(MellaRio.Core.Parser.Biff_Records.DataProvider A_0, int A_1)
+	public override void WriteBody(MellaRio.Core.Parser.Biff_Records.DataProvider A_0, int A_1)
 	{
 		byte[] array;
 		if (m_formulas != null)

@@ -224,7 +224,7 @@ internal partial class ComboBoxObject : ObjSubRecord, ICloneable
 		ParseData(_data);
 	}
 
-	protected override void ReadRecordData(byte[] _data)
+	protected override void ParseBits(byte[] _data)
 	{
 		rawData = (byte[])_data.Clone();
 		int position = 0;
@@ -279,7 +279,7 @@ internal partial class ComboBoxObject : ObjSubRecord, ICloneable
 		return iOffset;
 	}
 
-	public override object Clone4()
+	public override object Clone()
 	{
 		ComboBoxObject obj = (ComboBoxObject)base.Clone();
 		obj.rawData = ArrayCloner.CloneArray(rawData);
@@ -289,7 +289,7 @@ internal partial class ComboBoxObject : ObjSubRecord, ICloneable
 		return obj;
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		int num2 = DataValidationRecord.GetPtgsSize(formulas, ExcelVersion.Version97to2003, false);
 		if (num2 % 2 != 0)
@@ -316,7 +316,7 @@ internal partial class ComboBoxObject : ObjSubRecord, ICloneable
 		return num2;
 	}
 
-	protected override void WriteRecordData(DataProvider _doc, int iOffset)
+	public override void WriteBody(DataProvider _doc, int iOffset)
 	{
 		byte[] array = (formulas != null) ? FormulaUtil.PtgsToByteArray(formulas, ExcelVersion.Version97to2003) : new byte[0];
 		int length = array.Length;

@@ -25,7 +25,7 @@ internal class ComboBoxShapeSerializer : ShapeXmlWriter3 {
 		writer.WriteEndElement();
 	}
 
-	public override void WriteClassInfo(System.Xml.XmlWriter writer, Type type)
+	public override void Deserialize(System.Xml.XmlWriter writer, Type type)
 	{
 		int num = 201;
 		writer.WriteStartElement("ClassInfo", "urn:schemas-microsoft-com:office:office");

@@ -3,22 +3,22 @@ using System.Text;
 
 internal class ConcatOperatorToken : Node
 {
-    public override byte Root()
+    public override byte TokenCode()
     {
         return (byte)8;
     }
 
-    public override void __n5feceb66ffc86f38d952786c(StringBuilder builder, FormulaCell cell)
+    public override void AppendOperator(StringBuilder builder, FormulaCell cell)
     {
         builder.Append(RecordTableEnumerator.b("", 18));
     }
 
-    public override int __n5feceb66ffc86f38d952786c()
+    public override int Precedence()
     {
         return 5;
     }
 
-    protected override IRangeFormatter __n5feceb66ffc86f38d952786c(FormulaCell cell)
+    protected override IRangeFormatter Compute(FormulaCell cell)
     {
         string leftText = null;
         IRangeFormatter operand = this.LeftChild();

@@ -12,7 +12,7 @@ internal class ConditionParser : BracketScanner
     }
     double operandDouble;
     CompareOperation operation = CompareOperation.None;
-    public override int Parse(string content, int startSectionPosition, int startPosition, int endSectionPosition)
+    public override int TryParse(string content, int startSectionPosition, int startPosition, int endSectionPosition)
     {
         if (content == null)
             throw new ArgumentNullException("content");
@@ -39,17 +39,17 @@ internal class ConditionParser : BracketScanner
         }
         return startSectionPosition;
     }
-    public override string Format(ref double value, bool createStringBuilder, CultureInfo culture, NumberFormat2 settings)
+    public override string ApplyFormat(ref double value, bool createStringBuilder, CultureInfo culture, NumberFormat2 settings)
     {
         return string.Empty;
     }
 
-    public override string Format(string value, bool createStringBuilder)
+    public override string ApplyFormat(string value, bool createStringBuilder)
     {
         return string.Empty;
     }
 
-    internal override TokenType Type
+    internal override TokenType TokenType
     {
         get { return TokenType.Condition; }
     }

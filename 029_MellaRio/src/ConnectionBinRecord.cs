@@ -58,7 +58,7 @@ internal class ConnectionBinRecord : RawDataRecord
     }
 
 
-    public override void ReadStrings()
+    public override void AfterDataLoaded()
     {
         int iCurrentPosition = 0;
 
@@ -66,7 +66,7 @@ internal class ConnectionBinRecord : RawDataRecord
         m_text = ReadCompactString(ref iCurrentPosition);
     }
 
-    public override void UpdateLength(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         AutoGrowData = true;
 

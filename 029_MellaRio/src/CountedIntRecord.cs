@@ -94,12 +94,12 @@ internal class CountedIntRecord : RawDataRecord
     }
     #endregion
 
-    public override void Reset()
+    public override void AfterDataLoaded()
     {
         ReadFieldValues();
     }
 
-    public override void WriteContent(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         m_iLength = WriteFieldValues();
     }

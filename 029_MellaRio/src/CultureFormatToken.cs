@@ -47,7 +47,7 @@ internal class CultureFormatToken : FormatPartBase
 	/// <param name="text">Text source.</param>
 	/// <param name="startIndex">Start position of token inside the source.</param>
 	/// <returns>The position after the token, or the start position if cannot parse.</returns>
-	public override int TryParse(string text, int startIndex)
+	public override int Parse(string text, int startIndex)
 	{
 		System.Text.RegularExpressions.Match match;
 		int result = TryParseRegex(s_localeRegex, text, startIndex, out match);
@@ -78,7 +78,7 @@ internal class CultureFormatToken : FormatPartBase
 	/// <param name="value">String value.</param>
 	/// <param name="option">Formatting option.</param>
 	/// <returns>String that would be formatted.</returns>
-	public override string FormatString(string value, bool option)
+	public override string ApplyFormat(string value, bool option)
 	{
 		return string.Empty;
 	}

@@ -94,7 +94,7 @@ internal class DataItemRecord : RawDataRecord
 
     #region Methods
 
-    public override void ReadData()
+    public override void AfterDataLoaded()
     {
         FieldIndex = ReadUInt16(0);
         BaseField = ReadUInt16(2);
@@ -110,7 +110,7 @@ internal class DataItemRecord : RawDataRecord
             m_dataName = ReadCharacters(14, m_cchName);
     }
 
-    public override void WriteData(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         m_iLength = 14;
         Data = new byte[m_iLength];

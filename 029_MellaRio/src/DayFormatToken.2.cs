@@ -13,7 +13,7 @@ internal class DayFormatToken : FormatPartBase
 	public DayFormatToken()
 	{ }
 
-	public override int FormatString(string value, int index)
+	public override int Parse(string value, int index)
 	{
 		int result = FormatString(DayRegex, value, index);
 		if (result != index)

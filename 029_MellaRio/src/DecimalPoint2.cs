@@ -26,7 +26,7 @@ internal class DecimalPoint2 : EscapedLiteral
         }
     }
 
-    internal override TokenType Type
+    internal override TokenType TokenType
     {
         get
         {

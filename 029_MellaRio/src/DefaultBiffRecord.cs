@@ -73,7 +73,7 @@ internal class DefaultBiffRecord : RawDataRecord
     /// <summary>
     /// Clears the record data.
     /// </summary>
-    public override void ClearPayload()
+    public override void AfterDataLoaded()
     {
     }
 
@@ -81,7 +81,7 @@ internal class DefaultBiffRecord : RawDataRecord
     /// Prepares the record data for the specified version.
     /// </summary>
     /// <param name="version">Version of BIFF format.</param>
-    public override void FillInternalData(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         m_iLength = 0;
     }

@@ -29,7 +29,7 @@ internal partial class DefinedNameReference : NodeBase
 		return SlotKind.Name;
 	}
 
-	public override object Source()
+	public override object Value()
 	{
 		return this.source;
 	}
@@ -48,7 +48,7 @@ internal partial class DefinedNameReference : NodeBase
 		return definition.GetMode(cell);
 	}
 
-	public override byte Items()
+	public override byte TokenCode()
 	{
 		if (this.nameIndex == 0)
 		{
@@ -462,7 +462,7 @@ internal partial class DefinedNameReference : NodeBase
 		}
 	}
 
-	public override void AppendTo3(StringBuilder builder, FormulaCell cell)
+	public override void AppendTo(StringBuilder builder, FormulaCell cell)
 	{
 		if (this.nameIndex > 0)
 		{

@@ -1394,7 +1394,7 @@ internal class DistributionFunctions
             this.degreesOfFreedom = degreesOfFreedom;
         }
 
-        public override double __n5feceb66ffc86f38d952786c(double x)
+        public override double EvaluateFunction(double x)
         {
             double result = DistributionFunctions.StudentTDensity(x, this.degreesOfFreedom);
             return result;
@@ -1471,7 +1471,7 @@ internal class DistributionFunctions
             this.beta = beta;
         }
 
-        public override double __n5feceb66ffc86f38d952786c(double x)
+        public override double EvaluateFunction(double x)
         {
             double result = DistributionFunctions.GammaDensity(x, this.alpha, this.beta);
             return result;

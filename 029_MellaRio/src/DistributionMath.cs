@@ -1676,7 +1676,7 @@ internal class DistributionMath
 			this.degreesOfFreedom = degreesOfFreedom;
 		}
 
-		public override double __n5feceb66ffc86f38d952786c(double x)
+		public override double Integrand(double x)
 		{
 			return DistributionMath.StudentTDensity(x, degreesOfFreedom);
 		}
@@ -1753,7 +1753,7 @@ internal class DistributionMath
 			this.beta = beta;
 		}
 
-		public override double __n5feceb66ffc86f38d952786c(double x)
+		public override double Integrand(double x)
 		{
 			return DistributionMath.GammaDensity(x, alpha, beta);
 		}

@@ -36,7 +36,7 @@ internal partial class ElapsedTimeFormat : AffixedFormulaPart
         return false;
     }
 
-    protected override void AppendValue
+    protected override void __n5feceb66ffc86f38d952786c
         (ParseSettings context, DateTime date, double number, StringBuilder sb)
     {
         int iValue;

@@ -31,7 +31,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 	{
 	}
 
-	protected override void DrawString(string text, Font font, Brush brush, float x, float y, float width, float height, StringFormat format)
+	protected override void DrawStringCore(string text, Font font, Brush brush, float x, float y, float width, float height, StringFormat format)
 	{
 		int num = 10;
 		if (brush == null)
@@ -104,7 +104,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 		return size * resolutionScale;
 	}
 
-	protected override void DrawImage(float x, float y, float width, float height, Image image)
+	protected override void DrawImageCore(float x, float y, float width, float height, Image image)
 	{
 	}
 
@@ -122,18 +122,18 @@ internal class EmfPageConverter : EmfGraphicsBase
 		{
 			element.Set(ColorConverter.FromColor(Color.Black));
 		}
-		element.Set(new PointF(this.ConvertToPoints(x), this.ConvertToPoints(y + element.GetFont().GetAscent())));
+		element.Set(new PointF(this.ConvertUnit(x), this.ConvertUnit(y + element.GetFont().GetAscent())));
 		((PaintTarget)recordedContent).AddElement(element);
 	}
 
-	internal override float ConvertToPoints(float value, float resolution)
+	internal override float ConvertUnit(float value, float resolution)
 	{
 		return value;
 	}
 
-	internal override float ConvertToPoints(float value)
+	internal override float ConvertUnit(float value)
 	{
-		return this.ConvertToPoints(value, this.PageScale());
+		return this.ConvertUnit(value, this.PageScale());
 	}
 
 	public override ShapeGroup GetTransform()

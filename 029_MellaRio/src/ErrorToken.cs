@@ -31,17 +31,17 @@ internal class ErrorToken : NodeBase
         get { return m_error; }
     }
 
-    public override SlotKind Items()
+    public override SlotKind DataType()
     {
         return SlotKind.Number;
     }
 
-	public override object __n4e07408562bedb8b60ce05c1()
+	public override object Value()
 	{
 		return m_error;
 	}
 
-    public override byte __n5feceb66ffc86f38d952786c()
+    public override byte TokenCode()
     {
         return 0x1c;
     }
@@ -56,7 +56,7 @@ internal class ErrorToken : NodeBase
         return true;
     }
 
-    public override void __n5feceb66ffc86f38d952786c(System.Text.StringBuilder sb, FormulaCell referenceSheet)
+    public override void AppendTo(System.Text.StringBuilder sb, FormulaCell referenceSheet)
     {
         // external reference?
         if (m_sheet != null)

@@ -260,7 +260,7 @@ internal abstract class EscherRecord : RawDataRecord, ICloneable
     /// <summary>
     /// Writes record content to a temporary stream.
     /// </summary>
-    public override void WriteContent(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         MemoryStream iStream = new MemoryStream();
         WriteContent(iStream, 0, null, null);
@@ -293,7 +293,7 @@ internal abstract class EscherRecord : RawDataRecord, ICloneable
     /// Creates copy of the current object.
     /// </summary>
     /// <returns></returns>
-    public override object Clone3()
+    public override object Clone()
     {
         return CloneImpl();
     }
@@ -304,7 +304,7 @@ internal abstract class EscherRecord : RawDataRecord, ICloneable
     {
     }
 
-    public override void RejectOperation()
+    public override void AfterDataLoaded()
     {
         throw new NotSupportedException("This operation is not supported.");
     }

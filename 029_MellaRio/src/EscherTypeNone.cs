@@ -87,7 +87,7 @@ internal partial class EscherTypeNone : EscherRecord, IDisposable, IBlipData
 	/// <summary>
 	/// Serializes metafile
 	/// </summary>
-	public override void Serialize( System.IO.Stream stream, int lenModifier, 
+	public override void WriteContent( System.IO.Stream stream, int lenModifier, 
 		List<int> cont, List< List< BiffRecordRaw > > ptrs)
 	{
 		m_BoundingRectangle.Y = 0;
@@ -148,7 +148,7 @@ internal partial class EscherTypeNone : EscherRecord, IDisposable, IBlipData
 	/// Tries convert record to state
 	/// </summary>
 	/// <param name="stream"></param>
-	public override void TryParse( System.IO.Stream stream )
+	public override void WriteContent( System.IO.Stream stream )
 	{
 		long lstartpost = stream.Position;
 		//Read GUID

@@ -14,7 +14,7 @@ internal partial class ExponentialFormatter : ScaledNumberParser
     #endregion
     #region Methods
 
-    protected override void Init(char[] data, int curPos, int arrayEndPos)
+    protected override void Parse(char[] data, int curPos, int arrayEndPos)
     {
         exponentIndex = -1;
 
@@ -77,7 +77,7 @@ internal partial class ExponentialFormatter : ScaledNumberParser
         return base.ParseChar(data, position, end, builder);
     }
 
-    protected override Double RoundValue(double value)
+    protected override Double __n5feceb66ffc86f38d952786c(double value)
     {
         if (value == 0)
         {
@@ -86,7 +86,7 @@ internal partial class ExponentialFormatter : ScaledNumberParser
         return NumberHelper.RoundHalfAwayFromZero(value, state.aaxf());
     }
 
-    internal override void ArrangeData(FormatContext helper, double value, MarkedTextBuffer style)
+    internal override void __n5feceb66ffc86f38d952786c(FormatContext helper, double value, MarkedTextBuffer style)
     {
         String separator = null;
 
@@ -129,7 +129,7 @@ internal partial class ExponentialFormatter : ScaledNumberParser
         exponentMarker = palette.mln().ahrx();
     } 
 
-    public override void Initialize(ColorPalette info)
+    public override void Accept(ColorPalette info)
     {
         Init(info);
     }

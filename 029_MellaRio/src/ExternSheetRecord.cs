@@ -85,7 +85,7 @@ internal class ExternSheetRecord : RawDataRecord,  System.ICloneable {
         clone.m_entries = ArrayCloner.CloneBiffRecordList<ExternSheetRecord.ExternSheetEntry>(this.m_entries);
         return clone;
     }
-    public override void ReadPayload() {
+    public override void AfterDataLoaded() {
         this.m_entryCount = System.BitConverter.ToUInt16(this.Data, 0);
         if (this.m_iLength != this.m_entryCount * 6 + 2) {
             throw new TableLoadException();
@@ -96,7 +96,7 @@ internal class ExternSheetRecord : RawDataRecord,  System.ICloneable {
             this.m_entries.Add(entry);
         }
     }
-    public override void WritePayload(MellaRio.ExcelVersion version) {
+    public override void InfillInternalData(MellaRio.ExcelVersion version) {
         this.m_iLength = this.GetStoreSize(MellaRio.ExcelVersion.Version97to2003);
         this.Data = new byte[this.m_iLength];
         this.__n5feceb66ffc86f38d952786c(0, this.m_entryCount);
@@ -109,7 +109,7 @@ internal class ExternSheetRecord : RawDataRecord,  System.ICloneable {
             }
         }
     }
-    public override int GetRecordSize2(MellaRio.ExcelVersion version) {
+    public override int GetStoreSize(MellaRio.ExcelVersion version) {
         int entriesSize;
         if (this.m_entries != null) {
             entriesSize = this.m_entries.Count * 6;

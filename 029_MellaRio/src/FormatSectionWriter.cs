@@ -17,7 +17,7 @@ internal class FormatSectionWriter : PrefixSuffixFormatter {
 			useLastCharOnly = false;
 	}
 
-	protected override void GenerateValue(FormatContext setting, DateTime time, double value, StringBuilder stringBuilder) {
+	protected override void AppendValue(FormatContext setting, DateTime time, double value, StringBuilder stringBuilder) {
 		char[] arr = dateFormatter.Format(setting, time, value, false).Buffer();
 		if (arr == null || arr.Length < 1)
 			return;

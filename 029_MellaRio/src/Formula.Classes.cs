@@ -606,7 +606,7 @@ internal class AxisScale : DimensionCalculatorBase
 	/// the font ratio. For example, with scale 12, text 21 wide and unitWidth 7, 3 is subtracted;
 	/// (12 - 3) / 2 gives 4.
 	/// </summary>
-	protected override int ComputeIndex(string text)
+	protected override int GetAvailableCharCount(string text)
 	{
 		double total = scale;
 		double textWidth = 0d;

@@ -37,7 +37,7 @@ internal class FormulaSubRecord : ObjSubRecord, IPtgWriter
 	}
 	#endregion
 
-	protected override void ParseBuffer(byte[] buffer)
+	protected override void ParseBits(byte[] buffer)
 	{
 		int iOffset = 0;
 		int iCellLen = BitConverter.ToInt16(buffer, iOffset);
@@ -53,7 +53,7 @@ internal class FormulaSubRecord : ObjSubRecord, IPtgWriter
 
 	#region OVERIDDEN
 
-	protected override void WriteBody(DataProvider provider, int iOffset)
+	public override void WriteBody(DataProvider provider, int iOffset)
 	{
 		byte[] arrTokens = FormulaUtil.ToBytes(_arrTokens, ExcelVersion.Version97to2003);
 		int iCellLen = arrTokens.Length;

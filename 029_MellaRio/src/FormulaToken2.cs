@@ -55,7 +55,7 @@ internal class FormulaToken2 : NodeBase {
         return new ErrorToken ( ErrorValue2.InvalidReference );
     }
 
-    public override void AppendText ( StringBuilder builder, FormulaCell cell ) {
+    public override void AppendTo ( StringBuilder builder, FormulaCell cell ) {
         byte tokenType = m_data[m_offset];
         if ( tokenType != 24 )
             return;

@@ -31,12 +31,12 @@ internal class FractionSlashToken : EscapedLiteral
 	/// <summary>
 	/// Gets type of the token.
 	/// </summary>
-    internal override TokenType InternalTokenType
+    internal override TokenType TokenType
 	{
 		get { return TokenType.Fraction; }
 	}
 
-    public override string GetSubstituteValue(ref double value, bool roundValue, System.Globalization.CultureInfo culture, NumberFormat2 cond)
+    public override string ApplyFormat(ref double value, bool roundValue, System.Globalization.CultureInfo culture, NumberFormat2 cond)
 	{
 		/* It seems that in either Excel or .NET framework
 		 "/" format used to simply output forward slash */
@@ -52,7 +52,7 @@ internal class FractionSlashToken : EscapedLiteral
 
 	#endregion
 
-    public override string GetSubstituteValue(string value, bool isQueto)
+    public override string ApplyFormat(string value, bool isQueto)
 	{
         return Text;
 	}

@@ -9,7 +9,7 @@ internal class GeneralFormatter : FormatPartBase
     {
     }
 
-    public override int __n5feceb66ffc86f38d952786c(string str, int pos)
+    public override int Parse(string str, int pos)
     {
         int length;
         
@@ -36,7 +36,7 @@ internal class GeneralFormatter : FormatPartBase
     }
 
     
-    public override string __n5feceb66ffc86f38d952786c(
+    public override string ApplyFormat(
         ref double value, bool limitLength,
         CultureInfo culture, FormatOptions2 strings)
     {
@@ -65,13 +65,13 @@ internal class GeneralFormatter : FormatPartBase
         return value.ToString(culture);
     }
 
-    public override string __n5feceb66ffc86f38d952786c(
+    public override string ApplyFormat(
         string text, bool fullWidth)
     {
         return text;
     }
 
-    internal override MellaRio.Core.FormatParser.FormatTokens.TokenType Type
+    internal override MellaRio.Core.FormatParser.FormatTokens.TokenType TokenType
     {
         get{ return MellaRio.Core.FormatParser.FormatTokens.TokenType.General; }
     }

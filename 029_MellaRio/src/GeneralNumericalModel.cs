@@ -83,7 +83,7 @@ internal class GeneralNumericalModel : FormatParserBase
     #endregion // Constructors
 
     #region Protected Methods
-    protected override void FillArray(char[] chars, int start, int end) { }
+    protected override void Parse(char[] chars, int start, int end) { }
     #endregion // Protected Methods
 
     #region Methods
@@ -97,7 +97,7 @@ internal class GeneralNumericalModel : FormatParserBase
         return ValueKind6.General;
     }
 
-    public override void UpdatePalette(ColorPalette palette)
+    public override void Accept(ColorPalette palette)
     {
         SetDecimalSeparator(palette);
     }

@@ -19,7 +19,7 @@ internal class GradientShapeBuilder : CellContent
         this.Formatter = formatter;
     }
 
-    public override ShapeGroup __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds, double[] values, ItemKind kind)
+    public override ShapeGroup CreateShapes(System.Drawing.RectangleF bounds, double[] values, ItemKind kind)
     {
         ShapeGroup result;
         try
@@ -99,7 +99,7 @@ internal class GradientShapeBuilder : CellContent
         return result;
     }
 
-    public override bool __n5feceb66ffc86f38d952786c()
+    public override bool HasContent()
     {
         return this.Gradient.ShowValue();
     }

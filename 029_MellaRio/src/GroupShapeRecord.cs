@@ -59,7 +59,7 @@ internal partial class GroupShapeRecord : EscherRecord
     public GroupShapeRecord(EscherRecord parent, byte[] data, int offset) : base(parent, data, offset)
     {
     }
-    public override void WriteRecordData(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
+    public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
     {
         m_iLength = 16;
         EscherRecord.WriteInt32(stream, m_iLeft);
@@ -67,7 +67,7 @@ internal partial class GroupShapeRecord : EscherRecord
         EscherRecord.WriteInt32(stream, m_iRight);
         EscherRecord.WriteInt32(stream, m_iBottom);
     }
-    public override void ReadRecordData(Stream stream)
+    public override void WriteContent(Stream stream)
     {
         m_iLeft = EscherRecord.ReadInt32(stream);
         m_iTop = EscherRecord.ReadInt32(stream);

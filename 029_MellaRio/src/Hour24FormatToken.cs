@@ -15,7 +15,7 @@ internal class Hour24FormatToken : FormatPart
 
     #region ExcelDisplayToken Members
 
-    public override int FindMatch(string strSource, int iCurrentPos)
+    public override int Parse(string strSource, int iCurrentPos)
     {
         return FindMatch(mitmRegExp, strSource, iCurrentPos);
     }

@@ -70,7 +70,7 @@ internal class ImageStreamWriter : PngReader
     /// Handles the chunk whose header is in the buffer
     /// </summary>
     /// <returns>True</returns>
-    protected override bool __n5feceb66ffc86f38d952786c()
+    protected override bool ReadChunk()
     {
         int key = 8;
         if (_state > 2)

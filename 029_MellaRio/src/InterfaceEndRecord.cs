@@ -31,12 +31,12 @@ internal class InterfaceEndRecord : RawDataRecord
     {
     }
 
-    public override void ResetState()
+    public override void AfterDataLoaded()
     {
         this.ReadFieldValues();
     }
 
-    public override void __n5feceb66ffc86f38d952786c(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         this.m_iLength = 0;
     }

@@ -3,23 +3,23 @@ using System.Text;
 
 internal class IntersectionOperator : ReducibleNode
 {
-    public override byte Root()
+    public override byte TokenCode()
     {
         return 15;
     }
 
-    public override void __n5feceb66ffc86f38d952786c(System.Text.StringBuilder sb, FormulaCell referenceSheet)
+    public override void AppendOperator(System.Text.StringBuilder sb, FormulaCell referenceSheet)
     {
         const string Flag = "W:W";
         sb.Append(Flag);
     }
 
-    public override int __n5feceb66ffc86f38d952786c()
+    public override int Precedence()
     {
         return 5;
     }
 
-    protected override IRangeFormatter __n5feceb66ffc86f38d952786c(CellRange3 first, CellRange3 last, CellAddress thisSheet, FormulaCell refSheet)
+    protected override IRangeFormatter Combine(CellRange3 first, CellRange3 last, CellAddress thisSheet, FormulaCell refSheet)
     {
         if (thisSheet == null || thisSheet.RowIndex == thisSheet.SheetIndex)
         {

@@ -7,7 +7,7 @@ internal partial class MonthInitialFormatter : PrefixSuffixFormatter {
             MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(@"", 9), false);
     }
 
-    protected override void AppendFormatted(FormatContext context,
+    protected override void AppendValue(FormatContext context,
         System.DateTime date,
         System.Double value, System.Text.StringBuilder output)
     {
@@ -71,7 +71,7 @@ internal class AmPmFormatter : PrefixSuffixFormatter {
         euk = pmDesignator;
     }
 
-    protected override void AppendFormatted(FormatContext context,
+    protected override void AppendValue(FormatContext context,
         System.DateTime date,
         System.Double value, System.Text.StringBuilder output)
     {

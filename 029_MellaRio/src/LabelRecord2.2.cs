@@ -30,13 +30,13 @@ internal class LabelRecord2 : ChartCoordinateRecordBase, IAccessor, IValueHolder
         return 8;
     }
 
-    protected override void ReadData(DataProvider provider, int continueOffset, ExcelVersion version)
+    protected override void ReadExtraData(DataProvider provider, int continueOffset, ExcelVersion version)
     {
         int stringSize;
 
         m_strValue = provider.ReadString16Bit(continueOffset, out stringSize);
     }
-    protected override void WriteData(DataProvider writer, int offset, ExcelVersion version)
+    protected override void WriteExtraData(DataProvider writer, int offset, ExcelVersion version)
     {
         m_iLength = offset;
         writer.WriteString16BitUpdateOffset(ref m_iLength, m_strValue);

@@ -36,12 +36,12 @@ internal partial class LabelSstRecord : ChartCoordinateRecordBase, ICloneable
     {
     }
 
-    protected override void ReadIndex(DataProvider provider, int offset, ExcelVersion version)
+    protected override void ReadExtraData(DataProvider provider, int offset, ExcelVersion version)
     {
         this.sstIndex = provider.ReadInt32(offset);
     }
 
-    protected override void WriteIndex(DataProvider provider, int offset, ExcelVersion version)
+    protected override void WriteExtraData(DataProvider provider, int offset, ExcelVersion version)
     {
         provider.WriteInt32(offset, this.sstIndex);
     }

@@ -8,24 +8,24 @@ using MellaRio;
 internal class LessThanToken : NodeResolver
 {
     [global::System.Runtime.CompilerServices.SpecialName]
-    public override byte Root()
+    public override byte TokenCode()
     {
         return 9;
     }
 
-    public override void __n5feceb66ffc86f38d952786c(StringBuilder builder, FormulaCell cell)
+    public override void AppendOperator(StringBuilder builder, FormulaCell cell)
     {
         int key = 5;
         builder.Append(RecordTableEnumerator.b("", key));
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]
-    public override int __n5feceb66ffc86f38d952786c()
+    public override int Precedence()
     {
         return 5;
     }
 
-    protected override bool __n5feceb66ffc86f38d952786c(int comparison)
+    protected override bool Test(int comparison)
     {
         return comparison < 0;
     }

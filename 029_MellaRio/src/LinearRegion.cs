@@ -36,7 +36,7 @@ class LinearRegion : SparseRangeBase
         get { return SlotKind.Region; }
     }
 
-    public override IRangeFormatter GetItem(
+    public override IRangeFormatter Locate(
         int row, int column)
     {
         // A single row or column is broadcast: every index maps to that one line.
@@ -71,7 +71,7 @@ class LinearRegion : SparseRangeBase
             RangeEvaluator.ExtractCellValue(owner.Table, address.ColumnIndex, sheetIndex, rowIndex, columnIndex), owner);
     }
 
-    public override IRowCollection SliceColumn(int index)
+    public override IRowCollection Trim(int index)
     {
         if (blockRows == 1)
         {
@@ -99,7 +99,7 @@ class LinearRegion : SparseRangeBase
             owner, new CellRange3(sliceAddress, row, firstColumn, row, firstColumn + blockCols - 1));
     }
 
-    public override IRowCollection SliceRow(int index)
+    public override IRowCollection Slice(int index)
     {
         if (blockCols == 1)
         {

@@ -8,7 +8,7 @@ internal class LiteralFormatPart : FormatPart
     {
     }
 
-    public override int __n5feceb66ffc86f38d952786c(string format, int startIndex)
+    public override int Parse(string format, int startIndex)
     {
         int key = 17;
         if (format == null)
@@ -25,18 +25,18 @@ internal class LiteralFormatPart : FormatPart
         return startIndex + 1;
     }
 
-    public override string __n5feceb66ffc86f38d952786c(ref double value, bool showHiddenSymbols, CultureInfo culture, NumberFormat2 section)
+    public override string ApplyFormat(ref double value, bool showHiddenSymbols, CultureInfo culture, NumberFormat2 section)
     {
         return this.Text;
     }
 
-    public override string __n5feceb66ffc86f38d952786c(string value, bool showHiddenSymbols)
+    public override string ApplyFormat(string value, bool showHiddenSymbols)
     {
         return this.Text;
     }
 
-    internal override TokenType __n5feceb66ffc86f38d952786c()
+    internal override TokenType TokenType
     {
-        return TokenType.Unknown;
+        get { return TokenType.Unknown; }
     }
 }

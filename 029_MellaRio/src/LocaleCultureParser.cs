@@ -36,18 +36,18 @@ internal class LocaleCultureParser : FormatPart
         return newIndex;
     }
 
-    public override string ValueToFormat(
+    public override string ApplyFormat(
         ref double value, bool isNegative, CultureInfo ci, NumberFormat2 tokenManager)
     {
         return string.Empty;
     }
 
-    public override string ToFormatSting(string value, bool isNegativeSection)
+    public override string ApplyFormat(string value, bool isNegativeSection)
     {
         return string.Empty;
     }
 
-    internal override TokenType Type
+    internal override TokenType TokenType
     {
         get { return TokenType.Culture; }
     }

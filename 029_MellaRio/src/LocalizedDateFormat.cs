@@ -18,7 +18,7 @@ internal class LocalizedDateFormat : AffixedFormulaPart
 		lastCharOnly = false;
 	}
 
-	protected override void FormatValue(ParseSettings settings, DateTime date, double value, StringBuilder builder)
+	protected override void __n5feceb66ffc86f38d952786c(ParseSettings settings, DateTime date, double value, StringBuilder builder)
 	{
 		StyledText styledText = formatter.Format(settings, date, value, false);
 		char[] array = styledText.Chars();

@@ -177,7 +177,7 @@ internal class LookupValueConverter : FormatParserBase
 		get { return ValueKind6.Conditional; }
 	}
 
-	public override void ApplyPalette(ColorPalette palette)
+	public override void Accept(ColorPalette palette)
 	{
 		foreach (ExpressionEvaluator item in m_items)
 			item.Accept(palette);

@@ -50,7 +50,7 @@ internal partial class MacroObjSubRecord : ObjSubRecord, ICloneable
 	/// <summary>
 	/// Initializes the objects from stream.
 	/// </summary>
-	protected override void ParseBody(byte[] A_0)
+	protected override void ParseBits(byte[] A_0)
 	{
 		int index = 0;
 		int formulaLength = System.BitConverter.ToUInt16(A_0, index);
@@ -59,7 +59,7 @@ internal partial class MacroObjSubRecord : ObjSubRecord, ICloneable
 		DataProvider data = new ByteDataProvider(A_0);
 		this.anjw = FormulaUtil.baxs(data, index, formulaLength, out index, ExcelVersion.Version97to2003);
 	}
-	protected override void WriteBody(DataProvider A_0, int A_1)
+	public override void WriteBody(DataProvider A_0, int A_1)
 	{
 		byte[] ptgs = FormulaUtil.baxs(this.anjw, ExcelVersion.Version97to2003);
 		int cbFmla = ptgs.Length;
@@ -74,7 +74,7 @@ internal partial class MacroObjSubRecord : ObjSubRecord, ICloneable
 	/// Gets the full length of the record.
 	/// </summary>
 	/// <returns>Record length.</returns>
-	public override int GetBodySize(ExcelVersion A_0)
+	public override int GetStoreSize(ExcelVersion A_0)
 	{
 		int num = DataValidationRecord.GetPtgsSize(anjw, A_0, true) +//PTG array
 			4 + //SubRecord type
@@ -89,7 +89,7 @@ internal partial class MacroObjSubRecord : ObjSubRecord, ICloneable
 	#endregion
 	#region Clone
 
-	public override object Clone5()
+	public override object Clone()
 	{
 		MacroObjSubRecord res = (MacroObjSubRecord)base.Clone();
 		res.anjw = ArrayCloner.qxt(anjw);

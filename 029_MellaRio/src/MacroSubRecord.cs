@@ -31,7 +31,7 @@ internal partial class MacroSubRecord : ObjSubRecord, ICloneable
     {
     }
 
-    protected override void ParseBody(byte[] data)
+    protected override void ParseBits(byte[] data)
     {
         int iPos = 0;
         int rgbPosStr = BitConverter.ToUInt16(data, iPos); iPos += 2;
@@ -47,7 +47,7 @@ internal partial class MacroSubRecord : ObjSubRecord, ICloneable
                                  ExcelVersion.Version97to2003);
     }
 
-    protected override void WriteBody(DataProvider provider, int offset)
+    public override void WriteBody(DataProvider provider, int offset)
     {
         byte [] macro = FormulaUtil.ToBytes(anmg, ExcelVersion.Version97to2003);
         int size = macro.Length;
@@ -61,7 +61,7 @@ internal partial class MacroSubRecord : ObjSubRecord, ICloneable
         provider.WriteBytes(offset, macro);
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         int retval = DataValidationRecord.GetFormulasSize(anmg, version, true);
 
@@ -77,7 +77,7 @@ internal partial class MacroSubRecord : ObjSubRecord, ICloneable
         return retval;
     }
 
-    public override object CloneRecord()
+    public override object Clone()
     {
         MacroSubRecord retval = (MacroSubRecord)base.Clone();
         retval.anmg = ArrayCloner.ClonePtgArray(anmg);

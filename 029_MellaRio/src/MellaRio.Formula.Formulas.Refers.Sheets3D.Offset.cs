@@ -109,7 +109,7 @@ internal partial class ArrayFormula : NodeWalkerBase
   /// <param name="col">The col.</param>
   /// <param name="owner">The owner link.</param>
   /// <returns></returns>
-  protected override Expression CreateSubFormula(int row, int col, OwnershipLink owner)
+  protected override Expression CreateValue(int row, int col, OwnershipLink owner)
   {
     Expression[] values = new Expression[this.Children.Length];
     for (int i = 0; i < values.Length; i++)

@@ -158,8 +158,8 @@ internal class BitmapBlipRecord : EscherRecord, IDisposable, IBlipData {
         return BitConverter.ToUInt32 ( arrUID, 0 );
     }
     #endregion
-    protected override object CreateCopy () {
-        BitmapBlipRecord blip = (BitmapBlipRecord)base.CreateCopy ();
+    protected override object CloneImpl () {
+        BitmapBlipRecord blip = (BitmapBlipRecord)base.CloneImpl ();
 
         if ( m_arrUID != null )
             blip.m_arrUID = ArrayCloner.CloneByteArray ( m_arrUID );

@@ -276,7 +276,7 @@ internal class YearFormatPart : FormatPartBase
         return base.__n5feceb66ffc86f38d952786c(TheYearRegex, A_0, A_1);
     }
 
-    public override string FormatValue(ref double A_0, bool A_1, CultureInfo A_2, FormatOptions2 A_3)
+    public override string ApplyFormat(ref double A_0, bool A_1, CultureInfo A_2, FormatOptions2 A_3)
     {
         DateTime now;
         if (A_0 > 2.95846599999999E+06)
@@ -300,13 +300,13 @@ internal class YearFormatPart : FormatPartBase
         return year.ToString();
     }
 
-    public override string FormatValue(string A_0, bool A_1)
+    public override string ApplyFormat(string A_0, bool A_1)
     {
         return string.Empty;
     }
 
     // Properties
-    internal override TokenType FormatSectionType
+    internal override TokenType TokenType
     {
         get
         {
@@ -335,7 +335,7 @@ internal class MinuteFormatPart : FormatPartBase
         return base.__n5feceb66ffc86f38d952786c(TheMinuteRegex, A_0, A_1);
     }
 
-    public override string FormatValue(ref double A_0, bool A_1, CultureInfo A_2, FormatOptions2 A_3)
+    public override string ApplyFormat(ref double A_0, bool A_1, CultureInfo A_2, FormatOptions2 A_3)
     {
         DateTime now;
         if (A_0 > 2.95846599999999E+06)
@@ -362,7 +362,7 @@ internal class MinuteFormatPart : FormatPartBase
         return minutes.ToString();
     }
 
-    public override string FormatValue(string A_0, bool A_1)
+    public override string ApplyFormat(string A_0, bool A_1)
     {
         return string.Empty;
     }
@@ -374,7 +374,7 @@ internal class MinuteFormatPart : FormatPartBase
     }
 
     // Properties
-    internal override TokenType FormatSectionType
+    internal override TokenType TokenType
     {
         get
         {
@@ -393,7 +393,7 @@ internal class MillisecondFormatPart : FormatPartBase
     {
     }
 
-    public override string FormatValue(ref double A_0, bool A_1, CultureInfo A_2, FormatOptions2 A_3)
+    public override string ApplyFormat(ref double A_0, bool A_1, CultureInfo A_2, FormatOptions2 A_3)
     {
         DateTime next;
         if (A_0 > 2.95846599999999E+06)
@@ -426,13 +426,13 @@ internal class MillisecondFormatPart : FormatPartBase
         return RecordTableEnumerator.b("", 17) + milliSeconds.ToString(pattern) + lastPattern;
     }
 
-    public override string FormatValue(string A_0, bool A_1)
+    public override string ApplyFormat(string A_0, bool A_1)
     {
         return string.Empty;
     }
 
     // Properties
-    internal override TokenType FormatSectionType
+    internal override TokenType TokenType
     {
         get
         {

@@ -297,12 +297,12 @@ internal partial class MessageTemplate : FormatParserBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ValueKind6 __n4e07408562bedb8b60ce05c1()
+	public override ValueKind6 GetKind()
 	{
 		return ValueKind6.Text;
 	}
 
-	public override void Visit(ColorPalette A_0)
+	public override void Accept(ColorPalette A_0)
 	{
 	}
 }

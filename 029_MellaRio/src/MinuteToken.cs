@@ -13,7 +13,7 @@ internal class MinuteToken : FormatPart
     {
     }
 
-    public override int TryParse(string format, int index)
+    public override int Parse(string format, int index)
     {
         return TryParseRegex(MinuteRegex, format, index);
     }

@@ -16,7 +16,7 @@ internal class MonthFormatToken : FormatPartBase
 	public MonthFormatToken()
 	{ }
 
-	public override int FormatString(string value, int index)
+	public override int Parse(string value, int index)
 	{
 		return FormatString(MonthRegex, value, index);
 	}

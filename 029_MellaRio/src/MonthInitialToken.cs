@@ -9,7 +9,7 @@ internal partial class MonthInitialToken : AffixedFormulaPart
         eww = new DateTimeFormatter2(A_0, "MMMM", false);
     }
 
-    protected override void AppendValue(ParseSettings A_0, DateTime A_1, double A_2, StringBuilder A_3)
+    protected override void __n5feceb66ffc86f38d952786c(ParseSettings A_0, DateTime A_1, double A_2, StringBuilder A_3)
     {
         var sfNext = eww.FormatValue(A_0, A_1, A_2, false);
         var sTemp = sfNext.Chars();

@@ -47,12 +47,12 @@ internal class MsoDrawingRecord2 : RawDataRecord,
 
     #region Functions
 
-    public override void ClearData2()
+    public override void AfterDataLoaded()
     {
         return;
     }
 
-    public override void UpdateLength(MellaRio.ExcelVersion A_0)
+    public override void InfillInternalData(MellaRio.ExcelVersion A_0)
     {
         m_iLength = Data.Length;
     }
@@ -91,7 +91,7 @@ internal class MsoDrawingRecord2 : RawDataRecord,
         m_iLength = A_0;
     }
 
-    public override int GetDataSize(MellaRio.ExcelVersion A_0)
+    public override int GetStoreSize(MellaRio.ExcelVersion A_0)
     {
         return Data.Length;
     }

@@ -38,7 +38,7 @@ internal class OptionTable : EscherRecord, ICloneable, IOptionContainer
     /// Fills object from stream
     /// </summary>
     /// <param name="stream">Stream to get source data from</param>
-    public override void FromStream(Stream stream)
+    public override void WriteContent(Stream stream)
     {
         OptionEntry tmp;
         for (int index = 0, maxCount = m_iLength; index < maxCount; index += OptionEntry.HeaderSize)
@@ -65,7 +65,7 @@ internal class OptionTable : EscherRecord, ICloneable, IOptionContainer
     /// <param name="offset">Offset where this record inside other bytestream</param>
     /// <param name="sizes">Sizes.</param>
     /// <param name="list_of_records">List_of_records.</param>
-    public override void FromStream(Stream stream, int offset, List<int> sizes, List<List<BiffRecordRaw>> list_of_records)
+    public override void WriteContent(Stream stream, int offset, List<int> sizes, List<List<BiffRecordRaw>> list_of_records)
     {
         //update record properties
         if (Instance == 0)
@@ -123,18 +123,18 @@ internal class OptionTable : EscherRecord, ICloneable, IOptionContainer
     /// Clones object
     /// </summary>
     /// <returns>Cloned object as OptionTable</returns>
-    public override object Clone3()
+    public override object Clone()
     {
-        return InternalClone();
+        return CloneImpl();
     }
 
     /// <summary>
     /// Clones object
     /// </summary>
     /// <returns>Cloned object as OptionTable</returns>
-    protected override object InternalClone()
+    protected override object CloneImpl()
     {
-        OptionTable res = (OptionTable)base.InternalClone();
+        OptionTable res = (OptionTable)base.CloneImpl();
         res.fPropTable = ArrayCloner.CloneBiffRecordList<OptionEntry>(fPropTable);
 
         return res;

@@ -51,7 +51,7 @@ internal partial class MulBlankRecord : ChartCoordinateRecordBase, ICellBlock
     {
     }
 
-    protected override void ReadData(DataProvider provider, int offset, ExcelVersion version)
+    protected override void ReadExtraData(DataProvider provider, int offset, ExcelVersion version)
     {
         offset -= 2;
         if (this.m_iLength % 2 != 0)

@@ -527,7 +527,7 @@ internal class NumberFormatSection : ScaledNumberParser {
         }
     }
 
-    protected override double RoundValue(double value)
+    protected override double __n5feceb66ffc86f38d952786c(double value)
     {
         if (value == 0.0)
         {
@@ -555,7 +555,7 @@ internal class NumberFormatSection : ScaledNumberParser {
         return value;
     }
 
-    internal override void Format(FormatContext context, double value, MarkedTextBuffer output)
+    internal override void __n5feceb66ffc86f38d952786c(FormatContext context, double value, MarkedTextBuffer output)
     {
         StringBuilder text = new StringBuilder();
         bool negative = value < 0.0;
@@ -685,7 +685,7 @@ internal class NumberFormatSection : ScaledNumberParser {
         return best;
     }
 
-    public override void ApplyPalette(ColorPalette palette)
+    public override void Accept(ColorPalette palette)
     {
         leftNode.Accept(palette);
         suffixNode.Accept(palette);

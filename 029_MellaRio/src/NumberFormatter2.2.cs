@@ -66,7 +66,7 @@ internal class NumberFormatter2 : CellValueWriter
     return this.digitIndices;
   }
 
-  protected override void ParsePattern(char[] pattern, int start, int length)
+  protected override void ParseFormat(char[] pattern, int start, int length)
   {
   }
 
@@ -401,7 +401,7 @@ internal class NumberFormatter2 : CellValueWriter
     text.Append(exponent);
   }
 
-  public override ValueKind4 GetKind()
+  public override ValueKind4 GetValueKind()
   {
     return ValueKind4.General;
   }
@@ -411,7 +411,7 @@ internal class NumberFormatter2 : CellValueWriter
     this.decimalSeparator = locale.GetSymbols().pww();
   }
 
-  public override void Configure(LocaleFormatter locale)
+  public override void WriteCell(LocaleFormatter locale)
   {
     this.ApplySymbols(locale);
   }

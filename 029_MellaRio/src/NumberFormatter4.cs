@@ -39,7 +39,7 @@ internal class NumberFormatter4 : CellValueWriter
 		return Pieces.Length < 2;
 	}
 
-	public override ValueKind4 GetResultKind()
+	public override ValueKind4 GetValueKind()
 	{
 		return ValueKind4.Text;
 	}
@@ -266,7 +266,7 @@ internal class NumberFormatter4 : CellValueWriter
 		CurPieceLength += str.Length;
 	}
 
-	public override void Apply(LocaleFormatter formatter)
+	public override void WriteCell(LocaleFormatter formatter)
 	{
 	}
 	#endregion

@@ -5,7 +5,7 @@ internal class NumberPatternFormatter2 : NumberPatternFormatter {
     /// Rounds to digitCount significant digits by scaling the magnitude into [1, 10), rounding,
     /// then scaling back. Zero returns early because Log10(0) is negative infinity.
     /// </summary>
-    protected override double RoundToSignificant(double value) {
+    protected override double __n5feceb66ffc86f38d952786c(double value) {
         if (value == 0d) {
             return 0d;
         }
@@ -34,7 +34,7 @@ internal class NumberPatternFormatter2 : NumberPatternFormatter {
     /// means a separator was found and 0 means none; for the exponent, 2 is an explicit sign, 1 is
     /// no sign and 0 is no exponent.
     /// </summary>
-    protected override char[] LocateExponent(char[] pattern, int[] positions, int[] kinds) {
+    protected override char[] ProcessText(char[] pattern, int[] positions, int[] kinds) {
         positions[1] = -1;
         int index = 0;
         while (index < pattern.Length) {
@@ -92,7 +92,7 @@ internal class NumberPatternFormatter2 : NumberPatternFormatter {
     /// mantissa and text after it the exponent digits. Only the first E starts an exponent; later
     /// ones are copied as literals.
     /// </summary>
-    protected override void BuildPattern(char[] pattern, int start, int end, SegmentBuilder builder) {
+    protected override void ParsePattern(char[] pattern, int start, int end, SegmentBuilder builder) {
         bool zeroSeen = false, signPending = false;
         // Both reset on every build, because a '-' in the exponent clears allowPlusSign.
         allowPlusSign = true;

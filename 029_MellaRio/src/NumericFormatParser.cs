@@ -5,7 +5,7 @@ internal class NumericFormatParser : NumberSectionFormatter
     {
     }
 
-    protected override double RoundNumber(double number)
+    protected override double __n5feceb66ffc86f38d952786c(double number)
     {
         if (number == 0)
         {
@@ -14,7 +14,7 @@ internal class NumericFormatParser : NumberSectionFormatter
         return NumericHelper.RoundAwayFromZero(number, state.DecimalDigits());
     }
 
-    protected override char[] LocateDecimalPoint(char[] pattern, int[] iNumbers, int[] iDecimals)
+    protected override char[] AlignValue(char[] pattern, int[] iNumbers, int[] iDecimals)
     {
         for (int iIndex = 0; iIndex < pattern.Length; iIndex++)
         {
@@ -28,7 +28,7 @@ internal class NumericFormatParser : NumberSectionFormatter
         return pattern;
     }
 
-    protected override void WriteDigits(char[] pattern, int iIndex, int iNumberCount, ChunkWriter sbResult)
+    protected override void ParseTokens(char[] pattern, int iIndex, int iNumberCount, ChunkWriter sbResult)
     {
         state.SetDecimalPosition(-1);
         while (iIndex < iNumberCount)

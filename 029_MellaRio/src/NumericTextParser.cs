@@ -12,7 +12,7 @@ internal class NumericTextParser : AbstractPatternParser
         return DoubleUtil.RoundAway(value, ErrorReporter.GetDecimalPlaces());
     }
 
-    protected override char[] FindDecimalSeparator(char[] pattern, int[] positions, int[] lengths)
+    protected override char[] SplitSegments(char[] pattern, int[] positions, int[] lengths)
     {
         for (int i = 0; i < pattern.Length; i++)
         {

@@ -22,12 +22,12 @@ internal class ObjPayloadSubRecord : ObjSubRecord, ICloneable
     public ObjPayloadSubRecord(TObjSubRecordType type, ushort data_size, byte[] data)
         : base(type, data_size, data)
     { }
-    protected override void SetPayload(byte[] data)
+    protected override void ParseBits(byte[] data)
     {
         // The payload is copied so later changes to the caller's array do not affect this record.
         _data = (byte[])data.Clone();
     }
-    public override void WriteTo(DataProvider arrData, int iOffset)
+    public override void WriteBody(DataProvider arrData, int iOffset)
     {
         arrData.WriteInt16(iOffset, (short)SubRecordType());
         iOffset += 2;
@@ -36,13 +36,13 @@ internal class ObjPayloadSubRecord : ObjSubRecord, ICloneable
         iOffset += 2;
         arrData.WriteBytes(iOffset, _data, 0, _data.Length);
     }
-    public override object CloneRecord()
+    public override object Clone()
     {
         ObjPayloadSubRecord obj = (ObjPayloadSubRecord)base.Clone();
         obj._data = ArrayCloner.CloneByteArray(_data);
         return obj;
     }
-    public override int GetRecordSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 26;
     }

@@ -29,14 +29,14 @@ internal class ObjRawDataSubRecord : ObjSubRecord, ICloneable
         return m_uData;
     }
 
-    protected override void SetData(byte[] uData)
+    protected override void ParseBits(byte[] uData)
     {
         m_uData = new byte[DataSize()];
         Array.Copy(uData, 0, m_uData, 0, DataSize());
     }
 
     #region Overrides
-    public override void WriteTo(DataProvider provider, int iOffset)
+    public override void WriteBody(DataProvider provider, int iOffset)
     {
         provider.WriteInt16(iOffset, (short)SubRecordType());
         iOffset += 2;
@@ -45,14 +45,14 @@ internal class ObjRawDataSubRecord : ObjSubRecord, ICloneable
         provider.WriteBytes(iOffset, m_uData, 0, m_uData.Length);
     }
 
-    public override object Clone4()
+    public override object Clone()
     {
         ObjRawDataSubRecord clone = (ObjRawDataSubRecord)base.Clone();
         clone.m_uData = ArrayCloner.CloneByteArray(m_uData);
         return clone;
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return DataSize() + 4;
     }

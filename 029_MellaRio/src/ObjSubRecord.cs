@@ -88,7 +88,7 @@ internal abstract class ObjSubRecord : ICloneable
     /// </summary>
     /// <param name="iStreamData">Stream data to save additional bytes.</param>
     /// <param name="iOffset">Offset to save.</param>
-    protected virtual void WriteBody(DataProvider iStreamData, int iOffset) { }
+    public virtual void WriteBody(DataProvider iStreamData, int iOffset) { }
 
     public virtual Object Clone()
     {

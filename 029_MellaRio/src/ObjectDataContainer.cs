@@ -81,7 +81,7 @@ internal partial class ObjectDataContainer : EscherRecord
 
     #region Public
 
-    public override void WriteRecords(System.IO.Stream arrData, int offset, List<int> arrOffsetPos, List<List<BiffRecordRaw>> arrIMDATA)
+    public override void WriteContent(System.IO.Stream arrData, int offset, List<int> arrOffsetPos, List<List<BiffRecordRaw>> arrIMDATA)
     {
         m_iLength = 0;
 
@@ -99,16 +99,16 @@ internal partial class ObjectDataContainer : EscherRecord
         arrIMDATA.Add(anmm);
     }
 
-    public override void ReadRecords(System.IO.Stream arrData)
+    public override void WriteContent(System.IO.Stream arrData)
     {
     }
     #endregion
 
     #region Protected
 
-    protected override object __nef2d127de37b942baad06145()
+    protected override object CloneImpl()
     {
-        ObjectDataContainer retval = (ObjectDataContainer)base.__nef2d127de37b942baad06145();
+        ObjectDataContainer retval = (ObjectDataContainer)base.CloneImpl();
 
         retval.anmm = ArrayCloner.CloneBiffRecordList(anmm);
 

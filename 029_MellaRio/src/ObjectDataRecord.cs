@@ -20,7 +20,7 @@ internal partial class ObjectDataRecord : ObjSubRecord, ICloneable
 	{
 	}
 
-	protected override void ReadRecordData(byte[] _data)
+	protected override void ParseBits(byte[] _data)
 	{
 		if (DataLength == 0)
 		{
@@ -31,7 +31,7 @@ internal partial class ObjectDataRecord : ObjSubRecord, ICloneable
 		code = BiffRecordRaw.GetInt16(_data, 0);
 	}
 
-	public override void WriteRecordData(DataProvider _doc, int iOffset)
+	public override void WriteBody(DataProvider _doc, int iOffset)
 	{
 		_doc.WriteInt16(iOffset, (short)SubRecordType);
 		iOffset += 2;
@@ -40,14 +40,14 @@ internal partial class ObjectDataRecord : ObjSubRecord, ICloneable
 		_doc.WriteBytes(iOffset, rawData, 0, rawData.Length);
 	}
 
-	public override object Clone6()
+	public override object Clone()
 	{
 		ObjectDataRecord obj = (ObjectDataRecord)base.Clone();
 		obj.rawData = ArrayCloner.CloneArray(rawData);
 		return obj;
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 6;
 	}

@@ -12,7 +12,7 @@ internal partial class ObjectFixedRecord : ObjSubRecord, System.ICloneable
 	{
 	}
 
-	protected override void ParseData(byte[] A_0)
+	protected override void ParseBits(byte[] A_0)
 	{
 		if (DataSize() == 0)
 		{
@@ -23,7 +23,7 @@ internal partial class ObjectFixedRecord : ObjSubRecord, System.ICloneable
 		m_index = MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.GetInt16(A_0, 0);
 	}
 
-	public override void WriteData(MellaRio.Core.Parser.Biff_Records.DataProvider A_0, int A_1)
+	public override void WriteBody(MellaRio.Core.Parser.Biff_Records.DataProvider A_0, int A_1)
 	{
 		A_0.WriteInt16(A_1, (short)SubRecordType());
 		A_1 += 2;
@@ -32,14 +32,14 @@ internal partial class ObjectFixedRecord : ObjSubRecord, System.ICloneable
 		A_0.WriteBytes(A_1, m_data, 0, m_data.Length);
 	}
 
-	public override object DeepClone()
+	public override object Clone()
 	{
 		ObjectFixedRecord obj = (ObjectFixedRecord)base.Clone();
 		obj.m_data = ArrayCloner.CloneByteArray(m_data);
 		return obj;
 	}
 
-	public override int GetRecordSize(MellaRio.ExcelVersion A_0)
+	public override int GetStoreSize(MellaRio.ExcelVersion A_0)
 	{
 		return 6;
 	}

@@ -15,17 +15,17 @@ internal class ObjectSubRecord : ObjSubRecord, ICloneable
             return isLocked;
         }
     }
-    public override object Clone7()
+    public override object Clone()
     {
         ObjectSubRecord c = (ObjectSubRecord)base.Clone();
         c.rawData = ArrayCloner.CloneByteArray(rawData);
         return c;
     }
-    public override int GetBiffVersion(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 6;
     }
-    protected override void ParseData(byte[] data)
+    protected override void ParseBits(byte[] data)
     {
         if (this.DataLength == 0)
         {
@@ -35,7 +35,7 @@ internal class ObjectSubRecord : ObjSubRecord, ICloneable
         rawData = (byte[])data.Clone();
         isLocked = BiffRecordRaw.GetBit(data, 0, 5);
     }
-    public override void WriteRecord(DataProvider provider, int iOffset)
+    public override void WriteBody(DataProvider provider, int iOffset)
     {
         provider.WriteInt16(iOffset, (short)SubRecordType);
         iOffset += 2;

@@ -26,7 +26,7 @@ internal partial class PageBreakRecord : RawDataRecord, ICloneable
         return anlt;
     }
 
-    public override void ParseEntries()
+    public override void AfterDataLoaded()
     {
         int iPos = 0;
 
@@ -44,7 +44,7 @@ internal partial class PageBreakRecord : RawDataRecord, ICloneable
         }
     }
 
-    public override void __n5feceb66ffc86f38d952786c(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         int nCount = anlt.Count;
 
@@ -71,7 +71,7 @@ internal partial class PageBreakRecord : RawDataRecord, ICloneable
         }
     }
 
-    public override object __n5feceb66ffc86f38d952786c()
+    public override object Clone()
     {
         PageBreakRecord page = (PageBreakRecord)base.Clone();
 

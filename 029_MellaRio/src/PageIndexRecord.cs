@@ -73,7 +73,7 @@ internal class PageIndexRecord : RawDataRecord
 	/// <summary>
 	/// Initializes data by using raw substream.
 	/// </summary>
-	public override void LoadFromBytes()
+	public override void AfterDataLoaded()
 	{
 		int arrayLength = m_iLength / 2;
 
@@ -86,7 +86,7 @@ internal class PageIndexRecord : RawDataRecord
 	/// Creates an array of bytes from all fields of current record.
 	/// </summary>
 	/// <param name="version">Current Excel version.</param>
-	public override void SaveToBytes( ExcelVersion version )
+	public override void InfillInternalData( ExcelVersion version )
 	{
 		int dataLength = m_arrItemIndex.Length * 2;
 

@@ -5,19 +5,19 @@ using MellaRio.Core.Parser.Biff_Records;
 internal class PercentToken : ScalarExpression
 {
 
-    public override byte Root
+    public override byte TokenCode()
     {
-        get { return 20; }
+        return 20;
     }
 
-    public override void ToString(StringBuilder resultString, FormulaCell cell)
+    public override void AppendOperator(StringBuilder resultString, FormulaCell cell)
     {
         resultString.Append("%");
     }
 
-    public override int Precedence
+    public override int Precedence()
     {
-        get { return 1; }
+        return 1;
     }
 
     public override IRangeFormatter Items()
@@ -25,7 +25,7 @@ internal class PercentToken : ScalarExpression
         return LeftChild();
     }
 
-    public override double OnCalculate(double number)
+    public override double Compute(double number)
     {
         return number / 100d;
     }

@@ -52,7 +52,7 @@ internal partial class PictureFormulaObj : ObjSubRecord, ICloneable
 	/// <summary>
 	/// Initializes the objects from stream.
 	/// </summary>
-	protected override void ParseBody(byte[] A_0)
+	protected override void ParseBits(byte[] A_0)
 	{
 		anjs = new byte[14];
 		System.Buffer.BlockCopy(A_0, 0, anjs, 0, 14);
@@ -67,7 +67,7 @@ internal partial class PictureFormulaObj : ObjSubRecord, ICloneable
 	/// Serializes start of record in the specified writer.
 	/// </summary>
 	/// <param name="A_0"><see cref="DataProvider"/> instance to serialize to.</param>
-	public override void WriteBody3(MellaRio.Core.Parser.Biff_Records.DataProvider A_0, int A_1)
+	public override void WriteBody(MellaRio.Core.Parser.Biff_Records.DataProvider A_0, int A_1)
 	{
 		A_0.WriteInt16(A_1, (short)SubRecordType);
 		A_1 += 2;
@@ -87,7 +87,7 @@ internal partial class PictureFormulaObj : ObjSubRecord, ICloneable
 	/// Clones this instance.
 	/// </summary>
 	/// <returns>Cloned instance.</returns>
-	public override object Clone9()
+	public override object Clone()
 	{
 		PictureFormulaObj res = (PictureFormulaObj)base.Clone();
 		res.anjs = ArrayCloner.qxt(anjs);
@@ -99,7 +99,7 @@ internal partial class PictureFormulaObj : ObjSubRecord, ICloneable
 	/// Gets the full length of the record.
 	/// </summary>
 	/// <returns>Record length.</returns>
-	public override int GetBodySize(ExcelVersion A_0)
+	public override int GetStoreSize(ExcelVersion A_0)
 	{
 		return 4 +  //SubRecord type
 			anjt.Length +  //Picture data

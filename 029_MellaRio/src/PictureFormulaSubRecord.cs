@@ -38,7 +38,7 @@ internal partial class PictureFormulaSubRecord : ObjSubRecord, ICloneable
     {
     }
 
-    protected override void ParseBody(byte[] data)
+    protected override void ParseBits(byte[] data)
     {
         int length = 14;
 
@@ -54,7 +54,7 @@ internal partial class PictureFormulaSubRecord : ObjSubRecord, ICloneable
         System.Buffer.BlockCopy(data, offset, anmd, 0, length);
     }
 
-    public override void WriteBody4(DataProvider provider, int offset)
+    public override void WriteBody(DataProvider provider, int offset)
     {
         provider.WriteInt16(offset, (short)SubRecordType());
         offset += 2;
@@ -76,7 +76,7 @@ internal partial class PictureFormulaSubRecord : ObjSubRecord, ICloneable
         offset += length;
     }
 
-    public override object CloneRecord()
+    public override object Clone()
     {
         PictureFormulaSubRecord retval = (PictureFormulaSubRecord)base.Clone();
 
@@ -86,7 +86,7 @@ internal partial class PictureFormulaSubRecord : ObjSubRecord, ICloneable
         return retval;
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 4 + anmd.Length + anmc.Length + 3 + anme.Length;
     }

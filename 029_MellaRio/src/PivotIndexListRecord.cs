@@ -32,13 +32,13 @@ internal class PivotIndexListRecord : RawDataRecord
         indexData = value;
     }
 
-    public override void CopyRecordData()
+    public override void AfterDataLoaded()
     {
         indexData = new byte[m_iLength];
         Array.Copy(Data, 0, indexData, 0, m_iLength);
     }
 
-    public override void WriteTo(MellaRio.ExcelVersion version)
+    public override void InfillInternalData(MellaRio.ExcelVersion version)
     {
         bool autoGrow = AutoGrowData;
         AutoGrowData = true;

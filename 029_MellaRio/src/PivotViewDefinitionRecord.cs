@@ -300,7 +300,7 @@ internal class PivotViewDefinitionRecord : RawDataRecord
 	#endregion
 
 
-	public override void ReadContent()
+	public override void AfterDataLoaded()
 	{
 		m_usFirstRow = ReadUInt16(0);
 		m_usFirstColumn = ReadUInt16(2);
@@ -340,7 +340,7 @@ internal class PivotViewDefinitionRecord : RawDataRecord
 		m_sColumnFieldCaption = ReadCharacters(nDataPosition, m_usColumnCaptionLength);
 	}
 
-	public override void WriteContent(ExcelVersion iVersion)
+	public override void InfillInternalData(ExcelVersion iVersion)
 	{
 		Data = new byte[44];
 

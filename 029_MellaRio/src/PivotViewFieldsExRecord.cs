@@ -154,7 +154,7 @@ internal class PivotViewFieldsExRecord : RawDataRecord
   [SpecialName]
   public void IsHidden(bool value) => this.m_isHidden = value;
 
-  public override void ReadData()
+  public override void AfterDataLoaded()
   {
     Encoding encoding = Encoding.Unicode;
     // Raw flags are kept as read, and the individual bits below are decoded from the same two
@@ -205,7 +205,7 @@ internal class PivotViewFieldsExRecord : RawDataRecord
     }
   }
 
-  public override void WriteTo(ExcelVersion version)
+  public override void InfillInternalData(ExcelVersion version)
   {
     // The record is rebuilt from scratch, so its length grows from the fixed 10 bytes as the
     // caption block is appended.

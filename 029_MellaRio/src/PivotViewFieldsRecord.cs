@@ -103,7 +103,7 @@ internal class PivotViewFieldsRecord : RawDataRecord
         }
     }
 
-    public override void ReadRecordData()
+    public override void AfterDataLoaded()
     {
         axisType = GetUInt16(0);
         fieldIndex = GetUInt16(2);
@@ -118,7 +118,7 @@ internal class PivotViewFieldsRecord : RawDataRecord
         }
     }
 
-    public override void WriteRecordData(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         m_iLength = 10;
         Data = new byte[m_iLength];

@@ -115,7 +115,7 @@ internal partial class PivotViewItemRecord : RawDataRecord
 
     #region Methods
 
-    public override void ReadData()
+    public override void AfterDataLoaded()
     {
         m_dataType = ReadUInt16(0);
         m_options = ReadUInt16(2);
@@ -136,7 +136,7 @@ internal partial class PivotViewItemRecord : RawDataRecord
         }
     }
 
-    public override void WriteData(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         m_iLength = 8;
         Data = new byte[m_iLength];

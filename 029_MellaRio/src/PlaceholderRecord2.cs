@@ -24,11 +24,11 @@ internal class PlaceholderRecord2 : RawDataRecord
 	{
 	}
 
-	public override void Reset()
+	public override void AfterDataLoaded()
 	{
 	}
 
-	public override void PrepareData(ExcelVersion version)
+	public override void InfillInternalData(ExcelVersion version)
 	{
 		m_iLength = 0;
 	}

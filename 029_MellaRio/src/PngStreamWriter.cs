@@ -47,7 +47,7 @@ internal class PngStreamWriter : PngChunkReader
         }
     }
 
-    protected override bool __n5feceb66ffc86f38d952786c()
+    protected override bool chunk_handle_OnChunk()
     {
         if (this.stage > 2)
         {

@@ -4,7 +4,7 @@ internal class PolynomialRootFinder : NewtonRootSolver
 
 	private double[] values;
 
-	public override double __n5feceb66ffc86f38d952786c(double rate)
+	public override double Derivative(double rate)
 	{
 		double sum = 0.0;
 		double divisor = (1.0 + rate) * (1.0 + rate);

@@ -59,7 +59,7 @@ internal class QuickTipRecord : RawDataRecord
         }
     }
 
-    public override void ReadRecordData()
+    public override void AfterDataLoaded()
     {
         flags = GetUInt16(0);
         if (flags != 2048)
@@ -75,7 +75,7 @@ internal class QuickTipRecord : RawDataRecord
         text = text.Remove(index, 1);
     }
 
-    public override void WriteRecordData(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         Data = new byte[GetStoreSize(ExcelVersion.Version97to2003)];
         SetUInt16(0, flags);
@@ -88,7 +88,7 @@ internal class QuickTipRecord : RawDataRecord
         m_iLength += length;
     }
 
-    public override int GetDataLength(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 10 + Encoding.Unicode.GetByteCount(text);
     }

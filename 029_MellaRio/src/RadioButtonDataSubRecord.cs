@@ -44,7 +44,7 @@ internal class RadioButtonDataSubRecord : ObjSubRecord
     }
     #endregion
 
-    protected override void ReadData(byte[] array)
+    protected override void ParseBits(byte[] array)
     {
         if (array == null)
             throw new ArgumentNullException(ParserResourceStrings.GetResourceString(6));
@@ -53,11 +53,11 @@ internal class RadioButtonDataSubRecord : ObjSubRecord
     }
 
     #region ISerializable Interface Implementation
-    public override void WriteRecord(DataProvider Record, int iArrayOffset)
+    public override void WriteBody(DataProvider Record, int iArrayOffset)
     {
         Record.WriteInt16(iArrayOffset, (short)SubRecordType);
         iArrayOffset += 2;
-        short iSize = (short)(this.GetSize(ExcelVersion.Version97to2003) - 4);
+        short iSize = (short)(this.GetStoreSize(ExcelVersion.Version97to2003) - 4);
         Record.WriteInt16(iArrayOffset, iSize);
         iArrayOffset += 2;
         Record.WriteByte(iArrayOffset, nSel);
@@ -66,7 +66,7 @@ internal class RadioButtonDataSubRecord : ObjSubRecord
         iArrayOffset ++;
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 0x08;
     } 

@@ -48,7 +48,7 @@ internal class RadioButtonSubRecord : ObjSubRecord
     }
     #endregion
 
-    protected override void ParseData(byte[] uData)
+    protected override void ParseBits(byte[] uData)
     {
         if (uData == null)
         {
@@ -61,11 +61,11 @@ internal class RadioButtonSubRecord : ObjSubRecord
 
     #region Overrides
 
-    public override void WriteFields(DataProvider provider, int iOffset)
+    public override void WriteBody(DataProvider provider, int iOffset)
     {
         provider.WriteInt16(iOffset, (short)SubRecordType());
         iOffset += 2;
-        Int16 length = (Int16)(GetFieldSize(ExcelVersion.Version97to2003) - 4);
+        Int16 length = (Int16)(GetStoreSize(ExcelVersion.Version97to2003) - 4);
         provider.WriteInt16(iOffset, length);
         iOffset += 2;
         provider.WriteByte(iOffset, m_uiValue);
@@ -74,7 +74,7 @@ internal class RadioButtonSubRecord : ObjSubRecord
         iOffset++;
     }
 
-    public override int GetFieldSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 8;
     }

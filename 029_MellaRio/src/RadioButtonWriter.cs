@@ -108,7 +108,7 @@ internal class RadioButtonWriter : ShapeXmlSerializer
         writer.WriteEndElement();
     }
 
-    public override void WriteProperties(XmlWriter writer, XlsShape shape, WorksheetPartWriter context, RelationsCollection relations)
+    public override void Serialize(XmlWriter writer, XlsShape shape, WorksheetPartWriter context, RelationsCollection relations)
     {
         TextBoxShapeBase txtBox;
         double weight;

@@ -20,13 +20,13 @@ internal class RawDataSubRecord : ObjSubRecord, ICloneable
         return _array;
     }
 
-    protected override void SetData(byte[] array)
+    protected override void ParseBits(byte[] array)
     {
         _array = new byte[DataLength];
         System.Array.Copy(array, 0, _array, 0, DataLength);
     }
 
-    public override void WriteTo(MellaRio.Core.Parser.Biff_Records.DataProvider Record, int iArrayOffset)
+    public override void WriteBody(MellaRio.Core.Parser.Biff_Records.DataProvider Record, int iArrayOffset)
     {
         Record.WriteInt16(iArrayOffset, (short)SubRecordType);
         iArrayOffset += 2;
@@ -34,14 +34,14 @@ internal class RawDataSubRecord : ObjSubRecord, ICloneable
         iArrayOffset += 2;
         Record.WriteBytes(iArrayOffset, _array, 0, _array.Length);
     }
-    public override object Clone3()
+    public override object Clone()
     {
         RawDataSubRecord clone = (RawDataSubRecord)base.Clone();
         clone._array = ArrayCloner.CloneByteArray(_array);
         return (object)clone;
     }
 
-    public override int GetSize(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         return DataLength + 4;
     }

@@ -146,7 +146,7 @@ internal partial class RecordContainer : EscherRecord
 		records.AddRange(array);
 	}
 
-	public override void WriteWithOffsets(Stream stream, int offset, List<int> continues, List<List<BiffRecordRaw>> allRecords)
+	public override void WriteContent(Stream stream, int offset, List<int> continues, List<List<BiffRecordRaw>> allRecords)
 	{
 		m_iLength = 0;
 		if (continues != null && allRecords != null)
@@ -156,13 +156,13 @@ internal partial class RecordContainer : EscherRecord
 		}
 	}
 
-	public override void Write(Stream stream)
+	public override void WriteContent(Stream stream)
 	{
 	}
 
-	protected override object __nef2d127de37b942baad06145()
+	protected override object CloneImpl()
 	{
-		RecordContainer copy = (RecordContainer)base.__nef2d127de37b942baad06145();
+		RecordContainer copy = (RecordContainer)base.CloneImpl();
 		copy.records = ArrayCloner.CloneBiffRecordList(records);
 		return copy;
 	}

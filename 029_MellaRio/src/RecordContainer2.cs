@@ -107,12 +107,12 @@ abstract class RecordContainer2 : EscherRecord
     /// Reads child records from the stream
     /// </summary>
     /// <param name="stream"></param>
-    public override void ReadFrom(Stream stream)
+    public override void WriteContent(Stream stream)
     {
         Parse(stream, 0);
     }
 
-    public override void WriteTo(Stream stream, int pos, List<int> recordsCount, List<List<BiffRecordRaw>> arrRecors)
+    public override void WriteContent(Stream stream, int pos, List<int> recordsCount, List<List<BiffRecordRaw>> arrRecors)
     {
         long before = stream.Position;
 
@@ -130,9 +130,9 @@ abstract class RecordContainer2 : EscherRecord
     /// Overrides
     /// </summary>
     /// <returns></returns>
-    protected override object CloneInternal()
+    protected override object CloneImpl()
     {
-        RecordContainer2 retVal = (RecordContainer2)base.CloneInternal();
+        RecordContainer2 retVal = (RecordContainer2)base.CloneImpl();
         if (retVal.m_lstRecords != null)
         {
             int count = m_lstRecords.Count;

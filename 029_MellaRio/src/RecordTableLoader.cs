@@ -25,7 +25,7 @@ internal partial class RecordTableLoader : RecordSerializerBase
 		recordReader.ReadMarker();
 	}
 
-	internal override void ReadRecord(EndianWriter visitor)
+	internal override void Serialize(EndianWriter visitor)
 	{
 		throw new NotSupportedException("");
 	}

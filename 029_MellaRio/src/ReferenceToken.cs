@@ -2,17 +2,17 @@ using System.Text;
 
 internal class ReferenceToken : Node
 {
-    public override byte Root()
+    public override byte TokenCode()
     {
         return 16;
     }
 
-    public override void __n5feceb66ffc86f38d952786c(StringBuilder builder, FormulaCell cell)
+    public override void AppendOperator(StringBuilder builder, FormulaCell cell)
     {
         builder.Append(cell.ListSeparator());
     }
 
-    public override int __n5feceb66ffc86f38d952786c()
+    public override int Precedence()
     {
         return 6;
     }
@@ -22,7 +22,7 @@ internal class ReferenceToken : Node
         return this;
     }
 
-    protected override IRangeFormatter __n5feceb66ffc86f38d952786c(FormulaCell cell)
+    protected override IRangeFormatter Compute(FormulaCell cell)
     {
         return this;
     }

@@ -13,7 +13,7 @@ internal class ReservedPlaceFormat : FormatPartBase
 
 	}
 
-	public override int TryParse(string section, int index)
+	public override int Parse(string section, int index)
 	{
 		if (section == null)
 			throw new ArgumentNullException("section");

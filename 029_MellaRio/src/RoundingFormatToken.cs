@@ -16,12 +16,12 @@ internal class RoundingFormatToken : NumberSectionFormatter
         return Math.Round(value);
     }
 
-    protected override char[] __n5feceb66ffc86f38d952786c(char[] buffer, int[] first, int[] second)
+    protected override char[] AlignValue(char[] buffer, int[] first, int[] second)
     {
         return buffer;
     }
 
-    protected override void __n5feceb66ffc86f38d952786c(char[] buffer, int start, int end, ChunkWriter writer)
+    protected override void ParseTokens(char[] buffer, int start, int end, ChunkWriter writer)
     {
         this.state.aazs(-1);
         while (start < end)

@@ -13,7 +13,7 @@ internal class RoundingFormatter : AbstractPatternParser
         return roundedNum;
     }
 
-    protected override char[] GetNewBufferOrThrow(char[] buf, int[] bufPos, int[] trimSize)
+    protected override char[] SplitSegments(char[] buf, int[] bufPos, int[] trimSize)
     {
         return buf;
     }

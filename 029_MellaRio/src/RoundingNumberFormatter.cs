@@ -8,17 +8,17 @@ internal class RoundingNumberFormatter : NumberPatternFormatter
 
     #region Overrides
 
-    protected override double adjustValue(double value)
+    protected override double __n5feceb66ffc86f38d952786c(double value)
     {
         return (Math.Round(value));
     }
 
-    protected override char[] transform(char[] text, int[] escapePositions, int[] lastCharacters)
+    protected override char[] ProcessText(char[] text, int[] escapePositions, int[] lastCharacters)
     {
         return (text);
     }
 
-    protected override void handleSpecialCharacters(char[] text, int pos, int nextPos, SegmentBuilder builder)
+    protected override void ParsePattern(char[] text, int pos, int nextPos, SegmentBuilder builder)
     {
         state.SetIndex(-1);
         while (pos < nextPos)

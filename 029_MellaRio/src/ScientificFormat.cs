@@ -9,7 +9,7 @@ internal class ScientificFormat : FormatPartBase
 	private const string ExponentString = "E";
 	private static readonly string[] PossibleValues;
 
-	public override int TryParse(string section, int index)
+	public override int Parse(string section, int index)
 	{
 		if (section == null)
 			throw new ArgumentNullException("section");

@@ -66,14 +66,14 @@ internal class ScientificFormatter : ScaledNumberWriter
         return base.ParseToken(chars, index, end, builder);
     }
 
-    protected override double AdjustValue(double value)
+    protected override double __n5feceb66ffc86f38d952786c(double value)
     {
         if (value == 0d)
             return 0d;
         return NumericHelper.RoundAwayFromZero(value, state.aazu());
     }
 
-    internal override void FormatValue(ParseSettings settings, double value, StyledText output)
+    internal override void __n5feceb66ffc86f38d952786c(ParseSettings settings, double value, StyledText output)
     {
         string text = null;
 

@@ -31,7 +31,7 @@ internal partial class ScientificNumberFormatter : AbstractPatternParser
         return value;
     }
 
-    protected override char[] __n5feceb66ffc86f38d952786c(char[] chars, int[] numBegin, int[] numEnd)
+    protected override char[] SplitSegments(char[] chars, int[] numBegin, int[] numEnd)
     {
         numBegin[1] = -1;
         int i;

@@ -11,7 +11,7 @@ class SectionFormatter : FormatPart
 		Text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13);
 	}
 
-	public override int __n5feceb66ffc86f38d952786c(string format, int index)
+	public override int Parse(string format, int index)
 	{
 		if (format == null)
 		{
@@ -45,16 +45,16 @@ class SectionFormatter : FormatPart
 		return index;
 	}
 
-	public override string __n5feceb66ffc86f38d952786c(ref double value, bool option, CultureInfo culture, NumberFormat2 numberFormat)
+	public override string ApplyFormat(ref double value, bool option, CultureInfo culture, NumberFormat2 numberFormat)
 	{
 		throw new NotSupportedException();
 	}
-	public override string __n5feceb66ffc86f38d952786c(string value, bool option)
+	public override string ApplyFormat(string value, bool option)
 	{
 		throw new NotSupportedException();
 	}
-	internal override MellaRio.Core.FormatParser.FormatTokens.TokenType __n5feceb66ffc86f38d952786c()
+	internal override MellaRio.Core.FormatParser.FormatTokens.TokenType TokenType
 	{
-		return MellaRio.Core.FormatParser.FormatTokens.TokenType.Section;
+		get { return MellaRio.Core.FormatParser.FormatTokens.TokenType.Section; }
 	}
 }

@@ -10,7 +10,7 @@ class ShapeSerializerMap : ShapeXmlWriter3
 {
     static Dictionary<Type, ShapeXmlWriter3> serializers;
 
-    public override void __n5feceb66ffc86f38d952786c(
+    public override void Serialize(
         System.Xml.XmlWriter writer, MellaRio.Core.Spreadsheet.Shapes.XlsShape shape,
         WorksheetPartWriter partWriter,
         MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations)
@@ -20,10 +20,10 @@ class ShapeSerializerMap : ShapeXmlWriter3
         {
             serializer = new StreamXmlSerializer(null);
         }
-        serializer.__n5feceb66ffc86f38d952786c(writer, shape, partWriter, relations);
+        serializer.Serialize(writer, shape, partWriter, relations);
     }
 
-    public override void __n5feceb66ffc86f38d952786c(
+    public override void Deserialize(
         System.Xml.XmlWriter writer, System.Type shapeType)
     {
         ShapeXmlWriter3 serializer;
@@ -31,7 +31,7 @@ class ShapeSerializerMap : ShapeXmlWriter3
         {
             serializer = new StreamXmlSerializer(null);
         }
-        serializer.__n5feceb66ffc86f38d952786c(writer, shapeType);
+        serializer.Deserialize(writer, shapeType);
     }
 
     static ShapeSerializerMap()

@@ -90,7 +90,7 @@ internal class SheetObjectRenderer : CellContent
         return 0;
     }
 
-    public override ShapeGroup DrawObject(RectangleF rectangle, double[] scales, ItemKind alignment)
+    public override ShapeGroup CreateShapes(RectangleF rectangle, double[] scales, ItemKind alignment)
     {
         int count = format.CfValues().Count;
         int index = FindCriterionIndex();
@@ -150,7 +150,7 @@ internal class SheetObjectRenderer : CellContent
         return group;
     }
 
-    public override bool IsVisible()
+    public override bool HasContent()
     {
         return format.ShowValue();
     }

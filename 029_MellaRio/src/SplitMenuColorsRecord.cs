@@ -69,7 +69,7 @@ internal class SplitMenuColorsRecord : EscherRecord
     {
     }
 
-    public override void WriteRecordData(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
+    public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
     {
         EscherRecord.WriteInt32(stream, foregroundColor);
         EscherRecord.WriteInt32(stream, backgroundColor);
@@ -78,7 +78,7 @@ internal class SplitMenuColorsRecord : EscherRecord
         m_iLength = 16;
     }
 
-    public override void ReadRecordData(Stream stream)
+    public override void WriteContent(Stream stream)
     {
         foregroundColor = EscherRecord.ReadInt32(stream);
         backgroundColor = EscherRecord.ReadInt32(stream);

@@ -1684,7 +1684,7 @@ internal class StatisticalDistributions
             this.degreesOfFreedom = degreesOfFreedom;
         }
 
-        public override double __n5feceb66ffc86f38d952786c(double x)
+        public override double Evaluate(double x)
         {
             return StudentTDensity(x, degreesOfFreedom);
         }

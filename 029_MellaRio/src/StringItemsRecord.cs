@@ -76,7 +76,7 @@ internal class StringItemsRecord : RawDataRecord, BiffRecord3, INamedRecord
         get { return Title; }
     }
 
-    public override void ParseData()
+    public override void AfterDataLoaded()
     {
         m_left = ReadUInt16(0);
         m_top = ReadUInt16(2);
@@ -94,7 +94,7 @@ internal class StringItemsRecord : RawDataRecord, BiffRecord3, INamedRecord
         }
     }
 
-    public override void SerializeData(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         AutoGrowData = true;
         WriteUInt16(0, (ushort)m_left);

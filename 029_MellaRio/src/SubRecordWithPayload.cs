@@ -35,25 +35,25 @@ internal class SubRecordWithPayload : ObjSubRecord, ICloneable
     /// Fills raw data.
     /// </summary>
     /// <param name="data"></param>
-    protected override void SetPayload(byte[] data)
+    protected override void ParseBits(byte[] data)
     {
         // The caller's array is copied so later changes to it do not alter this record.
         this.data = (byte[])data.Clone();
     }
     #endregion
 
-    public override void WriteRecord(DataProvider writeProvider, int position)
+    public override void WriteBody(DataProvider writeProvider, int position)
     {
         writeProvider.WriteInt16(position, (Int16)this.SubRecordType);
         position += 2;
         // The written length is always 22 whatever the data length, so data must be exactly 22
-        // bytes to keep the output consistent with GetBiffSize.
+        // bytes to keep the output consistent with GetStoreSize.
         writeProvider.WriteInt16(position, 22);
         position += 2;
         writeProvider.WriteBytes(position, data, 0, data.Length);
     }
 
-    public override object CreateDeepCopy()
+    public override object Clone()
     {
         SubRecordWithPayload retValue = (SubRecordWithPayload)base.Clone();
         retValue.data = ArrayCloner.qxt(data);
@@ -61,7 +61,7 @@ internal class SubRecordWithPayload : ObjSubRecord, ICloneable
         return retValue;
     }
 
-    public override int GetBiffSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         // Four header bytes (type and length) plus the fixed 22-byte payload, giving 26.
         return 4 + 22;

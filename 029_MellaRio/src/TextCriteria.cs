@@ -20,19 +20,19 @@ internal class TextCriteria : NodeBase
         set { text = value; }
     }
 
-    public override SlotKind Root
+    public override SlotKind DataType()
     {
-        get { return SlotKind.Text; }
+        return SlotKind.Text;
     }
 
-    public override object Items
+    public override object Value()
     {
-        get { return text; }
+        return text;
     }
 
-    public override byte Code
+    public override byte TokenCode()
     {
-        get { return 23; }
+        return 23;
     }
 
     public override bool Accepts(Cell cell)
@@ -68,7 +68,7 @@ internal class TextCriteria : NodeBase
         return null;
     }
 
-    public override void WriteTo(StringBuilder builder, FormulaCell cell)
+    public override void AppendTo(StringBuilder builder, FormulaCell cell)
     {
         int stringKey = 0;
         builder.Append('"');

@@ -102,7 +102,7 @@ internal class TextObjectRecord : RawDataRecord
 
     #region Methods
 
-    public override void InitializeFields()
+    public override void AfterDataLoaded()
     {
         options = __n6b51d431df5d7f141cbececc(0);
         isLocked = ReadBit(1, 1);
@@ -115,7 +115,7 @@ internal class TextObjectRecord : RawDataRecord
         Data = new byte[0];
     }
 
-    public override void WriteRecordData(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         m_iLength = MinimumRecordSize;
         Data = new byte[m_iLength];

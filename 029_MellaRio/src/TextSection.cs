@@ -20,7 +20,7 @@ internal class TextSection : EscapedLiteral
         return null;
     }
 
-    internal override TokenType Type
+    internal override TokenType TokenType
     {
         get
         {

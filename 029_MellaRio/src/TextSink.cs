@@ -11,7 +11,7 @@ internal class TextSink : CellValueWriter {
 		this.fallback = def;
 	}
 
-	protected override void __n5feceb66ffc86f38d952786c(char[] argsep, int argstart, int arglength) {
+	protected override void ParseFormat(char[] argsep, int argstart, int arglength) {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -174,11 +174,11 @@ internal class TextSink : CellValueWriter {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ValueKind4 __nef2d127de37b942baad06145() {
+	public override ValueKind4 GetValueKind() {
 		return ValueKind4.Conditional;
 	}
 
-	public override void __n5feceb66ffc86f38d952786c(LocaleFormatter formatter) {
+	public override void WriteCell(LocaleFormatter formatter) {
 		foreach (Evaluator2 cell in this.cells)
 		{
 			cell.WriteCell(formatter);

@@ -14,7 +14,7 @@ internal abstract class TypeInstantiator : Node
     /// <summary>
     /// Evaluate both children against <paramref name="cell"/> and combine them.
     /// </summary>
-    protected override IRangeFormatter Evaluate(FormulaCell cell)
+    protected override IRangeFormatter Compute(FormulaCell cell)
     {
         IRangeFormatter left = this.LeftChild();
         if (left != null)

@@ -3,23 +3,23 @@ using System.Text;
 internal class UnaryMinusToken : ScalarExpression
 {
 
-    public override byte Root
+    public override byte TokenCode()
     {
-        get { return 19; }
+        return 19;
     }
 
-    public override void ToString(StringBuilder resultString, FormulaCell cell)
+    public override void AppendOperator(StringBuilder resultString, FormulaCell cell)
     {
         resultString.Append("-");
     }
 
-    public override int Precedence
+    public override int Precedence()
     {
-        get { return 2; }
+        return 2;
     }
 
 
-    public override double OnCalculate(double number)
+    public override double Compute(double number)
     {
         return -number;
     }

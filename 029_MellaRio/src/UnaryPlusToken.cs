@@ -6,22 +6,22 @@ using MellaRio.Core.Parser.Biff_Records;
 internal class UnaryPlusToken : ScalarExpression
 {
 
-    public override byte Root
+    public override byte TokenCode()
     {
-        get { return 18; }
+        return 18;
     }
 
-    public override void ToString(StringBuilder resultString, FormulaCell cell)
+    public override void AppendOperator(StringBuilder resultString, FormulaCell cell)
     {
         resultString.Append("");
     }
 
-    public override int Precedence
+    public override int Precedence()
     {
-        get { return 2; }
+        return 2;
     }
 
-    protected override IRangeFormatter CalculateValue(FormulaCell cell)
+    protected override IRangeFormatter Compute(FormulaCell cell)
     {
         IRangeFormatter operand = Items();
 
@@ -31,7 +31,7 @@ internal class UnaryPlusToken : ScalarExpression
         return ErrorToken.ValueError;
     }
 
-    public override double OnCalculate(double number)
+    public override double Compute(double number)
     {
         return number;
     }

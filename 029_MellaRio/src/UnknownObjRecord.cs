@@ -12,7 +12,7 @@ internal class UnknownObjRecord : EscherRecord
 	{
 	}
 
-	public override void ReadRecordData(System.IO.Stream A_0)
+	public override void WriteContent(System.IO.Stream A_0)
 	{
 		if (m_iLength > 0)
 		{
@@ -21,7 +21,7 @@ internal class UnknownObjRecord : EscherRecord
 		}
 	}
 
-	public override void WriteRecordData(System.IO.Stream A_0, int A_1, System.Collections.Generic.List<int> A_2, System.Collections.Generic.List<System.Collections.Generic.List<MellaRio.Core.Parser.Biff_Records.BiffRecordRaw>> A_3)
+	public override void WriteContent(System.IO.Stream A_0, int A_1, System.Collections.Generic.List<int> A_2, System.Collections.Generic.List<System.Collections.Generic.List<MellaRio.Core.Parser.Biff_Records.BiffRecordRaw>> A_3)
 	{
 		if (m_iLength > 0)
 		{

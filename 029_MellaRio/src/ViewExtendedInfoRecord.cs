@@ -367,7 +367,7 @@ internal class ViewExtendedInfoRecord : RawDataRecord
     #endregion
 
     #region Overrides
-    public override void Parse()
+    public override void AfterDataLoaded()
     {
         m_uiFlags = ReadUInt16(0);
         m_iCaptionLength = ReadInt16(2);
@@ -429,7 +429,7 @@ internal class ViewExtendedInfoRecord : RawDataRecord
         }
     }
 
-    public override void WriteData(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         if (Data == null)
         {

@@ -22,7 +22,7 @@ internal class YearToken : FormatPart
         YearToken.YearRegex = new Regex(text, options);
     }
 
-    public override int TryParse(string format, int index)
+    public override int Parse(string format, int index)
     {
         return TryParseRegex(YearToken.YearRegex, format, index);
     }

@@ -15,7 +15,7 @@ internal class ZeroDigit : DigitBase
         }
     }
 
-    internal override TokenType Type
+    internal override TokenType TokenType
     {
         get
         {

@@ -80,7 +80,7 @@ internal abstract class Node : ScopedNodeBase
     /// The result is an array when either child classifies as one, and a value otherwise, so an
     /// operator with no children counts as a value.
     /// </summary>
-    public override OperandKind Evaluate(FormulaCell cell)
+    public override OperandKind GetMode(FormulaCell cell)
     {
         if (LeftChild() != null)
         {
@@ -105,7 +105,7 @@ internal abstract class Node : ScopedNodeBase
     /// Writes the children in order with the operator between them, so prefix and postfix forms
     /// come from whichever child is null.
     /// </summary>
-    public override void Render(StringBuilder builder, FormulaCell cell)
+    public override void AppendTo(StringBuilder builder, FormulaCell cell)
     {
         if (leftChild != null)
         {
@@ -122,12 +122,12 @@ internal abstract class Node : ScopedNodeBase
         rightChild.AppendTo(builder, cell);
     }
 
-    public override SlotKind Category()
+    public override SlotKind DataType()
     {
         return SlotKind.Operator;
     }
 
-    public override object Value44()
+    public override object Value()
     {
         return null;
     }
@@ -512,7 +512,7 @@ internal abstract class ReducibleNode : Node
     /// operand must be an area, or the result is a value error; when both are missing, null is
     /// returned.
     /// </summary>
-    protected override IRangeFormatter Reduce(FormulaCell cell)
+    protected override IRangeFormatter Compute(FormulaCell cell)
     {
         IRangeFormatter left = LeftChild();
         IRangeFormatter right = RightChild();

@@ -71,7 +71,7 @@ internal class RawBiffRecord : RawDataRecord, ICloneable
     {
         m_iLength = length;
     }
-    public override void CopyData()
+    public override void AfterDataLoaded()
     {
         m_copiedData = new byte[Data.Length];
         Data.CopyTo(m_copiedData, 0);
@@ -79,14 +79,14 @@ internal class RawBiffRecord : RawDataRecord, ICloneable
     /// <summary>
     /// Raw bytes are kept as read, so there is nothing to convert between versions.
     /// </summary>
-    public override void ApplyVersion(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         return;
     }
     /// <summary>
     /// The size is the stored length, not Data.Length, so SetDataLength changes what is reported.
     /// </summary>
-    public override int GetDataSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return m_iLength;
     }
@@ -229,7 +229,7 @@ internal class ExternNameRecord : RawDataRecord
     /// Layout: options, two reserved words, a Unicode name with 2 bytes of overhead, an optional
     /// 2-byte size when BuiltIn, then trailing data.
     /// </summary>
-    public override void Parse()
+    public override void AfterDataLoaded()
     {
         int iOffset = 0;//array offset
         m_optFlags = (OptionFlags)ReadUInt16(iOffset); iOffset += 2;
@@ -267,7 +267,7 @@ internal class ExternNameRecord : RawDataRecord
     /// Only flags None or BuiltIn with a zero size are rewritten here; other flag combinations
     /// return and leave the buffer as it is.
     /// </summary>
-    public override void WriteRecord(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         // Records with neither BuiltIn nor OleLink take the WriteDefault path.
         if (!IsOleLink() && !IsBuiltIn())

@@ -288,7 +288,7 @@ internal sealed class OutlookTaskRecord
     {
     }
 
-    internal OutlookTaskRecord(OutlookMessage message)
+    internal OutlookTaskRecord(OutlookMessage2 message)
     {
         // Subject and Owner are both read from the same assigner value, so the two fields always
         // start out equal.

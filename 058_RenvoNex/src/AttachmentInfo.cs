@@ -52,27 +52,27 @@ internal sealed class AttachmentInfo
             }
 
             // Only property groups whose status text ends in "200 OK" are read.
-            if (!extendedPropertyValue.EmailAddress().EndsWith("200 OK", StringComparison.OrdinalIgnoreCase))
+            if (!extendedPropertyValue.EmailAddress.EndsWith("200 OK", StringComparison.OrdinalIgnoreCase))
             {
                 continue;
             }
 
-            if (extendedPropertyValue.Delegate() == null)
+            if (extendedPropertyValue.Delegate == null)
             {
                 continue;
             }
 
-            if (extendedPropertyValue.Delegate().GetItems() == null)
+            if (extendedPropertyValue.Delegate.GetItems() == null)
             {
                 continue;
             }
 
-            if (extendedPropertyValue.Delegate().GetItems().Length <= 0)
+            if (extendedPropertyValue.Delegate.GetItems().Length <= 0)
             {
                 continue;
             }
 
-            foreach (PropertyDefinition rec in extendedPropertyValue.Delegate().GetItems())
+            foreach (PropertyDefinition rec in extendedPropertyValue.Delegate.GetItems())
             {
                 if (string.IsNullOrEmpty(rec.GetLocalName()))
                 {

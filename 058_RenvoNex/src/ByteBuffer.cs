@@ -4,7 +4,7 @@ using System;
 /// Growable byte sink; Length counts written bytes, which may be fewer than the backing array
 /// holds.
 /// </summary>
-internal class ByteBuffer {
+internal partial class ByteBuffer {
     private byte[] buffer;
 
     private int length;

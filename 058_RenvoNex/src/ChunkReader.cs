@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ChunkReader : NamedPropertyReader
+internal class ChunkReader : RenvoNex.NamedPropertyReader
 {
     protected override PropertyItem2 GetValue(CompoundStorage storage, EncodingOptions options, byte[] headerBytes)
     {
@@ -9,7 +9,7 @@ internal class ChunkReader : NamedPropertyReader
         System.IO.MemoryStream valueStream;
 
         base.ReadNamedPropertyEntry(storage, options, headerBytes);
-        long valueStreamKey = NamedPropertyReader.ReadOffsetField(headerBytes);
+        long valueStreamKey = RenvoNex.NamedPropertyReader.ReadOffsetField(headerBytes);
         StatusCode2 valueType = PropertyTypeHelper.ToPropertyType(valueStreamKey);
         string baseStreamName = SubstorageNames.BuildSubstgName(valueStreamKey);
         System.IO.MemoryStream baseStream = storage.GetStream(baseStreamName);
@@ -36,12 +36,12 @@ internal class ChunkReader : NamedPropertyReader
 
             byte[] bytes = new byte[valueStream.Length];
             valueStream.Read(bytes, 0, (int)valueStream.Length);
-            valueObjects.Add(NamedPropertyReader.ReadTypedValue(bytes, 0, PropertyTypeHelper.MaskPropertyType(valueType), options));
+            valueObjects.Add(RenvoNex.NamedPropertyReader.ReadTypedValue(bytes, 0, PropertyTypeHelper.MaskPropertyType(valueType), options));
 
             // The position is rewound so the same stream can be read again later.
             valueStream.Position = 0;
         }
         // The property id is the upper 16 bits of the stream key.
-        return new PropertyItem2((int)(valueStreamKey >> 16), valueType, NamedPropertyReader.ReadKindField(headerBytes), valueObjects);
+        return new PropertyItem2((int)(valueStreamKey >> 16), valueType, RenvoNex.NamedPropertyReader.ReadKindField(headerBytes), valueObjects);
     }
 }

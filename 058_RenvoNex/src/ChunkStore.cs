@@ -4,7 +4,7 @@ using System;
 /// The buffer always keeps a '\0' after the last character, so arrays are sized one past the
 /// characters they hold.
 /// </summary>
-internal class ChunkStore : TextScanner, ITextSink, IDisposable
+internal partial class ChunkStore : TextScanner, ITextSink, IDisposable
 {
 	private int capacity;
 	private string initialText;

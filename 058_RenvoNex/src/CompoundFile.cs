@@ -94,7 +94,7 @@ internal class CompoundFile
 	{
 		BlockMath.SetBlockSize(BlockMath.BlockSize.Size512);
 		stream = output;
-		stream.Position = BlockMath.get_BlockSize();
+		stream.Position = BlockMath.BlockSize;
 		header = new CompoundFileHeader();
 		fat = new StreamRecordTable(stream, header);
 		miniFat = new ItemCollection3();
@@ -184,7 +184,7 @@ internal class CompoundFile
 		{
 			table = fat;
 			target = stream;
-			blockSize = BlockMath.get_BlockSize();
+			blockSize = BlockMath.BlockSize;
 		}
 		else
 		{
@@ -215,7 +215,7 @@ internal class CompoundFile
 	{
 		directory = new DirectoryEntries();
 		BinaryReader binaryReader = new BinaryReader(stream, Encoding.Unicode);
-		int entriesPerBlock = BlockMath.get_BlockSize() / 128;
+		int entriesPerBlock = BlockMath.BlockSize / 128;
 		uint sector = header.firstDirectorySector;
 		HashSet<uint> visited = new HashSet<uint>();
 		while (sector != EndOfChain)
@@ -243,7 +243,7 @@ internal class CompoundFile
 		{
 			table = fat;
 			source = stream;
-			blockSize = BlockMath.get_BlockSize();
+			blockSize = BlockMath.BlockSize;
 		}
 		else
 		{

@@ -45,7 +45,7 @@ internal class MessageListOperations
         IAsyncResult fetchResult = request.BeginExecute(fetchCallback, operation);
         if (fetchResult.CompletedSynchronously)
         {
-            CommandResponse[] responses = session.Stream().CurrentRequest().EndFetch(fetchResult);
+            CommandResponse[] responses = session.Stream().CurrentRequest.EndFetch(fetchResult);
             // A failure already recorded must not be overwritten by the responses.
             if (!(operation.GetResult() is Exception))
             {
@@ -84,7 +84,7 @@ internal class MessageListOperations
         try
         {
             SaslClientSession session = (SaslClientSession)operation.GetOwner();
-            CommandResponse[] responses = session.Stream().CurrentRequest().EndFetch(result);
+            CommandResponse[] responses = session.Stream().CurrentRequest.EndFetch(result);
             if (!(operation.GetResult() is Exception))
             {
                 operation.SetResult(responses);

@@ -49,7 +49,7 @@ using System.Collections.Generic;
 			this.nodeWalker = walker;
 			// With a walker, output goes through it, and the build is ended straight away. The
 			// backend constructor instead marks this converter as a subtree root.
-			this.nodeWalker.Initialize(base.Engine(), RoundingMode.Nearest, null);
+			this.nodeWalker.Initialize(base.Engine, RoundingMode.Nearest, null);
 			this.isTrimmingEnabled = trimWhitespace;
 			base.EndBuild();
 		}
@@ -76,7 +76,7 @@ using System.Collections.Generic;
 				int slot;
 				if (this.ruleIndex.TryGetValue(key, out slot) && this.ruleSlots[slot] != 0)
 				{
-					TableCursor cursor = base.Top();
+					TableCursor cursor = base.Top;
 					// A more specific key gives a smaller first value, because it is 9 minus
 					// specificity. A tag-only match gives 8 and an id plus class plus tag match
 					// gives 2.
@@ -123,7 +123,7 @@ using System.Collections.Generic;
 			{
 				// The converter is complete only when input has ended and all output has been
 				// drained.
-				return !base.Dirty();
+				return !base.Dirty;
 			}
 			return false;
 		}
@@ -421,7 +421,7 @@ using System.Collections.Generic;
 							OperandValue direct = this.resolveHandler(attribute.Key().AsSpan(), this);
 							if (!direct.IsEmpty())
 							{
-								TableCursor cursor = base.Top();
+								TableCursor cursor = base.Top;
 								cursor.WriteItems(PriorityLevel.Inline, this.resolveKey, direct);
 							}
 							return;
@@ -444,7 +444,7 @@ using System.Collections.Generic;
 			OperandValue value = this.resolveHandler(this.valueBuffer.Span(), this);
 			if (!value.IsEmpty())
 			{
-				TableCursor cursor = base.Top();
+				TableCursor cursor = base.Top;
 				cursor.WriteItems(PriorityLevel.Inline, this.resolveKey, value);
 			}
 			this.valueBuffer.Clear();
@@ -595,7 +595,7 @@ using System.Collections.Generic;
 						{
 							key = 18;
 						}
-						TableCursor cursor = base.Top();
+						TableCursor cursor = base.Top;
 						cursor.WriteItems(PriorityLevel.Default, key, value);
 					}
 				}
@@ -825,9 +825,9 @@ using System.Collections.Generic;
 				// so nested ones do not add their own spacing.
 				if (this.openElementDepth == 0)
 				{
-					TableCursor first = base.Top();
+					TableCursor first = base.Top;
 					first.WriteItems(PriorityLevel.Default, 30, new OperandValue(ValueKind.Points, 14));
-					TableCursor second = base.Top();
+					TableCursor second = base.Top;
 					second.WriteItems(PriorityLevel.Default, 31, new OperandValue(ValueKind.Points, 14));
 				}
 				this.openElementDepth++;
@@ -847,7 +847,7 @@ using System.Collections.Generic;
 				this.isSkippingContent = true;
 				break;
 			}
-			TableCursor top = base.Top();
+			TableCursor top = base.Top;
 			TreeCursor node = top.Reference();
 			TreeCursor parent = node.GetParent();
 			// Nodes at or directly under the root stay where they are. Nodes inside list items or
@@ -872,7 +872,7 @@ using System.Collections.Generic;
 		{
 			// While the output is dirty, the walker is advanced. No new input is read until that
 			// output has been consumed.
-			if (base.Dirty())
+			if (base.Dirty)
 			{
 				if (this.CanContinue)
 				{

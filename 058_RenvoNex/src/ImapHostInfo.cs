@@ -1,4 +1,4 @@
-internal sealed class ImapHostInfo : MailTransport2 {
+internal sealed partial class ImapHostInfo : MailTransport2 {
     private const int DefaultPort = 143;
     private bool timedOut;
     private RenvoNex.IMap.ImapFolder selectedFolder;
@@ -1273,7 +1273,7 @@ internal sealed class ImapHostInfo : MailTransport2 {
         if (folder.Selectable) {
             OpenFolder(folder.Name);
             foreach (RenvoNex.IMap.ImapMessage message in GetAllMessages()) {
-                pstFolder.AddMessage(OutlookMessage.FromMessageImplFormat(GetMessageData(message.SequenceNumber), RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookMessageFormat.Unicode));
+                pstFolder.AddMessage(OutlookMessage2.FromMessageImplFormat(GetMessageData(message.SequenceNumber), RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookMessageFormat.Unicode));
             }
         }
         // Children are appended to the shared list, and the outer loop in SavePstFolders picks
@@ -1347,7 +1347,7 @@ internal sealed class ImapHostInfo : MailTransport2 {
         // messages are appended using the converter registered for their message class.
         foreach (MessageProperties entry in entries) {
             bool found = false;
-            OutlookMessage pstMessage = pst.GetMessage(entry);
+            OutlookMessage2 pstMessage = pst.GetMessage(entry);
             foreach (RenvoNex.IMap.ImapMessage message in existing) {
                 if (!message.Subject.Equals(pstMessage.GetSubject())) {
                     continue;
@@ -1372,7 +1372,7 @@ internal sealed class ImapHostInfo : MailTransport2 {
         foreach (RenvoNex.IMap.ImapMessage message in existing) {
             bool found = false;
             foreach (MessageProperties entry in entries) {
-                OutlookMessage pstMessage = pst.GetMessage(entry);
+                OutlookMessage2 pstMessage = pst.GetMessage(entry);
                 if (!message.Subject.Equals(pstMessage.GetSubject())) {
                     continue;
                 }

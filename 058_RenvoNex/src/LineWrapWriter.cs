@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using RenvoNex.Outlook;
 
-internal class LineWrapWriter : IMimeSink
+internal partial class LineWrapWriter : IMimeSink
 {
 	private static readonly byte[] CRLF;
 

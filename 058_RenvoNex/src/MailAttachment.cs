@@ -131,7 +131,7 @@ internal class MailAttachment : MsgEntryBase, IRemoteEntity
         OutlookAttachment attachment = new OutlookAttachment();
         // The cursor must be a CodePageStore; any other cursor throws an InvalidCastException
         // here.
-        attachment.CodePageValue = ((CodePageStore) cursor).get_CodePage();
+        attachment.CodePageValue = ((CodePageStore) cursor).CodePage;
         IEnumerator enumerator = children.GetEnumerator();
         try
         {
@@ -164,7 +164,7 @@ internal class MailAttachment : MsgEntryBase, IRemoteEntity
         WriteAttachment(attachment);
 
         // An attachment that ends up with no entries is not written at all.
-        if (attachment.GetEntries().get_Count() <= 0)
+        if (attachment.GetEntries().Count <= 0)
         {
             return;
         }

@@ -278,7 +278,7 @@ internal class MessageHeaders {
     internal DateTime Date {
         get {
             DateHeader d = headers.GetFirstValue(HeaderNames.GetName(ErrorCode4.Date)) as DateHeader;
-            if(d != null) return d.Value;
+            if(d != null) return d.GetDate();
             return DateTime.MinValue;
         }
         set {
@@ -287,7 +287,7 @@ internal class MessageHeaders {
                 d = new DateHeader();
                 headers.AppendValue(HeaderNames.GetName(ErrorCode4.Date), d);
             }
-            d.Value = value;
+            d.SetDate(value);
         }
     }
     internal Encoding SubjectEncoding {
@@ -472,7 +472,8 @@ internal class MessageHeaders {
         if(Date == DateTime.MinValue) {
             Date = DateTime.Now;
         }
-        OutlookHeaderCollection outlookHeaderCollection = new OutlookHeaderCollection(Headers);
+        OutlookHeaderCollection outlookHeaderCollection = new OutlookHeaderCollection();
+        outlookHeaderCollection.Add(Headers);
         // Content-Type and Content-Transfer-Encoding are always dropped when there is a body, even
         // a multipart one, so stale values on the message cannot conflict with the body's.
         if(body != null) {

@@ -23,7 +23,7 @@ internal abstract class MimeConverter
     {
     }
 
-    public virtual MailMessage2 Convert(OutlookMessage source)
+    public virtual MailMessage2 Convert(OutlookMessage2 source)
     {
         MailMessage2 result = new MailMessage2();
         this.ConvertHeaders(result, source);
@@ -32,7 +32,7 @@ internal abstract class MimeConverter
         return result;
     }
 
-    public virtual void Save(OutlookMessage source, Stream stream, MessageFormat format)
+    public virtual void Save(OutlookMessage2 source, Stream stream, MessageFormat format)
     {
         MailMessage2 l_message = this.Convert(source);
         // EML and MHT are both written by the same save call; MSG and any other format throw.
@@ -87,7 +87,7 @@ internal abstract class MimeConverter
         return string.Empty;
     }
 
-    protected virtual void ConvertHeaders(MailMessage2 mail, OutlookMessage source)
+    protected virtual void ConvertHeaders(MailMessage2 mail, OutlookMessage2 source)
     {
         Encoding l_encoding = Encoding.GetEncoding(source.currentCodePage);
         mail.MessageEncoding(l_encoding);
@@ -241,7 +241,7 @@ internal abstract class MimeConverter
         }
     }
 
-    protected virtual void ConvertBody(MailMessage2 mail, OutlookMessage source)
+    protected virtual void ConvertBody(MailMessage2 mail, OutlookMessage2 source)
     {
         byte[] l_body = null;
         string l_bodyString;
@@ -346,7 +346,7 @@ internal abstract class MimeConverter
         }
     }
 
-    protected virtual void ConvertPlainText(MailMessage2 mail, OutlookMessage source)
+    protected virtual void ConvertPlainText(MailMessage2 mail, OutlookMessage2 source)
     {
         Encoding l_encoding = null;
         if (source.GetBodyText() != null)
@@ -369,7 +369,7 @@ internal abstract class MimeConverter
         }
     }
 
-    protected virtual void ConvertContent(MailMessage2 mail, OutlookMessage source)
+    protected virtual void ConvertContent(MailMessage2 mail, OutlookMessage2 source)
     {
         // The plain-text view is added before the body conversion, which may replace the HTML
         // body.
@@ -377,18 +377,18 @@ internal abstract class MimeConverter
         this.ConvertBody(mail, source);
     }
 
-    protected virtual void ConvertAttachments(MailMessage2 mail, OutlookMessage source)
+    protected virtual void ConvertAttachments(MailMessage2 mail, OutlookMessage2 source)
     {
         if (source.Attachments().Count > 0)
         {
             for (int i = 0; i < source.Attachments().Count; i++)
             {
-                this.ConvertAttachment(mail, source.Attachments()[i] as MsgAttachment, i);
+                this.ConvertAttachment(mail, source.Attachments()[i] as OutlookAttachment, i);
             }
         }
     }
 
-    protected virtual void ConvertAttachment(MailMessage2 mail, MsgAttachment attachment, int index)
+    protected virtual void ConvertAttachment(MailMessage2 mail, OutlookAttachment attachment, int index)
     {
         string l_type = "application/octet-stream";
         string l_attName;
@@ -492,7 +492,7 @@ internal abstract class MimeConverter
                 l_type = "messageImpl/rfc822";
                 // Nested messages are converted by the converter registered for their own message
                 // class and attached as a complete saved message.
-                OutlookMessage l_inner = OutlookMessage.Open(attachment.GetEmbeddedObject());
+                OutlookMessage2 l_inner = OutlookMessage2.Open(attachment.GetEmbeddedObject());
                 MimeConverter l_converter = MessageClassRegistry.GetInstance().Find(l_inner.GetMessageClass());
                 MailMessage2 l_innerMail = l_converter.Convert(l_inner);
                 MemoryStream l_stream = new MemoryStream();
@@ -528,7 +528,7 @@ internal abstract class MimeConverter
         }
     }
 
-    private static string GetAttachmentMimeType(MsgAttachment attachment)
+    private static string GetAttachmentMimeType(OutlookAttachment attachment)
     {
         // "image/pdf" is mapped to "application/pdf". Types with more than one slash keep only the
         // first and last segments, and a type with no slash becomes octet-stream.
@@ -552,7 +552,7 @@ internal abstract class MimeConverter
         return l_type;
     }
 
-    private static bool DetectHtmlBody(MailMessage2 mail, OutlookMessage source)
+    private static bool DetectHtmlBody(MailMessage2 mail, OutlookMessage2 source)
     {
         if (source.ToPropertyList() != null)
         {
@@ -639,9 +639,9 @@ internal abstract class MimeConverter
         return l_result;
     }
 
-    private void ExtractEmbeddedObjects(OutlookMessage source, MailMessage2 mail)
+    private void ExtractEmbeddedObjects(OutlookMessage2 source, MailMessage2 mail)
     {
-        foreach (MsgAttachment cycle_att in source.Attachments())
+        foreach (OutlookAttachment cycle_att in source.Attachments())
         {
             // Only attachments with method 6 are collected here, and only those whose object has a
             // data stream under key 3.
@@ -727,12 +727,12 @@ internal abstract class MimeConverter
         }
     }
 
-    private string ReplaceObjectPlaceholders(OutlookMessage source, string html)
+    private string ReplaceObjectPlaceholders(OutlookMessage2 source, string html)
     {
         OutlookAttachmentCollection l_atts = new OutlookAttachmentCollection(source);
         if (source.Attachments().Count > 0)
         {
-            foreach (MsgAttachment cycle_att in source.Attachments())
+            foreach (OutlookAttachment cycle_att in source.Attachments())
             {
                 if (cycle_att.GetEmbeddedObject() != null)
                 {
@@ -769,9 +769,9 @@ internal abstract class MimeConverter
                     l_sb.Append(html.Substring(l_start, l_pos - l_start));
                     // The object's own name is preferred; otherwise the n-th "<<...>>" marker from
                     // the plain-text body supplies the label.
-                    if (l_atts[l_pos_rtf] != null && (l_atts[l_pos_rtf] as MsgAttachment).GetEmbeddedObject().ObjectName() != null)
+                    if (l_atts[l_pos_rtf] != null && (l_atts[l_pos_rtf] as OutlookAttachment).GetEmbeddedObject().ObjectName() != null)
                     {
-                        l_sb.Append(UriHelper.Escape(string.Format("<<{0}>>", (l_atts[l_pos_rtf] as MsgAttachment).GetEmbeddedObject().ObjectName())));
+                        l_sb.Append(UriHelper.Escape(string.Format("<<{0}>>", (l_atts[l_pos_rtf] as OutlookAttachment).GetEmbeddedObject().ObjectName())));
                     }
                     else if (l_matches != null && l_matches.Count > l_pos_rtf)
                     {

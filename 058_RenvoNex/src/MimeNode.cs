@@ -256,11 +256,11 @@ internal struct MimeNode
 		for (int i = 0; i < entries.Length; i++)
 		{
 			TagEntry entry = entries[i];
-			if (entry.Id() == id)
+			if (entry.Id == id)
 			{
-				return entry.Value();
+				return entry.Value;
 			}
-			if (entry.Id() > id)
+			if (entry.Id > id)
 			{
 				break;
 			}
@@ -289,12 +289,12 @@ internal struct MimeNode
 		for (; position < entries.Length; position++)
 		{
 			TagEntry entry = entries[position];
-			if (entry.Id() == id)
+			if (entry.Id == id)
 			{
 				entries[position].Assign(id, value);
 				return;
 			}
-			if (entry.Id() > id)
+			if (entry.Id > id)
 			{
 				break;
 			}

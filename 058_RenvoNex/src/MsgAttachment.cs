@@ -569,7 +569,7 @@ internal partial class MsgAttachment : RecordTableBase, IOutlookAttachment
             embedded.GetProperties().SetEntry(item.RawId(), item);
         }
 
-        embedded.SetFormat(DocumentFormat.Outlook());
+        embedded.SetFormat(DocumentFormat.Outlook);
         StoreRecord(embedded, 6L, Constants.AttachDataObject);
         // The property-list entry for the data object is set directly because StoreRecord leaves
         // the property list untouched.

@@ -58,7 +58,7 @@ internal sealed class MsgFileWriter {
         output = stream;
         // The first sector is kept empty for the header, which Finish writes once all start
         // sectors are known.
-        output.Position = SectorLayout.SectorSize();
+        output.Position = SectorLayout.SectorSize;
         header = new CompoundFileHeader();
         storage = new IndexedTable(output, header);
         miniAllocationTable = new UInt32Table();
@@ -216,7 +216,7 @@ internal sealed class MsgFileWriter {
         bool usePadding = (header.IsRegularSized(byteArray.Length) || value);
         UInt32Table sectors = usePadding ? storage : miniAllocationTable;
         System.IO.Stream target = usePadding ? output : miniStream;
-        int padding = usePadding ? SectorLayout.SectorSize() : 64;
+        int padding = usePadding ? SectorLayout.SectorSize : 64;
         //get available sector
         uint previousSectorIndex = SectorLayout.ToIndex(target.Position, usePadding);
         byteArray.Position = 0;

@@ -31,7 +31,7 @@ internal class NameIdEntry : EntryBase2, PropertyValue
     #endregion
 
     #region internal static methods
-    internal static void WriteFileName(MsgAttachment attachment)
+    internal static void WriteFileName(OutlookAttachment attachment)
     {
         if (attachment.GetEmbeddedObject() == null)
         {

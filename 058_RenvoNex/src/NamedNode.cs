@@ -44,7 +44,7 @@ internal class NamedNode : ConfigNode {
         AttachmentCollection2.AttachmentEnumerator enumerator = this.entries.GetEnumerator();
         try {
             while (enumerator.MoveNext()) {
-                ResourceEntry entry = enumerator.CurrentAttachment();
+                ResourceEntry entry = enumerator.CurrentAttachment;
                 // Case-insensitive compare using the current culture, so "Body" and "BODY" match.
                 if (string.Compare(entry.Name(), name, true) == 0) {
                     return entry.Source();

@@ -24,20 +24,20 @@ internal abstract class NamedPropertyReader
 
     private static ContentLine2 ResolveNamedProperty(ContentLine2 property, StreamStorage storage)
     {
-        if (!property.IsCustom())
+        if (!property.IsCustom)
             return property;
 
-        StreamStorage nameIdStorage = storage.GetStorage(MapiStreamNames.NameIdStreamName());
+        StreamStorage nameIdStorage = storage.GetStorage(MapiStreamNames.NameIdStreamName);
         if (nameIdStorage == null)
             throw new System.IO.InvalidDataException("Invalid named properties");
 
-        System.IO.MemoryStream entryStream = nameIdStorage.GetStream(MapiStreamNames.BinaryStreamName0003());
+        System.IO.MemoryStream entryStream = nameIdStorage.GetStream(MapiStreamNames.BinaryStreamName0003);
         if (entryStream == null)
             throw new System.IO.InvalidDataException("Invalid named properties");
 
         // Custom ids start at 32768 (0x8000), so id 0x8002 selects entry 2, which sits at byte
         // offset 16 in the 8-byte entry table.
-        int entryIndex = property.Index() - 32768;
+        int entryIndex = property.Index - 32768;
         if (entryIndex < 0 || 8L * entryIndex + 8L > entryStream.Length)
             throw new System.IO.InvalidDataException("Invalid named properties");
         byte[] entry = new byte[8];
@@ -63,7 +63,7 @@ internal abstract class NamedPropertyReader
         }
         else
         {
-            System.IO.MemoryStream guidStream = nameIdStorage.GetStream(MapiStreamNames.BinaryStreamName0002());
+            System.IO.MemoryStream guidStream = nameIdStorage.GetStream(MapiStreamNames.BinaryStreamName0002);
             if (guidStream == null)
                 throw new System.IO.InvalidDataException("Invalid named properties");
             if (guidIndex < 3 || 16L * (guidIndex - 3) + 16L > guidStream.Length)
@@ -82,7 +82,7 @@ internal abstract class NamedPropertyReader
             return property;
         }
 
-        System.IO.MemoryStream stringStream = nameIdStorage.GetStream(MapiStreamNames.BinaryStreamName0004());
+        System.IO.MemoryStream stringStream = nameIdStorage.GetStream(MapiStreamNames.BinaryStreamName0004);
         if (stringStream == null)
             throw new System.IO.InvalidDataException("Invalid named properties");
         // Otherwise those 4 bytes are a byte offset into the string stream, where a 4-byte length
@@ -143,7 +143,7 @@ internal abstract class NamedPropertyReader
             case PropertyType.Boolean:
                 return System.Convert.ToBoolean(data[offset]);
             case PropertyType.String8:
-                System.Text.Encoding encoding = context.Encoding() ?? System.Text.Encoding.Default;
+                System.Text.Encoding encoding = context.Encoding ?? System.Text.Encoding.Default;
                 // String values run to the end of the buffer with trailing NUL characters trimmed,
                 // so padding and terminators are removed.
                 return encoding.GetString(data, offset, data.Length - offset).TrimEnd(new char[1]);

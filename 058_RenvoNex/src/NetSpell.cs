@@ -64,7 +64,7 @@ internal class ContactExporter : MimeConverter
     #endregion FormatPropName
 
     #region AddProperty
-    private void AddProperty(OutlookMessage imsg, StringBuilder pmtnHtml,
+    private void AddProperty(OutlookMessage2 imsg, StringBuilder pmtnHtml,
         long prop, string name)
     {
         // A missing property reads as null and is turned into an empty string. The value is
@@ -79,7 +79,7 @@ internal class ContactExporter : MimeConverter
     #endregion AddProperty
 
     protected override void ConvertBody(
-        MailMessage2 mtnMsg, OutlookMessage imsg)
+        MailMessage2 mtnMsg, OutlookMessage2 imsg)
     {
         string bodyHtml = null;
         var cpos = 0;
@@ -141,7 +141,7 @@ internal class ContactExporter : MimeConverter
     /// Eml and Mht both go through the same MIME Save call. Msg, and any other format, throws
     /// UnsupportedFormatException.
     /// </summary>
-    public override void Save(OutlookMessage src, Stream OutPutStream, MessageFormat format)
+    public override void Save(OutlookMessage2 src, Stream OutPutStream, MessageFormat format)
     {
         MailMessage2 mtnmsg = this.Convert(src);
 

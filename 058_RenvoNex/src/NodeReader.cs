@@ -205,7 +205,7 @@ internal class NodeReader
         }
         OffsetTable offsets = new OffsetTable(0, 0);
         // The first offset is where item data starts: right after the header.
-        offsets.Offsets()[0] = (uint) header.Height();
+        offsets.Offsets[0] = (uint) header.Height();
         this.blockCount++;
         return new DataBlock(null, (ushort) number, header, offsets, new Dictionary<PropertyTag, byte[]>());
     }
@@ -229,7 +229,7 @@ internal class NodeReader
         }
         header = new Descriptor(key.Raw(), type, count);
         OffsetTable offsets = new OffsetTable(0, 0);
-        offsets.Offsets()[0] = (uint) header.Height();
+        offsets.Offsets[0] = (uint) header.Height();
         this.blockCount++;
         return new DataBlock(null, 0, header, offsets, new Dictionary<PropertyTag, byte[]>());
     }
@@ -336,7 +336,7 @@ internal class NodeReader
         ushort num = 1;
         // Item numbers are 1-based and stored in offset order, so the tags are rebuilt from
         // position alone.
-        while (num <= offsets.Count())
+        while (num <= offsets.Count)
         {
             PropertyTag key = new PropertyTag(num, (ushort) index);
             byte[] buffer = this.ReadItem(data, key, offsets);
@@ -432,7 +432,7 @@ internal class NodeReader
                     global::DataBlock single = record as global::DataBlock;
                     if (single != null)
                     {
-                        return single.Data();
+                        return single.Data;
                     }
                     return null;
                 }
@@ -442,7 +442,7 @@ internal class NodeReader
                     global::DataBlock block = this.LoadRecord(address) as global::DataBlock;
                     if (block != null)
                     {
-                        return block.Data();
+                        return block.Data;
                     }
                     return null;
                 }
@@ -502,9 +502,9 @@ internal class NodeReader
         // The offset table starts with two 16-bit fields, in the order Serialize writes them:
         // Count() and then FreeCount(). Offset entries follow from byte 4.
         OffsetTable table = new OffsetTable(BitConverter.ToUInt16(dst, 2), BitConverter.ToUInt16(dst, 0));
-        for (int i = 0; i < table.Offsets().Length; i++)
+        for (int i = 0; i < table.Offsets.Length; i++)
         {
-            table.Offsets()[i] = BitConverter.ToUInt16(dst, 4 + (i * 2));
+            table.Offsets[i] = BitConverter.ToUInt16(dst, 4 + (i * 2));
         }
         return table;
     }
@@ -515,13 +515,13 @@ internal class NodeReader
     /// </summary>
     private uint GetItemOffset(PropertyTag key, OffsetTable offsets)
     {
-        return offsets.Offsets()[key.Index() - 1];
+        return offsets.Offsets[key.Index() - 1];
     }
 
     private uint GetItemLength(PropertyTag key, OffsetTable offsets)
     {
-        uint num = offsets.Offsets()[key.Index()];
-        return (num - offsets.Offsets()[key.Index() - 1]);
+        uint num = offsets.Offsets[key.Index()];
+        return (num - offsets.Offsets[key.Index() - 1]);
     }
 
     private byte[] ReadItem(byte[] data, PropertyTag key, OffsetTable offsets)
@@ -562,18 +562,18 @@ internal class NodeReader
             RecordTable table = (RecordTable) record;
             foreach (StreamLayout current in table.GetEntries())
             {
-                if (current.Header().Id() == subnodeId.Id())
+                if (current.Header.Id() == subnodeId.Id())
                 {
-                    return current.FirstRegion();
+                    return current.FirstRegion;
                 }
             }
         }
         else if (record.Header() == BorderStyle.SubnodeIndex)
         {
             ArchiveIndex index = (ArchiveIndex) record;
-            foreach (SectionEntry entry in index.Entries())
+            foreach (SectionEntry entry in index.Entries)
             {
-                AddressPair found = this.FindSubnodeAddress(entry.Reference(), subnodeId);
+                AddressPair found = this.FindSubnodeAddress(entry.Reference, subnodeId);
                 if (found != null)
                 {
                     return found;
@@ -682,10 +682,10 @@ internal class NodeReader
             PropertyTag index = new PropertyTag((ushort) (this.Items().Count + 1), this.blockNumber);
             this.Items().Add(index, item);
             this.offsets.AddSlot();
-            this.offsets.Offsets()[this.offsets.Count()] = (uint) (this.offsets.Offsets()[this.offsets.Count() - 1] + item.Length);
+            this.offsets.Offsets[this.offsets.Count] = (uint) (this.offsets.Offsets[this.offsets.Count - 1] + item.Length);
             // The offset table follows the item data directly, so its position moves with each
             // append.
-            this.header.PageMapOffset((ushort) this.offsets.Offsets()[this.offsets.Count()]);
+            this.header.PageMapOffset((ushort) this.offsets.Offsets[this.offsets.Count]);
             this.UpdateFreeSpace();
             return index;
         }
@@ -698,11 +698,11 @@ internal class NodeReader
         {
             this.Items()[key] = item;
             ushort offset = (ushort) this.header.Height();
-            this.offsets.Offsets()[0] = offset;
-            for (ushort i = 1; i <= this.offsets.Count(); i = (ushort) (i + 1))
+            this.offsets.Offsets[0] = offset;
+            for (ushort i = 1; i <= this.offsets.Count; i = (ushort) (i + 1))
             {
                 offset = (ushort) (offset + this.items[new PropertyTag(i, this.blockNumber)].Length);
-                this.offsets.Offsets()[i] = offset;
+                this.offsets.Offsets[i] = offset;
             }
             this.header.PageMapOffset(offset);
             this.UpdateFreeSpace();
@@ -809,9 +809,9 @@ internal class NodeReader
                 {
                     writer.Write(new byte[this.freeSpace]);
                 }
-                writer.Write(this.offsets.Count());
+                writer.Write(this.offsets.Count);
                 writer.Write(this.offsets.FreeCount());
-                uint[] numArray = this.offsets.Offsets();
+                uint[] numArray = this.offsets.Offsets;
                 for (int i = 0; i < numArray.Length; i++)
                 {
                     uint num2 = numArray[i];
@@ -847,12 +847,12 @@ internal class NodeReader
                 }
             }
             // Header, item bytes, the two 16-bit count fields, and 2 bytes per offset entry.
-            return ((num + 4) + (this.offsets.Offsets().Length * 2));
+            return ((num + 4) + (this.offsets.Offsets.Length * 2));
         }
 
         private uint DataEnd()
         {
-            return this.offsets.Offsets()[this.offsets.Offsets().Length - 1];
+            return this.offsets.Offsets[this.offsets.Offsets.Length - 1];
         }
     }
 }

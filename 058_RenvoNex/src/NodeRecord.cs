@@ -212,11 +212,11 @@ internal class NodeRecord
                     break;
                 case BorderStyle.Tree:
                     var builder = _body as global::BlockBuilder;
-                    if (builder != null) block = builder.ReadBlock(_store.PstFile(), index);
+                    if (builder != null) block = builder.ReadBlock(_store.PstFile, index);
                     break;
                 case BorderStyle.Paged:
                     var page = _body as BlockPage;
-                    if (page != null) block = page.ResolveEntry(_store.PstFile(), ref index);
+                    if (page != null) block = page.ResolveEntry(_store.PstFile, ref index);
                     break;
             }
             if (block != null)
@@ -230,11 +230,11 @@ internal class NodeRecord
             {
                 case BorderStyle.Tree:
                     var builder = _body as global::BlockBuilder;
-                    if (builder != null) block = builder.ReadBlock(_store.PstFile(), index);
+                    if (builder != null) block = builder.ReadBlock(_store.PstFile, index);
                     break;
                 case BorderStyle.Paged:
                     var page = _body as BlockPage;
-                    if (page != null) block = page.ResolveEntry(_store.PstFile(), ref index);
+                    if (page != null) block = page.ResolveEntry(_store.PstFile, ref index);
                     break;
             }
             // Index here is the requested block number, because ResolveEntry may change index
@@ -253,7 +253,7 @@ internal class NodeRecord
         // block stays null when the body kind matches no case, and the reads below then depend on
         // a non-null block.
         chunk.SetHeader(_store.ReadWords(block, chunk.GetChannel()));
-        chunk.SetBuffer(block.Data());
+        chunk.SetBuffer(block.Data);
         return chunk;
     }
 
@@ -284,7 +284,7 @@ internal class NodeRecord
         {
             // Kind 0 reuses the cached first block; other kinds load their block on each call.
             chunk = tag.Kind() == 0 ? Chunk : LoadChunk((int)tag.Kind());
-            var offsets = chunk.GetHeader().Offsets();
+            var offsets = chunk.GetHeader().Offsets;
             // Entry index n spans offsets n-1 to n, so its length is the difference of
             // neighbouring offsets.
             start = offsets[tag.Index() - 1];
@@ -335,8 +335,8 @@ internal class NodeRecord
         // A fresh block holds one entry, so the map has two offsets: the header end and the header
         // end plus the entry length.
         var offsets = new OffsetTable(0, 1);
-        offsets.Offsets()[0] = (uint)header.Height();
-        offsets.Offsets()[1] = (uint)(header.Height() + entry.Length);
+        offsets.Offsets[0] = (uint)header.Height();
+        offsets.Offsets[1] = (uint)(header.Height() + entry.Length);
         var tag = new PropertyTag((ushort)1, (ushort)blockId);
         var entries = new Dictionary<PropertyTag, byte[]>();
         entries.Add(tag, entry);
@@ -356,9 +356,9 @@ internal class NodeRecord
     internal BlockHandle CreateNodeHandle(bool pad)
     {
         var data = _builder.Serialize(pad);
-        var handle = _store.PstFile().Allocate(data, true);
+        var handle = _store.PstFile.Allocate(data, true);
         var locator = new BlockLocator(handle, (ushort)data.Length, (ushort)2);
-        _store.PstFile().Register(locator);
+        _store.PstFile.Register(locator);
         _body = _store.GetFolderByKey(handle.Id());
         if (_builder.BlockId == 0)
         {
@@ -395,9 +395,9 @@ internal class NodeRecord
     {
         if (address == null)
         {
-            return _body.Write(_nodeId, data, _store.PstFile());
+            return _body.Write(_nodeId, data, _store.PstFile);
         }
-        return _body.Write(_nodeId, address, data, _store.PstFile());
+        return _body.Write(_nodeId, address, data, _store.PstFile);
     }
 
     internal PropertyTag AppendEntry(byte[] entry)
@@ -429,11 +429,11 @@ internal class NodeRecord
         // table, and the caller receives its address through the out parameter.
         if (!_builder.CanFitBytes(entry.Length))
         {
-            var layout = _store.PstFile().Allocate(entry, null, ErrorCode2.Local);
+            var layout = _store.PstFile.Allocate(entry, null, ErrorCode2.Local);
             IList<StreamLayout> layouts = new List<StreamLayout>();
             layouts.Add(layout);
             var table = new RecordTable(layouts);
-            var handle = _store.PstFile().Allocate(table);
+            var handle = _store.PstFile.Allocate(table);
             address = handle.Id();
             return new KeyResult(layout.Header().Id());
         }
@@ -690,8 +690,8 @@ internal class NodeRecord
             _offsets.AddSlot();
             // The new end offset equals the previous end plus the entry length, and the page map
             // offset moves to that end.
-            _offsets.Offsets()[(int)_offsets.AllocationCount()] = (uint)(_offsets.Offsets()[_offsets.AllocationCount() - 1] + entry.Length);
-            _node.PageMapOffset((ushort)_offsets.Offsets()[(int)_offsets.AllocationCount()]);
+            _offsets.Offsets[(int)_offsets.AllocationCount()] = (uint)(_offsets.Offsets[_offsets.AllocationCount() - 1] + entry.Length);
+            _node.PageMapOffset((ushort)_offsets.Offsets[(int)_offsets.AllocationCount()]);
             UpdateFreeSpace();
             return tag;
         }
@@ -702,11 +702,11 @@ internal class NodeRecord
             // header height onward.
             Entries[tag] = data;
             var offset = (ushort)_node.Height();
-            _offsets.Offsets()[0] = offset;
+            _offsets.Offsets[0] = offset;
             for (ushort i = 1; i <= _offsets.AllocationCount(); i++)
             {
                 offset += (ushort)_entries[new PropertyTag(i, _blockId)].Length;
-                _offsets.Offsets()[(int)i] = offset;
+                _offsets.Offsets[(int)i] = offset;
             }
             _node.PageMapOffset(offset);
             UpdateFreeSpace();
@@ -816,7 +816,7 @@ internal class NodeRecord
 
                 writer.Write(_offsets.AllocationCount());
                 writer.Write(_offsets.FreeCount());
-                foreach (var offset in _offsets.Offsets())
+                foreach (var offset in _offsets.Offsets)
                 {
                     writer.Write((ushort)offset);
                 }
@@ -851,13 +851,13 @@ internal class NodeRecord
                 used += entry.Length;
             }
             // The offset map costs 4 bytes for its two counts plus 2 bytes per offset.
-            used += 4 + _offsets.Offsets().Length * 2;
+            used += 4 + _offsets.Offsets.Length * 2;
             return used;
         }
 
         private uint LastOffset()
         {
-            return _offsets.Offsets()[_offsets.Offsets().Length - 1];
+            return _offsets.Offsets[_offsets.Offsets.Length - 1];
         }
     }
     #endregion

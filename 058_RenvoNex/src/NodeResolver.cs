@@ -41,9 +41,9 @@ internal abstract class NodeResolver {
         if (parentNode.Kind() == FilterOperator.Leaf)
         {
             currentEntity = ((EntryTable)parentNode);
-            foreach (StreamSet currentComponent in currentEntity.Items()) {
+            foreach (StreamSet currentComponent in currentEntity.Items) {
                 // Matches on packed values, so two ids count as equal when their packed forms are.
-                if (currentComponent.Start().Packed() != currentDepth.Packed()) {
+                if (currentComponent.Start.Packed() != currentDepth.Packed) {
                     continue;
                 }
                 return currentComponent;
@@ -56,7 +56,7 @@ internal abstract class NodeResolver {
             foreach (SectionPair child in parentOwner.Entries())
             {
                 // The first matching child wins; later children are not searched.
-                firstMatch = _searchOwner(child.Sequence(), currentDepth);
+                firstMatch = _searchOwner(child.Sequence, currentDepth);
                 if (firstMatch != null)
                 {
                     return firstMatch;

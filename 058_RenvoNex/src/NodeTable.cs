@@ -569,19 +569,19 @@ internal partial class NodeTable {
 	/// Operands itself is kept.
 	/// </summary>
 	internal void ReleaseRow(TableRowRef row) {
-		if (Rows[row.Index()].Operands != null) {
-			for (int i = 0; i < Rows[row.Index()].Operands.Length; i++) {
-				if (Rows[row.Index()].Operands[i].ncr()) {
-					Packet packet = GetPacket(Rows[row.Index()].Operands[i]);
+		if (Rows[row.Index].Operands != null) {
+			for (int i = 0; i < Rows[row.Index].Operands.Length; i++) {
+				if (Rows[row.Index].Operands[i].ncr()) {
+					Packet packet = GetPacket(Rows[row.Index].Operands[i]);
 					packet.gbi();
-				} else if (Rows[row.Index()].Operands[i].nct()) {
-					TableRowRef child = GetRow(Rows[row.Index()].Operands[i]);
+				} else if (Rows[row.Index].Operands[i].nct()) {
+					TableRowRef child = GetRow(Rows[row.Index].Operands[i]);
 					child.Release();
 				}
 			}
 		}
-		Rows[row.Index()].NextFree = freeRow;
-		freeRow = row.Index();
+		Rows[row.Index].NextFree = freeRow;
+		freeRow = row.Index;
 	}
 
 	/// <summary>

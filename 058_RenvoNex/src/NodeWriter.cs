@@ -50,8 +50,8 @@ internal class NodeWriter : RtfConversionStep, System.IDisposable {
     }
     private void WriteSourceView(FallbackSourceView view) {
         PieceTable.Walker walker = view.WalkerView.AsWalker;
-        while (walker.HasMoreText) {
-            TextBufferCursor cursor = walker.Chars;
+        while (walker.HasMoreText()) {
+            TextBufferCursor cursor = walker.Chars();
             // Only entries with these exact flag values are written; any other entry is walked
             // over and dropped.
             if (cursor.Flags == 16777216u) {

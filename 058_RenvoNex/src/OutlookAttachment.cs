@@ -483,7 +483,7 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
         {
             msg.GetChildren().Put(property.Tag(), property);
         }
-        msg.SetFormat(DocumentFormat.Outlook());
+        msg.SetFormat(DocumentFormat.Outlook);
         this.WriteRecord(msg, 6L, ConstantTable.PR_ATTACH_DATA_OBJ);
         // The root storage gets its own PR_ATTACH_DATA_OBJ entry, written with the values
         // 4294967295 and 16777216.

@@ -7,14 +7,14 @@ sealed partial class OutlookMessage : RecordTableBase, IPathResolver, IAttachmen
 {
     static OutlookMessage FillOutlookMessage(MailMessage2 message, OutlookMessage target, AttachmentKind kind)
     {
-        if (message.BodyEncoding() != null)
+        if (message.BodyEncoding != null)
         {
-            if (string.Compare(message.BodyEncoding().EncodingName, "Unicode", StringComparison.OrdinalIgnoreCase) != 0)
+            if (string.Compare(message.BodyEncoding.EncodingName, "Unicode", StringComparison.OrdinalIgnoreCase) != 0)
             {
                 // Code page 20866 is swapped for the encoding's WindowsCodePage; any other
                 // non-Unicode encoding keeps its own CodePage. A Unicode body encoding leaves
                 // currentCodePage unchanged.
-                target.currentCodePage = message.BodyEncoding().CodePage == 20866 ? message.BodyEncoding().WindowsCodePage : message.BodyEncoding().CodePage;
+                target.currentCodePage = message.BodyEncoding.CodePage == 20866 ? message.BodyEncoding.WindowsCodePage : message.BodyEncoding.CodePage;
             }
         }
         // Headers are written before the lists are cleared and refilled, so the recipients and

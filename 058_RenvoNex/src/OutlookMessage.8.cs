@@ -72,7 +72,7 @@ internal sealed partial class OutlookMessage : RecordTableBase, IPathResolver, I
 		long sequence;
 		sequence = 0;
 		if (sequenceProperty != null)
-			sequence = sequenceProperty.Sequence();
+			sequence = sequenceProperty.Sequence;
 		message.SetPropertyBytes(AlertKind.Integer, BitConverter.GetBytes(sequence), 33281L, appointmentSet);
 
 		// DTSTART

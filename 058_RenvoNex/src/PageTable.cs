@@ -164,7 +164,7 @@ internal class PageTable : TextNodeReader
 
 	internal byte CurrentByte()
 	{
-		return (byte)this.ActiveContext();
+		return (byte)this.ActiveContext;
 	}
 
 	internal enum StateMask : byte

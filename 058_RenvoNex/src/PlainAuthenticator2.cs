@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class PlainAuthenticator2 : IImapExtension
+internal partial class PlainAuthenticator2 : IImapExtension
 {
     private Hashtable syncRoot = new Hashtable();
     #region constructor

@@ -16,11 +16,11 @@ internal class PropertyFactory : MsgNodeFactory
 	{
 		return new RecipPropertySetCodec();
 	}
-	public override IRemoteEntity CreateAttachmentNode()
+	public override IRemoteEntity CreateRecipientNode()
 	{
 		return new NoOpPropertyWriter();
 	}
-	public override IRemoteEntity CreateRecipientNode()
+	public override IRemoteEntity CreateRecipientEntry()
 	{
 		return new NoOpPropertyWriter();
 	}

@@ -26,10 +26,10 @@ internal class PropertyMap
 		{
 			for (int i = 0; i < entries.Length; i++)
 			{
-				values[(int)entries[i].Key()] = entries[i].Value();
+				values[(int)entries[i].Key] = entries[i].Value;
 				if (!inverted)
 				{
-					presence.Add(entries[i].Key());
+					presence.Add(entries[i].Key);
 				}
 			}
 		}

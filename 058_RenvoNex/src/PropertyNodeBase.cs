@@ -31,7 +31,7 @@ internal abstract class PropertyNodeBase : IPropertyValue
             var buffer = new byte[entry.Size()];
             // The size is cast to int, so the read assumes the entry fits in an int.
             storage.GetStream(entry.__nef2d127de37b942baad06145()).Read(buffer, 0, (int) entry.Size());
-            children = new StructuredStorageFile(new MemoryStream(buffer)).Root();
+            children = new StructuredStorageFile(new MemoryStream(buffer)).Root;
         }
 
         // A key that exists but still yields no storage after that step means the file is corrupt.

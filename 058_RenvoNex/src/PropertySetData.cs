@@ -14,7 +14,7 @@ internal class PropertySetData : EntryWriter
             {
                 throw new ParseException();
             }
-            byte[] data = new byte[entry.ContentLength];
+            byte[] data = new byte[entry.ContentLength()];
             stream.Read(data, 0, (int)entry.ContentLength);
             ReadPropertySet(writer, data);
         }

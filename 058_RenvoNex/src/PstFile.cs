@@ -322,7 +322,7 @@ internal class PstFile : IDisposable
           // The first four bytes of each record are used as the row key for both attribute
           // lookups. The class tag depends on the store's encoding, so Unicode and ANSI files each
           // read their own column.
-          PropertyValue classValue = table.FindAttribute(classTag, BitConverter.ToUInt32(reader.get_Buffer(), 0));
+          PropertyValue classValue = table.FindAttribute(classTag, BitConverter.ToUInt32(reader.Buffer, 0));
           if (classValue == null)
             continue;
           string messageClass = classValue.ReadMultiValueText();
@@ -330,7 +330,7 @@ internal class PstFile : IDisposable
           // with other classes, an empty class or no class are skipped.
           if (string.IsNullOrEmpty(messageClass) || string.Compare(messageClass, "IPM", true) != 0)
             continue;
-          PropertyValue folderValue = table.FindAttribute(ConstantTable.ReceiveFolderNid, BitConverter.ToUInt32(reader.get_Buffer(), 0));
+          PropertyValue folderValue = table.FindAttribute(ConstantTable.ReceiveFolderNid, BitConverter.ToUInt32(reader.Buffer, 0));
           if (folderValue == null)
             continue;
           uint nid = (uint)folderValue.ReadInt64();

@@ -41,7 +41,7 @@ internal class PstStore : System.IDisposable {
 		WriteTopFolder();
 		WriteSearchRootFolder();
 		WriteDeletedItemsFolder();
-		NodeStore().PstFile().uhn();
+		NodeStore().PstFile.uhn();
 		isWritable = true;
 	}
 
@@ -50,7 +50,7 @@ internal class PstStore : System.IDisposable {
 	}
 
 	public VisibilityLevel Options() {
-		return NodeStore().Options();
+		return NodeStore().Options;
 	}
 
 	public bool IsWritable() {
@@ -122,7 +122,7 @@ internal class PstStore : System.IDisposable {
 		if (parent == null) {
 			throw new System.ArgumentNullException("parent");
 		}
-		NodeId tableId = new NodeId(ErrorCode2.HierarchyTable, parent.Nid.Index());
+		NodeId tableId = new NodeId(ErrorCode2.HierarchyTable, parent.Nid.Index);
 		TnefWriter table = NodeStore().CreatePropertyBuilder(tableId);
 		if (table == null) {
 			throw new System.InvalidOperationException("Could not read subfolders");
@@ -158,7 +158,7 @@ internal class PstStore : System.IDisposable {
 		ComponentCollection result = new ComponentCollection();
 		// Lists normal-message nodes under the folder from the node index, not from the contents
 		// table.
-		System.Collections.Generic.IEnumerable<IndexEntry> entries = NodeStore().PstFile().uhj(parent.Nid, ErrorCode2.NormalMessage);
+		System.Collections.Generic.IEnumerable<IndexEntry> entries = NodeStore().PstFile.uhj(parent.Nid, ErrorCode2.NormalMessage);
 		foreach (IndexEntry current in entries) {
 			MsgMessage message;
 			try {
@@ -179,7 +179,7 @@ internal class PstStore : System.IDisposable {
 		}
 		// Search folders keep their rows in a search contents table. Other folders use the
 		// ordinary contents table with the same index.
-		NodeId tableId = ((parent.Nid.NodeType() == ErrorCode2.SearchFolder) ? new NodeId(ErrorCode2.SearchContentsTable, parent.Nid.Index()) : new NodeId(ErrorCode2.ContentsTable, parent.Nid.Index()));
+		NodeId tableId = ((parent.Nid.NodeType() == ErrorCode2.SearchFolder) ? new NodeId(ErrorCode2.SearchContentsTable, parent.Nid.Index) : new NodeId(ErrorCode2.ContentsTable, parent.Nid.Index));
 		TnefWriter table = NodeStore().CreatePropertyBuilder(tableId);
 		if (table == null) {
 			throw new System.InvalidOperationException("Could not read messagesImpl in outlookFolder");
@@ -225,7 +225,7 @@ internal class PstStore : System.IDisposable {
 			propertySets.Clear();
 			nameIdEntries = null;
 			nameIdStrings = null;
-			ContentReader reader = new ContentReader(messageNid, NodeStore().PstFile());
+			ContentReader reader = new ContentReader(messageNid, NodeStore().PstFile);
 			PropertyRecord record = reader.__n5feceb66ffc86f38d952786c();
 			// Each pass handles the record read at the top of the loop. A null record ends the
 			// loop through the while condition, and records without data are skipped.
@@ -369,7 +369,7 @@ internal class PstStore : System.IDisposable {
 		// folder counters SyncFolderCounts adjusts.
 		bool unread = (messageImpl.__n19581e27de7ced00ff1ce50b() & RenvoNex.Outlook.OutlookMessageFlags.Read) != RenvoNex.Outlook.OutlookMessageFlags.Read;
 		NodeStore().SyncFolderCounts(outlookFolder, unread, false);
-		NodeStore().PstFile().uhn();
+		NodeStore().PstFile.uhn();
 		// The node id is read back from the property bag that CreateMessage filled in. It is read
 		// only after the write has been committed.
 		NodeId nodeId = new NodeId((uint)properties.GetEntry(ConstantTable.ytn).ReadInt32());
@@ -397,7 +397,7 @@ internal class PstStore : System.IDisposable {
 		}
 		// The whole property set is written back to the store record, node 33, not just the name.
 		NodeStore().SetProperties(messageStore.GetStore(), new NodeId(33u));
-		NodeStore().PstFile().uhn();
+		NodeStore().PstFile.uhn();
 	}
 
 	public void AbortOnError() {
@@ -412,7 +412,7 @@ internal class PstStore : System.IDisposable {
 		System.Collections.Generic.IList<TnefWriter.TnefAttribute> attributes = new System.Collections.Generic.List<TnefWriter.TnefAttribute>();
 		attributes.Add(new TnefWriter.TnefAttribute(ConstantTable.zbu, properties.GetEntry(ConstantTable.zbu).Data()));
 		NodeStore().WriteRecordPairs(attributes, nodeId);
-		NodeStore().PstFile().uhn();
+		NodeStore().PstFile.uhn();
 	}
 
 	internal RenvoNex.Outlook.OutlookFolder CreateFolder(RenvoNex.Outlook.OutlookFolder parent, string name, string containerClass) {
@@ -432,9 +432,9 @@ internal class PstStore : System.IDisposable {
 		// The folder is saved and then added as a row in the parent's hierarchy table. Without
 		// that row, EnumerateSubfolders would not list it.
 		NodeStore().SaveFolder(properties, parent);
-		TnefWriter hierarchy = NodeStore().CreatePropertyBuilder(new NodeId(ErrorCode2.HierarchyTable, parent.Nid.Index()));
+		TnefWriter hierarchy = NodeStore().CreatePropertyBuilder(new NodeId(ErrorCode2.HierarchyTable, parent.Nid.Index));
 		hierarchy.WriteMessage(properties);
-		NodeStore().PstFile().uhn();
+		NodeStore().PstFile.uhn();
 		NodeId nodeId = new NodeId((uint)properties.GetEntry(ConstantTable.ytn).ReadInt32());
 		return ReadFolder(nodeId.Id());
 	}
@@ -445,7 +445,7 @@ internal class PstStore : System.IDisposable {
 		// order so nothing is lost when the node goes.
 		NodeStore().CopyRecords(nodeId, parentNid);
 		RemoveNode(nodeId);
-		NodeStore().PstFile().uhn();
+		NodeStore().PstFile.uhn();
 	}
 
 	internal void RemoveNode(NodeId nodeId) {
@@ -471,7 +471,7 @@ internal class PstStore : System.IDisposable {
 			unread = (flags.ReadInt64() & 1L) != 1L;
 		}
 		NodeStore().SyncFolderCounts(folder, unread, true);
-		NodeStore().PstFile().uhn();
+		NodeStore().PstFile.uhn();
 	}
 
 	/// <summary>
@@ -480,10 +480,10 @@ internal class PstStore : System.IDisposable {
 	/// The walk stops at a node that is its own parent, or at node 32802 when Root() is 0.
 	/// </summary>
 	internal string BuildFolderPath(NodeId nodeId, string path) {
-		if ((int)NodeStore().Root() == 0 && nodeId.Id() == 32802u) {
+		if ((int)NodeStore().Root == 0 && nodeId.Id() == 32802u) {
 			return path;
 		}
-		IndexEntry entry = NodeStore().PstFile().uhj(nodeId);
+		IndexEntry entry = NodeStore().PstFile.uhj(nodeId);
 		if (entry == null) {
 			throw new System.InvalidOperationException("Impossible to find the full path.");
 		}
@@ -712,13 +712,13 @@ internal class PstStore : System.IDisposable {
 				if (property.Id() == 13) {
 					NodeId childId = new NodeId(System.BitConverter.ToUInt32(property.Data(), 0));
 					if (childId.NodeType() == ErrorCode2.NormalMessage) {
-						TableWriter embeddedNode = NodeStore().BuildFolderNode(attachmentNode.Root().SecondRegion(), childId);
+						TableWriter embeddedNode = NodeStore().BuildFolderNode(attachmentNode.Root().SecondRegion, childId);
 						// Nested messages are read recursively, with their own attachments and
 						// recipients, then serialized into the attachment. Each level resets
 						// nothing in the shared name map.
 						OutlookMessage2 embedded = ReadMessage(embeddedNode);
-						LoadMessageAttachments(embeddedNode.Root().SecondRegion(), embedded);
-						LoadMessageRecipients(embeddedNode.Root().SecondRegion(), embedded);
+						LoadMessageAttachments(embeddedNode.Root().SecondRegion, embedded);
+						LoadMessageRecipients(embeddedNode.Root().SecondRegion, embedded);
 						System.IO.MemoryStream stream = new System.IO.MemoryStream();
 						embedded.tnw(stream);
 						EmbeddedMessage2 wrapper = new EmbeddedMessage2(source.Tag());
@@ -726,7 +726,7 @@ internal class PstStore : System.IDisposable {
 						foreach (PropertyValue entry in embedded.GetEntries().__n4b227777d4dd1fc61c6f884f()) {
 							wrapper.njp().__n5feceb66ffc86f38d952786c(entry.Tag(), entry);
 						}
-						wrapper.njo(DocumentFormat.Outlook());
+						wrapper.njo(DocumentFormat.Outlook);
 						attachment.WriteRecord(wrapper, 6L, source.Tag());
 						attachment.GetRootStorage().GetEntries().__n5feceb66ffc86f38d952786c(source.Tag(), PropertyValue.CreateWithDataPair(source.Tag(), 4294967295L, 16777216L));
 					}
@@ -734,24 +734,24 @@ internal class PstStore : System.IDisposable {
 						// Embedded object data is collected by walking the subnode's pages, then
 						// builders, then data blocks, and concatenating the data in order. A page
 						// holds builders and a builder holds data blocks.
-						IStorageRecord record = NodeStore().GetFolderByKey(attachmentNode.Root().SecondRegion());
+						IStorageRecord record = NodeStore().GetFolderByKey(attachmentNode.Root().SecondRegion);
 						byte[] objectData = null;
 						if (record is RecordTable) {
 							foreach (StreamLayout layout in ((RecordTable)record).GetEntries()) {
-								IStorageRecord block = NodeStore().GetFolderByKey(layout.FirstRegion());
+								IStorageRecord block = NodeStore().GetFolderByKey(layout.FirstRegion);
 								if (block is BlockPage) {
 									foreach (AddressPair pageKey in ((BlockPage)block).Blocks()) {
 										BlockBuilder builder = (BlockBuilder)NodeStore().GetFolderByKey(pageKey);
 										foreach (AddressPair blockKey in builder.qza()) {
 											DataBlock dataBlock = (DataBlock)NodeStore().GetFolderByKey(blockKey);
-											objectData = ByteUtil.voj(objectData, dataBlock.Data());
+											objectData = ByteUtil.voj(objectData, dataBlock.Data);
 										}
 									}
 								}
 								else if (block is BlockBuilder) {
 									foreach (AddressPair blockKey in ((BlockBuilder)block).qza()) {
 										DataBlock dataBlock = (DataBlock)NodeStore().GetFolderByKey(blockKey);
-										objectData = ByteUtil.voj(objectData, dataBlock.Data());
+										objectData = ByteUtil.voj(objectData, dataBlock.Data);
 									}
 								}
 								else if (block is DataBlock) {
@@ -811,7 +811,7 @@ internal class PstStore : System.IDisposable {
 			string storageName = writer.AttachmentStorageName(count);
 			writer.CreateAttachmentStorage(count);
 			PayloadBuilder payload = new PayloadBuilder();
-			ContentReader reader = new ContentReader(messageKey, row.First(), NodeStore().PstFile());
+			ContentReader reader = new ContentReader(messageKey, row.First(), NodeStore().PstFile);
 			PropertyRecord record = reader.__n5feceb66ffc86f38d952786c();
 			while (record != null) {
 				record = reader.__n5feceb66ffc86f38d952786c();
@@ -837,10 +837,10 @@ internal class PstStore : System.IDisposable {
 		}
 		TnefWriter.BlockReader reader = recipientTable.CreateBlockReader();
 		while (reader.MoveNextRecord()) {
-			byte[] row = reader.get_Buffer();
+			byte[] row = reader.Buffer;
 			OutlookRecipient recipient = new OutlookRecipient();
 			recipient.CodePageValue = message.CodePage;
-			ChildNodeEntry[] columns = recipientTable.get_Header().exr();
+			ChildNodeEntry[] columns = recipientTable.Header.exr();
 			for (int i = 0; i < columns.Length; i++) {
 				ChildNodeEntry column = columns[i];
 				// Columns 26610 and 26611 are never copied into recipients. When the row is null,
@@ -886,7 +886,7 @@ internal class PstStore : System.IDisposable {
 			string storageName = writer.RecipientStorageName(count);
 			byte[] row = recipientTable.GetTableBytes(current.First());
 			writer.CreateRecipientStorage(count);
-			ChildNodeEntry[] columns = recipientTable.get_Header().exr();
+			ChildNodeEntry[] columns = recipientTable.Header.exr();
 			for (int i = 0; i < columns.Length; i++) {
 				ChildNodeEntry column = columns[i];
 				if (column.niq() == 26610 || column.niq() == 26611 || row == null) {
@@ -1040,7 +1040,7 @@ internal class PstStore : System.IDisposable {
 		if (message == null) {
 			throw new System.ArgumentException("msg");
 		}
-		IndexEntry entry = NodeStore().PstFile().uhj(new NodeId(messageNid));
+		IndexEntry entry = NodeStore().PstFile.uhj(new NodeId(messageNid));
 		LoadMessageRecipients(entry.avp(), message);
 	}
 
@@ -1051,7 +1051,7 @@ internal class PstStore : System.IDisposable {
 		if (writer == null) {
 			throw new System.ArgumentException("writer");
 		}
-		IndexEntry entry = NodeStore().PstFile().uhj(new NodeId(messageNid));
+		IndexEntry entry = NodeStore().PstFile.uhj(new NodeId(messageNid));
 		return WriteRecipientsTo(entry.avp(), writer);
 	}
 
@@ -1313,7 +1313,7 @@ internal class PstStore : System.IDisposable {
 				if (!reader.MoveNextRecord()) {
 					return false;
 				}
-				byte[] row = reader.get_Buffer();
+				byte[] row = reader.Buffer;
 				index++;
 				current = new MsgMessage(owner.table, row, owner.entryIdBytes);
 				return true;
@@ -1373,7 +1373,7 @@ internal class PstStore : System.IDisposable {
 
 			public bool MoveNext() {
 				while (reader.MoveNextRecord()) {
-					byte[] row = reader.get_Buffer();
+					byte[] row = reader.Buffer;
 					// The first 4 bytes of each hierarchy row are the child node id. Rows that are
 					// not normal folders are skipped.
 					NodeId nodeId = new NodeId(System.BitConverter.ToUInt32(row, 0));
@@ -1441,7 +1441,7 @@ internal class PstStore : System.IDisposable {
 			/// </summary>
 			public MessageRowEnumerator(MessageRowEnumerable owner) {
 				this.owner = owner;
-				NodeId tableId = ((owner.folder.Nid.NodeType() == ErrorCode2.SearchFolder) ? new NodeId(ErrorCode2.SearchContentsTable, owner.folder.Nid.Index()) : new NodeId(ErrorCode2.ContentsTable, owner.folder.Nid.Index()));
+				NodeId tableId = ((owner.folder.Nid.NodeType() == ErrorCode2.SearchFolder) ? new NodeId(ErrorCode2.SearchContentsTable, owner.folder.Nid.Index) : new NodeId(ErrorCode2.ContentsTable, owner.folder.Nid.Index));
 				table = owner.store.NodeStore().CreatePropertyBuilder(tableId);
 				if (table == null) {
 					throw new System.InvalidOperationException("Could not read messagesImpl in outlookFolder");
@@ -1540,7 +1540,7 @@ internal class PstStore : System.IDisposable {
 
 			public ItemEnumerator(ItemEnumerable owner) {
 				this.owner = owner;
-				NodeId tableId = ((owner.folder.Nid.NodeType() == ErrorCode2.SearchFolder) ? new NodeId(ErrorCode2.SearchContentsTable, owner.folder.Nid.Index()) : new NodeId(ErrorCode2.ContentsTable, owner.folder.Nid.Index()));
+				NodeId tableId = ((owner.folder.Nid.NodeType() == ErrorCode2.SearchFolder) ? new NodeId(ErrorCode2.SearchContentsTable, owner.folder.Nid.Index) : new NodeId(ErrorCode2.ContentsTable, owner.folder.Nid.Index));
 				TnefWriter table = owner.store.NodeStore().CreatePropertyBuilder(tableId);
 				if (table == null) {
 					throw new System.InvalidOperationException("Could not read messagesImpl in outlookFolder");
@@ -1606,7 +1606,7 @@ internal class PstStore : System.IDisposable {
 
 			public EntryIdEnumerator(EntryIdEnumerable owner) {
 				this.owner = owner;
-				NodeId tableId = ((owner.folder.Nid.NodeType() == ErrorCode2.SearchFolder) ? new NodeId(ErrorCode2.SearchContentsTable, owner.folder.Nid.Index()) : new NodeId(ErrorCode2.ContentsTable, owner.folder.Nid.Index()));
+				NodeId tableId = ((owner.folder.Nid.NodeType() == ErrorCode2.SearchFolder) ? new NodeId(ErrorCode2.SearchContentsTable, owner.folder.Nid.Index) : new NodeId(ErrorCode2.ContentsTable, owner.folder.Nid.Index));
 				TnefWriter table = owner.store.NodeStore().CreatePropertyBuilder(tableId);
 				if (table == null) {
 					throw new System.InvalidOperationException("Could not read messagesImpl in outlookFolder");

@@ -34,7 +34,7 @@ internal class PstWriter : IDisposable
     {
         get
         {
-            return PstFile.Version();
+            return PstFile.Version;
         }
     }
 
@@ -42,7 +42,7 @@ internal class PstWriter : IDisposable
     {
         get
         {
-            return PstFile.Statistics();
+            return PstFile.Statistics;
         }
     }
 
@@ -71,7 +71,7 @@ internal class PstWriter : IDisposable
         Descriptor descriptor;
         uint bits;
 
-        data = block.Data();
+        data = block.Data;
         // Header layout: bytes 0-1 hold a 16-bit value, byte 3 holds the type code, bytes 4-7 hold
         // a 32-bit value and bytes 8-11 hold the packed slots read below. Byte 2 is not read.
         descriptor = new Descriptor(BitConverter.ToUInt32(data, 4), (ResponseCode)data[3], BitConverter.ToUInt16(data, 0));
@@ -96,9 +96,9 @@ internal class PstWriter : IDisposable
     /// </summary>
     public NibbleArray ReadNibbles(DataBlock block)
     {
-        var nibbles = new NibbleArray(BitConverter.ToUInt16(block.Data(), 0));
+        var nibbles = new NibbleArray(BitConverter.ToUInt16(block.Data, 0));
         byte[] bytes = new byte[64];
-        Buffer.BlockCopy(block.Data(), 2, bytes, 0, bytes.Length);
+        Buffer.BlockCopy(block.Data, 2, bytes, 0, bytes.Length);
 
         for (int index = 0, i = 0; i < bytes.Length; i++)
         {
@@ -115,7 +115,7 @@ internal class PstWriter : IDisposable
 
     public PageSlot ReadShortHeader(DataBlock block)
     {
-        var slot = new PageSlot(BitConverter.ToUInt16(block.Data(), 0));
+        var slot = new PageSlot(BitConverter.ToUInt16(block.Data, 0));
 
         return slot;
     }
@@ -128,13 +128,13 @@ internal class PstWriter : IDisposable
     public OffsetTable ReadWords(DataBlock block, IMeasuredValue measure)
     {
         ushort offset = measure.MapOffset();
-        byte[] bytes = new byte[block.Data().Length - offset];
-        Buffer.BlockCopy(block.Data(), offset, bytes, 0, bytes.Length);
+        byte[] bytes = new byte[block.Data.Length - offset];
+        Buffer.BlockCopy(block.Data, offset, bytes, 0, bytes.Length);
         var table = new OffsetTable(BitConverter.ToUInt16(bytes, 2), BitConverter.ToUInt16(bytes, 0));
 
-        for (int i = 0; i < table.Offsets().Length; i++)
+        for (int i = 0; i < table.Offsets.Length; i++)
         {
-            table.Offsets()[i] = BitConverter.ToUInt16(bytes, 4 + i * 2);
+            table.Offsets[i] = BitConverter.ToUInt16(bytes, 4 + i * 2);
         }
 
         return table;
@@ -153,10 +153,10 @@ internal class PstWriter : IDisposable
         {
             foreach (StreamLayout layout in ((RecordTable)record).GetEntries())
             {
-                if (layout.Header().Id() == nodeId.Id())
+                if (layout.Header.Id() == nodeId.Id())
                 {
-                    var storage = GetFolderByKey(layout.FirstRegion());
-                    var node = new NodeRecord(layout.Header(), this, storage);
+                    var storage = GetFolderByKey(layout.FirstRegion);
+                    var node = new NodeRecord(layout.Header, this, storage);
                     // The heap built for the node must be given the root key from the node's own
                     // header, otherwise the table reads from the wrong heap item.
                     var store = new RecordStore(node, ((Descriptor)node.Chunk.ReadHeader()).Key());
@@ -171,7 +171,7 @@ internal class PstWriter : IDisposable
 
             foreach (SectionEntry entry in ((ArchiveIndex)record).Entries())
             {
-                if ((result = BuildFolderNode(entry.Reference(), nodeId)) != null)
+                if ((result = BuildFolderNode(entry.Reference, nodeId)) != null)
                 {
                     return result;
                 }
@@ -193,10 +193,10 @@ internal class PstWriter : IDisposable
         {
             foreach (StreamLayout layout in ((RecordTable)record).GetEntries())
             {
-                if (layout.Header().NodeType() == kind)
+                if (layout.Header.NodeType() == kind)
                 {
-                    var storage = GetFolderByKey(layout.FirstRegion());
-                    var node = new NodeRecord(layout.Header(), this, storage);
+                    var storage = GetFolderByKey(layout.FirstRegion);
+                    var node = new NodeRecord(layout.Header, this, storage);
 
                     return new TnefWriter(node, this, layout);
                 }
@@ -208,7 +208,7 @@ internal class PstWriter : IDisposable
 
             foreach (SectionEntry entry in ((ArchiveIndex)record).Entries())
             {
-                if ((result = BuildPropertyWriter(entry.Reference(), kind)) != null)
+                if ((result = BuildPropertyWriter(entry.Reference, kind)) != null)
                 {
                     return result;
                 }
@@ -239,7 +239,7 @@ internal class PstWriter : IDisposable
 
         if (layout != null)
         {
-            node = new NodeRecord(layout.Header(), this, GetFolderByKey(layout.FirstRegion()));
+            node = new NodeRecord(layout.Header, this, GetFolderByKey(layout.FirstRegion));
         }
         else
         {
@@ -287,7 +287,7 @@ internal class PstWriter : IDisposable
         {
             foreach (StreamLayout layout in ((RecordTable)record).GetEntries())
             {
-                if (layout.Header().Id() == nodeId.Id())
+                if (layout.Header.Id() == nodeId.Id())
                 {
                     var result = ReadPropertyList(0u, layout);
 
@@ -301,7 +301,7 @@ internal class PstWriter : IDisposable
 
             foreach (SectionEntry entry in ((ArchiveIndex)record).Entries())
             {
-                if ((result = ReadPropertyListFor(entry.Reference(), nodeId)) != null)
+                if ((result = ReadPropertyListFor(entry.Reference, nodeId)) != null)
                 {
                     return result;
                 }
@@ -484,7 +484,7 @@ internal class PstWriter : IDisposable
 
         var descriptor = new Descriptor(64u, ResponseCode.TableContext, 12);
         var offsets = new OffsetTable(0, 0);
-        offsets.Offsets()[0] = (uint)descriptor.Height();
+        offsets.Offsets[0] = (uint)descriptor.Height();
 
         var builder = new NodeRecord.BlockBuilder(0, descriptor, offsets, new Dictionary<PropertyTag, byte[]>());
 
@@ -848,7 +848,7 @@ internal class PstWriter : IDisposable
         var descriptor = new Descriptor(64u, ResponseCode.TableContext, 12);
         var offsets = new OffsetTable(0, 0);
 
-        offsets.Offsets()[0] = (uint)descriptor.Height();
+        offsets.Offsets[0] = (uint)descriptor.Height();
 
         var builder = new NodeRecord.BlockBuilder(0, descriptor, offsets, new Dictionary<PropertyTag, byte[]>());
 
@@ -985,18 +985,18 @@ internal class PstWriter : IDisposable
         var writer = new TableWriter(copy.GetEntries(), this);
         // Subnode order: the recipient table first, then each attachment, then the attachment
         // table. The attachment table is written only when there is at least one attachment.
-        StreamLayout recipients = this.WriteRecipients(copy.Recipients());
+        StreamLayout recipients = this.WriteRecipients(copy.Recipients);
         writer.Journal().AddEntry(recipients);
 
-        foreach (IOutlookAttachment attachment in copy.Attachments())
+        foreach (IOutlookAttachment attachment in copy.Attachments)
         {
             StreamLayout layout = this.WriteAttachment((OutlookAttachment)attachment);
             writer.Journal().AddEntry(layout);
         }
 
-        if (copy.Attachments().Count != 0)
+        if (copy.Attachments.Count != 0)
         {
-            StreamLayout attachments = this.WriteAttachments(copy.Attachments());
+            StreamLayout attachments = this.WriteAttachments(copy.Attachments);
             writer.Journal().AddEntry(attachments);
         }
 
@@ -1056,18 +1056,18 @@ internal class PstWriter : IDisposable
         }
 
         var writer = new TableWriter(copy.GetEntries(), this);
-        StreamLayout recipients = this.WriteRecipients(copy.Recipients());
+        StreamLayout recipients = this.WriteRecipients(copy.Recipients);
         writer.Journal().AddEntry(recipients);
 
-        foreach (IOutlookAttachment attachment in copy.Attachments())
+        foreach (IOutlookAttachment attachment in copy.Attachments)
         {
             StreamLayout layout = this.WriteAttachment((OutlookAttachment)attachment);
             writer.Journal().AddEntry(layout);
         }
 
-        if (copy.Attachments().Count != 0)
+        if (copy.Attachments.Count != 0)
         {
-            StreamLayout attachments = this.WriteAttachments(copy.Attachments());
+            StreamLayout attachments = this.WriteAttachments(copy.Attachments);
             writer.Journal().AddEntry(attachments);
         }
 
@@ -1111,7 +1111,7 @@ internal class PstWriter : IDisposable
         var layout = PstFile.CreateReferenceAt(writer.OpenStream(), journal.Id(), ErrorCode2.Attachment);
 
         // The attachment's own dictionary receives the new subnode id as PidTagMid.
-        attachment.SaveEntry(new PropertyValue(ConstantTable.PidTagMid, BitConverter.GetBytes(layout.Header().Id())));
+        attachment.SaveEntry(new PropertyValue(ConstantTable.PidTagMid, BitConverter.GetBytes(layout.Header.Id())));
 
         return layout;
     }
@@ -1199,9 +1199,9 @@ internal class PstWriter : IDisposable
     public void RegisterFolder(NodeId nodeId)
     {
         this.PstFile.DeleteEntry(nodeId);
-        this.PstFile.DeleteEntry(new NodeId(ErrorCode2.HierarchyTable, nodeId.Index()));
-        this.PstFile.DeleteEntry(new NodeId(ErrorCode2.ContentsTable, nodeId.Index()));
-        this.PstFile.DeleteEntry(new NodeId(ErrorCode2.AssocContentsTable, nodeId.Index()));
+        this.PstFile.DeleteEntry(new NodeId(ErrorCode2.HierarchyTable, nodeId.Index));
+        this.PstFile.DeleteEntry(new NodeId(ErrorCode2.ContentsTable, nodeId.Index));
+        this.PstFile.DeleteEntry(new NodeId(ErrorCode2.AssocContentsTable, nodeId.Index));
     }
 
     public void RemoveEntry(NodeId nodeId)
@@ -1211,7 +1211,7 @@ internal class PstWriter : IDisposable
 
     public void AddMessageRef(LongKeyDictionary properties, NodeId folderId)
     {
-        var writer = this.CreatePropertyBuilder(new NodeId(ErrorCode2.ContentsTable, folderId.Index()));
+        var writer = this.CreatePropertyBuilder(new NodeId(ErrorCode2.ContentsTable, folderId.Index));
 
         writer.WriteMessage(properties);
     }
@@ -1223,7 +1223,7 @@ internal class PstWriter : IDisposable
     public void CopyRecords(NodeId childId, uint parentId)
     {
         var parent = new NodeId(parentId);
-        var writer = this.CreatePropertyBuilder(new NodeId(ErrorCode2.HierarchyTable, parent.Index()));
+        var writer = this.CreatePropertyBuilder(new NodeId(ErrorCode2.HierarchyTable, parent.Index));
         int count = 0;
 
         foreach (UIntPair record in writer.EnumerateRecords())
@@ -1252,7 +1252,7 @@ internal class PstWriter : IDisposable
     public void AppendRecord(NodeId childId, uint parentId)
     {
         var parent = new NodeId(parentId);
-        var writer = this.CreatePropertyBuilder(new NodeId(ErrorCode2.ContentsTable, parent.Index()));
+        var writer = this.CreatePropertyBuilder(new NodeId(ErrorCode2.ContentsTable, parent.Index));
 
         writer.UpdateAttribute(childId.Id());
     }
@@ -1261,7 +1261,7 @@ internal class PstWriter : IDisposable
     {
         // The row lives in the hierarchy table of the node's parent, so the parent is read from
         // the index entry.
-        var parent = this.PstFile.GetEntry(nodeId).ParentId();
+        var parent = this.PstFile.GetEntry(nodeId).ParentId;
         var writer = this.CreatePropertyBuilder(new NodeId(ErrorCode2.HierarchyTable, parent.Index()));
 
         writer.WriteAttributeValues(nodeId.Id(), attributes);
@@ -1414,7 +1414,7 @@ internal class PstWriter : IDisposable
                 IndexEntry entry = this.dataStore.GetEntry(store.GetDataFile().NodeId);
                 // Subnodes of an embedded node are found through its layout's second region.
                 // Otherwise the node's own index entry is used.
-                AddressPair key = layout != null ? layout.SecondRegion() : entry.SubnodeKey();
+                AddressPair key = layout != null ? layout.SecondRegion : entry.SubnodeKey();
 
                 return this.ReadSubnodeData(key, subnodeId);
         }
@@ -1449,9 +1449,9 @@ internal class PstWriter : IDisposable
         {
             foreach (StreamLayout layout in ((RecordTable)record).GetEntries())
             {
-                if (layout.Header().Id() == nodeId.Id())
+                if (layout.Header.Id() == nodeId.Id())
                 {
-                    var storage = this.GetFolderByKey(layout.FirstRegion());
+                    var storage = this.GetFolderByKey(layout.FirstRegion);
                     var kind = storage.Header();
 
                     switch (kind)
@@ -1469,7 +1469,7 @@ internal class PstWriter : IDisposable
 
             foreach (SectionEntry entry in ((ArchiveIndex)record).Entries())
             {
-                if ((data = this.ReadSubnodeData(entry.Reference(), nodeId)) != null)
+                if ((data = this.ReadSubnodeData(entry.Reference, nodeId)) != null)
                 {
                     return data;
                 }

@@ -8,15 +8,15 @@ internal class RecipPropertySetCodec : PropertySetCodec {
         PropertySetCodec.Advance(ref i, 7, propsMarkPos);
     }
 
-    public override IRemoteEntity __n5feceb66ffc86f38d952786c() {
+    public override IRemoteEntity Clone() {
         return new RecipPropertySetCodec();
     }
 
-    public override string Name2() {
+    public override string EntityName() {
         return "RecipPropertySet";
     }
 
-    public override long Marker() {
+    public override long EntityVersion() {
         return 9223372036854774804L;
     }
 }

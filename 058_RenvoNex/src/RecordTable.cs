@@ -49,7 +49,7 @@ internal class RecordTable : IStorageRecord
         entryCount = (ushort)list.Count;
         foreach (StreamLayout entry in list)
         {
-            entries.Add(entry.Header().Id(), entry);
+            entries.Add(entry.Header.Id(), entry);
         }
     }
 
@@ -90,7 +90,7 @@ internal class RecordTable : IStorageRecord
 
     public void AddEntry(StreamLayout entry)
     {
-        entries.Add(entry.Header().Id(), entry);
+        entries.Add(entry.Header.Id(), entry);
     }
 
     /// <summary>
@@ -99,8 +99,8 @@ internal class RecordTable : IStorageRecord
     /// </summary>
     public void ReplaceEntry(StreamLayout entry)
     {
-        entries.Remove(entry.Header().Id());
-        entries.Add(entry.Header().Id(), entry);
+        entries.Remove(entry.Header.Id());
+        entries.Add(entry.Header.Id(), entry);
     }
 
     /// <summary>
@@ -130,15 +130,15 @@ internal class RecordTable : IStorageRecord
                     StreamLayout current = enumerator.Current;
                     if (level != VisibilityLevel.UsePst64BitKey)
                     {
-                        binaryWriter.Write(current.Header().Id());
-                        binaryWriter.Write((uint)current.FirstRegion().Value());
-                        binaryWriter.Write((uint)current.SecondRegion().Value());
+                        binaryWriter.Write(current.Header.Id());
+                        binaryWriter.Write((uint)current.FirstRegion.Value());
+                        binaryWriter.Write((uint)current.SecondRegion.Value());
                     }
                     else
                     {
-                        binaryWriter.Write((ulong)current.Header().Id());
-                        binaryWriter.Write(current.FirstRegion().Value());
-                        binaryWriter.Write(current.SecondRegion().Value());
+                        binaryWriter.Write((ulong)current.Header.Id());
+                        binaryWriter.Write(current.FirstRegion.Value());
+                        binaryWriter.Write(current.SecondRegion.Value());
                     }
                 }
             }
@@ -205,7 +205,7 @@ internal class RecordTable : IStorageRecord
             while (enumerator.MoveNext())
             {
                 StreamLayout current = enumerator.Current;
-                BlockLocator entryLocator = store.GetItem(current.FirstRegion());
+                BlockLocator entryLocator = store.GetItem(current.FirstRegion);
                 IStorageRecord record = store.LoadPageNode(entryLocator);
                 record.Save(store);
             }

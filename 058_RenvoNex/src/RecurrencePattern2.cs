@@ -22,7 +22,7 @@ internal sealed class RecurrencePattern2
 	{
 	}
 
-    internal RecurrencePattern2(OutlookMessage message)
+    internal RecurrencePattern2(OutlookMessage2 message)
 	{
 		// A missing stored flag counts as inactive rather than failing.
 		long id = message.FindValueById((ErrorCode2)10);

@@ -641,12 +641,12 @@ internal class RtfTokenizer
 
 	internal short CurrentStatus()
 	{
-		return Output.Permissions();
+		return Output.Permissions;
 	}
 
 	internal int OutputCount()
 	{
-		return Output.Size();
+		return Output.Size;
 	}
 
 	internal byte[] Buffer()
@@ -681,7 +681,7 @@ internal class RtfTokenizer
 
 	internal ushort OutputOffset()
 	{
-		return Output.FileType();
+		return Output.FileType;
 	}
 
 	static RtfTokenizer()

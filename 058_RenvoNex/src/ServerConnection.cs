@@ -117,7 +117,7 @@ internal partial class ServerConnection
     {
         // ToArray and Length are read when the write is queued. The buffer must not change until
         // EndFlush resets it.
-        return transport.BeginWrite(writeBuffer.ToArray(), 0, writeBuffer.Length(), callback, state);
+        return transport.BeginWrite(writeBuffer.ToArray(), 0, writeBuffer.Length, callback, state);
     }
 
     internal virtual void EndFlush(IAsyncResult asyncResult)
@@ -130,7 +130,7 @@ internal partial class ServerConnection
 
     internal virtual void Flush()
     {
-        transport.Write(writeBuffer.ToArray(), 0, writeBuffer.Length());
+        transport.Write(writeBuffer.ToArray(), 0, writeBuffer.Length);
         writeBuffer.Reset();
     }
 

@@ -35,7 +35,7 @@ internal class SmtpTransport : SecureTransport
         ((ServerConnection)dataStream).SetTimeout(timeoutMilliseconds);
         if (GetAllowRenegotiation())
         {
-            ((ServerConnection)dataStream).SetSslEnabled(true);
+            ((ServerConnection)dataStream).SetIsSecure(true);
             ((ServerConnection)dataStream).SetClientCertificates(GetClientCertificates());
         }
         dataStream.Connect(host, port);
@@ -50,7 +50,7 @@ internal class SmtpTransport : SecureTransport
             ((ServerConnection)dataStream).SetTimeout(timeoutMilliseconds);
             if (GetAllowRenegotiation())
             {
-                ((ServerConnection)dataStream).SetSslEnabled(true);
+                ((ServerConnection)dataStream).SetIsSecure(true);
                 ((ServerConnection)dataStream).SetClientCertificates(GetClientCertificates());
             }
             result = dataStream.BeginConnect(host, port, state, callback, asyncState);
@@ -126,13 +126,13 @@ internal class SmtpTransport : SecureTransport
             throw new InvalidOperationException("Not found recipient.");
         }
         MailAddress sender = message.To() ?? message.From();
-        MailAddress envelopeFrom = message.ReturnPath() ?? sender;
+        MailAddress envelopeFrom = message.Sender() ?? sender;
         return SendEnvelope(sender, recipients, message.GetDsnNotifyString(), envelopeFrom);
     }
 
     internal virtual LineWrapWriter SendEnvelope(MailAddress sender, MailAddressCollection recipients, string dsnNotify, MailAddress from)
     {
-        SmtpCommands.MessageBuilder.SendCommand(dataStream, SmtpCommands.MailFromCommand, from.SmtpAddress);
+        SmtpCommands.MessageBuilder.SendRequest(dataStream, SmtpCommands.MailFromCommand, from.SmtpAddress);
         failedRecipients.Clear();
         RecipientStatus error = null;
         for (int i = 0; i < recipients.Count; i++)
@@ -168,7 +168,7 @@ internal class SmtpTransport : SecureTransport
                 throw error;
             }
         }
-        SmtpCommands.CommandWriter.SendData(dataStream);
+        SmtpCommands.CommandWriter.Send(dataStream);
         LineWrapWriter result = new LineWrapWriter(dataStream.OpenReadStream());
         result.SetException(error);
         return result;

@@ -17,7 +17,7 @@ internal abstract class StreamBackedEntry : IPropertyValue
         {
             throw new System.IO.InvalidDataException("Invalid stream entry size.");
         }
-        var source = storage.GetStream(entry.Name());
+        var source = storage.GetStream(entry.Name);
         byte[] buffer = new byte[(int)System.Math.Min(size, 81920L)];
         using (System.IO.MemoryStream data = new System.IO.MemoryStream())
         {

@@ -207,7 +207,7 @@ internal class StreamCopyDecoder : EncoderBase
 				if (this.wpc < this.wpb.Length)
 				{
 					result.SetWidth(0);
-					result.SetHeight(outputOffset - result.Height());
+					result.SetHeight(outputOffset - result.Height);
 					result.SetVisible(false);
 					return;
 				}
@@ -244,8 +244,8 @@ internal class StreamCopyDecoder : EncoderBase
 			}
 			if (!resumed)
 			{
-				result.SetWidth(inputOffset - result.Width());
-				result.SetHeight(outputOffset - result.Height());
+				result.SetWidth(inputOffset - result.Width);
+				result.SetHeight(outputOffset - result.Height);
 				result.SetVisible(false);
 				return;
 			}
@@ -406,8 +406,8 @@ internal class StreamCopyDecoder : EncoderBase
 				}
 			}
 		}
-		result.SetHeight(outputOffset - result.Height());
-		result.SetWidth(inputOffset - result.Width());
+		result.SetHeight(outputOffset - result.Height);
+		result.SetWidth(inputOffset - result.Width);
 		// The result is marked incomplete while input remains, bytes are queued, or a state is
 		// pending. Callers must call again with more output space.
 		if (inputOffset != inputEnd || (this.wpb != null && this.wpc < this.wpb.Length))

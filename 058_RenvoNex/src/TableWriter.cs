@@ -31,7 +31,7 @@ internal class TableWriter
     {
         this.entries = new SortedList<long, PropertyValue>(TagComparer.Create());
         this.journal = new RecordTable();
-        this.reader = new NodeReader(ResponseCode.PropertyContext, package.PstFile());
+        this.reader = new NodeReader(ResponseCode.PropertyContext, package.PstFile);
         // Reserves the first heap item so that it receives the table rows at the end; each row is
         // 8 bytes, hence 8 bytes per property.
         this.reader.AppendValue(new byte[8 * model.Count]);
@@ -96,7 +96,7 @@ internal class TableWriter
                                 // An embedded message is written as its own node, and the heap
                                 // keeps an 8-byte reference with the data length in the high 32
                                 // bits and the node id in the low 32 bits.
-                                writer.Write(this.reader.AppendValue(BitConverter.GetBytes((((ulong)item.Data().Length) << 32) | messageHeader.Header().Id())).Raw());
+                                writer.Write(this.reader.AppendValue(BitConverter.GetBytes((((ulong)item.Data().Length) << 32) | messageHeader.Header.Id())).Raw());
                                 break;
                             }
 
@@ -106,23 +106,23 @@ internal class TableWriter
                             // across several blocks.
                             if (item.Data().Length <= 8176)
                             {
-                                raw = package.PstFile().WriteBlock((byte[])item.Data().Clone(), true);
-                                package.PstFile().PersistItem(new BlockLocator(raw, (ushort)item.Data().Length, 2));
+                                raw = package.PstFile.WriteBlock((byte[])item.Data().Clone(), true);
+                                package.PstFile.PersistItem(new BlockLocator(raw, (ushort)item.Data().Length, 2));
                             }
                             else if (item.Data().Length > 8347696)
                             {
-                                raw = BlockPage.SplitIntoBlocks(item.Data(), package.PstFile());
+                                raw = BlockPage.SplitIntoBlocks(item.Data(), package.PstFile);
                             }
                             else
                             {
-                                raw = BlockBuilder.Build(item.Data(), package.PstFile());
+                                raw = BlockBuilder.Build(item.Data(), package.PstFile);
                             }
 
                             // The node id is read before the counter is incremented, so each
                             // sub-node value gets a new id of its kind.
-                            NodeId node = package.PstFile().CurrentRecordId(nodeType);
-                            package.PstFile().IncrementCounter(nodeType);
-                            this.journal.AddEntry(new StreamLayout(node.Id(), raw.Id().ToUInt64(), 0ul, package.Options()));
+                            NodeId node = package.PstFile.CurrentRecordId(nodeType);
+                            package.PstFile.IncrementCounter(nodeType);
+                            this.journal.AddEntry(new StreamLayout(node.Id(), raw.Id().ToUInt64(), 0ul, package.Options));
 
                             if (item.Id() != 13)
                             {
@@ -227,7 +227,7 @@ internal class TableWriter
                 subStream = service.GetEntry(this.store.GetDataFile().GetNodeId());
                 // Sub-node data is looked up through this node's own layout when it has one,
                 // otherwise through the data file's index entry.
-                return this.ReadData(this.root != null ? this.root.SecondRegion() : subStream.GetAddress(), hid, service);
+                return this.ReadData(this.root != null ? this.root.SecondRegion : subStream.GetAddress(), hid, service);
             default:
                 return this.store.GetDataFile().ReadBytes(new PropertyTag(len));
         }    
@@ -300,11 +300,11 @@ internal class TableWriter
             ArchiveIndex inner = (ArchiveIndex)blkInfo;
 
             byte[] normalBlock = null;
-            foreach (SectionEntry hblk in inner.Entries())
+            foreach (SectionEntry hblk in inner.Entries)
             { 
                 // Branch entries are searched in order, and the first subtree that yields data is
                 // returned.
-                normalBlock = this.ReadData(hblk.Reference(), size, service);
+                normalBlock = this.ReadData(hblk.Reference, size, service);
                 if (normalBlock != null) return normalBlock;
             }
 
@@ -321,16 +321,16 @@ internal class TableWriter
             foreach (StreamLayout dataBlk in ((RecordTable)blkInfo).GetEntries())
             {
                 // Leaf entries for other sub-nodes are skipped.
-                if (dataBlk.Header().Id() != size.Id()) continue;
+                if (dataBlk.Header.Id() != size.Id()) continue;
 
-                subNodeBlk = service.GetItem(dataBlk.FirstRegion());
+                subNodeBlk = service.GetItem(dataBlk.FirstRegion);
                 blkInfo = service.LoadPageNode(subNodeBlk);
 
                 switch (blkInfo.Header())
                 {
                     case BorderStyle.Data:
                         nodeBlk = (DataBlock)blkInfo;
-                        return nodeBlk.Data();
+                        return nodeBlk.Data;
                     case BorderStyle.Extended:
                     case BorderStyle.Extended2:
                         return this.ReadBlocks(blkInfo, service);

@@ -14,7 +14,7 @@ internal sealed partial class TaskItem : IAttachmentHost
 		this.details = new OutlookTaskRecord();
 	}
 
-	internal TaskItem(OutlookMessage msg)
+	internal TaskItem(OutlookMessage2 msg)
 	{
 		int num;
 		if (msg == null)
@@ -361,7 +361,7 @@ internal sealed partial class TaskItem : IAttachmentHost
 	/// bit clear, so a message with none of them yields 0. For example, the first and third
 	/// properties true give 1 | 4 = 5.
 	/// </summary>
-	private FeatureFlags2 ReadPermissions(OutlookMessage msg)
+	private FeatureFlags2 ReadPermissions(OutlookMessage2 msg)
 	{
 		FeatureFlags2 flags = 0;
 		bool? flag = msg.ReadNullableBool(msg.FindValueById((ErrorCode2)33052));

@@ -177,7 +177,7 @@ internal sealed class TnefDocument {
     
     public byte[] GetDecompressedRtf() {
         foreach (AttributeBlob attribute in this.messageAttributes) {
-            if (attribute.GetTypeToken() != AttributeTypeToken.MapiProperties) {
+            if (attribute.GetTypeToken() != AttributeTypeToken.MsgProps) {
                 continue;
             }
             System.Collections.ArrayList properties = ParseProperties(attribute.GetData());
@@ -200,7 +200,7 @@ internal sealed class TnefDocument {
     
     public byte[] GetPlainTextBody() {
         foreach (AttributeBlob attribute in this.messageAttributes) {
-            if (attribute.GetTypeToken() != AttributeTypeToken.MapiProperties) {
+            if (attribute.GetTypeToken() != AttributeTypeToken.MsgProps) {
                 continue;
             }
             System.Collections.ArrayList properties = ParseProperties(attribute.GetData());
@@ -302,7 +302,7 @@ internal sealed class TnefDocument {
             return;
         }
         foreach (AttributeBlob attribute in this.messageAttributes) {
-            if (attribute.GetTypeToken() != AttributeTypeToken.MapiProperties) {
+            if (attribute.GetTypeToken() != AttributeTypeToken.MsgProps) {
                 continue;
             }
             System.Collections.ArrayList properties = ParseProperties(attribute.GetData());
@@ -387,7 +387,7 @@ internal sealed class TnefDocument {
                                 foreach (PropertyItem property in message.GetRecords().Values()) {
                                     embedded.Properties().Add(property.RawId(), property);
                                 }
-                                embedded.SetFormat(DocumentFormat.Outlook());
+                                embedded.SetFormat(DocumentFormat.Outlook);
                                 attachment.StoreRecord(embedded, 6L, record.PropertyTag);
                                 attachment.GetPropertyList().GetRecords().Add(record.PropertyTag, PropertyItem.CreateFromLongPair(record.PropertyTag, 4294967295L, 16777216L));
                             }
@@ -585,7 +585,7 @@ internal sealed class TnefDocument {
             else if (token == AttributeTypeToken.Body) {
                 bodyData = attribute.GetData();
             }
-            else if (token == AttributeTypeToken.MapiProperties) {
+            else if (token == AttributeTypeToken.MsgProps) {
                 System.Collections.ArrayList records = ParseProperties(attribute.GetData());
                 foreach (MsgPropertyRecord record in records) {
                     PropertyItem item = record.ToStorageProperty();
@@ -602,7 +602,7 @@ internal sealed class TnefDocument {
                 int storeSupportMask = unicode ? 265849 : 134777;
                 properties.Add(Constants.StoreSupportMask, PropertyItem.CreateFromLongPair(Constants.StoreSupportMask, storeSupportMask, 0L));
             }
-            else if (token == AttributeTypeToken.RecipientTable) {
+            else if (token == AttributeTypeToken.RecipTable) {
                 recipients = RecipientReader.ParseRecipients(attribute.GetData());
             }
         }
@@ -654,7 +654,7 @@ internal sealed class TnefDocument {
             this.messageAttributes.Add(attribute);
         }
         else if (level == AttributeLevel.Attachment) {
-            if (attribute.GetTypeToken() == AttributeTypeToken.AttachRenderData) {
+            if (attribute.GetTypeToken() == AttributeTypeToken.AttachRendData) {
                 this.attachmentAttributes.Clear();
                 this.attachmentGroups.Add(new System.Collections.Generic.List<AttributeBlob>());
             }
@@ -694,7 +694,7 @@ internal sealed class TnefDocument {
             string messageId = this.ToHex(msg.ReadRawBytes(Constants.SearchKey));
             this.messageAttributes.Add(new AttributeBlob(AttributeTypeToken.MessageId, AttributeLevel.Message, this.ToAsciiZ(messageId)));
         }
-        this.messageAttributes.Add(new AttributeBlob(AttributeTypeToken.MapiProperties, AttributeLevel.Message, this.EncodeMessageProperties(msg)));
+        this.messageAttributes.Add(new AttributeBlob(AttributeTypeToken.MsgProps, AttributeLevel.Message, this.EncodeMessageProperties(msg)));
     }
     
     private void LoadAttachments(OutlookMessage msg) {
@@ -715,7 +715,7 @@ internal sealed class TnefDocument {
         byte[] renderData = new byte[14];
         System.BitConverter.GetBytes((short)1).CopyTo(renderData, 0);
         System.BitConverter.GetBytes(-1).CopyTo(renderData, 2);
-        attributes.Add(new AttributeBlob(AttributeTypeToken.AttachRenderData, AttributeLevel.Attachment, renderData));
+        attributes.Add(new AttributeBlob(AttributeTypeToken.AttachRendData, AttributeLevel.Attachment, renderData));
         attributes.Add(new AttributeBlob(AttributeTypeToken.AttachData, AttributeLevel.Attachment, att.GetData()));
         if (!string.IsNullOrEmpty(att.GetLongFileName())) {
             attributes.Add(new AttributeBlob(AttributeTypeToken.AttachTitle, AttributeLevel.Attachment, this.ToAsciiZ(att.GetLongFileName())));

@@ -534,7 +534,7 @@ internal sealed class TnefMessage
                                                 {
                                                     embedded.GetProperties().Set(entry.Tag(), entry);
                                                 }
-                                                embedded.SetFormat(DocumentFormat.Outlook());
+                                                embedded.SetFormat(DocumentFormat.Outlook);
                                                 result.WriteRecord(embedded, 6L, (long)property.GetTag());
                                                 result.GetRootStorage().GetEntries().Set((long)property.GetTag(), PropertyValue.CreateWithDataPair((long)property.GetTag(), 4294967295L, 16777216L));
                                             }

@@ -48,7 +48,7 @@ internal class TnefWriter
 			{
 				// A layout passed to the three-argument constructor takes precedence over the
 				// index entry's own subnode address.
-				AddressPair root = writer.layout == null ? writer.indexEntry.avp() : writer.layout.SecondRegion();
+				AddressPair root = writer.layout == null ? writer.indexEntry.avp() : writer.layout.SecondRegion;
 				CollectBlocks(root, blocks);
 				LoadNextBlock();
 				// Rows in standalone blocks start at byte 0, unlike the heap case where they start
@@ -158,16 +158,16 @@ internal class TnefWriter
 				RecordTable recordTable = (RecordTable)node;
 				foreach (StreamLayout entry in recordTable.GetEntries())
 				{
-					CollectBlocks(entry.FirstRegion(), blocks);
+					CollectBlocks(entry.FirstRegion, blocks);
 				}
 				return;
 			}
 			case (BorderStyle)4:
 			{
 				ArchiveIndex index = (ArchiveIndex)node;
-				foreach (SectionEntry section in index.Entries())
+				foreach (SectionEntry section in index.Entries)
 				{
-					CollectBlocks(section.Reference(), blocks);
+					CollectBlocks(section.Reference, blocks);
 				}
 				return;
 			}
@@ -411,7 +411,7 @@ internal class TnefWriter
 	public TnefWriter(NodeRecord node, PstWriter writer)
 	{
 		nodeRecord = node;
-		store = writer.PstFile();
+		store = writer.PstFile;
 		PropertyTag key = ((Descriptor)node.Chunk.tfx()).Key();
 		table = ReadTableDefinition(key);
 		recordStore = new RecordStore(node, table.ext());
@@ -494,7 +494,7 @@ internal class TnefWriter
 			return recordStore.GetDataFile().ReadEntry(key.eyb());
 		}
 		NodeId nodeId = key.eya();
-		IndexEntry entry = recordStore.GetDataFile().Store.PstFile().GetEntry(recordStore.GetDataFile().NodeId);
+		IndexEntry entry = recordStore.GetDataFile().Store.PstFile.GetEntry(recordStore.GetDataFile().NodeId);
 		// A zero subnode address means the node has no subnodes, so the value cannot be found.
 		if (entry.avp().qzt() != 0ul)
 		{
@@ -512,7 +512,7 @@ internal class TnefWriter
 		{
 			return FindRowInEntry(rowId, table.exs().eyb());
 		}
-		return FindRowInTree(rowId, (layout == null) ? indexEntry.avp() : layout.SecondRegion());
+		return FindRowInTree(rowId, (layout == null) ? indexEntry.avp() : layout.SecondRegion);
 	}
 
 	/// <summary>
@@ -700,7 +700,7 @@ internal class TnefWriter
 			layouts.Add(rowsLayout);
 			RecordTable recordTable = new RecordTable(layouts);
 			tableHandle = writer.store.SaveNode(recordTable);
-			KeyResult key = new KeyResult(rowsLayout.Header().Id());
+			KeyResult key = new KeyResult(rowsLayout.Header.Id());
 			PropertyTag headerTag = reader.ReadHeader();
 			TableDefinition definition = writer.table;
 			definition.exv(key.eya().Id());
@@ -768,7 +768,7 @@ internal class TnefWriter
 		layouts.Add(rowsLayout);
 		RecordTable recordTable = new RecordTable(layouts);
 		BlockHandle tableHandle = writer.store.SaveNode(recordTable);
-		KeyResult key = new KeyResult(rowsLayout.Header().Id());
+		KeyResult key = new KeyResult(rowsLayout.Header.Id());
 		PropertyTag headerTag = reader.ReadHeader();
 		TableDefinition definition = writer.table;
 		definition.exv(key.eya().Id());
@@ -779,7 +779,7 @@ internal class TnefWriter
 
 	internal IEnumerable<UIntPair> EnumerateRecords()
 	{
-		return new RecordCollection(recordStore, store.Version());
+		return new RecordCollection(recordStore, store.Version);
 	}
 
 	/// <summary>
@@ -886,7 +886,7 @@ internal class TnefWriter
 		}
 		RecordTable recordTable = (RecordTable)node;
 		StreamLayout layoutEntry = FindLayout(recordTable, Header.exs().eya());
-		AddressPair dataAddress = layoutEntry.FirstRegion();
+		AddressPair dataAddress = layoutEntry.FirstRegion;
 		BlockLocator dataLocator = store.GetItem(dataAddress);
 		IStorageRecord dataNode = store.LoadPageNode(dataLocator);
 		byte[] blockData = ((DataBlock)dataNode).Data();
@@ -894,9 +894,9 @@ internal class TnefWriter
 		// The patched block is written to a new location and the subnode table is updated to point
 		// at it.
 		BlockHandle handle = store.WriteBlock(blockData, true);
-		StreamLayout updated = new StreamLayout(layoutEntry.Header().Id(), handle.Id().qzt(), layoutEntry.SecondRegion().qzt(), store.Version());
+		StreamLayout updated = new StreamLayout(layoutEntry.Header.Id(), handle.Id().qzt(), layoutEntry.SecondRegion.qzt(), store.Version);
 		recordTable.ReplaceEntry(updated);
-		store.WriteData(recordTable.Serialize(store.Version()), locator.Address(), false);
+		store.WriteData(recordTable.Serialize(store.Version), locator.Address, false);
 		BlockLocator newLocator = new BlockLocator(handle, (ushort)blockData.Length, (ushort)2);
 		store.MoveItem(dataLocator, newLocator, true);
 	}
@@ -1011,7 +1011,7 @@ internal class TnefWriter
 	{
 		foreach (StreamLayout entry in recordTable.GetEntries())
 		{
-			if (entry.Header().Id() == nodeId.Id())
+			if (entry.Header.Id() == nodeId.Id())
 			{
 				return entry;
 			}
@@ -1166,7 +1166,7 @@ internal class TnefWriter
 		}
 		RecordTable recordTable = (RecordTable)node;
 		StreamLayout layoutEntry = FindLayout(recordTable, Header.exs().eya());
-		AddressPair dataAddress = layoutEntry.FirstRegion();
+		AddressPair dataAddress = layoutEntry.FirstRegion;
 		BlockLocator dataLocator = store.GetItem(dataAddress);
 		IStorageRecord dataNode = store.LoadPageNode(dataLocator);
 		BlockHandle handle = dataNode.__n5feceb66ffc86f38d952786c(index, rowSize, store);
@@ -1180,9 +1180,9 @@ internal class TnefWriter
 			store.PersistEntry(indexEntry);
 			return;
 		}
-		StreamLayout updated = new StreamLayout(layoutEntry.Header().Id(), handle.Id().qzt(), layoutEntry.SecondRegion().qzt(), store.Version());
+		StreamLayout updated = new StreamLayout(layoutEntry.Header.Id(), handle.Id().qzt(), layoutEntry.SecondRegion.qzt(), store.Version);
 		recordTable.ReplaceEntry(updated);
-		store.WriteData(recordTable.Serialize(store.Version()), locator.Address(), false);
+		store.WriteData(recordTable.Serialize(store.Version), locator.Address, false);
 	}
 
 	/// <summary>
@@ -1199,7 +1199,7 @@ internal class TnefWriter
 				row = ByteUtil.voj(existing, row);
 			}
 			StreamLayout rowsLayout = store.CreateReference(row, null, (ErrorCode2)31);
-			Header.exs().eya(rowsLayout.Header());
+			Header.exs().eya(rowsLayout.Header);
 			IList<StreamLayout> layouts = new List<StreamLayout>();
 			layouts.Add(rowsLayout);
 			RecordTable newTable = new RecordTable(layouts);
@@ -1226,13 +1226,13 @@ internal class TnefWriter
 		}
 		RecordTable recordTable = (RecordTable)node;
 		StreamLayout layoutEntry = FindLayout(recordTable, Header.exs().eya());
-		AddressPair dataAddress = layoutEntry.FirstRegion();
+		AddressPair dataAddress = layoutEntry.FirstRegion;
 		BlockLocator dataLocator = store.GetItem(dataAddress);
 		IStorageRecord dataNode = store.LoadPageNode(dataLocator);
 		BlockHandle appended = dataNode.__n6b86b273ff34fce19d6b804e((NodeId)null, row, store);
-		StreamLayout updated = new StreamLayout(layoutEntry.Header().Id(), appended.Id().qzt(), layoutEntry.SecondRegion().qzt(), store.Version());
+		StreamLayout updated = new StreamLayout(layoutEntry.Header.Id(), appended.Id().qzt(), layoutEntry.SecondRegion.qzt(), store.Version);
 		recordTable.ReplaceEntry(updated);
-		store.WriteData(recordTable.Serialize(store.Version()), locator.Address(), false);
+		store.WriteData(recordTable.Serialize(store.Version), locator.Address, false);
 	}
 
 	/// <summary>
@@ -1265,11 +1265,11 @@ internal class TnefWriter
 			RecordTable recordTable = (RecordTable)node;
 			foreach (StreamLayout entry in recordTable.GetEntries())
 			{
-				if (entry.Header().Id() != nodeId.Id())
+				if (entry.Header.Id() != nodeId.Id())
 				{
 					continue;
 				}
-				BlockLocator entryLocator = store.GetItem(entry.FirstRegion());
+				BlockLocator entryLocator = store.GetItem(entry.FirstRegion);
 				IStorageRecord entryNode = store.LoadPageNode(entryLocator);
 				BorderStyle kind = entryNode.Header();
 				switch (kind)
@@ -1288,9 +1288,9 @@ internal class TnefWriter
 			return null;
 		}
 		ArchiveIndex index = (ArchiveIndex)node;
-		foreach (SectionEntry section in index.Entries())
+		foreach (SectionEntry section in index.Entries)
 		{
-			byte[] data = ReadSubnodeData(section.Reference(), nodeId);
+			byte[] data = ReadSubnodeData(section.Reference, nodeId);
 			if (data != null)
 			{
 				return data;
@@ -1385,7 +1385,7 @@ internal class TnefWriter
 			return null;
 		}
 		byte[] row = new byte[(int)rowSize];
-		byte[] data = block.Data();
+		byte[] data = block.Data;
 		uint offset = 0u;
 		if (rowSize > data.Length)
 		{
@@ -1461,9 +1461,9 @@ internal class TnefWriter
 		if (kind == (BorderStyle)4)
 		{
 			ArchiveIndex index = (ArchiveIndex)node;
-			foreach (SectionEntry section in index.Entries())
+			foreach (SectionEntry section in index.Entries)
 			{
-				byte[] found = FindRowInTree(rowId, section.Reference());
+				byte[] found = FindRowInTree(rowId, section.Reference);
 				if (found != null)
 				{
 					return found;
@@ -1479,7 +1479,7 @@ internal class TnefWriter
 		byte[] row = null;
 		foreach (StreamLayout entry in recordTable.GetEntries())
 		{
-			IStorageRecord entryNode = store.LoadPageNode(store.GetItem(entry.FirstRegion()));
+			IStorageRecord entryNode = store.LoadPageNode(store.GetItem(entry.FirstRegion));
 			switch (entryNode.Header())
 			{
 			case (BorderStyle)0:

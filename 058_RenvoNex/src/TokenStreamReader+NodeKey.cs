@@ -190,7 +190,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 	{
 		// At end of input, the run is decoded into the two-char buffer. This covers a value that
 		// may need a surrogate pair.
-		if (run.IsEndOfInput)
+		if (run.IsEndOfInput())
 		{
 			run.Read(charBuffer, 0, charBuffer.Length);
 			lhg(charBuffer, 0, TextNodeReader.GetCharCount(run.RawValue));
@@ -376,7 +376,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 
 	private void ApplyAttribute(AttrCursor attr)
 	{
-		if (attr.IsReadOnly)
+		if (attr.IsReadOnly())
 		{
 			// On the first part of an attribute, the selector is looked up again. When no entry
 			// matches, selector stays null and the remaining parts are ignored.
@@ -432,9 +432,9 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		while (chars.MoveNext())
 		{
 			TextCursor run = chars.View;
-			if (run.IsSmall)
+			if (run.IsSmall())
 			{
-				FlagMask mask = run.Payload;
+				FlagMask mask = run.Payload();
 				if (mask == FlagMask.LineBreak)
 				{
 					lhd(1);
@@ -510,7 +510,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 
 	private void ApplyInlineStyle(Grammar.MarkupNode node, AttrCursor attr)
 	{
-		if (attr.IsReadOnly)
+		if (attr.IsReadOnly())
 		{
 			if (wpp == null)
 			{
@@ -539,27 +539,27 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 				PageTable.EntryEnumerator entries = cssParser.Scanner.GetEntryEnumerator().GetEnumerator();
 				while (entries.MoveNext())
 				{
-					ItemView entry = entries.Cursor;
-					if (entry.Uid == 0 || LexerTables.TokenInfos[entry.Uid].nbn() == null)
+					ItemView entry = entries.Cursor();
+					if (entry.Uid == 0 || LexerTables.TokenInfos[entry.Uid()].nbn() == null)
 					{
 						continue;
 					}
 					Operand value;
 					if (entry.Headers.IsValueNull)
 					{
-						value = LexerTables.TokenInfos[entry.Uid].nbn().Invoke(entry.Headers.ValueReader, this);
+						value = LexerTables.TokenInfos[entry.Uid()].nbn().Invoke(entry.Headers.ValueReader, this);
 					}
 					else
 					{
 						valueBuffer.AppendFrom(entry, 4096);
-						value = LexerTables.TokenInfos[entry.Uid].nbn().Invoke(valueBuffer.Segment, this);
+						value = LexerTables.TokenInfos[entry.Uid()].nbn().Invoke(valueBuffer.Segment, this);
 						valueBuffer.Clear();
 					}
 					if (value.ncn())
 					{
 						continue;
 					}
-					ushort code = LexerTables.TokenInfos[entry.Uid].nbm();
+					ushort code = LexerTables.TokenInfos[entry.Uid()].nbm();
 					// Code 25 is redirected to 18 for nodes whose ius flag is not set.
 					if (code == 25 && !node.ius)
 					{
@@ -598,7 +598,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					}
 					NodeKey key = default(NodeKey);
 					bool hasKey = false;
-					if (item.HasDetails)
+					if (item.HasDetails())
 					{
 						if (item.Kind == 0 || item.Kind == 2)
 						{
@@ -673,8 +673,8 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					PageTable.EntryEnumerator entries = cssParser.Scanner.GetEntryEnumerator().GetEnumerator();
 					while (entries.MoveNext())
 					{
-						ItemView entry = entries.Cursor;
-						if (entry.Uid == 0 || LexerTables.TokenInfos[entry.Uid].nbn() == null)
+						ItemView entry = entries.Cursor();
+						if (entry.Uid == 0 || LexerTables.TokenInfos[entry.Uid()].nbn() == null)
 						{
 							continue;
 						}
@@ -689,17 +689,17 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 						Operand value;
 						if (entry.Headers.IsValueNull)
 						{
-							value = LexerTables.TokenInfos[entry.Uid].nbn().Invoke(entry.Headers.ValueReader, this);
+							value = LexerTables.TokenInfos[entry.Uid()].nbn().Invoke(entry.Headers.ValueReader, this);
 						}
 						else
 						{
 							valueBuffer.AppendFrom(entry, 4096);
-							value = LexerTables.TokenInfos[entry.Uid].nbn().Invoke(valueBuffer.Segment, this);
+							value = LexerTables.TokenInfos[entry.Uid()].nbn().Invoke(valueBuffer.Segment, this);
 							valueBuffer.Clear();
 						}
 						if (!value.ncn())
 						{
-							writer.Write(LexerTables.TokenInfos[entry.Uid].nbm(), value);
+							writer.Write(LexerTables.TokenInfos[entry.Uid()].nbm(), value);
 						}
 					}
 					writer.Flush();
@@ -730,7 +730,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			TextCursor run = chars.View;
 			// Outside preformatted text, every small control run (line break or tab) becomes a
 			// single space-like unit.
-			if (run.IsSmall)
+			if (run.IsSmall())
 			{
 				lhh(1);
 			}

@@ -6,14 +6,13 @@ using System.IO;
 using System.Text;
 
 /// <summary>
-/// Holds only the two standard content-disposition values; the private constructor keeps it from
-/// being instantiated.
+/// A Content-Disposition header value; the two standard disposition types are named here.
 /// </summary>
 internal sealed partial class ContentDisposition {
     public const string Attachment = "attachment";
     public const string Inline = "inline";
 
-    private ContentDisposition() {
+    internal ContentDisposition() {
     }
 }
 /// <summary>

@@ -15,12 +15,12 @@ internal class BoundsCalculator2 : DrawingSessionBase
 
     private MetafileRenderer renderer;
 
-    public BoundsCalculator2(MetafileReader A_0)
+    public BoundsCalculator2(MetafileImage A_0)
         : this(A_0, new PlayerOptions())
     {
     }
 
-    public BoundsCalculator2(MetafileReader A_0, PlayerOptions A_1)
+    public BoundsCalculator2(MetafileImage A_0, PlayerOptions A_1)
         : base(A_0, A_1)
     {
     }

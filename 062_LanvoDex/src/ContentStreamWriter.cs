@@ -126,7 +126,7 @@ internal class ContentStreamWriter : ElementVisitor
             case LanvoDex.General.Paper.Base.FileFormat.Emf:
             case LanvoDex.General.Paper.Base.FileFormat.Wmf:
                 {
-                    MetafileReader reader = new MetafileReader(image.Data);
+                    MetafileImage reader = new MetafileImage(image.Data);
 
                     MetafileImportSettings settings = new MetafileImportSettings();
                     settings.SetEnabled(true);

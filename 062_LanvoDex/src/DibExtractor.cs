@@ -5,7 +5,7 @@ internal class DibExtractor : BoundsCalculator2
 {
 	private byte[] dibBytes;
 
-	public DibExtractor(MetafileReader reader)
+	public DibExtractor(MetafileImage reader)
 		: base(reader)
 	{
 	}

@@ -5,7 +5,7 @@ internal abstract class DrawingSessionBase : IDisposable
 {
     private readonly DrawingHost host;
 
-    private readonly MetafileReader stream;
+    private readonly MetafileImage stream;
 
     private SizeF size;
 
@@ -13,7 +13,7 @@ internal abstract class DrawingSessionBase : IDisposable
 
     protected abstract DocumentNode CreateDecoder();
 
-    protected DrawingSessionBase(MetafileReader A_0, DrawingHost A_1)
+    protected DrawingSessionBase(MetafileImage A_0, DrawingHost A_1)
     {
         this.host = A_1;
         this.stream = A_0;
@@ -43,7 +43,7 @@ internal abstract class DrawingSessionBase : IDisposable
         return this.host;
     }
 
-    internal MetafileReader Stream()
+    internal MetafileImage Stream()
     {
         return this.stream;
     }

@@ -662,7 +662,7 @@ internal class ImageFormatHelper
 
    public static ImageBounds LoadSizedFromStream(Stream stream)
    {
-      MetafileReader reader = new MetafileReader(stream);
+      MetafileImage reader = new MetafileImage(stream);
       SizeF size = reader.GetSize();
       return ImageBounds.FromSize((int)size.Width, (int)reader.GetSize().Height, (double)reader.GetRawWidth(), (double)reader.GetRawHeight());
    }

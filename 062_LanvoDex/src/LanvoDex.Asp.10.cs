@@ -325,7 +325,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             if (!this.fjs.CanWrite)
                 throw new PdfException(PdfNamedAction.DecryptString("", 9));
 
-            using (sprṀ writer = new sprṀ(this.fjs))
+            using (PdfWriter writer = new PdfWriter(this.fjs))
             {
                 if (this.FileStructure.IncrementalUpdate)
                 {
@@ -658,7 +658,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         public override void Save(Stream stream)
         {
             PdfDocumentWriter2 crossTable = null;
-            using (sprṀ writer = new sprṀ(stream))
+            using (PdfWriter writer = new PdfWriter(stream))
             {
                 ᜣ();
                 if (this.Security.Enabled == this.fjt
@@ -1108,7 +1108,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             return names;
         }
 
-        private void WriteDocument(sprṀ writer)
+        private void WriteDocument(PdfWriter writer)
         {
             writer.SetDocument(this);
             if (this.fkf)
@@ -1118,7 +1118,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             base.ᜀ(args);
         }
 
-        private void CopyOriginal(sprṀ writer)
+        private void CopyOriginal(PdfWriter writer)
         {
             long length = this.fjs.Length;
             byte[] data = new byte[length];

@@ -9,7 +9,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player;
 /// Little-endian reader for metafile record payloads; every multi-byte value is read in the byte
 /// order BinaryReader uses.
 /// </summary>
-internal class MetafileBinaryReader : BinaryReader
+internal partial class MetafileBinaryReader : BinaryReader
 {
     internal MetafileBinaryReader(Stream stream) : base(stream)
     {

@@ -71,7 +71,7 @@ internal abstract class MetafileRenderer
     /// The player is built inside the base constructor and receives this instance, so it can hold a
     /// renderer whose subclass constructor has not yet run.
     /// </summary>
-    protected MetafileRenderer(MetafileReader A_0, bool A_1)
+    protected MetafileRenderer(MetafileImage A_0, bool A_1)
     {
         player = new MetafilePlayer(A_0, this, A_1);
     }

@@ -7,7 +7,7 @@ internal class PageRenderer5 : MetafileRenderer
 {
     private readonly SizeF targetSize;
 
-    private readonly MetafileReader metafile;
+    private readonly MetafileImage metafile;
 
     private bool inPath;
 
@@ -19,7 +19,7 @@ internal class PageRenderer5 : MetafileRenderer
 
     private bool alternateGeometry;
 
-	internal PageRenderer5(MetafileReader reader, SizeF size, bool flag, sprᢅ options) : base(reader, flag)
+	internal PageRenderer5(MetafileImage reader, SizeF size, bool flag, sprᢅ options) : base(reader, flag)
 	{
 		metafile = reader;
 		targetSize = size;

@@ -507,7 +507,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
         if (!m_stream.CanWrite)
             throw new PdfException(LanvoDex.Actions.PdfNamedAction.b("", 6));
 
-        sprṀ writer = new sprṀ(m_stream);
+        PdfWriter writer = new PdfWriter(m_stream);
         try
         {
             if (FileStructure.IncrementalUpdate)
@@ -952,7 +952,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     public override void Save(Stream stream)
     {
         ObjectResolver crossTable = null;
-        sprṀ writer = new sprṀ(stream);
+        PdfWriter writer = new PdfWriter(stream);
         try
         {
             ᜣ();
@@ -1475,7 +1475,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     /// writes the document objects and cross reference
     /// </summary>
     /// <param name="writer">document writer</param>
-    private void WriteDocument(sprṀ writer)
+    private void WriteDocument(PdfWriter writer)
     {
         writer.ᜀ((PdfDocumentBase)this);
 
@@ -1493,7 +1493,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     /// copies the loaded document into the writer
     /// </summary>
     /// <param name="writer">externel stream to be written into</param>
-    private void CopyOriginalDocument(sprṀ writer)
+    private void CopyOriginalDocument(PdfWriter writer)
     {
         long length = m_stream.Length;
         byte[] dataArray = new byte[length];

@@ -6,7 +6,7 @@ internal class PlaybackContext {
     private readonly EmfPlusGeometryBuilder objectTable;
     private readonly MetafileRenderingOptions options;
     private readonly MetafilePageLayout pageLayout;
-    private readonly MetafileReader document;
+    private readonly MetafileImage document;
     private readonly RecordHandlerMap recordHandlers;
     private readonly EmfPlusPathReader objectRegistry;
     private readonly MetafileBinaryReader reader;
@@ -15,7 +15,7 @@ internal class PlaybackContext {
     private readonly UnitConverter unitConverter;
     private bool isEnabled;
 
-    public PlaybackContext(MetafileReader document, SizeF size, MetafileRenderingOptions options) {
+    public PlaybackContext(MetafileImage document, SizeF size, MetafileRenderingOptions options) {
         this.document = document;
         this.options = options;
         this.reader = new MetafileBinaryReader(document.GetStream());
@@ -85,7 +85,7 @@ internal class PlaybackContext {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public MetafileReader Document() {
+    public MetafileImage Document() {
         return document;
     }
 

@@ -7,7 +7,7 @@ internal abstract class RecordReader2 : DrawingSessionBase, System.IDisposable {
 
     protected abstract DocumentNode BuildResult();
 
-    protected RecordReader2(MetafileReader A_0, sprᢅ A_1)
+    protected RecordReader2(MetafileImage A_0, sprᢅ A_1)
          : base(A_0, A_1) { }
 
     public override void ReleaseResources() {

@@ -9,7 +9,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects;
 class RenderContext
 {
     readonly bool preserveState;
-    readonly MetafileReader reader;
+    readonly MetafileImage reader;
     readonly ObjectTable2 objectTable;
     int saveId;
     private ArgbColor backgroundColor;
@@ -36,7 +36,7 @@ class RenderContext
     private int miterLimit;
     private GdiTextRenderingHint textRenderingHint;
 
-    internal RenderContext(ObjectTable2 objectTable, MetafileReader reader, bool preserveState)
+    internal RenderContext(ObjectTable2 objectTable, MetafileImage reader, bool preserveState)
     {
         this.objectTable = objectTable;
         this.reader = reader;

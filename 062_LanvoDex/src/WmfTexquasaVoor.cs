@@ -8,7 +8,7 @@ internal class WmfTexquasaVoor : BoundsCalculator2
 	private const int MfCommentEscape = 15;
 	private StringCollection m_comments;
 
-	private WmfTexquasaVoor(byte[] bytes) : base(new MetafileReader(bytes))
+	private WmfTexquasaVoor(byte[] bytes) : base(new MetafileImage(bytes))
 	{}
 
 	internal static StringCollection Extract(byte[] bytes)

@@ -17,7 +17,7 @@ internal class MetafilePlaybackState {
 
 	private PointF position = PointF.Empty;
 
-	public MetafilePlaybackState(MetafileReader reader, MetafileRenderer renderer, bool useDefaults) {
+	public MetafilePlaybackState(MetafileImage reader, MetafileRenderer renderer, bool useDefaults) {
 		options = new ObjectTable2(useDefaults);
 		if (useDefaults) {
 			Options.InitializeDefaults();
@@ -121,7 +121,7 @@ internal class MetafileStringReader : RecordReader2 {
 	private StringCollection strings;
 
 	private MetafileStringReader(byte[] data)
-	: base(new MetafileReader(data), new DefaultRecordSink())
+	: base(new MetafileImage(data), new DefaultRecordSink())
 	{
 	}
 }

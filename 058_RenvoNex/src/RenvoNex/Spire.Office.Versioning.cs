@@ -82,11 +82,11 @@ namespace RenvoNex
 			{
 				// Disposition type, file name and size are all stored on the part's disposition,
 				// not on the content type.
-				return this.part.Disposition().GetDispositionType();
+				return this.part.Disposition.GetDispositionType();
 			}
 			set
 			{
-				this.part.Disposition().SetDispositionType(value);
+				this.part.Disposition.SetDispositionType(value);
 			}
 		}
 
@@ -94,11 +94,11 @@ namespace RenvoNex
 		{
 			get
 			{
-				return this.part.Disposition().GetFileName();
+				return this.part.Disposition.GetFileName();
 			}
 			set
 			{
-				this.part.Disposition().SetFileName(value);
+				this.part.Disposition.SetFileName(value);
 			}
 		}
 
@@ -106,11 +106,11 @@ namespace RenvoNex
 		{
 			get
 			{
-				return this.part.Disposition().GetSize();
+				return this.part.Disposition.GetSize();
 			}
 			set
 			{
-				this.part.Disposition().SetSize(value);
+				this.part.Disposition.SetSize(value);
 			}
 		}
 

@@ -177,9 +177,9 @@ namespace LanvoDex
 
         #region BrilaLioWrapper Members
 
-        PdfObject BrilaLioWrapper.GetElement()
+        PdfObject BrilaLioWrapper.Element
         {
-            return this.pageDictionary;
+            get { return this.pageDictionary; }
         }
 
         private bool TryLoadFieldReferences(PdfObject element)

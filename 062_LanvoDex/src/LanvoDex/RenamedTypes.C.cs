@@ -16,3 +16,16 @@ global using PseudoElementStyle = global::ElementStyle;
 // The line-by-line element flow (same members in the same order) stands twice in 015; TextFlow
 // is the copy more callers use.
 global using ElementFlow = global::TextFlow;
+// The base layouter of widgets (Layout(PdfLayoutParams), Layout(HtmlToPdfLayoutParams), the next
+// page, the paginate bounds) stands three times; 062 ElementLayouter is the copy its layouters use.
+global using LayoutEngine3 = global::ElementLayouter;
+global using PdfLayoutEngine = global::ElementLayouter;
+// The text widget layouter (constructor over PdfTextWidget, same members): 015 names it
+// TextWidgetLayouter, 062 TextLayouter.
+global using TextWidgetLayouter = global::TextLayouter;
+// Further classes compiled twice under two names (same fields, constructor and members in the same
+// order); the copy with more callers stays.
+global using ChartLayoutHelper = global::TextLayoutHelper;
+global using ChartLegendLayout = global::LegendLayout;
+global using TokenMatcher = global::PatternNode;
+global using ShapeLineConverter = global::LineStyleParser;

@@ -7,3 +7,10 @@ global using MoveDirection = RenvoNex.Implementation.Messages.TNEFAttributeLevel
 // entry type and the red-black colour EntryKind and DirEntryColor.
 global using EntryKind = RenvoNex.Implementation.Parsing.Outlook.Storage.System.DirEntryType;
 global using DirEntryColor = RenvoNex.Implementation.Parsing.Outlook.Storage.System.DirEntryColor;
+// PST import/export options: ImapFolderImpl and the PST restore code name RestoreType TraceFlags.
+global using TraceFlags = RenvoNex.Implementation.Parsing.Outlook.Pst.RestoreType;
+// Standard pst folders: PstFile names StandardIpmFolder MailboxRight (same members).
+global using MailboxRight = RenvoNex.Implementation.Parsing.Outlook.Pst.Messaging.Enums.StandardIpmFolder;
+// TnefDocument names the same TNEF enums AttributeTypeToken and AttributeLevel.
+global using AttributeTypeToken = RenvoNex.Implementation.Messages.TNEFAttributeId;
+global using AttributeLevel = RenvoNex.Implementation.Messages.TNEFAttributeLevel;

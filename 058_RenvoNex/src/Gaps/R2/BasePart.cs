@@ -187,8 +187,19 @@ internal class BasePart : AsciiValidator
 		object value = GetHeaders().GetFirstValue(HeaderNames.GetName(ErrorCode4.ContentDisposition));
 		ContentDisposition disposition = value as ContentDisposition;
 		if (disposition == null && value != null && value.ToString().Trim().Length > 0)
+		{
 			disposition = new ContentDisposition(value.ToString());
+			SetContentDisposition(disposition);
+		}
 		return disposition;
+	}
+
+	internal void SetContentDisposition(ContentDisposition value)
+	{
+		if (value == null)
+			GetHeaders().Remove(HeaderNames.GetName(ErrorCode4.ContentDisposition));
+		else
+			GetHeaders().AppendValue(HeaderNames.GetName(ErrorCode4.ContentDisposition), value);
 	}
 
 	/// <summary>

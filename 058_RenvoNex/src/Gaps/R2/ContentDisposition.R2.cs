@@ -59,6 +59,36 @@ internal sealed partial class ContentDisposition
 		get { return GetFileName(); }
 	}
 
+	internal void SetDispositionType(string value)
+	{
+		dispositionType = string.IsNullOrEmpty(value) ? Attachment : value;
+	}
+
+	internal void SetFileName(string value)
+	{
+		if (string.IsNullOrEmpty(value))
+			parameters.Remove("filename");
+		else
+			parameters["filename"] = AsciiValidator.IsAscii(value, false) ? value : AsciiValidator.EncodeWords(value, Encoding.UTF8, true);
+	}
+
+	/// <summary>
+	/// The size parameter in bytes; -1 when there is none.
+	/// </summary>
+	internal long GetSize()
+	{
+		long size;
+		return long.TryParse(parameters["size"], out size) ? size : -1;
+	}
+
+	internal void SetSize(long value)
+	{
+		if (value < 0)
+			parameters.Remove("size");
+		else
+			parameters["size"] = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+	}
+
 	public override string ToString()
 	{
 		StringBuilder sb = new StringBuilder(dispositionType);

@@ -37,6 +37,11 @@ internal static class HeaderNames
 		return Names[(int)id];
 	}
 
+	internal static string GetName(MailHeaderID id)
+	{
+		return Names[(int)id];
+	}
+
 	internal static string gks(MailHeaderID id)
 	{
 		return Names[(int)id];

@@ -4,6 +4,13 @@ using System.Runtime.Remoting.Messaging;
 
 internal partial class Pop3ClientAdapter
 {
+	// The settings object (host, port, credentials) the adapter serves.
+	private ClientSettings settings;
+	// The connection to the server, made by Connect.
+	private SaslSessionClient innerConnection;
+	// The proxy the connection goes through.
+	private Direction proxy;
+
 	/// <summary>
 	/// Connects on a pool thread; EndConnect waits for it and rethrows its error.
 	/// </summary>

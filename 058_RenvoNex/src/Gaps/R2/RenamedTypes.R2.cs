@@ -12,6 +12,7 @@ global using ContainmentModeType = RenvoNex.Implementation.Webservice.Reference.
 global using SignatureWriter = RenvoNex.SignatureWriter;
 global using BinaryPayload = RenvoNex.BinaryPayload;
 global using IndexedRecord = RenvoNex.Outlook.IndexedRecord;
+// The connect state passed through the transports: SecureTransport, ServerConnection and MailConnection name NetworkRequest.ConnectState without its owner.
 global using ConnectState = NetworkRequest.ConnectState;
 // POP3 listing options: Pop3ClientAdapter and ClientSettings name MessageFetchOptions ConnectionOptions.
 global using ConnectionOptions = MessageFetchOptions;
@@ -23,3 +24,8 @@ global using UnsupportedFormatException = UnsupportedFormatException2;
 global using EventedStream = CloseNotifyStream;
 // IMAP reply kinds: ServerResponse names LoadStage (Untagged/Tagged/Continuation) ResponseKind.
 global using ResponseKind = LoadStage;
+// SMTP authentication modules: SmtpTransport names the ICredentialProvider2 mechanisms (OAuth2Mechanism, ...) AuthMethod.
+global using AuthMethod = ICredentialProvider2;
+// IMAP login mechanisms: ImapClient2 hands its IImapExtension[] (LoginAuthenticator, PlainAuthenticator2, ...) to SecureTransport
+// as ICredentialProvider2[]; both name the SASL mechanism interface (name, response step, release).
+global using IImapExtension = ICredentialProvider2;

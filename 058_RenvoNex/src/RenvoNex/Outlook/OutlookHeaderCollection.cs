@@ -354,7 +354,7 @@ namespace RenvoNex.Outlook
 				throw new ArgumentNullException("header");
 			}
 			// The arguments are passed as (Value, Name) into Add(name, value).
-			Add(header.Value(), header.Name());
+			Add(header.Value, header.Name);
 		}
 
         public void Set(string name, string value)

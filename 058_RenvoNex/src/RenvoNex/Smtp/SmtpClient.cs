@@ -18,23 +18,23 @@ namespace RenvoNex.Smtp
 		/// Every public member delegates to this transport; the wrapper keeps no connection state
 		/// of its own.
 		/// </summary>
-		private SmtpTransport m_smtpClient;
+		private MailTransport m_smtpClient;
 
 		#region Constrcutors
 
 		public SmtpClient()
 		{
-			m_smtpClient = new SmtpTransport();
+			m_smtpClient = new MailTransport();
 		}
 
 		public SmtpClient(String host)
 		{
-			m_smtpClient = new SmtpTransport(host);
+			m_smtpClient = new MailTransport(host);
 		}
 
 		public SmtpClient(String host, int port)
 		{
-			m_smtpClient = new SmtpTransport(host, port);
+			m_smtpClient = new MailTransport(host, port);
 		}
 
 		/// <summary>
@@ -48,19 +48,19 @@ namespace RenvoNex.Smtp
 			switch (connectionProtocols)
 			{
 				case RenvoNex.IMap.ConnectionProtocols.Ssl:
-					m_smtpClient = new SmtpTransport(host, userName, password);
+					m_smtpClient = new MailTransport(host, userName, password);
 					m_smtpClient.EnableSsl = true;
 					m_smtpClient.StartTls = SecurityMode.True;
 					break;
 
 				case RenvoNex.IMap.ConnectionProtocols.StartTls:
-					m_smtpClient = new SmtpTransport(host, userName, password);
+					m_smtpClient = new MailTransport(host, userName, password);
 					m_smtpClient.EnableSsl = true;
 					m_smtpClient.StartTls = SecurityMode.False;
 					break;
 
 				case RenvoNex.IMap.ConnectionProtocols.None:
-					m_smtpClient = new SmtpTransport(host, userName, password);
+					m_smtpClient = new MailTransport(host, userName, password);
 					break;
 			}
 		}
@@ -73,19 +73,19 @@ namespace RenvoNex.Smtp
 			switch (connectionProtocols)
 			{
 				case RenvoNex.IMap.ConnectionProtocols.Ssl:
-					m_smtpClient = new SmtpTransport(host, port, userName, password);
+					m_smtpClient = new MailTransport(host, port, userName, password);
 					m_smtpClient.EnableSsl = true;
 					m_smtpClient.StartTls = SecurityMode.True;
 					break;
 
 				case RenvoNex.IMap.ConnectionProtocols.StartTls:
-					m_smtpClient = new SmtpTransport(host, port, userName, password);
+					m_smtpClient = new MailTransport(host, port, userName, password);
 					m_smtpClient.EnableSsl = true;
 					m_smtpClient.StartTls = SecurityMode.False;
 					break;
 				
 				case RenvoNex.IMap.ConnectionProtocols.None:
-					m_smtpClient = new SmtpTransport(host, port, userName, password);
+					m_smtpClient = new MailTransport(host, port, userName, password);
 					break;
 			}
 		}
@@ -95,7 +95,7 @@ namespace RenvoNex.Smtp
 		/// </summary>
 		public SmtpClient(String host, UInt16 port, Boolean useXAuth, String userName, String password)
 		{
-            m_smtpClient = new SmtpTransport(host, port, userName, password, useXAuth);
+            m_smtpClient = new MailTransport(host, port, userName, password, useXAuth);
 		}
 
         /// <summary>
@@ -107,19 +107,19 @@ namespace RenvoNex.Smtp
             switch (connectionProtocols)
             {
                 case RenvoNex.IMap.ConnectionProtocols.Ssl:
-                    m_smtpClient = new SmtpTransport(host, port, userName, password, useXAuth);
+                    m_smtpClient = new MailTransport(host, port, userName, password, useXAuth);
                     m_smtpClient.EnableSsl = true;
                     m_smtpClient.StartTls = SecurityMode.True;
                     break;
 
                 case RenvoNex.IMap.ConnectionProtocols.StartTls:
-                    m_smtpClient = new SmtpTransport(host, port, userName, password, useXAuth);
+                    m_smtpClient = new MailTransport(host, port, userName, password, useXAuth);
                     m_smtpClient.EnableSsl = true;
                     m_smtpClient.StartTls = SecurityMode.False;
                     break;
 				
 				case RenvoNex.IMap.ConnectionProtocols.None:
-                    m_smtpClient = new SmtpTransport(host, port, userName, password, useXAuth);
+                    m_smtpClient = new MailTransport(host, port, userName, password, useXAuth);
 					break;
             }
         }

@@ -211,8 +211,8 @@ namespace LanvoDex.Graphics
         {
             BeginMark();
             ApplyDrawingState(pen, brush, null);
-            // The writer negates y for the PDF space, so the rectangle starts at its lower edge.
-            contentStream.AppendRectangleCoordinates(x, y + height, width, height);
+            // The writer negates y (and the height) into the PDF space, as SetClip relies on.
+            contentStream.AppendRectangleCoordinates(x, y, width, height);
             PaintPath(pen, brush, PdfFillMode.Winding, false);
             EndMark();
         }
@@ -526,11 +526,14 @@ namespace LanvoDex.Graphics
         }
 
 
+        // Marks that operators were written since the last graphics state was opened (Flush and Save check it).
         private void BeginMark()
         {
             HasPendingContent = true;
         }
 
+        // After drawing, the resources of the page or template are asked for, which creates them
+        // on first use so the content stream always has its Resources entry.
         private void EndMark()
         {
             resourceProvider.Invoke();

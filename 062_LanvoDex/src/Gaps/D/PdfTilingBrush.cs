@@ -13,7 +13,6 @@ namespace LanvoDex.Graphics
     {
         private readonly PdfTemplate tile;
         private readonly RectangleF box;
-        private Transform2 transform;
 
         public PdfTilingBrush(SizeF size) : this(new RectangleF(PointF.Empty, size))
         {
@@ -45,13 +44,22 @@ namespace LanvoDex.Graphics
         }
 
         /// <summary>Sets the pattern matrix (pattern space to the default space of the page).</summary>
-        internal void SetTransform(Transform2 matrix)
+        internal void SetTransform(System.Drawing.Drawing2D.Matrix matrix)
         {
-            transform = matrix;
             if (matrix != null)
             {
-                tile.content.SetProperty("Matrix", new PdfArray(matrix.Matrix.Elements));
+                tile.content.SetProperty("Matrix", new PdfArray(matrix.Elements));
             }
+        }
+
+        internal void cdz(System.Drawing.Drawing2D.Matrix matrix)
+        {
+            SetTransform(matrix);
+        }
+
+        internal void cmt(System.Drawing.Drawing2D.Matrix matrix)
+        {
+            SetTransform(matrix);
         }
 
         IEnabledState IProvider2.Content()

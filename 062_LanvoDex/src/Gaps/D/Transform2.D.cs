@@ -14,4 +14,14 @@ internal partial class Transform2
     {
         return Copy();
     }
+
+    internal Matrix ysp()
+    {
+        return NativeMatrix;
+    }
+
+    internal Matrix abds()
+    {
+        return NativeMatrix;
+    }
 }

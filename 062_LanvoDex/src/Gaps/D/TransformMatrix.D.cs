@@ -20,6 +20,8 @@ internal partial class TransformMatrix
         return new Matrix((float)m11, (float)m12, (float)m21, (float)m22, (float)offsetX, (float)offsetY);
     }
 
+    internal Matrix juh() { return ComputeMatrix(); }
+
     private void Store(Matrix matrix)
     {
         float[] e = matrix.Elements;

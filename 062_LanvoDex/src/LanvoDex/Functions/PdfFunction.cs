@@ -49,9 +49,9 @@ namespace LanvoDex.Functions
 			}
 		}
 		
-		PdfObject BrilaLioWrapper.GetElement()
+		PdfObject BrilaLioWrapper.Element
 		{
-			return this.dictionary;
+			get { return this.dictionary; }
 		}
 
 		#region IDisposable Members

@@ -63,9 +63,9 @@ namespace LanvoDex.General
         {
             Save();
         }
-        BrilaLioPrimitive BrilaLioWrapper.GetElement()
+        BrilaLioPrimitive BrilaLioWrapper.Element
         {
-            return dictionary;
+            get { return dictionary; }
         }
     }
 }

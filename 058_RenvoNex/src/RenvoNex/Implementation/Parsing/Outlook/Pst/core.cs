@@ -14,7 +14,13 @@ namespace RenvoNex.Implementation.Parsing.Outlook.Pst
         None = 0,
         Recursive = 1,
         RemoveNonexistentFolders = 2,
-        RemoveNonexistentItems = 4
+        RemoveNonexistentItems = 4,
+
+        // The names the IMAP folder import/export and the PST restore code use (as TraceFlags).
+        SyncFolders = RemoveNonexistentFolders,
+        SyncMessages = RemoveNonexistentItems,
+        RemoveFolders = RemoveNonexistentFolders,
+        RemoveItems = RemoveNonexistentItems
     }
 
     [Flags]

@@ -1,0 +1,16 @@
+// Interface held by no folder: a storage of a compound file (its streams and sub-storages), written from the
+// members its two implementations (StorageWrapper, EntryStorage) share and the callers use.
+using System;
+
+internal interface IStringList : IDisposable
+{
+    StorageStream OpenStream(string streamName);
+
+    StorageStream CreateStream(string streamName);
+
+    IStringList OpenStorage(string storageName);
+
+    void Commit();
+
+    void CopyStream(StorageStream stream);
+}

@@ -1,0 +1,25 @@
+// Gap written from its callers: the SMTP reply codes (RFC 5321) that the SMTP command classes compare and cast.
+internal enum ReplyCode
+{
+	ServiceReady = 220,
+	ServiceClosingTransmissionChannel = 221,
+	AuthenticationSuccessful = 235,
+	Ok = 250,
+	UserNotLocalWillForward = 251,
+	ServerChallenge = 334,
+	StartMailInput = 354,
+	ServiceNotAvailable = 421,
+	MailboxBusy = 450,
+	LocalErrorInProcessing = 451,
+	InsufficientStorage = 452,
+	SyntaxError = 500,
+	CommandParameterNotImplemented = 501,
+	CommandNotImplemented = 502,
+	BadCommandSequence = 503,
+	MailboxUnavailable = 550,
+	UserNotLocalTryAlternatePath = 551,
+	ExceededStorageAllocation = 552,
+	MailboxNameNotAllowed = 553,
+	TransactionFailed = 554,
+	GeneralFailure = -1,
+}

@@ -1,0 +1,56 @@
+// Written from its callers (PdfContentWriter): the PDF content-stream operators they write (file-format data).
+internal static class PdfOperators
+{
+    public const string NewLine = "\r\n";
+    public const string BeginText = "BT";
+    public const string LineTo = "l";
+    public const string CurrentPoint = "m";
+    public const string ClosePath = "h";
+    public const string Rectangle = "re";
+    public const string AppendRectangle = "re";
+    public const string BezierCurve = "c";
+    public const string BezierPoints = "v";
+    public const string Bezier2Curve = "y";
+    public const string StrokePath = "S";
+    public const string FillPath = "f";
+    public const string NonZeroWindingFillPath = "f";
+    public const string EOFillPath = "f*";
+    public const string SaveGraphicsState = "q";
+    public const string RestoreGraphicsState = "Q";
+    public const string Restore = "Q";
+    public const string LineWidth = "w";
+    public const string LineCap = "J";
+    public const string LineJoin = "j";
+    public const string MiterLimit = "M";
+    public const string LineDash = "d";
+    public const string SetDashPattern = "d";
+    public const string Flatness = "i";
+    public const string ColorRenderingIntent = "ri";
+    public const string SetBlendMode = "gs";
+    public const string ColorspaceStroke = "CS";
+    public const string ColorspaceFill = "cs";
+    public const string CombineLayer = "CS";
+    public const string PartailLayer = "cs";
+    public const string SetGrayStroke = "G";
+    public const string SetGrayFill = "g";
+    public const string SetRGBStroke = "RG";
+    public const string SetRGBFill = "rg";
+    public const string SetFont = "Tf";
+    public const string CharacterSpace = "Tc";
+    public const string WordSpace = "Tw";
+    public const string SetHorizontalScale = "Tz";
+    public const string TextRenderingMode = "Tr";
+    public const string DisplayTextWithTranslation = "Td";
+    public const string DisplayTextWithLeading = "TD";
+    public const string SetCurrentTextPoint = "T*";
+    public const string ShowText = "Tj";
+    public const string ShowFormattedText = "TJ";
+    public const string ShowTextToNextLine = "'";
+    public const string DisplayTextWithString = "'";
+    public const string MoveShowTextToNextLine = "\"";
+    public const string DisplayTextWithSpacing = "\"";
+    public const string Do = "Do";
+    public const string Tag = "BMC";
+    public const string BeginMarkedContent = "BMC";
+    public const string BeginLayer = "BDC";
+}
