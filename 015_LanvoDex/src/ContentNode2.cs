@@ -32,7 +32,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				this.Add(location.get_Item());
+				this.Add(location.Item);
 			}
 		}
 		finally
@@ -75,7 +75,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				location.get_Item().Draw(shape);
+				location.Item.Draw(shape);
 			}
 		}
 		finally
@@ -139,7 +139,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				if (location.get_Item() is LayoutItem2)
+				if (location.Item is LayoutItem2)
 				{
 					result = true;
 					break;
@@ -216,7 +216,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				flow.Add(location.get_Item());
+				flow.Add(location.Item);
 				location.Reset();
 			}
 		}
@@ -245,10 +245,10 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				RectangleF intersection = RectangleF.Intersect(location.get_Item().Bounds(), area);
+				RectangleF intersection = RectangleF.Intersect(location.Item.Bounds(), area);
 				if (!intersection.IsEmpty)
 				{
-					if (!strict || GeometryComparer.IsInside(location.get_Item().Bounds(), area))
+					if (!strict || GeometryComparer.IsInside(location.Item.Bounds(), area))
 					{
 						result.Add(location);
 					}
@@ -280,9 +280,9 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				if (location.get_Item() is ContentNode2)
+				if (location.Item is ContentNode2)
 				{
-					result.AddMissingFrom(((ContentNode2)location.get_Item()).ArrangeWithinDeep(area, tolerance));
+					result.AddMissingFrom(((ContentNode2)location.Item).ArrangeWithinDeep(area, tolerance));
 				}
 				else
 				{
@@ -314,7 +314,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				RectangleF intersection = RectangleF.Intersect(location.get_Item().Bounds(), area);
+				RectangleF intersection = RectangleF.Intersect(location.Item.Bounds(), area);
 				if (!intersection.IsEmpty)
 				{
 					if (checkOverlap)
@@ -348,15 +348,15 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		{
 			return true;
 		}
-		if (GeometryComparer.Overlap(location.get_Item().Bounds(), area) == 1f && GeometryComparer.Distance(location.get_Item().Bounds(), area) > tolerance)
+		if (GeometryComparer.Overlap(location.Item.Bounds(), area) == 1f && GeometryComparer.Distance(location.Item.Bounds(), area) > tolerance)
 		{
 			return true;
 		}
-		if (GeometryComparer.Overlap(area, location.get_Item().Bounds()) != 1f)
+		if (GeometryComparer.Overlap(area, location.Item.Bounds()) != 1f)
 		{
 			return false;
 		}
-		return GeometryComparer.Distance(area, location.get_Item().Bounds()) > tolerance;
+		return GeometryComparer.Distance(area, location.Item.Bounds()) > tolerance;
 	}
 	private static bool IsLargerThan(float size, RectangleF rect)
 	{
@@ -370,41 +370,41 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	{
 		bool forward = false;
 		bool firstOnly = true;
-		return this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
+		return this.CollectRows(location.Row, location.Column, verticalTolerance, horizontalTolerance, forward, firstOnly);
 	}
 	internal ElementCollection3 LayoutRowCompact(ItemLocation location, float verticalTolerance, float horizontalTolerance)
 	{
 		bool forward = false;
 		bool firstOnly = true;
-		return this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly, true);
+		return this.CollectRows(location.Row, location.Column, verticalTolerance, horizontalTolerance, forward, firstOnly, true);
 	}
 	internal ElementCollection3 LayoutRowFlipped(ItemLocation location, float verticalTolerance, float horizontalTolerance)
 	{
 		bool forward = true;
 		bool firstOnly = true;
-		return this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly, true);
+		return this.CollectRows(location.Row, location.Column, verticalTolerance, horizontalTolerance, forward, firstOnly, true);
 	}
 	internal ElementCollection3 LayoutRowWide(ItemLocation location, float verticalTolerance, float horizontalTolerance)
 	{
 		bool forward = true;
 		bool firstOnly = true;
-		return this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
+		return this.CollectRows(location.Row, location.Column, verticalTolerance, horizontalTolerance, forward, firstOnly);
 	}
 	internal ElementCollection3 LayoutColumn(ItemLocation location, float verticalTolerance, float horizontalTolerance)
 	{
 		bool forward = true;
 		bool firstOnly = false;
-		ElementCollection3 result = this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
-		System.Collections.ArrayList arrayList = this.FindClose(location.get_Item(), this.ItemAt(location.get_Row()), horizontalTolerance, verticalTolerance);
+		ElementCollection3 result = this.CollectRows(location.Row, location.Column, verticalTolerance, horizontalTolerance, forward, firstOnly);
+		System.Collections.ArrayList arrayList = this.FindClose(location.Item, this.ItemAt(location.Row), horizontalTolerance, verticalTolerance);
 		System.Collections.IEnumerator enumerator = arrayList.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				int column = (int)enumerator.Current;
-				if (column != location.get_Column())
+				if (column != location.Column)
 				{
-					result.InsertFirst(new ItemLocation(location.get_Row(), column, this.items));
+					result.InsertFirst(new ItemLocation(location.Row, column, this.items));
 				}
 			}
 		}
@@ -422,17 +422,17 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	{
 		bool forward = false;
 		bool firstOnly = false;
-		ElementCollection3 result = this.CollectRows(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
-		System.Collections.ArrayList arrayList = this.FindClose(location.get_Item(), this.ItemAt(location.get_Row()), horizontalTolerance, verticalTolerance);
+		ElementCollection3 result = this.CollectRows(location.Row, location.Column, verticalTolerance, horizontalTolerance, forward, firstOnly);
+		System.Collections.ArrayList arrayList = this.FindClose(location.Item, this.ItemAt(location.Row), horizontalTolerance, verticalTolerance);
 		System.Collections.IEnumerator enumerator = arrayList.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				int column = (int)enumerator.Current;
-				if (column != location.get_Column())
+				if (column != location.Column)
 				{
-					result.InsertFirst(new ItemLocation(location.get_Row(), column, this.items));
+					result.InsertFirst(new ItemLocation(location.Row, column, this.items));
 				}
 			}
 		}
@@ -450,13 +450,13 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	{
 		bool forward = true;
 		bool firstOnly = false;
-		return this.CollectNeighbors(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
+		return this.CollectNeighbors(location.Row, location.Column, verticalTolerance, horizontalTolerance, forward, firstOnly);
 	}
 	internal ElementCollection3 LayoutRowTight(ItemLocation location, float verticalTolerance, float horizontalTolerance)
 	{
 		bool forward = false;
 		bool firstOnly = false;
-		return this.CollectNeighbors(location.get_Row(), location.get_Column(), verticalTolerance, horizontalTolerance, forward, firstOnly);
+		return this.CollectNeighbors(location.Row, location.Column, verticalTolerance, horizontalTolerance, forward, firstOnly);
 	}
 	internal virtual bool ApplyNested()
 	{
@@ -466,9 +466,9 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				if (location.get_Item() is ContentNode2)
+				if (location.Item is ContentNode2)
 				{
-					ContentNode2 group = (ContentNode2)location.get_Item();
+					ContentNode2 group = (ContentNode2)location.Item;
 					group.ApplyNested();
 					if (group.ItemCount() == 0)
 					{
@@ -533,10 +533,10 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 				ItemLocation location = (ItemLocation)enumerator.Current;
 				if (flag)
 				{
-					fontStyle = location.get_Item().Style();
+					fontStyle = location.Item.Style();
 					flag = false;
 				}
-				if (fontStyle != location.get_Item().Style())
+				if (fontStyle != location.Item.Style())
 				{
 					fontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Mixed;
 					break;
@@ -563,7 +563,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		{
 			while (enumerator.MoveNext())
 			{
-				LayoutElement element = ((ItemLocation)enumerator.Current).get_Item();
+				LayoutElement element = ((ItemLocation)enumerator.Current).Item;
 				num += element.Origin().X;
 				num2 += element.Origin().Y;
 				num3 += 1f;
@@ -588,7 +588,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		{
 			while (enumerator.MoveNext())
 			{
-				LayoutElement element = ((ItemLocation)enumerator.Current).get_Item();
+				LayoutElement element = ((ItemLocation)enumerator.Current).Item;
 				num += element.Rotation();
 				num2++;
 			}
@@ -612,7 +612,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				LayoutElement element = location.get_Item();
+				LayoutElement element = location.Item;
 				if (element is PageElementSequence)
 				{
 					num += element.Bounds().Width * element.Bounds().Height;
@@ -989,7 +989,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				string text2 = location.get_Item().Label();
+				string text2 = location.Item.Label();
 				if (text != text2)
 				{
 					text = LanvoDex.Actions.PdfNamedAction.b("㐹䄲䀴नȆ", 12);

@@ -92,7 +92,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		this.location = default(PointF);
 		foreach (ItemLocation item in this)
 		{
-			this.location = item.get_Item().IsActive();
+			this.location = item.Item.IsActive();
 		}
 	}
 
@@ -103,11 +103,11 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		{
 			if (result.IsEmpty)
 			{
-				result = item.get_Item().Bounds();
+				result = item.Item.Bounds();
 			}
 			else
 			{
-				result = RectangleF.Union(result, item.get_Item().Bounds());
+				result = RectangleF.Union(result, item.Item.Bounds());
 			}
 		}
 		return result;
@@ -119,7 +119,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		this.children.ApplySort(PageElementSortDimensionEnum.Default, false);
 		foreach (ItemLocation item in this.children)
 		{
-			stringBuilder.Append(item.get_Item().Name());
+			stringBuilder.Append(item.Item.Name());
 		}
 		return stringBuilder.ToString();
 	}
@@ -213,7 +213,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		float num = 0f;
 		foreach (ItemLocation item in this)
 		{
-			num += item.get_Item().Weight();
+			num += item.Item.Weight();
 		}
 		if (this.CountElements() != 0)
 		{

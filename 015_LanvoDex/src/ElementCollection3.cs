@@ -42,7 +42,7 @@ internal class ElementCollection3 : IEnumerator, IEnumerable, ILayerStateful
 	{
 		foreach (object item in this)
 		{
-			if (!(((ItemLocation)item).get_Item() is ElementList3))
+			if (!(((ItemLocation)item).Item is ElementList3))
 			{
 				continue;
 			}
@@ -58,7 +58,7 @@ internal class ElementCollection3 : IEnumerator, IEnumerable, ILayerStateful
 		foreach (ItemLocation item in this)
 		{
 			count += 1f;
-			total += GeometryComparer.Distance(item.get_Item(), element);
+			total += GeometryComparer.Distance(item.Item, element);
 		}
 		if (!(count == 0f))
 		{
@@ -126,16 +126,16 @@ internal class ElementCollection3 : IEnumerator, IEnumerable, ILayerStateful
 		RectangleF result = default(RectangleF);
 		for (int i = 0; i < Count(); i++)
 		{
-			if (!(this[i].get_Item() is EmptyProperties))
+			if (!(this[i].Item is EmptyProperties))
 			{
 				continue;
 			}
 			if (result.IsEmpty)
 			{
-				result = this[i].get_Item().Bounds();
+				result = this[i].Item.Bounds();
 				continue;
 			}
-			result = RectangleF.Union(result, this[i].get_Item().Bounds());
+			result = RectangleF.Union(result, this[i].Item.Bounds());
 		}
 		return result;
 	}
@@ -216,7 +216,7 @@ internal class ElementCollection3 : IEnumerator, IEnumerable, ILayerStateful
 	{
 		if (enumerator.MoveNext())
 		{
-			while (!(((ItemLocation)enumerator.Current).get_Item() is EmptyProperties))
+			while (!(((ItemLocation)enumerator.Current).Item is EmptyProperties))
 			{
 				if (!enumerator.MoveNext())
 				{

@@ -40,7 +40,7 @@ class LayoutEngine
             {
                 ElementCollection3 group = new ElementCollection3();
                 ItemLocation first = sequence.Layer();
-                if (DefaultValues.MergeLabels && !StartsWithLetter(first.get_Item()))
+                if (DefaultValues.MergeLabels && !StartsWithLetter(first.Item))
                 {
                     if (!sequence.HasNext())
                     {
@@ -52,7 +52,7 @@ class LayoutEngine
                 while (sequence.HasNext())
                 {
                     ItemLocation next = sequence.Layer();
-                    if (DefaultValues.AreAdjacent(previous.get_Item(), next.get_Item()))
+                    if (DefaultValues.AreAdjacent(previous.Item, next.Item))
                     {
                         group.Add(next);
                         previous = next;
@@ -64,7 +64,7 @@ class LayoutEngine
                             changed = true;
                             group.InsertFirst(first);
                             TextLine line = new TextLine(group);
-                            first.set_Item(line);
+                            first.Item = line;
                             group.ClearItems();
                         }
                         first = next;
@@ -76,7 +76,7 @@ class LayoutEngine
                     changed = true;
                     group.InsertFirst(first);
                     TextLine line = new TextLine(group);
-                    first.set_Item(line);
+                    first.Item = line;
                     group.ClearItems();
                 }
             }
@@ -109,7 +109,7 @@ class LayoutEngine
         foreach (ItemLocation location in layout)
         {
             bool changed = false;
-            LayoutElement element = location.get_Item();
+            LayoutElement element = location.Item;
             float factor = 1f;
             for (int pass = 0; pass <= 1; pass++)
             {
@@ -118,7 +118,7 @@ class LayoutEngine
                     : layout.LayoutRowFlipped(location, factor, factor);
                 foreach (ItemLocation candidate in candidates)
                 {
-                    TextLine line = candidate.get_Item() as TextLine;
+                    TextLine line = candidate.Item as TextLine;
                     if (line == null)
                     {
                         continue;
@@ -138,7 +138,7 @@ class LayoutEngine
                     if (TryAttach(element, line, pass == 1, layout))
                     {
                         changed = true;
-                        candidate.set_Item(line);
+                        candidate.Item = line;
                         location.Reset();
                         break;
                     }
@@ -208,26 +208,26 @@ class LayoutEngine
             ElementCollection3 compact = layout.LayoutRowCompact(row, DefaultValues.RowTolerance, DefaultValues.RowTolerance);
             foreach (ItemLocation other in compact)
             {
-                if (!DefaultValues.AreOnSameLine(row.get_Item(), other.get_Item()))
+                if (!DefaultValues.AreOnSameLine(row.Item, other.Item))
                 {
                     continue;
                 }
-                if (!DefaultValues.CanJoin(row.get_Item(), other.get_Item(), layout))
+                if (!DefaultValues.CanJoin(row.Item, other.Item, layout))
                 {
                     continue;
                 }
-                TextLine line = other.get_Item() as TextLine;
+                TextLine line = other.Item as TextLine;
                 if (line != null && line.HasLeading())
                 {
                     continue;
                 }
                 if (IsNarrower(row, other))
                 {
-                    row.set_Item(Combine(other.get_Item(), row.get_Item(), false));
+                    row.Item = Combine(other.Item, row.Item, false);
                 }
                 else
                 {
-                    row.set_Item(Combine(row.get_Item(), other.get_Item(), true));
+                    row.Item = Combine(row.Item, other.Item, true);
                 }
                 other.Reset();
             }
@@ -236,26 +236,26 @@ class LayoutEngine
                 ElementCollection3 flipped = layout.LayoutRowFlipped(row, DefaultValues.RowTolerance, DefaultValues.RowTolerance);
                 foreach (ItemLocation other in flipped)
                 {
-                    if (!DefaultValues.AreOnSameLine(row.get_Item(), other.get_Item()))
+                    if (!DefaultValues.AreOnSameLine(row.Item, other.Item))
                     {
                         continue;
                     }
-                    if (!DefaultValues.CanJoin(row.get_Item(), other.get_Item(), layout))
+                    if (!DefaultValues.CanJoin(row.Item, other.Item, layout))
                     {
                         continue;
                     }
-                    TextLine line = other.get_Item() as TextLine;
+                    TextLine line = other.Item as TextLine;
                     if (line != null && line.HasTrailing())
                     {
                         continue;
                     }
                     if (IsNarrower(row, other))
                     {
-                        row.set_Item(Combine(other.get_Item(), row.get_Item(), true));
+                        row.Item = Combine(other.Item, row.Item, true);
                     }
                     else
                     {
-                        row.set_Item(Combine(row.get_Item(), other.get_Item(), false));
+                        row.Item = Combine(row.Item, other.Item, false);
                     }
                     other.Reset();
                 }

@@ -16,7 +16,7 @@ using LanvoDex.Xmp;
 /// <summary>
 /// Represents PDF Document type.
 /// </summary>
-internal class LoadedDocument : PdfDocumentBase, IDisposable
+internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 {
     private string m_userPassword;
     private Stream m_memoryStream;
@@ -143,6 +143,10 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
                             }
                         }
                     }
+                }
+                else if (m_createForm)
+                {
+                    EnsureFormWidget();
                 }
             }
 

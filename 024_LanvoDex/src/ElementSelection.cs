@@ -1,4 +1,4 @@
-internal class ElementSelection : ComponentList, System.IDisposable {
+internal class ElementSelection : DomNodeSequence, System.IDisposable {
     private DomNode element;
     private spr11446 filter;
 

@@ -1,12 +1,12 @@
 using System;
 
 /// <summary>
-/// Handle to one slot (row, column) in an ElementStore; two handles are equal only when they point
+/// Handle to one slot (row, column) in a TextFlow; two handles are equal only when they point
 /// at the same store and slot.
 /// </summary>
-internal class ElementWrapper
+internal partial class ElementWrapper
 {
-    private ElementStore store;
+    private TextFlow store;
 
     private static readonly int NoIndex;
     private int row = NoIndex;
@@ -17,7 +17,7 @@ internal class ElementWrapper
         ElementWrapper.NoIndex = -1;
     }
 
-    internal ElementWrapper(int row, int column, ElementStore store)
+    internal ElementWrapper(int row, int column, TextFlow store)
     {
         this.row = row;
         this.column = column;
@@ -110,17 +110,17 @@ internal class ElementWrapper
     /// </summary>
     internal LayoutItem GetCurrent()
     {
-        return (LayoutItem) this.store.asqa(this.row)[this.column];
+        return (LayoutItem) this.store[this.row][this.column];
     }
 
     internal void SetCurrent(LayoutItem item)
     {
-        this.store.asqa(this.row)[this.column] = item;
+        this.store[this.row][this.column] = item;
     }
 
     internal ShapeGroup GetRowView()
     {
-        return new ShapeGroup(this.store.asqa(this.row));
+        return new ShapeGroup(this.store[this.row]);
     }
 
     /// <summary>
@@ -136,11 +136,11 @@ internal class ElementWrapper
         {
             return false;
         }
-        return this.column < this.store.asqa(this.row).Count;
+        return this.column < this.store[this.row].Count;
     }
 
     internal bool IsRowValid()
     {
-        return (((this.row >= 0) ? (this.row < this.store.aspy()) : false));
+        return (((this.row >= 0) ? (this.row < this.store.GetLineCount()) : false));
     }
 }

@@ -8,7 +8,7 @@ using LanvoDex.General.Paper.Dom;
 
 #pragma warning disable 626
 
-internal abstract class ComponentList : System.Collections.Generic.IEnumerable<DomNode>,
+internal abstract class DomNodeSequence : System.Collections.Generic.IEnumerable<DomNode>,
     System.Collections.IEnumerable
 {
     public abstract DomNode this[int index] { get; }

@@ -29,3 +29,6 @@ global using ChartLayoutHelper = global::TextLayoutHelper;
 global using ChartLegendLayout = global::LegendLayout;
 global using TokenMatcher = global::PatternNode;
 global using ShapeLineConverter = global::LineStyleParser;
+// The CSS declaration list (Add(CssProperty), GetProperty, ItemCount) that the shorthand properties
+// fill is DeclarationList; the DOM node list that stood under this name is DomNodeSequence.
+global using ComponentList = global::DeclarationList;

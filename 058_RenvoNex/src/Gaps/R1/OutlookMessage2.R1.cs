@@ -361,3 +361,65 @@ internal sealed partial class OutlookMessage2
         }
     }
 }
+
+// The names the classes written against the other rendering of this message (TaskItem.2,
+// RecurrencePattern2, MimeConverter, 3546) call; each forwards to the member doing that work here.
+internal sealed partial class OutlookMessage2
+{
+    // Tag of the named property with this id, 1 when none (the other copy's FindValueById).
+    internal long FindValueById(ErrorCode2 code)
+    {
+        return ReadPropertyLong((EncodingCode)(int)code);
+    }
+
+    public LongKeyDictionary GetRecords()
+    {
+        return GetEntries();
+    }
+
+    public LongKeyDictionary ToPropertyList()
+    {
+        return BuildPropertySet();
+    }
+
+    public bool TryReadInt(long key, ref int value)
+    {
+        return TryGetInt(key, ref value);
+    }
+
+    public bool TryReadDateTime(long key, ref System.DateTime value)
+    {
+        return TryGetDateTime(key, ref value);
+    }
+
+    public bool? ReadNullableBool(long key)
+    {
+        return ReadBool(key);
+    }
+
+    public byte[] ReadRawBytes(long key)
+    {
+        return ReadBytes(key);
+    }
+
+    public string GetBodyText()
+    {
+        return Body;
+    }
+
+    public OutlookMessageFlags MessageFlags()
+    {
+        return GetMessageFlags();
+    }
+
+    public string InternetMessageId()
+    {
+        return GetInternetMessageId();
+    }
+
+    internal int currentCodePage
+    {
+        get { return this.CodePageValue; }
+        set { this.CodePageValue = value; }
+    }
+}
