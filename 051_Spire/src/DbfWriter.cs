@@ -57,14 +57,14 @@ internal class DbfWriter: TextExportWriter
 	#region Protected
 	protected DBFExport GetDbfExport
 	{
-		get {return Exporter as DBFExport;}
+		get {return Exporter() as DBFExport;}
 	}
 	#endregion
 
 	#region Private
 	private void writeDotSymbol(byte[] bytes)
 	{
-		Stream.Write(bytes, 0, bytes.Length);
+		Stream().Write(bytes, 0, bytes.Length);
 	}
 
 	private byte[] fillBytes(int length)
@@ -93,11 +93,11 @@ internal class DbfWriter: TextExportWriter
 
 		DateTime currentDateTime = DateTime.Today;
 
-		if(Exporter is DBFExport && Stream is FileStream && _isMemo)
+		if(Exporter() is DBFExport && Stream() is FileStream && _isMemo)
 		{
 			// ведущий байт таблицы
 			_dbfHeader.Type = 131;
-			_memo = new FileStream((Exporter as DBFExport).DbtFileName, FileMode.Create);
+			_memo = new FileStream((Exporter() as DBFExport).DbtFileName, FileMode.Create);
 			_header = new byte[512];
 
 			Array.Clear(_header, 0, _header.Length);
@@ -123,16 +123,16 @@ internal class DbfWriter: TextExportWriter
 		}
 
 		byte[] headerBytes = _dbfHeader.ToBytes ();
-		Stream.Write(headerBytes, 0, headerBytes.Length);
+		Stream().Write(headerBytes, 0, headerBytes.Length);
 		// Записать в поток заголовки строк
 		byte[] bytes;
 		foreach (TrailerRecord item in _rows)
 		{
 			bytes = item.ToBytes();
-			Stream.Write(bytes, 0, bytes.Length);
+			Stream().Write(bytes, 0, bytes.Length);
 		}
 
-		Stream.Write(new byte[]{13}, 0, 1);
+		Stream().Write(new byte[]{13}, 0, 1);
 	}
 
 	public void Close()
@@ -176,7 +176,7 @@ internal class DbfWriter: TextExportWriter
 			switch(b)
 			{
 				case (byte)'C':
-					bytesTmp = (Exporter as TextExport).CurrentEncoding.GetBytes(value);
+					bytesTmp = (Exporter() as TextExport).CurrentEncoding.GetBytes(value);
 					if(bytesTmp.Length > 255)
 					{
 						bytes = fillBytes(255);
@@ -231,17 +231,17 @@ internal class DbfWriter: TextExportWriter
 		if(index == 0)
 		{
 			byte[] counter = System.BitConverter.GetBytes((short)32);
-			Stream.Write(counter, 0, 1);
-			long position = Stream.Position;
-			Stream.Position = 4;
+			Stream().Write(counter, 0, 1);
+			long position = Stream().Position;
+			Stream().Position = 4;
 			counter = new byte[4];
-			Stream.Read(counter, 0, 4);
+			Stream().Read(counter, 0, 4);
 			int recordCount = System.BitConverter.ToInt32(counter, 0);
 			recordCount++;
-			Stream.Position = 4;
+			Stream().Position = 4;
 			counter = System.BitConverter.GetBytes(recordCount);
-			Stream.Write(counter, 0, counter.Length);
-			Stream.Position = position;
+			Stream().Write(counter, 0, counter.Length);
+			Stream().Position = position;
 		}
 
 		string str = string.Empty;
@@ -250,7 +250,7 @@ internal class DbfWriter: TextExportWriter
 			this.writeDotSymbol(bytes);
 			return;
 		}
-		str = (Exporter as TextExport).CurrentEncoding.GetString(bytes);
+		str = (Exporter() as TextExport).CurrentEncoding.GetString(bytes);
 		Write2(str);
 	}
 
@@ -263,7 +263,7 @@ internal class DbfWriter: TextExportWriter
 
 		int memoBlockIndex = -1;
 
-		if ( !(Exporter is DBFExport) )
+		if ( !(Exporter() is DBFExport) )
 		{
 			return memoBlockIndex;
 		}
@@ -271,7 +271,7 @@ internal class DbfWriter: TextExportWriter
 		byte[] bytes = null;
 
 		ColumnExport columnExport2 = GetDbfExport.ColumnsExport [ columnExport.ColumnIndex ];
-		ExportSource type = (Exporter as DBFExport).DataSource;
+		ExportSource type = (Exporter() as DBFExport).DataSource;
 
 		switch ( type )
 		{
@@ -298,7 +298,7 @@ internal class DbfWriter: TextExportWriter
 				else if ( columnExport2.ColExportType == ColExportType.String )
 				{
 					string text = sdr.GetString ( columnExport2.Index );
-					bytes = (Exporter as DBFExport).CurrentEncoding.GetBytes(text);
+					bytes = (Exporter() as DBFExport).CurrentEncoding.GetBytes(text);
 				}
 				break;
 			case ExportSource.DataTable:
@@ -318,7 +318,7 @@ internal class DbfWriter: TextExportWriter
 				}
 				else if ( columnExport2.ColExportType == ColExportType.String )
 				{
-					bytes = (Exporter as DBFExport).CurrentEncoding.GetBytes(cellValue.ToString());
+					bytes = (Exporter() as DBFExport).CurrentEncoding.GetBytes(cellValue.ToString());
 				}
 				break;
 			default:

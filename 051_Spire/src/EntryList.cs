@@ -24,7 +24,7 @@ internal class EntryList : IEnumerable
 		Color current = default(Color);
 		for (int index = 0; index < this.items.Count; index++)
 		{
-			current = this[index].AsColor();
+			current = this[index].AsColor;
 			if (current.ToArgb() == color.ToArgb())
 			{
 				return index;
@@ -62,7 +62,7 @@ internal class EntryList : IEnumerable
 		int num = Spire.DataExport.CollectionEditors.HyperlinksCollectionEditor.b("", 3).Length + 2;
 		for (int index = 0; index < this.items.Count; index++)
 		{
-			num += this[index].DescriptionLength();
+			num += this[index].DescriptionLength;
 		}
 		return num;
 	}

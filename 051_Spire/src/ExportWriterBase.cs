@@ -1,4 +1,5 @@
 using Spire.DataExport.Common;
+using Spire.DataExport.XLS;
 using System.IO;
 
 internal abstract class ExportWriterBase : DisposabledObject

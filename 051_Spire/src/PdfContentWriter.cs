@@ -15,8 +15,8 @@ internal class PdfContentWriter
     private Stream m_destination;
     private int m_pdfContentsStart;
     private int m_objectsCount;
-    private Margins m_cropBox;
-    private Margins m_mediaBox;
+    private PageMargins m_cropBox;
+    private PageMargins m_mediaBox;
     private StringListCollection m_pdfContents = new StringListCollection();
     private ArrayList m_locsOfObjects = new ArrayList();
     private SortedList m_usedFonts = new SortedList();
@@ -33,12 +33,12 @@ internal class PdfContentWriter
         if(m_owner != null)
             m_currentCulture = new CultureInfo(m_owner.Culture.LCID);
         m_currentCulture.NumberFormat.NumberDecimalSeparator = ".";
-        m_cropBox = new Margins();
+        m_cropBox = new PageMargins();
         m_cropBox.Left = 0;
         m_cropBox.Bottom = 0;
         m_cropBox.Top = 612;
         m_cropBox.Right = 792;
-        m_mediaBox = new Margins();
+        m_mediaBox = new PageMargins();
         m_mediaBox.Left = 50;
         m_mediaBox.Bottom = 50;
         m_mediaBox.Top = 562;
@@ -343,7 +343,7 @@ internal class PdfContentWriter
             return m_currentStrokeColor;
         }
     }
-    public Margins PageBounds
+    public PageMargins PageBounds
     {
         get
         {
@@ -355,7 +355,7 @@ internal class PdfContentWriter
             m_cropBox = value;
         }
     }
-    public Margins MarginBounds
+    public PageMargins MarginBounds
     {
         get
         {

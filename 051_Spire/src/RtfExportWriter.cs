@@ -63,7 +63,7 @@ internal class RtfExportWriter : TextExportWriter
         Write2(HyperlinksCollectionEditor.b("", 3));
         foreach (RgbColor item in m_ColorTable)
         {
-            Write2(item.Description());
+            Write2(item.Description);
         }
         WriteLine(HyperlinksCollectionEditor.b("", 3));
     }
@@ -87,13 +87,13 @@ internal class RtfExportWriter : TextExportWriter
         int index = m_FontTable.IndexOfName(font.Name);
         if (index == -1)
         {
-            int position = m_Header.GetSerializedSize() + m_FontTable.TotalLength();
+            int position = m_Header.GetSerializedSize() + m_FontTable.TotalLength;
             IniEntry item = new IniEntry(m_FontTable.FindMaxValue(), HyperlinksCollectionEditor.b("", 5), font.Name);
             AddFont(item);
             byte[] buffer = (Exporter() as TextExport).CurrentEncoding.GetBytes(item.ToDisplayString());
             InsertBytesAt(position - 1, buffer, buffer.Length);
 
-            index = item.Index();
+            index = item.Index;
         }
 
         s = String.Format(HyperlinksCollectionEditor.b("", 5), index) + String.Format(HyperlinksCollectionEditor.b("", 5), font.Size * 2f);
@@ -112,7 +112,7 @@ internal class RtfExportWriter : TextExportWriter
             return return0;
         }
 
-        Int32 position = m_Header.GetSerializedSize() + m_FontTable.TotalLength();
+        Int32 position = m_Header.GetSerializedSize() + m_FontTable.TotalLength;
         IniEntry item = new IniEntry(m_FontTable.FindMaxValue(), HyperlinksCollectionEditor.b("", 14), font.Name);
         AddFont(item);
         byte[] buffer = (Exporter() as TextExport).CurrentEncoding.GetBytes(item.ToDisplayString());
@@ -127,10 +127,10 @@ internal class RtfExportWriter : TextExportWriter
         Int32 index = m_ColorTable.IndexOfColor(color);
         if (index == -1)
         {
-            Int32 position = m_Header.GetSerializedSize() + m_FontTable.TotalLength() + m_ColorTable.GetTotalLength();
+            Int32 position = m_Header.GetSerializedSize() + m_FontTable.TotalLength + m_ColorTable.GetTotalLength();
             RgbColor item = new RgbColor(color);
             AddColor(item);
-            byte[] buffer = (Exporter() as TextExport).CurrentEncoding.GetBytes(item.Description());
+            byte[] buffer = (Exporter() as TextExport).CurrentEncoding.GetBytes(item.Description);
             InsertBytesAt(position, buffer, buffer.Length);
 
             index = m_ColorTable.LastIndex();

@@ -59,7 +59,7 @@ internal class TextExportWriter : ExportWriterBase
         return this.PadRightText(text1, symbol, text1.Length + num2);
     }
 
-    public virtual string AlignmentLabel(ColumAlign align)
+    public virtual string GetAlignmentCode(ColumAlign align)
     {
         switch (align)
         {

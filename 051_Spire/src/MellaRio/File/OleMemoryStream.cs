@@ -21,7 +21,7 @@ class OleMemoryStream : ChunkedStream
 
 		stringKey = 7;
 		mode = MellaRio.IO.OLE_MODE.STGM_READWRITE | MellaRio.IO.OLE_MODE.STGM_SHARE_EXCLUSIVE;
-		permission = new SecurityPermission(SecurityPermissionFlag.UnobveRo);
+		permission = new SecurityPermission(SecurityPermissionFlag.UnmanagedCode);
 		try
 		{
 			permission.Assert();
@@ -41,7 +41,7 @@ class OleMemoryStream : ChunkedStream
 		mode = MellaRio.IO.OLE_MODE.STGM_READWRITE | MellaRio.IO.OLE_MODE.STGM_SHARE_EXCLUSIVE;
 		try
 		{
-			storage.__n5feceb66ffc86f38d952786c(HyperlinksCollectionEditor.b("", stringKey),
+			storage.OpenStream(HyperlinksCollectionEditor.b("", stringKey),
 				IntPtr.Zero, (uint) mode, 0, out stream);
 		}
 		catch (Exception ex)
@@ -67,6 +67,11 @@ class OleMemoryStream : ChunkedStream
 		aw = new System.IO.MemoryStream(buffer);
 	}
 
+	private System.IO.MemoryStream aw;
+
+	[DllImport("ole32.dll", CharSet = CharSet.Unicode)]
+	private static extern int StgOpenStorage(string fileName, IStreamStorage priority, int mode, System.IntPtr exclude, int reserved, out IStreamStorage storage);
+
 	private static void OpenStorage(string fileName, IStreamStorage priority, int mode, System.IntPtr exclude, int reserved, out IStreamStorage storage)
 	{
 		StgOpenStorage(fileName, priority, mode, exclude, reserved, out storage);
@@ -83,7 +88,7 @@ class OleMemoryStream : ChunkedStream
 		return aw.Read(buffer, offset, count);
 	}
 
-	public override int ReadBuffer(byte[] buffer, int count)
+	public override int Read(byte[] buffer, int count)
 	{
 		return aw.Read(buffer, 0, count);
 	}
