@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using GaldeVik.WebUI;
 
@@ -113,7 +114,11 @@ internal class BarcodeEncoder
 					while ((end = end + (symbology.MeasureChar(current) + symbology.Revision())) < path.Count)
 					{
 						int stopIndex = MatchPattern(path, end, symbology, symbology.RangeSet().GetTable(5), 3);
-						if (shifted && end + symbology.ModuleWidth() - position >= symbology.StartIndex() && stopIndex >= 0 && chars.Count > 0)
+						// A stop pattern inside the data (MSI data and the EAN centre guard can look like
+						// a stop) with no quiet zone after it is read as data or guard.
+						if (end + symbology.ModuleWidth() - position >= symbology.StartIndex() && stopIndex >= 0 && chars.Count > 0
+							&& (HasTrailingQuietZone(path, end, end + symbology.ModuleWidth() - 1, symbology)
+								|| MatchPattern(path, end, symbology, symbology.GetLeftData(codeSet), 2) < 0 && MatchPattern(path, end, symbology, symbology.GetShiftPatterns(codeSet), 4) < 0))
 						{
 							if (!HasTrailingQuietZone(path, end, end + symbology.ModuleWidth() - 1, symbology))
 							{
@@ -245,7 +250,20 @@ internal class BarcodeEncoder
 		{
 			return -1;
 		}
-		char[] signatureChars = signature.ToString().ToCharArray();
+		int index = LookupSignature(signature.ToString(), patterns);
+		if (index < 0)
+		{
+			// Wide/narrow symbologies (Code 39, MSI, ...) store each element as 0 (narrow) or 1
+			// (wide), split at the middle of the narrowest and widest element.
+			int threshold = (widths.Min() + widths.Max()) / 2;
+			index = LookupSignature(string.Concat(widths.Select(w => (char)(w > threshold ? 114 : 113))), patterns);
+		}
+		return index;
+	}
+
+	private static int LookupSignature(string signature, IntList patterns)
+	{
+		char[] signatureChars = signature.ToCharArray();
 		byte[] bytes = Encoding.Unicode.GetBytes(signatureChars);
 		byte[] padded = new byte[bytes.Length * 2];
 		Array.Copy(bytes, padded, bytes.Length);
@@ -301,7 +319,7 @@ internal class BarcodeEncoder
 			}
 		}
 		float module = widths[order[0]];
-		for (int i = 1; i < narrowCount; i++)
+		for (int i = 1; i < narrowCount && i < count; i++)
 		{
 			if (widths[order[i]] < module * 1.2f)
 			{

@@ -1,7 +1,7 @@
 internal class CheckDigitFilter
 {
     internal static int Apply(Document2 A_0) {
-        PathBuilderList list = RowScanner.Scan(A_0, false, (ScanOptions)ServiceLocator.GetRecordIndex());
+        PathBuilderList list = BarcodeEncoder.BuildSegments(A_0, false, ServiceLocator.GetRecordIndex());
         foreach (BarcodeItem b in list) {
             if ((A_0 as ShapeElement).Projection.GetValidationMode() != ValidationMode.Checksum || CheckDigitFilter.VerifyCheckDigit(b)) {
                 A_0.AddResult(b);
@@ -12,7 +12,7 @@ internal class CheckDigitFilter
 
     private static bool VerifyCheckDigit(BarcodeItem A_0)
     {
-        string text = A_0.Text;
+        string text = A_0.Text();
         string a = text.Substring(text.Length - 1, 1);
         string text2 = null;
         string text3 = text.Substring(0, text.Length - 1);
@@ -25,8 +25,8 @@ internal class CheckDigitFilter
         {
             if (!(text2 != a))
             {
-                A_0.Title = text2;
-                A_0.Text = text3;
+                A_0.Title(text2);
+                A_0.Text(text3);
                 return true;
             }
         }

@@ -76,9 +76,10 @@ internal partial class Code39Symbology2 : BarcodeTableBase
 		return 8;
 	}
 
+	// The MSI flag: the one the check digit factory gives the MSI mod 10 check (not Code 39's).
 	internal override EncodingMode Orientation()
 	{
-		return EncodingMode.Code39;
+		return (EncodingMode)0x800000L;
 	}
 
 	internal override int Revision()

@@ -30,9 +30,9 @@ internal class Code93Encoder2
 		for (int i = 0; i < text.Length; i++)
 		{
 			char c = text[i];
-			if (CharValues.ContainsValue(c))
+			if (CharValues.ContainsKey(c))
 			{
-				stringBuilder.Append(CharValues.GetKey(c));
+				stringBuilder.Append(CharValues.GetValue(c));
 				continue;
 			}
 			switch (c)

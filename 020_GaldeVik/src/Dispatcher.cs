@@ -60,9 +60,10 @@ internal class Dispatcher
 	private static char[] ToCodeChars(string value)
 	{
 		string text = value;
+		// A token left empty (its hidden string) replaces nothing.
 		for (int i = 0; i < tokens.Length; i++)
 		{
-			text = text.Replace(tokens[i], new string(new char[1] { (char)i }));
+			if (tokens[i].Length > 0) text = text.Replace(tokens[i], new string(new char[1] { (char)i }));
 		}
 		return text.ToCharArray();
 	}

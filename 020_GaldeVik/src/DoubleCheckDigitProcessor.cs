@@ -4,10 +4,10 @@ internal class DoubleCheckDigitProcessor
 {
 	internal static int ProcessItems(Document2 A_0)
 	{
-		PathBuilderList items = ItemScanner.Scan(A_0, false, (BarcodeTableBase)ServiceLocator.GetCodeTable());
+		PathBuilderList items = BarcodeEncoder.BuildSegments(A_0, false, ServiceLocator.GetCursorSource());
 		foreach (BarcodeItem item in items)
 		{
-			if (item.Text != null && item.Text.Trim() != "" && ((A_0 as ShapeElement).Projection.GetCheckMode() == CheckMode.Lenient || ValidateCheckDigit(item)))
+			if (item.Text() != null && item.Text().Trim() != "" && ((A_0 as ShapeElement).Projection.GetCheckMode() == CheckMode.Lenient || ValidateCheckDigit(item)))
 			{
 				A_0.AddItem(item);
 			}
@@ -17,7 +17,7 @@ internal class DoubleCheckDigitProcessor
 
 	private static bool ValidateCheckDigit(BarcodeItem A_0)
 	{
-		string text = A_0.Text;
+		string text = A_0.Text();
 		bool flag = text.Length > 10;
 		string text2 = (flag ? text.Substring(text.Length - 2, 2) : text.Substring(text.Length - 1, 1));
 		string text3 = null;
@@ -40,8 +40,8 @@ internal class DoubleCheckDigitProcessor
 		{
 			return false;
 		}
-		A_0.Title = text3;
-		A_0.Text = text4;
+		A_0.Title(text3);
+		A_0.Text(text4);
 		return true;
 	}
 }

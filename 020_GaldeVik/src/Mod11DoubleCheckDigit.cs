@@ -70,7 +70,7 @@ internal class Mod11DoubleCheckDigit : CheckDigitBase
                 sum += digit * weights[i];
             }
 
-            int modulus = isFirst ? 11 : 9;
+            int modulus = 11;
             int result = sum % modulus;
             if (result == 10)
             {

@@ -21,7 +21,7 @@ internal class TypeRegistry {
         handlers = new sprោ();
         instance = new TypeRegistry();
 
-        // Several flags share a handler type but each gets its own instance. The handlers of five
+        // Several flags share a handler type but each gets its own instance. The handlers of two
         // more flags stand in no folder and are not registered.
         lock (handlers.ᜎ()) {
             handlers.ᜂ(EncodingMode.ᜏ, new SecondaryRegistrar());
@@ -32,6 +32,8 @@ internal class TypeRegistry {
             modes.Add(EncodingMode.ᜁ);
             handlers.ᜂ(EncodingMode.ᜆ, new DiagnosticHandler());
             modes.Add(EncodingMode.ᜆ);
+            handlers.ᜂ(EncodingMode.ᜃ, new sprᢩ());
+            modes.Add(EncodingMode.ᜃ);
             handlers.ᜂ(EncodingMode.ᜂ, new ImageHandler());
             modes.Add(EncodingMode.ᜂ);
             handlers.ᜂ(EncodingMode.ᜅ, new ChecksumHandler());
@@ -56,10 +58,14 @@ internal class TypeRegistry {
             modes.Add(EncodingMode.ᜑ);
             // These flags have no named member, so they are registered by raw value and must stay
             // distinct single bits for the mask test in Resolve.
+            handlers.ᜂ((EncodingMode)0x800000L, new sprᤵ());
+            modes.Add((EncodingMode)0x800000L);
             handlers.ᜂ(EncodingMode.ᜭ, new ElementVisitor());
             modes.Add(EncodingMode.ᜭ);
             handlers.ᜂ(EncodingMode.ᜐ, new TableVisitor());
             modes.Add(EncodingMode.ᜐ);
+            handlers.ᜂ(EncodingMode.Default2, new spr្());
+            modes.Add(EncodingMode.Default2);
             handlers.ᜂ(EncodingMode.ᜎ, new DefaultHandler2());
             modes.Add(EncodingMode.ᜎ);
             handlers.ᜂ(EncodingMode.ᜯ, new SectionVisitor());

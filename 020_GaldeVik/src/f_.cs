@@ -24,8 +24,36 @@ internal class Code128Symbology2 : UpcEanSymbology
         return instance;
     }
 	
+    // The EAN-8 reading table, which no folder holds (the base's is the UPC-E one): the ten digit
+    // patterns of the standard (four bars and spaces over seven modules; the right half repeats the
+    // widths), start and stop 111 and the centre guard 11111, stored as the hash the pattern matcher
+    // computes, in ascending order, with their values ('0'..'9', start 128, stop 129, centre 130).
+    private PathList rangeSet;
+
+    [SpecialName]
+    internal override PathList RangeSet() { return rangeSet; }
+
+    internal override int DefaultWidth() { return 3; }
+
+    internal override int ModuleWidth() { return 3; }
+
+    internal override int MeasureChar(char c) { return c == '\u0080' || c == '\u0081' ? 3 : c == '\u0082' ? 5 : 4; }
+
     protected internal Code128Symbology2()
 	{
+		int[][] tables = new int[][]
+		{
+			new int[] { 43, 4, 1, 3, 3, 3, 3, 3 },
+			new int[] { -1536752876, -1125508642, -743302690, -743171620, 29331064, 419627796, 1213077982, 1595283934, 1595415004, 1985711736 },
+			new int[] { 53, 54, 55, 57, 49, 52, 56, 51, 48, 50 },
+			new int[] { 1391663582 }, new int[] { 128 },
+			new int[] { 1391663582 }, new int[] { 129 },
+			new int[] { 433050658 }, new int[] { 130 }
+		};
+		rangeSet = new PathList();
+		foreach (int[] table in tables)
+			rangeSet.Add(new BarPattern(table));
+		LoadLayout(rangeSet[0], 4f, 1.7f, 5.2f);
 		LeftGroup().Clear();
 		LeftGroup().Add(new BarPattern(new int[] { 1, 1, 1 }));
 
@@ -76,8 +104,9 @@ internal class Code128Symbology2 : UpcEanSymbology
 	internal override int TopPadding() { return 4; }
 	[SpecialName]
 	internal override int BottomPadding() { return 7; }
+	// Characters follow one another with no gap (MeasureChar holds the widths).
 	[SpecialName]
-	internal override int Revision() { return 4; }
+	internal override int Revision() { return 0; }
 }
 
 internal class Code39Symbology : BarcodeTableBase

@@ -22,6 +22,14 @@ public class RecognizerTests
     }
 
     [Fact]
+    public void DecodesCode39Png()
+    {
+        string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".png");
+        using (var image = StandardImages.Code39("TZ-39")) image.Save(path, ImageFormat.Png);
+        Assert.Equal("OK : 0\r\nTZ-39", Recognizer.Decode(0, path, 0, 0, 0, 0));
+    }
+
+    [Fact]
     public void MissingFileAndRegionPastEdgeAreReported()
     {
         Assert.StartsWith("ERR: FileNotFound", Recognizer.Decode(0, "/no/such.png", 0, 0, 0, 0));

@@ -182,7 +182,7 @@ public enum EncodingMode : long
     TableCode = 0x4000000L,
     Checksumless = 0x8000000L,
     Code128 = ᜆ,
-    Code39 = 0x20000000L,
+    Code39 = ᜂ, // the flag of the Code 39 decoder's handler (ImageHandler)
     Code93 = ᜄ,
     ᜬ = 0x80000000L,
     Itf14 = 0x100000000L,
@@ -194,7 +194,7 @@ public enum EncodingMode : long
     ModeE = 0x4000000000L,
     ModeD = 0x8000000000L,
     ModeI = 0x10000000000L,
-    Ean8 = 0x20000000000L,
+    Ean8 = 0x10000000L, // the PZN decoder (Dispatcher) sets it: its handler's flag, whose check is PZN mod 11
     ᜈ = 0x40000000000L,
     ᜆ = 0x80000000000L,
     ᜅ = 0x100000000000L,
@@ -215,18 +215,18 @@ public enum EncodingMode : long
     ᜋ = 0x800000000000000L,
     ᜀ = 0x1000000000000000L,
     Gs1128 = 0x2000000000000000L,
-    Codabar = 0x3L,
-    Code11 = 0x6L,
+    Codabar = ᜀ, // the Codabar table's flag: its reader (CheckSink) is registered on it
+    Code11 = 0x2L, // the Code 11 decoder checks with it: the factory gives 2 the C and K mod 11 check
     Code25 = 0xCL,
     Interleaved25 = 0x18L,
     Code39Extended = 0x30L,
     Code93Extended = 0x60L,
-    EAN8 = 0xC0L,
-    EAN13 = 0x180L,
+    EAN8 = Default2, // the EAN-8 table's flag (its handler's; paired with ᜈ in LayoutBuilder)
+    EAN13 = ᜈ, // the flag of the 13-digit UPC/EAN decoder (BarcodeEncoder8)
     EAN128 = 0x300L,
     EAN14 = 0x600L,
     QRCode = 0xC00L,
-    Interleaved2Of5 = 0x1800L,
+    Interleaved2Of5 = ᜃ, // the Code 11 table's flag (the table holds the Code 11 patterns)
     Numeric = 0x3000L,
     Binary = 0x6000L,
     Pdf417 = 0xC000L,
@@ -266,7 +266,7 @@ public enum EncodingMode : long
     Interleaved = 0x3000000000000L,
     FourBar = 0x6000000000000L,
     ᜁ = 0xC000000000000L,
-    ᜂ = 0x18000000000000L,
+    ᜂ = 0x20000000000L, // registered: a single bit of its own
     ᜭ = 0x30000000000000L,
     ᜯ = 0x60000000000000L,
     UpcE = 0xC0000000000000L,
@@ -348,7 +348,9 @@ public enum ScanMode
     Direct,
     Extended,
     Flat,
-    Strict
+    Strict,
+    Checksum,
+    Lenient
 }
 
 public enum TokenKind
