@@ -165,7 +165,7 @@ namespace Spire.Spreadsheet.Grid
 					{
 						rebuilt = formula.Substring(0, open);
 					}
-					rebuilt += reducedInner;
+					rebuilt += reducedInner ?? inner;
 					if (close < formula.Length - 1)
 					{
 						rebuilt += formula.Substring(close + 1);
@@ -283,7 +283,7 @@ namespace Spire.Spreadsheet.Grid
 		{
 			error = ExpressionError.None;
 			int num = 0;
-			while (num > -1 && num < formula.Length)
+			while (num > -1 && num < formula.Length && error == ExpressionError.None)
 			{
 				num = formula.IndexOfAny(operators);
 				if (num <= -1)
@@ -313,7 +313,7 @@ namespace Spire.Spreadsheet.Grid
 				string key = '\u0083'.ToString() + num3.ToString() + '\u0083'.ToString();
 				CalulationExtensions.SubExpressions.Add(key, expression);
 				string text = "";
-				if (start > 0)
+				if (start >= 0)
 				{
 					text = formula.Substring(0, start + 1);
 				}
