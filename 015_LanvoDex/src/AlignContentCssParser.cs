@@ -65,7 +65,7 @@ internal class AlignContentCssParser : ValueParser2<AlignContent>
 
     public override bool TryParse(Token input, out AlignContent value)
     {
-        switch (input.Kind())
+        switch (input.Kind)
         {
             case TokenType.KeywordFlexStart:
                 value = AlignContent.FlexStart;

@@ -11,7 +11,7 @@ internal class AlignItemsProperty : CssValueNode
     internal AlignItemsProperty(CssToken token)
         : base(token)
     {
-        if (token.Type() == TokenType.KeywordAuto)
+        if (token.Type == TokenType.KeywordAuto)
         {
             _isAuto = true;
             return;

@@ -13,7 +13,7 @@ internal class AlignSelfProperty : CssPropertyValue<AlignItemsValue>
     {
         var r = new DeclarationValues(Reader(), tokens);
         r.Validate();
-        return new AlignItemsValue(r.FirstValue());
+        return new AlignItemsValue(r.FirstValue);
     }
 
     protected override CssPropertyValue<AlignItemsValue> CreateInstance()

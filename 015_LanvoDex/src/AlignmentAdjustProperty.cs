@@ -27,7 +27,7 @@ internal class AlignmentAdjustProperty : CssPropertyValue<AlignmentStyle>
     internal override AlignmentStyle ParseValue(IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
-        return new AlignmentStyle(values.FirstValue());
+        return new AlignmentStyle(values.FirstValue);
     }
 
 

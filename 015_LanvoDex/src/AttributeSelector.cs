@@ -39,7 +39,7 @@ internal class RootMatcher : PseudoClassSelector
         {
             return false;
         }
-        if (!parent.LastChildElement.Equals(element))
+        if (!parent.LastChildElement().Equals(element))
         {
             return false;
         }

@@ -37,7 +37,7 @@ internal class BackfaceVisibilityCssParser : ValueParser2<BackfaceVisibility>
 
     public override bool TryParse(Token input, out BackfaceVisibility value)
     {
-        switch (input.Kind())
+        switch (input.Kind)
         {
             case TokenType.KeywordVisible:
                 value = BackfaceVisibility.Visible;

@@ -21,7 +21,7 @@ internal class BackgroundProperty3 : MultiValueProperty {
 			Token token = tokens[i];
 			// Plain identifiers go to the color bucket together with hex and named colors, so an
 			// unknown word is treated as a color.
-			switch (token.Kind()) {
+			switch (token.Kind) {
 			case LanvoDex.General.Paper.Css.Parser.TokenType.Ident:
 			case LanvoDex.General.Paper.Css.Parser.TokenType.Hexcolor:
 			case LanvoDex.General.Paper.Css.Parser.TokenType.Color:
@@ -75,7 +75,7 @@ internal class BackgroundProperty3 : MultiValueProperty {
 		ComponentList a = new ComponentList();
 		a.Add(TextDecorationColorProperty.CreateBlack());
 		a.Add(TextDecorationLineProperty.CreateDefault());
-		a.Add(TextDecorationStyleProperty.CreateDefault());
+		a.Add(TextDecorationStyleProperty.CreateDefault);
 		a.Add(TextDecorationSkipProperty.CreateDefault());
 		return a;
 	}

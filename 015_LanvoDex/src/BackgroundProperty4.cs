@@ -17,7 +17,7 @@ internal class BackgroundProperty4 : MultiValueProperty {
         int index = 0;
         while (index < values.Count) {
             Token token = values[index];
-            switch (token.Kind()) {
+            switch (token.Kind) {
                 // Any identifier is taken as a color, so keyword kinds listed below must have
                 // their own token types to avoid landing here.
                 case LanvoDex.General.Paper.Css.Parser.TokenType.Ident:
@@ -51,7 +51,7 @@ internal class BackgroundProperty4 : MultiValueProperty {
                     // the list takes one token.
                     if (index < values.Count - 1) {
                         Token next = values[index + 1];
-                        switch (next.Kind()) {
+                        switch (next.Kind) {
                             case LanvoDex.General.Paper.Css.Parser.TokenType.Number:
                             case LanvoDex.General.Paper.Css.Parser.TokenType.ValueEms:
                             case LanvoDex.General.Paper.Css.Parser.TokenType.ValueExs:

@@ -25,7 +25,7 @@ internal class BaselineProperty : CssExpression
 	/// <param name="token">The token to use.</param>
 	internal BaselineProperty(Token token) : base(token)
 	{
-		var type = token.Kind();
+		var type = token.Kind;
 
 		if (type == TokenType.KeywordCapsHeight)
 		{

@@ -24,7 +24,7 @@ class BaselineShiftCssConverter : ValueParser2<BaselineShift>
 
     public override bool TryParse(Token token, out BaselineShift value)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordSub:
                 value = BaselineShift.Sub;

@@ -13,7 +13,7 @@ internal class BleedProperty : CssPropertyValue<NumberProperty>
     internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
-        return new NumberProperty(values.FirstValue());
+        return new NumberProperty(values.FirstValue);
     }
 
     protected override CssPropertyValue<NumberProperty> CreateInstance()

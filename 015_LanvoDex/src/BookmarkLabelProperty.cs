@@ -34,6 +34,6 @@ internal class BookmarkLabelProperty : CssPropertyValue<ContentValueList2>
     public static BookmarkLabelProperty CreateInitial()
     {
         // With no declaration the label takes the content list default.
-        return new BookmarkLabelProperty(ContentValueList2.CreateDefault());
+        return new BookmarkLabelProperty(ContentValueList2.CreateDefault);
     }
 }

@@ -12,7 +12,7 @@ internal class BookmarkLevelProperty : CssPropertyValue<NumberProperty>
     internal override NumberProperty ParseValue(IList<Token> tokens)
     {
         var value = new DeclarationValues(Reader(), tokens);
-        return new NumberProperty(value.FirstValue());
+        return new NumberProperty(value.FirstValue);
     }
 
     protected override CssPropertyValue<NumberProperty> CreateInstance()

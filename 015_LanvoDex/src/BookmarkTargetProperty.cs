@@ -10,7 +10,7 @@ internal class BookmarkTargetProperty : CssPropertyValue<UrlValue>
     internal override UrlValue ParseValue(IList<Token> expressions)
     {
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
-        return new UrlValue(parser.FirstValue());
+        return new UrlValue(parser.FirstValue);
     }
     protected override CssPropertyValue<UrlValue> CreateInstance()
     {

@@ -36,7 +36,7 @@ internal class BorderBottomProperty : MultiValueProperty
         {
             Token token = expression[0];
 
-            switch (token.Kind())
+            switch (token.Kind)
             {
                 // Border style keywords become the bottom style part, held in
                 // BorderBottomStyleValue.

@@ -35,7 +35,7 @@ internal class BorderImageRepeatConverter : ValueParser2<LanvoDex.General.Paper.
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 9));
     }
     public override bool TryParse(Token A_0, out LanvoDex.General.Paper.Css.Model.BorderImageRepeat A_1) {
-        LanvoDex.General.Paper.Css.Parser.TokenType a = A_0.Kind();
+        LanvoDex.General.Paper.Css.Parser.TokenType a = A_0.Kind;
         switch (a) {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordStretch:
             A_1 = LanvoDex.General.Paper.Css.Model.BorderImageRepeat.Stretch;

@@ -23,16 +23,16 @@ internal class BorderImageWidthValues : CssExpression
 
         IList<Token> tempList = AdjustList(expression);
         ValueParser<CssLength> singleTerm = new CssValueParser(true);
-        top = tempList[0].Kind() == TokenType.KeywordAuto
+        top = tempList[0].Kind == TokenType.KeywordAuto
                   ? LengthOrKeyword.Auto()
                   : LengthOrKeyword.FromLength(singleTerm.ReadFrom(tempList[0]));
-        right = tempList[1].Kind() == TokenType.KeywordAuto
+        right = tempList[1].Kind == TokenType.KeywordAuto
                     ? LengthOrKeyword.Auto()
                     : LengthOrKeyword.FromLength(singleTerm.ReadFrom(tempList[1]));
-        bottom = tempList[2].Kind() == TokenType.KeywordAuto
+        bottom = tempList[2].Kind == TokenType.KeywordAuto
                      ? LengthOrKeyword.Auto()
                      : LengthOrKeyword.FromLength(singleTerm.ReadFrom(tempList[2]));
-        left = tempList[3].Kind() == TokenType.KeywordAuto
+        left = tempList[3].Kind == TokenType.KeywordAuto
                    ? LengthOrKeyword.Auto()
                    : LengthOrKeyword.FromLength(singleTerm.ReadFrom(tempList[3]));
     }

@@ -21,7 +21,7 @@ internal class BorderLeftShorthand : MultiValueProperty
         foreach (System.Collections.Generic.IList<Token> group in CssParsingHelper.SplitTokenGroups(A_0))
         {
             Token first = group[0];
-            TokenType kind = first.Kind();
+            TokenType kind = first.Kind;
             switch (kind)
             {
                 case TokenType.Ident:

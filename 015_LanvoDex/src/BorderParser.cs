@@ -25,7 +25,7 @@ internal class BorderParser : MultiValueProperty
     {
         foreach (var item in values)
         {
-            switch (item.Kind())
+            switch (item.Kind)
             {
                 case TokenType.KeywordHidden:
                 case TokenType.KeywordDotted:

@@ -62,7 +62,7 @@ internal class BorderResolver : PropertyResolverBase
                     break;
                 }
         }
-        return this.Provider().Color();
+        return this.Provider().Color;
     }
 
     [SpecialName()]

@@ -25,7 +25,7 @@ internal class BorderRightProperty : MultiValueProperty
 
         foreach (var terms in termsCollection)
         {
-            switch (terms[0].Kind())
+            switch (terms[0].Kind)
             {
                 case TokenType.ValueEms:
                 case TokenType.ValueExs:

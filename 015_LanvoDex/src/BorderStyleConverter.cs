@@ -80,7 +80,7 @@ internal class BorderStyleConverter : ValueParser2<LanvoDex.General.Paper.Css.Mo
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 10));
     }
     public override bool TryParse(Token A_0, out LanvoDex.General.Paper.Css.Model.BorderStyle A_1) {
-        LanvoDex.General.Paper.Css.Parser.TokenType a = A_0.Kind();
+        LanvoDex.General.Paper.Css.Parser.TokenType a = A_0.Kind;
         switch (a) {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone:
             A_1 = LanvoDex.General.Paper.Css.Model.BorderStyle.None;

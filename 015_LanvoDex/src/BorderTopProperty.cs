@@ -36,7 +36,7 @@ internal class BorderTopProperty : MultiValueProperty
         {
             Token token = expression[0];
 
-            switch (token.Kind())
+            switch (token.Kind)
             {
                 // Border style keywords become the top style part.
                 case TokenType.KeywordNone:

@@ -68,7 +68,7 @@ internal partial class BoxLayout : EffectBase, IStyleable
 	}
 	public override PsBrush Serialize(ChartElementLayout layout)
 	{
-		byte[] array = this.GetFill().xup(layout.Document());
+		byte[] array = this.GetFill().xup(layout.Document);
 		if (array == null)
 		{
 			return new SolidPaintBrush(ArgbColor.ArgbZero);
@@ -134,24 +134,24 @@ internal partial class BoxLayout : EffectBase, IStyleable
 		{
 			return;
 		}
-		RectangleF rectangleF = layout.Bounds();
-		PointF point = new PointF(rectangleF.Width / 2f, layout.Bounds().Height / 2f);
+		RectangleF rectangleF = layout.Bounds;
+		PointF point = new PointF(rectangleF.Width / 2f, layout.Bounds.Height / 2f);
 		TransformMatrix matrix = MatrixFactory.CreateMatrixAt(layout, point);
 		brush.Transform().ahbe(matrix, System.Drawing.Drawing2D.MatrixOrder.Append);
 	}
 	private void ApplyScale(PsTextureBrush brush, ChartElementLayout layout)
 	{
 		float offsetX = 0f;
-		if (layout.OffsetY() < 0.0)
+		if (layout.OffsetY < 0.0)
 		{
-			offsetX = layout.Bounds().Width;
+			offsetX = layout.Bounds.Width;
 		}
 		float offsetY = 0f;
-		if (layout.Margin() < 0.0)
+		if (layout.Margin < 0.0)
 		{
-			offsetY = layout.Bounds().Height;
+			offsetY = layout.Bounds.Height;
 		}
-		TransformMatrix matrix = new TransformMatrix((float)layout.OffsetY(), 0f, 0f, (float)layout.Margin(), offsetX, offsetY);
+		TransformMatrix matrix = new TransformMatrix((float)layout.OffsetY, 0f, 0f, (float)layout.Margin, offsetX, offsetY);
 		brush.Transform().ahbe(matrix, System.Drawing.Drawing2D.MatrixOrder.Append);
 	}
 	public BoxLayout()

@@ -8,7 +8,7 @@ internal class ByteBlock {
     }
     public static ByteBlock Read(OffsetReader reader, int count) {
         ByteBlock block = new ByteBlock();
-        long start = reader.BaseStream.Position;
+        long start = reader.BaseStream().Position;
         short format = reader.ReadInt16();
         int length;
         if (format == 0) {
@@ -18,7 +18,7 @@ internal class ByteBlock {
         } else {
             throw new System.InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 3));
         }
-        reader.BaseStream.Position = start;
+        reader.BaseStream().Position = start;
         block.data = reader.ReadBytes(length);
         return block;
     }

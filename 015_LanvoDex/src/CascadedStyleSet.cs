@@ -57,7 +57,7 @@ internal partial class CascadedStyleSet : IEnumerable<ICssProperty>
     {
         foreach (KeyValuePair<StyleKey, StyleEntry> val in _globalPropertyNameMappingStyleDeclarations)
         {
-            if (PseudoElementNode.IsSameNode(val.Key.PseudoElement(), null) && val.Value.Value() is T)
+            if (PseudoElementNode.IsSameNode(val.Key.PseudoElement, null) && val.Value.Value() is T)
                 return (T)val.Value.Value();
         }
 
@@ -89,7 +89,7 @@ internal partial class CascadedStyleSet : IEnumerable<ICssProperty>
     {
         foreach (KeyValuePair<StyleKey, StyleEntry> val in _globalPropertyNameMappingStyleDeclarations)
         {
-            if (!PseudoElementNode.IsDifferentNode(val.Key.PseudoElement(), pseudoElement) && val.Value.Value() is T)
+            if (!PseudoElementNode.IsDifferentNode(val.Key.PseudoElement, pseudoElement) && val.Value.Value() is T)
             {
                 return (T)val.Value.Value();
             }
@@ -341,7 +341,7 @@ internal partial class CascadedStyleSet : IEnumerable<ICssProperty>
                 if (curScope == ScopeType.StyleSheet)
                 {
                     if (SelectorSpecificity.GetSourceType(styleDeclaration.Values().FirstToken().Origin().Source()) == StyleSource.SourceType.Attributes
-                        && SelectorSpecificity.GetSourceType(_globalPropertyNameMappingStyleDeclarations[globalPropertyName].Value().Reader().Origin().Source()) == StyleSource.SourceType.User)
+                        && SelectorSpecificity.GetSourceType(_globalPropertyNameMappingStyleDeclarations[globalPropertyName].Value().Reader().Origin.Source()) == StyleSource.SourceType.User)
                         _globalPropertyNameMappingStyleDeclarations[globalPropertyName] = new StyleEntry(styleDeclaration, scope);
                 }
                 else if (_globalPropertyNameMappingStyleDeclarations[globalPropertyName].Value().CompareOrder(styleDeclaration) == -1)

@@ -26,6 +26,6 @@ internal class ColorProperty : CssValueNode
 
     protected override string RenderText()
     {
-        return Node().Value();
+        return Node().Value;
     }
 }

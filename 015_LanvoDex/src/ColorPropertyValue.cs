@@ -34,6 +34,6 @@ class ColorPropertyValue : CssExpression
 
         protected override string BuildText()
         {
-            return this.Source().Value();
+            return this.Source().Value;
         }
 	}

@@ -18,7 +18,7 @@ internal class ColumnGapProperty : CssPropertyValue<ColumnGapValue> {
     {
         DeclarationValues declaration = new DeclarationValues(Reader(), values);
         declaration.Validate();
-        return new ColumnGapValue(declaration.FirstValue());
+        return new ColumnGapValue(declaration.FirstValue);
     }
 
     protected override CssPropertyValue<ColumnGapValue> CreateInstance()

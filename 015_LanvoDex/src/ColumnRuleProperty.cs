@@ -53,7 +53,7 @@ internal class ColumnRuleProperty : MultiValueProperty
 
 	private CssProperty ParseComponent(Token token)
 	{
-		switch (token.Kind())
+		switch (token.Kind)
 		{
 		case TokenType.Hexcolor:
 		case TokenType.Color:

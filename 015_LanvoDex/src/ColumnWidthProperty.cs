@@ -23,7 +23,7 @@ internal class ColumnWidthProperty : CssPropertyValue<NumberProperty>
         // Validate runs before FirstValue, so only the first value is kept once the declaration
         // has been checked.
         extractor.Validate();
-        return new NumberProperty(extractor.FirstValue());
+        return new NumberProperty(extractor.FirstValue);
     }
 
     protected override CssPropertyValue<NumberProperty> CreateInstance()

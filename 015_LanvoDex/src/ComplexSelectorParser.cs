@@ -34,62 +34,62 @@ internal class ComplexSelectorParser
 
         while (stream.MoveNextToken(true))
         {
-            if (TokenType.RigthCurlyBracket == stream.Current().Kind())
+            if (TokenType.RigthCurlyBracket == stream.Current.Kind)
             {
                 break;
             }
 
             // CDC, CDO, comments and semicolons are ignored
-            if ((TokenType.Comment == stream.Current().Kind()) ||
-                (TokenType.BadComment == stream.Current().Kind()) ||
-                (TokenType.Cdo == stream.Current().Kind()) ||
-                (TokenType.Cdc == stream.Current().Kind()) ||
-                (TokenType.Semicolon == stream.Current().Kind()))
+            if ((TokenType.Comment == stream.Current.Kind) ||
+                (TokenType.BadComment == stream.Current.Kind) ||
+                (TokenType.Cdo == stream.Current.Kind) ||
+                (TokenType.Cdc == stream.Current.Kind) ||
+                (TokenType.Semicolon == stream.Current.Kind))
             {
                 continue;
             }
 
             try
             {
-                string selectors = stream.Current().Value();
+                string selectors = stream.Current.Value;
                 Vendor v;
                 PrefixSplitter.Split(selectors, out v, out selectors);
 
                 CssPropertyDefinition definition = CssPropertyDefinition.LookupByName(selectors);
                 if (definition == null)
                 {
-                    throw new UnexpectedTokenException(stream.Current());
+                    throw new UnexpectedTokenException(stream.Current);
                 }
 
                 CssGrammar.ParseCached(stream, definition);
-                rules.Add(definition.ComputeValue(stream.Current(), ParseTokenList(stream), document));
+                rules.Add(definition.ComputeValue(stream.Current, ParseTokenList(stream), document));
 
-                if (TokenType.RigthCurlyBracket == stream.Current().Kind())
+                if (TokenType.RigthCurlyBracket == stream.Current.Kind)
                 {
                     return rules;
                 }
             }
             catch (UnexpectedTokenException e)
             {
-                if (stream.Current().Value()[0] == '\'' || stream.Current().Value()[0] == '"')
+                if (stream.Current.Value[0] == '\'' || stream.Current.Value[0] == '"')
                 {
                     stream.MoveNextToken(true);
-                    document.GetFooter().Add(new TokenHandle(stream.Current()));
+                    document.GetFooter().Add(new TokenHandle(stream.Current));
                 }
                 else
                 {
                     document.GetFooter().Add(new TokenHandle(e.Token()));
                 }
 
-                if (stream.Current().Value()[0] == '{')
+                if (stream.Current.Value[0] == '{')
                     // Dirty fixup
                     new ComplexSelectorParser(new ReportDocument()).ParseDeclarations(stream);
-                else if (stream.Current().Kind() != TokenType.Semicolon)
+                else if (stream.Current.Kind != TokenType.Semicolon)
                 {
                     // error recover, consume all up to ; or }
                     CssGrammar.ReadTokens(stream, new TokenType[] { TokenType.RigthCurlyBracket, TokenType.Semicolon });
                     stream.MatchesAny(new TokenType[] { TokenType.RigthCurlyBracket, TokenType.Semicolon });
-                    if (TokenType.RigthCurlyBracket == stream.Current().Kind())
+                    if (TokenType.RigthCurlyBracket == stream.Current.Kind)
                     {
                         return rules;
                     }
@@ -126,33 +126,33 @@ internal class ComplexSelectorParser
 
         if (!stream.MoveNextToken(true))
         {
-            throw new UnexpectedTokenException(stream.Current());
+            throw new UnexpectedTokenException(stream.Current);
         }
-        if (stream.Current().Kind() != LanvoDex.General.Paper.Css.Parser.TokenType.Colon)
+        if (stream.Current.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.Colon)
         {
-            throw new UnexpectedTokenException(stream.Current());
+            throw new UnexpectedTokenException(stream.Current);
         }
 
         while (stream.MoveNextToken(true))
         {
-            if (stream.Current().Kind() == TokenType.Invalid)
+            if (stream.Current.Kind == TokenType.Invalid)
             {
-                throw new UnexpectedTokenException(stream.Current());
+                throw new UnexpectedTokenException(stream.Current);
             }
-            if (stream.Current().Kind() == TokenType.Semicolon || stream.Current().Kind() == TokenType.RigthCurlyBracket)
+            if (stream.Current.Kind == TokenType.Semicolon || stream.Current.Kind == TokenType.RigthCurlyBracket)
             {
                 return values;
             }
-            values.Add(stream.Current());
+            values.Add(stream.Current);
         }
 
         if (values.Count > 0)
         {
             Token value = values[values.Count - 1];
-            if (TokenType.BadString == value.Kind())
+            if (TokenType.BadString == value.Kind)
             {
                 // hacks
-                value = new Token(value.Value() + '\'', TokenType.String, value.Origin());
+                value = new Token(value.Value + '\'', TokenType.String, value.Origin);
                 values[values.Count - 1] = value;
             }
         }

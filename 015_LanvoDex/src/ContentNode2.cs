@@ -21,7 +21,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	{
 		this.items.AddElement(element);
 		element.Parent(this);
-		this.NotifyParent();
+		this.PropagateToParent();
 		return true;
 	}
 	internal void AppendGroup(ContentNode2 group)
@@ -56,17 +56,17 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		}
 		return arrayList;
 	}
-	internal override void NotifyParent()
+	internal override void PropagateToParent()
 	{
 		this.fontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
 		this.isDirty = true;
-		base.NotifyParent();
+		base.PropagateToParent();
 	}
 	internal override void Render(SizedShape shape)
 	{
-		PointF start = this.IsActive();
-		PointF end = new PointF(start.X + 2f, this.IsActive().Y);
-		PathGeometry2 path = PathGeometry2.FromLine(this.IsActive(), end);
+		PointF start = this.IsEnabled();
+		PointF end = new PointF(start.X + 2f, this.IsEnabled().Y);
+		PathGeometry2 path = PathGeometry2.FromLine(this.IsEnabled(), end);
 		path.Matrix(new PenSettings(ArgbColor.ArgbMinus29696));
 		shape.DrawPath(path);
 		System.Collections.IEnumerator enumerator = this.GetEnumerator();
@@ -128,7 +128,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 				disposable.Dispose();
 			}
 		}
-		this.NotifyParent();
+		this.PropagateToParent();
 	}
 	internal bool ContainsLink()
 	{
@@ -159,13 +159,13 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	internal void RemoveElement(LayoutElement element)
 	{
 		this.items.RemoveElement(element);
-		this.NotifyParent();
+		this.PropagateToParent();
 	}
 	void ILayerStateful.Reset2()
 	{
 		this.items.ResetPosition();
 	}
-	public override void ClearAll()
+	public override void Reset()
 	{
 		this.items.ResetPosition();
 	}
@@ -485,7 +485,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 				disposable.Dispose();
 			}
 		}
-		base.NotifyParent();
+		base.PropagateToParent();
 		return this.items.RemoveSpacerElements();
 	}
 	internal ItemLocation CreateElement(int row, int column)
@@ -589,7 +589,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				LayoutElement element = ((ItemLocation)enumerator.Current).Item;
-				num += element.Rotation();
+				num += element.Scale();
 				num2++;
 			}
 		}
@@ -619,7 +619,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 				}
 				else
 				{
-					num += element.Scale() * element.Bounds().Width * element.Bounds().Height;
+					num += element.Opacity() * element.Bounds().Width * element.Bounds().Height;
 				}
 			}
 		}
@@ -806,7 +806,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		{
 			throw new System.InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("䈹㴲䴴㰶䐸āᜀ", 0));
 		}
-		this.location = ((LayoutElement)this.items.Line(0)[0]).IsActive();
+		this.location = ((LayoutElement)this.items.Line(0)[0]).IsEnabled();
 	}
 	private void UpdateDensity()
 	{
@@ -841,7 +841,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		return this.items.Bounds();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override string Caption()
+	internal override string Label()
 	{
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 		for (int i = 0; i < this.items.LineCount(); i++)
@@ -853,7 +853,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 				while (enumerator.MoveNext())
 				{
 					LayoutElement element = (LayoutElement)enumerator.Current;
-					stringBuilder.Append(element.Name());
+					stringBuilder.Append(element.Label());
 				}
 			}
 			finally
@@ -872,7 +872,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	internal override RectangleF GetArea()
 	{
 		System.Collections.ArrayList arrayList = this.items.Line(0);
-		return (arrayList[0] as LayoutElement).InnerBounds();
+		return (arrayList[0] as LayoutElement).GetArea();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	internal override void SetArea(RectangleF bounds)
@@ -888,7 +888,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		return this.centroid;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override float Rotation()
+	internal override float Scale()
 	{
 		if (this.isDirty)
 		{
@@ -897,7 +897,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		return this.averageArea;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override PointF Location()
+	internal override PointF IsEnabled()
 	{
 		if (this.isDirty)
 		{
@@ -911,7 +911,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		this.location = value;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override float Scale()
+	internal override float Opacity()
 	{
 		if (this.isDirty)
 		{
@@ -939,10 +939,9 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		return this.items.Cursor();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public override object Tail()
-	{
+	public override object Current { get {
 		return this.items.Cursor();
-	}
+	} }
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int ItemCount()
 	{
@@ -976,20 +975,20 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		return num;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override string Label()
+	internal override string Caption()
 	{
 		if (this.IsEmpty())
 		{
 			return "";
 		}
-		string text = this.ItemAt(0).ElementAt(0).Label();
+		string text = this.ItemAt(0).ElementAt(0).Caption();
 		System.Collections.IEnumerator enumerator = this.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				string text2 = location.Item.Label();
+				string text2 = location.Item.Caption();
 				if (text != text2)
 				{
 					text = LanvoDex.Actions.PdfNamedAction.b("㐹䄲䀴नȆ", 12);
@@ -1008,7 +1007,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		return text;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override float AverageWidth()
+	internal override float Width()
 	{
 		if (this.IsEmpty())
 		{
@@ -1017,7 +1016,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		float num = 0f;
 		for (int i = 0; i < this.Count(); i++)
 		{
-			num += this.ItemAt(i).Opacity();
+			num += this.ItemAt(i).Width();
 		}
 		return num / (float)this.Count();
 	}

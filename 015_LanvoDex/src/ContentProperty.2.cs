@@ -20,26 +20,26 @@ internal class ContentProperty : PropertyBase<ContentValue>
     {
         ContentValue result = null;
         CssToken first = items[0];
-        if (first.Type() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
+        if (first.Type == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
         {
             return ContentValue.CreateNone(first);
         }
-        if (first.Type() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal)
+        if (first.Type == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal)
         {
             return ContentValue.CreateNormal(first);
         }
         result = new ContentValue();
         foreach (var token in items)
         {
-            LanvoDex.General.Paper.Css.Parser.TokenType type = token.Type();
+            LanvoDex.General.Paper.Css.Parser.TokenType type = token.Type;
             switch (type)
             {
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNoOpenQuote:
                     result.Items().Add(new ContentValue.NoOpenQuoteItem(token));
                     break;
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAttribute:
-                    string attributeName = token.Value();
-                    attributeName = attributeName.Substring(5, token.Value().Length - 6).Trim();
+                    string attributeName = token.Value;
+                    attributeName = attributeName.Substring(5, token.Value.Length - 6).Trim();
                     result.Items().Add(new ContentValue.AttrItem(token, attributeName));
                     break;
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordOpenQuote:
@@ -56,7 +56,7 @@ internal class ContentProperty : PropertyBase<ContentValue>
                     result.Items().Add(new ContentValue.CounterItem(token, GetSource().DefaultFonts()));
                     break;
                 case LanvoDex.General.Paper.Css.Parser.TokenType.String:
-                    result.Items().Add(new ContentValue.StringItem(token, token.Value()));
+                    result.Items().Add(new ContentValue.StringItem(token, token.Value));
                     break;
                 case LanvoDex.General.Paper.Css.Parser.TokenType.Url:
                     string url;

@@ -15,21 +15,21 @@ internal class ContentProperty2 : CssPropertyValue<GeneratedContent>
 	internal override GeneratedContent ParseValue(System.Collections.Generic.IList<Token> tokens)
 	{
 		Token first = tokens[0];
-		if (first.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
+		if (first.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
 		{
 			return GeneratedContent.CreateNone(first);
 		}
-		if (first.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal)
+		if (first.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal)
 		{
 			return GeneratedContent.CreateInitial(first);
 		}
 		GeneratedContent content = new GeneratedContent();
 		foreach (Token token in tokens)
 		{
-			switch (token.Kind())
+			switch (token.Kind)
 			{
 				case LanvoDex.General.Paper.Css.Parser.TokenType.String:
-					content.Items().Add(new GeneratedContent.StringItem(token, token.Value()));
+					content.Items().Add(new GeneratedContent.StringItem(token, token.Value));
 					break;
 				case LanvoDex.General.Paper.Css.Parser.TokenType.Url:
 					string url;
@@ -56,8 +56,8 @@ internal class ContentProperty2 : CssPropertyValue<GeneratedContent>
 					content.Items().Add(new GeneratedContent.NoCloseQuoteItem(token));
 					break;
 				case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAttribute:
-					string attributeName = token.Value();
-					attributeName = attributeName.Substring(5, token.Value().Length - 6).Trim();
+					string attributeName = token.Value;
+					attributeName = attributeName.Substring(5, token.Value.Length - 6).Trim();
 					content.Items().Add(new GeneratedContent.AttributeItem(token, attributeName));
 					break;
 				default:

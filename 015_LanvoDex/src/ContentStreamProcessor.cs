@@ -233,8 +233,8 @@ internal class ContentStreamProcessor : DelegatingWrapper
       double y = 0.0;
       if (baseGlyph != null)
       {
-        x = this.GetPageInfo().Left() + offsetX;
-        y = this.GetPageInfo().Top() + offsetY;
+        x = this.GetPageInfo().Left + offsetX;
+        y = this.GetPageInfo().Top + offsetY;
       }
       if (accent != null)
         this.writer.AddAllTransformed(accent.GetElements(), x, y);

@@ -19,7 +19,7 @@ internal class CounterIncrementDeclaration : CssPropertyValue<CounterSet>
     internal override CounterSet ParseValue(IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
-        if (values.FirstValue().Kind() == TokenType.KeywordNone)
+        if (values.FirstValue.Kind == TokenType.KeywordNone)
         {
             return CounterSet.CreateNone();
         }

@@ -19,7 +19,7 @@ internal class CounterResetProperty : ValueProperty<CssCounterReset>
     internal override CssCounterReset Parse(System.Collections.Generic.IList<TokenReader> tokens)
     {
         var stream = new TokenStream(GetParserContext(), tokens);
-        if (stream.Current().GetTokenType() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
+        if (stream.Current.GetTokenType() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
         {
             return CssCounterReset.CreateNone();
         }

@@ -13,7 +13,7 @@ internal abstract class CounterStyle3
     }
     public static CounterStyle3 Create(CounterStyle2 style)
     {
-        switch (style.Style())
+        switch (style.Style)
         {
             case CounterStyle2.CounterStyleType.Repeating:
                 return new StringListAccessor(style);

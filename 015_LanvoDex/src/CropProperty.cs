@@ -18,7 +18,7 @@ internal class CropProperty : CssPropertyValue<CropValue> {
     {
         DeclarationValues declaration = new DeclarationValues(Reader(), values);
         declaration.Validate();
-        return new CropValue(declaration.FirstValue());
+        return new CropValue(declaration.FirstValue);
     }
 
     protected override CssPropertyValue<CropValue> CreateInstance()

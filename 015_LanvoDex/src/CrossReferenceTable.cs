@@ -1,6 +1,9 @@
 using System.Collections;
 
-internal class CrossReferenceTable
+// The Type 1 char strings of a font (glyph name lookup and the char string entries); 062 Type1FontData
+// names this class CharsetTable. (It was named CrossReferenceTable here, the name of the xref parser.)
+
+internal class CharsetTable
 {
     public Hashtable Lookup;
 

@@ -192,7 +192,7 @@ internal class CrossReferenceTable2
     private Dictionary<PdfStream, StreamObject> objectStreamReaders = new Dictionary<PdfStream, StreamObject>();
     private Dictionary<long, PdfStream> objectStreams = new Dictionary<long, PdfStream>();
     private PdfStandardSecurity security;
-    private PdfFileWriter writer;
+    private PdfCrossTable writer;
     internal long SubsectionStart;
     internal long SubsectionCount;
     internal bool IsValid = true;
@@ -306,7 +306,7 @@ internal class CrossReferenceTable2
     #endregion
 
     #region Methods
-    public CrossReferenceTable2(Stream stream, PdfFileWriter writer)
+    public CrossReferenceTable2(Stream stream, PdfCrossTable writer)
     {
         if (stream == null)
         {
@@ -433,7 +433,7 @@ internal class CrossReferenceTable2
         return valid;
     }
 
-    internal void ReplaceEntries(Dictionary<long, XRefEntry> entries, PdfFileWriter writer)
+    internal void ReplaceEntries(Dictionary<long, XRefEntry> entries, PdfCrossTable writer)
     {
         this.Entries.Clear();
         this.Entries = entries;

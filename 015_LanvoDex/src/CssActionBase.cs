@@ -19,10 +19,10 @@ internal abstract class CssActionBase : CssCondition
     {
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
         stringBuilder.Append("(");
-        stringBuilder.Append(name.Value());
+        stringBuilder.Append(name.Value);
         if (value != null)
         {
-            stringBuilder.AppendFormat(" {0}", value.Value());
+            stringBuilder.AppendFormat(" {0}", value.Value);
         }
         stringBuilder.Append(")");
         return stringBuilder.ToString();
@@ -31,7 +31,7 @@ internal abstract class CssActionBase : CssCondition
     public static CssActionBase Create(Token A_0)
     {
         string text;
-        if ((text = A_0.Value().ToLower()) != null)
+        if ((text = A_0.Value.ToLower()) != null)
         {
             if (text == "any")
             {
@@ -57,7 +57,7 @@ internal abstract class CssActionBase : CssCondition
     {
         string text;
         int value;
-        if ((text = A_0.Value().ToLower()) != null && SymbolTables.MediaFeatureIndex.TryGetValue(text, out value))
+        if ((text = A_0.Value.ToLower()) != null && SymbolTables.MediaFeatureIndex.TryGetValue(text, out value))
         {
             switch (value)
             {

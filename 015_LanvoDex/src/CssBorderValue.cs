@@ -73,7 +73,7 @@ internal class CssBorderValue : CssExpression
 	{
 		if (tokens.Count == 1)
 		{
-			if (tokens[0].Kind() != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
+			if (tokens[0].Kind != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
 			{
 				throw new UnexpectedTokenException(tokens[0]);
 			}
@@ -95,7 +95,7 @@ internal class CssBorderValue : CssExpression
 		}
 		if (tokens.Count == 3)
 		{
-			switch (tokens[2].Kind())
+			switch (tokens[2].Kind)
 			{
 			case LanvoDex.General.Paper.Css.Parser.TokenType.ValuePc:
 			case LanvoDex.General.Paper.Css.Parser.TokenType.ValueCm:

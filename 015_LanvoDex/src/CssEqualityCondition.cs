@@ -10,6 +10,6 @@ internal class CssEqualityCondition : CssActionBase, ICondition
 
     public override bool Matches(MediaContext element)
     {
-        return element.Resolution().Value() == Expected.Value();
+        return element.Resolution.Value() == Expected.Value();
     }
 }

@@ -64,7 +64,7 @@ internal class CssLengthParser : IParser<CssLength2>
     /// </summary>
     public override Boolean TryParse(CssToken source, out CssLength2 result)
     {
-        var m = LengthExpr.Match(source.RawText());
+        var m = LengthExpr.Match(source.RawText);
         result = null;
 
         if (m.Success)
@@ -72,7 +72,7 @@ internal class CssLengthParser : IParser<CssLength2>
             // Parsed with the culture held by CssLength2, so the decimal separator does not follow
             // the current thread's culture.
             var val = Single.Parse(m.Value, CssLength2.culture);
-            var lngth = source.Type();
+            var lngth = source.Type;
 
             switch (lngth)
             {

@@ -7,7 +7,7 @@ internal static class CssParsingHelper {
 
 	public static Pseudo ParsePseudo(Token token)
 	{
-		int length = pseudoRegex.Match(token.Value()).Length;
+		int length = pseudoRegex.Match(token.Value).Length;
 		if (length == 1)
 		{
 			return Pseudo.Class;
@@ -21,15 +21,15 @@ internal static class CssParsingHelper {
 
 	public static bool IsCommentToken(Token token)
 	{
-		return TokenType.Comment == token.Kind()
-			|| TokenType.BadComment == token.Kind()
-			|| TokenType.Cdo == token.Kind()
-			|| TokenType.Cdc == token.Kind();
+		return TokenType.Comment == token.Kind
+			|| TokenType.BadComment == token.Kind
+			|| TokenType.Cdo == token.Kind
+			|| TokenType.Cdc == token.Kind;
 	}
 
 	public static void ExpectToken(Token token, TokenType expectedKind)
 	{
-		if (token.Kind() != expectedKind)
+		if (token.Kind != expectedKind)
 		{
 			throw new UnexpectedTokenException(token);
 		}
@@ -37,27 +37,27 @@ internal static class CssParsingHelper {
 
 	public static bool IsBorderSymbol(Token token)
 	{
-		return TokenType.TopLeftCornerSym == token.Kind()
-			|| TokenType.TopLeftSym == token.Kind()
-			|| TokenType.TopCenterSym == token.Kind()
-			|| TokenType.TopRightSym == token.Kind()
-			|| TokenType.TopRightCornerSym == token.Kind()
-			|| TokenType.BottomLeftCornerSym == token.Kind()
-			|| TokenType.BottomLeftSym == token.Kind()
-			|| TokenType.BottomCenterSym == token.Kind()
-			|| TokenType.BottomRightSym == token.Kind()
-			|| TokenType.BottomRightCornerSym == token.Kind()
-			|| TokenType.LeftTopSym == token.Kind()
-			|| TokenType.LeftMiddleSym == token.Kind()
-			|| TokenType.LeftBottomSym == token.Kind()
-			|| TokenType.RightTopSym == token.Kind()
-			|| TokenType.RightMiddleSym == token.Kind()
-			|| TokenType.RightBottomSym == token.Kind();
+		return TokenType.TopLeftCornerSym == token.Kind
+			|| TokenType.TopLeftSym == token.Kind
+			|| TokenType.TopCenterSym == token.Kind
+			|| TokenType.TopRightSym == token.Kind
+			|| TokenType.TopRightCornerSym == token.Kind
+			|| TokenType.BottomLeftCornerSym == token.Kind
+			|| TokenType.BottomLeftSym == token.Kind
+			|| TokenType.BottomCenterSym == token.Kind
+			|| TokenType.BottomRightSym == token.Kind
+			|| TokenType.BottomRightCornerSym == token.Kind
+			|| TokenType.LeftTopSym == token.Kind
+			|| TokenType.LeftMiddleSym == token.Kind
+			|| TokenType.LeftBottomSym == token.Kind
+			|| TokenType.RightTopSym == token.Kind
+			|| TokenType.RightMiddleSym == token.Kind
+			|| TokenType.RightBottomSym == token.Kind;
 	}
 
 	public static string UnquoteString(Token token)
 	{
-		return token.Value().Trim(new char[] { '\'', '"' });
+		return token.Value.Trim(new char[] { '\'', '"' });
 	}
 
 	public static IList<IList<Token>> SplitTokenGroups(IList<Token> tokens)
@@ -67,7 +67,7 @@ internal static class CssParsingHelper {
 		int groupCount = 0;
 		while (enumerator.MoveNext())
 		{
-			if (enumerator.Current.Kind() != TokenType.Important)
+			if (enumerator.Current.Kind != TokenType.Important)
 			{
 				list.Add(new List<Token>());
 				list[groupCount].Add(enumerator.Current);

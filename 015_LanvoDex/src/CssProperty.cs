@@ -163,7 +163,7 @@ abstract class CssProperty : ICssProperty
 			
 			if (comp == 0)
 			{
-				comp = Reader().Origin().CompareTo(otherAbstractCssProperty.Reader().Origin());
+				comp = Reader().Origin.CompareTo(otherAbstractCssProperty.Reader().Origin);
 			}
 
 			return comp;

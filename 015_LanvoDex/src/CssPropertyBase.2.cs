@@ -156,7 +156,7 @@ internal abstract class CssPropertyBase : IStyle
     {
         var result = SpecificityComparer.CompareSelectors(this, other);
         if (result == 0)
-            result = GetOwner().Context().CompareTo(other.GetOwner().Context());
+            result = GetOwner().Context.CompareTo(other.GetOwner().Context);
 
         return result;
     }

@@ -11,7 +11,7 @@ internal abstract class CssSelectorList : ActionFilterBase
 		children = args;
 		childTexts = new string[children.Count];
 		for(int i = 0; i < children.Count; ++i)
-		   { childTexts[i] = args[i].Value(); }
+		   { childTexts[i] = args[i].Value; }
 	   }
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -37,7 +37,7 @@ internal abstract class CssSelectorList : ActionFilterBase
 
     public static CssSelectorList CreateFromNode(CssToken token)
     {
-        switch(token.Value().ToLower())
+        switch(token.Value.ToLower())
 		   {
             case "@charset":
                 return new PseudoClassNode(token);
@@ -86,17 +86,17 @@ internal abstract class CssSelectorList : ActionFilterBase
 
     public static CssSelectorList CreateWithChildren(CssToken token, System.Collections.Generic.IList<CssToken> args)
     {
-		if(token.Value().Equals("decode", System.StringComparison.OrdinalIgnoreCase))
+		if(token.Value.Equals("decode", System.StringComparison.OrdinalIgnoreCase))
             return new LanguageMatcher(token, args);
-        else if(token.Value().Equals("host", System.StringComparison.OrdinalIgnoreCase))
+        else if(token.Value.Equals("host", System.StringComparison.OrdinalIgnoreCase))
             return new NthTypeSelector(token, args);
-        else if(token.Value().Equals("parse", System.StringComparison.OrdinalIgnoreCase))
+        else if(token.Value.Equals("parse", System.StringComparison.OrdinalIgnoreCase))
             return new TagNameSelector(token, args);
-        else if(token.Value().Equals("range", System.StringComparison.OrdinalIgnoreCase))
+        else if(token.Value.Equals("range", System.StringComparison.OrdinalIgnoreCase))
             return new ValueListNode(token, args);
-        else if(token.Value().Equals("tokenize", System.StringComparison.OrdinalIgnoreCase))
+        else if(token.Value.Equals("tokenize", System.StringComparison.OrdinalIgnoreCase))
             return new NthChildSelector(token, args);
-        else if(token.Value().Equals("unnamed-function", System.StringComparison.OrdinalIgnoreCase))
+        else if(token.Value.Equals("unnamed-function", System.StringComparison.OrdinalIgnoreCase))
             return new NthOfTypeSelector(token, args);
         else
             throw new CssUnexpectedTokenException(token);

@@ -129,7 +129,7 @@ internal partial class CssTokenizer : IEnumerator<Token>
         {
             if (!skipWhitespace)
                 return true;
-            switch (this.CurrentToken().Kind())
+            switch (this.CurrentToken().Kind)
             {
                 case TokenType.Comment:
                     continue;
@@ -153,7 +153,7 @@ internal partial class CssTokenizer : IEnumerator<Token>
         IList<TokenType> tokenTypeList = (IList<TokenType>) new List<TokenType>((IEnumerable<TokenType>) tokenTypes);
         while (this.MoveNext())
         {
-            if (tokenTypeList.Contains(this.CurrentToken().Kind()))
+            if (tokenTypeList.Contains(this.CurrentToken().Kind))
                 return true;
         }
         return false;

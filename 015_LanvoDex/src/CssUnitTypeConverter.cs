@@ -56,7 +56,7 @@ internal class CssUnitTypeConverter : ValueParser2<CssUnitType>
 
     public override bool TryParse(Token token, out CssUnitType result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.ValueEms:
                 result = CssUnitType.Ems;

@@ -64,7 +64,7 @@ internal sealed class DeclarationOptions
         DeclarationOptions specialCase;
         specialCase = new DeclarationOptions();
         specialCase.SetVendor(LanvoDex.General.Paper.Css.Model.Vendor.Unkown);
-        specialCase.SetContext(MediaContext.CreateDefault());
+        specialCase.SetContext(MediaContext.CreateDefault);
         return specialCase;
     }
 }

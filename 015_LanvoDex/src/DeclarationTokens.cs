@@ -20,7 +20,7 @@ internal class DeclarationTokens
 	{
 		if (this.IsSimple() && this.values.Count > 1)
 		{
-			return this.values[1].Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.Important;
+			return this.values[1].Kind == LanvoDex.General.Paper.Css.Parser.TokenType.Important;
 		}
 		
 		return false;
@@ -31,7 +31,7 @@ internal class DeclarationTokens
 	{
 		if (this.IsSimple())
 		{
-			return this.FirstValue().Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.Inherit;
+			return this.FirstValue().Kind == LanvoDex.General.Paper.Css.Parser.TokenType.Inherit;
 		}
 		
 		return false;

@@ -1,7 +1,7 @@
 /// <summary>
 /// Forwards the object model members to an inner model.
 /// </summary>
-internal abstract class DelegatingWrapper : IObjectModel
+internal abstract partial class DelegatingWrapper : IObjectModel
 {
     private IObjectModel inner;
 
@@ -12,39 +12,39 @@ internal abstract class DelegatingWrapper : IObjectModel
         this.inner = inner;
     }
 
-    public EmptyTable StringPool
+    public EmptyTable StringPool()
     {
-        get { return inner.StringPool; }
+        return inner.StringPool();
     }
 
-    public UnusedPlaceholder Children
+    public UnusedPlaceholder Children()
     {
-        get { return inner.Children; }
+        return inner.Children();
     }
 
-    public ResourceHolder2 Bounds
+    public ResourceHolder2 Bounds()
     {
-        get { return inner.Bounds; }
+        return inner.Bounds();
     }
 
-    public PostScriptStack Style
+    public PostScriptStack Style()
     {
-        get { return inner.Style; }
+        return inner.Style();
     }
 
-    public ReservedHolder Geometry
+    public ReservedHolder Geometry()
     {
-        get { return inner.Geometry; }
+        return inner.Geometry();
     }
 
-    public IStringSink TextSink
+    public IStringSink Log()
     {
-        get { return inner.TextSink; }
+        return inner.Log();
     }
 
-    public ResourceList2 Transform
+    public ResourceList2 Transform()
     {
-        get { return inner.Transform; }
+        return inner.Transform();
     }
 
     public void LoadObject(SegmentedByteBuffer buffer)

@@ -226,7 +226,7 @@ internal partial class DomElement : DomNode2, ISizeSource
 
     [System.Runtime.CompilerServices.SpecialName]
     public long Size()
-        { return new NodeSequence((DomNode2)this).Count(); }
+        { return new NodeSequence((DomNode2)this).Count; }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal override DomNode2 Parent() { return parentNode; }

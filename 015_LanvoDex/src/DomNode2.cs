@@ -379,7 +379,7 @@ internal abstract class DomNode2: DispatchedNode
     {
         var builder = new EventPathBuilder(this, (DomEventArgs)evt, EventExecutionDirection.Both);
         builder.ShouldInvokeListeners();
-        return !builder.ImmediateStopped();
+        return !builder.ImmediateStopped;
     }
     public virtual void RemoveEventListener(string type, IEventListener listener, bool useCapture) {
         lock (listenerLock) {

@@ -41,7 +41,7 @@ internal class DominantBaselineConverter : ValueParser2<DominantBaseline> {
 	/// Parse an enum value from token type
 	/// </summary>
 	public override bool TryParse(Token end, out DominantBaseline value) {
-		TokenType tokenType = end.Kind();
+		TokenType tokenType = end.Kind;
 		switch (tokenType) {
 			case TokenType.KeywordAuto:
 				value = DominantBaseline.Auto;

@@ -18,7 +18,7 @@ internal class DropInitialAfterAdjustProperty : CssPropertyValue<InitialLetterAl
     {
         DeclarationValues rulePropertyValidation = new DeclarationValues(Reader(), values);
         rulePropertyValidation.Validate();
-        return new InitialLetterAlignment(rulePropertyValidation.FirstValue());
+        return new InitialLetterAlignment(rulePropertyValidation.FirstValue);
     }
 
     protected override CssPropertyValue<InitialLetterAlignment> CreateInstance()

@@ -23,7 +23,7 @@ internal class ElementBase : LayoutElement, IEnumerable, IEnumerator
     }
 
     [SpecialName]
-    internal override PointF Location()
+    internal override PointF IsEnabled()
     {
         return bounds.Location;
     }
@@ -46,20 +46,29 @@ internal class ElementBase : LayoutElement, IEnumerable, IEnumerator
         return "";
     }
 
+    internal override System.Drawing.RectangleF GetArea()
+    {
+        return System.Drawing.RectangleF.Empty;
+    }
+
+    internal override void SetArea(System.Drawing.RectangleF value)
+    {
+    }
+
     [SpecialName]
-    internal override float Rotation()
+    internal override float Width()
     {
         return 0;
     }
 
     [SpecialName]
-    internal override PointF Center()
+    internal override PointF Anchor()
     {
         return new PointF(Bounds().Width / 2 + Bounds().X, Bounds().Height / 2 + Bounds().Y);
     }
 
     [SpecialName]
-    internal override float Offset()
+    internal override float Scale()
     {
         return 0;
     }
@@ -77,7 +86,7 @@ internal class ElementBase : LayoutElement, IEnumerable, IEnumerator
     }
 
     [SpecialName]
-    internal override float Scale()
+    internal override float Opacity()
     {
         return 1;
     }
@@ -134,25 +143,24 @@ internal class ElementBase : LayoutElement, IEnumerable, IEnumerator
     }
 
     [SpecialName]
-    internal override bool IsHidden()
+    internal override bool IsSelected()
     {
         return false;
     }
 
     [SpecialName]
-    public override object Content()
-    {
+    public override object Current { get {
         throw new System.InvalidOperationException(PdfNamedAction.b("", 12));
-    }
+    } }
 
     [SpecialName]
-    internal override float Padding()
+    internal override float Weight()
     {
         return 0f;
     }
 
     [SpecialName]
-    internal override bool IsFixed()
+    internal override bool IsVisible()
     {
         return false;
     }

@@ -33,7 +33,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		if (!this.children.ContainsItem(A_0))
 		{
 			this.children.Add(A_0);
-			this.NotifyParent();
+			this.PropagateToParent();
 		}
 	}
 
@@ -41,13 +41,13 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 	{
 	}
 
-	internal override void NotifyParent()
+	internal override void PropagateToParent()
 	{
 		this.dirty = true;
-		base.NotifyParent();
+		base.PropagateToParent();
 	}
 
-	public override void BeginEnumeration()
+	public override void Reset()
 	{
 		this.enumerator = this.children.GetEnumerator();
 	}
@@ -92,7 +92,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		this.location = default(PointF);
 		foreach (ItemLocation item in this)
 		{
-			this.location = item.Item.IsActive();
+			this.location = item.Item.IsEnabled();
 		}
 	}
 
@@ -119,7 +119,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		this.children.ApplySort(PageElementSortDimensionEnum.Default, false);
 		foreach (ItemLocation item in this.children)
 		{
-			stringBuilder.Append(item.Item.Name());
+			stringBuilder.Append(item.Item.Label());
 		}
 		return stringBuilder.ToString();
 	}
@@ -151,7 +151,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 	}
 
 	[SpecialName]
-	internal override string Name()
+	internal override string Label()
 	{
 		return this.JoinNames();
 	}
@@ -178,7 +178,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 	}
 
 	[SpecialName]
-	internal override float Rotation()
+	internal override float Scale()
 	{
 		if (this.dirty)
 		{
@@ -198,7 +198,7 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 	}
 
 	[SpecialName]
-	internal override float Scale()
+	internal override float Opacity()
 	{
 		if (this.dirty)
 		{
@@ -222,11 +222,48 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		return 0f;
 	}
 
-	[SpecialName]
-	public override object Current2()
+	/// <summary>
+	/// Average width of the boxed elements, as the element group (ContentNode2) computes it.
+	/// </summary>
+	internal override float Width()
 	{
-		return this.enumerator.Current;
+		float num = 0f;
+		foreach (ItemLocation item in this)
+		{
+			num += item.Item.Width();
+		}
+		if (this.CountElements() != 0)
+		{
+			return num / (float)this.CountElements();
+		}
+		return 0f;
 	}
+
+	/// <summary>
+	/// Font name shared by the boxed elements; a mixed box gives the group's mixed-font text.
+	/// </summary>
+	internal override string Caption()
+	{
+		string text = null;
+		foreach (ItemLocation item in this)
+		{
+			string name = item.Item.Caption();
+			if (text == null)
+			{
+				text = name;
+			}
+			else if (text != name)
+			{
+				return PdfNamedAction.b("㐹䄲䀴नȆ", 12);
+			}
+		}
+		return text ?? "";
+	}
+
+	[SpecialName]
+	public override object Current { get {
+		return this.enumerator.Current;
+	} }
 
 	[SpecialName]
 	ItemLocation ILayerStateful.Layer()

@@ -426,8 +426,8 @@ internal class ElementContainer : ElementEnumerator, IElementCursor, IEnumerator
         foreach (ElementReference reference in elements)
         {
             ElementEnumerator element = reference.Element();
-            x += element.Origin().X;
-            y += element.Origin().Y;
+            x += element.Origin.X;
+            y += element.Origin.Y;
             ++count;
         }
         return new PointF(x / count, y / count);
@@ -453,9 +453,9 @@ internal class ElementContainer : ElementEnumerator, IElementCursor, IEnumerator
         {
             ElementEnumerator element = reference.Element();
             if (element is PictureElement)
-                covered += element.Bounds().Width * element.Bounds().Height;
+                covered += element.Bounds.Width * element.Bounds.Height;
             else
-                covered += element.Width() * element.Bounds().Width * element.Bounds().Height;
+                covered += element.Width() * element.Bounds.Width * element.Bounds.Height;
         }
         if (width * height != 0f)
             return covered / (width * height);
@@ -484,10 +484,10 @@ internal class ElementContainer : ElementEnumerator, IElementCursor, IEnumerator
                     ElementEnumerator other = this[rowIndex].ElementAt(columnIndex);
                     if (!(other is WhitespaceElement))
                     {
-                        more = !toLeft || other.Bounds().Right <= current.Bounds().Right;
+                        more = !toLeft || other.Bounds.Right <= current.Bounds.Right;
                         if (more
                             && GeometryHelper.AreAdjacent(current, other)
-                            && (toLeft || other.Bounds().Left >= current.Bounds().Left))
+                            && (toLeft || other.Bounds.Left >= current.Bounds.Left))
                         {
                             result.Add(new ElementReference(rowIndex, columnIndex, this.store));
                             found = true;
@@ -682,7 +682,7 @@ internal class ElementContainer : ElementEnumerator, IElementCursor, IEnumerator
         {
             foreach (ElementEnumerator element in this.store.GetRow(index))
             {
-                stringBuilder.Append(element.Text());
+                stringBuilder.Append(element.Text);
             }
             stringBuilder.Append(SR.Str15);
         }

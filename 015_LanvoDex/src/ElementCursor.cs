@@ -112,10 +112,9 @@ internal class ElementCursor : LayoutElement, IEnumerable, IEnumerator
 		return false;
 	}
 
-	public override object GetCurrent()
-	{
+	public override object Current { get {
 		throw new InvalidOperationException(PdfNamedAction.DecryptString("ɴ\u1afcɞɘḞ\u001c歱峳", 9));
-	}
+	} }
 
 	internal override float Weight()
 	{
@@ -141,7 +140,7 @@ internal class ElementCursor : LayoutElement, IEnumerable, IEnumerator
 	{
 		get
 		{
-			return this.GetCurrent();
+			return this.Current;
 		}
 	}
 

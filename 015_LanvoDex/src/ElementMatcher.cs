@@ -7,7 +7,7 @@ internal class ElementMatcher : CssSelectorList
         ElementNode2 element;
 		if((element = context.Element()) == null)
 		   { return false; }
-		return element.ParentNode() != null && element.ParentNode().Kind() == LanvoDex.General.Paper.Dom.NodeType.Element
-		                            && element.FirstChild() == null;
+		return element.ParentNode() != null && element.ParentNode().Kind == LanvoDex.General.Paper.Dom.NodeType.Element
+		                            && element.FirstChild == null;
     }
 }

@@ -22,15 +22,15 @@ internal class ElementNameCondition : PseudoClassSelector
             return false;
         }
 
-        string name = element.UpperTagName;
-        DomElement sibling = ((DomElement)element.GetParentNode()).LastChildElement;
+        string name = element.UpperTagName();
+        DomElement sibling = ((DomElement)element.GetParentNode()).LastChildElement();
         while (sibling != null)
         {
             if (sibling.GetBaseUri().Equals(name, StringComparison.OrdinalIgnoreCase))
             {
                 return sibling.Equals(element);
             }
-            sibling = sibling.NextElementSibling;
+            sibling = sibling.NextElementSibling();
         }
         return true;
     }

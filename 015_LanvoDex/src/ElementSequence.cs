@@ -15,7 +15,7 @@ using System.Reflection;
 				{
 					return null;
 				}
-				for (DomNode node = parentNode.FirstChild(); node != null; node = node.NextSibling())
+				for (DomNode node = parentNode.FirstChild(); node != null; node = node.NextSibling)
 				{
 					if (index == 0)
 					{
@@ -29,7 +29,7 @@ using System.Reflection;
 			public override int Length()
 			{
 				int num = 0;
-				for (DomNode node = parentNode.FirstChild(); node != null; node = node.NextSibling())
+				for (DomNode node = parentNode.FirstChild(); node != null; node = node.NextSibling)
 				{
 					num++;
 				}

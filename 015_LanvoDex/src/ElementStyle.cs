@@ -67,7 +67,7 @@ internal class ElementStyle : CssStyleContext
     {
         // The parent's alignment is used only when align-self resolves to auto. For any other
         // align-self value, computedAlignItems keeps whatever value it already had.
-        if (this.ResolveValue<AlignSelfProperty>(PropertyType.AlignSelf, AlignSelfProperty.CreateDefault()).Value.IsAuto())
+        if (this.ResolveValue<AlignSelfProperty>(PropertyType.AlignSelf, AlignSelfProperty.CreateDefault()).Value().IsAuto())
         {
             // The parent is used only if it is an element. A document or other non-element parent
             // falls back to stretch.
@@ -184,7 +184,7 @@ internal class ElementStyle : CssStyleContext
         // pseudo chain. Cloning keeps this style's Element chain unchanged.
         if (PseudoElementNode.IsDifferentNode(Element, null))
         {
-            pseudoNode = Element.GetFirstSibling().Clone().GetLastSibling();
+            pseudoNode = Element().GetFirstSibling().Clone().GetLastSibling();
             // Moves back to the head of the chain. IsStructurallyEqual below compares the whole
             // chain, not just the last link.
             pseudoNode = pseudoNode.LinkNext(new PseudoElementNode(pseudoType)).GetFirstSibling();
@@ -226,17 +226,17 @@ internal class ElementStyle : CssStyleContext
 
     public AlignContent AlignContent
     {
-        get { return this.ResolveValue<AlignContentProperty>(PropertyType.AlignContent, AlignContentProperty.InitialAlignContent()).Value.GetCode(); }
+        get { return this.ResolveValue<AlignContentProperty>(PropertyType.AlignContent, AlignContentProperty.InitialAlignContent()).Value().GetCode(); }
     }
 
     public AlignmentStyle AlignmentAdjust
     {
-        get { return this.ResolveValue<AlignmentAdjustProperty>(PropertyType.AlignmentAdjust, AlignmentAdjustProperty.InitialAlignmentAdjust()).Value; }
+        get { return this.ResolveValue<AlignmentAdjustProperty>(PropertyType.AlignmentAdjust, AlignmentAdjustProperty.InitialAlignmentAdjust()).Value(); }
     }
 
     public AlignmentBaseline AlignmentBaseline
     {
-        get { return this.ResolveValue<AlignmentBaselineProperty>(PropertyType.AlignmentBaseline, AlignmentBaselineProperty.CreateBaseline()).Value.GetCode(); }
+        get { return this.ResolveValue<AlignmentBaselineProperty>(PropertyType.AlignmentBaseline, AlignmentBaselineProperty.CreateBaseline()).Value().GetCode(); }
     }
 
     public AlignItems AlignItems
@@ -254,7 +254,7 @@ internal class ElementStyle : CssStyleContext
 
     public AzimuthValue Azimuth
     {
-        get { return this.ResolveValue<AzimuthProperty>(PropertyType.Azimuth, AzimuthProperty.CreateDefaultAzimuth()).Value; }
+        get { return this.ResolveValue<AzimuthProperty>(PropertyType.Azimuth, AzimuthProperty.CreateDefaultAzimuth()).Value(); }
     }
 
     public BackgroundShorthandValues BackgroundShorthand
@@ -264,12 +264,12 @@ internal class ElementStyle : CssStyleContext
 
     public BaselineShiftValue BaselineShift
     {
-        get { return this.ResolveValue<BaselineShiftProperty>(PropertyType.BaselineShift, BaselineShiftProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<BaselineShiftProperty>(PropertyType.BaselineShift, BaselineShiftProperty.CreateDefault()).Value(); }
     }
 
     public BackfaceVisibility BackfaceVisibility
     {
-        get { return this.ResolveValue<BackfaceVisibilityProperty>(PropertyType.BackfaceVisibility, BackfaceVisibilityProperty.DefaultBackfaceVisibility()).Value.GetCode(); }
+        get { return this.ResolveValue<BackfaceVisibilityProperty>(PropertyType.BackfaceVisibility, BackfaceVisibilityProperty.DefaultBackfaceVisibility).Value().GetCode(); }
     }
 
     public PaddingShorthandValues PaddingShorthand
@@ -284,22 +284,22 @@ internal class ElementStyle : CssStyleContext
 
     public NullableLengthValue Bottom
     {
-        get { return this.ResolveValue<BottomProperty>(PropertyType.Bottom, BottomProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<BottomProperty>(PropertyType.Bottom, BottomProperty.CreateDefault()).Value(); }
     }
 
     public CaptionSide CaptionSide
     {
-        get { return this.ResolveValue<CaptionSideProperty>(PropertyType.CaptionSide, CaptionSideProperty.CreateInitial()).Value.GetCode(); }
+        get { return this.ResolveValue<CaptionSideProperty>(PropertyType.CaptionSide, CaptionSideProperty.CreateInitial()).Value().GetCode(); }
     }
 
     public ClearType Clear
     {
-        get { return this.ResolveValue<ClearProperty>(PropertyType.Clear, ClearProperty.Create()).Value.GetCode(); }
+        get { return this.ResolveValue<ClearProperty>(PropertyType.Clear, ClearProperty.Create()).Value().GetCode(); }
     }
 
     public ClipValue Clip
     {
-        get { return this.ResolveValue<ClipProperty>(PropertyType.Clip, ClipProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<ClipProperty>(PropertyType.Clip, ClipProperty.CreateDefault()).Value(); }
     }
 
     public CropValue Crop
@@ -327,7 +327,7 @@ internal class ElementStyle : CssStyleContext
     {
         get
         {
-            GeneratedContent content = this.ResolveValue<ContentProperty2>(PropertyType.Content, ContentProperty2.Create(contentSource)).Value;
+            GeneratedContent content = this.ResolveValue<ContentProperty2>(PropertyType.Content, ContentProperty2.Create(contentSource)).Value();
             content.Apply((CssStyleContext)this);
             return content;
         }
@@ -343,7 +343,7 @@ internal class ElementStyle : CssStyleContext
 
     public UrlValue CueAfter
     {
-        get { return this.ResolveValue<CueAfterProperty>(PropertyType.CueAfter, CueAfterProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<CueAfterProperty>(PropertyType.CueAfter, CueAfterProperty.CreateDefault()).Value(); }
     }
 
     public UrlValue CueBefore
@@ -358,42 +358,42 @@ internal class ElementStyle : CssStyleContext
 
     public ShadowList BoxShadow
     {
-        get { return this.ResolveValue<BoxShadowProperty2>(PropertyType.BoxShadow, BoxShadowProperty2.CreateInitial()).Value; }
+        get { return this.ResolveValue<BoxShadowProperty2>(PropertyType.BoxShadow, BoxShadowProperty2.CreateInitial()).Value(); }
     }
 
     public BoxSizing BoxSizing
     {
-        get { return this.ResolveValue<BoxSizingProperty>(PropertyType.BoxSizing, BoxSizingProperty.Create()).Value.GetCode(); }
+        get { return this.ResolveValue<BoxSizingProperty>(PropertyType.BoxSizing, BoxSizingProperty.Create()).Value().GetCode(); }
     }
 
     public Break BreakAfter
     {
-        get { return this.ResolveValue<BreakAfterProperty>(PropertyType.BreakAfter, BreakAfterProperty.CreateInitial()).Value.GetCode(); }
+        get { return this.ResolveValue<BreakAfterProperty>(PropertyType.BreakAfter, BreakAfterProperty.CreateInitial()).Value().GetCode(); }
     }
 
     public Break BreakBefore
     {
-        get { return this.ResolveValue<BreakBeforeProperty>(PropertyType.BreakBefore, BreakBeforeProperty.GetInitial()).Value.GetCode(); }
+        get { return this.ResolveValue<BreakBeforeProperty>(PropertyType.BreakBefore, BreakBeforeProperty.GetInitial()).Value().GetCode(); }
     }
 
     public Break BreakInside
     {
-        get { return this.ResolveValue<BreakInsideProperty>(PropertyType.BreakInside, BreakInsideProperty.CreateAuto()).Value.GetCode(); }
+        get { return this.ResolveValue<BreakInsideProperty>(PropertyType.BreakInside, BreakInsideProperty.CreateAuto()).Value().GetCode(); }
     }
 
     public Direction Direction
     {
-        get { return this.ResolveValue<DirectionProperty>(PropertyType.Direction, DirectionProperty.GetInitial()).Value.GetCode(); }
+        get { return this.ResolveValue<DirectionProperty>(PropertyType.Direction, DirectionProperty.GetInitial()).Value().GetCode(); }
     }
 
     public DisplayValue Display
     {
-        get { return this.ResolveValue<DisplayDeclaration>(PropertyType.Display, DisplayDeclaration.CreateDefault()).Value; }
+        get { return this.ResolveValue<DisplayDeclaration>(PropertyType.Display, DisplayDeclaration.CreateDefault()).Value(); }
     }
 
     public DominantBaseline DominantBaseline
     {
-        get { return this.ResolveValue<DominantBaselineProperty>(PropertyType.DominantBaseline, DominantBaselineProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<DominantBaselineProperty>(PropertyType.DominantBaseline, DominantBaselineProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public DropInitialProperties FlexShorthand
@@ -413,32 +413,32 @@ internal class ElementStyle : CssStyleContext
 
     public ResolutionProperty ImageResolution
     {
-        get { return this.ResolveValue<ImageResolutionProperty>(PropertyType.ImageResolution, ImageResolutionProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<ImageResolutionProperty>(PropertyType.ImageResolution, ImageResolutionProperty.CreateDefault()).Value(); }
     }
 
     public ImeMode ImeMode
     {
-        get { return this.ResolveValue<ImeModeProperty>(PropertyType.ImeMode, ImeModeProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<ImeModeProperty>(PropertyType.ImeMode, ImeModeProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public AutoKeywordStyle InlineBoxAlign
     {
-        get { return this.ResolveValue<InlineBoxAlignProperty>(PropertyType.InlineBoxAlign, InlineBoxAlignProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<InlineBoxAlignProperty>(PropertyType.InlineBoxAlign, InlineBoxAlignProperty.CreateDefault).Value(); }
     }
 
     public ElevationValue Elevation
     {
-        get { return this.ResolveValue<ElevationProperty>(PropertyType.Elevation, ElevationProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<ElevationProperty>(PropertyType.Elevation, ElevationProperty.CreateDefault()).Value(); }
     }
 
     public EmptyCells EmptyCells
     {
-        get { return this.ResolveValue<EmptyCellsProperty>(PropertyType.EmptyCells, EmptyCellsProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<EmptyCellsProperty>(PropertyType.EmptyCells, EmptyCellsProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public FloatType Float
     {
-        get { return this.ResolveValue<FloatProperty>(PropertyType.Float, FloatProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<FloatProperty>(PropertyType.Float, FloatProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public FloatOffsetValue FloatOffset
@@ -458,7 +458,7 @@ internal class ElementStyle : CssStyleContext
 
     public JustifyContent JustifyContent
     {
-        get { return this.ResolveValue<JustifyContentProperty>(PropertyType.JustifyContent, JustifyContentProperty.CreateFlexStart()).Value.GetCode(); }
+        get { return this.ResolveValue<JustifyContentProperty>(PropertyType.JustifyContent, JustifyContentProperty.CreateFlexStart()).Value().GetCode(); }
     }
 
     public GridStyleResolver OutlineShorthand
@@ -468,17 +468,17 @@ internal class ElementStyle : CssStyleContext
 
     public HangingPunctuation HangingPunctuation
     {
-        get { return this.ResolveValue<HangingPunctuationDeclaration>(PropertyType.HangingPunctuation, HangingPunctuationDeclaration.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<HangingPunctuationDeclaration>(PropertyType.HangingPunctuation, HangingPunctuationDeclaration.CreateDefault()).Value().GetCode(); }
     }
 
     public NullableLengthValue Height
     {
-        get { return this.ResolveValue<HeightProperty>(PropertyType.Height, HeightProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<HeightProperty>(PropertyType.Height, HeightProperty.CreateDefault()).Value(); }
     }
 
     public Hyphens Hyphens
     {
-        get { return this.ResolveValue<HyphensProperty>(PropertyType.Hyphens, HyphensProperty.CreateManual()).Value.GetCode(); }
+        get { return this.ResolveValue<HyphensProperty>(PropertyType.Hyphens, HyphensProperty.CreateManual()).Value().GetCode(); }
     }
 
     public TargetStyle TextDecorationShorthand
@@ -488,7 +488,7 @@ internal class ElementStyle : CssStyleContext
 
     public NullableLengthValue Left
     {
-        get { return this.ResolveValue<LeftProperty>(PropertyType.Left, LeftProperty.Create()).Value; }
+        get { return this.ResolveValue<LeftProperty>(PropertyType.Left, LeftProperty.Create()).Value(); }
     }
 
     public LengthValue2 LetterSpacing
@@ -503,7 +503,7 @@ internal class ElementStyle : CssStyleContext
 
     public ExpressionValue LineHeight
     {
-        get { return this.ResolveValue<LineHeightProperty>(PropertyType.LineHeight, LineHeightProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<LineHeightProperty>(PropertyType.LineHeight, LineHeightProperty.CreateDefault).Value(); }
     }
 
     public LineStackingAccessor MarginShorthand
@@ -523,27 +523,27 @@ internal class ElementStyle : CssStyleContext
 
     public OptionalValue MaxHeight
     {
-        get { return this.ResolveValue<MaxHeightProperty>(PropertyType.MaxHeight, MaxHeightProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<MaxHeightProperty>(PropertyType.MaxHeight, MaxHeightProperty.CreateDefault()).Value(); }
     }
 
     public OptionalValue MaxWidth
     {
-        get { return this.ResolveValue<MaxWidthProperty>(PropertyType.MaxWidth, MaxWidthProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<MaxWidthProperty>(PropertyType.MaxWidth, MaxWidthProperty.CreateDefault()).Value(); }
     }
 
     public CssLength MinHeight
     {
-        get { return this.ResolveValue<MinHeightProperty>(PropertyType.MinHeight, MinHeightProperty.DefaultMinHeight()).Value.GetLength(); }
+        get { return this.ResolveValue<MinHeightProperty>(PropertyType.MinHeight, MinHeightProperty.DefaultMinHeight).Value().GetLength(); }
     }
 
     public CssLength MinWidth
     {
-        get { return this.ResolveValue<MinWidthProperty>(PropertyType.MinWidth, MinWidthProperty.Initial()).Value.GetLength(); }
+        get { return this.ResolveValue<MinWidthProperty>(PropertyType.MinWidth, MinWidthProperty.Initial).Value().GetLength(); }
     }
 
     public StringOrKeyword MoveTo
     {
-        get { return this.ResolveValue<MoveToDeclaration>(PropertyType.MoveTo, MoveToDeclaration.CreateDefault()).Value; }
+        get { return this.ResolveValue<MoveToDeclaration>(PropertyType.MoveTo, MoveToDeclaration.CreateDefault()).Value(); }
     }
 
     public VoiceShorthandValues VoiceShorthand
@@ -553,12 +553,12 @@ internal class ElementStyle : CssStyleContext
 
     public ObjectFit ObjectFit
     {
-        get { return this.ResolveValue<ObjectFitProperty>(PropertyType.ObjectFit, ObjectFitProperty.CreateFill()).Value.GetCode(); }
+        get { return this.ResolveValue<ObjectFitProperty>(PropertyType.ObjectFit, ObjectFitProperty.CreateFill()).Value().GetCode(); }
     }
 
     public BackgroundPosition2 ObjectPosition
     {
-        get { return this.ResolveValue<ObjectPositionProperty>(PropertyType.ObjectPosition, ObjectPositionProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<ObjectPositionProperty>(PropertyType.ObjectPosition, ObjectPositionProperty.CreateDefault()).Value(); }
     }
 
     public MarqueeValues OverflowShorthand
@@ -572,7 +572,7 @@ internal class ElementStyle : CssStyleContext
     /// </summary>
     public float Opacity
     {
-        get { return this.ResolveValue<OpacityProperty>(PropertyType.Opacity, OpacityProperty.CreateDefault()).Value.GetLength().Value; }
+        get { return this.ResolveValue<OpacityProperty>(PropertyType.Opacity, OpacityProperty.CreateDefault()).Value().GetLength().Value; }
     }
 
     public int Orphans
@@ -584,7 +584,7 @@ internal class ElementStyle : CssStyleContext
     public int Order
     {
         // The cast truncates toward zero in the same way, so a fractional order of 3.7 sorts as 3.
-        get { return (int)this.ResolveValue<OrderProperty>(PropertyType.Order, OrderProperty.CreateOrder()).Value.GetLength().Value; }
+        get { return (int)this.ResolveValue<OrderProperty>(PropertyType.Order, OrderProperty.CreateOrder).Value().GetLength().Value; }
     }
 
     public PageShorthandValues PageShorthand
@@ -599,7 +599,7 @@ internal class ElementStyle : CssStyleContext
 
     public OverflowWrap OverflowWrap
     {
-        get { return this.ResolveValue<OverflowWrapProperty>(PropertyType.OverflowWrap, OverflowWrapProperty.CreateNormal()).Value.GetCode(); }
+        get { return this.ResolveValue<OverflowWrapProperty>(PropertyType.OverflowWrap, OverflowWrapProperty.CreateNormal()).Value().GetCode(); }
     }
 
     public PageBreakShorthandValues PageBreakShorthand
@@ -609,22 +609,22 @@ internal class ElementStyle : CssStyleContext
 
     public PageBreak PageBreakAfter
     {
-        get { return this.ResolveValue<PageBreakAfterProperty>(PropertyType.PageBreakAfter, PageBreakAfterProperty.DefaultPageBreakAfter()).Value.GetCode(); }
+        get { return this.ResolveValue<PageBreakAfterProperty>(PropertyType.PageBreakAfter, PageBreakAfterProperty.DefaultPageBreakAfter).Value().GetCode(); }
     }
 
     public PageBreak PageBreakBefore
     {
-        get { return this.ResolveValue<PageBreakBeforeProperty>(PropertyType.PageBreakBefore, PageBreakBeforeProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<PageBreakBeforeProperty>(PropertyType.PageBreakBefore, PageBreakBeforeProperty.CreateDefault).Value().GetCode(); }
     }
 
     public PageBreak PageBreakInside
     {
-        get { return this.ResolveValue<PageBreakProperty>(PropertyType.PageBreakInside, PageBreakProperty.CreateAuto()).Value.GetCode(); }
+        get { return this.ResolveValue<PageBreakProperty>(PropertyType.PageBreakInside, PageBreakProperty.CreateAuto()).Value().GetCode(); }
     }
 
     public PagePolicy PagePolicy
     {
-        get { return this.ResolveValue<PagePolicyProperty>(PropertyType.PagePolicy, PagePolicyProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<PagePolicyProperty>(PropertyType.PagePolicy, PagePolicyProperty.CreateDefault).Value().GetCode(); }
     }
 
     public PageSizeShorthandValues PageSizeShorthand
@@ -639,27 +639,27 @@ internal class ElementStyle : CssStyleContext
 
     public PitchProperty Pitch
     {
-        get { return this.ResolveValue<PitchProperty2>(PropertyType.Pitch, PitchProperty2.CreateInitial()).Value; }
+        get { return this.ResolveValue<PitchProperty2>(PropertyType.Pitch, PitchProperty2.CreateInitial()).Value(); }
     }
 
     public CssUrlValue PlayDuring
     {
-        get { return this.ResolveValue<PlayDuringProperty>(PropertyType.PlayDuring, PlayDuringProperty.DefaultPlayDuring()).Value; }
+        get { return this.ResolveValue<PlayDuringProperty>(PropertyType.PlayDuring, PlayDuringProperty.DefaultPlayDuring).Value(); }
     }
 
     public PositionType Position
     {
-        get { return this.ResolveValue<PositionProperty>(PropertyType.Position, PositionProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<PositionProperty>(PropertyType.Position, PositionProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public LengthOrKeyword Perspective
     {
-        get { return this.ResolveValue<PerspectiveProperty>(PropertyType.Perspective, PerspectiveProperty.CreateNone()).Value.GetLength(); }
+        get { return this.ResolveValue<PerspectiveProperty>(PropertyType.Perspective, PerspectiveProperty.CreateNone()).Value().GetLength(); }
     }
 
     public PositionProperty2 PerspectiveOrigin
     {
-        get { return this.ResolveValue<PerspectiveOriginProperty>(PropertyType.PerspectiveOrigin, PerspectiveOriginProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<PerspectiveOriginProperty>(PropertyType.PerspectiveOrigin, PerspectiveOriginProperty.CreateDefault()).Value(); }
     }
 
     /// <summary>
@@ -668,12 +668,12 @@ internal class ElementStyle : CssStyleContext
     /// </summary>
     public IList<QuotesValue.QuotePair> Quotes
     {
-        get { return this.ResolveValue<QuotesProperty>(PropertyType.Quotes, QuotesProperty.DefaultQuotes()).Value.GetPairs(); }
+        get { return this.ResolveValue<QuotesProperty>(PropertyType.Quotes, QuotesProperty.DefaultQuotes).Value().GetPairs(); }
     }
 
     public Resize Resize
     {
-        get { return this.ResolveValue<ResizeProperty>(PropertyType.Resize, ResizeProperty.CreateInitial()).Value.GetCode(); }
+        get { return this.ResolveValue<ResizeProperty>(PropertyType.Resize, ResizeProperty.CreateInitial()).Value().GetCode(); }
     }
 
     public RotationShorthandValues RotationShorthand
@@ -693,7 +693,7 @@ internal class ElementStyle : CssStyleContext
 
     public CssLength Rotation
     {
-        get { return this.ResolveValue<RotationProperty>(PropertyType.Rotation, RotationProperty.CreateDefault()).Value.GetAngle(); }
+        get { return this.ResolveValue<RotationProperty>(PropertyType.Rotation, RotationProperty.CreateDefault()).Value().GetAngle(); }
     }
 
     public BoxEdgeValue RotationPoint
@@ -708,7 +708,7 @@ internal class ElementStyle : CssStyleContext
 
     public SpeakHeader SpeakHeader
     {
-        get { return this.ResolveValue<SpeakHeaderProperty>(PropertyType.SpeakHeader, SpeakHeaderProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<SpeakHeaderProperty>(PropertyType.SpeakHeader, SpeakHeaderProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public SpeakNumeral SpeakNumeral
@@ -718,32 +718,32 @@ internal class ElementStyle : CssStyleContext
 
     public Speak Speak
     {
-        get { return this.ResolveValue<SpeakProperty>(PropertyType.Speak, SpeakProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<SpeakProperty>(PropertyType.Speak, SpeakProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public SpeakAs SpeakAs
     {
-        get { return this.ResolveValue<SpeakAsProperty>(PropertyType.SpeakAs, SpeakAsProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<SpeakAsProperty>(PropertyType.SpeakAs, SpeakAsProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public CssLength Stress
     {
-        get { return this.ResolveValue<StressProperty>(PropertyType.Stress, StressProperty.CreateDefault()).Value.GetLength(); }
+        get { return this.ResolveValue<StressProperty>(PropertyType.Stress, StressProperty.CreateDefault()).Value().GetLength(); }
     }
 
     public ContentValueList StringSet
     {
-        get { return this.ResolveValue<StringSetProperty>(PropertyType.StringSet, StringSetProperty.Initial()).Value; }
+        get { return this.ResolveValue<StringSetProperty>(PropertyType.StringSet, StringSetProperty.Initial).Value(); }
     }
 
     public SpeechRateValue SpeechRate
     {
-        get { return this.ResolveValue<SpeechRateDeclaration>(PropertyType.SpeechRate, SpeechRateDeclaration.CreateDefault()).Value; }
+        get { return this.ResolveValue<SpeechRateDeclaration>(PropertyType.SpeechRate, SpeechRateDeclaration.CreateDefault()).Value(); }
     }
 
     public SpeakPunctuation SpeakPunctuation
     {
-        get { return this.ResolveValue<SpeakPunctuationProperty>(PropertyType.SpeakPunctuation, SpeakPunctuationProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<SpeakPunctuationProperty>(PropertyType.SpeakPunctuation, SpeakPunctuationProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public CssLength TabSize
@@ -766,20 +766,20 @@ internal class ElementStyle : CssStyleContext
         {
             if (Direction == Direction.Ltr)
             {
-                return this.ResolveValue<TextAlignProperty2>(PropertyType.TextAlign, TextAlignProperty2.CreateLeft()).Value.GetCode();
+                return this.ResolveValue<TextAlignProperty2>(PropertyType.TextAlign, TextAlignProperty2.CreateLeft()).Value().GetCode();
             }
-            return this.ResolveValue<TextAlignProperty2>(PropertyType.TextAlign, TextAlignProperty2.CreateRight()).Value.GetCode();
+            return this.ResolveValue<TextAlignProperty2>(PropertyType.TextAlign, TextAlignProperty2.CreateRight()).Value().GetCode();
         }
     }
 
     public TextAlignLast TextAlignLast
     {
-        get { return this.ResolveValue<TextAlignLastProperty>(PropertyType.TextAlignLast, TextAlignLastProperty.Auto()).Value.GetCode(); }
+        get { return this.ResolveValue<TextAlignLastProperty>(PropertyType.TextAlignLast, TextAlignLastProperty.Auto).Value().GetCode(); }
     }
 
     public TextCombineProperty TextCombineHorizontal
     {
-        get { return this.ResolveValue<TextCombineHorizontalProperty>(PropertyType.TextCombineHorizontal, TextCombineHorizontalProperty.CreateInitial()).Value; }
+        get { return this.ResolveValue<TextCombineHorizontalProperty>(PropertyType.TextCombineHorizontal, TextCombineHorizontalProperty.CreateInitial()).Value(); }
     }
 
     public TextCombineMode TextCombineMode
@@ -804,47 +804,47 @@ internal class ElementStyle : CssStyleContext
 
     public TextJustify TextJustify
     {
-        get { return this.ResolveValue<TextJustifyProperty>(PropertyType.TextJustify, TextJustifyProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<TextJustifyProperty>(PropertyType.TextJustify, TextJustifyProperty.CreateDefault).Value().GetCode(); }
     }
 
     public TextHeight TextHeight
     {
-        get { return this.ResolveValue<TextHeightProperty>(PropertyType.TextHeight, TextHeightProperty.Initial()).Value.GetCode(); }
+        get { return this.ResolveValue<TextHeightProperty>(PropertyType.TextHeight, TextHeightProperty.Initial).Value().GetCode(); }
     }
 
     public TextOrientation TextOrientation
     {
-        get { return this.ResolveValue<TextOrientationProperty>(PropertyType.TextOrientation, TextOrientationProperty.MixedRight()).Value.GetCode(); }
+        get { return this.ResolveValue<TextOrientationProperty>(PropertyType.TextOrientation, TextOrientationProperty.MixedRight).Value().GetCode(); }
     }
 
     public ValueList2 TextOverflow
     {
-        get { return this.ResolveValue<TextOverflowProperty>(PropertyType.TextOverflow, TextOverflowProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<TextOverflowProperty>(PropertyType.TextOverflow, TextOverflowProperty.CreateDefault()).Value(); }
     }
 
     public CssBorderValue TextShadow
     {
-        get { return this.ResolveValue<TextShadowProperty>(PropertyType.TextShadow, TextShadowProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<TextShadowProperty>(PropertyType.TextShadow, TextShadowProperty.CreateDefault()).Value(); }
     }
 
     public TextSpaceCollapse TextSpaceCollapse
     {
-        get { return this.ResolveValue<TextSpaceCollapseProperty>(PropertyType.TextSpaceCollapse, TextSpaceCollapseProperty.CreateCollapsed()).Value.GetCode(); }
+        get { return this.ResolveValue<TextSpaceCollapseProperty>(PropertyType.TextSpaceCollapse, TextSpaceCollapseProperty.CreateCollapsed()).Value().GetCode(); }
     }
 
     public TextTransform TextTransform
     {
-        get { return this.ResolveValue<TextTransformProperty>(PropertyType.TextTransform, TextTransformProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<TextTransformProperty>(PropertyType.TextTransform, TextTransformProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public TextUnderlinePosition TextUnderlinePosition
     {
-        get { return this.ResolveValue<TextUnderlinePositionProperty>(PropertyType.TextUnderlinePosition, TextUnderlinePositionProperty.DefaultTextUnderlinePosition()).Value.GetCode(); }
+        get { return this.ResolveValue<TextUnderlinePositionProperty>(PropertyType.TextUnderlinePosition, TextUnderlinePositionProperty.DefaultTextUnderlinePosition).Value().GetCode(); }
     }
 
     public TextWrap TextWrap
     {
-        get { return this.ResolveValue<TextWrapProperty>(PropertyType.TextWrap, TextWrapProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<TextWrapProperty>(PropertyType.TextWrap, TextWrapProperty.CreateDefault).Value().GetCode(); }
     }
 
     public Output Transform
@@ -864,17 +864,17 @@ internal class ElementStyle : CssStyleContext
 
     public TransformStyle TransformStyle
     {
-        get { return this.ResolveValue<TransformStyleProperty>(PropertyType.TransformStyle, TransformStyleProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<TransformStyleProperty>(PropertyType.TransformStyle, TransformStyleProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public NullableLengthValue Top
     {
-        get { return this.ResolveValue<TopProperty>(PropertyType.Top, TopProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<TopProperty>(PropertyType.Top, TopProperty.CreateDefault()).Value(); }
     }
 
     public UnicodeBidi UnicodeBidi
     {
-        get { return this.ResolveValue<UnicodeBidiProperty>(PropertyType.UnicodeBidi, UnicodeBidiProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<UnicodeBidiProperty>(PropertyType.UnicodeBidi, UnicodeBidiProperty.CreateDefault).Value().GetCode(); }
     }
 
     public VerticalAlignStyle VerticalAlign
@@ -884,22 +884,22 @@ internal class ElementStyle : CssStyleContext
 
     public Visibility Visibility
     {
-        get { return this.ResolveValue<VisibilityProperty>(PropertyType.Visibility, VisibilityProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<VisibilityProperty>(PropertyType.Visibility, VisibilityProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public VolumeRule Volume
     {
-        get { return this.ResolveValue<VolumeProperty2>(PropertyType.Volume, VolumeProperty2.CreateInitial()).Value; }
+        get { return this.ResolveValue<VolumeProperty2>(PropertyType.Volume, VolumeProperty2.CreateInitial()).Value(); }
     }
 
     public VoiceBalanceValue VoiceBalance
     {
-        get { return this.ResolveValue<VoiceBalanceProperty>(PropertyType.VoiceBalance, VoiceBalanceProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<VoiceBalanceProperty>(PropertyType.VoiceBalance, VoiceBalanceProperty.CreateDefault()).Value(); }
     }
 
     public AuralTime VoiceDuration
     {
-        get { return this.ResolveValue<VoiceDurationProperty>(PropertyType.VoiceDuration, VoiceDurationProperty.DefaultVoiceDuration()).Value; }
+        get { return this.ResolveValue<VoiceDurationProperty>(PropertyType.VoiceDuration, VoiceDurationProperty.DefaultVoiceDuration).Value(); }
     }
 
     /// <summary>
@@ -908,23 +908,23 @@ internal class ElementStyle : CssStyleContext
     /// </summary>
     public IList<CssValueList.ListItem2> VoiceFamily
     {
-        get { return this.ResolveValue<VoiceFamilyProperty>(PropertyType.VoiceFamily, VoiceFamilyProperty.Initial()).Value.Items; }
+        get { return this.ResolveValue<VoiceFamilyProperty>(PropertyType.VoiceFamily, VoiceFamilyProperty.Initial).Value().Items; }
     }
 
     public WhiteSpace WhiteSpace
     {
-        get { return this.ResolveValue<WhiteSpaceProperty2>(PropertyType.WhiteSpace, WhiteSpaceProperty2.DefaultWhiteSpace()).Value.GetCode(); }
+        get { return this.ResolveValue<WhiteSpaceProperty2>(PropertyType.WhiteSpace, WhiteSpaceProperty2.DefaultWhiteSpace).Value().GetCode(); }
     }
 
     public int Widows
     {
         // The cast truncates toward zero in the same way as Orphans, so 2.9 becomes 2.
-        get { return (int)this.ResolveValue<WidowsProperty>(PropertyType.Widows, WidowsProperty.CreateDefault()).Value.GetLength().Value; }
+        get { return (int)this.ResolveValue<WidowsProperty>(PropertyType.Widows, WidowsProperty.CreateDefault()).Value().GetLength().Value; }
     }
 
     public NullableLengthValue Width
     {
-        get { return this.ResolveValue<WidthProperty>(PropertyType.Width, WidthProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<WidthProperty>(PropertyType.Width, WidthProperty.CreateDefault).Value(); }
     }
 
     public LengthValue2 WordSpacing
@@ -934,12 +934,12 @@ internal class ElementStyle : CssStyleContext
 
     public WordBreak WordBreak
     {
-        get { return this.ResolveValue<WordBreakProperty>(PropertyType.WordBreak, WordBreakProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<WordBreakProperty>(PropertyType.WordBreak, WordBreakProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public WordWrap WordWrap
     {
-        get { return this.ResolveValue<WordWrapProperty>(PropertyType.WordWrap, WordWrapProperty.DefaultWordWrap()).Value.GetCode(); }
+        get { return this.ResolveValue<WordWrapProperty>(PropertyType.WordWrap, WordWrapProperty.DefaultWordWrap).Value().GetCode(); }
     }
 
     /// <summary>
@@ -953,7 +953,7 @@ internal class ElementStyle : CssStyleContext
 
     public NullableLengthValue ZIndex
     {
-        get { return this.ResolveValue<ZIndexProperty>(PropertyType.ZIndex, ZIndexProperty.CreateZIndex()).Value; }
+        get { return this.ResolveValue<ZIndexProperty>(PropertyType.ZIndex, ZIndexProperty.CreateZIndex).Value(); }
     }
 
     /// <summary>

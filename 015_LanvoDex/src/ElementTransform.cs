@@ -128,14 +128,14 @@ internal class ElementTransform
 
 	public TransformMatrix ComputeOffset()
 	{
-		PointF pointF = GetSourceShape().Center();
-		PointF pointF2 = GetTargetShape().Center();
+		PointF pointF = GetSourceShape().Center;
+		PointF pointF2 = GetTargetShape().Center;
 		pointF2 = GetSourceMatrix().ahbe(pointF2);
 		TransformMatrix matrix = new TransformMatrix();
 		matrix.ahbe(pointF2.X - pointF.X, pointF2.Y - pointF.Y);
-		PointF pointF3 = GetSourceShape().CenterOffset();
+		PointF pointF3 = GetSourceShape().CenterOffset;
 		float x = pointF3.X;
-		float y = GetSourceShape().CenterOffset().Y;
+		float y = GetSourceShape().CenterOffset.Y;
 		matrix.ahbe(pointF.X - x, pointF.Y - y);
 		return matrix;
 	}
@@ -147,9 +147,9 @@ internal class ElementTransform
 	public TransformMatrix BuildTransformMatrix()
 	{
 		TransformMatrix matrix = new TransformMatrix();
-		PointF pointF = GetSourceShape().CenterOffset();
+		PointF pointF = GetSourceShape().CenterOffset;
 		float x = pointF.X;
-		float y = GetSourceShape().CenterOffset().Y;
+		float y = GetSourceShape().CenterOffset.Y;
 		matrix.ahbe(-x, -y, MatrixOrder.Append);
 		matrix.ahbg((float)GetOffsetX(), (float)GetOffsetY(), MatrixOrder.Append);
 		matrix.ahbg((float)GetScaleX(), (float)GetScaleY(), MatrixOrder.Append);
@@ -178,23 +178,23 @@ internal class ElementTransform
 	{
 		// When the angle test holds, the shape is taken as turned a quarter, so X and Y offsets
 		// swap before scaling.
-		if (!IsAngleInRange(GetSourceShape().Fill()))
+		if (!IsAngleInRange(GetSourceShape().Fill))
 		{
-			this.SetOffsetX(other.GetOffsetX() * GetSourceShape().GetScaleX());
-			this.SetOffsetY(other.GetOffsetY() * GetSourceShape().GetScaleY());
+			this.SetOffsetX(other.GetOffsetX() * GetSourceShape().GetScaleX);
+			this.SetOffsetY(other.GetOffsetY() * GetSourceShape().GetScaleY);
 			return;
 		}
 
-		this.SetOffsetX(other.GetOffsetY() * GetSourceShape().GetScaleX());
-		this.SetOffsetY(other.GetOffsetX() * GetSourceShape().GetScaleY());
+		this.SetOffsetX(other.GetOffsetY() * GetSourceShape().GetScaleX);
+		this.SetOffsetY(other.GetOffsetX() * GetSourceShape().GetScaleY);
 	}
 
 	private void CopyTargetShape(ElementTransform other)
 	{
-		PointF p = GetTargetShape().Center();
+		PointF p = GetTargetShape().Center;
 		PointF pointF = other.GetTargetMatrix().ahbe(p);
 		GetTargetShape().Translate(pointF.X - p.X, pointF.Y - p.Y);
-		if (this.IsAngleInRange(GetSourceShape().Fill()))
+		if (this.IsAngleInRange(GetSourceShape().Fill))
 		{
 			GetTargetShape().Scale(other.GetOffsetY(), other.GetOffsetX());
 			return;
@@ -219,10 +219,10 @@ internal class ElementTransform
 		TransformMatrix rotationMatrix = GetTargetShape().GetRotationMatrix();
 		SetSourceMatrix(other.GetSourceMatrix().ahbo());
 		GetSourceMatrix().ahbe(rotationMatrix, MatrixOrder.Prepend);
-		SetRotation(other.GetRotation() + GetSourceShape().Fill().Radians());
+		SetRotation(other.GetRotation() + GetSourceShape().Fill.Radians);
 		// A true Visible or Enabled flag on the source flips the scale sign on that axis.
-		SetScaleX(other.GetScaleX() * (double)(GetSourceShape().Visible() ? -1 : 1));
-		SetScaleY(other.GetScaleY() * (double)(GetSourceShape().Enabled() ? -1 : 1));
+		SetScaleX(other.GetScaleX() * (double)(GetSourceShape().Visible ? -1 : 1));
+		SetScaleY(other.GetScaleY() * (double)(GetSourceShape().Enabled ? -1 : 1));
 	}
 
 	/// <summary>
@@ -237,8 +237,8 @@ internal class ElementTransform
 
 		ScalableElement target = (ScalableElement)(object)GetTargetShape();
 		ScalableElement source = (ScalableElement)(object)GetSourceShape();
-		float dx = target.OffsetCenter().X - source.OffsetCenter().X;
-		float dy = target.OffsetCenter().Y - source.OffsetCenter().Y;
+		float dx = target.OffsetCenter.X - source.OffsetCenter.X;
+		float dy = target.OffsetCenter.Y - source.OffsetCenter.Y;
 		SetTargetMatrix(target.GetScaleMatrix(GetOffsetX(), GetOffsetY()));
 		// Prepending the centre difference applies it before the scale matrix.
 		GetTargetMatrix().ahbe(dx, dy, MatrixOrder.Prepend);

@@ -24,21 +24,21 @@ internal class ElevationProperty : CssPropertyValue<ElevationValue>
         TokenType tokenType;
         declarationValues = new DeclarationValues(Reader(), tokens);
         cssValue = null;
-        tokenType = declarationValues.FirstValue().Kind();
+        tokenType = declarationValues.FirstValue.Kind;
         switch (tokenType)
         {
             case TokenType.ValueDeg:
             case TokenType.ValueRad:
             case TokenType.ValueGrad:
-                if (new AngleParser().TryParse(declarationValues.FirstValue(), out cssValue))
+                if (new AngleParser().TryParse(declarationValues.FirstValue, out cssValue))
                 {
-                    return new ElevationValue(declarationValues.FirstValue(), cssValue);
+                    return new ElevationValue(declarationValues.FirstValue, cssValue);
                 }
-                throw new UnexpectedTokenException(declarationValues.FirstValue());
+                throw new UnexpectedTokenException(declarationValues.FirstValue);
         }
-        if (!new ValueReader<Elevation>().TryParse(declarationValues.FirstValue(), out val))
+        if (!new ValueReader<Elevation>().TryParse(declarationValues.FirstValue, out val))
         {
-            throw new UnexpectedTokenException(declarationValues.FirstValue());
+            throw new UnexpectedTokenException(declarationValues.FirstValue);
         }
         switch (val)
         {
@@ -56,7 +56,7 @@ internal class ElevationProperty : CssPropertyValue<ElevationValue>
             case Elevation.Lower:
                 return ElevationValue.CreateLower();
         }
-        return new ElevationValue(declarationValues.FirstValue(), cssValue);
+        return new ElevationValue(declarationValues.FirstValue, cssValue);
     }
 
     protected override CssPropertyValue<ElevationValue> CreateInstance()

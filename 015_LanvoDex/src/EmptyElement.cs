@@ -13,7 +13,7 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// Always returns false.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override bool IsHidden()
+	internal override bool IsVisible()
 	{
 		return false;
 	}
@@ -22,7 +22,7 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// Always zero.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override float Height()
+	internal override float Opacity()
 	{
 		return 0;
 	}
@@ -31,7 +31,7 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// Always zero.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override float Margin()
+	internal override float Weight()
 	{
 		return 0;
 	}
@@ -108,10 +108,9 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// This is implemented only for API compatibility.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	public override object Clone()
-	{
+	public override object Current { get {
 		throw new System.InvalidOperationException("Cannot execute the requested operation for " + ToString());
-	}
+	} }
 
 	/// <summary>
 	/// Always one.
@@ -153,7 +152,7 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// Always false.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override bool IsLocked()
+	internal override bool IsSelected()
 	{
 		return false;
 	}

@@ -30,7 +30,7 @@ internal class CombinedSelector : CompositeCondition
 		case LanvoDex.General.Paper.Css.Model.Combinator.Descendant:
 			while (element.ParentNode() != null)
 			{
-				if (element.ParentNode().Kind() != NodeType.Element)
+				if (element.ParentNode().Kind != NodeType.Element)
 				{
 					return false;
 				}
@@ -42,7 +42,7 @@ internal class CombinedSelector : CompositeCondition
 			}
 			return false;
 		case LanvoDex.General.Paper.Css.Model.Combinator.Child:
-			if (element.ParentNode() != null && element.ParentNode().Kind() == NodeType.Element)
+			if (element.ParentNode() != null && element.ParentNode().Kind == NodeType.Element)
 			{
 				return this.Left().IsMatch(context.ForElement(element.ParentNode() as ElementNode2));
 			}

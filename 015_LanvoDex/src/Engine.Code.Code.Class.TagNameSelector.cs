@@ -14,7 +14,7 @@ internal class TagNameSelector : CssSelectorList
 		{
 			throw new CssUnexpectedTokenException(token);
 		}
-		string text = arguments[0].Value().ToLower();
+		string text = arguments[0].Value.ToLower();
 		if (text != PdfNamedAction.b("", num)
 			&& text != PdfNamedAction.b("", num)
 			&& text != PdfNamedAction.b("", num))
@@ -52,7 +52,7 @@ internal class TagNameSelector : CssSelectorList
 				return text;
 			}
 		}
-		if (element.ParentNode() == null || element.ParentNode().Kind() != NodeType.Element)
+		if (element.ParentNode() == null || element.ParentNode().Kind != NodeType.Element)
 		{
 			return PdfNamedAction.b("", num);
 		}

@@ -393,7 +393,7 @@ internal class Type1FontData {
 
 	private PrivateDictionary privateDict;
 
-	private CrossReferenceTable streamSource;
+	private CharsetTable streamSource;
 
 	private byte[] rawData;
 
@@ -405,7 +405,7 @@ internal class Type1FontData {
 		hintTable = new CoefficientSet();
 		dictionary = new FontDictionary();
 		privateDict = new PrivateDictionary();
-		streamSource = new CrossReferenceTable();
+		streamSource = new CharsetTable();
 		NumericArrayHolder matrix = transformMatrix;
 		double[] d = new double[] { 1, 0, 0, 1, 0, 0 };
 		matrix.Values(d);
@@ -518,11 +518,11 @@ internal class Type1FontData {
 		privateDict = value;
 	}
 
-	public CrossReferenceTable GetStreamSource() {
+	public CharsetTable GetStreamSource() {
 		return streamSource;
 	}
 
-	public void SetStreamSource(CrossReferenceTable value) {
+	public void SetStreamSource(CharsetTable value) {
 		streamSource = value;
 	}
 }

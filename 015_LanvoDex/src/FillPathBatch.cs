@@ -35,7 +35,7 @@ internal class FillPathBatch
         }
     }
 
-    public void ApplyOpacity(ChartElement A_0, float A_1, int A_2)
+    public void ApplyOpacity(PathElementGroup A_0, float A_1, int A_2)
     {
         SolidPaintBrush text = null;
         int num = 0;

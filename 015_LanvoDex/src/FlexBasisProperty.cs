@@ -20,7 +20,7 @@ internal class FlexBasisProperty : CssPropertyValue<NumberProperty>
 	{
 		DeclarationValues declarationValues = new DeclarationValues(Reader(), tokens);
 		declarationValues.Validate();
-		return new NumberProperty(declarationValues.FirstValue());
+		return new NumberProperty(declarationValues.FirstValue);
 	}
 
 	protected override CssPropertyValue<NumberProperty> CreateInstance()

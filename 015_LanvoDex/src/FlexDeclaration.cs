@@ -19,7 +19,7 @@ internal class FlexDeclaration : MultiValueProperty
         {
             throw new UnexpectedTokenException(Reader());
         }
-        if (enumerator.Current.Kind() == TokenType.KeywordNone)
+        if (enumerator.Current.Kind == TokenType.KeywordNone)
         {
             components.Add(new FlexGrowProperty(NumberProperty.CreateZero()));
             components.Add(new FlexShrinkProperty(NumberProperty.CreateZero()));
@@ -32,7 +32,7 @@ internal class FlexDeclaration : MultiValueProperty
         {
             return components;
         }
-        if (enumerator.Current.Kind() == TokenType.Number)
+        if (enumerator.Current.Kind == TokenType.Number)
         {
             components.Add(new FlexShrinkProperty(Reader(), new Token[] { enumerator.Current }));
         }

@@ -52,7 +52,7 @@ internal class FlexDirectionConverter : ValueParser2<LanvoDex.General.Paper.Css.
       Token token,
       out LanvoDex.General.Paper.Css.Model.FlexDirection result)
     {
-      LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind();
+      LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind;
       switch (kind)
       {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordRow:

@@ -26,10 +26,10 @@ internal class FlexGrowProperty : CssPropertyValue<NumberProperty>
 	{
 		DeclarationValues values = new DeclarationValues(Reader(), tokens);
 		values.Validate();
-		NumberProperty result = new NumberProperty(values.FirstValue());
+		NumberProperty result = new NumberProperty(values.FirstValue);
 		if (result.GetNumber().Value() < 0f)
 		{
-			throw new UnexpectedTokenException(values.FirstValue());
+			throw new UnexpectedTokenException(values.FirstValue);
 		}
 		return result;
 	}

@@ -18,10 +18,10 @@ internal class FlexShrinkProperty : CssPropertyValue<NumberProperty> {
     {
         DeclarationValues declaration = new DeclarationValues(Reader(), values);
         declaration.Validate();
-        NumberProperty length = new NumberProperty(declaration.FirstValue());
+        NumberProperty length = new NumberProperty(declaration.FirstValue);
         if (length.GetNumber().Value() < 0f)
         {
-            throw new UnexpectedTokenException(declaration.FirstValue());
+            throw new UnexpectedTokenException(declaration.FirstValue);
         }
 
         return length;

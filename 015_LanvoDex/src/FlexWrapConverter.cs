@@ -43,7 +43,7 @@ internal class FlexWrapConverter : ValueParser2<FlexWrap>
 
     public override bool TryParse(Token token, out FlexWrap result)
     {
-        TokenType type = token.Kind();
+        TokenType type = token.Kind;
         switch (type)
         {
             case TokenType.KeywordNowrap:

@@ -25,7 +25,7 @@ internal class FloatTypeParser : ValueParser2<LanvoDex.General.Paper.Css.Model.F
 
     public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.FloatType value)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone:
                 value = LanvoDex.General.Paper.Css.Model.FloatType.None;

@@ -70,8 +70,8 @@ internal partial class FlowLayoutConverter : ConverterBase
     double[] numArray = new double[3];
     bool flag = false;
     LayoutItem2 root = ElementLayout.FindRootAncestor((LayoutItem2) container, ref flag);
-    numArray[0] = Math.Abs(container.Bounds.Left - root.Bounds.Left);
-    numArray[1] = Math.Abs(container.Bounds.Right - root.Bounds.Right);
+    numArray[0] = Math.Abs(container.Bounds.Left - root.Bounds().Left);
+    numArray[1] = Math.Abs(container.Bounds.Right - root.Bounds().Right);
     numArray[2] = Math.Abs(container.geg().X - root.geg().X);
     int index;
     MathHelper.ekm(numArray, out index);
@@ -194,7 +194,7 @@ internal partial class FlowLayoutConverter : ConverterBase
         TextBlock textBlock = line.__n5feceb66ffc86f38d952786c(item) as TextBlock;
         if (textBlock != null)
         {
-          ArrayList arrayList2 = textBlock.__n5feceb66ffc86f38d952786c(ggk.ggu, ggk.ggv, container.Bounds.Left, ggk.ggv == RecognitionMode.LeftToRight ? -1f : container.Bounds.Right);
+          ArrayList arrayList2 = textBlock.__n5feceb66ffc86f38d952786c(ggk.ggu, ggk.ggv, container.Bounds().Left, ggk.ggv == RecognitionMode.LeftToRight ? -1f : container.Bounds().Right);
           if (arrayList2.Count == 0)
             continue;
           TextRun3 last = arrayList2[arrayList2.Count - 1] as TextRun3;
@@ -220,7 +220,7 @@ internal partial class FlowLayoutConverter : ConverterBase
   private FormatAttributes CreateParagraphFormat(ElementContainer container)
   {
     FormatAttributes attributes = new FormatAttributes();
-    float totalLength = container.TotalLength;
+    float totalLength = container.TotalLength();
     bool isNewParent = true;
     if (ggk.ggo != null && container.geh() != null && ggk.ggo.Bounds == container.geh().Bounds && ggk.ggo.Text == container.geh().Text)
       isNewParent = false;
@@ -240,7 +240,7 @@ internal partial class FlowLayoutConverter : ConverterBase
     else
       attributes.zxy(FormatAttributeEnum.LineInterval, (object) 1f);
     attributes.zxy(FormatAttributeEnum.HorizontalAlignment, (object) container.Alignment);
-    PointF topLeft = container.geh().__nd4735e3a265e16eee03f5971(new PointF(container.Bounds.Left, container.Bounds.Top));
+    PointF topLeft = container.geh().__nd4735e3a265e16eee03f5971(new PointF(container.Bounds().Left, container.Bounds().Top));
     float y1 = topLeft.Y - ggk.ghb();
     if (isNewParent)
     {
@@ -251,7 +251,7 @@ internal partial class FlowLayoutConverter : ConverterBase
         LayoutItem2 previous = ggk.ggo;
         while (previous != null && !(previous.Bounds == parent.Bounds && previous.Text == parent.Text))
           previous = previous.geh();
-        float topMargin = !(y1 > 1f) || previous == null ? (float) Math.Floor((double) (firstTop - parent.Bounds.Y)) : y1;
+        float topMargin = !(y1 > 1f) || previous == null ? (float) Math.Floor((double) (firstTop - parent.Bounds().Y)) : y1;
         attributes.zxy(FormatAttributeEnum.TopMargin, (object) topMargin);
       }
       else
@@ -263,14 +263,14 @@ internal partial class FlowLayoutConverter : ConverterBase
     if (ggk.ggy().ekr().zxy(FormatAttributeEnum.Width) && topLeft.X >= (float) ggk.ggy().ekr().zxz(FormatAttributeEnum.Width))
       topLeft.X = 0.0f;
     attributes.zxy(FormatAttributeEnum.LeftMargin, (object) topLeft.X);
-    PointF bottomRight = container.geh().__nd4735e3a265e16eee03f5971(new PointF(container.Bounds.Right, container.Bounds.Bottom));
+    PointF bottomRight = container.geh().__nd4735e3a265e16eee03f5971(new PointF(container.Bounds().Right, container.Bounds().Bottom));
     if (container.gfj() > 1 && !ggk.ggt && ggk.ggy().ekr().zxy(FormatAttributeEnum.Width) && container.geh().Bounds.Width < (float) ggk.ggy().ekr().zxz(FormatAttributeEnum.Width))
     {
-      float num = container.geh().Bounds.Right - totalLength - container.Bounds.X;
+      float num = container.geh().Bounds.Right - totalLength - container.Bounds().X;
       attributes.zxy(FormatAttributeEnum.RightMargin, (object) (num < 0f ? 0.0f : num));
     }
-    float ratio = 1f + (container.Bounds.Width / totalLength - 1f) / 5f;
-    ggk.ggw(ggk.ggz() + (container.Bounds.Height - container.Bounds.Height / ratio));
+    float ratio = 1f + (container.Bounds().Width / totalLength - 1f) / 5f;
+    ggk.ggw(ggk.ggz() + (container.Bounds().Height - container.Bounds().Height / ratio));
     ggk.ggz(bottomRight.Y);
     TextBlock textBlock = container.gfa(0, 0).hlx() as TextBlock;
     if (textBlock != null)

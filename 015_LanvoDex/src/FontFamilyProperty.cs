@@ -32,7 +32,7 @@ internal class FontFamilyProperty : CssPropertyValue<FontFamilyValue>
             throw new UnexpectedTokenException(Reader());
         }
 
-        ((List<Token>)tokens).RemoveAll(token => token.Kind() == TokenType.Comma);
+        ((List<Token>)tokens).RemoveAll(token => token.Kind == TokenType.Comma);
         return new FontFamilyValue(tokens);
     }
 

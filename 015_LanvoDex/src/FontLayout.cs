@@ -245,7 +245,7 @@ internal partial class FontLayout : IDocumentNode
     {
         get
         {
-            return textState.TextMatrix;
+            return textState.TextMatrix();
         }
     }
 
@@ -253,7 +253,7 @@ internal partial class FontLayout : IDocumentNode
     {
         get
         {
-            return textState.LineMatrix;
+            return textState.LineMatrix();
         }
     }
 
@@ -305,7 +305,7 @@ internal partial class FontLayout : IDocumentNode
         }
         Thickness metrics = Thickness.Empty;
         double spacing = textState.CharSpacing;
-        double leading = textState.Leading;
+        double leading = textState.Leading();
         if (Attributes.Contains(code))
         {
             metrics = (Thickness)Attributes[code];

@@ -110,7 +110,7 @@ internal partial class FontProperty : MultiValueProperty
                 while (enumerator.MoveNext())
                 {
                     Token token = enumerator.Current;
-                    if (token.Kind() == TokenType.OperatorDevide)
+                    if (token.Kind == TokenType.OperatorDevide)
                     {
                         state = FontProperty.State.Line;
                         continue;
@@ -183,20 +183,20 @@ internal partial class FontProperty : MultiValueProperty
             {
                 if (expectName)
                 {
-                    if (token.Kind() == TokenType.Comma)
+                    if (token.Kind == TokenType.Comma)
                     {
                         throw new UnexpectedTokenException(token);
                     }
-                    familyNames.Add(token.Value());
+                    familyNames.Add(token.Value);
                     expectName = false;
                 }
-                else if (token.Kind() == TokenType.Comma)
+                else if (token.Kind == TokenType.Comma)
                 {
                     expectName = true;
                 }
                 else
                 {
-                    familyNames[familyNames.Count - 1] = string.Concat(familyNames[familyNames.Count - 1], LanvoDex.Actions.PdfNamedAction.b("", 0), token.Value());
+                    familyNames[familyNames.Count - 1] = string.Concat(familyNames[familyNames.Count - 1], LanvoDex.Actions.PdfNamedAction.b("", 0), token.Value);
                 }
             }
             if (familyNames.Count == 0)

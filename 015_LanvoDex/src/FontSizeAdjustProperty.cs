@@ -18,7 +18,7 @@ internal class FontSizeAdjustProperty : CssPropertyValue<NumberProperty>
     internal override NumberProperty ParseValue(IList<Token> tokens)
     {
         DeclarationValues declarationValues = new DeclarationValues(Reader(), tokens);
-        return new NumberProperty(declarationValues.FirstValue());
+        return new NumberProperty(declarationValues.FirstValue);
     }
 
     protected override CssPropertyValue<NumberProperty> CreateInstance()

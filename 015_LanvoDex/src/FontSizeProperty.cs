@@ -28,7 +28,7 @@ internal class FontSizeProperty : CssPropertyValue<FontSizeValue>
             throw new UnexpectedTokenException(Reader());
         }
         token = tokens[0];
-        tokenType = token.Kind();
+        tokenType = token.Kind;
         switch (tokenType)
         {
             case TokenType.KeywordXXSmall:

@@ -45,7 +45,7 @@ internal class FontStyleConverter : ValueParser2<FontStyle>
 
 	public override bool TryParse(Token value, out FontStyle result)
 	{
-		switch (value.Kind())
+		switch (value.Kind)
 		{
 		case TokenType.KeywordNormal:
 			result = FontStyle.Normal;

@@ -26,7 +26,7 @@ internal class FontVariantAlternatesProperty : CssValueNode
             _fontVariantAlternates == FontVariantAlternates.Ornaments || 
             _fontVariantAlternates == FontVariantAlternates.Annotation)
         {
-            var enumerator = FontFamilyParser.CreateTokenizer(token.Value(), new TokenType[] { TokenType.Ident });
+            var enumerator = FontFamilyParser.CreateTokenizer(token.Value, new TokenType[] { TokenType.Ident });
             enumerator.MoveNext();
             enumerator.MoveNext();
             _value = enumerator.GetCurrent().Value();

@@ -93,7 +93,7 @@ internal class FontVariantEastAsianCssParser : ValueParser2<FontVariantEastAsian
 
     public override bool TryParse(Token input, out FontVariantEastAsian value)
     {
-        switch (input.Kind())
+        switch (input.Kind)
         {
             case TokenType.KeywordNormal:
                 value = FontVariantEastAsian.Normal;

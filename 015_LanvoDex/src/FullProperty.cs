@@ -13,7 +13,7 @@ internal class MaxHeightProperty : CssPropertyValue<OptionalValue>
     }
     public static MaxHeightProperty CreateDefault()
     {
-        return new MaxHeightProperty(OptionalValue.Unset());
+        return new MaxHeightProperty(OptionalValue.Unset);
     }
 }
 
@@ -25,26 +25,26 @@ internal class MarqueePlayCountProperty : CssPropertyValue<NumberProperty>
     internal override NumberProperty ParseValue(IList<Token> expressions)
     {
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
-        TokenType type = parser.FirstValue().Kind();
+        TokenType type = parser.FirstValue.Kind;
         if (type == TokenType.Integer)
         {
-            CssLength num = new CssValueParser(true).Parse(parser.FirstValue());
+            CssLength num = new CssValueParser(true).Parse(parser.FirstValue);
             if (num.Value() < 0f)
             {
-                throw new UnexpectedTokenException(parser.FirstValue());
+                throw new UnexpectedTokenException(parser.FirstValue);
             }
             else
             {
-                return new NumberProperty(parser.FirstValue(), num);
+                return new NumberProperty(parser.FirstValue, num);
             }
         }
         else if (type == TokenType.KeywordInfinite)
         {
-            return new NumberProperty(parser.FirstValue(), new CssLength(float.PositiveInfinity, CssUnitType.Number));
+            return new NumberProperty(parser.FirstValue, new CssLength(float.PositiveInfinity, CssUnitType.Number));
         }
         else
         {
-            throw new UnexpectedTokenException(parser.FirstValue());
+            throw new UnexpectedTokenException(parser.FirstValue);
         }
     }
     protected override CssPropertyValue<NumberProperty> CreateInstance()

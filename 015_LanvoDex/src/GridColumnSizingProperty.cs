@@ -10,7 +10,7 @@ internal class GridColumnSizingProperty : CssPropertyValue<NumberProperty>
     internal override NumberProperty ParseValue(IList<Token> expressions)
     {
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
-        return new NumberProperty(parser.FirstValue());
+        return new NumberProperty(parser.FirstValue);
     }
     protected override CssPropertyValue<NumberProperty> CreateInstance()
     {

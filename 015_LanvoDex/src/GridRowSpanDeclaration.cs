@@ -19,11 +19,11 @@ internal class GridRowSpanDeclaration : CssPropertyValue<NumberProperty>
     internal override NumberProperty ParseValue(IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
-        if (values.FirstValue().Kind() == TokenType.Integer)
+        if (values.FirstValue.Kind == TokenType.Integer)
         {
-            return new NumberProperty(values.FirstValue());
+            return new NumberProperty(values.FirstValue);
         }
-        throw new UnexpectedTokenException(values.FirstValue());
+        throw new UnexpectedTokenException(values.FirstValue);
     }
 
     protected override CssPropertyValue<NumberProperty> CreateInstance()

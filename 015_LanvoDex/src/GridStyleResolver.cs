@@ -40,7 +40,7 @@ internal class GridStyleResolver : PropertyResolverBase
     [SpecialName()]
     public GridTrackValues GridRows()
     {
-        return this.Resolve<GridRowsProperty>(PropertyType.GridRows, GridRowsProperty.CreateDefault()).Value();
+        return this.Resolve<GridRowsProperty>(PropertyType.GridRows, GridRowsProperty.CreateDefault).Value();
     }
 
     [SpecialName()]

@@ -63,7 +63,7 @@ internal partial class LabelLayout
   {
     // The marker's square bounds are centred on its origin, and the origin serves as both start
     // and end point.
-    return LabelLayout.Create(chart, point, index, context, new System.Drawing.RectangleF(new System.Drawing.RectangleF(marker.Origin(), System.Drawing.SizeF.Empty).Location.X - marker.Scale() / 2f, new System.Drawing.RectangleF(marker.Origin(), System.Drawing.SizeF.Empty).Location.Y - marker.Scale() / 2f, marker.Scale(), marker.Scale()), marker.Origin(), marker.Origin(), 0.0f);
+    return LabelLayout.Create(chart, point, index, context, new System.Drawing.RectangleF(new System.Drawing.RectangleF(marker.Origin, System.Drawing.SizeF.Empty).Location.X - marker.Scale / 2f, new System.Drawing.RectangleF(marker.Origin, System.Drawing.SizeF.Empty).Location.Y - marker.Scale / 2f, marker.Scale, marker.Scale), marker.Origin, marker.Origin, 0.0f);
   }
 
   internal static LabelLayout CreateFromBounds(
@@ -134,14 +134,14 @@ internal partial class LabelLayout
       return (LabelLayout) null;
     // Deleted labels and points without any label definition both yield null, so callers must
     // check before use.
-    if (!label.Delete())
+    if (!label.Delete)
     {
       ChartSeriesElement group = new ChartSeriesElement();
       group.Data(new TransformMatrix());
       ChartLabel text = LabelLayout.CreateLabel(label, context);
       group.hvi((PathElement2) text.aivu());
       System.Drawing.RectangleF labelBounds = text.aivv();
-      if (label.ShowLegendKey())
+      if (label.ShowLegendKey)
       {
         ChartSeriesElement legendKey = LabelLayout.CreateLegendKey(chart, point, index, context);
         BoundsCalculator3 calculator = new BoundsCalculator3();
@@ -152,7 +152,7 @@ internal partial class LabelLayout
         text.aivu().Effect().ahbe(keyBounds.Right + context.StyleResolver().nhr, 0.0f);
         group.hvi((PathElement2) legendKey);
         legendKey.Data(new TransformMatrix());
-        legendKey.Effect().ahbe(0.0f, labelBounds.Y + (labelBounds.Height - keyBounds.Height));
+        legendKey.Effect.ahbe(0.0f, labelBounds.Y + (labelBounds.Height - keyBounds.Height));
         labelBounds = calculator.Measure((PathElement2) group);
       }
       LabelLayout layout = new LabelLayout(label, group, labelBounds, context, bounds, start, end, angle);
@@ -178,7 +178,7 @@ internal partial class LabelLayout
 
   private static ChartLabel CreateLabel(DataLabelAccessor label, ChartRenderContext context)
   {
-    return ChartLabel.aivu(label.Text(), label.TextFormat(), label.ShapeProperties(), context.StyleResolver().nip().nho(), context.GapWidth(), context, (ShapeStyleBase) context.StyleResolver().niu(), true);
+    return ChartLabel.aivu(label.Text, label.TextFormat, label.ShapeProperties, context.StyleResolver().nip().nho(), context.GapWidth(), context, (ShapeStyleBase) context.StyleResolver().niu(), true);
   }
 
   private static ChartSeriesElement CreateLegendKey(DmlChartBase chart, DataPoint point, int index, ChartRenderContext context)
@@ -214,9 +214,9 @@ internal partial class LabelLayout
 
   private void Arrange(DmlChartBase chart)
   {
-    if (this.dataLabel.Layout() != null)
+    if (this.dataLabel.Layout != null)
     {
-      System.Drawing.RectangleF layoutBounds = TextLayoutHelper.ComputeBounds(new System.Drawing.RectangleF(System.Drawing.PointF.Empty, this.context.PlotSize()), this.dataLabel.Layout(), this.context);
+      System.Drawing.RectangleF layoutBounds = TextLayoutHelper.ComputeBounds(new System.Drawing.RectangleF(System.Drawing.PointF.Empty, this.context.PlotSize()), this.dataLabel.Layout, this.context);
       this.allq.Effect().ahbe(layoutBounds.X, layoutBounds.Y);
     }
     switch (chart.__n5feceb66ffc86f38d952786c())
@@ -252,7 +252,7 @@ internal partial class LabelLayout
     LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition fallback)
   {
     // A position left at the enum default counts as unset and takes the chart type's fallback.
-    LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition position = this.dataLabel.Position() == default(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition) ? fallback : this.dataLabel.Position();
+    LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition position = this.dataLabel.Position == default(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition) ? fallback : this.dataLabel.Position;
     switch (position)
     {
       case LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition.Bottom:
@@ -278,7 +278,7 @@ internal partial class LabelLayout
     bool isColumn = chart.GetBarDirection() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.BarDirection.Column;
     System.Drawing.PointF point;
     LabelLayout.DataLabelRenderPosition position;
-    switch (this.dataLabel.Position())
+    switch (this.dataLabel.Position)
     {
       case LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition.Center:
         point = new System.Drawing.PointF(this.targetBounds.X + this.targetBounds.Width / 2f, this.targetBounds.Y + this.targetBounds.Height / 2f);
@@ -337,7 +337,7 @@ internal partial class LabelLayout
   {
     System.Drawing.PointF point;
     LabelLayout.DataLabelRenderPosition position;
-    switch (this.dataLabel.Position())
+    switch (this.dataLabel.Position)
     {
       case LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition.Bottom:
         point = new System.Drawing.PointF(this.targetBounds.X + this.targetBounds.Width / 2f, this.targetBounds.Bottom);
@@ -369,14 +369,14 @@ internal partial class LabelLayout
     System.Drawing.PointF point;
     // When a manual layout is set, Arrange has already translated the group by it, and the point
     // here adds to that translation.
-    if (this.dataLabel.Layout() != null)
+    if (this.dataLabel.Layout != null)
     {
       point = isDoughnut ? this.SegmentMidpoint() : this.OutsidePoint();
     }
     else
     {
       // Doughnut labels are always centred on the ring segment, whatever position is configured.
-      switch (isDoughnut ? LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition.Center : this.dataLabel.Position())
+      switch (isDoughnut ? LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition.Center : this.dataLabel.Position)
       {
         case LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.DataLabelPosition.Center:
           point = this.SegmentMidpoint();

@@ -28,12 +28,12 @@ internal class LayoutElementGroup : LayoutElement, IEnumerable, IEnumerator
         frame = new RectangleF(source.GetLocation(), size);
     }
 
-    internal override PointF Location()
+    internal override PointF IsEnabled()
     {
         return frame.Location;
     }
 
-    internal override void Location(PointF value)
+    internal override void SetPosition(PointF value)
     {
         frame.Location = value;
     }
@@ -43,7 +43,7 @@ internal class LayoutElementGroup : LayoutElement, IEnumerable, IEnumerator
         return frame;
     }
 
-    internal override string Text()
+    internal override string Label()
     {
         return "";
     }
@@ -57,18 +57,18 @@ internal class LayoutElementGroup : LayoutElement, IEnumerable, IEnumerator
     {
     }
 
-    internal override float Opacity()
+    internal override float Width()
     {
         return 0f;
     }
 
-    internal override PointF Center()
+    internal override PointF Anchor()
     {
         RectangleF bounds = Bounds();
         return new PointF(bounds.Width / 2f + Bounds().X, Bounds().Height / 2f + Bounds().Y);
     }
 
-    internal override float Rotation()
+    internal override float Scale()
     {
         return 0f;
     }
@@ -78,12 +78,12 @@ internal class LayoutElementGroup : LayoutElement, IEnumerable, IEnumerator
         return LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
     }
 
-    internal override string Label()
+    internal override string Caption()
     {
         return "";
     }
 
-    internal override float Scale()
+    internal override float Opacity()
     {
         return 1f;
     }
@@ -126,32 +126,31 @@ internal class LayoutElementGroup : LayoutElement, IEnumerable, IEnumerator
         visitor.AddElement(new BitmapElement(source.GetLocation(), size, source.GetData()));
     }
 
-    internal override bool IsEmpty()
+    internal override bool IsSelected()
     {
         return false;
     }
 
-    public override object Value()
-    {
+    public override object Current { get {
         throw new InvalidOperationException("");
-    }
+    } }
 
     public byte[] Data()
     {
         return source.GetData();
     }
 
-    internal override float Spacing()
+    internal override float Weight()
     {
         return 0f;
     }
 
-    internal override bool IsHidden()
+    internal bool IsHidden()
     {
         return false;
     }
 
-    internal bool IsVisible()
+    internal override bool IsVisible()
     {
         return visible;
     }

@@ -16,7 +16,7 @@ internal class LayoutElementWrapper : LayoutElementBase
     {
         this.node = node;
         this.node.Owner = this;
-        initialBounds = this.node.Bounds;
+        initialBounds = this.node.Bounds();
     }
 
     internal override void Render(PageCanvas canvas)
@@ -34,12 +34,12 @@ internal class LayoutElementWrapper : LayoutElementBase
 
     internal override RectangleF Bounds
     {
-        get { return node.Bounds; }
+        get { return node.Bounds(); }
     }
 
     internal override PointF Location
     {
-        get { return node.Bounds.Location; }
+        get { return node.Bounds().Location; }
         set { }
     }
 

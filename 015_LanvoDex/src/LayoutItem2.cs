@@ -59,7 +59,7 @@ internal class LayoutItem2 : LayoutElement, IEnumerable, IEnumerator
     {
     }
 
-    internal override float Opacity()
+    internal override float Width()
     {
         return 0f;
     }
@@ -71,7 +71,7 @@ internal class LayoutItem2 : LayoutElement, IEnumerable, IEnumerator
             (Bounds().Height / 2) + Bounds().Y);
     }
 
-    internal override float Rotation()
+    internal override float Scale()
     {
         return 0f;
     }
@@ -86,7 +86,7 @@ internal class LayoutItem2 : LayoutElement, IEnumerable, IEnumerator
         return "";
     }
 
-    internal override float Scale()
+    internal override float Opacity()
     {
         return 1f;
     }
@@ -119,10 +119,9 @@ internal class LayoutItem2 : LayoutElement, IEnumerable, IEnumerator
         return false;
     }
 
-    public override object Current4()
-    {
+    public override object Current { get {
         throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 13));
-    }
+    } }
 
     public byte[] GetData()
     {

@@ -63,11 +63,11 @@ internal abstract class LayoutRenderer : EffectNodeBase
     protected ElementScaler BuildHost(RenderContext3 context)
     {
         ChartElementLayout elementLayout = new ChartElementLayout(this, context.GetSource(), this.GetLayout());
-        elementLayout.Bounds(this.GetContext().Bounds());
+        elementLayout.Bounds(this.GetContext().Bounds);
         elementLayout.OffsetX(context.GetOffsetX());
         elementLayout.OffsetY(context.GetOffsetY());
         elementLayout.Margin(context.GetMargin());
-        return new ElementScaler(this.GetContext().Width(), this.GetContext().Height(), this.GetOptions(), this.GetEffect(), elementLayout, this.GetBuilder().GetGeometry());
+        return new ElementScaler(this.GetContext().Width, this.GetContext().Height, this.GetOptions(), this.GetEffect(), elementLayout, this.GetBuilder().GetGeometry());
     }
 
     protected void LayoutChildren(TransformStack stack, ChartSeriesElement series)
@@ -76,11 +76,11 @@ internal abstract class LayoutRenderer : EffectNodeBase
         System.Drawing.RectangleF rectangleF;
         if (flag)
         {
-            rectangleF = this.GetParent().GetContext().Bounds();
+            rectangleF = this.GetParent().GetContext().Bounds;
         }
         else
         {
-            rectangleF = this.GetContext().Bounds();
+            rectangleF = this.GetContext().Bounds;
         }
         CoordinatePair pair = stack.GetRange(rectangleF);
         for (int i = 0; i < series.GetCount(); i++)
@@ -89,11 +89,11 @@ internal abstract class LayoutRenderer : EffectNodeBase
             bool flag2 = item is PathGeometry2;
             if (flag2)
             {
-                ((PathGeometry2)item).ApplyEffect(pair.Current());
+                ((PathGeometry2)item).ApplyEffect(pair.Current);
             }
         }
 
-        series.Data(pair.Previous());
+        series.Data(pair.Previous);
     }
 
     private AnnotationBuilder builder;

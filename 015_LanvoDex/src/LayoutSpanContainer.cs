@@ -32,7 +32,7 @@ internal abstract class LayoutSpanContainer : ILayoutSpan
         }
 
         element.Data(new TransformMatrix());
-        element.Effect().Translate((float)this.Position(), 0f);
+        element.Effect.Translate((float)this.Position(), 0f);
         return element;
     }
 

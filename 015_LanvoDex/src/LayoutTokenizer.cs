@@ -53,15 +53,15 @@ class LayoutTokenizer
     {
         if (null != A_1)
         {
-            if (BasicLayoutSpanType.BreakLine == A_1.SpanType())
+            if (BasicLayoutSpanType.BreakLine == A_1.SpanType)
             {
                 return true;
             }
-            else if (BasicLayoutSpanType.Word == A_1.SpanType() && TextTokenType.Word != A_0.TokenType())
+            else if (BasicLayoutSpanType.Word == A_1.SpanType && TextTokenType.Word != A_0.TokenType())
             {
                 return true;
             }
-            else if (BasicLayoutSpanType.Space == A_1.SpanType() && TextTokenType.Space != A_0.TokenType())
+            else if (BasicLayoutSpanType.Space == A_1.SpanType && TextTokenType.Space != A_0.TokenType())
             {
                 return true;
             }

@@ -116,7 +116,7 @@ internal partial class LegendLayout
             if (this.legend == null)
                 return false;
 
-            return this.legend.Visible2;
+            return this.legend.Visible2();
         }
     }
 
@@ -135,7 +135,7 @@ internal partial class LegendLayout
             if (this.legend == null)
                 return null;
 
-            return this.legend.Layout2;
+            return this.legend.Layout2();
         }
     }
 
@@ -206,7 +206,7 @@ internal partial class LegendLayout
             }
         }
 
-        this.context.CurrentShape.hvi((PathElement2)this.alkn);
+        this.context.CurrentShape().hvi((PathElement2)this.alkn);
     }
 
     internal void AddEntries(PathElement2 marker, string text)
@@ -315,7 +315,7 @@ internal partial class LegendLayout
 
     private TextElement5 CreateLabel(SeriesState entry, string text)
     {
-        ChartDocument2 style = entry == null ? this.legend.Style : entry.Detail;
+        ChartDocument2 style = entry == null ? this.legend.Style() : entry.Detail;
         float height = TextLayoutHelper.GetMinHeight(style, this.context, false);
         // The label starts a quarter line height past the marker's right edge. It is centred
         // vertically against the line height, so a taller label gets a negative Y.
@@ -331,7 +331,7 @@ internal partial class LegendLayout
     private SizeF MeasureEntry(TextElement5 label)
     {
         float height = Math.Max(this.lineHeight, label.Frame.Height);
-        return new SizeF(label.Location.X + label.Frame.Width + this.lineHeight, height + this.lineHeight / 2f);
+        return new SizeF(label.Location().X + label.Frame.Width + this.lineHeight, height + this.lineHeight / 2f);
     }
 
     /// <summary>

@@ -17,7 +17,7 @@ internal class LengthProperty : CssExpression
     internal LengthProperty(Token parser)
         : base(parser)
     {
-        if (parser.Kind() == TokenType.KeywordAuto)
+        if (parser.Kind == TokenType.KeywordAuto)
         {
             _isAuto = true;
             return;

@@ -18,7 +18,7 @@ internal class LengthProperty2 : CssExpression
 	/// <param name="token">The current token.</param>
 	internal LengthProperty2(Token token) : base(token)
 	{
-		var type = token.Kind();
+		var type = token.Kind;
 
 		if (type == TokenType.KeywordNone)
 		{

@@ -52,7 +52,7 @@ internal class LineBreakConverter : ValueParser2<LanvoDex.General.Paper.Css.Mode
       Token token,
       out LanvoDex.General.Paper.Css.Model.LineBreak result)
     {
-      LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind();
+      LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind;
       switch (kind)
       {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto:

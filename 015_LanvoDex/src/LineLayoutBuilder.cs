@@ -79,12 +79,12 @@ class LineLayoutBuilder:IListTransformer
             ILayoutSpan cur = (ILayoutSpan)sourceItems[CurrentIndex];
             CurrentWidth += cur.Length();
 
-            if (cur.SpanType() == BasicLayoutSpanType.BreakLine)
+            if (cur.SpanType == BasicLayoutSpanType.BreakLine)
             {
                 CurrentIndex++;
                 return true;
             }
-            else if (cur.SpanType() == BasicLayoutSpanType.Space)
+            else if (cur.SpanType == BasicLayoutSpanType.Space)
             {
                 CurrentIndex++;
             }
@@ -103,7 +103,7 @@ class LineLayoutBuilder:IListTransformer
         while (CurrentIndex < sourceItems.Count)
         {
             ILayoutSpan cur = (ILayoutSpan)sourceItems[CurrentIndex];
-            if (cur.SpanType() == BasicLayoutSpanType.BreakLine)
+            if (cur.SpanType == BasicLayoutSpanType.BreakLine)
             {
                 CurrentIndex++;
                 return true;
@@ -124,7 +124,7 @@ class LineLayoutBuilder:IListTransformer
         while (CurrentIndex < sourceItems.Count)
         {
             ILayoutSpan cur = (ILayoutSpan)sourceItems[CurrentIndex];
-            if (cur.SpanType() != BasicLayoutSpanType.Space)
+            if (cur.SpanType != BasicLayoutSpanType.Space)
             {
                 return;
             }

@@ -26,10 +26,10 @@ internal class LineSegment3 : DrawableElement
 		pointList = builder.hvg(0) as PointListElement;
 		if (pointList != null)
 		{
-			if (pointList.Points().Count == 2)
+			if (pointList.Points.Count == 2)
 			{
-				startPoint = (PointF)pointList.Points()[0];
-				endPoint = (PointF)pointList.Points()[1];
+				startPoint = (PointF)pointList.Points[0];
+				endPoint = (PointF)pointList.Points[1];
 			}
 		}
 	}
@@ -173,7 +173,7 @@ internal class LineSegment3 : DrawableElement
 	{
 		if (geometry.hvh() == 1 && geometry.Style() == null && !geometry.IsLastFigureClosed() && geometry.Matrix() != null && geometry.hvg(0) is PathBuilder4 && (geometry.hvg(0) as PathBuilder4).hvg(0) is PointListElement)
 		{
-			return ((geometry.hvg(0) as PathBuilder4).hvg(0) as PointListElement).Points().Count == 2;
+			return ((geometry.hvg(0) as PathBuilder4).hvg(0) as PointListElement).Points.Count == 2;
 		}
 		return false;
 	}

@@ -16,7 +16,7 @@ internal class LineStackingProperty : MultiValueProperty {
 		// Keywords sharing a group all add a sub-property, so repeating a group adds several
 		// entries of the same type.
 		foreach (Token token in tokens) {
-			switch (token.Kind()) {
+			switch (token.Kind) {
 			case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordInlineLineHeight:
 			case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordBlockLineHeight:
 			case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordMaxHeight:

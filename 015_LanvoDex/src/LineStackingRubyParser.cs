@@ -17,7 +17,7 @@ internal class LineStackingRubyParser : ValueParser2<LineStackingRuby>
     }
     public override bool TryParse(Token key, out LineStackingRuby value)
     {
-        var kind = key.Kind();
+        var kind = key.Kind;
         switch (kind)
         {
             case TokenType.KeywordExcludeRuby:

@@ -25,7 +25,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
         public override bool TryParse(Token token, out LineStackingShift result)
         {
-            switch (token.Kind())
+            switch (token.Kind)
             {
                 case TokenType.KeywordConsiderShifts:
                     result = LineStackingShift.ConsiderShifts;

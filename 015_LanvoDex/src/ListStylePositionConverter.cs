@@ -37,7 +37,7 @@ internal class ListStylePositionConverter : ValueParser2<ListStylePosition>
 
     public override bool TryParse(Token token, out ListStylePosition result)
     {
-        TokenType type = token.Kind();
+        TokenType type = token.Kind;
         switch (type)
         {
             case TokenType.KeywordOutside:

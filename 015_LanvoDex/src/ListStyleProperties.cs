@@ -10,7 +10,7 @@ internal class ListStyleProperties : PropertyResolverBase
 	{
 		get
 		{
-			return base.Resolve<ListStyleImageProperty>(PropertyType.ListStyleImage, ListStyleImageProperty.CreateDefault()).Value;
+			return base.Resolve<ListStyleImageProperty>(PropertyType.ListStyleImage, ListStyleImageProperty.CreateDefault()).Value();
 		}
 	}
 

@@ -27,7 +27,7 @@ internal class ListStyleProperty : MultiValueProperty
 		}
 		foreach (Token token in tokens)
 		{
-			switch (token.Kind())
+			switch (token.Kind)
 			{
 			case TokenType.Url:
 			case TokenType.KeywordNone:

@@ -61,7 +61,7 @@ internal class ListStyleTypeParser : ValueParser2<LanvoDex.General.Paper.Css.Mod
 
     public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.ListStyleType value)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone:
                 value = LanvoDex.General.Paper.Css.Model.ListStyleType.None;

@@ -162,7 +162,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             {
                 if (Catalog.fgz("Outlines"))
                 {
-                    PdfDictionary container = PdfEncryptionSettings.vgs(Catalog.fgo("Outlines")) as PdfDictionary;
+                    PdfDictionary container = PdfCrossTable.vgs(Catalog.fgo("Outlines")) as PdfDictionary;
                     m_bookmarksCollection = new PdfBookmarkCollection(container, CrossTable);
                     m_bookmarksCollection.pv();
                 }
@@ -206,7 +206,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
                     if (subtype.skz() == PdfNamedAction.b("", 16) && DocumentInformation.Dictionary.fgz(PdfNamedAction.b("", 16)))
                     {
                         PdfString version = DocumentInformation.Dictionary.fgo(PdfNamedAction.b("", 16)) as PdfString;
-                        if (version.Text() == PdfNamedAction.b("", 16))
+                        if (version.Text == PdfNamedAction.b("", 16))
                         {
                             m_conformanceLevel = PdfConformanceLevel.Pdf_X1A2001;
                             break;
@@ -401,7 +401,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         if (m_FormWidget == null)
         {
             m_FormWidget = new PdfFormWidget(CrossTable);
-            Catalog.fgw(PdfNamedAction.b("", 10), new PdfReference((IFlagged)m_FormWidget));
+            Catalog.fgw(PdfNamedAction.b("", 10), new PdfReferenceHolder((BrilaLioWrapper)m_FormWidget));
             Catalog.aawh(m_FormWidget);
         }
     }
@@ -430,8 +430,8 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         try
         {
             PdfDictionary dict;
-            if (dictionary1.fgo("V") is PdfReference)
-                dict = (dictionary1.fgo("V") as PdfReference).yki() as PdfDictionary;
+            if (dictionary1.fgo("V") is PdfReferenceHolder)
+                dict = (dictionary1.fgo("V") as PdfReferenceHolder).GetObject() as PdfDictionary;
             else
                 dict = dictionary1.fgo("V") as PdfDictionary;
 
@@ -446,7 +446,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 
             if (nextDictionary != null
                 && nextDictionary.fgo(PdfNamedAction.b("", 3)) != null
-                && (nextDictionary.fgo(PdfNamedAction.b("", 3)) as PdfString).Text() != signatureName)
+                && (nextDictionary.fgo(PdfNamedAction.b("", 3)) as PdfString).Text != signatureName)
             {
                 pdfArray = nextDictionary.fgo(PdfNamedAction.b("", 3)) as PdfArray;
                 if (pdfArray == null)
@@ -483,7 +483,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary dictionary = result.Dictionary;
             if (dictionary != null
                 && dictionary.fgo(PdfNamedAction.b("", 17)) != null
-                && (dictionary.fgo(PdfNamedAction.b("", 17)) as PdfString).Text() == signatureName)
+                && (dictionary.fgo(PdfNamedAction.b("", 17)) as PdfString).Text == signatureName)
             {
                 return result;
             }
@@ -512,7 +512,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 
             if (dictionary != null
                 && dictionary.fgo(PdfNamedAction.b("", 11)) != null
-                && (dictionary.fgo(PdfNamedAction.b("", 11)) as PdfString).Text() == signatureName)
+                && (dictionary.fgo(PdfNamedAction.b("", 11)) as PdfString).Text == signatureName)
             {
                 if (i != form.FieldsWidget.Count - 1)
                     return form.FieldsWidget[i + 1] as PdfSignatureFieldWidget;
@@ -548,14 +548,14 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             if (dictionary1 == null || dictionary1.fgo(PdfNamedAction.b("", 7)) == null)
                 continue;
 
-            if ((dictionary1.fgo(PdfNamedAction.b("", 7)) as PdfString).Text() != signatureName)
+            if ((dictionary1.fgo(PdfNamedAction.b("", 7)) as PdfString).Text != signatureName)
                 continue;
 
             try
             {
                 PdfDictionary value;
-                if (dictionary1.fgo("V") is PdfReference)
-                    value = (dictionary1.fgo("V") as PdfReference).yki() as PdfDictionary;
+                if (dictionary1.fgo("V") is PdfReferenceHolder)
+                    value = (dictionary1.fgo("V") as PdfReferenceHolder).GetObject() as PdfDictionary;
                 else
                     value = dictionary1.fgo("V") as PdfDictionary;
 
@@ -594,14 +594,14 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             if (dictionary1 == null || dictionary1.fgo(PdfNamedAction.b("", 6)) == null)
                 continue;
 
-            if ((dictionary1.fgo(PdfNamedAction.b("", 6)) as PdfString).Text() != signatureName)
+            if ((dictionary1.fgo(PdfNamedAction.b("", 6)) as PdfString).Text != signatureName)
                 continue;
 
             try
             {
                 PdfDictionary value;
-                if (dictionary1.fgo("V") is PdfReference)
-                    value = (dictionary1.fgo("V") as PdfReference).yki() as PdfDictionary;
+                if (dictionary1.fgo("V") is PdfReferenceHolder)
+                    value = (dictionary1.fgo("V") as PdfReferenceHolder).GetObject() as PdfDictionary;
                 else
                     value = dictionary1.fgo("V") as PdfDictionary;
 
@@ -627,8 +627,8 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         long length = 0;
         for (int i = 0; i < byteRange.aavs() / 2; i++)
         {
-            int start = (byteRange.aavr(2 * i) as PdfNumber).sko();
-            int count = (byteRange.aavr(2 * i + 1) as PdfNumber).sko();
+            int start = (byteRange.aavr(2 * i) as PdfNumber).IntValue;
+            int count = (byteRange.aavr(2 * i + 1) as PdfNumber).IntValue;
             if (start < 0 || count < 0 || (long)start + count > streamLength)
                 throw new PdfException("Invalid byte range.");
 
@@ -641,8 +641,8 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         int offset = 0;
         for (int i = 0; i < byteRange.aavs() / 2; i++)
         {
-            ReadBytes(result, (byteRange.aavr(2 * i) as PdfNumber).sko(), offset, (byteRange.aavr(2 * i + 1) as PdfNumber).sko());
-            offset += (byteRange.aavr(2 * i + 1) as PdfNumber).sko();
+            ReadBytes(result, (byteRange.aavr(2 * i) as PdfNumber).IntValue, offset, (byteRange.aavr(2 * i + 1) as PdfNumber).IntValue);
+            offset += (byteRange.aavr(2 * i + 1) as PdfNumber).IntValue;
         }
 
         return result;
@@ -664,7 +664,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     {
         m_attachmentsCollection = new PdfAttachmentCollection();
         Catalog.aawq();
-        Catalog.aawk().knv(m_attachmentsCollection);
+        Catalog.aawk().SetAttachments(m_attachmentsCollection);
         return m_attachmentsCollection;
     }
 
@@ -674,7 +674,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_bookmarksCollection = new PdfBookmarkCollection();
-        Catalog.fgw("Outlines", new PdfReference((IFlagged)m_bookmarksCollection));
+        Catalog.fgw("Outlines", new PdfReferenceHolder((BrilaLioWrapper)m_bookmarksCollection));
         return m_bookmarksCollection;
     }
 
@@ -698,8 +698,8 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             }
             else
             {
-                PdfEncryptionSettings crossTable = CrossTable;
-                this.jan(new PdfEncryptionSettings(crossTable.vgq(), crossTable.vgx()));
+                PdfCrossTable crossTable = CrossTable;
+                this.jan(new PdfCrossTable(crossTable.vgq(), crossTable.vgx()));
                 CrossTable.vgs((PdfDocumentBase)this);
 
                 try
@@ -725,7 +725,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         for (int i = 0, count = pageFields.Count; i < count; ++i)
         {
             PdfField field = pageFields[i];
-            this.Form.Fields.anr(field, page);
+            this.Form.Fields.AddToPage(field, page);
         }
     }
 
@@ -753,7 +753,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             if (m_docInfo == null)
             {
                 PdfDictionary trailer = CrossTable.vgu();
-                PdfDictionary dictionary = PdfEncryptionSettings.vgs(trailer.fgo("Info")) as PdfDictionary;
+                PdfDictionary dictionary = PdfCrossTable.vgs(trailer.fgo("Info")) as PdfDictionary;
                 if (dictionary != null)
                 {
                     m_docInfo = new PdfDocumentInformation(dictionary, this.Catalog);
@@ -798,7 +798,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
                 for (int i = 0; i < Pages.Count; ++i)
                 {
                     PdfPageBase page = Pages[i];
-                    PageRenderer renderer = page.RenderPage;
+                    PdfPageRenderer renderer = page.RenderPage;
                     if (renderer != null)
                     {
                         renderer.Dispose();
@@ -853,7 +853,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         PdfArray nums = new PdfArray();
         label.fgn(PdfNamedAction.b("", 6), nums);
 
-        IToggle pagesEntry = Catalog.fgo(PdfNamedAction.b("", 6));
+        PdfObject pagesEntry = Catalog.fgo(PdfNamedAction.b("", 6));
         PdfDictionary pages = CrossTable.vgz(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.fgo(PdfNamedAction.b("", 6)) as PdfArray;
         int docPageSize = 0;
@@ -867,11 +867,11 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             }
 
             nums.Add(new PdfNumber(docPageSize));
-            PdfReference kidReference = kids.aavr(index) as PdfReference;
+            PdfReferenceHolder kidReference = kids.aavr(index) as PdfReferenceHolder;
             PdfDictionary kid = CrossTable.vgz(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.fgo(PdfNamedAction.b("", 6)) as PdfArray;
             docPageSize += kidPages.aavs();
-            nums.Add(((IFlagged)pageNum).Flag());
+            nums.Add(((BrilaLioWrapper)pageNum).Element);
         }
     }
 
@@ -895,12 +895,12 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 
         m_memoryStream = stream;
 
-        PdfStructureInfo structure = new PdfStructureInfo();
+        PdfObjectTable structure = new PdfObjectTable();
         this.jan(structure);
 
         m_sections = new PdfSectionCollection(this);
 
-        PdfEncryptionSettings cTable = new PdfEncryptionSettings(stream);
+        PdfCrossTable cTable = new PdfCrossTable(stream, this);
         cTable.vgs((PdfDocumentBase)this);
         this.jan(cTable);
 
@@ -919,8 +919,8 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 
         if ((container != null) && container.fgz(PdfNamedAction.b("", 13)))
         {
-            ContentStream markedContent = container.fgo(PdfNamedAction.b("", 13)) as ContentStream;
-            this.FileStructure.TaggedPdf = markedContent.qlb();
+            PdfBoolean markedContent = container.fgo(PdfNamedAction.b("", 13)) as PdfBoolean;
+            this.FileStructure.TaggedPdf = markedContent.Value;
         }
     }
 
@@ -1011,10 +1011,10 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     /// <summary>
     /// Creates the document catalog.
     /// </summary>
-    private PdfSecurityWrapper BuildCatalog()
+    private PdfCatalog BuildCatalog()
     {
-        PdfSecurityWrapper catalog = new PdfSecurityWrapper(this, CrossTable.vgm());
-        this.PdfObjects.fhn(CrossTable.vgm(), catalog);
+        PdfCatalog catalog = new PdfCatalog(this, CrossTable.vgm());
+        this.PdfObjects.Replace(CrossTable.vgm(), catalog);
 
         if (catalog != null)
         {
@@ -1028,10 +1028,10 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     {
         if (catalog.fgz(PdfNamedAction.b("", 4)))
         {
-            if (catalog.fgo(PdfNamedAction.b("", 4)) is PdfReference)
+            if (catalog.fgo(PdfNamedAction.b("", 4)) is PdfReferenceHolder)
             {
-                PdfReference reference = catalog.fgo(PdfNamedAction.b("", 4)) as PdfReference;
-                PdfDictionary container = reference.yki() as PdfDictionary;
+                PdfReferenceHolder reference = catalog.fgo(PdfNamedAction.b("", 4)) as PdfReferenceHolder;
+                PdfDictionary container = reference.GetObject() as PdfDictionary;
 
                 if (container != null && container.fgz(PdfNamedAction.b("", 4)))
                     this.NeedsRepair = true;
@@ -1054,10 +1054,10 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             return;
         }
 
-        if (catalog.fgo(PdfNamedAction.b("", 4)) is PdfReference)
+        if (catalog.fgo(PdfNamedAction.b("", 4)) is PdfReferenceHolder)
         {
-            PdfReference reference = catalog.fgo(PdfNamedAction.b("", 4)) as PdfReference;
-            PdfDictionary container = reference.yki() as PdfDictionary;
+            PdfReferenceHolder reference = catalog.fgo(PdfNamedAction.b("", 4)) as PdfReferenceHolder;
+            PdfDictionary container = reference.GetObject() as PdfDictionary;
 
             if (container != null && container.fgz(PdfNamedAction.b("", 4)))
                 this.NeedsRepair = true;
@@ -1078,18 +1078,18 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     private void BuildDocInfo()
     {
         PdfDictionary infDic = null;
-        IToggle infoEntry = CrossTable.vgu().fgo("Info");
+        PdfObject infoEntry = CrossTable.vgu().fgo("Info");
 
         if (infoEntry != null)
         {
-            if (infoEntry is PdfReference)
+            if (infoEntry is PdfReferenceHolder)
             {
-                infDic = PdfEncryptionSettings.vgs(infoEntry) as PdfDictionary;
+                infDic = PdfCrossTable.vgs(infoEntry) as PdfDictionary;
             }
             else
             {
-                PdfReference reference = new PdfReference(infoEntry);
-                infDic = PdfEncryptionSettings.vgs(reference) as PdfDictionary;
+                PdfReferenceHolder reference = new PdfReferenceHolder(infoEntry);
+                infDic = PdfCrossTable.vgs(reference) as PdfDictionary;
             }
         }
 
@@ -1100,7 +1100,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.PDFSchema != null
                 && info.PDFSchema.yjv() != string.Empty
-                && info.PDFSchema.yjv() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text())
+                && info.PDFSchema.yjv() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
                 infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.PDFSchema.yjv()));
             }
@@ -1108,7 +1108,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.DublinCoreSchema.ium().wry() != null
                 && info.DublinCoreSchema.ium().wry()[0] != string.Empty
-                && info.DublinCoreSchema.ium().wry()[0] != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text())
+                && info.DublinCoreSchema.ium().wry()[0] != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
                 infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.DublinCoreSchema.ium().wry()[0]));
             }
@@ -1116,7 +1116,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.DublinCoreSchema != null
                 && info.DublinCoreSchema.iuu().aatm() != string.Empty
-                && info.DublinCoreSchema.iuu().aatm() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text())
+                && info.DublinCoreSchema.iuu().aatm() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
                 infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.DublinCoreSchema.iuu().aatm()));
             }
@@ -1124,7 +1124,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.BasicSchema != null
                 && info.BasicSchema.aatf() != string.Empty
-                && info.BasicSchema.aatf() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text())
+                && info.BasicSchema.aatf() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
                 infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.BasicSchema.aatf()));
             }
@@ -1132,7 +1132,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.BasicSchema != null
                 && info.BasicSchema.aatg().ToString() != string.Empty
-                && info.BasicSchema.aatg().ToString() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text())
+                && info.BasicSchema.aatg().ToString() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
                 infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.BasicSchema.aatg().ToString(PdfNamedAction.b("", 7))));
             }
@@ -1140,7 +1140,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.BasicSchema != null
                 && info.BasicSchema.aati().ToString() != string.Empty
-                && info.BasicSchema.aati().ToString() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text())
+                && info.BasicSchema.aati().ToString() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
                 infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.BasicSchema.aati().ToString(PdfNamedAction.b("", 7))));
             }
@@ -1149,7 +1149,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         if (infDic != null)
         {
             m_docInfo = new PdfDocumentInformation(infDic, this.Catalog);
-            this.PdfObjects.fhn(infDic, ((IFlagged)m_docInfo).Flag());
+            this.PdfObjects.Replace(infDic, ((BrilaLioWrapper)m_docInfo).Element);
         }
     }
 
@@ -1170,7 +1170,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
                 m_userPassword = string.Empty;
             }
 
-            IToggle id = trailer.fgo(PdfNamedAction.b("", 16));
+            PdfObject id = trailer.fgo(PdfNamedAction.b("", 16));
             if (id == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.b("", 16));
@@ -1183,7 +1183,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 
             if (encryptDictionary.fgz(PdfNamedAction.b("", 16)))
             {
-                encryptor.acag((encryptDictionary.fgo(PdfNamedAction.b("", 16)) as ContentStream).qlb());
+                encryptor.acag((encryptDictionary.fgo(PdfNamedAction.b("", 16)) as PdfBoolean).Value);
             }
 
             encryptor.acag(encryptDictionary);
@@ -1206,8 +1206,8 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 
     private PdfDictionary GetAcroFormDictionary()
     {
-        PdfSecurityWrapper catalog = this.Catalog;
-        PdfDictionary form = PdfEncryptionSettings.vgs(catalog.fgo(PdfNamedAction.b("", 4))) as PdfDictionary;
+        PdfCatalog catalog = this.Catalog;
+        PdfDictionary form = PdfCrossTable.vgs(catalog.fgo(PdfNamedAction.b("", 4))) as PdfDictionary;
         PdfArray fields = new PdfArray();
 
         if (form != null && form.fgz(PdfNamedAction.b("", 4)))
@@ -1217,7 +1217,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 
         if (catalog.fgz(PdfNamedAction.b("", 4)) && fields.aavs() == 0)
         {
-            form = PdfEncryptionSettings.vgs(catalog.fgo(PdfNamedAction.b("", 4))) as PdfDictionary;
+            form = PdfCrossTable.vgs(catalog.fgo(PdfNamedAction.b("", 4))) as PdfDictionary;
         }
 
         return form;
@@ -1225,8 +1225,8 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 
     private PdfDictionary GetNamesDictionary()
     {
-        PdfSecurityWrapper catalog = this.Catalog;
-        PdfDictionary names = PdfEncryptionSettings.vgs(catalog.fgo("Names")) as PdfDictionary;
+        PdfCatalog catalog = this.Catalog;
+        PdfDictionary names = PdfCrossTable.vgs(catalog.fgo("Names")) as PdfDictionary;
         return names;
     }
 
@@ -1240,7 +1240,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         }
 
         CrossTable.vgv(writer);
-        PdfCrossRefWriter crossRefWriter = new PdfCrossRefWriter(writer);
+        ElementEventArgs crossRefWriter = new ElementEventArgs(writer);
         this.jan(crossRefWriter);
     }
 

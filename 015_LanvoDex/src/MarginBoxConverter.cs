@@ -180,7 +180,7 @@ internal class MarginBoxConverter : ValueParser2<MarginBox>
 
 	public override bool TryParse(Token value, out MarginBox result)
 	{
-		switch (value.Kind())
+		switch (value.Kind)
 		{
 		case TokenType.LeftTopSym:
 			result = MarginBox.LeftTop;

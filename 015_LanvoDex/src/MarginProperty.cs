@@ -72,7 +72,7 @@ internal class MarginProperty : MultiValueProperty
         resultHashtable.Add(MarginTopProperty.CreateDefault());
         resultHashtable.Add(MarginBottomProperty.CreateInitial());
         resultHashtable.Add(MarginLeftProperty.Initial());
-        resultHashtable.Add(MarginRightProperty.Initial());
+        resultHashtable.Add(MarginRightProperty.Initial);
 
         return resultHashtable;
     }

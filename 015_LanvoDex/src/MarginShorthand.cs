@@ -35,12 +35,12 @@ internal partial class MarginShorthand : CssValueNode
 
     private static bool IsHorizontal(CssToken token)
     {
-        return token.Type() == TokenType.KeywordLeft || token.Type() == TokenType.KeywordRight;
+        return token.Type == TokenType.KeywordLeft || token.Type == TokenType.KeywordRight;
     }
 
     private static bool IsVertical(CssToken token)
     {
-        return token.Type() == TokenType.KeywordTop || token.Type() == TokenType.KeywordBottom;
+        return token.Type == TokenType.KeywordTop || token.Type == TokenType.KeywordBottom;
     }
 
     private void ParseToken(CssToken token)

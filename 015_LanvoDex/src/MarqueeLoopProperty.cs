@@ -17,25 +17,25 @@ internal class MarqueeLoopProperty : CssPropertyValue<NumberProperty> {
     internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> values)
     {
         DeclarationValues rulePropertyValidation = new DeclarationValues(Reader(), values);
-        LanvoDex.General.Paper.Css.Parser.TokenType current = rulePropertyValidation.FirstValue().Kind();
+        LanvoDex.General.Paper.Css.Parser.TokenType current = rulePropertyValidation.FirstValue.Kind;
 
         if (current == LanvoDex.General.Paper.Css.Parser.TokenType.Integer)
         {
-            CssLength length = new CssValueParser(true).ParseLength(rulePropertyValidation.FirstValue());
+            CssLength length = new CssValueParser(true).ParseLength(rulePropertyValidation.FirstValue);
             if (length.Value() < 0f)
             {
-                throw new UnexpectedTokenException(rulePropertyValidation.FirstValue());
+                throw new UnexpectedTokenException(rulePropertyValidation.FirstValue);
             }
 
-            return new NumberProperty(rulePropertyValidation.FirstValue(), length);
+            return new NumberProperty(rulePropertyValidation.FirstValue, length);
         }
 
         if (current == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordInfinite)
         {
-            return new NumberProperty(rulePropertyValidation.FirstValue(), new CssLength(float.PositiveInfinity, LanvoDex.General.Paper.Css.Model.CssUnitType.Number));
+            return new NumberProperty(rulePropertyValidation.FirstValue, new CssLength(float.PositiveInfinity, LanvoDex.General.Paper.Css.Model.CssUnitType.Number));
         }
 
-        throw new UnexpectedTokenException(rulePropertyValidation.FirstValue());
+        throw new UnexpectedTokenException(rulePropertyValidation.FirstValue);
     }
 
     protected override CssPropertyValue<NumberProperty> CreateInstance()

@@ -21,7 +21,7 @@ internal class MarqueeStyleConverter : ValueParser2<MarqueeStyle>
 
     public override bool TryParse(Token token, out MarqueeStyle value)
     {
-        TokenType kind = token.Kind();
+        TokenType kind = token.Kind;
         if (kind == TokenType.KeywordScroll)
         {
             value = MarqueeStyle.Scroll;

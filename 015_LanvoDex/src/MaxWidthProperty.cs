@@ -19,6 +19,6 @@ internal class MaxWidthProperty : CssPropertyValue<OptionalValue> {
 	/// Default instance, with the value left unset.
 	/// </summary>
 	public static MaxWidthProperty CreateDefault() {
-		return new MaxWidthProperty(OptionalValue.Unset());
+		return new MaxWidthProperty(OptionalValue.Unset);
 	}
 }

@@ -16,7 +16,7 @@ internal class MediaTypeSelector : CssCondition, ICondition
         if (mediaType == MediaType.All) {
             return true;
         }
-        return context.Media() == mediaType;
+        return context.Media == mediaType;
     }
 
 

@@ -19,7 +19,7 @@ internal class MoveToDeclaration : CssPropertyValue<StringOrKeyword>
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
         values.Validate();
-        return new StringOrKeyword(values.FirstValue());
+        return new StringOrKeyword(values.FirstValue);
     }
 
     protected override CssPropertyValue<StringOrKeyword> CreateInstance()

@@ -11,7 +11,7 @@ class NameNodeFilter : INodeFilter
 
     public short AcceptNode(DomNode node)
     {
-        if ((node as ElementNode2).UpperLocalName.Equals(this.name, StringComparison.OrdinalIgnoreCase))
+        if ((node as ElementNode2).UpperLocalName().Equals(this.name, StringComparison.OrdinalIgnoreCase))
         {
             return 1;
         }

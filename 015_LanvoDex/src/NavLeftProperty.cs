@@ -12,7 +12,7 @@ internal class NavLeftProperty : CssPropertyValue<ContentProperty>
     internal override ContentProperty ParseValue(IList<Token> tokens)
     {
         var value = new DeclarationValues(Reader(), tokens);
-        return new ContentProperty(value.FirstValue());
+        return new ContentProperty(value.FirstValue);
     }
 
     protected override CssPropertyValue<ContentProperty> CreateInstance()

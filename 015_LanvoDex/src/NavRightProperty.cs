@@ -24,7 +24,7 @@ internal class NavRightProperty : CssPropertyValue<ContentProperty>
 	internal override ContentProperty ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues values = new DeclarationValues(Reader(), tokens);
-		return new ContentProperty(values.FirstValue());
+		return new ContentProperty(values.FirstValue);
 	}
 
 	protected override CssPropertyValue<ContentProperty> CreateInstance()

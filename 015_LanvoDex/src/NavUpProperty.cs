@@ -21,7 +21,7 @@ internal class NavUpProperty : CssPropertyValue<ContentProperty>
     internal override ContentProperty ParseValue(IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
-        return new ContentProperty(values.FirstValue());
+        return new ContentProperty(values.FirstValue);
     }
 
     protected override CssPropertyValue<ContentProperty> CreateInstance()

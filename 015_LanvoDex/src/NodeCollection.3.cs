@@ -45,7 +45,7 @@ internal class NodeCollection
         for (int index = 0; index < count; index++)
         {
             DomNode node = Items()[index];
-            if (!node.NamespaceUri().Equals(namespaceUri, StringComparison.OrdinalIgnoreCase))
+            if (!node.NamespaceUri.Equals(namespaceUri, StringComparison.OrdinalIgnoreCase))
             {
                 continue;
             }
@@ -55,7 +55,7 @@ internal class NodeCollection
                 return index;
             }
 
-            if (node.LocalName().Equals(localName, StringComparison.OrdinalIgnoreCase))
+            if (node.LocalName.Equals(localName, StringComparison.OrdinalIgnoreCase))
             {
                 return index;
             }
@@ -171,7 +171,7 @@ internal class NodeCollection
             return null;
         }
 
-        int index = IndexOfQualifiedName(node.NamespaceUri(), node.LocalName());
+        int index = IndexOfQualifiedName(node.NamespaceUri, node.LocalName);
         if (index == -1)
         {
             Append(node);

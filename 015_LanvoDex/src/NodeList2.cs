@@ -28,7 +28,7 @@ internal class NodeList2 : IIndexedCollection
         {
             foreach (SelectorHolder holder in this.selectors)
             {
-                if (holder.Selector.Equals((object)attributes))
+                if (holder.Selector().Equals((object)attributes))
                 {
                     return (holder.CompiledSelector as NodeCollection2).Flatten();
                 }
@@ -49,7 +49,7 @@ internal class NodeList2 : IIndexedCollection
             CascadedStyleSet result = new CascadedStyleSet();
             foreach (SelectorHolder holder in this)
             {
-                StyleSource.SourceType sourceType = SelectorSpecificity.ToSourceType(holder.Selector.SourceToken.Origin.Kind);
+                StyleSource.SourceType sourceType = SelectorSpecificity.ToSourceType(holder.Selector().SourceToken.Origin.Kind);
                 if (!includeUserStyles && sourceType == StyleSource.SourceType.User)
                 {
                     continue;

@@ -81,7 +81,7 @@ internal abstract class ObjectLoaderBase : IObjectModel
 		return charStrings;
 	}
 
-	public IStringSink LogSink()
+	public IStringSink Log()
 	{
 		return logSink;
 	}

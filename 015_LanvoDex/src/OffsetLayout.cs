@@ -2,8 +2,8 @@ internal class OffsetLayout : ThickPathBase {
 	public override ArgbColor Apply(ArgbColor color)
 	{
 		HslColor hsl = new HslColor(color);
-		hsl.SetLightness(hsl.Lightness() + GetThickness().Value());
-		return new ArgbColor(color.Alpha(), hsl.ToRgb());
+		hsl.SetLightness(hsl.Lightness + GetThickness().Value());
+		return new ArgbColor(color.Alpha, hsl.ToRgb());
 	}
 
 	protected override ThickPathBase CreateInstance()

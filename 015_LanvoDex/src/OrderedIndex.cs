@@ -1,6 +1,6 @@
 using System;
 
-struct OrderedIndex : IComparable
+partial struct OrderedIndex : IComparable
 {
     public int Primary;
     public int Secondary;

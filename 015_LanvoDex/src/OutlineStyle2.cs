@@ -193,7 +193,7 @@ internal partial class OutlineStyle2 : ActionValue, IStyleable
     {
         PenSettings gdiOutline = null;
 
-        OutlineStyle2 compoundLineOutline = (OutlineStyle2) presentationContext.Settings().GetOutline(presentationContext);
+        OutlineStyle2 compoundLineOutline = (OutlineStyle2) presentationContext.Settings.GetOutline(presentationContext);
 
         PsBrush join = this.GetStrokeBrush(presentationContext, compoundLineOutline);
 
@@ -218,7 +218,7 @@ internal partial class OutlineStyle2 : ActionValue, IStyleable
 
         // The width is stored in EMU and is also set in points on the transform. For example,
         // 12700 EMU is 1 point.
-        gdiOutline.Transform().Set((float) UnitConverter.EmuToPointsExact(strokeWidth));
+        gdiOutline.Transform.Set((float) UnitConverter.EmuToPointsExact(strokeWidth));
 
         // Arrow and dash settings are applied last and may override the cap and dash settings made
         // above.
@@ -379,7 +379,7 @@ internal partial class OutlineStyle2 : ActionValue, IStyleable
 
         // GetValue on a missing key is undefined here, so capTypeMap must cover every case handled
         // above.
-        compoundLine.Transform().Set((PsLineEndingCapType) DictionaryHelper.GetValue(capTypeMap, this.LineEndingCap));
+        compoundLine.Transform.Set((PsLineEndingCapType) DictionaryHelper.GetValue(capTypeMap, this.LineEndingCap));
     }
 
     private void ApplyCompoundLine(PenSettings compoundLine)

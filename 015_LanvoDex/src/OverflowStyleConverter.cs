@@ -53,7 +53,7 @@ class OverflowStyleConverter : ValueParser2<OverflowStyle>
 
     public override bool TryParse(Token token, out OverflowStyle result)
     {
-        switch(token.Kind())
+        switch(token.Kind)
         {
             case Parser.TokenType.KeywordScrollbar:
                 result = OverflowStyle.Scrollbar;

@@ -117,10 +117,9 @@ internal class PageElementBox : LayoutElement, System.Collections.IEnumerable, S
 		return false;
 	}
 
-	public override object Current2()
-	{
+	public override object Current { get {
 		throw new System.InvalidOperationException(LanvoDex.Actions.PdfNamedAction.DecodeString("", 13));
-	}
+	} }
 
 	public byte[] GetData()
 	{

@@ -55,14 +55,14 @@ internal class ParagraphLayout2 : ITextSpacing
     public PathElement2 Style()
     {
         var element = new ChartSeriesElement();
-        for (var index = 0; index < _lineSpans.Count(); index++)
+        for (var index = 0; index < _lineSpans.Count; index++)
         {
             var span = (ILayoutSpan)_lineSpans.ItemAt(index);
             element.Add(span.CreatePath());
         }
 
         element.Data(new TransformMatrix());
-        element.Effect().Translate((float)LineX(), (float)Spacing());
+        element.Effect.Translate((float)LineX(), (float)Spacing());
         return element;
     }
 
@@ -106,10 +106,10 @@ internal class ParagraphLayout2 : ITextSpacing
         _spaceWidth = 0.0;
         _wordWidth = 0.0;
         _widthCache.Reset();
-        for (var index = 0; index < _lineSpans.Count(); index++)
+        for (var index = 0; index < _lineSpans.Count; index++)
         {
             var span = (ILayoutSpan)_lineSpans.ItemAt(index);
-            switch (span.SpanType())
+            switch (span.SpanType)
             {
                 case BasicLayoutSpanType.Word:
                     _wordWidth += span.Length();
@@ -124,7 +124,7 @@ internal class ParagraphLayout2 : ITextSpacing
             }
         }
 
-        for (var index = 0; index < _sourceSpans.Count(); index++)
+        for (var index = 0; index < _sourceSpans.Count; index++)
         {
             var sourceSpan = (ILayoutSpan)_sourceSpans.ItemAt(index);
             _widthCache.ExpandTo(sourceSpan.Owner());
@@ -135,10 +135,10 @@ internal class ParagraphLayout2 : ITextSpacing
     {
         var num1 = (_maxWidth - _wordWidth) / _spaceWidth;
         var num2 = 0.0;
-        for (var index = 0; index < _lineSpans.Count(); index++)
+        for (var index = 0; index < _lineSpans.Count; index++)
         {
             var span = (ILayoutSpan)_lineSpans.ItemAt(index);
-            span.Total(span.SpanType() != BasicLayoutSpanType.Space
+            span.Total(span.SpanType != BasicLayoutSpanType.Space
                 ? span.Length()
                 : span.Length() * num1);
             span.SetPosition(num2);
@@ -148,7 +148,7 @@ internal class ParagraphLayout2 : ITextSpacing
 
     private void PlaceSpans(double x)
     {
-        for (var index = 0; index < _lineSpans.Count(); index++)
+        for (var index = 0; index < _lineSpans.Count; index++)
         {
             var span = (ILayoutSpan)_lineSpans.ItemAt(index);
             span.SetPosition(x);
@@ -160,10 +160,10 @@ internal class ParagraphLayout2 : ITextSpacing
     private void TrimTrailingSpans()
     {
         _lineSpans = _sourceSpans.Clone();
-        while (LineSpans().HasItems())
+        while (LineSpans().HasItems)
         {
-            var last = (ILayoutSpan)_lineSpans.Last();
-            if (last.SpanType() == BasicLayoutSpanType.Word)
+            var last = (ILayoutSpan)_lineSpans.Last;
+            if (last.SpanType == BasicLayoutSpanType.Word)
             {
                 return;
             }

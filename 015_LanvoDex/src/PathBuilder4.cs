@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class PathBuilder4 : ChartElement 
+internal class PathBuilder4 : PathElementGroup 
 {
     private bool isClosed;
 

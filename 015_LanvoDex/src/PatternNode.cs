@@ -223,9 +223,9 @@ internal abstract class PatternNode : IByteWriter
         if (host != null)
         {
             ContainerNode parent = GetParent() as ContainerNode;
-            if (parent != null && parent.PendingNames().Count > 0)
+            if (parent != null && parent.PendingNames.Count > 0)
             {
-                object obj = parent.PendingNames().Pop();
+                object obj = parent.PendingNames.Pop();
                 if (obj is double)
                 {
                     host.ExpectedCount = (int)(double)obj;

@@ -20,11 +20,11 @@ internal class PauseAfterProperty : CssPropertyValue<NumberProperty>
 	internal override NumberProperty ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues values = new DeclarationValues(Reader(), tokens);
-		if (!new CssValueParser(true).TryParse(values.FirstValue(), out var length))
+		if (!new CssValueParser(true).TryParse(values.FirstValue, out var length))
 		{
-			throw new UnexpectedTokenException(values.FirstValue());
+			throw new UnexpectedTokenException(values.FirstValue);
 		}
-		return new NumberProperty(values.FirstValue(), length);
+		return new NumberProperty(values.FirstValue, length);
 	}
 
 	protected override CssPropertyValue<NumberProperty> CreateInstance()

@@ -29,7 +29,7 @@ internal class PerspectiveProperty : CssPropertyValue<NumberProperty>
 	{
 		var dim = new DeclarationValues(Reader(), list);
 
-		return new NumberProperty(dim.FirstValue());
+		return new NumberProperty(dim.FirstValue);
 	}
 
 	protected override CssPropertyValue<NumberProperty> CreateInstance()

@@ -20,7 +20,7 @@
         internal override PitchValue ParseItems(System.Collections.Generic.IList<CssToken> tokens)
         {
             ValueReader reader = new ValueReader(GetOwner(), tokens);
-            LanvoDex.General.Paper.Css.Parser.TokenType type = reader.FirstValue().Type();
+            LanvoDex.General.Paper.Css.Parser.TokenType type = reader.FirstValue.Type;
             switch (type)
             {
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordXLow:
@@ -30,9 +30,9 @@
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordMedium:
                     StructReader<LanvoDex.General.Paper.Css.Model.Pitch> pitchReader = new StructReader<LanvoDex.General.Paper.Css.Model.Pitch>();
                     LanvoDex.General.Paper.Css.Model.Pitch pitch;
-                    if (pitchReader.__n5feceb66ffc86f38d952786c(reader.FirstValue(), out pitch))
+                    if (pitchReader.__n5feceb66ffc86f38d952786c(reader.FirstValue, out pitch))
                     {
-                        return new PitchValue(reader.FirstValue(), pitch);
+                        return new PitchValue(reader.FirstValue, pitch);
                     }
                     // A keyword the enum reader does not map leaves the switch and is rejected
                     // below.
@@ -40,19 +40,19 @@
                 default:
                     CssLength2 frequency;
                     CssLengthParser lengthParser = new CssLengthParser();
-                    if (lengthParser.__n5feceb66ffc86f38d952786c(reader.FirstValue(), out frequency))
+                    if (lengthParser.__n5feceb66ffc86f38d952786c(reader.FirstValue, out frequency))
                     {
                         if (frequency.Unit() == LanvoDex.General.Paper.Css.Model.CssUnitType.Hz
                             || frequency.Unit() == LanvoDex.General.Paper.Css.Model.CssUnitType.Khz)
                         {
-                            return new PitchValue(reader.FirstValue(), frequency);
+                            return new PitchValue(reader.FirstValue, frequency);
                         }
                     }
                     break;
             }
             // Reached whenever neither keyword nor frequency matched, and reports the first value
             // as the bad token.
-            throw new CssUnexpectedTokenException(reader.FirstValue());
+            throw new CssUnexpectedTokenException(reader.FirstValue);
         }
 
         protected override PropertyBase<PitchValue> CreateBlank()

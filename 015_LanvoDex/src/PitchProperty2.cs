@@ -28,7 +28,7 @@ internal class PitchProperty2 : CssPropertyValue<PitchProperty>
         CssLength number;
         Pitch pitch;
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
-        TokenType type = values.FirstValue().Kind();
+        TokenType type = values.FirstValue.Kind;
 
         switch (type)
         {
@@ -37,21 +37,21 @@ internal class PitchProperty2 : CssPropertyValue<PitchProperty>
             case TokenType.KeywordMedium:
             case TokenType.KeywordHigh:
             case TokenType.KeywordXHigh:
-                if (new ValueReader<Pitch>().TryParse(values.FirstValue(), out pitch))
+                if (new ValueReader<Pitch>().TryParse(values.FirstValue, out pitch))
                 {
-                    return new PitchProperty(values.FirstValue(), pitch);
+                    return new PitchProperty(values.FirstValue, pitch);
                 }
-                throw new UnexpectedTokenException(values.FirstValue());
+                throw new UnexpectedTokenException(values.FirstValue);
             default:
                 // A number with a unit other than Hz or kHz falls through to the throw below.
-                if (new CssValueParser().TryParse(values.FirstValue(), out number))
+                if (new CssValueParser().TryParse(values.FirstValue, out number))
                 {
                     if (number.Unit() == CssUnitType.Hz || number.Unit() == CssUnitType.Khz)
                     {
-                        return new PitchProperty(values.FirstValue(), number);
+                        return new PitchProperty(values.FirstValue, number);
                     }
                 }
-                throw new UnexpectedTokenException(values.FirstValue());
+                throw new UnexpectedTokenException(values.FirstValue);
         }
     }
 

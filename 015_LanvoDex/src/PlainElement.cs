@@ -8,7 +8,7 @@ internal class PlainElement : LineEndStyle2
 
 	public override void __n4e07408562bedb8b60ce05c1(PenSettings pen)
 	{
-		pen.Transform().akeq(this.ToPostScriptStyle());
+		pen.Transform.akeq(this.ToPostScriptStyle());
 	}
 
 	public override LineEndStyle2 Clone()

@@ -36,7 +36,7 @@ internal class PositionProperty2 : CssExpression
 			{
 				var tk = tokens[0];
 
-				switch (tk.Kind())
+				switch (tk.Kind)
 				{
 					case TokenType.KeywordLeft:
 						x = new LengthOrKeyword(0.0f, CssUnitType.Percent);
@@ -61,7 +61,7 @@ internal class PositionProperty2 : CssExpression
 				var tk1 = tokens[0];
 				var tk2 = tokens[1];
 
-				switch (tk1.Kind())
+				switch (tk1.Kind)
 				{
 					case TokenType.KeywordLeft:
 						x = new LengthOrKeyword(0.0f, CssUnitType.Percent);
@@ -77,7 +77,7 @@ internal class PositionProperty2 : CssExpression
 						break;
 				}
 
-				switch (tk2.Kind())
+				switch (tk2.Kind)
 				{
 					case TokenType.KeywordTop:
 						y = new LengthOrKeyword(0.0f, CssUnitType.Percent);

@@ -33,7 +33,7 @@ internal class ClipProperty : CssPropertyValue<ClipValue>
         }
 
         var first = terms[0];
-        if (first.Kind() == TokenType.KeywordAuto)
+        if (first.Kind == TokenType.KeywordAuto)
         {
             var auto = new ClipValue();
             auto.SetTop(first);
@@ -43,65 +43,65 @@ internal class ClipProperty : CssPropertyValue<ClipValue>
             return auto;
         }
 
-        if (first.Kind() != TokenType.KeywordShape)
+        if (first.Kind != TokenType.KeywordShape)
         {
             throw new UnexpectedTokenException(Reader());
         }
 
         var res = new ClipValue();
-        var css = CssValues.CreateNumber(first.Value(), CssValues.NumberType.Dimension);
+        var css = CssValues.CreateNumber(first.Value, CssValues.NumberType.Dimension);
         CssLength l;
         css.MoveNext();
-        if (css.Current().Kind() == TokenType.KeywordAuto)
+        if (css.Current.Kind == TokenType.KeywordAuto)
         {
-            res.SetTop(css.Current());
+            res.SetTop(css.Current);
         }
-        else if (new CssValueParser().TryParse(css.Current(), out l))
+        else if (new CssValueParser().TryParse(css.Current, out l))
         {
-            res.SetTopWithSpec(css.Current(), l);
+            res.SetTopWithSpec(css.Current, l);
         }
         else
         {
-            throw new UnexpectedTokenException(css.Current());
+            throw new UnexpectedTokenException(css.Current);
         }
         css.MoveNext();
-        if (css.Current().Kind() == TokenType.KeywordAuto)
+        if (css.Current.Kind == TokenType.KeywordAuto)
         {
-            res.SetRight(css.Current());
+            res.SetRight(css.Current);
         }
-        else if (new CssValueParser().TryParse(css.Current(), out l))
+        else if (new CssValueParser().TryParse(css.Current, out l))
         {
-            res.SetRightWithSpec(css.Current(), l);
+            res.SetRightWithSpec(css.Current, l);
         }
         else
         {
-            throw new UnexpectedTokenException(css.Current());
+            throw new UnexpectedTokenException(css.Current);
         }
         css.MoveNext();
-        if (css.Current().Kind() == TokenType.KeywordAuto)
+        if (css.Current.Kind == TokenType.KeywordAuto)
         {
-            res.SetBottom(css.Current());
+            res.SetBottom(css.Current);
         }
-        else if (new CssValueParser().TryParse(css.Current(), out l))
+        else if (new CssValueParser().TryParse(css.Current, out l))
         {
-            res.SetBottomWithSpec(css.Current(), l);
+            res.SetBottomWithSpec(css.Current, l);
         }
         else
         {
-            throw new UnexpectedTokenException(css.Current());
+            throw new UnexpectedTokenException(css.Current);
         }
         css.MoveNext();
-        if (css.Current().Kind() == TokenType.KeywordAuto)
+        if (css.Current.Kind == TokenType.KeywordAuto)
         {
-            res.SetLeft(css.Current());
+            res.SetLeft(css.Current);
         }
-        else if (new CssValueParser().TryParse(css.Current(), out l))
+        else if (new CssValueParser().TryParse(css.Current, out l))
         {
-            res.SetLeftWithSpec(css.Current(), l);
+            res.SetLeftWithSpec(css.Current, l);
         }
         else
         {
-            throw new UnexpectedTokenException(css.Current());
+            throw new UnexpectedTokenException(css.Current);
         }
         return res;
     }

@@ -16,7 +16,7 @@ internal abstract class PseudoClassSelector : AttributeSequence {
         this.arguments = arguments;
         this.argumentTexts = new string[this.arguments.Count];
         for (int i = 0; i < this.arguments.Count; i++) {
-            this.argumentTexts[i] = arguments[i].Value();
+            this.argumentTexts[i] = arguments[i].Value;
         }
     }
 
@@ -46,7 +46,7 @@ internal abstract class PseudoClassSelector : AttributeSequence {
 
     public static PseudoClassSelector CreatePseudo(Token token) {
         int index = 4;
-        string str = token.Value().ToLower();
+        string str = token.Value.ToLower();
         if (str.Equals(PdfNamedAction.b("", index)))
         {
             return new LinkPseudoClass(token);
@@ -133,27 +133,27 @@ internal abstract class PseudoClassSelector : AttributeSequence {
     public static PseudoClassSelector CreateFunctional(Token token, IList<Token> arguments)
     {
         int index = 11;
-        if (token.Value().Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
+        if (token.Value.Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
         {
             return new ClassSelector(token, arguments);
         }
-        if (token.Value().Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
+        if (token.Value.Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
         {
             return new PseudoFunctionSelector(token, arguments);
         }
-        if (token.Value().Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
+        if (token.Value.Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
         {
             return new TagNameSelector(token, arguments);
         }
-        if (token.Value().Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
+        if (token.Value.Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
         {
             return new NthLastChildCondition(token, arguments);
         }
-        if (token.Value().Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
+        if (token.Value.Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
         {
             return new NthChildSelector(token, arguments);
         }
-        if (!token.Value().Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
+        if (!token.Value.Equals(PdfNamedAction.b("", index), StringComparison.OrdinalIgnoreCase))
         {
             throw new UnexpectedTokenException(token);
         }

@@ -82,7 +82,7 @@ internal class QuadrilateralShape : PathElement2, ContentElement, ITextStyleSour
 
     #endregion
 
-    public PathElement2 Clone()
+    public override PathElement2 Clone()
     {
         CubicBezier3 quad = default(CubicBezier3);
         quad.Start = new PointF(m_quad.Start.X, m_quad.Start.Y);
@@ -119,7 +119,7 @@ internal class QuadrilateralShape : PathElement2, ContentElement, ITextStyleSour
         dispatcher.Visit(this);
     }
 
-    public override PathElement2 CreateCopy()
+    public PathElement2 CreateCopy()
     {
         return Clone();
     }

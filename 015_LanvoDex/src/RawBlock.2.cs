@@ -29,23 +29,23 @@ internal class RawBlock : FlagBase
     public static RawBlock Read(OffsetReader reader)
     {
         RawBlock block = new RawBlock();
-        long start = reader.BaseStream.Position;
+        long start = reader.BaseStream().Position;
         int length = RawBlock.MeasureLength(reader);
-        reader.BaseStream.Position = start;
+        reader.BaseStream().Position = start;
         block.data = reader.ReadBytes(length);
         return block;
     }
 
     private static int MeasureLength(OffsetReader reader)
     {
-        long start = reader.BaseStream.Position;
+        long start = reader.BaseStream().Position;
         short format = reader.ReadInt16();
         int kind = (format & 127);
         bool hasSupplements = ((format & 128) != 0);
         int length = RawBlock.MeasureBody(reader, kind);
         if (hasSupplements)
         {
-            reader.BaseStream.Position = (start + length);
+            reader.BaseStream().Position = (start + length);
             length = (length + RawBlock.MeasureSupplements(reader));
         }
         return length;

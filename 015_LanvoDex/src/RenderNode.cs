@@ -96,7 +96,7 @@ internal class RenderNode {
                 path.Outline(canvas.CreatePen());
             }
             // The fill brush is only created when the canvas reports it is not ready.
-            if (!canvas.IsReady()) {
+            if (!canvas.IsReady) {
                 path.Style(this.CreateFill(canvas, path));
             }
             if (path.Matrix() != null || path.Style() != null) {

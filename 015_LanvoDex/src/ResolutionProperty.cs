@@ -23,7 +23,7 @@ internal class ResolutionProperty : CssExpression
 		var enumerator = tokens.GetEnumerator();
 		enumerator.MoveNext();
 
-		if (enumerator.Current.Kind() == TokenType.KeywordFromImage)
+		if (enumerator.Current.Kind == TokenType.KeywordFromImage)
 		{
 			fromImage = true;
 
@@ -32,7 +32,7 @@ internal class ResolutionProperty : CssExpression
 				return;
 			}
 
-			if (enumerator.Current.Kind() != TokenType.KeywordSnap)
+			if (enumerator.Current.Kind != TokenType.KeywordSnap)
 			{
 				throw new UnexpectedTokenException(enumerator.Current);
 			}
@@ -48,7 +48,7 @@ internal class ResolutionProperty : CssExpression
 				return;
 			}
 
-			if (enumerator.Current.Kind() != TokenType.KeywordSnap)
+			if (enumerator.Current.Kind != TokenType.KeywordSnap)
 			{
 				throw new UnexpectedTokenException(enumerator.Current);
 			}

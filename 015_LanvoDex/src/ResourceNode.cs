@@ -57,7 +57,7 @@ internal class ResourceNode
         {
             PdfStream pattern = this.dictionary as PdfStream;
             pattern.WriteReferencedObjects();
-            ContentStreamParser2 pathContent = new ContentStreamParser2(pattern.Buffer().ToArray());
+            ContentStreamParser2 pathContent = new ContentStreamParser2(pattern.Buffer.ToArray());
             OperatorList paths = pathContent.Parse();
             return paths;
         }
@@ -86,7 +86,7 @@ internal class ResourceNode
         {
             foreach (KeyValuePair<PdfName, IEnabledState> category in rObj.GetEntries())
             {
-                if (category.Key.Encoded() != "Resources")
+                if (category.Key.Encoded != "Resources")
                 {
                     continue;
                 }
@@ -109,7 +109,7 @@ internal class ResourceNode
                     {
                         value = (value as IndirectObjectEntry).GetOrCreateObject();
                     }
-                    childResources.Add(data.Key.Encoded(), new ResourceNode(value as PdfObjectDictionary, data.Key.Encoded()));
+                    childResources.Add(data.Key.Encoded, new ResourceNode(value as PdfObjectDictionary, data.Key.Encoded));
                 }
             }
         }
@@ -125,7 +125,7 @@ internal class ResourceNode
         {
             PdfStream shading = (PdfStream)this.dictionary;
             shading.WriteReferencedObjects();
-            ContentStreamParser shadingContent = new ContentStreamParser(shading.Buffer().ToArray());
+            ContentStreamParser shadingContent = new ContentStreamParser(shading.Buffer.ToArray());
             OperatorCollection operators = shadingContent.ParseOperations();
             return operators;
         }
@@ -136,7 +136,7 @@ internal class ResourceNode
     {
         if (this.dictionary.ContainsName("Subtype"))
         {
-            this.resourceType = (this.dictionary.GetValue("Subtype") as PdfName).Encoded();
+            this.resourceType = (this.dictionary.GetValue("Subtype") as PdfName).Encoded;
         }
     }
 }

@@ -118,7 +118,7 @@ internal class ResourceStyleResolver : IDisposable
                 NamedItemCollection parentStyleDeclaration = default(NamedItemCollection);
                 if (styleSheetCollection != null)
                 {
-                    parentStyleDeclaration = styleSheetCollection.Style();
+                    parentStyleDeclaration = styleSheetCollection.Style;
                 }
 
                 result = new StyleContext(styles, parentStyleDeclaration, ResolveStyleInContext(styleSheetCollection, parentNode).GetComputedStyle()
@@ -126,7 +126,7 @@ internal class ResourceStyleResolver : IDisposable
             }
             else if (styleSheetCollection != null)
             {
-                result = new StyleContext(styles, styleSheetCollection.Style());
+                result = new StyleContext(styles, styleSheetCollection.Style);
             }
             else
             {
@@ -152,7 +152,7 @@ internal class ResourceStyleResolver : IDisposable
         var scope = new MatchContext(null, this, styleSheetCollection);
 
         var specificityScope = new Dictionary<MarginBox, StyleSet>();
-        foreach (var styleSheet in styleSheetCollection.Elements())
+        foreach (var styleSheet in styleSheetCollection.Elements)
         {
             if (styleSheet.GetDirectiveType() != DirectiveType.Page)
             {
@@ -166,9 +166,9 @@ internal class ResourceStyleResolver : IDisposable
                 styles.Merge((declaration.Value() as PropertyName).GetStyles(), scope);
             }
 
-            if (mediaStyleSheet.Rules().Count > 0)
+            if (mediaStyleSheet.Rules.Count > 0)
             {
-                foreach (var marginBox in mediaStyleSheet.Rules())
+                foreach (var marginBox in mediaStyleSheet.Rules)
                 {
                     if (!specificityScope.ContainsKey(marginBox.Box()))
                     {
@@ -266,7 +266,7 @@ internal class ResourceStyleResolver : IDisposable
                 if (styleSheetSource != null)
                 {
                     var styleSheetFromCollection = Convert(styleSheetSource);
-                    var styles = ((IKeyedCollection)styleSheetFromCollection.Metadata())[scope, false];
+                    var styles = ((IKeyedCollection)styleSheetFromCollection.Metadata)[scope, false];
                     builtinStyles.Merge(styles, ScopeType.Element, scope);
                 }
             }

@@ -20,7 +20,7 @@ internal class RestBeforeProperty : CssPropertyValue<LengthProperty2>
 	{
 		DeclarationValues declarationValues = new DeclarationValues(Reader(), tokens);
 		declarationValues.Validate();
-		return new LengthProperty2(declarationValues.FirstValue());
+		return new LengthProperty2(declarationValues.FirstValue);
 	}
 
 	protected override CssPropertyValue<LengthProperty2> CreateInstance()

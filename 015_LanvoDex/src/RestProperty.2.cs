@@ -34,14 +34,14 @@ class RestProperty: ShorthandProperty
         switch (A_0.Count)
         {
             case 0:
-                throw new CssParseException(Token());
+                throw new CssParseException(Token);
             case 1:
-                A_1.Add(new ValueComponent(Token(), new TokenReader[] { A_0[0] }));
-                A_1.Add(new RestAfterProperty(Token(), new TokenReader[] { A_0[0] }));
+                A_1.Add(new ValueComponent(Token, new TokenReader[] { A_0[0] }));
+                A_1.Add(new RestAfterProperty(Token, new TokenReader[] { A_0[0] }));
                 break;
             case 2:
-                A_1.Add(new ValueComponent(Token(), new TokenReader[] { A_0[0] }));
-                A_1.Add(new RestAfterProperty(Token(), new TokenReader[] { A_0[1] }));
+                A_1.Add(new ValueComponent(Token, new TokenReader[] { A_0[0] }));
+                A_1.Add(new RestAfterProperty(Token, new TokenReader[] { A_0[1] }));
                 break;
             default:
                 throw new CssParseException(A_0[2]);

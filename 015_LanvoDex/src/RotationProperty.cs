@@ -21,7 +21,7 @@ using LanvoDex.General.Paper.Css.Model;
             // Tokens are checked before use, and only the first parsed value sets the orientation.
             DeclarationValues temp = new DeclarationValues(Reader(), tokens);
             temp.Validate();
-            return new OrientationValue(temp.FirstValue());
+            return new OrientationValue(temp.FirstValue);
         }
         protected override CssPropertyValue<OrientationValue> CreateInstance()
         {

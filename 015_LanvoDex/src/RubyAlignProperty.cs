@@ -25,7 +25,7 @@ internal class RubyAlignProperty : CssStructValue<RubyAlign>
 
 	private RubyAlignProperty() { }
 
-	protected override CssPropertyValue<StructValue<RubyAlign>> CreateEmptyRubyAlign()
+	protected override CssPropertyValue<StructValue<RubyAlign>> CreateInstance()
 	{
 		return new RubyAlignProperty();
 	}

@@ -10,7 +10,7 @@ internal class FlexFlowProperty : MultiValueProperty
     {
         foreach (Token package in expressions)
         {
-            switch (package.Kind())
+            switch (package.Kind)
             {
                 case TokenType.KeywordRow:
                 case TokenType.KeywordRowReverse:
@@ -70,12 +70,12 @@ internal class CueAfterProperty : CssPropertyValue<UrlValue>
     internal override UrlValue ParseValue(IList<Token> expressions)
     {
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
-        Token detail = parser.FirstValue();
-        if (detail.Kind() == TokenType.KeywordNone)
+        Token detail = parser.FirstValue;
+        if (detail.Kind == TokenType.KeywordNone)
         {
             return UrlValue.CreateEmpty();
         }
-        if (detail.Kind() == TokenType.Url)
+        if (detail.Kind == TokenType.Url)
         {
             string url;
             if (new UrlValueParser().TryParse(detail, out url))

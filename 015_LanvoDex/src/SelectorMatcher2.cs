@@ -108,7 +108,7 @@ internal class SelectorMatcher2 : NamespaceSelector
             return false;
         }
 
-        string attributeValue = attribute.Value;
+        string attributeValue = attribute.Value();
         StringComparison comparison = StringComparison.Ordinal;
 
         switch (MatchMode)

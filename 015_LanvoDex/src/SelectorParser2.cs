@@ -4,11 +4,11 @@ internal class SelectorParser2 {
         do {
             AttributeSequence selector = ParseSelector(tokenizer);
             if (selector == null) {
-                throw new UnexpectedTokenException(tokenizer.Current());
+                throw new UnexpectedTokenException(tokenizer.Current);
             }
 
             list.Add(selector);
-            if (LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket == tokenizer.Current().Kind()) {
+            if (LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket == tokenizer.Current.Kind) {
                 break;
             }
         } while (tokenizer.MoveNext());
@@ -19,7 +19,7 @@ internal class SelectorParser2 {
     private AttributeSequence ParseSelector(CssTokenizer tokenizer) {
         AttributeSequence selector = ParseSimpleSelectorSequence(tokenizer);
         while (true) {
-            LanvoDex.General.Paper.Css.Parser.TokenType tokenType = tokenizer.Current().Kind();
+            LanvoDex.General.Paper.Css.Parser.TokenType tokenType = tokenizer.Current.Kind;
             if (LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket == tokenType
                 || LanvoDex.General.Paper.Css.Parser.TokenType.Comma == tokenType) {
                 return selector;
@@ -30,7 +30,7 @@ internal class SelectorParser2 {
                 tokenizer.MoveNextToken(true);
             }
 
-            tokenType = tokenizer.Current().Kind();
+            tokenType = tokenizer.Current.Kind;
             switch (tokenType) {
             case LanvoDex.General.Paper.Css.Parser.TokenType.Comma:
             case LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket:
@@ -50,7 +50,7 @@ internal class SelectorParser2 {
             }
 
             selector = new CombinatorSelector(selector, ParseSimpleSelectorSequence(tokenizer), combinator);
-            tokenType = tokenizer.Current().Kind();
+            tokenType = tokenizer.Current.Kind;
             if (LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket == tokenType
                 || LanvoDex.General.Paper.Css.Parser.TokenType.Comma == tokenType
                 || !tokenizer.MoveNextToken(true)) {
@@ -62,8 +62,8 @@ internal class SelectorParser2 {
     private AttributeSequence ParseSimpleSelectorSequence(CssTokenizer tokenizer) {
         AttributeSequence sequence = null;
         do {
-            Token token = tokenizer.Current();
-            switch (token.Kind()) {
+            Token token = tokenizer.Current;
+            switch (token.Kind) {
             case LanvoDex.General.Paper.Css.Parser.TokenType.S:
             case LanvoDex.General.Paper.Css.Parser.TokenType.Comma:
             case LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket:
@@ -94,18 +94,18 @@ internal class SelectorParser2 {
     }
     
     private AttributeSequence ParseSimpleSelector(CssTokenizer tokenizer) {
-        Token token = tokenizer.Current();
-        switch (token.Kind()) {
+        Token token = tokenizer.Current;
+        switch (token.Kind) {
         case LanvoDex.General.Paper.Css.Parser.TokenType.Function:
-            if (token.Value().Equals("not", System.StringComparison.OrdinalIgnoreCase)) {
+            if (token.Value.Equals("not", System.StringComparison.OrdinalIgnoreCase)) {
                 tokenizer.MoveNextToken(true);
                 AttributeSequence negated = new NotRule(ParseSimpleSelector(tokenizer));
                 tokenizer.MoveNextToken(true);
-                if (LanvoDex.General.Paper.Css.Parser.TokenType.RigthRoundBracket == tokenizer.Current().Kind()) {
+                if (LanvoDex.General.Paper.Css.Parser.TokenType.RigthRoundBracket == tokenizer.Current.Kind) {
                     return negated;
                 }
 
-                throw new UnexpectedTokenException(tokenizer.Current());
+                throw new UnexpectedTokenException(tokenizer.Current);
             }
             
             TokenPattern pattern = TokenPattern.GetPattern(LanvoDex.General.Paper.Css.Parser.TokenType.NthChildExp);
@@ -135,18 +135,18 @@ internal class SelectorParser2 {
     }
     
     private static System.Collections.Generic.IList<Token> ParseFunctionArguments(CssTokenizer tokenizer) {
-        Token functionToken = tokenizer.Current();
+        Token functionToken = tokenizer.Current;
         System.Collections.Generic.List<Token> list = new System.Collections.Generic.List<Token>();
         bool includeComments = tokenizer.GetIncludeComments();
         tokenizer.SetIncludeComments(false);
         try {
             while (tokenizer.MoveNext()) {
-                Token token = tokenizer.Current();
-                if (LanvoDex.General.Paper.Css.Parser.TokenType.RigthRoundBracket == token.Kind()) {
+                Token token = tokenizer.Current;
+                if (LanvoDex.General.Paper.Css.Parser.TokenType.RigthRoundBracket == token.Kind) {
                     break;
                 }
 
-                if (LanvoDex.General.Paper.Css.Parser.TokenType.Comma == token.Kind()) {
+                if (LanvoDex.General.Paper.Css.Parser.TokenType.Comma == token.Kind) {
                     continue;
                 }
 
@@ -166,17 +166,17 @@ internal class SelectorParser2 {
     private static void ParseAttributeSelector(CssTokenizer tokenizer, ref SelectorMatcher2 matcher) {
         matcher.SetMatchMode(LanvoDex.General.Paper.Css.Model.MatchingType.EqualName);
         while (tokenizer.MoveNext()) {
-            Token token = tokenizer.Current();
-            if (LanvoDex.General.Paper.Css.Parser.TokenType.RigthSquareBracket == token.Kind()) {
+            Token token = tokenizer.Current;
+            if (LanvoDex.General.Paper.Css.Parser.TokenType.RigthSquareBracket == token.Kind) {
                 break;
             }
 
-            switch (token.Kind()) {
+            switch (token.Kind) {
             case LanvoDex.General.Paper.Css.Parser.TokenType.Ident:
-                matcher.SetValue(token.NormalizedValue());
+                matcher.SetValue(token.NormalizedValue);
                 break;
             case LanvoDex.General.Paper.Css.Parser.TokenType.String:
-                matcher.SetValue(token.Value().Trim(new char[]{'\'', '"'}));
+                matcher.SetValue(token.Value.Trim(new char[]{'\'', '"'}));
                 break;
             case LanvoDex.General.Paper.Css.Parser.TokenType.Equal:
                 matcher.SetMatchMode(LanvoDex.General.Paper.Css.Model.MatchingType.EqualValue);
@@ -201,8 +201,8 @@ internal class SelectorParser2 {
             }
         }
 
-        if (LanvoDex.General.Paper.Css.Model.MatchingType.EqualName != matcher.MatchMode() && matcher.Value() == null) {
-            throw new UnexpectedTokenException(tokenizer.Current());
+        if (LanvoDex.General.Paper.Css.Model.MatchingType.EqualName != matcher.MatchMode && matcher.Value == null) {
+            throw new UnexpectedTokenException(tokenizer.Current);
         }
     }
 }

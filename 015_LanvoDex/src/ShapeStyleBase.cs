@@ -76,9 +76,9 @@ internal abstract class ShapeStyleBase : ChartModel
 
         OutlineStyle2 outline = (OutlineStyle2)style;
         OutlineStyle2 defaults = this.GetOutline(index);
-        if (outline.StrokeFill() == null && defaults != null)
+        if (outline.StrokeFill == null && defaults != null)
         {
-            outline.StrokeFill(defaults.StrokeFill());
+            outline.StrokeFill(defaults.StrokeFill);
         }
 
         if (defaults == null)
@@ -87,9 +87,9 @@ internal abstract class ShapeStyleBase : ChartModel
         }
 
         // A width near zero counts as unset and takes the default width.
-        if (MathUtil.IsNearZero(outline.Width()))
+        if (MathUtil.IsNearZero(outline.Width))
         {
-            outline.Width(defaults.Width());
+            outline.Width(defaults.Width);
         }
     }
 
@@ -224,19 +224,19 @@ internal abstract class ShapeStyleBase : ChartModel
         if (this.Theme().get_AxisRef() != null)
         {
             result.Quaternary(new IndexedResolver());
-            result.Quaternary().Index(this.Theme().get_AxisRef().Index());
+            result.Quaternary.Index(this.Theme().get_AxisRef().Index());
         }
 
         if (this.Theme().get_SeriesRef() != null)
         {
             result.Secondary(new SpanNode());
-            result.Secondary().CurrentIndex(this.Theme().get_SeriesRef().Index());
+            result.Secondary.CurrentIndex(this.Theme().get_SeriesRef().Index());
         }
 
         if (this.Theme().get_TitleRef() != null)
         {
             result.Primary(new FillStyle());
-            result.Primary().Index(this.Theme().get_TitleRef().Index());
+            result.Primary.Index(this.Theme().get_TitleRef().Index());
         }
 
         return result;

@@ -8,9 +8,9 @@ internal class AspectRatioCondition : CssActionBase, ICondition
 
     public AspectRatioCondition(Token property, Token original) : base(property, original) 
     {
-        if (original.Kind() == TokenType.AspectRatio)
+        if (original.Kind == TokenType.AspectRatio)
         {
-            using (TokenStream current = CssValues.CreateNumber(original.Value(), CssValues.NumberType.Number))
+            using (TokenStream current = CssValues.CreateNumber(original.Value, CssValues.NumberType.Number))
             {
                 current.MoveNext();
                 ratioWidth = new CssValueParser(true).Parse(current.CurrentNode()).Value();
@@ -26,7 +26,7 @@ internal class AspectRatioCondition : CssActionBase, ICondition
 
     public override bool Matches(MediaContext context)
     {
-        return ratioWidth / ratioHeight == ((float)context.PaperSize().Width / (float)context.PaperSize().Height);
+        return ratioWidth / ratioHeight == ((float)context.PaperSize.Width / (float)context.PaperSize.Height);
     }
 }
 
@@ -35,6 +35,6 @@ internal class MinWidthCondition : WidthCondition
     public MinWidthCondition(Token property, Token original) : base(property, original) { }
     public override bool Matches(MediaContext context)
     {
-        return Limit().Value() >= context.ScreenSize().Width;
+        return Limit().Value() >= context.ScreenSize.Width;
     }
 }

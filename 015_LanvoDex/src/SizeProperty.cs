@@ -36,6 +36,6 @@ using LanvoDex.General.Paper.Css.Model;
         /// </summary>
         public static SizeProperty CreateDefault()
         {
-            return new SizeProperty(PageDescriptor.CreateAuto());
+            return new SizeProperty(PageDescriptor.CreateAuto);
         }
 }

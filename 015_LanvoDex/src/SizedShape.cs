@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal partial class SizedShape : ChartElement {
+internal partial class SizedShape : PathElementGroup {
     public SizedShape(float width, float height) : this(new System.Drawing.SizeF(width, height), 0) {
     }
 

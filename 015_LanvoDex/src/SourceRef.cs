@@ -1,6 +1,6 @@
 using System;
 
-internal class SourceRef : IComparable<SourceRef> {
+internal partial class SourceRef : IComparable<SourceRef> {
     private CssSource source;
     private int page;
     private int row;

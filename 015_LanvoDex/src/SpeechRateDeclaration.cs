@@ -19,21 +19,21 @@ internal class SpeechRateDeclaration : CssPropertyValue<SpeechRateValue>
     internal override SpeechRateValue ParseValue(IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(Reader(), tokens);
-        if (values.FirstValue().Kind() == TokenType.Number)
+        if (values.FirstValue.Kind == TokenType.Number)
         {
             CssLength length;
-            if (new CssValueParser(true).TryParse(values.FirstValue(), out length))
+            if (new CssValueParser(true).TryParse(values.FirstValue, out length))
             {
-                return new SpeechRateValue(values.FirstValue(), length);
+                return new SpeechRateValue(values.FirstValue, length);
             }
-            throw new UnexpectedTokenException(values.FirstValue());
+            throw new UnexpectedTokenException(values.FirstValue);
         }
         SpeechRate rate;
-        if (new ValueReader<SpeechRate>().TryParse(values.FirstValue(), out rate))
+        if (new ValueReader<SpeechRate>().TryParse(values.FirstValue, out rate))
         {
-            return new SpeechRateValue(values.FirstValue(), rate);
+            return new SpeechRateValue(values.FirstValue, rate);
         }
-        throw new UnexpectedTokenException(values.FirstValue());
+        throw new UnexpectedTokenException(values.FirstValue);
     }
 
     protected override CssPropertyValue<SpeechRateValue> CreateInstance()

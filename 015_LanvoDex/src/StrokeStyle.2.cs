@@ -36,7 +36,7 @@ internal partial class StrokeStyle : IPaintable
     [System.Runtime.CompilerServices.SpecialName]
     public float Width()
     {
-        return this.style.Width();
+        return this.style.Width;
     }
 
     [System.Runtime.CompilerServices.SpecialName]

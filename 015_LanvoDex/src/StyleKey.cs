@@ -65,7 +65,7 @@ internal class StyleKey
                 {
                     break;
                 }
-                node = node.NextNode;
+                node = node.NextNode();
             }
         }
         return this.hashCode;

@@ -9,15 +9,15 @@ internal class StyleResolver3 : IConjalleTroair
 
     public ArgbColor __n5feceb66ffc86f38d952786c(RunProperties properties)
     {
-        return properties.Fill().__n8527a891e224136950ff32ca(layout);
+        return properties.Fill.__n8527a891e224136950ff32ca(layout);
     }
 
     public ArgbColor ConvertBack(RunProperties properties)
     {
-        if (properties.Outline().ucu() == null)
+        if (properties.Outline.ucu() == null)
         {
             return ArgbColor.ArgbZero;
         }
-        return properties.Outline().ucu().__n8527a891e224136950ff32ca(layout);
+        return properties.Outline.ucu().__n8527a891e224136950ff32ca(layout);
     }
 }

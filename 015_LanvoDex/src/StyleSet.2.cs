@@ -106,7 +106,7 @@ internal partial class StyleSet : IEnumerable<IStyle>
 	{
 		foreach (KeyValuePair<PropertyKey, StyleEntry> current in entries)
 		{
-			if (current.Key.PseudoElement() == null && current.Value.Style() is T)
+			if (current.Key.PseudoElement == null && current.Value.Style() is T)
 			{
 				return (T)current.Value.Style();
 			}
@@ -123,7 +123,7 @@ internal partial class StyleSet : IEnumerable<IStyle>
 	{
 		foreach (KeyValuePair<PropertyKey, StyleEntry> current in entries)
 		{
-			if (current.Key.PseudoElement() == pseudoElement && current.Value.Style() is T)
+			if (current.Key.PseudoElement == pseudoElement && current.Value.Style() is T)
 			{
 				return (T)current.Value.Style();
 			}
@@ -280,7 +280,7 @@ internal partial class StyleSet : IEnumerable<IStyle>
 		else if (existingScope == ScopeType.StyleSheet)
 		{
 			if (SpecificityComparer.GetSourceType(property.GetValueSource().GetToken().Context().GetSource()) == CssSource.SourceType.Attributes
-				&& SpecificityComparer.GetSourceType(entries[key].Style().GetOwner().Context().GetSource()) == CssSource.SourceType.User)
+				&& SpecificityComparer.GetSourceType(entries[key].Style().GetOwner().Context.GetSource()) == CssSource.SourceType.User)
 			{
 				entries[key] = new StyleEntry(property, scope);
 			}

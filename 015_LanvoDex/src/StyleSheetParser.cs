@@ -266,7 +266,7 @@ internal class StyleSheetParser
 
                                             foreach(SelectorHolder holder in doc.GetHeader())
                                             {
-                                                if(holder.Selector.SourceToken.Origin.Source.Kind != StyleSource.SourceType.Import)
+                                                if(holder.Selector().SourceToken.Origin.Source.Kind != StyleSource.SourceType.Import)
                                                 {
                                                     throw new UnexpectedTokenException(importToken);
                                                 }
@@ -337,7 +337,7 @@ internal class StyleSheetParser
                                         foreach(AttributeSequence selector in selectors)
                                         {
                                             SelectorHolder holder = new SelectorHolder(selector);
-                                            holder.CompiledSelector.SetDeclarations(declarations);
+                                            holder.CompiledSelector().SetDeclarations(declarations);
                                             doc.GetHeader().Add(holder);
                                         }
                                     }

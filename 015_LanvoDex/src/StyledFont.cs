@@ -88,7 +88,7 @@ internal partial class StyledFont : FontResource
             Spacing2 spacing = Handle.FontTable().uhf((int)c);
             string text2 = "";
             string text3 = num2.ToString(NumberFormatInfo.InvariantInfo);
-            int num3 = this.ToGlyphSpace(spacing.Right());
+            int num3 = this.ToGlyphSpace(spacing.Right);
             stringBuilder.Append(text3 + text2 + num3.ToString(NumberFormatInfo.InvariantInfo) + "");
         }
         stringBuilder.Append("");
@@ -154,8 +154,8 @@ internal partial class StyledFont : FontResource
     private void WriteCharRanges()
     {
         IntKeyedSortedList reverseMap = this.BuildReverseMap();
-        this.cmapWriter.WriteOperator("", reverseMap.Count());
-        for (int i = 0; i < reverseMap.Count(); i++)
+        this.cmapWriter.WriteOperator("", reverseMap.Count);
+        for (int i = 0; i < reverseMap.Count; i++)
         {
             int num = reverseMap.GetKeyAt(i);
             int num2 = (int)reverseMap.GetValueAt(i);

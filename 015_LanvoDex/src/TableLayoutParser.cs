@@ -18,7 +18,7 @@ internal class TableLayoutParser : ValueParser2<TableLayout>
     }
     public override bool TryParse(Token key, out TableLayout value)
     {
-        var kind = key.Kind();
+        var kind = key.Kind;
         switch (kind)
         {
             case TokenType.KeywordFixed:

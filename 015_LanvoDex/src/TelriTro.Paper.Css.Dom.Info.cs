@@ -6,7 +6,7 @@ internal AlignmentStyle() : base(Token.CreateEmpty()) {
 SetValue(LanvoDex.General.Paper.Css.Model.AlignmentAdjust.Auto);
 }
 internal AlignmentStyle(Token A_0) : base(A_0) {
-switch(A_0.Kind()) {
+switch(A_0.Kind) {
 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordBaseline:
 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordMiddle:
 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordBeforeEdge:

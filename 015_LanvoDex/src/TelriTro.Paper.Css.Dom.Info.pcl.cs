@@ -6,7 +6,7 @@ internal AutoKeywordStyle() : base(Token.CreateEmpty()) {
 isLast = true;
 }
 internal AutoKeywordStyle(Token A_0) : base(A_0) {
-switch(A_0.Kind()) {
+switch(A_0.Kind) {
 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordInitial:
 isInitial = true;
 break;

@@ -6,11 +6,11 @@ token = A_0;
 }
 [System.Runtime.CompilerServices.SpecialName]
 public string GetUrl() {
-return token.Value().Trim(new char[] {'\'', '"'});
+return token.Value.Trim(new char[] {'\'', '"'});
 }
 public override string GetText() {
 System.Text.StringBuilder a = new System.Text.StringBuilder();
-a.Append(string.Concat(LanvoDex.Actions.PdfNamedAction.b("", 15), token.RawValue()));
+a.Append(string.Concat(LanvoDex.Actions.PdfNamedAction.b("", 15), token.RawValue));
 return a.ToString();
 }
 }

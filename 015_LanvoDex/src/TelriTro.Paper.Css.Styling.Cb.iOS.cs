@@ -8,7 +8,7 @@ return base.Resolve<MarginTopProperty>(LanvoDex.General.Paper.Css.Model.Property
 }
 [System.Runtime.CompilerServices.SpecialName]
 public virtual ZeroableLength GetMarginRight() {
-return base.Resolve<MarginRightProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.MarginRight, MarginRightProperty.Initial()).Value();
+return base.Resolve<MarginRightProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.MarginRight, MarginRightProperty.Initial).Value();
 }
 [System.Runtime.CompilerServices.SpecialName]
 public virtual ZeroableLength GetMarginBottom() {

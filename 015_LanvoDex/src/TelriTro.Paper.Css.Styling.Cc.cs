@@ -7,7 +7,7 @@ return (int)base.Resolve<GridColumnSpanProperty>(LanvoDex.General.Paper.Css.Mode
 }
 [System.Runtime.CompilerServices.SpecialName]
 public LanvoDex.General.Paper.Css.Model.GridAlign GetColumnAlign() {
-return base.Resolve<GridColumnAlignProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.GridColumnAlign, GridColumnAlignProperty.DefaultGridColumnAlign()).Value().Keyword();
+return base.Resolve<GridColumnAlignProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.GridColumnAlign, GridColumnAlignProperty.DefaultGridColumnAlign).Value().Keyword();
 }
 [System.Runtime.CompilerServices.SpecialName]
 public LengthOrKeyword GetColumnSizing() {

@@ -46,7 +46,7 @@ internal class TextAlignConverter : ValueParser2<LanvoDex.General.Paper.Css.Mode
 
 	public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.TextAlign result)
 	{
-		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind();
+		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind;
 		switch (tokenType)
 		{
 		case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordLeft:

@@ -74,7 +74,7 @@ class TextAlignLastParser : ValueParser2<TextAlignLast>
     {
         result = TextAlignLast.Auto;
 
-        switch (type.Kind())
+        switch (type.Kind)
         {
             case TokenType.KeywordAuto:
                 result = TextAlignLast.Auto;

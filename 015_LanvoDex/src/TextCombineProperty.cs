@@ -43,13 +43,13 @@ internal class TextCombineProperty : CssExpression
 	{
 		if (tokens.Count == 1)
 		{
-			if (tokens[0].Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
+			if (tokens[0].Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
 			{
 				this.isNone = true;
 				return;
 			}
 			
-			if (tokens[0].Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAll)
+			if (tokens[0].Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAll)
 			{
 				this.isAll = true;
 				return;

@@ -60,7 +60,7 @@ class TextDecorationSkipConverter : ValueParser2<TextDecorationSkip>
 
     public override bool TryParse(Token token, out TextDecorationSkip result)
     {
-        switch(token.Kind())
+        switch(token.Kind)
         {
             case Parser.TokenType.KeywordObjects:
                 result = TextDecorationSkip.Objects;

@@ -54,7 +54,7 @@ internal class TextDecorationStyleConverter : ValueParser2<LanvoDex.General.Pape
 
 	public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.TextDecorationStyle result)
 	{
-		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind();
+		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind;
 		switch (tokenType)
 		{
 		case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordDotted:

@@ -31,13 +31,13 @@ internal class TextElement4 : FontLayout, IDrawable
 			textState.SetHorizontalScale(Math.Abs(textState.HorizontalScale()));
 		}
 		string fontName;
-		if (Content().Name() == null)
+		if (Content.Name() == null)
 		{
 			fontName = PdfNamedAction.b("", num);
 		}
 		else
 		{
-			fontName = Content().Name();
+			fontName = Content.Name();
 		}
 		float fontSize = GetFontSize(context);
 		bool flipped = fontSize < 0f;
@@ -45,12 +45,12 @@ internal class TextElement4 : FontLayout, IDrawable
 		{
 			fontSize = Math.Abs(fontSize);
 		}
-		FontStyle style = GraphicsConverter.ToDrawingFontStyle(Content().Style());
+		FontStyle style = GraphicsConverter.ToDrawingFontStyle(Content.Style());
 		PostScriptLayer layer = (object)context as PostScriptLayer;
 		FontMetrics metrics = null;
-		if (layer != null && layer.UseEmbeddedFonts && Content().Name() != null && (object)Content() is TrueTypeFont2)
+		if (layer != null && layer.UseEmbeddedFonts && Content.Name() != null && (object)Content is TrueTypeFont2)
 		{
-			string key = string.Format(PdfNamedAction.b("", num), Content().Name(), fontSize, Content().Style());
+			string key = string.Format(PdfNamedAction.b("", num), Content.Name(), fontSize, Content.Style());
 			if (metricsCache.ContainsKey(key))
 			{
 				metrics = metricsCache[key] as FontMetrics;
@@ -61,14 +61,14 @@ internal class TextElement4 : FontLayout, IDrawable
 				{
 					try
 					{
-						TrueTypeFont2 font = (object)Content() as TrueTypeFont2;
+						TrueTypeFont2 font = (object)Content as TrueTypeFont2;
 						if (font.Encoding() != null)
 						{
 							FileEntry entry = font.Encoding().Files()[0];
-							DataUtilities.CopyStream(entry.Source().IsAvailable(), memoryStream);
+							DataUtilities.CopyStream(entry.Source.IsAvailable(), memoryStream);
 							StreamSource source = new StreamContentSource(memoryStream.ToArray());
 							TrueTypeFontReader reader = new TrueTypeFontReader();
-							FontDescriptor descriptor = reader.Load(source, Content().Name());
+							FontDescriptor descriptor = reader.Load(source, Content.Name());
 							metrics = new FontMetrics(fontSize, style, descriptor);
 							metricsCache[key] = metrics;
 						}
@@ -107,10 +107,10 @@ internal class TextElement4 : FontLayout, IDrawable
 		{
 			sizeF.Width = (float)ScaleWidth(width, context);
 		}
-		metrics.Style();
+		metrics.Style;
 		element = new TextElement5(metrics, fillColor, strokeColor, GetOffset(context), text, sizeF, (float)textState.CharSpacing(), (float)textState.Rise());
 		context.Graphics().Reset();
-		TransformMatrix origin = Origin().NativeMatrix() as TransformMatrix;
+		TransformMatrix origin = Origin.NativeMatrix() as TransformMatrix;
 		TransformMatrix transform = origin.Clone();
 		if (flipped)
 		{
@@ -155,7 +155,7 @@ internal class TextElement4 : FontLayout, IDrawable
 	public override string ToString5()
 	{
 		int num = 13;
-		return string.Format(PdfNamedAction.b("\0\0\0\0", num), Name(), MinX(), MinY(), Origin().TranslateY(), Origin().Rotation());
+		return string.Format(PdfNamedAction.b("\0\0\0\0", num), Name, MinX, MinY, Origin.TranslateY(), Origin.Rotation());
 	}
 
 	public object Count()

@@ -194,12 +194,12 @@ internal class TextElement5 : PathElement2, IProviderFactory
 
 	public float Top()
 	{
-		return location.Y - page.Ascent();
+		return location.Y - page.Ascent;
 	}
 
 	public float Bottom()
 	{
-		return location.Y + page.Descent();
+		return location.Y + page.Descent;
 	}
 
 	public float Left()

@@ -49,13 +49,13 @@ internal partial class TextElementRenderer
             useGlyphEncoding = true;
         }
         FontMetrics2 font = run.Font();
-        FontHandle handle = this.context.Fonts().GetFont(font.FamilyName(), font.Style(), useGlyphEncoding);
+        FontHandle handle = this.context.Fonts().GetFont(font.FamilyName, font.Style, useGlyphEncoding);
         this.outlineWidth = run.OutlineWidth();
         if (!run.IsSubscript && !run.IsSuperscript)
         {
             this.contentStream.WriteRawWithOperands(PdfNamedAction.DecodeString(@"ȑV,8͡D\", key), 0, PdfNamedAction.DecodeString(@"ȑV.8͡D\", key));
         }
-        this.SetFont(handle, font.Size());
+        this.SetFont(handle, font.Size);
         this.MoveToPosition(handle, run);
         bool applyOutline = !run.OutlineColor().IsSpecified() || handle.SimulatesBold();
         if (applyOutline)

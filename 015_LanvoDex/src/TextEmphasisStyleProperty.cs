@@ -20,7 +20,7 @@ internal class TextEmphasisStyleProperty : CssPropertyValue<TextEmphasisValue>
 	internal override TextEmphasisValue ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues values = new DeclarationValues(Reader(), tokens);
-		return new TextEmphasisValue(values.FirstValue());
+		return new TextEmphasisValue(values.FirstValue);
 	}
 
 	protected override CssPropertyValue<TextEmphasisValue> CreateInstance()

@@ -30,7 +30,7 @@ internal class TextLayoutHelper
 		FontMetrics metrics = GetFontMetrics(document, alternate, context);
 		ArgbColor oasisFont = CreateStyledOutput(document, context);
 		ArgbColor asianFont = ResolveStyle(document, context);
-		location = new PointF(location.X, location.Y + metrics.Ascent());
+		location = new PointF(location.X, location.Y + metrics.Ascent);
 		return new TextElement5(metrics, oasisFont, asianFont, location, text, 0f);
 	}
 
@@ -43,7 +43,7 @@ internal class TextLayoutHelper
 	internal static float GetWidth(ChartDocument2 document, ChartRenderContext context, bool alternate)
 	{
 		FontMetrics metrics = GetFontMetrics(document, alternate, context);
-		return metrics.Height();
+		return metrics.Height;
 	}
 
 	private static FontMetrics GetFontMetrics(ChartDocument2 document, bool alternate, ChartRenderContext context)
@@ -57,7 +57,7 @@ internal class TextLayoutHelper
 	{
 		RunProperties properties = (document == null) ? new RunProperties() : document.Metadata();
 		properties.CopyFrom(context.StyleResolver().nip().nho());
-		return properties.Fill().__n8527a891e224136950ff32ca(context.StyleResolver().niq().ibz());
+		return properties.Fill.__n8527a891e224136950ff32ca(context.StyleResolver().niq().ibz());
 	}
 
 	internal static ArgbColor ResolveStyle(ChartDocument2 document, ChartRenderContext context)
@@ -65,9 +65,9 @@ internal class TextLayoutHelper
 		RunProperties properties = (document == null) ? new RunProperties() : document.Metadata();
 		properties.CopyFrom(context.StyleResolver().nip().nho());
 		ArgbColor result = ArgbColor.ArgbZero;
-		if (properties.Outline() != null && properties.Outline().ucu() != null)
+		if (properties.Outline != null && properties.Outline.ucu() != null)
 		{
-			result = properties.Outline().ucu().__n8527a891e224136950ff32ca(context.StyleResolver().niq().ibz());
+			result = properties.Outline.ucu().__n8527a891e224136950ff32ca(context.StyleResolver().niq().ibz());
 		}
 		return result;
 	}
@@ -146,7 +146,7 @@ internal class TextLayoutHelper
 	internal static int CalculatePageCount(float lineHeight, ChartDocument2 document, ChartRenderContext context)
 	{
 		FontMetrics metrics = GetFontMetrics(document, false, context);
-		return (lineHeight >= metrics.Ascent()) ? 1 : ((int)(metrics.Ascent() / lineHeight + 1f));
+		return (lineHeight >= metrics.Ascent) ? 1 : ((int)(metrics.Ascent / lineHeight + 1f));
 	}
 
 	internal static string NormalizeUnits(string format)

@@ -677,7 +677,7 @@ internal class TextLine : PointCollection
             }
             else
             {
-                result = base.Text;
+                result = base.Text();
             }
             return result;
         }

@@ -8,20 +8,20 @@ internal class TextLineBuilder : CounterStyle3
     public override string Format(int value)
     {
         if (value < 0)
-            return GetRule().ResolveAction().Format(value);
+            return GetRule().ResolveAction.Format(value);
 
-        GetRule().Additives().Sort(CompareByNumberDescending);
+        GetRule().Additives.Sort(CompareByNumberDescending);
 
         if (value == 0)
         {
-            if (GetRule().Additives()[GetRule().Additives().Count - 1].Number() != 0)
-                return GetRule().ResolveAction().Format(value);
+            if (GetRule().Additives[GetRule().Additives.Count - 1].Number != 0)
+                return GetRule().ResolveAction.Format(value);
 
-            return GetRule().Additives()[GetRule().Additives().Count - 1].Text();
+            return GetRule().Additives[GetRule().Additives.Count - 1].Text;
         }
 
         var symbolText = new System.Text.StringBuilder();
-        var symbolEnumerator = (IEnumerator<CounterStyle2.AdditiveSymbol>)GetRule().Additives().GetEnumerator();
+        var symbolEnumerator = (IEnumerator<CounterStyle2.AdditiveSymbol>)GetRule().Additives.GetEnumerator();
         var remaining = value;
 
         while (remaining > 0)
@@ -29,15 +29,15 @@ internal class TextLineBuilder : CounterStyle3
             if (!symbolEnumerator.MoveNext())
                 break;
 
-            var repeatCount = remaining / symbolEnumerator.Current.Number();
+            var repeatCount = remaining / symbolEnumerator.Current.Number;
 
             if (repeatCount > 3)
-                return GetRule().ResolveAction().Format(value);
+                return GetRule().ResolveAction.Format(value);
 
             while (repeatCount > 0)
             {
-                symbolText.Append(symbolEnumerator.Current.Text());
-                remaining -= symbolEnumerator.Current.Number();
+                symbolText.Append(symbolEnumerator.Current.Text);
+                remaining -= symbolEnumerator.Current.Number;
                 repeatCount--;
             }
         }
@@ -48,7 +48,7 @@ internal class TextLineBuilder : CounterStyle3
 
     private static int CompareByNumberDescending(CounterStyle2.AdditiveSymbol first, CounterStyle2.AdditiveSymbol second)
     {
-        int a = first.Number().CompareTo(second.Number());
+        int a = first.Number.CompareTo(second.Number);
         return a * -1;
     }
 }

@@ -68,7 +68,7 @@ internal class TextTransformParser : EnumConverter<LanvoDex.General.Paper.Css.Mo
 
     public override bool __n5feceb66ffc86f38d952786c(CssToken token, 
             out LanvoDex.General.Paper.Css.Model.TextTransform value) {
-        LanvoDex.General.Paper.Css.Parser.TokenType type = token.Type();
+        LanvoDex.General.Paper.Css.Parser.TokenType type = token.Type;
 
         if (type == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone) {
             value = LanvoDex.General.Paper.Css.Model.TextTransform.None;

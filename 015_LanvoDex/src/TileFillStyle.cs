@@ -84,7 +84,7 @@ internal class TileFillStyle : IVisitorFactory {
         scale.ahbg((float) offsetX.Value(), (float) offsetY.Value());
         rect = scale.ahbe(rect);
         var tileCenter = RectangleGeometry2.GetCenter(rect);
-        var rect2 = layout.Bounds();
+        var rect2 = layout.Bounds;
         rect2 = new RectangleF(0f, 0f, rect2.Width, rect2.Height);
         var boundsCenter = RectangleGeometry2.GetCenter(rect2);
         var num = 0f;

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using LanvoDex.General.Paper.Css.Parser;
 
-internal class Token
+internal partial class Token
 {
     private string m_value;
     private readonly TokenType m_type;

@@ -42,7 +42,7 @@ internal partial class TransitionShorthandProperty : MultiValueProperty
 
 	private CssProperty ParseItem(Token token, ref State state)
 	{
-		TokenType tokenType = token.Kind();
+		TokenType tokenType = token.Kind;
 		switch (tokenType)
 		{
 		case TokenType.KeywordAll:

@@ -53,6 +53,6 @@ internal class VerticalAlignProperty : TypedStyleProperty<VerticalAlignValue>
 
     public static VerticalAlignProperty CreateInitial()
     {
-        return new VerticalAlignProperty(VerticalAlignValue.CreateDefault());
+        return new VerticalAlignProperty(VerticalAlignValue.CreateDefault);
     }
 }

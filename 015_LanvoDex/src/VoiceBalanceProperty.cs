@@ -16,7 +16,7 @@ internal class VoiceBalanceProperty : CssPropertyValue<VoiceBalanceValue>
 
 	internal override VoiceBalanceValue ParseValue(System.Collections.Generic.IList<Token> values)
 	{
-		return new VoiceBalanceValue(new DeclarationValues(this.Reader(), values).FirstValue());
+		return new VoiceBalanceValue(new DeclarationValues(this.Reader(), values).FirstValue);
 	}
 
 	protected override CssPropertyValue<VoiceBalanceValue> CreateInstance()

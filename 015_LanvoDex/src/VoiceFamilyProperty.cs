@@ -47,13 +47,13 @@ internal class VoiceFamilyProperty : CssPropertyValue<CssValueList>
             while (HasNext())
             {
                 token = Next();
-                switch (token.Kind())
+                switch (token.Kind)
                 {
                     case LanvoDex.General.Paper.Css.Parser.TokenType.Ident:
                     case LanvoDex.General.Paper.Css.Parser.TokenType.String:
                         if (!expectName)
                             throw new UnexpectedTokenException(token);
-                        items.Add(new CssValueList.ListItem2(token.Value().Trim('\'', '"')));
+                        items.Add(new CssValueList.ListItem2(token.Value.Trim('\'', '"')));
                         expectName = false;
                         break;
 

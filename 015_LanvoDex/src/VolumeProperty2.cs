@@ -14,23 +14,23 @@ internal class VolumeProperty2 : CssPropertyValue<VolumeRule> {
  
     internal override VolumeRule ParseValue(System.Collections.Generic.IList<Token> values) {
         DeclarationValues declaration = new DeclarationValues(this.Reader(), values);
-        LanvoDex.General.Paper.Css.Parser.TokenType kind = declaration.FirstValue().Kind();
+        LanvoDex.General.Paper.Css.Parser.TokenType kind = declaration.FirstValue.Kind;
         // Numbers and percentages take the numeric path; every other token kind must be a known
         // keyword or the declaration is rejected.
         if (kind == LanvoDex.General.Paper.Css.Parser.TokenType.Number || kind == LanvoDex.General.Paper.Css.Parser.TokenType.ValuePercent) {
             CssLength length;
-            if (!new CssValueParser(true).TryParse(declaration.FirstValue(), out length))
-                throw new UnexpectedTokenException(declaration.FirstValue());
+            if (!new CssValueParser(true).TryParse(declaration.FirstValue, out length))
+                throw new UnexpectedTokenException(declaration.FirstValue);
             // Bounds are inclusive, so 0 and 100 pass while -1 or 101 throw on the first value.
             if (length.Value() < 0f || length.Value() > 100f)
-                throw new UnexpectedTokenException(declaration.FirstValue());
-            return new VolumeRule(declaration.FirstValue(), length);
+                throw new UnexpectedTokenException(declaration.FirstValue);
+            return new VolumeRule(declaration.FirstValue, length);
         }
         LanvoDex.General.Paper.Css.Model.Volume volume;
-        if (new ValueReader<LanvoDex.General.Paper.Css.Model.Volume>().TryParse(declaration.FirstValue(), out volume))
-            return new VolumeRule(declaration.FirstValue(), volume);
+        if (new ValueReader<LanvoDex.General.Paper.Css.Model.Volume>().TryParse(declaration.FirstValue, out volume))
+            return new VolumeRule(declaration.FirstValue, volume);
         else
-            throw new UnexpectedTokenException(declaration.FirstValue());
+            throw new UnexpectedTokenException(declaration.FirstValue);
     }
     protected override CssPropertyValue<VolumeRule> CreateInstance() {
         return new VolumeProperty2();

@@ -40,7 +40,7 @@ internal class XpsBoundsVisitor : Dispatcher
     {
         Reset();
         insideGeometry = false;
-        node.__nad57366865126e55649ecb23(this);
+        node.Accept(this);
     }
 
     private void Reset()
@@ -112,7 +112,7 @@ internal class XpsBoundsVisitor : Dispatcher
         for (int i = 0; i < geometry.hvh(); i++)
         {
             PathElement2 child = geometry.hvg(i);
-            child.__nad57366865126e55649ecb23(this);
+            child.Accept(this);
         }
         insideGeometry = false;
     }
@@ -182,7 +182,7 @@ internal class XpsBoundsVisitor : Dispatcher
                 {
                     PathGradientBrush2 pathGradient = (PathGradientBrush2)brush;
                     UpdateMaxX(pathGradient.Focus());
-                    pathGradient.Target().__nad57366865126e55649ecb23(this);
+                    pathGradient.Target().Accept(this);
                     break;
                 }
         }

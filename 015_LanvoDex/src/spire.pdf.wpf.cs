@@ -6,17 +6,8 @@ using System.Runtime.Serialization;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering;
 
-[Serializable]
-internal class PdfDocumentException : AbortException {
-    public PdfDocumentException() {
-    }
-    public PdfDocumentException(string message) : base(message) {
-    }
-    public PdfDocumentException(string message, Exception innerException) : base(message, innerException) {
-    }
-    public PdfDocumentException(SerializationInfo info, StreamingContext context) : base(info, context) {
-    }
-}
+// PdfDocumentException: the library's one document exception is LanvoDex.Exceptions.PdfDocumentException
+// (the name is joined to it in 062 src/LanvoDex/RenamedTypes.B.cs); this copy's base class is held by no folder.
 
 internal class PageDrawingHelper {
     private PageDrawingHelper() {

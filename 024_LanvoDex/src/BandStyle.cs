@@ -432,7 +432,7 @@ internal class BandStyle : ElementBase
         {
             while (true)
             {
-                StateSnapshot snapshot = ((StyleDefinition)styles.Entries()[index]).Snapshot();
+                StateSnapshot snapshot = ((StyleDefinition)styles.Entries[index]).Snapshot();
                 PayloadRecord2 record = snapshot.Footer();
                 bool stop = false;
                 switch (record.Kind)
@@ -450,7 +450,7 @@ internal class BandStyle : ElementBase
                         stop = true;
                         break;
                 }
-                if (stop || styles.Entries().Count <= ++index)
+                if (stop || styles.Entries.Count <= ++index)
                 {
                     break;
                 }
@@ -473,7 +473,7 @@ internal class BandStyle : ElementBase
                 {
                     if (item.Sprm().Code() == sprm.Sprm().Code())
                     {
-                        result = ApplyToggle(result, item.Operand()[0]);
+                        result = ApplyToggle(result, item.Operand[0]);
                         break;
                     }
                 }
@@ -504,7 +504,7 @@ internal class BandStyle : ElementBase
 
     protected CellMargin ReadToggle(WordDocument document, SprmRecord sprm, bool resolveFromBase, ushort parentStyleIndex)
     {
-        byte operand = sprm.Operand()[0];
+        byte operand = sprm.Operand[0];
         if (operand == 0)
         {
             return new CellMargin(false);
@@ -610,29 +610,29 @@ internal class BandStyle : ElementBase
                     break;
                 case SprmEnum.sprmCIco:
                 case SprmEnum.sprmCIcoBi:
-                    color = new LineColor(sprm.Operand()[0]);
+                    color = new LineColor(sprm.Operand[0]);
                     break;
                 case SprmEnum.sprmCCv:
-                    color = new LineColor(sprm.Operand()[0], sprm.Operand()[1], sprm.Operand()[2]);
+                    color = new LineColor(sprm.Operand[0], sprm.Operand[1], sprm.Operand[2]);
                     break;
                 case SprmEnum.sprmCIstd:
-                    runStyleIndex = BitConverter.ToUInt16(sprm.Operand(), 0);
-                    runStyle = new FontIndex(WordStyle.FromDefinition((StyleDefinition)document.Styles().Entries()[(int)BitConverter.ToInt16(sprm.Operand(), 0)]));
+                    runStyleIndex = BitConverter.ToUInt16(sprm.Operand, 0);
+                    runStyle = new FontIndex(WordStyle.FromDefinition((StyleDefinition)document.Styles().Entries()[(int)BitConverter.ToInt16(sprm.Operand, 0)]));
                     break;
                 case SprmEnum.sprmCHpsKern:
-                    kern = new FontSizeSpec((uint)BitConverter.ToInt16(sprm.Operand(), 0));
+                    kern = new FontSizeSpec((uint)BitConverter.ToInt16(sprm.Operand, 0));
                     break;
                 case SprmEnum.sprmCDxaSpace:
-                    spacing = new ActionListProvider(BitConverter.ToInt16(sprm.Operand(), 0));
+                    spacing = new ActionListProvider(BitConverter.ToInt16(sprm.Operand, 0));
                     break;
                 case SprmEnum.sprmCCharScale:
-                    characterSpacing = new MergeSpan((int)BitConverter.ToUInt16(sprm.Operand(), 0));
+                    characterSpacing = new MergeSpan((int)BitConverter.ToUInt16(sprm.Operand, 0));
                     break;
                 case SprmEnum.sprmCHps:
-                    size = new FontSizeSpec((uint)BitConverter.ToUInt16(sprm.Operand(), 0));
+                    size = new FontSizeSpec((uint)BitConverter.ToUInt16(sprm.Operand, 0));
                     break;
                 case SprmEnum.sprmCHpsBi:
-                    sizeBi = new FontSizeSpec((uint)BitConverter.ToUInt16(sprm.Operand(), 0));
+                    sizeBi = new FontSizeSpec((uint)BitConverter.ToUInt16(sprm.Operand, 0));
                     break;
                 case SprmEnum.sprmCShd80:
                 case SprmEnum.sprmCShd:
@@ -643,10 +643,10 @@ internal class BandStyle : ElementBase
                     border = new RunBorder(sprm);
                     break;
                 case SprmEnum.sprmCKul:
-                    underline = new UnderlineStyle(sprm.Operand()[0]);
+                    underline = new UnderlineStyle(sprm.Operand[0]);
                     break;
                 case SprmEnum.sprmCIss:
-                    switch (sprm.Operand()[0])
+                    switch (sprm.Operand[0])
                     {
                         case 0:
                             vertAlign = new VerticalAlignRunFormatter(VerticalAlignRunFormatter.OmlverticalAlignRunType.Baseline);
@@ -660,7 +660,7 @@ internal class BandStyle : ElementBase
                     }
                     break;
                 case SprmEnum.sprmCSfxText:
-                    switch (sprm.Operand()[0])
+                    switch (sprm.Operand[0])
                     {
                         case 0:
                             textEffect = BandStyle.WtextEffectValues.None;
@@ -686,7 +686,7 @@ internal class BandStyle : ElementBase
                     }
                     break;
                 case SprmEnum.sprmCHighlight:
-                    switch (sprm.Operand()[0])
+                    switch (sprm.Operand[0])
                     {
                         case 1:
                             highLight = new HighlightColor(HighlightColor.WhighlightColorValues.Black);

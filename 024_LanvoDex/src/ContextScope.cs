@@ -1,7 +1,7 @@
 using System;
 internal sealed class ContextScope : System.IDisposable
 {
-	 public ContextScope(DomNode scope_, Logger logger_, DocumentContext context_)
+	 public ContextScope(DomNode scope_, Logger logger_, CssDocumentContext context_)
 	{
 		logger = logger_;
 		context = context_;
@@ -18,7 +18,7 @@ internal sealed class ContextScope : System.IDisposable
 		return logger;
 	}
     
-    public DocumentContext GetSecondary()
+    public CssDocumentContext GetSecondary()
 	{
 		return context;
 	}
@@ -46,7 +46,7 @@ internal sealed class ContextScope : System.IDisposable
 
 	Logger logger;
 
-	DocumentContext context;
+	CssDocumentContext context;
 
 	DomNode scope;
 }

@@ -8,13 +8,13 @@ internal class CrossReferenceTable
 {
     private Stream stream;
     private PdfLexer2 lexer;
-    private PdfParser parser;
+    private PdfObjectParser parser;
     internal Dictionary<long, CrossReferenceEntry> entries;
     private PdfDictionary trailer;
     private PdfReference catalog;
     private long lastXrefOffset;
     internal bool IsUsable = true;
-    private Dictionary<ContentStream, PdfParser> streamParsers = new Dictionary<ContentStream, PdfParser>();
+    private Dictionary<ContentStream, PdfObjectParser> streamParsers = new Dictionary<ContentStream, PdfObjectParser>();
     private Dictionary<long, ContentStream> objectStreams = new Dictionary<long, ContentStream>();
     private BrilaLioEncryptor document;
     private PdfCrossTable crossTable;
@@ -41,7 +41,7 @@ internal class CrossReferenceTable
         this.crossTable = crossTable;
         this.entries = new Dictionary<long, CrossReferenceEntry>();
         PdfLexer2 lexer = this.Lexer;
-        PdfParser parser = this.Parser;
+        PdfObjectParser parser = this.Parser;
         long offset = lexer.ᜀ(0L, SeekOrigin.End);
         long xrefPosition = lexer.ᜀ(PdfNamedAction.b("^\x18\x13,", pwd), "");
         if (offset != xrefPosition + 5L)
@@ -56,7 +56,7 @@ internal class CrossReferenceTable
                 this.stream.Read(buffer, 0, buffer.Length);
                 memoryStream.Write(buffer, 0, buffer.Length);
                 lexer = new PdfLexer2(memoryStream);
-                parser = new PdfParser(this, lexer, this.crossTable);
+                parser = new PdfObjectParser(this, lexer, this.crossTable);
             }
         }
         offset = lexer.ᜀ(PdfNamedAction.b("", pwd), PdfNamedAction.b("", pwd));
@@ -88,7 +88,7 @@ internal class CrossReferenceTable
             PdfDictionary current = this.trailer;
             while (current.ᜆ(PdfNamedAction.b("x(-", pwd)))
             {
-                offset = (current.ᜈ(PdfNamedAction.b("x(-", pwd)) as NumericPrimitive).IntValue;
+                offset = (current.ᜈ(PdfNamedAction.b("x(-", pwd)) as PdfNumber).IntValue;
                 if (offset <= 0L)
                 {
                     break;
@@ -155,10 +155,10 @@ internal class CrossReferenceTable
         try
         {
             PdfReference reference = this.Catalog;
-            if (this.entries.ContainsKey(reference.ᜁ().suo))
+            if (this.entries.ContainsKey(reference.Source.FirstValue))
             {
-                CrossReferenceEntry entry = this.entries[reference.ᜁ().suo];
-                PdfParser parser = entry.Parser;
+                CrossReferenceEntry entry = this.entries[reference.Source.FirstValue];
+                PdfObjectParser parser = entry.Parser;
                 long offset = entry.ResolvedOffset;
                 IStatusHolder obj = parser.ᜁ(offset);
                 if (obj is PdfDictionary)
@@ -192,7 +192,7 @@ internal class CrossReferenceTable
             try
             {
                 CrossReferenceEntry entry = objects[item];
-                PdfParser parser = entry.Parser;
+                PdfObjectParser parser = entry.Parser;
                 long offset = entry.ResolvedOffset;
                 IStatusHolder obj = parser.ᜁ(offset);
                 if (obj is PdfDictionary)
@@ -203,7 +203,7 @@ internal class CrossReferenceTable
                         if (type.ᜅ() == PdfNamedAction.b("x(-", 11))
                         {
                             this.trailer = new PdfDictionary();
-                            this.trailer.ᜀ(PdfNamedAction.b("x(-", 11), new NumericPrimitive(this.entries.Count));
+                            this.trailer.ᜀ(PdfNamedAction.b("x(-", 11), new PdfNumber(this.entries.Count));
                             this.trailer.ᜀ(PdfNamedAction.b("x(-", 11), new PdfReference(new OptionalContentMembership(item, (short)0), crossTable));
                         }
                     }
@@ -250,15 +250,15 @@ internal class CrossReferenceTable
     }
 
     /// <summary>
-    ///  Gets PdfParser class instance.
+    ///  Gets PdfObjectParser class instance.
     /// </summary>
-    public PdfParser Parser
+    public PdfObjectParser Parser
     {
         get
         {
             if (this.parser == null)
             {
-                this.parser = new PdfParser(this, this.Lexer, this.crossTable);
+                this.parser = new PdfObjectParser(this, this.Lexer, this.crossTable);
             }
             return this.parser;
         }
@@ -302,16 +302,16 @@ internal class CrossReferenceTable
             return obj;
         }
         OptionalContentMembership reference = obj as OptionalContentMembership;
-        CrossReferenceEntry entry = this[reference.suo];
+        CrossReferenceEntry entry = this[reference.FirstValue];
         if (entry == null)
         {
             return new PdfNullValue();
         }
-        if (this.crossTable.ᜐ())
+        if (this.crossTable.IsResolving)
         {
             entry.Parser.ᜀ(true);
         }
-        PdfParser parser = entry.Parser;
+        PdfObjectParser parser = entry.Parser;
         long offset = entry.ResolvedOffset;
         IStatusHolder result;
         if (entry.CachedObject != null)
@@ -325,12 +325,12 @@ internal class CrossReferenceTable
             {
                 if (result is PdfDictionary)
                 {
-                    (result as PdfDictionary).ᜁ(true);
+                    (result as PdfDictionary).SetEncrypted(true);
                 }
-                sprỴ encryptable = result as sprỴ;
+                IBoolLong encryptable = result as IBoolLong;
                 if (encryptable != null)
                 {
-                    encryptable.ᜀ(this.Document, reference.suo);
+                    encryptable.Write(this.Document, reference.FirstValue);
                 }
             }
         }
@@ -352,7 +352,7 @@ internal class CrossReferenceTable
         ContentStream contentStream = this.ResolveObject(obj) as ContentStream;
         if (contentStream != null)
         {
-            return contentStream.DataBytes;
+            return contentStream.ToBytes();
         }
         return null;
     }
@@ -363,7 +363,7 @@ internal class CrossReferenceTable
         {
             throw new PdfDocumentException(PdfNamedAction.b("^\x1F\x1E'\x14\x04!\x10\x07^'\x01\x03;\x1B\b", 9));
         }
-        xrefStream.ResolveReferences();
+        xrefStream.WriteObjectTree();
         List<IndexRange> list = this.GetIndexRanges(xrefStream);
         int position = 0;
         using (List<IndexRange>.Enumerator enumerator = list.GetEnumerator())
@@ -382,15 +382,15 @@ internal class CrossReferenceTable
     /// </summary>
     /// <param name = "parser">the pdf parser</param>
     /// <param name = "objects">the dictionary in which the objects have to be put</param>
-    internal void ReadXrefSection(PdfParser parser, Dictionary<long, CrossReferenceEntry> objects)
+    internal void ReadXrefSection(PdfObjectParser parser, Dictionary<long, CrossReferenceEntry> objects)
     {
-        this.sectionStart = (parser.ᜑ() as NumericPrimitive).IntValue;
-        this.sectionCount = (parser.ᜑ() as NumericPrimitive).IntValue;
+        this.sectionStart = (parser.ᜑ() as PdfNumber).IntValue;
+        this.sectionCount = (parser.ᜑ() as PdfNumber).IntValue;
         int index = 0;
         while (index < this.sectionCount)
         {
-            long offset = (parser.ᜑ() as NumericPrimitive).IntValue;
-            int generation = (parser.ᜑ() as NumericPrimitive).IntValue;
+            long offset = (parser.ᜑ() as PdfNumber).IntValue;
+            int generation = (parser.ᜑ() as PdfNumber).IntValue;
             char c = parser.ᜏ();
             if (c == 'n')
             {
@@ -409,22 +409,22 @@ internal class CrossReferenceTable
         }
     }
 
-    private PdfParser GetStreamParser(ObjectStreamLocation location)
+    private PdfObjectParser GetStreamParser(ObjectStreamLocation location)
     {
         if (location == null)
         {
             return this.parser;
         }
         ContentStream contentStream = location.ObjectStream;
-        PdfParser streamParser = null;
+        PdfObjectParser streamParser = null;
         if (this.streamParsers.ContainsKey(contentStream))
         {
             streamParser = this.streamParsers[contentStream];
         }
         if (streamParser == null)
         {
-            PdfLexer2 streamLexer = new PdfLexer2(new MemoryStream(contentStream.DataBytes, false));
-            streamParser = new PdfParser(this, streamLexer, this.crossTable);
+            PdfLexer2 streamLexer = new PdfLexer2(new MemoryStream(contentStream.ToBytes(), false));
+            streamParser = new PdfObjectParser(this, streamLexer, this.crossTable);
             this.streamParsers[contentStream] = streamParser;
         }
         return streamParser;
@@ -440,10 +440,10 @@ internal class CrossReferenceTable
         if (contentStream == null)
         {
             CrossReferenceEntry entry = this[objectNumber];
-            PdfParser parser = entry.Parser;
+            PdfObjectParser parser = entry.Parser;
             contentStream = (parser.ᜁ(entry.ResolvedOffset) as ContentStream);
-            contentStream.WriteObject(this.Document, objectNumber);
-            contentStream.ResolveReferences();
+            contentStream.Write(this.Document, objectNumber);
+            contentStream.WriteObjectTree();
             this.objectStreams[objectNumber] = contentStream;
         }
         return contentStream;
@@ -452,7 +452,7 @@ internal class CrossReferenceTable
     private List<IndexRange> GetIndexRanges(ContentStream xrefStream)
     {
         List<IndexRange> list = new List<IndexRange>();
-        int size = (xrefStream.ᜈ(PdfNamedAction.b("PD", 6)) as NumericPrimitive).IntValue;
+        int size = (xrefStream.ᜈ(PdfNamedAction.b("PD", 6)) as PdfNumber).IntValue;
         if (size == 0)
         {
             throw new PdfDocumentException(PdfNamedAction.b("PD", 6));
@@ -468,16 +468,16 @@ internal class CrossReferenceTable
         {
             throw new PdfDocumentException(PdfNamedAction.b("PD", 6));
         }
-        if ((indexArray.ᜊ() & 1) != 0)
+        if ((indexArray.Count & 1) != 0)
         {
             throw new PdfDocumentException(PdfNamedAction.b("PD", 6));
         }
         int position = 0;
-        while (position < indexArray.ᜊ())
+        while (position < indexArray.Count)
         {
-            int start = (indexArray.ᜂ(position) as NumericPrimitive).IntValue;
+            int start = (indexArray.ᜂ(position) as PdfNumber).IntValue;
             position++;
-            int count = (indexArray.ᜂ(position) as NumericPrimitive).IntValue;
+            int count = (indexArray.ᜂ(position) as PdfNumber).IntValue;
             list.Add(new IndexRange(start, count));
             position++;
         }
@@ -488,14 +488,14 @@ internal class CrossReferenceTable
     {
         int index = position;
         PdfArray widthArray = (this.ResolveObject(xrefStream.ᜈ(PdfNamedAction.b("XA", 14))) as PdfArray);
-        int fieldCount = widthArray.ᜊ();
+        int fieldCount = widthArray.Count;
         int[] widths = new int[fieldCount];
         for (int i = 0; i < fieldCount; i++)
         {
-            widths[i] = (widthArray.ᜂ(i) as NumericPrimitive).IntValue;
+            widths[i] = (widthArray.ᜂ(i) as PdfNumber).IntValue;
         }
         long[] fields = new long[Math.Max(fieldCount, 3)];
-        byte[] data = xrefStream.DataBytes;
+        byte[] data = xrefStream.ToBytes();
         int count = range.Count;
         for (int entryIndex = 0; entryIndex < count; entryIndex++)
         {
@@ -540,7 +540,7 @@ internal class CrossReferenceTable
         return index;
     }
 
-    private IStatusHolder ReadObjectAt(PdfParser parser, long position)
+    private IStatusHolder ReadObjectAt(PdfObjectParser parser, long position)
     {
         parser.ᜃ(position);
         IStatusHolder obj = parser.ᜑ();
@@ -594,7 +594,7 @@ internal class CrossReferenceTable
     {
         private ObjectType type;
         private ObjectStreamLocation location;
-        private PdfParser parser;
+        private PdfObjectParser parser;
         private long offset;
         private CrossReferenceTable table;
         public IStatusHolder CachedObject;
@@ -607,7 +607,7 @@ internal class CrossReferenceTable
             }
         }
 
-        public PdfParser Parser
+        public PdfObjectParser Parser
         {
             get
             {
@@ -625,13 +625,13 @@ internal class CrossReferenceTable
             {
                 if (this.offset == 0L)
                 {
-                    PdfParser streamParser = this.Parser;
+                    PdfObjectParser streamParser = this.Parser;
                     streamParser.ᜃ(0L);
                     if (this.Location != null)
                     {
                         IStatusHolder countValue = this.Location.ObjectStream.ᜈ(PdfNamedAction.b("LC", 8));
-                        int count = (countValue as NumericPrimitive).IntValue;
-                        byte[] streamData = this.Location.ObjectStream.DataBytes;
+                        int count = (countValue as PdfNumber).IntValue;
+                        byte[] streamData = this.Location.ObjectStream.ToBytes();
                         int dataLength = (streamData != null) ? streamData.Length : 0;
                         if (count < 0 || count > dataLength / 2)
                         {
@@ -642,14 +642,14 @@ internal class CrossReferenceTable
                         for (int i = 0; i < count; i++)
                         {
                             IStatusHolder value = streamParser.ᜑ();
-                            if (value is NumericPrimitive)
+                            if (value is PdfNumber)
                             {
-                                pairs[i * 2] = (value as NumericPrimitive).IntValue;
+                                pairs[i * 2] = (value as PdfNumber).IntValue;
                             }
                             value = streamParser.ᜑ();
-                            if (value is NumericPrimitive)
+                            if (value is PdfNumber)
                             {
-                                pairs[i * 2 + 1] = (value as NumericPrimitive).IntValue;
+                                pairs[i * 2 + 1] = (value as PdfNumber).IntValue;
                             }
                         }
                         this.Parser.nul().Clear();
@@ -659,7 +659,7 @@ internal class CrossReferenceTable
                             throw new PdfDocumentException(PdfNamedAction.b("", 8) + this.Location.StreamNumber);
                         }
                         this.offset = pairs[index * 2L + 1L];
-                        long first = (this.Location.ObjectStream.ᜈ(PdfNamedAction.b("", 8)) as NumericPrimitive).IntValue;
+                        long first = (this.Location.ObjectStream.ᜈ(PdfNamedAction.b("", 8)) as PdfNumber).IntValue;
                         this.offset += first;
                     }
                 }

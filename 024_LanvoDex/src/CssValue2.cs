@@ -182,7 +182,7 @@ internal class CssValue2 : ValueBase
 		}
 
 		internal CompositeNode(CssTokenReader name)
-			: base(name, ValueType.Composite, CssTokenReader.ᜀ())
+			: base(name, ValueType.Composite, CssTokenReader.CreateEmpty())
 		{
 		}
 
@@ -220,7 +220,7 @@ internal class CssValue2 : ValueBase
 	}
 
 	internal CssValue2()
-		: base(CssTokenReader.ᜀ())
+		: base(CssTokenReader.CreateEmpty())
 	{
 	}
 
@@ -236,7 +236,7 @@ internal class CssValue2 : ValueBase
 
 	private static ValueNode ParseElement(IEnumerator<CssTokenReader> tokens)
 	{
-		if (tokens.Current.ᜅ() != TokenType.Ident)
+		if (tokens.Current.Kind != TokenType.Ident)
 		{
 			throw new ParseException(tokens.Current);
 		}
@@ -244,11 +244,11 @@ internal class CssValue2 : ValueBase
 		ValueNode result = null;
 		while (tokens.MoveNext())
 		{
-			if (tokens.Current.ᜅ() == TokenType.Comma)
+			if (tokens.Current.Kind == TokenType.Comma)
 			{
 				break;
 			}
-			TokenType type = tokens.Current.ᜅ();
+			TokenType type = tokens.Current.Kind;
 			ValueNode node;
 			switch (type)
 			{

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-internal class DocumentContext
+internal class CssDocumentContext
 {
     private ElementList catalog;
     private List<AtRule> pages;
@@ -13,7 +13,7 @@ internal class DocumentContext
     private IList<Annotation> annotations;
     private string name;
 
-    public DocumentContext()
+    public CssDocumentContext()
     {
         this.catalog = new ElementList();
         this.pages = new List<AtRule>();

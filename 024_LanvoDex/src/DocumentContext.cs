@@ -101,7 +101,7 @@ internal class DocumentContext : IDisposable
 		for (int i = 0; i < finds.Finds.Length; i++)
 		{
 			find = finds.Finds[i];
-			GraphicsState state = graphics.Save();
+			System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
 			float x = convertor.ConvertToPixels(find.Position.X, PdfGraphicsUnit.Point);
 			float y = convertor.ConvertToPixels(find.Position.Y, PdfGraphicsUnit.Point);
 			float width = convertor.ConvertToPixels(find.Size.Width, PdfGraphicsUnit.Point);
@@ -263,7 +263,7 @@ internal class DocumentContext : IDisposable
 				graphics.TranslateTransform(1f, 1f);
 			}
 			RenderScaled(false, zoom, false);
-			GraphicsState state = graphics.Save();
+			System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
 			graphics.ScaleTransform(zoom, zoom);
 			graphics.TranslateTransform(PageRect.Left, 0f);
 			float offset = (viewWidth - ContentWidth) * zoom / 2f;
@@ -297,7 +297,7 @@ internal class DocumentContext : IDisposable
 				graphics.TranslateTransform(1f, 1f);
 			}
 			RenderScaled(false, renderZoom, highQuality);
-			GraphicsState state = graphics.Save();
+			System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
 			graphics.TranslateTransform(PageRect.Left, 0f);
 			graphics.DrawImage(renderedImage, borderPen.Width, PageRect.Y, PageRect.Width, PageRect.Height);
 			if (!string.IsNullOrEmpty(SearchText))
@@ -483,7 +483,7 @@ internal class DocumentContext : IDisposable
 		Rectangle rect = PageRect;
 		rect.Width -= (int)borderPen.Width;
 		rect.Height -= (int)borderPen.Width;
-		GraphicsState state = graphics.Save();
+		System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
 		graphics.TranslateTransform(-PageRect.Left, 0f);
 		graphics.FillRectangle(Brushes.White, rect);
 		graphics.DrawRectangle(borderPen, rect);
@@ -492,7 +492,7 @@ internal class DocumentContext : IDisposable
 
 	private void DrawShadow(Graphics graphics, RectangleF rect)
 	{
-		GraphicsState state = graphics.Save();
+		System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
 		graphics.InterpolationMode = InterpolationMode.Low;
 		graphics.SmoothingMode = SmoothingMode.None;
 		graphics.CompositingQuality = CompositingQuality.HighSpeed;

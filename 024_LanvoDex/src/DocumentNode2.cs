@@ -527,17 +527,17 @@ abstract class DocumentNode2 : XdmsObject
 
     public string LookupPrefix2(string ns)
     {
-        return GetOwnerDocument().NamespaceManager().LookupPrefix(ns);
+        return GetOwnerDocument().NamespaceManager.LookupPrefix(ns);
     }
 
     public bool IsDefaultNamespace(string ns)
     {
-        return GetOwnerDocument().NamespaceManager().DefaultNamespace == ns;
+        return GetOwnerDocument().NamespaceManager.DefaultNamespace == ns;
     }
 
     public string LookupNamespaceUri(string prefix)
     {
-        return GetOwnerDocument().NamespaceManager().LookupNamespace(prefix);
+        return GetOwnerDocument().NamespaceManager.LookupNamespace(prefix);
     }
 
     public bool IsEqualTo(DocumentNode2 node)

@@ -16,7 +16,7 @@ internal abstract class ElementFilter
 
     internal static void UpdateBottom(LayoutItem item, PageContext context)
     {
-        PointF point = item.GetTransform().TransformPoint(new PointF(item.Bounds.Right, item.Bounds.Bottom));
+        PointF point = item.GetTransform().TransformPoint(new PointF(item.Bounds().Right, item.Bounds().Bottom));
         context.Bottom = point.Y;
     }
 

@@ -10,7 +10,7 @@ internal class ElementVisitor2 : IElementVisitor2
     public void Visit(Point2D point)
     {
         this.path.CloseFigure();
-        this.path.MoveTo((float)point.X(), (float)point.Y());
+        this.path.MoveTo((float)point.X, (float)point.Y);
     }
     
     public void Visit(ArcShape arc)

@@ -28,8 +28,8 @@ internal partial class ElementWrapper
     {
         // The placeholder is stored first, then read back from the slot so MarkDirty acts on the
         // item actually held there.
-        this.SetCurrent(new PlaceholderElement());
-        this.GetCurrent().MarkDirty();
+        this.SetCurrent(new EmptyProperties());
+        this.GetCurrent().PropagateToParent();
     }
 
     /// <summary>
@@ -38,12 +38,12 @@ internal partial class ElementWrapper
     /// </summary>
     internal void Normalize()
     {
-        if (!(this.GetCurrent() is ElementGroup))
+        if (!(this.GetCurrent() is ContentNode2))
         {
             return;
         }
-        ElementGroup group = (ElementGroup) this.GetCurrent();
-        if (group.TotalElementCount() != 0)
+        ContentNode2 group = (ContentNode2) this.GetCurrent();
+        if (group.ItemCount() != 0)
         {
             return;
         }
@@ -108,12 +108,12 @@ internal partial class ElementWrapper
     /// <summary>
     /// Does not check bounds; call HasCurrent first or the indexer may throw.
     /// </summary>
-    internal LayoutItem GetCurrent()
+    internal LayoutElement GetCurrent()
     {
-        return (LayoutItem) this.store[this.row][this.column];
+        return (LayoutElement) this.store[this.row][this.column];
     }
 
-    internal void SetCurrent(LayoutItem item)
+    internal void SetCurrent(LayoutElement item)
     {
         this.store[this.row][this.column] = item;
     }

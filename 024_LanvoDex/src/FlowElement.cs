@@ -17,7 +17,7 @@ internal class FlowElement : LayoutElement, IEnumerable, IEnumerator
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override PointF GetLocation()
+    internal override PointF IsEnabled()
     {
         return this.currentBounds.Location;
     }
@@ -52,20 +52,20 @@ internal class FlowElement : LayoutElement, IEnumerable, IEnumerator
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override float Margin()
+    internal override float Width()
     {
         return 0f;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override PointF Center()
+    internal override PointF Anchor()
     {
-        RectangleF bounds = this.CurrentBounds();
-        return new PointF(bounds.Width / 2f + this.CurrentBounds().X, this.CurrentBounds().Height / 2f + this.CurrentBounds().Y);
+        RectangleF bounds = this.Bounds();
+        return new PointF(bounds.Width / 2f + this.Bounds().X, this.Bounds().Height / 2f + this.Bounds().Y);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override float Offset()
+    internal override float Scale()
     {
       return 0.0f;
     }
@@ -83,7 +83,7 @@ internal class FlowElement : LayoutElement, IEnumerable, IEnumerator
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override float Scale()
+    internal override float Opacity()
     {
         return 1f;
     }
@@ -142,20 +142,19 @@ internal class FlowElement : LayoutElement, IEnumerable, IEnumerator
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override bool IsHidden()
+    internal override bool IsVisible()
     {
         return false;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override object Current()
-    {
+    public override object Current { get {
         int num = 17;
         throw new InvalidOperationException(PdfNamedAction.DecodeString("", num));
-    }
+    } }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override float Thickness()
+    internal override float Weight()
     {
       return 0.0f;
     }

@@ -653,7 +653,7 @@ internal sealed class FormFieldAppearanceBuilder {
 			RectangleF layout = new RectangleF(0f, 0f, bounds.Width, bounds.Height + 2.1f);
 			if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(fontName) && !string.IsNullOrEmpty(fontSize) && font != null)
 			{
-				PdfTrueTypeFont trueTypeFont = new PdfTrueTypeFont(font, true);
+				LanvoDex.Graphics.PdfTrueTypeFont trueTypeFont = new LanvoDex.Graphics.PdfTrueTypeFont(font, true);
 				PdfTemplate template = new PdfTemplate(bounds.Size, false);
 				template.Graphics.StreamWriter.wtw(PdfNamedAction.b("", stringKey));
 				template.Graphics.cfi();

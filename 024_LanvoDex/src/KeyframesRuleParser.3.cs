@@ -1,6 +1,6 @@
 internal class KeyframesRuleParser {
-    private DocumentContext context;
-    public KeyframesRuleParser(DocumentContext context) {
+    private CssDocumentContext context;
+    public KeyframesRuleParser(CssDocumentContext context) {
         this.context = context;
     }
     public KeyframesRule ParseKeyframesRule(TokenStream inputEx) {

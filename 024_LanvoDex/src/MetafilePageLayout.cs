@@ -56,14 +56,14 @@ internal class MetafilePageLayout : PdfShapeWidgetLayouter
         }
     }
 
-    protected override RectangleF ComputeBounds(PdfPageBase page,
+    protected override RectangleF FitBounds(PdfPageBase page,
         RectangleF currentBounds, RectangleF shapeBounds,
         PdfLayoutParams param)
     {
         if (null == param)
             throw new ArgumentNullException("");
 
-        RectangleF r = base.ComputeBounds(page, currentBounds, shapeBounds, param);
+        RectangleF r = base.FitBounds(page, currentBounds, shapeBounds, param);
 
         PdfMetafileLayoutFormat pltf = param.Format as PdfMetafileLayoutFormat;
 

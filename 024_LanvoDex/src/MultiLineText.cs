@@ -144,7 +144,7 @@ internal partial class MultiLineText : ElementBase2
         float width = size.Width + 3.5F;
 
         this.TextSize = new SizeF(width, ((textHeight > height) ? textHeight : height));
-        this.Location = new PointF(this.Location.X, this.Location.Y + this.TextSize.Height - height - 1.75f);
+        this.Location = new PointF(this.Location().X, this.Location().Y + this.TextSize.Height - height - 1.75f);
     }
     #endregion
 }

@@ -536,7 +536,7 @@ internal abstract class Node : DomObject
     {
         EventDispatchContext eventDispatcher = new EventDispatchContext(this, (EventDispatcher)(object)evt, LanvoDex.General.Paper.Dom.Events.EventExecutionDirection.Both);
         eventDispatcher.CanInvokeAtTarget();
-        return !eventDispatcher.ImmediatePropagationStopped();
+        return !eventDispatcher.ImmediatePropagationStopped;
     }
 
     /// <summary>

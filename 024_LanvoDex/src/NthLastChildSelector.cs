@@ -18,7 +18,7 @@ internal class NthLastChildSelector : PseudoSelectorBase
 
     internal override bool Matches(SelectorContext context)
     {
-        return MatchesNth(context.Element(), NthType.Any, Direction.Backward);
+        return MatchesNth(context.Element, NthType.Any, Direction.Backward);
     }
 
     #endregion

@@ -9,7 +9,7 @@ using LanvoDex.Exceptions;
 using LanvoDex.IO;
 using LanvoDex.Security;
 
-internal class PdfCrossTable : IDisposable
+internal partial class PdfCrossTable : IDisposable
 {
     public class XrefEntry
     {
@@ -304,7 +304,7 @@ internal class PdfCrossTable : IDisposable
     {
         PdfReference reference = obj as PdfReference;
         if (reference != null)
-            obj = reference.get_ResolvedObject();
+            obj = reference.ResolvedObject;
         return obj;
     }
 
@@ -313,7 +313,7 @@ internal class PdfCrossTable : IDisposable
         IStatusHolder result = obj;
         if (obj is PdfReference)
         {
-            result = ((PdfReference)obj).get_ResolvedObject();
+            result = ((PdfReference)obj).ResolvedObject;
         }
         else if (obj is OptionalContentMembership)
         {
@@ -463,7 +463,7 @@ internal class PdfCrossTable : IDisposable
             }
             else if (this.trailer.ᜈ(PdfNamedAction.DecodeString("", 7)) is PdfReference)
             {
-                root = (this.trailer.ᜈ(PdfNamedAction.DecodeString("", 7)) as PdfReference).get_ResolvedObject() as PdfDictionary;
+                root = (this.trailer.ᜈ(PdfNamedAction.DecodeString("", 7)) as PdfReference).ResolvedObject as PdfDictionary;
             }
             if (!root.HasName(PdfNamedAction.DecodeString("", 7)))
             {
@@ -560,7 +560,7 @@ internal class PdfCrossTable : IDisposable
 
         if (obj is PdfReference)
         {
-            obj = ((PdfReference)obj).get_ResolvedObject();
+            obj = ((PdfReference)obj).ResolvedObject;
             if (this.document is PdfNewDocument)
             {
                 obj.SetModified(true);
@@ -657,9 +657,9 @@ internal class PdfCrossTable : IDisposable
         foreach (IStatusHolder value in this.Catalog.GetValues())
         {
             PdfReference reference = value as PdfReference;
-            if (reference != null && !this.Document.PdfObjects.Contains(reference.get_ResolvedObject()))
+            if (reference != null && !this.Document.PdfObjects.Contains(reference.ResolvedObject))
             {
-                this.Document.PdfObjects.Add(reference.get_ResolvedObject());
+                this.Document.PdfObjects.Add(reference.ResolvedObject);
             }
         }
     }
@@ -897,19 +897,19 @@ internal class PdfCrossTable : IDisposable
                 IStatusHolder pages = this.Trailer.ᜈ(PdfNamedAction.DecodeString("", 3));
                 if (pages is PdfReference)
                 {
-                    pages = ((PdfReference)pages).get_ResolvedObject();
+                    pages = ((PdfReference)pages).ResolvedObject;
                 }
                 PdfDictionary pagesDictionary = pages as PdfDictionary;
                 IStatusHolder parent = pagesDictionary.ᜈ(PdfNamedAction.DecodeString("", 3));
                 if (parent is PdfReference)
                 {
-                    parent = ((PdfReference)parent).get_ResolvedObject();
+                    parent = ((PdfReference)parent).ResolvedObject;
                 }
                 PdfArray kids = parent as PdfArray;
                 parent = kids.ᜂ(0);
                 if (parent is PdfReference)
                 {
-                    parent = ((PdfReference)parent).get_ResolvedObject();
+                    parent = ((PdfReference)parent).ResolvedObject;
                 }
                 PdfDictionary firstKid = parent as PdfDictionary;
                 parent = firstKid.ᜈ(PdfNamedAction.DecodeString("", 3));
@@ -975,7 +975,7 @@ internal class PdfCrossTable : IDisposable
                 }
                 else if (this.trailer.ᜈ(PdfNamedAction.DecodeString("", 3)) is PdfReference)
                 {
-                    root = (this.trailer.ᜈ(PdfNamedAction.DecodeString("", 3)) as PdfReference).get_ResolvedObject() as PdfDictionary;
+                    root = (this.trailer.ᜈ(PdfNamedAction.DecodeString("", 3)) as PdfReference).ResolvedObject as PdfDictionary;
                 }
                 if (!root.HasName(PdfNamedAction.DecodeString("", 3)))
                 {

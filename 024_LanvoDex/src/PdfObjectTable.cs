@@ -155,6 +155,11 @@ internal class PdfObjectTable : IDisposable
 
 	internal int Count => entries.Count;
 
+	internal RegistryEntry ᜀ(int index)
+	{
+		return this[index];
+	}
+
 	internal void Add(IStatusHolder obj)
 	{
 		if (obj == null)

@@ -8,8 +8,8 @@ using LanvoDex.IO;
 internal partial class PdfReference : PdfObject
 {
 	private PdfObject target;
-	private PdfFileWriter crossTable;
-	private ObjectKey source;
+	private PdfCrossTable crossTable;
+	private OptionalContentMembership source;
 	private PrimitiveStatus status;
 	private bool isMarked;
 	private int position;
@@ -31,7 +31,7 @@ internal partial class PdfReference : PdfObject
 		return eq;
 	}
 
-	public override int GetHashCode2()
+	public override int GetHashCode()
 	{
 		return Target.GetHashCode();
 	}
@@ -66,11 +66,11 @@ internal partial class PdfReference : PdfObject
 		{
 			if (index < 0)//not checked yet. Do it now.
 			{
-				ObjectInfo objects = crossTable.GetObjects();
-				index = objects.IndexOf(source);
+				PdfObjectTable objects = crossTable.ObjectCollection;
+				index = objects.IndexOfReference(source);
 				if (index < 0)
 				{
-					crossTable.WriteObject((PdfObject)source);
+					crossTable.ResolveReference(source);
 					index = objects.Count - 1;
 				}
 			}
@@ -78,7 +78,7 @@ internal partial class PdfReference : PdfObject
 		}
 	}
 
-	internal ObjectKey Source
+	internal OptionalContentMembership Source
 	{
 		get
 		{
@@ -117,7 +117,7 @@ internal partial class PdfReference : PdfObject
 		target = obj;
 	}
 
-	internal PdfReference(ObjectKey key, PdfFileWriter writer)
+	internal PdfReference(OptionalContentMembership key, PdfCrossTable writer)
 	{
 		if (writer != null && key != null)
 		{
@@ -130,21 +130,21 @@ internal partial class PdfReference : PdfObject
 		}
 	}
 
-	public void Save(BrilaLioWritable item)
+	public void Save(PdfWriter item)
 	{
 		if (item == null) {
 			throw new ArgumentNullException("item");
 		}
 		long startPosition = item.Position;
-		PdfFileWriter crossTable = item.Document.CrossTable;
-		if (crossTable.GetDocument() is PdfNewDocument) {
+		PdfCrossTable crossTable = item.Document.CrossTable;
+		if (crossTable.Document is PdfNewDocument) {
 			Target.IsSaving = true;
 		}
-		ObjectKey key = crossTable.GetReference(Target);
+		OptionalContentMembership key = crossTable.GetReference(Target);
 		if (item.Position != startPosition) {
-			item.Position = startPosition;
+			item.Seek(startPosition);
 		}
-		key.Save(item);
+		key.Attach(item);
 	}
 
 	private PdfObject GetTargetObject()
@@ -152,7 +152,7 @@ internal partial class PdfReference : PdfObject
 		PdfObject parray = null;
 		if (source != null)
 		{
-			parray = crossTable.GetObjects().GetObject(Index);
+			parray = crossTable.ObjectCollection.GetObjectAt(Index);
 		}
 		else
 		{

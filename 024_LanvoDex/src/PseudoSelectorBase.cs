@@ -29,7 +29,7 @@ internal class PseudoSelectorBase : AttributeSelector
 
     internal override bool Matches(SelectorContext context)
     {
-        return MatchesNth(context.Element(), NthType.Any, Direction.Forward);
+        return MatchesNth(context.Element, NthType.Any, Direction.Forward);
     }
 
     /// <summary>

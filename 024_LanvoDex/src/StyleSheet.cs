@@ -139,7 +139,7 @@ internal class StyleSheet
 	{
 		foreach (StyleRef item in entries.ᜀ())
 		{
-			entriesByKey.Add(item.Ordinal.ᜂ(), item);
+			entriesByKey.Add(item.Ordinal().ᜂ(), item);
 		}
 		foreach (sprᷞ item2 in entries.ᜂ())
 		{

@@ -280,7 +280,7 @@ internal class StyledTextRun : ElementCollection
         get
         {
             if (!this.hasFirstPart && !this.hasSecondPart)
-                return base.Text;
+                return base.Text();
             ArrayList list = new ArrayList();
             for (int index = 0; index < this.ElementCount(); ++index)
                 list.Add((object) base.ElementAt(index));
@@ -463,7 +463,7 @@ internal class StyledTextRun : ElementCollection
         get
         {
             if (this.ElementCount() != 0)
-                return base.Location;
+                return base.Location();
             if (this.hasSecondPart)
                 return this.secondPart.ElementAt(0).Location;
             if (this.hasFirstPart)
@@ -472,7 +472,7 @@ internal class StyledTextRun : ElementCollection
         }
         set
         {
-            PointF offset = new PointF(value.X - base.Location.X, value.Y - base.Location.Y);
+            PointF offset = new PointF(value.X - base.Location().X, value.Y - base.Location().Y);
             this.Translate(offset);
             if (this.hasSecondPart)
                 this.secondPart.Translate(offset);

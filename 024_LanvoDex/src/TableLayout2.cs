@@ -65,7 +65,7 @@ internal class TableLayout2
 		}
 		else
 		{
-			result = options.Values();
+			result = options.Values;
 		}
 		result.SetBase(properties);
 		return result;

@@ -71,11 +71,11 @@ internal abstract class TextToken2 : TextToken {
 	}
 	
 	public double GetHeight() {
-		return box.Ascent();
+		return box.Ascent;
 	}
 	
 	public double GetDescent() {
-		return box.Descent();
+		return box.Descent;
 	}
 	
 	public double GetTotalHeight() {

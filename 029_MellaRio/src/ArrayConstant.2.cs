@@ -81,7 +81,7 @@ internal class ArrayConstant : PairNode
         }
     }
 
-    public override void AppendFormula(StringBuilder builder, ParseContext context)
+    public override void AppendTo(StringBuilder builder, ParseContext context)
     {
         builder.Append(this.function.GetName());
         builder.Append('(');
@@ -103,12 +103,12 @@ internal class ArrayConstant : PairNode
         builder.Append(')');
     }
 
-    protected override Expression GetDefaultElement(ParseContext context)
+    protected override Expression Compute(ParseContext context)
     {
         return null;
     }
 
-    public override ArrayRange CreateEnumerator(ParseContext context, ValueKind kind)
+    public override ArrayRange ToRange(ParseContext context, ValueKind kind)
     {
         FunctionId id = this.function.GetFunctionId();
         if (id == FunctionId.Rand)
@@ -116,7 +116,7 @@ internal class ArrayConstant : PairNode
         if (id != FunctionId.Offset && ((ItemHolderBase)this.function.GetExpression()).ReturnKind() != ValueKind.Array && this.elements != null && this.elements.Length > 0 && (IsEmptyOrError(context, kind) || this.HasArrayArgument(context)))
             return new ArrayFormula(this, context, kind);
         Expression simplified = this.Simplify(context);
-        return simplified == null ? new ConstantExpression((Expression)null) : simplified.CreateEnumerator(context, kind);
+        return simplified == null ? new ConstantExpression((Expression)null) : simplified.ToRange(context, kind);
     }
 
     internal static bool IsEmptyOrError(ParseContext context, ValueKind kind)
@@ -124,7 +124,7 @@ internal class ArrayConstant : PairNode
         return !context.IsArrayContext() ? kind == ValueKind.Array : true;
     }
 
-    public override bool IsSameArray(Expression other)
+    public override bool IsSame(Expression other)
     {
         if (other.GetNodeKind() != ValueKind9.Function)
             return false;

@@ -11,32 +11,32 @@ internal partial class ArrayConstant : ArrayBase
     public Operand[][] Cells
         => ahvw;
 
-    public override NodeKind5 KindOf
+    public override NodeKind5 GetNodeKind()
         => NodeKind5.Array;
 
-    public override object Value
+    public override object GetValue()
         => ahvw;
 
-    public override ValueKind2 GetFormat(ParseContext context)
+    public override ValueKind2 GetValueKind(ParseContext context)
         => ValueKind2.Array;
 
-    public override byte __n5feceb66ffc86f38d952786c()
+    public override byte GetTokenCode()
         => 32;
 
-    public override Operand __nef2d127de37b942baad06145(ParseContext context)
+    public override Operand Simplify(ParseContext context)
         => ahvw[0][0];
 
-    public override AreaTag __n5feceb66ffc86f38d952786c(ParseContext context, ValueKind2 kind)
+    public override AreaTag ToArea(ParseContext context, ValueKind2 kind)
         => new ArrayEvaluator(ahvw);
 
-    public override Operand __n5feceb66ffc86f38d952786c(int row, int column, ParseContext context)
+    public override Operand GetElement(int row, int column, ParseContext context)
     {
         if (row < ahvw.Length && ahvw[row] != null && column < ahvw[row].Length)
             return ahvw[row][column];
         return ErrorValue.tlz;
     }
 
-    public override void __n5feceb66ffc86f38d952786c(StringBuilder builder, ParseContext context)
+    public override void AppendTo(StringBuilder builder, ParseContext context)
     {
         builder.Append('{');
         if (ahvw != null)
@@ -55,7 +55,7 @@ internal partial class ArrayConstant : ArrayBase
                     foreach (Operand value in values)
                     {
                         if (value != null)
-                            value.__ne7f6c011776e8db7cd330b54(builder, context);
+                            value.AppendTo(builder, context);
                         builder.Append(itemDelimiter);
                     }
                     builder.Length--;
@@ -67,9 +67,9 @@ internal partial class ArrayConstant : ArrayBase
         builder.Append('}');
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Operand other)
+    public override bool IsSameAs(Operand other)
     {
-        if (other.__n2c624232cdd221771294dfbb() != NodeKind5.Array)
+        if (other.GetNodeKind() != NodeKind5.Array)
             return false;
         ArrayConstant array = (ArrayConstant)other;
         bool thisEmpty = ahvw == null || ahvw.Length < 1;

@@ -45,7 +45,7 @@ internal partial struct AxisGridPainter
                 values[index] = scale.aoxu(Convert.ToDouble(values[index]));
         }
 
-        PageRenderer2 renderer = scale.aoxq();
+        PageRenderer2 renderer = scale.Renderer();
         bool supported = renderer.IsSupportedKind();
         ArrayList labelItems;
         ArrayList[] textBlocks;
@@ -234,7 +234,7 @@ internal partial struct AxisGridPainter
                 {
                     if (style.__nef2d127de37b942baad06145() == 45)
                     {
-                        int position = scale.__n2c624232cdd221771294dfbb() ? index : values.Count - 1 - index;
+                        int position = scale.IsReversed() ? index : values.Count - 1 - index;
                         if (vertical)
                         {
                             cellSize.Width = bounds.Width * widthRatio;
@@ -426,7 +426,7 @@ internal partial struct AxisGridPainter
                 break;
             }
 
-            if (scale.__n2c624232cdd221771294dfbb())
+            if (scale.IsReversed())
             {
                 int swap = startOverflow;
                 startOverflow = endOverflow;
@@ -635,7 +635,7 @@ internal partial struct AxisGridPainter
                 break;
             }
 
-            if (scale.__n2c624232cdd221771294dfbb())
+            if (scale.IsReversed())
             {
                 int swap = startOverflow;
                 startOverflow = endOverflow;
@@ -672,7 +672,7 @@ internal partial struct AxisGridPainter
             for (int index = 0; index < values.Count; index++)
             {
                 int reverseIndex = values.Count - 1 - index;
-                bool reversed = scale.__n2c624232cdd221771294dfbb();
+                bool reversed = scale.IsReversed();
                 int rotation = style.__nef2d127de37b942baad06145();
                 int position = reversed == (rotation > 0) ? index : reverseIndex;
 
@@ -735,7 +735,7 @@ internal partial struct AxisGridPainter
                         continue;
                 }
 
-                int slot = towardsStart == scale.__n2c624232cdd221771294dfbb() ? reverseIndex : index;
+                int slot = towardsStart == scale.IsReversed() ? reverseIndex : index;
                 float offset = slot * slotSize + slotSize / 2f;
                 if (extent > offset)
                 {

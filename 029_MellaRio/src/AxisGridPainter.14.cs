@@ -39,7 +39,7 @@ internal partial struct AxisGridPainter
                 int span = CountNestedItems((IEntry)item);
                 float width = (float)(span * unitWidth);
                 float x;
-                if (scale.__n2c624232cdd221771294dfbb())
+                if (scale.IsReversed())
                     x = position - width / 2f - textSize.Width / 2;
                 else
                     x = position + width / 2f - textSize.Width / 2;
@@ -61,7 +61,7 @@ internal partial struct AxisGridPainter
                         childTop = levelTop - (spacing + textSize.Height);
                     LayoutItems(context, item.__nef2d127de37b942baad06145(), position, lineStart, childTop, downward, scale, unitWidth);
                 }
-                if (scale.__n2c624232cdd221771294dfbb())
+                if (scale.IsReversed())
                     position -= width;
                 else
                     position += width;
@@ -83,7 +83,7 @@ internal partial struct AxisGridPainter
             LabelItem item = (LabelItem)entries[index];
             int span = CountNestedItems((IEntry)item);
             float width = (float)(span * unitWidth);
-            if (scale.__n2c624232cdd221771294dfbb())
+            if (scale.IsReversed())
                 position -= width;
             else
                 position += width;
@@ -94,13 +94,13 @@ internal partial struct AxisGridPainter
     internal static AxisScale3 ResolveCellStyle(AxisScale3 scale)
     {
         if (scale.aoxr() == ScaleMode.Top)
-            return scale.aoxq().TopMargin();
+            return scale.Renderer().TopMargin();
         if (scale.aoxr() == ScaleMode.Bottom)
-            return scale.aoxq().BottomMargin();
+            return scale.Renderer().BottomMargin();
         if (scale.aoxr() == ScaleMode.Left)
-            return scale.aoxq().LeftMargin();
+            return scale.Renderer().LeftMargin();
         if (scale.aoxr() == ScaleMode.Right)
-            return scale.aoxq().RightMargin();
+            return scale.Renderer().RightMargin();
         return null;
     }
 
@@ -301,7 +301,7 @@ internal partial struct AxisGridPainter
         LabelStyle style = scale.__ne7f6c011776e8db7cd330b54();
         int referenceWidth = 250;
         SizeF available = new SizeF(0f, 0f);
-        scale.aoxq();
+        scale.Renderer();
         int count = values.Count;
         available.Width = (float)(bounds.Width / count * scale.__n535fa30d7e25dd8a49f15367());
         available.Height = bounds.Height * 0.5f;
@@ -318,7 +318,7 @@ internal partial struct AxisGridPainter
                 maxHeight = size.Height;
             if (index == 0)
             {
-                Size sample = TextMeasurer2.aedy(scale.aoxq().__nd59eced1ded07f84c145592f(),
+                Size sample = TextMeasurer2.aedy(scale.Renderer().__nd59eced1ded07f84c145592f(),
                     MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11),
                     style.__nef2d127de37b942baad06145(), style.__n19581e27de7ced00ff1ce50b(), bounds.Size,
                     Alignment4.Center, Alignment4.Center);

@@ -20,7 +20,7 @@ internal partial struct AxisGridPainter
         double minimum;
         double majorUnits;
         double minorUnits;
-        if (axis.aoxq().ailm && (object)axis == (object)axis.aoxq().TopMargin())
+        if (axis.Renderer().ailm && (object)axis == (object)axis.Renderer().TopMargin())
         #region LogBase
         {
             maximum = axis.__n3fdba35f04dc8c462986c992() ? axis.aoxt(axis.aowj) : axis.aowj;
@@ -122,7 +122,7 @@ internal partial struct AxisGridPainter
         {
             return;
         }
-        PageRenderer2 aa = axis.aoxq();
+        PageRenderer2 aa = axis.Renderer();
         TokenKind5 arg = cts.aeht();
         LabelStyle aa0 = axis.__ne7f6c011776e8db7cd330b54();
         DataPoint aa1 = cts.aehh().fxb(0);
@@ -173,16 +173,16 @@ internal partial struct AxisGridPainter
         #endregion
 
         ArrayList values = axis.aowv;
-        double maximum = axis.__n3fdba35f04dc8c462986c992() ? axis.aoxt(axis.__nb17ef6d19c7a5b1ee83b907c()) : axis.__nb17ef6d19c7a5b1ee83b907c();
-        double minimum = axis.__n3fdba35f04dc8c462986c992() ? axis.aoxt(axis.__nf5ca38f748a1d6eaf726b8a4()) : axis.__nf5ca38f748a1d6eaf726b8a4();
-        double unit = axis.__n3fdba35f04dc8c462986c992() ? axis.aoxt(axis.__n8527a891e224136950ff32ca()) : axis.__n8527a891e224136950ff32ca();
+        double maximum = axis.__n3fdba35f04dc8c462986c992() ? axis.aoxt(axis.Maximum()) : axis.Maximum();
+        double minimum = axis.__n3fdba35f04dc8c462986c992() ? axis.aoxt(axis.Minimum()) : axis.Minimum();
+        double unit = axis.__n3fdba35f04dc8c462986c992() ? axis.aoxt(axis.MajorUnit()) : axis.MajorUnit();
         double tolerance = 1e-10;
         if (aa0.__nef2d127de37b942baad06145() == 1000)
         {
             aa0.__n6b86b273ff34fce19d6b804e(0);
         }
 
-        if (axis.__n2c624232cdd221771294dfbb())
+        if (axis.IsReversed())
         {
             for (int i = 0; i < values.Count; i++)
             {
@@ -203,7 +203,7 @@ internal partial struct AxisGridPainter
                     }
                 }
 
-                float yValue = (float)(plotGArea.Y + (rawValue - axis.__nf5ca38f748a1d6eaf726b8a4()) / (axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4()) * plotGArea.Height);
+                float yValue = (float)(plotGArea.Y + (rawValue - axis.Minimum()) / (axis.Maximum() - axis.Minimum()) * plotGArea.Height);
                 if (axis.aoww != 0)
                 {
                     if (LayoutSolver.IsControlKey(arg))

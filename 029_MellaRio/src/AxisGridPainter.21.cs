@@ -6,7 +6,7 @@ internal partial struct AxisGridPainter
 {
 	private static void PaintLabels(RenderContext context, AxisScale3 scale)
 	{
-		PageRenderer2 renderer = scale.aoxq();
+		PageRenderer2 renderer = scale.Renderer();
 		HsvColorPicker header = renderer.HeaderStyle();
 		PointF[] corners = LayoutEngine.GetRotatedLabelCorners(renderer);
 		LayoutEngine.GetRotatedAnchorPoint(renderer);
@@ -45,27 +45,27 @@ internal partial struct AxisGridPainter
 		Alignment4 horizontalAlignment = Alignment4.Right;
 		float left = corners[0].X - scale.aowp - labelOffset;
 		LabelStyle style = scale.__ne7f6c011776e8db7cd330b54();
-		ArrayList items = scale.aoxq().Sheets().mzk();
+		ArrayList items = scale.Renderer().Sheets().mzk();
 		bool useItems = style.__n4e07408562bedb8b60ce05c1() && items.Count > 0;
 
-		int minimum = (int)scale.__nb17ef6d19c7a5b1ee83b907c();
-		int baseValue = (int)scale.__nf5ca38f748a1d6eaf726b8a4();
+		int minimum = (int)scale.Maximum();
+		int baseValue = (int)scale.Minimum();
 		ScaleInfo unit = scale.__nd4735e3a265e16eee03f5971();
 		// Adds one so both end months get a slot. For example, a minimum and base three months
 		// apart give 4 steps, and each step is a quarter of the axis length.
-		int steps = CountMonthsBetween(unit, minimum, baseValue, scale.aoxq().IsPrintable()) + 1;
+		int steps = CountMonthsBetween(unit, minimum, baseValue, scale.Renderer().IsPrintable()) + 1;
 		float stepHeight = header.GetOpacity() / steps;
 
 		for (int index = 0; index < values.Count; index++)
 		{
 			int value = Convert.ToInt32(scale.aowv[index]);
-			int offset = CountMonthsBetween(unit, value, baseValue, scale.aoxq().IsPrintable());
+			int offset = CountMonthsBetween(unit, value, baseValue, scale.Renderer().IsPrintable());
 			float position = stepHeight * offset;
 			// Moves each label to the middle of its slot rather than onto the slot's edge.
 			position += stepHeight / 2f;
 
 			float y;
-			if (scale.__n2c624232cdd221771294dfbb())
+			if (scale.IsReversed())
 			{
 				y = corners[0].Y - renderer.HeaderStyle().GetOpacity() + position;
 			}
@@ -111,7 +111,7 @@ internal partial struct AxisGridPainter
 
 	private static void PaintSpline(RenderContext context, AxisScale3 scale, int offset, int divisions)
 	{
-		PageRenderer2 renderer = scale.aoxq();
+		PageRenderer2 renderer = scale.Renderer();
 		HsvColorPicker header = renderer.HeaderStyle();
 
 		if (scale.__n3fdba35f04dc8c462986c992() == Direction.None && scale.__n4523540f1504cd17100c4835() == Direction.None)
@@ -160,7 +160,7 @@ internal partial struct AxisGridPainter
 
 			PointF start;
 			PointF end;
-			if (scale.__n2c624232cdd221771294dfbb())
+			if (scale.IsReversed())
 			{
 				start = new PointF(corners[0].X, corners[0].Y - header.GetOpacity());
 				end = new PointF(corners[0].X, corners[0].Y);
@@ -237,7 +237,7 @@ internal partial struct AxisGridPainter
 
 	private static void PaintPolyline(RenderContext context, int offset, AxisScale3 scale)
 	{
-		PageRenderer2 renderer = scale.aoxq();
+		PageRenderer2 renderer = scale.Renderer();
 		HsvColorPicker header = renderer.HeaderStyle();
 
 		if (scale.__n3fdba35f04dc8c462986c992() == Direction.None && scale.__n4523540f1504cd17100c4835() == Direction.None)
@@ -270,7 +270,7 @@ internal partial struct AxisGridPainter
 
 			PointF start;
 			PointF end;
-			if (scale.__n2c624232cdd221771294dfbb())
+			if (scale.IsReversed())
 			{
 				start = new PointF(corners[0].X, corners[0].Y - header.GetOpacity());
 				end = new PointF(corners[0].X, corners[0].Y);
@@ -287,11 +287,11 @@ internal partial struct AxisGridPainter
 			// count months inclusively, matching the label slots in PaintLabels.
 			if (scale.aoxr() != 0 || scale.__n4e07408562bedb8b60ce05c1() != Orientation2.TimeScale)
 			{
-				range = scale.__nb17ef6d19c7a5b1ee83b907c() - scale.__nf5ca38f748a1d6eaf726b8a4();
+				range = scale.Maximum() - scale.Minimum();
 			}
 			else
 			{
-				range = CountMonthsBetween(unit, (int)scale.__nb17ef6d19c7a5b1ee83b907c(), (int)scale.__nf5ca38f748a1d6eaf726b8a4(), scale.aoxq().IsPrintable()) + 1;
+				range = CountMonthsBetween(unit, (int)scale.Maximum(), (int)scale.Minimum(), scale.Renderer().IsPrintable()) + 1;
 			}
 
 			float step = (float)((end.Y - start.Y) / range);
@@ -310,7 +310,7 @@ internal partial struct AxisGridPainter
 				// The step advances by however many months one major unit covers, counted from the
 				// base, so uneven month lengths are kept. If that count is zero, y never changes
 				// and the loop does not end.
-				y += step * CountMonthsBetween(unit, AddDateInterval(scale.__nd4735e3a265e16eee03f5971(), scale.__ne629fa6598d732768f7c726b(), (int)scale.__n8527a891e224136950ff32ca(), (int)scale.__nf5ca38f748a1d6eaf726b8a4(), scale.aoxq().IsPrintable()), (int)scale.__nf5ca38f748a1d6eaf726b8a4(), scale.aoxq().IsPrintable());
+				y += step * CountMonthsBetween(unit, AddDateInterval(scale.__nd4735e3a265e16eee03f5971(), scale.__ne629fa6598d732768f7c726b(), (int)scale.MajorUnit(), (int)scale.Minimum(), scale.Renderer().IsPrintable()), (int)scale.Minimum(), scale.Renderer().IsPrintable());
 			}
 
 			bool minorRight = false;
@@ -343,7 +343,7 @@ internal partial struct AxisGridPainter
 				}
 				// The minor ticks follow the same rule with the minor unit and use their own tick
 				// length, aoya.
-				y += step * CountMonthsBetween(unit, AddDateInterval(scale.__nd4735e3a265e16eee03f5971(), scale.__n9400f1b21cb527d7fa3d3eab(), (int)scale.__n4ec9599fc203d176a301536c(), (int)scale.__nf5ca38f748a1d6eaf726b8a4(), scale.aoxq().IsPrintable()), (int)scale.__nf5ca38f748a1d6eaf726b8a4(), scale.aoxq().IsPrintable());
+				y += step * CountMonthsBetween(unit, AddDateInterval(scale.__nd4735e3a265e16eee03f5971(), scale.__n9400f1b21cb527d7fa3d3eab(), (int)scale.__n4ec9599fc203d176a301536c(), (int)scale.Minimum(), scale.Renderer().IsPrintable()), (int)scale.Minimum(), scale.Renderer().IsPrintable());
 			}
 
 			if (offset <= 0)

@@ -5,11 +5,11 @@ internal partial struct AxisGridPainter
 {
 	internal static void DrawSeriesItems(RenderContext context, AxisScale3 axis)
 	{
-		if (axis.aoxq().HeaderAccess().fyp())
+		if (axis.Renderer().HeaderAccess().fyp())
 		{
 			return;
 		}
-		PageRenderer2 page = axis.aoxq();
+		PageRenderer2 page = axis.Renderer();
 		page.HeaderStyle();
 		PointF[] corners = LayoutEngine.GetRotatedTitleCorners(page);
 		AxisScale3 crossAxis = page.TopMargin();
@@ -17,11 +17,11 @@ internal partial struct AxisGridPainter
 		double min = crossAxis.aoxx();
 		double crossValue = crossAxis.aoxu();
 		bool sameBounds = false;
-		if (crossAxis.__nf5ca38f748a1d6eaf726b8a4() == crossAxis.__n5f9c4ab08cac7457e9111a30())
+		if (crossAxis.Minimum() == crossAxis.__n5f9c4ab08cac7457e9111a30())
 		{
 			sameBounds = true;
 		}
-		if (crossAxis.__n2c624232cdd221771294dfbb())
+		if (crossAxis.IsReversed())
 		{
 			crossValue = max - crossValue;
 		}
@@ -62,7 +62,7 @@ internal partial struct AxisGridPainter
 		while (i < axis.aowv.Count)
 		{
 			int index = i;
-			if (axis.__n2c624232cdd221771294dfbb())
+			if (axis.IsReversed())
 			{
 				index = axis.aowv.Count - 1 - i;
 			}

@@ -20,7 +20,7 @@ internal partial struct AxisGridPainter
         {
             return;
         }
-        PageRenderer2 c = scale.aoxq();
+        PageRenderer2 c = scale.Renderer();
         LabelStyle s3 = scale.__ne7f6c011776e8db7cd330b54();
         segments.mzn(0);
         ArrayList da;
@@ -67,7 +67,7 @@ internal partial struct AxisGridPainter
             }
             Font font = s3.__n19581e27de7ced00ff1ce50b();
             int width = s3.__nef2d127de37b942baad06145();
-            Size size = TextMeasurer2.aedy(scale.aoxq().__nd59eced1ded07f84c145592f(), text, width, font, maxSize, Alignment4.S, Alignment4.S);
+            Size size = TextMeasurer2.aedy(scale.Renderer().__nd59eced1ded07f84c145592f(), text, width, font, maxSize, Alignment4.S, Alignment4.S);
             double x = (halfLenth + radius) * Math.Cos(startDegree);
             double y = (halfLenth + radius) * Math.Sin(startDegree);
             // Over the loop, degrees fall from 90 to above -270, so the ranges below cover every

@@ -172,7 +172,7 @@ internal class BiffFormulaReader : RecordReader2
                         }
                         else
                         {
-                            area.abdd((System.BitConverter.ToInt32(data, offset + 3) + context.fls) % 65536);
+                            area.abdd((System.BitConverter.ToInt32(data, offset + 3) + context.CurrentRow) % 65536);
                             area.abdd(false);
                         }
                         if ((flags & 64) == 0)
@@ -182,7 +182,7 @@ internal class BiffFormulaReader : RecordReader2
                         }
                         else
                         {
-                            area.abdf(((System.BitConverter.ToUInt16(data, offset + 11) & 16383) + context.flt) % 256);
+                            area.abdf(((System.BitConverter.ToUInt16(data, offset + 11) & 16383) + context.CurrentColumn) % 256);
                             area.abdh(false);
                         }
                         flags = data[offset + 14];
@@ -193,7 +193,7 @@ internal class BiffFormulaReader : RecordReader2
                         }
                         else
                         {
-                            area.abda((System.BitConverter.ToInt32(data, offset + 7) + context.fls) % 65536);
+                            area.abda((System.BitConverter.ToInt32(data, offset + 7) + context.CurrentRow) % 65536);
                             area.abdf(false);
                         }
                         if ((flags & 64) == 0)
@@ -203,7 +203,7 @@ internal class BiffFormulaReader : RecordReader2
                         }
                         else
                         {
-                            area.abdh(((System.BitConverter.ToUInt16(data, offset + 13) & 16383) + context.flt) % 256);
+                            area.abdh(((System.BitConverter.ToUInt16(data, offset + 13) & 16383) + context.CurrentColumn) % 256);
                             area.abdc(false);
                         }
                     }
@@ -225,7 +225,7 @@ internal class BiffFormulaReader : RecordReader2
                     }
                     else
                     {
-                        cell.abdd((System.BitConverter.ToInt32(data, offset + 1) + context.fls) % 1048576);
+                        cell.abdd((System.BitConverter.ToInt32(data, offset + 1) + context.CurrentRow) % 1048576);
                         cell.abdd(false);
                     }
                     if ((flags & 64) == 0)
@@ -235,7 +235,7 @@ internal class BiffFormulaReader : RecordReader2
                     }
                     else
                     {
-                        cell.abdf(((System.BitConverter.ToUInt16(data, offset + 5) & 16383) + context.flt) % 16384);
+                        cell.abdf(((System.BitConverter.ToUInt16(data, offset + 5) & 16383) + context.CurrentColumn) % 16384);
                         cell.abdh(false);
                     }
                     cell.abdd();
@@ -255,7 +255,7 @@ internal class BiffFormulaReader : RecordReader2
                     }
                     else
                     {
-                        area.abdd((System.BitConverter.ToInt32(data, offset + 1) + context.fls) % 1048576);
+                        area.abdd((System.BitConverter.ToInt32(data, offset + 1) + context.CurrentRow) % 1048576);
                         area.abdd(false);
                     }
                     if ((flags & 64) == 0)
@@ -265,7 +265,7 @@ internal class BiffFormulaReader : RecordReader2
                     }
                     else
                     {
-                        area.abdf(((System.BitConverter.ToUInt16(data, offset + 9) & 16383) + context.flt) % 16384);
+                        area.abdf(((System.BitConverter.ToUInt16(data, offset + 9) & 16383) + context.CurrentColumn) % 16384);
                         area.abdh(false);
                     }
                     flags = data[offset + 12];
@@ -276,7 +276,7 @@ internal class BiffFormulaReader : RecordReader2
                     }
                     else
                     {
-                        area.abda((System.BitConverter.ToInt32(data, offset + 5) + context.fls) % 1048576);
+                        area.abda((System.BitConverter.ToInt32(data, offset + 5) + context.CurrentRow) % 1048576);
                         area.abdf(false);
                     }
                     if ((flags & 64) == 0)
@@ -286,7 +286,7 @@ internal class BiffFormulaReader : RecordReader2
                     }
                     else
                     {
-                        area.abdh(((System.BitConverter.ToUInt16(data, offset + 11) & 16383) + context.flt) % 16384);
+                        area.abdh(((System.BitConverter.ToUInt16(data, offset + 11) & 16383) + context.CurrentColumn) % 16384);
                         area.abdc(false);
                     }
                     area.abdo();

@@ -38,7 +38,7 @@ internal class BoolValue : ArrayBase
         return _value;
     }
 
-    public override NodeKind5 GetKind()
+    public override NodeKind5 GetNodeKind()
     {
         return NodeKind5.Boolean;
     }
@@ -48,7 +48,7 @@ internal class BoolValue : ArrayBase
         return _value;
     }
 
-    public override byte GetTypeCode()
+    public override byte GetTokenCode()
     {
         return 29;
     }
@@ -60,17 +60,17 @@ internal class BoolValue : ArrayBase
     #endregion
 
     #region Methods
-    public override bool IsSameAs(EvaluationContext2 context)
+    public override bool SetStack(EvaluationContext2 context)
     {
         return false;
     }
 
-    public override BoolValue ParseBoolean(ParseContext context)
+    public override BoolValue ToBoolean(ParseContext context)
     {
         return this;
     }
 
-    public override NumberConstant ConvertTo(ParseContext context, ArrayFlags flags)
+    public override NumberConstant ToNumber(ParseContext context, ArrayFlags flags)
     {
         if (!CellValueEvaluator.aklc(flags))
             return null;
@@ -88,7 +88,7 @@ internal class BoolValue : ArrayBase
         return new TextValue(text);
     }
 
-    public override void AppendQuoted(StringBuilder builder, ParseContext context)
+    public override void AppendTo(StringBuilder builder, ParseContext context)
     {
         if (_value)
             builder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10));
@@ -96,9 +96,9 @@ internal class BoolValue : ArrayBase
             builder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10));
     }
 
-    public override bool IsEqualTo(Operand other)
+    public override bool IsSameAs(Operand other)
     {
-        if (other.GetKind() == NodeKind5.Boolean)
+        if (other.GetNodeKind() == NodeKind5.Boolean)
             return ((BoolValue)other)._value == _value;
 
         return false;

@@ -40,25 +40,22 @@ internal class ByteSegment : ArrayBase
 
     #endregion
 
-    public override NodeKind5 NodeKind
+    public override NodeKind5 GetNodeKind()
     {
-        get { return NodeKind5.ByteArray; }
+        return NodeKind5.ByteArray;
     }
 
-    public override object Value
+    public override object GetValue()
     {
-        get { return null; }
+        return null;
     }
 
-    public override byte TokenCode
+    public override byte GetTokenCode()
     {
-        get
-        {
-            return data[offset];
-        }
+        return data[offset];
     }
 
-    public override Operand Parse(ParseContext context)
+    public override Operand Simplify(ParseContext context)
     {
         if (data[offset] != 0x18)
             return null;
@@ -82,7 +79,7 @@ internal class ByteSegment : ArrayBase
 
     #region Methods
 
-    public override void AppendText(StringBuilder builder, ParseContext context)
+    public override void AppendTo(StringBuilder builder, ParseContext context)
     {
         if (data[offset] != 0x18)
             return;

@@ -142,15 +142,15 @@ internal partial class Cell3 {
             return null;
         }
         SheetDataWriter sheet = Workbook;
-        context.fls = area.abdc();
-        context.flt = (short)area.abdf();
+        context.CurrentRow = area.abdc();
+        context.CurrentColumn = (short)area.abdf();
         PictureData data = cell.Data;
         CellRange7 range = data.aboh();
         int rowStart = range.StartRow;
         int columnStart = range.EndRow;
         context.flu = range.StartColumn - rowStart + 1;
         context.flv = (short)(range.EndColumn - columnStart + 1);
-        object key = context.fmb(context.fls, context.flt, context.flw);
+        object key = context.fmb(context.CurrentRow, context.CurrentColumn, context.flw);
         RangeCursor cursor = context.fmf(key);
         ArrayRange values = null;
         if (cursor == null) {

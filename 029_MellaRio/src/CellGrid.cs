@@ -48,7 +48,7 @@ internal class CellGrid : ExprNode
         return new spr3452(m_rows);
     }
 
-    public override Expression GetItem(int row, int column, ParseContext context)
+    public override Expression GetElement(int row, int column, ParseContext context)
     {
         if (row < m_rows.Length && m_rows[row] != null && column < m_rows[row].Length)
         {
@@ -57,7 +57,7 @@ internal class CellGrid : ExprNode
         return ErrorPtg.rqt;
     }
 
-    public override void WriteTo(StringBuilder builder, ParseContext context)
+    public override void AppendTo(StringBuilder builder, ParseContext context)
     {
         builder.Append('{');
         if (m_rows != null)
@@ -91,7 +91,7 @@ internal class CellGrid : ExprNode
         builder.Append('}');
     }
 
-    public override bool IsEqualTo(Expression modelItem)
+    public override bool IsSame(Expression modelItem)
     {
         if (modelItem.__n6b51d431df5d7f141cbececc() != ValueKind9.Array)
         {

@@ -199,7 +199,7 @@ internal class CellRangeCursor : AreaTag
 	[System.Runtime.CompilerServices.SpecialName]
 	public int CurrentOffset()
 	{
-		return this.currentItem.llt() - this.first;
+		return this.currentItem.GetColumn() - this.first;
 	}
 
 	public AreaTag MoveBy(int offset)

@@ -11,12 +11,12 @@ internal class CellRecord5 : ByteSegment
 	{
 	}
 
-	public override ValueKind2 GetEmptyRange(ParseContext context)
+	public override ValueKind2 GetValueKind(ParseContext context)
 	{
 		return default(ValueKind2);
 	}
 
-	public override Operand Parse(ParseContext context)
+	public override Operand Simplify(ParseContext context)
 	{
 		byte[] data = Data();
 		int offset = Offset();
@@ -90,17 +90,17 @@ internal class CellRecord5 : ByteSegment
 		return new ReferenceFormula(new CellReference(workbook.GetExternSheets().GetSheet(refIndex), firstRow, firstColumn, lastRow, lastColumn));
 	}
 
-	public virtual AreaTag ToArea(ParseContext context, ValueKind2 kind)
+	public override AreaTag ToArea(ParseContext context, ValueKind2 kind)
 	{
-		return Parse(context).ToArea(context, kind);
+		return Simplify(context).ToArea(context, kind);
 	}
 
-	public override Operand Evaluate(int row, int column, ParseContext context)
+	public override Operand GetElement(int row, int column, ParseContext context)
 	{
-		return Parse(context).Evaluate(row, column, context);
+		return Simplify(context).GetElement(row, column, context);
 	}
 
-	public override void AppendText(StringBuilder builder, ParseContext context)
+	public override void AppendTo(StringBuilder builder, ParseContext context)
 	{
 		byte[] data = Data();
 		int offset = Offset();

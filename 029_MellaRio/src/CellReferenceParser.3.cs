@@ -81,7 +81,7 @@ internal partial class CellReferenceParser
 			int num4 = -1;
 			if (this.Sheet != null)
 			{
-				num4 = this.Sheet.lll().xkq().argb();
+				num4 = this.Sheet.GetCell().GetWorksheet().argb();
 			}
 			bool flag;
 			A_0.Payload = FormulaEvaluator4.wlq(this.Workbook, num4, this.FirstRow, this.LastRow, A_0.Label, A_1, out flag);

@@ -159,7 +159,7 @@ internal partial class CellReferenceParser
             }
             RangeResolver resolver;
             resolver = Workbook.fef();
-            int sheetKey = (Sheet != null) ? Sheet.lll().xkq().argb() : -1;
+            int sheetKey = (Sheet != null) ? Sheet.GetCell().GetWorksheet().argb() : -1;
             int[] location;
             location = resolver.zui(sheetKey, upperName, node.NodeKind() == NodeKind3.Function, true);
             int linkIndex = location[0];
@@ -225,7 +225,7 @@ internal partial class CellReferenceParser
         {
             RangeResolver resolver;
             resolver = Workbook.fef();
-            int sheetKey = (Sheet != null) ? Sheet.lll().xkq().argb() : -1;
+            int sheetKey = (Sheet != null) ? Sheet.GetCell().GetWorksheet().argb() : -1;
             int[] location;
             location = resolver.zui(sheetKey, name, true, true);
             int linkIndex = location[0];

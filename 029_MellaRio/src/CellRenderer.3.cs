@@ -177,25 +177,25 @@ internal partial class CellRenderer
 			for (int cellIndex = 0; cellIndex < cells.Count; cellIndex++)
 			{
 				EvaluationContext2 cell = (EvaluationContext2)cells[cellIndex];
-				if (cell.llt() < firstColumn)
+				if (cell.GetColumn() < firstColumn)
 				{
 					continue;
 				}
-				if (cell.llt() > lastColumn)
+				if (cell.GetColumn() > lastColumn)
 				{
 					break;
 				}
-				if (skippedColumns[cell.llt()] != null)
+				if (skippedColumns[cell.GetColumn()] != null)
 				{
 					continue;
 				}
-				if (IsInMergedColumns(sheet, cell.lls(), cell.llt()))
+				if (IsInMergedColumns(sheet, cell.GetRow(), cell.GetColumn()))
 				{
 					continue;
 				}
-				if (columnWidths[cell.llt()] == null)
+				if (columnWidths[cell.GetColumn()] == null)
 				{
-					columnWidths[cell.llt()] = 0;
+					columnWidths[cell.GetColumn()] = 0;
 				}
 				string text = cell.llj(1, false);
 				if (text == null || text == "")
@@ -203,38 +203,38 @@ internal partial class CellRenderer
 					continue;
 				}
 				CellFormat7 format = cell.llk(defaultFormat);
-				if (HasFilterButton(sheet, cell.lls(), cell.llt()))
+				if (HasFilterButton(sheet, cell.GetRow(), cell.GetColumn()))
 				{
 					int width = MeasureTextWidth(graphics, format, text, padding, bounds);
 					width += 20;
-					int current = (int)columnWidths[cell.llt()];
+					int current = (int)columnWidths[cell.GetColumn()];
 					if (current < width)
 					{
-						columnWidths[cell.llt()] = width;
+						columnWidths[cell.GetColumn()] = width;
 					}
 					continue;
 				}
 				if (format.apbn() != 0 && format.apbn() != 255)
 				{
 					int width = MeasureTextWidth(graphics, format, text, padding, bounds);
-					int current = (int)columnWidths[cell.llt()];
+					int current = (int)columnWidths[cell.GetColumn()];
 					if (current < width)
 					{
-						columnWidths[cell.llt()] = width;
+						columnWidths[cell.GetColumn()] = width;
 					}
 					continue;
 				}
-				ArrayList lines = (ArrayList)columnLines[cell.llt()];
+				ArrayList lines = (ArrayList)columnLines[cell.GetColumn()];
 				if (lines == null)
 				{
 					lines = new ArrayList();
-					columnLines[cell.llt()] = lines;
+					columnLines[cell.GetColumn()] = lines;
 				}
 				if (format.apbq() == Alignment2.Center && cellIndex != row.arjs() - 1)
 				{
 					EvaluationContext2 nextCell = row.arka(cellIndex + 1);
 					CellFormat7 nextFormat = null;
-					if (nextCell.llt() == cell.llt() + 1)
+					if (nextCell.GetColumn() == cell.GetColumn() + 1)
 					{
 						if (nextCell.llo())
 						{
@@ -246,7 +246,7 @@ internal partial class CellRenderer
 						int styleIndex = row.arkh();
 						if (styleIndex < 0 || styleIndex == 15)
 						{
-							CellEntry nextColumn = sheet.xma().atvq(cell.llt() + 1);
+							CellEntry nextColumn = sheet.xma().atvq(cell.GetColumn() + 1);
 							if (nextColumn != null)
 							{
 								styleIndex = nextColumn.apeo();

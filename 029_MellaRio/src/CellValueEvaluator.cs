@@ -70,15 +70,15 @@ internal abstract class CellValueEvaluator
         int stringKey = 10;
         if (criteria != null)
         {
-            criteria = criteria.__n4e07408562bedb8b60ce05c1(context);
+            criteria = criteria.Evaluate(context);
         }
         if (criteria == null)
         {
             ExpressionBase blankCheck = new ZeroCheck();
-            blankCheck.__n5feceb66ffc86f38d952786c(NumberConstant.ayhe, false);
+            blankCheck.__n5feceb66ffc86f38d952786c(NumberConstant.Zero, false);
             return blankCheck;
         }
-        if (criteria.__n2c624232cdd221771294dfbb() != NodeKind5.Text)
+        if (criteria.GetNodeKind() != NodeKind5.Text)
         {
             ExpressionBase valueCheck = new ZeroCheck();
             valueCheck.__n5feceb66ffc86f38d952786c(criteria, false);
@@ -225,7 +225,7 @@ internal abstract class CellValueEvaluator
                 {
                     return new NumberConstant(number);
                 }
-                return NumberConstant.ayhe;
+                return NumberConstant.Zero;
             }
             case TypeCode.Double:
             {
@@ -234,7 +234,7 @@ internal abstract class CellValueEvaluator
                 {
                     return new NumberConstant(number);
                 }
-                return NumberConstant.ayhe;
+                return NumberConstant.Zero;
             }
             case TypeCode.DateTime:
                 return FromDateTime((DateTime)value, context);
@@ -256,11 +256,11 @@ internal abstract class CellValueEvaluator
     {
         if (first != null)
         {
-            first = first.__n4e07408562bedb8b60ce05c1(context);
+            first = first.Evaluate(context);
         }
         if (second != null)
         {
-            second = second.__n4e07408562bedb8b60ce05c1(context);
+            second = second.Evaluate(context);
         }
         return Compare(first, second, usePattern);
     }
@@ -280,12 +280,12 @@ internal abstract class CellValueEvaluator
         {
             return CompareToEmpty(first);
         }
-        switch (second.__n2c624232cdd221771294dfbb())
+        switch (second.GetNodeKind())
         {
             case NodeKind5.Boolean:
                 return CompareToBoolean(first, ((BoolValue)second).GetFlag());
             case NodeKind5.Text:
-                switch (first.__n2c624232cdd221771294dfbb())
+                switch (first.GetNodeKind())
                 {
                     case NodeKind5.Boolean:
                         return 1;
@@ -298,13 +298,13 @@ internal abstract class CellValueEvaluator
                     case NodeKind5.Number:
                         return -1;
                     default:
-                        Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + first.__n2c624232cdd221771294dfbb());
+                        Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + first.GetNodeKind());
                         return -1;
                 }
             case NodeKind5.Number:
-                return CompareToNumber(first, ((NumberConstant)second).ayhg());
+                return CompareToNumber(first, ((NumberConstant)second).GetNumber());
             default:
-                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + second.__n2c624232cdd221771294dfbb());
+                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + second.GetNodeKind());
                 return -1;
         }
     }
@@ -312,14 +312,14 @@ internal abstract class CellValueEvaluator
     private static int CompareToNumber(Operand operand, double value)
     {
         int stringKey = 16;
-        switch (operand.__n2c624232cdd221771294dfbb())
+        switch (operand.GetNodeKind())
         {
             case NodeKind5.Boolean:
             case NodeKind5.Text:
                 return 1;
             case NodeKind5.Number:
             {
-                double number = ((NumberConstant)operand).ayhg();
+                double number = ((NumberConstant)operand).GetNumber();
                 if (BinaryOperators.aoxq(number, value))
                 {
                     return 0;
@@ -335,7 +335,7 @@ internal abstract class CellValueEvaluator
                 return 0;
             }
             default:
-                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.__n2c624232cdd221771294dfbb());
+                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.GetNodeKind());
                 return -1;
         }
     }
@@ -343,7 +343,7 @@ internal abstract class CellValueEvaluator
     private static int CompareToBoolean(Operand operand, bool value)
     {
         int stringKey = 16;
-        switch (operand.__n2c624232cdd221771294dfbb())
+        switch (operand.GetNodeKind())
         {
             case NodeKind5.Boolean:
                 if (value == ((BoolValue)operand).GetFlag())
@@ -359,7 +359,7 @@ internal abstract class CellValueEvaluator
             case NodeKind5.Number:
                 return -1;
             default:
-                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.__n2c624232cdd221771294dfbb());
+                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.GetNodeKind());
                 return -1;
         }
     }
@@ -367,7 +367,7 @@ internal abstract class CellValueEvaluator
     private static int CompareToEmpty(Operand operand)
     {
         int stringKey = 12;
-        switch (operand.__n2c624232cdd221771294dfbb())
+        switch (operand.GetNodeKind())
         {
             case NodeKind5.Boolean:
                 if (((BoolValue)operand).GetFlag())
@@ -386,7 +386,7 @@ internal abstract class CellValueEvaluator
             }
             case NodeKind5.Number:
             {
-                double number = ((NumberConstant)operand).ayhg();
+                double number = ((NumberConstant)operand).GetNumber();
                 if (number < 0d)
                 {
                     return -1;
@@ -398,7 +398,7 @@ internal abstract class CellValueEvaluator
                 return 0;
             }
             default:
-                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.__n2c624232cdd221771294dfbb());
+                Logger.aahn(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey) + operand.GetNodeKind());
                 return 1;
         }
     }
@@ -409,11 +409,11 @@ internal abstract class CellValueEvaluator
         Operand target = criteria.tlq();
         if (target != null)
         {
-            target = target.__n4e07408562bedb8b60ce05c1(context);
+            target = target.Evaluate(context);
         }
         if (value != null)
         {
-            value = value.__n4e07408562bedb8b60ce05c1(context);
+            value = value.Evaluate(context);
         }
         byte code = criteria.__n7902699be42c8a8e46fbbb45();
         if (value == null)
@@ -425,10 +425,10 @@ internal abstract class CellValueEvaluator
             return code == 14;
         }
 
-        switch (value.__n2c624232cdd221771294dfbb())
+        switch (value.GetNodeKind())
         {
             case NodeKind5.Error:
-                if (target.__n2c624232cdd221771294dfbb() != NodeKind5.Error)
+                if (target.GetNodeKind() != NodeKind5.Error)
                 {
                     return code == 14;
                 }
@@ -442,7 +442,7 @@ internal abstract class CellValueEvaluator
                 }
                 return false;
             case NodeKind5.Boolean:
-                switch (target.__n2c624232cdd221771294dfbb())
+                switch (target.GetNodeKind())
                 {
                     case NodeKind5.Boolean:
                         break;
@@ -465,7 +465,7 @@ internal abstract class CellValueEvaluator
                 }
                 break;
             case NodeKind5.Text:
-                switch (target.__n2c624232cdd221771294dfbb())
+                switch (target.GetNodeKind())
                 {
                     case NodeKind5.Text:
                         if (code == 11)
@@ -488,7 +488,7 @@ internal abstract class CellValueEvaluator
                         {
                             return false;
                         }
-                        return BinaryOperators.aoxq(number.ayhg(), ((NumberConstant)target).ayhg());
+                        return BinaryOperators.aoxq(number.GetNumber(), ((NumberConstant)target).GetNumber());
                     }
                     default:
                         return code == 14;
@@ -496,13 +496,13 @@ internal abstract class CellValueEvaluator
                 break;
         }
 
-        if (value.__n2c624232cdd221771294dfbb() != target.__n2c624232cdd221771294dfbb())
+        if (value.GetNodeKind() != target.GetNodeKind())
         {
             return code == 14;
         }
         criteria.tlp(value, false);
-        Operand result = criteria.__n4e07408562bedb8b60ce05c1(context);
-        if (result.__n2c624232cdd221771294dfbb() != NodeKind5.Boolean)
+        Operand result = criteria.Evaluate(context);
+        if (result.GetNodeKind() != NodeKind5.Boolean)
         {
             return false;
         }
@@ -517,7 +517,7 @@ internal abstract class CellValueEvaluator
             {
                 return true;
             }
-            if (target.__n2c624232cdd221771294dfbb() != NodeKind5.Text)
+            if (target.GetNodeKind() != NodeKind5.Text)
             {
                 return false;
             }
@@ -529,7 +529,7 @@ internal abstract class CellValueEvaluator
             {
                 return false;
             }
-            if (target.__n2c624232cdd221771294dfbb() != NodeKind5.Text)
+            if (target.GetNodeKind() != NodeKind5.Text)
             {
                 return true;
             }
@@ -560,7 +560,7 @@ internal abstract class CellValueEvaluator
             Operand operand = operands[i + offset];
             if (operand != null)
             {
-                operand = operand.__n4e07408562bedb8b60ce05c1(context);
+                operand = operand.Evaluate(context);
             }
             if (operand == null)
             {
@@ -571,16 +571,16 @@ internal abstract class CellValueEvaluator
                 values[i] = 0d;
                 continue;
             }
-            if (operand.__n2c624232cdd221771294dfbb() == NodeKind5.Error)
+            if (operand.GetNodeKind() == NodeKind5.Error)
             {
                 return (ErrorValue)operand;
             }
-            NumberConstant number = operand.__n5feceb66ffc86f38d952786c(context, flags);
+            NumberConstant number = operand.ToNumber(context, flags);
             if (number == null)
             {
                 return ErrorValue.tme;
             }
-            values[i] = number.ayhg();
+            values[i] = number.GetNumber();
         }
         return null;
     }
@@ -592,18 +592,18 @@ internal abstract class CellValueEvaluator
             Operand operand = operands[i + offset];
             if (operand != null)
             {
-                operand = operand.__n4e07408562bedb8b60ce05c1(context);
+                operand = operand.Evaluate(context);
             }
             if (operand == null)
             {
                 values[i] = false;
                 continue;
             }
-            if (operand.__n2c624232cdd221771294dfbb() == NodeKind5.Error)
+            if (operand.GetNodeKind() == NodeKind5.Error)
             {
                 return (ErrorValue)operand;
             }
-            BoolValue flag = operand.__nef2d127de37b942baad06145(context);
+            BoolValue flag = operand.ToBoolean(context);
             if (flag == null)
             {
                 return ErrorValue.tme;
@@ -620,14 +620,14 @@ internal abstract class CellValueEvaluator
             Operand operand = operands[i + offset];
             if (operand != null)
             {
-                operand = operand.__n4e07408562bedb8b60ce05c1(context);
+                operand = operand.Evaluate(context);
             }
             if (operand == null)
             {
                 values[i] = "";
                 continue;
             }
-            if (operand.__n2c624232cdd221771294dfbb() == NodeKind5.Error)
+            if (operand.GetNodeKind() == NodeKind5.Error)
             {
                 return (ErrorValue)operand;
             }
@@ -648,7 +648,7 @@ internal abstract class CellValueEvaluator
             Operand operand = operands[i + offset];
             if (operand != null)
             {
-                operand = operand.__n4e07408562bedb8b60ce05c1(context);
+                operand = operand.Evaluate(context);
             }
             if (operand == null)
             {
@@ -659,20 +659,20 @@ internal abstract class CellValueEvaluator
                 values[i] = context.arru(0d);
                 continue;
             }
-            if (operand.__n2c624232cdd221771294dfbb() == NodeKind5.Error)
+            if (operand.GetNodeKind() == NodeKind5.Error)
             {
                 return (ErrorValue)operand;
             }
-            NumberConstant number = operand.__n5feceb66ffc86f38d952786c(context, ArrayFlags.ConvertText | ArrayFlags.ConvertBoolean | ArrayFlags.EmptyAsZero);
+            NumberConstant number = operand.ToNumber(context, ArrayFlags.ConvertText | ArrayFlags.ConvertBoolean | ArrayFlags.EmptyAsZero);
             if (number == null)
             {
                 return ErrorValue.tme;
             }
-            if (!context.arsh(number.ayhg()))
+            if (!context.arsh(number.GetNumber()))
             {
                 return ErrorValue.tly;
             }
-            values[i] = context.arru(number.ayhg());
+            values[i] = context.arru(number.GetNumber());
         }
         return null;
     }
@@ -685,13 +685,13 @@ internal abstract class CellValueEvaluator
             Operand operand = operands[i + offset];
             if (operand != null)
             {
-                operand = operand.__n4e07408562bedb8b60ce05c1(context);
+                operand = operand.Evaluate(context);
             }
             if (operand == null)
             {
                 return ErrorValue.tly;
             }
-            switch (operand.__n2c624232cdd221771294dfbb())
+            switch (operand.GetNodeKind())
             {
                 case NodeKind5.Error:
                     return (ErrorValue)operand;
@@ -714,7 +714,7 @@ internal abstract class CellValueEvaluator
                     }
                     break;
                 case NodeKind5.Number:
-                    values[i] = new spr1793(((NumberConstant)operand).ayhg(), 0d);
+                    values[i] = new spr1793(((NumberConstant)operand).GetNumber(), 0d);
                     break;
                 default:
                     return ErrorValue.tly;
@@ -736,7 +736,7 @@ internal abstract class CellValueEvaluator
                 }
                 continue;
             }
-            if (operand.__n2c624232cdd221771294dfbb() == NodeKind5.Error)
+            if (operand.GetNodeKind() == NodeKind5.Error)
             {
                 return (ErrorValue)operand;
             }
@@ -762,7 +762,7 @@ internal abstract class CellValueEvaluator
                 }
                 continue;
             }
-            if (operand.__n2c624232cdd221771294dfbb() == NodeKind5.Error)
+            if (operand.GetNodeKind() == NodeKind5.Error)
             {
                 return (ErrorValue)operand;
             }
@@ -781,13 +781,13 @@ internal abstract class CellValueEvaluator
             }
             area.__n4e07408562bedb8b60ce05c1();
             Operand result = CollectNumbers(area, values, context, flags, errorCode, keepPositions);
-            if (result.__n2c624232cdd221771294dfbb() == NodeKind5.Error)
+            if (result.GetNodeKind() == NodeKind5.Error)
             {
                 return (ErrorValue)result;
             }
             if (errorCode == 0)
             {
-                int count = (int)((NumberConstant)result).ayhg();
+                int count = (int)((NumberConstant)result).GetNumber();
                 if (count < values.Length)
                 {
                     double[] trimmed = new double[count];
@@ -813,7 +813,7 @@ internal abstract class CellValueEvaluator
                 }
                 continue;
             }
-            if (operand.__n2c624232cdd221771294dfbb() == NodeKind5.Error)
+            if (operand.GetNodeKind() == NodeKind5.Error)
             {
                 return (ErrorValue)operand;
             }
@@ -852,7 +852,7 @@ internal abstract class CellValueEvaluator
         bool emptyAsZero = TreatsEmptyAsZero(flags);
         while (area.__n4b227777d4dd1fc61c6f884f())
         {
-            Operand cell = area.__nef2d127de37b942baad06145().__n4e07408562bedb8b60ce05c1(context);
+            Operand cell = area.__nef2d127de37b942baad06145().Evaluate(context);
             if (cell == null)
             {
                 if (emptyAsZero)
@@ -870,7 +870,7 @@ internal abstract class CellValueEvaluator
                 }
                 continue;
             }
-            if (cell.__n2c624232cdd221771294dfbb() == NodeKind5.Error)
+            if (cell.GetNodeKind() == NodeKind5.Error)
             {
                 if (errorCode >= 0)
                 {
@@ -882,10 +882,10 @@ internal abstract class CellValueEvaluator
                 }
                 continue;
             }
-            NumberConstant number = cell.__n5feceb66ffc86f38d952786c(context, flags);
+            NumberConstant number = cell.ToNumber(context, flags);
             if (number != null)
             {
-                values[count++] = number.ayhg();
+                values[count++] = number.GetNumber();
                 continue;
             }
             if (errorCode > 0)
@@ -978,7 +978,7 @@ internal abstract class CellValueEvaluator
                 }
             }
 
-            Operand cell = area.__nef2d127de37b942baad06145().__n4e07408562bedb8b60ce05c1(context);
+            Operand cell = area.__nef2d127de37b942baad06145().Evaluate(context);
             if (cell == null)
             {
                 if (emptyAsZero)
@@ -992,7 +992,7 @@ internal abstract class CellValueEvaluator
                 }
                 continue;
             }
-            if (cell.__n2c624232cdd221771294dfbb() == NodeKind5.Error)
+            if (cell.GetNodeKind() == NodeKind5.Error)
             {
                 if (errorCode >= 0)
                 {
@@ -1000,10 +1000,10 @@ internal abstract class CellValueEvaluator
                 }
                 continue;
             }
-            NumberConstant number = cell.__n5feceb66ffc86f38d952786c(context, flags);
+            NumberConstant number = cell.ToNumber(context, flags);
             if (number != null)
             {
-                table[cellRow][cellColumn] = number.ayhg();
+                table[cellRow][cellColumn] = number.GetNumber();
             }
             else if (errorCode > 0)
             {
@@ -1064,7 +1064,7 @@ internal abstract class CellValueEvaluator
                     Operand[] line = table[row];
                     while (column < line.Length)
                     {
-                        line[column] = NumberConstant.ayhe;
+                        line[column] = NumberConstant.Zero;
                         column++;
                     }
                     row++;
@@ -1073,7 +1073,7 @@ internal abstract class CellValueEvaluator
                         line = table[row];
                         for (column = 0; column < line.Length; column++)
                         {
-                            line[column] = NumberConstant.ayhe;
+                            line[column] = NumberConstant.Zero;
                         }
                         row++;
                     }
@@ -1083,7 +1083,7 @@ internal abstract class CellValueEvaluator
                         line = table[cellRow];
                         while (column < cellColumn)
                         {
-                            line[column] = NumberConstant.ayhe;
+                            line[column] = NumberConstant.Zero;
                             column++;
                         }
                     }
@@ -1097,18 +1097,18 @@ internal abstract class CellValueEvaluator
                     Operand[] line = table[cellRow];
                     while (column < cellColumn)
                     {
-                        line[column] = NumberConstant.ayhe;
+                        line[column] = NumberConstant.Zero;
                         column++;
                     }
                 }
             }
 
-            Operand cell = area.__nef2d127de37b942baad06145().__n4e07408562bedb8b60ce05c1(context);
+            Operand cell = area.__nef2d127de37b942baad06145().Evaluate(context);
             if (cell == null)
             {
                 if (emptyAsZero)
                 {
-                    table[cellRow][cellColumn] = NumberConstant.ayhe;
+                    table[cellRow][cellColumn] = NumberConstant.Zero;
                     continue;
                 }
                 if (errorCode > 0)
@@ -1117,7 +1117,7 @@ internal abstract class CellValueEvaluator
                 }
                 continue;
             }
-            if (cell.__n2c624232cdd221771294dfbb() == NodeKind5.Error)
+            if (cell.GetNodeKind() == NodeKind5.Error)
             {
                 if (errorCode >= 0)
                 {
@@ -1125,7 +1125,7 @@ internal abstract class CellValueEvaluator
                 }
                 continue;
             }
-            NumberConstant number = cell.__n5feceb66ffc86f38d952786c(context, flags);
+            NumberConstant number = cell.ToNumber(context, flags);
             if (number != null)
             {
                 table[cellRow][cellColumn] = number;
@@ -1153,7 +1153,7 @@ internal abstract class CellValueEvaluator
         Operand[] rest = table[row];
         while (column < rest.Length)
         {
-            rest[column] = NumberConstant.ayhe;
+            rest[column] = NumberConstant.Zero;
             column++;
         }
         row++;
@@ -1162,7 +1162,7 @@ internal abstract class CellValueEvaluator
             rest = table[row];
             for (column = 0; column < rest.Length; column++)
             {
-                rest[column] = NumberConstant.ayhe;
+                rest[column] = NumberConstant.Zero;
             }
             row++;
         }
@@ -1175,12 +1175,12 @@ internal abstract class CellValueEvaluator
         {
             return ErrorValue.tme;
         }
-        operand = operand.__n4e07408562bedb8b60ce05c1(context);
+        operand = operand.Evaluate(context);
         if (operand == null)
         {
             return ErrorValue.tme;
         }
-        if (operand.__n2c624232cdd221771294dfbb() != NodeKind5.Number)
+        if (operand.GetNodeKind() != NodeKind5.Number)
         {
             return ErrorValue.tme;
         }
@@ -1203,7 +1203,7 @@ internal abstract class CellValueEvaluator
         {
             return null;
         }
-        switch (operand.__n2c624232cdd221771294dfbb())
+        switch (operand.GetNodeKind())
         {
             case NodeKind5.Error:
             case NodeKind5.Array:
@@ -1311,7 +1311,7 @@ internal abstract class CellValueEvaluator
 
     public static bool IsArea(Operand operand)
     {
-        switch (operand.__n2c624232cdd221771294dfbb())
+        switch (operand.GetNodeKind())
         {
             case NodeKind5.Area:
             case NodeKind5.Area3D:

@@ -40,23 +40,23 @@ internal partial struct ChartLayout3
         }
 
         float baseline;
-        if (valueAxis.__n2c624232cdd221771294dfbb())
+        if (valueAxis.IsReversed())
         {
             // The baseline sits where zero falls on the value axis. With max 100, min -50 and
             // height 300, it lies 100/150*300 = 200 below the top edge, or above the bottom when
             // the axis is reversed.
-            baseline = plotArea.Bottom - (float)valueAxis.__nb17ef6d19c7a5b1ee83b907c() / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Height;
+            baseline = plotArea.Bottom - (float)valueAxis.Maximum() / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * plotArea.Height;
         }
         else
         {
-            baseline = plotArea.Y + (float)valueAxis.__nb17ef6d19c7a5b1ee83b907c() / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Height;
+            baseline = plotArea.Y + (float)valueAxis.Maximum() / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * plotArea.Height;
         }
 
         ArrayList result = new ArrayList();
         int categoryCount = categories.Count;
         ScaleInfo scale = categoryAxis.__nd4735e3a265e16eee03f5971();
-        int minValue = (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4();
-        int maxValue = (int)categoryAxis.__nb17ef6d19c7a5b1ee83b907c();
+        int minValue = (int)categoryAxis.Minimum();
+        int maxValue = (int)categoryAxis.Maximum();
 
         int slotCount;
         if (categoryAxis.__n5feceb66ffc86f38d952786c() || renderer.IsLayoutDirty())
@@ -99,7 +99,7 @@ internal partial struct ChartLayout3
             }
 
             float left;
-            if (!categoryAxis.__n2c624232cdd221771294dfbb())
+            if (!categoryAxis.IsReversed())
             {
                 // The extra 1 keeps the bar off the slot edge; the reversed branch mirrors it from
                 // the right edge.
@@ -118,7 +118,7 @@ internal partial struct ChartLayout3
             }
 
             int seriesId = series.aehv();
-            if (!categoryAxis.__n2c624232cdd221771294dfbb())
+            if (!categoryAxis.IsReversed())
             {
                 // Later series step along by the bar width less the overlap, so overlapping bars
                 // share part of their space.
@@ -189,10 +189,10 @@ internal partial struct ChartLayout3
                 // The value is turned into a percent of the total and then mapped onto the axis
                 // range. With value 30, total 120 and axis 0..100 over 200 px, this gives 25% of
                 // 200 = 50 px.
-                float barHeight = (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Height;
+                float barHeight = (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * plotArea.Height;
                 // This is the cumulative height up to the far end of this segment, measured from
                 // the baseline.
-                float top = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Height;
+                float top = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * plotArea.Height;
                 bool isEmpty = barHeight == 0f;
 
                 DrawingSurface surface = series.aehb();
@@ -240,10 +240,10 @@ internal partial struct ChartLayout3
 
                     secondary = secondary * 100d / total;
                     primary = primary * 100d / total;
-                    float shapeWidth = (float)primary / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Height;
-                    float shapeHeight = (float)secondary / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Height;
+                    float shapeWidth = (float)primary / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * plotArea.Height;
+                    float shapeHeight = (float)secondary / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * plotArea.Height;
 
-                    if (valueAxis.__n2c624232cdd221771294dfbb())
+                    if (valueAxis.IsReversed())
                     {
                         if (value <= 0d)
                         {
@@ -272,7 +272,7 @@ internal partial struct ChartLayout3
                 // The top is taken from the far end and pulled back by the bar height for the
                 // direction that grows upward on screen, so the rectangle always has a positive
                 // height.
-                if (valueAxis.__n2c624232cdd221771294dfbb())
+                if (valueAxis.IsReversed())
                 {
                     if (value < 0d)
                     {
@@ -354,7 +354,7 @@ internal partial struct ChartLayout3
                         }
                         else
                         {
-                            above = !valueAxis.__n2c624232cdd221771294dfbb();
+                            above = !valueAxis.IsReversed();
                         }
 
                         entry[0] = seriesId;

@@ -17,8 +17,8 @@ internal partial struct ChartLayout3
 		float cellHeight = A_1.CellHeight () / 100f;
 		float pageWidth = A_1.PageWidth () / 100f;
 		ArrayList labels = new ArrayList ();
-		int first = (int) leftMargin.__nb17ef6d19c7a5b1ee83b907c ();
-		int last = (int) leftMargin.__nf5ca38f748a1d6eaf726b8a4 ();
+		int first = (int) leftMargin.Maximum ();
+		int last = (int) leftMargin.Minimum ();
 		ScaleInfo scale = leftMargin.__nd4735e3a265e16eee03f5971 ();
 		int slotCount = AxisGridPainter.CountMonthsBetween (scale, first, last, A_1.IsPrintable ()) + 1;
 		float slotWidth = A_1.HeaderStyle ().aees () / slotCount;
@@ -44,7 +44,7 @@ internal partial struct ChartLayout3
 					// ones.
 					seriesIndex = seriesList.Count - 1 - seriesIndex;
 				}
-				if (centerMargin.__n2c624232cdd221771294dfbb ()) {
+				if (centerMargin.IsReversed ()) {
 					// A reversed series axis inverts whichever order the angle chose.
 					seriesIndex = seriesList.Count - 1 - seriesIndex;
 				}
@@ -58,12 +58,12 @@ internal partial struct ChartLayout3
 					}
 					int node = int.Parse (nodes [nodeIndex].ToString ());
 					node = AxisGridPainter.TruncateDate (scale, node, A_1.IsPrintable ());
-					int slot = AxisGridPainter.CountMonthsBetween (scale, node, (int) (leftMargin.__nf5ca38f748a1d6eaf726b8a4 ()), A_1.IsPrintable ());
+					int slot = AxisGridPainter.CountMonthsBetween (scale, node, (int) (leftMargin.Minimum ()), A_1.IsPrintable ());
 					float slotOffset = (float) (slotWidth * slot);
 					// Half the gap comes before the bar, so the bar sits centred in its slot.
 					float position = A_1.HeaderStyle ().aeeq () + slotOffset + gapWidth / 2f;
 					int pointIndex = nodeIndex;
-					if (leftMargin.__n2c624232cdd221771294dfbb ()) {
+					if (leftMargin.IsReversed ()) {
 						// A reversed category axis reads points from the other end. The drawing
 						// position still comes from the node.
 						pointIndex = nodeCount - 1 - nodeIndex;
@@ -77,8 +77,8 @@ internal partial struct ChartLayout3
 					// The value's distance from the base is scaled by the axis span, then by the
 					// plot size. Example: a distance of 25 on a span of 100 with a size of 200
 					// gives a height of 50. A reversed value axis negates it.
-					float height = (float) GeometryHelper2.acfr (A_3, value) / (float) (topMargin.__nb17ef6d19c7a5b1ee83b907c () - topMargin.__nf5ca38f748a1d6eaf726b8a4 ()) * A_1.HeaderStyle ().aeeu ();
-					if (topMargin.__n2c624232cdd221771294dfbb ()) {
+					float height = (float) GeometryHelper2.acfr (A_3, value) / (float) (topMargin.Maximum () - topMargin.Minimum ()) * A_1.HeaderStyle ().aeeu ();
+					if (topMargin.IsReversed ()) {
 						height = -height;
 					}
 					// The series number is passed one-based.
@@ -108,7 +108,7 @@ internal partial struct ChartLayout3
 				}
 				int node = int.Parse (nodes [nodeIndex].ToString ());
 				node = AxisGridPainter.TruncateDate (scale, node, A_1.IsPrintable ());
-				int slot = AxisGridPainter.CountMonthsBetween (scale, node, (int) (leftMargin.__nf5ca38f748a1d6eaf726b8a4 ()), A_1.IsPrintable ());
+				int slot = AxisGridPainter.CountMonthsBetween (scale, node, (int) (leftMargin.Minimum ()), A_1.IsPrintable ());
 				float slotOffset = (float) (slotWidth * slot);
 				float position = A_1.HeaderStyle ().aeeq () + slotOffset + gapWidth / 2f;
 				for (int i = 0; i < seriesList.Count; i++) {
@@ -116,14 +116,14 @@ internal partial struct ChartLayout3
 					if (angle >= 270) {
 						seriesIndex = seriesList.Count - 1 - seriesIndex;
 					}
-					if (centerMargin.__n2c624232cdd221771294dfbb ()) {
+					if (centerMargin.IsReversed ()) {
 						seriesIndex = seriesList.Count - 1 - seriesIndex;
 					}
 					DataSeries2 series = (DataSeries2) (seriesList [seriesIndex]);
 					int seriesNumber = series.aehv ();
 					PointCollection points = series.aehh ();
 					int pointIndex = nodeIndex;
-					if (leftMargin.__n2c624232cdd221771294dfbb ()) {
+					if (leftMargin.IsReversed ()) {
 						pointIndex = nodeCount - 1 - nodeIndex;
 					}
 					DataPoint point = points.fxb (pointIndex);
@@ -131,8 +131,8 @@ internal partial struct ChartLayout3
 						continue;
 					}
 					double value = topMargin.__n4e07408562bedb8b60ce05c1 (point.__n8527a891e224136950ff32ca ());
-					float height = (float) GeometryHelper2.acfr (A_3, value) / (float) (topMargin.__nb17ef6d19c7a5b1ee83b907c () - topMargin.__nf5ca38f748a1d6eaf726b8a4 ()) * A_1.HeaderStyle ().aeeu ();
-					if (topMargin.__n2c624232cdd221771294dfbb ()) {
+					float height = (float) GeometryHelper2.acfr (A_3, value) / (float) (topMargin.Maximum () - topMargin.Minimum ()) * A_1.HeaderStyle ().aeeu ();
+					if (topMargin.IsReversed ()) {
 						height = -height;
 					}
 					PlotSeries (A_0, point, A_1, A_2, height, position, barWidth, depth, seriesNumber + 1, seriesList.Count);

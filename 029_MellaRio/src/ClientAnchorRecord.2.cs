@@ -173,7 +173,7 @@ internal partial class ClientAnchorRecord : MsoRecordBase
 	{
 	}
 
-	public override void WriteRecords(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
+	public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
 	{
 		uint num = 0u;
 		uint num2 = 0u;
@@ -204,7 +204,7 @@ internal partial class ClientAnchorRecord : MsoRecordBase
 		MsoRecordBase.esc(stream, num);
 	}
 
-	public override void ReadData(Stream stream)
+	public override void WriteContent(Stream stream)
 	{
 		uint num;
 		uint num2;
@@ -238,7 +238,7 @@ internal partial class ClientAnchorRecord : MsoRecordBase
 		this.esx = (int)(BiffRecordRaw.GetBits(num4, 4294901760u) >> 16);
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		if (!this.esp)
 		{

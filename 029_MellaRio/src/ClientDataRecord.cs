@@ -99,7 +99,7 @@ internal partial class ClientDataRecord : MsoRecordBase
 
 	#region Serialization
 
-	public override void WriteWithOffsets(Stream A_0, int A_1, List<Int32> A_2, List<List<BiffRecordRaw>> A_3)
+	public override void WriteContent(Stream A_0, int A_1, List<Int32> A_2, List<List<BiffRecordRaw>> A_3)
 	{
 		m_iLength = 0;
 		if (A_2 != null && A_3 != null)
@@ -109,7 +109,7 @@ internal partial class ClientDataRecord : MsoRecordBase
 		}
 	}
 
-	public override void ReadBody(Stream A_0)
+	public override void WriteContent(Stream A_0)
 	{
 		return;
 	}
@@ -117,9 +117,9 @@ internal partial class ClientDataRecord : MsoRecordBase
 
 	#region Clone
 
-	protected override object __nef2d127de37b942baad06145()
+	protected override object CloneImpl()
 	{
-		ClientDataRecord res = (ClientDataRecord)base.__nef2d127de37b942baad06145();
+		ClientDataRecord res = (ClientDataRecord)base.CloneImpl();
 		res.ankc = ArrayCloner.qxt(this.ankc);
 		return res;
 	}

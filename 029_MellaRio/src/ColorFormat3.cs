@@ -22,10 +22,10 @@ internal class ColorFormat3 : ExpressionBase {
 		Operand operand = this.tlo();
 		if (operand != null)
 		{
-			operand = operand.__n4e07408562bedb8b60ce05c1(ctx);
+			operand = operand.Evaluate(ctx);
 			if (operand != null)
 			{
-				if (operand.__n2c624232cdd221771294dfbb() == 0)
+				if (operand.GetNodeKind() == 0)
 				{
 					return operand;
 				}
@@ -41,10 +41,10 @@ internal class ColorFormat3 : ExpressionBase {
 		operand = this.tlq();
 		if (operand != null)
 		{
-			operand = operand.__n4e07408562bedb8b60ce05c1(ctx);
+			operand = operand.Evaluate(ctx);
 			if (operand != null)
 			{
-				if (operand.__n2c624232cdd221771294dfbb() == 0)
+				if (operand.GetNodeKind() == 0)
 				{
 					return operand;
 				}

@@ -40,7 +40,7 @@ internal partial class DoubleConstant : ExprNode
 		return 31;
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Cell3 A_0)
+	public override bool AttachCell(Cell3 A_0)
 	{
 		return false;
 	}
@@ -51,7 +51,7 @@ internal partial class DoubleConstant : ExprNode
 		return true;
 	}
 
-	public override DoubleConstant __n5feceb66ffc86f38d952786c(ParseContext A_0, Binding A_1)
+	public override DoubleConstant ToNumber(ParseContext A_0, Binding A_1)
 	{
 		return this;
 	}
@@ -61,12 +61,12 @@ internal partial class DoubleConstant : ExprNode
 		return new StringValue(udh.ToString());
 	}
 
-	public override BoolValue __n4e07408562bedb8b60ce05c1(ParseContext A_0)
+	public override BoolValue ToBoolean(ParseContext A_0)
 	{
 		return new BoolValue(udh != 0.0);
 	}
 
-	public override void __n5feceb66ffc86f38d952786c(System.Text.StringBuilder A_0, ParseContext A_1)
+	public override void AppendTo(System.Text.StringBuilder A_0, ParseContext A_1)
 	{
 		// Very large values and values at or near zero use the default ToString; all others go
 		// through the number formatter. Large negative values fall to the formatter since only the
@@ -81,7 +81,7 @@ internal partial class DoubleConstant : ExprNode
 		}
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Expression A_0)
+	public override bool IsSame(Expression A_0)
 	{
 		if (A_0.__n6b51d431df5d7f141cbececc() == ValueKind9.Number)
 		{

@@ -46,20 +46,20 @@ internal class DrawingGroup : MsoRecordBase
 		}
 	}
 
-	public override void WriteContents(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
+	public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
 	{
 		this.m_iLength = 8;
 		MsoRecordBase.esc(stream, this.m_drawingId);
 		MsoRecordBase.esc(stream, this.m_shapeCount);
 	}
 
-	public override void ReadContents(Stream stream)
+	public override void WriteContent(Stream stream)
 	{
 		this.m_drawingId = MsoRecordBase.esg(stream);
 		this.m_shapeCount = MsoRecordBase.esf(stream);
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 8;
 	}

@@ -61,7 +61,7 @@ internal class DrawingGroupRecord : MsoRecordBase
     #endregion
 
     #region Methods
-    public override void ReadBody(System.IO.Stream stream)
+    public override void WriteContent(System.IO.Stream stream)
     {
         maxShapeId = ReadUInt32(stream);
         clusterCount = ReadUInt32(stream);
@@ -80,7 +80,7 @@ internal class DrawingGroupRecord : MsoRecordBase
         }
     }
 
-    public override void WriteBody(System.IO.Stream stream, int nSize, List<int> recordOffsets, List<List<BiffRecordRaw>> continueRecords)
+    public override void WriteContent(System.IO.Stream stream, int nSize, List<int> recordOffsets, List<List<BiffRecordRaw>> continueRecords)
     {
         WriteUInt32(stream, maxShapeId);
         WriteUInt32(stream, clusterCount);
@@ -96,9 +96,9 @@ internal class DrawingGroupRecord : MsoRecordBase
         }
     }
 
-    protected override object CreateClone()
+    protected override object CloneImpl()
     {
-        DrawingGroupRecord cloneObj = (DrawingGroupRecord)base.CreateClone();
+        DrawingGroupRecord cloneObj = (DrawingGroupRecord)base.CloneImpl();
 
         if(idClusters != null)
         {

@@ -49,7 +49,7 @@ internal class DrawingGroupRecord2 : MsoRecordBase
 
     #region IMsoRecord Members
 
-    public override void WriteRecord(System.IO.Stream iStream, int iArrayCount, List<int> maxListCount, List<List<BiffRecordRaw>> lstTotalShapes)
+    public override void WriteContent(System.IO.Stream iStream, int iArrayCount, List<int> maxListCount, List<List<BiffRecordRaw>> lstTotalShapes)
     {
         m_iLength = 16;
 
@@ -59,7 +59,7 @@ internal class DrawingGroupRecord2 : MsoRecordBase
         MsoRecordBase.dth(iStream, m_iFourthValue);
     }
 
-    public override void ReadRecord(System.IO.Stream iStream)
+    public override void WriteContent(System.IO.Stream iStream)
     {
         m_iFirstValue = MsoRecordBase.dtk(iStream);
         m_iSecondValue = MsoRecordBase.dtk(iStream);

@@ -18,7 +18,7 @@ internal class EmbeddedDataRecord : MsoRecordBase
 	{
 	}
 
-	public override void ReadData(Stream _stream)
+	public override void WriteContent(Stream _stream)
 	{
 		if (m_iLength > 0)
 		{
@@ -31,7 +31,7 @@ internal class EmbeddedDataRecord : MsoRecordBase
 		}
 	}
 
-	public override void WriteData(Stream _stream, int iVersion, List<int> drawingIdList, List<List<BiffRecordRaw>> _recordPositions)
+	public override void WriteContent(Stream _stream, int iVersion, List<int> drawingIdList, List<List<BiffRecordRaw>> _recordPositions)
 	{
 		if (m_iLength > 0)
 		{

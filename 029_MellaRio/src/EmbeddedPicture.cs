@@ -57,7 +57,7 @@ internal partial class EmbeddedPicture : MsoRecordBase, IDisposable, IBlipConten
 		}
 	}
 
-	public override void Write(Stream stream, int parentPos, System.Collections.Generic.List<int> offsets, System.Collections.Generic.List<System.Collections.Generic.List<BiffRecordRaw>> Continues)
+	public override void WriteContent(Stream stream, int parentPos, System.Collections.Generic.List<int> offsets, System.Collections.Generic.List<System.Collections.Generic.List<BiffRecordRaw>> Continues)
 	{
 		bounds.Y		= 0;
 		bounds.X		= 0;
@@ -103,7 +103,7 @@ internal partial class EmbeddedPicture : MsoRecordBase, IDisposable, IBlipConten
 		m_iLength = length;
 	}
 
-	public override void Read(Stream stream)
+	public override void WriteContent(Stream stream)
 	{
 		long originalPosition = stream.Position;
 		stream.Read(hash, 0, 16);

@@ -56,7 +56,7 @@ internal class ErrorPtg : ExprNode
 		}
 	}
 
-	public override bool IsPotentialEmptyOperand(Cell3 map)
+	public override bool AttachCell(Cell3 map)
 	{
 		return false;
 	}
@@ -66,7 +66,7 @@ internal class ErrorPtg : ExprNode
 		return true;
 	}
 
-	public override void ToString(StringBuilder sb, ParseContext format)
+	public override void AppendTo(StringBuilder sb, ParseContext format)
 	{
 		if (m_area != null)
 		{
@@ -79,7 +79,7 @@ internal class ErrorPtg : ExprNode
 		sb.Append(ErrorConverter.vyi(m_errorCode));
 	}
 
-	public override bool IsEqualTo(Expression formula)
+	public override bool IsSame(Expression formula)
 	{
 		if (formula.__n6b51d431df5d7f141cbececc() == 0)
 			return ((ErrorPtg)formula).m_errorCode == m_errorCode;

@@ -13,15 +13,15 @@ internal partial class ErrorValue : ArrayBase
     public ErrorValue(ErrorValue3 code) { errorCode = code; }
     public ErrorValue(ErrorValue3 code, CellRange3 sheet) { errorCode = code; sheetRange = sheet; }
     public ErrorValue3 GetCode() => errorCode;
-    public override NodeKind5 GetKind() => NodeKind5.Error;
+    public override NodeKind5 GetNodeKind() => NodeKind5.Error;
     public override object GetValue() => errorCode;
-    public override byte GetTokenClass() => 28;
+    public override byte GetTokenCode() => 28;
 
-    public override bool DependsOn(EvaluationContext2 context)
+    public override bool SetStack(EvaluationContext2 context)
     {
         return false;
     }
-    public override bool SupportsArguments() => true;
+    public override bool IsScalar() => true;
 
     public override void AppendTo(System.Text.StringBuilder builder, ParseContext context)
     {
@@ -39,7 +39,7 @@ internal partial class ErrorValue : ArrayBase
         }
         builder.Append(AddressEncoder.Encode(errorCode));
     }
-    public override bool Matches(Operand other)
+    public override bool IsSameAs(Operand other)
     {
         return other.GetNodeKind() == NodeKind5.Error && ((ErrorValue)other).errorCode == errorCode;
     }

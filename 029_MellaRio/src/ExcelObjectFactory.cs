@@ -4,7 +4,7 @@ using MellaRio;
 using MellaRio.Core.Spreadsheet.Collections;
 
 #region "Extended"
-internal class ExcelObjectFactory : UnitConverter
+internal class ExcelObjectFactory : AppHost
 {
     internal override MellaRio.Core.Spreadsheet.XlsWorksheet CreateWorksheet(object sheet)
     {

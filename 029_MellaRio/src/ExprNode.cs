@@ -9,8 +9,8 @@ internal abstract class ExprNode : Expression
 {
     public abstract void AppendTo(System.Text.StringBuilder builder, ParseContext context);
     public abstract byte Priority { get; }
-    public abstract ValueKind9 Kind { get; }
-    public abstract object Value { get; }
+    public abstract override ValueKind9 Kind { get; }
+    public abstract override object Value { get; }
 
     private Expression parent;
 
@@ -20,7 +20,7 @@ internal abstract class ExprNode : Expression
         set { parent = value; }
     }
 
-    public Expression Root
+    public override Expression Root
     {
         // Walks parent links up to the top; a node without a parent is its own root.
         get { return parent != null ? parent.Root : this; }
@@ -31,12 +31,12 @@ internal abstract class ExprNode : Expression
         return ValueKind.Value;
     }
 
-    public virtual Expression Simplify(ParseContext context)
+    public override Expression Simplify(ParseContext context)
     {
         return this;
     }
 
-    public virtual Expression Reduce(ParseContext context)
+    public override Expression Reduce(ParseContext context)
     {
         // With no linked cell the node simplifies itself and keeps reducing until a step returns
         // itself or null, so Simplify must eventually return this or null to end the recursion.
@@ -66,7 +66,7 @@ internal abstract class ExprNode : Expression
         get { return null; }
     }
 
-    public virtual bool AttachCell(Cell3 cell)
+    public override bool AttachCell(Cell3 cell)
     {
         return true;
     }
@@ -76,12 +76,12 @@ internal abstract class ExprNode : Expression
         get { return false; }
     }
 
-    public virtual Expression GetElement(int row, int column, ParseContext context)
+    public override Expression GetElement(int row, int column, ParseContext context)
     {
         return this;
     }
 
-    public virtual DoubleConstant ToNumber(ParseContext context, Binding binding)
+    public override DoubleConstant ToNumber(ParseContext context, Binding binding)
     {
         // Null from Reduce means no value: it counts as zero only when the binding has flag four,
         // otherwise null. A node that reduces to itself has no number.
@@ -101,7 +101,7 @@ internal abstract class ExprNode : Expression
         return reduced.ToNumber(context, binding);
     }
 
-    public virtual StringValue Lookup(ParseContext context)
+    public override StringValue Lookup(ParseContext context)
     {
         Expression reduced = Reduce(context);
         // This loop runs at most once; it only guards against a null or self result before
@@ -114,7 +114,7 @@ internal abstract class ExprNode : Expression
         return null;
     }
 
-    public virtual BoolValue ToBoolean(ParseContext context)
+    public override BoolValue ToBoolean(ParseContext context)
     {
         Expression reduced = Reduce(context);
         while (reduced != null && reduced != this)
@@ -124,7 +124,7 @@ internal abstract class ExprNode : Expression
         return null;
     }
 
-    public virtual ArrayRange ToRange(ParseContext context, ValueKind kind)
+    public override ArrayRange ToRange(ParseContext context, ValueKind kind)
     {
         return new ConstantExpression(this);
     }
@@ -155,7 +155,7 @@ internal abstract class ExprNode : Expression
     /// <summary>
     /// Nodes match when their kinds match and their values are both null or are equal by Equals.
     /// </summary>
-    public virtual bool IsSame(Expression other)
+    public override bool IsSame(Expression other)
     {
         if (Kind != other.Kind)
         {

@@ -13,41 +13,41 @@ internal class FixedLineArea : AreaTag
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public int Count()
+	public int Width()
 	{
-		return inner.Count();
+		return inner.Width();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public int Depth()
+	public int Length()
 	{
 		return 1;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public int Limit()
+	public int Count()
 	{
-		return inner.Count();
+		return inner.Width();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public bool IsSmall()
+	public bool IsSingle()
 	{
-		return inner.Count() < 2;
+		return inner.Width() < 2;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public NodeKind5 Player()
+	public NodeKind5 Kind()
 	{
-		return inner.Player();
+		return inner.Kind();
 	}
 
 	/// <summary>
 	/// The column argument is ignored, so reads always stay on the fixed line.
 	/// </summary>
-	public Operand Lookup(int index, int column)
+	public Operand FindItem(int index, int column)
 	{
-		return inner.Lookup(index, line);
+		return inner.FindItem(index, line);
 	}
 
 	public void Reset()
@@ -71,9 +71,9 @@ internal class FixedLineArea : AreaTag
 
 	/// <summary>
 	/// On the first call it starts at offset 0. Later calls step one past the current offset. Cells
-	/// whose Base differs from line are skipped until one matches or the inner area runs out.
+	/// whose CurrentOffset differs from line are skipped until one matches or the inner area runs out.
 	/// </summary>
-	public bool Solve()
+	public bool MoveNext()
 	{
 		if (!started)
 		{
@@ -82,18 +82,18 @@ internal class FixedLineArea : AreaTag
 			{
 				return false;
 			}
-			if (inner.Base() == line)
+			if (inner.CurrentOffset() == line)
 			{
 				return true;
 			}
 		}
 		while (true)
 		{
-			if (!inner.MoveTo(inner.Offset() + 1, line))
+			if (!inner.MoveTo(inner.BaseOffset() + 1, line))
 			{
 				return false;
 			}
-			if (inner.Base() == line)
+			if (inner.CurrentOffset() == line)
 			{
 				return true;
 			}
@@ -107,16 +107,16 @@ internal class FixedLineArea : AreaTag
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public int Offset()
+	public int BaseOffset()
 	{
-		return inner.Offset();
+		return inner.BaseOffset();
 	}
 
 	/// <summary>
 	/// The area is one line thick, so every cell reports line 0.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	public int Base()
+	public int CurrentOffset()
 	{
 		return 0;
 	}
@@ -125,40 +125,40 @@ internal class FixedLineArea : AreaTag
 	/// When there is a single cell, the area itself is returned. Otherwise the cell at index is
 	/// wrapped on its own.
 	/// </summary>
-	public AreaTag Slice(int index)
+	public AreaTag MoveBy(int index)
 	{
-		if (Count() == 1)
+		if (Width() == 1)
 		{
 			return this;
 		}
-		return new EmptyResult(Lookup(index, 0));
+		return new EmptyResult(FindItem(index, 0));
 	}
 
-	public AreaTag Wrap(int index)
+	public AreaTag ResolveAt(int index)
 	{
 		return this;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public virtual int Width()
+	public virtual int LowOrder()
 	{
-		return inner.Width();
+		return inner.LowOrder();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public virtual int Height()
+	public virtual int HighOrder()
 	{
-		return inner.Height();
+		return inner.HighOrder();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public virtual int Start()
+	public virtual int LowOffset()
 	{
 		return 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public virtual int Ceiling()
+	public virtual int HighOffset()
 	{
 		return 0;
 	}

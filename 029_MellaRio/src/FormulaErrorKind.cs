@@ -7,5 +7,14 @@ internal enum FormulaErrorKind : int
     Kind1 = 1,
     Kind2 = 2,
     Kind3 = 3,
-    Kind4 = 4
+    Kind4 = 4,
+    // The callers use the codes as the kind of a colour: SheetRecordReader turns the file's indexed, RGB and
+    // theme colours into (FormulaErrorKind)3, 2 and 4, and ColorValue2 reads those as Indexed, Rgb and Theme;
+    // None and Automatic (Auto in ColorValue2) are the two codes left, apart in the switches that name both.
+    None = 0,
+    Automatic = 1,
+    Auto = 1,
+    Rgb = 2,
+    Indexed = 3,
+    Theme = 4
 }

@@ -6,7 +6,7 @@ internal partial class FormulaEvaluator2
 	{
 		if (node.Children() == null || (node.Children().Count != 4 && node.Children().Count != 3))
 		{
-			throw new FormulaException3(ErrorCode.arfu, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 11) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 11) + context.lmb());
+			throw new FormulaException3(ErrorCode.arfu, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 11) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 11) + context.GetCellName());
 		}
 		object lookupValue = evaluator.ahxo((SpreadsheetNode)node.Children()[0], context);
 		if (lookupValue == null)

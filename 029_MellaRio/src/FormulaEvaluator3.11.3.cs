@@ -54,7 +54,7 @@ internal partial class FormulaEvaluator3
 			}
 			values.Add(obj);
 			StringBuilder stringBuilder = new StringBuilder();
-			this.Context2.ahgx().feb().lhu(stringBuilder, child, context.lls(), context.llt(), false);
+			this.Context2.ahgx().feb().lhu(stringBuilder, child, context.GetRow(), context.GetColumn(), false);
 			texts.Add(stringBuilder.ToString());
 			if (child.Payload() == null)
 			{
@@ -63,7 +63,7 @@ internal partial class FormulaEvaluator3
 			else
 			{
 				UniqueItemList itemList = new UniqueItemList();
-				ArrayUtil.acti(child.Payload(), 0, child.Payload().Length - 1, context.lls(), context.llt(), this.Context2.ahgx(), context.lll(), itemList, false, null, context.lll().xkq().arec());
+				ArrayUtil.acti(child.Payload(), 0, child.Payload().Length - 1, context.GetRow(), context.GetColumn(), this.Context2.ahgx(), context.GetCell(), itemList, false, null, context.GetCell().GetWorksheet().GetName());
 				if (itemList.Count == 1)
 				{
 					conditions.AddItem(itemList.arkw(0));
@@ -80,7 +80,7 @@ internal partial class FormulaEvaluator3
 	{
 		if (node.Children() == null || node.Children().Count != 2)
 		{
-			throw new FormulaException3(ErrorCode.InvalidName, "#NAME?" + context.lll().xkq().arec() + "!" + context.lmb());
+			throw new FormulaException3(ErrorCode.InvalidName, "#NAME?" + context.GetCell().GetWorksheet().GetName() + "!" + context.GetCellName());
 		}
 		SpreadsheetNode valueNode = (SpreadsheetNode)node.Children()[0];
 		object obj = this.ahxo(valueNode, context);

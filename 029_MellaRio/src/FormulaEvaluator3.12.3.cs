@@ -8,15 +8,15 @@ internal partial class FormulaEvaluator3
 	{
 		if (node.Children() == null)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "TKrRM" + context.lll().xkq().arec() + "TKrRM" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "TKrRM" + context.GetCell().GetWorksheet().GetName() + "TKrRM" + context.GetCellName());
 		}
 		if (node.Children().Count < 2)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "TKrRM" + context.lll().xkq().arec() + "TKrRM" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "TKrRM" + context.GetCell().GetWorksheet().GetName() + "TKrRM" + context.GetCellName());
 		}
 		if (node.Children().Count > 3)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "TKrRM" + context.lll().xkq().arec() + "TKrRM" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "TKrRM" + context.GetCell().GetWorksheet().GetName() + "TKrRM" + context.GetCellName());
 		}
 		SpreadsheetNode startNode = (SpreadsheetNode)node.Children()[0];
 		object startValue = ValueConverter.lhn(ahxo(startNode, context), Context2.ahgo().abzi(), Context2.ahgo().acaq());
@@ -88,15 +88,15 @@ internal partial class FormulaEvaluator3
 	{
 		if (node.Children() == null)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "ATTUP" + context.lll().xkq().arec() + "ATTUP" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "ATTUP" + context.GetCell().GetWorksheet().GetName() + "ATTUP" + context.GetCellName());
 		}
 		if (node.Children().Count < 1)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "ATTUP" + context.lll().xkq().arec() + "ATTUP" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "ATTUP" + context.GetCell().GetWorksheet().GetName() + "ATTUP" + context.GetCellName());
 		}
 		if (node.Children().Count > 2)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "ATTUP" + context.lll().xkq().arec() + "ATTUP" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "ATTUP" + context.GetCell().GetWorksheet().GetName() + "ATTUP" + context.GetCellName());
 		}
 		int type = 1;
 		if (node.Children().Count > 1)
@@ -271,15 +271,15 @@ internal partial class FormulaEvaluator3
 	{
 		if (node.Children() == null)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "HJOJQ" + context.lll().xkq().arec() + "HJOJQ" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "HJOJQ" + context.GetCell().GetWorksheet().GetName() + "HJOJQ" + context.GetCellName());
 		}
 		if (node.Children().Count < 1)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "HJOJQ" + context.lll().xkq().arec() + "HJOJQ" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "HJOJQ" + context.GetCell().GetWorksheet().GetName() + "HJOJQ" + context.GetCellName());
 		}
 		if (node.Children().Count > 2)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "HJOJQ" + context.lll().xkq().arec() + "HJOJQ" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "HJOJQ" + context.GetCell().GetWorksheet().GetName() + "HJOJQ" + context.GetCellName());
 		}
 		object value = ahxo((SpreadsheetNode)node.Children()[0], context);
 		value = ValueConverter.lhl(Context2, value, true);
@@ -306,11 +306,11 @@ internal partial class FormulaEvaluator3
 	{
 		if (node.Children() == null)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "<h<Я" + context.lll().xkq().arec() + "<h<Я" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "<h<Я" + context.GetCell().GetWorksheet().GetName() + "<h<Я" + context.GetCellName());
 		}
 		if (node.Children().Count != 1)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "<h<Я" + context.lll().xkq().arec() + "<h<Я" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "<h<Я" + context.GetCell().GetWorksheet().GetName() + "<h<Я" + context.GetCellName());
 		}
 		SpreadsheetNode argumentNode = (SpreadsheetNode)node.Children()[0];
 		object value = ahxo(argumentNode, context);
@@ -355,15 +355,15 @@ internal partial class FormulaEvaluator3
 	{
 		if (node.Children() == null)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "f虃\ue08e" + context.lll().xkq().arec() + "f虃\ue08e" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "f虃\ue08e" + context.GetCell().GetWorksheet().GetName() + "f虃\ue08e" + context.GetCellName());
 		}
 		if (node.Children().Count < 1)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "f虃\ue08e" + context.lll().xkq().arec() + "f虃\ue08e" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "f虃\ue08e" + context.GetCell().GetWorksheet().GetName() + "f虃\ue08e" + context.GetCellName());
 		}
 		if (node.Children().Count > 3)
 		{
-			throw new FormulaException3(ErrorCode.WrongArgumentCount, "f虃\ue08e" + context.lll().xkq().arec() + "f虃\ue08e" + context.lmb());
+			throw new FormulaException3(ErrorCode.WrongArgumentCount, "f虃\ue08e" + context.GetCell().GetWorksheet().GetName() + "f虃\ue08e" + context.GetCellName());
 		}
 		SpreadsheetNode numberNode = (SpreadsheetNode)node.Children()[0];
 		object value = ahxo(numberNode, context);

@@ -1,7 +1,7 @@
 internal partial class FormulaEvaluator3 {
     private object EvaluateModulo(SpreadsheetNode node, EvaluationContext2 context) {
         if (node.Children().Count != 2) {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 3) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 3) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 3) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 3) + context.GetCellName());
         }
         SpreadsheetNode firstNode = (SpreadsheetNode)node.Children()[0];
         object first = ahxo(firstNode, context);
@@ -37,7 +37,7 @@ internal partial class FormulaEvaluator3 {
     private object EvaluateWeightedFive(SpreadsheetNode node, EvaluationContext2 context) {
         int count = node.Children().Count;
         if (node.Children() == null || count < 2 || count > 5) {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.GetCellName());
         }
         object firstValue = ValueConverter.lhl(ahxo((SpreadsheetNode)node.Children()[0], context), Context2.ahgo().abzi());
         if (!(firstValue is double)) {
@@ -79,7 +79,7 @@ internal partial class FormulaEvaluator3 {
     private object EvaluateBooleanFour(SpreadsheetNode node, EvaluationContext2 context) {
         int count = node.Children().Count;
         if (node.Children() == null || count < 3 || count > 4) {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.GetCellName());
         }
         object firstValue = ValueConverter.lhl(ahxo((SpreadsheetNode)node.Children()[0], context), Context2.ahgo().abzi());
         if (!(firstValue is double)) {
@@ -109,7 +109,7 @@ internal partial class FormulaEvaluator3 {
     }
     private object EvaluateThreeValues(SpreadsheetNode node, EvaluationContext2 context) {
         if (node.Children() == null || node.Children().Count != 3) {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 18) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 18) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 18) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 18) + context.GetCellName());
         }
         object firstValue = ValueConverter.lhl(ahxo((SpreadsheetNode)node.Children()[0], context), Context2.ahgo().abzi());
         if (!(firstValue is double)) {
@@ -131,11 +131,11 @@ internal partial class FormulaEvaluator3 {
     }
     private object EvaluateArrayFour(SpreadsheetNode node, EvaluationContext2 context) {
         if (node.Children() == null) {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13) + context.GetCellName());
         }
         int count = node.Children().Count;
         if (count != 4) {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13) + context.GetCellName());
         }
         double[] values = new double[count];
         for (int index = 0; index < count; index++) {
@@ -149,11 +149,11 @@ internal partial class FormulaEvaluator3 {
     }
     private object EvaluateArrayThree(SpreadsheetNode node, EvaluationContext2 context) {
         if (node.Children() == null) {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 15) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 15) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 15) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 15) + context.GetCellName());
         }
         int count = node.Children().Count;
         if (count != 3) {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 15) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 15) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 15) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 15) + context.GetCellName());
         }
         double[] values = new double[count];
         for (int index = 0; index < count; index++) {
@@ -168,7 +168,7 @@ internal partial class FormulaEvaluator3 {
     private object EvaluateFiveValues(SpreadsheetNode node, EvaluationContext2 context) {
         int count = node.Children().Count;
         if (node.Children() == null || count < 3 || count > 5) {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 5) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 5) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 5) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 5) + context.GetCellName());
         }
         object firstValue = ValueConverter.lhl(ahxo((SpreadsheetNode)node.Children()[0], context), Context2.ahgo().abzi());
         if (!(firstValue is double)) {
@@ -207,7 +207,7 @@ internal partial class FormulaEvaluator3 {
     private object EvaluateFiveValuesBoolean(SpreadsheetNode node, EvaluationContext2 context) {
         int count = node.Children().Count;
         if (node.Children() == null || count < 3 || count > 5) {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 0) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 0) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 0) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 0) + context.GetCellName());
         }
         object firstValue = ValueConverter.lhl(ahxo((SpreadsheetNode)node.Children()[0], context), Context2.ahgo().abzi());
         if (!(firstValue is double)) {
@@ -246,7 +246,7 @@ internal partial class FormulaEvaluator3 {
     private object EvaluateThreeValuesBoolean(SpreadsheetNode node, EvaluationContext2 context) {
         int count = node.Children().Count;
         if (node.Children() == null || count != 3) {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10) + context.GetCellName());
         }
         object firstValue = ValueConverter.lhl(ahxo((SpreadsheetNode)node.Children()[0], context), Context2.ahgo().abzi());
         if (!(firstValue is double)) {

@@ -17,7 +17,7 @@ internal partial class FormulaEvaluator3
         object result;
         if (node.Children() == null || node.Children().Count < 3 || node.Children().Count > 5)
         {
-            throw new FormulaException3(ErrorCode.InvalidArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 2) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 2) + context.lmb());
+            throw new FormulaException3(ErrorCode.InvalidArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 2) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 2) + context.GetCellName());
         }
         referenceNode = (SpreadsheetNode) node.Children()[0];
         referenceValue = ahxo(referenceNode, context);
@@ -240,7 +240,7 @@ internal partial class FormulaEvaluator3
         SpreadsheetNode child;
         if (node.Children() == null || node.Children().Count == 0 || node.Children().Count > 30)
         {
-            throw new FormulaException3(ErrorCode.InvalidArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 1) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 1) + context.lmb());
+            throw new FormulaException3(ErrorCode.InvalidArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 1) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 1) + context.GetCellName());
         }
         noLogicalValue = true;
         for (index = 0; index < node.Children().Count; index++)

@@ -7,7 +7,7 @@ internal partial class FormulaEvaluator3
     {
         if (node.Children() == null || node.Children().Count != 2)
         {
-            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("", 10) + context.lll().xkq().arec() + ExcelStyle.CellsColor.b("", 10) + context.lmb());
+            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("", 10) + context.GetCell().GetWorksheet().GetName() + ExcelStyle.CellsColor.b("", 10) + context.GetCellName());
         }
 
         SpreadsheetNode argument = (SpreadsheetNode)node.Children()[0];
@@ -58,7 +58,7 @@ internal partial class FormulaEvaluator3
     {
         if (node.Children() == null || node.Children().Count != 2)
         {
-            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("GNHJKGQOVRPrS|\fqo{", 18) + context.lll().xkq().arec() + ExcelStyle.CellsColor.b("GNHJKGQOVRPrS|\fqo{", 18) + context.lmb());
+            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("GNHJKGQOVRPrS|\fqo{", 18) + context.GetCell().GetWorksheet().GetName() + ExcelStyle.CellsColor.b("GNHJKGQOVRPrS|\fqo{", 18) + context.GetCellName());
         }
 
         SpreadsheetNode argument = (SpreadsheetNode)node.Children()[0];
@@ -105,7 +105,7 @@ internal partial class FormulaEvaluator3
     {
         if (node.Children() == null || node.Children().Count != 1)
         {
-            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("惛揫", 18) + context.lll().xkq().arec() + ExcelStyle.CellsColor.b("惛揫", 18) + context.lmb());
+            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("惛揫", 18) + context.GetCell().GetWorksheet().GetName() + ExcelStyle.CellsColor.b("惛揫", 18) + context.GetCellName());
         }
 
         object value = ahxo((SpreadsheetNode)node.Children()[0], context);
@@ -168,7 +168,7 @@ internal partial class FormulaEvaluator3
     {
         if (node.Children() == null || (node.Children().Count != 1 && node.Children().Count != 2))
         {
-            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("", 4) + context.lll().xkq().arec() + ExcelStyle.CellsColor.b("", 4) + context.lmb());
+            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("", 4) + context.GetCell().GetWorksheet().GetName() + ExcelStyle.CellsColor.b("", 4) + context.GetCellName());
         }
 
         int argumentCount = node.Children().Count;
@@ -228,7 +228,7 @@ internal partial class FormulaEvaluator3
     {
         if (node.Children() == null || (node.Children().Count != 1 && node.Children().Count != 2))
         {
-            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("", 1) + context.lll().xkq().arec() + ExcelStyle.CellsColor.b("", 1) + context.lmb());
+            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("", 1) + context.GetCell().GetWorksheet().GetName() + ExcelStyle.CellsColor.b("", 1) + context.GetCellName());
         }
 
         int argumentCount = node.Children().Count;
@@ -288,7 +288,7 @@ internal partial class FormulaEvaluator3
     {
         if (node.Children() == null || node.Children().Count != 3)
         {
-            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("鄉酑", 18) + context.lll().xkq().arec() + ExcelStyle.CellsColor.b("鄉酑", 18) + context.lmb());
+            throw new FormulaException3(ErrorCode.InvalidArgumentCount, ExcelStyle.CellsColor.b("鄉酑", 18) + context.GetCell().GetWorksheet().GetName() + ExcelStyle.CellsColor.b("鄉酑", 18) + context.GetCellName());
         }
 
         object source = ahxo((SpreadsheetNode)node.Children()[0], context);

@@ -7,7 +7,7 @@ internal partial class FormulaEvaluator3
         int messageKey = 0;
         if (node.Children() == null || (node.Children().Count != 2 && node.Children().Count != 3))
         {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.GetCellName());
         }
 
         object condition = EvaluateOperand((SpreadsheetNode)node.Children()[0], context);
@@ -95,7 +95,7 @@ internal partial class FormulaEvaluator3
         int messageKey = 9;
         if (node.Children() == null)
         {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.GetCellName());
         }
 
         object source = EvaluateOperand((SpreadsheetNode)node.Children()[0], context);
@@ -341,7 +341,7 @@ internal partial class FormulaEvaluator3
         }
         if (node.Children().Count != 2)
         {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", messageKey) + context.GetCellName());
         }
 
         SpreadsheetNode flagNode = (SpreadsheetNode)node.Children()[1];

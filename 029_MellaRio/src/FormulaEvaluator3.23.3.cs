@@ -171,13 +171,13 @@ internal partial class FormulaEvaluator3
     {
         if (A_0.Children() == null)
         {
-            throw new FormulaException3((ErrorCode)5, "#" + A_1.lll().xkq().arec() + "#" + A_1.lmb());
+            throw new FormulaException3((ErrorCode)5, "#" + A_1.GetCell().GetWorksheet().GetName() + "#" + A_1.GetCellName());
         }
 
         int argumentCount = A_0.Children().Count;
         if (argumentCount != 2 && argumentCount != 3)
         {
-            throw new FormulaException3((ErrorCode)5, "#" + A_1.lll().xkq().arec() + "#" + A_1.lmb());
+            throw new FormulaException3((ErrorCode)5, "#" + A_1.GetCell().GetWorksheet().GetName() + "#" + A_1.GetCellName());
         }
 
         SpreadsheetNode valueNode = (SpreadsheetNode)A_0.Children()[0];
@@ -256,13 +256,13 @@ internal partial class FormulaEvaluator3
     {
         if (A_0.Children() == null)
         {
-            throw new FormulaException3((ErrorCode)5, "#" + A_1.lll().xkq().arec() + "#" + A_1.lmb());
+            throw new FormulaException3((ErrorCode)5, "#" + A_1.GetCell().GetWorksheet().GetName() + "#" + A_1.GetCellName());
         }
 
         int argumentCount = A_0.Children().Count;
         if (argumentCount < 3 || argumentCount > 6)
         {
-            throw new FormulaException3((ErrorCode)5, "#" + A_1.lll().xkq().arec() + "#" + A_1.lmb());
+            throw new FormulaException3((ErrorCode)5, "#" + A_1.GetCell().GetWorksheet().GetName() + "#" + A_1.GetCellName());
         }
 
         double periods = 0d;

@@ -55,7 +55,7 @@ internal partial class FormulaEvaluator3
     {
         if (node.Children() == null || node.Children().Count != 1)
         {
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.GetCellName());
         }
         object value = ahxo((SpreadsheetNode)node.Children()[0], context);
         if (value == null)

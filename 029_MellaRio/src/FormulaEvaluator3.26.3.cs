@@ -15,7 +15,7 @@ internal partial class FormulaEvaluator3
 		bool flag = node.Children() == null || node.Children().Count == 0 || node.Children().Count > 30;
 		if (flag)
 		{
-			throw new FormulaException3(ErrorCode.InvalidArgument, CellsColor.b("系系系竼", 4) + context.lll().xkq().arec() + CellsColor.b("系系系竼", 4) + context.lmb());
+			throw new FormulaException3(ErrorCode.InvalidArgument, CellsColor.b("系系系竼", 4) + context.GetCell().GetWorksheet().GetName() + CellsColor.b("系系系竼", 4) + context.GetCellName());
 		}
 		double num = 0;
 		object obj = null;
@@ -90,7 +90,7 @@ internal partial class FormulaEvaluator3
 		bool flag = node.Children() == null || node.Children().Count == 0 || node.Children().Count > 30;
 		if (flag)
 		{
-			throw new FormulaException3(ErrorCode.InvalidArgument, CellsColor.b("系系系竼", 4) + context.lll().xkq().arec() + CellsColor.b("系系系竼", 4) + context.lmb());
+			throw new FormulaException3(ErrorCode.InvalidArgument, CellsColor.b("系系系竼", 4) + context.GetCell().GetWorksheet().GetName() + CellsColor.b("系系系竼", 4) + context.GetCellName());
 		}
 		double num = 0;
 		object obj = null;
@@ -263,7 +263,7 @@ internal partial class FormulaEvaluator3
 		bool flag = node.Children() == null || node.Children().Count != 1;
 		if (flag)
 		{
-			throw new FormulaException3(ErrorCode.InvalidArgument, CellsColor.b("系系系竼", 14) + context.lll().xkq().arec() + CellsColor.b("系系系竼", 14) + context.lmb());
+			throw new FormulaException3(ErrorCode.InvalidArgument, CellsColor.b("系系系竼", 14) + context.GetCell().GetWorksheet().GetName() + CellsColor.b("系系系竼", 14) + context.GetCellName());
 		}
 		SpreadsheetNode ptg = (SpreadsheetNode)node.Children()[0];
 		bool flag3 = ptg.Payload() != null && ptg.Payload().Length > 1;
@@ -317,14 +317,14 @@ internal partial class FormulaEvaluator3
 			bool flag5 = node.Label() == CellsColor.b("系系系竼", 18);
 			if (flag5)
 			{
-				return (double)(context.lls() + 1);
+				return (double)(context.GetRow() + 1);
 			}
-			return (double)(context.llt() + 1);
+			return (double)(context.GetColumn() + 1);
 		}
 		bool flag = node.Children().Count > 1;
 		if (flag)
 		{
-			throw new FormulaException3(ErrorCode.InvalidArgument, CellsColor.b("系系系竼", 18) + context.lll().xkq().arec() + CellsColor.b("系系系竼", 18) + context.lmb());
+			throw new FormulaException3(ErrorCode.InvalidArgument, CellsColor.b("系系系竼", 18) + context.GetCell().GetWorksheet().GetName() + CellsColor.b("系系系竼", 18) + context.GetCellName());
 		}
 		ptg = (SpreadsheetNode)node.Children()[0];
 		byte[] array = ptg.Payload();
@@ -335,7 +335,7 @@ internal partial class FormulaEvaluator3
 			bool flag3 = b == 29 || b == 30 || b == 31 || b == 23;
 			if (flag3)
 			{
-				throw new FormulaException3(ErrorCode.InvalidArgument, CellsColor.b("系系系竼", 18) + context.lll().xkq().arec() + CellsColor.b("系系系竼", 18) + context.lmb());
+				throw new FormulaException3(ErrorCode.InvalidArgument, CellsColor.b("系系系竼", 18) + context.GetCell().GetWorksheet().GetName() + CellsColor.b("系系系竼", 18) + context.GetCellName());
 			}
 		}
 		obj = this.ahxo(ptg, context);

@@ -11,13 +11,13 @@ internal partial class FormulaEvaluator3
         byte zalnenor;
         if (range != null)
         {
-            sheetIndex = range.lll().xkq().argb();
+            sheetIndex = range.GetCell().GetWorksheet().argb();
         }
         bookIndex = Context2.ahgx().ffe();
         if (range != null)
         {
-            baseRow = range.lls();
-            baseColumn = range.llt();
+            baseRow = range.GetRow();
+            baseColumn = range.GetColumn();
         }
         zalnenor = pm.Payload()[0];
         switch (zalnenor)
@@ -77,7 +77,7 @@ internal partial class FormulaEvaluator3
         int count = pm.Children().Count;
         if (count != 1 && count != 2)
         {
-            throw new FormulaException3(ErrorCode.InvalidArgumentCount, string.Concat("", range.lll().xkq().arec(), "", range.lmb()));
+            throw new FormulaException3(ErrorCode.InvalidArgumentCount, string.Concat("", range.GetCell().GetWorksheet().GetName(), "", range.GetCellName()));
         }
         object infoType = ahxo((SpreadsheetNode)pm.Children()[0], range);
         if (!(infoType is string))
@@ -91,7 +91,7 @@ internal partial class FormulaEvaluator3
             case "%F1b":
                 if (count == 1)
                 {
-                    return range.llt() + 1;
+                    return range.GetColumn() + 1;
                 }
                 int[] columnReference = ParseReference((SpreadsheetNode)pm.Children()[1], range);
                 if (columnReference == null)
@@ -102,7 +102,7 @@ internal partial class FormulaEvaluator3
             case "%F1c":
                 if (count == 1)
                 {
-                    return range.lls() + 1;
+                    return range.GetRow() + 1;
                 }
                 int[] rowReference = ParseReference((SpreadsheetNode)pm.Children()[1], range);
                 if (rowReference == null)
@@ -124,7 +124,7 @@ internal partial class FormulaEvaluator3
                 localization.Append(']');
                 if (count == 1)
                 {
-                    localization.Append(range.lll().xkq().arec());
+                    localization.Append(range.GetCell().GetWorksheet().GetName());
                 }
                 else
                 {
@@ -135,14 +135,14 @@ internal partial class FormulaEvaluator3
                     }
                     else
                     {
-                        localization.Append(range.lll().xkq().arec());
+                        localization.Append(range.GetCell().GetWorksheet().GetName());
                     }
                 }
                 return localization.ToString();
             case "%F1e":
                 if (count == 1)
                 {
-                    return string.Concat("", DateConverter.anff(range.llt()), "", (range.lls() + 1).ToString());
+                    return string.Concat("", DateConverter.anff(range.GetColumn()), "", (range.GetRow() + 1).ToString());
                 }
                 int[] addressReference = ParseReference((SpreadsheetNode)pm.Children()[1], range);
                 if (addressReference == null)
@@ -267,7 +267,7 @@ internal partial class FormulaEvaluator3
     {
         if (pm.Children() == null || pm.Children().Count < 2 || pm.Children().Count > 30)
         {
-            throw new FormulaException3(ErrorCode.InvalidArgumentCount, "" + range.lll().xkq().arec() + "" + range.lmb());
+            throw new FormulaException3(ErrorCode.InvalidArgumentCount, "" + range.GetCell().GetWorksheet().GetName() + "" + range.GetCellName());
         }
         object index = ahxo((SpreadsheetNode)pm.Children()[0], range);
         if (index == null)

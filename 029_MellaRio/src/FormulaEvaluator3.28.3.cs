@@ -48,7 +48,7 @@ internal partial class FormulaEvaluator3
             }
         }
         else
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 16) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 16) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 16) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 16) + context.GetCellName());
         return 0d;
     }
     private object EvaluateArrayValues( SpreadsheetNode node, EvaluationContext2 context )
@@ -60,7 +60,7 @@ internal partial class FormulaEvaluator3
         SpreadsheetNode expression = null;
 
         if (node.Children().Count == 0 || node.Children().Count > 30)
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.GetCellName());
 
         for (lInt32_2 = 0; lInt32_2 < node.Children().Count; lInt32_2++)
         {
@@ -246,7 +246,7 @@ internal partial class FormulaEvaluator3
             }
             return ErrorValue3.DivisionByZero;
         }
-        throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.lmb());
+        throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.GetCellName());
     }
     private object EvaluateCos( SpreadsheetNode node, EvaluationContext2 context )
     {
@@ -260,7 +260,7 @@ internal partial class FormulaEvaluator3
                 return lValue;
             return Math.Cos((double)lValue);
         }
-        throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.lmb());
+        throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17) + context.GetCellName());
     }
     private object EvaluateSin( SpreadsheetNode node, EvaluationContext2 context )
     {
@@ -274,7 +274,7 @@ internal partial class FormulaEvaluator3
                 return lValue;
             return Math.Sin((double)lValue);
         }
-        throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 12) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 12) + context.lmb());
+        throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 12) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 12) + context.GetCellName());
     }
     private object EvaluateAcos( SpreadsheetNode node, EvaluationContext2 context )
     {
@@ -293,7 +293,7 @@ internal partial class FormulaEvaluator3
             return Math.Acos(lAngle);
         }
         else
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 12) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 12) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 12) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 12) + context.GetCellName());
     }
     private object EvaluateAsin( SpreadsheetNode node, EvaluationContext2 context )
     {
@@ -314,7 +314,7 @@ internal partial class FormulaEvaluator3
             return Math.Asin((double)lValue);
         }
         else
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 6) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 6) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 6) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 6) + context.GetCellName());
     }
     private object EvaluateSinh( SpreadsheetNode node, EvaluationContext2 context )
     {
@@ -329,7 +329,7 @@ internal partial class FormulaEvaluator3
                 return Math.Sinh((double)lValue);
         }
         else
-            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 18) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 18) + context.lmb());
+            throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 18) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 18) + context.GetCellName());
         return  lValue;
     }
     private object EvaluateCosh( SpreadsheetNode node, EvaluationContext2 context )
@@ -348,7 +348,7 @@ internal partial class FormulaEvaluator3
                 return lValue;
             }
         }
-        throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 9) + context.lll().xkq().arec() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 9) + context.lmb());
+        throw new FormulaException3(ErrorCode.WrongArgumentCount, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 9) + context.GetCell().GetWorksheet().GetName() + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 9) + context.GetCellName());
     }
 
     #endregion Math_Trig

@@ -12,10 +12,10 @@ internal partial class FormulaEvaluator3
             if (firstColumn != lastColumn) {
                 return ErrorValue3.Value;
             }
-            if (context.lls() < firstRow || context.lls() > lastRow) {
+            if (context.GetRow() < firstRow || context.GetRow() > lastRow) {
                 return ErrorValue3.Value;
             }
-            return EvaluateReference(node, workbook, context, context.lls(), firstColumn);
+            return EvaluateReference(node, workbook, context, context.GetRow(), firstColumn);
         }
 
         object[][] grid = new object[lastRow - firstRow + 1][];

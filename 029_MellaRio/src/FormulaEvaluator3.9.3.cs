@@ -25,8 +25,8 @@ internal partial class FormulaEvaluator3
                     int currentColumn = 0;
                     if (A_1 != null)
                     {
-                        currentRow = A_1.lls();
-                        currentColumn = A_1.llt();
+                        currentRow = A_1.GetRow();
+                        currentColumn = A_1.GetColumn();
                     }
                     int[] bounds = FormulaEvaluator4.wlq(Context2.ahgx(), payload, 0, currentRow, currentColumn);
                     if (bounds == null)
@@ -43,7 +43,7 @@ internal partial class FormulaEvaluator3
                     }
                     if (ValueConverter.lhn(A_0))
                     {
-                        return EvaluateReference(A_0, Context2.ahgx().few(sheetIndex), A_1, (ushort)A_1.lls(), column);
+                        return EvaluateReference(A_0, Context2.ahgx().few(sheetIndex), A_1, (ushort)A_1.GetRow(), column);
                     }
                     return BuildGridWithFlag(A_0, Context2.ahgx().few(sheetIndex), A_1, (ushort)firstRow, (ushort)lastRow, (byte)column, (byte)column, false);
                 }
@@ -62,7 +62,7 @@ internal partial class FormulaEvaluator3
                 }
                 int row = BitConverter.ToUInt16(payload, 2) + 1;
                 int columnIndex = payload[4] & 255;
-                return BuildGridWithFlag(A_0, A_1.lll().xkq(), A_1, row, A_1.lll().xky(), columnIndex, columnIndex, false);
+                return BuildGridWithFlag(A_0, A_1.GetCell().GetWorksheet(), A_1, row, A_1.GetCell().xky(), columnIndex, columnIndex, false);
             }
 
             case 28:
@@ -111,7 +111,7 @@ internal partial class FormulaEvaluator3
                 }
                 else
                 {
-                    bounds = name.tan(A_1.lls(), A_1.llt(), false);
+                    bounds = name.tan(A_1.GetRow(), A_1.GetColumn(), false);
                 }
                 if (bounds == null)
                 {
@@ -141,14 +141,14 @@ internal partial class FormulaEvaluator3
                         {
                             if (refFirstRow == refLastRow)
                             {
-                                if (A_1.llt() <= refLastColumn && A_1.llt() >= refFirstColumn)
+                                if (A_1.GetColumn() <= refLastColumn && A_1.GetColumn() >= refFirstColumn)
                                 {
-                                    return EvaluateReference(A_0, Context2.ahgx().few(refSheet), A_1, refFirstRow, A_1.llt());
+                                    return EvaluateReference(A_0, Context2.ahgx().few(refSheet), A_1, refFirstRow, A_1.GetColumn());
                                 }
                             }
-                            else if (refFirstColumn == refLastColumn && A_1.lls() <= refLastRow && A_1.lls() >= refFirstRow)
+                            else if (refFirstColumn == refLastColumn && A_1.GetRow() <= refLastRow && A_1.GetRow() >= refFirstRow)
                             {
-                                return EvaluateReference(A_0, Context2.ahgx().few(refSheet), A_1, A_1.lls(), refFirstColumn);
+                                return EvaluateReference(A_0, Context2.ahgx().few(refSheet), A_1, A_1.GetRow(), refFirstColumn);
                             }
                         }
                         return BuildGridWithFlag(A_0, Context2.ahgx().few(refSheet), A_1, refFirstRow, refLastRow, refFirstColumn, refLastColumn, false);
@@ -190,14 +190,14 @@ internal partial class FormulaEvaluator3
                 {
                     if (firstRow == lastRow)
                     {
-                        if (A_1.llt() <= lastColumn && A_1.llt() >= firstColumn)
+                        if (A_1.GetColumn() <= lastColumn && A_1.GetColumn() >= firstColumn)
                         {
-                            return EvaluateReference(A_0, Context2.ahgx().few(sheetIndex), A_1, firstRow, A_1.llt());
+                            return EvaluateReference(A_0, Context2.ahgx().few(sheetIndex), A_1, firstRow, A_1.GetColumn());
                         }
                     }
-                    else if (firstColumn == lastColumn && A_1.lls() <= lastRow && A_1.lls() >= firstRow)
+                    else if (firstColumn == lastColumn && A_1.GetRow() <= lastRow && A_1.GetRow() >= firstRow)
                     {
-                        return EvaluateReference(A_0, Context2.ahgx().few(sheetIndex), A_1, (ushort)A_1.lls(), firstColumn);
+                        return EvaluateReference(A_0, Context2.ahgx().few(sheetIndex), A_1, (ushort)A_1.GetRow(), firstColumn);
                     }
                 }
                 return BuildGridWithFlag(A_0, Context2.ahgx().few(sheetIndex), A_1, firstRow, lastRow, firstColumn, lastColumn, false);
@@ -221,7 +221,7 @@ internal partial class FormulaEvaluator3
                             reference.apmd.afrb = row;
                             reference.apmd.afrc = column;
                             reference.apmd.afrd = column;
-                            reference.apmb = A_1.lll().xkq().arez();
+                            reference.apmb = A_1.GetCell().GetWorksheet().arez();
                             return reference;
                         }
                         if (label == CellsColor.b(string.Empty, 4) || label == CellsColor.b(string.Empty, 4))
@@ -230,7 +230,7 @@ internal partial class FormulaEvaluator3
                         }
                     }
                 }
-                return EvaluateReference(A_0, A_1.lll().xkq(), A_1, row, column);
+                return EvaluateReference(A_0, A_1.GetCell().GetWorksheet(), A_1, row, column);
             }
 
             case 37:
@@ -241,7 +241,7 @@ internal partial class FormulaEvaluator3
                 int lastRow = BitConverter.ToUInt16(payload, 3);
                 int firstColumn = payload[5];
                 int lastColumn = payload[7];
-                return BuildGridWithFlag(A_0, A_1.lll().xkq(), A_1, firstRow, lastRow, firstColumn, lastColumn, payload[0] == 101);
+                return BuildGridWithFlag(A_0, A_1.GetCell().GetWorksheet(), A_1, firstRow, lastRow, firstColumn, lastColumn, payload[0] == 101);
             }
 
             case 42:
@@ -262,20 +262,20 @@ internal partial class FormulaEvaluator3
             case 76:
             case 108:
             {
-                int row = RangeBoundsReader.aied(payload, 1, A_1.lls(), payload[4]);
-                int column = RangeBoundsReader.aiec(payload, 3, A_1.llt(), payload[4]);
-                return EvaluateReference(A_0, A_1.lll().xkq(), A_1, row, column);
+                int row = RangeBoundsReader.aied(payload, 1, A_1.GetRow(), payload[4]);
+                int column = RangeBoundsReader.aiec(payload, 3, A_1.GetColumn(), payload[4]);
+                return EvaluateReference(A_0, A_1.GetCell().GetWorksheet(), A_1, row, column);
             }
 
             case 45:
             case 77:
             case 109:
             {
-                int firstRow = RangeBoundsReader.aied(payload, 1, A_1.lls(), payload[6]);
-                int lastRow = RangeBoundsReader.aied(payload, 3, A_1.lls(), payload[8]);
-                int firstColumn = RangeBoundsReader.aiec(payload, 5, A_1.llt(), payload[6]);
-                int lastColumn = RangeBoundsReader.aiec(payload, 7, A_1.llt(), payload[8]);
-                return BuildGridWithFlag(A_0, A_1.lll().xkq(), A_1, firstRow, lastRow, firstColumn, lastColumn, false);
+                int firstRow = RangeBoundsReader.aied(payload, 1, A_1.GetRow(), payload[6]);
+                int lastRow = RangeBoundsReader.aied(payload, 3, A_1.GetRow(), payload[8]);
+                int firstColumn = RangeBoundsReader.aiec(payload, 5, A_1.GetColumn(), payload[6]);
+                int lastColumn = RangeBoundsReader.aiec(payload, 7, A_1.GetColumn(), payload[8]);
+                return BuildGridWithFlag(A_0, A_1.GetCell().GetWorksheet(), A_1, firstRow, lastRow, firstColumn, lastColumn, false);
             }
 
             case 57:

@@ -144,7 +144,7 @@ internal class FormulaTextConverter
     internal static double RoundedMetric(EvaluationContext2 context)
     {
         if (context == null) { return 8; }
-        return (int)(context.lll().xlp(context.llt()) + 0.5);
+        return (int)(context.GetCell().xlp(context.GetColumn()) + 0.5);
     }
 
     internal static string FormatFontName(EvaluationContext2 context)

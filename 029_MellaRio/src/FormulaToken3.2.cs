@@ -94,7 +94,7 @@ internal partial class FormulaToken3 : ExprNode
         builder.Append("");
     }
 
-    public override bool IsSameAs(Expression other)
+    public override bool IsSame(Expression other)
     {
         if (other.Kind != ValueKind9.Extended)
         {

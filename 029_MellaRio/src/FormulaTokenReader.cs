@@ -150,7 +150,7 @@ internal class FormulaTokenReader : FormulaReaderBase
                     }
                     else
                     {
-                        refN.SetFirstRow((BitConverter.ToInt32(this.m_data, this.m_index + 1) + rgceParser.row) % 0x100000);
+                        refN.SetFirstRow((BitConverter.ToInt32(this.m_data, this.m_index + 1) + rgceParser.CurrentRow) % 0x100000);
                         refN.SetFirstRowAbsolute(false);
                     }
 
@@ -161,7 +161,7 @@ internal class FormulaTokenReader : FormulaReaderBase
                     }
                     else
                     {
-                        refN.SetFirstColumn(((BitConverter.ToUInt16(this.m_data, this.m_index + 5) & 0x3fff) + rgceParser.column) % 0x4000);
+                        refN.SetFirstColumn(((BitConverter.ToUInt16(this.m_data, this.m_index + 5) & 0x3fff) + rgceParser.CurrentColumn) % 0x4000);
                         refN.SetFirstColumnAbsolute(false);
                     }
 
@@ -184,7 +184,7 @@ internal class FormulaTokenReader : FormulaReaderBase
                     }
                     else
                     {
-                        areaN.SetFirstRow((BitConverter.ToInt32(this.m_data, this.m_index + 1) + rgceParser.row) % 0x100000);
+                        areaN.SetFirstRow((BitConverter.ToInt32(this.m_data, this.m_index + 1) + rgceParser.CurrentRow) % 0x100000);
                         areaN.SetFirstRowAbsolute(false);
                     }
 
@@ -195,7 +195,7 @@ internal class FormulaTokenReader : FormulaReaderBase
                     }
                     else
                     {
-                        areaN.SetFirstColumn(((BitConverter.ToUInt16(this.m_data, this.m_index + 9) & 0x3fff) + rgceParser.column) % 0x4000);
+                        areaN.SetFirstColumn(((BitConverter.ToUInt16(this.m_data, this.m_index + 9) & 0x3fff) + rgceParser.CurrentColumn) % 0x4000);
                         areaN.SetFirstColumnAbsolute(false);
                     }
 
@@ -208,7 +208,7 @@ internal class FormulaTokenReader : FormulaReaderBase
                     }
                     else
                     {
-                        areaN.SetLastRow((BitConverter.ToInt32(this.m_data, this.m_index + 5) + rgceParser.row) % 0x100000);
+                        areaN.SetLastRow((BitConverter.ToInt32(this.m_data, this.m_index + 5) + rgceParser.CurrentRow) % 0x100000);
                         areaN.SetLastRowAbsolute(false);
                     }
 
@@ -219,7 +219,7 @@ internal class FormulaTokenReader : FormulaReaderBase
                     }
                     else
                     {
-                        areaN.SetLastColumn(((BitConverter.ToUInt16(this.m_data, this.m_index + 11) & 0x3fff) + rgceParser.column) % 0x4000);
+                        areaN.SetLastColumn(((BitConverter.ToUInt16(this.m_data, this.m_index + 11) & 0x3fff) + rgceParser.CurrentColumn) % 0x4000);
                         areaN.SetLastColumnAbsolute(false);
                     }
 
@@ -280,7 +280,7 @@ internal class FormulaTokenReader : FormulaReaderBase
                         }
                         else
                         {
-                            area3d.SetFirstRow((BitConverter.ToInt32(this.m_data, this.m_index + 3) + rgceParser.row) % 0x10000);
+                            area3d.SetFirstRow((BitConverter.ToInt32(this.m_data, this.m_index + 3) + rgceParser.CurrentRow) % 0x10000);
                             area3d.SetFirstRowAbsolute(false);
                         }
 
@@ -291,7 +291,7 @@ internal class FormulaTokenReader : FormulaReaderBase
                         }
                         else
                         {
-                            area3d.SetFirstColumn(((BitConverter.ToUInt16(this.m_data, this.m_index + 11) & 0x3fff) + rgceParser.column) % 0x100);
+                            area3d.SetFirstColumn(((BitConverter.ToUInt16(this.m_data, this.m_index + 11) & 0x3fff) + rgceParser.CurrentColumn) % 0x100);
                             area3d.SetFirstColumnAbsolute(false);
                         }
 
@@ -304,7 +304,7 @@ internal class FormulaTokenReader : FormulaReaderBase
                         }
                         else
                         {
-                            area3d.SetLastRow((BitConverter.ToInt32(this.m_data, this.m_index + 7) + rgceParser.row) % 0x10000);
+                            area3d.SetLastRow((BitConverter.ToInt32(this.m_data, this.m_index + 7) + rgceParser.CurrentRow) % 0x10000);
                             area3d.SetLastRowAbsolute(false);
                         }
 
@@ -315,7 +315,7 @@ internal class FormulaTokenReader : FormulaReaderBase
                         }
                         else
                         {
-                            area3d.SetLastColumn(((BitConverter.ToUInt16(this.m_data, this.m_index + 13) & 0x3fff) + rgceParser.column) % 0x100);
+                            area3d.SetLastColumn(((BitConverter.ToUInt16(this.m_data, this.m_index + 13) & 0x3fff) + rgceParser.CurrentColumn) % 0x100);
                             area3d.SetLastColumnAbsolute(false);
                         }
                     }

@@ -191,14 +191,14 @@ internal struct GeometryHelper2
 		}
 		for (int index = 0; index < labels.Count; index++)
 		{
-			double value = LayoutSolver.ConvertToInt(((LabelItem)labels[index]).__n5feceb66ffc86f38d952786c(), axis.aoxq().IsPrintable());
-			if (!axis.__n59e19706d51d39f66711c265() && value > axis.__nb17ef6d19c7a5b1ee83b907c())
+			double value = LayoutSolver.ConvertToInt(((LabelItem)labels[index]).__n5feceb66ffc86f38d952786c(), axis.Renderer().IsPrintable());
+			if (!axis.__n59e19706d51d39f66711c265() && value > axis.Maximum())
 			{
 				RemovePointAt(seriesList, index);
 				labels.RemoveAt(index);
 				index--;
 			}
-			if (!axis.__n670671cd97404156226e5079() && value < axis.__nf5ca38f748a1d6eaf726b8a4())
+			if (!axis.__n670671cd97404156226e5079() && value < axis.Minimum())
 			{
 				RemovePointAt(seriesList, index);
 				labels.RemoveAt(index);
@@ -253,7 +253,7 @@ internal struct GeometryHelper2
 
 	private static void AddEndLabels(AxisScale3 axis, ArrayList labels, SegmentCollection seriesList, ref int index, PointCollection points, int ordinal)
 	{
-		PageRenderer2 renderer = axis.aoxq();
+		PageRenderer2 renderer = axis.Renderer();
 		if (!axis.__n59e19706d51d39f66711c265())
 		{
 			double value;
@@ -281,7 +281,7 @@ internal struct GeometryHelper2
 			{
 				value = LayoutSolver.ConvertToInt(((IEntry)labels[index]).__n5feceb66ffc86f38d952786c(), renderer.IsPrintable());
 			}
-			if (value > axis.__nb17ef6d19c7a5b1ee83b907c())
+			if (value > axis.Maximum())
 			{
 				points.RemoveAt(index);
 				labels.RemoveAt(index);
@@ -317,7 +317,7 @@ internal struct GeometryHelper2
 		{
 			lowerValue = LayoutSolver.ConvertToInt(((LabelItem)labels[index]).__n5feceb66ffc86f38d952786c(), renderer.IsPrintable());
 		}
-		if (lowerValue < axis.__nf5ca38f748a1d6eaf726b8a4())
+		if (lowerValue < axis.Minimum())
 		{
 			points.RemoveAt(index);
 			labels.RemoveAt(index);
@@ -694,8 +694,8 @@ internal struct GeometryHelper2
 
 	internal static bool ClipStackedRange(ref double start, out double end, IList series, int seriesIndex, int pointIndex, AxisScale3 axis, double scale)
 	{
-		double maximum = axis.__nb17ef6d19c7a5b1ee83b907c() * scale / 100.0;
-		double minimum = axis.__nf5ca38f748a1d6eaf726b8a4() * scale / 100.0;
+		double maximum = axis.Maximum() * scale / 100.0;
+		double minimum = axis.Minimum() * scale / 100.0;
 		return ClipStackedRange(ref start, out end, series, seriesIndex, pointIndex, maximum, minimum);
 	}
 

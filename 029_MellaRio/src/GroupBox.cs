@@ -125,7 +125,7 @@ internal class ShapeBoundsRecord : MsoRecordBase
 	}
 	#endregion
 
-	public override void WriteFields(Stream dataStream, int level, List<int> parentPositionsStack, List<List<BiffRecordRaw>> parentRecords)
+	public override void WriteContent(Stream dataStream, int level, List<int> parentPositionsStack, List<List<BiffRecordRaw>> parentRecords)
 	{
 		MsoRecordBase.WriteValue(dataStream, m_iLeft);
 		MsoRecordBase.WriteValue(dataStream, m_iTop);
@@ -135,7 +135,7 @@ internal class ShapeBoundsRecord : MsoRecordBase
 		m_iLength = 16;
 	}
 
-	public override void ReadFields(Stream dataStream)
+	public override void WriteContent(Stream dataStream)
 	{
 		m_iLeft = MsoRecordBase.ReadInt32(dataStream);
 		m_iTop = MsoRecordBase.ReadInt32(dataStream);

@@ -84,7 +84,7 @@ internal partial class IndexedReference : ExprNode
 		return this.cell;
 	}
 
-	public override bool SetLookup(Cell3 value)
+	public override bool AttachCell(Cell3 value)
 	{
 		this.cell = value;
 		return true;
@@ -187,7 +187,7 @@ internal partial class IndexedReference : ExprNode
 			}
 			// WriteRecord is called only when the result is null or refuses to take this cell as
 			// its lookup.
-			if (result == null || !result.SetLookup(this.cell))
+			if (result == null || !result.AttachCell(this.cell))
 			{
 				Cell3 saved = this.cell;
 				this.cell = null;
@@ -270,7 +270,7 @@ internal partial class IndexedReference : ExprNode
 		return expression;
 	}
 
-	public override ArrayRange ToArray(ParseContext context, ValueKind kind)
+	public override ArrayRange ToRange(ParseContext context, ValueKind kind)
 	{
 		context = this.CreateContext(context);
 		Expression expression = this.ApplyLocalSheet(this.Simplify(context), context);
@@ -278,17 +278,17 @@ internal partial class IndexedReference : ExprNode
 		{
 			return new ConstantExpression((Expression)null);
 		}
-		return expression.ToArray(context, kind);
+		return expression.ToRange(context, kind);
 	}
 
-	public override Expression GetItem(int row, int column, ParseContext context)
+	public override Expression GetElement(int row, int column, ParseContext context)
 	{
 		Expression expression = this.Simplify(context);
 		if (expression == null)
 		{
 			return null;
 		}
-		return expression.GetItem(row, column, context);
+		return expression.GetElement(row, column, context);
 	}
 
 	private Expression DecodeSimple(ParseContext context, bool tolerant)
@@ -479,7 +479,7 @@ internal partial class IndexedReference : ExprNode
 		}
 	}
 
-	public override bool IsSameAs(Expression other)
+	public override bool IsSame(Expression other)
 	{
 		// Equality is by record identity only, so two nodes that share a record are equal whatever
 		// their index.

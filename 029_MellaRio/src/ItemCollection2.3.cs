@@ -46,12 +46,12 @@ internal partial class ItemCollection2
 
 	public bool Contains(EvaluationContext2 context)
 	{
-		return keys.Contains(((ulong)context.lll().xkq().argb() << 34) + ((ulong)context.lls() << 14) + (ulong)context.llt());
+		return keys.Contains(((ulong)context.GetCell().GetWorksheet().argb() << 34) + ((ulong)context.GetRow() << 14) + (ulong)context.GetColumn());
 	}
 
 	public void Add(EvaluationContext2 context)
 	{
-		ulong num = ((ulong)context.lll().xkq().argb() << 34) + ((ulong)context.lls() << 14) + (ulong)context.llt();
+		ulong num = ((ulong)context.GetCell().GetWorksheet().argb() << 34) + ((ulong)context.GetRow() << 14) + (ulong)context.GetColumn();
 		if (!keys.Contains(num))
 		{
 			keys[num] = 0;

@@ -27,22 +27,22 @@ internal partial struct LabelLayout2
 			categoryCount = segments.mzn(AxisKind.SERIES_X_VALUE, tokenKind);
 		}
 		float origin = 0f;
-		if (!valueScale.__n2c624232cdd221771294dfbb())
+		if (!valueScale.IsReversed())
 		{
 			// The origin is where zero falls on the value axis, measured from the right edge when
 			// the axis is not reversed and from the left edge when it is.
-			origin = A_3.Right - (float)valueScale.__nb17ef6d19c7a5b1ee83b907c() / (float)(valueScale.__nb17ef6d19c7a5b1ee83b907c() - valueScale.__nf5ca38f748a1d6eaf726b8a4()) * A_3.Width;
+			origin = A_3.Right - (float)valueScale.Maximum() / (float)(valueScale.Maximum() - valueScale.Minimum()) * A_3.Width;
 		}
 		else
 		{
-			origin = A_3.X + (float)valueScale.__nb17ef6d19c7a5b1ee83b907c() / (float)(valueScale.__nb17ef6d19c7a5b1ee83b907c() - valueScale.__nf5ca38f748a1d6eaf726b8a4()) * A_3.Width;
+			origin = A_3.X + (float)valueScale.Maximum() / (float)(valueScale.Maximum() - valueScale.Minimum()) * A_3.Width;
 		}
 		if (categoryScale.__n4e07408562bedb8b60ce05c1() == Orientation2.TimeScale)
 		{
 			return LayoutBars(A_0, A_1, A_2, A_3, origin);
 		}
-		valueScale.__nf5ca38f748a1d6eaf726b8a4();
-		valueScale.__nb17ef6d19c7a5b1ee83b907c();
+		valueScale.Minimum();
+		valueScale.Maximum();
 		float spacing = A_2.__n4ec9599fc203d176a301536c() / 100f;
 		float padding = A_2.__n4523540f1504cd17100c4835() / 100f;
 		ArrayList result = new ArrayList();
@@ -90,7 +90,7 @@ internal partial struct LabelLayout2
 				// a row.
 				top -= (float)(rowHeight / 2d);
 			}
-			if (categoryScale.__n2c624232cdd221771294dfbb())
+			if (categoryScale.IsReversed())
 			{
 				top = A_3.Y + top;
 			}
@@ -160,10 +160,10 @@ internal partial struct LabelLayout2
 				// Bar length is the value's share of the category total, in percent, over the
 				// value-axis span. Example: value 30, total 120 and span 100 give 25% of the plot
 				// width.
-				float barLength = (float)Math.Abs(value) * 100f / (float)total / (float)(valueScale.__nb17ef6d19c7a5b1ee83b907c() - valueScale.__nf5ca38f748a1d6eaf726b8a4()) * A_3.Width;
+				float barLength = (float)Math.Abs(value) * 100f / (float)total / (float)(valueScale.Maximum() - valueScale.Minimum()) * A_3.Width;
 				// The stacked start offset uses the same percent scaling, so the bar begins where
 				// the earlier same-sign bars in this category end.
-				float barLeft = (float)Math.Abs(start) * 100f / (float)total / (float)(valueScale.__nb17ef6d19c7a5b1ee83b907c() - valueScale.__nf5ca38f748a1d6eaf726b8a4()) * A_3.Width;
+				float barLeft = (float)Math.Abs(start) * 100f / (float)total / (float)(valueScale.Maximum() - valueScale.Minimum()) * A_3.Width;
 				bool isEmpty = false;
 				if (barLength == 0f)
 				{
@@ -210,9 +210,9 @@ internal partial struct LabelLayout2
 					// before being turned into pixel lengths.
 					upperExtent = upperExtent * 100d / total;
 					lowerExtent = lowerExtent * 100d / total;
-					lowerLength = (float)lowerExtent / (float)(valueScale.__nb17ef6d19c7a5b1ee83b907c() - valueScale.__nf5ca38f748a1d6eaf726b8a4()) * A_3.Width;
-					upperLength = (float)upperExtent / (float)(valueScale.__nb17ef6d19c7a5b1ee83b907c() - valueScale.__nf5ca38f748a1d6eaf726b8a4()) * A_3.Width;
-					if (valueScale.__n2c624232cdd221771294dfbb())
+					lowerLength = (float)lowerExtent / (float)(valueScale.Maximum() - valueScale.Minimum()) * A_3.Width;
+					upperLength = (float)upperExtent / (float)(valueScale.Maximum() - valueScale.Minimum()) * A_3.Width;
+					if (valueScale.IsReversed())
 					{
 						if (value <= 0d)
 						{
@@ -233,7 +233,7 @@ internal partial struct LabelLayout2
 					}
 					surface.AddShape(labelLocation, lowerLength, upperLength);
 				}
-				if (valueScale.__n2c624232cdd221771294dfbb())
+				if (valueScale.IsReversed())
 				{
 					if (value >= 0d)
 					{
@@ -295,7 +295,7 @@ internal partial struct LabelLayout2
 						{
 							placeRight = true;
 						}
-						else if (!valueScale.__n2c624232cdd221771294dfbb())
+						else if (!valueScale.IsReversed())
 						{
 							placeRight = true;
 						}

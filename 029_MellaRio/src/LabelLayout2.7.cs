@@ -6,8 +6,8 @@ internal partial struct LabelLayout2 {
         AxisScale3 axis = A_1.TopMargin();
         AxisScale3 labelInfo = A_1.LeftMargin();
         System.Collections.ArrayList dotVector = new System.Collections.ArrayList();
-        int firstCategory = (int)labelInfo.__nb17ef6d19c7a5b1ee83b907c();
-        int lastCategory = (int)labelInfo.__nf5ca38f748a1d6eaf726b8a4();
+        int firstCategory = (int)labelInfo.Maximum();
+        int lastCategory = (int)labelInfo.Minimum();
         ScaleInfo baseUnit = labelInfo.__nd4735e3a265e16eee03f5971();
         // The slot count covers the whole date span, both ends included. Example: one base unit
         // apart gives 2 slots, even if no data falls between them.
@@ -23,7 +23,7 @@ internal partial struct LabelLayout2 {
             category = AxisGridPainter.TruncateDate(baseUnit, category, A_1.IsPrintable());
             // Offsets are counted back from the last axis category, which together with the
             // subtraction below puts later dates nearer the start of the axis.
-            int categoryOffset = AxisGridPainter.CountMonthsBetween(baseUnit, category, (int)labelInfo.__nf5ca38f748a1d6eaf726b8a4(), A_1.IsPrintable());
+            int categoryOffset = AxisGridPainter.CountMonthsBetween(baseUnit, category, (int)labelInfo.Minimum(), A_1.IsPrintable());
             float categoryStart = (float)(dotSpacing * categoryOffset);
             float position = categoryStart + dotRadius / 2f;
             // Adding one label spacing here balances the step subtracted for the first series in
@@ -42,7 +42,7 @@ internal partial struct LabelLayout2 {
                 // The date path indexes points by the position of the category in the collected
                 // list, while the slot on the axis comes from its date offset, so gaps between
                 // dates leave empty slots.
-                if (labelInfo.__n2c624232cdd221771294dfbb()) {
+                if (labelInfo.IsReversed()) {
                     // With a reversed category axis the slot is mirrored: with 5 categories, slot
                     // 0 reads point 4.
                     pointIndex = categoryTotal - 1 - pointIndex;
@@ -54,9 +54,9 @@ internal partial struct LabelLayout2 {
                 double value = axis.__n4e07408562bedb8b60ce05c1(point.__n8527a891e224136950ff32ca());
                 // Length is measured from the given origin A_3 in axis units, then scaled to the
                 // plot extent. Example: value 50, origin 0, axis span 100, extent 300 gives 150.
-                float length = (float)(value - A_3) / (float)(axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4()) * A_1.HeaderStyle().GetValue();
+                float length = (float)(value - A_3) / (float)(axis.Maximum() - axis.Minimum()) * A_1.HeaderStyle().GetValue();
                 // A reversed value axis draws bars in the opposite direction.
-                if (axis.__n2c624232cdd221771294dfbb()) {
+                if (axis.IsReversed()) {
                     length = -length;
                 }
                 LayoutPoint(A_0, point, A_1, position, labelSpacing, depth, A_2, length, double.NaN);
@@ -84,10 +84,10 @@ internal partial struct LabelLayout2 {
         // axis bound is used depends on the reversal. The value could be zero if the bounds are
         // equal.
         if (A_1.TopMargin().__n2c624232cdd221771294dfbb()) {
-            baseline = A_1.HeaderStyle().GetHue() + (float)System.Math.Abs(axis.__nb17ef6d19c7a5b1ee83b907c() / (float)(axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4())) * A_1.HeaderStyle().GetValue();
+            baseline = A_1.HeaderStyle().GetHue() + (float)System.Math.Abs(axis.Maximum() / (float)(axis.Maximum() - axis.Minimum())) * A_1.HeaderStyle().GetValue();
         }
         else {
-            baseline = A_1.HeaderStyle().GetHue() + (float)System.Math.Abs(axis.__nf5ca38f748a1d6eaf726b8a4() / (float)(axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4())) * A_1.HeaderStyle().GetValue();
+            baseline = A_1.HeaderStyle().GetHue() + (float)System.Math.Abs(axis.Minimum() / (float)(axis.Maximum() - axis.Minimum())) * A_1.HeaderStyle().GetValue();
         }
         // Date categories are placed by their date offset rather than by index, so they take a
         // separate path with the baseline already computed.
@@ -112,7 +112,7 @@ internal partial struct LabelLayout2 {
                 position = A_1.HeaderStyle().GetSaturation() - position;
                 PointCollection points = series.aehh();
                 int pointIndex = index;
-                if (labelInfo.__n2c624232cdd221771294dfbb()) {
+                if (labelInfo.IsReversed()) {
                     pointIndex = A_3 - 1 - pointIndex;
                 }
                 DataPoint point = points.fxb(pointIndex);
@@ -126,13 +126,13 @@ internal partial struct LabelLayout2 {
                 // The helper may rewrite value and returns the stacked amount below this point in
                 // previous; a false result drops the point, so no segment is drawn and no label is
                 // collected for it.
-                if (!GeometryHelper2.acfm(ref value, out previous, seriesCollection, seriesIndex, pointIndex, axis.__nb17ef6d19c7a5b1ee83b907c(), axis.__nf5ca38f748a1d6eaf726b8a4())) {
+                if (!GeometryHelper2.acfm(ref value, out previous, seriesCollection, seriesIndex, pointIndex, axis.Maximum(), axis.Minimum())) {
                     continue;
                 }
-                float length = (float)value / (float)(axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4()) * A_1.HeaderStyle().GetValue();
-                float offset = (float)previous / (float)(axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4()) * A_1.HeaderStyle().GetValue();
+                float length = (float)value / (float)(axis.Maximum() - axis.Minimum()) * A_1.HeaderStyle().GetValue();
+                float offset = (float)previous / (float)(axis.Maximum() - axis.Minimum()) * A_1.HeaderStyle().GetValue();
                 float start;
-                if (axis.__n2c624232cdd221771294dfbb()) {
+                if (axis.IsReversed()) {
                     // On a reversed value axis the segment grows the other way from the baseline,
                     // so both the start offset and the length flip sign.
                     start = baseline - (offset - length);
@@ -180,8 +180,8 @@ internal partial struct LabelLayout2 {
         AxisScale3 axis = A_1.TopMargin();
         AxisScale3 labelInfo = A_1.LeftMargin();
         System.Collections.ArrayList dotVector = new System.Collections.ArrayList();
-        int firstCategory = (int)labelInfo.__nb17ef6d19c7a5b1ee83b907c();
-        int lastCategory = (int)labelInfo.__nf5ca38f748a1d6eaf726b8a4();
+        int firstCategory = (int)labelInfo.Maximum();
+        int lastCategory = (int)labelInfo.Minimum();
         ScaleInfo baseUnit = labelInfo.__nd4735e3a265e16eee03f5971();
         int categoryCount = AxisGridPainter.CountMonthsBetween(baseUnit, firstCategory, lastCategory, A_1.IsPrintable()) + 1;
         float dotSpacing = A_1.HeaderStyle().GetOpacity() / categoryCount;
@@ -194,7 +194,7 @@ internal partial struct LabelLayout2 {
             System.Collections.ArrayList segments = new System.Collections.ArrayList();
             int category = int.Parse(categories[index].ToString());
             category = AxisGridPainter.TruncateDate(baseUnit, category, A_1.IsPrintable());
-            int categoryOffset = AxisGridPainter.CountMonthsBetween(baseUnit, category, (int)labelInfo.__nf5ca38f748a1d6eaf726b8a4(), A_1.IsPrintable());
+            int categoryOffset = AxisGridPainter.CountMonthsBetween(baseUnit, category, (int)labelInfo.Minimum(), A_1.IsPrintable());
             float categoryStart = (float)(dotSpacing * categoryOffset);
             float position = categoryStart + dotRadius / 2f;
             position = A_1.HeaderStyle().GetSaturation() - position;
@@ -204,7 +204,7 @@ internal partial struct LabelLayout2 {
                 int seriesKey = series.aehv();
                 PointCollection points = series.aehh();
                 int pointIndex = index;
-                if (labelInfo.__n2c624232cdd221771294dfbb()) {
+                if (labelInfo.IsReversed()) {
                     pointIndex = categoryTotal - 1 - pointIndex;
                 }
                 DataPoint point = points.fxb(pointIndex);
@@ -213,13 +213,13 @@ internal partial struct LabelLayout2 {
                 }
                 double value = point.__n8527a891e224136950ff32ca();
                 double previous;
-                if (!GeometryHelper2.acfm(ref value, out previous, seriesCollection, seriesIndex, pointIndex, axis.__nb17ef6d19c7a5b1ee83b907c(), axis.__nf5ca38f748a1d6eaf726b8a4())) {
+                if (!GeometryHelper2.acfm(ref value, out previous, seriesCollection, seriesIndex, pointIndex, axis.Maximum(), axis.Minimum())) {
                     continue;
                 }
-                float length = (float)value / (float)(axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4()) * A_1.HeaderStyle().GetValue();
-                float offset = (float)previous / (float)(axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4()) * A_1.HeaderStyle().GetValue();
+                float length = (float)value / (float)(axis.Maximum() - axis.Minimum()) * A_1.HeaderStyle().GetValue();
+                float offset = (float)previous / (float)(axis.Maximum() - axis.Minimum()) * A_1.HeaderStyle().GetValue();
                 float start;
-                if (axis.__n2c624232cdd221771294dfbb()) {
+                if (axis.IsReversed()) {
                     start = A_2 - (offset - length);
                     length = -length;
                 }
@@ -259,10 +259,10 @@ internal partial struct LabelLayout2 {
         AxisScale3 labelInfo = A_1.LeftMargin();
         float baseline = 0f;
         if (A_1.TopMargin().__n2c624232cdd221771294dfbb()) {
-            baseline = A_1.HeaderStyle().GetHue() + (float)System.Math.Abs(axis.__nb17ef6d19c7a5b1ee83b907c() / (float)(axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4())) * A_1.HeaderStyle().GetValue();
+            baseline = A_1.HeaderStyle().GetHue() + (float)System.Math.Abs(axis.Maximum() / (float)(axis.Maximum() - axis.Minimum())) * A_1.HeaderStyle().GetValue();
         }
         else {
-            baseline = A_1.HeaderStyle().GetHue() + (float)System.Math.Abs(axis.__nf5ca38f748a1d6eaf726b8a4() / (float)(axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4())) * A_1.HeaderStyle().GetValue();
+            baseline = A_1.HeaderStyle().GetHue() + (float)System.Math.Abs(axis.Minimum() / (float)(axis.Maximum() - axis.Minimum())) * A_1.HeaderStyle().GetValue();
         }
         // Percent-stacked bars on a date axis are handed to the series layout with the computed
         // baseline.
@@ -285,7 +285,7 @@ internal partial struct LabelLayout2 {
                 position = A_1.HeaderStyle().GetSaturation() - position;
                 PointCollection points = series.aehh();
                 int pointIndex = index;
-                if (labelInfo.__n2c624232cdd221771294dfbb()) {
+                if (labelInfo.IsReversed()) {
                     pointIndex = A_3 - 1 - pointIndex;
                 }
                 DataPoint point = points.fxb(pointIndex);
@@ -306,10 +306,10 @@ internal partial struct LabelLayout2 {
                 // Value and previous are scaled to percent of the category total before mapping
                 // onto the axis span. Example: value 30 of total 120 gives 25; on a 0..100 axis
                 // with a plot extent of 400 the segment is 100 long.
-                float length = (float)value * 100f / (float)total / (float)(axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4()) * A_1.HeaderStyle().GetValue();
-                float offset = (float)previous * 100f / (float)total / (float)(axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4()) * A_1.HeaderStyle().GetValue();
+                float length = (float)value * 100f / (float)total / (float)(axis.Maximum() - axis.Minimum()) * A_1.HeaderStyle().GetValue();
+                float offset = (float)previous * 100f / (float)total / (float)(axis.Maximum() - axis.Minimum()) * A_1.HeaderStyle().GetValue();
                 float start;
-                if (axis.__n2c624232cdd221771294dfbb()) {
+                if (axis.IsReversed()) {
                     start = baseline - (offset - length);
                     length = -length;
                 }

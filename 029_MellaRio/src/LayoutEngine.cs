@@ -938,7 +938,7 @@ internal partial struct LayoutEngine {
 
 	private static void ReserveAxisTitleSpace(RenderContext context, AxisScale3 axis, System.Drawing.Rectangle plotArea, ref System.Drawing.Rectangle bounds, bool fromRight) {
 		bool originalSide = fromRight;
-		PageRenderer2 page = axis.aoxq();
+		PageRenderer2 page = axis.Renderer();
 		if (axis.aoxr() == ScaleMode.Center) {
 			fromRight = !fromRight;
 		}
@@ -1025,7 +1025,7 @@ internal partial struct LayoutEngine {
 		if (GeometryHelper2.acfq(bounds)) {
 			return;
 		}
-		PageRenderer2 page = axis.aoxq();
+		PageRenderer2 page = axis.Renderer();
 		System.Drawing.PointF[] corners = GetRotatedTitleCorners(page);
 		if (page.Gap() == 0) {
 			System.Drawing.SizeF available = new System.Drawing.SizeF(bounds.Width * 0.8f, bounds.Height * 0.7f);
@@ -1104,7 +1104,7 @@ internal partial struct LayoutEngine {
 
 	private static void PositionAxisTitle(AxisScale3 axis, System.Drawing.Rectangle bounds, bool fromRight, System.Drawing.Size centerLabelSize, System.Drawing.Size valueLabelSize, int valueOffset) {
 		bool onRight = fromRight;
-		PageRenderer2 page = axis.aoxq();
+		PageRenderer2 page = axis.Renderer();
 		System.Drawing.Size labelSize;
 		if (axis.aoxr() == ScaleMode.Center) {
 			labelSize = centerLabelSize;
@@ -1159,7 +1159,7 @@ internal partial struct LayoutEngine {
 		axis.__nef2d127de37b942baad06145(0d);
 		axis.__n6b86b273ff34fce19d6b804e((double)seriesList.Count);
 		axis.__ne7f6c011776e8db7cd330b54((double)axis.__nb7a56873cd771f2c446d369b());
-		axis.aoxp(axis.__n8527a891e224136950ff32ca() / 2d);
+		axis.aoxp(axis.MajorUnit() / 2d);
 	}
 
 	private static void ApplyDefaultContentHeight(PageRenderer2 page) {

@@ -191,11 +191,11 @@ internal partial struct LayoutSolver
         // converted through aoxt when the scale asks for it.
         if (!scale.__n670671cd97404156226e5079())
         {
-            minimum = scale.__n3fdba35f04dc8c462986c992() ? scale.aoxt(scale.__nf5ca38f748a1d6eaf726b8a4()) : scale.__nf5ca38f748a1d6eaf726b8a4();
+            minimum = scale.__n3fdba35f04dc8c462986c992() ? scale.aoxt(scale.Minimum()) : scale.Minimum();
         }
         if (!scale.__n59e19706d51d39f66711c265())
         {
-            maximum = scale.__n3fdba35f04dc8c462986c992() ? scale.aoxt(scale.__nb17ef6d19c7a5b1ee83b907c()) : scale.__nb17ef6d19c7a5b1ee83b907c();
+            maximum = scale.__n3fdba35f04dc8c462986c992() ? scale.aoxt(scale.Maximum()) : scale.Maximum();
         }
         return AllChildrenValid(items);
     }

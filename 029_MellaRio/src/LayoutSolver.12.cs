@@ -14,7 +14,7 @@ internal partial struct LayoutSolver
 
 		double initialMax = maxValue;
 		double initialMin = minValue;
-		axis.aoxq();
+		axis.Renderer();
 		bool isPercent = IsControlKey(chartType);
 
 		if (maxValue == minValue && maxValue == 0d)
@@ -38,12 +38,12 @@ internal partial struct LayoutSolver
 			if (!axis.__n59e19706d51d39f66711c265() && axis.__n670671cd97404156226e5079())
 			{
 				axis.__nef2d127de37b942baad06145(maxValue - 1d);
-				minValue = axis.__nf5ca38f748a1d6eaf726b8a4();
+				minValue = axis.Minimum();
 			}
 			else if (axis.__n59e19706d51d39f66711c265() && !axis.__n670671cd97404156226e5079())
 			{
 				axis.__n6b86b273ff34fce19d6b804e(minValue + 1d);
-				maxValue = axis.__nb17ef6d19c7a5b1ee83b907c();
+				maxValue = axis.Maximum();
 			}
 		}
 
@@ -72,7 +72,7 @@ internal partial struct LayoutSolver
 
 		if (!axis.__n624b60c58c9d8bfb6ff1886c())
 		{
-			if (!axis.__n35135aaa6cc23891b40cb3f3() && axis.__n8527a891e224136950ff32ca() < axis.__n4ec9599fc203d176a301536c())
+			if (!axis.__n35135aaa6cc23891b40cb3f3() && axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c())
 			{
 				throw new ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 			}
@@ -85,9 +85,9 @@ internal partial struct LayoutSolver
 		CollectAxisTicks(axis, scaleFactor, unit, rangeHigh, rangeLow, values, initialMax, initialMin, autoMax, autoMin, isPercent);
 		int required = MeasureLabelWidth(context, axis, isHorizontal, series, bounds);
 		int available;
-		if (axis.aoxq().aimn())
+		if (axis.Renderer().aimn())
 		{
-			available = isHorizontal ? (int)axis.aoxq().aimj().aees() : (int)axis.aoxq().aimj().aeeu();
+			available = isHorizontal ? (int)axis.Renderer().aimj().aees() : (int)axis.Renderer().aimj().aeeu();
 		}
 		else
 		{
@@ -96,7 +96,7 @@ internal partial struct LayoutSolver
 
 		while (axis.__n35135aaa6cc23891b40cb3f3() && values.Count > 3 && required > available && available != 0)
 		{
-			TokenKind5 kind = axis.aoxq().__n39fa9ec190eee7b6f4dff110();
+			TokenKind5 kind = axis.Renderer().__n39fa9ec190eee7b6f4dff110();
 			bool limitedKind = kind == TokenKind5.Kind63 || kind == TokenKind5.Kind60 || kind == TokenKind5.Kind61
 				|| kind == TokenKind5.Kind62 || kind == TokenKind5.Kind64 || kind == TokenKind5.Kind12;
 			if (limitedKind && values.Count <= 12)
@@ -122,7 +122,7 @@ internal partial struct LayoutSolver
 		}
 		if (axis.__n624b60c58c9d8bfb6ff1886c())
 		{
-			axis.aoxp(axis.__n8527a891e224136950ff32ca() / 5d);
+			axis.aoxp(axis.MajorUnit() / 5d);
 		}
 	}
 }

@@ -17,7 +17,7 @@ internal partial struct LayoutSolver
 		double minimum, double maximum, ArrayList values, double dataMaximum,
 		double dataMinimum, bool trimTop, bool trimBottom, bool alwaysTrim)
 	{
-		PageRenderer2 textFormat = scale.aoxq();
+		PageRenderer2 textFormat = scale.Renderer();
 
 		values.Clear();
 
@@ -33,9 +33,9 @@ internal partial struct LayoutSolver
 				|| minimum == value)
 			{
 				value = GeometryHelper2.acfm(value, precision);
-				if (!scale.__n670671cd97404156226e5079() && value < scale.__nf5ca38f748a1d6eaf726b8a4())
+				if (!scale.__n670671cd97404156226e5079() && value < scale.Minimum())
 				{
-					values.Add(scale.__nf5ca38f748a1d6eaf726b8a4());
+					values.Add(scale.Minimum());
 				}
 				else
 				{
@@ -78,9 +78,9 @@ internal partial struct LayoutSolver
 				|| value == maximum)
 			{
 				value = GeometryHelper2.acfm(value, precision);
-				if (!scale.__n59e19706d51d39f66711c265() && value > scale.__nb17ef6d19c7a5b1ee83b907c())
+				if (!scale.__n59e19706d51d39f66711c265() && value > scale.Maximum())
 				{
-					values.Add(scale.__nb17ef6d19c7a5b1ee83b907c());
+					values.Add(scale.Maximum());
 				}
 				else
 				{
@@ -125,9 +125,9 @@ internal partial struct LayoutSolver
 				|| value == maximum)
 			{
 				value = GeometryHelper2.acfm(value, precision);
-				if (!scale.__n59e19706d51d39f66711c265() && value > scale.__nb17ef6d19c7a5b1ee83b907c())
+				if (!scale.__n59e19706d51d39f66711c265() && value > scale.Maximum())
 				{
-					values.Add(scale.__nb17ef6d19c7a5b1ee83b907c());
+					values.Add(scale.Maximum());
 				}
 				else
 				{
@@ -167,9 +167,9 @@ internal partial struct LayoutSolver
 				|| minimum == value)
 			{
 				value = GeometryHelper2.acfm(value, precision);
-				if (!scale.__n670671cd97404156226e5079() && value < scale.__nf5ca38f748a1d6eaf726b8a4())
+				if (!scale.__n670671cd97404156226e5079() && value < scale.Minimum())
 				{
-					values.Add(scale.__nf5ca38f748a1d6eaf726b8a4());
+					values.Add(scale.Minimum());
 				}
 				else
 				{
@@ -238,7 +238,7 @@ internal partial struct LayoutSolver
 		}
 
 		TokenKind5 tfAlign = series.aeht();
-		PageRenderer2 textFormat = scale.aoxq();
+		PageRenderer2 textFormat = scale.Renderer();
 		LabelStyle displayOptions = scale.__ne7f6c011776e8db7cd330b54();
 
 		DataPoint featureData = series.aehh().fxb(0);
@@ -281,7 +281,7 @@ internal partial struct LayoutSolver
 		}
 
 		System.Drawing.Size showingRectangle = new System.Drawing.Size(bounds.Width, bounds.Height);
-		System.Drawing.Size textObjSize = TextMeasurer2.aedy(scale.aoxq().__nd59eced1ded07f84c145592f(), longestText, displayOptions.__nef2d127de37b942baad06145(), displayOptions.__n19581e27de7ced00ff1ce50b(), showingRectangle, Alignment4.Center, Alignment4.Center);
+		System.Drawing.Size textObjSize = TextMeasurer2.aedy(scale.Renderer().__nd59eced1ded07f84c145592f(), longestText, displayOptions.__nef2d127de37b942baad06145(), displayOptions.__n19581e27de7ced00ff1ce50b(), showingRectangle, Alignment4.Center, Alignment4.Center);
 
 		float total;
 		int gaps = scale.aowv.Count - 1;

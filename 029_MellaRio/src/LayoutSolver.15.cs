@@ -246,7 +246,7 @@ internal partial struct LayoutSolver
             }
             else
             {
-                minimum = axis.__nf5ca38f748a1d6eaf726b8a4();
+                minimum = axis.Minimum();
             }
         }
         else if (anchorMode == 2)
@@ -273,7 +273,7 @@ internal partial struct LayoutSolver
             }
             else
             {
-                maximum = axis.__nb17ef6d19c7a5b1ee83b907c();
+                maximum = axis.Maximum();
             }
         }
         else
@@ -298,7 +298,7 @@ internal partial struct LayoutSolver
             }
             else
             {
-                minimum = axis.__nf5ca38f748a1d6eaf726b8a4();
+                minimum = axis.Minimum();
             }
 
             value = 0.0;
@@ -319,7 +319,7 @@ internal partial struct LayoutSolver
             }
             else
             {
-                maximum = axis.__nf5ca38f748a1d6eaf726b8a4();
+                maximum = axis.Minimum();
             }
         }
 
@@ -327,11 +327,11 @@ internal partial struct LayoutSolver
         // Counts how many major steps fit in the span; the limit is 10 for line-break kinds and 11
         // otherwise.
         double stepCount = (maximum - minimum) / majorUnit;
-        int stepLimit = IsLineBreakKey(axis.aoxq().__n39fa9ec190eee7b6f4dff110()) ? 10 : 11;
+        int stepLimit = IsLineBreakKey(axis.Renderer().__n39fa9ec190eee7b6f4dff110()) ? 10 : 11;
 
         // Too many steps, or exactly the limit with the stored minimum equal to the new minimum,
         // makes the unit coarser by one 1-2-5 step.
-        if (stepCount > stepLimit || (axis.aoxq().ailo == minimum && stepCount == stepLimit))
+        if (stepCount > stepLimit || (axis.Renderer().ailo == minimum && stepCount == stepLimit))
         {
             NormalizeToUnit(ref majorUnit);
             return;

@@ -14,7 +14,7 @@ internal partial struct LayoutSolver
 {
 	internal static void LayoutTicks(AxisScale3 axis, double minval, double maxval, TokenKind5 majorTickMark, float axisLength, bool bLogarithmScale, DataSeries2 cs, bool minIsAuto, bool maxIsAuto, bool minorChange)
 	{
-		PageRenderer2 hash = axis.aoxq();
+		PageRenderer2 hash = axis.Renderer();
 		ArrayList keys = axis.aowv;
 		if (axis.__n6f4b6612125fb3a0daecd279() == Orientation.Series)
 		{
@@ -80,7 +80,7 @@ internal partial struct LayoutSolver
 			axisCrossesType = 2;
 		}
 
-		double tickUnit = axis.__n8527a891e224136950ff32ca();
+		double tickUnit = axis.MajorUnit();
 		RefineTicks(ref tickUnit, axis, cs, axisLength, axisCrossesType, fixedMin, fixedMax, originalMin, originalMax, minIsAuto, maxIsAuto, isPercentScale);
 		if (keys.Count >= 2)
 		{
@@ -89,14 +89,14 @@ internal partial struct LayoutSolver
 			axis.__ne7f6c011776e8db7cd330b54(tickUnit);
 			if (axis.__n624b60c58c9d8bfb6ff1886c())
 			{
-				axis.aoxp(axis.__n8527a891e224136950ff32ca() / 5.0);
+				axis.aoxp(axis.MajorUnit() / 5.0);
 			}
 		}
 	}
 
 	private static void RefineTicks(ref double autoMinorUnit, AxisScale3 axis, DataSeries2 cs, float axisLength, int axisCrossesType, double fixedMin, double fixedMax, double minval, double maxval, bool minIsAuto, bool maxIsAuto, bool isPercentScale)
 	{
-		PageRenderer2 hash = axis.aoxq();
+		PageRenderer2 hash = axis.Renderer();
 		ArrayList keys = axis.aowv;
 		if (axis.__n6f4b6612125fb3a0daecd279() == Orientation.Series)
 		{
@@ -134,7 +134,7 @@ internal partial struct LayoutSolver
 	private static float MeasureLabelWidth(AxisScale3 axis, DataSeries2 cs, float axisLength)
 	{
 		TokenKind5 chartType = cs.aeht();
-		PageRenderer2 hash = axis.aoxq();
+		PageRenderer2 hash = axis.Renderer();
 		LabelStyle labelStyle = axis.__ne7f6c011776e8db7cd330b54();
 		DataPoint axisInfo = cs.aehh().fxb(0);
 		string dateFormatString = axisInfo.__n4523540f1504cd17100c4835();
@@ -166,8 +166,8 @@ internal partial struct LayoutSolver
 				stringDateFormat = AxisGridPainter.FormatCellValue(axis, (object) value);
 			}
 
-			Size size = new Size(axis.aoxq().__n5feceb66ffc86f38d952786c(), axis.aoxq().ContentHeight());
-			Size textSize = TextMeasurer2.aedx(axis.aoxq().__nd59eced1ded07f84c145592f(), stringDateFormat, labelStyle.__nef2d127de37b942baad06145(), labelStyle.__n19581e27de7ced00ff1ce50b(), size, Alignment4.Center, Alignment4.Center);
+			Size size = new Size(axis.Renderer().__n5feceb66ffc86f38d952786c(), axis.Renderer().ContentHeight());
+			Size textSize = TextMeasurer2.aedx(axis.Renderer().__nd59eced1ded07f84c145592f(), stringDateFormat, labelStyle.__nef2d127de37b942baad06145(), labelStyle.__n19581e27de7ced00ff1ce50b(), size, Alignment4.Center, Alignment4.Center);
 			if (textSize.Width < minWidth)
 			{
 				minWidth = textSize.Width;
@@ -178,8 +178,8 @@ internal partial struct LayoutSolver
 
 	private static void CollectTickValues(AxisScale3 axis, int axisCrossesType, double tickUnit, double fixedMin, double fixedMax, ArrayList keys, double minval, double maxval, bool minIsAuto, bool maxIsAuto, bool isPercentScale)
 	{
-		PageRenderer2 hash = axis.aoxq();
-		IsNumericToken(axis.aoxq());
+		PageRenderer2 hash = axis.Renderer();
+		IsNumericToken(axis.Renderer());
 		Convert.ToChar(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
 		keys.Clear();
 		if (axisCrossesType == 1)
@@ -189,9 +189,9 @@ internal partial struct LayoutSolver
 			while (value >= fixedMin || fixedMin - value < tickUnit)
 			{
 				value = GeometryHelper2.acfm(value, decimalNum);
-				if (!maxIsAuto && value < axis.__nf5ca38f748a1d6eaf726b8a4())
+				if (!maxIsAuto && value < axis.Minimum())
 				{
-					keys.Add(axis.__nf5ca38f748a1d6eaf726b8a4());
+					keys.Add(axis.Minimum());
 				}
 				else
 				{
@@ -228,9 +228,9 @@ internal partial struct LayoutSolver
 			while (value <= fixedMax || value < fixedMax + tickUnit)
 			{
 				value = GeometryHelper2.acfm(value, decimalNum);
-				if (!minIsAuto && value > axis.__nb17ef6d19c7a5b1ee83b907c())
+				if (!minIsAuto && value > axis.Maximum())
 				{
-					keys.Add(axis.__nb17ef6d19c7a5b1ee83b907c());
+					keys.Add(axis.Maximum());
 				}
 				else
 				{

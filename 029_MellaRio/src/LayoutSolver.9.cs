@@ -102,48 +102,48 @@ internal partial struct LayoutSolver {
                 // Grows the maximum one step at a time, prepending each new stop so stops[0] stays
                 // the largest, until a whole step lies above the bar end; e.g. maximum 10, step 2,
                 // value 9, plus 4 adds 12, 14 and 16, and 16 becomes the maximum.
-                if (plus > 0d && plus + value >= axis.__nb17ef6d19c7a5b1ee83b907c()
+                if (plus > 0d && plus + value >= axis.Maximum()
                     && (bars.__n4e07408562bedb8b60ce05c1() == LabelPosition3.Both || bars.__n4e07408562bedb8b60ce05c1() == LabelPosition3.Plus)) {
-                    double stop = axis.__nb17ef6d19c7a5b1ee83b907c() + axis.__n8527a891e224136950ff32ca();
-                    while (stop <= plus + value + axis.__n8527a891e224136950ff32ca()) {
+                    double stop = axis.Maximum() + axis.MajorUnit();
+                    while (stop <= plus + value + axis.MajorUnit()) {
                         stops.Insert(0, (object)stop);
-                        stop += axis.__n8527a891e224136950ff32ca();
+                        stop += axis.MajorUnit();
                     }
                     axis.__n6b86b273ff34fce19d6b804e((double)stops[0]);
                 }
 
                 // A negative minus amount pushes the bar end upward, so it is checked against the
                 // maximum like a positive plus amount.
-                if (minus < 0d && -minus + value >= axis.__nb17ef6d19c7a5b1ee83b907c()
+                if (minus < 0d && -minus + value >= axis.Maximum()
                     && (bars.__n4e07408562bedb8b60ce05c1() == LabelPosition3.Both || bars.__n4e07408562bedb8b60ce05c1() == LabelPosition3.Minus)) {
-                    double stop = axis.__nb17ef6d19c7a5b1ee83b907c() + axis.__n8527a891e224136950ff32ca();
-                    while (stop <= -minus + value + axis.__n8527a891e224136950ff32ca()) {
+                    double stop = axis.Maximum() + axis.MajorUnit();
+                    while (stop <= -minus + value + axis.MajorUnit()) {
                         stops.Insert(0, (object)stop);
-                        stop += axis.__n8527a891e224136950ff32ca();
+                        stop += axis.MajorUnit();
                     }
                     axis.__n6b86b273ff34fce19d6b804e((double)stops[0]);
                 }
 
                 // Mirrors the upper case on the minimum: new stops are appended so the last
                 // element stays the smallest, and the minimum becomes that last stop.
-                if (minus > 0d && value - minus <= axis.__nf5ca38f748a1d6eaf726b8a4()
+                if (minus > 0d && value - minus <= axis.Minimum()
                     && (bars.__n4e07408562bedb8b60ce05c1() == LabelPosition3.Both || bars.__n4e07408562bedb8b60ce05c1() == LabelPosition3.Minus)) {
-                    double stop = axis.__nf5ca38f748a1d6eaf726b8a4() - axis.__n8527a891e224136950ff32ca();
-                    while (stop >= value - minus - axis.__n8527a891e224136950ff32ca()) {
+                    double stop = axis.Minimum() - axis.MajorUnit();
+                    while (stop >= value - minus - axis.MajorUnit()) {
                         stops.Add((object)stop);
-                        stop -= axis.__n8527a891e224136950ff32ca();
+                        stop -= axis.MajorUnit();
                     }
                     axis.__nef2d127de37b942baad06145((double)stops[stops.Count - 1]);
                 }
 
                 // A negative plus amount pushes the bar end downward, so it is checked against the
                 // minimum.
-                if (plus < 0d && value + plus <= axis.__nf5ca38f748a1d6eaf726b8a4()
+                if (plus < 0d && value + plus <= axis.Minimum()
                     && (bars.__n4e07408562bedb8b60ce05c1() == LabelPosition3.Both || bars.__n4e07408562bedb8b60ce05c1() == LabelPosition3.Plus)) {
-                    double stop = axis.__nf5ca38f748a1d6eaf726b8a4() - axis.__n8527a891e224136950ff32ca();
-                    while (stop >= value + plus - axis.__n8527a891e224136950ff32ca()) {
+                    double stop = axis.Minimum() - axis.MajorUnit();
+                    while (stop >= value + plus - axis.MajorUnit()) {
                         stops.Add((object)stop);
-                        stop -= axis.__n8527a891e224136950ff32ca();
+                        stop -= axis.MajorUnit();
                     }
                     axis.__nef2d127de37b942baad06145((double)stops[stops.Count - 1]);
                 }
@@ -171,7 +171,7 @@ internal partial struct LayoutSolver {
             return;
         }
         bool atMaximum = crossAxis.__nef2d127de37b942baad06145() == EdgeKind.Maximum;
-        bool flipped = atMaximum != crossAxis.__n2c624232cdd221771294dfbb();
+        bool flipped = atMaximum != crossAxis.IsReversed();
         if (flipped) {
             axis.aoxk(mirrored == axis.aoxm() ? AnchorMode.Outside : AnchorMode.End);
         } else {

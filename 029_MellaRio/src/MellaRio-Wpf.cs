@@ -181,7 +181,7 @@ internal abstract class OperatorNode : PairNode
 		return null;
 	}
 
-	public override ArrayRange EvaluateRange(ParseContext context, ValueKind kind)
+	public override ArrayRange ToRange(ParseContext context, ValueKind kind)
 	{
 		// Array formulas or an array request always take the element-wise path with the node
 		// unchanged.
@@ -219,14 +219,14 @@ internal abstract class OperatorNode : PairNode
 		{
 			return new ConstantExpression((Expression)null);
 		}
-		return simplified.EvaluateRange(context, kind);
+		return simplified.ToRange(context, kind);
 	}
 
 	/// <summary>
 	/// Trees match by operator priority and recursively equal children; nulls must match on both
 	/// sides.
 	/// </summary>
-	public override bool IsSameAs(Expression other)
+	public override bool IsSame(Expression other)
 	{
 		if (other.NodeKind() != ValueKind9.Operator)
 		{
@@ -239,7 +239,7 @@ internal abstract class OperatorNode : PairNode
 		}
 		if (leftChild != null)
 		{
-			if (node.leftChild == null || !node.leftChild.IsSameAs(leftChild))
+			if (node.leftChild == null || !node.leftChild.IsSame(leftChild))
 			{
 				return false;
 			}
@@ -250,7 +250,7 @@ internal abstract class OperatorNode : PairNode
 		}
 		if (rightChild != null)
 		{
-			return node.rightChild != null && node.rightChild.IsSameAs(rightChild);
+			return node.rightChild != null && node.rightChild.IsSame(rightChild);
 		}
 		return node.rightChild == null;
 	}
@@ -261,7 +261,7 @@ internal abstract class OperatorNode : PairNode
 	/// </summary>
 	public override Expression Reduce(Expression target)
 	{
-		if (IsSameAs(target))
+		if (IsSame(target))
 		{
 			return this;
 		}

@@ -132,7 +132,7 @@ internal partial class ArrayFormula : NodeWalkerBase
   /// <returns>
   /// Copies the specified object
   /// </returns>
-  protected override Expression CreateFormula(Expression[] operands, OwnershipLink owner)
+  protected override Expression Combine(Expression[] operands, OwnershipLink owner)
   {
     ArrayConstant result = new ArrayConstant(this.definition);
     if (operands == null)

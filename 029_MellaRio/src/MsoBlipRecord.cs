@@ -90,7 +90,7 @@ internal class MsoBlipRecord : MsoRecordBase, IDisposable, IBlipData
 		}
 	}
 
-	public override void SaveToFile(Stream stream, int offset, List<int> list, List<List<BiffRecordRaw>> sst)
+	public override void WriteContent(Stream stream, int offset, List<int> list, List<List<BiffRecordRaw>> sst)
 	{
 		bounds.Y = 0;
 		bounds.X = 0;
@@ -132,7 +132,7 @@ internal class MsoBlipRecord : MsoRecordBase, IDisposable, IBlipData
 		m_iLength = num;
 	}
 
-	public override void Load(Stream stream)
+	public override void WriteContent(Stream stream)
 	{
 		long position = stream.Position;
 		stream.Read(header, 0, 16);
@@ -275,9 +275,9 @@ internal class MsoBlipRecord : MsoRecordBase, IDisposable, IBlipData
 		return result;
 	}
 
-	protected override object CloneCommonObject()
+	protected override object CloneImpl()
 	{
-		MsoBlipRecord obj = (MsoBlipRecord)base.CloneCommonObject();
+		MsoBlipRecord obj = (MsoBlipRecord)base.CloneImpl();
 		obj.compressedData = ArrayCloner.qxt(compressedData);
 		if (decodedStream != null)
 		{

@@ -47,7 +47,7 @@ internal class ChildAnchorRecord : MsoRecordBase
     {
     }
 
-    public override void WriteRecord(Stream Stream, int CheckSumm, List<int> ChecksummValues, List<List<BiffRecordRaw>> arrContinueRecords)
+    public override void WriteContent(Stream Stream, int CheckSumm, List<int> ChecksummValues, List<List<BiffRecordRaw>> arrContinueRecords)
     {
         base.m_iLength = 0x10;
         MsoRecordBase.WriteInt(Stream, this.IntValue1);
@@ -56,7 +56,7 @@ internal class ChildAnchorRecord : MsoRecordBase
         MsoRecordBase.WriteInt(Stream, this.IntValue4);
     }
 
-    public override void ReadRecord(Stream Stream)
+    public override void WriteContent(Stream Stream)
     {
         this.IntValue1 = MsoRecordBase.ReadInt(Stream);
         this.IntValue2 = MsoRecordBase.ReadInt(Stream);

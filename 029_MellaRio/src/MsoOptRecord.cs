@@ -23,7 +23,7 @@ internal class MsoOptRecord : MsoRecordBase, ICloneable, IOptionContainer
 
     #region #Serialization
 
-    public override void ParseStructure(Stream iStream)
+    public override void WriteContent(Stream iStream)
     {
         OptionProperty fo;
         int position = 0;
@@ -49,7 +49,7 @@ internal class MsoOptRecord : MsoRecordBase, ICloneable, IOptionContainer
         }
     }
 
-    public override void InfillInternalData(Stream iStream, int arrayIndex, List<int> index, List<List<BiffRecordRaw>> objRecords)
+    public override void WriteContent(Stream iStream, int arrayIndex, List<int> index, List<List<BiffRecordRaw>> objRecords)
     {
         if (dte() == 0)
         {
@@ -114,14 +114,14 @@ internal class MsoOptRecord : MsoRecordBase, ICloneable, IOptionContainer
 
     #endregion #Serialization
 
-    public override object Clone2()
+    public override object Clone()
     {
-        return InternalClone();
+        return CloneImpl();
     }
 
-    protected override object InternalClone()
+    protected override object CloneImpl()
     {
-        MsoOptRecord record = (MsoOptRecord)base.InternalClone();
+        MsoOptRecord record = (MsoOptRecord)base.CloneImpl();
         record.options = ArrayCloner.qxt<OptionProperty>(options);
         return record;
     }

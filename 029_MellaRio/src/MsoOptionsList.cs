@@ -21,7 +21,7 @@ internal class MsoOptionsList : MsoRecordBase, ICloneable, spr626
 		this.m_entries = new List<MsoOptionsList.OptionEntry>();
 	}
 
-	public override void ReadContents(Stream stream)
+	public override void WriteContent(Stream stream)
 	{
 		int offset = 0;
 		int length = this.m_iLength;
@@ -49,7 +49,7 @@ internal class MsoOptionsList : MsoRecordBase, ICloneable, spr626
 		}
 	}
 
-	public override void WriteContents(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
+	public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
 	{
 		if (this.erz() == 0)
 		{
@@ -103,14 +103,14 @@ internal class MsoOptionsList : MsoRecordBase, ICloneable, spr626
 		}
 	}
 
-	public override object Clone2()
+	public override object Clone()
 	{
-		return this.__nef2d127de37b942baad06145();
+		return this.CloneImpl();
 	}
 
-	protected override object __nef2d127de37b942baad06145()
+	protected override object CloneImpl()
 	{
-		MsoOptionsList obj = (MsoOptionsList)base.__nef2d127de37b942baad06145();
+		MsoOptionsList obj = (MsoOptionsList)base.CloneImpl();
 		obj.m_entries = ArrayCopier.was<MsoOptionsList.OptionEntry>(this.m_entries);
 		return obj;
 	}

@@ -10,9 +10,9 @@ internal class NameToken2 : FormulaToken3
         return ValueKind.None;
     }
 
-    public override Expression Shift(int row, int column, ParseContext context)
+    public override Expression GetElement(int row, int column, ParseContext context)
     {
-        return Simplify(context).Shift(row, column, context);
+        return Simplify(context).GetElement(row, column, context);
     }
 
     public virtual ArrayRange GetRange(ParseContext context, ValueKind kind)

@@ -97,7 +97,7 @@ internal class PictureBlip : MsoRecordBase, IDisposable, IBlipContent
 		}
 	}
 
-    public override void WriteFields(Stream A_0, int A_1, List<int> A_2, List<List<BiffRecordRaw>> A_3)
+    public override void WriteContent(Stream A_0, int A_1, List<int> A_2, List<List<BiffRecordRaw>> A_3)
     {
         if (GetInstance() == 0)
         {
@@ -125,7 +125,7 @@ internal class PictureBlip : MsoRecordBase, IDisposable, IBlipContent
         m_iLength += num - a;
     }
 
-	public override void ReadFields(Stream A_0)
+	public override void WriteContent(Stream A_0)
 	{
 		if (A_0 == null)
 		{
@@ -145,9 +145,9 @@ internal class PictureBlip : MsoRecordBase, IDisposable, IBlipContent
         return 0;
 	}
 
-	protected override object CloneRecord()
+	protected override object CloneImpl()
 	{
-        PictureBlip pictureBlip = (PictureBlip)base.CloneRecord();
+        PictureBlip pictureBlip = (PictureBlip)base.CloneImpl();
         if (Uid != null)
         {
             pictureBlip.Uid = ArrayCopier.Copy(Uid);

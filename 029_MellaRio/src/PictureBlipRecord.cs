@@ -94,7 +94,7 @@ internal class PictureBlipRecord : MsoRecordBase, IDisposable, IBlipData
             return entry.BlipType == MsoBlipType.msoblipDIB;
         }
     }
-    public override void SaveToStream(Stream stream, int offset, List<int> dataBlockOffsets, List<List<BiffRecordRaw>> blocks)
+    public override void WriteContent(Stream stream, int offset, List<int> dataBlockOffsets, List<List<BiffRecordRaw>> blocks)
     {
         if (RecordType == 0)
         {
@@ -122,7 +122,7 @@ internal class PictureBlipRecord : MsoRecordBase, IDisposable, IBlipData
         }
         m_iLength += size - length;
     }
-    public override void LoadFromStream(Stream stream)
+    public override void WriteContent(Stream stream)
     {
         if (stream == null)
         {
@@ -141,9 +141,9 @@ internal class PictureBlipRecord : MsoRecordBase, IDisposable, IBlipData
     {
         return 0;
     }
-    protected override object OnClone()
+    protected override object CloneImpl()
     {
-        PictureBlipRecord blip = (PictureBlipRecord)base.OnClone();
+        PictureBlipRecord blip = (PictureBlipRecord)base.CloneImpl();
         if (checksum != null)
         {
             blip.checksum = ArrayCloner.CloneByteArray(checksum);

@@ -34,7 +34,7 @@ internal class ParenthesisToken : OperatorNode
         return operand.GetValueKind(context);
     }
 
-    protected override Expression SimplifyCore(ParseContext context)
+    protected override Expression Compute(ParseContext context)
     {
         Expression operand = this.RightChild();
         if (operand == null)
@@ -44,17 +44,17 @@ internal class ParenthesisToken : OperatorNode
         return operand.Simplify(context);
     }
 
-    public override ArrayRange CreateRange(ParseContext context, ValueKind kind)
+    public override ArrayRange ToRange(ParseContext context, ValueKind kind)
     {
         Expression operand = this.RightChild();
         if (operand == null)
         {
             return new ConstantExpression((Expression)null);
         }
-        return operand.CreateRange(context, kind);
+        return operand.ToRange(context, kind);
     }
 
-    public override void RenderTo(StringBuilder sb, ParseContext context)
+    public override void AppendTo(StringBuilder sb, ParseContext context)
     {
         sb.Append('(');
         Expression operand = this.LeftChild();

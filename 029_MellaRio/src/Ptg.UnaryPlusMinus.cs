@@ -19,7 +19,7 @@ internal class StringOperandToken : OperatorNode
         get { return 5; }
     }
 
-    protected override Expression SimplifyCore(ParseContext context)
+    protected override Expression Compute(ParseContext context)
     {
         string left = null;
         Expression node = this.LeftChild();

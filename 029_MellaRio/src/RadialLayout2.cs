@@ -50,10 +50,10 @@ internal struct RadialLayout2
 			}
 			else
 			{
-				double b = Math.Abs((double)categ.__n8527a891e224136950ff32ca() - Action.__nf5ca38f748a1d6eaf726b8a4());
+				double b = Math.Abs((double)categ.__n8527a891e224136950ff32ca() - Action.Minimum());
 				// Distance is scaled by the axis span: with span 0..100 and radius 80, a value of
 				// 25 lies 20 pixels out.
-				double radFromMin = radius * b / ((double)Action.__nb17ef6d19c7a5b1ee83b907c() - (double)Action.__nf5ca38f748a1d6eaf726b8a4());
+				double radFromMin = radius * b / ((double)Action.Maximum() - (double)Action.Minimum());
 				double x2 = centerX + radFromMin * Math.Cos(piRatio);
 				double y2 = centerY - radFromMin * Math.Sin(piRatio);
 				PointF pointPos = new PointF((float)x2, (float)y2);
@@ -86,8 +86,8 @@ internal struct RadialLayout2
 				}
 				else
 				{
-					double firstDistance = Math.Abs((double)categ.__n8527a891e224136950ff32ca() - Action.__nf5ca38f748a1d6eaf726b8a4());
-					double firstRadius = radius * firstDistance / ((double)Action.__nb17ef6d19c7a5b1ee83b907c() - (double)Action.__nf5ca38f748a1d6eaf726b8a4());
+					double firstDistance = Math.Abs((double)categ.__n8527a891e224136950ff32ca() - Action.Minimum());
+					double firstRadius = radius * firstDistance / ((double)Action.Maximum() - (double)Action.Minimum());
 					double firstX = centerX + firstRadius * Math.Cos(1.5707963267948966);
 					double firstY = centerY - firstRadius * Math.Sin(1.5707963267948966);
 					list.Add(new PointF((float)firstX, (float)firstY));

@@ -20,7 +20,7 @@ internal class RangeIntersectionToken : SegmentMatcher
         rvaClass.Append(CellsColor.GetString("", refToken_loc));
     }
 
-    protected override Operand Combine(CellReference refA, CellReference refB, CellRange3 sheet, ParseContext context)
+    protected override Operand Evaluate(CellReference refA, CellReference refB, CellRange3 sheet, ParseContext context)
     {
         if (sheet != null && sheet.FirstSheet != sheet.LastSheet)
         {

@@ -20,7 +20,7 @@ internal class RangeUnionToken : SegmentMatcher
         return 1;
     }
 
-    protected override Operand Combine(CellReference refA, CellReference refB, CellRange3 sheet, ParseContext context)
+    protected override Operand Evaluate(CellReference refA, CellReference refB, CellRange3 sheet, ParseContext context)
     {
         if (!refA.IsValid() || !refB.IsValid())
         {

@@ -25,7 +25,7 @@ internal class RawBodyRecord : MsoRecordBase
     #region Methods
 
     #region Save
-    public override void Serialize(Stream stream, int pos, List<int> arrOffset,
+    public override void WriteContent(Stream stream, int pos, List<int> arrOffset,
         List<List<BiffRecordRaw>> arrContinue)
     {
         RawBodyRecord record = this;
@@ -41,7 +41,7 @@ internal class RawBodyRecord : MsoRecordBase
 
     #region Parse
 
-    public override void Parse(Stream stream)
+    public override void WriteContent(Stream stream)
     {
         if (m_iLength > 0)
         {

@@ -22,7 +22,7 @@ internal partial class RecordParser2
 			pos = 4;
 			end = pos + BitConverter.ToInt32(data, 0);
 		}
-		Worksheet2 sheet = context.lll();
+		Worksheet2 sheet = context.GetCell();
 		Workbook2 book = sheet.xlv();
 		// Every token must advance pos by its exact encoded size; a wrong size misreads every
 		// following token.

@@ -132,7 +132,7 @@ internal partial class RecordTable : MsoRecordBase
         return m_arrMembers.ToArray();
     }
 
-    public override void CollectOffsets(Stream stream, int offset, List<int> arrRecordPositions, List<List<BiffRecordRaw>> arrMembers)
+    public override void WriteContent(Stream stream, int offset, List<int> arrRecordPositions, List<List<BiffRecordRaw>> arrMembers)
     {
         m_iLength = 0;
         if (arrRecordPositions != null && arrMembers != null)
@@ -142,13 +142,13 @@ internal partial class RecordTable : MsoRecordBase
         }
 
     }
-    public override void Write(Stream writer)
+    public override void WriteContent(Stream writer)
     {
 
     }
-    protected override object NewInstance()
+    protected override object CloneImpl()
     {
-        RecordTable newRecord = (RecordTable)base.NewInstance();
+        RecordTable newRecord = (RecordTable)base.CloneImpl();
         newRecord.m_arrMembers = ArrayCloner.CloneCollection(m_arrMembers);
         return newRecord;
     }

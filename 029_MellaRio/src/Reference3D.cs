@@ -19,15 +19,15 @@ internal partial class Reference3D : ArrayBase {
 		return index > 0;
 	}
 
-	public override NodeKind5 NodeType() {
+	public override NodeKind5 GetNodeKind() {
 		return NodeKind5.Name;
 	}
 
-	public override object GetSource() {
+	public override object GetValue() {
 		return source;
 	}
 
-	public override ValueKind2 Resolve(ParseContext context) {
+	public override ValueKind2 GetValueKind(ParseContext context) {
 		if (IsIndexed()) {
 			return ValueKind2.Value;
 		}
@@ -35,10 +35,10 @@ internal partial class Reference3D : ArrayBase {
 		if (operand == null) {
 			return ValueKind2.Value;
 		}
-		return operand.Resolve(context);
+		return operand.GetValueKind(context);
 	}
 
-	public override byte TokenCode() {
+	public override byte GetTokenCode() {
 		if (index != 0) {
 			return 57;
 		}
@@ -53,7 +53,7 @@ internal partial class Reference3D : ArrayBase {
 		parent = value;
 	}
 
-	public override EvaluationContext2 Stack() {
+	public override EvaluationContext2 GetStack() {
 		return stack;
 	}
 
@@ -62,7 +62,7 @@ internal partial class Reference3D : ArrayBase {
 		return true;
 	}
 
-	public virtual Operand Evaluate(ParseContext context) {
+	public override Operand Evaluate(ParseContext context) {
 		if (parent != null && parent.HasValue(context)) {
 			return parent.GetValue();
 		}
@@ -71,13 +71,13 @@ internal partial class Reference3D : ArrayBase {
 			if (stack.NeedsValue(context)) {
 				EvaluationContext2 saved = stack;
 				stack = null;
-				saved.Store(EvaluateOperand(Dereference(context), context), context, true);
+				saved.Store(EvaluateOperand(Simplify(context), context), context, true);
 				stack = saved;
 			}
 			result = stack.GetResult(context);
 		}
 		else {
-			result = EvaluateOperand(Dereference(context), context);
+			result = EvaluateOperand(Simplify(context), context);
 			if (result != null && (object)result != (object)this) {
 				result = result.Evaluate(context);
 			}
@@ -88,7 +88,7 @@ internal partial class Reference3D : ArrayBase {
 		return result;
 	}
 
-	public override Operand Dereference(ParseContext context) {
+	public override Operand Simplify(ParseContext context) {
 		if (stack != null && !stack.IsPending(context)) {
 			return stack.GetResult(context);
 		}
@@ -146,16 +146,16 @@ internal partial class Reference3D : ArrayBase {
 			stack = saved;
 			return saved.GetResult(context);
 		}
-		NodeKind5 kind = operand.NodeType();
+		NodeKind5 kind = operand.GetNodeKind();
 		if (kind == NodeKind5.Binary || kind == NodeKind5.Function) {
 			context = CreateContext(context);
 		}
-		operand = operand.Dereference(context);
+		operand = operand.Simplify(context);
 		return ExpandExternalReference(operand, context);
 	}
 
 	private Operand ExpandExternalReference(Operand operand, ParseContext context) {
-		if (operand == null || operand.NodeType() != NodeKind5.Reference || IsIndexed() || ((CellFormulaSource)source).SheetCount() <= 0) {
+		if (operand == null || operand.GetNodeKind() != NodeKind5.Reference || IsIndexed() || ((CellFormulaSource)source).SheetCount() <= 0) {
 			return operand;
 		}
 		CellReference reference = ((ReferenceFormula)(object)operand).Context();
@@ -190,21 +190,21 @@ internal partial class Reference3D : ArrayBase {
 		return new Evaluator(context).Parse(GetTokenBytes(), 0, -1, false);
 	}
 
-	public override AreaTag Build(ParseContext context, ValueKind2 kind) {
+	public override AreaTag ToArea(ParseContext context, ValueKind2 kind) {
 		context = CreateContext(context);
-		Operand operand = ExpandExternalReference(Dereference(context), context);
+		Operand operand = ExpandExternalReference(Simplify(context), context);
 		if (operand == null) {
 			return new EmptyResult((Operand)null);
 		}
-		return operand.Build(context, kind);
+		return operand.ToArea(context, kind);
 	}
 
-	public override Operand Offset(int rows, int columns, ParseContext context) {
-		Operand operand = Dereference(context);
+	public override Operand GetElement(int rows, int columns, ParseContext context) {
+		Operand operand = Simplify(context);
 		if (operand == null) {
 			return null;
 		}
-		return operand.Offset(rows, columns, context);
+		return operand.GetElement(rows, columns, context);
 	}
 
 	private Operand ParseTokens(ParseContext context, bool topLevel) {
@@ -278,7 +278,7 @@ internal partial class Reference3D : ArrayBase {
 	}
 
 	private int ClassifyOperand(ParseContext context, Operand operand, ValueKind2 kind) {
-		switch (operand.NodeType()) {
+		switch (operand.GetNodeKind()) {
 		case NodeKind5.Binary: {
 			ExpressionBase expression = (ExpressionBase)(object)operand;
 			int result = 0;
@@ -401,7 +401,7 @@ internal partial class Reference3D : ArrayBase {
 	}
 
 	public override bool IsSameAs(Operand other) {
-		if (other.NodeType() != NodeKind5.Name) {
+		if (other.GetNodeKind() != NodeKind5.Name) {
 			return false;
 		}
 		Reference3D reference = (Reference3D)(object)other;

@@ -20,38 +20,38 @@ class ReferenceFormula : ArrayBase
 		return rangeAddress != null && rangeAddress.BookIndex != accessor.BookIndex();
 	}
 
-	public override NodeKind5 ResultType
+	public override NodeKind5 GetNodeKind()
 	{
-		get { return NodeKind5.Reference; }
+		return NodeKind5.Reference;
 	}
 
-	public override object Source
+	public override object GetValue()
 	{
-		get { return this.iWorkbook; }
+		return this.iWorkbook;
 	}
 
-	public override ValueKind2 GetErrorCode(ParseContext accessor)
+	public override ValueKind2 GetValueKind(ParseContext accessor)
 	{
 		return ValueKind2.Reference;
 	}
 
-	public override byte Precedence
+	public override byte GetTokenCode()
 	{
-		get { return 255; }
+		return 255;
 	}
 
-	public override EvaluationContext2 Operand
+	public override EvaluationContext2 GetStack()
 	{
-		get { return this.arrayParams; }
+		return this.arrayParams;
 	}
 
-	public override bool SetOperand(EvaluationContext2 arrayParams)
+	public override bool SetStack(EvaluationContext2 arrayParams)
 	{
 		this.arrayParams = arrayParams;
 		return true;
 	}
 
-	public override Operand Eval(ParseContext accessor)
+	public override Operand Evaluate(ParseContext accessor)
 	{
 		CellRange3 rangeAddress = this.GetSheetAddress(accessor);
 		if (rangeAddress != null && rangeAddress.FirstSheet != rangeAddress.LastSheet)
@@ -79,7 +79,7 @@ class ReferenceFormula : ArrayBase
 		return result;
 	}
 
-	public override Operand Offset(int relativeShiftRowsIndex, int relativeShiftColumnsIndex, ParseContext accessor)
+	public override Operand GetElement(int relativeShiftRowsIndex, int relativeShiftColumnsIndex, ParseContext accessor)
 	{
 		return this.ReadCell(accessor, this.GetSheetAddress(accessor), this.iWorkbook.FirstRow() + relativeShiftRowsIndex, this.iWorkbook.FirstColumn() + relativeShiftColumnsIndex, false);
 	}
@@ -184,7 +184,7 @@ class ReferenceFormula : ArrayBase
 		return this;
 	}
 
-	public override AreaTag Build(ParseContext sheetAccessor, ValueKind2 desiredClass)
+	public override AreaTag ToArea(ParseContext sheetAccessor, ValueKind2 desiredClass)
 	{
 		CellRange3 address = this.GetSheetAddress(sheetAccessor);
 		if (this.IsInSheet(address, sheetAccessor))

@@ -292,7 +292,7 @@ internal class ReferenceParser3
 						if (isAbsolute)
 							row = number - 1;
 						else
-							row = context.fls + number * (isNegative ? -1 : 1);
+							row = context.CurrentRow + number * (isNegative ? -1 : 1);
 						if (row > context.fmk())
 							return null;
 						// Reset so the column part is read with fresh state.
@@ -317,7 +317,7 @@ internal class ReferenceParser3
 			if (isAbsolute)
 				column = number - 1;
 			else
-				column = context.flt + (isNegative ? -number : number);
+				column = context.CurrentColumn + (isNegative ? -number : number);
 			if (column > context.fml())
 				return null;
 		}
@@ -329,7 +329,7 @@ internal class ReferenceParser3
 			if (isAbsolute)
 				row = number - 1;
 			else
-				row = context.fls + (isNegative ? -number : number);
+				row = context.CurrentRow + (isNegative ? -number : number);
 			if (row > context.fmk())
 				return null;
 		}

@@ -23,7 +23,7 @@ internal class RegroupItemsRecord : MsoRecordBase
 
     #endregion
 
-    public override void SaveToStream(Stream stream, int iOffset, List<int> arrWriteOffsets, List<List<BiffRecordRaw>> arrContinues)
+    public override void WriteContent(Stream stream, int iOffset, List<int> arrWriteOffsets, List<List<BiffRecordRaw>> arrContinues)
     {
         this.m_iLength = m_rawdata != null ? m_rawdata.Length : 0;
         if (this.m_iLength > 0)
@@ -32,7 +32,7 @@ internal class RegroupItemsRecord : MsoRecordBase
         }
     }
 
-    public override void LoadFromStream(Stream stream)
+    public override void WriteContent(Stream stream)
     {
         if (m_iLength > 0)
         {

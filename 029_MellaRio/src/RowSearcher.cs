@@ -263,8 +263,8 @@ internal class RowSearcher
                     int cellFormat = dbcell.lmt();
                     if (isVertical)
                     {
-                        int firstRow = dbcell.lls() + 1;
-                        int col = dbcell.llt();
+                        int firstRow = dbcell.GetRow() + 1;
+                        int col = dbcell.GetColumn();
                         // The bound is firstRow + value.Length - 1 because value[0] already went
                         // into the matched cell. For a match in row 10 with five values, rows 11
                         // to 14 get value[1] to value[4]. An empty array throws on value[0].
@@ -286,14 +286,14 @@ internal class RowSearcher
                     }
                     else
                     {
-                        int row = dbcell.lls();
+                        int row = dbcell.GetRow();
                         // A match in column 255 or beyond writes only value[0]. Nothing spills to
                         // its right.
-                        if (dbcell.llt() >= 255)
+                        if (dbcell.GetColumn() >= 255)
                         {
                             continue;
                         }
-                        int firstCol = dbcell.llt() + 1;
+                        int firstCol = dbcell.GetColumn() + 1;
                         for (int col = firstCol; col < firstCol + value.Length - 1; col++)
                         {
                             // Columns past 255 are skipped, so values that run beyond that column
@@ -340,8 +340,8 @@ internal class RowSearcher
                     int cellFormat = dbcell.lmt();
                     if (isVertical)
                     {
-                        int firstRow = dbcell.lls() + 1;
-                        int col = dbcell.llt();
+                        int firstRow = dbcell.GetRow() + 1;
+                        int col = dbcell.GetColumn();
                         for (int row = firstRow; row < firstRow + value.Length - 1; row++)
                         {
                             if (row > 16384)
@@ -358,12 +358,12 @@ internal class RowSearcher
                     }
                     else
                     {
-                        int row = dbcell.lls();
-                        if (dbcell.llt() >= 255)
+                        int row = dbcell.GetRow();
+                        if (dbcell.GetColumn() >= 255)
                         {
                             continue;
                         }
-                        int firstCol = dbcell.llt() + 1;
+                        int firstCol = dbcell.GetColumn() + 1;
                         for (int col = firstCol; col < firstCol + value.Length - 1; col++)
                         {
                             if (col > 255)
@@ -412,8 +412,8 @@ internal class RowSearcher
                     int cellFormat = dbcell.lmt();
                     if (isVertical)
                     {
-                        int firstRow = dbcell.lls() + 1;
-                        int col = dbcell.llt();
+                        int firstRow = dbcell.GetRow() + 1;
+                        int col = dbcell.GetColumn();
                         for (int row = firstRow; row < firstRow + value.Length - 1; row++)
                         {
                             if (row > 16384)
@@ -435,12 +435,12 @@ internal class RowSearcher
                     }
                     else
                     {
-                        int row = dbcell.lls();
-                        if (dbcell.llt() >= 255)
+                        int row = dbcell.GetRow();
+                        if (dbcell.GetColumn() >= 255)
                         {
                             continue;
                         }
-                        int firstCol = dbcell.llt() + 1;
+                        int firstCol = dbcell.GetColumn() + 1;
                         for (int col = firstCol; col < firstCol + value.Length - 1; col++)
                         {
                             if (col > 255)
@@ -506,8 +506,8 @@ internal class RowSearcher
     {
         int num = 0;
         int num2 = 0;
-        int row = startcell.lls();
-        int col = startcell.llt();
+        int row = startcell.GetRow();
+        int col = startcell.GetColumn();
         // The table is clipped so that no row index passes 65535. For a start row of 65530 and 10
         // data rows, only 5 rows are written.
         if (datatable.Rows.Count + row > 65535)
@@ -528,7 +528,7 @@ internal class RowSearcher
         {
             num2 = datatable.Columns.Count;
         }
-        Worksheet2 sheet = startcell.lll();
+        Worksheet2 sheet = startcell.GetCell();
         for (int i = 0; i < num; i++)
         {
             System.Data.DataRow dataRow = datatable.Rows[i];

@@ -175,7 +175,7 @@ internal partial class ShapeRecord : MsoRecordBase
     /// of record positions
     /// </param>
     /// <param name="iComplexRecords">Complex records</param>
-    public override void WriteRecord(Stream iStream, int iDrawingGroupId, List<int> iRecords, List<List<BiffRecordRaw>> iComplexRecords)
+    public override void WriteContent(Stream iStream, int iDrawingGroupId, List<int> iRecords, List<List<BiffRecordRaw>> iComplexRecords)
     {
         WriteInt32(iStream, m_shapeId);
         SetBitInVar(ref m_flags, m_isGroup, 0);
@@ -197,7 +197,7 @@ internal partial class ShapeRecord : MsoRecordBase
     /// Initializes variables from stream
     /// </summary>
     /// <param name="iStream">Input stream</param>
-    public override void ReadRecord(Stream iStream)
+    public override void WriteContent(Stream iStream)
     {
         m_shapeId = ReadInt32(iStream);
         m_flags = ReadUInt32(iStream);
@@ -219,7 +219,7 @@ internal partial class ShapeRecord : MsoRecordBase
     /// </summary>
     /// <param name="iVersion">Excel version for which stream will be generated</param>
     /// <returns>Length in bytes</returns>
-    public override int GetRecordSize(ExcelVersion iVersion)
+    public override int GetStoreSize(ExcelVersion iVersion)
     {
         return 8;
     }

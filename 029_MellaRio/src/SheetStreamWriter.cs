@@ -141,7 +141,7 @@ partial class SheetStreamWriter
             EvaluationContext2 cell = source.NextItem();
             if (cell != null)
             {
-                firstColumn = cell.llt();
+                firstColumn = cell.GetColumn();
                 if (firstColumn < columnStart || columnStart < 0)
                 {
                     columnStart = firstColumn;
@@ -149,7 +149,7 @@ partial class SheetStreamWriter
                 while (cell != null)
                 {
                     sheet.ards().ahhw();
-                    int column = cell.llt();
+                    int column = cell.GetColumn();
                     // Columns past 255 end the row; the remaining cells of that row are skipped.
                     if (column > 255)
                     {

@@ -67,17 +67,17 @@ internal partial class SheetXmlWriter3
 					{
 						continue;
 					}
-					if (styleIndex == 15 && !hasRowStyle && aizh.rne.awuv.asrf(cell.llt()) == 15)
+					if (styleIndex == 15 && !hasRowStyle && aizh.rne.awuv.asrf(cell.GetColumn()) == 15)
 					{
 						continue;
 					}
 				}
 				if (styleIndex == -1)
 				{
-					styleIndex = hasRowStyle ? rowStyle : aizh.rne.awuv.asrf(cell.llt());
+					styleIndex = hasRowStyle ? rowStyle : aizh.rne.awuv.asrf(cell.GetColumn());
 				}
 				writer.WriteStartElement("");
-				if (aizk || cell.llt() != previousColumn + 1)
+				if (aizk || cell.GetColumn() != previousColumn + 1)
 				{
 					writer.WriteAttributeString("", this.BuildCellKey(rowName, cell));
 				}
@@ -240,7 +240,7 @@ internal partial class SheetXmlWriter3
 					}
 				}
 				writer.WriteEndElement();
-				previousColumn = cell.llt();
+				previousColumn = cell.GetColumn();
 			}
 			writer.WriteEndElement();
 		}
@@ -275,7 +275,7 @@ internal partial class SheetXmlWriter3
 	{
 		if (previous != null)
 		{
-			return cell.llt() != previous.llt() + 1;
+			return cell.GetColumn() != previous.GetColumn() + 1;
 		}
 		return true;
 	}
@@ -283,11 +283,11 @@ internal partial class SheetXmlWriter3
 	private string BuildCellKey(string rowName, EvaluationContext2 cell)
 	{
 		string text;
-		object obj = columnNameCache[cell.llt()];
+		object obj = columnNameCache[cell.GetColumn()];
 		if (obj == null)
 		{
-			text = DateConverter.anff(cell.llt());
-			columnNameCache[cell.llt()] = text;
+			text = DateConverter.anff(cell.GetColumn());
+			columnNameCache[cell.GetColumn()] = text;
 		}
 		else
 		{

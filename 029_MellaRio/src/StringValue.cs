@@ -40,7 +40,7 @@ internal partial class StringValue : ExprNode
 		return 23;
 	}
 
-	public override bool Accepts(Cell3 operand)
+	public override bool AttachCell(Cell3 operand)
 	{
 		return false;
 	}
@@ -51,7 +51,7 @@ internal partial class StringValue : ExprNode
 		return true;
 	}
 
-	public override DoubleConstant Evaluate(ParseContext dataEvaluator, Binding referenced)
+	public override DoubleConstant ToNumber(ParseContext dataEvaluator, Binding referenced)
 	{
 		if (FormulaEvaluator5.HasFlagOne(referenced))
 		{
@@ -65,7 +65,7 @@ internal partial class StringValue : ExprNode
 		return this;
 	}
 
-	public override BoolValue Test(ParseContext evaluator)
+	public override BoolValue ToBoolean(ParseContext evaluator)
 	{
 		switch (text.ToUpper())
 		{
@@ -82,7 +82,7 @@ internal partial class StringValue : ExprNode
 	/// </summary>
 	/// <param name="sb">string builder to append</param>
 	/// <param name="evaluator">evaluator cell</param>
-	public override void AppendTo2(StringBuilder sb, ParseContext evaluator)
+	public override void AppendTo(StringBuilder sb, ParseContext evaluator)
 	{
 		sb.Append('"');
 		sb.Append(text.Replace(Replacement.DoubleQuote, Replacement.DoubleQuoteReplaced));

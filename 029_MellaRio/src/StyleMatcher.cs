@@ -106,8 +106,8 @@ internal class StyleMatcher
         int[] position = new int[2];
         if (context != null)
         {
-            position[0] = context.lls();
-            position[1] = context.llt();
+            position[0] = context.GetRow();
+            position[1] = context.GetColumn();
         }
         if (position[0] >= firstRow && position[0] <= lastRow && position[1] >= firstColumn && position[1] <= lastColumn)
         {

@@ -682,8 +682,8 @@ internal class StyleMerger
 			for (j = 0; j < entry.ranges.Count; j++)
 			{
 				range = (CellRange5)entry.ranges[j];
-				if (range.afra > cell.lls() || range.lastColumn < cell.lls()
-					|| range.afrc > cell.llt() || range.afrd < cell.llt())
+				if (range.afra > cell.GetRow() || range.lastColumn < cell.GetRow()
+					|| range.afrc > cell.GetColumn() || range.afrd < cell.GetColumn())
 					continue;
 				return entry;
 			}
@@ -736,7 +736,7 @@ internal class StyleMerger
 			for (int n = 0; n < group.ranges.Count; n++)
 			{
 				CellRange5 range = (CellRange5)group.ranges[n];
-				if (range.afra > cell.lls() || range.lastColumn < cell.lls() || range.afrc > cell.llt() || range.afrd < cell.llt())
+				if (range.afra > cell.GetRow() || range.lastColumn < cell.GetRow() || range.afrc > cell.GetColumn() || range.afrd < cell.GetColumn())
 					continue;
 				entries.AddRange(group.CellList());
 				break;
@@ -753,7 +753,7 @@ internal class StyleMerger
 			for (int k = 0; k < owner.ranges.Count; k++)
 			{
 				ruleRange = (CellRange5)owner.ranges[k];
-				if (ruleRange.afra > cell.lls() || ruleRange.lastColumn < cell.lls() || ruleRange.afrc > cell.llt() || ruleRange.afrd < cell.llt())
+				if (ruleRange.afra > cell.GetRow() || ruleRange.lastColumn < cell.GetRow() || ruleRange.afrc > cell.GetColumn() || ruleRange.afrd < cell.GetColumn())
 					continue;
 				break;
 			}

@@ -43,7 +43,7 @@ internal class TextValue : ArrayBase
         _value = value;
     }
 
-    public override NodeKind5 GetKind()
+    public override NodeKind5 GetNodeKind()
     {
         return NodeKind5.String;
     }
@@ -53,7 +53,7 @@ internal class TextValue : ArrayBase
         return _value;
     }
 
-    public override byte GetTypeCode()
+    public override byte GetTokenCode()
     {
         return 23;
     }
@@ -65,12 +65,12 @@ internal class TextValue : ArrayBase
     #endregion
 
     #region Methods
-    public override bool IsSameAs(EvaluationContext2 context)
+    public override bool SetStack(EvaluationContext2 context)
     {
         return false;
     }
 
-    public override NumberConstant ConvertTo(ParseContext context, ArrayFlags flags)
+    public override NumberConstant ToNumber(ParseContext context, ArrayFlags flags)
     {
         if (CellValueEvaluator.akle(flags))
             return CellValueEvaluator.aklc(_value, context);
@@ -83,7 +83,7 @@ internal class TextValue : ArrayBase
         return this;
     }
 
-    public override BoolValue ParseBoolean(ParseContext context)
+    public override BoolValue ToBoolean(ParseContext context)
     {
         string upper = _value.ToUpper();
         if (upper.Equals(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 17)))
@@ -94,7 +94,7 @@ internal class TextValue : ArrayBase
         return null;
     }
 
-    public override void AppendQuoted(StringBuilder builder, ParseContext context)
+    public override void AppendTo(StringBuilder builder, ParseContext context)
     {
         builder.Append('"');
         builder.Append(_value.Replace(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 5), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 5)));

@@ -317,6 +317,12 @@ internal class Worksheet2
         return name;
     }
 
+    // The formula evaluator's messages name the sheet with GetName().
+    internal string GetName()
+    {
+        return name;
+    }
+
     /// <summary>
     /// Renames the sheet and updates references to it in the workbook.
     /// </summary>

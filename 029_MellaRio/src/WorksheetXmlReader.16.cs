@@ -134,7 +134,7 @@ internal partial class WorksheetXmlReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
         {
             strHorizontalAlignment = reader.Value;
-            rvXF.acyh((MellaRio.HorizontalAlignType)Enum.Parse(typeof(MellaRio.XLSXHAlign), strHorizontalAlignment, true));
+            rvXF.acyh((MellaRio.HorizontalAlignType)Enum.Parse(typeof(MellaRio.HAlign2007), strHorizontalAlignment, true));
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
             rvXF.acyh(XmlConvert.ToByte(reader.Value));

@@ -5,9 +5,9 @@ internal partial struct LayoutSolver
 {
     private static void LayoutRotatedText(RenderContext context, AxisScale3 axis, Rectangle bounds, TokenKind5 kind, bool isVertical, bool keepRotation)
     {
-        PageRenderer2 page = axis.aoxq();
+        PageRenderer2 page = axis.Renderer();
         float extraWidth = 0f;
-        string text = AxisGridPainter.FormatCellValue(axis, axis.__nb17ef6d19c7a5b1ee83b907c());
+        string text = AxisGridPainter.FormatCellValue(axis, axis.Maximum());
         SizeF boundsSize = new SizeF(bounds.Width, bounds.Height);
         bool autoRotate = axis.__ne7f6c011776e8db7cd330b54().__n7902699be42c8a8e46fbbb45();
         Size textSize = TextMeasurer2.aedx(page.__nd59eced1ded07f84c145592f(), text, 0, axis.__ne7f6c011776e8db7cd330b54().__n19581e27de7ced00ff1ce50b(), boundsSize, Alignment4.Center, Alignment4.Center);
@@ -37,13 +37,13 @@ internal partial struct LayoutSolver
             }
         }
 
-        int minValue = (int)axis.__nb17ef6d19c7a5b1ee83b907c();
-        int maxValue = (int)axis.__nf5ca38f748a1d6eaf726b8a4();
+        int minValue = (int)axis.Maximum();
+        int maxValue = (int)axis.Minimum();
         ScaleInfo unit = axis.__nd4735e3a265e16eee03f5971();
         int count;
         if (axis.__n5feceb66ffc86f38d952786c() || page.IsLayoutDirty())
         {
-            count = AxisGridPainter.CountMonthsBetween(unit, minValue, maxValue, axis.aoxq().IsPrintable()) + 1;
+            count = AxisGridPainter.CountMonthsBetween(unit, minValue, maxValue, axis.Renderer().IsPrintable()) + 1;
         }
         else
         {
@@ -51,7 +51,7 @@ internal partial struct LayoutSolver
             {
                 unit = ScaleInfo.Years;
                 axis.__n6b86b273ff34fce19d6b804e(ScaleInfo.Years);
-                count = AxisGridPainter.CountMonthsBetween(unit, minValue, maxValue, axis.aoxq().IsPrintable());
+                count = AxisGridPainter.CountMonthsBetween(unit, minValue, maxValue, axis.Renderer().IsPrintable());
                 Size markerSize = TextMeasurer2.aedx(page.__nd59eced1ded07f84c145592f(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15), 0, axis.__ne7f6c011776e8db7cd330b54().__n19581e27de7ced00ff1ce50b(), boundsSize, Alignment4.Center, Alignment4.Center);
                 extraWidth = markerSize.Width;
                 extraWidth /= 2f;
@@ -59,7 +59,7 @@ internal partial struct LayoutSolver
             }
             else
             {
-                count = AxisGridPainter.CountMonthsBetween(unit, minValue, maxValue, axis.aoxq().IsPrintable());
+                count = AxisGridPainter.CountMonthsBetween(unit, minValue, maxValue, axis.Renderer().IsPrintable());
             }
             if (count == 0)
             {
@@ -139,7 +139,7 @@ internal partial struct LayoutSolver
                 else if (step <= 360)
                 {
                     axis.__ne7f6c011776e8db7cd330b54(step % 30 == 0 ? step / 30 : step / 30 + 1);
-                    int half = (int)(axis.__n8527a891e224136950ff32ca() / 2d);
+                    int half = (int)(axis.MajorUnit() / 2d);
                     axis.aoxp(half == 0 ? 1 : half);
                     axis.aoxu(ScaleInfo.Months);
                     axis.aoxk(ScaleInfo.Months);
@@ -147,7 +147,7 @@ internal partial struct LayoutSolver
                 else
                 {
                     axis.__ne7f6c011776e8db7cd330b54(step % 360 == 0 ? step / 360 : step / 360 + 1);
-                    int half = (int)(axis.__n8527a891e224136950ff32ca() / 2d);
+                    int half = (int)(axis.MajorUnit() / 2d);
                     axis.aoxp(half == 0 ? 1 : half);
                     axis.aoxu(ScaleInfo.Years);
                     axis.aoxk(ScaleInfo.Years);
@@ -158,7 +158,7 @@ internal partial struct LayoutSolver
                 if (step < 12)
                 {
                     axis.__ne7f6c011776e8db7cd330b54(step);
-                    int half = (int)(axis.__n8527a891e224136950ff32ca() / 2d);
+                    int half = (int)(axis.MajorUnit() / 2d);
                     axis.aoxp(half == 0 ? 1 : half);
                     axis.aoxu(ScaleInfo.Months);
                     axis.aoxk(ScaleInfo.Months);
@@ -166,7 +166,7 @@ internal partial struct LayoutSolver
                 else
                 {
                     axis.__ne7f6c011776e8db7cd330b54(step % 12 == 0 ? step / 12 : step / 12 + 1);
-                    int half = (int)(axis.__n8527a891e224136950ff32ca() / 2d);
+                    int half = (int)(axis.MajorUnit() / 2d);
                     axis.aoxp(half == 0 ? 1 : half);
                     axis.aoxu(ScaleInfo.Years);
                     axis.aoxk(ScaleInfo.Years);
@@ -175,7 +175,7 @@ internal partial struct LayoutSolver
             else
             {
                 axis.__ne7f6c011776e8db7cd330b54(step);
-                int half = (int)(axis.__n8527a891e224136950ff32ca() / 2d);
+                int half = (int)(axis.MajorUnit() / 2d);
                 axis.aoxp(half == 0 ? 1 : half);
                 axis.aoxu(ScaleInfo.Years);
                 axis.aoxk(ScaleInfo.Years);
@@ -183,7 +183,7 @@ internal partial struct LayoutSolver
         }
         else if (axis.__n35135aaa6cc23891b40cb3f3() && !axis.__n624b60c58c9d8bfb6ff1886c())
         {
-            int stepCount = GeometryHelper2.acfn((float)(AxisGridPainter.CountYearsBetween(axis.__n9400f1b21cb527d7fa3d3eab(), minValue, maxValue, axis.aoxq().IsPrintable()) / axis.__n4ec9599fc203d176a301536c()));
+            int stepCount = GeometryHelper2.acfn((float)(AxisGridPainter.CountYearsBetween(axis.__n9400f1b21cb527d7fa3d3eab(), minValue, maxValue, axis.Renderer().IsPrintable()) / axis.__n4ec9599fc203d176a301536c()));
             if (axis.__n5feceb66ffc86f38d952786c() || page.IsLayoutDirty())
             {
                 count = stepCount + 1;
@@ -242,7 +242,7 @@ internal partial struct LayoutSolver
                     }
                     axis.aoxu(axis.__nd4735e3a265e16eee03f5971());
                     axis.__ne7f6c011776e8db7cd330b54(step);
-                    if (axis.__n8527a891e224136950ff32ca() < axis.__n4ec9599fc203d176a301536c())
+                    if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c())
                     {
                         axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
                     }
@@ -257,7 +257,7 @@ internal partial struct LayoutSolver
                     }
                     axis.aoxu(axis.__nd4735e3a265e16eee03f5971());
                     axis.__ne7f6c011776e8db7cd330b54(7d);
-                    if (axis.__n8527a891e224136950ff32ca() < axis.__n4ec9599fc203d176a301536c())
+                    if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c())
                     {
                         axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
                     }
@@ -272,7 +272,7 @@ internal partial struct LayoutSolver
                     }
                     axis.aoxu(axis.__nd4735e3a265e16eee03f5971());
                     axis.__ne7f6c011776e8db7cd330b54(14d);
-                    if (axis.__n8527a891e224136950ff32ca() < axis.__n4ec9599fc203d176a301536c())
+                    if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c())
                     {
                         axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
                     }
@@ -287,7 +287,7 @@ internal partial struct LayoutSolver
                     }
                     axis.aoxu(ScaleInfo.Months);
                     axis.__ne7f6c011776e8db7cd330b54(1d);
-                    if (axis.__n8527a891e224136950ff32ca() < axis.__n4ec9599fc203d176a301536c()
+                    if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c()
                         && axis.__n9400f1b21cb527d7fa3d3eab() == ScaleInfo.Months)
                     {
                         axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
@@ -303,7 +303,7 @@ internal partial struct LayoutSolver
                     }
                     axis.aoxu(ScaleInfo.Months);
                     axis.__ne7f6c011776e8db7cd330b54(step % 30 == 0 ? step / 30 : step / 30 + 1);
-                    if (axis.__n8527a891e224136950ff32ca() < axis.__n4ec9599fc203d176a301536c()
+                    if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c()
                         && axis.__n9400f1b21cb527d7fa3d3eab() == ScaleInfo.Months)
                     {
                         axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
@@ -313,7 +313,7 @@ internal partial struct LayoutSolver
                 {
                     axis.__ne7f6c011776e8db7cd330b54(step % 360 == 0 ? step / 360 : step / 360 + 1);
                     axis.aoxu(ScaleInfo.Years);
-                    if (axis.__n8527a891e224136950ff32ca() < axis.__n4ec9599fc203d176a301536c()
+                    if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c()
                         && axis.__n9400f1b21cb527d7fa3d3eab() == ScaleInfo.Years)
                     {
                         axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
@@ -379,7 +379,7 @@ internal partial struct LayoutSolver
         {
             if (!axis.__n35135aaa6cc23891b40cb3f3() && axis.__n624b60c58c9d8bfb6ff1886c())
             {
-                int half = (int)(axis.__n8527a891e224136950ff32ca() / 2d);
+                int half = (int)(axis.MajorUnit() / 2d);
                 axis.aoxp(half == 0 ? 1 : half);
                 axis.aoxk(axis.__ne629fa6598d732768f7c726b());
             }
@@ -388,7 +388,7 @@ internal partial struct LayoutSolver
                 return;
             }
 
-            int stepCount = GeometryHelper2.acfn((float)(AxisGridPainter.CountYearsBetween(axis.__ne629fa6598d732768f7c726b(), minValue, maxValue, axis.aoxq().IsPrintable()) / axis.__n8527a891e224136950ff32ca()));
+            int stepCount = GeometryHelper2.acfn((float)(AxisGridPainter.CountYearsBetween(axis.__ne629fa6598d732768f7c726b(), minValue, maxValue, axis.Renderer().IsPrintable()) / axis.MajorUnit()));
             if (axis.__n5feceb66ffc86f38d952786c() || page.IsLayoutDirty())
             {
                 count = stepCount + 1;

@@ -428,6 +428,12 @@ internal enum ServiceOperation {
     Option14,
     Option15,
     Option16,
+    // The IMAP reply states: OK, NO, BAD, and Unknown for any other untagged reply (PREAUTH, BYE; None in the greeting check).
+    Unknown = Option0,
+    None = Option0,
+    Ok = Option1,
+    No = Option2,
+    Bad = Option3,
 }
 internal enum SortOrder3 {
     Option0,
@@ -494,6 +500,9 @@ internal delegate void ResponseEventHandler2(object sender, ResponseEventArgs2 e
 internal enum ReadMode {
     Enabled = 1,
     Disabled = 0,
+    // How a secure IMAP connection starts TLS: at once (Ssl) or with the STARTTLS command after the greeting.
+    Ssl = Disabled,
+    StartTls = Enabled,
 }
 [System.SerializableAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]

@@ -6,7 +6,7 @@ internal class AppendCommand
     {
         // The same tag prefixes the command and is passed to both response reads, so each read
         // collects the lines answering this command.
-        string text = connection.GetResponseBuffer().ueb();
+        string text = connection.GetResponseBuffer().NextTag();
         connection.GetWriteBuffer().xiz(text);
         connection.GetWriteBuffer().xiz((byte)' ');
         connection.GetWriteBuffer().xiz(ReservedWordTables.ReservedWordBytes24);
@@ -15,7 +15,7 @@ internal class AppendCommand
         connection.GetWriteBuffer().xiz(ReservedWordTables.ReservedWordBytes21);
         // The server must answer the command line with a continuation before any message bytes go
         // out; any other outcome is returned without sending the content.
-        AppendUidResponse result = AppendCommand.ParseResponse(ReservedWordTables.SharedInstance14.cqr(connection, text, timeout));
+        AppendUidResponse result = AppendCommand.ParseResponse(ReservedWordTables.SharedInstance14.FetchResponsesWithTimeout(connection, text, timeout));
 
         if (result.Status() != ServiceOperation.Ok || result.Mailbox() != LoadStage.Continuation)
         {
@@ -34,7 +34,7 @@ internal class AppendCommand
         stream.Write(ReservedWordTables.ReservedWordBytes21, 0, 2);
         stream.Flush();
 
-        result = AppendCommand.ParseResponse(ReservedWordTables.SharedInstance14.cqr(connection, text, timeout));
+        result = AppendCommand.ParseResponse(ReservedWordTables.SharedInstance14.FetchResponsesWithTimeout(connection, text, timeout));
         return result;
     }
 

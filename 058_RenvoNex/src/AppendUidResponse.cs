@@ -14,7 +14,7 @@ internal struct AppendUidResponse
 		this.text = A_0.Keyword();
 		// Stays empty unless an APPENDUID reply matches.
 		this.uid = string.Empty;
-		if (A_0.Kind() == ServiceOperation.APPENDUID && A_0.Keyword() != null)
+		if (A_0.Kind() == ServiceOperation.Ok && A_0.Keyword() != null)
 		{
 			// The pattern skips the first number after APPENDUID and captures the second; digits
 			// may be empty, so a match can still leave the identifier empty.

@@ -70,6 +70,6 @@ internal class AsyncRequest
 
 	internal Stream OpenStream()
 	{
-		return this.reader.Transport.GetStream();
+		return this.reader.Transport.GetBaseStream();
 	}
 }

@@ -9,7 +9,7 @@ internal class AttachPropertySetCodec : PropertySetCodec
     /// <param name="cursor">The cursor.</param>
     /// <param name="data">The data.</param>
     /// <param name="position">The position.</param>
-    public override void Process(IRangeCursor cursor, byte[] data, ref int position)
+    public override void Generate(IRangeCursor cursor, byte[] data, ref int position)
     {
         // Only the length of the data is used; its content and the cursor are not read here.
         int num = data.Length;
@@ -21,19 +21,19 @@ internal class AttachPropertySetCodec : PropertySetCodec
     /// <summary>
     /// Creates a new instance of this property set.
     /// </summary>
-    public override IRemoteEntity CreateInstance()
+    public override IRemoteEntity Clone()
     {
         return new AttachPropertySetCodec();
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]
-    public override string GetElementName()
+    public override string EntityName()
     {
         return "AttachPropertySet";
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]
-    public override long Marker()
+    public override long EntityVersion()
     {
         return 9223372036854774803L;
     }

@@ -97,7 +97,7 @@ internal class Attachment3 : MimeEntity2
             copy.parts = new DisposableItemList();
             for (int i = 0; i < this.parts.Count; i++)
             {
-                copy.parts.Add(this.parts[i].yt());
+                copy.parts.Add(this.parts[i].CreateCopy());
             }
         }
         // The header object is duplicated through fbh() before fag is cleared, so the change does

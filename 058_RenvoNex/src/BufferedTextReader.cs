@@ -390,7 +390,7 @@ internal partial class BufferedTextReader : TextScanner {
         }
         return decodingStarted;
     }
-    public override int SetCharPosition(int position, int flags) {
+    public override int Read(int position, int flags) {
         charEnd = position;
         chars[position] = '\0';
         return position;
@@ -446,7 +446,7 @@ internal partial class BufferedTextReader : TextScanner {
         hasPending = (pendingBytes != null) ? (pendingBytes.Length() != 0) : (false);
         return true;
     }
-    public override void SetCharSink(CharBufferSink sink) {
+    public override void Attach(CharBufferSink sink) {
         // With a replay limit of 0 no bytes could ever be replayed, so a new sink is refused;
         // passing null still clears the current one.
         if(sink != null && replayLimit == 0) {

@@ -1,4 +1,3 @@
-using RenvoNex.Base;
 internal class CapabilityCommand
 {
 	internal CapabilityCommand()

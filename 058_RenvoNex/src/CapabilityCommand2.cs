@@ -48,7 +48,7 @@ internal class CapabilityCommand2
 	/// </summary>
 	private static string WriteCommand(MailConnection connection)
 	{
-		string text = connection.GetResponseBuffer().ueb();
+		string text = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().xiz(text);
 		connection.GetWriteBuffer().xiz((byte)32);
 		connection.GetWriteBuffer().xiz(ReservedWordTables.ReservedWordBytes19);

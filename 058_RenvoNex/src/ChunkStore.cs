@@ -53,11 +53,11 @@ internal partial class ChunkStore : TextScanner, ITextSink, IDisposable
 		this.length = text.Length;
 	}
 
-	protected override void Cleanup()
+	protected override void ReleaseResources()
 	{
 		this.buffer = null;
 
-		base.Cleanup();
+		base.ReleaseResources();
 	}
 
 	/// <summary>
@@ -148,14 +148,14 @@ internal partial class ChunkStore : TextScanner, ITextSink, IDisposable
 		return true;
 	}
 
-	public override int TerminateAt(int index, int count)
+	public override int Read(int index, int count)
 	{
 		this.buffer[index] = '\0';
 
 		return index;
 	}
 
-	public override void SetLength(int offset)
+	public override void Skip(int offset)
 	{
 	}
 

@@ -10,11 +10,11 @@ using RenvoNex.Pop3;
 /// <summary>
 /// Represents POP3 client.
 /// </summary>
-internal sealed class ClientSettings : SmtpHostSettings
+internal sealed partial class ClientSettings : SmtpHostSettings
 {
     #region Constants and Fields
 
-    private const int DefaultPort = 143;
+    private const int DefaultPort = 110;
 
     /// <summary>
     /// Last STAT result. GetMessageCount overwrites it, and GetMailboxSize reads it.
@@ -83,7 +83,7 @@ internal sealed class ClientSettings : SmtpHostSettings
         : base(server, port, username, password)
     {
         this.Init();
-        this.handler.ThirdPartyCertificateValidate = validate;
+        this.handler.certificateValidator = validate;
     }
 
     #endregion
@@ -113,13 +113,13 @@ internal sealed class ClientSettings : SmtpHostSettings
     public void ResetSession()
     {
         this.ThrowIfNotConnected();
-        this.handler.Rset();
+        this.handler.Reset();
     }
 
     internal void ResetSessionInternal()
     {
         this.ThrowIfNotConnected();
-        this.handler.Rset();
+        this.handler.Reset();
     }
 
     /// <summary>
@@ -141,7 +141,7 @@ internal sealed class ClientSettings : SmtpHostSettings
         // Refreshes the cached status so a following GetMailboxSize reports the same snapshot as
         // this count.
         this.status = this.GetStat();
-        return this.status.MessageCount;
+        return this.status.MessageCount();
     }
 
     /// <summary>
@@ -168,7 +168,7 @@ internal sealed class ClientSettings : SmtpHostSettings
         // After QUIT and close, the final call opens the transport again, so this method ends with
         // an open connection.
         this.handler.Quit();
-        this.handler.Close();
+        this.handler.CloseStream();
         this.Disconnect();
     }
 
@@ -182,7 +182,7 @@ internal sealed class ClientSettings : SmtpHostSettings
             this.status = this.GetStat();
         }
 
-        return this.status.OccupiedSize;
+        return this.status.OccupiedSize();
     }
 
     /// <summary>
@@ -203,7 +203,7 @@ internal sealed class ClientSettings : SmtpHostSettings
         try
         {
             this.ThrowIfNotConnected();
-            headers = this.handler.GetHeader(sequmenceNumber, 1).ToHeaders();
+            headers = this.handler.GetMessageHeaders(sequmenceNumber, 1).GetContacts();
         }
         catch (InvalidStateException)
         {
@@ -221,7 +221,7 @@ internal sealed class ClientSettings : SmtpHostSettings
         }
 
         this.ThrowIfNotConnected();
-        return this.handler.GetHeader(sequmenceNumber).GetText();
+        return this.handler.GetMessageHeaders(sequmenceNumber, 0).GetSession();
     }
 
     public void Synchronize()
@@ -233,7 +233,7 @@ internal sealed class ClientSettings : SmtpHostSettings
     public void Noop()
     {
         this.ThrowIfNotConnected();
-        this.handler.Rset();
+        this.handler.Reset();
     }
 
     /// <summary>
@@ -243,18 +243,18 @@ internal sealed class ClientSettings : SmtpHostSettings
     {
         this.ThrowIfNotConnected();
 
-        if (!this.handler.IsAuthenticated())
+        if (!this.handler.IsLoggedIn())
         {
             // Credentials are cleared whenever UserName or Password changes. They are rebuilt here
             // from the current values before login, and the stream is given the handler's settings
             // so it uses the same configuration.
-            if (this.handler.Credentials == null)
+            if (this.handler.Transport == null)
             {
                 this.Init();
-                this.handler.GetStream().Settings = this.handler.Settings;
+                this.handler.GetStream().proxy = this.handler.Transport;
             }
 
-            this.handler.Login();
+            this.handler.ResumeSession();
         }
     }
 
@@ -262,15 +262,15 @@ internal sealed class ClientSettings : SmtpHostSettings
     {
         this.ThrowIfNotConnected();
 
-        if (!this.handler.IsAuthenticated())
+        if (!this.handler.IsLoggedIn())
         {
-            if (this.handler.Credentials == null)
+            if (this.handler.Transport == null)
             {
                 this.Init();
-                this.handler.GetStream().Settings = this.handler.Settings;
+                this.handler.GetStream().proxy = this.handler.Transport;
             }
 
-            this.handler.Login(options);
+            this.handler.Authenticate(options);
         }
     }
 
@@ -298,7 +298,7 @@ internal sealed class ClientSettings : SmtpHostSettings
         {
             // Runs even when the connection check or QUIT throws, so the transport is always
             // closed.
-            this.handler.Close();
+            this.handler.CloseStream();
         }
     }
 
@@ -328,12 +328,12 @@ internal sealed class ClientSettings : SmtpHostSettings
 
         long count;
         long size;
-        ImapStatusResponse result = this.handler.Stat(out size, out count);
+        ImapStatusResponse result = this.handler.GetStatus(out count, out size);
 
         // A non-OK STAT reply becomes a Pop3Exception carrying the reply tag and text.
-        if (!result.IsOk)
+        if (!result.IsOk())
         {
-            throw new Pop3Exception(string.Format("{0} failed:{1}", (object)result.Tag, (object)result.Response));
+            throw new Pop3Exception(string.Format("{0} failed:{1}", (object)result.Tag(), (object)result.Response()));
         }
 
         return new Pop3MailboxInfo((int)count, size);
@@ -346,7 +346,7 @@ internal sealed class ClientSettings : SmtpHostSettings
     public Pop3MessageInfoCollection ListMessages()
     {
         this.ThrowIfNotConnected();
-        return this.handler.GetListInfo(ConnectionOptions.All);
+        return this.handler.GetMessageInfos(ConnectionOptions.All);
     }
 
     public Pop3MessageInfoCollection SearchMessages(string query)
@@ -358,7 +358,7 @@ internal sealed class ClientSettings : SmtpHostSettings
         }
 
         this.ThrowIfNotConnected();
-        return this.handler.GetListInfo(new SearchQuery(query));
+        return this.handler.Search(new SearchQuery(query));
     }
 
     /// <summary>
@@ -369,7 +369,7 @@ internal sealed class ClientSettings : SmtpHostSettings
     public Pop3MessageInfoCollection SearchMessages(ConnectionOptions listType)
     {
         this.ThrowIfNotConnected();
-        return this.handler.GetListInfo(listType);
+        return this.handler.GetMessageInfos(listType);
     }
 
     /// <summary>
@@ -381,7 +381,7 @@ internal sealed class ClientSettings : SmtpHostSettings
     {
         this.ThrowIfNotConnected();
         // No range check is made here, and the number is sent as its decimal string.
-        return this.handler.GetMessage(sequenceNumber.ToString(), ConnectionOptions.All);
+        return this.handler.GetMessageInfo(sequenceNumber.ToString(), ConnectionOptions.All);
     }
 
     /// <summary>
@@ -393,15 +393,15 @@ internal sealed class ClientSettings : SmtpHostSettings
     public Pop3Message GetMessageInfo(int sequenceNumber, ConnectionOptions listType)
     {
         this.ThrowIfNotConnected();
-        return this.handler.GetMessage(sequenceNumber.ToString(), listType);
+        return this.handler.GetMessageInfo(sequenceNumber.ToString(), listType);
     }
 
     public long GetMessageSize(int sequenceNumber)
     {
         this.ThrowIfNotConnected();
         // No range check is made here. The size comes from the message returned for this number.
-        Pop3Message msg = this.handler.GetMessage(sequenceNumber.ToString());
-        return msg.MessageSize;
+        Pop3Message msg = this.handler.GetMessageSize(sequenceNumber);
+        return ((IPop3MessageInfo)msg).Size;
     }
 
     public MailMessage2 RetrieveMessage(int sequenceNumber)
@@ -412,7 +412,7 @@ internal sealed class ClientSettings : SmtpHostSettings
         }
 
         this.ThrowIfNotConnected();
-        return this.handler.RetrieveMessage(sequenceNumber);
+        return this.handler.GetMessage(sequenceNumber);
     }
 
     /// <summary>
@@ -476,7 +476,7 @@ internal sealed class ClientSettings : SmtpHostSettings
         }
 
         this.ThrowIfNotConnected();
-        this.handler.DeleteImmediately(sequenceNumber);
+        this.handler.DeleteMessage(sequenceNumber);
     }
 
     public void DeleteAllMessages()
@@ -501,10 +501,10 @@ internal sealed class ClientSettings : SmtpHostSettings
         {
             // QUIT is sent only on a live connection, so calling this on a closed client does
             // nothing. Only Pop3Exception is swallowed; other exceptions still propagate.
-            if (this.handler.IsConnected())
+            if (this.handler.IsStreamReady())
             {
                 this.handler.Quit();
-                this.handler.Close();
+                this.handler.CloseStream();
             }
         }
         catch (Pop3Exception)
@@ -604,7 +604,7 @@ internal sealed class ClientSettings : SmtpHostSettings
             this.username = value;
             // Dropping the credentials forces Connect or EnsureOpen to rebuild them from the new
             // name.
-            this.handler.Credentials = null;
+            this.handler.Transport = null;
         }
     }
 
@@ -635,7 +635,7 @@ internal sealed class ClientSettings : SmtpHostSettings
             this.password = value;
             // Dropping the credentials forces Connect or EnsureOpen to rebuild them from the new
             // password.
-            this.handler.Credentials = null;
+            this.handler.Transport = null;
         }
     }
 
@@ -647,7 +647,7 @@ internal sealed class ClientSettings : SmtpHostSettings
     {
         get
         {
-            return this.handler.Credentials;
+            return this.handler.Transport;
         }
 
         set
@@ -657,7 +657,7 @@ internal sealed class ClientSettings : SmtpHostSettings
                 throw new InvalidOperationException("Invalid operation while a message is being sent.");
             }
 
-            this.handler.Credentials = value;
+            this.handler.Transport = value;
         }
     }
 
@@ -665,7 +665,7 @@ internal sealed class ClientSettings : SmtpHostSettings
     {
         get
         {
-            return this.handler.OperationTimeout;
+            return this.handler.GetTimeoutMilliseconds();
         }
 
         set
@@ -681,7 +681,7 @@ internal sealed class ClientSettings : SmtpHostSettings
                 throw new ArgumentOutOfRangeException("value");
             }
 
-            this.handler.OperationTimeout = value;
+            this.handler.SetTimeoutMilliseconds(value);
         }
     }
 
@@ -710,12 +710,12 @@ internal sealed class ClientSettings : SmtpHostSettings
     {
         get
         {
-            return this.handler.Connection;
+            return this.handler.GetProxy();
         }
 
         set
         {
-            this.handler.Connection = value;
+            this.handler.SetProxy(value);
         }
     }
 
@@ -723,7 +723,7 @@ internal sealed class ClientSettings : SmtpHostSettings
     {
         get
         {
-            return this.handler.ClientCertificates;
+            return this.handler.GetClientCertificates();
         }
     }
 
@@ -737,13 +737,13 @@ internal sealed class ClientSettings : SmtpHostSettings
         // which may be null.
         if (this.password != null && this.username != null)
         {
-            this.handler.Credentials = new LoginCredential(this.username, this.password);
+            this.handler.Transport = new LoginCredential(this.username, this.password);
         }
     }
 
     private void ThrowIfNotConnected()
     {
-        if (!this.handler.IsConnected())
+        if (!this.handler.IsStreamReady())
         {
             throw new InvalidOperationException("No connection.");
         }
@@ -754,11 +754,11 @@ internal sealed class ClientSettings : SmtpHostSettings
     /// </summary>
     private void EnsureOpen(bool secure)
     {
-        if (!this.handler.IsConnected())
+        if (!this.handler.IsStreamReady())
         {
-            if (this.handler.Credentials == null && this.password != null)
+            if (this.handler.Transport == null && this.password != null)
             {
-                this.handler.Credentials = new LoginCredential(this.username, this.password);
+                this.handler.Transport = new LoginCredential(this.username, this.password);
             }
 
             this.handler.Connect(this.host, this.port, secure);

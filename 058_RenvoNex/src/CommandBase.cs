@@ -1,4 +1,3 @@
-using RenvoNex.Base;
 internal abstract partial class CommandBase
 {
 	internal virtual ImapStatusResponse ProcessResponse(ImapStatusResponse response, string command)
@@ -16,9 +15,14 @@ internal abstract partial class CommandBase
 	/// </summary>
 	internal virtual ImapStatusResponse Execute(SaslSessionClient session, string argument)
 	{
-		string command = __n5feceb66ffc86f38d952786c(session, argument);
+		string command = WriteCommand(session, argument);
 		return ProcessResponse(ProtocolRegistry.Mapper.tcq(session, command), command);
 	}
+
+	/// <summary>
+	/// Writes the command line (verb, argument, CRLF) into the session's write buffer and returns the verb.
+	/// </summary>
+	internal abstract string WriteCommand(SaslSessionClient session, string argument);
 
 	internal virtual ImapStatusResponse Execute(SaslSessionClient session)
 	{

@@ -60,7 +60,7 @@ class CommandExecutor
 
 	private static string WriteCommand(MailConnection connection)
 	{
-		string tag = connection.GetResponseBuffer().GetCmdTag();
+		string tag = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().WriteByte(tag);
 		connection.GetWriteBuffer().WriteByte((byte)32);
 		connection.GetWriteBuffer().WriteByte(ReservedWordTables.ReservedWordBytes03);

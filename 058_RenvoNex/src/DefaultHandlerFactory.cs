@@ -26,12 +26,12 @@ internal class DefaultHandlerFactory : MsgNodeFactory
 	/// <summary>
 	/// Attachment and recipient nodes get a writer that does nothing.
 	/// </summary>
-	public override IRemoteEntity CreateAttachmentNode()
+	public override IRemoteEntity CreateRecipientNode()
 	{
 		return new NoOpPropertyWriter();
 	}
 
-	public override IRemoteEntity CreateRecipientNode()
+	public override IRemoteEntity CreateRecipientEntry()
 	{
 		return new NoOpPropertyWriter();
 	}

@@ -1,4 +1,3 @@
-using RenvoNex.Base;
 internal class DeleteCommand : CommandBase
 {
 	internal DeleteCommand()
@@ -9,7 +8,7 @@ internal class DeleteCommand : CommandBase
 	/// Writes "DELE", a space (byte 32), the argument and CRLF. The argument is written exactly as
 	/// it is given.
 	/// </summary>
-	internal override string __n5feceb66ffc86f38d952786c(SaslSessionClient session, string argument)
+	internal override string WriteCommand(SaslSessionClient session, string argument)
 	{
 		string command = "DELE";
 		session.GetWriteBuffer().xiz(ProtocolRegistry.DeleCommand);

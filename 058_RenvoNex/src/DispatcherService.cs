@@ -4,7 +4,7 @@ internal class DispatcherService : CommandBase
     {
     }
 
-    internal override string GetVerb(SaslSessionClient session, string argument)
+    internal override string WriteCommand(SaslSessionClient session, string argument)
     {
         string result = "REST";
         // This only queues the command and CRLF; this class parses no reply.

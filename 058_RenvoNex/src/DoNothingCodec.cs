@@ -5,9 +5,9 @@ using System.IO;
 /// </summary>
 internal class DoNothingCodec : EntryWriter
 {
-    public override void __n5feceb66ffc86f38d952786c(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage storage)
+    public override void Write(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage storage)
     {
-        System.IO.MemoryStream memStream = storage.GetStream(entry.__nef2d127de37b942baad06145());
+        System.IO.MemoryStream memStream = storage.GetStream(entry.Name());
         // An entry with no matching stream is skipped and nothing is written.
         if (memStream != null)
         {
@@ -15,11 +15,11 @@ internal class DoNothingCodec : EntryWriter
             // The number of bytes read is not checked, so a shorter stream leaves the tail of buf
             // as zeros.
             memStream.Read(buf, 0, (int)entry.ContentLength());
-            writer.__n5feceb66ffc86f38d952786c(new PropertyItem(entry.__nef2d127de37b942baad06145(), this.EntrySize(), PropertyItem.DefaultTypeCode, buf), PropertyItem.DefaultTypeCode, this.EntrySize());
+            writer.__n5feceb66ffc86f38d952786c(new PropertyItem(entry.Name(), this.EntrySize(), PropertyItem.DefaultTypeCode, buf), PropertyItem.DefaultTypeCode, this.EntrySize());
         }
     }
 
-    public override PropertyValue CreateInstance()
+    public override PropertyValue CreateCopy()
     {
         return new DoNothingCodec();
     }
@@ -30,7 +30,7 @@ internal class DoNothingCodec : EntryWriter
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string __n4e07408562bedb8b60ce05c1()
+    public override string EntryName()
     {
         return DoNothingCodec.GetDefaultName();
     }
@@ -41,7 +41,7 @@ internal class DoNothingCodec : EntryWriter
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override long GetSize()
+    public override long EntrySize()
     {
         return DoNothingCodec.GetDefaultSize();
     }

@@ -178,19 +178,19 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         return (ch & 0xff) == '<' || ((ch >> 8) & 0xff) == '<';
     }
 
-    bool CharBufferSink.__n5feceb66ffc86f38d952786c()
+    bool CharBufferSink.HasPendingOutput()
     {
         if (this.Output is CharBufferSink)
-            return ((CharBufferSink)this.Output).__n5feceb66ffc86f38d952786c();
+            return ((CharBufferSink)this.Output).HasPendingOutput();
         else
             return false;
     }
 
-    void CharBufferSink.__n6b86b273ff34fce19d6b804e()
+    void CharBufferSink.Flush()
     {
         if (this.Output is CharBufferSink)
         {
-            ((CharBufferSink)this.Output).__n6b86b273ff34fce19d6b804e();
+            ((CharBufferSink)this.Output).Flush();
         }
     }
 
@@ -199,9 +199,9 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
     /// zero with no held line, no pending break and no quote depth. The cast here throws if Output
     /// does not implement CharBufferSink.
     /// </summary>
-    void CharBufferSink.__nd4735e3a265e16eee03f5971()
+    void CharBufferSink.Reset()
     {
-        ((CharBufferSink)this.Output).__nd4735e3a265e16eee03f5971();
+        ((CharBufferSink)this.Output).Reset();
 
         tagName = null;
         outputLength = 0;

@@ -543,7 +543,7 @@ internal class EncodedWordDecoder : EncoderBase
 					// nothing may be held back either, and only then does the state reset for the
 					// next header.
 					progress.SetVisible(inputCount == 0 && (!flush || (this.phase == DecodePhase.PlainText && this.decodedCount == 0 && this.pendingCount == 0)));
-					if (flush && progress.Visible())
+					if (flush && progress.Visible)
 						this.phase = DecodePhase.Reset;
 					state = DecodeState.Exit;
 					break;

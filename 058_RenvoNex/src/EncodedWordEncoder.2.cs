@@ -50,7 +50,7 @@ internal class EncodedWordEncoder : Base64Transform
 		this._outCache = new byte[78];
 		CodePageInfo spr;
 		CodePageInfo.TryGetByName(str, out spr);
-		this._codePage = spr.CodePage();
+		this._codePage = spr.CodePage;
 		// For these code pages every word is written in base64 from the start and quoted-printable
 		// is never tried.
 		this._bIsStatefulXMimeEncodingSupported = 932 == this._codePage || 936 == this._codePage || 950 == this._codePage || 949 == this._codePage || 874 == this._codePage || 10001 == this._codePage;
@@ -131,7 +131,7 @@ internal class EncodedWordEncoder : Base64Transform
 			this._bStayBase64 = false;
 			this._bHoldSelf = false;
 			this._bNeedInit = false;
-			byte[] array = spr6055.bmj(this._charset);
+			byte[] array = AsciiWriter.cdc(this._charset);
 			this._preHandler_QP = new byte[_foldPrefix.Length + _wordStart.Length + array.Length];
 			Buffer.BlockCopy(_foldPrefix, 0, this._preHandler_QP, 0, _foldPrefix.Length);
 			Buffer.BlockCopy(_wordStart, 0, this._preHandler_QP, _foldPrefix.Length, _wordStart.Length);
@@ -255,7 +255,7 @@ internal class EncodedWordEncoder : Base64Transform
 				// A lead byte of a double-byte character is held back until its trail byte
 				// arrives. If the current word cannot hold both bytes, the word is closed first so
 				// the pair is never split across words.
-				if (this._codePage != 0 && spr10688.ooq(this._codePage, (byte)value))
+				if (this._codePage != 0 && CharsetTable.tkg(this._codePage, (byte)value))
 				{
 					this._bHoldSelf = true;
 					this._lastPerhapsHoldByte = (byte)value;
@@ -404,17 +404,17 @@ internal class EncodedWordEncoder : Base64Transform
 		// already started could mix encodings.
 		if (!this._bNeedInit)
 		{
-			throw new spr9131();
+			throw new InvalidStateException();
 		}
 		this._bIsStatefulXMimeEncodingSupported = value;
 	}
 
 	static EncodedWordEncoder()
 	{
-		_base64Marker = spr6055.bmj("?B?");
-		_wordEnd = spr6055.bmj("?=");
-		_wordStart = spr6055.bmj("=?");
-		_quotedMarker = spr6055.bmj("?Q?");
-		_foldPrefix = spr6055.bmj("\r\n ");
+		_base64Marker = AsciiWriter.cdc("?B?");
+		_wordEnd = AsciiWriter.cdc("?=");
+		_wordStart = AsciiWriter.cdc("=?");
+		_quotedMarker = AsciiWriter.cdc("?Q?");
+		_foldPrefix = AsciiWriter.cdc("\r\n ");
 	}
 }

@@ -94,6 +94,10 @@ internal enum FolderKind3
 	Value4168 = 4168,
 	Value258 = 258,
 	Value4354 = 4354,
+	String8 = Value30,
+	Unicode = Value31,
+	Binary = Value258,
+	Object = Value13,
 }
 
 internal enum PriorityLevel2
@@ -102,6 +106,9 @@ internal enum PriorityLevel2
 	Value4 = 4,
 	Value1 = 1,
 	Value2 = 2,
+	Storage = Value1,
+	Stream = Value2,
+	Normal = Value2,
 }
 
 internal enum ImportanceLevel2
@@ -140,6 +147,10 @@ internal enum LayoutMode2
 	Value0 = 0,
 	Value1 = 1,
 	Value2 = 2,
+	// The kinds of POP3 reply line: "-ERR", "+OK" and the "+ " continuation of AUTH.
+	Error = Value0,
+	Ok = Value1,
+	Continuation = Value2,
 }
 
 [System.Flags]
@@ -490,18 +501,39 @@ internal enum ContactKind2
 	Value4127 = 4127,
 	Value4354 = 4354,
 	Value5 = 5,
+	Int16 = Value2,
+	Short = Value2,
+	Int32 = Value3,
+	Integer = Value3,
+	Integer32 = Value3,
+	Long = Value3,
+	Float = 4,
+	Double = Value5,
+	Currency = 6,
+	Boolean = Value11,
+	Int64 = Value20,
+	LongLong = Value20,
+	String8 = Value30,
+	Unicode = Value31,
+	SysTime = Value64,
+	Binary = Value258,
+	MultiValueString = Value4126,
+	MultiValueString8 = Value4126,
+	MultiValueUnicode = Value4127,
+	MultiValueBinary = Value4354,
+	PT_MV_BINARY = Value4354,
 }
 
 internal enum WeekdayCode
 {
-	Value0 = 0,
-	Value1 = 1,
-	Value2 = 2,
-	Value3 = 3,
-	Value4 = 4,
-	Value5 = 5,
-	Value6 = 6,
-	Value7 = 7,
+	Atom = 0,
+	QuotedPair = 1,
+	QuotedString = 2,
+	Comment = 3,
+	DomainLiteral = 4,
+	AngleAddress = 5,
+	Phrase = 6,
+	Mailbox = 7,
 }
 
 [System.Flags]

@@ -89,6 +89,13 @@ internal enum SevenStateKind : int
     Kind4 = 4,
     Kind5 = 5,
     Kind6 = 6,
+    Normal = Kind0,
+    CarriageReturn = Kind1,
+    Space = Kind2,
+    SpaceCarriageReturn = Kind3,
+    Tab = Kind4,
+    TabCarriageReturn = Kind5,
+    SoftBreak = Kind6,
 }
 
 internal enum ExtendedCodeKind : int
@@ -825,6 +832,10 @@ internal enum RetryPolicy : int
     Policy1 = 1,
     Policy2 = 2,
     Policy3 = 3,
+    // Severity of a header-check record (MimePartParser, IndexedRecord), ascending.
+    Warning = Policy1,
+    Error = Policy2,
+    Critical = Policy3,
 }
 
 internal enum ProgressStage : int

@@ -264,6 +264,20 @@ internal enum ErrorCode2
     Value18 = 18,
     Value19 = 19,
     Value31 = 31,
+    HeapNode = Value0,
+    NormalFolder = Value2,
+    SearchFolder = Value3,
+    NormalMessage = Value4,
+    Attachment = Value5,
+    EmbeddedObject = Value8,
+    HierarchyTable = Value13,
+    ContentsTable = Value14,
+    AssocContentsTable = Value15,
+    AssociatedContentsTable = Value15,
+    SearchContentsTable = Value16,
+    AttachmentTable = Value17,
+    RecipientTable = Value18,
+    Local = Value31,
 }
 
 [Flags]

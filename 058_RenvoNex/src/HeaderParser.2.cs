@@ -55,7 +55,7 @@ static class HeaderParser
 		// Pure ASCII bytes, or no encoding given, decode with the default reader encoding so the
 		// supplied encoding only matters for non-ASCII data.
 		if (MailPart.IsAsciiOnly(header.Data) || encoding == null)
-			text = MimeReader.GetDefaultEncoding().GetString(header.Data);
+			text = MimeReader.GetEncoding().GetString(header.Data);
 		else
 			text = encoding.GetString(header.Data);
 
@@ -65,7 +65,7 @@ static class HeaderParser
 		{
 			text = text.Replace("=?5601?B?", string.Format("=?{0}?B?", encoding.HeaderName));
 			if (MailPart.IsAsciiOnly(header.Data))
-				header.Data = MimeReader.GetDefaultEncoding().GetBytes(text);
+				header.Data = MimeReader.GetEncoding().GetBytes(text);
 			else
 				header.Data = encoding.GetBytes(text);
 		}
@@ -88,8 +88,8 @@ static class HeaderParser
 			// The subject is decoded from the original bytes, not from the unfolded text, so its
 			// line breaks are stripped separately.
 			EncodedText subject = new EncodedText(header.Data, encoding);
-			if (subject.GetText().IndexOfAny(LineBreaks) >= 0)
-				subject.SetText(subject.GetText().Replace("\r", string.Empty).Replace("\n", string.Empty));
+			if (subject.Text.IndexOfAny(LineBreaks) >= 0)
+				subject.SetText(subject.Text.Replace("\r", string.Empty).Replace("\n", string.Empty));
 			return subject;
 		}
 

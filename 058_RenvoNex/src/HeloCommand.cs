@@ -10,10 +10,10 @@ class HeloCommand : ImapCommandBase
 	/// <param name="connection">the connection to write to.</param>
 	/// <param name="value">not used.</param>
 	/// <returns>the tag of the command.</returns>
-	protected override string Decode(MailConnection connection, string value)
+	protected override string WriteCommand(MailConnection connection, string value)
 	{
 		// Writes the tag, a space, the keyword and the closing bytes; value is ignored.
-		string text = connection.GetResponseBuffer().GetCmdTag();
+		string text = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().WriteByte(text);
 		connection.GetWriteBuffer().WriteByte((byte)32);
 		connection.GetWriteBuffer().WriteByte(ReservedWordTables.ReservedWordBytes11);

@@ -333,6 +333,7 @@ internal class ListTokenizer : System.Collections.Generic.IEnumerator<string>
     }
 }
 
+#if RENVONEX_CLIENT_COPIES // CLOSE/LIST commands of the ImapSession2 copy, left out with it (see RenvoNex.R2.props)
 internal class CloseCommandHandler
 {
     internal ImapResponseLine ExecuteClose(ImapSession2 session, int timeout)
@@ -481,8 +482,9 @@ internal class ListCommandHandler
     {
     }
 }
+#endif
 
-internal class LoginAuthenticator : Authenticator
+internal partial class LoginAuthenticator : Authenticator
 {
     private System.Collections.Hashtable pendingCredentials = new System.Collections.Hashtable();
 

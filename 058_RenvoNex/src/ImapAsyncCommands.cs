@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-internal class ImapAsyncCommands
+internal partial class ImapAsyncCommands
 {
 	private static AsyncCallback fetchCallback;
 
@@ -20,18 +20,18 @@ internal class ImapAsyncCommands
 	{
 		AsyncCommandState state = new AsyncCommandState(connection, callback, asyncState);
 		state.ilf();
-		IAsyncResult flushResult = connection.__n5feceb66ffc86f38d952786c(flushCallback, state);
+		IAsyncResult flushResult = connection.BeginFlush(flushCallback, state);
 		if (flushResult.CompletedSynchronously)
 		{
-			((ServerConnection)connection).__n5feceb66ffc86f38d952786c(flushResult);
+			((ServerConnection)connection).EndFlush(flushResult);
 			state.ilg();
 		}
-		MessageFetcher fetcher = connection.GetTransport2().anw(command);
+		MessageFetcher fetcher = connection.GetTransport2().CreateCommand(command);
 		state.ilf();
 		IAsyncResult fetchResult = fetcher.BeginFetch(fetchCallback, state);
 		if (fetchResult.CompletedSynchronously)
 		{
-			ImapResponse[] responses = connection.GetTransport2().anv().EndFetchAll(fetchResult);
+			ImapResponse[] responses = connection.GetTransport2().CurrentCommand().EndFetchAll(fetchResult);
 			// An exception already stored on the state is kept, so a later reply list cannot
 			// replace an earlier failure.
 			if (!(state.apj() is Exception))
@@ -66,7 +66,7 @@ internal class ImapAsyncCommands
 			try
 			{
 				MailConnection connection = (MailConnection)state.ile();
-				ImapResponse[] responses = connection.GetTransport2().anv().EndFetchAll(asyncResult);
+				ImapResponse[] responses = connection.GetTransport2().CurrentCommand().EndFetchAll(asyncResult);
 				if (!(state.apj() is Exception))
 				{
 					state.apk((object)responses);
@@ -92,7 +92,7 @@ internal class ImapAsyncCommands
 			try
 			{
 				MailConnection connection = (MailConnection)state.ile();
-				((ServerConnection)connection).__n5feceb66ffc86f38d952786c(asyncResult);
+				((ServerConnection)connection).EndFlush(asyncResult);
 				state.ilg();
 				return;
 			}
@@ -117,7 +117,7 @@ internal class ImapAsyncCommands
 
 	internal ImapResponse[] FetchResponses(MailConnection connection, string command)
 	{
-		return connection.GetTransport2().anw(command).Fetch();
+		return connection.GetTransport2().CreateCommand(command).Fetch();
 	}
 
 	/// <summary>
@@ -157,7 +157,7 @@ internal class ImapAsyncCommands
 		{
 			connection.Flush();
 		}
-		worker.Command = connection.GetTransport2().anw(command);
+		worker.Command = connection.GetTransport2().CreateCommand(command);
 		if (timeout <= 0)
 		{
 			return worker.Command.Fetch();
@@ -177,7 +177,7 @@ internal class ImapAsyncCommands
 		// ones collected up to that point.
 		thread2.Join();
 		ImapCommandException ex = new ImapCommandException(text);
-		ex.anc(worker.Command.Messages);
+		ex.SetErrorItems(worker.Command.Messages);
 		throw ex;
 	}
 

@@ -32,18 +32,15 @@ partial class ImapClient2 : SecureTransport
 		return qwh;
 	}
 
-	internal bool IsConnected
+	internal bool IsConnected()
 	{
-		get
+		if (qwh != null)
 		{
-			if (qwh != null)
-			{
-				return qwh.GetIsAuthenticated();
-			}
-			else
-			{
-				return false;
-			}
+			return qwh.GetIsAuthenticated();
+		}
+		else
+		{
+			return false;
 		}
 	}
 
@@ -185,33 +182,33 @@ partial class ImapClient2 : SecureTransport
             throw new ArgumentOutOfRangeException("port");
 
         qwh = new MailConnection(this, qwf, Transport, Sources);
-        ((ServerConnection)qwh).__n5feceb66ffc86f38d952786c(timeoutMilliseconds);
+        ((ServerConnection)qwh).SetTimeout(timeoutMilliseconds);
         if (GetAllowRenegotiation())
         {
-            ((ServerConnection)qwh).__n5feceb66ffc86f38d952786c(true);
-            ((ServerConnection)qwh).__n5feceb66ffc86f38d952786c(GetClientCertificates());
+            ((ServerConnection)qwh).SetIsSecure(true);
+            ((ServerConnection)qwh).SetClientCertificates(GetClientCertificates());
         }
-        qwh.__n5feceb66ffc86f38d952786c(host, port);
+        qwh.Connect(host, port);
     }
 
 	internal ImapResponse SelectFolder(string name)
 	{
-		return ReservedWordTables.coe.cqw(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
+		return ReservedWordTables.coe.SendCommand(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
 	}
 
 	internal ImapResponse ExamineFolder(string name)
 	{
-		return ReservedWordTables.cnq.cqw(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
+		return ReservedWordTables.cnq.SendCommand(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
 	}
 
 	internal ImapResponse CreateFolder(string name)
 	{
-		return ReservedWordTables.SharedInstance07.cqw(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance07.SendCommand(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
 	}
 
 	internal ImapResponse Check()
 	{
-		return ReservedWordTables.cnt.wsg(qwh, timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance09.ExecuteCommand(qwh, timeoutMilliseconds);
 	}
 
     internal AppendUidResponse AppendMessage(Stream message, string mailbox, string options, long size)
@@ -222,76 +219,76 @@ partial class ImapClient2 : SecureTransport
 			ImapClient2.EncodeMailboxName(mailbox),
 			options,
 			"{" + size + "}");
-		var send = ReservedWordTables.SharedInstance01.etz(qwh, message, cmd, timeoutMilliseconds);
+		var send = ReservedWordTables.SharedInstance01.Append(qwh, message, cmd, timeoutMilliseconds);
 		// Any status other than the success value throws. Callers therefore only ever receive an
 		// append that succeeded.
-		if (send.Status != ServiceOperation.lul)
+		if (send.Status() != ServiceOperation.Ok)
 		{
-			throw new ImapException(send.Status, send.Text);
+			throw new ImapException(send.Status(), send.Text());
 		}
 		return send;
     }
 
 	internal ImapResponse CloseMailbox()
 	{
-		return ReservedWordTables.SharedInstance04.cqw(qwh, null, timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance04.SendCommand(qwh, null, timeoutMilliseconds);
 	}
 
 	internal ImapResponse Logout()
 	{
-		return ReservedWordTables.SharedInstance13.cqw(qwh, null, timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance13.SendCommand(qwh, null, timeoutMilliseconds);
 	}
 
 	internal ImapResponse RenameFolder(string refname, string mailbox)
 	{
-		return ReservedWordTables.SharedInstance15.cqw(qwh, String.Format("{0} {1}", ImapClient2.EncodeMailboxName(refname), ImapClient2.EncodeMailboxName(mailbox)), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance15.SendCommand(qwh, String.Format("{0} {1}", ImapClient2.EncodeMailboxName(refname), ImapClient2.EncodeMailboxName(mailbox)), timeoutMilliseconds);
 	}
 
 	internal ImapResponse SendIdCommand(int uid, string uidSet)
 	{
-		return ReservedWordTables.SharedInstance06.cqw(qwh,  String.Format("{0} \"{1}\"", uid, ImapClient2.EncodeMailboxName(uidSet)), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance06.SendCommand(qwh,  String.Format("{0} \"{1}\"", uid, ImapClient2.EncodeMailboxName(uidSet)), timeoutMilliseconds);
 	}
 
 	internal ImapResponse SendNamedCommand(string uidSet, string flags)
 	{
-		return ReservedWordTables.SharedInstance06.cqw(qwh, true, String.Format("{0} \"{1}\"", uidSet, ImapClient2.EncodeMailboxName(flags)), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance06.SendCommand(qwh, true, String.Format("{0} \"{1}\"", uidSet, ImapClient2.EncodeMailboxName(flags)), timeoutMilliseconds);
 	}
 
 	internal ImapFolderCollection ListFolders()
 	{
-		return ReservedWordTables.SharedInstance11.wsh(qwh, "\"\" %", timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance11.ExecuteList(qwh, "\"\" %", timeoutMilliseconds);
 	}
 
 	internal ImapFolderCollection ListFoldersMatching(string refname)
 	{
 		// Lists one level under refname. The detected delimiter is appended, and % matches a
 		// single hierarchy level.
-		return ReservedWordTables.SharedInstance11.wsh(qwh, String.Format("\"\" \"{0}{1}%\"", ImapClient2.EncodeMailboxName(refname), qwj), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance11.ExecuteList(qwh, String.Format("\"\" \"{0}{1}%\"", ImapClient2.EncodeMailboxName(refname), qwj), timeoutMilliseconds);
 	}
 
 	internal ImapFolder GetFolder(string mailbox)
 	{
-		return ReservedWordTables.SharedInstance16.lyt(qwh, mailbox, ImapClient2.EncodeMailboxName(mailbox), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance16.SelectFolder(qwh, mailbox, ImapClient2.EncodeMailboxName(mailbox), timeoutMilliseconds);
 	}
 
 	internal ImapFolder FindFolder(string mailbox)
 	{
-		return ReservedWordTables.SharedInstance08.lyt(qwh, mailbox, ImapClient2.EncodeMailboxName(mailbox), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance08.SelectFolder(qwh, mailbox, ImapClient2.EncodeMailboxName(mailbox), timeoutMilliseconds);
 	}
 
 	internal ImapFolder GetFolderInfo(string name)
 	{
-		return ReservedWordTables.SharedInstance17.uef(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance17.GetFolderStatus(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
 	}
 
 	internal ImapResponse Subscribe(string name)
 	{
-		return ReservedWordTables.cod.cqw(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
+		return ReservedWordTables.cod.SendCommand(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
 	}
 
 	internal ImapResponse DeleteFolder(string name)
 	{
-		return ReservedWordTables.coe.cqw(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
+		return ReservedWordTables.coe.SendCommand(qwh, ImapClient2.EncodeMailboxName(name), timeoutMilliseconds);
 	}
 
 	internal ImapMessageCollection FetchMessageHeaders()
@@ -304,7 +301,7 @@ partial class ImapClient2 : SecureTransport
 	internal ImapMessageCollection SearchMessages(string uidSet)
 	{
 		var messages = new ImapMessageCollection();
-		var uidList = ReservedWordTables.SharedInstance20.gft(qwh, uidSet, timeoutMilliseconds);
+		var uidList = ReservedWordTables.SharedInstance20.RunNumberQuery(qwh, uidSet, timeoutMilliseconds);
 		foreach (var uid in uidList)
 		{
 			// Runs one FETCH per matching id and keeps only the first message returned by each.
@@ -315,17 +312,17 @@ partial class ImapClient2 : SecureTransport
 
 	internal ImapMessageCollection FetchHeaders(int uid)
 	{
-		return ReservedWordTables.SharedInstance10.yng(qwh, false, string.Format("{0} (UID RFC822.SIZE FLAGS RFC822.HEADER)", uid), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance10.FetchMessagesByCommand(qwh, false, string.Format("{0} (UID RFC822.SIZE FLAGS RFC822.HEADER)", uid), timeoutMilliseconds);
 	}
 
 	internal ImapMessageCollection FetchHeadersByUid(string uidSet)
 	{
-		return ReservedWordTables.SharedInstance10.yng(qwh, true, string.Format("{0} (UID RFC822.SIZE FLAGS RFC822.HEADER)", uidSet), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance10.FetchMessagesByCommand(qwh, true, string.Format("{0} (UID RFC822.SIZE FLAGS RFC822.HEADER)", uidSet), timeoutMilliseconds);
 	}
 
 	internal MailMessage2 FetchMessage(int uid)
 	{
-		return ReservedWordTables.SharedInstance10.yni(qwh, false, string.Format("{0} (RFC822)", uid), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance10.FetchMessageWithTimeout(qwh, false, string.Format("{0} (RFC822)", uid), timeoutMilliseconds);
 	}
 
 	internal MailMessage2 FetchMessageByUid(string uidSet)
@@ -335,74 +332,74 @@ partial class ImapClient2 : SecureTransport
 
 	internal string FetchMessageText(int uid)
 	{
-		return ReservedWordTables.SharedInstance10.ynh(qwh, false, string.Format("{0} (RFC822)", uid), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance10.FetchRawResponse(qwh, false, string.Format("{0} (RFC822)", uid), timeoutMilliseconds);
 	}
 
 	internal string FetchMessageTextByUid(string uidSet)
 	{
-		return ReservedWordTables.SharedInstance10.ynh(qwh, true, string.Format("{0} (RFC822)", uidSet), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance10.FetchRawResponse(qwh, true, string.Format("{0} (RFC822)", uidSet), timeoutMilliseconds);
 	}
 
 	internal void SetFlags(int uid, MessageFlags2 flags)
 	{
-		ReservedWordTables.SharedInstance18.pca(qwh, false, string.Format("{0} +FLAGS.SILENT ({1})", uid, flags.ToImapString()), timeoutMilliseconds);
+		ReservedWordTables.SharedInstance18.ExecuteCommand(qwh, false, string.Format("{0} +FLAGS.SILENT ({1})", uid, flags.ToImapString()), timeoutMilliseconds);
 	}
 
 	internal void SetFlagsByUid(string uidSet, MessageFlags2 flags)
 	{
-		ReservedWordTables.SharedInstance18.pca(qwh, true, string.Format("{0} +FLAGS.SILENT ({1})", uidSet, flags.ToImapString()), timeoutMilliseconds);
+		ReservedWordTables.SharedInstance18.ExecuteCommand(qwh, true, string.Format("{0} +FLAGS.SILENT ({1})", uidSet, flags.ToImapString()), timeoutMilliseconds);
 	}
 
 	internal void RemoveFlagsByUid(string uidSet, MessageFlags2 flags)
 	{
-		ReservedWordTables.SharedInstance18.pca(qwh, true, String.Format("{0} -FLAGS.SILENT ({1})", uidSet, flags.ToImapString()), timeoutMilliseconds);
+		ReservedWordTables.SharedInstance18.ExecuteCommand(qwh, true, String.Format("{0} -FLAGS.SILENT ({1})", uidSet, flags.ToImapString()), timeoutMilliseconds);
 	}
 
 	internal void RemoveFlags(int uid, MessageFlags2 flags)
 	{
-		ReservedWordTables.SharedInstance18.pca(qwh, false, string.Format("{0} -FLAGS.SILENT ({1})", uid, flags.ToImapString()), timeoutMilliseconds);
+		ReservedWordTables.SharedInstance18.ExecuteCommand(qwh, false, string.Format("{0} -FLAGS.SILENT ({1})", uid, flags.ToImapString()), timeoutMilliseconds);
 	}
 
 	internal void ReplaceFlags(int uid, MessageFlags2 flags)
 	{
-		ReservedWordTables.SharedInstance18.pca(qwh, false, string.Format("{0} FLAGS.SILENT ({1})", uid, flags.ToImapString()), timeoutMilliseconds);
+		ReservedWordTables.SharedInstance18.ExecuteCommand(qwh, false, string.Format("{0} FLAGS.SILENT ({1})", uid, flags.ToImapString()), timeoutMilliseconds);
 	}
 
 	internal void ReplaceFlagsByUid(string uidSet, MessageFlags2 flags)
 	{
-		ReservedWordTables.SharedInstance18.pca(qwh, true, string.Format("{0} FLAGS.SILENT ({1})", uidSet, flags.ToImapString()), timeoutMilliseconds);
+		ReservedWordTables.SharedInstance18.ExecuteCommand(qwh, true, string.Format("{0} FLAGS.SILENT ({1})", uidSet, flags.ToImapString()), timeoutMilliseconds);
 	}
 
 	internal void Expunge()
 	{
-		ReservedWordTables.SharedInstance05.qxk(qwh, timeoutMilliseconds);
+		ReservedWordTables.SharedInstance05.ExecuteCommand(qwh, timeoutMilliseconds);
 	}
 
 	internal MailMessage2 FetchMessageData(int uid)
 	{
-		return ReservedWordTables.SharedInstance10.ynh(qwh, uid, timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance10.FetchMailMessage(qwh, uid, timeoutMilliseconds);
 	}
 
 	internal Attachment FetchAttachment(int uid, string part)
 	{
-		return ReservedWordTables.SharedInstance10.yng(qwh, uid, part, timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance10.FetchAttachment(qwh, uid, part, timeoutMilliseconds);
 	}
 
 	internal ImapResponse CopyRange(int fromUID, int toUID, string reqFlags)
 	{
 		string uidSet = String.Format("{0}:{1}", fromUID, toUID);
-		return ReservedWordTables.SharedInstance06.cqw(qwh, uidSet + " " + ImapClient2.EncodeMailboxName(reqFlags), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance06.SendCommand(qwh, uidSet + " " + ImapClient2.EncodeMailboxName(reqFlags), timeoutMilliseconds);
 	}
 
 	internal ImapResponse CopyRangeByUid(string fromUID, string toUID, string reqFlags)
 	{
 		string uidSet = String.Format("{0}:{1}", fromUID, toUID);
-		return ReservedWordTables.SharedInstance06.cqw(qwh, true, uidSet + " " + ImapClient2.EncodeMailboxName(reqFlags), timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance06.SendCommand(qwh, true, uidSet + " " + ImapClient2.EncodeMailboxName(reqFlags), timeoutMilliseconds);
 	}
     
 	internal ImapFolder GetFolderByPath(string refname, string mailbox)
 	{
-		var folders = ReservedWordTables.SharedInstance11.wsh(qwh, String.Format("\"{0}\" \"{1}\"", ImapClient2.EncodeMailboxName(refname), ImapClient2.EncodeMailboxName(mailbox)), timeoutMilliseconds);
+		var folders = ReservedWordTables.SharedInstance11.ExecuteList(qwh, String.Format("\"{0}\" \"{1}\"", ImapClient2.EncodeMailboxName(refname), ImapClient2.EncodeMailboxName(mailbox)), timeoutMilliseconds);
 		if (folders.Count < 1)
 		{
 			return null;
@@ -412,29 +409,29 @@ partial class ImapClient2 : SecureTransport
 
 	internal List<int> SearchUids(string uidSet)
 	{
-		return ReservedWordTables.SharedInstance20.gft(qwh, uidSet, timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance20.RunNumberQuery(qwh, uidSet, timeoutMilliseconds);
 	}
 
 	internal MailMessage2 FetchMessageDataByUid(string uidSet, int offset)
 	{
-		return ReservedWordTables.SharedInstance10.yni(qwh, true, string.Format("{0} (RFC822)", uidSet), offset);
+		return ReservedWordTables.SharedInstance10.FetchMessageWithTimeout(qwh, true, string.Format("{0} (RFC822)", uidSet), offset);
 	}
 
 	internal TaggedResponse GetAcl(string line)
 	{
-		return ReservedWordTables.SharedInstance21.qxl(qwh, line, timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance21.WriteRequest(qwh, line, timeoutMilliseconds);
 	}
 
 	internal TaggedResponse SetAcl(string tag, string line)
 	{
-		return ReservedWordTables.SharedInstance21.qxl(qwh, tag, line, timeoutMilliseconds);
+		return ReservedWordTables.SharedInstance21.WriteRequest(qwh, tag, line, timeoutMilliseconds);
 	}
 
 	internal ImapMessageCollection FetchEnvelopes(int fromUID, int toUID)
 	{
 		// Any toUID below 1 means open-ended: the range ends at "*", the last message.
 		string to = toUID >= 1 ? toUID.ToString() : "*";
-		return ReservedWordTables.SharedInstance10.yng(qwh, 
+		return ReservedWordTables.SharedInstance10.FetchMessages(qwh, 
 			string.Format("{0}:{1} (UID RFC822.SIZE FLAGS INTERNALDATE ENVELOPE)", 
 			         fromUID, to), timeoutMilliseconds);
 	}
@@ -447,7 +444,7 @@ partial class ImapClient2 : SecureTransport
 	{
 		try
 		{
-			ImapFolderCollection folders = ReservedWordTables.SharedInstance11.wsh(qwh, "\"\" \"\"", timeoutMilliseconds);
+			ImapFolderCollection folders = ReservedWordTables.SharedInstance11.ExecuteList(qwh, "\"\" \"\"", timeoutMilliseconds);
 			foreach (ImapFolder folder in folders)
 			{
 				if (!string.IsNullOrEmpty(folder.Delimiter))
@@ -468,7 +465,7 @@ partial class ImapClient2 : SecureTransport
 	/// </summary>
 	static ImapClient2()
 	{
-		qwg = new IImapExtension[] { new LoginCommand(), new LoginAuthenticator(), new PlainAuthenticator2(), new ImapMoveExtension() };
+		qwg = new IImapExtension[] { new LoginAuthenticator3(), new LoginAuthenticator(), new PlainAuthenticator2(), new ImapMoveExtension() };
 	}
 	#endregion
 }

@@ -6,7 +6,7 @@ internal class ImapCloseCommand
 	internal ImapResponse ExecuteCommand(MailConnection connection, int timeout)
 	{
 		string tag = WriteCommand(connection);
-		return CheckResponse(ReservedWordTables.SharedInstance14.cqr(connection, tag, timeout));
+		return CheckResponse(ReservedWordTables.SharedInstance14.FetchResponsesWithTimeout(connection, tag, timeout));
 	}
 
 	/// <summary>
@@ -15,7 +15,7 @@ internal class ImapCloseCommand
 	/// </summary>
 	private static string WriteCommand(MailConnection connection)
 	{
-		string text = connection.GetResponseBuffer().ueb();
+		string text = connection.GetResponseBuffer().NextTag();
 		connection.gyk().xiz(text);
 		connection.gyk().xiz((byte)32);
 		connection.gyk().xiz(ReservedWordTables.ReservedWordBytes05);
@@ -34,10 +34,10 @@ internal class ImapCloseCommand
 		{
 			throw new ImapException("Invalid response for CLOSE command");
 		}
-		// Only the last reply decides the outcome; any kind other than tng throws with that kind
+		// Only the last reply decides the outcome; any kind other than Ok throws with that kind
 		// and keyword.
 		ImapResponse response = responses[responses.Length - 1];
-		if (response.Kind() != ServiceOperation.tng)
+		if (response.Kind() != ServiceOperation.Ok)
 		{
 			throw new ImapException(response.Kind(), response.Keyword());
 		}

@@ -8,14 +8,19 @@ internal abstract partial class ImapCommandBase
 
 	internal ImapResponse SendCommand(MailConnection connection, string command, int timeout)
 	{
-		string tag = cqw(connection, command);
+		string tag = WriteCommand(connection, command);
 		return ReadFinalResponse(ReservedWordTables.SharedInstance14.FetchResponsesWithTimeout(connection, tag, timeout), tag);
 	}
 
 	protected virtual string CreateTag(MailConnection connection, bool flag, string command)
 	{
-		return cqw(connection, command);
+		return WriteCommand(connection, command);
 	}
+
+	/// <summary>
+	/// Writes the tagged command line into the connection's write buffer and returns its tag.
+	/// </summary>
+	protected abstract string WriteCommand(MailConnection connection, string command);
 
 	/// <summary>
 	/// Only the last reply decides success, and any status other than OK is thrown with its kind

@@ -14,11 +14,11 @@ internal class ImapException : Exception, ISerializable
     {
         switch (stat)
         {
-            case ServiceOperation.Sucessed: return "Command Sucessed.";
+            case ServiceOperation.Ok: return "Command Sucessed.";
 
-            case ServiceOperation.FaultCommand: return "Command failure.";
+            case ServiceOperation.No: return "Command failure.";
 
-            case ServiceOperation.ProtocalError: return "Protocol error such as unreconized command or command syntax error.";
+            case ServiceOperation.Bad: return "Protocol error such as unreconized command or command syntax error.";
         }
         // Any value not listed above falls back to the success text.
         return "Command Sucessed.";
@@ -35,7 +35,7 @@ internal class ImapException : Exception, ISerializable
         this.stat = stat;
     }
 
-    public ImapException() : this(ServiceOperation.ProtocalError) { }
+    public ImapException() : this(ServiceOperation.Bad) { }
     /// <summary>
     /// These public constructors and the one taking a response line leave stat at its default
     /// value.

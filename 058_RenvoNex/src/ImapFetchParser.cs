@@ -182,11 +182,11 @@ internal class ImapFetchParser
         {
             // The message text treats fetchItems as a timeout in milliseconds.
             ImapFetchFailedException exc = new ImapFetchFailedException(string.Format("An messageImpl couldn't be fetched within {0} ms", fetchItems));
-            if (ex.GetResponses() != null && ex.GetResponses().Length > 0)
+            if (ex.GetErrorItems() != null && ex.GetErrorItems().Length > 0)
             {
                 // Whatever untagged data arrived before the failure is parsed and attached, so
                 // callers can recover a partial message.
-                exc.SetPartialMessage(ParseMessage(ex.GetResponses(), command));
+                exc.SetContext(ParseMessage(ex.GetErrorItems(), command));
             }
 
             throw exc;
@@ -307,7 +307,7 @@ internal class ImapFetchParser
 
         addresses = ParseAddressList(envelope);
         if (addresses != null && addresses.Count > 0)
-            msg.message.SetRecipients(addresses);
+            msg.message.BccAddresses(addresses);
 
         addresses = ParseAddressList(envelope);
         if (addresses != null && addresses.Count > 0)
@@ -820,7 +820,7 @@ internal class ImapFetchParser
                         string data = fetchTokens[i].Data();
                         using (StringBackedStream stream = new StringBackedStream(ref data))
                         {
-                            msg = MailMessage2.FromStream(stream);
+                            msg = MailMessage2.DetectAndLoad(stream);
                         }
                     }
                     catch
@@ -1150,7 +1150,7 @@ internal class ImapFetchParser
             else
                 decoder = new QuotedPrintableEncoder();
             // The decoded stream is rewound so callers read it from the start.
-            decoder.Transform(stdin1, stdout);
+            decoder.Decode(stdin1, stdout);
             stdout.Seek(0, SeekOrigin.Begin);
             return stdout;
         }

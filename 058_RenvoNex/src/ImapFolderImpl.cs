@@ -10,7 +10,7 @@ using RenvoNex;
 using RenvoNex.IMap;
 using RenvoNex.Outlook;
 
-internal sealed class ImapFolderImpl : SmtpHostSettings
+internal sealed partial class ImapFolderImpl : SmtpHostSettings
 {
 	private const int DefaultPort = 143;
 

@@ -6,23 +6,23 @@ internal class ImapListCommand
 	public ImapFolderCollection ExecuteList(MailConnection connection, string arguments, int timeout)
 	{
 		string tag = WriteCommand(connection, arguments);
-		return ParseFolders(connection, ReservedWordTables.SharedInstance14.cqr(connection, tag, timeout));
+		return ParseFolders(connection, ReservedWordTables.SharedInstance14.FetchResponsesWithTimeout(connection, tag, timeout));
 	}
 
 	private static ImapFolderCollection ParseFolders(MailConnection connection, ImapResponse[] responses)
 	{
-		// The collection is built with connection.nfm.
-		RenvoNex.IMap.ImapFolderCollection imapFolderCollection = new RenvoNex.IMap.ImapFolderCollection(connection.nfm);
+		// The collection is built with the connection's client (connection.Options).
+		RenvoNex.IMap.ImapFolderCollection imapFolderCollection = new RenvoNex.IMap.ImapFolderCollection(connection.Options);
 		for (int i = 0; i < responses.Length; i++)
 		{
 			LoadStage loadStage = responses[i].Origin();
-			// Only unx replies are parsed as folder lines. A uny reply throws when its Kind is the
+			// Only untagged replies are parsed as folder lines. A tagged reply throws when its Kind is the
 			// default value, and every other reply is skipped.
 			switch (loadStage)
 			{
-			case LoadStage.unx:
+			case LoadStage.Untagged:
 				break;
-			case LoadStage.uny:
+			case LoadStage.Tagged:
 				if (responses[i].Kind() != default(ServiceOperation))
 				{
 					continue;
@@ -88,7 +88,7 @@ internal class ImapListCommand
 	/// </summary>
 	private static string WriteCommand(MailConnection connection, string arguments)
 	{
-		string text = connection.GetResponseBuffer().ueb();
+		string text = connection.GetResponseBuffer().NextTag();
 		connection.gyk().xiz(text);
 		connection.gyk().xiz((byte)32);
 		connection.gyk().xiz(ReservedWordTables.ReservedWordBytes08);

@@ -2,7 +2,7 @@
 /// Holds one server response: a keyword line, optional data and an optional trailer. It is a
 /// struct, so the Data and Trailer setters only change the copy they are called on.
 /// </summary>
-internal struct ImapResponse
+internal class ImapResponse
 {
     internal string KeywordText;
     private ServiceOperation kind;

@@ -11,7 +11,7 @@ using RenvoNex.Implementation.Imap;
 internal class ImapResponseReader
 {
     private const int BufferSize = 1024;
-    private PushbackStream stream;
+    private ByteSource stream;
     private byte[] byteBuffer;
     private char[] charBuffer;
     private ImapCommand currentCommand;
@@ -23,7 +23,7 @@ internal class ImapResponseReader
 
     internal ImapResponseReader(Stream innerStream)
     {
-        this.stream = new PushbackStream(innerStream);
+        this.stream = new ByteSource(innerStream);
     }
 
     internal ImapCommand GetCurrentCommand()
@@ -304,7 +304,7 @@ internal class ImapResponseReader
         int consumed = this.ParseResponseBytes(buffer, offset, bytesRead, false, out literalLength);
         if (consumed < bytesRead)
         {
-            this.stream.rgg(buffer, offset + consumed, bytesRead - consumed);
+            this.stream.WriteToBuffer(buffer, offset + consumed, bytesRead - consumed);
         }
 
         return consumed;
@@ -326,7 +326,7 @@ internal class ImapResponseReader
         return this.ReadResponseLoop(command, false, returnString);
     }
 
-    private static int ReadFromStream(PushbackStream source, byte[] buffer, int offset, int count)
+    private static int ReadFromStream(ByteSource source, byte[] buffer, int offset, int count)
     {
         int bytesRead = 0;
         try
@@ -364,9 +364,9 @@ internal class ImapResponseReader
         StringBuilder line = new StringBuilder();
         responses = new ArrayList();
 
-        if (returnString == null && stream.nx().GetType().FullName == "System.Net.Sockets.NetworkStream")
+        if (returnString == null && stream.GetBaseStream().GetType().FullName == "System.Net.Sockets.NetworkStream")
         {
-            NetworkStream netStream = stream.nx() as NetworkStream;
+            NetworkStream netStream = stream.GetBaseStream() as NetworkStream;
             int waits = 0;
             while (waits < 1000)
             {
@@ -416,14 +416,14 @@ internal class ImapResponseReader
                 {
                     state = ReadState.Done;
                     responses.Add(new ImapResponseLine(tag, tagType, statusCode, line.ToString(0, line.Length - 2)));
-                    stream.rgg(byteBuffer, position, length - position);
+                    stream.WriteToBuffer(byteBuffer, position, length - position);
                     return (ImapResponseLine[])responses.ToArray(typeof(ImapResponseLine));
                 }
 
                 responses.Add(new ImapResponseLine(tag, tagType, statusCode, line.ToString(0, line.Length - 2)));
                 if (singleResponse)
                 {
-                    stream.rgg(byteBuffer, position, length - position);
+                    stream.WriteToBuffer(byteBuffer, position, length - position);
                     return (ImapResponseLine[])responses.ToArray(typeof(ImapResponseLine));
                 }
 
@@ -433,7 +433,7 @@ internal class ImapResponseReader
             else if (current == ReadState.Done)
             {
                 responses.Add(new ImapResponseLine(tag, tagType, statusCode, line.ToString(0, line.Length - 2)));
-                stream.rgg(byteBuffer, position, length - position);
+                stream.WriteToBuffer(byteBuffer, position, length - position);
                 return (ImapResponseLine[])responses.ToArray(typeof(ImapResponseLine));
             }
             else if (current == ReadState.ContinueOctet)
@@ -444,7 +444,7 @@ internal class ImapResponseReader
 
                 try
                 {
-                    stream.rgg(byteBuffer, position, length - position);
+                    stream.WriteToBuffer(byteBuffer, position, length - position);
                     position = 0;
                     length = 0;
 
@@ -552,7 +552,7 @@ internal class ImapResponseReader
                         }
                     }
 
-                    stream.rgg(byteBuffer, position, length - position);
+                    stream.WriteToBuffer(byteBuffer, position, length - position);
                     position = 0;
                     length = 0;
 
@@ -611,7 +611,7 @@ internal class ImapResponseReader
 
                 if (singleResponse)
                 {
-                    stream.rgg(byteBuffer, position, length - position);
+                    stream.WriteToBuffer(byteBuffer, position, length - position);
                     return (ImapResponseLine[])responses.ToArray(typeof(ImapResponseLine));
                 }
 
@@ -754,7 +754,7 @@ internal class ImapResponseReader
                     line = new StringBuilder();
                     if (singleResponse)
                     {
-                        owner.stream.rgg(owner.byteBuffer, position, bytesRead - position);
+                        owner.stream.WriteToBuffer(owner.byteBuffer, position, bytesRead - position);
                         ado();
                         return false;
                     }
@@ -762,7 +762,7 @@ internal class ImapResponseReader
                 else if (owner.state == ReadState.Done)
                 {
                     responses.Add(new ImapResponseLine(owner.tag, owner.tagType, owner.statusCode, line.ToString(0, line.Length - 2)));
-                    owner.stream.rgg(owner.byteBuffer, position, bytesRead - position);
+                    owner.stream.WriteToBuffer(owner.byteBuffer, position, bytesRead - position);
                     ado();
                     return false;
                 }

@@ -18,9 +18,9 @@ internal struct ImapStatusResponse
 	internal string Tag() => tag;
 
 	/// <summary>
-	/// Only LayoutMode2.mtw counts as OK.
+	/// Only LayoutMode2.Ok counts as OK.
 	/// </summary>
-	internal bool IsOk() => statusCode == LayoutMode2.mtw;
+	internal bool IsOk() => statusCode == LayoutMode2.Ok;
 
 	public override string ToString()
 	{

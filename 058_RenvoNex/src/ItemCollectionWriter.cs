@@ -4,8 +4,11 @@ using Spire.License;
 /// Writes an embedded collection of items into one stream property identified by the id given at
 /// construction.
 /// </summary>
-internal class ItemCollectionWriter : EntryBase2, PropertyValue
+internal class ItemCollectionWriter : EntryBase2
 {
+    private long axl;
+    private string axk;
+
     public ItemCollectionWriter(long id, string name)
     {
         axl = id;
@@ -24,7 +27,7 @@ internal class ItemCollectionWriter : EntryBase2, PropertyValue
         // Each item's value is stored in the embedded property before any format handler runs.
         foreach (ArchiveEntry item in items)
         {
-            PropertyValue value = property.nkh(item.__nef2d127de37b942baad06145());
+            PropertyValue value = property.nkh(item.Name());
             value.__n5feceb66ffc86f38d952786c(property, item, storage);
         }
         // If no handler is found, the data reference and the two name entries are skipped, but the
@@ -41,24 +44,24 @@ internal class ItemCollectionWriter : EntryBase2, PropertyValue
             }
             property.SetDataReference(handler.__n5feceb66ffc86f38d952786c(entry, items, storage));
             property.nki(handler.__n5feceb66ffc86f38d952786c());
-            property.nki(handler.DisplayName());
+            property.nki(handler.DisplayName);
         }
         writer.__n5feceb66ffc86f38d952786c(property, PropertyItem.DefaultTypeCode, Size());
     }
     /// <summary>
     /// The copy keeps the same id and name but not the written data.
     /// </summary>
-    public override PropertyValue Clone()
+    public override PropertyValue CreateEntry()
     {
         return new ItemCollectionWriter(axl, axk);
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Name2()
+    public override string Name()
     {
         return axk;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override long __n4e07408562bedb8b60ce05c1()
+    public override long Size()
     {
         return axl;
     }

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Net;
 using System.Text;
 
-internal class LoginAuthenticator2 : Authenticator
+internal partial class LoginAuthenticator2 : Authenticator
 {
     private Hashtable fTable = new Hashtable();
 

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Net;
 
-internal class LoginAuthenticator3 : Authenticator
+internal partial class LoginAuthenticator3 : Authenticator
 {
 	private Hashtable properties = new Hashtable();
 

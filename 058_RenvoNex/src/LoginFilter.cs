@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 /// A two-step exchange keyed by state. The first call stores the credential and returns the user
 /// name. The next call with the same state returns the password and drops the entry.
 /// </summary>
-internal class LoginFilter : Authenticator
+internal partial class LoginFilter : Authenticator
 {
     private Hashtable credentials = new Hashtable();
 

@@ -8,19 +8,19 @@ internal partial class MailConnection : ServerConnection
     /// Callback for a pending authentication: unpacks the context passed as state and hands its
     /// credential and connection to the endpoint.
     /// </summary>
-    internal override void __n5feceb66ffc86f38d952786c(object state)
+    internal override void AuthenticateCallback(object state)
     {
         ServerConnection.AuthenticationContext context = (ServerConnection.AuthenticationContext)state;
-        context.endpoint.__n5feceb66ffc86f38d952786c(null, context.credential, context.connection);
+        context.endpoint.GetSetting(null, context.credential, context.connection);
     }
 
-    internal override Channel2 __n5feceb66ffc86f38d952786c(CacheEntry entry)
+    internal override Channel2 CreateTransport(CacheEntry entry)
     {
         // Sessions made for the cache never time out (TimeSpan.MaxValue).
         return new TimedSession(entry, TimeSpan.MaxValue, false);
     }
 
-    internal override ServerConnection.PendingRequest __n5feceb66ffc86f38d952786c(ServerConnection connection, string host, int port, ConnectState state, AsyncCallback callback, object asyncState)
+    internal override ServerConnection.PendingRequest CreatePendingRequest(ServerConnection connection, string host, int port, ConnectState state, AsyncCallback callback, object asyncState)
     {
         return new ConnectResult(connection, host, port, state, callback, asyncState);
     }
@@ -63,7 +63,7 @@ internal partial class MailConnection : ServerConnection
                 {
                     if (!isClosing && transport != null)
                     {
-                        transport.jxv();
+                        transport.Close();
                         transport = null;
                     }
                     isClosing = true;
@@ -142,7 +142,7 @@ internal partial class MailConnection : ServerConnection
         {
             return true;
         }
-        if (mechanism is LoginCommand && (Capabilities & ClientCapabilities.Basic) != 0)
+        if (mechanism is LoginAuthenticator3 && (Capabilities & ClientCapabilities.Basic) != 0)
         {
             return true;
         }
@@ -157,31 +157,31 @@ internal partial class MailConnection : ServerConnection
         return false;
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(string host, int port)
+    internal void Connect(string host, int port)
     {
         if (isOpen)
         {
             throw new InvalidOperationException("Already connected.");
         }
         CacheRequest target = new CacheRequest(host, port);
-        pendingOperation = ItemCache.GetOrCreate(target, "", new ResolverDelegate(((ServerConnection)this).__n5feceb66ffc86f38d952786c));
+        pendingOperation = ItemCache.GetOrCreate(target, "", new ResolverDelegate(CreateTransport));
         Channel2 stream = pendingOperation.arv(this, null, GetTimeout());
-        LoginCredential credential = ((TimedSession)stream).jya as LoginCredential;
+        LoginCredential credential = ((TimedSession)stream).Credentials as LoginCredential;
         // Cached streams may still carry another credential; those are released and a new one is
         // taken until the stream is unused or bound to the current proxy.
         while (credential != null && !credential.IsSameCredential(proxy))
         {
-            stream.jxv();
+            stream.Close();
             stream = pendingOperation.arv(this, null, GetTimeout());
-            credential = ((TimedSession)stream).jya as LoginCredential;
+            credential = ((TimedSession)stream).Credentials as LoginCredential;
         }
         lock (this)
         {
             transport = stream;
         }
-        ((TimedSession)stream).jya = proxy;
-        MailTransport = new ResponseParser(stream.jxw());
-        stream.jxu();
+        ((TimedSession)stream).Credentials = proxy;
+        MailTransport = new ResponseParser(stream.GetInnerStream());
+        stream.ApplyTimeoutSetting();
         Target = target;
         Socket2 = stream;
         bool readGreeting = true;
@@ -192,18 +192,18 @@ internal partial class MailConnection : ServerConnection
         {
             if (Protocol.GetCallback() == ReadMode.StartTls)
             {
-                ReservedWordTables.SharedInstance19.nfz(this, timeout);
+                ReservedWordTables.SharedInstance19.ExecuteCommand(this, timeout);
                 readGreeting = false;
             }
-            SslStream sslStream = new spr8804(target.vcl(), stream.jxw(), clientCertificates, target, Options, null, Protocol.certificateValidator);
-            stream.jxo(sslStream);
+            SslStream sslStream = new spr8804(target.vcl(), stream.GetInnerStream(), clientCertificates, target, Options, null, Protocol.certificateValidator);
+            stream.SetInnerStream(sslStream);
             // The parser must be rebuilt over the encrypted stream; the old one reads the raw
             // socket.
-            MailTransport = new ResponseParser(stream.jxw());
+            MailTransport = new ResponseParser(stream.GetInnerStream());
         }
         if (readGreeting)
         {
-            ImapResponse greeting = MailTransport.CreateCommand(null).udv();
+            ImapResponse greeting = MailTransport.CreateCommand(null).FetchFirst();
             if (greeting.Kind() != ServiceOperation.Ok)
             {
                 // A non-OK greeting containing PREAUTH past its first character means the server
@@ -220,7 +220,7 @@ internal partial class MailConnection : ServerConnection
         }
         // Capabilities are requested after TLS so the offered AUTH= list reflects the secured
         // link.
-        Response = ReservedWordTables.SharedInstance03.cqx(this, timeout);
+        Response = ReservedWordTables.SharedInstance03.GetCapabilities(this, timeout);
         if (Response != null)
         {
             ParseAuthMechanisms(Response);
@@ -255,29 +255,29 @@ internal partial class MailConnection : ServerConnection
             {
                 continue;
             }
-            NetworkCredential credential = proxy.__n5feceb66ffc86f38d952786c(target.vcl(), target.vcn(), endpoints[i].__n5feceb66ffc86f38d952786c());
+            NetworkCredential credential = proxy.GetCredential(target.vcl(), target.vcn(), endpoints[i].GetName());
             if (credential == null)
             {
                 continue;
             }
             SettingEntry initialResponse = CreateInitialResponse(endpoints[i], credential, null);
-            if (initialResponse == null || initialResponse.Name() == null)
+            if (initialResponse == null || initialResponse.Name == null)
             {
                 continue;
             }
             ImapResponse reply;
             // Enabled means the initial response goes on the command line itself; otherwise it is
             // sent only after the server answers with a continuation.
-            if (initialResponse.Enabled())
+            if (initialResponse.Enabled)
             {
-                reply = Pop3CommandBuilder.SendOptionalCommand(this, endpoints[i].__n5feceb66ffc86f38d952786c(), initialResponse.Name(), timeout);
+                reply = Pop3CommandBuilder.SendOptionalCommand(this, endpoints[i].GetName(), initialResponse.Name, timeout);
             }
             else
             {
-                reply = Pop3CommandBuilder.SendOptionalCommand(this, endpoints[i].__n5feceb66ffc86f38d952786c(), null, timeout);
+                reply = Pop3CommandBuilder.SendOptionalCommand(this, endpoints[i].GetName(), null, timeout);
                 if (reply.Origin() == LoadStage.Continuation)
                 {
-                    reply = ReservedWordTables.SharedInstance02.SendRawCommand(this, initialResponse.Name(), timeout);
+                    reply = ReservedWordTables.SharedInstance02.SendRawCommand(this, initialResponse.Name, timeout);
                 }
             }
             if (reply.Origin() == LoadStage.Tagged && reply.Kind() == ServiceOperation.Ok)
@@ -300,17 +300,17 @@ internal partial class MailConnection : ServerConnection
         {
             return;
         }
-        NetworkCredential networkCredential = proxy.__n5feceb66ffc86f38d952786c(target.vcl(), target.vcn(), endpoints[0].__n5feceb66ffc86f38d952786c());
+        NetworkCredential networkCredential = proxy.GetCredential(target.vcl(), target.vcn(), endpoints[0].GetName());
         if (networkCredential == null)
         {
             return;
         }
         SettingEntry responseData = CreateInitialResponse(endpoints[0], networkCredential, null);
-        if (responseData == null || responseData.Name() == null)
+        if (responseData == null || responseData.Name == null)
         {
             return;
         }
-        ImapResponse reply = ReservedWordTables.SharedInstance12.uee(this, responseData.Name(), timeout);
+        ImapResponse reply = ReservedWordTables.SharedInstance12.SelectFolder(this, responseData.Name, timeout);
         if (reply.Origin() == LoadStage.Tagged && reply.Kind() == ServiceOperation.Ok)
         {
             IsAuthenticated = true;
@@ -329,7 +329,7 @@ internal partial class MailConnection : ServerConnection
 
     private SettingEntry CreateInitialResponse(ICredentialProvider2 mechanism, NetworkCredential credential, ConnectState state)
     {
-        return mechanism.__n5feceb66ffc86f38d952786c(null, credential, this);
+        return mechanism.GetSetting(null, credential, this);
     }
 
     internal class ConnectResult : ServerConnection.PendingRequest
@@ -339,7 +339,7 @@ internal partial class MailConnection : ServerConnection
         {
         }
 
-        internal override void __n5feceb66ffc86f38d952786c(bool completed)
+        internal override void OnCompleted(bool completed)
         {
         }
     }

@@ -145,7 +145,7 @@ partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel, ISeriali
             }
             // The handler is chosen from the Outlook message class, so the concrete type returned
             // depends on that class.
-            return MessageClassRegistry.GetInstance().FindHandler(outlookMessage.GetMessageClass()).CreateMessage(outlookMessage);
+            return MessageClassRegistry.GetInstance().FindHandler(outlookMessage.GetMessageClass()).Convert(outlookMessage);
         }
         if (format == MessageFormat.GetEmpty())
         {
@@ -205,7 +205,7 @@ partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel, ISeriali
         }
         TnefMessage tnefMessage = new TnefMessage(stream);
         OutlookMessage2 outlookMessage = tnefMessage.ToMailItem();
-        return MessageClassRegistry.GetInstance().FindHandler(outlookMessage.GetMessageClass()).CreateMessage(outlookMessage);
+        return MessageClassRegistry.GetInstance().FindHandler(outlookMessage.GetMessageClass()).Convert(outlookMessage);
     }
 
     public static MailMessage2 LoadFromFileReadable(string fileName)
@@ -395,7 +395,7 @@ partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel, ISeriali
         // CreateCopy rather than shared with the original.
         for (int i = 0; i < Attachments2.Count; i++)
         {
-            clone.Attachments2.Add(Attachments2[i].CreateCopy());
+            clone.Attachments2.Add(Attachments2[i].Clone());
         }
         for (int i = 0; i < AlternateViews.Count; i++)
         {
@@ -403,7 +403,7 @@ partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel, ISeriali
         }
         for (int i = 0; i < Attachments3.Count; i++)
         {
-            clone.Attachments3.Add(Attachments3[i].CreateCopy());
+            clone.Attachments3.Add(Attachments3[i].Copy());
         }
         return clone;
     }

@@ -190,13 +190,13 @@ internal partial class MailMessage2
         if (A_2 == null)
         {
             A_2 = Attachment3.LoadTyped(text, contentType);
-            this.CopyHeaders(A_0, A_2.GetEntity().Headers);
+            CopyHeaders(A_0, A_2.GetEntity().Headers);
             this.GetAlternateViews().Add(A_2);
         }
         else
         {
             A_2.SetContent(text, contentType);
-            this.CopyHeaders(A_0, A_2.GetEntity().Headers);
+            CopyHeaders(A_0, A_2.GetEntity().Headers);
         }
         return text;
     }

@@ -241,9 +241,9 @@ internal partial class MailMessage2 {
                         subject = headers.GetFirstValue(HeaderNames.GetName(ErrorCode4.Subject)) as EncodedText;
                     } catch {
                     }
-                    if (subject != null && !string.IsNullOrEmpty(subject.Text())) {
+                    if (subject != null && !string.IsNullOrEmpty(subject.Text)) {
                         // A non-empty subject replaces the ATT name; ".eml" is still appended.
-                        fileName = subject.Text();
+                        fileName = subject.Text;
                     }
                 }
                 fileName += ".eml";

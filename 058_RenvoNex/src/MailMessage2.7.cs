@@ -148,7 +148,7 @@ internal partial class MailMessage2
 		Attachments2.Add (attachment);
 	}
 
-	private void FindBodyParts (MessageView view, ref MessagePart plainPart, ref MessagePart htmlPart)
+	internal void FindBodyParts (MessageView view, ref MessagePart plainPart, ref MessagePart htmlPart)
 	{
 		if (view.GetChildParts ().Count < 1)
 			return;

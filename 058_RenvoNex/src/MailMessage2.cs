@@ -459,7 +459,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
             // so this has effects beyond the body.
             if (MessageEncoding().Equals(Encoding.ASCII))
             {
-                MessageEncoding(EncodingSettings.Instance.DefaultEncoding());
+                MessageEncoding(EncodingSettings.Instance.GetEncoding());
             }
             // Reached only when no body encoding was set and the HTML has non-ASCII characters.
             // After the check above, the encoding chosen here is never ASCII.

@@ -27,7 +27,7 @@ internal class MailMessageHeaders
 	/// </summary>
 	internal MailMessageHeaders()
 	{
-		this.mailItem = EncodingDefaults.Default;
+		this.mailItem = EncodingSettings.Instance;
 	}
 
 	/// <summary>
@@ -271,7 +271,7 @@ internal class MailMessageHeaders
 		{
 			return null;
 		}
-		return encodedText.GetText();
+		return encodedText.Text;
 	}
 
 	/// <summary>
@@ -287,7 +287,7 @@ internal class MailMessageHeaders
 			return;
 		}
 		// Rejects values that would break the header line before anything is stored.
-		if (DateFormatter.IsInvalidHeaderValue(value))
+		if (AddressParser.HasCROrLF(value))
 		{
 			throw new ArgumentException("The string is not in the form required for a subject.");
 		}
@@ -297,11 +297,11 @@ internal class MailMessageHeaders
 			encodedText = new EncodedText();
 			this.headers.SetHeaderValue(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.Subject), encodedText);
 		}
-		if (encodedText.GetEncoding() == null && !MailPart.IsValidEncodedWordText(value, false))
+		if (encodedText.Encoding == null && !MailPart.IsValidEncodedWordText(value, false))
 		{
 			try
 			{
-				encodedText.SetEncoding((this.mailItem != null && this.mailItem.GetEncoding() != null) ? this.mailItem.GetEncoding() : MimeReader.GetDefaultEncoding());
+				encodedText.SetEncoding((this.mailItem != null && this.mailItem.GetEncoding() != null) ? this.mailItem.GetEncoding() : MimeReader.GetEncoding());
 			}
 			catch
 			{
@@ -321,7 +321,7 @@ internal class MailMessageHeaders
 	/// </summary>
 	internal void MessageId(string value)
 	{
-		if (value != null && DateFormatter.IsInvalidHeaderValue(value))
+		if (value != null && AddressParser.HasCROrLF(value))
 		{
 			throw new ArgumentException();
 		}
@@ -335,7 +335,7 @@ internal class MailMessageHeaders
 
 	internal void XMailer(string value)
 	{
-		if (value != null && DateFormatter.IsInvalidHeaderValue(value))
+		if (value != null && AddressParser.HasCROrLF(value))
 		{
 			throw new ArgumentException();
 		}
@@ -374,7 +374,7 @@ internal class MailMessageHeaders
 		{
 			return null;
 		}
-		return encodedText.GetEncoding();
+		return encodedText.Encoding;
 	}
 
 	/// <summary>

@@ -5,7 +5,7 @@ using RenvoNex;
 using RenvoNex.Implementation.Messages;
 using RenvoNex.Outlook;
 
-internal class MailPart : IMailItem
+internal partial class MailPart : IMailItem
 {
     internal const string DefaultCharsetName = "utf-8";
     private Encoding _subjectEncoding;
@@ -482,7 +482,7 @@ internal class MailPart : IMailItem
 
     internal static bool IsKnownEncodingName(string encoding)
     {
-        EncodingInfo[] possibleEncodings = Encoding.GetEncodings();
+        System.Text.EncodingInfo[] possibleEncodings = Encoding.GetEncodings();
         //normalize encoding string
         encoding = encoding.Trim();
 
@@ -500,7 +500,7 @@ internal class MailPart : IMailItem
 
     internal static Encoding FindEncodingByName(string encoding)
     {
-        EncodingInfo[] possibleEncodings = Encoding.GetEncodings();
+        System.Text.EncodingInfo[] possibleEncodings = Encoding.GetEncodings();
         encoding = encoding.Trim();
 
         foreach (var info in possibleEncodings)
@@ -721,7 +721,7 @@ internal class MailPart : IMailItem
         // throwing.
         if (!CodePageInfo.TryGetEncoding(charset, out headerEncoding))
         {
-            headerEncoding = MimeReader.GetDefaultEncoding();
+            headerEncoding = MimeReader.GetEncoding();
         }
 
         return headerEncoding.GetString(bytes, 0, decodedLength);

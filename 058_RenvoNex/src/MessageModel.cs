@@ -1,6 +1,6 @@
 using System;
 
-internal sealed class MessageModel : IItemProvider
+internal sealed partial class MessageModel : IItemProvider
 {
     private ComponentKeyedCollection properties;
     private ItemCollection4 entries;

@@ -216,7 +216,7 @@ internal sealed class MimePartParser : MultipartReader
 		return records;
 	}
 
-	protected override int ReadLine()
+	protected override int SkipNewLines()
 	{
 		// The line counter advances once per call that skipped at least one newline, however many
 		// were skipped.
@@ -226,7 +226,7 @@ internal sealed class MimePartParser : MultipartReader
 		return count;
 	}
 
-	protected override void ValidateAsciiContent()
+	protected override void AdvanceByte()
 	{
 		base.AdvanceByte();
 		if (allowEightBit)

@@ -54,7 +54,7 @@ internal sealed class MsgFileWriter {
     public MsgFileWriter(System.IO.Stream stream) {
         // The sector size must be set before any position-to-sector conversion in this writer is
         // done.
-        SectorLayout.SetSectorSize(SectorLayout.SectorSizeKind.Bytes512);
+        SectorLayout.SetSectorSize(SectorLayout.SectorSizeKind.Size512);
         output = stream;
         // The first sector is kept empty for the header, which Finish writes once all start
         // sectors are known.
@@ -184,8 +184,8 @@ internal sealed class MsgFileWriter {
         // The mini stream is stored in regular sectors. Its start and length go on entry 0, which
         // is the root.
         if ((miniStream.Length > 0)) {
-            directoryEntry.hks(0u).StartSector = AllocateSectors(miniStream, true, out tempIndex);
-            directoryEntry.hks(0u).StreamSize = miniStream.Length;
+            directoryEntry[0u].StartSector = AllocateSectors(miniStream, true, out tempIndex);
+            directoryEntry[0u].StreamSize = miniStream.Length;
             header.MiniFatStart = AllocateSectors(miniAllocationTable.SerializeToStream(), true, out header.miniFatSectorCount);
         }
         else {
@@ -269,11 +269,11 @@ internal sealed class MsgFileWriter {
         uint index = AllocateSectors(data, false, out tempIndex);
         StorageEntry fileEntry = new StorageEntry(propertyString, index, data.Length);
         //query the name of the storage
-        if ((root.kpc() == name)) {
-            root.kpe().Add(propertyString, fileEntry);
+        if ((root.GetName() == name)) {
+            root.GetProperties().Add(propertyString, fileEntry);
             return;
         }
-        root.kpe(name).kpe().Add(propertyString, fileEntry);
+        root.FindChild(name).GetProperties().Add(propertyString, fileEntry);
     }
     
     /// <summary>
@@ -284,11 +284,11 @@ internal sealed class MsgFileWriter {
     private void AddStorage(string streamName, string parentName) {
         StorageEntry storageEntry = new StorageEntry(streamName);
         //query the name of the storage
-        if ((root.kpc() == parentName)) {
-            root.kpe().Add(streamName, storageEntry);
+        if ((root.GetName() == parentName)) {
+            root.GetProperties().Add(streamName, storageEntry);
             return;
         }
-        root.kpe(parentName).kpe().Add(streamName, storageEntry);
+        root.FindChild(parentName).GetProperties().Add(streamName, storageEntry);
     }
     
     /// <summary>
@@ -298,34 +298,34 @@ internal sealed class MsgFileWriter {
     /// <param name="directoryList">The list of directory entries.</param>
     /// <param name="isLast">True if the node is the last of its siblings.</param>
     private void AddDirectoryEntries(StorageEntry node, DirectoryEntryList directoryList, bool isLast) {
-        bool isRootStorage = (node.kpc() == RootEntryName);
+        bool isRootStorage = (node.GetName() == RootEntryName);
         // Only the root entry gets a class identifier. Every other entry uses an empty Guid.
         System.Guid classIdentifier = isRootStorage ? new System.Guid("{00020d0b-0000-0000-c000-000000000046}") : System.Guid.Empty;
         //initialize directory entry for current storage
-        DirectoryEntry currentEntry = new DirectoryEntry(node.kpc(), isRootStorage, classIdentifier);
+        DirectoryEntry currentEntry = new DirectoryEntry(node.GetName(), isRootStorage, classIdentifier);
         directoryList.Add(currentEntry);
-        if ((node.kpe().Count > 0)) {
+        if ((node.GetProperties().Count > 0)) {
             //set child
             currentEntry.ChildId = ((uint)(directoryList.Count));
         }
         //for all children
         int index = 0;
-        foreach (StorageEntry child in node.kpe().Values) {
+        foreach (StorageEntry child in node.GetProperties().Values) {
             // A size of -1 marks a storage, which is walked recursively. Any other value is a
             // stream entry that carries its size and start sector.
-            if ((child.kpd() != -1)) {
-                DirectoryEntry directoryEntry = new DirectoryEntry(child.kpc(), EntryKind.Stream, child.kpd());
-                directoryEntry.StartSector = child.kpf();
+            if ((child.GetRank() != -1)) {
+                DirectoryEntry directoryEntry = new DirectoryEntry(child.GetName(), EntryKind.Stream, child.GetRank());
+                directoryEntry.StartSector = child.GetSequence();
                 directoryList.Add(directoryEntry);
                 // Siblings are linked in insertion order, each pointing to the next, and the last
                 // one gets no link.
-                if ((index < (node.kpe().Count - 1))) {
+                if ((index < (node.GetProperties().Count - 1))) {
                     //set next sibling
                     directoryEntry.RightSiblingId = ((uint)(directoryList.Count));
                 }
             }
             else {
-                AddDirectoryEntries(child, directoryList, (index == (node.kpe().Count - 1)));
+                AddDirectoryEntries(child, directoryList, (index == (node.GetProperties().Count - 1)));
             }
             index = (index + 1);
         }

@@ -6,7 +6,7 @@ using System.IO;
 /// Serializes a message model into a compound file, writing properties, recipients, attachments
 /// and, for the top-level message only, the named-property mapping storage.
 /// </summary>
-internal sealed class MsgPropertyWriter : ContentWriter
+internal sealed partial class MsgPropertyWriter : ContentWriter
 {
     public MsgPropertyWriter()
     {

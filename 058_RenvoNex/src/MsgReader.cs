@@ -65,7 +65,7 @@ internal sealed class MsgReader : IDisposable
 		}
 		for (int i = 0; i < entries.Count; i++)
 		{
-			EntryDescriptor entry = entries.GetItem(i);
+			EntryDescriptor entry = entries[i];
 			IRemoteEntity handler = MsgNodeFactory.GetInstance().Lookup(entry.GetName());
 			// The low 16 bits of the handler's tag give the property type; the multi-value text
 			// types may be stored as one stream per value.

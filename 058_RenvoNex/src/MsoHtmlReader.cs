@@ -159,13 +159,13 @@ internal class MsoHtmlReader : RtfConversionStep, CharBufferSink, IDisposable
 			this.ApplyBreakBefore(info.Breaks.BeforeEnd());
 		}
 	}
-	bool CharBufferSink.IsReady()
+	bool CharBufferSink.HasPendingOutput()
 	{
 		// When embedded, the host owns the output, so this reader always reports ready and never
 		// flushes.
 		if (!this.embedded)
 		{
-			return ((CharBufferSink)this.output).IsReady();
+			return ((CharBufferSink)this.output).HasPendingOutput();
 		}
 		return true;
 	}

@@ -4,7 +4,7 @@ using System.Text;
 /// <summary>
 /// Attachment reader/writer class.
 /// </summary>
-internal class NameIdEntry : EntryBase2, PropertyValue
+internal class NameIdEntry : EntryBase2
 {
     #region constructor
     public NameIdEntry()
@@ -13,20 +13,14 @@ internal class NameIdEntry : EntryBase2, PropertyValue
     #endregion
 
     #region public properties
-    public override string TypeName
+    public override string Name()
     {
-        get
-        {
-            return "AttachmentImpl";
-        }
+        return "AttachmentImpl";
     }
 
-    public override long TypeId
+    public override long Size()
     {
-        get
-        {
-            return 9223372036854774805L;
-        }
+        return 9223372036854774805L;
     }
     #endregion
 
@@ -151,7 +145,7 @@ internal class NameIdEntry : EntryBase2, PropertyValue
 
         foreach (ArchiveEntry attach in attCollection)
         {
-            PropertyValue entity = attachFinal.ResolveName(attach.GetName());
+            PropertyValue entity = attachFinal.ResolveName(attach.Name());
 
             if (entity is EntryBase2)
             {
@@ -177,7 +171,7 @@ internal class NameIdEntry : EntryBase2, PropertyValue
     #endregion
 
     #region public methods
-    public override PropertyValue CreateInstance()
+    public override PropertyValue CreateEntry()
     {
         return new NameIdEntry();
     }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// thread reads or writes can corrupt it, so fill each map completely before sharing it. Indexing
 /// with a key that is absent throws KeyNotFoundException; TryGetValue avoids that.
 /// </summary>
-internal class NameIdMaps
+internal partial class NameIdMaps
 {
     internal static Dictionary<string, int> NameIdMap01;
     internal static Dictionary<string, int> NameIdMap02;

@@ -26,7 +26,7 @@ internal class NameNode : MsgEntryBase, IRemoteEntity
 			{
 				EntryDescriptor entry = (EntryDescriptor)enumerator.Current;
 				// Each entry goes to the handler the store picks for its key.
-				IRemoteEntity entity = store.eyi(entry.__nef2d127de37b942baad06145());
+				IRemoteEntity entity = store.FindEntry(entry.__nef2d127de37b942baad06145());
 				entity.Load(store, entry, storage);
 			}
 		}

@@ -1,4 +1,4 @@
-internal class NameSerializer : EntryBase2, PropertyValue
+internal class NameSerializer : EntryBase2
 {
 	public NameSerializer()
 	{
@@ -17,30 +17,24 @@ internal class NameSerializer : EntryBase2, PropertyValue
 		MsgPropertyWriter parameters = new MsgPropertyWriter();
 		foreach (ArchiveEntry item in A_2)
 		{
-			PropertyValue items = parameters.ResolveName(item.__nef2d127de37b942baad06145());
+			PropertyValue items = parameters.ResolveName(item.Name());
 			items.__n5feceb66ffc86f38d952786c(parameters, item, A_3);
 		}
 		A_0.__n5feceb66ffc86f38d952786c(parameters);
 	}
 
-	public override PropertyValue CreateSerializer()
+	public override PropertyValue CreateEntry()
 	{
 		return new NameSerializer();
 	}
 
-	public override string ElementName
+	public override string Name()
 	{
-		get
-		{
-			return "Name";
-		}
+		return "Name";
 	}
 
-	public override long TypeId
+	public override long Size()
 	{
-		get
-		{
-			return 9223372036854774805L;
-		}
+		return 9223372036854774805L;
 	}
 }

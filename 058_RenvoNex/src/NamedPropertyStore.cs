@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-internal sealed class NamedPropertyStore : CodePageStore {
+internal sealed partial class NamedPropertyStore : CodePageStore {
     private const long GuidStreamTag = 0x00020102L;
     private const long EntryStreamTag = 0x00030102L;
     private const long StringStreamTag = 0x00040102L;

@@ -1,35 +1,38 @@
 internal partial class NamedTimestamp : EntryWriter
 {
+    private long koc;
+    private string kod;
+
     public NamedTimestamp(long timestamp, string label)
     {
         koc = timestamp;
         kod = label;
     }
 
-    public override PropertyValue __n5feceb66ffc86f38d952786c()
+    public override PropertyValue CreateCopy()
     {
         // The copy carries the same timestamp and label.
         return new NamedTimestamp(koc, kod);
     }
 
-    public override void __n5feceb66ffc86f38d952786c(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage storage)
+    public override void Write(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage storage)
     {
         // The read result is not checked, so a short read leaves the rest of the buffer as zeros.
         byte[] data = new byte[entry.ContentLength()];
-        storage.GetStream(entry.__nef2d127de37b942baad06145()).Read(data, 0, (int)entry.ContentLength());
+        storage.GetStream(entry.Name()).Read(data, 0, (int)entry.ContentLength());
         // The entry's content is written under its name with the default type code.
-        PropertyItem item = new PropertyItem(entry.__nef2d127de37b942baad06145(), EntrySize(), PropertyItem.DefaultTypeCode, data);
+        PropertyItem item = new PropertyItem(entry.Name(), EntrySize(), PropertyItem.DefaultTypeCode, data);
         writer.__n5feceb66ffc86f38d952786c(item, PropertyItem.DefaultTypeCode, EntrySize());
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Label()
+    public override string EntryName()
     {
         return kod;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override long Timestamp()
+    public override long EntrySize()
     {
         return koc;
     }

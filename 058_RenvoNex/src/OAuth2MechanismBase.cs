@@ -3,7 +3,7 @@ using System.Net;
 /// <summary>
 /// Base of the XOAUTH2 login mechanism.
 /// </summary>
-internal abstract class OAuth2MechanismBase : ICredentialProvider2
+internal abstract partial class OAuth2MechanismBase : ICredentialProvider2
 {
 	protected OAuth2MechanismBase()
 	{

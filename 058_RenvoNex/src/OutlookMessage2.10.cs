@@ -14,7 +14,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
     private void WriteMessageProperties(CompoundStorage storage, EmbeddedMessage2 message)
     {
         storage.AddStorage("__substg1.0_3701000D", new CompoundStorage());
-        LongKeyDictionary properties = message.njo();
+        LongKeyDictionary properties = message.GetStreamProperties();
         IEnumerator enumerator = properties.__n4e07408562bedb8b60ce05c1().GetEnumerator();
         try
         {
@@ -61,14 +61,14 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             // recursive call can add it again without a duplicate name.
             attachmentStorage.Remove("__substg1.0_3701000D");
             // Recursion depth follows the nesting of embedded messages.
-            if (embeddedMessage.njn())
+            if (embeddedMessage.IsPropertyBased())
                 this.WriteMessageProperties(attachmentStorage, embeddedMessage);
             else
                 this.WriteRecipients(attachmentStorage, embeddedMessage);
         }
 
-        MemoryStream propertyStream = message.njp(outlookMessage);
-        ((CompoundStorage)storage["__substg1.0_3701000D"]).AddStream(outlookMessage.GetPropertyStore().gjn(), propertyStream);
+        MemoryStream propertyStream = message.GetPropertyStream(outlookMessage);
+        ((CompoundStorage)storage["__substg1.0_3701000D"]).AddStream(outlookMessage.GetPropertyStore().FormatVersion(), propertyStream);
     }
 
     private string ReadDisplayNames(byte[] data)
@@ -119,12 +119,12 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         string storageName = "__substg1.0_3701000D";
         CompoundStorage messageStorage;
         // Without a format object, the storage gets the fixed class id given below.
-        if (!ReferenceEquals(message.njq(), DocumentFormat.__n5feceb66ffc86f38d952786c()))
-            messageStorage = new CompoundStorage(message.njq().Id());
+        if (!ReferenceEquals(message.GetFormat(), DocumentFormat.None))
+            messageStorage = new CompoundStorage(message.GetFormat().FormatId);
         else
             messageStorage = new CompoundStorage(new Guid("{00000316-0000-0000-c000-000000000046}"));
         storage.AddStorage(storageName, messageStorage);
-        foreach (PropertyValue property in message.njp().__n4b227777d4dd1fc61c6f884f())
+        foreach (PropertyValue property in message.GetChildren().__n4b227777d4dd1fc61c6f884f())
             ((CompoundStorage)storage["__substg1.0_3701000D"]).AddStream(property.Name(),
                 new MemoryStream(property.Data()));
     }

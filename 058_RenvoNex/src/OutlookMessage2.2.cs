@@ -395,7 +395,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 					RtfCompression.GetBytes("smime.p7m", decodeType)));
 				// This assumes the encrypted payload is the first attachment. A message with no
 				// attachments fails here.
-				msgImpl.Attachments()[0].GetEntity().Save(contentStream);
+				msgImpl.Attachments()[0].GetStore().WriteTo(contentStream);
 			}
 			signedOutput.SaveEntry(new PropertyValue(ConstantTable.AttachDataBinary, contentStream.ToArray()));
 			message.GetAttachmentList().Add(signedOutput);

@@ -25,7 +25,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 		if (((RenvoNex.Outlook.IOutlookMessageImpl)this).OutlookHeaders != null
 		    && ((RenvoNex.Outlook.IOutlookMessageImpl)this).OutlookHeaders.Count != 0)
 		{
-			SaveEntry(new PropertyValue(ConstantTable.HeadersProperty, Encoding.Unicode.GetBytes(outlookHeaders.ToText())));
+			SaveEntry(new PropertyValue(ConstantTable.HeadersProperty, Encoding.Unicode.GetBytes(headers.FormatHeaders())));
 		}
 
 		// And all other Properties

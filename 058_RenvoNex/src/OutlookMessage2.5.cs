@@ -103,7 +103,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         foreach (IOutlookRecipient outlookRecipient in ((IOutlookMessageImpl)this).Recipients)
         {
             OutlookRecipient recipient = (OutlookRecipient)outlookRecipient;
-            if (recipient.GetRecipientType() != recipientType)
+            if (outlookRecipient.RecipientType != recipientType)
             {
                 continue;
             }
@@ -111,7 +111,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             {
                 text += "; ";
             }
-            text += recipient.GetDisplayName();
+            text += outlookRecipient.DisplayName;
         }
         // Unicode messages store the list under the tag one above the base tag, as UTF-16 bytes;
         // other messages use the base tag with bytes in the message's code page. If the type is

@@ -37,14 +37,14 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         headerItem2.SetDataFromInt64(data.Length);
     }
 
-    private void AddAttachment(ContentEntry entry, ResultOrder order, bool inline)
+    private void AddAttachment(MimeEntity2 entry, ResultOrder order, bool inline)
     {
         // Get reference
         string reference;
-        if (entry.GetContentLocation() != null
-            && (entry.GetContentLocation().IsAbsoluteUri || RtfCompression.IsGuidString(entry.GetContentId())))
+        if (entry.zd() != null
+            && (entry.zd().IsAbsoluteUri || RtfCompression.IsGuidString(entry.GetContentId())))
         {
-            reference = entry.GetContentLocation().OriginalString;
+            reference = entry.zd().OriginalString;
         }
         else
         {
@@ -128,7 +128,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             }
 
             OutlookMessage2 converted;
-            if (message.Headers.ToNameValueCollection().Get("Content-class") == "urn:content-classes:calendarmessage" && hasCalendar)
+            if (message.Headers.Headers["Content-class"] == "urn:content-classes:calendarmessage" && hasCalendar)
             {
                 converted = this.CreateFromCalendarItem(message);
                 this.WriteNamedProperties(converted);
@@ -193,7 +193,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 
         // Angle brackets are stripped from the content-id; an id made only of brackets is skipped
         // and gets no content-id entries.
-        string contentId = part.Headers.GetValues()[HeaderNames.GetName(ErrorCode4.ContentId)];
+        string contentId = part.Headers[HeaderNames.GetName(ErrorCode4.ContentId)];
         if (!string.IsNullOrEmpty(contentId))
         {
             contentId = contentId.TrimStart('<').TrimEnd('>');

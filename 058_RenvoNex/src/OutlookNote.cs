@@ -90,6 +90,18 @@ internal sealed class OutlookNote : IMailAddressInfo
     {
         this.top = value;
     }
+    string IMailAddressInfo.DisplayName()
+    {
+        return this.messageClass;
+    }
+    string IMailAddressInfo.Address()
+    {
+        return Address;
+    }
+    string IMailAddressInfo.Label()
+    {
+        return Label;
+    }
     /// <summary>
     /// Exposes the note's subject through the IMailAddressInfo member.
     /// </summary>

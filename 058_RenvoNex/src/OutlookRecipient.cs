@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using RenvoNex.Outlook;
 
-internal class OutlookRecipient : CodePageStore, IOutlookRecipient
+internal partial class OutlookRecipient : CodePageStore, IOutlookRecipient
 {
 	#region DisplayName Property
 	string IOutlookRecipient.DisplayName

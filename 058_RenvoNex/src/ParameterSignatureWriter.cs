@@ -22,7 +22,7 @@ internal class ParameterSignatureWriter : ImapCommandBase
         return tag;
     }
 
-    protected override string WriteCommand(MailConnection connection, bool withPrefix, string argument)
+    protected override string CreateTag(MailConnection connection, bool withPrefix, string argument)
     {
         string tag = connection.GetResponseBuffer().NextTag();
         connection.GetWriteBuffer().Write(tag);

@@ -10,15 +10,15 @@ internal class PasswordCommand : CommandBase
 	/// <param name="session">session</param>
 	/// <param name="password">password</param>
 	/// <returns>the name of the command.</returns>
-	internal override string DoAuthentication(SaslSessionClient session, string password)
+	internal override string WriteCommand(SaslSessionClient session, string password)
 	{
 		string text = "PASS";
 		// Writes the command, a space (byte 32), the password and CRLF; the password is sent as
 		// given.
-		session.GetWriteBuffer().WriteByte(ProtocolRegistry.PassCommand);
+		session.GetWriteBuffer().Write(ProtocolRegistry.PassCommand);
 		session.GetWriteBuffer().WriteByte((byte)32);
-		session.GetWriteBuffer().WriteByte(password);
-		session.GetWriteBuffer().WriteByte(ProtocolRegistry.CrLfBytes);
+		session.GetWriteBuffer().WriteString(password);
+		session.GetWriteBuffer().Write(ProtocolRegistry.CrLfBytes);
 		return text;
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Net;
 
-internal class PlainAuthenticator : Authenticator
+internal partial class PlainAuthenticator : Authenticator
 {
 	private Hashtable syncRoot = new Hashtable();
 

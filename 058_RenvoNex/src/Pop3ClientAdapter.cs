@@ -40,7 +40,7 @@ internal partial class Pop3ClientAdapter : SecureTransport
     }
     internal ImapStatusResponse GetStatus(out long messageCount, out long mailboxSize)
     {
-        return ProtocolRegistry.Reader.Stat(innerConnection, out messageCount, out mailboxSize);
+        return ProtocolRegistry.Reader.ExecuteStat(innerConnection, out mailboxSize, out messageCount);
     }
     internal RenvoNex.Pop3.Pop3MessageInfoCollection Search(SearchQuery query)
     {
@@ -190,15 +190,15 @@ internal partial class Pop3ClientAdapter : SecureTransport
         switch (name)
         {
             case "To":
-                return CompareText(messageInfo.GetReplyToAddresses().ToString(), opr, value);
+                return CompareText(messageInfo.GetReplyToAddresses.ToString(), opr, value);
             case "Cc":
-                return CompareText(messageInfo.GetToAddresses().ToString(), opr, value);
+                return CompareText(messageInfo.GetToAddresses.ToString(), opr, value);
             case "From":
-                return CompareText(messageInfo.GetCcAddresses().ToString(), opr, value);
+                return CompareText(messageInfo.GetCcAddresses.ToString(), opr, value);
             case "Subject":
-                return CompareText(messageInfo.GetSubject(), opr, value);
+                return CompareText(messageInfo.GetSubject, opr, value);
             case "InternalDate":
-                System.DateTime date = messageInfo.GetDate();
+                System.DateTime date = messageInfo.GetDate;
                 // The message date is turned into text and parsed again in CompareDate. The query
                 // value is parsed with the current culture, so an unparsable value throws
                 // FormatException.
@@ -281,7 +281,7 @@ internal partial class Pop3ClientAdapter : SecureTransport
         }
         // A null UIDL result is treated as an empty list, so the merge loop below still runs
         // safely.
-        RenvoNex.Pop3.Pop3MessageInfoCollection uidList = ProtocolRegistry.Converter.Uidl(innerConnection) ?? new RenvoNex.Pop3.Pop3MessageInfoCollection();
+        RenvoNex.Pop3.Pop3MessageInfoCollection uidList = ProtocolRegistry.Converter.GetUidlList(innerConnection) ?? new RenvoNex.Pop3.Pop3MessageInfoCollection();
         RenvoNex.Pop3.Pop3MessageInfoCollection target = sizeList;
         RenvoNex.Pop3.Pop3MessageInfoCollection source = uidList;
         if (uidList.Count > sizeList.Count)
@@ -325,15 +325,15 @@ internal partial class Pop3ClientAdapter : SecureTransport
     }
     internal Pop3Message GetMessageInfo(string number, ConnectionOptions options)
     {
-        Pop3Message message = ProtocolRegistry.Converter.Uidl(innerConnection, number);
+        Pop3Message message = ProtocolRegistry.Converter.GetUidlEntry(innerConnection, number);
         if ((options & ConnectionOptions.Size) != 0)
         {
             Pop3Message sizeInfo = ProtocolRegistry.Tokenizer.List(innerConnection, number);
             // Size is copied only when LIST returned one, so a missing size never clears the UIDL
             // data.
-            if (sizeInfo.GetSize() != null)
+            if (((RenvoNex.Pop3.IPop3MessageInfo)sizeInfo).Size > 0L)
             {
-                message.SetSize(sizeInfo.GetSize());
+                message.SetSize(((RenvoNex.Pop3.IPop3MessageInfo)sizeInfo).Size);
             }
         }
         if ((options & ConnectionOptions.Headers) != 0)
@@ -346,7 +346,7 @@ internal partial class Pop3ClientAdapter : SecureTransport
     }
     internal RenvoNex.Pop3.Pop3MessageInfoCollection GetUniqueIdList()
     {
-        return ProtocolRegistry.Converter.Uidl(innerConnection);
+        return ProtocolRegistry.Converter.GetUidlList(innerConnection);
     }
     internal RenvoNex.Pop3.Pop3MessageInfoCollection GetSizeList()
     {
@@ -358,7 +358,7 @@ internal partial class Pop3ClientAdapter : SecureTransport
     }
     internal Pop3Message GetMessageUniqueId(string number)
     {
-        return ProtocolRegistry.Converter.Uidl(innerConnection, number);
+        return ProtocolRegistry.Converter.GetUidlEntry(innerConnection, number);
     }
     internal ImapStatusResponse Noop()
     {
@@ -374,11 +374,11 @@ internal partial class Pop3ClientAdapter : SecureTransport
     }
     internal MailMessage2 GetMessageHeaders(int number, int lineCount)
     {
-        return ProtocolRegistry.Resolver.Top(innerConnection, string.Format("{0} {1}", (object)number, (object)lineCount));
+        return ProtocolRegistry.Resolver.RetrieveMessage(innerConnection, string.Format("{0} {1}", (object)number, (object)lineCount));
     }
     internal MailMessage2 GetMessageHeaders(string number, int lineCount)
     {
-        return ProtocolRegistry.Resolver.Top(innerConnection, string.Format("{0} {1}", (object)number, (object)lineCount));
+        return ProtocolRegistry.Resolver.RetrieveMessage(innerConnection, string.Format("{0} {1}", (object)number, (object)lineCount));
     }
     internal ImapStatusResponse Reset()
     {
@@ -394,7 +394,7 @@ internal partial class Pop3ClientAdapter : SecureTransport
     }
     internal override void Connect(string host, int port)
     {
-        OpenConnection(host, port);
+        Connect(host, port, UseSsl);
     }
     internal void Connect(string host, int port, bool useSsl)
     {

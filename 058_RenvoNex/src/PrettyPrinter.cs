@@ -22,14 +22,14 @@ internal class PrettyPrinter : RtfConversionStep, CharBufferSink, IDisposable
         this.source.AttachSink(this);
     }
 
-    public bool CanAcceptMore()
+    public bool HasPendingOutput()
     {
-        return ((CharBufferSink)this.output).CanAcceptMore();
+        return ((CharBufferSink)this.output).HasPendingOutput();
     }
 
-    public void Release()
+    public void Flush()
     {
-        ((CharBufferSink)this.output).ReleaseResources();
+        ((CharBufferSink)this.output).Flush();
     }
 
     /// <summary>

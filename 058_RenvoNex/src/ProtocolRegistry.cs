@@ -17,8 +17,8 @@ internal sealed class ProtocolRegistry {
   internal static DispatcherService Dispatcher = new DispatcherService();
   internal static FormatterService Formatter = new FormatterService();
   internal static TopResponseReader Resolver = new TopResponseReader();
-  internal static Pop3ListClient Converter = new Pop3ListClient();
-  internal static Pop3UidlReader Tokenizer = new Pop3UidlReader();
+  internal static Pop3UidlReader Converter = new Pop3UidlReader();
+  internal static Pop3ListClient Tokenizer = new Pop3ListClient();
   internal static DeleteCommand Encoder = new DeleteCommand();
   internal static StartTlsCommand Decoder = new StartTlsCommand();
   internal static MapperService Mapper = new MapperService();

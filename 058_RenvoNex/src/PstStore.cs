@@ -724,9 +724,9 @@ internal class PstStore : System.IDisposable {
 						EmbeddedMessage2 wrapper = new EmbeddedMessage2(source.Tag());
 						wrapper.CopyDataFrom(stream.ToArray());
 						foreach (PropertyValue entry in embedded.GetEntries().__n4b227777d4dd1fc61c6f884f()) {
-							wrapper.njp().__n5feceb66ffc86f38d952786c(entry.Tag(), entry);
+							wrapper.GetChildren().__n5feceb66ffc86f38d952786c(entry.Tag(), entry);
 						}
-						wrapper.njo(DocumentFormat.Outlook);
+						wrapper.SetFormat(DocumentFormat.Outlook);
 						attachment.WriteRecord(wrapper, 6L, source.Tag());
 						attachment.GetRootStorage().GetEntries().__n5feceb66ffc86f38d952786c(source.Tag(), PropertyValue.CreateWithDataPair(source.Tag(), 4294967295L, 16777216L));
 					}
@@ -771,11 +771,11 @@ internal class PstStore : System.IDisposable {
 								if (document.Root()[key] is System.IO.MemoryStream) {
 									byte[] streamData = ((System.IO.MemoryStream)document.Root()[key]).ToArray();
 									PropertyValue streamValue = new PropertyValue(key, index, 6L, streamData);
-									objectMessage.njp().__n5feceb66ffc86f38d952786c(index, streamValue);
+									objectMessage.GetChildren().__n5feceb66ffc86f38d952786c(index, streamValue);
 									index++;
 								}
 							}
-							objectMessage.njo(new DocumentFormat(document.Root().kly()));
+							objectMessage.SetFormat(new DocumentFormat(document.Root().ClassId));
 							attachment.WriteRecord(objectMessage, 6L, source.Tag());
 							attachment.GetRootStorage().GetEntries().__n5feceb66ffc86f38d952786c(source.Tag(), PropertyValue.CreateWithDataPair(source.Tag(), 4294967295L, 67108864L));
 						}

@@ -7,7 +7,7 @@ internal class QuitCommand : CommandBase
     /// <summary>
     /// The argument is ignored; QUIT is sent as a bare CRLF-terminated line.
     /// </summary>
-    internal override string SendCommand(SaslSessionClient client, string argument)
+    internal override string WriteCommand(SaslSessionClient client, string argument)
     {
         string str = "QUIT";
         client.GetWriteBuffer().Write(ProtocolRegistry.QuitCommand);

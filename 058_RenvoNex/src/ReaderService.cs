@@ -23,12 +23,12 @@ internal class ReaderService : CommandBase
         {
             return response;
         }
-        NumberParser.bhr(items[0], out messageCount);
-        NumberParser.bhr(items[1], out occupiedSize);
+        NumberParser.TryParse(items[0], out messageCount);
+        NumberParser.TryParse(items[1], out occupiedSize);
         return response;
     }
 
-    internal override string GetVerb(SaslSessionClient session, string argument)
+    internal override string WriteCommand(SaslSessionClient session, string argument)
     {
         string result = "STAT";
         // The command bytes and CRLF are only queued in the write buffer. The returned string is
@@ -40,7 +40,7 @@ internal class ReaderService : CommandBase
 
     internal ImapStatusResponse ExecuteStat(SaslSessionClient session, out long occupiedSize, out long messageCount)
     {
-        string verb = GetVerb(session, (string)null);
+        string verb = WriteCommand(session, (string)null);
         return ParseStatResponse(ProtocolRegistry.Mapper.tcq(session, verb), verb, out occupiedSize, out messageCount);
     }
 }

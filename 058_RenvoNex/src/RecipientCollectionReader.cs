@@ -26,29 +26,29 @@ internal static class RecipientCollectionReader
                 OutlookRecipient re = new OutlookRecipient();
                 while (propertyCount > 0)
                 {
-                    MapiProperty entry = new MapiProperty(fileReader);
-                    PropertyValue value = entry.Value;
-                    FolderKind3 kind = entry.Kind;
+                    MapiValue entry = new MapiValue(fileReader);
+                    PropertyValue value = entry.GetValue();
+                    FolderKind3 kind = entry.GetPropertyType();
                     switch (kind)
                     {
                         case FolderKind3.String8:
-                            re.WriteRecord(value, PropertyValue.DefaultKind, (long)entry.Tag);
+                            re.WriteRecord(value, PropertyValue.DefaultKind, (long)entry.GetTag());
                             // String8 size counts one terminator byte, so a 5-byte value is
                             // recorded as 6.
-                            re.GetNestedProperties().GetEntries().Set((long)entry.Tag, PropertyValue.CreateWithTag((long)entry.Tag, value.Data.Length + 1));
+                            re.GetNestedProperties().GetEntries().Set((long)entry.GetTag(), PropertyValue.CreateWithTag((long)entry.GetTag(), value.Data().Length + 1));
                             break;
                         case FolderKind3.Unicode:
-                            re.WriteRecord(value, PropertyValue.DefaultKind, (long)entry.Tag);
+                            re.WriteRecord(value, PropertyValue.DefaultKind, (long)entry.GetTag());
                             // Unicode size counts a two-byte terminator, so a 10-byte value is
                             // recorded as 12.
-                            re.GetNestedProperties().GetEntries().Set((long)entry.Tag, PropertyValue.CreateWithTag((long)entry.Tag, value.Data.Length + 2));
+                            re.GetNestedProperties().GetEntries().Set((long)entry.GetTag(), PropertyValue.CreateWithTag((long)entry.GetTag(), value.Data().Length + 2));
                             break;
                         case FolderKind3.Binary:
-                            re.WriteRecord(value, PropertyValue.DefaultKind, (long)entry.Tag);
-                            re.GetNestedProperties().GetEntries().Set((long)entry.Tag, PropertyValue.CreateWithDataPair((long)entry.Tag, value.Data.Length, 50391043L));
+                            re.WriteRecord(value, PropertyValue.DefaultKind, (long)entry.GetTag());
+                            re.GetNestedProperties().GetEntries().Set((long)entry.GetTag(), PropertyValue.CreateWithDataPair((long)entry.GetTag(), value.Data().Length, 50391043L));
                             break;
                         default:
-                            re.GetNestedProperties().GetEntries().Set((long)entry.Tag, value);
+                            re.GetNestedProperties().GetEntries().Set((long)entry.GetTag(), value);
                             break;
                     }
                     // Written inside the property loop, so it is rewritten once per property with

@@ -9,7 +9,7 @@ class RequestWriter
 	/// </summary>
 	internal TaggedResponse WriteRequest(MailConnection connection, string request, int timeout)
 	{
-		string tag = connection.GetResponseBuffer().GetCmdTag();
+		string tag = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().WriteByte(tag);
 		connection.GetWriteBuffer().WriteByte((byte)32);
 		return WriteRequest(connection, request, tag, timeout);

@@ -310,7 +310,7 @@ internal class ResponseParser
 		int parsed = this.ParseChunk(data, offset, read, false, out literalLength);
 		if (parsed < read)
 		{
-			this.source.wkd(data, offset + parsed, read - parsed);
+			this.source.WriteToBuffer(data, offset + parsed, read - parsed);
 		}
 		return parsed;
 	}
@@ -371,9 +371,9 @@ internal class ResponseParser
 		}
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 		this.entries = new System.Collections.ArrayList();
-		if (folderName == null && this.source.yp().GetType().FullName == "System.Net.Sockets.NetworkStream")
+		if (folderName == null && this.source.GetBaseStream().GetType().FullName == "System.Net.Sockets.NetworkStream")
 		{
-			System.Net.Sockets.NetworkStream networkStream = this.source.yp() as System.Net.Sockets.NetworkStream;
+			System.Net.Sockets.NetworkStream networkStream = this.source.GetBaseStream() as System.Net.Sockets.NetworkStream;
 			int attempts = 0;
 			while (attempts < 1000)
 			{
@@ -415,13 +415,13 @@ internal class ResponseParser
 				{
 					this.state = ResponseParser.ParseState.Closed;
 					this.entries.Add(new ImapResponse(this.tag, this.responseType, this.responseCode, stringBuilder.ToString(0, stringBuilder.Length - 2)));
-					this.source.wkd(this.buffer, start, end - start);
+					this.source.WriteToBuffer(this.buffer, start, end - start);
 					return (ImapResponse[])this.entries.ToArray(typeof(ImapResponse));
 				}
 				this.entries.Add(new ImapResponse(this.tag, this.responseType, this.responseCode, stringBuilder.ToString(0, stringBuilder.Length - 2)));
 				if (single)
 				{
-					this.source.wkd(this.buffer, start, end - start);
+					this.source.WriteToBuffer(this.buffer, start, end - start);
 					return (ImapResponse[])this.entries.ToArray(typeof(ImapResponse));
 				}
 				stringBuilder = new System.Text.StringBuilder();
@@ -434,7 +434,7 @@ internal class ResponseParser
 				literal = new System.Text.StringBuilder();
 				try
 				{
-					this.source.wkd(this.buffer, start, end - start);
+					this.source.WriteToBuffer(this.buffer, start, end - start);
 					start = 0;
 					end = 0;
 					long consumed = 0L;
@@ -543,7 +543,7 @@ internal class ResponseParser
 							start = end;
 						}
 					}
-					this.source.wkd(this.buffer, start, end - start);
+					this.source.WriteToBuffer(this.buffer, start, end - start);
 					start = 0;
 					end = 0;
 					int matchState = 0;
@@ -596,7 +596,7 @@ internal class ResponseParser
 				this.entries.Add(new ImapResponse(this.tag, this.responseType, this.responseCode, header, stringBuilder.ToString(), literal.ToString()));
 				if (single)
 				{
-					this.source.wkd(this.buffer, start, end - start);
+					this.source.WriteToBuffer(this.buffer, start, end - start);
 					return (ImapResponse[])this.entries.ToArray(typeof(ImapResponse));
 				}
 				stringBuilder = new System.Text.StringBuilder();
@@ -605,7 +605,7 @@ internal class ResponseParser
 			else if (current == ResponseParser.ParseState.Closed)
 			{
 				this.entries.Add(new ImapResponse(this.tag, this.responseType, this.responseCode, stringBuilder.ToString(0, stringBuilder.Length - 2)));
-				this.source.wkd(this.buffer, start, end - start);
+				this.source.WriteToBuffer(this.buffer, start, end - start);
 				return (ImapResponse[])this.entries.ToArray(typeof(ImapResponse));
 			}
 		}
@@ -737,7 +737,7 @@ internal class ResponseParser
 					this.text = new System.Text.StringBuilder();
 					if (this.singleResponse)
 					{
-						this.parser.source.wkd(this.parser.buffer, position, this.bytesRead - position);
+						this.parser.source.WriteToBuffer(this.parser.buffer, position, this.bytesRead - position);
 						this.CompleteWithoutResult();
 						return false;
 					}
@@ -745,7 +745,7 @@ internal class ResponseParser
 				else if (this.parser.state == ResponseParser.ParseState.Closed)
 				{
 					this.responses.Add(new ImapResponse(this.parser.tag, this.parser.responseType, this.parser.responseCode, this.text.ToString(0, this.text.Length - 2)));
-					this.parser.source.wkd(this.parser.buffer, position, this.bytesRead - position);
+					this.parser.source.WriteToBuffer(this.parser.buffer, position, this.bytesRead - position);
 					this.CompleteWithoutResult();
 					return false;
 				}

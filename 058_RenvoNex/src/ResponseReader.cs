@@ -253,7 +253,7 @@ internal class ResponseReader
 		int num2 = this.ParseBuffer(data, offset, num, false);
 		if (num2 < num)
 		{
-			this.transport.wkd(data, offset + num2, num - num2);
+			this.transport.WriteToBuffer(data, offset + num2, num - num2);
 		}
 		return num2;
 	}
@@ -291,9 +291,9 @@ internal class ResponseReader
 		ArrayList arrayList = new ArrayList();
 		// With no name on a raw NetworkStream, waits up to 1000 polls of 10 ms (about 10 seconds)
 		// for data and throws if none arrives.
-		if (name == null && this.transport.yp().GetType().FullName == "System.Net.Sockets.NetworkStream")
+		if (name == null && this.transport.GetBaseStream().GetType().FullName == "System.Net.Sockets.NetworkStream")
 		{
-			NetworkStream networkStream = this.transport.yp() as NetworkStream;
+			NetworkStream networkStream = this.transport.GetBaseStream() as NetworkStream;
 			int tries = 0;
 			while (tries < 1000)
 			{
@@ -335,7 +335,7 @@ internal class ResponseReader
 				if (single)
 				{
 					// Unparsed bytes after the single response go back to the transport.
-					this.transport.wkd(this.buffer, position, length - position);
+					this.transport.WriteToBuffer(this.buffer, position, length - position);
 					return (ImapStatusResponse[])arrayList.ToArray(typeof(ImapStatusResponse));
 				}
 				stringBuilder = new StringBuilder();
@@ -343,7 +343,7 @@ internal class ResponseReader
 			else if (this.state == ReadState.Final)
 			{
 				arrayList.Add(new ImapStatusResponse(name, this.kind, stringBuilder.ToString(0, stringBuilder.Length - 2)));
-				this.transport.wkd(this.buffer, position, length - position);
+				this.transport.WriteToBuffer(this.buffer, position, length - position);
 				return (ImapStatusResponse[])arrayList.ToArray(typeof(ImapStatusResponse));
 			}
 		}
@@ -483,14 +483,14 @@ internal class ResponseReader
 					this.lineOffset = 0;
 					if (this.single)
 					{
-						this.reader.transport.wkd(this.reader.buffer, position, this.bytesRead - position);
+						this.reader.transport.WriteToBuffer(this.reader.buffer, position, this.bytesRead - position);
 						this.CompleteWithoutResult();
 						return false;
 					}
 				}
 				else if (this.reader.state == ReadState.Final)
 				{
-					this.reader.transport.wkd(this.reader.buffer, position, this.bytesRead - position);
+					this.reader.transport.WriteToBuffer(this.reader.buffer, position, this.bytesRead - position);
 					this.CompleteWithoutResult();
 					return false;
 				}

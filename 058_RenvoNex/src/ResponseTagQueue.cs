@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ResponseTagQueue
+internal partial class ResponseTagQueue
 {
     private Queue responses;
     private static int tagCounter;

@@ -126,7 +126,7 @@ internal partial class RtfMessageWriter : StreamCopyBase
 		return new SubdocumentWriter(new FontNameLookup(stream, isOutput, GetBufferSize(), holder), output, this);
 	}
 
-	internal override MessageReader WriteMessageTo(Stream input, ContentDescriptor descriptor)
+	internal override MessageReader Transform(Stream input, ContentDescriptor descriptor)
 	{
 		ContentDescriptor target = descriptor;
 		bool flag = false;
@@ -139,7 +139,7 @@ internal partial class RtfMessageWriter : StreamCopyBase
 		return CreateReader(input, false, writer, (ContentHolder)descriptor);
 	}
 
-	internal override MessageReader ReadMessageFrom(ContentDescriptor descriptor, Stream output)
+	internal override MessageReader Transform(ContentDescriptor descriptor, Stream output)
 	{
 		Stream target = output;
 		bool flag = true;

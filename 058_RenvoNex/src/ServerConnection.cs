@@ -144,7 +144,7 @@ internal partial class ServerConnection
             {
                 if (!isClosing && transport != null)
                 {
-                    transport.Shutdown();
+                    transport.Close();
                     transport = null;
                 }
                 isClosing = true;
@@ -171,7 +171,7 @@ internal partial class ServerConnection
                 {
                     if (!isClosing && transport != null)
                     {
-                        transport.Shutdown();
+                        transport.Close();
                         transport = null;
                     }
                     isClosing = true;
@@ -192,12 +192,12 @@ internal partial class ServerConnection
     internal virtual void AuthenticateCallback(object state)
     {
         AuthenticationContext context = (AuthenticationContext)state;
-        context.endpoint.Authenticate((string)null, context.credential, (object)context.connection);
+        context.endpoint.GetSetting((string)null, context.credential, (object)context.connection);
     }
 
     private SettingEntry TryAuthenticate(ICredentialProvider2 endpoint, NetworkCredential credential, ConnectState state)
     {
-        return endpoint.Authenticate((string)null, credential, (object)this);
+        return endpoint.GetSetting((string)null, credential, (object)this);
     }
 
     internal void EndOperation(IAsyncResult asyncResult)

@@ -407,6 +407,7 @@ internal class SegmentedBuffer2
         }
     }
 }
+#if RENVONEX_CLIENT_COPIES // CAPA command of the internal Pop3Client copy, left out with it (see RenvoNex.R2.props)
 internal class CapaCommand
 {
     internal CapaCommand()
@@ -451,3 +452,4 @@ internal class CapaCommand
         return CapaCommand.ParseResponse(Pop3Protocol.gut.oiy(client, command));
     }
 }
+#endif

@@ -1,4 +1,4 @@
-internal class StreamChannel : ResourceBase
+internal partial class StreamChannel : ResourceBase
 {
 	protected ValueChangedHandler Options2;
 	protected SourceNode PendingStream;

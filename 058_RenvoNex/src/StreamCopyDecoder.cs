@@ -1,6 +1,6 @@
 using System;
 
-internal class StreamCopyDecoder : EncoderBase
+internal partial class StreamCopyDecoder : EncoderBase
 {
 	public StreamCopyDecoder()
 	{
@@ -215,27 +215,27 @@ internal class StreamCopyDecoder : EncoderBase
 			}
 			this.wpb = null;
 		}
-		if (this.wpe != SensitivityLevel2.None)
+		if (this.wpe != SevenStateKind.Normal)
 		{
 			bool resumed;
 			switch (this.wpe)
 			{
-			case SensitivityLevel2.CarriageReturn:
+			case SevenStateKind.CarriageReturn:
 				resumed = this.EncodeCarriageReturn(input, ref inputOffset, inputEnd, output, ref outputOffset, outputEnd);
 				break;
-			case SensitivityLevel2.Space:
+			case SevenStateKind.Space:
 				resumed = this.EncodeWhitespace(32, input, ref inputOffset, inputEnd, output, ref outputOffset, outputEnd);
 				break;
-			case SensitivityLevel2.SpaceCarriageReturn:
+			case SevenStateKind.SpaceCarriageReturn:
 				resumed = this.EncodeWhitespaceBeforeCarriageReturn(32, input, ref inputOffset, inputEnd, output, ref outputOffset, outputEnd);
 				break;
-			case SensitivityLevel2.Tab:
+			case SevenStateKind.Tab:
 				resumed = this.EncodeWhitespace(9, input, ref inputOffset, inputEnd, output, ref outputOffset, outputEnd);
 				break;
-			case SensitivityLevel2.TabCarriageReturn:
+			case SevenStateKind.TabCarriageReturn:
 				resumed = this.EncodeWhitespaceBeforeCarriageReturn(9, input, ref inputOffset, inputEnd, output, ref outputOffset, outputEnd);
 				break;
-			case SensitivityLevel2.SoftLineBreak:
+			case SevenStateKind.SoftBreak:
 				resumed = this.WriteSoftLineBreak(output, ref outputOffset, outputEnd);
 				break;
 			default:
@@ -249,7 +249,7 @@ internal class StreamCopyDecoder : EncoderBase
 				result.SetVisible(false);
 				return;
 			}
-			this.wpe = SensitivityLevel2.None;
+			this.wpe = SevenStateKind.Normal;
 		}
 		while (inputOffset < inputEnd && outputOffset < outputEnd)
 		{
@@ -373,22 +373,22 @@ internal class StreamCopyDecoder : EncoderBase
 			int position = 0;
 			switch (this.wpe)
 			{
-			case SensitivityLevel2.CarriageReturn:
+			case SevenStateKind.CarriageReturn:
 				// On flush, woy is passed as a one-byte dummy input. Its first byte is neither 13
 				// nor 10, so a held CR, space or tab is emitted in its escaped trailing form
 				// instead of waiting for more input.
 				this.EncodeCarriageReturn(this.woy, ref position, 1, output, ref outputOffset, outputEnd);
 				break;
-			case SensitivityLevel2.Space:
+			case SevenStateKind.Space:
 				this.EncodeWhitespace(32, this.woy, ref position, 1, output, ref outputOffset, outputEnd);
 				break;
-			case SensitivityLevel2.SpaceCarriageReturn:
+			case SevenStateKind.SpaceCarriageReturn:
 				this.EncodeWhitespaceBeforeCarriageReturn(32, this.woy, ref position, 1, output, ref outputOffset, outputEnd);
 				break;
-			case SensitivityLevel2.Tab:
+			case SevenStateKind.Tab:
 				this.EncodeWhitespace(9, this.woy, ref position, 1, output, ref outputOffset, outputEnd);
 				break;
-			case SensitivityLevel2.TabCarriageReturn:
+			case SevenStateKind.TabCarriageReturn:
 				this.EncodeWhitespaceBeforeCarriageReturn(9, this.woy, ref position, 1, output, ref outputOffset, outputEnd);
 				break;
 			}
@@ -402,7 +402,7 @@ internal class StreamCopyDecoder : EncoderBase
 				}
 				else
 				{
-					this.wpe = SensitivityLevel2.SoftLineBreak;
+					this.wpe = SevenStateKind.SoftBreak;
 				}
 			}
 		}
@@ -416,7 +416,7 @@ internal class StreamCopyDecoder : EncoderBase
 		}
 		else
 		{
-			result.SetVisible(this.wpe == SensitivityLevel2.None);
+			result.SetVisible(this.wpe == SevenStateKind.Normal);
 		}
 	}
 
@@ -435,14 +435,14 @@ internal class StreamCopyDecoder : EncoderBase
 		this.wpc = 0;
 		this.wpb = null;
 		this.wos = 0;
-		this.wpe = SensitivityLevel2.None;
+		this.wpe = SevenStateKind.Normal;
 	}
 
 	private bool EncodeCarriageReturn(byte[] input, ref int inputOffset, int inputEnd, byte[] output, ref int outputOffset, int outputEnd)
 	{
 		if (inputOffset >= inputEnd)
 		{
-			this.wpe = SensitivityLevel2.CarriageReturn;
+			this.wpe = SevenStateKind.CarriageReturn;
 			return false;
 		}
 		if (input[inputOffset] == 10)
@@ -501,7 +501,7 @@ internal class StreamCopyDecoder : EncoderBase
 	{
 		if (inputOffset >= inputEnd)
 		{
-			this.wpe = (whitespace == 32) ? SensitivityLevel2.Space : SensitivityLevel2.Tab;
+			this.wpe = (whitespace == 32) ? SevenStateKind.Space : SevenStateKind.Tab;
 			return false;
 		}
 		// Whitespace followed by CR may be trailing whitespace before a line end, so the CR is
@@ -520,7 +520,7 @@ internal class StreamCopyDecoder : EncoderBase
 	{
 		if (inputOffset >= inputEnd)
 		{
-			this.wpe = (whitespace == 32) ? SensitivityLevel2.SpaceCarriageReturn : SensitivityLevel2.TabCarriageReturn;
+			this.wpe = (whitespace == 32) ? SevenStateKind.SpaceCarriageReturn : SevenStateKind.TabCarriageReturn;
 			return false;
 		}
 		if (input[inputOffset] == 10)

@@ -79,15 +79,15 @@ internal class TableWriter
                             ErrorCode2 nodeType;
                             if (item.Id() != 13)
                             {
-                                nodeType = ErrorCode2.Internal;
+                                nodeType = ErrorCode2.Local;
                             }
                             else
                             {
                                 embedded = item as EmbeddedMessage2;
-                                nodeType = (embedded != null && embedded.IsEmbeddedMessage()) ? ErrorCode2.Message : ErrorCode2.Attachment;
+                                nodeType = (embedded != null && embedded.IsEmbeddedMessage()) ? ErrorCode2.NormalMessage : ErrorCode2.EmbeddedObject;
                             }
 
-                            if (nodeType == ErrorCode2.Message)
+                            if (nodeType == ErrorCode2.NormalMessage)
                             {
                                 OutlookMessage2 message = OutlookMessage2.FromStream(embedded);
                                 StreamLayout messageHeader = package.CollectAttachments(message);

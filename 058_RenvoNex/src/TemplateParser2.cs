@@ -900,24 +900,24 @@ internal partial class TemplateParser2 : BaseSource, CharBufferSink, IDisposable
 		}
 	}
 
-	bool CharBufferSink.__n5feceb66ffc86f38d952786c()
+	bool CharBufferSink.HasPendingOutput()
 	{
-		return this.listener != null && this.listener.__n5feceb66ffc86f38d952786c();
+		return this.listener != null && this.listener.HasPendingOutput();
 	}
 
-	void CharBufferSink.__n6b86b273ff34fce19d6b804e()
+	void CharBufferSink.Flush()
 	{
 		if (this.listener != null)
 		{
-			this.listener.__n6b86b273ff34fce19d6b804e();
+			this.listener.Flush();
 		}
 	}
 
-	void CharBufferSink.__nd4735e3a265e16eee03f5971()
+	void CharBufferSink.Reset()
 	{
 		if (this.listener != null)
 		{
-			this.listener.__nd4735e3a265e16eee03f5971();
+			this.listener.Reset();
 		}
 		this.Reset();
 	}

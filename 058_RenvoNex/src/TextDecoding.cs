@@ -157,7 +157,7 @@ internal static class TextDecoding
                 // If the charset named in the encoded word cannot be resolved, the raw bytes are
                 // handed back through TryDecodeBytes. That returns false unless AllowRawBytes is
                 // set.
-                if (!CharsetResolver.wni(state.GetTitle(), out encoding))
+                if (!CharsetResolver.TryGetEncoding(state.GetTitle(), out encoding))
                 {
                     state.SetIsEnabled(true);
                     return TryDecodeBytes(bytes, info.Source(), out result);
@@ -209,7 +209,7 @@ internal static class TextDecoding
         {
             state.SetParent(PageLayout.Iso2022Jp);
             state.SetTitle("iso-2022-jp");
-            if (!CharsetResolver.wni(state.GetTitle(), out encoding))
+            if (!CharsetResolver.TryGetEncoding(state.GetTitle(), out encoding))
             {
                 state.SetIsEnabled(true);
                 return TryDecodeBytes(bytes, info.Source(), out result);
@@ -312,7 +312,7 @@ internal static class TextDecoding
         var encoder = new EncodedWordEncoder(charset);
         if (IsEncodedWordCharset(encoding))
         {
-            encoder.IsDbcsCodePage(true);
+            encoder.SetForceBase64(true);
         }
 
         // First try: 3 bytes per input byte plus the charset name and delimiters. If the encoder
@@ -321,7 +321,7 @@ internal static class TextDecoding
         var output = new byte[bytes.Length * 3 + charset.Length + 10];
         var settings = new WindowSettings();
         encoder.fqt(bytes, 0, bytes.Length, output, 0, output.Length, true, settings);
-        if (!settings.Visible())
+        if (!settings.Visible)
         {
             encoder.fqt();
             encoder.fqt(bytes, 0, bytes.Length, (byte[])null, 0, 0, true, settings);
@@ -452,7 +452,7 @@ internal static class TextDecoding
 
             var written = encoding.GetBytes(chars, position, chunk, buffer, 0);
             position += chunk;
-            outputLength += EncodedWordEncoder.EncodeBase64Block(buffer, 0, written, output, outputLength);
+            outputLength += EncodedWordEncoder.EncodeBase64(buffer, 0, written, output, outputLength);
             output[outputLength++] = (byte)'?';
             output[outputLength++] = (byte)'=';
         }
@@ -553,7 +553,7 @@ internal static class TextDecoding
 
     internal static void ThrowDecodingError(SessionState state)
     {
-        CharsetResolver.wni(state.GetTitle());
+        CharsetResolver.TryGetEncoding(state.GetTitle());
         throw new DecodingException2("internal value decoding error");
     }
 }

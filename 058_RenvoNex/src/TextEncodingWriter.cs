@@ -383,18 +383,18 @@
         this.sink.tdh();
     }
 
-    bool CharBufferSink.__n5feceb66ffc86f38d952786c()
+    bool CharBufferSink.HasPendingOutput()
     {
       return this.holdOutput;
     }
 
-    void CharBufferSink.__n6b86b273ff34fce19d6b804e()
+    void CharBufferSink.Flush()
     {
       this.holdOutput = false;
       this.WriteQueuedBytes();
     }
 
-    void CharBufferSink.__nd4735e3a265e16eee03f5971()
+    void CharBufferSink.Reset()
     {
       // Drops everything that was held back. A stream is cut back to where it stood when the
       // writer was made, which only works if the stream was at its end and seekable then.

@@ -6,11 +6,11 @@ internal abstract class TextScanner : System.IDisposable {
     protected bool EndReached;
     protected int Position;
 
-    public abstract bool ReadBlock(ref char[] buffer, ref int offset, ref int count, ref int end);
+    public abstract bool ReadBuffer(ref char[] buffer, ref int offset, ref int count, ref int end);
 
     public abstract int Read(int offset, int count);
 
-    public abstract void Advance(int count);
+    public abstract void Skip(int count);
 
     protected TextScanner() {
     }

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Adds nothing to AbstractTask; all arguments go to the base constructor.
 /// </summary>
-internal class TimedSession : AbstractTask
+internal partial class TimedSession : AbstractTask
 {
 	/// <summary>
 	/// Constructor

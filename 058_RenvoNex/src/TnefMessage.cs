@@ -69,7 +69,7 @@ internal sealed class TnefMessage
         return part.GetHeaderContentType().MediaType.Equals("application/ms-tnef", StringComparison.OrdinalIgnoreCase);
     }
 
-    public void ExtractAttachments(AttachmentCollection attachments)
+    public void ExtractAttachments(RenvoNex.AttachmentCollection attachments)
     {
         foreach (List<AttributeRecord> item in attachmentList)
         {
@@ -98,7 +98,7 @@ internal sealed class TnefMessage
                             int attachMethod = 0;
                             string fileName = string.Empty;
                             string displayName = string.Empty;
-                            foreach (MapiProperty item3 in arrayList)
+                            foreach (MapiValue item3 in arrayList)
                             {
                                 if (item3.GetValues().Count <= 0)
                                 {
@@ -256,7 +256,7 @@ internal sealed class TnefMessage
                 continue;
             }
             byte[] array = null;
-            foreach (MapiProperty item2 in arrayList)
+            foreach (MapiValue item2 in arrayList)
             {
                 if (item2.GetId() != 4105u || item2.GetValues().Count <= 0)
                 {
@@ -285,7 +285,7 @@ internal sealed class TnefMessage
                 continue;
             }
             ArrayList arrayList = ParseProperties(item.GetAttributeData());
-            foreach (MapiProperty item2 in arrayList)
+            foreach (MapiValue item2 in arrayList)
             {
                 if (item2.GetId() != 4115u || item2.GetValues().Count <= 0)
                 {
@@ -328,7 +328,7 @@ internal sealed class TnefMessage
         binaryWriter.Seek(0, SeekOrigin.Begin);
     }
 
-    public void AddAttachments(AttachmentCollection attachments)
+    public void AddAttachments(RenvoNex.AttachmentCollection attachments)
     {
         int index = 0;
         if (attachments == null)
@@ -346,9 +346,9 @@ internal sealed class TnefMessage
                 switch (item2.GetAttributeCode())
                 {
                     case Win32ErrorCode.AttachTitle:
-                        if (!string.IsNullOrEmpty(attachments[index].GetPart().GetName()))
+                        if (!string.IsNullOrEmpty(attachments[index].GetStore().GetName()))
                         {
-                            byte[] bytes = Encoding.Default.GetBytes(attachments[index].GetPart().GetName());
+                            byte[] bytes = Encoding.Default.GetBytes(attachments[index].GetStore().GetName());
                             byte[] array = new byte[bytes.Length + 1];
                             Buffer.BlockCopy(bytes, 0, array, 0, bytes.Length);
                             item2.SetData(array);
@@ -356,9 +356,9 @@ internal sealed class TnefMessage
                         break;
                     case Win32ErrorCode.AttachData:
                         {
-                            int num = (int)attachments[index].GetPart().GetContentStream().Length;
+                            int num = (int)attachments[index].GetStore().GetContentStream().Length;
                             byte[] array2 = new byte[num];
-                            attachments[index].GetPart().GetContentStream().Read(array2, 0, num);
+                            attachments[index].GetStore().GetContentStream().Read(array2, 0, num);
                             item2.SetData(array2);
                             break;
                         }
@@ -370,11 +370,11 @@ internal sealed class TnefMessage
                             {
                                 BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
                                 binaryWriter.Write(arrayList.Count);
-                                foreach (MapiProperty item3 in arrayList)
+                                foreach (MapiValue item3 in arrayList)
                                 {
                                     if (item3.GetId() == 14084u || item3.GetId() == 14087u || item3.GetId() == 12289u)
                                     {
-                                        item3.GetValues()[0] = attachments[index].GetPart().GetName();
+                                        item3.GetValues()[0] = attachments[index].GetStore().GetName();
                                     }
                                     item3.Write(binaryWriter);
                                 }
@@ -425,7 +425,7 @@ internal sealed class TnefMessage
             {
                 BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
                 binaryWriter.Write(arrayList.Count);
-                foreach (MapiProperty item3 in arrayList)
+                foreach (MapiValue item3 in arrayList)
                 {
                     if (item3.GetId() == 4105u && item3.GetValues().Count > 0)
                     {
@@ -475,7 +475,7 @@ internal sealed class TnefMessage
                     uint num = binaryReader.ReadUInt32();
                     while (num > 0)
                     {
-                        arrayList.Add(new MapiProperty(binaryReader));
+                        arrayList.Add(new MapiValue(binaryReader));
                         num--;
                     }
                 }
@@ -512,7 +512,7 @@ internal sealed class TnefMessage
                 case Win32ErrorCode.Attachment:
                     {
                         ArrayList arrayList = ParseProperties(item.GetAttributeData());
-                        foreach (MapiProperty property in arrayList)
+                        foreach (MapiValue property in arrayList)
                         {
                             PropertyValue value = property.GetValue();
                             switch (property.GetPropertyType())
@@ -561,7 +561,7 @@ internal sealed class TnefMessage
                                                     index++;
                                                 }
                                             }
-                                            storage.SetFormat(new DocumentFormat(document.Root().GetClassId()));
+                                            storage.SetFormat(new DocumentFormat(document.Root().ClassId));
                                             result.WriteRecord(storage, 6L, (long)property.GetTag());
                                             result.GetRootStorage().GetEntries().Set((long)property.GetTag(), PropertyValue.CreateWithDataPair((long)property.GetTag(), 4294967295L, 67108864L));
                                         }
@@ -772,7 +772,7 @@ internal sealed class TnefMessage
                 case Win32ErrorCode.MsgProps:
                     {
                         ArrayList arrayList = ParseProperties(item.GetAttributeData());
-                        foreach (MapiProperty property in arrayList)
+                        foreach (MapiValue property in arrayList)
                         {
                             PropertyValue value = property.GetValue();
                             if (value != null)
@@ -974,7 +974,7 @@ internal sealed class TnefMessage
         {
             throw new ArgumentNullException("property");
         }
-        MapiProperty mapiProperty = new MapiProperty(property);
+        MapiValue mapiProperty = new MapiValue(property);
         MemoryStream memoryStream = new MemoryStream();
         try
         {
@@ -999,7 +999,7 @@ internal sealed class TnefMessage
             while (enumerator.MoveNext())
             {
                 PropertyValue value = (PropertyValue)enumerator.Current;
-                if (value.Data() != null && value.GetPropertyId() < 32768 && value.Data().Length > 0 && value.Tag() != ConstantTable.AttachDataBinary)
+                if (value.Data() != null && value.TagHighWord() < 32768 && value.Data().Length > 0 && value.Tag() != ConstantTable.AttachDataBinary)
                 {
                     array = ByteUtil.Concat(array, SerializeProperty(value));
                     num++;
@@ -1028,7 +1028,7 @@ internal sealed class TnefMessage
             while (enumerator.MoveNext())
             {
                 PropertyValue value = (PropertyValue)enumerator.Current;
-                if (value.Data() != null && value.GetPropertyId() < 32768 && value.Data().Length > 0 && value.Tag() != ConstantTable.RtfCompressed)
+                if (value.Data() != null && value.TagHighWord() < 32768 && value.Data().Length > 0 && value.Tag() != ConstantTable.RtfCompressed)
                 {
                     array = ByteUtil.Concat(array, SerializeProperty(value));
                     num++;

@@ -41,7 +41,7 @@ internal class TopResponseReader
                 stringBuilder.AppendLine(A_0[i].Response());
             }
             stream = new StringBuilderStream(stringBuilder);
-            baseMessage = MailMessage2.Parse((Stream)stream);
+            baseMessage = MailMessage2.DetectAndLoad((Stream)stream);
         }
         catch (Exception ex)
         {
@@ -59,8 +59,8 @@ internal class TopResponseReader
     {
         string result = "TOP";
         A_0.GetWriteBuffer().Write(ProtocolRegistry.TopCommand);
-        A_0.GetWriteBuffer().Write((byte)' ');
-        A_0.GetWriteBuffer().Write(A_1);
+        A_0.GetWriteBuffer().WriteByte((byte)' ');
+        A_0.GetWriteBuffer().WriteString(A_1);
         A_0.GetWriteBuffer().Write(ProtocolRegistry.CrLfBytes);
         return result;
     }

@@ -143,8 +143,8 @@ internal partial class UuDecoder : EncoderBase {
             endFound = true;
             decode = true;
         }
-        settings.SetWidth(inputOffset - settings.Width());
-        settings.SetHeight(outputOffset - settings.Height());
+        settings.SetWidth(inputOffset - settings.Width);
+        settings.SetHeight(outputOffset - settings.Height);
         bool completed;
         if (end != inputOffset) {
             completed = false;
@@ -158,7 +158,7 @@ internal partial class UuDecoder : EncoderBase {
             completed = !endFound;
         }
         settings.SetVisible(completed);
-        if (flush && settings.Visible()) {
+        if (flush && settings.Visible) {
             parseState = ms.Initial;
         }
     }

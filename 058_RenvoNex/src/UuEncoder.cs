@@ -185,7 +185,7 @@ internal class UuEncoder : EncoderBase {
         // The call is reported complete only when all input is consumed and, when flushing, no
         // buffered line remains.
         progress.SetVisible(inputCount == 0 && (!flush || 0 == this.lineLength));
-        if (flush && progress.Visible()) {
+        if (flush && progress.Visible) {
             // Clearing linesStarted makes the next Encode start a new stream, rewriting the begin
             // header.
             this.linesStarted = 0;

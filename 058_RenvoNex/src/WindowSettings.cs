@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds window size and visibility; values are stored as given, with no range checks.
 /// </summary>
-internal sealed class WindowSettings
+internal sealed partial class WindowSettings
 {
 	private int width;
 	private int height;

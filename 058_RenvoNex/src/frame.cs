@@ -116,7 +116,7 @@ internal class EntryTable : Chunk {
         }
     }
 }
-internal class NodeId {
+internal partial class NodeId {
     private readonly ExtendedCodeKind nodeKind;
     private readonly uint index;
     private readonly uint packed;

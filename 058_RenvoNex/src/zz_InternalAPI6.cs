@@ -107,6 +107,7 @@ internal struct StorageEntryRef {
 	}
 }
 
+#if RENVONEX_CLIENT_COPIES // TOP command of the internal Pop3Client copy, left out with it (see RenvoNex.R2.props)
 internal class Pop3TopCommand {
 	const string InvalidResponse = "The server returned an invalid response to the TOP command.";
 
@@ -177,6 +178,7 @@ internal class Pop3TopCommand {
 		return Pop3TopCommand.ParseResponse(Pop3Protocol.gut.oiy(pop3Connection, text1));
 	}
 }
+#endif
 
 internal struct LexerState {
 	public int Start;

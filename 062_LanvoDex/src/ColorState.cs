@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using LanvoDex.General.Render.ColorSpace;
 
-internal class ColorState
+internal partial class ColorState
 {
 	#region Constructors
 	internal ColorState()

@@ -111,9 +111,9 @@ internal class DataLabelLayout
         node.SetParent(new TransformMatrix());
 
         PlacedShape shape = CreateLabelShape(dataLabel, chartContext);
-        node.Add3(shape.Shape());
+        node.Add3(shape.Shape);
 
-        RectangleF nodeBounds = shape.Bounds();
+        RectangleF nodeBounds = shape.Bounds;
 
         if (dataLabel.GetShowLegendKey()) {
 
@@ -123,7 +123,7 @@ internal class DataLabelLayout
 
             // The text is moved right past the key plus one font size of gap; this must happen
             // before the node is measured again.
-            shape.Shape().GetParent().Translate(keyBounds.Right + chartContext.StyleResolver().FontSize, 0);
+            shape.Shape.GetParent().Translate(keyBounds.Right + chartContext.StyleResolver().FontSize, 0);
             node.Add3(key);
 
             key.SetParent(new TransformMatrix());

@@ -18,14 +18,14 @@ internal class ElementCollection : LayoutElement, System.Collections.IEnumerable
     
     [System.Runtime.CompilerServices.SpecialName]
     
-    internal override System.Drawing.PointF Location()
+    internal override System.Drawing.PointF IsEnabled()
     {
         return this.bounds.Location;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     
-    internal override void Location(System.Drawing.PointF value)
+    internal override void SetPosition(System.Drawing.PointF value)
     {
         this.bounds.Location = value;
     }
@@ -44,23 +44,32 @@ internal class ElementCollection : LayoutElement, System.Collections.IEnumerable
         return "";
     }
 
+    internal override System.Drawing.RectangleF GetArea()
+    {
+        return System.Drawing.RectangleF.Empty;
+    }
+
+    internal override void SetArea(System.Drawing.RectangleF value)
+    {
+    }
+
     [System.Runtime.CompilerServices.SpecialName]
     
-    internal override float Spacing()
+    internal override float Width()
     {
         return 0;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     
-    internal override System.Drawing.PointF Center()
+    internal override System.Drawing.PointF Anchor()
     {
         return new System.Drawing.PointF(this.Bounds().Width / 2 + this.Bounds().X, this.Bounds().Height / 2 + this.Bounds().Y);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     
-    internal override float Padding()
+    internal override float Scale()
     {
         return 0;
     }
@@ -81,7 +90,7 @@ internal class ElementCollection : LayoutElement, System.Collections.IEnumerable
 
     [System.Runtime.CompilerServices.SpecialName]
     
-    internal override float ScaleFactor()
+    internal override float Opacity()
     {
         return 1;
     }
@@ -148,7 +157,7 @@ internal class ElementCollection : LayoutElement, System.Collections.IEnumerable
 
     [System.Runtime.CompilerServices.SpecialName]
     
-    internal override bool IsEmpty()
+    internal override bool IsSelected()
     {
         return false;
     }
@@ -157,21 +166,20 @@ internal class ElementCollection : LayoutElement, System.Collections.IEnumerable
 
     [System.Runtime.CompilerServices.SpecialName]
     
-    public override object Current()
-    {
+    public override object Current { get {
         throw new System.InvalidOperationException(PdfNamedAction.b(null, 12));
-    }
+    } }
     #endregion
 
     [System.Runtime.CompilerServices.SpecialName]
     
-    internal override float Offset()
+    internal override float Weight()
     {
         return 0;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override bool IsHidden()
+    internal override bool IsVisible()
     {
         return false;
     }

@@ -30,7 +30,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	{
 		elementStore.Add(element);
 		element.SetParent(this);
-		Invalidate();
+		PropagateToParent();
 		return true;
 	}
 
@@ -42,7 +42,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				this.AddElement(wrapper.Element());
+				this.AddElement(wrapper.Item);
 			}
 		}
 		finally
@@ -68,20 +68,20 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		return arrayList;
 	}
 
-	internal override void Invalidate()
+	internal override void PropagateToParent()
 	{
 		fontStyle = FontStyle.Undefined;
 		layoutDirty = true;
-		base.Invalidate();
+		base.PropagateToParent();
 	}
 
 	internal override void Accept(ElementVisitor visitor)
 	{
-		PointF anchor = this.Anchor();
+		PointF anchor = this.IsEnabled();
 		float x = anchor.X + 2f;
-		PointF current = this.Anchor();
+		PointF current = this.IsEnabled();
 		PointF end = new PointF(x, current.Y);
-		LineShape line = LineShape.Create(this.Anchor(), end);
+		LineShape line = LineShape.Create(this.IsEnabled(), end);
 		line.SetStroke(new StrokeStyle(ArgbColor.Highlight));
 		visitor.Draw(line);
 		IEnumerator enumerator = GetEnumerator();
@@ -90,7 +90,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				wrapper.Element().Accept(visitor);
+				wrapper.Item.Accept(visitor);
 			}
 		}
 		finally
@@ -132,7 +132,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		{
 			item.SetParent(this);
 		}
-		Invalidate();
+		PropagateToParent();
 	}
 
 	internal bool HasTextElement()
@@ -144,7 +144,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				if (wrapper.Element() is TextElement)
+				if (wrapper.Item is TextElement)
 				{
 					result = true;
 					break;
@@ -165,7 +165,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	internal void Remove(BaseElement element)
 	{
 		elementStore.Remove(element);
-		Invalidate();
+		PropagateToParent();
 	}
 
 	void IElementList.Reset()
@@ -173,7 +173,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		elementStore.Reset();
 	}
 
-	public override void Clear()
+	public override void Reset()
 	{
 		elementStore.Reset();
 	}
@@ -237,8 +237,8 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				((ElementCollection2)group).AddElement(wrapper.Element());
-				wrapper.Detach();
+				((ElementCollection2)group).AddElement(wrapper.Item);
+				wrapper.Reset();
 			}
 		}
 		finally
@@ -267,12 +267,12 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				RectangleF intersection = RectangleF.Intersect(wrapper.Element().Bounds(), area);
+				RectangleF intersection = RectangleF.Intersect(wrapper.Item.Bounds(), area);
 				if (intersection.IsEmpty)
 				{
 					continue;
 				}
-				if (requireOverlap && !GeometryHelper.Intersects(wrapper.Element().Bounds(), area))
+				if (requireOverlap && !GeometryHelper.Intersects(wrapper.Item.Bounds(), area))
 				{
 					continue;
 				}
@@ -306,9 +306,9 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				if (wrapper.Element() is ElementCollection2)
+				if (wrapper.Item is ElementCollection2)
 				{
-					buffer.AddRange(((ElementCollection2)wrapper.Element()).LayoutNested(area, threshold));
+					buffer.AddRange(((ElementCollection2)wrapper.Item).LayoutNested(area, threshold));
 				}
 				else
 				{
@@ -341,7 +341,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				RectangleF intersection = RectangleF.Intersect(wrapper.Element().Bounds(), area);
+				RectangleF intersection = RectangleF.Intersect(wrapper.Item.Bounds(), area);
 				if (intersection.IsEmpty)
 				{
 					continue;
@@ -377,15 +377,15 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		{
 			return true;
 		}
-		if (GeometryHelper.OverlapRatio(wrapper.Element().Bounds(), area) == 1f && GeometryHelper.CoverageRatio(wrapper.Element().Bounds(), area) > threshold)
+		if (GeometryHelper.OverlapRatio(wrapper.Item.Bounds(), area) == 1f && GeometryHelper.CoverageRatio(wrapper.Item.Bounds(), area) > threshold)
 		{
 			return true;
 		}
-		if (GeometryHelper.OverlapRatio(area, wrapper.Element().Bounds()) != 1f)
+		if (GeometryHelper.OverlapRatio(area, wrapper.Item.Bounds()) != 1f)
 		{
 			return false;
 		}
-		return GeometryHelper.CoverageRatio(area, wrapper.Element().Bounds()) > threshold;
+		return GeometryHelper.CoverageRatio(area, wrapper.Item.Bounds()) > threshold;
 	}
 
 	private static bool IsLargerThan(float threshold, RectangleF rectangle)
@@ -401,45 +401,45 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	{
 		bool forward = false;
 		bool stopAtFirst = true;
-		return this.CollectRows(origin.Row(), origin.Column(), maxVerticalGap, maxHorizontalGap, forward, stopAtFirst);
+		return this.CollectRows(origin.Row, origin.Column, maxVerticalGap, maxHorizontalGap, forward, stopAtFirst);
 	}
 
 	internal ElementBuffer FlowRightClipped(ElementWrapper origin, float maxVerticalGap, float maxHorizontalGap)
 	{
 		bool forward = false;
 		bool stopAtFirst = true;
-		return this.CollectRows(origin.Row(), origin.Column(), maxVerticalGap, maxHorizontalGap, forward, stopAtFirst, true);
+		return this.CollectRows(origin.Row, origin.Column, maxVerticalGap, maxHorizontalGap, forward, stopAtFirst, true);
 	}
 
 	internal ElementBuffer FlowRightWrapped(ElementWrapper origin, float maxVerticalGap, float maxHorizontalGap)
 	{
 		bool forward = true;
 		bool stopAtFirst = true;
-		return this.CollectRows(origin.Row(), origin.Column(), maxVerticalGap, maxHorizontalGap, forward, stopAtFirst, true);
+		return this.CollectRows(origin.Row, origin.Column, maxVerticalGap, maxHorizontalGap, forward, stopAtFirst, true);
 	}
 
 	internal ElementBuffer FlowLeft(ElementWrapper origin, float maxVerticalGap, float maxHorizontalGap)
 	{
 		bool forward = true;
 		bool stopAtFirst = true;
-		return this.CollectRows(origin.Row(), origin.Column(), maxVerticalGap, maxHorizontalGap, forward, stopAtFirst);
+		return this.CollectRows(origin.Row, origin.Column, maxVerticalGap, maxHorizontalGap, forward, stopAtFirst);
 	}
 
 	internal ElementBuffer FlowDown(ElementWrapper origin, float maxVerticalGap, float maxHorizontalGap)
 	{
 		bool forward = true;
 		bool stopAtFirst = false;
-		ElementBuffer buffer = this.CollectRows(origin.Row(), origin.Column(), maxVerticalGap, maxHorizontalGap, forward, stopAtFirst);
-		ArrayList neighbours = this.FindNeighbours(origin.Element(), this.ElementAt(origin.Row()), maxHorizontalGap, maxVerticalGap);
+		ElementBuffer buffer = this.CollectRows(origin.Row, origin.Column, maxVerticalGap, maxHorizontalGap, forward, stopAtFirst);
+		ArrayList neighbours = this.FindNeighbours(origin.Item, this.ElementAt(origin.Row), maxHorizontalGap, maxVerticalGap);
 		IEnumerator enumerator = neighbours.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				int index = (int)enumerator.Current;
-				if (index != origin.Column())
+				if (index != origin.Column)
 				{
-					buffer.Prepend(new ElementWrapper(origin.Row(), index, elementStore));
+					buffer.Prepend(new ElementWrapper(origin.Row, index, elementStore));
 				}
 			}
 		}
@@ -458,17 +458,17 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	{
 		bool forward = false;
 		bool stopAtFirst = false;
-		ElementBuffer buffer = this.CollectRows(origin.Row(), origin.Column(), maxVerticalGap, maxHorizontalGap, forward, stopAtFirst);
-		ArrayList neighbours = this.FindNeighbours(origin.Element(), this.ElementAt(origin.Row()), maxHorizontalGap, maxVerticalGap);
+		ElementBuffer buffer = this.CollectRows(origin.Row, origin.Column, maxVerticalGap, maxHorizontalGap, forward, stopAtFirst);
+		ArrayList neighbours = this.FindNeighbours(origin.Item, this.ElementAt(origin.Row), maxHorizontalGap, maxVerticalGap);
 		IEnumerator enumerator = neighbours.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				int index = (int)enumerator.Current;
-				if (index != origin.Column())
+				if (index != origin.Column)
 				{
-					buffer.Prepend(new ElementWrapper(origin.Row(), index, elementStore));
+					buffer.Prepend(new ElementWrapper(origin.Row, index, elementStore));
 				}
 			}
 		}
@@ -487,14 +487,14 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	{
 		bool boundByRight = true;
 		bool stopAtFirst = false;
-		return this.CollectOverlapping(origin.Row(), origin.Column(), maxVerticalGap, maxHorizontalGap, boundByRight, stopAtFirst);
+		return this.CollectOverlapping(origin.Row, origin.Column, maxVerticalGap, maxHorizontalGap, boundByRight, stopAtFirst);
 	}
 
 	internal ElementBuffer FlowLeftSingle(ElementWrapper origin, float maxVerticalGap, float maxHorizontalGap)
 	{
 		bool boundByRight = false;
 		bool stopAtFirst = false;
-		return this.CollectOverlapping(origin.Row(), origin.Column(), maxVerticalGap, maxHorizontalGap, boundByRight, stopAtFirst);
+		return this.CollectOverlapping(origin.Row, origin.Column, maxVerticalGap, maxHorizontalGap, boundByRight, stopAtFirst);
 	}
 
 	internal virtual bool RemoveEmpty()
@@ -505,15 +505,15 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				if (!(wrapper.Element() is ElementCollection2))
+				if (!(wrapper.Item is ElementCollection2))
 				{
 					continue;
 				}
-				ElementCollection2 child = (ElementCollection2)wrapper.Element();
+				ElementCollection2 child = (ElementCollection2)wrapper.Item;
 				child.RemoveEmpty();
 				if (child.TotalElementCount() == 0)
 				{
-					wrapper.Detach();
+					wrapper.Reset();
 				}
 			}
 		}
@@ -525,7 +525,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 				disposable.Dispose();
 			}
 		}
-		base.Invalidate();
+		base.PropagateToParent();
 		return elementStore.Compact();
 	}
 
@@ -579,10 +579,10 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
 				if (first)
 				{
-					result = wrapper.Element().Style();
+					result = wrapper.Item.Style();
 					first = false;
 				}
-				if (result != wrapper.Element().Style())
+				if (result != wrapper.Item.Style())
 				{
 					result = FontStyle.Mixed;
 					break;
@@ -611,12 +611,12 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				BaseElement element = wrapper.Element();
+				BaseElement element = wrapper.Item;
 				float previousX = sumX;
-				PointF centroid = element.Centroid();
+				PointF centroid = element.Anchor();
 				sumX = previousX + centroid.X;
 				float previousY = sumY;
-				centroid = element.Centroid();
+				centroid = element.Anchor();
 				sumY = previousY + centroid.Y;
 				count += 1f;
 			}
@@ -642,8 +642,8 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				BaseElement element = wrapper.Element();
-				total += element.AverageArea();
+				BaseElement element = wrapper.Item;
+				total += element.Scale();
 				count++;
 			}
 		}
@@ -667,14 +667,14 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				BaseElement element = wrapper.Element();
+				BaseElement element = wrapper.Item;
 				if (element is ImageElement)
 				{
 					RectangleF bounds = element.Bounds();
 					total += bounds.Width * bounds.Height;
 					continue;
 				}
-				total += element.Density() * element.Bounds().Width * element.Bounds().Height;
+				total += element.Opacity() * element.Bounds().Width * element.Bounds().Height;
 			}
 		}
 		finally
@@ -857,7 +857,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		{
 			throw new InvalidOperationException("empty array cant have any bounds.");
 		}
-		anchorPoint = ((BaseElement)elementStore.Row(0)[0]).Anchor();
+		anchorPoint = ((BaseElement)elementStore.Row(0)[0]).IsEnabled();
 	}
 
 	private void UpdateDensity()
@@ -899,7 +899,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override string Text()
+	internal override string Label()
 	{
 		StringBuilder stringBuilder = new StringBuilder();
 		for (int i = 0; i < elementStore.RowCount(); i++)
@@ -910,7 +910,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 				while (enumerator.MoveNext())
 				{
 					BaseElement element = (BaseElement)enumerator.Current;
-					stringBuilder.Append(element.Text());
+					stringBuilder.Append(element.Label());
 				}
 			}
 			finally
@@ -927,7 +927,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override PointF IsEnabled()
+	internal override PointF Anchor()
 	{
 		if (layoutDirty)
 		{
@@ -937,7 +937,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override float Width()
+	internal override float Scale()
 	{
 		if (layoutDirty)
 		{
@@ -947,7 +947,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override PointF Anchor()
+	internal override PointF IsEnabled()
 	{
 		if (layoutDirty)
 		{
@@ -963,7 +963,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override float Scale()
+	internal override float Opacity()
 	{
 		if (layoutDirty)
 		{
@@ -995,10 +995,18 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	public override object Current()
+	internal override RectangleF GetArea()
 	{
-		return elementStore.Current();
+		return ((BaseElement)elementStore.Row(0)[0]).GetArea();
 	}
+
+	internal override void SetArea(RectangleF bounds)
+	{
+	}
+
+	public override object Current { get {
+		return elementStore.Current();
+	} }
 
 	[SpecialName]
 	internal int TotalElementCount()
@@ -1018,14 +1026,14 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override float Opacity()
+	internal override float Weight()
 	{
 		float maximum = float.NegativeInfinity;
 		for (int i = 0; i < Count(); i++)
 		{
-			if (maximum < Math.Abs(this.ElementAt(i).MaximumSize()))
+			if (maximum < Math.Abs(this.ElementAt(i).Weight()))
 			{
-				maximum = this.ElementAt(i).MaximumSize();
+				maximum = this.ElementAt(i).Weight();
 			}
 		}
 		if (maximum == float.NegativeInfinity)
@@ -1036,20 +1044,20 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override string Label()
+	internal override string Caption()
 	{
 		if (AreAllNonEmpty())
 		{
 			return "";
 		}
-		string text = this.ElementAt(0).ElementAt(0).Label();
+		string text = this.ElementAt(0).ElementAt(0).Caption();
 		IEnumerator enumerator = GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				ElementWrapper wrapper = (ElementWrapper)enumerator.Current;
-				string other = wrapper.Element().Label();
+				string other = wrapper.Item.Caption();
 				if (text != other)
 				{
 					text = LanvoDex.Actions.PdfNamedAction.b("㝑㝮㝻⡃㯋㴅㺔㻀㵊", 2);
@@ -1069,12 +1077,12 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	internal override float Weight()
+	internal override float Width()
 	{
 		float total = 0f;
 		for (int i = 0; i < Count(); i++)
 		{
-			total += this.ElementAt(i).MeanLength();
+			total += this.ElementAt(i).Width();
 		}
 		if (AreAllNonEmpty())
 		{

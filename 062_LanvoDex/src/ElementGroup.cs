@@ -33,17 +33,17 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 			return;
 		}
 		this.elements.AddElement(item);
-		this.PropagateUp();
+		this.PropagateToParent();
 	}
 
 	internal override void Accept(LayoutVisitor visitor)
 	{
 	}
 
-	internal override void PropagateUp()
+	internal override void PropagateToParent()
 	{
 		this.isDirty = true;
-		base.PropagateUp();
+		base.PropagateToParent();
 	}
 
 	public override void Reset()
@@ -66,7 +66,7 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		return this.MoveNext();
 	}
 
-	public override IEnumerator GetEnumerator3()
+	public override IEnumerator GetEnumerator()
 	{
 		IEnumerator enumerator = this;
 		enumerator.Reset();
@@ -101,7 +101,7 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		this.location = default(PointF);
 		foreach (LayoutItem item in this)
 		{
-			this.location = item.GetElement().Location();
+			this.location = item.GetElement().IsEnabled();
 			break;
 		}
 	}
@@ -129,12 +129,12 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		this.elements.SetSortOrder(PageElementSortDimensionEnum.Default, false);
 		foreach (LayoutItem item in this.elements)
 		{
-			stringBuilder.Append(item.GetElement().Text());
+			stringBuilder.Append(item.GetElement().Label());
 		}
 		return stringBuilder.ToString();
 	}
 
-	internal override PointF Location()
+	internal override PointF IsEnabled()
 	{
 		if (this.isDirty)
 		{
@@ -143,7 +143,7 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		return this.location;
 	}
 
-	internal override void Location(PointF value)
+	internal override void SetPosition(PointF value)
 	{
 		throw new InvalidOperationException(PdfNamedAction.DecryptString("", 3));
 	}
@@ -157,12 +157,12 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		return this.bounds;
 	}
 
-	internal override string Text()
+	internal override string Label()
 	{
 		return this.BuildText();
 	}
 
-	internal override PointF Origin()
+	internal override PointF Anchor()
 	{
 		if (this.isDirty)
 		{
@@ -171,7 +171,7 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		return this.origin;
 	}
 
-	internal override float Spacing()
+	internal override float Scale()
 	{
 		if (this.isDirty)
 		{
@@ -180,7 +180,7 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		return this.spacing;
 	}
 
-	internal override FontStyle TextStyle()
+	internal override FontStyle Style()
 	{
 		if (this.isDirty)
 		{
@@ -189,7 +189,7 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		return this.textStyle;
 	}
 
-	internal override float Margin()
+	internal override float Opacity()
 	{
 		if (this.isDirty)
 		{
@@ -198,12 +198,12 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		return this.margin;
 	}
 
-	internal override float Ascent()
+	internal override float Weight()
 	{
 		float result = 0f;
 		foreach (LayoutItem item in this)
 		{
-			result += item.GetElement().Ascent();
+			result += item.GetElement().Weight();
 		}
 		if (this.ElementCount() == 0)
 		{
@@ -212,10 +212,56 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		return result / this.ElementCount();
 	}
 
-	public override object Current4()
+	internal override RectangleF GetArea()
 	{
-		return this.itemEnumerator.Current;
+		return RectangleF.Empty;
 	}
+
+	internal override void SetArea(RectangleF value)
+	{
+	}
+
+	/// <summary>
+	/// Average width of the grouped elements, as the element group (ContentNode2) computes it.
+	/// </summary>
+	internal override float Width()
+	{
+		float result = 0f;
+		foreach (LayoutItem item in this)
+		{
+			result += item.GetElement().Width();
+		}
+		if (this.ElementCount() == 0)
+		{
+			return 0f;
+		}
+		return result / this.ElementCount();
+	}
+
+	/// <summary>
+	/// Font name shared by the grouped elements; a mixed group gives the group's mixed-font text.
+	/// </summary>
+	internal override string Caption()
+	{
+		string text = null;
+		foreach (LayoutItem item in this)
+		{
+			string name = item.GetElement().Caption();
+			if (text == null)
+			{
+				text = name;
+			}
+			else if (text != name)
+			{
+				return PdfNamedAction.b("㐹䄲䀴नȆ", 12);
+			}
+		}
+		return text ?? "";
+	}
+
+	public override object Current { get {
+		return this.itemEnumerator.Current;
+	} }
 
 	LayoutItem Cursor2.AllValid()
 	{
@@ -227,7 +273,7 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		return this.elements.Count();
 	}
 
-	internal override bool IsContainer()
+	internal override bool IsSelected()
 	{
 		return true;
 	}

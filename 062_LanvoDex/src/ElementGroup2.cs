@@ -591,11 +591,11 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
 
             if (element is BlockElement)
             {
-                area += element.Bounds.Width * element.Bounds.Height;
+                area += element.Bounds().Width * element.Bounds().Height;
             }
             else
             {
-                area += element.Margin * element.Bounds.Width * element.Bounds.Height;
+                area += element.Margin * element.Bounds().Width * element.Bounds().Height;
             }
         }
 
@@ -628,11 +628,11 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
 
                     if (!(candidate is MarkerElement))
                     {
-                        goon = !leftward || candidate.Bounds.Right <= origin.Bounds.Right;
+                        goon = !leftward || candidate.Bounds().Right <= origin.Bounds().Right;
 
                         if (goon
                             && LayoutGeometry.IsHorizontalNeighbor(origin, candidate)
-                            && (leftward || candidate.Bounds.Left >= origin.Bounds.Left))
+                            && (leftward || candidate.Bounds().Left >= origin.Bounds().Left))
                         {
                             rlt.AddElement(new LayoutItem(i, j, columns));
 
@@ -1015,7 +1015,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
                 return str;
             }
 
-            str = this.GetItemAt(0).GetItemAt(0).Caption;
+            str = this.GetItemAt(0).GetItemAt(0).Caption();
 
             foreach (LayoutItem item in this)
             {

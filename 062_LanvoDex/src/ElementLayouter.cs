@@ -49,7 +49,7 @@ internal abstract class ElementLayouter
 		}
 		PdfSection section = currentPage.Section;
 		PdfNewPage nextPage = null;
-		int index = section.IndexOf(currentPage);
+		int index = section.IndexOfPageBase(currentPage);
 		if (index == section.Count - 1)
 		{
 			nextPage = section.Add();

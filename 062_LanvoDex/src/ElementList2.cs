@@ -93,7 +93,7 @@ internal class ElementList2 : ElementGroup2
 	internal float HasFormattedElements()
 	{
 		double num;
-		if (ColumnCount() > 2)
+		if (ColumnCount > 2)
 		{
 			num = ValueStatistics.GetTypicalValue(AllValid());
 			num /= Spacing();
@@ -107,7 +107,7 @@ internal class ElementList2 : ElementGroup2
 
 	internal ArrayList GetGaps(int start, int end)
 	{
-		if (start < 0 || end > ColumnCount())
+		if (start < 0 || end > ColumnCount)
 		{
 			throw new ArgumentException(PdfNamedAction.DecryptString("", 14) + ToString());
 		}
@@ -127,12 +127,12 @@ internal class ElementList2 : ElementGroup2
 	internal ArrayList AllValid()
 	{
 		ArrayList arrayList = new ArrayList();
-		if (ColumnCount() <= 1)
+		if (ColumnCount <= 1)
 		{
 			return arrayList;
 		}
 		double previous = GetItemAt(0).Location().Y;
-		for (int i = 1; i < ColumnCount(); i++)
+		for (int i = 1; i < ColumnCount; i++)
 		{
 			double y = GetItemAt(i).Location().Y;
 			double gap = y - previous;
@@ -144,7 +144,7 @@ internal class ElementList2 : ElementGroup2
 
 	internal int IndexOfLine(LayoutElement element)
 	{
-		for (int i = 1; i < ColumnCount(); i++)
+		for (int i = 1; i < ColumnCount; i++)
 		{
 			PointF point = GetItemAt(i).Location();
 			if (point.Y == element.Location().Y)
@@ -158,7 +158,7 @@ internal class ElementList2 : ElementGroup2
 	internal float LineHeight()
 	{
 		double num = 0.0;
-		if (ColumnCount() > 1)
+		if (ColumnCount > 1)
 		{
 			ArrayList arrayList = AllValid();
 			num = ValueStatistics.GetTypicalValue(arrayList);
@@ -189,9 +189,9 @@ internal class ElementList2 : ElementGroup2
 		}
 		if (num == 0.0)
 		{
-			if (ColumnCount() == 1)
+			if (ColumnCount == 1)
 			{
-				for (int i = 0; i < GetItemAt(0).PointCount(); i++)
+				for (int i = 0; i < GetItemAt(0).PointCount; i++)
 				{
 					if (GetItemAt(0).GetItemAt(i) is ImageElement)
 					{

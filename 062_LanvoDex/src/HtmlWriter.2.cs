@@ -137,14 +137,14 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 	//指定された型のHtml出力機能を持つオブジェクトー作成
 	public static HtmlWriter Create(HtmlDocumentBase document, string fileName, string title)
 	{
-		switch (document.DocumentType())
+		switch (document.DocumentType)
 		{
 		case HtmlDocumentType.Xhtml:
 			return new XhtmlDocumentWriter(document, fileName, title);
 		case HtmlDocumentType.Html5:
 			return new Html5DocumentWriter(document, fileName, title);
 		default:
-			throw new NotSupportedException(string.Format(PdfNamedAction.DecryptString("", 7), document.DocumentType()));
+			throw new NotSupportedException(string.Format(PdfNamedAction.DecryptString("", 7), document.DocumentType));
 		}
 	}
 
@@ -221,11 +221,11 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 
 	public void DrawLine(float x, float y, FormatAttributes attributes)
 	{
-		if (!document.IsVisible())
+		if (!document.IsVisible)
 		{
 			return;
 		}
-		if (document.IsEnabled())
+		if (document.IsEnabled)
 		{
 			pageOffset += floatHeight;
 		}
@@ -253,7 +253,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 			htmlBuilder.OpenParagraph();
 			return;
 		}
-		if (document.IsVisible())
+		if (document.IsVisible)
 		{
 			bool adjusted;
 			AdjustOffset((float)attributes.GetValue(FormatAttributeEnum.Y), out adjusted);
@@ -261,7 +261,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 				.SetStyle(HtmlListStyle.Top, Culture.ToPixels(pageOffset + (float)attributes.GetValue(FormatAttributeEnum.Y)))
 				.SetStyle(HtmlListStyle.Left, Culture.ToPixels((float)attributes.GetValue(FormatAttributeEnum.X)))
 				.CloseStyle();
-			if (document.IsEnabled())
+			if (document.IsEnabled)
 			{
 				if (adjusted)
 				{
@@ -457,7 +457,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 
 	public void DrawHeading(string text, ScaledFont font, Color color, int index)
 	{
-		WriteText(text, font.FamilyName(), font.Size(), font.IsBold(), font.IsItalic(), color);
+		WriteText(text, font.FamilyName, font.Size, font.IsBold, font.IsItalic, color);
 	}
 
 	void IDocumentRenderer.DrawLabel(string text, ScaledFont font, Color color, int index)
@@ -468,14 +468,14 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 	public void DrawCaption(string text, ScaledFont font, Color color, int index)
 	{
 		htmlBuilder.OpenSubscript();
-		WriteText(text, font.FamilyName(), font.Size(), font.IsBold(), font.IsItalic(), color);
+		WriteText(text, font.FamilyName, font.Size, font.IsBold, font.IsItalic, color);
 		htmlBuilder.EndElement();
 	}
 
 	public void DrawLabel(string text, ScaledFont font, Color color, int index)
 	{
 		htmlBuilder.OpenSuperscript();
-		WriteText(text, font.FamilyName(), font.Size(), font.IsBold(), font.IsItalic(), color);
+		WriteText(text, font.FamilyName, font.Size, font.IsBold, font.IsItalic, color);
 		htmlBuilder.EndElement();
 	}
 
@@ -503,7 +503,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 	//画像出力
 	public void DrawImage(PointF location, SizeF size, byte[] data, bool flipX, bool flipY, bool inline, FormatAttributes attributes)
 	{
-		if (document.IsVisible() && document.IsEnabled())
+		if (document.IsVisible && document.IsEnabled)
 		{
 			bool adjusted;
 			AdjustOffset(location.Y, out adjusted);
@@ -534,7 +534,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 	private void AdjustOffset(float y, out bool adjusted)
 	{
 		adjusted = false;
-		if (!document.IsVisible() || !document.IsEnabled() || floatHeight != 0f)
+		if (!document.IsVisible || !document.IsEnabled || floatHeight != 0f)
 		{
 			return;
 		}
@@ -553,7 +553,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 	/// </summary>
 	private void RecordHeight(float height)
 	{
-		if (document.IsVisible() && document.IsEnabled())
+		if (document.IsVisible && document.IsEnabled)
 		{
 			floatHeight = System.Math.Max(floatHeight, height);
 		}
@@ -582,7 +582,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 	{
 		ContentStreamWriter2 contentWriter = new ContentStreamWriter2();
 		contentWriter.WriteCurveTo(segment.Quad().StartPoint(), segment.Quad().FirstControlPoint(), segment.Quad().SecondControlPoint(), segment.Quad().EndPoint(), index != 0);
-		return contentWriter.GetContent();
+		return contentWriter.GetContent;
 	}
 
 	private static string FormatPolylineData(int index, SvgPage page, Polyline polyline)
@@ -602,15 +602,15 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 				contentWriter.WriteLineTo(point);
 			}
 		}
-		return contentWriter.GetContent();
+		return contentWriter.GetContent;
 	}
 
 	private static string FormatColor(ArgbColor color)
 	{
 		string text = PdfNamedAction.DecryptString("", 6);
-		text += InvariantConvert.FormatIntWithSignPattern(color.Red());
-		text += InvariantConvert.FormatIntWithSignPattern(color.Green());
-		text += InvariantConvert.FormatIntWithSignPattern(color.Blue());
+		text += InvariantConvert.FormatIntWithSignPattern(color.Red);
+		text += InvariantConvert.FormatIntWithSignPattern(color.Green);
+		text += InvariantConvert.FormatIntWithSignPattern(color.Blue);
 		return text;
 	}
 
@@ -679,14 +679,14 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		}
 		float strokeOpacity = 1f;
 		float fillOpacity = 1f;
-		if (path.Options() != null && path.Options().Brush() != null && ((SolidBrush2)path.Options().Brush()).CreateDefault() != null)
+		if (path.Options() != null && path.Options().Brush != null && ((SolidBrush2)path.Options().Brush).CreateDefault() != null)
 		{
-			ArgbColor strokeColor = ((SolidBrush2)path.Options().Brush()).CreateDefault();
-			stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + InvariantConvert.FormatIntWithSignPattern(strokeColor.Red()) + InvariantConvert.FormatIntWithSignPattern(strokeColor.Green()) + InvariantConvert.FormatIntWithSignPattern(strokeColor.Blue()) + PdfNamedAction.DecryptString("", 5));
-			stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + path.Options().Width() + PdfNamedAction.DecryptString("", 5));
-			if (strokeColor.Alpha() != 1)
+			ArgbColor strokeColor = ((SolidBrush2)path.Options().Brush).CreateDefault();
+			stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + InvariantConvert.FormatIntWithSignPattern(strokeColor.Red) + InvariantConvert.FormatIntWithSignPattern(strokeColor.Green) + InvariantConvert.FormatIntWithSignPattern(strokeColor.Blue) + PdfNamedAction.DecryptString("", 5));
+			stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + path.Options().Width + PdfNamedAction.DecryptString("", 5));
+			if (strokeColor.Alpha != 1)
 			{
-				strokeOpacity = strokeColor.Alpha() / 255f;
+				strokeOpacity = strokeColor.Alpha / 255f;
 			}
 			switch (path.Options().LineCap())
 			{
@@ -697,16 +697,16 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 				stringBuilder.Append(PdfNamedAction.DecryptString("", 5));
 				break;
 			}
-			if (path.Options().DashPattern().Length > 0)
+			if (path.Options().DashPattern.Length > 0)
 			{
 				stringBuilder.Append(PdfNamedAction.DecryptString("", 5));
-				for (int k = 0; k < path.Options().DashPattern().Length; k++)
+				for (int k = 0; k < path.Options().DashPattern.Length; k++)
 				{
 					if (k > 0)
 					{
 						stringBuilder.Append(PdfNamedAction.DecryptString("", 5));
 					}
-					stringBuilder.Append(Convert.ToString(path.Options().DashPattern()[k]));
+					stringBuilder.Append(Convert.ToString(path.Options().DashPattern[k]));
 				}
 				stringBuilder.Append(PdfNamedAction.DecryptString("", 5));
 			}
@@ -722,10 +722,10 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		else if (path.Style() is SolidBrush2)
 		{
 			ArgbColor fillColor = ((SolidBrush2)path.Style()).CreateDefault();
-			stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + InvariantConvert.FormatIntWithSignPattern(fillColor.Red()) + InvariantConvert.FormatIntWithSignPattern(fillColor.Green()) + InvariantConvert.FormatIntWithSignPattern(fillColor.Blue()) + PdfNamedAction.DecryptString("", 5));
-			if (fillColor.Alpha() != 1)
+			stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + InvariantConvert.FormatIntWithSignPattern(fillColor.Red) + InvariantConvert.FormatIntWithSignPattern(fillColor.Green) + InvariantConvert.FormatIntWithSignPattern(fillColor.Blue) + PdfNamedAction.DecryptString("", 5));
+			if (fillColor.Alpha != 1)
 			{
-				fillOpacity = fillColor.Alpha() / 255f;
+				fillOpacity = fillColor.Alpha / 255f;
 			}
 			switch (path.FillMode())
 			{
@@ -825,22 +825,22 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 			.WriteNamedValue(PdfNamedAction.DecryptString("", 13), TransformY(page, element.Location().Y));
 		ContentBlockWriter block = contentWriter.BeginScope();
 		block.Name(element.StyleName());
-		block.Tag(element.Font().FamilyName());
-		if (element.Font().IsItalic())
+		block.Tag(element.Font.FamilyName);
+		if (element.Font.IsItalic)
 		{
 			block.Name(PdfNamedAction.DecryptString("", 13));
 		}
-		if (element.Font().IsBold())
+		if (element.Font.IsBold)
 		{
 			block.Label(PdfNamedAction.DecryptString("", 13));
 		}
-		block.End().WriteNamedValue(PdfNamedAction.DecryptString("", 13), element.Font().Size()).WriteClosePath()
+		block.End().WriteNamedValue(PdfNamedAction.DecryptString("", 13), element.Font.Size).WriteClosePath()
 			.WriteLineBreak()
-			.WriteEscaped(element.Text())
+			.WriteEscaped(element.Text)
 			.WriteLineBreak()
 			.WriteIndent(level)
 			.CloseBlock();
-		return contentWriter.GetContent();
+		return contentWriter.GetContent;
 	}
 
 	internal static Bitmap CropBitmap(Bitmap source, RectangleF area)
@@ -856,16 +856,16 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 	/// </summary>
 	private static string FormatImage(SvgPage page, ImageElement image, int level)
 	{
-		Bitmap bitmap = (Bitmap)Image.FromStream(new MemoryStream(image.Data()));
+		Bitmap bitmap = (Bitmap)Image.FromStream(new MemoryStream(image.Data));
 		StringBuilder stringBuilder = new StringBuilder(PdfNamedAction.DecryptString("", 14) + Indent(level) + PdfNamedAction.DecryptString("", 14));
-		float width = image.Size().Width;
-		float height = image.Size().Height;
-		stringBuilder.Append(PdfNamedAction.DecryptString("", 14) + image.Location().X.ToString(culture) + PdfNamedAction.DecryptString("", 14) + image.Location().Y.ToString(culture) + PdfNamedAction.DecryptString("", 14));
+		float width = image.Size.Width;
+		float height = image.Size.Height;
+		stringBuilder.Append(PdfNamedAction.DecryptString("", 14) + image.Location.X.ToString(culture) + PdfNamedAction.DecryptString("", 14) + image.Location.Y.ToString(culture) + PdfNamedAction.DecryptString("", 14));
 		stringBuilder.Append(PdfNamedAction.DecryptString("", 14));
 		string data = "";
-		if (image.Parent() != null && !image.Parent().IsZero())
+		if (image.Parent != null && !image.Parent.IsZero())
 		{
-			CropMargins margins = image.Parent();
+			CropMargins margins = image.Parent;
 			GraphicsUnit pageUnit = GraphicsUnit.Pixel;
 			RectangleF bounds = bitmap.GetBounds(ref pageUnit);
 			bounds = margins.ApplyTo(bounds);
@@ -876,7 +876,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		}
 		else
 		{
-			data = Convert.ToBase64String(image.Data());
+			data = Convert.ToBase64String(image.Data);
 		}
 		stringBuilder.Append(PdfNamedAction.DecryptString("", 14));
 		stringBuilder.Append(PdfNamedAction.DecryptString("", 14));
@@ -926,7 +926,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 			}
 		}
 		contentWriter.WriteLineBreak().WriteIndent(level).CloseBlock();
-		return contentWriter.GetContent();
+		return contentWriter.GetContent;
 	}
 
 	/// <summary>
@@ -985,7 +985,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 
 	public void ApplyProperties(DocumentNode node, Hashtable properties)
 	{
-		if (!document.IsVisible() || !HasContent(node))
+		if (!document.IsVisible || !HasContent(node))
 		{
 			return;
 		}
@@ -994,7 +994,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		float height = (float)Units.PointsToPixels(bounds.Bottom);
 		SvgPage page = new SvgPage(width, height);
 		TransformMatrix matrix = new TransformMatrix();
-		if (document.IsEnabled())
+		if (document.IsEnabled)
 		{
 			matrix.Translate(0f, 0f - floatHeight);
 		}

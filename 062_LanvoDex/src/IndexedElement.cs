@@ -17,8 +17,8 @@ internal class IndexedElement : ResourceHolder2
 		{
 			return new EffectStyle();
 		}
-		EffectStyle style = element.Theme().GetEffectStyle(Index - 1);
-		style.SetResource(Resource());
+		EffectStyle style = element.Theme.GetEffectStyle(Index - 1);
+		style.SetResource(Resource);
 		return style;
 	}
 }

@@ -21,7 +21,7 @@ internal class LightTableLayouter : ElementLayouter
 
     public PdfTable Table
     {
-        get { return base.Element as PdfTable; }
+        get { return base.GetElement() as PdfTable; }
     }
 
     internal LightTableLayouter(PdfTable element)
@@ -688,10 +688,10 @@ internal class LightTableLayouter : ElementLayouter
     private bool OnBeginPageLayout(PdfPageBase page, ref RectangleF bounds, ref int currentRow)
     {
         bool cancel = false;
-        if (Element.RaiseBeginPageLayout)
+        if (GetElement().RaiseBeginPageLayout)
         {
             LightTableBeginPageLayoutEventArgs e = new LightTableBeginPageLayoutEventArgs(bounds, page, currentRow);
-            Element.OnBeginPageLayout(e);
+            GetElement().OnBeginPageLayout(e);
             cancel = e.Cancel;
             bounds = e.Bounds;
             currentRow = e.StartRowIndex;
@@ -702,14 +702,14 @@ internal class LightTableLayouter : ElementLayouter
     private LightTableEndPageLayoutEventArgs OnEndPageLayout(LayoutState layoutInfo)
     {
         LightTableEndPageLayoutEventArgs e = null;
-        if (Element.RaiseEndPageLayout)
+        if (GetElement().RaiseEndPageLayout)
         {
             PdfTableLayoutResult result = GetResult(layoutInfo);
             int index = layoutInfo.ColumnIndex;
             if (remainingCells == null)
                 index--;
             e = new LightTableEndPageLayoutEventArgs(result, layoutInfo.RowIndex, index);
-            Element.OnEndPageLayout(e);
+            GetElement().OnEndPageLayout(e);
         }
         return e;
     }

@@ -41,20 +41,20 @@ internal class SolidColorFill : ChildElement
         {
             BuildColorTransform();
         }
-        style.Image().ApplyColorTransform(colorTransform);
+        style.Image.ApplyColorTransform(colorTransform);
     }
 
     private void BuildColorTransform()
     {
         colorTransform = new ColorTransform();
         colorTransform.SetValue(0, 0, 0f);
-        colorTransform.SetValue(4, 0, color.Red());
+        colorTransform.SetValue(4, 0, color.Red);
         colorTransform.SetValue(1, 1, 0.0f);
-        colorTransform.SetValue(4, 1, color.Green());
+        colorTransform.SetValue(4, 1, color.Green);
         colorTransform.SetValue(2, 2, 0);
-        colorTransform.SetValue(4, 2, color.Blue());
+        colorTransform.SetValue(4, 2, color.Blue);
         colorTransform.SetValue(3, 3, 0);
-        colorTransform.SetValue(4, 3, color.Alpha());
+        colorTransform.SetValue(4, 3, color.Alpha);
 
         colorTransform.SetValue(4, 0, 0.01f);
         colorTransform.SetValue(4, 1, 0.01f);

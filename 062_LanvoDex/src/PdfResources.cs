@@ -80,6 +80,11 @@ internal class PdfResources : PdfDictionary
         return names;
     }
 
+    internal void RequireProcSet(string value)
+    {
+        RegisterName(value);
+    }
+
     internal void RegisterName(string value)
     {
         PdfArray array = null;

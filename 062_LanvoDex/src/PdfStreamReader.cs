@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 
-internal class PdfStreamReader : TextReader
+internal partial class PdfStreamReader : TextReader
 {
     private Stream stream;
 

@@ -824,9 +824,9 @@ internal class PdfStreamWriter : BrilaLioWriter
         }
     }
 
-    long BrilaLioWriter.Position()
+    long BrilaLioWriter.Position
     {
-        return stream.GetBuffer().Position;
+        get { return stream.GetBuffer().Position; }
     }
 
     void BrilaLioWriter.WriteInteger(long position)
@@ -839,14 +839,19 @@ internal class PdfStreamWriter : BrilaLioWriter
         return stream.GetBuffer().Length;
     }
 
-    long BrilaLioWriter.Length()
+    internal long Length()
     {
-        return this.GetLength();
+        return GetLength();
     }
 
-    LanvoDex.PdfDocumentBase BrilaLioWriter.Document()
+    long BrilaLioWriter.Length
     {
-        return null;
+        get { return this.GetLength(); }
+    }
+
+    LanvoDex.PdfDocumentBase BrilaLioWriter.Document
+    {
+        get { return null; }
     }
 
     void BrilaLioWriter.SetDocument(LanvoDex.PdfDocumentBase value)

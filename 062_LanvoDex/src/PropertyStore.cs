@@ -245,13 +245,13 @@ internal class PropertyStore : IItemProvider
                     ((PropertyGroup)Values()[(int)this.Indexes()[i]]).WriteTo(writer);
                     offsets[this.Indexes()[i]] = position;
                 }
-                page.Entries().Add(positionMap.ToStreamPosition((long)Keys()[i]));
+                page.Entries.Add(positionMap.ToStreamPosition((long)Keys()[i]));
                 bucket.Add(this.Indexes()[i]);
                 used = (short)(bucket.Count * 17 + data.Length + 1);
             }
             else
             {
-                page.Entries().Add(positionMap.ToStreamPosition((long)Keys()[i]));
+                page.Entries.Add(positionMap.ToStreamPosition((long)Keys()[i]));
                 WriteBucket(document.TableWriter(), blocks, offsets, bucket, data, page);
                 bucket.Clear();
                 offsets.Clear();
@@ -263,7 +263,7 @@ internal class PropertyStore : IItemProvider
         }
         if (used < 511)
         {
-            page.Entries().Add(positionMap.ToStreamPosition((long)Keys()[Keys().Count - 1]));
+            page.Entries.Add(positionMap.ToStreamPosition((long)Keys()[Keys().Count - 1]));
             WriteBucket(document.TableWriter(), blocks, offsets, bucket, data, page);
         }
         document.WriteRecord(blocks);
@@ -280,7 +280,7 @@ internal class PropertyStore : IItemProvider
         }
         for (int i = 0; i < bucket.Count; ++i)
         {
-            page.Children().Add((short)(((long)offsets[bucket[i]] + polly) / 2));
+            page.Children.Add((short)(((long)offsets[bucket[i]] + polly) / 2));
         }
         page.WriteTo(writer);
         writer.BaseStream.Position = pooh + polly;
@@ -290,8 +290,8 @@ internal class PropertyStore : IItemProvider
         cNewRec.SetValue((int)(pooh >> 9));
         blocks.GetBlocks().Add(cNewRec);
         if (0 == blocks.GetEntries().Count)
-            blocks.GetEntries().Add(page.Entries()[0]);
-        blocks.GetEntries().Add(page.Entries()[page.Entries().Count - 1]);
+            blocks.GetEntries().Add(page.Entries[0]);
+        blocks.GetEntries().Add(page.Entries[page.Entries.Count - 1]);
     }
 
     internal static void TraceSprm(Sprm sprm)
@@ -355,17 +355,17 @@ internal class PropertyStore : IItemProvider
             page = new ListRecord2();
             page.ReadFrom(document.TableReader());
             offsets = new Hashtable();
-            for (entry = 0; entry < page.Entries().Count - 1; ++entry)
+            for (entry = 0; entry < page.Entries.Count - 1; ++entry)
             {
                 try
                 {
-                    Keys().Add(positionMap.ToTextOffset((long)page.Entries()[entry]));
+                    Keys().Add(positionMap.ToTextOffset((long)page.Entries[entry]));
                 }
                 catch (ArgumentException)
                 {
                     continue;
                 }
-                offset = pageStart + (short)page.Children()[entry] * 2;
+                offset = pageStart + (short)page.Children[entry] * 2;
                 if (!offsets.ContainsKey(offset))
                 {
                     document.TableReader().BaseStream.Position = offset;
@@ -378,7 +378,7 @@ internal class PropertyStore : IItemProvider
                 else index = (int)offsets[offset];
                 this.Indexes().Add(index);
             }
-            lastKey = (long)page.Entries()[page.Entries().Count - 1];
+            lastKey = (long)page.Entries[page.Entries.Count - 1];
         }
         Keys().Add(positionMap.ToTextOffset(lastKey));
     }

@@ -366,7 +366,7 @@ internal struct IntRecord4
 	public int D;
 }
 
-internal struct TableEntry
+internal struct CmapEntry
 {
 	public ushort First;
 	public ushort Second;

@@ -18,7 +18,7 @@ internal class ShapeWidgetLayouter : ElementLayouter
 
 	public new PdfShapeWidget Widget()
 	{
-		return base.Widget() as PdfShapeWidget;
+		return base.GetElement() as PdfShapeWidget;
 	}
 
 	protected override PdfLayoutResult LayoutInternal(PdfLayoutParams param)

@@ -46,7 +46,7 @@ internal class StyleWrapper : FillDefinition, IPaintSink
     public override FillDefinition Clone()
     {
         StyleWrapper copy = new StyleWrapper();
-        copy.Fill = Fill.Parent;
+        copy.Fill = Fill.Parent();
         return copy;
     }
 

@@ -171,7 +171,7 @@ internal class StyledText
 		{
 			font = Font.GetFont(FontSize);
 		}
-		float num = renderer.FontSize;
+		float num = renderer.FontSize();
 		if (Font.Descriptor != null && Font.Descriptor.Flags == 32)
 		{
 			RectangleF fontBBox = Font.Descriptor.FontBBox;

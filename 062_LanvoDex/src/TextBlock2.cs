@@ -38,8 +38,8 @@ internal class TextBlock2 : Annotation
 
 	public override RectangleF MeasureBounds()
 	{
-		float num = this.font.Size();
-		float num2 = this.font.Size();
+		float num = this.font.Size;
+		float num2 = this.font.Size;
 		for (int i = 0; i < this.items.Count; i++)
 		{
 			string text = (string)this.items[i];

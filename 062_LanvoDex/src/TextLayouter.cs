@@ -14,7 +14,7 @@ internal class TextLayouter : ElementLayouter
 
 	public new PdfTextWidget GetWidget()
 	{
-		return base.GetWidget() as PdfTextWidget;
+		return base.GetElement() as PdfTextWidget;
 	}
 
 	protected override PdfLayoutResult LayoutInternal(PdfLayoutParams param)
@@ -100,7 +100,7 @@ internal class TextLayouter : ElementLayouter
 		}
 		PdfStringLayouter pdfStringLayouter = new PdfStringLayouter();
 		SizeF clientSize = page.GetClientSize();
-		PdfStringLayoutResult pdfStringLayoutResult = pdfStringLayouter.Layout(text, this.GetWidget().Font, this.format, bounds, clientSize.Height);
+		PdfStringLayoutResult pdfStringLayoutResult = pdfStringLayouter.LayoutWithBounds(text, this.GetWidget().Font, this.format, bounds, clientSize.Height);
 		bool remainderEmpty = pdfStringLayoutResult.Remainder == null || pdfStringLayoutResult.Remainder.Length == 0;
 		bool fitElement = param.Format.Break == PdfLayoutBreakType.FitElement;
 		bool samePage = object.ReferenceEquals(page, param.Page);
@@ -108,7 +108,7 @@ internal class TextLayouter : ElementLayouter
 		if (!skipDrawing && !pdfStringLayoutResult.Empty)
 		{
 			PdfCanvas canvas = page.Canvas;
-			canvas.DrawStringLayoutResult(pdfStringLayoutResult, this.GetWidget().Font, this.GetWidget().Pen, this.GetWidget().ObtainBrush(), bounds, this.format);
+			canvas.DrawStringLayoutResult(pdfStringLayoutResult, this.GetWidget().Font, this.GetWidget().Pen, this.GetWidget().GetEffectiveBrush(), bounds, this.format);
 			LineInfo lineInfo = pdfStringLayoutResult.Lines[pdfStringLayoutResult.LineCount - 1];
 			state.ActualBounds = canvas.GetLineBounds(pdfStringLayoutResult.LineCount - 1, pdfStringLayoutResult, this.GetWidget().Font, bounds, this.format);
 			state.Bounds = this.GetTextPageBounds(page, bounds, pdfStringLayoutResult);

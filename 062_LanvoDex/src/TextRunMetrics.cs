@@ -117,6 +117,25 @@ internal class TextRunMetrics : ICloneable
     /// <summary>
     /// Internal property accessor.
     /// </summary>
+    // The names other copies' callers give these members.
+    internal float Size { get { return FontSize; } set { FontSize = value; } }
+    internal string Name { get { return FontFamily; } set { FontFamily = value; } }
+    internal string PostScriptName { get { return DisplayText; } set { DisplayText = value; } }
+    internal float uzj { get { return Ascent; } }
+    internal float uzs { get { return FontSize; } }
+    internal float GetHeight(PdfStringFormat format) { return GetLineHeight(format); }
+    internal float ᜃ(PdfStringFormat format) { return GetScaledFontSize(format); }
+
+    internal IntSequence GetWidths()
+    {
+        return sequence;
+    }
+
+    internal void SetWidths(IntSequence value)
+    {
+        sequence = value;
+    }
+
     public IntSequence Sequence
     {
         get

@@ -50,9 +50,9 @@ internal abstract class TextTokenBase : sprẶ
     public TextElement2 CreateToken()
     {
         SizeF size = new SizeF((float)Width, (float)Ascent);
-        double baseline = GetLayout().GetItems().ᜁ(this);
+        double baseline = GetLayout().GetItems.ᜁ(this);
         PointF location = new PointF((float)Offset, 0f);
-        ArgbColor foreground = GetLayout().GetOwner();
+        ArgbColor foreground = GetLayout().GetOwner;
         ArgbColor background = GetLayout().Background;
         return new TextElement2(run, foreground, background, location, Text(), size, (float)baseline);
     }

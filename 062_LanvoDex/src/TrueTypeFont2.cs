@@ -17,16 +17,16 @@ internal class TrueTypeFont2
     internal static readonly Encoding AnsiEncoding;
     private static readonly string[] TableNames;
     private static readonly short[] EntrySelectors;
-    private BigEndianReader reader;
+    private TtfBinaryReader reader;
     private Dictionary<string, TableEntry> tables;
     private GlyphMetrics2 metrics;
     private int[] widths;
 
-    private Dictionary<int, GlyphInfo> codeGlyphs;
-    private Dictionary<int, GlyphInfo> unicodeGlyphs;
+    private Dictionary<int, OrderedIndex> codeGlyphs;
+    private Dictionary<int, OrderedIndex> unicodeGlyphs;
     private Dictionary<char, int> charMap;
-    private Dictionary<int, GlyphInfo> symbolIndexGlyphs;
-    private Dictionary<int, GlyphInfo> unicodeIndexGlyphs;
+    private Dictionary<int, OrderedIndex> symbolIndexGlyphs;
+    private Dictionary<int, OrderedIndex> unicodeIndexGlyphs;
     private bool shortLocaFormat;
     private long tableDirectoryEnd;
     private int maxCharCode;
@@ -38,7 +38,7 @@ internal class TrueTypeFont2
         set { reader.Reader = value; }
     }
 
-    public BigEndianReader FontStream
+    public TtfBinaryReader FontStream
     {
         get { return reader; }
     }
@@ -50,13 +50,13 @@ internal class TrueTypeFont2
 
     private Dictionary<string, TableEntry> Tables { get { return tables ?? (tables = new Dictionary<string, TableEntry>()); } }
 
-    private Dictionary<int, GlyphInfo> CodeGlyphs { get { return codeGlyphs ?? (codeGlyphs = new Dictionary<int, GlyphInfo>()); } }
+    private Dictionary<int, OrderedIndex> CodeGlyphs { get { return codeGlyphs ?? (codeGlyphs = new Dictionary<int, OrderedIndex>()); } }
 
-    private Dictionary<int, GlyphInfo> UnicodeGlyphs { get { return unicodeGlyphs ?? (unicodeGlyphs = new Dictionary<int, GlyphInfo>()); } }
+    private Dictionary<int, OrderedIndex> UnicodeGlyphs { get { return unicodeGlyphs ?? (unicodeGlyphs = new Dictionary<int, OrderedIndex>()); } }
 
-    private Dictionary<int, GlyphInfo> SymbolIndexGlyphs { get { return symbolIndexGlyphs ?? (symbolIndexGlyphs = new Dictionary<int, GlyphInfo>()); } }
+    private Dictionary<int, OrderedIndex> SymbolIndexGlyphs { get { return symbolIndexGlyphs ?? (symbolIndexGlyphs = new Dictionary<int, OrderedIndex>()); } }
 
-    private Dictionary<int, GlyphInfo> UnicodeIndexGlyphs { get { return unicodeIndexGlyphs ?? (unicodeIndexGlyphs = new Dictionary<int, GlyphInfo>()); } }
+    private Dictionary<int, OrderedIndex> UnicodeIndexGlyphs { get { return unicodeIndexGlyphs ?? (unicodeIndexGlyphs = new Dictionary<int, OrderedIndex>()); } }
 
     internal Font Font { get { return font; } }
 
@@ -80,7 +80,7 @@ internal class TrueTypeFont2
         if (binaryReader == null)
             throw new ArgumentNullException("");
 
-        reader = new BigEndianReader(binaryReader);
+        reader = new TtfBinaryReader(binaryReader);
 
         this.font = font;
         Initialize();
@@ -150,7 +150,7 @@ internal class TrueTypeFont2
         }
     }
 
-    public GlyphInfo GetGlyph(char symbol)
+    public OrderedIndex GetGlyph(char symbol)
     {
         object glyph = null;
         int code = symbol;
@@ -167,15 +167,15 @@ internal class TrueTypeFont2
             if (codeGlyphs.ContainsKey(code))
                 glyph = codeGlyphs[code];
             if (glyph == null && PdfNewDocument.ConformanceLevel == PdfConformanceLevel.Pdf_A1B)
-                glyph = default(GlyphInfo);
+                glyph = default(OrderedIndex);
         }
         if (glyph == null && symbol == ' ')
-            glyph = default(GlyphInfo);
+            glyph = default(OrderedIndex);
 
-        return glyph != null ? (GlyphInfo)glyph : GetDefaultGlyph();
+        return glyph != null ? (OrderedIndex)glyph : GetDefaultGlyph();
     }
 
-    public GlyphInfo GetGlyphByCode(int code)
+    public OrderedIndex GetGlyphByCode(int code)
     {
         object glyph = null;
         if (!metrics.IsCompact && unicodeIndexGlyphs != null)
@@ -189,7 +189,7 @@ internal class TrueTypeFont2
                 glyph = symbolIndexGlyphs[code];
         }
 
-        return glyph != null ? (GlyphInfo)glyph : GetDefaultGlyph();
+        return glyph != null ? (OrderedIndex)glyph : GetDefaultGlyph();
     }
 
     public void Close()
@@ -361,7 +361,7 @@ internal class TrueTypeFont2
         ApplyMetrics(nameTable, headerTable, horizontalHeader, os2Table, postTable, cmapEntries);
     }
 
-    private void ApplyMetrics(FontTable4 nameTable, HeadTable headTable, GlyphMetrics horizontalHeader, Os2Table os2Table, PostTable postTable, CmapEntry[] cmapEntries)
+    private void ApplyMetrics(FontTable4 nameTable, TtfHeadTable headTable, GlyphMetrics horizontalHeader, TtfOs2Table os2Table, TtfPostTable postTable, CmapEntry[] cmapEntries)
     {
         if (cmapEntries == null)
             throw new ArgumentNullException("");
@@ -444,12 +444,12 @@ internal class TrueTypeFont2
         return table;
     }
 
-    private HeadTable ReadHeadTable()
+    private TtfHeadTable ReadHeadTable()
     {
         var entry = GetTable(PdfNamedAction.DecryptString("", 14));
 
         reader.Seek(entry.Current);
-        var headTable = new HeadTable();
+        var headTable = new TtfHeadTable();
         headTable.Ratio = reader.ReadF2Dot14();
         headTable.Scale = reader.ReadF2Dot14();
         headTable.Checksum = reader.ReadUInt32();
@@ -493,12 +493,12 @@ internal class TrueTypeFont2
         return header;
     }
 
-    private Os2Table ReadOs2Table()
+    private TtfOs2Table ReadOs2Table()
     {
         var entry = GetTable(PdfNamedAction.DecryptString("", 0));
 
         reader.Seek(entry.Current);
-        var table = default(Os2Table);
+        var table = default(TtfOs2Table);
         table.Version = reader.ReadUInt16();
         table.AverageCharWidth = reader.ReadInt16();
         table.WeightClass = reader.ReadUInt16();
@@ -542,12 +542,12 @@ internal class TrueTypeFont2
         return table;
     }
 
-    private PostTable ReadPostTable()
+    private TtfPostTable ReadPostTable()
     {
         var entry = GetTable(PdfNamedAction.DecryptString("", 12));
 
         reader.Seek(entry.Current);
-        var postTable = new PostTable();
+        var postTable = new TtfPostTable();
         postTable.FormatType = reader.ReadF2Dot14();
         postTable.ItalicAngle = reader.ReadF2Dot14();
         postTable.UnderlinePosition = reader.ReadInt16();
@@ -584,7 +584,7 @@ internal class TrueTypeFont2
         var entry = GetTable(PdfNamedAction.DecryptString("", 4));
 
         reader.Seek(entry.Current);
-        var header = default(CmapHeader);
+        var header = default(TtfCmapHeader);
         header.Version = reader.ReadUInt16();
         header.TableCount = reader.ReadUInt16();
         var position = reader.BaseStream.Position;
@@ -645,7 +645,7 @@ internal class TrueTypeFont2
         var count = 256;
         while (index < count)
         {
-            var glyph = default(GlyphInfo);
+            var glyph = default(OrderedIndex);
             glyph.Index = reader.ReadByte();
             glyph.Width = GetWidth(glyph.Index);
             glyph.CharCode = index;
@@ -703,7 +703,7 @@ internal class TrueTypeFont2
                     glyphIndex = table.Kerning[arrayIndex] + table.Heights[segment] & 65535;
                 }
 
-                var glyph = default(GlyphInfo);
+                var glyph = default(OrderedIndex);
                 glyph.Index = glyphIndex;
                 glyph.Width = GetWidth(glyph.Index);
                 var charCode = encoding == TtfCmapEncoding.Symbol && (code & 65280) == 61440
@@ -732,7 +732,7 @@ internal class TrueTypeFont2
         var num = header.E;
         while (i < num)
         {
-            var glyph = default(GlyphInfo);
+            var glyph = default(OrderedIndex);
             glyph.Index = reader.ReadUInt16();
             glyph.Width = GetWidth(glyph.Index);
             glyph.CharCode = i + header.D;
@@ -743,12 +743,12 @@ internal class TrueTypeFont2
         }
     }
 
-    private LocaTable ReadLocaTable(bool shortFormat)
+    private TtfLocaTable ReadLocaTable(bool shortFormat)
     {
-        var entry = GetTable("maxp");
+        var entry = GetTable("loca");
 
         reader.Seek(entry.Current);
-        var table = default(LocaTable);
+        var table = default(TtfLocaTable);
         uint[] numArray;
         var available = reader.BaseStream.Length - reader.BaseStream.Position;
         var limit = (int)Math.Max(0L, Math.Min((long)entry.Limit, available));
@@ -790,9 +790,9 @@ internal class TrueTypeFont2
         return ushortArray;
     }
 
-    private void AddGlyph(GlyphInfo glyph, TtfCmapEncoding encoding)
+    private void AddGlyph(OrderedIndex glyph, TtfCmapEncoding encoding)
     {
-        Dictionary<int, GlyphInfo> dictionary = null;
+        Dictionary<int, OrderedIndex> dictionary = null;
         switch (encoding)
         {
             case TtfCmapEncoding.Symbol:
@@ -809,6 +809,17 @@ internal class TrueTypeFont2
         }
 
         dictionary[glyph.Index] = glyph;
+    }
+
+    internal int GetGlyphWidth(int glyphIndex)
+    {
+        return GetWidth(glyphIndex);
+    }
+
+    /// <summary>The other copies' name of LoadCharMap (characters and their glyph codes).</summary>
+    internal void SetUsedGlyphs(string symbols, string codes)
+    {
+        LoadCharMap(symbols, codes);
     }
 
     private int GetWidth(int glyphIndex)
@@ -879,7 +890,7 @@ internal class TrueTypeFont2
             : Tables.ContainsKey(tableName) ? Tables[tableName] : default(TableEntry);
     }
 
-    private void AddCompositeGlyphs(Dictionary<int, int> glyphIds, LocaTable locaTable)
+    private void AddCompositeGlyphs(Dictionary<int, int> glyphIds, TtfLocaTable locaTable)
     {
         if (glyphIds == null)
             throw new ArgumentNullException(nameof(glyphIds));
@@ -895,7 +906,7 @@ internal class TrueTypeFont2
             AddCompositeGlyph(glyphIds, pair.Key, locaTable);
     }
 
-    private void AddCompositeGlyph(Dictionary<int, int> glyphIds, int glyphIndex, LocaTable locaTable)
+    private void AddCompositeGlyph(Dictionary<int, int> glyphIds, int glyphIndex, TtfLocaTable locaTable)
     {
         if (glyphIds == null)
             throw new ArgumentNullException(nameof(glyphIds));
@@ -942,7 +953,7 @@ internal class TrueTypeFont2
         }
     }
 
-    private uint CopyGlyphData(Dictionary<int, int> glyphIds, LocaTable locaTable, out int[] newLocaTable, out byte[] glyphData)
+    private uint CopyGlyphData(Dictionary<int, int> glyphIds, TtfLocaTable locaTable, out int[] newLocaTable, out byte[] glyphData)
     {
         if (glyphIds == null)
             throw new ArgumentNullException(PdfNamedAction.DecryptString("", 1));
@@ -984,7 +995,7 @@ internal class TrueTypeFont2
         return num1;
     }
 
-    private bool IsGlyphRangeValid(LocaTable locaTable, int glyphIndex, TableEntry glyfEntry)
+    private bool IsGlyphRangeValid(TtfLocaTable locaTable, int glyphIndex, TableEntry glyfEntry)
     {
         if (glyphIndex < 0 || glyphIndex + 1 >= locaTable.Entries.Length || glyfEntry.Limit < 0)
             return false;
@@ -1195,7 +1206,7 @@ internal class TrueTypeFont2
         return value + 3U & 4294967292U;
     }
 
-    private GlyphInfo GetDefaultGlyph()
+    private OrderedIndex GetDefaultGlyph()
     {
         return GetGlyph(' ');
     }
@@ -1224,7 +1235,7 @@ internal class TrueTypeFont2
         return numArray;
     }
 
-    private int FindTableOffset(TableEntry entry, string tag, BigEndianReader source)
+    private int FindTableOffset(TableEntry entry, string tag, TtfBinaryReader source)
     {
         if (tag == null)
             throw new ArgumentNullException(PdfNamedAction.DecryptString("", 7));

@@ -177,7 +177,7 @@ namespace LanvoDex
         }
 
         internal PdfPageWidget(PdfDocumentBase doc,
-            PdfFileWriter crossTable, PdfResourceMap nativeDictionary)
+            PdfCrossTable crossTable, PdfResourceMap nativeDictionary)
             : base(nativeDictionary, crossTable)
         {
             if (doc == null)

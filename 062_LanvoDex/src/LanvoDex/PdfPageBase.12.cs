@@ -119,7 +119,7 @@ namespace LanvoDex
                         {
                             bEmbed = true;
                         }
-                        currentFont = new PdfTrueTypeFont(new System.Drawing.Font(baseName, size, style), bEmbed);
+                        currentFont = new LanvoDex.Graphics.PdfTrueTypeFont(new System.Drawing.Font(baseName, size, style), bEmbed);
                         IntSequence widths = currentFont.Metrics.GetWidths();
                         currentFont.Metrics = metrics;
                         currentFont.Metrics.FontFamily = baseName;
@@ -169,7 +169,7 @@ namespace LanvoDex
                                 break;
                             }
                         }
-                        currentFont = new PdfTrueTypeFont(new System.Drawing.Font(baseName,
+                        currentFont = new LanvoDex.Graphics.PdfTrueTypeFont(new System.Drawing.Font(baseName,
                             Math.Abs(size), style), true);
                         IntSequence widths = currentFont.Metrics.GetWidths();
                         currentFont.Metrics = metrics;

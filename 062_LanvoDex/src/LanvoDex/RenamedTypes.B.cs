@@ -14,3 +14,28 @@ global using LoadedPdfDocument = global::LoadedDocument;
 global using PdfFileDocument = global::LoadedDocument;
 // 062 XFAForm(sprἠ document, PdfDictionary) is 015 XFAForm(EditablePdfDocument document, PdfObjectDictionary).
 global using sprἠ = global::LoadedDocument;
+// The char-string reader's parts: 015 IDocumentParts (Pages/Resources/Fonts/Images/Annotations/Links/Outlines,
+// Attach) is 015 IObjectModel (StringPool/Children/Bounds/Style/Geometry/Log/Transform, LoadObject): the same
+// seven getters in the same order (4th = PostScriptStack operand stack in both) and the load call.
+global using IDocumentParts = global::IObjectModel;
+// The char-string operand stack: 015 PostScriptStack is 062 OperandStack (same typed arrays reals/ints/names,
+// PushReal/PeekType/PeekTypeAt/PopInt/PopReal/PopName/Reset/Count; PopNumeric = PopNumber). 062 copy compiled.
+global using PostScriptStack = global::OperandStack;
+// The document exception: 015 declared a global copy (same four constructors) on a base class no folder holds;
+// the library throws and the programs catch LanvoDex.Exceptions.PdfDocumentException.
+global using PdfDocumentException = global::LanvoDex.Exceptions.PdfDocumentException;
+// The catalog's /Names wrapper: 062 PdfCatalog names it DocumentNames (new DocumentNames(), (namesDictionary),
+// referenced as a wrapper; the document copies call GetNames().SetEmbeddedFiles/SetAttachment(attachments)):
+// the class 015/024 hold as AttachmentNameTree (ctor(), ctor(names dictionary), Get/SetAttachments, wrapper).
+global using DocumentNames = global::AttachmentNameTree;
+// The 015 copy of the PDF object model is the compiled one: PdfObjectDictionary is PdfDictionary and PdfArray2 is
+// PdfArray (same fields, constructors and members in the same order; member names forwarded in Gaps/B
+// PdfDictionary.B2.cs, PdfArray.B2.cs); IEnabledState is the object interface they implement (PdfObject).
+global using PdfObjectDictionary = global::PdfDictionary;
+global using PdfArray2 = global::PdfArray;
+global using IEnabledState = global::PdfObject;
+// IndirectObjectEntry (015) is the reference holder PdfReference (constructors IProvider2=IDestination / object /
+// reference + cross table, GetOrCreateObject, AreEqual); PrimitiveStateHolder (015) is the null object PdfNullValue
+// (the parser makes PdfNullValue; the 015 callers test `is PrimitiveStateHolder`).
+global using IndirectObjectEntry = global::PdfReference;
+global using PrimitiveStateHolder = global::PdfNullValue;

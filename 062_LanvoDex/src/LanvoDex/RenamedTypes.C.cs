@@ -32,3 +32,8 @@ global using ShapeLineConverter = global::LineStyleParser;
 // The CSS declaration list (Add(CssProperty), GetProperty, ItemCount) that the shorthand properties
 // fill is DeclarationList; the DOM node list that stood under this name is DomNodeSequence.
 global using ComponentList = global::DeclarationList;
+// The place of a CSS token in its style sheet (source, offset, line, column; Empty(); CompareTo by
+// offset): the 015 token Token names it SourceLocation, its twin CssToken SourceRef, the 024
+// tokenizer TokenLocation. SourceRef is the copy that holds it.
+global using SourceLocation = global::SourceRef;
+global using TokenLocation = global::SourceRef;

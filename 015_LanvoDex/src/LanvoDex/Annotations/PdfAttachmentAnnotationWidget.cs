@@ -11,7 +11,7 @@ namespace LanvoDex.Annotations
         #region ivars
 
         private int front;
-        private PdfFileWriter rectReference;
+        private PdfCrossTable rectReference;
         private bool open=false;
         private PdfAttachmentIcon icon;
 
@@ -76,7 +76,7 @@ namespace LanvoDex.Annotations
 
         #region ctor
 
-        internal PdfAttachmentAnnotationWidget(PdfObjectDictionary Page, PdfFileWriter Document, RectangleF bounds, string text)
+        internal PdfAttachmentAnnotationWidget(PdfObjectDictionary Page, PdfCrossTable Document, RectangleF bounds, string text)
             : base(Page, Document)
         {
             if (text == null)

@@ -23,7 +23,7 @@ namespace LanvoDex.Attachments
 			m_emnames.PutEntry("$(0)", m_namesArray);
 		}
 
-		internal PdfAttachmentCollection(PdfObjectDictionary element, PdfFileWriter crossTable)
+		internal PdfAttachmentCollection(PdfObjectDictionary element, PdfCrossTable crossTable)
 		{
 			m_emnames = element;
 			IndirectObjectEntry embeddedFiles = m_emnames.GetEntry("$(7)") as IndirectObjectEntry;

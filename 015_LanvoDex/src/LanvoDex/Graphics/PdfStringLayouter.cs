@@ -231,8 +231,8 @@ namespace LanvoDex.Graphics
             result.lines = lines.ToArray();
             result.measuredLineHeight = ApplyFormatSettings();
 
-            if (!paragraph.IsAtEnd())
-                result.remainder = paragraph.ReadRemainder();
+            if (!paragraph.IsEnd)
+                result.remainder = paragraph.ReadToEnd();
 
             lines.Clear();
         }
@@ -288,9 +288,9 @@ namespace LanvoDex.Graphics
                 TextScanner reader = new TextScanner(lexeme);
                 string word = reader.PeekWord();
 
-                if (word.Length != reader.GetLength() && word == " ")
+                if (word.Length != reader.Length && word == " ")
                 {
-                    reader.SetPosition(reader.GetPosition() + 1);
+                    reader.Position = reader.Position + 1;
                     word = reader.PeekWord();
                 }
 
@@ -309,7 +309,7 @@ namespace LanvoDex.Graphics
                             if (NextWordBreakType() == PdfWordWrapType.WordOnly || stash.Length == 1)
                             {
                                 //WordOnly
-                                result.remainder = lexeme.Substring(reader.GetPosition());
+                                result.remainder = lexeme.Substring(reader.Position);
 
                                 break;
                             }
@@ -421,7 +421,7 @@ namespace LanvoDex.Graphics
             bool trimTrailingSpaces = (format == null) ? true : !format.MeasureTrailingSpaces;
             if (trimTrailingSpaces)
             {
-                if (((line.LineType & LineType.FirstParagraphLine) > 0) && TextScanner.IsWhitespaceOnly(text))
+                if (((line.LineType & LineType.FirstParagraphLine) > 0) && TextScanner.IsBlank(text))
                 {
                     text = new string(' ', 1);
                 }

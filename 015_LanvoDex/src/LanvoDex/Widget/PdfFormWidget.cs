@@ -15,7 +15,7 @@ namespace LanvoDex.Widget
 
         private PdfFormFieldWidgetCollection _fieldsWidget;
 
-        private PdfFileWriter m_crossTable;
+        private PdfCrossTable m_crossTable;
 
         private bool m_isModified;
 
@@ -164,7 +164,7 @@ namespace LanvoDex.Widget
         /// <summary>
         /// gets the cross table of the document.
         /// </summary>
-        internal PdfFileWriter CrossTable { get { return m_crossTable; } }
+        internal PdfCrossTable CrossTable { get { return m_crossTable; } }
 
         /// <summary>
         /// get a list contains all  terminated fields.
@@ -184,7 +184,7 @@ namespace LanvoDex.Widget
         /// </summary>
         /// <param name="acroFild">Pdf form dictionary</param>
         /// <param name="crossTable">Pdf crosstable</param>
-        internal PdfFormWidget(PdfObjectDictionary acroFild, PdfFileWriter crossTable)
+        internal PdfFormWidget(PdfObjectDictionary acroFild, PdfCrossTable crossTable)
             : this(crossTable)
         {
             Initialize(acroFild, crossTable);
@@ -203,7 +203,7 @@ namespace LanvoDex.Widget
         /// <summary>
         /// Initializes a new instance of the <see cref="PdfFormWidget"/> class.
         /// </summary>
-        internal PdfFormWidget(PdfFileWriter crossTable)
+        internal PdfFormWidget(PdfCrossTable crossTable)
         {
             m_crossTable = crossTable;
 
@@ -302,7 +302,7 @@ namespace LanvoDex.Widget
         /// </summary>
         /// <param name="acroFild">The form dictionary.</param>
         /// <param name="crossTable">The cross table.</param>
-        private void Initialize(PdfObjectDictionary acroFild, PdfFileWriter crossTable)
+        private void Initialize(PdfObjectDictionary acroFild, PdfCrossTable crossTable)
         {
             if (acroFild == null)
             {

@@ -9,7 +9,7 @@ namespace LanvoDex.Widget
     public class PdfSignatureFieldWidget : PdfStyledFieldWidget
     {
         private PdfSignature signature;
-        internal PdfSignatureFieldWidget(PdfObjectDictionary dict, PdfFileWriter crossTable) : base(dict, crossTable)
+        internal PdfSignatureFieldWidget(PdfObjectDictionary dict, PdfCrossTable crossTable) : base(dict, crossTable)
         {
             if (dict.ContainsName(PdfNamedAction.DecryptString("", 18)))
             {

@@ -30,6 +30,84 @@ internal static class ByteUtil
         return result;
     }
 
+    // The coded name the .pst code calls these helpers by: two arrays joined, one array's CRC, and a
+    // property tag made of its id (high word) and type (low word).
+    public static byte[] voj(byte[] first, byte[] second)
+    {
+        return Concat(first, second);
+    }
+
+    public static uint voj(byte[] data)
+    {
+        return ComputeCrc(data);
+    }
+
+    public static long voj(ushort high, ushort low)
+    {
+        return ((long)high << 16) | low;
+    }
+
+    // Other names the .pst code uses for the same helpers.
+    public static byte[] Combine(byte[] first, byte[] second)
+    {
+        return Concat(first, second);
+    }
+
+    public static uint Combine(byte[] data)
+    {
+        return ComputeCrc(data);
+    }
+
+    public static long Combine(ushort high, ushort low)
+    {
+        return ((long)high << 16) | low;
+    }
+
+    public static long MakeTag(ushort id, ushort type)
+    {
+        return ((long)id << 16) | type;
+    }
+
+    public static byte[] vpd(byte[] first, byte[] second)
+    {
+        return Concat(first, second);
+    }
+
+    public static long vpd(ushort high, ushort low)
+    {
+        return ((long)high << 16) | low;
+    }
+
+    public static uint ToNodeId(byte[] entryId)
+    {
+        return GetNodeId(entryId);
+    }
+
+    /// <summary>
+    /// A .pst block or page signature: the offset xor the block id, folded to 16 bits (high word
+    /// xor low word), as the .pst format computes wSig.
+    /// </summary>
+    public static ushort ComputeSignature(long offset, long id)
+    {
+        long value = offset ^ id;
+        return (ushort)((ushort)(value >> 16) ^ (ushort)value);
+    }
+
+    public static ushort ComputeSignature(ulong offset, ulong id)
+    {
+        ulong value = offset ^ id;
+        return (ushort)((ushort)(value >> 16) ^ (ushort)value);
+    }
+
+    /// <summary>
+    /// The node id in a .pst entry id: 4 flag bytes, the store's 16-byte record key, then the
+    /// 4-byte node id (little-endian) at offset 20.
+    /// </summary>
+    public static uint GetNodeId(byte[] entryId)
+    {
+        return System.BitConverter.ToUInt32(entryId, 20);
+    }
+
     public static uint ComputeCrc(byte[] data)
     {
         uint crc = 0;

@@ -22,6 +22,8 @@ internal sealed partial class ConstantTable
     internal const long BodyUnicode = BodyW;
     internal const long Importance = 0x00170003L;
     internal const long RtfCompressed = 0x10090102L;
+    // the one-byte stream the template writer stores (the other copy writes its RtfCompressed tag there)
+    internal const long BinaryPlaceholder = RtfCompressed;
     internal const long ClientSubmitTime = 0x00390040L;
     internal const long TransportMessageHeaders = 0x007D001EL;
     internal const long HeadersProperty = 0x007D001FL;
@@ -64,6 +66,8 @@ internal sealed partial class ConstantTable
     internal const long RecipientType = 0x0C150003L;
     internal const long RowId = 0x30000003L;
     internal const long ObjectType = 0x0FFE0003L;
+    internal const long EntryId = 0x0FFF0102L;        // PR_ENTRYID
+    internal const long RecipientKey = 0x0FF90102L;   // PR_RECORD_KEY (the per-recipient record key)
 
     // attachments
     internal const long AttachmentIdProperty = 0x0E210003L;

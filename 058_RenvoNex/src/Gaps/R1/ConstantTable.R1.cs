@@ -2569,4 +2569,19 @@ internal sealed partial class ConstantTable
     internal const long PR_X400_DEFERRED_DELIVERY_CANCEL = 0x3E09000BL;
     internal const long PR_XPOS = 0x3F050003L;
     internal const long PR_YPOS = 0x3F060003L;
+
+    // Tags the MAPI headers give only as aliases (mapitags.h: PR_BEEPER_* = PR_PAGER_*, PR_OFFICE_* = PR_BUSINESS_*),
+    // and tags taken from the MsgKit / MsgReader packages' tag lists (PR_MESSAGE_LOCALE_ID: id 0x3FF1 as MsgReader lists it).
+    internal const long PR_ATTACH_CONTENT_ID_W = 0x3712001FL;
+    internal const long PR_BEEPER_TELEPHONE_NUMBER = 0x3A21001EL;
+    internal const long PR_BEEPER_TELEPHONE_NUMBER_W = 0x3A21001FL;
+    internal const long PR_INTERNET_CPID = 0x3FDE0003L;
+    internal const long PR_INTERNET_REFERENCES = 0x1039001EL;
+    internal const long PR_INTERNET_REFERENCES_W = 0x1039001FL;
+    internal const long PR_LAST_VERB_EXECUTION_TIME = 0x10820040L;
+    internal const long PR_MESSAGE_LOCALE_ID = 0x3FF10003L;
+    internal const long PR_OFFICE_TELEPHONE_NUMBER = 0x3A08001EL;
+    internal const long PR_OFFICE_TELEPHONE_NUMBER_W = 0x3A08001FL;
+    // The attachment's binary data (GetBinaryDataObject reads its bytes): the PT_BINARY form of PR_ATTACH_DATA.
+    internal const long PR_ATTACH_DATA = PR_ATTACH_DATA_BIN;
 }

@@ -35,6 +35,26 @@ internal partial class LongKeyDictionary
         return this.entries.Values;
     }
 
+    public virtual ICollection GetValues()
+    {
+        return this.entries.Values;
+    }
+
+    public virtual PropertyValue GetProperty(long key)
+    {
+        return GetEntry(key);
+    }
+
+    public virtual ICollection GetAll()
+    {
+        return this.entries.Values;
+    }
+
+    public virtual PropertyValue GetValue(long key)
+    {
+        return GetEntry(key);
+    }
+
     // The coded names some callers use for the same members: __n5fe..(key, value) stores,
     // __n5fe..(key) removes, __n6b86..(key) reads, __nd4735..(key) tests, __n4e07..() lists the keys
     // and __n4b227..() the values.

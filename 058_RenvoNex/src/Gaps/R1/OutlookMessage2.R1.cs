@@ -10,7 +10,8 @@ internal sealed partial class OutlookMessage2
     private bool disposed;
     internal OutlookRecipientCollection recipients;
     internal OutlookAttachmentCollection attachments;
-    internal VersionedPropertyStore cachedData;
+    // The message property stream; _Initialize and SetStore only ever put an OutlookPropertyStore here.
+    internal OutlookPropertyStore cachedData;
     internal LongKeyDictionary pendingProperties;
     internal NamedPropertyStore cachedHeaders;
     private OutlookHeaderCollection headers;
@@ -329,6 +330,11 @@ internal sealed partial class OutlookMessage2
         Impl.SaveToStream(stream);
     }
 
+    public void SaveToStream(System.IO.Stream stream)
+    {
+        Impl.SaveToStream(stream);
+    }
+
     public void SaveAsTnefFile(string fileName)
     {
         Impl.SaveAsTnef(fileName);
@@ -421,5 +427,73 @@ internal sealed partial class OutlookMessage2
     {
         get { return this.CodePageValue; }
         set { this.CodePageValue = value; }
+    }
+}
+
+// The coded names the .msg -> mail conversion (MessageConverter, ActivityItem, ImapFolderImpl)
+// reads a message by; the twin MimeConverter reads the same values as SenderAddress, SenderName,
+// GetSubject, GetTopic, InternetMessageId, Recipients, MessageFlags, the plain body and Attachments.
+internal sealed partial class OutlookMessage2
+{
+    internal string __n3fdba35f04dc8c462986c992()
+    {
+        return Impl.SenderEmailAddress;
+    }
+
+    internal string __n44cb730c420480a0477b505a()
+    {
+        return Impl.SenderName;
+    }
+
+    internal string __nb17ef6d19c7a5b1ee83b907c()
+    {
+        return Impl.Subject;
+    }
+
+    internal string __n031b4af5197ec30a926f48cf()
+    {
+        return Impl.ConversationTopic;
+    }
+
+    internal string __n2c624232cdd221771294dfbb()
+    {
+        return Impl.InternetMessageId;
+    }
+
+    internal OutlookRecipientCollection __n8527a891e224136950ff32ca()
+    {
+        return Impl.Recipients;
+    }
+
+    internal OutlookMessageFlags __n19581e27de7ced00ff1ce50b()
+    {
+        return Impl.Flags;
+    }
+
+    internal string __n25fc0e7096fc653718202dc3()
+    {
+        return Impl.Body;
+    }
+
+    internal OutlookAttachmentCollection __n624b60c58c9d8bfb6ff1886c()
+    {
+        return Impl.Attachments;
+    }
+
+    // IMailAddressInfo, the item interface TaskItem/ActivityItem also give: the message class,
+    // the body (what they store as address) and the subject (label).
+    public string DisplayName()
+    {
+        return GetMessageClass();
+    }
+
+    public string Address()
+    {
+        return Impl.Body;
+    }
+
+    public string Label()
+    {
+        return Impl.Subject;
     }
 }

@@ -16,4 +16,15 @@ internal partial class PropertyValue
     {
         return Data();
     }
+
+    // The property id: the high 16 bits of the tag (0x8000 and up for named properties).
+    public long GetPropertyId()
+    {
+        return TagHighWord();
+    }
+
+    public long PropertyId()
+    {
+        return TagHighWord();
+    }
 }

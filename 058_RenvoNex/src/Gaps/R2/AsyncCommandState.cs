@@ -49,7 +49,7 @@ internal class AsyncCommandState : IAsyncResult
 	/// <summary>
 	/// An inner write ended with an error, which becomes the result.
 	/// </summary>
-	internal void ilh(Exception error)
+	internal void ilh(object error)
 	{
 		result = error;
 		ilg();

@@ -1,6 +1,7 @@
-// Gap written from its callers (Base64Decoder, QuotedPrintableEncoder, StreamCopyDecoder, UuEncoder, EncodedWordDecoder,
-// EncodedWordEncoder, TextDecoding, MimeReader): the base of the byte converters of MIME transfer encodings, with the
-// shared lookup tables and the stream loop that runs a converter over a whole stream.
+// Gap written from its callers (Base64Decoder, QuotedPrintableEncoder, StreamCopyDecoder, UuEncoder, UuDecoder,
+// EncodedWordDecoder, EncodedWordEncoder, TextDecoding, MimeReader, and as Base64Transform QuotedPrintableDecoder and the
+// other converter copies): the base of the byte converters of MIME transfer encodings, with the shared lookup tables
+// and the stream loop that runs a converter over a whole stream.
 using System;
 using System.IO;
 
@@ -34,6 +35,43 @@ internal abstract class EncoderBase : IDisposable
 		/// Byte to hexadecimal digit value; above 15 for bytes that are no hex digit.
 		/// </summary>
 		internal static readonly byte[] fqx = BuildHexMap();
+	}
+
+	/// <summary>
+	/// The tables under the names the Base64Transform converters use: the base64 alphabet (epq), byte to hex digit value
+	/// (eps) and the per-byte class flags (ept).
+	/// </summary>
+	internal static class aj
+	{
+		internal static readonly byte[] epq = ap.fqv;
+		internal static readonly byte[] eps = ap.fqx;
+		internal static readonly byte[] ept = CharTables.CharFlags;
+	}
+
+	/// <summary>
+	/// The upper-case hexadecimal digits (as fqs).
+	/// </summary>
+	internal static byte[] epn
+	{
+		get { return fqs; }
+	}
+
+	internal static byte[] HexDigits
+	{
+		get { return fqs; }
+	}
+
+	/// <summary>
+	/// Checks the ranges of a conversion call (as fqt).
+	/// </summary>
+	internal static void epo(byte[] input, int inputIndex, int inputCount, byte[] output, int outputIndex, int outputCount)
+	{
+		fqt(input, inputIndex, inputCount, output, outputIndex, outputCount);
+	}
+
+	internal static void ValidateArguments(byte[] input, int inputIndex, int inputCount, byte[] output, int outputIndex, int outputCount)
+	{
+		fqt(input, inputIndex, inputCount, output, outputIndex, outputCount);
 	}
 
 	internal static class CharTables
@@ -83,6 +121,13 @@ internal abstract class EncoderBase : IDisposable
 		flags['\t'] = 64;
 		flags['\r'] = 64;
 		flags['\n'] = 64;
+		// 16 marks the bytes an encoded word (RFC 2047 "Q") must write as "=XX": all but letters, digits and ! * + - /.
+		for (int i = 0; i < 128; i++)
+		{
+			bool plain = (i >= 'A' && i <= 'Z') || (i >= 'a' && i <= 'z') || (i >= '0' && i <= '9') || i == '!' || i == '*' || i == '+' || i == '-' || i == '/';
+			if (!plain)
+				flags[i] |= 16;
+		}
 		return flags;
 	}
 
@@ -114,6 +159,29 @@ internal abstract class EncoderBase : IDisposable
 		Buffer.BlockCopy(source, sourceIndex, target, targetIndex, count);
 	}
 
+	/// <summary>
+	/// True for a whitespace byte (as IsWhitespace).
+	/// </summary>
+	internal static bool fqt(byte value)
+	{
+		return IsWhitespace(value);
+	}
+
+	/// <summary>
+	/// True when the first length bytes of buffer from offset start with marker.
+	/// </summary>
+	internal static bool fqt(byte[] buffer, int offset, byte[] marker, int length)
+	{
+		if (length < marker.Length)
+			return false;
+		for (int i = 0; i < marker.Length; i++)
+		{
+			if (buffer[offset + i] != marker[i])
+				return false;
+		}
+		return true;
+	}
+
 	// A converter overrides one of the names below for each step; each default hands on to the next name.
 	internal virtual EncoderBase Clone() { return CreateCopy(); }
 	internal virtual EncoderBase CreateCopy() { throw new NotSupportedException(); }
@@ -138,6 +206,16 @@ internal abstract class EncoderBase : IDisposable
 
 	internal virtual void EncodeInto(byte[] input, int inputIndex, int inputCount, byte[] output, int outputIndex, int outputCount, bool flush, WindowSettings progress)
 	{
+		Decode(input, inputIndex, inputCount, output, outputIndex, outputCount, flush, progress);
+	}
+
+	internal virtual void Decode(byte[] input, int inputIndex, int inputCount, byte[] output, int outputIndex, int outputCount, bool flush, WindowSettings progress)
+	{
+		rht(input, inputIndex, inputCount, output, outputIndex, outputCount, flush, progress);
+	}
+
+	internal virtual void rht(byte[] input, int inputIndex, int inputCount, byte[] output, int outputIndex, int outputCount, bool flush, WindowSettings progress)
+	{
 		throw new NotSupportedException();
 	}
 
@@ -145,11 +223,25 @@ internal abstract class EncoderBase : IDisposable
 	/// The most output bytes inputCount bytes can give.
 	/// </summary>
 	internal virtual int __n5feceb66ffc86f38d952786c(int inputCount) { return GetMaxEncodedLength(inputCount); }
-	internal virtual int GetMaxEncodedLength(int inputCount) { return inputCount * 4 + 256; }
+	internal virtual int GetMaxEncodedLength(int inputCount) { return GetMaxDecodedLength(inputCount); }
+	internal virtual int GetMaxDecodedLength(int inputCount) { return GetEncodedSize(inputCount); }
+	internal virtual int GetEncodedSize(int inputCount) { return inputCount * 4 + 256; }
 
 	internal virtual void __n5feceb66ffc86f38d952786c() { Reset(); }
 	internal virtual void Reset() { ResetState(); }
-	internal virtual void ResetState() { }
+	internal virtual void ResetState() { rht(); }
+	internal virtual void rht() { }
+
+	// The conversion and reset steps under the names TextDecoding calls them by.
+	internal void fqt(byte[] input, int inputIndex, int inputCount, byte[] output, int outputIndex, int outputCount, bool flush, WindowSettings progress)
+	{
+		__n5feceb66ffc86f38d952786c(input, inputIndex, inputCount, output, outputIndex, outputCount, flush, progress);
+	}
+
+	internal void fqt()
+	{
+		__n5feceb66ffc86f38d952786c();
+	}
 
 	protected virtual void HandleEndOfInput(bool flush) { }
 
@@ -158,7 +250,12 @@ internal abstract class EncoderBase : IDisposable
 		Dispose(true);
 	}
 
-	protected virtual void Dispose(bool disposing) { }
+	protected virtual void Dispose(bool disposing) { fqt(disposing); }
+
+	// The release step under the name the converters (UuDecoder, EncodedWordEncoder) override and call.
+	protected virtual void fqt(bool disposing) { rht(disposing); }
+	protected virtual void rht(bool disposing) { epo(disposing); }
+	protected virtual void epo(bool disposing) { }
 
 	/// <summary>
 	/// Runs the converter over all of input and writes the result to output.

@@ -26,6 +26,12 @@ namespace RenvoNex.IMap
 			get { return this.uid; }
 		}
 
+		// The name ImapFolderImpl uses.
+		internal string UniqueId
+		{
+			get { return this.uid; }
+		}
+
 		public int Size
 		{
 			get { return this.size; }

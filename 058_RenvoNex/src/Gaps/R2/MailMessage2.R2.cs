@@ -50,4 +50,56 @@ internal partial class MailMessage2
 			Load(stream);
 		}
 	}
+
+    // The enumerator MailMessage2.3's GetEnumerator returns, as the MailMessage2.10 copy declares it.
+    /// <summary>
+    /// Yields exactly one item, the message itself. MoveNext returns true once and false afterwards
+    /// until Reset is called.
+    /// </summary>
+    private class MailMessageEnumerator : System.Collections.Generic.IEnumerator<MailMessage2>
+    {
+        private MailMessage2 collection;
+        private bool started;
+        public MailMessageEnumerator(MailMessage2 message)
+        {
+            collection = message;
+            started = false;
+        }
+
+        MailMessage2 System.Collections.Generic.IEnumerator<MailMessage2>.Current
+        {
+            get
+            {
+                return collection;
+            }
+        }
+
+        object System.Collections.IEnumerator.Current
+        {
+            get
+            {
+                return collection;
+            }
+        }
+
+        public bool MoveNext()
+        {
+            if (!started)
+            {
+                started = true;
+                return true;
+            }
+
+            return false;
+        }
+
+        public void Reset()
+        {
+            started = false;
+        }
+
+        public void Dispose()
+        {
+        }
+    }
 }

@@ -84,6 +84,8 @@ internal class MimeEntity2 : IDisposable
 	/// The part's content type; a part without one gets application/octet-stream.
 	/// </summary>
 	internal ContentType GetContentType() { return yv.GetMimeType(); }
+	// The form MailMessage2's S/MIME part search calls.
+	internal ContentType ContentType() { return GetContentType(); }
 	internal void SetContentType(ContentType value) { yv.SetContentType(value); }
 	internal void Set(ContentType value) { yv.SetContentType(value); }
 	internal string MediaType { get { return GetContentType().MediaType; } set { GetContentType().MediaType = value; } }
@@ -243,6 +245,17 @@ internal class MimeEntity2 : IDisposable
 	}
 
 	internal string FileName() { return GetFileName(); }
+	internal void FileName(string value) { SetFileName(value); }
+
+	// The forms MailMessage2 uses when it builds parts from an IMAP body structure (MessagePart).
+	internal void Set(SyncState3 transferEncoding) { yv.SetTransferEncoding(transferEncoding); }
+
+	internal void SetBody(Stream body)
+	{
+		// A structure part whose content was not fetched has no body; the entity then stays empty.
+		if (body != null)
+			SetData(body);
+	}
 
 	/// <summary>
 	/// Writes the decoded content to stream.

@@ -1,4 +1,4 @@
-// Gap written from its callers (ImapFetchParser, ImapStatusClient): the unsigned decimal numbers of IMAP replies
+// Gap written from its callers (ImapFetchParser, ImapStatusClient, FolderStatusReader, ReaderService): the unsigned decimal numbers of IMAP replies
 // (message numbers, sizes, UIDs); false for anything else.
 using System.Globalization;
 
@@ -22,5 +22,16 @@ internal static class NumberParser
 	internal static bool TryParse(string text, out long value)
 	{
 		return long.TryParse(text, NumberStyles.None, CultureInfo.InvariantCulture, out value);
+	}
+
+	// The name FolderStatusReader uses.
+	internal static bool bhr(string text, out int value)
+	{
+		return TryParseInt(text, out value);
+	}
+
+	internal static bool bhr(string text, out uint value)
+	{
+		return TryParse(text, out value);
 	}
 }

@@ -10,6 +10,10 @@ internal partial class Pop3ClientAdapter
 	private SaslSessionClient innerConnection;
 	// The proxy the connection goes through.
 	private Direction proxy;
+	// Whether Connect(host, port) opens the link over SSL (ClientSettings.UseSsl).
+	internal bool UseSsl;
+	// The login mechanisms of the one-argument constructor, made by the static constructor.
+	private static readonly Authenticator[] DefaultFilters;
 
 	/// <summary>
 	/// Connects on a pool thread; EndConnect waits for it and rethrows its error.

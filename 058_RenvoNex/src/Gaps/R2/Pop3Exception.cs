@@ -17,6 +17,11 @@ internal class Pop3Exception : Exception
 	{
 	}
 
+	internal Pop3Exception(LayoutMode2 status, string responseLine, bool withResponse)
+		: base(withResponse ? string.Format("Command failure. Server response : {0}", responseLine) : "Command failure.")
+	{
+	}
+
 	internal Pop3Exception(TripleState state, string responseLine, bool withResponse)
 		: base(withResponse ? string.Format("Command failure. Server response : {0}", responseLine) : "Command failure.")
 	{

@@ -9,7 +9,6 @@ global using ContactSourceType = RenvoNex.Implementation.Webservice.Reference.Co
 global using RecurrenceType = RenvoNex.Implementation.Parsing.Calendar.model.component.RecurrenceType;
 global using ItemCollection5 = RenvoNex.ItemCollection5;
 global using ContainmentModeType = RenvoNex.Implementation.Webservice.Reference.ContainmentModeType;
-global using SignatureWriter = RenvoNex.SignatureWriter;
 global using BinaryPayload = RenvoNex.BinaryPayload;
 global using IndexedRecord = RenvoNex.Outlook.IndexedRecord;
 // The connect state passed through the transports: SecureTransport, ServerConnection and MailConnection name NetworkRequest.ConnectState without its owner.
@@ -29,3 +28,23 @@ global using AuthMethod = ICredentialProvider2;
 // IMAP login mechanisms: ImapClient2 hands its IImapExtension[] (LoginAuthenticator, PlainAuthenticator2, ...) to SecureTransport
 // as ICredentialProvider2[]; both name the SASL mechanism interface (name, response step, release).
 global using IImapExtension = ICredentialProvider2;
+// POP3/IMAP login mechanisms: Pop3ClientAdapter, ImapSession and ConnectOptions name the SASL mechanism interface
+// (LoginFilter, LoginAuthenticator2, PlainAuthenticator; handed on as ICredentialProvider2[]) Authenticator.
+global using Authenticator = ICredentialProvider2;
+// The pooled connection stream: TimedSession (the IMAP connection's pooled stream) is built on Channel2 with the same
+// (entry, idle time, flag) constructor; MailConnection hands a TimedSession out as Channel2.
+global using AbstractTask = Channel2;
+// The IMAP STARTTLS command: ReservedWordTables.SharedInstance19 names CommandRunner (tag STARTTLS) AuxiliaryHandler4.
+global using AuxiliaryHandler4 = CommandRunner;
+// The decoding error UuDecoder and TextDecoding throw: the one class of that name, declared in the zip namespace.
+global using DecodingException2 = ICSharpCode.SharpZipLib.Zip.DecodingException2;
+// The MIME message writer: MailMessageHeaders, MailPart and MimeBodyPart write to IMimeSink (WriteHeaders,
+// Begin/End/GetContentStream) under the name AsyncOperationBase.
+global using AsyncOperationBase = IMimeSink;
+// The converter base and its progress record under the other copy's names: QuotedPrintableDecoder, EncodedWordEncoder(.2)
+// and the Mime QuotedPrintableEncoder derive from Base64Transform (Clone, the conversion step, the size and reset steps)
+// and report through ValidationOptions (Depth/Limit/Strict), which are EncoderBase and WindowSettings (Width/Height/Visible).
+global using Base64Transform = EncoderBase;
+global using ValidationOptions = WindowSettings;
+// What a header set asks of its message (GetEncoding): MailMessageHeaders, MailPart and EmailMessage name IMailMessage IMailItem.
+global using IMailItem = IMailMessage;

@@ -1,9 +1,48 @@
-// Members of ServerConnection written from their callers (SecureTransport.CloseStream): ending the session;
-// the SMTP connection (DataStream) overrides it to say QUIT first.
+// Members of ServerConnection written from their callers: ending the session (SecureTransport.CloseStream; the SMTP
+// connection DataStream overrides it to say QUIT first), the pooled stream and connect-result factories its BeginConnect
+// and MailConnection use, and the credential name ImapFolderImpl uses (gyg).
+using System;
+
 internal partial class ServerConnection
 {
 	internal virtual void __n5feceb66ffc86f38d952786c()
 	{
 		CloseInternal();
+	}
+
+	/// <summary>
+	/// The pooled stream the connection pool makes for this kind of connection (the IMAP connection makes a
+	/// TimedSession).
+	/// </summary>
+	internal virtual Channel2 CreateTransport(CacheEntry entry)
+	{
+		return new Channel2(entry, TimeSpan.MaxValue, false);
+	}
+
+	/// <summary>
+	/// The result object of an asynchronous connect.
+	/// </summary>
+	internal virtual PendingRequest CreatePendingRequest(ServerConnection connection, string host, int port, ConnectState state, AsyncCallback callback, object asyncState)
+	{
+		return new PendingRequest(connection, host, port, state, callback, asyncState);
+	}
+
+	internal partial class PendingRequest
+	{
+		/// <summary>
+		/// Called when the connect has finished; the connection kinds add their own steps.
+		/// </summary>
+		internal virtual void OnCompleted(bool completedSynchronously)
+		{
+		}
+	}
+
+	/// <summary>
+	/// The credentials the connection logs in with (the name ImapFolderImpl uses).
+	/// </summary>
+	internal ICredentialProvider gyg
+	{
+		get { return proxy; }
+		set { proxy = value; }
 	}
 }

@@ -1,4 +1,4 @@
-// Members of TokenEnumerator (the IMAP reply tokenizer) that its callers (ImapFetchParser, ImapListCommand) use:
+// Members of TokenEnumerator (the IMAP reply tokenizer) that its callers (ImapFetchParser, ImapListCommand, FolderStatusReader, FolderSelectCommand) use:
 // the current token, as its IEnumerator<string>.Current gives it.
 using System.Collections.Generic;
 
@@ -10,6 +10,11 @@ internal partial class TokenEnumerator
 	}
 
 	internal string __n6b86b273ff34fce19d6b804e()
+	{
+		return CurrentToken();
+	}
+
+	internal string GetCurrent()
 	{
 		return CurrentToken();
 	}

@@ -40,13 +40,13 @@ namespace RenvoNex.IMap
 			{
 				case ConnectionProtocols.StartTls:
 					this.impl = new ImapFolderImpl(host, userName, password);
-					this.impl.SetSecure(true);
-					this.impl.SetReadMode(ReadMode.StartTls);
+					this.impl.SetUseSsl(true);
+					this.impl.SetAuthenticationType(ReadMode.StartTls);
 					break;
 				case ConnectionProtocols.Ssl:
 					this.impl = new ImapFolderImpl(host, userName, password);
-					this.impl.SetSecure(true);
-					this.impl.SetReadMode(ReadMode.Ssl);
+					this.impl.SetUseSsl(true);
+					this.impl.SetAuthenticationType(ReadMode.Ssl);
 					break;
 				case ConnectionProtocols.None:
 					this.impl = new ImapFolderImpl(host, userName, password);
@@ -63,13 +63,13 @@ namespace RenvoNex.IMap
 			{
 				case ConnectionProtocols.StartTls:
 					this.impl = new ImapFolderImpl(host, port, userName, password);
-					this.impl.SetSecure(true);
-					this.impl.SetReadMode(ReadMode.StartTls);
+					this.impl.SetUseSsl(true);
+					this.impl.SetAuthenticationType(ReadMode.StartTls);
 					break;
 				case ConnectionProtocols.Ssl:
 					this.impl = new ImapFolderImpl(host, port, userName, password);
-					this.impl.SetSecure(true);
-					this.impl.SetReadMode(ReadMode.Ssl);
+					this.impl.SetUseSsl(true);
+					this.impl.SetAuthenticationType(ReadMode.Ssl);
 					break;
 				case ConnectionProtocols.None:
 					this.impl = new ImapFolderImpl(host, port, userName, password);
@@ -86,13 +86,13 @@ namespace RenvoNex.IMap
 			{
 				case ConnectionProtocols.StartTls:
 					this.impl = new ImapFolderImpl(host, userName, password, useAuth2);
-					this.impl.SetSecure(true);
-					this.impl.SetReadMode(ReadMode.StartTls);					
+					this.impl.SetUseSsl(true);
+					this.impl.SetAuthenticationType(ReadMode.StartTls);					
 					break;
 				case ConnectionProtocols.Ssl:
 					this.impl = new ImapFolderImpl(host, userName, password, useAuth2);
-					this.impl.SetSecure(true);
-					this.impl.SetReadMode(ReadMode.Ssl);
+					this.impl.SetUseSsl(true);
+					this.impl.SetAuthenticationType(ReadMode.Ssl);
 					break;
 				case ConnectionProtocols.None:
 					this.impl = new ImapFolderImpl(host, userName, password, useAuth2);
@@ -111,13 +111,13 @@ namespace RenvoNex.IMap
 			{
 				case ConnectionProtocols.StartTls:
 					this.impl = new ImapFolderImpl(host, port, userName, password, useAuth2);
-					this.impl.SetSecure(true);
-					this.impl.SetReadMode(ReadMode.StartTls);
+					this.impl.SetUseSsl(true);
+					this.impl.SetAuthenticationType(ReadMode.StartTls);
 					break;
 				case ConnectionProtocols.Ssl:
 					this.impl = new ImapFolderImpl(host, port, userName, password, useAuth2);
-					this.impl.SetSecure(true);
-					this.impl.SetReadMode(ReadMode.Ssl);
+					this.impl.SetUseSsl(true);
+					this.impl.SetAuthenticationType(ReadMode.Ssl);
 					break;
 				case ConnectionProtocols.None:
 					this.impl = new ImapFolderImpl(host, port, userName, password, useAuth2);
@@ -140,7 +140,7 @@ namespace RenvoNex.IMap
 		/// </summary>
 		public virtual IAsyncResult BeginCopy(int sequenceNo, string folderName, AsyncCallback callback)
 		{
-			return this.impl.BeginCopy(sequenceNo, folderName, callback, this);
+			return this.impl.BeginMoveMessage(sequenceNo, folderName, callback, this);
 		}
 
 		public virtual IAsyncResult BeginCreateFolder(string folderName, AsyncCallback callback)
@@ -155,22 +155,22 @@ namespace RenvoNex.IMap
 
 		public virtual IAsyncResult BeginDeleteMarkedMessages(AsyncCallback callback)
 		{
-			return this.impl.BeginDeleteMarkedMessages(callback, this);
+			return this.impl.BeginExpunge(callback, this);
 		}
 
 		public virtual IAsyncResult BeginGetAllMessageHeaders(AsyncCallback callback)
 		{
-			return this.impl.BeginGetAllMessageHeaders(callback, this);
+			return this.impl.BeginListMessages(callback, this);
 		}
 
 		public virtual IAsyncResult BeginGetFullMessage(int sequenceNo, AsyncCallback callback)
 		{
-			return this.impl.BeginGetFullMessage(sequenceNo, callback, this);
+			return this.impl.BeginFetchMessage(sequenceNo, callback, this);
 		}
 
         public virtual IAsyncResult BeginGetFolderCollection(AsyncCallback callback)
 		{
-			return this.impl.BeginGetFolderCollection(callback, this);
+			return this.impl.BeginListFolders(callback, this);
 		}
 
 		public virtual IAsyncResult BeginGetMessageCount(string folderName, AsyncCallback callback)
@@ -205,7 +205,7 @@ namespace RenvoNex.IMap
 
 		public virtual IAsyncResult BeginMarkAsUndeleted(int sequenceNo, AsyncCallback callback)
 		{
-			return this.impl.BeginMarkAsUndeleted(sequenceNo, callback, this);
+			return this.impl.BeginUnmarkDeleted(sequenceNo, callback, this);
 		}
 
 		public virtual IAsyncResult BeginMarkAsUnseen(int sequenceNo, AsyncCallback callback)
@@ -229,27 +229,27 @@ namespace RenvoNex.IMap
 			{
 				throw new ArgumentNullException("query");
 			}
-			return this.impl.BeginSearch(query, callback, this);
+			return this.impl.BeginSearchMessages(query, callback, this);
 		}
 
 		public virtual IAsyncResult BeginSubscribe(string folderName, AsyncCallback callback)
 		{
-			return this.impl.BeginSubscribe(folderName, callback, this);
+			return this.impl.BeginSubscribeFolder(folderName, callback, this);
 		}
 
 		public virtual IAsyncResult BeginUnsubscribe(string folderName, AsyncCallback callback)
 		{
-			return this.impl.BeginUnsubscribe(folderName, callback, this);
+			return this.impl.BeginExpungeFolder(folderName, callback, this);
 		}
 
 		public virtual void Copy(int sequenceNo, string destFolderName)
 		{
-			this.impl.Copy(sequenceNo, destFolderName);
+			this.impl.MoveMessage(sequenceNo, destFolderName);
 		}
 
 		public virtual void Copy(string uid, string destFolderName)
 		{
-			this.impl.Copy(uid, destFolderName);
+			this.impl.MoveMessageByUniqueId(uid, destFolderName);
 		}
 
 		public virtual void CreateFolder(string folderName)
@@ -264,12 +264,12 @@ namespace RenvoNex.IMap
 
 		public virtual void DeleteMarkedMessages()
 		{
-			this.impl.DeleteMarkedMessages();
+			this.impl.Expunge();
 		}
         
 		public virtual void EndCopy(IAsyncResult result)
 		{
-			this.impl.EndCopy(result);
+			this.impl.EndMoveMessage(result);
 		}
 
 		public virtual void EndCreateFolder(IAsyncResult result)
@@ -284,7 +284,7 @@ namespace RenvoNex.IMap
 
 		public virtual void EndDeleteMarkedMessages(IAsyncResult result)
 		{
-			this.impl.EndDeleteMarkedMessages(result);
+			this.impl.EndExpunge(result);
 		}
 
 		/// <summary>
@@ -293,7 +293,7 @@ namespace RenvoNex.IMap
 		/// </summary>
 		public virtual ImapMessageCollection EndGetAllMessageHeaders(IAsyncResult result)
 		{
-			return this.impl.EndGetMessageHeaders(result);
+			return this.impl.EndListMessages(result);
 		}
 
 		/// <summary>
@@ -302,12 +302,12 @@ namespace RenvoNex.IMap
 		/// </summary>
 		public virtual MailMessage EndGetFullMessage(IAsyncResult result)
 		{
-			return new MailMessage(this.impl.EndGetFullMessage(result));
+			return new MailMessage(this.impl.EndFetchMessage(result));
 		}
 
 		public virtual ImapFolderCollection EndGetFolderCollection(IAsyncResult result)
 		{
-			return this.impl.EndGetFolderCollection(result);
+			return this.impl.EndListFolders(result);
 		}
 
 		public virtual int EndGetMessageCount(IAsyncResult result)
@@ -317,7 +317,7 @@ namespace RenvoNex.IMap
 
         public virtual ImapMessageCollection EndGetMessagesHeader(IAsyncResult result)
         {
-            return this.impl.EndGetMessageHeaders(result);
+            return this.impl.EndListMessages(result);
         }
 
 		public virtual void EndLogin(IAsyncResult result)
@@ -351,7 +351,7 @@ namespace RenvoNex.IMap
 		public virtual void EndMarkAsUndeleted(IAsyncResult result)
 		{
 
-			this.impl.EndMarkAsUndeleted(result);
+			this.impl.EndUnmarkDeleted(result);
 		}
 
 		public virtual void EndMarkAsUnseen(IAsyncResult result)
@@ -366,22 +366,22 @@ namespace RenvoNex.IMap
 
 		public virtual ImapMessageCollection EndSearch(IAsyncResult result)
 		{
-			return this.impl.EndSearch(result);
+			return this.impl.EndSearchMessages(result);
 		}
 
 		public virtual void EndSubscribe(IAsyncResult result)
 		{
-			this.impl.EndSubscribe(result);
+			this.impl.EndSubscribeFolder(result);
 		}
 
 		public virtual void EndUnsubscribe(IAsyncResult result)
 		{
-			this.impl.EndUnsubscribe(result);
+			this.impl.EndExpungeFolder(result);
 		}
 
 		public virtual ImapMessageCollection GetAllMessageHeaders()
 		{
-			return this.impl.GetAllMessageHeaders();
+			return this.impl.ListMessages();
 		}
 
 		public virtual Attachment GetAttachment(int sequenceNo, string attachmentName)
@@ -395,17 +395,17 @@ namespace RenvoNex.IMap
 		/// </summary>
 		public virtual MailMessage GetFullMessage(string uid)
 		{
-			return new MailMessage(this.impl.GetFullMessage(uid));
+			return new MailMessage(this.impl.FetchMessageByUniqueId(uid));
 		}
 
 		public virtual MailMessage GetFullMessage(int sequenceNo)
 		{
-			return new MailMessage(this.impl.GetFullMessage(sequenceNo));
+			return new MailMessage(this.impl.FetchMessage(sequenceNo));
 		}
 
         public virtual ImapFolderCollection GetFolderCollection()
 		{			
-			return this.impl.GetFolderCollection();
+			return this.impl.ListFolders();
 		}
 
 		public virtual int GetMessageCount(string folderName)
@@ -419,12 +419,12 @@ namespace RenvoNex.IMap
 		/// </summary>
 		public virtual MailMessage GetMessageText(int sequenceNo)
 		{
-			return new MailMessage(this.impl.GetMessage(sequenceNo, true));
+			return new MailMessage(this.impl.FetchMessageBySequence(sequenceNo, true));
 		}
 
 		public virtual void Login()
 		{
-			this.impl.Login();
+			this.impl.Authenticate();
 		}
 
 		public virtual void Connect()
@@ -442,7 +442,7 @@ namespace RenvoNex.IMap
 		/// </summary>
 		public virtual void MarkAsDeleted(string sequqnceNo)
 		{
-			this.impl.MarkAsDeleted(sequqnceNo);
+			this.impl.MarkAsDeletedByUniqueId(sequqnceNo);
 		}
 
 		public virtual void MarkAsSeen(int sequenceNo)
@@ -452,7 +452,7 @@ namespace RenvoNex.IMap
 
 		public virtual void MarkAsUndeleted(int sequenceNo)
 		{
-			this.impl.MarkAsUndeleted(sequenceNo);
+			this.impl.UnmarkDeleted(sequenceNo);
 		}
 
 		public virtual void MarkAsUnseen(int sequenceNo)
@@ -467,12 +467,12 @@ namespace RenvoNex.IMap
 
 		public virtual ImapMessageCollection Search(string query)
 		{
-			return this.impl.Search(query);
+			return this.impl.SearchMessages(query);
 		}
 
 		public virtual void Select(string folderName)
 		{
-			this.impl.Select(folderName);
+			this.impl.SelectFolder(folderName);
 		}
 
 		/// <summary>
@@ -481,7 +481,7 @@ namespace RenvoNex.IMap
 		/// </summary>
 		protected virtual void SelectInbox()
 		{
-			this.impl.Select(ImapClient.InboxFolderName);
+			this.impl.SelectFolder(ImapClient.InboxFolderName);
 		}
 
 		/// <summary>
@@ -490,17 +490,17 @@ namespace RenvoNex.IMap
 		/// </summary>
 		internal virtual void SetMessageFlags(int sequenceNo, MessageFlags2 flags)
 		{
-			this.impl.SetMessageFlags(sequenceNo, flags);
+			this.impl.RemoveFlagsBySequence(sequenceNo, flags);
 		}
 
 		public virtual void Subscribe(string folderName)
 		{
-			this.impl.Subscribe(folderName);
+			this.impl.SubscribeFolder(folderName);
 		}
 
 		public virtual void Unsubscribe(string folderName)
 		{
-			this.impl.Unsubscribe(folderName);
+			this.impl.ExpungeFolder(folderName);
 		}
 
 		public virtual ConnectionProtocols ConnectionProtocols
@@ -509,13 +509,13 @@ namespace RenvoNex.IMap
 			{
 				// The secure flag is checked first, so a read mode left over from an earlier
 				// secure setting does not count once the flag is off.
-				if (!this.impl.IsSecure())
+				if (!this.impl.GetUseSsl())
 				{
 					return ConnectionProtocols.None;
 				}
 				// Any secure read mode other than StartTls is reported as Ssl, so only an exact
 				// StartTls match gives StartTls.
-				if (ReadMode.StartTls != this.impl.GetReadMode())
+				if (ReadMode.StartTls != this.impl.GetAuthenticationType())
 				{
 					return ConnectionProtocols.Ssl;
 				}
@@ -528,17 +528,17 @@ namespace RenvoNex.IMap
 					// The secure flag and the read mode are set together, the same way the
 					// constructors set them. The getter needs both to tell StartTls from Ssl.
 					case ConnectionProtocols.StartTls:
-						this.impl.SetSecure(true);
-						this.impl.SetReadMode(ReadMode.StartTls);
+						this.impl.SetUseSsl(true);
+						this.impl.SetAuthenticationType(ReadMode.StartTls);
 						return;
 					case ConnectionProtocols.Ssl:
-						this.impl.SetSecure(true);
-						this.impl.SetReadMode(ReadMode.Ssl);
+						this.impl.SetUseSsl(true);
+						this.impl.SetAuthenticationType(ReadMode.Ssl);
 						return;
 					case ConnectionProtocols.None:
 						// Only the secure flag is cleared here and the read mode is kept. The
 						// getter still reports None because it checks the flag first.
-						this.impl.SetSecure(false);
+						this.impl.SetUseSsl(false);
 						return;
 				}
 			}
@@ -649,7 +649,7 @@ namespace RenvoNex.IMap
 		{
 			get
 			{
-				return this.impl.GetActiveFolder();
+				return this.impl.GetCurrentFolder();
 			}
 		}
 
@@ -662,11 +662,11 @@ namespace RenvoNex.IMap
 		{
 			get
 			{
-				return this.impl.Username;
+				return this.impl.GetUserName();
 			}
 			set
 			{				
-				this.impl.Username = value;
+				this.impl.SetUserName(value);
 			}
 		}
 	}

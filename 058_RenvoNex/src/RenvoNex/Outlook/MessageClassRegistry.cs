@@ -28,7 +28,7 @@ namespace RenvoNex.Outlook
 				this.defaultHandler = new BlankCalendarComponent();
 			}
 			// Callers always get a clone, so changes to it never touch the registered default.
-			return this.defaultHandler.Clone();
+			return this.defaultHandler.CreateNew();
 		}
 
 		public void SetDefaultHandler(MessageConverter handler)
@@ -80,7 +80,7 @@ namespace RenvoNex.Outlook
 				converter = this.GetDefaultHandler();
 			}
 			// The default path is cloned twice: once in GetDefaultHandler and again here.
-			return converter.Clone();
+			return converter.CreateNew();
 		}
 
 		static MessageClassRegistry()

@@ -12,7 +12,7 @@ namespace RenvoNex.Outlook
 	/// mutation that goes through StoreValueList, RemoveHeader or InitializeStorage bumps version
 	/// so live enumerators fail.
 	/// </summary>
-	public class OutlookHeaderCollection : ICollection
+	public partial class OutlookHeaderCollection : ICollection
 	{
         /// <summary>
         /// Names match case-insensitively with invariant rules, so "Subject" and "SUBJECT" share

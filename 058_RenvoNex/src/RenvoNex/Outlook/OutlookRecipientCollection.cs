@@ -116,7 +116,7 @@ namespace RenvoNex.Outlook
 				// Inserted items are tied to the message the same way as added ones; the insert
 				// itself writes nothing to the message.
 				OutlookRecipient recipient = item as OutlookRecipient;
-				recipient.SetHeader(header);
+				recipient.SetMessage(header);
 			}
 			base.Insert(index, item);
 		}

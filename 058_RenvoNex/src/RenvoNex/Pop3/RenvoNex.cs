@@ -126,7 +126,7 @@ namespace RenvoNex.Pop3
 
 		public virtual IAsyncResult BeginRecv(int serialNumber, AsyncCallback callback, object state)
 		{
-			return this.settings.kih(serialNumber, callback, state);
+			return this.settings.BeginRetrieveMessage(serialNumber, callback, state);
 		}
 
 		public void Connect()
@@ -151,7 +151,7 @@ namespace RenvoNex.Pop3
 
 		public virtual void EndRecv(IAsyncResult asyncResult)
 		{
-			this.settings.kir(asyncResult);
+			this.settings.EndRetrieveMessage(asyncResult);
 		}
 
 		public virtual Pop3MessageInfoCollection GetAllMessages()
@@ -161,7 +161,7 @@ namespace RenvoNex.Pop3
 
 		public virtual string GetMessagesUid(int serialNumber)
 		{
-			return this.settings.kid(serialNumber);
+			return this.settings.GetMessageUid(serialNumber);
 		}
 
 		public virtual MailMessage GetMessage(int serialNumber)
@@ -198,25 +198,25 @@ namespace RenvoNex.Pop3
 				Login();
 				return;
 				case AuthenticationType.Auto:
-				options = ConnectOptions.__n5feceb66ffc86f38d952786c();
+				options = ConnectOptions.Default();
 				break;
 				case AuthenticationType.Plain:
-				options = ConnectOptions.udj();
+				options = ConnectOptions.Plain();
 				break;
 				case AuthenticationType.CramMD5:
-				options = ConnectOptions.udh();
+				options = ConnectOptions.CramMd5();
 				break;
 				case AuthenticationType.DigestMD5:
-				options = ConnectOptions.udi();
+				options = ConnectOptions.DigestMd5();
 				break;
 				case AuthenticationType.Login:
-				options = ConnectOptions.udk();
+				options = ConnectOptions.Login();
 				break;
 				default:
-				options = ConnectOptions.__n5feceb66ffc86f38d952786c();
+				options = ConnectOptions.Default();
 				break;
 			}
-			this.settings.kih(options);
+			this.settings.SendCommand(options);
 		}
 
 		public virtual void Logout()
@@ -226,7 +226,7 @@ namespace RenvoNex.Pop3
 
 		public void Noop()
 		{
-			this.settings.Noop();
+			this.settings.Synchronize();
 		}
 
 		public virtual void Reset()
@@ -236,23 +236,23 @@ namespace RenvoNex.Pop3
 
         internal void StoreMessageUid(int serialNumber, string uid)
 		{
-			this.settings.kih(serialNumber, uid);
+			this.settings.SaveMessageToFile(serialNumber, uid);
 		}
 
         internal void StoreMessageStream(int serialNumber, Stream stream)
 		{
-			this.settings.kih(serialNumber, stream);
+			this.settings.SaveMessage(serialNumber, stream);
 		}
 		
 		public virtual bool EnableSsl
 		{
 			get
 			{
-				return this.settings.kil();
+				return this.settings.UseSsl;
 			}
 			set
 			{
-				this.settings.kic(value);
+				this.settings.UseSsl = value;
 			}
 		}
 
@@ -262,11 +262,11 @@ namespace RenvoNex.Pop3
 		{
 			get
 			{
-				return this.settings.__n5feceb66ffc86f38d952786c();
+				return this.settings.Host;
 			}
 			set
 			{
-				this.settings.__nd4735e3a265e16eee03f5971(value);
+				this.settings.Host = value;
 			}
 		}
 		
@@ -276,11 +276,11 @@ namespace RenvoNex.Pop3
 		{
 			get
 			{
-				return this.settings.__nd4735e3a265e16eee03f5971();
+				return this.settings.Password;
 			}
 			set
 			{
-				this.settings.__n5feceb66ffc86f38d952786c(value);
+				this.settings.Password = value;
 			}
 		}
 		
@@ -290,11 +290,11 @@ namespace RenvoNex.Pop3
 		{
 			get
 			{
-				return this.settings.__n4b227777d4dd1fc61c6f884f();
+				return this.settings.Port;
 			}
 			set
 			{
-				this.settings.__n5feceb66ffc86f38d952786c(value);
+				this.settings.Port = value;
 			}
 		}
 		
@@ -304,11 +304,11 @@ namespace RenvoNex.Pop3
         {
 			get
 			{
-				return this.settings.kik();
+				return this.settings.ReceiveTimeout;
 			}
 			set
 			{
-				this.settings.__n4b227777d4dd1fc61c6f884f(value);
+				this.settings.ReceiveTimeout = value;
 			}
 		}
 
@@ -318,11 +318,11 @@ namespace RenvoNex.Pop3
 		{
 			get
 			{
-				return this.settings.__n6b86b273ff34fce19d6b804e();
+				return this.settings.UserName;
 			}
 			set
 			{
-				this.settings.__n6b86b273ff34fce19d6b804e(value);
+				this.settings.UserName = value;
 			}
 		}
 		
@@ -485,7 +485,7 @@ namespace RenvoNex.IMap
 				}
 				if (this.MapImpl != null)
 				{
-					return this.MapImpl.pdb((this.Name));
+					return this.MapImpl.ListSubFolders((this.Name));
 				}
 				return null;
 			}
@@ -503,8 +503,8 @@ namespace RenvoNex.IMap
 				{
 					// Called with the folder name just before the message collection is read
 					// through MapImpl.
-					this.MapImpl.pcs((this.Name));
-					return this.MapImpl.pdd();
+					this.MapImpl.SelectFolder((this.Name));
+					return this.MapImpl.ListMessages();
 				}
 				return null;
 			}

@@ -31,4 +31,15 @@ internal partial class PdfArray
     {
         return Count;
     }
+
+    // 024 PdfCrossTable's names: ᜃ adds an item, ᜂ reads one.
+    internal void ᜃ(PdfObject item)
+    {
+        Add(item);
+    }
+
+    internal PdfObject ᜂ(int index)
+    {
+        return this[index];
+    }
 }

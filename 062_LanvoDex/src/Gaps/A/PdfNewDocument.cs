@@ -36,6 +36,21 @@ namespace LanvoDex
         internal PdfArray offArray = new PdfArray();
         internal int offIndex;
 
+        private static PdfFontBase defaultFont;
+
+        /// <summary>The font of text drawn without one (Helvetica 8).</summary>
+        internal static PdfFontBase DefaultFont
+        {
+            get
+            {
+                if (defaultFont == null)
+                {
+                    defaultFont = new LanvoDex.Graphics.PdfFont(PdfFontFamily.Helvetica, 8f);
+                }
+                return defaultFont;
+            }
+        }
+
         public PdfNewDocument()
             : this(PdfConformanceLevel.None)
         {

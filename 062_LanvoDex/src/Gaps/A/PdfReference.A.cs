@@ -1,4 +1,5 @@
 // The names under which the other renderings take the object a PdfReference points to (Target).
+using LanvoDex.IO;
 internal partial class PdfReference
 {
     internal PdfObject Resolve()
@@ -19,5 +20,71 @@ internal partial class PdfReference
     internal PdfObject Object
     {
         get { return Target; }
+    }
+
+    internal PdfObject ResolvedObject
+    {
+        get { return Target; }
+    }
+
+    internal PdfObject ResolveObject()
+    {
+        return Target;
+    }
+
+    internal PdfObject Dereference()
+    {
+        return Target;
+    }
+
+    internal PdfObject alie()
+    {
+        return Target;
+    }
+
+    internal PdfObject ᜅ()
+    {
+        return Target;
+    }
+
+    internal PdfObject nan()
+    {
+        return Target;
+    }
+
+    // The primitive interface of the holder, by 024's names of its state (Status, IsMarked, Position, Save).
+    void PdfObject.Accept(PdfWriter writer)
+    {
+        Save(writer);
+    }
+
+    PrimitiveStatus PdfObject.GetStatus()
+    {
+        return Status;
+    }
+
+    void PdfObject.SetStatus(PrimitiveStatus status)
+    {
+        Status = status;
+    }
+
+    bool PdfObject.IsModified()
+    {
+        return IsMarked;
+    }
+
+    void PdfObject.SetModified(bool value)
+    {
+        IsMarked = value;
+    }
+
+    int PdfObject.GetIndex()
+    {
+        return Position;
+    }
+
+    void PdfObject.SetIndex(int index)
+    {
+        Position = index;
     }
 }

@@ -1,55 +1,28 @@
 /// <summary>
-/// Base of the content-stream processors: forwards the document parts to an inner set of parts
-/// (as 015 DelegatingWrapper does for the object model) and leaves the operator dispatch to the processor.
+/// The char-string target base (015 DelegatingWrapper) under the member names of the 015 ContentRenderer.4
+/// copy of the Type 2 char-string interpreter: ExecuteOperator for ProcessOperator, State() for the glyph
+/// state Bounds(), Stack() for the operand stack Style().
 /// </summary>
-internal abstract class ContentProcessorBase : IDocumentParts
+internal abstract class ContentProcessorBase : DelegatingWrapper
 {
-    private IDocumentParts inner;
-
-    public abstract void DispatchOperator(string name);
-
-    public ContentProcessorBase(IDocumentParts inner)
+    public ContentProcessorBase(IObjectModel inner) : base(inner)
     {
-        this.inner = inner;
     }
 
-    public PageRoot Pages()
+    public abstract void ExecuteOperator(string name);
+
+    public override void ProcessOperator(string name)
     {
-        return inner.Pages();
+        ExecuteOperator(name);
     }
 
-    public ReservedTableStub Resources()
+    public ResourceHolder2 State()
     {
-        return inner.Resources();
+        return Bounds();
     }
 
-    public FontRoot Fonts()
+    public PostScriptStack Stack()
     {
-        return inner.Fonts();
-    }
-
-    public PostScriptStack Images()
-    {
-        return inner.Images();
-    }
-
-    public AnnotationRoot Annotations()
-    {
-        return inner.Annotations();
-    }
-
-    public IPathSetter Links()
-    {
-        return inner.Links();
-    }
-
-    public SectionTable Outlines()
-    {
-        return inner.Outlines();
-    }
-
-    public void Attach(SegmentedBuffer buffer)
-    {
-        inner.Attach(buffer);
+        return Style();
     }
 }

@@ -29,3 +29,34 @@ internal partial class LoadedDocument
         return GetAcroFormDictionary();
     }
 }
+
+// The document's setters under the one overloaded name the 015 copy calls (jan): its readable copies
+// (ManagedPdfDocument, SecuredPdfDocument, 024 LoadedDocument.2) call SetObjects(new object table),
+// SetCrossTable, SetCatalog, set the security after decryption, and raise DocumentSaved with the writer.
+internal partial class LoadedDocument
+{
+    private void jan(PdfObjectTable objects)
+    {
+        SetObjects(objects);
+    }
+
+    private void jan(PdfCrossTable crossTable)
+    {
+        SetCrossTable(crossTable);
+    }
+
+    private void jan(PdfCatalog catalog)
+    {
+        SetCatalog(catalog);
+    }
+
+    private void jan(LanvoDex.Security.PdfSecurity security)
+    {
+        SetSecurity(security);
+    }
+
+    private void jan(ElementEventArgs saved)
+    {
+        OnDocumentSaved(saved);
+    }
+}

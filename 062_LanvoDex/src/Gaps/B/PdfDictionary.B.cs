@@ -58,6 +58,7 @@ internal partial class PdfDictionary
     internal void ᜀ(string key, BrilaLioPrimitive value) { this[key] = value; }
     internal void ᜀ(PdfName key, BrilaLioPrimitive value) { this[key] = value; }
     internal void fgn(string key, BrilaLioPrimitive value) { this[key] = value; }
+    internal void fgw(string key, BrilaLioPrimitive value) { SetProperty(key, value); }
     internal void jrl(PdfName key, BrilaLioPrimitive value) { this[key] = value; }
     internal void jru(string key, BrilaLioPrimitive value) { this[key] = value; }
     internal void PutEntry(string key, BrilaLioPrimitive value) { this[key] = value; }

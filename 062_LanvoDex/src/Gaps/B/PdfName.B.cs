@@ -4,6 +4,7 @@
 internal partial class PdfName
 {
     internal string Value { get { return GetValue(); } }
+    internal string skz() { return GetValue(); }
     internal string Encoded { get { return GetValue(); } }
     internal string GetEncodedValue() { return GetValue(); }
     internal string ᜅ() { return GetValue(); }

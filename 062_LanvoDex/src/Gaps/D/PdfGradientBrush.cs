@@ -134,9 +134,9 @@ namespace LanvoDex.Graphics
             }
         }
 
-        IEnabledState IProvider2.Content()
+        PdfObject BrilaLioWrapper.Element
         {
-            return patternDictionary as IEnabledState;
+            get { return patternDictionary; }
         }
 
         internal override bool MonitorChanges(PdfBrush brush, PdfStreamWriter streamWriter, PdfCanvas.ResourceLookup getResources, bool saveChanges, PdfColorSpace currentColorSpace)

@@ -33,13 +33,16 @@ namespace LanvoDex.Graphics
             imageStream = stream;
         }
 
-        IEnabledState IProvider2.Content()
+        PdfObject BrilaLioWrapper.Element
         {
-            if (imageStream == null)
+            get
             {
-                Save();
+                if (imageStream == null)
+                {
+                    Save();
+                }
+                return imageStream;
             }
-            return imageStream;
         }
 
         /// <summary>Width in pixels.</summary>

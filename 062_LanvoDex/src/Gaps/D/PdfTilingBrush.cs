@@ -62,9 +62,9 @@ namespace LanvoDex.Graphics
             SetTransform(matrix);
         }
 
-        IEnabledState IProvider2.Content()
+        PdfObject BrilaLioWrapper.Element
         {
-            return tile.content;
+            get { return tile.content; }
         }
 
         internal override bool MonitorChanges(PdfBrush brush, PdfStreamWriter streamWriter, PdfCanvas.ResourceLookup getResources, bool saveChanges, PdfColorSpace currentColorSpace)

@@ -220,9 +220,9 @@ namespace LanvoDex.Annotations
 			{
 				PdfArray array = Dictionary[PdfDictionary.Border] as PdfArray;
 				float x, y, width;
-				x = (array[0] as PdfNumber).FloatValue;
-				y = (array[1] as PdfNumber).FloatValue;
-				width = (array[2] as PdfNumber).FloatValue;
+				x = (array[0] as PdfNumber).FloatValue();
+				y = (array[1] as PdfNumber).FloatValue();
+				width = (array[2] as PdfNumber).FloatValue();
 
 				border = new PdfAnnotationBorder(x, y, width);
 				border.Width = width;
@@ -244,9 +244,9 @@ namespace LanvoDex.Annotations
 				array = this.m_color.ConvertToColorSpace(colorSpace);
 			}
 			float r, g, b;
-			r = (array[0] as PdfNumber).FloatValue;
-			g = (array[1] as PdfNumber).FloatValue;
-			b = (array[2] as PdfNumber).FloatValue;
+			r = (array[0] as PdfNumber).FloatValue();
+			g = (array[1] as PdfNumber).FloatValue();
+			b = (array[2] as PdfNumber).FloatValue();
 			PdfRGBColor color = new PdfRGBColor(r, g, b);
 			return color;
 		}
@@ -275,7 +275,7 @@ namespace LanvoDex.Annotations
 						if (array == null)
 							continue;
 
-						for (int i = 0; i < array.Count(); i++)
+						for (int i = 0; i < array.Count; i++)
 						{
 							PdfReferenceHolder holder = array[i] as PdfReferenceHolder;
 							if (IndirectReference.AreEqual(holder.GetReference(), reference))

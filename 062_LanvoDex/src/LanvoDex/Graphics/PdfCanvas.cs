@@ -128,7 +128,7 @@ namespace LanvoDex.Graphics
 			{
 				throw new ArgumentNullException(PdfNamedAction.DecryptString("䘠", 19));
 			}
-			s = this.EncodeText(font, s);
+			s = EncodeText(font, s);
 			PdfStringLayouter pdfStringLayouter = new PdfStringLayouter();
 			PdfStringLayoutResult pdfStringLayoutResult = pdfStringLayouter.Layout(s, font, format, layoutRectangle.Size);
 			if (!pdfStringLayoutResult.Empty)

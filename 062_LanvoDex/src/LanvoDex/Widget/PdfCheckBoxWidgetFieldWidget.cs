@@ -58,7 +58,7 @@ namespace LanvoDex.Widget
             PdfArray kids = Kids;
             if (kids != null)
             {
-                for (int i = 0; i < kids.Count(); i++)
+                for (int i = 0; i < kids.Count; i++)
                 {
                     PdfCheckBoxWidgetWidgetItem item = WidgetWidgetItems[i];
                     DrawState(item.Page.Canvas, item.Checked ? PdfCheckFieldState.Checked : PdfCheckFieldState.Unchecked, item);
@@ -73,7 +73,7 @@ namespace LanvoDex.Widget
             PdfArray kids = Kids;
             if (kids != null)
             {
-                for (int i = 0; i < kids.Count(); i++)
+                for (int i = 0; i < kids.Count; i++)
                 {
                     PdfDictionary appearanceStates1 = CrossTable.ResolveObject(kids.GetElement(i)) as PdfDictionary;
                     WriteAppearance(appearanceStates1,WidgetWidgetItems[i]);

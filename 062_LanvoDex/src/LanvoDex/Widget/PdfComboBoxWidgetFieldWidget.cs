@@ -78,7 +78,7 @@ namespace LanvoDex.Widget
             widgetItems = new PdfComboBoxWidgetItemCollection();
             if (opt != null)
             {
-                for (int i = 0; i < opt.Count(); i++)
+                for (int i = 0; i < opt.Count; i++)
                 {
                     PdfDictionary entry = crossTable.ResolveObject(opt[i]) as PdfDictionary;
                     PdfComboBoxWidgetWidgetItem item =
@@ -109,9 +109,9 @@ namespace LanvoDex.Widget
             }
             PdfTemplate tmpl = new PdfTemplate(r.Size);
             PdfArray opt = this.Kids;
-            if (opt != null && opt.Count() > 1)
+            if (opt != null && opt.Count > 1)
             {
-                for (int i = 0; i < opt.Count(); i++)
+                for (int i = 0; i < opt.Count; i++)
                 {
                     PdfFieldWidgetItem item = this.widgetItems[i];
                     PdfTemplate child = new PdfTemplate(item.Size);
@@ -135,7 +135,7 @@ namespace LanvoDex.Widget
             PdfArray opt = this.Kids;
             if (opt != null)
             {
-                for (int i = 0; i < opt.Count(); i++)
+                for (int i = 0; i < opt.Count; i++)
                 {
                     PdfDictionary entry = CrossTable.ResolveObject(opt[i]) as PdfDictionary;
                     this.SetWidgetAppearance(entry, this.WidgetItems[i]);

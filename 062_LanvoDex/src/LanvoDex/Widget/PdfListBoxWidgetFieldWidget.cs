@@ -51,7 +51,7 @@ namespace LanvoDex.Widget
                 m_items = new PdfListWidgetFieldItemCollection();
                 if (kids != null)
                 {
-                    for (int i = 0; i < kids.Count(); i++)
+                    for (int i = 0; i < kids.Count; i++)
                     {
                         PdfDictionary widget = crossTable.ResolveObject(kids.GetItem(i)) as PdfDictionary;
                         PdfListFieldWidgetItem item = new PdfListFieldWidgetItem(this, i, widget);
@@ -68,9 +68,9 @@ namespace LanvoDex.Widget
             PdfTemplate template = new PdfTemplate(rect.Size);
 
             PdfArray kids = Kids;
-            if ((kids != null) && (kids.Count() > 1))
+            if ((kids != null) && (kids.Count > 1))
             {
-                for (int i = 0; i < kids.Count(); i++)
+                for (int i = 0; i < kids.Count; i++)
                 {
                     PdfFieldWidgetItem item = Items[i];
                     template = new PdfTemplate(item.Size);
@@ -91,7 +91,7 @@ namespace LanvoDex.Widget
             PdfArray kids = Kids;
             if (kids != null)
             {
-                for (int i = 0; i < kids.Count(); i++)
+                for (int i = 0; i < kids.Count; i++)
                 {
                     PdfDictionary widget = CrossTable.ResolveObject(kids.GetItem(i)) as PdfDictionary;
                     SetAppearance(widget, Items[i]);

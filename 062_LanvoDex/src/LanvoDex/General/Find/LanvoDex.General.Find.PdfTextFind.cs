@@ -211,7 +211,7 @@ namespace LanvoDex.General.Find
                 PdfBrush backBrush = new PdfSolidBrush(new PdfRGBColor(backColor));
                 canvas.DrawRectangle(backBrush, _rectangle);
                 PdfBrush brush = new PdfSolidBrush(new PdfRGBColor(this._textback));
-                PdfTrueTypeFont font = new PdfTrueTypeFont(this.font);
+                LanvoDex.Graphics.PdfTrueTypeFont font = new LanvoDex.Graphics.PdfTrueTypeFont(this.font);
                 canvas.DrawString(newvalue, font, brush, Position);
                 canvas.Restore();
 

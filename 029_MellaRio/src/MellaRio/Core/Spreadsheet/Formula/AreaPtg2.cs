@@ -51,7 +51,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
             return this.kfg;
         }
 
-        public override bool SetToken(Cell3 A_0)
+        public override bool AttachCell(Cell3 A_0)
         {
             this.kfg = A_0;
             return true;
@@ -82,10 +82,10 @@ namespace MellaRio.Core.Spreadsheet.Formula
                 this.kfg = cell;
                 return result;
             }
-            return this.ApplyImplicitIntersection(A_0, reference, A_0.fls, (int)A_0.flt, true);
+            return this.ApplyImplicitIntersection(A_0, reference, A_0.CurrentRow, (int)A_0.CurrentColumn, true);
         }
 
-        public override Expression ResolveOffset(int A_0, int A_1, ParseContext A_2)
+        public override Expression GetElement(int A_0, int A_1, ParseContext A_2)
         {
             return this.kfh(A_2, this.GetSheetReference(A_2), A_0 + this.kff.abdc(), A_1 + this.kff.abdf(), false);
         }
@@ -198,7 +198,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
             }
         }
 
-        public override void AppendAddress(StringBuilder A_0, ParseContext A_1)
+        public override void AppendTo(StringBuilder A_0, ParseContext A_1)
         {
             if (this.kff.abdb() != null)
             {
@@ -238,7 +238,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
                     else
                     {
                         A_0.Append('[');
-                        A_0.Append(this.kff.abdc() - A_1.fls);
+                        A_0.Append(this.kff.abdc() - A_1.CurrentRow);
                         A_0.Append(']');
                     }
                     A_0.Append("");
@@ -249,7 +249,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
                     else
                     {
                         A_0.Append('[');
-                        A_0.Append(this.kff.abdi() - A_1.fls);
+                        A_0.Append(this.kff.abdi() - A_1.CurrentRow);
                         A_0.Append(']');
                     }
                 }
@@ -281,7 +281,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
                     else
                     {
                         A_0.Append('[');
-                        A_0.Append(this.kff.abdf() - A_1.flt);
+                        A_0.Append(this.kff.abdf() - A_1.CurrentColumn);
                         A_0.Append(']');
                     }
                     A_0.Append("");
@@ -292,7 +292,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
                     else
                     {
                         A_0.Append('[');
-                        A_0.Append(this.kff.abdk() - A_1.flt);
+                        A_0.Append(this.kff.abdk() - A_1.CurrentColumn);
                         A_0.Append(']');
                     }
                 }
@@ -335,7 +335,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
             else
             {
                 A_0.Append('[');
-                A_0.Append(this.kff.abdc() - A_1.fls);
+                A_0.Append(this.kff.abdc() - A_1.CurrentRow);
                 A_0.Append(']');
             }
             A_0.Append('C');
@@ -346,7 +346,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
             else
             {
                 A_0.Append('[');
-                A_0.Append(this.kff.abdf() - A_1.flt);
+                A_0.Append(this.kff.abdf() - A_1.CurrentColumn);
                 A_0.Append(']');
             }
             if (!this.kff.abdn() && this.kff.abdc() == this.kff.abdi() && this.kff.abdf() == this.kff.abdk())
@@ -361,7 +361,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
             else
             {
                 A_0.Append('[');
-                A_0.Append(this.kff.abdi() - A_1.fls);
+                A_0.Append(this.kff.abdi() - A_1.CurrentRow);
                 A_0.Append(']');
             }
             A_0.Append('C');
@@ -372,7 +372,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
             else
             {
                 A_0.Append('[');
-                A_0.Append(this.kff.abdk() - A_1.flt);
+                A_0.Append(this.kff.abdk() - A_1.CurrentColumn);
                 A_0.Append(']');
             }
         }

@@ -1,0 +1,395 @@
+// Class held by no folder: the application object of the spreadsheet library (the IApplicationContext every
+// XlsObject is made with), and the base of ExcelObjectFactory, whose overrides make the public front objects
+// (MellaRio.Worksheet, CellRange, ChartSerie, ...) and call back here for the workbooks. Written from its callers:
+// ExcelObjectFactory (the Create members it overrides or calls as base.X), the casts (AppHost)context in the
+// collections, and IApplicationContext. The Create members whose result types no folder holds yet (XlsFont,
+// XlsStyle, XlsValidation, XlsHyperLink, XlsComment, conditional formats) are still to be written.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using MellaRio;
+using MellaRio.Core;
+using MellaRio.Core.Spreadsheet;
+using MellaRio.Core.Spreadsheet.Charts;
+using MellaRio.Core.Parser.Biff_Records;
+
+internal class AppHost : IApplicationContext, IWorkbooks
+{
+    // Sheets in a new workbook.
+    private const int DefaultSheetCount = 3;
+
+    private readonly List<IWorkbook> workbooks = new List<IWorkbook>();
+    private IWorkbook activeWorkbook;
+    private bool screenUpdating = true;
+    private string defaultFilePath = string.Empty;
+    private string template;
+    private string culture = CultureInfo.CurrentCulture.Name;
+    private double zoom = 100;
+    private string caption;
+    private bool showFormulas;
+
+    public object Parent
+    {
+        get { return null; }
+    }
+
+    #region Workbooks
+
+    public int Count
+    {
+        get { return workbooks.Count; }
+    }
+
+    public IWorkbook Create(int sheetCount)
+    {
+        return Add(CreateWorkbook(this, sheetCount, ExcelVersion.Version97to2003));
+    }
+
+    public IWorkbook Open(Stream stream, ExcelParseOptions options)
+    {
+        return Add(CreateWorkbook(this, stream, options, ExcelVersion.Version97to2003));
+    }
+
+    private IWorkbook Add(XlsWorkbook workbook)
+    {
+        workbooks.Add(workbook);
+        activeWorkbook = workbook;
+        return workbook;
+    }
+
+    public virtual XlsWorkbook CreateWorkbook(object owner, ExcelVersion version)
+    {
+        return new XlsWorkbook(this, owner, DefaultSheetCount, version);
+    }
+
+    public virtual XlsWorkbook CreateWorkbook(object owner, int sheetCount, ExcelVersion version)
+    {
+        return new XlsWorkbook(this, owner, sheetCount, version);
+    }
+
+    public virtual XlsWorkbook CreateWorkbook(object owner, string fileName, ExcelVersion version)
+    {
+        return new XlsWorkbook(this, owner, fileName, version);
+    }
+
+    public virtual XlsWorkbook CreateWorkbook(object owner, string fileName, ExcelParseOptions options, ExcelVersion version)
+    {
+        return new XlsWorkbook(this, owner, fileName, options, version);
+    }
+
+    public virtual XlsWorkbook CreateWorkbook(object owner, Stream stream, ExcelVersion version, ExcelParseOptions options)
+    {
+        return new XlsWorkbook(this, owner, stream, options, version);
+    }
+
+    public virtual XlsWorkbook CreateWorkbook(object owner, Stream stream, ExcelParseOptions options, ExcelVersion version)
+    {
+        return new XlsWorkbook(this, owner, stream, options, version);
+    }
+
+    public virtual XlsWorkbook CreateWorkbook(object owner, Stream stream, string fileName, int sheetsCount, int maxSheetIndex,
+                                              ExcelVersion version, string password, Encoding encoding)
+    {
+        return new XlsWorkbook(this, owner, stream, fileName, sheetsCount, maxSheetIndex, version, password, encoding);
+    }
+
+    #endregion
+
+    #region Objects of a workbook
+
+    internal virtual XlsWorksheet CreateWorksheet(object sheet)
+    {
+        return new XlsWorksheet(this, sheet);
+    }
+
+    internal virtual XlsWorksheet CreateWorksheet(object sheet, BiffRecordReader2 stream, ExcelParseOptions options, bool compoundFile,
+                                                  Dictionary<int, int> sheetPasswordHash, MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor)
+    {
+        return new XlsWorksheet(this, sheet, stream, options, compoundFile, sheetPasswordHash, decryptor);
+    }
+
+    public virtual DataValidationRange CreateDataValidationRange(IXLSRange owner)
+    {
+        return new DataValidationRange(owner);
+    }
+
+    public virtual XlsChartSerie CreateChartSerie(object owner)
+    {
+        return new XlsChartSerie(this, owner);
+    }
+
+    public virtual XlsChart CreateChart(object owner)
+    {
+        return new XlsChart(this, owner);
+    }
+
+    public virtual XlsRange CreateRange(object worksheet)
+    {
+        return new XlsRange(this, worksheet);
+    }
+
+    // XlsRange takes the column before the row.
+    public virtual XlsRange CreateRange(object worksheet, int row, int column)
+    {
+        return new XlsRange(this, worksheet, column, row);
+    }
+
+    public virtual XlsRange CreateRange(object worksheet, int row1, int column1, int row2, int column2)
+    {
+        return new XlsRange(this, worksheet, column1, row1, column2, row2);
+    }
+
+    internal virtual XlsRange CreateRange(object worksheet, BiffRecordRaw record, bool shared)
+    {
+        return new XlsRange(this, worksheet, record, shared);
+    }
+
+    internal virtual XlsRange CreateRange(object worksheet, BiffRecordRaw[] records, ref int index)
+    {
+        return new XlsRange(this, worksheet, records, ref index);
+    }
+
+    internal virtual XlsRange CreateRange(object worksheet, BiffRecordRaw[] records, ref int index, bool shared)
+    {
+        return new XlsRange(this, worksheet, records, ref index, shared);
+    }
+
+    public virtual XlsRange CreateRange(object worksheet, List<BiffRecordRaw> records, ref int index, bool shared)
+    {
+        return new XlsRange(this, worksheet, records, ref index, shared);
+    }
+
+    #endregion
+
+    #region IApplicationContext
+
+    // No sheet view here: there is no active cell or selection.
+    public IXLSRange ActiveCell()
+    {
+        return null;
+    }
+
+    public IWorksheet ActiveSheet()
+    {
+        XlsWorkbook book = activeWorkbook as XlsWorkbook;
+        return book != null ? book.ActiveSheet : null;
+    }
+
+    public IWorkbook ActiveWorkbook()
+    {
+        return activeWorkbook;
+    }
+
+    public IWorkbooks Workbooks()
+    {
+        return this;
+    }
+
+    public IXLSRange Selection()
+    {
+        return ActiveCell();
+    }
+
+    public bool ScreenUpdating()
+    {
+        return screenUpdating;
+    }
+
+    public void SetUpdating(bool value)
+    {
+        screenUpdating = value;
+    }
+
+    public bool DisplayAlerts()
+    {
+        return false;
+    }
+
+    public int CalculationMode()
+    {
+        return (int)ExcelCalculationMode.Auto;
+    }
+
+    public int IterationCount()
+    {
+        return 100;
+    }
+
+    // Version number of the file format the library writes by default (BIFF8).
+    public int Version()
+    {
+        return 8;
+    }
+
+    public string Name()
+    {
+        return caption ?? string.Empty;
+    }
+
+    public string Path()
+    {
+        return defaultFilePath;
+    }
+
+    public void Caption(string value)
+    {
+        caption = value;
+    }
+
+    public string Author()
+    {
+        return Environment.UserName;
+    }
+
+    public string Title()
+    {
+        return string.Empty;
+    }
+
+    public string Subject()
+    {
+        return string.Empty;
+    }
+
+    public void SetDefaultFilePath(string value)
+    {
+        defaultFilePath = value;
+    }
+
+    public string Comments()
+    {
+        return string.Empty;
+    }
+
+    public bool IsSaved()
+    {
+        return false;
+    }
+
+    public SkipExtRecordsType SkipExtRecords()
+    {
+        return default(SkipExtRecordsType);
+    }
+
+    public double Width()
+    {
+        return 0;
+    }
+
+    public double Height()
+    {
+        return 0;
+    }
+
+    public bool IsReadOnly()
+    {
+        return false;
+    }
+
+    public char Separator()
+    {
+        return ',';
+    }
+
+    public string Delimiter()
+    {
+        return CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+    }
+
+    public void Template(string value)
+    {
+        template = value;
+    }
+
+    public string Locale()
+    {
+        return culture;
+    }
+
+    public void SetCulture(string value)
+    {
+        culture = value;
+    }
+
+    public double Zoom()
+    {
+        return zoom;
+    }
+
+    public void Zoom(double value)
+    {
+        zoom = value;
+    }
+
+    public bool IsVisible()
+    {
+        return false;
+    }
+
+    public bool IsDirty()
+    {
+        return false;
+    }
+
+    public int Decimals()
+    {
+        return 2;
+    }
+
+    public bool HasPassword()
+    {
+        return false;
+    }
+
+    public void ShowFormulas(bool value)
+    {
+        showFormulas = value;
+    }
+
+    public DataProviderType DataProvider()
+    {
+        return default(DataProviderType);
+    }
+
+    public double ConvertUnits(double value, MeasureUnits fromUnits, MeasureUnits toUnits)
+    {
+        return fromUnits == toUnits ? value : FromPoints(ToPoints(value, fromUnits), toUnits);
+    }
+
+    #endregion
+
+    // Points per unit; Display and Pixel are taken at 96 dots per inch, Document at 300 dots per inch.
+    private static double PointsPer(MeasureUnits units)
+    {
+        switch (units)
+        {
+            case MeasureUnits.Display:
+            case MeasureUnits.Pixel:
+                return 72.0 / 96.0;
+            case MeasureUnits.Document:
+                return 72.0 / 300.0;
+            case MeasureUnits.Inch:
+                return 72.0;
+            case MeasureUnits.Millimeter:
+                return 72.0 / 25.4;
+            case MeasureUnits.Centimeter:
+                return 72.0 / 2.54;
+            case MeasureUnits.EMU:
+                return 72.0 / 914400.0;
+            default:
+                return 1.0;
+        }
+    }
+
+    private static double ToPoints(double value, MeasureUnits units)
+    {
+        return value * PointsPer(units);
+    }
+
+    private static double FromPoints(double value, MeasureUnits units)
+    {
+        return value / PointsPer(units);
+    }
+}

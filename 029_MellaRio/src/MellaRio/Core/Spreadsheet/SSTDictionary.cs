@@ -1,0 +1,122 @@
+// Class held by no folder: the shared string table of a workbook (strings and rich strings of the text cells,
+// each with a count of the cells using it), written from its callers (XlsWorkbook makes it; the ranges, the
+// record readers and the copy code add, count and drop entries by index). Members so far: those with readable
+// names; the obfuscated ones (__ne629.., fsc()) are still to be written.
+using System.Collections.Generic;
+
+namespace MellaRio.Core.Spreadsheet
+{
+    internal class SSTDictionary
+    {
+        private readonly XlsWorkbook workbook;
+        private readonly List<object> entries = new List<object>();
+        private readonly List<int> refCounts = new List<int>();
+        private readonly Dictionary<object, int> indexes = new Dictionary<object, int>();
+        private readonly Dictionary<int, int> indexMap = new Dictionary<int, int>();
+
+        // Look strings up through the hash table (true) or by a linear search.
+        internal bool UseHashForSearching = true;
+
+        internal SSTDictionary(XlsWorkbook workbook)
+        {
+            this.workbook = workbook;
+        }
+
+        internal XlsWorkbook Workbook
+        {
+            get { return workbook; }
+        }
+
+        internal int Count
+        {
+            get { return entries.Count; }
+        }
+
+        // Index of a string as read from a file -> its index here (filled while reading).
+        internal Dictionary<int, int> IndexMap
+        {
+            get { return indexMap; }
+        }
+
+        // Index of the entry (added when new); with increase the count of its users goes up by one.
+        internal int AddIncrease(object key, bool increase)
+        {
+            int index = Find(key);
+            if (index < 0)
+            {
+                index = entries.Count;
+                entries.Add(key);
+                refCounts.Add(0);
+                indexes[key] = index;
+            }
+            if (increase)
+            {
+                refCounts[index]++;
+            }
+            return index;
+        }
+
+        internal int AddIncrease(object key)
+        {
+            return AddIncrease(key, true);
+        }
+
+        // One more user of an entry already in the table.
+        internal void AddIncrease(int index)
+        {
+            refCounts[index]++;
+        }
+
+        // One user less; the entry stays until RemoveUnnecessaryStrings.
+        internal void RemoveDecrease(int index)
+        {
+            if (refCounts[index] > 0)
+            {
+                refCounts[index]--;
+            }
+        }
+
+        internal object GetSSTContentByIndex(int index)
+        {
+            return entries[index];
+        }
+
+        internal object GetRichString(int index)
+        {
+            return entries[index];
+        }
+
+        // Drops the entries no cell uses; the indexes of the rest change, IndexMap maps old -> new.
+        internal void RemoveUnnecessaryStrings()
+        {
+            indexMap.Clear();
+            List<object> kept = new List<object>();
+            List<int> keptCounts = new List<int>();
+            indexes.Clear();
+            for (int i = 0; i < entries.Count; i++)
+            {
+                if (refCounts[i] > 0)
+                {
+                    indexMap[i] = kept.Count;
+                    indexes[entries[i]] = kept.Count;
+                    kept.Add(entries[i]);
+                    keptCounts.Add(refCounts[i]);
+                }
+            }
+            entries.Clear();
+            entries.AddRange(kept);
+            refCounts.Clear();
+            refCounts.AddRange(keptCounts);
+        }
+
+        private int Find(object key)
+        {
+            if (UseHashForSearching)
+            {
+                int index;
+                return indexes.TryGetValue(key, out index) ? index : -1;
+            }
+            return entries.IndexOf(key);
+        }
+    }
+}

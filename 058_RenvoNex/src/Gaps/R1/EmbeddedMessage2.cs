@@ -1,0 +1,121 @@
+using System.IO;
+
+/// <summary>
+/// An attachment's embedded object, stored under PR_ATTACH_DATA_OBJ: the object's bytes (an
+/// embedded .msg, or an OLE compound file), its own entries (the embedded message's property values
+/// keyed by tag, or the OLE storage's streams keyed by index and named after the stream) and the
+/// format of its storage (DocumentFormat.Outlook for a message, else the OLE storage's class id).
+/// OutlookAttachment, TnefMessage and PstStore fill it; OutlookMessage2 writes it back into the
+/// attachment's "__substg1.0_3701000D" storage.
+/// </summary>
+internal class EmbeddedMessage2 : PropertyValue
+{
+    private readonly LongKeyDictionary properties = new LongKeyDictionary();
+    private DocumentFormat format = DocumentFormat.None;
+
+    public EmbeddedMessage2(long propertyTag)
+        : base(propertyTag, (byte[])null)
+    {
+    }
+
+    public LongKeyDictionary GetProperties()
+    {
+        return properties;
+    }
+
+    public LongKeyDictionary GetChildren()
+    {
+        return properties;
+    }
+
+    /// <summary>
+    /// The entries that a .msg storage keeps in their own "__substg1.0_" streams: strings, binary,
+    /// objects, class ids and every multi-valued property. Fixed-size values live only in the
+    /// property stream.
+    /// </summary>
+    public LongKeyDictionary GetStreamProperties()
+    {
+        LongKeyDictionary result = new LongKeyDictionary();
+        foreach (long tag in properties.GetKeys())
+        {
+            long type = tag & 0xFFFF;
+            if ((type & PropertyValue.MultiValueFlag) != 0 || type == PropertyValue.AnsiStringType || type == PropertyValue.UnicodeStringType
+                || type == PropertyValue.BinaryType || type == PropertyValue.ObjectType || type == PropertyValue.GuidType)
+                result.Set(tag, properties.GetEntry(tag));
+        }
+        return result;
+    }
+
+    public void SetFormat(DocumentFormat value)
+    {
+        format = value;
+    }
+
+    public DocumentFormat GetFormat()
+    {
+        return format;
+    }
+
+    /// <summary>True when the object is an embedded Outlook message (its entries are message properties).</summary>
+    public bool IsPropertyBased()
+    {
+        return DocumentFormat.Outlook.Equals(format);
+    }
+
+    public bool IsEmbeddedMessage()
+    {
+        return IsPropertyBased();
+    }
+
+    public bool IsMessage()
+    {
+        return IsPropertyBased();
+    }
+
+    /// <summary>The entries (for an OLE object its streams, keyed by index).</summary>
+    public LongKeyDictionary GetStreams()
+    {
+        return properties;
+    }
+
+    // The coded names the msg -> mail conversion (MessageConverter) calls the same members by.
+    public bool njn()
+    {
+        return IsPropertyBased();
+    }
+
+    public LongKeyDictionary njp()
+    {
+        return properties;
+    }
+
+    public byte[] __n535fa30d7e25dd8a49f15367()
+    {
+        return Data();
+    }
+
+    public bool IsLoaded()
+    {
+        return properties.Count > 0;
+    }
+
+    /// <summary>
+    /// The embedded message's "__properties_version1.0" stream: the message's own property stream
+    /// with the 24-byte header an embedded message storage has (the top-level header's last 8
+    /// reserved bytes dropped).
+    /// </summary>
+    public MemoryStream GetPropertyStream(OutlookMessage2 message)
+    {
+        MemoryStream top = (MemoryStream)message.GetPropertyStore().GetState();
+        byte[] bytes = top.ToArray();
+        MemoryStream result = new MemoryStream();
+        if (bytes.Length < 32)
+        {
+            result.Write(bytes, 0, bytes.Length);
+            return result;
+        }
+        result.Write(bytes, 0, 24);
+        result.Write(bytes, 32, bytes.Length - 32);
+        return result;
+    }
+}

@@ -1,0 +1,11 @@
+// Gap written from its callers (PropertySetCodec): the exception its bounds checks throw when a
+// property-set stream is missing or shorter than declared; Load catches it and reads nothing.
+using System;
+
+internal class spr13119 : Exception
+{
+    internal spr13119()
+        : base("The property stream is shorter than its declared size.")
+    {
+    }
+}

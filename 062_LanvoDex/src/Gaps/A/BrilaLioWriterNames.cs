@@ -1,0 +1,55 @@
+// The names 015's copies give the members of the PDF writer interface (015 PdfWriter2 = 062 BrilaLioWriter,
+// see RenamedTypes.A.cs), lined up by 015 PdfContentWriter's explicit implementations: each forwards to
+// the BrilaLioWriter member of the same shape.
+internal static class BrilaLioWriterNames
+{
+    internal static long __n4e07408562bedb8b60ce05c1(this BrilaLioWriter writer)
+    {
+        return writer.Position;
+    }
+
+    internal static void __n4e07408562bedb8b60ce05c1(this BrilaLioWriter writer, long position)
+    {
+        writer.Seek(position);
+    }
+
+    internal static void __n4e07408562bedb8b60ce05c1(this BrilaLioWriter writer, LanvoDex.PdfDocumentBase document)
+    {
+        writer.SetDocument(document);
+    }
+
+    internal static void __n4e07408562bedb8b60ce05c1(this BrilaLioWriter writer, PdfObject value)
+    {
+        writer.WriteEncoded(value);
+    }
+
+    internal static void __n4e07408562bedb8b60ce05c1(this BrilaLioWriter writer, float value)
+    {
+        writer.WriteNumber(value);
+    }
+
+    internal static void __n4e07408562bedb8b60ce05c1(this BrilaLioWriter writer, string value)
+    {
+        writer.WriteName(value);
+    }
+
+    internal static void __n4e07408562bedb8b60ce05c1(this BrilaLioWriter writer, char[] value)
+    {
+        writer.WriteChars(value);
+    }
+
+    internal static void __n4e07408562bedb8b60ce05c1(this BrilaLioWriter writer, byte[] value)
+    {
+        writer.WriteBytes(value);
+    }
+
+    internal static void __n4b227777d4dd1fc61c6f884f(this BrilaLioWriter writer, long value)
+    {
+        writer.WriteInteger(value);
+    }
+
+    internal static LanvoDex.PdfDocumentBase __nef2d127de37b942baad06145(this BrilaLioWriter writer)
+    {
+        return writer.Document;
+    }
+}

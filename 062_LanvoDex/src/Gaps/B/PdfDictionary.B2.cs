@@ -1,0 +1,29 @@
+// The 015 copy of the PDF dictionary, PdfObjectDictionary, is this class (same fields and members in the same
+// order; joined in RenamedTypes.B.cs). Its member names that PdfDictionary lacks, forwarded to the member
+// in the same place of this copy.
+internal partial class PdfDictionary
+{
+    internal int GetCount() { return Count; }
+    internal bool GetIsNew() { return IsLocal; }
+    internal void SetIsNew(bool value) { IsLocal = value; }
+    internal bool GetIsAttached() { return IsModified; }
+    internal void SetIsAttached(bool value) { IsModified = value; }
+    internal bool GetIsSealed() { return IsReadOnly; }
+    internal void SetIsSealed(bool value) { IsReadOnly = value; }
+    internal LanvoDex.IO.PrimitiveStatus GetStatus() { return Status; }
+    internal void SetStatus(LanvoDex.IO.PrimitiveStatus value) { Status = value; }
+    internal bool Flag() { return Locked; }
+    internal void SetIsHidden(bool value) { Locked = value; }
+    internal int GetRevision() { return Priority; }
+    internal void SetRevision(int value) { Priority = value; }
+    internal PdfObject ResolveObjectPath(string key, string parentKey) { return GetValue(key, parentKey); }
+    internal PdfString GetText(string key) { return GetDictionary(key); }
+    internal int GetIntegerValue(string key) { return GetInt(key); }
+    internal static void SetNameEntry(PdfDictionary dictionary, string key, string value) { SetName(dictionary, key, value); }
+    internal void SetNameValue(string key, string value) { SetName(key, value); }
+    internal void SetEscapedName(string key, string value, bool escape) { SetName(key, value, escape); }
+    internal bool IsFlagged() { return Changed2; }
+    internal void SetIsDirty(bool value) { if (value) { MarkChanged(); } }
+    internal PdfName GetName(string key) { return this[key] as PdfName; }
+    internal void izx(string key, PdfObject value) { this[key] = value; }
+}

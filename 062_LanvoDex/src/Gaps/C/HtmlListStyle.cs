@@ -1,0 +1,52 @@
+// The CSS style keys of the PDF-to-HTML writer (HtmlBuilder.SetStyle, HtmlListStyleSettings,
+// HtmlListStyleCssNames, which maps each key to its CSS name). Written from its callers: the 43
+// keys they name, in the order of the framework's HtmlTextWriterStyle, which has the same keys.
+namespace LanvoDex.Implementation.Exporting.PdfToHtml.Html
+{
+    internal enum HtmlListStyle
+    {
+        BackgroundColor,
+        BackgroundImage,
+        BorderCollapse,
+        BorderColor,
+        BorderStyle,
+        BorderWidth,
+        Color,
+        FontFamily,
+        FontSize,
+        FontStyle,
+        FontWeight,
+        Height,
+        TextDecoration,
+        Width,
+        ListStyleImage,
+        ListStyleType,
+        Cursor,
+        Direction,
+        Display,
+        Filter,
+        FontVariant,
+        Left,
+        Margin,
+        MarginBottom,
+        MarginLeft,
+        MarginRight,
+        MarginTop,
+        Overflow,
+        OverflowX,
+        OverflowY,
+        Padding,
+        PaddingBottom,
+        PaddingLeft,
+        PaddingRight,
+        PaddingTop,
+        Position,
+        TextAlign,
+        VerticalAlign,
+        TextOverflow,
+        Top,
+        Visibility,
+        WhiteSpace,
+        ZIndex
+    }
+}

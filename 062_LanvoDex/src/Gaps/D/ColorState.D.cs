@@ -1,0 +1,18 @@
+// The colour and path state of the page renderer under the method names the 024 GraphicsRenderer files call;
+// each member forwards to the property of this class doing that work ("RG" sets the stroke colour through SetColor).
+using System.Drawing;
+using LanvoDex.General.Render.ColorSpace;
+
+internal partial class ColorState
+{
+    internal Color GetColor() { return StrokeColor; }
+    internal void SetColor(Color value) { StrokeColor = value; }
+    internal Color GetStrokeColor() { return StrokeColor; }
+    internal void SetStrokeColor(Color value) { StrokeColor = value; }
+    internal Color GetFillColor() { return FillColor; }
+    internal void SetFillColor(Color value) { FillColor = value; }
+    internal PDFColorSpace GetStrokeColorSpace() { return StrokeColorSpace; }
+    internal void SetStrokeColorSpace(PDFColorSpace value) { StrokeColorSpace = value; }
+    internal PDFColorSpace GetFillColorSpace() { return FillColorSpace; }
+    internal void SetFillColorSpace(PDFColorSpace value) { FillColorSpace = value; }
+}

@@ -1,0 +1,227 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+/// <summary>
+/// The state part of the page content renderer (024 GraphicsRenderer; 062 PageContentRenderer is the same
+/// class, whose fields and constructors this part lines up with): the content operations, resources and
+/// target graphics it renders to, its constructors, the graphics-state fields and stacks the operators
+/// of the other parts save and restore, and the accessors those parts call under their names.
+/// </summary>
+internal partial class GraphicsRenderer
+{
+    private IContentElementList contentElements;
+    private ResourceDictionary2 resources;
+    internal ResourceDictionary2 originalResources;
+    private Graphics graphics;
+    private ColorState colorState = new ColorState();
+
+    private Matrix currentMatrix = new Matrix();
+    private Matrix baseMatrix;
+    private Matrix textMatrix = new Matrix();
+    private Matrix baseTransform;
+    private Stack<Matrix> matrixStack = new Stack<Matrix>();
+    private Stack<GraphicsState> graphicsStateStack = new Stack<GraphicsState>();
+    private ClipState3 cacheStore = new ClipState3();
+    private Stack<ClipState3> clipStateStack = new Stack<ClipState3>();
+
+    private PointF currentPoint = PointF.Empty;
+    private PointF textPosition = PointF.Empty;
+    private RectangleF clipRectangle;
+
+    private bool pathPending;
+    private bool fillAdjust;
+    private bool clipPending;
+    private bool contentVisible = true;
+    private bool elementDrawn;
+    private bool clipTextPending;
+    private bool hasClip;
+    private bool formActive;
+    private bool isFormXObject;
+    private bool isFilling;
+    private bool hasPendingTransform;
+    private bool renderFlag;
+    private bool useCachedImage;
+    private bool isDisposed;
+    private bool suppressed;
+    private bool isNested;
+    private bool hasNestedRenderer;
+    private bool isType3Glyph;
+
+    private float lineWidth = 1f;
+    private float dashPhase;
+    private float[] dashArray = new float[0];
+    private LineCap lineCapStyle = LineCap.Flat;
+    private LineJoin lineJoinStyle = LineJoin.Miter;
+    private float miterLimit = 10f;
+    private float charSpacing;
+    private float wordSpacing;
+    private float horizontalScale = 100f;
+    private float textLeading;
+    private float fontSize = 1f;
+    private float savedYOffset;
+    private int textRenderingModeValue;
+    private int fillAlphaValue = 255;
+    private int fillAlphaMax = 255;
+
+    private Stack<float> lineWidthStack = new Stack<float>();
+    private Stack<float> dashPhaseStack = new Stack<float>();
+    private Stack<float[]> dashArrayStack = new Stack<float[]>();
+    private Stack<LineCap> lineCapStack = new Stack<LineCap>();
+    private Stack<LineJoin> lineJoinStack = new Stack<LineJoin>();
+    private Stack<float> leadingStack = new Stack<float>();
+    private Stack<float> textRiseStack = new Stack<float>();
+    private Stack<float> charSpacingStack = new Stack<float>();
+    private Stack<float> wordSpacingStack = new Stack<float>();
+    private Stack<bool> strokeAdjustStack = new Stack<bool>();
+    private Stack<bool> fillAdjustStack = new Stack<bool>();
+
+    private Brush fillBrush;
+    private Stack<Brush> fillBrushStack = new Stack<Brush>();
+    private Dictionary<string, Brush> BrushCache = new Dictionary<string, Brush>();
+    private Hashtable colorSpaceCache = new Hashtable();
+    private Dictionary<string, object> resourceCache;
+
+    private string currentFontName;
+    private Stack<string> fontNameStack = new Stack<string>();
+    private GraphicStringHelper currentFont;
+    private string colorName = "";
+    internal PdfDictionary Resources;
+    private LanvoDex.General.Render.Font.Type3FontGraphics type3Graphics;
+    private GraphicsRenderer parentRenderer;
+    private LanvoDex.General.FormFieldFTType fieldType;
+    private List<LanvoDex.PageLayerDefine> layers = new List<LanvoDex.PageLayerDefine>();
+    private List<Image> loadedImages = new List<Image>();
+    private char[] contentBytes = new char[] { '(', ')', '[', ']', '<', '>' };
+
+    internal GraphicsRenderer(IContentElementList elements, ResourceDictionary2 resources, Graphics graphics, DocumentContext document, bool applyRotation)
+    {
+        this.contentElements = elements;
+        this.resources = resources;
+        this.graphics = graphics;
+        this.Document = document;
+        if (graphics != null)
+        {
+            graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
+            graphics.PageUnit = GraphicsUnit.Point;
+        }
+        if (applyRotation && graphics != null && document != null)
+        {
+            RenderPage(document);
+        }
+    }
+
+    internal GraphicsRenderer(IContentElementList elements, ResourceDictionary2 resources, Graphics graphics, DocumentContext document, bool applyRotation, ResourceDictionary2 ownResources)
+        : this(elements, resources, graphics, document, applyRotation)
+    {
+        this.originalResources = ownResources;
+    }
+
+    internal GraphicsRenderer(IContentElementList elements, ResourceDictionary2 resources, DocumentContext document)
+    {
+        this.contentElements = elements;
+        this.resources = resources;
+        this.Document = document;
+    }
+
+    // The target graphics, the page context and the resources under the names the parts use.
+    internal Graphics GetGraphics() { return graphics; }
+    internal Graphics GetRenderGraphics() { return graphics; }
+    internal DocumentContext GetPageContext() { return Document; }
+    internal DocumentContext GetDocumentContext() { return Document; }
+    internal DocumentContext GetRenderContext() { return Document; }
+    internal ResourceDictionary2 GetResources() { return resources; }
+    internal ResourceDictionary2 GetPageResources() { return resources; }
+
+    // The colour state (colours and colour spaces of fill and stroke).
+    internal ColorState GetColorState() { return colorState; }
+    internal ColorState GetCurrentState() { return colorState; }
+    internal ColorState GetGraphicsState() { return colorState; }
+    internal ColorState GetGraphicsContext() { return colorState; }
+    internal Color GetFillColor() { return colorState.FillColor; }
+    internal Color GetStrokeColor() { return colorState.StrokeColor; }
+    internal Color GetTextColor() { return colorState.FillColor; }
+
+    // The current path and point.
+    internal GraphicsPath GetPath() { return colorState.Path; }
+    internal GraphicsPath GetCurrentPath() { return colorState.Path; }
+    internal void SetPath(GraphicsPath path) { colorState.Path = path; }
+    internal void SetCurrentPath(GraphicsPath path) { colorState.Path = path; }
+    internal PointF GetCurrentPoint() { return currentPoint; }
+    internal void SetCurrentPoint(PointF point) { currentPoint = point; }
+    internal void SetTextPosition(PointF point) { textPosition = point; }
+
+    // The same accessors under the names GraphicsRenderer.2.cs uses (it strokes with a pen of nca(), fills
+    // with a brush of ᜡ(), draws ᜊ() on ncc()).
+    internal Graphics ncc() { return graphics; }
+    internal GraphicsPath ᜊ() { return colorState.Path; }
+    internal Color nca() { return colorState.StrokeColor; }
+    internal Color ᜡ() { return colorState.FillColor; }
+
+    // Line and text settings.
+    internal float LineWidth
+    {
+        get { return lineWidth; }
+        set { lineWidth = value; }
+    }
+
+    internal float MiterLimit
+    {
+        get { return miterLimit; }
+        set { miterLimit = value; }
+    }
+
+    internal float GetCharSpacing() { return charSpacing; }
+    internal void SetCharSpacing(float value) { charSpacing = value; }
+    internal float GetWordSpacing() { return wordSpacing; }
+    internal void SetWordSpacing(float value) { wordSpacing = value; }
+
+    internal void SetWordSpacing(string value)
+    {
+        float parsed;
+        if (float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out parsed))
+        {
+            wordSpacing = parsed;
+        }
+    }
+
+    internal float GetTextLeading() { return textLeading; }
+    internal void SetTextLeading(float value) { textLeading = value; }
+    internal float GetFontSize() { return fontSize; }
+    internal int GetTextRenderMode() { return textRenderingModeValue; }
+    internal string GetCurrentFontName() { return currentFontName; }
+    internal void SetCurrentFontName(string value) { currentFontName = value; }
+    internal string GetFontKey() { return currentFontName; }
+
+    // Nested renderers (forms, Type 3 glyphs).
+    internal LanvoDex.General.Render.Font.Type3FontGraphics GetType3Graphics() { return type3Graphics; }
+    internal void SetType3Graphics(LanvoDex.General.Render.Font.Type3FontGraphics value) { type3Graphics = value; }
+    internal void SetParentRenderer(GraphicsRenderer value) { parentRenderer = value; }
+    internal void SetHasNestedRenderer(bool value) { hasNestedRenderer = value; }
+    internal void SetIsType3Glyph(bool value) { isType3Glyph = value; }
+    internal void SetIsNested(bool value) { isNested = value; }
+    internal LanvoDex.General.FormFieldFTType GetFieldType() { return fieldType; }
+    internal void SetFieldType(LanvoDex.General.FormFieldFTType value) { fieldType = value; }
+
+    // The renderer interface (062 PageContentRenderer gives the same answers).
+    float IContentRenderer.GetOpacity() { return lineWidth; }
+    void IContentRenderer.SetOpacity(float value) { lineWidth = value; }
+    bool IContentRenderer.IsVisible() { return suppressed; }
+    void IContentRenderer.IsType3Font(bool value) { suppressed = value; }
+    PointF IContentRenderer.GetLocation() { return currentPoint; }
+    void IContentRenderer.CurrentPoint(PointF point) { currentPoint = point; }
+    Matrix IContentRenderer.GetTransform() { return currentMatrix; }
+
+    Color IContentRenderer.GetColor()
+    {
+        if (colorState.StrokeColor.IsEmpty)
+        {
+            colorState.StrokeColor = Color.FromArgb(255, 0, 0, 0);
+        }
+        return colorState.StrokeColor;
+    }
+
+    void IContentRenderer.StrokeColor(Color color) { colorState.StrokeColor = color; }
+}

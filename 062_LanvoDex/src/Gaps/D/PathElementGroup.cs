@@ -1,0 +1,87 @@
+using System.Collections;
+
+/// <summary>
+/// The element group of the 015 element tree (the base of shapes, path geometries, figures and series
+/// elements that hold child elements). The 015 files call it ChartElement, a name this build gives to
+/// another class (062 ChartElement, the shape-rendering context); 062 names the same group ContentGroup.
+/// Written from its callers: children are added (hvi/Add/AddElement), read (hvg/hvh/hvk/Items/GetCount),
+/// visited in order by a dispatcher (hvg/VisitChildren/AcceptChildren) and deep-copied (DeepCopy/Clone).
+/// </summary>
+internal abstract class PathElementGroup : PathElement2
+{
+    private ArrayList items = new ArrayList();
+
+    public int hvi(PathElement2 element)
+    {
+        return items.Add(element);
+    }
+
+    public int Add(PathElement2 element)
+    {
+        return hvi(element);
+    }
+
+    public int AddElement(PathElement2 element)
+    {
+        return hvi(element);
+    }
+
+    public PathElement2 hvg(int index)
+    {
+        return (PathElement2)items[index];
+    }
+
+    public int hvh()
+    {
+        return items.Count;
+    }
+
+    public int GetCount()
+    {
+        return items.Count;
+    }
+
+    public ArrayList hvk()
+    {
+        return items;
+    }
+
+    public ArrayList Items()
+    {
+        return items;
+    }
+
+    public void hvg(Dispatcher dispatcher)
+    {
+        for (int i = 0; i < items.Count; i++)
+        {
+            ((PathElement2)items[i]).Accept(dispatcher);
+        }
+    }
+
+    public void VisitChildren(Dispatcher dispatcher)
+    {
+        hvg(dispatcher);
+    }
+
+    public void AcceptChildren(Dispatcher dispatcher)
+    {
+        hvg(dispatcher);
+    }
+
+    public virtual PathElement2 DeepCopy()
+    {
+        PathElementGroup copy = (PathElementGroup)MemberwiseClone();
+        copy.items = new ArrayList(items.Count);
+        for (int i = 0; i < items.Count; i++)
+        {
+            copy.items.Add(((PathElement2)items[i]).Clone());
+        }
+        return copy;
+    }
+
+    public override PathElement2 Clone()
+    {
+        return DeepCopy();
+    }
+}
