@@ -19,7 +19,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	}
 	internal virtual bool Add(LayoutElement element)
 	{
-		this.items.AddElement(element);
+		this.items.AddItem(element);
 		element.Parent(this);
 		this.PropagateToParent();
 		return true;
@@ -47,11 +47,11 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	internal System.Collections.ArrayList Flatten()
 	{
 		System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
-		for (int i = 0; i < this.items.LineCount(); i++)
+		for (int i = 0; i < this.items.GetLineCount(); i++)
 		{
-			for (int j = 0; j < this.items.Line(i).Count; j++)
+			for (int j = 0; j < this.items[i].Count; j++)
 			{
-				arrayList.Add(this.items.Line(i)[j]);
+				arrayList.Add(this.items[i][j]);
 			}
 		}
 		return arrayList;
@@ -100,7 +100,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		}
 		for (int i = 0; i < this.Count(); i++)
 		{
-			for (int j = 0; j < this.items.Line(i).Count; j++)
+			for (int j = 0; j < this.items[i].Count; j++)
 			{
 				this.sortedItems.Add(new ItemLocation(i, j, this.items));
 			}
@@ -110,7 +110,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	}
 	internal virtual void SetItems(System.Collections.ArrayList elements)
 	{
-		this.items.AddElements(elements);
+		this.items.AddItems(elements);
 		System.Collections.IEnumerator enumerator = elements.GetEnumerator();
 		try
 		{
@@ -158,31 +158,31 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	}
 	internal void RemoveElement(LayoutElement element)
 	{
-		this.items.RemoveElement(element);
+		this.items.RemoveItem(element);
 		this.PropagateToParent();
 	}
 	void ILayerStateful.Reset2()
 	{
-		this.items.ResetPosition();
+		this.items.Reset();
 	}
 	public override void Reset()
 	{
-		this.items.ResetPosition();
+		this.items.Reset();
 	}
 	bool ILayerStateful.IsActive()
 	{
-		return this.items.MoveToNextLine();
+		return this.items.AdvanceLine();
 	}
 	bool ILayerStateful.MoveNextElement()
 	{
-		return this.items.MoveToNextElement();
+		return this.items.MoveToNextItem();
 	}
 	public override bool MoveNext()
 	{
-		bool flag = this.items.MoveToNextElement();
-		while (!flag && this.items.MoveToNextLine())
+		bool flag = this.items.MoveToNextItem();
+		while (!flag && this.items.AdvanceLine())
 		{
-			flag = this.items.MoveToNextElement();
+			flag = this.items.MoveToNextItem();
 		}
 		return flag;
 	}
@@ -200,7 +200,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	}
 	internal bool HasOverflow()
 	{
-		return this.items.RemoveMarkerElements();
+		return this.items.RemoveKeyedItems();
 	}
 	internal ElementCollection3 Layout(RectangleF area)
 	{
@@ -486,7 +486,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			}
 		}
 		base.PropagateToParent();
-		return this.items.RemoveSpacerElements();
+		return this.items.RemoveSpecialItems();
 	}
 	internal ItemLocation CreateElement(int row, int column)
 	{
@@ -499,7 +499,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	internal bool IsEmpty()
 	{
 		bool result = true;
-		for (int i = 0; i < this.items.LineCount(); i++)
+		for (int i = 0; i < this.items.GetLineCount(); i++)
 		{
 			if (this.ItemAt(i).FlatCount() != 0)
 			{
@@ -643,7 +643,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		LayoutElement origin = this.ItemAt(row).ElementAt(column);
 		for (int line = 0; line < this.Count(); line++)
 		{
-			bool more = this.items.Line(line).Count != 0;
+			bool more = this.items[line].Count != 0;
 			int index = 0;
 			while (more)
 			{
@@ -668,7 +668,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 						}
 					}
 				}
-				more = index + 1 < this.items.Line(line).Count;
+				more = index + 1 < this.items[line].Count;
 				index++;
 			}
 		}
@@ -802,11 +802,11 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	}
 	private void UpdateLocation()
 	{
-		if (this.items.LineCount() == 0 || this.items.Line(0).Count == 0)
+		if (this.items.GetLineCount() == 0 || this.items[0].Count == 0)
 		{
 			throw new System.InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("䈹㴲䴴㰶䐸āᜀ", 0));
 		}
-		this.location = ((LayoutElement)this.items.Line(0)[0]).IsEnabled();
+		this.location = ((LayoutElement)this.items[0][0]).IsEnabled();
 	}
 	private void UpdateDensity()
 	{
@@ -819,17 +819,17 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int Count()
 	{
-		return this.items.LineCount();
+		return this.items.GetLineCount();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	internal RowCollection ItemAt(int index)
 	{
-		return new RowCollection(this.items.Line(index));
+		return new RowCollection(this.items[index]);
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetItemAt(int index, RowCollection row)
 	{
-		this.items.Line(index, row.Flatten());
+		this.items[index] = row.Flatten();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	internal override RectangleF Bounds()
@@ -838,15 +838,15 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		{
 			this.Recalculate();
 		}
-		return this.items.Bounds();
+		return this.items.GetBounds();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	internal override string Label()
 	{
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-		for (int i = 0; i < this.items.LineCount(); i++)
+		for (int i = 0; i < this.items.GetLineCount(); i++)
 		{
-			System.Collections.ArrayList arrayList = this.items.Line(i);
+			System.Collections.ArrayList arrayList = this.items[i];
 			System.Collections.IEnumerator enumerator = arrayList.GetEnumerator();
 			try
 			{
@@ -871,7 +871,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	[System.Runtime.CompilerServices.SpecialName]
 	internal override RectangleF GetArea()
 	{
-		System.Collections.ArrayList arrayList = this.items.Line(0);
+		System.Collections.ArrayList arrayList = this.items[0];
 		return (arrayList[0] as LayoutElement).GetArea();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
@@ -931,7 +931,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	[System.Runtime.CompilerServices.SpecialName]
 	internal double TotalLength()
 	{
-		return this.items.ComputeAverageGap();
+		return this.items.MeasureSpacing();
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	ItemLocation ILayerStateful.Layer()
@@ -946,9 +946,9 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	internal int ItemCount()
 	{
 		int num = 0;
-		for (int i = 0; i < this.items.LineCount(); i++)
+		for (int i = 0; i < this.items.GetLineCount(); i++)
 		{
-			num += this.items.Line(i).Count;
+			num += this.items[i].Count;
 		}
 		return num;
 	}

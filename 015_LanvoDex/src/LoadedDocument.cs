@@ -365,16 +365,16 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         if (!m_memoryStream.CanWrite)
             throw new PdfException("File can not be written!");
 
-        using (PdfStreamWriter writer = new PdfStreamWriter(m_memoryStream))
+        using (PdfWriter writer = new PdfWriter(m_memoryStream))
         {
             if (this.FileStructure.IncrementalUpdate)
             {
-                writer.tkv(writer.__n4b227777d4dd1fc61c6f884f());
+                writer.Seek(writer.Length);
                 this.WriteDocument(writer);
             }
             else
             {
-                writer.tkv(0L);
+                writer.Seek(0L);
                 this.Save(m_memoryStream);
             }
 
@@ -684,7 +684,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     /// <param name="stream">file steam to save</param>
     public override void Save(Stream stream)
     {
-        using (PdfStreamWriter writer = new PdfStreamWriter(stream))
+        using (PdfWriter writer = new PdfWriter(stream))
         {
             jaz();
 
@@ -1230,7 +1230,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         return names;
     }
 
-    private void WriteDocument(PdfStreamWriter writer)
+    private void WriteDocument(PdfWriter writer)
     {
         writer.__n4e07408562bedb8b60ce05c1((PdfDocumentBase)this);
 
@@ -1239,12 +1239,12 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             this.BuildPageTree();
         }
 
-        CrossTable.vgv(writer);
+        CrossTable.Write(writer);
         ElementEventArgs crossRefWriter = new ElementEventArgs(writer);
         this.jan(crossRefWriter);
     }
 
-    private void WritePdfFile(PdfStreamWriter writer)
+    private void WritePdfFile(PdfWriter writer)
     {
         long length = m_memoryStream.Length;
         byte[] buffer = new byte[length];
@@ -1252,7 +1252,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         //copy current pdf file content
         m_memoryStream.Position = 0;
         m_memoryStream.Read(buffer, 0, (int)length);
-        writer.tku(buffer);
+        writer.WriteBytes(buffer);
     }
 
     private Stream LoadFromStream(Stream fileStream)

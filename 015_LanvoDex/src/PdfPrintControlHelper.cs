@@ -191,7 +191,7 @@ internal partial class Transform2 : ICloneable, IDisposable
     }
 }
 
-internal class ElementEventArgs : EventArgs
+internal partial class ElementEventArgs : EventArgs
 {
     private PdfStreamWriter element;
 

@@ -5,14 +5,6 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal partial class StyleSet : EffectBase, IStyleable
 {
-    #region Constructors
-
-    public StyleSet()
-    {
-    }
-
-    #endregion
-
     #region Properties
 
     /// <summary>

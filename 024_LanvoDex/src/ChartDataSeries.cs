@@ -129,7 +129,7 @@ internal abstract class ChartDataSeries : IFillSource
         return list;
     }
 
-    internal BrushStyle CreateShapeFill(int index, PdfElement2 element)
+    internal object CreateShapeFill(int index, PdfElement2 element)
     {
         if (Options.FillStyle() == null)
         {

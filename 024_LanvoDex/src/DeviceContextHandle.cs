@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using LanvoDex.Native;
 
-internal class DeviceContextHandle : IDisposable
+internal partial class DeviceContextHandle : IDisposable
 {
 	private const float HundredthsOfMillimeterPerInch = 2540f;
 

@@ -33,7 +33,7 @@ internal partial class PdfCrossTable : IDisposable
             EntryType = isFree ? CrossReferenceTable.ObjectType.Free : CrossReferenceTable.ObjectType.Normal;
         }
 
-        public XrefEntry(PdfCrossTable crossTable, sprᩡ archive, OptionalContentMembership reference)
+        public XrefEntry(PdfCrossTable crossTable, PdfCompressedObjectStream archive, OptionalContentMembership reference)
         {
             this.crossTable = crossTable;
             this.archive = archive;
@@ -59,7 +59,7 @@ internal partial class PdfCrossTable : IDisposable
         {
             get
             {
-                return archive != null ? archive.ᜀ(offset) : offset;
+                return archive != null ? archive.GetObjectNumber(offset) : offset;
             }
         }
         #endregion
@@ -68,7 +68,7 @@ internal partial class PdfCrossTable : IDisposable
         private long offset;
         private long objectNumber;
         public int Generation;
-        private sprᩡ archive;
+        private PdfCompressedObjectStream archive;
         public CrossReferenceTable.ObjectType EntryType;
         private PdfCrossTable crossTable;
         #endregion
@@ -76,14 +76,14 @@ internal partial class PdfCrossTable : IDisposable
 
     internal class PackedEntry
     {
-        public PackedEntry(OptionalContentMembership reference, sprᩡ objectStream)
+        public PackedEntry(OptionalContentMembership reference, PdfCompressedObjectStream objectStream)
         {
             this.Reference = reference;
             this.ObjectStream = objectStream;
         }
 
         public OptionalContentMembership Reference;
-        public sprᩡ ObjectStream;
+        public PdfCompressedObjectStream ObjectStream;
     }
 
     #region Constructors
@@ -128,7 +128,7 @@ internal partial class PdfCrossTable : IDisposable
     private PdfDocumentBase document;
     private bool rebuild;
     private long maxGeneration;
-    private sprᩡ currentArchive;
+    private PdfCompressedObjectStream currentArchive;
     private Dictionary<OptionalContentMembership, OptionalContentMembership> referenceMap;
     private int nextObjectNumber;
     private List<PackedEntry> archives;
@@ -430,10 +430,10 @@ internal partial class PdfCrossTable : IDisposable
         this.maxGeneration = Math.Max(this.maxGeneration, (long)reference.SecondValue);
     }
 
-    public void AddPackedEntry(sprᩡ archive, OptionalContentMembership reference)
+    public void AddPackedEntry(PdfCompressedObjectStream archive, OptionalContentMembership reference)
     {
         this.entries[reference.FirstValue] = new XrefEntry(this, archive, reference);
-        this.maxGeneration = Math.Max(this.maxGeneration, (long)archive.hjp());
+        this.maxGeneration = Math.Max(this.maxGeneration, 0L);
     }
 
     public void AddFreeEntry(long offset, OptionalContentMembership reference, bool isFree)
@@ -551,9 +551,9 @@ internal partial class PdfCrossTable : IDisposable
     internal OptionalContentMembership LookupReference(IStatusHolder obj, out bool isNew)
     {
         bool assigned = false;
-        if (obj is sprᩡ)
+        if (obj is PdfCompressedObjectStream)
         {
-            OptionalContentMembership archiveReference = this.GetArchiveReference(obj as sprᩡ);
+            OptionalContentMembership archiveReference = this.GetArchiveReference(obj as PdfCompressedObjectStream);
             isNew = assigned;
             return archiveReference;
         }
@@ -1031,7 +1031,7 @@ internal partial class PdfCrossTable : IDisposable
         return mapped;
     }
 
-    private OptionalContentMembership GetArchiveReference(sprᩡ archive)
+    private OptionalContentMembership GetArchiveReference(PdfCompressedObjectStream archive)
     {
         PackedEntry entry = null;
         int count = this.archives.Count;
@@ -1106,14 +1106,14 @@ internal partial class PdfCrossTable : IDisposable
     {
         if (this.currentArchive == null)
         {
-            this.currentArchive = new sprᩡ(this.document);
+            this.currentArchive = new PdfCompressedObjectStream(this.document);
             this.AddArchiveEntry(writer);
         }
 
-        this.currentArchive.ᜂ();
+        _ = this.currentArchive.ObjectCount;
         this.AddPackedEntry(this.currentArchive, reference);
-        this.currentArchive.ᜀ(obj, reference);
-        if (this.currentArchive.ᜂ() >= 100)
+        this.currentArchive.AddObject(obj, reference);
+        if (this.currentArchive.ObjectCount >= 100)
         {
             this.currentArchive = null;
         }

@@ -4,12 +4,12 @@ using LanvoDex;
 using LanvoDex.Actions;
 using LanvoDex.Security;
 
-class PdfObjectStream : PdfStream
+class PdfCompressedObjectStream : PdfStream
 {
-	private ObjectOffsetTable offsets;
+	private System.Collections.Generic.SortedList<long, long> offsets;
 	private MemoryStream data;
 	private StreamWriter headerWriter;
-	private BrilaLioWriter objectWriter;
+	private PdfWriter objectWriter;
 	private PdfDocumentBase document;
 	internal int ObjectCount
 	{
@@ -18,32 +18,32 @@ class PdfObjectStream : PdfStream
 			return this.offsets.Count;
 		}
 	}
-	internal PdfObjectStream( PdfDocumentBase doc )
+	internal PdfCompressedObjectStream( PdfDocumentBase doc )
 	{
 		int v = 4;
 		if ( doc == null )
 			throw new ArgumentNullException( PdfNamedAction.b( "䊞ᲀ」㖂爄댆뺈N攊Ⲍ", v ) );
 		this.document = doc;
 		this.data = new MemoryStream( 1000 );
-		this.objectWriter = new PdfEncryptingWriter( this.data );
+		this.objectWriter = new PdfWriter( this.data );
 		this.objectWriter.Document = this.document;
-		this.offsets = new ObjectOffsetTable( 16 );
+		this.offsets = new System.Collections.Generic.SortedList<long, long>( 16 );
 	}
-	public void AddObject( PdfObject2 obj, PdfName name )
+	public void AddObject( PdfObject obj, OptionalContentMembership name )
 	{
 		int v = 12;
 		long position = this.objectWriter.Position;
-		this.offsets.Add( position, name.Number );
+		this.offsets.Add( position, name.FirstValue );
 		PdfSecurity security = this.document.Security;
 		bool enabled = security.Enabled;
 		security.Enabled = false;
-		obj.Save( this.objectWriter );
+		obj.Accept( this.objectWriter );
 		security.Enabled = enabled;
-		this.objectWriter.Write( PdfNamedAction.b( "䊞ᲀ」㖂爄댆뺈N攊Ⲍ", v ) );
+		this.objectWriter.WriteString( PdfNamedAction.b( "䊞ᲀ」㖂爄댆뺈N攊Ⲍ", v ) );
 	}
 	public int GetObjectNumber( long offset )
 	{
-		return this.offsets.Lookup( offset );
+		return this.offsets.IndexOfValue( offset );
 	}
 	public override void WriteContent( BrilaLioWriter writer )
 	{
@@ -70,9 +70,9 @@ class PdfObjectStream : PdfStream
 	private void WriteHeader()
 	{
 		int v = 5;
-		foreach ( long offset in this.offsets.GetKeys() )
+		foreach ( long offset in this.offsets.Keys )
 		{
-			this.headerWriter.Write( this.offsets.Get( offset ) );
+			this.headerWriter.Write( this.offsets[offset] );
 			this.headerWriter.Write( PdfNamedAction.b( "䊞", v ) );
 			this.headerWriter.Write( offset );
 			this.headerWriter.Write( PdfNamedAction.b( "䊞", v ) );

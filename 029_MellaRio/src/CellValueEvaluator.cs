@@ -75,20 +75,20 @@ internal abstract class CellValueEvaluator
         if (criteria == null)
         {
             ExpressionBase blankCheck = new ZeroCheck();
-            blankCheck.__n5feceb66ffc86f38d952786c(NumberConstant.Zero, false);
+            blankCheck.SetRight(NumberConstant.Zero);
             return blankCheck;
         }
         if (criteria.GetNodeKind() != NodeKind5.Text)
         {
             ExpressionBase valueCheck = new ZeroCheck();
-            valueCheck.__n5feceb66ffc86f38d952786c(criteria, false);
+            valueCheck.SetRight(criteria);
             return valueCheck;
         }
         string text = ((TextValue)criteria).GetText();
         if (text.Equals(""))
         {
             ExpressionBase emptyCheck = new ZeroCheck();
-            emptyCheck.__n5feceb66ffc86f38d952786c(TextValue.qel, false);
+            emptyCheck.SetRight(TextValue.qel);
             return emptyCheck;
         }
 
@@ -162,7 +162,7 @@ internal abstract class CellValueEvaluator
                 else
                 {
                     TextValue pattern = new TextValue(operandText);
-                    byte code = check.__n7902699be42c8a8e46fbbb45();
+                    byte code = check.GetTokenCode();
                     if (code == 11 || code == 14)
                     {
                         pattern.CompilePattern(context);
@@ -171,7 +171,7 @@ internal abstract class CellValueEvaluator
                 }
             }
         }
-        check.__n5feceb66ffc86f38d952786c(operand, false);
+        check.SetRight(operand);
         return check;
     }
 
@@ -406,7 +406,7 @@ internal abstract class CellValueEvaluator
     public static bool MatchesCriteria(Operand value, ExpressionBase criteria, ParseContext context)
     {
         int stringKey = 18;
-        Operand target = criteria.tlq();
+        Operand target = criteria.GetRight();
         if (target != null)
         {
             target = target.Evaluate(context);
@@ -415,7 +415,7 @@ internal abstract class CellValueEvaluator
         {
             value = value.Evaluate(context);
         }
-        byte code = criteria.__n7902699be42c8a8e46fbbb45();
+        byte code = criteria.GetTokenCode();
         if (value == null)
         {
             return MatchesEmpty(target, code);
@@ -1287,8 +1287,8 @@ internal abstract class CellValueEvaluator
     public static Operand[] Flatten(PlainTextFormat list)
     {
         ArrayList items = new ArrayList();
-        AddOperands(items, list.tlo());
-        AddOperands(items, list.tlq());
+        AddOperands(items, list.GetLeft());
+        AddOperands(items, list.GetRight());
         Operand[] result = new Operand[items.Count];
         for (int i = 0; i < result.Length; i++)
         {
@@ -1299,11 +1299,11 @@ internal abstract class CellValueEvaluator
 
     public static void AddOperands(ArrayList items, Operand operand)
     {
-        if (operand != null && operand.__n7902699be42c8a8e46fbbb45() == 16)
+        if (operand != null && operand.GetTokenCode() == 16)
         {
             PlainTextFormat list = (PlainTextFormat)operand;
-            AddOperands(items, list.tlo());
-            AddOperands(items, list.tlq());
+            AddOperands(items, list.GetLeft());
+            AddOperands(items, list.GetRight());
             return;
         }
         items.Add(operand);

@@ -3,23 +3,23 @@ using System.Text;
 
 internal class ColorFormat3 : ExpressionBase {
 	[System.Runtime.CompilerServices.SpecialName]
-	public override byte ByteSize() {
+	public override byte GetTokenCode() {
 		return 8;
 	}
 
-	public override void __n5feceb66ffc86f38d952786c(StringBuilder yp1y, ParseContext ctx) {
+	public override void AppendOperator(StringBuilder yp1y, ParseContext ctx) {
 		int num = 13;
 		yp1y.Append(CellsColor.b("", num));
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override int __n5feceb66ffc86f38d952786c() {
+	public override int GetPrecedence() {
 		return 5;
 	}
 
-	protected override Operand __n5feceb66ffc86f38d952786c(ParseContext ctx) {
+	protected override Operand Compute(ParseContext ctx) {
 		string leftText = null;
-		Operand operand = this.tlo();
+		Operand operand = this.GetLeft();
 		if (operand != null)
 		{
 			operand = operand.Evaluate(ctx);
@@ -32,13 +32,13 @@ internal class ColorFormat3 : ExpressionBase {
 				TextValue value = operand.__n4b227777d4dd1fc61c6f884f(ctx);
 				if (value == null)
 				{
-					return ErrorValue.tme;
+					return ErrorValue.ValueError;
 				}
 				leftText = value.GetText();
 			}
 		}
 		string rightText = null;
-		operand = this.tlq();
+		operand = this.GetRight();
 		if (operand != null)
 		{
 			operand = operand.Evaluate(ctx);
@@ -51,7 +51,7 @@ internal class ColorFormat3 : ExpressionBase {
 				TextValue value = operand.__n4b227777d4dd1fc61c6f884f(ctx);
 				if (value == null)
 				{
-					return ErrorValue.tme;
+					return ErrorValue.ValueError;
 				}
 				rightText = value.GetText();
 			}

@@ -5,10 +5,10 @@ internal class CompositeFormula : ParsedBase {
 	private ValueKind2 references;
 
 	public CompositeFormula(ExpressionBase b, ParseContext ctx, ValueKind2 refs)
-		: base(ctx, CompositeFormula.BuildOperands(b.tlo(), b.tlq(), ctx, refs))
+		: base(ctx, CompositeFormula.BuildOperands(b.GetLeft(), b.GetRight(), ctx, refs))
 	{
 		this.references = refs;
-		this.function = b.__n7902699be42c8a8e46fbbb45();
+		this.function = b.GetTokenCode();
 	}
 
 	public CompositeFormula(byte func, Operand cell1, Operand cell2, ParseContext ctx, ValueKind2 refs)
@@ -29,11 +29,11 @@ internal class CompositeFormula : ParsedBase {
 		AreaTag[] result = new AreaTag[2];
 		if (p1 != null)
 		{
-			result[0] = p1.__n5feceb66ffc86f38d952786c(ctx, refs);
+			result[0] = p1.ToArea(ctx, refs);
 		}
 		if (p2 != null)
 		{
-			result[1] = p2.__n5feceb66ffc86f38d952786c(ctx, refs);
+			result[1] = p2.ToArea(ctx, refs);
 		}
 		return result;
 	}

@@ -10,6 +10,12 @@ internal partial class ErrorValue : ArrayBase
     private static ErrorValue divideByZeroError = new ErrorValue(ErrorValue3.DivideByZero);
     private static ErrorValue gettingDataError = new ErrorValue(ErrorValue3.GettingData);
 
+    public static ErrorValue NumberError => numberError;
+    public static ErrorValue ValueError => valueError;
+    public static ErrorValue RefError => referenceError;
+    public static ErrorValue NullError => nullError;
+    public static ErrorValue NotApplicableError => notAvailableError;
+    public static ErrorValue DivideByZeroError => divideByZeroError;
     public ErrorValue(ErrorValue3 code) { errorCode = code; }
     public ErrorValue(ErrorValue3 code, CellRange3 sheet) { errorCode = code; sheetRange = sheet; }
     public ErrorValue3 GetCode() => errorCode;

@@ -2,12 +2,15 @@ using System.Text;
 
 internal partial class ItemListExpression : FunctionExpressionBase
 {
+    private SourceFormula source;
+    private Operand[] items;
+
     public ItemListExpression(SourceFormula formula) { source = formula; }
     public SourceFormula GetContext() => source;
-    public override NodeKind5 GetKind() => NodeKind5.Function;
+    public override NodeKind5 GetNodeKind() => NodeKind5.Function;
     public override object GetValue() => source;
 
-    public override ValueKind2 Evaluate(ParseContext context)
+    public override ValueKind2 GetValueKind(ParseContext context)
     {
         ValueKind2 kind = ((ResultTypeInfo)source.GetArguments()).GetResultKind();
         if (kind != ValueKind2.Error && items != null && items.Length > 0 && HasErrorItem(context))
@@ -31,7 +34,7 @@ internal partial class ItemListExpression : FunctionExpressionBase
         return false;
     }
 
-    public override byte GetPriority() => source.GetArguments().IsValueResult() ? (byte)33 : (byte)34;
+    public override byte GetTokenCode() => source.GetArguments().IsValueResult() ? (byte)33 : (byte)34;
     public int GetItemCount() => items == null ? 0 : items.Length;
     public Operand[] GetItems() => items;
     public void SetItems(Operand[] values)
@@ -66,7 +69,7 @@ internal partial class ItemListExpression : FunctionExpressionBase
                 Operand operand = operands[i];
                 if (operand != null)
                 {
-                    operand.WriteTo(builder, context);
+                    operand.AppendTo(builder, context);
                 }
                 builder.Append(separator);
             }
@@ -74,8 +77,8 @@ internal partial class ItemListExpression : FunctionExpressionBase
         }
         builder.Append(')');
     }
-    protected override Operand FindItem(ParseContext context) => null;
-    public override AreaTag CreateEvaluator(ParseContext context, ValueKind2 kind)
+    protected override Operand Compute(ParseContext context) => null;
+    public override AreaTag ToArea(ParseContext context, ValueKind2 kind)
     {
         Opcode opcode = source.GetOpcode();
         if (opcode == Opcode.Rand)
@@ -89,15 +92,15 @@ internal partial class ItemListExpression : FunctionExpressionBase
         {
             return new ArrayExpression(this, context, kind);
         }
-        Operand operand = ResolveOperand(context);
+        Operand operand = Simplify(context);
         if (operand == null)
         {
             return new EmptyResult((Operand)null);
         }
-        return operand.CreateTag(context, kind);
+        return operand.ToArea(context, kind);
     }
     internal static bool IsSatisfied(ParseContext context, ValueKind2 kind) => !context.IsArrayContext() ? (kind == ValueKind2.Error) : true;
-    public override bool IsEqualTo(Operand other)
+    public override bool IsSameAs(Operand other)
     {
         if (other.GetNodeKind() != NodeKind5.Function)
         {
@@ -108,11 +111,11 @@ internal partial class ItemListExpression : FunctionExpressionBase
         {
             return false;
         }
-        return CellValueEvaluator.ItemsEqual(items, expression.items);
+        return CellValueEvaluator.AreEqual(items, expression.items);
     }
-    public override Operand Reduce(Operand other)
+    public override Operand FindMatch(Operand other)
     {
-        if (Matches(other))
+        if (IsSameAs(other))
         {
             return this;
         }

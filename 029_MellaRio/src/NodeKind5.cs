@@ -2,11 +2,12 @@
 // references, arrays, functions), written from the operand classes that return it and the code that tests it.
 internal enum NodeKind5
 {
-    Number = 0,
+    // 0 is the error kind: concatenation tests an evaluated operand for kind 0 and passes it through.
+    Error = 0,
     Text = 1,
     String = 2,
     Boolean = 3,
-    Error = 4,
+    Number = 4,
     Reference = 5,
     Range = 6,
     Area = 7,

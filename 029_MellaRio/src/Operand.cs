@@ -94,6 +94,14 @@ internal abstract class Operand
         return a == null ? b == null : a.Equals(b);
     }
 
+    /// <summary>
+    /// The operand itself when it matches the target, else null; operators and functions also search their operands.
+    /// </summary>
+    public virtual Operand FindMatch(Operand target)
+    {
+        return IsSameAs(target) ? this : null;
+    }
+
     public override string ToString()
     {
         StringBuilder builder = new StringBuilder();

@@ -3,67 +3,61 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal class ParenthesizedExpression : ExpressionBase
 {
-public override byte CategoryId
-{
-get
+public override byte GetTokenCode()
 {
 return 21;
-}
 }
 public bool IsSimple()
 {
 return(true);
 }
-public override void ToString(StringBuilder builder, ParseContext context)
+public override void AppendOperator(StringBuilder builder, ParseContext context)
 {
 int key = 9;
 builder.Append(CellsColor.Truncate("", 
 key));
 return;
 }
-public override int OperandSpace
-{
-get
+public override int GetPrecedence()
 {
 return(0);
 }
-}
-public override ValueKind2 ResolveKind(ParseContext context)
+public override ValueKind2 GetValueKind(ParseContext context)
 {
-Operand inner = GetInner();
+Operand inner = GetRight();
 if (inner != null)
 {
-return(inner.ResolveKind(context));
+return(inner.GetValueKind(context));
 }
 return ValueKind2.Value;
 }
-protected override Operand GetCalcResultInner(ParseContext context)
+protected override Operand Compute(ParseContext context)
 {
-Operand inner = GetInner();
+Operand inner = GetRight();
 if (inner != null)
 {
-return inner.GetCalcResult(context);
+return inner.Simplify(context);
 }
 return null;
 }
-public override AreaTag GetResultForFormula(ParseContext context, ValueKind2 kind)
+public override AreaTag ToArea(ParseContext context, ValueKind2 kind)
 {
-Operand inner = GetInner();
+Operand inner = GetRight();
 if (inner != null)
 {
-return(inner.GetResultForFormula(context, kind));
+return(inner.ToArea(context, kind));
 }
 return new EmptyResult((Operand)null);
 }
-public override void AppendParenthesized(StringBuilder builder, ParseContext context)
+public override void AppendTo(StringBuilder builder, ParseContext context)
 {
 builder.Append('(');
-Operand nullable = GetOuter();
+Operand nullable = GetLeft();
 if (nullable != null)
 {
 nullable.AppendTo(builder, context);
 }
-nullable = GetInner();
+nullable = GetRight();
 if (nullable != null)
 {
 nullable.AppendTo(builder, context);

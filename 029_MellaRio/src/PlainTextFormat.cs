@@ -2,28 +2,28 @@ using System.Text;
 
 internal class PlainTextFormat : ExpressionBase {
 	[System.Runtime.CompilerServices.SpecialName]
-	public override byte ByteSize() {
+	public override byte GetTokenCode() {
 		return 16;
 	}
 
-	public override void __n5feceb66ffc86f38d952786c(StringBuilder yp1y, ParseContext ctx) {
+	public override void AppendOperator(StringBuilder yp1y, ParseContext ctx) {
 		yp1y.Append(ctx.arsc());
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override int __n5feceb66ffc86f38d952786c() {
+	public override int GetPrecedence() {
 		return 6;
 	}
 
-	public override Operand Bind(ParseContext ctx) {
+	public override Operand Simplify(ParseContext ctx) {
 		return this;
 	}
 
-	protected override Operand __n5feceb66ffc86f38d952786c(ParseContext ctx) {
+	protected override Operand Compute(ParseContext ctx) {
 		return this;
 	}
 
-	public override AreaTag __n5feceb66ffc86f38d952786c(ParseContext ctx, ValueKind2 refs) {
+	public override AreaTag ToArea(ParseContext ctx, ValueKind2 refs) {
 		return new spr4965(this, ctx, refs);
 	}
 }

@@ -4,17 +4,17 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal class RangeIntersectionToken : SegmentMatcher
 {
-    public override byte TokenCode()
+    public override byte GetTokenCode()
     {
         return 15;
     }
 
-    public override int Priority()
+    public override int GetPrecedence()
     {
         return 5;
     }
 
-    public override void AppendTo(StringBuilder rvaClass, ParseContext ws)
+    public override void AppendOperator(StringBuilder rvaClass, ParseContext ws)
     {
         int refToken_loc = 13;
         rvaClass.Append(CellsColor.GetString("", refToken_loc));

@@ -4,18 +4,18 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal class RangeUnionToken : SegmentMatcher
 {
-    public override byte TokenCode()
+    public override byte GetTokenCode()
     {
         return 17;
     }
 
-    public override void AppendTo(StringBuilder rvaClass, ParseContext ws)
+    public override void AppendOperator(StringBuilder rvaClass, ParseContext ws)
     {
         int refToken_loc = 16;
         rvaClass.Append(CellsColor.GetString("", refToken_loc));
     }
 
-    public override int Priority()
+    public override int GetPrecedence()
     {
         return 1;
     }

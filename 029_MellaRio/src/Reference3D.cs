@@ -282,14 +282,14 @@ internal partial class Reference3D : ArrayBase {
 		case NodeKind5.Binary: {
 			ExpressionBase expression = (ExpressionBase)(object)operand;
 			int result = 0;
-			Operand left = expression.Left();
+			Operand left = expression.GetLeft();
 			if (left != null) {
 				result = Math.Max(ClassifyOperand(context, left, kind), result);
 				if (result == 2) {
 					return result;
 				}
 			}
-			Operand right = expression.Right();
+			Operand right = expression.GetRight();
 			if (right != null) {
 				result = Math.Max(ClassifyOperand(context, right, kind), result);
 			}

@@ -5,7 +5,7 @@
 internal abstract class SegmentMatcher : ExpressionBase
 {
 	protected abstract Operand Evaluate(CellReference first, CellReference second, CellRange3 range, ParseContext context);
-	protected override Operand Evaluate(ParseContext context)
+	protected override Operand Compute(ParseContext context)
 	{
 		Operand left = GetLeft();
 		Operand right = GetRight();
@@ -66,15 +66,15 @@ internal abstract class SegmentMatcher : ExpressionBase
 		}
 		return Evaluate(first, second, range, context);
 	}
-	public override AreaTag Build(ParseContext context, ValueKind2 kind)
+	public override AreaTag ToArea(ParseContext context, ValueKind2 kind)
 	{
 		Operand simplified = Simplify(context);
 		if (simplified != null)
-			return simplified.Build(context, kind);
+			return simplified.ToArea(context, kind);
 		else
 			return null;
 	}
-	public override ValueKind2 GetScope(ParseContext context)
+	public override ValueKind2 GetValueKind(ParseContext context)
 	{
 		return 0;
 	}

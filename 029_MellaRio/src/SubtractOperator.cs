@@ -2,21 +2,21 @@ using System.Text;
 
 internal class SubtractOperator : BinaryOperatorBase
 {
-    public override byte Precedence()
+    public override byte GetTokenCode()
     {
         return 4;
     }
 
-    public override void __n5feceb66ffc86f38d952786c(StringBuilder builder, ParseContext stack)
+    public override void AppendOperator(StringBuilder builder, ParseContext stack)
     {
         int index = 9;
         builder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b(string.Empty, index));
     }
-    public override int __n5feceb66ffc86f38d952786c()
+    public override int GetPrecedence()
     {
         return 4;
     }
-    protected override Operand __n5feceb66ffc86f38d952786c(double left, double right)
+    protected override Operand Compute(double left, double right)
     {
         return new NumberConstant(left - right);
     }

@@ -32,7 +32,7 @@ internal partial class WorksheetReader4 : XlsObject {
                 break;
             case XmlSerializationCellType.String:
             default:
-                cells.cok(row, column, extFormatIndex, richText);
+                cells.SetRichTextValue(row, column, extFormatIndex, richText);
                 break;
         }
     }
@@ -207,7 +207,7 @@ internal partial class WorksheetReader4 : XlsObject {
         record.Priority(column - 1);
         record.ShortValue((ushort)extFormatIndex);
 
-        cells.coh(row, column, record);
+        cells.SetCellRecord(row, column, record);
         SetCellValue(sheet, row, column, value, cellType);
     }
 

@@ -276,7 +276,7 @@ internal partial class WorksheetXmlReader
 		double result;
 		if (cellType == WorksheetXmlWriter5.CellType.Number && !double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
 		{
-			cells.cqn(row, column, xfIndex, value);
+			cells.SetStringValue(row, column, xfIndex, value);
 			return;
 		}
 		switch (cellType)
@@ -295,7 +295,7 @@ internal partial class WorksheetXmlReader
 			cells.SetNumberValue(row, column, XmlConvert.ToDouble(value), xfIndex);
 			break;
 		case WorksheetXmlWriter5.CellType.FormulaString:
-			cells.cqn(row, column, xfIndex, value);
+			cells.SetStringValue(row, column, xfIndex, value);
 			break;
 		}
 	}

@@ -130,7 +130,7 @@ internal partial class WorksheetXmlReader
         {
             formulaRecord.tnm = 1;
         }
-        cellRecords.cqk(row, column, formulaRecord);
+        cellRecords.SetCellRecord(row, column, formulaRecord);
     }
 
     private CellDataType ParseDataType(string value)

@@ -1,6 +1,6 @@
 internal class ZeroCheck : UnaryToken {
-    public override byte GetId() => 11;
-    public override void AppendTo(System.Text.StringBuilder b, ParseContext e) { b.Append("FALSE"); }
+    public override byte GetTokenCode() => 11;
+    public override void AppendOperator(System.Text.StringBuilder b, ParseContext e) { b.Append("FALSE"); }
     public override int GetPrecedence() => 5;
     protected override bool Test(int v) => v == 0;
 }

@@ -230,7 +230,7 @@ internal partial class BorderReader : XlsObject
         formulaRecord.__n4e07408562bedb8b60ce05c1(column - 1);
         formulaRecord.__n4b227777d4dd1fc61c6f884f(row - 1);
         formulaRecord.__n6b86b273ff34fce19d6b804e((ushort)styleIndex);
-        cellRecords.cqk(column, row, formulaRecord);
+        cellRecords.SetCellRecord(column, row, formulaRecord);
         aamh(sheet, column, row, cachedValue, cellType);
     }
 

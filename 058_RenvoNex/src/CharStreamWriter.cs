@@ -180,7 +180,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 			return;
 		}
 		// Held output to a stream that cannot be cut back stays in the queue; with truncation,
-		// bytes are written now and undone by Rollback through SetLength.
+		// bytes are written now and undone by Reset through SetLength.
 		if (this.deferred && !this.canTruncate)
 		{
 			return;
@@ -269,7 +269,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 
 	bool IBufferReader.TryGetData(out byte[] buffer, out int offset, out int count)
 	{
-		// Held bytes are hidden from the reader until Release or Flush.
+		// Held bytes are hidden from the reader until Flush.
 		if (this.byteQueue.Length != 0 && !this.deferred)
 		{
 			this.byteQueue.GetReadSegment(out buffer, out offset, out count);
@@ -290,12 +290,12 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 		}
 	}
 
-	bool CharBufferSink.IsHeld()
+	bool CharBufferSink.HasPendingOutput()
 	{
 		return this.deferred;
 	}
 
-	void CharBufferSink.Release()
+	void CharBufferSink.Flush()
 	{
 		this.deferred = false;
 		this.DrainQueue();
@@ -305,7 +305,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 	/// This drops all pending characters and queued bytes and, where possible, truncates the stream
 	/// back to its starting length.
 	/// </summary>
-	void CharBufferSink.Rollback()
+	void CharBufferSink.Reset()
 	{
 		this.flushed = false;
 		this.charCount = 0;

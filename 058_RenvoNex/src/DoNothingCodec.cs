@@ -5,7 +5,7 @@ using System.IO;
 /// </summary>
 internal class DoNothingCodec : EntryWriter
 {
-    public override void Write(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage storage)
+    public override void Load(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage storage)
     {
         System.IO.MemoryStream memStream = storage.GetStream(entry.Name());
         // An entry with no matching stream is skipped and nothing is written.
@@ -15,11 +15,11 @@ internal class DoNothingCodec : EntryWriter
             // The number of bytes read is not checked, so a shorter stream leaves the tail of buf
             // as zeros.
             memStream.Read(buf, 0, (int)entry.ContentLength());
-            writer.__n5feceb66ffc86f38d952786c(new PropertyItem(entry.Name(), this.EntrySize(), PropertyItem.DefaultTypeCode, buf), PropertyItem.DefaultTypeCode, this.EntrySize());
+            writer.__n5feceb66ffc86f38d952786c(new PropertyItem(entry.Name(), this.Size(), PropertyItem.DefaultTypeCode, buf), PropertyItem.DefaultTypeCode, this.Size());
         }
     }
 
-    public override PropertyValue CreateCopy()
+    public override PropertyValue CreateEntry()
     {
         return new DoNothingCodec();
     }
@@ -30,7 +30,7 @@ internal class DoNothingCodec : EntryWriter
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string EntryName()
+    public override string Name()
     {
         return DoNothingCodec.GetDefaultName();
     }
@@ -41,7 +41,7 @@ internal class DoNothingCodec : EntryWriter
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override long EntrySize()
+    public override long Size()
     {
         return DoNothingCodec.GetDefaultSize();
     }

@@ -10,13 +10,13 @@ internal abstract class EntryBase2 : PropertyValue
 {
     public StreamStorage Storage;
 
-    public abstract PropertyValue CreateEntry();
+    public abstract override PropertyValue CreateEntry();
 
     [System.Runtime.CompilerServices.SpecialName]
-    public abstract string Name();
+    public abstract override string Name();
 
     [System.Runtime.CompilerServices.SpecialName]
-    public abstract long Size();
+    public abstract override long Size();
 
     public EntryBase2()
     {
@@ -27,7 +27,7 @@ internal abstract class EntryBase2 : PropertyValue
     /// Builds entry objects for each child of the named storage and hands them to LoadEntries with
     /// the writer.
     /// </summary>
-    public virtual void Load(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage parent)
+    public override void Load(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage parent)
     {
         bool hasContent = parent.ContainsKey(entry.Name());
         StreamStorage stg = parent[entry.Name()] as StreamStorage;
@@ -116,7 +116,7 @@ internal class EntryFactory : IPathResolver
         infoFactory = new Hashtable();
         // Properties with a reader of their own are kept as prototypes keyed by tag; CreateEntry
         // makes a fresh instance for each use.
-        infoFactory.Add(RtfCompressedProperty.GetTag(), new RtfCompressedProperty());
+        infoFactory.Add(RtfCompressedProperty.DefaultTag, new RtfCompressedProperty());
     }
 
     static EntryFactory()

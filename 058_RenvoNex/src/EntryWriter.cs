@@ -1,14 +1,14 @@
 internal abstract class EntryWriter : PropertyValue {
-	public abstract PropertyValue CreateCopy();
+	public abstract override PropertyValue CreateEntry();
 
-	public abstract string EntryName();
+	public abstract override string Name();
 
-	public abstract long EntrySize();
+	public abstract override long Size();
 
 	public EntryWriter() {
 	}
 
-	public virtual void Write(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage storage) {
+	public override void Load(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage storage) {
 		byte[] data = new byte[entry.ContentLength()];
 		// Reads once into a buffer sized from the entry; the length is cast to int, so entries
 		// over int.MaxValue bytes cannot be held here.
@@ -18,6 +18,6 @@ internal abstract class EntryWriter : PropertyValue {
 
 	protected virtual void Write(byte[] data, PropertyWriter2 writer) {
 		// The declared size comes from EntrySize, not from the bytes read.
-		writer.Write(new PropertyItem(this.EntrySize(), PropertyItem.DefaultTypeCode, data), PropertyItem.DefaultTypeCode, this.EntrySize());
+		writer.__n5feceb66ffc86f38d952786c(new PropertyItem(this.Size(), PropertyItem.DefaultTypeCode, data), PropertyItem.DefaultTypeCode, this.Size());
 	}
 }

@@ -187,17 +187,17 @@ using System.Collections.Generic;
 			return false;
 		}
 
-		void CharBufferSink.FlushOutput()
+		void CharBufferSink.Flush()
 		{
 			if (this.nodeWalker != null)
 			{
-				((CharBufferSink)this.nodeWalker).FlushOutput();
+				((CharBufferSink)this.nodeWalker).Flush();
 			}
 		}
 
-		void CharBufferSink.EndOfDocument()
+		void CharBufferSink.Reset()
 		{
-			((CharBufferSink)this.nodeWalker).EndOfDocument();
+			((CharBufferSink)this.nodeWalker).Reset();
 			// The walker is told the document has ended first. Then the backend commits and the
 			// build is closed.
 			base.Backend.Commit();

@@ -28,7 +28,7 @@ internal class ItemCollectionWriter : EntryBase2
         foreach (ArchiveEntry item in items)
         {
             PropertyValue value = property.nkh(item.Name());
-            value.__n5feceb66ffc86f38d952786c(property, item, storage);
+            value.Load(property, item, storage);
         }
         // If no handler is found, the data reference and the two name entries are skipped, but the
         // property is still written.

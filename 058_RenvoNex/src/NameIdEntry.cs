@@ -153,7 +153,7 @@ internal class NameIdEntry : EntryBase2
                 entry.Storage = Storage;
             }
 
-            entity.ProcessComponents(attachFinal, attach, type);
+            entity.Load(attachFinal, attach, type);
         }
 
         // The file names can only be written after all components are loaded, because they depend
@@ -166,7 +166,7 @@ internal class NameIdEntry : EntryBase2
             return;
         }
 
-        writer.Write(attachFinal, PropertyItem.DefaultTypeCode, Size());
+        writer.__n5feceb66ffc86f38d952786c(attachFinal, PropertyItem.DefaultTypeCode, Size());
     }
     #endregion
 

@@ -18,7 +18,7 @@ internal class NameSerializer : EntryBase2
 		foreach (ArchiveEntry item in A_2)
 		{
 			PropertyValue items = parameters.ResolveName(item.Name());
-			items.__n5feceb66ffc86f38d952786c(parameters, item, A_3);
+			items.Load(parameters, item, A_3);
 		}
 		A_0.__n5feceb66ffc86f38d952786c(parameters);
 	}

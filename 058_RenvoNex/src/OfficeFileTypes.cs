@@ -30,11 +30,11 @@ internal class OfficeFileTypes
     /// </summary>
     public static bool HasSummaryProperty(PropertyWriter2 writer)
     {
-        if (writer.GetProperties().FindProperty(Constants.SummaryInformationProperty) != null)
+        if (writer.__n5feceb66ffc86f38d952786c().EntryByKey(Constants.SummaryInformationProperty) != null)
         {
             return true;
         }
-        if (writer.GetProperties().FindProperty(Constants.DocumentSummaryProperty) != null)
+        if (writer.__n5feceb66ffc86f38d952786c().EntryByKey(Constants.DocumentSummaryProperty) != null)
         {
             return true;
         }
@@ -47,11 +47,11 @@ internal class OfficeFileTypes
     /// </summary>
     public IDisplayName CreateFormatHandler(PropertyWriter2 writer, ArchiveEntry entry, DocumentItemCollection items)
     {
-        PropertyItem property = writer.GetProperties().FindProperty(Constants.ObjectTypeProperty);
+        PropertyItem property = writer.__n5feceb66ffc86f38d952786c().EntryByKey(Constants.ObjectTypeProperty);
         // The alternate property is consulted only when the primary type property is absent.
         if (property == null)
         {
-            property = writer.GetProperties().FindProperty(Constants.AlternateObjectTypeProperty);
+            property = writer.__n5feceb66ffc86f38d952786c().EntryByKey(Constants.AlternateObjectTypeProperty);
         }
         if (property != null)
         {

@@ -1,4 +1,4 @@
-internal class RecipientSerializer : EntryBase2, PropertyValue
+internal class RecipientSerializer : EntryBase2
 {
 	public RecipientSerializer()
 	{

@@ -13,13 +13,13 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	internal ElementCollection2()
 	{
 		layoutDirty = true;
-		elementStore = new ElementStore();
+		elementStore = new ElementFlow();
 	}
 
 	internal ElementCollection2(ArrayList elements)
 	{
 		layoutDirty = true;
-		elementStore = new ElementStore();
+		elementStore = new ElementFlow();
 		foreach (BaseElement item in elements)
 		{
 			this.AddElement(item);
@@ -28,7 +28,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 
 	internal virtual bool AddElement(BaseElement element)
 	{
-		elementStore.Add(element);
+		elementStore.AddItem(element);
 		element.SetParent(this);
 		PropagateToParent();
 		return true;
@@ -58,11 +58,11 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	internal ArrayList ToArrayList()
 	{
 		ArrayList arrayList = new ArrayList();
-		for (int i = 0; i < elementStore.RowCount(); i++)
+		for (int i = 0; i < elementStore.GetLineCount(); i++)
 		{
-			for (int j = 0; j < elementStore.Row(i).Count; j++)
+			for (int j = 0; j < elementStore[i].Count; j++)
 			{
-				arrayList.Add(elementStore.Row(i)[j]);
+				arrayList.Add(elementStore[i][j]);
 			}
 		}
 		return arrayList;
@@ -70,7 +70,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 
 	internal override void PropagateToParent()
 	{
-		fontStyle = FontStyle.Undefined;
+		fontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
 		layoutDirty = true;
 		base.PropagateToParent();
 	}
@@ -116,7 +116,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		}
 		for (int i = 0; i < Count(); i++)
 		{
-			for (int j = 0; j < elementStore.Row(i).Count; j++)
+			for (int j = 0; j < elementStore[i].Count; j++)
 			{
 				currentRow.Add(new ElementWrapper(i, j, elementStore));
 			}
@@ -127,7 +127,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 
 	internal virtual void AddRange(ArrayList elements)
 	{
-		elementStore.AddRange(elements);
+		elementStore.AddItems(elements);
 		foreach (BaseElement item in elements)
 		{
 			item.SetParent(this);
@@ -164,7 +164,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 
 	internal void Remove(BaseElement element)
 	{
-		elementStore.Remove(element);
+		elementStore.RemoveItem(element);
 		PropagateToParent();
 	}
 
@@ -180,20 +180,20 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 
 	bool IElementList.NextRow()
 	{
-		return elementStore.NextRow();
+		return elementStore.AdvanceLine();
 	}
 
 	bool IElementList.MoveNext()
 	{
-		return elementStore.MoveNext();
+		return elementStore.MoveToNextItem();
 	}
 
 	public override bool MoveNext()
 	{
-		bool moved = elementStore.MoveNext();
-		while (!moved && elementStore.NextRow())
+		bool moved = elementStore.MoveToNextItem();
+		while (!moved && elementStore.AdvanceLine())
 		{
-			moved = elementStore.MoveNext();
+			moved = elementStore.MoveToNextItem();
 		}
 		return moved;
 	}
@@ -219,7 +219,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 
 	internal bool IsFull()
 	{
-		return elementStore.IsFull();
+		return elementStore.RemoveKeyedItems();
 	}
 
 	internal ElementBuffer Layout(RectangleF area)
@@ -260,7 +260,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			return null;
 		}
 		ElementBuffer buffer = new ElementBuffer();
-		elementStore.SaveCursor();
+		elementStore.SavePosition();
 		IEnumerator enumerator = GetEnumerator();
 		try
 		{
@@ -287,7 +287,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 				disposable.Dispose();
 			}
 		}
-		elementStore.RestoreCursor();
+		elementStore.RestorePosition();
 		return buffer;
 	}
 
@@ -334,7 +334,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			return null;
 		}
 		ElementBuffer buffer = new ElementBuffer();
-		elementStore.SaveCursor();
+		elementStore.SavePosition();
 		IEnumerator enumerator = GetEnumerator();
 		try
 		{
@@ -367,7 +367,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 				disposable.Dispose();
 			}
 		}
-		elementStore.RestoreCursor();
+		elementStore.RestorePosition();
 		return buffer;
 	}
 
@@ -526,7 +526,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			}
 		}
 		base.PropagateToParent();
-		return elementStore.Compact();
+		return elementStore.RemoveSpecialItems();
 	}
 
 	internal ElementWrapper CreateSlot(int row, int column)
@@ -542,7 +542,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	internal bool AreAllNonEmpty()
 	{
 		bool result = true;
-		for (int i = 0; i < elementStore.RowCount(); i++)
+		for (int i = 0; i < elementStore.GetLineCount(); i++)
 		{
 			if (this.ElementAt(i).TotalCount != 0)
 			{
@@ -560,7 +560,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 
 	private void AttachToParent()
 	{
-		elementStore.UpdateBounds();
+		elementStore.RecalculateBounds();
 		if (Parent() != null)
 		{
 			((ElementCollection2)Parent()).PushFront(this);
@@ -569,7 +569,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 
 	internal static FontStyle ResolveFontStyle(IEnumerable wrappers)
 	{
-		FontStyle result = FontStyle.Undefined;
+		LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle result = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
 		bool first = true;
 		IEnumerator enumerator = wrappers.GetEnumerator();
 		try
@@ -584,7 +584,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 				}
 				if (result != wrapper.Item.Style())
 				{
-					result = FontStyle.Mixed;
+					result = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Mixed;
 					break;
 				}
 			}
@@ -698,13 +698,13 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		BaseElement origin = this.ElementAt(row).ElementAt(column);
 		for (int r = 0; r < Count(); r++)
 		{
-			bool more = elementStore.Row(r).Count != 0;
+			bool more = elementStore[r].Count != 0;
 			int c = 0;
 			while (more)
 			{
 				if (r == row && c == column)
 				{
-					more = c + 1 < elementStore.Row(r).Count;
+					more = c + 1 < elementStore[r].Count;
 					c++;
 					continue;
 				}
@@ -726,7 +726,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 						}
 					}
 				}
-				more = more && c + 1 < elementStore.Row(r).Count;
+				more = more && c + 1 < elementStore[r].Count;
 				c++;
 			}
 		}
@@ -822,14 +822,14 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		layoutDirty = false;
 		if (!AreAllNonEmpty())
 		{
-			elementStore.SaveCursor();
+			elementStore.SavePosition();
 			AttachToParent();
 			UpdateCentroid();
 			UpdateAverageArea();
 			UpdateAnchor();
 			this.UpdateDensity();
 			this.UpdateFontStyle();
-			elementStore.RestoreCursor();
+			elementStore.RestorePosition();
 		}
 		else
 		{
@@ -837,7 +837,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 			cachedAverageArea = 0f;
 			anchorPoint = default(PointF);
 			cachedDensity = 0f;
-			fontStyle = FontStyle.Undefined;
+			fontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
 		}
 	}
 
@@ -853,11 +853,11 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 
 	private void UpdateAnchor()
 	{
-		if (elementStore.RowCount() == 0 || elementStore.Row(0).Count == 0)
+		if (elementStore.GetLineCount() == 0 || elementStore[0].Count == 0)
 		{
 			throw new InvalidOperationException("empty array cant have any bounds.");
 		}
-		anchorPoint = ((BaseElement)elementStore.Row(0)[0]).IsEnabled();
+		anchorPoint = ((BaseElement)elementStore[0][0]).IsEnabled();
 	}
 
 	private void UpdateDensity()
@@ -873,19 +873,19 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	[SpecialName]
 	internal int Count()
 	{
-		return elementStore.RowCount();
+		return elementStore.GetLineCount();
 	}
 
 	[SpecialName]
 	internal PointPath ElementAt(int index)
 	{
-		return new PointPath(elementStore.Row(index));
+		return new PointPath(elementStore[index]);
 	}
 
 	[SpecialName]
 	internal void SetElementAt(int index, PointPath path)
 	{
-		elementStore.SetRow(index, path.ToArrayList());
+		elementStore[index] = path.ToArrayList();
 	}
 
 	[SpecialName]
@@ -895,16 +895,16 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		{
 			UpdateLayout();
 		}
-		return elementStore.Bounds();
+		return elementStore.GetBounds();
 	}
 
 	[SpecialName]
 	internal override string Label()
 	{
 		StringBuilder stringBuilder = new StringBuilder();
-		for (int i = 0; i < elementStore.RowCount(); i++)
+		for (int i = 0; i < elementStore.GetLineCount(); i++)
 		{
-			IEnumerator enumerator = elementStore.Row(i).GetEnumerator();
+			IEnumerator enumerator = elementStore[i].GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
@@ -985,7 +985,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	[SpecialName]
 	internal double Extent()
 	{
-		return elementStore.Extent();
+		return elementStore.MeasureSpacing();
 	}
 
 	[SpecialName]
@@ -997,7 +997,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	[SpecialName]
 	internal override RectangleF GetArea()
 	{
-		return ((BaseElement)elementStore.Row(0)[0]).GetArea();
+		return ((BaseElement)elementStore[0][0]).GetArea();
 	}
 
 	internal override void SetArea(RectangleF bounds)
@@ -1012,9 +1012,9 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	internal int TotalElementCount()
 	{
 		int total = 0;
-		for (int i = 0; i < elementStore.RowCount(); i++)
+		for (int i = 0; i < elementStore.GetLineCount(); i++)
 		{
-			total += elementStore.Row(i).Count;
+			total += elementStore[i].Count;
 		}
 		return total;
 	}

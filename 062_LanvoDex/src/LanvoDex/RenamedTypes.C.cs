@@ -37,3 +37,6 @@ global using ComponentList = global::DeclarationList;
 // tokenizer TokenLocation. SourceRef is the copy that holds it.
 global using SourceLocation = global::SourceRef;
 global using TokenLocation = global::SourceRef;
+// The sorted row buffer of the element group: 062 ElementCollection2 names it ElementBuffer, its 015
+// twin ContentNode2 ElementCollection3 (same (dimension, ascending) ctor, filled with ItemLocation).
+global using ElementBuffer = global::ElementCollection3;

@@ -37,6 +37,8 @@ internal partial class PdfDictionary
     internal bool jro(string key) { return ContainsKey(key); }
     internal bool fgz(string key) { return ContainsKey(key); }
     internal bool ContainsName(string key) { return ContainsKey(key); }
+    internal bool ContainsName(PdfName key) { return ContainsKey(key); }
+    internal BrilaLioPrimitive GetValue(PdfName key) { return this[key]; }
     internal bool ContainsEntry(PdfName key) { return ContainsKey(key); }
     internal bool HasName(string key) { return ContainsKey(key); }
     internal bool HasKey(PdfName key) { return ContainsKey(key); }

@@ -4,6 +4,17 @@ namespace LanvoDex
 {
     public abstract partial class PdfDocumentBase
     {
+        // The loaded document overrides this to release its streams when collected (062 PdfLoadedDocument:
+        // ~PdfLoadedDocument() { ReleaseResources(false); }); no copy of this base class holds the hook.
+        ~PdfDocumentBase()
+        {
+            ReleaseResources();
+        }
+
+        protected virtual void ReleaseResources()
+        {
+        }
+
         internal void SetSecurity(LanvoDex.Security.PdfSecurity value)
         {
             security = value;

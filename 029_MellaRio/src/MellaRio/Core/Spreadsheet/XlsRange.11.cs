@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+    public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
     {
         #region Private Section
         private void ApplyAutoFormat(AutoFormatType autoFormatType)

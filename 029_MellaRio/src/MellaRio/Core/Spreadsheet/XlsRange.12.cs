@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 namespace MellaRio.Core.Spreadsheet
 {
-  public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+  public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
   {
     private void ApplyFontStyles(bool includeFonts, bool includeOther)
     {

@@ -21,7 +21,7 @@ using MellaRio.Core.Filter;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+    public partial class XlsRange : IXLSRange, IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
     {
         #region Construction
         private static void BindNameEvents(XlsWorkbook book, NameReferencePtg ptg, int oldIndex,

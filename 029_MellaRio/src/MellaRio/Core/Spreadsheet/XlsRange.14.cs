@@ -16,7 +16,7 @@ using SR = MellaRio.Core.Spreadsheet.Extensions.StringRes;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public partial class XlsRange : System.Collections.Generic.IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+    public partial class XlsRange : System.Collections.Generic.IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
     {
         #region Methods
 

@@ -19,7 +19,7 @@ namespace MellaRio.Core.Spreadsheet
 	/// <summary>
 	/// Implements functionality of the Excel Range class
 	/// </summary>
-	public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+	public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
 	{
 		/// <summary>
 		/// Parses a range string into its row and column bounds

@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+    public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
     {
         internal enum TCellType
         {

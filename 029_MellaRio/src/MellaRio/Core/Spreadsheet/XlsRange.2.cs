@@ -6,7 +6,7 @@ using System.Threading;
 
 namespace MellaRio.Core.Spreadsheet
 {
-	public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+	public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
 	{
 		private bool IsAllowedName(NamedItem item)
 		{
@@ -416,6 +416,25 @@ namespace MellaRio.Core.Spreadsheet
 
 		public bool IsFormulaHidden
 		{
+			get
+			{
+				ValidateState();
+				if (IsSingleCell)
+				{
+					return Style.FormulaHidden;
+				}
+				CellAccessor accessor = new CellAccessor(Application, worksheet);
+				for (int row = FirstRow; row <= LastRow; row++)
+				{
+					for (int column = FirstColumn; column <= LastColumn; column++)
+					{
+						accessor.ResetRowColumn(row, column);
+						if (!accessor.IsFormulaHidden)
+							return false;
+					}
+				}
+				return true;
+			}
 			set
 			{
 				ValidateState();

@@ -91,7 +91,7 @@ namespace MellaRio.Core.Spreadsheet
     /// <summary>
     /// Class representing part of Excel worksheet.
     /// </summary>
-    public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+    public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
     {
         #region Properties
 

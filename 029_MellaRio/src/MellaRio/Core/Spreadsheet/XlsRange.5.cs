@@ -10,7 +10,7 @@ using System.Drawing;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+    public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
     {
         #region Main properties
 
@@ -342,6 +342,28 @@ namespace MellaRio.Core.Spreadsheet
         /// <summary>
         /// Same rule as HasFormulaBoolValue, but it requires the Error flag in every cell.
         /// </summary>
+        public bool HasFormulaStringValue
+        {
+            get
+            {
+                ValidateState();
+
+                for (int row = Row, lastRow = LastRow; row <= lastRow; row++)
+                    for (int column = Column, lastColumn = LastColumn; column <= lastColumn; column++)
+                    {
+                        XlsWorksheet.TRangeValueType type = worksheet.GetCellType(row, column, true);
+
+                        if ((type & XlsWorksheet.TRangeValueType.Formula) != XlsWorksheet.TRangeValueType.Formula)
+                            return false;
+
+                        if ((type & XlsWorksheet.TRangeValueType.String) != XlsWorksheet.TRangeValueType.String)
+                            return false;
+                    }
+
+                return true;
+            }
+        }
+
         public bool HasFormulaErrorValue
         {
             get

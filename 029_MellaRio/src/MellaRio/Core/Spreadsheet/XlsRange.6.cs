@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+    public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
     {
         #region Is all numbers-related
 
@@ -464,6 +464,20 @@ namespace MellaRio.Core.Spreadsheet
         protected internal XlsWorkbook Workbook
         {
             get { return m_book; }
+        }
+
+        // The merged region holding the whole range, or null.
+        public IXLSRange MergeArea
+        {
+            get
+            {
+                ValidateState();
+                MergeCellsRecord.CellRange2 region = ParentMergeRegion;
+                if (region == null)
+                    return null;
+
+                return this[region.GetTop() + 1, region.GetLeft() + 1, region.GetBottom() + 1, region.GetRight() + 1];
+            }
         }
 
         private MergeCellsRecord.CellRange2 ParentMergeRegion

@@ -14,7 +14,7 @@ namespace MellaRio.Core.Spreadsheet
     /// <summary>
     /// Range of cells.
     /// </summary>
-    public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+    public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
     {
         #region CreateNewRecord
         // <summary>

@@ -24,7 +24,7 @@ namespace MellaRio.Core.Spreadsheet
 	/// <summary>
 	/// Represent a range of cells
 	/// </summary>
-    public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+    public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
     {
         #region Methods
         /// <summary>

@@ -11,7 +11,7 @@ namespace MellaRio.Core.Spreadsheet
     /// <summary>
     /// Represents range of cells.
     /// </summary>
-    public partial class XlsRange : IEnumerable<IXLSRange>, ICellValueWriter, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
+    public partial class XlsRange : IEnumerable<IXLSRange>, IRefreshable, ICombinedRange, IRangeAccessor, IRangeCopy, IDisposable
     {
         #region Memebers
         internal const string DateFormatCode = "mm/dd/yyyy";

@@ -102,7 +102,7 @@ namespace MellaRio.Core.Spreadsheet
             result.fileSharing = (FileSharingRecord)ArrayCloner.CloneObject(fileSharing);
             result.nameRecords = ArrayCloner.CloneList<NameRecord>(nameRecords);
             result.boundSheets = ArrayCloner.CloneList<BoundSheet2>(boundSheets);
-            result.cellWriters = new List<ICellValueWriter>();
+            result.cellWriters = new List<IRefreshable>();
             result.extendedFormatRecords = ArrayCloner.CloneList<ExtendedFormatRecord>(extendedFormatRecords);
 
             result.activeWorksheet = null;

@@ -132,7 +132,7 @@ namespace MellaRio.Core.Spreadsheet
 		
 		#region internal methods
 		
-		internal void AddRecord(ICellValueWriter record)
+		internal void AddRecord(IRefreshable record)
 		{
 			bank.Add(record);
 		}

@@ -288,7 +288,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.nameRecords = new List<NameRecord>();
 			this.definedNames = new ForwardingHandler(this.AppImplementation as ExcelObjectFactory, this);
 			this.boundSheets = new List<BoundSheet2>();
-			this.cellValueWriters = new List<ICellValueWriter>();
+			this.cellValueWriters = new List<IRefreshable>();
 			this.extFormatRecords = new List<ExtendedFormatRecord>();
 			this.headerFooterShapes = new XlsWorkbookShapeData(this.AppImplementation, this, new XlsWorkbook.SaveOperation(this.RenumberShapes));
 			this.sheetCollection = new XlsWorksheetCollection(this.AppImplementation, this);

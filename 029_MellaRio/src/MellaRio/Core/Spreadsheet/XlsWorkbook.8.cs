@@ -228,7 +228,7 @@ namespace MellaRio.Core.Spreadsheet
             for (int index = 0, count = bank.Count; index < count; index++)
             {
                 IRefreshable link = bank[index];
-                link.__n5feceb66ffc86f38d952786c();
+                link.Refresh();
             }
             bank.Clear();
         }

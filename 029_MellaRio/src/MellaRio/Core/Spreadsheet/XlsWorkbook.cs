@@ -96,7 +96,7 @@ namespace MellaRio.Core.Spreadsheet
         private Workbook mWorkBook;
         private List<BoundSheet2> mRecords;
         private SSTDictionary mDictionary;
-        private List<ICellValueWriter> mCellValueWriters;
+        private List<IRefreshable> mCellValueWriters;
         private string mFullFileName;
 
         private bool fDate1904;

@@ -1,12 +1,13 @@
 // Class held by no folder: the worksheet of the spreadsheet object model (MellaRio.Worksheet derives from it;
 // ExcelObjectFactory makes it with the two constructors below). Written so far: the constructors, the
 // page setup, protection defaults, name and default sizes, and the BIFF substream read and written as its
-// records. Still to be written from the callers: the cell table (CellRecords), ranges, shapes, the
+// records, and the cell table (CellRecords). Still to be written from the callers: ranges, shapes, the
 // IWorksheet members, and the formula reference updates over the cells.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Security;
 
 namespace MellaRio.Core.Spreadsheet
@@ -14,6 +15,7 @@ namespace MellaRio.Core.Spreadsheet
     public partial class XlsWorksheet : XlsWorksheetBase
     {
         private XlsPageSetupBase m_pageSetup;
+        private XlsCellRecordCollection m_cellRecords;
         private string m_name = "";
         private int m_index;
         // Default row height in points (the DefaultRowHeight record's 300 twips) and column width in characters.
@@ -55,6 +57,79 @@ namespace MellaRio.Core.Spreadsheet
             set { m_defaultRowHeight = value; }
         }
 
+        // Used bounds of the sheet, widened by the cell and row writers (XlsRange, WorksheetHelper, the xlsx
+        // row reader); no row yet is -1, no column yet is int.MaxValue, as those writers test them.
+        private int m_firstRow = -1;
+        private int m_lastRow = -1;
+        private int m_firstColumn = int.MaxValue;
+        private int m_lastColumn = int.MaxValue;
+
+        internal int FirstRow
+        {
+            get { return m_firstRow; }
+            set { m_firstRow = value; }
+        }
+
+        internal int LastRow
+        {
+            get { return m_lastRow; }
+            set { m_lastRow = value; }
+        }
+
+        internal int FirstColumn
+        {
+            get { return m_firstColumn; }
+            set { m_firstColumn = value; }
+        }
+
+        internal int LastColumn
+        {
+            get { return m_lastColumn; }
+            set { m_lastColumn = value; }
+        }
+
+        // Height of a new row in twips (the row storages keep heights in twentieths of a point).
+        internal int DefaultPrintRowHeight
+        {
+            get { return (int)(m_defaultRowHeight * 20); }
+        }
+
+        public IWorkbook Workbook
+        {
+            get { return ParentWorkbook; }
+        }
+
+        // Cached results of a formula cell read from a file (row and column 1-based): the formula record stored
+        // at the cell takes the value and is stored again; a text result is written by the row storage after the
+        // formula, which marks the formula's result as text itself.
+        internal void SetFormulaNumberValue(int row, int column, double value)
+        {
+            FormulaRecord record = (FormulaRecord)CellRecords.GetCellRecord(row, column);
+            record.Value = value;
+            CellRecords.SetCellRecord(row, column, record);
+        }
+
+        internal void SetFormulaBoolValue(int row, int column, bool value)
+        {
+            FormulaRecord record = (FormulaRecord)CellRecords.GetCellRecord(row, column);
+            record.SetBooleanValue = value;
+            CellRecords.SetCellRecord(row, column, record);
+        }
+
+        // The error is given by its name (#N/A, #DIV/0!, ...), as the files write it.
+        internal void SetFormulaErrorValue(int row, int column, string value)
+        {
+            FormulaRecord record = (FormulaRecord)CellRecords.GetCellRecord(row, column);
+            record.ErrorCode = (byte)FormulaUtil.ErrorNameToCode[value];
+            CellRecords.SetCellRecord(row, column, record);
+        }
+
+        internal void SetFormulaStringValue(int row, int column, string value)
+        {
+            CellBlock2 table = CellRecords.Table;
+            table.GetCells().GetRecord(row - 1).WriteString(column - 1, value, table.GetApplication().Decimals());
+        }
+
         public double DefaultColumnWidth
         {
             get { return m_defaultColumnWidth; }
@@ -70,6 +145,13 @@ namespace MellaRio.Core.Spreadsheet
         {
             base.InitializeCollections();
             m_pageSetup = new XlsPageSetupBase(AppImplementation, this);
+            m_cellRecords = new XlsCellRecordCollection(AppImplementation, this);
+        }
+
+        // The cell table of the sheet.
+        internal XlsCellRecordCollection CellRecords
+        {
+            get { return m_cellRecords; }
         }
 
         internal override XlsPageSetupBase PageSetupBase

@@ -16,7 +16,7 @@ using MellaRio.Core.Spreadsheet.Charts.Trendlines;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {
-    public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, ICellValueWriter
+    public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, IRefreshable
     {
         public XlsChartSerie Clone(object parent, Dictionary<string, string> newNames, Dictionary<int, int> fontIndexes)
         {

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {
-    public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, ICellValueWriter
+    public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, IRefreshable
     {
         /// <summary>
         /// Sets default name of the serie

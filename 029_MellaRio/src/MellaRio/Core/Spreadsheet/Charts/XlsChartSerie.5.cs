@@ -9,7 +9,7 @@ using MellaRio.Core.Spreadsheet.Charts.Trendlines;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {
-	public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, ICellValueWriter
+	public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, IRefreshable
 	{
 		private ExcelChartType GetChartTypeForFormat(XlsChartFormat format)
 		{

@@ -18,7 +18,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
     /// <summary>
     /// Chart serie
     /// </summary>
-    public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, ICellValueWriter
+    public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, IRefreshable
     {
         #region Properties
 
@@ -247,7 +247,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 serie.AddRecord(ChartAIRecord.ReferenceType.Worksheet);
                 if (references.GetType() == typeof(XlsRange))
                     ((XlsRange)references).AttachWorkbook(workbook);
-                serie.AddRecord(((IRangeCopy)references).GetFormulaTokens());
+                serie.AddRecord(((IRangeCopy)references).GetNativePtg());
                 return;
             }
             throw new ArgumentNullException("");
@@ -375,7 +375,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             if (((formulaText != null && formulaText.Length != 0) || nameRange != null) && formulaText[0] == '=')
             {
                 ParseFormulaPtgs();
-                titleOrText1.AddRecord(((IRangeCopy)nameRange).GetFormulaTokens());
+                titleOrText1.AddRecord(((IRangeCopy)nameRange).GetNativePtg());
                 titleOrText1.AddRecord(ChartAIRecord.ReferenceType.Worksheet);
             }
             else
@@ -404,7 +404,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             if (this.nameRange == null && this.formulaText != null && this.formulaText[0] == '=')
                 return this.workbook.FormulaUtil.ParseFormula(UtilityMethods.RemoveLeadingEquals(this.formulaText));
 
-            return ((IRangeCopy)this.nameRange).GetFormulaTokens();
+            return ((IRangeCopy)this.nameRange).GetNativePtg();
         }
         #endregion
         #endregion

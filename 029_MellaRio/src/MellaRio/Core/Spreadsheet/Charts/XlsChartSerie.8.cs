@@ -12,7 +12,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 	/// <summary>
 	/// Serie of data in a chart.
 	/// </summary>
-	public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, ICellValueWriter
+	public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, IRefreshable
 	{
 		internal IXLSRange ResolveRange(ChartAIRecord array)
 		{

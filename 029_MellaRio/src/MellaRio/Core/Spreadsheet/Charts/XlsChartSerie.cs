@@ -11,7 +11,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {
-    public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, ICellValueWriter
+    public partial class XlsChartSerie : XlsObject, IChartSerie, INamedRange2, IRefreshable
     {
         #region Internal Fields
         internal const int MaxCellIndex = 0xFFFF;

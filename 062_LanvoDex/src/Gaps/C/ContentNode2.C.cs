@@ -1,0 +1,22 @@
+using System.Drawing;
+
+// The state half of the element group the 015 file's bodies use (062 twin: ElementCollection2's
+// elementStore/layoutDirty/currentRow/anchorPoint/fontStyle/cachedCentroid/cachedAverageArea/cachedDensity).
+internal partial class ContentNode2
+{
+	private ElementFlow items;
+
+	private bool isDirty;
+
+	private ElementCollection3 sortedItems;
+
+	private PointF location;
+
+	private LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle fontStyle;
+
+	private PointF centroid;
+
+	private float averageArea;
+
+	private float density;
+}
