@@ -173,7 +173,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	{
 		return this.items.AdvanceLine();
 	}
-	bool ILayerStateful.MoveNextElement()
+	bool ILayerStateful.IsVisible()
 	{
 		return this.items.MoveToNextItem();
 	}
@@ -936,11 +936,11 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	[System.Runtime.CompilerServices.SpecialName]
 	ItemLocation ILayerStateful.Layer()
 	{
-		return this.items.Cursor();
+		return this.items.Cursor;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public override object Current { get {
-		return this.items.Cursor();
+		return this.items.Cursor;
 	} }
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int ItemCount()

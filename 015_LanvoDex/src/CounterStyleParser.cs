@@ -9,22 +9,22 @@ internal class CounterStyleParser
         CssGrammar.ParseByUse(tokenizer, CssGrammar.Use.CounterStyleRule);
         while (tokenizer.MoveNextToken(true))
         {
-            if (CssParsingHelper.IsCommentToken(tokenizer.__ne7f6c011776e8db7cd330b54()))
+            if (CssParsingHelper.IsCommentToken(tokenizer.Current))
             {
                 continue;
             }
-            if (LanvoDex.General.Paper.Css.Parser.TokenType.Ident == tokenizer.__ne7f6c011776e8db7cd330b54().Kind)
+            if (LanvoDex.General.Paper.Css.Parser.TokenType.Ident == tokenizer.Current.Kind)
             {
                 if (result != null)
                 {
-                    throw new UnexpectedTokenException(tokenizer.__ne7f6c011776e8db7cd330b54());
+                    throw new UnexpectedTokenException(tokenizer.Current);
                 }
-                result = new CounterStyle2(tokenizer.__ne7f6c011776e8db7cd330b54().Value);
+                result = new CounterStyle2(tokenizer.Current.Value);
                 continue;
             }
-            if (LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket != tokenizer.__ne7f6c011776e8db7cd330b54().Kind)
+            if (LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket != tokenizer.Current.Kind)
             {
-                throw new UnexpectedTokenException(tokenizer.__ne7f6c011776e8db7cd330b54());
+                throw new UnexpectedTokenException(tokenizer.Current);
             }
             break;
         }
@@ -37,20 +37,20 @@ internal class CounterStyleParser
         int dividend = 6;
         while (tokenizer.MoveNextToken(true))
         {
-            if (CssParsingHelper.IsCommentToken(tokenizer.__ne7f6c011776e8db7cd330b54()))
+            if (CssParsingHelper.IsCommentToken(tokenizer.Current))
             {
                 continue;
             }
-            if (tokenizer.__ne7f6c011776e8db7cd330b54().Kind == LanvoDex.General.Paper.Css.Parser.TokenType.RigthCurlyBracket)
+            if (tokenizer.Current.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.RigthCurlyBracket)
             {
                 return;
             }
-            if (tokenizer.__ne7f6c011776e8db7cd330b54().Kind != LanvoDex.General.Paper.Css.Parser.TokenType.Ident)
+            if (tokenizer.Current.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.Ident)
             {
-                throw new UnexpectedTokenException(tokenizer.__ne7f6c011776e8db7cd330b54());
+                throw new UnexpectedTokenException(tokenizer.Current);
             }
 
-            Token nameToken = tokenizer.__ne7f6c011776e8db7cd330b54();
+            Token nameToken = tokenizer.Current;
             IList<Token> list = ReadDescriptorValues(tokenizer);
             if (list.Count == 0)
             {
@@ -74,7 +74,7 @@ internal class CounterStyleParser
             int descriptor;
             if (!SymbolTables.aqul.TryGetValue(text, out descriptor))
             {
-                throw new UnexpectedTokenException(tokenizer.__ne7f6c011776e8db7cd330b54());
+                throw new UnexpectedTokenException(tokenizer.Current);
             }
 
             switch (descriptor)
@@ -187,7 +187,7 @@ internal class CounterStyleParser
                         break;
                     }
                 default:
-                    throw new UnexpectedTokenException(tokenizer.__ne7f6c011776e8db7cd330b54());
+                    throw new UnexpectedTokenException(tokenizer.Current);
             }
         }
     }
@@ -195,18 +195,18 @@ internal class CounterStyleParser
     private static IList<Token> ReadDescriptorValues(CssTokenizer tokenizer)
     {
         tokenizer.MoveNextToken(true);
-        if (tokenizer.__ne7f6c011776e8db7cd330b54().Kind != LanvoDex.General.Paper.Css.Parser.TokenType.Colon)
+        if (tokenizer.Current.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.Colon)
         {
-            throw new UnexpectedTokenException(tokenizer.__ne7f6c011776e8db7cd330b54());
+            throw new UnexpectedTokenException(tokenizer.Current);
         }
         List<Token> values = new List<Token>();
         while (tokenizer.MoveNextToken(true))
         {
-            if (tokenizer.__ne7f6c011776e8db7cd330b54().Kind == LanvoDex.General.Paper.Css.Parser.TokenType.Semicolon)
+            if (tokenizer.Current.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.Semicolon)
             {
                 break;
             }
-            values.Add(tokenizer.__ne7f6c011776e8db7cd330b54());
+            values.Add(tokenizer.Current);
         }
         return values;
     }

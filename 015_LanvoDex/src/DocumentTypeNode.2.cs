@@ -10,7 +10,7 @@ internal class DocumentTypeNode : PaperNodeBase
     /// </summary>
     /// <param name="value">节点的值。</param>
     /// <param name="doc">用于创建节点的 <see cref="DocumentNode"/>。</param>
-    internal DocumentTypeNode(string value, DocumentNode doc) : base(value, doc)
+    internal DocumentTypeNode(string value, DomDocument doc) : base(value, doc)
     { }
 
     /// <summary>

@@ -26,7 +26,7 @@ internal abstract class DomNode : IEventTarget
         eventListenerInfos = new System.Collections.ObjectModel.Collection<EntryKey>();
     }
 
-    internal DomNode(DocumentNode ownerDocument)
+    internal DomNode(DomDocument ownerDocument)
     {
         if(ownerDocument == null)
             throw new ArgumentException();
@@ -144,12 +144,12 @@ internal abstract class DomNode : IEventTarget
     /// <summary>
     /// The document that owns this node; a document returns itself.
     /// </summary>
-    public DocumentNode OwnerDocument
+    public DomDocument OwnerDocument
     {
         get
         {
             if(Kind == NodeType.Document)
-                return (DocumentNode)this;
+                return (DomDocument)this;
             return ParentNode.OwnerDocument;
         }
     }
@@ -167,8 +167,8 @@ internal abstract class DomNode : IEventTarget
         if(newChild == refChild)
             return newChild;
 
-        DocumentNode newDocument = newChild.OwnerDocument;
-        DocumentNode ownDocument = OwnerDocument;
+        DomDocument newDocument = newChild.OwnerDocument;
+        DomDocument ownDocument = OwnerDocument;
         if(newDocument != null && newDocument != ownDocument)
             throw new ArgumentException();
 
@@ -203,8 +203,8 @@ internal abstract class DomNode : IEventTarget
         if(newChild == refChild)
             return newChild;
 
-        DocumentNode newDocument = newChild.OwnerDocument;
-        DocumentNode ownDocument = OwnerDocument;
+        DomDocument newDocument = newChild.OwnerDocument;
+        DomDocument ownDocument = OwnerDocument;
         if(newDocument != null && newDocument != ownDocument)
             throw new ArgumentException();
 
@@ -275,8 +275,8 @@ internal abstract class DomNode : IEventTarget
         if(newChild.ParentNode != null)
             newChild.ParentNode.RemoveChild(newChild);
 
-        DocumentNode newDocument = newChild as DocumentNode;
-        DocumentNode ownDocument = OwnerDocument;
+        DomDocument newDocument = newChild as DomDocument;
+        DomDocument ownDocument = OwnerDocument;
         if(newDocument != null && newDocument != ownDocument)
             throw new ArgumentException();
 

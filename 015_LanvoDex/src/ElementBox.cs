@@ -75,9 +75,9 @@ internal partial class ElementBox : LayoutElement, IEnumerator, ILayerStateful, 
 		return this.cursor.IsActive();
 	}
 
-	bool ILayerStateful.Advance()
+	bool ILayerStateful.IsVisible()
 	{
-		return this.cursor.Advance();
+		return this.cursor.IsVisible();
 	}
 
 	private void Recalculate()

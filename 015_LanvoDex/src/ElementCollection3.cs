@@ -234,7 +234,7 @@ internal class ElementCollection3 : IEnumerator, IEnumerable, ILayerStateful
 		return cursor.IsActive();
 	}
 
-	bool ILayerStateful.IsDone()
+	bool ILayerStateful.IsVisible()
 	{
 		return cursor.IsDone();
 	}

@@ -13,12 +13,9 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 		}
 	}
 
-	private DeviceContext DeviceContext
+	private DeviceContext DeviceContext()
 	{
-		get
-		{
-			return this.deviceContext;
-		}
+		return this.deviceContext;
 	}
 
 	private PenState PenState
@@ -371,9 +368,9 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 		}
 		int offset = 0;
 		RectangleF bounds = BoundsHelper.ToRectangleF(this.ReadRectangle(record, ref offset));
-		GdiNative.SetMapMode(this.DeviceContext.GetHdc(), 8);
+		GdiNative.SetMapMode(this.DeviceContext().GetHdc(), 8);
 		PointConverter point = default(PointConverter);
-		GdiNative.SetWindowOrgEx(this.DeviceContext.GetHdc(), (int)bounds.X, (int)bounds.Y, ref point);
+		GdiNative.SetWindowOrgEx(this.DeviceContext().GetHdc(), (int)bounds.X, (int)bounds.Y, ref point);
 		this.Context.ResetTransform();
 		PointF location = bounds.Location;
 		if (PointF.Empty != location)
@@ -393,9 +390,9 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 		{
 			throw new ArgumentNullException("");
 		}
-		GdiNative.SaveDC(this.DeviceContext.GetHdc());
-		this.DeviceContext.PushTransform(this.Context.GetTransform());
-		this.DeviceContext.PushState();
+		GdiNative.SaveDC(this.DeviceContext().GetHdc());
+		this.DeviceContext().PushTransform(this.Context.GetTransform());
+		this.DeviceContext().PushState();
 	}
 
 	private void RestoreState(byte[] record)
@@ -405,9 +402,9 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 			throw new ArgumentNullException("");
 		}
 		int savedIndex = BitConverter.ToInt32(record, 0);
-		GdiNative.RestoreDC(this.DeviceContext.GetHdc(), savedIndex);
-		this.Context.SetTransform(this.DeviceContext.GetSavedTransform());
-		this.DeviceContext.PopTransforms(savedIndex);
+		GdiNative.RestoreDC(this.DeviceContext().GetHdc(), savedIndex);
+		this.Context.SetTransform(this.DeviceContext().GetSavedTransform());
+		this.DeviceContext().PopTransforms(savedIndex);
 	}
 
 	private void PlaySetMiterLimit(IntPtr data)
@@ -415,11 +412,11 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 		Type recordType = typeof(MiterLimitRecord);
 		MiterLimitRecord record = (MiterLimitRecord)this.MarshalStructure(data, recordType);
 		float oldLimit;
-		bool flag = GdiNative.SetMiterLimit(this.DeviceContext.GetHdc(), record.Limit, out oldLimit);
+		bool flag = GdiNative.SetMiterLimit(this.DeviceContext().GetHdc(), record.Limit, out oldLimit);
 		GraphicsRendererBase.CheckLastError(flag);
-		if (this.DeviceContext.CurrentPen() != null)
+		if (this.DeviceContext().CurrentPen() != null)
 		{
-			this.DeviceContext.CurrentPen().MiterLimit = this.ConvertMiterLimit((float)record.Limit);
+			this.DeviceContext().CurrentPen().MiterLimit = this.ConvertMiterLimit((float)record.Limit);
 		}
 	}
 
@@ -429,7 +426,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 		MwtRecord record = (MwtRecord)this.MarshalStructure(data, recordType);
 		this.worldAngle = this.ComputeAngleDegrees(record);
 		this.ApplyWorldTransform();
-		bool flag = GdiNative.ModifyWorldTransform(this.DeviceContext.GetHdc(), ref record.Transform, (int)record.Payload);
+		bool flag = GdiNative.ModifyWorldTransform(this.DeviceContext().GetHdc(), ref record.Transform, (int)record.Payload);
 		GraphicsRendererBase.CheckLastError(flag);
 	}
 }

@@ -226,20 +226,20 @@ internal class HtmlTextParser
 
 	private static void SetFont(HtmlTextRun run, float size, FontStyle style)
 	{
-		if (run.Font is PdfTrueTypeFont)
+		if (run.Font is LanvoDex.Graphics.PdfTrueTypeFont)
 		{
-			PdfTrueTypeFont pdfTrueTypeFont = run.Font as PdfTrueTypeFont;
+			LanvoDex.Graphics.PdfTrueTypeFont pdfTrueTypeFont = run.Font as LanvoDex.Graphics.PdfTrueTypeFont;
 			if (size == 0f)
 			{
 				size = pdfTrueTypeFont.Size;
 			}
 			if (string.IsNullOrEmpty(pdfTrueTypeFont.FontFile))
 			{
-				run.Font = new PdfTrueTypeFont(new Font(pdfTrueTypeFont.Name, size, style), embed: true);
+				run.Font = new LanvoDex.Graphics.PdfTrueTypeFont(new Font(pdfTrueTypeFont.Name, size, style), true);
 			}
 			else
 			{
-				run.Font = new PdfTrueTypeFont(new Font(pdfTrueTypeFont.FontFile, size, style), embed: true);
+				run.Font = new LanvoDex.Graphics.PdfTrueTypeFont(new Font(pdfTrueTypeFont.FontFile, size, style), true);
 			}
 		}
 		if (run.Font is PdfFont)

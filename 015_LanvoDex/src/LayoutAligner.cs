@@ -314,7 +314,7 @@ internal class LayoutAligner
         {
             if (previous == null)
             {
-                cursor.Advance();
+                cursor.IsVisible();
                 previous = cursor.Layer();
                 cursor.IsActive();
             }
@@ -322,7 +322,7 @@ internal class LayoutAligner
             {
                 previous = right;
             }
-            while (cursor.Advance())
+            while (cursor.IsVisible())
             {
                 right = cursor.Layer();
                 arrayList.Add(right.Item.IsActive().Y - previous.Item.IsActive().Y);

@@ -36,20 +36,20 @@ class LayoutEngine
         while (sequence.IsActive())
         {
             bool changed = false;
-            if (sequence.HasNext())
+            if (sequence.IsVisible())
             {
                 ElementCollection3 group = new ElementCollection3();
                 ItemLocation first = sequence.Layer();
                 if (DefaultValues.MergeLabels && !StartsWithLetter(first.Item))
                 {
-                    if (!sequence.HasNext())
+                    if (!sequence.IsVisible())
                     {
                         continue;
                     }
                     first = sequence.Layer();
                 }
                 ItemLocation previous = first;
-                while (sequence.HasNext())
+                while (sequence.IsVisible())
                 {
                     ItemLocation next = sequence.Layer();
                     if (DefaultValues.AreAdjacent(previous.Item, next.Item))

@@ -133,13 +133,13 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
                     m_FormWidget = new PdfFormWidget(acroForm, CrossTable);
                     Catalog.aawh(m_FormWidget);
 
-                    if (!PdfPageBase.ahlc)
+                    if (!PdfPageBase.ContentsChanged)
                     {
                         for (int i = 0; i < (m_FormWidget.CrossTable.vgr() as LoadedDocument).Pages.Count; i++)
                         {
                             if ((m_FormWidget.CrossTable.vgr() as LoadedDocument).Pages[i] is PdfPageWidget)
                             {
-                                ((m_FormWidget.CrossTable.vgr() as LoadedDocument).Pages[i] as PdfPageWidget).ahoh();
+                                ((m_FormWidget.CrossTable.vgr() as LoadedDocument).Pages[i] as PdfPageWidget).LoadPageContents();
                             }
                         }
                     }
@@ -164,7 +164,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
                 {
                     PdfDictionary container = PdfCrossTable.vgs(Catalog.fgo("Outlines")) as PdfDictionary;
                     m_bookmarksCollection = new PdfBookmarkCollection(container, CrossTable);
-                    m_bookmarksCollection.pv();
+                    m_bookmarksCollection.LoadChildren();
                 }
                 else
                 {
@@ -699,7 +699,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             else
             {
                 PdfCrossTable crossTable = CrossTable;
-                this.jan(new PdfCrossTable(crossTable.vgq(), crossTable.vgx()));
+                this.jan(new PdfCrossTable(crossTable.XrefOffset, crossTable.vgx()));
                 CrossTable.vgs((PdfDocumentBase)this);
 
                 try

@@ -9,7 +9,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using WinColor = System.Windows.Media.Color;
 
-internal class MatrixHelper
+internal partial class MatrixHelper
 {
 	#region Constants
 

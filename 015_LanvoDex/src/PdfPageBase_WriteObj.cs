@@ -84,14 +84,14 @@ internal class RuleBlockParser
         System.Collections.Generic.IList<CssProperty> properties;
         CascadedStyleSet styles;
 
-        current = tokenizer.__ne7f6c011776e8db7cd330b54();
+        current = tokenizer.Current;
         if (!tokenizer.MoveNextToken(true))
         {
             throw new UnexpectedTokenException(current);
         }
-        if (tokenizer.__ne7f6c011776e8db7cd330b54().Kind() != LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket)
+        if (tokenizer.Current.Kind() != LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket)
         {
-            throw new UnexpectedTokenException(tokenizer.__ne7f6c011776e8db7cd330b54());
+            throw new UnexpectedTokenException(tokenizer.Current);
         }
         parser = new ComplexSelectorParser(this.document, true);
         properties = parser.ParseDeclarations(tokenizer);

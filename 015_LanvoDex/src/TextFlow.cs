@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class TextFlow
+internal partial class TextFlow
 {
 	private static bool s_flag;
 

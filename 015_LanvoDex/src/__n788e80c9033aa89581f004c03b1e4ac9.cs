@@ -146,7 +146,7 @@ internal class GenericRegionDecoder : RegionSegmentBase
     }
 }
 
-internal class RowCollection : ContentNode2
+internal partial class RowCollection : ContentNode2
 {
     private float currentY;
     private static readonly float unsetY;

@@ -50,7 +50,7 @@ internal partial class ByteTextParser
 								if (array.GetElement(j) is NumericPrimitive)
 								{
 									NumericPrimitive number = array.GetElement(j) as NumericPrimitive;
-									int intValue = number.IntValue();
+									int intValue = number.IntValue;
 									text = intValue.ToString();
 								}
 								else
@@ -87,7 +87,7 @@ internal partial class ByteTextParser
 				{
 					return ExtractText(data, values, names, crossTable);
 				}
-				return ExtractText(data, page, names, values);
+				return ReadFormFields(data, page, names, values);
 			}
 			if (!fieldDictionary.ContainsKey(PdfNamedAction.b("", 4)))
 			{
@@ -115,7 +115,7 @@ internal partial class ByteTextParser
 				PdfReference parent = fieldDictionary.GetValue(PdfNamedAction.b("", 4)) as PdfReference;
 				if (!PdfReference.NotEquals(parent, null))
 				{
-					return ExtractText(data, page, names, values);
+					return ReadFormFields(data, page, names, values);
 				}
 				string value = fieldDictionary.GetValue(PdfNamedAction.b("", 4)).ToString();
 				if (value == PdfNamedAction.b("", 4))
@@ -126,7 +126,7 @@ internal partial class ByteTextParser
 			}
 			if (fieldDictionary.ContainsKey(PdfNamedAction.b("", 4)))
 			{
-				return ExtractText(data, page, names, values);
+				return ReadFormFields(data, page, names, values);
 			}
 		}
 		return result;

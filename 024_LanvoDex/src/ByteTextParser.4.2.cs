@@ -15,7 +15,7 @@ internal partial class ByteTextParser
             return null;
         }
         string final_content = null;
-        ObjectResolver pdfCrossTable = new ObjectResolver();
+        PdfCrossTable pdfCrossTable = new PdfCrossTable();
         if (page is PdfPageWidget)
         {
             pdfCrossTable = ((PdfPageWidget)page).Document.CrossTable;
@@ -34,7 +34,7 @@ internal partial class ByteTextParser
                 continue;
             }
             IndirectReference fontReference = (IndirectReference)fonts[tab_counter];
-            PdfDictionary fontDictionary = pdfCrossTable.Resolve(fontReference) as PdfDictionary;
+            PdfDictionary fontDictionary = pdfCrossTable.ResolveReference(fontReference) as PdfDictionary;
             List<string> charsList = new List<string>();
             if (fontDictionary.GetValue(PdfNamedAction.b("", 9)).ToString() == PdfNamedAction.b("", 9)
                 || !fontDictionary.ContainsKey2(PdfNamedAction.b("", 9)))
@@ -42,7 +42,7 @@ internal partial class ByteTextParser
                 continue;
             }
             IndirectReference encodingReference = fontDictionary.GetValue(PdfNamedAction.b("", 9)) as IndirectReference;
-            PdfDictionary encodingDictionary = pdfCrossTable.Resolve(encodingReference) as PdfDictionary;
+            PdfDictionary encodingDictionary = pdfCrossTable.ResolveReference(encodingReference) as PdfDictionary;
             if (encodingDictionary == null || !encodingDictionary.ContainsKey2(PdfNamedAction.b("", 9)))
             {
                 continue;
@@ -53,7 +53,7 @@ internal partial class ByteTextParser
                 {
                     continue;
                 }
-                PdfArray differences = pdfCrossTable.Resolve(entry.Value) as PdfArray;
+                PdfArray differences = pdfCrossTable.ResolveReference(entry.Value) as PdfArray;
                 int count = differences.GetCount();
                 for (int index = 0; index < count; index++)
                 {
@@ -80,7 +80,7 @@ internal partial class ByteTextParser
                 continue;
             }
             IndirectReference fontReference = (IndirectReference)fonts[tab_counter];
-            PdfDictionary fontDictionary = pdfCrossTable.Resolve(fontReference) as PdfDictionary;
+            PdfDictionary fontDictionary = pdfCrossTable.ResolveReference(fontReference) as PdfDictionary;
             string baseFont = string.Empty;
             if (fontDictionary.ContainsKey2(PdfNamedAction.b("", 9)))
             {
@@ -138,7 +138,7 @@ internal partial class ByteTextParser
         return final_content;
     }
 
-    internal static string ParseContentStream(byte[] internalResource, List<PdfObject> fonts, List<PdfName> fontNames, ObjectResolver pdfCrossTable)
+    internal static string ParseContentStream(byte[] internalResource, List<PdfObject> fonts, List<PdfName> fontNames, PdfCrossTable pdfCrossTable)
     {
         string fontMode = string.Empty;
         if (internalResource == null || internalResource.Length == 0)
@@ -186,7 +186,7 @@ internal partial class ByteTextParser
                     if (fontNames.Contains((PdfName)fontName))
                     {
                         IndirectReference fontReference = fonts[fontNames.IndexOf((PdfName)fontName)] as IndirectReference;
-                        PdfDictionary fontDictionary = pdfCrossTable.Resolve(fontReference) as PdfDictionary;
+                        PdfDictionary fontDictionary = pdfCrossTable.ResolveReference(fontReference) as PdfDictionary;
                         if (fontDictionary.GetValue(PdfNamedAction.b("", 5)).ToString() == PdfNamedAction.b("", 5))
                         {
                             fontMode = PdfNamedAction.b("", 5);

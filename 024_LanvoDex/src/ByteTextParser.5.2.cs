@@ -20,7 +20,7 @@ internal partial class ByteTextParser
         List<PdfArray> fontArrays = new List<PdfArray>();
         List<List<string>> codeLists = new List<List<string>>();
         List<Dictionary<double, double>> unicodeMaps = new List<Dictionary<double, double>>();
-        ObjectResolver resolver = null;
+        PdfCrossTable resolver = null;
 
         if (page is PdfPageWidget)
         {
@@ -34,11 +34,11 @@ internal partial class ByteTextParser
         for (int fontIndex = 0; fontIndex < fontNames.Count; fontIndex++)
         {
             IndirectReference fontRef = fontObjects[fontIndex] as IndirectReference;
-            PdfDictionary fontDict = resolver.aibh(fontRef) as PdfDictionary;
+            PdfDictionary fontDict = resolver.ResolveReference(fontRef) as PdfDictionary;
             IndirectReference descendantRef = fontDict.kiu(PdfNamedAction.b("", StringKey)) as IndirectReference;
             if (descendantRef != null)
             {
-                PdfDictionary descendant = resolver.aibh(descendantRef) as PdfDictionary;
+                PdfDictionary descendant = resolver.ResolveReference(descendantRef) as PdfDictionary;
                 PdfArray array = descendant.kiu(PdfNamedAction.b("", StringKey)) as PdfArray;
                 fontArrays.Add(array);
             }
@@ -49,7 +49,7 @@ internal partial class ByteTextParser
                 continue;
             }
 
-            PdfStream stream = resolver.aibh(toUnicodeRef) as PdfStream;
+            PdfStream stream = resolver.ResolveReference(toUnicodeRef) as PdfStream;
             stream.WriteValue();
             byte[] content = stream.get_Content();
             string cmap = Encoding.UTF8.GetString(content, 0, content.Length);

@@ -11,7 +11,7 @@ using System.Web;
 using System.IO.Compression;
 internal partial class ByteTextParser {
     private static int bufferSize;
-    internal static string ParseContents(byte[] data, System.Collections.Generic.List<PdfObject> fontReferences, System.Collections.Generic.List<PdfName> fontNames, ObjectResolver resolver)
+    internal static string ParseContents(byte[] data, System.Collections.Generic.List<PdfObject> fontReferences, System.Collections.Generic.List<PdfName> fontNames, PdfCrossTable resolver)
     {
         int stringKey = 14;
         string fontKind = string.Empty;
@@ -62,7 +62,7 @@ internal partial class ByteTextParser {
                     if (fontNames.Contains((PdfName)fontName))
                     {
                         IndirectReference reference = fontReferences[fontNames.IndexOf((PdfName)fontName)] as IndirectReference;
-                        PdfDictionary fontDictionary = resolver.aibh((PdfObject)reference) as PdfDictionary;
+                        PdfDictionary fontDictionary = resolver.ResolveReference((PdfObject)reference) as PdfDictionary;
                         fontDictionary.kiu(LanvoDex.Actions.PdfNamedAction.b("", stringKey)).ToString();
                         if (fontDictionary.kiu(LanvoDex.Actions.PdfNamedAction.b("", stringKey)).ToString() == LanvoDex.Actions.PdfNamedAction.b("", stringKey))
                         {

@@ -222,10 +222,10 @@ internal class ContentHelper
             PdfArray bounds = formDictionary.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 15)) as PdfArray;
             if (bounds != null && bounds.GetCount() == 4)
             {
-                float left = (bounds.GetItem(0) as NumericPrimitive).Priority;
-                float top = (bounds.GetItem(1) as NumericPrimitive).Priority;
-                float right = (bounds.GetItem(2) as NumericPrimitive).Priority;
-                float bottom = (bounds.GetItem(3) as NumericPrimitive).Priority;
+                float left = (bounds.GetItem(0) as NumericPrimitive).Priority();
+                float top = (bounds.GetItem(1) as NumericPrimitive).Priority();
+                float right = (bounds.GetItem(2) as NumericPrimitive).Priority();
+                float bottom = (bounds.GetItem(3) as NumericPrimitive).Priority();
                 if (formDictionary.GetItems().Count > 4)
                 {
                     renderer.ClipRectangle(left, top, right, bottom);
@@ -301,16 +301,16 @@ internal class ContentHelper
                 {
                     int rotation = (int)this.Page.Rotation * 90;
                     int relativeRotation = rotation - this.rotationOffset;
-                    Matrix matrix = new Matrix((matrixArray.GetItem(0) as NumericPrimitive).Priority, (matrixArray.GetItem(1) as NumericPrimitive).Priority, (matrixArray.GetItem(2) as NumericPrimitive).Priority, (matrixArray.GetItem(3) as NumericPrimitive).Priority, (matrixArray.GetItem(4) as NumericPrimitive).Priority, -(matrixArray.GetItem(5) as NumericPrimitive).Priority);
+                    Matrix matrix = new Matrix((matrixArray.GetItem(0) as NumericPrimitive).Priority(), (matrixArray.GetItem(1) as NumericPrimitive).Priority(), (matrixArray.GetItem(2) as NumericPrimitive).Priority(), (matrixArray.GetItem(3) as NumericPrimitive).Priority(), (matrixArray.GetItem(4) as NumericPrimitive).Priority(), -(matrixArray.GetItem(5) as NumericPrimitive).Priority());
                     graphics.MultiplyTransform(matrix);
                     if (this.ActionName == LanvoDex.Actions.PdfNamedAction.b("", 7) || this.ActionName == LanvoDex.Actions.PdfNamedAction.b("", 7))
                     {
-                        if ((matrixArray.GetItem(1) as NumericPrimitive).Priority * (matrixArray.GetItem(2) as NumericPrimitive).Priority < 0f)
+                        if ((matrixArray.GetItem(1) as NumericPrimitive).Priority() * (matrixArray.GetItem(2) as NumericPrimitive).Priority() < 0f)
                         {
                             graphics.ScaleTransform(-1f, -1f);
                             if (rotation == 90 && relativeRotation == 90 && bounds != null)
                             {
-                                graphics.TranslateTransform(0f, Math.Abs((bounds.GetItem(3) as NumericPrimitive).Priority - (bounds.GetItem(1) as NumericPrimitive).Priority));
+                                graphics.TranslateTransform(0f, Math.Abs((bounds.GetItem(3) as NumericPrimitive).Priority() - (bounds.GetItem(1) as NumericPrimitive).Priority()));
                             }
                         }
                     }
@@ -368,10 +368,10 @@ internal class ContentHelper
                 formRenderer.SetCurrentState(renderer.GetCurrentState());
                 if (bounds != null && bounds.GetCount() == 4)
                 {
-                    float left = (bounds.GetItem(0) as NumericPrimitive).Priority;
-                    float top = (bounds.GetItem(1) as NumericPrimitive).Priority;
-                    float right = (bounds.GetItem(2) as NumericPrimitive).Priority;
-                    float bottom = (bounds.GetItem(3) as NumericPrimitive).Priority;
+                    float left = (bounds.GetItem(0) as NumericPrimitive).Priority();
+                    float top = (bounds.GetItem(1) as NumericPrimitive).Priority();
+                    float right = (bounds.GetItem(2) as NumericPrimitive).Priority();
+                    float bottom = (bounds.GetItem(3) as NumericPrimitive).Priority();
                     if (formDictionary.GetItems().Count > 4
                         || (formDictionary.ContainsKey(LanvoDex.Actions.PdfNamedAction.b("", 7))
                             && formDictionary.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 7)) is PdfName
@@ -529,7 +529,7 @@ internal class ContentHelper
                         PdfArray matrixArray = formDictionary.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 19)) as PdfArray;
                         if (matrixArray != null && matrixArray.GetCount() == 6)
                         {
-                            Matrix matrix = new Matrix((matrixArray.GetItem(0) as NumericPrimitive).Priority, (matrixArray.GetItem(1) as NumericPrimitive).Priority, (matrixArray.GetItem(2) as NumericPrimitive).Priority, (matrixArray.GetItem(3) as NumericPrimitive).Priority, (matrixArray.GetItem(4) as NumericPrimitive).Priority, (matrixArray.GetItem(5) as NumericPrimitive).Priority);
+                            Matrix matrix = new Matrix((matrixArray.GetItem(0) as NumericPrimitive).Priority(), (matrixArray.GetItem(1) as NumericPrimitive).Priority(), (matrixArray.GetItem(2) as NumericPrimitive).Priority(), (matrixArray.GetItem(3) as NumericPrimitive).Priority(), (matrixArray.GetItem(4) as NumericPrimitive).Priority(), (matrixArray.GetItem(5) as NumericPrimitive).Priority());
                             renderer.GetCanvas().ApplyTransform(matrix);
                         }
                         else
@@ -583,10 +583,10 @@ internal class ContentHelper
                         PdfArray bounds = formDictionary.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 19)) as PdfArray;
                         if (bounds != null && bounds.GetCount() == 4)
                         {
-                            float left = (bounds.GetItem(0) as NumericPrimitive).Priority;
-                            float top = (bounds.GetItem(1) as NumericPrimitive).Priority;
-                            float right = (bounds.GetItem(2) as NumericPrimitive).Priority;
-                            float bottom = (bounds.GetItem(3) as NumericPrimitive).Priority;
+                            float left = (bounds.GetItem(0) as NumericPrimitive).Priority();
+                            float top = (bounds.GetItem(1) as NumericPrimitive).Priority();
+                            float right = (bounds.GetItem(2) as NumericPrimitive).Priority();
+                            float bottom = (bounds.GetItem(3) as NumericPrimitive).Priority();
                             if (formDictionary.GetItems().Count > 4)
                             {
                                 renderer.GetCanvas().SetClip(left, top, right - left, bottom - top);

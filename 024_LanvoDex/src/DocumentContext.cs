@@ -11,7 +11,7 @@ using System.Globalization;
 using System.IO;
 using System.Threading;
 
-internal class DocumentContext : IDisposable
+internal partial class DocumentContext : IDisposable
 {
 	private string errorStackTrace;
 

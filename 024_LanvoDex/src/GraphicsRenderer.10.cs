@@ -265,7 +265,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
                 return;
             case 31:
                 {
-                    GraphicsState state = GetGraphics().Save();
+                    System.Drawing.Drawing2D.GraphicsState state = GetGraphics().Save();
                     if (hasClip)
                     {
                         GetGraphics().TranslateTransform(-1f, 0f);

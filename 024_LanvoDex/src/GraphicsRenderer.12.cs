@@ -155,7 +155,7 @@ using System.Drawing.Drawing2D;
         }
         private void SaveState()
         {
-            GraphicsState gs = GetGraphics().Save();
+            System.Drawing.Drawing2D.GraphicsState gs = GetGraphics().Save();
             clipStateStack.Push(cacheStore.Clone());
             graphicsStateStack.Push(gs);
             matrixStack.Push(currentMatrix);
@@ -263,7 +263,7 @@ using System.Drawing.Drawing2D;
         private void RenderType3Glyph(string[] A_0, string A_1)
         {
             bool b = false;
-            GraphicsState graphicsState = GetGraphics().Save();
+            System.Drawing.Drawing2D.GraphicsState graphicsState = GetGraphics().Save();
             if (!pathPending && baseMatrix != null)
             {
                 currentMatrix = baseMatrix;

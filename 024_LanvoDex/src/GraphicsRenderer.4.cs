@@ -123,7 +123,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         ResourceDictionary2 tempResource = null == nav ? resources : nav;
 
         this.baseTransform = GetGraphics().Transform;
-        GraphicsState graphicsState = GetGraphics().Save();
+        System.Drawing.Drawing2D.GraphicsState graphicsState = GetGraphics().Save();
 
         if (contentElements != null)
         {
@@ -270,7 +270,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             return;
         }
 
-        GraphicsState graphicsState = GetGraphics().Save();
+        System.Drawing.Drawing2D.GraphicsState graphicsState = GetGraphics().Save();
         string tmp = arry[0].Replace("sh", "");
         if (resources.ContainsKey(tmp))
         {

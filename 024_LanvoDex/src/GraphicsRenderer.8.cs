@@ -111,7 +111,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             }
         }
 
-        GraphicsState state = this.GetGraphics().Save();
+        System.Drawing.Drawing2D.GraphicsState state = this.GetGraphics().Save();
         if (this.hasClip)
         {
             this.GetGraphics().TranslateTransform(-1f, 0f);
@@ -254,7 +254,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         }
         content = content + PdfNamedAction.b("", 17) + line.Substring(0, line.Length - 1) + PdfNamedAction.b("", 17);
 
-        GraphicsState graphicsState = this.GetGraphics().Save();
+        System.Drawing.Drawing2D.GraphicsState graphicsState = this.GetGraphics().Save();
         ContentParser parser = new ContentParser(Encoding.Default.GetBytes(content));
         GraphicsRenderer renderer = new GraphicsRenderer(parser.Parse(), resources, this.graphics, this.Document, false, resources);
         renderer.RenderContent();

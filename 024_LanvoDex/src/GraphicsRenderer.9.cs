@@ -6,7 +6,7 @@ internal partial class GraphicsRenderer : System.IDisposable, DocumentContext3 {
         System.Drawing.Drawing2D.GraphicsState state = GetGraphics().Save();
         if (isFlipped && GetGraphics().Transform.Elements[3] < 0)
         {
-            GetGraphics().Transform = PdfResolver.Multiply(new System.Drawing.Drawing2D.Matrix(1, 0, 0, -1, 0, -Document.PageHeight()), GetGraphics().Transform);
+            GetGraphics().Transform = PdfResolver.Multiply(new System.Drawing.Drawing2D.Matrix(1, 0, 0, -1, 0, -Document.PageHeight), GetGraphics().Transform);
         }
         GetGraphics().Transform = PdfResolver.Multiply(new System.Drawing.Drawing2D.Matrix(1, 0, 0, 1, bounds.X, -bounds.Y), GetGraphics().Transform);
         if (parent != null && parent.ContainsKey(LanvoDex.Actions.PdfNamedAction.b(calt.four.b, 7)))

@@ -136,6 +136,8 @@ internal partial class JpegInputSource : InputSource
 	}
 }
 
+#if LANVODEX_024_IMAGE_ELEMENT_COPY
+// 024's copy of the image layout element; the compiled copy is 015 LayoutElementGroup (same ctors over the image, same members).
 internal partial class LayoutElement : LayoutItem, IEnumerable, IEnumerator
 {
 	internal LayoutElement(PaperImage image)
@@ -289,6 +291,7 @@ internal partial class LayoutElement : LayoutItem, IEnumerable, IEnumerator
 		return this.index;
 	}
 }
+#endif
 
 internal partial class BorderSpec2 : RecordBase
 {

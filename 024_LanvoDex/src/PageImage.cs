@@ -88,7 +88,7 @@ internal class PageImage : IDisposable
             }
             // Draw the image on the graphics context.
             ComputeScaleFactor(false, scale, false);
-            GraphicsState ct = graphics.Save();
+            System.Drawing.Drawing2D.GraphicsState ct = graphics.Save();
             graphics.ScaleTransform(scale, scale);
             graphics.TranslateTransform((float)GetBounds().Left, 0);
             float cu = (float)(targetWidth - GetImageWidth()) * scale / 2f;
@@ -135,7 +135,7 @@ internal class PageImage : IDisposable
             }
             // Draw the image on the graphics context.
             ComputeScaleFactor(false, scale, highQuality);
-            GraphicsState savedState = graphics.Save();
+            System.Drawing.Drawing2D.GraphicsState savedState = graphics.Save();
             graphics.TranslateTransform((float)GetBounds().Left, 0);
             graphics.DrawImage(RenderedImage, borderPen.Width, GetBounds().Y, GetBounds().Width, GetBounds().Height);
             if (!string.IsNullOrEmpty(GetSearchText()))
@@ -175,7 +175,7 @@ internal class PageImage : IDisposable
         {
             pdfTextFind = pdfTextFindCollection.Finds[index];
 
-            GraphicsState state = graphics.Save();
+            System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
 
             x = pdfUnitConvertor.ConvertToPixels(pdfTextFind.Position.X, PdfGraphicsUnit.Point);
             y = pdfUnitConvertor.ConvertToPixels(pdfTextFind.Position.Y, PdfGraphicsUnit.Point);
@@ -512,7 +512,7 @@ internal class PageImage : IDisposable
         Rectangle frame = GetBounds();
         frame.Width -= (int)borderPen.Width;
         frame.Height -= (int)borderPen.Width;
-        GraphicsState state = graphics.Save();
+        System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
         graphics.TranslateTransform(-GetBounds().Left, 0);
         graphics.FillRectangle(Brushes.White, frame);
         graphics.DrawRectangle(borderPen, frame);
@@ -522,7 +522,7 @@ internal class PageImage : IDisposable
 
     private void DrawShadow(System.Drawing.Graphics graphics, RectangleF area)
     {
-        GraphicsState state = graphics.Save();
+        System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
         graphics.InterpolationMode = InterpolationMode.Low;
         graphics.SmoothingMode = SmoothingMode.None;
         graphics.CompositingQuality = CompositingQuality.HighSpeed;

@@ -396,7 +396,7 @@ internal class Pdf3DStreamObject : PdfDictionary, BrilaLioEncryptable
         {
             throw new PdfDocumentException(PdfNamedAction.b(18515, 0));
         }
-        int predictor = (parameters.GetValue(PdfNamedAction.b(18515, 0)) as NumericPrimitive).IntValue();
+        int predictor = (parameters.GetValue(PdfNamedAction.b(18515, 0)) as NumericPrimitive).IntValue;
         if (predictor == 1)
         {
             return content;
@@ -415,17 +415,17 @@ internal class Pdf3DStreamObject : PdfDictionary, BrilaLioEncryptable
         value = parameters.GetValue(PdfNamedAction.b(18569, 0));
         if (value != null)
         {
-            colors = (value as NumericPrimitive).IntValue();
+            colors = (value as NumericPrimitive).IntValue;
         }
         value = parameters.GetValue(PdfNamedAction.b(18569, 0));
         if (value != null)
         {
-            columns = (value as NumericPrimitive).IntValue();
+            columns = (value as NumericPrimitive).IntValue;
         }
         value = parameters.GetValue(PdfNamedAction.b(18569, 0));
         if (value != null)
         {
-            bitsPerComponent = (value as NumericPrimitive).IntValue();
+            bitsPerComponent = (value as NumericPrimitive).IntValue;
         }
         return PngPredictor.DecodeImage(content, colors, columns, bitsPerComponent);
     }

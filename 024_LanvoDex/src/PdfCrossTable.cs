@@ -354,14 +354,14 @@ internal partial class PdfCrossTable : IDisposable
 
     private void DecryptString(sprỴ value)
     {
-        if (!this.Document.WasEncrypted || value == null || value.ᜁ())
+        if (!this.Document.WasEncrypted || value == null || value.IsModified())
             return;
         if (this.referenceStack.Count <= 0 || this.Encryption == null)
             return;
 
         BrilaLioEncryptor encryptor = this.Encryption;
         long objectNumber = this.referenceStack.Peek().FirstValue;
-        value.ᜀ(encryptor, objectNumber);
+        value.Write(encryptor, objectNumber);
     }
 
     private void DecryptObject(IStatusHolder obj)
@@ -400,7 +400,7 @@ internal partial class PdfCrossTable : IDisposable
         }
         else if (obj is PdfString)
         {
-            if (!((PdfString)obj).IsReencoded)
+            if (!(((PdfString)obj).IsConverted || ((PdfString)obj).IsParsed))
             {
                 this.DecryptString(obj as sprỴ);
             }
@@ -522,7 +522,7 @@ internal partial class PdfCrossTable : IDisposable
         {
             OptionalContentMembership reference;
             ContentStream xrefStream = this.CreateXrefStream(previousXref, xrefPosition, out reference);
-            xrefStream.SkipEncryption();
+            xrefStream.SetEncrypted(false);
             this.WriteIndirect(xrefStream, reference, writer);
         }
         else
@@ -567,9 +567,9 @@ internal partial class PdfCrossTable : IDisposable
             }
         }
 
-        if (obj is IAutomaticFieldCollection)
+        if (obj is BrilaLioWrapper)
         {
-            obj = ((IAutomaticFieldCollection)obj).ᜀ();
+            obj = ((BrilaLioWrapper)obj).Element;
         }
 
         OptionalContentMembership reference = null;
@@ -694,7 +694,7 @@ internal partial class PdfCrossTable : IDisposable
         }
 
         PdfPageBase page = (this.Document as LoadedPdfDocument).Pages.ᜄ(dictionary);
-        obj = ((IAutomaticFieldCollection)page).ᜀ();
+        obj = ((BrilaLioWrapper)page).Element;
         PdfObjectTable table = this.Document.PdfObjects;
         int index = table.IndexOf(dictionary);
         if (index >= 0)
@@ -737,7 +737,7 @@ internal partial class PdfCrossTable : IDisposable
                 start += count;
             }
             binaryWriter.Flush();
-            xrefStream.DataBytes = data.ToArray();
+            xrefStream.SetBytes(data.ToArray());
         }
 
         ((PdfDictionary)xrefStream).ᜀ(PdfNamedAction.DecodeString("", 13), index);
@@ -758,7 +758,7 @@ internal partial class PdfCrossTable : IDisposable
                     && key.EncodedValue != PdfNamedAction.DecodeString("", 13)
                     && key.EncodedValue != PdfNamedAction.DecodeString("", 13))
                 {
-                    ((PdfDictionary)xrefStream).ᜀ(key, sourceTrailer.ᜀ(key));
+                    ((PdfDictionary)xrefStream).ᜀ(key, sourceTrailer.GetItem(key));
                 }
             }
         }
@@ -855,7 +855,7 @@ internal partial class PdfCrossTable : IDisposable
         }
         this.WriteEncryption();
 
-        if (this.Trailer != null && this.Document.Sections != null && this.Document.Sections.eke != null)
+        if (this.Trailer != null && this.Document.Sections != null && this.Document.Sections.InnerList != null)
         {
             List<PdfDictionary> newPages = new List<PdfDictionary>();
             if (this.Document.Sections.Count > 0)
@@ -1077,7 +1077,7 @@ internal partial class PdfCrossTable : IDisposable
                 this.Catalog.ᜀ(PdfNamedAction.DecodeString("", 0), reference);
             }
 
-            if (PdfResolver.ᜀ(PdfNewDocument.ConformanceLevel)
+            if (PdfNewDocument.ConformanceLevel == PdfConformanceLevel.Pdf_A1B
                 || PdfNewDocument.ConformanceLevel == PdfConformanceLevel.Pdf_X1A2001)
             {
                 PdfSecurity security = this.document.Security;
@@ -1246,7 +1246,7 @@ internal partial class PdfCrossTable : IDisposable
         trailerDictionary.ᜀ(PdfNamedAction.DecodeString("", 14), new NumericPrimitive(this.objectCount));
         trailerDictionary = new PdfDictionary(trailerDictionary);
         trailerDictionary.SetAutoSave(false);
-        trailerDictionary.Attach((BrilaLioStream)writer);
+        ((IStatusHolder)trailerDictionary).Accept(writer);
     }
 
     private void ForceAsciiIds(PdfDictionary dictionary)
@@ -1259,7 +1259,7 @@ internal partial class PdfCrossTable : IDisposable
 
         foreach (PdfString id in ids)
         {
-            id.SetEncodingMode(PdfString.ForceEncoding.ASCII);
+            id.ForcedEncoding = PdfString.ForceEncoding.ASCII;
             id.Normalize();
         }
     }

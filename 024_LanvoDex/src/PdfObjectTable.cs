@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using LanvoDex.IO;
-using NamedAction = LanvoDex.Actions.PdfNamedAction;
+using LanvoDex.Actions;
 
 internal class FormatErrors
 {
@@ -40,11 +40,11 @@ internal class PdfObjectTable : IDisposable
 			{
 				if (value == null)
 				{
-					throw new ArgumentNullException(NamedAction.DecodeString("ࠦ\u0897ਙ଍ྩ\u17da\u0daf\u0a61\ueb71啣ឳ࡯\u17e0ধࡃම積㯣㠸㿃䥹⥳㾠ᓪ\u0b3d搿恵⸷㳻㳏㉭\u0b3bㄫⲬ为䘶䠽㖩⏪\u17eb࣭㷦㳝ឯᴹӽҔ\u0379䖲◩", 17));
+					throw new ArgumentNullException(PdfNamedAction.DecodeString("ࠦ\u0897ਙ଍ྩ\u17da\u0daf\u0a61\ueb71啣ឳ࡯\u17e0ধࡃම積㯣㠸㿃䥹⥳㾠ᓪ\u0b3d搿恵⸷㳻㳏㉭\u0b3bㄫⲬ为䘶䠽㖩⏪\u17eb࣭㷦㳝ឯᴹӽҔ\u0379䖲◩", 17));
 				}
 				if (reference != null)
 				{
-					throw new ArgumentException(NamedAction.DecodeString("\u088bਙ଍ྙ\u17da\u0db1\u0a55檯\ue343組ឳ࡯\u17e0ধࡃලᖏ㯷㠼㿇䥼⦮㾠ᓜ෋攏急⹷㲻㲇㉮ê\u200bⱸเᜍ⣷䘸䠻㖏⏮\u17ed࣫㸢ჰᴳ࣑ᱨঐᖋ", 17), NamedAction.DecodeString("\u088bਙ଍ྙ\u17da\u0db1\u0a55檯\ue343組ឳ࡯\u17e0ধࡃලᖏ㯷㠼㿇䥼⦮㾠ᓜ෋攏急⹷㲻㲇㉮ê\u200bⱸเᜍ⣷䘸䠻㖏⏮\u17ed࣫㸢ჰᴳ࣑ᱨঐᖋ", 17));
+					throw new ArgumentException(PdfNamedAction.DecodeString("\u088bਙ଍ྙ\u17da\u0db1\u0a55檯\ue343組ឳ࡯\u17e0ধࡃලᖏ㯷㠼㿇䥼⦮㾠ᓜ෋攏急⹷㲻㲇㉮ê\u200bⱸเᜍ⣷䘸䠻㖏⏮\u17ed࣫㸢ჰᴳ࣑ᱨঐᖋ", 17), PdfNamedAction.DecodeString("\u088bਙ଍ྙ\u17da\u0db1\u0a55檯\ue343組ឳ࡯\u17e0ধࡃලᖏ㯷㠼㿇䥼⦮㾠ᓜ෋攏急⹷㲻㲇㉮ê\u200bⱸเᜍ⣷䘸䠻㖏⏮\u17ed࣫㸢ჰᴳ࣑ᱨঐᖋ", 17));
 				}
 				reference = value;
 			}
@@ -60,7 +60,7 @@ internal class PdfObjectTable : IDisposable
 			{
 				if (value == null)
 				{
-					throw new ArgumentNullException(NamedAction.DecodeString("\u0376\u00f5à´ࣲਯࢱࠫ\u0a65\u09ce఻ࡺ࡮\u0b39ଜ඀ຆ", 16));
+					throw new ArgumentNullException(PdfNamedAction.DecodeString("\u0376\u00f5à´ࣲਯࢱࠫ\u0a65\u09ce఻ࡺ࡮\u0b39ଜ඀ຆ", 16));
 				}
 				primitive = value;
 			}
@@ -70,7 +70,7 @@ internal class PdfObjectTable : IDisposable
 		{
 			if (obj == null)
 			{
-				throw new ArgumentNullException(NamedAction.DecodeString("࠰ؓથࡺ\u0a56࠶࠰ಢܮ\u161fৼঘᲩ\u0a65දଡ଼ଏછ匲⨱梱", 18));
+				throw new ArgumentNullException(PdfNamedAction.DecodeString("࠰ؓથࡺ\u0a56࠶࠰ಢܮ\u161fৼঘᲩ\u0a65දଡ଼ଏછ匲⨱梱", 18));
 			}
 			primitive = obj;
 			isModified = true;
@@ -80,11 +80,11 @@ internal class PdfObjectTable : IDisposable
 		{
 			if (obj == null)
 			{
-				throw new ArgumentNullException(NamedAction.DecodeString("ࠟ\u0891\u0a6aຌࢨୈᇌᲩ\u0a65打෹\u0bdbᳱ\u0d45ඟबᆋថ", 12));
+				throw new ArgumentNullException(PdfNamedAction.DecodeString("ࠟ\u0891\u0a6aຌࢨୈᇌᲩ\u0a65打෹\u0bdbᳱ\u0d45ඟबᆋថ", 12));
 			}
 			if (objReference == null)
 			{
-				throw new ArgumentNullException(NamedAction.DecodeString("ࠟ\u0891\u0a6aຌࢨୈᇌᲩ\u0a65打෹\u0bdbᳱ\u0d45ඟबᆋថ", 12));
+				throw new ArgumentNullException(PdfNamedAction.DecodeString("ࠟ\u0891\u0a6aຌࢨୈᇌᲩ\u0a65打෹\u0bdbᳱ\u0d45ඟबᆋថ", 12));
 			}
 			primitive = obj;
 			reference = objReference;
@@ -98,7 +98,7 @@ internal class PdfObjectTable : IDisposable
 		public override string ToString()
 		{
 			string text = (reference != null) ? reference.ToString() : string.Empty;
-			return text + NamedAction.DecodeString("悠㛋", 11) + Primitive.GetType().Name;
+			return text + PdfNamedAction.DecodeString("悠㛋", 11) + Primitive.GetType().Name;
 		}
 
 		public static bool operator ==(RegistryEntry entry, object other)
@@ -147,7 +147,7 @@ internal class PdfObjectTable : IDisposable
 		{
 			if (index < 0 || index >= entries.Count)
 			{
-				throw new ArgumentOutOfRangeException(NamedAction.DecodeString("ᜰ\u0903\ue50b蜭༅\ue4c4꜏휑\u0085ऑ\ue5a4", 5));
+				throw new ArgumentOutOfRangeException(PdfNamedAction.DecodeString("ᜰ\u0903\ue50b蜭༅\ue4c4꜏휑\u0085ऑ\ue5a4", 5));
 			}
 			return entries[index];
 		}
@@ -164,11 +164,11 @@ internal class PdfObjectTable : IDisposable
 	{
 		if (obj == null)
 		{
-			throw new ArgumentNullException(NamedAction.DecodeString("ᠻᤥ䱏䰆\u0e72͒࿥\ue125\ue470ԩ䶤ᣬ᫭ʨᮤ\ua996洒\uf8c6\u0fc3ᙥ\u2bd8\u2fe6⺷捛缍€", 1));
+			throw new ArgumentNullException(PdfNamedAction.DecodeString("ᠻᤥ䱏䰆\u0e72͒࿥\ue125\ue470ԩ䶤ᣬ᫭ʨᮤ\ua996洒\uf8c6\u0fc3ᙥ\u2bd8\u2fe6⺷捛缍€", 1));
 		}
-		if (obj is IAutomaticFieldCollection)
+		if (obj is BrilaLioWrapper)
 		{
-			obj = ((IAutomaticFieldCollection)obj).ᜀ();
+			obj = ((BrilaLioWrapper)obj).Element;
 		}
 		entries.Add(new RegistryEntry(obj));
 		currentIndex = entries.Count - 1;
@@ -179,15 +179,15 @@ internal class PdfObjectTable : IDisposable
 	{
 		if (obj == null)
 		{
-			throw new ArgumentNullException(NamedAction.DecodeString("ᠻᤥ䱏䰆\u0e72͒࿥\ue125\ue470ԩ䶤ᣬ᫭ʨᮤ\ua996洒\uf8c6\u0fc3ᙥ\u2bd8\u2fe6⺷捛缍€", 9));
+			throw new ArgumentNullException(PdfNamedAction.DecodeString("ᠻᤥ䱏䰆\u0e72͒࿥\ue125\ue470ԩ䶤ᣬ᫭ʨᮤ\ua996洒\uf8c6\u0fc3ᙥ\u2bd8\u2fe6⺷捛缍€", 9));
 		}
 		if (objReference == null)
 		{
-			throw new ArgumentNullException(NamedAction.DecodeString("\u0815෥قࢻ৙ह允\ue462醔䊴ጸ\uf78a᜚ၖอ篌䶟ᡗ꺝⠒䵆⒜僪", 9));
+			throw new ArgumentNullException(PdfNamedAction.DecodeString("\u0815෥قࢻ৙ह允\ue462醔䊴ጸ\uf78a᜚ၖอ篌䶟ᡗ꺝⠒䵆⒜僪", 9));
 		}
-		if (obj is IAutomaticFieldCollection)
+		if (obj is BrilaLioWrapper)
 		{
-			obj = ((IAutomaticFieldCollection)obj).ᜀ();
+			obj = ((BrilaLioWrapper)obj).Element;
 		}
 		RegistryEntry item = new RegistryEntry(obj, objReference);
 		entries.Add(item);
@@ -243,11 +243,11 @@ internal class PdfObjectTable : IDisposable
 	{
 		if (obj == null)
 		{
-			throw new ArgumentNullException(NamedAction.DecodeString("¹ᄲ뤤ഏ඀ᣓ\uf4c5꽬敜ᳱ何丶\u0947⥽\ud93a\udfc7ผ徽Ν\u0b38ຽ羽懿ע\ue2de鋺\u2149厄\u2ea6喱\u19de㝉ꨋᔓࣘኲ簁匕⍖荸ݿᗂᘭ\u0c93罌捂㈤㹗⍸፣ҀᎡ㦦ʜⰯ缐〙⏿浶堞㤎䓮֗⟵灴唻졗ἰᗔъწ㛒\ue44c蚮箕箑姤ⱎ㙎", 7));
+			throw new ArgumentNullException(PdfNamedAction.DecodeString("¹ᄲ뤤ഏ඀ᣓ\uf4c5꽬敜ᳱ何丶\u0947⥽\ud93a\udfc7ผ徽Ν\u0b38ຽ羽懿ע\ue2de鋺\u2149厄\u2ea6喱\u19de㝉ꨋᔓࣘኲ簁匕⍖荸ݿᗂᘭ\u0c93罌捂㈤㹗⍸፣ҀᎡ㦦ʜⰯ缐〙⏿浶堞㤎䓮֗⟵灴唻졗ἰᗔъწ㛒\ue44c蚮箕箑姤ⱎ㙎", 7));
 		}
 		if (objReference == null)
 		{
-			throw new ArgumentNullException(NamedAction.DecodeString("¹ᄲ뤤ഏ඀ᣓ\uf4c5꽬敜ᳱ何丶\u0947⥽\ud93a\udfc7ผ徽Ν\u0b38ຽ羽懿ע\ue2de鋺\u2149厄\u2ea6喱\u19de㝉ꨋᔓࣘኲ簁匕⍖荸ݿᗂᘭ\u0c93罌捂㈤㹗⍸፣ҀᎡ㦦ʜⰯ缐〙⏿浶堞㤎䓮֗⟵灴唻졗ἰᗔъწ㛒\ue44c蚮箕箑姤ⱎ㙎", 7));
+			throw new ArgumentNullException(PdfNamedAction.DecodeString("¹ᄲ뤤ഏ඀ᣓ\uf4c5꽬敜ᳱ何丶\u0947⥽\ud93a\udfc7ผ徽Ν\u0b38ຽ羽懿ע\ue2de鋺\u2149厄\u2ea6喱\u19de㝉ꨋᔓࣘኲ簁匕⍖荸ݿᗂᘭ\u0c93罌捂㈤㹗⍸፣ҀᎡ㦦ʜⰯ缐〙⏿浶堞㤎䓮֗⟵灴唻졗ἰᗔъწ㛒\ue44c蚮箕箑姤ⱎ㙎", 7));
 		}
 		found = true;
 		currentIndex = FindIndex(obj);
@@ -275,11 +275,11 @@ internal class PdfObjectTable : IDisposable
 	{
 		if (obj == null)
 		{
-			throw new ArgumentNullException(NamedAction.DecodeString("⣿⟡㔹ܶ᷄ᜓዿ䚨椸ᭂёⅵؔ☗⃄\uec7f\ud8c3邅쏘", 13));
+			throw new ArgumentNullException(PdfNamedAction.DecodeString("⣿⟡㔹ܶ᷄ᜓዿ䚨椸ᭂёⅵؔ☗⃄\uec7f\ud8c3邅쏘", 13));
 		}
 		if (index < 0 || index >= Count)
 		{
-			throw new ArgumentOutOfRangeException(NamedAction.DecodeString("甯ൡ蜟喙怗悋ᜠઐ兡ᳶ狑忐㔏ư⃈叵喿᳹\u0aca∰ᙛߗ㲼虗᠗ᒙ矾彃䳮Ŭ仨", 13));
+			throw new ArgumentOutOfRangeException(PdfNamedAction.DecodeString("甯ൡ蜟喙怗悋ᜠઐ兡ᳶ狑忐㔏ư⃈叵喿᳹\u0aca∰ᙛߗ㲼虗᠗ᒙ矾彃䳮Ŭ仨", 13));
 		}
 		entries[index].Primitive = obj;
 	}
@@ -288,16 +288,16 @@ internal class PdfObjectTable : IDisposable
 	{
 		if (oldObj == null)
 		{
-			throw new ArgumentNullException(NamedAction.DecodeString("乁٥㑓噕讑㱋\\\u007f槵\u0605䄧ゑ\ue7f8", 1));
+			throw new ArgumentNullException(PdfNamedAction.DecodeString("乁٥㑓噕讑㱋\\\u007f槵\u0605䄧ゑ\ue7f8", 1));
 		}
 		if (newObj == null)
 		{
-			throw new ArgumentNullException(NamedAction.DecodeString("乁٥㑓噕讑㱋\\\u007f槵\u05fa䅺㤃6䄧ゑ\ue7f8", 1));
+			throw new ArgumentNullException(PdfNamedAction.DecodeString("乁٥㑓噕讑㱋\\\u007f槵\u05fa䅺㤃6䄧ゑ\ue7f8", 1));
 		}
 		int index = IndexOf(oldObj);
 		if (index < 0)
 		{
-			throw new ArgumentException(NamedAction.DecodeString("乁٥㑓噕讑㱋\\\u007f槵\u0605䄧ゑ\ue7f8繃䔶죜ছ䙥䚿", 1), NamedAction.DecodeString("乁٥㑓噕讑㱋\\\u007f槵\u0605䄧ゑ\ue7f8繃䔶죜ছ䙥䚿", 1));
+			throw new ArgumentException(PdfNamedAction.DecodeString("乁٥㑓噕讑㱋\\\u007f槵\u0605䄧ゑ\ue7f8繃䔶죜ছ䙥䚿", 1), PdfNamedAction.DecodeString("乁٥㑓噕讑㱋\\\u007f槵\u0605䄧ゑ\ue7f8繃䔶죜ছ䙥䚿", 1));
 		}
 		SetObjectAt(index, newObj);
 	}

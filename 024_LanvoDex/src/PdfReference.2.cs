@@ -104,7 +104,7 @@ internal partial class PdfReference : PdfObject
 		set { position = value; }
 	}
 
-	public PdfReference(IDestination destination): this(destination.Element)
+	public PdfReference(IDestination destination): this(destination.Content())
 	{
 	}
 
@@ -138,7 +138,7 @@ internal partial class PdfReference : PdfObject
 		long startPosition = item.Position;
 		PdfCrossTable crossTable = item.Document.CrossTable;
 		if (crossTable.Document is PdfNewDocument) {
-			Target.IsSaving = true;
+			Target.SetModified(true);
 		}
 		OptionalContentMembership key = crossTable.GetReference(Target);
 		if (item.Position != startPosition) {

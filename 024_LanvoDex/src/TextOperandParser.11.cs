@@ -232,7 +232,7 @@ internal partial class TextOperandParser
             {
                 if (differences.GetElement(index) is NumericPrimitive)
                 {
-                    code = (differences.GetElement(index) as NumericPrimitive).IntValue();
+                    code = (differences.GetElement(index) as NumericPrimitive).IntValue;
                 }
                 else
                 {

@@ -369,11 +369,11 @@ internal partial class TextOperandParser
 		IStatusHolder val8 = PDFFontViewer.ᜁ(val2, "28");
 		if (val5 != null)
 		{
-			firstChar = ((NumericPrimitive)val5).IntValue();
+			firstChar = ((NumericPrimitive)val5).IntValue;
 		}
 		if (val6 != null)
 		{
-			lastChar = ((NumericPrimitive)val6).IntValue();
+			lastChar = ((NumericPrimitive)val6).IntValue;
 		}
 		if (val != null)
 		{

@@ -81,7 +81,7 @@ internal class ArrayExpression : ParsedBase
         }
         ItemListExpression expression = new ItemListExpression(this.owner);
         expression.SetItems(array);
-        expression.SetOptions(token_loc);
+        expression.SetParent(token_loc);
         return expression;
     }
 
@@ -97,7 +97,7 @@ internal class ArrayExpression : ParsedBase
         }
         ItemListExpression expression = new ItemListExpression(this.owner);
         expression.SetItems(prgPtgs);
-        expression.SetOptions(token_loc);
+        expression.SetParent(token_loc);
         return expression;
     }
 

@@ -136,7 +136,7 @@ internal partial class ChartEffectParser
             && font.Font.Equals((workBook as XlsWorkbook).InnerFonts[0]))
         {
             ExcelFont managedFont = new ExcelFont(workBook.CreateFont());
-            font.Font.bfn = setting;
+            font.Font.TextSettings = setting;
             if (setting.Bold != null)
                 managedFont.IsBold = setting.Bold.Value;
             if (setting.Italic != null)
@@ -181,7 +181,7 @@ internal partial class ChartEffectParser
 
         if (setting != null)
         {
-            font.Font.bfn = setting;
+            font.Font.TextSettings = setting;
             if (setting.Bold != null)
                 font.IsBold = setting.Bold.Value;
             if (setting.Italic != null)

@@ -41,7 +41,7 @@ internal partial class ChartTextAreaWriter
 
         writer.WriteAttributeString("", bold);
 
-        if (font.IsItalic || (internalFont.Font.bgq != null && internalFont.Font.bgq.Italic.HasValue))
+        if (font.IsItalic || (internalFont.Font.TextSettings != null && internalFont.Font.TextSettings.Italic.HasValue))
             writer.WriteAttributeString("", italic);
 
         if (font.IsStrikethrough)

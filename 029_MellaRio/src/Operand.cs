@@ -58,6 +58,20 @@ internal abstract class Operand
         return true;
     }
 
+    // Kind of formula the operand stands in (cell, array formula, defined name, ...), as the array areas pass it
+    // on to the operands they make; Reference3D keeps its own.
+    private ParseOptions formulaKind;
+
+    public virtual ParseOptions Parent()
+    {
+        return formulaKind;
+    }
+
+    public virtual void SetParent(ParseOptions value)
+    {
+        formulaKind = value;
+    }
+
     /// <summary>
     /// The operand as a number, text or boolean: what it evaluates to converts itself; null when it evaluates
     /// to nothing or to itself.

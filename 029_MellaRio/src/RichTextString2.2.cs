@@ -779,7 +779,7 @@ internal class RichTextString2 : IComparable, ICloneable
         {
             int key = keyList[i];
             int value = valueList[i];
-            value = XlsFont.bfw(value, hashNewFonts, ExcelParseOptions.Default);
+            value = XlsFont.MapFontIndex(value, hashNewFonts, ExcelParseOptions.Default);
             m_runs[key] = value;
         }
     }

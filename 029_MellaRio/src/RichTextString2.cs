@@ -678,7 +678,7 @@ internal class RichTextString2 : IComparable, ICloneable
         {
             int key = keys[i];
             int iFontIndex = values[i];
-            iFontIndex = XlsFont.XF_MASK(iFontIndex, dictUsedFonts, ExcelParseOptions.Default);
+            iFontIndex = XlsFont.MapFontIndex(iFontIndex, dictUsedFonts, ExcelParseOptions.Default);
             _fonts[key] = iFontIndex;
         }
     }

@@ -117,6 +117,14 @@ internal enum FitMode
     FitPage
 }
 
+/// <summary>
+/// One name for several lists the callers keep apart (each file uses one of them): the ten time periods of a
+/// conditional format (0..9 in the file's order: the parsers map record codes 15..24 to Today/Yesterday/... and
+/// to Value0..Value9 alike, and the writer prints the number); the comparison of a filter or rule (None and
+/// the autofilter's order Less, Equal, LessOrEqual, Greater, NotEqual, GreaterOrEqual); the kind of a cell value;
+/// the class of a formula operand (Reference, Value, Array); the sign of a value. Numbers are only distinct
+/// within a list.
+/// </summary>
 internal enum ValueKind2
 {
     Kind0,
@@ -128,7 +136,54 @@ internal enum ValueKind2
     Kind6,
     Kind7,
     Kind8,
-    Kind9
+    Kind9,
+    Value0 = Kind0,
+    Value1 = Kind1,
+    Value2 = Kind2,
+    Value3 = Kind3,
+    Value4 = Kind4,
+    Value5 = Kind5,
+    Value6 = Kind6,
+    Value7 = Kind7,
+    Value8 = Kind8,
+    Value9 = Kind9,
+    Today = Kind0,
+    Yesterday = Kind1,
+    Tomorrow = Kind2,
+    Last7Days = Kind3,
+    ThisMonth = Kind4,
+    LastMonth = Kind5,
+    NextMonth = Kind6,
+    ThisWeek = Kind7,
+    LastWeek = Kind8,
+    NextWeek = Kind9,
+    None = 10,
+    Less = 11,
+    Equal = 12,
+    LessOrEqual = 13,
+    Greater = 14,
+    NotEqual = 15,
+    GreaterOrEqual = 16,
+    Unknown = 20,
+    Blank = 21,
+    Number = 22,
+    Text = 23,
+    String = 24,
+    Boolean = 25,
+    Error = 26,
+    Date = 27,
+    DateTime = 28,
+    Integer = 29,
+    Bytes = 30,
+    Object = 31,
+    Formula = 32,
+    Default = 33,
+    Reference = 40,
+    Value = 41,
+    Array = 42,
+    Negative = 50,
+    Neutral = 51,
+    Positive = 52
 }
 
 /// <summary>

@@ -180,7 +180,7 @@ internal partial class WorksheetXmlWriter5
             if (!table.ContainsRow(row - 1))
                 continue;
             agpl.ToString();
-            RecordTableWriter rowStorage = table.Table.GetRows().GetRow(row - 1);
+            RecordTableWriter rowStorage = table.Table.GetCells().GetRecord(row - 1);
 
             this.WriteTreeRow(writer, rowStorage, table,
                     row - 1, styleIndexMap, format, saveValues);

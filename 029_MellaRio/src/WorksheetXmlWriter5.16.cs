@@ -159,12 +159,12 @@ internal partial class WorksheetXmlWriter5
 		if (collection == null)
 			throw new ArgumentNullException("collection");
 
-		Ptg ptg = record.Ptgs()[0];
+		Ptg ptg = record.Ptgs[0];
 		if (ptg.TokenCode == FormulaToken.tExp)
 		{
 			SharedAreaPtg exp = ptg as SharedAreaPtg;
-			RecordTableWriter row = collection.Table.GetRows().GetRow(exp.Row());
-			if (row.IsArrayFormula(exp.Column()))
+			RecordTableWriter row = collection.Table.GetCells().GetRecord(exp.Row);
+			if (row.IsArrayFormula(exp.Column))
 				return;
 		}
 

@@ -17,14 +17,14 @@ internal partial class AttributeName : DocumentObject, IMarkupLevelSource, IDocu
 		level = markupLevel;
 	}
 
-	public override DocumentObjectCollection GetChildNodes()
+	public override DocumentObjectCollection ChildObjects
 	{
-		return childNodes;
+		get { return childNodes; }
 	}
 
-	public override DocumentObjectType GetObjectType()
+	public override DocumentObjectType DocumentObjectType
 	{
-		return DocumentObjectType.CustomXml;
+		get { return DocumentObjectType.CustomXml; }
 	}
 
 	internal AttributeName CloneMarkup(bool deep)

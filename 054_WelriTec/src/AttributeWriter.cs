@@ -46,19 +46,19 @@ internal class AttributeWriter
 		suppressed = false;
 	}
 
-	internal void WriteNode(DocumentNode node, AttrCollection attributes)
+	internal void WriteNode(DocumentNode node, FormatBase attributes)
 	{
 		WriteNodeCore(node, attributes, false);
 	}
 
-	internal void WriteNodeCore(DocumentNode node, AttrCollection attributes, bool isStyle)
+	internal void WriteNodeCore(DocumentNode node, FormatBase attributes, bool isStyle)
 	{
 		OdtContentWriter writer = context.GetWriter();
 		state = new WriterState();
 		ReadAttributes(node, attributes, isStyle);
 		if (state.ListOverride != null)
 		{
-			ReadAttributes(node, (AttrCollection)state.ListOverride.GetFormat(), isStyle);
+			ReadAttributes(node, (FormatBase)state.ListOverride.GetFormat(), isStyle);
 		}
 		bool isNormalStyle = false;
 		if (context.GetDocument().Settings.UseNormalStyleDefaults && node is WelriTec.Documents.Style && (node as WelriTec.Documents.Style).StyleIdentifier == StyleIdentifier.Normal)
@@ -291,9 +291,9 @@ internal class AttributeWriter
 		return false;
 	}
 
-	private void ReadAttributes(DocumentNode node, AttrCollection attributes, bool isStyle)
+	private void ReadAttributes(DocumentNode node, FormatBase attributes, bool isStyle)
 	{
-		AttrCollection attrCollection = GetAttributes(node, attributes, isStyle);
+		FormatBase attrCollection = GetAttributes(node, attributes, isStyle);
 		state.Box.IsModified = false;
 		ParagraphFormat paragraphFormat = null;
 		if (node is WelriTec.Documents.Paragraph)
@@ -734,9 +734,9 @@ internal class AttributeWriter
 		}
 	}
 
-	private AttrCollection GetAttributes(DocumentNode node, AttrCollection attributes, bool isStyle)
+	private FormatBase GetAttributes(DocumentNode node, FormatBase attributes, bool isStyle)
 	{
-		AttrCollection attrCollection = attributes;
+		FormatBase attrCollection = attributes;
 		if (OdtExportContext.NeedsAttributeCopy(node, isStyle))
 		{
 			attrCollection = new CharacterFormat();

@@ -29,7 +29,7 @@ internal class BookmarkSource : DocumentObject, ContainerMarker, IDocumentObject
 		m_markupLevel = markupLevel;
 	}
 
-	public override DocumentObjectCollection Children
+	public override DocumentObjectCollection ChildObjects
 	{
 		get
 		{
@@ -37,7 +37,7 @@ internal class BookmarkSource : DocumentObject, ContainerMarker, IDocumentObject
 		}
 	}
 
-	public override DocumentObjectType ObjectType
+	public override DocumentObjectType DocumentObjectType
 	{
 		get
 		{

@@ -27,17 +27,17 @@ internal class BookmarkWriter {
         set { forcePageBreakBefore = value; }
     }
 
-    internal void ApplyAttributes(DocumentElement element, AttrCollection attributes) {
+    internal void ApplyAttributes(DocumentElement element, FormatBase attributes) {
         ApplyAttributesCore(element, attributes, false);
     }
 
-    internal void ApplyAttributesCore(DocumentElement element, AttrCollection attributes, bool forceWrite) {
+    internal void ApplyAttributesCore(DocumentElement element, FormatBase attributes, bool forceWrite) {
         const int stringKey = 2;
         ElementWriter writer = owner.jfc();
         state = new BookmarkState();
         CollectAttributes(element, attributes, forceWrite);
         if (state.jzd != null) {
-            CollectAttributes(element, (AttrCollection)state.jzd.ᜀ(), forceWrite);
+            CollectAttributes(element, (FormatBase)state.jzd.ᜀ(), forceWrite);
         }
 
         WelriTec.Documents.Style style = (object)element as WelriTec.Documents.Style;
@@ -239,9 +239,9 @@ internal class BookmarkWriter {
         return false;
     }
 
-    private void CollectAttributes(DocumentElement element, AttrCollection attributes, bool forceWrite) {
+    private void CollectAttributes(DocumentElement element, FormatBase attributes, bool forceWrite) {
         const int stringKey = 7;
-        AttrCollection effective = GetEffectiveAttributes(element, attributes, forceWrite);
+        FormatBase effective = GetEffectiveAttributes(element, attributes, forceWrite);
         state.ᜀ.kos = false;
         ParagraphFormat format = null;
         Paragraph paragraph = (object)element as Paragraph;
@@ -587,8 +587,8 @@ internal class BookmarkWriter {
         }
     }
 
-    private AttrCollection GetEffectiveAttributes(DocumentElement element, AttrCollection attributes, bool forceWrite) {
-        AttrCollection result = attributes;
+    private FormatBase GetEffectiveAttributes(DocumentElement element, FormatBase attributes, bool forceWrite) {
+        FormatBase result = attributes;
         if (spr᜔.ᜀ((object)element, forceWrite)) {
             result = new CharacterFormat();
             attributes.ᜀ(result);

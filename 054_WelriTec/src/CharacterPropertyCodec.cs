@@ -97,7 +97,7 @@ internal class CharacterPropertyCodec : PropertyCodecBase, IAttributeHandler
         {
             WordAttrCollection revised = currentFormat.Clone() as WordAttrCollection;
             revised.aok(dkh.OwnerBase);
-            revised.dbi((AttrCollection)currentFormat.FormatRevision.abui());
+            revised.dbi((FormatBase)currentFormat.FormatRevision.abui());
             formatRevision = revised;
             currentFormat = currentFormat.FormatRevision.abui();
         }

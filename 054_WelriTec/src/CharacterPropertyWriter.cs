@@ -81,7 +81,7 @@ internal class CharacterPropertyWriter : DocumentWriterBase, IRecordReader {
 		if ((dkp as WelriTec.Formatting.CharacterFormat).IsChangedFormat && !dls()) {
 			WelriTec.Formatting.WordAttrCollection copy = dkp.Clone() as WelriTec.Formatting.WordAttrCollection;
 			copy.aou(dku.OwnerBase);
-			copy.dbv((WelriTec.Formatting.AttrCollection)dkp.FormatRevision.abvj());
+			copy.dbv((WelriTec.Formatting.FormatBase)dkp.FormatRevision.abvj());
 			pending = copy;
 			dkp = dkp.FormatRevision.abvj();
 		}

@@ -118,7 +118,7 @@ internal partial class DocumentContext5 : DocumentLoaderBase
             while (enumerator.MoveNext())
             {
                 WelriTec.Section current = (WelriTec.Section)enumerator.Current;
-                document.Settings.footnoteSettings.dbj((WelriTec.Formatting.AttrCollection)current.SectPr);
+                document.Settings.footnoteSettings.dbj((WelriTec.Formatting.FormatBase)current.SectPr);
             }
         }
         finally

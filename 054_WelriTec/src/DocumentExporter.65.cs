@@ -361,7 +361,7 @@ internal partial class DocumentExporter
 
         if (context.zsd().DefParaFormat != null)
         {
-            bookmarkWriter.WriteNodeWithAttrs((IStorage)context.zsd().Styles.DefaultParaStyle, (AttrCollection)context.zsd().DefParaFormat, true);
+            bookmarkWriter.WriteNodeWithAttrs((IStorage)context.zsd().Styles.DefaultParaStyle, (FormatBase)context.zsd().DefParaFormat, true);
         }
         if (context.zsd().DefCharFormat != null)
         {

@@ -60,7 +60,7 @@ internal class DocumentSettingsWriter
 		writer.omv(ColumnCollection.b("ƛƚƙ", num), settings.dpi);
 		writer.omv(ColumnCollection.b("ƛƚƙ", num), settings.dpj);
 		OptionWriter.wdn(settings, writer, EnumTextMappings.GetLocaleName((int)settings.dpk, false));
-		source.__n5feceb66ffc86f38d952786c((AttrCollection)settings.dql, true);
+		source.__n5feceb66ffc86f38d952786c((FormatBase)settings.dql, true);
 		writer.omv(ColumnCollection.b("ƛƚƙ", num), settings.dng);
 		writer.omv(ColumnCollection.b("ƛƚƙ", num), settings.dok);
 		writer.oms(ColumnCollection.b("ƛƚƙ", num), settings.dpx);

@@ -377,7 +377,7 @@ internal partial class DocumentStyleWriter
     {
         _styleNameGenerator.StartStyle("");
         if (_context.GetDocument().DefParaFormat != null)
-            _attributeWriter.WriteStyle((StyleWrapper)_context.GetDocument().Styles.DefaultParaStyle, (AttrCollection)_context.GetDocument().DefParaFormat, true);
+            _attributeWriter.WriteStyle((StyleWrapper)_context.GetDocument().Styles.DefaultParaStyle, (FormatBase)_context.GetDocument().DefParaFormat, true);
         if (_context.GetDocument().DefCharFormat != null)
             _textStyleConverter.Write((IRunAttrSource)_context.GetDocument().Styles.DefaultParaStyle, _context.GetDocument().DefCharFormat, true);
         _xmlStream.EndTag("");

@@ -41,9 +41,9 @@ internal class ExternalSubDocument : ParagraphBase, IDocumentObject
 		m_fileName = fileName;
 	}
 
-	public override DocumentObjectType GetDocumentObjectType()
+	public override DocumentObjectType DocumentObjectType
 	{
-		return DocumentObjectType.SubDocument;
+		get { return DocumentObjectType.SubDocument; }
 	}
 
 	internal override bool Accept(DocumentVisitor visitor)

@@ -40,7 +40,7 @@ internal static class FieldBuilder2
       if (fieldResult != null && fieldResult.ᜂ() != null)
       {
         SectionFormat sectionFormat = (SectionFormat) section.SectPr.Clone();
-        ((AttrCollection) sectionFormat).ᜀ((AttrCollection) section.SectPr);
+        ((FormatBase) sectionFormat).ᜀ((FormatBase) section.SectPr);
       }
       A_0.StateStack.Push((object) section);
       A_0.IsHeaderPart = true;

@@ -337,7 +337,7 @@ internal class FieldInserter
         FieldDefinition definition = (FieldDefinition)reader.StyleTable().Find(str, null, reader.IsFieldResult(), true);
         if (definition != null && definition.GetCharacterFormat() != null)
         {
-            ((WelriTec.Formatting.AttrCollection)definition.GetCharacterFormat()).CopyTo((WelriTec.Formatting.AttrCollection)format);
+            ((WelriTec.Formatting.FormatBase)definition.GetCharacterFormat()).CopyTo((WelriTec.Formatting.FormatBase)format);
         }
         string switchText = (definition != null) ? definition.ToSwitchText() : string.Empty;
         FieldInserter.InsertField(reader, paragraph, fieldType, string.Format("{0} {1}", fieldName, switchText), cursor.ReadText(), format, style);

@@ -7,7 +7,7 @@ internal class FootnoteFormatter
 	{
 	}
 
-	internal static void ApplyFootnoteProperties(ContextHolder context, FootnoteType footnoteType, AttrCollection attributes, bool writeSeparators)
+	internal static void ApplyFootnoteProperties(ContextHolder context, FootnoteType footnoteType, FormatBase attributes, bool writeSeparators)
 	{
 		bool isEndnote = footnoteType == FootnoteType.Endnote;
 		object position = attributes.FetchAttr(2);

@@ -4,7 +4,7 @@ using WelriTec.Collections;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal class FormFieldAttributes : AttrCollection
+internal class FormFieldAttributes : FormatBase
 {
     internal const int DefaultLength = 20;
     internal const int MaxTextLength = 255;

@@ -4,7 +4,7 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 
 
-internal class FormFieldProperties : AttrCollection
+internal class FormFieldProperties : FormatBase
 {
 	internal const int DefaultMaxLength = 20;
 	internal const int MaxTextLength = 255;

@@ -14,9 +14,9 @@ internal class GroupShape : ShapeObject
 	/// <summary>
 	/// Reported as a shape group, not a plain shape, even though the shape type is Group.
 	/// </summary>
-	public override DocumentObjectType GetObjectType()
+	public override DocumentObjectType DocumentObjectType
 	{
-		return DocumentObjectType.ShapeGroup;
+		get { return DocumentObjectType.ShapeGroup; }
 	}
 
 	internal override bool Accept(ContextBase visitor)

@@ -99,16 +99,16 @@ internal interface ISplittableNode : IStructuralNode
 }
 
 /// <summary>
-/// Writes a keyed value into a caller-owned AttrCollection rather than into the implementer.
+/// Writes a keyed value into a caller-owned FormatBase rather than into the implementer.
 /// </summary>
 internal interface IAttributeWriter
 {
-	void WriteAttribute(WelriTec.Formatting.AttrCollection attributes, int key, object value);
+	void WriteAttribute(WelriTec.Formatting.FormatBase attributes, int key, object value);
 }
 
 internal interface IAttributeValueSetter
 {
-	void SetAttributeValue(WelriTec.Formatting.AttrCollection attributes, int key, object value);
+	void SetAttributeValue(WelriTec.Formatting.FormatBase attributes, int key, object value);
 }
 
 internal interface IIndexedReader

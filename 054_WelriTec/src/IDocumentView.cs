@@ -22,5 +22,5 @@ internal interface IDocumentView
 
     void ApplyHeaderFooter(WelriTec.HeaderFooter headerFooter);
 
-    void ApplyAttributes(WelriTec.Formatting.AttrCollection attributes, bool flag);
+    void ApplyAttributes(WelriTec.Formatting.FormatBase attributes, bool flag);
 }

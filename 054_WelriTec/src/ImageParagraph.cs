@@ -20,9 +20,9 @@ internal partial class ImageParagraph : ParagraphBase, ISizeProvider, IDocumentO
     /// </summary>
     /// <value></value>
     /// <returns>An <see cref="T:WelriTec.DocumentObjectType"></see></returns>
-    public override DocumentObjectType ObjectType()
+    public override DocumentObjectType DocumentObjectType
     {
-        return DocumentObjectType.XmlParaItem;
+        get { return DocumentObjectType.XmlParaItem; }
     }
 
     internal DocPicture Picture()

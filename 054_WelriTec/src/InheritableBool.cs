@@ -64,7 +64,7 @@ internal class InheritableBool
         throw new InvalidOperationException();
     }
 
-    internal InheritableBool Resolve(AttrCollection attrs, int key)
+    internal InheritableBool Resolve(FormatBase attrs, int key)
     {
         switch (state)
         {

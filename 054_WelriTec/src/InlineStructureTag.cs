@@ -57,9 +57,9 @@ internal class InlineStructureTag : ParagraphBase, IStructureTagHolder
         return this.ItemCharFormat;
     }
 
-    public override DocumentObjectType GetDocumentObjectType()
+    public override DocumentObjectType DocumentObjectType
     {
-        return DocumentObjectType.StructureDocumentTagInline;
+        get { return DocumentObjectType.StructureDocumentTagInline; }
     }
 
     internal InlineStructureTag(Document document) : base(document)

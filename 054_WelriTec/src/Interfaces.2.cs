@@ -6,7 +6,7 @@ using System.Runtime.InteropServices.ComTypes;
 internal delegate void ChangedEventHandler(object sender, PageDescriptor e);
 
 internal interface IAttributeWriter {
-    void WriteAttribute(WelriTec.Formatting.AttrCollection attributes, int key, object value);
+    void WriteAttribute(WelriTec.Formatting.FormatBase attributes, int key, object value);
 }
 
 internal interface IContentProvider {
@@ -89,7 +89,7 @@ internal interface IDocumentElement {
     string GetName(string key);
     int GetCount();
     void Apply(WelriTec.HeaderFooter headerFooter);
-    void Apply(WelriTec.Formatting.AttrCollection attributes, bool overwrite);
+    void Apply(WelriTec.Formatting.FormatBase attributes, bool overwrite);
 }
 
 internal interface IImageSource {

@@ -31,7 +31,7 @@ internal interface IIndexedCollection : IRenderSurface
 
 internal interface IAttributeApplier
 {
-	void ApplyAttribute(AttrCollection attributes, int key, object value);
+	void ApplyAttribute(FormatBase attributes, int key, object value);
 }
 
 internal interface IDocumentPart
@@ -43,7 +43,7 @@ internal interface IDocumentPart
 	string ResolveText(string text);
 	int Length();
 	void ApplyHeaderFooter(HeaderFooter headerFooter);
-	void ApplyAttributes(AttrCollection attributes, bool inherit);
+	void ApplyAttributes(FormatBase attributes, bool inherit);
 }
 
 internal interface ISplittable : ILayoutWidget

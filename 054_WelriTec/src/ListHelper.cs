@@ -37,7 +37,7 @@ internal class ListHelper
 			}
 			if (charFormat.Count > 0)
 			{
-				((AttrCollection)charFormat).CopyTo(listStyle.ListFormat.Levels[i].CharacterFormat);
+				((FormatBase)charFormat).CopyTo(listStyle.ListFormat.Levels[i].CharacterFormat);
 			}
 		}
 		reader.StyleTable().AddStyle(listStyle, reader.IsFieldResult(), bOutList);
@@ -128,7 +128,7 @@ internal class ListHelper
 		}
 		if (listStyle.GetCharacterFormat() != null)
 		{
-			((AttrCollection)listStyle.GetCharacterFormat()).CopyTo(level.CharacterFormat);
+			((FormatBase)listStyle.GetCharacterFormat()).CopyTo(level.CharacterFormat);
 		}
 	}
 	private static void ConvertListLevel(RtfDocumentReader reader, INamedStyleList listStyle, ListLevel topLevel, string name)
@@ -215,7 +215,7 @@ internal class ListHelper
 				CharacterFormat charFormat = CharacterStyleReader.Read(reader, listStyle);
 				if (charFormat.Count > 0)
 				{
-					((AttrCollection)charFormat).CopyTo(topLevel.CharacterFormat);
+					((FormatBase)charFormat).CopyTo(topLevel.CharacterFormat);
 				}
 			}
 			else
@@ -327,7 +327,7 @@ internal class ListHelper
 				CharacterFormat charFormat = CharacterStyleReader.Read(reader, listStyle);
 				if (charFormat.Count > 0)
 				{
-					((AttrCollection)charFormat).CopyTo(topLevel.CharacterFormat);
+					((FormatBase)charFormat).CopyTo(topLevel.CharacterFormat);
 				}
 			}
 			else

@@ -47,14 +47,14 @@ internal class MarkupLevelProvider : DocumentObject, MarkupNode, IDocumentObject
     #endregion
     #region Override methods
 
-    public override DocumentObjectCollection GetChildObjects()
+    public override DocumentObjectCollection ChildObjects
     {
-        return m_childObjects;
+        get { return m_childObjects; }
     }
 
-    public override DocumentObjectType GetObjectType()
+    public override DocumentObjectType DocumentObjectType
     {
-        return DocumentObjectType.CustomXml;
+        get { return DocumentObjectType.CustomXml; }
     }
 
     internal MarkupLevelProvider CloneWithMarkup(bool deep)

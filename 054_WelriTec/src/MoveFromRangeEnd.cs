@@ -40,7 +40,7 @@ internal class MoveFromRangeEnd : sprぱ, IDocumentObject
 		interface18_0.imethod_15(true);
 	}
 
-	public override DocumentObjectType ObjectType
+	public override DocumentObjectType DocumentObjectType
 	{
 		get
 		{

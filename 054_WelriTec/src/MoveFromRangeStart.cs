@@ -13,7 +13,7 @@ internal class MoveFromRangeStart : sprび, IDocumentObject
 	{
 	}
 
-	public override DocumentObjectType ObjectType
+	public override DocumentObjectType DocumentObjectType
 	{
 		get
 		{

@@ -36,7 +36,7 @@ internal class MoveToRangeEnd : sprぱ, IDocumentObject
 		interface18_0.imethod_15(true);
 	}
 
-	public override DocumentObjectType ObjectType
+	public override DocumentObjectType DocumentObjectType
 	{
 		get
 		{

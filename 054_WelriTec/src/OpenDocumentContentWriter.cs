@@ -205,7 +205,7 @@ internal class OpenDocumentContentWriter
         if (style.StyleType != WelriTec.Documents.StyleType.CharacterStyle)
         {
             m_context.GetWriter().WriteAttribute(WelriTec.BookmarkStart.b("", 12), (int)style.ParaPr.OutlineLevel + 1);
-            m_paragraphWriter.ApplyAttributes((DocumentElement)style, (AttrCollection)style.ParaPr);
+            m_paragraphWriter.ApplyAttributes((DocumentElement)style, (FormatBase)style.ParaPr);
         }
         m_runWriter.WriteRunAttributes((IRunAttrSource)style, style.RunPr);
         m_context.GetWriter().EndElement(WelriTec.BookmarkStart.b("", 12));
@@ -223,7 +223,7 @@ internal class OpenDocumentContentWriter
         else
             isFirstParagraph = paragraph.GetOwnerSection().PreviousSibling == null;
         WriteParagraphState(isFirstParagraph, false);
-        m_paragraphWriter.ApplyAttributes((DocumentElement)paragraph, (AttrCollection)paragraph.Format);
+        m_paragraphWriter.ApplyAttributes((DocumentElement)paragraph, (FormatBase)paragraph.Format);
         if (paragraph.FirstTextRange == null)
             m_runWriter.WriteRunAttributes((IRunAttrSource)paragraph, paragraph.BreakCharacterFormat);
         m_context.GetWriter().EndElement(WelriTec.BookmarkStart.b("", 4));

@@ -331,7 +331,7 @@ internal partial class OpenDocumentStylesWriter
 		int	key	=	11;
 		contentWriter.WriteTextValue( BookmarkStart.b( "", key ) );
 		if (	doc.GetDocument().DefParaFormat	!=	null	)
-			bookmarkWriter.ApplyAttributesCore( (DocumentElement)doc.GetDocument().Styles.DefaultParaStyle, (AttrCollection)doc.GetDocument().DefParaFormat, true );
+			bookmarkWriter.ApplyAttributesCore( (DocumentElement)doc.GetDocument().Styles.DefaultParaStyle, (FormatBase)doc.GetDocument().DefParaFormat, true );
 		if (	doc.GetDocument().DefCharFormat	!=	null	)
 			runWriter.WriteRunAttributes( (IRunAttrSource)doc.GetDocument().Styles.DefaultParaStyle, doc.GetDocument().DefCharFormat, true );
 		writer.WriteEndElement( BookmarkStart.b( "", key ) );

@@ -22,16 +22,16 @@ internal class ParagraphBookmarkWriter
         isSuspended = false;
     }
 
-    internal void WriteNode(IStorage node, AttrCollection attrs) {
+    internal void WriteNode(IStorage node, FormatBase attrs) {
         WriteNodeWithAttrs(node, attrs, false);
     }
 
-    internal void WriteNodeWithAttrs(IStorage node, AttrCollection attrs, bool forceWrite) {
+    internal void WriteNodeWithAttrs(IStorage node, FormatBase attrs, bool forceWrite) {
         DocumentWriter writer = context.GetWriter();
         state = new WriterState();
         CollectAttributes(node, attrs, forceWrite);
         if(state.Revision != null) {
-            CollectAttributes(node, (AttrCollection)state.Revision.GetAttributes(), forceWrite);
+            CollectAttributes(node, (FormatBase)state.Revision.GetAttributes(), forceWrite);
         }
         bool isNormalStyle = context.GetDocument().Settings.WriteNormalStyle && node is Style && (node as Style).StyleIdentifier == SymbolCode2.Normal;
         bool isOpen = state.PendingCount > 0 || IsInline || IsSuspended || state.WidowControl || isNormalStyle || forceWrite;
@@ -215,8 +215,8 @@ internal class ParagraphBookmarkWriter
         return false;
     }
 
-    private void CollectAttributes(IStorage node, AttrCollection attrs, bool forceWrite) {
-        AttrCollection source = PrepareAttributes(node, attrs, forceWrite);
+    private void CollectAttributes(IStorage node, FormatBase attrs, bool forceWrite) {
+        FormatBase source = PrepareAttributes(node, attrs, forceWrite);
         state.Box.Suppressed = false;
         ParagraphFormat format = null;
         if(node is Paragraph) {
@@ -602,8 +602,8 @@ internal class ParagraphBookmarkWriter
         }
     }
 
-    private AttrCollection PrepareAttributes(IStorage node, AttrCollection attrs, bool forceWrite) {
-        AttrCollection result = attrs;
+    private FormatBase PrepareAttributes(IStorage node, FormatBase attrs, bool forceWrite) {
+        FormatBase result = attrs;
         if(DocumentContext2.NeedsCharacterFormat(node, forceWrite)) {
             result = new CharacterFormat();
             attrs.CopyTo(result);

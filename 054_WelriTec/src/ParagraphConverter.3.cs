@@ -24,7 +24,7 @@ internal class ParagraphConverter
             za.OutlineLevel = (WelriTec.OutlineLevel)A_1.nql();
         }
         if(A_1.npr() != null)
-            za.dbj((WelriTec.Formatting.AttrCollection)A_1.npr());
+            za.dbj((WelriTec.Formatting.FormatBase)A_1.npr());
         if (za.Count > 0)
         {
             A_1.npp(za);

@@ -18,18 +18,18 @@ internal class ParagraphExporter
         pending = false;
         suppressed = false;
     }
-    internal void WriteContent(ContentNode node, AttrCollection attributes)
+    internal void WriteContent(ContentNode node, FormatBase attributes)
     {
         WriteElement(node, attributes, false);
     }
-    internal void WriteElement(ContentNode node, AttrCollection attributes, bool isDefault)
+    internal void WriteElement(ContentNode node, FormatBase attributes, bool isDefault)
     {
         AttributeBuilder builder = writer.jeq();
         state = new WriterState();
         CollectProperties(node, attributes, isDefault);
         if (state.jyw != null)
         {
-            CollectProperties(node, (AttrCollection)state.jyw.ᜀ(), isDefault);
+            CollectProperties(node, (FormatBase)state.jyw.ᜀ(), isDefault);
         }
         bool isNormalStyle = writer.ᜢ().Settings.izs && (object)node is WelriTec.Documents.Style && ((WelriTec.Documents.Style)(object)node).StyleIdentifier == WelriTec.Documents.StyleIdentifier.Normal;
         bool needsProperties = state.ᜁ > 0 || IsPending || IsSuppressed || state.ᜑ || isNormalStyle || isDefault;
@@ -246,9 +246,9 @@ internal class ParagraphExporter
         builder.ᜀ(name, values);
         return false;
     }
-    private void CollectProperties(ContentNode node, AttrCollection attributes, bool isDefault)
+    private void CollectProperties(ContentNode node, FormatBase attributes, bool isDefault)
     {
-        AttrCollection values = PrepareAttributes(node, attributes, isDefault);
+        FormatBase values = PrepareAttributes(node, attributes, isDefault);
         state.ᜀ.kok = false;
         WelriTec.Formatting.ParagraphFormat format = null;
         WelriTec.Documents.Paragraph paragraph = (object)node as WelriTec.Documents.Paragraph;
@@ -683,9 +683,9 @@ internal class ParagraphExporter
             state.ᜁ++;
         }
     }
-    private AttrCollection PrepareAttributes(ContentNode node, AttrCollection attributes, bool isDefault)
+    private FormatBase PrepareAttributes(ContentNode node, FormatBase attributes, bool isDefault)
     {
-        AttrCollection attrCollection = attributes;
+        FormatBase attrCollection = attributes;
         if (spr᜔.ᜀ((object)node, isDefault))
         {
             attrCollection = new WelriTec.Formatting.CharacterFormat();

@@ -384,7 +384,7 @@ internal partial class ParagraphFormatter
         {
             throw new ArgumentNullException(WelriTec.BookmarkStart.b("", 2));
         }
-        format.dbj((WelriTec.Formatting.AttrCollection)footnote.CharacterFormat);
+        format.dbj((WelriTec.Formatting.FormatBase)footnote.CharacterFormat);
         while (textToMakeDoc.jgl(WelriTec.BookmarkStart.b("", 2)))
         {
             string str = textToMakeDoc.jgd();

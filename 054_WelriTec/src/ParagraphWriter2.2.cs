@@ -19,19 +19,19 @@ internal class ParagraphWriter2
         this.isSuppressed = false;
     }
 
-    internal void WriteElement(DocumentElement element, AttrCollection format)
+    internal void WriteElement(DocumentElement element, FormatBase format)
     {
         this.WriteElementBody(element, format, false);
     }
 
-    internal void WriteElementBody(DocumentElement element, AttrCollection format, bool isDefault)
+    internal void WriteElementBody(DocumentElement element, FormatBase format, bool isDefault)
     {
         AttrWriter writer = this.context.GetAttrWriter();
         this.state = new ParagraphState();
         this.CollectProperties(element, format, isDefault);
         if (this.state.Revision != null)
         {
-            this.CollectProperties(element, (AttrCollection)this.state.Revision.GetFormat(), isDefault);
+            this.CollectProperties(element, (FormatBase)this.state.Revision.GetFormat(), isDefault);
         }
 
         bool isNormalStyle = this.context.GetDocument().Settings.UseCompactNormalStyle && element is Style && ((Style)element).StyleIdentifier == StyleIdentifier.Normal;
@@ -282,9 +282,9 @@ internal class ParagraphWriter2
         return false;
     }
 
-    private void CollectProperties(DocumentElement element, AttrCollection format, bool isDefault)
+    private void CollectProperties(DocumentElement element, FormatBase format, bool isDefault)
     {
-        AttrCollection properties = this.GetEffectiveFormat(element, format, isDefault);
+        FormatBase properties = this.GetEffectiveFormat(element, format, isDefault);
         this.state.Frame.IsMarked = false;
         ParagraphFormat paragraphFormat = null;
         if (element is Paragraph)
@@ -730,9 +730,9 @@ internal class ParagraphWriter2
         }
     }
 
-    private AttrCollection GetEffectiveFormat(DocumentElement element, AttrCollection format, bool isDefault)
+    private FormatBase GetEffectiveFormat(DocumentElement element, FormatBase format, bool isDefault)
     {
-        AttrCollection result = format;
+        FormatBase result = format;
         if (DocumentWriter.UsesMergedFormat(element, isDefault))
         {
             result = new CharacterFormat();

@@ -155,7 +155,7 @@ internal class PictureParagraph : ParagraphBase, IPictureHolder, IDocumentObject
     /// Get the Document object type .
     /// </summary>
     /// <value></value>
-    public override DocumentObjectType GetObjectType
+    public override DocumentObjectType DocumentObjectType
     {
         get
         {

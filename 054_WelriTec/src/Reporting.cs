@@ -56,7 +56,7 @@ internal class CellFormatWriter2
 		inner.ome();
 	}
 
-	private static void WriteAttributes(WelriTec.Formatting.AttrCollection A_0, AttributeSource A_1)
+	private static void WriteAttributes(WelriTec.Formatting.FormatBase A_0, AttributeSource A_1)
 	{
 		bool flag = A_1.__nd4735e3a265e16eee03f5971();
 		AttributeWriter inner = A_1.__n6b86b273ff34fce19d6b804e();

@@ -125,24 +125,24 @@ internal class RunAttributeWriter
         return PrepareAttributes(A_0, A_1, false);
     }
 
-    private bool PrepareAttributes(IRunAttrSource A_0, AttrCollection A_1, bool A_2)
+    private bool PrepareAttributes(IRunAttrSource A_0, FormatBase A_1, bool A_2)
     {
         slots = new SlotRecord();
         CollectAttributes(A_0, A_1, A_2);
 
         if (slots.Slot48 != null)
         {
-            CollectAttributes(A_0, (AttrCollection)slots.Slot48.Attributes(), A_2);
+            CollectAttributes(A_0, (FormatBase)slots.Slot48.Attributes(), A_2);
         }
 
         return slots.Slot01 > 0;
     }
 
-    private void CollectAttributes(IRunAttrSource A_0, AttrCollection A_1, bool A_2)
+    private void CollectAttributes(IRunAttrSource A_0, FormatBase A_1, bool A_2)
     {
         bool isParagraph = A_0 is Paragraph;
         Paragraph paragraph = isParagraph ? (Paragraph)A_0 : null;
-        AttrCollection attributes = FilterAttributes(A_0, A_1, A_2);
+        FormatBase attributes = FilterAttributes(A_0, A_1, A_2);
         int index = 0;
         while (index < attributes.Count)
         {
@@ -393,9 +393,9 @@ internal class RunAttributeWriter
         }
     }
 
-    private AttrCollection FilterAttributes(IRunAttrSource A_0, AttrCollection A_1, bool A_2)
+    private FormatBase FilterAttributes(IRunAttrSource A_0, FormatBase A_1, bool A_2)
     {
-        AttrCollection attributes = A_1;
+        FormatBase attributes = A_1;
         if (DocumentContext2.zqx(A_0, A_2))
         {
             attributes = new CharacterFormat(context.zrc());

@@ -128,7 +128,7 @@ class RunPropertiesWriter
         return this.CollectAttributes(source, format, false);
     }
 
-    private bool CollectAttributes(IRunAttrSource source, AttrCollection attributes, bool isMarker)
+    private bool CollectAttributes(IRunAttrSource source, FormatBase attributes, bool isMarker)
     {
         state = new RunState();
         this.ReadAttributes(source, attributes, isMarker);
@@ -139,10 +139,10 @@ class RunPropertiesWriter
         return state.AppliedCount > 0;
     }
 
-    private void ReadAttributes(IRunAttrSource source, AttrCollection attributes, bool isMarker)
+    private void ReadAttributes(IRunAttrSource source, FormatBase attributes, bool isMarker)
     {
         Paragraph paragraph = source as Paragraph;
-        AttrCollection attrCollection = this.PrepareAttributes(source, attributes, isMarker);
+        FormatBase attrCollection = this.PrepareAttributes(source, attributes, isMarker);
         for (int index = 0; index < attrCollection.Count; index++)
         {
             int key = attrCollection.GetKey(index);
@@ -442,9 +442,9 @@ class RunPropertiesWriter
         }
     }
 
-    private AttrCollection PrepareAttributes(IRunAttrSource source, AttrCollection attributes, bool isMarker)
+    private FormatBase PrepareAttributes(IRunAttrSource source, FormatBase attributes, bool isMarker)
     {
-        AttrCollection result = attributes;
+        FormatBase result = attributes;
         if (WriterContext.IsCharacterSource(source, isMarker))
         {
             result = new CharacterFormat(context.GetDocument());

@@ -135,7 +135,7 @@ class SectionContentReader
             {
                 WelriTec.Section state = (WelriTec.Section)importer.StateStack().Peek();
                 section = state.Clone();
-                ((WelriTec.Formatting.AttrCollection)run.TargetSection().SectPr).CopyTo((WelriTec.Formatting.AttrCollection)section.SectPr);
+                ((WelriTec.Formatting.FormatBase)run.TargetSection().SectPr).CopyTo((WelriTec.Formatting.FormatBase)section.SectPr);
                 CopyColumns((SectionFormat)state.SectPr.Clone(), section.SectPr);
                 importer.Document().Sections.Add(section);
             }

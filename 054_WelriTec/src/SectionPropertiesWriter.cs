@@ -30,7 +30,7 @@ internal class SectionPropertiesWriter
             {
                 fieldCode.WriteNonEmptyText(BookmarkStart.DecodeText("", 2), ValueFormatter.Format(wordAttrCollection.GetStoredValue(2250)));
             }
-            WriteSectionAttributes((AttrCollection)wordAttrCollection.FormatRevision.GetFormat(), true, part);
+            WriteSectionAttributes((FormatBase)wordAttrCollection.FormatRevision.GetFormat(), true, part);
             fieldCode.WriteEndElement();
             fieldCode.Finish();
         }
@@ -42,7 +42,7 @@ internal class SectionPropertiesWriter
         fieldCode.WriteClosingElement(BookmarkStart.DecodeText("", 2));
     }
 
-    private static void WriteSectionAttributes(AttrCollection attributes, bool isRevision, IDocumentPart part)
+    private static void WriteSectionAttributes(FormatBase attributes, bool isRevision, IDocumentPart part)
     {
         FieldValueWriter fieldCode = part.Owner();
         bool flag = part.IsLinked();

@@ -20,13 +20,13 @@ internal class SectionWriter2 {
             if (context.UseAlternateNames()) {
                 writer.WriteAttribute(WelriTec.BookmarkStart.GetText("", stringKey), MeasureConverter.ToText(sectPr.GetAttr(2250)));
             }
-            WriteProperties((WelriTec.Formatting.AttrCollection)sectPr.FormatRevision.GetFormat(), true, context);
+            WriteProperties((WelriTec.Formatting.FormatBase)sectPr.FormatRevision.GetFormat(), true, context);
             writer.WriteEndElement();
             writer.WriteRevisionEnd();
         }
         writer.WriteEndElement(WelriTec.BookmarkStart.GetText("", stringKey));
     }
-    private static void WriteProperties(WelriTec.Formatting.AttrCollection attributes, bool isRevisionFormat, IDocumentContext context) {
+    private static void WriteProperties(WelriTec.Formatting.FormatBase attributes, bool isRevisionFormat, IDocumentContext context) {
         int stringKey = 9;
         DocumentWriter3 writer = context.GetWriter();
         bool alternate = context.UseAlternateNames();

@@ -4,7 +4,7 @@ using WelriTec.Formatting;
 using System.Collections.Generic;
 using System.Drawing;
 
-internal class ShapeAttrCollection : AttrCollection
+internal class ShapeAttrCollection : FormatBase
 {
     internal const bool DefaultFlag1 = false;
 
@@ -70,7 +70,7 @@ internal class ShapeAttrCollection : AttrCollection
         }
     }
 
-    internal override AttrCollection Clone()
+    internal override FormatBase Clone()
     {
         ShapeAttrCollection clone = new ShapeAttrCollection();
         clone.m_propertiesHash = new Dictionary<int, object>(this.PropertiesHash);

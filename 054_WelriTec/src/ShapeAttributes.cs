@@ -8,7 +8,7 @@ using WelriTec.Formatting;
 /// <summary>
 /// Represents a custom attribute collection for managing shape properties.
 /// </summary>
-internal class ShapeAttributes : AttrCollection
+internal class ShapeAttributes : FormatBase
 {
     /// <summary>
     /// Built once by the static constructor and used only by GetDefault, so default lookups never
@@ -69,7 +69,7 @@ internal class ShapeAttributes : AttrCollection
     /// <summary>
     /// Creates a copy of the current attribute collection.
     /// </summary>
-    internal override AttrCollection Clone()
+    internal override FormatBase Clone()
     {
         // The new collection starts with a shallow copy of the dictionary, so every stored value
         // is shared with the source until replaced below.

@@ -121,9 +121,9 @@ internal partial class ShapeGroup2 : ParagraphBase, IDocumentObject
 		fma = A_0;
 	}
 
-	public override DocumentObjectType ObjectType()
+	public override DocumentObjectType DocumentObjectType
 	{
-		return DocumentObjectType.ShapeGroup;
+		get { return DocumentObjectType.ShapeGroup; }
 	}
 
 	public float DistanceTop()

@@ -15,9 +15,9 @@ internal class ShapeGroup3 : ShapeGroup2
 	#endregion
 
 	#region Properties
-	public override DocumentObjectType GetObjectType()
+	public override DocumentObjectType DocumentObjectType
 	{
-		return DocumentObjectType.ShapeGroup;
+		get { return DocumentObjectType.ShapeGroup; }
 	}
 	#endregion
 

@@ -13,9 +13,9 @@ using Spire.Layouting;
 internal partial class ShapeItem : DefaultDocumentItem, LayoutElement
 {
 	[SpecialName]
-	public override DocumentObjectType GetObjectType()
+	public override DocumentObjectType DocumentObjectType
 	{
-		return DocumentObjectType.Shape;
+		get { return DocumentObjectType.Shape; }
 	}
 
 	[SpecialName]

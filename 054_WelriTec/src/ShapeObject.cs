@@ -19,9 +19,9 @@ using OleObjectType = WelriTec.Fields.Shape.OleObjectType;
 internal class ShapeObject : ShapeObject2, IDocumentObject
 {
 	[System.Runtime.CompilerServices.SpecialName]
-	public override DocumentObjectType ObjectType()
+	public override DocumentObjectType DocumentObjectType
 	{
-		return DocumentObjectType.Shape;
+		get { return DocumentObjectType.Shape; }
 	}
 
 	protected override void CreateLayoutInfo()

@@ -408,7 +408,7 @@ internal partial class StyleImporter
         noteStyle.Name = node.Title();
         if (node.CharacterAttributes() != null)
         {
-            ((AttrCollection)node.CharacterAttributes()).CopyAttributesTo((AttrCollection)noteStyle.RunPr);
+            ((FormatBase)node.CharacterAttributes()).CopyAttributesTo((FormatBase)noteStyle.RunPr);
         }
     }
 
@@ -451,7 +451,7 @@ internal partial class StyleImporter
         Style paraStyle = CreateStyle(StyleType.CharacterStyle, node.Title().ToString(), reader.TargetDocument());
         if (characterNode.CharacterAttributes() != null)
         {
-            ((AttrCollection)characterNode.CharacterAttributes()).CopyAttributesTo((AttrCollection)paraStyle.RunPr);
+            ((FormatBase)characterNode.CharacterAttributes()).CopyAttributesTo((FormatBase)paraStyle.RunPr);
         }
         reader.TargetDocument().Styles.AddStyle(paraStyle, null);
     }
@@ -494,12 +494,12 @@ internal partial class StyleImporter
             if (defaults.CharacterAttributes() != null)
             {
                 reader.TargetDocument().DefCharFormat = new CharacterFormat(reader.TargetDocument());
-                ((AttrCollection)defaults.CharacterAttributes()).CopyAttributesTo((AttrCollection)reader.TargetDocument().DefCharFormat);
+                ((FormatBase)defaults.CharacterAttributes()).CopyAttributesTo((FormatBase)reader.TargetDocument().DefCharFormat);
             }
             if (defaults.ParagraphAttributes() != null)
             {
                 reader.TargetDocument().DefParaFormat = new ParagraphFormat(reader.TargetDocument());
-                ((AttrCollection)defaults.ParagraphAttributes()).CopyAttributesTo((AttrCollection)reader.TargetDocument().DefParaFormat);
+                ((FormatBase)defaults.ParagraphAttributes()).CopyAttributesTo((FormatBase)reader.TargetDocument().DefParaFormat);
             }
             return;
         }

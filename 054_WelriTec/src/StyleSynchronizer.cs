@@ -423,7 +423,7 @@ internal partial class StyleSynchronizer
 		style.Name = text.Title;
 		if (text.CharFormat() != null)
 		{
-			text.CharFormat().dcn((AttrCollection)style.RunPr);
+			text.CharFormat().dcn((FormatBase)style.RunPr);
 		}
 	}
 
@@ -467,7 +467,7 @@ internal partial class StyleSynchronizer
 		Style style = CreateStyle(StyleType.CharacterStyle, element.Title.ToString(), (DocumentObject)context.wwy());
 		if (text.CharFormat() != null)
 		{
-			text.CharFormat().dcn((AttrCollection)style.RunPr);
+			text.CharFormat().dcn((FormatBase)style.RunPr);
 		}
 		context.wwy().Styles.cjx(style, (string[])null);
 	}
@@ -511,12 +511,12 @@ internal partial class StyleSynchronizer
 			if (defaults.CharFormat() != null)
 			{
 				context.wwy().DefCharFormat = new CharacterFormat((IDocument)context.wwy());
-				defaults.CharFormat().dcn((AttrCollection)context.wwy().DefCharFormat);
+				defaults.CharFormat().dcn((FormatBase)context.wwy().DefCharFormat);
 			}
 			if (defaults.ParaFormat() != null)
 			{
 				context.wwy().DefParaFormat = new ParagraphFormat((IDocument)context.wwy());
-				defaults.ParaFormat().dcn((AttrCollection)context.wwy().DefParaFormat);
+				defaults.ParaFormat().dcn((FormatBase)context.wwy().DefParaFormat);
 			}
 			return;
 		}

@@ -26,7 +26,7 @@ internal partial class SubDocument : ParagraphBase, IDocumentObject
         }
     }
 
-    public override DocumentObjectType ObjectType
+    public override DocumentObjectType DocumentObjectType
     {
         get
         {

@@ -48,7 +48,7 @@ class TableOfContentsBuilder
             if (tocField != null && tocField.GetSource() != null)
             {
                 SectionProperties properties = (SectionProperties)section.SectPr.Clone();
-                properties.dbw((WelriTec.Formatting.AttrCollection)section.SectPr);
+                properties.dbw((WelriTec.Formatting.FormatBase)section.SectPr);
             }
 
             context.wwr().Push(section);

@@ -136,7 +136,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 			if (rowFormat.OwnerRow.OwnerTable.TableFormat.IsChangedFormat && rowIndex == 0)
 				rf.ApplyBase(rowFormat.OwnerRow.OwnerTable.TableFormat.FormatRevision.GetFormat());
 			((OwnerHolder)rf).SetOwner(row);
-			((AttrCollection)rowFormat).CopyMissingTo(rf);
+			((FormatBase)rowFormat).CopyMissingTo(rf);
 			_prevRow_formatRevision = rowFormat;
 			rowFormat = rf;
 		}

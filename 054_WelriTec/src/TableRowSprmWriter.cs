@@ -188,7 +188,7 @@ internal class TableRowSprmWriter : PropertyCodecBase, IAttributeHandler, ISprmS
 				revisionFormat.jcv(rowFormat.OwnerRow.OwnerTable.TableFormat.FormatRevision.Attributes());
 			}
 			revisionFormat.aok(row);
-			rowFormat.dbi((AttrCollection)revisionFormat);
+			rowFormat.dbi((FormatBase)revisionFormat);
 			previousRowFormat = rowFormat;
 			rowFormat = revisionFormat;
 		}

@@ -30,7 +30,7 @@ internal class TableWriter2
         ReadRowAttributes(reader, row);
         CellStyle style = (CellStyle)reader.StyleTable.FindStyle(reader.LastText, "", reader.IsFieldResult, true);
         if (style != null && style.Format != null)
-            ((AttrCollection)style.Format).CopyTo((AttrCollection)row.Format);
+            ((FormatBase)style.Format).CopyTo((FormatBase)row.Format);
 
         rows.Add(row);
         WriteRowCells(reader, table, row);

@@ -41,7 +41,7 @@ internal class TocFieldReader
 			if (bookmark != null && bookmark.ᜁ() != null)
 			{
 				acr sectPr = (acr)section.SectPr.Clone();
-				((AttrCollection)sectPr).ᜀ((AttrCollection)section.SectPr);
+				((FormatBase)sectPr).ᜀ((FormatBase)section.SectPr);
 			}
 			context.ᜢ().Push(section);
 			context.ᜇ(true);

@@ -1936,7 +1936,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     /// <param name="attr">Footnote/endnote options or a section format holding them.</param>
     /// <param name="isImplicit"><b>True</b> for implicit update; <b>false</b> otherwise.</param>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public void WriteAttributes(AttrCollection attr, bool isImplicit)
+    public void WriteAttributes(FormatBase attr, bool isImplicit)
     {
         if (attr is FootEndnoteOptions)
         {
@@ -1955,12 +1955,12 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             FootEndnoteOptions footnoteOptions = (attr as SectionFormat).lsf();
             if (!footnoteOptions.IsDefault && footnoteOptions.OptionsType == FootnoteType.Footnote)
             {
-                adt.ᜀ(this, FootnoteType.Footnote, (AttrCollection)footnoteOptions, isImplicit);
+                adt.ᜀ(this, FootnoteType.Footnote, (FormatBase)footnoteOptions, isImplicit);
             }
             FootEndnoteOptions endnoteOptions = (attr as SectionFormat).ᜯ();
             if (!endnoteOptions.IsDefault && endnoteOptions.OptionsType == FootnoteType.Endnote)
             {
-                adt.ᜀ(this, FootnoteType.Endnote, (AttrCollection)endnoteOptions, isImplicit);
+                adt.ᜀ(this, FootnoteType.Endnote, (FormatBase)endnoteOptions, isImplicit);
             }
         }
     }

@@ -112,7 +112,7 @@ internal class XmlParagraph : ParagraphBase, IMeasurable, IDocumentObject
     /// <summary>
     /// Item type
     /// </summary>
-    public override DocumentObjectType GetObjectType
+    public override DocumentObjectType DocumentObjectType
     {
         get { return DocumentObjectType.XmlParaItem; }
     }

@@ -153,7 +153,7 @@ internal class XmlParagraphItem : ParagraphBase, IPictureContainer, IDocumentObj
 	/// Gets the type of the entity.
 	/// </summary>
 	/// <value></value>
-	public override DocumentObjectType ObjectType
+	public override DocumentObjectType DocumentObjectType
 	{
 		get { return DocumentObjectType.XmlParaItem; }
 	}

@@ -324,14 +324,14 @@ internal partial class CustomXmlPart : WelriTec.DocumentObject, IMarkupHolder, W
   this.m_markupLevel = level;
  }
 
- public override WelriTec.Collections.DocumentObjectCollection GetChildren()
+ public override WelriTec.Collections.DocumentObjectCollection ChildObjects
  {
-  return this.m_children;
+  get { return this.m_children; }
  }
 
- public override WelriTec.Documents.DocumentObjectType GetObjectType()
+ public override WelriTec.Documents.DocumentObjectType DocumentObjectType
  {
-  return WelriTec.Documents.DocumentObjectType.CustomXml;
+  get { return WelriTec.Documents.DocumentObjectType.CustomXml; }
  }
 
  internal CustomXmlPart CloneCustomXml(bool deep)
@@ -573,9 +573,9 @@ internal partial class SubDocumentParagraph : WelriTec.Fields.ParagraphBase, Wel
   this.m_subDocumentText = value;
  }
 
- public override WelriTec.Documents.DocumentObjectType GetObjectType()
+ public override WelriTec.Documents.DocumentObjectType DocumentObjectType
  {
-  return WelriTec.Documents.DocumentObjectType.SubDocument;
+  get { return WelriTec.Documents.DocumentObjectType.SubDocument; }
  }
 
  internal override bool Accept(DocumentVisitor visitor)

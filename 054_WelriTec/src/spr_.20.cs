@@ -20,7 +20,7 @@ internal class sprẪ
 		formatCursor.ᜑ((fieldResult == null) ? false : fieldResult.ᜀ());
 		if (fieldResult != null && fieldResult.ᜂ() != null)
 		{
-			((AttrCollection)fieldResult.ᜂ()).ᜀ(section.SectPr);
+			((FormatBase)fieldResult.ᜂ()).ᜀ(section.SectPr);
 		}
 		reader.StateStack.Push(section);
 		reader.IsHeaderPart = true;

@@ -43,9 +43,9 @@ internal partial class ChildObject : ShapeObject2, WelriTec.Interface.IDocumentO
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override WelriTec.Documents.DocumentObjectType GetDocumentObjectType()
+    public override WelriTec.Documents.DocumentObjectType DocumentObjectType
     {
-        return WelriTec.Documents.DocumentObjectType.Shape;
+        get { return WelriTec.Documents.DocumentObjectType.Shape; }
     }
 
     protected override void CreateLayoutInfo()

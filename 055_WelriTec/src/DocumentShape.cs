@@ -77,9 +77,9 @@ internal class DocumentShape : DrawingShape, IDocumentObject
 
     #region Overrides
 
-    public override DocumentObjectType GetObjectType()
+    public override DocumentObjectType DocumentObjectType
     {
-        return DocumentObjectType.Shape;
+        get { return DocumentObjectType.Shape; }
     }
 
     protected override void CreateLayoutInfo()

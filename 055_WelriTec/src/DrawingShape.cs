@@ -107,9 +107,9 @@ internal partial class DrawingShape : ParagraphBase, sprᫎ, ICompositeObject
 	}
 
 	[SpecialName]
-	public override DocumentObjectType GetObjectType()
+	public override DocumentObjectType DocumentObjectType
 	{
-		return DocumentObjectType.Shape;
+		get { return DocumentObjectType.Shape; }
 	}
 
 	internal override void Close()

@@ -11,8 +11,7 @@ internal class IGroupShape : ShapeElement
     }
 
     [SpecialName]
-    public override DocumentObjectType GetDocumentObjectType() => 
-        DocumentObjectType.ShapeGroup;
+    public override DocumentObjectType DocumentObjectType => DocumentObjectType.ShapeGroup;
 
     protected override void CreateLayoutInfo()
     {

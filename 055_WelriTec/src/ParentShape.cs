@@ -23,7 +23,7 @@ internal class ParentShape : ShapeItem
     /// Gets the type of the entity. Instead of using the reflection base on type comparsion,
     /// we specify the type directly in each class for performance.
     /// </summary>
-    public override DocumentObjectType ObjectType
+    public override DocumentObjectType DocumentObjectType
     {
         get { return DocumentObjectType.ShapeGroup; }
     }

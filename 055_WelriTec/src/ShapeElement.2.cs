@@ -12,9 +12,9 @@ using Spire.Layouting;
 
 internal class ShapeElement : ShapeObject3, FieldSource
 {
-    public override DocumentObjectType GetObjectType()
+    public override DocumentObjectType DocumentObjectType
     {
-        return DocumentObjectType.Shape;
+        get { return DocumentObjectType.Shape; }
     }
 
     ShapeFormat shapeFormat = new ShapeFormat();

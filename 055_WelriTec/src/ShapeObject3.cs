@@ -39,9 +39,9 @@ internal class ShapeObject3 : ShapeObject2, WelriTec.Interface.IDocumentObject
 		return shape;
 	}
 
-	public override DocumentObjectType GetObjectType ()
+	public override DocumentObjectType DocumentObjectType
 	{
-		return DocumentObjectType.Shape;
+		get { return DocumentObjectType.Shape; }
 	}
 
 	protected override void CreateLayoutInfo ()

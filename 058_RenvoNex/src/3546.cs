@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
+// RecordReader reads through the PageFile copy of the PST store (NodeResolver/PageFile, left out in RenvoNex.R2.props);
+// OutlookTaskRecord below is the task data TaskItem uses.
+#if RENVONEX_PAGEFILE_COPY
 internal class RecordReader : NodeResolver
 {
     private readonly RecordReader.ChunkIndex chunkIndex;
@@ -274,6 +277,7 @@ internal class RecordReader : NodeResolver
         }
     }
 }
+#endif
 
 internal sealed class OutlookTaskRecord
 {

@@ -6,7 +6,7 @@ using RenvoNex;
 /// <summary>
 /// Normal file attachment or inline data.
 /// </summary>
-internal class AttachmentPart : MimeEntity2, IMailMessage, IEmailAttachment
+internal class AttachmentPart : MimeEntity2, IMailMessage
 {
     #region Fields
 
@@ -74,7 +74,7 @@ internal class AttachmentPart : MimeEntity2, IMailMessage, IEmailAttachment
     /// <param name="data">The MIME data to create this attachment from.</param>
     /// <param name="name">Name of this attachment. Data is stored in data stream.</param>
     public AttachmentPart(Stream data, string name)
-        : base(data, (string)null, (string)null)
+        : base(data, (string)null)
     {
         Name = name;
         Writer.IsAttachment = true;
@@ -84,9 +84,9 @@ internal class AttachmentPart : MimeEntity2, IMailMessage, IEmailAttachment
     /// </summary>
     /// <param name="data">The MIME data to create this attachment from.</param>
     /// <param name="name">Name of this attachment. Data is stored in data stream.</param>
-    /// <param name="transferEncoding">The MIME encoding applied to the data.</param>
+    /// <param name="transferEncoding">The MIME content type of this attachment.</param>
     public AttachmentPart(Stream data, string name, string transferEncoding)
-        : base(data, (string)null, transferEncoding)
+        : base(data, transferEncoding)
     {
         // A null name leaves whatever name the base constructor derived from the data.
         if (name != null)
@@ -159,7 +159,7 @@ internal class AttachmentPart : MimeEntity2, IMailMessage, IEmailAttachment
                 {
                     // An embedded message replaces any content type read from the stored
                     // attachment.
-                    contentType = new ContentType("messageImpl/rfc822");
+                    contentType = new ContentType("message/rfc822");
                     if (item.MimeContent != null)
                     {
                         if (!string.IsNullOrEmpty(item.MimeContent.CharacterSet))
@@ -296,6 +296,12 @@ internal class AttachmentPart : MimeEntity2, IMailMessage, IEmailAttachment
         set { headerEncoding = value; }
     }
 
+    // The header encoding the part's header set falls back on (IMailMessage): its content encoding.
+    Encoding IMailMessage.GetEncoding()
+    {
+        return ContentEncoding;
+    }
+
     /// <summary>
     /// Creates a text attachment.
     /// </summary>
@@ -327,7 +333,7 @@ internal class AttachmentPart : MimeEntity2, IMailMessage, IEmailAttachment
     public static AttachmentPart CreateFromContentType(string text, ContentType contentType)
     {
         AttachmentPart attachment = new AttachmentPart();
-        attachment.SetText(text, contentType);
+        attachment.SetContent(text, contentType);
         // contentType must not be null, because its Name is read after SetText.
         attachment.Name = contentType.Name;
         attachment.Writer.IsAttachment = true;
@@ -343,7 +349,7 @@ internal class AttachmentPart : MimeEntity2, IMailMessage, IEmailAttachment
         copy.encoding = encoding;
         // The writer is cloned and not shared, so later edits to the copy do not change this
         // attachment; headerEncoding is not copied.
-        copy.writer = writer.Clone();
+        copy.yv = writer.fbh();
         copy.writer.IsAttachment = true;
         return copy;
     }
@@ -408,7 +414,7 @@ internal class AttachmentPart : MimeEntity2, IMailMessage, IEmailAttachment
         {
             // When the name came from the disposition, the content type name is updated only if it
             // already exists, so no new header is added.
-            Writer.GetContentDisposition().FileName = value;
+            Writer.GetContentDisposition().SetFileName(value);
             if (contentType != null && !string.IsNullOrEmpty(contentType.Name))
             {
                 contentType.Name = value;

@@ -1,6 +1,6 @@
 internal class BinaryPropertyValue : PropertySetData
 {
-    public override void Write(PropertyWriter2 writer, byte[] bytes, ref int position)
+    public override void ReadHeader(PropertyWriter2 writer, byte[] bytes, ref int position)
     {
         int length = bytes.Length;
         // Advances the write position by the data length only; no bytes from the array are copied
@@ -8,25 +8,19 @@ internal class BinaryPropertyValue : PropertySetData
         PropertySetData.AdvancePosition(ref position, 7, length);
     }
 
-    public override PropertyValue CreateNew()
+    public override PropertyValue CreateEntry()
     {
         return new BinaryPropertyValue();
     }
 
-    public override string PropertyName
+    public override string Name()
     {
-        get
-        {
-            return "AttachPropertySet";
-        }
+        return "AttachPropertySet";
     }
 
-    public override long MaxLength
+    public override long Size()
     {
-        get
-        {
-            return 9223372036854774803L;
-        }
+        return 9223372036854774803L;
     }
 
     public BinaryPropertyValue()

@@ -1,6 +1,6 @@
 using System;
 
-internal class CharBuilder : TokenReaderBase, CharSink, System.IDisposable
+internal partial class CharBuilder : TokenReaderBase, CharSink, System.IDisposable
 {
 	private int maxLength;
 

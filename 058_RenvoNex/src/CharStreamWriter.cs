@@ -247,7 +247,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 			int available;
 			this.byteSink.GetBuffer(out array, out offset, out available);
 			// Only what fits in the sink's buffer is moved; the rest waits for the reader to call
-			// TryGetData and Consume.
+			// TryGetBuffer and Consume.
 			count = this.byteQueue.Read(array, offset, available);
 			this.byteSink.Commit(count);
 			return true;
@@ -267,7 +267,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 		return this.encoding.GetMaxByteCount(count);
 	}
 
-	bool IBufferReader.TryGetData(out byte[] buffer, out int offset, out int count)
+	bool IBufferReader.TryGetBuffer(out byte[] buffer, out int offset, out int count)
 	{
 		// Held bytes are hidden from the reader until Flush.
 		if (this.byteQueue.Length != 0 && !this.deferred)
@@ -322,7 +322,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 	/// <summary>
 	/// Appends a string to the character buffer.
 	/// </summary>
-	internal override void WriteString(string value)
+	internal override void Write(string value)
 	{
 		if (value.Length == 0)
 		{
@@ -332,7 +332,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 		// this also covers strings that would cut into the reserve.
 		if (this.isStateful || this.charCount + value.Length > this.charBuffer.Length - this.reserve)
 		{
-			this.WriteString(value, 0, value.Length);
+			this.Write(value, 0, value.Length);
 			return;
 		}
 		if (value.Length > 4)
@@ -347,7 +347,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 		}
 	}
 
-	internal override void WriteChars(char[] buffer, int index, int count, EscapeOptions options)
+	internal override void Write(char[] buffer, int index, int count, ICharEscaper options)
 	{
 		// Escaping, stateful tracking and a near-full buffer all need the slow path; only short,
 		// unescaped runs are copied inline.
@@ -403,7 +403,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 		}
 	}
 
-	internal void WriteEscapedChars(char[] chars, int index, int count, EscapeOptions options)
+	internal void WriteEscapedChars(char[] chars, int index, int count, ICharEscaper options)
 	{
 		byte mask = 0;
 		byte[] table = null;
@@ -526,7 +526,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 		}
 	}
 
-	internal override bool IsEmpty
+	internal override bool IsActive
 	{
 		get
 		{

@@ -7,7 +7,7 @@ using System.Resources;
 /// Stores message properties keyed by a 64-bit tag whose low 16 bits give the value type; readers
 /// return null (or false) when the tag is absent.
 /// </summary>
-internal abstract class CodePageStore : IRangeCursor, ILookupService
+internal abstract partial class CodePageStore : IRangeCursor, ILookupService
 {
     #region Construction
 

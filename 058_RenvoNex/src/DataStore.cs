@@ -143,7 +143,7 @@ internal class DataStore : IDisposable {
                 }
                 reader.BaseStream.Seek(-size, SeekOrigin.Current);
                 crc = ByteUtil.ComputeCrc(reader.ReadBytes(size));
-                handle = new BlockHandle(header.NextBlock + 2ul, offset, header.GetFormatKind());
+                handle = new BlockHandle(header.NextBlock() + 2ul, offset, header.GetFormatKind());
                 break;
             case BorderStyle.DoubleExtended:
                 BlockPage page = (BlockPage)record;
@@ -160,7 +160,7 @@ internal class DataStore : IDisposable {
                 }
                 reader.BaseStream.Seek(-size, SeekOrigin.Current);
                 crc = ByteUtil.ComputeCrc(reader.ReadBytes(size));
-                handle = new BlockHandle(header.NextBlock + 2ul, offset, header.GetFormatKind());
+                handle = new BlockHandle(header.NextBlock() + 2ul, offset, header.GetFormatKind());
                 break;
             case BorderStyle.SubnodeLeaf:
                 RecordTable table = (RecordTable)record;
@@ -179,7 +179,7 @@ internal class DataStore : IDisposable {
                 }
                 reader.BaseStream.Seek(-size, SeekOrigin.Current);
                 crc = ByteUtil.ComputeCrc(reader.ReadBytes(size));
-                handle = new BlockHandle(header.NextBlock + 2ul, offset, header.GetFormatKind());
+                handle = new BlockHandle(header.NextBlock() + 2ul, offset, header.GetFormatKind());
                 break;
             case BorderStyle.SubnodeIndex:
                 return null;
@@ -208,7 +208,7 @@ internal class DataStore : IDisposable {
         long offset = handle.Offset;
         writer.BaseStream.Seek(offset, SeekOrigin.Begin);
         if (encode) {
-            switch (header.FileKind) {
+            switch (header.FileKind()) {
                 case DisplayMode2.Permute:
                     ByteUtil.Permute(data, true);
                     break;
@@ -231,7 +231,7 @@ internal class DataStore : IDisposable {
         int size = data.Length + GetPadding(data.Length) + 16;
         long offset = allocator.AllocateSpace(size);
         WriteDataAt(data, offset, encode);
-        AddressPair id = new AddressPair(header.NextBlock, header.GetFormatKind());
+        AddressPair id = new AddressPair(header.NextBlock(), header.GetFormatKind());
         BlockHandle handle = new BlockHandle(id.Value, offset, header.GetFormatKind());
         AdvanceNextBlock();
         return handle;
@@ -256,7 +256,7 @@ internal class DataStore : IDisposable {
 
     internal NodeId AddLink(BlockHandle handle, ErrorCode2 type, NodeId parent, ulong subnodeId) {
         IncrementCounter(type);
-        NodeId id = new NodeId(type, header.BlockTable[(int)type]);
+        NodeId id = new NodeId(type, header.BlockTable()[(int)type]);
         nodeTree.Insert2(new IndexEntry(id, handle.Id, subnodeId, parent, header.GetFormatKind()));
         nodeTree.Commit();
         return id;
@@ -270,17 +270,17 @@ internal class DataStore : IDisposable {
     }
 
     internal NodeId CurrentRecordId(ErrorCode2 type) {
-        return new NodeId(type, header.BlockTable[(int)type]);
+        return new NodeId(type, header.BlockTable()[(int)type]);
     }
 
     internal NodeId NextRecordId(ErrorCode2 type) {
-        return new NodeId(type, header.BlockTable[(int)type] + 1u);
+        return new NodeId(type, header.BlockTable()[(int)type] + 1u);
     }
 
     internal void IncrementCounter(ErrorCode2 type) {
-        header.BlockTable[(int)type]++;
+        header.BlockTable()[(int)type]++;
         writer.Seek(header.HeaderOffset + 4 * (int)type, SeekOrigin.Begin);
-        writer.Write(header.BlockTable[(int)type]);
+        writer.Write(header.BlockTable()[(int)type]);
     }
 
     internal void UpdateItem(NodeId id, BlockLocator block) {
@@ -502,8 +502,8 @@ internal class DataStore : IDisposable {
         }
         lastPageIndex = 0L;
         header = ReadHeader();
-        blockTree = new DataStore.KeyTree(this, header.RootInfo.BlockTreeRoot);
-        nodeTree = new DataStore.KeyTree(this, header.RootInfo.NodeTreeRoot);
+        blockTree = new DataStore.KeyTree(this, header.RootInfo().BlockTreeRoot);
+        nodeTree = new DataStore.KeyTree(this, header.RootInfo().NodeTreeRoot);
         allocator = new DataStore.BlockAllocator(this);
     }
 
@@ -644,32 +644,32 @@ internal class DataStore : IDisposable {
 
     private FileHeader ReadHeader() {
         FileHeader result = new FileHeader();
-        result.MagicNumber = reader.ReadUInt32();
-        result.Checksum = reader.ReadUInt32();
-        result.HeaderMarker = reader.ReadUInt16();
-        result.VersionCode = reader.ReadUInt16();
-        result.ClientVersion = reader.ReadUInt16();
-        result.PlatformCreate = reader.ReadByte();
-        result.PlatformAccess = reader.ReadByte();
+        result.MagicNumber(reader.ReadUInt32());
+        result.Checksum(reader.ReadUInt32());
+        result.HeaderMarker(reader.ReadUInt16());
+        result.VersionCode(reader.ReadUInt16());
+        result.ClientVersion(reader.ReadUInt16());
+        result.PlatformCreate(reader.ReadByte());
+        result.PlatformAccess(reader.ReadByte());
         reader.ReadUInt32();
         reader.ReadUInt32();
         if (result.GetFormatKind() != VisibilityLevel.Unicode) {
-            result.NextBlock = (ulong)reader.ReadUInt32();
+            result.NextBlock((ulong)reader.ReadUInt32());
         } else {
-            result.FileEofOffset = reader.ReadUInt64();
+            result.FileEofOffset(reader.ReadUInt64());
         }
-        result.BidNext = result.GetFormatKind() == VisibilityLevel.Unicode ? reader.ReadUInt64() : reader.ReadUInt32();
-        result.RootSize = reader.ReadUInt32();
-        result.BlockTable = new uint[32];
+        result.BidNext(result.GetFormatKind() == VisibilityLevel.Unicode ? reader.ReadUInt64() : reader.ReadUInt32());
+        result.RootSize(reader.ReadUInt32());
+        result.BlockTable(new uint[32]);
         for (int i = 0; i < 32; i++) {
-            result.BlockTable[i] = reader.ReadUInt32();
+            result.BlockTable()[i] = reader.ReadUInt32();
         }
         if (result.GetFormatKind() != VisibilityLevel.Unicode) {
-            result.RootInfo = ReadRootInfo(result.GetFormatKind());
+            result.RootInfo(ReadRootInfo(result.GetFormatKind()));
             reader.ReadBytes(128);
             reader.ReadBytes(128);
-            result.Signature = reader.ReadByte();
-            result.FileKind = (DisplayMode2)reader.ReadByte();
+            result.Signature(reader.ReadByte());
+            result.FileKind((DisplayMode2)reader.ReadByte());
             reader.ReadUInt16();
             reader.ReadUInt16();
             reader.ReadBytes(8);
@@ -679,15 +679,15 @@ internal class DataStore : IDisposable {
             reader.ReadBytes(32);
         } else {
             reader.ReadUInt64();
-            result.RootInfo = ReadRootInfo(result.GetFormatKind());
-            result.AppleFlags = reader.ReadUInt32();
+            result.RootInfo(ReadRootInfo(result.GetFormatKind()));
+            result.AppleFlags(reader.ReadUInt32());
             reader.ReadBytes(128);
             reader.ReadBytes(128);
-            result.Signature = reader.ReadByte();
-            result.FileKind = (DisplayMode2)reader.ReadByte();
+            result.Signature(reader.ReadByte());
+            result.FileKind((DisplayMode2)reader.ReadByte());
             reader.ReadUInt16();
-            result.NextBlock = reader.ReadUInt64();
-            result.HeaderCrc = reader.ReadUInt32();
+            result.NextBlock(reader.ReadUInt64());
+            result.HeaderCrc(reader.ReadUInt32());
             reader.ReadBytes(3);
             reader.ReadByte();
             reader.ReadBytes(32);
@@ -766,9 +766,9 @@ internal class DataStore : IDisposable {
         long delta = block.Address.Offset - reader.BaseStream.Position;
         reader.BaseStream.Seek(delta, SeekOrigin.Current);
         byte[] data = reader.ReadBytes((int)block.Length);
-        if (header.FileKind == DisplayMode2.Permute) {
+        if (header.FileKind() == DisplayMode2.Permute) {
             ByteUtil.Permute(data, false);
-        } else if (header.FileKind == DisplayMode2.Cyclic) {
+        } else if (header.FileKind() == DisplayMode2.Cyclic) {
             ByteUtil.Cycle(data, (uint)(block.Address.Id.Value & 0xFFFFFFFFul));
         }
         byte[] padding = null;
@@ -878,7 +878,7 @@ internal class DataStore : IDisposable {
     }
 
     private void WriteDataAt(byte[] data, long offset, bool encode) {
-        BlockHandle handle = new BlockHandle(header.NextBlock, offset, header.GetFormatKind());
+        BlockHandle handle = new BlockHandle(header.NextBlock(), offset, header.GetFormatKind());
         WriteData(data, handle, encode);
     }
 
@@ -910,8 +910,8 @@ internal class DataStore : IDisposable {
 
     private void AdvanceNextBlock() {
         writer.Seek(header.CrcOffset, SeekOrigin.Begin);
-        header.NextBlock = header.NextBlock + 4ul;
-        WriteId(header.NextBlock);
+        header.NextBlock(header.NextBlock() + 4ul);
+        WriteId(header.NextBlock());
     }
 
     private class KeyTree {
@@ -1112,9 +1112,9 @@ internal class DataStore : IDisposable {
         private void AllocateBlockId() {
             writer.Seek(store.header.TrailerOffset, SeekOrigin.Begin);
             do {
-                store.header.BidNext = store.header.BidNext + 1ul;
-            } while (store.header.BidNext != (store.header.BidNext & 0xFFFFFFFFFFFFFFFEul));
-            store.WriteId(store.header.BidNext);
+                store.header.BidNext(store.header.BidNext() + 1ul);
+            } while (store.header.BidNext() != (store.header.BidNext() & 0xFFFFFFFFFFFFFFFEul));
+            store.WriteId(store.header.BidNext());
             writer.Flush();
         }
 
@@ -1248,7 +1248,7 @@ internal class DataStore : IDisposable {
 
         private BlockHandle WriteNode(DirectoryNode node) {
             long offset = allocator.AllocateSpace(512);
-            BlockHandle handle = new BlockHandle(store.header.BidNext, offset, store.header.GetFormatKind());
+            BlockHandle handle = new BlockHandle(store.header.BidNext(), offset, store.header.GetFormatKind());
             AllocateBlockId();
             writer.BaseStream.Seek(offset, SeekOrigin.Begin);
             int count = node.Children.Count;
@@ -1336,7 +1336,7 @@ internal class DataStore : IDisposable {
             writer.Seek(position, SeekOrigin.Begin);
             store.WriteHandle(handle);
             writer.Flush();
-            store.header.RootInfo.NodeTreeRoot = handle;
+            store.header.RootInfo().NodeTreeRoot = handle;
         }
 
         private bool IsFirstKey(DirectoryNode node, ulong key) {
@@ -1477,12 +1477,12 @@ internal class DataStore : IDisposable {
         }
 
         internal long AllocateSpace(int size) {
-            if (store.header.RootInfo.AMapValid == DisplayMode.Invalid) {
+            if (store.header.RootInfo().AMapValid == DisplayMode.Invalid) {
                 throw new Exception("Impossible to perform the operation");
             }
             SetMapValidity(DisplayMode.Invalid);
             long offset = FindFreeSlot(size).DataOffset;
-            WriteFreeSpace(store.header.RootInfo.AMapFree - (ulong)size);
+            WriteFreeSpace(store.header.RootInfo().AMapFree - (ulong)size);
             SetMapValidity(DisplayMode.Valid);
             return offset;
         }
@@ -1491,7 +1491,7 @@ internal class DataStore : IDisposable {
             writer.BaseStream.Seek(offset, SeekOrigin.Begin);
             writer.Flush();
             long pageOffset = 0L;
-            long pageCount = (long)(store.header.RootInfo.FileEof - 17408ul) / 253952L;
+            long pageCount = (long)(store.header.RootInfo().FileEof - 17408ul) / 253952L;
             for (long page = 0L; page < pageCount; page++) {
                 if (offset > 17408L + page * 253952L && offset < 17408L + (page + 1L) * 253952L) {
                     pageOffset = 17408L + page * 253952L;
@@ -1505,11 +1505,11 @@ internal class DataStore : IDisposable {
                 map.Bits[start + i] = 0;
             }
             WriteMap(pageOffset, map);
-            WriteFreeSpace(store.header.RootInfo.AMapFree + (ulong)size);
+            WriteFreeSpace(store.header.RootInfo().AMapFree + (ulong)size);
         }
 
         internal long AppendBlock() {
-            long offset = (long)store.header.RootInfo.FileEof;
+            long offset = (long)store.header.RootInfo().FileEof;
             int page = (int)((offset - 17408L) / 253952L);
             int count = 1;
             bool hasFreePageMap = false;
@@ -1539,15 +1539,15 @@ internal class DataStore : IDisposable {
             ulong fileEnd = (ulong)writer.BaseStream.Position;
             writer.BaseStream.Seek((long)store.header.AltMapOffset, SeekOrigin.Begin);
             writer.Write(fileEnd);
-            store.header.RootInfo.FileEof = fileEnd;
+            store.header.RootInfo().FileEof = fileEnd;
             writer.BaseStream.Seek((long)store.header.NodeMapOffset, SeekOrigin.Begin);
             writer.Write(offset);
-            store.header.RootInfo.AMapLast = (ulong)offset;
+            store.header.RootInfo().AMapLast = (ulong)offset;
             writer.BaseStream.Seek((long)store.header.RootMapOffset, SeekOrigin.Begin);
-            store.header.RootInfo.AMapFree = (ulong)filler.Length;
-            writer.Write(store.header.RootInfo.AMapFree);
+            store.header.RootInfo().AMapFree = (ulong)filler.Length;
+            writer.Write(store.header.RootInfo().AMapFree);
             writer.BaseStream.Seek((long)store.header.ItemMapOffset, SeekOrigin.Begin);
-            store.header.RootInfo.AMapFree = 0ul;
+            store.header.RootInfo().AMapFree = 0ul;
             writer.Write(0);
             writer.Flush();
             return offset;
@@ -1597,7 +1597,7 @@ internal class DataStore : IDisposable {
         }
 
         private DataStore.BlockAllocator.BlockSlot FindFreeSlot(int size) {
-            long pageCount = 1L + (long)(store.header.RootInfo.FileEof - 17408ul) / 253952L;
+            long pageCount = 1L + (long)(store.header.RootInfo().FileEof - 17408ul) / 253952L;
             long page = store.lastPageIndex;
             BitBuffer map;
             long offset;

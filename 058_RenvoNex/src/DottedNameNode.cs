@@ -5,9 +5,9 @@ internal class DottedNameNode : ArchiveEntry, IExtendedStore
 	internal DottedNameNode(NativeFileInfo fileInfo)
 		: base(fileInfo)
 	{
-		if (fileInfo.Title != null)
+		if (fileInfo.FileName != null)
 		{
-			string title = fileInfo.Title;
+			string title = fileInfo.FileName;
 			char[] separators = new char[1] { '.' };
 			// A title with no dot gives the whole title as prefix, e.g. "a.b.c" gives "a".
 			string[] array = title.Split(separators);
@@ -23,7 +23,7 @@ internal class DottedNameNode : ArchiveEntry, IExtendedStore
 		return null;
 	}
 
-	public override bool IsFolder()
+	protected internal override bool IsExcluded()
 	{
 		return false;
 	}
@@ -38,9 +38,9 @@ internal class DottedNameNode : ArchiveEntry, IExtendedStore
 		return null;
 	}
 
-	public virtual int Revision()
+	public virtual int Revision
 	{
-		return 0;
+		get { return 0; }
 	}
 
 	public string GetPrefix()

@@ -5,10 +5,10 @@ using RenvoNex.Implementation.IO;
 
 /// <summary>
 /// Encodes characters into the selected encoding and delivers the bytes either straight to a
-/// seekable or plain stream or to a ContentDescriptor that pulls chunks through IByteChunkSource.
+/// seekable or plain stream or to a ContentDescriptor that pulls chunks through IBufferReader.
 /// While buffering is on, encoded bytes stay in byteBuffer until released.
 /// </summary>
-internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, ByteSource
+internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferSink
 {
     private SegmentedBuffer2 byteBuffer;
     private RangeTableSearcher charTable;
@@ -50,7 +50,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, Byte
         else
         {
             this.descriptor = (object)output as ContentDescriptor;
-            this.descriptor.__n5feceb66ffc86f38d952786c((IByteChunkSource)this);
+            this.descriptor.__n5feceb66ffc86f38d952786c((IBufferReader)this);
         }
         this.isBuffering = buffered;
         // Characters gather here before encoding. The last reservedSpace slots (256 of 4096) are
@@ -249,7 +249,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, Byte
         return this.encoding.GetMaxByteCount(count);
     }
 
-    bool IByteChunkSource.__n5feceb66ffc86f38d952786c(out byte[] bytes, out int offset, out int count)
+    bool IBufferReader.TryGetBuffer(out byte[] bytes, out int offset, out int count)
     {
         if (this.byteBuffer.Length != 0 && !this.isBuffering)
         {
@@ -262,7 +262,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, Byte
         return false;
     }
 
-    void IByteChunkSource.__n5feceb66ffc86f38d952786c(int count)
+    void IBufferReader.Consume(int count)
     {
         this.byteBuffer.Skip(count);
         // Once the writer has finished and the consumer has drained the queue, the end of data is
@@ -271,12 +271,12 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, Byte
             this.descriptor.oit();
     }
 
-    bool ByteSource.__n5feceb66ffc86f38d952786c()
+    bool CharBufferSink.HasPendingOutput()
     {
         return this.isBuffering;
     }
 
-    void ByteSource.__n6b86b273ff34fce19d6b804e()
+    void CharBufferSink.Flush()
     {
         this.isBuffering = false;
         this.FlushBuffered();
@@ -286,7 +286,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, Byte
     /// Discards all pending characters and bytes. A rewindable stream is also cut back to where
     /// this writer started, so the output can be produced again.
     /// </summary>
-    void ByteSource.__nd4735e3a265e16eee03f5971()
+    void CharBufferSink.Reset()
     {
         this.isFinished = false;
         this.charCount = 0;
@@ -300,7 +300,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, Byte
         this.isBuffering = false;
     }
 
-    internal override void AppendString(string text)
+    internal override void Write(string text)
     {
         if (text.Length == 0)
             return;
@@ -308,7 +308,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, Byte
         // through the per-character path so buffer limits and line boundaries are tracked.
         if (this.lineBasedFlush || this.charCount + text.Length > this.charBuffer.Length - this.reservedSpace)
         {
-            this.__n5feceb66ffc86f38d952786c(text, 0, text.Length);
+            this.Write(text, 0, text.Length);
             return;
         }
         // Longer strings are copied in one call; very short ones are copied per character to avoid
@@ -323,7 +323,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, Byte
             this.charBuffer[this.charCount++] = text[i];
     }
 
-    internal override void WriteChars(char[] chars, int index, int count, ICharEscaper escaper)
+    internal override void Write(char[] chars, int index, int count, ICharEscaper escaper)
     {
         // Only short, unescaped writes that fit below the reserved tail take this inline copy.
         if (escaper != null || this.lineBasedFlush || this.charCount + count > this.charBuffer.Length - this.reservedSpace || count >= 16)
@@ -373,10 +373,10 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, Byte
         bool escapeNonAscii = false;
         if (escaper != null)
         {
-            table = escaper.__n5feceb66ffc86f38d952786c(out mask);
+            table = escaper.GetCharTable(out mask);
             if (table != null)
                 tableLength = (uint)table.Length;
-            escapeNonAscii = escaper.__n5feceb66ffc86f38d952786c();
+            escapeNonAscii = escaper.EscapesNonAscii();
         }
         while (count != 0)
         {
@@ -391,14 +391,14 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, Byte
                     // or when the escaper asks for non-ASCII escaping and accepts this character.
                     escape = ch < tableLength && (table[ch] & mask) != 0
                         || !this.isUnicode && (ch >= '\u007F' || ch < ' ') && this.charTable.MatchesChar(ch)
-                        || escapeNonAscii && ch >= '\u007F' && escaper.__n5feceb66ffc86f38d952786c(ch);
+                        || escapeNonAscii && ch >= '\u007F' && escaper.ShouldEscape(ch);
                 }
                 if (escape)
                 {
                     // If the escape sequence does not fit, count and index stay unchanged. The
                     // code then falls through to drain the buffer, and the same character is
                     // retried.
-                    if (escaper.__n5feceb66ffc86f38d952786c(ch, this.charBuffer, ref this.charCount, this.charBuffer.Length))
+                    if (escaper.TryEscape(ch, this.charBuffer, ref this.charCount, this.charBuffer.Length))
                     {
                         --count;
                         ++index;
@@ -443,7 +443,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IByteChunkSource, Byte
         }
     }
 
-    internal override bool IsEmpty
+    internal override bool IsActive
     {
         get
         {

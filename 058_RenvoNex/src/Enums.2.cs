@@ -44,6 +44,7 @@ internal enum ViewOptions
 {
 	Value0 = 0,
 	Value1073741824 = 1073741824,
+	Attachment = Value1073741824,
 }
 
 internal enum SortOrder2 : byte
@@ -109,6 +110,8 @@ internal enum PriorityLevel2
 	Storage = Value1,
 	Stream = Value2,
 	Normal = Value2,
+	Open = Stream,
+	Locked = Storage,
 }
 
 internal enum ImportanceLevel2

@@ -98,7 +98,7 @@ internal sealed class NetworkHelper
 
 }
 
-internal sealed class RtfTextConverter
+internal sealed partial class RtfTextConverter
 {
 
 	private RtfTextConverter()

@@ -59,7 +59,7 @@ internal static class HeaderParser
 			case 3:
 				{
 					int index = 0;
-					return AddressParser.ParseAddressList(headerValue, ref index, false);
+					return AddressParser.Parse(headerValue, ref index, false);
 				}
 			case 4:
 			case 5:
@@ -141,7 +141,7 @@ internal static class HeaderParser
 			return string.Empty;
 		}
 		string text;
-		if (AsciiValidator.IsAscii(header.Data()) || encoding == null)
+		if (MailPart.IsAsciiOnly(header.Data()) || encoding == null)
 		{
 			text = MimeReader.GetEncoding().GetString(header.Data());
 		}
@@ -155,7 +155,7 @@ internal static class HeaderParser
 		{
 			text = text.Replace("=?5601?B?", string.Format("=?{0}?B?", encoding.HeaderName));
 			byte[] bytes;
-			if (AsciiValidator.IsAscii(header.Data()))
+			if (MailPart.IsAsciiOnly(header.Data()))
 			{
 				bytes = MimeReader.GetEncoding().GetBytes(text);
 			}
@@ -205,7 +205,7 @@ internal static class HeaderParser
 			case 3:
 				{
 					int index = 0;
-					return AddressParser.ParseAddressList(text, ref index, false);
+					return AddressParser.Parse(text, ref index, false);
 				}
 			case 4:
 			case 5:
@@ -222,9 +222,9 @@ internal static class HeaderParser
 				{
 					EncodedText obj = new EncodedText(header.Data(), encoding);
 					char[] obj2 = new char[2] { '\r', '\n' };
-					if (obj.Text().IndexOfAny(obj2) >= 0)
+					if (obj.Text.IndexOfAny(obj2) >= 0)
 					{
-						obj.SetText(obj.Text().Replace("\r", string.Empty).Replace("\n", string.Empty));
+						obj.SetText(obj.Text.Replace("\r", string.Empty).Replace("\n", string.Empty));
 					}
 					return obj;
 				}

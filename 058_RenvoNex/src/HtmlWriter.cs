@@ -16,6 +16,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 	private int listDepth = 0;
 	private StreamChannel attachment = null;
 	private bool isFragment = false;
+	private SegmentWriter segmentWriter;
 	#endregion
 
 	#region Constructor

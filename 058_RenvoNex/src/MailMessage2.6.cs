@@ -258,7 +258,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 				part.Prepare();
 
 				// Embedded messages are switched to the 8bit transfer encoding.
-				if (part.GetEntity().GetMimeType().MediaType == "messageImpl/rfc822")
+				if (part.GetEntity().GetMimeType().MediaType == "message/rfc822")
 				{
 					part.GetEntity().SetTransferEncoding(SyncState3.EightBit);
 				}
@@ -390,7 +390,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 
 					part.Prepare();
 
-					if (part.GetEntity().GetMimeType().MediaType == "messageImpl/rfc822")
+					if (part.GetEntity().GetMimeType().MediaType == "message/rfc822")
 					{
 						part.GetEntity().SetTransferEncoding(SyncState3.EightBit);
 					}

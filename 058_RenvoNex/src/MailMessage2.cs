@@ -346,8 +346,8 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
     public virtual void ContentTransferEncoding(SyncFlags value)
     {
         // Casting to uint turns a negative value into a large one, so negatives fail this check
-        // the same way as values above 7. Only 0 through 7 and SyncFlags.Unknown are accepted.
-        if ((uint)value > 7u && value != SyncFlags.Unknown)
+        // the same way as values above 7. Only 0 through 7 and SyncFlags.Never are accepted.
+        if ((uint)value > 7u && value != SyncFlags.Never)
         {
             throw new ArgumentOutOfRangeException("value");
         }

@@ -531,7 +531,7 @@ internal class MailMessageHeaders
 		{
 			// Non-multipart bodies are told not to write their own headers again, because
 			// BuildHeaders already merged them into the top-level block.
-			bool flag = !this.Body().ContentType().MediaType.StartsWith("multipart", true, CultureInfo.InvariantCulture);
+			bool flag = !this.Body().ContentType.MediaType.StartsWith("multipart", true, CultureInfo.InvariantCulture);
 			this.Body().Send(writer, flag);
 			return;
 		}
@@ -624,13 +624,13 @@ internal class MailMessageHeaders
 		{
 			outlookHeaderCollection.Remove(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.ContentType));
 			outlookHeaderCollection.Remove(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.ContentTransferEncoding));
-			if (!this.Body().ContentType().MediaType.StartsWith("multipart", true, CultureInfo.InvariantCulture))
+			if (!this.Body().ContentType.MediaType.StartsWith("multipart", true, CultureInfo.InvariantCulture))
 			{
-				foreach (string name in this.Body().HeaderCollection().OutllookKey)
+				foreach (string name in this.Body().HeaderCollection.OutllookKey)
 				{
 					outlookHeaderCollection.Remove(name);
 				}
-				outlookHeaderCollection.Add(this.Body().HeaderCollection());
+				outlookHeaderCollection.Add(this.Body().HeaderCollection);
 			}
 		}
 		// MIME-Version is forced to 1.0 even if the stored headers held another value.

@@ -50,7 +50,7 @@ internal sealed class MailMessageSaveType
     }
 
     /// <summary>
-    /// Other has no name of its own and falls through to the bracketed form with its identifier.
+    /// MsgUnicode has no name of its own and falls through to the bracketed form with its identifier.
     /// </summary>
     public override string ToString()
     {
@@ -99,7 +99,7 @@ internal sealed class MailMessageSaveType
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public static MailMessageSaveType Other()
+    public static MailMessageSaveType MsgUnicode()
     {
         return other;
     }

@@ -4,7 +4,7 @@ using System;
 /// Base for markup writers. All writes go through the shared CharBuffer and WriteCore, so an
 /// instance is not reentrant.
 /// </summary>
-internal abstract class MarkupWriterBase : CharSink, System.IDisposable
+internal abstract partial class MarkupWriterBase : CharSink, System.IDisposable
 {
     private ITextScanner scanner;
 

@@ -237,7 +237,7 @@ internal abstract class MessageConverter
             {
                 if (!string.IsNullOrEmpty(flag.Category()))
                 {
-                    mail.GetContacts().Add("X-messageImpl-Flag", flag.Category());
+                    mail.GetContacts().Add("X-Message-Flag", flag.Category());
                 }
                 // MinValue means the flag carries no reminder date.
                 if (flag.ReminderDate() != DateTime.MinValue)
@@ -481,7 +481,7 @@ internal abstract class MessageConverter
         // and attached as a serialized message.
         if (attachment.GetEmbeddedMessage().njn())
         {
-            mimeType = "messageImpl/rfc822";
+            mimeType = "message/rfc822";
             OutlookMessage2 embedded = OutlookMessage2.FromStream(attachment.GetEmbeddedMessage());
             MessageConverter converter = MessageClassRegistry.GetInstance().FindHandler(embedded.GetMessageClass());
             MailMessage2 embeddedMail = converter.Convert(embedded);

@@ -35,7 +35,7 @@ internal class MimeBodyPart: MailPart, IDisposable {
 
 	internal void SetContentDisposition(CategoryItem disposition) {
 		if (disposition == null) {
-			HeaderCollection().wxf(HeaderNames.gks(MailHeaderID.ContentDisposition));
+			HeaderCollection.wxf(HeaderNames.gks(MailHeaderID.ContentDisposition));
 		} else {
 			Headers.wxd(HeaderNames.gks(MailHeaderID.ContentDisposition), disposition);
 		}
@@ -44,13 +44,13 @@ internal class MimeBodyPart: MailPart, IDisposable {
 	internal TransferEncoding GetTransferEncoding() {
 		// The header lookup must return a value; the comparisons ignore case, so "BASE64" also
 		// maps to Base64.
-		if (HeaderCollection()[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)].Equals("base64", StringComparison.OrdinalIgnoreCase)) {
+		if (HeaderCollection[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)].Equals("base64", StringComparison.OrdinalIgnoreCase)) {
 			return TransferEncoding.Base64;
 		} else {
-			if (HeaderCollection()[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)].Equals("quoted-printable", StringComparison.OrdinalIgnoreCase)) {
+			if (HeaderCollection[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)].Equals("quoted-printable", StringComparison.OrdinalIgnoreCase)) {
 				return TransferEncoding.QuotedPrintable;
 			} else {
-				if (HeaderCollection()[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)].Equals("7bit", StringComparison.OrdinalIgnoreCase)) {
+				if (HeaderCollection[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)].Equals("7bit", StringComparison.OrdinalIgnoreCase)) {
 					return TransferEncoding.SevenBit;
 				} else {
 					return TransferEncoding.Unknown;
@@ -62,19 +62,19 @@ internal class MimeBodyPart: MailPart, IDisposable {
 	internal void SetTransferEncoding(TransferEncoding encoding) {
 		switch (encoding) {
 			case TransferEncoding.Base64:
-				HeaderCollection()[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)] = "base64";
+				HeaderCollection[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)] = "base64";
 				break;
 			case TransferEncoding.QuotedPrintable:
-				HeaderCollection()[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)] = "quoted-printable";
+				HeaderCollection[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)] = "quoted-printable";
 				break;
 			case TransferEncoding.SevenBit:
-				HeaderCollection()[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)] = "7bit";
+				HeaderCollection[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)] = "7bit";
 				break;
 			case TransferEncoding.EightBit:
-				HeaderCollection()[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)] = "8bit";
+				HeaderCollection[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)] = "8bit";
 				break;
 			case TransferEncoding.Binary:
-				HeaderCollection()[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)] = "binary";
+				HeaderCollection[HeaderNames.gks(MailHeaderID.ContentTransferEncoding)] = "binary";
 				break;
 			default:
 				throw new NotSupportedException(string.Format("The transfer encoding '{0}' can not be supported.", encoding));
@@ -238,18 +238,18 @@ internal class MimeBodyPart: MailPart, IDisposable {
 
 	internal void SetContentWithHeaders(Stream content, string name, string mediaType) {
 		if (!(string.IsNullOrEmpty(mediaType))) {
-			this.ContentType(new ContentType(mediaType));
+			this.ContentType = new ContentType(mediaType);
 		}
 
 		if (!(string.IsNullOrEmpty(name))) {
-			ContentType().Name = name;
+			ContentType.Name = name;
 		}
 
 		SetContent(content);
 	}
 
 	internal void SetContentWithType(Stream content, ContentType contentType) {
-		this.ContentType(contentType.wuc());
+		this.ContentType = contentType.wuc();
 		SetContent(content);
 	}
 
@@ -317,7 +317,7 @@ internal class MimeBodyPart: MailPart, IDisposable {
 	/// through the encoder chosen by the transfer-encoding header.
 	/// </summary>
 	internal override IAsyncResult BeginSend(AsyncOperationBase operation, AsyncCallback callback, object userState) {
-		operation.__n5feceb66ffc86f38d952786c(HeaderCollection());
+		operation.__n5feceb66ffc86f38d952786c(HeaderCollection);
 		SendAsyncResult result = new SendAsyncResult(this, userState, callback);
 		MimeBodyPart.AsyncState2 state = new MimeBodyPart.AsyncState2(operation, result);
 		RewindContent();
@@ -354,7 +354,7 @@ internal class MimeBodyPart: MailPart, IDisposable {
 			int count = GetContentStream().Read(data, 0, (int) GetContentStream().Length);
 
 			if (!headersWritten) {
-				operation.__n5feceb66ffc86f38d952786c(HeaderCollection());
+				operation.__n5feceb66ffc86f38d952786c(HeaderCollection);
 			}
 
 			Stream output = null;

@@ -230,7 +230,7 @@ internal abstract class MimeConverter
             {
                 if (!string.IsNullOrEmpty(l_prop_set.Note()))
                 {
-                    mail.OutlookHeaders().Add("X-messageImpl-Flag", l_prop_set.Note());
+                    mail.OutlookHeaders().Add("X-Message-Flag", l_prop_set.Note());
                 }
                 // MinValue means no date was set, so no Reply-By header is written.
                 if (l_prop_set.UpdatedDate() != DateTime.MinValue)
@@ -489,7 +489,7 @@ internal abstract class MimeConverter
         {
             if (attachment.GetEmbeddedObject().IsMessage())
             {
-                l_type = "messageImpl/rfc822";
+                l_type = "message/rfc822";
                 // Nested messages are converted by the converter registered for their own message
                 // class and attached as a complete saved message.
                 OutlookMessage2 l_inner = OutlookMessage2.Open(attachment.GetEmbeddedObject());

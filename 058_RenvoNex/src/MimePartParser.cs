@@ -97,7 +97,7 @@ internal sealed class MimePartParser : MultipartReader
 					case 0:		// content-type
 						if (string.IsNullOrEmpty(value))
 						{
-							string errMessage = string.Format("{0} header is empty.", "messageImpl's content-type");
+							string errMessage = string.Format("{0} header is empty.", "message's content-type");
 							records.Add(new IndexedRecord(RetryPolicy.Warning, lineNumber,
 									errMessage));
 						}
@@ -135,7 +135,7 @@ internal sealed class MimePartParser : MultipartReader
 					case 1:		// content-disposition
 						if (string.IsNullOrEmpty(value))
 						{
-							string errMessage = string.Format("{0} header is empty.", "messageImpl's content-disposition");
+							string errMessage = string.Format("{0} header is empty.", "message's content-disposition");
 							records.Add(new IndexedRecord(RetryPolicy.Warning, lineNumber,
 									errMessage));
 						}

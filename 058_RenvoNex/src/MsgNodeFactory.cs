@@ -14,7 +14,7 @@ internal class MsgNodeFactory : ILookupService
 	{
 		this.separators = new char[] { '.' };
 		handlers = new Hashtable();
-		handlers.Add(RtfCompressedEncoder.PropertyTag(), new RtfCompressedEncoder());
+		handlers.Add(RtfCompressedEncoder.DefaultKind, new RtfCompressedEncoder());
 	}
 	public static MsgNodeFactory GetInstance()
 	{

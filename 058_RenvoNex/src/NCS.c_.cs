@@ -51,7 +51,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
                 deliveryTime = submitTime;
             }
 
-            if (message.GetContacts().xf(HeaderNames.ilm((ErrorCode4)37)))
+            if (message.GetContacts().ContainsHeader(HeaderNames.ilm((ErrorCode4)37)))
             {
                 string headerValue = message.GetContacts()[HeaderNames.ilm((ErrorCode4)37)];
                 // The header value is stored as UTF-16 bytes, whichever encoding the text
@@ -121,7 +121,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             }
 
             WriteText(pendingProperties, (VersionedPropertyStore)cachedData, ConstantTable.zby + unicodeOffset, JoinAddresses(message.BccAddresses()), encoding);
-            WriteText(pendingProperties, (VersionedPropertyStore)cachedData, ConstantTable.zbp + unicodeOffset, JoinAddresses(message.__nef2d127de37b942baad06145()), encoding);
+            WriteText(pendingProperties, (VersionedPropertyStore)cachedData, ConstantTable.zbp + unicodeOffset, JoinAddresses(message.CarbonCopyAddresses()), encoding);
             WriteText(pendingProperties, (VersionedPropertyStore)cachedData, ConstantTable.zbm + unicodeOffset, JoinAddresses(message.ToAddresses()), encoding);
             WriteText(pendingProperties, (VersionedPropertyStore)cachedData, ConstantTable.zxv + unicodeOffset, message.ToMimeString(), encoding);
 
@@ -134,10 +134,10 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             {
                 plainBody = RtfTextConverter.TryTransformUnicode(htmlBody);
             }
-            plainBody = message.__n6b51d431df5d7f141cbececc(plainBody);
+            plainBody = message.AppendEvaluationWarning(plainBody);
             if (!string.IsNullOrEmpty(htmlBody))
             {
-                htmlBody = message.__n6b51d431df5d7f141cbececc(htmlBody);
+                htmlBody = message.AppendEvaluationWarning(htmlBody);
             }
             WriteText(pendingProperties, (VersionedPropertyStore)cachedData, ConstantTable.ywo + unicodeOffset, plainBody, encoding);
             WriteText(pendingProperties, (VersionedPropertyStore)cachedData, ConstantTable.zge + unicodeOffset, message.MessageId(), encoding);
@@ -161,16 +161,16 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
                         // Relative image locations are rewritten as cid references before
                         // conversion. For example, src="logo.png" becomes src="cid:logo.png".
                         // Absolute URIs are left unchanged.
-                        using (System.Collections.Generic.IEnumerator<ContentEntry> views = message.AlternateViews2().GetEnumerator())
+                        using (System.Collections.Generic.IEnumerator<MimeEntity2> views = message.AlternateViews2().GetEnumerator())
                         {
                             while (views.MoveNext())
                             {
-                                ContentEntry view = views.Current;
-                                if (view.ys() == null || view.ys().IsAbsoluteUri)
+                                ContentEntry view = (ContentEntry)views.Current;
+                                if (view.GetContentLink() == null || view.GetContentLink().IsAbsoluteUri)
                                 {
                                     continue;
                                 }
-                                string location = view.ys().OriginalString;
+                                string location = view.GetContentLink().OriginalString;
                                 string oldSource = string.Format("src=\"{0}\"", location);
                                 string newSource = string.Format("src=\"cid:{0}\"", location);
                                 htmlBody = htmlBody.Replace(oldSource, newSource);
@@ -182,9 +182,9 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
                     // The RTF text is encoded with whatever encoding the detector picks for it,
                     // not with the message code page.
                     TextEncodingHelper detector = new TextEncodingHelper();
-                    detector.imx(rtfText);
-                    System.Text.Encoding rtfEncoding = System.Text.Encoding.GetEncoding(detector.imy());
-                    detector.inc();
+                    detector.Append(rtfText);
+                    System.Text.Encoding rtfEncoding = System.Text.Encoding.GetEncoding(detector.ScanCurrent());
+                    detector.Reset();
                     rtfBytes = rtfEncoding.GetBytes(rtfText);
                     // Removing first means any earlier zyn value is replaced rather than kept.
                     GetEntries().__n5feceb66ffc86f38d952786c(ConstantTable.zyn);
@@ -205,7 +205,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             }
             string unsentHeader = "X-Unsent";
             // Only the exact header value "1" marks the message as unsent.
-            if (message.GetContacts().xf(unsentHeader) && message.GetContacts()[unsentHeader] == "1")
+            if (message.GetContacts().ContainsHeader(unsentHeader) && message.GetContacts()[unsentHeader] == "1")
             {
                 flags |= RenvoNex.Outlook.OutlookMessageFlags.Unsent;
             }
@@ -243,11 +243,11 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 
             // These receipt requests depend only on the headers being present. Their values are
             // never read.
-            if (message.GetContacts().xf("Disposition-Notification-To"))
+            if (message.GetContacts().ContainsHeader("Disposition-Notification-To"))
             {
                 SaveEntry(PropertyValue.CreateWithTag(2293771L, 1L));
             }
-            if (message.GetContacts().xf("Return-Receipt-To"))
+            if (message.GetContacts().ContainsHeader("Return-Receipt-To"))
             {
                 SaveEntry(PropertyValue.CreateWithTag(ConstantTable.zri, 1L));
             }
@@ -264,7 +264,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
                     // that matches. It returns null when nothing matches.
                     if (recipient.__n4b227777d4dd1fc61c6f884f() == name.Trim())
                     {
-                        return recipient.eyf.__n6b86b273ff34fce19d6b804e(ConstantTable.zci).Data();
+                        return recipient.Entries.__n6b86b273ff34fce19d6b804e(ConstantTable.zci).Data();
                     }
                 }
             }
@@ -274,27 +274,27 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         internal string EmbedImageAsRtf(string rtf, ContentEntry entry)
         {
             // Parts that are not images leave the RTF unchanged.
-            if (!entry.za().MediaType.StartsWith("image/"))
+            if (!entry.GetContentType().MediaType.StartsWith("image/"))
             {
                 return rtf;
             }
 
-            string reference = string.Concat("cid:", entry.yy());
+            string reference = string.Concat("cid:", entry.GetContentId());
             // Absolute locations, and ids shaped like a GUID, are referenced by their original
             // location instead of by a cid reference.
-            if (entry.ys() != null && (entry.ys().IsAbsoluteUri || RtfCompression.IsGuidString(entry.yy())))
+            if (entry.GetContentLink() != null && (entry.GetContentLink().IsAbsoluteUri || RtfCompression.IsGuidString(entry.GetContentId())))
             {
-                reference = entry.ys().OriginalString;
+                reference = entry.GetContentLink().OriginalString;
             }
 
             // The placeholder must match the RTF text exactly. For example, reference "cid:abc"
             // gives "{\*\InlineImg cid:abc;}".
             string placeholder = string.Format("{{\\*\\InlineImg {0};}}", reference);
             System.Text.StringBuilder picture = new System.Text.StringBuilder();
-            System.IO.Stream imageStream = entry.yw();
+            System.IO.Stream imageStream = entry.GetContentStream();
             using (System.IO.MemoryStream converted = new System.IO.MemoryStream())
             {
-                switch (entry.za().MediaType)
+                switch (entry.GetContentType().MediaType)
                 {
                     case "image/jpeg":
                         picture.Append("\\jpegblip\\hex ");

@@ -4,7 +4,7 @@ using System.Text;
 using System.IO;
 using System.Collections;
 
-internal class ContactExporter : MimeConverter
+internal class ContactExporter : MessageConverter
 {
     #region MAPI_PROPS
     private const long PR_NORMALIZED_SUBJECT = 0x0E1D001FL;
@@ -36,7 +36,7 @@ internal class ContactExporter : MimeConverter
     /// Each call returns a fresh exporter with an empty FieldValues, so overrides set on this
     /// instance are not carried over.
     /// </summary>
-    public override MimeConverter CreateInstance()
+    public override MessageConverter CreateNew()
     {
         return new ContactExporter();
     }
@@ -78,7 +78,7 @@ internal class ContactExporter : MimeConverter
     }
     #endregion AddProperty
 
-    protected override void ConvertBody(
+    protected override void ApplyHtmlBody(
         MailMessage2 mtnMsg, OutlookMessage2 imsg)
     {
         string bodyHtml = null;
@@ -100,7 +100,7 @@ internal class ContactExporter : MimeConverter
 
         // The base conversion must run before the HTML body is read, because it is what fills
         // mtnMsg.HtmlBody; the field block built above is spliced into that result.
-        base.ConvertBody(mtnMsg, imsg);
+        base.ApplyHtmlBody(mtnMsg, imsg);
 
         bodyHtml = mtnMsg.HtmlBody;
         cpos = 0;

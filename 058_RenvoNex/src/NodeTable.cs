@@ -494,13 +494,13 @@ internal partial class NodeTable {
 			char c = chars[start];
 			// Hidden text is stored but never passed to the encoder.
 			if (encoder != null && kind != TextFlags.HiddenText) {
-				encoder.imx(c);
+				encoder.Append(c);
 			}
 			buffer[position] = c;
 			return;
 		}
 		if (encoder != null && kind != TextFlags.HiddenText) {
-			encoder.imx(chars, start, count);
+			encoder.Append(chars, start, count);
 		}
 		// The buffer is circular: the copy wraps to index 0 once it reaches the end of the array.
 		int firstPart = Math.Min(count, buffer.Length - position);
@@ -629,7 +629,7 @@ internal partial class NodeTable {
 	/// Valid only after EnableEncoder; with no encoder this throws NullReferenceException.
 	/// </summary>
 	internal int GetEncodedLength() {
-		return encoder.imy();
+		return encoder.ScanCurrent();
 	}
 
 	internal TableRowRef GetRow(Operand operand) {
@@ -694,7 +694,7 @@ internal partial class NodeTable {
 		lastKind = TextFlags.None;
 		lastHeader = 0;
 		if (encoder != null) {
-			encoder.inc();
+			encoder.Reset();
 		}
 		nodeCount = 1;
 		Nodes[1].Type = (CalendarType)1;

@@ -102,7 +102,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         OutlookAttachment attachment;
         bool hasCalendar = false;
 
-        if (part.GetContentType().MediaType == "messageImpl/rfc822")
+        if (part.GetContentType().MediaType == "message/rfc822")
         {
             // Convert the embedded message
             MailMessage2 message = MailMessage2.LoadFromStreamWithFormat(part.GetContentStream(), MessageFormat.GetMht());

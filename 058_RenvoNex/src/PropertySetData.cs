@@ -3,19 +3,19 @@ using System.IO;
 
 internal class PropertySetData : EntryWriter
 {
-    public override void WriteEntry(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage storage)
+    public override void Load(PropertyWriter2 writer, ArchiveEntry entry, StreamStorage storage)
     {
         try
         {
-            MemoryStream stream = storage.GetStream(entry.GetStreamName());
+            MemoryStream stream = storage.GetStream(entry.Name());
             // A negative length or one longer than the stream is treated as a parse failure, which
             // the catch below swallows, so nothing is written.
-            if (entry.ContentLength < 0 || entry.ContentLength > stream.Length)
+            if (entry.ContentLength() < 0 || entry.ContentLength() > stream.Length)
             {
                 throw new ParseException();
             }
             byte[] data = new byte[entry.ContentLength()];
-            stream.Read(data, 0, (int)entry.ContentLength);
+            stream.Read(data, 0, (int)entry.ContentLength());
             ReadPropertySet(writer, data);
         }
         catch (ParseException)
@@ -42,9 +42,9 @@ internal class PropertySetData : EntryWriter
         int length = data.Length;
         // Each move must land strictly inside the data; landing on or past the end throws.
         AdvancePosition(ref position, 8, length);
-        writer.AddProperty(ReadInt32(data, position), PropertyItem.DefaultTypeCode, Constants.NextRecipientIdTag);
+        writer.__n5feceb66ffc86f38d952786c(ReadInt32(data, position), PropertyItem.DefaultTypeCode, Constants.NextRecipientIdTag);
         AdvancePosition(ref position, 4, length);
-        writer.AddProperty(ReadInt32(data, position), PropertyItem.DefaultTypeCode, Constants.NextAttachmentIdTag);
+        writer.__n5feceb66ffc86f38d952786c(ReadInt32(data, position), PropertyItem.DefaultTypeCode, Constants.NextAttachmentIdTag);
         // Skips to the reserved block; if its 8 bytes are all zero they are stepped over,
         // otherwise the position stays at its start.
         AdvancePosition(ref position, 11, length);
@@ -80,7 +80,7 @@ internal class PropertySetData : EntryWriter
             int flags = data[start + 4];
             // The value is the last 8 bytes of the entry.
             PropertyItem item = CreatePropertyItem(data, start + 8, 8L, flags, tag);
-            writer.AddPropertyItem(item, flags, tag);
+            writer.__n5feceb66ffc86f38d952786c(item, flags, tag);
         }
     }
 
@@ -110,19 +110,19 @@ internal class PropertySetData : EntryWriter
         return false;
     }
 
-    public override PropertyValue CreateNew()
+    public override PropertyValue CreateEntry()
     {
         return new PropertySetData();
     }
 
-    public override string Name
+    public override string Name()
     {
-        get { return "PropertySet"; }
+        return "PropertySet";
     }
 
-    public override long MaxLength
+    public override long Size()
     {
-        get { return 9223372036854774807L; }
+        return 9223372036854774807L;
     }
 
     public PropertySetData()

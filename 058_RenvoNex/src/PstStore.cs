@@ -949,9 +949,9 @@ internal class PstStore : System.IDisposable {
 		}
 		string rtfText = RtfTextConverter.ToRtf(html);
 		TextEncodingHelper helper = new TextEncodingHelper();
-		helper.imx(rtfText);
-		System.Text.Encoding rtfEncoding = System.Text.Encoding.GetEncoding(helper.imy());
-		helper.inc();
+		helper.Append(rtfText);
+		System.Text.Encoding rtfEncoding = System.Text.Encoding.GetEncoding(helper.ScanCurrent());
+		helper.Reset();
 		byte[] rtfBytes = rtfEncoding.GetBytes(rtfText);
 		// RTF built from the HTML replaces any RTF set just above. ztw is set to 0 only when the
 		// earlier step did not set it.

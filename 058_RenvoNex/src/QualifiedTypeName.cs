@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Collections;
 using System;
-internal class QualifiedTypeName : EntryDescriptor, IStoreReader
+internal partial class QualifiedTypeName : EntryDescriptor, IStoreReader
 {
 	private string baseName;
 	internal QualifiedTypeName(NativeFileInfo fileInfo) : base(fileInfo)

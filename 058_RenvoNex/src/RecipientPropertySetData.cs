@@ -10,19 +10,19 @@ internal class RecipientPropertySetData : PropertySetData
         PropertySetData.AdvancePosition(ref position, 7, length);
     }
 
-    public override PropertyValue CreateNew()
+    public override PropertyValue CreateEntry()
     {
         return new RecipientPropertySetData();
     }
 
-    public override string RecipientPropertySetName
+    public override string Name()
     {
-        get { return "RecipPropertySet"; }
+        return "RecipPropertySet";
     }
 
-    public override long MaxLength
+    public override long Size()
     {
-        get { return 9223372036854774804L; }
+        return 9223372036854774804L;
     }
 
     public RecipientPropertySetData()

@@ -20,8 +20,8 @@ internal class RecipientSerializer : EntryBase2
 		parameters.currentCodePage = ((RecordTableBase)(object)A_0).CodePage;
 		foreach (ArchiveEntry item in A_2)
 		{
-			PropertyValue items = parameters.ResolveName(item.__nef2d127de37b942baad06145());
-			items.__n5feceb66ffc86f38d952786c(parameters, item, A_3);
+			PropertyValue items = parameters.ResolveName(item.Name());
+			items.Load(parameters, item, A_3);
 		}
 		// Nothing is written if no entry produced a record.
 		if (parameters.GetRecords().Count <= 0)
@@ -31,24 +31,18 @@ internal class RecipientSerializer : EntryBase2
 		A_0.__n5feceb66ffc86f38d952786c(parameters, PropertyItem.DefaultTypeCode, Size());
 	}
 
-	public override PropertyValue CreateSerializer()
+	public override PropertyValue CreateEntry()
 	{
 		return new RecipientSerializer();
 	}
 
-	public override string ElementName
+	public override string Name()
 	{
-		get
-		{
-			return "Recipient";
-		}
+		return "Recipient";
 	}
 
-	public override long TypeId
+	public override long Size()
 	{
-		get
-		{
-			return 9223372036854774806L;
-		}
+		return 9223372036854774806L;
 	}
 }

@@ -164,9 +164,9 @@ internal class RecordTable : IStorageRecord
         return 24 * GetEntries().Count + 8;
     }
 
-    public BorderStyle Header()
+    public BorderStyle Header
     {
-        return BorderStyle.SubnodeLeaf;
+        get { return BorderStyle.SubnodeLeaf; }
     }
 
     public EntryLocation Metadata()

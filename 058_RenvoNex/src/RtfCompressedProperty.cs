@@ -4,11 +4,11 @@
 /// </summary>
 internal class RtfCompressedProperty : EntryWriter
 {
-	protected override void WriteValue(byte[] data, PropertyWriter2 writer)
+	protected override void Write(byte[] data, PropertyWriter2 writer)
 	{
 		// The compressed bytes are always written first, even when data is null or cannot be
 		// decompressed.
-		writer.__n5feceb66ffc86f38d952786c(new PropertyItem(EntrySize, PropertyItem.DefaultTypeCode, data), PropertyItem.DefaultTypeCode, EntrySize);
+		writer.__n5feceb66ffc86f38d952786c(new PropertyItem(Size(), PropertyItem.DefaultTypeCode, data), PropertyItem.DefaultTypeCode, Size());
 		if (data != null)
 		{
 			byte[] decompressed;
@@ -22,23 +22,17 @@ internal class RtfCompressedProperty : EntryWriter
 	/// <summary>
 	/// Keeps no state of its own, so a new instance serves as the clone.
 	/// </summary>
-	public override PropertyValue Clone()
+	public override PropertyValue CreateEntry()
 	{
 		return new RtfCompressedProperty();
 	}
-	public override string Name
+	public override string Name()
 	{
-		get
-		{
-			return DefaultName;
-		}
+		return DefaultName;
 	}
-	public override long PropertyTag
+	public override long Size()
 	{
-		get
-		{
-			return DefaultTag;
-		}
+		return DefaultTag;
 	}
 	public static string DefaultName
 	{

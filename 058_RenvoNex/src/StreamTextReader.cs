@@ -258,7 +258,7 @@ internal class StreamTextReader : TokenReaderBase
 		}
 	}
 
-	protected override void ReleaseResources()
+	protected override void DisposeCore()
 	{
 		if (rewindBuffer is IDisposable)
 		{
@@ -272,7 +272,7 @@ internal class StreamTextReader : TokenReaderBase
 		block = null;
 		preamble = null;
 		decodeState = null;
-		base.ReleaseResources();
+		base.DisposeCore();
 	}
 
 	/// <summary>
@@ -361,7 +361,7 @@ internal class StreamTextReader : TokenReaderBase
 		return true;
 	}
 
-	public override bool ReadBuffer(ref char[] buffer, ref int start, ref int end, ref int limit)
+	public override bool ReadBlock(ref char[] buffer, ref int start, ref int end, ref int limit)
 	{
 		// When the char buffer is full and cannot be made larger, the method returns without
 		// reading more so the caller can consume what is already there.
@@ -546,14 +546,14 @@ internal class StreamTextReader : TokenReaderBase
 		return endOfData;
 	}
 
-	public override int SetBufferLength(int length, int unused)
+	public override int Read(int length, int unused)
 	{
 		charEnd = length;
 		charBuffer[length] = '\0';
 		return length;
 	}
 
-	public override void AdvanceCharPos(int count)
+	public override void Skip(int count)
 	{
 		charStart += count;
 	}
@@ -615,7 +615,7 @@ internal class StreamTextReader : TokenReaderBase
 		return true;
 	}
 
-	public override void SetDecodeState(IFlushable state)
+	public override void Attach(IFlushable state)
 	{
 		// With a rewind limit of zero no bytes can be replayed, so a state is never taken on.
 		if (maxRewindBytes == 0 && state != null)

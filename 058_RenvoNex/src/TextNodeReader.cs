@@ -71,10 +71,10 @@ internal class TextNodeReader
         }
 
         /// <summary>
-        /// Feed takes one code point; any char outside the BMP fails the match, since keywords hold
+        /// Write(int) takes one code point; any char outside the BMP fails the match, since keywords hold
         /// single chars only.
         /// </summary>
-        public void Feed(int codePoint)
+        public void Write(int codePoint)
         {
             if (TextNodeReader.GetCharCount(codePoint) != 1)
             {
@@ -108,7 +108,7 @@ internal class TextNodeReader
             failed = true;
         }
 
-        public void FeedSpan(char[] buffer, int index, int count)
+        public void Write(char[] buffer, int index, int count)
         {
             int end = index + count;
             while (index < end)
@@ -146,9 +146,9 @@ internal class TextNodeReader
             get { return failed; }
         }
 
-        bool CharSink.IsFull
+        bool CharSink.IsFull()
         {
-            get { return Failed; }
+            return Failed;
         }
 
         internal bool IsComplete
@@ -175,7 +175,7 @@ internal class TextNodeReader
         /// re-testing the char against the keyword's first letter, so overlaps such as "aab" in
         /// "aaab" can be missed.
         /// </summary>
-        public void Feed(int codePoint)
+        public void Write(int codePoint)
         {
             if (TextNodeReader.GetCharCount(codePoint) == 1 && keyword[position] == CharClassifier.ToAsciiLower((char)codePoint))
             {
@@ -189,7 +189,7 @@ internal class TextNodeReader
             position = 0;
         }
 
-        public void FeedSpan(char[] buffer, int index, int count)
+        public void Write(char[] buffer, int index, int count)
         {
             int end = index + count;
             // Stops scanning once matched; position stays at keyword length, so later input cannot
@@ -217,9 +217,9 @@ internal class TextNodeReader
             get { return matched; }
         }
 
-        bool CharSink.IsFull
+        bool CharSink.IsFull()
         {
-            get { return Succeeded; }
+            return Succeeded;
         }
 
         internal bool IsMatched
@@ -891,7 +891,7 @@ internal class TextNodeReader
         // IsFull check.
         if (index + 1 == range.End && this.NodeArray[index].Kind == ProtectionMask.Text)
         {
-            sink.FeedSpan(this.Chars, offset, this.NodeArray[index].Length);
+            sink.Write(this.Chars, offset, this.NodeArray[index].Length);
             return;
         }
         while (index != range.End)
@@ -903,17 +903,17 @@ internal class TextNodeReader
             }
             // Stops as soon as the sink reports full, which lets keyword matchers end the walk
             // early on failure or success.
-            if (sink.IsFull)
+            if (sink.IsFull())
             {
                 return;
             }
             if (this.NodeArray[index].Kind != ProtectionMask.Character)
             {
-                sink.FeedSpan(this.Chars, offset, this.NodeArray[index].Length);
+                sink.Write(this.Chars, offset, this.NodeArray[index].Length);
             }
             else
             {
-                sink.Feed(this.NodeArray[index].Value);
+                sink.Write(this.NodeArray[index].Value);
             }
             offset += this.NodeArray[index].Length;
             index++;
@@ -940,7 +940,7 @@ internal class TextNodeReader
                 this.AdvanceUntilNode(ref index, ref offset, range.End);
                 continue;
             }
-            if (sink.IsFull)
+            if (sink.IsFull())
             {
                 return;
             }
@@ -952,21 +952,21 @@ internal class TextNodeReader
                     {
                         // separators holds a space then CR LF: index 0 for one char gives the
                         // space, index 1 for two chars gives CRLF.
-                        sink.FeedSpan(TextNodeReader.separators, 0, 1);
+                        sink.Write(TextNodeReader.separators, 0, 1);
                     }
                     else
                     {
-                        sink.FeedSpan(TextNodeReader.separators, 1, 2);
+                        sink.Write(TextNodeReader.separators, 1, 2);
                     }
                     mode = SyncMode.None;
                 }
                 if (this.NodeArray[index].Kind != ProtectionMask.Character)
                 {
-                    sink.FeedSpan(this.Chars, offset, this.NodeArray[index].Length);
+                    sink.Write(this.Chars, offset, this.NodeArray[index].Length);
                 }
                 else
                 {
-                    sink.Feed(this.NodeArray[index].Value);
+                    sink.Write(this.NodeArray[index].Value);
                 }
             }
             else if (this.NodeArray[index].Flags == FlagMask.LineBreak)

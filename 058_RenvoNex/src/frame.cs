@@ -1,3 +1,6 @@
+// EntryTable is a node chunk of the PageFile copy of the PST store (PstStore.2 / PageFile / BlockTreeReader, left out in
+// RenvoNex.R2.props); the compiled store is PstStore -> PstWriter -> DataStore.
+#if RENVONEX_PAGEFILE_COPY
 internal class EntryTable : Chunk {
     private byte formatVersion;
     private byte reserved;
@@ -116,6 +119,7 @@ internal class EntryTable : Chunk {
         }
     }
 }
+#endif
 internal partial class NodeId {
     private readonly ExtendedCodeKind nodeKind;
     private readonly uint index;
@@ -146,6 +150,9 @@ internal partial class NodeId {
         get { return index; }
     }
 }
+// FileHeader of the PageFile copy (CurrentFormat/PropertyStore/NextPage/...): out with PageFile; the compiled header is
+// FileHeader.cs (GetFormatKind/RootInfo/BidNext/..., the names DataStore reads).
+#if RENVONEX_PAGEFILE_COPY
 internal class FileHeader {
     private enum ClientFileFormatVersion : int {
         OstVersion = 12,
@@ -471,6 +478,7 @@ internal class FileHeader {
         return true;
     }
 }
+#endif
 internal sealed class MessageHolder : ICurrentItem {
     private ContentLineCollection contentLines;
     private Folder folder;

@@ -33,7 +33,7 @@ internal partial class ContentParser
             {
                 continue;
             }
-            PdfDictionary dic = cross.ResolveObject(propValues[i]) as PdfDictionary;
+            PdfDictionary dic = cross.ResolveReference(propValues[i]) as PdfDictionary;
             List<string> names = new List<string>();
             if (!(dic.ᜈ(PdfNamedAction.DecryptString("", stringKey)).ToString() != PdfNamedAction.DecryptString("", stringKey)))
             {
@@ -57,7 +57,7 @@ internal partial class ContentParser
                     continue;
                 }
                 string s = default(string);
-                PdfArray array = cross.ResolveObject(entry.Value) as PdfArray;
+                PdfArray array = cross.ResolveReference(entry.Value) as PdfArray;
                 int count = array.Count();
                 for (int w = 0; w < count; w++)
                 {
@@ -80,7 +80,7 @@ internal partial class ContentParser
             {
                 continue;
             }
-            PdfDictionary action = cross.ResolveObject(propValues[r]) as PdfDictionary;
+            PdfDictionary action = cross.ResolveReference(propValues[r]) as PdfDictionary;
             string actionName = string.Empty;
             if (action.ᜆ(PdfNamedAction.DecryptString("", stringKey)))
             {

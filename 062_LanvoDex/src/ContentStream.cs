@@ -458,12 +458,12 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
     private byte[] CompressContent(sprỘ writer)
     {
         LanvoDex.PdfCompressionLevel compressionLevel = LanvoDex.PdfCompressionLevel.None;
-        if (writer.Document() != null)
+        if (writer.Document != null)
         {
-            compressionLevel = writer.Document().CompressionLevel;
-            if (writer.Document() is LanvoDex.PdfNewDocument)
+            compressionLevel = writer.Document.CompressionLevel;
+            if (writer.Document is LanvoDex.PdfNewDocument)
             {
-                LanvoDex.PdfNewDocument document = (LanvoDex.PdfNewDocument)writer.Document();
+                LanvoDex.PdfNewDocument document = (LanvoDex.PdfNewDocument)writer.Document;
                 if (document.Conformance == LanvoDex.PdfConformanceLevel.Pdf_A1B || document.Conformance == LanvoDex.PdfConformanceLevel.Pdf_X1A2001)
                 {
                     this.DecompressIfNeeded();
@@ -478,9 +478,9 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
             this.AddFilter("FlateDecode");
             return array;
         }
-        if (!flag && writer.Document() is LanvoDex.PdfNewDocument)
+        if (!flag && writer.Document is LanvoDex.PdfNewDocument)
         {
-            LanvoDex.PdfNewDocument newDocument = (LanvoDex.PdfNewDocument)writer.Document();
+            LanvoDex.PdfNewDocument newDocument = (LanvoDex.PdfNewDocument)writer.Document;
             if (newDocument.Conformance != LanvoDex.PdfConformanceLevel.Pdf_A1B
                 && newDocument.Conformance != LanvoDex.PdfConformanceLevel.Pdf_X1A2001
                 && !this.ᜆ(PdfNamedAction.DecryptString("", 1))
@@ -536,11 +536,11 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
 
     private byte[] EncryptContent(byte[] data, sprỘ writer)
     {
-        LanvoDex.PdfDocumentBase document = writer.Document();
+        LanvoDex.PdfDocumentBase document = writer.Document;
         EncryptionHandler encryptor = document.Security.Encryptor;
         if (encryptor.EncryptionEnabled() && !this.isFlushed)
         {
-            data = encryptor.ComputeObjectKey(document.CurrentSavingObj.mbm, data, true);
+            data = encryptor.ComputeObjectKey(document.CurrentSavingObj.ObjectNumber, data, true);
         }
         return data;
     }

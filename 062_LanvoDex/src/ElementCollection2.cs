@@ -8,7 +8,7 @@ using System.Text;
 using FontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle;
 
 [DefaultMember("Item")]
-internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerator, IEnumerable
+internal partial class ElementCollection2 : BaseElement, ILayerStateful, IEnumerator, IEnumerable
 {
 	internal ElementCollection2()
 	{
@@ -168,7 +168,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		PropagateToParent();
 	}
 
-	void IElementList.Reset()
+	void ILayerStateful.Reset2()
 	{
 		elementStore.Reset();
 	}
@@ -178,12 +178,12 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		elementStore.Reset();
 	}
 
-	bool IElementList.NextRow()
+	bool ILayerStateful.IsActive()
 	{
 		return elementStore.AdvanceLine();
 	}
 
-	bool IElementList.MoveNext()
+	bool ILayerStateful.IsVisible()
 	{
 		return elementStore.MoveToNextItem();
 	}
@@ -198,10 +198,10 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 		return moved;
 	}
 
-	internal IElementList Rewind()
+	internal ILayerStateful Rewind()
 	{
-		IElementList result = this;
-		result.Reset();
+		ILayerStateful result = this;
+		result.Reset2();
 		return result;
 	}
 
@@ -989,9 +989,9 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	[SpecialName]
-	ElementWrapper IElementList.Current()
+	ItemLocation ILayerStateful.Layer()
 	{
-		return elementStore.Current();
+		return elementStore.Cursor;
 	}
 
 	[SpecialName]
@@ -1005,7 +1005,7 @@ internal partial class ElementCollection2 : BaseElement, IElementList, IEnumerat
 	}
 
 	public override object Current { get {
-		return elementStore.Current();
+		return elementStore.Cursor;
 	} }
 
 	[SpecialName]

@@ -6,7 +6,7 @@ using LanvoDex.IO;
 /// <summary>
 /// Represents an embedded pdf object reference.
 /// </summary>
-internal class IndirectReference : PdfObject {
+internal partial class IndirectReference : PdfObject {
 	public readonly long ObjectNumber;
 	public readonly int Generation;
 
@@ -140,7 +140,7 @@ internal class IndirectReference : PdfObject {
     /// Writes the object identifier to the specified writer.
     /// </summary>
     /// <param name="writer">The writer.</param>
-    public void Accept(PdfObjectWriter writer)
+    public void Accept(PdfWriter writer)
     {
         writer.WriteName(ToString());
     }

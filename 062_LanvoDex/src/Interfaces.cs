@@ -249,8 +249,8 @@ internal interface ICloneableSink : ICloneable
 /// </summary>
 internal interface IBoolLong
 {
-	bool GetStatus { get; }
-	bool IsModified { get; }
+	bool GetStatus();
+	bool IsModified();
 	void Write(EncryptionHandler handler, long objectNumber);
 }
 

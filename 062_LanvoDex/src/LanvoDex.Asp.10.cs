@@ -792,7 +792,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             PdfArray numbers = new PdfArray();
             pageLabels.ᜀ(PdfNamedAction.DecryptString("", 12), numbers);
             PdfObject pagesEntry = this.Catalog.ᜈ(PdfNamedAction.DecryptString("", 12));
-            PdfDictionary pages = base.CrossTable.ResolveObject(pagesEntry) as PdfDictionary;
+            PdfDictionary pages = base.CrossTable.ResolveReference(pagesEntry) as PdfDictionary;
             PdfArray kids = pages.ᜈ(PdfNamedAction.DecryptString("", 12)) as PdfArray;
 
             int pageIndex = 0;
@@ -847,7 +847,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 
         private void ReadTaggedFlag()
         {
-            PdfDictionary markInfo = base.CrossTable.Trailer().ᜈ(PdfNamedAction.DecryptString("", 17)) as PdfDictionary;
+            PdfDictionary markInfo = base.CrossTable.Trailer.ᜈ(PdfNamedAction.DecryptString("", 17)) as PdfDictionary;
             if (markInfo == null || !markInfo.ᜆ(PdfNamedAction.DecryptString("", 17)))
                 return;
             sprំ marked = markInfo.ᜈ(PdfNamedAction.DecryptString("", 17)) as sprំ;
@@ -924,8 +924,8 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 
         private spr᪽ CreateCatalog()
         {
-            spr᪽ catalog = new spr᪽(this, base.CrossTable.Trailer());
-            this.PdfObjects.ᜀ(base.CrossTable.Trailer(), catalog);
+            spr᪽ catalog = new spr᪽(this, base.CrossTable.Trailer);
+            this.PdfObjects.ᜀ(base.CrossTable.Trailer, catalog);
             PdfDictionary dictionary = catalog;
             if (dictionary != null)
                 this.CheckCatalogFlags(dictionary);

@@ -142,21 +142,21 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer {
 		float b = r[1] * 255;
 		float r1 = r[0] * 255;
 		if (A_1 == PdfNamedAction.DecryptString("", 12)) {
-			if (CurrentState().FillColor() == Color.Empty)
-				CurrentState().FillColor(Color.FromArgb(255, (byte)g, (byte)b, (byte)r1));
+			if (CurrentState().FillColor == Color.Empty)
+				CurrentState().FillColor = Color.FromArgb(255, (byte)g, (byte)b, (byte)r1);
 			else
 			{
 				ColorState istate = CurrentState();
-				istate.FillColor(Color.FromArgb((int)CurrentState().FillColor().A, (byte)g, (byte)b, (byte)r1));
+				istate.FillColor = Color.FromArgb((int)CurrentState().FillColor.A, (byte)g, (byte)b, (byte)r1);
 			}
 		}
 		else {
-			if (CurrentState().StrokeColor() == Color.Empty)
-				CurrentState().StrokeColor(Color.FromArgb(255, (byte)g, (byte)b, (byte)r1));
+			if (CurrentState().StrokeColor == Color.Empty)
+				CurrentState().StrokeColor = Color.FromArgb(255, (byte)g, (byte)b, (byte)r1);
 			else
 			{
 				ColorState istate = CurrentState();
-				istate.StrokeColor(Color.FromArgb((int)CurrentState().StrokeColor().A, (byte)g, (byte)b, (byte)r1));
+				istate.StrokeColor = Color.FromArgb((int)CurrentState().StrokeColor.A, (byte)g, (byte)b, (byte)r1);
 			}
 		}
 	}
@@ -282,7 +282,7 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer {
 	}
 	private void ProcessGraphicsState(string[] A_0) {
 		if (A_0.Length > 0) {
-			GraphicsState gs = Canvas().Save();
+			System.Drawing.Drawing2D.GraphicsState gs = Canvas().Save();
 			if (flipHorizontal)
 				Canvas().TranslateTransform(-1, 0);
 			else

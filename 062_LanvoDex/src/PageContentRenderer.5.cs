@@ -14,7 +14,7 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
         string str, text;
         float x;
         int width, align;
-        GraphicsState state;
+        System.Drawing.Drawing2D.GraphicsState state;
         ContentStreamParser parser;
         PageContentRenderer renderer;
         const int TD_NAMEDACTION_TYPE = 7;
@@ -83,7 +83,7 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
         TD_NAMEDACTION_TYPE = 6;
 
         SaveState();
-        GraphicsState state = Canvas().Save();
+        System.Drawing.Drawing2D.GraphicsState state = Canvas().Save();
 
         if (type == PdfNamedAction.DecryptString("", TD_NAMEDACTION_TYPE) || type == PdfNamedAction.DecryptString("", TD_NAMEDACTION_TYPE))
         {
@@ -152,7 +152,7 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
     private void RenderContent(Operation operation)
     {
         char text;
-        GraphicsState state;
+        System.Drawing.Drawing2D.GraphicsState state;
         Dictionary<string, int> dictionary;
         string name, str;
         string[] operands;

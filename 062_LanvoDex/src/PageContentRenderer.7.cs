@@ -344,7 +344,7 @@ internal partial class PageContentRenderer : IDisposable
 	}
 	private void SaveState()
 	{
-		GraphicsState state = Canvas().Save();
+		System.Drawing.Drawing2D.GraphicsState state = Canvas().Save();
 		colorStateStack.Push(currentState.ᜀ());
 		graphicsStateStack.Push(state);
 		matrixStack.Push(transformMatrix);

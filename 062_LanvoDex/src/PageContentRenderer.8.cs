@@ -13,7 +13,7 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
 {
     private void ShowTextString(string[] operands, string fontKey)
     {
-        GraphicsState state = this.Canvas().Save();
+        System.Drawing.Drawing2D.GraphicsState state = this.Canvas().Save();
         if (fontKey == PdfNamedAction.DecryptString("", 13))
         {
             this.WriteTextOffset();
@@ -81,7 +81,7 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
     public Type3FontGraphics BuildType3Graphics(PdfObject charProc, PdfDictionary fontDictionary, System.Drawing.Drawing2D.Matrix fontMatrix, Type3FontGraphics cachedGraphics)
     {
         Type3FontGraphics result = null;
-        GraphicsState state = this.Canvas().Save();
+        System.Drawing.Drawing2D.GraphicsState state = this.Canvas().Save();
         if (this.flipHorizontal)
         {
             this.Canvas().TranslateTransform(-1f, 0f);

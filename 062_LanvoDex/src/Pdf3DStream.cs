@@ -564,7 +564,7 @@ internal class Pdf3DStream : PdfDictionary, IBoolLong
         EncryptionHandler encryptor = document.Security.Encryptor;
         if (encryptor.EncryptionEnabled && m_encryptionDisabled == false)
         {
-            remoteDara = encryptor.ComputeObjectKey(document.CurrentSavingObj.mbm, remoteDara, true);
+            remoteDara = encryptor.ComputeObjectKey(document.CurrentSavingObj.ObjectNumber, remoteDara, true);
         }
         return remoteDara;
     }

@@ -80,7 +80,7 @@ internal partial class PdfGraphicsAdapter : IDisposable
         ResetState();
         Dispose2();
         PdfGraphicsState pdfState = Canvas().Save();
-        GraphicsState state = Graphics().Save();
+        System.Drawing.Drawing2D.GraphicsState state = Graphics().Save();
         savedStates[state] = pdfState;
         return state;
     }

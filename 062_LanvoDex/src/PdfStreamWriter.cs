@@ -1,4 +1,4 @@
-internal class PdfStreamWriter : BrilaLioWriter
+internal partial class PdfStreamWriter : BrilaLioWriter
 {
     private ContentStream stream;
 

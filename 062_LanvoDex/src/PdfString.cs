@@ -417,7 +417,7 @@ internal partial class PdfString : PdfObject, IBoolLong
         }
         else
         {
-            long currentXref = doc.CurrentSavingObj.mbm;
+            long currentXref = doc.CurrentSavingObj.ObjectNumber;
             bytes = security.Encryptor.ComputeObjectKey(currentXref, bytes, true);
             return EscapeBytes(bytes);
         }
@@ -579,7 +579,7 @@ internal partial class PdfString : PdfObject, IBoolLong
             throw new ArgumentNullException(PdfNamedAction.DecryptString("敦㡒㉔㑖㙘⥚▜浞㝠㩢⥤", 11));
         }
 
-        writer.WriteBytes(Encrypt(writer.Document()));
+        writer.WriteBytes(Encrypt(writer.Document));
     }
 
     internal void Normalize()

@@ -4,7 +4,7 @@ using LanvoDex.Graphics;
 using System;
 using System.Drawing;
 
-internal class TextLayouter : ElementLayouter
+internal partial class TextLayouter : ElementLayouter
 {
 	private PdfStringFormat format;
 

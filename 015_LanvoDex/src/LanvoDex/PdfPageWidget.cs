@@ -7,10 +7,7 @@ using System.Globalization;
 
 using LanvoDex.Annotations;
 using LanvoDex.Exporting.XPS.Schema;
-using LanvoDex.Exporting.Text;
 using LanvoDex.General;
-using LanvoDex.Exporting.XPS.Forms;
-using LanvoDex.Exporting.XPS.Map;
 
 namespace LanvoDex
 {
@@ -34,13 +31,13 @@ namespace LanvoDex
                     Dictionary.ResolveNamedObject(CrossTable, PdfName.CropBox, PdfName.CropBox) as PdfArray;
 
                 float x1 =
-                    PdfNumberConverter.ExtractAction(array.GetItem(0)).FloatValue();
+                    NameUtil.ToNode(array.GetItem(0)).FloatValue();
                 float y1 =
-                    PdfNumberConverter.ExtractAction(array.GetItem(1)).FloatValue();
+                    NameUtil.ToNode(array.GetItem(1)).FloatValue();
                 float x2 =
-                    PdfNumberConverter.ExtractAction(array.GetItem(2)).FloatValue();
+                    NameUtil.ToNode(array.GetItem(2)).FloatValue();
                 float y2 =
-                    PdfNumberConverter.ExtractAction(array.GetItem(3)).FloatValue();
+                    NameUtil.ToNode(array.GetItem(3)).FloatValue();
 
                 float width = Math.Abs(x2 - x1);
                 float height = Math.Abs(y2 - y1);
@@ -67,10 +64,10 @@ namespace LanvoDex
                     array = Dictionary.ResolveNamedObject(CrossTable, PdfName.MediaBox, PdfName.MediaBox) as PdfArray;
                 }
 
-                float x1 = PdfNumberConverter.ExtractAction(array.GetItem(0)).FloatValue();
-                float y1 = PdfNumberConverter.ExtractAction(array.GetItem(1)).FloatValue();
-                float x2 = PdfNumberConverter.ExtractAction(array.GetItem(2)).FloatValue();
-                float y2 = PdfNumberConverter.ExtractAction(array.GetItem(3)).FloatValue();
+                float x1 = NameUtil.ToNode(array.GetItem(0)).FloatValue();
+                float y1 = NameUtil.ToNode(array.GetItem(1)).FloatValue();
+                float x2 = NameUtil.ToNode(array.GetItem(2)).FloatValue();
+                float y2 = NameUtil.ToNode(array.GetItem(3)).FloatValue();
 
                 float width = Math.Abs(x2 - x1);
                 float height = Math.Abs(y2 - y1);
@@ -103,16 +100,16 @@ namespace LanvoDex
             }
         }
 
-        internal override ResourceRegistry GetResources()
+        internal override PdfResources GetResources()
         {
-            ResourceRegistry resources = null;
+            PdfResources resources = null;
 
             // get from the page
             if (Dictionary.ContainsName(PdfName.Resources) && !converted)
             {
-                ContentStreamBase obj = Dictionary.GetValue(PdfName.Resources);
-                PdfResourceMap dic = ObjectResolver.WriteObject(obj) as PdfResourceMap;
-                resources = new ResourceRegistry(dic);
+                PdfObject obj = Dictionary.GetValue(PdfName.Resources);
+                PdfResourceMap dic = CrossTable.ResolveReference(obj) as PdfResourceMap;
+                resources = new PdfResources(dic);
 
                 if (object.ReferenceEquals(dic, obj))
                 {
@@ -120,7 +117,7 @@ namespace LanvoDex
                 }
                 else
                 {
-                    ObjectResolver.GetDocument().PdfObjects.Replace(dic, resources);
+                    CrossTable.Document.PdfObjects.Replace(dic, resources);
                 }
                 SetResources(resources);
             }
@@ -129,10 +126,10 @@ namespace LanvoDex
                 resources = base.GetResources();
 
                 // Get the page dictionary for inheriting purposes from parent nodes.
-                if ((resources.BuildResourceNames().Count == 0 || resources.GetEntries().Count == 0)
+                if ((resources.CollectEntries().Count == 0 || resources.GetEntries().Count == 0)
                     && Dictionary.ContainsName(PdfName.Parent))
                 {
-                    ContentStreamBase obj = Dictionary.GetValue(PdfName.Parent);
+                    PdfObject obj = Dictionary.GetValue(PdfName.Parent);
                     PdfResourceMap page = null;
 
                     if (obj is PdfItemHandle)
@@ -161,12 +158,12 @@ namespace LanvoDex
                         if (obj is PdfResourceMap && (obj as PdfResourceMap).GetEntries().Count > 0)
                         {
                             Dictionary.SetItem(PdfName.Resources, obj);
-                            resources = new ResourceRegistry(obj as PdfResourceMap);
+                            resources = new PdfResources(obj as PdfResourceMap);
                         }
                         else if (obj is PdfItemHandle)
                         {
                             Dictionary.SetItem(PdfName.Resources, obj);
-                            resources = new ResourceRegistry(
+                            resources = new PdfResources(
                                 (obj as PdfItemHandle).GetOrCreateObject() as PdfResourceMap);
                         }
                     }
@@ -186,9 +183,9 @@ namespace LanvoDex
                 throw new ArgumentNullException("crossTable");
 
             m_doc = doc;
-            ObjectResolver = crossTable;
+            PageContent = crossTable;
 
-            InitializeAnnotations();
+            LoadPageContents();
 
             Dictionary.AddChanging(
                 new CanvasRestoreCallback(BeforeWriteDictionary));
@@ -202,11 +199,11 @@ namespace LanvoDex
                 return;
 
             PdfArray annots =
-                ObjectResolver.WriteObject(Dictionary.GetValue(PdfName.Annots)) as PdfArray;
+                CrossTable.ResolveReference(Dictionary.GetValue(PdfName.Annots)) as PdfArray;
             PdfItemHandle reference = new PdfItemHandle(annotation.Dictionary);
             annots.Remove(reference);
             annots.MarkModified();
-            Dictionary.PutEntry(PdfName.Annots, annots);
+            Dictionary.SetItem(PdfName.Annots, annots);
         }
 
         private void EndWriteDictionary(object sender, CanvasRestoreArgs e)
@@ -225,7 +222,7 @@ namespace LanvoDex
             using (MemoryStream stream = new MemoryStream(buffer))
             {
                 PdfStreamReader tokenizer = new PdfStreamReader(stream);
-                tokenizer.SetStreamPosition(0L);
+                tokenizer.SetPosition(0L);
                 string next = tokenizer.ReadToken();
                 string subNext = tokenizer.ReadToken();
                 string subnum = null;
@@ -265,7 +262,7 @@ namespace LanvoDex
 
                     PageResources lookup = (Document as PdfLoadedDocument).GetObjectLookup();
                     List<PageLayerDefine> documentLayers = lookup.GetLayerDefines();
-                    ResourceRegistry resources = GetResources();
+                    PdfResources resources = GetResources();
 
                     if (resources.ContainsName(PdfName.Properties))
                     {

@@ -15,7 +15,7 @@ namespace LanvoDex
     /// <summary>
     /// Represents a section in the document.
     /// </summary>
-    public class PdfSection : PdfCollectionBase, IEnumerable
+    public partial class PdfSection : BrilaLioWrapper, IEnumerable
     {
         #region Fields
 
@@ -73,7 +73,7 @@ namespace LanvoDex
             set
             {
                 if (value != null)
-                    Parent.UpdateNewDocument();
+                    Parent.ApplyNewDocumentSettings();
                 pageNumber = value;
             }
         }
@@ -119,7 +119,7 @@ namespace LanvoDex
         /// </summary>
         internal int Count
         {
-            get { return dictPageItems.ItemCount; }
+            get { return dictPageItems.Count; }
         }
         /// <summary>
         /// Gets collection, that contains sections.
@@ -131,7 +131,7 @@ namespace LanvoDex
             {
                 parent = value;
                 if (value != null)
-                    userPageDict.SetProperty("Parent", new PdfItemHandle(value));
+                    userPageDict.SetProperty("Parent", new PdfReferenceHolder(value));
                 else
                     userPageDict.RemoveName("Parent");
             }
@@ -166,7 +166,7 @@ namespace LanvoDex
             get { return ownerDocument; }
         }
 
-        ContentStreamBase PdfCollectionBase.Content
+        PdfObject BrilaLioWrapper.Element
         {
             get { return userPageDict; }
         }
@@ -191,8 +191,8 @@ namespace LanvoDex
         internal PdfNewPage Add()
         {
             PdfNewPage page = new PdfNewPage();
-            if (page.ObjectResolver == null)
-                page.ObjectResolver = Document.Pages.CrossTable;
+            if (page.PageContent == null)
+                page.PageContent = Document.Pages.CrossTable;
             Add(page);
             return page;
         }
@@ -204,14 +204,14 @@ namespace LanvoDex
 
         internal void Add(PdfNewPage page, bool addToDocument)
         {
-            PdfItemHandle rHolder = GetPageReferenceHolder(page);
+            PdfReferenceHolder rHolder = GetPageReferenceHolder(page);
             pages.Add(page);
             dictPageItems.Add(rHolder);
-            page.BindSection(this);
+            page.AttachSection(this);
             if (isPagesCreated)
-                page.SuspendLayers();
+                page.SuppressOutput();
             else
-                page.ResumeLayers();
+                page.ResumeOutput();
             if (addToDocument)
                 ownerDocument.Pages.OnPageCreated(this, page);
             OnPageAdded(page);
@@ -219,27 +219,27 @@ namespace LanvoDex
 
         internal void InsertPage(int index, PdfNewPage page)
         {
-            PdfItemHandle rHolder = GetPageReferenceHolder(page);
+            PdfReferenceHolder rHolder = GetPageReferenceHolder(page);
             pages.Insert(index, page);
             dictPageItems.Insert(index, rHolder);
-            page.BindSection(this);
+            page.AttachSection(this);
             if (isPagesCreated)
-                page.SuspendLayers();
+                page.SuppressOutput();
             else
-                page.ResumeLayers();
+                page.ResumeOutput();
             ownerDocument.Pages.OnPageCreated(this, page);
             OnPageAdded(page);
         }
 
         internal int IndexOfPage(PdfNewPage page)
         {
-            PdfItemHandle rHolder = new PdfItemHandle(page);
+            PdfReferenceHolder rHolder = new PdfReferenceHolder(page);
             return dictPageItems.IndexOf(rHolder);
         }
 
         internal int IndexOfPageBase(PdfPageBase page)
         {
-            PdfItemHandle rHolder = new PdfItemHandle(page);
+            PdfReferenceHolder rHolder = new PdfReferenceHolder(page);
             return dictPageItems.IndexOf(rHolder);
         }
 
@@ -253,7 +253,7 @@ namespace LanvoDex
         {
             if (page == null)
                 throw new ArgumentNullException("page");
-            PdfItemHandle rHolder = new PdfItemHandle(page);
+            PdfReferenceHolder rHolder = new PdfReferenceHolder(page);
             dictPageItems.Remove(rHolder);
             pages.Remove(page);
         }
@@ -264,7 +264,7 @@ namespace LanvoDex
             dictPageItems.RemoveAt(index);
             pages.RemoveAt(index);
             if (page != null)
-                page.BindSection(null);
+                page.CurrentSection = null;
         }
 
         internal void ClearPages()
@@ -344,7 +344,7 @@ namespace LanvoDex
             {
                 SizeF size;
                 if (accountMargins)
-                    size = PageSettings.GetContentArea();
+                    size = PageSettings.GetContentSize();
                 else
                     size = PageSettings.Size;
                 float left = 0, top = 0;
@@ -368,7 +368,7 @@ namespace LanvoDex
             if (accountMargins)
                 result.Size = PageSettings.Size;
             else
-                result.Size = PageSettings.GetContentArea();
+                result.Size = PageSettings.GetContentSize();
             bool sectionAlternate = true;
             bool documentAlternate = true;
             if (Template.HasDocumentTemplates())
@@ -1028,7 +1028,7 @@ namespace LanvoDex
             if (!isPagesCreated)
             {
                 foreach (PdfNewPage page in this)
-                    page.SuspendLayers();
+                    page.SuppressOutput();
                 isPagesCreated = true;
             }
         }
@@ -1038,7 +1038,7 @@ namespace LanvoDex
             if (isPagesCreated)
             {
                 foreach (PdfNewPage page in this)
-                    page.ResumeLayers();
+                    page.ResumeOutput();
                 isPagesCreated = false;
             }
         }
@@ -1048,9 +1048,9 @@ namespace LanvoDex
             Parent.AddPageToDocument(page);
         }
 
-        private PdfItemHandle GetPageReferenceHolder(PdfNewPage page)
+        private PdfReferenceHolder GetPageReferenceHolder(PdfNewPage page)
         {
-            PdfItemHandle result = new PdfItemHandle(page);
+            PdfReferenceHolder result = new PdfReferenceHolder(page);
             bool found = false;
             if (parent != null)
             {

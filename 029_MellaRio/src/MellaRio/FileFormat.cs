@@ -18,6 +18,9 @@ namespace MellaRio
         Version2007,
         Version2010,
         Version2013,
-        Version2016
+        Version2016,
+        // The workbook as an HTML page (041 saves this way); XPSFile is the name 061 gives XPS.
+        Html,
+        XPSFile = XPS
     }
 }

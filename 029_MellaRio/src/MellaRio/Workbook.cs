@@ -99,6 +99,9 @@ namespace MellaRio
                 case FileFormat.CSV:
                     excelWorkbook.SaveAs(fileName, ",");
                     break;
+                case FileFormat.Html:
+                    excelWorkbook.SaveAsHtml(fileName, new HTMLOptions());
+                    break;
                 default:
                     SaveToFile(fileName, ToVersion(format));
                     break;

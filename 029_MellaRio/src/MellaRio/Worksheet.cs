@@ -1,8 +1,10 @@
 // Class held by no folder: the public worksheet the programs use, over the internal XlsWorksheet.
 // Written so far: the two constructors ExcelObjectFactory calls (a new sheet, or a sheet read from a BIFF
-// stream). Still to be written from the programs' calls: Range[...], InsertDataTable, AllocatedRange,
-// Charts, ToImage (see issue 7).
+// stream); Range[...], InsertDataTable and AllocatedRange come from XlsWorksheet; ToImage draws through the
+// sheet renderer. Still to be written from the programs' calls: Charts (see issue 7).
 using System.Collections.Generic;
+using System.Drawing;
+using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Security;
 
@@ -19,6 +21,21 @@ namespace MellaRio
                            bool skipParsing, Dictionary<int, int> dictUpdatedSSTIndexes, IDecryptor decryptor)
             : base(application, parent, reader, options, skipParsing, dictUpdatedSSTIndexes, decryptor)
         {
+        }
+
+        // The cells from firstRow/firstColumn to lastRow/lastColumn (1-based) as a bitmap; bounds below 1 (037 passes
+        // zeros) take the sheet's used range.
+        public Image ToImage(int firstRow, int firstColumn, int lastRow, int lastColumn)
+        {
+            if (firstRow < 1 || firstColumn < 1 || lastRow < 1 || lastColumn < 1)
+            {
+                IXLSRange used = AllocatedRange;
+                firstRow = used.Row;
+                firstColumn = used.Column;
+                lastRow = used.LastRow;
+                lastColumn = used.LastColumn;
+            }
+            return new WorksheetImageRenderer().Render(this, firstRow, firstColumn, lastRow, lastColumn);
         }
     }
 }

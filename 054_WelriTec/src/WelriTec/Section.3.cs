@@ -17,7 +17,7 @@ namespace WelriTec
 
             internal SectionItemCollection(Section section) : base(section.Document)
             {
-                aok(section);
+                SetOwner(section);
             }
 
             protected override string GetTagItemName()
@@ -28,7 +28,7 @@ namespace WelriTec
             protected override OwnerHolder CreateItem(IXDLSContentReader reader)
             {
                 // Tag names are compared case-sensitively, so "Body" is not recognised.
-                string text = reader.TagName();
+                string text = reader.TagName;
                 if (text == "body")
                 {
                     return new Body(base.Document);
@@ -43,9 +43,9 @@ namespace WelriTec
                 throw new NotSupportedException();
             }
 
-            protected override Type[] __n5feceb66ffc86f38d952786c()
+            protected override Type[] TypesOfElement
             {
-                return contentTypes;
+                get { return contentTypes; }
             }
 
             static SectionItemCollection()

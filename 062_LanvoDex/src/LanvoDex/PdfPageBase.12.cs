@@ -24,14 +24,14 @@ namespace LanvoDex
             {
                 PdfDictionary dic = holder.GetObject() as PdfDictionary;
                 float size = 12f;
-                PdfName fontName = CrossTable.Dereference(dic.GetItem(PdfNamedAction.DecryptString("", 12))) as PdfName;
+                PdfName fontName = PdfCrossTable.Dereference(dic.GetItem(PdfNamedAction.DecryptString("", 12))) as PdfName;
                 PdfFontBase currentFont = new PdfFont((PdfFont)PdfNewDocument.DefaultFont, size);
                 string name = FindFontName(fontName);
                 size = ReadTextSize(name);
 
                 if (dic.ContainsKey(PdfNamedAction.DecryptString("", 12)))
                 {
-                    PdfName subtype = CrossTable.Dereference(dic.GetItem(PdfNamedAction.DecryptString("", 12))) as PdfName;
+                    PdfName subtype = PdfCrossTable.Dereference(dic.GetItem(PdfNamedAction.DecryptString("", 12))) as PdfName;
                     if (subtype.GetValue() == PdfNamedAction.DecryptString("", 12))
                     {
                         try
@@ -283,7 +283,7 @@ namespace LanvoDex
             {
                 PdfReferenceHolder holder = entry.Value as PdfReferenceHolder;
                 PdfDictionary dic = holder.GetObject() as PdfDictionary;
-                PdfName baseFont = CrossTable.Dereference(dic.GetItem(PdfNamedAction.DecryptString("", 5))) as PdfName;
+                PdfName baseFont = PdfCrossTable.Dereference(dic.GetItem(PdfNamedAction.DecryptString("", 5))) as PdfName;
                 if (baseFont.GetValue() == fontname.GetValue())
                 {
                     name = entry.Key.GetValue();

@@ -391,7 +391,7 @@ namespace LanvoDex
                     PdfObject obj = (PdfObject)ie.Current;
                     try
                     {
-                        ContentStream stream = t.ResolveObject(obj) as ContentStream;
+                        ContentStream stream = t.ResolveReference(obj) as ContentStream;
                         if (stream == null)
                             throw new PdfDocumentException(PdfNamedAction.DecryptString("", 8));
 

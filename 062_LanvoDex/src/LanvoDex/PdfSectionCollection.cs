@@ -7,7 +7,7 @@ namespace LanvoDex
     using System.Collections.Generic;
     using System.Drawing;
 
-    public class PdfSectionCollection : BrilaLioWrapper, IEnumerable
+    public partial class PdfSectionCollection : BrilaLioWrapper, IEnumerable
     {
         private List<PdfSection> __sections = new List<PdfSection>();
         internal const int RotationAngleStep = 90;

@@ -2,3 +2,26 @@
 // 015's PdfWriter2 is the PDF writer interface of 062's BrilaLioWriter (position, seek, length, document,
 // write primitive/number/name/chars/bytes); 015 PdfContentWriter (a copy of the file writer) implements it.
 global using PdfWriter2 = global::BrilaLioWriter;
+// 024's NumericPrimitive is 062's PdfNumber slot for slot (IntValue=GetStatus, Priority(int)=SetIndex, Priority()=GetIndex,
+// FloatValue(float)=AsFloat, IsSaved=IsIndirect, Index=ObjectNumber, FormatFloat, Attach=Accept); the file parser builds PdfNumber.
+global using NumericPrimitive = global::PdfNumber;
+// 062's sprỘ is the PDF file writer the primitives save through (PdfNumber/PdfName/PdfString.Accept, ContentStream.WriteTo:
+// WriteName/WriteBytes/Document), the parameter of PdfObject.Accept(PdfWriter).
+global using sprỘ = global::PdfWriter;
+// 024's OptionalContentMembership is the object reference (number, generation) of 062's IndirectReference: same fields,
+// ctors (long,int)/(string,string), ToString "n g", Equals/GetHashCode; the shared alias ObjectKey names IndirectReference.
+global using OptionalContentMembership = global::IndirectReference;
+// 062's PdfDocumentWriter2 is the cross table of 024's PdfCrossTable member for member (Save=Write, AddXrefEntry=AddEntry,
+// AddObjectStreamEntry=AddPackedEntry, GetObjectId=GetReference, ResolveObjectId=LookupReference, LoadRoot=PageTree, ...);
+// the new-document save path, the file parser and the loaded document use PdfCrossTable.
+global using PdfDocumentWriter2 = global::PdfCrossTable;
+// 024's sprỴ (PdfCrossTable.DecryptString: ᜁ() already done, ᜀ(encryptor, object number)) is 062's IBoolLong
+// (PdfDocumentWriter2.EncryptObject: IsModified(), Write(handler, number); PdfString/ContentStream implement it).
+global using sprỴ = global::IBoolLong;
+// 062's PrimitiveState is the PDF null object of 024's PdfNullValue (status/flag/index slots, writes the null keyword);
+// its callers only test `is PrimitiveState` and make `new PrimitiveState()`.
+global using PrimitiveState = global::PdfNullValue;
+// 062's PdfReferenceHolder is the reference holder of 024's PdfReference (held object or object reference + cross table,
+// GetObject = Target, AreEqual/AreDifferent, Accept writes "n g R" through the cross table's reference = Save); the cross
+// table resolves and writes only PdfReference.
+global using PdfReferenceHolder = global::PdfReference;

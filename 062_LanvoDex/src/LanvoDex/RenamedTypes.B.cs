@@ -39,3 +39,13 @@ global using IEnabledState = global::PdfObject;
 // (the parser makes PdfNullValue; the 015 callers test `is PrimitiveStateHolder`).
 global using IndirectObjectEntry = global::PdfReference;
 global using PrimitiveStateHolder = global::PdfNullValue;
+// The loaded document under its other two compiled names: 062 PdfLoadedDocument (LanvoDex.Asp.10.cs) and 062
+// PdfNorvoTor are 015 LoadedDocument method for method (LanvoDex.B.props keeps one copy). The page, bookmark,
+// booklet and writer code casts the page's document to those names.
+global using PdfLoadedDocument = global::LoadedDocument;
+global using PdfNorvoTor = global::LoadedDocument;
+// The dictionary save-event handler and its arguments as the 015 page and section code name them
+// (Dictionary.AddChanging(new CanvasRestoreCallback(h)), h(object sender, CanvasRestoreArgs e)): the
+// dictionary's BeginSave/EndSave delegate (ChangedEventHandler = ItemEventHandler) and its ItemEventArgs.
+global using CanvasRestoreCallback = global::ItemEventHandler;
+global using CanvasRestoreArgs = global::ItemEventArgs;

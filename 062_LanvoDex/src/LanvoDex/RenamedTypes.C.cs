@@ -40,3 +40,6 @@ global using TokenLocation = global::SourceRef;
 // The sorted row buffer of the element group: 062 ElementCollection2 names it ElementBuffer, its 015
 // twin ContentNode2 ElementCollection3 (same (dimension, ascending) ctor, filled with ItemLocation).
 global using ElementBuffer = global::ElementCollection3;
+// A run of tagged text as DrawString(..., htmlTags) draws it (text, font, position): the HTML text
+// parser's HtmlTextRun.
+global using RichTextLine = global::HtmlTextRun;

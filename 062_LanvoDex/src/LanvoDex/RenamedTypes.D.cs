@@ -7,3 +7,5 @@ global using DocumentContext3 = global::IContentRenderer;
 global using IContentElementList = global::OperationCollection;
 // GdiApi: the 024 GDI renderer's name for the gdi32 calls (SaveDC/RestoreDC, Set/GetMapMode, SetGraphicsMode, SelectObject, ArcTo...) that Gaps/D/GdiNative stands in for.
 global using GdiApi = global::GdiNative;
+// ClipState3: the 024 name of the renderer's colour and path state (GraphicsRenderer cacheStore, pushed and popped with the graphics state; PdfPageBase.GraphicObject with Set/GetStroke/FillColorSpace) that 062 names ColorState (PageContentRenderer currentState / colorStateStack).
+global using ClipState3 = global::ColorState;

@@ -53,7 +53,7 @@ namespace LanvoDex.Graphics
 			else if (color is PdfLabColor)
 			{
 				PdfLabColor lc = (PdfLabColor)color;
-				this.m_color = new PdfRGBColor((byte)lc.L, (byte)lc.A, (byte)lc.B);
+				this.m_color = new PdfRGBColor((byte)lc.Lightness, (byte)lc.AxisA, (byte)lc.AxisB);
 			}
 			else if (color is LanvoDex.ColorSpace.PdfICCColor)
 			{

@@ -801,13 +801,13 @@ namespace LanvoDex.Widget
 					PdfArray inner = array[i] as PdfArray;
 					for (int j = 0; j < inner.Count; j++)
 					{
-						if ((inner[j] as NumericPrimitive).IntValue() > 0)
+						if ((inner[j] as NumericPrimitive).IntValue > 0)
 						{
 							return false;
 						}
 					}
 				}
-				else if ((array[i] as NumericPrimitive).IntValue() > 0)
+				else if ((array[i] as NumericPrimitive).IntValue > 0)
 				{
 					return false;
 				}

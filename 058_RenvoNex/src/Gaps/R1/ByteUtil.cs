@@ -110,7 +110,12 @@ internal static class ByteUtil
 
     public static uint ComputeCrc(byte[] data)
     {
-        uint crc = 0;
+        return UpdateCrc(0, data);
+    }
+
+    // The same CRC-32 run from a given register value (Hasher starts it at other values).
+    public static uint UpdateCrc(uint crc, byte[] data)
+    {
         foreach (byte b in data)
             crc = CrcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
         return crc;

@@ -24,6 +24,28 @@ namespace RenvoNex.Outlook
 			return ContainsHeader(name);
 		}
 
+		// The coded names the MIME part code (MailPart, MimeBodyPart, MimeParser) calls for the same
+		// members: the first parsed value, the value set alone, the header removed.
+		internal object wxg(string name)
+		{
+			return GetFirstValue(name);
+		}
+
+		internal object xx(string name)
+		{
+			return GetFirstValue(name);
+		}
+
+		internal void wxd(string name, object value)
+		{
+			AppendValue(name, value);
+		}
+
+		internal void wxf(string name)
+		{
+			RemoveHeader(name);
+		}
+
 		internal Encoding GetEncoding()
 		{
 			string value = Get("Content-Type");

@@ -393,6 +393,11 @@ internal sealed partial class OutlookMessage2
         return TryGetInt(key, ref value);
     }
 
+    public string ReadRawString(long key)
+    {
+        return ReadString(key);
+    }
+
     public bool TryReadDateTime(long key, ref System.DateTime value)
     {
         return TryGetDateTime(key, ref value);

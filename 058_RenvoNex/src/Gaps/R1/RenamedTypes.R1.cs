@@ -14,3 +14,14 @@ global using MailboxRight = RenvoNex.Implementation.Parsing.Outlook.Pst.Messagin
 // TnefDocument names the same TNEF enums AttributeTypeToken and AttributeLevel.
 global using AttributeTypeToken = RenvoNex.Implementation.Messages.TNEFAttributeId;
 global using AttributeLevel = RenvoNex.Implementation.Messages.TNEFAttributeLevel;
+// Compound storage entries: ArchiveEntry, IExtendedStore and DottedNameNode (the copy EntryBase2 reads with) name the
+// entry interface EntryBase; the twin copy (EntryDescriptor, IStoreReader, QualifiedTypeName) names it IRecordHeader.
+global using EntryBase = IRecordHeader;
+// The outbound code page detector (counts the characters of a text, then picks a code page that encodes them):
+// NCS.c_.cs, PstStore and NodeTable name CharsetResolver TextEncodingHelper.
+global using TextEncodingHelper = CharsetResolver;
+// The text sink the HTML/RTF readers copy text to: TextNodeReader, PageTable, ChunkDecoder, TextCursor and MarkupWriterBase
+// name ITextSink CharSink (same members: IsFull, Write(char[], int, int), Write(int); PieceTable is its twin of TextNodeReader).
+global using CharSink = ITextSink;
+// The character escaper of the text writers: ElementWriter (and HtmlEscapingWriter.cs) name ICharEscaper EscapeOptions.
+global using EscapeOptions = ICharEscaper;

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Text;
 using RenvoNex;
 
-internal static class AddressParser
+internal static partial class AddressParser
 {
 	private const string TokenSpecials = "()<>@,;:\\\"/[]?=";
 	private const string AtomSpecials = "()<>@,;:\\\".[]";

@@ -48,3 +48,8 @@ global using Base64Transform = EncoderBase;
 global using ValidationOptions = WindowSettings;
 // What a header set asks of its message (GetEncoding): MailMessageHeaders, MailPart and EmailMessage name IMailMessage IMailItem.
 global using IMailItem = IMailMessage;
+// The static text-conversion helper in three renderings: TextTransforms and TextCodec are RtfTextConverter (same twelve
+// members in the same order, each over its own copy of the converter pipelines); the FormattingSpire.Email.cs copy is the one
+// MailMessage2/OutlookMessage2 call and its pipelines are kept (Gaps/R2/RtfTextConverter.R2.cs gives the other names).
+global using TextTransforms = RtfTextConverter;
+global using TextCodec = RtfTextConverter;

@@ -289,7 +289,7 @@ namespace RenvoNex.Outlook
                     }
                     else if (item is ContentDisposition)
                     {
-                        copy.Add(((ContentDisposition)item).fpl());
+                        copy.Add(new ContentDisposition(((ContentDisposition)item).ToString()));
                     }
                     else if (item is MailAddressCollection)
                     {
@@ -331,8 +331,8 @@ namespace RenvoNex.Outlook
             {
                 throw new ArgumentException(string.Format("'{0}' can not be an empty string.", "name"), "name");
             }
-            AddressParser.lef(name);
-            if (!AsciiValidator.fan(value, false))
+            AddressParser.ValidateHeaderName(name);
+            if (!MailPart.IsValidHeaderText(value, false))
             {
                 throw new FormatException("Invalid character in header value.");
             }
@@ -375,11 +375,11 @@ namespace RenvoNex.Outlook
             {
                 throw new ArgumentException(string.Format("'{0}' can not be an empty string.", "value"), "value");
             }
-            if (!AsciiValidator.__n6b86b273ff34fce19d6b804e(name, false))
+            if (!MailPart.IsValidEncodedWordText(name, false))
             {
                 throw new FormatException("Invalid character in header name.");
             }
-            if (!AsciiValidator.fan(value, false))
+            if (!MailPart.IsValidHeaderText(value, false))
             {
                 throw new FormatException("Invalid character in header value.");
             }

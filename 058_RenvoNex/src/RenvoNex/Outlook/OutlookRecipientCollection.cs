@@ -54,7 +54,7 @@ namespace RenvoNex.Outlook
 			OutlookRecipient recipient = new OutlookRecipient(address, displayName, recipientType, this.Count, stringFormat, codePage);
 			Add(recipient);
 			if (header != null)
-				header.SaveEntry(recipient.GetEncoded());
+				header.BuildRecipientNames(recipientType);
 			return recipient;
 		}
 
@@ -84,7 +84,7 @@ namespace RenvoNex.Outlook
 			OutlookRecipient recipient = new OutlookRecipient(address, displayName, recipientType, this.Count, stringFormat, codePage);
 			Add(recipient);
 			if (header != null)
-				header.SaveEntry(recipient.GetEncoded());
+				header.BuildRecipientNames(recipientType);
 			return recipient;
 		}
 

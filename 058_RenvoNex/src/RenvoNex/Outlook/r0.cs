@@ -856,7 +856,7 @@ namespace RenvoNex.Outlook {
             // cast gives null and this call throws a NullReferenceException. The item is bound to
             // the owner before it enters the list.
             if (ownerMessage != null) {
-                (item as OutlookAttachment).__n5feceb66ffc86f38d952786c(ownerMessage);
+                (item as OutlookAttachment).SetDocument(ownerMessage);
             }
 
             base.Add(item);
@@ -868,7 +868,7 @@ namespace RenvoNex.Outlook {
             // whichever way they enter. The same rule applies: while an owner is set, the item
             // must be an OutlookAttachment.
             if (ownerMessage != null) {
-                (item as OutlookAttachment).__n5feceb66ffc86f38d952786c(ownerMessage);
+                (item as OutlookAttachment).SetDocument(ownerMessage);
             }
 
             // If the index is below zero or above Count, base.Insert throws

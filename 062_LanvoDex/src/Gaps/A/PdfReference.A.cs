@@ -2,6 +2,17 @@
 using LanvoDex.IO;
 internal partial class PdfReference
 {
+    // 062's copy PdfReferenceHolder: made over a wrapper's element (BrilaLioWrapper; 015's IProvider2 form is
+    // the IDestination ctor), GetReference() = the object reference it was loaded by.
+    public PdfReference(BrilaLioWrapper wrapper) : this(wrapper.Element)
+    {
+    }
+
+    internal OptionalContentMembership GetReference()
+    {
+        return Source;
+    }
+
     internal PdfObject Resolve()
     {
         return Target;

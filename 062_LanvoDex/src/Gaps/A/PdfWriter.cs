@@ -162,4 +162,5 @@ internal class PdfWriter : BrilaLioWriter, IDisposable
     internal PdfDocumentBase ᜆ() { return document; }
     internal Stream ᜂ() { return stream; }
     internal void ᜀ(string text) { WriteName(text); }
+    internal void ᜀ(byte[] data) { WriteBytes(data); }
 }

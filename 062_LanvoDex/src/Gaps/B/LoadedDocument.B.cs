@@ -1,6 +1,7 @@
 // The loaded document (015 copy) under the member names its callers use; lined up with the other copies
 // (062 PdfLoadedDocument.IsLoaded, 024 LoadedDocument.*: IsSigned/SetSigned, GetPageTreeRoot).
 using LanvoDex;
+using LanvoDex.Actions;
 
 internal partial class LoadedDocument
 {
@@ -58,5 +59,93 @@ internal partial class LoadedDocument
     private void jan(ElementEventArgs saved)
     {
         OnDocumentSaved(saved);
+    }
+}
+
+// Members the other two compiled copies of this class held and this copy lacks (062 PdfLoadedDocument and
+// PdfNorvoTor, joined to this class in RenamedTypes.B.cs; EditablePdfDocument for the layer lookup): written as
+// they stand there, in this copy's names (PdfCrossTable.UnwrapReference is their static Dereference).
+internal partial class LoadedDocument
+{
+    private PageResources objectLookup;
+
+    // PdfLoadedDocument.IsModified: set while the catalog flags are read (this copy's NeedsRepair).
+    internal bool IsModified()
+    {
+        return NeedsRepair;
+    }
+
+    // The optional-content (layer) lookup of the document (EditablePdfDocument.GetObjectLookup).
+    internal PageResources GetObjectLookup()
+    {
+        if (objectLookup == null)
+        {
+            objectLookup = new PageResources(this);
+        }
+        return objectLookup;
+    }
+
+    // Whether a signature field holds a signature reference of the kind looked for, or the catalog holds
+    // permissions (PdfLoadedDocument.HasSignatures; called by PdfDocument).
+    internal bool HasSignatures()
+    {
+        LanvoDex.Widget.PdfFormWidget form = (LanvoDex.Widget.PdfFormWidget)this.Form;
+        if (form != null && (form.FieldsWidget == null || form.FieldsWidget.Count == 0))
+            throw new System.ApplicationException(PdfNamedAction.DecryptString("", 14));
+
+        for (int index = 0; index < form.FieldsWidget.Count; index++)
+        {
+            LanvoDex.Widget.PdfSignatureFieldWidget field = form.FieldsWidget[index] as LanvoDex.Widget.PdfSignatureFieldWidget;
+            if (field == null)
+                continue;
+
+            PdfDictionary dictionary = field.Dictionary;
+            if (!dictionary.ContainsKey(PdfNamedAction.DecryptString("", 14)))
+                continue;
+
+            PdfArray references = PdfCrossTable.UnwrapReference(dictionary[PdfNamedAction.DecryptString("", 14)]) as PdfArray;
+            foreach (PdfDictionary reference in references)
+            {
+                if (reference.ContainsKey(PdfNamedAction.DecryptString("", 14))
+                    && (PdfCrossTable.UnwrapReference(reference[PdfNamedAction.DecryptString("", 14)]) as PdfString).Text == PdfNamedAction.DecryptString("", 14))
+                    return true;
+            }
+        }
+
+        PdfDictionary permissions = PdfCrossTable.UnwrapReference(this.Catalog[PdfNamedAction.DecryptString("", 14)]) as PdfDictionary;
+        if (permissions == null)
+            return false;
+        return permissions.ContainsKey(PdfNamedAction.DecryptString("", 14));
+    }
+
+    // Removes the signature fields and the catalog's permissions entry (PdfLoadedDocument.RemoveSignatureFields).
+    internal void RemoveSignatureFields()
+    {
+        LanvoDex.Widget.PdfFormWidget form = (LanvoDex.Widget.PdfFormWidget)this.Form;
+        if (form != null && (form.FieldsWidget == null || form.FieldsWidget.Count == 0))
+            throw new System.ApplicationException(PdfNamedAction.DecryptString("", 9));
+
+        for (int index = 0; index < form.FieldsWidget.Count; index++)
+        {
+            LanvoDex.Widget.PdfSignatureFieldWidget field = form.FieldsWidget[index] as LanvoDex.Widget.PdfSignatureFieldWidget;
+            if (field == null)
+                continue;
+
+            PdfDictionary dictionary = field.Dictionary;
+            if (!dictionary.ContainsKey(PdfNamedAction.DecryptString("", 9)))
+                continue;
+
+            PdfArray references = PdfCrossTable.UnwrapReference(dictionary[PdfNamedAction.DecryptString("", 9)]) as PdfArray;
+            foreach (PdfDictionary reference in references)
+            {
+                if (reference.ContainsKey(PdfNamedAction.DecryptString("", 9))
+                    && (PdfCrossTable.UnwrapReference(reference[PdfNamedAction.DecryptString("", 9)]) as PdfString).Text == PdfNamedAction.DecryptString("", 9))
+                    form.FieldsWidget.Remove(field);
+            }
+        }
+
+        PdfDictionary permissions = PdfCrossTable.UnwrapReference(this.Catalog[PdfNamedAction.DecryptString("", 9)]) as PdfDictionary;
+        if (permissions != null && permissions.ContainsKey(PdfNamedAction.DecryptString("", 9)))
+            permissions.RemoveByName(PdfNamedAction.DecryptString("", 9));
     }
 }

@@ -1,5 +1,5 @@
 // PdfCrossTable (024 copy) under the names the 015 LoadedDocument copy calls, lined up with its readable
-// copies (ManagedPdfDocument/SecuredPdfDocument: PdfCrossTable.Dereference, SetDocument, GetStream,
+// copies (ManagedPdfDocument/SecuredPdfDocument: PdfCrossTable.Dereference, SetDocument,
 // GetTrailer, GetCatalogDictionary/GetRoot, GetObject). In this copy the property named Trailer returns
 // the dereferenced /Root of the cross-reference table (the catalog) and XrefTable.Trailer the trailer.
 using System.IO;
@@ -31,10 +31,6 @@ internal partial class PdfCrossTable
         return ResolveReference(obj);
     }
 
-    internal Stream vgq()
-    {
-        return XrefStream;
-    }
     // The 015 copy of this class, PdfFileWriter (ctor Stream+document, Trailer, AllocateObjectNumber, static
     // ResolveObject = UnwrapReference, WriteObject(obj) = ResolveReference, the flag its xref reader tests before
     // the parser's saving mode = IsResolving), under the names its 015 callers use (the name PdfFileWriter itself

@@ -26,4 +26,10 @@ internal partial class PdfDictionary
     internal void SetIsDirty(bool value) { if (value) { MarkChanged(); } }
     internal PdfName GetName(string key) { return this[key] as PdfName; }
     internal void izx(string key, PdfObject value) { this[key] = value; }
+    internal PdfObject ResolveNamedObject(PdfCrossTable crossTable, string key, string parentKey) { return GetValue(crossTable, key, parentKey); }
+    internal PdfObject ResolveNamedObject(PdfCrossTable crossTable, PdfName key, PdfName parentKey) { return GetValue(crossTable, key.Value, parentKey.Value); }
+    // The save events under the 015 callers' names (Pdf3DAnimation, PdfFormWidget and PdfPageWidget put the handler
+    // that does the pre-save work on AddChanging, PdfSection/PdfPageWidget the after-save one on AddChanged).
+    internal void AddChanging(ChangedEventHandler handler) { BeginSave += handler; }
+    internal void AddChanged(ChangedEventHandler handler) { EndSave += handler; }
 }

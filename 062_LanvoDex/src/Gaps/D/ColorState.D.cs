@@ -15,4 +15,8 @@ internal partial class ColorState
     internal void SetStrokeColorSpace(PDFColorSpace value) { StrokeColorSpace = value; }
     internal PDFColorSpace GetFillColorSpace() { return FillColorSpace; }
     internal void SetFillColorSpace(PDFColorSpace value) { FillColorSpace = value; }
+    internal ColorState Clone() { return Copy(); }
+    internal System.Drawing.Drawing2D.GraphicsPath GetPath() { return Path; }
+    internal void SetPath(System.Drawing.Drawing2D.GraphicsPath value) { Path = value; }
+    internal ColorState ᜀ() { return Copy(); }
 }

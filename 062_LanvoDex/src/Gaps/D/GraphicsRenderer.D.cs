@@ -15,17 +15,19 @@ internal partial class GraphicsRenderer
     private IContentElementList contentElements;
     private ResourceDictionary2 resources;
     internal ResourceDictionary2 originalResources;
+    // The form's own resources under the name the colour-space and pattern lookups use (062 backgroundPage).
+    private ResourceDictionary2 nav { get { return originalResources; } }
     private Graphics graphics;
-    private ColorState colorState = new ColorState();
 
     private Matrix currentMatrix = new Matrix();
     private Matrix baseMatrix;
     private Matrix textMatrix = new Matrix();
     private Matrix baseTransform;
     private Stack<Matrix> matrixStack = new Stack<Matrix>();
-    private Stack<GraphicsState> graphicsStateStack = new Stack<GraphicsState>();
-    private ClipState3 cacheStore = new ClipState3();
-    private Stack<ClipState3> clipStateStack = new Stack<ClipState3>();
+    private Stack<System.Drawing.Drawing2D.GraphicsState> graphicsStateStack = new Stack<System.Drawing.Drawing2D.GraphicsState>();
+    // The colour and path state saved and restored with the graphics state (062 currentState / colorStateStack).
+    private ColorState cacheStore = new ColorState();
+    private Stack<ColorState> clipStateStack = new Stack<ColorState>();
 
     private PointF currentPoint = PointF.Empty;
     private PointF textPosition = PointF.Empty;
@@ -136,19 +138,19 @@ internal partial class GraphicsRenderer
     internal ResourceDictionary2 GetPageResources() { return resources; }
 
     // The colour state (colours and colour spaces of fill and stroke).
-    internal ColorState GetColorState() { return colorState; }
-    internal ColorState GetCurrentState() { return colorState; }
-    internal ColorState GetGraphicsState() { return colorState; }
-    internal ColorState GetGraphicsContext() { return colorState; }
-    internal Color GetFillColor() { return colorState.FillColor; }
-    internal Color GetStrokeColor() { return colorState.StrokeColor; }
-    internal Color GetTextColor() { return colorState.FillColor; }
+    internal ColorState GetColorState() { return cacheStore; }
+    internal ColorState GetCurrentState() { return cacheStore; }
+    internal ColorState GetGraphicsState() { return cacheStore; }
+    internal ColorState GetGraphicsContext() { return cacheStore; }
+    internal Color GetFillColor() { return cacheStore.FillColor; }
+    internal Color GetStrokeColor() { return cacheStore.StrokeColor; }
+    internal Color GetTextColor() { return cacheStore.FillColor; }
 
     // The current path and point.
-    internal GraphicsPath GetPath() { return colorState.Path; }
-    internal GraphicsPath GetCurrentPath() { return colorState.Path; }
-    internal void SetPath(GraphicsPath path) { colorState.Path = path; }
-    internal void SetCurrentPath(GraphicsPath path) { colorState.Path = path; }
+    internal GraphicsPath GetPath() { return cacheStore.Path; }
+    internal GraphicsPath GetCurrentPath() { return cacheStore.Path; }
+    internal void SetPath(GraphicsPath path) { cacheStore.Path = path; }
+    internal void SetCurrentPath(GraphicsPath path) { cacheStore.Path = path; }
     internal PointF GetCurrentPoint() { return currentPoint; }
     internal void SetCurrentPoint(PointF point) { currentPoint = point; }
     internal void SetTextPosition(PointF point) { textPosition = point; }
@@ -156,9 +158,9 @@ internal partial class GraphicsRenderer
     // The same accessors under the names GraphicsRenderer.2.cs uses (it strokes with a pen of nca(), fills
     // with a brush of ᜡ(), draws ᜊ() on ncc()).
     internal Graphics ncc() { return graphics; }
-    internal GraphicsPath ᜊ() { return colorState.Path; }
-    internal Color nca() { return colorState.StrokeColor; }
-    internal Color ᜡ() { return colorState.FillColor; }
+    internal GraphicsPath ᜊ() { return cacheStore.Path; }
+    internal Color nca() { return cacheStore.StrokeColor; }
+    internal Color ᜡ() { return cacheStore.FillColor; }
 
     // Line and text settings.
     internal float LineWidth
@@ -216,12 +218,12 @@ internal partial class GraphicsRenderer
 
     Color IContentRenderer.GetColor()
     {
-        if (colorState.StrokeColor.IsEmpty)
+        if (cacheStore.StrokeColor.IsEmpty)
         {
-            colorState.StrokeColor = Color.FromArgb(255, 0, 0, 0);
+            cacheStore.StrokeColor = Color.FromArgb(255, 0, 0, 0);
         }
-        return colorState.StrokeColor;
+        return cacheStore.StrokeColor;
     }
 
-    void IContentRenderer.StrokeColor(Color color) { colorState.StrokeColor = color; }
+    void IContentRenderer.StrokeColor(Color color) { cacheStore.StrokeColor = color; }
 }

@@ -14,5 +14,12 @@ namespace LanvoDex.Graphics
             penCache[name] = pen;
             return pen;
         }
+
+        // The same factory under the names the getter files (PdfPens.2 .. .8) call it by.
+        private static PdfPen GetPen(KnownColor name) { return CreatePen(name); }
+        private static PdfPen Create(KnownColor name) { return CreatePen(name); }
+        private static PdfPen GetDefaultPen(KnownColor name) { return CreatePen(name); }
+        private static PdfPen GetPensFromKnownColor(KnownColor name) { return CreatePen(name); }
+        private static PdfPen ᜀ(KnownColor name) { return CreatePen(name); }
     }
 }

@@ -36,7 +36,7 @@ namespace LanvoDex.Bookmarks
         {
             get
             {
-                PdfDocumentModel document = m_crossTable.Document() as PdfDocumentModel;
+                PdfDocumentModel document = m_crossTable.Document as PdfDocumentModel;
                 if (document == null)
                     return List.Count;
                 if (m_nFirstCachedKids == null)
@@ -121,9 +121,9 @@ namespace LanvoDex.Bookmarks
             if (m_nameCachedKids == null)
             {
                 m_nameCachedKids = new List<PdfBookmark>();
-                if (m_crossTable.Document() is PdfDocumentModel)
+                if (m_crossTable.Document is PdfDocumentModel)
                 {
-                    PdfDocumentModel document = m_crossTable.Document() as PdfDocumentModel;
+                    PdfDocumentModel document = m_crossTable.Document as PdfDocumentModel;
                     document.EnsureBookmarksLoaded();
                 }
                 for (int i = 0; i < List.Count; i++)
@@ -175,7 +175,7 @@ namespace LanvoDex.Bookmarks
             if (m_nameCachedKids == null)
             {
                 m_nameCachedKids = new List<PdfBookmark>();
-                PdfDocumentModel document = m_crossTable.Document() as PdfDocumentModel;
+                PdfDocumentModel document = m_crossTable.Document as PdfDocumentModel;
                 document.EnsureBookmarksLoaded();
                 for (int i = 0; i < List.Count; i++)
                 {
@@ -228,7 +228,7 @@ namespace LanvoDex.Bookmarks
                     PdfReferenceHolder h = bookmark.Dictionary.GetProperty(PdfNamedAction.DecryptString("搄ᜆ", 6)) as PdfReferenceHolder;
                     if (h != null)
                     {
-                        PdfDictionary dicTemp = m_crossTable.ResolveObject(h) as PdfDictionary;
+                        PdfDictionary dicTemp = m_crossTable.ResolveReference(h) as PdfDictionary;
                         dicTemp.SetProperty(PdfNamedAction.DecryptString("荁䲆ᜆ", 6), bookmark.Dictionary.GetProperty(PdfNamedAction.DecryptString("荁ᜆ", 6)));
                     }
                 }
@@ -339,7 +339,7 @@ namespace LanvoDex.Bookmarks
                 return result;
             if (!pdfDictionary.ContainsKey(PdfNamedAction.DecryptString("⬄ᜆ", 17)))
                 return result;
-            PdfDictionary first = CrossTable.ResolveObject(pdfDictionary.GetProperty(PdfNamedAction.DecryptString("⬄ᜆ", 17))) as PdfDictionary;
+            PdfDictionary first = CrossTable.ResolveReference(pdfDictionary.GetProperty(PdfNamedAction.DecryptString("⬄ᜆ", 17))) as PdfDictionary;
             result = new PdfBookmarkWidget(first, CrossTable);
             return result;
         }

@@ -69,7 +69,7 @@ namespace LanvoDex.Bookmarks
                 const string colorKey = PdfDictionary.Keys.Color;
                 if (Dictionary.ContainsKey(colorKey))
                 {
-                    PdfArray colorMember = CrossTable.ResolveObject(Dictionary.GetValue(colorKey)) as PdfArray;
+                    PdfArray colorMember = CrossTable.ResolveReference(Dictionary.GetValue(colorKey)) as PdfArray;
                     float red = (colorMember.GetElement(0) as PdfNumber).GetIndex();
                     float green = (colorMember.GetElement(1) as PdfNumber).GetIndex();
                     float blue = (colorMember.GetElement(2) as PdfNumber).GetIndex();
@@ -142,7 +142,7 @@ namespace LanvoDex.Bookmarks
                 PdfArray pdfArrayWidget = element as PdfArray;
                 PdfName pdfName = element as PdfName;
                 PdfString pdfString = element as PdfString;
-                PdfLoadedDocument doc = CrossTable.Document() as PdfLoadedDocument;
+                PdfLoadedDocument doc = CrossTable.Document as PdfLoadedDocument;
                 if (doc != null)
                 {
                     if (pdfName != null)
@@ -158,7 +158,7 @@ namespace LanvoDex.Bookmarks
                     if (pdfArrayWidget.GetElement(0) is PdfNumber)
                     {
                         PdfNumber pageIndex = pdfArrayWidget.GetElement(0) as PdfNumber;
-                        page = (CrossTable.Document() as PdfLoadedDocument).Pages[pageIndex.GetStatus()];
+                        page = (CrossTable.Document as PdfLoadedDocument).Pages[pageIndex.GetStatus()];
                         PdfName mode = pdfArrayWidget.GetElement(1) as PdfName;
                         if (mode == null)
                         {
@@ -192,9 +192,9 @@ namespace LanvoDex.Bookmarks
                 }
                 else
                 {
-                    PdfDictionary pageDictionary = CrossTable.ResolveObject((PdfObject)pageReference) as PdfDictionary;
+                    PdfDictionary pageDictionary = CrossTable.ResolveReference((PdfObject)pageReference) as PdfDictionary;
                     if (pageDictionary != null)
-                        page = (CrossTable.Document() as PdfLoadedDocument).Pages.GetPageWidgetByRef(pageDictionary);
+                        page = (CrossTable.Document as PdfLoadedDocument).Pages.GetPageWidgetByRef(pageDictionary);
                     PdfName mode = pdfArrayWidget.GetElement(1) as PdfName;
                     if (mode == null)
                     {
@@ -243,7 +243,7 @@ namespace LanvoDex.Bookmarks
                 PdfArray arrayAction = actionElement as PdfArray;
                 PdfName namedAction = actionElement as PdfName;
                 PdfString stringAction = actionElement as PdfString;
-                PdfLoadedDocument doc = CrossTable.Document() as PdfLoadedDocument;
+                PdfLoadedDocument doc = CrossTable.Document as PdfLoadedDocument;
                 if (doc != null)
                 {
                     if (namedAction != null)
@@ -258,8 +258,8 @@ namespace LanvoDex.Bookmarks
                     PdfPageBase page = null;
                     if (pageReference != null)
                     {
-                        PdfDictionary pageDictionary = CrossTable.ResolveObject((PdfObject)pageReference) as PdfDictionary;
-                        page = (CrossTable.Document() as PdfLoadedDocument).Pages.GetPageWidgetByRef(pageDictionary);
+                        PdfDictionary pageDictionary = CrossTable.ResolveReference((PdfObject)pageReference) as PdfDictionary;
+                        page = (CrossTable.Document as PdfLoadedDocument).Pages.GetPageWidgetByRef(pageDictionary);
                     }
                     PdfName type = arrayAction.GetElement(1) as PdfName;
                     if (type.GetValue() == PdfDictionary.Keys.FitH)

@@ -87,7 +87,7 @@ namespace LanvoDex.Graphics
             }
             if (strformat != null && strformat.ClipPath)
             {
-                renderMode |= TextRenderingMode.ClipFlag;
+                renderMode |= TextRenderingMode.ClipFill;
             }
             return renderMode;
         }
@@ -318,7 +318,7 @@ namespace LanvoDex.Graphics
                 throw new ArgumentNullException("text");
             }
             PdfString pdfString = new PdfString(text);
-            pdfString.set_ForcedEncoding(PdfString.ForceEncoding.ASCII);
+            pdfString.ForcedEncoding = PdfString.ForceEncoding.ASCII;
             return pdfString;
         }
 
@@ -402,8 +402,8 @@ namespace LanvoDex.Graphics
                 throw new ArgumentNullException("text");
             }
             PdfString pdfString = new PdfString(text);
-            pdfString.set_IsEncrypted(true);
-            pdfString.set_ForcedEncoding(PdfString.ForceEncoding.ASCII);
+            pdfString.IsEncrypted = true;
+            pdfString.ForcedEncoding = PdfString.ForceEncoding.ASCII;
             return pdfString;
         }
 

@@ -188,7 +188,7 @@ namespace LanvoDex.Security
                 if (this.certificate == null)
                 {
                     LoadedNorvoTor loadedDocument
-            = document.CrossTable.Document() as LoadedNorvoTor;
+            = document.CrossTable.Document as LoadedNorvoTor;
                     byte[] contents
             = loadedDocument
             .GetSignatureContents(signatureName);

@@ -305,7 +305,7 @@ namespace LanvoDex.Widget
             PdfArray fields = null;
 
             if (fFormWidget.Dictionary.ContainsKey(PdfNamedAction.DecryptString("", 7)))
-                fields = fFormWidget.CrossTable.ResolveObject(fFormWidget.Dictionary.GetItem(PdfNamedAction.DecryptString("", 7))) as PdfArray;
+                fields = fFormWidget.CrossTable.ResolveReference(fFormWidget.Dictionary.GetItem(PdfNamedAction.DecryptString("", 7))) as PdfArray;
             else
                 fields = new PdfArray();
 
@@ -354,7 +354,7 @@ namespace LanvoDex.Widget
                 PdfArray fields = null;
 
                 if (fFormWidget.Dictionary.ContainsKey(PdfNamedAction.DecryptString("", 17)))
-                    fields = fFormWidget.CrossTable.ResolveObject(fFormWidget.Dictionary.GetItem(PdfNamedAction.DecryptString("", 17))) as PdfArray;
+                    fields = fFormWidget.CrossTable.ResolveReference(fFormWidget.Dictionary.GetItem(PdfNamedAction.DecryptString("", 17))) as PdfArray;
                 else
                     fields = new PdfArray();
 

@@ -32,7 +32,7 @@ namespace LanvoDex.Widget
             {
                 for(int i =0;i< kids.Count();i++)
                 {
-                    PdfDictionary itemDictionary = crossTable.ResolveObject(kids.GetElement(i)) as PdfDictionary;
+                    PdfDictionary itemDictionary = crossTable.ResolveReference(kids.GetElement(i)) as PdfDictionary;
                     PdfStateWidgetItem item = GetItem(i,itemDictionary);
                     m_WidgetItems.AddItem(item);
                 }    
@@ -91,17 +91,17 @@ namespace LanvoDex.Widget
             PdfName curstate = null;
             if (dictionary.ContainsKey(PdfName.AS.Value))
             {
-                curstate = (table.ResolveObject(dictionary.GetValue(PdfName.AS.Value))) as PdfName;
+                curstate = (table.ResolveReference(dictionary.GetValue(PdfName.AS.Value))) as PdfName;
                 if (curstate != null && curstate.GetValue() != PdfName.Off.Value)
                     state = curstate.GetValue();
             }
             if (state == string.Empty && dictionary.ContainsKey(PdfName.AP.Value))
             {
-                PdfDictionary aP = (table.ResolveObject(dictionary.GetValue(PdfName.AP.Value))) as PdfDictionary;
+                PdfDictionary aP = (table.ResolveReference(dictionary.GetValue(PdfName.AP.Value))) as PdfDictionary;
                 if (aP.ContainsKey(PdfName.N.Value))
                 {
                     IndirectReference rN = table.GetObjectId(aP.GetValue(PdfName.N.Value));
-                    PdfDictionary normalStates = (table.ResolveObject(rN)) as PdfDictionary;
+                    PdfDictionary normalStates = (table.ResolveReference(rN)) as PdfDictionary;
                     List<object> list = new List<object>();
                     foreach (PdfName o in normalStates.GetKeys())
                         list.Add(o);

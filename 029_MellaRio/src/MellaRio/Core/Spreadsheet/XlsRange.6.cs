@@ -509,12 +509,12 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return (BiffRecordRaw)worksheet.GetCellRecord(FirstRow, FirstColumn);
+                return (BiffRecordRaw)worksheet.CellRecords.GetCellRecord(FirstRow, FirstColumn);
             }
 
             set
             {
-                worksheet.CellRecords.SetCellRecord(value, false);
+                worksheet.CellRecords.SetCellRecord(FirstRow, FirstColumn, (BiffRecord3)value);
             }
         }
 

@@ -338,7 +338,7 @@ namespace MellaRio.Core.Spreadsheet
         private BiffRecordRaw CreateAndSetRecord(TBIFFRecord recordType)
         {
             BiffRecordRaw recordGeneric = CreateRecord(recordType);
-            worksheet.SetCellRecord(m_iLeftColumn, m_iTopRow, recordGeneric);
+            worksheet.CellRecords.SetCellRecord(m_iTopRow, m_iLeftColumn, (BiffRecord3)recordGeneric);
             return recordGeneric;
         }
 

@@ -329,7 +329,7 @@ namespace MellaRio.Core.Spreadsheet
             else
                 font = fontToAdd as XlsFont;
 
-            font = banc.Add(font) as XlsFont;
+            font = mFonts.Add(font) as XlsFont;
 
             if (!bIsWrapper)
                 return font;
@@ -368,8 +368,8 @@ namespace MellaRio.Core.Spreadsheet
 
             if (bAddToCollection)
             {
-                ((XlsFont)font).Index = banc.Count;
-                banc.Add(font);
+                ((XlsFont)font).Index = mFonts.Count;
+                mFonts.Add(font);
             }
             return font;
         }

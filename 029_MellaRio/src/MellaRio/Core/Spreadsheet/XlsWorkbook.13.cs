@@ -53,7 +53,7 @@ namespace MellaRio.Core.Spreadsheet
                 result.serializator = serializator.Clone(result);
 
             result.heapHandle = IntPtr.Zero;
-            result.fonts = fonts.Clone(result);
+            result.mFonts = mFonts.Clone(result);
             result.formats = formats.Clone((object)result);
             result.extendedFormats = (RecordWrapper)extendedFormats.Clone(result);
             result.styles = (StylesCollection)styles.Clone(result);
@@ -336,13 +336,13 @@ namespace MellaRio.Core.Spreadsheet
         /// </summary>
         private List<int> BuildFontIndexes()
         {
-            int count = fonts.Count;
+            int count = mFonts.Count;
             XlsFontsCollection newFonts = new XlsFontsCollection((ExcelObjectFactory)AppImplementation, this);
             List<int> fontIndexes = new List<int>(count);
 
             for (int i = 0; i < count; i++)
             {
-                XlsFont font = (XlsFont)fonts[i];
+                XlsFont font = (XlsFont)mFonts[i];
                 OColor color = font.OColor;
                 color.NormalizeToBook(this);
                 font = (XlsFont)newFonts.Add(font);
@@ -360,7 +360,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
             }
 
-            fonts = newFonts;
+            mFonts = newFonts;
             return fontIndexes;
         }
 
@@ -427,7 +427,7 @@ namespace MellaRio.Core.Spreadsheet
         /// <returns>true is contains otherwise false</returns>
         public bool ContainsFont(XlsFont font)
         {
-            return fonts.Contains(font);
+            return mFonts.Contains(font);
         }
 
         /// <summary>

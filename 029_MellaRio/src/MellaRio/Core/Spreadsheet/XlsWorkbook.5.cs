@@ -276,7 +276,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.nameRanges = new NameRangeCollection2(this.ReservedHandle, this);
 			this.charts = new ChartsCollection(this.ReservedHandle, this);
 			this.sharedStrings = new SSTDictionary(this);
-			this.fonts = new FontsCollection(this.ReservedHandle as ExcelObjectFactory, this);
+			this.mFonts = new XlsFontsCollection(this.ReservedHandle as ExcelObjectFactory, this);
 			this.externBooks = new ExternBookCollection(this.ReservedHandle as ExcelObjectFactory, this);
 			this.addInFunctions = new AddInFunctionsCollection(this.ReservedHandle as ExcelObjectFactory, this);
 			this.externBookViews = new ExternBookCollectionView(this.ReservedHandle as ExcelObjectFactory, this);
@@ -626,7 +626,7 @@ namespace MellaRio.Core.Spreadsheet
 
 		internal void InitializeFonts()
 		{
-			this.fonts.InsertDefaultFonts();
+			this.mFonts.InsertDefaultFonts();
 		}
 
 

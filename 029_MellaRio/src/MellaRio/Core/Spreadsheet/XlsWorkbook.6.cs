@@ -46,14 +46,14 @@ namespace MellaRio.Core.Spreadsheet
             this.palette.Clear();
             if (this.band != null)
                 this.band.Clear();
-            this.banc.Clear();
+            this.mFonts.Clear();
             this.banf.ClearEntries();
             if (this.bani != null)
                 this.bani.Clear();
             if (this.baop != null)
                 this.baop.Clear();
-            if (this.banc != null)
-                this.banc.Clear();
+            if (this.mFonts != null)
+                this.mFonts.Clear();
             if (this.baot != null)
                 this.baot.Clear();
             if (this.baou != null)

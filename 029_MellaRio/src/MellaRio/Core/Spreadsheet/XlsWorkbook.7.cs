@@ -22,7 +22,7 @@ namespace MellaRio.Core.Spreadsheet
             this.baot.Clear();
             this.baov.Clear();
             this.baok.Clear();
-            this.banc.Clear();
+            this.mFonts.Clear();
             this.band.Clear();
             stream.ReadNextRecord();
             bool convertStyles = false;
@@ -93,7 +93,7 @@ namespace MellaRio.Core.Spreadsheet
                     case TBIFFRecord.Font:
                         if (!convertStyles)
                         {
-                            this.banc.ForceAdd(AppImplementation.tex(this, (FontFormat)record));
+                            this.mFonts.ForceAdd(AppImplementation.tex(this, (FontFormat)record));
                         }
                         break;
                     case TBIFFRecord.WindowOne:

@@ -418,7 +418,7 @@ namespace MellaRio.Core.Spreadsheet
 
                 mMaxDigitWidth = -1;
 
-                if (stdFont.Index < 4) stdFont.ady();
+                if (stdFont.Index < 4) stdFont.RaiseAfterChange();
             }
         }
 

@@ -1,10 +1,15 @@
 // Class held by no folder: the worksheet of the spreadsheet object model (MellaRio.Worksheet derives from it;
 // ExcelObjectFactory makes it with the two constructors below). Written so far: the constructors, the
 // page setup, protection defaults, name and default sizes, and the BIFF substream read and written as its
-// records, and the cell table (CellRecords). Still to be written from the callers: ranges, shapes, the
-// IWorksheet members, and the formula reference updates over the cells.
+// records, the cell table (CellRecords, new cell records, cell formats, the used range, the cell values),
+// the cell objects (Range, InnerGetCell), InsertDataTable, column widths, row heights and autofit, and the
+// sheet as the cell storages see it (IInternalWorksheet). Still to be written from the callers: the sheet
+// view (WindowTwo, panes), PageSetup (IPageSetup), names, merged cells, comments, shapes, the other IWorksheet members,
+// and the formula reference updates over the cells.
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
 using System.Drawing;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
@@ -12,7 +17,7 @@ using MellaRio.Core.Spreadsheet.Security;
 
 namespace MellaRio.Core.Spreadsheet
 {
-    public partial class XlsWorksheet : XlsWorksheetBase
+    public partial class XlsWorksheet : XlsWorksheetBase, IInternalWorksheet
     {
         private XlsPageSetupBase m_pageSetup;
         private XlsCellRecordCollection m_cellRecords;
@@ -153,6 +158,471 @@ namespace MellaRio.Core.Spreadsheet
         {
             get { return m_cellRecords; }
         }
+
+        // A new cell record of the given type for the cell (row and column 1-based), placed at the cell and
+        // carrying the cell's present format; the caller stores it in the cell table.
+        internal BiffRecordRaw CreateCellRecord(TBIFFRecord type, int row, int column)
+        {
+            BiffRecordRaw record = RecordFactory.CreateRecord(type);
+            ChartCoordinateRecordBase cell = record as ChartCoordinateRecordBase;
+            if (cell != null)
+            {
+                cell.FirstValue = row - 1;
+                cell.Priority = column - 1;
+                cell.ShortValue = (ushort)GetXFIndex(row, column);
+            }
+            return record;
+        }
+
+        // Format index of the cell (row and column 1-based): the stored cell's, else its row's when the row
+        // is formatted, else the workbook's default.
+        internal int GetXFIndex(int row, int column)
+        {
+            XlsWorkbook book = ParentWorkbook;
+            RecordTableWriter storage = CellRecords.Table.GetOrCreate(row - 1, DefaultPrintRowHeight, false, book.Version);
+            if (storage != null)
+            {
+                int xfIndex = storage.ResolveCellIndex(column - 1);
+                if (xfIndex != int.MinValue)
+                {
+                    return xfIndex;
+                }
+                if (storage.IsFormatted)
+                {
+                    return storage.GetFormatIndex();
+                }
+            }
+            return book.DefaultXFIndex;
+        }
+
+        // The used cells of the sheet (A1 when the sheet holds none).
+        public IXLSRange AllocatedRange
+        {
+            get
+            {
+                AppHost application = (AppHost)AppImplementation;
+                if (m_firstRow < 1 || m_firstColumn == int.MaxValue || m_firstColumn < 1)
+                {
+                    return application.CreateRange(this, 1, 1);
+                }
+                return application.CreateRange(this, m_firstRow, m_firstColumn, m_lastRow, m_lastColumn);
+            }
+        }
+
+        // Kind of value a cell holds, as the row storages read it; a formula cell adds the kind of its result.
+        [Flags]
+        public enum TRangeValueType
+        {
+            Blank = 0,
+            Error = 1,
+            Boolean = 2,
+            Number = 4,
+            Formula = 8,
+            String = 16
+        }
+
+        #region Cell values
+
+        // Row and column 1-based, as XlsRange passes them.
+        internal TRangeValueType GetCellType(int row, int column, bool withFormulaResult)
+        {
+            return CellRecords.Table.GetRangeValueType(row, column, withFormulaResult);
+        }
+
+        // Text of a text cell (shared string or inline label), null for other cells.
+        internal string GetText(int row, int column)
+        {
+            return CellRecords.Table.GetSharedString(row, column, ParentWorkbook.InnerSST);
+        }
+
+        internal double GetNumber(int row, int column)
+        {
+            return CellRecords.Table.GetNumber(row, column);
+        }
+
+        // Name of the error a cell holds (#N/A, ...), null when the cell holds none.
+        internal string GetError(int row, int column)
+        {
+            return CellRecords.Table.GetStringValue(row, column);
+        }
+
+        // Cached results of a formula cell.
+        internal double GetFormulaNumberValue(int row, int column)
+        {
+            return CellRecords.Table.GetDoubleValue(row, column);
+        }
+
+        internal string GetFormulaStringValue(int row, int column)
+        {
+            return CellRecords.Table.GetString(row, column, ParentWorkbook.InnerSST);
+        }
+
+        internal bool GetFormulaBoolValue(int row, int column)
+        {
+            return CellRecords.Table.GetCellLength(row, column) != 0;
+        }
+
+        internal string GetFormulaErrorValue(int row, int column)
+        {
+            return CellRecords.Table.GetCellText(row, column);
+        }
+
+        #endregion
+
+        #region Ranges
+
+        // Cell objects handed out, by row and column, so a cell keeps its object (XlsRange stores one back).
+        private readonly Dictionary<long, XlsRange> m_cells = new Dictionary<long, XlsRange>();
+
+        private static long GetCellKey(int row, int column)
+        {
+            return ((long)row << 32) | (uint)column;
+        }
+
+        // The cell at column and row (1-based; column first, as XlsRange calls it).
+        internal IXLSRange InnerGetCell(int column, int row)
+        {
+            long key = GetCellKey(row, column);
+            XlsRange cell;
+            if (!m_cells.TryGetValue(key, out cell))
+            {
+                cell = ((AppHost)AppImplementation).CreateRange(this, row, column);
+                m_cells[key] = cell;
+            }
+            return cell;
+        }
+
+        internal void InnerSetCell(int column, int row, XlsRange cell)
+        {
+            long key = GetCellKey(row, column);
+            if (cell == null)
+            {
+                m_cells.Remove(key);
+            }
+            else
+            {
+                m_cells[key] = cell;
+            }
+        }
+
+        #region Column widths and row heights
+
+        // Column formats and widths by column (1-based); null = the sheet's default width and no format.
+        // Widths are kept as the files keep them: characters of the default font's digit, padding included, in 256ths.
+        private ColumnInfoRecord[] m_columns;
+
+        internal ColumnInfoRecord[] ColumnInformation
+        {
+            get
+            {
+                int count = ParentWorkbook.MaxColumnCount + 2;
+                if (m_columns == null)
+                {
+                    m_columns = new ColumnInfoRecord[count];
+                }
+                else if (m_columns.Length < count)
+                {
+                    Array.Resize(ref m_columns, count);
+                }
+                return m_columns;
+            }
+        }
+
+        internal int GetColumnWidthPixels(int column)
+        {
+            XlsWorkbook book = ParentWorkbook;
+            ColumnInfoRecord info = column > 0 && column < ColumnInformation.Length ? ColumnInformation[column] : null;
+            if (info == null)
+            {
+                return (int)book.FileWidthToPixels(book.WidthToFileWidth(m_defaultColumnWidth));
+            }
+            if (info.GetHidden())
+            {
+                return 0;
+            }
+            return (int)book.FileWidthToPixels(info.GetWidth() / 256.0);
+        }
+
+        // Width of the column in characters, as Excel shows it.
+        internal double GetColumnWidth(int column)
+        {
+            int pixels = GetColumnWidthPixels(column);
+            return pixels == 0 ? 0 : PixelsToColumnWidth(pixels);
+        }
+
+        internal double PixelsToColumnWidth(int pixels)
+        {
+            return ParentWorkbook.PixelsToWidth(pixels);
+        }
+
+        internal void SetColumnWidth(int column, double width)
+        {
+            if (column < 1 || column > ParentWorkbook.MaxColumnCount)
+                throw new ArgumentOutOfRangeException("column");
+            if (width < 0 || width > 255)
+                throw new ArgumentOutOfRangeException("width");
+            ColumnInfoRecord info = ColumnInformation[column];
+            if (info == null)
+            {
+                info = (ColumnInfoRecord)RecordFactory.CreateRecord(TBIFFRecord.ColumnInfo);
+                info.SetFirstColumn((ushort)(column - 1));
+                info.SetLastColumn((ushort)(column - 1));
+                info.SetFormatIndex((ushort)ParentWorkbook.DefaultXFIndex);
+                ColumnInformation[column] = info;
+            }
+            info.SetHidden(width == 0);
+            if (width > 0)
+            {
+                info.SetWidth((ushort)Math.Round(ParentWorkbook.WidthToFileWidth(width) * 256));
+            }
+        }
+
+        internal void SetColumnWidthInPixels(int column, int pixels)
+        {
+            SetColumnWidth(column, pixels <= 0 ? 0 : PixelsToColumnWidth(pixels));
+        }
+
+        // Height of the row in points (row 1-based); a row not stored has the sheet's default height.
+        internal double GetRowHeight(int row)
+        {
+            RecordTableWriter storage = CellRecords.Table.GetOrCreate(row - 1, DefaultPrintRowHeight, false, ParentWorkbook.Version);
+            return storage == null ? m_defaultRowHeight : storage.RowHeight / 20.0;
+        }
+
+        internal int GetRowHeightPixels(int row)
+        {
+            return (int)Math.Round(GetRowHeight(row) * 96 / 72);
+        }
+
+        // A height set here is kept as the row's own (not changed by later font changes).
+        internal void SetRowHeight(int row, double points)
+        {
+            if (points < 0 || points > 409.5)
+                throw new ArgumentOutOfRangeException("points");
+            RecordTableWriter storage = CellRecords.Table.GetOrCreate(row - 1, DefaultPrintRowHeight, true, ParentWorkbook.Version);
+            storage.RowHeight = (ushort)Math.Round(points * 20);
+            storage.HasBadFontHeight = true;
+        }
+
+        internal void SetRowHeightInPixels(int row, double pixels)
+        {
+            SetRowHeight(row, pixels * 72 / 96);
+        }
+
+        // Widens or narrows the column to the widest text of its cells from firstRow to lastRow (1-based).
+        internal void AutofitColumn(int column, int firstRow, int lastRow)
+        {
+            if (m_firstRow < 1)
+                return;
+            firstRow = Math.Max(firstRow, m_firstRow);
+            lastRow = Math.Min(lastRow, m_lastRow);
+            float width = 0;
+            bool hasText = false;
+            for (int row = firstRow; row <= lastRow; row++)
+            {
+                if (!CellRecords.Contains(row, column))
+                    continue;
+                XlsRange cell = (XlsRange)InnerGetCell(column, row);
+                string text = cell.NumberText;
+                if (string.IsNullOrEmpty(text))
+                    continue;
+                hasText = true;
+                width = Math.Max(width, cell.MeasureString(text).Width);
+            }
+            if (hasText)
+            {
+                // The text and a margin of the width of one digit.
+                int pixels = (int)Math.Ceiling(width + ParentWorkbook.MaxDigitWidth);
+                SetColumnWidth(column, Math.Min(255, PixelsToColumnWidth(pixels)));
+            }
+        }
+
+        // Makes the row as high as the tallest text of its cells from firstColumn to lastColumn (1-based); a row
+        // without text keeps its height.
+        internal void AutofitRow(int row, int firstColumn, int lastColumn, bool includeEmpty)
+        {
+            float height = 0;
+            for (int column = firstColumn; column <= lastColumn; column++)
+            {
+                if (!CellRecords.Contains(row, column))
+                    continue;
+                XlsRange cell = (XlsRange)InnerGetCell(column, row);
+                string text = cell.NumberText;
+                if (string.IsNullOrEmpty(text))
+                {
+                    if (!includeEmpty)
+                        continue;
+                    text = "0";
+                }
+                height = Math.Max(height, cell.MeasureString(text).Height);
+            }
+            if (height > 0)
+            {
+                SetRowHeightInPixels(row, Math.Ceiling(height));
+            }
+        }
+
+        #endregion
+
+        #region Data import
+
+        // Writes the table's rows from the cell at firstRow/firstColumn (1-based), the column names first when
+        // isFieldNameShown; returns the number of data rows written.
+        public int InsertDataTable(DataTable dataTable, bool isFieldNameShown, int firstRow, int firstColumn)
+        {
+            return InsertDataTable(dataTable, isFieldNameShown, firstRow, firstColumn, -1, -1, false);
+        }
+
+        public int InsertDataTable(DataTable dataTable, bool isFieldNameShown, int firstRow, int firstColumn, bool preserveTypes)
+        {
+            return InsertDataTable(dataTable, isFieldNameShown, firstRow, firstColumn, -1, -1, preserveTypes);
+        }
+
+        public int InsertDataTable(DataTable dataTable, bool isFieldNameShown, int firstRow, int firstColumn, int maxRows, int maxColumns)
+        {
+            return InsertDataTable(dataTable, isFieldNameShown, firstRow, firstColumn, maxRows, maxColumns, false);
+        }
+
+        // maxRows/maxColumns below 0 take all rows/columns. Values keep their type (numbers, dates, booleans, text);
+        // with preserveTypes false a text that reads as a number is written as a number.
+        public int InsertDataTable(DataTable dataTable, bool isFieldNameShown, int firstRow, int firstColumn, int maxRows, int maxColumns, bool preserveTypes)
+        {
+            if (dataTable == null)
+                throw new ArgumentNullException("dataTable");
+            if (firstRow < 1 || firstColumn < 1)
+                throw new ArgumentOutOfRangeException(firstRow < 1 ? "firstRow" : "firstColumn");
+            int rowCount = maxRows < 0 ? dataTable.Rows.Count : Math.Min(maxRows, dataTable.Rows.Count);
+            int columnCount = maxColumns < 0 ? dataTable.Columns.Count : Math.Min(maxColumns, dataTable.Columns.Count);
+            int row = firstRow;
+            if (isFieldNameShown)
+            {
+                for (int column = 0; column < columnCount; column++)
+                {
+                    InnerGetCell(firstColumn + column, row).Text = dataTable.Columns[column].ColumnName;
+                }
+                row++;
+            }
+            for (int i = 0; i < rowCount; i++, row++)
+            {
+                DataRow dataRow = dataTable.Rows[i];
+                for (int column = 0; column < columnCount; column++)
+                {
+                    SetImportedValue(InnerGetCell(firstColumn + column, row), dataRow[column], preserveTypes);
+                }
+            }
+            return rowCount;
+        }
+
+        private static void SetImportedValue(IXLSRange cell, object value, bool preserveTypes)
+        {
+            if (value == null || value is DBNull)
+                return;
+            switch (System.Type.GetTypeCode(value.GetType()))
+            {
+                case System.TypeCode.Boolean:
+                    cell.BooleanValue = (bool)value;
+                    break;
+                case System.TypeCode.DateTime:
+                    cell.DateTimeValue = (DateTime)value;
+                    break;
+                case System.TypeCode.Byte:
+                case System.TypeCode.SByte:
+                case System.TypeCode.Int16:
+                case System.TypeCode.UInt16:
+                case System.TypeCode.Int32:
+                case System.TypeCode.UInt32:
+                case System.TypeCode.Int64:
+                case System.TypeCode.UInt64:
+                case System.TypeCode.Single:
+                case System.TypeCode.Double:
+                case System.TypeCode.Decimal:
+                    cell.NumberValue = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+                    break;
+                case System.TypeCode.String:
+                    double number;
+                    if (!preserveTypes && double.TryParse((string)value, NumberStyles.Float, CultureInfo.CurrentCulture, out number))
+                        cell.NumberValue = number;
+                    else
+                        cell.Text = (string)value;
+                    break;
+                default:
+                    cell.Text = Convert.ToString(value, CultureInfo.CurrentCulture);
+                    break;
+            }
+        }
+
+        #endregion
+
+        // The sheet as a range: its indexers give the cells and areas of the sheet (Range["A2"], Range[1, 1, 2, 3]).
+        public XlsRange Range
+        {
+            get { return (XlsRange)InnerGetCell(1, 1); }
+        }
+
+        #endregion
+
+        #region IInternalWorksheet
+
+        XlsWorkbook IInternalWorksheet.ParentWorkbook
+        {
+            get { return ParentWorkbook; }
+        }
+
+        XlsCellRecordCollection IInternalWorksheet.CellRecords
+        {
+            get { return CellRecords; }
+        }
+
+        int IInternalWorksheet.FirstRow
+        {
+            get { return FirstRow; }
+            set { FirstRow = value; }
+        }
+
+        int IInternalWorksheet.LastRow
+        {
+            get { return LastRow; }
+            set { LastRow = value; }
+        }
+
+        int IInternalWorksheet.FirstColumn
+        {
+            get { return FirstColumn; }
+            set { FirstColumn = value; }
+        }
+
+        int IInternalWorksheet.LastColumn
+        {
+            get { return LastColumn; }
+            set { LastColumn = value; }
+        }
+
+        int IInternalWorksheet.DefaultPrintRowHeight
+        {
+            get { return DefaultPrintRowHeight; }
+        }
+
+        void IInternalWorksheet.SetFormulaBoolValue(int row, int column, bool value)
+        {
+            SetFormulaBoolValue(row, column, value);
+        }
+
+        void IInternalWorksheet.SetFormulaErrorValue(int row, int column, string value)
+        {
+            SetFormulaErrorValue(row, column, value);
+        }
+
+        void IInternalWorksheet.SetFormulaNumberValue(int row, int column, double value)
+        {
+            SetFormulaNumberValue(row, column, value);
+        }
+
+        void IInternalWorksheet.SetFormulaStringValue(int row, int column, string value)
+        {
+            SetFormulaStringValue(row, column, value);
+        }
+
+        #endregion
 
         internal override XlsPageSetupBase PageSetupBase
         {

@@ -27,9 +27,9 @@ namespace LanvoDex.General.Render.Decode
             {
                 PdfReference widthRef = widthObj as PdfReference;
                 if (widthRef != null)
-                    colNum = (widthRef.Resolve() as NumericPrimitive).IntValue();
+                    colNum = (widthRef.Resolve() as NumericPrimitive).IntValue;
                 else
-                    colNum = (widthObj as NumericPrimitive).IntValue();
+                    colNum = (widthObj as NumericPrimitive).IntValue;
             }
 
             //Default : 0
@@ -41,9 +41,9 @@ namespace LanvoDex.General.Render.Decode
             {
                 PdfReference heightRef = heightObj as PdfReference;
                 if (heightRef != null)
-                    rowNum = (heightRef.Resolve() as NumericPrimitive).IntValue();
+                    rowNum = (heightRef.Resolve() as NumericPrimitive).IntValue;
                 else
-                    rowNum = (heightObj as NumericPrimitive).IntValue();
+                    rowNum = (heightObj as NumericPrimitive).IntValue;
             }
 
             int width = GetIntOrDefault(input, "Columns", colNum);
@@ -109,7 +109,7 @@ namespace LanvoDex.General.Render.Decode
                 PdfDictionary parsed = ParseDictionary(decodeParms as PdfString);
                 PdfName name = new PdfName(key);
                 if (parsed.ContainsKey(name))
-                    return (parsed.Get(name) as NumericPrimitive).IntValue();
+                    return (parsed.Get(name) as NumericPrimitive).IntValue;
             }
 
             if (decodeParms is PdfArray)
@@ -124,7 +124,7 @@ namespace LanvoDex.General.Render.Decode
                         item = (parmsArray.GetItem(index) as PdfReference).Resolve() as PdfDictionary;
 
                     if (item != null && item.ContainsKey(key) && item.Get(key) is NumericPrimitive)
-                        return (item.Get(key) as NumericPrimitive).IntValue();
+                        return (item.Get(key) as NumericPrimitive).IntValue;
                 }
             }
             else if (decodeParms is PdfReference)
@@ -134,15 +134,15 @@ namespace LanvoDex.General.Render.Decode
                 {
                     PdfDictionary first = (parmsRef.Resolve() as PdfArray).GetItem(0) as PdfDictionary;
                     if (first.ContainsKey(key) && first.Get(key) is NumericPrimitive)
-                        return (first.Get(key) as NumericPrimitive).IntValue();
+                        return (first.Get(key) as NumericPrimitive).IntValue;
                 }
             }
 
             IStatusHolder value = PdfResolver.GetValue(decodeParms, key);
             if (value is NumericPrimitive)
-                return (value as NumericPrimitive).IntValue();
+                return (value as NumericPrimitive).IntValue;
             if (value is PdfReference)
-                return ((value as PdfReference).Resolve() as NumericPrimitive).IntValue();
+                return ((value as PdfReference).Resolve() as NumericPrimitive).IntValue;
             return defaultValue;
         }
 

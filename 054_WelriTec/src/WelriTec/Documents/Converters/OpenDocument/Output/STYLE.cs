@@ -351,7 +351,7 @@ namespace WelriTec.Documents.Converters.OpenDocument.Output
             styleWriter.ᜀ(BookmarkStart.b("", 14));
             if (oowriter.ᜢ().DefParaFormat != null)
             {
-                paragraphWriter.ᜂ((sprᝍ)oowriter.ᜢ().Styles.DefaultParaStyle, (AttrCollection)oowriter.ᜢ().DefParaFormat, true);
+                paragraphWriter.ᜂ((sprᝍ)oowriter.ᜢ().Styles.DefaultParaStyle, (FormatBase)oowriter.ᜢ().DefParaFormat, true);
             }
 
             if (oowriter.ᜢ().DefCharFormat != null)

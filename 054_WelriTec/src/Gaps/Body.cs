@@ -1,0 +1,69 @@
+using WelriTec.Collections;
+using WelriTec.Documents;
+
+namespace WelriTec
+{
+	/// <summary>
+	/// A run of block content (paragraphs, tables): the text of a section, header, footer, cell, comment or text box.
+	/// </summary>
+	public class Body : DocumentContainer
+	{
+		public Body(Document doc)
+			: base(doc)
+		{
+		}
+
+		internal Body(DocumentObject owner)
+			: base(owner.Document, owner)
+		{
+		}
+
+		public override DocumentObjectType DocumentObjectType
+		{
+			get { return DocumentObjectType.Body; }
+		}
+
+		/// <summary>
+		/// The block items of the body, in order.
+		/// </summary>
+		public DocumentObjectCollection Items
+		{
+			get { return ChildObjects; }
+		}
+
+		public DocumentObject FirstChild
+		{
+			get { return ChildObjects.FirstItem; }
+		}
+
+		public DocumentObject LastChild
+		{
+			get { return ChildObjects.LastItem; }
+		}
+
+		/// <summary>
+		/// The last paragraph directly in the body, or null.
+		/// </summary>
+		public Paragraph LastParagraph
+		{
+			get
+			{
+				for (int i = ChildObjects.Count - 1; i >= 0; i--)
+				{
+					if (ChildObjects[i] is Paragraph)
+					{
+						return (Paragraph)ChildObjects[i];
+					}
+				}
+				return null;
+			}
+		}
+
+		public Paragraph AddParagraph()
+		{
+			Paragraph paragraph = new Paragraph(Document);
+			ChildObjects.Add(paragraph);
+			return paragraph;
+		}
+	}
+}

@@ -1,0 +1,85 @@
+using System.Drawing;
+using WelriTec.Documents;
+
+namespace WelriTec.Formatting
+{
+	/// <summary>
+	/// One border line: style, width and space in points, colour, shadow.
+	/// </summary>
+	public class Border : WordAttrCollection
+	{
+		internal const int ColorKey = 1;
+		internal const int BorderTypeKey = 2;
+		internal const int LineWidthKey = 3;
+		internal const int SpaceKey = 4;
+		internal const int ShadowKey = 5;
+
+		internal Border(FormatBase parent, int key)
+			: base(parent, key)
+		{
+		}
+
+		public BorderStyle BorderType
+		{
+			get { return (BorderStyle)this[BorderTypeKey]; }
+			set { this[BorderTypeKey] = value; }
+		}
+
+		public float LineWidth
+		{
+			get { return (float)this[LineWidthKey]; }
+			set { this[LineWidthKey] = value; }
+		}
+
+		public Color Color
+		{
+			get { return (Color)this[ColorKey]; }
+			set { this[ColorKey] = value; }
+		}
+
+		public float Space
+		{
+			get { return (float)this[SpaceKey]; }
+			set { this[SpaceKey] = value; }
+		}
+
+		public bool Shadow
+		{
+			get { return (bool)this[ShadowKey]; }
+			set { this[ShadowKey] = value; }
+		}
+
+		/// <summary>
+		/// True when no line is drawn (no style, or the border was cleared).
+		/// </summary>
+		internal bool HasNoneStyle
+		{
+			get { return BorderType == BorderStyle.None || BorderType == BorderStyle.Cleared; }
+		}
+
+		/// <summary>
+		/// True when nothing is set on the border.
+		/// </summary>
+		public bool IsDefault
+		{
+			get { return Count == 0; }
+		}
+
+		protected override object GetDefValue(int key)
+		{
+			switch (key)
+			{
+				case ColorKey:
+					return Color.Empty;
+				case BorderTypeKey:
+					return BorderStyle.None;
+				case LineWidthKey:
+				case SpaceKey:
+					return 0f;
+				case ShadowKey:
+					return false;
+			}
+			return base.GetDefValue(key);
+		}
+	}
+}

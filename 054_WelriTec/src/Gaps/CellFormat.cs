@@ -1,0 +1,162 @@
+using System.Drawing;
+using WelriTec.Documents;
+
+namespace WelriTec.Formatting
+{
+	/// <summary>
+	/// The format of a table cell: borders, paddings, shading, alignment, merging, text direction and width
+	/// in points.
+	/// </summary>
+	public class CellFormat : WordAttrCollection
+	{
+		internal const int BordersKey = 1;
+		internal const int VerticalAlignmentKey = 2;
+		internal const int PaddingsKey = 3;
+		internal const int BackColorKey = 4;
+		internal const int VerticalMergeKey = 5;
+		internal const int HorizontalMergeKey = 6;
+		internal const int TextDirectionKey = 7;
+		internal const int CellWidthKey = 8;
+		internal const int TextWrapKey = 9;
+		internal const int FitTextKey = 10;
+		internal const int SamePaddingsAsTableKey = 11;
+
+		private Borders m_borders;
+
+		private Paddings m_paddings;
+
+		public CellFormat()
+		{
+		}
+
+		public CellFormat(Document doc)
+			: base(doc)
+		{
+		}
+
+		public Borders Borders
+		{
+			get
+			{
+				if (m_borders == null)
+				{
+					m_borders = new Borders(this, BordersKey);
+				}
+				return m_borders;
+			}
+		}
+
+		public Paddings Paddings
+		{
+			get
+			{
+				if (m_paddings == null)
+				{
+					m_paddings = new Paddings(this, PaddingsKey);
+				}
+				return m_paddings;
+			}
+		}
+
+		public VerticalAlignment VerticalAlignment
+		{
+			get { return (VerticalAlignment)this[VerticalAlignmentKey]; }
+			set { this[VerticalAlignmentKey] = value; }
+		}
+
+		public Color BackColor
+		{
+			get { return (Color)this[BackColorKey]; }
+			set { this[BackColorKey] = value; }
+		}
+
+		public CellMerge VerticalMerge
+		{
+			get { return (CellMerge)this[VerticalMergeKey]; }
+			set { this[VerticalMergeKey] = value; }
+		}
+
+		public CellMerge HorizontalMerge
+		{
+			get { return (CellMerge)this[HorizontalMergeKey]; }
+			set { this[HorizontalMergeKey] = value; }
+		}
+
+		public TextDirection TextDirection
+		{
+			get { return (TextDirection)this[TextDirectionKey]; }
+			set { this[TextDirectionKey] = value; }
+		}
+
+		/// <summary>
+		/// Width of the cell in points.
+		/// </summary>
+		public float CellWidth
+		{
+			get { return (float)this[CellWidthKey]; }
+			set { this[CellWidthKey] = value; }
+		}
+
+		public bool TextWrap
+		{
+			get { return (bool)this[TextWrapKey]; }
+			set { this[TextWrapKey] = value; }
+		}
+
+		public bool FitText
+		{
+			get { return (bool)this[FitTextKey]; }
+			set { this[FitTextKey] = value; }
+		}
+
+		/// <summary>
+		/// True when the cell takes its paddings from the table.
+		/// </summary>
+		public bool SamePaddingsAsTable
+		{
+			get { return (bool)this[SamePaddingsAsTableKey]; }
+			set { this[SamePaddingsAsTableKey] = value; }
+		}
+
+		protected override object GetDefValue(int key)
+		{
+			switch (key)
+			{
+				case VerticalAlignmentKey:
+					return VerticalAlignment.Top;
+				case BackColorKey:
+					return Color.Empty;
+				case VerticalMergeKey:
+				case HorizontalMergeKey:
+					return CellMerge.None;
+				case TextDirectionKey:
+					return TextDirection.TopToBottom;
+				case CellWidthKey:
+					return 0f;
+				case TextWrapKey:
+				case SamePaddingsAsTableKey:
+					return true;
+				case FitTextKey:
+					return false;
+			}
+			return base.GetDefValue(key);
+		}
+
+		internal override void CopyPropertiesTo(FormatBase destination)
+		{
+			base.CopyPropertiesTo(destination);
+			CellFormat target = destination as CellFormat;
+			if (target != null)
+			{
+				if (m_borders != null)
+				{
+					m_borders.CopyPropertiesTo(target.Borders);
+				}
+				if (m_paddings != null)
+				{
+					m_paddings.CopyPropertiesTo(target.Paddings);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,221 @@
+using System.Drawing;
+using WelriTec.Documents;
+
+namespace WelriTec.Formatting
+{
+	/// <summary>
+	/// The character format of a run or of a style; values not set are inherited from the base format.
+	/// </summary>
+	public class CharacterFormat : WordAttrCollection
+	{
+		internal const int TextBackgroundColorKey = 9;
+		internal const int HighlightColorKey = 20;
+		internal const int BoldKey = 60;
+		internal const int ItalicKey = 70;
+		internal const int StrikeoutKey = 80;
+		internal const int SmallCapsKey = 110;
+		internal const int AllCapsKey = 120;
+		internal const int HiddenKey = 130;
+		internal const int UnderlineStyleKey = 140;
+		internal const int CharacterSpacingKey = 150;
+		internal const int TextColorKey = 160;
+		internal const int EmbossKey = 170;
+		internal const int EngraveKey = 180;
+		internal const int FontSizeKey = 190;
+		internal const int PositionKey = 200;
+		internal const int SubSuperScriptKey = 210;
+		internal const int FontNameAsciiKey = 230;
+		internal const int FontNameFarEastKey = 235;
+		internal const int FontNameNonFarEastKey = 240;
+		internal const int FontNameBidiKey = 270;
+		internal const int DoubleStrikeKey = 300;
+
+		public CharacterFormat()
+		{
+		}
+
+		public CharacterFormat(Document doc)
+			: base(doc)
+		{
+		}
+
+		public bool Bold
+		{
+			get { return (bool)this[BoldKey]; }
+			set { this[BoldKey] = value; }
+		}
+
+		public bool Italic
+		{
+			get { return (bool)this[ItalicKey]; }
+			set { this[ItalicKey] = value; }
+		}
+
+		public bool IsStrikeout
+		{
+			get { return (bool)this[StrikeoutKey]; }
+			set { this[StrikeoutKey] = value; }
+		}
+
+		public bool DoubleStrike
+		{
+			get { return (bool)this[DoubleStrikeKey]; }
+			set { this[DoubleStrikeKey] = value; }
+		}
+
+		public bool IsSmallCaps
+		{
+			get { return (bool)this[SmallCapsKey]; }
+			set { this[SmallCapsKey] = value; }
+		}
+
+		public bool AllCaps
+		{
+			get { return (bool)this[AllCapsKey]; }
+			set { this[AllCapsKey] = value; }
+		}
+
+		public bool Hidden
+		{
+			get { return (bool)this[HiddenKey]; }
+			set { this[HiddenKey] = value; }
+		}
+
+		public bool Emboss
+		{
+			get { return (bool)this[EmbossKey]; }
+			set { this[EmbossKey] = value; }
+		}
+
+		public bool Engrave
+		{
+			get { return (bool)this[EngraveKey]; }
+			set { this[EngraveKey] = value; }
+		}
+
+		public WelriTec.Documents.UnderlineStyle UnderlineStyle
+		{
+			get { return (WelriTec.Documents.UnderlineStyle)this[UnderlineStyleKey]; }
+			set { this[UnderlineStyleKey] = value; }
+		}
+
+		/// <summary>
+		/// Font size in points.
+		/// </summary>
+		public float FontSize
+		{
+			get { return (float)this[FontSizeKey]; }
+			set { this[FontSizeKey] = value; }
+		}
+
+		public float CharacterSpacing
+		{
+			get { return (float)this[CharacterSpacingKey]; }
+			set { this[CharacterSpacingKey] = value; }
+		}
+
+		public float Position
+		{
+			get { return (float)this[PositionKey]; }
+			set { this[PositionKey] = value; }
+		}
+
+		public SubSuperScript SubSuperScript
+		{
+			get { return (SubSuperScript)this[SubSuperScriptKey]; }
+			set { this[SubSuperScriptKey] = value; }
+		}
+
+		public Color TextColor
+		{
+			get { return (Color)this[TextColorKey]; }
+			set { this[TextColorKey] = value; }
+		}
+
+		public Color HighlightColor
+		{
+			get { return (Color)this[HighlightColorKey]; }
+			set { this[HighlightColorKey] = value; }
+		}
+
+		public Color TextBackgroundColor
+		{
+			get { return (Color)this[TextBackgroundColorKey]; }
+			set { this[TextBackgroundColorKey] = value; }
+		}
+
+		/// <summary>
+		/// The font of the text; setting it sets the ASCII, East Asian and other font names together.
+		/// </summary>
+		public string FontName
+		{
+			get { return FontNameAscii; }
+			set
+			{
+				FontNameAscii = value;
+				FontNameFarEast = value;
+				FontNameNonFarEast = value;
+			}
+		}
+
+		public string FontNameAscii
+		{
+			get { return (string)this[FontNameAsciiKey]; }
+			set { this[FontNameAsciiKey] = value; }
+		}
+
+		public string FontNameFarEast
+		{
+			get { return (string)this[FontNameFarEastKey]; }
+			set { this[FontNameFarEastKey] = value; }
+		}
+
+		public string FontNameNonFarEast
+		{
+			get { return (string)this[FontNameNonFarEastKey]; }
+			set { this[FontNameNonFarEastKey] = value; }
+		}
+
+		public string FontNameBidi
+		{
+			get { return (string)this[FontNameBidiKey]; }
+			set { this[FontNameBidiKey] = value; }
+		}
+
+		protected override object GetDefValue(int key)
+		{
+			switch (key)
+			{
+				case BoldKey:
+				case ItalicKey:
+				case StrikeoutKey:
+				case DoubleStrikeKey:
+				case SmallCapsKey:
+				case AllCapsKey:
+				case HiddenKey:
+				case EmbossKey:
+				case EngraveKey:
+					return false;
+				case FontSizeKey:
+					return 10f;
+				case CharacterSpacingKey:
+				case PositionKey:
+					return 0f;
+				case SubSuperScriptKey:
+					return SubSuperScript.None;
+				case UnderlineStyleKey:
+					return WelriTec.Documents.UnderlineStyle.None;
+				case TextColorKey:
+				case HighlightColorKey:
+				case TextBackgroundColorKey:
+					return Color.Empty;
+				case FontNameAsciiKey:
+				case FontNameFarEastKey:
+				case FontNameNonFarEastKey:
+				case FontNameBidiKey:
+					return "Times New Roman";
+			}
+			return base.GetDefValue(key);
+		}
+	}
+}

@@ -1,0 +1,72 @@
+using WelriTec.Documents;
+using WelriTec.Formatting;
+
+namespace WelriTec.Fields
+{
+	/// <summary>
+	/// A comment anchored in a paragraph: its author and date, and its text.
+	/// </summary>
+	public class Comment : ParagraphBase
+	{
+		private CommentFormat m_format;
+
+		private Body m_body;
+
+		public Comment(Document doc)
+			: base(doc)
+		{
+			m_format = new CommentFormat(doc);
+			m_format.SetOwner(this);
+		}
+
+		public override DocumentObjectType DocumentObjectType
+		{
+			get { return DocumentObjectType.Comment; }
+		}
+
+		public CommentFormat Format
+		{
+			get { return m_format; }
+		}
+
+		/// <summary>
+		/// The text of the comment.
+		/// </summary>
+		public Body Body
+		{
+			get
+			{
+				if (m_body == null)
+				{
+					m_body = new Body(this);
+				}
+				return m_body;
+			}
+		}
+
+		/// <summary>
+		/// The paragraphs and tables of the comment's text.
+		/// </summary>
+		public WelriTec.Collections.DocumentObjectCollection Items
+		{
+			get { return Body.ChildObjects; }
+		}
+
+		protected override object CloneImpl()
+		{
+			Comment clone = (Comment)base.CloneImpl();
+			clone.m_format = new CommentFormat(clone.Document);
+			clone.m_format.SetOwner(clone);
+			clone.m_format.Author = m_format.Author;
+			clone.m_format.Initial = m_format.Initial;
+			clone.m_format.DateTime = m_format.DateTime;
+			clone.m_body = null;
+			if (m_body != null)
+			{
+				clone.m_body = (Body)m_body.Clone();
+				clone.m_body.SetOwner(clone);
+			}
+			return clone;
+		}
+	}
+}

@@ -1,0 +1,236 @@
+using System.Drawing;
+using System.IO;
+using WelriTec.Documents;
+
+namespace WelriTec.Fields
+{
+	/// <summary>
+	/// A picture in a paragraph: the image, its size in points (and as a percentage of the image), its
+	/// position when it floats, wrapping and cropping.
+	/// </summary>
+	public class DocPicture : ParagraphBase
+	{
+		private Image m_image;
+		private byte[] m_imageBytes;
+		private float m_width;
+		private float m_height;
+		private float m_horizontalPosition;
+		private float m_verticalPosition;
+		private HorizontalOrigin m_horizontalOrigin = HorizontalOrigin.Column;
+		private VerticalOrigin m_verticalOrigin = VerticalOrigin.Paragraph;
+		private ShapeHorizontalAlignment m_horizontalAlignment;
+		private ShapeVerticalAlignment m_verticalAlignment;
+		private TextWrappingStyle m_textWrappingStyle = TextWrappingStyle.Inline;
+		private TextWrappingType m_textWrappingType;
+		private bool m_layoutInCell = true;
+		private bool m_isUnderText;
+		private long m_orderIndex;
+		private float m_cropFromLeft;
+		private float m_cropFromTop;
+		private float m_cropFromRight;
+		private float m_cropFromBottom;
+
+		public DocPicture(Document doc)
+			: base(doc)
+		{
+		}
+
+		public override DocumentObjectType DocumentObjectType
+		{
+			get { return DocumentObjectType.Picture; }
+		}
+
+		/// <summary>
+		/// The picture; setting it sizes the picture to the image (at 96 dpi when the image has no resolution).
+		/// </summary>
+		public Image Image
+		{
+			get { return m_image; }
+			set { LoadImage(value); }
+		}
+
+		/// <summary>
+		/// The encoded image as loaded (PNG when the image was given as a bitmap).
+		/// </summary>
+		public byte[] ImageBytes
+		{
+			get { return m_imageBytes; }
+		}
+
+		public void LoadImage(Image image)
+		{
+			m_image = image;
+			m_imageBytes = null;
+			if (image == null)
+			{
+				return;
+			}
+			using (MemoryStream stream = new MemoryStream())
+			{
+				image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+				m_imageBytes = stream.ToArray();
+			}
+			float dpiX = image.HorizontalResolution > 0 ? image.HorizontalResolution : 96f;
+			float dpiY = image.VerticalResolution > 0 ? image.VerticalResolution : 96f;
+			m_width = image.Width * 72f / dpiX;
+			m_height = image.Height * 72f / dpiY;
+		}
+
+		public void LoadImage(byte[] imageBytes)
+		{
+			using (MemoryStream stream = new MemoryStream(imageBytes))
+			{
+				LoadImage(Image.FromStream(stream));
+			}
+			m_imageBytes = imageBytes;
+		}
+
+		public float Width
+		{
+			get { return m_width; }
+			set { m_width = value; }
+		}
+
+		public float Height
+		{
+			get { return m_height; }
+			set { m_height = value; }
+		}
+
+		/// <summary>
+		/// Width as a percentage of the image's own width.
+		/// </summary>
+		public float WidthScale
+		{
+			get { return m_image != null && m_image.Width > 0 ? m_width * 100f / (m_image.Width * 72f / ImageDpiX) : 100f; }
+			set
+			{
+				if (m_image != null)
+				{
+					m_width = m_image.Width * 72f / ImageDpiX * value / 100f;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Height as a percentage of the image's own height.
+		/// </summary>
+		public float HeightScale
+		{
+			get { return m_image != null && m_image.Height > 0 ? m_height * 100f / (m_image.Height * 72f / ImageDpiY) : 100f; }
+			set
+			{
+				if (m_image != null)
+				{
+					m_height = m_image.Height * 72f / ImageDpiY * value / 100f;
+				}
+			}
+		}
+
+		private float ImageDpiX
+		{
+			get { return m_image.HorizontalResolution > 0 ? m_image.HorizontalResolution : 96f; }
+		}
+
+		private float ImageDpiY
+		{
+			get { return m_image.VerticalResolution > 0 ? m_image.VerticalResolution : 96f; }
+		}
+
+		public float HorizontalPosition
+		{
+			get { return m_horizontalPosition; }
+			set { m_horizontalPosition = value; }
+		}
+
+		public float VerticalPosition
+		{
+			get { return m_verticalPosition; }
+			set { m_verticalPosition = value; }
+		}
+
+		public HorizontalOrigin HorizontalOrigin
+		{
+			get { return m_horizontalOrigin; }
+			set { m_horizontalOrigin = value; }
+		}
+
+		public VerticalOrigin VerticalOrigin
+		{
+			get { return m_verticalOrigin; }
+			set { m_verticalOrigin = value; }
+		}
+
+		public ShapeHorizontalAlignment HorizontalAlignment
+		{
+			get { return m_horizontalAlignment; }
+			set { m_horizontalAlignment = value; }
+		}
+
+		public ShapeVerticalAlignment VerticalAlignment
+		{
+			get { return m_verticalAlignment; }
+			set { m_verticalAlignment = value; }
+		}
+
+		public TextWrappingStyle TextWrappingStyle
+		{
+			get { return m_textWrappingStyle; }
+			set { m_textWrappingStyle = value; }
+		}
+
+		public TextWrappingType TextWrappingType
+		{
+			get { return m_textWrappingType; }
+			set { m_textWrappingType = value; }
+		}
+
+		public bool LayoutInCell
+		{
+			get { return m_layoutInCell; }
+			set { m_layoutInCell = value; }
+		}
+
+		public bool IsUnderText
+		{
+			get { return m_isUnderText; }
+			set { m_isUnderText = value; }
+		}
+
+		/// <summary>
+		/// Drawing order among the floating objects.
+		/// </summary>
+		public long OrderIndex
+		{
+			get { return m_orderIndex; }
+			set { m_orderIndex = value; }
+		}
+
+		/// <summary>
+		/// Part of the image cut off at the left, in points.
+		/// </summary>
+		public float CropFromLeft
+		{
+			get { return m_cropFromLeft; }
+			set { m_cropFromLeft = value; }
+		}
+
+		public float CropFromTop
+		{
+			get { return m_cropFromTop; }
+			set { m_cropFromTop = value; }
+		}
+
+		public float CropFromRight
+		{
+			get { return m_cropFromRight; }
+			set { m_cropFromRight = value; }
+		}
+
+		public float CropFromBottom
+		{
+			get { return m_cropFromBottom; }
+			set { m_cropFromBottom = value; }
+		}
+	}
+}

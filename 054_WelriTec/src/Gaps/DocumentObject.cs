@@ -1,0 +1,164 @@
+using WelriTec.Collections;
+using WelriTec.Documents;
+using WelriTec.Documents.XML;
+using WelriTec.Interface;
+
+namespace WelriTec
+{
+	/// <summary>
+	/// Base of every node of the document tree: its owner, its siblings in the owner's child list, cloning and
+	/// visiting.
+	/// </summary>
+	public abstract class DocumentObject : DocumentSerializable, IDocumentObject
+	{
+		protected DocumentObject(Document doc)
+			: base(doc)
+		{
+		}
+
+		protected DocumentObject(Document doc, OwnerHolder owner)
+			: base(doc, owner)
+		{
+		}
+
+		/// <summary>
+		/// The node this one is a child of, or null while it is not in the tree.
+		/// </summary>
+		public DocumentObject Owner
+		{
+			get { return OwnerBase as DocumentObject; }
+		}
+
+		public abstract DocumentObjectType DocumentObjectType { get; }
+
+		/// <summary>
+		/// The children of a composite node; null for a leaf.
+		/// </summary>
+		public virtual DocumentObjectCollection ChildObjects
+		{
+			get { return null; }
+		}
+
+		public bool IsComposite
+		{
+			get { return this is ICompositeObject; }
+		}
+
+		/// <summary>
+		/// The next node in the owner's child list, or null at the end.
+		/// </summary>
+		public IDocumentObject NextSibling
+		{
+			get { return SiblingAt(1); }
+		}
+
+		/// <summary>
+		/// The previous node in the owner's child list, or null at the start.
+		/// </summary>
+		public IDocumentObject PreviousSibling
+		{
+			get { return SiblingAt(-1); }
+		}
+
+		/// <summary>
+		/// Position of this node in its owner's child list, or -1.
+		/// </summary>
+		internal int Index
+		{
+			get
+			{
+				DocumentObjectCollection siblings = Owner != null ? Owner.ChildObjects : null;
+				return siblings != null ? siblings.IndexOf(this) : -1;
+			}
+		}
+
+		private IDocumentObject SiblingAt(int offset)
+		{
+			int index = Index;
+			if (index < 0)
+			{
+				return null;
+			}
+			DocumentObjectCollection siblings = Owner.ChildObjects;
+			index += offset;
+			return index >= 0 && index < siblings.Count ? siblings[index] : null;
+		}
+
+		public IDocumentObject GetNextWidgetSibling()
+		{
+			return NextSibling;
+		}
+
+		public IDocumentObject GetPreviousWidgetSibling()
+		{
+			return PreviousSibling;
+		}
+
+		/// <summary>
+		/// A copy of this node (and its children) that belongs to no owner.
+		/// </summary>
+		public DocumentObject Clone()
+		{
+			return (DocumentObject)CloneImpl();
+		}
+
+		protected virtual object CloneImpl()
+		{
+			DocumentObject clone = (DocumentObject)MemberwiseClone();
+			clone.SetOwner(Document, null);
+			return clone;
+		}
+
+		/// <summary>
+		/// Builds the layout data of the node; nodes that are laid out override it.
+		/// </summary>
+		protected virtual void CreateLayoutInfo()
+		{
+		}
+
+		/// <summary>
+		/// Visits this node: start, the children of a composite node, end. False stops the walk.
+		/// </summary>
+		internal virtual bool Accept(DocumentVisitor visitor)
+		{
+			if (AcceptStart(visitor) == VisitorAction.SkipThisElement)
+			{
+				return true;
+			}
+			DocumentObjectCollection children = ChildObjects;
+			if (children != null)
+			{
+				for (int i = 0; i < children.Count; i++)
+				{
+					if (!children[i].Accept(visitor))
+					{
+						return false;
+					}
+				}
+			}
+			AcceptEnd(visitor);
+			return true;
+		}
+
+		internal virtual VisitorAction AcceptStart(DocumentVisitor visitor)
+		{
+			return VisitorAction.Continue;
+		}
+
+		internal virtual VisitorAction AcceptEnd(DocumentVisitor visitor)
+		{
+			return VisitorAction.Continue;
+		}
+
+		/// <summary>
+		/// Takes this node out of its owner's child list.
+		/// </summary>
+		internal void RemoveSelf()
+		{
+			if (Owner != null && Owner.ChildObjects != null)
+			{
+				Owner.ChildObjects.Remove(this);
+			}
+		}
+	}
+}

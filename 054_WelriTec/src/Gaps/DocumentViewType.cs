@@ -1,0 +1,14 @@
+namespace WelriTec
+{
+	/// <summary>
+	/// How a document opens in the editor.
+	/// </summary>
+	public enum DocumentViewType
+	{
+		None = 0,
+		PrintLayout = 1,
+		OutlineLayout = 2,
+		NormalLayout = 4,
+		WebLayout = 5
+	}
+}

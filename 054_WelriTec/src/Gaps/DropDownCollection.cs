@@ -1,0 +1,55 @@
+using System.Collections;
+using System.Collections.Generic;
+using WelriTec.Fields;
+
+namespace WelriTec.Collections
+{
+	/// <summary>
+	/// The entries of a drop-down form field.
+	/// </summary>
+	public class DropDownCollection : IEnumerable
+	{
+		private readonly List<DropDownItem> m_items = new List<DropDownItem>();
+
+		internal DropDownCollection()
+		{
+		}
+
+		public int Count
+		{
+			get { return m_items.Count; }
+		}
+
+		public DropDownItem this[int index]
+		{
+			get { return m_items[index]; }
+		}
+
+		public DropDownItem Add(string text)
+		{
+			DropDownItem item = new DropDownItem(text);
+			m_items.Add(item);
+			return item;
+		}
+
+		public void Add(DropDownItem item)
+		{
+			m_items.Add(item);
+		}
+
+		public void RemoveAt(int index)
+		{
+			m_items.RemoveAt(index);
+		}
+
+		public void Clear()
+		{
+			m_items.Clear();
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return m_items.GetEnumerator();
+		}
+	}
+}

@@ -1,0 +1,229 @@
+using System.Collections.Generic;
+
+namespace WelriTec.Formatting
+{
+	/// <summary>
+	/// Base of the formats (character, paragraph, row, cell, border, ...): a store of property values by key.
+	/// A key not set here is taken from the base format (the style's format) and, failing that, from the
+	/// default value of the key.
+	/// </summary>
+	public abstract class FormatBase : OwnerHolder
+	{
+		internal Dictionary<int, object> m_propertiesHash = new Dictionary<int, object>();
+
+		private readonly HashSet<int> m_updatedKeys = new HashSet<int>();
+
+		private FormatBase m_baseFormat;
+
+		private readonly FormatBase m_parentFormat;
+
+		private readonly int m_parentKey;
+
+		protected FormatBase()
+		{
+		}
+
+		protected FormatBase(Document doc)
+			: base(doc)
+		{
+		}
+
+		protected FormatBase(Document doc, OwnerHolder owner)
+			: base(doc, owner)
+		{
+		}
+
+		/// <summary>
+		/// A format kept inside another one under <paramref name="parentKey" /> (the borders of a paragraph,
+		/// the shading of a cell).
+		/// </summary>
+		protected FormatBase(FormatBase parentFormat, int parentKey)
+			: base(parentFormat != null ? parentFormat.Document : null, parentFormat)
+		{
+			m_parentFormat = parentFormat;
+			m_parentKey = parentKey;
+		}
+
+		/// <summary>
+		/// The value of <paramref name="key" />: set here, else inherited, else the default.
+		/// </summary>
+		internal object this[int key]
+		{
+			get
+			{
+				object value;
+				if (m_propertiesHash.TryGetValue(key, out value))
+				{
+					return value;
+				}
+				if (m_baseFormat != null)
+				{
+					return m_baseFormat[key];
+				}
+				return GetDefValue(key);
+			}
+			set
+			{
+				m_propertiesHash[key] = value;
+				OnChange(this, key);
+			}
+		}
+
+		/// <summary>
+		/// The format this one inherits unset values from (the style's format), or null.
+		/// </summary>
+		/// <summary>
+		/// The values set on this format, by key.
+		/// </summary>
+		internal Dictionary<int, object> PropertiesHash
+		{
+			get { return m_propertiesHash; }
+		}
+
+		internal FormatBase BaseFormat
+		{
+			get { return m_baseFormat; }
+			set { m_baseFormat = value; }
+		}
+
+		internal FormatBase ParentFormat
+		{
+			get { return m_parentFormat; }
+		}
+
+		internal int ParentKey
+		{
+			get { return m_parentKey; }
+		}
+
+		internal int Count
+		{
+			get { return m_propertiesHash.Count; }
+		}
+
+		protected virtual object GetDefValue(int key)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// True when <paramref name="key" /> is set on this format itself.
+		/// </summary>
+		internal bool HasKey(int key)
+		{
+			return m_propertiesHash.ContainsKey(key);
+		}
+
+		/// <summary>
+		/// True when <paramref name="key" /> is set here or on a format this one inherits from.
+		/// </summary>
+		internal virtual bool HasValue(int key)
+		{
+			return HasKey(key) || (m_baseFormat != null && m_baseFormat.HasValue(key));
+		}
+
+		internal void SetAttr(int key, object value)
+		{
+			this[key] = value;
+		}
+
+		internal virtual void Remove(int key)
+		{
+			if (m_propertiesHash.Remove(key))
+			{
+				OnChange(this, key);
+			}
+		}
+
+		internal void ClearFormatting()
+		{
+			m_propertiesHash.Clear();
+			m_updatedKeys.Clear();
+		}
+
+		/// <summary>
+		/// Marks <paramref name="key" /> as changed since the format was read.
+		/// </summary>
+		internal void SetPropUpdateFlag(int key)
+		{
+			m_updatedKeys.Add(key);
+		}
+
+		internal bool IsPropUpdated(int key)
+		{
+			return m_updatedKeys.Contains(key);
+		}
+
+		/// <summary>
+		/// Called when <paramref name="key" /> of <paramref name="format" /> (this one or a format kept inside it)
+		/// changed; the change is passed up to the format this one is kept in.
+		/// </summary>
+		protected virtual void OnChange(FormatBase format, int key)
+		{
+			if (m_parentFormat != null)
+			{
+				m_parentFormat.OnChange(this, m_parentKey);
+			}
+		}
+
+		/// <summary>
+		/// The default of a format kept under <paramref name="key" /> (borders, shading, ...); formats that keep
+		/// such formats override it.
+		/// </summary>
+		protected virtual FormatBase GetDefComposite(int key)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Keeps <paramref name="value" /> as the format under <paramref name="key" /> and returns it.
+		/// </summary>
+		protected FormatBase GetDefComposite(int key, FormatBase value)
+		{
+			m_propertiesHash[key] = value;
+			return value;
+		}
+
+		/// <summary>
+		/// The key of <paramref name="key" /> as seen from the outermost format; formats that keep other formats
+		/// map their keys.
+		/// </summary>
+		internal virtual int GetFullKey(int key)
+		{
+			return key;
+		}
+
+		/// <summary>
+		/// A copy of this format with its own store of values.
+		/// </summary>
+		internal virtual FormatBase Clone()
+		{
+			FormatBase clone = (FormatBase)MemberwiseClone();
+			clone.m_propertiesHash = new Dictionary<int, object>(m_propertiesHash);
+			return clone;
+		}
+
+		/// <summary>
+		/// Copies every value set on this format onto <paramref name="destination" />.
+		/// </summary>
+		internal virtual void CopyPropertiesTo(FormatBase destination)
+		{
+			foreach (KeyValuePair<int, object> entry in m_propertiesHash)
+			{
+				destination[entry.Key] = entry.Value;
+			}
+		}
+
+		/// <summary>
+		/// Takes over the values set on <paramref name="source" />.
+		/// </summary>
+		internal void ImportContainer(FormatBase source)
+		{
+			source.CopyPropertiesTo(this);
+		}
+
+		internal virtual void ApplyProperty()
+		{
+		}
+	}
+}

@@ -1,0 +1,54 @@
+using WelriTec.Documents;
+
+namespace WelriTec
+{
+	/// <summary>
+	/// A header or footer of a section: a body of its own kind.
+	/// </summary>
+	public class HeaderFooter : Body
+	{
+		private HeaderFooterType m_type;
+
+		private bool m_linkToPrevious;
+
+		public HeaderFooter(Document doc)
+			: base(doc)
+		{
+		}
+
+		public HeaderFooter(Section section, HeaderFooterType type)
+			: base(section.Document)
+		{
+			m_type = type;
+		}
+
+		public override DocumentObjectType DocumentObjectType
+		{
+			get { return DocumentObjectType.HeaderFooter; }
+		}
+
+		public HeaderFooterType Type
+		{
+			get { return m_type; }
+			set { m_type = value; }
+		}
+
+		public bool IsHeader
+		{
+			get
+			{
+				return m_type == HeaderFooterType.HeaderOdd || m_type == HeaderFooterType.HeaderEven
+					|| m_type == HeaderFooterType.HeaderFirstPage;
+			}
+		}
+
+		/// <summary>
+		/// True when the section shows the previous section's header or footer of this kind.
+		/// </summary>
+		public bool LinkToPrevious
+		{
+			get { return m_linkToPrevious; }
+			set { m_linkToPrevious = value; }
+		}
+	}
+}

@@ -1,0 +1,47 @@
+using WelriTec.Documents;
+using WelriTec.Interface;
+
+namespace WelriTec.Fields
+{
+	/// <summary>
+	/// A MERGEFIELD: the data field it takes its value from, and the text put before and after the value when
+	/// the value is not empty.
+	/// </summary>
+	public class MergeField : Field, IMergeField
+	{
+		private string m_fieldName = string.Empty;
+
+		private string m_textBefore = string.Empty;
+
+		private string m_textAfter = string.Empty;
+
+		public MergeField(Document doc)
+			: base(doc)
+		{
+			Type = FieldType.FieldMergeField;
+		}
+
+		public override DocumentObjectType DocumentObjectType
+		{
+			get { return DocumentObjectType.MergeField; }
+		}
+
+		public string FieldName
+		{
+			get { return m_fieldName; }
+			set { m_fieldName = value ?? string.Empty; }
+		}
+
+		public string TextBefore
+		{
+			get { return m_textBefore; }
+			set { m_textBefore = value ?? string.Empty; }
+		}
+
+		public string TextAfter
+		{
+			get { return m_textAfter; }
+			set { m_textAfter = value ?? string.Empty; }
+		}
+	}
+}

@@ -1,0 +1,145 @@
+using System.Drawing;
+using WelriTec.Documents;
+
+namespace WelriTec
+{
+	/// <summary>
+	/// The page of a section: size, orientation, margins, header and footer distances and page borders, in
+	/// points. A new section has a Letter page with one-inch margins.
+	/// </summary>
+	public class PageSetup : OwnerHolder
+	{
+		private SizeF m_pageSize = new SizeF(612f, 792f);
+		private PageOrientation m_orientation = PageOrientation.Portrait;
+		private MarginsF m_margins = new MarginsF(72f, 72f, 72f, 72f);
+		private float m_headerDistance = 36f;
+		private float m_footerDistance = 36f;
+		private bool m_differentFirstPageHeaderFooter;
+		private bool m_differentOddAndEvenPagesHeaderFooter;
+		private bool m_restartPageNumbering;
+		private int m_pageStartingNumber = 1;
+		private Borders m_borders;
+
+		internal PageSetup(Section owner)
+			: base(owner.Document, owner)
+		{
+		}
+
+		/// <summary>
+		/// A copy of this page setup for <paramref name="owner" />.
+		/// </summary>
+		internal PageSetup Clone(Section owner)
+		{
+			PageSetup clone = (PageSetup)MemberwiseClone();
+			clone.SetOwner(owner);
+			clone.m_margins = new MarginsF(m_margins.Left, m_margins.Top, m_margins.Right, m_margins.Bottom);
+			clone.m_margins.Gutter = m_margins.Gutter;
+			clone.m_borders = null;
+			if (m_borders != null)
+			{
+				m_borders.CopyPropertiesTo(clone.Borders);
+			}
+			return clone;
+		}
+
+		internal Section OwnerSection
+		{
+			get { return OwnerBase as Section; }
+		}
+
+		public SizeF PageSize
+		{
+			get { return m_pageSize; }
+			set { m_pageSize = value; }
+		}
+
+		/// <summary>
+		/// Turning the page swaps its width and height.
+		/// </summary>
+		public PageOrientation Orientation
+		{
+			get { return m_orientation; }
+			set
+			{
+				if (value != m_orientation)
+				{
+					m_pageSize = new SizeF(m_pageSize.Height, m_pageSize.Width);
+					m_orientation = value;
+				}
+			}
+		}
+
+		public MarginsF Margins
+		{
+			get { return m_margins; }
+			set { m_margins = value; }
+		}
+
+		public float HeaderDistance
+		{
+			get { return m_headerDistance; }
+			set { m_headerDistance = value; }
+		}
+
+		public float FooterDistance
+		{
+			get { return m_footerDistance; }
+			set { m_footerDistance = value; }
+		}
+
+		/// <summary>
+		/// Width of the text area: the page less the side margins and the gutter.
+		/// </summary>
+		public float ClientWidth
+		{
+			get { return m_pageSize.Width - m_margins.Left - m_margins.Right - m_margins.Gutter; }
+		}
+
+		/// <summary>
+		/// Height of the text area: the page less the top and bottom margins.
+		/// </summary>
+		public float ClientHeight
+		{
+			get { return m_pageSize.Height - m_margins.Top - m_margins.Bottom; }
+		}
+
+		public bool DifferentFirstPageHeaderFooter
+		{
+			get { return m_differentFirstPageHeaderFooter; }
+			set { m_differentFirstPageHeaderFooter = value; }
+		}
+
+		public bool DifferentOddAndEvenPagesHeaderFooter
+		{
+			get { return m_differentOddAndEvenPagesHeaderFooter; }
+			set { m_differentOddAndEvenPagesHeaderFooter = value; }
+		}
+
+		public bool RestartPageNumbering
+		{
+			get { return m_restartPageNumbering; }
+			set { m_restartPageNumbering = value; }
+		}
+
+		public int PageStartingNumber
+		{
+			get { return m_pageStartingNumber; }
+			set { m_pageStartingNumber = value; }
+		}
+
+		/// <summary>
+		/// The page borders.
+		/// </summary>
+		public Borders Borders
+		{
+			get
+			{
+				if (m_borders == null)
+				{
+					m_borders = new Borders();
+				}
+				return m_borders;
+			}
+		}
+	}
+}

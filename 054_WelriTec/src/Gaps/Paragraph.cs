@@ -1,0 +1,166 @@
+using System.Text;
+using WelriTec.Collections;
+using WelriTec.Fields;
+using WelriTec.Formatting;
+using WelriTec.Interface;
+
+namespace WelriTec.Documents
+{
+	/// <summary>
+	/// A paragraph: its items (text ranges, fields, pictures, breaks, ...), its format and the format of its
+	/// paragraph mark.
+	/// </summary>
+	public class Paragraph : DocumentContainer, IParagraph
+	{
+		private ParagraphFormat m_format;
+
+		private CharacterFormat m_breakCharFormat;
+
+		private ListFormat m_listFormat;
+
+		private string m_styleName;
+
+		public Paragraph(Document doc)
+			: base(doc)
+		{
+		}
+
+		public override DocumentObjectType DocumentObjectType
+		{
+			get { return DocumentObjectType.Paragraph; }
+		}
+
+		public ParagraphItemCollection Items
+		{
+			get { return (ParagraphItemCollection)ChildObjects; }
+		}
+
+		protected override DocumentObjectCollection CreateChildObjects()
+		{
+			return new ParagraphItemCollection(this);
+		}
+
+		public ParagraphFormat Format
+		{
+			get
+			{
+				if (m_format == null)
+				{
+					m_format = new ParagraphFormat(Document);
+					m_format.SetOwner(this);
+				}
+				return m_format;
+			}
+		}
+
+		/// <summary>
+		/// The list the paragraph belongs to.
+		/// </summary>
+		public ListFormat ListFormat
+		{
+			get
+			{
+				if (m_listFormat == null)
+				{
+					m_listFormat = new ListFormat(this);
+				}
+				return m_listFormat;
+			}
+		}
+
+		/// <summary>
+		/// The character format of the paragraph mark; the items inherit unset values from it.
+		/// </summary>
+		public CharacterFormat BreakCharacterFormat
+		{
+			get
+			{
+				if (m_breakCharFormat == null)
+				{
+					m_breakCharFormat = new CharacterFormat(Document);
+					m_breakCharFormat.SetOwner(this);
+				}
+				return m_breakCharFormat;
+			}
+		}
+
+		/// <summary>
+		/// The body the paragraph stands in, or null.
+		/// </summary>
+		public Body OwnerTextBody
+		{
+			get { return Owner as Body; }
+		}
+
+		/// <summary>
+		/// The text of the text ranges; setting it replaces every item by one text range.
+		/// </summary>
+		public string Text
+		{
+			get
+			{
+				StringBuilder text = new StringBuilder();
+				foreach (DocumentObject item in Items)
+				{
+					if (item is TextRange)
+					{
+						text.Append(((TextRange)item).Text);
+					}
+				}
+				return text.ToString();
+			}
+			set
+			{
+				Items.Clear();
+				AppendText(value);
+			}
+		}
+
+		public string StyleName
+		{
+			get { return m_styleName; }
+		}
+
+		public void ApplyStyle(string styleName)
+		{
+			m_styleName = styleName;
+		}
+
+		/// <summary>
+		/// Adds a text range with <paramref name="text" /> at the end of the paragraph.
+		/// </summary>
+		public TextRange AppendText(string text)
+		{
+			TextRange textRange = new TextRange(Document);
+			textRange.Text = text;
+			Items.Add(textRange);
+			return textRange;
+		}
+
+		ITextRange IParagraph.AppendText(string text)
+		{
+			return AppendText(text);
+		}
+
+		protected override object CloneImpl()
+		{
+			Paragraph clone = (Paragraph)base.CloneImpl();
+			clone.m_format = null;
+			clone.m_breakCharFormat = null;
+			clone.m_listFormat = null;
+			if (m_format != null)
+			{
+				m_format.CopyPropertiesTo(clone.Format);
+			}
+			if (m_breakCharFormat != null)
+			{
+				m_breakCharFormat.CopyPropertiesTo(clone.BreakCharacterFormat);
+			}
+			if (m_listFormat != null)
+			{
+				m_listFormat.CopyPropertiesTo(clone.ListFormat);
+			}
+			return clone;
+		}
+	}
+}

@@ -1,0 +1,177 @@
+using WelriTec.Documents;
+
+namespace WelriTec.Formatting
+{
+	/// <summary>
+	/// The paragraph format of a paragraph or of a style; values not set are inherited from the base format.
+	/// Indents and spacings are in points.
+	/// </summary>
+	public class ParagraphFormat : WordAttrCollection
+	{
+		internal const int HorizontalAlignmentKey = 1020;
+		internal const int KeepLinesKey = 1040;
+		internal const int KeepFollowKey = 1050;
+		internal const int PageBreakBeforeKey = 1060;
+		internal const int RightIndentKey = 1150;
+		internal const int LeftIndentKey = 1160;
+		internal const int FirstLineIndentKey = 1170;
+		internal const int BeforeSpacingKey = 1200;
+		internal const int BeforeAutoSpacingKey = 1210;
+		internal const int AfterSpacingKey = 1220;
+		internal const int AfterAutoSpacingKey = 1230;
+		internal const int WidowControlKey = 1470;
+		internal const int BidiKey = 1560;
+		internal const int LineSpacingKey = 1650;
+
+		private WelriTec.Collections.TabCollection m_tabs;
+
+		public ParagraphFormat()
+		{
+		}
+
+		public ParagraphFormat(Document doc)
+			: base(doc)
+		{
+		}
+
+		/// <summary>
+		/// The tab stops of the paragraph.
+		/// </summary>
+		public WelriTec.Collections.TabCollection Tabs
+		{
+			get
+			{
+				if (m_tabs == null)
+				{
+					m_tabs = new WelriTec.Collections.TabCollection(Document, this);
+				}
+				return m_tabs;
+			}
+		}
+
+		public HorizontalAlignment HorizontalAlignment
+		{
+			get { return (HorizontalAlignment)this[HorizontalAlignmentKey]; }
+			set { this[HorizontalAlignmentKey] = value; }
+		}
+
+		public bool KeepLines
+		{
+			get { return (bool)this[KeepLinesKey]; }
+			set { this[KeepLinesKey] = value; }
+		}
+
+		public bool KeepFollow
+		{
+			get { return (bool)this[KeepFollowKey]; }
+			set { this[KeepFollowKey] = value; }
+		}
+
+		public bool PageBreakBefore
+		{
+			get { return (bool)this[PageBreakBeforeKey]; }
+			set { this[PageBreakBeforeKey] = value; }
+		}
+
+		public float LeftIndent
+		{
+			get { return (float)this[LeftIndentKey]; }
+			set { this[LeftIndentKey] = value; }
+		}
+
+		public float RightIndent
+		{
+			get { return (float)this[RightIndentKey]; }
+			set { this[RightIndentKey] = value; }
+		}
+
+		public float FirstLineIndent
+		{
+			get { return (float)this[FirstLineIndentKey]; }
+			set { this[FirstLineIndentKey] = value; }
+		}
+
+		public float BeforeSpacing
+		{
+			get { return (float)this[BeforeSpacingKey]; }
+			set { this[BeforeSpacingKey] = value; }
+		}
+
+		public float AfterSpacing
+		{
+			get { return (float)this[AfterSpacingKey]; }
+			set { this[AfterSpacingKey] = value; }
+		}
+
+		public bool BeforeAutoSpacing
+		{
+			get { return (bool)this[BeforeAutoSpacingKey]; }
+			set { this[BeforeAutoSpacingKey] = value; }
+		}
+
+		public bool AfterAutoSpacing
+		{
+			get { return (bool)this[AfterAutoSpacingKey]; }
+			set { this[AfterAutoSpacingKey] = value; }
+		}
+
+		public bool IsWidowControl
+		{
+			get { return (bool)this[WidowControlKey]; }
+			set { this[WidowControlKey] = value; }
+		}
+
+		public bool IsBidi
+		{
+			get { return (bool)this[BidiKey]; }
+			set { this[BidiKey] = value; }
+		}
+
+		public float LineSpacing
+		{
+			get { return (float)this[LineSpacingKey]; }
+			set { this[LineSpacingKey] = value; }
+		}
+
+		protected override object GetDefValue(int key)
+		{
+			switch (key)
+			{
+				case HorizontalAlignmentKey:
+					return HorizontalAlignment.Left;
+				case KeepLinesKey:
+				case KeepFollowKey:
+				case PageBreakBeforeKey:
+				case BeforeAutoSpacingKey:
+				case AfterAutoSpacingKey:
+				case BidiKey:
+					return false;
+				case WidowControlKey:
+					return true;
+				case LeftIndentKey:
+				case RightIndentKey:
+				case FirstLineIndentKey:
+				case BeforeSpacingKey:
+				case AfterSpacingKey:
+					return 0f;
+				case LineSpacingKey:
+					return 12f;
+			}
+			return base.GetDefValue(key);
+		}
+
+		internal override void CopyPropertiesTo(FormatBase destination)
+		{
+			base.CopyPropertiesTo(destination);
+			ParagraphFormat target = destination as ParagraphFormat;
+			if (target != null && m_tabs != null)
+			{
+				foreach (Tab tab in m_tabs)
+				{
+					Tab copy = target.Tabs.AddTab(tab.Position, tab.Justification, tab.TabLeader);
+					copy.DeletePosition = tab.DeletePosition;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,287 @@
+using System.Drawing;
+using WelriTec.Documents;
+
+namespace WelriTec.Formatting
+{
+	/// <summary>
+	/// The format of a table row, and of a whole table (Table.TableFormat): borders, paddings, alignment,
+	/// indent and cell spacing in points.
+	/// </summary>
+	public class RowFormat : WordAttrCollection
+	{
+		internal const int BordersKey = 1;
+		internal const int PaddingsKey = 3;
+		internal const int CellSpacingKey = 52;
+		internal const int LeftIndentKey = 53;
+		internal const int IsAutoResizedKey = 103;
+		internal const int BidiKey = 104;
+		internal const int HorizontalAlignmentKey = 105;
+		internal const int IsBreakAcrossPagesKey = 106;
+		internal const int BackColorKey = 108;
+
+		internal const int PositioningKey = 120;
+
+		private Borders m_borders;
+
+		private Paddings m_paddings;
+
+		private TablePositioning m_positioning;
+
+		public RowFormat()
+		{
+		}
+
+		public RowFormat(Document doc)
+			: base(doc)
+		{
+		}
+
+		public Borders Borders
+		{
+			get
+			{
+				if (m_borders == null)
+				{
+					m_borders = new Borders(this, BordersKey);
+				}
+				return m_borders;
+			}
+		}
+
+		public Paddings Paddings
+		{
+			get
+			{
+				if (m_paddings == null)
+				{
+					m_paddings = new Paddings(this, PaddingsKey);
+				}
+				return m_paddings;
+			}
+		}
+
+		/// <summary>
+		/// Where a floating table stands.
+		/// </summary>
+		public TablePositioning Positioning
+		{
+			get
+			{
+				if (m_positioning == null)
+				{
+					m_positioning = new TablePositioning(this, PositioningKey);
+				}
+				return m_positioning;
+			}
+		}
+
+		public float CellSpacing
+		{
+			get { return (float)this[CellSpacingKey]; }
+			set { this[CellSpacingKey] = value; }
+		}
+
+		public float LeftIndent
+		{
+			get { return (float)this[LeftIndentKey]; }
+			set { this[LeftIndentKey] = value; }
+		}
+
+		public bool IsAutoResized
+		{
+			get { return (bool)this[IsAutoResizedKey]; }
+			set { this[IsAutoResizedKey] = value; }
+		}
+
+		public bool Bidi
+		{
+			get { return (bool)this[BidiKey]; }
+			set { this[BidiKey] = value; }
+		}
+
+		public RowAlignment HorizontalAlignment
+		{
+			get { return (RowAlignment)this[HorizontalAlignmentKey]; }
+			set { this[HorizontalAlignmentKey] = value; }
+		}
+
+		public bool IsBreakAcrossPages
+		{
+			get { return (bool)this[IsBreakAcrossPagesKey]; }
+			set { this[IsBreakAcrossPagesKey] = value; }
+		}
+
+		public Color BackColor
+		{
+			get { return (Color)this[BackColorKey]; }
+			set { this[BackColorKey] = value; }
+		}
+
+		/// <summary>
+		/// The row this format belongs to, or null for a table's format.
+		/// </summary>
+		internal TableRow OwnerRow
+		{
+			get { return OwnerBase as TableRow; }
+		}
+
+		protected override object GetDefValue(int key)
+		{
+			switch (key)
+			{
+				case CellSpacingKey:
+				case LeftIndentKey:
+					return 0f;
+				case IsAutoResizedKey:
+				case BidiKey:
+					return false;
+				case IsBreakAcrossPagesKey:
+					return true;
+				case HorizontalAlignmentKey:
+					return RowAlignment.Left;
+				case BackColorKey:
+					return Color.Empty;
+			}
+			return base.GetDefValue(key);
+		}
+
+		internal override void CopyPropertiesTo(FormatBase destination)
+		{
+			base.CopyPropertiesTo(destination);
+			RowFormat target = destination as RowFormat;
+			if (target != null)
+			{
+				if (m_borders != null)
+				{
+					m_borders.CopyPropertiesTo(target.Borders);
+				}
+				if (m_paddings != null)
+				{
+					m_paddings.CopyPropertiesTo(target.Paddings);
+				}
+				if (m_positioning != null)
+				{
+					m_positioning.CopyPropertiesTo(target.Positioning);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Position of a floating table: distances from the text around it and its position relative to the
+		/// margin, page, column or paragraph, in points.
+		/// </summary>
+		public class TablePositioning : WordAttrCollection
+		{
+			internal const int HorizPositionKey = 1;
+			internal const int VertPositionKey = 2;
+			internal const int HorizRelationToKey = 3;
+			internal const int VertRelationToKey = 4;
+			internal const int HorizPositionAbsKey = 5;
+			internal const int VertPositionAbsKey = 6;
+			internal const int DistanceFromTopKey = 7;
+			internal const int DistanceFromBottomKey = 8;
+			internal const int DistanceFromLeftKey = 9;
+			internal const int DistanceFromRightKey = 10;
+			internal const int TableOverlapKey = 11;
+
+			internal TablePositioning(FormatBase parent, int key)
+				: base(parent, key)
+			{
+			}
+
+			public float HorizPosition
+			{
+				get { return (float)this[HorizPositionKey]; }
+				set { this[HorizPositionKey] = value; }
+			}
+
+			public float VertPosition
+			{
+				get { return (float)this[VertPositionKey]; }
+				set { this[VertPositionKey] = value; }
+			}
+
+			public HorizontalRelation HorizRelationTo
+			{
+				get { return (HorizontalRelation)this[HorizRelationToKey]; }
+				set { this[HorizRelationToKey] = value; }
+			}
+
+			public VerticalRelation VertRelationTo
+			{
+				get { return (VerticalRelation)this[VertRelationToKey]; }
+				set { this[VertRelationToKey] = value; }
+			}
+
+			public HorizontalPosition HorizPositionAbs
+			{
+				get { return (HorizontalPosition)this[HorizPositionAbsKey]; }
+				set { this[HorizPositionAbsKey] = value; }
+			}
+
+			public VerticalPosition VertPositionAbs
+			{
+				get { return (VerticalPosition)this[VertPositionAbsKey]; }
+				set { this[VertPositionAbsKey] = value; }
+			}
+
+			public float DistanceFromTop
+			{
+				get { return (float)this[DistanceFromTopKey]; }
+				set { this[DistanceFromTopKey] = value; }
+			}
+
+			public float DistanceFromBottom
+			{
+				get { return (float)this[DistanceFromBottomKey]; }
+				set { this[DistanceFromBottomKey] = value; }
+			}
+
+			public float DistanceFromLeft
+			{
+				get { return (float)this[DistanceFromLeftKey]; }
+				set { this[DistanceFromLeftKey] = value; }
+			}
+
+			public float DistanceFromRight
+			{
+				get { return (float)this[DistanceFromRightKey]; }
+				set { this[DistanceFromRightKey] = value; }
+			}
+
+			/// <summary>
+			/// True when the table may overlap other floating tables.
+			/// </summary>
+			public bool TableOverlap
+			{
+				get { return (bool)this[TableOverlapKey]; }
+				set { this[TableOverlapKey] = value; }
+			}
+
+			protected override object GetDefValue(int key)
+			{
+				switch (key)
+				{
+					case HorizRelationToKey:
+						return HorizontalRelation.Column;
+					case VertRelationToKey:
+						return VerticalRelation.Margin;
+					case HorizPositionAbsKey:
+						return HorizontalPosition.None;
+					case VertPositionAbsKey:
+						return VerticalPosition.None;
+					case TableOverlapKey:
+						return true;
+					case HorizPositionKey:
+					case VertPositionKey:
+					case DistanceFromTopKey:
+					case DistanceFromBottomKey:
+					case DistanceFromLeftKey:
+					case DistanceFromRightKey:
+						return 0f;
+				}
+				return base.GetDefValue(key);
+			}
+		}
+	}
+}

@@ -1,0 +1,115 @@
+using WelriTec.Collections;
+using WelriTec.Documents;
+
+namespace WelriTec
+{
+	/// <summary>
+	/// A section of a document: its body and its headers and footers.
+	/// </summary>
+	public partial class Section
+	{
+		private PageSetup m_pageSetup;
+
+		private HeadersFooters m_headersFooters;
+
+		private ColumnCollection m_columns;
+
+		public Section(Document doc)
+			: base(doc)
+		{
+		}
+
+		public override DocumentObjectType DocumentObjectType
+		{
+			get { return DocumentObjectType.Section; }
+		}
+
+		/// <summary>
+		/// The main text of the section; made on first use.
+		/// </summary>
+		public Body Body
+		{
+			get
+			{
+				foreach (DocumentObject child in ChildObjects)
+				{
+					if (child is Body && !(child is HeaderFooter))
+					{
+						return (Body)child;
+					}
+				}
+				Body body = new Body(this);
+				ChildObjects.Insert(0, body);
+				return body;
+			}
+		}
+
+		public PageSetup PageSetup
+		{
+			get
+			{
+				if (m_pageSetup == null)
+				{
+					m_pageSetup = new PageSetup(this);
+				}
+				return m_pageSetup;
+			}
+		}
+
+		/// <summary>
+		/// The text columns; empty for one column over the page width.
+		/// </summary>
+		public ColumnCollection Columns
+		{
+			get
+			{
+				if (m_columns == null)
+				{
+					m_columns = new ColumnCollection(this);
+				}
+				return m_columns;
+			}
+		}
+
+		public HeadersFooters HeadersFooters
+		{
+			get
+			{
+				if (m_headersFooters == null)
+				{
+					m_headersFooters = new HeadersFooters(this);
+				}
+				return m_headersFooters;
+			}
+		}
+
+		protected override DocumentObjectCollection CreateChildObjects()
+		{
+			return new SectionItemCollection(this);
+		}
+
+		protected override object CloneImpl()
+		{
+			Section clone = (Section)base.CloneImpl();
+			clone.m_headersFooters = null;
+			clone.m_columns = null;
+			if (m_columns != null)
+			{
+				foreach (Column column in m_columns)
+				{
+					Column copy = new Column(clone.Document);
+					copy.Width = column.Width;
+					copy.Space = column.Space;
+					clone.Columns.Add(copy);
+				}
+			}
+			clone.m_pageSetup = m_pageSetup != null ? m_pageSetup.Clone(clone) : null;
+			return clone;
+		}
+
+		public Paragraph AddParagraph()
+		{
+			return Body.AddParagraph();
+		}
+	}
+}

@@ -1,0 +1,221 @@
+using System.Drawing;
+using WelriTec.Documents;
+
+namespace WelriTec.Fields.Shape
+{
+	/// <summary>
+	/// Base of the drawing objects in a paragraph (shapes, groups, pictures in shapes): kind, bounds in points,
+	/// rotation, wrapping and anchoring, and the coordinate space the children of a group use.
+	/// </summary>
+	public abstract class ShapeBase : ParagraphBase
+	{
+		private ShapeType m_shapeType;
+		private double m_left;
+		private double m_top;
+		private double m_width;
+		private double m_height;
+		private double m_rotation;
+		private int m_id;
+		private string m_name = string.Empty;
+		private string m_alternativeText = string.Empty;
+		private string m_hRef;
+		private int m_zOrder;
+		private bool m_behindText;
+		private TextWrappingStyle m_textWrappingStyle = TextWrappingStyle.Inline;
+		private TextWrappingType m_textWrappingType;
+		private HorizontalOrigin m_horizontalOrigin = HorizontalOrigin.Column;
+		private VerticalOrigin m_verticalOrigin = VerticalOrigin.Paragraph;
+		private FlipKind m_flipOrientation;
+		private int m_coordOriginX;
+		private int m_coordOriginY;
+		private int m_coordSizeWidth = 1000;
+		private int m_coordSizeHeight = 1000;
+
+		protected ShapeBase(Document doc)
+			: base(doc)
+		{
+		}
+
+		protected ShapeBase(Document doc, ShapeType shapeType)
+			: base(doc)
+		{
+			m_shapeType = shapeType;
+		}
+
+		public ShapeType ShapeType
+		{
+			get { return m_shapeType; }
+			set { m_shapeType = value; }
+		}
+
+		public double Left
+		{
+			get { return m_left; }
+			set { m_left = value; }
+		}
+
+		public double Top
+		{
+			get { return m_top; }
+			set { m_top = value; }
+		}
+
+		public double Width
+		{
+			get { return m_width; }
+			set { m_width = value; }
+		}
+
+		public double Height
+		{
+			get { return m_height; }
+			set { m_height = value; }
+		}
+
+		/// <summary>
+		/// Rotation in degrees, clockwise.
+		/// </summary>
+		public double Rotation
+		{
+			get { return m_rotation; }
+			set { m_rotation = value; }
+		}
+
+		public SizeF SizeInPoints
+		{
+			get { return new SizeF((float)m_width, (float)m_height); }
+		}
+
+		public int Id
+		{
+			get { return m_id; }
+			set { m_id = value; }
+		}
+
+		public string Name
+		{
+			get { return m_name; }
+			set { m_name = value ?? string.Empty; }
+		}
+
+		public string AlternativeText
+		{
+			get { return m_alternativeText; }
+			set { m_alternativeText = value ?? string.Empty; }
+		}
+
+		/// <summary>
+		/// The hyperlink of the shape, or null.
+		/// </summary>
+		public string HRef
+		{
+			get { return m_hRef; }
+			set { m_hRef = value; }
+		}
+
+		/// <summary>
+		/// Drawing order among the floating shapes.
+		/// </summary>
+		public int ZOrder
+		{
+			get { return m_zOrder; }
+			set { m_zOrder = value; }
+		}
+
+		public bool BehindText
+		{
+			get { return m_behindText; }
+			set { m_behindText = value; }
+		}
+
+		public TextWrappingStyle TextWrappingStyle
+		{
+			get { return m_textWrappingStyle; }
+			set { m_textWrappingStyle = value; }
+		}
+
+		public TextWrappingType TextWrappingType
+		{
+			get { return m_textWrappingType; }
+			set { m_textWrappingType = value; }
+		}
+
+		public HorizontalOrigin HorizontalOrigin
+		{
+			get { return m_horizontalOrigin; }
+			set { m_horizontalOrigin = value; }
+		}
+
+		public VerticalOrigin VerticalOrigin
+		{
+			get { return m_verticalOrigin; }
+			set { m_verticalOrigin = value; }
+		}
+
+		internal FlipKind FlipOrientation
+		{
+			get { return m_flipOrientation; }
+			set { m_flipOrientation = value; }
+		}
+
+		public int CoordOriginX
+		{
+			get { return m_coordOriginX; }
+			set { m_coordOriginX = value; }
+		}
+
+		public int CoordOriginY
+		{
+			get { return m_coordOriginY; }
+			set { m_coordOriginY = value; }
+		}
+
+		public int CoordSizeWidth
+		{
+			get { return m_coordSizeWidth; }
+			set { m_coordSizeWidth = value; }
+		}
+
+		public int CoordSizeHeight
+		{
+			get { return m_coordSizeHeight; }
+			set { m_coordSizeHeight = value; }
+		}
+
+		/// <summary>
+		/// True when the shape stands in the line of text.
+		/// </summary>
+		public bool IsInline
+		{
+			get { return m_textWrappingStyle == TextWrappingStyle.Inline; }
+		}
+
+		public bool IsImage
+		{
+			get { return m_shapeType == ShapeType.Image; }
+		}
+
+		public bool IsGroup
+		{
+			get { return m_shapeType == ShapeType.Group; }
+		}
+
+		public bool IsOle
+		{
+			get { return m_shapeType == ShapeType.OleObject || m_shapeType == ShapeType.OleControl; }
+		}
+
+		public bool IsTextbox
+		{
+			get { return m_shapeType == ShapeType.TextBox; }
+		}
+
+		/// <summary>
+		/// True when the shape is not inside a group.
+		/// </summary>
+		public bool IsTopLevel
+		{
+			get { return !(Owner is ShapeBase); }
+		}
+	}
+}

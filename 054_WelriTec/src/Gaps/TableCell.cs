@@ -1,0 +1,69 @@
+using WelriTec.Documents;
+using WelriTec.Formatting;
+
+namespace WelriTec
+{
+	/// <summary>
+	/// A cell of a table row: a body (paragraphs, nested tables) with a cell format.
+	/// </summary>
+	public class TableCell : Body
+	{
+		private CellFormat m_cellFormat;
+
+		public TableCell(Document doc)
+			: base(doc)
+		{
+		}
+
+		public override DocumentObjectType DocumentObjectType
+		{
+			get { return DocumentObjectType.TableCell; }
+		}
+
+		public CellFormat CellFormat
+		{
+			get
+			{
+				if (m_cellFormat == null)
+				{
+					m_cellFormat = new CellFormat(Document);
+					m_cellFormat.SetOwner(this);
+				}
+				return m_cellFormat;
+			}
+		}
+
+		public TableRow OwnerRow
+		{
+			get { return Owner as TableRow; }
+		}
+
+		/// <summary>
+		/// Width of the cell in points.
+		/// </summary>
+		public float Width
+		{
+			get { return CellFormat.CellWidth; }
+			set { CellFormat.CellWidth = value; }
+		}
+
+		/// <summary>
+		/// Position of the cell in its row, or -1.
+		/// </summary>
+		public int GetCellIndex()
+		{
+			return OwnerRow != null ? OwnerRow.Cells.IndexOf(this) : -1;
+		}
+
+		protected override object CloneImpl()
+		{
+			TableCell clone = (TableCell)base.CloneImpl();
+			clone.m_cellFormat = null;
+			if (m_cellFormat != null)
+			{
+				m_cellFormat.CopyPropertiesTo(clone.CellFormat);
+			}
+			return clone;
+		}
+	}
+}

@@ -1,0 +1,116 @@
+using WelriTec.Collections;
+using WelriTec.Documents;
+using WelriTec.Formatting;
+
+namespace WelriTec
+{
+	/// <summary>
+	/// A row of a table: its cells, its format and its height in points.
+	/// </summary>
+	public class TableRow : DocumentContainer
+	{
+		private RowFormat m_rowFormat;
+
+		private float m_height;
+
+		private TableRowHeightType m_heightType = TableRowHeightType.AtLeast;
+
+		private bool m_isHeader;
+
+		public TableRow(Document doc)
+			: base(doc)
+		{
+		}
+
+		public override DocumentObjectType DocumentObjectType
+		{
+			get { return DocumentObjectType.TableRow; }
+		}
+
+		public WelriTec.Collections.CellCollection Cells
+		{
+			get { return (WelriTec.Collections.CellCollection)ChildObjects; }
+		}
+
+		protected override DocumentObjectCollection CreateChildObjects()
+		{
+			return new WelriTec.Collections.CellCollection(this);
+		}
+
+		/// <summary>
+		/// The format of the row; unset values come from the table's format.
+		/// </summary>
+		public RowFormat RowFormat
+		{
+			get
+			{
+				if (m_rowFormat == null)
+				{
+					m_rowFormat = new RowFormat(Document);
+					m_rowFormat.SetOwner(this);
+				}
+				if (m_rowFormat.BaseFormat == null && OwnerTable != null)
+				{
+					m_rowFormat.BaseFormat = OwnerTable.TableFormat;
+				}
+				return m_rowFormat;
+			}
+		}
+
+		public Table OwnerTable
+		{
+			get { return Owner as Table; }
+		}
+
+		public float Height
+		{
+			get { return m_height; }
+			set { m_height = value; }
+		}
+
+		public TableRowHeightType HeightType
+		{
+			get { return m_heightType; }
+			set { m_heightType = value; }
+		}
+
+		/// <summary>
+		/// True when the row repeats at the top of each page.
+		/// </summary>
+		public bool IsHeader
+		{
+			get { return m_isHeader; }
+			set { m_isHeader = value; }
+		}
+
+		/// <summary>
+		/// Appends an empty cell (with one empty paragraph) and returns it.
+		/// </summary>
+		public TableCell AddCell()
+		{
+			TableCell cell = new TableCell(Document);
+			Cells.Add(cell);
+			cell.AddParagraph();
+			return cell;
+		}
+
+		/// <summary>
+		/// Position of the row in its table, or -1.
+		/// </summary>
+		public int GetRowIndex()
+		{
+			return OwnerTable != null ? OwnerTable.Rows.IndexOf(this) : -1;
+		}
+
+		protected override object CloneImpl()
+		{
+			TableRow clone = (TableRow)base.CloneImpl();
+			clone.m_rowFormat = null;
+			if (m_rowFormat != null)
+			{
+				m_rowFormat.CopyPropertiesTo(clone.RowFormat);
+			}
+			return clone;
+		}
+	}
+}

@@ -1,0 +1,197 @@
+using System.Drawing;
+using WelriTec.Documents;
+
+namespace WelriTec.Formatting
+{
+	/// <summary>
+	/// The format of a text box: size and position in points, wrapping, outline, fill and inner margins.
+	/// </summary>
+	public class TextBoxFormat : OwnerHolder
+	{
+		private float m_width = 100f;
+		private float m_height = 50f;
+		private float m_horizontalPosition;
+		private float m_verticalPosition;
+		private HorizontalOrigin m_horizontalOrigin = HorizontalOrigin.Column;
+		private VerticalOrigin m_verticalOrigin = VerticalOrigin.Paragraph;
+		private ShapeHorizontalAlignment m_horizontalAlignment;
+		private ShapeVerticalAlignment m_verticalAlignment;
+		private TextWrappingStyle m_textWrappingStyle;
+		private TextWrappingType m_textWrappingType;
+		private Color m_lineColor = Color.Black;
+		private float m_lineWidth = 0.75f;
+		private TextBoxLineStyle m_lineStyle;
+		private LineDashing m_lineDashing = LineDashing.Solid;
+		private bool m_noLine;
+		private Color m_fillColor = Color.White;
+		private float m_rotation;
+		private bool m_isBelowText;
+		private int m_textBoxShapeID;
+		private int m_orderIndex;
+		private bool m_isFitShapeToText;
+		private ShapeVerticalAlignment m_textAnchor;
+		private MarginsF m_internalMargin = new MarginsF(7.2f, 3.6f, 7.2f, 3.6f);
+
+		public TextBoxFormat(Document doc)
+			: base(doc)
+		{
+		}
+
+		public float Width
+		{
+			get { return m_width; }
+			set { m_width = value; }
+		}
+
+		public float Height
+		{
+			get { return m_height; }
+			set { m_height = value; }
+		}
+
+		public float HorizontalPosition
+		{
+			get { return m_horizontalPosition; }
+			set { m_horizontalPosition = value; }
+		}
+
+		public float VerticalPosition
+		{
+			get { return m_verticalPosition; }
+			set { m_verticalPosition = value; }
+		}
+
+		public HorizontalOrigin HorizontalOrigin
+		{
+			get { return m_horizontalOrigin; }
+			set { m_horizontalOrigin = value; }
+		}
+
+		public VerticalOrigin VerticalOrigin
+		{
+			get { return m_verticalOrigin; }
+			set { m_verticalOrigin = value; }
+		}
+
+		public ShapeHorizontalAlignment HorizontalAlignment
+		{
+			get { return m_horizontalAlignment; }
+			set { m_horizontalAlignment = value; }
+		}
+
+		public ShapeVerticalAlignment VerticalAlignment
+		{
+			get { return m_verticalAlignment; }
+			set { m_verticalAlignment = value; }
+		}
+
+		public TextWrappingStyle TextWrappingStyle
+		{
+			get { return m_textWrappingStyle; }
+			set { m_textWrappingStyle = value; }
+		}
+
+		public TextWrappingType TextWrappingType
+		{
+			get { return m_textWrappingType; }
+			set { m_textWrappingType = value; }
+		}
+
+		public Color LineColor
+		{
+			get { return m_lineColor; }
+			set { m_lineColor = value; }
+		}
+
+		public float LineWidth
+		{
+			get { return m_lineWidth; }
+			set { m_lineWidth = value; }
+		}
+
+		public TextBoxLineStyle LineStyle
+		{
+			get { return m_lineStyle; }
+			set { m_lineStyle = value; }
+		}
+
+		public LineDashing LineDashing
+		{
+			get { return m_lineDashing; }
+			set { m_lineDashing = value; }
+		}
+
+		/// <summary>
+		/// True when the box has no outline.
+		/// </summary>
+		public bool NoLine
+		{
+			get { return m_noLine; }
+			set { m_noLine = value; }
+		}
+
+		public Color FillColor
+		{
+			get { return m_fillColor; }
+			set { m_fillColor = value; }
+		}
+
+		public float Rotation
+		{
+			get { return m_rotation; }
+			set { m_rotation = value; }
+		}
+
+		public bool IsBelowText
+		{
+			get { return m_isBelowText; }
+			set { m_isBelowText = value; }
+		}
+
+		public int TextBoxShapeID
+		{
+			get { return m_textBoxShapeID; }
+			set { m_textBoxShapeID = value; }
+		}
+
+		/// <summary>
+		/// Drawing order among the floating objects.
+		/// </summary>
+		public int OrderIndex
+		{
+			get { return m_orderIndex; }
+			set { m_orderIndex = value; }
+		}
+
+		public bool IsFitShapeToText
+		{
+			get { return m_isFitShapeToText; }
+			set { m_isFitShapeToText = value; }
+		}
+
+		/// <summary>
+		/// Where the text stands vertically inside the box.
+		/// </summary>
+		public ShapeVerticalAlignment TextAnchor
+		{
+			get { return m_textAnchor; }
+			set { m_textAnchor = value; }
+		}
+
+		/// <summary>
+		/// Space between the outline and the text.
+		/// </summary>
+		public MarginsF InternalMargin
+		{
+			get { return m_internalMargin; }
+		}
+
+		internal TextBoxFormat Clone(Document doc)
+		{
+			TextBoxFormat clone = (TextBoxFormat)MemberwiseClone();
+			clone.SetOwner(doc, null);
+			clone.m_internalMargin = new MarginsF(m_internalMargin.Left, m_internalMargin.Top, m_internalMargin.Right, m_internalMargin.Bottom);
+			return clone;
+		}
+	}
+}

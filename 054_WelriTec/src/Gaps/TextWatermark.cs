@@ -1,0 +1,78 @@
+using System.Drawing;
+using WelriTec.Documents;
+
+namespace WelriTec
+{
+	/// <summary>
+	/// A text watermark: the text, its font and colour, diagonal or horizontal, and whether it is see-through.
+	/// </summary>
+	public class TextWatermark : WatermarkBase
+	{
+		private string m_text = string.Empty;
+
+		private string m_fontName = "Times New Roman";
+
+		private float m_fontSize = 36f;
+
+		private Color m_color = Color.Silver;
+
+		private bool m_semitransparent = true;
+
+		private WatermarkLayout m_layout = WatermarkLayout.Diagonal;
+
+		public TextWatermark()
+			: this((Document)null)
+		{
+		}
+
+		public TextWatermark(Document doc)
+			: base(doc, WatermarkType.TextWatermark)
+		{
+		}
+
+		public TextWatermark(string text)
+			: this((Document)null)
+		{
+			Text = text;
+		}
+
+		public string Text
+		{
+			get { return m_text; }
+			set { m_text = value ?? string.Empty; }
+		}
+
+		public string FontName
+		{
+			get { return m_fontName; }
+			set { m_fontName = value; }
+		}
+
+		/// <summary>
+		/// Font size in points.
+		/// </summary>
+		public float FontSize
+		{
+			get { return m_fontSize; }
+			set { m_fontSize = value; }
+		}
+
+		public Color Color
+		{
+			get { return m_color; }
+			set { m_color = value; }
+		}
+
+		public bool Semitransparent
+		{
+			get { return m_semitransparent; }
+			set { m_semitransparent = value; }
+		}
+
+		public WatermarkLayout Layout
+		{
+			get { return m_layout; }
+			set { m_layout = value; }
+		}
+	}
+}

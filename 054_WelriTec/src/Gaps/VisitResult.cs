@@ -1,0 +1,8 @@
+/// <summary>
+/// What a document visitor tells the walk to do after visiting a node.
+/// </summary>
+internal enum VisitResult
+{
+	Continue,
+	SkipThisNode
+}

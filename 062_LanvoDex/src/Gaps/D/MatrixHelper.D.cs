@@ -1,0 +1,52 @@
+using GdiMatrix = System.Drawing.Drawing2D.Matrix;
+
+/// <summary>
+/// The GDI+ matrix forms of the helper's WPF matrix products (MultiplyMatrices, ConcatenateMatrices),
+/// under the names the GDI page renderers (024 GraphicsRenderer, PageRenderer; 062 PageContentRenderer)
+/// call when they concatenate a content-stream matrix onto Graphics.Transform, and the colour product
+/// the CIE colour spaces call for XYZ to RGB.
+/// </summary>
+internal partial class MatrixHelper
+{
+    // first x second (first applied first), as MultiplyMatrices.
+    internal static GdiMatrix Multiply(GdiMatrix first, GdiMatrix second)
+    {
+        float[] a = first.Elements;
+        float[] b = second.Elements;
+        return new GdiMatrix(
+            a[0] * b[0] + a[1] * b[2],
+            a[0] * b[1] + a[1] * b[3],
+            a[2] * b[0] + a[3] * b[2],
+            a[2] * b[1] + a[3] * b[3],
+            a[4] * b[0] + a[5] * b[2] + b[4],
+            a[4] * b[1] + a[5] * b[3] + b[5]);
+    }
+
+    internal static GdiMatrix ConcatenateMatrix(GdiMatrix first, GdiMatrix second)
+    {
+        return Multiply(first, second);
+    }
+
+    // As ConcatenateMatrices: the product with the first matrix's off-diagonal terms negated (the
+    // callers negate them before, to flip a PDF cm matrix into the y-down device space).
+    internal static GdiMatrix MultiplyReversed(GdiMatrix first, GdiMatrix second)
+    {
+        float[] a = first.Elements;
+        float[] b = second.Elements;
+        float da = a[1] == 0f ? a[1] : -a[1];
+        float db = a[2] == 0f ? a[2] : -a[2];
+        return new GdiMatrix(
+            a[0] * b[0] + da * b[2],
+            a[0] * b[1] + da * b[3],
+            db * b[0] + a[3] * b[2],
+            db * b[1] + a[3] * b[3],
+            a[4] * b[0] + a[5] * b[2] + b[4],
+            a[4] * b[1] + a[5] * b[3] + b[5]);
+    }
+
+    // CIE XYZ to RGB for the CalGray/Lab colour spaces.
+    internal static float[] Multiply(float[] xyz)
+    {
+        return XyzToRgb(xyz);
+    }
+}
