@@ -28,7 +28,7 @@ attachments = value;
 dictionary.PutEntry("Attachments", new IndirectObjectEntry((IProvider2)attachments));
 }
 internal PdfObjectDictionary GetNameDictionary() {
-return PdfCrossTable.ResolveObject(dictionary.izy("Action")) as PdfObjectDictionary;
+return PdfCrossTable.UnwrapReference(dictionary.izy("Action")) as PdfObjectDictionary;
 }
 internal IEnabledState LookupValue(PdfObjectDictionary node, PdfString name) {
 bool found = false;
@@ -50,7 +50,7 @@ break;
 return result;
 }
 private IEnabledState SearchNames(PdfObjectDictionary node, PdfString name) {
-PdfArray2 names = PdfCrossTable.ResolveObject(node.izy("Kids")) as PdfArray2;
+PdfArray2 names = PdfCrossTable.UnwrapReference(node.izy("Kids")) as PdfArray2;
 int pairCount = names.ItemCount() / 2;
 int low = 0;
 int high = pairCount - 1;
@@ -61,7 +61,7 @@ middle = (low + high) / 2;
 if (low > high) {
 break;
 }
-PdfString key = PdfCrossTable.ResolveObject(names.akro(middle * 2)) as PdfString;
+PdfString key = PdfCrossTable.UnwrapReference(names.akro(middle * 2)) as PdfString;
 int comparison = PdfString.CompareBytes(name, key);
 if (comparison > 0) {
 low = middle + 1;
@@ -73,15 +73,15 @@ found = true;
 }
 IEnabledState result = null;
 if (found) {
-result = PdfCrossTable.ResolveObject(names.akro(middle * 2 + 1));
+result = PdfCrossTable.UnwrapReference(names.akro(middle * 2 + 1));
 }
 return result;
 }
 private PdfObjectDictionary FindKid(PdfObjectDictionary node, PdfString name) {
-PdfArray2 kids = PdfCrossTable.ResolveObject(node.izy("Kids")) as PdfArray2;
+PdfArray2 kids = PdfCrossTable.UnwrapReference(node.izy("Kids")) as PdfArray2;
 PdfObjectDictionary kid = null;
 foreach (IEnabledState item in kids) {
-kid = PdfCrossTable.ResolveObject(item) as PdfObjectDictionary;
+kid = PdfCrossTable.UnwrapReference(item) as PdfObjectDictionary;
 if (IsInLimits(kid, name)) {
 break;
 }
@@ -121,7 +121,7 @@ if (entries.Count <= 0) {
 return;
 }
 IEnabledState entry = dictionary.izy("Kids");
-PdfObjectDictionary root = PdfCrossTable.ResolveObject(entry) as PdfObjectDictionary;
+PdfObjectDictionary root = PdfCrossTable.UnwrapReference(entry) as PdfObjectDictionary;
 if (root == null) {
 root = new PdfObjectDictionary();
 root.izx("Kids", (IEnabledState)new PdfArray2());
@@ -133,8 +133,8 @@ if (root.ContainsName("Kids")) {
 leaf = root;
 lastName = GetLastName(leaf);
 } else if (root.ContainsName("Names")) {
-PdfArray2 kids = PdfCrossTable.ResolveObject(root.izy("Kids")) as PdfArray2;
-leaf = PdfCrossTable.ResolveObject(kids.akro(kids.ItemCount() - 1)) as PdfObjectDictionary;
+PdfArray2 kids = PdfCrossTable.UnwrapReference(root.izy("Kids")) as PdfArray2;
+leaf = PdfCrossTable.UnwrapReference(kids.akro(kids.ItemCount() - 1)) as PdfObjectDictionary;
 lastName = GetLastName(leaf);
 leaf = new PdfObjectDictionary();
 leaf.izx("Kids", (IEnabledState)new PdfArray2());
@@ -143,25 +143,25 @@ kids.Add(new IndirectObjectEntry((IEnabledState)leaf));
 AddToLeaf(lastName, leaf, entries, (object)leaf != (object)root);
 }
 private string GetLastName(PdfObjectDictionary node) {
-PdfArray2 limits = PdfCrossTable.ResolveObject(node.izy("Limits")) as PdfArray2;
+PdfArray2 limits = PdfCrossTable.UnwrapReference(node.izy("Limits")) as PdfArray2;
 PdfString last = null;
 if (limits != null) {
-last = PdfCrossTable.ResolveObject(limits.akro(1)) as PdfString;
+last = PdfCrossTable.UnwrapReference(limits.akro(1)) as PdfString;
 }
 string text = string.Empty;
 if (last != null) {
 text = last.GetText();
 } else if (node.ContainsName("Kids")) {
-PdfArray2 names = PdfCrossTable.ResolveObject(node.izy("Kids")) as PdfArray2;
+PdfArray2 names = PdfCrossTable.UnwrapReference(node.izy("Kids")) as PdfArray2;
 if (names.ItemCount() > 1) {
-last = PdfCrossTable.ResolveObject(names.akro(names.ItemCount() - 2)) as PdfString;
+last = PdfCrossTable.UnwrapReference(names.akro(names.ItemCount() - 2)) as PdfString;
 text = last.GetText();
 }
 }
 return text;
 }
 private void AddToLeaf(string lastName, PdfObjectDictionary leaf, List<IEnabledState> entries, bool updateLimits) {
-PdfArray2 kids = PdfCrossTable.ResolveObject(leaf.izy("Kids")) as PdfArray2;
+PdfArray2 kids = PdfCrossTable.UnwrapReference(leaf.izy("Kids")) as PdfArray2;
 int count = entries.Count;
 int first = 0;
 int index = 0;
@@ -180,7 +180,7 @@ limits.Add(upper);
 }
 private List<IEnabledState> CollectEntries() {
 IEnabledState entry = dictionary.izy("Kids");
-PdfObjectDictionary root = PdfCrossTable.ResolveObject(entry) as PdfObjectDictionary;
+PdfObjectDictionary root = PdfCrossTable.UnwrapReference(entry) as PdfObjectDictionary;
 List<IEnabledState> entries = null;
 if (root == null) {
 return entries;
@@ -202,7 +202,7 @@ frame.Index++;
 continue;
 }
 if (frame.Kids != null) {
-node = PdfCrossTable.ResolveObject(frame.Kids.akro(frame.Index)) as PdfObjectDictionary;
+node = PdfCrossTable.UnwrapReference(frame.Kids.akro(frame.Index)) as PdfObjectDictionary;
 }
 if (node.ContainsName("Kids")) {
 frames.Push(frame);
@@ -218,7 +218,7 @@ return entries;
 }
 private void AddKids(PdfObjectDictionary node, List<IEnabledState> entries) {
 IEnabledState entry = node.izy("Kids");
-PdfArray2 kids = PdfCrossTable.ResolveObject(entry) as PdfArray2;
+PdfArray2 kids = PdfCrossTable.UnwrapReference(entry) as PdfArray2;
 int index = 0;
 int count = kids.ItemCount();
 while (index < count) {
@@ -237,7 +237,7 @@ throw new ArgumentNullException(nameof(node));
 }
 Node = node;
 IEnabledState entry = node.izy("Kids");
-Kids = PdfCrossTable.ResolveObject(entry) as PdfArray2;
+Kids = PdfCrossTable.UnwrapReference(entry) as PdfArray2;
 Count = Kids.ItemCount();
 }
 public TraversalFrame(int index, int count) {

@@ -20,7 +20,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	internal virtual bool Add(LayoutElement element)
 	{
 		this.items.AddItem(element);
-		element.Parent(this);
+		element.SetParent(this);
 		this.PropagateToParent();
 		return true;
 	}
@@ -117,7 +117,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				LayoutElement element = (LayoutElement)enumerator.Current;
-				element.Parent(this);
+				element.SetParent(this);
 			}
 		}
 		finally
@@ -516,9 +516,9 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 	private void UpdateBounds()
 	{
 		this.items.RecalculateBounds();
-		if (this.Parent() != null)
+		if (this.GetParent() != null)
 		{
-			((ContentNode2)this.Parent()).AppendElement(this);
+			((ContentNode2)this.GetParent()).AppendElement(this);
 		}
 	}
 	internal static LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle CommonFontStyle(System.Collections.IEnumerable locations)
@@ -564,8 +564,8 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				LayoutElement element = ((ItemLocation)enumerator.Current).Item;
-				num += element.Origin().X;
-				num2 += element.Origin().Y;
+				num += element.Anchor().X;
+				num2 += element.Anchor().Y;
 				num3 += 1f;
 			}
 		}
@@ -758,7 +758,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			LayoutElement candidate = row.ElementAt(num);
 			if (!(candidate is EmptyProperties) && GeometryComparer.VerticalGap(origin, candidate) < verticalTolerance)
 			{
-				if (GeometryComparer.Overlap(origin, candidate))
+				if (GeometryComparer.OverlapsHorizontally(origin, candidate))
 				{
 					arrayList.Add(num);
 				}

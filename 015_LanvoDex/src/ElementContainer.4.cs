@@ -272,7 +272,7 @@ internal class ElementContainer : ElementEnumerator, IElementCursor, IEnumerator
       RectangleF intersection,
       RectangleF area)
     {
-        if (GeometryHelper.Area(intersection) / GeometryHelper.Area(area) > threshold)
+        if (GeometryComparer.Area(intersection) / GeometryComparer.Area(area) > threshold)
             return true;
         if (GeometryHelper.CoverageRatio(reference.Element().Bounds(), area) == 1f
             && GeometryHelper.OverlapRatio(reference.Element().Bounds(), area) > threshold)

@@ -183,15 +183,15 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 		{
 			if (DeviceContext().smy() != null && DeviceContext().snk() == FillMode.Winding)
 			{
-				Context().nsw(DeviceContext().smy(), graphicsPath);
+				Context.nsw(DeviceContext().smy(), graphicsPath);
 			}
 			else if (DeviceContext().smy() != null && DeviceContext().snk() == FillMode.Alternate)
 			{
-				Context().nsw(DeviceContext().smy(), new Region(graphicsPath));
+				Context.nsw(DeviceContext().smy(), new Region(graphicsPath));
 			}
 			if (DeviceContext().smz() != null)
 			{
-				Context().nsw(new Pen(DeviceContext().smy()), graphicsPath);
+				Context.nsw(new Pen(DeviceContext().smy()), graphicsPath);
 			}
 		}
 		graphicsPath.Dispose();
@@ -303,7 +303,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 		else if (DeviceContext().smz() != null)
 		{
 			PointF[] points = new PointF[2] { pointF, pointF2 };
-			Context().nsw(DeviceContext().smz(), points);
+			Context.nsw(DeviceContext().smz(), points);
 		}
 	}
 
@@ -339,7 +339,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 		COMBINE_RGN combine = (COMBINE_RGN)record.accz;
 		int num = ((combine != COMBINE_RGN.RGN_COPY) ? ((int)combine) : 0);
 		CombineMode combineMode = (CombineMode)num;
-		Context().nsw(path, combineMode);
+		Context.nsw(path, combineMode);
 	}
 
 	private void PaintPolygon(IntPtr A_0)
@@ -358,7 +358,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 			graphicsPath.AddPolygon(array);
 			if (DeviceContext().smy() != null)
 			{
-				Context().nsw(DeviceContext().smy(), graphicsPath);
+				Context.nsw(DeviceContext().smy(), graphicsPath);
 				ExpandInvalidRegion(array);
 			}
 			if (DeviceContext().smz() != null)
@@ -366,7 +366,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 				Color color = DeviceContext().smz().Color;
 				if (color.A != 0)
 				{
-					Context().nsw(DeviceContext().smz(), graphicsPath);
+					Context.nsw(DeviceContext().smz(), graphicsPath);
 				}
 			}
 			graphicsPath.Dispose();

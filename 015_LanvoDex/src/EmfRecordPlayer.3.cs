@@ -50,7 +50,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
         }
         COMBINE_RGN mode = (COMBINE_RGN)clipRecord.Mode;
         CombineMode combineMode = mode == COMBINE_RGN.RGN_COPY ? CombineMode.Replace : (CombineMode)(int)mode;
-        Context().SetClip(region, combineMode);
+        Context.SetClip(region, combineMode);
         region.Dispose();
     }
 
@@ -153,8 +153,8 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
         else if (DeviceContext().GetPen() != null)
         {
             PointF[] points = new PointF[] { startPoint, endPoint };
-            Context().DrawLines(DeviceContext().GetPen(), points);
-            Context().DrawArc(DeviceContext().GetPen(), bounds, startAngle, sweepAngle);
+            Context.DrawLines(DeviceContext().GetPen(), points);
+            Context.DrawArc(DeviceContext().GetPen(), bounds, startAngle, sweepAngle);
         }
         GdiNative.AngleArc(DeviceContext().GetHdc(), arcRecord.Origin.X, arcRecord.Origin.Y, radius, arcRecord.StartAngle, arcRecord.Offset);
     }
@@ -171,11 +171,11 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
         }
         if (DeviceContext().GetBrush() != null)
         {
-            Context().FillEllipse(DeviceContext().GetBrush(), rectangle);
+            Context.FillEllipse(DeviceContext().GetBrush(), rectangle);
         }
         if (DeviceContext().GetPen() != null)
         {
-            Context().DrawEllipse(DeviceContext().GetPen(), rectangle);
+            Context.DrawEllipse(DeviceContext().GetPen(), rectangle);
         }
     }
 
@@ -192,11 +192,11 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
         }
         if (DeviceContext().GetBrush() != null)
         {
-            Context().FillRectangles(DeviceContext().GetBrush(), coords);
+            Context.FillRectangles(DeviceContext().GetBrush(), coords);
         }
         if (DeviceContext().GetPen() != null)
         {
-            Context().DrawRectangles(DeviceContext().GetPen(), coords);
+            Context.DrawRectangles(DeviceContext().GetPen(), coords);
         }
     }
 
@@ -261,11 +261,11 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
         {
             if (DeviceContext().GetBrush() != null)
             {
-                Context().FillPath(DeviceContext().GetBrush(), graphicsPath);
+                Context.FillPath(DeviceContext().GetBrush(), graphicsPath);
             }
             if (DeviceContext().GetPen() != null)
             {
-                Context().DrawPath(DeviceContext().GetPen(), graphicsPath);
+                Context.DrawPath(DeviceContext().GetPen(), graphicsPath);
             }
         }
         graphicsPath.Dispose();
@@ -298,11 +298,11 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
         {
             if (DeviceContext().GetBrush() != null)
             {
-                Context().FillPath(DeviceContext().GetBrush(), graphicsPath);
+                Context.FillPath(DeviceContext().GetBrush(), graphicsPath);
             }
             if (DeviceContext().GetPen() != null)
             {
-                Context().DrawPath(DeviceContext().GetPen(), graphicsPath);
+                Context.DrawPath(DeviceContext().GetPen(), graphicsPath);
             }
         }
         graphicsPath.Dispose();
@@ -331,11 +331,11 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
         }
         if (DeviceContext().GetBrush() != null)
         {
-            Context().FillPie(DeviceContext().GetBrush(), (float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height, startAngle, sweepAngle);
+            Context.FillPie(DeviceContext().GetBrush(), (float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height, startAngle, sweepAngle);
         }
         if (DeviceContext().GetPen() != null)
         {
-            Context().DrawPie(DeviceContext().GetPen(), (RectangleF)bounds, startAngle, sweepAngle);
+            Context.DrawPie(DeviceContext().GetPen(), (RectangleF)bounds, startAngle, sweepAngle);
         }
     }
 
@@ -376,9 +376,9 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
             if (isArcTo)
             {
                 PointF[] points = new PointF[] { lineStart, lineEnd };
-                Context().DrawLines(DeviceContext().GetPen(), points);
+                Context.DrawLines(DeviceContext().GetPen(), points);
             }
-            Context().DrawArc(DeviceContext().GetPen(), bounds, startAngle, sweepAngle);
+            Context.DrawArc(DeviceContext().GetPen(), bounds, startAngle, sweepAngle);
         }
         Point radialStart = PointConverter.ToPoint(arcRecord.StartColor);
         Point radialEnd = PointConverter.ToPoint(arcRecord.EndColor);
@@ -410,7 +410,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
             if (DeviceContext().GetBrush() != null)
             {
                 DeviceContext().GetPath().FillMode = DeviceContext().GetFillMode();
-                Context().FillPath(DeviceContext().GetBrush(), DeviceContext().GetPath());
+                Context.FillPath(DeviceContext().GetBrush(), DeviceContext().GetPath());
             }
         }
         GdiNative.FillPath(DeviceContext().GetHdc());
@@ -427,11 +427,11 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
             DeviceContext().GetPath().FillMode = DeviceContext().GetFillMode();
             if (DeviceContext().GetBrush() != null)
             {
-                Context().FillPath(DeviceContext().GetBrush(), DeviceContext().GetPath());
+                Context.FillPath(DeviceContext().GetBrush(), DeviceContext().GetPath());
             }
             if (DeviceContext().GetPen() != null)
             {
-                Context().DrawPath(DeviceContext().GetPen(), DeviceContext().GetPath());
+                Context.DrawPath(DeviceContext().GetPen(), DeviceContext().GetPath());
             }
         }
         GdiNative.StrokeAndFillPath(DeviceContext().GetHdc());
@@ -449,7 +449,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
             && strokeRecord.Bounds.Bottom >= 0)
         {
             DeviceContext().GetPath().FillMode = DeviceContext().GetFillMode();
-            Context().DrawPath(DeviceContext().GetPen(), DeviceContext().GetPath());
+            Context.DrawPath(DeviceContext().GetPen(), DeviceContext().GetPath());
         }
         GdiNative.StrokePath(DeviceContext().GetHdc());
         DeviceContext().SetPath(null);

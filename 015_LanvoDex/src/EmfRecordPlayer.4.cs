@@ -100,7 +100,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
             {
                 return;
             }
-            Context().DrawImage(bitmap, DeviceContext().ImageState(), rec, rectangle2, (uint)record.Code);
+            Context.DrawImage(bitmap, DeviceContext().ImageState(), rec, rectangle2, (uint)record.Code);
             bitmap.Dispose();
             if (bitmap2 != null)
             {
@@ -218,7 +218,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
                     Brush brush = new SolidBrush(DeviceContext().BackgroundColor());
                     try
                     {
-                        Context().FillRectangles(brush, new RectangleF[] { rectangleF });
+                        Context.FillRectangles(brush, new RectangleF[] { rectangleF });
                     }
                     finally
                     {
@@ -306,7 +306,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
             Pen pen = new Pen(color);
             try
             {
-                Context().DrawLines(pen, points);
+                Context.DrawLines(pen, points);
             }
             finally
             {

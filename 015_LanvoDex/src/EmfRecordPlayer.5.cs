@@ -122,15 +122,15 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 
             if (SpaceBetSingleChar != 0)
             {
-                Context().DrawString(text, font, lobjBrush, rect, stringFormat, SpaceBetSingleChar);
+                Context.DrawString(text, font, lobjBrush, rect, stringFormat, SpaceBetSingleChar);
             }
             else if (DeviceContext().GetCharacterSpacing() != 0)
             {
-                Context().DrawString(text, font, lobjBrush, rect, stringFormat, DeviceContext().GetCharacterSpacing());
+                Context.DrawString(text, font, lobjBrush, rect, stringFormat, DeviceContext().GetCharacterSpacing());
             }
             else
             {
-                Context().DrawString(text, font, lobjBrush, rect, stringFormat);
+                Context.DrawString(text, font, lobjBrush, rect, stringFormat);
             }
         }
         finally
@@ -141,7 +141,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 
         if (DeviceContext().GetCharacterSpacing() != 0)
         {
-            Context().ApplyState(DeviceContext().GetState());
+            Context.ApplyState(DeviceContext().GetState());
         }
     }
 
@@ -188,16 +188,16 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
             Color bcolor = (DeviceContext().GetBrush() as SolidBrush).Color;
             if (bcolor.A == 0)
             {
-                Context().DrawImage(image, destRect, srcRect, GraphicsUnit.Pixel);
+                Context.DrawImage(image, destRect, srcRect, GraphicsUnit.Pixel);
             }
             else
             {
-                Context().DrawImage(image, DeviceContext().GetBrush(), destRect, srcRect, (uint)dwRop);
+                Context.DrawImage(image, DeviceContext().GetBrush(), destRect, srcRect, (uint)dwRop);
             }
         }
         else
         {
-            Context().DrawImage(image, DeviceContext().GetBrush(), destRect, srcRect, (uint)dwRop);
+            Context.DrawImage(image, DeviceContext().GetBrush(), destRect, srcRect, (uint)dwRop);
         }
         if (image != null)
             image.Dispose();

@@ -199,14 +199,14 @@ internal class LineSegment3 : DrawableElement
 			}
 			else if (other.IsHorizontal())
 			{
-				result = GeometryComparer.ajme(LeftPoint(), other.RightPoint()) <= tolerance;
+				result = GeometryComparer.Distance(LeftPoint(), other.RightPoint()) <= tolerance;
 				if (result)
 				{
 					point = LeftPoint();
 				}
 				else
 				{
-					result = GeometryComparer.ajme(RightPoint(), other.LeftPoint()) <= tolerance;
+					result = GeometryComparer.Distance(RightPoint(), other.LeftPoint()) <= tolerance;
 					point = RightPoint();
 				}
 			}
@@ -226,14 +226,14 @@ internal class LineSegment3 : DrawableElement
 			}
 			else if (other.IsVertical())
 			{
-				result = GeometryComparer.ajme(LowerPoint(), other.UpperPoint()) <= tolerance;
+				result = GeometryComparer.Distance(LowerPoint(), other.UpperPoint()) <= tolerance;
 				if (result)
 				{
 					point = LowerPoint();
 				}
 				else
 				{
-					result = GeometryComparer.ajme(UpperPoint(), other.LowerPoint()) <= tolerance;
+					result = GeometryComparer.Distance(UpperPoint(), other.LowerPoint()) <= tolerance;
 					point = UpperPoint();
 				}
 			}
@@ -254,7 +254,7 @@ internal class LineSegment3 : DrawableElement
 	}
 	internal static bool AreClose(float first, float second, float tolerance)
 	{
-		return GeometryComparer.ajmd(first, second, tolerance);
+		return GeometryComparer.AreClose(first, second, tolerance);
 	}
 	internal static bool AreVertical(PointF first, PointF second)
 	{

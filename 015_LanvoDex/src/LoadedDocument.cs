@@ -689,7 +689,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             jaz();
 
             if (Security.Enabled == this.m_isEncrypt
-                && !(this.m_isEncrypt && Security.Encryptor.acae())
+                && !(this.m_isEncrypt && Security.Encryptor.IsModified)
                 && this.FileStructure.IncrementalUpdate
                 && this.GetFileVersion(false) == this.FileStructure.Version)
             {
@@ -1093,9 +1093,9 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             }
         }
 
-        if (infDic != null && this.m_isEncrypt && this.Catalog.aawp() != null)
+        if (infDic != null && this.m_isEncrypt && this.Catalog.GetMetadata() != null)
         {
-            XmpMetadata info = this.Catalog.aawp();
+            XmpMetadata info = this.Catalog.GetMetadata();
 
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.PDFSchema != null
@@ -1179,16 +1179,16 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             PdfArray idArray = id as PdfArray;
             PdfString firstId = idArray.aavr(0) as PdfString;
             encrypted = true;
-            PdfEncryptor encryptor = new PdfEncryptor();
+            EncryptionHandler encryptor = new EncryptionHandler();
 
             if (encryptDictionary.fgz(PdfNamedAction.b("", 16)))
             {
-                encryptor.acag((encryptDictionary.fgo(PdfNamedAction.b("", 16)) as PdfBoolean).Value);
+                encryptor.IsMd5Enabled = (encryptDictionary.fgo(PdfNamedAction.b("", 16)) as PdfBoolean).Value;
             }
 
-            encryptor.acag(encryptDictionary);
+            encryptor.LoadFromDictionary(encryptDictionary);
 
-            if (!encryptor.abzn(m_userPassword, firstId))
+            if (!encryptor.TryLoadIdentity(m_userPassword, firstId))
             {
                 Close(true);
                 throw new PdfDocumentException(PdfNamedAction.b("", 16));
@@ -1198,7 +1198,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             PdfSecurity security = new PdfSecurity();
             security.Encryptor = encryptor;
             this.jan(security);
-            CrossTable.vgl(encryptor);
+            CrossTable.Encryption = encryptor;
         }
 
         return encrypted;

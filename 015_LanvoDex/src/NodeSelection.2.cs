@@ -72,7 +72,7 @@ internal partial class NodeSelection : INodeList, IDisposable
             {
                 return null;
             }
-            nodeReader = (contextNode.OwnerDocument() as DocumentContext).CreateNodeReader(contextNode, 1, selection, false);
+            nodeReader = contextNode.OwnerDocument.CreateNodeReader(contextNode, 1, selection, false);
             try
             {
                 while ((node = nodeReader.Load()) != null && index-- != 0) { }
@@ -89,7 +89,7 @@ internal partial class NodeSelection : INodeList, IDisposable
     public override int Length()
     {
         int length = 0;
-        IDocumentSource nodeReader = (contextNode.OwnerDocument() as DocumentContext).CreateNodeReader(contextNode, 1, selection, false);
+        IDocumentSource nodeReader = contextNode.OwnerDocument.CreateNodeReader(contextNode, 1, selection, false);
         try
         {
             for (DomNode node; (node = nodeReader.Load()) != null;)
@@ -106,7 +106,7 @@ internal partial class NodeSelection : INodeList, IDisposable
 
     public override IEnumerator<DomNode> GetEnumerator()
     {
-        IDocumentSource nodeReader = (contextNode.OwnerDocument() as DocumentContext).CreateNodeReader(contextNode, 1, selection, false);
+        IDocumentSource nodeReader = contextNode.OwnerDocument.CreateNodeReader(contextNode, 1, selection, false);
         return new NodeEnumerator(nodeReader);
     }
 

@@ -44,7 +44,7 @@ internal class ObjectVisitor : ActionNode, IStackHolder, IObjectParser
 			new LiteralStringHandler(this, host.agkt()), new AnnotationElement(host, this), new TextCollector(this, host.agkt()), new NumericFilter(this, host.agkt())});
 		if (handleDictionaries)
 		{
-			list.Add(new ResourceDictionary2(host, this, dictionaryOption));
+			list.Add(new DictionaryHandler(host, this, dictionaryOption));
 		}
 		list.Insert(list.Count, new HexStringHandler(this, host.agkt()));
 
@@ -151,9 +151,9 @@ internal class ObjectVisitor : ActionNode, IStackHolder, IObjectParser
 			result.SetValue(((AnnotationElement)value).State);
 			result.SetObjectType(ObjectTypeEnum.Array);
 		}
-		else if (value is ResourceDictionary2)
+		else if (value is DictionaryHandler)
 		{
-			result.SetValue(((ResourceDictionary2)value).Resources);
+			result.SetValue(((DictionaryHandler)value).Resources);
 			result.SetObjectType(ObjectTypeEnum.Dictionary);
 		}
 		else if (value is ProgramBytesHandler)

@@ -78,7 +78,7 @@ internal class PageElementComparers
 			}
 			RectangleF firstBounds = first.Item.Bounds();
 			RectangleF secondBounds = second.Item.Bounds();
-			if (GeometryComparer.ajmd(firstBounds.Left, secondBounds.Left))
+			if (GeometryComparer.AreClose(firstBounds.Left, secondBounds.Left))
 			{
 				return 0;
 			}
@@ -102,7 +102,7 @@ internal class PageElementComparers
 			}
 			RectangleF firstBounds = first.Item.Bounds();
 			RectangleF secondBounds = second.Item.Bounds();
-			if (GeometryComparer.ajmd(firstBounds.Right, secondBounds.Right))
+			if (GeometryComparer.AreClose(firstBounds.Right, secondBounds.Right))
 			{
 				return 0;
 			}
@@ -126,7 +126,7 @@ internal class PageElementComparers
 			}
 			RectangleF firstBounds = first.Item.Bounds();
 			RectangleF secondBounds = second.Item.Bounds();
-			if (GeometryComparer.ajmd(firstBounds.Right, secondBounds.Right))
+			if (GeometryComparer.AreClose(firstBounds.Right, secondBounds.Right))
 			{
 				return 0;
 			}
@@ -150,7 +150,7 @@ internal class PageElementComparers
 			}
 			PointF firstCenter = first.Item.Center();
 			PointF secondCenter = second.Item.Center();
-			if (GeometryComparer.ajmd(firstCenter.X, secondCenter.X))
+			if (GeometryComparer.AreClose(firstCenter.X, secondCenter.X))
 			{
 				return 0;
 			}
@@ -174,7 +174,7 @@ internal class PageElementComparers
 			}
 			RectangleF firstBounds = first.Item.Bounds();
 			RectangleF secondBounds = second.Item.Bounds();
-			if (GeometryComparer.ajmd(firstBounds.Top, secondBounds.Top))
+			if (GeometryComparer.AreClose(firstBounds.Top, secondBounds.Top))
 			{
 				return 0;
 			}
@@ -198,7 +198,7 @@ internal class PageElementComparers
 			}
 			RectangleF firstBounds = first.Item.Bounds();
 			RectangleF secondBounds = second.Item.Bounds();
-			if (GeometryComparer.ajmd(firstBounds.Bottom, secondBounds.Bottom))
+			if (GeometryComparer.AreClose(firstBounds.Bottom, secondBounds.Bottom))
 			{
 				return 0;
 			}
@@ -222,7 +222,7 @@ internal class PageElementComparers
 			}
 			RectangleF firstBounds = first.Item.Bounds();
 			RectangleF secondBounds = second.Item.Bounds();
-			if (GeometryComparer.ajmd(firstBounds.Bottom, secondBounds.Bottom))
+			if (GeometryComparer.AreClose(firstBounds.Bottom, secondBounds.Bottom))
 			{
 				return 0;
 			}
@@ -246,7 +246,7 @@ internal class PageElementComparers
 			}
 			PointF firstOrigin = first.Item.Origin();
 			PointF secondOrigin = second.Item.Origin();
-			if (GeometryComparer.ajmd(firstOrigin.X, secondOrigin.X))
+			if (GeometryComparer.AreClose(firstOrigin.X, secondOrigin.X))
 			{
 				return 0;
 			}
@@ -270,7 +270,7 @@ internal class PageElementComparers
 			}
 			PointF firstOrigin = first.Item.Origin();
 			PointF secondOrigin = second.Item.Origin();
-			if (GeometryComparer.ajmd(firstOrigin.Y, secondOrigin.Y))
+			if (GeometryComparer.AreClose(firstOrigin.Y, secondOrigin.Y))
 			{
 				return 0;
 			}
@@ -296,7 +296,7 @@ internal class PageElementComparers
 			RectangleF secondBounds = second.Item.Bounds();
 			float firstArea = firstBounds.Width * firstBounds.Height;
 			float secondArea = secondBounds.Width * secondBounds.Height;
-			if (GeometryComparer.ajmd(firstArea, secondArea))
+			if (GeometryComparer.AreClose(firstArea, secondArea))
 			{
 				return 0;
 			}
@@ -322,7 +322,7 @@ internal class PageElementComparers
 			RectangleF secondBounds = second.Item.Bounds();
 			float firstArea = firstBounds.Width * firstBounds.Height;
 			float secondArea = secondBounds.Width * secondBounds.Height;
-			if (GeometryComparer.ajmd(firstArea, secondArea))
+			if (GeometryComparer.AreClose(firstArea, secondArea))
 			{
 				return 0;
 			}
@@ -346,7 +346,7 @@ internal class PageElementComparers
 			}
 			RectangleF firstBounds = first.Item.Bounds();
 			RectangleF secondBounds = second.Item.Bounds();
-			if (GeometryComparer.ajmd(firstBounds.Height, secondBounds.Height))
+			if (GeometryComparer.AreClose(firstBounds.Height, secondBounds.Height))
 			{
 				return 0;
 			}
@@ -370,7 +370,7 @@ internal class PageElementComparers
 			}
 			RectangleF firstBounds = first.Item.Bounds();
 			RectangleF secondBounds = second.Item.Bounds();
-			if (GeometryComparer.ajmd(firstBounds.Height, secondBounds.Height))
+			if (GeometryComparer.AreClose(firstBounds.Height, secondBounds.Height))
 			{
 				return 0;
 			}
@@ -394,7 +394,7 @@ internal class PageElementComparers
 			}
 			RectangleF firstBounds = first.Item.Bounds();
 			RectangleF secondBounds = second.Item.Bounds();
-			if (GeometryComparer.ajmd(firstBounds.Width, secondBounds.Width))
+			if (GeometryComparer.AreClose(firstBounds.Width, secondBounds.Width))
 			{
 				return 0;
 			}
@@ -418,7 +418,7 @@ internal class PageElementComparers
 			}
 			RectangleF firstBounds = first.Item.Bounds();
 			RectangleF secondBounds = second.Item.Bounds();
-			if (GeometryComparer.ajmd(firstBounds.Width, secondBounds.Width))
+			if (GeometryComparer.AreClose(firstBounds.Width, secondBounds.Width))
 			{
 				return 0;
 			}
@@ -448,7 +448,7 @@ internal class PageElementComparers
 			}
 			float firstRatio = firstBounds.Width / firstBounds.Height;
 			float secondRatio = secondBounds.Width / secondBounds.Height;
-			if (GeometryComparer.ajmd(firstRatio, secondRatio))
+			if (GeometryComparer.AreClose(firstRatio, secondRatio))
 			{
 				return 0;
 			}
@@ -478,7 +478,7 @@ internal class PageElementComparers
 			}
 			float firstRatio = firstBounds.Width / firstBounds.Height;
 			float secondRatio = secondBounds.Width / secondBounds.Height;
-			if (GeometryComparer.ajmd(firstRatio, secondRatio))
+			if (GeometryComparer.AreClose(firstRatio, secondRatio))
 			{
 				return 0;
 			}
@@ -502,11 +502,11 @@ internal class PageElementComparers
 			}
 			PointF firstPoint = first.Item.IsActive();
 			PointF secondPoint = second.Item.IsActive();
-			if (!GeometryComparer.ajmd(firstPoint.Y, secondPoint.Y))
+			if (!GeometryComparer.AreClose(firstPoint.Y, secondPoint.Y))
 			{
 				return firstPoint.Y - secondPoint.Y < 0f ? -1 : 1;
 			}
-			if (!GeometryComparer.ajmd(firstPoint.X, secondPoint.X))
+			if (!GeometryComparer.AreClose(firstPoint.X, secondPoint.X))
 			{
 				return firstPoint.X - secondPoint.X < 0f ? -1 : 1;
 			}
@@ -528,7 +528,7 @@ internal class PageElementComparers
 			{
 				return 0;
 			}
-			if (GeometryComparer.ajmd(first.Item.Scale(), second.Item.Scale()))
+			if (GeometryComparer.AreClose(first.Item.Scale(), second.Item.Scale()))
 			{
 				return 0;
 			}
@@ -550,7 +550,7 @@ internal class PageElementComparers
 			{
 				return 0;
 			}
-			if (GeometryComparer.ajmd(first.Item.Scale(), second.Item.Scale()))
+			if (GeometryComparer.AreClose(first.Item.Scale(), second.Item.Scale()))
 			{
 				return 0;
 			}

@@ -172,9 +172,9 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         }
     }
 
-    internal event ChangedEventHandler BeginSave;
+    internal event ChangeHandler BeginSave;
 
-    internal event ChangedEventHandler EndSave;
+    internal event ChangeHandler EndSave;
 
     internal PdfDictionary()
     {
@@ -307,9 +307,9 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         return result;
     }
 
-    internal virtual void SaveItems(ContentWriter2 writer)
+    internal virtual void SaveItems(PdfWriter writer)
     {
-        writer.Write(LanvoDex.Actions.PdfNamedAction.b("", 8));
+        writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 8));
 
         System.Collections.Generic.List<PdfName> keys = new System.Collections.Generic.List<PdfName>(m_items.Keys);
 
@@ -383,11 +383,11 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
                 }
             }
 
-            key.WriteTo(writer);
-            writer.Write(LanvoDex.Actions.PdfNamedAction.b("", 8));
+            key.Accept(writer);
+            writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 8));
             BrilaLioPrimitive value = entry.Value;
-            value.WriteTo(writer);
-            writer.Write(LanvoDex.Actions.PdfNamedAction.b("", 8));
+            value.Accept(writer);
+            writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 8));
         }
     }
 
@@ -402,7 +402,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         return name;
     }
 
-    protected virtual void OnBeginSave(SavePdfPrimitiveEventArgs args)
+    protected virtual void OnBeginSave(ResourceEventArgs args)
     {
         if (BeginSave != null)
         {
@@ -410,7 +410,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         }
     }
 
-    protected virtual void OnEndSave(SavePdfPrimitiveEventArgs args)
+    protected virtual void OnEndSave(ResourceEventArgs args)
     {
         if (EndSave != null)
         {
@@ -426,7 +426,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         }
     }
 
-    public virtual void WriteTo(ContentWriter2 writer)
+    public virtual void WriteTo(PdfWriter writer)
     {
         if (writer == null)
         {
@@ -436,13 +436,13 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         this.WriteTo(writer, true);
     }
 
-    internal void WriteTo(ContentWriter2 writer, bool raiseEvents)
+    internal void WriteTo(PdfWriter writer, bool raiseEvents)
     {
-        writer.Write(LanvoDex.Actions.PdfNamedAction.b("", 19));
+        writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 19));
 
         if (raiseEvents)
         {
-            SavePdfPrimitiveEventArgs beginArgs = new SavePdfPrimitiveEventArgs(writer);
+            ResourceEventArgs beginArgs = new ResourceEventArgs(writer);
             this.OnBeginSave(beginArgs);
         }
 
@@ -464,12 +464,12 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
             }
         }
 
-        writer.Write(LanvoDex.Actions.PdfNamedAction.b("", 19));
-        writer.Write(LanvoDex.Actions.PdfNamedAction.b("", 19));
+        writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 19));
+        writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 19));
 
         if (raiseEvents)
         {
-            SavePdfPrimitiveEventArgs endArgs = new SavePdfPrimitiveEventArgs(writer);
+            ResourceEventArgs endArgs = new ResourceEventArgs(writer);
             OnEndSave(endArgs);
         }
     }

@@ -276,7 +276,7 @@ internal partial class PdfStream : PdfObjectDictionary, BrilaLioEncodable, IDisp
 		}
 	}
 
-	public new void EncryptContent(PdfStandardSecurity security, long objectNumber)
+	public new void EncryptContent(EncryptionHandler security, long objectNumber)
 	{
 		if (security == null || encrypted)
 		{
@@ -284,7 +284,7 @@ internal partial class PdfStream : PdfObjectDictionary, BrilaLioEncodable, IDisp
 		}
 		encrypted = true;
 		bool flag = true;
-		if (!security.IsEncryptionActive() && ContainsName(PdfNamedAction.b("", 13)))
+		if (!security.IsMd5Enabled && ContainsName(PdfNamedAction.b("", 13)))
 		{
 			PdfName name = izy(PdfNamedAction.b("", 13)) as PdfName;
 			if (PdfName.NotEqual(name, null) && name.Encoded == PdfNamedAction.b("", 13))
@@ -586,8 +586,8 @@ internal partial class PdfStream : PdfObjectDictionary, BrilaLioEncodable, IDisp
 	private byte[] EncryptForOutput(byte[] data, IStreamSource writer)
 	{
 		PdfDocumentBase document = writer.__nef2d127de37b942baad06145();
-		PdfStandardSecurity encryptor = document.Security.Encryptor;
-		if (encryptor.HasContentAccess() && !encryptionSkipped)
+		EncryptionHandler encryptor = document.Security.Encryptor;
+		if (encryptor.EncryptionEnabled && !encryptionSkipped)
 		{
 			data = encryptor.ComputeObjectKey(document.CurrentSavingObj.ahtx, data, true);
 		}

@@ -1,12 +1,12 @@
 using LanvoDex.Actions;
-class ResourceDictionary2 : ActionNode, IObjectParser
+class DictionaryHandler : ActionNode, IObjectParser
 {
     private ShapeHolder resources;
-    public ResourceDictionary2(ActionHost host, ActionNode parent) : this(host, parent, false)
+    public DictionaryHandler(ActionHost host, ActionNode parent) : this(host, parent, false)
     {
     }
     
-    public ResourceDictionary2(ActionHost host, ActionNode parent, bool flag) : base(host, parent)
+    public DictionaryHandler(ActionHost host, ActionNode parent, bool flag) : base(host, parent)
     {
         int key = 15;
         this.IsActive = true;

@@ -25,8 +25,8 @@ class TextFlowLayout : ContentNode2
         ArrayList sequences = new ArrayList();
         RegionPartitioner partitioner = new RegionPartitioner();
         ArrayList regions = new ArrayList();
-        bool allowEdit = ElementFlow.AllowEdit();
-        ElementFlow.AllowEdit(true);
+        bool allowEdit = ElementFlow.GetLayoutEnabled();
+        ElementFlow.SetLayoutEnabled(true);
         ChartElement root = shape;
         for (int i = 0; i < root.hvh(); i++)
         {
@@ -91,7 +91,7 @@ class TextFlowLayout : ContentNode2
                 LayoutUtil.RemoveElement(sequence);
             }
         }
-        ElementFlow.AllowEdit(allowEdit);
+        ElementFlow.SetLayoutEnabled(allowEdit);
     }
 
     internal override RectangleF __n4e07408562bedb8b60ce05c1()
@@ -117,7 +117,7 @@ class TextFlowLayout : ContentNode2
     internal bool IsDuplicate(PageElementSequence first, PageElementSequence second)
     {
         bool duplicate = ElementFlow.AreEquivalent(first.Font, second.Font)
-            ? ElementFlow.ContainsWithTolerance(first.Bounds(), second.Bounds(), second.Font)
+            ? ElementFlow.ContainsWithMargin(first.Bounds(), second.Bounds(), second.Font)
             : false;
         return duplicate;
     }
@@ -132,8 +132,8 @@ class TextFlowLayout : ContentNode2
     internal static TextFlowLayout FromDocument(SizedShape shape)
     {
         TextFlowLayout layout = new TextFlowLayout();
-        bool allowEdit = ElementFlow.AllowEdit();
-        ElementFlow.AllowEdit(true);
+        bool allowEdit = ElementFlow.GetLayoutEnabled();
+        ElementFlow.SetLayoutEnabled(true);
         ChartElement container = shape;
         // When the first child is a series element, pictures are read from that series and not
         // from the shape itself.
@@ -157,7 +157,7 @@ class TextFlowLayout : ContentNode2
             }
             layout.Add(new LayoutItem2(image));
         }
-        ElementFlow.AllowEdit(allowEdit);
+        ElementFlow.SetLayoutEnabled(allowEdit);
         return layout;
     }
 

@@ -33,7 +33,7 @@ internal partial class PdfCrossTable : IDisposable
             EntryType = isFree ? CrossReferenceTable.ObjectType.Free : CrossReferenceTable.ObjectType.Normal;
         }
 
-        public XrefEntry(PdfCrossTable crossTable, PdfCompressedObjectStream archive, OptionalContentMembership reference)
+        public XrefEntry(PdfCrossTable crossTable, PdfFileWriter archive, OptionalContentMembership reference)
         {
             this.crossTable = crossTable;
             this.archive = archive;
@@ -59,7 +59,7 @@ internal partial class PdfCrossTable : IDisposable
         {
             get
             {
-                return archive != null ? archive.GetObjectNumber(offset) : offset;
+                return archive != null ? archive.LookupObjectIndex(offset) : offset;
             }
         }
         #endregion
@@ -68,7 +68,7 @@ internal partial class PdfCrossTable : IDisposable
         private long offset;
         private long objectNumber;
         public int Generation;
-        private PdfCompressedObjectStream archive;
+        private PdfFileWriter archive;
         public CrossReferenceTable.ObjectType EntryType;
         private PdfCrossTable crossTable;
         #endregion
@@ -76,14 +76,14 @@ internal partial class PdfCrossTable : IDisposable
 
     internal class PackedEntry
     {
-        public PackedEntry(OptionalContentMembership reference, PdfCompressedObjectStream objectStream)
+        public PackedEntry(OptionalContentMembership reference, PdfFileWriter objectStream)
         {
             this.Reference = reference;
             this.ObjectStream = objectStream;
         }
 
         public OptionalContentMembership Reference;
-        public PdfCompressedObjectStream ObjectStream;
+        public PdfFileWriter ObjectStream;
     }
 
     #region Constructors
@@ -128,7 +128,7 @@ internal partial class PdfCrossTable : IDisposable
     private PdfDocumentBase document;
     private bool rebuild;
     private long maxGeneration;
-    private PdfCompressedObjectStream currentArchive;
+    private PdfFileWriter currentArchive;
     private Dictionary<OptionalContentMembership, OptionalContentMembership> referenceMap;
     private int nextObjectNumber;
     private List<PackedEntry> archives;
@@ -430,7 +430,7 @@ internal partial class PdfCrossTable : IDisposable
         this.maxGeneration = Math.Max(this.maxGeneration, (long)reference.SecondValue);
     }
 
-    public void AddPackedEntry(PdfCompressedObjectStream archive, OptionalContentMembership reference)
+    public void AddPackedEntry(PdfFileWriter archive, OptionalContentMembership reference)
     {
         this.entries[reference.FirstValue] = new XrefEntry(this, archive, reference);
         this.maxGeneration = Math.Max(this.maxGeneration, 0L);
@@ -551,9 +551,9 @@ internal partial class PdfCrossTable : IDisposable
     internal OptionalContentMembership LookupReference(IStatusHolder obj, out bool isNew)
     {
         bool assigned = false;
-        if (obj is PdfCompressedObjectStream)
+        if (obj is PdfFileWriter)
         {
-            OptionalContentMembership archiveReference = this.GetArchiveReference(obj as PdfCompressedObjectStream);
+            OptionalContentMembership archiveReference = this.GetArchiveReference(obj as PdfFileWriter);
             isNew = assigned;
             return archiveReference;
         }
@@ -1031,7 +1031,7 @@ internal partial class PdfCrossTable : IDisposable
         return mapped;
     }
 
-    private OptionalContentMembership GetArchiveReference(PdfCompressedObjectStream archive)
+    private OptionalContentMembership GetArchiveReference(PdfFileWriter archive)
     {
         PackedEntry entry = null;
         int count = this.archives.Count;
@@ -1106,14 +1106,14 @@ internal partial class PdfCrossTable : IDisposable
     {
         if (this.currentArchive == null)
         {
-            this.currentArchive = new PdfCompressedObjectStream(this.document);
+            this.currentArchive = new PdfFileWriter(this.document);
             this.AddArchiveEntry(writer);
         }
 
-        _ = this.currentArchive.ObjectCount;
+        _ = this.currentArchive.Count;
         this.AddPackedEntry(this.currentArchive, reference);
-        this.currentArchive.AddObject(obj, reference);
-        if (this.currentArchive.ObjectCount >= 100)
+        this.currentArchive.WriteObject(obj, reference);
+        if (this.currentArchive.Count >= 100)
         {
             this.currentArchive = null;
         }

@@ -4,12 +4,12 @@ using LanvoDex;
 using LanvoDex.Actions;
 using LanvoDex.Security;
 
-class PdfCompressedObjectStream : PdfStream
+class PdfObjectStream : PdfStream
 {
-	private System.Collections.Generic.SortedList<long, long> offsets;
+	private ObjectOffsetTable offsets;
 	private MemoryStream data;
 	private StreamWriter headerWriter;
-	private PdfWriter objectWriter;
+	private BrilaLioWriter objectWriter;
 	private PdfDocumentBase document;
 	internal int ObjectCount
 	{
@@ -18,32 +18,32 @@ class PdfCompressedObjectStream : PdfStream
 			return this.offsets.Count;
 		}
 	}
-	internal PdfCompressedObjectStream( PdfDocumentBase doc )
+	internal PdfObjectStream( PdfDocumentBase doc )
 	{
 		int v = 4;
 		if ( doc == null )
 			throw new ArgumentNullException( PdfNamedAction.b( "䊞ᲀ」㖂爄댆뺈N攊Ⲍ", v ) );
 		this.document = doc;
 		this.data = new MemoryStream( 1000 );
-		this.objectWriter = new PdfWriter( this.data );
+		this.objectWriter = new PdfEncryptingWriter( this.data );
 		this.objectWriter.Document = this.document;
-		this.offsets = new System.Collections.Generic.SortedList<long, long>( 16 );
+		this.offsets = new ObjectOffsetTable( 16 );
 	}
-	public void AddObject( PdfObject obj, OptionalContentMembership name )
+	public void AddObject( PdfObject2 obj, PdfName name )
 	{
 		int v = 12;
 		long position = this.objectWriter.Position;
-		this.offsets.Add( position, name.FirstValue );
+		this.offsets.Add( position, name.Number );
 		PdfSecurity security = this.document.Security;
 		bool enabled = security.Enabled;
 		security.Enabled = false;
-		obj.Accept( this.objectWriter );
+		obj.Save( this.objectWriter );
 		security.Enabled = enabled;
-		this.objectWriter.WriteString( PdfNamedAction.b( "䊞ᲀ」㖂爄댆뺈N攊Ⲍ", v ) );
+		this.objectWriter.Write( PdfNamedAction.b( "䊞ᲀ」㖂爄댆뺈N攊Ⲍ", v ) );
 	}
 	public int GetObjectNumber( long offset )
 	{
-		return this.offsets.IndexOfValue( offset );
+		return this.offsets.Lookup( offset );
 	}
 	public override void WriteContent( BrilaLioWriter writer )
 	{
@@ -70,9 +70,9 @@ class PdfCompressedObjectStream : PdfStream
 	private void WriteHeader()
 	{
 		int v = 5;
-		foreach ( long offset in this.offsets.Keys )
+		foreach ( long offset in this.offsets.GetKeys() )
 		{
-			this.headerWriter.Write( this.offsets[offset] );
+			this.headerWriter.Write( this.offsets.Get( offset ) );
 			this.headerWriter.Write( PdfNamedAction.b( "䊞", v ) );
 			this.headerWriter.Write( offset );
 			this.headerWriter.Write( PdfNamedAction.b( "䊞", v ) );

@@ -69,7 +69,7 @@ internal partial class BorderReader : XlsObject
         {
             cells = worksheet.CellRecords;
 
-            worksheet.MergeCells.MergeCells(startRow, startRow + rowSpannedSize, startColumn, startColumn + columnSpannedSize, MergeOperationType.Leave);
+            worksheet.MergeCells.ApplyAreaOperation(startRow, startRow + rowSpannedSize, startColumn, startColumn + columnSpannedSize, MergeOperationType.Leave);
             row = startRow;
             while (row <= startRow + rowSpannedSize)
             {

@@ -239,7 +239,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			return m_book.InnerFormats.GetFormat(GetNumberFormatIndex()).GetFormatString();
+			return m_book.InnerFormats.GetFormat(GetNumberFormatIndex()).FormatString();
 		}
 		set
 		{

@@ -226,7 +226,7 @@ internal partial class CellFormat11 : XlsObject, IInternalAddtionalFormat, Syste
 	/// </summary>
 	string IExtendedFormat.NumberFormat
 	{
-		get { return workbook.InnerFormats.GetFormat(GetNumberFormatIndex()).GetFormatString(); }
+		get { return workbook.InnerFormats.GetFormat(GetNumberFormatIndex()).FormatString(); }
 		set
 		{
 			SetNumberFormatIndex(workbook.InnerFormats.FindOrCreate(value));

@@ -90,6 +90,17 @@ internal class CellNumberFormat : XlsObject, INumberFormat, ICloneParent
         parser = book.GetRecordWriter();
     }
 
+    // The format's number and code, as the format table and the cell formats read them.
+    internal int FormatIndex()
+    {
+        return formatRecord.Index;
+    }
+
+    internal string FormatString()
+    {
+        return formatRecord.FormatText;
+    }
+
     int INumberFormat.Index
     {
         get

@@ -121,6 +121,12 @@ internal class DefinedNameCollection : XlsObject
         }
     }
 
+    // The format with the number (the cell formats' name for the indexer).
+    internal CellNumberFormat GetFormat(int index)
+    {
+        return this[index];
+    }
+
     public CellNumberFormat this[string code]
     {
         get

@@ -57,6 +57,12 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
+    // The number format's number, as the ranges and the format tables read it.
+    internal int GetNumberFormatIndex()
+    {
+        return ((IExtendedFormat)this).NumberFormatIndex;
+    }
+
     int IExtendedFormat.NumberFormatIndex
     {
         get
@@ -242,11 +248,11 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
     {
         get
         {
-            return workbook.InnerFormats.GetFormat(((IExtendedFormat)this).NumberFormatIndex).FormatString;
+            return workbook.InnerFormats.GetFormat(((IExtendedFormat)this).NumberFormatIndex).FormatString();
         }
         set
         {
-            ((IExtendedFormat)this).NumberFormatIndex = (ushort)workbook.InnerFormats.FindOrCreateFormat(value);
+            ((IExtendedFormat)this).NumberFormatIndex = (ushort)workbook.InnerFormats.GetOrAddIndex(value);
             MarkUnsaved();
         }
     }

@@ -56,7 +56,7 @@ internal partial class LabelSstRecord : ChartCoordinateRecordBase, ICloneable
         return result;
     }
 
-    public static void WriteIndexValue(DataProvider provider, int offset, int value, ExcelVersion version)
+    public static void WriteIndex(DataProvider provider, int offset, int value, ExcelVersion version)
     {
         if (provider == null)
         {
@@ -70,7 +70,7 @@ internal partial class LabelSstRecord : ChartCoordinateRecordBase, ICloneable
         provider.WriteInt32(offset, value);
     }
 
-    public static int ReadIndexValue(DataProvider provider, int offset, ExcelVersion version)
+    public static int ReadIndex(DataProvider provider, int offset, ExcelVersion version)
     {
         if (provider == null)
         {

@@ -53,7 +53,7 @@ internal partial class WorksheetReader4 : XlsObject
 			return width;
 		}
 		XlsCellRecordCollection records = sheet.CellRecords;
-		sheet.MergeCells.lne(row, row + height, column, column + width, MergeOperationType.Leave);
+		sheet.MergeCells.ApplyAreaOperation(row, row + height, column, column + width, MergeOperationType.Leave);
 		for (int currentRow = row; currentRow <= row + height; currentRow++)
 		{
 			for (int currentColumn = column; currentColumn <= column + width; currentColumn++)

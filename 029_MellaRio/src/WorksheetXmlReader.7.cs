@@ -321,7 +321,7 @@ partial class WorksheetXmlReader
 
                         reader.Read();
 
-                    _n_SparklineGroup.HorizontalDateAxisRange = (CellRange)worksheet.Range[reader.Value];
+                    _n_SparklineGroup.HorizontalDateAxisRange = (MellaRio.CellRange)worksheet.Range[reader.Value];
 
                     if (!_Bln_EmptyElement)
 

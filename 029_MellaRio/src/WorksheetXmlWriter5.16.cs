@@ -214,7 +214,7 @@ internal partial class WorksheetXmlWriter5
 				writer.WriteEndElement();
 				return;
 			}
-			int sstIndex = ((LabelSstRecord)record).SstIndex();
+			int sstIndex = ((LabelSstRecord)record).GetSstIndex();
 			if (workbook.InnerSST.IndexMap.ContainsKey(sstIndex) && sstIndex > workbook.InnerSST.Count)
 			{
 				int index = workbook.InnerSST.IndexMap[sstIndex];

@@ -6,7 +6,7 @@ internal class BibliographyControlProperties : SdtControlProperties
     {
     }
 
-    internal override SdtType __n5feceb66ffc86f38d952786c()
+    internal override SdtType GetSdtType()
     {
         return SdtType.Bibliography;
     }

@@ -8,8 +8,8 @@ using spr=WelriTec;
 /// </summary>
 internal class BibliographySdtProperties:SdtControlProperties
 {
-    internal override SdtType __n5feceb66ffc86f38d952786c
+    internal override SdtType GetSdtType()
     {
-        get { return SdtType.Bibliography; }
+        return SdtType.Bibliography;
     }
 }

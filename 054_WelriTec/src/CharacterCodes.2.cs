@@ -112,45 +112,45 @@ internal partial class CharacterCodes
         return (BreakType2)3;
     }
 
-    internal static WelriTec.Documents.ShapeType ParseShapeType(string text)
+    internal static WelriTec.Fields.Shape.ShapeType ParseShapeType(string text)
     {
         if (text == null)
         {
-            return WelriTec.Documents.ShapeType.StraightConnector1;
+            return WelriTec.Fields.Shape.ShapeType.StraightConnector1;
         }
 
         if (text == BookmarkStart.b("", 11))
         {
-            return WelriTec.Documents.ShapeType.StraightConnector1;
+            return WelriTec.Fields.Shape.ShapeType.StraightConnector1;
         }
 
         if (text == BookmarkStart.b("", 11))
         {
-            return WelriTec.Documents.ShapeType.StraightConnector1;
+            return WelriTec.Fields.Shape.ShapeType.StraightConnector1;
         }
 
         if (text == BookmarkStart.b("", 11))
         {
-            return WelriTec.Documents.ShapeType.BentConnector3;
+            return WelriTec.Fields.Shape.ShapeType.BentConnector3;
         }
 
         if (text == BookmarkStart.b("", 11))
         {
-            return WelriTec.Documents.ShapeType.CurvedConnector3;
+            return WelriTec.Fields.Shape.ShapeType.CurvedConnector3;
         }
 
-        return WelriTec.Documents.ShapeType.StraightConnector1;
+        return WelriTec.Fields.Shape.ShapeType.StraightConnector1;
     }
 
-    internal static string ShapeTypeToName(WelriTec.Documents.ShapeType shapeType)
+    internal static string ShapeTypeToName(WelriTec.Fields.Shape.ShapeType shapeType)
     {
         switch (shapeType)
         {
-            case WelriTec.Documents.ShapeType.StraightConnector1:
+            case WelriTec.Fields.Shape.ShapeType.StraightConnector1:
                 return BookmarkStart.b("", 8);
-            case WelriTec.Documents.ShapeType.BentConnector3:
+            case WelriTec.Fields.Shape.ShapeType.BentConnector3:
                 return BookmarkStart.b("", 8);
-            case WelriTec.Documents.ShapeType.CurvedConnector3:
+            case WelriTec.Fields.Shape.ShapeType.CurvedConnector3:
                 return BookmarkStart.b("", 8);
             default:
                 return BookmarkStart.b("", 8);

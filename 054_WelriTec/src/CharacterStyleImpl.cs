@@ -10,7 +10,7 @@ internal class CharacterStyleImpl : Style, IStyle
 		return base.BaseStyle as CharacterStyleImpl;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public override StyleType StyleKind()
+	public override StyleType GetStyleType()
 	{
 		return StyleType.CharacterStyle;
 	}

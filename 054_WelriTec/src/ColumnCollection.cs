@@ -1047,7 +1047,7 @@ internal partial class EmbeddedStreamStore : sprើ
 
 internal class DefaultSdtProperties : WelriTec.Documents.SdtControlProperties
 {
-	internal override WelriTec.Documents.SdtType get_Type()
+	internal override WelriTec.Documents.SdtType GetSdtType()
 	{
 		return WelriTec.Documents.SdtType.None;
 	}

@@ -1,5 +1,6 @@
 using WelriTec;
 using WelriTec.Documents;
+using WelriTec.Collections;
 
 internal class ContentBuilder
 {

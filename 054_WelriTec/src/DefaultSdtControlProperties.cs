@@ -1,6 +1,6 @@
 class DefaultSdtControlProperties : WelriTec.Documents.SdtControlProperties
 {
-    override internal WelriTec.Documents.SdtType __n5feceb66ffc86f38d952786c()
+    override internal WelriTec.Documents.SdtType GetSdtType()
     {
         return WelriTec.Documents.SdtType.None;
     }

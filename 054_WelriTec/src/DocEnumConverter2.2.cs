@@ -4,6 +4,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Formatting;
+using WelriTec.Fields.Shape;
 
 internal partial class DocEnumConverter2
 {

@@ -113,7 +113,7 @@ partial class DocTableStyle : Style, ITableStyleHost {
         A_0.Remove(4310);
     }
 
-    public override IStyle CloneStyle() {
+    public override IStyle Clone() {
         return (DocTableStyle)this.CloneImpl();
     }
 

@@ -8,6 +8,7 @@ using WelriTec.Documents.Converters;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.IO;
+using WelriTec.Fields.Shape;
  
  
  

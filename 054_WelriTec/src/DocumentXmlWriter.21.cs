@@ -9,6 +9,7 @@ using WelriTec.Reporting.GUtility;
 using System.Xml;
 using WelriTec.Reporting;
 using WelriTec.Formatting;
+using WelriTec;
 
 internal partial class DocumentXmlWriter : IDisposable
 {

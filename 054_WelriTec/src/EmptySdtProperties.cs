@@ -2,7 +2,7 @@ using WelriTec.Documents;
 
 internal class EmptySdtProperties : SdtControlProperties
 {
-    override internal SdtType ControlType()
+    override internal SdtType GetSdtType()
     {
         return SdtType.None;
     }

@@ -1,7 +1,7 @@
 internal class EquationControlProperties : WelriTec.Documents.SdtControlProperties
 {
   [System.Runtime.CompilerServices.SpecialName]
-  internal override WelriTec.Documents.SdtType ControlType()
+  internal override WelriTec.Documents.SdtType GetSdtType()
   {
     return WelriTec.Documents.SdtType.Equation;
   }

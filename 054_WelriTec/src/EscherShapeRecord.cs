@@ -4,6 +4,7 @@ using System.IO;
 using WelriTec.Documents;
 using WelriTec.Core.DataStreamParser.Escher;
 using WelriTec.Documents.Converters.BinaryDoc.evnelin;
+using WelriTec.Fields.Shape;
 
 internal class EscherShapeRecord : EscherRecord
 {

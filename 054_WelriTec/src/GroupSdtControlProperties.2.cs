@@ -9,7 +9,7 @@ internal class GroupSdtControlProperties : SdtControlProperties
 	/// Overrides the base kind query so this control always reports itself as a group.
 	/// </summary>
 	[global::System.Runtime.CompilerServices.SpecialName]		
-	internal override WelriTec.Documents.SdtType __n5feceb66ffc86f38d952786c() { return SdtType.Group; }
+	internal override WelriTec.Documents.SdtType GetSdtType() { return SdtType.Group; }
 
 	/// <summary>
 	/// Takes no settings, since a group control carries only its kind.

@@ -3,7 +3,7 @@
 /// </summary>
 internal class GroupSdtProperties : WelriTec.Documents.SdtControlProperties {
     [System.Runtime.CompilerServices.SpecialName]
-    internal override WelriTec.Documents.SdtType __n5feceb66ffc86f38d952786c() {
+    internal override WelriTec.Documents.SdtType GetSdtType() {
         return WelriTec.Documents.SdtType.Group;
     }
     public GroupSdtProperties() {

@@ -2,7 +2,7 @@ using WelriTec.Documents;
 
 internal class ParagraphSdtControlProperties : SdtControlProperties
 {
-    internal override SdtType ᜀ()
+    internal override SdtType GetSdtType()
     {
         return SdtType.None;
     }

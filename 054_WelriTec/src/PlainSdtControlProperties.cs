@@ -3,11 +3,8 @@ using WelriTec.Documents;
 
 internal class PlainSdtControlProperties : SdtControlProperties
 {
-	internal override SdtType ControlType
+	internal override SdtType GetSdtType()
 	{
-		get
-		{
-			return SdtType.None;
-		}
+		return SdtType.None;
 	}
 }

@@ -1,4 +1,5 @@
 using WelriTec.Documents;
+using WelriTec;
 
 internal class RtfCellInfo
 {

@@ -2,8 +2,8 @@ using WelriTec.Documents;
 
 internal class SdtEquationProperties : SdtControlProperties
 {
-	internal override SdtType SdtKind
+	internal override SdtType GetSdtType()
 	{
-		get { return SdtType.Equation; }
+		return SdtType.Equation;
 	}
 }

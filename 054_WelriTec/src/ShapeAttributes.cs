@@ -4,6 +4,7 @@ using System.Drawing;
 using WelriTec.Documents;
 using WelriTec;
 using WelriTec.Formatting;
+using WelriTec.Fields.Shape;
 
 /// <summary>
 /// Represents a custom attribute collection for managing shape properties.

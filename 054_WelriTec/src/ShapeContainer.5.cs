@@ -9,6 +9,7 @@ using WelriTec.Core.DataStreamParser.Escher;
 using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Formatting;
+using WelriTec.Fields.Shape;
 
 internal partial class ShapeContainer : ShapeContainer2
 {

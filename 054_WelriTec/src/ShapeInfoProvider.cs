@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using WelriTec.Documents;
+using WelriTec.Fields.Shape;
 #pragma warning disable 1591
 
 internal class ShapeInfoProvider

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using WelriTec.Fields.Shape;
 
 internal class ShapeLookup
 {

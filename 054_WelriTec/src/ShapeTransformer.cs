@@ -7,7 +7,7 @@ using WelriTec.Fields.Shape;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 using FlipOrientation = WelriTec.Core.DataStreamParser.Escher.FlipOrientation;
-using ShapeType = WelriTec.Documents.ShapeType;
+using ShapeType = WelriTec.Fields.Shape.ShapeType;
 
 internal class ShapeTransformer
 {

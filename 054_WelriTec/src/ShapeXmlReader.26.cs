@@ -8,6 +8,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Documents.Converters;
 using WelriTec.Fields;
+using WelriTec.Fields.Shape;
 
 internal partial class ShapeXmlReader : IDisposable
 {

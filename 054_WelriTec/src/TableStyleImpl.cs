@@ -12,12 +12,9 @@ internal partial class TableStyleImpl:Style,IStyle
     /// Returns the same object as ParagraphFormatAccessor, so changes made through either one are
     /// seen by both.
     /// </summary>
-    internal override spr.Formatting.ParagraphFormat __nef2d127de37b942baad06145
+    internal override spr.Formatting.ParagraphFormat GetParagraphFormat()
     {
-        get
-        {
-            return m_ParaPr;
-        }
+        return m_ParaPr;
     }
     internal spr.Formatting.ParagraphFormat ParagraphFormatAccessor
     {
@@ -57,12 +54,9 @@ internal partial class TableStyleImpl:Style,IStyle
     /// <summary>
     /// Always TableStyle, whatever the contents of the style collection.
     /// </summary>
-    public override StyleType StyleKind
+    public override StyleType GetStyleType()
     {
-        get 
-        {
-            return StyleType.TableStyle;
-        }
+        return StyleType.TableStyle;
     }
     /// <summary>
     /// All four formats are created here, so the accessors are never null until Close runs. Each

@@ -5,6 +5,7 @@ using Spire. Doc. Fields;
 using Spire. Doc. Formatting;
 using WelriTec.Documents;
 using WelriTec;
+using WelriTec.Formatting;
 
 internal class VmlShapeReader
 {

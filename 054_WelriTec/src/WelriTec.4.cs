@@ -1107,7 +1107,7 @@ using System.Runtime.CompilerServices;
         Positive = 0,
         Negative = 1
     }
-    enum Style
+    enum StyleNumber
     {
         Style0 = 0,
         Style1 = 1,

@@ -2,12 +2,9 @@ using WelriTec.Documents;
 
 internal class GroupControlProperties : SdtControlProperties
 {
-    internal override SdtType GroupType
+    internal override SdtType GetSdtType()
     {
-        get
-        {
-            return SdtType.Group;
-        }
+        return SdtType.Group;
     }
     public GroupControlProperties()
     {

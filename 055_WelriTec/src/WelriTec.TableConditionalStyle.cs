@@ -41,9 +41,9 @@ internal partial class TableConditionalStyle : WelriTec.Documents.Style , IStyle
     }
 
 
-    public override StyleType StyleType
+    public override StyleType GetStyleType()
     {
-        get { return StyleType.TableStyle; }
+        return StyleType.TableStyle;
     }
     #endregion
 

@@ -563,6 +563,11 @@ internal enum DisplayMode2 {
     Option0,
     Option1,
     Option2,
+    // The PST header's bCryptMethod as FileHeader.FileKind() gives it to DataStore ([MS-PST] 2.2.2.6: 0 none,
+    // 1 permute, 2 cyclic).
+    None = Option0,
+    Permute = Option1,
+    Cyclic = Option2,
 }
 internal enum AttributeMask : uint {
     Option301989888 = 301989888u,
@@ -596,8 +601,8 @@ internal enum StreamOptions {
     Option4 = 4,
 }
 internal interface IEndpointProvider {
-    LayoutMode GetLayoutMode();
-    ulong Timestamp();
+    LayoutMode Kind { get; }
+    ulong Timestamp { get; set; }
 }
 [System.SerializableAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.3053")]

@@ -32,12 +32,12 @@ internal sealed class AuthResult
         {
             ServerResponse last = lines[lines.Length - 1];
             this.text = last.ToString();
-            ResponseKind kind = last.Kind;
+            ResponseKind kind = last.Kind();
             if (kind == ResponseKind.Tagged)
             {
                 // Skips the tag and its following space; the status word and its space follow, so
                 // "A1 OK done" leaves "done" once 3 more are added.
-                int start = last.Tag.Length + 1;
+                int start = last.Tag().Length + 1;
                 switch (last.Status)
                 {
                     case ResponseStatus.Bad:

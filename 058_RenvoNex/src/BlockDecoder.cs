@@ -139,18 +139,18 @@ internal class BlockDecoder : RtfTokenizer
         // opens this chunk instead of being read again.
         if (this.resumed)
         {
-            kind = ChunkDecoder.ClassifyNibble(this.Output.FileType());
+            kind = ChunkDecoder.ClassifyNibble(this.Output.FileType);
             this.tokens[this.tokenCount++] = this.Output;
             this.resumed = false;
-            if (this.Output.FileType() == 8192)
+            if (this.Output.FileType == 8192)
             {
                 this.state.Acquire();
             }
-            else if (this.Output.FileType() == 12288)
+            else if (this.Output.FileType == 12288)
             {
                 this.PopGroup();
             }
-            else if (this.Output.FileType() == 20480 && CodePageTable.ebj[(int)this.Output.Permissions()].eok)
+            else if (this.Output.FileType == 20480 && CodePageTable.ebj[(int)this.Output.Permissions].eok)
             {
                 this.ProcessControlWord();
             }
@@ -175,7 +175,7 @@ internal class BlockDecoder : RtfTokenizer
         }
         while (this.HasTokenRoom() && this.ReadNext())
         {
-            ushort next = ChunkDecoder.ClassifyNibble(this.Output.FileType());
+            ushort next = ChunkDecoder.ClassifyNibble(this.Output.FileType);
             if (kind == 0)
             {
                 kind = next;
@@ -183,19 +183,19 @@ internal class BlockDecoder : RtfTokenizer
             else if (next != kind && next != 0)
             {
                 this.resumed = true;
-                trailing = this.Output.OwnerId();
+                trailing = this.Output.OwnerId;
                 break;
             }
             this.tokens[this.tokenCount++] = this.Output;
-            if (this.Output.FileType() == 8192)
+            if (this.Output.FileType == 8192)
             {
                 this.state.Acquire();
             }
-            else if (this.Output.FileType() == 12288)
+            else if (this.Output.FileType == 12288)
             {
                 this.PopGroup();
             }
-            else if (this.Output.FileType() == 20480 && CodePageTable.ebj[(int)this.Output.Permissions()].eok)
+            else if (this.Output.FileType == 20480 && CodePageTable.ebj[(int)this.Output.Permissions].eok)
             {
                 this.ProcessControlWord();
             }
@@ -220,24 +220,24 @@ internal class BlockDecoder : RtfTokenizer
                 int offset = this.MarkPosition();
                 for (int i = 0; i < this.tokenCount; i++)
                 {
-                    if (this.tokens[i].FileType() == 28672)
+                    if (this.tokens[i].FileType == 28672)
                     {
-                        for (int j = 0; j < this.tokens[i].OwnerId(); j++)
+                        for (int j = 0; j < this.tokens[i].OwnerId; j++)
                         {
                             this.attributes.hge(this.Buffer()[offset + j]);
                         }
                     }
-                    else if (this.Output.FileType() != 0 && this.Output.FileType() != 40960)
+                    else if (this.Output.FileType != 0 && this.Output.FileType != 40960)
                     {
                         this.attributes.hge((byte)255);
                     }
-                    offset += this.tokens[i].OwnerId();
+                    offset += this.tokens[i].OwnerId;
                 }
             }
-            else if (!this.resumed && this.IsDelimited && this.tokens[this.tokenCount - 1].FileType() != 0)
+            else if (!this.resumed && this.IsDelimited && this.tokens[this.tokenCount - 1].FileType != 0)
             {
                 this.resumed = true;
-                trailing = this.Output.OwnerId();
+                trailing = this.Output.OwnerId;
                 this.tokenCount--;
             }
         }
@@ -308,8 +308,8 @@ internal class BlockDecoder : RtfTokenizer
 
     private void ProcessControlWord()
     {
-        int value = this.Output.Size();
-        short keyword = this.Output.Permissions();
+        int value = this.Output.Size;
+        short keyword = this.Output.Permissions;
         short entry;
         short current;
         Charset charset;
@@ -319,7 +319,7 @@ internal class BlockDecoder : RtfTokenizer
             case 1:
                 // Table building is only failed from the active state, and only for a sticky
                 // token.
-                if (this.Output.HasSticky() && this.state.Mode() == Mode.Active)
+                if (this.Output.HasSticky && this.state.Mode() == Mode.Active)
                 {
                     this.state.SetMode(Mode.Failed);
                 }
@@ -495,7 +495,7 @@ internal class BlockDecoder : RtfTokenizer
             case 174:
                 // Table building starts only from Unset and with a sticky token, so the table is
                 // built at most once per frame lineage.
-                if (!this.Output.HasSticky() || this.state.Mode() != Mode.Unset)
+                if (!this.Output.HasSticky || this.state.Mode() != Mode.Unset)
                 {
                     break;
                 }
@@ -507,7 +507,7 @@ internal class BlockDecoder : RtfTokenizer
                 }
                 break;
             case 209:
-                if (this.Output.HasSticky() && this.state.Mode() == Mode.Active && this.state.Index() >= 0)
+                if (this.Output.HasSticky && this.state.Mode() == Mode.Active && this.state.Index() >= 0)
                 {
                     this.state.SetMode(Mode.Pending);
                 }
@@ -558,7 +558,7 @@ internal class BlockDecoder : RtfTokenizer
                 }
                 break;
             case 267:
-                if (this.Output.HasSticky() && this.state.Mode() == Mode.Active && this.state.Index() >= 0)
+                if (this.Output.HasSticky && this.state.Mode() == Mode.Active && this.state.Index() >= 0)
                 {
                     this.state.SetMode(Mode.Closed);
                 }
@@ -566,7 +566,7 @@ internal class BlockDecoder : RtfTokenizer
             case 270:
                 // Only at the outermost group and for a sticky token: this forces 65001 and sets
                 // aligned. After that, code changes are skipped wherever IsAligned is checked.
-                if (this.state.depth == 1 && this.Output.HasSticky())
+                if (this.state.depth == 1 && this.Output.HasSticky)
                 {
                     this.state.SetCode((ushort)65001);
                     this.state.SetTag((BodyFormat)0);
@@ -625,8 +625,8 @@ internal class BlockDecoder : RtfTokenizer
         {
             return;
         }
-        this.entries[(int)this.state.Index()].Mode = (ReadState)(byte)CodePageTable.ebj[(int)this.Output.Permissions()].eoh;
-        if (this.Output.Permissions() == 265 && this.entries[(int)this.state.Index()].Kind == 9)
+        this.entries[(int)this.state.Index()].Mode = (ReadState)(byte)CodePageTable.ebj[(int)this.Output.Permissions].eoh;
+        if (this.Output.Permissions == 265 && this.entries[(int)this.state.Index()].Kind == 9)
         {
             this.entries[(int)this.state.Index()].Kind = 10;
         }
@@ -649,13 +649,13 @@ internal class BlockDecoder : RtfTokenizer
     /// </summary>
     private void SwitchDirection(int value)
     {
-        if (this.Output.Permissions() == 163)
+        if (this.Output.Permissions == 163)
         {
             this.state.ToggleRight(value != 0);
         }
         else
         {
-            this.state.ToggleLeft(this.Output.Permissions() == 286);
+            this.state.ToggleLeft(this.Output.Permissions == 286);
         }
         if (this.state.CanGoRight())
         {
@@ -688,7 +688,7 @@ internal class BlockDecoder : RtfTokenizer
 
     private void ApplyStatus()
     {
-        this.state.SetStatus((ConnectionState2)(byte)CodePageTable.ebj[(int)this.Output.Permissions()].eoh);
+        this.state.SetStatus((ConnectionState2)(byte)CodePageTable.ebj[(int)this.Output.Permissions].eoh);
         if (this.state.ResolveIndex() != -1)
         {
             this.state.SetIndex(this.state.ResolveIndex());

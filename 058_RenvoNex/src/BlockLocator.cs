@@ -60,11 +60,11 @@ internal class BlockLocator : IEndpointProvider
 		}
 	}
 
-	public LayoutMode Mode
+	public LayoutMode Kind
 	{
 		get
 		{
-			return LayoutMode.Block;
+			return LayoutMode.BlockEntry;
 		}
 	}
 
@@ -72,7 +72,12 @@ internal class BlockLocator : IEndpointProvider
 	{
 		get
 		{
-			return this.handle.Id.Value;
+			return this.handle.Id().Value;
+		}
+		// Same value as the set-only Position below (the block id); DataStore.KeyTree sets it through IEndpointProvider.
+		set
+		{
+			Position = value;
 		}
 	}
 
@@ -84,7 +89,7 @@ internal class BlockLocator : IEndpointProvider
 	{
 		set
 		{
-			this.handle.Id = new AddressPair(value, VisibilityLevel.Unicode);
+			this.handle.Id(new AddressPair(value, VisibilityLevel.Unicode));
 		}
 	}
 }

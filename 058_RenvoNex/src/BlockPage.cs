@@ -114,7 +114,7 @@ internal class BlockPage : IStorageRecord
             {
                 // Blocks are matched by address value only, so the first builder holding that
                 // value wins.
-                if (handle.Value() == blockId.Value())
+                if (handle.Value == blockId.Value)
                 {
                     BlockHandle result = btree.UpdateBlock(null, blockId, data, store);
                     this.blocks[i] = result.Id();
@@ -126,11 +126,11 @@ internal class BlockPage : IStorageRecord
                     // moved in place.
                     if (nodeId != null)
                     {
-                        store.UpdateItem(nodeId, new BlockLocator(self, (ushort) this.EncodedSize(), parentEntry.Flags()));
+                        store.UpdateItem(nodeId, new BlockLocator(self, (ushort) this.EncodedSize(), parentEntry.Flags));
                     }
                     else
                     {
-                        store.MoveItem(parentEntry, new BlockLocator(self, (ushort) this.EncodedSize(), parentEntry.Flags()), true);
+                        store.MoveItem(parentEntry, new BlockLocator(self, (ushort) this.EncodedSize(), parentEntry.Flags), true);
                     }
                     return self;
                 }
@@ -171,7 +171,7 @@ internal class BlockPage : IStorageRecord
             // for it.
             for (int i = 0; i < this.blocks.Count; i++)
             {
-                if (this.blocks[i].Value() == node1Entry.Address().Id().Value())
+                if (this.blocks[i].Value == node1Entry.Address.Id().Value)
                 {
                     this.blocks[i] = node1Key.Id();
                 }
@@ -183,10 +183,10 @@ internal class BlockPage : IStorageRecord
             BlockHandle parentKey = store.SaveNode(this);
             if (nodeId != null)
             {
-                store.UpdateItem(nodeId, new BlockLocator(parentKey, (ushort) this.EncodedSize(), parentEntry.Flags()));
+                store.UpdateItem(nodeId, new BlockLocator(parentKey, (ushort) this.EncodedSize(), parentEntry.Flags));
                 return parentKey;
             }
-            store.MoveItem(parentEntry, new BlockLocator(parentKey, (ushort) this.EncodedSize(), parentEntry.Flags()), true);
+            store.MoveItem(parentEntry, new BlockLocator(parentKey, (ushort) this.EncodedSize(), parentEntry.Flags), true);
             return parentKey;
         }
         // At most 64 builders, so a new one cannot be added past that.
@@ -210,10 +210,10 @@ internal class BlockPage : IStorageRecord
         BlockHandle parentno1 = store.SaveNode(this);
         if (nodeId != null)
         {
-            store.UpdateItem(nodeId, new BlockLocator(parentno1, (ushort) this.EncodedSize(), parentno1Entry.Flags()));
+            store.UpdateItem(nodeId, new BlockLocator(parentno1, (ushort) this.EncodedSize(), parentno1Entry.Flags));
             return parentno1;
         }
-        store.MoveItem(parentno1Entry, new BlockLocator(parentno1, (ushort) this.EncodedSize(), parentno1Entry.Flags()), true);
+        store.MoveItem(parentno1Entry, new BlockLocator(parentno1, (ushort) this.EncodedSize(), parentno1Entry.Flags), true);
         return parentno1;
     }
 
@@ -226,12 +226,12 @@ internal class BlockPage : IStorageRecord
         BlockBuilder builder = this.FindAvailableBuilder(store);
         // FindAvailableBuilder reads the last entry, so an empty block list throws here.
         DataBlock availableBlock = builder != null ? builder.FindAvailableBlock(store) : null;
-        if (availableBlock != null && ((availableBlock.Data().Length + data.Length) <= 0x1ff0))
+        if (availableBlock != null && ((availableBlock.Data.Length + data.Length) <= 0x1ff0))
         {
             // The block is rewritten whole with the merged bytes; for 8000 existing bytes, 176
             // more still fit, 177 do not.
-            byte[] merged = ByteUtil.Concat(availableBlock.Data(), data);
-            return this.UpdateBlock(nodeId, availableBlock.Metadata().Owner(), merged, store);
+            byte[] merged = ByteUtil.Concat(availableBlock.Data, data);
+            return this.UpdateBlock(nodeId, availableBlock.Metadata.Owner(), merged, store);
         }
         return this.AppendBlock(nodeId, data, store);
     }

@@ -38,12 +38,12 @@ internal struct ChannelWriter {
     internal void Write(ushort key, TableRowRef row) {
         // The reference count is raised before the row key is stored in the table.
         row.AddRef();
-        this.codec.lhb.AddEntry(0, key, row.ToKey());
+        this.codec.lhb.AddEntry(0, key, row.ToKey);
     }
 
     internal void Write(ushort key, out Token token) {
         TableRowRef row = this.codec.lhe(false, out token);
-        this.codec.lhb.AddEntry(0, key, row.ToKey());
+        this.codec.lhb.AddEntry(0, key, row.ToKey);
     }
 
     internal void Flush() {

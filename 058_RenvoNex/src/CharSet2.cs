@@ -36,7 +36,7 @@ internal struct CharSet2
             }
             foreach (Entry entry in entries)
             {
-                this.Add(entry.Key());
+                this.Add(entry.Key);
             }
             return;
         }

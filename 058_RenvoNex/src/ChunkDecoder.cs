@@ -259,21 +259,21 @@ internal class ChunkDecoder
 		{
 			return false;
 		}
-		ushort num = chunks[chunkIndex].FileType();
+		ushort num = chunks[chunkIndex].FileType;
 		// Type 28672 holds OwnerId() raw bytes, copied in as many pieces as the 256-byte buffer
 		// allows.
 		if (num == 28672)
 		{
-			int num2 = Math.Min(chunks[chunkIndex].OwnerId() - chunkOffset, byteBuffer.Length - byteCount);
+			int num2 = Math.Min(chunks[chunkIndex].OwnerId - chunkOffset, byteBuffer.Length - byteCount);
 			Buffer.BlockCopy(rawInput, chunkStart + chunkOffset, byteBuffer, byteStart + byteCount, num2);
 			byteCount += num2;
 			chunkOffset += num2;
-			return chunkOffset == chunks[chunkIndex].OwnerId();
+			return chunkOffset == chunks[chunkIndex].OwnerId;
 		}
 		// Type 32768 holds one byte in Size(). Its low 8 bits are staged.
 		if (num == 32768)
 		{
-			byteBuffer[byteStart + byteCount] = (byte)chunks[chunkIndex].Size();
+			byteBuffer[byteStart + byteCount] = (byte)chunks[chunkIndex].Size;
 			byteCount++;
 			return true;
 		}
@@ -281,7 +281,7 @@ internal class ChunkDecoder
 		// consumed but nothing is written.
 		if (num == 40960)
 		{
-			int num3 = Math.Min(chunks[chunkIndex].OwnerId() - chunkOffset, byteBuffer.Length - byteCount);
+			int num3 = Math.Min(chunks[chunkIndex].OwnerId - chunkOffset, byteBuffer.Length - byteCount);
 			if (!suspended)
 			{
 				for (int i = 0; i < num3; i++)
@@ -291,24 +291,24 @@ internal class ChunkDecoder
 				}
 			}
 			chunkOffset += num3;
-			return chunkOffset == chunks[chunkIndex].OwnerId();
+			return chunkOffset == chunks[chunkIndex].OwnerId;
 		}
-		return chunkOffset == chunks[chunkIndex].OwnerId();
+		return chunkOffset == chunks[chunkIndex].OwnerId;
 	}
 
 	private bool CurrentIsValid()
 	{
-		return chunks[chunkIndex].IsValid();
+		return chunks[chunkIndex].IsValid;
 	}
 
 	private bool CurrentIsRegularOrLink()
 	{
-		return chunks[chunkIndex].IsRegularOrLink();
+		return chunks[chunkIndex].IsRegularOrLink;
 	}
 
 	private bool CurrentIsWhiteout()
 	{
-		return chunks[chunkIndex].IsWhiteout();
+		return chunks[chunkIndex].IsWhiteout;
 	}
 
 	private bool DecodeNext()
@@ -396,7 +396,7 @@ internal class ChunkDecoder
 						{
 							break;
 						}
-						int codePoint = chunks[chunkIndex].Size();
+						int codePoint = chunks[chunkIndex].Size;
 						// At least two slots are required before writing, so a supplementary code
 						// point is never left as a lone high surrogate.
 						if (remaining < 2)
@@ -426,7 +426,7 @@ internal class ChunkDecoder
 				// Other chunks are decoded straight from rawInput with no copy. On a partial
 				// decode chunkOffset keeps the resume point.
 				int byteIndex = chunkStart + chunkOffset;
-				int available = chunks[chunkIndex].OwnerId() - chunkOffset;
+				int available = chunks[chunkIndex].OwnerId - chunkOffset;
 				Decoder decoder = GetDecoder();
 				// The modulo wraps to chunk 0 when the index runs past the array, so chunks[index]
 				// never goes out of range.
@@ -529,7 +529,7 @@ internal class ChunkDecoder
 	{
 		if (chunkIndex >= 0)
 		{
-			chunkStart += chunks[chunkIndex].OwnerId();
+			chunkStart += chunks[chunkIndex].OwnerId;
 		}
 		chunkOffset = 0;
 		chunkIndex++;
@@ -613,7 +613,7 @@ internal class ChunkDecoder
 	{
 		if (index != chunkLimit)
 		{
-			return chunks[index].FileType() == 36864;
+			return chunks[index].FileType == 36864;
 		}
 		return true;
 	}
@@ -645,7 +645,7 @@ internal class ChunkDecoder
 					c = chars[++pos];
 				}
 				while (c > ' ' && c != '\u00a0');
-				sink.Append(chars, start, pos - start, format);
+				sink.WriteChars(chars, start, pos - start, format);
 			}
 			else if (c == ' ')
 			{
@@ -654,7 +654,7 @@ internal class ChunkDecoder
 					c = chars[++pos];
 				}
 				while (c == ' ');
-				sink.AppendSpaces(pos - start);
+				sink.ReflowLine(pos - start);
 			}
 			else if (c == '\u00a0')
 			{
@@ -669,11 +669,11 @@ internal class ChunkDecoder
 					while (c == '\u00a0');
 					if (noBreakAsSpaces)
 					{
-						sink.AppendSpaces(pos - start);
+						sink.ReflowLine(pos - start);
 					}
 					else
 					{
-						sink.Append(pos - start);
+						sink.AddSpaces(pos - start);
 					}
 				}
 				else
@@ -683,7 +683,7 @@ internal class ChunkDecoder
 						c = chars[++pos];
 					}
 					while (c > ' ');
-					sink.Append(chars, start, pos - start, format);
+					sink.WriteChars(chars, start, pos - start, format);
 				}
 			}
 			else if (c >= '\t' && c <= '\r')
@@ -693,7 +693,7 @@ internal class ChunkDecoder
 					c = chars[++pos];
 				}
 				while (CharClassifier.HasBreakFlag(CharClassifier.GetCharFlags(c)) && c != ' ');
-				sink.AppendSpaces(1);
+				sink.ReflowLine(1);
 			}
 			else if (c != '\0')
 			{
@@ -702,7 +702,7 @@ internal class ChunkDecoder
 					c = chars[++pos];
 				}
 				while (CharClassifier.HasSpaceFlag(CharClassifier.GetCharFlags(c)));
-				sink.Append(chars, start, pos - start, format);
+				sink.WriteChars(chars, start, pos - start, format);
 			}
 			// A '\0' matching no branch leaves pos unchanged, so charCount drops by zero at that
 			// point.

@@ -313,10 +313,10 @@ internal abstract class CodeEmitter : RtfConversionStep
 				{
 					for (int j = 0; j < items.Length; j++)
 					{
-						OperandValue value = items[j].Value();
+						OperandValue value = items[j].Value;
 						if (value.ndm())
 						{
-							Backend.kev(items[j].Value());
+							Backend.kev(items[j].Value);
 						}
 					}
 				}
@@ -509,10 +509,10 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			for (int i = 0; i < Slots[index].Items.Length; i++)
 			{
-				OperandValue value = Slots[index].Items[i].Value();
+				OperandValue value = Slots[index].Items[i].Value;
 				if (value.ndm())
 				{
-					Backend.kex(Slots[index].Items[i].Value());
+					Backend.kex(Slots[index].Items[i].Value);
 				}
 			}
 			Slots[index].Items = null;

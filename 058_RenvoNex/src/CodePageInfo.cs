@@ -247,18 +247,18 @@ class CodePageInfo
 	{
 		get
 		{
-			return Charset2.DefaultCharset().FallbackMapping();
+			return Charset2.DefaultCharset.FallbackMapping;
 		}
 	}
 
 	public static CodePageInfo Ansi
 	{
-		get { return Charset2.DefaultCharset().Encoder(); }
+		get { return Charset2.DefaultCharset.Encoder; }
 	}
 
 	public static CodePageInfo Oem
 	{
-		get { return Charset2.DefaultCharset().Decoder(); }
+		get { return Charset2.DefaultCharset.Decoder; }
 	}
 
 	public string WebName

@@ -100,7 +100,7 @@ internal abstract partial class CodePageStore : IRangeCursor, ILookupService
     public byte[] GetBytes2(long tag)
     {
         PropertyValue value = this.Entries.GetEntry(tag);
-        if (value != null) return value.Data;
+        if (value != null) return value.Data();
 
         if ((tag & 0xffff) == 30L)
             return this.ReadBytes(tag & 0xffff0000L | 31L);
@@ -148,7 +148,7 @@ internal abstract partial class CodePageStore : IRangeCursor, ILookupService
     public byte[] ReadBytes(long tag)
     {
         PropertyValue value = this.Entries.GetEntry(tag);
-        if (value != null) return value.Data;
+        if (value != null) return value.Data();
         return null;
     }
 

@@ -5,6 +5,6 @@ internal class CompressedEncodingProvider : OleObjectEmbedder
 {
 	public override DocumentFormat Format()
 	{
-		return DocumentFormat.Excel();
+		return DocumentFormat.Excel;
 	}
 }

@@ -156,10 +156,10 @@ internal class ContentReader : ValueReaderBase
             this.reader = reader;
             byte[] headerData = this.reader.ReadValue(tag);
             ChunkHeader header = new ChunkHeader(headerData);
-            buffer = this.reader.ReadValue(header.Sequence);
+            buffer = this.reader.ReadValue(header.Sequence());
             index = 0;
             offsets = new List<uint>();
-            Collect(header.Sequence, (int)header.Counter);
+            Collect(header.Sequence(), (int)header.Counter());
             position = 0;
         }
 

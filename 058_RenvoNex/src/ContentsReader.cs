@@ -5,7 +5,7 @@ internal class ContentsReader : ContentWriterBase
     [System.Runtime.CompilerServices.SpecialName]
     public override DocumentFormat GetFormat()
     {
-        return DocumentFormat.Acrobat();
+        return DocumentFormat.Acrobat;
     }
 
     /// <summary>

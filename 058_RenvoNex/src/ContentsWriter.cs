@@ -7,7 +7,7 @@ internal class ContentsWriter : ContentWriterBase
     [System.Runtime.CompilerServices.SpecialName]
     public override DocumentFormat GetFormat()
     {
-        return DocumentFormat.Outlook();
+        return DocumentFormat.Outlook;
     }
 
     /// <summary>

@@ -91,7 +91,7 @@ internal class DataBlock : IStorageRecord
             store.MoveItem(locator, new BlockLocator(handle, (ushort)blockData.Length, locator.Flags), true);
         }
         this.data = blockData;
-        this.metadata = new EntryLocation((ushort)blockData.Length, ByteUtil.voj(handle.Offset, handle.Id), ByteUtil.voj(blockData), handle.Id);
+        this.metadata = new EntryLocation((ushort)blockData.Length, ByteUtil.voj(handle.Offset(), handle.Id()), ByteUtil.voj(blockData), handle.Id);
         return handle;
     }
 

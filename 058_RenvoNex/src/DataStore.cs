@@ -75,8 +75,8 @@ internal class DataStore : IDisposable {
     }
 
     public IStorageRecord LoadPageNode(BlockLocator block) {
-        reader.BaseStream.Seek(block.Address.Offset, SeekOrigin.Begin);
-        if (!block.Address.Id.IsInternal) {
+        reader.BaseStream.Seek(block.Address.Offset(), SeekOrigin.Begin);
+        if (!block.Address.Id().IsInternal) {
             return ReadDataBlock(block);
         }
         byte type = reader.ReadByte();
@@ -106,7 +106,7 @@ internal class DataStore : IDisposable {
     }
 
     public IndexEntry GetEntry(NodeId id) {
-        return nodeTree.Find((ulong)id.Id) as IndexEntry;
+        return nodeTree.Find((ulong)id.Id()) as IndexEntry;
     }
 
     public BlockLocator GetItem(AddressPair id) {
@@ -147,15 +147,15 @@ internal class DataStore : IDisposable {
                 break;
             case BorderStyle.DoubleExtended:
                 BlockPage page = (BlockPage)record;
-                size = page.EncodedSize;
+                size = page.EncodedSize();
                 padding = GetPadding(size);
                 offset = allocator.AllocateSpace(size + padding + 16);
                 writer.BaseStream.Seek(offset, SeekOrigin.Begin);
                 writer.Write((byte)1);
                 writer.Write((byte)2);
-                writer.Write(page.EntryCount);
-                writer.Write(page.DataSize);
-                foreach (AddressPair id in page.Blocks) {
+                writer.Write(page.EntryCount());
+                writer.Write(page.DataSize());
+                foreach (AddressPair id in page.Blocks()) {
                     writer.Write(id.Value);
                 }
                 reader.BaseStream.Seek(-size, SeekOrigin.Current);
@@ -164,7 +164,7 @@ internal class DataStore : IDisposable {
                 break;
             case BorderStyle.SubnodeLeaf:
                 RecordTable table = (RecordTable)record;
-                size = table.ByteSize;
+                size = table.ByteSize();
                 padding = GetPadding(size);
                 offset = allocator.AllocateSpace(size + padding + 16);
                 writer.BaseStream.Seek(offset, SeekOrigin.Begin);
@@ -173,7 +173,7 @@ internal class DataStore : IDisposable {
                 writer.Write((ushort)table.GetEntries().Count);
                 writer.Write(0);
                 foreach (StreamLayout entry in table.GetEntries()) {
-                    writer.Write((ulong)entry.Header.Id);
+                    writer.Write((ulong)entry.Header.Id());
                     writer.Write(entry.FirstRegion.RawValue);
                     writer.Write(entry.SecondRegion.RawValue);
                 }
@@ -189,7 +189,7 @@ internal class DataStore : IDisposable {
             writer.Write(new byte[size]);
         } else {
             writer.Write(new byte[padding]);
-            record.Metadata = new EntryLocation((ushort)record.ContentLength, ByteUtil.ComputeSignature(handle.Offset, handle.Id), crc, handle.Id);
+            record.Metadata = new EntryLocation((ushort)record.ContentLength, ByteUtil.ComputeSignature(handle.Offset(), handle.Id()), crc, handle.Id);
             writer.Write(record.Metadata.FirstIndex);
             writer.Write(record.Metadata.SecondIndex);
             writer.Write(record.Metadata.Size);
@@ -204,8 +204,8 @@ internal class DataStore : IDisposable {
     }
 
     internal void WriteData(byte[] data, BlockHandle handle, bool encode) {
-        AddressPair id = handle.Id;
-        long offset = handle.Offset;
+        AddressPair id = handle.Id();
+        long offset = handle.Offset();
         writer.BaseStream.Seek(offset, SeekOrigin.Begin);
         if (encode) {
             switch (header.FileKind()) {
@@ -240,13 +240,13 @@ internal class DataStore : IDisposable {
     internal NodeId AddRecord(uint sourceId, ErrorCode2 type, uint parentId, ulong subnodeId) {
         IncrementCounter(type);
         NodeId id = CurrentRecordId(type);
-        return AddEntry(sourceId, id.Id, parentId, subnodeId);
+        return AddEntry(sourceId, id.Id(), parentId, subnodeId);
     }
 
     internal NodeId AddEntry(uint sourceId, uint newId, uint parentId, ulong subnodeId) {
         IndexEntry source = GetEntry(new NodeId(sourceId));
-        BlockLocator block = GetItem(source.DataBlockId);
-        nodeTree.Insert2(new IndexEntry(newId, block.Address.Id.Value, subnodeId, parentId, header.GetFormatKind()));
+        BlockLocator block = GetItem(source.DataBlock);
+        nodeTree.Insert2(new IndexEntry(newId, block.Address.Id().Value, subnodeId, parentId, header.GetFormatKind()));
         nodeTree.Commit();
         block.Flags = (ushort)(block.Flags + 1);
         blockTree.Update(block);
@@ -257,7 +257,7 @@ internal class DataStore : IDisposable {
     internal NodeId AddLink(BlockHandle handle, ErrorCode2 type, NodeId parent, ulong subnodeId) {
         IncrementCounter(type);
         NodeId id = new NodeId(type, header.BlockTable()[(int)type]);
-        nodeTree.Insert2(new IndexEntry(id, handle.Id, subnodeId, parent, header.GetFormatKind()));
+        nodeTree.Insert2(new IndexEntry(id, handle.Id(), subnodeId, parent, header.GetFormatKind()));
         nodeTree.Commit();
         return id;
     }
@@ -279,14 +279,14 @@ internal class DataStore : IDisposable {
 
     internal void IncrementCounter(ErrorCode2 type) {
         header.BlockTable()[(int)type]++;
-        writer.Seek(header.HeaderOffset + 4 * (int)type, SeekOrigin.Begin);
+        writer.Seek(header.HeaderOffset() + 4 * (int)type, SeekOrigin.Begin);
         writer.Write(header.BlockTable()[(int)type]);
     }
 
     internal void UpdateItem(NodeId id, BlockLocator block) {
         IndexEntry entry = GetEntry(id);
-        BlockLocator previous = GetItem(entry.DataBlockId);
-        entry.DataBlockId = block.Address.Id;
+        BlockLocator previous = GetItem(entry.DataBlock);
+        entry.DataBlock = block.Address.Id();
         nodeTree.Update(entry);
         nodeTree.Commit();
         MoveItem(previous, block, true);
@@ -295,8 +295,8 @@ internal class DataStore : IDisposable {
     internal void ReplaceItemRef(NodeId id, AddressPair blockId) {
         BlockLocator block = GetItem(blockId);
         IndexEntry entry = GetEntry(id);
-        BlockLocator previous = GetItem(entry.DataBlockId);
-        entry.DataBlockId = block.Address.Id;
+        BlockLocator previous = GetItem(entry.DataBlock);
+        entry.DataBlock = block.Address.Id();
         nodeTree.Update(entry);
         nodeTree.Commit();
         MoveItem(previous, block, false);
@@ -305,9 +305,9 @@ internal class DataStore : IDisposable {
     internal void ReplaceEntryRefs(NodeId id, AddressPair blockId, AddressPair subnodeId) {
         BlockLocator block = GetItem(blockId);
         IndexEntry entry = GetEntry(id);
-        BlockLocator previous = GetItem(entry.DataBlockId);
-        entry.DataBlockId = block.Address.Id;
-        entry.SubnodeBlockId = subnodeId;
+        BlockLocator previous = GetItem(entry.DataBlock);
+        entry.DataBlock = block.Address.Id();
+        entry.SubnodeBlock = subnodeId;
         nodeTree.Update(entry);
         nodeTree.Commit();
         MoveItem(previous, block, false);
@@ -320,12 +320,12 @@ internal class DataStore : IDisposable {
 
     internal void WriteItem(NodeId id, BlockLocator block, bool isNew) {
         IndexEntry entry = GetEntry(id);
-        entry.DataBlockId = block.Address.Id;
+        entry.DataBlock = block.Address.Id();
         nodeTree.Update(entry);
         nodeTree.Commit();
         if (!isNew) {
-            BlockLocator previous = GetItem(entry.DataBlockId);
-            blockTree.DeleteKey(previous.Address.Id.Value);
+            BlockLocator previous = GetItem(entry.DataBlock);
+            blockTree.DeleteKey(previous.Address.Id().Value);
         }
         blockTree.Insert2(block);
         blockTree.Commit();
@@ -340,7 +340,7 @@ internal class DataStore : IDisposable {
             blockTree.Update(previous);
             blockTree.Commit();
         } else {
-            blockTree.DeleteKey(previous.Address.Id.Value);
+            blockTree.DeleteKey(previous.Address.Id().Value);
         }
         if (isNew) {
             blockTree.Insert2(block);
@@ -360,9 +360,9 @@ internal class DataStore : IDisposable {
 
     internal void DeleteEntry(NodeId id) {
         IndexEntry entry = GetEntry(id);
-        BlockLocator block = GetItem(entry.DataBlockId);
+        BlockLocator block = GetItem(entry.DataBlock);
         IStorageRecord record = LoadPageNode(block);
-        nodeTree.DeleteKey((ulong)id.Id);
+        nodeTree.DeleteKey((ulong)id.Id());
         nodeTree.Commit();
         record.Release(this);
     }
@@ -380,9 +380,9 @@ internal class DataStore : IDisposable {
     internal bool TryShrinkItem(BlockLocator block, ushort size, int padding) {
         block.Flags = (ushort)(block.Flags - 1);
         if (block.Flags < 2) {
-            blockTree.DeleteKey(block.Address.Id.Value);
+            blockTree.DeleteKey(block.Address.Id().Value);
             int total = size + padding + 16;
-            allocator.MarkSlots(total, block.Address.Offset);
+            allocator.MarkSlots(total, block.Address.Offset());
             blockTree.Commit();
             return true;
         }
@@ -393,13 +393,13 @@ internal class DataStore : IDisposable {
 
     internal void RemoveEntry(NodeId id) {
         IndexEntry entry = GetEntry(id);
-        BlockLocator block = GetItem(entry.DataBlockId);
+        BlockLocator block = GetItem(entry.DataBlock);
         IStorageRecord record = LoadPageNode(block);
-        nodeTree.DeleteKey((ulong)id.Id);
+        nodeTree.DeleteKey((ulong)id.Id());
         nodeTree.Commit();
         record.Release(this);
-        if (entry.SubnodeBlockId != null && entry.SubnodeBlockId.Value != 0ul) {
-            BlockLocator subnode = GetItem(entry.SubnodeBlockId);
+        if (entry.SubnodeBlock != null && entry.SubnodeBlock.Value != 0ul) {
+            BlockLocator subnode = GetItem(entry.SubnodeBlock);
             IStorageRecord subnodeRecord = LoadPageNode(subnode);
             subnodeRecord.Release(this);
         }
@@ -414,7 +414,7 @@ internal class DataStore : IDisposable {
         }
         BlockHandle handle = WriteNewBlock(data, type);
         NodeId id = NextRecordId(type);
-        return new StreamLayout(id.Id, handle.Id.RawValue, subnodeId.RawValue, Version);
+        return new StreamLayout(id.Id(), handle.Id().RawValue, subnodeId.RawValue, Version);
     }
 
     internal StreamLayout CreateReferenceAt(BlockHandle newBref, AddressPair subnodeId, ErrorCode2 type) {
@@ -426,7 +426,7 @@ internal class DataStore : IDisposable {
         }
         IncrementCounter(type);
         NodeId id = NextRecordId(type);
-        return new StreamLayout(id.Id, newBref.Id.RawValue, subnodeId.RawValue, Version);
+        return new StreamLayout(id.Id(), newBref.Id().RawValue, subnodeId.RawValue, Version);
     }
 
     internal IndexEntry AddNode(byte[] data, NodeId id, NodeId parent, AddressPair subnodeId) {
@@ -440,7 +440,7 @@ internal class DataStore : IDisposable {
             parent = new NodeId(0u);
         }
         BlockHandle handle = WriteBlock(data, true);
-        IndexEntry entry = new IndexEntry(id, handle.Id, subnodeId.Value, parent, Version);
+        IndexEntry entry = new IndexEntry(id, handle.Id(), subnodeId.Value, parent, Version);
         nodeTree.Insert2(entry);
         nodeTree.Commit();
         PersistItem(new BlockLocator(handle, (ushort)data.Length, (ushort)2));
@@ -763,13 +763,13 @@ internal class DataStore : IDisposable {
     }
 
     private DataBlock ReadDataBlock(BlockLocator block) {
-        long delta = block.Address.Offset - reader.BaseStream.Position;
+        long delta = block.Address.Offset() - reader.BaseStream.Position;
         reader.BaseStream.Seek(delta, SeekOrigin.Current);
         byte[] data = reader.ReadBytes((int)block.Length);
         if (header.FileKind() == DisplayMode2.Permute) {
             ByteUtil.Permute(data, false);
         } else if (header.FileKind() == DisplayMode2.Cyclic) {
-            ByteUtil.Cycle(data, (uint)(block.Address.Id.Value & 0xFFFFFFFFul));
+            ByteUtil.Cycle(data, (uint)(block.Address.Id().Value & 0xFFFFFFFFul));
         }
         byte[] padding = null;
         int trailerSize = Version == VisibilityLevel.Unicode ? 16 : 12;
@@ -781,7 +781,7 @@ internal class DataStore : IDisposable {
     }
 
     private BlockBuilder ReadBlockBuilder(BlockLocator block) {
-        reader.BaseStream.Seek(block.Address.Offset, SeekOrigin.Begin);
+        reader.BaseStream.Seek(block.Address.Offset(), SeekOrigin.Begin);
         BlockBuilder builder = new BlockBuilder();
         builder.BlockType = reader.ReadByte();
         builder.Level = reader.ReadByte();
@@ -798,19 +798,19 @@ internal class DataStore : IDisposable {
     }
 
     private BlockPage ReadBlockPage(BlockLocator block) {
-        reader.BaseStream.Seek(block.Address.Offset, SeekOrigin.Begin);
+        reader.BaseStream.Seek(block.Address.Offset(), SeekOrigin.Begin);
         BlockPage page = new BlockPage();
         page.BlockType = reader.ReadByte();
         page.Level = reader.ReadByte();
-        page.EntryCount = reader.ReadUInt16();
-        page.DataSize = reader.ReadUInt32();
-        for (int i = 0; i < page.EntryCount; i++) {
-            page.Blocks.Add(new AddressPair(ReadId(), header.GetFormatKind()));
+        page.EntryCount(reader.ReadUInt16());
+        page.DataSize(reader.ReadUInt32());
+        for (int i = 0; i < page.EntryCount(); i++) {
+            page.Blocks().Add(new AddressPair(ReadId(), header.GetFormatKind()));
         }
         if ((block.Length + 16) % 64 != 0) {
             page.Padding = reader.ReadBytes(((block.Length + 16) / 64 + 1) * 64 - (block.Length + 16));
         }
-        page.Metadata = ReadBlockTrailer();
+        page.Metadata(ReadBlockTrailer());
         return page;
     }
 
@@ -825,24 +825,24 @@ internal class DataStore : IDisposable {
     }
 
     private RecordTable ReadRecordTable(BlockLocator block) {
-        reader.BaseStream.Seek(block.Address.Offset, SeekOrigin.Begin);
+        reader.BaseStream.Seek(block.Address.Offset(), SeekOrigin.Begin);
         RecordTable table = new RecordTable();
-        table.FormatVersion = reader.ReadByte();
-        table.ReservedByte = reader.ReadByte();
-        table.EntryCount = reader.ReadUInt16();
+        table.FormatVersion(reader.ReadByte());
+        table.ReservedByte(reader.ReadByte());
+        table.EntryCount(reader.ReadUInt16());
         if (header.GetFormatKind() == VisibilityLevel.Unicode) {
             reader.ReadUInt32();
         }
-        for (int i = 0; i < table.EntryCount; i++) {
+        for (int i = 0; i < table.EntryCount(); i++) {
             table.AddEntry(ReadLayoutEntry());
         }
         if (header.GetFormatKind() == VisibilityLevel.Ansi) {
             reader.ReadUInt32();
         }
         if ((block.Length + 16) % 64 != 0) {
-            table.RawData = reader.ReadBytes(((block.Length + 16) / 64 + 1) * 64 - (block.Length + 16));
+            table.RawData(reader.ReadBytes(((block.Length + 16) / 64 + 1) * 64 - (block.Length + 16)));
         }
-        table.RootNode = ReadBlockTrailer();
+        table.RootNode(ReadBlockTrailer());
         return table;
     }
 
@@ -861,7 +861,7 @@ internal class DataStore : IDisposable {
     }
 
     private ArchiveIndex ReadArchiveIndex(BlockLocator block) {
-        reader.BaseStream.Seek(block.Address.Offset, SeekOrigin.Begin);
+        reader.BaseStream.Seek(block.Address.Offset(), SeekOrigin.Begin);
         ArchiveIndex index = new ArchiveIndex();
         index.Revision = reader.ReadByte();
         index.Kind = reader.ReadByte();
@@ -900,16 +900,16 @@ internal class DataStore : IDisposable {
 
     private void WriteHandle(BlockHandle handle) {
         if (header.GetFormatKind() == VisibilityLevel.Unicode) {
-            writer.Write(handle.Id.Value);
-            writer.Write(handle.Offset);
+            writer.Write(handle.Id().Value);
+            writer.Write(handle.Offset());
             return;
         }
-        writer.Write((int)handle.Id.Value);
-        writer.Write((int)handle.Offset);
+        writer.Write((int)handle.Id().Value);
+        writer.Write((int)handle.Offset());
     }
 
     private void AdvanceNextBlock() {
-        writer.Seek(header.CrcOffset, SeekOrigin.Begin);
+        writer.Seek(header.CrcOffset(), SeekOrigin.Begin);
         header.NextBlock(header.NextBlock() + 4ul);
         WriteId(header.NextBlock());
     }
@@ -965,18 +965,18 @@ internal class DataStore : IDisposable {
                 if (inserted) {
                     for (int i = 0; i < node.ChildCount; i++) {
                         KeyEntry child = (KeyEntry)node.Children[i];
-                        if (child.ChildHandle.Id.RawValue == previousId.RawValue) {
+                        if (child.ChildHandle.Id().RawValue == previousId.RawValue) {
                             child.ChildHandle = handle;
                             break;
                         }
                     }
                     handle = WriteNode(node);
-                    freedPages.Add(node.ContentStore.Offset);
+                    freedPages.Add(node.ContentStore.Offset());
                 } else {
                     if (splitHandle != null) {
                         for (int i = 0; i < node.ChildCount; i++) {
                             KeyEntry child = (KeyEntry)node.Children[i];
-                            if (child.ChildHandle.Id.RawValue == previousId.RawValue) {
+                            if (child.ChildHandle.Id().RawValue == previousId.RawValue) {
                                 child.ChildHandle = handle;
                                 break;
                             }
@@ -984,7 +984,7 @@ internal class DataStore : IDisposable {
                     }
                     if (inserted = TryInsert(node, item)) {
                         handle = WriteNode(node);
-                        freedPages.Add(node.ContentStore.Offset);
+                        freedPages.Add(node.ContentStore.Offset());
                     } else {
                         bool placed = false;
                         for (int i = 0; i < node.GetRightSiblingFlags(); i++) {
@@ -1007,7 +1007,7 @@ internal class DataStore : IDisposable {
                             }
                         }
                         handle = WriteNode(left);
-                        freedPages.Add(node.ContentStore.Offset);
+                        freedPages.Add(node.ContentStore.Offset());
                         splitHandle = WriteNode(right);
                         item = new KeyEntry(right.Children[0].Timestamp, splitHandle);
                         if (level != 0 && level == (byte)(path.Count - 1)) {
@@ -1040,15 +1040,15 @@ internal class DataStore : IDisposable {
                 } else {
                     for (int i = 0; i < node.ChildCount; i++) {
                         KeyEntry child = (KeyEntry)node.Children[i];
-                        if (child.ChildHandle.Id.RawValue == previousId.RawValue) {
+                        if (child.ChildHandle.Id().RawValue == previousId.RawValue) {
                             child.ChildHandle = handle;
                             break;
                         }
                     }
                 }
-                previousId = node.ContentStore.Id;
+                previousId = node.ContentStore.Id();
                 handle = WriteNode(node);
-                freedPages.Add(node.ContentStore.Offset);
+                freedPages.Add(node.ContentStore.Offset());
             }
             rootHandle = handle;
             rootNode = ReadNode(rootHandle);
@@ -1110,7 +1110,7 @@ internal class DataStore : IDisposable {
         }
 
         private void AllocateBlockId() {
-            writer.Seek(store.header.TrailerOffset, SeekOrigin.Begin);
+            writer.Seek(store.header.TrailerOffset(), SeekOrigin.Begin);
             do {
                 store.header.BidNext(store.header.BidNext() + 1ul);
             } while (store.header.BidNext() != (store.header.BidNext() & 0xFFFFFFFFFFFFFFFEul));
@@ -1120,10 +1120,10 @@ internal class DataStore : IDisposable {
 
         private DirectoryNode ReadNode(BlockHandle handle) {
             int entriesSize = store.header.GetFormatKind() == VisibilityLevel.Unicode ? 488 : 492;
-            reader.BaseStream.Seek(handle.Offset, SeekOrigin.Begin);
+            reader.BaseStream.Seek(handle.Offset(), SeekOrigin.Begin);
             int pageSize = store.header.GetFormatKind() == VisibilityLevel.Unicode ? 496 : 500;
             byte[] page = reader.ReadBytes(pageSize);
-            reader.BaseStream.Seek(handle.Offset, SeekOrigin.Begin);
+            reader.BaseStream.Seek(handle.Offset(), SeekOrigin.Begin);
             ulong basePosition = (ulong)reader.BaseStream.Position;
             byte[] entries = reader.ReadBytes(entriesSize);
             byte count = reader.ReadByte();
@@ -1172,7 +1172,7 @@ internal class DataStore : IDisposable {
             if (node.Data.Size != crc) {
                 throw new Exception("Page data is not valid.");
             }
-            ushort signature = ByteUtil.ComputeSignature(handle.Offset, node.Data.Link.RawValue);
+            ushort signature = ByteUtil.ComputeSignature(handle.Offset(), node.Data.Link.RawValue);
             if (signature != node.Data.NameLength && node.Data.Link.RawValue != 0ul) {
                 throw new Exception("Page data is not valid.");
             }
@@ -1198,7 +1198,7 @@ internal class DataStore : IDisposable {
                 case CustomPropertyId.BlockTree:
                     foreach (IEndpointProvider item in node.Children) {
                         BlockLocator block = (BlockLocator)item;
-                        if (block.Address.Id.Value == key) {
+                        if (block.Address.Id().Value == key) {
                             return block;
                         }
                     }
@@ -1206,7 +1206,7 @@ internal class DataStore : IDisposable {
                 case CustomPropertyId.NodeTree:
                     foreach (IEndpointProvider item in node.Children) {
                         IndexEntry entry = (IndexEntry)item;
-                        if (entry.NodeId.Id == key) {
+                        if (entry.Node.Id() == key) {
                             return entry;
                         }
                     }
@@ -1262,36 +1262,36 @@ internal class DataStore : IDisposable {
                         KeyEntry key = (KeyEntry)item;
                         writer.Write(key.Key);
                         if (store.Version != VisibilityLevel.Unicode) {
-                            writer.Write((int)key.ChildHandle.Id.RawValue);
-                            writer.Write((int)key.ChildHandle.Offset);
+                            writer.Write((int)key.ChildHandle.Id().RawValue);
+                            writer.Write((int)key.ChildHandle.Offset());
                         } else {
-                            writer.Write(key.ChildHandle.Id.RawValue);
-                            writer.Write(key.ChildHandle.Offset);
+                            writer.Write(key.ChildHandle.Id().RawValue);
+                            writer.Write(key.ChildHandle.Offset());
                         }
                         break;
                     case LayoutMode.NodeEntry:
                         IndexEntry entry = (IndexEntry)item;
                         if (store.Version != VisibilityLevel.Unicode) {
-                            writer.Write(entry.NodeId.Id);
-                            writer.Write((uint)entry.DataBlockId.Value);
-                            writer.Write((uint)entry.SubnodeBlockId.Value);
+                            writer.Write(entry.Node.Id());
+                            writer.Write((uint)entry.DataBlock.Value);
+                            writer.Write((uint)entry.SubnodeBlock.Value);
                         } else {
-                            writer.Write((ulong)entry.NodeId.Id);
-                            writer.Write(entry.DataBlockId.Value);
-                            long subnodeId = entry.SubnodeBlockId != null ? (long)entry.SubnodeBlockId.Value : 0L;
+                            writer.Write((ulong)entry.Node.Id());
+                            writer.Write(entry.DataBlock.Value);
+                            long subnodeId = entry.SubnodeBlock != null ? (long)entry.SubnodeBlock.Value : 0L;
                             writer.Write((ulong)subnodeId);
                         }
-                        writer.Write(entry.ParentId.Id);
+                        writer.Write(entry.ParentId.Id());
                         writer.Write(0u);
                         break;
                     case LayoutMode.BlockEntry:
                         BlockLocator block = (BlockLocator)item;
                         if (store.Version != VisibilityLevel.Unicode) {
-                            writer.Write((int)block.Address.Id.Value);
-                            writer.Write((int)block.Address.Offset);
+                            writer.Write((int)block.Address.Id().Value);
+                            writer.Write((int)block.Address.Offset());
                         } else {
-                            writer.Write(block.Address.Id.Value);
-                            writer.Write(block.Address.Offset);
+                            writer.Write(block.Address.Id().Value);
+                            writer.Write(block.Address.Offset());
                         }
                         writer.Write(block.Length);
                         writer.Write(block.Flags);
@@ -1324,15 +1324,15 @@ internal class DataStore : IDisposable {
             byte[] page = reader.ReadBytes((int)pageSize);
             writer.Write((byte)node.Data.Color);
             writer.Write((byte)node.Data.Color);
-            writer.Write(ByteUtil.ComputeSignature(offset, handle.Id.RawValue));
+            writer.Write(ByteUtil.ComputeSignature(offset, handle.Id().RawValue));
             writer.Write(ByteUtil.ComputeCrc(page));
-            store.WriteId(handle.Id.RawValue);
+            store.WriteId(handle.Id().RawValue);
             writer.Flush();
             return handle;
         }
 
         private void SaveRoot(BlockHandle handle) {
-            int position = rootNode.Data.Color == CustomPropertyId.NodeTree ? store.header.BlockMapOffset : store.header.PageMapOffset;
+            int position = rootNode.Data.Color == CustomPropertyId.NodeTree ? store.header.BlockMapOffset() : store.header.PageMapOffset();
             writer.Seek(position, SeekOrigin.Begin);
             store.WriteHandle(handle);
             writer.Flush();
@@ -1394,7 +1394,7 @@ internal class DataStore : IDisposable {
             }
             foreach (IEndpointProvider item in node.Children) {
                 IndexEntry entry = (IndexEntry)item;
-                if (entry.NodeId.NodeType != type) {
+                if (entry.Node.NodeType() != type) {
                     continue;
                 }
                 if (parent == null || entry.ParentId.Id == parent.Id) {
@@ -1408,7 +1408,7 @@ internal class DataStore : IDisposable {
             switch (node.Data.Color) {
                 case CustomPropertyId.BlockTree:
                     for (byte i = 0; i < node.Children.Count; i++) {
-                        if (((BlockLocator)node.Children[(int)i]).Address.Id.Value == key) {
+                        if (((BlockLocator)node.Children[(int)i]).Address.Id().Value == key) {
                             index = i;
                             break;
                         }
@@ -1416,7 +1416,7 @@ internal class DataStore : IDisposable {
                     break;
                 case CustomPropertyId.NodeTree:
                     for (byte i = 0; i < node.Children.Count; i++) {
-                        if (((IndexEntry)node.Children[(int)i]).NodeId.Id == key) {
+                        if (((IndexEntry)node.Children[(int)i]).Node.Id() == key) {
                             index = i;
                             break;
                         }
@@ -1439,8 +1439,8 @@ internal class DataStore : IDisposable {
                     bool removeChild = false;
                     foreach (IEndpointProvider item in node.Children) {
                         KeyEntry child = (KeyEntry)item;
-                        if (child.ChildHandle.Id.RawValue == previousId.RawValue) {
-                            if (handle.Id.Value == 0ul && handle.Offset == 0L) {
+                        if (child.ChildHandle.Id().RawValue == previousId.RawValue) {
+                            if (handle.Id().Value == 0ul && handle.Offset() == 0L) {
                                 removeChild = true;
                                 break;
                             }
@@ -1457,7 +1457,7 @@ internal class DataStore : IDisposable {
                 } else {
                     handle = WriteNode(node);
                 }
-                freedPages.Add(node.ContentStore.Offset);
+                freedPages.Add(node.ContentStore.Offset());
                 previousId = node.Data.Link;
             }
             rootHandle = handle;
@@ -1537,16 +1537,16 @@ internal class DataStore : IDisposable {
             byte[] filler = new byte[253952 - count * 512];
             writer.Write(filler);
             ulong fileEnd = (ulong)writer.BaseStream.Position;
-            writer.BaseStream.Seek((long)store.header.AltMapOffset, SeekOrigin.Begin);
+            writer.BaseStream.Seek((long)store.header.AltMapOffset(), SeekOrigin.Begin);
             writer.Write(fileEnd);
             store.header.RootInfo().FileEof = fileEnd;
-            writer.BaseStream.Seek((long)store.header.NodeMapOffset, SeekOrigin.Begin);
+            writer.BaseStream.Seek((long)store.header.NodeMapOffset(), SeekOrigin.Begin);
             writer.Write(offset);
             store.header.RootInfo().AMapLast = (ulong)offset;
-            writer.BaseStream.Seek((long)store.header.RootMapOffset, SeekOrigin.Begin);
+            writer.BaseStream.Seek((long)store.header.RootMapOffset(), SeekOrigin.Begin);
             store.header.RootInfo().AMapFree = (ulong)filler.Length;
             writer.Write(store.header.RootInfo().AMapFree);
-            writer.BaseStream.Seek((long)store.header.ItemMapOffset, SeekOrigin.Begin);
+            writer.BaseStream.Seek((long)store.header.ItemMapOffset(), SeekOrigin.Begin);
             store.header.RootInfo().AMapFree = 0ul;
             writer.Write(0);
             writer.Flush();
@@ -1637,13 +1637,13 @@ internal class DataStore : IDisposable {
         }
 
         private void SetMapValidity(DisplayMode state) {
-            writer.BaseStream.Seek((long)store.header.TableMapOffset, SeekOrigin.Begin);
+            writer.BaseStream.Seek((long)store.header.TableMapOffset(), SeekOrigin.Begin);
             writer.Write((byte)state);
             writer.Flush();
         }
 
         private void WriteFreeSpace(ulong value) {
-            writer.BaseStream.Seek((long)store.header.RootMapOffset, SeekOrigin.Begin);
+            writer.BaseStream.Seek((long)store.header.RootMapOffset(), SeekOrigin.Begin);
             store.WriteId(value);
             writer.Flush();
         }

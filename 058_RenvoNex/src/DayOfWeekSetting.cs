@@ -45,7 +45,7 @@ internal partial class DayOfWeekSetting : CalendarNode
     {
         CalendarRecurrence recurrence = new CalendarRecurrence();
 
-        recurrence.Occurrence((WeekOfMonth)(this.GetOrdinal() + 1));
+        recurrence.Occurrence = (WeekOfMonth)(this.GetOrdinal() + 1);
 
         if (!string.IsNullOrEmpty(this.GetDayName()))
         {
@@ -55,7 +55,7 @@ internal partial class DayOfWeekSetting : CalendarNode
             }
         }
 
-        recurrence.Month((DayPositionCode)(this.GetDayIndex() + 1));
+        recurrence.Month = (DayPositionCode)(this.GetDayIndex() + 1);
 
         return recurrence;
     }

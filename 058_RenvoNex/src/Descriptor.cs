@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-internal class Descriptor : IMeasuredValue
+internal partial class Descriptor : IMeasuredValue
 {
 	private readonly byte kind;
 	private readonly ResponseCode owner;

@@ -124,11 +124,11 @@ internal class DocumentWriter2 : spr8701
         {
             index--;
             TextNodeReader.TextNode node = eap.NodeArray[index];
-            if ((uint)node.Kind() != 0)
+            if ((uint)node.Kind != 0)
             {
-                if (tag == node.PayloadTag())
+                if (tag == node.PayloadTag)
                 {
-                    eap.NodeArray[index].Initialize((ProtectionMask)0u, node.Flags(), node.PayloadTag(), node.Length(), node.Value());
+                    eap.NodeArray[index].Initialize((ProtectionMask)0u, node.Flags, node.PayloadTag, node.Length, node.Value);
                 }
                 return;
             }

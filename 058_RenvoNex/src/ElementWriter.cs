@@ -58,7 +58,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
     /// Escapes one character into buffer at index, going no further than limit. It returns false
     /// when the result would not fit, and in that case neither index nor buffer is changed.
     /// </summary>
-    bool EscapeOptions.__n5feceb66ffc86f38d952786c(char ch, char[] buffer, ref int index, int limit)
+    bool EscapeOptions.TryEscape(char ch, char[] buffer, ref int index, int limit)
     {
         // Without named entities the encoder fallback gives the replacement text. A null
         // replacement writes the character as it stands, and that path never reports too little
@@ -150,7 +150,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         return true;
     }
 
-    byte[] EscapeOptions.__n5feceb66ffc86f38d952786c(out byte isAttAfterEquals)
+    byte[] EscapeOptions.GetCharTable(out byte isAttAfterEquals)
     {
         if (namedEntities)
         {
@@ -164,12 +164,12 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         }
     }
 
-    bool EscapeOptions.__n5feceb66ffc86f38d952786c()
+    bool EscapeOptions.EscapesNonAscii()
     {
         return namedEntities;
     }
 
-    bool EscapeOptions.__n5feceb66ffc86f38d952786c(char ch)
+    bool EscapeOptions.ShouldEscape(char ch)
     {
         if (!namedEntities)
             return false;

@@ -626,6 +626,9 @@ internal enum HourCode
 	Value13 = 13,
 	Value14 = 14,
 	Value15 = 15,
+	// Heap page fill levels (the pst FillLevel enum): empty and full.
+	Empty = Value0,
+	Full = Value15,
 }
 
 [System.Serializable]

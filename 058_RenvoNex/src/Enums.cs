@@ -59,6 +59,11 @@ internal enum ResponseCode
     Value181 = 181,
     Value188 = 188,
     Value204 = 204,
+    // Heap client signatures (the pst ClientSignature enum): table context 0x7C, BTH 0xB5, property context 0xBC.
+    TableContext = Value124,
+    Table = Value124,
+    HeapTree = Value181,
+    PropertyContext = Value188,
 }
 
 internal enum SortOrder

@@ -121,7 +121,7 @@ internal sealed partial class RtfTextConverter
 				qpDecoding.WithOutputEncoding(arg1);
 				qpDecoding.CopyStream(input, output);
 				byte[] buffer = output.ToArray();
-				return qpDecoding.FallbackEncoding().GetString(buffer);
+				return qpDecoding.FallbackEncoding.GetString(buffer);
 			}
 		}
 	}
@@ -179,7 +179,7 @@ internal sealed partial class RtfTextConverter
 				ReaderBuilder2 uuReDecoding = new ReaderBuilder2();
 				uuReDecoding.CopyStream(input, output);
 				byte[] buffer = output.ToArray();
-				return uuReDecoding.TextEncoding().GetString(buffer);
+				return uuReDecoding.TextEncoding.GetString(buffer);
 			}
 		}
 	}

@@ -92,7 +92,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		while (offset != node.Offset())
 		{
 			NodeTable.TextChunk chunk = GetDocument().GetChunk(offset);
-			int length = chunk.Length();
+			int length = chunk.Length;
 			NodeTable.TextFlags flags = chunk.Flags();
 			if (flags > NodeTable.TextFlags.Tab)
 			{
@@ -1099,7 +1099,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 							else
 							{
 								TableRowRef names = GetDocument().GetRowRef(entry.GetValue());
-								for (int i = 0; i < names.Count(); i++)
+								for (int i = 0; i < names.Count; i++)
 								{
 									string name = names.GetEntry(i).GetText();
 									if (i != 0)

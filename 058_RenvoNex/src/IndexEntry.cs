@@ -69,16 +69,16 @@ internal class IndexEntry : IEndpointProvider
 		get { return nodeId; }
 	}
 
-	public LayoutMode Layout
+	public LayoutMode Kind
 	{
-		get { return LayoutMode.Entry; }
+		get { return LayoutMode.NodeEntry; }
 	}
 
 	public ulong Timestamp
 	{
 		// Timestamp is backed by the node id. The setter truncates to 32 bits and replaces the
 		// node.
-		get { return Node.Id; }
+		get { return Node.Id(); }
 		set { nodeId = new NodeId((uint)value); }
 	}
 

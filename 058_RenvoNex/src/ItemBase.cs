@@ -26,17 +26,17 @@ abstract class ItemBase
 
     public virtual MailAddressCollection GetRecipients()
     {
-        return this.Properties.Cc;
+        return this.Properties.Cc();
     }
 
     public virtual DateTime GetDate()
     {
-        return this.Properties.Date;
+        return this.Properties.Date();
     }
 
     public virtual MailAddress GetSender()
     {
-        return this.Properties.From;
+        return this.Properties.From();
     }
 
     /// <summary>
@@ -44,17 +44,17 @@ abstract class ItemBase
     /// </summary>
     public string GetSubject()
     {
-        return this.Properties.Subject;
+        return this.Properties.Subject();
     }
 
     public virtual MailAddressCollection GetCcRecipients()
     {
-        return this.Properties.To;
+        return this.Properties.To();
     }
 
     public virtual string GetBody()
     {
-        return this.Properties.MessageId;
+        return this.Properties.MessageId();
     }
 
     public virtual ExtendedProperties GetExtendedProperties()

@@ -9,29 +9,29 @@ internal class KeyedLabel : BinaryPayload
 		this.label = label;
 	}
 
-	public override IRemoteEntity __n5feceb66ffc86f38d952786c()
+	public override IRemoteEntity Clone()
 	{
 		return new KeyedLabel(this.key, this.label);
 	}
 
-	public override void __n5feceb66ffc86f38d952786c(IRangeCursor cursor, EntryDescriptor entry, CompoundStorage storage)
+	public override void Load(IRangeCursor cursor, EntryDescriptor entry, CompoundStorage storage)
 	{
 		byte[] data = new byte[entry.Size()];
 
-		storage.GetStream(entry.__nef2d127de37b942baad06145()).Read(data, 0, (int) entry.Size());
-		PropertyValue property = new PropertyValue(entry.__nef2d127de37b942baad06145(), this.EntityVersion(), PropertyValue.DefaultKind, data);
+		storage.GetStream(entry.StreamName()).Read(data, 0, (int) entry.Size());
+		PropertyValue property = new PropertyValue(entry.StreamName(), this.EntityVersion(), PropertyValue.DefaultKind, data);
 
-		cursor.__n5feceb66ffc86f38d952786c(property, PropertyValue.DefaultKind, this.EntityVersion());
+		cursor.Write(property, PropertyValue.DefaultKind, this.EntityVersion());
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override string GetLabel()
+	public override string EntityName()
 	{
 		return this.label;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override long GetKey()
+	public override long EntityVersion()
 	{
 		return this.key;
 	}

@@ -39,7 +39,7 @@ internal class KeyedSegment : MsgEntryBase, IRemoteEntity
 			}
 			message.SetDataReference(formatter.Serialize(descriptor, items, storage));
 			message.AddValue(formatter.Header());
-			message.AddValue(formatter.Label());
+			message.AddValue(formatter.Label);
 		}
 		cursor.WriteValue((PropertyValue)message, PropertyValue.DefaultKind, EntityVersion());
 	}
@@ -47,17 +47,17 @@ internal class KeyedSegment : MsgEntryBase, IRemoteEntity
 	/// <summary>
 	/// The copy carries only amount and label, not the loaded entries.
 	/// </summary>
-	public override IRemoteEntity Clone3()
+	public override IRemoteEntity Clone()
 	{
 		return new KeyedSegment(amount, label);
 	}
 
-	public override string Label()
+	public override string EntityName()
 	{
 		return label;
 	}
 
-	public override long Amount()
+	public override long EntityVersion()
 	{
 		return amount;
 	}

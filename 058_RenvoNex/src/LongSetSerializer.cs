@@ -4,7 +4,7 @@ using System.IO;
 
 internal class LongSetSerializer : VersionedPropertyStore
 {
-	protected override MemoryStream __n5feceb66ffc86f38d952786c()
+	protected override MemoryStream CreateBuffer()
 	{
 		MemoryStream stream = new MemoryStream();
 		stream.Write(new byte[8], 0, 8);
@@ -51,5 +51,16 @@ internal class LongSetSerializer : VersionedPropertyStore
 		}
 
 		return stream;
+	}
+
+	// A value saved on its own is kept in the entry table under its tag, as the other property stores do
+	// (NamedPropertyStore); CreateBuffer writes the table out.
+	public override void SaveEntry(PropertyValue value)
+	{
+		if (value == null)
+		{
+			throw new ArgumentNullException("value");
+		}
+		GetEntries().Set(value.Tag(), value);
 	}
 }

@@ -272,7 +272,7 @@ internal partial class MailMessage2
 	{
 		var attachment = new AttachmentPart ();
 		attachment.Set (part.GetContentType ());
-		attachment.GetHeaders ().SetData (part.GetDisposition ());
+		attachment.Writer.SetContentDisposition (part.GetDisposition ());
 		attachment.Set (part.GetTransferEncoding ());
 		// The file name from the disposition takes precedence; the part's own name is only a
 		// fallback.

@@ -4,7 +4,7 @@ using System;
 /// Base for markup writers. All writes go through the shared CharBuffer and WriteCore, so an
 /// instance is not reentrant.
 /// </summary>
-internal abstract partial class MarkupWriterBase : CharSink, System.IDisposable
+internal abstract class MarkupWriterBase : CharSink, System.IDisposable
 {
     private ITextScanner scanner;
 
@@ -129,7 +129,7 @@ internal abstract partial class MarkupWriterBase : CharSink, System.IDisposable
         this.WriteCore(CharBuffer, 0, A_2, A_3);
     }
 
-    bool CharSink.IsBuffered()
+    bool CharSink.IsFull()
     {
         return false;
     }

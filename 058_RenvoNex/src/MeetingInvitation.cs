@@ -237,7 +237,7 @@ internal sealed class MeetingInvitation : Attachment3
 	static CalendarDocument BuildTimeZone()
 	{
 		TimeZoneDefinition3 timeZone = TimeZoneProvider.xwi();
-		System.Collections.Hashtable cache = TimeZoneCache.Cache();
+		System.Collections.Hashtable cache = TimeZoneCache.Cache;
 		CalendarDocument cached = (CalendarDocument) cache[ timeZone.mie() ];
 		if( cached != null )
 		{

@@ -59,7 +59,7 @@ internal class MeetingRequestConverter : MessageConverter
       memoryStream.Seek(0L, SeekOrigin.Begin);
       MimeDocument document = MimeDocument.Load(memoryStream);
       Attachment3 attachment = document.ToAttachment();
-      message.Attachments.Add(attachment);
+      message.Attachments().Add(attachment);
       memoryStream.Close();
     }
     finally
@@ -75,7 +75,7 @@ internal class MeetingRequestConverter : MessageConverter
     DateTime start = new DateTime();
     DateTime end = new DateTime();
     if (outlookMessage.Subject != null)
-      message.Subject = outlookMessage.Subject;
+      message.Subject(outlookMessage.Subject);
     if (outlookMessage.TryGetDateTime(2149384256L, ref start))
       message.GetContacts().Add("Start", start.ToString());
     if (outlookMessage.TryGetDateTime(2148991040L, ref end))
@@ -90,17 +90,17 @@ internal class MeetingRequestConverter : MessageConverter
 
     // BccAddresses is used only as a scratch list to build the "Attendees" text, then emptied, so
     // the result carries no Bcc, Cc or To addresses once recipients exist.
-    message.BccAddresses.Clear();
-    message.CcAddresses.Clear();
-    message.ToAddresses.Clear();
+    message.BccAddresses().Clear();
+    message.CcAddresses().Clear();
+    message.ToAddresses().Clear();
     foreach (OutlookRecipient recipient in outlookMessage.Recipients)
     {
       // Only To recipients count as attendees.
       if (recipient.RecipientType == OutlookRecipientType.To)
-        message.BccAddresses.Add(MailAddress.CreateFromParts(recipient.EmailAddress, recipient.DisplayName, true));
+        message.BccAddresses().Add(MailAddress.CreateFromParts(recipient.EmailAddress, recipient.DisplayName, true));
     }
-    message.GetContacts().Add("Attendees", message.BccAddresses.ToString());
-    message.BccAddresses.Clear();
+    message.GetContacts().Add("Attendees", message.BccAddresses().ToString());
+    message.BccAddresses().Clear();
   }
 
   protected override void ApplyBody(MailMessage2 message, OutlookMessage2 outlookMessage)
@@ -151,7 +151,7 @@ internal class MeetingRequestConverter : MessageConverter
 
     // The base body is applied here, so the summary is wrapped around its HTML.
     base.ApplyBody(message, outlookMessage);
-    string html = message.HtmlBody;
+    string html = message.HtmlBody();
     int startIndex = html.IndexOf("<body", StringComparison.InvariantCultureIgnoreCase);
     // The summary goes just after the opening body tag; a body tag at index 0, or none at all,
     // puts the summary in front of the whole HTML instead.

@@ -235,14 +235,14 @@ internal abstract class MessageConverter
             TaskFlag flag = FlagPropertyCodec.ReadFlag(message);
             if (flag != null)
             {
-                if (!string.IsNullOrEmpty(flag.Category()))
+                if (!string.IsNullOrEmpty(flag.Category))
                 {
-                    mail.GetContacts().Add("X-Message-Flag", flag.Category());
+                    mail.GetContacts().Add("X-Message-Flag", flag.Category);
                 }
                 // MinValue means the flag carries no reminder date.
-                if (flag.ReminderDate() != DateTime.MinValue)
+                if (flag.ReminderDate != DateTime.MinValue)
                 {
-                    mail.GetContacts().xc("Reply-By", AddressParser.len(flag.ReminderDate(), (StringBuilder)null));
+                    mail.GetContacts().xc("Reply-By", AddressParser.len(flag.ReminderDate, (StringBuilder)null));
                 }
             }
         }

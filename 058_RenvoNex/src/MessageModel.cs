@@ -126,7 +126,7 @@ internal sealed partial class MessageModel : IItemProvider
             // A trailer without a source counts only its own properties.
             if (null != trailer.Source)
             {
-                sourceCount = GetMaxPropertyCount(trailer.Source);
+                sourceCount = GetMaxPropertyCount(trailer.Source());
             }
 
             maxPropertyCount = Math.Max(maxPropertyCount, Math.Max(GetMaxPropertyCount(trailer), sourceCount));

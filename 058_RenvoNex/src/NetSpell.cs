@@ -102,7 +102,7 @@ internal class ContactExporter : MessageConverter
         // mtnMsg.HtmlBody; the field block built above is spliced into that result.
         base.ApplyHtmlBody(mtnMsg, imsg);
 
-        bodyHtml = mtnMsg.HtmlBody;
+        bodyHtml = mtnMsg.HtmlBody();
         cpos = 0;
 
         if (bodyHtml == null)
@@ -127,13 +127,13 @@ internal class ContactExporter : MessageConverter
             bodyHtmlEx.Append("<div>").Append(sb.ToString()).Append("</div>");
             bodyHtmlEx.Append(bodyHtml.Substring(tagEnd + 1));
 
-            mtnMsg.HtmlBody = bodyHtmlEx.ToString();
+            mtnMsg.HtmlBody(bodyHtmlEx.ToString());
         }
         else
         {
             // Prepends the fields to the HTML body as it stands. When HtmlBody was null,
             // Append(null) adds nothing, so the body becomes the field block alone.
-            mtnMsg.HtmlBody = sb.Append(mtnMsg.HtmlBody).ToString();
+            mtnMsg.HtmlBody(sb.Append(mtnMsg.HtmlBody).ToString());
         }
     }
 

@@ -95,7 +95,7 @@ internal partial class NetworkRequest {
     {
         // Only bytes up to the buffer's current position are sent. The buffer is reset in
         // EndFlush, not here, so it must not be changed until the write completes.
-        return Connection.BeginWrite(WriteBuffer.GetBuffer(), 0, WriteBuffer.Position(), callback, state);
+        return Connection.BeginWrite(WriteBuffer.GetBuffer(), 0, WriteBuffer.Position, callback, state);
     }
 
     internal virtual void EndFlush(System.IAsyncResult result)
@@ -108,7 +108,7 @@ internal partial class NetworkRequest {
 
     internal virtual void Flush()
     {
-        Connection.Write(WriteBuffer.GetBuffer(), 0, WriteBuffer.Position());
+        Connection.Write(WriteBuffer.GetBuffer(), 0, WriteBuffer.Position);
         WriteBuffer.Reset();
     }
 

@@ -1,4 +1,4 @@
-internal class NibbleArray : IMeasuredValue
+internal partial class NibbleArray : IMeasuredValue
 {
 	/// <summary>
 	/// Fixed at 128 codes, independent of width; Height is always 66.

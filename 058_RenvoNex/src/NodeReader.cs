@@ -32,7 +32,7 @@ internal class NodeReader
         IndexEntry entry = reader.GetEntry(this.nodeId);
         if (entry != null)
         {
-            this.rootAddress = entry.DataAddress();
+            this.rootAddress = entry.DataBlock;
         }
         this.currentBlock = this.LoadLastBlock();
     }
@@ -107,11 +107,11 @@ internal class NodeReader
     {
         // Kind() of a tag is the block number it was issued for, so a value in the current block
         // needs no store read.
-        if (this.currentBlock.BlockNumber() == key.Kind())
+        if (this.currentBlock.BlockNumber() == key.PropertyType())
         {
             return this.currentBlock.Items()[key];
         }
-        DataBlock block = this.LoadBlock((int) key.Kind());
+        DataBlock block = this.LoadBlock((int) key.PropertyType());
         if (block != null)
         {
             return block.Items()[key];
@@ -139,7 +139,7 @@ internal class NodeReader
     /// </summary>
     internal bool TryUpdateValue(PropertyTag key, byte[] value)
     {
-        if (this.currentBlock.BlockNumber() == key.Kind())
+        if (this.currentBlock.BlockNumber() == key.PropertyType())
         {
             // The current block is only changed in memory; Flush or a later WriteBlock persists
             // it.
@@ -151,7 +151,7 @@ internal class NodeReader
         }
         else
         {
-            DataBlock block = this.LoadBlock((int) key.Kind());
+            DataBlock block = this.LoadBlock((int) key.PropertyType());
             if (!block.CanFit(key, value.Length))
             {
                 return false;
@@ -193,9 +193,9 @@ internal class NodeReader
         if (((number - 8) % 0x80) == 0)
         {
             bitmap = new NibbleArray(0x42);
-            for (int i = 0; i < bitmap.Levels().Length; i++)
+            for (int i = 0; i < bitmap.Codes.Length; i++)
             {
-                bitmap.Levels()[i] = HourCode.Empty;
+                bitmap.Codes[i] = HourCode.Empty;
             }
             header = bitmap;
         }
@@ -227,7 +227,7 @@ internal class NodeReader
         {
             key = new PropertyTag(1, 0);
         }
-        header = new Descriptor(key.Raw(), type, count);
+        header = new Descriptor(key.RawValue(), type, count);
         OffsetTable offsets = new OffsetTable(0, 0);
         offsets.Offsets[0] = (uint) header.Height();
         this.blockCount++;
@@ -297,7 +297,7 @@ internal class NodeReader
         else
         {
             NibbleArray bitmap = (NibbleArray) owner.Payload();
-            bitmap.Levels()[block.BlockNumber() - mapBlock] = HourCode.Full;
+            bitmap.Codes[block.BlockNumber() - mapBlock] = HourCode.Full;
             owner.Payload(bitmap);
         }
         // The map block changes, so it is written back straight away. If it is the last block,
@@ -374,11 +374,11 @@ internal class NodeReader
     private AddressPair GetBlockAddress(IStorageRecord record, int index)
     {
         // A single-block record has only index 0.
-        if ((record.Header() == BorderStyle.Data) && (index != 0))
+        if ((record.Header == BorderStyle.Data) && (index != 0))
         {
             throw new ArgumentOutOfRangeException(index.ToString(CultureInfo.InvariantCulture), "Index out of range. This is a single-block configuration");
         }
-        switch (record.Header())
+        switch (record.Header)
         {
             case BorderStyle.Data:
                 return this.rootAddress;
@@ -423,7 +423,7 @@ internal class NodeReader
     {
         if (address != null)
         {
-            switch (record.Header())
+            switch (record.Header)
             {
                 // A single-block node's data is the root record itself, so the address is not
                 // reloaded.
@@ -479,10 +479,10 @@ internal class NodeReader
         int num2 = 0;
         while (num2 < dst.Length)
         {
-            bitmap.Levels()[slot] = (HourCode) (dst[num2] & 15);
+            bitmap.Codes[slot] = (HourCode) (dst[num2] & 15);
             dst[num2] = (byte) (dst[num2] >> 4);
             slot++;
-            bitmap.Levels()[slot] = (HourCode) (dst[num2] & 15);
+            bitmap.Codes[slot] = (HourCode) (dst[num2] & 15);
             dst[num2] = (byte) (dst[num2] >> 4);
             slot++;
             num2++;
@@ -515,19 +515,19 @@ internal class NodeReader
     /// </summary>
     private uint GetItemOffset(PropertyTag key, OffsetTable offsets)
     {
-        return offsets.Offsets[key.Index() - 1];
+        return offsets.Offsets[key.PropertyId() - 1];
     }
 
     private uint GetItemLength(PropertyTag key, OffsetTable offsets)
     {
-        uint num = offsets.Offsets[key.Index()];
-        return (num - offsets.Offsets[key.Index() - 1]);
+        uint num = offsets.Offsets[key.PropertyId()];
+        return (num - offsets.Offsets[key.PropertyId() - 1]);
     }
 
     private byte[] ReadItem(byte[] data, PropertyTag key, OffsetTable offsets)
     {
         // Index 0 is not a real item.
-        if (key.Index() == 0)
+        if (key.PropertyId() == 0)
         {
             return null;
         }
@@ -557,7 +557,7 @@ internal class NodeReader
     private AddressPair FindSubnodeAddress(AddressPair address, NodeId subnodeId)
     {
         IStorageRecord record = this.LoadRecord(address);
-        if (record.Header() == BorderStyle.SubnodeLeaf)
+        if (record.Header == BorderStyle.SubnodeLeaf)
         {
             RecordTable table = (RecordTable) record;
             foreach (StreamLayout current in table.GetEntries())
@@ -568,7 +568,7 @@ internal class NodeReader
                 }
             }
         }
-        else if (record.Header() == BorderStyle.SubnodeIndex)
+        else if (record.Header == BorderStyle.SubnodeIndex)
         {
             ArchiveIndex index = (ArchiveIndex) record;
             foreach (SectionEntry entry in index.Entries)
@@ -605,7 +605,7 @@ internal class NodeReader
         dst[1] = keySize;
         dst[2] = entrySize;
         dst[3] = levels;
-        Buffer.BlockCopy(BitConverter.GetBytes(root.Raw()), 0, dst, 4, 4);
+        Buffer.BlockCopy(BitConverter.GetBytes(root.RawValue()), 0, dst, 4, 4);
         return dst;
     }
 
@@ -763,7 +763,7 @@ internal class NodeReader
                     Descriptor current = (Descriptor) this.header;
                     writer.Write(current.Kind());
                     writer.Write((byte) current.Owner());
-                    writer.Write(current.Key().Raw());
+                    writer.Write(current.Key().RawValue());
                     byte[] levels = new byte[4];
                     int slot = 0;
                     int index = 0;
@@ -788,10 +788,10 @@ internal class NodeReader
                     int index = 0;
                     while (index < levels.Length)
                     {
-                        levels[index] = (byte) bitmap.Levels()[slot + 1];
+                        levels[index] = (byte) bitmap.Codes[slot + 1];
                         levels[index] = (byte) (levels[index] << 4);
                         slot++;
-                        levels[index] = (byte) (levels[index] | ((byte) bitmap.Levels()[slot - 1]));
+                        levels[index] = (byte) (levels[index] | ((byte) bitmap.Codes[slot - 1]));
                         slot++;
                         index++;
                     }

@@ -98,7 +98,7 @@ internal class NodeRecord
         for (ushort i = 1; i <= count; i++)
         {
             // Lengths are summed as ushort, so a total above 65535 wraps.
-            length += (ushort)entries[new PropertyTag(i, 0).Raw()].Length;
+            length += (ushort)entries[new PropertyTag(i, 0).RawValue()].Length;
             offsets[i] = length;
         }
 
@@ -117,7 +117,7 @@ internal class NodeRecord
             writer.Write(WriteHeapHeader(length, type, tag));
             for (ushort i = 1; i <= count; i++)
             {
-                writer.Write(entries[new PropertyTag(i, 0).Raw()]);
+                writer.Write(entries[new PropertyTag(i, 0).RawValue()]);
             }
             if (padded)
             {
@@ -148,7 +148,7 @@ internal class NodeRecord
             writer.Write(pageMapOffset);
             writer.Write((byte)236);
             writer.Write((byte)type);
-            writer.Write(tag.Raw());
+            writer.Write(tag.RawValue());
             writer.Write(0u);
             writer.Flush();
             result = ms.ToArray();
@@ -200,12 +200,12 @@ internal class NodeRecord
 
         // A single data body has only block 0, so any higher index is rejected before looking
         // anything up.
-        if (_body.Header() == BorderStyle.Data && index > 0)
+        if (_body.Header == BorderStyle.Data && index > 0)
             throw new ArgumentOutOfRangeException(index.ToString(), "Index out of range. This is a single-block configuration");
 
         if (index == 0)
         {
-            switch (_body.Header())
+            switch (_body.Header)
             {
                 case BorderStyle.Data:
                     block = _body as DataBlock;
@@ -226,7 +226,7 @@ internal class NodeRecord
         }
         else if (index > 0)
         {
-            switch (_body.Header())
+            switch (_body.Header)
             {
                 case BorderStyle.Tree:
                     var builder = _body as global::BlockBuilder;
@@ -263,7 +263,7 @@ internal class NodeRecord
     public byte[] ReadEntry(PropertyTag tag)
     {
         // Index 0 names no entry, so null is returned instead of an empty array.
-        if (tag.Index() == 0) return null;
+        if (tag.PropertyId() == 0) return null;
         var range = LocateEntry(tag);
         var data = new byte[range.Length];
         if (range.Chunk != null)
@@ -280,15 +280,15 @@ internal class NodeRecord
         PacketHolder chunk = null;
         uint length = 0u;
         uint start = 0u;
-        if (tag.Index() != 0)
+        if (tag.PropertyId() != 0)
         {
             // Kind 0 reuses the cached first block; other kinds load their block on each call.
-            chunk = tag.Kind() == 0 ? Chunk : LoadChunk((int)tag.Kind());
+            chunk = tag.PropertyType() == 0 ? Chunk : LoadChunk((int)tag.PropertyType());
             var offsets = chunk.GetHeader().Offsets;
             // Entry index n spans offsets n-1 to n, so its length is the difference of
             // neighbouring offsets.
-            start = offsets[tag.Index() - 1];
-            var end = offsets[tag.Index()];
+            start = offsets[tag.PropertyId() - 1];
+            var end = offsets[tag.PropertyId()];
             length = end - start;
         }
         return new ByteRange(start, length, chunk);
@@ -298,7 +298,7 @@ internal class NodeRecord
     {
         var entries = new Dictionary<PropertyTag, byte[]>();
         var chunk = LoadChunk(blockId);
-        for (ushort i = 1; i <= chunk.GetHeader().AllocationCount(); i++)
+        for (ushort i = 1; i <= chunk.GetHeader().Count; i++)
         {
             var tag = new PropertyTag(i, blockId);
             entries.Add(tag, ReadEntry(tag));
@@ -321,9 +321,9 @@ internal class NodeRecord
             // The size passed covers the 66-byte map header plus the single entry; every level
             // starts empty.
             var nibbles = new NibbleArray((ushort)(66 + entry.Length));
-            for (int i = 0; i < nibbles.Levels().Length; i++)
+            for (int i = 0; i < nibbles.Codes.Length; i++)
             {
-                nibbles.Levels()[i] = HourCode.Empty;
+                nibbles.Codes[i] = HourCode.Empty;
             }
             header = nibbles;
         }
@@ -340,7 +340,7 @@ internal class NodeRecord
         var tag = new PropertyTag((ushort)1, (ushort)blockId);
         var entries = new Dictionary<PropertyTag, byte[]>();
         entries.Add(tag, entry);
-        _builder = new BlockBuilder(tag.Kind(), header, offsets, entries);
+        _builder = new BlockBuilder(tag.PropertyType(), header, offsets, entries);
         return tag;
     }
 
@@ -439,14 +439,14 @@ internal class NodeRecord
         }
         address = null;
         var tag = _builder.AddEntry(entry);
-        return new KeyResult(tag.Raw());
+        return new KeyResult(tag.RawValue());
     }
 
     internal bool UpdateEntryFlush(PropertyTag tag, byte[] data, bool pad)
     {
         // Updates to the block already held in the builder stay in memory; other blocks are
         // rebuilt from the file, changed and written at once.
-        if (_builder.BlockId == tag.Kind())
+        if (_builder.BlockId == tag.PropertyType())
         {
             // Returns false without changing anything when the new size would exceed the block
             // limit.
@@ -455,7 +455,7 @@ internal class NodeRecord
             return true;
         }
 
-        var builder = BuildBlock(tag.Kind());
+        var builder = BuildBlock(tag.PropertyType());
         if (!builder.CanFitEntry(tag, data.Length)) return false;
         builder.SetEntry(tag, data);
         WriteBlockEntries(builder, pad);
@@ -471,7 +471,7 @@ internal class NodeRecord
     {
         // First fills the given tag's slot with one fitting attribute, then appends every other
         // fitting attribute as new entries, and finally marks the block full and writes it.
-        var builder = _builder.BlockId == tag.Kind() ? _builder : BuildBlock(tag.Kind());
+        var builder = _builder.BlockId == tag.PropertyType() ? _builder : BuildBlock(tag.PropertyType());
 
         foreach (var attribute in attributes.Values)
         {
@@ -504,7 +504,7 @@ internal class NodeRecord
         else
         {
             var nibbles = (NibbleArray)builder.Node;
-            nibbles.Levels()[0] = HourCode.Full;
+            nibbles.Codes[0] = HourCode.Full;
             builder.Node = nibbles;
         }
         WriteBlockEntries(builder, true);
@@ -535,7 +535,7 @@ internal class NodeRecord
         if (mapBlockId != 0)
         {
             var nibbles = (NibbleArray)mapBlock.Node;
-            nibbles.Levels()[builder.BlockId - mapBlockId] = HourCode.Full;
+            nibbles.Codes[builder.BlockId - mapBlockId] = HourCode.Full;
             mapBlock.Node = nibbles;
         }
         else
@@ -589,7 +589,7 @@ internal class NodeRecord
 
     private AddressPair GetBlockAddress(int index)
     {
-        if (_body.Header() == BorderStyle.Data && index > 0)
+        if (_body.Header == BorderStyle.Data && index > 0)
             throw new ArgumentOutOfRangeException(index.ToString(), "Index out of range. This is a single-block configuration");
 
         if (_body is DataBlock && index == 0)
@@ -690,8 +690,8 @@ internal class NodeRecord
             _offsets.AddSlot();
             // The new end offset equals the previous end plus the entry length, and the page map
             // offset moves to that end.
-            _offsets.Offsets[(int)_offsets.AllocationCount()] = (uint)(_offsets.Offsets[_offsets.AllocationCount() - 1] + entry.Length);
-            _node.PageMapOffset((ushort)_offsets.Offsets[(int)_offsets.AllocationCount()]);
+            _offsets.Offsets[(int)_offsets.Count] = (uint)(_offsets.Offsets[_offsets.Count - 1] + entry.Length);
+            _node.PageMapOffset((ushort)_offsets.Offsets[(int)_offsets.Count]);
             UpdateFreeSpace();
             return tag;
         }
@@ -703,7 +703,7 @@ internal class NodeRecord
             Entries[tag] = data;
             var offset = (ushort)_node.Height();
             _offsets.Offsets[0] = offset;
-            for (ushort i = 1; i <= _offsets.AllocationCount(); i++)
+            for (ushort i = 1; i <= _offsets.Count; i++)
             {
                 offset += (ushort)_entries[new PropertyTag(i, _blockId)].Length;
                 _offsets.Offsets[(int)i] = offset;
@@ -780,7 +780,7 @@ internal class NodeRecord
                     var descriptor = (Descriptor)_node;
                     writer.Write(descriptor.Kind());
                     writer.Write((byte)descriptor.Owner());
-                    writer.Write(descriptor.Key().Raw());
+                    writer.Write(descriptor.Key().RawValue());
                     var levels = new byte[4];
                     // Packs two fill levels per byte, the higher index in the high nibble; Slots
                     // must hold at least 8 values and Levels at least 128 for these loops.
@@ -796,7 +796,7 @@ internal class NodeRecord
                     var levels = new byte[64];
                     for (int i = 0, k = 0; i < levels.Length; i++, k += 2)
                     {
-                        levels[i] = (byte)(((byte)nibbles.Levels()[k + 1] << 4) | (byte)nibbles.Levels()[k]);
+                        levels[i] = (byte)(((byte)nibbles.Codes[k + 1] << 4) | (byte)nibbles.Codes[k]);
                     }
                     writer.Write(levels);
                 }
@@ -814,7 +814,7 @@ internal class NodeRecord
                     writer.Write(new byte[_freeSpace]);
                 }
 
-                writer.Write(_offsets.AllocationCount());
+                writer.Write(_offsets.Count);
                 writer.Write(_offsets.FreeCount());
                 foreach (var offset in _offsets.Offsets)
                 {

@@ -59,7 +59,7 @@ internal class OleObjectEmbedder : IDisplayName
 			}
 			return parts[parts.Length - 1];
 		}
-		return DisplayName();
+		return DisplayName;
 	}
 
 	public virtual byte[] BuildStorage(ArchiveEntry entry, DocumentItemCollection items, StreamStorage storage)
@@ -88,9 +88,9 @@ internal class OleObjectEmbedder : IDisplayName
 		return DocumentFormat.Ole();
 	}
 
-	public virtual string DisplayName()
+	public virtual string DisplayName
 	{
-		return displayName;
+		get { return displayName; }
 	}
 
 	public virtual void LastResult(string value)

@@ -60,7 +60,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
         TextNodeReader.CharEnumerator characters = body.Characters();
         TextNodeReader.CharEnumerator enumerator = characters.GetEnumerator();
         while (enumerator.MoveNext()) {
-            TextCursor cursor = enumerator.View();
+            TextCursor cursor = enumerator.View;
             // Only entries whose code is 16777216 carry a payload to dispatch; all others are
             // skipped.
             if (cursor.Code() != 16777216u) {
@@ -103,13 +103,13 @@ internal class PacketPump : BaseCodec, System.IDisposable {
                 Finished = true;
                 break;
             case (PrintMode)2:
-                ProcessBody(Session.Output());
+                ProcessBody(Session.Output);
                 break;
             case (PrintMode)3:
                 // The walker gets the output depth only when it can accept it; otherwise this
                 // state is dropped.
                 if (walker.CanAdvance()) {
-                    int depth = Session.Output().Depth();
+                    int depth = Session.Output.Depth();
                     walker.__n5feceb66ffc86f38d952786c(CharsetResolver.wni(depth));
                 }
                 break;

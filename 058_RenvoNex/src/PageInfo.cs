@@ -1,4 +1,4 @@
-internal class PageInfo
+internal partial class PageInfo
 {
 	/// <summary>
 	/// -1 marks an offset or size that has not been set yet.

@@ -1,4 +1,4 @@
-internal class PageSlot : IMeasuredValue
+internal partial class PageSlot : IMeasuredValue
 {
 	private ushort _value;
 

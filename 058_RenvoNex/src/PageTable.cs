@@ -92,7 +92,7 @@ internal class PageTable : TextNodeReader
 	/// lowering only the stored side. The text must already be lowercase ASCII to match. Each step
 	/// consumes a whole escape or a single character.
 	/// </summary>
-	internal override bool MatchesAt2(int position, string text, int start)
+	internal override bool MatchesAt(int position, string text, int start)
 	{
 		int index = start;
 		while (index < text.Length)

@@ -5,6 +5,6 @@ internal class PlainEncodingProvider : OleObjectEmbedder
 {
 	public override DocumentFormat Format()
 	{
-		return DocumentFormat.PowerPoint();
+		return DocumentFormat.PowerPoint;
 	}
 }

@@ -166,12 +166,12 @@ internal class PstFile : IDisposable
 
   public OutlookMessage2 GetMessage(MsgMessage message)
   {
-    return this.pstStore.ReadItem(ByteUtil.ToNodeId(message.Content())).ToMessage();
+    return this.pstStore.ReadItem(ByteUtil.ToNodeId(message.Content())).GetMessage();
   }
 
   public OutlookMessage2 GetMessage(byte[] entryId)
   {
-    return this.pstStore.ReadItem(ByteUtil.ToNodeId(entryId)).ToMessage();
+    return this.pstStore.ReadItem(ByteUtil.ToNodeId(entryId)).GetMessage();
   }
 
   public OutlookMessage2 GetMessage(string entryId)

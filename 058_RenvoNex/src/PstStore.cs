@@ -41,7 +41,7 @@ internal class PstStore : System.IDisposable {
 		WriteTopFolder();
 		WriteSearchRootFolder();
 		WriteDeletedItemsFolder();
-		NodeStore().PstFile.uhn();
+		NodeStore().PstFile.FixChecksums();
 		isWritable = true;
 	}
 
@@ -158,12 +158,12 @@ internal class PstStore : System.IDisposable {
 		ComponentCollection result = new ComponentCollection();
 		// Lists normal-message nodes under the folder from the node index, not from the contents
 		// table.
-		System.Collections.Generic.IEnumerable<IndexEntry> entries = NodeStore().PstFile.uhj(parent.Nid, ErrorCode2.NormalMessage);
+		System.Collections.Generic.IEnumerable<IndexEntry> entries = NodeStore().PstFile.EnumerateEntries(parent.Nid, ErrorCode2.NormalMessage);
 		foreach (IndexEntry current in entries) {
 			MsgMessage message;
 			try {
-				TableWriter table = NodeStore().OpenFolderTree(current.avq().Id());
-				message = new MsgMessage(table, current.avq(), entryIdBytes);
+				TableWriter table = NodeStore().OpenFolderTree(current.Node.Id());
+				message = new MsgMessage(table, current.Node, entryIdBytes);
 			}
 			catch {
 				continue;
@@ -369,11 +369,11 @@ internal class PstStore : System.IDisposable {
 		// folder counters SyncFolderCounts adjusts.
 		bool unread = (messageImpl.__n19581e27de7ced00ff1ce50b() & RenvoNex.Outlook.OutlookMessageFlags.Read) != RenvoNex.Outlook.OutlookMessageFlags.Read;
 		NodeStore().SyncFolderCounts(outlookFolder, unread, false);
-		NodeStore().PstFile.uhn();
+		NodeStore().PstFile.FixChecksums();
 		// The node id is read back from the property bag that CreateMessage filled in. It is read
 		// only after the write has been committed.
 		NodeId nodeId = new NodeId((uint)properties.GetEntry(ConstantTable.ytn).ReadInt32());
-		byte[] array = ByteUtil.voj(nodeId, entryIdBytes);
+		byte[] array = ByteUtil.CreateEntryId(nodeId, entryIdBytes);
 		// If no entry id can be built, for example because BuildStoreEntry never ran, an empty
 		// string is returned instead of an id.
 		if (array == null) {
@@ -397,7 +397,7 @@ internal class PstStore : System.IDisposable {
 		}
 		// The whole property set is written back to the store record, node 33, not just the name.
 		NodeStore().SetProperties(messageStore.GetStore(), new NodeId(33u));
-		NodeStore().PstFile.uhn();
+		NodeStore().PstFile.FixChecksums();
 	}
 
 	public void AbortOnError() {
@@ -412,7 +412,7 @@ internal class PstStore : System.IDisposable {
 		System.Collections.Generic.IList<TnefWriter.TnefAttribute> attributes = new System.Collections.Generic.List<TnefWriter.TnefAttribute>();
 		attributes.Add(new TnefWriter.TnefAttribute(ConstantTable.zbu, properties.GetEntry(ConstantTable.zbu).Data()));
 		NodeStore().WriteRecordPairs(attributes, nodeId);
-		NodeStore().PstFile.uhn();
+		NodeStore().PstFile.FixChecksums();
 	}
 
 	internal RenvoNex.Outlook.OutlookFolder CreateFolder(RenvoNex.Outlook.OutlookFolder parent, string name, string containerClass) {
@@ -434,7 +434,7 @@ internal class PstStore : System.IDisposable {
 		NodeStore().SaveFolder(properties, parent);
 		TnefWriter hierarchy = NodeStore().CreatePropertyBuilder(new NodeId(ErrorCode2.HierarchyTable, parent.Nid.Index));
 		hierarchy.WriteMessage(properties);
-		NodeStore().PstFile.uhn();
+		NodeStore().PstFile.FixChecksums();
 		NodeId nodeId = new NodeId((uint)properties.GetEntry(ConstantTable.ytn).ReadInt32());
 		return ReadFolder(nodeId.Id());
 	}
@@ -445,7 +445,7 @@ internal class PstStore : System.IDisposable {
 		// order so nothing is lost when the node goes.
 		NodeStore().CopyRecords(nodeId, parentNid);
 		RemoveNode(nodeId);
-		NodeStore().PstFile.uhn();
+		NodeStore().PstFile.FixChecksums();
 	}
 
 	internal void RemoveNode(NodeId nodeId) {
@@ -471,7 +471,7 @@ internal class PstStore : System.IDisposable {
 			unread = (flags.ReadInt64() & 1L) != 1L;
 		}
 		NodeStore().SyncFolderCounts(folder, unread, true);
-		NodeStore().PstFile.uhn();
+		NodeStore().PstFile.FixChecksums();
 	}
 
 	/// <summary>
@@ -483,25 +483,25 @@ internal class PstStore : System.IDisposable {
 		if ((int)NodeStore().Root == 0 && nodeId.Id() == 32802u) {
 			return path;
 		}
-		IndexEntry entry = NodeStore().PstFile.uhj(nodeId);
+		IndexEntry entry = NodeStore().PstFile.GetEntry(nodeId);
 		if (entry == null) {
 			throw new System.InvalidOperationException("Impossible to find the full path.");
 		}
-		if (entry.avq().Id() == entry.avo().Id()) {
+		if (entry.Node.Id() == entry.ParentId.Id()) {
 			return path;
 		}
 		// Only normal folders may appear as ancestors. Any other parent type, or a missing one,
 		// makes the path unresolvable.
-		if (entry.avo() == null || entry.avo().NodeType() != ErrorCode2.NormalFolder) {
+		if (entry.ParentId == null || entry.ParentId.NodeType() != ErrorCode2.NormalFolder) {
 			throw new System.InvalidOperationException("Impossible to find the full path.");
 		}
 		long nameTag = ((Options() == VisibilityLevel.Unicode) ? ConstantTable.zbu : ConstantTable.zbs);
-		PropertyValue name = ReadProperty(entry.avo().Id(), nameTag);
+		PropertyValue name = ReadProperty(entry.ParentId.Id(), nameTag);
 		// A folder without a name still contributes a segment, built from a value with no data.
 		if (name == null) {
 			name = new PropertyValue(nameTag, (byte[])null);
 		}
-		return BuildFolderPath(entry.avo(), string.Format("{0}\\{1}", name.ReadMultiValueText(), path));
+		return BuildFolderPath(entry.ParentId, string.Format("{0}\\{1}", name.ReadMultiValueText(), path));
 	}
 
 	public void Dispose() {
@@ -755,7 +755,7 @@ internal class PstStore : System.IDisposable {
 									}
 								}
 								else if (block is DataBlock) {
-									objectData = ByteUtil.voj(objectData, ((DataBlock)block).Data());
+									objectData = ByteUtil.voj(objectData, ((DataBlock)block).Data);
 								}
 							}
 						}
@@ -1040,8 +1040,8 @@ internal class PstStore : System.IDisposable {
 		if (message == null) {
 			throw new System.ArgumentException("msg");
 		}
-		IndexEntry entry = NodeStore().PstFile.uhj(new NodeId(messageNid));
-		LoadMessageRecipients(entry.avp(), message);
+		IndexEntry entry = NodeStore().PstFile.GetEntry(new NodeId(messageNid));
+		LoadMessageRecipients(entry.SubnodeBlock, message);
 	}
 
 	private int WriteRecipients(uint messageNid, MsgFileWriter writer) {
@@ -1051,8 +1051,8 @@ internal class PstStore : System.IDisposable {
 		if (writer == null) {
 			throw new System.ArgumentException("writer");
 		}
-		IndexEntry entry = NodeStore().PstFile.uhj(new NodeId(messageNid));
-		return WriteRecipientsTo(entry.avp(), writer);
+		IndexEntry entry = NodeStore().PstFile.GetEntry(new NodeId(messageNid));
+		return WriteRecipientsTo(entry.SubnodeBlock, writer);
 	}
 
 	/// <summary>
@@ -1242,11 +1242,11 @@ internal class PstStore : System.IDisposable {
 		properties.__n5feceb66ffc86f38d952786c(ConstantTable.zse, new PropertyValue(ConstantTable.zse, recordKey));
 		byte[] name = System.Text.Encoding.Unicode.GetBytes("Personal folders");
 		properties.__n5feceb66ffc86f38d952786c(ConstantTable.zbu, new PropertyValue(ConstantTable.zbu, name));
-		byte[] topFolderId = ByteUtil.voj(new NodeId(32802u), recordKey);
+		byte[] topFolderId = ByteUtil.CreateEntryId(new NodeId(32802u), recordKey);
 		properties.__n5feceb66ffc86f38d952786c(ConstantTable.zhc, new PropertyValue(ConstantTable.zhc, topFolderId));
-		byte[] deletedItemsId = ByteUtil.voj(new NodeId(32866u), recordKey);
+		byte[] deletedItemsId = ByteUtil.CreateEntryId(new NodeId(32866u), recordKey);
 		properties.__n5feceb66ffc86f38d952786c(ConstantTable.zhe, new PropertyValue(ConstantTable.zhe, deletedItemsId));
-		byte[] searchRootId = ByteUtil.voj(new NodeId(32834u), recordKey);
+		byte[] searchRootId = ByteUtil.CreateEntryId(new NodeId(32834u), recordKey);
 		properties.__n5feceb66ffc86f38d952786c(ConstantTable.zcm, new PropertyValue(ConstantTable.zcm, searchRootId));
 		properties.__n5feceb66ffc86f38d952786c(1744764931L, PropertyValue.CreateWithTag(1744764931L, 0L));
 		NodeStore().WriteFolderRecord(properties, 33u);
@@ -1620,7 +1620,7 @@ internal class PstStore : System.IDisposable {
 				}
 				// entryIdBytes is whatever BuildStoreEntry cached on this store. Entry ids are the
 				// node id joined with those bytes, then Base64-encoded.
-				byte[] entryId = ByteUtil.voj(new NodeId(rows.Current.First()), owner.store.entryIdBytes);
+				byte[] entryId = ByteUtil.CreateEntryId(new NodeId(rows.Current.First()), owner.store.entryIdBytes);
 				current = System.Convert.ToBase64String(entryId);
 				return true;
 			}

@@ -55,7 +55,7 @@ internal class PstWriter : IDisposable
     {
         IndexEntry entry = this.dataStore.GetEntry(nodeId);
 
-        return this.GetFolderByKey(entry.DataKey());
+        return this.GetFolderByKey(entry.DataBlock);
     }
 
     public IStorageRecord GetFolderByKey(AddressPair key)
@@ -127,7 +127,7 @@ internal class PstWriter : IDisposable
     /// </summary>
     public OffsetTable ReadWords(DataBlock block, IMeasuredValue measure)
     {
-        ushort offset = measure.MapOffset();
+        ushort offset = measure.PageMapOffset();
         byte[] bytes = new byte[block.Data.Length - offset];
         Buffer.BlockCopy(block.Data, offset, bytes, 0, bytes.Length);
         var table = new OffsetTable(BitConverter.ToUInt16(bytes, 2), BitConverter.ToUInt16(bytes, 0));
@@ -149,7 +149,7 @@ internal class PstWriter : IDisposable
     {
         var record = GetFolderByKey(key);
 
-        if (record.Header() == BorderStyle.SubnodeLeaf)
+        if (record.Header == BorderStyle.SubnodeLeaf)
         {
             foreach (StreamLayout layout in ((RecordTable)record).GetEntries())
             {
@@ -159,17 +159,17 @@ internal class PstWriter : IDisposable
                     var node = new NodeRecord(layout.Header, this, storage);
                     // The heap built for the node must be given the root key from the node's own
                     // header, otherwise the table reads from the wrong heap item.
-                    var store = new RecordStore(node, ((Descriptor)node.Chunk.ReadHeader()).Key());
+                    var store = new RecordStore(node, ((Descriptor)node.Chunk.GetChannel()).Key());
 
                     return new TableWriter(store, layout, this.dataStore);
                 }
             }
         }
-        else if (record.Header() == BorderStyle.SubnodeIndex)
+        else if (record.Header == BorderStyle.SubnodeIndex)
         {
             TableWriter result = null;
 
-            foreach (SectionEntry entry in ((ArchiveIndex)record).Entries())
+            foreach (SectionEntry entry in ((ArchiveIndex)record).Entries)
             {
                 if ((result = BuildFolderNode(entry.Reference, nodeId)) != null)
                 {
@@ -189,7 +189,7 @@ internal class PstWriter : IDisposable
     {
         var record = GetFolderByKey(key);
 
-        if (record.Header() == BorderStyle.SubnodeLeaf)
+        if (record.Header == BorderStyle.SubnodeLeaf)
         {
             foreach (StreamLayout layout in ((RecordTable)record).GetEntries())
             {
@@ -202,11 +202,11 @@ internal class PstWriter : IDisposable
                 }
             }
         }
-        else if (record.Header() == BorderStyle.SubnodeIndex)
+        else if (record.Header == BorderStyle.SubnodeIndex)
         {
             TnefWriter result = null;
 
-            foreach (SectionEntry entry in ((ArchiveIndex)record).Entries())
+            foreach (SectionEntry entry in ((ArchiveIndex)record).Entries)
             {
                 if ((result = BuildPropertyWriter(entry.Reference, kind)) != null)
                 {
@@ -221,7 +221,7 @@ internal class PstWriter : IDisposable
     public TableWriter OpenFolderTree(uint nodeId)
     {
         NodeRecord node = new NodeRecord(nodeId, this);
-        RecordStore store = new RecordStore(node, ((Descriptor)node.Chunk.ReadHeader()).Key());
+        RecordStore store = new RecordStore(node, ((Descriptor)node.Chunk.GetChannel()).Key());
 
         return new TableWriter(store, this.dataStore);
     }
@@ -246,7 +246,7 @@ internal class PstWriter : IDisposable
             node = new NodeRecord(nodeId, this);
         }
 
-        PropertyTag key = ((Descriptor)node.Chunk.ReadHeader()).Key();
+        PropertyTag key = ((Descriptor)node.Chunk.GetChannel()).Key();
 
         store = new RecordStore(node, key);
         var sequence = store.GetHeader().Sequence();
@@ -283,7 +283,7 @@ internal class PstWriter : IDisposable
     {
         var record = GetFolderByKey(key);
 
-        if (record.Header() == BorderStyle.SubnodeLeaf)
+        if (record.Header == BorderStyle.SubnodeLeaf)
         {
             foreach (StreamLayout layout in ((RecordTable)record).GetEntries())
             {
@@ -295,11 +295,11 @@ internal class PstWriter : IDisposable
                 }
             }
         }
-        else if (record.Header() == BorderStyle.SubnodeIndex)
+        else if (record.Header == BorderStyle.SubnodeIndex)
         {
             ComponentKeyedCollection result = null;
 
-            foreach (SectionEntry entry in ((ArchiveIndex)record).Entries())
+            foreach (SectionEntry entry in ((ArchiveIndex)record).Entries)
             {
                 if ((result = ReadPropertyListFor(entry.Reference, nodeId)) != null)
                 {
@@ -388,7 +388,7 @@ internal class PstWriter : IDisposable
     public byte[] ReadBlock(uint nodeId, long tag)
     {
         NodeRecord node = new NodeRecord(nodeId, this);
-        PropertyTag key = ((Descriptor)node.Chunk.ReadHeader()).Key();
+        PropertyTag key = ((Descriptor)node.Chunk.GetChannel()).Key();
         RecordStore store = new RecordStore(node, key);
         var sequence = store.GetHeader().Sequence();
 
@@ -416,7 +416,7 @@ internal class PstWriter : IDisposable
 
     public AddressPair ResolveKey(NodeId nodeId)
     {
-        return this.dataStore.GetEntry(nodeId).SubnodeKey();
+        return this.dataStore.GetEntry(nodeId).SubnodeBlock;
     }
 
     public void WriteRecord(uint nodeId)
@@ -1262,7 +1262,7 @@ internal class PstWriter : IDisposable
         // The row lives in the hierarchy table of the node's parent, so the parent is read from
         // the index entry.
         var parent = this.PstFile.GetEntry(nodeId).ParentId;
-        var writer = this.CreatePropertyBuilder(new NodeId(ErrorCode2.HierarchyTable, parent.Index()));
+        var writer = this.CreatePropertyBuilder(new NodeId(ErrorCode2.HierarchyTable, parent.Index));
 
         writer.WriteAttributeValues(nodeId.Id(), attributes);
     }
@@ -1414,7 +1414,7 @@ internal class PstWriter : IDisposable
                 IndexEntry entry = this.dataStore.GetEntry(store.GetDataFile().NodeId);
                 // Subnodes of an embedded node are found through its layout's second region.
                 // Otherwise the node's own index entry is used.
-                AddressPair key = layout != null ? layout.SecondRegion : entry.SubnodeKey();
+                AddressPair key = layout != null ? layout.SecondRegion : entry.SubnodeBlock;
 
                 return this.ReadSubnodeData(key, subnodeId);
         }
@@ -1445,29 +1445,29 @@ internal class PstWriter : IDisposable
     {
         var record = this.GetFolderByKey(key);
 
-        if (record.Header() == BorderStyle.SubnodeLeaf)
+        if (record.Header == BorderStyle.SubnodeLeaf)
         {
             foreach (StreamLayout layout in ((RecordTable)record).GetEntries())
             {
                 if (layout.Header.Id() == nodeId.Id())
                 {
                     var storage = this.GetFolderByKey(layout.FirstRegion);
-                    var kind = storage.Header();
+                    var kind = storage.Header;
 
                     switch (kind)
                     {
-                        case BorderStyle.Data: return ((DataBlock)storage).Data();
+                        case BorderStyle.Data: return ((DataBlock)storage).Data;
                         case BorderStyle.BlockList:
                         case BorderStyle.BlockTree: return this.ReadStorageData(storage);
                     }
                 }
             }
         }
-        else if (record.Header() == BorderStyle.SubnodeIndex)
+        else if (record.Header == BorderStyle.SubnodeIndex)
         {
             byte[] data = null;
 
-            foreach (SectionEntry entry in ((ArchiveIndex)record).Entries())
+            foreach (SectionEntry entry in ((ArchiveIndex)record).Entries)
             {
                 if ((data = this.ReadSubnodeData(entry.Reference, nodeId)) != null)
                 {
@@ -1488,7 +1488,7 @@ internal class PstWriter : IDisposable
         byte[] chunk = null;
         byte[] result = null;
 
-        switch (record.Header())
+        switch (record.Header)
         {
             case BorderStyle.BlockList:
                 BlockBuilder blockList = (BlockBuilder)record;
@@ -1498,9 +1498,9 @@ internal class PstWriter : IDisposable
                     BlockLocator locator = this.dataStore.GetItem(key);
                     IStorageRecord child = this.dataStore.LoadPageNode(locator);
 
-                    if (child.Header() == BorderStyle.Data)
+                    if (child.Header == BorderStyle.Data)
                     {
-                        chunk = ((DataBlock)child).Data();
+                        chunk = ((DataBlock)child).Data;
                     }
 
                     if (result != null)

@@ -64,6 +64,6 @@ internal class QueryCommand2
 
     internal Stream OpenStream()
     {
-        return reader.Transport().GetStream();
+        return reader.Transport.GetStream();
     }
 }

@@ -53,7 +53,7 @@ internal class RecordHeader
 
 	public void AssignId(PropertyTag tag)
 	{
-		id = tag.RawValue;
+		id = tag.RawValue();
 	}
 
 	public void IncrementLevel()

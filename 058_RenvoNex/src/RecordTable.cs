@@ -131,14 +131,14 @@ internal class RecordTable : IStorageRecord
                     if (level != VisibilityLevel.UsePst64BitKey)
                     {
                         binaryWriter.Write(current.Header.Id());
-                        binaryWriter.Write((uint)current.FirstRegion.Value());
-                        binaryWriter.Write((uint)current.SecondRegion.Value());
+                        binaryWriter.Write((uint)current.FirstRegion.Value);
+                        binaryWriter.Write((uint)current.SecondRegion.Value);
                     }
                     else
                     {
                         binaryWriter.Write((ulong)current.Header.Id());
-                        binaryWriter.Write(current.FirstRegion.Value());
-                        binaryWriter.Write(current.SecondRegion.Value());
+                        binaryWriter.Write(current.FirstRegion.Value);
+                        binaryWriter.Write(current.SecondRegion.Value);
                     }
                 }
             }

@@ -105,22 +105,22 @@ internal abstract class RecurrenceBase
             rule.__n5feceb66ffc86f38d952786c(recurrence.GetCount());
         }
         // A month cast to -1 or less means no month, and then no month entry is added.
-        if ((int)recurrence.Month() > -1)
+        if ((int)recurrence.Month > -1)
         {
-            rule.__n4b227777d4dd1fc61c6f884f().bib((int)recurrence.Month());
+            rule.__n4b227777d4dd1fc61c6f884f().bib((int)recurrence.Month);
         }
         // Position 0 means every such weekday in the period. Without a set occurrence the day
         // entry carries no ordinal.
         if (recurrence.GetWeekdayValue() > -1)
         {
             int position = 0;
-            bool hasOccurrence = (int)recurrence.Occurrence() > -1;
+            bool hasOccurrence = (int)recurrence.Occurrence > -1;
             if (hasOccurrence)
             {
-                bool isNotLast = recurrence.Occurrence() != WeekOfMonth.Last;
+                bool isNotLast = recurrence.Occurrence != WeekOfMonth.Last;
                 if (isNotLast)
                 {
-                    WeekOfMonth occurrence = recurrence.Occurrence();
+                    WeekOfMonth occurrence = recurrence.Occurrence;
                     position = (int)occurrence;
                 }
                 else
@@ -130,7 +130,7 @@ internal abstract class RecurrenceBase
                     position = -1;
                 }
             }
-            OutlookCalendarDay day = recurrence.Weekday();
+            OutlookCalendarDay day = recurrence.Weekday;
             switch (day)
             {
                 case OutlookCalendarDay.Monday:
@@ -160,34 +160,34 @@ internal abstract class RecurrenceBase
                 case OutlookCalendarDay.Day:
                     rule.__n2c624232cdd221771294dfbb().Clear();
                     rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("SU,MO,TU,WE,TH,FR,SA", 0));
-                    if ((int)recurrence.Occurrence() > -1)
+                    if ((int)recurrence.Occurrence > -1)
                     {
-                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.Occurrence() != WeekOfMonth.Last ? (int)recurrence.Occurrence() : -1);
+                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.Occurrence != WeekOfMonth.Last ? (int)recurrence.Occurrence : -1);
                     }
                     break;
                 case OutlookCalendarDay.WeekDay:
                     rule.__n2c624232cdd221771294dfbb().Clear();
                     rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("MO,TU,WE,TH,FR", 0));
-                    if ((int)recurrence.Occurrence() > -1)
+                    if ((int)recurrence.Occurrence > -1)
                     {
-                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.Occurrence() != WeekOfMonth.Last ? (int)recurrence.Occurrence() : -1);
+                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.Occurrence != WeekOfMonth.Last ? (int)recurrence.Occurrence : -1);
                     }
                     break;
                 case OutlookCalendarDay.WeekendDay:
                     rule.__n2c624232cdd221771294dfbb().Clear();
                     rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("SU,SA", 0));
-                    if ((int)recurrence.Occurrence() > -1)
+                    if ((int)recurrence.Occurrence > -1)
                     {
-                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.Occurrence() != WeekOfMonth.Last ? (int)recurrence.Occurrence() : -1);
+                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.Occurrence != WeekOfMonth.Last ? (int)recurrence.Occurrence : -1);
                     }
                     break;
             }
         }
         // Only 1..31 is taken as a day of month; 0 and out-of-range values are skipped quietly.
-        bool hasDayOfMonth = recurrence.DayOfMonth() > 0 && recurrence.DayOfMonth() <= 31;
+        bool hasDayOfMonth = recurrence.DayOfMonth > 0 && recurrence.DayOfMonth <= 31;
         if (hasDayOfMonth)
         {
-            rule.__n3fdba35f04dc8c462986c992().bib(recurrence.DayOfMonth());
+            rule.__n3fdba35f04dc8c462986c992().bib(recurrence.DayOfMonth);
         }
         rule.__n6b86b273ff34fce19d6b804e(RecurrenceBase.ToByDayValue(recurrence.GetWeekStart()).rfn());
         return new RecurrenceRuleProperty(rule);
@@ -307,12 +307,12 @@ internal abstract class RecurrenceBase
             rule.__n5feceb66ffc86f38d952786c(recurrence.GetCount());
         }
         // A null or empty day array adds no days.
-        bool hasDays = recurrence.Days() != null && recurrence.Days().Length > 0;
+        bool hasDays = recurrence.Days != null && recurrence.Days.Length > 0;
         if (hasDays)
         {
-            for (int i = 0; i < recurrence.Days().Length; i++)
+            for (int i = 0; i < recurrence.Days.Length; i++)
             {
-                OutlookCalendarDay day = recurrence.Days()[i];
+                OutlookCalendarDay day = recurrence.Days[i];
                 switch (day)
                 {
                     case OutlookCalendarDay.Monday:

@@ -51,7 +51,7 @@ internal sealed class RecurrencePattern2
 		{
 			begin = VTimeZoneRecord.FromBytes(beginBytes);
 			id = message.FindValueById((ErrorCode2)33332);
-			begin.ZoneName(message.ReadText(id));
+			begin.ZoneName = message.ReadText(id);
 		}
 		id = message.FindValueById((ErrorCode2)33376);
 		byte[] finishBytes = message.ReadBytes(id);

@@ -157,7 +157,7 @@ internal static class RecurrenceRuleCodec
             return null;
         }
 
-        RecurrenceRule3 rule = property.Recurrence();
+        RecurrenceRule3 rule = property.Recurrence;
 
         if (null == rule)
         {
@@ -368,9 +368,9 @@ internal static class RecurrenceRuleCodec
 
                 case OutlookRecurrencePatternType.MonthNth:
                 case OutlookRecurrencePatternType.HijriMonthNth:
-                    writer.Write((byte)((RecurrencePattern4)recurrencePattern).Flags());
+                    writer.Write((byte)((RecurrencePattern4)recurrencePattern).Flags);
                     writer.Write(new byte[3]);
-                    writer.Write((uint)((RecurrencePattern4)recurrencePattern).WeekOfMonthValue());
+                    writer.Write((uint)((RecurrencePattern4)recurrencePattern).WeekOfMonthValue);
                     break;
             }
 

@@ -131,23 +131,23 @@ internal class RecurrenceRule : CalendarProperty
                 outlookRecurrence = new RecurrenceDayRule();
 
                 if (recur.GetFrequency().GetByMonthDay() != null && recur.GetFrequency().GetByMonthDay().Count>0)
-                    ((RecurrenceDayRule)outlookRecurrence).StartOffset((int)recur.GetFrequency().GetByMonthDay()[0]);
+                    ((RecurrenceDayRule)outlookRecurrence).StartOffset = (int)recur.GetFrequency().GetByMonthDay()[0];
 
                 // The whole mask becomes one RecurrenceDay with ordinal 0. The week number comes
                 // from the ordinal of the first BYDAY entry, where -1 means the last week.
                 if (recur.GetFrequency().GetByDay() != null && !String.IsNullOrEmpty(mask))
                 {
-                    ((RecurrenceDayRule)outlookRecurrence).DayOfWeek(new RecurrenceDay(mask,0).ToOutlookDay());
+                    ((RecurrenceDayRule)outlookRecurrence).DayOfWeek = new RecurrenceDay(mask,0).ToOutlookDay();
 
                     int weekNo = ((RecurrenceDay)recur.GetFrequency().GetByDay()[0]).GetOrdinal();
 
-                    ((RecurrenceDayRule)outlookRecurrence).WeekOfMonth(weekNo == -1 ? MeetingResponse.Last : (MeetingResponse)weekNo);
+                    ((RecurrenceDayRule)outlookRecurrence).WeekOfMonth = weekNo == -1 ? MeetingResponse.Last : (MeetingResponse)weekNo;
                 }
 
                 // This runs after the BYDAY block. When BYSETPOS is present, its first value
                 // replaces the week set from the BYDAY ordinal, and -1 again maps to Last.
                 if (recur.GetFrequency().GetBySetPos() != null && recur.GetFrequency().GetBySetPos().Count>0)
-                    ((RecurrenceDayRule)outlookRecurrence).WeekOfMonth((int)recur.GetFrequency().GetBySetPos()[0] == -1 ? MeetingResponse.Last : (MeetingResponse)recur.GetFrequency().GetBySetPos()[0]);
+                    ((RecurrenceDayRule)outlookRecurrence).WeekOfMonth = (int)recur.GetFrequency().GetBySetPos()[0] == -1 ? MeetingResponse.Last : (MeetingResponse)recur.GetFrequency().GetBySetPos()[0];
                 break;
 	        case "YEARLY":
 	            outlookRecurrence = new YearlyRecurrence();

@@ -203,18 +203,18 @@ internal abstract class RecurrenceRuleBase
 		recurrence.SetWeekStart(OutlookCalendarDay.Monday);
 		// Only offsets from 1 to 31 become a month day; zero, negative or larger values add
 		// nothing.
-		if (recurrence.StartOffset() > 0 && recurrence.StartOffset() <= 31)
+		if (recurrence.StartOffset > 0 && recurrence.StartOffset <= 31)
 		{
-			rule.GetMonthDays().Add(recurrence.StartOffset());
+			rule.GetMonthDays().Add(recurrence.StartOffset);
 		}
-		if (recurrence.DayOfWeekIndex() > -1)
+		if (recurrence.DayOfWeekIndex > -1)
 		{
 			int num = 0;
-			if ((int)recurrence.WeekOfMonth() > -1)
+			if ((int)recurrence.WeekOfMonth > -1)
 			{
-				num = (recurrence.WeekOfMonth() == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth();
+				num = (recurrence.WeekOfMonth == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth;
 			}
-			switch (recurrence.DayOfWeek())
+			switch (recurrence.DayOfWeek)
 			{
 			case OutlookCalendarDay.Monday:
 				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Monday, num));
@@ -241,25 +241,25 @@ internal abstract class RecurrenceRuleBase
 				// Clearing first means the list holds only this group.
 				rule.GetDays().Clear();
 				rule.GetDays().Add(new RecurrenceDay("SU,MO,TU,WE,TH,FR,SA", 0));
-				if ((int)recurrence.WeekOfMonth() > -1)
+				if ((int)recurrence.WeekOfMonth > -1)
 				{
-					rule.GetSetPositions().Add((recurrence.WeekOfMonth() == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth());
+					rule.GetSetPositions().Add((recurrence.WeekOfMonth == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth);
 				}
 				break;
 			case OutlookCalendarDay.WeekDay:
 				rule.GetDays().Clear();
 				rule.GetDays().Add(new RecurrenceDay("MO,TU,WE,TH,FR", 0));
-				if ((int)recurrence.WeekOfMonth() > -1)
+				if ((int)recurrence.WeekOfMonth > -1)
 				{
-					rule.GetSetPositions().Add((recurrence.WeekOfMonth() == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth());
+					rule.GetSetPositions().Add((recurrence.WeekOfMonth == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth);
 				}
 				break;
 			case OutlookCalendarDay.WeekendDay:
 				rule.GetDays().Clear();
 				rule.GetDays().Add(new RecurrenceDay("SU,SA", 0));
-				if ((int)recurrence.WeekOfMonth() > -1)
+				if ((int)recurrence.WeekOfMonth > -1)
 				{
-					rule.GetSetPositions().Add((recurrence.WeekOfMonth() == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth());
+					rule.GetSetPositions().Add((recurrence.WeekOfMonth == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth);
 				}
 				break;
 			}

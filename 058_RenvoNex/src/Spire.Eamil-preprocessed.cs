@@ -99,11 +99,11 @@ internal struct Cursor {
     internal void WriteBlock(ScanMode mode, ushort code, TableRowRef row) {
         // The row gets a reference for this write before its key goes into the output.
         row.AddRef();
-        this.owner.lgt.lva(((byte)mode), code, row.ToKey());
+        this.owner.lgt.lva(((byte)mode), code, row.ToKey);
     }
     internal void WriteToken(ScanMode mode, ushort code, out Token token) {
         TableRowRef row = this.owner.lhe(false, out token);
-        this.owner.lgt.lva(((byte)mode), code, row.ToKey());
+        this.owner.lgt.lva(((byte)mode), code, row.ToKey);
     }
     internal void WriteCode(int kind, int value) {
         this.owner.lgt.lva(kind, value);

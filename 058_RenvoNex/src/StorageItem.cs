@@ -7,10 +7,9 @@ internal class StorageItem : IItemProvider
 {
 	private ComponentKeyedCollection values;
 
-	[SpecialName]
-	public ComponentKeyedCollection GetValues()
+	public ComponentKeyedCollection Items
 	{
-		return values;
+		get { return values; }
 	}
 
 	public StorageItem()

@@ -69,7 +69,7 @@ internal class TableWriter
                             // An empty value gets a zero reference, since no heap item is
                             // allocated for it.
                             if (item.Data().Length != 0)
-                                writer.Write(this.reader.AppendValue(item.Data()).Raw());
+                                writer.Write(this.reader.AppendValue(item.Data()).RawValue());
                             else
                                 writer.Write(0);
                             break;
@@ -96,7 +96,7 @@ internal class TableWriter
                                 // An embedded message is written as its own node, and the heap
                                 // keeps an 8-byte reference with the data length in the high 32
                                 // bits and the node id in the low 32 bits.
-                                writer.Write(this.reader.AppendValue(BitConverter.GetBytes((((ulong)item.Data().Length) << 32) | messageHeader.Header.Id())).Raw());
+                                writer.Write(this.reader.AppendValue(BitConverter.GetBytes((((ulong)item.Data().Length) << 32) | messageHeader.Header.Id())).RawValue());
                                 break;
                             }
 
@@ -133,7 +133,7 @@ internal class TableWriter
                                 // A type-13 value keeps the same length-and-node-id reference in
                                 // the heap; every other sub-node value stores the bare node id
                                 // inline.
-                                writer.Write(this.reader.AppendValue(BitConverter.GetBytes((((ulong)item.Data().Length) << 32) | node.Id())).Raw());
+                                writer.Write(this.reader.AppendValue(BitConverter.GetBytes((((ulong)item.Data().Length) << 32) | node.Id())).RawValue());
                             }
                             break;
                         }
@@ -227,7 +227,7 @@ internal class TableWriter
                 subStream = service.GetEntry(this.store.GetDataFile().GetNodeId());
                 // Sub-node data is looked up through this node's own layout when it has one,
                 // otherwise through the data file's index entry.
-                return this.ReadData(this.root != null ? this.root.SecondRegion : subStream.GetAddress(), hid, service);
+                return this.ReadData(this.root != null ? this.root.SecondRegion : subStream.SubnodeBlock, hid, service);
             default:
                 return this.store.GetDataFile().ReadBytes(new PropertyTag(len));
         }    
@@ -295,7 +295,7 @@ internal class TableWriter
         
         #region Index Block
 
-        if (blkInfo.Header() == BorderStyle.Branch)
+        if (blkInfo.Header == BorderStyle.Branch)
         {
             ArchiveIndex inner = (ArchiveIndex)blkInfo;
 
@@ -313,7 +313,7 @@ internal class TableWriter
         #endregion
 
         #region Leaf Block
-        else if (blkInfo.Header() == BorderStyle.Leaf)
+        else if (blkInfo.Header == BorderStyle.Leaf)
         {                       
             BlockLocator subNodeBlk;
 
@@ -326,7 +326,7 @@ internal class TableWriter
                 subNodeBlk = service.GetItem(dataBlk.FirstRegion);
                 blkInfo = service.LoadPageNode(subNodeBlk);
 
-                switch (blkInfo.Header())
+                switch (blkInfo.Header)
                 {
                     case BorderStyle.Data:
                         nodeBlk = (DataBlock)blkInfo;
@@ -354,18 +354,18 @@ internal class TableWriter
         byte[] extendBuffer = null;
 
         #region Extended Block
-        if (info.Header() == BorderStyle.Extended)
+        if (info.Header == BorderStyle.Extended)
         {
             BlockBuilder normalBlock = (BlockBuilder)info;
             foreach (AddressPair extendBlk in normalBlock.Addresses())
             {
                 BlockLocator extendHeader = service.GetItem(extendBlk);
                 IStorageRecord innerInfo = service.LoadPageNode(extendHeader);
-                if (innerInfo.Header() == BorderStyle.Data)
+                if (innerInfo.Header == BorderStyle.Data)
                 {
                     // A child that is not a data block leaves the previous buffer in place, so it
                     // would be appended again.
-                    extendBuffer = ((DataBlock)innerInfo).Data();
+                    extendBuffer = ((DataBlock)innerInfo).Data;
                 }
 
                 if (normalBuffer == null)
@@ -382,7 +382,7 @@ internal class TableWriter
         }
         #endregion
 
-        if (info.Header() == BorderStyle.Extended2)
+        if (info.Header == BorderStyle.Extended2)
         {
             BlockPage subnormal = (BlockPage)info;
             foreach (AddressPair extendBlk in subnormal.Blocks())

@@ -36,37 +36,37 @@ internal struct TextCursor
   [SpecialName]
   public ProtectionMask Flags()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind();
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind;
   }
 
   [SpecialName]
   public FlagMask Payload()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Flags();
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Flags;
   }
 
   [SpecialName]
   public bool IsNull()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind() == ProtectionMask.None;
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.None;
   }
 
   [SpecialName]
   public bool IsSimple()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind() == ProtectionMask.Simple;
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.Simple;
   }
 
   [SpecialName]
   public bool IsError()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind() == ProtectionMask.Error;
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.Error;
   }
 
   [SpecialName]
   public bool IsEndOfInput()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind() == ProtectionMask.EndOfInput;
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.EndOfInput;
   }
 
   [SpecialName]
@@ -84,19 +84,19 @@ internal struct TextCursor
   [SpecialName]
   public int Length()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Length();
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Length;
   }
 
   [SpecialName]
   public int CharCount()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Value();
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Value;
   }
 
   [SpecialName]
   public uint Code()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].PayloadTag();
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].PayloadTag;
   }
 
   [SpecialName]
@@ -122,7 +122,7 @@ internal struct TextCursor
   [SpecialName]
   public int RawLength()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Value();
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Value;
   }
 
   /// <summary>
@@ -188,16 +188,16 @@ internal struct TextCursor
   {
     int nodeIndex = this.reader.Position.NodeIndex;
     TextNodeReader.TextNode[] nodes = this.reader.NodeArray;
-    ProtectionMask kind = nodes[nodeIndex].Kind();
+    ProtectionMask kind = nodes[nodeIndex].Kind;
     if (kind == ProtectionMask.Error)
     {
-      sink.__n5feceb66ffc86f38d952786c(this.reader.Chars, this.reader.Position.CharOffset, nodes[nodeIndex].Length());
+      sink.__n5feceb66ffc86f38d952786c(this.reader.Chars, this.reader.Position.CharOffset, nodes[nodeIndex].Length);
     }
     else
     {
       if (kind != ProtectionMask.EndOfInput)
         return;
-      sink.__n5feceb66ffc86f38d952786c(nodes[nodeIndex].Value());
+      sink.__n5feceb66ffc86f38d952786c(nodes[nodeIndex].Value);
     }
   }
 
@@ -209,9 +209,9 @@ internal struct TextCursor
   {
     TextNodeReader.TextNode[] nodes = this.reader.NodeArray;
     int nodeIndex = this.reader.Position.NodeIndex;
-    ProtectionMask kind = nodes[nodeIndex].Kind();
+    ProtectionMask kind = nodes[nodeIndex].Kind;
     if (kind == ProtectionMask.Error)
-      return new string(this.reader.Chars, this.reader.Position.CharOffset, Math.Min(maxLength, nodes[nodeIndex].Length()));
+      return new string(this.reader.Chars, this.reader.Position.CharOffset, Math.Min(maxLength, nodes[nodeIndex].Length));
     if (kind == ProtectionMask.EndOfInput)
     {
       if (this.ComputeLength() == 1)

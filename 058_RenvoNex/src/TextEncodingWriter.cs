@@ -54,7 +54,7 @@
       {
         // The length is read before Commit, so this step forwards bytes only when the queue held
         // nothing before; otherwise older queued bytes are still waiting to go out first.
-        int queued = this.queue.Length();
+        int queued = this.queue.Length;
         this.queue.Commit(this.position - this.committed);
         if (queued == 0)
         {
@@ -75,7 +75,7 @@
           }
           else if (!this.holdOutput || this.canRewind)
           {
-            while (this.queue.Length() != 0)
+            while (this.queue.Length != 0)
             {
               byte[] bytes;
               int offset;
@@ -276,7 +276,7 @@
       {
         // The sink is told that output is done only when every queued byte has been handed over;
         // otherwise the reader's Discard callback tells it once the queue runs empty.
-        if (this.queue.Length() == 0)
+        if (this.queue.Length == 0)
           this.sink.tdh();
       }
       else
@@ -288,7 +288,7 @@
 
     private bool WriteQueuedBytes()
     {
-      if (this.holdOutput || this.queue.Length() == 0)
+      if (this.holdOutput || this.queue.Length == 0)
         return false;
       if (this.sink != null)
       {
@@ -301,7 +301,7 @@
       }
       else
       {
-        while (this.queue.Length() != 0)
+        while (this.queue.Length != 0)
         {
           byte[] bytes;
           int offset;
@@ -336,7 +336,7 @@
     {
       // When the sink's own buffer can be used, bytes go into it with no copy, but only if nothing
       // is held back and the queue is empty, so that output stays in order.
-      if (!this.holdOutput && this.sink != null && this.queue.Length() == 0)
+      if (!this.holdOutput && this.sink != null && this.queue.Length == 0)
       {
         int available;
         this.sink.__n5feceb66ffc86f38d952786c(out this.buffer, out this.committed, out available);
@@ -360,7 +360,7 @@
       // Commits any uncommitted bytes first so that the reader sees everything written so far.
       if (this.position != this.committed)
         this.FlushBuffer();
-      if (this.queue.Length() != 0 && !this.holdOutput)
+      if (this.queue.Length != 0 && !this.holdOutput)
       {
         this.queue.GetReadSegment(out bytes, out offset, out count);
         return true;
@@ -374,7 +374,7 @@
     void IBufferReader.__n5feceb66ffc86f38d952786c(int count)
     {
       this.queue.Discard(count);
-      if (this.queue.Length() != 0)
+      if (this.queue.Length != 0)
         return;
       this.bufferQueued = false;
       // An empty queue leaves no usable space, so the next write calls EnsureSpace.
@@ -690,7 +690,7 @@
       // Held output, or output to a stream, is always reported as empty.
       if (this.holdOutput || this.sink == null)
         return true;
-      return this.queue.Length() == 0;
+      return this.queue.Length == 0;
     }
 
     internal int Column()

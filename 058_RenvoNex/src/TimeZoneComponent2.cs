@@ -64,7 +64,7 @@ internal class TimeZoneComponent2
 		{
 			return 0;
 		}
-		return (int)offsetTo.UtcOffsetTo().ToLong();
+		return (int)offsetTo.UtcOffsetTo.ToLong();
 	}
 
 	internal void UpdateOffset(int offset)

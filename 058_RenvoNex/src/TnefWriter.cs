@@ -48,7 +48,7 @@ internal class TnefWriter
 			{
 				// A layout passed to the three-argument constructor takes precedence over the
 				// index entry's own subnode address.
-				AddressPair root = writer.layout == null ? writer.indexEntry.avp() : writer.layout.SecondRegion;
+				AddressPair root = writer.layout == null ? writer.indexEntry.SubnodeBlock : writer.layout.SecondRegion;
 				CollectBlocks(root, blocks);
 				LoadNextBlock();
 				// Rows in standalone blocks start at byte 0, unlike the heap case where they start
@@ -60,7 +60,7 @@ internal class TnefWriter
 			NodeRecord.ByteRange range = writer.nodeRecord.LocateEntry(key);
 			// The heap chunk counts as the first block already consumed, so blockIndex moves past
 			// 0 and LoadNextBlock finds the blocks list empty.
-			blockData = range.Chunk.tfv();
+			blockData = range.Chunk.GetBuffer();
 			blockIndex++;
 			// In the heap case every row offset is relative to the start of this entry inside the
 			// chunk.
@@ -127,7 +127,7 @@ internal class TnefWriter
 		private void CollectBlocks(AddressPair address, IList<AddressPair> target)
 		{
 			IStorageRecord node = store.LoadPageNode(store.GetItem(address));
-			BorderStyle kind = node.Header();
+			BorderStyle kind = node.Header;
 			switch (kind)
 			{
 			case (BorderStyle)0:
@@ -184,7 +184,7 @@ internal class TnefWriter
 				return false;
 			}
 			BlockLocator locator = store.GetItem(blocks[blockIndex]);
-			blockData = ((DataBlock)store.LoadPageNode(locator)).Data();
+			blockData = ((DataBlock)store.LoadPageNode(locator)).Data;
 			blockIndex++;
 			return true;
 		}
@@ -263,7 +263,7 @@ internal class TnefWriter
 		/// </summary>
 		internal void SetData(PropertyTag tag)
 		{
-			data = BitConverter.GetBytes(tag.Raw());
+			data = BitConverter.GetBytes(tag.RawValue());
 			dirty = true;
 		}
 	}
@@ -307,15 +307,15 @@ internal class TnefWriter
 				owner = collection;
 				// A zero root reference means the index is empty; source then stays null, and
 				// MoveNext returns before it is used.
-				if (owner.records.GetHeader().kmw().Raw() != 0u)
+				if (owner.records.GetHeader().Sequence().RawValue() != 0u)
 				{
-					source = owner.records.ReadRecords(owner.records.GetHeader().kmw()).GetEnumerator();
+					source = owner.records.ReadRecords(owner.records.GetHeader().Sequence()).GetEnumerator();
 				}
 			}
 
 			public bool MoveNext()
 			{
-				if (owner.records.GetHeader().kmw().Index() == 0)
+				if (owner.records.GetHeader().Sequence().PropertyId() == 0)
 				{
 					return false;
 				}
@@ -412,7 +412,7 @@ internal class TnefWriter
 	{
 		nodeRecord = node;
 		store = writer.PstFile;
-		PropertyTag key = ((Descriptor)node.Chunk.tfx()).Key();
+		PropertyTag key = ((Descriptor)node.Chunk.GetChannel()).Key();
 		table = ReadTableDefinition(key);
 		recordStore = new RecordStore(node, table.ext());
 		foreach (UIntPair pair in EnumerateRecords())
@@ -441,7 +441,7 @@ internal class TnefWriter
 	{
 		get
 		{
-			return ((DataBlock)nodeRecord.Body).Data();
+			return ((DataBlock)nodeRecord.Body).Data;
 		}
 	}
 
@@ -489,16 +489,16 @@ internal class TnefWriter
 		KeyResult key = new KeyResult(BitConverter.ToUInt32(rowData, (int)column.nin()));
 		// Node type 0 means the reference points into this node's heap; otherwise it names a
 		// subnode.
-		if ((int)key.eya().NodeType() == 0)
+		if ((int)key.ToNodeId().NodeType() == 0)
 		{
-			return recordStore.GetDataFile().ReadEntry(key.eyb());
+			return recordStore.GetDataFile().ReadEntry(key.ToHeapId());
 		}
-		NodeId nodeId = key.eya();
+		NodeId nodeId = key.ToNodeId();
 		IndexEntry entry = recordStore.GetDataFile().Store.PstFile.GetEntry(recordStore.GetDataFile().NodeId);
 		// A zero subnode address means the node has no subnodes, so the value cannot be found.
-		if (entry.avp().qzt() != 0ul)
+		if (entry.SubnodeBlock.qzt() != 0ul)
 		{
-			return ReadSubnodeData(entry.avp(), nodeId);
+			return ReadSubnodeData(entry.SubnodeBlock, nodeId);
 		}
 		return null;
 	}
@@ -512,7 +512,7 @@ internal class TnefWriter
 		{
 			return FindRowInEntry(rowId, table.exs().eyb());
 		}
-		return FindRowInTree(rowId, (layout == null) ? indexEntry.avp() : layout.SecondRegion);
+		return FindRowInTree(rowId, (layout == null) ? indexEntry.SubnodeBlock : layout.SecondRegion);
 	}
 
 	/// <summary>
@@ -561,17 +561,17 @@ internal class TnefWriter
 			rowIds.Add(rowId, BitConverter.GetBytes(index));
 			index++;
 		}
-		RecordStore.PageEntry page = new RecordStore.PageEntry(writer.recordStore.GetHeader().kmz() + writer.recordStore.GetHeader().kmy(), rowIds);
-		byte[] pageData = page.Serialize(writer.recordStore.GetHeader().kmz(), 0);
+		RecordStore.PageEntry page = new RecordStore.PageEntry(writer.recordStore.GetHeader().TypeCode() + writer.recordStore.GetHeader().SubType(), rowIds);
+		byte[] pageData = page.Serialize(writer.recordStore.GetHeader().TypeCode(), 0);
 		// The new index page is appended and the header is pointed at it before the header itself
 		// is rewritten.
 		PropertyTag pageTag = node.AppendEntry(pageData);
-		writer.recordStore.GetHeader().kna(pageTag);
-		node.UpdateEntryFlush(writer.Header.ext(), writer.recordStore.GetHeader().knb(), false);
+		writer.recordStore.GetHeader().SetSequence(pageTag);
+		node.UpdateEntryFlush(writer.Header.ext(), writer.recordStore.GetHeader().ToBytes(), false);
 		byte[] data = null;
 		foreach (LongKeyDictionary row in rows)
 		{
-			SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(spr46.nig());
+			SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(UpperWordComparer.GetInstance());
 			ChildNodeEntry[] columns = writer.Header.exr();
 			for (int i = 0; i < columns.Length; i++)
 			{
@@ -599,18 +599,18 @@ internal class TnefWriter
 			data = ByteUtil.voj(data, writer.BuildRow(attributes));
 		}
 		PropertyTag dataTag = node.AppendEntry(data);
-		PropertyTag descriptorKey = ((Descriptor)node.Chunk.tfx()).Key();
+		PropertyTag descriptorKey = ((Descriptor)node.Chunk.GetChannel()).Key();
 		TableDefinition definition = writer.table;
 		// The table definition now points at the new row-data entry and is written back under the
 		// descriptor key.
-		definition.exv(dataTag.Raw());
+		definition.exv(dataTag.RawValue());
 		node.UpdateEntryFlush(descriptorKey, definition.exw(), false);
 		return node.CreateNodeHandle(false);
 	}
 
 	internal static StreamLayout EncodeRecipients(TnefWriter writer, OutlookRecipientCollection recipients)
 	{
-		NodeReader reader = new NodeReader(((DataBlock)writer.nodeRecord.Body).Data(), writer.store);
+		NodeReader reader = new NodeReader(((DataBlock)writer.nodeRecord.Body).Data, writer.store);
 		BlockHandle tableHandle = null;
 		// Row ids start at 45 and advance by 3, and each recipient is stamped with its id before
 		// its row is built.
@@ -623,16 +623,16 @@ internal class TnefWriter
 			{
 				OutlookRecipient recipient = (OutlookRecipient)item;
 				PropertyValue idValue = PropertyValue.CreateWithTag(ConstantTable.ytn, (long)rowId);
-				recipient.__n41cfc0d1f2d127b04555b724().__n5feceb66ffc86f38d952786c(idValue.Tag(), idValue);
+				recipient.GetEntries().__n5feceb66ffc86f38d952786c(idValue.Tag(), idValue);
 				rowIds.Add(rowId, BitConverter.GetBytes(index));
 				rowId += 3m;
 				index++;
 			}
-			RecordStore.PageEntry page = new RecordStore.PageEntry(writer.recordStore.GetHeader().kmz() + writer.recordStore.GetHeader().kmy(), rowIds);
-			byte[] pageData = page.Serialize(writer.recordStore.GetHeader().kmz(), 0);
+			RecordStore.PageEntry page = new RecordStore.PageEntry(writer.recordStore.GetHeader().TypeCode() + writer.recordStore.GetHeader().SubType(), rowIds);
+			byte[] pageData = page.Serialize(writer.recordStore.GetHeader().TypeCode(), 0);
 			PropertyTag pageTag = reader.AppendValue(pageData);
-			writer.recordStore.GetHeader().kna(pageTag);
-			reader.TryUpdateValue(writer.Header.ext(), writer.recordStore.GetHeader().knb());
+			writer.recordStore.GetHeader().SetSequence(pageTag);
+			reader.TryUpdateValue(writer.Header.ext(), writer.recordStore.GetHeader().ToBytes());
 			byte[] rows = null;
 			// Each 8176-byte block holds whole rows only; with 100-byte rows that is 81 rows and
 			// 76 bytes of padding.
@@ -642,12 +642,12 @@ internal class TnefWriter
 			foreach (IOutlookRecipient item in recipients)
 			{
 				OutlookRecipient recipient = (OutlookRecipient)item;
-				SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(spr46.nig());
+				SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(UpperWordComparer.GetInstance());
 				ChildNodeEntry[] columns = writer.Header.exr();
 				for (int i = 0; i < columns.Length; i++)
 				{
 					ChildNodeEntry column = columns[i];
-					foreach (PropertyValue value in recipient.__n41cfc0d1f2d127b04555b724().__n4b227777d4dd1fc61c6f884f())
+					foreach (PropertyValue value in recipient.GetEntries().__n4b227777d4dd1fc61c6f884f())
 					{
 						if (value.Tag() == (long)column.nio())
 						{
@@ -703,7 +703,7 @@ internal class TnefWriter
 			KeyResult key = new KeyResult(rowsLayout.Header.Id());
 			PropertyTag headerTag = reader.ReadHeader();
 			TableDefinition definition = writer.table;
-			definition.exv(key.eya().Id());
+			definition.exv(key.ToNodeId().Id());
 			reader.TryUpdateValue(headerTag, definition.exw());
 		}
 		// The heap is flushed even when there are no recipients, giving a table with a zero
@@ -720,31 +720,31 @@ internal class TnefWriter
 	/// </summary>
 	internal static StreamLayout EncodeAttachments(TnefWriter writer, OutlookAttachmentCollection attachments)
 	{
-		NodeReader reader = new NodeReader(((DataBlock)writer.nodeRecord.Body).Data(), writer.store);
+		NodeReader reader = new NodeReader(((DataBlock)writer.nodeRecord.Body).Data, writer.store);
 		uint index = 0u;
 		Dictionary<decimal, object> rowIds = new Dictionary<decimal, object>();
 		foreach (IOutlookAttachment item in attachments)
 		{
 			OutlookAttachment attachment = (OutlookAttachment)item;
-			decimal rowId = (decimal)attachment.__n41cfc0d1f2d127b04555b724().GetEntry(ConstantTable.ytn).ReadInt32();
+			decimal rowId = (decimal)attachment.GetEntries().GetEntry(ConstantTable.ytn).ReadInt32();
 			rowIds.Add(rowId, BitConverter.GetBytes(index));
 			index++;
 		}
-		RecordStore.PageEntry page = new RecordStore.PageEntry(writer.recordStore.GetHeader().kmz() + writer.recordStore.GetHeader().kmy(), rowIds);
-		byte[] pageData = page.Serialize(writer.recordStore.GetHeader().kmz(), 0);
+		RecordStore.PageEntry page = new RecordStore.PageEntry(writer.recordStore.GetHeader().TypeCode() + writer.recordStore.GetHeader().SubType(), rowIds);
+		byte[] pageData = page.Serialize(writer.recordStore.GetHeader().TypeCode(), 0);
 		PropertyTag pageTag = reader.AppendValue(pageData);
-		writer.recordStore.GetHeader().kna(pageTag);
-		reader.TryUpdateValue(writer.Header.ext(), writer.recordStore.GetHeader().knb());
+		writer.recordStore.GetHeader().SetSequence(pageTag);
+		reader.TryUpdateValue(writer.Header.ext(), writer.recordStore.GetHeader().ToBytes());
 		byte[] rows = null;
 		foreach (IOutlookAttachment item in attachments)
 		{
 			OutlookAttachment attachment = (OutlookAttachment)item;
-			SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(spr46.nig());
+			SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(UpperWordComparer.GetInstance());
 			ChildNodeEntry[] columns = writer.Header.exr();
 			for (int i = 0; i < columns.Length; i++)
 			{
 				ChildNodeEntry column = columns[i];
-				foreach (PropertyValue value in attachment.__n41cfc0d1f2d127b04555b724().__n4b227777d4dd1fc61c6f884f())
+				foreach (PropertyValue value in attachment.GetEntries().__n4b227777d4dd1fc61c6f884f())
 				{
 					if (value.Tag() == (long)column.nio())
 					{
@@ -771,7 +771,7 @@ internal class TnefWriter
 		KeyResult key = new KeyResult(rowsLayout.Header.Id());
 		PropertyTag headerTag = reader.ReadHeader();
 		TableDefinition definition = writer.table;
-		definition.exv(key.eya().Id());
+		definition.exv(key.ToNodeId().Id());
 		reader.TryUpdateValue(headerTag, definition.exw());
 		BlockHandle heapHandle = reader.Flush();
 		return new StreamLayout(1649u, heapHandle.Id().qzt(), tableHandle.Id().qzt(), (VisibilityLevel)0);
@@ -842,11 +842,11 @@ internal class TnefWriter
 					// An out-of-row value is replaced in its existing heap entry; if it no longer
 					// fits, a new entry is appended and its reference written into the cell.
 					KeyResult key = new KeyResult(BitConverter.ToUInt32(row, (int)column.nin()));
-					if ((int)key.exz() == 0)
+					if ((int)key.NodeType() == 0)
 					{
-						if (!nodeRecord.UpdateEntry(key.eyb(), attribute.Data))
+						if (!nodeRecord.UpdateEntry(key.ToHeapId(), attribute.Data))
 						{
-							byte[] reference = BitConverter.GetBytes(nodeRecord.AppendEntry(attribute.Data).Raw());
+							byte[] reference = BitConverter.GetBytes(nodeRecord.AppendEntry(attribute.Data).RawValue());
 							Buffer.BlockCopy(reference, 0, row, (int)column.nin(), reference.Length);
 						}
 						nodeRecord.CommitBlock(false);
@@ -877,10 +877,10 @@ internal class TnefWriter
 			return;
 		}
 		IndexEntry entry = store.GetEntry(nodeRecord.NodeId);
-		AddressPair address = entry.avp();
+		AddressPair address = entry.SubnodeBlock;
 		BlockLocator locator = store.GetItem(address);
 		IStorageRecord node = store.LoadPageNode(locator);
-		if (node.Header() != (BorderStyle)3)
+		if (node.Header != (BorderStyle)3)
 		{
 			return;
 		}
@@ -889,7 +889,7 @@ internal class TnefWriter
 		AddressPair dataAddress = layoutEntry.FirstRegion;
 		BlockLocator dataLocator = store.GetItem(dataAddress);
 		IStorageRecord dataNode = store.LoadPageNode(dataLocator);
-		byte[] blockData = ((DataBlock)dataNode).Data();
+		byte[] blockData = ((DataBlock)dataNode).Data;
 		Buffer.BlockCopy(row, 0, blockData, (int)rowIndex * row.Length, row.Length);
 		// The patched block is written to a new location and the subnode table is updated to point
 		// at it.
@@ -907,7 +907,7 @@ internal class TnefWriter
 	/// </summary>
 	internal void WriteMessage(LongKeyDictionary message)
 	{
-		SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(spr46.nig());
+		SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(UpperWordComparer.GetInstance());
 		ChildNodeEntry[] columns = Header.exr();
 		for (int i = 0; i < columns.Length; i++)
 		{
@@ -932,7 +932,7 @@ internal class TnefWriter
 		{
 			PropertyTag address = pages[0].GetAddress();
 			byte[] pageData = pages[0].Serialize(4, 0);
-			if (address.Raw() != 0u)
+			if (address.RawValue() != 0u)
 			{
 				// When the grown page no longer fits its old entry, it is stored anew and the
 				// header is repointed.
@@ -940,21 +940,21 @@ internal class TnefWriter
 				{
 					nodeRecord.CollectEntries(address, attributes);
 					PropertyTag stored = nodeRecord.StoreEntryWithFlush(pageData, true);
-					recordStore.GetHeader().kna(stored);
-					nodeRecord.UpdateEntryFlush(Header.ext(), recordStore.GetHeader().knb(), true);
+					recordStore.GetHeader().SetSequence(stored);
+					nodeRecord.UpdateEntryFlush(Header.ext(), recordStore.GetHeader().ToBytes(), true);
 				}
 			}
 			else
 			{
 				PropertyTag appended = nodeRecord.AppendEntry(pageData);
-				recordStore.GetHeader().kna(appended);
-				nodeRecord.UpdateEntryFlush(Header.ext(), recordStore.GetHeader().knb(), true);
+				recordStore.GetHeader().SetSequence(appended);
+				nodeRecord.UpdateEntryFlush(Header.ext(), recordStore.GetHeader().ToBytes(), true);
 			}
 		}
 		else
 		{
 			byte[] leafData = pages[0].Serialize(4, 0);
-			if (pages[0].GetAddress().Raw() != 0u)
+			if (pages[0].GetAddress().RawValue() != 0u)
 			{
 				if (!nodeRecord.UpdateEntry(pages[0].GetAddress(), leafData))
 				{
@@ -963,7 +963,7 @@ internal class TnefWriter
 					decimal leafKey = 0m;
 					foreach (KeyValuePair<decimal, object> entry in pages[1].GetEntries())
 					{
-						if (((PropertyTag)entry.Value).Raw() == pages[0].GetAddress().Raw())
+						if (((PropertyTag)entry.Value).RawValue() == pages[0].GetAddress().RawValue())
 						{
 							leafKey = entry.Key;
 						}
@@ -987,8 +987,8 @@ internal class TnefWriter
 				leafData = pages[1].Serialize(4, 1);
 				PropertyTag rootTag = nodeRecord.AppendEntry(leafData);
 				pages[1].SetAddress(rootTag);
-				recordStore.GetHeader().kna(rootTag);
-				nodeRecord.UpdateEntryFlush(Header.ext(), recordStore.GetHeader().knb(), true);
+				recordStore.GetHeader().SetSequence(rootTag);
+				nodeRecord.UpdateEntryFlush(Header.ext(), recordStore.GetHeader().ToBytes(), true);
 			}
 		}
 		foreach (TnefAttribute attribute in attributes.Values)
@@ -1129,7 +1129,7 @@ internal class TnefWriter
 		if (rowCount == 1 && index == 0)
 		{
 			Header.exs().eya(new NodeId(0u));
-			PropertyTag key = ((Descriptor)nodeRecord.Chunk.tfx()).Key();
+			PropertyTag key = ((Descriptor)nodeRecord.Chunk.GetChannel()).Key();
 			nodeRecord.UpdateEntryFlush(key, Header.exw(), true);
 			return;
 		}
@@ -1157,10 +1157,10 @@ internal class TnefWriter
 			return;
 		}
 		IndexEntry entry = store.GetEntry(nodeRecord.NodeId);
-		AddressPair address = entry.avp();
+		AddressPair address = entry.SubnodeBlock;
 		BlockLocator locator = store.GetItem(address);
 		IStorageRecord node = store.LoadPageNode(locator);
-		if (node.Header() != (BorderStyle)3)
+		if (node.Header != (BorderStyle)3)
 		{
 			return;
 		}
@@ -1173,10 +1173,10 @@ internal class TnefWriter
 		if (handle == null)
 		{
 			Header.exs().eya(new NodeId(0u));
-			PropertyTag key = ((Descriptor)nodeRecord.Chunk.tfx()).Key();
+			PropertyTag key = ((Descriptor)nodeRecord.Chunk.GetChannel()).Key();
 			nodeRecord.UpdateEntryFlush(key, Header.exw(), true);
-			indexEntry.avo(nodeRecord.Body.Metadata().mbw());
-			indexEntry.avq(new AddressPair());
+			indexEntry.DataBlock = nodeRecord.Body.Metadata().mbw();
+			indexEntry.SubnodeBlock = new AddressPair();
 			store.PersistEntry(indexEntry);
 			return;
 		}
@@ -1205,9 +1205,9 @@ internal class TnefWriter
 			RecordTable newTable = new RecordTable(layouts);
 			BlockHandle handle = store.SaveNode(newTable);
 			IndexEntry newEntry = store.GetEntry(nodeRecord.NodeId);
-			newEntry.avq(handle.Id());
+			newEntry.SubnodeBlock = handle.Id();
 			store.PersistEntry(newEntry);
-			PropertyTag key = ((Descriptor)nodeRecord.Chunk.tfx()).Key();
+			PropertyTag key = ((Descriptor)nodeRecord.Chunk.GetChannel()).Key();
 			nodeRecord.UpdateEntryFlush(key, Header.exw(), true);
 			nodeRecord.CommitBlock(false);
 			return;
@@ -1217,10 +1217,10 @@ internal class TnefWriter
 			return;
 		}
 		IndexEntry entry = store.GetEntry(nodeRecord.NodeId);
-		AddressPair address = entry.avp();
+		AddressPair address = entry.SubnodeBlock;
 		BlockLocator locator = store.GetItem(address);
 		IStorageRecord node = store.LoadPageNode(locator);
-		if (node.Header() != (BorderStyle)3)
+		if (node.Header != (BorderStyle)3)
 		{
 			return;
 		}
@@ -1260,7 +1260,7 @@ internal class TnefWriter
 	{
 		BlockLocator locator = store.GetItem(address);
 		IStorageRecord node = store.LoadPageNode(locator);
-		if (node.Header() == (BorderStyle)3)
+		if (node.Header == (BorderStyle)3)
 		{
 			RecordTable recordTable = (RecordTable)node;
 			foreach (StreamLayout entry in recordTable.GetEntries())
@@ -1271,11 +1271,11 @@ internal class TnefWriter
 				}
 				BlockLocator entryLocator = store.GetItem(entry.FirstRegion);
 				IStorageRecord entryNode = store.LoadPageNode(entryLocator);
-				BorderStyle kind = entryNode.Header();
+				BorderStyle kind = entryNode.Header;
 				switch (kind)
 				{
 				case (BorderStyle)0:
-					return ((DataBlock)entryNode).Data();
+					return ((DataBlock)entryNode).Data;
 				case (BorderStyle)1:
 				case (BorderStyle)2:
 					return CollectBlockData(entryNode);
@@ -1283,7 +1283,7 @@ internal class TnefWriter
 			}
 			return null;
 		}
-		if (node.Header() != (BorderStyle)4)
+		if (node.Header != (BorderStyle)4)
 		{
 			return null;
 		}
@@ -1307,7 +1307,7 @@ internal class TnefWriter
 	{
 		byte[] block = null;
 		byte[] result = null;
-		BorderStyle kind = node.Header();
+		BorderStyle kind = node.Header;
 		switch (kind)
 		{
 		case (BorderStyle)1:
@@ -1317,9 +1317,9 @@ internal class TnefWriter
 			{
 				BlockLocator locator = store.GetItem(child);
 				IStorageRecord childNode = store.LoadPageNode(locator);
-				if ((int)childNode.Header() == 0)
+				if ((int)childNode.Header == 0)
 				{
-					block = ((DataBlock)childNode).Data();
+					block = ((DataBlock)childNode).Data;
 				}
 				if (result != null)
 				{
@@ -1416,7 +1416,7 @@ internal class TnefWriter
 		foreach (AddressPair child in builder.qza())
 		{
 			IStorageRecord node = store.LoadPageNode(store.GetItem(child));
-			if ((int)node.Header() != 0)
+			if ((int)node.Header != 0)
 			{
 				continue;
 			}
@@ -1441,7 +1441,7 @@ internal class TnefWriter
 		foreach (AddressPair child in page.Blocks())
 		{
 			IStorageRecord node = store.LoadPageNode(store.GetItem(child));
-			if (node.Header() != (BorderStyle)1)
+			if (node.Header != (BorderStyle)1)
 			{
 				continue;
 			}
@@ -1457,7 +1457,7 @@ internal class TnefWriter
 	private byte[] FindRowInTree(uint rowId, AddressPair address)
 	{
 		IStorageRecord node = store.LoadPageNode(store.GetItem(address));
-		BorderStyle kind = node.Header();
+		BorderStyle kind = node.Header;
 		if (kind == (BorderStyle)4)
 		{
 			ArchiveIndex index = (ArchiveIndex)node;
@@ -1480,7 +1480,7 @@ internal class TnefWriter
 		foreach (StreamLayout entry in recordTable.GetEntries())
 		{
 			IStorageRecord entryNode = store.LoadPageNode(store.GetItem(entry.FirstRegion));
-			switch (entryNode.Header())
+			switch (entryNode.Header)
 			{
 			case (BorderStyle)0:
 				row = FindRowInBlock(entryNode as DataBlock, rowId);
@@ -1520,9 +1520,9 @@ internal class TnefWriter
 		byte[] row = new byte[(int)size];
 		while (offset < range.Offset + range.Length)
 		{
-			if (ReadUInt32(range.Chunk.tfv(), (int)offset) == rowId)
+			if (ReadUInt32(range.Chunk.GetBuffer(), (int)offset) == rowId)
 			{
-				Buffer.BlockCopy(range.Chunk.tfv(), (int)offset, row, 0, size);
+				Buffer.BlockCopy(range.Chunk.GetBuffer(), (int)offset, row, 0, size);
 				return row;
 			}
 			offset += size;

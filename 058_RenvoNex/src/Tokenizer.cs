@@ -327,7 +327,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 				emitter.EmitRange(current, textNode, textOffset, textNodeCount);
 				output = emitter;
 				NodeEnumerator nodes = current.Nodes();
-				if (nodes.HasCurrent())
+				if (nodes.HasCurrent)
 				{
 					int spaces = 0;
 					do
@@ -335,32 +335,32 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 						// A space node counts 1 and any other whitespace 2, so a sum of exactly 1
 						// means a single plain space. For example, space plus newline gives 3 and
 						// is treated as not single.
-						spaces += nodes.View().Payload() == FlagMask.Space ? 1 : 2;
+						spaces += nodes.View.Payload() == FlagMask.Space ? 1 : 2;
 					}
-					while (nodes.MoveNextChecked(true) && (uint)nodes.View().Payload() <= (uint)FlagMask.NewLine);
+					while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() <= (uint)FlagMask.NewLine);
 					if (spaces != 0)
 					{
 						AddWhitespace(spaces == 1);
 					}
-					textNode = nodes.CurrentNode();
-					textOffset = nodes.CurrentOffset();
-					if (nodes.HasCurrent())
+					textNode = nodes.CurrentNode;
+					textOffset = nodes.CurrentOffset;
+					if (nodes.HasCurrent)
 					{
-						char first = nodes.View().Current();
+						char first = nodes.View.Current();
 						char last;
 						do
 						{
-							last = nodes.View().Last();
+							last = nodes.View.Last();
 						}
-						while (nodes.MoveNextChecked(true) && (uint)nodes.View().Payload() > (uint)FlagMask.NewLine);
+						while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() > (uint)FlagMask.NewLine);
 						AddText(first, last);
 					}
-					textNodeCount = nodes.CurrentNode() - textNode;
+					textNodeCount = nodes.CurrentNode - textNode;
 				}
 				else
 				{
-					textNode = nodes.CurrentNode();
-					textOffset = nodes.CurrentOffset();
+					textNode = nodes.CurrentNode;
+					textOffset = nodes.CurrentOffset;
 					textNodeCount = 0;
 				}
 				if (hasMarker)
@@ -476,10 +476,10 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		{
 			// Inside a container, leading whitespace is dropped; text made only of whitespace
 			// produces nothing and opens no implied container.
-			while (nodes.MoveNextChecked(true) && (uint)nodes.View().Payload() <= (uint)FlagMask.NewLine)
+			while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() <= (uint)FlagMask.NewLine)
 			{
 			}
-			if (!nodes.HasCurrent())
+			if (!nodes.HasCurrent)
 			{
 				return;
 			}
@@ -488,9 +488,9 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		}
 		else if (frame.Mode != ModeKind.Raw)
 		{
-			while (nodes.MoveNextChecked(true) && (uint)nodes.View().Payload() <= (uint)FlagMask.NewLine)
+			while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() <= (uint)FlagMask.NewLine)
 			{
-				spaces += nodes.View().Payload() == FlagMask.Space ? 1 : 2;
+				spaces += nodes.View.Payload() == FlagMask.Space ? 1 : 2;
 			}
 		}
 		if (frame.Mode == ModeKind.Raw)
@@ -507,20 +507,20 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		{
 			AddWhitespace(spaces == 1);
 		}
-		textNode = nodes.CurrentNode();
-		textOffset = nodes.CurrentOffset();
-		if (nodes.HasCurrent())
+		textNode = nodes.CurrentNode;
+		textOffset = nodes.CurrentOffset;
+		if (nodes.HasCurrent)
 		{
-			char first = nodes.View().Current();
+			char first = nodes.View.Current();
 			char last;
 			do
 			{
-				last = nodes.View().Last();
+				last = nodes.View.Last();
 			}
-			while (nodes.MoveNextChecked(true) && (uint)nodes.View().Payload() > (uint)FlagMask.NewLine);
+			while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() > (uint)FlagMask.NewLine);
 			AddText(first, last);
 		}
-		textNodeCount = nodes.CurrentNode() - textNode;
+		textNodeCount = nodes.CurrentNode - textNode;
 	}
 
 	private void HandleTagPart(Codec token)

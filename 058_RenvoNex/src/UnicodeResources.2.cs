@@ -17,7 +17,7 @@ internal static class UnicodeResources
         // A name with no matching entry yields null rather than throwing.
         if (v7 == (StreamArchive.ArchiveEntry) null)
             return (System.IO.Stream) null;
-        return v7.Stream();
+        return v7.Stream;
     }
 
     public static byte[] ReadResourceBytes(string A_0)

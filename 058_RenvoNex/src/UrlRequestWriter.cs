@@ -55,7 +55,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 					Operand height = new Operand(ImportanceScore.Normal, pictureHeight);
 					if (picturePath != null && picturePath.Length != 0)
 					{
-						writer.Write(picturePath, (string)null, height.Format(), width.Format());
+						writer.WriteTagValue(picturePath, (string)null, height.Format(), width.Format());
 					}
 					pictureOpen = false;
 					picturePath = null;
@@ -69,11 +69,11 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 				// anchor.
 				if (linkText.IsEmpty())
 				{
-					writer.DiscardLink();
+					writer.ClearTag();
 				}
 				else
 				{
-					writer.CloseLink();
+					writer.WriteOpenTag();
 				}
 				linkOpen = false;
 				return;
@@ -99,17 +99,17 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 					{
 						if (linkText.IsEmpty())
 						{
-							writer.DiscardLink();
+							writer.ClearTag();
 						}
 						else
 						{
-							writer.CloseLink();
+							writer.WriteOpenTag();
 						}
 						linkOpen = false;
 						linkText.Clear();
 					}
 					argument.TrimEnd();
-					if (argument.Length() != 0)
+					if (argument.Length != 0)
 					{
 						string url = argument.ToString();
 						// Spaces are escaped so the written target stays one token, for example "a
@@ -118,7 +118,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 						{
 							url = url.Replace(" ", "%20");
 						}
-						writer.Write(url);
+						writer.SetTag(url);
 						linkOpen = true;
 						if (linkText == null)
 						{
@@ -132,7 +132,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 				if (CharCodes.TryParse(ref fieldText, out argument))
 				{
 					argument.TrimEnd();
-					if (argument.Length() != 0)
+					if (argument.Length != 0)
 					{
 						string path = argument.ToString();
 						if (path.IndexOf(' ') != -1)
@@ -149,7 +149,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 				}
 				else if (CharCodes.TryParse(ref fieldText, out symbolFont, out symbolChar, out symbolSize))
 				{
-					writer.Write((int)symbolChar, symbolFont);
+					writer.WriteCodePoint((int)symbolChar, symbolFont);
 					symbolWritten = true;
 				}
 				fieldText.Clear();
@@ -163,14 +163,14 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 				}
 				Operand frameWidth = new Operand(ImportanceScore.Normal, pictureWidth);
 				Operand frameHeight = new Operand(ImportanceScore.Normal, pictureHeight);
-				writer.Write((string)null, (string)null, frameHeight.Format(), frameWidth.Format());
+				writer.WriteTagValue((string)null, (string)null, frameHeight.Format(), frameWidth.Format());
 				return;
 			default:
 				return;
 		}
 	}
 
-	public override bool IsFinished()
+	public override bool IsComplete()
 	{
 		if (!finished)
 		{
@@ -184,7 +184,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 		// The document header is written once, before the first token of any kind.
 		if (!started)
 		{
-			writer.BeginDocument();
+			writer.Discard();
 			if (resource != null && resource.HasHost())
 			{
 				resource.WriteTo(true, writer);
@@ -255,12 +255,12 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 
 	private void Finish()
 	{
-		writer.Flush();
+		writer.FlushPending();
 		if (resource != null && resource.HasUserName())
 		{
 			resource.WriteTo(false, writer);
 		}
-		writer.EndDocument();
+		writer.WriteBufferedText();
 		finished = true;
 	}
 
@@ -366,11 +366,11 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 					{
 						if (linkText.IsEmpty())
 						{
-							writer.DiscardLink();
+							writer.ClearTag();
 						}
 						else
 						{
-							writer.CloseLink();
+							writer.WriteOpenTag();
 						}
 						linkOpen = false;
 						linkText.Clear();
@@ -382,7 +382,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 					break;
 				case 118:
 				case 125:
-					writer.WriteSpace(1);
+					writer.ReflowLine(1);
 					break;
 				case 135:
 					frames.Flag = word.GetSize() != 0;
@@ -392,7 +392,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 					// nothing.
 					if (word.GetSize() >= 75 && contentStarted)
 					{
-						writer.Flush();
+						writer.FlushPending();
 					}
 					break;
 				case 153:
@@ -452,13 +452,13 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 		}
 	}
 
-	public override void ProcessAll()
+	public override void Process()
 	{
 		if (finished)
 		{
 			return;
 		}
-		// Each call handles exactly one token; callers loop until IsFinished is true.
+		// Each call handles exactly one token; callers loop until IsComplete is true.
 		ushort token = decoder.DecodeSymbol();
 		HandleToken(token);
 	}

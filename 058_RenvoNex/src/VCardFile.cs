@@ -139,7 +139,7 @@ internal static class VCardFile
 		vCardProperties.RemoveMatch("VERSION");
 		ContentLine version = new ContentLine();
 		version.Name = "VERSION";
-		PolicyKind criteria = outParameters.Criteria;
+		PolicyKind criteria = outParameters.Criteria();
 		// Only the default criteria sets content to 2.1; any other value writes VERSION with no
 		// content.
 		if (criteria == default(PolicyKind))

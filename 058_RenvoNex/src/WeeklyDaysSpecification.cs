@@ -65,7 +65,7 @@ internal partial class WeeklyDaysSpecification : DayPatternBase {
 
         if (days.Count > 0)
         {
-            result.Days(days.ToArray());
+            result.Days = days.ToArray();
         }
 
         return result;

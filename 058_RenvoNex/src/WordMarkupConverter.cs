@@ -5,7 +5,7 @@ using System;
 /// embedded converter never begins, flushes, resets, finishes or disposes the writer, and it writes
 /// no header.
 /// </summary>
-internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
+internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
 {
     private bool hasOutput;
     private bool isEmbedded;
@@ -55,7 +55,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
         if (!isEmbedded)
         {
             this.header = header;
-            this.writer.Begin();
+            this.writer.Discard();
             if (this.header != null && this.header.HasHost())
             {
                 this.header.WriteTo(true, this.writer);
@@ -73,7 +73,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
         // opened only when the link has text to show.
         if (linkText.IsEmpty())
         {
-            writer.EndEmptyLink();
+            writer.ClearTag();
         }
         else
         {
@@ -81,7 +81,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
             {
                 EnsureBlock();
             }
-            writer.EndLink();
+            writer.WriteOpenTag();
         }
         inLink = false;
         linkText.Clear();
@@ -110,13 +110,13 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
         breakPending = breakPending || addBreak;
     }
 
-    public override bool IsDone()
+    public override bool IsComplete()
     {
         // Flushes on every poll until the End event sets finished, so output keeps moving while
         // the source is still running.
         if (!finished)
         {
-            ((IFlushable)this).Flush();
+            ((CharBufferSink)this).Flush();
         }
         return finished;
     }
@@ -141,7 +141,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
         {
             ((BufferedReader)source).Load(text, isComplete);
         }
-        ((IFlushable)this).Reset();
+        ((CharBufferSink)this).Reset();
     }
 
     private void ApplyLeading(Grammar.CharKind kind)
@@ -161,7 +161,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
             {
                 EnsureBlock();
             }
-            writer.WriteSpaces(1);
+            writer.ReflowLine(1);
             state.IsBreakPending = true;
         }
         // Only an inline boundary keeps the owed space, so it can land after the tag. Any other
@@ -185,30 +185,30 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
         }
     }
 
-    bool IFlushable.IsFlushed()
+    bool CharBufferSink.HasPendingOutput()
     {
         if (!isEmbedded)
         {
             // An embedded converter has no writer of its own to flush, so it always reports
             // flushed.
-            return ((IFlushable)writer).IsFlushed();
+            return ((CharBufferSink)writer).HasPendingOutput();
         }
         return true;
     }
 
-    void IFlushable.Flush()
+    void CharBufferSink.Flush()
     {
         if (!isEmbedded)
         {
-            ((IFlushable)writer).Flush();
+            ((CharBufferSink)writer).Flush();
         }
     }
 
-    void IFlushable.Reset()
+    void CharBufferSink.Reset()
     {
         if (!isEmbedded)
         {
-            ((IFlushable)writer).Reset();
+            ((CharBufferSink)writer).Reset();
         }
         finished = false;
         state.IsSpacePending = false;
@@ -234,7 +234,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
         orderedList = false;
         if (!isEmbedded)
         {
-            writer.Begin();
+            writer.Discard();
             if (header != null && header.HasHost())
             {
                 header.WriteTo(true, writer);
@@ -255,15 +255,15 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
         if (state.IsSpacePending)
         {
             state.IsSpacePending = false;
-            writer.WriteSpaces(1);
+            writer.ReflowLine(1);
         }
         if (plainSpaces)
         {
-            writer.WriteSpaces(count);
+            writer.ReflowLine(count);
         }
         else
         {
-            writer.WriteHardSpaces(count);
+            writer.AddSpaces(count);
         }
         state.IsBreakPending = false;
         // A non-breaking space counts as the last character, so the next single line break can be
@@ -286,7 +286,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
             // must join. In every other case one space is written.
             if (state.CurrentChar == '\0' || !state.IsBoldPending || !CharClassifier.IsSurrogatePairSeparator(state.CurrentChar, cursor.Current()))
             {
-                writer.WriteSpaces(1);
+                writer.ReflowLine(1);
             }
         }
         // The last piece of input is written as a string. Earlier pieces are written as slices of
@@ -329,9 +329,9 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
     {
         TextNodeReader.NodeEnumerator nodes = codec.Nodes();
         nodes.MoveNextChecked(true);
-        while (nodes.HasCurrent())
+        while (nodes.HasCurrent)
         {
-            TextCursor cursor = nodes.View();
+            TextCursor cursor = nodes.View;
             if (cursor.IsSmall())
             {
                 // Each line break in a whitespace run adds 1 and anything else adds 2. A weight of
@@ -341,13 +341,13 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                 TextCursor next;
                 do
                 {
-                    TextCursor current = nodes.View();
+                    TextCursor current = nodes.View;
                     weight += current.Payload() == FlagMask.LineBreak ? 1 : 2;
                     if (!nodes.MoveNextChecked(true))
                     {
                         break;
                     }
-                    next = nodes.View();
+                    next = nodes.View;
                 }
                 while (next.Payload() <= FlagMask.WhitespaceLimit);
                 HandleWhitespace(weight == 1);
@@ -486,8 +486,8 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                         }
                         header.WriteTo(false, writer);
                     }
-                    writer.WriteFooter();
-                    writer.Finish();
+                    writer.EndLine();
+                    writer.WriteBufferedText();
                 }
                 finished = true;
                 return;
@@ -517,10 +517,10 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                 }
                 return;
             case SyncState.Reference:
-                if (writer.SupportsAnchors())
+                if (writer.HasEncoding)
                 {
                     int depth = codec.Depth();
-                    writer.WriteAnchor(CharsetResolver.Resolve(depth));
+                    writer.Encoding = CharsetResolver.Resolve(depth);
                 }
                 return;
             case SyncState.Tag:
@@ -592,7 +592,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
         TextNodeReader.CharEnumerator enumerator = characters.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            TextCursor cursor = enumerator.View();
+            TextCursor cursor = enumerator.View;
             // A text piece is written, and then the payload switch below runs for every cursor. A
             // cursor that is neither a line break nor a tab ends with more spaces.
             if (!cursor.IsSmall())
@@ -601,11 +601,11 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                 {
                     if (plainSpaces)
                     {
-                        writer.WriteSpaces(cursor.ComputeLength());
+                        writer.ReflowLine(cursor.ComputeLength());
                     }
                     else
                     {
-                        writer.WriteHardSpaces(cursor.ComputeLength());
+                        writer.AddSpaces(cursor.ComputeLength());
                     }
                 }
                 else if (cursor.IsEndOfInput())
@@ -624,15 +624,15 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
             }
             else if (kind == FlagMask.Tab)
             {
-                writer.WriteTabs(cursor.ComputeLength());
+                writer.AlignTo(cursor.ComputeLength());
             }
             else if (plainSpaces)
             {
-                writer.WriteSpaces(cursor.ComputeLength());
+                writer.ReflowLine(cursor.ComputeLength());
             }
             else
             {
-                writer.WriteHardSpaces(cursor.ComputeLength());
+                writer.AddSpaces(cursor.ComputeLength());
             }
         }
     }
@@ -684,7 +684,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                 url.TrimEnd();
                 // Empty hrefs and those starting with #, ? or ; are dropped, so in-page and
                 // query-only links produce no anchor.
-                if (url.Length() == 0 || url.CharAt(0) == '#' || url.CharAt(0) == '?' || url.CharAt(0) == ';')
+                if (url.Length == 0 || url.CharAt(0) == '#' || url.CharAt(0) == '?' || url.CharAt(0) == ';')
                 {
                     attributeValue.Clear();
                     return;
@@ -699,7 +699,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                     // Spaces in the URL are percent-encoded. "a b.htm" becomes "a%20b.htm".
                     href = href.Replace(" ", "%20");
                 }
-                writer.WriteAnchor(href);
+                writer.SetTag(href);
                 inLink = true;
                 if (linkText == null)
                 {
@@ -725,7 +725,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                     AttributeSet style = default(AttributeSet);
                     // Style characters are fed in until the AttributeSet reports it is complete.
                     // Only the first style attribute is used.
-                    for (int index = 0; index < scratch.Length(); index++)
+                    for (int index = 0; index < scratch.Length; index++)
                     {
                         if (style.IsComplete())
                         {
@@ -787,7 +787,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                 }
                 CharSegment sourceSegment = attributeValue.Segment();
                 sourceSegment.TrimEnd();
-                if (sourceSegment.Length() != 0)
+                if (sourceSegment.Length != 0)
                 {
                     if (!blockOpen)
                     {
@@ -798,7 +798,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                     {
                         src = src.Replace(" ", "%20");
                     }
-                    writer.WriteImage(src, null, imageWidth, imageHeight);
+                    writer.WriteTagValue(src, null, imageWidth, imageHeight);
                 }
                 attributeValue.Clear();
                 // The size fields carry over from one image event to the next, so they must be
@@ -840,22 +840,22 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
         TextNodeReader.CharEnumerator enumerator = characters.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            TextCursor cursor = enumerator.View();
+            TextCursor cursor = enumerator.View;
             if (cursor.IsSmall())
             {
                 // Every whitespace run, line breaks included, becomes one space on the plain-text
                 // path.
-                writer.WriteSpaces(1);
+                writer.ReflowLine(1);
             }
             else if (cursor.Payload() == FlagMask.NonBreakingSpace)
             {
                 if (plainSpaces)
                 {
-                    writer.WriteSpaces(cursor.ComputeLength());
+                    writer.ReflowLine(cursor.ComputeLength());
                 }
                 else
                 {
-                    writer.WriteHardSpaces(cursor.ComputeLength());
+                    writer.AddSpaces(cursor.ComputeLength());
                 }
             }
             else if (cursor.IsEndOfInput())
@@ -945,7 +945,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                 if (listDepth > 1 || !orderedList)
                 {
                     WriteString("*");
-                    writer.WriteSpaces(3);
+                    writer.ReflowLine(3);
                 }
                 else
                 {
@@ -954,7 +954,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                     WriteString(".");
                     // Numbers are padded so text lines up for one-digit and two-digit counts. "1."
                     // takes 2 spaces and "10." takes 1. From 100 on the text moves right.
-                    writer.WriteSpaces(number.Length == 1 ? 2 : 1);
+                    writer.ReflowLine(number.Length == 1 ? 2 : 1);
                     listCounter++;
                 }
                 break;
@@ -980,7 +980,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
                 {
                     // A cell start adds a tab only when there is already text on the line, so the
                     // first cell has no leading tab.
-                    writer.WriteTabs(1);
+                    writer.AlignTo(1);
                 }
                 break;
             default:
@@ -1025,7 +1025,7 @@ internal class WordMarkupConverter : ParseResult, IFlushable, IDisposable
         }
     }
 
-    public override void Step()
+    public override void Process()
     {
         if (finished)
         {

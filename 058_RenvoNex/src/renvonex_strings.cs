@@ -32,12 +32,12 @@ internal abstract class PropertyParserBase
             {
                 return property;
             }
-            StreamStorage nameIdStorage = storage.GetStorage(StreamNames.NameIdStreamName());
+            StreamStorage nameIdStorage = storage.GetStorage(StreamNames.NameIdStreamName);
             if (nameIdStorage == null)
             {
                 throw new System.IO.InvalidDataException("Invalid named properties");
             }
-            System.IO.MemoryStream entryStream = nameIdStorage.GetStream(StreamNames.BinaryStreamName());
+            System.IO.MemoryStream entryStream = nameIdStorage.GetStream(StreamNames.BinaryStreamName);
             if (entryStream == null)
             {
                 throw new System.IO.InvalidDataException("Invalid named properties");
@@ -74,7 +74,7 @@ internal abstract class PropertyParserBase
             }
             else
             {
-                System.IO.MemoryStream guidStream = nameIdStorage.GetStream(StreamNames.StringStreamName());
+                System.IO.MemoryStream guidStream = nameIdStorage.GetStream(StreamNames.StringStreamName);
                 if (guidStream == null)
                 {
                     throw new System.IO.InvalidDataException("Invalid named properties");
@@ -98,7 +98,7 @@ internal abstract class PropertyParserBase
                 property.Size = nameOrId;
                 return property;
             }
-            System.IO.MemoryStream nameStream = nameIdStorage.GetStream(StreamNames.UnicodeStreamName());
+            System.IO.MemoryStream nameStream = nameIdStorage.GetStream(StreamNames.UnicodeStreamName);
             if (nameStream == null)
             {
                 throw new System.IO.InvalidDataException("Invalid named properties");

@@ -136,7 +136,7 @@ internal sealed class MailTemplate {
                 // row is rendered into the buffer.
                 using (System.IO.StringWriter writer = new StringWriter(ttt))
                 {
-                    context.Render(writer, root.Entries());
+                    context.Render(writer, root.Entries);
                 }
 
                 // Each rendered row is parsed as a complete message. If the parse fails, the whole
@@ -175,7 +175,7 @@ internal sealed class MailTemplate {
 
                 using (System.IO.StringWriter writer = new StringWriter(ttt))
                 {
-                    context.Render(writer, root.Entries());
+                    context.Render(writer, root.Entries);
                 }
 
                 retValue.Add(EmailMessage.Load(new StringBuilderStream(ttt)));
@@ -215,7 +215,7 @@ internal sealed class MailTemplate {
 
                 using (System.IO.StringWriter writer = new StringWriter(ttt))
                 {
-                    context.Render(writer, root.Entries());
+                    context.Render(writer, root.Entries);
                 }
 
                 retValue.Add(EmailMessage.Load(new StringBuilderStream(ttt)));
@@ -256,7 +256,7 @@ internal sealed class MailTemplate {
 
                 using (System.IO.StringWriter writer = new StringWriter(ttt))
                 {
-                    context.Render(writer, root.Entries());
+                    context.Render(writer, root.Entries);
                 }
 
                 retValue.Add(EmailMessage.Load(new StringBuilderStream(ttt)));

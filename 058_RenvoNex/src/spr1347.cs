@@ -28,12 +28,12 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 		( ( IFlushable )writer ).Flush();
 	}
 
-	public override bool TryFinish()
+	public override bool IsComplete()
 	{
 		if( finished == false )
 		{
-			// TryFinish may need several calls, since each Flush handles only one pending state.
-			Flush();
+			// IsComplete may need several calls, since each Process handles only one pending state.
+			Process();
 		}
 		return finished;
 	}
@@ -71,7 +71,7 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 					{
 						// The encoding is switched only when the stream reports AutoFlush, so
 						// nothing buffered under the old encoding is written with the new one.
-						stream.Encoding( CharsetResolver.wni( depth ) );
+						stream.Encoding =  CharsetResolver.wni( depth ) ;
 					}
 				}
 				return;
@@ -172,7 +172,7 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 		continuation = false;
 	}
 
-	public override void Flush()
+	public override void Process()
 	{
 		if( finished )
 		{

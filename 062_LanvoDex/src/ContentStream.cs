@@ -43,7 +43,7 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
     {
         this.buffer.SetLength(0L);
         this.buffer.Write(data, 0, data.Length);
-        this.dmj();
+        this.MarkChanged();
     }
 
     internal bool IsEmpty()
@@ -54,7 +54,7 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
     internal void SetEmpty(bool value)
     {
         this.compress = value;
-        this.dmj();
+        this.MarkChanged();
     }
 
     internal ContentStream()
@@ -155,7 +155,7 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
             throw new ArgumentException("buffer is empty.", "buffer");
         }
         this.buffer.Write(data, 0, data.Length);
-        this.dmj();
+        this.MarkChanged();
     }
 
     internal void MarkFlushed()
@@ -194,7 +194,7 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
                 throw new PdfDocumentException("Can not detect the length of the stream.");
             }
         }
-        this.ᜇ("Length");
+        this.Remove("Length");
         this.compress = true;
     }
 
@@ -202,9 +202,9 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
     {
         this.GetBuffer().SetLength(0L);
         this.GetBuffer().Position = 0L;
-        this.ᜇ("Length");
+        this.Remove("Length");
         this.compress = true;
-        this.dmj();
+        this.MarkChanged();
     }
 
     internal void LoadFrom(sprỘ writer)
@@ -223,12 +223,12 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
     public override void WriteTo(sprỘ writer)
     {
         ResourceEventArgs beginArgs = new ResourceEventArgs(writer);
-        this.ᜀ(beginArgs);
+        this.OnBeginSave(beginArgs);
         byte[] array = this.CompressContent(writer);
         array = this.EncryptContent(array, writer);
 
         base.ᜀ("Length", new PdfNumber(array.Length));
-        base.ᜀ(writer, false);
+        base.WriteTo(writer, false);
 
         writer.WriteName(PdfNamedAction.DecryptString("", 15));
         writer.WriteName(PdfNamedAction.DecryptString("", 15));
@@ -241,10 +241,10 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
         writer.WriteName(PdfNamedAction.DecryptString("", 15));
         writer.WriteName(PdfNamedAction.DecryptString("", 15));
         ResourceEventArgs endArgs = new ResourceEventArgs(writer);
-        this.ᜁ(endArgs);
+        this.OnEndSave(endArgs);
         if (this.compress)
         {
-            this.ᜇ(PdfNamedAction.DecryptString("", 15));
+            this.Remove(PdfNamedAction.DecryptString("", 15));
         }
     }
 
@@ -278,7 +278,7 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
         {
             this.isEncrypted = true;
             bool flag = true;
-            if (!handler.IsMd5Enabled() && this.ᜆ("Type"))
+            if (!handler.IsMd5Enabled && this.ᜆ("Type"))
             {
                 sprិ type = this.ᜈ("Type") as sprិ;
                 if (sprិ.ᜀ(type, (sprិ)null) && type.ᜅ() == PdfNamedAction.DecryptString("", 11))
@@ -451,7 +451,7 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
         if (flag)
         {
             this.WriteObjectTree();
-            this.ᜇ(PdfNamedAction.DecryptString("", 6));
+            this.Remove(PdfNamedAction.DecryptString("", 6));
         }
     }
 
@@ -538,7 +538,7 @@ internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
     {
         LanvoDex.PdfDocumentBase document = writer.Document;
         EncryptionHandler encryptor = document.Security.Encryptor;
-        if (encryptor.EncryptionEnabled() && !this.isFlushed)
+        if (encryptor.EncryptionEnabled && !this.isFlushed)
         {
             data = encryptor.ComputeObjectKey(document.CurrentSavingObj.ObjectNumber, data, true);
         }

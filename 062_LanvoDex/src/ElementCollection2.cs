@@ -373,7 +373,7 @@ internal partial class ElementCollection2 : BaseElement, ILayerStateful, IEnumer
 
 	private static bool IsSignificantOverlap(ElementWrapper wrapper, float threshold, RectangleF intersection, RectangleF area)
 	{
-		if (GeometryHelper.Area(intersection) / GeometryHelper.Area(area) > threshold)
+		if (GeometryComparer.Area(intersection) / GeometryComparer.Area(area) > threshold)
 		{
 			return true;
 		}
@@ -561,9 +561,9 @@ internal partial class ElementCollection2 : BaseElement, ILayerStateful, IEnumer
 	private void AttachToParent()
 	{
 		elementStore.RecalculateBounds();
-		if (Parent() != null)
+		if (GetParent() != null)
 		{
-			((ElementCollection2)Parent()).PushFront(this);
+			((ElementCollection2)GetParent()).PushFront(this);
 		}
 	}
 
@@ -714,7 +714,7 @@ internal partial class ElementCollection2 : BaseElement, ILayerStateful, IEnumer
 					more = !boundByRight || candidate.Bounds().Right <= origin.Bounds().Right;
 					if (more)
 					{
-						bool overlaps = GeometryHelper.OverlapsVertically(origin, candidate);
+						bool overlaps = GeometryComparer.OverlapsVertically(origin, candidate);
 						bool onSide = boundByRight || candidate.Bounds().Left >= origin.Bounds().Left;
 						if (overlaps && onSide)
 						{
@@ -805,11 +805,11 @@ internal partial class ElementCollection2 : BaseElement, ILayerStateful, IEnumer
 			{
 				continue;
 			}
-			if (!(GeometryHelper.VerticalGap(element, candidate) < maxVerticalGap))
+			if (!(GeometryComparer.VerticalGap(element, candidate) < maxVerticalGap))
 			{
 				continue;
 			}
-			if (GeometryHelper.OverlapsHorizontally(element, candidate) || GeometryHelper.HorizontalGap(element, candidate) < maxHorizontalGap)
+			if (GeometryComparer.OverlapsHorizontally(element, candidate) || GeometryComparer.HorizontalGap(element, candidate) < maxHorizontalGap)
 			{
 				arrayList.Add(i);
 			}

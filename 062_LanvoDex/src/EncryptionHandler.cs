@@ -7,7 +7,7 @@ using LanvoDex.Actions;
 using LanvoDex.Exceptions;
 using LanvoDex.Security;
 
-internal class EncryptionHandler
+internal partial class EncryptionHandler
 {
 	private const int Key40Length = 5;
 

@@ -39,7 +39,7 @@ internal partial class PdfCatalog : PdfDictionary
 	{
 		int stringId = 1;
 		this.crossTable = crossTable;
-		PdfDictionary namesDictionary = ReferenceResolver.Dereference(this.GetValue(PdfNamedAction.DecryptString("", stringId))) as PdfDictionary;
+		PdfDictionary namesDictionary = PdfCrossTable.Dereference(this.GetValue(PdfNamedAction.DecryptString("", stringId))) as PdfDictionary;
 		if (namesDictionary != null)
 		{
 			this.names = new DocumentNames(namesDictionary);
@@ -117,7 +117,7 @@ internal partial class PdfCatalog : PdfDictionary
 		}
 		else
 		{
-			result = (ReferenceResolver.Dereference(this.GetValue(PdfNamedAction.DecryptString("", 5))) as PdfDictionary);
+			result = (PdfCrossTable.Dereference(this.GetValue(PdfNamedAction.DecryptString("", 5))) as PdfDictionary);
 		}
 		return result;
 	}
@@ -133,7 +133,7 @@ internal partial class PdfCatalog : PdfDictionary
 		}
 		else
 		{
-			result = (ReferenceResolver.Dereference(this.GetValue(PdfNamedAction.DecryptString("", 11))) as PdfDictionary);
+			result = (PdfCrossTable.Dereference(this.GetValue(PdfNamedAction.DecryptString("", 11))) as PdfDictionary);
 		}
 		return result;
 	}
@@ -207,7 +207,7 @@ internal partial class PdfCatalog : PdfDictionary
 
 	private void ReadMetadata()
 	{
-		PdfStream stream = ReferenceResolver.Dereference(this.GetValue(PdfNamedAction.DecryptString("", 18))) as PdfStream;
+		PdfStream stream = PdfCrossTable.Dereference(this.GetValue(PdfNamedAction.DecryptString("", 18))) as PdfStream;
 		if (stream != null)
 		{
 			if (stream.IsCompressed())

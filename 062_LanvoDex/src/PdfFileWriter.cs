@@ -16,7 +16,7 @@ internal class PdfFileWriter : ContentStream
     ///Stream writer.
     ///</summary>
     private StreamWriter m_writer;
-    private BrilaLioWriter m_data;
+    private PdfWriter m_data;
     
     ///<summary>
     ///Main collection holding all the elements.
@@ -77,7 +77,7 @@ internal class PdfFileWriter : ContentStream
     }
     #endregion
     #region Overrides
-    public override void WriteTo(BrilaLioWriter pdfWriter)
+    public override void WriteTo(PdfWriter pdfWriter)
     {
         MemoryStream tempStream = new MemoryStream((int)m_stream.Length + 100);
         using(tempStream)
@@ -116,7 +116,7 @@ internal class PdfFileWriter : ContentStream
     {
         foreach (long offsetKey in m_elements.GetKeyList())
         {
-            m_writer.Write(m_elements.GetValue(offsetKey));
+            m_writer.Write(((System.Collections.IDictionary)m_elements)[offsetKey]);
             m_writer.Write(" 0");
             m_writer.Write(offsetKey);
             m_writer.Write(" 0");

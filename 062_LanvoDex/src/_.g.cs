@@ -102,7 +102,7 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
             bool visible = true;
             if (annotation.ContainsKey(PdfNamedAction.DecryptString("changeme", 15)))
             {
-                int flags = (annotation.Get(PdfNamedAction.DecryptString("changeme", 15)) as PdfNumber).IntValue();
+                int flags = (annotation.Get(PdfNamedAction.DecryptString("changeme", 15)) as PdfNumber).IntValue;
                 if ((flags & 8388608) > 0)
                 {
                     visible = false;
@@ -222,7 +222,7 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
                             PdfNumber rotate = characteristics.Get(PdfNamedAction.DecryptString("changeme", 15)) as PdfNumber;
                             if (rotate != null)
                             {
-                                rotation = GetPageRotation() + rotate.IntValue();
+                                rotation = GetPageRotation() + rotate.IntValue;
                             }
                         }
                     }
@@ -253,7 +253,7 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
                 && !annotation.ContainsKey(PdfNamedAction.DecryptString("changeme", 15)))
             {
                 PdfNumber number = annotation.Get(PdfNamedAction.DecryptString("changeme", 15)) as PdfNumber;
-                if (number != null && number.IntValue() == 4)
+                if (number != null && number.IntValue == 4)
                 {
                     RenderPage(annotation, rect);
                 }

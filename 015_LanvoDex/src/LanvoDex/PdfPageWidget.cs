@@ -261,7 +261,7 @@ namespace LanvoDex
                     pageLayerDefines = new List<PageLayerDefine>();
 
                     PageResources lookup = (Document as PdfLoadedDocument).GetObjectLookup();
-                    List<PageLayerDefine> documentLayers = lookup.GetLayerDefines();
+                    List<PageLayerDefine> documentLayers = lookup.GetLayers();
                     PdfResources resources = GetResources();
 
                     if (resources.ContainsName(PdfName.Properties))

@@ -1179,7 +1179,7 @@ namespace LanvoDex
         private void OnSectionDataSynchronized(object sender, CanvasRestoreArgs args)
         {
             pageCollectionCount.IntValue = Count;
-            PdfNewDocument doc = args.Payload.Document as PdfNewDocument;
+            PdfNewDocument doc = args.Resource().Document as PdfNewDocument;
             if (doc != null)
                 SetPageSettings(userPageDict, doc.PageSettings);
             else

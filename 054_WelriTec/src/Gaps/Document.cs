@@ -13,9 +13,15 @@ namespace WelriTec
 
 		private readonly ListStyleCollection m_listStyles = new ListStyleCollection();
 
+		private readonly System.Collections.Generic.List<Style> m_styles = new System.Collections.Generic.List<Style>();
+
 		private WatermarkBase m_watermark;
 
 		private Background m_background;
+
+		private readonly BuiltinDocumentProperties m_builtinDocumentProperties = new BuiltinDocumentProperties();
+
+		private readonly CustomDocumentProperties m_customDocumentProperties = new CustomDocumentProperties();
 
 		public Document()
 			: base(null)
@@ -41,6 +47,39 @@ namespace WelriTec
 		public ListStyleCollection ListStyles
 		{
 			get { return m_listStyles; }
+		}
+
+		/// <summary>
+		/// Adds a style to the document's styles; a style of the same name is replaced.
+		/// </summary>
+		internal void AddStyle(Style style)
+		{
+			Style old = FindStyle(style.Name);
+			if (old != null)
+			{
+				m_styles.Remove(old);
+			}
+			style.SetOwner(this);
+			m_styles.Add(style);
+		}
+
+		/// <summary>
+		/// The style of that name (names compare without case), or null.
+		/// </summary>
+		internal Style FindStyle(string name)
+		{
+			if (name == null)
+			{
+				return null;
+			}
+			foreach (Style style in m_styles)
+			{
+				if (string.Equals(style.Name, name, System.StringComparison.OrdinalIgnoreCase))
+				{
+					return style;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>
@@ -72,6 +111,16 @@ namespace WelriTec
 				}
 				return m_background;
 			}
+		}
+
+		public BuiltinDocumentProperties BuiltinDocumentProperties
+		{
+			get { return m_builtinDocumentProperties; }
+		}
+
+		public CustomDocumentProperties CustomDocumentProperties
+		{
+			get { return m_customDocumentProperties; }
 		}
 
 		public Section LastSection

@@ -11,7 +11,7 @@ namespace WelriTec.Formatting
 	{
 		internal Dictionary<int, object> m_propertiesHash = new Dictionary<int, object>();
 
-		private readonly HashSet<int> m_updatedKeys = new HashSet<int>();
+		private HashSet<int> m_updatedKeys = new HashSet<int>();
 
 		private FormatBase m_baseFormat;
 
@@ -200,6 +200,7 @@ namespace WelriTec.Formatting
 		{
 			FormatBase clone = (FormatBase)MemberwiseClone();
 			clone.m_propertiesHash = new Dictionary<int, object>(m_propertiesHash);
+			clone.m_updatedKeys = new HashSet<int>(m_updatedKeys);
 			return clone;
 		}
 

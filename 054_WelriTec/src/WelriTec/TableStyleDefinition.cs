@@ -9,12 +9,12 @@ namespace WelriTec
 	internal partial class TableStyleDefinition : Style, ITableStyleHost
 	{
         [global::System.Runtime.CompilerServices.SpecialName]
-		internal override ParagraphFormat __nef2d127de37b942baad06145()
+		internal override ParagraphFormat GetParagraphFormat()
         {
             return m_ParaPr;
         }
         [global::System.Runtime.CompilerServices.SpecialName]
-		internal override CharacterFormat CharFormat()
+		internal override CharacterFormat GetCharacterFormat()
         {
             return m_chFormat;
         }
@@ -59,7 +59,7 @@ namespace WelriTec
             return BaseStyle as TableStyleDefinition;
         }
         [global::System.Runtime.CompilerServices.SpecialName]
-		public override StyleType __n6b51d431df5d7f141cbececc()
+		public override StyleType GetStyleType()
         {
             return StyleType.TableStyle;
         }

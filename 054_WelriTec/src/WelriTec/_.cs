@@ -7,7 +7,7 @@ namespace WelriTec
         /// <summary>
         /// A picture content control always reports the Picture type.
         /// </summary>
-        internal override SdtType GetPictureSdtType()
+        internal override SdtType GetSdtType()
         {
             return SdtType.Picture;
         }
@@ -18,7 +18,7 @@ namespace WelriTec
         /// <summary>
         /// A group content control always reports the Group type.
         /// </summary>
-        internal override SdtType GetGroupSdtType()
+        internal override SdtType GetSdtType()
         {
             return SdtType.Group;
         }

@@ -146,7 +146,7 @@ namespace RenvoNex
             StringBuilder stringBuilder = new StringBuilder(1024);
             using (StringWriter writer = new StringWriter(stringBuilder))
             {
-                fields.Render(writer, section.Items());
+                fields.Render(writer, section.Items);
             }
 
             return MailMessage2.FromStream(new StringBuilderStream(stringBuilder));
@@ -226,7 +226,7 @@ namespace RenvoNex
 
                     using (StringWriter writer = new StringWriter(stringBuilder))
                     {
-                        fields.Render(writer, section.Items());
+                        fields.Render(writer, section.Items);
                     }
 
                     // The message is parsed from the rendered text, so template output that does
@@ -286,7 +286,7 @@ namespace RenvoNex
 
                     using (StringWriter writer = new StringWriter(stringBuilder))
                     {
-                        fields.Render(writer, section.Items());
+                        fields.Render(writer, section.Items);
                     }
 
                     messages.Add(
@@ -359,7 +359,7 @@ namespace RenvoNex
 
                     using (StringWriter writer = new StringWriter(stringBuilder))
                     {
-                        fields.Render(writer, section.Items());
+                        fields.Render(writer, section.Items);
                     }
 
                     messages.Add(
@@ -421,7 +421,7 @@ namespace RenvoNex
 
                     using (StringWriter writer = new StringWriter(stringBuilder))
                     {
-                        fields.Render(writer, section.Items());
+                        fields.Render(writer, section.Items);
                     }
 
                     messages.Add(

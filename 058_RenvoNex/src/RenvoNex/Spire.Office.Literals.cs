@@ -209,7 +209,7 @@ namespace RenvoNex
 				{
 					return false;
 				}
-				return this.parameterCollection.IsModified();
+				return this.parameterCollection.IsModified;
 			}
 		}
 

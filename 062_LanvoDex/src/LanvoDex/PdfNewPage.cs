@@ -159,7 +159,7 @@ namespace LanvoDex
 
 		private void OnPageBeginSave(object sender, IPageSettingsSource e)
 		{
-			PdfNewDocument document = e.GetWriter().GetDocument() as PdfNewDocument;
+			PdfNewDocument document = e.Resource().Document as PdfNewDocument;
 			if (document != null)
 			{
 				ImportLayers(document);
@@ -188,7 +188,7 @@ namespace LanvoDex
         private void OnEndSaveHandler(object sender, IPageSettingsSource e)
         {
           
-            PdfNewDocument document = e.GetWriter().GetDocument() as PdfNewDocument;
+            PdfNewDocument document = e.Resource().Document as PdfNewDocument;
 
             if (document != null)
             {

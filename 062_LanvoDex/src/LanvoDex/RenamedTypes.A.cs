@@ -25,3 +25,10 @@ global using PrimitiveState = global::PdfNullValue;
 // GetObject = Target, AreEqual/AreDifferent, Accept writes "n g R" through the cross table's reference = Save); the cross
 // table resolves and writes only PdfReference.
 global using PdfReferenceHolder = global::PdfReference;
+// 024's BrilaLioEncryptor is the standard security handler of 062's EncryptionHandler member for member (ResolveArray =
+// EncryptionDictionary, HandlerName = FilterName, EncryptionKeySize = KeySize, Revision = GetRevision, OwnerKey = OwnerHash,
+// Clone3 = Clone6, ReadEncryptionDictionary = LoadFromDictionary, TryAuthenticate = TryLoadIdentity, ComputeObjectKey,
+// WriteEncryptionEntries = WriteToDictionary); PdfSecurity.Encryptor and the loaded document make EncryptionHandler.
+global using BrilaLioEncryptor = global::EncryptionHandler;
+// 062's spr᳸ is the reference holder (x is spr᳸ -> ((spr᳸)x).ᜅ() resolves it; spr᳸.ᜀ(r, null) = AreDifferent) = PdfReference.
+global using spr᳸ = global::PdfReference;

@@ -45,7 +45,13 @@ global using PrimitiveStateHolder = global::PdfNullValue;
 global using PdfLoadedDocument = global::LoadedDocument;
 global using PdfNorvoTor = global::LoadedDocument;
 // The dictionary save-event handler and its arguments as the 015 page and section code name them
-// (Dictionary.AddChanging(new CanvasRestoreCallback(h)), h(object sender, CanvasRestoreArgs e)): the
-// dictionary's BeginSave/EndSave delegate (ChangedEventHandler = ItemEventHandler) and its ItemEventArgs.
-global using CanvasRestoreCallback = global::ItemEventHandler;
-global using CanvasRestoreArgs = global::ItemEventArgs;
+// (Dictionary.AddChanging(new CanvasRestoreCallback(h)), h(object sender, CanvasRestoreArgs e), e.Payload = the
+// writer): the dictionary's BeginSave/EndSave delegate, 062 ChangeHandler(sender, ResourceEventArgs), whose
+// arguments carry the PDF writer (ResourceEventArgs(writer), Resource()) as 062 ContentStream raises them.
+global using CanvasRestoreCallback = global::ChangeHandler;
+global using CanvasRestoreArgs = global::ResourceEventArgs;
+// The same save-event pair under 062's other names for it (PdfNewPage, PdfSectionCollection, LanvoDex.Asp.35 subscribe
+// `new PdfChangeHandler(h)` to the dictionary's BeginSave/EndSave, h(object sender, IPageSettingsSource e) reading
+// the writer from e): ChangeHandler and ResourceEventArgs. Neither name stands for anything else in any folder.
+global using PdfChangeHandler = global::ChangeHandler;
+global using IPageSettingsSource = global::ResourceEventArgs;

@@ -10,7 +10,7 @@ namespace LanvoDex.Security
     {
         private string userPassword;
         private string ownerPassword;
-        private PdfStandardSecurity encryptor;
+        private EncryptionHandler encryptor;
         /// <summary>
         /// Gets or sets the owner password. Retur null if no password has been set.
         /// </summary>
@@ -19,7 +19,7 @@ namespace LanvoDex.Security
         {
             get
             {
-                return encryptor.GetUserPassword();
+                return encryptor.OwnerPassword;
             }
             set
             {
@@ -27,7 +27,7 @@ namespace LanvoDex.Security
                 {
                     throw new PdfConformanceException("Error: A PDF/A-1b file cannot be encrypted.");
                 }
-                encryptor.SetUserPassword(value);
+                encryptor.OwnerPassword = value;
             }
         }
 
@@ -39,7 +39,7 @@ namespace LanvoDex.Security
         {
             get
             {
-                return encryptor.GetOwnerPassword();
+                return encryptor.UserPassword;
             }
             set
             {
@@ -47,7 +47,7 @@ namespace LanvoDex.Security
                 {
                     throw new PdfConformanceException("Error: A PDF/A-1b file cannot be encrypted.");
                 }
-                encryptor.SetOwnerPassword(value);
+                encryptor.UserPassword = value;
             }
         }
 
@@ -59,7 +59,7 @@ namespace LanvoDex.Security
         {
             get
             {
-                return encryptor.GetPermissions();
+                return encryptor.Permissions;
             }
             set
             {
@@ -76,14 +76,14 @@ namespace LanvoDex.Security
                     throw new InvalidOperationException("The owner password is empty.");
                 }
 
-                if (encryptor.GetPermissions() == value)
+                if (encryptor.Permissions == value)
                     return;
 
-                encryptor.SetPermissions(value);
+                encryptor.Permissions = value;
             }
         }
 
-        internal PdfStandardSecurity Encryptor
+        internal EncryptionHandler Encryptor
         {
             get
             {
@@ -104,7 +104,7 @@ namespace LanvoDex.Security
         {
             get
             {
-                return encryptor.GetKeySize();
+                return encryptor.KeySize;
             }
             set
             {
@@ -117,7 +117,7 @@ namespace LanvoDex.Security
                 else if (OwnerPassword == string.Empty)
                     throw new InvalidOperationException("The owner password is empty.");
 
-                encryptor.SetKeySize(value);
+                encryptor.KeySize = value;
             }
         }
 
@@ -128,11 +128,11 @@ namespace LanvoDex.Security
         {
             get
             {
-                return encryptor.HasContentAccess();
+                return encryptor.EncryptionEnabled;
             }
             set
             {
-                encryptor.SetEncryptMetadata(value);
+                encryptor.EncryptionEnabled = value;
             }
         }
 
@@ -143,7 +143,7 @@ namespace LanvoDex.Security
         {
             this.userPassword = string.Empty;
             this.ownerPassword = string.Empty;
-            encryptor = new PdfStandardSecurity();
+            encryptor = new EncryptionHandler();
         }
 
         /// <summary>

@@ -564,7 +564,7 @@ namespace LanvoDex.Widget
         public PdfFieldWidgetImportError[] ImportDataFDF(Stream stream, bool continueImportOnError)
         {
             PdfStreamReader reader = new PdfStreamReader(stream);
-			reader.SetStreamPosition(0L);
+			reader.SetPosition(0L);
 			string line = reader.ReadToken();
 			if (line.StartsWith("%FDF"))
             {

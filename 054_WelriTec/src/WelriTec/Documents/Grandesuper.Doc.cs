@@ -2,7 +2,7 @@ using System;
 using WelriTec.Documents;
 
 namespace WelriTec.Documents {
-	public abstract partial class Style : WelriTec.Documents.XML.DocumentSerializable, IStyleBase, WelriTec.Interface.IStyle, IStyleInternal {
+	public abstract partial class Style : WelriTec.Documents.XML.DocumentSerializable, WelriTec.Interface.IStyle {
 		public partial class BuiltinStyleLoader {
 			/// <summary>
 			/// Requires a style that is both a Style and a TableStyleDefinition. Each "as" cast

@@ -7,7 +7,7 @@ using WelriTec.Fields.Shapes;
 
 namespace WelriTec.Documents
 {
-	public abstract partial class Style : DocumentSerializable, IDocumentCloneable, IStyle, IDocumentEntity
+	public abstract partial class Style : DocumentSerializable, IStyle
 	{
 
 		#region BuiltinStyleLoader

@@ -8,7 +8,7 @@ namespace WelriTec.Documents
 	/// <summary>
 	/// Represents a WordprocessingML style. Styles are streamlined methods for applying collections of formatting consistently.
 	/// </summary>
-	public abstract partial class Style : WelriTec.Documents.XML.DocumentSerializable, sprプ, WelriTec.Interface.IStyle, sprフ
+	public abstract partial class Style : WelriTec.Documents.XML.DocumentSerializable, WelriTec.Interface.IStyle
 	{
 		/// <summary>
 		/// Provides a set of methods and properties to deal with built-in styles.

@@ -11,7 +11,7 @@ namespace WelriTec.Documents
     /// the style that follows it, and any other inherited properties.   
     /// <seealso cref="WelriTec.Interface.IStyle"/>
     /// </summary>
-    abstract public partial class Style : DocumentSerializable, sprプ, IStyle, sprフ
+    abstract public partial class Style : DocumentSerializable, IStyle
     {
         public partial class BuiltinStyleLoader
         {

@@ -6,7 +6,7 @@ using System.Drawing;
 
 namespace WelriTec.Documents
 {
-	public abstract partial class Style : DocumentSerializable, IEntity, IStyle, ICloneable
+	public abstract partial class Style : DocumentSerializable, IStyle, ICloneable
 	{
 		public partial class BuiltinStyleLoader
 		{

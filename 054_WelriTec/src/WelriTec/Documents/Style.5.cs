@@ -7,7 +7,7 @@ using System;
 using System.Drawing;
 namespace WelriTec.Documents
 {
-	public abstract partial class Style : DocumentSerializable, sprプ, IStyle, sprフ
+	public abstract partial class Style : DocumentSerializable, IStyle
 	{
         public partial class BuiltinStyleLoader
         {

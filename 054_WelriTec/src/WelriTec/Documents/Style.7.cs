@@ -5,7 +5,7 @@ using WelriTec.Interface;
 
 namespace WelriTec.Documents
 {
-    public abstract partial class Style : DocumentSerializable, IDocumentCloneable, IStyle, IXDLSHolder
+    public abstract partial class Style : DocumentSerializable, IStyle
     {
         public partial class BuiltinStyleLoader
         {

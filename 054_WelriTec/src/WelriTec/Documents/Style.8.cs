@@ -8,7 +8,7 @@ using WelriTec.Fields.Shapes;
 using WelriTec.Documents.XML;
 namespace WelriTec.Documents
 {
-	public abstract partial class Style : DocumentSerializable, sprプ, WelriTec.Interface.IStyle, sprフ
+	public abstract partial class Style : DocumentSerializable, WelriTec.Interface.IStyle
 	{
 		#region Nested Types
 		/// <summary>

@@ -9,7 +9,7 @@ using WelriTec.Lists;
 
 namespace WelriTec.Documents
 {
-    public abstract partial class Style : DocumentSerializable, sprプ, IStyle, sprフ
+    public abstract partial class Style : DocumentSerializable, IStyle
     {
         public partial class BuiltinStyleLoader
         {

@@ -8,7 +8,7 @@ namespace WelriTec.Documents;
 /// <summary>
 /// Represents the style.
 /// </summary>
-public abstract partial class Style : DocumentSerializable, sprプ, IStyle, sprフ
+public abstract partial class Style : DocumentSerializable, IStyle
 {
 	public partial class BuiltinStyleLoader
 	{

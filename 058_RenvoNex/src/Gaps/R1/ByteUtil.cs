@@ -108,6 +108,24 @@ internal static class ByteUtil
         return System.BitConverter.ToUInt32(entryId, 20);
     }
 
+    /// <summary>
+    /// The entry id of a pst node (what GetNodeId reads back): 4 flag bytes (zero), the store's
+    /// 16-byte record key (PR_RECORD_KEY), then the 32-bit node id.
+    /// </summary>
+    public static byte[] CreateEntryId(NodeId nodeId, byte[] recordKey)
+    {
+        byte[] entryId = new byte[24];
+        if (recordKey != null)
+            System.Buffer.BlockCopy(recordKey, 0, entryId, 4, System.Math.Min(16, recordKey.Length));
+        System.Buffer.BlockCopy(System.BitConverter.GetBytes(nodeId.Id()), 0, entryId, 20, 4);
+        return entryId;
+    }
+
+    public static byte[] ToEntryId(NodeId nodeId, byte[] recordKey)
+    {
+        return CreateEntryId(nodeId, recordKey);
+    }
+
     public static uint ComputeCrc(byte[] data)
     {
         return UpdateCrc(0, data);

@@ -4,6 +4,21 @@ using System.Text;
 internal partial class MailMessage2
 {
 	/// <summary>
+	/// A multipart/related container of an IMAP body structure (SelectBodyParts at the top, FindBodyParts for the first child
+	/// of a multipart/mixed): handled as ScanAlternativeParts handles a related child: the group becomes one related part
+	/// whose text parts fill the empty body slots and whose other parts (inline images) stay with it as resources.
+	/// </summary>
+	internal void CollectBodyParts(MessageView view, ref MessagePart plainPart, ref MessagePart htmlPart)
+	{
+		Attachment3 related = new Attachment3();
+		related.Set(view.GetContentType());
+		related.SetBody(view.GetBody());
+		related.Set(view.GetTransferEncoding());
+		ScanRelatedParts(view, related, ref plainPart, ref htmlPart);
+		GetAttachmentParts().Add(related);
+	}
+
+	/// <summary>
 	/// IMailMessage: the message encoding (UTF-8 unless one was set).
 	/// </summary>
 	public Encoding GetEncoding()

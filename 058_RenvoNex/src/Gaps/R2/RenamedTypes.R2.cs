@@ -53,3 +53,15 @@ global using IMailItem = IMailMessage;
 // MailMessage2/OutlookMessage2 call and its pipelines are kept (Gaps/R2/RtfTextConverter.R2.cs gives the other names).
 global using TextTransforms = RtfTextConverter;
 global using TextCodec = RtfTextConverter;
+// One step of a text conversion: the kept converter rendering names RtfConversionStep (IsComplete/Process, as PrettyPrinter
+// and MsoHtmlReader of the left-out renderings override it) ParseResult; its TextFormatWriter (= PrettyPrinter),
+// WordMarkupConverter (= MsoHtmlReader) and UrlRequestWriter override the same two members.
+global using ParseResult = RtfConversionStep;
+// The HTML element writer of the kept converter rendering: ReaderBuilder2, ExtractionOptions_StreamCopier, UrlRequestWriter,
+// WordMarkupConverter, ChunkDecoder and StreamChannel name ElementWriter ConnectionOptions2 (same ten constructor arguments:
+// writer, two flags, line widths 72/78, resolver, three flags, stream; ResourceBase.2 takes it in the slot where
+// StreamChannel overrides with ConnectionOptions2).
+global using ConnectionOptions2 = ElementWriter;
+// The plain-text writer of the same rendering: StreamChannel overrides ResourceBase.2's (TextEncodingWriter) step as
+// (EncodingStreamWriter2).
+global using EncodingStreamWriter2 = TextEncodingWriter;

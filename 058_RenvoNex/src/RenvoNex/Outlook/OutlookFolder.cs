@@ -525,7 +525,7 @@ namespace RenvoNex.Outlook
             IndexEntry indexEntry = this.store.NodeStore().GetIndex().FindEntry(itemNodeId);
             // The entry must be a direct child of this folder; an entry deeper in the tree is
             // rejected instead of being found by a search.
-            if (indexEntry.GetParentId().Id() != this.Nid.Id())
+            if (indexEntry.ParentId.Id() != this.Nid.Id())
             {
                 throw new InvalidOperationException("The item, to be deleted, doesn't belong to this outlookFolder.");
             }

@@ -2,4 +2,7 @@
 internal partial class PdfNumber
 {
     internal float Priority() { return GetIndex(); }
+
+    // the integer value setter under the name PdfSectionCollection uses (062 copy: SetIndex(int))
+    internal void SetValue(int value) { SetIndex(value); }
 }

@@ -12,7 +12,7 @@ namespace LanvoDex.Widget
     /// <summary>
     /// The pages of a document.
     /// </summary>
-    public class PdfPageCollection : IEnumerable
+    public partial class PdfPageCollection : IEnumerable
     {
         private readonly PdfDocumentBase document;
         private readonly PdfCrossTable crossTable;

@@ -13,6 +13,17 @@ internal partial class PdfReference
         return Source;
     }
 
+    public static bool NotEquals(PdfReference first, PdfReference second)
+    {
+        return AreDifferent(first, second);
+    }
+
+    // 062's spr᳸.ᜀ(reference, null): the same inequality
+    internal static bool ᜀ(PdfReference first, PdfReference second)
+    {
+        return AreDifferent(first, second);
+    }
+
     internal PdfObject Resolve()
     {
         return Target;

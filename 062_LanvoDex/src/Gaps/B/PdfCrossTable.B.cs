@@ -35,9 +35,11 @@ internal partial class PdfCrossTable
     // ResolveObject = UnwrapReference, WriteObject(obj) = ResolveReference, the flag its xref reader tests before
     // the parser's saving mode = IsResolving), under the names its 015 callers use (the name PdfFileWriter itself
     // is another compiled class, the object stream, so those callers name PdfCrossTable).
-    public static IStatusHolder ResolveObject(IStatusHolder obj)
+    // (062's copy PdfDocumentWriter2, joined to this class, names ResolveReference ResolveObject, an instance
+    // member its callers use; 015 AttachmentNameTree's static calls name UnwrapReference.)
+    public IStatusHolder ResolveObject(IStatusHolder obj)
     {
-        return UnwrapReference(obj);
+        return ResolveReference(obj);
     }
 
     public IStatusHolder WriteObject(IStatusHolder obj)

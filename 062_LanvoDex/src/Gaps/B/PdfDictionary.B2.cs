@@ -30,6 +30,11 @@ internal partial class PdfDictionary
     internal PdfObject ResolveNamedObject(PdfCrossTable crossTable, PdfName key, PdfName parentKey) { return GetValue(crossTable, key.Value, parentKey.Value); }
     // The save events under the 015 callers' names (Pdf3DAnimation, PdfFormWidget and PdfPageWidget put the handler
     // that does the pre-save work on AddChanging, PdfSection/PdfPageWidget the after-save one on AddChanged).
-    internal void AddChanging(ChangedEventHandler handler) { BeginSave += handler; }
-    internal void AddChanged(ChangedEventHandler handler) { EndSave += handler; }
+    internal void AddChanging(ChangeHandler handler) { BeginSave += handler; }
+    internal void AddChanged(ChangeHandler handler) { EndSave += handler; }
+    // 062's names for the same subscriptions (PdfAction, PdfAnnotation, PdfSignature, 062 PdfPageWidget copy;
+    // PdfSectionCollection's AddChangeHandler stands where 015's section collection calls AddChanging).
+    internal void AddBeginSaveHandler(ChangeHandler handler) { BeginSave += handler; }
+    internal void AddEndSaveHandler(ChangeHandler handler) { EndSave += handler; }
+    internal void AddChangeHandler(ChangeHandler handler) { BeginSave += handler; }
 }

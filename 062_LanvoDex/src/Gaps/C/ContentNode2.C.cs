@@ -19,4 +19,9 @@ internal partial class ContentNode2
 	private float averageArea;
 
 	private float density;
+
+	// Set by the static constructor: the index of no item and the unset extent.
+	private static int noIndex;
+
+	private static float minimalValue;
 }

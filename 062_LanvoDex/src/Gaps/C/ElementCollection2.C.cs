@@ -30,4 +30,9 @@ internal partial class ElementCollection2
 	{
 		UpdateLayout();
 	}
+
+	// Set by the static constructor: the index of no item and the unset extent.
+	private static int emptyIndex;
+
+	private static float unsetDimension;
 }

@@ -437,7 +437,7 @@ namespace LanvoDex.Graphics
 
                 if (text == null || text.Length == 0)
                 {
-                    contentStream.Length();
+                    contentStream.NextLine();
                     i++;
                     continue;
                 }

@@ -461,7 +461,7 @@ namespace LanvoDex.Graphics
 					while (enumerator.MoveNext())
 					{
 						RichTextLine current = enumerator.Current;
-						this.DrawString(current.Text(), current.Font(), pen, brush, new RectangleF(current.Location().X, current.Location().Y, 0f, 0f), format);
+						this.DrawString(current.Text, current.Font, pen, brush, new RectangleF(current.Position.X, current.Position.Y, 0f, 0f), format);
 					}
 					return;
 				}

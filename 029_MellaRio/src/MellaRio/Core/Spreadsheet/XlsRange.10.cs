@@ -67,7 +67,7 @@ namespace MellaRio.Core.Spreadsheet
 
             CellAccessor accessor = new CellAccessor(Application, worksheet);
             accessor.ResetRowColumn(Row, Column);
-            formula = accessor.GetFormula(isUseR1C1);
+            formula = accessor.GetDisplayText(isUseR1C1);
             if (formula == null)
                 return formula;
 
@@ -78,7 +78,7 @@ namespace MellaRio.Core.Spreadsheet
                 for (int column = Column; column <= lastColumn; column++)
                 {
                     accessor.ResetRowColumn(row, column);
-                    string current = accessor.GetFormula(isUseR1C1);
+                    string current = accessor.GetDisplayText(isUseR1C1);
                     if (formula != current)
                     {
                         formula = null;

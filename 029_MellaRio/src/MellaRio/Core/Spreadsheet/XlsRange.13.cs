@@ -261,7 +261,7 @@ namespace MellaRio.Core.Spreadsheet
             if (IsSingleCell)
                 return;
 
-            worksheet.MergeCells.Merge(this, MergeOperationType.Delete);
+            worksheet.MergeCells.MergeRange(this, MergeOperationType.Delete);
 
             if (clearCells)
             {
@@ -290,7 +290,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             ValidateState();
             Rectangle area = Rectangle.FromLTRB(FirstColumn - 1, FirstRow - 1, LastColumn - 1, LastRow - 1);
-            worksheet.MergeCells.RemoveMerge(area);
+            worksheet.MergeCells.ExcludeRectangle(area);
         }
 
         public void FreezePanes()

@@ -482,9 +482,9 @@ namespace MellaRio.Core.Spreadsheet
                 return string.Format("R{0}C{1}", rowNum, colNum);
 
             if (useEnglishFormat)
-                return '$' + CellKeyHelper.ix(colNum) + '$' + rowNum;
+                return '$' + CellKeyHelper.GetColumnName(colNum) + '$' + rowNum;
 
-            return CellKeyHelper.ix(colNum) + rowNum;
+            return CellKeyHelper.GetColumnName(colNum) + rowNum;
         }
 
 

@@ -198,7 +198,7 @@ namespace MellaRio.Core.Spreadsheet
 		private void AttachWorkbookStyle()
 		{
 			int iValue = ExtendedFormatIndex;
-			ExtendedFormat2 xf = m_book.InnerExtFormats.GetByIndex(iValue);
+			ExtendedFormat2 xf = m_book.InnerExtFormats.GetAt(iValue);
 			iValue = xf.GetRecordXfIndex();
 			XlsStyle style = m_book.InnerStyles.GetByXFIndex(iValue);
 			this.SubscribeNumberFormatChanged(style, new EventHandler(wrapStyle_OnNumberFormatChanged));
@@ -260,14 +260,14 @@ namespace MellaRio.Core.Spreadsheet
 			{
 				throw new ArgumentOutOfRangeException(RecordTableEnumerator.Decode("帻嬽孧屛峼崝崓嵚庝崠庩庽巀庽嵔嵬峺", _x11), RecordTableEnumerator.Decode("帻嬽孧屛峼崝崓嵚庝崠庩庽巀庽嵔嵬峺", _x11));
 			}
-			ExtendedFormat2 xfExt = m_book.InnerExtFormats.GetByIndex(index);
+			ExtendedFormat2 xfExt = m_book.InnerExtFormats.GetAt(index);
 			if ((int)xfExt.GetFormatRecord().GetXfType() != 0)
 			{
 				xfExt = xfExt.GetOwnFormat();
 			}
 			else
 			{
-				xfExt = xfExt.MergeFormat(m_book.InnerExtFormats.GetByIndex(ExtendedFormatIndex));
+				xfExt = xfExt.MergeFormat(m_book.InnerExtFormats.GetAt(ExtendedFormatIndex));
 			}
 			index = xfExt.GetExtendedIndex();
 			worksheet.CellRecords.SetCellStyle(Row, Column, index);
@@ -325,7 +325,7 @@ namespace MellaRio.Core.Spreadsheet
 			XlsStyle xlsStyle = m_book.InnerStyles.GetByXFIndex(index);
 			if (xlsStyle == null)
 			{
-				ExtendedFormat2 styleExt = m_book.InnerExtFormats.GetByIndex(index);
+				ExtendedFormat2 styleExt = m_book.InnerExtFormats.GetAt(index);
 				xlsStyle = m_book.InnerStyles.GetByXFIndex(styleExt.GetRecordXfIndex());
 				if (xlsStyle == null)
 				{
@@ -392,7 +392,7 @@ namespace MellaRio.Core.Spreadsheet
 			get
 			{
 				int iXF = ExtendedFormatIndex;
-				return m_book.InnerExtFormats.GetByIndex(iXF);
+				return m_book.InnerExtFormats.GetAt(iXF);
 			}
 		}
 		/// <summary>

@@ -138,13 +138,13 @@ namespace MellaRio.Core.Spreadsheet
 
                 if (IsSingleCell)
                 {
-                    firstRegion = worksheet.MergeCells.FindMergedRegion(rect);
+                    firstRegion = worksheet.MergeCells.LookupRecord(rect);
                     return firstRegion != null;
                 }
 
                 System.Drawing.Rectangle rect1 = new System.Drawing.Rectangle(LastColumn - 1, LastRow - 1, 0, 0);
-                firstRegion = worksheet.MergeCells.FindMergedRegion(rect);
-                MergeCellsRecord.CellRange2 secondRegion = worksheet.MergeCells.FindMergedRegion(rect1);
+                firstRegion = worksheet.MergeCells.LookupRecord(rect);
+                MergeCellsRecord.CellRange2 secondRegion = worksheet.MergeCells.LookupRecord(rect1);
 
                 if (firstRegion == null)
                     return false;
@@ -486,11 +486,11 @@ namespace MellaRio.Core.Spreadsheet
             {
                 Rectangle rect = new Rectangle(FirstColumn - 1, FirstRow - 1, 0, 0);
                 if (IsSingleCell)
-                    return worksheet.MergeCells.FindMergedRegion(rect);
+                    return worksheet.MergeCells.LookupRecord(rect);
 
                 Rectangle rect1 = new Rectangle(LastColumn - 1, LastRow - 1, 0, 0);
-                MergeCellsRecord.CellRange2 firstRegion = worksheet.MergeCells.FindMergedRegion(rect);
-                MergeCellsRecord.CellRange2 secondRegion = worksheet.MergeCells.FindMergedRegion(rect1);
+                MergeCellsRecord.CellRange2 firstRegion = worksheet.MergeCells.LookupRecord(rect);
+                MergeCellsRecord.CellRange2 secondRegion = worksheet.MergeCells.LookupRecord(rect1);
 
                 if (MergeCellsRecord.CellRange2.AreEqual(firstRegion, secondRegion))
                     return firstRegion;

@@ -191,7 +191,7 @@ namespace MellaRio.Core.Spreadsheet
                 SetNumber(result);
                 if (isDate)
                     FormatType = CellFormatType.DateTime;
-                else if (format.GetFormatString() != "")
+                else if (format.FormatString() != "")
                     FormatType = CellFormatType.Number;
                 return;
             }
@@ -199,7 +199,7 @@ namespace MellaRio.Core.Spreadsheet
             value = StripLeadingApostrophe(value);
             int index = m_book.InnerSST.AddIncrease(value);
             if (this.Record is LabelSstRecord)
-                (this.Record as LabelSstRecord).SstIndex(index);
+                (this.Record as LabelSstRecord).SetSstIndex(index);
             string oldStr = RichText.Text;
             RichText.Text = value;
             m_book.InnerSST.AddIncrease(oldStr);

@@ -292,14 +292,14 @@ namespace MellaRio.Core.Spreadsheet
             // Number format object
             CellNumberFormat number_format = m_book.InnerFormats.GetFormat(iExtNumFormatIndex);
 
-            if (number_format.GetFormatString() != Collections.RecordTableEnumerator.b("", 18))
+            if (number_format.FormatString() != Collections.RecordTableEnumerator.b("", 18))
             {
                 CellFormatType formatType = number_format.GetFormatType(value);
 
                 if (FormatType != CellFormatType.Number && formatType != CellFormatType.General)
                 {
                     // Index in format table
-                    iExtNumFormatIndex = m_book.InnerFormats.FindOrAdd(number_format.GetFormatString());
+                    iExtNumFormatIndex = m_book.InnerFormats.GetOrAddIndex(number_format.FormatString());
 
                     extFormat = extFormat.CloneSelf() as ExtendedFormat2;
                     extFormat.SetNumberFormatIndex(iExtNumFormatIndex);
@@ -496,7 +496,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 int num_fmt_index = m_book.GetExtFormat(ExtendedFormatIndex).NumberFormatIndex;
-                return m_book.InnerFormats.GetFormat(num_fmt_index).Record();
+                return m_book.InnerFormats.GetFormat(num_fmt_index).Record;
             }
         }
 

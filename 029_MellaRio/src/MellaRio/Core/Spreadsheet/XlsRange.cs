@@ -105,7 +105,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 ValidateState();
-                return CellKeyHelper.ix(FirstRow, FirstColumn, LastRow, LastColumn);
+                return CellKeyHelper.GetAddressLocal(FirstRow, FirstColumn, LastRow, LastColumn);
             }
         }
 

@@ -93,7 +93,10 @@ namespace MellaRio.Core.Spreadsheet
                     case TBIFFRecord.Font:
                         if (!convertStyles)
                         {
-                            this.mFonts.ForceAdd(AppImplementation.tex(this, (FontFormat)record));
+                            // The FONT record's body read by the font format, then kept as a workbook font.
+                            FontFormat fontRecord = new FontFormat(null, null);
+                            fontRecord.LoadFromBytes(record.Data);
+                            this.mFonts.ForceAdd(new XlsFont(AppImplementation, this.mFonts, fontRecord));
                         }
                         break;
                     case TBIFFRecord.WindowOne:

@@ -2,9 +2,9 @@
 // ExcelObjectFactory makes it with the two constructors below). Written so far: the constructors, the
 // page setup, protection defaults, name and default sizes, and the BIFF substream read and written as its
 // records, the cell table (CellRecords, new cell records, cell formats, the used range, the cell values),
-// the cell objects (Range, InnerGetCell), InsertDataTable, column widths, row heights and autofit, and the
+// the cell objects (Range, InnerGetCell), InsertDataTable, InsertArray, column widths, row heights and autofit, and the
 // sheet as the cell storages see it (IInternalWorksheet). Still to be written from the callers: the sheet
-// view (WindowTwo, panes), PageSetup (IPageSetup), names, merged cells, comments, shapes, the other IWorksheet members,
+// view (WindowTwo, panes), PageSetup (IPageSetup), names, comments, shapes, the other IWorksheet members,
 // and the formula reference updates over the cells.
 using System;
 using System.Collections.Generic;
@@ -42,6 +42,25 @@ namespace MellaRio.Core.Spreadsheet
         {
             get { return m_name; }
             set { m_name = value ?? ""; }
+        }
+
+        // The name as addresses write it: in single quotes (a quote doubled) unless it is letters, digits,
+        // underscores and periods not starting with a digit.
+        internal string QuotedName
+        {
+            get
+            {
+                bool plain = m_name.Length > 0 && !char.IsDigit(m_name[0]);
+                foreach (char c in m_name)
+                {
+                    if (!char.IsLetterOrDigit(c) && c != '_' && c != '.')
+                    {
+                        plain = false;
+                        break;
+                    }
+                }
+                return plain ? m_name : "'" + m_name.Replace("'", "''") + "'";
+            }
         }
 
         public int Index
@@ -151,6 +170,15 @@ namespace MellaRio.Core.Spreadsheet
             base.InitializeCollections();
             m_pageSetup = new XlsPageSetupBase(AppImplementation, this);
             m_cellRecords = new XlsCellRecordCollection(AppImplementation, this);
+            m_mergeCells = new MergedCellsCollection(AppImplementation, this);
+        }
+
+        // The merged areas of the sheet.
+        private MergedCellsCollection m_mergeCells;
+
+        internal MergedCellsCollection MergeCells
+        {
+            get { return m_mergeCells; }
         }
 
         // The cell table of the sheet.
@@ -382,6 +410,14 @@ namespace MellaRio.Core.Spreadsheet
             SetColumnWidth(column, pixels <= 0 ? 0 : PixelsToColumnWidth(pixels));
         }
 
+        internal void SetColumnWidthInPixels(int firstColumn, int lastColumn, int pixels)
+        {
+            for (int column = firstColumn; column <= lastColumn; column++)
+            {
+                SetColumnWidthInPixels(column, pixels);
+            }
+        }
+
         // Height of the row in points (row 1-based); a row not stored has the sheet's default height.
         internal double GetRowHeight(int row)
         {
@@ -407,6 +443,14 @@ namespace MellaRio.Core.Spreadsheet
         internal void SetRowHeightInPixels(int row, double pixels)
         {
             SetRowHeight(row, pixels * 72 / 96);
+        }
+
+        internal void SetRowHeightInPixels(int firstRow, int lastRow, double pixels)
+        {
+            for (int row = firstRow; row <= lastRow; row++)
+            {
+                SetRowHeightInPixels(row, pixels);
+            }
         }
 
         // Widens or narrows the column to the widest text of its cells from firstRow to lastRow (1-based).
@@ -511,6 +555,42 @@ namespace MellaRio.Core.Spreadsheet
                 }
             }
             return rowCount;
+        }
+
+        // Writes the values from the cell at firstRow/firstColumn (1-based) down a column (isVertical) or along a
+        // row; returns the number of values written.
+        public int InsertArray(string[] values, int firstRow, int firstColumn, bool isVertical)
+        {
+            return InsertValues(values, firstRow, firstColumn, isVertical);
+        }
+
+        public int InsertArray(int[] values, int firstRow, int firstColumn, bool isVertical)
+        {
+            return InsertValues(values, firstRow, firstColumn, isVertical);
+        }
+
+        public int InsertArray(double[] values, int firstRow, int firstColumn, bool isVertical)
+        {
+            return InsertValues(values, firstRow, firstColumn, isVertical);
+        }
+
+        public int InsertArray(DateTime[] values, int firstRow, int firstColumn, bool isVertical)
+        {
+            return InsertValues(values, firstRow, firstColumn, isVertical);
+        }
+
+        private int InsertValues(Array values, int firstRow, int firstColumn, bool isVertical)
+        {
+            if (values == null)
+                throw new ArgumentNullException("values");
+            if (firstRow < 1 || firstColumn < 1)
+                throw new ArgumentOutOfRangeException(firstRow < 1 ? "firstRow" : "firstColumn");
+            for (int i = 0; i < values.Length; i++)
+            {
+                IXLSRange cell = isVertical ? InnerGetCell(firstColumn, firstRow + i) : InnerGetCell(firstColumn + i, firstRow);
+                SetImportedValue(cell, values.GetValue(i), true);
+            }
+            return values.Length;
         }
 
         private static void SetImportedValue(IXLSRange cell, object value, bool preserveTypes)

@@ -332,7 +332,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 return null;
             }
 
-            Rectangle rect = CellKeyHelper.ix(seriesRange, true);
+            Rectangle rect = CellKeyHelper.GetRangeBounds(seriesRange);
             if (nameRange != null && !TryExpandBounds(nameRange, ref rect, !includeHiddenRows))
             {
                 return null;

@@ -220,7 +220,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			if (sheet == null)
 				throw new ArgumentNullException(RecordTableEnumerator.b("", 5));
 
-			System.Drawing.Rectangle bounds = CellKeyHelper.ix(values, true);
+			System.Drawing.Rectangle bounds = CellKeyHelper.GetRangeBounds(values);
 			bool bBubble = ChartStartType == RecordTableEnumerator.b("", 5);
 			int nSeries = Series.Count;
 			int nExtra = 0;
@@ -277,7 +277,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				nExtra++;
 
 			if (!bNoNames)
-				pNameRect = CellKeyHelper.ix(nameRange, true);
+				pNameRect = CellKeyHelper.GetRangeBounds(nameRange);
 
 			for (int nStart = 1; nStart < nSeries; nStart++)
 			{

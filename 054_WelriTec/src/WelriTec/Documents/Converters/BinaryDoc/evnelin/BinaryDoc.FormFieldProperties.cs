@@ -5,7 +5,7 @@ namespace WelriTec.Documents.Converters.BinaryDoc.evnelin
 		: WelriTec.Documents.SdtControlProperties
 	{
 		[System.Runtime.CompilerServices.SpecialName]
-		internal override WelriTec.Documents.SdtType __n5feceb66ffc86f38d952786c()
+		internal override WelriTec.Documents.SdtType GetSdtType()
 		{
 			return WelriTec.Documents.SdtType.Equation;
 		}

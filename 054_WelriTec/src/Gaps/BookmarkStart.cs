@@ -1,0 +1,12 @@
+using WelriTec.Documents;
+
+namespace WelriTec
+{
+	public partial class BookmarkStart
+	{
+		public override DocumentObjectType DocumentObjectType
+		{
+			get { return DocumentObjectType.BookmarkStart; }
+		}
+	}
+}
