@@ -37,42 +37,35 @@ internal class FlowTextElement : LayoutElement, IEnumerable, IEnumerator
             fontStyle |= TextFontStyle.Italic;
     }
 
-    internal override PointF Location
+    internal override PointF IsEnabled()
     {
-        get
-        {
-            return page.ᜀ();
-        }
-        set
-        {
-            page.ᜀ(value);
-        }
+        return page.ᜀ();
     }
 
-    internal override string Label
+    internal override void SetPosition(PointF value)
     {
-        get
-        {
-            return page.__n9ba8e90e2376b82eff7294a5();
-        }
+        page.ᜀ(value);
     }
 
-    internal override RectangleF Bounds
+    internal override string Label()
     {
-        get
-        {
-            return page.__n01485efd6a05ab365aec7ee8();
-        }
-        set
-        {
-            page.ᜀ(value);
-        }
+        return page.__n9ba8e90e2376b82eff7294a5();
+    }
+
+    internal override RectangleF GetArea()
+    {
+        return page.__n01485efd6a05ab365aec7ee8();
+    }
+
+    internal override void SetArea(RectangleF value)
+    {
+        page.ᜀ(value);
     }
 
     internal void MergeWith(FlowTextElement other)
     {
-        page.ᜀ(other.Label, other.Rectangle.Width);
-        currentBounds = RectangleF.Union(Rectangle, other.Rectangle);
+        page.ᜀ(other.Label(), other.Bounds().Width);
+        currentBounds = RectangleF.Union(Bounds(), other.Bounds());
     }
 
     internal void ClearBounds()
@@ -81,12 +74,9 @@ internal class FlowTextElement : LayoutElement, IEnumerable, IEnumerator
         currentBounds = default(RectangleF);
     }
 
-    internal override float LineHeight
+    internal override float Scale()
     {
-        get
-        {
-            return page.ᜑ().ᜐ();
-        }
+        return page.ᜑ().ᜐ();
     }
 
     internal CodeKey Format
@@ -105,12 +95,9 @@ internal class FlowTextElement : LayoutElement, IEnumerable, IEnumerator
         }
     }
 
-    internal override TextFontStyle Style
+    internal override TextFontStyle Style()
     {
-        get
-        {
-            return fontStyle;
-        }
+        return fontStyle;
     }
 
     internal Color2 State
@@ -121,37 +108,25 @@ internal class FlowTextElement : LayoutElement, IEnumerable, IEnumerator
         }
     }
 
-    internal override RectangleF Rectangle
+    internal override RectangleF Bounds()
     {
-        get
-        {
-            return currentBounds;
-        }
+        return currentBounds;
     }
 
-    internal override PointF Center
+    internal override PointF Anchor()
     {
-        get
-        {
-            RectangleF rect = Rectangle;
-            return new PointF(rect.Width / 2f + Rectangle.X, Rectangle.Height / 2f + Rectangle.Y);
-        }
+        RectangleF rect = Bounds();
+        return new PointF(rect.Width / 2f + Bounds().X, Bounds().Height / 2f + Bounds().Y);
     }
 
-    internal override float Scale
+    internal override float Opacity()
     {
-        get
-        {
-            return DefaultScale;
-        }
+        return DefaultScale;
     }
 
-    internal override float Margin
+    internal override float Width()
     {
-        get
-        {
-            return DefaultMargin;
-        }
+        return DefaultMargin;
     }
 
     public override IEnumerator GetEnumerator()
@@ -179,12 +154,9 @@ internal class FlowTextElement : LayoutElement, IEnumerable, IEnumerator
         Reset();
     }
 
-    internal override bool IsCollapsed
+    internal override bool IsSelected()
     {
-        get
-        {
-            return false;
-        }
+        return false;
     }
 
     public override object Current
@@ -195,27 +167,18 @@ internal class FlowTextElement : LayoutElement, IEnumerable, IEnumerator
         }
     }
 
-    internal override float Width
+    internal override float Weight()
     {
-        get
-        {
-            return Rectangle.Width;
-        }
+        return Bounds().Width;
     }
 
-    internal override string FontName
+    internal override string Caption()
     {
-        get
-        {
-            return page.ᜑ().ᜀ();
-        }
+        return page.ᜑ().ᜀ();
     }
 
-    internal override bool IsValid
+    internal override bool IsVisible()
     {
-        get
-        {
-            return true;
-        }
+        return true;
     }
 }

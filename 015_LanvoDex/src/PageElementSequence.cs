@@ -32,42 +32,35 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 		}
 	}
 
-	internal override PointF IsActive
+	internal override PointF IsEnabled()
 	{
-		get
-		{
-			return akxj.Location;
-		}
-		set
-		{
-			akxj.Location = value;
-		}
+		return akxj.Location;
 	}
 
-	internal override string Name
+	internal override void SetPosition(PointF value)
 	{
-		get
-		{
-			return akxj.Text;
-		}
+		akxj.Location = value;
 	}
 
-	internal override RectangleF ElementBounds
+	internal override string Label()
 	{
-		get
-		{
-			return akxj.Bounds;
-		}
-		set
-		{
-			akxj.Bounds = value;
-		}
+		return akxj.Text;
+	}
+
+	internal override RectangleF GetArea()
+	{
+		return akxj.Bounds;
+	}
+
+	internal override void SetArea(RectangleF value)
+	{
+		akxj.Bounds = value;
 	}
 
 	internal void Merge(PageElementSequence other)
 	{
-		akxj.AppendText(other.Name, other.Bounds.Width);
-		akxi = RectangleF.Union(Bounds, other.Bounds);
+		akxj.AppendText(other.Label(), other.Bounds().Width);
+		akxi = RectangleF.Union(Bounds(), other.Bounds());
 	}
 
 	internal void Clear()
@@ -76,12 +69,9 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 		akxi = default(RectangleF);
 	}
 
-	internal override float Rotation
+	internal override float Scale()
 	{
-		get
-		{
-			return akxj.Page.Size;
-		}
+		return akxj.Page.Size;
 	}
 
 	internal FontMetrics Font
@@ -100,12 +90,9 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 		}
 	}
 
-	internal override ElementFontStyle Style
+	internal override ElementFontStyle Style()
 	{
-		get
-		{
-			return akxk;
-		}
+		return akxk;
 	}
 
 	internal ArgbColor Decoration
@@ -116,37 +103,25 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 		}
 	}
 
-	internal override RectangleF Bounds
+	internal override RectangleF Bounds()
 	{
-		get
-		{
-			return akxi;
-		}
+		return akxi;
 	}
 
-	internal override PointF Origin
+	internal override PointF Anchor()
 	{
-		get
-		{
-			RectangleF rect = Bounds;
-			return new PointF(rect.Width / 2f + Bounds.X, Bounds.Height / 2f + Bounds.Y);
-		}
+		RectangleF rect = Bounds();
+		return new PointF(rect.Width / 2f + Bounds().X, Bounds().Height / 2f + Bounds().Y);
 	}
 
-	internal override float Scale
+	internal override float Opacity()
 	{
-		get
-		{
-			return akxm;
-		}
+		return akxm;
 	}
 
-	internal override float Opacity
+	internal override float Width()
 	{
-		get
-		{
-			return akxl;
-		}
+		return akxl;
 	}
 
 	public override IEnumerator GetEnumerator()
@@ -164,12 +139,9 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 		throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 11) + ToString());
 	}
 
-	internal override bool IsEnabled
+	internal override bool IsSelected()
 	{
-		get
-		{
-			return false;
-		}
+		return false;
 	}
 
 	public override object Current
@@ -180,28 +152,19 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 		}
 	}
 
-	internal override float Weight
+	internal override float Weight()
 	{
-		get
-		{
-			return Bounds.Width;
-		}
+		return Bounds().Width;
 	}
 
-	internal override string Label
+	internal override string Caption()
 	{
-		get
-		{
-			return akxj.Page.FontName;
-		}
+		return akxj.Page.FontName;
 	}
 
-	internal override bool IsVisible
+	internal override bool IsVisible()
 	{
-		get
-		{
-			return true;
-		}
+		return true;
 	}
 
 	static PageElementSequence()

@@ -49,12 +49,12 @@ class TextFlowLayout : ContentNode2
         {
             // A run cleared as a duplicate earlier in this loop has an empty name, so it is
             // skipped and never inserted.
-            if (sequence.Name.Length == 0)
+            if (sequence.Label().Length == 0)
             {
                 continue;
             }
             // Whitespace-only runs are never compared, but they are still inserted below.
-            if (sequence.Name.Trim(new char[] { ' ' }).Length > 0)
+            if (sequence.Label().Trim(new char[] { ' ' }).Length > 0)
             {
                 ArrayList overlapping = new ArrayList();
                 RectangleF bounds = sequence.Bounds();
@@ -73,10 +73,10 @@ class TextFlowLayout : ContentNode2
                         {
                             continue;
                         }
-                        string trimmed = sequence.Name.Trim(new char[] { ' ' });
+                        string trimmed = sequence.Label().Trim(new char[] { ' ' });
                         // The other run is cleared only when its trimmed text is part of this
                         // one's, e.g. "Total" inside "Total 12"; the reverse case is left alone.
-                        if (trimmed.IndexOf(other.Name.Trim(new char[] { ' ' })) == -1)
+                        if (trimmed.IndexOf(other.Label().Trim(new char[] { ' ' })) == -1)
                         {
                             continue;
                         }
@@ -86,7 +86,7 @@ class TextFlowLayout : ContentNode2
             }
             LayoutUtil.InsertElement(sequence, true);
             // The run is taken out again if its name is empty after insertion.
-            if (sequence.Name == "")
+            if (sequence.Label() == "")
             {
                 LayoutUtil.RemoveElement(sequence);
             }

@@ -14,16 +14,16 @@
             IParser<CssLength2> lengthParser = new CssLengthParser(true);
             switch (token.Type)
             {
-                // matrix takes exactly six values in order a, b, c, d, e, f; each call to wer()
+                // matrix takes exactly six values in order a, b, c, d, e, f; each call to Next()
                 // consumes the next argument.
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionMatrix:
                 {
-                    float a = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    float b = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    float c = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    float d = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    float e = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    float f = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
+                    float a = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    float b = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    float c = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    float d = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    float e = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    float f = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
 
                     non.umr(new MatrixFunction(a, b, c, d, e, f));
                     break;
@@ -33,7 +33,7 @@
                 // repeated as the Y value here.
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionTranslate:
                 {
-                    float translateX = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
+                    float translateX = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
                     if (tokenizer.MoveNext())
                     {
                         // The Y value is read through a different tokenizer member than the first
@@ -48,7 +48,7 @@
                 }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionScaleZ:
                 {
-                    non.umr(new ScaleZFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                    non.umr(new ScaleZFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                     break;
                 }
                 // The 3D forms first consume the opening bracket twice, once by pattern and once
@@ -59,12 +59,12 @@
                     tokenizer.wer(TokenPattern.GetOrCreate(LanvoDex.General.Paper.Css.Parser.TokenType.LeftRoundBracket));
                     tokenizer.wer(new LanvoDex.General.Paper.Css.Parser.TokenType[] { LanvoDex.General.Paper.Css.Parser.TokenType.LeftRoundBracket });
 
-                    var x = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var y = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var z = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
+                    var x = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var y = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var z = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
                     // The angle comes after the three axis components, so rotate3d(1, 0, 0, 45deg)
                     // yields x=1, y=0, z=0, angle=45.
-                    var angle = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
+                    var angle = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
 
                     non.umr(new Rotate3DFunction(x, y, z, angle));
                     break;
@@ -73,7 +73,7 @@
                 // the one-argument form, and scale(2, 3) gives X=2 and Y=3.
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionScale:
                 {
-                    float scaleX = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
+                    float scaleX = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
                     if (tokenizer.MoveNext())
                     {
                         non.umr(new ScaleFunction(scaleX, lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.__n4e07408562bedb8b60ce05c1()).NumericValue()));
@@ -86,12 +86,12 @@
                 }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionTranslateY:
                     {
-                        non.umr(new TranslateYFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                        non.umr(new TranslateYFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                         break;
                     }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionSkewY:
                     {
-                        non.umr(new SkewYFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                        non.umr(new SkewYFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                         break;
                     }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionScale3D:
@@ -99,41 +99,41 @@
                     tokenizer.wer(TokenPattern.GetOrCreate(LanvoDex.General.Paper.Css.Parser.TokenType.LeftRoundBracket));
                     tokenizer.wer(new LanvoDex.General.Paper.Css.Parser.TokenType[] { LanvoDex.General.Paper.Css.Parser.TokenType.LeftRoundBracket });
 
-                    var x = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var y = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var z = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
+                    var x = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var y = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var z = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
 
                     non.umr(new Scale3DFunction(x, y, z));
                     break;
                 }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionRotateX:
                     {
-                        non.umr(new RotateXFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                        non.umr(new RotateXFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                         break;
                     }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionScaleX:
                 {
-                    non.umr(new ScaleXFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                    non.umr(new ScaleXFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                     break;
                 }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionScaleY:
                 {
-                    non.umr(new ScaleYFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                    non.umr(new ScaleYFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                     break;
                 }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionRotateZ:
                     {
-                        non.umr(new RotateZFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                        non.umr(new RotateZFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                         break;
                     }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionRotateY:
                     {
-                        non.umr(new RotateYFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                        non.umr(new RotateYFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                         break;
                     }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionTranslateZ:
                     {
-                        non.umr(new TranslateZFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                        non.umr(new TranslateZFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                         break;
                     }
                 // matrix3d needs all sixteen values, read row by row from m11 to m44. There is no
@@ -144,22 +144,22 @@
                     tokenizer.wer(TokenPattern.GetOrCreate(LanvoDex.General.Paper.Css.Parser.TokenType.LeftRoundBracket));
                     tokenizer.wer(new LanvoDex.General.Paper.Css.Parser.TokenType[] { LanvoDex.General.Paper.Css.Parser.TokenType.LeftRoundBracket });
 
-                    var m11 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m12 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m13 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m14 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m21 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m22 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m23 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m24 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m31 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m32 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m33 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m34 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m41 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m42 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m43 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var m44 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
+                    var m11 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m12 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m13 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m14 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m21 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m22 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m23 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m24 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m31 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m32 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m33 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m34 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m41 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m42 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m43 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var m44 = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
 
                     non.umr(new Matrix3DFunction(m11, m12, m13, m14, m21, m22, m23, m24, m31, m32, m33, m34, m41, m42,
                         m43, m44));
@@ -167,24 +167,24 @@
                 }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionTranslateX:
                 {
-                    non.umr(new TranslateXFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                    non.umr(new TranslateXFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                     break;
                 }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionRotate:
                 {
-                    non.umr(new RotateFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                    non.umr(new RotateFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                     break;
                 }
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionSkewX:
                     {
-                        non.umr(new SkewXFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue()));
+                        non.umr(new SkewXFunction(lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue()));
                         break;
                     }
                 // skew also takes an optional Y angle; when it is absent the single-argument form
                 // is built.
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFunctionSkew:
                 {
-                    float skewX = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
+                    float skewX = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
                     if (tokenizer.MoveNext())
                     {
                         non.umr(new SkewFunction(skewX, lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.__n4e07408562bedb8b60ce05c1()).NumericValue()));
@@ -200,9 +200,9 @@
                     tokenizer.wer(TokenPattern.GetOrCreate(LanvoDex.General.Paper.Css.Parser.TokenType.LeftRoundBracket));
                     tokenizer.wer(new LanvoDex.General.Paper.Css.Parser.TokenType[] { LanvoDex.General.Paper.Css.Parser.TokenType.LeftRoundBracket });
 
-                    var x = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var y = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
-                    var z = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.wer()).NumericValue();
+                    var x = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var y = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
+                    var z = lengthParser.__n5feceb66ffc86f38d952786c(tokenizer.Next()).NumericValue();
 
                     non.umr(new Translate3DFunction(x, y, z));
                     break;

@@ -229,7 +229,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
                 NumericPrimitive patternType = patternDict.GetItem(new PdfName("PatternType")) as NumericPrimitive;
                 NumericPrimitive paintType = patternDict.GetItem(new PdfName("PaintType")) as NumericPrimitive;
                 NumericPrimitive tilingType = patternDict.GetItem(new PdfName("TilingType")) as NumericPrimitive;
-                if (patternType != null && patternType.IntValue() == 2)
+                if (patternType != null && patternType.IntValue == 2)
                 {
                     PdfDictionary shading;
                     if (patternDict.GetItem("Shading") is PdfReference)
@@ -251,11 +251,11 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
                         }
                     }
                 }
-                else if (patternType != null && patternType.IntValue() == 1)
+                else if (patternType != null && patternType.IntValue == 1)
                 {
-                    if (paintType != null && paintType.IntValue() == 2)
+                    if (paintType != null && paintType.IntValue == 2)
                     {
-                        if (tilingType != null && tilingType.IntValue() == 1)
+                        if (tilingType != null && tilingType.IntValue == 1)
                         {
                             this.fillBrush = new HatchBrush(HatchStyle.DiagonalCross, GetPatternColor(), Color.FromArgb(0, 0, 0, 0));
                         }

@@ -49,7 +49,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             return;
 
         NumericPrimitive flags = field.ᜈ(PdfNamedAction.b("", 12)) as NumericPrimitive;
-        if (flags != null && flags.IntValue() == 4)
+        if (flags != null && flags.IntValue == 4)
             BuildFieldAppearance(field, bounds);
     }
 
@@ -132,7 +132,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         {
             int alignment = 0;
             if (field.ᜆ(PdfNamedAction.b("", 7)) && field.ᜈ(PdfNamedAction.b("", 7)) is NumericPrimitive)
-                alignment = (field.ᜈ(PdfNamedAction.b("", 7)) as NumericPrimitive).IntValue();
+                alignment = (field.ᜈ(PdfNamedAction.b("", 7)) as NumericPrimitive).IntValue;
 
             switch (alignment)
             {
@@ -171,7 +171,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             {
                 NumericPrimitive rotate = characteristics.ᜈ(PdfNamedAction.b("", 7)) as NumericPrimitive;
                 if (rotate != null)
-                    rotation = rotate.IntValue();
+                    rotation = rotate.IntValue;
             }
         }
 
@@ -179,14 +179,14 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         {
             NumericPrimitive pageRotate = field.ᜈ(PdfNamedAction.b("", 7)) as NumericPrimitive;
             if (pageRotate != null)
-                rotation = (GetPageRotation() + pageRotate.IntValue()) % 360;
+                rotation = (GetPageRotation() + pageRotate.IntValue) % 360;
         }
 
         if ((state == PdfNamedAction.b("", 7) || state == PdfNamedAction.b("", 7)) && field.ᜆ(PdfNamedAction.b("", 7)))
         {
             NumericPrimitive annotationRotate = field.ᜈ(PdfNamedAction.b("", 7)) as NumericPrimitive;
             if (annotationRotate != null)
-                rotation = annotationRotate.IntValue();
+                rotation = annotationRotate.IntValue;
         }
 
         if (stream != null && !stream.ᜆ(PdfNamedAction.b("", 7)))

@@ -91,7 +91,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             int quadding = 0;
             if (field.GetItem(PdfNamedAction.b("", 11)) is NumericPrimitive)
             {
-                quadding = (field.GetItem(PdfNamedAction.b("", 11)) as NumericPrimitive).IntValue();
+                quadding = (field.GetItem(PdfNamedAction.b("", 11)) as NumericPrimitive).IntValue;
             }
             SizeF sizeF = new SizeF(0f, 0f);
             if (!string.IsNullOrEmpty(fontName) && fontSize > 0f)

@@ -60,7 +60,7 @@ internal partial class GraphicsRenderer : System.IDisposable, DocumentContext3 {
                         {
                             matrix = appearance.GetValue(LanvoDex.Actions.PdfNamedAction.b(calt.nine.b, 7)) as PdfArray;
                         }
-                        if (matrix != null && (matrix.GetItem(2) as NumericPrimitive).IntValue() == -1 && rotation == 90)
+                        if (matrix != null && (matrix.GetItem(2) as NumericPrimitive).IntValue == -1 && rotation == 90)
                         {
                             GetGraphics().ScaleTransform(bounds.Height / box.Width, bounds.Width / box.Height);
                         }

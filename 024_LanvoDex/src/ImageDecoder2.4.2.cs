@@ -105,12 +105,12 @@ using Color = System.Drawing.Color;
 				if (first is PdfArray)
 				{
 					PdfArray inner = first as PdfArray;
-					if (inner.GetCount() > 0 && inner.GetItem(0) is PdfNumber && (inner.GetItem(0) as PdfNumber).IntValue() == 1)
+					if (inner.GetCount() > 0 && inner.GetItem(0) is PdfNumber && (inner.GetItem(0) as PdfNumber).IntValue == 1)
 					{
 						zeroColor = Color.White;
 						if (dictionary.GetValue(LanvoDex.Annotations.Pdf3DActivation.b("", 0)) is PdfNumber)
 						{
-							oneColor = Color.FromArgb((dictionary.GetValue(LanvoDex.Annotations.Pdf3DActivation.b("", 0)) as PdfNumber).IntValue());
+							oneColor = Color.FromArgb((dictionary.GetValue(LanvoDex.Annotations.Pdf3DActivation.b("", 0)) as PdfNumber).IntValue);
 						}
 						else
 						{
@@ -118,7 +118,7 @@ using Color = System.Drawing.Color;
 						}
 					}
 				}
-				else if (first is PdfNumber && (first as PdfNumber).IntValue() == 1)
+				else if (first is PdfNumber && (first as PdfNumber).IntValue == 1)
 				{
 					zeroColor = Color.White;
 					oneColor = Color.Black;

@@ -107,14 +107,14 @@ internal partial class ImageDecoder2
             {
                 if (range.Count() > 0 && range.Get(0) is PdfNumber)
                 {
-                    int low = (range.Get(0) as PdfNumber).IntValue();
-                    int high = (range.Get(1) as PdfNumber).IntValue();
+                    int low = (range.Get(0) as PdfNumber).IntValue;
+                    int high = (range.Get(1) as PdfNumber).IntValue;
                     if (low == 1 && high == 0)
                     {
                         backgroundColor = Color.FromArgb(0, 255, 255, 255);
                         if (imageDictionary.GetValue("ColorSpace") != null && imageDictionary.GetValue("ColorSpace") is PdfNumber)
                         {
-                            foregroundColor = Color.FromArgb((imageDictionary.GetValue("ColorSpace") as PdfNumber).IntValue());
+                            foregroundColor = Color.FromArgb((imageDictionary.GetValue("ColorSpace") as PdfNumber).IntValue);
                         }
                         else
                         {
@@ -125,7 +125,7 @@ internal partial class ImageDecoder2
                     {
                         if (imageDictionary.GetValue("D") != null && imageDictionary.GetValue("D") is PdfNumber)
                         {
-                            backgroundColor = Color.FromArgb((imageDictionary.GetValue("D") as PdfNumber).IntValue());
+                            backgroundColor = Color.FromArgb((imageDictionary.GetValue("D") as PdfNumber).IntValue);
                         }
                         else
                         {
@@ -135,7 +135,7 @@ internal partial class ImageDecoder2
                     }
                 }
             }
-            else if (first is PdfNumber && (first as PdfNumber).IntValue() == 1)
+            else if (first is PdfNumber && (first as PdfNumber).IntValue == 1)
             {
                 backgroundColor = Color.White;
                 foregroundColor = Color.Black;

@@ -163,7 +163,7 @@ internal partial class ImageDecoder2
 
 		if (dic == null || !dic.ContainsKey(""))
 			return 1;
-		return (dic.GetValue("") as PdfNumber).IntValue();
+		return (dic.GetValue("") as PdfNumber).IntValue;
 	}
 
 	internal int ReadRotationFallback()
@@ -179,7 +179,7 @@ internal partial class ImageDecoder2
 
 		if (dic == null || !dic.ContainsKey(""))
 			return 1;
-		return (dic.GetValue("") as PdfNumber).IntValue();
+		return (dic.GetValue("") as PdfNumber).IntValue;
 	}
 
 	internal string Label()

@@ -693,7 +693,7 @@ internal partial class PdfCrossTable : IDisposable
             return obj;
         }
 
-        PdfPageBase page = (this.Document as LoadedPdfDocument).Pages.ᜄ(dictionary);
+        PdfPageBase page = (this.Document as LoadedPdfDocument).Pages.GetPage(dictionary);
         obj = ((BrilaLioWrapper)page).Element;
         PdfObjectTable table = this.Document.PdfObjects;
         int index = table.IndexOf(dictionary);
@@ -835,8 +835,8 @@ internal partial class PdfCrossTable : IDisposable
             this.Catalog.ᜀ(PdfNamedAction.DecodeString("", 4), reference);
         }
 
-        security.ᜀ(encryptDictionary);
-        this.Catalog.ᜀ(PdfNamedAction.DecodeString("", 4), (IStatusHolder)security.ᜀ());
+        security.Encryptor.WriteToDictionary(encryptDictionary);
+        this.Catalog.ᜀ(PdfNamedAction.DecodeString("", 4), (IStatusHolder)security.Encryptor.EncryptionDictionary);
         this.Catalog.ᜀ(PdfNamedAction.DecodeString("", 4), new PdfReference(encryptDictionary));
     }
 
@@ -1081,7 +1081,7 @@ internal partial class PdfCrossTable : IDisposable
                 || PdfNewDocument.ConformanceLevel == PdfConformanceLevel.Pdf_X1A2001)
             {
                 PdfSecurity security = this.document.Security;
-                this.Catalog.ᜀ(PdfNamedAction.DecodeString("", 0), (IStatusHolder)security.ᜀ());
+                this.Catalog.ᜀ(PdfNamedAction.DecodeString("", 0), (IStatusHolder)security.Encryptor.EncryptionDictionary);
             }
         }
 

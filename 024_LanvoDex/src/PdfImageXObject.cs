@@ -163,12 +163,12 @@ internal partial class PdfImageXObject {
             var range = decode.Get(0) as PdfArray;
             if (range != null) {
                 if (range.Count() > 0 && range.Get(0) is NumericPrimitive) {
-                    var low = (range.Get(0) as NumericPrimitive).IntValue();
-                    var high = (range.Get(1) as NumericPrimitive).IntValue();
+                    var low = (range.Get(0) as NumericPrimitive).IntValue;
+                    var high = (range.Get(1) as NumericPrimitive).IntValue;
                     if (low == 1 && high == 0) {
                         background = Color.FromArgb(0, 255, 255, 255);
                         if (imageDict.GetValue(PdfNamedAction.b("", 11)) != null && imageDict.GetValue(PdfNamedAction.b("", 11)) is NumericPrimitive) {
-                            foreground = Color.FromArgb((imageDict.GetValue(PdfNamedAction.b("", 11)) as NumericPrimitive).IntValue());
+                            foreground = Color.FromArgb((imageDict.GetValue(PdfNamedAction.b("", 11)) as NumericPrimitive).IntValue);
                         }
                         else {
                             foreground = Color.Black;
@@ -176,7 +176,7 @@ internal partial class PdfImageXObject {
                     }
                     else if (low == 0 && high == 1) {
                         if (imageDict.GetValue(PdfNamedAction.b("", 11)) != null && imageDict.GetValue(PdfNamedAction.b("", 11)) is NumericPrimitive) {
-                            background = Color.FromArgb((imageDict.GetValue(PdfNamedAction.b("", 11)) as NumericPrimitive).IntValue());
+                            background = Color.FromArgb((imageDict.GetValue(PdfNamedAction.b("", 11)) as NumericPrimitive).IntValue);
                         }
                         else {
                             background = Color.Black;
@@ -185,7 +185,7 @@ internal partial class PdfImageXObject {
                     }
                 }
             }
-            else if (decode.Get(0) is NumericPrimitive && (decode.Get(0) as NumericPrimitive).IntValue() == 1) {
+            else if (decode.Get(0) is NumericPrimitive && (decode.Get(0) as NumericPrimitive).IntValue == 1) {
                 background = Color.White;
                 foreground = Color.Black;
             }

@@ -110,7 +110,7 @@ internal class ShadingRenderer {
                               if (shadingDictionary.jrd(LanvoDex.Actions.PdfNamedAction.b("", 5)) != null && shadingDictionary.jrd(LanvoDex.Actions.PdfNamedAction.b("", 5)) is PdfNumber)
                               {
                                         shadingType = shadingDictionary.jrd(LanvoDex.Actions.PdfNamedAction.b("", 5)) as PdfNumber;
-                                        int type = shadingType.IntValue();
+                                        int type = shadingType.IntValue;
                                         switch (type)
                                         {
                                                   case 2:
@@ -315,7 +315,7 @@ internal class ShadingRenderer {
           {
                     if (shadingDictionary != null && shadingDictionary.jrd(LanvoDex.Actions.PdfNamedAction.b("", 16)) != null && shadingDictionary.jrd(LanvoDex.Actions.PdfNamedAction.b("", 16)) is PdfNumber)
                     {
-                              int type = (shadingType = shadingDictionary.jrd(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfNumber).IntValue();
+                              int type = (shadingType = shadingDictionary.jrd(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfNumber).IntValue;
                               switch (type)
                               {
                                         case 2:
@@ -331,7 +331,7 @@ internal class ShadingRenderer {
           {
                     if (shadingDictionary != null && shadingDictionary.jrd(LanvoDex.Actions.PdfNamedAction.b("", 16)) != null && shadingDictionary.jrd(LanvoDex.Actions.PdfNamedAction.b("", 16)) is PdfNumber)
                     {
-                              int type = (shadingType = shadingDictionary.jrd(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfNumber).IntValue();
+                              int type = (shadingType = shadingDictionary.jrd(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfNumber).IntValue;
                               switch (type)
                               {
                                         case 2:

@@ -10,7 +10,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 /// </summary>
 [RecordTypeAttribute(TBIFFRecord.BoolErr)]
 [CLSCompliant(false)]
-internal class BoolErrRecord : BiffRecordBase, IValueHolder2
+internal class BoolErrRecord : ChartCoordinateRecordBase, IValueHolder2
 {
     #region Fields
 
@@ -49,7 +49,7 @@ internal class BoolErrRecord : BiffRecordBase, IValueHolder2
     /// <summary>
     /// Gets the actual size of the structure in the file.
     /// </summary>
-    public override int GetRecordSize
+    public override int MinimumRecordSize
     {
         get { return 8; }
     }
@@ -58,7 +58,7 @@ internal class BoolErrRecord : BiffRecordBase, IValueHolder2
     /// <summary>
     /// Gets the length of the BIFF record data, in bytes.
     /// </summary>
-    public override int GetDataSize
+    public override int MaximumRecordSize
     {
         get { return 8; }
     }
@@ -73,13 +73,13 @@ internal class BoolErrRecord : BiffRecordBase, IValueHolder2
 
     #region Protected
 
-    protected override void ReadFields(DataProvider provider, int arrayIndex, ExcelVersion version)
+    protected override void ReadExtraData(DataProvider provider, int arrayIndex, ExcelVersion version)
     {
         m_value = provider.ReadByte(arrayIndex);
         m_type = provider.ReadByte(arrayIndex + 1);
     }
 
-    protected override void WriteFields(DataProvider provider, int arrayIndex, ExcelVersion version)
+    protected override void WriteExtraData(DataProvider provider, int arrayIndex, ExcelVersion version)
     {
         provider.WriteByte(arrayIndex, m_value);
         provider.WriteByte(arrayIndex + 1, m_type);
@@ -93,7 +93,7 @@ internal class BoolErrRecord : BiffRecordBase, IValueHolder2
     /// Returns data record length without headers.
     /// </summary>
     /// <returns></returns>
-    public override int ComputeSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         int loc = 8;
 

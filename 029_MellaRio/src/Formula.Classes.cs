@@ -1,6 +1,6 @@
 [RecordType(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Formula)]
 [System.CLSCompliant(false)]
-internal class FormulaRecord : BiffRecordBase, BiffRecord3, System.ICloneable, IRecordValue, IPtgWriter
+internal class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, System.ICloneable, IRecordValue, IPtgWriter
 {
 	#region Fields
 	private static readonly double DefaultValue;
@@ -118,7 +118,7 @@ internal class FormulaRecord : BiffRecordBase, BiffRecord3, System.ICloneable, I
 	}
 	#endregion
 	#region Overrided
-	public override int FixedPayloadSize
+	public override int MinimumRecordSize
 	{
 		get
 		{
@@ -244,7 +244,7 @@ internal class FormulaRecord : BiffRecordBase, BiffRecord3, System.ICloneable, I
 		extendedData1 = -1;
 	}
 	#endregion
-	protected override void ReadRecordData(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version)
+	protected override void ReadExtraData(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version)
 	{
 		doubleValue = provider.ReadDouble(offset);
 		offset += 8;
@@ -270,7 +270,7 @@ internal class FormulaRecord : BiffRecordBase, BiffRecord3, System.ICloneable, I
 			offset += 4;
 		}
 	}
-	protected override void WriteRecordData(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version)
+	protected override void WriteExtraData(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version)
 	{
 		// This must run before tokensLength is written, so the stored length matches the bytes for
 		// this version. It also resets isVolatile.
@@ -335,7 +335,7 @@ internal class FormulaRecord : BiffRecordBase, BiffRecord3, System.ICloneable, I
 	{
 		doubleValue = BuildNumericResult(code, isError);
 	}
-	public override int GetSize(MellaRio.ExcelVersion version)
+	public override int GetStoreSize(MellaRio.ExcelVersion version)
 	{
 		// 22 fixed bytes plus the formula size from DataValidationRecord; non-97 layouts add 12.
 		int size = 22 + DataValidationRecord.GetFormulasSize(tokens, version, true);

@@ -8,7 +8,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.Number)]
-internal class NumberRecord : BiffRecordBase, IRecordValue, IValueHolder2
+internal class NumberRecord : ChartCoordinateRecordBase, IRecordValue, IValueHolder2
 {
     double xnum;
 
@@ -18,17 +18,17 @@ internal class NumberRecord : BiffRecordBase, IRecordValue, IValueHolder2
         set { xnum = value; }
     }
 
-    public override int GetRecordSize
+    public override int MinimumRecordSize
     {
         get { return 14; }
     }
 
-    public override int __n4e07408562bedb8b60ce05c1
+    public int __n4e07408562bedb8b60ce05c1
     {
         get { return 14; }
     }
 
-    public override int GetDefaultSize
+    public override int MaximumRecordSize
     {
         get { return 14; }
     }
@@ -40,17 +40,17 @@ internal class NumberRecord : BiffRecordBase, IRecordValue, IValueHolder2
 
     public NumberRecord() { }
 
-    protected override void ReadData(DataProvider provider, int iOffset, ExcelVersion version)
+    protected override void ReadExtraData(DataProvider provider, int iOffset, ExcelVersion version)
     {
         xnum = provider.ReadDouble(iOffset);
     }
 
-    protected override void WriteData(DataProvider provider, int iOffset, ExcelVersion version)
+    protected override void WriteExtraData(DataProvider provider, int iOffset, ExcelVersion version)
     {
         provider.WriteDouble(iOffset, xnum);
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         int len = 0;
         switch (version)

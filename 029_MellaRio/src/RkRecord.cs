@@ -8,7 +8,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [RecordType(TBIFFRecord.RK)]
 [CLSCompliant(false)]
-internal class RkRecord : BiffRecordBase, IRecordValue, IValueHolder2
+internal class RkRecord : ChartCoordinateRecordBase, IRecordValue, IValueHolder2
 {
 	#region Fields
 
@@ -77,7 +77,7 @@ internal class RkRecord : BiffRecordBase, IRecordValue, IValueHolder2
 	/// <summary>
 	/// Minimum size of the record, in bytes.
 	/// </summary>
-	public override int RecordSize
+	public override int MinimumRecordSize
 	{
 		get { return 10; }
 	}
@@ -85,7 +85,7 @@ internal class RkRecord : BiffRecordBase, IRecordValue, IValueHolder2
 	/// <summary>
 	/// Stored size of the record, in bytes.
 	/// </summary>
-	public override int StoredSize
+	public override int MaximumRecordSize
 	{
 		get { return 10; }
 	}
@@ -93,7 +93,7 @@ internal class RkRecord : BiffRecordBase, IRecordValue, IValueHolder2
 	/// <summary>
 	/// Size of the value data, in bytes.
 	/// </summary>
-	public override int ValueSize
+	public int ValueSize
 	{
 		get { return 10; }
 	}
@@ -165,14 +165,14 @@ internal class RkRecord : BiffRecordBase, IRecordValue, IValueHolder2
 		SetDecodedValue((double)value);
 	}
 
-	protected override void ReadBody(DataProvider provider, int offset, ExcelVersion version)
+	protected override void ReadExtraData(DataProvider provider, int offset, ExcelVersion version)
 	{
 		m_iValue = provider.ReadInt32(offset);
 		m_bIsInteger = provider.ReadBit(offset, 1);
 		m_bDivideBy100 = provider.ReadBit(offset, 0);
 	}
 
-	protected override void WriteBody(DataProvider provider, int offset, ExcelVersion version)
+	protected override void WriteExtraData(DataProvider provider, int offset, ExcelVersion version)
 	{
 		provider.WriteInt32(offset, m_iValue);
 		provider.WriteBit(offset, m_bIsInteger, 1);
@@ -184,7 +184,7 @@ internal class RkRecord : BiffRecordBase, IRecordValue, IValueHolder2
 	/// </summary>
 	/// <param name="version">Excel version.</param>
 	/// <returns>Size in bytes.</returns>
-	public override int SizeForVersion(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		int iSize = 10;
 

@@ -196,7 +196,7 @@ internal partial class WorksheetXmlWriter5
         {
             StreamList = new List<Stream>();
 
-            XlsWorksheetsCollection workSheets = workbook.InnerWorksheets;
+            MellaRio.Collections.WorksheetsCollection workSheets = workbook.InnerWorksheets;
             int sheetsCount = workSheets.Count;
             for (int i = 0; i < sheetsCount; i++)
             {

@@ -241,7 +241,7 @@ internal partial class BorderReader : XlsObject
             throw new ArgumentNullException("");
         }
         FormulaUtil             formulaUtil        = book.FormulaUtil;
-        XlsWorksheetsCollection innerWorksheets    = book.InnerWorksheets;
+        MellaRio.Collections.WorksheetsCollection innerWorksheets    = book.InnerWorksheets;
         formulaUtil.NumberFormat = NumberFormatInfo.InvariantInfo;
         foreach (KeyValuePair<long, CellRecord> item in pendingFormulas)
         {

@@ -5,7 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 
 [DefaultMember("Item")]
-internal class CellCollection : IDisposable
+internal class LayoutCellCollection : IDisposable
 {
     private Dictionary<int, Cell> cells = new Dictionary<int, Cell>();
     private float width = 0f;
@@ -121,18 +121,18 @@ internal class CellCollection : IDisposable
         return rowFormat;
     }
 
-    public CellCollection()
+    public LayoutCellCollection()
     {
         cells = new Dictionary<int, Cell>();
     }
 
-    public CellCollection(LayoutStateScope format)
+    public LayoutCellCollection(LayoutStateScope format)
         : this()
     {
         rowFormat = format;
     }
 
-    public CellCollection(float rowWidth)
+    public LayoutCellCollection(float rowWidth)
     {
         width = rowWidth;
     }
@@ -163,9 +163,9 @@ internal class CellCollection : IDisposable
     /// <summary>
     /// Copies the format and row flags only. Cells, indents and width are not carried over.
     /// </summary>
-    public CellCollection Clone()
+    public LayoutCellCollection Clone()
     {
-        CellCollection oRow = new CellCollection(rowFormat);
+        LayoutCellCollection oRow = new LayoutCellCollection(rowFormat);
         oRow.autoWidth = this.GetAutoWidth();
         oRow.emptyCell = this.GetEmptyCell();
         oRow.spanning = this.GetSpanning();

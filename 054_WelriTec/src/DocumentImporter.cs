@@ -15,7 +15,7 @@ internal class DocumentImporter
 
     private readonly sprṌ elementFactory;
 
-    private readonly SectionCollection sections;
+    private readonly RunSectionCollection sections;
 
     private readonly ResourceStore resources;
 
@@ -95,7 +95,7 @@ internal class DocumentImporter
     {
         paragraphList = new ArrayList();
         elementFactory = new sprṌ();
-        sections = new SectionCollection();
+        sections = new RunSectionCollection();
         resources = new ResourceStore();
         rawReader = new RawStreamReader(stream);
         document = targetDocument;
@@ -980,7 +980,7 @@ internal class DocumentImporter
         return elementFactory;
     }
 
-    internal SectionCollection SectionListProperty()
+    internal RunSectionCollection SectionListProperty()
     {
         return sections;
     }

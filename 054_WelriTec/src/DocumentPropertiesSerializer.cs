@@ -379,12 +379,12 @@ internal class DocumentPropertiesSerializer
 	/// <summary>
 	/// Writes a built-in document property.
 	/// </summary>
-	private void WriteProperty(DocumentProperty property)
+	private void WriteProperty(WelriTec.DocumentProperty property)
 	{
 		WriteProperty(property, false);
 	}
 
-	private void WriteProperty(DocumentProperty property, bool isDocumentSummary)
+	private void WriteProperty(WelriTec.DocumentProperty property, bool isDocumentSummary)
 	{
 		if (property == null)
 			return;

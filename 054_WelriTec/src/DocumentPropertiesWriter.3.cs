@@ -409,12 +409,12 @@ internal class DocumentPropertiesWriter
             WriteProperty(builtinProperties.DocumentHash[key], true);
     }
 
-    private void WriteProperty(DocumentProperty property)
+    private void WriteProperty(WelriTec.DocumentProperty property)
     {
         WriteProperty(property, false);
     }
 
-    private void WriteProperty(DocumentProperty property, bool isDocumentSummary)
+    private void WriteProperty(WelriTec.DocumentProperty property, bool isDocumentSummary)
     {
         if (property == null)
             return;

@@ -418,12 +418,12 @@ internal class DocumentPropertyWriter
         }
     }
 
-    private void WriteSummaryProperty(DocumentProperty property)
+    private void WriteSummaryProperty(WelriTec.DocumentProperty property)
     {
         this.WriteBuiltinProperty(property, false);
     }
 
-    private void WriteBuiltinProperty(DocumentProperty property, bool isDocumentSummary)
+    private void WriteBuiltinProperty(WelriTec.DocumentProperty property, bool isDocumentSummary)
     {
         if (property == null)
         {

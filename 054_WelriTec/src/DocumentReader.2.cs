@@ -20,7 +20,7 @@ internal class DocumentReader
 
 	private readonly sprṈ styleRegistry;
 
-	private readonly SectionCollection sectionList;
+	private readonly RunSectionCollection sectionList;
 
 	private readonly hn importOptions;
 
@@ -100,7 +100,7 @@ internal class DocumentReader
 	{
 		paragraphs = new ArrayList();
 		styleRegistry = new sprṈ();
-		sectionList = new SectionCollection();
+		sectionList = new RunSectionCollection();
 		importOptions = new hn();
 		tokenReader = new spr᭕(stream);
 		this.document = document;
@@ -1018,7 +1018,7 @@ internal class DocumentReader
 		return styleRegistry;
 	}
 
-	internal SectionCollection GetBookmarkList()
+	internal RunSectionCollection GetBookmarkList()
 	{
 		return sectionList;
 	}

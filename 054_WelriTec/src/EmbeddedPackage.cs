@@ -3,9 +3,9 @@ using System.IO;
 
 internal class EmbeddedPackage
 {
-	private readonly ListLevelCollection parts = new ListLevelCollection();
+	private readonly NamedEntryCollection parts = new NamedEntryCollection();
 
-	public ListLevelCollection Parts
+	public NamedEntryCollection Parts
 	{
 		get
 		{
@@ -19,7 +19,7 @@ internal class EmbeddedPackage
 
 	public EmbeddedPackage(string path)
 	{
-		this.parts = new ListLevelCollection();
+		this.parts = new NamedEntryCollection();
 		using (Stream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
 		{
 			this.Load(stream);

@@ -1,14 +1,14 @@
 using System;
 using WelriTec.Fields;
 
-internal class HeaderFooter : LayoutElement3
+internal class LayoutHeaderFooter : LayoutElement3
 {
 	// Fields
 	private readonly NoteKind storyType;
 	private LayoutPosition ownerSection;
 
 	// Methods
-	internal HeaderFooter(ParseContext2 document, NoteKind type) : base(document)
+	internal LayoutHeaderFooter(ParseContext2 document, NoteKind type) : base(document)
 	{
 		this.storyType = type;
 	}
@@ -173,7 +173,7 @@ internal class HeaderFooter : LayoutElement3
 		{
 			// A missing frame is copied from the section chain; the result is stored even when it
 			// is null.
-			HeaderFooter txt = HeaderFooterCache.CloneForSection(ftn, leftRight);
+			LayoutHeaderFooter txt = HeaderFooterCache.CloneForSection(ftn, leftRight);
 			if (txt != null)
 			{
 				fr = (Class1256)txt.FirstChild();

@@ -4,34 +4,34 @@ using WelriTec.Fields;
 internal class HeaderFooterCache
 {
 	// Methods
-	internal HeaderFooter GetOrCreate(ParseContext2 ownerDoc, NoteKind storyType, bool createIfEmpty)
+	internal LayoutHeaderFooter GetOrCreate(ParseContext2 ownerDoc, NoteKind storyType, bool createIfEmpty)
 	{
 		// Story kinds 6 to 11 map to slots 0 to 5; any other kind throws here.
 		int storyIndex = GetIndex(storyType);
-		HeaderFooter txtContents = stories[storyIndex];
+		LayoutHeaderFooter txtContents = stories[storyIndex];
 		// Creation needs both a document and the flag, so an empty slot yields null otherwise.
 		if (txtContents == null && ownerDoc != null && createIfEmpty)
 		{
-			txtContents = new HeaderFooter(ownerDoc, storyType);
+			txtContents = new LayoutHeaderFooter(ownerDoc, storyType);
 			stories[storyIndex] = txtContents;
 		}
 		return txtContents;
 	}
-	internal static HeaderFooter CloneForSection(LayoutPosition ftn, bool isStart)
+	internal static LayoutHeaderFooter CloneForSection(LayoutPosition ftn, bool isStart)
 	{
 		NoteKind storyType = GetStoryType(ftn, isStart);
 		// The source comes from the first section in the chain that holds a story of this kind.
-		HeaderFooter source = FindInChain(ftn.method_53(), storyType, true);
+		LayoutHeaderFooter source = FindInChain(ftn.method_53(), storyType, true);
 		if (source == null)
 			return null;
-		HeaderFooter copy = new HeaderFooter(ftn.Owner(), storyType);
+		LayoutHeaderFooter copy = new LayoutHeaderFooter(ftn.Owner(), storyType);
 		Class1371.smethod_0(source, copy);
 		copy.SetOwnerSection(ftn);
 		return copy;
 	}
-	internal static HeaderFooter FindInChain(FieldOwner sect, NoteKind storyType, bool createIfEmpty)
+	internal static LayoutHeaderFooter FindInChain(FieldOwner sect, NoteKind storyType, bool createIfEmpty)
 	{
-		HeaderFooter result = null;
+		LayoutHeaderFooter result = null;
 		while (sect != null)
 		{
 			// No document is passed, so this lookup never creates a story, even with createIfEmpty
@@ -69,5 +69,5 @@ internal class HeaderFooterCache
 		return storyType;
 	}
 	// Fields
-	private readonly HeaderFooter[] stories = new HeaderFooter[6];
+	private readonly LayoutHeaderFooter[] stories = new LayoutHeaderFooter[6];
 }

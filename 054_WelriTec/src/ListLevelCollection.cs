@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 
-internal class ListLevelCollection : IEnumerable
+internal class NamedEntryCollection : IEnumerable
 {
 	private readonly IDictionary entries;
 
@@ -13,7 +13,7 @@ internal class ListLevelCollection : IEnumerable
 		}
 	}
 
-	public ListLevelCollection()
+	public NamedEntryCollection()
 	{
 		entries = CaseInsensitiveTableFactory.CreateCaseInsensitiveTable();
 	}

@@ -71,7 +71,7 @@ internal class RunProperties : ElementBase
 
 	internal int? FontSize;
 
-	internal UnderlineStyle Underline;
+	internal TextUnderlineAttribute Underline;
 
 	internal RunProperties()
 	{
@@ -158,7 +158,7 @@ internal class RunProperties : ElementBase
 				FontSize = stream.method_99();
 				break;
 			case 18:
-				Underline = new UnderlineStyle();
+				Underline = new TextUnderlineAttribute();
 				Underline.FromCode(stream.method_93());
 				break;
 			}
@@ -341,7 +341,7 @@ internal class RunProperties : ElementBase
 				Kerning = int.Parse(attribute.Value);
 				break;
 			case "u":
-				Underline = new UnderlineStyle();
+				Underline = new TextUnderlineAttribute();
 				Underline.string_0 = attribute.Value;
 				break;
 			case "i":

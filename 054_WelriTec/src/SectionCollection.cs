@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class SectionCollection : ArrayList
+internal class RunSectionCollection : ArrayList
 {
     internal Run this[string name]
     {

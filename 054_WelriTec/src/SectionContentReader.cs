@@ -296,7 +296,7 @@ class SectionContentReader
         return FindSection(importer, importer.SectionListProperty(), name);
     }
 
-    internal static Run FindSection(DocumentImporter doc, SectionCollection bodies, string body)
+    internal static Run FindSection(DocumentImporter doc, RunSectionCollection bodies, string body)
     {
         Run b = bodies.Find(body);
         if (b != null)

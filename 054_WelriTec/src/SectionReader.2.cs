@@ -267,7 +267,7 @@ internal class SectionReader
 		return FindSection(reader, reader.GetBookmarkList(), key);
 	}
 
-	internal static SectionInfo FindSection(DocumentReader reader, SectionCollection sections, string name) {
+	internal static SectionInfo FindSection(DocumentReader reader, RunSectionCollection sections, string name) {
 		SectionInfo section = sections.Find(name);
 		if (section != null) {
 			return section;

@@ -15,7 +15,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
         for (int rowIndex = 0; rowIndex < rowCount; rowIndex++)
         {
-            CellCollection cells = new CellCollection(scope);
+            LayoutCellCollection cells = new LayoutCellCollection(scope);
 
             WelriTec.TableRow row = table.Rows[rowIndex];
 

@@ -393,9 +393,9 @@ class StrikeType : EnumAttributeBase
     }
 }
 
-class UnderlineStyle : EnumAttributeBase
+class TextUnderlineAttribute : EnumAttributeBase
 {
-    internal UnderlineStyle()
+    internal TextUnderlineAttribute()
     {
         base.string_0 = "sng";
     }

@@ -16,19 +16,19 @@ internal struct EncodingDetector
 	public void AllocateCounts()
 	{
 		// Counts must be allocated before any Count or Detect call; one slot per character class.
-		counts = new int[CodePageTables.ClassCodePageMasks.Length];
+		counts = new int[CodePageTables.CharacterFlagTable.Length];
 	}
 
 	public static bool IsCandidate(int codePage, bool onlyValidCodePages)
 	{
 		// A hash slot of 255 means no table entry; a hit still has to be checked because different
 		// code pages can share a slot.
-		byte index = CodePageTables.CodePageHash[codePage % CodePageTables.CodePageHash.Length];
+		byte index = CodePageTables.PrimaryCodeBytes[codePage % CodePageTables.PrimaryCodeBytes.Length];
 		if (index == 255)
 		{
 			return false;
 		}
-		int tableCodePage = CodePageTables.CodePages[index].CodePage;
+		int tableCodePage = CodePageTables.CodePageTable[index].CodePage;
 		// 28598 is accepted for the 38598 entry and 54936 for the 936 entry, so each pair shares
 		// one mask bit.
 		if (tableCodePage != codePage
@@ -42,20 +42,20 @@ internal struct EncodingDetector
 			return true;
 		}
 		// With onlyValidCodePages, a code page is a candidate only if its bit is in FlagMask.
-		return (FlagMask & CodePageTables.CodePages[index].Mask) != 0;
+		return (FlagMask & CodePageTables.CodePageTable[index].Flags) != 0;
 	}
 
 	public static char[] GetCharTable()
 	{
-		return CodePageTables.CharTable.Clone() as char[];
+		return CodePageTables.ExtendedSymbolChars.Clone() as char[];
 	}
 
 	public static int[] GetCodePages()
 	{
-		int[] array = new int[CodePageTables.CodePages.Length];
-		for (int i = 0; i < CodePageTables.CodePages.Length; i++)
+		int[] array = new int[CodePageTables.CodePageTable.Length];
+		for (int i = 0; i < CodePageTables.CodePageTable.Length; i++)
 		{
-			array[i] = CodePageTables.CodePages[i].CodePage;
+			array[i] = CodePageTables.CodePageTable[i].CodePage;
 		}
 		return array;
 	}
@@ -70,14 +70,14 @@ internal struct EncodingDetector
 
 	public void CountChar(char ch)
 	{
-		counts[CodePageTables.CharClasses[ch]]++;
+		counts[CodePageTables.SecondaryCodeBytes[ch]]++;
 	}
 
 	public void CountChars(char[] buffer, int offset, int count)
 	{
 		for (int i = 0; i < count; i++)
 		{
-			counts[CodePageTables.CharClasses[buffer[offset]]]++;
+			counts[CodePageTables.SecondaryCodeBytes[buffer[offset]]]++;
 			offset++;
 		}
 	}
@@ -86,7 +86,7 @@ internal struct EncodingDetector
 	{
 		for (int i = 0; i < count; i++)
 		{
-			counts[CodePageTables.CharClasses[text[offset]]]++;
+			counts[CodePageTables.SecondaryCodeBytes[text[offset]]]++;
 			offset++;
 		}
 	}
@@ -105,7 +105,7 @@ internal struct EncodingDetector
 			maxChars -= read;
 			for (int i = 0; i < read; i++)
 			{
-				counts[CodePageTables.CharClasses[array[i]]]++;
+				counts[CodePageTables.SecondaryCodeBytes[array[i]]]++;
 			}
 		}
 	}
@@ -121,12 +121,12 @@ internal struct EncodingDetector
 			{
 				continue;
 			}
-			uint num2 = CodePageTables.ClassCodePageMasks[i];
+			uint num2 = CodePageTables.CharacterFlagTable[i];
 			// Bit 0 of a fallback mask marks a common fallback and is not a code page, so it is
 			// stripped before merging.
-			if (allowAnyFallbacks || (allowCommonFallbacks && (CodePageTables.ClassFallbackMasks[i] & 1u) != 0))
+			if (allowAnyFallbacks || (allowCommonFallbacks && (CodePageTables.SecondaryFlagTable[i] & 1u) != 0))
 			{
-				num2 |= CodePageTables.ClassFallbackMasks[i] & 0xFFFFFFFEu;
+				num2 |= CodePageTables.SecondaryFlagTable[i] & 0xFFFFFFFEu;
 			}
 			num &= num2;
 			// Once no code page is left, further classes cannot add one back.
@@ -153,34 +153,34 @@ internal struct EncodingDetector
 		{
 			for (int i = 0; i < preferredCodePages.Length; i++)
 			{
-				byte index = CodePageTables.CodePageHash[preferredCodePages[i] % CodePageTables.CodePageHash.Length];
+				byte index = CodePageTables.PrimaryCodeBytes[preferredCodePages[i] % CodePageTables.PrimaryCodeBytes.Length];
 				if (index == 255)
 				{
 					continue;
 				}
-				if ((mask & CodePageTables.CodePages[index].Mask) == 0)
+				if ((mask & CodePageTables.CodePageTable[index].Flags) == 0)
 				{
 					continue;
 				}
-				int tableCodePage = CodePageTables.CodePages[index].CodePage;
+				int tableCodePage = CodePageTables.CodePageTable[index].CodePage;
 				if (tableCodePage == preferredCodePages[i]
 					|| (tableCodePage == 38598 && preferredCodePages[i] == 28598)
 					|| (tableCodePage == 936 && preferredCodePages[i] == 54936))
 				{
 					// Clears the chosen bit so repeated calls return each code page once.
-					mask &= ~CodePageTables.CodePages[index].Mask;
+					mask &= ~CodePageTables.CodePageTable[index].Flags;
 					return preferredCodePages[i];
 				}
 			}
 		}
 		// Without a matching preference, the first table entry whose bit is set wins, so table
 		// order sets priority.
-		for (int j = 0; j < CodePageTables.CodePages.Length; j++)
+		for (int j = 0; j < CodePageTables.CodePageTable.Length; j++)
 		{
-			if ((mask & CodePageTables.CodePages[j].Mask) != 0)
+			if ((mask & CodePageTables.CodePageTable[j].Flags) != 0)
 			{
-				mask &= ~CodePageTables.CodePages[j].Mask;
-				return CodePageTables.CodePages[j].CodePage;
+				mask &= ~CodePageTables.CodePageTable[j].Flags;
+				return CodePageTables.CodePageTable[j].CodePage;
 			}
 		}
 		return 65001;
@@ -211,10 +211,10 @@ internal struct EncodingDetector
 			{
 				continue;
 			}
-			uint num2 = CodePageTables.ClassCodePageMasks[i];
-			if (allowAnyFallbacks || (allowCommonFallbacks && (CodePageTables.ClassFallbackMasks[i] & 1u) != 0))
+			uint num2 = CodePageTables.CharacterFlagTable[i];
+			if (allowAnyFallbacks || (allowCommonFallbacks && (CodePageTables.SecondaryFlagTable[i] & 1u) != 0))
 			{
-				num2 |= CodePageTables.ClassFallbackMasks[i] & 0xFFFFFFFEu;
+				num2 |= CodePageTables.SecondaryFlagTable[i] & 0xFFFFFFFEu;
 			}
 			num &= num2;
 			if (num == 0)
@@ -242,15 +242,15 @@ internal struct EncodingDetector
 		uint num = 0u;
 		int num2 = 0;
 		int num3 = 0;
-		byte index = CodePageTables.CodePageHash[codePage % CodePageTables.CodePageHash.Length];
+		byte index = CodePageTables.PrimaryCodeBytes[codePage % CodePageTables.PrimaryCodeBytes.Length];
 		if (index != 255)
 		{
-			int tableCodePage = CodePageTables.CodePages[index].CodePage;
+			int tableCodePage = CodePageTables.CodePageTable[index].CodePage;
 			if (tableCodePage == codePage
 				|| (tableCodePage == 38598 && codePage == 28598)
 				|| (tableCodePage == 936 && codePage == 54936))
 			{
-				num = CodePageTables.CodePages[index].Mask;
+				num = CodePageTables.CodePageTable[index].Flags;
 			}
 		}
 		if (num != 0)
@@ -259,7 +259,7 @@ internal struct EncodingDetector
 			{
 				// A class counts as covered only when it allows every bit of this code page's
 				// mask.
-				if (num == (CodePageTables.ClassCodePageMasks[i] & num))
+				if (num == (CodePageTables.CharacterFlagTable[i] & num))
 				{
 					num2 += counts[i];
 				}
@@ -279,7 +279,7 @@ internal struct EncodingDetector
 		if (scores == null)
 		{
 			// One extra slot past the table length; scores are reused and cleared on later calls.
-			scores = new int[CodePageTables.CodePages.Length + 1];
+			scores = new int[CodePageTables.CodePageTable.Length + 1];
 		}
 		else
 		{
@@ -294,10 +294,10 @@ internal struct EncodingDetector
 			{
 				continue;
 			}
-			uint num = CodePageTables.ClassCodePageMasks[j];
-			if (allowAnyFallbacks || (allowCommonFallbacks && (CodePageTables.ClassFallbackMasks[j] & 1u) != 0))
+			uint num = CodePageTables.CharacterFlagTable[j];
+			if (allowAnyFallbacks || (allowCommonFallbacks && (CodePageTables.SecondaryFlagTable[j] & 1u) != 0))
 			{
-				num |= CodePageTables.ClassFallbackMasks[j] & 0xFFFFFFFEu;
+				num |= CodePageTables.SecondaryFlagTable[j] & 0xFFFFFFFEu;
 			}
 			// Only the code pages inside this fixed mask are scored.
 			num &= 260038656u;
@@ -316,18 +316,18 @@ internal struct EncodingDetector
 		// Walks table entries until every bit of the fixed mask has been visited.
 		for (int k = 0; remaining != 0; k++)
 		{
-			if (CodePageTables.CodePages[k].IsPreferred && scores[k] > bestScore)
+			if (CodePageTables.CodePageTable[k].IsWindowsCodePage && scores[k] > bestScore)
 			{
 				bestScore = scores[k];
 				result = k;
 			}
-			else if (scores[k] == bestScore && CodePageTables.CodePages[k].CodePage == 1252)
+			else if (scores[k] == bestScore && CodePageTables.CodePageTable[k].CodePage == 1252)
 			{
 				result = k;
 			}
-			remaining &= ~CodePageTables.CodePages[k].Mask;
+			remaining &= ~CodePageTables.CodePageTable[k].Flags;
 		}
-		return CodePageTables.CodePages[result].CodePage;
+		return CodePageTables.CodePageTable[result].CodePage;
 	}
 
 	static EncodingDetector()
@@ -339,12 +339,12 @@ internal struct EncodingDetector
 	{
 		// Bits are set only for code pages whose encoding is both found and usable.
 		uint num = 0u;
-		for (int i = 0; i < CodePageTables.CodePages.Length; i++)
+		for (int i = 0; i < CodePageTables.CodePageTable.Length; i++)
 		{
 			CodePageLookup lookup;
-			if (CodePageLookup.TryGetByCodePage(CodePageTables.CodePages[i].CodePage, out lookup) && lookup.CanUseEncoding())
+			if (CodePageLookup.TryGetByCodePage(CodePageTables.CodePageTable[i].CodePage, out lookup) && lookup.CanUseEncoding())
 			{
-				num |= CodePageTables.CodePages[i].Mask;
+				num |= CodePageTables.CodePageTable[i].Flags;
 			}
 		}
 		return num;

@@ -589,19 +589,19 @@ internal class MailMessageHeaders
 	/// </summary>
 	internal void UpdateReceiverHeaders(bool sendEnvelope)
 	{
-		this.ExtraHeaders()[HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.XSender)] = this.From().GetSmtpAddress();
+		this.ExtraHeaders()[HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.XSender)] = this.From().SmtpAddress;
 		this.ExtraHeaders().Remove(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.XReceiver));
 		foreach (RenvoNex.MailAddress mailAddress in this.To())
 		{
-			this.ExtraHeaders().Add(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.XReceiver), mailAddress.GetSmtpAddress());
+			this.ExtraHeaders().Add(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.XReceiver), mailAddress.SmtpAddress);
 		}
 		foreach (RenvoNex.MailAddress mailAddress2 in this.Cc())
 		{
-			this.ExtraHeaders().Add(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.XReceiver), mailAddress2.GetSmtpAddress());
+			this.ExtraHeaders().Add(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.XReceiver), mailAddress2.SmtpAddress);
 		}
 		foreach (RenvoNex.MailAddress mailAddress3 in this.Bcc())
 		{
-			this.ExtraHeaders().Add(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.XReceiver), mailAddress3.GetSmtpAddress());
+			this.ExtraHeaders().Add(HeaderNames.GetName(RenvoNex.Implementation.Messages.MailHeaderID.XReceiver), mailAddress3.SmtpAddress);
 		}
 	}
 
@@ -616,7 +616,8 @@ internal class MailMessageHeaders
 		{
 			this.Date(DateTime.Now);
 		}
-		RenvoNex.Outlook.OutlookHeaderCollection outlookHeaderCollection = new RenvoNex.Outlook.OutlookHeaderCollection(this.Headers());
+		RenvoNex.Outlook.OutlookHeaderCollection outlookHeaderCollection = new RenvoNex.Outlook.OutlookHeaderCollection();
+		outlookHeaderCollection.Add(this.Headers());
 		// With a body, the message-level content headers are dropped. For a single-part body the
 		// body's own headers replace any same-named entries, so one part is sent as one header
 		// block; a multipart body keeps its headers with its parts.

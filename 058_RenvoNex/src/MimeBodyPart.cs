@@ -5,7 +5,7 @@ using RenvoNex.Implementation.Messages;
 using RenvoNex.Mime;
 using RenvoNex.Outlook;
 
-internal class MimeBodyPart: MailPart, IDisposable {
+internal partial class MimeBodyPart: MailPart, IDisposable {
 	/// <summary>
 	/// Size of each chunk read from the content during an asynchronous send.
 	/// </summary>
@@ -135,7 +135,7 @@ internal class MimeBodyPart: MailPart, IDisposable {
 
 	internal void BeginRead2(IAsyncResult asyncResult) {
 		MimeBodyPart.AsyncState2 state = (MimeBodyPart.AsyncState2) asyncResult.AsyncState;
-		Stream output = state.source.__n5feceb66ffc86f38d952786c(asyncResult);
+		Stream output = state.source.EndGetContentStream(asyncResult);
 		state.outputStream = CreateDecodingStream(output);
 		// The callbacks are stored on the instance, so only one asynchronous send per part can run
 		// at a time.
@@ -249,7 +249,7 @@ internal class MimeBodyPart: MailPart, IDisposable {
 	}
 
 	internal void SetContentWithType(Stream content, ContentType contentType) {
-		this.ContentType = contentType.wuc();
+		this.ContentType = contentType.Clone();
 		SetContent(content);
 	}
 
@@ -270,7 +270,7 @@ internal class MimeBodyPart: MailPart, IDisposable {
 		if (length <= 0) {
 			return string.Empty;
 		} else {
-			if (__n5feceb66ffc86f38d952786c() == null) {
+			if (ContentEncoding() == null) {
 				return string.Empty;
 			}
 
@@ -278,7 +278,7 @@ internal class MimeBodyPart: MailPart, IDisposable {
 			byte[] data = new byte[length];
 			contentStream.Read(data, 0, length);
 			GetContentStream().Position = position;
-			return __n5feceb66ffc86f38d952786c().GetString(data, 0, length);
+			return ContentEncoding().GetString(data, 0, length);
 		}
 	}
 
@@ -317,11 +317,11 @@ internal class MimeBodyPart: MailPart, IDisposable {
 	/// through the encoder chosen by the transfer-encoding header.
 	/// </summary>
 	internal override IAsyncResult BeginSend(AsyncOperationBase operation, AsyncCallback callback, object userState) {
-		operation.__n5feceb66ffc86f38d952786c(HeaderCollection);
+		operation.WriteHeaders(HeaderCollection);
 		SendAsyncResult result = new SendAsyncResult(this, userState, callback);
 		MimeBodyPart.AsyncState2 state = new MimeBodyPart.AsyncState2(operation, result);
 		RewindContent();
-		IAsyncResult beginResult = operation.__n5feceb66ffc86f38d952786c(new AsyncCallback(OnBeginCompleted), state);
+		IAsyncResult beginResult = operation.BeginGetContentStream(new AsyncCallback(OnBeginCompleted), state);
 
 		if (!(beginResult.CompletedSynchronously)) {
 			return result;
@@ -354,13 +354,13 @@ internal class MimeBodyPart: MailPart, IDisposable {
 			int count = GetContentStream().Read(data, 0, (int) GetContentStream().Length);
 
 			if (!headersWritten) {
-				operation.__n5feceb66ffc86f38d952786c(HeaderCollection);
+				operation.WriteHeaders(HeaderCollection);
 			}
 
 			Stream output = null;
 
 			try {
-				output = CreateDecodingStream(operation.__n5feceb66ffc86f38d952786c());
+				output = CreateDecodingStream(operation.GetContentStream());
 				output.Write(data, 0, count);
 			} finally {
 				if (output != null) {

@@ -387,7 +387,7 @@ internal class NodeReader
                 BlockBuilder builder = record as BlockBuilder;
                 if (builder != null)
                 {
-                    return builder.Entries()[index];
+                    return builder.Blocks()[index];
                 }
                 return null;
             }
@@ -406,11 +406,11 @@ internal class NodeReader
                     BlockBuilder child = this.LoadRecord(address) as BlockBuilder;
                     if (child != null)
                     {
-                        if (remaining < child.Entries().Count)
+                        if (remaining < child.Blocks().Count)
                         {
-                            return child.Entries()[remaining];
+                            return child.Blocks()[remaining];
                         }
-                        remaining -= child.Entries().Count;
+                        remaining -= child.Blocks().Count;
                     }
                 }
                 return null;

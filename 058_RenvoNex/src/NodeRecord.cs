@@ -212,7 +212,7 @@ internal class NodeRecord
                     break;
                 case BorderStyle.Tree:
                     var builder = _body as global::BlockBuilder;
-                    if (builder != null) block = builder.ReadBlock(_store.PstFile, index);
+                    if (builder != null) block = builder.ResolveEntry(_store.PstFile, index);
                     break;
                 case BorderStyle.Paged:
                     var page = _body as BlockPage;
@@ -230,7 +230,7 @@ internal class NodeRecord
             {
                 case BorderStyle.Tree:
                     var builder = _body as global::BlockBuilder;
-                    if (builder != null) block = builder.ReadBlock(_store.PstFile, index);
+                    if (builder != null) block = builder.ResolveEntry(_store.PstFile, index);
                     break;
                 case BorderStyle.Paged:
                     var page = _body as BlockPage;
@@ -568,7 +568,7 @@ internal class NodeRecord
         if (_body is global::BlockBuilder)
         {
             var builder = (global::BlockBuilder)_body;
-            return builder.BlockCount();
+            return builder.EntryCount();
         }
         if (!(_body is BlockPage))
         {
@@ -581,7 +581,7 @@ internal class NodeRecord
         {
             // Each page address must resolve to a tree body; the cast throws otherwise.
             var child = (global::BlockBuilder)_store.GetFolderByKey(address);
-            count += child.BlockCount();
+            count += child.EntryCount();
         }
         // The sum is cut to 16 bits, so more than 65535 blocks would wrap.
         return (ushort)count;
@@ -598,7 +598,7 @@ internal class NodeRecord
         }
         if (_body is global::BlockBuilder)
         {
-            return ((global::BlockBuilder)_body).Addresses()[index];
+            return ((global::BlockBuilder)_body).Blocks()[index];
         }
         if (!(_body is BlockPage))
         {
@@ -612,11 +612,11 @@ internal class NodeRecord
         {
             var child = (global::BlockBuilder)_store.GetFolderByKey(address);
             if (child == null) continue;
-            if (index < child.Addresses().Count)
+            if (index < child.Blocks().Count)
             {
-                return child.Addresses()[index];
+                return child.Blocks()[index];
             }
-            index -= child.Addresses().Count;
+            index -= child.Blocks().Count;
         }
         return null;
     }

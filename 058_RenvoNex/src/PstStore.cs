@@ -840,7 +840,7 @@ internal class PstStore : System.IDisposable {
 			byte[] row = reader.Buffer;
 			OutlookRecipient recipient = new OutlookRecipient();
 			recipient.CodePageValue = message.CodePage;
-			ChildNodeEntry[] columns = recipientTable.Header.exr();
+			ChildNodeEntry[] columns = recipientTable.Header.Columns();
 			for (int i = 0; i < columns.Length; i++) {
 				ChildNodeEntry column = columns[i];
 				// Columns 26610 and 26611 are never copied into recipients. When the row is null,
@@ -886,7 +886,7 @@ internal class PstStore : System.IDisposable {
 			string storageName = writer.RecipientStorageName(count);
 			byte[] row = recipientTable.GetTableBytes(current.First());
 			writer.CreateRecipientStorage(count);
-			ChildNodeEntry[] columns = recipientTable.Header.exr();
+			ChildNodeEntry[] columns = recipientTable.Header.Columns();
 			for (int i = 0; i < columns.Length; i++) {
 				ChildNodeEntry column = columns[i];
 				if (column.niq() == 26610 || column.niq() == 26611 || row == null) {

@@ -1493,7 +1493,7 @@ internal class PstWriter : IDisposable
             case BorderStyle.BlockList:
                 BlockBuilder blockList = (BlockBuilder)record;
 
-                foreach (AddressPair key in blockList.Children())
+                foreach (AddressPair key in blockList.Blocks())
                 {
                     BlockLocator locator = this.dataStore.GetItem(key);
                     IStorageRecord child = this.dataStore.LoadPageNode(locator);

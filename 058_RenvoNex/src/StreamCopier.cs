@@ -18,7 +18,7 @@ using System.Runtime.CompilerServices;
 /// Base for stream transforms; copying goes through a progress wrapper so derived classes see
 /// progress in OnProgress.
 /// </summary>
-internal abstract class StreamCopier : IWriter
+internal abstract partial class StreamCopier : IWriter
 {
   internal int bufferSize2 = 4096;
   internal int chunkSize2 = 4096;

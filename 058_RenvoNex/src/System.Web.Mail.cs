@@ -25,7 +25,7 @@ internal partial class MailMessage2
 		MailMessage2 result;
 		using (MemoryStream stream = new MemoryStream(data))
 		{
-			MailMessage2 message = Load(stream);
+			MailMessage2 message = DetectAndLoad(stream);
 			if (item.InternetMessageHeaders != null && item.InternetMessageHeaders.Length > 0)
 			{
 				OutlookHeader[] headers = item.InternetMessageHeaders;

@@ -357,7 +357,7 @@ internal class TableWriter
         if (info.Header == BorderStyle.Extended)
         {
             BlockBuilder normalBlock = (BlockBuilder)info;
-            foreach (AddressPair extendBlk in normalBlock.Addresses())
+            foreach (AddressPair extendBlk in normalBlock.Blocks())
             {
                 BlockLocator extendHeader = service.GetItem(extendBlk);
                 IStorageRecord innerInfo = service.LoadPageNode(extendHeader);

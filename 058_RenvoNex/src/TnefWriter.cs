@@ -37,14 +37,14 @@ internal class TnefWriter
 			store = writer.store;
 			// Slot 3 of the table definition's size array is the fixed row width in bytes; every
 			// row copy below uses it.
-			rowSize = writer.Header.exu()[3];
+			rowSize = writer.Header.GroupOffsets()[3];
 			blockIndex = 0;
 			rowsRead = 0;
 			rowInBlock = 0;
 			buffer = new byte[(int)rowSize];
 			// A non-zero type here means the rows live in separate blocks reached through the
 			// node's subnode tree; zero means they sit in one heap entry of this node.
-			if ((int)writer.Header.exs().exz() != 0)
+			if ((int)writer.Header.Rows().NodeType() != 0)
 			{
 				// A layout passed to the three-argument constructor takes precedence over the
 				// index entry's own subnode address.
@@ -56,7 +56,7 @@ internal class TnefWriter
 				startOffset = 0u;
 				return;
 			}
-			PropertyTag key = writer.Header.exs().eyb();
+			PropertyTag key = writer.Header.Rows().ToHeapId();
 			NodeRecord.ByteRange range = writer.nodeRecord.LocateEntry(key);
 			// The heap chunk counts as the first block already consumed, so blockIndex moves past
 			// 0 and LoadNextBlock finds the blocks list empty.
@@ -414,14 +414,14 @@ internal class TnefWriter
 		store = writer.PstFile;
 		PropertyTag key = ((Descriptor)node.Chunk.GetChannel()).Key();
 		table = ReadTableDefinition(key);
-		recordStore = new RecordStore(node, table.ext());
+		recordStore = new RecordStore(node, table.RowIndex());
 		foreach (UIntPair pair in EnumerateRecords())
 		{
 			rowCount++;
 		}
 		indexEntry = store.GetEntry(node.NodeId);
 		// Cached row width, the same value BlockReader reads from the header.
-		rowSize = table.exu()[3];
+		rowSize = table.GroupOffsets()[3];
 	}
 
 	public TnefWriter(NodeRecord node, PstWriter writer, StreamLayout layout) : this(node, writer)
@@ -508,9 +508,9 @@ internal class TnefWriter
 	/// </summary>
 	public byte[] GetTableBytes(uint rowId)
 	{
-		if ((int)table.exs().exz() == 0)
+		if ((int)table.Rows().NodeType() == 0)
 		{
-			return FindRowInEntry(rowId, table.exs().eyb());
+			return FindRowInEntry(rowId, table.Rows().ToHeapId());
 		}
 		return FindRowInTree(rowId, (layout == null) ? indexEntry.SubnodeBlock : layout.SecondRegion);
 	}
@@ -523,7 +523,7 @@ internal class TnefWriter
 	{
 		byte[] row = GetTableBytes(rowId);
 		ChildNodeEntry match = null;
-		ChildNodeEntry[] columns = table.exr();
+		ChildNodeEntry[] columns = table.Columns();
 		for (int i = 0; i < columns.Length; i++)
 		{
 			if ((long)columns[i].nio() == tag)
@@ -567,12 +567,12 @@ internal class TnefWriter
 		// is rewritten.
 		PropertyTag pageTag = node.AppendEntry(pageData);
 		writer.recordStore.GetHeader().SetSequence(pageTag);
-		node.UpdateEntryFlush(writer.Header.ext(), writer.recordStore.GetHeader().ToBytes(), false);
+		node.UpdateEntryFlush(writer.Header.RowIndex(), writer.recordStore.GetHeader().ToBytes(), false);
 		byte[] data = null;
 		foreach (LongKeyDictionary row in rows)
 		{
 			SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(UpperWordComparer.GetInstance());
-			ChildNodeEntry[] columns = writer.Header.exr();
+			ChildNodeEntry[] columns = writer.Header.Columns();
 			for (int i = 0; i < columns.Length; i++)
 			{
 				ChildNodeEntry column = columns[i];
@@ -603,8 +603,8 @@ internal class TnefWriter
 		TableDefinition definition = writer.table;
 		// The table definition now points at the new row-data entry and is written back under the
 		// descriptor key.
-		definition.exv(dataTag.RawValue());
-		node.UpdateEntryFlush(descriptorKey, definition.exw(), false);
+		definition.Rows(dataTag.RawValue());
+		node.UpdateEntryFlush(descriptorKey, definition.ToBytes(), false);
 		return node.CreateNodeHandle(false);
 	}
 
@@ -632,7 +632,7 @@ internal class TnefWriter
 			byte[] pageData = page.Serialize(writer.recordStore.GetHeader().TypeCode(), 0);
 			PropertyTag pageTag = reader.AppendValue(pageData);
 			writer.recordStore.GetHeader().SetSequence(pageTag);
-			reader.TryUpdateValue(writer.Header.ext(), writer.recordStore.GetHeader().ToBytes());
+			reader.TryUpdateValue(writer.Header.RowIndex(), writer.recordStore.GetHeader().ToBytes());
 			byte[] rows = null;
 			// Each 8176-byte block holds whole rows only; with 100-byte rows that is 81 rows and
 			// 76 bytes of padding.
@@ -643,7 +643,7 @@ internal class TnefWriter
 			{
 				OutlookRecipient recipient = (OutlookRecipient)item;
 				SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(UpperWordComparer.GetInstance());
-				ChildNodeEntry[] columns = writer.Header.exr();
+				ChildNodeEntry[] columns = writer.Header.Columns();
 				for (int i = 0; i < columns.Length; i++)
 				{
 					ChildNodeEntry column = columns[i];
@@ -703,8 +703,8 @@ internal class TnefWriter
 			KeyResult key = new KeyResult(rowsLayout.Header.Id());
 			PropertyTag headerTag = reader.ReadHeader();
 			TableDefinition definition = writer.table;
-			definition.exv(key.ToNodeId().Id());
-			reader.TryUpdateValue(headerTag, definition.exw());
+			definition.Rows(key.ToNodeId().Id());
+			reader.TryUpdateValue(headerTag, definition.ToBytes());
 		}
 		// The heap is flushed even when there are no recipients, giving a table with a zero
 		// subnode id.
@@ -734,13 +734,13 @@ internal class TnefWriter
 		byte[] pageData = page.Serialize(writer.recordStore.GetHeader().TypeCode(), 0);
 		PropertyTag pageTag = reader.AppendValue(pageData);
 		writer.recordStore.GetHeader().SetSequence(pageTag);
-		reader.TryUpdateValue(writer.Header.ext(), writer.recordStore.GetHeader().ToBytes());
+		reader.TryUpdateValue(writer.Header.RowIndex(), writer.recordStore.GetHeader().ToBytes());
 		byte[] rows = null;
 		foreach (IOutlookAttachment item in attachments)
 		{
 			OutlookAttachment attachment = (OutlookAttachment)item;
 			SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(UpperWordComparer.GetInstance());
-			ChildNodeEntry[] columns = writer.Header.exr();
+			ChildNodeEntry[] columns = writer.Header.Columns();
 			for (int i = 0; i < columns.Length; i++)
 			{
 				ChildNodeEntry column = columns[i];
@@ -771,8 +771,8 @@ internal class TnefWriter
 		KeyResult key = new KeyResult(rowsLayout.Header.Id());
 		PropertyTag headerTag = reader.ReadHeader();
 		TableDefinition definition = writer.table;
-		definition.exv(key.ToNodeId().Id());
-		reader.TryUpdateValue(headerTag, definition.exw());
+		definition.Rows(key.ToNodeId().Id());
+		reader.TryUpdateValue(headerTag, definition.ToBytes());
 		BlockHandle heapHandle = reader.Flush();
 		return new StreamLayout(1649u, heapHandle.Id().qzt(), tableHandle.Id().qzt(), (VisibilityLevel)0);
 	}
@@ -829,7 +829,7 @@ internal class TnefWriter
 		byte[] row = GetTableBytes(rowId);
 		foreach (TnefAttribute attribute in attributes)
 		{
-			ChildNodeEntry[] columns = Header.exr();
+			ChildNodeEntry[] columns = Header.Columns();
 			for (int i = 0; i < columns.Length; i++)
 			{
 				ChildNodeEntry column = columns[i];
@@ -862,17 +862,17 @@ internal class TnefWriter
 		}
 		// Heap-held rows are patched inside the entry; the row index times the row width gives the
 		// byte offset.
-		if ((int)Header.exs().exz() == 0)
+		if ((int)Header.Rows().NodeType() == 0)
 		{
-			byte[] data = nodeRecord.ReadEntry(table.exs().eyb());
+			byte[] data = nodeRecord.ReadEntry(table.Rows().ToHeapId());
 			Buffer.BlockCopy(row, 0, data, (int)rowIndex * row.Length, row.Length);
-			nodeRecord.UpdateEntry(table.exs().eyb(), data);
+			nodeRecord.UpdateEntry(table.Rows().ToHeapId(), data);
 			nodeRecord.CommitBlock(false);
 			return;
 		}
 		// Only the subnode layout with type 31 is rewritten; any other type leaves the change
 		// unsaved.
-		if (Header.exs().exz() != (ErrorCode2)31)
+		if (Header.Rows().NodeType() != (ErrorCode2)31)
 		{
 			return;
 		}
@@ -885,7 +885,7 @@ internal class TnefWriter
 			return;
 		}
 		RecordTable recordTable = (RecordTable)node;
-		StreamLayout layoutEntry = FindLayout(recordTable, Header.exs().eya());
+		StreamLayout layoutEntry = FindLayout(recordTable, Header.Rows().ToNodeId());
 		AddressPair dataAddress = layoutEntry.FirstRegion;
 		BlockLocator dataLocator = store.GetItem(dataAddress);
 		IStorageRecord dataNode = store.LoadPageNode(dataLocator);
@@ -908,7 +908,7 @@ internal class TnefWriter
 	internal void WriteMessage(LongKeyDictionary message)
 	{
 		SortedList<long, TnefAttribute> attributes = new SortedList<long, TnefAttribute>(UpperWordComparer.GetInstance());
-		ChildNodeEntry[] columns = Header.exr();
+		ChildNodeEntry[] columns = Header.Columns();
 		for (int i = 0; i < columns.Length; i++)
 		{
 			ChildNodeEntry column = columns[i];
@@ -941,14 +941,14 @@ internal class TnefWriter
 					nodeRecord.CollectEntries(address, attributes);
 					PropertyTag stored = nodeRecord.StoreEntryWithFlush(pageData, true);
 					recordStore.GetHeader().SetSequence(stored);
-					nodeRecord.UpdateEntryFlush(Header.ext(), recordStore.GetHeader().ToBytes(), true);
+					nodeRecord.UpdateEntryFlush(Header.RowIndex(), recordStore.GetHeader().ToBytes(), true);
 				}
 			}
 			else
 			{
 				PropertyTag appended = nodeRecord.AppendEntry(pageData);
 				recordStore.GetHeader().SetSequence(appended);
-				nodeRecord.UpdateEntryFlush(Header.ext(), recordStore.GetHeader().ToBytes(), true);
+				nodeRecord.UpdateEntryFlush(Header.RowIndex(), recordStore.GetHeader().ToBytes(), true);
 			}
 		}
 		else
@@ -988,7 +988,7 @@ internal class TnefWriter
 				PropertyTag rootTag = nodeRecord.AppendEntry(leafData);
 				pages[1].SetAddress(rootTag);
 				recordStore.GetHeader().SetSequence(rootTag);
-				nodeRecord.UpdateEntryFlush(Header.ext(), recordStore.GetHeader().ToBytes(), true);
+				nodeRecord.UpdateEntryFlush(Header.RowIndex(), recordStore.GetHeader().ToBytes(), true);
 			}
 		}
 		foreach (TnefAttribute attribute in attributes.Values)
@@ -1081,15 +1081,15 @@ internal class TnefWriter
 	/// </summary>
 	private byte[] BuildRow(SortedList<long, TnefAttribute> attributes)
 	{
-		int rowLength = Header.exu()[3];
-		int bitmapOffset = Header.exu()[2];
+		int rowLength = Header.GroupOffsets()[3];
+		int bitmapOffset = Header.GroupOffsets()[2];
 		int bitmapLength = rowLength - bitmapOffset;
 		byte[] bitmap = new byte[bitmapLength];
 		byte[] bits = new byte[bitmap.Length * 8];
-		byte[] row = new byte[(int)Header.exu()[3]];
+		byte[] row = new byte[(int)Header.GroupOffsets()[3]];
 		// Column offsets must be unique; SortedList.Add throws on duplicates.
 		SortedList<ushort, ChildNodeEntry> columnsByOffset = new SortedList<ushort, ChildNodeEntry>(UShortComparer.CreateComparer());
-		ChildNodeEntry[] columns = Header.exr();
+		ChildNodeEntry[] columns = Header.Columns();
 		for (int i = 0; i < columns.Length; i++)
 		{
 			ChildNodeEntry column = columns[i];
@@ -1123,14 +1123,14 @@ internal class TnefWriter
 	/// </summary>
 	private void RemoveRowFromEntry(int index)
 	{
-		byte[] data = nodeRecord.ReadEntry(table.exs().eyb());
+		byte[] data = nodeRecord.ReadEntry(table.Rows().ToHeapId());
 		// Removing the only row clears the table's row reference instead of writing an empty
 		// entry.
 		if (rowCount == 1 && index == 0)
 		{
-			Header.exs().eya(new NodeId(0u));
+			Header.Rows(0u);
 			PropertyTag key = ((Descriptor)nodeRecord.Chunk.GetChannel()).Key();
-			nodeRecord.UpdateEntryFlush(key, Header.exw(), true);
+			nodeRecord.UpdateEntryFlush(key, Header.ToBytes(), true);
 			return;
 		}
 		byte[] rows = new byte[(rowCount - 1) * rowSize];
@@ -1138,7 +1138,7 @@ internal class TnefWriter
 		int sourceOffset = (index == 0) ? rowSize : 0;
 		Buffer.BlockCopy(data, sourceOffset, rows, 0, index * rowSize);
 		Buffer.BlockCopy(data, next * rowSize, rows, index * rowSize, (rowCount - next) * rowSize);
-		nodeRecord.UpdateEntryFlush(table.exs().eyb(), rows, true);
+		nodeRecord.UpdateEntryFlush(table.Rows().ToHeapId(), rows, true);
 	}
 
 	/// <summary>
@@ -1147,12 +1147,12 @@ internal class TnefWriter
 	/// </summary>
 	private void RemoveRow(int index)
 	{
-		if ((int)Header.exs().exz() == 0)
+		if ((int)Header.Rows().NodeType() == 0)
 		{
 			RemoveRowFromEntry(index);
 			return;
 		}
-		if (Header.exs().exz() != (ErrorCode2)31)
+		if (Header.Rows().NodeType() != (ErrorCode2)31)
 		{
 			return;
 		}
@@ -1165,17 +1165,17 @@ internal class TnefWriter
 			return;
 		}
 		RecordTable recordTable = (RecordTable)node;
-		StreamLayout layoutEntry = FindLayout(recordTable, Header.exs().eya());
+		StreamLayout layoutEntry = FindLayout(recordTable, Header.Rows().ToNodeId());
 		AddressPair dataAddress = layoutEntry.FirstRegion;
 		BlockLocator dataLocator = store.GetItem(dataAddress);
 		IStorageRecord dataNode = store.LoadPageNode(dataLocator);
 		BlockHandle handle = dataNode.__n5feceb66ffc86f38d952786c(index, rowSize, store);
 		if (handle == null)
 		{
-			Header.exs().eya(new NodeId(0u));
+			Header.Rows(0u);
 			PropertyTag key = ((Descriptor)nodeRecord.Chunk.GetChannel()).Key();
-			nodeRecord.UpdateEntryFlush(key, Header.exw(), true);
-			indexEntry.DataBlock = nodeRecord.Body.Metadata().mbw();
+			nodeRecord.UpdateEntryFlush(key, Header.ToBytes(), true);
+			indexEntry.DataBlock = nodeRecord.Body.Metadata().Owner();
 			indexEntry.SubnodeBlock = new AddressPair();
 			store.PersistEntry(indexEntry);
 			return;
@@ -1191,15 +1191,15 @@ internal class TnefWriter
 	/// </summary>
 	private void AppendRow(byte[] row)
 	{
-		if ((int)Header.exs().exz() == 0)
+		if ((int)Header.Rows().NodeType() == 0)
 		{
-			if (table.exs().eyb().Raw() != 0u)
+			if (table.Rows().ToHeapId().Raw() != 0u)
 			{
-				byte[] existing = nodeRecord.ReadEntry(table.exs().eyb());
+				byte[] existing = nodeRecord.ReadEntry(table.Rows().ToHeapId());
 				row = ByteUtil.voj(existing, row);
 			}
 			StreamLayout rowsLayout = store.CreateReference(row, null, (ErrorCode2)31);
-			Header.exs().eya(rowsLayout.Header);
+			Header.Rows(rowsLayout.Header.Id());
 			IList<StreamLayout> layouts = new List<StreamLayout>();
 			layouts.Add(rowsLayout);
 			RecordTable newTable = new RecordTable(layouts);
@@ -1208,11 +1208,11 @@ internal class TnefWriter
 			newEntry.SubnodeBlock = handle.Id();
 			store.PersistEntry(newEntry);
 			PropertyTag key = ((Descriptor)nodeRecord.Chunk.GetChannel()).Key();
-			nodeRecord.UpdateEntryFlush(key, Header.exw(), true);
+			nodeRecord.UpdateEntryFlush(key, Header.ToBytes(), true);
 			nodeRecord.CommitBlock(false);
 			return;
 		}
-		if (Header.exs().exz() != (ErrorCode2)31)
+		if (Header.Rows().NodeType() != (ErrorCode2)31)
 		{
 			return;
 		}
@@ -1225,7 +1225,7 @@ internal class TnefWriter
 			return;
 		}
 		RecordTable recordTable = (RecordTable)node;
-		StreamLayout layoutEntry = FindLayout(recordTable, Header.exs().eya());
+		StreamLayout layoutEntry = FindLayout(recordTable, Header.Rows().ToNodeId());
 		AddressPair dataAddress = layoutEntry.FirstRegion;
 		BlockLocator dataLocator = store.GetItem(dataAddress);
 		IStorageRecord dataNode = store.LoadPageNode(dataLocator);
@@ -1240,7 +1240,7 @@ internal class TnefWriter
 	/// </summary>
 	private bool IsColumnPresent(ChildNodeEntry column, byte[] row)
 	{
-		int bitmapOffset = Header.exu()[2];
+		int bitmapOffset = Header.GroupOffsets()[2];
 		int bitmapLength = rowSize - bitmapOffset;
 		byte[] bitmap = new byte[bitmapLength];
 		Buffer.BlockCopy(row, bitmapOffset, bitmap, 0, bitmapLength);
@@ -1364,13 +1364,13 @@ internal class TnefWriter
 	{
 		byte[] data = nodeRecord.ReadEntry(key);
 		TableDefinition definition = new TableDefinition(data[1], BitConverter.ToUInt32(data, 10), BitConverter.ToUInt32(data, 14));
-		definition.exu()[0] = BitConverter.ToUInt16(data, 2);
-		definition.exu()[1] = BitConverter.ToUInt16(data, 4);
-		definition.exu()[2] = BitConverter.ToUInt16(data, 6);
-		definition.exu()[3] = BitConverter.ToUInt16(data, 8);
-		for (int i = 0; i < definition.exv(); i++)
+		definition.GroupOffsets()[0] = BitConverter.ToUInt16(data, 2);
+		definition.GroupOffsets()[1] = BitConverter.ToUInt16(data, 4);
+		definition.GroupOffsets()[2] = BitConverter.ToUInt16(data, 6);
+		definition.GroupOffsets()[3] = BitConverter.ToUInt16(data, 8);
+		for (int i = 0; i < definition.ColumnCount(); i++)
 		{
-			definition.exr()[i] = new ChildNodeEntry(BitConverter.ToUInt64(data, 22 + i * 8));
+			definition.Columns()[i] = new ChildNodeEntry(BitConverter.ToUInt64(data, 22 + i * 8));
 		}
 		return definition;
 	}
@@ -1515,7 +1515,7 @@ internal class TnefWriter
 	private byte[] FindRowInEntry(uint rowId, PropertyTag tag)
 	{
 		NodeRecord.ByteRange range = nodeRecord.LocateEntry(tag);
-		ushort size = table.exu()[3];
+		ushort size = table.GroupOffsets()[3];
 		uint offset = range.Offset;
 		byte[] row = new byte[(int)size];
 		while (offset < range.Offset + range.Length)

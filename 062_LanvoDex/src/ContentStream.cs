@@ -6,7 +6,7 @@ using LanvoDex;
 using LanvoDex.Actions;
 using LanvoDex.Exceptions;
 
-internal class ContentStream : PdfDictionary, IBoolLong, IDisposable
+internal partial class ContentStream : PdfDictionary, IBoolLong, IDisposable
 {
     private const string StreamPrefix = "stream";
 

@@ -743,7 +743,7 @@ internal partial class ElementCollection2 : BaseElement, ILayerStateful, IEnumer
 		ElementBuffer buffer = new ElementBuffer();
 		BaseElement origin = this.ElementAt(row).ElementAt(column);
 		int current = row;
-		PointPath originRow = this.ElementAt(row);
+		ElementCollectionRow originRow = this.ElementAt(row);
 		bool searching = true;
 		while (searching)
 		{
@@ -760,7 +760,7 @@ internal partial class ElementCollection2 : BaseElement, ILayerStateful, IEnumer
 				searching = false;
 				continue;
 			}
-			PointPath candidateRow = this.ElementAt(current);
+			ElementCollectionRow candidateRow = this.ElementAt(current);
 			if (candidateRow.TotalCount == 0)
 			{
 				continue;
@@ -795,7 +795,7 @@ internal partial class ElementCollection2 : BaseElement, ILayerStateful, IEnumer
 		return buffer;
 	}
 
-	private ArrayList FindNeighbours(BaseElement element, PointPath row, float maxHorizontalGap, float maxVerticalGap)
+	private ArrayList FindNeighbours(BaseElement element, ElementCollectionRow row, float maxHorizontalGap, float maxVerticalGap)
 	{
 		ArrayList arrayList = new ArrayList();
 		for (int i = 0; i < row.TotalCount; i++)
@@ -877,13 +877,13 @@ internal partial class ElementCollection2 : BaseElement, ILayerStateful, IEnumer
 	}
 
 	[SpecialName]
-	internal PointPath ElementAt(int index)
+	internal ElementCollectionRow ElementAt(int index)
 	{
-		return new PointPath(elementStore[index]);
+		return new ElementCollectionRow(elementStore[index]);
 	}
 
 	[SpecialName]
-	internal void SetElementAt(int index, PointPath path)
+	internal void SetElementAt(int index, ElementCollectionRow path)
 	{
 		elementStore[index] = path.ToArrayList();
 	}

@@ -58,7 +58,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
 
         element.Parent = this;
 
-        this.PropagateUp();
+        this.PropagateToParent();
 
         return true;
     }
@@ -84,20 +84,20 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
         return list;
     }
 
-    internal override void PropagateUp()
+    internal override void PropagateToParent()
     {
         this.dominantFontStyle = FontStyle.Undefined;
 
         needsLayout = true;
 
-        base.PropagateUp();
+        base.PropagateToParent();
     }
 
     internal override void Accept(RenderTarget target)
     {
         PointF pCurrent = new PointF(Location.X + 2f, Location.Y);
 
-        ShapePath marker = ShapePath.FromLine(this.Location, pCurrent);
+        ShapePath marker = ShapePath.FromLine(this.IsEnabled(), pCurrent);
 
         marker.Options = new PenOptions(ArgbColor.PredefinedColor030);
 
@@ -144,7 +144,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
             item.Parent = this;
         }
 
-        this.PropagateUp();
+        this.PropagateToParent();
     }
 
     internal bool ContainsSpacer()
@@ -167,7 +167,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
     {
         columns.Insert(element);
 
-        this.PropagateUp();
+        this.PropagateToParent();
     }
 
     void Cursor2.Source()
@@ -175,7 +175,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
         columns.Reset();
     }
 
-    public override void Reset2()
+    public override void Reset()
     {
         columns.Reset();
     }
@@ -190,7 +190,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
         return columns.MoveNextItem();
     }
 
-    public override bool MoveNext2()
+    public override bool MoveNext()
     {
         bool rlt = columns.MoveNextItem();
 
@@ -270,7 +270,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
 
         foreach (LayoutItem item in this)
         {
-            RectangleF rectangle = RectangleF.Intersect(item.Element.Bounds, area);
+            RectangleF rectangle = RectangleF.Intersect(item.Element.Bounds(), area);
 
             if (rectangle.IsEmpty)
             {
@@ -278,7 +278,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
             }
 
             if (!overlapBothAxes
-                || LayoutGeometry.OverlapsInBothAxesRects(item.Element.Bounds, area))
+                || LayoutGeometry.OverlapsInBothAxesRects(item.Element.Bounds(), area))
             {
                 rlt.AddElement(item);
             }
@@ -328,7 +328,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
 
         foreach (LayoutItem item in this)
         {
-            RectangleF rectangle = RectangleF.Intersect(item.Element.Bounds, area);
+            RectangleF rectangle = RectangleF.Intersect(item.Element.Bounds(), area);
 
             if (rectangle.IsEmpty)
             {
@@ -360,18 +360,18 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
             return true;
         }
 
-        if (LayoutGeometry.GetHorizontalOverlap(item.Element.Bounds, area) == 1f
-            && LayoutGeometry.GetVerticalOverlap(item.Element.Bounds, area) > scale)
+        if (LayoutGeometry.GetHorizontalOverlap(item.Element.Bounds(), area) == 1f
+            && LayoutGeometry.GetVerticalOverlap(item.Element.Bounds(), area) > scale)
         {
             return true;
         }
 
-        if (LayoutGeometry.GetHorizontalOverlap(area, item.Element.Bounds) != 1f)
+        if (LayoutGeometry.GetHorizontalOverlap(area, item.Element.Bounds()) != 1f)
         {
             return false;
         }
 
-        return LayoutGeometry.GetVerticalOverlap(area, item.Element.Bounds) > scale;
+        return LayoutGeometry.GetVerticalOverlap(area, item.Element.Bounds()) > scale;
     }
 
     private static bool IsLargerThan(float scale, RectangleF rectangle)
@@ -477,7 +477,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
             }
         }
 
-        base.PropagateUp();
+        base.PropagateToParent();
 
         return columns.Rebuild();
     }
@@ -533,11 +533,11 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
         {
             if (first)
             {
-                rlt = item.Element.TextStyle;
+                rlt = item.Element.Style();
                 first = false;
             }
 
-            if (rlt != item.Element.TextStyle)
+            if (rlt != item.Element.Style())
             {
                 rlt = FontStyle.Mixed;
                 break;
@@ -557,8 +557,8 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
         {
             LayoutElement element = item.Element;
 
-            x += element.Origin.X;
-            y += element.Origin.Y;
+            x += element.Anchor().X;
+            y += element.Anchor().Y;
             count++;
         }
 
@@ -574,7 +574,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
         {
             LayoutElement element = item.Element;
 
-            sum += element.Spacing;
+            sum += element.Scale();
             count++;
         }
 
@@ -595,7 +595,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
             }
             else
             {
-                area += element.Margin * element.Bounds().Width * element.Bounds().Height;
+                area += element.Opacity() * element.Bounds().Width * element.Bounds().Height;
             }
         }
 
@@ -699,7 +699,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
                 continue;
             }
 
-            RectangleF rectangle = candidateColumn.Bounds;
+            RectangleF rectangle = candidateColumn.Bounds();
 
             if (rectangle.IsEmpty)
             {
@@ -807,7 +807,7 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
             throw new InvalidOperationException(PdfNamedAction.DecryptString("", 0));
         }
 
-        position = ((LayoutElement) columns.GetColumn(0)[0]).Location;
+        position = ((LayoutElement) columns.GetColumn(0)[0]).IsEnabled();
     }
 
     private void UpdateCoverage()
@@ -842,104 +842,93 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
         columns.SetColumn(index, column.Flatten());
     }
 
-    internal override RectangleF Bounds
+    internal override RectangleF Bounds()
     {
-        get
+        if (needsLayout)
         {
-            if (needsLayout)
-            {
-                Recompute();
-            }
-
-            return columns.GetBounds();
+            Recompute();
         }
+
+        return columns.GetBounds();
     }
 
-    internal override string Text
+    internal override string Label()
     {
-        get
+        StringBuilder sb = new StringBuilder();
+        for (int i = 0; i < columns.GetColumnCount(); i++)
         {
-            StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < columns.GetColumnCount(); i++)
+            foreach (LayoutElement item in columns.GetColumn(i))
             {
-                foreach (LayoutElement item in columns.GetColumn(i))
-                {
-                    sb.Append(item.Text);
-                }
-                sb.Append(" ]");
+                sb.Append(item.Label());
             }
-
-            return sb.ToString();
+            sb.Append(" ]");
         }
+
+        return sb.ToString();
     }
 
-    internal override PointF Origin
+    internal override PointF Anchor()
     {
-        get
+        if (needsLayout)
         {
-            if (needsLayout)
-            {
-                Recompute();
-            }
-
-            return centroid;
+            Recompute();
         }
+
+        return centroid;
     }
 
-    internal override float Spacing
+    internal override float Scale()
     {
-        get
+        if (needsLayout)
         {
-            if (needsLayout)
-            {
-                Recompute();
-            }
-
-            return averageHeight;
+            Recompute();
         }
+
+        return averageHeight;
     }
 
-    internal override PointF Location
+    internal override PointF IsEnabled()
     {
-        get
+        if (needsLayout)
         {
-            if (needsLayout)
-            {
-                Recompute();
-            }
+            Recompute();
+        }
 
-            return position;
-        }
-        set
-        {
-            position = value;
-        }
+        return position;
     }
 
-    internal override float Margin
+    internal override void SetPosition(PointF value)
     {
-        get
-        {
-            if (needsLayout)
-            {
-                Recompute();
-            }
-
-            return coverage;
-        }
+        position = value;
     }
 
-    internal override FontStyle TextStyle
+    internal override float Opacity()
     {
-        get
+        if (needsLayout)
         {
-            if (needsLayout)
-            {
-                Recompute();
-            }
-
-            return dominantFontStyle;
+            Recompute();
         }
+
+        return coverage;
+    }
+
+    internal override FontStyle Style()
+    {
+        if (needsLayout)
+        {
+            Recompute();
+        }
+
+        return dominantFontStyle;
+    }
+
+    internal override RectangleF GetArea()
+    {
+        return ((LayoutElement) columns.GetColumn(0)[0]).GetArea();
+    }
+
+    internal override void SetArea(RectangleF bounds)
+    {
     }
 
     internal double Length
@@ -950,15 +939,12 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
         }
     }
 
-    LayoutItem Cursor2.AllValid
+    LayoutItem Cursor2.AllValid()
     {
-        get
-        {
-            return columns.GetCurrent();
-        }
+        return columns.GetCurrent();
     }
 
-    public override object Current2
+    public override object Current
     {
         get
         {
@@ -979,84 +965,69 @@ internal class ElementGroup2 : LayoutElement, Cursor2, IEnumerator, IEnumerable
         }
     }
 
-    internal override bool IsContainer
+    internal override bool IsVisible()
     {
-        get
-        {
-            return true;
-        }
+        return true;
     }
 
-    internal override float Ascent
+    internal override float Weight()
     {
-        get
+        float rlt = float.NegativeInfinity;
+        for (int i = 0; i < this.ColumnCount; i++)
         {
-            float rlt = float.NegativeInfinity;
-            for (int i = 0; i < this.ColumnCount; i++)
+            if (rlt < Math.Abs(this.GetItemAt(i).Weight()))
             {
-                if (rlt < Math.Abs(this.GetItemAt(i).Ascent))
-                {
-                    rlt = this.GetItemAt(i).Ascent;
-                }
+                rlt = this.GetItemAt(i).Weight();
             }
-
-            return rlt == float.NegativeInfinity ? 0f : rlt;
         }
+
+        return rlt == float.NegativeInfinity ? 0f : rlt;
     }
 
-    internal override string Caption
+    internal override string Caption()
     {
-        get
+        string str = "";
+
+        if (IsEmpty())
         {
-            string str = "";
-
-            if (IsEmpty())
-            {
-                return str;
-            }
-
-            str = this.GetItemAt(0).GetItemAt(0).Caption();
-
-            foreach (LayoutItem item in this)
-            {
-                string temp = item.Element.Caption;
-
-                if (str != temp)
-                {
-                    str = "按列排方式";
-                    break;
-                }
-            }
-
             return str;
         }
+
+        str = this.GetItemAt(0).GetItemAt(0).Caption();
+
+        foreach (LayoutItem item in this)
+        {
+            string temp = item.Element.Caption();
+
+            if (str != temp)
+            {
+                str = "按列排方式";
+                break;
+            }
+        }
+
+        return str;
     }
 
-    internal override float Padding
+    internal override float Width()
     {
-        get
+        float sum = 0f;
+        for (int i = 0; i < ColumnCount; i++)
         {
-            float sum = 0f;
-            for (int i = 0; i < ColumnCount; i++)
-            {
-                sum += this.GetItemAt(i).Padding;
-            }
-
-            if (IsEmpty())
-            {
-                return 0f;
-            }
-
-            return sum / ColumnCount;
+            sum += this.GetItemAt(i).Width();
         }
+
+        if (IsEmpty())
+        {
+            return 0f;
+        }
+
+        return sum / ColumnCount;
     }
 
-    internal override bool IsVisible
+    internal override bool IsSelected()
     {
-        get
-        {
-            return true;
-        }
+        return true;
     }
 
     #endregion

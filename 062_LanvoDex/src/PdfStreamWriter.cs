@@ -235,12 +235,12 @@ internal partial class PdfStreamWriter : BrilaLioWriter
             {
                 int value = (text as PdfNumber).GetStatus();
                 stream.WriteString(value.ToString());
-                stream.WriteString(")");
+                stream.WriteString(" ");
             }
             else if (text is int)
             {
                 stream.WriteString(text.ToString());
-                stream.WriteString(")");
+                stream.WriteString(" ");
             }
             else
             {
@@ -709,7 +709,7 @@ internal partial class PdfStreamWriter : BrilaLioWriter
     private void AppendPoint(float x, float y)
     {
         stream.WriteString(PdfNumber.FormatFloat(x));
-        stream.WriteString("(");
+        stream.WriteString(" ");
         y = LanvoDex.Graphics.PdfCanvas.Negate(y);
         stream.WriteString(PdfNumber.FormatFloat(y));
         stream.WriteString(" ");

@@ -276,7 +276,7 @@ namespace LanvoDex
             {
                 if (security == null)
                 {
-                    security = new LanvoDex.Security.PdfSecurity(crossTable);
+                    security = new LanvoDex.Security.PdfSecurity();
                 }
                 return security;
             }

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Text;
 using WelriTec.Collections;
 using WelriTec.Documents;
 using WelriTec.Interface;
@@ -13,7 +16,7 @@ namespace WelriTec
 
 		private readonly ListStyleCollection m_listStyles = new ListStyleCollection();
 
-		private readonly System.Collections.Generic.List<Style> m_styles = new System.Collections.Generic.List<Style>();
+		private readonly System.Collections.Generic.List<WelriTec.Documents.Style> m_styles = new System.Collections.Generic.List<WelriTec.Documents.Style>();
 
 		private WatermarkBase m_watermark;
 
@@ -52,9 +55,9 @@ namespace WelriTec
 		/// <summary>
 		/// Adds a style to the document's styles; a style of the same name is replaced.
 		/// </summary>
-		internal void AddStyle(Style style)
+		internal void AddStyle(WelriTec.Documents.Style style)
 		{
-			Style old = FindStyle(style.Name);
+			WelriTec.Documents.Style old = FindStyle(style.Name);
 			if (old != null)
 			{
 				m_styles.Remove(old);
@@ -66,13 +69,13 @@ namespace WelriTec
 		/// <summary>
 		/// The style of that name (names compare without case), or null.
 		/// </summary>
-		internal Style FindStyle(string name)
+		internal WelriTec.Documents.Style FindStyle(string name)
 		{
 			if (name == null)
 			{
 				return null;
 			}
-			foreach (Style style in m_styles)
+			foreach (WelriTec.Documents.Style style in m_styles)
 			{
 				if (string.Equals(style.Name, name, System.StringComparison.OrdinalIgnoreCase))
 				{
@@ -142,6 +145,223 @@ namespace WelriTec
 			Section section = new Section(this);
 			Sections.Add(section);
 			return section;
+		}
+			/// <summary>
+		/// Loads the document from a file; the format is taken from the file's start, or from its extension.
+		/// </summary>
+		public void LoadFromFile(string fileName)
+		{
+			LoadFromFile(fileName, FileFormat.Auto);
+		}
+
+		public void LoadFromFile(string fileName, FileFormat fileFormat)
+		{
+			using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+			{
+				LoadFromStream(stream, fileFormat == FileFormat.Auto ? FormatOf(stream, fileName) : fileFormat);
+			}
+		}
+
+		/// <summary>
+		/// Loads the document through the reader of the format: .doc through the compound file reader,
+		/// the Office Open XML kinds through the package reader, RTF through the RTF reader, text line by line.
+		/// </summary>
+		public void LoadFromStream(Stream stream, FileFormat fileFormat)
+		{
+			if (fileFormat == FileFormat.Auto)
+			{
+				fileFormat = FormatOf(stream, null);
+			}
+			switch (fileFormat)
+			{
+				case FileFormat.Doc:
+				case FileFormat.Dot:
+					new CompoundDocumentFile(stream).ReadDocument(this);
+					break;
+				case FileFormat.Docx:
+				case FileFormat.Docx2010:
+				case FileFormat.Docx2013:
+				case FileFormat.Dotx:
+				case FileFormat.Dotx2010:
+				case FileFormat.Dotx2013:
+				case FileFormat.Docm:
+				case FileFormat.Docm2010:
+				case FileFormat.Docm2013:
+				case FileFormat.Dotm:
+				case FileFormat.Dotm2010:
+				case FileFormat.Dotm2013:
+					new DocxReader().LoadFromStream(stream, this);
+					break;
+				case FileFormat.Rtf:
+					new RtfDocumentReader(this, stream, null);
+					break;
+				case FileFormat.Txt:
+					using (StreamReader reader = new StreamReader(stream, Encoding.UTF8, true))
+					{
+						Section section = LastSection ?? AddSection();
+						string line;
+						while ((line = reader.ReadLine()) != null)
+						{
+							section.AddParagraph().AppendText(line);
+						}
+					}
+					break;
+				default:
+					throw new NotSupportedException("Loading " + fileFormat + " is not supported.");
+			}
+		}
+
+		public void SaveToFile(string fileName)
+		{
+			SaveToFile(fileName, FormatOf(null, fileName));
+		}
+
+		/// <summary>
+		/// Saves the document; HTML goes through the HTML writer, which writes its images beside the file.
+		/// </summary>
+		public void SaveToFile(string fileName, FileFormat fileFormat)
+		{
+			if (fileFormat == FileFormat.Html)
+			{
+				new CharacterFormatSerializer().SaveToFile(this, fileName);
+				return;
+			}
+			using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+			{
+				SaveToStream(stream, fileFormat);
+			}
+		}
+
+		/// <summary>
+		/// Saves the document through the writer of the format. PDF, XPS and images need the PDF library
+		/// and are not written here.
+		/// </summary>
+		public void SaveToStream(Stream stream, FileFormat fileFormat)
+		{
+			switch (fileFormat)
+			{
+				case FileFormat.Docx:
+				case FileFormat.Docx2010:
+				case FileFormat.Docx2013:
+				case FileFormat.Dotx:
+				case FileFormat.Dotx2010:
+				case FileFormat.Dotx2013:
+				case FileFormat.Docm:
+				case FileFormat.Docm2010:
+				case FileFormat.Docm2013:
+				case FileFormat.Dotm:
+				case FileFormat.Dotm2010:
+				case FileFormat.Dotm2013:
+					new DocxPackageWriter().SaveDocxToStream(stream, this);
+					break;
+				case FileFormat.WordML:
+				case FileFormat.WordXml:
+					new WordMlWriter().SaveDocument(this, stream);
+					break;
+				case FileFormat.Rtf:
+					{
+						System.IO.StreamWriter writer = new System.IO.StreamWriter(stream, Encoding.ASCII);
+						new global::RtfExporter().WriteDocument(writer, this);
+						writer.Flush();
+						break;
+					}
+				case FileFormat.Txt:
+					{
+						byte[] bytes = Encoding.UTF8.GetBytes(GetText());
+						stream.Write(bytes, 0, bytes.Length);
+						break;
+					}
+				default:
+					throw new NotSupportedException("Saving as " + fileFormat + " is not supported.");
+			}
+		}
+
+		/// <summary>
+		/// The text of the document: a line per paragraph, tables cell by cell, sections in order.
+		/// </summary>
+		public string GetText()
+		{
+			StringBuilder text = new StringBuilder();
+			foreach (Section section in Sections)
+			{
+				AppendText(section.Body, text);
+			}
+			return text.ToString();
+		}
+
+		private static void AppendText(DocumentContainer container, StringBuilder text)
+		{
+			foreach (DocumentObject child in container.ChildObjects)
+			{
+				Paragraph paragraph = child as Paragraph;
+				if (paragraph != null)
+				{
+					text.Append(paragraph.Text).Append("\r\n");
+				}
+				else if (child is DocumentContainer)
+				{
+					AppendText((DocumentContainer)child, text);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The format from the stream's first bytes (compound file, zip package, RTF), else from the extension.
+		/// </summary>
+		private static FileFormat FormatOf(Stream stream, string fileName)
+		{
+			if (stream != null && stream.CanSeek && stream.Length - stream.Position >= 5)
+			{
+				long position = stream.Position;
+				byte[] head = new byte[5];
+				int read = stream.Read(head, 0, head.Length);
+				stream.Position = position;
+				if (read == 5)
+				{
+					if (head[0] == 0xD0 && head[1] == 0xCF && head[2] == 0x11 && head[3] == 0xE0)
+					{
+						return FileFormat.Doc;
+					}
+					if (head[0] == (byte)'P' && head[1] == (byte)'K')
+					{
+						return FileFormat.Docx;
+					}
+					if (Encoding.ASCII.GetString(head) == "{\\rtf")
+					{
+						return FileFormat.Rtf;
+					}
+				}
+			}
+			switch (fileName != null ? Path.GetExtension(fileName).ToLowerInvariant() : string.Empty)
+			{
+				case ".doc":
+					return FileFormat.Doc;
+				case ".dot":
+					return FileFormat.Dot;
+				case ".docx":
+					return FileFormat.Docx;
+				case ".dotx":
+					return FileFormat.Dotx;
+				case ".docm":
+					return FileFormat.Docm;
+				case ".dotm":
+					return FileFormat.Dotm;
+				case ".rtf":
+					return FileFormat.Rtf;
+				case ".txt":
+					return FileFormat.Txt;
+				case ".htm":
+				case ".html":
+					return FileFormat.Html;
+				case ".xml":
+					return FileFormat.WordXml;
+				case ".pdf":
+					return FileFormat.PDF;
+				case ".xps":
+					return FileFormat.XPS;
+				default:
+					throw new NotSupportedException("Unknown file format: " + fileName);
+			}
 		}
 	}
 }

@@ -149,7 +149,7 @@ namespace RenvoNex
                 fields.Render(writer, section.Items);
             }
 
-            return MailMessage2.FromStream(new StringBuilderStream(stringBuilder));
+            return MailMessage2.DetectAndLoad(new StringBuilderStream(stringBuilder));
         }
 
         public void ResetFields()
@@ -232,7 +232,7 @@ namespace RenvoNex
                     // The message is parsed from the rendered text, so template output that does
                     // not parse fails here for this row.
                     messages.Add(
-                        MailMessage2.FromStream(new StringBuilderStream(stringBuilder)));
+                        MailMessage2.DetectAndLoad(new StringBuilderStream(stringBuilder)));
                 }
             }
             catch (TemplateException ex)
@@ -290,7 +290,7 @@ namespace RenvoNex
                     }
 
                     messages.Add(
-                        MailMessage2.FromStream(new StringBuilderStream(stringBuilder)));
+                        MailMessage2.DetectAndLoad(new StringBuilderStream(stringBuilder)));
                 }
             }
             catch (TemplateException ex)
@@ -363,7 +363,7 @@ namespace RenvoNex
                     }
 
                     messages.Add(
-                        MailMessage2.FromStream(new StringBuilderStream(stringBuilder)));
+                        MailMessage2.DetectAndLoad(new StringBuilderStream(stringBuilder)));
                 }
             }
             catch (TemplateException ex)
@@ -425,7 +425,7 @@ namespace RenvoNex
                     }
 
                     messages.Add(
-                        MailMessage2.FromStream(new StringBuilderStream(stringBuilder)));
+                        MailMessage2.DetectAndLoad(new StringBuilderStream(stringBuilder)));
                 }
             }
             catch (TemplateException ex)

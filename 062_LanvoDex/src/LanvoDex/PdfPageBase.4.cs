@@ -244,21 +244,21 @@ namespace LanvoDex
                     continue;
                 }
 
-                TextRun run = (TextRun)TextRunTable[lineKeys[u]];
+                TextRunInfo run = (TextRunInfo)TextRunTable[lineKeys[u]];
                 runText = run.Key;
                 runWeight = run.Weight;
                 TextRunTable.Remove(lineKeys[u]);
                 lineKeys[u] = baseY + SeparatorChar.ToString() + keyParts[1];
                 if (TextRunTable[lineKeys[u]] == null)
                 {
-                    TextRun added = new TextRun();
+                    TextRunInfo added = new TextRunInfo();
                     added.Weight = runWeight;
                     added.Key = runText;
                     TextRunTable.Add(lineKeys[u], added);
                 }
                 else
                 {
-                    TextRun merged = (TextRun)TextRunTable[lineKeys[u]];
+                    TextRunInfo merged = (TextRunInfo)TextRunTable[lineKeys[u]];
                     merged.Key = merged.Key + runText;
                     merged.Weight = merged.Weight + runWeight;
                     TextRunTable[lineKeys[u]] = merged;
@@ -318,20 +318,20 @@ namespace LanvoDex
                 {
                     spacing += PdfNamedAction.DecryptString((""), (11));
                 }
-                TextRun first = (TextRun)TextRunTable[parts[0]];
+                TextRunInfo first = (TextRunInfo)TextRunTable[parts[0]];
                 textBuffer.Append(PdfNamedAction.DecryptString((""), (11)) + spacing + first.Key);
                 spacing = string.Empty;
 
                 for (int i = 1; i < parts.Length; i++)
                 {
                     current = parts[i].Split(SeparatorChar);
-                    distance = System.Convert.ToDouble(current[1]) - System.Convert.ToDouble(previous[1]) - ((TextRun)TextRunTable[parts[i - 1]]).Weight;
+                    distance = System.Convert.ToDouble(current[1]) - System.Convert.ToDouble(previous[1]) - ((TextRunInfo)TextRunTable[parts[i - 1]]).Weight;
                     count = System.Convert.ToInt32(System.Math.Round(distance / 3.99, 0));
                     for (int j = 0; j < count; j++)
                     {
                         spacing += PdfNamedAction.DecryptString((""), (11));
                     }
-                    textBuffer.Append(spacing + ((TextRun)TextRunTable[parts[i]]).Key);
+                    textBuffer.Append(spacing + ((TextRunInfo)TextRunTable[parts[i]]).Key);
                     spacing = string.Empty;
                     previous = current;
                 }

@@ -55,3 +55,8 @@ global using CanvasRestoreArgs = global::ResourceEventArgs;
 // the writer from e): ChangeHandler and ResourceEventArgs. Neither name stands for anything else in any folder.
 global using PdfChangeHandler = global::ChangeHandler;
 global using IPageSettingsSource = global::ResourceEventArgs;
+// The PDF stream object: 015 PdfStream is 062 ContentStream member for member (buffer, Bytes=ToBytes/SetBytes,
+// IsDirty=IsEmpty/SetEmpty, ReadStreamBytes=ReadAllBytes, WriteReferencedObjects=WriteObjectTree, rif=WriteTo,
+// EncryptContent=Write(handler, number), EncryptBytes=EncodeFilter, same filters/predictor/compression); the file
+// parser builds ContentStream, so the 015 `is PdfStream` tests need the one class. 062 copy compiled (LanvoDex.B.props).
+global using PdfStream = global::ContentStream;

@@ -1,13 +1,15 @@
 // Class held by no folder: the worksheets of a workbook, written from its callers (XlsWorkbook makes it with the
 // factory and fills it with Add(name); the Workbook front and the programs index it and count it). Each sheet is
-// made by the factory, so it is the public MellaRio.Worksheet.
+// made by the factory, so it is the public MellaRio.Worksheet. It is also the workbook's own sheet list
+// (XlsWorkbook.InnerWorksheets, IWorkbook.Worksheets), which reads sheets from a BIFF stream into it.
 using System.Collections;
 using System.Collections.Generic;
+using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 
 namespace MellaRio.Collections
 {
-    public class WorksheetsCollection : IEnumerable<Worksheet>
+    public class WorksheetsCollection : IEnumerable<Worksheet>, IWorksheets
     {
         private readonly ExcelObjectFactory factory;
         private readonly XlsWorkbook workbook;
@@ -35,6 +37,11 @@ namespace MellaRio.Collections
             get { return sheets.Find(s => string.Compare(s.Name, name, true) == 0); }
         }
 
+        IWorksheet IWorksheets.this[int index]
+        {
+            get { return (IWorksheet)sheets[index]; }
+        }
+
         internal void EnsureCapacity(int count)
         {
             if (sheets.Capacity < count)
@@ -50,6 +57,29 @@ namespace MellaRio.Collections
             sheet.Index = sheets.Count;
             sheets.Add(sheet);
             return sheet;
+        }
+
+        // Reads the next sheet of a BIFF stream (the reader stands at its BOF record) and appends it.
+        internal Worksheet Add(BiffRecordReader2 reader, ExcelParseOptions options, bool skipParsing,
+            Dictionary<int, int> formatIndexes, MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor)
+        {
+            Worksheet sheet = (Worksheet)factory.CreateWorksheet(workbook, reader, options, skipParsing, formatIndexes, decryptor);
+            sheet.Index = sheets.Count;
+            sheets.Add(sheet);
+            return sheet;
+        }
+
+        // Appends a sheet made elsewhere (a sheet of another kind read from the stream).
+        internal void Add(XlsWorksheet sheet)
+        {
+            Worksheet added = (Worksheet)sheet;
+            added.Index = sheets.Count;
+            sheets.Add(added);
+        }
+
+        internal void Clear()
+        {
+            sheets.Clear();
         }
 
         public IEnumerator<Worksheet> GetEnumerator()

@@ -65,3 +65,14 @@ global using ConnectionOptions2 = ElementWriter;
 // The plain-text writer of the same rendering: StreamChannel overrides ResourceBase.2's (TextEncodingWriter) step as
 // (EncodingStreamWriter2).
 global using EncodingStreamWriter2 = TextEncodingWriter;
+// The parsed Content-Disposition header: MimeBodyPart, HeaderParser.2 (header index 1, after Content-Type), MimePart.3,
+// EmailMessage.3 and MimeStructureValidator name ContentDisposition (new(), new(string), the Attachment/inline type) CategoryItem.
+global using CategoryItem = ContentDisposition;
+// The iCalendar BYDAY value: RecurrenceBase is RecurrenceRuleBase (RenvoNex.cs) in another rendering, switch for switch,
+// with ByDayValue where the other has RecurrenceDay (same (day, ordinal) and (code list, 0) constructors, day constants,
+// day code for WKST); RecurrenceRuleProperty/WeekDayList/RecurrenceRuleCodec use it under that name.
+global using ByDayValue = RecurrenceDay;
+// The week of the month of a monthly/yearly recurrence: RecurrenceRuleBase, RecurrenceDayRule, RenvoNex.3.cs and SystemTime
+// (time-zone rule occurrence 1..5, 5 = last) name WeekOfMonth (None/First..Fourth/Last, the name RecurrenceBase uses
+// at the same places) MeetingResponse.
+global using MeetingResponse = WeekOfMonth;

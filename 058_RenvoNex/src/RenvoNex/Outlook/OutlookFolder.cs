@@ -25,7 +25,7 @@ namespace RenvoNex.Outlook
             // The entry id is the node id combined with the store's entry id, so two folders only
             // share an id if they share both.
             this.entryIdBytes = ByteUtil.CreateEntryId(this.nodeId, store.EntryIdBytes());
-            ChildNodeEntry[] array = writer.Header.GetChildren();
+            ChildNodeEntry[] array = writer.Header.Columns();
             for (int index = 0; index < array.Length; ++index)
             {
                 ChildNodeEntry current = array[index];

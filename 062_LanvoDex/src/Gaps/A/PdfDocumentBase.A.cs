@@ -136,5 +136,14 @@ namespace LanvoDex
         {
             Close(true);
         }
+
+        /// <summary>
+        /// Creates the information dictionary of a new document over its catalog (DocumentInformation's
+        /// fallback; the loaded documents read theirs from the trailer).
+        /// </summary>
+        private void InitializeDocumentInformation()
+        {
+            documentInformation = new PdfDocumentInformation(Catalog);
+        }
     }
 }

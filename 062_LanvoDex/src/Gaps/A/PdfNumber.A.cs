@@ -5,4 +5,8 @@ internal partial class PdfNumber
 
     // the integer value setter under the name PdfSectionCollection uses (062 copy: SetIndex(int))
     internal void SetValue(int value) { SetIndex(value); }
+
+    // 024 callers' names (PageObjectRenderer, FormFieldAppearanceBuilder, image decoders): float and int value
+    internal float admg() { return GetIndex(); }
+    internal int admf() { return GetStatus(); }
 }

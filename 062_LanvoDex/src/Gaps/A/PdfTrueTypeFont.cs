@@ -15,6 +15,7 @@ namespace LanvoDex.Graphics
         private readonly bool unicode;
         private readonly bool embed;
         private IFontAdapter internalFont;
+        private string fontFile;
 
         public PdfTrueTypeFont(Font font)
             : this(font, font.Size)
@@ -71,6 +72,7 @@ namespace LanvoDex.Graphics
         public PdfTrueTypeFont(string fileName, float size, PdfFontStyle style)
             : this(File.ReadAllBytes(fileName), size, style)
         {
+            fontFile = fileName;
         }
 
         public PdfTrueTypeFont(Stream stream, float size)
@@ -95,6 +97,12 @@ namespace LanvoDex.Graphics
         public bool Unicode
         {
             get { return unicode; }
+        }
+
+        /// <summary>The font file this font was loaded from (null for an installed font or a stream).</summary>
+        public string FontFile
+        {
+            get { return fontFile; }
         }
 
         internal bool Embed

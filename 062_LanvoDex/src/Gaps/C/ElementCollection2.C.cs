@@ -4,7 +4,7 @@ using System.Drawing;
 // items/isDirty/sortedItems/location/fontStyle/centroid/averageArea/density).
 internal partial class ElementCollection2
 {
-	private ElementFlow elementStore;
+	internal ElementFlow elementStore;
 
 	private bool layoutDirty;
 

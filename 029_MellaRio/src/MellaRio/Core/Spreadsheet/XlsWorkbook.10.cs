@@ -40,12 +40,12 @@ namespace MellaRio.Core.Spreadsheet
         /// <returns>Image</returns>
         public Image[] SaveChartAsImage(Worksheet worksheet, Converter.Exporting.EMF.ConverterSetting imageOrPrintOptions)
         {
-            bans = true;
+            fSaving = true;
             List<Image> images = new List<Image>();
-            fileVersion = bapr;
-            bapr = ExcelVersion.Version2010;
+            fileVersion = sourceExcelVersion;
+            sourceExcelVersion = ExcelVersion.Version2010;
             if (fileVersion == ExcelVersion.Version2013 || fileVersion == ExcelVersion.Version2016)
-                bapr = fileVersion;
+                sourceExcelVersion = fileVersion;
             using (MemoryStream stream = new MemoryStream())
             {
                 if (documentCache == null)
@@ -82,8 +82,8 @@ namespace MellaRio.Core.Spreadsheet
                     }
                 }
             }
-            bans = false;
-            banp = true;
+            fSaving = false;
+            savedFlag = true;
             RaiseChanged();
             return images.ToArray();
         }
@@ -117,10 +117,10 @@ namespace MellaRio.Core.Spreadsheet
                 return null;
             if (worksheet.Charts.Count <= chartIndex)
                 return null;
-            bans = true;
+            fSaving = true;
             image = null;
-            if (bapr != ExcelVersion.Version2013 && bapr != ExcelVersion.Version2016)
-                bapr = ExcelVersion.Version2010;
+            if (sourceExcelVersion != ExcelVersion.Version2013 && sourceExcelVersion != ExcelVersion.Version2016)
+                sourceExcelVersion = ExcelVersion.Version2010;
             using (MemoryStream stream = new MemoryStream())
             {
                 if (documentCache == null)
@@ -145,8 +145,8 @@ namespace MellaRio.Core.Spreadsheet
                 documentCache.Sheets().rgm(worksheet.Index).jwo().ajws(chartIndex).ptd(imageStream, imageOrPrintOptions);
                 image = Image.FromStream(imageStream);
             }
-            bans = false;
-            banp = true;
+            fSaving = false;
+            savedFlag = true;
             RaiseChanged();
             return image;
         }
@@ -160,12 +160,12 @@ namespace MellaRio.Core.Spreadsheet
         public Image[] SaveChartAsEmfImage(Worksheet worksheet,
             Converter.Exporting.EMF.ConverterSetting imageOrPrintOptions)
         {
-            bans = true;
+            fSaving = true;
             List<Image> images = new List<Image>();
-            fileVersion = bapr;
-            bapr = ExcelVersion.Version2010;
+            fileVersion = sourceExcelVersion;
+            sourceExcelVersion = ExcelVersion.Version2010;
             if (fileVersion == ExcelVersion.Version2013 || fileVersion == ExcelVersion.Version2016)
-                bapr = fileVersion;
+                sourceExcelVersion = fileVersion;
             using (MemoryStream stream = new MemoryStream())
             {
                 if (documentCache == null)
@@ -208,8 +208,8 @@ namespace MellaRio.Core.Spreadsheet
                     }
                 }
             }
-            bans = false;
-            banp = true;
+            fSaving = false;
+            savedFlag = true;
             RaiseChanged();
             return images.ToArray();
         }
@@ -236,18 +236,18 @@ namespace MellaRio.Core.Spreadsheet
         public void SaveToPdf(Stream stream, Converter.Exporting.EMF.ConverterSetting convertSetting)
         {
             ///save Office version
-            fileVersion = bapr;
+            fileVersion = sourceExcelVersion;
             if (fileVersion == ExcelVersion.Version2013 || fileVersion == ExcelVersion.Version2016)
-                bapr = fileVersion;
+                sourceExcelVersion = fileVersion;
             else
-                bapr = ExcelVersion.Version2010;
+                sourceExcelVersion = ExcelVersion.Version2010;
             if (stream == null)
             {
                 throw new System.ArgumentNullException(
                     "Please check which file you have loaded.\r\n" +
                     "If SaveToPdf Xls,try to ignore this conException");
             }
-            bans = true;
+            fSaving = true;
             Stream workbookStream = new MemoryStream();
             LoadOptions loadOptions;
             try
@@ -303,10 +303,10 @@ namespace MellaRio.Core.Spreadsheet
             conjalleTroDF.SetLicense(bamx);
             conjalleTroDF.SaveToStream(stream);
             stream.Flush();
-            bans = false;
-            banp = true;
+            fSaving = false;
+            savedFlag = true;
             RaiseChanged();
-            bapr = fileVersion;
+            sourceExcelVersion = fileVersion;
         }
         #endregion
         #endregion
@@ -317,12 +317,12 @@ namespace MellaRio.Core.Spreadsheet
         /// <returns></returns>
         public List<Dictionary<int, PageColRow>> SplitPageInfo(Converter.Exporting.EMF.ConverterSetting converterSetting)
         {
-            bans = true;
+            fSaving = true;
             List<Dictionary<int, PageColRow>> pageColRows = new List<Dictionary<int, PageColRow>>();
             Stream stream = new MemoryStream();
             LoadOptions loadOptions = new LoadOptions(Version == ExcelVersion.Version97to2003
                 ? FileFormat2.Xls : FileFormat2.Xlsx);
-            bapr = ExcelVersion.Version2010;
+            sourceExcelVersion = ExcelVersion.Version2010;
             try
             {
                 if (Version == ExcelVersion.Version97to2003)
@@ -368,8 +368,8 @@ namespace MellaRio.Core.Spreadsheet
             converterSetting.SaveFormat = BuiltinFormat.PDFType;
             PageImageExporter exporter = new PageImageExporter(documentCache, converterSetting);
             pageColRows = exporter.CollectPageColRows();
-            bans = false;
-            banp = true;
+            fSaving = false;
+            savedFlag = true;
             RaiseChanged();
             return pageColRows;
         }

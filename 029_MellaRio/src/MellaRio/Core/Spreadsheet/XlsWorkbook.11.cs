@@ -213,10 +213,10 @@ namespace MellaRio.Core.Spreadsheet {
             {
                 throw new ArgumentNullException("xmlWriter");
             }
-            bans = true;
+            fSaving = true;
             IXlsWriter writer = XmlWriterRegistry.Lookup(saveType);
             writer.Serialize(xmlWriter, this);
-            bans = false;
+            fSaving = false;
         }
 
         internal void WriteXmlFile(string fileName, XmlSaveType saveType)
@@ -229,13 +229,13 @@ namespace MellaRio.Core.Spreadsheet {
             {
                 throw new ArgumentException("fileName");
             }
-            bans = true;
+            fSaving = true;
             Encoding unicode = new UTF8Encoding(false);
             XmlTextWriter xmlTextWriter = new XmlTextWriter(fileName, unicode);
             xmlTextWriter.Formatting = Formatting.Indented;
             WriteXml(xmlTextWriter, saveType);
             xmlTextWriter.Close();
-            bans = false;
+            fSaving = false;
         }
 
         internal void WriteXmlStream(Stream stream, XmlSaveType saveType)
@@ -244,13 +244,13 @@ namespace MellaRio.Core.Spreadsheet {
             {
                 throw new ArgumentNullException("stream");
             }
-            bans = true;
+            fSaving = true;
             Encoding unicode = new UTF8Encoding(false);
             XmlTextWriter xmlTextWriter = new XmlTextWriter(stream, unicode);
             xmlTextWriter.Formatting = Formatting.Indented;
             WriteXml(xmlTextWriter, saveType);
             xmlTextWriter.Flush();
-            bans = false;
+            fSaving = false;
         }
 
         private string GetContentType(HttpContentType contentType)
@@ -286,13 +286,13 @@ namespace MellaRio.Core.Spreadsheet {
             {
                 throw new ArgumentNullException("stream");
             }
-            bans = true;
+            fSaving = true;
             context = PrepareSaveContext(new SaveOperation(GetSheetShapes));
-            workbookSerializator = GetSerializator(bapr, context);
+            workbookSerializator = GetSerializator(sourceExcelVersion, context);
             workbookSerializator.Serialize(stream, this, saveType);
             stream.Flush();
-            bans = false;
-            banp = true;
+            fSaving = false;
+            savedFlag = true;
             RaiseChanged();
         }
 
@@ -340,13 +340,13 @@ namespace MellaRio.Core.Spreadsheet {
                     }
                 }
             }
-            bans = true;
+            fSaving = true;
             SerializationContext context = PrepareSaveContext(new SaveOperation(GetSheetShapes));
             IWorkbookSerializator workbookSerializator = GetSerializator(version, context);
             workbookSerializator.Serialize(stream, this, saveType);
             stream.Flush();
-            bans = false;
-            banp = true;
+            fSaving = false;
+            savedFlag = true;
             RaiseChanged();
         }
 

@@ -194,8 +194,8 @@ namespace MellaRio.Core.Spreadsheet
         /// <param name="newValue">New value.</param>
         public void Replace(string oldValue, string newValue)
         {
-            for (int i = 0, n = bana.Count; i < n; ++i)
-                bana[i].Replace(oldValue, newValue);
+            for (int i = 0, n = mWorksheets.Count; i < n; ++i)
+                mWorksheets[i].Replace(oldValue, newValue);
         }
 
         /// <summary>
@@ -205,8 +205,8 @@ namespace MellaRio.Core.Spreadsheet
         /// <param name="newValue">New value.</param>
         public void Replace(string oldValue, DateTime newValue)
         {
-            for (int i = 0, n = bana.Count; i < n; ++i)
-                bana[i].Replace(oldValue, newValue);
+            for (int i = 0, n = mWorksheets.Count; i < n; ++i)
+                mWorksheets[i].Replace(oldValue, newValue);
         }
 
         /// <summary>
@@ -216,8 +216,8 @@ namespace MellaRio.Core.Spreadsheet
         /// <param name="newValue">New value.</param>
         public void Replace(string oldValue, double newValue)
         {
-            for (int i = 0, n = bana.Count; i < n; ++i)
-                bana[i].Replace(oldValue, newValue);
+            for (int i = 0, n = mWorksheets.Count; i < n; ++i)
+                mWorksheets[i].Replace(oldValue, newValue);
         }
 
         /// <summary>
@@ -228,8 +228,8 @@ namespace MellaRio.Core.Spreadsheet
         /// <param name="isVertical"><b>True</b> if values should be inserted vertically.</param>
         public void Replace(string oldValue, string[] newValues, bool isVertical)
         {
-            for (int i = 0, n = bana.Count; i < n; ++i)
-                bana[i].Replace(oldValue, newValues, isVertical);
+            for (int i = 0, n = mWorksheets.Count; i < n; ++i)
+                mWorksheets[i].Replace(oldValue, newValues, isVertical);
         }
 
         /// <summary>
@@ -240,8 +240,8 @@ namespace MellaRio.Core.Spreadsheet
         /// <param name="isVertical"><b>True</b> if values should be inserted vertically.</param>
         public void Replace(string oldValue, int[] newValues, bool isVertical)
         {
-            for (int i = 0, n = bana.Count; i < n; ++i)
-                bana[i].Replace(oldValue, newValues, isVertical);
+            for (int i = 0, n = mWorksheets.Count; i < n; ++i)
+                mWorksheets[i].Replace(oldValue, newValues, isVertical);
         }
 
         /// <summary>
@@ -252,8 +252,8 @@ namespace MellaRio.Core.Spreadsheet
         /// <param name="isVertical"><b>True</b> if values should be inserted vertically.</param>
         public void Replace(string oldValue, double[] newValues, bool isVertical)
         {
-            for (int i = 0, n = bana.Count; i < n; ++i)
-                bana[i].Replace(oldValue, newValues, isVertical);
+            for (int i = 0, n = mWorksheets.Count; i < n; ++i)
+                mWorksheets[i].Replace(oldValue, newValues, isVertical);
         }
 
         /// <summary>
@@ -264,8 +264,8 @@ namespace MellaRio.Core.Spreadsheet
         /// <param name="isFieldNamesShown">Whether to show field names. </param>
         public void Replace(string oldValue, DataTable newValues, bool isFieldNamesShown)
         {
-            for (int i = 0, n = bana.Count; i < n; ++i)
-                bana[i].Replace(oldValue, newValues, isFieldNamesShown);
+            for (int i = 0, n = mWorksheets.Count; i < n; ++i)
+                mWorksheets[i].Replace(oldValue, newValues, isFieldNamesShown);
         }
 
         /// <summary>
@@ -276,8 +276,8 @@ namespace MellaRio.Core.Spreadsheet
         /// <param name="isFieldNamesShown">Whether to show field names. </param>
         public void Replace(string oldValue, DataColumn newValues, bool isFieldNamesShown)
         {
-            for (int i = 0, n = bana.Count; i < n; ++i)
-                bana[i].Replace(oldValue, newValues, isFieldNamesShown);
+            for (int i = 0, n = mWorksheets.Count; i < n; ++i)
+                mWorksheets[i].Replace(oldValue, newValues, isFieldNamesShown);
         }
 
         #endregion

@@ -17,15 +17,15 @@ namespace MellaRio.Core.Spreadsheet
 
         public void Unprotect(string password)
         {
-            if (passwordRecord == null)
+            if (fPassword == null)
             {
                 return;
             }
-            if (password == null && passwordRecord.PasswordHash != 0)
+            if (password == null && fPassword.PasswordHash != 0)
             {
                 throw new ArgumentOutOfRangeException("The password is incorrect!");
             }
-            if (XlsWorksheetBase.Create15HashValue(password) == passwordRecord.PasswordHash)
+            if (XlsWorksheetBase.Create15HashValue(password) == fPassword.PasswordHash)
             {
                 _windowProtection = false;
                 _structureProtection = false;
@@ -36,7 +36,7 @@ namespace MellaRio.Core.Spreadsheet
             }
             if (this.password == null)
             {
-                passwordRecord.PasswordHash = 0;
+                fPassword.PasswordHash = 0;
                 encryptionType = EncryptionType.None;
             }
         }
@@ -54,9 +54,9 @@ namespace MellaRio.Core.Spreadsheet
 
             result.heapHandle = IntPtr.Zero;
             result.mFonts = mFonts.Clone(result);
-            result.formats = formats.Clone((object)result);
-            result.extendedFormats = (RecordWrapper)extendedFormats.Clone(result);
-            result.styles = (StylesCollection)styles.Clone(result);
+            result.mFormats = mFormats.Clone((object)result);
+            result.mExtFormats = (RecordWrapper)mExtFormats.Clone(result);
+            result.mStyles = (StylesCollection)mStyles.Clone(result);
             result.palette = CopyCustomPalette();
 
             if (customTableStylesStream != null)
@@ -77,31 +77,31 @@ namespace MellaRio.Core.Spreadsheet
                 result.rawDataStream = new MemoryStream(data);
             }
 
-            result.worksheets = new WorksheetsCollection((ExcelObjectFactory)ReservedHandle, result);
+            result.mWorksheets = new MellaRio.Collections.WorksheetsCollection((ExcelObjectFactory)ReservedHandle, result);
             result.charts = new ChartsCollection((ExcelObjectFactory)ReservedHandle, result);
-            result.addInFunctions = new AddInFunctionsCollection((ExcelObjectFactory)ReservedHandle, result);
+            result.mAddInUdfs = new AddInFunctionsCollection((ExcelObjectFactory)ReservedHandle, result);
             result.externSheet = (ExternSheetRecord)ArrayCloner.CloneObject(externSheet);
-            result.externBooks = (ExternBookCollection)externBooks.Clone(result);
+            result.mExtBooks = (ExternBookCollection)mExtBooks.Clone(result);
             result.objects = (WorkbookObjectsCollection)objects.Clone(result);
-            result.sharedStrings = (SSTDictionary)sharedStrings.Clone(result);
+            result.mDictionary = (SSTDictionary)mDictionary.Clone(result);
             result.builtInStylesSettings = (BuiltInStylesSettings)builtInStylesSettings.Clone((object)result);
-            result.builtInDocumentProperties = (BuiltInDocumentProperties)builtInDocumentProperties.Clone(result);
-            result.customDocumentProperties = (CustomDocumentProperties)customDocumentProperties.Clone(result);
+            result.fUserInfo = (BuiltInDocumentProperties)fUserInfo.Clone(result);
+            result.fDocumentSummary = (CustomDocumentProperties)fDocumentSummary.Clone(result);
             result.names = (NameRangeCollection2)names.Clone(result);
             result.workbookShapeData = (XlsWorkbookShapeData)workbookShapeData.Clone(result);
             result.drawingShapeData = (XlsWorkbookShapeData)drawingShapeData.Clone(result);
             result.pivotCaches = (XlsPivotCachesCollection)ArrayCloner.CloneWithContext(pivotCaches, result);
             result.innerWorksheets = (XlsWorksheetCollection)innerWorksheets.Clone(result);
 
-            result.addInFunctions.CopyFrom(addInFunctions);
+            result.mAddInUdfs.CopyFrom(mAddInUdfs);
             result.externSheet = (ExternSheetRecord)ArrayCloner.CloneObject(externSheet);
             result.windowOne = (WindowOneRecord)ArrayCloner.CloneObject(windowOne);
-            result.passwordRecord = (PasswordRecord)ArrayCloner.CloneObject(passwordRecord);
+            result.fPassword = (PasswordRecord)ArrayCloner.CloneObject(fPassword);
             result.externSheetRecord = (ExternSheetRecord2)ArrayCloner.CloneObject(externSheetRecord);
             result.calcRecord = (CalcRecord)ArrayCloner.CloneObject(calcRecord);
-            result.fileSharing = (FileSharingRecord)ArrayCloner.CloneObject(fileSharing);
-            result.nameRecords = ArrayCloner.CloneList<NameRecord>(nameRecords);
-            result.boundSheets = ArrayCloner.CloneList<BoundSheet2>(boundSheets);
+            result.fSharingInfo = (FileSharingRecord)ArrayCloner.CloneObject(fSharingInfo);
+            result.mNameRecords = ArrayCloner.CloneList<NameRecord>(mNameRecords);
+            result.mRecords = ArrayCloner.CloneList<BoundSheet2>(mRecords);
             result.cellWriters = new List<IRefreshable>();
             result.extendedFormatRecords = ArrayCloner.CloneList<ExtendedFormatRecord>(extendedFormatRecords);
 
@@ -121,18 +121,18 @@ namespace MellaRio.Core.Spreadsheet
         {
             if (password != null && password.Length != 0)
             {
-                if (fileSharing == null)
-                    fileSharing = (FileSharingRecord)RecordFactory.CreateRecord(TBIFFRecord.FileSharing);
+                if (fSharingInfo == null)
+                    fSharingInfo = (FileSharingRecord)RecordFactory.CreateRecord(TBIFFRecord.FileSharing);
                 PasswordToOpen = password;
-                fileSharing.PasswordHash = XlsWorksheetBase.Create15HashValue(password);
-                fileSharing.UserName = Author;
+                fSharingInfo.PasswordHash = XlsWorksheetBase.Create15HashValue(password);
+                fSharingInfo.UserName = Author;
             }
             else
             {
-                if (fileSharing != null)
+                if (fSharingInfo != null)
                 {
-                    fileSharing.PasswordHash = 0;
-                    fileSharing.UserName = null;
+                    fSharingInfo.PasswordHash = 0;
+                    fSharingInfo.UserName = null;
                 }
             }
         }
@@ -263,7 +263,7 @@ namespace MellaRio.Core.Spreadsheet
                 throw new ArgumentNullException("styleIndexes");
             }
 
-            int count = extendedFormats.Count;
+            int count = mExtFormats.Count;
             int[] indexMap = new int[count];
             for (int i = 0; i < count; i++)
             {
@@ -271,8 +271,8 @@ namespace MellaRio.Core.Spreadsheet
             }
 
             List<int> fontIndexes = BuildFontIndexes();
-            XfRecordCollection oldFormats = extendedFormats;
-            extendedFormats = new XfRecordCollection(AppImplementation, this);
+            XfRecordCollection oldFormats = mExtFormats;
+            mExtFormats = new XfRecordCollection(AppImplementation, this);
             InsertDefaultExtFormats();
 
             for (int i = 0; i < styleIndexes.Count; i++)
@@ -282,7 +282,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     int newIndex = builtInStyleXfIndexes[i];
                     indexMap[oldIndex] = newIndex;
-                    extendedFormats.ReplaceAt(newIndex, oldFormats.GetAt(oldIndex));
+                    mExtFormats.ReplaceAt(newIndex, oldFormats.GetAt(oldIndex));
                 }
             }
 
@@ -297,7 +297,7 @@ namespace MellaRio.Core.Spreadsheet
                     ExcelColors color = format.GetFillGradient().BackColorObject.ResolveKnownColor(this);
                     format.GetForegroundOColor().SetKnownColor(color);
                 }
-                format = extendedFormats.AddEntry(format);
+                format = mExtFormats.AddEntry(format);
                 indexMap[i] = format.GetExtendedIndex();
             }
 
@@ -307,12 +307,12 @@ namespace MellaRio.Core.Spreadsheet
                 if (format.IsExtendedFormatShared() && format.GetExtendedIndex() != defaultXfIndex)
                 {
                     format.SetRecordXfIndex(indexMap[format.GetRecordXfIndex()]);
-                    format = extendedFormats.AttachItem(format);
+                    format = mExtFormats.AttachItem(format);
                     indexMap[i] = format.GetExtendedIndex();
                 }
             }
 
-            extendedFormats.ReplaceAt(15, oldFormats.GetAt(DefaultXFIndex));
+            mExtFormats.ReplaceAt(15, oldFormats.GetAt(DefaultXFIndex));
             indexMap[defaultXfIndex] = 15;
             defaultXfIndex = 15;
             return indexMap;
@@ -441,9 +441,9 @@ namespace MellaRio.Core.Spreadsheet
                 throw new ArgumentNullException("newIndex");
             }
 
-            for (int index = 0; index < worksheets.Count; index++)
+            for (int index = 0; index < mWorksheets.Count; index++)
             {
-                ((XlsWorksheet)worksheets[index]).UpdateNamedRangeIndexes(newIndex);
+                ((XlsWorksheet)mWorksheets[index]).UpdateNamedRangeIndexes(newIndex);
             }
         }
 

@@ -72,9 +72,9 @@ namespace MellaRio.Core.Spreadsheet
 
         internal void ResetWorksheets()
         {
-            for (int i = 0, count = bana.Count; i < count; i++)
+            for (int i = 0, count = mWorksheets.Count; i < count; i++)
             {
-                XlsWorksheet sheet = (XlsWorksheet)bana[i];
+                XlsWorksheet sheet = (XlsWorksheet)mWorksheets[i];
                 sheet.aac();
             }
         }
@@ -84,9 +84,9 @@ namespace MellaRio.Core.Spreadsheet
             if (maxCount <= 0)
                 throw new ArgumentOutOfRangeException("maxCount");
 
-            for (int i = 0, count = bana.Count; i < count; i++)
+            for (int i = 0, count = mWorksheets.Count; i < count; i++)
             {
-                XlsWorksheet sheet = (XlsWorksheet)bana[i];
+                XlsWorksheet sheet = (XlsWorksheet)mWorksheets[i];
                 sheet.UpdateExtendedFormatIndex(maxCount);
             }
             
@@ -124,8 +124,8 @@ namespace MellaRio.Core.Spreadsheet
             Font nativeFont;
             SizeF sizef;
 
-            nativeFont = banb[0].Font.GenerateNativeFont();
-            sizef = baoy.MeasureString(digits, nativeFont);
+            nativeFont = mStyles[0].Font.GenerateNativeFont();
+            sizef = mGraphics.MeasureString(digits, nativeFont);
             return (int)Math.Ceiling(sizef.Height);            
         }
 
@@ -200,9 +200,9 @@ namespace MellaRio.Core.Spreadsheet
                 char c = digits[i];
                 rect = new RectangleF(0, 0, 1000, 1000);
 
-                Region[] regions = baoy.MeasureCharacterRanges("#" + c, font, rect, format);
+                Region[] regions = mGraphics.MeasureCharacterRanges("#" + c, font, rect, format);
                 Region reg = regions[0];
-                rect = reg.GetBounds(baoy);
+                rect = reg.GetBounds(mGraphics);
 
                 callback(rect, ref best);                    
             }
@@ -372,8 +372,8 @@ namespace MellaRio.Core.Spreadsheet
 
                 double height;
 
-                if (bana.Count > 0)
-                    height = bana[0].DefaultRowHeight;
+                if (mWorksheets.Count > 0)
+                    height = mWorksheets[0].DefaultRowHeight;
                 else
                 {
                     height = GetMaxDigitHeight();
@@ -385,8 +385,8 @@ namespace MellaRio.Core.Spreadsheet
             set
             {
                 if (value == StandardRowHeight) return;
-                for (int i = 0, len = bana.Count; i < len; i++)
-                    bana[i].DefaultRowHeight = value;
+                for (int i = 0, len = mWorksheets.Count; i < len; i++)
+                    mWorksheets[i].DefaultRowHeight = value;
             }
         }
 
@@ -419,8 +419,8 @@ namespace MellaRio.Core.Spreadsheet
             LoadOptions param;
 
             {
-                ExcelVersion firstFormat = bapr;
-                bapr = ExcelVersion.Version2010;
+                ExcelVersion firstFormat = sourceExcelVersion;
+                sourceExcelVersion = ExcelVersion.Version2010;
                 documentCache = null;
 
                 using (MemoryStream memoryStream = new MemoryStream())
@@ -443,7 +443,7 @@ namespace MellaRio.Core.Spreadsheet
                     documentCache = new Workbook2(memoryStream, param);
                 }
 
-                bapr = firstFormat;
+                sourceExcelVersion = firstFormat;
                 return documentCache;
             }
         }

@@ -115,7 +115,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return baop;
+                return mExtendedFormats;
             }
         }
 
@@ -145,7 +145,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return banb;
+                return mStyles;
             }
         }
 
@@ -154,11 +154,11 @@ namespace MellaRio.Core.Spreadsheet
         /// Gets the worksheets of the workbook.
         /// </summary>
         /// <value>The worksheets of the workbook.</value>
-        protected internal XlsWorksheetsCollection InnerWorksheets
+        protected internal MellaRio.Collections.WorksheetsCollection InnerWorksheets
         {
             get
             {
-                return bana;
+                return mWorksheets;
             }
         }
 
@@ -179,7 +179,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return baot;
+                return mExtBooks;
             }
         }
 
@@ -187,13 +187,13 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return baow;
+                return fCalcProp;
             }
         }
 
         public System.Drawing.Graphics InnerGraphics
         {
-            get { return baoy; }
+            get { return mGraphics; }
         }
         public FormulaUtil FormulaUtil
         {
@@ -211,7 +211,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return bapa;
+                return mWorkBookGroup;
             }
         }
 
@@ -237,14 +237,14 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return baok;
+                return mShapeData;
             }
         }
         public XlsWorkbookShapeData HeaderFooterData
         {
             get
             {
-                return baov;
+                return mSecondaryShapeData;
             }
         }
 
@@ -266,11 +266,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return banp;
+                return savedFlag;
             }
             set
             {
-                banp = value;
+                savedFlag = value;
             }
         }
 
@@ -321,12 +321,12 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return bapr;
+                return sourceExcelVersion;
             }
             set
             {
                 bool flag = false;
-                ExcelVersion oldVersion = bapr;
+                ExcelVersion oldVersion = sourceExcelVersion;
                 bool isNewFormat = value == ExcelVersion.Version2007 || value == ExcelVersion.Version2010
                     || value == ExcelVersion.Version2013 || value == ExcelVersion.Version2016;
                 bool wasNewFormat = oldVersion == ExcelVersion.Version2007 || oldVersion == ExcelVersion.Version2010
@@ -343,24 +343,24 @@ namespace MellaRio.Core.Spreadsheet
 
                 if (wasNewFormat && isNewFormat)
                 {
-                    bapr = value;
+                    sourceExcelVersion = value;
                     return;
                 }
 
                 if (!(oldVersion == value))
                 {
-                    bapr = value;
+                    sourceExcelVersion = value;
                     banw = false;
                     switch (value)
                     {
                         case ExcelVersion.Version97to2003:
-                            bapm = 65536;
-                            bapn = 256;
-                            extFormats.SetMaxCount(4075);
-                            bapo = 4075;
-                            extFormats.SetMaxCount(4095);
-                            bapo = 4095;
-                            bapp = 15;
+                            fMaxRowCount = 65536;
+                            fMaxColCount = 256;
+                            mExtFormats.SetMaxCount(4075);
+                            fMaxXFCount = 4075;
+                            mExtFormats.SetMaxCount(4095);
+                            fMaxXFCount = 4095;
+                            fMaxIndent = 15;
                             ReindexStyles();
                             ResetPivotCaches();
                             break;
@@ -368,11 +368,11 @@ namespace MellaRio.Core.Spreadsheet
                         case ExcelVersion.Version2010:
                         case ExcelVersion.Version2013:
                         case ExcelVersion.Version2016:
-                            bapm = 1048576;
-                            bapn = 16384;
-                            extFormats.SetMaxCount(64000);
-                            bapo = 64000;
-                            bapp = 250;
+                            fMaxRowCount = 1048576;
+                            fMaxColCount = 16384;
+                            mExtFormats.SetMaxCount(64000);
+                            fMaxXFCount = 64000;
+                            fMaxIndent = 250;
                             if (oldVersion == ExcelVersion.Version97to2003)
                             {
                                 ResetPivotCaches();
@@ -380,10 +380,10 @@ namespace MellaRio.Core.Spreadsheet
                             }
                             break;
                     }
-                    int wsCount = bana.Count;
+                    int wsCount = mWorksheets.Count;
                     for(int i = 0; i < wsCount; i++)
                     {
-                        XlsWorksheet sheet = (XlsWorksheet)bana[i];
+                        XlsWorksheet sheet = (XlsWorksheet)mWorksheets[i];
                         var pivotcols = sheet.PivotTables;
                         if (flag)
                         {
@@ -593,15 +593,15 @@ namespace MellaRio.Core.Spreadsheet
         {
             ExtendedFormat2 result;
             result = new ExtendedFormat2(ReservedHandle, this);
-            result.SetExtendedIndex((ushort)extFormats.Count);
+            result.SetExtendedIndex((ushort)mExtFormats.Count);
             result.SetInitializing(true);
             if (bForceAdd)
             {
-                extFormats.ForceAdd(result);
+                mExtFormats.AddEntry(result);
             }
             else
             {
-                extFormats.Add(result);
+                mExtFormats.AttachItem(result);
             }
             result.SetInitializing(false);
             return result;
@@ -616,11 +616,11 @@ namespace MellaRio.Core.Spreadsheet
             result = CopyExtFormat(baseFormat);
             if (bForceAdd)
             {
-                extFormats.ForceAdd(result);
+                mExtFormats.AddEntry(result);
             }
             else
             {
-                result = extFormats.Add(result);
+                result = mExtFormats.AttachItem(result);
             }
             return result;
         }

@@ -60,7 +60,7 @@ namespace MellaRio.Core.Spreadsheet {
 
         protected int InsertSelfSupbook()
         {
-            return baot.InsertSelfSupbook();
+            return mExtBooks.InsertSelfSupbook();
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace MellaRio.Core.Spreadsheet {
                 sheetName = null;
             }
 
-            XlsExternWorkbook book = baot[bookName];
+            XlsExternWorkbook book = mExtBooks[bookName];
             if (book != null)
             {
                 first = book.Index;
@@ -145,7 +145,7 @@ namespace MellaRio.Core.Spreadsheet {
                         RecordTableEnumerator.b("", 1));
 
                 first = bookIndex - 1;
-                book = baot[first];
+                book = mExtBooks[first];
             }
 
             if (sheetName != null)
@@ -220,7 +220,7 @@ namespace MellaRio.Core.Spreadsheet {
             if (ExternSheetTable == null || ExternSheetTable.EntryArray == null)
                 return;
 
-            int firstInternalIndex = baot.GetFirstInternalIndex();
+            int firstInternalIndex = mExtBooks.GetFirstInternalIndex();
             ExternSheetRecord.ExternSheetEntry[] references = ExternSheetTable.EntryArray;
             int referencesCount = references.Length;
             for (int i = 0; i < referencesCount; i++)
@@ -370,10 +370,10 @@ namespace MellaRio.Core.Spreadsheet {
 
             ExternSheetRecord.ExternSheetEntry refrence = ExternSheetTable.EntryArray[reference];
             int book = refrence.SupBookIndex;
-            if (book > baot.Count)
+            if (book > mExtBooks.Count)
                 throw new FormulaArgumentException();
 
-            XlsExternWorkbook externBook = baot[book];
+            XlsExternWorkbook externBook = mExtBooks[book];
             if (externBook.IsInternalReference)
                 rv = this.GetLocalSheetName(refrence);
             else
@@ -391,12 +391,12 @@ namespace MellaRio.Core.Spreadsheet {
             string rv = null;
             string extName = Path.GetFileName(externBook.URL);
 
-            if (bans)
+            if (fSaving)
             {
                 int skipped = 0;
                 for (int i = bookIndex - 1; i >= 0; i--)
                 {
-                    XlsExternWorkbook workbook = baot[i];
+                    XlsExternWorkbook workbook = mExtBooks[i];
                     if (workbook.IsInternalReference ||
                         string.IsNullOrEmpty(workbook.URL))
                         skipped++;

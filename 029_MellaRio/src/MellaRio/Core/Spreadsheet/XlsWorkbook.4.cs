@@ -76,10 +76,10 @@ namespace MellaRio.Core.Spreadsheet
 
 			var nBook = ExternSheetTable.EntryArray[iRef].SupBookIndex;
 
-			if (nBook > baot.Count)
+			if (nBook > mExtBooks.Count)
 				throw new FormulaArgumentException();
 
-			var borrowedExternalWorkbook = baot[nBook];
+			var borrowedExternalWorkbook = mExtBooks[nBook];
 			if (!borrowedExternalWorkbook.IsInternalReference)
 				throw new NotSupportedException(Collections.RecordTableEnumerator.b("", 13));
 		}
@@ -98,10 +98,10 @@ namespace MellaRio.Core.Spreadsheet
 
 			iBook = externTableRec.SupBookIndex;
 
-			if (iBook > baot.Count) 
+			if (iBook > mExtBooks.Count) 
 				return false;
 
-			return baot[iBook].IsInternalReference;
+			return mExtBooks[iBook].IsInternalReference;
 		}
 
 		public bool IsExternalReference(int reference)
@@ -122,10 +122,10 @@ namespace MellaRio.Core.Spreadsheet
 			if (iBook < 0)
 				throw new ArgumentOutOfRangeException(Collections.RecordTableEnumerator.b("", 10));
 
-			if (iBook >= baot.Count) 
+			if (iBook >= mExtBooks.Count) 
 				throw new ArgumentOutOfRangeException(Collections.RecordTableEnumerator.b("", 10));
 
-			return !baot[iBook].IsInternalReference;
+			return !mExtBooks[iBook].IsInternalReference;
 		}
 
 		#region Internal members
@@ -134,7 +134,7 @@ namespace MellaRio.Core.Spreadsheet
 		
 		internal void AddRecord(IRefreshable record)
 		{
-			bank.Add(record);
+			mCellValueWriters.Add(record);
 		}
 
 		protected internal int CurrentStyleNumber(string pre)
@@ -303,7 +303,7 @@ namespace MellaRio.Core.Spreadsheet
 			if (wSheetNumber == ptgvisitor.LastTab && wSheetNumber != 0xFFFF)
 			{
 				var externalLinks = ptgvisitor.SupBookIndex;
-				worksheet = baot[externalLinks].Worksheets.Values[wSheetNumber];
+				worksheet = mExtBooks[externalLinks].Worksheets.Values[wSheetNumber];
 			}
 
 			return worksheet;

@@ -71,12 +71,12 @@ namespace MellaRio.Core.Spreadsheet
 			this.isDirty = false;
 			this.isCreated = true;
 			int num = A_2;
-			this.worksheets.EnsureCapacity(num);
+			this.mWorksheets.EnsureCapacity(num);
 			for (int i = 0; i < num; i++)
 			{
-				this.worksheets.Add(string.Format(RecordTableEnumerator.GetString("", 12), i + 1));
+				this.mWorksheets.Add(string.Format(RecordTableEnumerator.GetString("", 12), i + 1));
 			}
-			this.worksheets[0].Activate();
+			this.mWorksheets[0].Activate();
 		}
 
 		internal XlsWorkbook(IApplicationContext A_0, object A_1, string A_2, ExcelVersion A_3) : this(A_0, A_1, A_2, ExcelParseOptions.Default, A_3)
@@ -270,28 +270,28 @@ namespace MellaRio.Core.Spreadsheet
 		{
 			this.CreateMeasurementGraphics();
 			this.objects = new WorkbookObjectsCollection(this.ReservedHandle as ExcelObjectFactory, this);
-			this.worksheets = new WorksheetsCollection(this.ReservedHandle as ExcelObjectFactory, this);
-			this.styles = new StylesCollection(this.ReservedHandle as ExcelObjectFactory, this);
+			this.mWorksheets = new MellaRio.Collections.WorksheetsCollection(this.ReservedHandle as ExcelObjectFactory, this);
+			this.mStyles = new StylesCollection(this.ReservedHandle as ExcelObjectFactory, this);
 			this.palette = new List<Color>(XlsWorkbook.DefaultColors);
-			this.nameRanges = new NameRangeCollection2(this.ReservedHandle, this);
+			this.fNames = new NameRangeCollection2(this.ReservedHandle, this);
 			this.charts = new ChartsCollection(this.ReservedHandle, this);
-			this.sharedStrings = new SSTDictionary(this);
+			this.mDictionary = new SSTDictionary(this);
 			this.mFonts = new XlsFontsCollection(this.ReservedHandle as ExcelObjectFactory, this);
-			this.externBooks = new ExternBookCollection(this.ReservedHandle as ExcelObjectFactory, this);
-			this.addInFunctions = new AddInFunctionsCollection(this.ReservedHandle as ExcelObjectFactory, this);
+			this.mExtBooks = new ExternBookCollection(this.ReservedHandle as ExcelObjectFactory, this);
+			this.mAddInUdfs = new AddInFunctionsCollection(this.ReservedHandle as ExcelObjectFactory, this);
 			this.externBookViews = new ExternBookCollectionView(this.ReservedHandle as ExcelObjectFactory, this);
-			this.extendedFormats = new RecordWrapper(this.ReservedHandle as ExcelObjectFactory, this);
-			this.shapesData = new XlsWorkbookShapeData(this.ReservedHandle, this, new XlsWorkbook.SaveOperation(this.GetShapeIdOffset));
-			this.customDocumentProperties = new CustomDocumentProperties(this.ReservedHandle, this);
-			this.builtInDocumentProperties = new BuiltInDocumentProperties((ExcelObjectFactory)this.ReservedHandle, this);
-			this.builtInDocumentProperties[BuiltInPropertyType.Author].Text = Environment.UserName;
-			this.nameRecords = new List<NameRecord>();
-			this.definedNames = new ForwardingHandler(this.AppImplementation as ExcelObjectFactory, this);
-			this.boundSheets = new List<BoundSheet2>();
-			this.cellValueWriters = new List<IRefreshable>();
-			this.extFormatRecords = new List<ExtendedFormatRecord>();
-			this.headerFooterShapes = new XlsWorkbookShapeData(this.AppImplementation, this, new XlsWorkbook.SaveOperation(this.RenumberShapes));
-			this.sheetCollection = new XlsWorksheetCollection(this.AppImplementation, this);
+			this.mExtFormats = new RecordWrapper(this.ReservedHandle as ExcelObjectFactory, this);
+			this.mShapeData = new XlsWorkbookShapeData(this.ReservedHandle, this, new XlsWorkbook.SaveOperation(this.GetShapeIdOffset));
+			this.fDocumentSummary = new CustomDocumentProperties(this.ReservedHandle, this);
+			this.fUserInfo = new BuiltInDocumentProperties((ExcelObjectFactory)this.ReservedHandle, this);
+			this.fUserInfo[BuiltInPropertyType.Author].Text = Environment.UserName;
+			this.mNameRecords = new List<NameRecord>();
+			this.mFormats = new ForwardingHandler(this.AppImplementation as ExcelObjectFactory, this);
+			this.mRecords = new List<BoundSheet2>();
+			this.mCellValueWriters = new List<IRefreshable>();
+			this.mExtendedFormats = new List<ExtendedFormatRecord>();
+			this.mSecondaryShapeData = new XlsWorkbookShapeData(this.AppImplementation, this, new XlsWorkbook.SaveOperation(this.RenumberShapes));
+			this.mWorkBookGroup = new XlsWorksheetCollection(this.AppImplementation, this);
 			this.WindowOne.SetFlags((ushort)0xffff);
 		}
 
@@ -307,7 +307,7 @@ namespace MellaRio.Core.Spreadsheet
 
 		internal void SetupDefaultFormats()
 		{
-			this.definedNames.InitializeRecords();
+			this.mFormats.InitializeRecords();
 			this.InsertDefaultExtFormats();
 			this.InsertDefaultStyles();
 		}
@@ -316,51 +316,51 @@ namespace MellaRio.Core.Spreadsheet
 		[CLSCompliant(false)]
 		protected void InsertDefaultExtFormats()
 		{
-			int count = this.extendedFormats.Count;
+			int count = this.mExtFormats.Count;
 			ExtendedFormatRecord defaultXF = null;
 			if (count <= 0)
 			{
 				defaultXF = this.CreateExtendedFormat(0);
-				this.extendedFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
+				this.mExtFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
 			}
 			if (count <= 1)
 			{
 				defaultXF = this.CreateExtendedFormat(1);
-				this.extendedFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
+				this.mExtFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
 			}
 			if (count <= 2)
 			{
 				defaultXF = this.CreateExtendedFormat(2);
-				this.extendedFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
+				this.mExtFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
 			}
 			if (count <= 3)
 			{
 				defaultXF = this.CreateExtendedFormat(3);
-				this.extendedFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
+				this.mExtFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
 			}
 			if (count <= 4)
 			{
 				defaultXF = this.CreateExtendedFormat(4);
-				this.extendedFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
+				this.mExtFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
 			}
 			if (count <= 5)
 			{
 				defaultXF = this.CreateExtendedFormat(5);
-				this.extendedFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
+				this.mExtFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
 				for (int i = 0; i < 9; i++)
 				{
-					this.extendedFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, (ExtendedFormatRecord)defaultXF.Clone()));
+					this.mExtFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, (ExtendedFormatRecord)defaultXF.Clone()));
 				}
 			}
-			while (this.extendedFormats.Count < 15)
+			while (this.mExtFormats.Count < 15)
 			{
 				defaultXF = this.CreateExtendedFormat(5);
-				this.extendedFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, (ExtendedFormatRecord)defaultXF.Clone()));
+				this.mExtFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, (ExtendedFormatRecord)defaultXF.Clone()));
 			}
-			while (this.extendedFormats.Count < 21)
+			while (this.mExtFormats.Count < 21)
 			{
-				defaultXF = this.CreateExtendedFormat(this.extendedFormats.Count);
-				this.extendedFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
+				defaultXF = this.CreateExtendedFormat(this.mExtFormats.Count);
+				this.mExtFormats.AddEntry(new ExtendedFormat2(this.ReservedHandle, this, defaultXF));
 			}
 		}
 
@@ -377,9 +377,9 @@ namespace MellaRio.Core.Spreadsheet
 			xfrecord.SetNameLength((byte)0x0);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
 			style = this.AppImplementation.CreateStyle(this, xfrecord);
-			if (!this.styles.Contains(style.Name))
+			if (!this.mStyles.Contains(style.Name))
 			{
-				this.styles.Add(style, true);
+				this.mStyles.Add(style, true);
 			}
 			xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
 			xfrecord.SetXfIndex((ushort)0x10);
@@ -431,9 +431,9 @@ namespace MellaRio.Core.Spreadsheet
 				newXF = this.ConvertRecord(newXF, true);
 				A_0.SetFormatIndex(newXF.GetExtendedIndex());
 			}
-			if (!this.styles.Contains(A_0.Name))
+			if (!this.mStyles.Contains(A_0.Name))
 			{
-				this.styles.Add(A_0);
+				this.mStyles.Add(A_0);
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace MellaRio.Core.Spreadsheet
         protected void DisposeAll()
         {
             this.objects.DisposeInternalData();
-            this.baot.ckk();
+            this.mExtBooks.ckk();
             this.ClearAll();
             if (this.bani != null)
             {
@@ -36,13 +36,13 @@ namespace MellaRio.Core.Spreadsheet
         /// </summary>
         protected void ClearAll()
         {
-            this.banb.Clear();
-            foreach (var sheet in this.bana)
+            this.mStyles.Clear();
+            foreach (var sheet in this.mWorksheets)
                 (sheet as XlsWorksheet).aad();
-            this.bana.Clear();
-            this.banh.Clear();
+            this.mWorksheets.Clear();
+            this.mRecords.Clear();
             this.bane.Clear();
-            this.bank.Clear();
+            this.mCellValueWriters.Clear();
             this.palette.Clear();
             if (this.band != null)
                 this.band.Clear();
@@ -50,12 +50,12 @@ namespace MellaRio.Core.Spreadsheet
             this.banf.ClearEntries();
             if (this.bani != null)
                 this.bani.Clear();
-            if (this.baop != null)
-                this.baop.Clear();
+            if (this.mExtendedFormats != null)
+                this.mExtendedFormats.Clear();
             if (this.mFonts != null)
                 this.mFonts.Clear();
-            if (this.baot != null)
-                this.baot.Clear();
+            if (this.mExtBooks != null)
+                this.mExtBooks.Clear();
             if (this.baou != null)
                 this.baou.Clear();
             if (this.bapc != null)

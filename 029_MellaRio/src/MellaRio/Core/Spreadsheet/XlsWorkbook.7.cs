@@ -18,10 +18,10 @@ namespace MellaRio.Core.Spreadsheet
             List<StyleRecord2> styles = new List<StyleRecord2>();
             IDecryptor result = null;
             this.bamy = new List<BiffRecordRaw>(128);
-            this.banh.Clear();
-            this.baot.Clear();
-            this.baov.Clear();
-            this.baok.Clear();
+            this.mRecords.Clear();
+            this.mExtBooks.Clear();
+            this.mSecondaryShapeData.Clear();
+            this.mShapeData.Clear();
             this.mFonts.Clear();
             this.band.Clear();
             stream.ReadNextRecord();
@@ -67,13 +67,13 @@ namespace MellaRio.Core.Spreadsheet
                     case TBIFFRecord.ExternSheet:
                         {
                             ExternSheetRecord externSheet = (ExternSheetRecord)record;
-                            if (this.banj == null || this.banj.EntryCount() == 0)
+                            if (this.externSheet == null || this.externSheet.EntryCount() == 0)
                             {
-                                this.banj = externSheet;
+                                this.externSheet = externSheet;
                             }
                             else
                             {
-                                this.banj.PrependEntries(externSheet.EntryList());
+                                this.externSheet.PrependEntries(externSheet.EntryList());
                             }
                             break;
                         }
@@ -106,7 +106,7 @@ namespace MellaRio.Core.Spreadsheet
                         this.bapf = (FileSharingRecord)record;
                         break;
                     case TBIFFRecord.BoundSheet:
-                        this.banh.Add((BoundSheet2)record);
+                        this.mRecords.Add((BoundSheet2)record);
                         break;
                     case TBIFFRecord.WriteProtection:
                         this.bape = true;
@@ -139,12 +139,12 @@ namespace MellaRio.Core.Spreadsheet
                         break;
                     case TBIFFRecord.ExtendedFormat:
                         ExtendedFormatRecord xf = (ExtendedFormatRecord)record;
-                        this.baop.Add(xf);
+                        this.mExtendedFormats.Add(xf);
                         break;
                     case TBIFFRecord.MSODrawingGroup:
                         DrawingRecord drawingGroup = (DrawingRecord)record;
                         this.baqj = drawingGroup;
-                        this.baok.bbbm(drawingGroup);
+                        this.mShapeData.bbbm(drawingGroup);
                         break;
                     case TBIFFRecord.SST:
                         this.InitializeStyles(convertStyles, styles, dictionary);
@@ -157,7 +157,7 @@ namespace MellaRio.Core.Spreadsheet
                         break;
                     case TBIFFRecord.SupBook:
                         stream.BaseStream().Position = previousPosition;
-                        this.baot.ckj(stream, result);
+                        this.mExtBooks.ckj(stream, result);
                         break;
                     case TBIFFRecord.CodeName:
                         this.banv = ((CodeNameRecord)record).annu();
@@ -182,7 +182,7 @@ namespace MellaRio.Core.Spreadsheet
                         break;
                     case TBIFFRecord.HeaderFooterImage:
                         HeaderFooterImageRecord img = (HeaderFooterImageRecord)record;
-                        this.baov.bbbm((DrawingRecord)img);
+                        this.mSecondaryShapeData.bbbm((DrawingRecord)img);
                         break;
                     case TBIFFRecord.Compatibility:
                         this.compatibility = (CompatibilityRecord)record;
@@ -191,7 +191,7 @@ namespace MellaRio.Core.Spreadsheet
             }
 
             this.bamy = null;
-            this.banh.Clear();
+            this.mRecords.Clear();
             ((UnitConverter)this.ReservedHandle).tex(this);
             this.banr = false;
             this.ClearExternalLinks();
@@ -245,7 +245,7 @@ namespace MellaRio.Core.Spreadsheet
                 return;
             }
 
-            ExtendedFormatRecord parent = this.baop[record.acym()];
+            ExtendedFormatRecord parent = this.mExtendedFormats[record.acym()];
             if (record.acyt() != parent.acyt()
                 || record.acyd() != parent.acyd()
                 || record.aczj() != parent.aczj()

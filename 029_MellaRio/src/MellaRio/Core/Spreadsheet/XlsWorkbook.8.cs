@@ -99,14 +99,14 @@ namespace MellaRio.Core.Spreadsheet
             {
                 return;
             }
-            int count = baop.Count;
+            int count = mExtendedFormats.Count;
             for (int index = 0; index < count; index++)
             {
-                ExtendedFormatRecord record = baop[index];
+                ExtendedFormatRecord record = mExtendedFormats[index];
                 int parentIndex = record.acym();
                 if (parentIndex != MaxXFCount)
                 {
-                    ExtendedFormatRecord parent = baop[parentIndex];
+                    ExtendedFormatRecord parent = mExtendedFormats[parentIndex];
                     if (!record.acyw() && record.acya() != parent.acya())
                     {
                         record.acyw(true);
@@ -139,9 +139,9 @@ namespace MellaRio.Core.Spreadsheet
 
         private void ParseAllAutoFilters()
         {
-            for (int index = 0, count = bana.Count; index < count; index++)
+            for (int index = 0, count = mWorksheets.Count; index < count; index++)
             {
-                XlsWorksheet worksheet = (XlsWorksheet)bana[index];
+                XlsWorksheet worksheet = (XlsWorksheet)mWorksheets[index];
                 worksheet.ParseAutoFilters();
             }
         }
@@ -163,9 +163,9 @@ namespace MellaRio.Core.Spreadsheet
                 lastSheet = int.MaxValue;
             }
             BofRecord bof = null;
-            int sheetCount = banh.Count;
+            int sheetCount = mRecords.Count;
             objects.EnsureCapacity(sheetCount);
-            bana.EnsureCapacity(sheetCount);
+            mWorksheets.EnsureCapacity(sheetCount);
             do
             {
                 if (!reader.IsAtEnd())
@@ -179,12 +179,12 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 sheetIndex++;
                 bool skipParsing = sheetIndex < firstSheet || sheetIndex > lastSheet;
-                BoundSheet2 boundSheet = banh[sheetIndex];
+                BoundSheet2 boundSheet = mRecords[sheetIndex];
                 ITabSheet sheet = null;
                 BofRecord.TType sheetType = bof.ahhy();
                 if (sheetType == BofRecord.TType.TYPE_WORKSHEET)
                 {
-                    IWorksheet worksheet = bana.qq(reader, options, skipParsing, formatIndexes, decryptor);
+                    IWorksheet worksheet = mWorksheets.Add(reader, options, skipParsing, formatIndexes, decryptor);
                     sheet = worksheet;
                     ((XlsWorksheet)worksheet).Type = (ExcelSheetType)boundSheet.ahhl();
                 }
@@ -200,7 +200,7 @@ namespace MellaRio.Core.Spreadsheet
                     sheet = otherSheet;
                     if (otherSheet.Type == 0)
                     {
-                        bana.qp(otherSheet);
+                        mWorksheets.Add(otherSheet);
                     }
                     else
                     {
@@ -211,7 +211,7 @@ namespace MellaRio.Core.Spreadsheet
                 sheet.Visibility = boundSheet.ahhm();
                 AppImplementation.tex(reader.BaseStream().Position, streamLength);
             }
-            while (!reader.IsAtEnd() && sheetIndex < banh.Count - 1);
+            while (!reader.IsAtEnd() && sheetIndex < mRecords.Count - 1);
         }
 
         private void ApplyCalcSettings()
@@ -225,12 +225,12 @@ namespace MellaRio.Core.Spreadsheet
             {
                 return;
             }
-            for (int index = 0, count = bank.Count; index < count; index++)
+            for (int index = 0, count = mCellValueWriters.Count; index < count; index++)
             {
-                IRefreshable link = bank[index];
+                IRefreshable link = mCellValueWriters[index];
                 link.Refresh();
             }
-            bank.Clear();
+            mCellValueWriters.Clear();
         }
 
         private void AddMissingStyles(List<StyleRecord2> styleRecords)
@@ -254,9 +254,9 @@ namespace MellaRio.Core.Spreadsheet
                 if (styleRecord.GetIsBuiltIn())
                 {
                     XlsStyle builtInStyle = AppImplementation.tex(this, styleRecord);
-                    if (!banb.ni(builtInStyle.Name))
+                    if (!mStyles.ni(builtInStyle.Name))
                     {
-                        banb.Add((IStyle)builtInStyle, true);
+                        mStyles.Add((IStyle)builtInStyle, true);
                     }
                     continue;
                 }
@@ -264,7 +264,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     styleRecord.SetStyleName(MellaRio.Core.Spreadsheet.Collections.CollectionExtended<XlsWorksheet>.GenerateDefaultName((System.Collections.ICollection)styleRecords, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameId)));
                 }
-                banb.nh(styleRecord);
+                mStyles.nh(styleRecord);
             }
         }
 
@@ -339,9 +339,9 @@ namespace MellaRio.Core.Spreadsheet
                     KeyValuePair<int, CellNumberFormat> entry = enumerator.Current;
                     int key = entry.Key;
                     string styleName = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", styleNameId) + key;
-                    if (!banb.ni(styleName))
+                    if (!mStyles.ni(styleName))
                     {
-                        XlsStyle style = (XlsStyle)banb.Add(styleName, (object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", styleNameId));
+                        XlsStyle style = (XlsStyle)mStyles.Add(styleName, (object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", styleNameId));
                         style.NumberFormat = entry.Value.__nd4735e3a265e16eee03f5971();
                         ExtendedFormat2 format = style.Wrapped;
                         format = format.GetOwnFormat();

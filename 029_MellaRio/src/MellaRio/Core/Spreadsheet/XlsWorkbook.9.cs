@@ -160,7 +160,7 @@ namespace MellaRio.Core.Spreadsheet
 			}
 			string fullPath = System.IO.Path.GetFullPath(fileName);
 			string directoryName = System.IO.Path.GetDirectoryName(fullPath);
-			this.bans = true;
+			this.fSaving = true;
 			if (System.IO.File.Exists(fullPath))
 			{
 				FileAttributes attributes = System.IO.File.GetAttributes(fullPath);
@@ -193,8 +193,8 @@ namespace MellaRio.Core.Spreadsheet
 				}
 			}
 			this.banl = fullPath;
-			this.bans = false;
-			this.banp = true;
+			this.fSaving = false;
+			this.savedFlag = true;
 			this.RaiseChanged();
 		}
 
@@ -302,8 +302,8 @@ namespace MellaRio.Core.Spreadsheet
                 PageExporter pageExporter = new PageExporter(stmFolder, settings);
                 images = pageExporter.RenderAllPages(dpiX, dpiY);
             }
-            this.bans = false;
-            this.banp = true;
+            this.fSaving = false;
+            this.savedFlag = true;
             this.RaiseChanged();
             return images;
         }
@@ -315,13 +315,13 @@ namespace MellaRio.Core.Spreadsheet
         /// <param name="fileFormat">file format is bitmap or xps.</param>
         public void SaveAsImageOrXps(System.IO.Stream stream, FileFormat fileFormat)
         {
-            ExcelVersion version_temp = this.bapr;
-            this.bapr = ExcelVersion.Version2010;
+            ExcelVersion version_temp = this.sourceExcelVersion;
+            this.sourceExcelVersion = ExcelVersion.Version2010;
             if (stream == null)
             {
                 throw new ArgumentNullException(RecordTableEnumerator.b(")G=@/jM<n", 3));
             }
-            this.bans = true;
+            this.fSaving = true;
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 LoadOptions xlsPasswordProvider;
@@ -376,10 +376,10 @@ namespace MellaRio.Core.Spreadsheet
                 pageExporter.Save(stream);
             }
             stream.Flush();
-            this.bans = false;
-            this.banp = true;
+            this.fSaving = false;
+            this.savedFlag = true;
             this.RaiseChanged();
-            this.bapr = version_temp;
+            this.sourceExcelVersion = version_temp;
         }
 
         /// <summary>

@@ -117,11 +117,11 @@ namespace MellaRio.Core.Spreadsheet
             ContainsMacros = false;
 
             if (version == ExcelVersion.Version2013 || version == ExcelVersion.Version2016)
-                bapr = version;
+                sourceExcelVersion = version;
 
             string fullPath = Path.GetFullPath(fileName);
             string directory = Path.GetDirectoryName(fullPath);
-            bans = true;
+            fSaving = true;
             if (File.Exists(fullPath))
             {
                 FileAttributes attributes = File.GetAttributes(fullPath);
@@ -154,8 +154,8 @@ namespace MellaRio.Core.Spreadsheet
                 HasMacros = true;
 
             banl = fullPath;
-            bans = false;
-            banp = true;
+            fSaving = false;
+            savedFlag = true;
             RaiseChanged();
         }
 
@@ -219,7 +219,7 @@ namespace MellaRio.Core.Spreadsheet
 
             if (m_shapeDataExists() && shapesInitiad)
             {
-                baok.CreateShapeStorage();
+                mShapeData.CreateShapeStorage();
             }
 
             this.ApplySaveContext(context, operation);
@@ -228,7 +228,7 @@ namespace MellaRio.Core.Spreadsheet
 
         private bool m_shapeDataExists()
         {
-            return baok != null;
+            return mShapeData != null;
         }
 
         private void ApplySaveContext(SerializationContext context, XlsWorkbook.SaveOperation operation)

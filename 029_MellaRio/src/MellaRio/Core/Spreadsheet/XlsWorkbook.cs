@@ -86,7 +86,7 @@ namespace MellaRio.Core.Spreadsheet
 
         private XlsWorksheetBase activeWorksheet;
 
-        private lex.XlsWorksheetsCollection mWorksheets;
+        private MellaRio.Collections.WorksheetsCollection mWorksheets;
         private lex.XlsStylesCollection mStyles;
         private lex.XlsFontsCollection mFonts;
         private XfRecordCollection mExtFormats;
@@ -122,6 +122,7 @@ namespace MellaRio.Core.Spreadsheet
         private lex.XlsWorkbookObjectsCollection objects;
         private PasswordRecord fPassword;
         private ExternSheetRecord2 externSheetRecord;
+        private ExternSheetRecord externSheet;
         private CalcRecord calcRecord;
         private bool throwOnUnknownNames;
         private XlsWorkbookShapeData mShapeData;

@@ -177,7 +177,7 @@ namespace LanvoDex.General.Render.ColorSpace
 				{
 					profile = array.GetElement(1);
 				}
-				int components = ((profile as PdfDictionaryObject).GetItem(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşĈŰŔŉŇśŒś", 2)) as PdfNumber).IntValue();
+				int components = ((profile as PdfDictionaryObject).GetItem(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşĈŰŔŉŇśŒś", 2)) as PdfNumber).IntValue;
 				switch (components)
 				{
 				case 1:
@@ -199,7 +199,7 @@ namespace LanvoDex.General.Render.ColorSpace
 			if (family.Equals(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşÞŚşŒśŧ", 2)) || family.Equals(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşĐŉŔŔşŉğ", 2)))
 			{
 				PDFColorSpace baseColorSpace = PDFColorSpace.Parse(array.GetElement(1), resources, container, parent);
-				int maxIndex = (array.GetElement(2) as PdfNumber).IntValue();
+				int maxIndex = (array.GetElement(2) as PdfNumber).IntValue;
 				ContentStream lookup;
 				if (array.GetElement(3) is PdfReference)
 				{
