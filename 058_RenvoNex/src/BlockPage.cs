@@ -67,9 +67,9 @@ internal class BlockPage : IStorageRecord
         return (8 * (this.Blocks().Count + 1));
     }
 
-    public BorderStyle Header()
+    public BorderStyle Header
     {
-        return BorderStyle.Node_Structure;
+        get { return BorderStyle.Node_Structure; }
     }
 
     public EntryLocation Metadata()

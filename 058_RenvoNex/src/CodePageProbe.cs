@@ -38,7 +38,7 @@ internal struct CodePageProbe
 			return true;
 		}
 		// ExcludedMask holds only pages whose charset reports IsDetectable.
-		return 0u != (CodePageProbe.ExcludedMask & CodePageTables.CodePageTable[(int)b].Mask);
+		return 0u != (CodePageProbe.ExcludedMask & CodePageTables.CodePageTable[(int)b].Flags);
 	}
 	public static char[] CloneCharTable()
 	{
@@ -147,7 +147,7 @@ internal struct CodePageProbe
 					byte b = CodePageTables.PrimaryCodeBytes[preferred[i] % CodePageTables.PrimaryCodeBytes.Length];
 					if (b != 255)
 					{
-						if ((mask & CodePageTables.CodePageTable[(int)b].Mask) != 0u)
+						if ((mask & CodePageTables.CodePageTable[(int)b].Flags) != 0u)
 						{
 							int tableCodePage = CodePageTables.CodePageTable[(int)b].CodePage;
 							if (tableCodePage == preferred[i]
@@ -156,7 +156,7 @@ internal struct CodePageProbe
 							{
 								// Clears the returned page's bits so repeated calls yield each
 								// page once.
-								mask &= ~CodePageTables.CodePageTable[(int)b].Mask;
+								mask &= ~CodePageTables.CodePageTable[(int)b].Flags;
 								return preferred[i];
 							}
 						}
@@ -165,9 +165,9 @@ internal struct CodePageProbe
 			}
 			for (int i = 0; i < CodePageTables.CodePageTable.Length; i++)
 			{
-				if ((mask & CodePageTables.CodePageTable[i].Mask) != 0u)
+				if ((mask & CodePageTables.CodePageTable[i].Flags) != 0u)
 				{
-					mask &= ~CodePageTables.CodePageTable[i].Mask;
+					mask &= ~CodePageTables.CodePageTable[i].Flags;
 					return CodePageTables.CodePageTable[i].CodePage;
 				}
 			}
@@ -238,7 +238,7 @@ internal struct CodePageProbe
 			|| (tableCodePage == 38598 && codePage == 28598)
 			|| (tableCodePage == 936 && codePage == 54936))
 		{
-			num = CodePageTables.CodePageTable[(int)b].Mask;
+			num = CodePageTables.CodePageTable[(int)b].Flags;
 		}
 		if (num != 0u)
 		{
@@ -304,7 +304,7 @@ internal struct CodePageProbe
 		{
 			// Only preferred pages can take the lead on a higher score; on an equal score 1252
 			// wins the tie.
-			if (CodePageTables.CodePageTable[j].IsPreferred && this.scores[j] > num2)
+			if (CodePageTables.CodePageTable[j].IsWindowsCodePage && this.scores[j] > num2)
 			{
 				num2 = this.scores[j];
 				num3 = j;
@@ -314,7 +314,7 @@ internal struct CodePageProbe
 				num3 = j;
 			}
 			// Runs until every bit of 260038656 has been cleared by some entry's mask.
-			num4 &= ~CodePageTables.CodePageTable[j].Mask;
+			num4 &= ~CodePageTables.CodePageTable[j].Flags;
 		}
 		return CodePageTables.CodePageTable[num3].CodePage;
 	}
@@ -330,7 +330,7 @@ internal struct CodePageProbe
 			}
 			if (resolver.IsDetectable())
 			{
-				num |= CodePageTables.CodePageTable[i].Mask;
+				num |= CodePageTables.CodePageTable[i].Flags;
 			}
 		}
 		return num;

@@ -79,7 +79,7 @@ internal class DataBlock : IStorageRecord
             throw new System.InvalidOperationException("The data of block cannot be exceeds 8176 bytes in size");
         }
         handle = store.WriteBlock(blockData, true);
-        BlockLocator locator = store.GetItem(this.metadata.Owner);
+        BlockLocator locator = store.GetItem(this.metadata.Owner());
         if (node != null)
         {
             // With a node, the item is updated in place; otherwise the owner's locator is moved to
@@ -91,7 +91,7 @@ internal class DataBlock : IStorageRecord
             store.MoveItem(locator, new BlockLocator(handle, (ushort)blockData.Length, locator.Flags), true);
         }
         this.data = blockData;
-        this.metadata = new EntryLocation((ushort)blockData.Length, ByteUtil.voj(handle.Offset(), handle.Id()), ByteUtil.voj(blockData), handle.Id);
+        this.metadata = new EntryLocation((ushort)blockData.Length, ByteUtil.ComputeSignature(handle.Offset(), handle.Id()), ByteUtil.voj(blockData), handle.Id());
         return handle;
     }
 
@@ -129,10 +129,10 @@ internal class DataBlock : IStorageRecord
         builder.qzb((ushort)2);
         // Records the total size as the current first index plus the new data length, then lists
         // the owner block and the new block.
-        builder.qzb((uint)(this.metadata.FirstIndex + blockData.Length));
-        builder.qza().Add(this.metadata.Owner);
-        builder.qza().Add(handle.Id);
-        BlockLocator ownerLocator = store.GetItem(this.metadata.Owner);
+        builder.qzb((uint)(this.metadata.FirstIndex() + blockData.Length));
+        builder.qza().Add(this.metadata.Owner());
+        builder.qza().Add(handle.Id());
+        BlockLocator ownerLocator = store.GetItem(this.metadata.Owner());
         BlockHandle result = store.SaveNode(builder);
         if (node != null)
         {
@@ -161,17 +161,17 @@ internal class DataBlock : IStorageRecord
         int sourceOffset = (index == 0) ? (int)itemSize : 0;
         System.Buffer.BlockCopy(this.Data, sourceOffset, array, 0, index * (int)itemSize);
         System.Buffer.BlockCopy(this.Data, nextIndex * (int)itemSize, array, index * (int)itemSize, (count - nextIndex) * (int)itemSize);
-        return this.StoreData(null, this.metadata.Owner, array, store);
+        return this.StoreData(null, this.metadata.Owner(), array, store);
     }
 
     public void ShrinkItem(DataStore store)
     {
-        BlockLocator locator = store.GetItem(this.metadata.Owner);
+        BlockLocator locator = store.GetItem(this.metadata.Owner());
         if (this.extraData == null)
         {
             // Absent extra data is treated as zero length.
             this.extraData = new byte[0];
         }
-        store.TryShrinkItem(locator, this.metadata.FirstIndex, this.extraData.Length);
+        store.TryShrinkItem(locator, this.metadata.FirstIndex(), this.extraData.Length);
     }
 }

@@ -130,15 +130,15 @@ internal class DataStore : IDisposable {
                 return WriteBlock(dataBlock.Data, true);
             case BorderStyle.Extended:
                 BlockBuilder builder = (BlockBuilder)record;
-                size = builder.EncodedSize;
+                size = builder.EncodedSize();
                 padding = GetPadding(size);
                 offset = allocator.AllocateSpace(size + padding + 16);
                 writer.BaseStream.Seek(offset, SeekOrigin.Begin);
                 writer.Write((byte)1);
                 writer.Write((byte)1);
-                writer.Write(builder.EntryCount);
-                writer.Write(builder.TotalSize);
-                foreach (AddressPair id in builder.Blocks) {
+                writer.Write(builder.EntryCount());
+                writer.Write(builder.DataSize());
+                foreach (AddressPair id in builder.Blocks()) {
                     writer.Write(id.Value);
                 }
                 reader.BaseStream.Seek(-size, SeekOrigin.Current);
@@ -189,11 +189,11 @@ internal class DataStore : IDisposable {
             writer.Write(new byte[size]);
         } else {
             writer.Write(new byte[padding]);
-            record.Metadata = new EntryLocation((ushort)record.ContentLength, ByteUtil.ComputeSignature(handle.Offset(), handle.Id()), crc, handle.Id);
-            writer.Write(record.Metadata.FirstIndex);
-            writer.Write(record.Metadata.SecondIndex);
-            writer.Write(record.Metadata.Size);
-            WriteId(record.Metadata.Owner.Value);
+            record.Metadata = new EntryLocation((ushort)record.ContentLength, ByteUtil.ComputeSignature(handle.Offset(), handle.Id()), crc, handle.Id());
+            writer.Write(record.Metadata.FirstIndex());
+            writer.Write(record.Metadata.SecondIndex());
+            writer.Write(record.Metadata.Size());
+            WriteId(record.Metadata.Owner().Value);
             AdvanceNextBlock();
             if (record.Header == BorderStyle.SubnodeLeaf) {
                 PersistItem(new BlockLocator(handle, (ushort)size, (ushort)2));
@@ -374,7 +374,7 @@ internal class DataStore : IDisposable {
         if (record.Padding != null) {
             padding = record.Padding.Length;
         }
-        return TryShrinkItem(block, record.Metadata.FirstIndex, padding);
+        return TryShrinkItem(block, record.Metadata.FirstIndex(), padding);
     }
 
     internal bool TryShrinkItem(BlockLocator block, ushort size, int padding) {
@@ -783,32 +783,32 @@ internal class DataStore : IDisposable {
     private BlockBuilder ReadBlockBuilder(BlockLocator block) {
         reader.BaseStream.Seek(block.Address.Offset(), SeekOrigin.Begin);
         BlockBuilder builder = new BlockBuilder();
-        builder.BlockType = reader.ReadByte();
-        builder.Level = reader.ReadByte();
-        builder.EntryCount = reader.ReadUInt16();
-        builder.TotalSize = reader.ReadUInt32();
-        for (int i = 0; i < builder.EntryCount; i++) {
-            builder.Blocks.Add(new AddressPair(ReadId(), header.GetFormatKind()));
+        builder.BlockType(reader.ReadByte());
+        builder.Level(reader.ReadByte());
+        builder.EntryCount(reader.ReadUInt16());
+        builder.DataSize(reader.ReadUInt32());
+        for (int i = 0; i < builder.EntryCount(); i++) {
+            builder.Blocks().Add(new AddressPair(ReadId(), header.GetFormatKind()));
         }
         if ((block.Length + 16) % 64 != 0) {
-            builder.Padding = reader.ReadBytes(((block.Length + 16) / 64 + 1) * 64 - (block.Length + 16));
+            builder.Padding(reader.ReadBytes(((block.Length + 16) / 64 + 1) * 64 - (block.Length + 16)));
         }
-        builder.Metadata = ReadBlockTrailer();
+        builder.Metadata(ReadBlockTrailer());
         return builder;
     }
 
     private BlockPage ReadBlockPage(BlockLocator block) {
         reader.BaseStream.Seek(block.Address.Offset(), SeekOrigin.Begin);
         BlockPage page = new BlockPage();
-        page.BlockType = reader.ReadByte();
-        page.Level = reader.ReadByte();
+        page.MajorVersion(reader.ReadByte());
+        page.MinorVersion(reader.ReadByte());
         page.EntryCount(reader.ReadUInt16());
         page.DataSize(reader.ReadUInt32());
         for (int i = 0; i < page.EntryCount(); i++) {
             page.Blocks().Add(new AddressPair(ReadId(), header.GetFormatKind()));
         }
         if ((block.Length + 16) % 64 != 0) {
-            page.Padding = reader.ReadBytes(((block.Length + 16) / 64 + 1) * 64 - (block.Length + 16));
+            page.Payload(reader.ReadBytes(((block.Length + 16) / 64 + 1) * 64 - (block.Length + 16)));
         }
         page.Metadata(ReadBlockTrailer());
         return page;

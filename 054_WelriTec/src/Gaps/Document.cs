@@ -26,6 +26,8 @@ namespace WelriTec
 
 		private readonly CustomDocumentProperties m_customDocumentProperties = new CustomDocumentProperties();
 
+		private WelriTec.Reporting.MailMerge m_mailMerge;
+
 		public Document()
 			: base(null)
 		{
@@ -42,6 +44,21 @@ namespace WelriTec
 		public WelriTec.Collections.SectionCollection Sections
 		{
 			get { return (WelriTec.Collections.SectionCollection)ChildObjects; }
+		}
+
+		/// <summary>
+		/// The mail merge of the document.
+		/// </summary>
+		public WelriTec.Reporting.MailMerge MailMerge
+		{
+			get
+			{
+				if (m_mailMerge == null)
+				{
+					m_mailMerge = new WelriTec.Reporting.MailMerge(this);
+				}
+				return m_mailMerge;
+			}
 		}
 
 		/// <summary>

@@ -43,5 +43,35 @@ namespace WelriTec.Fields
 			get { return m_textAfter; }
 			set { m_textAfter = value ?? string.Empty; }
 		}
+
+		/// <summary>
+		/// The part of the field name before a colon (TableStart, TableEnd, GroupStart, GroupEnd, ...), or empty.
+		/// </summary>
+		public string Prefix
+		{
+			get
+			{
+				int colon = m_fieldName.IndexOf(':');
+				return colon > 0 ? m_fieldName.Substring(0, colon) : string.Empty;
+			}
+		}
+
+		/// <summary>
+		/// The group (region) name after the prefix.
+		/// </summary>
+		internal string RegionName
+		{
+			get { return m_fieldName.Substring(m_fieldName.IndexOf(':') + 1); }
+		}
+
+		internal bool IsRegionStart
+		{
+			get { return Prefix == "TableStart" || Prefix == "GroupStart"; }
+		}
+
+		internal bool IsRegionEnd
+		{
+			get { return Prefix == "TableEnd" || Prefix == "GroupEnd"; }
+		}
 	}
 }
