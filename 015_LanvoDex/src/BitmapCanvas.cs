@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
-internal class BitmapCanvas
+internal partial class BitmapCanvas
 {
     internal const int HeaderLength = 6;
 

@@ -75,7 +75,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			while (enumerator.MoveNext())
 			{
 				ItemLocation location = (ItemLocation)enumerator.Current;
-				location.Item.Draw(shape);
+				location.Item.Render(shape);
 			}
 		}
 		finally
@@ -248,7 +248,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 				RectangleF intersection = RectangleF.Intersect(location.Item.Bounds(), area);
 				if (!intersection.IsEmpty)
 				{
-					if (!strict || GeometryComparer.IsInside(location.Item.Bounds(), area))
+					if (!strict || LayoutGeometry.OverlapsInBothAxesRects(location.Item.Bounds(), area))
 					{
 						result.Add(location);
 					}
@@ -348,15 +348,15 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		{
 			return true;
 		}
-		if (GeometryComparer.Overlap(location.Item.Bounds(), area) == 1f && GeometryComparer.Distance(location.Item.Bounds(), area) > tolerance)
+		if (LayoutGeometry.GetHorizontalOverlap(location.Item.Bounds(), area) == 1f && LayoutGeometry.GetVerticalOverlap(location.Item.Bounds(), area) > tolerance)
 		{
 			return true;
 		}
-		if (GeometryComparer.Overlap(area, location.Item.Bounds()) != 1f)
+		if (LayoutGeometry.GetHorizontalOverlap(area, location.Item.Bounds()) != 1f)
 		{
 			return false;
 		}
-		return GeometryComparer.Distance(area, location.Item.Bounds()) > tolerance;
+		return LayoutGeometry.GetVerticalOverlap(area, location.Item.Bounds()) > tolerance;
 	}
 	private static bool IsLargerThan(float size, RectangleF rect)
 	{
@@ -656,7 +656,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 						{
 							break;
 						}
-						bool neighbor = GeometryComparer.IsNeighbor(origin, candidate);
+						bool neighbor = LayoutGeometry.IsHorizontalNeighbor(origin, candidate);
 						bool after = forward || candidate.Bounds().Left >= origin.Bounds().Left;
 						if (neighbor && after)
 						{
@@ -712,7 +712,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 			{
 				continue;
 			}
-			if (!GeometryComparer.IsAligned(originRow, current))
+			if (!LayoutGeometry.IsSameLine(originRow, current))
 			{
 				if (forward || stopAtMisaligned)
 				{

@@ -121,7 +121,7 @@ internal class ElementBase : LayoutElement, IEnumerable, IEnumerator
         Reset();
     }
 
-    internal override void Paint(ElementVisitor visitor)
+    internal override void Render(SizedShape shape)
     {
     }
 

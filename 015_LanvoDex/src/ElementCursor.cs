@@ -88,7 +88,7 @@ internal class ElementCursor : LayoutElement, IEnumerable, IEnumerator
 		throw new InvalidOperationException(PdfNamedAction.DecryptString("ocּե䡤뾫렙\ue11d벱䇉Ŗ\uf384", 11));
 	}
 
-	internal override void Draw(Block A_0)
+	internal override void Render(SizedShape A_0)
 	{
 	}
 

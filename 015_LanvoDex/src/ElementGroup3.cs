@@ -4,7 +4,7 @@ using System.Drawing;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Word.ToFlowDoucment.Format;
 
-internal class ElementGroup3 : ElementGroup2
+internal class ElementGroup3 : ContentNode2
 {
 	private static float OverlapThreshold;
 
@@ -20,7 +20,7 @@ internal class ElementGroup3 : ElementGroup2
 	{
 	}
 
-	internal override void Draw(Block A_0)
+	internal override void Render(SizedShape A_0)
 	{
 		base.Render(A_0);
 		ColorPalette2.FillRectangle(A_0, this.Bounds(), ColorPalette2.BlueColor);
@@ -39,20 +39,20 @@ internal class ElementGroup3 : ElementGroup2
 				{
 					while (enumerator.MoveNext())
 					{
-						ListCursor cursor = (ListCursor)enumerator.Current;
-						PointF location = cursor.get_Current().IsEnabled();
+						ItemLocation cursor = (ItemLocation)enumerator.Current;
+						PointF location = cursor.Item.IsEnabled();
 						if (!FloatComparer.AreEqual(location.Y, A_0.IsEnabled().Y))
 						{
 							continue;
 						}
-						RectangleF bounds = cursor.get_Current().Bounds();
+						RectangleF bounds = cursor.Item.Bounds();
 						if (!FloatComparer.AreEqual(bounds.Y, A_0.Bounds().Y, 1.5))
 						{
 							continue;
 						}
-						if (cursor.get_Current() is ScriptGroup)
+						if (cursor.Item is ScriptGroup)
 						{
-							((ScriptGroup)cursor.get_Current()).Add(A_0);
+							((ScriptGroup)cursor.Item).Add(A_0);
 							merged = true;
 							break;
 						}
@@ -85,8 +85,8 @@ internal class ElementGroup3 : ElementGroup2
 			{
 				while (enumerator2.MoveNext())
 				{
-					ListCursor cursor2 = (ListCursor)enumerator2.Current;
-					this.Add(cursor2.get_Current());
+					ItemLocation cursor2 = (ItemLocation)enumerator2.Current;
+					this.Add(cursor2.Item);
 				}
 			}
 			finally
@@ -106,7 +106,7 @@ internal class ElementGroup3 : ElementGroup2
 			this.Add(item);
 			return result;
 		}
-		ElementGroup2 otherGroup = A_0 as ElementGroup2;
+		ContentNode2 otherGroup = A_0 as ContentNode2;
 		if (otherGroup == null)
 		{
 			return false;
@@ -116,8 +116,8 @@ internal class ElementGroup3 : ElementGroup2
 		{
 			while (enumerator3.MoveNext())
 			{
-				ListCursor cursor3 = (ListCursor)enumerator3.Current;
-				this.Add(cursor3.get_Current());
+				ItemLocation cursor3 = (ItemLocation)enumerator3.Current;
+				this.Add(cursor3.Item);
 			}
 		}
 		finally
@@ -131,7 +131,7 @@ internal class ElementGroup3 : ElementGroup2
 		return result;
 	}
 
-	internal override void AddRange(ArrayList A_0)
+	internal override void SetItems(ArrayList A_0)
 	{
 		foreach (LayoutElement element in A_0)
 		{
@@ -142,7 +142,7 @@ internal class ElementGroup3 : ElementGroup2
 	internal float Reset3()
 	{
 		double num;
-		if (this.ItemCount() > 2)
+		if (this.Count() > 2)
 		{
 			num = LayoutMetrics.GetAverage(this.GetSpacings());
 			num /= this.Scale();
@@ -157,7 +157,7 @@ internal class ElementGroup3 : ElementGroup2
 	internal ArrayList GetGaps(int A_0, int A_1)
 	{
 		int num = 6;
-		if (A_0 < 0 || A_1 > this.ItemCount())
+		if (A_0 < 0 || A_1 > this.Count())
 		{
 			throw new ArgumentException(PdfNamedAction.DecryptString("ocน\u03393꿩랗욉\udaf8춨\ue12f\ue58f\ue112쵊욜", num) + this);
 		}
@@ -166,9 +166,9 @@ internal class ElementGroup3 : ElementGroup2
 		int num3 = 0;
 		while (num3 < num2)
 		{
-			PointF pointF = this[num3 + A_0 + 1].IsEnabled();
+			PointF pointF = this.ItemAt(num3 + A_0 + 1).IsEnabled();
 			float num4 = pointF.Y;
-			PointF pointF2 = this[num3 + A_0].IsEnabled();
+			PointF pointF2 = this.ItemAt(num3 + A_0).IsEnabled();
 			double num5 = (double)(num4 - pointF2.Y);
 			arrayList.Add(num5);
 			num3++;
@@ -179,15 +179,15 @@ internal class ElementGroup3 : ElementGroup2
 	internal ArrayList GetSpacings()
 	{
 		ArrayList result = new ArrayList();
-		if (this.ItemCount() <= 1)
+		if (this.Count() <= 1)
 		{
 			return result;
 		}
-		PointF pointF = this[0].IsEnabled();
+		PointF pointF = this.ItemAt(0).IsEnabled();
 		double num = (double)pointF.Y;
-		for (int i = 1; i < this.ItemCount(); i++)
+		for (int i = 1; i < this.Count(); i++)
 		{
-			PointF pointF2 = this[i].IsEnabled();
+			PointF pointF2 = this.ItemAt(i).IsEnabled();
 			double num2 = (double)pointF2.Y;
 			double value = num2 - num;
 			result.Add(value);
@@ -198,9 +198,9 @@ internal class ElementGroup3 : ElementGroup2
 
 	internal int FindIndex(LayoutElement A_0)
 	{
-		for (int num = 1; num < this.ItemCount(); num++)
+		for (int num = 1; num < this.Count(); num++)
 		{
-			PointF pointF = this[num].IsEnabled();
+			PointF pointF = this.ItemAt(num).IsEnabled();
 			double num2 = pointF.Y;
 			PointF pointF2 = A_0.IsEnabled();
 			if (num2 == pointF2.Y)
@@ -214,7 +214,7 @@ internal class ElementGroup3 : ElementGroup2
 	internal float ComputeRowHeight()
 	{
 		double num = 0.0;
-		if (this.ItemCount() > 1)
+		if (this.Count() > 1)
 		{
 			ArrayList spacings = this.GetSpacings();
 			num = LayoutMetrics.GetAverage(spacings);
@@ -245,14 +245,14 @@ internal class ElementGroup3 : ElementGroup2
 		}
 		if (num == 0.0)
 		{
-			if (this.ItemCount() == 1)
+			if (this.Count() == 1)
 			{
-				for (int i = 0; i < this[0].GetPointCount(); i++)
+				for (int i = 0; i < this.ItemAt(0).FlatCount(); i++)
 				{
-					PageElementBox box = this[0][i] as PageElementBox;
+					PageElementBox box = this.ItemAt(0)[i] as PageElementBox;
 					if (box == null)
 					{
-						RectangleF rectangleF = this[0][i].Bounds();
+						RectangleF rectangleF = this.ItemAt(0)[i].Bounds();
 						num = Math.Max(num, rectangleF.Height + 0.5);
 					}
 					else
@@ -289,11 +289,11 @@ internal class ElementGroup3 : ElementGroup2
 		A_0 = new ArrayList();
 		A_1 = new ArrayList();
 		A_2 = new ArrayList();
-		for (int i = 0; i < this.ItemCount(); i++)
+		for (int i = 0; i < this.Count(); i++)
 		{
-			for (int j = 0; j < this[i].GetPointCount(); j++)
+			for (int j = 0; j < this.ItemAt(i).FlatCount(); j++)
 			{
-				if (this[i][j] is PageElementBox)
+				if (this.ItemAt(i)[j] is PageElementBox)
 				{
 					result = false;
 					break;
@@ -305,24 +305,24 @@ internal class ElementGroup3 : ElementGroup2
 			return result;
 		}
 		result = false;
-		for (int k = 0; k < this.ItemCount(); k++)
+		for (int k = 0; k < this.Count(); k++)
 		{
 			ArrayList leftMargins = A_0;
-			RectangleF rectangleF = this[k].Bounds();
+			RectangleF rectangleF = this.ItemAt(k).Bounds();
 			double left = (double)rectangleF.Left;
 			RectangleF rectangleF2 = this.Bounds();
 			leftMargins.Add(Math.Abs(left - (double)rectangleF2.Left));
-			if (k == this.ItemCount() - 1 && this.ItemCount() != 1)
+			if (k == this.Count() - 1 && this.Count() != 1)
 			{
 				continue;
 			}
 			ArrayList rightMargins = A_2;
-			RectangleF rectangleF3 = this[k].Bounds();
+			RectangleF rectangleF3 = this.ItemAt(k).Bounds();
 			double right = (double)rectangleF3.Right;
 			RectangleF rectangleF4 = this.Bounds();
 			rightMargins.Add(Math.Abs(right - (double)rectangleF4.Right));
 			ArrayList centerOffsets = A_1;
-			PointF pointF = this[k].GetCenter();
+			PointF pointF = this.ItemAt(k).GetCenter();
 			double x = (double)pointF.X;
 			PointF pointF2 = this.GetCenter();
 			centerOffsets.Add(Math.Abs(x - (double)pointF2.X));

@@ -18,7 +18,7 @@ internal abstract class ElementHandler
     /// </summary>
     internal static void ApplyBaseline(LayoutElement element, LayoutContext2 context)
     {
-        PointF point = element.Parent().ToLocal(new PointF(element.Bounds().Right, element.Bounds().Bottom));
+        PointF point = element.GetParent().Offset(new PointF(element.Bounds().Right, element.Bounds().Bottom));
         context.Baseline(point.Y);
     }
 

@@ -23,12 +23,12 @@ class ElementLayoutHelper
                 continue;
             }
 
-            PointF currentElementTop = pageElementLocation.Item.IsActive();
+            PointF currentElementTop = pageElementLocation.Item.IsEnabled();
 
             bool processed = ProcessWord(pageElementLocation, block, originalChildElements, floatingZones, false)
                 || ProcessWord(pageElementLocation, block, originalChildElements, floatingZones, true);
 
-            if (currentElementTop != pageElementLocation.Item.IsActive())
+            if (currentElementTop != pageElementLocation.Item.IsEnabled())
             {
                 originalChildElements.Add(pageElementLocation.Item);
                 pageElementLocation.Reset();
@@ -294,10 +294,10 @@ class ElementLayoutHelper
             for (int j = 0; j < emptyLineFloatingCollection.Count(); j++)
             {
                 distanceCount++;
-                averageDistance += (float)GeometryComparer.GetDistance(newFloatingCollection.GetAt(i).Item, emptyLineFloatingCollection.GetAt(j).Item);
+                averageDistance += (float)GeometryComparer.GetDistance(newFloatingCollection[i].Item, emptyLineFloatingCollection[j].Item);
             }
 
-            averageWordDistance += (float)GeometryComparer.GetDistance(newFloatingCollection.GetAt(i).Item, wordLocation);
+            averageWordDistance += (float)GeometryComparer.GetDistance(newFloatingCollection[i].Item, wordLocation);
         }
 
         averageWordDistance /= newFloatingCollection.Count();
@@ -318,7 +318,7 @@ class ElementLayoutHelper
         RectangleF zone = wordLocation.Bounds();
         foreach (ItemLocation floatingLocation in floatingCollection)
         {
-            zone = RectangleF.Union(zone, floatingLocation.Item.Parent().Bounds());
+            zone = RectangleF.Union(zone, floatingLocation.Item.GetParent().Bounds());
         }
 
         ElementCollection3 locationsInZone = block.ArrangeWithin(zone, 0.001f);

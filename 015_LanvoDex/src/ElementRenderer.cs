@@ -106,7 +106,7 @@ internal class ElementRenderer
         }
         MemoryStream stream = new MemoryStream();
         bitmap.Save(stream, ImageFormat.Png);
-        return new PageElementBox(new ImageElement(origin, new SizeF(rect.Size.Width * unitPointSize, rect.Size.Height * unitPointSize), stream.ToArray()));
+        return new PageElementBox(new EmbeddedImage(origin, new SizeF(rect.Size.Width * unitPointSize, rect.Size.Height * unitPointSize), stream.ToArray()));
     }
 
     /// <summary>

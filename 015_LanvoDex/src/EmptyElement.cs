@@ -100,7 +100,7 @@ internal class EmptyElement : LayoutElement, IEnumerable, IEnumerator
 	/// <summary>
 	/// Nothing to do.
 	/// </summary>
-	internal override void Accept(LayoutVisitor visitor)
+	internal override void Render(SizedShape shape)
 	{
 	}
 

@@ -56,12 +56,12 @@ internal class LayoutAligner
     {
         for (int i = 0; i < positions.Count; i++)
         {
-            ItemLocation location = group.GetAt(i);
+            ItemLocation location = group[i];
             if (location.Item is EmptyProperties)
             {
                 continue;
             }
-            if (location.Item.IsActive() != (PointF)positions[i])
+            if (location.Item.IsEnabled() != (PointF)positions[i])
             {
                 target.Add(location.Item);
                 location.Reset();
@@ -74,7 +74,7 @@ internal class LayoutAligner
         int i = 0;
         while (i < group.Count())
         {
-            arrayList.Add(group.GetAt(i).Item.IsActive());
+            arrayList.Add(group[i].Item.IsEnabled());
             i++;
         }
         return arrayList;
@@ -92,7 +92,7 @@ internal class LayoutAligner
             ElementList3 list = (ElementList3)item.Item;
             bool flag2 = false;
             ElementCollection3 neighbours = layout.LayoutColumn(item, 0f, 0f);
-            PointF pointF = list.IsActive();
+            PointF pointF = list.IsEnabled();
             foreach (ItemLocation item2 in neighbours)
             {
                 LayoutElement element = item2.Item;
@@ -103,7 +103,7 @@ internal class LayoutAligner
                     flag2 = true;
                 }
             }
-            if (pointF != list.IsActive())
+            if (pointF != list.IsEnabled())
             {
                 moved.Add(list);
                 item.Reset();
@@ -127,23 +127,23 @@ internal class LayoutAligner
                 continue;
             }
             ElementList3 list = (ElementList3)item3.Item;
-            PointF item = list.IsActive();
+            PointF item = list.IsEnabled();
             bool flag2 = false;
             ElementCollection3 neighbours = layout.LayoutColumn(item3, 0f, 0f);
             foreach (ItemLocation item5 in neighbours)
             {
-                PointF pointF = item5.Item.IsActive();
+                PointF pointF = item5.Item.IsEnabled();
                 if (GeometryComparer.Touches(item5.Item, list))
                 {
                     flag2 = TryMergeInto(list, item5);
                 }
-                if (item5.Item.IsActive() != pointF)
+                if (item5.Item.IsEnabled() != pointF)
                 {
                     moved.Add(item5.Item);
                     item5.Reset();
                 }
             }
-            if (item3.Item.IsActive() != item)
+            if (item3.Item.IsEnabled() != item)
             {
                 moved.Add(item3.Item);
                 item3.Reset();
@@ -214,7 +214,7 @@ internal class LayoutAligner
         bool result = false;
         foreach (ItemLocation item in list)
         {
-            if (GeometryComparer.IsSameLine(element.IsActive().Y, item.Item.IsActive().Y))
+            if (GeometryComparer.IsSameLine(element.IsEnabled().Y, item.Item.IsEnabled().Y))
             {
                 if (GeometryComparer.CanAppend(list, element))
                 {
@@ -325,7 +325,7 @@ internal class LayoutAligner
             while (cursor.IsVisible())
             {
                 right = cursor.Layer();
-                arrayList.Add(right.Item.IsActive().Y - previous.Item.IsActive().Y);
+                arrayList.Add(right.Item.IsEnabled().Y - previous.Item.IsEnabled().Y);
             }
         }
         return arrayList;

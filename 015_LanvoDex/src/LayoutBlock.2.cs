@@ -30,7 +30,7 @@ internal class LayoutBlock : LayoutContainer
 				foreach (Cursor cursor in this)
 				{
 					PointF pointF = cursor.Element().GetLocation();
-					if (!GeometryUtil.AreClose(pointF.Y, A_0.GetLocation().Y))
+					if (!GeometryUtil.AreClose(pointF.Y, A_0.IsEnabled().Y))
 					{
 						continue;
 					}
@@ -151,7 +151,7 @@ internal class LayoutBlock : LayoutContainer
 		for (int i = 1; i < base.Count(); i++)
 		{
 			PointF pointF = base.GetChild(i).GetLocation();
-			if ((double)pointF.Y == (double)A_0.GetLocation().Y)
+			if ((double)pointF.Y == (double)A_0.IsEnabled().Y)
 			{
 				return i - 1;
 			}

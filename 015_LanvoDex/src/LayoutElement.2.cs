@@ -45,6 +45,14 @@ internal abstract class LayoutElement : IEnumerable, IEnumerator
     internal abstract float Weight();
 
     /// <summary>
+    /// Draws the element onto the shape it is laid out on; the element group draws each of its
+    /// items, an image element adds its picture. Elements with nothing to draw keep this default.
+    /// </summary>
+    internal virtual void Render(SizedShape shape)
+    {
+    }
+
+    /// <summary>
     /// Passes the update on to the parent element, if any.
     /// </summary>
     internal virtual void PropagateToParent()

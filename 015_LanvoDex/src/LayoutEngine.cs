@@ -88,19 +88,19 @@ class LayoutEngine
 
     private static bool StartsWithLetter(LayoutElement element)
     {
-        if (element.Name().Length > 0 && char.IsLetter(element.Name()[0]))
+        if (element.Label().Length > 0 && char.IsLetter(element.Label()[0]))
         {
             return true;
         }
-        if (element.Name().Length <= 1)
+        if (element.Label().Length <= 1)
         {
             return false;
         }
-        if (char.IsLetter(element.Name()[0]))
+        if (char.IsLetter(element.Label()[0]))
         {
             return false;
         }
-        return char.IsLetter(element.Name()[1]);
+        return char.IsLetter(element.Label()[1]);
     }
 
     private static bool AttachToLines(TextFlowLayout layout)

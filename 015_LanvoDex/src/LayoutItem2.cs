@@ -106,7 +106,7 @@ internal class LayoutItem2 : LayoutElement, IEnumerable, IEnumerator
         throw new InvalidOperationException(LanvoDex.Actions.PdfNamedAction.b("", 17));
     }
 
-    internal override void AppendTo(SizedShape shape)
+    internal override void Render(SizedShape shape)
     {
         SizeF size = image.GetSize();
         size.Width /= 1F;

@@ -1099,50 +1099,50 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.PDFSchema != null
-                && info.PDFSchema.yjv() != string.Empty
-                && info.PDFSchema.yjv() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
+                && info.PDFSchema.ReadProducer() != string.Empty
+                && info.PDFSchema.ReadProducer() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
-                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.PDFSchema.yjv()));
+                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.PDFSchema.ReadProducer()));
             }
 
             if (infDic.fgz(PdfNamedAction.b("", 7))
-                && info.DublinCoreSchema.ium().wry() != null
-                && info.DublinCoreSchema.ium().wry()[0] != string.Empty
-                && info.DublinCoreSchema.ium().wry()[0] != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
+                && info.DublinCoreSchema.Creators.Items != null
+                && info.DublinCoreSchema.Creators.Items[0] != string.Empty
+                && info.DublinCoreSchema.Creators.Items[0] != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
-                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.DublinCoreSchema.ium().wry()[0]));
+                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.DublinCoreSchema.Creators.Items[0]));
             }
 
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.DublinCoreSchema != null
-                && info.DublinCoreSchema.iuu().aatm() != string.Empty
-                && info.DublinCoreSchema.iuu().aatm() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
+                && info.DublinCoreSchema.Title.Value != string.Empty
+                && info.DublinCoreSchema.Title.Value != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
-                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.DublinCoreSchema.iuu().aatm()));
+                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.DublinCoreSchema.Title.Value));
             }
 
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.BasicSchema != null
-                && info.BasicSchema.aatf() != string.Empty
-                && info.BasicSchema.aatf() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
+                && info.BasicSchema.GetTextValue() != string.Empty
+                && info.BasicSchema.GetTextValue() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
-                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.BasicSchema.aatf()));
+                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.BasicSchema.GetTextValue()));
             }
 
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.BasicSchema != null
-                && info.BasicSchema.aatg().ToString() != string.Empty
-                && info.BasicSchema.aatg().ToString() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
+                && info.BasicSchema.GetDateValue().ToString() != string.Empty
+                && info.BasicSchema.GetDateValue().ToString() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
-                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.BasicSchema.aatg().ToString(PdfNamedAction.b("", 7))));
+                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.BasicSchema.GetDateValue().ToString(PdfNamedAction.b("", 7))));
             }
 
             if (infDic.fgz(PdfNamedAction.b("", 7))
                 && info.BasicSchema != null
-                && info.BasicSchema.aati().ToString() != string.Empty
-                && info.BasicSchema.aati().ToString() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
+                && info.BasicSchema.GetCreatedDate().ToString() != string.Empty
+                && info.BasicSchema.GetCreatedDate().ToString() != (infDic.fgo(PdfNamedAction.b("", 7)) as PdfString).Text)
             {
-                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.BasicSchema.aati().ToString(PdfNamedAction.b("", 7))));
+                infDic.fgn(PdfNamedAction.b("", 7), new PdfString(info.BasicSchema.GetCreatedDate().ToString(PdfNamedAction.b("", 7))));
             }
         }
 

@@ -1,4 +1,4 @@
-internal class LookupTables
+internal partial class LookupTables
 {
     internal ushort[] LowTable;
 

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Reflection;
 
 [DefaultMember("Item")]
-internal class ObjectCollection : CollectionBase
+internal partial class ObjectCollection : CollectionBase
 {
 	public void Add(CollectionItem item)
 	{

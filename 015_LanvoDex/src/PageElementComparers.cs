@@ -148,8 +148,8 @@ internal class PageElementComparers
 			{
 				return 0;
 			}
-			PointF firstCenter = first.Item.Center();
-			PointF secondCenter = second.Item.Center();
+			PointF firstCenter = first.Item.GetCenter();
+			PointF secondCenter = second.Item.GetCenter();
 			if (GeometryComparer.AreClose(firstCenter.X, secondCenter.X))
 			{
 				return 0;
@@ -244,8 +244,8 @@ internal class PageElementComparers
 			{
 				return 0;
 			}
-			PointF firstOrigin = first.Item.Origin();
-			PointF secondOrigin = second.Item.Origin();
+			PointF firstOrigin = first.Item.Anchor();
+			PointF secondOrigin = second.Item.Anchor();
 			if (GeometryComparer.AreClose(firstOrigin.X, secondOrigin.X))
 			{
 				return 0;
@@ -268,8 +268,8 @@ internal class PageElementComparers
 			{
 				return 0;
 			}
-			PointF firstOrigin = first.Item.Origin();
-			PointF secondOrigin = second.Item.Origin();
+			PointF firstOrigin = first.Item.Anchor();
+			PointF secondOrigin = second.Item.Anchor();
 			if (GeometryComparer.AreClose(firstOrigin.Y, secondOrigin.Y))
 			{
 				return 0;
@@ -500,8 +500,8 @@ internal class PageElementComparers
 			{
 				return 0;
 			}
-			PointF firstPoint = first.Item.IsActive();
-			PointF secondPoint = second.Item.IsActive();
+			PointF firstPoint = first.Item.IsEnabled();
+			PointF secondPoint = second.Item.IsEnabled();
 			if (!GeometryComparer.AreClose(firstPoint.Y, secondPoint.Y))
 			{
 				return firstPoint.Y - secondPoint.Y < 0f ? -1 : 1;

@@ -8,25 +8,25 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 	internal PageElementSequence(TextElement5 element)
 	{
 		akxj = element;
-		akxi = akxj.Frame;
+		akxi = akxj.Frame();
 		InitializeStyle();
 	}
 
-	internal override void ApplyShape(SizedShape shape)
+	internal override void Render(SizedShape shape)
 	{
 	}
 
 	private void InitializeStyle()
 	{
-		if (akxj.Page.Style == FontStyle.Regular)
+		if (akxj.Page().Style == FontStyle.Regular)
 		{
 			akxk = ElementFontStyle.Regular;
 		}
-		if ((akxj.Page.Style & FontStyle.Bold) == FontStyle.Bold)
+		if ((akxj.Page().Style & FontStyle.Bold) == FontStyle.Bold)
 		{
 			akxk |= ElementFontStyle.Bold;
 		}
-		if ((akxj.Page.Style & FontStyle.Italic) == FontStyle.Italic)
+		if ((akxj.Page().Style & FontStyle.Italic) == FontStyle.Italic)
 		{
 			akxk |= ElementFontStyle.Italic;
 		}
@@ -34,27 +34,27 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 
 	internal override PointF IsEnabled()
 	{
-		return akxj.Location;
+		return akxj.Location();
 	}
 
 	internal override void SetPosition(PointF value)
 	{
-		akxj.Location = value;
+		akxj.Location(value);
 	}
 
 	internal override string Label()
 	{
-		return akxj.Text;
+		return akxj.Text();
 	}
 
 	internal override RectangleF GetArea()
 	{
-		return akxj.Bounds;
+		return akxj.Bounds();
 	}
 
 	internal override void SetArea(RectangleF value)
 	{
-		akxj.Bounds = value;
+		akxj.Bounds(value);
 	}
 
 	internal void Merge(PageElementSequence other)
@@ -71,14 +71,14 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 
 	internal override float Scale()
 	{
-		return akxj.Page.Size;
+		return akxj.Page().Size;
 	}
 
 	internal FontMetrics Font
 	{
 		get
 		{
-			return akxj.Page;
+			return akxj.Page();
 		}
 	}
 
@@ -86,7 +86,7 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 	{
 		get
 		{
-			return akxj.Page;
+			return akxj.Page();
 		}
 	}
 
@@ -99,7 +99,7 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 	{
 		get
 		{
-			return akxj.FillColor;
+			return akxj.FillColor();
 		}
 	}
 
@@ -159,7 +159,7 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 
 	internal override string Caption()
 	{
-		return akxj.Page.FontName;
+		return akxj.Page().FontName;
 	}
 
 	internal override bool IsVisible()

@@ -136,11 +136,11 @@ internal class PageLayoutBuilder : ContentNode2
 		}
 
 		// The rows are attached to this node's parent.
-		rows.Parent = Parent;
+		rows.SetParent(GetParent());
 		return rows;
 	}
 
-	internal override void ApplyVisitor(SizedShape shape)
+	internal override void Render(SizedShape shape)
 	{
 		base.Render(shape);
 		ColorPalette2.FillRectangle(shape, Bounds(), ColorPalette2.HighlightColor);
@@ -365,7 +365,7 @@ internal class PageLayoutBuilder : ContentNode2
 		else if (location.Item is PageLayoutBuilder)
 		{
 			PageLayoutBuilder nested = new PageLayoutBuilder(true);
-			nested.Parent = location.Item.Parent;
+			nested.SetParent(location.Item.GetParent());
 			foreach (ItemLocation child in location.Item)
 			{
 				ElementList3 childList = child.Item as ElementList3;

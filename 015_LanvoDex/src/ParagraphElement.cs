@@ -22,7 +22,7 @@ internal class ParagraphElement : ElementCollection3
 				foreach (ElementHolder holder in this)
 				{
 					PointF location = holder.Element.Location;
-					if (!GeometryHelper.AreClose(location.Y, element.Location().Y))
+					if (!GeometryHelper.AreClose(location.Y, element.IsEnabled().Y))
 					{
 						continue;
 					}
@@ -142,7 +142,7 @@ internal class ParagraphElement : ElementCollection3
 	{
 		for (int i = 1; i < this.ElementCount; i++)
 		{
-			if (this.GetElement(i).Location.Y == element.Location().Y)
+			if (this.GetElement(i).Location.Y == element.IsEnabled().Y)
 			{
 				return i - 1;
 			}

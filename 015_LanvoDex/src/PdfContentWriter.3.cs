@@ -7,7 +7,7 @@ using LanvoDex.Actions;
 using LanvoDex.ColorSpace;
 using LanvoDex.Graphics;
 
-internal class PdfContentWriter : PdfWriter2
+internal partial class PdfContentWriter : PdfWriter2
 {
     #region Fields
     private PdfStreamContent stream;
@@ -92,26 +92,26 @@ internal class PdfContentWriter : PdfWriter2
     {
         stream.AppendString(PdfNumber.FormatFloat(flatness));
         stream.AppendString("\x0020");
-        stream.AppendString(PdfOperators.Flatness);
+        stream.AppendString(PdfOperators.CharacterSpace);
         stream.AppendString(PdfOperators.NewLine);
     }
     public void WriteNumberLine(float grayscale)
     {
         stream.AppendString(PdfNumber.FormatFloat(grayscale));
         stream.AppendString("\x0020");
-        WriteOperatorText(PdfOperators.SetGrayFill);
+        WriteOperatorText(PdfOperators.WordSpace);
     }
     public void WriteNumberOperator(float grayscale)
     {
         stream.AppendString(PdfNumber.FormatFloat(grayscale));
         stream.AppendString("\x0020");
-        WriteOperatorText(PdfOperators.SetGrayStroke);
+        WriteOperatorText(PdfOperators.SetHorizontalScale);
     }
     public void WriteReal(float width)
     {
         stream.AppendString(PdfNumber.FormatFloat(width));
         stream.AppendString("\x0020");
-        WriteOperatorText(PdfOperators.LineWidth);
+        WriteOperatorText(PdfOperators.TextLeading);
     }
 
     public void WriteTextRenderingMode(TextRenderingMode mode)
@@ -125,41 +125,41 @@ internal class PdfContentWriter : PdfWriter2
     {
         stream.AppendString(PdfNumber.FormatFloat(charSpacing));
         stream.AppendString("\x0020");
-        WriteOperatorText(PdfOperators.CharacterSpace);
+        WriteOperatorText(PdfOperators.TextRise);
     }
 
     internal void WriteDashOffset(float wordSpacing)
     {
         stream.AppendString(PdfNumber.FormatFloat(wordSpacing));
         stream.AppendString("\x0020");
-        WriteOperatorText(PdfOperators.WordSpace);
+        WriteOperatorText(PdfOperators.LineWidth);
     }
 
     public void WriteOperator()
     {
-        WriteOperatorText(PdfOperators.BeginText);
+        WriteOperatorText(PdfOperators.SetCurrentTextPoint);
     }
     public void WritePoint(PointF point)
     {
         WriteCoordinates(point);
-        WriteOperatorText(PdfOperators.ClosePath);
+        WriteOperatorText(PdfOperators.DisplayTextWithTranslation);
     }
 
     public void WriteCoordinatePair(float x3, float y3)
     {
         WriteCoordinates(x3, y3);
-        WriteOperatorText(PdfOperators.ClosePath);
+        WriteOperatorText(PdfOperators.DisplayTextWithTranslation);
     }
     public void WritePointOperator(PointF point)
     {
         WriteCoordinates(point);
-        WriteOperatorText(PdfOperators.LineTo);
+        WriteOperatorText(PdfOperators.DisplayTextWithLeading);
     }
 
     public void WriteCoordinatePairOperator(float x, float y)
     {
         WriteCoordinates(x, y);
-        WriteOperatorText(PdfOperators.LineTo);
+        WriteOperatorText(PdfOperators.DisplayTextWithLeading);
     }
 
     public void WriteBytes(byte[] data, bool unicode)
@@ -254,10 +254,10 @@ internal class PdfContentWriter : PdfWriter2
         WriteOperatorText(PdfOperators.ShowFormattedText);
     }
     public void WriteSeparator(){
-        WriteOperatorText(PdfOperators.EOFillPath);
+        WriteOperatorText(PdfOperators.BeginText);
     }
     public void WriteNewLine(){
-        WriteOperatorText(PdfOperators.FillPath);
+        WriteOperatorText(PdfOperators.EndText);
     }
     public void WriteStructureTag(PdfStructureType label,int identifier){
         WriteTagged(label.ToString(), identifier);
@@ -305,7 +305,7 @@ internal class PdfContentWriter : PdfWriter2
     }
     public void WriteOffsetPair(float x, float y){
         WriteCoordinates(x, y);
-        WriteOperatorText(PdfOperators.AppendRectangle);
+        WriteOperatorText(PdfOperators.CurrentPoint);
     }
     public void WriteCurve(PointF first, PointF second, PointF third){
         WriteCurveCoordinates(first.X, first.Y, second.X, second.Y, third.X, third.Y);
@@ -335,7 +335,7 @@ internal class PdfContentWriter : PdfWriter2
     public void WriteCoordinatePairLine(float x, float y)
     {
         WriteCoordinates(x, y);
-        WriteOperatorText(PdfOperators.CurrentPoint);
+        WriteOperatorText(PdfOperators.LineTo);
     }
     public void WriteRectangle(RectangleF rect){
         WriteRectangleCoordinates(rect.X, rect.Y, rect.Width, rect.Height);
@@ -346,7 +346,7 @@ internal class PdfContentWriter : PdfWriter2
         WriteOperatorText(PdfOperators.Rectangle);
     }
     public void WriteClosePath(){
-        WriteOperatorText(PdfOperators.RestoreGraphicsState);
+        WriteOperatorText(PdfOperators.ClosePath);
     }
     public void WriteFillOperator()
     {
@@ -354,69 +354,69 @@ internal class PdfContentWriter : PdfWriter2
     }
     public void WriteBoolState(bool useTranslation)
     {
-        stream.AppendString(PdfOperators.DisplayTextWithTranslation); 
+        stream.AppendString(PdfOperators.FillPath); 
         if (useTranslation)
         {
-            stream.AppendString("\x0031");
+            stream.AppendString(PdfOperators.EvenOdd);
         }
         stream.AppendString("\x0020");
     }
     public void WriteStrokeOperator(){
-        WriteOperatorText(PdfOperators.SetCurrentTextPoint);
+        WriteOperatorText(PdfOperators.StrokePath);
     }
     public void WriteBoolFlag(bool useCharacterSpacing)
     {
-        stream.AppendString(PdfOperators.DisplayTextWithLeading); 
+        stream.AppendString(PdfOperators.FillStrokePath); 
         if (useCharacterSpacing)
         {
-            stream.AppendString("\x0031");
+            stream.AppendString(PdfOperators.EvenOdd);
         }
         stream.AppendString("\x0020");
     }
     public void WriteSimpleOperator()
     {
-        WriteOperatorText(PdfOperators.StrokePath);
+        WriteOperatorText(PdfOperators.CloseStrokePath);
     }
     public void WriteBoolOperator(bool useShift)
     {
-        stream.AppendString(PdfOperators.TextRenderingMode); 
+        stream.AppendString(PdfOperators.CloseFillStrokePath); 
         if (useShift)
         {
-            stream.AppendString("\x0031");
+            stream.AppendString(PdfOperators.EvenOdd);
         }
         stream.AppendString("\x0020");
     }
     public void WriteBoolOperatorAlt(bool useShift)
     {
-        WriteOperatorText(PdfOperators.DisplayTextWithSpacing);
-        stream.AppendString(PdfOperators.DisplayTextWithSpacing); 
+        WriteOperatorText(PdfOperators.ClosePath);
+        stream.AppendString(PdfOperators.FillPath); 
         if (useShift)
         {
-            stream.AppendString("\x0031");
+            stream.AppendString(PdfOperators.EvenOdd);
         }
         stream.AppendString("\x0020");
     }
     public void WriteBoolOperatorLine(bool useShift)
     {
-        stream.AppendString(PdfOperators.DisplayTextWithString); 
+        stream.AppendString(PdfOperators.ClipPath); 
         if (useShift)
         {
-            stream.AppendString("\x0031");
+            stream.AppendString(PdfOperators.EvenOdd);
         }
         stream.AppendString("\x0020");
-        stream.AppendString(PdfOperators.DisplayTextWithString);
+        stream.AppendString(PdfOperators.EndPath);
         stream.AppendString("\x0020");
     }
     public void WriteClip(){
-        WriteOperatorText(PdfOperators.NonZeroWindingFillPath);
+        WriteOperatorText(PdfOperators.EndPath);
     }
     public void WriteEvenOddClip(){
-        WriteOperatorText(PdfOperators.ClosePath);
+        WriteOperatorText(PdfOperators.SaveGraphicsState);
     }
     public void WriteNewPath(){
-        WriteOperatorText(PdfOperators.ClosePath);
+        WriteOperatorText(PdfOperators.RestoreGraphicsState);
     }
-    public void WriteTokenOperator(PatternResource m) 
+    public void WriteTokenOperator(Transform2 m) 
     {
         if (m == null)
         {
@@ -424,7 +424,7 @@ internal class PdfContentWriter : PdfWriter2
         }
         stream.AppendString(m.ToString()); 
         stream.AppendString("\x0020");
-        WriteOperatorText(PdfOperators.SetBlendMode);
+        WriteOperatorText(PdfOperators.ConcatMatrix);
     }
     public void WriteNumberWithOperator(float size)
     {
@@ -485,7 +485,7 @@ internal class PdfContentWriter : PdfWriter2
         }
         stream.AppendString(name.ToString());
         stream.AppendString("\x0020");
-        WriteOperatorText(PdfOperators.BeginMarkedContent);
+        WriteOperatorText(PdfOperators.SetBlendMode);
     }
     public void WriteStringOperator(string layerName)
     {
@@ -521,7 +521,7 @@ internal class PdfContentWriter : PdfWriter2
         switch (color.IsEmpty)
         {
             case false:
-                stream.AppendString(color.brw(colorspace, forStroke));
+                stream.AppendString(color.GetFillOperator(colorspace, forStroke));
                 stream.AppendString("\x0020");
                 break;
         }
@@ -532,7 +532,7 @@ internal class PdfContentWriter : PdfWriter2
         switch (color.IsEmpty)
         {
             case false:
-                stream.AppendString(color.brm(colorspace, forStroke));
+                stream.AppendString(color.GetStrokeOperator(colorspace, forStroke));
                 stream.AppendString("\x0020");
                 break;
         }
@@ -542,7 +542,7 @@ internal class PdfContentWriter : PdfWriter2
         switch (color.IsEmpty)
         {
             case false:
-                stream.AppendString(color.bru(colorspace, forStroke));
+                stream.AppendString(color.GetNonStrokeOperator(colorspace, forStroke));
                 stream.AppendString("\x0020");
                 break;
         }
@@ -552,7 +552,7 @@ internal class PdfContentWriter : PdfWriter2
         switch (color.IsEmpty)
         {
             case false:
-                stream.AppendString(color.brv(forStroke));
+                stream.AppendString(color.FormatGreenOperator(forStroke));
                 stream.AppendString("\x0020");
                 break;
         }
@@ -575,13 +575,13 @@ internal class PdfContentWriter : PdfWriter2
                 stream.AppendString("\x0020");
                 break;
             case PdfColorSpace.CMYK:
-                stream.AppendString(PdfNumber.FormatFloat(color.C));
+                stream.AppendString(PdfNumber.FormatFloat(color.Cyan));
                 stream.AppendString("\x0020");
-                stream.AppendString(PdfNumber.FormatFloat(color.M));
+                stream.AppendString(PdfNumber.FormatFloat(color.Magenta));
                 stream.AppendString("\x0020");
-                stream.AppendString(PdfNumber.FormatFloat(color.Y));
+                stream.AppendString(PdfNumber.FormatFloat(color.Yellow));
                 stream.AppendString("\x0020");
-                stream.AppendString(PdfNumber.FormatFloat(color.K));
+                stream.AppendString(PdfNumber.FormatFloat(color.Black));
                 stream.AppendString("\x0020");
                 break;
             case PdfColorSpace.RGB:
@@ -615,11 +615,11 @@ internal class PdfContentWriter : PdfWriter2
         }
         if (relativeSize)
         {
-            WriteOperatorText(PdfOperators.SetDashPattern);
+            WriteOperatorText(PdfOperators.SetColorAndPatternStroke);
         }
         else
         {
-            WriteOperatorText(PdfOperators.SetDashPattern);
+            WriteOperatorText(PdfOperators.SetColorAndPattern);
         }
     }
     public void WriteRaw(string layerName)
@@ -630,7 +630,7 @@ internal class PdfContentWriter : PdfWriter2
     {
         stream.AppendString(layerName.ToString());
         stream.AppendString("\x0020");
-        WriteOperatorText(PdfOperators.BeginLayer);
+        WriteOperatorText(PdfOperators.Do);
     }
     internal PdfStreamContent GetWriter()
     {
@@ -680,7 +680,7 @@ internal class PdfContentWriter : PdfWriter2
         stream.AppendChar(delimiters[0]);
         if (unicodeFormat)
         {
-            stream.AppendString(PdfString.lie(data));
+            stream.AppendString(PdfString.EscapeString(data));
         }
         else
         {
@@ -703,7 +703,7 @@ internal class PdfContentWriter : PdfWriter2
         {
             throw new ArgumentNullException("value");
         }
-        byte[] data = value.lhz((PdfDocumentBase)null);
+        byte[] data = value.Encrypt((PdfDocumentBase)null);
         stream.AppendBytes(data);
     }
 
@@ -742,52 +742,52 @@ internal class PdfContentWriter : PdfWriter2
 
     #region PdfWriter2 Members
 
-    long PdfWriter2.__n4e07408562bedb8b60ce05c1()
+    long PdfWriter2.Position
     {
-        return stream.GetContentStream().Position;
+        get { return stream.GetContentStream().Position; }
     }
 
-    void PdfWriter2.__n4e07408562bedb8b60ce05c1(long position)
+    void PdfWriter2.WriteInteger(long position)
     {
         throw new Exception("The position of a content stream can't be changed.");
     }
 
-    PdfDocumentBase PdfWriter2.__nef2d127de37b942baad06145()
+    PdfDocumentBase PdfWriter2.Document
     {
-        return null;
+        get { return null; }
     }
 
-    void PdfWriter2.__n4e07408562bedb8b60ce05c1(PdfDocumentBase document)
+    void PdfWriter2.SetDocument(PdfDocumentBase document)
     {
         throw new Exception("The document of a content stream can't be set.");
     }
 
-    void PdfWriter2.__n4e07408562bedb8b60ce05c1(IFlagHolder value)
+    void PdfWriter2.WriteEncoded(PdfObject value)
     {
-        value.__n4e07408562bedb8b60ce05c1(this);
+        value.Accept(this);
     }
 
-    void PdfWriter2.__n4b227777d4dd1fc61c6f884f(long value)
+    void PdfWriter2.Seek(long value)
     {
         stream.AppendString(value.ToString());
     }
 
-    void PdfWriter2.__n4e07408562bedb8b60ce05c1(float value)
+    void PdfWriter2.WriteNumber(float value)
     {
         stream.AppendString(PdfNumber.FormatFloat(value));
     }
 
-    void PdfWriter2.__n4e07408562bedb8b60ce05c1(string value)
+    void PdfWriter2.WriteName(string value)
     {
         stream.AppendString(value);
     }
 
-    void PdfWriter2.__n4e07408562bedb8b60ce05c1(char[] value)
+    void PdfWriter2.WriteChars(char[] value)
     {
         stream.AppendString(new string(value));
     }
 
-    void PdfWriter2.__n4e07408562bedb8b60ce05c1(byte[] value)
+    void PdfWriter2.WriteBytes(byte[] value)
     {
         stream.AppendBytes(value);
     }

@@ -524,7 +524,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
 
         if (primitive != null)
         {
-            primitive.Enabled = value;
+            primitive.Value = value;
             MarkChanged();
             return;
         }
@@ -552,7 +552,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
 
         if (number != null)
         {
-            number.FloatValue = value;
+            number.AsFloat(value);
             MarkChanged();
             return;
         }
@@ -758,7 +758,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
 
     public void FreezeChanges(object freezer)
     {
-        if (freezer is PdfStreamBase || freezer is PdfDictionary)
+        if (freezer is PdfStream || freezer is PdfDictionary)
         {
             m_changed = false;
         }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// table once it is assigned. Any reader must therefore either check for null or rely on some
 /// earlier step having assigned the field.
 /// </summary>
-internal class SymbolTables
+internal partial class SymbolTables
 {
     /// <summary>
     /// Dictionary&lt;string, int&gt; uses ordinal, case-sensitive comparison by default. "Name" and

@@ -94,14 +94,14 @@ class TextFlowLayout : ContentNode2
         ElementFlow.SetLayoutEnabled(allowEdit);
     }
 
-    internal override RectangleF __n4e07408562bedb8b60ce05c1()
+    internal override RectangleF GetArea()
     {
-        return base.FirstBounds();
+        return base.GetArea();
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(RectangleF bounds)
+    internal override void SetArea(RectangleF bounds)
     {
-        base.SetBounds(bounds);
+        base.SetArea(bounds);
     }
 
     internal bool Enabled

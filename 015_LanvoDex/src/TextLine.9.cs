@@ -669,7 +669,7 @@ internal class TextLine : PointCollection
                     {
                         break;
                     }
-                    stringBuilder.Append(((LayoutElement)arrayList[num4]).Text);
+                    stringBuilder.Append(((LayoutElement)arrayList[num4]).Label());
                     num4++;
                 }
                 stringBuilder.Append(PdfNamedAction.b("", 12));

@@ -85,36 +85,36 @@ internal class SpaceLayoutSpan : LayoutSpan
 
 internal class PagedTextXmpSchema : LanvoDex.Xmp.XmpSchema
 {
-    public override LanvoDex.Xmp.XmpSchemaType SchemaType()
+    public override LanvoDex.Xmp.XmpSchemaType SchemaType
     {
-        return LanvoDex.Xmp.XmpSchemaType.PagedTextSchema;
+        get { return LanvoDex.Xmp.XmpSchemaType.PagedTextSchema; }
     }
 
-    protected override string Prefix()
+    protected override string Prefix
     {
-        return PdfNamedAction.DecodeString("", 8);
+        get { return PdfNamedAction.DecodeString("", 8); }
     }
 
-    protected override string NamespaceUri()
+    protected override string NamespaceUri
     {
-        return PdfNamedAction.DecodeString("", 12);
+        get { return PdfNamedAction.DecodeString("", 12); }
     }
 
-    public XmpStructureValue Dimensions()
+    public ScalarStructure Dimensions()
     {
         LanvoDex.Xmp.XmpStructure structure = GetStructure(PdfNamedAction.DecodeString("", 9), LanvoDex.Xmp.XmpStructureType.Dimensions);
-        return (object)structure as XmpStructureValue;
+        return (object)structure as ScalarStructure;
     }
 
     public int Width()
     {
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 4));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 4));
         return value.GetInt();
     }
 
     public void Width(int width)
     {
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 10));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 10));
         value.SetValue(width);
     }
 
@@ -400,7 +400,7 @@ internal class DescriptionXmpStructure : LanvoDex.Xmp.XmpStructure
 
     public string Title()
     {
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 14));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 14));
         return value.GetString();
     }
 
@@ -408,13 +408,13 @@ internal class DescriptionXmpStructure : LanvoDex.Xmp.XmpStructure
     {
         if (text == null)
             throw new ArgumentNullException(PdfNamedAction.DecodeString("", 7));
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 7));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 7));
         value.SetValue(text);
     }
 
     public string Creator()
     {
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 14));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 14));
         return value.GetString();
     }
 
@@ -422,13 +422,13 @@ internal class DescriptionXmpStructure : LanvoDex.Xmp.XmpStructure
     {
         if (text == null)
             throw new ArgumentNullException(PdfNamedAction.DecodeString("", 12));
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 12));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 12));
         value.SetValue(text);
     }
 
     public string Subject()
     {
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 8));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 8));
         return value.GetString();
     }
 
@@ -436,13 +436,13 @@ internal class DescriptionXmpStructure : LanvoDex.Xmp.XmpStructure
     {
         if (text == null)
             throw new ArgumentNullException(PdfNamedAction.DecodeString("", 6));
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 6));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 6));
         value.SetValue(text);
     }
 
     public string Rights()
     {
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 18));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 18));
         return value.GetString();
     }
 
@@ -450,13 +450,13 @@ internal class DescriptionXmpStructure : LanvoDex.Xmp.XmpStructure
     {
         if (text == null)
             throw new ArgumentNullException(PdfNamedAction.DecodeString("", 16));
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 16));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 16));
         value.SetValue(text);
     }
 
     public string Format()
     {
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 10));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 10));
         return value.GetString();
     }
 
@@ -464,25 +464,25 @@ internal class DescriptionXmpStructure : LanvoDex.Xmp.XmpStructure
     {
         if (text == null)
             throw new ArgumentNullException(PdfNamedAction.DecodeString("", 18));
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 18));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 18));
         value.SetValue(text);
     }
 
     public bool Published()
     {
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 9));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 9));
         return value.GetBool();
     }
 
     public void Published(bool published)
     {
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 1));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 1));
         value.SetValue(published);
     }
 
     public string Description()
     {
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 16));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 16));
         return value.GetString();
     }
 
@@ -490,7 +490,7 @@ internal class DescriptionXmpStructure : LanvoDex.Xmp.XmpStructure
     {
         if (text == null)
             throw new ArgumentNullException(PdfNamedAction.DecodeString("", 12));
-        XmpValue value = GetValue(PdfNamedAction.DecodeString("", 12));
+        LanvoDex.Xmp.XmpSimpleProperty value = GetValue(PdfNamedAction.DecodeString("", 12));
         value.SetValue(text);
     }
 

@@ -46,17 +46,17 @@ internal class BasicXmpSchema : XmpSchema
         return PdfNamedAction.b("", slen);
     }
 
-    public sprᩘ CreateBagProperty()
+    public XmpArray CreateBagProperty()
     {
         int num = 5;
-        sprᩘ result = this.ᜀ(PdfNamedAction.b("", num), XmpArrayType.Bag);
+        XmpArray result = this.ᜀ(PdfNamedAction.b("", num), XmpArrayType.Bag);
         return result;
     }
 
-    public sprᩘ CreateBagArray()
+    public XmpArray CreateBagArray()
     {
         int num = 12;
-        sprᩘ result = this.ᜀ(PdfNamedAction.b("", num), XmpArrayType.Bag);
+        XmpArray result = this.ᜀ(PdfNamedAction.b("", num), XmpArrayType.Bag);
         return result;
     }
 
@@ -174,17 +174,17 @@ internal class BasicXmpSchema : XmpSchema
         property.ᜀ(value);
     }
 
-    public sprᩘ CreateAltArray()
+    public XmpArray CreateAltArray()
     {
         int num = 6;
-        sprᩘ result = this.ᜀ(PdfNamedAction.b("", num), XmpArrayType.Alt);
+        XmpArray result = this.ᜀ(PdfNamedAction.b("", num), XmpArrayType.Alt);
         return result;
     }
 
-    public sprᩘ CreateBagContainer()
+    public XmpArray CreateBagContainer()
     {
         int num = 4;
-        sprᩘ result = this.ᜀ(PdfNamedAction.b("", num), XmpArrayType.Bag);
+        XmpArray result = this.ᜀ(PdfNamedAction.b("", num), XmpArrayType.Bag);
         return result;
     }
 

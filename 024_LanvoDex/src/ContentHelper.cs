@@ -205,7 +205,7 @@ internal class ContentHelper
             ResourceDictionary2 formResources = ContentHelper.BuildResources(this.Page, this.dictionary);
             ContentStream stream = this.dictionary as ContentStream;
             stream.ResolveReferences();
-            ContentParser parser = new ContentParser(stream.DataStream.ToArray());
+            ContentStreamParser parser = new ContentStreamParser(stream.DataStream.ToArray());
             GraphicsRenderer renderer = new GraphicsRenderer(parser.Parse(), formResources, graphics, context, false);
             renderer.SetInverted(true);
             renderer.RenderContent();
@@ -216,7 +216,7 @@ internal class ContentHelper
             ResourceDictionary2 formResources = ContentHelper.BuildResources(this.Page, this.dictionary);
             ContentStream stream = this.dictionary as ContentStream;
             stream.ResolveReferences();
-            ContentParser parser = new ContentParser(stream.DataStream.ToArray());
+            ContentStreamParser parser = new ContentStreamParser(stream.DataStream.ToArray());
             GraphicsRenderer renderer = new GraphicsRenderer(parser.Parse(), formResources, graphics, context, false);
             PdfDictionary formDictionary = this.dictionary;
             PdfArray bounds = formDictionary.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 15)) as PdfArray;
@@ -241,7 +241,7 @@ internal class ContentHelper
             {
                 ContentStream stream = this.dictionary as ContentStream;
                 stream.ResolveReferences();
-                ContentParser parser = new ContentParser(stream.DataStream.ToArray());
+                ContentStreamParser parser = new ContentStreamParser(stream.DataStream.ToArray());
                 return parser.Parse();
             }
             return null;
@@ -253,7 +253,7 @@ internal class ContentHelper
             {
                 ContentStream stream = this.dictionary as ContentStream;
                 stream.ResolveReferences();
-                ContentParser parser = new ContentParser(stream.DataStream.ToArray());
+                ContentStreamParser parser = new ContentStreamParser(stream.DataStream.ToArray());
                 return parser.Parse();
             }
             return null;
@@ -349,7 +349,7 @@ internal class ContentHelper
                     }
                 }
                 stream.ResolveReferences();
-                ContentParser parser = new ContentParser(stream.DataStream.ToArray());
+                ContentStreamParser parser = new ContentStreamParser(stream.DataStream.ToArray());
                 ResourceDictionary2 ownResources = ContentHelper.BuildResources(this.Page, this.dictionary);
                 GraphicsRenderer formRenderer = new GraphicsRenderer(parser.Parse(), formResources, graphics, renderer.Document, false, ownResources);
                 renderer.SetFormMode(true);
@@ -481,7 +481,7 @@ internal class ContentHelper
             }
         }
 
-        public void ProcessOperators(ResourceDictionary2 resources, LayerRenderer renderer)
+        public void ProcessOperators(ResourceDictionary2 resources, ContentStreamRenderer renderer)
         {
             PdfDictionary formDictionary = this.dictionary;
             ColorBrush groupBrush = null;
@@ -566,9 +566,9 @@ internal class ContentHelper
                             return;
                         }
                         stream.ResolveReferences();
-                        ContentParser parser = new ContentParser(stream.DataStream.ToArray());
+                        ContentStreamParser parser = new ContentStreamParser(stream.DataStream.ToArray());
                         ResourceDictionary2 ownResources = ContentHelper.BuildResources(this.Page, this.dictionary);
-                        LayerRenderer formRenderer = new LayerRenderer(parser.Parse(), formResources, renderer.GetCanvas(), renderer.Document, false, ownResources);
+                        ContentStreamRenderer formRenderer = new ContentStreamRenderer(parser.Parse(), formResources, renderer.GetCanvas(), renderer.Document, false, ownResources);
                         renderer.SetFormMode(true);
                         formRenderer.SetParent(renderer);
                         formRenderer.SetTransparency(this.hasTransparency);
@@ -683,7 +683,7 @@ internal class ContentHelper
             return type3FontGraphics;
         }
 
-        public static Type3FontGraphics BuildType3Image(LayerRenderer renderer, PdfDictionary glyphDictionary, Type3FontGraphics cached)
+        public static Type3FontGraphics BuildType3Image(ContentStreamRenderer renderer, PdfDictionary glyphDictionary, Type3FontGraphics cached)
         {
             Image image = null;
             ImageDecoder decoder = null;
@@ -714,7 +714,7 @@ internal class ContentHelper
             return type3FontGraphics;
         }
 
-        public static void PaintImageObject(LayerRenderer renderer, PdfDictionary imageDictionary)
+        public static void PaintImageObject(ContentStreamRenderer renderer, PdfDictionary imageDictionary)
         {
             ImageDecoder decoder = new ImageDecoder((DocumentContext3)renderer, (IStatusHolder)imageDictionary);
             Image image = decoder.GetImage();
@@ -794,7 +794,7 @@ internal class ContentHelper
                 formResources.AttachResources(resources);
                 ContentStream stream = this.dictionary as ContentStream;
                 stream.ResolveReferences();
-                ContentParser parser = new ContentParser(stream.DataStream.ToArray());
+                ContentStreamParser parser = new ContentStreamParser(stream.DataStream.ToArray());
                 ResourceDictionary2 ownResources = ContentHelper.BuildResources(this.Page, this.dictionary);
                 GraphicsRenderer renderer = new GraphicsRenderer(parser.Parse(), formResources, (Graphics)null, (DocumentContext)null, false, ownResources);
                 dictionary = renderer.CollectElementParameters();
@@ -821,7 +821,7 @@ internal class ContentHelper
                 formResources.AttachResources(resources);
                 ContentStream stream = this.dictionary as ContentStream;
                 stream.ResolveReferences();
-                ContentParser parser = new ContentParser(stream.DataStream.ToArray());
+                ContentStreamParser parser = new ContentStreamParser(stream.DataStream.ToArray());
                 List<RectangleF> bounds = new List<RectangleF>();
                 list = new GraphicsRenderer(parser.Parse(), formResources, graphics, renderer.Document, false).ExtractImagesCore(false, convertColors, ref bounds);
             }

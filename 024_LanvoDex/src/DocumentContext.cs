@@ -552,7 +552,7 @@ internal partial class DocumentContext : IDisposable
 				{
 					page.PageLayers.ᜀ(memoryStream);
 					memoryStream.Position = 0L;
-					ContentParser parser = new ContentParser(memoryStream.ToArray());
+					ContentStreamParser parser = new ContentStreamParser(memoryStream.ToArray());
 					layers = parser.Parse();
 				}
 			}

@@ -120,7 +120,7 @@ internal class FlowElement : LayoutElement, IEnumerable, IEnumerator
       ((LayoutElement) this).Reset();
     }
 
-    internal override void Paint(CanvasBlock canvas)
+    internal override void Render(SizedShape shape)
     {
     }
 

@@ -30,9 +30,9 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             return;
         }
 
-        if (KeywordTable.OperatorCodes == null)
+        if (KeywordTable.ContentOperatorCodes == null)
         {
-            KeywordTable.OperatorCodes = new Dictionary<string, int>(66)
+            KeywordTable.ContentOperatorCodes = new Dictionary<string, int>(66)
             {
                 { PdfNamedAction.b("", 0), 0 }, { PdfNamedAction.b("", 0), 1 }, { PdfNamedAction.b("", 0), 2 },
                 { PdfNamedAction.b("", 0), 3 }, { PdfNamedAction.b("", 0), 4 }, { PdfNamedAction.b("", 0), 5 },
@@ -60,7 +60,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         }
 
         int code;
-        if (!KeywordTable.OperatorCodes.TryGetValue(key, out code))
+        if (!KeywordTable.ContentOperatorCodes.TryGetValue(key, out code))
         {
             return;
         }

@@ -39,7 +39,7 @@ internal partial class GraphicsRenderer : System.IDisposable, DocumentContext3
         {
             ContentStream stream = (object)glyphStream as ContentStream;
             stream.ResolveReferences();
-            ContentParser parser = new ContentParser(stream.DataStream().ToArray());
+            ContentStreamParser parser = new ContentStreamParser(stream.DataStream.ToArray());
             glyphRenderer = new GraphicsRenderer(parser.Parse(), gstate2, this.GetGraphics(), this.GetPageContext(), false, gstate2);
         }
         else if (cachedGlyph.Type3FontData is System.Drawing.Drawing2D.GraphicsPath)

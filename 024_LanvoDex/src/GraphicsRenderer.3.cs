@@ -262,7 +262,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
                     }
                     else
                     {
-                        pattern.ActionName("Pattern");
+                        pattern.ActionName = "Pattern";
                         RenderPattern(pattern);
                     }
                 }
@@ -351,8 +351,8 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             //convert pattern to image
             g.Clear(Color.Empty);
             g.SetClip(bbox);
-            pattern.Page(GetPageContext().GetPage());
-            pattern.IsInverted(IsInverted());
+            pattern.Page = GetPageContext().GetPage();
+            pattern.IsInverted = GetInverted();
             patternDict.Remove("Matrix");
             pattern.PaintContent(g, resources, this);
             patternDict.SetItem(new PdfName("Matrix"), tileMatrix);

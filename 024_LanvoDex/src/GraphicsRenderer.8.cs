@@ -129,7 +129,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             this.GetGraphics().Transform = PdfResolver.Multiply(new Matrix(1f, 0f, 0f, 1f, offsetX, -bounds.Y), this.GetGraphics().Transform);
         }
 
-        ContentParser parser = new ContentParser(Encoding.Default.GetBytes(content));
+        ContentStreamParser parser = new ContentStreamParser(Encoding.Default.GetBytes(content));
         GraphicsRenderer renderer = new GraphicsRenderer(parser.Parse(), resources, this.graphics, this.Document, false, resources);
         renderer.SetFieldType(fieldType);
         renderer.RenderContent();
@@ -210,7 +210,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         {
             colors = new PdfArray();
         }
-        if (colors.Count() != 0)
+        if (colors.Count != 0)
         {
             background = string.Concat(new object[]
             {
@@ -255,7 +255,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         content = content + PdfNamedAction.b("", 17) + line.Substring(0, line.Length - 1) + PdfNamedAction.b("", 17);
 
         System.Drawing.Drawing2D.GraphicsState graphicsState = this.GetGraphics().Save();
-        ContentParser parser = new ContentParser(Encoding.Default.GetBytes(content));
+        ContentStreamParser parser = new ContentStreamParser(Encoding.Default.GetBytes(content));
         GraphicsRenderer renderer = new GraphicsRenderer(parser.Parse(), resources, this.graphics, this.Document, false, resources);
         renderer.RenderContent();
         renderer.Render(RectangleF.Empty);

@@ -73,12 +73,12 @@ internal partial class GraphicsRenderer : System.IDisposable, DocumentContext3 {
             }
         }
         ContentHelper helper = new ContentHelper(content, System.Guid.NewGuid().ToString());
-        ResourceDictionary2 resources = ContentHelper.BuildResources(helper.Page(), appearance);
+        ResourceDictionary2 resources = ContentHelper.BuildResources(helper.Page, appearance);
         if (GetRenderState() != null)
         {
-            helper.IsMasked(GetRenderState().IsMasked());
+            helper.IsMasked = GetRenderState().IsMasked();
         }
-        helper.RotationOffset(rotation);
+        helper.RotationOffset = rotation;
         if (!useCachedImage)
         {
             helper.PaintContent(GetGraphics(), resources, this);
@@ -94,7 +94,7 @@ internal partial class GraphicsRenderer : System.IDisposable, DocumentContext3 {
                 }
             }
         }
-        elementDrawn = helper.IsDirty();
+        elementDrawn = helper.IsDirty;
         GetGraphics().Restore(state);
     }
     private void DrawPage(ContentOperation operation)

@@ -54,12 +54,12 @@ internal partial class ImageDecoder2
                 bitBuffer ^= value << (bitCount - bitsPerComponent);
                 bitCount -= bitsPerComponent;
                 Color color = Color.Empty;
-                bool masked = hasDecode && decode != null && decode.Count() == 2
+                bool masked = hasDecode && decode != null && decode.Count == 2
                     && value >= (decode.Get(0) as PdfNumber).FloatValue()
                     && value <= (decode.Get(1) as PdfNumber).FloatValue();
                 if (!masked)
                 {
-                    bool inRange = hasDecode && decode != null && dataIndex <= decode.Count() / 2
+                    bool inRange = hasDecode && decode != null && dataIndex <= decode.Count / 2
                         && value >= (decode.Get((dataIndex - 1) * 2) as PdfNumber).FloatValue()
                         && value <= (decode.Get((dataIndex - 1) * 2 + 1) as PdfNumber).FloatValue();
                     if (!inRange)
@@ -99,13 +99,13 @@ internal partial class ImageDecoder2
         {
             decode = imageDictionary.GetValue("D") as PdfArray;
         }
-        if (decode != null && decode.Count() > 0)
+        if (decode != null && decode.Count > 0)
         {
             IVisibility first = decode.Get(0);
             PdfArray range = first as PdfArray;
             if (range != null)
             {
-                if (range.Count() > 0 && range.Get(0) is PdfNumber)
+                if (range.Count > 0 && range.Get(0) is PdfNumber)
                 {
                     int low = (range.Get(0) as PdfNumber).IntValue;
                     int high = (range.Get(1) as PdfNumber).IntValue;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class LayoutList:ElementBase2
+internal class LayoutList:DrawableBase
 {
 
 	internal LayoutList(){

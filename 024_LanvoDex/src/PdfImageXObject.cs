@@ -115,12 +115,12 @@ internal partial class PdfImageXObject {
                 var color = Color.Empty;
                 var masked = false;
                 if (hasMask && maskRange != null) {
-                    if (maskRange.Count() == 2
+                    if (maskRange.Count == 2
                         && sample >= (maskRange.Get(0) as NumericPrimitive).Priority()
                         && sample <= (maskRange.Get(1) as NumericPrimitive).Priority()) {
                         masked = true;
                     }
-                    else if (index <= maskRange.Count() / 2
+                    else if (index <= maskRange.Count / 2
                         && sample >= (maskRange.Get((index - 1) * 2) as NumericPrimitive).Priority()
                         && sample <= (maskRange.Get((index - 1) * 2 + 1) as NumericPrimitive).Priority()) {
                         masked = true;
@@ -159,10 +159,10 @@ internal partial class PdfImageXObject {
             decode = imageDict.GetValue(PdfNamedAction.b("", 11)) as PdfArray;
         }
 
-        if (decode != null && decode.Count() > 0) {
+        if (decode != null && decode.Count > 0) {
             var range = decode.Get(0) as PdfArray;
             if (range != null) {
-                if (range.Count() > 0 && range.Get(0) is NumericPrimitive) {
+                if (range.Count > 0 && range.Get(0) is NumericPrimitive) {
                     var low = (range.Get(0) as NumericPrimitive).IntValue;
                     var high = (range.Get(1) as NumericPrimitive).IntValue;
                     if (low == 1 && high == 0) {

@@ -24,7 +24,7 @@ internal class PdfObjectTable : IDisposable
 				bool result = isModified;
 				if (Primitive is IModifiable modifiable)
 				{
-					result |= modifiable.ᜀ();
+					result |= modifiable.GetStatus();
 				}
 				return result;
 			}

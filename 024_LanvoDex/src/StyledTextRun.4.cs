@@ -297,7 +297,7 @@ internal class StyledTextRun : ElementCollection
             ElementOrdering.Sort(list);
             StringBuilder stringBuilder = new StringBuilder();
             for (int index = 0; index < list.Count; ++index)
-                stringBuilder.Append(((LayoutElement) list[index]).Text);
+                stringBuilder.Append(((LayoutElement) list[index]).Label());
             stringBuilder.Append(PdfNamedAction.DecryptString("", 11));
             return stringBuilder.ToString();
         }

@@ -3,7 +3,7 @@
 // (MellaRio.Worksheet, CellRange, ChartSerie, ...) and call back here for the workbooks. Written from its callers:
 // ExcelObjectFactory (the Create members it overrides or calls as base.X), the casts (AppHost)context in the
 // collections, and IApplicationContext. The Create members whose result types no folder holds yet (XlsFont,
-// XlsStyle, XlsValidation, XlsHyperLink, XlsComment, conditional formats) are still to be written.
+// XlsValidation, XlsHyperLink, XlsComment, conditional formats) are still to be written.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -159,6 +159,28 @@ internal class AppHost : IApplicationContext, IWorkbooks
     public virtual XlsRange CreateRange(object worksheet, List<BiffRecordRaw> records, ref int index, bool shared)
     {
         return new XlsRange(this, worksheet, records, ref index, shared);
+    }
+
+
+    // Named styles (ExcelObjectFactory makes the public ExtendedStyle over each).
+    public virtual XlsStyle CreateStyle(XlsWorkbook workbook, string name)
+    {
+        return new XlsStyle(workbook, name);
+    }
+
+    public virtual XlsStyle CreateStyle(XlsWorkbook workbook, string name, bool isBuiltIn)
+    {
+        return new XlsStyle(workbook, name, null, isBuiltIn);
+    }
+
+    public virtual XlsStyle CreateStyle(XlsWorkbook workbook, string name, XlsStyle baseStyle)
+    {
+        return new XlsStyle(workbook, name, baseStyle);
+    }
+
+    internal virtual XlsStyle CreateStyle(XlsWorkbook workbook, StyleRecord2 record)
+    {
+        return new XlsStyle(workbook, record);
     }
 
     #endregion

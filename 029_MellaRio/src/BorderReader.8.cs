@@ -220,12 +220,12 @@ internal partial class BorderReader : XlsObject
 			return;
 		}
 		XlsStylesCollection styles = book.InnerStyles;
-		if (!styles.ContainsName(styleName))
+		if (!styles.Contains(styleName))
 		{
 			StyleRecord2 styleRecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
 			styleRecord.SetXfIndex((ushort)format.GetIndex());
 			styleRecord.SetStyleName(styleName);
-			XlsStyle newStyle = AppImplementation.CreateStyle(book, styleRecord);
+			XlsStyle newStyle = ((AppHost)AppImplementation).CreateStyle(book, styleRecord);
 			styles.Add(newStyle);
 			return;
 		}

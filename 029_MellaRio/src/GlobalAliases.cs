@@ -4,3 +4,5 @@ global using CompoundDocument2 = MellaRio.Core.Spreadsheet.CompoundDocument2;
 global using CellRecord3 = MellaRio.Core.Spreadsheet.Collections.CellRecord3;
 global using IEncryptor = MellaRio.Core.Spreadsheet.IEncryptor;
 global using UnderlineStyle = MellaRio.Core.Spreadsheet.UnderlineStyle;
+// The sheet's pivot tables: PivotTableCollection under the name IWorksheet and the writers use (its Clone makes one).
+global using PivotTablesCollection = MellaRio.Core.Spreadsheet.PivotTables.PivotTableCollection;

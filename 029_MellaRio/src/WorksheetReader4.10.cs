@@ -232,7 +232,7 @@ internal partial class WorksheetReader4 : XlsObject
 		XlsStylesCollection styleOld = workbook.InnerStyles;
 		XlsStyle style;
 		AddtionalFormatWrapper style1;
-		if (styleOld.mu(idKey))
+		if (styleOld.Contains(idKey))
 		{
 			style = (XlsStyle)styleOld[idKey];
 			ExtendedFormat oldFormat = _records[style.Index];

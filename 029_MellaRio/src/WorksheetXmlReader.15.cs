@@ -299,7 +299,7 @@ internal partial class WorksheetXmlReader
             result.SetLevel(System.Xml.XmlConvert.ToByte(reader.Value));
         }
 
-        aprt.InnerStyles.nh(result);
+        aprt.InnerStyles.Add(result);
     }
 
     #endregion READING

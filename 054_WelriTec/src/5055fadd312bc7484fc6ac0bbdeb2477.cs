@@ -196,13 +196,13 @@ internal partial class spr᪺ : ck, System.IDisposable
         string text = string.Empty;
         switch (A_0.ᜫ().ᜀ())
         {
-            case Spire.Layouting.TabLeader.Dotted:
+            case WelriTec.Documents.TabLeader.Dotted:
                 text = WelriTec.BookmarkStart.b(" ", key);
                 break;
-            case Spire.Layouting.TabLeader.Hyphenated:
+            case WelriTec.Documents.TabLeader.Hyphenated:
                 text = WelriTec.BookmarkStart.b(" ", key);
                 break;
-            case Spire.Layouting.TabLeader.Single:
+            case WelriTec.Documents.TabLeader.Single:
                 text = WelriTec.BookmarkStart.b("", key);
                 break;
         }

@@ -122,7 +122,7 @@ internal partial class spr᪺ : ck, IDisposable {
                     if (!previous.dph().ᜁ().ᜆ() && !previous.dph().ᜁ().ᜇ()) {
                         if (current.ᜊ() > 0f) {
                             float width = current.dpe().Width - ((current.ᜩ() != 0f) ? Convert.ToSingle(current.ᜯ() * current.ᜊ()) : 0f);
-                            if (current.doz() != Spire.Layouting.TabJustification.Right && current.doz() != Spire.Layouting.TabJustification.Centered) {
+                            if (current.doz() != WelriTec.Documents.TabJustification.Right && current.doz() != WelriTec.Documents.TabJustification.Centered) {
                                 RectangleF currentBounds = current.dpe();
                                 current.ᜁ(new RectangleF(currentBounds.X, currentBounds.Y, width, currentBounds.Height));
                             }
@@ -133,7 +133,7 @@ internal partial class spr᪺ : ck, IDisposable {
                         continue;
                     }
                     float newWidth = current.dpe().Width - ((current.ᜩ() != 0f) ? Convert.ToSingle(current.ᜯ() * current.ᜊ()) : 0f);
-                    if (current.doz() != Spire.Layouting.TabJustification.Right && current.doz() != Spire.Layouting.TabJustification.Centered) {
+                    if (current.doz() != WelriTec.Documents.TabJustification.Right && current.doz() != WelriTec.Documents.TabJustification.Centered) {
                         RectangleF previousBounds = previous.dpe();
                         current.ᜁ(new RectangleF(previousBounds.X + previousBounds.Width, current.dpe().Y, newWidth, current.dpe().Height));
                     }

@@ -139,18 +139,18 @@ internal partial class BodyLayouter : LayoutBase {
         jep = new ParagraphHolder(jfw(), item, jfp);
     }
     protected void ApplyLayoutState(LayoutBase child) {
-        Spire.Layouting.LayoutState state = child.jez();
-        if (state == Spire.Layouting.LayoutState.NotFitted) {
+        global::LayoutState state = child.jez();
+        if (state == global::LayoutState.NotFitted) {
             LayoutPass(child);
             jer.gbj(WelriTec.BookmarkStart.b("", 13));
-        } else if (state == Spire.Layouting.LayoutState.Fitted) {
+        } else if (state == global::LayoutState.Fitted) {
             LayoutSplitContent(child);
-        } else if (state == Spire.Layouting.LayoutState.Splitted) {
+        } else if (state == global::LayoutState.Splitted) {
             jer.gbj(WelriTec.BookmarkStart.b("", 13));
             LayoutFloatingItem(child);
-        } else if (state == Spire.Layouting.LayoutState.Unknown) {
-            jeo = Spire.Layouting.LayoutState.Unknown;
-        } else if (state == Spire.Layouting.LayoutState.Breaked) {
+        } else if (state == global::LayoutState.Unknown) {
+            jeo = global::LayoutState.Unknown;
+        } else if (state == global::LayoutState.Breaked) {
             LayoutChildren(child);
         }
     }
@@ -191,7 +191,7 @@ internal partial class BodyLayouter : LayoutBase {
             var last = wrapped[wrapped.Count - 1].gbu();
             var area = jfb().mac();
             restart = new System.Drawing.RectangleF(last.Location, area.Size);
-            jeo = Spire.Layouting.LayoutState.Unknown;
+            jeo = global::LayoutState.Unknown;
             wrapped.Clear();
             wrapped = null;
             regions = new System.Collections.Generic.List<System.Drawing.RectangleF>();

@@ -13,24 +13,24 @@ internal partial class BodyLayouter
             {
                 if (currentNode != null)
                 {
-                    if (marker.GetTabJustification() != Spire.Layouting.TabJustification.Left)
+                    if (marker.GetTabJustification() != WelriTec.Documents.TabJustification.Left)
                     {
                         // Left and right tabs are filtered out, so only centered and decimal tabs
                         // reach the switch.
-                        if (marker.GetTabJustification() != Spire.Layouting.TabJustification.Right)
+                        if (marker.GetTabJustification() != WelriTec.Documents.TabJustification.Right)
                         {
                             System.Drawing.RectangleF bounds = currentNode.GetBounds();
                             float offset = (float)marker.GetTabPosition(bounds.X, (WelriTec.Documents.Paragraph)null);
-                            Spire.Layouting.TabJustification justification = marker.GetTabJustification();
+                            WelriTec.Documents.TabJustification justification = marker.GetTabJustification();
                             switch (justification)
                             {
-                                case Spire.Layouting.TabJustification.Right:
-                                case Spire.Layouting.TabJustification.Decimal:
+                                case WelriTec.Documents.TabJustification.Right:
+                                case WelriTec.Documents.TabJustification.Decimal:
                                     // Subtracting the whole width puts the content's right edge on
                                     // the stop.
                                     offset -= bounds.Width;
                                     break;
-                                case Spire.Layouting.TabJustification.Centered:
+                                case WelriTec.Documents.TabJustification.Centered:
                                     // Centered example: a stop 100 units ahead with a node 40 wide
                                     // gives 100 - 20 = 80.
                                     offset -= bounds.Width / 2;

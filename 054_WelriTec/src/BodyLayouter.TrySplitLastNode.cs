@@ -23,7 +23,7 @@ internal partial class BodyLayouter
         {
             item = FindSplitNode(item, containerNode, containerNode.GetChildren().Count - 1);
             CommitSplit(item);
-            layoutState = Spire.Layouting.LayoutState.Splitted;
+            layoutState = global::LayoutState.Splitted;
             return false;
         }
 
@@ -44,7 +44,7 @@ internal partial class BodyLayouter
         }
 
         CommitSplit(item);
-        layoutState = Spire.Layouting.LayoutState.Splitted;
+        layoutState = global::LayoutState.Splitted;
         return true;
     }
 

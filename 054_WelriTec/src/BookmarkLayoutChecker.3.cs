@@ -141,7 +141,7 @@ internal partial class BookmarkLayoutChecker : LayoutBase2
 
         RectangleF testBounds = new RectangleF(bounds.Location, new SizeF(size.Width + nextWordSize.Width, size.Height));
         FloatingItem floating = GetDrawingContext().GetFloatingItems().FindIntersecting(testBounds, textRange);
-        if (section != null && section.PageSetup.CharacterSpacingControl != CharacterSpacing.DoNotCompress) {
+        if (section != null && section.PageSetup.CharacterSpacingControl != CharacterSpacing.doNotCompress) {
             float compression = GetHandler().GetCurrentLine().MeasureLineSpacing(textRange, GetDrawingContext());
             GetHandler().GetCurrentLine().SequenceIndex(GetHandler().GetCurrentLine().Children().Count);
             nextRange.CompressPunctuation(GetDrawingContext(), false);

@@ -5,7 +5,7 @@ using System.Drawing;
 using WelriTec;
 using WelriTec.Fields;
 using WelriTec.Documents;
-using TabJustification = Spire.Layouting.TabJustification;
+using TabJustification = WelriTec.Documents.TabJustification;
 
 internal partial class CellFitLayout : TableLayoutBase
 {

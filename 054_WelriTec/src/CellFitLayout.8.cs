@@ -160,7 +160,7 @@ internal partial class CellFitLayout : TableLayoutBase
 		LayoutBox[] array = null;
 		if (A_0 == null || !(A_1.Height <= ctc.sng().Height))
 		{
-			csv = Spire.Layouting.LayoutState.NotFitted;
+			csv = global::LayoutState.NotFitted;
 			this.cte = (A_1.Height > ctc.sng().Height);
 			return;
 		}
@@ -212,7 +212,7 @@ internal partial class CellFitLayout : TableLayoutBase
 			}
 			array = array3;
 		}
-		csv = Spire.Layouting.LayoutState.NotFitted;
+		csv = global::LayoutState.NotFitted;
 		if (array == null)
 		{
 			return;
@@ -225,7 +225,7 @@ internal partial class CellFitLayout : TableLayoutBase
 		}
 		lbe(A_1, (LayoutItem2)array[0]);
 		csw = array[1];
-		csv = Spire.Layouting.LayoutState.Splitted;
+		csv = global::LayoutState.Splitted;
 	}
 
 	internal bool IsLatin1Text(string A_0)

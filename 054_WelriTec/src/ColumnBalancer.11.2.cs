@@ -140,18 +140,18 @@ internal partial class ColumnBalancer : LayoutBase
         TabStopLayout tabLayout = this.PageBounds.Children()[this.PageBounds.Children().Count - 1].Owner().GetLayoutInfo() as TabStopLayout;
         if (tabLayout == null || this.currentBlock == null)
             return;
-        if (tabLayout.GetCurrentJustification() == Spire.Layouting.TabJustification.Left ||
-            tabLayout.GetCurrentJustification() == Spire.Layouting.TabJustification.Right)
+        if (tabLayout.GetCurrentJustification() == WelriTec.Documents.TabJustification.Left ||
+            tabLayout.GetCurrentJustification() == WelriTec.Documents.TabJustification.Right)
             return;
      
         RectangleF bounds = this.currentBlock.Bounds();
         float diff = (float)tabLayout.AlignToNextTab(bounds.X, null);
-        Spire.Layouting.TabJustification alignment = tabLayout.GetCurrentJustification();
+        WelriTec.Documents.TabJustification alignment = tabLayout.GetCurrentJustification();
         // A centered stop puts the block's midpoint on the stop, e.g. stop 100 from X and width 40
         // gives a shift of 80; decimal subtracts the full width.
-        if (alignment != Spire.Layouting.TabJustification.Centered)
+        if (alignment != WelriTec.Documents.TabJustification.Centered)
         {
-            if (alignment == Spire.Layouting.TabJustification.Right || alignment == Spire.Layouting.TabJustification.Decimal)
+            if (alignment == WelriTec.Documents.TabJustification.Right || alignment == WelriTec.Documents.TabJustification.Decimal)
             {
                 diff -= bounds.Width;
             }

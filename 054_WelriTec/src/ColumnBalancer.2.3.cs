@@ -114,7 +114,7 @@ internal partial class ColumnBalancer : LayoutBase
                     eir = resumeItem;
                     eiq = resumeItem;
                     SetCurrentIndex(0);
-                    eip = Spire.Layouting.LayoutState.Unknown;
+                    eip = global::LayoutState.Unknown;
                     // eis is cleared before ejl, so every use of eis further down must stay before
                     // a relayout that reaches here.
                     eis = null;
@@ -248,7 +248,7 @@ internal partial class ColumnBalancer : LayoutBase
         eir = lastItem;
         eiq = lastItem;
         SetCurrentIndex(0);
-        eip = Spire.Layouting.LayoutState.Unknown;
+        eip = global::LayoutState.Unknown;
         eis = null;
         this.ejl(balancedBounds);
     }

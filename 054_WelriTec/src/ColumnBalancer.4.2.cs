@@ -150,14 +150,14 @@ internal partial class ColumnBalancer : LayoutBase {
         if (TrySplitLastLine())
             return;
         if (!hasSplit) {
-            State = Spire.Layouting.LayoutState.NotFitted;
+            State = global::LayoutState.NotFitted;
             return;
         }
         FinishElement(GetCurrentElement());
         CellContentMetrics a = GetOwnerMetrics() as CellContentMetrics;
         if (a != null)
             ApplyLayoutFlags(child, a);
-        State = Spire.Layouting.LayoutState.Splitted;
+        State = global::LayoutState.Splitted;
     }
 
     private bool IsBreakInCell(IIndexable element) {

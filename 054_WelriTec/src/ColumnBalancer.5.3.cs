@@ -8,7 +8,7 @@ internal partial class ColumnBalancer : LayoutBase
   {
     if (element.CurrentBlock().IsFloating())
     {
-      this.state = Spire.Layouting.LayoutState.Breaked;
+      this.state = global::LayoutState.Breaked;
       return;
     }
     this.RelayoutSections(element);
@@ -47,7 +47,7 @@ internal partial class ColumnBalancer : LayoutBase
               this.startWindow = window;
               this.nextWindow = window;
               this.SetCurrentIndex(0);
-              this.state = Spire.Layouting.LayoutState.Unknown;
+              this.state = global::LayoutState.Unknown;
               this.pageBlock = null;
               this.Relayout(bounds);
               return;
@@ -95,7 +95,7 @@ internal partial class ColumnBalancer : LayoutBase
                 this.startWindow = window;
                 this.nextWindow = window;
                 this.SetCurrentIndex(0);
-                this.state = Spire.Layouting.LayoutState.Unknown;
+                this.state = global::LayoutState.Unknown;
                 this.pageBlock = null;
                 this.Relayout(bounds);
                 return;
@@ -111,7 +111,7 @@ internal partial class ColumnBalancer : LayoutBase
     {
       this.pageBlock.Label(Spire.CompoundFile.Doc.ClipboardData.GetString("", 18));
       this.Reschedule(this.BuildFieldTextRange());
-      this.state = Spire.Layouting.LayoutState.Splitted;
+      this.state = global::LayoutState.Splitted;
       return;
     }
     if (element.LayoutInfo().IsSplittable() && !this.IsBreakInCell(element.Item()) && (element.Item() is WelriTec.Break || element.Item() is WelriTec.Table))
@@ -122,10 +122,10 @@ internal partial class ColumnBalancer : LayoutBase
         this.Reschedule(this.BuildFieldTextRange());
       if (this.BuildFieldTextRange() != null && (this.BuildFieldTextRange() as WelriTec.DocumentObject).PreviousSibling is WelriTec.Table)
       {
-        this.state = Spire.Layouting.LayoutState.Splitted;
+        this.state = global::LayoutState.Splitted;
         return;
       }
-      this.state = Spire.Layouting.LayoutState.Breaked;
+      this.state = global::LayoutState.Breaked;
       return;
     }
     if (this.BuildFieldTextRange() is WelriTec.Documents.Paragraph && this.Reschedule(this.BuildFieldTextRange() as WelriTec.Documents.Paragraph))
@@ -135,7 +135,7 @@ internal partial class ColumnBalancer : LayoutBase
       {
         (this.parentLayouter as SectionLayouter).ClipBounds(new System.Drawing.RectangleF());
         this.Reschedule(this.BuildFieldTextRange());
-        this.state = Spire.Layouting.LayoutState.Splitted;
+        this.state = global::LayoutState.Splitted;
       }
       return;
     }
@@ -182,7 +182,7 @@ internal partial class ColumnBalancer : LayoutBase
     }
     this.RelayoutSections(element);
     this.Reschedule(element.NextItem());
-    this.state = Spire.Layouting.LayoutState.Splitted;
+    this.state = global::LayoutState.Splitted;
   }
 
   protected virtual void FindSplitPosition(LayoutBase element)
@@ -213,9 +213,9 @@ internal partial class ColumnBalancer : LayoutBase
     if (this.BuildFieldTextRange() != null)
     {
       this.Reschedule(this.BuildFieldTextRange());
-      this.state = Spire.Layouting.LayoutState.Splitted;
+      this.state = global::LayoutState.Splitted;
       return;
     }
-    this.state = Spire.Layouting.LayoutState.Breaked;
+    this.state = global::LayoutState.Breaked;
   }
 }

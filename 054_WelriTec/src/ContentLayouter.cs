@@ -23,7 +23,7 @@ internal partial class ContentLayouter : IDisposable
         private bool isVisible = false;
         private bool isEmpty = false;
         private int tabIndex;
-        private Spire.Layouting.TabJustification tabAlignment;
+        private WelriTec.Documents.TabJustification tabAlignment;
         private float spaceBefore = 0;
         private float spaceAfter = 0;
         private float rightMargin = 0;
@@ -209,7 +209,7 @@ internal partial class ContentLayouter : IDisposable
             set { isMarked = value; }
         }
 
-        internal Spire.Layouting.TabJustification TabAlignment
+        internal WelriTec.Documents.TabJustification TabAlignment
         {
             get { return tabAlignment; }
             set { tabAlignment = value; }

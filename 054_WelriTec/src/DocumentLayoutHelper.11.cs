@@ -150,12 +150,12 @@ internal partial class DocumentLayoutHelper : LayoutBase
             RectangleF bounds = this.LayoutMetrics.hva();
             if (bounds.Width > 0f)
             {
-                if (((ColumnStateHandle)this.LayoutContext).lqt().ejv() != Spire.Layouting.TabJustification.Right
-                    && ((ColumnStateHandle)this.LayoutContext).lqt().ejv() != Spire.Layouting.TabJustification.Centered)
+                if (((ColumnStateHandle)this.LayoutContext).lqt().ejv() != WelriTec.Documents.TabJustification.Right
+                    && ((ColumnStateHandle)this.LayoutContext).lqt().ejv() != WelriTec.Documents.TabJustification.Centered)
                 {
                     return this.LayoutMetrics.hva().Width;
                 }
-                if (this.IsInTableCell() && ((ColumnStateHandle)this.LayoutContext).lqt().ejv() == Spire.Layouting.TabJustification.Right)
+                if (this.IsInTableCell() && ((ColumnStateHandle)this.LayoutContext).lqt().ejv() == WelriTec.Documents.TabJustification.Right)
                 {
                     return this.LayoutMetrics.hva().Width;
                 }
@@ -190,7 +190,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         {
             parts = block.__n5feceb66ffc86f38d952786c(this.eiq(), this.LayoutMetrics.hva().Size, ((ColumnStateHandle)this.LayoutContext).lqo().Width, tabPosition);
         }
-        this.eib = Spire.Layouting.LayoutState.NotFitted;
+        this.eib = global::LayoutState.NotFitted;
         if (parts == null)
         {
             return;
@@ -235,7 +235,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         {
             if (this.udj())
             {
-                this.eib = Spire.Layouting.LayoutState.NotFitted;
+                this.eib = global::LayoutState.NotFitted;
                 this.eik = size.Height > this.LayoutMetrics.hva().Height;
                 return;
             }
@@ -248,9 +248,9 @@ internal partial class DocumentLayoutHelper : LayoutBase
         if (this.eio().__ne7f6c011776e8db7cd330b54() || parts[1] != null)
         {
             this.eic = parts[1];
-            this.eib = Spire.Layouting.LayoutState.Splitted;
+            this.eib = global::LayoutState.Splitted;
             return;
         }
-        this.eib = Spire.Layouting.LayoutState.Fitted;
+        this.eib = global::LayoutState.Fitted;
     }
 }

@@ -43,7 +43,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
         ColumnStateHandle context = (object)LayoutContext as ColumnStateHandle;
         float num = A_0.X;
         float num2 = A_0.X - (context.lqt().GetPosition() - context.lqu());
-        if (context.lqt().GetJustification() == Spire.Layouting.TabJustification.Centered && num2 / 2f < context.lqu()) {
+        if (context.lqt().GetJustification() == WelriTec.Documents.TabJustification.Centered && num2 / 2f < context.lqu()) {
             num = context.lqt().GetPosition() + num2 / 2f;
             if (A_0.Right < context.lqt().GetPosition() + num2 / 2f) {
                 num = A_0.Right;
@@ -51,12 +51,12 @@ internal partial class DocumentLayoutHelper : LayoutBase {
             A_0.Width -= num - A_0.X;
             A_0.X = num;
             ejc(A_0);
-        } else if (context.lqt().GetJustification() == Spire.Layouting.TabJustification.Right && A_0.X < context.lqt().GetPosition()) {
+        } else if (context.lqt().GetJustification() == WelriTec.Documents.TabJustification.Right && A_0.X < context.lqt().GetPosition()) {
             num = context.lqt().GetPosition();
             A_0.Width -= num - A_0.X;
             A_0.X = num;
             ejc(A_0);
-        } else if (context.lqt().GetJustification() == Spire.Layouting.TabJustification.Decimal) {
+        } else if (context.lqt().GetJustification() == WelriTec.Documents.TabJustification.Decimal) {
             AlignToDecimalTab(ref A_0, ref num, num2);
         }
 
@@ -118,13 +118,13 @@ internal partial class DocumentLayoutHelper : LayoutBase {
             num3 += s.CharacterFormat.CharacterSpacing;
         }
         if (inTableCell && num3 > LayoutMetrics.hvb().Width
-            && (tabLayout.CurrentTab.GetJustification() != Spire.Layouting.TabJustification.Left || tabLayout.CurrentTab.GetPosition() != 0f)) {
+            && (tabLayout.CurrentTab.GetJustification() != WelriTec.Documents.TabJustification.Left || tabLayout.CurrentTab.GetPosition() != 0f)) {
             num3 = LayoutMetrics.hvb().Width;
         }
         A_1.Width = num3;
-        if ((tabLayout.GetJustification() == Spire.Layouting.TabJustification.Centered
-            || tabLayout.GetJustification() == Spire.Layouting.TabJustification.Right
-            || tabLayout.GetJustification() == Spire.Layouting.TabJustification.Decimal)
+        if ((tabLayout.GetJustification() == WelriTec.Documents.TabJustification.Centered
+            || tabLayout.GetJustification() == WelriTec.Documents.TabJustification.Right
+            || tabLayout.GetJustification() == WelriTec.Documents.TabJustification.Decimal)
             && !IsFollowedByTabbedText()) {
             A_1.Width = 0f;
         }

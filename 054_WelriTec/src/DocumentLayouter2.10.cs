@@ -254,34 +254,34 @@ internal partial class DocumentLayouter2 : TableLayoutBase
     }
     protected void OnLayoutStateChanged(TableLayoutBase layout)
     {
-        Spire.Layouting.LayoutState state;
+        global::LayoutState state;
         int messageKey = 15;
         state = layout.csk();
         switch (state)
         {
-            case Spire.Layouting.LayoutState.NotFitted:
+            case global::LayoutState.NotFitted:
             {
                 FitTable(layout);
                 crz.cuy(WelriTec.Collections.ColumnCollection.b("", messageKey));
                 break;
             }
-            case Spire.Layouting.LayoutState.Fitted:
+            case global::LayoutState.Fitted:
             {
                 __nef2d127de37b942baad06145(layout);
                 break;
             }
-            case Spire.Layouting.LayoutState.Splitted:
+            case global::LayoutState.Splitted:
             {
                 crz.cuy(WelriTec.Collections.ColumnCollection.b("", messageKey));
                 __n4e07408562bedb8b60ce05c1(layout);
                 break;
             }
-            case Spire.Layouting.LayoutState.Unknown:
+            case global::LayoutState.Unknown:
             {
-                crw = Spire.Layouting.LayoutState.Unknown;
+                crw = global::LayoutState.Unknown;
                 break;
             }
-            case Spire.Layouting.LayoutState.Breaked:
+            case global::LayoutState.Breaked:
             {
                 LayoutFloatingContent(layout);
                 break;

@@ -45,7 +45,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase
                     return;
                 }
 
-                this.crw = Spire.Layouting.LayoutState.Unknown;
+                this.crw = global::LayoutState.Unknown;
                 List<RectangleF> removedFootnoteList = new List<RectangleF>();      // store the rectangles of the footnotes added
                 // Footnote rectangles that scl reports are collected first and removed afterwards,
                 // because the list cannot change while it is being walked.
@@ -126,7 +126,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase
             // is 630 high and as wide as xmw.
             SizeF size = new SizeF((float)this.csm().xmw(), (float)(this.csm().xmx() - remainHeight - this.csn().nrt().sdn()));
             RectangleF nextBounds = new RectangleF(new PointF(position.X, top), size);
-            this.crw = Spire.Layouting.LayoutState.Unknown;
+            this.crw = global::LayoutState.Unknown;
             childrenToLayout.Clear();
 
             #region remove footnote

@@ -52,7 +52,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase {
                 || crz.Container is WelriTec.TableCell)) {
             ReflowLines(layout);
             BeginParagraphLayout(layout.csj());
-            crw = Spire.Layouting.LayoutState.Splitted;
+            crw = global::LayoutState.Splitted;
             return true;
         }
         if (crz.Children.Count <= 0) {
@@ -74,7 +74,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase {
                 if (table.TableFormat.WrapTextAround) {
                     ReflowLines(layout);
                     BeginParagraphLayout(layout.csj());
-                    crw = Spire.Layouting.LayoutState.Splitted;
+                    crw = global::LayoutState.Splitted;
                     return true;
                 }
                 int rowCount = layout.cso().Children.Count;
@@ -90,7 +90,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase {
                         LayoutItem splitPoint = new SplitPoint((PositionedElement)table, splitCount + 1);
                         BeginParagraphLayout(splitPoint);
                     }
-                    crw = Spire.Layouting.LayoutState.Splitted;
+                    crw = global::LayoutState.Splitted;
                     return true;
                 }
                 // A negative count is treated as handled without restarting layout.
@@ -107,7 +107,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase {
                 else {
                     BeginParagraphLayout(item);
                 }
-                crw = Spire.Layouting.LayoutState.Splitted;
+                crw = global::LayoutState.Splitted;
                 return true;
             }
         }
@@ -128,7 +128,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase {
             }
             item = SplitRowFrom(item, crz, crz.Children.Count - 1);
             BeginParagraphLayout(item);
-            crw = Spire.Layouting.LayoutState.Splitted;
+            crw = global::LayoutState.Splitted;
             return true;
         }
         if (box.ipe() && IsFirstInSection()) {
@@ -142,7 +142,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase {
             else {
                 BeginParagraphLayout(item);
             }
-            crw = Spire.Layouting.LayoutState.Splitted;
+            crw = global::LayoutState.Splitted;
             // Reports success only when a real row split point was produced.
             return item is SplitPoint;
         }
@@ -156,7 +156,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase {
                 box.irg();
             }
             BeginParagraphLayout(item);
-            crw = Spire.Layouting.LayoutState.Splitted;
+            crw = global::LayoutState.Splitted;
             return true;
         }
         if (!box.ipe() || !jtt || !ShouldKeepTableWithNext()) {
@@ -174,7 +174,7 @@ internal partial class DocumentLayouter2 : TableLayoutBase {
             box.irg();
         }
         BeginParagraphLayout(item);
-        crw = Spire.Layouting.LayoutState.Splitted;
+        crw = global::LayoutState.Splitted;
         return true;
     }
 

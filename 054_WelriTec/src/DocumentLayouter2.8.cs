@@ -28,7 +28,7 @@ partial class DocumentLayouter2 : TableLayoutBase
                 {
                     ReflowLines(childLayouter);
                     this.BeginParagraphLayout(childLayouter.csj());
-                    crw = Spire.Layouting.LayoutState.Splitted;
+                    crw = global::LayoutState.Splitted;
                     return;
                 }
 
@@ -52,7 +52,7 @@ partial class DocumentLayouter2 : TableLayoutBase
                             this.BeginParagraphLayout(childLayouter.csj());
                         else
                             this.BeginParagraphLayout(new SplitPoint((PositionedElement)table, num3 + 1));
-                        crw = Spire.Layouting.LayoutState.Splitted;
+                        crw = global::LayoutState.Splitted;
                         return;
                     }
 
@@ -79,7 +79,7 @@ partial class DocumentLayouter2 : TableLayoutBase
                         {
                             this.BeginParagraphLayout(childLayouter.csr());
                         }
-                        crw = Spire.Layouting.LayoutState.Splitted;
+                        crw = global::LayoutState.Splitted;
                         return;
                     }
                 }
@@ -123,7 +123,7 @@ partial class DocumentLayouter2 : TableLayoutBase
 
             ReflowLines(childLayouter);
             this.BeginParagraphLayout(childLayouter.csj());
-            crw = Spire.Layouting.LayoutState.Splitted;
+            crw = global::LayoutState.Splitted;
         }
 
         protected virtual void LayoutFloatingContent(TableLayoutBase childLayouter)
@@ -186,9 +186,9 @@ partial class DocumentLayouter2 : TableLayoutBase
             if (jty() != null)
             {
                 this.BeginParagraphLayout(jty());
-                crw = Spire.Layouting.LayoutState.Splitted;
+                crw = global::LayoutState.Splitted;
                 return;
             }
-            crw = Spire.Layouting.LayoutState.Breaked;
+            crw = global::LayoutState.Breaked;
         }
 	}

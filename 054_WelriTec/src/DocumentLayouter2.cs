@@ -188,14 +188,14 @@ internal partial class DocumentLayouter2 : TableLayoutBase {
                             && this.jtr is WelriTec.Documents.Paragraph
                             && this.jtr.__n6b86b273ff34fce19d6b804e() is ParagraphLayoutBox
                             && (this.jtr.__n6b86b273ff34fce19d6b804e() as ParagraphLayoutBox).ipg()) {
-                        crw = Spire.Layouting.LayoutState.Breaked;
+                        crw = global::LayoutState.Breaked;
                     } else if ((this.crz.Container() is WelriTec.Documents.Paragraph)
                             && (this.crz.Container().__n6b86b273ff34fce19d6b804e() is ParagraphLayoutBox)
                             && (this.crz.Container().__n6b86b273ff34fce19d6b804e() as ParagraphLayoutBox).ipg()
                             && (this.crz.Container().__n6b86b273ff34fce19d6b804e() as ParagraphLayoutBox).ipc()) {
-                        crw = Spire.Layouting.LayoutState.Breaked;
+                        crw = global::LayoutState.Breaked;
                     } else {
-                        crw = Spire.Layouting.LayoutState.Fitted;
+                        crw = global::LayoutState.Fitted;
                     }
                 }
                 break;

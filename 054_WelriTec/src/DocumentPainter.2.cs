@@ -113,8 +113,8 @@ partial class DocumentPainter : DocumentLayouter, IDisposable
                             {
                                 RectangleF rideTs = pic.Bounds();
                                 float width = rideTs.Width - (pic.Scale() == 0f ? 0f : Convert.ToSingle(pic.Level() * pic.Spacing()));
-                                if (pic.TabAlignment() != Spire.Layouting.TabJustification.Right
-                                    && pic.TabAlignment() != Spire.Layouting.TabJustification.Centered)
+                                if (pic.TabAlignment() != WelriTec.Documents.TabJustification.Right
+                                    && pic.TabAlignment() != WelriTec.Documents.TabJustification.Centered)
                                     pic.Bounds(new RectangleF(prev.Bounds().X + prev.Bounds().Width, pic.Bounds().Y, width, pic.Bounds().Height));
                             }
                         }

@@ -23,7 +23,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
         for (int index = 0; index < A_0.Children.Count; index++)
         {
             TabStopLayout tabLayout = A_0.Children[index].Owner.GetLayoutInfo() as TabStopLayout;
-            if (A_0.Children[index].TabAlignment == Spire.Layouting.TabJustification.Right && tabLayout == null)
+            if (A_0.Children[index].TabAlignment == WelriTec.Documents.TabJustification.Right && tabLayout == null)
             {
                 // A right run needs a tab block right before it, so it can never start at the
                 // first child. A new run starts only after the previous one has been flushed.
@@ -88,7 +88,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
                 while (rightStart <= index)
                 {
                     LayoutBlock block = A_0.Children[rightStart];
-                    if (block.TabAlignment == Spire.Layouting.TabJustification.Right && !(block.Owner.GetLayoutInfo() is TabStopLayout))
+                    if (block.TabAlignment == WelriTec.Documents.TabJustification.Right && !(block.Owner.GetLayoutInfo() is TabStopLayout))
                     {
                         DocPicture picture = block.Owner as DocPicture;
                         // Pictures placed in front of or behind the text are not moved.
@@ -110,7 +110,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
                 while (rightStart <= index)
                 {
                     LayoutBlock block = A_0.Children[rightStart];
-                    if (block.TabAlignment == Spire.Layouting.TabJustification.Right && !(block.Owner.GetLayoutInfo() is TabStopLayout))
+                    if (block.TabAlignment == WelriTec.Documents.TabJustification.Right && !(block.Owner.GetLayoutInfo() is TabStopLayout))
                     {
                         DocPicture picture = block.Owner as DocPicture;
                         if (picture == null
@@ -126,7 +126,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
                 // When the line ends on a right tab stop, that tab block is stretched from its
                 // left edge to the stop's ekk() value.
                 if (A_0.Children[index].Owner.GetLayoutInfo() is TabStopLayout
-                    && (A_0.Children[index].Owner.GetLayoutInfo() as TabStopLayout).currentStop.ekj() == Spire.Layouting.TabJustification.Right)
+                    && (A_0.Children[index].Owner.GetLayoutInfo() as TabStopLayout).currentStop.ekj() == WelriTec.Documents.TabJustification.Right)
                 {
                     LayoutBlock lastBlock = A_0.Children[index];
                     float stopPosition = (lastBlock.Owner.GetLayoutInfo() as TabStopLayout).currentStop.ekk();
@@ -141,7 +141,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
         for (int index = 0; index < A_0.Children.Count; index++)
         {
             TabStopLayout tabLayout = A_0.Children[index].Owner.GetLayoutInfo() as TabStopLayout;
-            if (A_0.Children[index].TabAlignment == Spire.Layouting.TabJustification.Centered && tabLayout == null)
+            if (A_0.Children[index].TabAlignment == WelriTec.Documents.TabJustification.Centered && tabLayout == null)
             {
                 if (canStartCenter)
                 {
@@ -169,7 +169,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
                 while (centerStart <= index)
                 {
                     LayoutBlock block = A_0.Children[centerStart];
-                    if (block.TabAlignment == Spire.Layouting.TabJustification.Centered && !(block.Owner.GetLayoutInfo() is TabStopLayout))
+                    if (block.TabAlignment == WelriTec.Documents.TabJustification.Centered && !(block.Owner.GetLayoutInfo() is TabStopLayout))
                     {
                         block.Bounds = new System.Drawing.RectangleF(block.Bounds.X + offset, block.Bounds.Y, block.Bounds.Width, block.Bounds.Height);
                     }
@@ -182,7 +182,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
                 while (centerStart <= index)
                 {
                     LayoutBlock block = A_0.Children[centerStart];
-                    if (block.TabAlignment == Spire.Layouting.TabJustification.Centered && !(block.Owner.GetLayoutInfo() is TabStopLayout))
+                    if (block.TabAlignment == WelriTec.Documents.TabJustification.Centered && !(block.Owner.GetLayoutInfo() is TabStopLayout))
                     {
                         block.Bounds = new System.Drawing.RectangleF(block.Bounds.X + offset, block.Bounds.Y, block.Bounds.Width, block.Bounds.Height);
                     }
@@ -190,7 +190,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
                 }
                 canStartCenter = true;
                 if (A_0.Children[index].Owner.GetLayoutInfo() is TabStopLayout
-                    && (A_0.Children[index].Owner.GetLayoutInfo() as TabStopLayout).currentStop.ekj() == Spire.Layouting.TabJustification.Centered)
+                    && (A_0.Children[index].Owner.GetLayoutInfo() as TabStopLayout).currentStop.ekj() == WelriTec.Documents.TabJustification.Centered)
                 {
                     LayoutBlock lastBlock = A_0.Children[index];
                     float stopPosition = (lastBlock.Owner.GetLayoutInfo() as TabStopLayout).currentStop.ekk();

@@ -52,8 +52,8 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
             if (rp.Alignment == Spire.Layouting.HorizontalAlignment.Center || rp.Alignment == Spire.Layouting.HorizontalAlignment.Right)
             {
                 TabStopLayout tab = child.Owner.GetLayoutInfo() as TabStopLayout;
-                if (tab != null && (child.TabAlignment == Spire.Layouting.TabJustification.Right
-                    || child.TabAlignment == Spire.Layouting.TabJustification.Centered))
+                if (tab != null && (child.TabAlignment == WelriTec.Documents.TabJustification.Right
+                    || child.TabAlignment == WelriTec.Documents.TabJustification.Centered))
                 {
                     index = i;
                     if (i < x - 1)

@@ -42,7 +42,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable {
             tabStop = block.Children[index].Owner.GetLayoutInfo() as TabStopLayout;
             // A non-decimal child or a tab stop closes the current run. Only children still
             // pending are moved.
-            if (block.Children[index].TabAlignment != Spire.Layouting.TabJustification.Decimal || tabStop != null) {
+            if (block.Children[index].TabAlignment != WelriTec.Documents.TabJustification.Decimal || tabStop != null) {
                 arranged = ArrangeTabSegment(block, start, pending, index, offset, false);
                 pending = false;
             }
@@ -60,7 +60,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable {
             if (!(block.Children[index].Owner.GetLayoutInfo() is TabStopLayout)) {
                 continue;
             }
-            if ((block.Children[index].Owner.GetLayoutInfo() as TabStopLayout).currentStop.GetJustification() != Spire.Layouting.TabJustification.Decimal) {
+            if ((block.Children[index].Owner.GetLayoutInfo() as TabStopLayout).currentStop.GetJustification() != WelriTec.Documents.TabJustification.Decimal) {
                 continue;
             }
             var last = block.Children[index];
@@ -111,7 +111,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable {
     private bool ArrangeTabSegment(LayoutBlock block, int start, bool pending, int end, float offset, bool shiftAll) {
         while (start <= end) {
             // Without shiftAll, only pending decimal children that are not tab stops move.
-            if (shiftAll || (block.Children[start].TabAlignment == Spire.Layouting.TabJustification.Decimal && !(block.Children[start].Owner.GetLayoutInfo() is TabStopLayout) && pending)) {
+            if (shiftAll || (block.Children[start].TabAlignment == WelriTec.Documents.TabJustification.Decimal && !(block.Children[start].Owner.GetLayoutInfo() is TabStopLayout) && pending)) {
                 var child = block.Children[start];
                 var bounds = block.Children[start].Bounds;
                 child.Bounds = new RectangleF(bounds.X + offset, bounds.Y, bounds.Width, bounds.Height);

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using DrawingTextDirection = WelriTec.Rendering.DrawingTextDirection;
 using LayoutAlignment = Spire.Layouting.HorizontalAlignment;
-using LayoutTabLeader = Spire.Layouting.TabLeader;
+using LayoutTabLeader = WelriTec.Documents.TabLeader;
 
 internal partial class DocumentPainter : DocumentLayouter, IDisposable
 {

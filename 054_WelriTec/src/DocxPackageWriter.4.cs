@@ -7,15 +7,11 @@ using WelriTec.Documents;
 internal partial class DocxPackageWriter : IDisposable
 {
     private ArchiveFile packageWriter;
-    private Document document;
-    private MarkupWriter writer;
     private bool hasBodyParts;
     private Dictionary<string, Dictionary<string, ImageData2>> imageRecords;
     private Dictionary<HeaderFooterType, Dictionary<string, HeaderFooter>> headerFooters;
     private bool isPictureWatermark;
     private Dictionary<string, string> tagNames;
-    private Paragraph currentParagraph;
-    private string imageKey;
 
     private void SaveCustomPart()
     {

@@ -13,23 +13,14 @@ using WelriTec.Collections;
 internal partial class DocxPackageWriter : IDisposable
 {
 
-	internal const char CarriageReturn = '\r';
-
-	internal const char LineFeed = '\n';
-
 	private static readonly char[] lineBreakChars;
 
 	private PackageArchive archive;
-
-	private Document document;
-
-	private XmlPartWriter writer;
 
 	/// <summary>
 	/// These counters start at zero as field defaults. Nothing in this file resets them between
 	/// uses.
 	/// </summary>
-	private int idCounter;
 
 	private int sequenceCounter;
 
@@ -79,12 +70,6 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private Dictionary<string, Dictionary<string, BlipImage>> imageRelationships;
 
-	private Dictionary<HeaderFooterType, Dictionary<string, HeaderFooter>> headerFooters;
-
-	private List<string> fontNames;
-
-	private Stack<Field> fieldStack;
-
 	private Dictionary<string, string> extraProperties;
 
 	internal Dictionary<string, Stream> streamsByName;
@@ -106,8 +91,6 @@ internal partial class DocxPackageWriter : IDisposable
 	private Dictionary<string, Comment> commentsByKey;
 
 	private Dictionary<int, Footnote> endnotesById;
-
-	private Dictionary<int, Footnote> endnotes;
 
 	private bool hasFootnoteEntries;
 
@@ -157,8 +140,6 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private int nestingLevel;
 
-	private HeaderFooterType headerFooterType;
-
 	private bool hasSectionBreak;
 
 	private Stack<Field> pendingFields;
@@ -169,13 +150,9 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private int indexCounter;
 
-	private Dictionary<string, string> namespaceMap;
-
 	private Paragraph lastParagraph;
 
 	private bool paragraphOpen;
-
-	private bool inBookmark;
 
 	private List<string> warningMessages;
 
@@ -184,8 +161,6 @@ internal partial class DocxPackageWriter : IDisposable
 	private IDocumentObject fieldEnd;
 
 	private bool commentsOpen;
-
-	private Comment currentComment;
 
 	private Dictionary<Comment, string> commentAuthors;
 

@@ -267,7 +267,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
                 }
                 else
                 {
-                    state = Spire.Layouting.LayoutState.NotFitted;
+                    state = global::LayoutState.NotFitted;
                     isVerticalNotFitted = size.Height > layoutArea.GetClientArea().Height;
                 }
             }
@@ -276,9 +276,9 @@ internal partial class FloatingLayoutChecker : LayoutBase {
                 ParagraphLayoutInfo paragraphInfo = GetCurrentLayoutInfo() as ParagraphLayoutInfo;
                 bool keepTogether = paragraphInfo != null ? paragraphInfo.IsKeepLinesTogether() : false;
                 if (keepTogether == false || GetCurrentLayoutInfo().IsFirstItemInPage())
-                    state = Spire.Layouting.LayoutState.Fitted;
+                    state = global::LayoutState.Fitted;
                 else
-                    state = Spire.Layouting.LayoutState.Breaked;
+                    state = global::LayoutState.Breaked;
             }
         }
         else
@@ -332,7 +332,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
             }
             else
             {
-                state = Spire.Layouting.LayoutState.NotFitted;
+                state = global::LayoutState.NotFitted;
                 isVerticalNotFitted = size.Height > layoutArea.GetClientArea().Height;
             }
         }

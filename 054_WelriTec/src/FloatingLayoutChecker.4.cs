@@ -402,7 +402,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
         if (parts[1] != null)
         {
             RemainderItem = parts[1];
-            ResultState = Spire.Layouting.LayoutState.Splitted;
+            ResultState = global::LayoutState.Splitted;
         }
         return LayoutResult;
     }

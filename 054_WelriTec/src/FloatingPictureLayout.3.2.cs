@@ -12,7 +12,7 @@ internal partial class FloatingPictureLayout : TableLayoutBase
     /// </summary>
     private void RebalanceLastElement()
     {
-        if (State != Spire.Layouting.LayoutState.Splitted || Remainder == null)
+        if (State != global::LayoutState.Splitted || Remainder == null)
         {
             return;
         }
@@ -90,7 +90,7 @@ internal partial class FloatingPictureLayout : TableLayoutBase
         Rule.CurrentBox.FitWidthToChildren();
         Rule.ElementIndex--;
         Remainder = lastEle.Container;
-        State = Spire.Layouting.LayoutState.Splitted;
+        State = global::LayoutState.Splitted;
     }
 
     /// <summary>
@@ -145,7 +145,7 @@ internal partial class FloatingPictureLayout : TableLayoutBase
         // ElementIndex steps back because the last child is now only part of its range.
         Rule.ElementIndex--;
         Remainder = parts[1];
-        State = Spire.Layouting.LayoutState.Splitted;
+        State = global::LayoutState.Splitted;
     }
 
     /// <summary>
@@ -194,7 +194,7 @@ internal partial class FloatingPictureLayout : TableLayoutBase
         box.Bounds = new RectangleF(rectangleF.X, rectangleF.Y, rectangleF.Width - num, rectangleF.Height);
         // Carried text goes before the old remainder, so "c." plus "," gives "c.,".
         Remainder = new TextPiece(piece.Source, string.Concat(carried, (Remainder as TextPiece).Text));
-        State = Spire.Layouting.LayoutState.Splitted;
+        State = global::LayoutState.Splitted;
     }
 
     /// <summary>

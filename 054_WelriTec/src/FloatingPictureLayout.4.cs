@@ -185,7 +185,7 @@ internal partial class FloatingPictureLayout : LayoutBase2
 
         RectangleF checkBounds = new RectangleF(bounds.Location, new SizeF(usedSize.Width + nextSize.Width, usedSize.Height));
         FloatingItem floatingItem = owl().ehu().lgx(checkBounds, (LayoutItem2)textRange);
-        if (section != null && section.PageSetup.CharacterSpacingControl != CharacterSpacing.DoNotCompress)
+        if (section != null && section.PageSetup.CharacterSpacingControl != CharacterSpacing.doNotCompress)
         {
             float compression = Context().owm().irt(textRange, owl());
             Context().owm().irv(Context().owm().itl().Count);

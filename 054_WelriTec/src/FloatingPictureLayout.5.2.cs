@@ -73,7 +73,7 @@ internal partial class FloatingPictureLayout : TableLayoutBase
         LayoutContext context = LayoutServices as LayoutContext;
         float newPos = rect.X;
         float extraWidth = rect.X - (context.iix().ilm() - context.iiy());
-        if (context.iix().ilk() == Spire.Layouting.TabJustification.Centered
+        if (context.iix().ilk() == WelriTec.Documents.TabJustification.Centered
             && FloatComparer.aayf(newPos, context.iix().ilm(), 0.5f) != 0
             && extraWidth / 2f < context.iiy())
         {
@@ -86,14 +86,14 @@ internal partial class FloatingPictureLayout : TableLayoutBase
             rect.X = newPos;
             csz(rect);
         }
-        else if (context.iix().ilk() == Spire.Layouting.TabJustification.Right && rect.X < context.iix().ilm())
+        else if (context.iix().ilk() == WelriTec.Documents.TabJustification.Right && rect.X < context.iix().ilm())
         {
             newPos = context.iix().ilm();
             rect.Width -= newPos - rect.X;
             rect.X = newPos;
             csz(rect);
         }
-        else if (context.iix().ilk() == Spire.Layouting.TabJustification.Decimal)
+        else if (context.iix().ilk() == WelriTec.Documents.TabJustification.Decimal)
         {
             ShiftToTabStop(ref rect, ref newPos, extraWidth);
         }
@@ -171,16 +171,16 @@ internal partial class FloatingPictureLayout : TableLayoutBase
             tabWidth = indent - (newPos - (float)tabStops.mi());
         }
         if (nestedInCell && tabWidth > PageGeometry.xne().Width
-            && (tabStops.md.ilk() != Spire.Layouting.TabJustification.Left || tabStops.md.ilm() != 0f))
+            && (tabStops.md.ilk() != WelriTec.Documents.TabJustification.Left || tabStops.md.ilm() != 0f))
         {
             tabWidth = PageGeometry.xne().Width;
         }
 
         size.Width = tabWidth;
-        Spire.Layouting.TabJustification justification = tabStops.ml();
-        if (justification == Spire.Layouting.TabJustification.Centered
-            || justification == Spire.Layouting.TabJustification.Right
-            || justification == Spire.Layouting.TabJustification.Decimal)
+        WelriTec.Documents.TabJustification justification = tabStops.ml();
+        if (justification == WelriTec.Documents.TabJustification.Centered
+            || justification == WelriTec.Documents.TabJustification.Right
+            || justification == WelriTec.Documents.TabJustification.Decimal)
         {
             if (!HasFollowingTextRun())
             {

@@ -240,7 +240,7 @@ internal partial class FloatingPictureLayout : TableLayoutBase
     {
         if (source == null || !(size.Height <= PageGeometry.xnc().Height))
         {
-            crw = Spire.Layouting.LayoutState.NotFitted;
+            crw = global::LayoutState.NotFitted;
             System.Drawing.RectangleF pageBounds = PageGeometry.xnc();
             csf = size.Height > pageBounds.Height;
             return;
@@ -299,7 +299,7 @@ internal partial class FloatingPictureLayout : TableLayoutBase
             pieces = parts;
         }
 
-        crw = Spire.Layouting.LayoutState.NotFitted;
+        crw = global::LayoutState.NotFitted;
         if (pieces == null)
         {
             return;
@@ -314,7 +314,7 @@ internal partial class FloatingPictureLayout : TableLayoutBase
 
         nnx(size, (LayoutItem)pieces[0]);
         crx = pieces[1];
-        crw = Spire.Layouting.LayoutState.Splitted;
+        crw = global::LayoutState.Splitted;
     }
 
     internal bool IsLatinText(string text)

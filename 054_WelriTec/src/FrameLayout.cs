@@ -33,7 +33,7 @@ internal partial class FrameLayout : IDisposable
 
 	private int level;
 
-	private Spire.Layouting.TabJustification tabAlignment;
+	private WelriTec.Documents.TabJustification tabAlignment;
 
 	private float spaceBefore;
 
@@ -397,7 +397,7 @@ internal partial class FrameLayout : IDisposable
 		}
 	}
 
-	internal Spire.Layouting.TabJustification TabAlignment
+	internal WelriTec.Documents.TabJustification TabAlignment
 	{
 		get
 		{

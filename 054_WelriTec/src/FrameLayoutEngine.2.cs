@@ -105,7 +105,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase
                     csx = owner;
                     csw = owner;
                     SetPosition(0);
-                    csv = Spire.Layouting.LayoutState.Unknown;
+                    csv = global::LayoutState.Unknown;
                     csy = null;
                     ctt(lastBounds);
                 }
@@ -232,7 +232,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase
         csx = target;
         csw = target;
         SetPosition(0);
-        csv = Spire.Layouting.LayoutState.Unknown;
+        csv = global::LayoutState.Unknown;
         csy = null;
         ctt(bounds);
     }

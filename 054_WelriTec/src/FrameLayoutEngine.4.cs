@@ -256,7 +256,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase
 
         if (!m_hasSkippedContent)
         {
-            State = Spire.Layouting.LayoutState.NotFitted;
+            State = global::LayoutState.NotFitted;
             return;
         }
 
@@ -264,7 +264,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase
         ParagraphLayout paragraphLayout = GetCurrentLayout() as ParagraphLayout;
         if (paragraphLayout != null)
             ApplyFloatingWrap(layout, paragraphLayout);
-        State = Spire.Layouting.LayoutState.Splitted;
+        State = global::LayoutState.Splitted;
     }
 
     private bool IsInTableCell(LayoutItem2 item)

@@ -45,7 +45,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase {
         {
             if (layout.ctn().cwf())
             {
-                this.csv = Spire.Layouting.LayoutState.Breaked;
+                this.csv = global::LayoutState.Breaked;
                 return;
             }
             this.LayoutFloats(layout);
@@ -94,7 +94,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase {
                                 this.csx = splitWrapper;
                                 this.csw = splitWrapper;
                                 this.SetPosition(0);
-                                this.csv = Spire.Layouting.LayoutState.Unknown;
+                                this.csv = global::LayoutState.Unknown;
                                 this.csy = null;
                                 this.ctt(splitBounds);
                                 return;
@@ -148,7 +148,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase {
                                     this.csx = wrapper;
                                     this.csw = wrapper;
                                     this.SetPosition(0);
-                                    this.csv = Spire.Layouting.LayoutState.Unknown;
+                                    this.csv = global::LayoutState.Unknown;
                                     this.csy = null;
                                     this.ctt(bounds);
                                     return;
@@ -166,7 +166,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase {
             {
                 csy.cwj(WelriTec.Collections.ColumnCollection.b("", 8));
                 this.BindFrameCursor(this.ExtractFieldRange());
-                this.csv = Spire.Layouting.LayoutState.Splitted;
+                this.csv = global::LayoutState.Splitted;
                 return;
             }
             if (layout.ctk().__n7902699be42c8a8e46fbbb45() && !this.IsInTableCell(layout.ctq()) && (layout.ctq() is WelriTec.Break || layout.ctq() is WelriTec.Table))
@@ -181,10 +181,10 @@ internal partial class FrameLayoutEngine : TableLayoutBase {
                 }
                 if (this.ExtractFieldRange() != null && (this.ExtractFieldRange() as WelriTec.DocumentObject).PreviousSibling is WelriTec.Table)
                 {
-                    this.csv = Spire.Layouting.LayoutState.Splitted;
+                    this.csv = global::LayoutState.Splitted;
                     return;
                 }
-                this.csv = Spire.Layouting.LayoutState.Breaked;
+                this.csv = global::LayoutState.Breaked;
                 return;
             }
             if (this.ExtractFieldRange() is WelriTec.Documents.Paragraph && this.IsFlowingParagraph(this.ExtractFieldRange() as WelriTec.Documents.Paragraph))
@@ -196,7 +196,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase {
                 }
                 (this.ctd as LayoutContext).hbf(default(RectangleF));
                 this.BindFrameCursor(this.ExtractFieldRange());
-                this.csv = Spire.Layouting.LayoutState.Splitted;
+                this.csv = global::LayoutState.Splitted;
                 return;
             }
             if (hyh)
@@ -245,7 +245,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase {
             }
             this.LayoutFloats(layout);
             this.BindFrameCursor(layout.cti());
-            this.csv = Spire.Layouting.LayoutState.Splitted;
+            this.csv = global::LayoutState.Splitted;
         }
         protected virtual void ResolveAnchor (TableLayoutBase layout)
         {
@@ -279,10 +279,10 @@ internal partial class FrameLayoutEngine : TableLayoutBase {
             this.MoveToNextFrame();
             if (this.ExtractFieldRange() == null)
             {
-                this.csv = Spire.Layouting.LayoutState.Breaked;
+                this.csv = global::LayoutState.Breaked;
                 return;
             }
             this.BindFrameCursor(this.ExtractFieldRange());
-            this.csv = Spire.Layouting.LayoutState.Splitted;
+            this.csv = global::LayoutState.Splitted;
         }
 }

@@ -228,7 +228,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase
                 breaked = true;
             }
 
-            csv = breaked ? Spire.Layouting.LayoutState.Breaked : Spire.Layouting.LayoutState.Fitted;
+            csv = breaked ? global::LayoutState.Breaked : global::LayoutState.Fitted;
         }
 
         LayoutSections();

@@ -106,20 +106,20 @@ internal partial class FrameLayoutEngine : TableLayoutBase
 			return;
 		// The Right case below is never reached from here, because Right returns early; only
 		// Centered and Decimal shift the bounds.
-		if (tabContext.lj() == 0 || tabContext.lj() == Spire.Layouting.TabJustification.Right)
+		if (tabContext.lj() == 0 || tabContext.lj() == WelriTec.Documents.TabJustification.Right)
 			return;
 		System.Drawing.RectangleF bounds = hyg.cwu();
 		float offset = (float)tabContext.lg((double)bounds.X, (WelriTec.Documents.Paragraph)null);
-		Spire.Layouting.TabJustification justification = tabContext.lj();
+		WelriTec.Documents.TabJustification justification = tabContext.lj();
 		switch (justification)
 		{
-			case Spire.Layouting.TabJustification.Centered:
+			case WelriTec.Documents.TabJustification.Centered:
 				// Centered example: tab position 200 and width 80 give offset 160, so X grows by
 				// 160.
 				offset -= bounds.Width / 2f;
 				break;
-			case Spire.Layouting.TabJustification.Right:
-			case Spire.Layouting.TabJustification.Decimal:
+			case WelriTec.Documents.TabJustification.Right:
+			case WelriTec.Documents.TabJustification.Decimal:
 				offset -= bounds.Width;
 				break;
 		}
@@ -144,7 +144,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase
 		{
 			item = FindPreviousLayoutElement(item, csy, csy.cvr().Count - 1);
 			BindFrameCursor(item);
-			csv = Spire.Layouting.LayoutState.Splitted;
+			csv = global::LayoutState.Splitted;
 			return false;
 		}
 		if (!paragraphLayout.hfm())
@@ -157,7 +157,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase
 		if (paragraphLayout.hfi() < 0f)
 			paragraphLayout.hgx();
 		BindFrameCursor(item);
-		csv = Spire.Layouting.LayoutState.Splitted;
+		csv = global::LayoutState.Splitted;
 		return true;
 	}
 

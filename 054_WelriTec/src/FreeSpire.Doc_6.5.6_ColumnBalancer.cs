@@ -160,26 +160,26 @@ internal partial class ColumnBalancer : LayoutBase
 
     protected void HandleLayoutState(LayoutBase layout)
     {
-        Spire.Layouting.LayoutState state = layout.ein();
+        global::LayoutState state = layout.ein();
         int key = 7;
 
         switch (state)
         {
-            case Spire.Layouting.LayoutState.NotFitted:
+            case global::LayoutState.NotFitted:
                 __n4e07408562bedb8b60ce05c1(layout);
                 DocumentLayout.skf(Spire.CompoundFile.Doc.ClipboardData.b("", key));
                 return;
-            case Spire.Layouting.LayoutState.Fitted:
+            case global::LayoutState.Fitted:
                 LayoutSplitItem(layout);
                 return;
-            case Spire.Layouting.LayoutState.Splitted:
+            case global::LayoutState.Splitted:
                 DocumentLayout.skf(Spire.CompoundFile.Doc.ClipboardData.b("", key));
                 LayoutRemainingBody(layout);
                 return;
-            case Spire.Layouting.LayoutState.Unknown:
-                eib = Spire.Layouting.LayoutState.Unknown;
+            case global::LayoutState.Unknown:
+                eib = global::LayoutState.Unknown;
                 return;
-            case Spire.Layouting.LayoutState.Breaked:
+            case global::LayoutState.Breaked:
                 LayoutNestedObjects(layout);
                 return;
             default:
@@ -256,7 +256,7 @@ internal partial class ColumnBalancer : LayoutBase
 
         SizeF size = new SizeF((float)eip().huu(), (float)(eip().huv() - usedHeight));
         RectangleF area = new RectangleF(new PointF(left, top), size);
-        eib = Spire.Layouting.LayoutState.Unknown;
+        eib = global::LayoutState.Unknown;
         elements.Clear();
 
         List<RectangleF> collided = new List<RectangleF>();

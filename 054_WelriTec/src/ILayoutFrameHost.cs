@@ -10,7 +10,7 @@ internal interface ILayoutFrameHost
 
     void Detach(sprᶊ widget);
 
-    bool TryPlace(sprᤩ context, Spire.Layouting.LayoutState state, sprᶊ widget, ref bool placed);
+    bool TryPlace(sprᤩ context, global::LayoutState state, sprᶊ widget, ref bool placed);
 
     LayoutFrame GetFrame();
 }

@@ -27,7 +27,7 @@ internal partial class LayoutBlock : IDisposable
     bool isVisible;
     bool isPageBreak;
     int nestingLevel;
-    Spire.Layouting.TabJustification tabAlignment;
+    WelriTec.Documents.TabJustification tabAlignment;
     float ascent;
     float descent;
     float leading;
@@ -233,7 +233,7 @@ internal partial class LayoutBlock : IDisposable
         set { isOverflowing = value; }
     }
 
-    internal Spire.Layouting.TabJustification TabAlignment
+    internal WelriTec.Documents.TabJustification TabAlignment
     {
         get { return tabAlignment; }
         set { tabAlignment = value; }

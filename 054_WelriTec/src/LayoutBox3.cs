@@ -22,7 +22,7 @@ internal partial class LayoutBox3:IDisposable
     private bool keepTogether;
     private bool keepWithNext;
     private int columnIndex;
-    private Spire.Layouting.TabJustification tabJustification;
+    private WelriTec.Documents.TabJustification tabJustification;
     private float baseline;
     private float ascent;
     private float descent;
@@ -169,9 +169,9 @@ internal partial class LayoutBox3:IDisposable
     {
         isCompressed = value;
     }
-    internal Spire.Layouting.TabJustification TabJustification() { return tabJustification; }
+    internal WelriTec.Documents.TabJustification TabJustification() { return tabJustification; }
 
-    internal void TabJustification(Spire.Layouting.TabJustification value)
+    internal void TabJustification(WelriTec.Documents.TabJustification value)
     {
         tabJustification = value;
     }

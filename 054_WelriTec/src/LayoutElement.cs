@@ -35,7 +35,7 @@ internal partial class LayoutElement : IDisposable
 
 	private int level;
 
-	private Spire.Layouting.TabJustification tabAlignment;
+	private WelriTec.Documents.TabJustification tabAlignment;
 
 	private float leftMargin;
 
@@ -264,7 +264,7 @@ internal partial class LayoutElement : IDisposable
 		set { endOfLineFlag = value; }
 	}
 
-	internal Spire.Layouting.TabJustification TabAlignment
+	internal WelriTec.Documents.TabJustification TabAlignment
 	{
 		get { return tabAlignment; }
 		set { tabAlignment = value; }

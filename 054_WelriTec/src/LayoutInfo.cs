@@ -161,7 +161,7 @@ internal class LayoutInfo : sprẃ
 
             // A layout that stopped before a following Section counts as unfinished, so the loop
             // carries on into the next section instead of ending.
-            bool sectionContinues = layout.ᜢ() == Spire.Layouting.LayoutState.NotFitted
+            bool sectionContinues = layout.ᜢ() == global::LayoutState.NotFitted
                 && layout.ᜦ() is sprẑ
                 && (layout.ᜦ() as sprẑ).ᜀ(0) is WelriTec.Section;
             if (!layout.ᜠ() && !sectionContinues)
@@ -171,7 +171,7 @@ internal class LayoutInfo : sprẃ
                     this.LayoutFootnotes(pageBox, layout.fyd().ᜆ(), context);
                 break;
             }
-            if (layout.ᜢ() == Spire.Layouting.LayoutState.NotFitted && layout.ᜦ() != null)
+            if (layout.ᜢ() == global::LayoutState.NotFitted && layout.ᜦ() != null)
                 (this.Updated.Target as BaseRenderer).ᜇ(true);
 
             this.MergePreviousSiblings(layout);
@@ -250,7 +250,7 @@ internal class LayoutInfo : sprẃ
             LayoutElement element = layout.ᜀ(area);
             // A footnote that did not fit is split. The part laid out so far is kept, and the rest
             // continues in the next frame the context supplies.
-            if (layout.ᜠ() || (layout.ᜢ() == Spire.Layouting.LayoutState.NotFitted && layout.ᜦ() != null))
+            if (layout.ᜠ() || (layout.ᜢ() == global::LayoutState.NotFitted && layout.ᜦ() != null))
             {
                 pageBox.ᜫ().ᜮ().ᜃ(element);
                 context.ᜀ(out frameBounds, out area, ref frameIndex, ref pending, true);

@@ -1,8 +1,8 @@
 internal enum LayoutState
 {
-	State0 = 0,
-	State1 = 1,
-	State2 = 2,
-	State3 = 3,
-	State4 = 4,
+	Unknown = 0,
+	Fitted = 1,
+	NotFitted = 2,
+	Splitted = 3,
+	Breaked = 4,
 }

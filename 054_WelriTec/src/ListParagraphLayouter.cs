@@ -175,18 +175,18 @@ internal class ListParagraphLayouter : DocumentLayouter2
 
             if (flag == true)
             {
-                State = Spire.Layouting.LayoutState.NotFitted;
+                State = global::LayoutState.NotFitted;
             }
             else
             {
                 RemainingItem = A_0.GetRemainder();
 
-                State = Spire.Layouting.LayoutState.Splitted;
+                State = global::LayoutState.Splitted;
             }
         }
         else
         {
-            State = Spire.Layouting.LayoutState.NotFitted;
+            State = global::LayoutState.NotFitted;
         }
     }
 
@@ -194,7 +194,7 @@ internal class ListParagraphLayouter : DocumentLayouter2
     {
         ReflowLines(A_0);
 
-        State = Spire.Layouting.LayoutState.Fitted;
+        State = global::LayoutState.Fitted;
 
         var pInfo = A_0.GetLayoutInfo() as LayoutBox;
         var pBreakAfter = pInfo != null && pInfo.HasPageBreakAfter();
@@ -202,7 +202,7 @@ internal class ListParagraphLayouter : DocumentLayouter2
         {
             PageGeometry.AlignToBottom();
 
-            State = Spire.Layouting.LayoutState.Breaked;
+            State = global::LayoutState.Breaked;
         }
     }
 
@@ -360,12 +360,12 @@ internal class ListParagraphLayouter : DocumentLayouter2
             return;
         }
 
-        Spire.Layouting.TabJustification justification = paragraphLayoutInfo.TabBox().TabJustification();
+        WelriTec.Documents.TabJustification justification = paragraphLayoutInfo.TabBox().TabJustification();
 
         foreach (LayoutBox3 child in CurrentBox.Children())
         {
-            if (justification != Spire.Layouting.TabJustification.Left
-                && child.TabJustification() == Spire.Layouting.TabJustification.Left)
+            if (justification != WelriTec.Documents.TabJustification.Left
+                && child.TabJustification() == WelriTec.Documents.TabJustification.Left)
             {
                 child.TabJustification(justification);
             }

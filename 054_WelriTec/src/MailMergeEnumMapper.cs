@@ -11,7 +11,7 @@ internal class MailMergeEnumMapper
 	{
 	}
 
-	internal static WelriTec.Fields.Shape.MailMergeMainDocumentType ParseMainDocumentType(string text)
+	internal static WelriTec.MailMergeMainDocumentType ParseMainDocumentType(string text)
 	{
 		if (LookupTables.MainDocumentTypeMap == null)
 		{
@@ -33,51 +33,51 @@ internal class MailMergeEnumMapper
 			switch (value)
 			{
 			case 0:
-				return WelriTec.Fields.Shape.MailMergeMainDocumentType.Catalog;
+				return WelriTec.MailMergeMainDocumentType.Catalog;
 			case 1:
-				return WelriTec.Fields.Shape.MailMergeMainDocumentType.Email;
+				return WelriTec.MailMergeMainDocumentType.Email;
 			case 2:
-				return WelriTec.Fields.Shape.MailMergeMainDocumentType.Envelopes;
+				return WelriTec.MailMergeMainDocumentType.Envelopes;
 			case 3:
-				return WelriTec.Fields.Shape.MailMergeMainDocumentType.Fax;
+				return WelriTec.MailMergeMainDocumentType.Fax;
 			case 4:
-				return WelriTec.Fields.Shape.MailMergeMainDocumentType.FormLetters;
+				return WelriTec.MailMergeMainDocumentType.FormLetters;
 			case 5:
-				return WelriTec.Fields.Shape.MailMergeMainDocumentType.FormLetters;
+				return WelriTec.MailMergeMainDocumentType.FormLetters;
 			case 6:
-				return WelriTec.Fields.Shape.MailMergeMainDocumentType.MailingLabels;
+				return WelriTec.MailMergeMainDocumentType.MailingLabels;
 			case 7:
-				return WelriTec.Fields.Shape.MailMergeMainDocumentType.MailingLabels;
+				return WelriTec.MailMergeMainDocumentType.MailingLabels;
 			}
 		}
-		return WelriTec.Fields.Shape.MailMergeMainDocumentType.FormLetters;
+		return WelriTec.MailMergeMainDocumentType.FormLetters;
 	}
 
-	internal static string MainDocumentTypeToString(WelriTec.Fields.Shape.MailMergeMainDocumentType value, bool isOpenXml)
+	internal static string MainDocumentTypeToString(WelriTec.MailMergeMainDocumentType value, bool isOpenXml)
 	{
 		switch (value)
 		{
-		case WelriTec.Fields.Shape.MailMergeMainDocumentType.FormLetters:
+		case WelriTec.MailMergeMainDocumentType.FormLetters:
 			if (!isOpenXml)
 			{
 				return Spire.CompoundFile.Doc.ClipboardData.b("", 5);
 			}
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 5);
-		case WelriTec.Fields.Shape.MailMergeMainDocumentType.Envelopes:
+		case WelriTec.MailMergeMainDocumentType.Envelopes:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 5);
-		case WelriTec.Fields.Shape.MailMergeMainDocumentType.MailingLabels:
+		case WelriTec.MailMergeMainDocumentType.MailingLabels:
 			if (!isOpenXml)
 			{
 				return Spire.CompoundFile.Doc.ClipboardData.b("", 5);
 			}
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 5);
-		case WelriTec.Fields.Shape.MailMergeMainDocumentType.Catalog:
+		case WelriTec.MailMergeMainDocumentType.Catalog:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 5);
 		default:
 			throw new InvalidOperationException(Spire.CompoundFile.Doc.ClipboardData.b("", 5));
-		case WelriTec.Fields.Shape.MailMergeMainDocumentType.Email:
+		case WelriTec.MailMergeMainDocumentType.Email:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 5);
-		case WelriTec.Fields.Shape.MailMergeMainDocumentType.Fax:
+		case WelriTec.MailMergeMainDocumentType.Fax:
 			if (isOpenXml)
 			{
 				return Spire.CompoundFile.Doc.ClipboardData.b("", 5);
@@ -86,53 +86,53 @@ internal class MailMergeEnumMapper
 		}
 	}
 
-	internal static WelriTec.Fields.Shape.MailMergeDestination ParseMergeDestination(string text)
+	internal static WelriTec.MailMergeDestination ParseMergeDestination(string text)
 	{
 		if (text == Spire.CompoundFile.Doc.ClipboardData.b("", 9))
 		{
-			return WelriTec.Fields.Shape.MailMergeDestination.NewDocument;
+			return WelriTec.MailMergeDestination.NewDocument;
 		}
 		if (text == Spire.CompoundFile.Doc.ClipboardData.b("", 9))
 		{
-			return WelriTec.Fields.Shape.MailMergeDestination.NewDocument;
+			return WelriTec.MailMergeDestination.NewDocument;
 		}
 		if (text == Spire.CompoundFile.Doc.ClipboardData.b("", 9))
 		{
-			return WelriTec.Fields.Shape.MailMergeDestination.Printer;
+			return WelriTec.MailMergeDestination.Printer;
 		}
 		if (text == Spire.CompoundFile.Doc.ClipboardData.b("", 9))
 		{
-			return WelriTec.Fields.Shape.MailMergeDestination.Email;
+			return WelriTec.MailMergeDestination.Email;
 		}
 		if (text == Spire.CompoundFile.Doc.ClipboardData.b("", 9))
 		{
-			return WelriTec.Fields.Shape.MailMergeDestination.Fax;
+			return WelriTec.MailMergeDestination.Fax;
 		}
-		return WelriTec.Fields.Shape.MailMergeDestination.NewDocument;
+		return WelriTec.MailMergeDestination.NewDocument;
 	}
 
-	internal static string MergeDestinationToString(WelriTec.Fields.Shape.MailMergeDestination value, bool isOpenXml)
+	internal static string MergeDestinationToString(WelriTec.MailMergeDestination value, bool isOpenXml)
 	{
 		switch (value)
 		{
-		case WelriTec.Fields.Shape.MailMergeDestination.NewDocument:
+		case WelriTec.MailMergeDestination.NewDocument:
 			if (!isOpenXml)
 			{
 				return Spire.CompoundFile.Doc.ClipboardData.b("", 0);
 			}
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 0);
-		case WelriTec.Fields.Shape.MailMergeDestination.Printer:
+		case WelriTec.MailMergeDestination.Printer:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 0);
-		case WelriTec.Fields.Shape.MailMergeDestination.Email:
+		case WelriTec.MailMergeDestination.Email:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 0);
-		case WelriTec.Fields.Shape.MailMergeDestination.Fax:
+		case WelriTec.MailMergeDestination.Fax:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 0);
 		default:
 			return "";
 		}
 	}
 
-	internal static WelriTec.Fields.Shape.MailMergeDataType ParseMergeDataType(string text)
+	internal static WelriTec.MailMergeDataType ParseMergeDataType(string text)
 	{
 		if (LookupTables.MergeDataTypeMap == null)
 		{
@@ -158,69 +158,69 @@ internal class MailMergeEnumMapper
 			switch (value)
 			{
 			case 0:
-				return WelriTec.Fields.Shape.MailMergeDataType.Database;
+				return WelriTec.MailMergeDataType.Database;
 			case 1:
-				return WelriTec.Fields.Shape.MailMergeDataType.Database;
+				return WelriTec.MailMergeDataType.Database;
 			case 2:
-				return WelriTec.Fields.Shape.MailMergeDataType.Native;
+				return WelriTec.MailMergeDataType.Native;
 			case 3:
-				return WelriTec.Fields.Shape.MailMergeDataType.Native;
+				return WelriTec.MailMergeDataType.Native;
 			case 4:
-				return WelriTec.Fields.Shape.MailMergeDataType.Odbc;
+				return WelriTec.MailMergeDataType.Odbc;
 			case 5:
-				return WelriTec.Fields.Shape.MailMergeDataType.Odbc;
+				return WelriTec.MailMergeDataType.Odbc;
 			case 6:
-				return WelriTec.Fields.Shape.MailMergeDataType.Query;
+				return WelriTec.MailMergeDataType.Query;
 			case 7:
-				return WelriTec.Fields.Shape.MailMergeDataType.Query;
+				return WelriTec.MailMergeDataType.Query;
 			case 8:
-				return WelriTec.Fields.Shape.MailMergeDataType.Spreadsheet;
+				return WelriTec.MailMergeDataType.Spreadsheet;
 			case 9:
-				return WelriTec.Fields.Shape.MailMergeDataType.Spreadsheet;
+				return WelriTec.MailMergeDataType.Spreadsheet;
 			case 10:
-				return WelriTec.Fields.Shape.MailMergeDataType.TextFile;
+				return WelriTec.MailMergeDataType.TextFile;
 			case 11:
-				return WelriTec.Fields.Shape.MailMergeDataType.TextFile;
+				return WelriTec.MailMergeDataType.TextFile;
 			}
 		}
-		return WelriTec.Fields.Shape.MailMergeDataType.None;
+		return WelriTec.MailMergeDataType.None;
 	}
 
-	internal static string MergeDataTypeToString(WelriTec.Fields.Shape.MailMergeDataType value, bool isOpenXml)
+	internal static string MergeDataTypeToString(WelriTec.MailMergeDataType value, bool isOpenXml)
 	{
 		switch (value)
 		{
-		case WelriTec.Fields.Shape.MailMergeDataType.Database:
+		case WelriTec.MailMergeDataType.Database:
 			if (isOpenXml)
 			{
 				return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
 			}
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
-		case WelriTec.Fields.Shape.MailMergeDataType.Native:
+		case WelriTec.MailMergeDataType.Native:
 			if (isOpenXml)
 			{
 				return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
 			}
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
-		case WelriTec.Fields.Shape.MailMergeDataType.Odbc:
+		case WelriTec.MailMergeDataType.Odbc:
 			if (isOpenXml)
 			{
 				return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
 			}
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
-		case WelriTec.Fields.Shape.MailMergeDataType.Query:
+		case WelriTec.MailMergeDataType.Query:
 			if (isOpenXml)
 			{
 				return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
 			}
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
-		case WelriTec.Fields.Shape.MailMergeDataType.Spreadsheet:
+		case WelriTec.MailMergeDataType.Spreadsheet:
 			if (isOpenXml)
 			{
 				return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
 			}
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
-		case WelriTec.Fields.Shape.MailMergeDataType.TextFile:
+		case WelriTec.MailMergeDataType.TextFile:
 			if (isOpenXml)
 			{
 				return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
@@ -231,7 +231,7 @@ internal class MailMergeEnumMapper
 		}
 	}
 
-	internal static WelriTec.Fields.Shape.OdsoDataSourceType ParseOdsoDataSourceType(string text, bool isOpenXml)
+	internal static WelriTec.OdsoDataSourceType ParseOdsoDataSourceType(string text, bool isOpenXml)
 	{
 		if (LookupTables.OdsoDataSourceTypeMap == null)
 		{
@@ -254,36 +254,36 @@ internal class MailMergeEnumMapper
 			switch (value)
 			{
 			case 0:
-				return WelriTec.Fields.Shape.OdsoDataSourceType.AddressBook;
+				return WelriTec.OdsoDataSourceType.AddressBook;
 			case 1:
-				return WelriTec.Fields.Shape.OdsoDataSourceType.Database;
+				return WelriTec.OdsoDataSourceType.Database;
 			case 2:
-				return WelriTec.Fields.Shape.OdsoDataSourceType.Document1;
+				return WelriTec.OdsoDataSourceType.Document1;
 			case 3:
-				return WelriTec.Fields.Shape.OdsoDataSourceType.Document2;
+				return WelriTec.OdsoDataSourceType.Document2;
 			case 4:
-				return WelriTec.Fields.Shape.OdsoDataSourceType.Email;
+				return WelriTec.OdsoDataSourceType.Email;
 			case 5:
-				return WelriTec.Fields.Shape.OdsoDataSourceType.Legacy;
+				return WelriTec.OdsoDataSourceType.Legacy;
 			case 6:
-				return WelriTec.Fields.Shape.OdsoDataSourceType.Master;
+				return WelriTec.OdsoDataSourceType.Master;
 			case 7:
-				return WelriTec.Fields.Shape.OdsoDataSourceType.Native;
+				return WelriTec.OdsoDataSourceType.Native;
 			case 8:
-				return WelriTec.Fields.Shape.OdsoDataSourceType.Text;
+				return WelriTec.OdsoDataSourceType.Text;
 			}
 		}
 		int num = NumberParser.ParseInt(text);
 		if (num != int.MinValue)
 		{
-			return (WelriTec.Fields.Shape.OdsoDataSourceType)num;
+			return (WelriTec.OdsoDataSourceType)num;
 		}
-		return WelriTec.Fields.Shape.OdsoDataSourceType.None;
+		return WelriTec.OdsoDataSourceType.None;
 	}
 
-	internal static string OdsoDataSourceTypeToString(WelriTec.Fields.Shape.OdsoDataSourceType value, bool isOpenXml)
+	internal static string OdsoDataSourceTypeToString(WelriTec.OdsoDataSourceType value, bool isOpenXml)
 	{
-		if (value == WelriTec.Fields.Shape.OdsoDataSourceType.None)
+		if (value == WelriTec.OdsoDataSourceType.None)
 		{
 			return "";
 		}
@@ -295,28 +295,28 @@ internal class MailMergeEnumMapper
 		{
 		default:
 			return "";
-		case WelriTec.Fields.Shape.OdsoDataSourceType.AddressBook:
+		case WelriTec.OdsoDataSourceType.AddressBook:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 2);
-		case WelriTec.Fields.Shape.OdsoDataSourceType.Database:
+		case WelriTec.OdsoDataSourceType.Database:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 2);
-		case WelriTec.Fields.Shape.OdsoDataSourceType.Document1:
+		case WelriTec.OdsoDataSourceType.Document1:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 2);
-		case WelriTec.Fields.Shape.OdsoDataSourceType.Document2:
+		case WelriTec.OdsoDataSourceType.Document2:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 2);
-		case WelriTec.Fields.Shape.OdsoDataSourceType.Email:
+		case WelriTec.OdsoDataSourceType.Email:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 2);
-		case WelriTec.Fields.Shape.OdsoDataSourceType.Legacy:
+		case WelriTec.OdsoDataSourceType.Legacy:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 2);
-		case WelriTec.Fields.Shape.OdsoDataSourceType.Master:
+		case WelriTec.OdsoDataSourceType.Master:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 2);
-		case WelriTec.Fields.Shape.OdsoDataSourceType.Native:
+		case WelriTec.OdsoDataSourceType.Native:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 2);
-		case WelriTec.Fields.Shape.OdsoDataSourceType.Text:
+		case WelriTec.OdsoDataSourceType.Text:
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 2);
 		}
 	}
 
-	internal static WelriTec.Fields.Shape.OdsoFieldMappingType ParseOdsoFieldMappingType(string text)
+	internal static WelriTec.OdsoFieldMappingType ParseOdsoFieldMappingType(string text)
 	{
 		if (LookupTables.OdsoFieldMappingTypeMap == null)
 		{
@@ -337,28 +337,28 @@ internal class MailMergeEnumMapper
 			switch (value)
 			{
 			case 0:
-				return WelriTec.Fields.Shape.OdsoFieldMappingType.Column;
+				return WelriTec.OdsoFieldMappingType.Column;
 			case 1:
-				return WelriTec.Fields.Shape.OdsoFieldMappingType.Column;
+				return WelriTec.OdsoFieldMappingType.Column;
 			case 2:
-				return WelriTec.Fields.Shape.OdsoFieldMappingType.Null;
+				return WelriTec.OdsoFieldMappingType.Null;
 			}
-			return WelriTec.Fields.Shape.OdsoFieldMappingType.Null;
+			return WelriTec.OdsoFieldMappingType.Null;
 		}
-		return WelriTec.Fields.Shape.OdsoFieldMappingType.Null;
+		return WelriTec.OdsoFieldMappingType.Null;
 	}
 
-	internal static string OdsoFieldMappingTypeToString(WelriTec.Fields.Shape.OdsoFieldMappingType value, bool isOpenXml)
+	internal static string OdsoFieldMappingTypeToString(WelriTec.OdsoFieldMappingType value, bool isOpenXml)
 	{
 		switch (value)
 		{
-		case WelriTec.Fields.Shape.OdsoFieldMappingType.Column:
+		case WelriTec.OdsoFieldMappingType.Column:
 			if (isOpenXml)
 			{
 				return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
 			}
 			return Spire.CompoundFile.Doc.ClipboardData.b("", 19);
-		case WelriTec.Fields.Shape.OdsoFieldMappingType.Null:
+		case WelriTec.OdsoFieldMappingType.Null:
 			return "";
 		default:
 			return "";

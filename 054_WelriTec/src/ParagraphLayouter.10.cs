@@ -171,13 +171,13 @@ partial class ParagraphLayouter : RendererBase, System.IDisposable {
         string 
         leader = string.Empty;
         switch ( A_0.GetCurrentTab ().GetLeader () ) {
-            case Spire.Layouting.TabLeader.Dotted:
+            case WelriTec.Documents.TabLeader.Dotted:
                 leader = WelriTec.BookmarkStart.DecryptString ( "", 3 );
                 break;
-            case Spire.Layouting.TabLeader.Hyphenated:
+            case WelriTec.Documents.TabLeader.Hyphenated:
                 leader = WelriTec.BookmarkStart.DecryptString ( "", 3 );
                 break;
-            case Spire.Layouting.TabLeader.Single:
+            case WelriTec.Documents.TabLeader.Single:
                 leader = WelriTec.BookmarkStart.DecryptString ( "", 3 );
                 break;
             default:

@@ -156,7 +156,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                             continue;
 
                         float width = current.Bounds.Width - (current.LineSpacing != 0f ? Convert.ToSingle(current.NestingLevel * current.AbsoluteOffset) : 0f);
-                        if (current.TabAlignment == Spire.Layouting.TabJustification.Right || current.TabAlignment == Spire.Layouting.TabJustification.Centered)
+                        if (current.TabAlignment == WelriTec.Documents.TabJustification.Right || current.TabAlignment == WelriTec.Documents.TabJustification.Centered)
                             continue;
 
                         current.Bounds = new RectangleF(previous.Bounds.X + previous.Bounds.Width, current.Bounds.Y, width, current.Bounds.Height);
@@ -167,7 +167,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                             continue;
 
                         float width = current.Bounds.Width - (current.LineSpacing != 0f ? Convert.ToSingle(current.NestingLevel * current.AbsoluteOffset) : 0f);
-                        if (current.TabAlignment == Spire.Layouting.TabJustification.Right || current.TabAlignment == Spire.Layouting.TabJustification.Centered)
+                        if (current.TabAlignment == WelriTec.Documents.TabJustification.Right || current.TabAlignment == WelriTec.Documents.TabJustification.Centered)
                             continue;
 
                         current.Bounds = new RectangleF(current.Bounds.X, current.Bounds.Y, width, current.Bounds.Height);

@@ -4,7 +4,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 using HorizontalAlignment = Spire.Layouting.HorizontalAlignment;
-using TabJustification = Spire.Layouting.TabJustification;
+using TabJustification = WelriTec.Documents.TabJustification;
 
 internal partial class ParagraphLayouter : RendererBase, IDisposable
 {

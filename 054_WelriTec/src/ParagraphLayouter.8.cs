@@ -190,7 +190,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             // A tab, or an item that is not decimal-aligned, closes the current run. ShiftItems
             // always returns true, so the next decimal item starts a new run measured from its own
             // index.
-            if (item.TabAlignment != Spire.Layouting.TabJustification.Decimal || tabInfo != null)
+            if (item.TabAlignment != WelriTec.Documents.TabJustification.Decimal || tabInfo != null)
             {
                 shifted = ShiftItems(block, startIndex, isStart, i, tabWidth, false);
                 isStart = false;
@@ -209,7 +209,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             {
                 shifted = ShiftItems(block, startIndex, isStart, i, tabWidth, false);
                 TabLayoutInfo lastTab = item.Owner.GetLayoutInfo() as TabLayoutInfo;
-                if (lastTab != null && lastTab.currentTab.GetJustification() == Spire.Layouting.TabJustification.Decimal)
+                if (lastTab != null && lastTab.currentTab.GetJustification() == WelriTec.Documents.TabJustification.Decimal)
                 {
                     RectangleF bounds = item.Bounds;
                     item.Bounds = new RectangleF(bounds.X, bounds.Y, lastTab.currentTab.GetPosition() - bounds.X, bounds.Height);
@@ -281,7 +281,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             {
                 // Outside cells, an item moves only if it is decimal-aligned, is not a tab itself,
                 // and the run was opened by a decimal item.
-                move = item.TabAlignment == Spire.Layouting.TabJustification.Decimal
+                move = item.TabAlignment == WelriTec.Documents.TabJustification.Decimal
                     && !(item.Owner.GetLayoutInfo() is TabLayoutInfo)
                     && isStart;
             }

@@ -111,30 +111,30 @@ internal class ParagraphListLayout : ColumnBalancer
       this.previousResult = A_0.GetResult();
       if (!this.hasRemainingBody)
       {
-        this.status = Spire.Layouting.LayoutState.NotFitted;
+        this.status = global::LayoutState.NotFitted;
         return;
       }
       CellContentMetrics metrics = this.GetContentMetrics() as CellContentMetrics;
       bool keepTogether = metrics != null && metrics.KeepsLinesTogether();
       if (keepTogether)
       {
-        this.status = Spire.Layouting.LayoutState.NotFitted;
+        this.status = global::LayoutState.NotFitted;
         return;
       }
       this.splitElement = A_0.GetRemainder();
-      this.status = Spire.Layouting.LayoutState.Splitted;
+      this.status = global::LayoutState.Splitted;
     }
 
     protected override void FitElement(LayoutBase A_0)
     {
       this.RelayoutParagraphFrames(A_0);
-      this.status = Spire.Layouting.LayoutState.Fitted;
+      this.status = global::LayoutState.Fitted;
       CellContentMetrics metrics = A_0.GetContentMetrics() as CellContentMetrics;
       bool breakAfter = metrics != null && metrics.HasPageBreakAfter();
       if (breakAfter)
       {
         this.layoutArea.BreakPage();
-        this.status = Spire.Layouting.LayoutState.Breaked;
+        this.status = global::LayoutState.Breaked;
       }
     }
 

@@ -190,7 +190,7 @@ internal class SectionLayouter : ILayoutListener2
             // remaining content starts with a Section.
             if (!parent.ejp())
             {
-                if (parent.ejb() != Spire.Layouting.LayoutState.NotFitted)
+                if (parent.ejb() != global::LayoutState.NotFitted)
                 {
                     return;
                 }
@@ -203,7 +203,7 @@ internal class SectionLayouter : ILayoutListener2
 
             // Leftover content that did not fit marks the owning layouter dirty so a relayout can
             // follow.
-            if (parent.ejb() == Spire.Layouting.LayoutState.NotFitted && parent.eja() != null)
+            if (parent.ejb() == global::LayoutState.NotFitted && parent.eja() != null)
             {
                 (layoutHandler.Target as DocumentLayouter).SetDirty(true);
             }

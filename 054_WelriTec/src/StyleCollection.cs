@@ -1,15 +1,15 @@
 /// <summary>
 /// 用于保存样式表的类
 /// </summary>
-internal class StyleCollection
+internal class StyleEntryCollection
 {
     /// <summary>
-    /// 取得克隆的 StyleCollection 样式表实例
+    /// 取得克隆的 StyleEntryCollection 样式表实例
     /// </summary>
-    /// <returns>The new cloned StyleCollection</returns>
-    internal StyleCollection Clone()
+    /// <returns>The new cloned StyleEntryCollection</returns>
+    internal StyleEntryCollection Clone()
     {
-        StyleCollection poo = (StyleCollection)MemberwiseClone();
+        StyleEntryCollection poo = (StyleEntryCollection)MemberwiseClone();
         poo.styles = new KeyedList();
         for (int i = 0; i < (styles.GetCount()); i++)
         {

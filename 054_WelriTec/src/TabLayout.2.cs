@@ -2,12 +2,12 @@ internal class TabLayout : spr7265, System.IDisposable
 {
     internal class TabStop
     {
-        public Spire.Layouting.TabJustification GetJustification()
+        public WelriTec.Documents.TabJustification GetJustification()
         {
             return this.justification;
         }
 
-        public void SetJustification(Spire.Layouting.TabJustification value)
+        public void SetJustification(WelriTec.Documents.TabJustification value)
         {
             if (value != this.justification)
             {
@@ -15,12 +15,12 @@ internal class TabLayout : spr7265, System.IDisposable
             }
         }
 
-        public Spire.Layouting.TabLeader GetLeader()
+        public WelriTec.Documents.TabLeader GetLeader()
         {
             return this.leader;
         }
 
-        public void SetLeader(Spire.Layouting.TabLeader value)
+        public void SetLeader(WelriTec.Documents.TabLeader value)
         {
             if (value != this.leader)
             {
@@ -41,19 +41,19 @@ internal class TabLayout : spr7265, System.IDisposable
             }
         }
 
-        internal TabStop() : this(0f, Spire.Layouting.TabJustification.Left, Spire.Layouting.TabLeader.NoLeader)
+        internal TabStop() : this(0f, WelriTec.Documents.TabJustification.Left, WelriTec.Documents.TabLeader.NoLeader)
         {
         }
 
-        internal TabStop(float position, Spire.Layouting.TabJustification justification, Spire.Layouting.TabLeader leader)
+        internal TabStop(float position, WelriTec.Documents.TabJustification justification, WelriTec.Documents.TabLeader leader)
         {
             this.position = position;
             this.justification = justification;
             this.leader = leader;
         }
 
-        private Spire.Layouting.TabJustification justification;
-        private Spire.Layouting.TabLeader leader;
+        private WelriTec.Documents.TabJustification justification;
+        private WelriTec.Documents.TabLeader leader;
         private float position;
     }
 
@@ -99,12 +99,12 @@ internal class TabLayout : spr7265, System.IDisposable
         this.extraOffset = value;
     }
 
-    public Spire.Layouting.TabLeader GetLeader()
+    public WelriTec.Documents.TabLeader GetLeader()
     {
         return this.CurrentTab.GetLeader();
     }
 
-    public Spire.Layouting.TabJustification GetJustification()
+    public WelriTec.Documents.TabJustification GetJustification()
     {
         return this.CurrentTab.GetJustification();
     }
@@ -144,7 +144,7 @@ internal class TabLayout : spr7265, System.IDisposable
 
                 if (i != TabStops.Count - 1)
                 {
-                    if (TabStops[i + 1].GetJustification() == Spire.Layouting.TabJustification.Bar)
+                    if (TabStops[i + 1].GetJustification() == WelriTec.Documents.TabJustification.Bar)
                     {
                         num = position;
                     }
@@ -160,7 +160,7 @@ internal class TabLayout : spr7265, System.IDisposable
                 break;
             }
 
-            if (!flag && TabStops[0].GetJustification() != Spire.Layouting.TabJustification.Bar)
+            if (!flag && TabStops[0].GetJustification() != WelriTec.Documents.TabJustification.Bar)
             {
                 num = TabStops[0].GetPosition();
                 this.CurrentTab = TabStops[0];
@@ -220,7 +220,7 @@ internal class TabLayout : spr7265, System.IDisposable
         }
     }
 
-    public void AddTabStop(float position, Spire.Layouting.TabJustification justification, Spire.Layouting.TabLeader leader)
+    public void AddTabStop(float position, WelriTec.Documents.TabJustification justification, WelriTec.Documents.TabLeader leader)
     {
         TabStops.Add(new TabStop(position, justification, leader));
     }
@@ -251,7 +251,7 @@ internal class TabLayout : spr7265, System.IDisposable
             WelriTec.Tab tab = format.Tabs[num3];
             if (tab.Position != 0 || tab.DeletePosition == 0)
             {
-                layout.AddTabStop((tab.Position != 0 ? tab.Position : tab.DeletePosition / num) + offset, (Spire.Layouting.TabJustification)tab.Justification, (Spire.Layouting.TabLeader)tab.TabLeader);
+                layout.AddTabStop((tab.Position != 0 ? tab.Position : tab.DeletePosition / num) + offset, (WelriTec.Documents.TabJustification)tab.Justification, (WelriTec.Documents.TabLeader)tab.TabLeader);
             }
             layout.GetTabs().Add(tab);
             num3++;
@@ -290,7 +290,7 @@ internal class TabLayout : spr7265, System.IDisposable
             {
                 #region  Add tab
                 layout.AddTabStop((tab.Position != 0 ? tab.Position : tab.DeletePosition / num) + offset,
-                    (Spire.Layouting.TabJustification)tab.Justification, (Spire.Layouting.TabLeader)tab.TabLeader);
+                    (WelriTec.Documents.TabJustification)tab.Justification, (WelriTec.Documents.TabLeader)tab.TabLeader);
                 layout.GetTabs().Add(tab);
                 #endregion
             }
@@ -300,9 +300,9 @@ internal class TabLayout : spr7265, System.IDisposable
             }
             else if (updateTab)
             {
-                layout.TabStops[index].SetJustification((Spire.Layouting.TabJustification)tab.Justification);
+                layout.TabStops[index].SetJustification((WelriTec.Documents.TabJustification)tab.Justification);
                 layout.TabStops[index].SetPosition((tab.Position != 0 ? tab.Position : tab.DeletePosition / num) + offset);
-                layout.TabStops[index].SetLeader((Spire.Layouting.TabLeader)tab.TabLeader);
+                layout.TabStops[index].SetLeader((WelriTec.Documents.TabLeader)tab.TabLeader);
             }
         }
     }

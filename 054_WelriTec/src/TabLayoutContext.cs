@@ -64,7 +64,7 @@ internal class TabLayoutContext : LayoutContext, IDisposable
 		}
 	}
 
-	public Spire.Layouting.TabLeader Leader
+	public WelriTec.Documents.TabLeader Leader
 	{
 		get
 		{
@@ -72,7 +72,7 @@ internal class TabLayoutContext : LayoutContext, IDisposable
 		}
 	}
 
-	public Spire.Layouting.TabJustification Justification
+	public WelriTec.Documents.TabJustification Justification
 	{
 		get
 		{
@@ -124,7 +124,7 @@ internal class TabLayoutContext : LayoutContext, IDisposable
 				if (index != TabStopList.Count - 1)
 				{
 					TabStop next = TabStopList[index + 1];
-					if (next.Justification == Spire.Layouting.TabJustification.Bar)
+					if (next.Justification == WelriTec.Documents.TabJustification.Bar)
 					{
 						result = position;
 					}
@@ -139,7 +139,7 @@ internal class TabLayoutContext : LayoutContext, IDisposable
 				break;
 			}
 
-			if (!found && TabStopList[0].Justification != Spire.Layouting.TabJustification.Bar)
+			if (!found && TabStopList[0].Justification != WelriTec.Documents.TabJustification.Bar)
 			{
 				result = TabStopList[0].Position;
 				CurrentTab = TabStopList[0];
@@ -205,7 +205,7 @@ internal class TabLayoutContext : LayoutContext, IDisposable
 		}
 	}
 
-	public void AddTab(float position, Spire.Layouting.TabJustification justification, Spire.Layouting.TabLeader leader)
+	public void AddTab(float position, WelriTec.Documents.TabJustification justification, WelriTec.Documents.TabLeader leader)
 	{
 		TabStop tab = new TabStop(position, justification, leader);
 
@@ -253,7 +253,7 @@ internal class TabLayoutContext : LayoutContext, IDisposable
 
 		if (!noTabForIndent && format.FirstLineIndent < 0f)
 		{
-			target.AddTab(offset + format.LeftIndent, Spire.Layouting.TabJustification.Left, Spire.Layouting.TabLeader.NoLeader);
+			target.AddTab(offset + format.LeftIndent, WelriTec.Documents.TabJustification.Left, WelriTec.Documents.TabLeader.NoLeader);
 		}
 
 		IParagraphStyle style = paragraph.GetStyle();
@@ -278,7 +278,7 @@ internal class TabLayoutContext : LayoutContext, IDisposable
 
 			if (tab.Position != 0f || tab.DeletePosition == 0f)
 			{
-				target.AddTab((tab.Position != 0f ? tab.Position : tab.DeletePosition / twipsPerPoint) + offset, (Spire.Layouting.TabJustification)tab.Justification, (Spire.Layouting.TabLeader)tab.TabLeader);
+				target.AddTab((tab.Position != 0f ? tab.Position : tab.DeletePosition / twipsPerPoint) + offset, (WelriTec.Documents.TabJustification)tab.Justification, (WelriTec.Documents.TabLeader)tab.TabLeader);
 			}
 
 			target.Tabs.Add(tab);
@@ -318,7 +318,7 @@ internal class TabLayoutContext : LayoutContext, IDisposable
 
 			if ((tab.Position != 0f || tab.DeletePosition == 0f) && !deletionMatched && !positionMatched)
 			{
-				target.AddTab(newPosition, (Spire.Layouting.TabJustification)tab.Justification, (Spire.Layouting.TabLeader)tab.TabLeader);
+				target.AddTab(newPosition, (WelriTec.Documents.TabJustification)tab.Justification, (WelriTec.Documents.TabLeader)tab.TabLeader);
 				target.Tabs.Add(tab);
 			}
 			else if (deletionMatched)
@@ -328,18 +328,18 @@ internal class TabLayoutContext : LayoutContext, IDisposable
 			else if (positionMatched)
 			{
 				TabStop existingTab = target.TabStopList[matchIndex];
-				existingTab.Justification = (Spire.Layouting.TabJustification)tab.Justification;
+				existingTab.Justification = (WelriTec.Documents.TabJustification)tab.Justification;
 				existingTab.Position = newPosition;
-				existingTab.Leader = (Spire.Layouting.TabLeader)tab.TabLeader;
+				existingTab.Leader = (WelriTec.Documents.TabLeader)tab.TabLeader;
 			}
 		}
 	}
 
 	internal class TabStop
 	{
-		private Spire.Layouting.TabJustification justification;
+		private WelriTec.Documents.TabJustification justification;
 
-		public Spire.Layouting.TabJustification Justification
+		public WelriTec.Documents.TabJustification Justification
 		{
 			get
 			{
@@ -354,9 +354,9 @@ internal class TabLayoutContext : LayoutContext, IDisposable
 			}
 		}
 
-		private Spire.Layouting.TabLeader leader;
+		private WelriTec.Documents.TabLeader leader;
 
-		public Spire.Layouting.TabLeader Leader
+		public WelriTec.Documents.TabLeader Leader
 		{
 			get
 			{
@@ -388,11 +388,11 @@ internal class TabLayoutContext : LayoutContext, IDisposable
 			}
 		}
 
-		internal TabStop() : this(0f, Spire.Layouting.TabJustification.Left, Spire.Layouting.TabLeader.NoLeader)
+		internal TabStop() : this(0f, WelriTec.Documents.TabJustification.Left, WelriTec.Documents.TabLeader.NoLeader)
 		{
 		}
 
-		internal TabStop(float position, Spire.Layouting.TabJustification justification, Spire.Layouting.TabLeader leader)
+		internal TabStop(float position, WelriTec.Documents.TabJustification justification, WelriTec.Documents.TabLeader leader)
 		{
 			this.position = position;
 			this.justification = justification;

@@ -6,8 +6,8 @@ using WelriTec.Interface;
 using Spire.Layouting;
 using System;
 using System.Collections.Generic;
-using TabJustification = Spire.Layouting.TabJustification;
-using TabLeader = Spire.Layouting.TabLeader;
+using TabJustification = WelriTec.Documents.TabJustification;
+using TabLeader = WelriTec.Documents.TabLeader;
 
 internal class TabLayoutInfo : LayoutElement, IDisposable
 {

@@ -150,23 +150,23 @@ internal partial class TableLayoutEngine : TableLayoutBase
     {
         switch (cellLayout.csk())
         {
-            case Spire.Layouting.LayoutState.Splitted:
+            case global::LayoutState.Splitted:
                 ProcessSplittedCell(cellLayout);
                 return;
-            case Spire.Layouting.LayoutState.NotFitted:
+            case global::LayoutState.NotFitted:
                 ProcessNotFittedCell(cellLayout);
                 return;
-            case Spire.Layouting.LayoutState.Fitted:
+            case global::LayoutState.Fitted:
                 ProcessFittedCell(cellLayout);
                 return;
             // An Unknown result still adds the cell box to the row and marks the cell as done, but
             // measures no height.
-            case Spire.Layouting.LayoutState.Unknown:
+            case global::LayoutState.Unknown:
                 xcz.Children.cxf(xda);
                 xcz.IsLayoutPending = xda.IsLayoutPending;
                 xdd = true;
                 return;
-            case Spire.Layouting.LayoutState.Breaked:
+            case global::LayoutState.Breaked:
                 ProcessBreakedCell(cellLayout);
                 return;
             default:
@@ -208,7 +208,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
             ArrangeCellBounds(cellLayout);
         }
         xdd = true;
-        xdf = Spire.Layouting.LayoutState.Breaked;
+        xdf = global::LayoutState.Breaked;
     }
 
     private void ProcessSplittedCell(TableLayoutBase cellLayout)
@@ -219,7 +219,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
         if (cellFormat.jvj() || cellLayout.csl().__ne629fa6598d732768f7c726b())
         {
             ProcessFittedCell(cellLayout);
-            crw = Spire.Layouting.LayoutState.Unknown;
+            crw = global::LayoutState.Unknown;
             return;
         }
         (xda.Container.__n6b86b273ff34fce19d6b804e() as CellFormat3).jvm(true);
@@ -227,9 +227,9 @@ internal partial class TableLayoutEngine : TableLayoutBase
         ProcessFittedCell(cellLayout);
         // Splitted is recorded only while no earlier cell has set a state, so a Breaked state set
         // first is kept.
-        if (xdf == default(Spire.Layouting.LayoutState))
+        if (xdf == default(global::LayoutState))
         {
-            xdf = Spire.Layouting.LayoutState.Splitted;
+            xdf = global::LayoutState.Splitted;
             GetItemState().IsSplitted = true;
         }
     }
@@ -244,13 +244,13 @@ internal partial class TableLayoutEngine : TableLayoutBase
             {
                 ProcessSplittedCell(cellLayout);
             }
-            crw = Spire.Layouting.LayoutState.NotFitted;
+            crw = global::LayoutState.NotFitted;
             return;
         }
         CellFormat3 cellFormat = xcz.Container.__n6b86b273ff34fce19d6b804e() as CellFormat3;
         if (!cellFormat.jvj())
         {
-            crw = Spire.Layouting.LayoutState.NotFitted;
+            crw = global::LayoutState.NotFitted;
             return;
         }
         // A zero-height box takes the absolute value of jvw() as its height, so the cell still

@@ -34,7 +34,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
                     this.xdh.IsHasCaculatedCellWidth = false;
                     ((PositionedElement)this.xdh).__n6b86b273ff34fce19d6b804e().IsSplitFirstRow = true;
                     this.crx = new SplitPoint(this.GetHost(), 0);
-                    this.crw = Spire.Layouting.LayoutState.NotFitted;
+                    this.crw = global::LayoutState.NotFitted;
                     if (FloatComparer.aayf(bounds.Height, 0f, 0.75f) > 0 && FloatComparer.aayf(textSize.Height, bounds.Height, 1.5f) > 0)
                         this.GetWorkspace().jtt = true;
                     return (LayoutBox3)null;
@@ -45,7 +45,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
                 this.xdh.IsHasCaculatedCellWidth = false;
                 ((PositionedElement)this.xdh).__n6b86b273ff34fce19d6b804e().IsSplitFirstRow = true;
                 this.crx = new SplitPoint(this.GetHost(), 0);
-                this.crw = Spire.Layouting.LayoutState.NotFitted;
+                this.crw = global::LayoutState.NotFitted;
                 return (LayoutBox3)null;
             }
             if (this.xdh.IsTextBox && !this.xdh.TextBoxFormat.IsInShape && this.xdh.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.InFrontOfText && this.xdh.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Behind && (!verticalArea.IsEmpty || verticalArea.Height <= 0f) && this.xdh.Rows[0].Height > 0f && this.xdh.Rows[0].Height + this.xdh.TableFormat.Positioning.VertPositionEx <= ownerSection.PageSetup.PageSize.Height && (verticalArea.Height < this.xdh.Rows[0].Height && !this.xdh.TextBoxFormat.IsFitShapeToText) && ((this.xdh.Rows[0].Cells.Count > 0 && this.xdh.Rows[0].Cells[0].CellFormat.TextDirection == TextDirection.TopToBottom && (this.xdh.TextBoxFormat.VerticalOrigin == VerticalOrigin.Paragraph | this.xdh.TextBoxFormat.VerticalOrigin == VerticalOrigin.Line)) || (this.xdh.TextBox as ParagraphBase).anm() == 0))
@@ -53,7 +53,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
                 this.xdh.IsHasCaculatedCellWidth = false;
                 ((PositionedElement)this.xdh).__n6b86b273ff34fce19d6b804e().IsSplitFirstRow = true;
                 this.crx = new SplitPoint(this.GetHost(), 0);
-                this.crw = Spire.Layouting.LayoutState.NotFitted;
+                this.crw = global::LayoutState.NotFitted;
                 return (LayoutBox3)null;
             }
         }
@@ -67,7 +67,7 @@ internal partial class TableLayoutEngine : TableLayoutBase
                 this.crx = new LayoutContainer((DocumentContext2)owner, (LayoutItem)textBox, index);
                 this.crz = new LayoutBox3((LayoutItem)(this.xdh.TextBox as TextBox));
                 this.crz.Bounds(new RectangleF(bounds.Location, new SizeF(0.0f, 0.0f)));
-                this.crw = Spire.Layouting.LayoutState.Splitted;
+                this.crw = global::LayoutState.Splitted;
                 return this.crz;
             }
             if (textBox.Format.IsFitShapeToText)
@@ -180,21 +180,21 @@ internal partial class TableLayoutEngine : TableLayoutBase
             if (!this.TryAdvanceCell())
             {
                 if (this.xdd)
-                    this.crw = Spire.Layouting.LayoutState.Fitted;
+                    this.crw = global::LayoutState.Fitted;
                 break;
             }
             while (this.GetSelectedIndex() < this.xdh.Rows.Count && this.xdh.Rows[this.GetSelectedIndex()].Hidden)
                 ++this.xcv;
             if (this.GetSelectedIndex() >= this.xdh.Rows.Count)
             {
-                this.crw = Spire.Layouting.LayoutState.Fitted;
+                this.crw = global::LayoutState.Fitted;
             }
             else
             {
                 this.LayoutRowCells();
                 this.LayoutRows();
             }
-            if (this.crw != Spire.Layouting.LayoutState.Unknown)
+            if (this.crw != global::LayoutState.Unknown)
                 break;
         }
         this.AdjustVerticalMergeBorders();

@@ -5,8 +5,8 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 using Spire.Layouting;
-using TabJustification = Spire.Layouting.TabJustification;
-using TabLeader = Spire.Layouting.TabLeader;
+using TabJustification = WelriTec.Documents.TabJustification;
+using TabLeader = WelriTec.Documents.TabLeader;
 
 internal class TabsLayoutInfo : ChildrenLayoutConfig, System.IDisposable
 {

@@ -166,7 +166,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
             sprᾩ tab = item.dph().ᜁ() as sprᾩ;
             // A non-decimal item or a tab item closes the current run and applies the pending
             // offset. shiftDecimal is cleared so later calls move nothing until a new run starts.
-            if (item.doz() != Spire.Layouting.TabJustification.Decimal || tab != null)
+            if (item.doz() != WelriTec.Documents.TabJustification.Decimal || tab != null)
             {
                 aligned = ᜀ(A_0, start, shiftDecimal, index, offset, false);
                 shiftDecimal = false;
@@ -189,7 +189,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
                 sprᾩ lastTab = item.dph().ᜁ() as sprᾩ;
                 // A trailing decimal tab is stretched so its right edge reaches the tab stop
                 // position.
-                if (lastTab.cfd.ᜁ() == Spire.Layouting.TabJustification.Decimal)
+                if (lastTab.cfd.ᜁ() == WelriTec.Documents.TabJustification.Decimal)
                 {
                     System.Drawing.RectangleF rect = item.dpe();
                     item.ᜁ(new System.Drawing.RectangleF(rect.X, rect.Y, lastTab.cfd.ᜂ() - rect.X, rect.Height));
@@ -247,7 +247,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
             spr᪁ item = A_0.ᜈ().ᜀ(start);
             if (!shiftAll)
             {
-                if (item.doz() != Spire.Layouting.TabJustification.Decimal)
+                if (item.doz() != WelriTec.Documents.TabJustification.Decimal)
                     continue;
                 if (item.dph().ᜁ() is sprᾩ)
                     continue;

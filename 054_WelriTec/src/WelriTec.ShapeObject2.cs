@@ -9,11 +9,11 @@ using WelriTec.Fields;
 using WelriTec.Fields.Shape;
 using WelriTec.Formatting;
 
-internal partial class ShapeObject2 : ShapeElement, LayoutElement
+internal partial class ShapeObject2 : ShapeBase
 {
-    public override DocumentObjectType ObjectKind()
+    public override DocumentObjectType DocumentObjectType
     {
-        return DocumentObjectType.Shape;
+        get { return DocumentObjectType.Shape; }
     }
 
     internal ShapeFormat FormatData()

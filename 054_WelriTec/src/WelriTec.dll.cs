@@ -5,9 +5,6 @@ using WelriTec;
 
 internal partial class DocxPackageWriter : IDisposable
 {
-    private Document document;
-    private MarkupWriter writer;
-    private Dictionary<string, string> tagNames;
 
     private void MergeCompatSettings()
     {

@@ -66,8 +66,8 @@ namespace WelriTec.ᜪ᜴
                 {
                     sprᾭ tabStop = span.dpy().ᜁ() as sprᾭ;
                     if (tabStop != null
-                        && (span.dpq() == Spire.Layouting.TabJustification.Right
-                        || span.dpq() == Spire.Layouting.TabJustification.Centered))
+                        && (span.dpq() == WelriTec.Documents.TabJustification.Right
+                        || span.dpq() == WelriTec.Documents.TabJustification.Centered))
                     {
                         int lastIndex = i;
                         if (i < count - 1)

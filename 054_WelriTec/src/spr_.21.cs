@@ -177,7 +177,7 @@ internal partial class spr᪼ : cj, IDisposable
 								float newWidth = current.dpv().Width - (current.ᜩ() != 0f ? Convert.ToSingle(current.ᜯ() * current.ᜊ()) : 0f);
 								bool isPicture = current.dpy() is DocPicture
 								                 || (current.dpy() is DocOleObject && (current.dpy() as DocOleObject).OlePicture != null);
-								if (!isPicture && current.dpq() != Spire.Layouting.TabJustification.Right && current.dpq() != Spire.Layouting.TabJustification.Centered)
+								if (!isPicture && current.dpq() != WelriTec.Documents.TabJustification.Right && current.dpq() != WelriTec.Documents.TabJustification.Centered)
 								{
 									current.ᜁ(new RectangleF(previous.dpv().X + previous.dpv().Width, current.dpv().Y, newWidth, current.dpv().Height));
 								}
@@ -185,7 +185,7 @@ internal partial class spr᪼ : cj, IDisposable
 							else if (current.ᜊ() > 0)
 							{
 								float newWidth = current.dpv().Width - (current.ᜩ() != 0f ? Convert.ToSingle(current.ᜯ() * current.ᜊ()) : 0f);
-								if (current.dpq() != Spire.Layouting.TabJustification.Right && current.dpq() != Spire.Layouting.TabJustification.Centered)
+								if (current.dpq() != WelriTec.Documents.TabJustification.Right && current.dpq() != WelriTec.Documents.TabJustification.Centered)
 								{
 									current.ᜁ(new RectangleF(current.dpv().X, current.dpv().Y, newWidth, current.dpv().Height));
 								}

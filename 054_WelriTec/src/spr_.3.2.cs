@@ -202,7 +202,7 @@ internal partial class spr᪼ : cj, IDisposable
         for (int i = 0; i < A_0.ᜈ().Count; i++)
         {
             sprᾭ tab = A_0.ᜈ().ᜀ(i).dpy().ᜁ() as sprᾭ;
-            if ((A_0.ᜈ().ᜀ(i).dpq() != Spire.Layouting.TabJustification.Decimal) || (tab != null))
+            if ((A_0.ᜈ().ᜀ(i).dpq() != WelriTec.Documents.TabJustification.Decimal) || (tab != null))
             {
                 aligned = this.ᜀ(A_0, start, pending, i, offset, false);
                 pending = false;
@@ -218,7 +218,7 @@ internal partial class spr᪼ : cj, IDisposable
             {
                 aligned = this.ᜀ(A_0, start, pending, i, offset, false);
                 sprᾭ lastTab = A_0.ᜈ().ᜀ(i).dpy().ᜁ() as sprᾭ;
-                if ((lastTab != null) && (lastTab.cfu.ᜁ() == Spire.Layouting.TabJustification.Decimal))
+                if ((lastTab != null) && (lastTab.cfu.ᜁ() == WelriTec.Documents.TabJustification.Decimal))
                 {
                     spr᪃ item = A_0.ᜈ().ᜀ(i);
                     RectangleF rect = item.dpv();
@@ -288,7 +288,7 @@ internal partial class spr᪼ : cj, IDisposable
                 RectangleF rect = item.dpv();
                 item.ᜁ(new RectangleF(rect.X + A_4, rect.Y, rect.Width, rect.Height));
             }
-            else if ((item.dpq() == Spire.Layouting.TabJustification.Decimal) && !(item.dpy().ᜁ() is sprᾭ) && A_2)
+            else if ((item.dpq() == WelriTec.Documents.TabJustification.Decimal) && !(item.dpy().ᜁ() is sprᾭ) && A_2)
             {
                 RectangleF rect = item.dpv();
                 item.ᜁ(new RectangleF(rect.X + A_4, rect.Y, rect.Width, rect.Height));

@@ -48,7 +48,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase
 				return;
 			}
 
-			csv = Spire.Layouting.LayoutState.Unknown;
+			csv = global::LayoutState.Unknown;
 			covered = new System.Collections.Generic.List<System.Drawing.RectangleF>();
 			for (int i = hyi.Count - 1; i >= 0; i--)
 			{
@@ -126,7 +126,7 @@ internal partial class FrameLayoutEngine : TableLayoutBase
 				(float)ctl().smz(),
 				(float)(ctl().sna() - usedHeight)));
 
-		csv = Spire.Layouting.LayoutState.Unknown;
+		csv = global::LayoutState.Unknown;
 		covered = new System.Collections.Generic.List<System.Drawing.RectangleF>();
 		for (int i = hyi.Count - 1; i >= 0; i--)
 		{

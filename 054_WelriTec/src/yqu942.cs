@@ -41,12 +41,12 @@ internal class TabLayoutContainer : LayoutContainer, System.IDisposable {
         margin = value;
     }
 
-    public Spire.Layouting.TabLeader GetCurrentLeader()
+    public WelriTec.Documents.TabLeader GetCurrentLeader()
     {
         return CurrentStop.GetLeader();
     }
 
-    public Spire.Layouting.TabJustification GetCurrentJustification()
+    public WelriTec.Documents.TabJustification GetCurrentJustification()
     {
         return CurrentStop.GetJustification();
     }
@@ -94,7 +94,7 @@ internal class TabLayoutContainer : LayoutContainer, System.IDisposable {
 
                 if (index != TabStops.Count - 1)
                 {
-                    if (TabStops[index + 1].GetJustification() == Spire.Layouting.TabJustification.Bar)
+                    if (TabStops[index + 1].GetJustification() == WelriTec.Documents.TabJustification.Bar)
                     {
                         result = position;
                     }
@@ -109,7 +109,7 @@ internal class TabLayoutContainer : LayoutContainer, System.IDisposable {
                 break;
             }
 
-            if (!found && TabStops[0].GetJustification() != Spire.Layouting.TabJustification.Bar)
+            if (!found && TabStops[0].GetJustification() != WelriTec.Documents.TabJustification.Bar)
             {
                 result = TabStops[0].GetPosition();
                 CurrentStop = TabStops[0];
@@ -161,7 +161,7 @@ internal class TabLayoutContainer : LayoutContainer, System.IDisposable {
         }
     }
 
-    public void AddTabStop(float position, Spire.Layouting.TabJustification justification, Spire.Layouting.TabLeader leader)
+    public void AddTabStop(float position, WelriTec.Documents.TabJustification justification, WelriTec.Documents.TabLeader leader)
     {
         var newTab = new TabStop(position, justification, leader);
 
@@ -202,7 +202,7 @@ internal class TabLayoutContainer : LayoutContainer, System.IDisposable {
         if (!noTabsForInd)
         {
             if (placedFormat.FirstLineIndent < 0)
-                container.AddTabStop(indent + placedFormat.LeftIndent, Spire.Layouting.TabJustification.Left, Spire.Layouting.TabLeader.NoLeader);
+                container.AddTabStop(indent + placedFormat.LeftIndent, WelriTec.Documents.TabJustification.Left, WelriTec.Documents.TabLeader.NoLeader);
         }
 
         WelriTec.Interface.IParagraphStyle style = paragraph.GetStyle();
@@ -225,7 +225,7 @@ internal class TabLayoutContainer : LayoutContainer, System.IDisposable {
 
             if (tab.Position != 0 || tab.DeletePosition == 0)
             {
-                container.AddTabStop((tab.Position != 0 ? tab.Position : (tab.DeletePosition / scale)) + indent, (Spire.Layouting.TabJustification)tab.Justification, (Spire.Layouting.TabLeader)tab.TabLeader);
+                container.AddTabStop((tab.Position != 0 ? tab.Position : (tab.DeletePosition / scale)) + indent, (WelriTec.Documents.TabJustification)tab.Justification, (WelriTec.Documents.TabLeader)tab.TabLeader);
             }
 
             container.GetDocTabs().Add(tab);
@@ -272,15 +272,15 @@ internal class TabLayoutContainer : LayoutContainer, System.IDisposable {
 
             if (positionMatch)
             {
-                container.TabStops[matchIndex].SetJustification((Spire.Layouting.TabJustification)tab.Justification);
+                container.TabStops[matchIndex].SetJustification((WelriTec.Documents.TabJustification)tab.Justification);
                 container.TabStops[matchIndex].SetPosition((tab.Position != 0 ? tab.Position : (tab.DeletePosition / scale)) + indent);
-                container.TabStops[matchIndex].SetLeader((Spire.Layouting.TabLeader)tab.TabLeader);
+                container.TabStops[matchIndex].SetLeader((WelriTec.Documents.TabLeader)tab.TabLeader);
                 continue;
             }
 
             if (tab.Position != 0 || tab.DeletePosition == 0)
             {
-                container.AddTabStop((tab.Position != 0 ? tab.Position : (tab.DeletePosition / scale)) + indent, (Spire.Layouting.TabJustification)tab.Justification, (Spire.Layouting.TabLeader)tab.TabLeader);
+                container.AddTabStop((tab.Position != 0 ? tab.Position : (tab.DeletePosition / scale)) + indent, (WelriTec.Documents.TabJustification)tab.Justification, (WelriTec.Documents.TabLeader)tab.TabLeader);
                 container.GetDocTabs().Add(tab);
             }
         }
@@ -288,29 +288,29 @@ internal class TabLayoutContainer : LayoutContainer, System.IDisposable {
 
     internal class TabStop
     {
-        private Spire.Layouting.TabJustification justification;
+        private WelriTec.Documents.TabJustification justification;
 
-        private Spire.Layouting.TabLeader leader;
+        private WelriTec.Documents.TabLeader leader;
 
         private float position;
 
-        public Spire.Layouting.TabJustification GetJustification()
+        public WelriTec.Documents.TabJustification GetJustification()
         {
             return justification;
         }
 
-        public void SetJustification(Spire.Layouting.TabJustification value)
+        public void SetJustification(WelriTec.Documents.TabJustification value)
         {
             if (value != justification)
                 justification = value;
         }
 
-        public Spire.Layouting.TabLeader GetLeader()
+        public WelriTec.Documents.TabLeader GetLeader()
         {
             return leader;
         }
 
-        public void SetLeader(Spire.Layouting.TabLeader value)
+        public void SetLeader(WelriTec.Documents.TabLeader value)
         {
             if (value != leader) leader = value;
         }
@@ -326,11 +326,11 @@ internal class TabLayoutContainer : LayoutContainer, System.IDisposable {
                 position = value;
         }
 
-        internal TabStop() : this(0f, Spire.Layouting.TabJustification.Left, Spire.Layouting.TabLeader.NoLeader)
+        internal TabStop() : this(0f, WelriTec.Documents.TabJustification.Left, WelriTec.Documents.TabLeader.NoLeader)
         {
         }
 
-        internal TabStop(float position, Spire.Layouting.TabJustification justification, Spire.Layouting.TabLeader leader)
+        internal TabStop(float position, WelriTec.Documents.TabJustification justification, WelriTec.Documents.TabLeader leader)
         {
             this.position = position;
             this.justification = justification;
@@ -339,7 +339,7 @@ internal class TabLayoutContainer : LayoutContainer, System.IDisposable {
     }
 }
 
-internal class MailMergeSettings {
+internal class OdsoFieldMapData {
 
     private int recordNumber = 0;
 
@@ -353,13 +353,13 @@ internal class MailMergeSettings {
 
     private WelriTec.OdsoFieldMappingType mappingType = WelriTec.OdsoFieldMappingType.Null;
 
-    public MailMergeSettings()
+    public OdsoFieldMapData()
     {
     }
 
-    public MailMergeSettings Clone()
+    public OdsoFieldMapData Clone()
     {
-        return (MailMergeSettings)MemberwiseClone();
+        return (OdsoFieldMapData)MemberwiseClone();
     }
 
     public int GetRecordNumber()

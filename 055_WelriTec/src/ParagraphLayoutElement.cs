@@ -109,7 +109,7 @@ internal class ParagraphLayoutElement : FormatSettings
 
         if (!Continued)
         {
-            CurrentState = Spire.Layouting.LayoutState.NotFitted;
+            CurrentState = global::LayoutState.NotFitted;
             return;
         }
 
@@ -118,18 +118,18 @@ internal class ParagraphLayoutElement : FormatSettings
 
         if (keepTogether)
         {
-            CurrentState = Spire.Layouting.LayoutState.NotFitted;
+            CurrentState = global::LayoutState.NotFitted;
             return;
         }
 
         OriginalElement = item.Source();
-        CurrentState = Spire.Layouting.LayoutState.Splitted;
+        CurrentState = global::LayoutState.Splitted;
     }
 
     protected override void OnFitted(LayoutItem2 item)
     {
         CommitLayout(item);
-        CurrentState = Spire.Layouting.LayoutState.Fitted;
+        CurrentState = global::LayoutState.Fitted;
 
         FontMetricsProvider metrics = item.ElementLayout() as FontMetricsProvider;
         bool pageBreakAfter = metrics != null ? metrics.PageBreakAfter() : false;
@@ -137,7 +137,7 @@ internal class ParagraphLayoutElement : FormatSettings
         if (pageBreakAfter)
         {
             PageLayout.BreakPage();
-            CurrentState = Spire.Layouting.LayoutState.Breaked;
+            CurrentState = global::LayoutState.Breaked;
         }
     }
 

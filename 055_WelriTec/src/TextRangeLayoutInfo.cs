@@ -156,7 +156,7 @@ internal partial class sprᷞ : sprℬ
     {
         if (measureResult == null || !(size.Height <= ekc.ᜈ().Height))
         {
-            ejx = Spire.Layouting.LayoutState.NotFitted;
+            ejx = global::LayoutState.NotFitted;
             eke = size.Height > ekc.ᜈ().Height;
             return;
         }
@@ -211,7 +211,7 @@ internal partial class sprᷞ : sprℬ
             }
         }
 
-        ejx = Spire.Layouting.LayoutState.NotFitted;
+        ejx = global::LayoutState.NotFitted;
         size = ((sprℒ)measureResults[0]).ᜀ(eki());
         if (!ekc.ᜀ(size))
         {
@@ -219,7 +219,7 @@ internal partial class sprᷞ : sprℬ
         }
         ᜀ(size, (e)measureResults[0]);
         ejy = measureResults[1];
-        ejx = Spire.Layouting.LayoutState.Splitted;
+        ejx = global::LayoutState.Splitted;
     }
 
     internal bool ᜃ(string text)

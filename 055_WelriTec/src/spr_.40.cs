@@ -247,7 +247,7 @@ internal partial class sprᷞ : sprℬ
                 }
                 else
                 {
-                    ejx = Spire.Layouting.LayoutState.NotFitted;
+                    ejx = global::LayoutState.NotFitted;
                     this.eke = size.Height > ekc.ᜈ().Height;
                 }
             }
@@ -257,11 +257,11 @@ internal partial class sprᷞ : sprℬ
                 bool isFloating = (container != null) ? container.ckq() : false;
                 if (!isFloating || ekg().ᜉ())
                 {
-                    ejx = Spire.Layouting.LayoutState.Fitted;
+                    ejx = global::LayoutState.Fitted;
                 }
                 else
                 {
-                    ejx = Spire.Layouting.LayoutState.Breaked;
+                    ejx = global::LayoutState.Breaked;
                 }
             }
         }
@@ -309,7 +309,7 @@ internal partial class sprᷞ : sprℬ
             }
             else
             {
-                ejx = Spire.Layouting.LayoutState.NotFitted;
+                ejx = global::LayoutState.NotFitted;
                 this.eke = size.Height > ekc.ᜈ().Height;
             }
         }

@@ -134,7 +134,7 @@ internal partial class sprᷯ : sprℾ {
 		// NotFitted and the height overflow is recorded.
 		if (A_0 == null || !(A_1.Height <= emb.ᜈ().Height))
 		{
-			elw = Spire.Layouting.LayoutState.NotFitted;
+			elw = global::LayoutState.NotFitted;
 			float height = A_1.Height;
 			this.emd = height > emb.ᜈ().Height;
 			return;
@@ -191,7 +191,7 @@ internal partial class sprᷯ : sprℾ {
 				array[1] = new spr᭘(B_, array2[array2.Length - 1].TrimStart());
 			}
 		}
-		elw = Spire.Layouting.LayoutState.NotFitted;
+		elw = global::LayoutState.NotFitted;
 		A_1 = ((h)array[0]).ᜀ(emh());
 		// A measured size emb does not accept is clamped to the area width.
 		if (!emb.ᜀ(A_1))
@@ -200,7 +200,7 @@ internal partial class sprᷯ : sprℾ {
 		}
 		ᜀ(A_1, (e)array[0]);
 		elx = array[1];
-		elw = Spire.Layouting.LayoutState.Splitted;
+		elw = global::LayoutState.Splitted;
 	}
 
 	internal bool ᜃ(string A_0)

@@ -633,6 +633,8 @@ internal enum ImageFormat2 {
 internal enum SubscriptionFlags {
     None = 0,
     Option1 = 1,
+    // The one flag ImapFolderImpl's folder export tests: also walk the subfolders.
+    IncludeSubFolders = Option1,
 }
 internal interface IRefreshableStore : CharSink {
     void Refresh();

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class ArchiveIndex : IStorageRecord
+internal partial class ArchiveIndex : IStorageRecord
 {
 	private byte kind;
 

@@ -5,7 +5,7 @@ using System.Threading;
 #pragma warning disable 1591
 
 [System.Diagnostics.DebuggerStepThrough]
-internal class AsyncResultBase : IAsyncResult
+internal partial class AsyncResultBase : IAsyncResult
 {
     private const int StatePending = 0; // Incomplete
     private const int StateCompletedSynchronously = 1; // Completed Synchronously

@@ -22,7 +22,7 @@ internal class AttendeeCollection : System.Collections.ArrayList {
 			
 			// Each element is cast to CalendarProperty2, so a foreign element in the source
 			// throws.
-			this.AddProperty(item.asi());
+			this.AddProperty(item.Copy());
 		}
 	}
 	
@@ -55,7 +55,7 @@ internal class AttendeeCollection : System.Collections.ArrayList {
 				(CalendarProperty2)it.Current;
 
 			// Names match case-insensitively, and the first match in list order wins.
-			if(String.Compare(item.__n19581e27de7ced00ff1ce50b(), name, true) == 0)
+			if(String.Compare(item.GetName(), name, true) == 0)
 			{
 				return item;
 			}
@@ -77,7 +77,7 @@ internal class AttendeeCollection : System.Collections.ArrayList {
 				(CalendarProperty2)it.Current;
 			
 			if(
-				String.Compare(item.__n19581e27de7ced00ff1ce50b(),
+				String.Compare(item.GetName(),
 				name, true) == 0)
 			{
 				// The filtered collection holds the same item objects, not copies.
@@ -109,7 +109,7 @@ internal class AttendeeCollection : System.Collections.ArrayList {
 		for(int i = 0; i < this.Count; i++)
 		{
 			item = (CalendarProperty2)this[i];
-			if(item.__n19581e27de7ced00ff1ce50b() == name)
+			if(item.GetName() == name)
 			{
 				index = i;
 				result = item;
@@ -173,7 +173,7 @@ internal class AttendeeCollection : System.Collections.ArrayList {
 			string name = (string)parts[0];
 
 			parts.RemoveAt(0);
-			OptionList parameters = OptionList.__n5feceb66ffc86f38d952786c((string[])parts.ToArray(typeof(string)));
+			OptionList parameters = OptionList.Parse((string[])parts.ToArray(typeof(string)));
 
 			colon++; // Move past ':'
 

@@ -528,7 +528,7 @@ internal class BlockDecoder : RtfTokenizer
                 // 42 is kept even though it may not resolve. Other code pages that do not resolve
                 // fall back to the current code page. In active mode, 42 is not made the current
                 // control.
-                if (value != 42 && !CharsetResolver.wni(value, out encoding))
+                if (value != 42 && !CharsetResolver.TryGetEncoding(value, out encoding))
                 {
                     value = this.CodePage;
                 }

@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 /// Top page of a two-level chain: each entry in the block list addresses a level-1 builder, and
 /// each builder addresses up to 1021 data blocks of at most 8176 bytes.
 /// </summary>
-internal class BlockPage : IStorageRecord
+internal partial class BlockPage : IStorageRecord
 {
     public System.Collections.Generic.IList<AddressPair> Blocks()
     {

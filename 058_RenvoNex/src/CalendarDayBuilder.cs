@@ -26,7 +26,7 @@ internal partial class CalendarDayBuilder : DayPatternBase
     {
         ddc = position;
     }
-    internal override RecurrenceBase CreateCalendarDay()
+    internal override RecurrenceBase Build()
     {
         var result = new CalendarRecurrence2();
         result.SetCount(dcz());

@@ -20,8 +20,8 @@ internal class CalendarFile {
 		return (ProductIdProperty)FindProperty("PRODID");
 	}
 
-	public virtual MethodValues GetVersion() {
-		return (MethodValues)FindProperty("VERSION");
+	public virtual VersionProperty GetVersion() {
+		return (VersionProperty)FindProperty("VERSION");
 	}
 
 	public virtual CalendarScaleProperty GetCalendarScale() {
@@ -121,7 +121,7 @@ internal class CalendarFile {
 		// A CRLF right after '=' does not split, which keeps quoted-printable soft line breaks
 		// inside one line.
 		string[] lines = Regex.Split(text, "(?<!=)\r\n|\n");
-		PropertyList list = PropertyList.ParseOrganizer(lines);
+		PropertyList list = PropertyList.Parse(lines);
 		return (CalendarFile)ParseComponent(list);
 	}
 
@@ -133,7 +133,7 @@ internal class CalendarFile {
 		if (!((CalendarProperty)properties[0]).GetName().Equals(BeginMarker, StringComparison.OrdinalIgnoreCase))
 			throw new ArgumentException("\"BEGIN\" property should be at the first place in the properties");
 
-		string name = ((CalendarProperty)properties[0]).GetText();
+		string name = ((CalendarProperty)properties[0]).GetValue();
 		properties.RemoveAt(0);
 		var componentProperties = new PropertyList();
 		var children = new ExpandOptions();
@@ -144,7 +144,7 @@ internal class CalendarFile {
 				// A nested BEGIN is parsed recursively, and that call removes everything up to its
 				// own END.
 				children.Add(ParseComponent(properties));
-			} else if (property.GetName().Equals(EndMarker, StringComparison.OrdinalIgnoreCase) && property.GetText() == name) {
+			} else if (property.GetName().Equals(EndMarker, StringComparison.OrdinalIgnoreCase) && property.GetValue() == name) {
 				properties.RemoveAt(0);
 				break;
 			} else {

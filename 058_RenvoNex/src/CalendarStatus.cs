@@ -44,12 +44,12 @@ class CalendarStatus : CalendarProperty
         this.statusValue = A_1;
     }
 
-    protected internal override void __n5feceb66ffc86f38d952786c(string A_0)
+    protected internal override void SetValue(string A_0)
     {
         this.statusValue = A_0;
     }
 
-    protected internal override string __n5feceb66ffc86f38d952786c()
+    protected internal override string GetValue()
     {
         return this.statusValue;
     }

@@ -1,7 +1,7 @@
 /// <summary>
 /// CN parameter. The value is unquoted when it is built.
 /// </summary>
-internal class CommonNameParameter : ParameterBase, IPropertyValue
+internal class CommonNameParameter : ParameterBase, IPostalCode
 {
     private string commonName;
 
@@ -11,7 +11,7 @@ internal class CommonNameParameter : ParameterBase, IPropertyValue
         this.commonName = ValueEscaper.Unquote(value);
     }
 
-    protected internal override string __n5feceb66ffc86f38d952786c()
+    protected internal override string GetValue()
     {
         return this.commonName;
     }

@@ -7,6 +7,8 @@ using RenvoNex.Outlook;
 /// </summary>
 internal sealed class DailyPattern : RecurrencePatternBase, IOutlookRecurrencePattern
 {
+    private uint periodInMinutes;
+
     #region constructor
     /// <summary>
     /// Initializes a new instance of the DailyPattern class.
@@ -38,7 +40,7 @@ internal sealed class DailyPattern : RecurrencePatternBase, IOutlookRecurrencePa
     #endregion
     
     #region override internal methods
-    internal override void ReadPatternData(BinaryReader reader)
+    internal override void Load(BinaryReader reader)
     {
     }
 
@@ -47,7 +49,7 @@ internal sealed class DailyPattern : RecurrencePatternBase, IOutlookRecurrencePa
         // The occurrence count is cast to int, and the rule's interval is the period in whole
         // days.
         RecurrenceRule3 recur = new RecurrenceRule3("DAILY", (int)GetOccurrenceCount());
-        recur.SetInterval((int)Period);
+        recur.Interval = (int)Period;
 
         return recur;
     }

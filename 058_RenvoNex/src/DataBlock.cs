@@ -2,7 +2,7 @@
 /// A data block of at most 8176 bytes in the message store, with its location metadata and extra
 /// data.
 /// </summary>
-internal class DataBlock : IStorageRecord
+internal partial class DataBlock : IStorageRecord
 {
     private byte[] data;
 

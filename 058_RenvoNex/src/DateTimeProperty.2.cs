@@ -34,7 +34,7 @@ internal abstract class DateTimeProperty : CalendarProperty
         else
         {
             // A null record adds no value-type parameter but still clears the time zone below.
-            if (ComponentBase.NotEquals(value, null))
+            if (value != null)
             {
                 base.GetParameters().AddWithDescendants(IcalValueType.DateValue);
             }
@@ -77,7 +77,7 @@ internal abstract class DateTimeProperty : CalendarProperty
     {
         // TZID is removed even when the record is null or date-only, so turning UTC on or off
         // always drops any zone identifier.
-        if (ComponentBase.NotEquals(this.GetValueRecord(), null) && this.GetValueRecord() is DateTimeValue)
+        if (this.GetValueRecord() != null && this.GetValueRecord() is DateTimeValue)
         {
             ((DateTimeValue)this.GetValueRecord()).SetUtc(value);
         }
@@ -140,15 +140,15 @@ internal abstract class DateTimeProperty : CalendarProperty
         }
         // A zone on a date-only value throws NotSupportedException; a null record accepts the zone
         // and keeps it only in ZoneInfo.
-        if (ComponentBase.NotEquals(this.GetValueRecord(), null) && !(this.GetValueRecord() is DateTimeValue))
+        if (this.GetValueRecord() != null && !(this.GetValueRecord() is DateTimeValue))
         {
             throw new System.NotSupportedException("TimeZone can not applicable");
         }
-        if (ComponentBase.NotEquals(this.GetValueRecord(), null))
+        if (this.GetValueRecord() != null)
         {
             ((DateTimeValue)this.GetValueRecord()).SetTimeZone(value);
         }
-        new TimeZoneIdProperty(value.GetId());
+        new TimeZoneIdProperty(value.GetTZId());
         base.GetParameters().AddWithDescendants(base.GetParameter("TZID"));
     }
     internal override CalendarProperty Clone()

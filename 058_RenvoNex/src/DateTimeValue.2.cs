@@ -55,15 +55,15 @@ internal class DateTimeValue : DateValue
     }
     public DateTimeValue() : base()
     {
-        this.m_DT = new DateTimeProperty2(System.DateTime.Now, ParameterList2.GetLocal());
+        this.m_DT = new DateTimeProperty2(System.DateTime.Now, ParameterList2.Instance());
     }
     public DateTimeValue(System.DateTime dt) : base(dt)
     {
-        this.m_DT = new DateTimeProperty2(dt, ParameterList2.GetLocal());
+        this.m_DT = new DateTimeProperty2(dt, ParameterList2.Instance());
     }
     public DateTimeValue(System.DateTime dt, bool isUtc) : base(dt)
     {
-        this.m_DT = new DateTimeProperty2(dt, ParameterList2.GetLocal(), isUtc);
+        this.m_DT = new DateTimeProperty2(dt, ParameterList2.Instance(), isUtc);
     }
     public DateTimeValue(string value) : this(value, null)
     {
@@ -92,13 +92,13 @@ internal class DateTimeValue : DateValue
     /// </summary>
     public DateTimeValue(bool utcnow) : base()
     {
-        this.m_DT = new DateTimeProperty2(System.DateTime.Now, ParameterList2.GetLocal(), utcnow);
+        this.m_DT = new DateTimeProperty2(System.DateTime.Now, ParameterList2.Instance(), utcnow);
     }
-    public override string ToDateTimeString()
+    public override string ToString()
     {
         // Combines the base date text, a T, and the time text from the inner property, which
         // supplies the time portion.
-        System.Text.StringBuilder sb = new System.Text.StringBuilder(base.FormatDate());
+        System.Text.StringBuilder sb = new System.Text.StringBuilder(base.ToString());
         sb.Append('T');
         sb.Append(this.m_DT.ToString());
         return sb.ToString();

@@ -41,7 +41,7 @@ internal partial class DayOfWeekSetting : CalendarNode
         this.dayIndex = value;
     }
 
-    internal override RecurrenceBase BuildRule()
+    internal override RecurrenceBase Build()
     {
         CalendarRecurrence recurrence = new CalendarRecurrence();
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// iCalendar DESCRIPTION property; the value is stored as given, without change or checks.
 /// </summary>
-internal class DescriptionProperty : CalendarProperty, IPropertyValue
+internal class DescriptionProperty : CalendarProperty, IPostalCode
 {
     private string value;
 
@@ -13,21 +13,21 @@ internal class DescriptionProperty : CalendarProperty, IPropertyValue
     public DescriptionProperty(string value)
 		: base("DESCRIPTION")
 	{
-		__n5feceb66ffc86f38d952786c(value);
+		SetValue(value);
 	}
 
     public DescriptionProperty(ParameterList parameters, string value)
 		: base("DESCRIPTION", parameters)
 	{
-		__n5feceb66ffc86f38d952786c(value);
+		SetValue(value);
 	}
 
-    protected internal override void __n5feceb66ffc86f38d952786c(string value)
+    protected internal override void SetValue(string value)
 	{
 		this.value = value;
 	}
 
-    protected internal override string __n5feceb66ffc86f38d952786c()
+    protected internal override string GetValue()
 	{
 		return value;
 	}

@@ -37,7 +37,7 @@ internal class DtStartProperty : DateTimeProperty
     public DtStartProperty(DateValue value)
       : base("DTSTART")
     {
-        this.SetValue(value);
+        this.SetValueRecord(value);
     }
 
     /// <summary>
@@ -46,13 +46,13 @@ internal class DtStartProperty : DateTimeProperty
     public DtStartProperty(DateValue value, bool flag)
       : base("DTSTART")
     {
-        this.SetValue(value);
-        this.SetValue(flag);
+        this.SetValueRecord(value);
+        this.SetUtc(flag);
     }
 
     public DtStartProperty(ParameterList parameters, DateValue value)
       : base("DTSTART", parameters)
     {
-        this.SetValue(value);
+        this.SetValueRecord(value);
     }
 }

@@ -27,7 +27,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
     protected bool SpacingEnabled;
     protected bool IsValid = true;
     protected bool Wrapped;
-    private Cache cache;
+    private ValidateHandler cache;
     private bool namedEntities;
 
     /// <summary>
@@ -35,7 +35,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
     /// holds five times one line plus one, so a held back line and the text after it fit before an
     /// overflow flush.
     /// </summary>
-    public ElementWriter(HtmlEscapingWriter output, bool xhtml, bool htmlState, int lineThreshold, int lineThresholdMax, Cache nextSpace, bool asciiQuotes, bool cjk, bool addNewlines, System.IO.Stream arg)
+    public ElementWriter(HtmlEscapingWriter output, bool xhtml, bool htmlState, int lineThreshold, int lineThresholdMax, ValidateHandler nextSpace, bool asciiQuotes, bool cjk, bool addNewlines, System.IO.Stream arg)
     {
         SkipLeading = htmlState;
         Formatted = xhtml;
@@ -229,9 +229,9 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
             // Reads the pending spaces before writing, because WriteText uses them up. A space
             // that came before the tag is then put back as a break point after it.
             bool hadPendingSpaces = PendingSpaces != 0;
-            WriteText("<", CharsetKind.Default);
-            WriteText(tagName, CharsetKind.Default);
-            WriteText(">", CharsetKind.Default);
+            WriteText("<", CharsetKind.Unicode);
+            WriteText(tagName, CharsetKind.Unicode);
+            WriteText(">", CharsetKind.Unicode);
             if (hadPendingSpaces)
             {
                 ReflowLine(1);
@@ -247,7 +247,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
     {
         if (!LineBreakWritten)
         {
-            this.Output.__n5feceb66ffc86f38d952786c("\r\n");
+            this.Output.Write("\r\n");
         }
         this.NeedsNewline = false;
     }
@@ -260,7 +260,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
     {
         if (Position != 0 || PendingSpaces != 0)
         {
-            xoj();
+            WriteLineBreak();
         }
         this.NeedsNewline = true;
     }
@@ -279,26 +279,26 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
                     int i = 0;
                     while (i < Depth)
                     {
-                        this.Output.__n5feceb66ffc86f38d952786c('>');
+                        this.Output.Write('>');
                         i++;
                     }
                     if (Depth != 0 || Buffer[0] == '>' || Buffer[0] == ' ')
-                        this.Output.__n5feceb66ffc86f38d952786c(' ');
+                        this.Output.Write(' ');
                 }
                 // Only the part of the buffer not yet sent is written, and FlushedLength then
                 // catches up with Position.
                 if (Position > FlushedLength)
                 {
-                    this.Output.__n5feceb66ffc86f38d952786c(Buffer, 0, Position - FlushedLength,
+                    this.Output.Write(Buffer, 0, Position - FlushedLength,
                                                          escapeEnabled ? this : null);
                     this.FlushedLength = Position;
                 }
-                xoj();
+                WriteLineBreak();
             }
         }
         else if (Position != 0)
         {
-            xoj();
+            WriteLineBreak();
         }
         this.Output.Flush();
     }
@@ -320,7 +320,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
             case '\t':
             case '\r':
             case '\n':
-                WriteCodePoint(ch, CharsetKind.Default);
+                WriteCodePoint(ch, CharsetKind.Unicode);
                 return;
         }
 
@@ -363,7 +363,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         }
         if (s == null)
             s = "•";
-        WriteText(s, CharsetKind.Default);
+        WriteText(s, CharsetKind.Unicode);
     }
 
     public void SetTag(string tag)
@@ -394,12 +394,12 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         if ((width == 0 || width >= 8) && (height == 0 || height >= 8))
         {
             bool hadPendingSpaces = PendingSpaces != 0;
-            WriteText("[", CharsetKind.Default);
+            WriteText("[", CharsetKind.Unicode);
             if (name == null)
-                WriteText("X", CharsetKind.Default);
+                WriteText("X", CharsetKind.Unicode);
             else
-                WriteText(name, CharsetKind.Default);
-            WriteText("]", CharsetKind.Default);
+                WriteText(name, CharsetKind.Unicode);
+            WriteText("]", CharsetKind.Unicode);
             if (hadPendingSpaces)
                 ReflowLine(1);
         }
@@ -413,7 +413,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         {
             while (count != 0)
             {
-                WriteText("\u00A0", CharsetKind.Default);
+                WriteText("\u00A0", CharsetKind.Unicode);
                 count--;
             }
         }
@@ -425,14 +425,14 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
 
     public void WriteCodePoint(int codePoint, CharsetKind charset)
     {
-        if (charset != CharsetKind.Default)
+        if (charset != CharsetKind.Unicode)
         {
             WriteSymbol((char)codePoint, charset);
             return;
         }
         if (this.NeedsNewline)
         {
-            this.Output.__n5feceb66ffc86f38d952786c("\r\n");
+            this.Output.Write("\r\n");
             this.outputLength += 2;
             this.LineBreakWritten = true;
             this.NeedsNewline = false;
@@ -457,20 +457,20 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
                     int k = 0;
                     while (k < this.Depth)
                     {
-                        this.Output.__n5feceb66ffc86f38d952786c('>');
+                        this.Output.Write('>');
                         k++;
                     }
                     char a = this.Position == 0 ? PieceTable.ToHighSurrogate(codePoint) : this.Buffer[0];
                     if (this.Depth != 0 || a == '>' || a == ' ')
-                        this.Output.__n5feceb66ffc86f38d952786c(' ');
+                        this.Output.Write(' ');
                 }
                 if (this.Position != this.FlushedLength)
                 {
-                    this.Output.__n5feceb66ffc86f38d952786c(Buffer, 0, Position - FlushedLength,
+                    this.Output.Write(Buffer, 0, Position - FlushedLength,
                                                          escapeEnabled ? this : null);
                     this.FlushedLength = this.Position;
                 }
-                this.Output.__n5feceb66ffc86f38d952786c(codePoint, escapeEnabled ? this : null);
+                this.Output.Write(codePoint, escapeEnabled ? this : null);
                 this.FlushedLength += l;
             }
             this.Position += l;
@@ -489,18 +489,18 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
             this.Position += this.PendingSpaces;
             do
             {
-                this.Output.__n5feceb66ffc86f38d952786c(' ');
+                this.Output.Write(' ');
                 this.PendingSpaces--;
             }
             while (this.PendingSpaces != 0);
         }
-        this.Output.__n5feceb66ffc86f38d952786c(codePoint, escapeEnabled ? this : null);
+        this.Output.Write(codePoint, escapeEnabled ? this : null);
         this.Position += PieceTable.CodePointUnitCount(codePoint);
     }
 
     public void WriteText(string s, CharsetKind charset)
     {
-        if (charset != CharsetKind.Default)
+        if (charset != CharsetKind.Unicode)
         {
             int i = 0;
             while (i < s.Length)
@@ -512,7 +512,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         }
         if (this.NeedsNewline)
         {
-            this.Output.__n5feceb66ffc86f38d952786c("\r\n");
+            this.Output.Write("\r\n");
             this.outputLength += 2;
             this.LineBreakWritten = true;
             this.NeedsNewline = false;
@@ -524,12 +524,12 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
                 this.Position += this.PendingSpaces;
                 do
                 {
-                    this.Output.__n5feceb66ffc86f38d952786c(' ');
+                    this.Output.Write(' ');
                     this.PendingSpaces--;
                 }
                 while (this.PendingSpaces != 0);
             }
-            this.Output.__n5feceb66ffc86f38d952786c(s, escapeEnabled ? this : null);
+            this.Output.Write(s, escapeEnabled ? this : null);
             this.Position += s.Length;
             return;
         }
@@ -549,20 +549,20 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
                 int l = 0;
                 while (l < this.Depth)
                 {
-                    this.Output.__n5feceb66ffc86f38d952786c('>');
+                    this.Output.Write('>');
                     l++;
                 }
                 char d = this.Position == 0 ? s[0] : this.Buffer[0];
                 if (this.Depth != 0 || d == '>' || d == ' ')
-                    this.Output.__n5feceb66ffc86f38d952786c(' ');
+                    this.Output.Write(' ');
             }
             if (this.Position != this.FlushedLength)
             {
-                this.Output.__n5feceb66ffc86f38d952786c(Buffer, 0, Position - FlushedLength,
+                this.Output.Write(Buffer, 0, Position - FlushedLength,
                                                      escapeEnabled ? this : null);
                 this.FlushedLength = this.Position;
             }
-            this.Output.__n5feceb66ffc86f38d952786c(s, j, k,
+            this.Output.Write(s, j, k,
                                                  escapeEnabled ? this : null);
             this.FlushedLength += k;
         }
@@ -579,19 +579,19 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         // Fast path: unformatted default-charset text with no line break owed goes straight to the
         // output.
         if (!this.Formatted &&
-            !this.NeedsNewline && charset == CharsetKind.Default)
+            !this.NeedsNewline && charset == CharsetKind.Unicode)
         {
             if (this.PendingSpaces != 0)
             {
                 this.Position += this.PendingSpaces;
                 do
                 {
-                    this.Output.__n5feceb66ffc86f38d952786c(' ');
+                    this.Output.Write(' ');
                     this.PendingSpaces--;
                 }
                 while (this.PendingSpaces != 0);
             }
-            this.Output.__n5feceb66ffc86f38d952786c(cs, offset, length, escapeEnabled ? this : null);
+            this.Output.Write(cs, offset, length, escapeEnabled ? this : null);
             this.Position += length;
         }
         else
@@ -600,7 +600,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
 
     private void WriteCharsFormatted(char[] cs, int offset, int length, CharsetKind charset)
     {
-        if (charset != CharsetKind.Default)
+        if (charset != CharsetKind.Unicode)
         {
             int n = 0;
             while (n < length)
@@ -612,7 +612,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         }
         if (this.NeedsNewline)
         {
-            this.Output.__n5feceb66ffc86f38d952786c("\r\n");
+            this.Output.Write("\r\n");
             this.outputLength += 2;
             this.LineBreakWritten = true;
             this.NeedsNewline = false;
@@ -624,12 +624,12 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
                 this.Position += this.PendingSpaces;
                 do
                 {
-                    this.Output.__n5feceb66ffc86f38d952786c(' ');
+                    this.Output.Write(' ');
                     this.PendingSpaces--;
                 }
                 while (this.PendingSpaces != 0);
             }
-            this.Output.__n5feceb66ffc86f38d952786c(cs, offset, length,
+            this.Output.Write(cs, offset, length,
                                                  escapeEnabled ? this : null);
             this.Position += length;
             return;
@@ -650,20 +650,20 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
                 int i = 0;
                 while (i < this.Depth)
                 {
-                    this.Output.__n5feceb66ffc86f38d952786c('>');
+                    this.Output.Write('>');
                     i++;
                 }
                 char a = this.Position == 0 ? cs[offset] : this.Buffer[0];
                 if (this.Depth != 0 || a == '>' || a == ' ')
-                    this.Output.__n5feceb66ffc86f38d952786c(' ');
+                    this.Output.Write(' ');
             }
             if (this.Position != this.FlushedLength)
             {
-                this.Output.__n5feceb66ffc86f38d952786c(Buffer, 0, Position - FlushedLength,
+                this.Output.Write(Buffer, 0, Position - FlushedLength,
                                                      escapeEnabled ? this : null);
                 this.FlushedLength = this.Position;
             }
-            this.Output.__n5feceb66ffc86f38d952786c(cs, offset, length,
+            this.Output.Write(cs, offset, length,
                                                  escapeEnabled ? this : null);
             this.FlushedLength += length;
         }
@@ -709,13 +709,13 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
                         int k = 0;
                         while (k < Depth)
                         {
-                            this.Output.__n5feceb66ffc86f38d952786c('>');
+                            this.Output.Write('>');
                             k++;
                         }
                         if (Depth != 0 || Buffer[0] == '>' || Buffer[0] == ' ')
-                            this.Output.__n5feceb66ffc86f38d952786c(' ');
+                            this.Output.Write(' ');
                     }
-                    this.Output.__n5feceb66ffc86f38d952786c(
+                    this.Output.Write(
                         Buffer, 0, Position - FlushedLength,
                         escapeEnabled ? this : null);
                     this.FlushedLength = this.Position;
@@ -731,7 +731,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         {
             while (count != 0)
             {
-                WriteText("\t", CharsetKind.Default);
+                WriteText("\t", CharsetKind.Unicode);
                 count--;
             }
         }
@@ -785,11 +785,11 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
                 int i = 0;
                 while (i < this.Depth)
                 {
-                    this.Output.__n5feceb66ffc86f38d952786c('>');
+                    this.Output.Write('>');
                     i++;
                 }
                 if (Depth != 0 || Buffer[0] == '>' || Buffer[0] == ' ')
-                    this.Output.__n5feceb66ffc86f38d952786c(' ');
+                    this.Output.Write(' ');
             }
             // If the break lies inside the pending spaces, those spaces are moved into the buffer
             // up to the break. The buffer is flushed whenever it is full.
@@ -799,7 +799,7 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
                 {
                     if (this.Position - this.FlushedLength == this.Buffer.Length)
                     {
-                        this.Output.__n5feceb66ffc86f38d952786c(
+                        this.Output.Write(
                             Buffer, 0, Buffer.Length,
                             escapeEnabled ? this : null);
                         this.FlushedLength += Buffer.Length;
@@ -812,10 +812,10 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
             }
 
             int breakAt = this.PendingBreakPos + 1;
-            this.Output.__n5feceb66ffc86f38d952786c(Buffer, 0, breakAt - FlushedLength,
+            this.Output.Write(Buffer, 0, breakAt - FlushedLength,
                                                  escapeEnabled ? this : null);
             this.LineBreakWritten = true;
-            this.Output.__n5feceb66ffc86f38d952786c("\r\n");
+            this.Output.Write("\r\n");
             this.Wrapped = true;
             // LineBase keeps the columns already wrapped, so AlignTo can still work out tab stops
             // from the start of the line.
@@ -842,14 +842,14 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
                         int i = 0;
                         while (i < this.Depth)
                         {
-                            this.Output.__n5feceb66ffc86f38d952786c('>');
+                            this.Output.Write('>');
                             i++;
                         }
                         char first = this.Buffer[breakAt - flushed];
                         if (Depth != 0 || first == '>' || first == ' ')
-                            this.Output.__n5feceb66ffc86f38d952786c(' ');
+                            this.Output.Write(' ');
                     }
-                    this.Output.__n5feceb66ffc86f38d952786c(Buffer, breakAt - flushed, Position,
+                    this.Output.Write(Buffer, breakAt - flushed, Position,
                                                          escapeEnabled ? this : null);
                     this.FlushedLength = this.Position;
                 }
@@ -907,14 +907,14 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
                 int i = 0;
                 while (i < this.Depth)
                 {
-                    this.Output.__n5feceb66ffc86f38d952786c('>');
+                    this.Output.Write('>');
                     i++;
                 }
-                this.Output.__n5feceb66ffc86f38d952786c(' ');
+                this.Output.Write(' ');
             }
             do
             {
-                this.Output.__n5feceb66ffc86f38d952786c(' ');
+                this.Output.Write(' ');
                 this.Position++;
                 this.FlushedLength++;
                 this.PendingSpaces--;

@@ -43,7 +43,7 @@ internal struct EncodingInfo
         encodingName = name;
         // An unresolvable name is still kept as given, so EncodingName can be non-null while
         // TextEncoding is null.
-        if (name == null || !CharsetResolver.wni(name, out encoding))
+        if (name == null || !CharsetResolver.TryGetEncoding(name, out encoding))
         {
             encoding = null;
         }

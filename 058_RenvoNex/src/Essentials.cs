@@ -253,7 +253,7 @@ internal class TimeZoneUrlProperty : CalendarProperty
 	public TimeZoneUrlProperty(NamedNodeList A_0, string A_1)
 		: base("TZURL", A_0)
 	{
-		SetValueText(A_1);
+		SetValue(A_1);
 	}
 
 	public TimeZoneUrlProperty(Uri A_0)
@@ -268,13 +268,13 @@ internal class TimeZoneUrlProperty : CalendarProperty
 		url = A_1;
 	}
 
-	protected internal override void SetValueText(string A_0)
+	protected internal override void SetValue(string A_0)
 	{
 		// Only absolute URIs parse here; relative text throws.
 		url = new Uri(A_0);
 	}
 
-	protected internal override string GetValueText()
+	protected internal override string GetValue()
 	{
 		return url.ToString();
 	}
@@ -302,7 +302,7 @@ internal class RepeatProperty : CalendarProperty
 	public RepeatProperty(NamedNodeList A_0, string A_1)
 		: base("REPEAT", A_0)
 	{
-		SetValueText(A_1);
+		SetValue(A_1);
 	}
 
 	public RepeatProperty(int A_0)
@@ -317,13 +317,13 @@ internal class RepeatProperty : CalendarProperty
 		count = A_1;
 	}
 
-	protected internal override void SetValueText(string A_0)
+	protected internal override void SetValue(string A_0)
 	{
 		// Throws on text that is not an integer.
 		count = int.Parse(A_0);
 	}
 
-	protected internal override string GetValueText()
+	protected internal override string GetValue()
 	{
 		return Convert.ToString(GetCount());
 	}
@@ -356,7 +356,7 @@ internal class SentByParameter : TextProperty2
 		address = A_0;
 	}
 
-	protected internal override string GetValueText()
+	protected internal override string GetValue()
 	{
 		return address.ToString();
 	}
@@ -372,7 +372,7 @@ internal class FormatTypeParameter : TextProperty2
 		formatType = FieldCodec.Unquote(A_0);
 	}
 
-	protected internal override string GetValueText()
+	protected internal override string GetValue()
 	{
 		return formatType;
 	}
@@ -398,7 +398,7 @@ internal class DelegatedFromParameter : TextProperty2
 		address = A_0;
 	}
 
-	protected internal override string GetValueText()
+	protected internal override string GetValue()
 	{
 		return GetAddress().ToString();
 	}

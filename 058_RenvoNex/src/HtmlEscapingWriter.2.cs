@@ -38,12 +38,9 @@ internal abstract class HtmlEscapingWriter : ContainerReference, IDisposable
 	/// <summary>
 	/// Through the interface this always reports false, whatever the abstract IsActive returns.
 	/// </summary>
-	bool ContainerReference.IsActive
+	bool ContainerReference.IsFull()
 	{
-		get
-		{
-			return false;
-		}
+		return false;
 	}
 
 	/// <summary>
@@ -96,8 +93,8 @@ internal abstract class HtmlEscapingWriter : ContainerReference, IDisposable
 		}
 		else
 		{
-			buffer[0] = CharClass.jhq(codePoint);
-			buffer[1] = CharClass.jhf(codePoint);
+			buffer[0] = CharClassifier.ToHighSurrogate(codePoint);
+			buffer[1] = CharClassifier.ToLowSurrogate(codePoint);
 		}
 		// With a ContentWriter escaper, any code point outside these five becomes a numeric
 		// reference, e.g. 233 gives "&#233;". This bypasses the buffer just filled.

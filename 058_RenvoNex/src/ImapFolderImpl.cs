@@ -1846,7 +1846,7 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 			ImapMessageCollection messages = this.ListMessages();
 			foreach (ImapMessage message in messages)
 			{
-				outlookFolder.AddMessage(OutlookMessage2.ParseMessageWithOptions(this.FetchMessage(message.SequenceNumber), ResultOrder.Descending));
+				outlookFolder.AddMessage(OutlookMessage2.ParseMessageWithOptions(this.FetchMessage(message.SequenceNumber), ResultOrder.Unicode));
 			}
 		}
 		if ((options & SubscriptionFlags.IncludeSubFolders) != SubscriptionFlags.IncludeSubFolders)
@@ -1942,7 +1942,7 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 				// A message counts as present when the subjects match exactly and the dates agree
 				// in UTC. A server message with no date (DateTime.MinValue) matches any PST
 				// message with the same subject.
-				if (dateTime.ToUniversalTime() == outlookMessage.__n535fa30d7e25dd8a49f15367().ToUniversalTime() || imapMessage.Date == DateTime.MinValue)
+				if (dateTime.ToUniversalTime() == outlookMessage.GetSentTime().ToUniversalTime() || imapMessage.Date == DateTime.MinValue)
 				{
 					found = true;
 					break;
@@ -1952,7 +1952,7 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 			// with the Seen flag.
 			if (!found)
 			{
-				this.ReadMessageFromFolder(imapFolder.Name, MessageClassRegistry.GetInstance().FindHandler(outlookMessage.GetMessageClass()).__n5feceb66ffc86f38d952786c(outlookMessage));
+				this.ReadMessageFromFolder(imapFolder.Name, MessageClassRegistry.GetInstance().FindHandler(outlookMessage.GetMessageClass()).Convert(outlookMessage));
 			}
 		}
 		// Without SyncMessages the server is only added to. With it, server messages that have no
@@ -1972,7 +1972,7 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 					continue;
 				}
 				DateTime dateTime = imapMessage.Date;
-				if (dateTime.ToUniversalTime() == outlookMessage.__n535fa30d7e25dd8a49f15367().ToUniversalTime() || imapMessage.Date == DateTime.MinValue)
+				if (dateTime.ToUniversalTime() == outlookMessage.GetSentTime().ToUniversalTime() || imapMessage.Date == DateTime.MinValue)
 				{
 					found = true;
 					break;

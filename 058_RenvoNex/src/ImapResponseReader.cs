@@ -380,7 +380,7 @@ internal class ImapResponseReader
 
             if (!netStream.DataAvailable)
             {
-                throw new ImapException(ImapStatusCode.No);
+                throw new ImapException(ServiceOperation.No);
             }
         }
 
@@ -647,7 +647,7 @@ internal class ImapResponseReader
         {
             if (owner.currentCommand != command || owner.state == ReadState.Done)
             {
-                ado();
+                InvokeCallback();
                 return;
             }
 
@@ -669,7 +669,7 @@ internal class ImapResponseReader
         internal static ImapResponseLine[] EndOperation(IAsyncResult result)
         {
             AsyncReadOperation operation = (AsyncReadOperation)result;
-            operation.adp();
+            operation.WaitForCompletion();
             return (ImapResponseLine[])operation.responses.ToArray(typeof(ImapResponseLine));
         }
 
@@ -719,7 +719,7 @@ internal class ImapResponseReader
 
             if (error != null)
             {
-                operation.adn(error);
+                operation.InvokeCallback(error);
             }
         }
 
@@ -755,7 +755,7 @@ internal class ImapResponseReader
                     if (singleResponse)
                     {
                         owner.stream.WriteToBuffer(owner.byteBuffer, position, bytesRead - position);
-                        ado();
+                        InvokeCallback();
                         return false;
                     }
                 }
@@ -763,7 +763,7 @@ internal class ImapResponseReader
                 {
                     responses.Add(new ImapResponseLine(owner.tag, owner.tagType, owner.statusCode, line.ToString(0, line.Length - 2)));
                     owner.stream.WriteToBuffer(owner.byteBuffer, position, bytesRead - position);
-                    ado();
+                    InvokeCallback();
                     return false;
                 }
             }

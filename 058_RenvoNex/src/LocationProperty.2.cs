@@ -1,7 +1,7 @@
 /// <summary>
 /// Calendar property named LOCATION; the text is stored and returned unchanged.
 /// </summary>
-internal class LocationProperty : CalendarProperty, IPropertyValue
+internal class LocationProperty : CalendarProperty, IPostalCode
 {
     private string location;
 

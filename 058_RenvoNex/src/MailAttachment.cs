@@ -240,6 +240,10 @@ internal class MailAttachment : MsgEntryBase, IRemoteEntity
     }
 } // MailAttachment
 
+// The other rendering's copy of DailyRecurrencePattern (on its pattern base RecurrencePattern2, used by the
+// left-out OutlookRecurrenceCodec); the compiled copy is DailyRecurrencePattern.cs on RecurrencePatternBase
+// (RecurrenceRuleCodec's model). Kept out of the build as frame.cs keeps its PageFile copies.
+#if RENVONEX_RECURRENCE_PATTERN2_COPY
 internal sealed class DailyRecurrencePattern : RecurrencePattern2,
                                                 IOutlookRecurrencePattern
 {
@@ -277,3 +281,4 @@ internal sealed class DailyRecurrencePattern : RecurrencePattern2,
         return rule;
     }
 } // DailyRecurrencePattern
+#endif

@@ -659,25 +659,25 @@ internal partial class MailPart : IMailItem
         AsyncResultBase result = asyncResult as SendAsyncResult;
 
         // Only a SendAsyncResult created for this same instance is accepted.
-        if (result == null || result.adg() != this)
+        if (result == null || result.GetAsyncObject() != this)
         {
             throw new ArgumentException("The IAsyncResult object was not returned from the corresponding asynchronous method on this class.", "asyncResult");
         }
 
         // The ended flag is checked before it is set, so a second EndSend throws instead of
         // waiting again.
-        if (result.adl())
+        if (result.IsEndCalled())
         {
             throw new InvalidOperationException(string.Format("{0} can only be called once for each asynchronous operation.", "EndSend"));
         }
 
-        result.adp();
-        result.adk(true);
+        result.WaitForCompletion();
+        result.SetEndCalled(true);
 
         // A failure recorded by the asynchronous send is rethrown here, on the caller's thread.
-        if (result.adj() is Exception)
+        if (result.GetResult() is Exception)
         {
-            throw (Exception)result.adj();
+            throw (Exception)result.GetResult();
         }
     }
 

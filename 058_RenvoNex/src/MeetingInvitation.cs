@@ -265,7 +265,7 @@ internal sealed class MeetingInvitation : Attachment3
 		StandardTime standardTime = new StandardTime( standardProperties );
 		DaylightComponent daylightTime = new DaylightComponent( daylightProperties );
 		PropertyList timeZoneProperties = new PropertyList();
-		timeZoneProperties.AddProperty( new TimeZoneProperty( MeetingInvitation.GetTimeZoneId( timeZone ) ) );
+		timeZoneProperties.AddProperty( new RenvoNex.Outlook.TimeZoneProperty( MeetingInvitation.GetTimeZoneId( timeZone ) ) );
 		CalendarComponentList components = new CalendarComponentList();
 		components.TryAdd( standardTime );
 		components.TryAdd( daylightTime );
@@ -310,7 +310,7 @@ internal sealed class MeetingInvitation : Attachment3
 		alarmProperties.AddProperty( new DescriptionProperty( "REMINDER" ) );
 		// The reminder fires 15 minutes before the start.
 		TriggerProperty trigger = new TriggerProperty(new DurationValue("-PT15M"));
-		trigger.bfs().Add( ActionDisplayValue.tit );
+		trigger.GetParameters().Add( ActionDisplayValue.tit );
 		alarmProperties.AddProperty( trigger );
 		AlarmComponent alarm = new AlarmComponent(alarmProperties);
 		CalendarComponentList alarms = new CalendarComponentList();
@@ -325,8 +325,8 @@ internal sealed class MeetingInvitation : Attachment3
 			{
 				organizerName = this.organizer.DisplayName;
 			}
-			organizerProperty.bfs().Add( new CommonNameProperty( organizerName ) );
-			organizerProperty.__n5feceb66ffc86f38d952786c( string.Format( "MAILTO:{0}", 
+			organizerProperty.GetParameters().Add( new CommonNameProperty( organizerName ) );
+			organizerProperty.SetValue( string.Format( "MAILTO:{0}", 
 				this.organizer.Address ) );
 			eventProperties.AddProperty( organizerProperty );
 		}
@@ -337,7 +337,7 @@ internal sealed class MeetingInvitation : Attachment3
 				NamedNodeList parameters = new NamedNodeList();
 				parameters.Add( ReplyRole.pme );
 				parameters.Add( ParticipationStatusProperty.NeedsAction );
-				parameters.Add( RsvpProperty.Yes );
+				parameters.Add( RsvpProperty.True );
 				if( attendee.DisplayName.Length > 0 )
 				{
 					parameters.Add( 
@@ -358,10 +358,10 @@ internal sealed class MeetingInvitation : Attachment3
 		SummaryProperty summaryProperty = new SummaryProperty( this.subject );
 		eventProperties.AddProperty( summaryProperty );
 		StartDateProperty startProperty = new StartDateProperty( this.start );
-		startProperty.bfs().Add( new TimeZoneIdProperty( GetTimeZoneId( timeZone ) ) );
+		startProperty.GetParameters().Add( new TimeZoneIdProperty( GetTimeZoneId( timeZone ) ) );
 		eventProperties.AddProperty( startProperty );
 		DtEndProperty endProperty = new DtEndProperty( this.end );
-		endProperty.bfs().Add( new TimeZoneIdProperty( GetTimeZoneId( timeZone ) ) );
+		endProperty.GetParameters().Add( new TimeZoneIdProperty( GetTimeZoneId( timeZone ) ) );
 		eventProperties.AddProperty( endProperty );
 		// The UID is generated only once and then kept, so rebuilding the calendar does not change
 		// the meeting's identity.
@@ -549,17 +549,17 @@ internal sealed class MeetingInvitation : Attachment3
 		// status becomes cancelled and the summary gets a "Canceled" prefix.
 		if( calendarObject != null )
 		{
-			PropertyList properties = calendarObject.tjc();
+			PropertyList properties = calendarObject.GetPropertyList();
 			properties.RemoveByName( "METHOD" );
 			properties.AddProperty( CalendarMethod.Cancel );
-			CalendarComponent meeting = (CalendarComponent) calendarObject.__n4b227777d4dd1fc61c6f884f( "VEVENT" );
+			CalendarComponent meeting = (CalendarComponent) calendarObject.GetPropertyGroup( "VEVENT" );
 			if( meeting != null )
 			{
-				properties = meeting.fda();
+				properties = meeting.GetProperties();
 				properties.RemoveByName( "STATUS" );
 				properties.AddProperty( CalendarStatus.Cancelled );
 				SummaryProperty summary = (SummaryProperty) properties.FindByName( "SUMMARY" );
-				string title = summary.__n5feceb66ffc86f38d952786c();
+				string title = summary.GetValue();
 				if( title != null )
 				{
 					title = "Canceled: " + title;
@@ -568,7 +568,7 @@ internal sealed class MeetingInvitation : Attachment3
 				{
 					title = "Canceled";
 				}
-				summary.__n5feceb66ffc86f38d952786c( title );
+				summary.SetValue( title );
 				SequenceProperty oldSequence = (SequenceProperty) properties.RemoveByName( "SEQUENCE" );
 				// When a uid is given, the passed sequence and uid replace the old ones. Otherwise
 				// the old sequence is raised by one; for example, 0 becomes 1. With no old
@@ -581,20 +581,20 @@ internal sealed class MeetingInvitation : Attachment3
 				}
 				else if( oldSequence != null )
 				{
-					int sequenceNumber = int.Parse( oldSequence.__n5feceb66ffc86f38d952786c() );
+					int sequenceNumber = int.Parse( oldSequence.GetValue() );
 					properties.AddProperty( new SequenceProperty( sequenceNumber + 1 ) );
 				}
 				else
 				{
 					properties.AddProperty( new SequenceProperty( 1 ) );
 				}
-				PropertyList attendeeList = meeting.fdb( "ATTENDEE" );
+				PropertyList attendeeList = meeting.FindPropertyGroup( "ATTENDEE" );
 				// Attendees are told that no reply is expected.
 				for( int i = 0; i < attendeeList.Count; i++ )
 				{
 					AttendeeProperty attendee = (AttendeeProperty) attendeeList[ i ];
-					attendee.bfs().TakeByName( "RSVP" );
-					attendee.bfs().Add( RsvpProperty.No );
+					attendee.GetParameters().TakeByName( "RSVP" );
+					attendee.GetParameters().Add( RsvpProperty.False );
 				}
 				meeting.__nb17ef6d19c7a5b1ee83b907c().Clear();
 			}

@@ -108,7 +108,7 @@ internal partial class MimeBodyPart: MailPart, IDisposable {
 			}
 
 			state.failed = true;
-			state.completion.adn(error);
+			state.completion.InvokeCallback(error);
 		} else {
 			throw error;
 		}

@@ -11,21 +11,27 @@ internal sealed partial class MonthlyRecurrencePattern : RecurrencePatternBase, 
     /// Any interval that is a whole number of years (12, 24, ...) is reported as yearly, and so is
     /// 0, since 0 % 12 == 0.
     /// </summary>
-    public override OutlookRecurrenceFrequency __n4e07408562bedb8b60ce05c1()
+    public override OutlookRecurrenceFrequency Frequency
     {
-        if (fao % 12 == 0)
+        get
         {
-            return OutlookRecurrenceFrequency.Yearly;
+            if (fao % 12 == 0)
+            {
+                return OutlookRecurrenceFrequency.Yearly;
+            }
+            return OutlookRecurrenceFrequency.Monthly;
         }
-        return OutlookRecurrenceFrequency.Monthly;
     }
-    public override uint GetInterval()
+    public override uint Period
     {
-        return fao;
-    }
-    public override void __n5feceb66ffc86f38d952786c(uint interval)
-    {
-        fao = interval;
+        get
+        {
+            return fao;
+        }
+        set
+        {
+            fao = value;
+        }
     }
     public uint Sequence()
     {
@@ -39,19 +45,19 @@ internal sealed partial class MonthlyRecurrencePattern : RecurrencePatternBase, 
     /// Reads only the sequence value, as an unsigned 32-bit number; the interval must be set
     /// separately.
     /// </summary>
-    internal override void __n5feceb66ffc86f38d952786c(BinaryReader reader)
+    internal override void Load(BinaryReader reader)
     {
         fav = reader.ReadUInt32();
     }
-    internal override RecurrenceRule3 __n5feceb66ffc86f38d952786c()
+    internal override RecurrenceRule3 CreateRule()
     {
         // Intervals divisible by 12 become a yearly rule counted in years: 24 months gives YEARLY
         // with interval 2, 18 months stays MONTHLY with 18.
         string frequency = fao % 12 == 0 ? "YEARLY" : "MONTHLY";
-        var result = new RecurrenceRule3(frequency, (int)__n7902699be42c8a8e46fbbb45());
-        result.__n5feceb66ffc86f38d952786c((int)(fao % 12 == 0 ? fao / 12 : fao));
+        var result = new RecurrenceRule3(frequency, (int)GetOccurrenceCount());
+        result.Interval = (int)(fao % 12 == 0 ? fao / 12 : fao);
         // The sequence is cast to int, so values above int.MaxValue become negative.
-        result.__n3fdba35f04dc8c462986c992().bib((int)fav);
+        result.ByMonthDay.Add((int)fav);
         return result;
     }
 }

@@ -84,8 +84,8 @@ internal sealed partial class MsgPropertyWriter : ContentWriter
         Dictionary<Guid, int> dictionary = new Dictionary<Guid, int>();
         // Indices 1 and 2 are reserved for the two well-known GUIDs; any other GUID gets the next
         // free number from 3 and is written to the GUID stream.
-        dictionary.Add(WellKnownGuids.MessageStorageGuid, 1);
-        dictionary.Add(WellKnownGuids.AttachmentStorageGuid, 2);
+        dictionary.Add(PropertySetIds.MessagePropertySetId, 1);
+        dictionary.Add(PropertySetIds.AttachmentPropertySetId, 2);
         for (int i = 0; i < namedProperties.Count; i++)
         {
             PropertyItem2 property = namedProperties[i];
@@ -103,7 +103,7 @@ internal sealed partial class MsgPropertyWriter : ContentWriter
             // Bucket stream for numeric names, e.g. flags 0x8000 with GUID index 1 gives 4096 +
             // (0x8000 ^ 2) % 31.
             long streamId = 4096L + ((long)property.GetFlags() ^ (guidIndex << 1)) % 31L;
-            if (property.GetParameters() == AvailabilityState.Unicode)
+            if (property.GetParameters() == AvailabilityState.Value1) // string-named
             {
                 nameOrId = (uint)stringStream.Position;
                 byte[] bytes = System.Text.Encoding.Unicode.GetBytes(property.GetName() ?? string.Empty);
@@ -143,7 +143,7 @@ internal sealed partial class MsgPropertyWriter : ContentWriter
                 memoryStream.Seek(0L, SeekOrigin.End);
             }
 
-            memoryStream.Write(BitConverter.GetBytes((property.GetParameters() == AvailabilityState.Int32) ? property.GetFlags() : crc), 0, 4);
+            memoryStream.Write(BitConverter.GetBytes((property.GetParameters() == AvailabilityState.Value0) ? property.GetFlags() : crc), 0, 4);
             memoryStream.Write(kindBytes, 0, 2);
             memoryStream.Write(indexBytes, 0, 2);
         }

@@ -127,13 +127,13 @@ internal class ContactExporter : MessageConverter
             bodyHtmlEx.Append("<div>").Append(sb.ToString()).Append("</div>");
             bodyHtmlEx.Append(bodyHtml.Substring(tagEnd + 1));
 
-            mtnMsg.HtmlBody(bodyHtmlEx.ToString());
+            mtnMsg.SetDisplayName(bodyHtmlEx.ToString());
         }
         else
         {
             // Prepends the fields to the HTML body as it stands. When HtmlBody was null,
             // Append(null) adds nothing, so the body becomes the field block alone.
-            mtnMsg.HtmlBody(sb.Append(mtnMsg.HtmlBody).ToString());
+            mtnMsg.SetDisplayName(sb.Append(mtnMsg.HtmlBody()).ToString());
         }
     }
 
@@ -145,15 +145,15 @@ internal class ContactExporter : MessageConverter
     {
         MailMessage2 mtnmsg = this.Convert(src);
 
-        if (format == MessageFormat.Eml)
+        if (format == MessageFormat.GetMht())
         {
-            mtnmsg.Save(OutPutStream);
+            mtnmsg.WriteTo(OutPutStream);
         }
-        else if (format == MessageFormat.Mht)
+        else if (format == MessageFormat.GetEmlx())
         {
-            mtnmsg.Save(OutPutStream);
+            mtnmsg.WriteTo(OutPutStream);
         }
-        else if (format == MessageFormat.Msg)
+        else if (format == MessageFormat.GetEml())
         {
             throw new UnsupportedFormatException("Can not support saving to Msg format.");
         }

@@ -198,7 +198,7 @@ internal partial class NetworkRequest {
         internal int StateIndex = -1;
         internal int Port;
         internal string Path;
-        internal SendResult(NetworkRequest owner, string path, int port, AuthContext context, System.AsyncCallback callback, object state) : base(null, state, callback) {
+        internal SendResult(NetworkRequest owner, string path, int port, AuthContext context, System.AsyncCallback callback, object state) : base((object)null, state, callback) {
             Path = path;
             Port = port;
             Context = context;

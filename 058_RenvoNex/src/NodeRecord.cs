@@ -36,7 +36,7 @@ internal class NodeRecord
         _store = writer;
         _body = _store.GetFolder(_nodeId);
         // A node with no data address, no subnodes and no parent is treated as a corrupt file.
-        if (_body.Metadata().DataAddress().Value() == 0
+        if (_body.Metadata.Owner().Value == 0
             && _body.Metadata().SubnodeCount() == 0
             && _body.Metadata().ParentId() == 0)
             throw new CorruptionException("The file appears to be corrupted.");
@@ -356,9 +356,9 @@ internal class NodeRecord
     internal BlockHandle CreateNodeHandle(bool pad)
     {
         var data = _builder.Serialize(pad);
-        var handle = _store.PstFile.Allocate(data, true);
+        var handle = _store.PstFile.WriteBlock(data, true);
         var locator = new BlockLocator(handle, (ushort)data.Length, (ushort)2);
-        _store.PstFile.Register(locator);
+        _store.PstFile.PersistItem(locator);
         _body = _store.GetFolderByKey(handle.Id());
         if (_builder.BlockId == 0)
         {
@@ -395,9 +395,9 @@ internal class NodeRecord
     {
         if (address == null)
         {
-            return _body.Write(_nodeId, data, _store.PstFile);
+            return _body.WriteData(_nodeId, data, _store.PstFile);
         }
-        return _body.Write(_nodeId, address, data, _store.PstFile);
+        return _body.WriteData(_nodeId, address, data, _store.PstFile);
     }
 
     internal PropertyTag AppendEntry(byte[] entry)
@@ -429,13 +429,13 @@ internal class NodeRecord
         // table, and the caller receives its address through the out parameter.
         if (!_builder.CanFitBytes(entry.Length))
         {
-            var layout = _store.PstFile.Allocate(entry, null, ErrorCode2.Local);
+            var layout = _store.PstFile.CreateReference(entry, null, ErrorCode2.Local);
             IList<StreamLayout> layouts = new List<StreamLayout>();
             layouts.Add(layout);
             var table = new RecordTable(layouts);
-            var handle = _store.PstFile.Allocate(table);
+            var handle = _store.PstFile.SaveNode(table);
             address = handle.Id();
-            return new KeyResult(layout.Header().Id());
+            return new KeyResult(layout.Header.Id());
         }
         address = null;
         var tag = _builder.AddEntry(entry);
@@ -594,7 +594,7 @@ internal class NodeRecord
 
         if (_body is DataBlock && index == 0)
         {
-            return _body.Metadata().DataAddress();
+            return _body.Metadata.Owner();
         }
         if (_body is global::BlockBuilder)
         {

@@ -31,7 +31,13 @@ internal class OffsetTable
 		get { return count; }
 	}
 
-	public void AddEntry()
+	// The heap page map's cFree (read from byte 2, written after the count).
+	public ushort FreeCount()
+	{
+		return tag;
+	}
+
+	public void AddSlot()
 	{
 		count++;
 		// Grows by one slot and keeps the existing offsets; the new last slot starts at 0.

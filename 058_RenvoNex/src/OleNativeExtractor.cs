@@ -2,7 +2,7 @@ using System.IO;
 
 internal class OleNativeExtractor : OleObjectEmbedder
 {
-	public override byte[] Load2003Ole(ArchiveEntry ole10Stream, DocumentItemCollection streamList,
+	public override byte[] BuildStorage(ArchiveEntry ole10Stream, DocumentItemCollection streamList,
 									   StreamStorage mime2003DataProvide)
 	{
 		Stream fileStream = null;
@@ -10,9 +10,9 @@ internal class OleNativeExtractor : OleObjectEmbedder
 		byte[] oleObject = null;
 		foreach (ArchiveEntry stream in streamList)
 		{
-			if (string.Compare(stream.Name, "\u0001Ole10Native", true) != 0) continue;
+			if (string.Compare(stream.Name(), "\u0001Ole10Native", true) != 0) continue;
 			header = new byte[8];
-			fileStream = mime2003DataProvide.GetStream(stream.Name);
+			fileStream = mime2003DataProvide.GetStream(stream.Name());
 			fileStream.Seek(0, SeekOrigin.Begin);
 			fileStream.Read(header, 0, 6);
 			// Each empty loop skips one zero-terminated string; the loop also stops at end of
@@ -41,8 +41,8 @@ internal class OleNativeExtractor : OleObjectEmbedder
 		return oleObject;
 	}
 
-	public override DocumentFormat CommandLevel
+	public override DocumentFormat Options()
 	{
-		get { return DocumentFormat.S2003; }
+		return DocumentFormat.S2003;
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using RenvoNex.Outlook;
+using RenvoNex.Implementation.Parsing.Outlook.Mapi;
 
 /// <summary>
 /// A read-only view of a sticky note built from a message. Colour, size and position can be changed
@@ -27,12 +28,13 @@ internal sealed class OutlookNote : IMailAddressInfo
     /// </summary>
     internal OutlookNote(OutlookMessage2 message)
     {
-        this.date = message.GetDateTime();
-        this.color = (NoteColor)GetInt32(EncodingCode.NoteColor, message);
-        this.width = GetInt32(EncodingCode.NoteWidth, message);
-        this.height = GetInt32(EncodingCode.NoteHeight, message);
-        this.left = GetInt32(EncodingCode.NoteLeft, message);
-        this.top = GetInt32(EncodingCode.NoteTop, message);
+        // The note's creation time (the twin NoteImpl keeps the same value as creationTime).
+        message.TryGetDateTime(ConstantTable.PR_CREATION_TIME, ref this.date);
+        this.color = (NoteColor)GetInt32((EncodingCode)OutlookNamedPropertyId.NoteColor, message);
+        this.width = GetInt32((EncodingCode)OutlookNamedPropertyId.NoteWidth, message);
+        this.height = GetInt32((EncodingCode)OutlookNamedPropertyId.NoteHeight, message);
+        this.left = GetInt32((EncodingCode)OutlookNamedPropertyId.NoteX, message);
+        this.top = GetInt32((EncodingCode)OutlookNamedPropertyId.NoteY, message);
         this.subject = message.GetSubject();
         this.htmlBody = message.GetRichText();
         this.messageClass = message.GetMessageClass();

@@ -110,7 +110,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
                 // state is dropped.
                 if (walker.CanAdvance()) {
                     int depth = Session.Output.Depth();
-                    walker.__n5feceb66ffc86f38d952786c(CharsetResolver.wni(depth));
+                    walker.__n5feceb66ffc86f38d952786c(CharsetResolver.GetEncoding(depth));
                 }
                 break;
         }

@@ -65,7 +65,7 @@ internal partial class Priority : CalendarProperty
     /// Text.
     /// </summary>
     /// <param name="text">The text.</param>
-    protected internal override void SetFromText(string text)
+    protected internal override void SetValue(string text)
     {
         this._priority = int.Parse(text);
     }
@@ -74,7 +74,7 @@ internal partial class Priority : CalendarProperty
     /// Text of this instance.
     /// </summary>
     /// <returns></returns>
-    protected internal override string GetAsText()
+    protected internal override string GetValue()
     {
         // Writes the plain integer, so parsing this text again gives back the same value, for
         // example 5 becomes "5".

@@ -64,7 +64,7 @@ internal partial class Priority4 : CalendarProperty
     /// <summary>
     /// Sets the value from its string representation.
     /// </summary>
-    protected internal override void SetFromText(string value)
+    protected internal override void SetValue(string value)
     {
         // Parsing follows the same rules as the text constructor. On failure the field keeps its
         // previous value.
@@ -76,7 +76,7 @@ internal partial class Priority4 : CalendarProperty
     /// Gets a string representation of this instance.
     /// </summary>
 
-    protected internal override string ToText()
+    protected internal override string GetValue()
     {
         // Reads through GetValue, so "5" comes out for a stored 5 and negative numbers keep their
         // sign.

@@ -447,7 +447,7 @@ class PropertyWriter
 		System.Collections.Generic.List<NamedPropertyEntry> list = index.GetEntries();
 		nameTable.ApplyNames(list);
 		System.Collections.Generic.List<NamedPropertyEntry> list2 = new System.Collections.Generic.List<NamedPropertyEntry>();
-		foreach (NamedPropertyEntry msgProp in message.BuildPropertySet().GetNamedEntries())
+		foreach (NamedPropertyEntry msgProp in message.BuildPropertySet().GetItems())
 		{
 			list2.Add(msgProp);
 		}
@@ -455,7 +455,7 @@ class PropertyWriter
 		// Without this step the old and new tags would both be present.
 		foreach (NamedPropertyEntry msgProp3 in list2)
 		{
-			message.GetProperties().Remove(msgProp3.Tag());
+			message.GetEntries().Remove(msgProp3.Tag());
 		}
 		foreach (NamedPropertyEntry msgProp2 in list2)
 		{
@@ -468,7 +468,7 @@ class PropertyWriter
 					// property's Id(). Example: slot 2 gives high word 0x8002.
 					long num2 = ByteUtil.Combine((ushort)(32768 + entry.Index), (ushort)msgProp2.Id());
 					msgProp2.SetTag(num2);
-					message.GetProperties().Add(num2, msgProp2);
+					message.GetEntries().Add(num2, msgProp2);
 					found = true;
 					break;
 				}
@@ -478,7 +478,7 @@ class PropertyWriter
 				{
 					long num2 = ByteUtil.Combine((ushort)(32768 + entry.Index), (ushort)msgProp2.Id());
 					msgProp2.SetTag(num2);
-					message.GetProperties().Add(num2, msgProp2);
+					message.GetEntries().Add(num2, msgProp2);
 					found = true;
 					break;
 				}
@@ -503,7 +503,7 @@ class PropertyWriter
 			}
 			long num3 = ByteUtil.Combine((ushort)(32768 + num), (ushort)msgProp2.Id());
 			msgProp2.SetTag(num3);
-			message.GetProperties().Add(num3, msgProp2);
+			message.GetEntries().Add(num3, msgProp2);
 			num++;
 		}
 		// The count, index, GUID and name streams are added after CollectExistingProperties

@@ -24,7 +24,7 @@ internal class PstFile : IDisposable
 
   public ReplyMode2 Configuration()
   {
-    return this.pstStore.NodeStore().GetFormat();
+    return this.pstStore.NodeStore().Root;
   }
 
   public bool IsReadOnly()
@@ -308,7 +308,7 @@ internal class PstFile : IDisposable
       case MailboxRight.Inbox:
         // When table 1579 is absent, the loop is skipped and the method returns null, so the inbox
         // is then treated as not existing.
-        TnefWriter table = this.pstStore.NodeStore().OpenTable(new NodeId(1579U));
+        TnefWriter table = this.pstStore.NodeStore().CreatePropertyBuilder(new NodeId(1579U));
         if (table == null)
           break;
         TnefWriter.BlockReader reader = table.CreateBlockReader();
@@ -446,7 +446,7 @@ internal class PstFile : IDisposable
     OutlookFolder inbox = this.pstStore.CreateFolder(this.rootFolder, name, "IPF.Note");
     // The inbox is registered with the node store before the special folder links are copied onto
     // its properties.
-    this.pstStore.NodeStore().Update(inbox.Nid, true);
+    this.pstStore.NodeStore().WriteMessageProps(inbox.Nid, true);
     // Each special folder that already exists is linked from the new inbox, so folders created
     // earlier stay reachable from it.
     OutlookFolder folder = this.GetFolder(MailboxRight.Appointments);
@@ -469,8 +469,8 @@ internal class PstFile : IDisposable
       inbox.Properties.Add(ConstantTable.TaskEntryId, new PropertyValue(ConstantTable.TaskEntryId, folder.EntryId));
     // All properties are written back once at the end, and then the writer is flushed so the file
     // on disk holds the new folder.
-    this.pstStore.NodeStore().Update(inbox.Properties, inbox.Nid);
-    this.pstStore.NodeStore().GetWriter().Flush();
+    this.pstStore.NodeStore().SetProperties(inbox.Properties, inbox.Nid);
+    this.pstStore.NodeStore().PstFile.FixChecksums();
     return inbox;
   }
 
@@ -485,8 +485,8 @@ internal class PstFile : IDisposable
     // Deleted Items and Sent Items are recorded on the message store properties, which are written
     // back to node 33, and not on the root folder.
     this.messageStore.GetStore().Add(propertyTag, new PropertyValue(propertyTag, created.EntryId));
-    this.pstStore.NodeStore().Update(this.messageStore.GetStore(), new NodeId(33U));
-    this.pstStore.NodeStore().GetWriter().Flush();
+    this.pstStore.NodeStore().SetProperties(this.messageStore.GetStore(), new NodeId(33U));
+    this.pstStore.NodeStore().PstFile.FixChecksums();
     return created;
   }
 
@@ -497,14 +497,14 @@ internal class PstFile : IDisposable
     // The link is stored on folder 290 and, when an inbox exists, on the inbox too. This mirrors
     // how CreateInbox copies these links.
     root.Properties.Add(propertyTag, new PropertyValue(propertyTag, created.EntryId));
-    this.pstStore.NodeStore().Update(root.Properties, root.Nid);
+    this.pstStore.NodeStore().SetProperties(root.Properties, root.Nid);
     OutlookFolder inbox = this.GetFolder(MailboxRight.Inbox);
     if (inbox != null)
     {
       inbox.Properties.Add(propertyTag, new PropertyValue(propertyTag, created.EntryId));
-      this.pstStore.NodeStore().Update(inbox.Properties, inbox.Nid);
+      this.pstStore.NodeStore().SetProperties(inbox.Properties, inbox.Nid);
     }
-    this.pstStore.NodeStore().GetWriter().Flush();
+    this.pstStore.NodeStore().PstFile.FixChecksums();
     return created;
   }
 

@@ -226,11 +226,11 @@ internal class PstStore : System.IDisposable {
 			nameIdEntries = null;
 			nameIdStrings = null;
 			ContentReader reader = new ContentReader(messageNid, NodeStore().PstFile);
-			PropertyRecord record = reader.__n5feceb66ffc86f38d952786c();
+			PropertyRecord record = reader.ReadNextRecord();
 			// Each pass handles the record read at the top of the loop. A null record ends the
 			// loop through the while condition, and records without data are skipped.
 			while (record != null) {
-				record = reader.__n5feceb66ffc86f38d952786c();
+				record = reader.ReadNextRecord();
 				if (record == null || record.bhp() == null) {
 					continue;
 				}
@@ -529,7 +529,7 @@ internal class PstStore : System.IDisposable {
 			byte[] guidStream = null;
 			byte[] stringStream = null;
 			foreach (PropertyValue current in nameTable.Entries()) {
-				switch (current.__n6b51d431df5d7f141cbececc()) {
+				switch (current.TagHighWord()) {
 				case 2L:
 					guidStream = current.Data();
 					break;
@@ -720,7 +720,7 @@ internal class PstStore : System.IDisposable {
 						LoadMessageAttachments(embeddedNode.Root().SecondRegion, embedded);
 						LoadMessageRecipients(embeddedNode.Root().SecondRegion, embedded);
 						System.IO.MemoryStream stream = new System.IO.MemoryStream();
-						embedded.tnw(stream);
+						embedded.SaveToStream(stream);
 						EmbeddedMessage2 wrapper = new EmbeddedMessage2(source.Tag());
 						wrapper.CopyDataFrom(stream.ToArray());
 						foreach (PropertyValue entry in embedded.GetEntries().__n4b227777d4dd1fc61c6f884f()) {
@@ -812,9 +812,9 @@ internal class PstStore : System.IDisposable {
 			writer.CreateAttachmentStorage(count);
 			PayloadBuilder payload = new PayloadBuilder();
 			ContentReader reader = new ContentReader(messageKey, row.First(), NodeStore().PstFile);
-			PropertyRecord record = reader.__n5feceb66ffc86f38d952786c();
+			PropertyRecord record = reader.ReadNextRecord();
 			while (record != null) {
-				record = reader.__n5feceb66ffc86f38d952786c();
+				record = reader.ReadNextRecord();
 				if (record != null && record.bhp() != null) {
 					writer.WritePropertyRecord(record, storageName, payload);
 				}
@@ -994,19 +994,19 @@ internal class PstStore : System.IDisposable {
 	/// </summary>
 	private string GetStreamName(long tag, SocketOption type) {
 		switch (type) {
-		case SocketOption.Object:
-		case SocketOption.String8:
-		case SocketOption.Unicode:
-		case SocketOption.Binary:
-		case SocketOption.MultipleInt16:
-		case SocketOption.MultipleInt32:
-		case SocketOption.MultipleFloat:
-		case SocketOption.MultipleDouble:
-		case SocketOption.MultipleCurrency:
-		case SocketOption.MultipleAppTime:
-		case SocketOption.MultipleInt64:
-		case SocketOption.MultipleSystemTime:
-		case SocketOption.MultipleGuid:
+		case SocketOption.Option13: // Object
+		case SocketOption.Option30: // String8
+		case SocketOption.Option31: // Unicode
+		case SocketOption.Option258: // Binary
+		case SocketOption.Option4098: // MultipleInt16
+		case SocketOption.Option4099: // MultipleInt32
+		case SocketOption.Option4100: // MultipleFloat
+		case SocketOption.Option4101: // MultipleDouble
+		case SocketOption.Option4102: // MultipleCurrency
+		case SocketOption.Option4103: // MultipleAppTime
+		case SocketOption.Option4116: // MultipleInt64
+		case SocketOption.Option4160: // MultipleSystemTime
+		case SocketOption.Option4168: // MultipleGuid
 			return "__substg1.0_" + tag.ToString("X8");
 		default:
 			return string.Empty;

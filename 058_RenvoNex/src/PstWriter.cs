@@ -102,10 +102,10 @@ internal class PstWriter : IDisposable
 
         for (int index = 0, i = 0; i < bytes.Length; i++)
         {
-            nibbles.Values()[index] = (HourCode)(bytes[i] & 0x0F);
+            nibbles.Codes[index] = (HourCode)(bytes[i] & 0x0F);
             bytes[i] >>= 4;
             index++;
-            nibbles.Values()[index] = (HourCode)(bytes[i] & 0x0F);
+            nibbles.Codes[index] = (HourCode)(bytes[i] & 0x0F);
             bytes[i] >>= 4;
             index++;
         }
@@ -317,7 +317,7 @@ internal class PstWriter : IDisposable
     public ComponentKeyedCollection ParseProperties(TnefWriter writer, UIntPair pair)
     {
         var result = new ComponentKeyedCollection();
-        SearchFlags flags = SearchFlags.ReadWrite;
+        SearchFlags flags = SearchFlags.Flag2 | SearchFlags.Flag4; // readable + writable (6), the flags byte the .msg writers give a default-kind property
         byte[] table = writer.GetTableBytes(pair.First());
         ChildNodeEntry[] columns = writer.Header.Columns();
 
@@ -491,7 +491,7 @@ internal class PstWriter : IDisposable
         builder.AddEntry(header);
         builder.AddEntry(definition.ToBytes());
 
-        PstFile.WriteNode(builder.Serialize(false), new NodeId(nodeId), null, null);
+        PstFile.AddNode(builder.Serialize(false), new NodeId(nodeId), null, null);
     }
 
     public void WriteContentsTable(uint nodeId)
@@ -880,7 +880,7 @@ internal class PstWriter : IDisposable
         }
         else
         {
-            PstFile.WriteNode(builder.Serialize(false), nodeId, null, null);
+            PstFile.AddNode(builder.Serialize(false), nodeId, null, null);
         }
     }
 
@@ -1334,7 +1334,7 @@ internal class PstWriter : IDisposable
 
     private PropertyItem2 ReadPropertyItem(RecordStore store, ushort propertyType, uint propertyValue, long tag, StreamLayout layout)
     {
-        var flags = SearchFlags.ReadWrite;
+        var flags = SearchFlags.Flag2 | SearchFlags.Flag4; // readable + writable (6)
 
         byte[] data = this.ReadPropertyBytes(store, propertyType, propertyValue, layout);
 

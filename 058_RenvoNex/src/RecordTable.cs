@@ -169,9 +169,20 @@ internal class RecordTable : IStorageRecord
         get { return BorderStyle.SubnodeLeaf; }
     }
 
-    public EntryLocation Metadata()
+    public EntryLocation Metadata
     {
-        return location;
+        get { return location; }
+        set { location = value; }
+    }
+
+    public int ContentLength
+    {
+        get { return ByteSize(); }
+    }
+
+    public byte[] Padding
+    {
+        get { return rawData; }
     }
 
     public void RootNode(EntryLocation value)
@@ -190,10 +201,10 @@ internal class RecordTable : IStorageRecord
     }
 
     /// <summary>
-    /// Entries are saved only when the owning item can be shrunk to the raw data length (0 when no
-    /// raw data is set); otherwise nothing is written.
+    /// Entries are released only when the owning item can be shrunk to the raw data length (0 when no
+    /// raw data is set); otherwise nothing is released.
     /// </summary>
-    public void SaveEntries(DataStore store)
+    public void Release(DataStore store)
     {
         BlockLocator ownerLocator = store.GetItem(location.Owner());
         if (!store.TryShrinkItem(ownerLocator, location.FirstIndex(), (RawData() != null) ? RawData().Length : 0))
@@ -207,8 +218,24 @@ internal class RecordTable : IStorageRecord
                 StreamLayout current = enumerator.Current;
                 BlockLocator entryLocator = store.GetItem(current.FirstRegion);
                 IStorageRecord record = store.LoadPageNode(entryLocator);
-                record.Save(store);
+                record.Release(store);
             }
         }
+    }
+
+    // A subnode leaf holds no node data of its own.
+    BlockHandle IStorageRecord.WriteData(NodeId nodeId, byte[] data, DataStore store)
+    {
+        throw new System.NotSupportedException("A subnode block holds no node data.");
+    }
+
+    BlockHandle IStorageRecord.WriteData(NodeId nodeId, AddressPair blockId, byte[] data, DataStore store)
+    {
+        throw new System.NotSupportedException("A subnode block holds no node data.");
+    }
+
+    BlockHandle IStorageRecord.RemoveItem(int index, ushort itemSize, DataStore store)
+    {
+        throw new System.NotSupportedException("A subnode block holds no node data.");
     }
 }

@@ -98,16 +98,16 @@ internal abstract class RecurrenceBase
         RecurrenceRule3 rule = new RecurrenceRule3("YEARLY", recurrence.GetInterval());
         if (recurrence.GetUntil() > DateTime.MinValue)
         {
-            rule.__n5feceb66ffc86f38d952786c(new DateTimeValue(recurrence.GetUntil(), true));
+            rule.Until = new DateTimeValue(recurrence.GetUntil(), true);
         }
         if (recurrence.GetCount() > -1)
         {
-            rule.__n5feceb66ffc86f38d952786c(recurrence.GetCount());
+            rule.Count = recurrence.GetCount();
         }
         // A month cast to -1 or less means no month, and then no month entry is added.
         if ((int)recurrence.Month > -1)
         {
-            rule.__n4b227777d4dd1fc61c6f884f().bib((int)recurrence.Month);
+            rule.ByMonth.Add((int)recurrence.Month);
         }
         // Position 0 means every such weekday in the period. Without a set occurrence the day
         // entry carries no ordinal.
@@ -134,51 +134,51 @@ internal abstract class RecurrenceBase
             switch (day)
             {
                 case OutlookCalendarDay.Monday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rff, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rff, position));
                     break;
                 case OutlookCalendarDay.Tuesday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfg, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfg, position));
                     break;
                 case OutlookCalendarDay.Wednesday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfh, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfh, position));
                     break;
                 case OutlookCalendarDay.Thursday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfi, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfi, position));
                     break;
                 case OutlookCalendarDay.Friday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfj, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfj, position));
                     break;
                 case OutlookCalendarDay.Saturday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfk, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfk, position));
                     break;
                 case OutlookCalendarDay.Sunday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfe, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfe, position));
                     break;
                 // Group days replace the whole day list with a fixed set and put the occurrence in
                 // a separate set-position list instead of in an ordinal. For example, last weekday
                 // gives the weekdays MO to FR with position -1.
                 case OutlookCalendarDay.Day:
-                    rule.__n2c624232cdd221771294dfbb().Clear();
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("SU,MO,TU,WE,TH,FR,SA", 0));
+                    rule.ByDay.Clear();
+                    rule.ByDay.Add(new ByDayValue("SU,MO,TU,WE,TH,FR,SA", 0));
                     if ((int)recurrence.Occurrence > -1)
                     {
-                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.Occurrence != WeekOfMonth.Last ? (int)recurrence.Occurrence : -1);
+                        rule.BySetPosition.Add(recurrence.Occurrence != WeekOfMonth.Last ? (int)recurrence.Occurrence : -1);
                     }
                     break;
                 case OutlookCalendarDay.WeekDay:
-                    rule.__n2c624232cdd221771294dfbb().Clear();
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("MO,TU,WE,TH,FR", 0));
+                    rule.ByDay.Clear();
+                    rule.ByDay.Add(new ByDayValue("MO,TU,WE,TH,FR", 0));
                     if ((int)recurrence.Occurrence > -1)
                     {
-                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.Occurrence != WeekOfMonth.Last ? (int)recurrence.Occurrence : -1);
+                        rule.BySetPosition.Add(recurrence.Occurrence != WeekOfMonth.Last ? (int)recurrence.Occurrence : -1);
                     }
                     break;
                 case OutlookCalendarDay.WeekendDay:
-                    rule.__n2c624232cdd221771294dfbb().Clear();
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("SU,SA", 0));
+                    rule.ByDay.Clear();
+                    rule.ByDay.Add(new ByDayValue("SU,SA", 0));
                     if ((int)recurrence.Occurrence > -1)
                     {
-                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.Occurrence != WeekOfMonth.Last ? (int)recurrence.Occurrence : -1);
+                        rule.BySetPosition.Add(recurrence.Occurrence != WeekOfMonth.Last ? (int)recurrence.Occurrence : -1);
                     }
                     break;
             }
@@ -187,9 +187,9 @@ internal abstract class RecurrenceBase
         bool hasDayOfMonth = recurrence.DayOfMonth > 0 && recurrence.DayOfMonth <= 31;
         if (hasDayOfMonth)
         {
-            rule.__n3fdba35f04dc8c462986c992().bib(recurrence.DayOfMonth);
+            rule.ByMonthDay.Add(recurrence.DayOfMonth);
         }
-        rule.__n6b86b273ff34fce19d6b804e(RecurrenceBase.ToByDayValue(recurrence.GetWeekStart()).rfn());
+        rule.WeekStart = RecurrenceBase.ToByDayValue(recurrence.GetWeekStart()).rfn();
         return new RecurrenceRuleProperty(rule);
     }
 
@@ -202,11 +202,11 @@ internal abstract class RecurrenceBase
         RecurrenceRule3 rule = new RecurrenceRule3("MONTHLY", recurrence.GetInterval());
         if (recurrence.GetUntil() > DateTime.MinValue)
         {
-            rule.__n5feceb66ffc86f38d952786c(new DateTimeValue(recurrence.GetUntil(), true));
+            rule.Until = new DateTimeValue(recurrence.GetUntil(), true);
         }
         if (recurrence.GetCount() > -1)
         {
-            rule.__n5feceb66ffc86f38d952786c(recurrence.GetCount());
+            rule.Count = recurrence.GetCount();
         }
         // This changes the caller's object. Whatever week start was set before, the WKST written
         // below is always Monday.
@@ -215,7 +215,7 @@ internal abstract class RecurrenceBase
         bool hasDayOfMonth = recurrence.GetStartOffset() > 0 && recurrence.GetStartOffset() <= 31;
         if (hasDayOfMonth)
         {
-            rule.__n3fdba35f04dc8c462986c992().bib(recurrence.GetStartOffset());
+            rule.ByMonthDay.Add(recurrence.GetStartOffset());
         }
         if (recurrence.GetDayValue() > -1)
         {
@@ -239,55 +239,55 @@ internal abstract class RecurrenceBase
             switch (day)
             {
                 case OutlookCalendarDay.Monday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rff, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rff, position));
                     break;
                 case OutlookCalendarDay.Tuesday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfg, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfg, position));
                     break;
                 case OutlookCalendarDay.Wednesday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfh, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfh, position));
                     break;
                 case OutlookCalendarDay.Thursday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfi, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfi, position));
                     break;
                 case OutlookCalendarDay.Friday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfj, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfj, position));
                     break;
                 case OutlookCalendarDay.Saturday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfk, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfk, position));
                     break;
                 case OutlookCalendarDay.Sunday:
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue(ByDayValue.rfe, position));
+                    rule.ByDay.Add(new ByDayValue(ByDayValue.rfe, position));
                     break;
                 // Group days clear the day list and carry the occurrence as a set position, not as
                 // a weekday ordinal.
                 case OutlookCalendarDay.Day:
-                    rule.__n2c624232cdd221771294dfbb().Clear();
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("SU,MO,TU,WE,TH,FR,SA", 0));
+                    rule.ByDay.Clear();
+                    rule.ByDay.Add(new ByDayValue("SU,MO,TU,WE,TH,FR,SA", 0));
                     if ((int)recurrence.GetWeekStart2() > -1)
                     {
-                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.GetWeekStart2() != WeekOfMonth.Last ? (int)recurrence.GetWeekStart2() : -1);
+                        rule.BySetPosition.Add(recurrence.GetWeekStart2() != WeekOfMonth.Last ? (int)recurrence.GetWeekStart2() : -1);
                     }
                     break;
                 case OutlookCalendarDay.WeekDay:
-                    rule.__n2c624232cdd221771294dfbb().Clear();
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("MO,TU,WE,TH,FR", 0));
+                    rule.ByDay.Clear();
+                    rule.ByDay.Add(new ByDayValue("MO,TU,WE,TH,FR", 0));
                     if ((int)recurrence.GetWeekStart2() > -1)
                     {
-                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.GetWeekStart2() != WeekOfMonth.Last ? (int)recurrence.GetWeekStart2() : -1);
+                        rule.BySetPosition.Add(recurrence.GetWeekStart2() != WeekOfMonth.Last ? (int)recurrence.GetWeekStart2() : -1);
                     }
                     break;
                 case OutlookCalendarDay.WeekendDay:
-                    rule.__n2c624232cdd221771294dfbb().Clear();
-                    rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("SU,SA", 0));
+                    rule.ByDay.Clear();
+                    rule.ByDay.Add(new ByDayValue("SU,SA", 0));
                     if ((int)recurrence.GetWeekStart2() > -1)
                     {
-                        rule.__n5feceb66ffc86f38d952786c().bib(recurrence.GetWeekStart2() != WeekOfMonth.Last ? (int)recurrence.GetWeekStart2() : -1);
+                        rule.BySetPosition.Add(recurrence.GetWeekStart2() != WeekOfMonth.Last ? (int)recurrence.GetWeekStart2() : -1);
                     }
                     break;
             }
         }
-        rule.__n6b86b273ff34fce19d6b804e(RecurrenceBase.ToByDayValue(recurrence.GetWeekStart()).rfn());
+        rule.WeekStart = RecurrenceBase.ToByDayValue(recurrence.GetWeekStart()).rfn();
         return new RecurrenceRuleProperty(rule);
     }
 
@@ -299,12 +299,12 @@ internal abstract class RecurrenceBase
         RecurrenceRule3 rule = new RecurrenceRule3("WEEKLY", recurrence.GetInterval());
         if (recurrence.GetUntil() > DateTime.MinValue)
         {
-            rule.__n5feceb66ffc86f38d952786c(new DateTimeValue(recurrence.GetUntil(), true));
+            rule.Until = new DateTimeValue(recurrence.GetUntil(), true);
         }
         bool hasCount = recurrence.GetCount() > -1;
         if (hasCount)
         {
-            rule.__n5feceb66ffc86f38d952786c(recurrence.GetCount());
+            rule.Count = recurrence.GetCount();
         }
         // A null or empty day array adds no days.
         bool hasDays = recurrence.Days != null && recurrence.Days.Length > 0;
@@ -316,44 +316,44 @@ internal abstract class RecurrenceBase
                 switch (day)
                 {
                     case OutlookCalendarDay.Monday:
-                        rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rff);
+                        rule.ByDay.Add(ByDayValue.rff);
                         break;
                     case OutlookCalendarDay.Tuesday:
-                        rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfg);
+                        rule.ByDay.Add(ByDayValue.rfg);
                         break;
                     case OutlookCalendarDay.Wednesday:
-                        rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfh);
+                        rule.ByDay.Add(ByDayValue.rfh);
                         break;
                     case OutlookCalendarDay.Thursday:
-                        rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfi);
+                        rule.ByDay.Add(ByDayValue.rfi);
                         break;
                     case OutlookCalendarDay.Friday:
-                        rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfj);
+                        rule.ByDay.Add(ByDayValue.rfj);
                         break;
                     case OutlookCalendarDay.Saturday:
-                        rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfk);
+                        rule.ByDay.Add(ByDayValue.rfk);
                         break;
                     case OutlookCalendarDay.Sunday:
-                        rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfe);
+                        rule.ByDay.Add(ByDayValue.rfe);
                         break;
                     // A group day clears any single days added before it in the loop. Days listed
                     // after it are still appended.
                     case OutlookCalendarDay.Day:
-                        rule.__n2c624232cdd221771294dfbb().Clear();
-                        rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("SU,MO,TU,WE,TH,FR,SA", 0));
+                        rule.ByDay.Clear();
+                        rule.ByDay.Add(new ByDayValue("SU,MO,TU,WE,TH,FR,SA", 0));
                         break;
                     case OutlookCalendarDay.WeekDay:
-                        rule.__n2c624232cdd221771294dfbb().Clear();
-                        rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("MO,TU,WE,TH,FR", 0));
+                        rule.ByDay.Clear();
+                        rule.ByDay.Add(new ByDayValue("MO,TU,WE,TH,FR", 0));
                         break;
                     case OutlookCalendarDay.WeekendDay:
-                        rule.__n2c624232cdd221771294dfbb().Clear();
-                        rule.__n2c624232cdd221771294dfbb().mfx(new ByDayValue("SU,SA", 0));
+                        rule.ByDay.Clear();
+                        rule.ByDay.Add(new ByDayValue("SU,SA", 0));
                         break;
                 }
             }
         }
-        rule.__n6b86b273ff34fce19d6b804e(RecurrenceBase.ToByDayValue(recurrence.GetWeekStart()).rfn());
+        rule.WeekStart = RecurrenceBase.ToByDayValue(recurrence.GetWeekStart()).rfn();
         return new RecurrenceRuleProperty(rule);
     }
 
@@ -364,20 +364,20 @@ internal abstract class RecurrenceBase
     internal static RecurrenceRuleProperty ConvertDaily(WeeklyPattern recurrence)
     {
         RecurrenceRule3 rule = new RecurrenceRule3("DAILY", recurrence.GetInterval());
-        rule.__n5feceb66ffc86f38d952786c("DAILY");
+        rule.Frequency = "DAILY";
         // Unlike the other converters, this one compares with != rather than >, so it behaves the
         // same for every Until except MinValue.
         bool hasUntil = recurrence.GetUntil() != DateTime.MinValue;
         if (hasUntil)
         {
-            rule.__n5feceb66ffc86f38d952786c(new DateTimeValue(recurrence.GetUntil(), true));
+            rule.Until = new DateTimeValue(recurrence.GetUntil(), true);
         }
         bool hasCount = recurrence.GetCount() > -1;
         if (hasCount)
         {
-            rule.__n5feceb66ffc86f38d952786c(recurrence.GetCount());
+            rule.Count = recurrence.GetCount();
         }
-        rule.__n6b86b273ff34fce19d6b804e(RecurrenceBase.ToByDayValue(recurrence.GetWeekStart()).rfn());
+        rule.WeekStart = RecurrenceBase.ToByDayValue(recurrence.GetWeekStart()).rfn();
         return new RecurrenceRuleProperty(rule);
     }
 

@@ -143,15 +143,15 @@ internal sealed class RecurrencePattern2
 		if (eventComponent == null)
 		{
 			eventComponent = new EventComponent();
-			calendar.GetComponents().rmw(eventComponent);
+			calendar.GetComponents().TryAdd(eventComponent);
 		}
-		PropertyList properties = eventComponent.fdu();
-		RecurrenceRule3 recurrence = rule.__n5feceb66ffc86f38d952786c();
+		PropertyList properties = eventComponent.GetProperties();
+		RecurrenceRule3 recurrence = rule.CreateRule();
 		// Only a rule ending on a date gets the end date attached; other end types are written
 		// unchanged.
-		if (rule.__n19581e27de7ced00ff1ce50b() == RenvoNex.Outlook.OutlookRecurrenceEndType.EndAfterDate)
+		if (rule.GetEndType() == RenvoNex.Outlook.OutlookRecurrenceEndType.EndAfterDate)
 		{
-			recurrence.__n5feceb66ffc86f38d952786c(new DateValue(endDate));
+			recurrence.Until = new DateValue(endDate);
 		}
 		properties.AddProperty(new RecurrenceRuleProperty(recurrence));
 	}

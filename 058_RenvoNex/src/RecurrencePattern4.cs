@@ -5,7 +5,7 @@ internal sealed partial class RecurrencePattern4 : RecurrencePatternBase, RenvoN
 		Frequency = RenvoNex.Outlook.OutlookRecurrenceFrequency.Monthly;
 	}
 
-	public override uint Interval
+	public override uint Period
 	{
 		get
 		{
@@ -76,72 +76,72 @@ internal sealed partial class RecurrencePattern4 : RecurrencePatternBase, RenvoN
 		weekOfMonthValue = (WeekOfMonth)reader.ReadUInt32();
 	}
 
-	internal override RecurrenceRule3 ToRule()
+	internal override RecurrenceRule3 CreateRule()
 	{
 		RecurrenceRule3 rule;
 		// An interval that is a whole number of years becomes a yearly rule; 24 months gives
 		// YEARLY with interval 2, while 18 months stays MONTHLY with interval 18.
 		if (interval % 12 == 0)
 		{
-			rule = new RecurrenceRule3("YEARLY", (int)__n7902699be42c8a8e46fbbb45());
-			rule.__n5feceb66ffc86f38d952786c((int)(interval / 12));
+			rule = new RecurrenceRule3("YEARLY", (int)GetOccurrenceCount());
+			rule.Interval = (int)(interval / 12);
 		}
 		else
 		{
-			rule = new RecurrenceRule3("MONTHLY", (int)__n7902699be42c8a8e46fbbb45());
-			rule.__n5feceb66ffc86f38d952786c((int)interval);
+			rule = new RecurrenceRule3("MONTHLY", (int)GetOccurrenceCount());
+			rule.Interval = (int)interval;
 		}
 		// Each of the seven low bits adds one weekday; higher bits are ignored.
 		if (((int)flags & 1) > 0)
 		{
-			rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfe);
+			rule.ByDay.Add(ByDayValue.rfe);
 		}
 		if (((int)flags & 2) > 0)
 		{
-			rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rff);
+			rule.ByDay.Add(ByDayValue.rff);
 		}
 		if (((int)flags & 4) > 0)
 		{
-			rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfg);
+			rule.ByDay.Add(ByDayValue.rfg);
 		}
 		if (((int)flags & 8) > 0)
 		{
-			rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfh);
+			rule.ByDay.Add(ByDayValue.rfh);
 		}
 		if (((int)flags & 0x10) > 0)
 		{
-			rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfi);
+			rule.ByDay.Add(ByDayValue.rfi);
 		}
 		if (((int)flags & 0x20) > 0)
 		{
-			rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfj);
+			rule.ByDay.Add(ByDayValue.rfj);
 		}
 		if (((int)flags & 0x40) > 0)
 		{
-			rule.__n2c624232cdd221771294dfbb().mfx(ByDayValue.rfk);
+			rule.ByDay.Add(ByDayValue.rfk);
 		}
 		// A count of zero adds no count to the rule.
 		if (OccurrenceCount != 0)
 		{
-			rule.__n4b227777d4dd1fc61c6f884f().bib(OccurrenceCount);
+			rule.ByMonth.Add(OccurrenceCount);
 		}
 		// Values other than these five add no position.
 		switch (WeekOfMonthValue)
 		{
-		case WeekOfMonth.rfo:
-			rule.__n5feceb66ffc86f38d952786c().bib(1);
+		case WeekOfMonth.First:
+			rule.BySetPosition.Add(1);
 			break;
-		case WeekOfMonth.rfp:
-			rule.__n5feceb66ffc86f38d952786c().bib(2);
+		case WeekOfMonth.Second:
+			rule.BySetPosition.Add(2);
 			break;
-		case WeekOfMonth.rfq:
-			rule.__n5feceb66ffc86f38d952786c().bib(3);
+		case WeekOfMonth.Third:
+			rule.BySetPosition.Add(3);
 			break;
-		case WeekOfMonth.rfr:
-			rule.__n5feceb66ffc86f38d952786c().bib(4);
+		case WeekOfMonth.Fourth:
+			rule.BySetPosition.Add(4);
 			break;
-		case WeekOfMonth.rfs:
-			rule.__n5feceb66ffc86f38d952786c().bib(-1);
+		case WeekOfMonth.Last:
+			rule.BySetPosition.Add(-1);
 			break;
 		}
 		return rule;

@@ -134,7 +134,7 @@ internal static class RecurrenceRuleCodec
                     if (startDate != 1525252319)
                     {
                         DateTime firstDateTime = creationTime.AddMinutes(startDate);
-                        ((RecurrencePattern4)retVal).SetMonth(firstDateTime.Month);
+                        ((RecurrencePattern4)retVal).OccurrenceCount = firstDateTime.Month;
                     }
                 }
             }
@@ -150,7 +150,7 @@ internal static class RecurrenceRuleCodec
     /// <returns>Recurrence pattern</returns>
     internal static byte[] ConvertRecurrenceToBytes(EventComponent component)
     {
-        RecurrenceRuleProperty property = component.GetProperty("RRULE") as RecurrenceRuleProperty;
+        RecurrenceRuleProperty property = component.FindProperty("RRULE") as RecurrenceRuleProperty;
 
         if (null == property)
         {
@@ -203,9 +203,9 @@ internal static class RecurrenceRuleCodec
 
         // A weekly rule without BYDAY would encode an empty day mask, so the weekday of the first
         // occurrence is used in its place.
-        if (rp is WeeklyRecurrencePattern && ((WeeklyRecurrencePattern)rp).get_DaysOfWeek() == 0)
+        if (rp is WeeklyRecurrencePattern && ((WeeklyRecurrencePattern)rp).DaysOfWeek == 0)
         {
-            ((WeeklyRecurrencePattern)rp).SetDaysOfWeek(GetRpWeekDay(firstDateTime.DayOfWeek));
+            ((WeeklyRecurrencePattern)rp).DaysOfWeek = GetRpWeekDay(firstDateTime.DayOfWeek);
         }
 
         return GetRecurrencePattern(rp, firstDateTime, endDate);
@@ -218,7 +218,7 @@ internal static class RecurrenceRuleCodec
     /// <returns>Recurrence pattern object</returns>
     private static RecurrencePatternBase GetRecurrencePattern(RecurrenceRule3 rule)
     {
-        string frequency = rule.Frequency();
+        string frequency = rule.Frequency;
 
         switch (frequency)
         {
@@ -227,69 +227,69 @@ internal static class RecurrenceRuleCodec
                 rpd.SetEndType(GetRpEndType(rule));
                 // A missing COUNT, reported as -1, defaults to 10 occurrences. The value is only
                 // meaningful when the end type is EndAfterNOccurrences.
-                rpd.SetOccurrenceCount((uint)(rule.Count() != -1 ? rule.Count() : 10));
+                rpd.SetOccurrenceCount((uint)(rule.Count != -1 ? rule.Count : 10));
                 rpd.SetPatternType(OutlookRecurrencePatternType.Day);
-                rpd.Period = (uint)(rule.Interval() != -1 ? rule.Interval() : 1);
-                rpd.SetFirstDayOfWeek(GetRpWeekDay(rule.WeekStart()));
+                rpd.Period = (uint)(rule.Interval != -1 ? rule.Interval : 1);
+                rpd.SetFirstDayOfWeek(GetRpWeekDay(rule.WeekStart));
                 return rpd;
 
             case "WEEKLY":
                 WeeklyRecurrencePattern rpw = new WeeklyRecurrencePattern();
                 rpw.SetEndType(GetRpEndType(rule));
-                rpw.SetOccurrenceCount((uint)(rule.Count() != -1 ? rule.Count() : 10));
+                rpw.SetOccurrenceCount((uint)(rule.Count != -1 ? rule.Count : 10));
                 rpw.SetPatternType(OutlookRecurrencePatternType.Week);
-                rpw.Period = (uint)(rule.Interval() != -1 ? rule.Interval() : 1);
-                rpw.SetFirstDayOfWeek(GetRpWeekDay(rule.WeekStart()));
-                rpw.SetDaysOfWeek(GetRpWeekDay(rule.ByDay()));
+                rpw.Period = (uint)(rule.Interval != -1 ? rule.Interval : 1);
+                rpw.SetFirstDayOfWeek(GetRpWeekDay(rule.WeekStart));
+                rpw.DaysOfWeek = GetRpWeekDay(rule.ByDay);
                 return rpw;
 
             case "MONTHLY":
             case "YEARLY":
                 // When BYDAY is present, a monthly or yearly rule is an nth-weekday pattern such
                 // as the second Tuesday. Otherwise it recurs on a day of the month.
-                if (null != rule.ByDay() && rule.ByDay().Count != 0) // MonthNth
+                if (null != rule.ByDay && rule.ByDay.Count != 0) // MonthNth
                 {
                     RecurrencePattern4 rpmn = new RecurrencePattern4();
                     rpmn.SetEndType(GetRpEndType(rule));
-                    rpmn.SetOccurrenceCount((uint)(rule.Count() != -1 ? rule.Count() : 10));
+                    rpmn.SetOccurrenceCount((uint)(rule.Count != -1 ? rule.Count : 10));
                     rpmn.SetPatternType(OutlookRecurrencePatternType.MonthNth);
 
                     if (frequency == "MONTHLY")
                     {
-                        rpmn.Period = (uint)(rule.Interval() != -1 ? rule.Interval() : 1);
+                        rpmn.Period = (uint)(rule.Interval != -1 ? rule.Interval : 1);
                     }
                     else
                     {
                         // A yearly rule is stored as a monthly period in months, so INTERVAL=2
                         // becomes 24 and a missing interval becomes 12.
-                        rpmn.Period = (uint)(rule.Interval() != -1 ? rule.Interval() * 12 : 12);
+                        rpmn.Period = (uint)(rule.Interval != -1 ? rule.Interval * 12 : 12);
                     }
 
-                    rpmn.SetFirstDayOfWeek(GetRpWeekDay(rule.WeekStart()));
-                    rpmn.SetDaysOfWeek(GetRpWeekDay(rule.ByDay()));
-                    rpmn.SetWeekOfMonth(GetRpNthWeek(rule.ByDay()));
+                    rpmn.SetFirstDayOfWeek(GetRpWeekDay(rule.WeekStart));
+                    rpmn.Flags = GetRpWeekDay(rule.ByDay);
+                    rpmn.WeekOfMonthValue = GetRpNthWeek(rule.ByDay);
                     return rpmn;
                 }
                 else
                 {
                     MonthlyRecurrencePattern rpm = new MonthlyRecurrencePattern();
                     rpm.SetEndType(GetRpEndType(rule));
-                    rpm.SetOccurrenceCount((uint)(rule.Count() != -1 ? rule.Count() : 10));
+                    rpm.SetOccurrenceCount((uint)(rule.Count != -1 ? rule.Count : 10));
                     rpm.SetPatternType(OutlookRecurrencePatternType.Month);
 
                     if (frequency == "MONTHLY")
                     {
-                        rpm.Period = (uint)(rule.Interval() != -1 ? rule.Interval() : 1);
+                        rpm.Period = (uint)(rule.Interval != -1 ? rule.Interval : 1);
                     }
                     else
                     {
-                        rpm.Period = (uint)(rule.Interval() != -1 ? rule.Interval() * 12 : 12);
+                        rpm.Period = (uint)(rule.Interval != -1 ? rule.Interval * 12 : 12);
                     }
 
-                    rpm.SetFirstDayOfWeek(GetRpWeekDay(rule.WeekStart()));
+                    rpm.SetFirstDayOfWeek(GetRpWeekDay(rule.WeekStart));
                     // The day of the month comes from the first BYMONTHDAY entry only, and an
                     // empty list throws here.
-                    rpm.SetSequence(Convert.ToUInt32(rule.ByMonthDay()[0]));
+                    rpm.SetSequence(Convert.ToUInt32(rule.ByMonthDay[0]));
                     return rpm;
                 }
 
@@ -354,7 +354,7 @@ internal static class RecurrenceRuleCodec
             switch (recurrencePattern.GetPatternType())
             {
                 case OutlookRecurrencePatternType.Week:
-                    writer.Write((byte)((WeeklyRecurrencePattern)recurrencePattern).get_DaysOfWeek());
+                    writer.Write((byte)((WeeklyRecurrencePattern)recurrencePattern).DaysOfWeek);
                     // The day mask takes one byte and is padded to a 4-byte field.
                     writer.Write(new byte[3]);
                     break;
@@ -490,8 +490,8 @@ internal static class RecurrenceRuleCodec
     /// </summary>
     private static OutlookRecurrenceEndType GetRpEndType(RecurrenceRule3 rule)
     {
-        int count = rule.Count();
-        DateValue until = rule.Until();
+        int count = rule.Count;
+        DateValue until = rule.Until;
 
         if (count != -1)
         {

@@ -150,7 +150,7 @@ internal class RecurrenceRuleProperty : CalendarProperty
                 throw new FormatException("Unexpected value of Frequency property");
         }
 
-        if (ComponentBase.NotEqual(rule.Until, null))
+        if (rule.Until != null)
         {
             result.SetUntil(rule.Until.ToDateTime());
         }

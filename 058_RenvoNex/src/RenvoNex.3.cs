@@ -34,7 +34,7 @@ internal class RecurrenceRule : CalendarProperty
 	/// <param name="value">Property value.</param>
 	public RecurrenceRule(NamedNodeList group,string value) : base("RRULE",group)
 	{
-		Value(value);
+		SetValue(value);
 	}
 
 	/// <summary>
@@ -61,7 +61,7 @@ internal class RecurrenceRule : CalendarProperty
 	/// <summary>
 	/// Sets property value.
 	/// </summary>
-	protected internal override void Value(string value)
+	protected internal override void SetValue(string value)
 	{
 	    // The whole text rule is parsed into a new value, which replaces the previous one.
 	    m_objValue = new RecurrenceRule2(value);
@@ -70,7 +70,7 @@ internal class RecurrenceRule : CalendarProperty
 	/// <summary>
 	/// Gets property value.
 	/// </summary>
-	protected internal override string Value()
+	protected internal override string GetValue()
 	{
 		return GetFrequency().ToString();
 	}
@@ -85,21 +85,21 @@ internal class RecurrenceRule : CalendarProperty
 
 		// A negative interval from the rule is clamped to 0 before it is passed to any of the
 		// pattern constructors below.
-		int interval = recur.GetFrequency().GetInterval() >= 0 ? recur.GetFrequency().GetInterval() : 0;
+		int interval = recur.GetFrequency().Interval >= 0 ? recur.GetFrequency().Interval : 0;
 		string mask=String.Empty;
 		
-		if(recur.GetFrequency().GetByDay()!=null && recur.GetFrequency().GetByDay().Count>0)
+		if(recur.GetFrequency().ByDay!=null && recur.GetFrequency().ByDay.Count>0)
 		{
 			// The first BYDAY code starts the mask. For example, days MO and WE give the mask
 			// "MO,WE".
-			StringBuilder str=new StringBuilder(((RecurrenceDay)recur.GetFrequency().GetByDay()[0]).GetDayCode());
+			StringBuilder str=new StringBuilder(((RecurrenceDay)recur.GetFrequency().ByDay[0]).GetDayCode());
 			
 // SEEING TO IT THAT THE NEXT ITEMS IN THE DAY ARRAY ARE THE COMMA DELIMITED 
 // ITEMS
-			for(int count=1;count<recur.GetFrequency().GetByDay().Count;count++)
+			for(int count=1;count<recur.GetFrequency().ByDay.Count;count++)
 			{
 				str.Append(",");
-				str.Append(((RecurrenceDay)recur.GetFrequency().GetByDay()[count]).GetDayCode());
+				str.Append(((RecurrenceDay)recur.GetFrequency().ByDay[count]).GetDayCode());
 			}
 
 			mask=str.ToString();
@@ -107,7 +107,7 @@ internal class RecurrenceRule : CalendarProperty
 
 	    // Only DAILY, WEEKLY, MONTHLY and YEARLY are mapped. Any other frequency name throws, so
 	    // callers get no partial pattern.
-	    switch (recur.GetFrequency().GetFrequencyName())
+	    switch (recur.GetFrequency().Frequency)
 	    {
             case "DAILY":
                 outlookRecurrence=new WeekStartCalendar(interval);
@@ -117,10 +117,10 @@ internal class RecurrenceRule : CalendarProperty
                 // yearly use the joined mask and the first entry's ordinal.
                 outlookRecurrence = new WeeklyRecurrence(interval);
                 
-                if (recur.GetFrequency().GetByDay() != null && recur.GetFrequency().GetByDay().Count>0)
+                if (recur.GetFrequency().ByDay != null && recur.GetFrequency().ByDay.Count>0)
                 {
                     ArrayList days = new ArrayList();
-                    foreach (RecurrenceDay day in recur.GetFrequency().GetByDay())
+                    foreach (RecurrenceDay day in recur.GetFrequency().ByDay)
                         days.Add(day.ToOutlookDay());
 
                     ((WeeklyRecurrence) outlookRecurrence).DaysOfWeek((OutlookCalendarDay[])days.ToArray(typeof(OutlookCalendarDay)));
@@ -130,24 +130,24 @@ internal class RecurrenceRule : CalendarProperty
             case "MONTHLY":
                 outlookRecurrence = new RecurrenceDayRule();
 
-                if (recur.GetFrequency().GetByMonthDay() != null && recur.GetFrequency().GetByMonthDay().Count>0)
-                    ((RecurrenceDayRule)outlookRecurrence).StartOffset = (int)recur.GetFrequency().GetByMonthDay()[0];
+                if (recur.GetFrequency().ByMonthDay != null && recur.GetFrequency().ByMonthDay.Count>0)
+                    ((RecurrenceDayRule)outlookRecurrence).StartOffset = (int)recur.GetFrequency().ByMonthDay[0];
 
                 // The whole mask becomes one RecurrenceDay with ordinal 0. The week number comes
                 // from the ordinal of the first BYDAY entry, where -1 means the last week.
-                if (recur.GetFrequency().GetByDay() != null && !String.IsNullOrEmpty(mask))
+                if (recur.GetFrequency().ByDay != null && !String.IsNullOrEmpty(mask))
                 {
                     ((RecurrenceDayRule)outlookRecurrence).DayOfWeek = new RecurrenceDay(mask,0).ToOutlookDay();
 
-                    int weekNo = ((RecurrenceDay)recur.GetFrequency().GetByDay()[0]).GetOrdinal();
+                    int weekNo = ((RecurrenceDay)recur.GetFrequency().ByDay[0]).GetOrdinal();
 
                     ((RecurrenceDayRule)outlookRecurrence).WeekOfMonth = weekNo == -1 ? MeetingResponse.Last : (MeetingResponse)weekNo;
                 }
 
                 // This runs after the BYDAY block. When BYSETPOS is present, its first value
                 // replaces the week set from the BYDAY ordinal, and -1 again maps to Last.
-                if (recur.GetFrequency().GetBySetPos() != null && recur.GetFrequency().GetBySetPos().Count>0)
-                    ((RecurrenceDayRule)outlookRecurrence).WeekOfMonth = (int)recur.GetFrequency().GetBySetPos()[0] == -1 ? MeetingResponse.Last : (MeetingResponse)recur.GetFrequency().GetBySetPos()[0];
+                if (recur.GetFrequency().BySetPosition != null && recur.GetFrequency().BySetPosition.Count>0)
+                    ((RecurrenceDayRule)outlookRecurrence).WeekOfMonth = (int)recur.GetFrequency().BySetPosition[0] == -1 ? MeetingResponse.Last : (MeetingResponse)recur.GetFrequency().BySetPosition[0];
                 break;
 	        case "YEARLY":
 	            outlookRecurrence = new YearlyRecurrence();
@@ -155,29 +155,29 @@ internal class RecurrenceRule : CalendarProperty
 	            // here.
 	            outlookRecurrence.SetInterval(interval);
 
-                if (recur.GetFrequency().GetByMonthDay() != null && recur.GetFrequency().GetByMonthDay().Count>0)
-                    ((YearlyRecurrence)outlookRecurrence).StartOffset((int)recur.GetFrequency().GetByMonthDay()[0]);
+                if (recur.GetFrequency().ByMonthDay != null && recur.GetFrequency().ByMonthDay.Count>0)
+                    ((YearlyRecurrence)outlookRecurrence).StartOffset((int)recur.GetFrequency().ByMonthDay[0]);
 
                 // The first BYMONTH value is cast straight to the month enum, so that enum must
                 // match the rule's month numbering.
-                if (recur.GetFrequency().GetByMonth() != null && recur.GetFrequency().GetByMonth().Count>0)
-                    ((YearlyRecurrence)outlookRecurrence).Month((PermissionMask)recur.GetFrequency().GetByMonth()[0]);
+                if (recur.GetFrequency().ByMonth != null && recur.GetFrequency().ByMonth.Count>0)
+                    ((YearlyRecurrence)outlookRecurrence).Month((PermissionMask)recur.GetFrequency().ByMonth[0]);
 
                 // This follows the same rule as the monthly branch: the mask is the day, and the
                 // first ordinal is the week, with -1 meaning Last.
-                if (recur.GetFrequency().GetByDay() != null && !String.IsNullOrEmpty(mask))
+                if (recur.GetFrequency().ByDay != null && !String.IsNullOrEmpty(mask))
                 {
                     ((YearlyRecurrence)outlookRecurrence).DayOfWeek(new RecurrenceDay(mask,0).ToOutlookDay());
 
-                    int dayNo = ((RecurrenceDay)recur.GetFrequency().GetByDay()[0]).GetOrdinal();
+                    int dayNo = ((RecurrenceDay)recur.GetFrequency().ByDay[0]).GetOrdinal();
 
                     ((YearlyRecurrence)outlookRecurrence).WeekOfMonth(dayNo == -1 ? MeetingResponse.Last : (MeetingResponse)dayNo);
                 }
 
                 // BYSETPOS, when present, overrides the week taken from BYDAY. This is the same
                 // order as in the monthly branch.
-                if (recur.GetFrequency().GetBySetPos() != null && recur.GetFrequency().GetBySetPos().Count>0)
-                    ((YearlyRecurrence)outlookRecurrence).WeekOfMonth((int)recur.GetFrequency().GetBySetPos()[0] == -1 ? MeetingResponse.Last : (MeetingResponse)recur.GetFrequency().GetBySetPos()[0]);
+                if (recur.GetFrequency().BySetPosition != null && recur.GetFrequency().BySetPosition.Count>0)
+                    ((YearlyRecurrence)outlookRecurrence).WeekOfMonth((int)recur.GetFrequency().BySetPosition[0] == -1 ? MeetingResponse.Last : (MeetingResponse)recur.GetFrequency().BySetPosition[0]);
 	            break;
             default:
                 throw new FormatException("Unexpected value of Frequency property");
@@ -185,15 +185,15 @@ internal class RecurrenceRule : CalendarProperty
 
         // UNTIL and COUNT are each applied when present. A count is applied only when it is zero
         // or more.
-        if (recur.GetFrequency().GetUntil()!=null)
-            outlookRecurrence.SetUntil(recur.GetFrequency().GetUntil().GetDateTime());
+        if (recur.GetFrequency().Until!=null)
+            outlookRecurrence.SetUntil(recur.GetFrequency().Until.GetDateTime());
         
-        if (recur.GetFrequency().GetCount() >= 0)
-	        outlookRecurrence.SetCount(recur.GetFrequency().GetCount());
+        if (recur.GetFrequency().Count >= 0)
+	        outlookRecurrence.SetCount(recur.GetFrequency().Count);
 
 	    // The week start is set only when the rule names one.
-	    if (!String.IsNullOrEmpty(recur.GetFrequency().GetWeekStart()))
-            outlookRecurrence.SetWeekStart(new RecurrenceDay(recur.GetFrequency().GetWeekStart()).ToOutlookDay());
+	    if (!String.IsNullOrEmpty(recur.GetFrequency().WeekStart))
+            outlookRecurrence.SetWeekStart(new RecurrenceDay(recur.GetFrequency().WeekStart).ToOutlookDay());
 		
 		return outlookRecurrence;
 	}
@@ -228,7 +228,7 @@ internal class PostalCode : CalendarProperty, IPostalCode
 	/// <param name="value">Property value.</param>
 	public PostalCode(string value) : base("POSTAL-CODE")
 	{
-		Value(value);
+		SetValue(value);
 	}
 
 	/// <summary>
@@ -238,7 +238,7 @@ internal class PostalCode : CalendarProperty, IPostalCode
 	/// <param name="value">Property value.</param>
 	public PostalCode(NamedNodeList group,string value) : base("POSTAL-CODE",group)
 	{
-		Value(value);
+		SetValue(value);
 	}
 	#endregion
 
@@ -247,7 +247,7 @@ internal class PostalCode : CalendarProperty, IPostalCode
 	/// <summary>
 	/// Sets property value.
 	/// </summary>
-	protected internal override void Value(string value)
+	protected internal override void SetValue(string value)
 	{
 		m_Value = value;
 	}
@@ -255,7 +255,7 @@ internal class PostalCode : CalendarProperty, IPostalCode
 	/// <summary>
 	/// Gets property value.
 	/// </summary>
-	protected internal override string Value()
+	protected internal override string GetValue()
 	{
 		return m_Value;
 	}
@@ -291,7 +291,7 @@ internal class Categories : CalendarProperty
 	/// <param name="value">Property value.</param>
 	public Categories(string value) : base("CATEGORIES")
 	{
-		Value(value);
+		SetValue(value);
 	}
 
 	/// <summary>
@@ -301,7 +301,7 @@ internal class Categories : CalendarProperty
 	/// <param name="value">Property value.</param>
 	public Categories(NamedNodeList group,string value) : base("CATEGORIES",group)
 	{
-		Value(value);
+		SetValue(value);
 	}
 
 	/// <summary>
@@ -330,7 +330,7 @@ internal class Categories : CalendarProperty
 	/// <summary>
 	/// Sets property value.
 	/// </summary>
-	protected internal override void Value(string value)
+	protected internal override void SetValue(string value)
 	{
 		m_Values = new TextList(value);
 	}
@@ -346,7 +346,7 @@ internal class Categories : CalendarProperty
 	/// <summary>
 	/// Gets property value.
 	/// </summary>
-	protected internal override string Value()
+	protected internal override string GetValue()
 	{
 		return GetCategoryList().ToString();
 	}
@@ -423,7 +423,7 @@ internal class Attachment2 : CalendarProperty
 	/// <param name="value">Property value.</param>
 	public Attachment2(NamedNodeList group,string value) : base("ATTACH",group)
 	{
-		Value(value);
+		SetValue(value);
 	}
 
 	/// <summary>
@@ -476,7 +476,7 @@ internal class Attachment2 : CalendarProperty
 	/// <summary>
 	/// Sets property value.
 	/// </summary>
-	protected internal override void Value(string value)
+	protected internal override void SetValue(string value)
 	{
 		// When an ENCODING parameter is present, the text is not read as a Uri and the current
 		// value is left as it is.
@@ -491,7 +491,7 @@ internal class Attachment2 : CalendarProperty
 	/// <summary>
 	/// Gets property value.
 	/// </summary>
-	protected internal override string Value()
+	protected internal override string GetValue()
 	{
 		// Only a Uri value has a text form. Binary-only attachments return null.
 		if(GetUri() != null){

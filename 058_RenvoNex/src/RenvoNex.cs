@@ -97,17 +97,17 @@ internal abstract class RecurrenceRuleBase
 		// flag in DateTimeValue.
 		if (recurrence.GetUntil() > DateTime.MinValue)
 		{
-			rule.SetUntil(new DateTimeValue(recurrence.GetUntil(), true));
+			rule.Until = new DateTimeValue(recurrence.GetUntil(), true);
 		}
 		// -1 marks an unset count. Zero and above are written, including a count of 0.
 		if (recurrence.GetCount() > -1)
 		{
-			rule.SetCount(recurrence.GetCount());
+			rule.Count = recurrence.GetCount();
 		}
 		// A negative month, shown after the enum is cast to int, means no month was chosen.
 		if ((int)recurrence.Month() > -1)
 		{
-			rule.GetMonths().Add((int)recurrence.Month());
+			rule.ByMonth.Add((int)recurrence.Month());
 		}
 		if (recurrence.DayOfWeekIndex() > -1)
 		{
@@ -122,52 +122,52 @@ internal abstract class RecurrenceRuleBase
 			switch (recurrence.DayOfWeek())
 			{
 			case OutlookCalendarDay.Monday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Monday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Monday, num));
 				break;
 			case OutlookCalendarDay.Tuesday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Tuesday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Tuesday, num));
 				break;
 			case OutlookCalendarDay.Wednesday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Wednesday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Wednesday, num));
 				break;
 			case OutlookCalendarDay.Thursday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Thursday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Thursday, num));
 				break;
 			case OutlookCalendarDay.Friday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Friday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Friday, num));
 				break;
 			case OutlookCalendarDay.Saturday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Saturday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Saturday, num));
 				break;
 			case OutlookCalendarDay.Sunday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Sunday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Sunday, num));
 				break;
 			case OutlookCalendarDay.Day:
 				// Day, WeekDay and WeekendDay replace any day already added with a single
 				// comma-joined day list at offset 0; the week ordinal then goes into the set
 				// positions instead, so "last weekday" yields the weekday list with set position
 				// -1.
-				rule.GetDays().Clear();
-				rule.GetDays().Add(new RecurrenceDay("SU,MO,TU,WE,TH,FR,SA", 0));
+				rule.ByDay.Clear();
+				rule.ByDay.Add(new RecurrenceDay("SU,MO,TU,WE,TH,FR,SA", 0));
 				if ((int)recurrence.WeekOfMonth() > -1)
 				{
-					rule.GetSetPositions().Add((recurrence.WeekOfMonth() == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth());
+					rule.BySetPosition.Add((recurrence.WeekOfMonth() == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth());
 				}
 				break;
 			case OutlookCalendarDay.WeekDay:
-				rule.GetDays().Clear();
-				rule.GetDays().Add(new RecurrenceDay("MO,TU,WE,TH,FR", 0));
+				rule.ByDay.Clear();
+				rule.ByDay.Add(new RecurrenceDay("MO,TU,WE,TH,FR", 0));
 				if ((int)recurrence.WeekOfMonth() > -1)
 				{
-					rule.GetSetPositions().Add((recurrence.WeekOfMonth() == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth());
+					rule.BySetPosition.Add((recurrence.WeekOfMonth() == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth());
 				}
 				break;
 			case OutlookCalendarDay.WeekendDay:
-				rule.GetDays().Clear();
-				rule.GetDays().Add(new RecurrenceDay("SU,SA", 0));
+				rule.ByDay.Clear();
+				rule.ByDay.Add(new RecurrenceDay("SU,SA", 0));
 				if ((int)recurrence.WeekOfMonth() > -1)
 				{
-					rule.GetSetPositions().Add((recurrence.WeekOfMonth() == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth());
+					rule.BySetPosition.Add((recurrence.WeekOfMonth() == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth());
 				}
 				break;
 			}
@@ -175,9 +175,9 @@ internal abstract class RecurrenceRuleBase
 		// Only days 1 to 31 are added as month days; 0 or negative means none was chosen.
 		if (recurrence.DayOfMonth() > 0 && recurrence.DayOfMonth() <= 31)
 		{
-			rule.GetMonthDays().Add(recurrence.DayOfMonth());
+			rule.ByMonthDay.Add(recurrence.DayOfMonth());
 		}
-		rule.SetWeekStart(RecurrenceRuleBase.ToRecurrenceDay(recurrence.GetWeekStart()).GetDayCode());
+		rule.WeekStart = RecurrenceRuleBase.ToRecurrenceDay(recurrence.GetWeekStart()).GetDayCode();
 		result = new RecurrenceRule(rule);
 		return result;
 	}
@@ -192,11 +192,11 @@ internal abstract class RecurrenceRuleBase
 		RecurrenceRule2 rule = new RecurrenceRule2("MONTHLY", recurrence.GetInterval());
 		if (recurrence.GetUntil() > DateTime.MinValue)
 		{
-			rule.SetUntil(new DateTimeValue(recurrence.GetUntil(), true));
+			rule.Until = new DateTimeValue(recurrence.GetUntil(), true);
 		}
 		if (recurrence.GetCount() > -1)
 		{
-			rule.SetCount(recurrence.GetCount());
+			rule.Count = recurrence.GetCount();
 		}
 		// This overwrites the caller's week start with Monday before it is read further down, so a
 		// monthly rule always emits Monday as its week start.
@@ -205,7 +205,7 @@ internal abstract class RecurrenceRuleBase
 		// nothing.
 		if (recurrence.StartOffset > 0 && recurrence.StartOffset <= 31)
 		{
-			rule.GetMonthDays().Add(recurrence.StartOffset);
+			rule.ByMonthDay.Add(recurrence.StartOffset);
 		}
 		if (recurrence.DayOfWeekIndex > -1)
 		{
@@ -217,54 +217,54 @@ internal abstract class RecurrenceRuleBase
 			switch (recurrence.DayOfWeek)
 			{
 			case OutlookCalendarDay.Monday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Monday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Monday, num));
 				break;
 			case OutlookCalendarDay.Tuesday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Tuesday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Tuesday, num));
 				break;
 			case OutlookCalendarDay.Wednesday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Wednesday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Wednesday, num));
 				break;
 			case OutlookCalendarDay.Thursday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Thursday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Thursday, num));
 				break;
 			case OutlookCalendarDay.Friday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Friday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Friday, num));
 				break;
 			case OutlookCalendarDay.Saturday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Saturday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Saturday, num));
 				break;
 			case OutlookCalendarDay.Sunday:
-				rule.GetDays().Add(new RecurrenceDay(RecurrenceDay.Sunday, num));
+				rule.ByDay.Add(new RecurrenceDay(RecurrenceDay.Sunday, num));
 				break;
 			case OutlookCalendarDay.Day:
 				// Clearing first means the list holds only this group.
-				rule.GetDays().Clear();
-				rule.GetDays().Add(new RecurrenceDay("SU,MO,TU,WE,TH,FR,SA", 0));
+				rule.ByDay.Clear();
+				rule.ByDay.Add(new RecurrenceDay("SU,MO,TU,WE,TH,FR,SA", 0));
 				if ((int)recurrence.WeekOfMonth > -1)
 				{
-					rule.GetSetPositions().Add((recurrence.WeekOfMonth == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth);
+					rule.BySetPosition.Add((recurrence.WeekOfMonth == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth);
 				}
 				break;
 			case OutlookCalendarDay.WeekDay:
-				rule.GetDays().Clear();
-				rule.GetDays().Add(new RecurrenceDay("MO,TU,WE,TH,FR", 0));
+				rule.ByDay.Clear();
+				rule.ByDay.Add(new RecurrenceDay("MO,TU,WE,TH,FR", 0));
 				if ((int)recurrence.WeekOfMonth > -1)
 				{
-					rule.GetSetPositions().Add((recurrence.WeekOfMonth == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth);
+					rule.BySetPosition.Add((recurrence.WeekOfMonth == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth);
 				}
 				break;
 			case OutlookCalendarDay.WeekendDay:
-				rule.GetDays().Clear();
-				rule.GetDays().Add(new RecurrenceDay("SU,SA", 0));
+				rule.ByDay.Clear();
+				rule.ByDay.Add(new RecurrenceDay("SU,SA", 0));
 				if ((int)recurrence.WeekOfMonth > -1)
 				{
-					rule.GetSetPositions().Add((recurrence.WeekOfMonth == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth);
+					rule.BySetPosition.Add((recurrence.WeekOfMonth == MeetingResponse.Last) ? -1 : (int)recurrence.WeekOfMonth);
 				}
 				break;
 			}
 		}
-		rule.SetWeekStart(RecurrenceRuleBase.ToRecurrenceDay(recurrence.GetWeekStart()).GetDayCode());
+		rule.WeekStart = RecurrenceRuleBase.ToRecurrenceDay(recurrence.GetWeekStart()).GetDayCode();
 		result = new RecurrenceRule(rule);
 		return result;
 	}
@@ -277,11 +277,11 @@ internal abstract class RecurrenceRuleBase
 		RecurrenceRule2 rule = new RecurrenceRule2("WEEKLY", recurrence.GetInterval());
 		if (recurrence.GetUntil() > DateTime.MinValue)
 		{
-			rule.SetUntil(new DateTimeValue(recurrence.GetUntil(), true));
+			rule.Until = new DateTimeValue(recurrence.GetUntil(), true);
 		}
 		if (recurrence.GetCount() > -1)
 		{
-			rule.SetCount(recurrence.GetCount());
+			rule.Count = recurrence.GetCount();
 		}
 		// A null or empty day array leaves the day list empty, and the rule then repeats with no
 		// day filter.
@@ -295,47 +295,47 @@ internal abstract class RecurrenceRuleBase
 					switch (recurrence.Days()[i])
 					{
 					case OutlookCalendarDay.Monday:
-						rule.GetDays().Add(RecurrenceDay.Monday);
+						rule.ByDay.Add(RecurrenceDay.Monday);
 						break;
 					case OutlookCalendarDay.Tuesday:
-						rule.GetDays().Add(RecurrenceDay.Tuesday);
+						rule.ByDay.Add(RecurrenceDay.Tuesday);
 						break;
 					case OutlookCalendarDay.Wednesday:
-						rule.GetDays().Add(RecurrenceDay.Wednesday);
+						rule.ByDay.Add(RecurrenceDay.Wednesday);
 						break;
 					case OutlookCalendarDay.Thursday:
-						rule.GetDays().Add(RecurrenceDay.Thursday);
+						rule.ByDay.Add(RecurrenceDay.Thursday);
 						break;
 					case OutlookCalendarDay.Friday:
-						rule.GetDays().Add(RecurrenceDay.Friday);
+						rule.ByDay.Add(RecurrenceDay.Friday);
 						break;
 					case OutlookCalendarDay.Saturday:
-						rule.GetDays().Add(RecurrenceDay.Saturday);
+						rule.ByDay.Add(RecurrenceDay.Saturday);
 						break;
 					case OutlookCalendarDay.Sunday:
-						rule.GetDays().Add(RecurrenceDay.Sunday);
+						rule.ByDay.Add(RecurrenceDay.Sunday);
 						break;
 					case OutlookCalendarDay.Day:
 						// A group replaces whatever days came earlier in the array, but days
 						// listed after it are still appended. For example, Monday, WeekDay, Friday
 						// gives the weekday list followed by Friday.
-						rule.GetDays().Clear();
-						rule.GetDays().Add(new RecurrenceDay("SU,MO,TU,WE,TH,FR,SA", 0));
+						rule.ByDay.Clear();
+						rule.ByDay.Add(new RecurrenceDay("SU,MO,TU,WE,TH,FR,SA", 0));
 						break;
 					case OutlookCalendarDay.WeekDay:
-						rule.GetDays().Clear();
-						rule.GetDays().Add(new RecurrenceDay("MO,TU,WE,TH,FR", 0));
+						rule.ByDay.Clear();
+						rule.ByDay.Add(new RecurrenceDay("MO,TU,WE,TH,FR", 0));
 						break;
 					case OutlookCalendarDay.WeekendDay:
-						rule.GetDays().Clear();
-						rule.GetDays().Add(new RecurrenceDay("SU,SA", 0));
+						rule.ByDay.Clear();
+						rule.ByDay.Add(new RecurrenceDay("SU,SA", 0));
 						break;
 					}
 					i++;
 				}
 			}
 		}
-		rule.SetWeekStart(RecurrenceRuleBase.ToRecurrenceDay(recurrence.GetWeekStart()).GetDayCode());
+		rule.WeekStart = RecurrenceRuleBase.ToRecurrenceDay(recurrence.GetWeekStart()).GetDayCode();
 		return new RecurrenceRule(rule);
 	}
 
@@ -346,18 +346,18 @@ internal abstract class RecurrenceRuleBase
 	{
 		RecurrenceRule2 rule = new RecurrenceRule2("DAILY", recurrence.GetInterval());
 		// The frequency is already passed to the constructor, and this sets the same value again.
-		rule.SetFrequency("DAILY");
+		rule.Frequency = "DAILY";
 		// Unlike the other builders, this tests for inequality with MinValue rather than "greater
 		// than". Since no DateTime is below MinValue, both tests pass for the same dates.
 		if (recurrence.GetUntil() != DateTime.MinValue)
 		{
-			rule.SetUntil(new DateTimeValue(recurrence.GetUntil(), true));
+			rule.Until = new DateTimeValue(recurrence.GetUntil(), true);
 		}
 		if (recurrence.GetCount() > -1)
 		{
-			rule.SetCount(recurrence.GetCount());
+			rule.Count = recurrence.GetCount();
 		}
-		rule.SetWeekStart(RecurrenceRuleBase.ToRecurrenceDay(recurrence.GetWeekStart()).GetDayCode());
+		rule.WeekStart = RecurrenceRuleBase.ToRecurrenceDay(recurrence.GetWeekStart()).GetDayCode();
 		return new RecurrenceRule(rule);
 	}
 

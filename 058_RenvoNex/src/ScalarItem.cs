@@ -27,7 +27,7 @@ internal partial class ScalarItem : DataRecord
         this.jqh = value;
     }
 
-    internal override RecurrenceRuleBase ToScalarEntry()
+    internal override RecurrenceRuleBase BuildRecurrence()
     {
         // The amount is passed as is with no range check. The second argument comes from dcf,
         // which this class does not define.

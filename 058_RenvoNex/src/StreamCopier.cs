@@ -40,7 +40,7 @@ internal abstract partial class StreamCopier : IWriter
     destination.Flush();
   }
 
-  void IWriter.__n5feceb66ffc86f38d952786c(ExportFormat format, object state)
+  void IWriter.Write(ExportFormat format, object state)
   {
     this.OnProgress(format, state);
   }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds the SUMMARY property's text exactly as given, with no parsing or checking.
 /// </summary>
-internal class SummaryProperty : CalendarProperty, IPropertyValue
+internal class SummaryProperty : CalendarProperty, IPostalCode
 {
 	private string value;
 

@@ -12,7 +12,7 @@ internal class TableWriter
     readonly RecordStore store;
     readonly StreamLayout root;
     readonly NodeReader reader;
-    readonly SortedList<long, PropertyValue> entries = new SortedList<long, PropertyValue>(TagComparer.Create());
+    readonly SortedList<long, PropertyValue> entries = new SortedList<long, PropertyValue>(UpperWordComparer.GetInstance());
     readonly RecordTable journal = new RecordTable();
 
     /// <summary>
@@ -29,7 +29,7 @@ internal class TableWriter
     /// </summary>
     public TableWriter(LongKeyDictionary model, PstWriter package)
     {
-        this.entries = new SortedList<long, PropertyValue>(TagComparer.Create());
+        this.entries = new SortedList<long, PropertyValue>(UpperWordComparer.GetInstance());
         this.journal = new RecordTable();
         this.reader = new NodeReader(ResponseCode.PropertyContext, package.PstFile);
         // Reserves the first heap item so that it receives the table rows at the end; each row is
@@ -224,12 +224,12 @@ internal class TableWriter
                 return System.BitConverter.GetBytes((long)len);
             case (ProcessPriority.SubNode):
                 hid = new KeyResult(len).ToNodeId();
-                subStream = service.GetEntry(this.store.GetDataFile().GetNodeId());
+                subStream = service.GetEntry(this.store.GetDataFile().NodeId);
                 // Sub-node data is looked up through this node's own layout when it has one,
                 // otherwise through the data file's index entry.
                 return this.ReadData(this.root != null ? this.root.SecondRegion : subStream.SubnodeBlock, hid, service);
             default:
-                return this.store.GetDataFile().ReadBytes(new PropertyTag(len));
+                return this.store.GetDataFile().ReadEntry(new PropertyTag(len));
         }    
     }
 
@@ -414,7 +414,7 @@ internal class TableWriter
         ushort type;
         byte[] val = null;
 
-        foreach (AmountValue entry in this.store.ReadRecords(this.store.GetHeader().TableTag()))
+        foreach (AmountValue entry in this.store.ReadRecords(this.store.GetHeader().Sequence()))
         {
             // The record amount holds the property id, and the tag bytes hold the type (2 bytes)
             // followed by the stored reference (4 bytes).

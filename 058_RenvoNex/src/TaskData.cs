@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using RenvoNex.Outlook;
+using RenvoNex.Implementation.Parsing.Outlook.Mapi;
 
 /// <summary>
 /// Holds the details of a task in outlook.
@@ -20,12 +21,12 @@ internal sealed class TaskData
 
     internal TaskData(OutlookMessage2 message)
     {
-        owner = message.ReadTextByKey(message.ReadPropertyLong(EncodingCode.TaskAssigner));
-        subject = message.ReadTextByKey(message.ReadPropertyLong(EncodingCode.TaskAssigner));
-        category = message.ReadTextByKey(message.ReadPropertyLong(EncodingCode.TaskLastUser));
-        location = message.ReadTextByKey(message.ReadPropertyLong(EncodingCode.TaskLastDelegate));
-        comments = message.ReadTextByKey(message.ReadPropertyLong(EncodingCode.TaskOwner));
-        message.TryGetInt(message.ReadPropertyLong(EncodingCode.TaskOwnership), ref ownership);
+        owner = message.ReadTextByKey(message.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskAssigner));
+        subject = message.ReadTextByKey(message.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskAssigner));
+        category = message.ReadTextByKey(message.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskLastUser));
+        location = message.ReadTextByKey(message.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskLastDelegate));
+        comments = message.ReadTextByKey(message.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskOwner));
+        message.TryGetInt(message.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskOwnership), ref ownership);
     }
 
     /// <summary>
@@ -97,5 +98,37 @@ internal sealed class TaskData
             }
             throw new InvalidEnumArgumentException("Unexpected enum value");
         }
+    }
+    // The forms OutlookTask calls (Owner, Delegator, Ownership are kept here). The fields take their
+    // values by position as read above: the value of PidLidTaskOwner sits in comments, the value of
+    // PidLidTaskAssigner (the delegator, the same id as Delegator) in owner.
+    public string GetOwner()
+    {
+        return comments;
+    }
+
+    public void SetOwner(string value)
+    {
+        comments = value;
+    }
+
+    public string GetDelegator()
+    {
+        return owner;
+    }
+
+    public void SetDelegator(string value)
+    {
+        owner = value;
+    }
+
+    public OutlookTaskOwnership GetOwnership()
+    {
+        return Ownership;
+    }
+
+    public void SetOwnership(OutlookTaskOwnership value)
+    {
+        Ownership = value;
     }
 }

@@ -1,3 +1,5 @@
+using RenvoNex.Implementation.Parsing.Outlook.Mapi;
+
 internal sealed partial class TaskItem
     : IMailAddressInfo
 {
@@ -31,6 +33,8 @@ internal sealed partial class TaskItem
     private int history;
     
     private TaskData body;
+    
+    private RecurrencePatternBase extendedData;
     
     private int status;
     
@@ -84,7 +88,7 @@ internal sealed partial class TaskItem
         // The stored value is a double fraction, so 0.5 becomes 50; a missing property gives 0.
         // The result goes through SetPercentComplete, so a stored fraction above 1.0 or below 0
         // makes construction throw.
-        byte[] percentData = msg.GetBytes2(msg.ReadPropertyLong(EncodingCode.PercentComplete));
+        byte[] percentData = msg.GetBytes2(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.PercentComplete));
         int percent;
         if (percentData != null)
         {
@@ -98,29 +102,30 @@ internal sealed partial class TaskItem
         
         // TryGetInt leaves the field at its initializer (0) when the property is absent, and the
         // same holds for each date left at DateTime.MinValue below.
-        msg.TryGetInt(msg.ReadPropertyLong(EncodingCode.TaskActualEffort), ref totalWork);
+        msg.TryGetInt(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskActualEffort), ref totalWork);
         // This reads TaskEstimatedEffort into actualWork while the line above reads
-        // TaskActualEffort into totalWork.
-        msg.TryGetInt(msg.ReadPropertyLong(EncodingCode.TaskEstimatedEffort), ref actualWork);
-        msg.TryGetDateTime(msg.ReadPropertyLong(EncodingCode.TaskDueDate), ref dueDate);
-        msg.TryGetDateTime(msg.ReadPropertyLong(EncodingCode.TaskStartDate), ref startDate);
-        msg.TryGetDateTime(msg.ReadPropertyLong(EncodingCode.TaskDateCompleted), ref dateCompleted);
+        // TaskActualEffort into totalWork; OutlookTask.ActualWork reads GetTotalWork and
+        // OutlookTask.TotalWork reads GetActualWork, so the public values come out in place.
+        msg.TryGetInt(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskEstimatedEffort), ref actualWork);
+        msg.TryGetDateTime(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskDueDate), ref dueDate);
+        msg.TryGetDateTime(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskStartDate), ref startDate);
+        msg.TryGetDateTime(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskDateCompleted), ref dateCompleted);
         // TaskLastUpdate is read into reminderTime.
-        msg.TryGetDateTime(msg.ReadPropertyLong(EncodingCode.TaskLastUpdate), ref reminderTime);
+        msg.TryGetDateTime(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskLastUpdate), ref reminderTime);
         
         // Without a recurrence property, extendedData keeps whatever value it already had.
-        byte[] recurrenceData = msg.GetBytes2(msg.ReadPropertyLong(EncodingCode.TaskRecurrence));
+        byte[] recurrenceData = msg.GetBytes2(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskRecurrence));
         if (recurrenceData != null)
         {
-            extendedData = OutlookRecurrenceCodec.DecodeRecurrencePattern(recurrenceData);
+            extendedData = RecurrenceRuleCodec.DecodeRecurrenceRule(recurrenceData);
         }
         
-        msg.TryGetInt(msg.ReadPropertyLong(EncodingCode.TaskHistory), ref history);
+        msg.TryGetInt(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskHistory), ref history);
         body = new TaskData(msg);
-        msg.TryGetInt(msg.ReadPropertyLong(EncodingCode.TaskStatus), ref status);
-        msg.TryGetInt(msg.ReadPropertyLong(EncodingCode.TaskMode), ref mode);
-        msg.TryGetInt(msg.ReadPropertyLong(EncodingCode.TaskState), ref state);
-        msg.TryGetInt(msg.ReadPropertyLong(EncodingCode.TaskAcceptanceState), ref delegationState);
+        msg.TryGetInt(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskStatus), ref status);
+        msg.TryGetInt(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskMode), ref mode);
+        msg.TryGetInt(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskState), ref state);
+        msg.TryGetInt(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskAcceptanceState), ref delegationState);
         
         // Options are read only here; the parameterless constructor leaves them empty and no
         // setter exists, so they never change after construction.
@@ -131,7 +136,7 @@ internal sealed partial class TaskItem
         itemClass = msg.GetMessageClass();
     }
     
-    public string GetItemClass()
+    public string DisplayName()
     {
         return itemClass;
     }
@@ -246,12 +251,12 @@ internal sealed partial class TaskItem
         reminderTime = value;
     }
     
-    public RecurrencePattern2 GetExtendedData()
+    public RecurrencePatternBase GetExtendedData()
     {
         return extendedData;
     }
     
-    public void SetExtendedData(RecurrencePattern2 value)
+    public void SetExtendedData(RecurrencePatternBase value)
     {
         extendedData = value;
     }
@@ -361,33 +366,33 @@ internal sealed partial class TaskItem
     {
         ContentFlags2 flags = 0;
         
-        if (msg.ReadBool(msg.ReadPropertyLong(EncodingCode.TaskComplete)) == true)
+        if (msg.ReadBool(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskComplete)) == true)
         {
-            flags |= ContentFlags2.TaskComplete;
+            flags |= ContentFlags2.Value1;
         }
-        if (msg.ReadBool(msg.ReadPropertyLong(EncodingCode.TaskAccepted)) == true)
+        if (msg.ReadBool(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskAccepted)) == true)
         {
-            flags |= ContentFlags2.TaskAccepted;
+            flags |= ContentFlags2.Value2;
         }
-        if (msg.ReadBool(msg.ReadPropertyLong(EncodingCode.TaskUpdates)) == true)
+        if (msg.ReadBool(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskUpdates)) == true)
         {
-            flags |= ContentFlags2.TaskUpdates;
+            flags |= ContentFlags2.Value4;
         }
-        if (msg.ReadBool(msg.ReadPropertyLong(EncodingCode.TaskFRecurring)) == true)
+        if (msg.ReadBool(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskFRecurring)) == true)
         {
-            flags |= ContentFlags2.Recurring;
+            flags |= ContentFlags2.Value8;
         }
-        if (msg.ReadBool(msg.ReadPropertyLong(EncodingCode.TaskStatusOnComplete)) == true)
+        if (msg.ReadBool(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskStatusOnComplete)) == true)
         {
-            flags |= ContentFlags2.StatusOnComplete;
+            flags |= ContentFlags2.Value16;
         }
-        if (msg.ReadBool(msg.ReadPropertyLong(EncodingCode.TaskDeadOccurrence)) == true)
+        if (msg.ReadBool(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskDeadOccurrence)) == true)
         {
-            flags |= ContentFlags2.DeadOccurrence;
+            flags |= ContentFlags2.Value32;
         }
-        if (msg.ReadBool(msg.ReadPropertyLong(EncodingCode.TaskResetReminder)) == true)
+        if (msg.ReadBool(msg.ReadPropertyLong((EncodingCode)OutlookNamedPropertyId.TaskResetReminder)) == true)
         {
-            flags |= ContentFlags2.ResetReminder;
+            flags |= ContentFlags2.Value64;
         }
         
         return flags;

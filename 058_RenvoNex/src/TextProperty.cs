@@ -1,7 +1,7 @@
 /// <summary>
 /// iCalendar text property with a caller-chosen name; the value is stored as given.
 /// </summary>
-internal class TextProperty : CalendarProperty, IPropertyValue
+internal class TextProperty : CalendarProperty, IPostalCode
 {
     private string value;
 
@@ -13,21 +13,21 @@ internal class TextProperty : CalendarProperty, IPropertyValue
     public TextProperty(string name, string value)
 		: base(name)
 	{
-		__n5feceb66ffc86f38d952786c(value);
+		SetValue(value);
 	}
 
     public TextProperty(string name, ParameterList parameters, string value)
 		: base(name, parameters)
 	{
-		__n5feceb66ffc86f38d952786c(value);
+		SetValue(value);
 	}
 
-    protected internal override void __n5feceb66ffc86f38d952786c(string value)
+    protected internal override void SetValue(string value)
 	{
 		this.value = value;
 	}
 
-    protected internal override string __n5feceb66ffc86f38d952786c()
+    protected internal override string GetValue()
 	{
 		return value;
 	}

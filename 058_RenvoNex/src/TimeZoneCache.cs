@@ -36,7 +36,7 @@ internal class TimeZoneCache
                 // Add throws on a duplicate id; the catch then stops loading, leaving the earlier
                 // entries in place. The stored values are CalendarDocument, not
                 // TimeZoneDefinition2.
-                cache.Add(document.GetIdProperty().Serialize(), document);
+                cache.Add(document.GetTimeZoneId().GetValue(), document);
             }
         }
         catch (Exception)

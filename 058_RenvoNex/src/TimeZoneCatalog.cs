@@ -532,7 +532,7 @@ internal class TimeZoneCatalog
 
         // The outer property list carries only the zone's identifying name; all offset and rule
         // data lives in the sub-components.
-        item3.AddProperty (new TimeZoneProperty (name));
+        item3.AddProperty (new RenvoNex.Outlook.TimeZoneProperty (name));
 
         var item4 = new CalendarComponentList ();
 
@@ -592,7 +592,7 @@ internal class TimeZoneCatalog
         var item4 = new DaylightComponent (item2);
         var item5 = new PropertyList ();
 
-        item5.AddProperty (new TimeZoneProperty (name));
+        item5.AddProperty (new RenvoNex.Outlook.TimeZoneProperty (name));
 
         var item6 = new CalendarComponentList ();
 

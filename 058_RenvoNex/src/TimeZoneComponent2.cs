@@ -40,7 +40,7 @@ internal class TimeZoneComponent2
 	{
 		this.timeZone = timeZone;
 		// TZID must be present as a TimeZoneNameProperty2; the names stay null on this path.
-		TimeZoneNameProperty2 prop = (TimeZoneNameProperty2)timeZone.GetProperty("TZID");
+		RenvoNex.Outlook.TimeZoneProperty prop = timeZone.GetTimeZoneId();
 		tzId = prop.GetValue();
 	}
 
@@ -54,12 +54,12 @@ internal class TimeZoneComponent2
 	internal int GetUtcOffset()
 	{
 		// STANDARD is preferred, and DAYLIGHT is used only when there is no STANDARD.
-		CalendarComponent component = timeZone.Components().GetCalendarComponent("STANDARD");
+		CalendarComponent component = timeZone.GetComponents().FindByName("STANDARD");
 		if (component == null)
 		{
-			component = timeZone.Components().GetCalendarComponent("DAYLIGHT");
+			component = timeZone.GetComponents().FindByName("DAYLIGHT");
 		}
-		TimeZoneOffsetToProperty offsetTo = (TimeZoneOffsetToProperty)component.GetProperty("TZOFFSETTO");
+		TimeZoneOffsetToProperty offsetTo = (TimeZoneOffsetToProperty)component.FindProperty("TZOFFSETTO");
 		if (offsetTo == null)
 		{
 			return 0;
@@ -75,7 +75,7 @@ internal class TimeZoneComponent2
 
 	internal bool HasDaylightTime()
 	{
-		ComponentCollection components = timeZone.Components().GetCalendarComponents("DAYLIGHT");
+		CalendarComponentList components = timeZone.GetComponents().FilterByName("DAYLIGHT");
 		return components.Count != 0;
 	}
 

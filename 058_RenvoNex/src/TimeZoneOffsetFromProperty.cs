@@ -1,18 +1,18 @@
 /// <summary>
-/// The TZOFFSETFROM property; its text form is stored as a parsed Duration.
+/// The TZOFFSETFROM property; its text form is stored as a parsed UtcOffset.
 /// </summary>
 internal class TimeZoneOffsetFromProperty : CalendarProperty
 {
-	private Duration offsetFrom;
+	private UtcOffset offsetFrom;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public virtual Duration GetOffsetFrom()
+	public virtual UtcOffset GetOffsetFrom()
 	{
 		return offsetFrom;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public virtual void SetOffsetFrom(Duration offset)
+	public virtual void SetOffsetFrom(UtcOffset offset)
 	{
 		offsetFrom = offset;
 	}
@@ -34,25 +34,25 @@ internal class TimeZoneOffsetFromProperty : CalendarProperty
 		SetValue(value);
 	}
 
-	public TimeZoneOffsetFromProperty(Duration offset)
+	public TimeZoneOffsetFromProperty(UtcOffset offset)
 		: base("TZOFFSETFROM")
 	{
 		offsetFrom = offset;
 	}
 
-	public TimeZoneOffsetFromProperty(NamedNodeList parameters, Duration offset)
+	public TimeZoneOffsetFromProperty(NamedNodeList parameters, UtcOffset offset)
 		: base("TZOFFSETFROM", parameters)
 	{
 		offsetFrom = offset;
 	}
 
 	/// <summary>
-	/// Parsing is left to Duration, so text it cannot parse fails here instead of being kept as a
+	/// Parsing is left to UtcOffset, so text it cannot parse fails here instead of being kept as a
 	/// string.
 	/// </summary>
 	protected internal override void SetValue(string value)
 	{
-		offsetFrom = new Duration(value);
+		offsetFrom = new UtcOffset(value);
 	}
 
 	protected internal override string GetValue()

@@ -37,7 +37,7 @@ internal abstract class TimeZoneProperty : CalendarProperty
             }
             this.dateValue.SetTimeZone(timeZone);
             this.GetParameters().Remove(this.GetParameter("TZID"));
-            new TimeZoneIdProperty(timeZone.GetId());
+            new TimeZoneIdProperty(timeZone.GetTZId());
             this.GetParameters().AddWithDescendants(this.GetParameter("TZID"));
         }
     }

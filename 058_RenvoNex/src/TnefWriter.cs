@@ -1169,13 +1169,13 @@ internal class TnefWriter
 		AddressPair dataAddress = layoutEntry.FirstRegion;
 		BlockLocator dataLocator = store.GetItem(dataAddress);
 		IStorageRecord dataNode = store.LoadPageNode(dataLocator);
-		BlockHandle handle = dataNode.__n5feceb66ffc86f38d952786c(index, rowSize, store);
+		BlockHandle handle = dataNode.RemoveItem(index, rowSize, store);
 		if (handle == null)
 		{
 			Header.Rows(0u);
 			PropertyTag key = ((Descriptor)nodeRecord.Chunk.GetChannel()).Key();
 			nodeRecord.UpdateEntryFlush(key, Header.ToBytes(), true);
-			indexEntry.DataBlock = nodeRecord.Body.Metadata().Owner();
+			indexEntry.DataBlock = nodeRecord.Body.Metadata.Owner();
 			indexEntry.SubnodeBlock = new AddressPair();
 			store.PersistEntry(indexEntry);
 			return;
@@ -1193,7 +1193,7 @@ internal class TnefWriter
 	{
 		if ((int)Header.Rows().NodeType() == 0)
 		{
-			if (table.Rows().ToHeapId().Raw() != 0u)
+			if (table.Rows().ToHeapId().RawValue() != 0u)
 			{
 				byte[] existing = nodeRecord.ReadEntry(table.Rows().ToHeapId());
 				row = ByteUtil.voj(existing, row);
@@ -1229,7 +1229,7 @@ internal class TnefWriter
 		AddressPair dataAddress = layoutEntry.FirstRegion;
 		BlockLocator dataLocator = store.GetItem(dataAddress);
 		IStorageRecord dataNode = store.LoadPageNode(dataLocator);
-		BlockHandle appended = dataNode.__n6b86b273ff34fce19d6b804e((NodeId)null, row, store);
+		BlockHandle appended = dataNode.WriteData((NodeId)null, row, store);
 		StreamLayout updated = new StreamLayout(layoutEntry.Header.Id(), appended.Id().qzt(), layoutEntry.SecondRegion.qzt(), store.Version);
 		recordTable.ReplaceEntry(updated);
 		store.WriteData(recordTable.Serialize(store.Version), locator.Address, false);

@@ -25,7 +25,7 @@ internal class TriggerProperty : UtcDateTimeProperty
         base.AssignDateTimeValue(null);
         if (base.GetParameter("VALUE") != null)
         {
-            base.GetParameters().AddWithDescendants(IcalValueType.Duration);
+            base.GetParameters().AddWithDescendants(IcalValueType.DurationValue);
         }
     }
     public TriggerProperty() : base("TRIGGER")

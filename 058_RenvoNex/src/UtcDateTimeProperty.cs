@@ -39,7 +39,7 @@ internal abstract class UtcDateTimeProperty : DateTimeProperty
     {
         // Forces UTC on the given value, which changes the caller's object as well; null is stored
         // as is.
-        if (ComponentBase.NotEquals(value, null))
+        if (value != null)
         {
             value.SetUtc(true);
         }

@@ -112,9 +112,9 @@ internal static class VCardFile
 			throw new NotSupportedException("stream does not support writing");
 		}
 		// GetHeader(0) assumes at least one header; an empty list is not handled here.
-		if (((ContentLine)vCardProperties.GetHeader(0)).Name.Equals("BEGIN", StringComparison.OrdinalIgnoreCase))
+		if (((ContentLine)((System.Collections.IList)vCardProperties)[0]).Name.Equals("BEGIN", StringComparison.OrdinalIgnoreCase))
 		{
-			((ContentLine)vCardProperties.GetHeader(0)).Content = "VCARD";
+			((ContentLine)((System.Collections.IList)vCardProperties)[0]).Content = "VCARD";
 		}
 		else
 		{
@@ -123,9 +123,9 @@ internal static class VCardFile
 			begin.Content = "VCARD";
 			vCardProperties.Insert(0, begin);
 		}
-		if (((ContentLine)vCardProperties.GetHeader(vCardProperties.Count - 1)).Name.Equals("END", StringComparison.OrdinalIgnoreCase))
+		if (((ContentLine)((System.Collections.IList)vCardProperties)[vCardProperties.Count - 1]).Name.Equals("END", StringComparison.OrdinalIgnoreCase))
 		{
-			((ContentLine)vCardProperties.GetHeader(vCardProperties.Count - 1)).Content = "VCARD";
+			((ContentLine)((System.Collections.IList)vCardProperties)[vCardProperties.Count - 1]).Content = "VCARD";
 		}
 		else
 		{
@@ -155,7 +155,7 @@ internal static class VCardFile
 			}
 			// When the filter is disabled, custom X- properties are left out of the output but
 			// stay in the list.
-			if (!outParameters.Enabled && item.Name.StartsWith("X-", StringComparison.OrdinalIgnoreCase))
+			if (!outParameters.Enabled() && item.Name.StartsWith("X-", StringComparison.OrdinalIgnoreCase))
 			{
 				continue;
 			}

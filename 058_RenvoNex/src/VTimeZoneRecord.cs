@@ -63,7 +63,7 @@ internal sealed class VTimeZoneRecord
 
         // Returns without adding when the calendar already has a VTIMEZONE whose name matches this
         // one ignoring case, so a zone is written once.
-        ExpandOptions timeZones = calendar.__n4e07408562bedb8b60ce05c1("VTIMEZONE");
+        ExpandOptions timeZones = calendar.GetComponents("VTIMEZONE");
         if (timeZones != null && timeZones.Count > 0)
         {
             foreach (CalendarComponent component in timeZones)
@@ -79,7 +79,7 @@ internal sealed class VTimeZoneRecord
         // appended.
         TimeZoneInfoSource timeZone = (TimeZoneInfoSource)components[0].hno();
         timeZone.fdu().glf(new TimeZoneIdProperty(zoneName));
-        calendar.GetComponents().rmw(timeZone);
+        calendar.GetComponents().TryAdd(timeZone);
     }
 
     internal DateTime ConvertToLocal(DateTime time)

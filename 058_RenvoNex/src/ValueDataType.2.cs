@@ -32,7 +32,7 @@ class ValueDataType : ParameterBase
 		_value = TextEncoder.CheckQuote(value);
 	}
 
-	protected internal override string Serialize()
+	protected internal override string GetValue()
 	{
 		return _value;
 	}

@@ -59,7 +59,7 @@ internal class VersionProperty : CalendarProperty
         Default = new VersionProperty(new NamedNodeList(true), "2.0");
     }
 
-    protected internal override void Deserialize(String value)
+    protected internal override void SetValue(String value)
     {
         if (value.IndexOf(';') >= 0)
         {
@@ -74,7 +74,7 @@ internal class VersionProperty : CalendarProperty
     /// Writes "version;value", only the version, or only the value, with the ';' added only when
     /// both are set; if both are null the result is an empty string.
     /// </summary>
-    protected internal override String Serialize()
+    protected internal override String GetValue()
     {
         StringBuilder sb = new StringBuilder();
         if (Version != null)

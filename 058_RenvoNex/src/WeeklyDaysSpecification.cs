@@ -28,7 +28,7 @@ internal partial class WeeklyDaysSpecification : DayPatternBase {
         this.firstDayOfWeek = value;
     }
 
-    internal override RecurrenceBase BuildSpecification()
+    internal override RecurrenceBase Build()
     {
         WeekdayList result = new WeekdayList();
         result.SetCount(this.dcz());

@@ -15,7 +15,7 @@ internal sealed class WeeklyRecurrencePattern : RecurrencePatternBase, IOutlookR
         Frequency = OutlookRecurrenceFrequency.Weekly;
     }
 
-    public override uint Interval
+    public override uint Period
     {
         get 
         {
@@ -50,48 +50,48 @@ internal sealed class WeeklyRecurrencePattern : RecurrencePatternBase, IOutlookR
         os.ReadBytes(3);
     }
 
-    internal override RecurrenceRule3 SerializeStruct()
+    internal override RecurrenceRule3 CreateRule()
     {
         // The rule's first day of week comes from the base pattern, while the interval is narrowed
         // from uint to int, so values above int.MaxValue turn negative.
-        var result = new RecurrenceRule3("WEEKLY", (int)FirstDayOfWeek)
-               {RecurFrequency = (int)_interval};
+        var result = new RecurrenceRule3("WEEKLY", (int)GetOccurrenceCount())
+               {Interval = (int)_interval};
 
         // Each set flag adds that day to the mask; with no flags set the rule is returned with an
         // empty day mask.
         if ((_situation & DaysOfWeek.Sunday) != 0)
         {
-            result.DayOfWeekMask.SetDayStatus(ByDayValue.Sunday);
+            result.ByDay.Add(ByDayValue.Sunday);
         }
 
         if ((_situation & DaysOfWeek.Monday) != 0)
         {
-            result.DayOfWeekMask.SetDayStatus(ByDayValue.Monday);
+            result.ByDay.Add(ByDayValue.Monday);
         }
 
         if ((_situation & DaysOfWeek.Tuesday) != 0)
         {
-            result.DayOfWeekMask.SetDayStatus(ByDayValue.Tuesday);
+            result.ByDay.Add(ByDayValue.Tuesday);
         }
 
         if ((_situation & DaysOfWeek.Wednesday) != 0)
         {
-            result.DayOfWeekMask.SetDayStatus(ByDayValue.Wednesday);
+            result.ByDay.Add(ByDayValue.Wednesday);
         }
 
         if ((_situation & DaysOfWeek.Thursday) != 0)
         {
-            result.DayOfWeekMask.SetDayStatus(ByDayValue.Thursday);
+            result.ByDay.Add(ByDayValue.Thursday);
         }
 
         if ((_situation & DaysOfWeek.Friday) != 0)
         {
-            result.DayOfWeekMask.SetDayStatus(ByDayValue.Friday);
+            result.ByDay.Add(ByDayValue.Friday);
         }
 
         if ((_situation & DaysOfWeek.Saturday) != 0)
         {
-            result.DayOfWeekMask.SetDayStatus(ByDayValue.Saturday);
+            result.ByDay.Add(ByDayValue.Saturday);
         }
 
         return result;

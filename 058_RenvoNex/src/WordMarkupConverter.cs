@@ -89,7 +89,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
 
     private void BreakParagraph()
     {
-        writer.WriteParagraphBreak();
+        writer.WriteLineBreak();
         blockOpen = false;
         breakPending = false;
     }
@@ -102,7 +102,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
         }
         if (blockOpen)
         {
-            writer.WriteParagraphBreak();
+            writer.WriteLineBreak();
             blockOpen = false;
         }
         // A pending break is only ever added here. EnsureBlock or BreakParagraph is what clears
@@ -241,7 +241,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
             }
         }
         // Formatting from a style span in the previous document must not leak into the next one.
-        format = BodyFormat.None;
+        format = BodyFormat.Unicode;
     }
 
     private void WriteNonBreakingSpaces(int count)
@@ -419,7 +419,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                 CloseBlock(listDepth == 0);
                 break;
             case 42:
-                format = BodyFormat.None;
+                format = BodyFormat.Unicode;
                 break;
             case 53:
                 CloseBlock(false);
@@ -472,7 +472,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
             case SyncState.End:
                 if (blockOpen)
                 {
-                    writer.WriteParagraphBreak();
+                    writer.WriteLineBreak();
                     blockOpen = false;
                 }
                 if (!isEmbedded)
@@ -481,7 +481,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                     {
                         if (breakPending)
                         {
-                            writer.WriteParagraphBreak();
+                            writer.WriteLineBreak();
                             breakPending = false;
                         }
                         header.WriteTo(false, writer);
@@ -520,7 +520,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                 if (writer.HasEncoding)
                 {
                     int depth = codec.Depth();
-                    writer.Encoding = CharsetResolver.Resolve(depth);
+                    writer.Encoding = CharsetResolver.GetEncoding(depth);
                 }
                 return;
             case SyncState.Tag:
@@ -620,7 +620,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
             FlagMask kind = cursor.Payload();
             if (kind == FlagMask.LineBreak)
             {
-                writer.WriteParagraphBreak();
+                writer.WriteLineBreak();
             }
             else if (kind == FlagMask.Tab)
             {
@@ -1048,7 +1048,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
             // paragraph.
             if (hasOutput)
             {
-                writer.WriteParagraphBreak();
+                writer.WriteLineBreak();
             }
             breakPending = false;
         }

@@ -366,9 +366,9 @@ internal sealed class OutlookTimeZone2
                 result.standardBias = binaryReader.ReadInt32();
                 result.daylightBias = binaryReader.ReadInt32();
                 binaryReader.ReadUInt16();
-                result.standardDate = SystemTimeRule.Read(binaryReader);
+                result.standardDate = SystemTimeRule.ReadFrom(binaryReader);
                 binaryReader.ReadUInt16();
-                result.daylightDate = SystemTimeRule.Read(binaryReader);
+                result.daylightDate = SystemTimeRule.ReadFrom(binaryReader);
             }
             return result;
         }
@@ -395,15 +395,15 @@ internal sealed class OutlookTimeZone2
             result.bias = reader.ReadInt32();
             result.standardBias = reader.ReadInt32();
             result.daylightBias = reader.ReadInt32();
-            result.standardDate = SystemTimeRule.Read(reader);
-            result.daylightDate = SystemTimeRule.Read(reader);
+            result.standardDate = SystemTimeRule.ReadFrom(reader);
+            result.daylightDate = SystemTimeRule.ReadFrom(reader);
             return result;
         }
 
         internal TimeZoneComponent ToVTimeZone()
         {
             AttendeeCollection standardProperties = new AttendeeCollection();
-            standardProperties.Add(new DtStartProperty(this.standardDate.GetStartDate().ToString("yyyyMMddTHHmmss")));
+            standardProperties.Add(new DtStartProperty(this.standardDate.TransitionDate.ToString("yyyyMMddTHHmmss")));
             standardProperties.Add(new TimeZoneNameProperty("Standard Time"));
             // Biases are in minutes and are added to local time to get UTC, so the offset is the
             // negated sum in milliseconds. For example, bias 300 and standardBias 0 give
@@ -415,14 +415,14 @@ internal sealed class OutlookTimeZone2
             standardProperties.Add(this.standardDate.ToRecurrenceRule());
             StandardComponent standardComponent = new StandardComponent(standardProperties);
             AttendeeCollection daylightProperties = new AttendeeCollection();
-            daylightProperties.Add(new DtStartProperty(this.daylightDate.GetStartDate().ToString("yyyyMMddTHHmmss")));
+            daylightProperties.Add(new DtStartProperty(this.daylightDate.TransitionDate.ToString("yyyyMMddTHHmmss")));
             daylightProperties.Add(new TimeZoneNameProperty("Daylight Saving Time"));
             // The daylight offsets mirror the standard ones: from standard to daylight.
             daylightProperties.Add(new UtcOffsetFromProperty(new UtcOffset((long)((-60000) * (this.bias + this.standardBias)))));
             daylightProperties.Add(new TimeZoneOffsetToProperty(new UtcOffset((long)((-60000) * (this.bias + this.daylightBias)))));
             daylightProperties.Add(this.daylightDate.ToRecurrenceRule());
             DaylightComponent daylightComponent = new DaylightComponent(daylightProperties);
-            ComponentCollection components = new ComponentCollection();
+            CalendarComponentList components = new CalendarComponentList();
             components.Add(daylightComponent);
             components.Add(standardComponent);
             return new TimeZoneComponent(components);
@@ -434,8 +434,8 @@ internal sealed class OutlookTimeZone2
         /// </summary>
         internal bool IsInDaylightTime(System.DateTime date)
         {
-            System.DateTime standardStart = this.GetStandardDate().GetDate(date.Year);
-            System.DateTime daylightStart = this.GetDaylightDate().GetDate(date.Year);
+            System.DateTime standardStart = this.GetStandardDate().GetDateForYear(date.Year);
+            System.DateTime daylightStart = this.GetDaylightDate().GetDateForYear(date.Year);
             // When standard time starts later in the year than daylight time (northern
             // hemisphere), daylight time is the span between the two transitions. Otherwise
             // daylight time wraps across the new year.

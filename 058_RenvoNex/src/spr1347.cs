@@ -71,7 +71,7 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 					{
 						// The encoding is switched only when the stream reports AutoFlush, so
 						// nothing buffered under the old encoding is written with the new one.
-						stream.Encoding =  CharsetResolver.wni( depth ) ;
+						stream.Encoding =  CharsetResolver.GetEncoding( depth ) ;
 					}
 				}
 				return;

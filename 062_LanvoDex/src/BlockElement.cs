@@ -23,8 +23,8 @@ class BlockElement : ElementGroup
                 bool merged = false;
                 foreach (ElementWrapper wrapper in this)
                 {
-                    PointF position = wrapper.GetElement().Position();
-                    if (!GeometryUtil.AreClose(position.Y, element.Position().Y))
+                    PointF position = wrapper.GetElement().IsEnabled();
+                    if (!GeometryUtil.AreClose(position.Y, element.IsEnabled().Y))
                     {
                         continue;
                     }
@@ -151,7 +151,7 @@ class BlockElement : ElementGroup
     {
         for (int index = 1; index < ElementCount(); index++)
         {
-            if (ElementAt(index).Position().Y == element.Position().Y)
+            if (ElementAt(index).Position().Y == element.IsEnabled().Y)
             {
                 return index - 1;
             }

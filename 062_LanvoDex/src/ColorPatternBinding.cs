@@ -118,8 +118,8 @@ class ColorPatternBinding
                 return Color.Empty;
 
             PdfArray background = PdfDocumentWriter2.Dereference(m_background) as PdfArray;
-            float[] values = new float[background.Count()];
-            for (int i = 0; i < background.Count(); i++)
+            float[] values = new float[background.Count];
+            for (int i = 0; i < background.Count; i++)
             {
                 values[i] = ((PdfNumber)background[i]).GetIndex();
             }
@@ -231,7 +231,7 @@ class ColorPatternBinding
         newBrush.InterpolationColors = cb;
 
         PdfArray array = obj as PdfArray;
-        if (array != null && array.Count() >= 6)
+        if (array != null && array.Count >= 6)
         {
             newBrush.Transform = new Matrix(((PdfNumber)array[0]).GetIndex(),
                                             ((PdfNumber)array[1]).GetIndex(),
@@ -386,7 +386,7 @@ class ColorPatternBinding
         pthGrBrush.SurroundColors = colors;
 
         PdfArray array = obj as PdfArray;
-        if (array != null && array.Count() >= 6)
+        if (array != null && array.Count >= 6)
         {
             pthGrBrush.Transform = new Matrix(((PdfNumber)array[0]).GetIndex(),
                                               ((PdfNumber)array[1]).GetIndex(),

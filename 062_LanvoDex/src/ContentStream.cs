@@ -207,7 +207,7 @@ internal partial class ContentStream : PdfDictionary, IBoolLong, IDisposable
         this.MarkChanged();
     }
 
-    internal void LoadFrom(sprỘ writer)
+    internal void LoadFrom(BrilaLioWriter writer)
     {
         byte[] array = this.GetCompressedData(writer);
         if (this.buffer != null)
@@ -347,7 +347,7 @@ internal partial class ContentStream : PdfDictionary, IBoolLong, IDisposable
                         return new Ascii85Encoder();
                     case 6:
                     case 7:
-                        return new sprẵ();
+                        return new LzwCodec();
                 }
             }
             throw new PdfDocumentException(PdfNamedAction.DecryptString("", 10) + name + "'");
@@ -380,7 +380,7 @@ internal partial class ContentStream : PdfDictionary, IBoolLong, IDisposable
         else if (array != null && !(array.ᜂ(0) is PrimitiveState))
         {
             dictionary = array.ᜂ(0) as PdfDictionary;
-            predictor = dictionary.ᜄ(PdfNamedAction.DecryptString("", 14));
+            predictor = dictionary.GetInt(PdfNamedAction.DecryptString("", 14));
         }
         if (predictor == 1)
         {
@@ -497,7 +497,7 @@ internal partial class ContentStream : PdfDictionary, IBoolLong, IDisposable
         return array;
     }
 
-    private byte[] GetCompressedData(sprỘ writer)
+    private byte[] GetCompressedData(BrilaLioWriter writer)
     {
         byte[] array = this.ToBytes();
         if (this.compress)

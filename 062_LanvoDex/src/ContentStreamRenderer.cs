@@ -37,8 +37,8 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
     Stack<Matrix> TextStateStack;
     bool renderAsPath;
     Stack<ColorState> cs;
-    ResourceCollection resources;
-    ResourceCollection formResources;
+    ResourceDictionary2 resources;
+    ResourceDictionary2 formResources;
 
     bool recursall;
     Type3FontGraphics type3FontGraphics;
@@ -115,9 +115,9 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
     internal Type3FontGraphics GetType3FontGraphics() { return type3FontGraphics; }
     internal void SetType3FontGraphics(Type3FontGraphics value) { type3FontGraphics = value; }
 
-    ResourceCollection IContentRenderer.FormResources() { return formResources; }
-    public ResourceCollection Resources() { return resources; }
-    ResourceCollection IContentRenderer.GetResources() { return this.Resources(); }
+    ResourceDictionary2 IContentRenderer.FormResources() { return formResources; }
+    public ResourceDictionary2 Resources() { return resources; }
+    ResourceDictionary2 IContentRenderer.GetResources() { return this.Resources(); }
 
     internal bool IsNewCache() { return newcache; }
     internal void SetNewCache(bool value) { newcache = value; }
@@ -213,7 +213,7 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
     internal ContentStreamRenderer ParentRendererProperty() { return parentRenderer; }
     internal void SetParentRenderer(ContentStreamRenderer renderer) { parentRenderer = renderer; }
 
-    public ContentStreamRenderer(OperationCollection operators, ResourceCollection _resources, PageRenderer page, bool bisPrinting)
+    public ContentStreamRenderer(OperationCollection operators, ResourceDictionary2 _resources, PageRenderer page, bool bisPrinting)
     {
         sliceChars = new char[] { '(', ')', '[', ']', '<', '>' };
         ImageditChars1 = new char[] { '(', '[', '<' };
@@ -233,7 +233,7 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
         g_process.SetEnabled(true);
     }
 
-    public ContentStreamRenderer(OperationCollection operators, ResourceCollection _resources, PageContentWriter process, PageRenderer page, bool bisPrinting, ResourceCollection parentResources)
+    public ContentStreamRenderer(OperationCollection operators, ResourceDictionary2 _resources, PageContentWriter process, PageRenderer page, bool bisPrinting, ResourceDictionary2 parentResources)
     {
         sliceChars = new char[] { '(', ')', '[', ']', '<', '>' };
         ImageditChars1 = new char[] { '(', '[', '<' };
@@ -251,7 +251,7 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
         g_process.SetEnabled(true);
     }
 
-    public ContentStreamRenderer(OperationCollection operators, ResourceCollection _resources, PageRenderer page)
+    public ContentStreamRenderer(OperationCollection operators, ResourceDictionary2 _resources, PageRenderer page)
     {
         this.operators = operators;
         this.resources = _resources;
@@ -529,20 +529,20 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
     {
         if (resources == null || !resources.Contains(patternName))
             return;
-        ImageXObject Type3pat = resources.Get(patternName) as ImageXObject;
-        ResourceCollection resource = Type3pat.GetResourceMap();
+        ContentHelper Type3pat = resources.Get(patternName) as ContentHelper;
+        ResourceDictionary2 resource = Type3pat.CreateResources();
         if (!resource.Contains(PdfNamedAction.DecryptString("", 15)))
             return;
-        if (!(resource.Items()[PdfNamedAction.DecryptString("", 15)] is PdfDictionary))
+        if (!(resource.GetItems()[PdfNamedAction.DecryptString("", 15)] is PdfDictionary))
             return;
-        PdfDictionary ObjectPat = resource.Items()[PdfNamedAction.DecryptString("", 15)] as PdfDictionary;
+        PdfDictionary ObjectPat = resource.GetItems()[PdfNamedAction.DecryptString("", 15)] as PdfDictionary;
         Bitmap bitmp = new Bitmap((ObjectPat.GetValue(PdfNamedAction.DecryptString("", 15)) as PdfNumber).GetStatus(),
             (ObjectPat.GetValue(PdfNamedAction.DecryptString("", 15)) as PdfNumber).GetStatus(), PixelFormat.Format32bppPArgb);
         Graphics g = Graphics.FromImage(bitmp);
         try
         {
             g.PageUnit = GraphicsUnit.Point;
-            Type3pat.RenderImage(g, resources, PageContext());
+            Type3pat.RenderPage(g, resources, PageContext());
         }
         finally
         {
@@ -554,7 +554,7 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
 
         TextureBrush t = new TextureBrush(bitmp);
 
-        PdfObject st = Type3pat.FindResourceObject(PdfNamedAction.DecryptString("", 15));
+        PdfObject st = Type3pat.FindResource(PdfNamedAction.DecryptString("", 15));
         if (st is PdfArray)
         {
             PdfArray rect = st as PdfArray;
@@ -584,18 +584,18 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
         string strName = operands[0].Replace(PdfNamedAction.DecryptString("", 9), "");
         if (!resources.Contains(strName))
             return;
-        ImageXObject resource = resources.Get(strName) as ImageXObject;
+        ContentHelper resource = resources.Get(strName) as ContentHelper;
         if (resource == null)
         {
-            resource = new ImageXObject(resources.Get(strName) as PdfDictionary, strName);
+            resource = new ContentHelper(resources.Get(strName) as PdfDictionary, strName);
         }
         if (!IsNotPrinting())
         {
-            resource.IsMasked(IsInvisible());
+            resource.HasTransparency = IsInvisible();
         }
-        resource.Page(PageContext().Page());
-        resource.IsVisible(IsNewCache());
-        resource.Render(resources, this);
+        resource.Page = PageContext().Page();
+        resource.IsInverted = IsNewCache();
+        resource.ProcessOperators(resources, this);
     }
     internal void RenderPage()
     {
@@ -705,7 +705,7 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
     private void RenderAnnotations(PdfArray annotations, bool isPageLevel)
     {
         RectangleF rect = new RectangleF();
-        for (int i = 0; i < annotations.Count(); i++)
+        for (int i = 0; i < annotations.Count; i++)
         {
             PdfDictionary annot = null;
             if (annotations.ElementAt(i) is ReferenceHolder)
@@ -804,9 +804,9 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
         }
     }
 
-    private ResourceCollection BuildFormResources()
+    private ResourceDictionary2 BuildFormResources()
     {
-        ResourceCollection formResourceMap = new ResourceCollection();
+        ResourceDictionary2 formResourceMap = new ResourceDictionary2();
         if (!pageContext.Page().Document.Catalog.ContainsKey(PdfNamedAction.DecryptString("", 10)))
             return formResourceMap;
 
@@ -858,7 +858,7 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
     {
         if (!pageContext.Page().Document.Catalog.ContainsKey(PdfNamedAction.DecryptString("", 19)))
             return;
-        ResourceCollection fieldResources = BuildFormResources();
+        ResourceDictionary2 fieldResources = BuildFormResources();
         string content = (field.GetValue(PdfNamedAction.DecryptString("", 19)) as PdfString).Text;
         string value = string.Empty;
         if (field.GetValue(PdfNamedAction.DecryptString("", 19)) is PdfString)
@@ -897,11 +897,11 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
                 RectangleF box = bbox.ToRectangleF();
                 RenderContext().ConcatMatrix(new Matrix(bounds.Width / box.Width, 0f, 0f, bounds.Height / box.Height, 0f, 0f));
             }
-            ImageXObject form = new ImageXObject(appearanceStream, Guid.NewGuid().ToString());
-            ResourceCollection formResourceMap = ImageXObject.BuildResourceMap(form.Page(), appearanceStream);
-            form.Page(PageContext().Page());
-            form.Rotation(rotation);
-            form.Render(formResourceMap, this);
+            ContentHelper form = new ContentHelper(appearanceStream, Guid.NewGuid().ToString());
+            ResourceDictionary2 formResourceMap = ContentHelper.BuildResources(form.Page, appearanceStream);
+            form.Page = PageContext().Page();
+            form.RotationOffset = rotation;
+            form.ProcessOperators(formResourceMap, this);
         }
         finally
         {
@@ -1109,11 +1109,11 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
                 }
                 else if (!recursall)
                 {
-                    ImageXObject.PaintType3Image(this, (PdfDictionary)target);
+                    ContentHelper.PaintImageObject(this, (PdfDictionary)target);
                 }
                 else
                 {
-                    type3FontGraphics = ImageXObject.CreateType3Graphics(this, (PdfDictionary)target, type3FontGraphics);
+                    type3FontGraphics = ContentHelper.BuildType3Image(this, (PdfDictionary)target, type3FontGraphics);
                     if (type3FontGraphics != null)
                         type3FontGraphics.ContentElements = operators;
                 }
@@ -1280,7 +1280,7 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
     }
 
     #region internal methods
-    private ResourceNameRegistry CreateResourceRegistry(ResourceCollection collection)
+    private ResourceNameRegistry CreateResourceRegistry(ResourceDictionary2 collection)
     {
         ResourceNameRegistry fontresource = new ResourceNameRegistry();
         return fontresource;
@@ -1359,8 +1359,8 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
                     PdfArray dash = PdfDocumentWriter2.Dereference(entryValue) as PdfArray;
                     if (dash == null)
                         return;
-                    state.DashPattern(new float[dash.Count()]);
-                    for (int i = 0; i < dash.Count(); i++)
+                    state.DashPattern(new float[dash.Count]);
+                    for (int i = 0; i < dash.Count; i++)
                     {
                         state.DashPattern()[i] = (dash.ElementAt(i) as PdfNumber).GetIndex();
                     }
@@ -1485,7 +1485,7 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
     private void ApplySoftMask(PageContentWriter process, PdfObject soft)
     {
         PdfDictionary sArray = soft as PdfDictionary;
-        ImageXObject resource = null;
+        ContentHelper resource = null;
         if (!sArray.ContainsKey(PdfNamedAction.DecryptString("", 2)))
             return;
         PdfObject obj = sArray.GetValue(PdfNamedAction.DecryptString("", 2));
@@ -1496,13 +1496,13 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
             softMask = obj as ContentStream;
         if (softMask == null)
             return;
-        resource = new ImageXObject(softMask, string.Empty);
+        resource = new ContentHelper(softMask, string.Empty);
         bool newCache = softMask.ContainsKey(PdfNamedAction.DecryptString("", 2));
         if (resource != null && newCache)
         {
-            resource.Page(PageContext().Page());
-            resource.IsVisible(IsNewCache());
-            resource.Render(resources, this);
+            resource.Page = PageContext().Page();
+            resource.IsInverted = IsNewCache();
+            resource.ProcessOperators(resources, this);
         }
     }
 
@@ -1771,7 +1771,7 @@ internal class ContentStreamRenderer : IContentRenderer, IDisposable
                     vls[4] * (float)RenderContext().Layer().TextState().FontSize(),
                     vls[5]);
             }
-            ResourceCollection glyphResources = new ResourceCollection();
+            ResourceDictionary2 glyphResources = new ResourceDictionary2();
             ContentStreamRenderer tempareamapprocess = null;
 
             ContentStream contentStream = glyphStream as ContentStream;

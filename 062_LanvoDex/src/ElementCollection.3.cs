@@ -133,7 +133,7 @@ internal class ElementCollection : LayoutElement, System.Collections.IEnumerable
 
     #endregion
 
-    internal override void Accept(RenderContext context)
+    internal override void Render(SizedShape shape)
     {
     }
 

@@ -94,10 +94,10 @@ internal partial class ElementGroup : LayoutElement, IEnumerator, Cursor2, IEnum
 		this.isDirty = false;
 		this.elements.SetSortOrder(PageElementSortDimensionEnum.Default, false);
 		this.bounds = this.ComputeBounds();
-		this.margin = ElementGroup2.ComputeCoverage(this, this.Bounds().Width, this.Bounds().Height);
-		this.spacing = ElementGroup2.ComputeAverageHeight(this);
-		this.origin = ElementGroup2.ComputeCentroid(this);
-		this.textStyle = ElementGroup2.ComputeFontStyle(this);
+		this.margin = ContentNode2.Density(this, this.Bounds().Width, this.Bounds().Height);
+		this.spacing = ContentNode2.AverageArea(this);
+		this.origin = ContentNode2.Centroid(this);
+		this.textStyle = ContentNode2.CommonFontStyle(this);
 		this.location = default(PointF);
 		foreach (LayoutItem item in this)
 		{

@@ -4,7 +4,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class ElementList2 : ElementGroup2
+internal class ElementList2 : ContentNode2
 {
 	private static float verticalOverlapThreshold = 0.75f;
 
@@ -18,17 +18,17 @@ internal class ElementList2 : ElementGroup2
 		PageWriter.DrawBounds(context, Bounds(), PageWriter.ListPen);
 	}
 
-	internal override bool AddElement(LayoutElement element)
+	internal override bool Add(LayoutElement element)
 	{
 		if (element is TextRunSequence || element is ImageElement)
 		{
 			if (LayoutGeometry.GetVerticalOverlapRatio(element, this) >= verticalOverlapThreshold || LayoutGeometry.GetVerticalOverlapRatio(this, element) >= verticalOverlapThreshold)
 			{
 				bool added = false;
-				foreach (LayoutItem item in this)
+				foreach (ItemLocation item in this)
 				{
-					PointF location = item.GetElement().Location();
-					if (!LayoutGeometry.IsNearlyEqual(location.Y, element.Location().Y))
+					PointF location = item.GetElement().IsEnabled();
+					if (!LayoutGeometry.IsNearlyEqual(location.Y, element.IsEnabled().Y))
 					{
 						continue;
 					}
@@ -41,25 +41,25 @@ internal class ElementList2 : ElementGroup2
 					{
 						continue;
 					}
-					((ElementGroup2)(TextRunSequence)item.GetElement()).AddElement(element);
+					((ContentNode2)(TextRunSequence)item.GetElement()).Add(element);
 					added = true;
 					break;
 				}
 				if (!added)
 				{
-					base.AddElement(element);
+					base.Add(element);
 				}
 				return true;
 			}
-			base.AddElement(element);
+			base.Add(element);
 			return true;
 		}
 		ElementList2 list = element as ElementList2;
 		if (list != null)
 		{
-			foreach (LayoutItem item in list)
+			foreach (ItemLocation item in list)
 			{
-				AddElement(item.GetElement());
+				Add(item.GetElement());
 			}
 			return true;
 		}
@@ -67,36 +67,36 @@ internal class ElementList2 : ElementGroup2
 		if (run != null)
 		{
 			TextRunSequence sequence = new TextRunSequence(run);
-			AddElement((LayoutElement)sequence);
+			Add((LayoutElement)sequence);
 			return true;
 		}
-		ElementGroup2 group = element as ElementGroup2;
+		ContentNode2 group = element as ContentNode2;
 		if (group != null)
 		{
-			foreach (LayoutItem item in group)
+			foreach (ItemLocation item in group)
 			{
-				AddElement(item.GetElement());
+				Add(item.GetElement());
 			}
 			return true;
 		}
 		return false;
 	}
 
-	internal override void AddRange(ArrayList elements)
+	internal override void SetItems(ArrayList elements)
 	{
 		foreach (LayoutElement item in elements)
 		{
-			AddElement(item);
+			Add(item);
 		}
 	}
 
 	internal float HasFormattedElements()
 	{
 		double num;
-		if (ColumnCount > 2)
+		if (Count() > 2)
 		{
 			num = ValueStatistics.GetTypicalValue(AllValid());
-			num /= Spacing();
+			num /= Scale();
 		}
 		else
 		{
@@ -107,7 +107,7 @@ internal class ElementList2 : ElementGroup2
 
 	internal ArrayList GetGaps(int start, int end)
 	{
-		if (start < 0 || end > ColumnCount)
+		if (start < 0 || end > Count())
 		{
 			throw new ArgumentException(PdfNamedAction.DecryptString("", 14) + ToString());
 		}
@@ -115,9 +115,9 @@ internal class ElementList2 : ElementGroup2
 		int count = end - start - 1;
 		for (int i = 0; i < count; i++)
 		{
-			PointF point = GetItemAt(i + start + 1).Location();
+			PointF point = ItemAt(i + start + 1).IsEnabled();
 			float y = point.Y;
-			PointF point2 = GetItemAt(i + start).Location();
+			PointF point2 = ItemAt(i + start).IsEnabled();
 			double gap = y - point2.Y;
 			arrayList.Add(gap);
 		}
@@ -127,14 +127,14 @@ internal class ElementList2 : ElementGroup2
 	internal ArrayList AllValid()
 	{
 		ArrayList arrayList = new ArrayList();
-		if (ColumnCount <= 1)
+		if (Count() <= 1)
 		{
 			return arrayList;
 		}
-		double previous = GetItemAt(0).Location().Y;
-		for (int i = 1; i < ColumnCount; i++)
+		double previous = ItemAt(0).IsEnabled().Y;
+		for (int i = 1; i < Count(); i++)
 		{
-			double y = GetItemAt(i).Location().Y;
+			double y = ItemAt(i).IsEnabled().Y;
 			double gap = y - previous;
 			arrayList.Add(gap);
 			previous = y;
@@ -144,10 +144,10 @@ internal class ElementList2 : ElementGroup2
 
 	internal int IndexOfLine(LayoutElement element)
 	{
-		for (int i = 1; i < ColumnCount; i++)
+		for (int i = 1; i < Count(); i++)
 		{
-			PointF point = GetItemAt(i).Location();
-			if (point.Y == element.Location().Y)
+			PointF point = ItemAt(i).IsEnabled();
+			if (point.Y == element.IsEnabled().Y)
 			{
 				return i - 1;
 			}
@@ -158,7 +158,7 @@ internal class ElementList2 : ElementGroup2
 	internal float LineHeight()
 	{
 		double num = 0.0;
-		if (ColumnCount > 1)
+		if (Count() > 1)
 		{
 			ArrayList arrayList = AllValid();
 			num = ValueStatistics.GetTypicalValue(arrayList);
@@ -166,9 +166,9 @@ internal class ElementList2 : ElementGroup2
 			num = Math.Round(num);
 			num /= 2.0;
 		}
-		else if (Parent() != null)
+		else if (GetParent() != null)
 		{
-			ElementList2 parentList = Parent() as ElementList2;
+			ElementList2 parentList = GetParent() as ElementList2;
 			if (parentList != null)
 			{
 				ArrayList gaps = parentList.AllValid();
@@ -189,17 +189,17 @@ internal class ElementList2 : ElementGroup2
 		}
 		if (num == 0.0)
 		{
-			if (ColumnCount == 1)
+			if (Count() == 1)
 			{
-				for (int i = 0; i < GetItemAt(0).PointCount; i++)
+				for (int i = 0; i < ItemAt(0).FlatCount(); i++)
 				{
-					if (GetItemAt(0).GetItemAt(i) is ImageElement)
+					if (ItemAt(0).ElementAt(i) is ImageElement)
 					{
 						num = Math.Max(num, 1.0);
 					}
 					else
 					{
-						RectangleF value = GetItemAt(0).GetItemAt(i).Bounds();
+						RectangleF value = ItemAt(0).ElementAt(i).Bounds();
 						num = Math.Max(num, value.Height + 0.5);
 					}
 				}

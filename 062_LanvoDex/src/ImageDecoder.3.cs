@@ -91,7 +91,7 @@ internal partial class ImageDecoder
 			if (ComponentCount == 1 && pageDictionary.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecryptString("", key)) && image is Bitmap)
 			{
 				PdfArray decodeArray = pageDictionary.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", key)) as PdfArray;
-				if (decodeArray != null && decodeArray.Count() > 0 && (decodeArray.GetItem(0) as PdfNumber).GetStatus() == 1)
+				if (decodeArray != null && decodeArray.Count > 0 && (decodeArray.GetItem(0) as PdfNumber).GetStatus() == 1)
 				{
 					ColorPalette palette = image.Palette;
 					palette.Entries[0] = Color.White;

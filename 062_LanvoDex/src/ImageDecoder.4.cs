@@ -65,7 +65,7 @@ internal partial class ImageDecoder
         int width = (int)decoder.Gamma;
         int height = (int)decoder.Scale;
         int num5 = array2.Length / height;
-        PdfBitmap pdfBitmap = new PdfBitmap(width, height);
+        BitmapCanvas pdfBitmap = new BitmapCanvas(width, height);
         for (int i = 0; i < height; i++)
         {
             for (int j = 0; j < width; j++)
@@ -146,7 +146,7 @@ internal partial class ImageDecoder
                 Color color = Color.Empty;
                 bool masked = flag
                     && maskArray != null
-                    && index1 <= maskArray.Count() / 2
+                    && index1 <= maskArray.Count / 2
                     && num3 >= (maskArray.GetAt((index1 - 1) * 2) as PdfNumber).GetIndex()
                     && num3 <= (maskArray.GetAt((index1 - 1) * 2 + 1) as PdfNumber).GetIndex();
                 if (!masked)
@@ -183,13 +183,13 @@ internal partial class ImageDecoder
         {
             pdfArray = imageDictionary.GetItem("Decode") as PdfArray;
         }
-        if (pdfArray != null && pdfArray.Count() > 0)
+        if (pdfArray != null && pdfArray.Count > 0)
         {
             PdfObject first = pdfArray.GetAt(0);
             if (first is PdfArray)
             {
                 PdfArray inner = first as PdfArray;
-                if (inner != null && inner.Count() > 0 && inner.GetAt(0) is PdfNumber && (inner.GetAt(0) as PdfNumber).GetStatus() == 1)
+                if (inner != null && inner.Count > 0 && inner.GetAt(0) is PdfNumber && (inner.GetAt(0) as PdfNumber).GetStatus() == 1)
                 {
                     color1 = Color.White;
                     color2 = Color.Black;
@@ -279,12 +279,12 @@ internal partial class ImageDecoder
         return Color.FromArgb((int)alpha, 0, 0, 0);
     }
 
-    internal PdfBitmap ReadPixels(Stream stream, bool asAlpha)
+    internal BitmapCanvas ReadPixels(Stream stream, bool asAlpha)
     {
         int width = (int)Gamma;
         int height = (int)Scale;
         int num3 = ComponentCount;
-        PdfBitmap pdfBitmap = new PdfBitmap(width, height);
+        BitmapCanvas pdfBitmap = new BitmapCanvas(width, height);
         int index1 = 0;
         while (index1 < height)
         {

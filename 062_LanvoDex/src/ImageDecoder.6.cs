@@ -117,7 +117,7 @@ internal partial class ImageDecoder
         {
             this.BitsPerComponent = (int)(this.Gamma * this.ComponentCount + 7f) / 8;
             this.Width = 0;
-            if (pdfArray.Count() != 2)
+            if (pdfArray.Count != 2)
             {
                 return text;
             }
@@ -148,12 +148,12 @@ internal partial class ImageDecoder
             }
 
             PdfArray values = dictionary.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 2)) as PdfArray;
-            if (values.Count() < 3)
+            if (values.Count < 3)
             {
                 return text;
             }
 
-            this.DecodeRanges = new float[values.Count()];
+            this.DecodeRanges = new float[values.Count];
             this.DecodeRanges[0] = (values.GetItem(0) as PdfNumber).GetIndex();
             this.DecodeRanges[1] = (values.GetItem(1) as PdfNumber).GetIndex();
             this.DecodeRanges[2] = (values.GetItem(2) as PdfNumber).GetIndex();
@@ -320,7 +320,7 @@ internal partial class ImageDecoder
             }
 
             PdfArray pdfArray = this.pageDictionary.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 1)) as PdfArray;
-            if (pdfArray != null && pdfArray.Count() > 0)
+            if (pdfArray != null && pdfArray.Count > 0)
             {
                 result = ((PdfName)pdfArray.GetItem(0)).GetValue();
                 break;
@@ -369,7 +369,7 @@ internal partial class ImageDecoder
             {
                 PdfArray pdfArray = this.pageDictionary.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 2)) as PdfArray;
                 int i = 0;
-                while (i < pdfArray.Count())
+                while (i < pdfArray.Count)
                 {
                     string text = ((PdfName)pdfArray.GetItem(i)).GetValue();
                     list.Add(text);
@@ -390,7 +390,7 @@ internal partial class ImageDecoder
 
             PdfArray resolvedArray = resolved as PdfArray;
             int l = 0;
-            while (l < resolvedArray.Count())
+            while (l < resolvedArray.Count)
             {
                 string item = ((PdfName)resolvedArray.GetItem(l)).GetValue();
                 list.Add(item);

@@ -64,7 +64,7 @@ internal partial class ImageDecoder
                             else if (decodeParms is PdfArray)
                             {
                                 PdfArray parmsArray = decodeParms as PdfArray;
-                                for (int j = 0; j < parmsArray.Count(); j++)
+                                for (int j = 0; j < parmsArray.Count; j++)
                                 {
                                     if (parmsArray.GetItem(j) is PdfDictionary)
                                     {

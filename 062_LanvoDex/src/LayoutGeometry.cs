@@ -79,7 +79,7 @@ internal class LayoutGeometry
         float ratio;
         if (A_0.Caption() != A_1.Caption())
             return false;
-        if (A_0.TextStyle() != A_1.TextStyle())
+        if (A_0.Style() != A_1.Style())
             return false;
         if (A_0 is sprᬀ && A_1 is sprᬀ)
         {
@@ -99,8 +99,8 @@ internal class LayoutGeometry
         {
             return false;
         }
-        PointF location1 = A_0.Location();
-        if (!IsNearlyEqualWithin(location1.Y, A_1.Location().Y, 0.1))
+        PointF location1 = A_0.IsEnabled();
+        if (!IsNearlyEqualWithin(location1.Y, A_1.IsEnabled().Y, 0.1))
             return false;
         return IsNearlyEqualWithin(A_0.Bounds().Height, A_1.Bounds().Height, A_0.Bounds().Height / 10f);
     }
@@ -329,7 +329,7 @@ internal class LayoutGeometry
 
     internal static bool IsTall(LayoutElement A_0)
     {
-        return A_0.Bounds().Height > MaxScale * A_0.Spacing();
+        return A_0.Bounds().Height > MaxScale * A_0.Scale();
     }
 
     internal static bool IsTallerThanWide(LayoutElement A_0)
@@ -341,9 +341,9 @@ internal class LayoutGeometry
 
     internal static float GetHeightToUnitRatio(LayoutElement A_0)
     {
-        if (A_0.Spacing() == 0)
+        if (A_0.Scale() == 0)
             return 0;
-        return A_0.Bounds().Height / A_0.Spacing();
+        return A_0.Bounds().Height / A_0.Scale();
     }
 
     internal static bool IsVerticallyAligned(LayoutElement A_0, LayoutElement A_1)
@@ -365,7 +365,7 @@ internal class LayoutGeometry
 
     internal static bool HasSimilarUnitSize(LayoutElement A_0, LayoutElement A_1)
     {
-        return Math.Abs(A_0.Spacing() - A_1.Spacing()) < 1;
+        return Math.Abs(A_0.Scale() - A_1.Scale()) < 1;
     }
 
     internal static bool IsInSameColumn(LayoutElement A_0, LayoutElement A_1)
@@ -411,14 +411,14 @@ internal class LayoutGeometry
     private static double AverageSpacing(LayoutElement A_0, LayoutElement A_1)
     {
         double rSize, wSize;
-        if (A_0.Spacing() == 0)
+        if (A_0.Scale() == 0)
             rSize = 1;
         else
-            rSize = A_0.Spacing();
-        if (A_1.Spacing() == 0)
+            rSize = A_0.Scale();
+        if (A_1.Scale() == 0)
             wSize = 1;
         else
-            wSize = A_1.Spacing();
+            wSize = A_1.Scale();
         if (rSize + wSize == 0)
             return 1;
         double result = (rSize + wSize) / 2;

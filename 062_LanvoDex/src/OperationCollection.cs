@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 
-internal class OperationCollection : IEnumerable
+internal partial class OperationCollection : IEnumerable
 {
 	private List<Operation> operations = new List<Operation>();
 

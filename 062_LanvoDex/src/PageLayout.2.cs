@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Collections;
 
-internal class PageLayout : ElementCollection2
+internal class PageLayout : ContentNode2
 {
   private bool isEnabled;
 
@@ -150,7 +150,7 @@ internal class PageLayout : ElementCollection2
     {
      image=NormalizeImage(image);
     }
-    layout.AddElement(new ImageElement(image));
+    layout.Add(new ImageElement(image));
    }
    LayoutTolerance.SetActive(flag);
    return layout;
@@ -247,9 +247,9 @@ internal class PageLayout : ElementCollection2
    {
     // Only the children of each element in the other layout are copied, never the top-level
     // elements themselves.
-    for(int j=0;j<other.ElementAt(i).ChildCount();j++)
+    for(int j=0;j<other.ItemAt(i).FlatCount();j++)
     {
-     this.AddElement(other.ElementAt(i).ChildAt(j));
+     this.Add(other.ItemAt(i).ElementAt(j));
     }
    }
   }
@@ -316,7 +316,7 @@ internal class PageLayout : ElementCollection2
     {
      // Images and text share one counter, so drawOrder keeps the relative order of everything
      // drawn on the page.
-     Page.AddElement(new ImageElement(image,++drawOrder));
+     Page.Add(new ImageElement(image,++drawOrder));
     }
 
   /// <param name="text">

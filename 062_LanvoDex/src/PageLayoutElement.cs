@@ -114,7 +114,7 @@ internal abstract class PageLayoutElement : ElementHandler
 		Context.AppliedStyle(e);
 	}
 
-	internal static void RenderItems(ElementGroup2 A_0, PageElementList A_1)
+	internal static void RenderItems(ContentNode2 A_0, PageElementList A_1)
 	{
 		bool flag = false;
 		for (int i = 0; i < ElementArranger.MaxItemCount(); i++)

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using LanvoDex.Xmp;
 
-internal class ScalarStructure : XmpStructure
+internal partial class ScalarStructure : XmpStructure
 {
 
 	internal ScalarStructure(XmpMetadata metadata, XmlNode node, string path, string prefix, string property, bool isArrayItem)

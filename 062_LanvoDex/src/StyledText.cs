@@ -126,7 +126,7 @@ internal class StyledText
 		return new System.Drawing.Font(familyName, size, style);
 	}
 
-	internal void Draw(Graphics graphics, PageContentRenderer renderer, bool renderFlag)
+	internal void Draw(Graphics graphics, GraphicsRenderer renderer, bool renderFlag)
 	{
 		float num = Math.Abs(FontSize);
 		FontSize = num;
@@ -151,7 +151,7 @@ internal class StyledText
 		}
 		if (flag)
 		{
-			PointF point = new PointF(renderer.CurrentPoint.X, renderer.CurrentPoint.Y - renderer.FontSize);
+			PointF point = new PointF(renderer.GetCurrentPoint().X, renderer.GetCurrentPoint().Y - renderer.GetFontSize());
 			Font.DrawText(renderer, this, graphics, point);
 		}
 		else
@@ -160,7 +160,7 @@ internal class StyledText
 		}
 	}
 
-	private void DrawWithGdi(Graphics graphics, PageContentRenderer renderer, bool renderFlag)
+	private void DrawWithGdi(Graphics graphics, GraphicsRenderer renderer, bool renderFlag)
 	{
 		System.Drawing.Font font = null;
 		if (Font.IsReady)
@@ -171,7 +171,7 @@ internal class StyledText
 		{
 			font = Font.GetFont(FontSize);
 		}
-		float num = renderer.FontSize();
+		float num = renderer.GetFontSize();
 		if (Font.Descriptor != null && Font.Descriptor.Flags == 32)
 		{
 			RectangleF fontBBox = Font.Descriptor.FontBBox;
@@ -180,7 +180,7 @@ internal class StyledText
 				num = num * Font.Descriptor.FontBBox.Height / 1000f;
 			}
 		}
-		PointF point = new PointF(renderer.CurrentPoint.X, renderer.CurrentPoint.Y - num);
+		PointF point = new PointF(renderer.GetCurrentPoint().X, renderer.GetCurrentPoint().Y - num);
 		GraphicsState gstate = graphics.Save();
 		float elements = graphics.Transform.Elements[0];
 		float elements2 = graphics.Transform.Elements[1];
@@ -202,7 +202,7 @@ internal class StyledText
 		}
 		else if (Font.IsResolved())
 		{
-			Font.BuildEncoding(Font.NormalizeWhitespace(s), Font.NormalizeWhitespace(Text), renderer.GetFontCache());
+			Font.BuildEncoding(Font.NormalizeWhitespace(s), Font.NormalizeWhitespace(Text), renderer.FontCache);
 		}
 		if (WordSpacing != 0f || CharacterSpacing != 0f)
 		{
@@ -449,7 +449,7 @@ internal class StyledText
 		return num;
 	}
 
-	private void ApplyBaselineOffset(Graphics graphics, PageContentRenderer renderer)
+	private void ApplyBaselineOffset(Graphics graphics, GraphicsRenderer renderer)
 	{
 		if (Font.fontViewer != null && Font.fontViewer.Subtype == "Type1")
 		{
@@ -459,7 +459,7 @@ internal class StyledText
 				RectangleF fontBBox = type1CFont.Descriptor.FontBBox;
 				if (fontBBox.Height != 0f)
 				{
-					graphics.TranslateTransform(0f, renderer.FontSize * (type1CFont.Descriptor.FontBBox.Bottom / type1CFont.Descriptor.FontBBox.Height / type1CFont.ᜋ.Elements[3] / 1000f) * 1f);
+					graphics.TranslateTransform(0f, renderer.GetFontSize() * (type1CFont.Descriptor.FontBBox.Bottom / type1CFont.Descriptor.FontBBox.Height / type1CFont.ᜋ.Elements[3] / 1000f) * 1f);
 				}
 			}
 		}
@@ -480,7 +480,7 @@ internal class StyledText
 						RectangleF fontBBox2 = type1Font.Descriptor.FontBBox;
 						if (fontBBox2.Height != 0f)
 						{
-							graphics.TranslateTransform(0f, renderer.FontSize * (type1Font.Descriptor.FontBBox.Bottom * type1Font.ᜋ.Elements[3]));
+							graphics.TranslateTransform(0f, renderer.GetFontSize() * (type1Font.Descriptor.FontBBox.Bottom * type1Font.ᜋ.Elements[3]));
 						}
 					}
 				}
@@ -493,7 +493,7 @@ internal class StyledText
 		}
 	}
 
-	private SizeF MeasureGlyphs(Graphics graphics, PageContentRenderer renderer, System.Drawing.Font font, string text, float size, StringFormat format)
+	private SizeF MeasureGlyphs(Graphics graphics, GraphicsRenderer renderer, System.Drawing.Font font, string text, float size, StringFormat format)
 	{
 		bool flag = true;
 		if (Font.fontViewer != null && Font.fontViewer is Type0Font)

@@ -22,7 +22,7 @@ internal class TextRunSequence : PointList
 
         while (index < source.PointCount())
         {
-            AddElement(source.GetItemAt(index));
+            Add(source.GetItemAt(index));
             UpdateBounds();
             index++;
         }
@@ -31,9 +31,9 @@ internal class TextRunSequence : PointList
 
     internal TextRunSequence(PageElementList source)
     {
-        foreach (LayoutItem item in source)
+        foreach (ItemLocation item in source)
         {
-            AddElement(item.GetElement());
+            Add(item.GetElement());
             item.GetBounds();
             UpdateBounds();
         }
@@ -62,22 +62,22 @@ internal class TextRunSequence : PointList
         if (hasSecondaryRuns)
         {
             secondaryRuns.Accept(context);
-            PageWriter.DrawBounds(context, secondaryRuns.Bounds, PageWriter.SecondaryStyle);
+            PageWriter.DrawBounds(context, secondaryRuns.Bounds(), PageWriter.SecondaryStyle);
         }
 
         if (hasPrimaryRuns)
         {
             primaryRuns.Accept(context);
-            PageWriter.DrawBounds(context, primaryRuns.Bounds, PageWriter.PrimaryStyle);
+            PageWriter.DrawBounds(context, primaryRuns.Bounds(), PageWriter.PrimaryStyle);
         }
     }
 
-    internal override bool AddElement(LayoutElement element)
+    internal override bool Add(LayoutElement element)
     {
         bool added = true;
         if (element is TextWord || element is SpacingElement)
         {
-            base.AddElement(element);
+            base.Add(element);
         }
         else
         {
@@ -87,7 +87,7 @@ internal class TextRunSequence : PointList
                 int index = 0;
                 while (index < sequence.PointCount())
                 {
-                    AddElement(sequence.GetItemAt(index));
+                    Add(sequence.GetItemAt(index));
                     index++;
                 }
 
@@ -116,9 +116,9 @@ internal class TextRunSequence : PointList
                 PointList list = element as PointList;
                 if (null != list)
                 {
-                    foreach (LayoutItem item in list)
+                    foreach (ItemLocation item in list)
                     {
-                        AddElement(item.GetElement());
+                        Add(item.GetElement());
                     }
                 }
                 else
@@ -126,9 +126,9 @@ internal class TextRunSequence : PointList
                     ElementList2 elements = element as ElementList2;
                     if (null != elements)
                     {
-                        foreach (LayoutItem item in elements)
+                        foreach (ItemLocation item in elements)
                         {
-                            AddElement(item.GetElement());
+                            Add(item.GetElement());
                         }
                     }
                     else
@@ -156,27 +156,27 @@ internal class TextRunSequence : PointList
         }
         if (element is TextWord)
         {
-            primaryRuns.AddElement(element);
+            primaryRuns.Add(element);
         }
         else if (element is TextRunSequence)
         {
             TextRunSequence sequence = (TextRunSequence)element;
             for (int index = 0; index < sequence.PointCount(); index++)
             {
-                primaryRuns.AddElement(sequence.GetItemAt(index));
+                primaryRuns.Add(sequence.GetItemAt(index));
             }
             if (sequence.hasSecondaryRuns)
             {
                 for (int secondaryIndex = 0; secondaryIndex < sequence.secondaryRuns.PointCount(); secondaryIndex++)
                 {
-                    primaryRuns.AddElement(sequence.secondaryRuns.GetItemAt(secondaryIndex));
+                    primaryRuns.Add(sequence.secondaryRuns.GetItemAt(secondaryIndex));
                 }
             }
             if (sequence.hasPrimaryRuns)
             {
                 for (int primaryIndex = 0; primaryIndex < sequence.primaryRuns.PointCount(); primaryIndex++)
                 {
-                    primaryRuns.AddElement(sequence.primaryRuns.GetItemAt(primaryIndex));
+                    primaryRuns.Add(sequence.primaryRuns.GetItemAt(primaryIndex));
                 }
             }
         }
@@ -196,27 +196,27 @@ internal class TextRunSequence : PointList
         }
         if (element is TextWord)
         {
-            secondaryRuns.AddElement(element);
+            secondaryRuns.Add(element);
         }
         else if (element is TextRunSequence)
         {
             TextRunSequence sequence = (TextRunSequence)element;
             for (int index = 0; index < sequence.PointCount(); index++)
             {
-                secondaryRuns.AddElement(sequence.GetItemAt(index));
+                secondaryRuns.Add(sequence.GetItemAt(index));
             }
             if (sequence.hasSecondaryRuns)
             {
                 for (int secondaryIndex = 0; secondaryIndex < sequence.secondaryRuns.PointCount(); secondaryIndex++)
                 {
-                    secondaryRuns.AddElement(sequence.secondaryRuns.GetItemAt(secondaryIndex));
+                    secondaryRuns.Add(sequence.secondaryRuns.GetItemAt(secondaryIndex));
                 }
             }
             if (sequence.hasPrimaryRuns)
             {
                 for (int primaryIndex = 0; primaryIndex < sequence.primaryRuns.PointCount(); primaryIndex++)
                 {
-                    secondaryRuns.AddElement(sequence.primaryRuns.GetItemAt(primaryIndex));
+                    secondaryRuns.Add(sequence.primaryRuns.GetItemAt(primaryIndex));
                 }
             }
         }
@@ -229,26 +229,26 @@ internal class TextRunSequence : PointList
 
     private void UpdateBounds()
     {
-        base.PropagateUp();
+        base.PropagateToParent();
         bounds = GeometryUtil.EmptyRectangle();
         if (hasPrimaryRuns)
         {
             int primaryIndex = 0;
             while (primaryIndex < primaryRuns.PointCount())
             {
-                if (bounds.Top > primaryRuns.GetItemAt(primaryIndex).Bounds.Top)
+                if (bounds.Top > primaryRuns.GetItemAt(primaryIndex).Bounds().Top)
                 {
-                    bounds.Height += bounds.Top - primaryRuns.GetItemAt(primaryIndex).Bounds.Top;
-                    bounds.Y = primaryRuns.GetItemAt(primaryIndex).Bounds.Y;
+                    bounds.Height += bounds.Top - primaryRuns.GetItemAt(primaryIndex).Bounds().Top;
+                    bounds.Y = primaryRuns.GetItemAt(primaryIndex).Bounds().Y;
                 }
-                if (bounds.Left > primaryRuns.GetItemAt(primaryIndex).Bounds.Left)
+                if (bounds.Left > primaryRuns.GetItemAt(primaryIndex).Bounds().Left)
                 {
-                    bounds.Width += bounds.Left - primaryRuns.GetItemAt(primaryIndex).Bounds.Left;
-                    bounds.X = primaryRuns.GetItemAt(primaryIndex).Bounds.X;
+                    bounds.Width += bounds.Left - primaryRuns.GetItemAt(primaryIndex).Bounds().Left;
+                    bounds.X = primaryRuns.GetItemAt(primaryIndex).Bounds().X;
                 }
-                if (bounds.Right < primaryRuns.GetItemAt(primaryIndex).Bounds.Right)
+                if (bounds.Right < primaryRuns.GetItemAt(primaryIndex).Bounds().Right)
                 {
-                    bounds.Width += primaryRuns.GetItemAt(primaryIndex).Bounds.Right - bounds.Right;
+                    bounds.Width += primaryRuns.GetItemAt(primaryIndex).Bounds().Right - bounds.Right;
                 }
                 primaryIndex++;
             }
@@ -258,18 +258,18 @@ internal class TextRunSequence : PointList
             int secondaryIndex = 0;
             while (secondaryIndex < secondaryRuns.PointCount())
             {
-                if (bounds.Bottom < secondaryRuns.GetItemAt(secondaryIndex).Bounds.Bottom)
+                if (bounds.Bottom < secondaryRuns.GetItemAt(secondaryIndex).Bounds().Bottom)
                 {
-                    bounds.Height += secondaryRuns.GetItemAt(secondaryIndex).Bounds.Bottom - bounds.Bottom;
+                    bounds.Height += secondaryRuns.GetItemAt(secondaryIndex).Bounds().Bottom - bounds.Bottom;
                 }
-                if (bounds.Left > secondaryRuns.GetItemAt(secondaryIndex).Bounds.Left)
+                if (bounds.Left > secondaryRuns.GetItemAt(secondaryIndex).Bounds().Left)
                 {
-                    bounds.Width += bounds.Left - secondaryRuns.GetItemAt(secondaryIndex).Bounds.Left;
-                    bounds.X = secondaryRuns.GetItemAt(secondaryIndex).Bounds.X;
+                    bounds.Width += bounds.Left - secondaryRuns.GetItemAt(secondaryIndex).Bounds().Left;
+                    bounds.X = secondaryRuns.GetItemAt(secondaryIndex).Bounds().X;
                 }
-                if (bounds.Right < secondaryRuns.GetItemAt(secondaryIndex).Bounds.Right)
+                if (bounds.Right < secondaryRuns.GetItemAt(secondaryIndex).Bounds().Right)
                 {
-                    bounds.Width += secondaryRuns.GetItemAt(secondaryIndex).Bounds.Right - bounds.Right;
+                    bounds.Width += secondaryRuns.GetItemAt(secondaryIndex).Bounds().Right - bounds.Right;
                 }
                 secondaryIndex++;
             }
@@ -283,19 +283,19 @@ internal class TextRunSequence : PointList
         int index = 0;
         while (index < PointCount())
         {
-            if ((base.GetItemAt(index).TextStyle & LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Regular) == LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Regular)
+            if ((base.GetItemAt(index).Style() & LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Regular) == LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Regular)
             {
-                ratios[0] += base.GetItemAt(index).Text.Length;
+                ratios[0] += base.GetItemAt(index).Label().Length;
             }
-            if ((base.GetItemAt(index).TextStyle & LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Bold) == LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Bold)
+            if ((base.GetItemAt(index).Style() & LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Bold) == LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Bold)
             {
-                ratios[1] += base.GetItemAt(index).Text.Length;
+                ratios[1] += base.GetItemAt(index).Label().Length;
             }
-            if ((base.GetItemAt(index).TextStyle & LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Italic) == LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Italic)
+            if ((base.GetItemAt(index).Style() & LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Italic) == LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Italic)
             {
-                ratios[2] += base.GetItemAt(index).Text.Length;
+                ratios[2] += base.GetItemAt(index).Label().Length;
             }
-            totalLength += base.GetItemAt(index).Text.Length;
+            totalLength += base.GetItemAt(index).Label().Length;
             index++;
         }
 
@@ -333,12 +333,9 @@ internal class TextRunSequence : PointList
         }
     }
 
-    internal override System.Drawing.RectangleF Bounds
+    internal override System.Drawing.RectangleF Bounds()
     {
-        get
-        {
-            return bounds;
-        }
+        return bounds;
     }
 
     internal System.Collections.ArrayList WrapText(bool preserveFormat, LanvoDex.General.Paper.Word.ToFlowDoucment.RecognitionMode mode, float startPosition, float limit)
@@ -462,7 +459,7 @@ internal class TextRunSequence : PointList
         System.Collections.ArrayList elements = new System.Collections.ArrayList();
         if (hasPrimaryRuns)
         {
-            foreach (LayoutItem primaryItem in primaryRuns)
+            foreach (ItemLocation primaryItem in primaryRuns)
             {
                 TextWord primaryWord = primaryItem.GetElement() as TextWord;
                 if (primaryWord != null)
@@ -473,7 +470,7 @@ internal class TextRunSequence : PointList
         }
         if (hasSecondaryRuns)
         {
-            foreach (LayoutItem secondaryItem in secondaryRuns)
+            foreach (ItemLocation secondaryItem in secondaryRuns)
             {
                 TextWord secondaryWord = secondaryItem.GetElement() as TextWord;
                 if (secondaryWord != null)
@@ -482,7 +479,7 @@ internal class TextRunSequence : PointList
                 }
             }
         }
-        foreach (LayoutItem item in this)
+        foreach (ItemLocation item in this)
         {
             TextWord word = item.GetElement() as TextWord;
             if (word != null)
@@ -509,14 +506,14 @@ internal class TextRunSequence : PointList
             PageElementList runs = new PageElementList();
             if (hasSecondaryRuns)
             {
-                foreach (LayoutItem secondaryItem in secondaryRuns)
+                foreach (ItemLocation secondaryItem in secondaryRuns)
                 {
                     runs.AddElement(secondaryItem);
                 }
             }
             if (hasPrimaryRuns)
             {
-                foreach (LayoutItem primaryItem in primaryRuns)
+                foreach (ItemLocation primaryItem in primaryRuns)
                 {
                     runs.AddElement(primaryItem);
                 }
@@ -525,10 +522,8 @@ internal class TextRunSequence : PointList
         }
     }
 
-    internal override string Text
+    internal override string Label()
     {
-        get
-        {
             string text;
             if (hasPrimaryRuns || hasSecondaryRuns)
             {
@@ -555,58 +550,53 @@ internal class TextRunSequence : PointList
                 System.Text.StringBuilder builder = new System.Text.StringBuilder();
                 for (int elementIndex = 0; elementIndex < elements.Count; elementIndex++)
                 {
-                    builder.Append(((LayoutElement)elements[elementIndex]).Text);
+                    builder.Append(((LayoutElement)elements[elementIndex]).Label());
                 }
                 builder.Append(LanvoDex.Actions.PdfNamedAction.DecryptString("", 0));
                 text = builder.ToString();
             }
             else
             {
-                text = base.Text;
+                text = base.Label();
             }
             return text;
-        }
     }
 
-    internal override LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle TextStyle
+    internal override LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle Style()
     {
-        get
+        if (textStyle == LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined)
         {
-            if (textStyle == LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined)
-            {
-                ComputeTextStyle();
-            }
-            return textStyle;
+            ComputeTextStyle();
         }
+        return textStyle;
     }
 
-    internal override System.Drawing.PointF Location
+    internal override System.Drawing.PointF IsEnabled()
     {
-        get
-        {
             System.Drawing.PointF location;
             if (PointCount() != 0)
             {
-                location = base.Location;
+                location = base.IsEnabled();
             }
             else if (hasSecondaryRuns)
             {
-                location = secondaryRuns.GetItemAt(0).Location;
+                location = secondaryRuns.GetItemAt(0).IsEnabled();
             }
             else if (hasPrimaryRuns)
             {
-                location = primaryRuns.GetItemAt(0).Location;
+                location = primaryRuns.GetItemAt(0).IsEnabled();
             }
             else
             {
                 throw new System.InvalidOperationException(LanvoDex.Actions.PdfNamedAction.DecryptString("", 18));
             }
             return location;
-        }
-        set
-        {
-            float offsetX = value.X - base.Location.X;
-            float offsetY = value.Y - base.Location.Y;
+    }
+
+    internal override void SetPosition(System.Drawing.PointF value)
+    {
+            float offsetX = value.X - base.IsEnabled().X;
+            float offsetY = value.Y - base.IsEnabled().Y;
             System.Drawing.PointF offset = new System.Drawing.PointF(offsetX, offsetY);
             Offset(offset);
             if (hasSecondaryRuns)
@@ -619,7 +609,6 @@ internal class TextRunSequence : PointList
             }
             bounds.X += offset.X;
             bounds.Y += offset.Y;
-        }
     }
 
     internal bool HasSecondaryRuns

@@ -2,7 +2,7 @@ using LanvoDex.Xmp;
 using System;
 using System.Xml;
 
-internal abstract class XmpNodeBase : XmpType
+internal abstract partial class XmpNodeBase : XmpType
 {
 	protected const string ListTag = "li";
 

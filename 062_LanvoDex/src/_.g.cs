@@ -3,14 +3,14 @@ using System.Drawing;
 using LanvoDex.Actions;
 using LanvoDex.Widget;
 
-internal partial class PageContentRenderer : IDisposable, IContentRenderer
+internal partial class GraphicsRenderer : IDisposable, IContentRenderer
 {
     private void RenderAnnotations(PdfArray annotations, bool isPrinting)
     {
         RectangleF rect = default(RectangleF);
         PdfArray border = new PdfArray();
         int index = 0;
-        while (index < annotations.Count())
+        while (index < annotations.Count)
         {
             PdfDictionary annotation;
             if (annotations.Get(index) is PdfReference)
@@ -111,13 +111,13 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
 
             if (!isPrinting && subtype == PdfNamedAction.DecryptString("changeme", 15))
             {
-                PdfNorvoTor document = currentPage.Page().Document as PdfNorvoTor;
+                PdfNorvoTor document = Document.GetPage().Document as PdfNorvoTor;
                 if (document != null)
                 {
                     PdfFormWidget form = document.Form as PdfFormWidget;
                     if (form != null && form.IsXFAForm && form.XFAForm != null)
                     {
-                        string fieldName = FormatPageLabel(annotation);
+                        string fieldName = BuildLabel(annotation);
                         string fieldValue = form.XFAForm[fieldName];
                         if (fieldValue != null)
                         {
@@ -232,7 +232,7 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
                         appearanceStream.Set(new PdfName(PdfNamedAction.DecryptString("changeme", 15)), new PdfName(subtype));
                     }
 
-                    RenderXObject(appearanceStream, resources, rect, rotation, subtype);
+                    DrawPageLayer(appearanceStream, resources, rect, rotation, subtype);
                     RestoreState();
                 }
             }
@@ -240,14 +240,14 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
                 && typeName == PdfNamedAction.DecryptString("changeme", 15))
             {
                 SaveState();
-                RenderXObject(null, null, rect, 0, subtype);
+                DrawPageLayer(null, null, rect, 0, subtype);
                 RestoreState();
             }
             else if (annotation.ContainsKey(PdfNamedAction.DecryptString("changeme", 15))
                 && annotation.ContainsKey(PdfNamedAction.DecryptString("changeme", 15))
                 && visible)
             {
-                RenderPage(annotation, rect);
+                BuildFieldAppearance(annotation, rect);
             }
             else if (annotation.ContainsKey(PdfNamedAction.DecryptString("changeme", 15))
                 && !annotation.ContainsKey(PdfNamedAction.DecryptString("changeme", 15)))
@@ -255,7 +255,7 @@ internal partial class PageContentRenderer : IDisposable, IContentRenderer
                 PdfNumber number = annotation.Get(PdfNamedAction.DecryptString("changeme", 15)) as PdfNumber;
                 if (number != null && number.IntValue == 4)
                 {
-                    RenderPage(annotation, rect);
+                    BuildFieldAppearance(annotation, rect);
                 }
             }
 

@@ -166,7 +166,7 @@ internal class XmpPagedTextSchema : XmpSchema
 /// An shape object used internally by primitive layout.
 /// </summary>
 [System.Reflection.DefaultMember("Item")]
-internal partial class PointList : ElementGroup2
+internal partial class PointList : ContentNode2
 {
     internal PointList() : base()
     {
@@ -176,7 +176,7 @@ internal partial class PointList : ElementGroup2
         : base()
     {
         lineY = unsetY;
-        groups.AddRange(list);
+        items.AddItems(list);
     }
 
     internal PointList(LayoutElement element)
@@ -186,53 +186,53 @@ internal partial class PointList : ElementGroup2
         PointList composite = element as PointList;
         if (composite != null)
         {
-            for (int i = 0; i < composite.PointCount; ++i)
-                this.AddElement(composite.GetItemAt(i));
+            for (int i = 0; i < composite.PointCount(); ++i)
+                this.Add(composite.GetItemAt(i));
             return;
         }
 
-        this.AddElement(element);
+        this.Add(element);
     }
     /// <summary>
     /// Gets the line at the specific index.
     /// </summary>
     /// <param name="index">The specific index.</param>
     /// <returns></returns>
-    internal LayoutItem GetGroup(int index)
+    internal ItemLocation GetGroup(int index)
     {
-        return new LayoutItem(0, index, groups);
+        return new ItemLocation(0, index, items);
     }
     /// <summary>
     /// Appends the root shape.
     /// </summary>
     /// <param name="shape">The shape.</param>
     /// <returns></returns>
-    internal override bool AddElement(LayoutElement shape)
+    internal override bool Add(LayoutElement shape)
     {
-        LayoutLine lineShape = shape as LayoutLine;
+        PageElementSequence lineShape = shape as PageElementSequence;
         if (lineShape != null)
         {
             AlignLine(lineShape);
         }
-        return base.AddElement(shape);
+        return base.Add(shape);
     }
     /// <summary>
     /// Adjusts the lines to make them align with line direction.
     /// </summary>
     /// <param name="line">The line.</param>
-    private void AlignLine(LayoutLine line)
+    private void AlignLine(PageElementSequence line)
     {
         if (lineY == unsetY)
         {
-            PointF posi = line.Location;
+            PointF posi = line.IsEnabled();
             lineY = posi.Y;
         }
         else
         {
-            PointF posi = line.Location;
+            PointF posi = line.IsEnabled();
             if (posi.Y == lineY)
                 return;
-            line.Location = new PointF(posi.X, lineY);
+            line.SetPosition(new PointF(posi.X, lineY));
         }
     }
     /// <summary>
@@ -241,33 +241,30 @@ internal partial class PointList : ElementGroup2
     /// <param name="amount">The amount.</param>
     internal void Offset(PointF amount)
     {
-        for (int i = 0; i < PointCount; ++i)
+        for (int i = 0; i < PointCount(); ++i)
         {
-            PointF position = GetItemAt(i).Location;
-            GetItemAt(i).Location = new PointF(position.X + amount.X,
-                position.Y + amount.Y);
+            PointF position = GetItemAt(i).IsEnabled();
+            GetItemAt(i).SetPosition(new PointF(position.X + amount.X,
+                position.Y + amount.Y));
         }
     }
     /// <summary>
     /// Gets the average of the child paddings and the gaps between the children.
     /// </summary>
-    internal override float Padding
+    internal override float Width()
     {
-        get
+        float retval = PointCount() > 0 ? GetItemAt(PointCount() - 1).Width() : 0;
+        for (int i = 0; i < PointCount() - 1; ++i)
         {
-            float retval = PointCount > 0 ? GetItemAt(PointCount - 1).Padding : 0;
-            for (int i = 0; i < PointCount - 1; ++i)
-            {
-                retval += (float)LayoutGeometry.GetHorizontalGap(GetItemAt(i), GetItemAt(i + 1));
-                retval += GetItemAt(i).Padding;
-            }
-            if (PointCount > 0)
-            {
-                return retval / (2 * PointCount - 1);
-            }
-            else
-                return 0;
+            retval += (float)LayoutGeometry.GetHorizontalGap(GetItemAt(i), GetItemAt(i + 1));
+            retval += GetItemAt(i).Width();
         }
+        if (PointCount() > 0)
+        {
+            return retval / (2 * PointCount() - 1);
+        }
+        else
+            return 0;
     }
     /// <summary>
     /// Gets the math child item at the specific index.
@@ -278,36 +275,33 @@ internal partial class PointList : ElementGroup2
     {
         if (GetSafeCount == 1)
         {
-            if (index < 0 || index >= groups.GetGroup(0).Count)
+            if (index < 0 || index >= items[0].Count)
                 throw new InvalidOperationException();
-            return (LayoutElement)groups.GetGroup(0)[index];
+            return (LayoutElement)items[0][index];
         }
 
         if (GetSafeCount <= 1)
             throw new InvalidOperationException();
 
-        for (int i = 0; i < groups.GroupCount(); i++)
+        for (int i = 0; i < items.GetLineCount(); i++)
         {
             if (index < 0)
                 throw new InvalidOperationException();
-            if (index < groups.GetGroup(i).Count)
-                return (LayoutElement)groups.GetGroup(i)[index];
-            index -= groups.GetGroup(i).Count;
+            if (index < items[i].Count)
+                return (LayoutElement)items[i][index];
+            index -= items[i].Count;
         }
         throw new InvalidOperationException();
     }
 
-    internal override float Ascent
+    internal override float Weight()
     {
-        get
+        float retval = 0;
+        foreach (ItemLocation line in this)
         {
-            float retval = 0;
-            foreach (LayoutItem line in this)
-            {
-                retval += line.Element.Ascent;
-            }
-            return retval;
+            retval += line.Item.Weight();
         }
+        return retval;
     }
 
     /// <summary> 
@@ -317,43 +311,38 @@ internal partial class PointList : ElementGroup2
     {
         get
         {
-            return ColumnCount;
+            return Count();
         }
     }
     /// <summary>
     /// Gets or sets the position.
     /// </summary>
     /// <value></value>
-    internal override PointF Location
+    internal override PointF IsEnabled()
     {
-        get
-        {
-            return GetItemAt(0).Location;
-        }
-        set
-        {
-            base.Location = value;
-        }
+        return GetItemAt(0).IsEnabled();
+    }
+
+    internal override void SetPosition(PointF value)
+    {
+        base.SetPosition(value);
     }
     /// <summary>
     /// Gets the count of the items.
     /// </summary>
-    internal int PointCount
+    internal int PointCount()
     {
-        get
+        if (items.GetLineCount() == 1)
         {
-            if (groups.GroupCount() == 1)
-            {
-                return groups.GetGroup(0).Count;
-            }
-
-            int sum = 0;
-            for (int i = 0; i < groups.GroupCount(); i++)
-            {
-                sum += groups.GetGroup(i).Count;
-            }
-            return sum;
+            return items[0].Count;
         }
+
+        int sum = 0;
+        for (int i = 0; i < items.GetLineCount(); i++)
+        {
+            sum += items[i].Count;
+        }
+        return sum;
     }
 
     private float lineY;

@@ -36,8 +36,8 @@ namespace LanvoDex
             using (DocumentContext context = new DocumentContext(Pages[index]))
             {
                 context.LoadLayers(Pages[index], false);
-                int width = context.PageRect().Width;
-                int height = Math.Abs(context.PageRect().Height);
+                int width = context.PageRect.Width;
+                int height = Math.Abs(context.PageRect.Height);
                 int scale = 0;
 
                 if (width > 10000 || height > 10000)
@@ -51,7 +51,7 @@ namespace LanvoDex
                 }
 
                 Bitmap bitmap = new Bitmap(width, height);
-                using (Graphics g = Graphics.FromImage(bitmap))
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
                 {
                     g.SmoothingMode = SmoothingMode.HighQuality;
                     g.TranslateTransform(0f, 0f);
@@ -61,18 +61,18 @@ namespace LanvoDex
                         g.ScaleTransform(1f / scale, 1f / scale);
                     }
 
-                    if (context.Layers() == null || context.Layers().Count() == 0)
+                    if (context.Layers == null || context.Layers.Count() == 0)
                     {
                         context.LoadLayers(Pages[index], true);
                     }
 
-                    using (GraphicsRenderer renderer = new GraphicsRenderer(context.Layers(), context.ImageCache(), g, context, true))
+                    using (GraphicsRenderer renderer = new GraphicsRenderer(context.Layers, context.ImageCache, g, context, true))
                     {
                         renderer.RenderContent();
                     }
 
                     g.Transform = new Matrix();
-                    DrawEvaluationWarning(g, context.PageRect());
+                    DrawEvaluationWarning(g, context.PageRect);
                 }
                 bmp = bitmap;
             }
@@ -92,22 +92,22 @@ namespace LanvoDex
             {
                 context.LoadLayers(Pages[index], false);
                 RectangleF bounds = new RectangleF(0f, 0f,
-                    context.PageRect().Width * scale - (int)new Pen(Color.Black).Width * scale,
-                    context.PageRect().Height * scale);
+                    context.PageRect.Width * scale - (int)new Pen(Color.Black).Width * scale,
+                    context.PageRect.Height * scale);
                 Bitmap bitmap = new Bitmap((int)bounds.Width, (int)bounds.Height);
-                using (Graphics g = Graphics.FromImage(bitmap))
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
                 {
                     g.SmoothingMode = SmoothingMode.HighQuality;
                     g.TranslateTransform(0f, 0f);
                     g.FillRectangle(Brushes.White, bounds);
                     g.ScaleTransform(scale, scale);
 
-                    if (context.Layers() == null || context.Layers().Count() == 0)
+                    if (context.Layers == null || context.Layers.Count() == 0)
                     {
                         context.LoadLayers(Pages[index], true);
                     }
 
-                    using (GraphicsRenderer renderer = new GraphicsRenderer(context.Layers(), context.ImageCache(), g, context, true))
+                    using (GraphicsRenderer renderer = new GraphicsRenderer(context.Layers, context.ImageCache, g, context, true))
                     {
                         renderer.RenderContent();
                     }
@@ -155,29 +155,29 @@ namespace LanvoDex
             using (DocumentContext context = new DocumentContext(Pages[index]))
             {
                 context.LoadLayers(Pages[index], false);
-                int width = (int)(context.PageRect().Width * dpiX / 96d);
-                Bitmap bitmap = new Bitmap(width, (int)(context.PageRect().Height * dpiY / 96d));
+                int width = (int)(context.PageRect.Width * dpiX / 96d);
+                Bitmap bitmap = new Bitmap(width, (int)(context.PageRect.Height * dpiY / 96d));
                 bitmap.SetResolution((float)dpiX, (float)dpiY);
-                using (Graphics g = Graphics.FromImage(bitmap))
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
                 {
                     g.SmoothingMode = SmoothingMode.HighQuality;
                     g.TranslateTransform(0f, 0f);
                     g.FillRectangle(Brushes.White, new Rectangle(0, 0,
-                        (int)(context.PageRect().Width * dpiX / 96d),
-                        (int)(context.PageRect().Height * dpiY / 96d)));
+                        (int)(context.PageRect.Width * dpiX / 96d),
+                        (int)(context.PageRect.Height * dpiY / 96d)));
 
-                    if (context.Layers() == null || context.Layers().Count() == 0)
+                    if (context.Layers == null || context.Layers.Count() == 0)
                     {
                         context.LoadLayers(Pages[index], true);
                     }
 
-                    using (GraphicsRenderer renderer = new GraphicsRenderer(context.Layers(), context.ImageCache(), g, context, true))
+                    using (GraphicsRenderer renderer = new GraphicsRenderer(context.Layers, context.ImageCache, g, context, true))
                     {
                         renderer.RenderContent();
                     }
 
                     g.Transform = new Matrix();
-                    DrawEvaluationWarning(g, context.PageRect());
+                    DrawEvaluationWarning(g, context.PageRect);
                 }
                 bmp = bitmap;
             }

@@ -254,7 +254,7 @@ namespace LanvoDex
             LanvoDex.Widget.PdfPageCollection pages = Pages;
             foreach (PdfPageBase item in pages)
             {
-                LanvoDex.Graphics.PdfFontBase[] array = item.GetPageFonts();
+                LanvoDex.Graphics.PdfFontBase[] array = item.GetFonts();
                 LanvoDex.Graphics.PdfFontBase[] array2 = array;
                 foreach (LanvoDex.Graphics.PdfFontBase pdfFontBase in array2)
                 {

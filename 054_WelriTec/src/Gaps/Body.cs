@@ -59,6 +59,22 @@ namespace WelriTec
 			}
 		}
 
+		/// <summary>
+		/// The paragraphs directly in the body.
+		/// </summary>
+		public ParagraphCollection Paragraphs
+		{
+			get { return new ParagraphCollection(this); }
+		}
+
+		/// <summary>
+		/// The tables directly in the body.
+		/// </summary>
+		public TableCollection Tables
+		{
+			get { return new TableCollection(this); }
+		}
+
 		public Paragraph AddParagraph()
 		{
 			Paragraph paragraph = new Paragraph(Document);

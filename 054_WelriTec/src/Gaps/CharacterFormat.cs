@@ -39,6 +39,42 @@ namespace WelriTec.Formatting
 		{
 		}
 
+		private string m_charStyleName;
+
+		/// <summary>
+		/// The name of the character style applied to the run, or null.
+		/// </summary>
+		internal string CharStyleName
+		{
+			get { return m_charStyleName; }
+			set { m_charStyleName = value; }
+		}
+
+		/// <summary>
+		/// The character style CharStyleName names among the document's styles, or null.
+		/// </summary>
+		internal Style CharStyle
+		{
+			get
+			{
+				if (m_charStyleName == null || Document == null)
+				{
+					return null;
+				}
+				return Document.Styles.FindByName(m_charStyleName, StyleType.CharacterStyle);
+			}
+		}
+
+		internal override void CopyPropertiesTo(FormatBase destination)
+		{
+			base.CopyPropertiesTo(destination);
+			CharacterFormat target = destination as CharacterFormat;
+			if (target != null && m_charStyleName != null)
+			{
+				target.m_charStyleName = m_charStyleName;
+			}
+		}
+
 		public bool Bold
 		{
 			get { return (bool)this[BoldKey]; }

@@ -10,13 +10,13 @@ namespace WelriTec
 	/// <summary>
 	/// A Word document: the root of the document tree. Its children are its sections.
 	/// </summary>
-	public class Document : DocumentContainer, IDocument
+	public class Document : DocumentContainer, IDocument, IDisposable
 	{
 		private WelriTec.Collections.SectionCollection m_sections;
 
 		private readonly ListStyleCollection m_listStyles = new ListStyleCollection();
 
-		private readonly System.Collections.Generic.List<WelriTec.Documents.Style> m_styles = new System.Collections.Generic.List<WelriTec.Documents.Style>();
+		private WelriTec.Collections.StyleCollection m_styles;
 
 		private WatermarkBase m_watermark;
 
@@ -28,9 +28,56 @@ namespace WelriTec
 
 		private WelriTec.Reporting.MailMerge m_mailMerge;
 
+		private readonly SettingsModel m_settings = new SettingsModel();
+
+		private WelriTec.Formatting.CharacterFormat m_defCharFormat;
+
+		private WelriTec.Formatting.ParagraphFormat m_defParaFormat;
+
 		public Document()
 			: base(null)
 		{
+		}
+
+		/// <summary>
+		/// Opens a document from a file; the format is taken from the file's start, or from its extension.
+		/// </summary>
+		public Document(string fileName)
+			: this(fileName, FileFormat.Auto)
+		{
+		}
+
+		public Document(string fileName, FileFormat fileFormat)
+			: this()
+		{
+			LoadFromFile(fileName, fileFormat);
+		}
+
+		public Document(Stream stream)
+			: this(stream, FileFormat.Auto)
+		{
+		}
+
+		public Document(Stream stream, FileFormat fileFormat)
+			: this()
+		{
+			LoadFromStream(stream, fileFormat);
+		}
+
+		/// <summary>
+		/// Closes the document: its sections and styles are dropped.
+		/// </summary>
+		public void Close()
+		{
+			Sections.Clear();
+			m_styles = null;
+			m_watermark = null;
+			m_background = null;
+		}
+
+		public void Dispose()
+		{
+			Close();
 		}
 
 		public override DocumentObjectType DocumentObjectType
@@ -62,6 +109,46 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The document-wide settings (hyphenation, grid, proofing, mail merge settings, ...).
+		/// </summary>
+		internal SettingsModel Settings
+		{
+			get { return m_settings; }
+		}
+
+		/// <summary>
+		/// The document's default character format, under every style's.
+		/// </summary>
+		internal WelriTec.Formatting.CharacterFormat DefCharFormat
+		{
+			get
+			{
+				if (m_defCharFormat == null)
+				{
+					m_defCharFormat = new WelriTec.Formatting.CharacterFormat(this);
+				}
+				return m_defCharFormat;
+			}
+			set { m_defCharFormat = value; }
+		}
+
+		/// <summary>
+		/// The document's default paragraph format, under every style's.
+		/// </summary>
+		internal WelriTec.Formatting.ParagraphFormat DefParaFormat
+		{
+			get
+			{
+				if (m_defParaFormat == null)
+				{
+					m_defParaFormat = new WelriTec.Formatting.ParagraphFormat(this);
+				}
+				return m_defParaFormat;
+			}
+			set { m_defParaFormat = value; }
+		}
+
+		/// <summary>
 		/// The list styles of the document.
 		/// </summary>
 		public ListStyleCollection ListStyles
@@ -70,17 +157,26 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The styles of the document.
+		/// </summary>
+		public WelriTec.Collections.StyleCollection Styles
+		{
+			get
+			{
+				if (m_styles == null)
+				{
+					m_styles = new WelriTec.Collections.StyleCollection(this);
+				}
+				return m_styles;
+			}
+		}
+
+		/// <summary>
 		/// Adds a style to the document's styles; a style of the same name is replaced.
 		/// </summary>
 		internal void AddStyle(WelriTec.Documents.Style style)
 		{
-			WelriTec.Documents.Style old = FindStyle(style.Name);
-			if (old != null)
-			{
-				m_styles.Remove(old);
-			}
-			style.SetOwner(this);
-			m_styles.Add(style);
+			Styles.Add(style);
 		}
 
 		/// <summary>
@@ -88,18 +184,7 @@ namespace WelriTec
 		/// </summary>
 		internal WelriTec.Documents.Style FindStyle(string name)
 		{
-			if (name == null)
-			{
-				return null;
-			}
-			foreach (WelriTec.Documents.Style style in m_styles)
-			{
-				if (string.Equals(style.Name, name, System.StringComparison.OrdinalIgnoreCase))
-				{
-					return style;
-				}
-			}
-			return null;
+			return Styles.FindByName(name);
 		}
 
 		/// <summary>
@@ -290,6 +375,54 @@ namespace WelriTec
 					}
 				default:
 					throw new NotSupportedException("Saving as " + fileFormat + " is not supported.");
+			}
+		}
+
+		/// <summary>
+		/// Every occurrence of <paramref name="given" /> in the paragraphs of the document (bodies and table cells,
+		/// sections in order); an empty array when there is none. A whole-word match has no letter or digit
+		/// beside it.
+		/// </summary>
+		public TextSelection[] FindAllString(string given, bool caseSensitive, bool wholeWord)
+		{
+			System.Collections.Generic.List<TextSelection> found = new System.Collections.Generic.List<TextSelection>();
+			if (!string.IsNullOrEmpty(given))
+			{
+				foreach (Section section in Sections)
+				{
+					FindIn(section.Body, given, caseSensitive, wholeWord, found);
+				}
+			}
+			return found.ToArray();
+		}
+
+		private static void FindIn(DocumentContainer container, string given, bool caseSensitive, bool wholeWord, System.Collections.Generic.List<TextSelection> found)
+		{
+			StringComparison comparison = caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+			foreach (DocumentObject child in container.ChildObjects)
+			{
+				Paragraph paragraph = child as Paragraph;
+				if (paragraph == null)
+				{
+					if (child is DocumentContainer)
+					{
+						FindIn((DocumentContainer)child, given, caseSensitive, wholeWord, found);
+					}
+					continue;
+				}
+				string text = paragraph.Text;
+				int index = text.IndexOf(given, 0, comparison);
+				while (index >= 0)
+				{
+					int end = index + given.Length;
+					bool isWord = !wholeWord
+						|| ((index == 0 || !char.IsLetterOrDigit(text[index - 1])) && (end == text.Length || !char.IsLetterOrDigit(text[end])));
+					if (isWord)
+					{
+						found.Add(new TextSelection(paragraph, index, end));
+					}
+					index = text.IndexOf(given, isWord ? end : index + 1, comparison);
+				}
 			}
 		}
 

@@ -127,6 +127,33 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
+		/// The paragraph style named by StyleName; a paragraph without one takes the document's default paragraph style.
+		/// </summary>
+		public ParagraphStyle ParaStyle
+		{
+			get
+			{
+				if (Document == null)
+				{
+					return null;
+				}
+				if (m_styleName == null)
+				{
+					return Document.Styles.DefaultParaStyle;
+				}
+				return Document.Styles.FindByName(m_styleName, StyleType.ParagraphStyle) as ParagraphStyle;
+			}
+		}
+
+		/// <summary>
+		/// Whether the paragraph stands in a table cell.
+		/// </summary>
+		public bool IsInCell
+		{
+			get { return Owner is TableCell; }
+		}
+
+		/// <summary>
 		/// Adds a text range with <paramref name="text" /> at the end of the paragraph.
 		/// </summary>
 		public TextRange AppendText(string text)
@@ -135,6 +162,85 @@ namespace WelriTec.Documents
 			textRange.Text = text;
 			Items.Add(textRange);
 			return textRange;
+		}
+
+		/// <summary>
+		/// Adds a break of the given kind at the end of the paragraph.
+		/// </summary>
+		public Break AppendBreak(BreakType breakType)
+		{
+			Break item = new Break(Document, breakType);
+			Items.Add(item);
+			return item;
+		}
+
+		/// <summary>
+		/// Adds a comment at the end of the paragraph; <paramref name="text" /> becomes its one paragraph.
+		/// </summary>
+		public Comment AppendComment(string text)
+		{
+			Comment comment = new Comment(Document);
+			comment.Body.AddParagraph().AppendText(text);
+			Items.Add(comment);
+			return comment;
+		}
+
+		/// <summary>
+		/// Adds a footnote or endnote reference at the end of the paragraph; its text goes in the note's TextBody.
+		/// </summary>
+		public Footnote AppendFootnote(FootnoteType type)
+		{
+			Footnote footnote = new Footnote(Document, type);
+			Items.Add(footnote);
+			return footnote;
+		}
+
+		/// <summary>
+		/// Adds a text box of the given size in points at the end of the paragraph.
+		/// </summary>
+		public TextBox AppendTextBox(float width, float height)
+		{
+			TextBox textBox = new TextBox(Document);
+			textBox.Format.Width = width;
+			textBox.Format.Height = height;
+			Items.Add(textBox);
+			return textBox;
+		}
+
+		/// <summary>
+		/// Adds a field at the end of the paragraph: a form field named <paramref name="fieldName" /> for the form
+		/// field types, a merge field of that name for a merge field, else a field with that code.
+		/// </summary>
+		public Field AppendField(string fieldName, FieldType fieldType)
+		{
+			Field field;
+			switch (fieldType)
+			{
+				case FieldType.FieldFormTextInput:
+					field = new TextFormField(Document);
+					((FormField)field).Name = fieldName;
+					break;
+				case FieldType.FieldFormCheckBox:
+					field = new CheckBoxFormField(Document);
+					((FormField)field).Name = fieldName;
+					break;
+				case FieldType.FieldFormDropDown:
+					field = new DropDownFormField(Document);
+					((FormField)field).Name = fieldName;
+					break;
+				case FieldType.FieldMergeField:
+					field = new MergeField(Document);
+					((MergeField)field).FieldName = fieldName;
+					field.Code = "MERGEFIELD " + fieldName;
+					break;
+				default:
+					field = new Field(Document);
+					field.Type = fieldType;
+					field.Code = fieldName;
+					break;
+			}
+			Items.Add(field);
+			return field;
 		}
 
 		ITextRange IParagraph.AppendText(string text)

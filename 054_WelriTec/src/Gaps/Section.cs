@@ -83,6 +83,22 @@ namespace WelriTec
 			}
 		}
 
+		/// <summary>
+		/// The paragraphs of the section's body.
+		/// </summary>
+		public ParagraphCollection Paragraphs
+		{
+			get { return Body.Paragraphs; }
+		}
+
+		/// <summary>
+		/// The tables of the section's body.
+		/// </summary>
+		public TableCollection Tables
+		{
+			get { return Body.Tables; }
+		}
+
 		protected override DocumentObjectCollection CreateChildObjects()
 		{
 			return new SectionItemCollection(this);

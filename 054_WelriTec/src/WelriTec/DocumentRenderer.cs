@@ -27,13 +27,13 @@ namespace WelriTec
 
             switch (tabInfo.ᜂ())
             {
-                case Spire.Layouting.TabLeader.Dotted:
+                case WelriTec.Documents.TabLeader.Dotted:
                     BuildDottedLeader(textRange, layout, format, ref leader);
                     return;
-                case Spire.Layouting.TabLeader.Single:
+                case WelriTec.Documents.TabLeader.Single:
                     BuildSingleLeader(textRange, layout, format, ref leader);
                     return;
-                case Spire.Layouting.TabLeader.Hyphenated:
+                case WelriTec.Documents.TabLeader.Hyphenated:
                     BuildHyphenatedLeader(textRange, layout, format, ref leader);
                     break;
             }

@@ -1,8 +1,7 @@
 using System;
 using System.IO;
+using WelriTec;
 
-namespace WelriTec
-{
 	internal partial class RtfExporter : DocumentWriterBase, IDisposable
 	{
 		enum NeighborSide
@@ -134,4 +133,3 @@ namespace WelriTec
 			}
 		}
 	}
-}

@@ -48,7 +48,7 @@ namespace WelriTec
 				if (adapter.ᝁ() == Spire.Layouting.HorizontalAlignment.Center || adapter.ᝁ() == Spire.Layouting.HorizontalAlignment.Right)
 				{
 					sprᾩ paragraphStyle = item.dph().ᜁ() as sprᾩ;
-					if (paragraphStyle != null && (item.doz() == Spire.Layouting.TabJustification.Right || item.doz() == Spire.Layouting.TabJustification.Centered))
+					if (paragraphStyle != null && (item.doz() == WelriTec.Documents.TabJustification.Right || item.doz() == WelriTec.Documents.TabJustification.Centered))
 					{
 						int tabEnd = index;
 						if (index < count - 1)

@@ -200,23 +200,23 @@ namespace spr
             string title = string.Empty;
             // Each leader glyph is repeated four times to form one leader unit.
             int repeat = 4;
-            Spire.Layouting.TabLeader leader = borders.ᜫ().ᜀ();
+            WelriTec.Documents.TabLeader leader = borders.ᜫ().ᜀ();
 
             switch (leader)
             {
-                case Spire.Layouting.TabLeader.Dotted:
+                case WelriTec.Documents.TabLeader.Dotted:
 
                     title = BookmarkStart.b("┊", repeat);
 
                     break;
 
-                case Spire.Layouting.TabLeader.Hyphenated:
+                case WelriTec.Documents.TabLeader.Hyphenated:
 
                     title = BookmarkStart.b("☊", repeat);
 
                     break;
 
-                case Spire.Layouting.TabLeader.Single:
+                case WelriTec.Documents.TabLeader.Single:
 
                     title = BookmarkStart.b("吊", repeat);
 

@@ -79,11 +79,11 @@ namespace RenvoNex
 
             if (guidIndex == 1)
             {
-                A_0.SetIdentifier(WellKnownGuids.MessageStorageGuid);
+                A_0.SetIdentifier(PropertySetIds.MessagePropertySetId);
             }
             else if (guidIndex == 2)
             {
-                A_0.SetIdentifier(WellKnownGuids.AttachmentStorageGuid);
+                A_0.SetIdentifier(PropertySetIds.AttachmentPropertySetId);
             }
             else
             {
@@ -140,7 +140,7 @@ namespace RenvoNex
 
             // Names are UTF-16 with no terminator expected in the counted bytes.
             A_0.SetName(System.Text.Encoding.Unicode.GetString(name));
-            A_0.SetParameters(AvailabilityState.Tentative);
+            A_0.SetParameters(AvailabilityState.Value1); // string-named (kind bit set)
 
             return A_0;
         }
@@ -218,7 +218,7 @@ namespace RenvoNex
                     break;
                 case StatusCode2.StringValue:
                     {
-                        Encoding encoding = A_3.Encoding ?? System.Text.Encoding.Default;
+                        Encoding encoding = A_3.Encoding() ?? System.Text.Encoding.Default;
                         string result = encoding.GetString(A_0, A_1, A_0.Length - A_1);
                         // Strips all trailing zero chars, including zeros that were part of the
                         // value.

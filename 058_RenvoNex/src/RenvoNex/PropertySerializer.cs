@@ -35,7 +35,7 @@ namespace RenvoNex
             long currPos = A_0.Position;
             A_0.Write(BitConverter.GetBytes((uint)A_1.GetKey()), 0, 4);
             // Only the low byte of the owner value is kept; the other three bytes are always zero.
-            A_0.Write(new Byte[4] { (byte)(int)A_1.GetOwner() }, 0, 4);
+            A_0.Write(new Byte[4] { (byte)(int)A_1.GetOwner(), 0, 0, 0 }, 0, 4);
             StatusCode2 loc = A_1.GetCode();
             switch (loc)
             {
@@ -57,7 +57,7 @@ namespace RenvoNex
                 case StatusCode2.StringValue:
                     {
                         int length;
-                        if (A_2.Encoding == null)
+                        if (A_2.Encoding() == null)
                         {
                             // The +1 counts the single terminating zero byte of an 8-bit string,
                             // e.g. "abc" gives 4.
@@ -65,7 +65,7 @@ namespace RenvoNex
                         }
                         else
                         {
-                            length = A_2.Encoding.GetByteCount(A_1.AsString()) + 1;
+                            length = A_2.Encoding().GetByteCount(A_1.AsString()) + 1;
                         }
 
                         A_0.Write(BitConverter.GetBytes(length), 0, 4);

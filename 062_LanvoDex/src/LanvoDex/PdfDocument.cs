@@ -881,9 +881,9 @@ namespace LanvoDex
                 return;
             }
             PdfPageBase pageBase = Pages[m_pageIndex];
-            PageRenderInfo renderPage = pageBase.RenderPage;
-            float width = m_manager.ConvertToPixels(renderPage.RenderWidth(), PdfGraphicsUnit.Point);
-            float height = m_manager.ConvertToPixels(renderPage.RenderHeight(), PdfGraphicsUnit.Point);
+            DocumentContext renderPage = pageBase.RenderPage;
+            float width = m_manager.ConvertToPixels(renderPage.PageWidth, PdfGraphicsUnit.Point);
+            float height = m_manager.ConvertToPixels(renderPage.PageHeight, PdfGraphicsUnit.Point);
 
             if (width > height)
             {
@@ -935,15 +935,15 @@ namespace LanvoDex
                 {
                     (page as PdfNewPage).ImportLayers(newDocument);
                 }
-                PageRenderInfo renderPage = page.RenderPage;
-                if (renderPage.Content2() == null)
+                DocumentContext renderPage = page.RenderPage;
+                if (renderPage.Layers == null)
                 {
-                    renderPage.LoadPageContent(page, true);
+                    renderPage.LoadLayers(page, true);
                 }
                 widthPixels = m_manager.ConvertToPixels(
-                    renderPage.RenderWidth(), PdfGraphicsUnit.Point);
+                    renderPage.PageWidth, PdfGraphicsUnit.Point);
                 heightPixels = m_manager.ConvertToPixels(
-                    renderPage.RenderHeight(), PdfGraphicsUnit.Point);
+                    renderPage.PageHeight, PdfGraphicsUnit.Point);
                 RectangleF rect = printPageEventArgs.PageSettings.PrintableArea;
                 printableWidth = rect.Width;
                 printableHeight = rect.Height;
@@ -1043,16 +1043,16 @@ namespace LanvoDex
                 }
                 #endregion
 
-                PageContentRenderer pageLayout = new PageContentRenderer(
-                  renderPage.Content2(),
-                  renderPage.Resources2(),
+                GraphicsRenderer pageLayout = new GraphicsRenderer(
+                  renderPage.Layers,
+                  renderPage.ImageCache,
                   printPageEventArgs.Graphics,
                   renderPage,
                   true,
                   printScale);
 
                 //Draw
-                pageLayout.Apply();
+                pageLayout.RenderContent();
                 m_pageIndex++;
                 printPageEventArgs.HasMorePages = m_pageIndex < printToPage;
 

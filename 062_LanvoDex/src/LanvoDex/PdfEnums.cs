@@ -72,6 +72,7 @@ namespace LanvoDex
         None = 0,
         Pdf_A1B = 1,
         Pdf_X1A2001 = 2,
+        Pdf_A1A = 3,
     }
 
     public enum PdfCrossReferenceType

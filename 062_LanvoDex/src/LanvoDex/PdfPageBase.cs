@@ -37,7 +37,7 @@ namespace LanvoDex
         private string currentResourceName;
         private List<long> fieldReferences;
 
-        private PdfPageRenderer renderer;
+        private DocumentContext renderer;
         private float rotationAngle;
         private bool convertedFromXps;
         private bool HasTextTransform;
@@ -102,15 +102,15 @@ namespace LanvoDex
                 return pageDictionary;
             }
         }
-        internal PdfPageRenderer RenderPage
+        internal DocumentContext RenderPage
         {
             get
             {
                 if (null == renderer)
                 {
-                    renderer = new PdfPageRenderer(this);
+                    renderer = new DocumentContext(this);
                     //显式提取页面数据和图片数据
-                    renderer.LoadPageContent(this, false);
+                    renderer.LoadLayers(this, false);
                 }
                 return renderer;
             }

@@ -16,6 +16,13 @@ namespace LanvoDex
         private List<PdfPaperSourceTray> plspstray = new List<PdfPaperSourceTray>();
 
         internal PdfDocumentBase ownerDocument;
+
+        // The document whose pages a changed rotation is applied to (PdfDocumentBase.PageSettings sets it).
+        internal PdfDocumentBase OwnerDocument
+        {
+            get { return this.ownerDocument; }
+            set { this.ownerDocument = value; }
+        }
         private PdfPageTransition __transition;
 
         /// <summary>

@@ -32,3 +32,15 @@ global using PdfReferenceHolder = global::PdfReference;
 global using BrilaLioEncryptor = global::EncryptionHandler;
 // 062's spr᳸ is the reference holder (x is spr᳸ -> ((spr᳸)x).ᜅ() resolves it; spr᳸.ᜀ(r, null) = AreDifferent) = PdfReference.
 global using spr᳸ = global::PdfReference;
+// 015's PdfStreamContent (015 Program.cs) is the PDF stream object of 062's ContentStream member for member (GetContentStream =
+// GetBuffer, Get/SetContentBytes = ToBytes/SetBytes, Get/SetIsNewContent = IsEmpty/SetEmpty, AppendChar/AppendString/AppendBytes
+// = WriteChar/WriteString/WriteBytes, SkipEncryption = MarkFlushed, ResetContent = Reset, SetEncryptedContent = LoadFrom, same
+// filters and save path); 015 PdfStream is already ContentStream (RenamedTypes.B.cs). 015 names in Gaps/A/ContentStream.A.cs.
+global using PdfStreamContent = global::ContentStream;
+// 062's content-stream writer PdfStreamWriter (operators from hidden strings) is 015's PdfContentWriter (PdfContentWriter.3.cs,
+// operators readable) slot for slot; 062 member names forwarded in Gaps/A/PdfContentWriter.A.cs.
+global using PdfStreamWriter = global::PdfContentWriter;
+// 062's sprἦ is the stream filter interface ICompressor (062 InternalInterfaces.2: Level, Name, Compress, CompressText,
+// CompressStream, DecompressText, Decompress): Ascii85Encoder implements it under that name (`CompressionType sprἦ.Level`),
+// and ContentStream/Pdf3DStream's GetDecoder/GetFilter return PdfStreamCompressor (: ICompressor) as sprἦ.
+global using sprἦ = global::ICompressor;

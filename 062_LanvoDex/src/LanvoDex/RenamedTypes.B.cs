@@ -60,3 +60,21 @@ global using IPageSettingsSource = global::ResourceEventArgs;
 // EncryptContent=Write(handler, number), EncryptBytes=EncodeFilter, same filters/predictor/compression); the file
 // parser builds ContentStream, so the 015 `is PdfStream` tests need the one class. 062 copy compiled (LanvoDex.B.props).
 global using PdfStream = global::ContentStream;
+// The XMP layer (Gaps/B XmpMetadata/XmpSchema/XmpType/XmpStructure/XmpSimpleProperty): the compiled copies name its
+// classes differently. XmpArray (062 DublinCoreSchema, PagedTextSchema, 015 schemas) is the array property 062
+// XmpArrayProperty (rdf:Bag/Seq/Alt of rdf:li; the readable copies read Creator.Items from it); the language
+// alternative XmpLanguageAlternative (DublinCoreSchema Title/Description/Rights) is 024 XmpSimpleValue (Alt of
+// xml:lang items, default language); XmpNode, its base in that copy, is 062 XmpNodeBase (same constructor, array type,
+// container element); the simple property is named sprᦰ (015 BasicXmpSchema), spr᷁ (062 PagedTextSchema,
+// XmpMeasureStructure) and XmpSimpleField (062 PdfXmpSchema); spr5265 is the value writer XmpXmlHelper.
+global using XmpArray = global::XmpArrayProperty;
+global using XmpLanguageAlternative = global::XmpSimpleValue;
+global using XmpNode = global::XmpNodeBase;
+global using sprᦰ = global::LanvoDex.Xmp.XmpSimpleProperty;
+global using spr᷁ = global::LanvoDex.Xmp.XmpSimpleProperty;
+global using XmpSimpleField = global::LanvoDex.Xmp.XmpSimpleProperty;
+global using spr5265 = global::XmpXmlHelper;
+// The reference holder: 015 ReferenceHolder (ReferenceHolder.2.cs) is 024 PdfReference member for member (see
+// LanvoDex.B.props); 062 ContentStreamRenderer tests annotation entries with `is ReferenceHolder` / GetObject().
+// (015 ReferenceHolder.cs, a colour-scheme reference that PdfActionParser builds, is another class, not compiled.)
+global using ReferenceHolder = global::PdfReference;

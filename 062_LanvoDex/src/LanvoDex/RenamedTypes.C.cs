@@ -43,3 +43,26 @@ global using ElementBuffer = global::ElementCollection3;
 // A run of tagged text as DrawString(..., htmlTags) draws it (text, font, position): the HTML text
 // parser's HtmlTextRun.
 global using RichTextLine = global::HtmlTextRun;
+// The inline text element of the element group (wraps one text element; same members in the same
+// order): 015 FlowTextElement and 015 PageElementSequence; the element group's files use the latter.
+global using FlowTextElement = global::PageElementSequence;
+// The text drawing element (font, fill and border colour, point, text, size, line width; added to a
+// page's content stream): 015 PageBuilder/PdfPageCanvas name it FloatingElement, 015 TextElement5.
+global using FloatingElement = global::TextElement5;
+// The element group (rows of layout elements in a TextFlow store, ItemLocation cursors): 062 and
+// parts of 015 (PolylinePath, TextFlow) name it ElementGroup2; 015 ContentNode2 is the copy kept.
+global using ElementGroup2 = global::ContentNode2;
+// 015 PointPath (a row of the element group: Add aligns inline text to the row's Y, the row's cursor
+// over its segments) names the group AnnotationPath; no compiled file holds that name. (024's
+// uncompiled ActionTextLayout files use AnnotationPath for an annotation appearance path.)
+global using AnnotationPath = global::ContentNode2;
+// The image element of the element group (image, place, index; same members in the same order):
+// 015 PageElementBox and 015 LayoutItem2; TextFlowLayout builds LayoutItem2.
+global using PageElementBox = global::LayoutItem2;
+// The list group of the element group family (a ContentNode2 that merges runs on one line, gaps,
+// row height, alignment; same members in the same order): 015 ElementList3 (not compiled), 015
+// ElementGroup3 and 062 ElementList2. The element group files name it ElementList3.
+global using ElementList3 = global::ElementGroup3;
+// The text run sequence (primary and secondary parts of a line of runs): 024 StyledTextRun, 062
+// TextRunSequence (kept; on the element group's row class PointList).
+global using StyledTextRun = global::TextRunSequence;

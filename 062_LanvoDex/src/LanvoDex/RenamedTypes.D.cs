@@ -9,3 +9,5 @@ global using IContentElementList = global::OperationCollection;
 global using GdiApi = global::GdiNative;
 // ClipState3: the 024 name of the renderer's colour and path state (GraphicsRenderer cacheStore, pushed and popped with the graphics state; PdfPageBase.GraphicObject with Set/GetStroke/FillColorSpace) that 062 names ColorState (PageContentRenderer currentState / colorStateStack).
 global using ClipState3 = global::ColorState;
+// PixelCanvas: the 024 image decoders' name for the RGBA pixel canvas written out as PNG (new PixelCanvas(w, h), SetPixel(x, y, r, g, b, a), GetStream(), Dispose()) that 015 names BitmapCanvas (same constructor and SetPixel overloads, ToMemoryStream, Clear).
+global using PixelCanvas = global::BitmapCanvas;

@@ -1,5 +1,6 @@
 // Interface held by no folder: written from the explicit implementations of its members in this
-// library's classes, with the signatures they declare. The sheet classes implement ITabSheet through it.
+// library's classes, with the signatures they declare (Replace(string, double) and Replace(string, DataTable, bool)
+// from the sheet group's explicit implementations). The sheet classes implement ITabSheet through it.
 using MellaRio.Charts;
 using MellaRio.Collections;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
@@ -35,6 +36,8 @@ namespace MellaRio.Core
         int InsertArray(string[] A_0, int A_1, int A_2, bool A_3);
         void Replace(string A_0, DataColumn A_1, bool A_2);
         void Replace(string A_0, DateTime A_1);
+        void Replace(string A_0, double A_1);
+        void Replace(string A_0, DataTable A_1, bool A_2);
         void Replace(string A_0, double[] A_1, bool A_2);
         void Replace(string A_0, int[] A_1, bool A_2);
         void SaveToHtml(Stream A_0, HTMLOptions A_1);

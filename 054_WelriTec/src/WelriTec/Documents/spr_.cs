@@ -65,7 +65,7 @@ namespace WelriTec.Documents
 			for (int index = 0; index < line.ᜈ().Count; index++)
 			{
 				sprᾩ ownerLayout = line.ᜈ().ᜀ(index).dph().ᜁ() as sprᾩ;
-				if (line.ᜈ().ᜀ(index).doz() == Spire.Layouting.TabJustification.Right && ownerLayout == null)
+				if (line.ᜈ().ᜀ(index).doz() == WelriTec.Documents.TabJustification.Right && ownerLayout == null)
 				{
 					if (canStartGroup && index >= 1)
 					{
@@ -134,7 +134,7 @@ namespace WelriTec.Documents
 						// Only right-aligned runs not owned by an sprᾩ move. Pictures in front of
 						// or behind text keep their position because they do not flow with the
 						// line.
-						if (item.doz() == Spire.Layouting.TabJustification.Right && !(item.dph().ᜁ() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Right && !(item.dph().ᜁ() is sprᾩ))
 						{
 							DocPicture picture = item.dph() as DocPicture;
 							if (picture == null
@@ -156,7 +156,7 @@ namespace WelriTec.Documents
 					while (pendingIndex <= index)
 					{
 						spr᪁ item = line.ᜈ().ᜀ(pendingIndex);
-						if (item.doz() == Spire.Layouting.TabJustification.Right && !(item.dph().ᜁ() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Right && !(item.dph().ᜁ() is sprᾩ))
 						{
 							DocPicture picture = item.dph() as DocPicture;
 							if (picture == null
@@ -172,7 +172,7 @@ namespace WelriTec.Documents
 					sprᾩ lastLayout = line.ᜈ().ᜀ(index).dph().ᜁ() as sprᾩ;
 					// A trailing right tab with nothing after it stretches its run to the tab
 					// stop.
-					if (lastLayout != null && lastLayout.cfd.ᜁ() == Spire.Layouting.TabJustification.Right)
+					if (lastLayout != null && lastLayout.cfd.ᜁ() == WelriTec.Documents.TabJustification.Right)
 					{
 						RectangleF lastBounds = line.ᜈ().ᜀ(index).dpe();
 						line.ᜈ().ᜀ(index).ᜁ(new RectangleF(lastBounds.X, lastBounds.Y, lastLayout.cfd.ᜂ() - lastBounds.X, lastBounds.Height));
@@ -187,7 +187,7 @@ namespace WelriTec.Documents
 			for (int current = 0; current < line.ᜈ().Count; current++)
 			{
 				sprᾩ centerOwner = line.ᜈ().ᜀ(current).dph().ᜁ() as sprᾩ;
-				if (line.ᜈ().ᜀ(current).doz() == Spire.Layouting.TabJustification.Centered && centerOwner == null)
+				if (line.ᜈ().ᜀ(current).doz() == WelriTec.Documents.TabJustification.Centered && centerOwner == null)
 				{
 					if (canStartCenterGroup)
 					{
@@ -233,7 +233,7 @@ namespace WelriTec.Documents
 					while (centerIndex <= current)
 					{
 						spr᪁ item = line.ᜈ().ᜀ(centerIndex);
-						if (item.doz() == Spire.Layouting.TabJustification.Centered && !(item.dph().ᜁ() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Centered && !(item.dph().ᜁ() is sprᾩ))
 						{
 							RectangleF bounds = item.dpe();
 							item.ᜁ(new RectangleF(bounds.X + offset, bounds.Y, bounds.Width, bounds.Height));
@@ -247,7 +247,7 @@ namespace WelriTec.Documents
 					while (centerIndex <= current)
 					{
 						spr᪁ item = line.ᜈ().ᜀ(centerIndex);
-						if (item.doz() == Spire.Layouting.TabJustification.Centered && !(item.dph().ᜁ() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Centered && !(item.dph().ᜁ() is sprᾩ))
 						{
 							RectangleF bounds = item.dpe();
 							item.ᜁ(new RectangleF(bounds.X + offset, bounds.Y, bounds.Width, bounds.Height));
@@ -256,7 +256,7 @@ namespace WelriTec.Documents
 					}
 					canStartCenterGroup = true;
 					sprᾩ lastLayout = line.ᜈ().ᜀ(current).dph().ᜁ() as sprᾩ;
-					if (lastLayout != null && lastLayout.cfd.ᜁ() == Spire.Layouting.TabJustification.Centered)
+					if (lastLayout != null && lastLayout.cfd.ᜁ() == WelriTec.Documents.TabJustification.Centered)
 					{
 						RectangleF lastBounds = line.ᜈ().ᜀ(current).dpe();
 						line.ᜈ().ᜀ(current).ᜁ(new RectangleF(lastBounds.X, lastBounds.Y, lastLayout.cfd.ᜂ() - lastBounds.X, lastBounds.Height));

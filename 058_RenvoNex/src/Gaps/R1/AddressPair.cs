@@ -31,6 +31,14 @@ internal class AddressPair
         get { return format; }
     }
 
+    // Bit 1 of the id marks an internal block (block list, block tree or subnode block) rather than
+    // raw data, as the twin BlockReference.HasFlag reads it; DataStore.LoadPageNode reads the others
+    // as data blocks.
+    public bool IsInternal
+    {
+        get { return (value & 2ul) != 0; }
+    }
+
     public ulong ToUInt64()
     {
         return value;

@@ -91,6 +91,39 @@ internal class BlockBuilder : IStorageRecord
         this.padding = value;
     }
 
+    // IStorageRecord in its property form (DataStore.SaveNode/TryRemoveItem), over the method pairs above.
+    EntryLocation IStorageRecord.Metadata
+    {
+        get { return this.Metadata(); }
+        set { this.Metadata(value); }
+    }
+
+    int IStorageRecord.ContentLength
+    {
+        get { return this.EncodedSize(); }
+    }
+
+    byte[] IStorageRecord.Padding
+    {
+        get { return this.Padding(); }
+    }
+
+    /// <summary>
+    /// Drops one reference to this list's own block; once it is freed, drops one reference to each
+    /// data block it lists (as the twin BlockChain.Save does).
+    /// </summary>
+    public void Release(DataStore store)
+    {
+        BlockLocator own = store.GetItem(this.metadata.Owner());
+        if (store.TryShrinkItem(own, this.metadata.FirstIndex(), this.padding != null ? this.padding.Length : 0))
+        {
+            foreach (AddressPair block in this.Blocks())
+            {
+                store.TryRemoveItem(block);
+            }
+        }
+    }
+
     // The coded names DataBlock/ContentReader/PstStore/TnefWriter call: qza() is the block list,
     // qzb(x) sets the level (byte), entry count (ushort) or data size (uint), qzb() is the encoded size.
     public System.Collections.Generic.IList<AddressPair> qza()
@@ -188,6 +221,203 @@ internal class BlockBuilder : IStorageRecord
             return self;
         }
         return null;
+    }
+
+    BlockHandle IStorageRecord.WriteData(NodeId nodeId, AddressPair blockId, byte[] data, DataStore store)
+    {
+        return this.UpdateBlock(nodeId, blockId, data, store);
+    }
+
+    /// <summary>
+    /// Appends data to the first block that still has room (as the twin BlockChain.WriteData): if it
+    /// would pass 8176 bytes, that block is zero-padded to 8176 and the data starts a new block;
+    /// null when every block is full.
+    /// </summary>
+    public BlockHandle WriteData(NodeId nodeId, byte[] data, DataStore store)
+    {
+        DataBlock open = this.FindOpenBlock(store);
+        if (open == null)
+        {
+            return null;
+        }
+        if (open.Data.Length + data.Length > 0x1ff0)
+        {
+            byte[] padded = ByteUtil.Concat(open.Data, new byte[0x1ff0 - open.Data.Length]);
+            this.UpdateBlock(nodeId, open.Metadata.Owner(), padded, store);
+            return this.AppendBlock(nodeId, data, store);
+        }
+        return this.UpdateBlock(nodeId, open.Metadata.Owner(), ByteUtil.Concat(open.Data, data), store);
+    }
+
+    /// <summary>
+    /// Adds one block of at most 8176 bytes to the end of the list and saves the list again; a full
+    /// list (1021 blocks) gets a new list with the new block and a block tree above both.
+    /// </summary>
+    public BlockHandle AppendBlock(NodeId nodeId, byte[] blockData, DataStore store)
+    {
+        if (blockData == null || blockData.Length == 0)
+        {
+            throw new System.ArgumentNullException("blockData", "The data of block cannot be null or empty.");
+        }
+        if (blockData.Length > 0x1ff0)
+        {
+            throw new System.InvalidOperationException("The data of block cannot be exceeds 8176 bytes in size");
+        }
+        BlockHandle key = store.WriteBlock(blockData, true);
+        store.PersistItem(new BlockLocator(key, (ushort) blockData.Length, 2));
+        BlockLocator own = store.GetItem(this.metadata.Owner());
+        if (this.blocks.Count == 1021)
+        {
+            BlockBuilder next = new BlockBuilder();
+            next.EntryCount((ushort) 1);
+            next.DataSize((uint) blockData.Length);
+            next.Blocks().Add(key.Id());
+            BlockHandle nextKey = store.SaveNode(next);
+            store.PersistItem(new BlockLocator(nextKey, (ushort) next.EncodedSize(), 2));
+            BlockPage page = new BlockPage();
+            page.MinorVersion((byte) 2);
+            page.EntryCount((ushort) 2);
+            page.DataSize((uint) (this.DataSize() + blockData.Length));
+            page.Blocks().Add(this.metadata.Owner());
+            page.Blocks().Add(nextKey.Id());
+            BlockHandle pageKey = store.SaveNode(page);
+            BlockLocator pageLocator = new BlockLocator(pageKey, (ushort) page.EncodedSize(), own.Flags);
+            if (nodeId == null)
+            {
+                store.PersistItem(pageLocator);
+            }
+            else
+            {
+                store.WriteItem(nodeId, pageLocator, true);
+            }
+            return pageKey;
+        }
+        this.blocks.Add(key.Id());
+        this.entryCount++;
+        this.dataSize += (uint) blockData.Length;
+        BlockHandle self = store.SaveNode(this);
+        BlockLocator selfLocator = new BlockLocator(self, (ushort) this.EncodedSize(), own.Flags);
+        if (nodeId == null)
+        {
+            store.MoveItem(own, selfLocator, true);
+        }
+        else
+        {
+            store.UpdateItem(nodeId, selfLocator);
+        }
+        return self;
+    }
+
+    /// <summary>
+    /// Removes the fixed-size item at the given index (as the twin BlockChain does): the blocks before
+    /// the item's block are kept, the rest are repacked without it and the old ones released. A list
+    /// left with one block is replaced by that block.
+    /// </summary>
+    public BlockHandle RemoveItem(int index, ushort itemSize, DataStore store)
+    {
+        int blockIndex = GetBlockIndex(index, itemSize);
+        BlockBuilder list = new BlockBuilder();
+        list.DataSize((uint) (this.DataSize() - itemSize));
+        for (int position = 0; position < this.blocks.Count && position < blockIndex; position++)
+        {
+            list.Blocks().Add(this.blocks[position]);
+        }
+        IList<AddressPair> repacked = this.RepackBlocks(index, itemSize, blockIndex, store);
+        for (int removed = blockIndex; removed < this.blocks.Count; removed++)
+        {
+            store.TryRemoveItem(this.blocks[removed]);
+        }
+        foreach (AddressPair id in repacked)
+        {
+            list.Blocks().Add(id);
+        }
+        list.EntryCount((ushort) list.Blocks().Count);
+        BlockLocator own = store.GetItem(this.metadata.Owner());
+        if (list.Blocks().Count == 1)
+        {
+            BlockLocator single = store.GetItem(list.Blocks()[0]);
+            store.MoveItem(own, single, true);
+            return single.Address;
+        }
+        BlockHandle handle = store.SaveNode(list);
+        store.MoveItem(own, new BlockLocator(handle, (ushort) list.EncodedSize(), own.Flags), true);
+        return handle;
+    }
+
+    // The last block, or when it is full the first block that still has room; null when all are full.
+    private DataBlock FindOpenBlock(DataStore store)
+    {
+        DataBlock block = this.FindAvailableBlock(store);
+        if (block == null || block.Data.Length < 0x1ff0)
+        {
+            return block;
+        }
+        for (int i = 0; i < this.blocks.Count; i++)
+        {
+            block = this.ResolveEntry(store, i);
+            if (block != null && block.Data.Length < 0x1ff0)
+            {
+                return block;
+            }
+        }
+        return null;
+    }
+
+    // The block holding item index; with 16-byte items 511 fit per block, so index 511 is in block 1.
+    private static int GetBlockIndex(int index, int itemSize)
+    {
+        int itemsPerBlock = 0x1ff0 / itemSize;
+        int position = index + 1;
+        int count = 1;
+        while (position > itemsPerBlock * count)
+        {
+            count++;
+        }
+        return count - 1;
+    }
+
+    // Copies every item from startBlock on except the one at index into new blocks of whole items,
+    // each zero-padded to 8176 bytes; the remainder goes into a shorter final block.
+    private IList<AddressPair> RepackBlocks(int index, ushort itemSize, int startBlock, DataStore store)
+    {
+        IList<AddressPair> result = new List<AddressPair>();
+        byte[] buffer = null;
+        int itemsPerBlock = 0x1ff0 / itemSize;
+        int usedSize = itemsPerBlock * itemSize;
+        int position = startBlock * itemsPerBlock;
+        for (int block = startBlock; block < this.blocks.Count; block++)
+        {
+            DataBlock data = this.ResolveEntry(store, block);
+            int items = data.Data.Length / itemSize;
+            for (int item = 0; item < items; item++)
+            {
+                if (position != index)
+                {
+                    byte[] itemData = new byte[itemSize];
+                    Buffer.BlockCopy(data.Data, item * itemSize, itemData, 0, itemSize);
+                    buffer = ByteUtil.Concat(buffer, itemData);
+                    if (buffer.Length == usedSize)
+                    {
+                        buffer = ByteUtil.Concat(buffer, new byte[0x1ff0 - usedSize]);
+                        result.Add(WriteListedBlock(buffer, store));
+                        buffer = null;
+                    }
+                }
+                position++;
+            }
+        }
+        if (buffer != null)
+        {
+            result.Add(WriteListedBlock(buffer, store));
+        }
+        return result;
+    }
+
+    private static AddressPair WriteListedBlock(byte[] data, DataStore store)
+    {
+        BlockHandle key = store.WriteBlock(data, true);
+        store.PersistItem(new BlockLocator(key, (ushort) data.Length, 2));
+        return key.Id();
     }
 
     /// <summary>

@@ -99,6 +99,17 @@ internal static class ByteUtil
         return (ushort)((ushort)(value >> 16) ^ (ushort)value);
     }
 
+    // The forms DataStore/DataBlock call it in: the block offset with the raw id, or with the block id itself.
+    public static ushort ComputeSignature(long offset, ulong id)
+    {
+        return ComputeSignature((ulong)offset, id);
+    }
+
+    public static ushort ComputeSignature(long offset, AddressPair id)
+    {
+        return ComputeSignature((ulong)offset, id.Value);
+    }
+
     /// <summary>
     /// The node id in a .pst entry id: 4 flag bytes, the store's 16-byte record key, then the
     /// 4-byte node id (little-endian) at offset 20.
@@ -124,6 +135,27 @@ internal static class ByteUtil
     public static byte[] ToEntryId(NodeId nodeId, byte[] recordKey)
     {
         return CreateEntryId(nodeId, recordKey);
+    }
+
+    /// <summary>
+    /// A pst subject as stored: when it starts with the character 0x01, the next character is the
+    /// length of the subject prefix ("RE: "), and the two marker characters are dropped (one byte each
+    /// in ANSI files, two in Unicode files); other text is returned as is.
+    /// </summary>
+    public static byte[] TrimPrefix(byte[] data, VisibilityLevel level)
+    {
+        int charSize = level == VisibilityLevel.Unicode ? 2 : 1;
+        if (data == null || data.Length < 2 * charSize || data[0] != 1 || (charSize == 2 && data[1] != 0))
+            return data;
+        byte[] result = new byte[data.Length - 2 * charSize];
+        System.Buffer.BlockCopy(data, 2 * charSize, result, 0, result.Length);
+        return result;
+    }
+
+    // The coded names PstStore and the twin MsgWriter call TrimPrefix by (subject bytes, file level).
+    public static byte[] voj(byte[] data, VisibilityLevel level)
+    {
+        return TrimPrefix(data, level);
     }
 
     public static uint ComputeCrc(byte[] data)

@@ -112,4 +112,10 @@ internal sealed partial class ConstantTable
     internal const long NoteEntryId = 0x36D30102L;
     internal const long TaskEntryId = 0x36D40102L;
     internal const long DraftsEntryId = 0x36D70102L;
+    // pst receive folder table (node 1579): the columns PstWriter.WriteMessageProps writes it with -
+    // the message class (PT_UNICODE 0x001A001F, PT_STRING8 form for ANSI files) and the folder nid
+    // (0x66050003, a 32-bit value per row: the inbox nid, or 290 for the root row); PstFile reads them back.
+    internal const long ReceiveMessageClassUnicode = 0x001A001FL;
+    internal const long ReceiveMessageClassAnsi = 0x001A001EL;
+    internal const long ReceiveFolderNid = 0x66050003L;
 }

@@ -12,6 +12,7 @@ internal class EmbeddedMessage2 : PropertyValue
 {
     private readonly LongKeyDictionary properties = new LongKeyDictionary();
     private DocumentFormat format = DocumentFormat.None;
+    private readonly System.Collections.Generic.List<object> objectValues = new System.Collections.Generic.List<object>();
 
     public EmbeddedMessage2(long propertyTag)
         : base(propertyTag, (byte[])null)
@@ -92,6 +93,39 @@ internal class EmbeddedMessage2 : PropertyValue
     public byte[] __n535fa30d7e25dd8a49f15367()
     {
         return Data();
+    }
+
+    /// <summary>
+    /// The handler for one entry of the object's storage (KeyedSegment loads each child entry through
+    /// it), found by entry name as MsgReader and CodePageStore.FindEntry find them.
+    /// </summary>
+    public IRemoteEntity GetEntry(string key)
+    {
+        return MsgNodeFactory.GetInstance().Lookup(key);
+    }
+
+    /// <summary>
+    /// The values the object's format handler gives when the storage is read (KeyedSegment adds its
+    /// header first, then its label).
+    /// </summary>
+    public void AddValue(object value)
+    {
+        objectValues.Add(value);
+    }
+
+    /// <summary>
+    /// The object's name: the label its format handler gave (the second value added), or null when no
+    /// handler named it (MessageConverter then keeps the file name it has).
+    /// </summary>
+    public string ObjectName()
+    {
+        return objectValues.Count > 1 ? objectValues[1] as string : null;
+    }
+
+    // The coded name MessageConverter calls ObjectName by.
+    public string njr()
+    {
+        return ObjectName();
     }
 
     public bool IsLoaded()

@@ -25,16 +25,7 @@ internal class OutlookPropertyStore : VersionedPropertyStore
 
     protected override MemoryStream CreateBuffer()
     {
-        // The has-attachments flag is added when attachments exist.
-        if (source.GetAttachments().Count > 0 && GetEntries().GetEntry(ConstantTable.AttachmentPrefixTag) == null)
-        {
-            byte[] value = new byte[8] { 1, 0, 111, 0, 110, 0, 116, 0 };
-            GetEntries().Set(ConstantTable.AttachmentPrefixTag, PropertyValue.CreateWithBytes(ConstantTable.AttachmentPrefixTag, value));
-        }
-
-        MemoryStream ms = new MemoryStream();
-        ms.Write(new byte[8], 0, 8);
-        ms.Write(RtfCompression.ToLittleEndianBytes((long)source.GetRecipients().Count), 0, 4);
+        AddAttachmentFlag(source.GetAttachments().Count);
         // The next attachment id is raised past the highest stored attachment number, so ids 0 and
         // 5 across two attachments give 6.
         int nextAttachmentId = source.GetAttachments().Count;
@@ -48,9 +39,44 @@ internal class OutlookPropertyStore : VersionedPropertyStore
                     nextAttachmentId = candidateId;
             }
         }
+        return BuildStream(source.GetRecipients().Count, nextAttachmentId, source.GetRecipients().Count, source.GetAttachments().Count);
+    }
+
+    /// <summary>
+    /// The stream of a message that is not loaded, from the given counts (PstStore writes a pst
+    /// message out as .msg so; as the twin BinaryRecordWriter.BuildBinary): the counts also stand as
+    /// the next recipient and attachment ids.
+    /// </summary>
+    internal MemoryStream BuildStream(int recipientCount, int attachmentCount)
+    {
+        AddAttachmentFlag(attachmentCount);
+        return BuildStream(recipientCount, attachmentCount, recipientCount, attachmentCount);
+    }
+
+    // The coded name PstStore calls BuildStream by.
+    internal MemoryStream thb(int recipientCount, int attachmentCount)
+    {
+        return BuildStream(recipientCount, attachmentCount);
+    }
+
+    // The has-attachments flag is added when attachments exist.
+    private void AddAttachmentFlag(int attachmentCount)
+    {
+        if (attachmentCount > 0 && GetEntries().GetEntry(ConstantTable.AttachmentPrefixTag) == null)
+        {
+            byte[] value = new byte[8] { 1, 0, 111, 0, 110, 0, 116, 0 };
+            GetEntries().Set(ConstantTable.AttachmentPrefixTag, PropertyValue.CreateWithBytes(ConstantTable.AttachmentPrefixTag, value));
+        }
+    }
+
+    private MemoryStream BuildStream(int nextRecipientId, int nextAttachmentId, int recipientCount, int attachmentCount)
+    {
+        MemoryStream ms = new MemoryStream();
+        ms.Write(new byte[8], 0, 8);
+        ms.Write(RtfCompression.ToLittleEndianBytes((long)nextRecipientId), 0, 4);
         ms.Write(RtfCompression.ToLittleEndianBytes((long)nextAttachmentId), 0, 4);
-        ms.Write(RtfCompression.ToLittleEndianBytes((long)source.GetRecipients().Count), 0, 4);
-        ms.Write(RtfCompression.ToLittleEndianBytes((long)source.GetAttachments().Count), 0, 4);
+        ms.Write(RtfCompression.ToLittleEndianBytes((long)recipientCount), 0, 4);
+        ms.Write(RtfCompression.ToLittleEndianBytes((long)attachmentCount), 0, 4);
         ms.Write(new byte[8], 0, 8);
 
         foreach (long tag in GetEntries().GetKeys())

@@ -36,4 +36,33 @@ internal partial class CharsetResolver
 			throw new ArgumentException(string.Format("The charset '{0}' is not supported.", charset), "charset");
 		return encoding;
 	}
+
+	/// <summary>
+	/// The encoding of a Windows code page number (RTF \ansicpg, \fcharset code pages); false when the platform has none.
+	/// </summary>
+	internal static bool TryGetEncoding(int codePage, out Encoding encoding)
+	{
+		encoding = null;
+		try
+		{
+			encoding = Encoding.GetEncoding(codePage);
+			return true;
+		}
+		catch (ArgumentException)
+		{
+			return false;
+		}
+		catch (NotSupportedException)
+		{
+			return false;
+		}
+	}
+
+	internal static Encoding GetEncoding(int codePage)
+	{
+		Encoding encoding;
+		if (!TryGetEncoding(codePage, out encoding))
+			throw new NotSupportedException(string.Format("The code page {0} is not supported.", codePage));
+		return encoding;
+	}
 }

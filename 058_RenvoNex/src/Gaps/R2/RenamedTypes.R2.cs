@@ -76,3 +76,66 @@ global using ByDayValue = RecurrenceDay;
 // (time-zone rule occurrence 1..5, 5 = last) name WeekOfMonth (None/First..Fourth/Last, the name RecurrenceBase uses
 // at the same places) MeetingResponse.
 global using MeetingResponse = WeekOfMonth;
+// The escaping text writer base: the kept converter rendering (ParserOptions, ReaderBuilder(2), TextFormatWriter,
+// ExtractionOptions_StreamCopier) names HtmlEscapingWriter (base of the compiled EncodingStreamWriter.2 and CharStreamWriter)
+// MarkupWriterBase; MarkupWriterBase.cs is the same class in the other rendering and stays out (RenvoNex.R2.props).
+global using MarkupWriterBase = HtmlEscapingWriter;
+// The character sink HtmlEscapingWriter, CharBuffer2 and TextBufferBase implement: ContainerReference is ITextSink (CharSink):
+// Write(int), Write(char[], int, int) and the full flag (MarkupWriterBase, the twin, implements CharSink with IsFull() false
+// where HtmlEscapingWriter implements ContainerReference.IsActive false; TextFormatWriter casts the writer to CharSink).
+global using ContainerReference = ITextSink;
+// The symbol-font kind of a text run (Unicode = 0 is plain text; Symbol, Wingdings, OtherSymbol): the converter renderings name
+// TextMapping (DocumentStyleApplier.GetMappingName) BodyFormat (ChunkDecoder, BlockDecoder, RtfTokenizer, NodeTable,
+// WordMarkupConverter, ContentWriter2.3 GetSymbolFontName) and CharsetKind (ElementWriter, EscapeDecoder, BytecodeCompiler.3
+// GetCharsetFontName): the same four-name switch in the same order; the byte-sized 0 default matches BlockDecoder's
+// (byte)Tag == 0 test and its (BodyFormat)3 for a symbol-charset font of unknown name (OtherSymbol). The plain/default
+// names of the other renderings (Default, None, LSP) are its Unicode.
+global using BodyFormat = RenvoNex.Implementation.IO.Plain.TextMapping;
+global using CharsetKind = RenvoNex.Implementation.IO.Plain.TextMapping;
+// The iCalendar parameter list and parameter: NamedNodeList (with its TextProperty2 entries) is ParameterList (with
+// ParameterBase entries) in another rendering: same constructors and members in the same order (IsEmpty, FindByName = Get,
+// FilterByName, Add, AddTree = AddWithDescendants, GetEnumerator, Remove, TakeByName, ClearChildren = RemoveByName, Count,
+// Parse); the property classes of both renderings take either under its name (NamedNodeList.cs stays out, RenvoNex.R2.props).
+global using NamedNodeList = ParameterList;
+global using TextProperty2 = ParameterBase;
+// The third rendering of the same list (OptionList.cs, left out: GetName() entries) and its property base: the property
+// classes of that rendering (AttendeeProperty.2, StartDateProperty, TimeZoneNameProperty.2, ...) derive from
+// CalendarProperty2 with (name) and (name, OptionList) constructors and the value override pair, which is CalendarProperty.
+global using OptionList = ParameterList;
+global using CalendarProperty2 = CalendarProperty;
+global using RecurrenceRule2 = RecurrenceRule3;
+// The iCalendar date base: DateValue.2 and DateTimeProperty2 (NetSpell.cs) derive from ComponentBase with the (DateTime, format)
+// constructor, which is FormattedDateTime (DateValue.cs and TimeOfDayValue derive from it under that name); the callers'
+// ComponentBase.NotEquals/AreEqual/GreaterThan/LessThan are its operators (mended to them).
+global using ComponentBase = FormattedDateTime;
+// The iCalendar time zone of a date-time value: DateTimeValue.2, DateTimeProperty2, DateTimeProperty.2, DtStartProperty and
+// TimeZoneProperty name TimeZoneComponent2 (TZID, the local zone Instance(), UTC offset) ParameterList2; the other renderings
+// have it as TimeZoneDefinition2 (Id, Default) and TimeZoneComponent2 (GetTZId, Instance).
+global using ParameterList2 = TimeZoneComponent2;
+// The iCalendar component list: CalendarFile and ZoneDataBuilder (TimeZoneCatalog's twin) name CalendarComponentList
+// ExpandOptions (new(), copy new(list), Add/TryAdd, Count, the components' text in ToString).
+global using ExpandOptions = CalendarComponentList;
+// The web-service recurrence pattern record base under the names of two more renderings: CalendarDayBuilder and
+// WeeklyDaysSpecification derive from DayPatternBase (conversion back to RecurrenceBase: CalendarNode), ScalarItem from
+// DataRecord (conversion back to RecurrenceRuleBase: DataObject); their overrides are lined up on Build / BuildRecurrence.
+global using DayPatternBase = CalendarNode;
+global using DataRecord = DataObject;
+// The VCALENDAR object: MeetingInvitation, OutlookMessage2.5/.9, CalendarEvent and the appointment writer name CalendarFile
+// (properties + component list, (properties, components) constructor, Load(stream), the BEGIN:VCALENDAR text) CalendarObject.
+global using CalendarObject = CalendarFile;
+// The VTIMEZONE component: TimeZoneCatalog, VTimeZone, TimeZoneCache, MeetingInvitation and the zone writer name
+// TimeZoneComponent (properties + STANDARD/DAYLIGHT observances) CalendarDocument.
+global using CalendarDocument = TimeZoneComponent;
+// The STANDARD observance of a VTIMEZONE: TimeZoneCatalog, VTimeZone and MeetingInvitation name StandardComponent
+// (renvonex_strings.cs's name, beside DaylightComponent) StandardTime.
+global using StandardTime = StandardComponent;
+// The calendar property list in the CalendarProperty2 rendering: AttendeeCollection is PropertyList (AttendeeCollection.cs
+// stays out, RenvoNex.R2.props).
+global using AttendeeCollection = PropertyList;
+// The TEXT-value mark of the calendar properties (IPostalCode) under the name of the CalendarProperty2 rendering.
+global using IValueProperty = IPostalCode;
+// DTSTART: TimeZoneCatalog, VTimeZone, MeetingInvitation and OutlookMessage2.9 name DtStartProperty StartDateProperty
+// (StartDateProperty.cs, the same constructors over the missing ComponentProperty base, stays out).
+global using StartDateProperty = DtStartProperty;
+// The iCalendar DURATION value: MeetingInvitation and the TRIGGER/DURATION properties of another rendering name TimeSpanValue DurationValue.
+global using DurationValue = TimeSpanValue;

@@ -58,7 +58,7 @@ namespace RenvoNex.Outlook
                 }
 
                 {
-                    TableWriter table = store.NodeStore().ReadTable(nid);
+                    TableWriter table = store.NodeStore().OpenFolderTree(nid);
                     if (table == null)
                     {
                         throw new InvalidOperationException("Could not read folder");
@@ -522,7 +522,7 @@ namespace RenvoNex.Outlook
             NodeId itemNodeId = new NodeId(num);
             // The result is used without a null check, so an entry id that is not in the index
             // fails here with NullReferenceException rather than InvalidOperationException.
-            IndexEntry indexEntry = this.store.NodeStore().GetIndex().FindEntry(itemNodeId);
+            IndexEntry indexEntry = this.store.NodeStore().PstFile.GetEntry(itemNodeId);
             // The entry must be a direct child of this folder; an entry deeper in the tree is
             // rejected instead of being found by a search.
             if (indexEntry.ParentId.Id() != this.Nid.Id())

@@ -115,7 +115,7 @@ namespace RenvoNex.Outlook
 		public bool IsComplete
 		{
 			// True only when the options value equals TaskComplete exactly.
-			get { return taskItem.GetOptions() == ContentFlags2.TaskComplete; }
+			get { return taskItem.GetOptions() == ContentFlags2.Value1; }
 		}
 
 		/// <summary>
@@ -173,9 +173,9 @@ namespace RenvoNex.Outlook
 		public IOutlookRecurrencePattern RecurrencePattern
 		{
 			get { return taskItem.GetExtendedData(); }
-			// The value must be a RecurrencePattern2; any other IOutlookRecipient-pattern
+			// The value must be a RecurrencePatternBase; any other IOutlookRecipient-pattern
 			// implementation makes this cast throw InvalidCastException.
-			set { taskItem.SetExtendedData((RecurrencePattern2)value); }
+			set { taskItem.SetExtendedData((RecurrencePatternBase)value); }
 		}
 
 		/// <summary>

@@ -12,4 +12,11 @@ internal partial class PdfDictionary
 
         this[key] = primitive;
     }
+
+    // 024 PdfDictionary's tracked flag (the cross table packs only tracked dictionaries into object streams; the
+    // encryption dictionary is set untracked): B's SetTracked stores it in the 015 copy's IsLocal.
+    internal bool GetTracked()
+    {
+        return IsLocal;
+    }
 }

@@ -139,11 +139,13 @@ namespace LanvoDex
 
         /// <summary>
         /// Creates the information dictionary of a new document over its catalog (DocumentInformation's
-        /// fallback; the loaded documents read theirs from the trailer).
+        /// fallback; the loaded documents read theirs from the trailer /Info) and puts it into the trailer
+        /// the cross table writes (PdfCrossTable.RegisterTrailerReferences writes what the trailer refers to).
         /// </summary>
         private void InitializeDocumentInformation()
         {
             documentInformation = new PdfDocumentInformation(Catalog);
+            CrossTable.EnsureNewTrailer().SetProperty("Info", new PdfReference(documentInformation));
         }
     }
 }

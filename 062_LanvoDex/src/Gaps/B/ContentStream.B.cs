@@ -52,3 +52,23 @@ internal partial class ContentStream
     internal void ResolveReferences() { WriteObjectTree(); }
     public static byte[] thm(Stream stream) { return ReadAllBytes(stream); }
 }
+
+// PdfCatalog.ReadMetadata decodes the /Metadata stream first when it is filtered (Decompress = WriteObjectTree).
+internal partial class ContentStream
+{
+    internal bool IsCompressed()
+    {
+        return this.ContainsKey("Filter");
+    }
+}
+
+// 024 ImageDecoder2 Data() / ImageData() read the image stream's data as (imageDic as PdfStream).GetDecodedStream()
+// where its 015 copy PdfImageDecoder.GetDataStream() reads (imageDictionary as PdfStream).Buffer (same cached field,
+// same place): the stream's buffer, which the decoder's own GetDecodedStream (ImageDecoder2.8) then runs the filters on.
+internal partial class ContentStream
+{
+    internal MemoryStream GetDecodedStream()
+    {
+        return GetBuffer();
+    }
+}

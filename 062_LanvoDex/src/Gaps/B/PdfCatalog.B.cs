@@ -32,3 +32,14 @@ internal partial class PdfCatalog
         return GetNames();
     }
 }
+
+// The document the catalog belongs to (PdfDocumentInformation.XmpMetadata takes its information from it): the
+// document of the catalog's cross table (024 copies: crossTable.Document).
+internal partial class PdfCatalog
+{
+    internal LanvoDex.PdfDocumentBase GetDocument()
+    {
+        PdfCrossTable crossTable = this.GetCrossTable();
+        return crossTable != null ? crossTable.GetDocument() : null;
+    }
+}

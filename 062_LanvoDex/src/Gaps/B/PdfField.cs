@@ -82,7 +82,13 @@ namespace LanvoDex.Fields
         /// <summary>Sets the partial name of the field (/T).</summary>
         internal void ApplyName(string name)
         {
+            OnNameChanging(name);
             dictionary.SetString("T", name);
+        }
+
+        /// <summary>Called before the name changes; a loaded field lets its form refuse a name in use.</summary>
+        protected virtual void OnNameChanging(string name)
+        {
         }
 
         /// <summary>Draws the field's appearance into the page content (flattening).</summary>

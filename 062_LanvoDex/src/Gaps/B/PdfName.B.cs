@@ -3,7 +3,7 @@
 // this copy, and the static names are the dictionary keys the callers read and write.
 internal partial class PdfName
 {
-    internal string Value { get { return GetValue(); } }
+    internal string Value { get { return GetValue(); } set { SetValue(value); } }
     internal string skz() { return GetValue(); }
     internal string Encoded { get { return GetValue(); } }
     internal string GetEncodedValue() { return GetValue(); }

@@ -1,5 +1,5 @@
 // Written from its callers (PdfContentWriter): the PDF content-stream operators they write (file-format data).
-internal static class PdfOperators
+internal static partial class PdfOperators
 {
     public const string NewLine = "\r\n";
     public const string BeginText = "BT";

@@ -5,7 +5,8 @@ using System;
 
 internal partial class PdfString
 {
-    internal string Value { get { return Text; } }
+    internal string Value { get { return Text; } set { Text = value; } }
+    internal static string DateToString(System.DateTime dateTime) { return FormatDate(dateTime); }
     internal string GetText() { return Text; }
     internal string GetValue() { return Text; }
     internal string ReadText() { return Text; }

@@ -1,10 +1,12 @@
 using System.Drawing;
 
-// The state half of the element group the 015 file's bodies use (062 twin: ElementCollection2's
-// elementStore/layoutDirty/currentRow/anchorPoint/fontStyle/cachedCentroid/cachedAverageArea/cachedDensity).
+// The state half of the element group the 015 file's bodies use (the 062 twin ElementCollection2,
+// out of the build, names them elementStore/layoutDirty/currentRow/anchorPoint/fontStyle/
+// cachedCentroid/cachedAverageArea/cachedDensity).
 internal partial class ContentNode2
 {
-	private ElementFlow items;
+	// Internal: the row subclasses (RowCollection, 062 PointList) fill the store directly.
+	internal ElementFlow items;
 
 	private bool isDirty;
 

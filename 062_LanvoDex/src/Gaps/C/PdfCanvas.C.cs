@@ -44,7 +44,6 @@ namespace LanvoDex.Graphics
                 contentStream.SetHorizontalScaling(scaling);
                 textScalePercent = scaling;
             }
-            contentStream.BeginText();
             float verticalOffset = GetVerticalOffset(result.ActualSize.Height, layoutRectangle.Height, format);
             if (format != null && format.SubSuperScript == PdfSubSuperScript.SubScript)
             {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 using LanvoDex;
 
@@ -12,6 +13,7 @@ internal partial class DocumentContext
     internal PdfPageBase GetPage() { return Page; }
     internal PdfPageBase CurrentPage() { return Page; }
     internal PdfPageBase GetPdfDocument() { return Page; }
+    internal PdfPageBase GetDocument() { return Page; }
     internal PdfPageBase ᜅ() { return Page; }
 
     // The page rotation and its crop box in points.
@@ -26,4 +28,18 @@ internal partial class DocumentContext
 
     // The page resources (fonts, images, forms) the renderer looks names up in.
     internal ResourceDictionary2 GetResources() { return ImageCache; }
+
+    // The rendered page rectangle in pixels (024 PdfToImageConverter reads its Width/Height).
+    internal Rectangle ᜃ() { return PageRect; }
+
+    // The names 062 PdfPageBase calls its page renderer's by (062 PageImageRenderer: HasContent, LoadPageContent
+    // as Load, GetImages(enabled) = GetPageImages(false, enabled), which is ExtractImages(false, includeInline) here).
+    internal bool HasContent() { return CanRender(); }
+    internal void Load(PdfPageBase page, bool reload) { LoadLayers(page, reload); }
+
+    internal Image[] GetImages(bool includeInline)
+    {
+        List<RectangleF> imageBounds = new List<RectangleF>();
+        return ExtractImages(false, includeInline, ref imageBounds);
+    }
 }

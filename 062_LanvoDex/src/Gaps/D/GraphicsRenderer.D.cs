@@ -121,6 +121,16 @@ internal partial class GraphicsRenderer
         this.originalResources = ownResources;
     }
 
+    // The printing form (062 PdfDocument.RenderPrintPage): places the page for the print scaling instead of the plain rotation.
+    internal GraphicsRenderer(IContentElementList elements, ResourceDictionary2 resources, Graphics graphics, DocumentContext document, bool applyScaling, LanvoDex.PdfPrintPageScaling scaling)
+        : this(elements, resources, graphics, document, false)
+    {
+        if (applyScaling && graphics != null && document != null)
+        {
+            RenderScaledPage(document, scaling);
+        }
+    }
+
     internal GraphicsRenderer(IContentElementList elements, ResourceDictionary2 resources, DocumentContext document)
     {
         this.contentElements = elements;
@@ -175,19 +185,18 @@ internal partial class GraphicsRenderer
         set { miterLimit = value; }
     }
 
+    // The Tf operator (SetTextRiseOperand) keeps the font size in charSpacing and the text matrices scale by it
+    // (062 PageContentRenderer FontSize()); wordSpacing is 062's HorizontalScale().
     internal float GetCharSpacing() { return charSpacing; }
     internal void SetCharSpacing(float value) { charSpacing = value; }
     internal float GetWordSpacing() { return wordSpacing; }
     internal void SetWordSpacing(float value) { wordSpacing = value; }
 
-    internal void SetWordSpacing(string value)
-    {
-        float parsed;
-        if (float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out parsed))
-        {
-            wordSpacing = parsed;
-        }
-    }
+    // The string form takes the Tf font resource name (062 PageContentRenderer FontName(name)).
+    internal void SetWordSpacing(string value) { currentFontName = value; }
+
+    // The text state a form XObject's renderer takes over from its parent (ContentHelper.PaintContent).
+    internal RendererTextState GetTextState() { return new RendererTextState(this); }
 
     internal float GetTextLeading() { return textLeading; }
     internal void SetTextLeading(float value) { textLeading = value; }
@@ -206,6 +215,43 @@ internal partial class GraphicsRenderer
     internal void SetIsNested(bool value) { isNested = value; }
     internal LanvoDex.General.FormFieldFTType GetFieldType() { return fieldType; }
     internal void SetFieldType(LanvoDex.General.FormFieldFTType value) { fieldType = value; }
+
+    // The form XObject settings ContentHelper.PaintContent passes from a renderer to the renderer of a form it
+    // draws (062 ImageXObject.RenderImageLayout sets the same on PageContentRenderer: IsTransparencyGroup,
+    // ParentRenderer, IsInTextObject, IsFillSuspended, FillAlpha/StrokeAlpha, IsInlineImage, IsClipApplied).
+    private bool formMode;
+    private bool transparencyFixed;
+    private bool inverted;
+    private Matrix initialTransform;
+    internal Matrix ParentTransform { get; set; }
+    internal void SetFormMode(bool value) { formMode = value; }
+    internal void SetParent(GraphicsRenderer value) { parentRenderer = value; }
+    internal bool GetTransparency() { return isFilling; }
+    internal void SetTransparency(bool value) { isFilling = value; }
+    internal bool IsTransparencyFixed() { return transparencyFixed; }
+    internal void SetMasked(bool value) { transparencyFixed = value; }
+    internal bool GetInverted() { return inverted; }
+    internal void SetInverted(bool value) { inverted = value; }
+    internal int GetOpacity() { return fillAlphaValue; }
+    internal int GetFillOpacity() { return fillAlphaMax; }
+    internal void SetOpacity(int value) { fillAlphaMax = value; }
+    internal void SetIsForm(bool value) { isFormXObject = value; }
+    internal void SetInitialTransform(Matrix value) { initialTransform = value; }
+    internal void SetCurrentState(ColorState value) { cacheStore = value; }
+    internal void SetFillColor(Color color) { cacheStore.FillColor = color; }
+    // The stroke colour handed on with the fill colour (062: formRenderer.StrokeColor = renderer.StrokeColor).
+    internal Color GetStrokeBrush() { return cacheStore.StrokeColor; }
+    internal void SetStrokeBrush(Color color) { cacheStore.StrokeColor = color; }
+    // Something was drawn (the form's renderer reports it back to the ContentHelper as IsDirty).
+    internal bool HasChanges() { return elementDrawn; }
+    // Images are flipped along x instead of y (the same test the image operator makes).
+    internal bool IsFlipped() { return hasClip; }
+    internal DocumentContext GetContext() { return Document; }
+
+    // The quality switch DocumentContext.RenderScaled sets before rendering (062 PageImageRenderer sets the same
+    // as PageContentRenderer.IsPathClipped, which the text operator hands to the font).
+    private bool highQuality;
+    internal void ᜃ(bool value) { highQuality = value; }
 
     // The renderer interface (062 PageContentRenderer gives the same answers).
     float IContentRenderer.GetOpacity() { return lineWidth; }

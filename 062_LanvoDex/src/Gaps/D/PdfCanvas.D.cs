@@ -176,7 +176,7 @@ namespace LanvoDex.Graphics
         {
             BeginMark();
             ApplyDrawingState(pen, null, null);
-            contentStream.WriteCoordinates(x1, y1);
+            contentStream.WriteOffsetPair(x1, y1);
             contentStream.WriteCoordinateOperator(x2, y2);
             PaintPath(pen, null, PdfFillMode.Winding, false);
             EndMark();
@@ -292,7 +292,7 @@ namespace LanvoDex.Graphics
             }
             BeginMark();
             ApplyDrawingState(pen, brush, null);
-            contentStream.WriteCoordinates(x + width / 2f, y + height / 2f);
+            contentStream.WriteOffsetPair(x + width / 2f, y + height / 2f);
             List<float[]> segments = CreateArcBeziers(x, y, x + width, y + height, startAngle, sweepAngle);
             if (segments.Count > 0)
             {
@@ -328,10 +328,10 @@ namespace LanvoDex.Graphics
             }
             BeginMark();
             ApplyDrawingState(pen, brush, null);
-            contentStream.WritePoint(points[0]);
+            contentStream.WritePointOffset(points[0]);
             for (int i = 1; i < points.Length; i++)
             {
-                contentStream.WritePointOperator(points[i]);
+                contentStream.WritePointLine(points[i]);
             }
             PaintPath(pen, brush, PdfFillMode.Winding, true);
             EndMark();
@@ -341,7 +341,7 @@ namespace LanvoDex.Graphics
         {
             BeginMark();
             ApplyDrawingState(pen, null, null);
-            contentStream.WritePoint(startPoint);
+            contentStream.WritePointOffset(startPoint);
             contentStream.CurveToPoints(firstControlPoint, secondControlPoint, endPoint);
             PaintPath(pen, null, PdfFillMode.Winding, false);
             EndMark();

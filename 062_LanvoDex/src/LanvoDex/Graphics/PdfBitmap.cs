@@ -357,7 +357,7 @@ namespace LanvoDex.Graphics
                 EncodeImageData(filters);
             }
 
-            if (filters.Count() > 0)
+            if (filters.Count > 0)
             {
                 Stream.SetProperty(PdfNamedAction.DecryptString("", 15), filters);
             }

@@ -267,7 +267,7 @@ namespace LanvoDex.Graphics
 			{
 				if (needClosing)
 				{
-					StreamWriter.CloseAndStrokePath();
+					StreamWriter.ClosePath();
 				}
 				else
 				{
@@ -367,7 +367,7 @@ namespace LanvoDex.Graphics
 			if (list.Count != 0)
 			{
 				float[] array = list[0];
-				contentStream.WriteCoordinates(array[0], array[1]);
+				contentStream.WriteOffsetPair(array[0], array[1]);
 				for (int j = 0; j < list.Count; j++)
 				{
 					float[] array2 = list[j];

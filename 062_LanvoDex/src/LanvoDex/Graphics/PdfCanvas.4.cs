@@ -36,10 +36,10 @@ namespace LanvoDex.Graphics
                 switch (pathPointType)
                 {
                     case PathPointType.Start:
-                        contentStream.WritePoint(point);
+                        contentStream.WritePointOffset(point);
                         break;
                     case PathPointType.Line:
-                        contentStream.WritePointOperator(point);
+                        contentStream.WritePointLine(point);
                         break;
                     case PathPointType.Bezier:
                         PointF point2;
@@ -483,7 +483,7 @@ namespace LanvoDex.Graphics
                 throw new ArgumentNullException("font");
             }
 
-            contentStream.Length();
+            contentStream.NextLine();
 
             float offset = 0;
             float totalOffset = 0;

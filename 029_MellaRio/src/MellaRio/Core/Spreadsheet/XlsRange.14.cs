@@ -317,7 +317,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 object obj = worksheet.Find(this, findValue, flags, false);
                 if (obj != null)
-                    lst.Add((CellRange)obj);
+                    lst.AddRange((CellRange[])obj);
             }
             else if (bError && HasError && ErrorValue == findValue) lst.Add((CellRange)this);
             else if (bFormula && HasFormula && Formula == findValue) lst.Add((CellRange)this);

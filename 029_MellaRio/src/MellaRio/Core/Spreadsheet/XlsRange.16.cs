@@ -290,7 +290,7 @@ namespace MellaRio.Core.Spreadsheet
 			}
 			else
 			{
-				if (!m_book.InnerStyles.StyleContainsKey(styleName) &&
+				if (!m_book.InnerStyles.Contains(styleName) &&
 					(m_book.Version == ExcelVersion.Version2007 ||
 					m_book.Version == ExcelVersion.Version2010 ||
 					m_book.Version == ExcelVersion.Version2013 ||

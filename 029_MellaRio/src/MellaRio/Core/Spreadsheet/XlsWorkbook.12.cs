@@ -398,7 +398,7 @@ namespace MellaRio.Core.Spreadsheet
             if (!(bFindFormula || bFindText || bFindArrays || bFindErr))
                 throw new ArgumentException("flags");
 
-            return ((XlsWorksheetsCollection)Worksheets).FindFirst(findValue, flags);
+            return InnerWorksheets.FindFirst(findValue, flags);
         }
 
         /// <summary>
@@ -415,7 +415,7 @@ namespace MellaRio.Core.Spreadsheet
             if (!(bOnFormula || bOnValue))
                 throw new ArgumentException("flags");
 
-            return ((XlsWorksheetsCollection)Worksheets).FindFirst(findValue, flags);
+            return InnerWorksheets.FindFirst(findValue, flags);
         }
 
         /// <summary>
@@ -425,7 +425,7 @@ namespace MellaRio.Core.Spreadsheet
         /// <returns>Range that contains cell with specified value. <b>Null</b> if value was not found.</returns>
         public IXLSRange FindOne(bool findValue)
         {
-            return ((XlsWorksheetsCollection)Worksheets).FindFirst(findValue);
+            return InnerWorksheets.FindFirst(findValue);
         }
 
         /// <summary>
@@ -435,7 +435,7 @@ namespace MellaRio.Core.Spreadsheet
         /// <returns>Range that contains cell with specified value. <b>Null</b> if value was not found.</returns>
         public IXLSRange FindOne(DateTime findValue)
         {
-            return ((XlsWorksheetsCollection)Worksheets).FindFirst(findValue);
+            return InnerWorksheets.FindFirst(findValue);
         }
 
         /// <summary>
@@ -445,7 +445,7 @@ namespace MellaRio.Core.Spreadsheet
         /// <returns>Range that contains cell with specified value. <b>Null</b> if value was not found.</returns>
         public IXLSRange FindOne(TimeSpan findValue)
         {
-            return ((XlsWorksheetsCollection)Worksheets).FindFirst(findValue);
+            return InnerWorksheets.FindFirst(findValue);
         }
 
         /// <summary>
@@ -467,7 +467,7 @@ namespace MellaRio.Core.Spreadsheet
             if (!(bFindFormula || bFindText || bFindArrays || bFindErr))
                 throw new ArgumentException("flags");
 
-            return ((XlsWorksheetsCollection)Worksheets).FindAll(findValue, flags);
+            return InnerWorksheets.FindAll(findValue, flags);
         }
 
         /// <summary>
@@ -484,7 +484,7 @@ namespace MellaRio.Core.Spreadsheet
             if (!(bOnFormula || bOnValue))
                 throw new ArgumentException("flags");
 
-            return ((XlsWorksheetsCollection)Worksheets).FindAll(findValue, flags);
+            return InnerWorksheets.FindAll(findValue, flags);
         }
 
         /// <summary>
@@ -494,7 +494,7 @@ namespace MellaRio.Core.Spreadsheet
         /// <returns>Range that contains cell with specified value. <b>Null</b> if value was not found.</returns>
         public CellRange[] FindAll(bool findValue)
         {
-            return ((XlsWorksheetsCollection)Worksheets).FindAll(findValue);
+            return InnerWorksheets.FindAll(findValue);
         }
 
         /// <summary>
@@ -504,7 +504,7 @@ namespace MellaRio.Core.Spreadsheet
         /// <returns>Range that contains cell with specified value. <b>Null</b> if value was not found.</returns>
         public CellRange[] FindAll(DateTime findValue)
         {
-            return ((XlsWorksheetsCollection)Worksheets).FindAll(findValue);
+            return InnerWorksheets.FindAll(findValue);
         }
 
         /// <summary>
@@ -514,7 +514,7 @@ namespace MellaRio.Core.Spreadsheet
         /// <returns>Range that contains cell with specified value. <b>Null</b> if value was not found.</returns>
         public CellRange[] FindAll(TimeSpan findValue)
         {
-            return ((XlsWorksheetsCollection)Worksheets).FindAll(findValue);
+            return InnerWorksheets.FindAll(findValue);
         }
 
         #endregion

@@ -181,7 +181,7 @@ namespace MellaRio.Core.Spreadsheet
 
         private IWorkbookSerializator GetSerializator(ExcelVersion version, SerializationContext context)
         {
-            if (externSheet.EntryCount > 1370)
+            if (externSheet.EntryCount() > 1370)
                 ExpandStyles();
 
             switch (version)

@@ -279,7 +279,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.mFonts = new XlsFontsCollection(this.ReservedHandle as ExcelObjectFactory, this);
 			this.mExtBooks = new ExternBookCollection(this.ReservedHandle as ExcelObjectFactory, this);
 			this.mAddInUdfs = new AddInFunctionsCollection(this.ReservedHandle as ExcelObjectFactory, this);
-			this.externBookViews = new ExternBookCollectionView(this.ReservedHandle as ExcelObjectFactory, this);
+			this.fCalcProp = new ExternBookCollectionView(this.ReservedHandle as ExcelObjectFactory, this);
 			this.mExtFormats = new RecordWrapper(this.ReservedHandle as ExcelObjectFactory, this);
 			this.mShapeData = new XlsWorkbookShapeData(this.ReservedHandle, this, new XlsWorkbook.SaveOperation(this.GetShapeIdOffset));
 			this.fDocumentSummary = new CustomDocumentProperties(this.ReservedHandle, this);
@@ -376,7 +376,7 @@ namespace MellaRio.Core.Spreadsheet
 			xfrecord.SetXfIndex((ushort)0x0);
 			xfrecord.SetNameLength((byte)0x0);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
-			style = this.AppImplementation.CreateStyle(this, xfrecord);
+			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			if (!this.mStyles.Contains(style.Name))
 			{
 				this.mStyles.Add(style, true);
@@ -385,35 +385,35 @@ namespace MellaRio.Core.Spreadsheet
 			xfrecord.SetXfIndex((ushort)0x10);
 			xfrecord.SetNameLength((byte)0x3);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
-			style = this.AppImplementation.CreateStyle(this, xfrecord);
+			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
 			xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
 			xfrecord.SetXfIndex((ushort)0x11);
 			xfrecord.SetNameLength((byte)0x6);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
-			style = this.AppImplementation.CreateStyle(this, xfrecord);
+			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
 			xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
 			xfrecord.SetXfIndex((ushort)0x12);
 			xfrecord.SetNameLength((byte)0x4);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
-			style = this.AppImplementation.CreateStyle(this, xfrecord);
+			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
 			xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
 			xfrecord.SetXfIndex((ushort)0x13);
 			xfrecord.SetNameLength((byte)0x7);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
-			style = this.AppImplementation.CreateStyle(this, xfrecord);
+			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
 			xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
-			style = this.AppImplementation.CreateStyle(this, xfrecord);
+			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
 			xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
 			xfrecord.SetXfIndex((ushort)0x14);
 			xfrecord.SetNameLength((byte)0x5);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
-			style = this.AppImplementation.CreateStyle(this, xfrecord);
+			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
 			(this.Styles[RecordTableEnumerator.GetString("", 1)].Font as FontWrapper).AfterChangeEvent += new EventHandler(this.RecalculateDigitMetrics);
 		}

@@ -204,7 +204,7 @@ namespace MellaRio.Core.Spreadsheet
                     }
                     else
                     {
-                        objects.sk((INamedRange2)otherSheet);
+                        objects.AddInOrder(otherSheet);
                     }
                 }
                 sheet.Name = boundSheet.ahhi();
@@ -254,7 +254,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (styleRecord.GetIsBuiltIn())
                 {
                     XlsStyle builtInStyle = AppImplementation.tex(this, styleRecord);
-                    if (!mStyles.ni(builtInStyle.Name))
+                    if (!mStyles.Contains(builtInStyle.Name))
                     {
                         mStyles.Add((IStyle)builtInStyle, true);
                     }
@@ -264,7 +264,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     styleRecord.SetStyleName(MellaRio.Core.Spreadsheet.Collections.CollectionExtended<XlsWorksheet>.GenerateDefaultName((System.Collections.ICollection)styleRecords, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameId)));
                 }
-                mStyles.nh(styleRecord);
+                mStyles.Add(styleRecord);
             }
         }
 
@@ -339,7 +339,7 @@ namespace MellaRio.Core.Spreadsheet
                     KeyValuePair<int, CellNumberFormat> entry = enumerator.Current;
                     int key = entry.Key;
                     string styleName = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", styleNameId) + key;
-                    if (!mStyles.ni(styleName))
+                    if (!mStyles.Contains(styleName))
                     {
                         XlsStyle style = (XlsStyle)mStyles.Add(styleName, (object)MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", styleNameId));
                         style.NumberFormat = entry.Value.__nd4735e3a265e16eee03f5971();

@@ -21,8 +21,6 @@ namespace MellaRio.Core.Spreadsheet
     {
         private XlsPageSetupBase m_pageSetup;
         private XlsCellRecordCollection m_cellRecords;
-        private string m_name = "";
-        private int m_index;
         // Default row height in points (the DefaultRowHeight record's 300 twips) and column width in characters.
         private double m_defaultRowHeight = 15;
         private double m_defaultColumnWidth = 8.43;
@@ -38,20 +36,14 @@ namespace MellaRio.Core.Spreadsheet
         {
         }
 
-        public string Name
-        {
-            get { return m_name; }
-            set { m_name = value ?? ""; }
-        }
-
         // The name as addresses write it: in single quotes (a quote doubled) unless it is letters, digits,
         // underscores and periods not starting with a digit.
         internal string QuotedName
         {
             get
             {
-                bool plain = m_name.Length > 0 && !char.IsDigit(m_name[0]);
-                foreach (char c in m_name)
+                bool plain = Name.Length > 0 && !char.IsDigit(Name[0]);
+                foreach (char c in Name)
                 {
                     if (!char.IsLetterOrDigit(c) && c != '_' && c != '.')
                     {
@@ -59,20 +51,8 @@ namespace MellaRio.Core.Spreadsheet
                         break;
                     }
                 }
-                return plain ? m_name : "'" + m_name.Replace("'", "''") + "'";
+                return plain ? Name : "'" + Name.Replace("'", "''") + "'";
             }
-        }
-
-        public int Index
-        {
-            get { return m_index; }
-            set { m_index = value; }
-        }
-
-        internal int RealIndex
-        {
-            get { return m_index; }
-            set { m_index = value; }
         }
 
         public double DefaultRowHeight
@@ -118,11 +98,6 @@ namespace MellaRio.Core.Spreadsheet
             get { return (int)(m_defaultRowHeight * 20); }
         }
 
-        public IWorkbook Workbook
-        {
-            get { return ParentWorkbook; }
-        }
-
         // Cached results of a formula cell read from a file (row and column 1-based): the formula record stored
         // at the cell takes the value and is stored again; a text result is written by the row storage after the
         // formula, which marks the formula's result as text itself.
@@ -160,15 +135,10 @@ namespace MellaRio.Core.Spreadsheet
             set { m_defaultColumnWidth = value; }
         }
 
-        internal XlsWorkbook ParentWorkbook
-        {
-            get { return FindParent(typeof(XlsWorkbook), true) as XlsWorkbook; }
-        }
-
         protected override void InitializeCollections()
         {
             base.InitializeCollections();
-            m_pageSetup = new XlsPageSetupBase(AppImplementation, this);
+            m_pageSetup = new XlsPageSetup(AppImplementation, this);
             m_cellRecords = new XlsCellRecordCollection(AppImplementation, this);
             m_mergeCells = new MergedCellsCollection(AppImplementation, this);
         }

@@ -1,6 +1,7 @@
 // Class held by no folder: the base of the sheet classes (worksheet and chart sheet), written from what
-// XlsChart overrides and uses of it: the two constructors (new, or read from a record reader), protection,
-// tab colour, the records kept as they were read, and the parse and save steps the sheets fill in.
+// XlsChart overrides and uses of it: the two constructors (new, or read from a record reader), name, position and
+// workbook (both sheet kinds are named and indexed alike), protection, tab colour, the records kept as they were
+// read, and the parse and save steps the sheets fill in.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -23,6 +24,38 @@ namespace MellaRio.Core.Spreadsheet
         private ExcelColors m_tabColor;
 
         internal bool KeepRecord;
+
+        // Name and position of the sheet (worksheet or chart sheet) and the workbook holding it.
+        private string m_name = "";
+        private int m_index;
+
+        public string Name
+        {
+            get { return m_name; }
+            set { m_name = value ?? ""; }
+        }
+
+        public int Index
+        {
+            get { return m_index; }
+            set { m_index = value; }
+        }
+
+        internal int RealIndex
+        {
+            get { return m_index; }
+            set { m_index = value; }
+        }
+
+        internal XlsWorkbook ParentWorkbook
+        {
+            get { return FindParent(typeof(XlsWorkbook), true) as XlsWorkbook; }
+        }
+
+        public IWorkbook Workbook
+        {
+            get { return ParentWorkbook; }
+        }
 
         internal XlsWorksheetBase(IApplicationContext application, object parent)
             : base(application, parent)

@@ -47,7 +47,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
         }
         #endregion
         #region Constructor
-        internal ComboBoxCollection(CollectionParent parent, object parms)
+        internal ComboBoxCollection(IApplicationContext parent, object parms)
             :base(parent,parms)
         {
             _sheet = FindParent(typeof(XlsWorksheetBase), true) as XlsWorksheetBase;

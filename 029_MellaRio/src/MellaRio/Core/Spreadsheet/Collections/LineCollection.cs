@@ -8,7 +8,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 	{
 		private XlsWorksheetBase worksheet;
 
-		internal LineCollection(CollectionParent application, object parent)
+		internal LineCollection(IApplicationContext application, object parent)
 			: base(application, parent)
 		{
 			int index = 12;

@@ -117,7 +117,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			}
 		}
 
-		internal XlsBordersCollection(CollectionParent application, object parent, bool createEmpty)
+		internal XlsBordersCollection(IApplicationContext application, object parent, bool createEmpty)
 			: base(application, parent)
 		{
 			FindParents();
@@ -127,7 +127,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			}
 		}
 
-		internal XlsBordersCollection(CollectionParent application, object parent, IInternalAddtionalFormat format)
+		internal XlsBordersCollection(IApplicationContext application, object parent, IInternalAddtionalFormat format)
 			: this(application, parent, false)
 		{
 			InnerList.Add(new BorderEntry((CollectionSource)(object)application, this, format, BordersLineType.DiagonalDown));

@@ -19,7 +19,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 
         private Dictionary<string, IChart> hash = new Dictionary<string, IChart>(StringComparer.CurrentCultureIgnoreCase);
 
-        internal XlsChartsCollection(CollectionParent application, object parent) : base(application, parent)
+        internal XlsChartsCollection(IApplicationContext application, object parent) : base(application, parent)
         {
             this.GetWorkbook();
             this.workbook.Objects.TabSheetMoved += this.Workbook_SheetMoved;

@@ -438,7 +438,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
         #endregion
 
         #region ctor
-        internal XlsPicturesCollection(CollectionParent parent, object owner)
+        internal XlsPicturesCollection(IApplicationContext parent, object owner)
             : base(parent, owner)
         {
             m_strPicturePrefix = XlsConstants.DEFALUT_PICTURE_PREFIX;

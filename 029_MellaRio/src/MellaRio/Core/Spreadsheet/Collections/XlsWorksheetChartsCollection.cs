@@ -14,7 +14,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
         private XlsWorksheetBase m_worksheet;
 
         #region Constructors
-        internal XlsWorksheetChartsCollection(CollectionParent parent, object owner)
+        internal XlsWorksheetChartsCollection(IApplicationContext parent, object owner)
             : base(parent, owner)
         {
             Find();

@@ -16,7 +16,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 
         #region Constructors
 
-        internal XlsWorksheetConditionalFormats(CollectionParent parent, object owner)
+        internal XlsWorksheetConditionalFormats(IApplicationContext parent, object owner)
             : base(parent, owner)
         { }
 

@@ -213,7 +213,7 @@ namespace LanvoDex.General.Render.ColorSpace
 			}
 			if (family.Equals(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşÝϋŖűśŇ", 2)))
 			{
-				if (array.Count() != 1)
+				if (array.Count != 1)
 				{
 					return PDFColorSpace.Parse(array.GetElement(1), resources, container, parent);
 				}

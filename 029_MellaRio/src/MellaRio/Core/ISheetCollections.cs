@@ -1,0 +1,65 @@
+// Interfaces held by no folder: the sheet's object collections as IWorksheet/ITabSheet hand them out, written from
+// what their callers use of them (the counts the writers test, the pictures the exporters walk, ListObjects.Create
+// for the table readers, the auto filter range; the page breaks and OLE objects are cast to their collections).
+using MellaRio.Core.Spreadsheet.Shapes;
+
+namespace MellaRio.Core
+{
+    public interface ICheckBoxes
+    {
+        int Count { get; }
+    }
+
+    public interface IComboBoxes
+    {
+        int Count { get; }
+    }
+
+    public interface IRadioButtons
+    {
+        int Count { get; }
+    }
+
+    public interface ITextBoxes
+    {
+        int Count { get; }
+    }
+
+    public interface IPictures
+    {
+        int Count { get; }
+        IPictureShape this[int index] { get; }
+    }
+
+    public interface IOleObjects
+    {
+        int Count { get; }
+    }
+
+    public interface IComments
+    {
+        int Count { get; }
+    }
+
+    public interface IListObjects
+    {
+        int Count { get; }
+        IListObject Create(string name, IXLSRange range);
+    }
+
+    public interface IAutoFilters
+    {
+        int Count { get; }
+        IXLSRange Range { get; set; }
+    }
+
+    public interface IHPageBreaks
+    {
+        int Count { get; }
+    }
+
+    public interface IVPageBreaks
+    {
+        int Count { get; }
+    }
+}

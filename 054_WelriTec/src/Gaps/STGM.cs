@@ -1,0 +1,19 @@
+// Code list held by no folder: the storage access mode flags (STGM) of structured storage, under the names the
+// compound file classes use; the values are those of the structured storage API.
+using System;
+
+namespace Spire.CompoundFile.Doc.Native
+{
+	[Flags]
+	internal enum STGM : int
+	{
+		STGM_WRITE = 0x00000001,
+		STGM_READWRITE = 0x00000002,
+		STGM_SHARE_EXCLUSIVE = 0x00000010,
+		STGM_SHARE_DENY_WRITE = 0x00000020,
+		STGM_SHARE_DENY_NONE = 0x00000040,
+		STGM_CREATE = 0x00001000,
+		STGM_TRANSACTED = 0x00010000,
+		STGM_DIRECT_SWMR = 0x00400000
+	}
+}

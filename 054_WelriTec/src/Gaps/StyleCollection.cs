@@ -1,0 +1,122 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using WelriTec.Documents;
+using WelriTec.Interface;
+
+namespace WelriTec.Collections
+{
+	/// <summary>
+	/// The styles of a document, in the order they were added. Names compare without case; a style added under
+	/// the name of one already there takes its place.
+	/// </summary>
+	public class StyleCollection : IEnumerable
+	{
+		private readonly Document m_doc;
+
+		private readonly List<Style> m_styles = new List<Style>();
+
+		private ParagraphStyle m_defaultParaStyle;
+
+		internal StyleCollection(Document doc)
+		{
+			m_doc = doc;
+		}
+
+		public int Count
+		{
+			get { return m_styles.Count; }
+		}
+
+		public IStyle this[int index]
+		{
+			get { return m_styles[index]; }
+		}
+
+		/// <summary>
+		/// The paragraph style paragraphs without a style of their own take; "Normal" when none was set.
+		/// </summary>
+		internal ParagraphStyle DefaultParaStyle
+		{
+			get { return m_defaultParaStyle ?? FindByName("Normal", StyleType.ParagraphStyle) as ParagraphStyle; }
+			set { m_defaultParaStyle = value; }
+		}
+
+		public int Add(IStyle style)
+		{
+			Style item = (Style)style;
+			Style old = FindByName(item.Name);
+			if (old != null && old != item)
+			{
+				int index = m_styles.IndexOf(old);
+				m_styles[index] = item;
+				item.SetOwner(m_doc);
+				return index;
+			}
+			if (old == null)
+			{
+				m_styles.Add(item);
+				item.SetOwner(m_doc);
+			}
+			return m_styles.IndexOf(item);
+		}
+
+		public Style FindByName(string name)
+		{
+			if (name == null)
+			{
+				return null;
+			}
+			foreach (Style style in m_styles)
+			{
+				if (string.Equals(style.Name, name, StringComparison.OrdinalIgnoreCase))
+				{
+					return style;
+				}
+			}
+			return null;
+		}
+
+		public Style FindByName(string name, StyleType styleType)
+		{
+			if (name == null)
+			{
+				return null;
+			}
+			foreach (Style style in m_styles)
+			{
+				if (style.StyleType == styleType && string.Equals(style.Name, name, StringComparison.OrdinalIgnoreCase))
+				{
+					return style;
+				}
+			}
+			return null;
+		}
+
+		public Style FindById(string styleId)
+		{
+			return FindByStyleId(styleId);
+		}
+
+		public Style FindByStyleId(string styleId)
+		{
+			if (styleId == null)
+			{
+				return null;
+			}
+			foreach (Style style in m_styles)
+			{
+				if (style.StyleId == styleId)
+				{
+					return style;
+				}
+			}
+			return null;
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return m_styles.GetEnumerator();
+		}
+	}
+}

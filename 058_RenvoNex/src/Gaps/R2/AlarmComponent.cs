@@ -1,0 +1,13 @@
+// Written from its callers: the alarm component (RFC 5545 3.6.6: ACTION, TRIGGER, ...) that MeetingInvitation adds to a meeting event.
+internal class AlarmComponent : CalendarComponent
+{
+    public AlarmComponent()
+        : base("VALARM")
+    {
+    }
+
+    public AlarmComponent(PropertyList properties)
+        : base("VALARM", properties)
+    {
+    }
+}
