@@ -798,7 +798,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
                 for (int i = 0; i < Pages.Count; ++i)
                 {
                     PdfPageBase page = Pages[i];
-                    PdfPageRenderer renderer = page.RenderPage;
+                    DocumentContext renderer = page.RenderPage;
                     if (renderer != null)
                     {
                         renderer.Dispose();

@@ -289,7 +289,7 @@ internal partial class PdfContentWriter : PdfWriter2
         WriteOperatorText(PdfOperators.SetFont);
     }
     public void WriteMarker(){
-        WriteOperatorText(PdfOperators.Restore);
+        WriteOperatorText(PdfOperators.EndMarkedContent);
     }
     public void WriteEscapedString(string value){
         if(value != null && value.Length > 0){

@@ -22,7 +22,7 @@ internal class TextLine : PointCollection
         int a = 0;
         while (true)
         {
-            if (a >= A_0.PointCount)
+            if (a >= A_0.PointCount())
             {
                 break;
             }
@@ -88,7 +88,7 @@ internal class TextLine : PointCollection
             int c = 0;
             while (true)
             {
-                if (c >= b.PointCount)
+                if (c >= b.PointCount())
                 {
                     break;
                 }
@@ -100,7 +100,7 @@ internal class TextLine : PointCollection
                 int d = 0;
                 while (true)
                 {
-                    if (d >= b.rightList.PointCount)
+                    if (d >= b.rightList.PointCount())
                     {
                         break;
                     }
@@ -113,7 +113,7 @@ internal class TextLine : PointCollection
                 int e = 0;
                 while (true)
                 {
-                    if (e >= b.leftList.PointCount)
+                    if (e >= b.leftList.PointCount())
                     {
                         break;
                     }
@@ -172,7 +172,7 @@ internal class TextLine : PointCollection
             int b = 0;
             while (true)
             {
-                if (b >= paragraphBlockEntry.PointCount)
+                if (b >= paragraphBlockEntry.PointCount())
                 {
                     break;
                 }
@@ -184,7 +184,7 @@ internal class TextLine : PointCollection
                 int c = 0;
                 while (true)
                 {
-                    if (c >= paragraphBlockEntry.rightList.PointCount)
+                    if (c >= paragraphBlockEntry.rightList.PointCount())
                     {
                         break;
                     }
@@ -197,7 +197,7 @@ internal class TextLine : PointCollection
                 int d = 0;
                 while (true)
                 {
-                    if (d >= paragraphBlockEntry.leftList.PointCount)
+                    if (d >= paragraphBlockEntry.leftList.PointCount())
                     {
                         break;
                     }
@@ -233,7 +233,7 @@ internal class TextLine : PointCollection
             int b = 0;
             while (true)
             {
-                if (b >= paragraphBlockEntry.PointCount)
+                if (b >= paragraphBlockEntry.PointCount())
                 {
                     break;
                 }
@@ -245,7 +245,7 @@ internal class TextLine : PointCollection
                 int c = 0;
                 while (true)
                 {
-                    if (c >= paragraphBlockEntry.rightList.PointCount)
+                    if (c >= paragraphBlockEntry.rightList.PointCount())
                     {
                         break;
                     }
@@ -258,7 +258,7 @@ internal class TextLine : PointCollection
                 int d = 0;
                 while (true)
                 {
-                    if (d >= paragraphBlockEntry.leftList.PointCount)
+                    if (d >= paragraphBlockEntry.leftList.PointCount())
                     {
                         break;
                     }
@@ -284,7 +284,7 @@ internal class TextLine : PointCollection
             int a = 0;
             while (true)
             {
-                if (a >= leftList.PointCount)
+                if (a >= leftList.PointCount())
                 {
                     break;
                 }
@@ -312,7 +312,7 @@ internal class TextLine : PointCollection
 
             while (true)
             {
-                if (b >= this.rightList.PointCount)
+                if (b >= this.rightList.PointCount())
                 {
                     break;
                 }
@@ -341,7 +341,7 @@ internal class TextLine : PointCollection
         int len = 0;
         while (true)
         {
-            if (len >= this.PointCount)
+            if (len >= this.PointCount())
             {
                 break;
             }
@@ -422,7 +422,7 @@ internal class TextLine : PointCollection
             return arrayList;
         }
         ArrayList vs = this.CollectFragments(A_0);
-        StringBuilder stringBuilder = new StringBuilder(this.PointCount);
+        StringBuilder stringBuilder = new StringBuilder(this.PointCount());
         TextFragment current = null;
         TextFragment previous = null;
         int num = 0;
@@ -627,7 +627,7 @@ internal class TextLine : PointCollection
                 int num = 0;
                 while (true)
                 {
-                    if (num >= this.PointCount)
+                    if (num >= this.PointCount())
                     {
                         break;
                     }
@@ -639,7 +639,7 @@ internal class TextLine : PointCollection
                     int num2 = 0;
                     while (true)
                     {
-                        if (num2 >= this.rightList.PointCount)
+                        if (num2 >= this.rightList.PointCount())
                         {
                             break;
                         }
@@ -652,7 +652,7 @@ internal class TextLine : PointCollection
                     int num3 = 0;
                     while (true)
                     {
-                        if (num3 >= leftList.PointCount)
+                        if (num3 >= leftList.PointCount())
                         {
                             break;
                         }
@@ -700,7 +700,7 @@ internal class TextLine : PointCollection
         get
         {
             PointF result;
-            if (this.PointCount == 0)
+            if (this.PointCount() == 0)
             {
                 if (this.rightSideSet)
                 {

@@ -170,7 +170,7 @@ internal partial class RowCollection : ContentNode2
     internal RowCollection(ArrayList points)
     {
         currentY = unsetY;
-        jyu.anno(points);
+        items.AddItems(points);
     }
     /// <summary>Initializes a new instance of the <see
     /// cref="RowCollection"/> class.<para /></summary>
@@ -196,7 +196,7 @@ internal partial class RowCollection : ContentNode2
     /// <returns>The item location.</returns>
     internal ItemLocation GetLine(int line)
     {
-        return new ItemLocation(0, line, jyu);
+        return new ItemLocation(0, line, items);
     }
 #endregion
 #region Overrides
@@ -218,16 +218,16 @@ internal partial class RowCollection : ContentNode2
     {
         if (currentY == unsetY)
         {
-            currentY = element.IsActive().Y;
+            currentY = element.IsEnabled().Y;
             return;
         }
-        PointF location = element.IsActive();
+        PointF location = element.IsEnabled();
         if (location.Y == currentY)
         {
             return;
         }
-        PointF current = element.IsActive();
-        element.__n5feceb66ffc86f38d952786c(new PointF(current.X, currentY));
+        PointF current = element.IsEnabled();
+        element.SetPosition(new PointF(current.X, currentY));
     }
     /// <summary>Moves all elements.
     /// <para /></summary>
@@ -236,21 +236,21 @@ internal partial class RowCollection : ContentNode2
     {
         for (int i = 0; i < FlatCount(); i++)
         {
-            PointF pointF = this[i].IsActive();
-            this[i].__n5feceb66ffc86f38d952786c(new PointF(pointF.X + offset.X, pointF.Y + offset.Y));
+            PointF pointF = this[i].IsEnabled();
+            this[i].SetPosition(new PointF(pointF.X + offset.X, pointF.Y + offset.Y));
         }
     }
     /// <summary>Gets the average length.
     /// <para />
     /// </summary>
     /// <value>The average length.</value>
-    internal override float Opacity()
+    internal override float Width()
     {
-        float num = FlatCount() > 0 ? this[FlatCount() - 1].Opacity() : 0f;
+        float num = FlatCount() > 0 ? this[FlatCount() - 1].Width() : 0f;
         for (int i = 0; i < FlatCount() - 1; i++)
         {
-            num += (float)GeometryComparer.ajmf(this[i], this[i + 1]);
-            num += this[i].Opacity();
+            num += (float)LayoutGeometry.GetHorizontalGap(this[i], this[i + 1]);
+            num += this[i].Width();
         }
         if (FlatCount() > 0)
         {
@@ -264,7 +264,7 @@ internal partial class RowCollection : ContentNode2
     /// <value>The rectangle.</value>
     internal RectangleF Bounds4()
     {
-        return base.FirstBounds();
+        return base.GetArea();
     }
     /// <summary>Gets the element at the index.<para /></summary>
     /// <param name="index">The index.</param>
@@ -274,9 +274,9 @@ internal partial class RowCollection : ContentNode2
         {
             if (Count3() == 1)
             {
-                if (index >= 0 && index < jyu.anno(0).Count)
+                if (index >= 0 && index < items[0].Count)
                 {
-                    return (LayoutElement)jyu.anno(0)[index];
+                    return (LayoutElement)items[0][index];
                 }
                 throw new InvalidOperationException("Spire-ExceptionID-343");
             }
@@ -284,17 +284,17 @@ internal partial class RowCollection : ContentNode2
             {
                 throw new InvalidOperationException("Spire-ExceptionID-343");
             }
-            for (int i = 0; i < jyu.annx(); i++)
+            for (int i = 0; i < items.GetLineCount(); i++)
             {
                 if (index < 0)
                 {
                     throw new InvalidOperationException("Spire-ExceptionID-343");
                 }
-                if (index < jyu.anno(i).Count)
+                if (index < items[i].Count)
                 {
-                    return (LayoutElement)jyu.anno(i)[index];
+                    return (LayoutElement)items[i][index];
                 }
-                index -= jyu.anno(i).Count;
+                index -= items[i].Count;
             }
             throw new InvalidOperationException("Spire-ExceptionID-343");
         }
@@ -310,7 +310,7 @@ internal partial class RowCollection : ContentNode2
             while (enumerator.MoveNext())
             {
                 ItemLocation location = (ItemLocation)enumerator.Current;
-                num += location.get_Item().Weight();
+                num += location.Item.Weight();
             }
         }
         finally
@@ -333,15 +333,15 @@ internal partial class RowCollection : ContentNode2
     }
     /// <summary>Gets the first position.<para /></summary>
     /// <value>The first position.</value>
-    internal override PointF IsActive()
+    internal override PointF IsEnabled()
     {
-        return this[0].IsActive();
+        return this[0].IsEnabled();
     }
     /// <summary>Sets the first position.<para /></summary>
     /// <param name="value">The value.</param>
-    internal override void __n5feceb66ffc86f38d952786c(PointF value)
+    internal override void SetPosition(PointF value)
     {
-        base.SetLocation(value);
+        base.SetPosition(value);
     }
     /// <summary>Gets the number of elements over all lines.
     /// <para />
@@ -349,14 +349,14 @@ internal partial class RowCollection : ContentNode2
     /// <value>The number of elements.</value>
     internal int FlatCount()
     {
-        if (jyu.annx() == 1)
+        if (items.GetLineCount() == 1)
         {
-            return jyu.anno(0).Count;
+            return items[0].Count;
         }
         int num = 0;
-        for (int i = 0; i < jyu.annx(); i++)
+        for (int i = 0; i < items.GetLineCount(); i++)
         {
-            num += jyu.anno(i).Count;
+            num += items[i].Count;
         }
         return num;
     }

@@ -292,7 +292,7 @@ internal class ContentHelper
                         PdfBoolean isolated = group.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 7)) as PdfBoolean;
                         if (isolated != null)
                         {
-                            this.IsMasked = isolated.GetValue();
+                            this.IsMasked = isolated.Value;
                         }
                     }
                 }
@@ -511,7 +511,7 @@ internal class ContentHelper
                     PdfBoolean isolated = group.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 19)) as PdfBoolean;
                     if (isolated != null)
                     {
-                        this.IsMasked = isolated.GetValue();
+                        this.IsMasked = isolated.Value;
                     }
                 }
             }

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using LanvoDex.Actions;
 
 [DebuggerDisplay("({OperatorName}, operands={Operands.Length})")]
-internal class ContentOperation : IDisposable
+internal partial class ContentOperation : IDisposable
 {
     /// <summary>
     /// Operands of command.

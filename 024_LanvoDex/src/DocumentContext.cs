@@ -521,19 +521,19 @@ internal partial class DocumentContext : IDisposable
 	{
 		int key = 13;
 		PdfArray box = null;
-		PdfArray fallback = page.Dictionary.ᜀ(page.CrossTable, PdfNamedAction.DecodeString("", key), PdfNamedAction.DecodeString("", key)) as PdfArray;
+		PdfArray fallback = page.Dictionary.GetValue(page.CrossTable, PdfNamedAction.DecodeString("", key), PdfNamedAction.DecodeString("", key)) as PdfArray;
 		try
 		{
-			box = page.Dictionary.ᜀ(page.CrossTable, PdfNamedAction.DecodeString("", key), PdfNamedAction.DecodeString("", key)) as PdfArray;
+			box = page.Dictionary.GetValue(page.CrossTable, PdfNamedAction.DecodeString("", key), PdfNamedAction.DecodeString("", key)) as PdfArray;
 		}
 		catch
 		{
 		}
 		PdfArray mediaBox = (box != null) ? box : fallback;
-		float num = FontNameUtility.ᜁ(mediaBox.ᜂ(0)).ᜂ();
-		float num2 = FontNameUtility.ᜁ(mediaBox.ᜂ(1)).ᜂ();
-		float num3 = FontNameUtility.ᜁ(mediaBox.ᜂ(2)).ᜂ() - num;
-		float num4 = FontNameUtility.ᜁ(mediaBox.ᜂ(3)).ᜂ() - num2;
+		float num = NameUtil.ToNode(mediaBox.ᜂ(0)).FloatValue();
+		float num2 = NameUtil.ToNode(mediaBox.ᜂ(1)).FloatValue();
+		float num3 = NameUtil.ToNode(mediaBox.ᜂ(2)).FloatValue() - num;
+		float num4 = NameUtil.ToNode(mediaBox.ᜂ(3)).FloatValue() - num2;
 		return new RectangleF(num, num2, num3, num4);
 	}
 
@@ -545,12 +545,12 @@ internal partial class DocumentContext : IDisposable
 			{
 				if (page is PdfNewPage && page.Document is PdfNewDocument)
 				{
-					(page as PdfNewPage).ᜁ(page.Document as PdfNewDocument);
+					(page as PdfNewPage).ImportLayers(page.Document as PdfNewDocument);
 				}
-				imageCache = sprᵬ.GetInstance().ExtractFormFields(page);
+				imageCache = PageResourceCollector.Instance.CollectResources(page);
 				using (MemoryStream memoryStream = new MemoryStream())
 				{
-					page.PageLayers.ᜀ(memoryStream);
+					page.PageLayers.WriteContents(memoryStream);
 					memoryStream.Position = 0L;
 					ContentStreamParser parser = new ContentStreamParser(memoryStream.ToArray());
 					layers = parser.Parse();

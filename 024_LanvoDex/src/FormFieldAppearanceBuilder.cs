@@ -655,10 +655,10 @@ internal sealed class FormFieldAppearanceBuilder {
 			{
 				LanvoDex.Graphics.PdfTrueTypeFont trueTypeFont = new LanvoDex.Graphics.PdfTrueTypeFont(font, true);
 				PdfTemplate template = new PdfTemplate(bounds.Size, false);
-				template.Graphics.StreamWriter.wtw(PdfNamedAction.b("", stringKey));
+				template.Graphics.StreamWriter.WriteText(PdfNamedAction.b("", stringKey));
 				template.Graphics.cfi();
 				template.Graphics.DrawString(text, trueTypeFont, brush, layout, format);
-				template.Graphics.StreamWriter.wtw();
+				template.Graphics.StreamWriter.WriteMarker();
 				PdfDictionary appearanceDictionary = new PdfDictionary();
 				appearanceDictionary.jru(PdfNamedAction.b("", stringKey), new PdfReference((IActionCollection)template));
 				field.jru(PdfNamedAction.b("", stringKey), appearanceDictionary);

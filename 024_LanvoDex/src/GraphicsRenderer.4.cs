@@ -146,7 +146,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             {
                 this.ResetClipState();
                 this.ProcessFields(fields);
-                if (tempResource.GetValue("Type3") is PdfBoolean && (tempResource.GetValue("Type3") as PdfBoolean).GetValue())
+                if (tempResource.GetValue("Type3") is PdfBoolean && (tempResource.GetValue("Type3") as PdfBoolean).Value)
                 {
                     tempResource.Remove("Type3");
                     PdfNewDocument.Cache.FlushImageCache();//clear the image cache

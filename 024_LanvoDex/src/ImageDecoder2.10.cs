@@ -208,7 +208,7 @@ internal partial class ImageDecoder2
             if (st.GetItem(LanvoDex.Annotations.Pdf3DActivation.b("", 8)) != null)
             {
                 if (st.GetItem(LanvoDex.Annotations.Pdf3DActivation.b("", 8)) is PdfBoolean &&
-                    (st.GetItem(LanvoDex.Annotations.Pdf3DActivation.b("", 8)) as PdfBoolean).GetValue())
+                    (st.GetItem(LanvoDex.Annotations.Pdf3DActivation.b("", 8)) as PdfBoolean).Value)
                 {
                     isMask = true;
                 }
@@ -221,7 +221,7 @@ internal partial class ImageDecoder2
             if (st.GetItem(LanvoDex.Annotations.Pdf3DActivation.b("", 8)) != null)
             {
                 if (st.GetItem(LanvoDex.Annotations.Pdf3DActivation.b("", 8)) is PdfBoolean &&
-                    (st.GetItem(LanvoDex.Annotations.Pdf3DActivation.b("", 8)) as PdfBoolean).GetValue())
+                    (st.GetItem(LanvoDex.Annotations.Pdf3DActivation.b("", 8)) as PdfBoolean).Value)
                 {
                     isMask = true;
                 }

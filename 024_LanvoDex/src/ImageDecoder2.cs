@@ -239,14 +239,14 @@ internal partial class ImageDecoder2
 		PdfDictionary dic = imageDic;
 		if (dic.GetValue("") != null)
 		{
-			if (dic.GetValue("") is PdfBoolean && (dic.GetValue("") as PdfBoolean).BoolValue())
+			if (dic.GetValue("") is PdfBoolean && (dic.GetValue("") as PdfBoolean).Value)
 				hasImage = true;
 			if (dic.GetValue("") is PdfStringObject && (dic.GetValue("") as PdfStringObject).Value == "")
 				hasImage = true;
 		}
 		if (dic.GetValue("") != null)
 		{
-			if (dic.GetValue("") is PdfBoolean && (dic.GetValue("") as PdfBoolean).BoolValue())
+			if (dic.GetValue("") is PdfBoolean && (dic.GetValue("") as PdfBoolean).Value)
 				hasImage = true;
 			if (dic.GetValue("") is PdfStringObject && (dic.GetValue("") as PdfStringObject).Value == "")
 				hasImage = true;

@@ -54,6 +54,11 @@ internal partial class TrueTypeFontParser
     private MaxProfileTable maxProfile;
 
     /// <summary>
+    /// Stores the font header table (read by ReadHeader).
+    /// </summary>
+    private HeaderTable apbt;
+
+    /// <summary>
     /// Stores OS2.
     /// </summary>
     private Os2Table2 os2Table;
@@ -151,7 +156,7 @@ internal partial class TrueTypeFontParser
         using (Stream s = font.__n4e07408562bedb8b60ce05c1())
         {
             FontInfo result = this.Parse(s, fontName);
-            result.Parent(font);
+            result.Parent = font;
             return result;
         }
     }
@@ -269,7 +274,7 @@ internal partial class TrueTypeFontParser
         this.ReadHeader();
         this.ReadNameTable();
         this.ReadOs2Table();
-        var subfamilyMac = this.reader.Entries().ContainsKey(spr3288.f("0"));
+        var subfamilyMac = this.reader.Entries.ContainsKey(spr3288.f("0"));
         FontStyle styleChoice = this.GetFontStyle();
 
         string fontFullName = this.nameTable.FindName(NameString.FullFontName);
@@ -304,7 +309,7 @@ internal partial class TrueTypeFontParser
         ArrayList arList = new ArrayList();
         for (int i = 0; i < this.fontCount; i++)
         {
-            this.reader.BaseStream().Position = this.fontOffsets[i];
+            this.reader.BaseStream.Position = this.fontOffsets[i];
             this.reader.EnsureValid();
             arList.Add(this.ReadFontKey(ttcFile, true));
         }
@@ -323,7 +328,7 @@ internal partial class TrueTypeFontParser
 
         for (int i = 0; i < this.fontCount; i++)
         {
-            this.reader.BaseStream().Position = this.fontOffsets[i];
+            this.reader.BaseStream.Position = this.fontOffsets[i];
             this.reader.EnsureValid();
             this.reader.SeekTable(spr3288.f("ah"));
 
@@ -345,12 +350,12 @@ internal partial class TrueTypeFontParser
         if (font == null)
             throw new ArgumentNullException(spr3288.f("m"));
 
-        using (Stream stream = font.Parent().__n4e07408562bedb8b60ce05c1())
+        using (Stream stream = font.Parent.__n4e07408562bedb8b60ce05c1())
         {
             this.reader = new FontFileReader(stream);
-            this.SelectFont(font.FullName());
-            ObjectTableWriter create = new ObjectTableWriter(this.reader.Directory().vco);
-            foreach (string key in this.reader.Entries().Keys)
+            this.SelectFont(font.FullName);
+            ObjectTableWriter create = new ObjectTableWriter(this.reader.Directory.vco);
+            foreach (string key in this.reader.Entries.Keys)
             {
                 create.AddEntry(key, this.reader.GetTableBytes(key));
             }
@@ -374,17 +379,17 @@ internal partial class TrueTypeFontParser
         if (output == null)
             throw new ArgumentNullException(spr3288.f("bh"));
 
-        using (Stream s = font.Parent().__n4e07408562bedb8b60ce05c1())
+        using (Stream s = font.Parent.__n4e07408562bedb8b60ce05c1())
         {
             this.reader = new FontFileReader(s);
-            this.SelectFont(font.FullName());
+            this.SelectFont(font.FullName);
             this.ReadHeader();
             this.ReadHorizontalHeader();
             this.ReadMaxProfile();
             this.ReadHorizontalMetrics();
             this.ReadCmap();
             this.ReadStringTable();
-            GlyphLoader subset = new GlyphLoader(this.reader.Reader(), this.apbt.ahry());
+            GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ahry());
             ushort numOfGlyphs = (ushort)subset.CountGlyphs(this.GetTable(spr3288.f("o")), this.GetTable(spr3288.f("p")), this.glyphTable, glyphSet);
             if (numOfGlyphs != glyphSet.altq())
                 throw new InvalidOperationException(spr3288.f("q"));
@@ -413,17 +418,17 @@ internal partial class TrueTypeFontParser
         if (output == null)
             throw new ArgumentNullException(spr3288.f("bi"));
 
-        using (Stream s = font.Parent().__n4e07408562bedb8b60ce05c1())
+        using (Stream s = font.Parent.__n4e07408562bedb8b60ce05c1())
         {
             this.reader = new FontFileReader(s);
-            this.SelectFont(font.FullName());
+            this.SelectFont(font.FullName);
             this.ReadHeader();
             this.ReadHorizontalHeader();
             this.ReadMaxProfile();
             this.ReadHorizontalMetrics();
             this.ReadCmap();
             this.ReadStringTable();
-            GlyphLoader subset = new GlyphLoader(this.reader.Reader(), this.apbt.ahry());
+            GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ahry());
             ushort glyphNum = (ushort)subset.CountGlyphs(this.GetTable(spr3288.f("s")), this.GetTable(spr3288.f("t")), this.glyphTable, glyphSet);
             this.outputStream = subset.OutputStream();
             this.glyphStream = subset.GlyphStream();
@@ -450,12 +455,12 @@ internal partial class TrueTypeFontParser
         if (output == null)
             throw new ArgumentNullException(spr3288.f("v"));
 
-        using (Stream s = font.Parent().__n4e07408562bedb8b60ce05c1())
+        using (Stream s = font.Parent.__n4e07408562bedb8b60ce05c1())
         {
             this.reader = new FontFileReader(s);
-            this.SelectFont(font.FullName());
+            this.SelectFont(font.FullName);
             this.reader.SeekTable(spr3288.f("w"));
-            StreamEncoder cmap4Table = StreamEncoder.Parse(this.reader.Reader());
+            StreamEncoder cmap4Table = StreamEncoder.Parse(this.reader.Reader);
             cmap4Table.WriteOperands(glyphSet);
             if (cmapOnly)
             {
@@ -463,13 +468,13 @@ internal partial class TrueTypeFontParser
             }
             else
             {
-                ObjectTableWriter create = new ObjectTableWriter(this.reader.Directory().vco);
+                ObjectTableWriter create = new ObjectTableWriter(this.reader.Directory.vco);
                 string tableName = spr3288.f("x");
                 create.AddEntry(tableName, cmap4Table.ToBytes());
 
                 foreach (var name in copiedTableNames)
                 {
-                    if (this.reader.Entries().ContainsKey(name))
+                    if (this.reader.Entries.ContainsKey(name))
                     {
                         create.AddEntry(name, this.reader.GetTableBytes(name));
                     }
@@ -493,12 +498,12 @@ internal partial class TrueTypeFontParser
         if (glyphSet == null)
             throw new ArgumentNullException(spr3288.f("bj"));
 
-        using (Stream s = font.Parent().__n4e07408562bedb8b60ce05c1())
+        using (Stream s = font.Parent.__n4e07408562bedb8b60ce05c1())
         {
             this.reader = new FontFileReader(s);
-            this.SelectFont(font.FullName());
+            this.SelectFont(font.FullName);
             this.ReadHeader();
-            GlyphLoader subset = new GlyphLoader(this.reader.Reader(), this.apbt.ahry());
+            GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ahry());
             return subset.BuildComponentMap(this.GetTable(spr3288.f("z")), this.GetTable(spr3288.f("aa")), glyphSet, glyphCount);
         }
     }
@@ -509,7 +514,7 @@ internal partial class TrueTypeFontParser
     private void ReadStringTable()
     {
         this.reader.SeekTable(spr3288.f("ab"));
-        this.stringTable = new StringTable(this.reader.Reader());
+        this.stringTable = new StringTable(this.reader.Reader);
     }
 
     /// <summary>
@@ -548,7 +553,7 @@ internal partial class TrueTypeFontParser
     /// </returns>
     private bool TryReadTablesAt(int offset)
     {
-        this.reader.BaseStream().Position = (long)offset;
+        this.reader.BaseStream.Position = (long)offset;
         return this.reader.ReadTables();
     }
 
@@ -560,7 +565,7 @@ internal partial class TrueTypeFontParser
         this.reader.SeekTable(spr3288.f("ae"));
 
         // Parses base font header
-        this.apbt = HeaderTable.ahry(this.reader.Reader());
+        this.apbt = HeaderTable.ReadFrom(this.reader.Reader);
     }
 
     /// <summary>
@@ -571,7 +576,7 @@ internal partial class TrueTypeFontParser
         this.reader.SeekTable(spr3288.f("af"));
 
         // Parses Hhea.
-        this.horizontalHeader = new HorizontalHeaderTable(this.reader.Reader());
+        this.horizontalHeader = new HorizontalHeaderTable(this.reader.Reader);
     }
 
     /// <summary>
@@ -582,7 +587,7 @@ internal partial class TrueTypeFontParser
         this.reader.SeekTable(spr3288.f("ag"));
 
         // Parses Maxp.
-        this.maxProfile = new MaxProfileTable(this.reader.Reader());
+        this.maxProfile = new MaxProfileTable(this.reader.Reader);
     }
 
     /// <summary>
@@ -604,7 +609,7 @@ internal partial class TrueTypeFontParser
         this.reader.SeekTable(spr3288.f("ai"));
 
         // Parses OS2
-        this.os2Table = new Os2Table2(this.reader.Reader());
+        this.os2Table = new Os2Table2(this.reader.Reader);
     }
 
     /// <summary>
@@ -618,7 +623,7 @@ internal partial class TrueTypeFontParser
         if (this.maxProfile == null)
             throw new InvalidOperationException(spr3288.f("ak"));
         this.reader.SeekTable(spr3288.f("al"));
-        this.glyphTable = new GlyphTable(this.reader.Reader(), this.horizontalHeader.NumberOfHMetrics, this.maxProfile.athm);
+        this.glyphTable = new GlyphTable(this.reader.Reader, this.horizontalHeader.NumberOfHMetrics, this.maxProfile.athm);
     }
 
     /// <summary>
@@ -629,7 +634,7 @@ internal partial class TrueTypeFontParser
         this.reader.SeekTable(spr3288.f("am"));
 
         // Parses font cmap
-        this.cmapTable = CmapSubtable.__nef2d127de37b942baad06145(this.reader.Reader());
+        this.cmapTable = CmapSubtable.__nef2d127de37b942baad06145(this.reader.Reader);
     }
 
     /// <summary>
@@ -637,11 +642,11 @@ internal partial class TrueTypeFontParser
     /// </summary>
     private void ReadExtrasTable()
     {
-        if (this.reader.Entries().ContainsKey(spr3288.f("an")))
+        if (this.reader.Entries.ContainsKey(spr3288.f("an")))
         {
             this.reader.SeekTable(spr3288.f("ao"));
 
-            this.extrasTable = FontExtrasTable.ajit(this.reader.Reader());
+            this.extrasTable = FontExtrasTable.ajit(this.reader.Reader);
         }
         else
         {
@@ -659,76 +664,76 @@ internal partial class TrueTypeFontParser
     private FontInfo CreateFontInfo()
     {
         FontInfo fontDef = new FontInfo();
-        fontDef.IsDirty(this.isCollection);
+        fontDef.IsDirty = this.isCollection;
 
-        if (this.reader.Entries().ContainsKey(spr3288.f("az")))
-            fontDef.IsEmbedded(true);
+        if (this.reader.Entries.ContainsKey(spr3288.f("az")))
+            fontDef.IsEmbedded = true;
 
         // Initializes values from the header table
-        fontDef.Weight((int)this.apbt.ahrs);
-        fontDef.StemH((int)this.apbt.ahrv);
-        fontDef.Flags((int)this.apbt.ahrx);
-        fontDef.DefaultWidth((int)this.apbt.ahru);
-        fontDef.MissingWidth((int)this.apbt.ahrw);
-        fontDef.Descriptor(this.os2Table);
+        fontDef.Weight = (int)this.apbt.ahrs;
+        fontDef.StemH = (int)this.apbt.ahrv;
+        fontDef.Flags = (int)this.apbt.ahrx;
+        fontDef.DefaultWidth = (int)this.apbt.ahru;
+        fontDef.MissingWidth = (int)this.apbt.ahrw;
+        fontDef.Descriptor = this.os2Table;
         fontDef.ReadNames(this.nameTable);
 
         // Calculates vertical metrics
-        if (fontDef.IsEmbedded())
+        if (fontDef.IsEmbedded)
         {
-            fontDef.Ascender((int)this.os2Table.WinAscent);
-            fontDef.Descender((int)this.os2Table.WinDescent);
-            fontDef.MinX(this.os2Table.WinAscent + this.os2Table.WinDescent);
+            fontDef.Ascender = (int)this.os2Table.WinAscent();
+            fontDef.Descender = (int)this.os2Table.WinDescent();
+            fontDef.MinX = this.os2Table.WinAscent() + this.os2Table.WinDescent();
         }
         else if (this.os2Table.UsesTypoMetrics())
         {
-            fontDef.Ascender((int)this.os2Table.TypoAscender);
-            fontDef.Descender(-this.os2Table.TypoDescender);
-            fontDef.MinX(this.os2Table.TypoAscender - this.os2Table.TypoDescender + this.os2Table.TypoLineGap);
+            fontDef.Ascender = (int)this.os2Table.TypoAscender();
+            fontDef.Descender = -this.os2Table.TypoDescender;
+            fontDef.MinX = this.os2Table.TypoAscender() - this.os2Table.TypoDescender() + this.os2Table.TypoLineGap();
         }
         else
         {
-            fontDef.Ascender((int)this.os2Table.WinAscent);
-            fontDef.Descender((int)this.os2Table.WinDescent);
-            int lineGap = System.Math.Max(0, this.horizontalHeader.aljx - (this.os2Table.WinAscent + this.os2Table.WinDescent - (this.horizontalHeader.aljs - this.horizontalHeader.Descender)));
-            fontDef.MinX(this.os2Table.WinAscent + this.os2Table.WinDescent + lineGap);
+            fontDef.Ascender = (int)this.os2Table.WinAscent();
+            fontDef.Descender = (int)this.os2Table.WinDescent();
+            int lineGap = System.Math.Max(0, this.horizontalHeader.aljx - (this.os2Table.WinAscent() + this.os2Table.WinDescent() - (this.horizontalHeader.aljs - this.horizontalHeader.Descender)));
+            fontDef.MinX = this.os2Table.WinAscent() + this.os2Table.WinDescent() + lineGap;
         }
 
         if (this.os2Table.HasUnicodeRange2Bits())
         {
-            int excess = fontDef.Ascender() + fontDef.Descender() - this.apbt.ahrs;
+            int excess = fontDef.Ascender + fontDef.Descender - this.apbt.ahrs;
             int ascentShift = excess / 2;
             int descentShift = excess - ascentShift;
-            int gap = (int)(0.3 * (fontDef.Ascender() + fontDef.Descender()));
+            int gap = (int)(0.3 * (fontDef.Ascender + fontDef.Descender));
 
-            fontDef.UnitsPerEm(excess);
+            fontDef.UnitsPerEm = excess;
             gap -= excess;
 
             excess = gap > 0 ? gap : 0;
-            fontDef.Ascender(fontDef.Ascender() + ascentShift);
-            fontDef.Descender(fontDef.Descender() + descentShift);
-            fontDef.MinX(fontDef.Ascender() + fontDef.Descender() + excess);
+            fontDef.Ascender = fontDef.Ascender + ascentShift;
+            fontDef.Descender = fontDef.Descender + descentShift;
+            fontDef.MinX = fontDef.Ascender + fontDef.Descender + excess;
         }
 
-        fontDef.Scale((float)(-Math.Atan2(this.horizontalHeader.CaretSlopeRun, this.horizontalHeader.alju) * (180 / Math.PI)));
-        fontDef.MinY((int)this.os2Table.StrikeoutSize);
-        fontDef.StemV((int)this.os2Table.StrikeoutPosition);
-        fontDef.CapHeight((int)this.os2Table.SubscriptYSize);
-        fontDef.XHeight((int)this.os2Table.SubscriptYOffset);
-        fontDef.MaxX((int)this.os2Table.SuperscriptYSize);
-        fontDef.MaxY((int)this.os2Table.SuperscriptYOffset);
-        fontDef.Style(this.GetFontStyle());
-        fontDef.PixelSize((int)this.os2Table.CapHeight);
+        fontDef.Scale = (float)(-Math.Atan2(this.horizontalHeader.CaretSlopeRun, this.horizontalHeader.alju) * (180 / Math.PI));
+        fontDef.MinY = (int)this.os2Table.StrikeoutSize();
+        fontDef.StemV = (int)this.os2Table.StrikeoutPosition();
+        fontDef.CapHeight = (int)this.os2Table.SubscriptYSize();
+        fontDef.XHeight = (int)this.os2Table.SubscriptYOffset();
+        fontDef.MaxX = (int)this.os2Table.SuperscriptYSize();
+        fontDef.MaxY = (int)this.os2Table.SuperscriptYOffset();
+        fontDef.Style = this.GetFontStyle;
+        fontDef.PixelSize = (int)this.os2Table.CapHeight();
 
-        fontDef.IsFixedPitch(this.os2Table.HasUnicodeRange2Bits());
-        fontDef.IsVertical(this.cmapTable.__nef2d127de37b942baad06145() | this.os2Table.HasCodePageHighBit());
-        fontDef.GlyphMap(this.cmapTable.__nef2d127de37b942baad06145(this.glyphTable, fontDef.IsVertical(), this.CharToGlyphIndex));
-        fontDef.Metrics(this.cmapTable);
+        fontDef.IsFixedPitch = this.os2Table.HasUnicodeRange2Bits();
+        fontDef.IsVertical = this.cmapTable.__nef2d127de37b942baad06145() | this.os2Table.HasCodePageHighBit();
+        fontDef.GlyphMap = this.cmapTable.__nef2d127de37b942baad06145(this.glyphTable, fontDef.IsVertical, this.CharToGlyphIndex);
+        fontDef.Metrics = this.cmapTable;
 
         bool isSubset = (this.os2Table.EmbeddingType & 4) != 0 && (this.os2Table.EmbeddingType & 8) == 0;
 
-        fontDef.IsSubset(isSubset);
-        fontDef.GlyphCache(this.extrasTable.ajit());
+        fontDef.IsSubset = isSubset;
+        fontDef.GlyphCache = this.extrasTable.ajit();
         return fontDef;
     }
 
@@ -741,7 +746,7 @@ internal partial class TrueTypeFontParser
     private FontStyle GetFontStyle()
     {
         FontStyle currentStyle = (this.os2Table.SelectionFlags == 0)
-            ? this.apbt.ahrz()
+            ? this.apbt.Style()
             : this.os2Table.ComputeFontStyle();
 
         string subStyle = this.nameTable.GetName(NameString.SubFamilyName);
@@ -772,7 +777,7 @@ internal partial class TrueTypeFontParser
     /// <returns>Returns the table.</returns>
     private TableRecord GetTable(string tableName)
     {
-        TableRecord result = (TableRecord)this.reader.Entries()[tableName];
+        TableRecord result = (TableRecord)this.reader.Entries[tableName];
         if (result == null)
             throw new InvalidOperationException(string.Format(spr3288.f("ap"), tableName));
         return result;
@@ -784,25 +789,25 @@ internal partial class TrueTypeFontParser
     /// <returns>Returns true, if the file is a font collection, false otherwise.</returns>
     private bool ReadCollectionHeader()
     {
-        this.reader.Reader().abrm().Position = 0L;
+        this.reader.Reader.abrm().Position = 0L;
 
         // Reads the file tag.
-        string ttVersion = new string(this.reader.Reader().abrp(4));
+        string ttVersion = new string(this.reader.Reader.abrp(4));
 
         if (ttVersion != spr3288.f("aq"))
             return false;
 
         // Reads ver.
-        int version = this.reader.Reader().abrn();
+        int version = this.reader.Reader.abrn();
 
         if (!(version == 0x00010000 || version == 0x00020000))
             return false;
 
         // Gets fonts count
-        this.fontCount = this.reader.Reader().abrn();
+        this.fontCount = this.reader.Reader.abrn();
 
         // Each font offset takes four bytes, so the count cannot exceed what remains in the file
-        Stream headerStream = this.reader.Reader().abrm();
+        Stream headerStream = this.reader.Reader.abrm();
         long remaining = headerStream.Length - headerStream.Position;
         if (this.fontCount < 0 || (long)this.fontCount > remaining / 4)
         {
@@ -815,14 +820,14 @@ internal partial class TrueTypeFontParser
 
         // Reads offsets
         for (int i = 0; i < this.fontCount; i++)
-            this.fontOffsets[i] = this.reader.Reader().abrp();
+            this.fontOffsets[i] = this.reader.Reader.abrp();
 
         if (version == 0x00020000)
         {
             // Skips the signature fields
-            this.reader.Reader().abrp();
-            this.reader.Reader().abrp();
-            this.reader.Reader().abrp();
+            this.reader.Reader.abrp();
+            this.reader.Reader.abrp();
+            this.reader.Reader.abrp();
         }
 
         return true;
@@ -833,23 +838,23 @@ internal partial class TrueTypeFontParser
     /// </summary>
     private void ParseNameTable()
     {
-        long pos = this.reader.Reader().abrm().Position;
-        ushort format = this.reader.Reader().abrr();
+        long pos = this.reader.Reader.abrm().Position;
+        ushort format = this.reader.Reader.abrr();
 
         if (format != 0)
             throw new InvalidOperationException(spr3288.f("be"));
 
-        ushort nameCount = this.reader.Reader().abrr();
-        ushort stringOffset = this.reader.Reader().abrr();
+        ushort nameCount = this.reader.Reader.abrr();
+        ushort stringOffset = this.reader.Reader.abrr();
         this.nameTable = new FontNameTable2();
         for (int i = 0; i < nameCount; ++i)
         {
-            int platformID = this.reader.Reader().abrr();
-            int platformEncodingID = this.reader.Reader().abrr();
-            int languageID = this.reader.Reader().abrr();
-            int nameID = this.reader.Reader().abrr();
-            int length = this.reader.Reader().abrr();
-            int offset = this.reader.Reader().abrr();
+            int platformID = this.reader.Reader.abrr();
+            int platformEncodingID = this.reader.Reader.abrr();
+            int languageID = this.reader.Reader.abrr();
+            int nameID = this.reader.Reader.abrr();
+            int length = this.reader.Reader.abrr();
+            int offset = this.reader.Reader.abrr();
             Encoding enc = null;
             int baseOffset;
 
@@ -880,12 +885,12 @@ internal partial class TrueTypeFontParser
             }
             if (enc != null)
             {
-                baseOffset = (int)this.reader.Reader().abrm().Position;
-                this.reader.Reader().abrm().Position = pos + stringOffset + offset;
-                byte[] d = this.reader.Reader().abrq(length);
+                baseOffset = (int)this.reader.Reader.abrm().Position;
+                this.reader.Reader.abrm().Position = pos + stringOffset + offset;
+                byte[] d = this.reader.Reader.abrq(length);
                 string name2 = enc.GetString(d);
                 this.nameTable.SetName((NameString)nameID, languageID, name2);
-                this.reader.Reader().abrm().Position = (long)baseOffset;
+                this.reader.Reader.abrm().Position = (long)baseOffset;
             }
         }
     }
@@ -896,7 +901,7 @@ internal partial class TrueTypeFontParser
     /// <param name="output">The output.</param>
     private void WriteSubset(Stream output)
     {
-        ObjectTableWriter subsetTableWriter = new ObjectTableWriter(this.reader.Directory().vco);
+        ObjectTableWriter subsetTableWriter = new ObjectTableWriter(this.reader.Directory.vco);
 
         var tableName = spr3288.f("ay");
         this.CopyTable(subsetTableWriter, tableName);
@@ -922,7 +927,7 @@ internal partial class TrueTypeFontParser
     /// <param name="tableName">Name of the table.</param>
     private void CopyTable(ObjectTableWriter subsetTableWriter, string tableName)
     {
-        if (!this.reader.Entries().ContainsKey(tableName))
+        if (!this.reader.Entries.ContainsKey(tableName))
             return;
         subsetTableWriter.AddEntry(tableName, this.reader.GetTableBytes(tableName));
     }

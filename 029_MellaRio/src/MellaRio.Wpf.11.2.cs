@@ -5,7 +5,9 @@ using System.Data;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-class RowRecord
+// The load options of the Workbook3 model (content kind of the file: package, document, text, markup, portable);
+// named RowRecord in the code, which is the name of the BIFF ROW record the workbook model reads and writes.
+class FileLoadOptions
 	{
 		protected ContentKind Payload;
 		private string label;
@@ -29,9 +31,9 @@ class RowRecord
 			return Payload;
 		}
 
-		internal static RowRecord FromCode(RecordContext A_0)
+		internal static FileLoadOptions FromCode(RecordContext A_0)
 		{
-			RowRecord a = null;
+			FileLoadOptions a = null;
             switch (A_0)
             {
                 case RecordContext.Package1:
@@ -39,7 +41,7 @@ class RowRecord
                 case RecordContext.Package3:
                 case RecordContext.Package4:
                     {
-                        a = new RowRecord(ContentKind.Package);
+                        a = new FileLoadOptions(ContentKind.Package);
                     }
                     break;
                 case RecordContext.Document1:
@@ -47,22 +49,22 @@ class RowRecord
                 case RecordContext.Document3:
                 case RecordContext.Document4:
                     {
-                        a = new RowRecord(ContentKind.Document);
+                        a = new FileLoadOptions(ContentKind.Document);
                     }
                     break;
                 case RecordContext.Text:
                     {
-                        a = new RowRecord(ContentKind.Text);
+                        a = new FileLoadOptions(ContentKind.Text);
                     }
                     break;
                 case RecordContext.Markup:
                     {
-                        a = new RowRecord(ContentKind.Markup);
+                        a = new FileLoadOptions(ContentKind.Markup);
                     }
                     break;
                 case RecordContext.Portable:
                     {
-                        a = new RowRecord(ContentKind.Portable);
+                        a = new FileLoadOptions(ContentKind.Portable);
                     }
                     break;
                 case RecordContext.Legacy:
@@ -78,7 +80,7 @@ class RowRecord
                     }
                 default:
                     {
-                        a = new RowRecord();
+                        a = new FileLoadOptions();
                     }
                     break;
             }
@@ -90,7 +92,7 @@ class RowRecord
 			Payload = A_0;
 		}
 
-		public RowRecord()
+		public FileLoadOptions()
 		{
 			visible = true;
 			enabled = true;
@@ -99,7 +101,7 @@ class RowRecord
 			Payload = ContentKind.None;
 		}
 
-		public RowRecord(ContentKind A_0)
+		public FileLoadOptions(ContentKind A_0)
 		{
 			visible = true;
 			enabled = true;

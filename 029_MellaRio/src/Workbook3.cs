@@ -86,25 +86,25 @@ internal partial class Workbook3
 		ApplyVersion(A_1);
 		bookModel = new ArrayOperation(this, BorderStyle2.None);
 		innerWorkbook = new Workbook2(this);
-		OpenFile(A_0, new RowRecord());
+		OpenFile(A_0, new FileLoadOptions());
 	}
 
 	public Workbook3(string A_0)
 	{
-		OpenFile(A_0, new RowRecord());
+		OpenFile(A_0, new FileLoadOptions());
 	}
 
 	public Workbook3(System.IO.Stream A_0)
 	{
-		OpenStream(A_0, new RowRecord(), A_2: true);
+		OpenStream(A_0, new FileLoadOptions(), A_2: true);
 	}
 
-	public Workbook3(string A_0, RowRecord A_1)
+	public Workbook3(string A_0, FileLoadOptions A_1)
 	{
 		OpenFile(A_0, A_1);
 	}
 
-	public Workbook3(System.IO.Stream A_0, RowRecord A_1)
+	public Workbook3(System.IO.Stream A_0, FileLoadOptions A_1)
 	{
 		OpenStream(A_0, A_1, A_2: true);
 	}
@@ -169,7 +169,7 @@ internal partial class Workbook3
 		}
 	}
 
-	private void OpenFile(string A_0, RowRecord A_1)
+	private void OpenFile(string A_0, FileLoadOptions A_1)
 	{
 		bookModel = new ArrayOperation(this, A_1.Outline());
 		innerWorkbook = new Workbook2(this);
@@ -297,7 +297,7 @@ internal partial class Workbook3
 		UpdateFileName(A_0);
 	}
 
-	private void OpenStream(System.IO.Stream A_0, RowRecord A_1, bool A_2)
+	private void OpenStream(System.IO.Stream A_0, FileLoadOptions A_1, bool A_2)
 	{
 		if (A_2)
 		{

@@ -14,11 +14,9 @@ internal partial class BorderStyleParser : ConverterBase, IDisposable
     /// <summary>
     /// 正文区单元集合
     /// </summary>
-    private BodyRegionCollection bodyRegions;
     /// <summary>
     /// 表格
     /// </summary>
-    private Table currentTable;
     /// <summary>
     /// Table属性集合
     /// </summary>
@@ -29,12 +27,10 @@ internal partial class BorderStyleParser : ConverterBase, IDisposable
     /// </summary>
     internal float CurrentIndent;
     private int RowIndex = -1;
-    private ElementContext CurrentElement;
     private bool HasListItem = false;
     /// <summary>
     /// 临时数据
     /// </summary>
-    private ImportState CurrentStyleContext;
 
     /// <summary>
     /// 转换表格模型

@@ -69,8 +69,6 @@ internal partial class BorderStyleParser : ConverterBase, System.IDisposable
 		Table currentTable = null;
 
 
-		List<Dictionary<string, string>> AttributeScopes;
-
 		string BasePath = null;
 		/// <summary>
 		/// Resource path
@@ -81,8 +79,6 @@ internal partial class BorderStyleParser : ConverterBase, System.IDisposable
 		private bool HasPendingBreak = false;
 		Stack<ListStyle> ListStyleStack = null; //To identify the list style, and get the value
 		ElementContext PendingElement;
-		Stack<ElementContext> PendingElements;
-		internal float CurrentIndent;
 		HorizontalAlignment PendingAlignment;
 		HorizontalAlignment DefaultAlignment;
 		bool SkipWhitespace = false;
@@ -91,13 +87,11 @@ internal partial class BorderStyleParser : ConverterBase, System.IDisposable
 		bool IsInsideCell;
 
 
-		int RowIndex = -1;
 		Stack<bool> PreserveSpaceStack;
 
 #region attrs for int
 
 		ElementContext CurrentElement = null;
-		bool HasListItem;
 		Stack<ElementContext> ContainerStack = null;
 		Stack<bool> FlagStack;
 		bool IsFirstChild = false;

@@ -5,10 +5,6 @@ using WelriTec;
 
 internal partial class CharacterFormatReader : IDisposable
 {
-	Document document;
-	bool hasRevisionSection;
-	Dictionary<string, string> namespaceUris;
-
 	void ReadNoteOptions(XmlReader reader, bool isFootnote, bool isSection)
 	{
 		string value;

@@ -10,10 +10,8 @@ using WelriTec;
 
 internal partial class CharacterFormatReader : IDisposable
 {
-    private Document document;
     private string pendingText;
     private Dictionary<string, DictionaryEntry> ResourceEntries;
-    private Dictionary<string, string> namespaceUris;
 
     internal byte[] ResolvePartContent(string path, string folder)
     {

@@ -27,10 +27,8 @@ internal partial class CharacterFormatReader : IDisposable
     private bool inRevision;
     private bool hasRevisionSection;
     private float lastWidth;
-    private string pendingText;
     private Dictionary<string, string> linkedStyleNames;
     private Dictionary<string, string> baseStyleNames;
-    private Dictionary<string, DictionaryEntry> ResourceEntries;
     private Dictionary<string, bool> flags;
     private Dictionary<string, BookmarkStart> bookmarks;
     private Dictionary<string, Dictionary<string, DictionaryEntry>> nestedAttributes;

@@ -10,7 +10,6 @@ using WelriTec.Reporting;
 
 internal partial class DocEnumConverter
 {
-  private const string UserSuffix = " (user)";
   private static readonly Hashtable languageIdByName;
   private static readonly Hashtable languageNameById;
   private static readonly Hashtable FillModeTable;

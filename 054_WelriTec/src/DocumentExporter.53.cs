@@ -7,7 +7,6 @@ using System.Collections.Generic;
 internal partial class DocumentExporter : IDisposable
 {
     private MarkupWriter writer;
-    private Dictionary<string, string> namespaceMap;
 
     private string MapEmphasis(Emphasis value)
     {

@@ -21,7 +21,6 @@ internal partial class DocumentExporter : IDisposable
 	/// </summary>
 	private OpcPackage archive;
 	private Document document;
-	private MarkupWriter writer;
 	private int cursor;
 	private int depth;
 	private int fieldCount = 0;
@@ -42,12 +41,10 @@ internal partial class DocumentExporter : IDisposable
 	private bool hasSettings;
 	private bool fontWritten;
 
-	private List<int> PendingIds;
 	private Dictionary<string, byte[]> binaries;
 	private Dictionary<string, EmbeddedImage> templates;
 	private Dictionary<string, EmbeddedImage> sources;
 	private Dictionary<string, EmbeddedImage> backups;
-	private List<int> ReferenceIds;
 	private Dictionary<string, EmbeddedImage> drafts;
 	private Dictionary<string, Dictionary<string, EmbeddedImage>> imageRelationsByPart;
 

@@ -9,12 +9,10 @@ internal partial class DocumentFieldWriter : IDisposable
 {
 	private OpcPackage2 archive;
 	private Document document;
-	private XmlContentWriter writer;
 	private bool HasWatermark;
 	private Dictionary<string, Dictionary<string, ImageEntry>> ImageRecordsByPart;
 	private Dictionary<HeaderFooterType, Dictionary<string, HeaderFooter>> headerFooters;
 	private bool HasContent;
-	private Dictionary<string, string> namespaceMap;
 	private Paragraph WatermarkParagraph;
 	private string ImageRelationId;
 

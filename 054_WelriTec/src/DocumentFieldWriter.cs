@@ -24,8 +24,6 @@ internal partial class DocumentFieldWriter : IDisposable
     /// Reading a field directly before that getter has run gives null rather than an empty table.
     /// </summary>
     private OpcPackage2 package;
-    private Document document;
-    private XmlContentWriter writer;
     private int sequenceCounter;
     private int footnoteCounter;
     private int endnoteCounter;

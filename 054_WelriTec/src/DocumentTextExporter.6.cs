@@ -3,7 +3,6 @@ using WelriTec;
 
 internal partial class DocumentTextExporter : LayoutConstants, IDisposable
 {
-    private readonly string separator;
 
     private TextBuffer BuildSectionEntries(Section A_0)
     {

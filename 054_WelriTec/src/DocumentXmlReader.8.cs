@@ -9,7 +9,6 @@ using WelriTec.Documents;
 
 internal partial class DocumentXmlReader : IDisposable
 {
-	private int cellIndex;
 
 	private void ReadTable(XmlReader reader, TableRow row)
 	{

@@ -5,7 +5,6 @@ using System.Xml;
 
 internal partial class DocxReader : IDisposable
 {
-    private WelriTec.Document document;
 
     private bool ReadCompatibilityElement(XmlReader reader)
     {

@@ -31,7 +31,6 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable {
     private bool Dirty;
     private bool Suspended;
     private bool KeepTogether;
-    internal Paragraph CurrentParagraph;
     internal TextRange CurrentRange;
     private bool PendingFlush;
     internal Field CurrentField;

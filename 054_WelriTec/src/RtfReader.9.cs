@@ -10,7 +10,6 @@ using WelriTec.Interface;
 internal partial class RtfReader : IDisposable
 {
 	#region Fields
-	private Document document;
 	#endregion
 	#region Methods
 	private IField BuildField(FieldGroup node, int index)

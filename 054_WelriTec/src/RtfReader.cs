@@ -64,8 +64,6 @@ internal partial class RtfReader : IDisposable
 
     private string currentText;
 
-    private string bookmarkName;
-
     private string controlKeyword;
 
     private string charCodeText;
@@ -112,13 +110,7 @@ internal partial class RtfReader : IDisposable
 
     private List<Paragraph> paragraphs;
 
-    private IParagraph currentParagraph;
-
     private ISection currentSection;
-
-    private Document document;
-
-    private RtfReader.CharacterFormat2 paragraphState;
 
     private RtfReader.CharacterFormat2 savedFormatState;
 
@@ -127,8 +119,6 @@ internal partial class RtfReader : IDisposable
     private RtfReader.FieldState layout;
 
     private Stack<int> codePageStack;
-
-    private Stack<string> pendingNames;
 
     private Stack<string> pendingValues;
 
@@ -174,19 +164,13 @@ internal partial class RtfReader : IDisposable
 
     private IPicture picture;
 
-    private ParagraphFormat paragraphFormat;
-
     private ListFormat listFormat;
 
     private ITextRange currentTextRange;
 
-    private bool isSkipping;
-
     private bool inFieldResult;
 
     private bool isFloating;
-
-    private RtfReader.PageLayout currentColumns;
 
     private ListStyle currentListStyle;
 
@@ -220,15 +204,7 @@ internal partial class RtfReader : IDisposable
 
     private Dictionary<string, object> pendingListLevels;
 
-    private Dictionary<int, string> fontNames;
-
-    private Stack<bool> boolStack;
-
     private string pendingText;
-
-    private bool inListItem;
-
-    private bool isListActive;
 
     private ITable currentTable;
 
@@ -253,8 +229,6 @@ internal partial class RtfReader : IDisposable
     private RowFormat currentRowFormat;
 
     private bool isCellMerged;
-
-    private bool isFirstRun;
 
     private bool isVerticalMerge;
 
@@ -330,8 +304,6 @@ internal partial class RtfReader : IDisposable
 
     private bool isBorderPending;
 
-    private bool hasPendingBreak;
-
     private int cellEdge;
 
     private int previousEdge;
@@ -355,10 +327,6 @@ internal partial class RtfReader : IDisposable
     private bool ignoreGroup;
 
     private string collectedBookmark;
-
-    private bool isFontPending;
-
-    private bool hasFieldCode;
 
     private string imageExtension;
 
@@ -400,14 +368,6 @@ internal partial class RtfReader : IDisposable
 
     private bool bookmarkPushed;
 
-    private Paragraph clonedParagraph;
-
-    private RtfReader.CharacterFormat2 activeState;
-
-    private ParagraphFormat newParagraphFormat;
-
-    private CharacterFormat characterFormat;
-
     private int fieldDepth;
 
     private bool fieldFlag;
@@ -421,8 +381,6 @@ internal partial class RtfReader : IDisposable
     private int fieldNestLevel;
 
     private Stack<int> fieldIndexStack;
-
-    private int fieldIndex;
 
     private bool isFieldPending;
 
@@ -482,8 +440,6 @@ internal partial class RtfReader : IDisposable
 
     private Encoding codePageEncoding;
 
-    private Decoder decoder;
-
     private List<byte> pendingBytes;
 
     private int bufferLength;
@@ -491,8 +447,6 @@ internal partial class RtfReader : IDisposable
     private Stack<string> encodedTextStack;
 
     private Stack<bool> escapeFlagStack;
-
-    private Decoder fallbackDecoder;
 
     private Stack<bool> savedFlagStack;
 

@@ -8,17 +8,6 @@ using System.Xml;
 
 internal partial class DocxWriter : IDisposable
 {
-	private PackageArchive archive;
-
-	private Document document;
-
-	private XmlWriter xmlWriter;
-
-	private bool emitRelations;
-
-	private bool hasNamedParts;
-
-	private Dictionary<string, string> replacementMap;
 
 	private void WriteCustomXmlParts()
 	{

@@ -125,10 +125,10 @@ internal partial class ArchiveIndex : IStorageRecord
 	/// </summary>
 	public void WriteEntries(DataStore store)
 	{
-		BlockLocator locator = store.GetItem(this.location.Owner);
+		BlockLocator locator = store.GetItem(this.location.Owner());
 		// If the owning item cannot be shrunk, child entries are left untouched and nothing is
 		// written.
-		if (!store.TryShrinkItem(locator, this.location.FirstIndex, this.Payload.Length))
+		if (!store.TryShrinkItem(locator, this.location.FirstIndex(), this.Payload.Length))
 		{
 			return;
 		}
@@ -138,7 +138,7 @@ internal partial class ArchiveIndex : IStorageRecord
 		{
 			BlockLocator child = store.GetItem(entry.Reference);
 			IStorageRecord record = store.LoadPageNode(child);
-			record.WriteEntries(store);
+			record.Release(store);
 		}
 	}
 }

@@ -28,7 +28,7 @@ internal class AttachmentCollection3 : ArrayList
     {
         for (int i = 0; i < Count; ++i)
         {
-            if (this[i].Index == id)
+            if (this[i].Id == id)
             {
                 return this[i];
             }
@@ -55,7 +55,7 @@ internal class AttachmentCollection3 : ArrayList
         {
             for (int i = 0; i < Count; ++i)
             {
-                if (this[i].HasValidName())
+                if (this[i].IsValidName())
                     return true;
             }
             return false;
@@ -68,7 +68,7 @@ internal class AttachmentCollection3 : ArrayList
             int nDomain = 0;
             for (int i = 0; i < Count; ++i)
             {
-                if (this[i].HasValidName())
+                if (this[i].IsValidName())
                 {
                     ++nDomain;
                 }

@@ -7,7 +7,7 @@ class BlankCalendarComponent : MessageConverter
 	{
 	}
 
-	public override MessageConverter __n5feceb66ffc86f38d952786c()
+	public override MessageConverter CreateNew()
 	{
 		return new BlankCalendarComponent();
 	}

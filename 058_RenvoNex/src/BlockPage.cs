@@ -246,7 +246,7 @@ internal partial class BlockPage : IStorageRecord
             {
                 BlockLocator handle = store.GetItem(btree);
                 IStorageRecord btreeLock = store.LoadPageNode(handle);
-                btreeLock.Shrink(store);
+                btreeLock.Release(store);
             }
         }
     }

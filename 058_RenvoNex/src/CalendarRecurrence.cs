@@ -83,7 +83,7 @@ internal class CalendarRecurrence : RecurrenceBase
     /// A nonzero day of month selects the day-number form; otherwise the weekday form is built from
     /// whichever parts are set.
     /// </summary>
-    internal override CalendarNode ToComponent()
+    internal override CalendarNode BuildRule()
     {
         if (this.DayOfMonth != 0)
         {

@@ -94,7 +94,7 @@ internal class CalendarRecurrence2 : RecurrenceBase
     /// A non-zero start offset wins and yields a day-of-month pattern; week and weekday are then
     /// ignored.
     /// </summary>
-    internal override CalendarNode BuildRule2()
+    internal override CalendarNode BuildRule()
     {
         CalendarDayBuilder builder = null;
         RecurrencePattern pattern = null;

@@ -734,6 +734,8 @@ internal enum ReplyMode2
 {
 	Value0 = 0,
 	Value1 = 1,
+	Pst = Value0,
+	Ost = Value1,
 }
 
 internal enum ScanMode : byte

@@ -81,7 +81,7 @@ internal class ContactMessageConverter : MessageConverter
 		fieldTemplates = new StringDictionary();
 	}
 
-	public override MessageConverter CreateInstance()
+	public override MessageConverter CreateNew()
 	{
 		return new ContactMessageConverter();
 	}

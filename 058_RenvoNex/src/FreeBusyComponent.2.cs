@@ -102,7 +102,7 @@ internal class FreeBusyComponent : CalendarComponent {
         list.SetNormalize(true);
         // Removing from the list while enumerating it relies on PeriodList tolerating that.
         foreach (Period period in list) {
-            if (period.StartTime() > end || period.EndTime() < start) {
+            if (ComponentBase.GreaterThan(period.StartTime(), end) || ComponentBase.LessThan(period.EndTime(), start)) {
                 list.Remove(period);
             }
         }
@@ -124,14 +124,14 @@ internal class FreeBusyComponent : CalendarComponent {
             firstPeriod = new DateTimeValue(start.Date());
         }
         foreach (Period period in list) {
-            if (period.StartTime() > end || period.EndTime() < start) {
+            if (ComponentBase.GreaterThan(period.StartTime(), end) || ComponentBase.LessThan(period.EndTime(), start)) {
                 continue;
             }
             // The first busy period begins after start, so the time before it is a free gap.
-            if (firstPeriod == null && period.StartTime() > start) {
+            if (ComponentBase.AreEqual(firstPeriod, null) && ComponentBase.GreaterThan(period.StartTime(), start)) {
                 firstPeriod = new DateTimeValue(start.Date());
             }
-            if (firstPeriod != null) {
+            if (ComponentBase.NotEqual(firstPeriod, null)) {
                 var ts = period.StartTime().Date();
                 var fp = new DurationProperty(firstPeriod.Date(), ts);
 
@@ -148,7 +148,7 @@ internal class FreeBusyComponent : CalendarComponent {
 
         // Adds the trailing gap from the last busy end to the window end, under the same
         // minimum-length rule.
-        if (firstPeriod != null) {
+        if (ComponentBase.NotEqual(firstPeriod, null)) {
             DurationProperty periodDifference = new DurationProperty(firstPeriod.Date(), end.Date());
             if (periodDifference.ReadDuration().CompareTo(duration) >= 0) {
                 p.Periods().AddPeriod(new Period(firstPeriod, periodDifference.ReadDuration()));

@@ -26,7 +26,7 @@ internal class MeetingRequestConverter : MessageConverter
     get { return this.headers; }
   }
 
-  public override MessageConverter Clone()
+  public override MessageConverter CreateNew()
   {
     return new MeetingRequestConverter();
   }
@@ -38,8 +38,8 @@ internal class MeetingRequestConverter : MessageConverter
 
     MailMessage2 message = new MailMessage2();
     base.ApplyHeaders(message, outlookMessageImpl);
-    base.ApplyProperties(message, outlookMessageImpl);
-    base.ApplyBody(message, outlookMessageImpl);
+    base.ApplyPlainBody(message, outlookMessageImpl);
+    base.ApplyHtmlBody(message, outlookMessageImpl);
     base.ApplyAttachments(message, outlookMessageImpl);
     // When no appointment comes back, the message is returned without the appointment attachment.
     AppointmentAdapter appointment = (AppointmentAdapter) outlookMessageImpl.CreateMessageImpl();
@@ -103,7 +103,7 @@ internal class MeetingRequestConverter : MessageConverter
     message.BccAddresses().Clear();
   }
 
-  protected override void ApplyBody(MailMessage2 message, OutlookMessage2 outlookMessage)
+  protected override void ApplyHtmlBody(MailMessage2 message, OutlookMessage2 outlookMessage)
   {
     // The summary is built from the same properties as the headers, each field rendered through
     // its template with one {0} slot.
@@ -150,7 +150,7 @@ internal class MeetingRequestConverter : MessageConverter
     }
 
     // The base body is applied here, so the summary is wrapped around its HTML.
-    base.ApplyBody(message, outlookMessage);
+    base.ApplyHtmlBody(message, outlookMessage);
     string html = message.HtmlBody();
     int startIndex = html.IndexOf("<body", StringComparison.InvariantCultureIgnoreCase);
     // The summary goes just after the opening body tag; a body tag at index 0, or none at all,

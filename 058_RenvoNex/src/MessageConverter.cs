@@ -112,7 +112,7 @@ internal abstract class MessageConverter
     protected virtual void ApplyHeaders(MailMessage2 mail, OutlookMessage2 message)
     {
         Encoding encoding = Encoding.GetEncoding(message.CodePageValue);
-        mail.__n5feceb66ffc86f38d952786c(encoding);
+        mail.MessageEncoding(encoding);
 
         // The raw header block is parsed to pick up every header. Any body parts or attachments
         // the parse yields are then cleared, so only headers survive. Explicit values set below
@@ -126,9 +126,9 @@ internal abstract class MessageConverter
                 {
                     mail.LoadFromStream(stream);
                 }
-                if (mail.__n4e07408562bedb8b60ce05c1().Count != 0)
+                if (mail.AlternateViews2().Count != 0)
                 {
-                    mail.__n4e07408562bedb8b60ce05c1().Clear();
+                    mail.AlternateViews2().Clear();
                 }
                 if (mail.Attachments().Count > 0)
                 {
@@ -210,7 +210,7 @@ internal abstract class MessageConverter
         if (message.__n8527a891e224136950ff32ca() != null && message.__n8527a891e224136950ff32ca().Count > 0)
         {
             mail.BccAddresses().Clear();
-            mail.__nef2d127de37b942baad06145().Clear();
+            mail.ReplyToAddresses().Clear();
             mail.ToAddresses().Clear();
             foreach (OutlookRecipient recipient in message.__n8527a891e224136950ff32ca())
             {
@@ -220,7 +220,7 @@ internal abstract class MessageConverter
                         mail.BccAddresses().Add(MailAddress.CreateWithEncoding(recipient.__n4b227777d4dd1fc61c6f884f(), recipient.__n7902699be42c8a8e46fbbb45(), true, encoding));
                         break;
                     case OutlookRecipientType.Cc:
-                        mail.__nef2d127de37b942baad06145().Add(MailAddress.CreateWithEncoding(recipient.__n4b227777d4dd1fc61c6f884f(), recipient.__n7902699be42c8a8e46fbbb45(), true, encoding));
+                        mail.ReplyToAddresses().Add(MailAddress.CreateWithEncoding(recipient.__n4b227777d4dd1fc61c6f884f(), recipient.__n7902699be42c8a8e46fbbb45(), true, encoding));
                         break;
                     case OutlookRecipientType.Bcc:
                         mail.ToAddresses().Add(MailAddress.CreateWithEncoding(recipient.__n4b227777d4dd1fc61c6f884f(), recipient.__n7902699be42c8a8e46fbbb45(), true, encoding));
@@ -242,7 +242,7 @@ internal abstract class MessageConverter
                 // MinValue means the flag carries no reminder date.
                 if (flag.ReminderDate != DateTime.MinValue)
                 {
-                    mail.GetContacts().xc("Reply-By", AddressParser.len(flag.ReminderDate, (StringBuilder)null));
+                    mail.GetContacts().Set("Reply-By", AddressParser.FormatDate(flag.ReminderDate, (StringBuilder)null));
                 }
             }
         }
@@ -270,7 +270,7 @@ internal abstract class MessageConverter
         {
         }
         mail.BodyText = message.__n25fc0e7096fc653718202dc3();
-        mail.__n4e07408562bedb8b60ce05c1().Add(Attachment3.LoadEncoded(message.__n25fc0e7096fc653718202dc3(), encoding, "text/plain"));
+        mail.AlternateViews2().Add(Attachment3.LoadEncoded(message.__n25fc0e7096fc653718202dc3(), encoding, "text/plain"));
     }
 
     protected virtual void ApplyHtmlBody(MailMessage2 mail, OutlookMessage2 message)
@@ -326,9 +326,9 @@ internal abstract class MessageConverter
                 string text = Encoding.ASCII.GetString(RtfTextConverter.ToRtfEscapedBytes(rtf));
                 if (message.HasUnicodeFlag())
                 {
-                    if (mail.__n5feceb66ffc86f38d952786c() != null)
+                    if (mail.MessageEncoding() != null)
                     {
-                        html = RtfTextConverter.TransformTextWithEncoding(text, mail.__n5feceb66ffc86f38d952786c());
+                        html = RtfTextConverter.TransformTextWithEncoding(text, mail.MessageEncoding());
                     }
                     else
                     {
@@ -355,13 +355,13 @@ internal abstract class MessageConverter
             // object entries because ExtractRtfImages runs first.
             for (int i = 0; i < mail.AlternateViews.Count; i++)
             {
-                if (mail.AlternateViews[i].yy().StartsWith(RtfContentIdPrefix))
+                if (mail.AlternateViews[i].GetContentId().StartsWith(RtfContentIdPrefix))
                 {
-                    html = RtfCompression.ReplaceFirst(html, "rtfimage://", "cid:" + mail.AlternateViews[i].yy());
+                    html = RtfCompression.ReplaceFirst(html, "rtfimage://", "cid:" + mail.AlternateViews[i].GetContentId());
                 }
-                else if (mail.AlternateViews[i].yy().StartsWith("obj"))
+                else if (mail.AlternateViews[i].GetContentId().StartsWith("obj"))
                 {
-                    html = RtfCompression.ReplaceFirst(html, "objattph://", "cid:" + mail.AlternateViews[i].yy());
+                    html = RtfCompression.ReplaceFirst(html, "objattph://", "cid:" + mail.AlternateViews[i].GetContentId());
                 }
             }
             mail.SetDisplayName(html);
@@ -430,7 +430,7 @@ internal abstract class MessageConverter
                     contentType.Name = fileName;
                 }
                 ContentEntry linked = new ContentEntry(new MemoryStream(attachment.__n3fdba35f04dc8c462986c992()), contentType);
-                linked.yz(contentId);
+                linked.SetContentId(contentId);
                 mail.AlternateViews2().Add(linked);
                 return;
             }
@@ -441,7 +441,7 @@ internal abstract class MessageConverter
                 // A calendar part without a content id gets an explicit attachment disposition.
                 if (contentId == null && mimeType == "text/calendar")
                 {
-                    part.zf().fbe(new ContentDisposition("Attachment"));
+                    part.zf().SetContentDisposition(new ContentDisposition("Attachment"));
                 }
                 mail.Attachments().Add(part.ToAttachment());
                 return;
@@ -460,15 +460,15 @@ internal abstract class MessageConverter
             }
 
             ContentEntry inline = new ContentEntry(new MemoryStream(attachment.__n3fdba35f04dc8c462986c992()), mimeType);
-            inline.yz(contentId);
+            inline.SetContentId(contentId);
             if (!string.IsNullOrEmpty(fileName))
             {
-                inline.zf().fae.xb("Content-Disposition", string.Format("filename=\"{0}\";", fileName));
+                inline.zf().GetHeaders().Set("Content-Disposition", string.Format("filename=\"{0}\";", fileName));
             }
             mail.AlternateViews2().Add(inline);
             // Only quoted occurrences of the id are rewritten, so substrings of longer values stay
             // unchanged.
-            mail.SetDisplayName(mail.HtmlBody().Replace("\"" + inline.yy() + "\"", "\"cid:" + inline.yy() + "\""));
+            mail.SetDisplayName(mail.HtmlBody().Replace("\"" + inline.GetContentId() + "\"", "\"cid:" + inline.GetContentId() + "\""));
             return;
         }
 
@@ -661,8 +661,8 @@ internal abstract class MessageConverter
                     {
                         entry = new ContentEntry(new MemoryStream(attachment.GetEmbeddedMessage().njp().__n6b86b273ff34fce19d6b804e(ObjectDataIndex).Data()));
                     }
-                    entry.yz("obj" + Guid.NewGuid().ToString("N"));
-                    entry.zb(new ContentType(mimeType));
+                    entry.SetContentId("obj" + Guid.NewGuid().ToString("N"));
+                    entry.SetContentType(new ContentType(mimeType));
                 }
             }
             if (entry != null)
@@ -714,11 +714,11 @@ internal abstract class MessageConverter
             byte[] data = new byte[length];
             Buffer.BlockCopy(rtf, dataStart + 1, data, 0, length);
             ContentEntry entry = new ContentEntry(new MemoryStream(data));
-            entry.zb(new ContentType(RtfImageContentType));
-            entry.yz(RtfContentIdPrefix + uid);
+            entry.SetContentType(new ContentType(RtfImageContentType));
+            entry.SetContentId(RtfContentIdPrefix + uid);
             foreach (ContentEntry existing in mail.AlternateViews)
             {
-                if (existing.yy() == RtfContentIdPrefix + uid)
+                if (existing.GetContentId() == RtfContentIdPrefix + uid)
                 {
                     exists = true;
                     break;

@@ -35,10 +35,10 @@ internal class NodeRecord
         _nodeId = id;
         _store = writer;
         _body = _store.GetFolder(_nodeId);
-        // A node with no data address, no subnodes and no parent is treated as a corrupt file.
+        // A node whose block trailer has no block id, no signature and no CRC was not found, and is treated as a corrupt file.
         if (_body.Metadata.Owner().Value == 0
-            && _body.Metadata().SubnodeCount() == 0
-            && _body.Metadata().ParentId() == 0)
+            && _body.Metadata.SecondIndex() == 0
+            && _body.Metadata.Size() == 0)
             throw new CorruptionException("The file appears to be corrupted.");
         Init();
     }

@@ -256,7 +256,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
                 {
                     part.GetStream().Seek(0L, SeekOrigin.Begin);
                 }
-                CalendarObject calendar = CalendarObject.Parse(part.GetStream());
+                CalendarObject calendar = CalendarObject.Load(part.GetStream());
                 if (calendar != null)
                 {
                     string from = (message.From() != null) ? message.From().Address : string.Empty;

@@ -10,7 +10,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
     private static OutlookMessage2 CreateFromMime(CalendarObject message, ResultOrder format, string addr)
     {
         // Returns null when the calendar has no VEVENT. The caller passes that null straight back.
-        var vevent = (CalendarComponent)message.GetComponent("VEVENT");
+        var vevent = (CalendarComponent)message.GetPropertyGroup("VEVENT");
         if (vevent == null)
         {
             return null;
@@ -26,27 +26,27 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         // This undoes iCalendar text escaping for line breaks, commas and semicolons in the
         // description.
         Body = Body.Replace(@"\N", "\r\n").Replace(@"\,", ",").Replace(@"\;", ";");
-        PropertyList receips = vevent.FindProperties("ATTENDEE");
+        PropertyList receips = vevent.FindPropertyGroup("ATTENDEE");
         // Recipient properties
         string DisplayTo = string.Empty;
         if (receips != null)
             foreach (AttendeeProperty it in receips)
             {
                 string CommonName = string.Empty;
-                TextProperty2 SmtpAddress = it.FindParameter("CN");
+                TextProperty2 SmtpAddress = it.GetParameter("CN");
                 if (SmtpAddress != null)
                 {
-                    CommonName = SmtpAddress.GetText();
+                    CommonName = SmtpAddress.GetValue();
                 }
                 if (!string.IsNullOrEmpty(CommonName))
                 {
-                    string address = it.Value().Replace("mailto:", string.Empty);
+                    string address = it.GetValue().Replace("mailto:", string.Empty);
                     // Each recipient ends with ';'. An attendee with a CN becomes "Name
                     // <address>;", otherwise just "address;".
                     DisplayTo += $"{CommonName} <{address}>;";
                 }
                 else
-                    DisplayTo += $"{it.Value().Replace("mailto:", string.Empty)};";
+                    DisplayTo += $"{it.GetValue().Replace("mailto:", string.Empty)};";
             }
         OutlookMessage2 newmail = new OutlookMessage2(SenderEmailAddress, DisplayTo, Summary, Body, format);
         {
@@ -68,7 +68,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             newmail.SetNamedProperty(ContactKind2.Integer, BitConverter.GetBytes(Sequence), 33281L, PS_APPOINTMENT);
 
             StartDateProperty dtStart = vevent.GetStartDate();
-            PropertyValue startTime = PropertyValue.CreateWithFileTime(ConstantTable.PR_START_DATE, dtStart == null ? default(DateTime) : dtStart.GetDate().UniversalTime());
+            PropertyValue startTime = PropertyValue.CreateWithFileTime(ConstantTable.PR_START_DATE, dtStart == null ? default(DateTime) : dtStart.GetValueRecord().UniversalTime());
             newmail.SetNamedProperty(ContactKind2.SysTime, startTime.Data(), 33293L, PS_APPOINTMENT);
             newmail.SetNamedProperty(ContactKind2.Integer, BitConverter.GetBytes(3L), 33303L, PS_APPOINTMENT);
             newmail.SetNamedProperty(ContactKind2.Boolean, BitConverter.GetBytes(0L), 33301L, PS_APPOINTMENT);
@@ -79,15 +79,15 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             var status = (CalendarStatus)vevent.FindProperty("STATUS");
             if (status != null)
             {
-                if (status.Value() == CalendarStatus.Cancelled.Value())
+                if (status.GetValue() == CalendarStatus.Cancelled.GetValue())
                 {
                     BusyStatus = 0L;
                 }
-                else if (status.Value() == CalendarStatus.Tentative.Value())
+                else if (status.GetValue() == CalendarStatus.Tentative.GetValue())
                 {
                     BusyStatus = 1L;
                 }
-                else if (status.Value() == CalendarStatus.Confirmed.Value())
+                else if (status.GetValue() == CalendarStatus.Confirmed.GetValue())
                 {
                     BusyStatus = 2L;
                 }
@@ -154,7 +154,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             if (stampInfo != null)
             {
                 // The owner-critical-change text is parsed as a DTSTAMP-style date-time.
-                var value = new DateTimeStampProperty(stampInfo.Value());
+                var value = new DateTimeStampProperty(stampInfo.GetValue());
                 Created = value.GetDate().UniversalTime();
             }
             PropertyValue createdTime = PropertyValue.CreateWithFileTime(ConstantTable.PR_CREATION_TIME, Created);
@@ -166,7 +166,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             {
                 // int.Parse throws on a value that is not numeric, which ends the whole
                 // conversion.
-                newmail.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_IMPORTANCE, (long)int.Parse(importanceInfo.Value())));
+                newmail.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_IMPORTANCE, (long)int.Parse(importanceInfo.GetValue())));
             }
             if (format == ResultOrder.Unicode)
             {
@@ -182,7 +182,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             long Allday = 0L;
             TextProperty alldayInfo = (TextProperty)vevent.FindProperty("X-MICROSOFT-CDO-ALLDAYEVENT");
             // Only the exact, case-sensitive text "TRUE" marks the event as all-day.
-            if (alldayInfo != null && alldayInfo.Value() == "TRUE")
+            if (alldayInfo != null && alldayInfo.GetValue() == "TRUE")
             {
                 Allday = 1L;
             }

@@ -9,7 +9,7 @@ internal partial class Priority : CalendarProperty
     {
         // Reads the static Undefined instance, so the static constructor must have assigned it
         // before any instance is created; the value is 0.
-        _priority = Undefined.GetValue();
+        _priority = Undefined.GetLevel();
     }
 
     /// <summary>
@@ -47,7 +47,7 @@ internal partial class Priority : CalendarProperty
     /// Value.
     /// </summary>
     /// <returns></returns>
-    public int GetValue()
+    public int GetLevel()
     {
         return this._priority;
     }
@@ -56,7 +56,7 @@ internal partial class Priority : CalendarProperty
     /// Sets the specified value.
     /// </summary>
     /// <param name="value">The value.</param>
-    public void SetValue(int value)
+    public void SetLevel(int value)
     {
         this._priority = value;
     }
@@ -78,7 +78,7 @@ internal partial class Priority : CalendarProperty
     {
         // Writes the plain integer, so parsing this text again gives back the same value, for
         // example 5 becomes "5".
-        return Convert.ToString(GetValue());
+        return Convert.ToString(GetLevel());
     }
 
     static Priority()

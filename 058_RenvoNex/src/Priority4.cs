@@ -10,9 +10,9 @@ internal partial class Priority4 : CalendarProperty
     /// </summary>
     public Priority4() : base("PRIORITY")
     {
-        // The new instance copies the current value of the shared jhe instance, 0 unless SetValue
+        // The new instance copies the current value of the shared jhe instance, 0 unless SetLevel
         // has changed it. It does not share the object itself.
-        this.jhi = Priority4.jhe.GetValue();
+        this.jhi = Priority4.jhe.GetLevel();
     }
 
     /// <summary>
@@ -48,13 +48,13 @@ internal partial class Priority4 : CalendarProperty
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]
-    public int GetValue()
+    public int GetLevel()
     {
         return jhi;
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]
-    public void SetValue(int value)
+    public void SetLevel(int value)
     {
         {
             jhi = value;
@@ -78,9 +78,9 @@ internal partial class Priority4 : CalendarProperty
 
     protected internal override string GetValue()
     {
-        // Reads through GetValue, so "5" comes out for a stored 5 and negative numbers keep their
+        // Reads through GetLevel, so "5" comes out for a stored 5 and negative numbers keep their
         // sign.
-        return Convert.ToString(GetValue());
+        return Convert.ToString(GetLevel());
     }
     /// <summary>
     /// Builds four shared instances holding 0, 1, 5 and 9 when the type is first used. The

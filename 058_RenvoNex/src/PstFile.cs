@@ -308,7 +308,7 @@ internal class PstFile : IDisposable
       case MailboxRight.Inbox:
         // When table 1579 is absent, the loop is skipped and the method returns null, so the inbox
         // is then treated as not existing.
-        TnefWriter table = this.pstStore.NodeStore().CreatePropertyBuilder(new NodeId(1579U));
+        TnefWriter table = this.pstStore.NodeStore().OpenTable(new NodeId(1579U));
         if (table == null)
           break;
         TnefWriter.BlockReader reader = table.CreateBlockReader();

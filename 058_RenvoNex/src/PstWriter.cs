@@ -407,6 +407,20 @@ internal class PstWriter : IDisposable
         return null;
     }
 
+    /// <summary>
+    /// The table of an existing node, or null when the file has no such node (PstFile reads the
+    /// receive folder table, node 1579, this way).
+    /// </summary>
+    public TnefWriter OpenTable(NodeId nodeId)
+    {
+        if (this.dataStore.GetEntry(nodeId) == null)
+        {
+            return null;
+        }
+
+        return this.CreatePropertyBuilder(nodeId);
+    }
+
     public TnefWriter CreatePropertyBuilder(NodeId nodeId)
     {
         NodeRecord node = new NodeRecord(nodeId, this);

@@ -79,7 +79,7 @@ internal partial class RecurrenceDayRule : RecurrenceRuleBase {
         }
 	}
 
-    internal override DataObject BuildRule() {
+    internal override DataObject CreateRule() {
 		// A nonzero start offset takes priority and produces the offset form; week and day
 		// settings are then ignored.
 		if (this.StartOffset != 0) {

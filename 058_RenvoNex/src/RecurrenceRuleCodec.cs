@@ -184,7 +184,7 @@ internal static class RecurrenceRuleCodec
 
             if (null != occurrences && occurrences.Count != 0)
             {
-                endDate = occurrences.GetAt(occurrences.Count - 1);
+                endDate = occurrences.GetDate(occurrences.Count - 1);
             }
         }
 

@@ -123,7 +123,7 @@ internal class RecurrenceRule : CalendarProperty
                     foreach (RecurrenceDay day in recur.GetFrequency().ByDay)
                         days.Add(day.ToOutlookDay());
 
-                    ((WeeklyRecurrence) outlookRecurrence).DaysOfWeek((OutlookCalendarDay[])days.ToArray(typeof(OutlookCalendarDay)));
+                    ((WeeklyRecurrence) outlookRecurrence).SetCalendarDays((OutlookCalendarDay[])days.ToArray(typeof(OutlookCalendarDay)));
                 }
 
                 break;

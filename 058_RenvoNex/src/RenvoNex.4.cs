@@ -364,9 +364,9 @@ internal class RecurrenceSet
             {
                 // A date produced by several rules is kept once; the check is linear, so merging
                 // many rules grows quadratically.
-                if (!result.Contains(dates.GetAt(num)))
+                if (!result.Contains(dates[num]))
                 {
-                    result.Add(dates.GetAt(num));
+                    result.Add(dates[num]);
                 }
             }
         }
@@ -397,28 +397,28 @@ internal class RecurrenceSet
         }
         for (int index = 0; index < excluded.Count; index++)
         {
-            result.Remove(excluded.GetAt(index));
+            result.Remove(excluded[index]);
         }
         // The list is reused for EXDATEs, which are applied last and so also remove matching
         // RDATEs.
         excluded.Clear();
         for (int index = 0; index < this.RDates().Count; index++)
         {
-            if (!result.Contains(this.RDates().GetAt(index)))
+            if (!result.Contains(this.RDates()[index]))
             {
-                result.Add(this.RDates().GetAt(index));
+                result.Add(this.RDates()[index]);
             }
         }
         for (int index = 0; index < this.ExDates().Count; index++)
         {
-            if (!excluded.Contains(this.ExDates().GetAt(index)))
+            if (!excluded.Contains(this.ExDates()[index]))
             {
-                excluded.Add(this.ExDates().GetAt(index));
+                excluded.Add(this.ExDates()[index]);
             }
         }
         for (int index = 0; index < excluded.Count; index++)
         {
-            result.Remove(excluded.GetAt(index));
+            result.Remove(excluded[index]);
         }
         // Sorting is needed because RDATEs are appended after the rule dates, out of order.
         result.Sort();
@@ -564,7 +564,7 @@ internal class RecurrenceSet
         string str = string.Format("{0}{1}", name, ":");
         for (int num = 0; num < dates.Count; num++)
         {
-            System.DateTime date = dates.GetAt(num);
+            System.DateTime date = dates[num];
             string separator = num + 1 == dates.Count ? "" : ",";
             // Dates are written as local date-times without a zone suffix, so a UTC marker or time
             // zone on the input is lost on output.

@@ -285,14 +285,14 @@ internal abstract class RecurrenceRuleBase
 		}
 		// A null or empty day array leaves the day list empty, and the rule then repeats with no
 		// day filter.
-		if (recurrence.Days() != null)
+		if (recurrence.GetCalendarDays() != null)
 		{
-			if (recurrence.Days().Length > 0)
+			if (recurrence.GetCalendarDays().Length > 0)
 			{
 				int i = 0;
-				while (i < recurrence.Days().Length)
+				while (i < recurrence.GetCalendarDays().Length)
 				{
-					switch (recurrence.Days()[i])
+					switch (recurrence.GetCalendarDays()[i])
 					{
 					case OutlookCalendarDay.Monday:
 						rule.ByDay.Add(RecurrenceDay.Monday);

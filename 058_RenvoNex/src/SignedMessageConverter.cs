@@ -42,7 +42,7 @@ internal class SignedMessageConverter : MessageConverter
     return message;
   }
 
-  public override MessageConverter Clone()
+  public override MessageConverter CreateNew()
   {
     return new SignedMessageConverter();
   }

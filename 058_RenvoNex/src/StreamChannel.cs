@@ -230,7 +230,7 @@ internal partial class StreamChannel : ResourceBase
 		}
 	}
 
-	internal override void SetLimit(int limit)
+	internal override void SetLength(int limit)
 	{
 		if (writer != null)
 		{

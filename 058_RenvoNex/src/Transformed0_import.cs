@@ -642,7 +642,7 @@ internal class ResponseSerializer : DayPatternBase
     /// Returns a WeeklyPattern whose count is copied from dcz() on this instance; each call builds
     /// a new pattern object.
     /// </summary>
-    internal override RecurrenceBase __n5feceb66ffc86f38d952786c()
+    internal override RecurrenceBase Build()
     {
         WeeklyPattern pattern = new WeeklyPattern();
         pattern.SetCount(dcz());

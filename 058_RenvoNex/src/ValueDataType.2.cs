@@ -27,9 +27,9 @@ class ValueDataType : ParameterBase
 	public ValueDataType(string value)
 		: base("VALUE")
 	{
-		// The text goes through CheckQuote before it is stored, and Serialize returns the stored
+		// The text is unquoted before it is stored, and GetValue returns the stored
 		// form unchanged.
-		_value = TextEncoder.CheckQuote(value);
+		_value = ValueEscaper.Unquote(value);
 	}
 
 	protected internal override string GetValue()

@@ -65,7 +65,7 @@ internal partial class WeekStartCalendar : RecurrenceRuleBase
         this.startDay = value;
     }
 
-    internal override DataObject CreateWeekSettings()
+    internal override DataObject CreateRule()
     {
         DailyRecurrencePattern2 pattern = new DailyRecurrencePattern2();
         // A count of -1 is written as 1.

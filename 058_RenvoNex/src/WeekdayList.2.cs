@@ -44,7 +44,7 @@ internal class WeekdayList : RecurrenceBase
         }
     }
 
-    internal override CalendarNode BuildValue()
+    internal override CalendarNode BuildRule()
     {
         WeeklyDaysSpecification data = new WeeklyDaysSpecification();
         // An unset count (-1) is written as 1.

@@ -71,7 +71,7 @@ internal partial class WeeklyPattern : RecurrenceBase
         this.startDay = value;
     }
 
-    internal override CalendarNode BuildTemplate()
+    internal override CalendarNode BuildRule()
     {
         ResponseSerializer result = new ResponseSerializer();
         // A count of -1 becomes 1 in the template; any other count is passed through as is.

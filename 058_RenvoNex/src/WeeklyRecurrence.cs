@@ -22,7 +22,7 @@ internal class WeeklyRecurrence : RecurrenceRuleBase
         calendarDays = value;
     }
 
-    internal override DataObject BuildDaySummary()
+    internal override DataObject CreateRule()
     {
         WeekdayRecord record = new WeekdayRecord();
         // A count of -1 means none is set, so the record gets 1 instead.

@@ -527,8 +527,8 @@ internal class VenueProperty : ParameterBase
         public VenueProperty(string value)
             : base("VVENUE")
         {
-            // The text is encoded once at construction, so GetValue returns it already escaped.
-            this.value = TextEncoder.Encode(value);
+            // Quotes are removed once at construction, so GetValue returns the unquoted text.
+            this.value = ValueEscaper.Unquote(value);
         }
 
         protected internal override string GetValue()
@@ -544,7 +544,7 @@ internal class TypeProperty : ParameterBase
         public TypeProperty(string value)
             : base("TYPE")
         {
-            this.value = TextEncoder.Encode(value);
+            this.value = ValueEscaper.Unquote(value);
         }
 
         protected internal override string GetValue()

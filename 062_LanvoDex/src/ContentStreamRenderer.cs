@@ -14,7 +14,7 @@ using LanvoDex.General.Render.ViewLayer.Entities;
 using LanvoDex.General.Render.ViewLayer.IndependentLayer;
 using LanvoDex.General.Render.Font;
 
-internal class ContentStreamRenderer : IContentRenderer, IDisposable
+internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
 {
     private const double RadiansToDegrees = 57.29577951308232;
 

@@ -137,13 +137,13 @@ internal partial class ImageDecoder {
     internal bool get_HasTransparency() {
         PdfDictionary a = pageDictionary;
         if (a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) != null) {
-            if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfBoolean) && ((PdfBoolean) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).IsTrue())
+            if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfBoolean) && ((PdfBoolean) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).Value)
                 HasTransparency = true;
             if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfString) && ((PdfString) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).get_Text() == LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))
                 HasTransparency = true;
         }
         if (a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) != null) {
-            if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfBoolean) && ((PdfBoolean) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).IsTrue())
+            if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfBoolean) && ((PdfBoolean) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).Value)
                 HasTransparency = true;
             if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfString) && ((PdfString) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).get_Text() == LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))
                 HasTransparency = true;

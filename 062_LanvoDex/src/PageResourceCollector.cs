@@ -48,11 +48,11 @@ internal sealed class PageResourceCollector
                 {
                     if (item.Value is PdfReferenceHolder)
                     {
-                        entries.Add(item.Key.GetValue(), new PdfFontResource(page, (item.Value as PdfReferenceHolder).GetObject()));
+                        entries.Add(item.Key.GetValue(), new TextOperandParser(page, (item.Value as PdfReferenceHolder).GetObject()));
                     }
                     else
                     {
-                        entries.Add(item.Key.GetValue(), new PdfFontResource(page, item.Value));
+                        entries.Add(item.Key.GetValue(), new TextOperandParser(page, item.Value));
                     }
                 }
             }
@@ -82,11 +82,11 @@ internal sealed class PageResourceCollector
         {
             if (item.Value is PdfReferenceHolder)
             {
-                entries.Add(item.Key.GetValue(), new PdfFontResource(page, (item.Value as PdfReferenceHolder).GetObject()));
+                entries.Add(item.Key.GetValue(), new TextOperandParser(page, (item.Value as PdfReferenceHolder).GetObject()));
             }
             else
             {
-                entries.Add(item.Key.GetValue(), new PdfFontResource(page, item.Value));
+                entries.Add(item.Key.GetValue(), new TextOperandParser(page, item.Value));
             }
         }
         return entries;
@@ -121,11 +121,11 @@ internal sealed class PageResourceCollector
         {
             if (item.Value is PdfReferenceHolder)
             {
-                entries.Add(item.Key.GetValue(), new PdfFontResource(page, (item.Value as PdfReferenceHolder).GetObject()));
+                entries.Add(item.Key.GetValue(), new TextOperandParser(page, (item.Value as PdfReferenceHolder).GetObject()));
             }
             else
             {
-                entries.Add(item.Key.GetValue(), new PdfFontResource(page, item.Value));
+                entries.Add(item.Key.GetValue(), new TextOperandParser(page, item.Value));
             }
         }
         return entries;
@@ -167,7 +167,7 @@ internal sealed class PageResourceCollector
             {
                 entry = item.Value as PdfDictionary;
             }
-            entries.Add(item.Key.GetValue(), new ImageXObject(entry, item.Key.GetValue()));
+            entries.Add(item.Key.GetValue(), new ContentHelper(entry, item.Key.GetValue()));
         }
         return entries;
     }
@@ -205,7 +205,7 @@ internal sealed class PageResourceCollector
             {
                 entry = item.Value as PdfDictionary;
             }
-            else if ((item.Value as PdfReferenceHolder).ObjectNumber >= 0)
+            else if ((item.Value as PdfReferenceHolder).GetReference().ObjectNumber >= 0)
             {
                 PdfObject target = (item.Value as PdfReferenceHolder).GetObject();
                 if (target is PdfDictionary)
@@ -217,7 +217,7 @@ internal sealed class PageResourceCollector
                     entry = (target as PdfReferenceHolder).GetObject() as PdfDictionary;
                 }
             }
-            entries.Add(item.Key.GetValue(), new ImageXObject(entry, item.Key.GetValue()));
+            entries.Add(item.Key.GetValue(), new ContentHelper(entry, item.Key.GetValue()));
         }
         return entries;
     }
@@ -264,14 +264,14 @@ internal sealed class PageResourceCollector
             {
                 entry = (target as PdfReferenceHolder).GetObject() as PdfDictionary;
             }
-            entries.Add(item.Key.GetValue(), new ImageXObject(entry, item.Key.GetValue()));
+            entries.Add(item.Key.GetValue(), new ContentHelper(entry, item.Key.GetValue()));
         }
         return entries;
     }
 
-    public PdfResourceMap CollectResources(PdfPageBase page)
+    public ResourceDictionary2 CollectResources(PdfPageBase page)
     {
-        PdfResourceMap map = new PdfResourceMap();
+        ResourceDictionary2 map = new ResourceDictionary2();
         PdfDictionary resources = page.GetResources();
         PdfArray array = page.GetOrCreateArray();
         map = MergeEntries(map, CollectDirectEntry(resources, page));
@@ -281,7 +281,7 @@ internal sealed class PageResourceCollector
         map = MergeEntries(map, CollectExtGStateEntries(resources));
         if (array != null)
         {
-            map.SetEntry(PdfNamedAction.DecryptString("", 10), array);
+            map.SetItem(PdfNamedAction.DecryptString("", 10), array);
         }
         List<PdfDictionary> visited = new List<PdfDictionary>();
         while (resources != null && resources.ContainsKey(PdfNamedAction.DecryptString("", 10)))
@@ -332,11 +332,11 @@ internal sealed class PageResourceCollector
         return map;
     }
 
-    internal static PdfResourceMap MergeEntries(PdfResourceMap map, Dictionary<string, object> entries)
+    internal static ResourceDictionary2 MergeEntries(ResourceDictionary2 map, Dictionary<string, object> entries)
     {
         foreach (KeyValuePair<string, object> entry in entries)
         {
-            map.SetEntry(entry.Key, entry.Value);
+            map.SetItem(entry.Key, entry.Value);
         }
         return map;
     }

@@ -162,6 +162,8 @@ internal class XmpPagedTextSchema : XmpSchema
 
 #region Shapes
 
+#if LANVODEX_062_ROW_COPY
+// 062's copy of the element group's row class; the compiled copy is 015 RowCollection (same members in the same order; alias in RenamedTypes.C.cs).
 /// <summary>
 /// An shape object used internally by primitive layout.
 /// </summary>
@@ -354,6 +356,7 @@ internal partial class PointList : ContentNode2
         unsetY = -1;
     }
 }
+#endif
 #endregion
 
 #region ColorTransform

@@ -34,6 +34,8 @@ namespace WelriTec
 
 		private WelriTec.Formatting.ParagraphFormat m_defParaFormat;
 
+		private readonly WelriTec.Formatting.ViewSetup m_viewSetup = new WelriTec.Formatting.ViewSetup();
+
 		public Document()
 			: base(null)
 		{
@@ -114,6 +116,14 @@ namespace WelriTec
 		internal SettingsModel Settings
 		{
 			get { return m_settings; }
+		}
+
+		/// <summary>
+		/// How the document is shown when opened (view type, zoom).
+		/// </summary>
+		public WelriTec.Formatting.ViewSetup ViewSetup
+		{
+			get { return m_viewSetup; }
 		}
 
 		/// <summary>
@@ -424,6 +434,14 @@ namespace WelriTec
 					index = text.IndexOf(given, isWord ? end : index + 1, comparison);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Saves the text of the document (GetText) in the given encoding.
+		/// </summary>
+		public void SaveToTxt(string fileName, Encoding encoding)
+		{
+			File.WriteAllText(fileName, GetText(), encoding);
 		}
 
 		/// <summary>

@@ -146,6 +146,20 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
+		/// The section the paragraph belongs to, through its owners (cells, tables, headers and footers and their
+		/// holder); null when it is in none.
+		/// </summary>
+		public Section GetOwnerSection()
+		{
+			OwnerHolder owner = OwnerBase;
+			while (owner != null && !(owner is Section))
+			{
+				owner = owner.OwnerBase;
+			}
+			return (Section)owner;
+		}
+
+		/// <summary>
 		/// Whether the paragraph stands in a table cell.
 		/// </summary>
 		public bool IsInCell
@@ -218,15 +232,15 @@ namespace WelriTec.Documents
 			{
 				case FieldType.FieldFormTextInput:
 					field = new TextFormField(Document);
-					((FormField)field).Name = fieldName;
+					((WelriTec.Fields.FormField)field).Name = fieldName;
 					break;
 				case FieldType.FieldFormCheckBox:
 					field = new CheckBoxFormField(Document);
-					((FormField)field).Name = fieldName;
+					((WelriTec.Fields.FormField)field).Name = fieldName;
 					break;
 				case FieldType.FieldFormDropDown:
 					field = new DropDownFormField(Document);
-					((FormField)field).Name = fieldName;
+					((WelriTec.Fields.FormField)field).Name = fieldName;
 					break;
 				case FieldType.FieldMergeField:
 					field = new MergeField(Document);

@@ -28,6 +28,35 @@ namespace WelriTec.Documents
 			get { return m_isBuiltIn; }
 		}
 
+		private WelriTec.Formatting.ListFormat m_listFormat;
+
+		/// <summary>
+		/// The list the paragraphs of this style belong to.
+		/// </summary>
+		public WelriTec.Formatting.ListFormat ListFormat
+		{
+			get
+			{
+				if (m_listFormat == null)
+				{
+					m_listFormat = new WelriTec.Formatting.ListFormat(Document);
+					m_listFormat.SetOwner(this);
+				}
+				return m_listFormat;
+			}
+		}
+
+		protected override object CloneImpl()
+		{
+			ParagraphStyle clone = (ParagraphStyle)base.CloneImpl();
+			clone.m_listFormat = null;
+			if (m_listFormat != null)
+			{
+				clone.ListFormat.ImportContainer(m_listFormat);
+			}
+			return clone;
+		}
+
 		public override StyleType GetStyleType()
 		{
 			return StyleType.ParagraphStyle;

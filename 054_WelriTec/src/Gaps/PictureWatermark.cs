@@ -26,10 +26,40 @@ namespace WelriTec
 		{
 		}
 
+		private WelriTec.Fields.DocPicture m_wordPicture;
+
 		public Image Picture
 		{
 			get { return m_picture; }
-			set { m_picture = value; }
+			set
+			{
+				m_picture = value;
+				if (m_wordPicture != null && value != null)
+				{
+					m_wordPicture.LoadImage(value);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The picture object the watermark is written and laid out as (size, scale, position); made from Picture
+		/// when first asked for.
+		/// </summary>
+		internal WelriTec.Fields.DocPicture WordPicture
+		{
+			get
+			{
+				if (m_wordPicture == null)
+				{
+					m_wordPicture = new WelriTec.Fields.DocPicture(Document);
+					if (m_picture != null)
+					{
+						m_wordPicture.LoadImage(m_picture);
+					}
+				}
+				return m_wordPicture;
+			}
+			set { m_wordPicture = value; }
 		}
 
 		/// <summary>

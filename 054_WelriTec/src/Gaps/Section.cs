@@ -83,6 +83,33 @@ namespace WelriTec
 			}
 		}
 
+		private SectionBreakType m_breakCode = SectionBreakType.NewPage;
+
+		/// <summary>
+		/// How the section starts: on a new page (the default), odd or even page, new column or without a break.
+		/// </summary>
+		public SectionBreakType BreakCode
+		{
+			get { return m_breakCode; }
+			set { m_breakCode = value; }
+		}
+
+		/// <summary>
+		/// Appends an empty table to the section's body; with <paramref name="showBorder" /> its borders are single lines.
+		/// </summary>
+		public Table AddTable(bool showBorder)
+		{
+			Table table = new Table(Document);
+			if (showBorder)
+			{
+				table.TableFormat.Borders.BorderType = BorderStyle.Single;
+				table.TableFormat.Borders.Horizontal.BorderType = BorderStyle.Single;
+				table.TableFormat.Borders.Vertical.BorderType = BorderStyle.Single;
+			}
+			Body.ChildObjects.Add(table);
+			return table;
+		}
+
 		/// <summary>
 		/// The paragraphs of the section's body.
 		/// </summary>

@@ -70,13 +70,39 @@ namespace WelriTec
 			get { return Owner as Body; }
 		}
 
+		private int m_defaultColumnsNumber;
+
+		private float m_defaultRowHeight;
+
 		/// <summary>
-		/// Appends a row with as many cells as the last row has (one if the table is empty).
+		/// The number of cells AddRow gives the first row of an empty table.
+		/// </summary>
+		public int DefaultColumnsNumber
+		{
+			get { return m_defaultColumnsNumber; }
+			set { m_defaultColumnsNumber = value; }
+		}
+
+		/// <summary>
+		/// The height in points AddRow gives a new row; 0 leaves the row's height automatic.
+		/// </summary>
+		public float DefaultRowHeight
+		{
+			get { return m_defaultRowHeight; }
+			set { m_defaultRowHeight = value; }
+		}
+
+		/// <summary>
+		/// Appends a row with as many cells as the last row has (DefaultColumnsNumber, at least one, if the table is empty).
 		/// </summary>
 		public TableRow AddRow()
 		{
-			int cellCount = LastRow != null ? LastRow.Cells.Count : 1;
+			int cellCount = LastRow != null ? LastRow.Cells.Count : System.Math.Max(1, m_defaultColumnsNumber);
 			TableRow row = new TableRow(Document);
+			if (m_defaultRowHeight > 0)
+			{
+				row.Height = m_defaultRowHeight;
+			}
 			Rows.Add(row);
 			for (int i = 0; i < cellCount; i++)
 			{
@@ -99,6 +125,19 @@ namespace WelriTec
 				{
 					row.AddCell();
 				}
+			}
+		}
+
+		/// <summary>
+		/// Merges the cells <paramref name="startCellIndex" /> to <paramref name="endCellIndex" /> of a row into one:
+		/// the first starts the merge, the others continue it.
+		/// </summary>
+		public void ApplyHorizontalMerge(int rowIndex, int startCellIndex, int endCellIndex)
+		{
+			TableRow row = Rows[rowIndex];
+			for (int i = startCellIndex; i <= endCellIndex; i++)
+			{
+				row.Cells[i].CellFormat.HorizontalMerge = i == startCellIndex ? CellMerge.Start : CellMerge.Continue;
 			}
 		}
 

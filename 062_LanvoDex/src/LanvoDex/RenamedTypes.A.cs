@@ -44,3 +44,6 @@ global using PdfStreamWriter = global::PdfContentWriter;
 // CompressStream, DecompressText, Decompress): Ascii85Encoder implements it under that name (`CompressionType sprἦ.Level`),
 // and ContentStream/Pdf3DStream's GetDecoder/GetFilter return PdfStreamCompressor (: ICompressor) as sprἦ.
 global using sprἦ = global::ICompressor;
+// 062's PageContentSink is the cross table: PdfPageBase's field PageContent is set from the ctor's PdfDocumentWriter2 (= PdfCrossTable)
+// crossTable and resolves through ResolveObject; PdfPageWidget(document, PageContentSink crossTable, dict); PageContentSink.Dereference.
+global using PageContentSink = global::PdfCrossTable;

@@ -57,12 +57,29 @@ global using ElementGroup2 = global::ContentNode2;
 // uncompiled ActionTextLayout files use AnnotationPath for an annotation appearance path.)
 global using AnnotationPath = global::ContentNode2;
 // The image element of the element group (image, place, index; same members in the same order):
-// 015 PageElementBox and 015 LayoutItem2; TextFlowLayout builds LayoutItem2.
+// 015 PageElementBox, 015 LayoutElementGroup and 015 LayoutItem2; TextFlowLayout builds LayoutItem2.
 global using PageElementBox = global::LayoutItem2;
+global using LayoutElementGroup = global::LayoutItem2;
 // The list group of the element group family (a ContentNode2 that merges runs on one line, gaps,
 // row height, alignment; same members in the same order): 015 ElementList3 (not compiled), 015
-// ElementGroup3 and 062 ElementList2. The element group files name it ElementList3.
+// ElementGroup3 (kept), 062 ElementList2 and 062 BlockElement. The element group files name it
+// ElementList3.
 global using ElementList3 = global::ElementGroup3;
+global using ElementList2 = global::ElementGroup3;
+global using BlockElement = global::ElementGroup3;
 // The text run sequence (primary and secondary parts of a line of runs): 024 StyledTextRun, 062
 // TextRunSequence (kept; on the element group's row class PointList).
 global using StyledTextRun = global::TextRunSequence;
+// The element group's row class (same members in the same order): 015 RowCollection (kept), 062
+// PointList, 015 PolylinePath, 015 PointPath, 062 PointCollection. (015 ShapePath/LineShape and 024's
+// chart and vector-path files use the names PointList/PointCollection/PointPath for point lists of
+// other kinds, held by no compiled file.)
+global using PointList = global::RowCollection;
+global using PolylinePath = global::RowCollection;
+global using PointPath = global::RowCollection;
+global using PointCollection = global::RowCollection;
+// The text run sequence (same members in the same order): 062 TextRunSequence (kept), 015
+// CompositeTextRun, 015 ScriptGroup, 062 ScriptRun.
+global using CompositeTextRun = global::TextRunSequence;
+global using ScriptGroup = global::TextRunSequence;
+global using ScriptRun = global::TextRunSequence;

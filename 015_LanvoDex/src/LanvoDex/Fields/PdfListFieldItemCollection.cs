@@ -135,12 +135,12 @@ namespace LanvoDex.Fields
 		#region Methods.Private
 		private int AddItem(PdfListFieldItem item)
 		{
-			m_items.Add((item as IProvider2).Content);
+			m_items.Add((item as IProvider2).Content());
 			return List.Add(item);
 		}
 		private void InsertItem(int index, PdfListFieldItem item)
 		{
-			m_items.Insert(index, (item as IProvider2).Content);
+			m_items.Insert(index, (item as IProvider2).Content());
 			List.Insert(index, item);
 		}
 		private void DoRemoveAt(int index)
@@ -157,9 +157,9 @@ namespace LanvoDex.Fields
 		#endregion
 
 		#region Properties.Protected.Explicit
-		IEnabledState IProvider2.Content
+		IEnabledState IProvider2.Content()
 		{
-			get { return m_items; }
+			return m_items;
 		}
 		#endregion
 

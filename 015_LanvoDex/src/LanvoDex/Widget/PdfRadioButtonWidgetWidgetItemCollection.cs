@@ -10,7 +10,7 @@ namespace LanvoDex.Widget
         }
         internal Int32 IndexOfItem(PdfRadioButtonWidgetItem item)
         {
-            return FindItemIndex(item);
+            return base.IndexOfItem(item);
         }
         internal void AddItem(PdfRadioButtonWidgetItem item)
         {

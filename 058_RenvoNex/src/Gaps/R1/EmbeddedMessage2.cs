@@ -8,7 +8,7 @@ using System.IO;
 /// OutlookAttachment, TnefMessage and PstStore fill it; OutlookMessage2 writes it back into the
 /// attachment's "__substg1.0_3701000D" storage.
 /// </summary>
-internal class EmbeddedMessage2 : PropertyValue
+internal class EmbeddedMessage2 : PropertyValue, IRangeCursor
 {
     private readonly LongKeyDictionary properties = new LongKeyDictionary();
     private DocumentFormat format = DocumentFormat.None;
@@ -151,5 +151,70 @@ internal class EmbeddedMessage2 : PropertyValue
         result.Write(bytes, 0, 24);
         result.Write(bytes, 32, bytes.Length - 32);
         return result;
+    }
+
+    // IRangeCursor: KeyedSegment loads the entries of the object's storage into it through the entry
+    // handlers. Property values land in the entries by tag or key (KeyedLabel gives "\x01Ole",
+    // "\x01CompObj", "CONTENTS" and "MailStream" the keys 1 to 4, which OutlookAttachment and
+    // MessageConverter read back), as CodePageStore keeps them. The property stream, recipient,
+    // attachment and named-property storages of an embedded message are not kept apart: the storage
+    // is kept whole in the data its format handler serializes, and OutlookMessage2.FromStream reads
+    // the message from there.
+    LongKeyDictionary IRangeCursor.Entries
+    {
+        get { return properties; }
+    }
+
+    LongKeyDictionary IRangeCursor.GetEntries()
+    {
+        return properties;
+    }
+
+    void IRangeCursor.Write(PropertyValue value, long flags, long tag)
+    {
+        properties.Put(tag, value);
+    }
+
+    void IRangeCursor.MoveTo(PropertyValue value, long flags, long tag)
+    {
+        properties.Put(tag, value);
+    }
+
+    void IRangeCursor.Rewind(PropertyValue value, long flags, long tag)
+    {
+        properties.Put(tag, value);
+    }
+
+    void IRangeCursor.Write(OutlookAttachment attachment, long flags, long tag)
+    {
+    }
+
+    void IRangeCursor.Write(OutlookRecipient recipient, long flags, long tag)
+    {
+    }
+
+    void IRangeCursor.Write(VersionedPropertyStore store, long flags, long tag)
+    {
+    }
+
+    void IRangeCursor.MoveTo(VersionedPropertyStore store, long flags, long tag)
+    {
+    }
+
+    void IRangeCursor.Write(long value, long flags, long tag)
+    {
+    }
+
+    void IRangeCursor.MoveTo(long value, long flags, long tag)
+    {
+    }
+
+    void IRangeCursor.Write(NamedPropertyStore store)
+    {
+    }
+
+    IRemoteEntity ILookupService.Lookup(string key)
+    {
+        return GetEntry(key);
     }
 }

@@ -12,6 +12,19 @@ internal class ContentEntry : MimeEntity2
 	{
 	}
 
+	// The resource's bytes with or without its media type (MessageConverter: the RTF images and OLE objects of a .msg body).
+	internal ContentEntry(System.IO.Stream stream) : base(stream)
+	{
+	}
+
+	internal ContentEntry(System.IO.Stream stream, string mediaType) : base(stream, mediaType)
+	{
+	}
+
+	internal ContentEntry(System.IO.Stream stream, RenvoNex.ContentType contentType) : base(stream, contentType)
+	{
+	}
+
 	/// <summary>
 	/// The Content-Location the resource is known by in the HTML, or null.
 	/// </summary>

@@ -139,3 +139,9 @@ global using IValueProperty = IPostalCode;
 global using StartDateProperty = DtStartProperty;
 // The iCalendar DURATION value: MeetingInvitation and the TRIGGER/DURATION properties of another rendering name TimeSpanValue DurationValue.
 global using DurationValue = TimeSpanValue;
+// The message class under another rendering's name: EmailMessage (spr.cs, Imap.cs, zz_InternalAPI6, EntryCollection.2) is
+// MailMessage2 (the same class header; EmailMessage_.cs stays out, RenvoNex.R2.props).
+global using EmailMessage = MailMessage2;
+// The iCalendar value helper (quote/unquote, escape/unescape, text of a value): ActionDisplayValue, Essentials and the
+// other calendar classes of that rendering name ValueEscaper FieldCodec (Unquote/Escape/Unescape, the same members).
+global using FieldCodec = ValueEscaper;

@@ -25,8 +25,9 @@ namespace RenvoNex.Outlook
             foreach (VTimeZone current in definition.GetRules())
             {
                 // Only the first rule whose kind is Effective is kept; if none matches, Rule stays
-                // null and HasEffectiveTimeZone is false.
-                if (current.ZoneKind == Permissions2.Effective)
+                // null and HasEffectiveTimeZone is false. ZoneKind is the TZRULE wFlags word, and the effective
+                // rule's flag is 0x0002 (TZRULE_FLAG_EFFECTIVE_TZREG), the value Permissions2 names Write.
+                if (current.ZoneKind == Permissions2.Write)
                 {
                     this.rule = current;
                     break;

@@ -101,7 +101,7 @@ internal partial class PdfCrossTable
         AddEntry(offset, reference);
     }
 
-    public void AddObjectStreamEntry(PdfCompressedObjectStream objectStream, OptionalContentMembership reference)
+    public void AddObjectStreamEntry(PdfFileWriter objectStream, OptionalContentMembership reference)
     {
         AddPackedEntry(objectStream, reference);
     }

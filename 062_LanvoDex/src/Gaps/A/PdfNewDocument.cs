@@ -51,6 +51,27 @@ namespace LanvoDex
             }
         }
 
+        private static readonly FontTableCache cache = new FontTableCache();
+
+        /// <summary>
+        /// The fonts' table offsets found so far, shared by the documents (the TrueType readers look a font's
+        /// table offset up here before scanning the font file again, when PdfDocument.EnableFontCache is set).
+        /// </summary>
+        internal static FontTableCache Cache
+        {
+            get { return cache; }
+        }
+
+        internal sealed class FontTableCache
+        {
+            private readonly Dictionary<System.Drawing.Font, int> fontOffsets = new Dictionary<System.Drawing.Font, int>();
+
+            internal Dictionary<System.Drawing.Font, int> GetFontOffsets()
+            {
+                return fontOffsets;
+            }
+        }
+
         public PdfNewDocument()
             : this(PdfConformanceLevel.None)
         {

@@ -3,6 +3,7 @@
 internal static partial class PdfOperators
 {
     public const string EndText = "ET";
+    public const string EndMarkedContent = "EMC";
     public const string TextLeading = "TL";
     public const string TextRise = "Ts";
     public const string ConcatMatrix = "cm";

@@ -38,3 +38,13 @@ internal partial class PdfDictionary
     internal void AddEndSaveHandler(ChangeHandler handler) { EndSave += handler; }
     internal void AddChangeHandler(ChangeHandler handler) { BeginSave += handler; }
 }
+
+// 062 PdfCatalog ends its constructor with base.SetWrapper(this) where its copies call MarkClean(this) (015
+// DocumentCatalog), OnPersisted(this) / SetOwner(this) (024 catalogs): the dictionary as read is unchanged.
+internal partial class PdfDictionary
+{
+    internal void SetWrapper(object owner)
+    {
+        FreezeChanges(owner);
+    }
+}

@@ -174,6 +174,24 @@ namespace LanvoDex.Widget
             this.BeginSave();
         }
 
+        /// <summary>
+        /// Sets the field's value from imported form data (FDF / XFDF / XML: PdfFormWidget.ImportData): the value
+        /// entry (/V) as text; the check box, radio button and choice fields select by the value instead.
+        /// </summary>
+        internal virtual void SetValue(string value)
+        {
+            if (value == null)
+            {
+                throw new ArgumentNullException("value");
+            }
+            if (this.ReadOnly)
+            {
+                return;
+            }
+            this.Dictionary.SetString("V", value);
+            this.changed = true;
+        }
+
         /// <summary>A copy of the field for another page (the field collection's import of a loaded field).</summary>
         internal PdfFieldWidget Clone(PdfPageBase page)
         {

@@ -1,3 +1,4 @@
+using System.Drawing;
 // The names the element groups (ContentNode2, ItemProcessor, TextFlowLayout) use for the row's element
 // at a flat index: the row's indexer.
 internal partial class RowCollection
@@ -10,5 +11,42 @@ internal partial class RowCollection
     internal LayoutElement FlatItemAt(int index)
     {
         return this[index];
+    }
+
+    // The names of the row's other copies (062 PointList, 015 PolylinePath, 062 PointCollection; joined
+    // in RenamedTypes.C.cs) that their subclasses (the text run sequences) call.
+    internal ItemLocation GetGroup(int index)
+    {
+        return GetLine(index);
+    }
+
+    internal LayoutElement GetItemAt(int index)
+    {
+        return this[index];
+    }
+
+    internal int PointCount()
+    {
+        return FlatCount();
+    }
+
+    internal int GetPointCount()
+    {
+        return FlatCount();
+    }
+
+    internal int GetSafeCount
+    {
+        get { return Count3(); }
+    }
+
+    internal void Translate(PointF offset)
+    {
+        Offset(offset);
+    }
+
+    internal System.Drawing.RectangleF GetBounds()
+    {
+        return Bounds4();
     }
 }

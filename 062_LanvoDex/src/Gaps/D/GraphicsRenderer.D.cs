@@ -188,6 +188,8 @@ internal partial class GraphicsRenderer
     // The Tf operator (SetTextRiseOperand) keeps the font size in charSpacing and the text matrices scale by it
     // (062 PageContentRenderer FontSize()); wordSpacing is 062's HorizontalScale().
     internal float GetCharSpacing() { return charSpacing; }
+    // The Tf size the font parser scales glyph widths by (TextOperandParser: width * size / 1000).
+    internal float GetCurrentFontSize() { return charSpacing; }
     internal void SetCharSpacing(float value) { charSpacing = value; }
     internal float GetWordSpacing() { return wordSpacing; }
     internal void SetWordSpacing(float value) { wordSpacing = value; }

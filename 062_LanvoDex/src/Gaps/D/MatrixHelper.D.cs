@@ -49,4 +49,21 @@ internal partial class MatrixHelper
     {
         return XyzToRgb(xyz);
     }
+
+    // An image drawn at the fill colour's alpha (ContentHelper: images under a fill opacity below 1): the
+    // pixels' alpha scaled by the given factor, into a new 32-bit ARGB bitmap.
+    internal static System.Drawing.Image ApplyAlpha(System.Drawing.Bitmap image, float alpha)
+    {
+        System.Drawing.Bitmap result = new System.Drawing.Bitmap(image.Width, image.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+        result.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+        using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(result))
+        using (System.Drawing.Imaging.ImageAttributes attributes = new System.Drawing.Imaging.ImageAttributes())
+        {
+            System.Drawing.Imaging.ColorMatrix matrix = new System.Drawing.Imaging.ColorMatrix();
+            matrix.Matrix33 = alpha;
+            attributes.SetColorMatrix(matrix);
+            graphics.DrawImage(image, new System.Drawing.Rectangle(0, 0, image.Width, image.Height), 0, 0, image.Width, image.Height, System.Drawing.GraphicsUnit.Pixel, attributes);
+        }
+        return result;
+    }
 }

@@ -4,7 +4,7 @@ using LanvoDex.Fields;
 using LanvoDex.Graphics;
 namespace LanvoDex.Widget
 {    
-    public class PdfCheckBoxWidgetFieldWidget : PdfStateFieldWidget
+    public partial class PdfCheckBoxWidgetFieldWidget : PdfStateFieldWidget
     {
         private const string PdfHeadField = "4";
         public bool Checked

@@ -6,7 +6,7 @@ using LanvoDex.Exporting.XML;
 
 namespace LanvoDex.Widget
 {
-    public class PdfChoiceWidgetFieldWidget : PdfStyledFieldWidget
+    public partial class PdfChoiceWidgetFieldWidget : PdfStyledFieldWidget
     {
         #region public method
 

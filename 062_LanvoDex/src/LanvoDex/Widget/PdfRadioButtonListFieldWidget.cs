@@ -9,7 +9,7 @@ namespace LanvoDex.Widget
     /// <summary>
     /// Represents a list of radio buttons.
     /// </summary>
-    public class PdfRadioButtonListFieldWidget : PdfStateFieldWidget
+    public partial class PdfRadioButtonListFieldWidget : PdfStateFieldWidget
     {
         #region Properties
 

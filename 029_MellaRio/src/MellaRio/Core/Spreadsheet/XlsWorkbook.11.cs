@@ -9,6 +9,10 @@ using MellaRio.Core.Spreadsheet.Shapes;
 namespace MellaRio.Core.Spreadsheet {
     public partial class XlsWorkbook : XlsObject, IWorkbook
     {
+        // Gives the shapes of a sheet that a save step works over (GetSheetShapes: the drawing shapes,
+        // GetHeaderFooterShapes: the header/footer pictures).
+        internal delegate ShapeCollectionBase SaveOperation(ITabSheet sheet);
+
         #region Methods
 
         private SerializationContext BuildShapeIndex(SaveOperation operation, out bool hasUnnumberedShapes)
@@ -130,7 +134,7 @@ namespace MellaRio.Core.Spreadsheet {
                     XlsWorksheetBase xlsWorksheetBase = worksheets[j] as XlsWorksheetBase;
                     if (xlsWorksheetBase != null && xlsWorksheetBase.Type == type)
                     {
-                        yield return operation(xlsWorksheetBase);
+                        yield return operation((ITabSheet)xlsWorksheetBase);
                     }
                 }
             }

@@ -281,7 +281,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.mAddInUdfs = new AddInFunctionsCollection(this.ReservedHandle as ExcelObjectFactory, this);
 			this.fCalcProp = new ExternBookCollectionView(this.ReservedHandle as ExcelObjectFactory, this);
 			this.mExtFormats = new RecordWrapper(this.ReservedHandle as ExcelObjectFactory, this);
-			this.mShapeData = new XlsWorkbookShapeData(this.ReservedHandle, this, new XlsWorkbook.SaveOperation(this.GetShapeIdOffset));
+			this.mShapeData = new XlsWorkbookShapeData(this.ReservedHandle, this, new XlsWorkbook.SaveOperation(this.GetSheetShapes));
 			this.fDocumentSummary = new CustomDocumentProperties(this.ReservedHandle, this);
 			this.fUserInfo = new BuiltInDocumentProperties((ExcelObjectFactory)this.ReservedHandle, this);
 			this.fUserInfo[BuiltInPropertyType.Author].Text = Environment.UserName;
@@ -290,7 +290,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.mRecords = new List<BoundSheet2>();
 			this.mCellValueWriters = new List<IRefreshable>();
 			this.mExtendedFormats = new List<ExtendedFormatRecord>();
-			this.mSecondaryShapeData = new XlsWorkbookShapeData(this.AppImplementation, this, new XlsWorkbook.SaveOperation(this.RenumberShapes));
+			this.mSecondaryShapeData = new XlsWorkbookShapeData(this.AppImplementation, this, new XlsWorkbook.SaveOperation(this.GetHeaderFooterShapes));
 			this.mWorkBookGroup = new XlsWorksheetCollection(this.AppImplementation, this);
 			this.WindowOne.SetFlags((ushort)0xffff);
 		}

@@ -275,6 +275,18 @@ namespace MellaRio.Core.Spreadsheet
 
         #endregion
 
+        #region Rows
+
+        // A ROW record read from the sheet's BIFF stream: its row storage takes the height, options and format
+        // (and the column bounds when withBounds), as the cell table's own reader does.
+        internal void ApplyRowRecord(RowRecord row, bool withBounds)
+        {
+            RecordTableWriter storage = CellRecords.Table.GetOrCreate(row.GetRowIndex(), DefaultPrintRowHeight, true, ParentWorkbook.Version);
+            storage.LoadRowInfo(row, withBounds);
+        }
+
+        #endregion
+
         #region Output
 
         public void SaveToHtml(Stream stream)

@@ -1,11 +1,11 @@
 // Class held by no folder: the worksheet of the spreadsheet object model (MellaRio.Worksheet derives from it;
 // ExcelObjectFactory makes it with the two constructors below). Written so far: the constructors, the
-// page setup, protection defaults, name and default sizes, and the BIFF substream read and written as its
-// records, the cell table (CellRecords, new cell records, cell formats, the used range, the cell values),
-// the cell objects (Range, InnerGetCell), InsertDataTable, InsertArray, column widths, row heights and autofit, and the
-// sheet as the cell storages see it (IInternalWorksheet). Still to be written from the callers: the sheet
-// view (WindowTwo, panes), PageSetup (IPageSetup), names, comments, shapes, the other IWorksheet members,
-// and the formula reference updates over the cells.
+// page setup, protection defaults, default sizes (name and position are XlsWorksheetBase's), and the BIFF substream
+// read and written as its records, the cell table (CellRecords, new cell records, cell formats, the used range,
+// the cell values), the cell objects (Range, InnerGetCell), InsertDataTable, InsertArray, column widths, row heights
+// and autofit, the sheet as the cell storages see it (IInternalWorksheet), and in XlsWorksheet.2.cs the sheet as
+// IWorksheet. Still to be written from the callers: the BIFF sheet view (WindowTwo, panes), comments, shapes and
+// the other object collections, and the formulas' sheet-reference marking and renumbering over the cells.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -718,19 +718,21 @@ namespace MellaRio.Core.Spreadsheet
             records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.EOF));
         }
 
+        // The cell formulas of this sheet (index iCurIndex) that refer to sourceRect on sheet iSourceIndex are pointed
+        // at destRect on sheet iDestIndex: the cell table walks its rows (its parameters are the same five, in order).
         public override void UpdateFormula(int iCurIndex, int iSourceIndex, Rectangle sourceRect, int iDestIndex, Rectangle destRect)
         {
-            throw new NotImplementedException("XlsWorksheet.UpdateFormula: the cell table is not written yet.");
+            CellRecords.Table.UpdateReferences(iCurIndex, iSourceIndex, sourceRect, iDestIndex, destRect);
         }
 
         public override void MarkUsedReferences(bool[] usedItems)
         {
-            throw new NotImplementedException("XlsWorksheet.MarkUsedReferences: the cell table is not written yet.");
+            throw new NotImplementedException("XlsWorksheet.MarkUsedReferences: the cell table has no walk of its formulas' sheet references yet.");
         }
 
         public override void UpdateReferenceIndexes(int[] arrUpdatedIndexes)
         {
-            throw new NotImplementedException("XlsWorksheet.UpdateReferenceIndexes: the cell table is not written yet.");
+            throw new NotImplementedException("XlsWorksheet.UpdateReferenceIndexes: the cell table has no walk of its formulas' sheet references yet.");
         }
     }
 }

@@ -38,7 +38,11 @@ namespace RenvoNex.Implementation.Parsing.Outlook.Message
         PT_MV_STRING8 = (0x1000 + PT_STRING8),//0x101E
         PT_MV_SYSTIME = (0x1000 + PT_SYSTIME),//0x1040
         PT_MV_CLSID = (0x1000 + PT_CLSID),//0x1048
-        PT_MV_BINARY = (0x1000 + PT_BINARY)//0x1102
+        PT_MV_BINARY = (0x1000 + PT_BINARY),//0x1102
+        /// <summary>
+        /// The multi-valued flag itself (MV_FLAG 0x1000), which OutlookProperty.IsMultiValued tests.
+        /// </summary>
+        Multivalue = 0x1000
     }
 
     [Flags]

@@ -1,0 +1,32 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+
+/// <summary>
+/// The image XObject decoder under the names 024 ContentHelper calls it by; 062 ImageXObject, the same
+/// painter's other copy, calls the same members RenderImage, HasTransparency, Gamma/Scale (the pixel width
+/// and height) and IsEnabled at the same places.
+/// </summary>
+internal partial class ImageDecoder
+{
+    internal Image GetImage() { return RenderImage(); }
+
+    // The image is a stencil mask drawn in the fill colour.
+    internal bool IsImageMask() { return get_HasTransparency(); }
+
+    internal float GetWidth() { return get_Gamma(); }
+    internal float GetHeight() { return get_Scale(); }
+
+    internal bool ConvertColors
+    {
+        get { return IsEnabled; }
+        set { IsEnabled = value; }
+    }
+
+    internal double BytesPerPixel(PixelFormat format) { return GetBytesPerPixel(format); }
+    internal double ComputeScaleFactor(Image image, double bytesPerPixel) { return GetDownscaleFactor(image, bytesPerPixel); }
+
+    internal Stream GetDataStream() { return GetDecodedStream(); }
+    internal string[] GetFilters() { return get_Filters(); }
+    internal string GetFilterName() { return get_Filter(); }
+}
