@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
 
-internal class ElementCollection3 : IEnumerator, IEnumerable, ILayerStateful
+internal partial class ElementCollection3 : IEnumerator, IEnumerable, ILayerStateful
 {
 	private SortedCursor cursor;
 

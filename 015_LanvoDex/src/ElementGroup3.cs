@@ -99,7 +99,7 @@ internal class ElementGroup3 : ContentNode2
 			}
 			return result;
 		}
-		Figure figure = A_0 as Figure;
+		PageElementSequence figure = A_0 as PageElementSequence;
 		if (figure != null)
 		{
 			ScriptGroup item = new ScriptGroup(figure);

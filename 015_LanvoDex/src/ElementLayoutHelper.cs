@@ -142,7 +142,7 @@ class ElementLayoutHelper
             return result;
         }
 
-        foreach (ItemLocation elementLocation in textLine.Elements())
+        foreach (ItemLocation elementLocation in textLine.Runs)
         {
             result = true;
             originalChildElements.Add(elementLocation.Item);

@@ -22,14 +22,14 @@ internal class ElementRenderer
             }
 
             PageElementList hotSpotInfo = CollectGroup(lem, doc);
-            if (hotSpotInfo.GetCount() <= 1)
+            if (hotSpotInfo.Count() <= 1)
             {
                 continue;
             }
 
             PageElementBox element = RenderGroup(hotSpotInfo);
             newdoc.Add(element);
-            hotSpotInfo.ProcessEach();
+            hotSpotInfo.DetachAll();
         }
         doc.Clear();
         doc.AddRange(newdoc);
@@ -70,7 +70,7 @@ internal class ElementRenderer
             rectanglef.Y = 0f;
         }
         PageElementList children = doc.GetChildrenByRect(rectanglef, false);
-        if (group.AddMissing(children))
+        if (group.AddMissingFrom(children))
         {
             ExpandGroup(group, doc);
         }

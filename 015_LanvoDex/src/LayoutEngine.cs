@@ -126,11 +126,11 @@ class LayoutEngine
                     TextLine own = element as TextLine;
                     if (own != null)
                     {
-                        if (own.HasTrailing() && pass == 1)
+                        if (own.HasSecondaryRuns && pass == 1)
                         {
                             continue;
                         }
-                        if (own.HasLeading() && pass == 0)
+                        if (own.AllValid && pass == 0)
                         {
                             continue;
                         }
@@ -168,11 +168,11 @@ class LayoutEngine
             }
             if (leading)
             {
-                line.AddLeading(element);
+                line.AddToPrimary(element);
             }
             else
             {
-                line.AddTrailing(element);
+                line.AddToSecondary(element);
             }
             return true;
         }
@@ -217,7 +217,7 @@ class LayoutEngine
                     continue;
                 }
                 TextLine line = other.Item as TextLine;
-                if (line != null && line.HasLeading())
+                if (line != null && line.AllValid)
                 {
                     continue;
                 }
@@ -245,7 +245,7 @@ class LayoutEngine
                         continue;
                     }
                     TextLine line = other.Item as TextLine;
-                    if (line != null && line.HasTrailing())
+                    if (line != null && line.HasSecondaryRuns)
                     {
                         continue;
                     }
@@ -278,11 +278,11 @@ class LayoutEngine
         {
             if (leading)
             {
-                line.AddLeading(addition);
+                line.AddToPrimary(addition);
             }
             else
             {
-                line.AddTrailing(addition);
+                line.AddToSecondary(addition);
             }
             return target;
         }
@@ -294,11 +294,11 @@ class LayoutEngine
         TextLine created = new TextLine(sequence);
         if (leading)
         {
-            created.AddLeading(addition);
+            created.AddToPrimary(addition);
         }
         else
         {
-            created.AddTrailing(addition);
+            created.AddToSecondary(addition);
         }
         return created;
     }

@@ -577,15 +577,15 @@ internal partial class DocumentContext : IDisposable
 			case PdfPageRotateAngle.RotateAngle180:
 				ContentWidth = size.Width;
 				Height = Math.Abs(size.Height);
-				pageHeight = bounds.Width;
-				pageWidth = Math.Abs(bounds.Height);
+				pageWidth = bounds.Width;
+				pageHeight = Math.Abs(bounds.Height);
 				break;
 			case PdfPageRotateAngle.RotateAngle90:
 			case PdfPageRotateAngle.RotateAngle270:
 				ContentWidth = size.Height;
 				Height = size.Width;
-				pageHeight = bounds.Height;
-				pageWidth = bounds.Width;
+				pageWidth = bounds.Height;
+				pageHeight = bounds.Width;
 				break;
 			}
 		}

@@ -15,8 +15,8 @@ internal partial class WorksheetXmlReader
         ExtendedFormat2 s_XF = new ExtendedFormat2((IApplicationContext)aprt.AppImplementation, aprt);
         s_XF.SetIsStyleRecord(true);
         ExtendedFormatRecord rv = s_XF.GetFormatRecord();
-        rv.acyj((ushort)aprt.MaxXFCount);
-        rv.acyh(ExtendedFormatRecord.TXFType.XF_CELL);
+        rv.ParentIndex = (ushort)aprt.MaxXFCount;
+        rv.XfType = ExtendedFormatRecord.TXFType.XF_CELL;
         s_XF = aprt.InnerExtFormats.jnf(s_XF);
         AF.Add(s_XF.GetExtendedIndex());
         return AF;
@@ -45,18 +45,18 @@ internal partial class WorksheetXmlReader
         {
             int styleIndex = XmlConvert.ToUInt16(reader.Value);
             if (StyleXfIndexes != null)
-                rvXF.acyj((ushort)StyleXfIndexes[styleIndex]);
-            rvXF.acyh(ExtendedFormatRecord.TXFType.XF_STYLE);
+                rvXF.ParentIndex = (ushort)StyleXfIndexes[styleIndex];
+            rvXF.XfType = ExtendedFormatRecord.TXFType.XF_STYLE;
         }
         else if (StyleXfIndexes != null)
         {
-            rvXF.acyj((ushort)StyleXfIndexes[0]);
-            rvXF.acyh(ExtendedFormatRecord.TXFType.XF_STYLE);
+            rvXF.ParentIndex = (ushort)StyleXfIndexes[0];
+            rvXF.XfType = ExtendedFormatRecord.TXFType.XF_STYLE;
         }
         else
         {
-            rvXF.acyj((ushort)aprt.MaxXFCount);
-            rvXF.acyh(ExtendedFormatRecord.TXFType.XF_CELL);
+            rvXF.ParentIndex = (ushort)aprt.MaxXFCount;
+            rvXF.XfType = ExtendedFormatRecord.TXFType.XF_CELL;
         }
 
         this.ReadStyleFlags(reader, xf, Hidden);
@@ -69,13 +69,13 @@ internal partial class WorksheetXmlReader
 
             short nFormatId = 0;
             short.TryParse(reader.Value, out nFormatId);
-            rvXF.acyd(Convert.ToUInt16(nFormatId));
+            rvXF.FormatIndex = Convert.ToUInt16(nFormatId);
 
             for (int i = 0; i < aprt.InnerFormats.aswq.Count; i++)
             {
-                if ((ushort)aprt.InnerFormats.aswq[i] == rvXF.acyc())
+                if ((ushort)aprt.InnerFormats.aswq[i] == rvXF.FormatIndex)
                 {
-                    rvXF.acyd((ushort)aprt.InnerFormats.aswp[i]);
+                    rvXF.FormatIndex = (ushort)aprt.InnerFormats.aswp[i];
                     break;
                 }
             }
@@ -134,7 +134,7 @@ internal partial class WorksheetXmlReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
         {
             strHorizontalAlignment = reader.Value;
-            rvXF.acyh((MellaRio.HorizontalAlignType)Enum.Parse(typeof(MellaRio.HAlign2007), strHorizontalAlignment, true));
+            rvXF.HorizontalAlignment = (MellaRio.HorizontalAlignType)Enum.Parse(typeof(MellaRio.HAlign2007), strHorizontalAlignment, true);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
             rvXF.acyh(XmlConvert.ToByte(reader.Value));
@@ -151,7 +151,7 @@ internal partial class WorksheetXmlReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 17)))
         {
             strVerticalAlignment = reader.Value;
-            rvXF.acyh((MellaRio.VerticalAlignType)Enum.Parse(typeof(MellaRio.XLSXVAlign), strVerticalAlignment, true));
+            rvXF.VerticalAlignment = (MellaRio.VerticalAlignType)Enum.Parse(typeof(MellaRio.XLSXVAlign), strVerticalAlignment, true);
         }
     }
 

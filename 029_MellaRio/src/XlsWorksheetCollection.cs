@@ -35,6 +35,13 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
     private XlsRange.CellValueChangedEventHandler cellValueChanged;
     private ValueChangedEventHandler caculateValueChanged;
 
+    // The workbook's group of selected sheets (XlsWorkbook.InitializeCollections makes it under the workbook).
+    internal XlsWorksheetCollection(IApplicationContext application, object parent)
+        : base(application, parent)
+    {
+        FindParents();
+    }
+
     event XlsRange.CellValueChangedEventHandler IWorksheet.CellValueChanged
     {
         add

@@ -17,7 +17,6 @@ internal partial class DocumentExporter
     internal const double PageRatio = 0.5901574803149606;
     private const double DefaultPageRatio = PageRatio;
     private const double DefaultCentimetreRatio = CentimetreRatio;
-    private readonly DocumentWriter writer;
     private readonly DocumentContext2 context;
     private readonly ShapeExporter shapeExporter = null;
     private readonly RunFormatWriter runFormatWriter = null;

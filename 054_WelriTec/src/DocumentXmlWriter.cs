@@ -26,8 +26,6 @@ internal partial class DocumentXmlWriter
 
 	private int elementCounter;
 
-	private XmlTextWriter xmlWriter;
-
 	private string fileBaseName;
 
 	private string outputFolder;

@@ -181,12 +181,12 @@ internal class AttachmentPart : MimeEntity2, IMailMessage
             }
         if (contentType != null)
         {
-            writer.SetContent(ms, contentType);
+            writer.Load(ms, contentType);
         }
         else
         {
-            writer.SetContent(ms, (string)null, (string)null);
-            // Without a content type the name must be set right after SetContent, because the name
+            writer.Load(ms, (string)null, (string)null);
+            // Without a content type the name must be set right after Load, because the name
             // is stored on a content type header that SetNameValue creates.
             Name = attachment.Name;
         }

@@ -129,4 +129,22 @@ internal enum EncodingCode
     /// Same value as Code33057; the two names are interchangeable at runtime.
     /// </summary>
     Code33057Alias = 33057,
+    // The named-property ids the appointment and journal code names (numbers from the named twin OutlookNamedPropertyId).
+    AppointmentNotAllowPropose = Code33370,
+    AppointmentRecur = Code33302,
+    AppointmentUnsendableRecipients = Code33373,
+    ClipEnd = Code33334,
+    ClipStart = Code33333,
+    TimeZoneDescription = Code33332,
+    TimeZoneStruct = Code33331,
+    LogType = Code34560,
+    LogTypeDesc = Code34578,
+    LogStart = Code34566,
+    LogEnd = Code34568,
+    LogDuration = Code34567,
+    LogFlags = Code34572,
+    LogDocumentSaved = Code34575,
+    LogDocumentRouted = Code34576,
+    LogDocumentPrinted = Code34574,
+    LogDocumentPosted = Code34577,
 }

@@ -53,6 +53,12 @@ internal enum SortOrder2 : byte
 	Value3 = 3,
 	Value1 = 1,
 	Value0 = 0,
+	// The CSS selector combinators CssParser names (numbers from the named twin StyleSelectorCombinator; Group is its
+	// None, the unset combinator between the selectors of a ',' group).
+	Descendant = Value1,
+	Adjacent = Value2,
+	Child = Value3,
+	Group = Value0,
 }
 
 [System.Serializable]

@@ -61,7 +61,7 @@ internal partial class ImapTokenizer : IEnumerator<string>, IDisposable, IEnumer
 		int num = 0;
 		while (count > 0 && MoveNext())
 		{
-			tokens[num] = wrx();
+			tokens[num] = ((IEnumerator<string>)this).Current;
 			count--;
 			num++;
 		}

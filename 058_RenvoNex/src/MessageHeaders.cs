@@ -338,6 +338,16 @@ internal class MessageHeaders {
         headers = other.BuildHeaderCollection();
     }
     /// <summary>
+    /// Puts the headers of other onto these: a name found in other replaces every value of that name
+    /// here; the other names stay.
+    /// </summary>
+    internal void Merge(OutlookHeaderCollection other) {
+        foreach(string name in other.AllKeys) {
+            headers.Remove(name);
+        }
+        headers.Add(other);
+    }
+    /// <summary>
     /// Callback for BeginGetContentStream. When the call completed synchronously BeginWrite closes
     /// the stream itself, so this returns early to avoid closing it twice and completing the result
     /// twice. Any failure from ending the call is handed to the result rather than thrown on the

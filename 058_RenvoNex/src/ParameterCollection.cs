@@ -80,7 +80,7 @@ internal class ParameterCollection : StringDictionary
 	/// </summary>
 	internal void Parse(string value, int index)
 	{
-		while (AddressParser.lef(value, ref index, false))
+		while (AddressParser.SkipWhiteSpace(value, ref index, false))
 		{
 			index = value.IndexOf(';', index);
 			if (index >= 0)
@@ -108,7 +108,7 @@ internal class ParameterCollection : StringDictionary
 			{
 				return;
 			}
-			string name = AddressParser.lem(value, ref index, null);
+			string name = AddressParser.ReadToken(value, ref index, null);
 			if (string.IsNullOrEmpty(name))
 			{
 				throw new FormatException("Invalid character in header value.");
@@ -123,7 +123,7 @@ internal class ParameterCollection : StringDictionary
 			{
 				return;
 			}
-			if (!AddressParser.lef(value, ref index, false))
+			if (!AddressParser.SkipWhiteSpace(value, ref index, false))
 			{
 				throw new FormatException("Invalid character in header value.");
 			}

@@ -1446,7 +1446,9 @@ internal class PstStore : System.IDisposable {
 				if (table == null) {
 					throw new System.InvalidOperationException("Could not read messagesImpl in outlookFolder");
 				}
-				flags = SearchFlags.Stream;
+				// The twin enumerator (MsgWriter.MessageDataEnumerator) gives these added properties its Default kind:
+				// readable + writable (6), as PstWriter.ParseProperties/ReadPropertyItem flag the properties read from the file.
+				flags = SearchFlags.Flag2 | SearchFlags.Flag4;
 				rows = table.EnumerateRecords().GetEnumerator();
 			}
 

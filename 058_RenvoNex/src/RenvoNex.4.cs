@@ -7,7 +7,7 @@ internal sealed class MailMessageAdapter : MailMessage2
 
     public override RenvoNex.MailAddress From()
     {
-        return Headers.GetFrom();
+        return Headers.Sender;
     }
 
     /// <summary>
@@ -19,7 +19,7 @@ internal sealed class MailMessageAdapter : MailMessage2
 
     public override RenvoNex.MailAddress To()
     {
-        return Headers.GetTo();
+        return Headers.ReturnPath;
     }
 
     public override void To(RenvoNex.MailAddress value)
@@ -28,7 +28,7 @@ internal sealed class MailMessageAdapter : MailMessage2
 
     internal override RenvoNex.MailAddress ReplyTo()
     {
-        return (RenvoNex.MailAddress) Headers.GetReplyTo();
+        return (RenvoNex.MailAddress) Headers.To;
     }
 
     internal override void ReplyTo(RenvoNex.MailAddress value)
@@ -37,22 +37,22 @@ internal sealed class MailMessageAdapter : MailMessage2
 
     public override RenvoNex.MailAddressCollection BccAddresses()
     {
-        return Headers.GetBccAddresses();
+        return Headers.Cc;
     }
 
     public override RenvoNex.MailAddressCollection ToAddresses()
     {
-        return Headers.GetToAddresses();
+        return Headers.Authors;
     }
 
     public override RenvoNex.MailAddressCollection ReplyToAddresses()
     {
-        return Headers.GetReplyToAddresses();
+        return Headers.Bcc;
     }
 
     public override PriorityLevel3 ExtraHeaders()
     {
-        return Headers.GetPriority();
+        return Headers.Priority;
     }
 
     public override void ExtraHeaders(PriorityLevel3 value)
@@ -64,7 +64,7 @@ internal sealed class MailMessageAdapter : MailMessage2
         return Content;
     }
 
-    public override void SetItems(SyncFlags value)
+    public override void ContentTransferEncoding(SyncFlags value)
     {
     }
 
@@ -73,11 +73,11 @@ internal sealed class MailMessageAdapter : MailMessage2
     /// </summary>
     public override string GetTasks()
     {
-        if (Headers.GetSubject() == null)
+        if (Headers.Subject == null)
         {
             return string.Empty;
         }
-        return Headers.GetSubject();
+        return Headers.Subject;
     }
 
     public override void Subject(string value)
@@ -86,7 +86,7 @@ internal sealed class MailMessageAdapter : MailMessage2
 
     public override System.DateTime Date()
     {
-        return Headers.GetDate();
+        return Headers.Date;
     }
 
     public override void Date(System.DateTime value)
@@ -95,11 +95,11 @@ internal sealed class MailMessageAdapter : MailMessage2
 
     public override string MessageId()
     {
-        if (Headers.GetMessageId() == null)
+        if (Headers.MessageId == null)
         {
             return string.Empty;
         }
-        return Headers.GetMessageId();
+        return Headers.MessageId;
     }
 
     public override void SetDescription(string value)
@@ -108,7 +108,7 @@ internal sealed class MailMessageAdapter : MailMessage2
 
     public override System.Text.Encoding DefaultEncoding()
     {
-        return Headers.GetEncoding();
+        return Headers.SubjectEncoding;
     }
 
     public override void DefaultEncoding(System.Text.Encoding value)
@@ -117,7 +117,7 @@ internal sealed class MailMessageAdapter : MailMessage2
 
     public override RenvoNex.Outlook.OutlookHeaderCollection GetContacts()
     {
-        return Headers.GetHeaders();
+        return Headers.Headers;
     }
 
     public override string GetSession()
@@ -129,7 +129,7 @@ internal sealed class MailMessageAdapter : MailMessage2
         return BodyText;
     }
 
-    public override void SetBodyText(string value)
+    public override void PlainBody(string value)
     {
     }
 
@@ -171,12 +171,12 @@ internal sealed class MailMessageAdapter : MailMessage2
     {
     }
 
-    public override System.Text.Encoding GetBodyEncoding()
+    public override System.Text.Encoding BodyEncoding2()
     {
         return BodyEncoding;
     }
 
-    public override void SetBodyEncoding(System.Text.Encoding value)
+    public override void BodyEncoding2(System.Text.Encoding value)
     {
     }
 
@@ -213,7 +213,7 @@ internal sealed class MailMessageAdapter : MailMessage2
         return Attachments3;
     }
 
-    public override DisposableItemList GetAlternateViews()
+    public override DisposableItemList AlternateViews2()
     {
         if (IsDirty)
         {
@@ -226,7 +226,7 @@ internal sealed class MailMessageAdapter : MailMessage2
         return AlternateViews;
     }
 
-    public override ItemCollection3 GetItemCollection()
+    public override ItemCollection3 Items()
     {
         return Attachments2;
     }

@@ -26,7 +26,7 @@ internal class SignedMessageConverter : MessageConverter
     {
       outlookMessageImpl.Attachments[0].SaveToFile(memoryStream);
       memoryStream.Seek(0L, SeekOrigin.Begin);
-      message = MailMessage2.ParseFromStream(memoryStream);
+      message = MailMessage2.DetectAndLoad(memoryStream);
       // The signed part's Content-Type is copied into the saved headers so the merge keeps the
       // multipart/signed type.
       ContentType ct = message.GetContacts().GetFirstValue(HeaderNames.GetName(ErrorCode4.ContentType)) as ContentType;

@@ -67,7 +67,7 @@ internal partial class MailMessage2
 		using (StringBuffer buffer = new StringBuffer())
 		{
 			LineWrapWriter writer = new LineWrapWriter(buffer);
-			writer.WriteHeaderSet(Headers.BuildHeaderCollection());
+			writer.WriteHeaders(Headers.BuildHeaderCollection());
 			writer.Flush();
 			writer.Close();
 			result = buffer.ToString();
@@ -377,7 +377,7 @@ internal partial class MailMessage2
 			// only the first value of each name is copied.
 			if (HeaderNames.IsUniqueHeader(name))
 			{
-				outlookHeaders.SetHeader(name, part.GetHeaders().GetFirstValue(name));
+				outlookHeaders.SetHeaderValue(name, part.GetHeaders().GetFirstValue(name));
 			}
 			else
 			{

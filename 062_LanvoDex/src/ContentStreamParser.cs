@@ -156,7 +156,7 @@ internal class ContentStreamParser
 		{
 			throw new InvalidOperationException(PdfNamedAction.DecryptString("", 12));
 		}
-		Operation operation = new Operation(name, this.operands.ToArray());
+		ContentOperation operation = new ContentOperation(name, this.operands.ToArray());
 		this.operations.Add(operation);
 	}
 
@@ -167,7 +167,7 @@ internal class ContentStreamParser
 		{
 			throw new InvalidOperationException(PdfNamedAction.DecryptString("", 6));
 		}
-		Operation operation = new Operation(name, this.operands.ToArray(), A_1);
+		ContentOperation operation = new ContentOperation(name, this.operands.ToArray(), A_1);
 		this.operations.Add(operation);
 	}
 

@@ -618,7 +618,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
 
         if (operators != null)
         {
-            foreach (Operation si in operators)
+            foreach (ContentOperation si in operators)
             {
                 ExecuteOperation(si);
             }
@@ -655,7 +655,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
                 }
                 if (operators != null)
                 {
-                    foreach (Operation si in operators)
+                    foreach (ContentOperation si in operators)
                     {
                         si.Dispose();
                     }
@@ -719,14 +719,14 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
             {
                 PdfName typeName = annot.GetValue(PdfNamedAction.DecryptString("", 3)) as PdfName;
                 if (typeName != null)
-                    formType = typeName.Value();
+                    formType = typeName.GetValue();
             }
             if (annot.ContainsKey(PdfNamedAction.DecryptString("", 3)))
             {
                 PdfName subTypeName = annot.GetValue(PdfNamedAction.DecryptString("", 3)) as PdfName;
                 if (subTypeName == null)
                     subTypeName = (annot.GetValue(PdfNamedAction.DecryptString("", 3)) as ReferenceHolder).GetObject() as PdfName;
-                subType = subTypeName.Value();
+                subType = subTypeName.GetValue();
             }
             if (annot.ContainsKey(PdfNamedAction.DecryptString("", 3)))
             {
@@ -820,7 +820,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         {
             foreach (KeyValuePair<PdfName, PdfObject> entry in acroForm.Items())
             {
-                if (entry.Key.Value() == PdfNamedAction.DecryptString("", 10) || entry.Key.Value() == PdfNamedAction.DecryptString("", 10))
+                if (entry.Key.GetValue() == PdfNamedAction.DecryptString("", 10) || entry.Key.GetValue() == PdfNamedAction.DecryptString("", 10))
                 {
                     PdfObject value = entry.Value;
                     PdfDictionary category;
@@ -833,10 +833,10 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
                         PdfObject itemValue = item.Value;
                         if (itemValue is ReferenceHolder)
                             itemValue = (itemValue as ReferenceHolder).GetObject();
-                        if (entry.Key.Value() == PdfNamedAction.DecryptString("", 10) && pageContext != null)
-                            formResourceMap.Add(item.Key.Value(), new PdfFontResource(pageContext.Page(), itemValue));
+                        if (entry.Key.GetValue() == PdfNamedAction.DecryptString("", 10) && pageContext != null)
+                            formResourceMap.Add(item.Key.GetValue(), new PdfFontResource(pageContext.Page(), itemValue));
                         else
-                            formResourceMap.Add(item.Key.Value(), itemValue);
+                            formResourceMap.Add(item.Key.GetValue(), itemValue);
                     }
                 }
                 else
@@ -844,7 +844,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
                     PdfObject value = entry.Value;
                     if (value is ReferenceHolder)
                         value = (value as ReferenceHolder).GetObject();
-                    formResourceMap.Add(entry.Key.Value(), value);
+                    formResourceMap.Add(entry.Key.GetValue(), value);
                 }
             }
         }
@@ -909,11 +909,11 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         }
     }
 
-    private void ExecuteOperation(Operation operation)
+    private void ExecuteOperation(ContentOperation operation)
     {
-        string opName = operation.OperatorName();
-        string[] b = operation.Operands();
-        ContentStream target = operation.Target();
+        string opName = operation.OperatorName;
+        string[] b = operation.Operands;
+        ContentStream target = operation.Resource;
         char[] chars = sliceChars;
         for (int j = 0; j < chars.Length; j++)
         {
@@ -1317,7 +1317,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
                 continue;
             foreach (KeyValuePair<PdfName, PdfObject> item in state.Items())
             {
-                this.ApplyGraphicsStateEntry(item.Key.Value(), item.Value);
+                this.ApplyGraphicsStateEntry(item.Key.GetValue(), item.Value);
             }
         }
     }
@@ -1446,7 +1446,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
                     if (intentName == null)
                         return;
                     RenderingIntents intent = RenderingIntents.AbsoluteColorimetric;
-                    string intentValue = intentName.Value();
+                    string intentValue = intentName.GetValue();
                     if (intentValue != null)
                     {
                         if (intentValue == PdfNamedAction.DecryptString("", 6))
@@ -1513,11 +1513,11 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         string Bm = PdfNamedAction.DecryptString("", 11);
         if (bm is PdfName)
         {
-            Bm = (bm as PdfName).Value();
+            Bm = (bm as PdfName).GetValue();
         }
         else if (bm is PdfArray)
         {
-            Bm = ((bm as PdfArray).ElementAt(0) as PdfName).Value();
+            Bm = ((bm as PdfArray).ElementAt(0) as PdfName).GetValue();
         }
         BlendModes bms = BlendModes.Normal;
         if (Bm != null)
@@ -1917,11 +1917,11 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         {
             if (item.Value is ReferenceHolder)
             {
-                elementDictionary.Add(item.Key.Value(), (item.Value as ReferenceHolder).GetObject());
+                elementDictionary.Add(item.Key.GetValue(), (item.Value as ReferenceHolder).GetObject());
             }
             else
             {
-                elementDictionary.Add(item.Key.Value(), item.Value);
+                elementDictionary.Add(item.Key.GetValue(), item.Value);
             }
         }
         return elementDictionary;
@@ -1935,11 +1935,11 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
             {
                 if (item.Value is ReferenceHolder)
                 {
-                    elementDictionary.Add(item.Key.Value(), (item.Value as ReferenceHolder).GetObject());
+                    elementDictionary.Add(item.Key.GetValue(), (item.Value as ReferenceHolder).GetObject());
                 }
                 else
                 {
-                    elementDictionary.Add(item.Key.Value(), item.Value);
+                    elementDictionary.Add(item.Key.GetValue(), item.Value);
                 }
             }
         }

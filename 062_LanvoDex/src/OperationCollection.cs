@@ -3,13 +3,13 @@ using System.Collections.Generic;
 
 internal partial class OperationCollection : IEnumerable
 {
-	private List<Operation> operations = new List<Operation>();
+	private List<ContentOperation> operations = new List<ContentOperation>();
 
 	internal OperationCollection()
 	{
 	}
 
-	public void Add(Operation operation)
+	public void Add(ContentOperation operation)
 	{
         this.operations.Add(operation);
 	}

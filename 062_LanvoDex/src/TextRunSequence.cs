@@ -47,35 +47,35 @@ internal class TextRunSequence : PointList
         textStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
     }
 
-    internal TextRunSequence(TextWord word)
+    internal TextRunSequence(PageElementSequence word)
         : base((LayoutElement)word)
     {
         UpdateBounds();
         textStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
     }
 
-    internal override void Accept(RenderContext context)
+    internal override void Render(SizedShape context)
     {
-        base.Accept(context);
-        PageWriter.DrawBounds(context, Bounds, PageWriter.SequenceStyle);
+        base.Render(context);
+        ColorPalette2.FillRectangle(context, Bounds(), ColorPalette2.LightGreenFill);
 
         if (hasSecondaryRuns)
         {
-            secondaryRuns.Accept(context);
-            PageWriter.DrawBounds(context, secondaryRuns.Bounds(), PageWriter.SecondaryStyle);
+            secondaryRuns.Render(context);
+            ColorPalette2.FillRectangle(context, secondaryRuns.Bounds(), ColorPalette2.DarkSeaGreenFill);
         }
 
         if (hasPrimaryRuns)
         {
-            primaryRuns.Accept(context);
-            PageWriter.DrawBounds(context, primaryRuns.Bounds(), PageWriter.PrimaryStyle);
+            primaryRuns.Render(context);
+            ColorPalette2.FillRectangle(context, primaryRuns.Bounds(), ColorPalette2.LightSeaGreenFill);
         }
     }
 
     internal override bool Add(LayoutElement element)
     {
         bool added = true;
-        if (element is TextWord || element is SpacingElement)
+        if (element is PageElementSequence || element is PageElementBox)
         {
             base.Add(element);
         }
@@ -154,7 +154,7 @@ internal class TextRunSequence : PointList
         {
             primaryRuns = new PointList();
         }
-        if (element is TextWord)
+        if (element is PageElementSequence)
         {
             primaryRuns.Add(element);
         }
@@ -194,7 +194,7 @@ internal class TextRunSequence : PointList
         {
             secondaryRuns = new PointList();
         }
-        if (element is TextWord)
+        if (element is PageElementSequence)
         {
             secondaryRuns.Add(element);
         }

@@ -75,6 +75,14 @@ namespace WelriTec
 			get { return new TableCollection(this); }
 		}
 
+		/// <summary>
+		/// The form fields in the body's paragraphs and tables.
+		/// </summary>
+		public FormFieldCollection FormFields
+		{
+			get { return new FormFieldCollection(this); }
+		}
+
 		public Paragraph AddParagraph()
 		{
 			Paragraph paragraph = new Paragraph(Document);

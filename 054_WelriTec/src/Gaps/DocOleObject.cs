@@ -47,6 +47,12 @@ namespace WelriTec.Fields
 			}
 		}
 
+		public void SetOlePicture(DocPicture picture)
+		{
+			m_olePicture = picture;
+			picture.SetOwner(this);
+		}
+
 		/// <summary>
 		/// The object's own data (the file it was made from, for an embedded package).
 		/// </summary>

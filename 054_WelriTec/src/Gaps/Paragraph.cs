@@ -222,6 +222,21 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
+		/// Adds an embedded OLE object at the end of the paragraph: the file's bytes are its data and
+		/// <paramref name="olePicture" /> is the picture that shows it.
+		/// </summary>
+		public DocOleObject AppendOleObject(string fileName, DocPicture olePicture, OleObjectType type)
+		{
+			DocOleObject oleObject = new DocOleObject(Document);
+			oleObject.NativeData = System.IO.File.ReadAllBytes(fileName);
+			oleObject.ObjectType = type;
+			oleObject.ProgId = OleObjectTypeMapper.GetOleProgId(type, false);
+			oleObject.SetOlePicture(olePicture);
+			Items.Add(oleObject);
+			return oleObject;
+		}
+
+		/// <summary>
 		/// Adds a field at the end of the paragraph: a form field named <paramref name="fieldName" /> for the form
 		/// field types, a merge field of that name for a merge field, else a field with that code.
 		/// </summary>

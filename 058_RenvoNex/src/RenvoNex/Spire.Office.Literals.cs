@@ -240,7 +240,7 @@ namespace RenvoNex
 				}
 				this.rawValue = sb.ToString();
 				this.isModified = false;
-				this.parameterCollection.SetModified(false);
+				this.parameterCollection.IsModified = false;
 				this.isWritten = false;
 			}
 			return this.rawValue;
@@ -321,7 +321,7 @@ namespace RenvoNex
 					this.parameterCollection.Parse(this.rawValue, index);
 				}
 				// Parsing counts as no change, so only later edits make IsChanged true.
-				this.parameterCollection.SetModified(false);
+				this.parameterCollection.IsModified = false;
 			}
 			catch (FormatException)
 			{

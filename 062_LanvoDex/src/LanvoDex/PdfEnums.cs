@@ -23,6 +23,8 @@ namespace LanvoDex
         XPS = 1,
         DOC = 2,
         HTML = 3,
+        SVG = 4,
+        DOCX = 5,
     }
 
     public enum HttpReadType

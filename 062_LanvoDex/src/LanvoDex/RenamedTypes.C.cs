@@ -83,3 +83,10 @@ global using PointCollection = global::RowCollection;
 global using CompositeTextRun = global::TextRunSequence;
 global using ScriptGroup = global::TextRunSequence;
 global using ScriptRun = global::TextRunSequence;
+// Also 015 ScriptedRun and 015 TextLine.9 (the element group files name the sequence TextLine; 024
+// ItemSequence's `as TextLine` means the word element, as before).
+global using ScriptedRun = global::TextRunSequence;
+global using TextLine = global::TextRunSequence;
+// The element group's sorted buffer of item cursors (same members in the same order): 015
+// ElementCollection3 (kept) and 062 PageElementList.
+global using PageElementList = global::ElementCollection3;

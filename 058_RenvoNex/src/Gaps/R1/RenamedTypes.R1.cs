@@ -25,3 +25,12 @@ global using TextEncodingHelper = CharsetResolver;
 global using CharSink = ITextSink;
 // The character escaper of the text writers: ElementWriter (and HtmlEscapingWriter.cs) name ICharEscaper EscapeOptions.
 global using EscapeOptions = ICharEscaper;
+// The .msg time zone record (APPT_TIMEZONEDEF_RECUR): RecurrencePattern2 and AppointmentItem name TimeZoneDefinition
+// VTimeZoneRecord (same members: Read = Parse, FromBytes = FromRuleBytes, ZoneName = Get/SetZoneName, WriteTo = WriteComponent,
+// ConvertToLocal = ToLocalTime, LoadFrom = CopyFrom; VTimeZoneRecord.cs left out, see RenvoNex.R1.props).
+global using VTimeZoneRecord = TimeZoneDefinition;
+// The iCalendar VTIMEZONE wrapper: TimeOfDayValue (Essentials.cs), RenvoNex.3.cs and TimeZoneCache name TimeZoneComponent2
+// TimeZoneDefinition2 (TimeZoneDefinition2.cs, left out in RenvoNex.csproj, is its copy: ctor from the VTIMEZONE component
+// (CalendarDocument = TimeZoneComponent), Id = GetTZId, Default = Instance, GetUtcOffset, SetOffset = UpdateOffset, HasDaylightTime).
+// Free since TimeZoneDefinition2.2.cs (a copy of TimeZoneDefinition) is left out.
+global using TimeZoneDefinition2 = TimeZoneComponent2;

@@ -241,6 +241,17 @@ internal static partial class AddressParser
 		return offset > start;
 	}
 
+	/// <summary>
+	/// Skips blanks (and line breaks when allowFolding) from offset; true when text remains after them
+	/// (the parameter list parse of ParameterCollection).
+	/// </summary>
+	internal static bool SkipWhiteSpace(string data, ref int offset, bool allowFolding)
+	{
+		while (offset < data.Length && (data[offset] == ' ' || data[offset] == '\t' || (allowFolding && (data[offset] == '\r' || data[offset] == '\n'))))
+			offset++;
+		return offset < data.Length;
+	}
+
 	internal static bool SkipSpaceAndSeparator(string data, ref int offset)
 	{
 		SkipSpace(data, ref offset);

@@ -174,6 +174,23 @@ internal abstract class AsciiValidator
 		return GetEncodingType(encoding);
 	}
 
+	// EncodedText (the Subject header value kept as bytes and text): the bytes are read in the given
+	// charset and their encoded words decoded; text goes back as encoded words when it is not plain ASCII.
+	internal static string Convert(byte[] data, Encoding encoding)
+	{
+		return DecodeWords((encoding ?? Encoding.ASCII).GetString(data));
+	}
+
+	internal static string Convert(string value, Encoding encoding, bool base64)
+	{
+		return IsAscii(value, false) ? value : EncodeWords(value, encoding, base64);
+	}
+
+	internal static bool Convert(Encoding encoding)
+	{
+		return GetEncodingType(encoding);
+	}
+
 	/// <summary>
 	/// Writes value as RFC 2047 encoded words in the given charset, each word at most 75 characters long.
 	/// </summary>
@@ -216,7 +233,7 @@ internal abstract class AsciiValidator
 	{
 		byte[] bytes = encoding.GetBytes(text);
 		if (base64)
-			return Convert.ToBase64String(bytes);
+			return System.Convert.ToBase64String(bytes);
 		StringBuilder sb = new StringBuilder();
 		foreach (byte b in bytes)
 		{
@@ -263,7 +280,7 @@ internal abstract class AsciiValidator
 			try
 			{
 				if (m.Groups[2].Value == "B" || m.Groups[2].Value == "b")
-					return encoding.GetString(Convert.FromBase64String(text));
+					return encoding.GetString(System.Convert.FromBase64String(text));
 				byte[] bytes = new byte[text.Length];
 				int n = 0;
 				for (int i = 0; i < text.Length; i++)

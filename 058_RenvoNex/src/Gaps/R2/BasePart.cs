@@ -233,7 +233,7 @@ internal class BasePart : AsciiValidator
 		string transfer = (GetHeaders()[HeaderNames.GetName(ErrorCode4.ContentTransferEncoding)] ?? string.Empty).Trim().ToLowerInvariant();
 		byte[] encoded;
 		if (transfer == "base64")
-			encoded = Encoding.ASCII.GetBytes(Convert.ToBase64String(data, Base64FormattingOptions.InsertLineBreaks));
+			encoded = Encoding.ASCII.GetBytes(System.Convert.ToBase64String(data, Base64FormattingOptions.InsertLineBreaks));
 		else if (transfer == "quoted-printable")
 			encoded = Encoding.ASCII.GetBytes(EncodeQuotedPrintable(data));
 		else

@@ -145,3 +145,5 @@ global using EmailMessage = MailMessage2;
 // The iCalendar value helper (quote/unquote, escape/unescape, text of a value): ActionDisplayValue, Essentials and the
 // other calendar classes of that rendering name ValueEscaper FieldCodec (Unquote/Escape/Unescape, the same members).
 global using FieldCodec = ValueEscaper;
+// The calendar PRIORITY property: Priority4 (Priority4.cs, left out via props) is Priority in another rendering, member for member.
+global using Priority4 = Priority;

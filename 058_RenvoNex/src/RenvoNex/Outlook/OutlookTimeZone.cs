@@ -97,9 +97,10 @@ namespace RenvoNex.Outlook
         {
             get
             {
-                // StandardBias reads DaylightDelta, while DaylightBias below reads and writes
-                // StandardDelta; the pairing is crossed, so keep it as is unless the field
-                // meanings on VTimeZone are confirmed.
+                // VTimeZone names its second and third TZRULE fields DaylightDelta and StandardDelta,
+                // but they are lStandardBias and lDaylightBias (the twin OutlookTimeZone2 reads bias,
+                // standardBias, daylightBias in that order), so StandardBias reads DaylightDelta and
+                // DaylightBias below reads StandardDelta.
                 return this.Rule.DaylightDelta;
             }
 

@@ -235,17 +235,17 @@ namespace MellaRio.Core.Spreadsheet
 
         private void NormalizeExtendedFormat(ExtendedFormatRecord record)
         {
-            if (record.acyf() != ExtendedFormatRecord.TXFType.XF_STYLE)
+            if (record.XfType != ExtendedFormatRecord.TXFType.XF_STYLE)
             {
                 return;
             }
 
-            if (record.acyy() || record.acym() == this.MaxXFCount)
+            if (record.acyy() || record.ParentIndex == this.MaxXFCount)
             {
                 return;
             }
 
-            ExtendedFormatRecord parent = this.mExtendedFormats[record.acym()];
+            ExtendedFormatRecord parent = this.mExtendedFormats[record.ParentIndex];
             if (record.acyt() != parent.acyt()
                 || record.acyd() != parent.acyd()
                 || record.aczj() != parent.aczj()

@@ -103,7 +103,7 @@ namespace MellaRio.Core.Spreadsheet
             for (int index = 0; index < count; index++)
             {
                 ExtendedFormatRecord record = mExtendedFormats[index];
-                int parentIndex = record.acym();
+                int parentIndex = record.ParentIndex;
                 if (parentIndex != MaxXFCount)
                 {
                     ExtendedFormatRecord parent = mExtendedFormats[parentIndex];
@@ -115,7 +115,7 @@ namespace MellaRio.Core.Spreadsheet
                     {
                         record.acyr(true);
                     }
-                    if (!record.acyv() && record.acyc() != parent.acyc())
+                    if (!record.acyv() && record.FormatIndex != parent.FormatIndex)
                     {
                         record.acyk(true);
                     }
@@ -246,7 +246,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     ExtendedFormat2 clone = (ExtendedFormat2)format.CloneSelf();
                     clone.SetRecordXfIndex(MaxXFCount);
-                    clone.GetFormatRecord().acyh(ExtendedFormatRecord.TXFType.XF_CELL);
+                    clone.GetFormatRecord().XfType = ExtendedFormatRecord.TXFType.XF_CELL;
                     clone = RecordCodec.jnf(clone);
                     format.SetRecordXfIndex(clone.GetExtendedIndex());
                     styleRecord.SetXfIndex((ushort)clone.GetExtendedIndex());

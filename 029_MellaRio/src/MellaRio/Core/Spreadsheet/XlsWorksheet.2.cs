@@ -34,7 +34,6 @@ namespace MellaRio.Core.Spreadsheet
         private int m_horizontalSplit;
         // Pane 3 is the top-left one, the only pane of a sheet without splits.
         private int m_activePane = 3;
-        private WorksheetVisibility m_visibility = WorksheetVisibility.Visible;
         private ExcelSheetType m_type = ExcelSheetType.NormalWorksheet;
         private bool m_stringsPreserved;
         private bool m_useRangesCache = true;
@@ -419,12 +418,6 @@ namespace MellaRio.Core.Spreadsheet
             set { m_activePane = value; }
         }
 
-        public WorksheetVisibility Visibility
-        {
-            get { return m_visibility; }
-            set { m_visibility = value; }
-        }
-
         public Color TabColor
         {
             get { return ParentWorkbook.GetPaletteColor(TabKnownColor); }
@@ -456,17 +449,6 @@ namespace MellaRio.Core.Spreadsheet
         {
             get { return m_allocatedRangeIncludesFormatting; }
             set { m_allocatedRangeIncludesFormatting = value; }
-        }
-
-        public bool ProtectContents
-        {
-            get { return (Protection & SheetProtectionType.Content) != 0; }
-        }
-
-        // No sheet password is kept yet: a protected sheet counts as password protected.
-        public bool IsPasswordProtected
-        {
-            get { return ProtectContents; }
         }
 
         public FormulaEngine FormulaEngine { get; set; }

@@ -1,7 +1,7 @@
 // Class held by no folder: the base of the sheet classes (worksheet and chart sheet), written from what
-// XlsChart overrides and uses of it: the two constructors (new, or read from a record reader), name, position and
-// workbook (both sheet kinds are named and indexed alike), protection, tab colour, the records kept as they were
-// read, and the parse and save steps the sheets fill in.
+// XlsChart overrides and uses of it: the two constructors (new, or read from a record reader), name, position,
+// workbook and tab visibility (both sheet kinds have them alike), protection, tab colour, the records kept as they
+// were read, and the parse and save steps the sheets fill in.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -57,6 +57,15 @@ namespace MellaRio.Core.Spreadsheet
             get { return ParentWorkbook; }
         }
 
+        // Whether the sheet's tab shows (both sheet kinds; the readers set it from the file).
+        private WorksheetVisibility m_visibility = WorksheetVisibility.Visible;
+
+        public WorksheetVisibility Visibility
+        {
+            get { return m_visibility; }
+            set { m_visibility = value; }
+        }
+
         internal XlsWorksheetBase(IApplicationContext application, object parent)
             : base(application, parent)
         {
@@ -102,6 +111,17 @@ namespace MellaRio.Core.Spreadsheet
         public virtual bool ProtectScenarios
         {
             get { return (m_protection & SheetProtectionType.Scenarios) != 0; }
+        }
+
+        public bool ProtectContents
+        {
+            get { return (Protection & SheetProtectionType.Content) != 0; }
+        }
+
+        // No sheet password is kept yet: a protected sheet counts as password protected.
+        public bool IsPasswordProtected
+        {
+            get { return ProtectContents; }
         }
 
         protected abstract SheetProtectionType DefaultProtectionOptions { get; }
