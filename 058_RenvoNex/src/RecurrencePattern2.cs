@@ -49,15 +49,15 @@ internal sealed class RecurrencePattern2
 		// is only read when the data was accepted.
 		if (beginBytes != null && beginBytes.Length > 47)
 		{
-			begin = VTimeZoneRecord.FromBytes(beginBytes);
+			begin = VTimeZoneRecord.FromRuleBytes(beginBytes);
 			id = message.FindValueById((ErrorCode2)33332);
-			begin.ZoneName = message.ReadText(id);
+			begin.SetZoneName(message.ReadTextByKey(id));
 		}
 		id = message.FindValueById((ErrorCode2)33376);
 		byte[] finishBytes = message.ReadBytes(id);
 		if (finishBytes != null)
 		{
-			finish = VTimeZoneRecord.Read(finishBytes);
+			finish = VTimeZoneRecord.Parse(finishBytes);
 		}
 		// Without stored rule bytes the rule stays null, and WriteRecurrence then fails when it
 		// reads the rule.
@@ -137,7 +137,7 @@ internal sealed class RecurrencePattern2
 	{
 		if (begin != null)
 		{
-			begin.WriteTo(calendar);
+			begin.WriteComponent(calendar);
 		}
 		EventComponent eventComponent = calendar.GetPropertyGroup("VEVENT") as EventComponent;
 		if (eventComponent == null)

@@ -64,19 +64,19 @@ internal sealed class TimeZoneDefinition {
         }
         // Skips adding when a VTIMEZONE with the same name, compared case-insensitively, is
         // already present, so each zone is written once.
-        CalendarComponentList existing = calendar.__n4e07408562bedb8b60ce05c1("VTIMEZONE");
+        CalendarComponentList existing = calendar.GetComponents("VTIMEZONE");
         if (((existing != null)
                     && (existing.Count > 0))) {
-            foreach (CalendarComponent2 component in existing) {
+            foreach (CalendarComponent component in existing) {
                 if (((component is CalendarDocument)
-                            && ((CalendarDocument)component).__n5feceb66ffc86f38d952786c().__n4fc82b26aecb47d2868c4efb().Equals(this.zoneName, System.StringComparison.OrdinalIgnoreCase))) {
+                            && ((CalendarDocument)component).GetTimeZoneId().GetValue().Equals(this.zoneName, System.StringComparison.OrdinalIgnoreCase))) {
                     return;
                 }
             }
         }
         CalendarDocument timeZone = this.rules[0].ToVTimeZone();
-        timeZone.fda().gkl(new TimeZoneProperty(this.zoneName));
-        calendar.tjb().TryAdd(timeZone);
+        timeZone.GetProperties().AddProperty(new RenvoNex.Outlook.TimeZoneProperty(this.zoneName));
+        calendar.GetComponents().TryAdd(timeZone);
     }
 
     internal System.DateTime ToLocalTime(System.DateTime value) {

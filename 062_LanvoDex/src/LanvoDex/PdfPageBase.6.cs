@@ -21,10 +21,10 @@ namespace LanvoDex
                 return;
             }
 
-            foreach (Operation operation in operations)
+            foreach (ContentOperation operation in operations)
             {
-                string op = operation.OperatorName();
-                string[] operands = operation.Operands();
+                string op = operation.OperatorName;
+                string[] operands = operation.Operands;
                 foreach (char delimiter in delimiters)
                 {
                     if (op.Contains(delimiter.ToString()))

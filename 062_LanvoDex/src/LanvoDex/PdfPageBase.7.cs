@@ -20,9 +20,9 @@ namespace LanvoDex
             {
                 while (enumerator.MoveNext())
                 {
-                    Operation operation = (Operation)enumerator.Current;
-                    string normalText = operation.OperatorName();
-                    string[] subTexts = operation.Operands();
+                    ContentOperation operation = (ContentOperation)enumerator.Current;
+                    string normalText = operation.OperatorName;
+                    string[] subTexts = operation.Operands;
 
                     char[] delimiterChars = delimiters;
                     for (int index = 0; index < delimiterChars.Length; index++)

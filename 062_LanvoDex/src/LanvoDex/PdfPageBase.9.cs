@@ -142,7 +142,7 @@ namespace LanvoDex
         {
             if (page.ContainsKey(StripToken(pageReference[0])))
             {
-                PdfContentStream content = null;
+                OperationCollection content = null;
                 content = (page[StripToken(pageReference[0])] as PdfResourceElement).ParseObject();
                 PdfDictionaryObject dictionary = (page[StripToken(pageReference[0])] as PdfResourceElement).Dictionary();
                 PdfPageResources list = new PdfPageResources();

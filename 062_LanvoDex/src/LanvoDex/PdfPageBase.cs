@@ -32,7 +32,7 @@ namespace LanvoDex
         private List<RectangleF> imageBounds;
 
         private PdfImageInfo[] imageInfos;
-        private PdfContentStream contentStream;
+        private OperationCollection contentStream;
         private PdfPageResources pageResources = new PdfPageResources();
         private string currentResourceName;
         private List<long> fieldReferences;
