@@ -149,14 +149,14 @@ internal partial class RkNumberRecord : ChartCoordinateRecordBase, IBiffRecord2,
         this.lvg = ((lvf & 1) == 1);
         this.lvh = ((lvf & 2) == 2);
     }
-    public void Restore(MulRkRecord.MulRkCell cell)
+    public void Restore(MulRkRecord.RkEntry cell)
     {
         this.shortValue = cell.XfIndex;
         this.lvf = cell.RkValue;
         this.lvh = ((lvf & 2) == 2);
         this.lvg = ((lvf & 1) == 1);
     }
-    public MulRkRecord.MulRkCell SaveState()
+    public MulRkRecord.RkEntry SaveState()
     {
         if (this.lvg)
         {
@@ -166,7 +166,7 @@ internal partial class RkNumberRecord : ChartCoordinateRecordBase, IBiffRecord2,
         {
             this.lvf |= 0x02;
         }
-        return new MulRkRecord.MulRkCell(shortValue, this.lvf);
+        return new MulRkRecord.RkEntry(shortValue, this.lvf);
     }
     /// <summary>
     /// Converts a string to the RK value.

@@ -9,7 +9,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.MulRK)]
-internal class MulRkRecord : BiffRecordBase, BiffRecord4
+internal class MulRkRecord : ChartCoordinateRecordBase, BiffRecord4
 {
 	#region Import
 	/// <summary>
@@ -75,8 +75,6 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
 	}
 	#endregion
 
-	private int recordRow;
-	private int firstRow;
 	private int lastRow;
 	private List<RkEntry> cells;
 
@@ -88,8 +86,8 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
 
 	public int FirstRow
 	{
-		get { return firstRow; }
-		set { firstRow = value; }
+		get { return secondValue; }
+		set { secondValue = value; }
 	}
 
 	public int LastRow
@@ -104,7 +102,7 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
 		set { cells = value; }
 	}
 
-	public override int RowSize
+	public override int MinimumRecordSize
 	{
 		get { return 6; }
 	}
@@ -114,7 +112,7 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
 		get { return 6; }
 	}
 
-	public TBIFFRecord CellTypeCode
+	public TBIFFRecord RecordType
 	{
 		get { return TBIFFRecord.RK; }
 	}
@@ -123,7 +121,7 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
 
 	#region Protected members
 
-	protected override void ReadRecord(DataProvider provider, int offset, ExcelVersion version)
+	protected override void ReadExtraData(DataProvider provider, int offset, ExcelVersion version)
 	{
 		offset -= 2;
 
@@ -157,7 +155,7 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
         }			
 	}
 
-	protected override void WriteRecord(DataProvider provider, int offset, ExcelVersion version)
+	protected override void WriteExtraData(DataProvider provider, int offset, ExcelVersion version)
 	{
         m_iLength = this.GetStoreSize(version);
 
@@ -185,7 +183,7 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
         }
 	}
 
-    public override int GetStoreSize5(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         int dataLength = cells.Count * 6 + 6;
 
@@ -215,7 +213,7 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
     /// Merges a record into this MulRk record.
     /// </summary>
     /// <param name="sourceRecord"></param>
-    public void Combine(BiffRecord3 sourceRecord)
+    public void Add(BiffRecord3 sourceRecord)
     {
         if (sourceRecord.TypeCode == TypeCode)
 	        CopyFrom((MulRkRecord)sourceRecord);
@@ -227,7 +225,7 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
         if (record == null)
             throw new ArgumentNullException("record");
         // check bounds            
-        if (record.RowIndex != recordRow)
+        if (record.FirstValue != firstValue)
             throw new ArgumentOutOfRangeException("record", "Record is outside row.");
 
         // Record follows this record
@@ -241,7 +239,7 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
         if (record.LastRow + 1 != FirstRow)
             throw new ArgumentException("Record is not right after this record in sheet.");
 
-        firstRow = record.firstRow;
+        secondValue = record.secondValue;
         cells.InsertRange(0, record.cells);
     }
 	/// <summary>
@@ -257,9 +255,9 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
 	    if (record.TypeCode != TBIFFRecord.RK)
 		    throw new ArgumentOutOfRangeException("Wrong record type in MulRkRecord.UpdateEntry");
 
-	    int srcCol = record.ColumnIndex;
-	    int srcRow = record.RowIndex;
-	    ushort ixf = record.IXFE;
+	    int srcCol = ((RkRecord)record).Priority;
+	    int srcRow = ((RkRecord)record).FirstValue;
+	    ushort ixf = ((RkRecord)record).ShortValue;
 	    bool noCells = cells == null;
 
 	    // Empty record takes the entry as it is
@@ -269,30 +267,30 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
 			    cells = new List<RkEntry>();
 
 		    cells.Add(CreateEntry((RkRecord)record));
-		    recordRow = record.RowIndex;
-		    lastRow = firstRow = record.ColumnIndex;
+		    firstValue = srcRow;
+		    lastRow = secondValue = srcCol;
 		    return;
 	    }
 
 	    // Check bounds regarding row
-	    if (RowIndex != srcRow)
+	    if (FirstValue != srcRow)
 		    throw new ArgumentOutOfRangeException("Entry does not belong on current MulRkRecord");
 
 	    // Update this instance
-	    if (firstRow <= srcCol && srcCol <= lastRow)
+	    if (secondValue <= srcCol && srcCol <= lastRow)
 	    {
 		    RkRecord srcRK = (RkRecord)record;
-		    RkEntry entry = cells[srcCol - firstRow];
+		    RkEntry entry = cells[srcCol - secondValue];
 		    entry.XfIndex = ixf;
 		    entry.RkValue = srcRK.RawValue;
 		    return;
 	    }
 	    // Copy before
-	    if (srcCol == firstRow - 1)
+	    if (srcCol == secondValue - 1)
 	    {
 		    RkEntry newRk = CreateEntry((RkRecord)record);
 		    cells.Insert(0, newRk);
-		    firstRow--;
+		    secondValue--;
 		    return;
 	    }
 	    if (srcCol != lastRow + 1)
@@ -308,7 +306,7 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
         if (record == null)
             throw new ArgumentNullException("record");
 
-        return new RkEntry(record.IXFE, record.RawValue);
+        return new RkEntry(record.ShortValue, record.RawValue);
     }
 
 	/// <summary>
@@ -318,10 +316,10 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
 	/// <returns></returns>
 	public BiffRecord3[] Split(int column)
 	{
-		if (column < firstRow || column > lastRow)
+		if (column < secondValue || column > lastRow)
 			return new BiffRecord3[] { this };
 
-		BiffRecord3 before = CloneSplitted(firstRow, column - 1);
+		BiffRecord3 before = CloneSplitted(secondValue, column - 1);
 		BiffRecord3 after = CloneSplitted(column + 1, lastRow);
 		return new BiffRecord3[] { before, after };
 	}
@@ -338,16 +336,16 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
 
         // Create destination
         MulRkRecord record = (MulRkRecord)RecordFactory.CreateRecord(TBIFFRecord.MulRK);
-        record.firstRow = first;
+        record.secondValue = first;
         record.lastRow = last;
-        record.recordRow = recordRow;
+        record.firstValue = firstValue;
 
         // Create
         int len = last - first + 1;
         List<RkEntry> arrRK = new List<RkEntry>(len);
         record.cells = arrRK;
         int dstPos = 0;
-        int srcPos = first - firstRow;
+        int srcPos = first - secondValue;
         // Copy XF,RK
         while (dstPos < len)
         {
@@ -362,11 +360,11 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
 	private BiffRecord3 CustomClone(int col)
 	{
 		RkRecord rk = (RkRecord)RecordFactory.CreateRecord(TBIFFRecord.RK);
-		RkEntry internalRk = cells[col - firstRow];
-        rk.IXFE = internalRk.XfIndex;
+		RkEntry internalRk = cells[col - secondValue];
+        rk.ShortValue = internalRk.XfIndex;
         rk.SetRawValue(internalRk.RkValue);
-		rk.RowIndex = RowIndex;
-		rk.ColumnIndex = col;
+		rk.FirstValue = FirstValue;
+		rk.Priority = col;
 		return rk;
 	}
 	/// <summary>
@@ -374,13 +372,13 @@ internal class MulRkRecord : BiffRecordBase, BiffRecord4
 	/// </summary>
 	/// <param name="ignoreLeadingEmptyRKMULRKRecord"></param>
 	/// <returns></returns>
-	public BiffRecordRaw[] ToRecords(bool ignoreLeadingEmptyRKMULRKRecord)
+	public BiffRecordRaw[] GetRawRecords(bool ignoreLeadingEmptyRKMULRKRecord)
 	{
-		if (cells == null || (long)lastRow - firstRow + 1 != cells.Count)
+		if (cells == null || (long)lastRow - secondValue + 1 != cells.Count)
 			throw new TableLoadException();
 
-		BiffRecordRaw[] arr = new BiffRecordRaw[lastRow - firstRow + 1];
-		int srcCol = firstRow;
+		BiffRecordRaw[] arr = new BiffRecordRaw[lastRow - secondValue + 1];
+		int srcCol = secondValue;
 		int dstPos = 0;
 		while(srcCol <= lastRow)
 		{

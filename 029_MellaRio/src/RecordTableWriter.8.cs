@@ -420,9 +420,9 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         }
 
         MulRkRecord cellsMulRK = (MulRkRecord)RecordFactory.CreateRecord(TBIFFRecord.MulRK);
-        cellsMulRK.XfIndex(ReadXfIndex(iOffset));
-        cellsMulRK.FirstRow(ReadRowIndex(iOffset));
-        cellsMulRK.LastRow(cellsMulRK.FirstRow() + iCount - 1);
+        cellsMulRK.FirstValue = ReadXfIndex(iOffset);
+        cellsMulRK.FirstRow = ReadRowIndex(iOffset);
+        cellsMulRK.LastRow = cellsMulRK.FirstRow + iCount - 1;
 
         List<MulRkRecord.RkEntry> rkList = new List<MulRkRecord.RkEntry>(iCount);
 
@@ -435,7 +435,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
             iOffset += 14;
         }
 
-        cellsMulRK.Cells(rkList);
+        cellsMulRK.Cells = rkList;
         return cellsMulRK;
     }
 

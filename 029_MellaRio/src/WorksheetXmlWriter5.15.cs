@@ -288,7 +288,7 @@ internal partial class WorksheetXmlWriter5
             switch (code)
             {
                 case TBIFFRecord.MulRK:
-                    this.WriteMulRkRecord(writer, (MulRkRecord)record, styleIndexMap);
+                    this.Serialize(writer, (MulRkRecord)record, styleIndexMap);
                     break;
                 case TBIFFRecord.MulBlank:
                     this.WriteMulBlankRecord(writer, (MulBlankRecord)record, styleIndexMap);

@@ -111,18 +111,18 @@ internal partial class WorksheetXmlWriter5
 		if (dic == null)
 			throw new ArgumentNullException("dic");
 
-		int row = ((BiffRecordBase)record).Row() + 1, firstCol = record.FirstColumn() + 1;
-		List<MulRkRecord.RkEntry> colList = record.Cells();
+		int row = record.FirstValue + 1, firstCol = record.FirstRow + 1;
+		List<MulRkRecord.RkEntry> colList = record.Cells;
 		int count = colList.Count, i;
 		for (i = 0; i < count; i++)
 		{
 			writer.WriteStartElement("Cel");
 			MulRkRecord.RkEntry rec = colList[i];
 			WriteStringAttribute(writer, "l", CellReferenceHelper.GetCellReference(firstCol + i, row), string.Empty);
-			int xfIndex = rec.XfIndex();
+			int xfIndex = rec.XfIndex;
 			int dicIndex = dic[xfIndex];
 			WriteIntAttribute(writer, "c", dicIndex, 0);
-			writer.WriteElementString("u", XmlConvert.ToString(rec.Number()));
+			writer.WriteElementString("u", XmlConvert.ToString(rec.Number));
 			writer.WriteEndElement();
 		}
 	}

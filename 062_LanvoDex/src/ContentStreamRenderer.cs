@@ -59,7 +59,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
     float verticalScale;
     StyledText styledText;
     float textAdjust;
-    internal PageRenderer pageContext;
+    internal DocumentContext pageContext;
     #endregion
 
     Dictionary<string, object> pageFonts = null;
@@ -190,13 +190,13 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
     internal Dictionary<string, object> PageFonts()
     {
         if (pageFonts == null)
-            pageFonts = GetResourceDictionary((PdfDictionary)pageContext.Page().GetResources(), PdfNamedAction.DecryptString("", 15));
+            pageFonts = GetResourceDictionary((PdfDictionary)pageContext.Page.GetResources(), PdfNamedAction.DecryptString("", 15));
         return pageFonts;
     }
     internal Dictionary<string, object> PageXObjects()
     {
         if (pageXObjects == null)
-            pageXObjects = GetResourceDictionary((PdfDictionary)pageContext.Page().GetResources(), PdfNamedAction.DecryptString("", 2));
+            pageXObjects = GetResourceDictionary((PdfDictionary)pageContext.Page.GetResources(), PdfNamedAction.DecryptString("", 2));
         return pageXObjects;
     }
 
@@ -205,7 +205,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         return g_stkGraphics.Count > 0;
     }
     internal bool IsTextClip() { return textClip; }
-    internal PageRenderer PageContext() { return pageContext; }
+    internal DocumentContext PageContext() { return pageContext; }
     internal bool HasGraphState() { return hasGraphState; }
     internal void SetHasGraphState(bool value) { hasGraphState = value; }
     internal bool IsType3Internal() { return type3Internal; }
@@ -213,7 +213,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
     internal ContentStreamRenderer ParentRendererProperty() { return parentRenderer; }
     internal void SetParentRenderer(ContentStreamRenderer renderer) { parentRenderer = renderer; }
 
-    public ContentStreamRenderer(OperationCollection operators, ResourceDictionary2 _resources, PageRenderer page, bool bisPrinting)
+    public ContentStreamRenderer(OperationCollection operators, ResourceDictionary2 _resources, DocumentContext page, bool bisPrinting)
     {
         sliceChars = new char[] { '(', ')', '[', ']', '<', '>' };
         ImageditChars1 = new char[] { '(', '[', '<' };
@@ -233,7 +233,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         g_process.SetEnabled(true);
     }
 
-    public ContentStreamRenderer(OperationCollection operators, ResourceDictionary2 _resources, PageContentWriter process, PageRenderer page, bool bisPrinting, ResourceDictionary2 parentResources)
+    public ContentStreamRenderer(OperationCollection operators, ResourceDictionary2 _resources, PageContentWriter process, DocumentContext page, bool bisPrinting, ResourceDictionary2 parentResources)
     {
         sliceChars = new char[] { '(', ')', '[', ']', '<', '>' };
         ImageditChars1 = new char[] { '(', '[', '<' };
@@ -251,7 +251,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         g_process.SetEnabled(true);
     }
 
-    public ContentStreamRenderer(OperationCollection operators, ResourceDictionary2 _resources, PageRenderer page)
+    public ContentStreamRenderer(OperationCollection operators, ResourceDictionary2 _resources, DocumentContext page)
     {
         this.operators = operators;
         this.resources = _resources;
@@ -440,7 +440,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         PDFColorSpace cs = null;
         try
         {
-            cs = PDFColorSpace.Parse(new PdfName(s), (PdfDictionary)pageContext.Page().GetResources(), resources, formResources);
+            cs = PDFColorSpace.Parse(new PdfName(s), (PdfDictionary)pageContext.Page.GetResources(), resources, formResources);
         }
         catch (Exception) { }
         return cs;
@@ -593,7 +593,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         {
             resource.HasTransparency = IsInvisible();
         }
-        resource.Page = PageContext().Page();
+        resource.Page = PageContext().Page;
         resource.IsInverted = IsNewCache();
         resource.ProcessOperators(resources, this);
     }
@@ -686,15 +686,15 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
     {
         if (pageContext != null)
         {
-            if (pageContext.Rotation() == PdfPageRotateAngle.RotateAngle90)
+            if (pageContext.GetRotation() == PdfPageRotateAngle.RotateAngle90)
             {
                 return 90;
             }
-            else if (pageContext.Rotation() == PdfPageRotateAngle.RotateAngle180)
+            else if (pageContext.GetRotation() == PdfPageRotateAngle.RotateAngle180)
             {
                 return 180;
             }
-            else if (pageContext.Rotation() == PdfPageRotateAngle.RotateAngle270)
+            else if (pageContext.GetRotation() == PdfPageRotateAngle.RotateAngle270)
             {
                 return 270;
             }
@@ -807,10 +807,10 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
     private ResourceDictionary2 BuildFormResources()
     {
         ResourceDictionary2 formResourceMap = new ResourceDictionary2();
-        if (!pageContext.Page().Document.Catalog.ContainsKey(PdfNamedAction.DecryptString("", 10)))
+        if (!pageContext.Page.Document.Catalog.ContainsKey(PdfNamedAction.DecryptString("", 10)))
             return formResourceMap;
 
-        ReferenceHolder acroFormReference = pageContext.Page().Document.Catalog.GetValue(PdfNamedAction.DecryptString("", 10)) as ReferenceHolder;
+        ReferenceHolder acroFormReference = pageContext.Page.Document.Catalog.GetValue(PdfNamedAction.DecryptString("", 10)) as ReferenceHolder;
         PdfDictionary acroForm = acroFormReference.GetObject() as PdfDictionary;
         if (acroForm != null && acroForm.ContainsKey(PdfNamedAction.DecryptString("", 10)))
         {
@@ -834,7 +834,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
                         if (itemValue is ReferenceHolder)
                             itemValue = (itemValue as ReferenceHolder).GetObject();
                         if (entry.Key.GetValue() == PdfNamedAction.DecryptString("", 10) && pageContext != null)
-                            formResourceMap.Add(item.Key.GetValue(), new PdfFontResource(pageContext.Page(), itemValue));
+                            formResourceMap.Add(item.Key.GetValue(), new PdfFontResource(pageContext.Page, itemValue));
                         else
                             formResourceMap.Add(item.Key.GetValue(), itemValue);
                     }
@@ -856,7 +856,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
 
     private void RenderFieldValue(PdfDictionary field, RectangleF bounds)
     {
-        if (!pageContext.Page().Document.Catalog.ContainsKey(PdfNamedAction.DecryptString("", 19)))
+        if (!pageContext.Page.Document.Catalog.ContainsKey(PdfNamedAction.DecryptString("", 19)))
             return;
         ResourceDictionary2 fieldResources = BuildFormResources();
         string content = (field.GetValue(PdfNamedAction.DecryptString("", 19)) as PdfString).Text;
@@ -899,7 +899,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
             }
             ContentHelper form = new ContentHelper(appearanceStream, Guid.NewGuid().ToString());
             ResourceDictionary2 formResourceMap = ContentHelper.BuildResources(form.Page, appearanceStream);
-            form.Page = PageContext().Page();
+            form.Page = PageContext().Page;
             form.RotationOffset = rotation;
             form.ProcessOperators(formResourceMap, this);
         }
@@ -1234,9 +1234,9 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         }
         else
         {
-            if (pageContext.Page() == null)
+            if (pageContext.Page == null)
                 return;
-            shadings = GetResourceDictionary((PdfDictionary)pageContext.Page().GetResources(), PdfNamedAction.DecryptString("", 14));
+            shadings = GetResourceDictionary((PdfDictionary)pageContext.Page.GetResources(), PdfNamedAction.DecryptString("", 14));
         }
         if (shadings != null)
         {
@@ -1252,7 +1252,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
                     {
                         colorSpaceObject = (colorSpaceObject as ReferenceHolder).GetObject() as PdfName;
                     }
-                    PDFColorSpace colorSpace = PDFColorSpace.Parse(colorSpaceObject, (PdfDictionary)pageContext.Page().GetResources(), resources, formResources);
+                    PDFColorSpace colorSpace = PDFColorSpace.Parse(colorSpaceObject, (PdfDictionary)pageContext.Page.GetResources(), resources, formResources);
                     ColorPatternBinding binding = new ColorPatternBinding(shading, colorSpace, true);
                     brush = binding.BuildShading(RenderContext().Layer());
                 }
@@ -1267,7 +1267,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
 
     private PdfDictionary FindResourceDictionary(string name)
     {
-        Dictionary<string, object> entries = GetResourceDictionary((PdfDictionary)pageContext.Page().GetResources(), PdfNamedAction.DecryptString("", 9));
+        Dictionary<string, object> entries = GetResourceDictionary((PdfDictionary)pageContext.Page.GetResources(), PdfNamedAction.DecryptString("", 9));
         PdfDictionary result = null;
         if (entries == null)
             return result;
@@ -1290,13 +1290,13 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         if (operands.Length <= 0)
             return;
         string resName = operands[0].Replace(PdfNamedAction.DecryptString("", 7), string.Empty);
-        if (pageContext.Page() == null)
+        if (pageContext.Page == null)
             return;
         Dictionary<string, object> ExtGStateRes = null;
         if (formResources != null)
             ExtGStateRes = ToDictionary(formResources.Get(PdfNamedAction.DecryptString("", 7)) as PdfDictionary);
         if (ExtGStateRes == null || ExtGStateRes.Count == 0)
-            ExtGStateRes = GetResourceDictionary((PdfDictionary)pageContext.Page().GetResources(), PdfNamedAction.DecryptString("", 7));
+            ExtGStateRes = GetResourceDictionary((PdfDictionary)pageContext.Page.GetResources(), PdfNamedAction.DecryptString("", 7));
         if (ExtGStateRes == null)
             return;
         foreach (string resStr in ExtGStateRes.Keys)
@@ -1377,7 +1377,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
             case 2:
                 {
                     PdfArray fontEntry = PdfDocumentWriter2.Dereference(entryValue) as PdfArray;
-                    PdfFontResource font = new PdfFontResource(pageContext.Page(), fontEntry.ElementAt(0));
+                    PdfFontResource font = new PdfFontResource(pageContext.Page, fontEntry.ElementAt(0));
                     PdfNumber size = fontEntry.ElementAt(1) as PdfNumber;
                     if (font != null)
                         RenderContext().Layer().TextState().SetFont(font);
@@ -1500,7 +1500,7 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
         bool newCache = softMask.ContainsKey(PdfNamedAction.DecryptString("", 2));
         if (resource != null && newCache)
         {
-            resource.Page = PageContext().Page();
+            resource.Page = PageContext().Page;
             resource.IsInverted = IsNewCache();
             resource.ProcessOperators(resources, this);
         }
@@ -1792,9 +1792,9 @@ internal partial class ContentStreamRenderer : IContentRenderer, IDisposable
     #region private API
     internal FontCollection FontCacheProperty()
     {
-        if (pageContext != null && pageContext.Page() != null && pageContext.Page().Document != null)
+        if (pageContext != null && pageContext.Page != null && pageContext.Page.Document != null)
         {
-            return pageContext.Page().Document.DocumentFontCache;
+            return pageContext.Page.Document.DocumentFontCache;
         }
         return null;
     }

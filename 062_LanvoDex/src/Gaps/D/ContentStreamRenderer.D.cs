@@ -6,6 +6,6 @@
 internal partial class ContentStreamRenderer
 {
     internal PageContentWriter GetCanvas() { return RenderContext(); }
-    internal PageRenderer Document { get { return pageContext; } }
+    internal DocumentContext Document { get { return pageContext; } }
     internal void Render() { RenderPage(); }
 }
