@@ -17,7 +17,7 @@ internal class BorderImageSliceProperty : CssPropertyValue<BorderImageSliceValue
     {
         if (param.Count == 0)
         {
-            throw new UnexpectedTokenException(Reader);
+            throw new UnexpectedTokenException(Reader());
         }
         else
         {

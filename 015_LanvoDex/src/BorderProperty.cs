@@ -26,7 +26,7 @@ internal class BorderProperty : MultiValueProperty
         // An empty declaration is rejected at once, before any component is added.
         if (tokens.Count == 0)
         {
-            throw new UnexpectedTokenException(Reader);
+            throw new UnexpectedTokenException(Reader());
         }
 
         // Each token is classified alone, so tokens may come in any order and a repeated kind adds
@@ -48,7 +48,7 @@ internal class BorderProperty : MultiValueProperty
             case TokenType.KeywordThin:
             case TokenType.KeywordThick:
             case TokenType.KeywordMedium:
-                components.Add(new OutlineWidthProperty(Reader, new Token[] { value }));
+                components.Add(new OutlineWidthProperty(Reader(), new Token[] { value }));
                 break;
             case TokenType.KeywordNone:
             case TokenType.KeywordHidden:
@@ -60,7 +60,7 @@ internal class BorderProperty : MultiValueProperty
             case TokenType.KeywordRidge:
             case TokenType.KeywordInset:
             case TokenType.KeywordOutset:
-                components.Add(new OutlineStyleDeclaration(Reader, new Token[] { value }));
+                components.Add(new OutlineStyleDeclaration(Reader(), new Token[] { value }));
                 break;
             // Any identifier that is not a listed keyword is taken as a color, for example a named
             // color.

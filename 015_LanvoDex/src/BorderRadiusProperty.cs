@@ -15,7 +15,7 @@ internal class BorderRadiusProperty : MultiValueProperty
     {
         if (r.Count == 0)
         {
-            throw new UnexpectedTokenException(Reader);
+            throw new UnexpectedTokenException(Reader());
         }
         IList<Token> sections = new List<Token>();
         IList<Token> second = new List<Token>();
@@ -55,10 +55,10 @@ internal class BorderRadiusProperty : MultiValueProperty
         if (second.Count == 0) second = sections;
         else second = Split(second);
 
-        resultCollector.Add(new BoxShadowProperty(Reader, new[] { sections[0], second[0] }));
+        resultCollector.Add(new BoxShadowProperty(Reader(), new[] { sections[0], second[0] }));
         resultCollector.Add(new BorderTopRightRadiusProperty(Reader, new[] { sections[1], second[1] }));
-        resultCollector.Add(new BorderBottomRightRadiusProperty(Reader, new[] { sections[2], second[2] }));
-        resultCollector.Add(new BorderBottomLeftRadiusProperty(Reader, new[] { sections[3], second[3] }));
+        resultCollector.Add(new BorderBottomRightRadiusProperty(Reader(), new[] { sections[2], second[2] }));
+        resultCollector.Add(new BorderBottomLeftRadiusProperty(Reader(), new[] { sections[3], second[3] }));
 
         return resultCollector;
     }

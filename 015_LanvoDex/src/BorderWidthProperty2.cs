@@ -27,40 +27,40 @@ internal class BorderWidthProperty2 : MultiValueProperty
             case 0:
                 // Zero tokens, or more than four, raise an error rather than leaving the sides
                 // unset.
-                throw new UnexpectedTokenException(Reader);
+                throw new UnexpectedTokenException(Reader());
 
             case 1:
-                values.Add(new BorderTopWidthProperty(Reader, new Token[] { tokens[0] }));
-                values.Add(new BorderBottomWidthProperty(Reader, new Token[] { tokens[0] }));
+                values.Add(new BorderTopWidthProperty(Reader(), new Token[] { tokens[0] }));
+                values.Add(new BorderBottomWidthProperty(Reader(), new Token[] { tokens[0] }));
                 values.Add(new BorderLeftWidthProperty(Reader, new Token[] { tokens[0] }));
-                values.Add(new BorderRightWidthProperty(Reader, new Token[] { tokens[0] }));
+                values.Add(new BorderRightWidthProperty(Reader(), new Token[] { tokens[0] }));
                 break;
 
             case 2:
-                values.Add(new BorderTopWidthProperty(Reader, new Token[] { tokens[0] }));
-                values.Add(new BorderBottomWidthProperty(Reader, new Token[] { tokens[0] }));
+                values.Add(new BorderTopWidthProperty(Reader(), new Token[] { tokens[0] }));
+                values.Add(new BorderBottomWidthProperty(Reader(), new Token[] { tokens[0] }));
                 values.Add(new BorderLeftWidthProperty(Reader, new Token[] { tokens[1] }));
-                values.Add(new BorderRightWidthProperty(Reader, new Token[] { tokens[1] }));
+                values.Add(new BorderRightWidthProperty(Reader(), new Token[] { tokens[1] }));
                 break;
 
             case 3:
-                values.Add(new BorderTopWidthProperty(Reader, new Token[] { tokens[0] }));
-                values.Add(new BorderBottomWidthProperty(Reader, new Token[] { tokens[2] }));
+                values.Add(new BorderTopWidthProperty(Reader(), new Token[] { tokens[0] }));
+                values.Add(new BorderBottomWidthProperty(Reader(), new Token[] { tokens[2] }));
                 values.Add(new BorderLeftWidthProperty(Reader, new Token[] { tokens[1] }));
-                values.Add(new BorderRightWidthProperty(Reader, new Token[] { tokens[1] }));
+                values.Add(new BorderRightWidthProperty(Reader(), new Token[] { tokens[1] }));
                 break;
 
             // With four values the order is top, right, bottom, left, so "1px 2px 3px 4px" gives
             // right 2px and left 4px.
             case 4:
-                values.Add(new BorderTopWidthProperty(Reader, new Token[] { tokens[0] }));
-                values.Add(new BorderBottomWidthProperty(Reader, new Token[] { tokens[2] }));
+                values.Add(new BorderTopWidthProperty(Reader(), new Token[] { tokens[0] }));
+                values.Add(new BorderBottomWidthProperty(Reader(), new Token[] { tokens[2] }));
                 values.Add(new BorderLeftWidthProperty(Reader, new Token[] { tokens[3] }));
-                values.Add(new BorderRightWidthProperty(Reader, new Token[] { tokens[1] }));
+                values.Add(new BorderRightWidthProperty(Reader(), new Token[] { tokens[1] }));
                 break;
 
             default:
-                throw new UnexpectedTokenException(Reader);
+                throw new UnexpectedTokenException(Reader());
         }
 
         return values;

@@ -44,7 +44,7 @@ internal class BoxEdgeValue : CssExpression
         }
     }
 
-    private BoxEdgeValue(LengthValue first, LengthValue second) : base(Token.CreateEmpty)
+    private BoxEdgeValue(LengthValue first, LengthValue second) : base(Token.CreateEmpty())
     {
         this.first = first;
         this.second = second;

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 /// <summary>
 /// Implements the conversion of various length units.
 /// </summary>
-internal class CssLengthParser : IParser<CssLength2>
+internal class CssLengthParser : ValueParser<CssLength2>
 {
     #region Fields
 

@@ -16,7 +16,7 @@ internal class DropInitialValueProperty : CssPropertyValue<IntegerOrAutoValue>
     /// </summary>
     internal override IntegerOrAutoValue ParseValue(IList<Token> values)
     {
-        DeclarationValues declaration = new DeclarationValues(this.Reader, values);
+        DeclarationValues declaration = new DeclarationValues(this.Reader(), values);
         return new IntegerOrAutoValue(declaration.FirstValue);
     }
 

@@ -849,7 +849,7 @@ internal class ElementStyle : CssStyleContext
 
     public Output Transform
     {
-        get { return this.ResolveValue<TransformProperty>(PropertyType.Transform, TransformProperty.CreateDefault()).Value.GetOutput(); }
+        get { return this.ResolveValue<TransformProperty>(PropertyType.Transform, TransformProperty.CreateDefault()).Value().GetOutput(); }
     }
 
     public PositionProperty2 TransformOrigin

@@ -17,7 +17,7 @@ internal class InlineBoxAlignProperty : CssPropertyValue<AutoKeywordStyle>
     /// </summary>
     internal override AutoKeywordStyle ParseValue(IList<Token> values)
     {
-        DeclarationValues declaration = new DeclarationValues(this.Reader, values);
+        DeclarationValues declaration = new DeclarationValues(this.Reader(), values);
         return new AutoKeywordStyle(declaration.FirstValue);
     }
 

@@ -453,10 +453,10 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
                     pdfArray = nextDictionary.fgo(PdfNamedAction.b("", 3)) as PdfArray;
 
                 byte[] signData = GetSignatureInfo(pdfArray);
-                return PdfSignatureUtility.iuw(dict).__nef2d127de37b942baad06145(signData);
+                return SignatureParser.ParseSigner(dict).FormatHex(signData);
             }
 
-            return PdfSignatureUtility.iuw(dict).__nef2d127de37b942baad06145(bytes);
+            return SignatureParser.ParseSigner(dict).FormatHex(bytes);
         }
         catch
         {
@@ -559,7 +559,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
                 else
                     value = dictionary1.fgo("V") as PdfDictionary;
 
-                return PdfSignatureUtility.iuw(value).__n19581e27de7ced00ff1ce50b();
+                return SignatureParser.ParseSigner(value).Payload();
             }
             catch
             {

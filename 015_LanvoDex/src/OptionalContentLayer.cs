@@ -105,7 +105,7 @@ internal class OptionalContentLayer : IProvider2
         string name;
         if (this.dictionary.ContainsName("Name"))
         {
-            name = (this.dictionary.GetItem("Name") as PdfName).Encoded();
+            name = (this.dictionary.GetItem("Name") as PdfName).Encoded;
         }
         else
         {
@@ -137,7 +137,7 @@ internal class OptionalContentLayer : IProvider2
         bool visible;
         if (this.dictionary.ContainsName("Visible"))
         {
-            visible = (this.dictionary.GetItem("Visible") as PdfActionState).Enabled();
+            visible = (this.dictionary.GetItem("Visible") as PdfActionState).Enabled;
         }
         else
         {

@@ -24,7 +24,7 @@ internal class OrderProperty : CssPropertyValue<NumberProperty>
     /// </summary>
     internal override NumberProperty ParseValue(IList<Token> tokens)
     {
-        DeclarationValues value = new DeclarationValues(Reader, tokens);
+        DeclarationValues value = new DeclarationValues(Reader(), tokens);
         value.Validate();
         return new NumberProperty(value.FirstValue);
     }

@@ -22,7 +22,7 @@ internal class PaddingProperty : MultiValueProperty
         // from it.
         if (values.Count == 0)
         {
-            throw new UnexpectedTokenException(Reader);
+            throw new UnexpectedTokenException(Reader());
         }
         IList<IList<Token>> multiValues = CssParsingHelper.SplitTokenGroups(values);
         switch (multiValues.Count)
@@ -30,35 +30,35 @@ internal class PaddingProperty : MultiValueProperty
             // With four groups, the source order is top, right, bottom, left; "1 2 3 4" gives top
             // 1, right 2, bottom 3, left 4.
             case 4:
-                result.Add(new PaddingTopDeclaration(this.Reader, multiValues [0]));
-                result.Add(new PaddingBottomProperty(this.Reader, multiValues [2]));
-                result.Add(new PaddingLeftProperty(this.Reader, multiValues [3]));
-                result.Add(new PaddingRightProperty(this.Reader, multiValues [1]));
+                result.Add(new PaddingTopDeclaration(this.Reader(), multiValues [0]));
+                result.Add(new PaddingBottomProperty(this.Reader(), multiValues [2]));
+                result.Add(new PaddingLeftProperty(this.Reader(), multiValues [3]));
+                result.Add(new PaddingRightProperty(this.Reader(), multiValues [1]));
                 break;
             // With three groups, the middle group sets both left and right; "1 2 3" gives top 1,
             // left and right 2, bottom 3.
             case 3:
-                result.Add(new PaddingTopDeclaration(this.Reader, multiValues [0]));
-                result.Add(new PaddingBottomProperty(this.Reader, multiValues [2]));
-                result.Add(new PaddingLeftProperty(this.Reader, multiValues [1]));
-                result.Add(new PaddingRightProperty(this.Reader, multiValues [1]));
+                result.Add(new PaddingTopDeclaration(this.Reader(), multiValues [0]));
+                result.Add(new PaddingBottomProperty(this.Reader(), multiValues [2]));
+                result.Add(new PaddingLeftProperty(this.Reader(), multiValues [1]));
+                result.Add(new PaddingRightProperty(this.Reader(), multiValues [1]));
                 break;
             // With two groups, the first sets top and bottom and the second sets left and right.
             case 2:
-                result.Add(new PaddingTopDeclaration(this.Reader, multiValues [0]));
-                result.Add(new PaddingBottomProperty(this.Reader, multiValues [0]));
-                result.Add(new PaddingLeftProperty(this.Reader, multiValues [1]));
-                result.Add(new PaddingRightProperty(this.Reader, multiValues [1]));
+                result.Add(new PaddingTopDeclaration(this.Reader(), multiValues [0]));
+                result.Add(new PaddingBottomProperty(this.Reader(), multiValues [0]));
+                result.Add(new PaddingLeftProperty(this.Reader(), multiValues [1]));
+                result.Add(new PaddingRightProperty(this.Reader(), multiValues [1]));
                 break;
             case 1:
-                result.Add(new PaddingTopDeclaration(this.Reader, multiValues [0]));
-                result.Add(new PaddingBottomProperty(this.Reader, multiValues [0]));
-                result.Add(new PaddingLeftProperty(this.Reader, multiValues [0]));
-                result.Add(new PaddingRightProperty(this.Reader, multiValues [0]));
+                result.Add(new PaddingTopDeclaration(this.Reader(), multiValues [0]));
+                result.Add(new PaddingBottomProperty(this.Reader(), multiValues [0]));
+                result.Add(new PaddingLeftProperty(this.Reader(), multiValues [0]));
+                result.Add(new PaddingRightProperty(this.Reader(), multiValues [0]));
                 break;
             // Five or more groups are rejected.
             default:
-                throw new UnexpectedTokenException(Reader);
+                throw new UnexpectedTokenException(Reader());
         }
         return result;
     }

@@ -24,15 +24,15 @@ internal class PauseProperty : MultiValueProperty
             case 1:
                 // Each component gets its own single-token array, so both components are parsed
                 // independently.
-                result.Add(new PauseBeforeProperty(this.Reader, new Token[]{values[0]}));
-                result.Add(new PauseAfterProperty(this.Reader, new Token[]{values[0]}));
+                result.Add(new PauseBeforeProperty(this.Reader(), new Token[]{values[0]}));
+                result.Add(new PauseAfterProperty(this.Reader(), new Token[]{values[0]}));
                 break;
             case 2:
-                result.Add(new PauseBeforeProperty(this.Reader, new Token[]{values[0]}));
-                result.Add(new PauseAfterProperty(this.Reader, new Token[]{values[1]}));
+                result.Add(new PauseBeforeProperty(this.Reader(), new Token[]{values[0]}));
+                result.Add(new PauseAfterProperty(this.Reader(), new Token[]{values[1]}));
                 break;
             default:
-                throw new UnexpectedTokenException(Reader);
+                throw new UnexpectedTokenException(Reader());
         }
         return result;
     }

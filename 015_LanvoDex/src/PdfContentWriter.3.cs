@@ -183,7 +183,7 @@ internal partial class PdfContentWriter : PdfWriter2
         if(page == null){
             throw new ArgumentNullException("page");
         }
-        page.akoh(this);
+        page.Accept(this);
         WriteOperatorText(PdfOperators.Do);
     }
     public void WriteBytesLine(byte[] value, bool unicodeFontFormat){
@@ -458,9 +458,9 @@ internal partial class PdfContentWriter : PdfWriter2
     }
     private void WriteDashPattern(PdfArray array, PdfNumber distance)
     {
-        array.akoh(this);
+        array.Accept(this);
         stream.AppendString("\x0020");
-        distance.WriteTo(this);
+        distance.Accept(this);
         stream.AppendString("\x0020");
         WriteOperatorText(PdfOperators.LineDash);
     }

@@ -307,7 +307,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         return result;
     }
 
-    internal virtual void SaveItems(PdfWriter writer)
+    internal virtual void SaveItems(BrilaLioWriter writer)
     {
         writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 8));
 
@@ -426,7 +426,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         }
     }
 
-    public virtual void WriteTo(PdfWriter writer)
+    public virtual void WriteTo(BrilaLioWriter writer)
     {
         if (writer == null)
         {
@@ -436,7 +436,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         this.WriteTo(writer, true);
     }
 
-    internal void WriteTo(PdfWriter writer, bool raiseEvents)
+    internal void WriteTo(BrilaLioWriter writer, bool raiseEvents)
     {
         writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 19));
 

@@ -25,7 +25,7 @@ internal class PlayDuringProperty : CssPropertyValue<CssUrlValue>
     internal override CssUrlValue ParseValue(IList<Token> tokens)
     {
         string opts = null;
-        var tokenReader = new DeclarationValues(Reader, tokens);
+        var tokenReader = new DeclarationValues(Reader(), tokens);
         var firstTokenType = tokenReader.FirstValue.Kind;
 
         if (firstTokenType == TokenType.KeywordNone)

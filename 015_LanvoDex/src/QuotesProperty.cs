@@ -29,7 +29,7 @@ internal class QuotesProperty : CssPropertyValue<QuotesValue>
         // An empty declaration is rejected rather than turned into an empty list of pairs.
         if (tokens.Count == 0)
         {
-            throw new UnexpectedTokenException(Reader);
+            throw new UnexpectedTokenException(Reader());
         }
 
         values = new List<QuotesValue.QuotePair>();

@@ -240,7 +240,7 @@ internal class ReferenceTable
             PdfDictionary2 dictionary = GetObject() as PdfDictionary2;
             if (dictionary != null)
             {
-                result |= dictionary.IsModified();
+                result |= dictionary.Changed2;
             }
             return result;
         }

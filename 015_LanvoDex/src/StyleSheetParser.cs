@@ -460,7 +460,7 @@ internal class StyleSheetParser
                         catch(UnexpectedTokenException ex)
                         {
                             StyleResolver.Report(ex);
-                            doc.GetFooter().Add(new TokenHandle(ex.Token));
+                            doc.GetFooter().Add(new TokenHandle(ex.Token()));
 
                             switch(State)
                             {

@@ -23,7 +23,7 @@ internal class TargetNameProperty : CssPropertyValue<TargetNameValue>
     /// </summary>
     internal override TargetNameValue ParseValue(IList<Token> tokens)
     {
-        var parser = new DeclarationValues(Reader, tokens);
+        var parser = new DeclarationValues(Reader(), tokens);
 
         return new TargetNameValue(parser.FirstValue);
     }

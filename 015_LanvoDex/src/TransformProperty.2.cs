@@ -11,7 +11,7 @@
             // The tokenizer walks the argument list inside the function token, treating its
             // contents as numbers.
             CssTokenizer tokenizer = FontFamilyParser.ihk(token.Value, FontFamilyParser.NumberType.Number);
-            IParser<CssLength2> lengthParser = new CssLengthParser(true);
+            ValueParser<CssLength2> lengthParser = new CssLengthParser(true);
             switch (token.Type)
             {
                 // matrix takes exactly six values in order a, b, c, d, e, f; each call to Next()

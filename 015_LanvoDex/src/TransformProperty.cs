@@ -21,24 +21,21 @@ internal class TransformProperty : CssPropertyValue<TransformProperty2>
     #endregion
 
     #region Override methods
-    internal override TransformProperty2 CreateValue(IList<Token> expressions)
+    internal override TransformProperty2 ParseValue(IList<Token> expressions)
     {
         return new TransformProperty2(expressions);
     }
 
-    protected override CssPropertyValue<TransformProperty2> CreateInstance67()
+    protected override CssPropertyValue<TransformProperty2> CreateInstance()
     {
         return new TransformProperty();
     }
     #endregion
 
     #region Static methods
-    public static TransformProperty CreateDefault
+    public static TransformProperty CreateDefault()
     {
-        get
-        {
-            return new TransformProperty(TransformProperty2.CreateInstance);
-        }
+        return new TransformProperty(TransformProperty2.CreateInstance());
     }
     #endregion
 }

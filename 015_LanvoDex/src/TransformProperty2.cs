@@ -9,11 +9,11 @@ internal partial class TransformProperty2 : CssExpression
     /// </summary>
     private void AddFunction(Token token)
     {
-        TokenStream stream = CssValues.CreateNumber(token.Value(), CssValues.NumberType.Number);
+        TokenStream stream = CssValues.CreateNumber(token.Value, CssValues.NumberType.Number);
         ValueParser<CssLength> parser = new CssValueParser(true);
 
         float d;
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordFunctionMatrix:
                 // C# evaluates constructor arguments left to right, so the six NextValue calls
@@ -29,7 +29,7 @@ internal partial class TransformProperty2 : CssExpression
             case TokenType.KeywordFunctionMatrix3D:
                 // Only the 3D functions push back a left bracket and then consume it before
                 // reading their arguments. The 2D functions read straight away.
-                stream.PushBack(TokenPattern.GetPattern(TokenType.LeftRoundBracket));
+                stream.PushBack(TokenPattern.Get(TokenType.LeftRoundBracket));
                 stream.TryConsume(new TokenType[] { TokenType.LeftRoundBracket });
                 // Sixteen values are read, in stream order.
                 output.Add(new Matrix3DFunction(
@@ -54,7 +54,7 @@ internal partial class TransformProperty2 : CssExpression
                 output.Add(new RotateFunction(NextValue(stream, parser)));
                 break;
             case TokenType.KeywordFunctionRotate3D:
-                stream.PushBack(TokenPattern.GetPattern(TokenType.LeftRoundBracket));
+                stream.PushBack(TokenPattern.Get(TokenType.LeftRoundBracket));
                 stream.TryConsume(new TokenType[] { TokenType.LeftRoundBracket });
                 // Four values are read, in stream order.
                 output.Add(new Rotate3DCommand(
@@ -80,7 +80,7 @@ internal partial class TransformProperty2 : CssExpression
 
                 if (stream.MoveNext())
                 {
-                    output.Add(new ScaleCommand(d, parser.Parse(stream.Current()).Value()));
+                    output.Add(new ScaleCommand(d, parser.Parse(stream.Current).Value()));
                 }
                 else
                 {
@@ -88,7 +88,7 @@ internal partial class TransformProperty2 : CssExpression
                 }
                 break;
             case TokenType.KeywordFunctionScale3D:
-                stream.PushBack(TokenPattern.GetPattern(TokenType.LeftRoundBracket));
+                stream.PushBack(TokenPattern.Get(TokenType.LeftRoundBracket));
                 stream.TryConsume(new TokenType[] { TokenType.LeftRoundBracket });
                 output.Add(new Scale3DFunction(
                     NextValue(stream, parser),
@@ -109,11 +109,11 @@ internal partial class TransformProperty2 : CssExpression
 
                 if (stream.MoveNext())
                 {
-                    output.Add(new SkewCommand(d, parser.Parse(stream.Current()).Value()));
+                    output.Add(new SkewFunction(d, parser.Parse(stream.Current).Value()));
                 }
                 else
                 {
-                    output.Add(new SkewCommand(d));
+                    output.Add(new SkewFunction(d));
                 }
                 break;
             case TokenType.KeywordFunctionSkewX:
@@ -127,7 +127,7 @@ internal partial class TransformProperty2 : CssExpression
 
                 if (stream.MoveNext())
                 {
-                    output.Add(new TranslateFunction(d, parser.Parse(stream.Current()).Value()));
+                    output.Add(new TranslateFunction(d, parser.Parse(stream.Current).Value()));
                 }
                 else
                 {
@@ -135,7 +135,7 @@ internal partial class TransformProperty2 : CssExpression
                 }
                 break;
             case TokenType.KeywordFunctionTranslate3D:
-                stream.PushBack(TokenPattern.GetPattern(TokenType.LeftRoundBracket));
+                stream.PushBack(TokenPattern.Get(TokenType.LeftRoundBracket));
                 stream.TryConsume(new TokenType[] { TokenType.LeftRoundBracket });
                 output.Add(new Translate3D(
                     NextValue(stream, parser),
@@ -149,7 +149,7 @@ internal partial class TransformProperty2 : CssExpression
                 output.Add(new TranslateYFunction(NextValue(stream, parser)));
                 break;
             case TokenType.KeywordFunctionTranslateZ:
-                output.Add(new TranslateZCommand(NextValue(stream, parser)));
+                output.Add(new TranslateZFunction(NextValue(stream, parser)));
                 break;
             // An unhandled function kind leaves output unchanged and throws nothing.
             default:
@@ -166,7 +166,7 @@ internal partial class TransformProperty2 : CssExpression
         return parser.Parse(stream.Next()).Value();
     }
 
-    protected override string GetText()
+    protected override string BuildText()
     {
         return output.ToString();
     }

@@ -1,7 +1,7 @@
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Css.Parser;
 
-internal class UrlTokenMatcher : IParser<string>
+internal class UrlTokenMatcher : ValueParser<string>
 {
     public UrlTokenMatcher()
     {

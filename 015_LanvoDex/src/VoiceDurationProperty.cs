@@ -22,7 +22,7 @@ internal class VoiceDurationProperty : CssPropertyValue<AuralTime>
     /// </summary>
     internal override AuralTime ParseValue(IList<Token> tokens)
     {
-        var parser = new DeclarationValues(Reader, tokens);
+        var parser = new DeclarationValues(Reader(), tokens);
 
         return new AuralTime(parser.FirstValue);
     }

@@ -19,8 +19,8 @@ internal class WidgetAnnotation : IProvider2
 
     public WidgetAnnotation()
     {
-        dictionary.PutEntry(PdfNamedAction.b("", 17), foreColor.GetComponents());
-        dictionary.PutEntry(PdfNamedAction.b("", 17), backColor.GetComponents());
+        dictionary.PutEntry(PdfNamedAction.b("", 17), foreColor.ToRgb());
+        dictionary.PutEntry(PdfNamedAction.b("", 17), backColor.ToRgb());
     }
 
     /// <summary>
@@ -34,7 +34,7 @@ internal class WidgetAnnotation : IProvider2
             if (foreColor != value)
             {
                 foreColor = value;
-                dictionary.PutEntry(PdfNamedAction.b("", 9), foreColor.GetComponents());
+                dictionary.PutEntry(PdfNamedAction.b("", 9), foreColor.ToRgb());
             }
         }
     }
@@ -56,7 +56,7 @@ internal class WidgetAnnotation : IProvider2
                     dictionary.RemoveName(PdfNamedAction.b("", 5));
                     return;
                 }
-                dictionary.PutEntry(PdfNamedAction.b("", 5), backColor.GetComponents());
+                dictionary.PutEntry(PdfNamedAction.b("", 5), backColor.ToRgb());
             }
         }
     }
@@ -163,8 +163,8 @@ internal class WidgetAnnotation : IProvider2
         get { return dictionary; }
     }
 
-    IEnabledState IProvider2.Content
+    IEnabledState IProvider2.Content()
     {
-        get { return dictionary; }
+        return dictionary;
     }
 }

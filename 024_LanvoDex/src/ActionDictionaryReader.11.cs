@@ -124,7 +124,7 @@ internal partial class ActionDictionaryReader
       while (index1 < str.Length)
       {
         char ch = str[index1];
-        builder1.jcm((ReportWriter.ReportItem) null, scaledFont.Font().wxd((int) ch, scaledFont.Size()) - num2, 0.0f, 0.0f);
+        builder1.jcm((ReportWriter.ReportItem) null, scaledFont.Font().wxd((int) ch, scaledFont.Size) - num2, 0.0f, 0.0f);
         ++index1;
       }
       textElement.jaw(builder1.jcp());
@@ -138,7 +138,7 @@ internal partial class ActionDictionaryReader
     while (index2 < chars.Length)
     {
       char ch = chars[index2];
-      builder2.jcm((ReportWriter.ReportItem) null, scaledFont.Font().wxd((int) ch, scaledFont.Size()) + state.aakx, 0.0f, 0.0f);
+      builder2.jcm((ReportWriter.ReportItem) null, scaledFont.Font().wxd((int) ch, scaledFont.Size) + state.aakx, 0.0f, 0.0f);
       ++index2;
     }
     textElement.jaw(builder2.jcp());

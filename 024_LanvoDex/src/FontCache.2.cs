@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using LanvoDex.Actions;
 
-internal class FontCache : FontFactory, IDisposable
+internal partial class PdfFontCache : FontFactory, IDisposable
 {
 	private Hashtable _aliases;
 	private Hashtable _fonts;
@@ -15,7 +15,7 @@ internal class FontCache : FontFactory, IDisposable
 	private Dictionary<string, string> _nameMap;
 	private object _fontState;
 
-	public FontCache()
+	public PdfFontCache()
 	{
 		int seed = 18;
 		_aliases = HashtableFactory.CreateCaseInsensitiveTable();
@@ -100,7 +100,7 @@ internal class FontCache : FontFactory, IDisposable
 		ResetFonts();
 	}
 
-	~FontCache()
+	~PdfFontCache()
 	{
 		Dispose();
 	}

@@ -63,7 +63,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             {
                 if ((colorSpaceEntry as PdfReference).GetObject() is PdfName)
                     colorSpaceEntry = (colorSpaceEntry as PdfReference).GetObject() as PdfName;
-                colorSpace = PDFColorSpace.GetColorSpace(colorSpaceEntry, (PdfDictionary)Document.GetPage().GetResources(), resources, nav);
+                colorSpace = PDFColorSpace.Parse(colorSpaceEntry, (PdfDictionary)Document.GetPage().GetResources(), resources, nav);
             }
             ShadingRenderer renderer = new ShadingRenderer(GetGraphics(), shading, colorSpace);
             renderer.Paint();
@@ -72,7 +72,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         }
         else
         {
-            PDFColorSpace colorSpace = PDFColorSpace.GetColorSpace(colorSpaceEntry, (PdfDictionary)Document.GetPage().GetResources(), resources, nav);
+            PDFColorSpace colorSpace = PDFColorSpace.Parse(colorSpaceEntry, (PdfDictionary)Document.GetPage().GetResources(), resources, nav);
             ShadingRenderer renderer = new ShadingRenderer(GetGraphics(), shading, colorSpace);
             renderer.Paint();
         }

@@ -320,12 +320,12 @@ using System.Drawing.Drawing2D;
                     c.BindFontContext(font);
                 }
                 c.SetYOffset(0f);
-                c.SetPageResources(GetPageResources());
-                if (c.IsPending())
+                c.IsReady = highQuality;
+                if (c.IsReady)
                 {
-                    c.SetPending(true);
+                    c.NeedsRefresh = true;
                 }
-                c.operatorHandler = new TextOperandParser.LoadCallback(ApplyOperator);
+                c.operatorHandler = new TextOperandParser.LoadCallback(RenderText);
                 c.GlyphSource = new GlyphCallback(DrawGlyph);
                 LanvoDex.General.Render.Font.Type3Font type3Font = null;
                 Matrix fontMatrix = null;

@@ -23,7 +23,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         {
             return;
         }
-        if (arr.Length != 3 && arr.Length != 4 && colorSpace != null && colorSpace.ColorSpaceKind == ColorSpaceType.RGB)
+        if (arr.Length != 3 && arr.Length != 4 && colorSpace != null && colorSpace.ColorSpace == ColorSpaceType.RGB)
         {
             string brushName = string.Join("", arr);
             if (brushName.StartsWith("/", StringComparison.Ordinal))

@@ -100,7 +100,7 @@ internal partial class GraphicsRenderer
                     PdfDictionary entryDictionary = entry as PdfDictionary;
                     if (entryDictionary.ContainsKey(PdfNamedAction.b("{f-gd6fcec44f>>NyQjG1H7OySVL4r5h8j1V0MeMJrcloXKMJryZx4OENk=}", 9)))
                     {
-                        _ = (entryDictionary.GetValue(PdfNamedAction.b("{f-gd6fcec44f>>NyQjG1H7OySVL4r5h8j1V0MeMJrcloXKMJryZx4OENk=}", 9)) as NumericPrimitive).Priority;
+                        _ = (entryDictionary.GetValue(PdfNamedAction.b("{f-gd6fcec44f>>NyQjG1H7OySVL4r5h8j1V0MeMJrcloXKMJryZx4OENk=}", 9)) as NumericPrimitive).Priority();
                     }
                 }
             }

@@ -81,7 +81,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
 
             bool result = false;
             if (settings.ᜈ(PdfNamedAction.b("", 19)) is PdfBoolean)
-                result = (settings.ᜈ(PdfNamedAction.b("", 19)) as PdfBoolean).ᜃ();
+                result = (settings.ᜈ(PdfNamedAction.b("", 19)) as PdfBoolean).Value;
             return result;
         }
     }
@@ -112,10 +112,10 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         if (fieldType != null && fieldType.ᜅ() == PdfNamedAction.b("", 7))
         {
             PdfString value = field.ᜈ(PdfNamedAction.b("", 7)) as PdfString;
-            if (value != null && stream.ᜆ(value.ᜆ()))
+            if (value != null && stream.ᜆ(value.Value))
             {
-                if (stream.ᜈ(value.ᜆ()) is PdfReference)
-                    stream = (stream.ᜈ(value.ᜆ()) as PdfReference).ᜅ() as PdfDictionary;
+                if (stream.ᜈ(value.Value) is PdfReference)
+                    stream = (stream.ᜈ(value.Value) as PdfReference).ᜅ() as PdfDictionary;
             }
 
             PdfName appearanceState = field.ᜈ(PdfNamedAction.b("", 7)) as PdfName;
@@ -196,7 +196,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             DrawPageLayer(stream, resources, bounds, rotation, state);
 
         if (stream != null && stream.ᜆ(PdfNamedAction.b("", 7)))
-            stream.ᜇ(PdfNamedAction.b("", 7));
+            stream.Remove(PdfNamedAction.b("", 7));
 
         RestoreState();
     }

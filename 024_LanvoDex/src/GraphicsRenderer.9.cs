@@ -74,9 +74,9 @@ internal partial class GraphicsRenderer : System.IDisposable, DocumentContext3 {
         }
         ContentHelper helper = new ContentHelper(content, System.Guid.NewGuid().ToString());
         ResourceDictionary2 resources = ContentHelper.BuildResources(helper.Page, appearance);
-        if (GetRenderState() != null)
+        if (Document != null)
         {
-            helper.IsMasked = GetRenderState().IsMasked();
+            helper.Page = Document.Page;
         }
         helper.RotationOffset = rotation;
         if (!useCachedImage)

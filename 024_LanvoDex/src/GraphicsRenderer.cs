@@ -271,19 +271,19 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
                     {
                         continue;
                     }
-                    List<ContentItem> items = parser.SplitOperand(this, operation.GetOperator(), text);
+                    List<FontEntry> items = parser.SplitOperand(this, operation.GetOperator(), text);
                     parser.CopyFontMetrics(fontCache);
-                    foreach (ContentItem item in items)
+                    foreach (FontEntry item in items)
                     {
-                        if (item.IsHex)
+                        if (item.IsSubset)
                         {
-                            string normalized = parser.NormalizeOperand(item.Text, string.Empty, true);
-                            parser.MapCharacters(parser.ReplaceSpecialSequence(normalized), item.Text, fontCache);
+                            string normalized = parser.NormalizeOperand(item.SubsetTag, string.Empty, true);
+                            parser.MapCharacters(parser.ReplaceSpecialSequence(normalized), item.SubsetTag, fontCache);
                         }
                         else
                         {
-                            string normalized = parser.NormalizeOperand(parser.ReplaceSpecialSequence(item.Text), string.Empty, true);
-                            parser.MapCharacters(parser.ReplaceSpecialSequence(normalized), parser.ReplaceSpecialSequence(item.Text), fontCache);
+                            string normalized = parser.NormalizeOperand(parser.ReplaceSpecialSequence(item.SubsetTag), string.Empty, true);
+                            parser.MapCharacters(parser.ReplaceSpecialSequence(normalized), parser.ReplaceSpecialSequence(item.SubsetTag), fontCache);
                         }
                     }
                 }

@@ -57,7 +57,7 @@ internal partial class HeaderTable : ContentSerializer
 		return header;
 	}
 
-	internal override void WriteTo(ByteWriter A_0)
+	internal override void WriteContent(BigEndianWriter2 A_0)
 	{
 		A_0.abrh(ahrt);
 		A_0.abrh(ahrr);

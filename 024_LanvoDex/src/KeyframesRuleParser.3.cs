@@ -12,31 +12,31 @@ internal class KeyframesRuleParser {
         ParseContext.SkipToFollowToken(inputEx,
                     ParseContext.Use.KeyframesRules);
         while (inputEx.MoveNext(true)) {
-            if (TokenChecker.IsIgnorable(inputEx.Current())) {
+            if (TokenChecker.IsIgnorable(inputEx.Current)) {
                 continue;
             }
             if (LanvoDex.General.Paper.Css.Parser.TokenType.Ident
-                        == inputEx.Current().GetTokenType())
+                        == inputEx.Current.GetTokenType())
             {
                 if (keyframesRule != null) {
-                    throw new ParseException2(inputEx.Current());
+                    throw new ParseException2(inputEx.Current);
                 }
-                keyframesRule = new KeyframesRuleNode(inputEx.Current());
+                keyframesRule = new KeyframesRuleNode(inputEx.Current);
                 continue;
             }
             if (LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket
-                        == inputEx.Current().GetTokenType())
+                        == inputEx.Current.GetTokenType())
             {
                 break;
             }
-            throw new ParseException2(inputEx.Current());
+            throw new ParseException2(inputEx.Current);
         }
         inputEx.Match(TokenPattern.ForType(LanvoDex.General.Paper.Css.Parser.TokenType.Ident));
         while (inputEx.MoveNext(true)) {
-            if (TokenChecker.IsIgnorable(inputEx.Current())) {
+            if (TokenChecker.IsIgnorable(inputEx.Current)) {
                 continue;
             }
-            LanvoDex.General.Paper.Css.Parser.TokenType type = inputEx.Current().GetTokenType();
+            LanvoDex.General.Paper.Css.Parser.TokenType type = inputEx.Current.GetTokenType();
             if ((LanvoDex.General.Paper.Css.Parser.TokenType.KeywordFrom != type)
                         && (LanvoDex.General.Paper.Css.Parser.TokenType.KeywordTo != type)
                         && (LanvoDex.General.Paper.Css.Parser.TokenType.ValuePercent != type))
@@ -44,16 +44,16 @@ internal class KeyframesRuleParser {
                 if (LanvoDex.General.Paper.Css.Parser.TokenType.RigthCurlyBracket == type) {
                     break;
                 }
-                throw new ParseException2(inputEx.Current());
+                throw new ParseException2(inputEx.Current);
             }
-            reader = inputEx.Current();
+            reader = inputEx.Current;
             if (!inputEx.MoveNext(true)) {
                 throw new ParseException2(reader);
             }
             if (LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket
-                        != inputEx.Current().GetTokenType())
+                        != inputEx.Current.GetTokenType())
             {
-                throw new ParseException2(inputEx.Current());
+                throw new ParseException2(inputEx.Current);
             }
             stmts = new ValueReader(context).ReadTerms(inputEx);
             blocks = new StyleCollection();

@@ -563,11 +563,11 @@ internal class ElementSelector2 : AttributeSelector
 
     internal override bool Matches(SelectorContext context)
     {
-        if (!context.Element().GetPrefix().Equals(LanvoDex.Actions.PdfNamedAction.b("", 9)))
+        if (!context.Element.GetPrefix().Equals(LanvoDex.Actions.PdfNamedAction.b("", 9)))
         {
             return false;
         }
-        if (Selector.HasNamespace(context.Element(), LanvoDex.Actions.PdfNamedAction.b("", 9)))
+        if (Selector.HasNamespace(context.Element, LanvoDex.Actions.PdfNamedAction.b("", 9)))
         {
             return false;
         }
@@ -583,7 +583,7 @@ internal class NthTypeSelector : PseudoSelectorBase
 
     internal override bool Matches(SelectorContext context)
     {
-        return MatchesNth(context.Element(), PseudoSelectorBase.NthType.Type, PseudoSelectorBase.Direction.Forward);
+        return MatchesNth(context.Element, PseudoSelectorBase.NthType.Type, PseudoSelectorBase.Direction.Forward);
     }
 }
 
@@ -595,6 +595,6 @@ internal class NthAnySelector : PseudoSelectorBase
 
     internal override bool Matches(SelectorContext context)
     {
-        return MatchesNth(context.Element(), PseudoSelectorBase.NthType.Any, PseudoSelectorBase.Direction.Forward);
+        return MatchesNth(context.Element, PseudoSelectorBase.NthType.Any, PseudoSelectorBase.Direction.Forward);
     }
 }

@@ -4,9 +4,10 @@ using System.Runtime.CompilerServices;
 
 /// <summary>
 /// OS/2 metrics table. Fields that appear only in later versions are read and written only when the
-/// version number allows them.
+/// version number allows them. (Named Os2MetricsTable here: the name Os2Table2 is 024 Os2Table2.cs, the OS/2
+/// reader of TrueTypeFontParser/FontInfo, another class.)
 /// </summary>
-internal class Os2Table2 : TableBase
+internal class Os2MetricsTable : TableBase
 {
     public const string Tag = "OS/2";
     public const string TagLowerCase = "os/2";
@@ -44,14 +45,14 @@ internal class Os2Table2 : TableBase
     private ushort breakChar;
     private ushort maxContext;
 
-    public Os2Table2(TableRecord record) : base(record)
+    public Os2MetricsTable(TableRecord record) : base(record)
     {
         // A table built from a record rather than read from a font starts at version 3, so a
         // rebuild writes every field, up through those added in version 2.
         version = 3;
     }
 
-    public Os2Table2(FontSource source, uint checksum, uint offset, uint length) : base(source, checksum, offset, length)
+    public Os2MetricsTable(FontSource source, uint checksum, uint offset, uint length) : base(source, checksum, offset, length)
     {
     }
 

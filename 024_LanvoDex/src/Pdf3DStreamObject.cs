@@ -432,8 +432,8 @@ internal class Pdf3DStreamObject : PdfDictionary, BrilaLioEncryptable
 
     private byte[] GetCompressedData(BrilaLioStream writer)
     {
-        writer.Document().CompressionLevel = PdfCompressionLevel.AboveNormal;
-        PdfCompressionLevel compressionLevel = writer.Document().CompressionLevel;
+        writer.Document.CompressionLevel = PdfCompressionLevel.AboveNormal;
+        PdfCompressionLevel compressionLevel = writer.Document.CompressionLevel;
         bool flag = compressionLevel != PdfCompressionLevel.BestSpeed;
         byte[] array = ToByteArray();
         if (!flag || !isDirty)

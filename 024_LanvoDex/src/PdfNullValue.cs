@@ -72,12 +72,12 @@ internal class PdfNullValue : IStatusHolder
 		this.Priority(value);
 	}
 
-	void IStatusHolder.Accept(PdfWriter writer)
+	void IStatusHolder.Accept(BrilaLioWriter writer)
 	{
 		this.Attach(writer);
 	}
 
-	public void Attach(BrilaLioStream stream)
+	public void Attach(BrilaLioWriter stream)
 	{
 		int key = 19;
 		stream.WriteString(LanvoDex.Actions.PdfNamedAction.DecodeString("", key));

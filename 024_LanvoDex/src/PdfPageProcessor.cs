@@ -449,11 +449,11 @@ internal class PdfPageProcessor : OperatorBase {
         int baseChar = (int)Stack().Pop();
         double offsetY = Stack().Pop();
         double offsetX = Stack().Pop();
-        if (font.Items().Contains(accentChar) || font.Items().Contains(baseChar)) {
+        if (font.Items.Contains(accentChar) || font.Items.Contains(baseChar)) {
             return;
         }
-        font.Items().Add(accentChar);
-        font.Items().Add(baseChar);
+        font.Items.Add(accentChar);
+        font.Items.Add(baseChar);
         try {
             ChangeInfo accentCode = new GlyphCode(standardEncoding.Lookup((int)(ushort)accentChar));
             Viewport accent = font.Encode(accentCode);
@@ -472,8 +472,8 @@ internal class PdfPageProcessor : OperatorBase {
                 pathWriter.AddPath(baseGlyph.Outline());
             }
         } finally {
-            font.Items().Remove(accentChar);
-            font.Items().Remove(baseChar);
+            font.Items.Remove(accentChar);
+            font.Items.Remove(baseChar);
         }
     }
     public void DrawLineSegment() {
@@ -1118,13 +1118,13 @@ internal class PdfPageProcessor : OperatorBase {
             return;
         }
         int a = (int)Stack().Pop();
-        a += font.Cmap().GlobalBias().Value();
-        if (a < 0 || a >= font.Cmap().GlobalSubrs().Count()) {
+        a += font.Cmap.GlobalBias().Value();
+        if (a < 0 || a >= font.Cmap.GlobalSubrs().Count()) {
             return;
         }
         try {
-            font.Cmap().GlobalSubrs().GetRange(a, out offset, out length);
-            subroutineBuffer.Load(font.Cmap().GlobalSubrs().Data(), offset, length);
+            font.Cmap.GlobalSubrs().GetRange(a, out offset, out length);
+            subroutineBuffer.Load(font.Cmap.GlobalSubrs().Data(), offset, length);
             Add(subroutineBuffer);
         } finally {
             subroutineBuffer.Reset();

@@ -130,7 +130,7 @@ internal partial class PdfReference : PdfObject
 		}
 	}
 
-	public void Save(PdfWriter item)
+	public void Save(BrilaLioWriter item)
 	{
 		if (item == null) {
 			throw new ArgumentNullException("item");

@@ -53,7 +53,7 @@ internal class PdfResourceManager
         }
         shading = new ShadingResource2(this.host, gradient);
         SortedList list = this.GetResourceList(LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfResourceType.Shading);
-        list.Add(shading.ResourceName(), shading);
+        list.Add(shading.Name, shading);
         return shading;
     }
 
@@ -69,7 +69,7 @@ internal class PdfResourceManager
     {
         ScaledGraphicsState state = new ScaledGraphicsState(this.host);
         SortedList list = this.GetResourceList(LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfResourceType.ExtGState);
-        list.Add(state.ResourceName(), state);
+        list.Add(state.Name, state);
         return state;
     }
 
@@ -107,7 +107,7 @@ internal class PdfResourceManager
             state.SetScaleY(1f);
         }
         this.resourceCache[key] = state;
-        list.Add(state.ResourceName(), state);
+        list.Add(state.Name, state);
         return state;
     }
 
@@ -175,7 +175,7 @@ internal class PdfResourceManager
         foreach (DictionaryEntry entry in list)
         {
             ResourceObject resource = (ResourceObject) entry.Value;
-            writer.adlp(string.Format("/{0} ", resource.ResourceName()), resource.IndexKey());
+            writer.adlp(string.Format("/{0} ", resource.Name), resource.IndexKey());
         }
         writer.adlo();
     }

@@ -3,7 +3,7 @@ using LanvoDex;
 using LanvoDex.Actions;
 using LanvoDex.Exporting;
 
-internal sealed class ResourceResolver
+internal sealed partial class ResourceResolver
 {
 
     private static ResourceResolver instance = null;
@@ -56,7 +56,7 @@ internal sealed class ResourceResolver
 
             resource = resourceDictionary.GetValue(PdfNamedAction.b("", 13)) as PdfDictionary;
 
-            foreach (KeyValuePair<PdfName, PdfObject> kvir in resourceDictionary.Items)
+            foreach (KeyValuePair<PdfName, PdfObject> kvir in resourceDictionary.Items())
             {
                 if (kvir.Value is PdfReference)
                 {
@@ -122,7 +122,7 @@ internal sealed class ResourceResolver
             return resourceDictionary;
         }
 
-        foreach (KeyValuePair<PdfName, PdfObject> a in subDictionary.Items)
+        foreach (KeyValuePair<PdfName, PdfObject> a in subDictionary.Items())
         {
             if (a.Value is PdfReference)
             {
@@ -161,17 +161,17 @@ internal sealed class ResourceResolver
             return resourceDictionary;
         }
 
-        foreach (KeyValuePair<PdfName, PdfObject> kvp in (fontResource as PdfDictionary).Items)
+        foreach (KeyValuePair<PdfName, PdfObject> kvp in (fontResource as PdfDictionary).Items())
         {
             if (kvp.Value is PdfReference)
             {
                 fontSubDictionary = (kvp.Value as PdfReference).Object as PdfDictionary;
-                resourceDictionary.Add(kvp.Key.EncodedName(), new ResourceReference(fontSubDictionary, kvp.Key.EncodedName()));
+                resourceDictionary.Add(kvp.Key.EncodedName(), new PdfResourceObject(fontSubDictionary, kvp.Key.EncodedName()));
             }
             else if (kvp.Value is PdfDictionary)
             {
                 fontSubDictionary = kvp.Value as PdfDictionary;
-                resourceDictionary.Add(kvp.Key.EncodedName(), new ResourceReference(fontSubDictionary, kvp.Key.EncodedName()));
+                resourceDictionary.Add(kvp.Key.EncodedName(), new PdfResourceObject(fontSubDictionary, kvp.Key.EncodedName()));
             }
         }
 
@@ -183,7 +183,7 @@ internal sealed class ResourceResolver
 
         foreach (KeyValuePair<string, object> kvp in b)
         {
-            if (kvp.Value is ResourceReference)
+            if (kvp.Value is PdfResourceObject)
             {
                 a.Add(kvp.Key + PdfNamedAction.b("", 16), kvp.Value);
             }
@@ -199,7 +199,7 @@ internal sealed class ResourceResolver
     {
         PdfPageResources resource = GetPageResources(page);
         object value = resource[key];
-        return (value as ResourceValue).GetValueFrom(refKey);
+        return (value as ResourceValue).DecodeText(refKey);
     }
 
     internal Dictionary<string, object> CollectInheritedResources(PdfDictionary pageResources, PdfPageBase page)
@@ -225,7 +225,7 @@ internal sealed class ResourceResolver
 
             if (tempResource != null)
             {
-                foreach (KeyValuePair<PdfName, PdfObject> kvp in tempResource.Items)
+                foreach (KeyValuePair<PdfName, PdfObject> kvp in tempResource.Items())
                 {
                     if (kvp.Value is PdfReference)
                     {
@@ -251,7 +251,7 @@ internal sealed class ResourceResolver
                 entriesDictionary = (pageResources.GetValue(PdfNamedAction.b("", 14)) as PdfReference).Object as PdfDictionary;
             }
 
-            foreach (KeyValuePair<PdfName, PdfObject> kvp in entriesDictionary.Items)
+            foreach (KeyValuePair<PdfName, PdfObject> kvp in entriesDictionary.Items())
             {
                 if (!(kvp.Value is PdfReference))
                 {
@@ -295,7 +295,7 @@ internal sealed class ResourceResolver
                     continue;
                 }
 
-                foreach (KeyValuePair<PdfName, PdfObject> innerkvp in innerDictionary.Items)
+                foreach (KeyValuePair<PdfName, PdfObject> innerkvp in innerDictionary.Items())
                 {
                     if (dictionary.ContainsKey(innerkvp.Key.EncodedName()))
                     {
@@ -334,7 +334,7 @@ internal sealed class ResourceResolver
             return dictionary;
         }
 
-        foreach (KeyValuePair<PdfName, PdfObject> kvp in resourceDictionary.Items)
+        foreach (KeyValuePair<PdfName, PdfObject> kvp in resourceDictionary.Items())
         {
             if (kvp.Value is PdfReference)
             {

@@ -20,7 +20,7 @@ internal class TablePositionProperties : ElementBase {
         LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum sprmEnum = (LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum)sprm.Descriptor().GetSprmCode();
         if (sprmEnum == LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmTPc)
         {
-            byte position = sprm.OperandBytes()[0];
+            byte position = sprm.OperandBytes[0];
             switch ((position & 192) >> 6)
             {
                 case 0:
@@ -51,22 +51,22 @@ internal class TablePositionProperties : ElementBase {
             switch (sprmEnum)
             {
                 case LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmTDxaFromText:
-                    distanceFromTextLeft = new TwipsValue((uint)BitConverter.ToUInt16(sprm.OperandBytes(), 0));
+                    distanceFromTextLeft = new TwipsValue((uint)BitConverter.ToUInt16(sprm.OperandBytes, 0));
                     break;
                 case LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmTDxaAbs:
-                    horizontalPosition = new FontSizeValue(BitConverter.ToUInt16(sprm.OperandBytes(), 0));
+                    horizontalPosition = new FontSizeValue(BitConverter.ToUInt16(sprm.OperandBytes, 0));
                     break;
                 case LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmTDxaFromTextRight:
-                    distanceFromTextRight = new TwipsValue((uint)BitConverter.ToUInt16(sprm.OperandBytes(), 0));
+                    distanceFromTextRight = new TwipsValue((uint)BitConverter.ToUInt16(sprm.OperandBytes, 0));
                     break;
                 case LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmTDyaFromText:
-                    distanceFromTextTop = new TwipsValue((uint)BitConverter.ToUInt16(sprm.OperandBytes(), 0));
+                    distanceFromTextTop = new TwipsValue((uint)BitConverter.ToUInt16(sprm.OperandBytes, 0));
                     break;
                 case LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmTDyaAbs:
-                    verticalPosition = new FontSizeValue(BitConverter.ToUInt16(sprm.OperandBytes(), 0));
+                    verticalPosition = new FontSizeValue(BitConverter.ToUInt16(sprm.OperandBytes, 0));
                     break;
                 case LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmTDyaFromTextBottom:
-                    distanceFromTextBottom = new TwipsValue((uint)BitConverter.ToUInt16(sprm.OperandBytes(), 0));
+                    distanceFromTextBottom = new TwipsValue((uint)BitConverter.ToUInt16(sprm.OperandBytes, 0));
                     break;
                 default:
                     flag = false;

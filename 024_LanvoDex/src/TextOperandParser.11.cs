@@ -228,7 +228,7 @@ internal partial class TextOperandParser
                 differences = encoding.GetValue(LanvoDex.Actions.PdfNamedAction.DecryptString("ÀÆÌÌÀÍÔÈÆÇÇÌÒÀÐÊÑÍÐÌÑÊÑÁÁÀÄÎÌÎÁÎÉÌÂÎÌÆÓÍÊÀÇÇÀÈÎÏÇÌÆÓÈÀÇÆ", 17)) as PdfArray;
             }
             int code = 0;
-            for (int index = 0; index < differences.Count(); index++)
+            for (int index = 0; index < differences.Count; index++)
             {
                 if (differences.GetElement(index) is NumericPrimitive)
                 {

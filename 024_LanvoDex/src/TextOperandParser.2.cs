@@ -40,21 +40,21 @@ internal partial class TextOperandParser
         if (FontFiles.ContainsValue(Label())
             && (GetFileGroups().ContainsKey(Label()) || GetFileGroups().ContainsKey(Label().Replace("", ""))))
         {
-            dictFonts.Add(A_0, new Font(Label(), A_0, Style()));
+            dictFonts.Add(A_0, new Font(Label(), A_0, Style));
         }
         else if (FontFiles.ContainsValue(fontName) || GetFileGroups().ContainsKey(fontName))
         {
             if (fontName == "")
                 fontName = "";
-            dictFonts.Add(A_0, new Font(fontName, A_0, Style()));
+            dictFonts.Add(A_0, new Font(fontName, A_0, Style));
         }
         else if (Label() == "" && A_0 == 1f)
         {
-            dictFonts.Add(A_0, new Font(GetBaseFontName(fontName), (float)(A_0 * 0.9), Style()));
+            dictFonts.Add(A_0, new Font(GetBaseFontName(fontName), (float)(A_0 * 0.9), Style));
         }
         else
         {
-            dictFonts.Add(A_0, new Font(GetBaseFontName(fontName), A_0, Style()));
+            dictFonts.Add(A_0, new Font(GetBaseFontName(fontName), A_0, Style));
         }
 
         return dictFonts;
@@ -140,9 +140,9 @@ internal partial class TextOperandParser
         if (string.IsNullOrEmpty(text4))
             return (DictionaryEntry)arrayList[0];
 
-        if ((Style() & FontStyle.Bold) == FontStyle.Bold && !PdfResolver.EndsWithText(text4, ""))
+        if ((Style & FontStyle.Bold) == FontStyle.Bold && !PdfResolver.EndsWithText(text4, ""))
             text4 = text4 + "_";
-        if ((Style() & FontStyle.Italic) == FontStyle.Italic && !PdfResolver.EndsWithText(text4, ""))
+        if ((Style & FontStyle.Italic) == FontStyle.Italic && !PdfResolver.EndsWithText(text4, ""))
             text4 = text4 + "_";
 
         for (int i = 0; i < arrayList.Count; i++)

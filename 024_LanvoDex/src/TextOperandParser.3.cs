@@ -205,13 +205,13 @@ internal partial class TextOperandParser
             array = this.SerializeFont(array);
         }
         this.RegisterMemoryFont(array);
-        sprỉ fontCache = this.GetDocumentFontCache();
+        PdfFontCache fontCache = this.GetDocumentFontCache();
         string key = GetCurrentPair().Key;
         fontCache.ᜀ(key, GetCurrentPair().Value, CurrentFontReader);
         return new System.Drawing.Font(privateFonts.Families[privateFonts.Families.Length - 1], A_0);
     }
 
-    internal void CopyFontMetrics(sprỉ A_0)
+    internal void CopyFontMetrics(PdfFontCache A_0)
     {
         byte[] data;
         uint offset;
@@ -271,7 +271,7 @@ internal partial class TextOperandParser
         bool flag8 = A_0 != null;
         if (flag8)
         {
-            sprỉ fontCache = A_0;
+            PdfFontCache fontCache = A_0;
             string key = GetCurrentPair().Key;
             fontCache.ᜀ(key, GetCurrentPair().Value, CurrentFontReader);
         }
@@ -295,10 +295,10 @@ internal partial class TextOperandParser
     {
     }
 
-    internal sprỉ GetDocumentFontCache()
+    internal PdfFontCache GetDocumentFontCache()
     {
         bool flag = page != null;
-        sprỉ result;
+        PdfFontCache result;
         if (flag)
         {
             bool flag2 = page.Document != null;
@@ -314,7 +314,7 @@ internal partial class TextOperandParser
 
     private byte[] SerializeFont(byte[] A_0)
     {
-        sprỉ fontCache = this.GetDocumentFontCache();
+        PdfFontCache fontCache = this.GetDocumentFontCache();
         SerializerBase serializer = fontCache.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 3), System.Drawing.FontStyle.Regular, string.Empty).ᜡ();
         byte[] array = new byte[serializer.OpenStream().Length];
         serializer.OpenStream().Read(array, 0, array.Length);

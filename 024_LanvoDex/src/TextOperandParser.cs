@@ -256,7 +256,7 @@ internal partial class TextOperandParser
 		{
 			return false;
 		}
-		string text = ((PdfName)val).EncodedValue();
+		string text = ((PdfName)val).EncodedValue;
 		if (text == null)
 		{
 			return false;
@@ -392,7 +392,7 @@ internal partial class TextOperandParser
 			val3 = PDFFontViewer.ᜁ(val2, "29");
 			if (val3 != null)
 			{
-				text = ((PdfName)val3).EncodedValue();
+				text = ((PdfName)val3).EncodedValue;
 			}
 		}
 		if (val8 != null)
@@ -455,11 +455,11 @@ internal partial class TextOperandParser
 		}
 		if (FontFiles.ContainsValue(name))
 		{
-			fontCache.Add(size, new Font(name, size, Style()));
+			fontCache.Add(size, new Font(name, size, Style));
 		}
 		else
 		{
-			fontCache.Add(size, new Font(ResolveFontName(name), size, Style()));
+			fontCache.Add(size, new Font(ResolveFontName(name), size, Style));
 		}
 		return fontCache[size];
 	}
@@ -499,11 +499,11 @@ internal partial class TextOperandParser
 		}
 		if (FontFiles.ContainsValue(val))
 		{
-			fontCache.Add(size, new Font(val, size, Style()));
+			fontCache.Add(size, new Font(val, size, Style));
 		}
 		else
 		{
-			fontCache.Add(size, new Font(ResolveFontName(val), size, Style()));
+			fontCache.Add(size, new Font(ResolveFontName(val), size, Style));
 		}
 		return fontCache[size];
 	}

@@ -389,7 +389,7 @@ internal partial class TrueTypeFontParser
             this.ReadHorizontalMetrics();
             this.ReadCmap();
             this.ReadStringTable();
-            GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ahry());
+            GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ShortLocaFormat());
             ushort numOfGlyphs = (ushort)subset.CountGlyphs(this.GetTable(spr3288.f("o")), this.GetTable(spr3288.f("p")), this.glyphTable, glyphSet);
             if (numOfGlyphs != glyphSet.altq())
                 throw new InvalidOperationException(spr3288.f("q"));
@@ -428,7 +428,7 @@ internal partial class TrueTypeFontParser
             this.ReadHorizontalMetrics();
             this.ReadCmap();
             this.ReadStringTable();
-            GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ahry());
+            GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ShortLocaFormat());
             ushort glyphNum = (ushort)subset.CountGlyphs(this.GetTable(spr3288.f("s")), this.GetTable(spr3288.f("t")), this.glyphTable, glyphSet);
             this.outputStream = subset.OutputStream();
             this.glyphStream = subset.GlyphStream();
@@ -503,7 +503,7 @@ internal partial class TrueTypeFontParser
             this.reader = new FontFileReader(s);
             this.SelectFont(font.FullName);
             this.ReadHeader();
-            GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ahry());
+            GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ShortLocaFormat());
             return subset.BuildComponentMap(this.GetTable(spr3288.f("z")), this.GetTable(spr3288.f("aa")), glyphSet, glyphCount);
         }
     }
@@ -681,22 +681,22 @@ internal partial class TrueTypeFontParser
         // Calculates vertical metrics
         if (fontDef.IsEmbedded)
         {
-            fontDef.Ascender = (int)this.os2Table.WinAscent();
-            fontDef.Descender = (int)this.os2Table.WinDescent();
-            fontDef.MinX = this.os2Table.WinAscent() + this.os2Table.WinDescent();
+            fontDef.Ascender = (int)this.os2Table.WinAscent;
+            fontDef.Descender = (int)this.os2Table.WinDescent;
+            fontDef.MinX = this.os2Table.WinAscent + this.os2Table.WinDescent;
         }
         else if (this.os2Table.UsesTypoMetrics())
         {
-            fontDef.Ascender = (int)this.os2Table.TypoAscender();
+            fontDef.Ascender = (int)this.os2Table.TypoAscender;
             fontDef.Descender = -this.os2Table.TypoDescender;
-            fontDef.MinX = this.os2Table.TypoAscender() - this.os2Table.TypoDescender() + this.os2Table.TypoLineGap();
+            fontDef.MinX = this.os2Table.TypoAscender - this.os2Table.TypoDescender + this.os2Table.TypoLineGap;
         }
         else
         {
-            fontDef.Ascender = (int)this.os2Table.WinAscent();
-            fontDef.Descender = (int)this.os2Table.WinDescent();
-            int lineGap = System.Math.Max(0, this.horizontalHeader.aljx - (this.os2Table.WinAscent() + this.os2Table.WinDescent() - (this.horizontalHeader.aljs - this.horizontalHeader.Descender)));
-            fontDef.MinX = this.os2Table.WinAscent() + this.os2Table.WinDescent() + lineGap;
+            fontDef.Ascender = (int)this.os2Table.WinAscent;
+            fontDef.Descender = (int)this.os2Table.WinDescent;
+            int lineGap = System.Math.Max(0, this.horizontalHeader.aljx - (this.os2Table.WinAscent + this.os2Table.WinDescent - (this.horizontalHeader.aljs - this.horizontalHeader.Descender)));
+            fontDef.MinX = this.os2Table.WinAscent + this.os2Table.WinDescent + lineGap;
         }
 
         if (this.os2Table.HasUnicodeRange2Bits())
@@ -716,14 +716,14 @@ internal partial class TrueTypeFontParser
         }
 
         fontDef.Scale = (float)(-Math.Atan2(this.horizontalHeader.CaretSlopeRun, this.horizontalHeader.alju) * (180 / Math.PI));
-        fontDef.MinY = (int)this.os2Table.StrikeoutSize();
-        fontDef.StemV = (int)this.os2Table.StrikeoutPosition();
-        fontDef.CapHeight = (int)this.os2Table.SubscriptYSize();
-        fontDef.XHeight = (int)this.os2Table.SubscriptYOffset();
-        fontDef.MaxX = (int)this.os2Table.SuperscriptYSize();
-        fontDef.MaxY = (int)this.os2Table.SuperscriptYOffset();
-        fontDef.Style = this.GetFontStyle;
-        fontDef.PixelSize = (int)this.os2Table.CapHeight();
+        fontDef.MinY = (int)this.os2Table.StrikeoutSize;
+        fontDef.StemV = (int)this.os2Table.StrikeoutPosition;
+        fontDef.CapHeight = (int)this.os2Table.SubscriptYSize;
+        fontDef.XHeight = (int)this.os2Table.SubscriptYOffset;
+        fontDef.MaxX = (int)this.os2Table.SuperscriptYSize;
+        fontDef.MaxY = (int)this.os2Table.SuperscriptYOffset;
+        fontDef.Style = this.GetFontStyle();
+        fontDef.PixelSize = (int)this.os2Table.CapHeight;
 
         fontDef.IsFixedPitch = this.os2Table.HasUnicodeRange2Bits();
         fontDef.IsVertical = this.cmapTable.__nef2d127de37b942baad06145() | this.os2Table.HasCodePageHighBit();

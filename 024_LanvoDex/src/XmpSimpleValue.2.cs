@@ -64,7 +64,7 @@ internal class XmpSimpleValue : XmpNode
 		}
 	}
 
-	protected override LanvoDex.Xmp.XmpArrayType lwy
+	protected override LanvoDex.Xmp.XmpArrayType ArrayType
 	{
 		get
 		{

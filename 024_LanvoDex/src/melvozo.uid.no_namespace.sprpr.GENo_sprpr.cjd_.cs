@@ -24,7 +24,7 @@ internal class FontFlagsAdapter : IFontFlags
     {
         get
         {
-            return font.Cmap().ᜇ().ᜅ();
+            return font.Cmap.ᜇ().ᜅ();
         }
     }
 }

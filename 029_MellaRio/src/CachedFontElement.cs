@@ -1,8 +1,8 @@
 using MellaRio.Core;
 
-internal class CachedFontElement : ExtendedFormat
+internal class CachedFontElement : ExtendedFormat2
 {
-	public CachedFontElement(ExtendedFormat A_0)
+	public CachedFontElement(ExtendedFormat2 A_0)
 		: base((ApplicationHost)A_0.AppImplementation, A_0.Parent)
 	{
 		A_0.CopyFrom(this);

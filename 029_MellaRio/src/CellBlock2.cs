@@ -403,8 +403,8 @@ internal class CellBlock2 : ICloneable, IDisposable
             {
                 long key = pair.Key;
                 SharedFormulaRecord2 formula = pair.Value;
-                int row = CellReferenceHelper.GetRowIndex(key);
-                int column = CellReferenceHelper.GetColumnIndex(key);
+                int row = CellKeyHelper.GetRow(key);
+                int column = CellKeyHelper.GetColumn(key);
                 ApplySharedFormula(book, row, column, formula);
             }
         }
@@ -741,9 +741,9 @@ internal class CellBlock2 : ICloneable, IDisposable
         if (reader == null)
             throw new ArgumentNullException("reader");
 
-        BinaryReader binaryReader = reader.Reader();
+        BinaryReader binaryReader = reader.Reader;
         Stream sourceStream = binaryReader.BaseStream;
-        byte[] buffer = reader.Buffer();
+        byte[] buffer = reader.Buffer;
         RecordTableWriter current = null;
         int currentRow = -1;
         int row = 0;
@@ -782,7 +782,7 @@ internal class CellBlock2 : ICloneable, IDisposable
                     WorksheetHelper.SetColumnRange(m_sheet, column + 1);
                     if (currentRow != row)
                     {
-                        int height = m_book.AppImplementation.GetStandardRowHeight();
+                        int height = m_sheet.DefaultPrintRowHeight;
                         current = GetOrCreate(row, height, true, ExcelVersion.Version97to2003);
                         currentRow = row;
                     }
@@ -872,7 +872,7 @@ internal class CellBlock2 : ICloneable, IDisposable
 
     internal void AddSharedFormula(int row, int column, SharedFormulaRecord2 formula)
     {
-        long key = CellReferenceHelper.GetCellIndex(column, row);
+        long key = CellKeyHelper.GetCellKey(column, row);
         GetSharedFormulas().Add(key, formula);
     }
 
@@ -884,11 +884,10 @@ internal class CellBlock2 : ICloneable, IDisposable
         if (reader == null)
             throw new ArgumentNullException("reader");
 
-        Stream sourceStream = reader.BaseStream();
+        Stream sourceStream = reader.BaseStream;
         long startPosition = sourceStream.Position;
-        reader.Reader();
-        DataProvider provider = reader.DataProvider();
-        byte[] buffer = reader.Buffer();
+        DataProvider provider = reader.DataProvider;
+        byte[] buffer = reader.Buffer;
         DbCellRecord dbCell = (DbCellRecord)RecordFactory.CreateRecord(TBIFFRecord.DBCell);
         bool result = true;
         int[] offsets = indexRecord.DbCellOffsets();
@@ -971,9 +970,9 @@ internal class CellBlock2 : ICloneable, IDisposable
             return true;
 
         long rowPosition = dbCell.StreamPos - dbCell.GetRowOffset();
-        byte[] buffer = reader.Buffer();
-        DataProvider provider = reader.DataProvider();
-        Stream stream = reader.BaseStream();
+        byte[] buffer = reader.Buffer;
+        DataProvider provider = reader.DataProvider;
+        Stream stream = reader.BaseStream;
         long cellPosition = rowPosition + offsets[0] + 16L + 4L;
         bool result = true;
         int length;

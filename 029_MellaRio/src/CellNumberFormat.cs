@@ -201,7 +201,7 @@ internal class CellNumberFormat : XlsObject, INumberFormat, ICloneParent
             throw new ApplicationException("Internal error.");
         }
 
-        records.baff(formatRecord);
+        records.AddRecord(formatRecord);
     }
 
     private void PrepareFormat()

@@ -8,14 +8,14 @@ internal class ChartBlankRecord : ChartCoordinateRecordBase
     private const int CompactSize = 6;
     internal const int PayloadSize = 10;
 
-    public override int GetHeaderSize()
+    public override int MaximumRecordSize
     {
-        return 6;
+        get { return 6; }
     }
 
-    public override int GetRecordSize()
+    public override int MinimumRecordSize
     {
-        return 6;
+        get { return 6; }
     }
 
     public ChartBlankRecord()

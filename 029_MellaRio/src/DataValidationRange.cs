@@ -7,7 +7,7 @@ internal partial class DataValidationRange : MellaRio.Core.Spreadsheet.CommonWra
 {
     /// <summary>
     /// Per-cell validations gathered by BeginCellUpdate while an update is open; SetForAll writes
-    /// only to the objects in this list, and EndUpdate3 empties it.
+    /// only to the objects in this list, and EndUpdate empties it.
     /// </summary>
     private IXLSRange range;
     private List<IDataValidation> validations = new List<IDataValidation>();
@@ -613,11 +613,11 @@ internal partial class DataValidationRange : MellaRio.Core.Spreadsheet.CommonWra
     /// Cells are collected only on the outermost begin, while the count is still zero. Nested calls
     /// add nothing, so no cell is listed twice per level.
     /// </summary>
-    public override void BeginUpdate2()
+    public override void BeginUpdate()
     {
         if (BeginCallsCount == 0)
         {
-            // Each cell's validation opens its own update here and is kept so EndUpdate3 can close
+            // Each cell's validation opens its own update here and is kept so EndUpdate can close
             // it.
             ForEachRectangle(new RectangleCellAction(BeginCellUpdate));
         }
@@ -628,7 +628,7 @@ internal partial class DataValidationRange : MellaRio.Core.Spreadsheet.CommonWra
     /// The base count is decremented first, so the check below is true only when the outermost
     /// update ends.
     /// </summary>
-    public override void EndUpdate3()
+    public override void EndUpdate()
     {
         base.EndUpdate();
         if (BeginCallsCount == 0)

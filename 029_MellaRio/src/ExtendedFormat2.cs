@@ -9,7 +9,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 
-internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparable, ICloneParent, IExtendIndex, IDisposable
+internal partial class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparable, ICloneParent, IExtendIndex, IDisposable
 {
     private ExtendedFormatRecord formatRecord;
     private XlsWorkbook workbook;
@@ -63,7 +63,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         return ((IExtendedFormat)this).NumberFormatIndex;
     }
 
-    int IExtendedFormat.NumberFormatIndex
+    public int NumberFormatIndex
     {
         get
         {
@@ -88,7 +88,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    ExcelPatternType IExtendedFormat.FillPattern
+    public ExcelPatternType FillPattern
     {
         get
         {
@@ -155,7 +155,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         ((IExtendedFormat)this).PatternColor = value;
     }
 
-    HorizontalAlignType IExtendedFormat.HorizontalAlignment
+    public HorizontalAlignType HorizontalAlignment
     {
         get
         {
@@ -174,7 +174,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    int IExtendedFormat.IndentLevel
+    public int IndentLevel
     {
         get
         {
@@ -200,7 +200,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.FormulaHidden
+    public bool FormulaHidden
     {
         get
         {
@@ -213,7 +213,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.Locked
+    public bool Locked
     {
         get
         {
@@ -231,7 +231,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.JustifyLast
+    public bool JustifyLast
     {
         get
         {
@@ -244,7 +244,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    string IExtendedFormat.NumberFormat
+    public string NumberFormat
     {
         get
         {
@@ -257,7 +257,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    string IExtendedFormat.NumberFormatLocal
+    public string NumberFormatLocal
     {
         get
         {
@@ -269,7 +269,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    INumberFormat IExtendedFormat.NumberFormatSettings
+    public INumberFormat NumberFormatSettings
     {
         get
         {
@@ -277,7 +277,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.ShrinkToFit
+    public bool ShrinkToFit
     {
         get
         {
@@ -295,7 +295,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.WrapText
+    public bool WrapText
     {
         get
         {
@@ -313,7 +313,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    VerticalAlignType IExtendedFormat.VerticalAlignment
+    public VerticalAlignType VerticalAlignment
     {
         get
         {
@@ -332,7 +332,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.IncludeAlignment
+    public bool IncludeAlignment
     {
         get
         {
@@ -365,7 +365,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.IncludeBorder
+    public bool IncludeBorder
     {
         get
         {
@@ -398,7 +398,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.IncludeFont
+    public bool IncludeFont
     {
         get
         {
@@ -430,7 +430,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.IncludeNumberFormat
+    public bool IncludeNumberFormat
     {
         get
         {
@@ -462,7 +462,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.IncludePatterns
+    public bool IncludePatterns
     {
         get
         {
@@ -495,7 +495,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.IncludeProtection
+    public bool IncludeProtection
     {
         get
         {
@@ -528,7 +528,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    IFont IExtendedFormat.Font
+    public virtual IFont Font
     {
         get
         {
@@ -536,7 +536,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    IBorders IExtendedFormat.Borders
+    public IBorders Borders
     {
         get
         {
@@ -544,7 +544,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IExtendedFormat.IsFirstSymbolApostrophe
+    public bool IsFirstSymbolApostrophe
     {
         get
         {
@@ -557,7 +557,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    ExcelColors IExtendedFormat.PatternKnownColor
+    public ExcelColors PatternKnownColor
     {
         get
         {
@@ -577,7 +577,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    Color IExtendedFormat.PatternColor
+    public Color PatternColor
     {
         get
         {
@@ -602,7 +602,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         return format.GetBackgroundColorValue();
     }
 
-    ExcelColors IExtendedFormat.KnownColor
+    public ExcelColors KnownColor
     {
         get
         {
@@ -624,7 +624,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    Color IExtendedFormat.Color
+    public Color Color
     {
         get
         {
@@ -648,7 +648,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         return format.GetForegroundColorValue();
     }
 
-    bool IExtendedFormat.IsModified
+    public bool IsModified
     {
         get
         {
@@ -662,7 +662,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    ReadingOrderType IExtendedFormat.ReadingOrder
+    public ReadingOrderType ReadingOrder
     {
         get
         {
@@ -675,7 +675,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    int IExtendedFormat.Rotation
+    public int Rotation
     {
         get
         {
@@ -752,7 +752,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         formatRecord.ParentIndex = (ushort)value;
     }
 
-    XlsWorkbook IInternalAddtionalFormat.Workbook
+    public XlsWorkbook Workbook
     {
         get
         {
@@ -765,7 +765,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         return workbook.InnerExtFormats;
     }
 
-    OColor IInternalAddtionalFormat.BottomBorderColor
+    public OColor BottomBorderColor
     {
         get
         {
@@ -774,7 +774,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    OColor IInternalAddtionalFormat.TopBorderColor
+    public OColor TopBorderColor
     {
         get
         {
@@ -783,7 +783,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    OColor IInternalAddtionalFormat.LeftBorderColor
+    public OColor LeftBorderColor
     {
         get
         {
@@ -792,7 +792,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    OColor IInternalAddtionalFormat.RightBorderColor
+    public OColor RightBorderColor
     {
         get
         {
@@ -801,7 +801,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    OColor IInternalAddtionalFormat.DiagonalBorderColor
+    public OColor DiagonalBorderColor
     {
         get
         {
@@ -810,7 +810,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    LineStyleType IInternalAddtionalFormat.LeftBorderLineStyle
+    public LineStyleType LeftBorderLineStyle
     {
         get
         {
@@ -831,7 +831,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    LineStyleType IInternalAddtionalFormat.RightBorderLineStyle
+    public LineStyleType RightBorderLineStyle
     {
         get
         {
@@ -852,7 +852,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    LineStyleType IInternalAddtionalFormat.TopBorderLineStyle
+    public LineStyleType TopBorderLineStyle
     {
         get
         {
@@ -873,7 +873,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    LineStyleType IInternalAddtionalFormat.BottomBorderLineStyle
+    public LineStyleType BottomBorderLineStyle
     {
         get
         {
@@ -894,7 +894,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    LineStyleType IInternalAddtionalFormat.DiagonalUpBorderLineStyle
+    public LineStyleType DiagonalUpBorderLineStyle
     {
         get
         {
@@ -919,7 +919,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    LineStyleType IInternalAddtionalFormat.DiagonalDownBorderLineStyle
+    public LineStyleType DiagonalDownBorderLineStyle
     {
         get
         {
@@ -944,7 +944,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IInternalAddtionalFormat.DiagonalUpVisible
+    public bool DiagonalUpVisible
     {
         get
         {
@@ -963,7 +963,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
         }
     }
 
-    bool IInternalAddtionalFormat.DiagonalDownVisible
+    public bool DiagonalDownVisible
     {
         get
         {
@@ -1062,7 +1062,10 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
 
     internal void MarkUnsaved()
     {
-        workbook.Saved = false;
+        if (!initializing)
+        {
+            workbook.Saved = false;
+        }
     }
 
     public void CopyStyleFrom(ExtendedFormat2 format)
@@ -1072,7 +1075,7 @@ internal class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IComparabl
             throw new ArgumentNullException();
         }
         format.workbook = workbook;
-        formatRecord.CopyFrom(format.formatRecord);
+        format.formatRecord.CopyFrom(formatRecord);
     }
 
     public ExtendedFormat2 GetOwnFormat()

@@ -12,7 +12,7 @@ internal partial class FormatResolver
 	/// Rules are tried in collection order and the first match wins. Later rules are never merged
 	/// in. The input format is returned unchanged when nothing matches.
 	/// </summary>
-	public ExtendedFormat ApplyFormats(MellaRio.Core.IXLSRange range, ExtendedFormat format)
+	public ExtendedFormat2 ApplyFormats(MellaRio.Core.IXLSRange range, ExtendedFormat2 format)
 	{
 		// The cast assumes every range passed in is an XlsRange. Any other type throws a
 		// NullReferenceException here.
@@ -22,7 +22,7 @@ internal partial class FormatResolver
 			int count = conditionalFormats.Count;
 			for (int i = 0; i < count; i++)
 			{
-				ExtendedFormat resolved = this.ResolveConditionalFormat(conditionalFormats[i], range, format);
+				ExtendedFormat2 resolved = this.ResolveConditionalFormat(conditionalFormats[i], range, format);
 				if (resolved != null)
 				{
 					return resolved;
@@ -32,7 +32,7 @@ internal partial class FormatResolver
 		return format;
 	}
 
-	private ExtendedFormat ResolveConditionalFormat(MellaRio.Core.IConditionalFormat conditionalFormat, MellaRio.Core.IXLSRange range, ExtendedFormat format)
+	private ExtendedFormat2 ResolveConditionalFormat(MellaRio.Core.IConditionalFormat conditionalFormat, MellaRio.Core.IXLSRange range, ExtendedFormat2 format)
 	{
 		switch (conditionalFormat.FormatType)
 		{
@@ -46,7 +46,7 @@ internal partial class FormatResolver
 		}
 	}
 
-	private ExtendedFormat ResolveCellValueFormat(MellaRio.Core.IConditionalFormat conditionalFormat, MellaRio.Core.IXLSRange range, ExtendedFormat format)
+	private ExtendedFormat2 ResolveCellValueFormat(MellaRio.Core.IConditionalFormat conditionalFormat, MellaRio.Core.IXLSRange range, ExtendedFormat2 format)
 	{
 		// Both criteria are evaluated against the range's worksheet before the operator is known.
 		// Unary operators use only the first value.
@@ -272,7 +272,7 @@ internal partial class FormatResolver
 		return cellValue.CompareTo((bool)value);
 	}
 
-	private ExtendedFormat ResolveFormulaFormat(MellaRio.Core.IConditionalFormat conditionalFormat, MellaRio.Core.IXLSRange range, ExtendedFormat format)
+	private ExtendedFormat2 ResolveFormulaFormat(MellaRio.Core.IConditionalFormat conditionalFormat, MellaRio.Core.IXLSRange range, ExtendedFormat2 format)
 	{
 		// A formula rule applies only when the cell's own formula text equals the rule's first
 		// formula. The formula is not evaluated.
@@ -288,16 +288,16 @@ internal partial class FormatResolver
 	/// border settings are then applied in that order. Only settings the rule marks as present
 	/// override the copy.
 	/// </summary>
-	private ExtendedFormat CreateFormat(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat format)
+	private ExtendedFormat2 CreateFormat(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat2 format)
 	{
-		ExtendedFormat result = new TextRunCopy(format);
+		ExtendedFormat2 result = new TextRunCopy(format);
 		this.ApplyFillFormats(conditionalFormat, result);
 		this.ApplyFontFormats(conditionalFormat, result);
 		this.ApplyBorders(conditionalFormat, result);
 		return result;
 	}
 
-	private void ApplyFontFormats(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat format)
+	private void ApplyFontFormats(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat2 format)
 	{
 		// Font changes are wrapped in BeginUpdate/EndUpdate so that the style and colour are
 		// committed together.
@@ -307,7 +307,7 @@ internal partial class FormatResolver
 		format.__n5feceb66ffc86f38d952786c().EndUpdate();
 	}
 
-	private void ApplyFillFormats(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat format)
+	private void ApplyFillFormats(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat2 format)
 	{
 		this.ApplyFillPattern(conditionalFormat, format);
 		// The cast assumes the rule is an XlsConditionalFormat. The pattern-colour flag is read
@@ -316,7 +316,7 @@ internal partial class FormatResolver
 		this.ApplyBackgroundColor(conditionalFormat, format);
 	}
 
-	private void ApplyPatternColor(MellaRio.Core.Spreadsheet.XlsConditionalFormat conditionalFormat, ExtendedFormat format)
+	private void ApplyPatternColor(MellaRio.Core.Spreadsheet.XlsConditionalFormat conditionalFormat, ExtendedFormat2 format)
 	{
 		if (conditionalFormat.IsPatternColorPresent)
 		{
@@ -324,7 +324,7 @@ internal partial class FormatResolver
 		}
 	}
 
-	private void ApplyBackgroundColor(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat format)
+	private void ApplyBackgroundColor(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat2 format)
 	{
 		if (conditionalFormat.IsBackgroundColorPresent)
 		{
@@ -332,7 +332,7 @@ internal partial class FormatResolver
 		}
 	}
 
-	private void ApplyFontColor(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat format)
+	private void ApplyFontColor(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat2 format)
 	{
 		if (conditionalFormat.IsFontColorPresent)
 		{
@@ -340,7 +340,7 @@ internal partial class FormatResolver
 		}
 	}
 
-	private void ApplyFillPattern(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat format)
+	private void ApplyFillPattern(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat2 format)
 	{
 		if (conditionalFormat.IsPatternFormatPresent)
 		{
@@ -348,7 +348,7 @@ internal partial class FormatResolver
 		}
 	}
 
-	private void ApplyFontStyle(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat format)
+	private void ApplyFontStyle(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat2 format)
 	{
 		if (conditionalFormat.IsFontFormatPresent)
 		{
@@ -362,7 +362,7 @@ internal partial class FormatResolver
 		}
 	}
 
-	private void ApplyBorders(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat format)
+	private void ApplyBorders(MellaRio.Core.IConditionalFormat conditionalFormat, ExtendedFormat2 format)
 	{
 		// Each side is applied only if the rule marks it as modified. Unmodified sides keep the
 		// base format's border.

@@ -197,7 +197,7 @@ internal class GradientShapeFill : CommonWrapper, IGradient, IOptimizedUpdate
 		while (current != previous);
 	}
 
-	public override void BeginUpdate2()
+	public override void BeginUpdate()
 	{
 		if (base.BeginCallsCount == 0)
 		{
@@ -206,7 +206,7 @@ internal class GradientShapeFill : CommonWrapper, IGradient, IOptimizedUpdate
 		base.BeginUpdate();
 	}
 
-	public override void EndUpdate2()
+	public override void EndUpdate()
 	{
 		base.EndUpdate();
 		if (base.BeginCallsCount == 0)

@@ -1,17 +1,17 @@
 using System.Drawing;
 using MellaRio.Core;
 
-internal partial class TextRunCopy : ExtendedFormat
+internal partial class TextRunCopy : ExtendedFormat2
 {
   /// <summary>
   /// Initializes a new instance of the <see cref="TextRunCopy"/> class.
   /// </summary>
   /// <param name="source">The format to copy.</param>
-  public TextRunCopy(ExtendedFormat source): base((AppHost)source.AppImplementation, source.Parent)
+  public TextRunCopy(ExtendedFormat2 source): base((AppHost)source.AppImplementation, source.Parent)
   {
     // The font is taken from the source, then replaced with a private clone so that changes to
     // this copy do not reach the source font.
-    source.CopyFontFrom(this);
+    source.CopyStyleFrom(this);
     this.font = this.AppImplementation.CloneFont(source.Font);
     // Index -1 detaches the copy from any shared font table entry.
     this.SetFontIndex(-1);

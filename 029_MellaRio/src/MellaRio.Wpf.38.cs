@@ -1,9 +1,9 @@
 using System.Windows;
 
 /// <summary>
-/// Adds no members; behaviour is inherited entirely from ExtendedFormat.
+/// Adds no members; behaviour is inherited entirely from ExtendedFormat2.
 /// </summary>
-internal class ContextAdapter : ExtendedFormat
+internal class ContextAdapter : ExtendedFormat2
 {
     /// <summary>
     /// The cast to ApplicationHost must succeed for the given handle.

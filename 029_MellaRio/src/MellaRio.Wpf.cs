@@ -534,18 +534,18 @@ class CustomDocumentProperties : MellaRio.Core.Spreadsheet.Collections.Collectio
   [System.CLSCompliant(false)]
   internal void WriteProperties(PropertySet propertySet)
   {
-    MellaRio.Core.Spreadsheet.Collections.XlsBuiltInDocumentProperties.rh (propertySet, propertiesByName.Values);
+    MellaRio.Core.Spreadsheet.Collections.XlsBuiltInDocumentProperties.SetProperties (propertySet, propertiesByName.Values);
   }
 
   [System.CLSCompliant(false)]
   internal void WriteProperties(IStorageRoot storage)
   {
-    MellaRio.Core.Spreadsheet.Collections.XlsBuiltInDocumentProperties.rh (storage, FormatId, propertiesByName.Values);
+    MellaRio.Core.Spreadsheet.Collections.XlsBuiltInDocumentProperties.SetProperties (storage, FormatId, propertiesByName.Values);
   }
 
   internal void WriteCustomPropertyList(IStorageRoot storage)
   {
-    MellaRio.Core.Spreadsheet.Collections.XlsBuiltInDocumentProperties.rh (storage, FormatId, propertiesByName, List, true, false);
+    MellaRio.Core.Spreadsheet.Collections.XlsBuiltInDocumentProperties.SetProperties (storage, FormatId, propertiesByName, List, true, false);
   }
 
   [System.CLSCompliant(false)]
@@ -558,7 +558,7 @@ class CustomDocumentProperties : MellaRio.Core.Spreadsheet.Collections.Collectio
     {
       PropertySet propertySet = propertySets[index];
       if (propertySet.get_Identifier () == FormatId)
-        MellaRio.Core.Spreadsheet.Collections.XlsBuiltInDocumentProperties.rh (propertySet, propertiesByName, InnerList, true, false);
+        MellaRio.Core.Spreadsheet.Collections.XlsBuiltInDocumentProperties.SetProperties (propertySet, propertiesByName, InnerList);
       index++;
     }
   }

@@ -73,7 +73,7 @@ internal class MergedCellsCollection : XlsObject, ICloneParent
 
                 var record = (MergeCellsRecord)RecordFactory.CreateRecord(TBIFFRecord.MergeCells);
                 record.Initialize(iStartRow, countOfItems, arrAddresses);
-                storage.baff(record);
+                storage.AddRecord(record);
 
                 iStartRow += countOfItems;
             }

@@ -8,6 +8,10 @@ using System.Collections.Generic;
 [RecordType(TBIFFRecord.MulBlank)]
 internal partial class MulBlankRecord : ChartCoordinateRecordBase, ICellBlock
 {
+    // The format index of each blank cell from the first column on, and the last column.
+    private List<ushort> xfIndexes = new List<ushort>();
+    private int lastColumn;
+
     public int GetFirstColumn()
     {
         return this.secondValue;
@@ -42,9 +46,9 @@ internal partial class MulBlankRecord : ChartCoordinateRecordBase, ICellBlock
         this.lastColumn = value;
     }
 
-    public override int ShortValue()
+    public override int MinimumRecordSize
     {
-        return 6;
+        get { return 6; }
     }
 
     public MulBlankRecord()
@@ -110,14 +114,14 @@ internal partial class MulBlankRecord : ChartCoordinateRecordBase, ICellBlock
         }
         int index = column - this.secondValue;
         ushort xfIndex = this.xfIndexes[index];
-        ChartBlankRecord blank = (ChartBlankRecord)RecordFactory2.GetRecord(TBIFFRecord.Blank);
-        blank.FirstValue(this.firstValue);
-        blank.Priority(column);
-        blank.ShortValue(xfIndex);
+        ChartBlankRecord blank = (ChartBlankRecord)RecordFactory.CreateRecord(TBIFFRecord.Blank);
+        blank.FirstValue = this.firstValue;
+        blank.Priority = column;
+        blank.ShortValue = xfIndex;
         return blank;
     }
 
-    public override int GetStoreSize3(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         int size = this.xfIndexes.Count * 2 + 6;
         if (version != ExcelVersion.Version97to2003)
@@ -170,10 +174,10 @@ internal partial class MulBlankRecord : ChartCoordinateRecordBase, ICellBlock
 
     public void SetCellValue(IPrioritized cell)
     {
-        int column = cell.Priority();
+        int column = cell.Priority;
         int row = cell.GetFirstValue();
         ushort xfIndex = cell.ShortValue();
-        if (this.GetFirstValue() != row || this.secondValue > column || this.lastColumn < column)
+        if (this.FirstValue != row || this.secondValue > column || this.lastColumn < column)
         {
             throw new ArgumentOutOfRangeException(RecordTableEnumerator.b("", 14));
         }
@@ -201,7 +205,7 @@ internal partial class MulBlankRecord : ChartCoordinateRecordBase, ICellBlock
         {
             return this.CreateBlank(firstColumn);
         }
-        MulBlankRecord record = (MulBlankRecord)RecordFactory2.GetRecord(TBIFFRecord.MulBlank);
+        MulBlankRecord record = (MulBlankRecord)RecordFactory.CreateRecord(TBIFFRecord.MulBlank);
         record.secondValue = firstColumn;
         record.lastColumn = lastColumn;
         record.firstValue = this.firstValue;
@@ -219,10 +223,10 @@ internal partial class MulBlankRecord : ChartCoordinateRecordBase, ICellBlock
 
     private IPrioritized CreateBlank(int column)
     {
-        ChartBlankRecord blank = (ChartBlankRecord)RecordFactory2.GetRecord(TBIFFRecord.Blank);
-        blank.ShortValue(this.xfIndexes[column - this.secondValue]);
-        blank.FirstValue(this.GetFirstValue());
-        blank.Priority(column);
+        ChartBlankRecord blank = (ChartBlankRecord)RecordFactory.CreateRecord(TBIFFRecord.Blank);
+        blank.ShortValue = this.xfIndexes[column - this.secondValue];
+        blank.FirstValue = this.FirstValue;
+        blank.Priority = column;
         return blank;
     }
 

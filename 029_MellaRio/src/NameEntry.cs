@@ -79,7 +79,7 @@ internal class NameEntry : XlsObject, INameEntry, ICloneParent
   {
     if (records == null)
       throw new ArgumentNullException(RecordTableEnumerator.b("", 18));
-    records.bada((IRecordStorage) this.nameRecord);
+    records.AddRecord((IRecordStorage) this.nameRecord);
   }
 
   public object Clone(object parent)

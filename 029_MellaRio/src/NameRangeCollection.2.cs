@@ -218,7 +218,7 @@ internal partial class NameRangeCollection : CollectionExtended<INamedRange>, IN
 		}
 		XlsName xlsName = new XlsName(ReservedHandle, this, record.GetDefinedName(), List.Count);
 		AddNamedRange(xlsName);
-		xlsName.bauc(record);
+		xlsName.Parse(record);
 		return xlsName;
 	}
 
@@ -252,7 +252,7 @@ internal partial class NameRangeCollection : CollectionExtended<INamedRange>, IN
 		int num = ListCount();
 		while (i < num)
 		{
-			((XlsName)InnerList[i]).bauc(records);
+			((XlsName)InnerList[i]).Serialize(records);
 			i++;
 		}
 	}

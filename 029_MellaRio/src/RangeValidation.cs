@@ -20,7 +20,7 @@ internal partial class RangeValidation : CommonWrapper, IFormulaHolder
 
     private IXLSRange _range;
     /// <summary>
-    /// Cell validations opened by BeginUpdate2 and kept open until the outermost EndUpdate2 closes
+    /// Cell validations opened by BeginUpdate and kept open until the outermost EndUpdate closes
     /// and clears them.
     /// </summary>
     private List<IDataValidation> _dataValidations = new List<IDataValidation>();
@@ -744,7 +744,7 @@ internal partial class RangeValidation : CommonWrapper, IFormulaHolder
 
     #endregion
 
-    public override void BeginUpdate2()
+    public override void BeginUpdate()
     {
         // Cells are collected only when no update is open yet, so nested calls neither add
         // duplicates nor reopen a cell's update.
@@ -757,7 +757,7 @@ internal partial class RangeValidation : CommonWrapper, IFormulaHolder
         base.BeginUpdate();
     }
 
-    public override void EndUpdate2()
+    public override void EndUpdate()
     {
         // The count is lowered first, so the check below is true only when the outermost bracket
         // closes.
@@ -770,7 +770,7 @@ internal partial class RangeValidation : CommonWrapper, IFormulaHolder
             {
                 _dataValidations[nIndex].EndUpdate();
             }
-            // Cleared so the next outermost BeginUpdate2 collects the cells afresh.
+            // Cleared so the next outermost BeginUpdate collects the cells afresh.
             _dataValidations.Clear();
         }
     }
@@ -823,7 +823,7 @@ internal partial class RangeValidation : CommonWrapper, IFormulaHolder
         // Each cell's own validation is taken from the worksheet, so writes land on the individual
         // cells rather than on the combined range.
         IDataValidation validation = _range.Worksheet[irow, icol].DataValidation;
-        // Opened here and closed only in EndUpdate2, so each cell's changes are applied together
+        // Opened here and closed only in EndUpdate, so each cell's changes are applied together
         // when the outermost update ends.
         validation.BeginUpdate();
         _dataValidations.Add(validation);

@@ -105,7 +105,6 @@ internal class RecordFactory
         s_hashTable[61] = new WindowOneRecord();
         s_hashTable[161] = new PrintSetupRecord();
         s_hashTable[523] = new IndexRecord();
-        s_hashTable[235] = new DrawingRecord();
         s_hashTable[2150] = new HeaderFooterImageRecord();
         s_hashTable[1054] = new FormatRecord2();
         s_hashTable[4164] = new ChartSheetPropsRecord();
@@ -213,7 +212,7 @@ internal class RecordFactory
         s_hashTable[4118] = new SeriesIndexRecord();
         s_hashTable[4196] = new PlotGrowthRecord();
         s_hashTable[4120] = new ChartLineGroupRecord();
-        s_hashTable[513] = new BlankCellRecord();
+        s_hashTable[513] = new ChartBlankRecord();
         s_hashTable[519] = new StringRecord3();
         s_hashTable[252] = new SharedStringTable2();
         record = new PrintCenterRecord();

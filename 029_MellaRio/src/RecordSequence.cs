@@ -70,7 +70,7 @@ internal class RecordSequence : System.ICloneable
         // return of 3, ready for the next call.
         return index;
     }
-    public void AppendTo(MellaRio.Core.Parser.Biff_Records.RecordArrayList list)
+    public void AppendTo(RecordArrayList list)
     {
         // An empty or never-collected group adds nothing.
         if (records != null && records.Count > 0)

@@ -292,7 +292,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         BiffRecordRaw record = RecordFactory.ParseRecord(dataProvider, offset, ExcelVersion);
         BiffRecord4 container = (BiffRecord4)record;
         int recordSize = record.GetStoreSize(ExcelVersion) + 4;
-        BiffRecord3[] subRecords = container.GetRecords(kind);
+        BiffRecord3[] subRecords = container.Split(kind);
         int count = subRecords.Length;
         int totalSize = 0;
         for (int i = 0; i < count; i++)
@@ -326,7 +326,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
     private void AddToContainerRecord(int offset, BiffRecord3 subRecord)
     {
         BiffRecord4 container = (BiffRecord4)RecordFactory.ParseRecord(dataProvider, offset, ExcelVersion);
-        container.AddRecord(subRecord);
+        container.Add(subRecord);
     }
 
     private void ReplaceRecordData(int offset, int oldSize, int newSize, BiffRecordRaw record, int blockSize)

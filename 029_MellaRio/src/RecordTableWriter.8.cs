@@ -517,7 +517,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
                 dataProvider.MoveMemory(iAddr + iShift, iAddr, restDataLength);
 
             int cellsLength = (rec.LastIndex() - rec.FirstIndex() + 1) * rec.GetCellSize(ExcelVersion);
-            BiffRecordRaw[] cells = rec.ToRecords(bOption);
+            BiffRecordRaw[] cells = rec.GetRawRecords(bOption);
             WriteRawRecords(offset, cells);
 
             recordLength = iAddr + iShift;
@@ -557,7 +557,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
     /// </summary>
     private void WriteRecordData(int iOffset, BiffRecord4 record, bool bOption)
     {
-        BiffRecordRaw[] cells = record.ToRecords(bOption);
+        BiffRecordRaw[] cells = record.GetRawRecords(bOption);
         WriteRawRecords(iOffset, cells);
     }
 }

@@ -308,7 +308,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
             int id = dataProvider.ReadInt16(pos);
             int length = dataProvider.ReadInt16(pos + 2);
 
-            rec = extractor.bahq(id);
+            rec = extractor.GetRecord(id);
             rec.Length = length;
             rec.ParseStructure(dataProvider, pos + 4, length, ExcelVersion);
         }

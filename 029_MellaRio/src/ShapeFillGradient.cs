@@ -188,7 +188,7 @@ internal partial class ShapeFillGradient : MellaRio.Core.Spreadsheet.CommonWrapp
 		while (current != previous);
 	}
 
-	public override void BeginUpdate2()
+	public override void BeginUpdate()
 	{
 		if (BeginCallsCount == 0)
 		{
@@ -197,12 +197,12 @@ internal partial class ShapeFillGradient : MellaRio.Core.Spreadsheet.CommonWrapp
 		base.BeginUpdate();
 	}
 
-	public override void EndUpdate2()
+	public override void EndUpdate()
 	{
 		base.EndUpdate();
 		if (BeginCallsCount == 0)
 		{
-			MellaRio.Core.Spreadsheet.XlsWorkbook xlsWorkbook = ((ExtendedFormat)shapeFill.Parent).GetParentWorkbook();
+			MellaRio.Core.Spreadsheet.XlsWorkbook xlsWorkbook = ((ExtendedFormat2)shapeFill.Parent).GetParentWorkbook();
 			xlsWorkbook.SetChanged();
 			if (changed != null)
 			{

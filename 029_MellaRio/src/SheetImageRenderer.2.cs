@@ -263,11 +263,11 @@ internal partial class SheetImageRenderer
 			throw new ArgumentNullException("graphics");
 		}
 		int formatIndex = cell.ExtendedFormatIndex;
-		ExtendedFormat format = cell.Workbook.InnerExtFormats[formatIndex];
+		ExtendedFormat2 format = cell.Workbook.InnerExtFormats[formatIndex];
 		DrawCellContent(format, cell, cellBounds, textBounds, graphics);
 	}
 
-	private void DrawCellContent(ExtendedFormat format, IXLSRange range, Rectangle cellBounds, Rectangle textBounds, Graphics graphics)
+	private void DrawCellContent(ExtendedFormat2 format, IXLSRange range, Rectangle cellBounds, Rectangle textBounds, Graphics graphics)
 	{
 		format = formatResolver.ApplyFormats(range, format);
 		IFont font = format.GetFont();
@@ -333,7 +333,7 @@ internal partial class SheetImageRenderer
 		return result;
 	}
 
-	private void DrawRotatedText(Rectangle bounds, ExtendedFormat format, IXLSRange range, string text, Graphics graphics, Font font, Brush brush, StringFormat stringFormat)
+	private void DrawRotatedText(Rectangle bounds, ExtendedFormat2 format, IXLSRange range, string text, Graphics graphics, Font font, Brush brush, StringFormat stringFormat)
 	{
 		GraphicsState state = graphics.Save();
 		int x = bounds.X;
@@ -461,7 +461,7 @@ internal partial class SheetImageRenderer
 
 	private void DrawCellBackground(IXLSRange range, Rectangle bounds, Graphics graphics)
 	{
-		ExtendedFormat format = ((RangeCellStyle)(range.Style as CellStyle).Wrapped).Wrapped;
+		ExtendedFormat2 format = ((RangeCellStyle)(range.Style as CellStyle).Wrapped).Wrapped;
 		format = formatResolver.ApplyFormats(range, format);
 		FillBackground(format, bounds, graphics);
 	}

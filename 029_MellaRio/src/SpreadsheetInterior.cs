@@ -33,7 +33,7 @@ internal partial class SpreadsheetInterior : CommonWrapper , IInterior, IOptimiz
 	/// Initializes a new instance of the <see cref="SpreadsheetInterior" /> class.
 	/// </summary>
 	/// <param name="interior">The interior.</param>
-	public SpreadsheetInterior(ExtendedFormat interior)
+	public SpreadsheetInterior(ExtendedFormat2 interior)
 	{
 		if (interior == null)
 			throw new ArgumentNullException(Res.awsp);
@@ -244,7 +244,7 @@ internal partial class SpreadsheetInterior : CommonWrapper , IInterior, IOptimiz
 	/// Gets the wrapped format.
 	/// </summary>
 	/// <returns>The wrapped format.</returns>
-	public ExtendedFormat GetSource()
+	public ExtendedFormat2 GetSource()
 	{
 		return source;
 	}
@@ -255,10 +255,10 @@ internal partial class SpreadsheetInterior : CommonWrapper , IInterior, IOptimiz
 	/// <summary>
 	/// Begins cell interior update.
 	/// </summary>
-	public override void BeginUpdateCore()
+	public override void BeginUpdate()
 	{
 		if(BeginCallsCount == 0)
-			source = (ExtendedFormat)GetSource().CloneFormat();
+			source = (ExtendedFormat2)GetSource().CloneSelf();
 
 		base.BeginUpdate ();
 	}
@@ -266,7 +266,7 @@ internal partial class SpreadsheetInterior : CommonWrapper , IInterior, IOptimiz
 	/// <summary>
 	/// Ends cell interior update.
 	/// </summary>
-	public override void EndUpdateCore()
+	public override void EndUpdate()
 	{
 		base.EndUpdate();
 		if (BeginCallsCount == 0)

@@ -539,7 +539,7 @@ internal partial class ValidationRangeWrapper : CommonWrapper, IFormulaHolder
     /// The cell validations are gathered only on the first, outermost BeginUpdate. Nested calls
     /// reuse the same list, so each cell's own BeginUpdate runs once per outer batch.
     /// </summary>
-    public override void BeginUpdate2()
+    public override void BeginUpdate()
     {
         if (BeginCallsCount == 0)
         {
@@ -553,7 +553,7 @@ internal partial class ValidationRangeWrapper : CommonWrapper, IFormulaHolder
     /// update closes. Only then are the per-cell updates ended, in the order they were opened, and
     /// the list emptied.
     /// </summary>
-    public override void EndUpdate3()
+    public override void EndUpdate()
     {
         base.EndUpdate();
 

@@ -174,9 +174,9 @@ internal partial class WorksheetReader4 : XlsObject
 		workSheet.DisplayedTab = displayedTab;
 	}
 
-	private ExtendedFormat GetOrCreateFormat(StyleCollection style, string name, string builtInName, string idKey)
+	private ExtendedFormat2 GetOrCreateFormat(StyleCollection style, string name, string builtInName, string idKey)
 	{
-		ExtendedFormat record;
+		ExtendedFormat2 record;
 		if (name == "")
 			throw new ReaderException("The document is corrupted.", "The document is corrupted.");
 
@@ -190,17 +190,17 @@ internal partial class WorksheetReader4 : XlsObject
 		{
 			int index = this.NameIndexMap[idKey];
 
-			ExtendedFormat xf1 = style[index];
-			record = (ExtendedFormat)xf1.CloneFormat();
+			ExtendedFormat2 xf1 = style[index];
+			record = (ExtendedFormat2)xf1.CloneSelf();
 			record.SetXfIndex(index);
 		}
 		else
 		{
 			if (builtInName == null)
-				record = (ExtendedFormat)this.workbook.CreateExtFormat(false);
+				record = (ExtendedFormat2)this.workbook.CreateExtFormat(false);
 			else
 			{
-				record = (ExtendedFormat)style[0].CloneFormat();
+				record = (ExtendedFormat2)style[0].CloneFormat();
 				record.SetXfIndex(record.GetEditableFormatCore().MaxXFCount);
 			}
 		}
@@ -211,7 +211,7 @@ internal partial class WorksheetReader4 : XlsObject
 		return record;
 	}
 
-	private void RegisterStyle(XlsWorkbook workbook, StyleCollection _records, ExtendedFormat format, string desName, string idKey)
+	private void RegisterStyle(XlsWorkbook workbook, StyleCollection _records, ExtendedFormat2 format, string desName, string idKey)
 	{
 		if (workbook == null)
 			throw new ArgumentNullException(RecordTableEnumerator.b("", 9));
@@ -235,7 +235,7 @@ internal partial class WorksheetReader4 : XlsObject
 		if (styleOld.Contains(idKey))
 		{
 			style = (XlsStyle)styleOld[idKey];
-			ExtendedFormat oldFormat = _records[style.Index];
+			ExtendedFormat2 oldFormat = _records[style.Index];
 			format.CopyFontFrom(oldFormat);
 			style1 = (AddtionalFormatWrapper)styleOld[idKey];
 			style1.UpdateFont();

@@ -45,7 +45,7 @@ internal partial class WorksheetReader4 : XlsObject {
         if (sheet == null)
             throw new ArgumentNullException(RecordTableEnumerator.b(string.Empty, 2));
         StyleCollection formats = sheet.ParentWorkbook.InnerExtFormats;
-        ExtendedFormat format = formats[NameIndexMap[styleId]];
+        ExtendedFormat2 format = formats[NameIndexMap[styleId]];
         format = format.GetEditableFormat();
 
         int index = format.__n6b51d431df5d7f141cbececc();
@@ -91,7 +91,7 @@ internal partial class WorksheetReader4 : XlsObject {
         if (reader == null)
             throw new ArgumentNullException(RecordTableEnumerator.b(string.Empty, 10));
         XlsFontsCollection fonts = workbook.InnerFonts;
-        int fontIndex = workbook.InnerExtFormats[extFormatIndex].GetFontIndex();
+        int fontIndex = workbook.InnerExtFormats[extFormatIndex].GetFormatIndex();
         XlsFont font = (XlsFont)fonts[fontIndex];
         var builder = new StringBuilder();
         font = font.Clone(workbook.InnerFonts);

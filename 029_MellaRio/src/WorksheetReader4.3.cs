@@ -16,7 +16,7 @@ internal partial class WorksheetReader4 : XlsObject
 		}
 		string result = null;
 		_ = workbook.InnerFonts;
-		int fontIndex = workbook.InnerExtFormats[xfIndex].GetFontIndex();
+		int fontIndex = workbook.InnerExtFormats[xfIndex].GetFormatIndex();
 		richText = new RichTextString2(fontIndex);
 		if (!reader.MoveToAttribute("Type", "2009/9/main"))
 		{
@@ -117,7 +117,7 @@ internal partial class WorksheetReader4 : XlsObject
 		{
 			parent = reader.Value;
 		}
-		ExtendedFormat format = GetOrCreateFormat(formats, name, parent, value);
+		ExtendedFormat2 format = GetOrCreateFormat(formats, name, parent, value);
 		if (name == RecordTableEnumerator.b("", key))
 		{
 			format.__n5feceb66ffc86f38d952786c(XfRecord.TXFType.XF_STYLE);

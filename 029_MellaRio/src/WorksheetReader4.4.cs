@@ -14,7 +14,7 @@ using MellaRio.Core.Parsing.Excel.CompoundFile;
 
 internal partial class WorksheetReader4 : XlsObject
 {
-	private void ReadAlignment(XmlReader reader, ExtendedFormat format)
+	private void ReadAlignment(XmlReader reader, ExtendedFormat2 format)
 	{
 		double rotation = default(double);
 		if (reader == null)
@@ -77,7 +77,7 @@ internal partial class WorksheetReader4 : XlsObject
 		}
 	}
 
-	private void ReadFont(XmlReader reader, ExtendedFormat format)
+	private void ReadFont(XmlReader reader, ExtendedFormat2 format)
 	{
 		IFont font = default(IFont);
 		XlsFont xlsFont;
@@ -141,13 +141,13 @@ internal partial class WorksheetReader4 : XlsObject
 		if (format.GetFormatIndex() != 0)
 		{
 			font = format.__n8527a891e224136950ff32ca().InnerFonts.Add(font);
-			format.SetFontIndex(((IInternalFont)font).Index);
+			format.SetFormatIndex(((IInternalFont)font).Index);
 		}
 		else
 		{
 			xlsFont = (XlsFont)font;
 			xlsFont.CopyTo((XlsFont)format.__n8527a891e224136950ff32ca().InnerFonts[0]);
-			format.SetFontIndex(((IInternalFont)format.__n8527a891e224136950ff32ca().InnerFonts[0]).Index);
+			format.SetFormatIndex(((IInternalFont)format.__n8527a891e224136950ff32ca().InnerFonts[0]).Index);
 		}
 		reader.MoveToElement();
 		if (format.GetTxfType() == 0)
@@ -156,7 +156,7 @@ internal partial class WorksheetReader4 : XlsObject
 		}
 	}
 
-	private void ReadFill(XmlReader reader, ExtendedFormat format)
+	private void ReadFill(XmlReader reader, ExtendedFormat2 format)
 	{
 		if (reader == null)
 		{
@@ -189,7 +189,7 @@ internal partial class WorksheetReader4 : XlsObject
 		}
 	}
 
-	private void ReadStyleName(XmlReader reader, ExtendedFormat format)
+	private void ReadStyleName(XmlReader reader, ExtendedFormat2 format)
 	{
 		string styleName = default(string);
 		if (reader == null)

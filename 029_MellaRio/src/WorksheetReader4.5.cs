@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet;
 
 internal partial class WorksheetReader4 : XlsObject
 {
-    private void ReadBoolAttributes(XmlReader reader, ExtendedFormat format)
+    private void ReadBoolAttributes(XmlReader reader, ExtendedFormat2 format)
     {
         if (reader == null)
             throw new ArgumentNullException("reader");
@@ -31,7 +31,7 @@ internal partial class WorksheetReader4 : XlsObject
         }
     }
 
-    private void ReadBorderElements(XmlReader reader, ExtendedFormat format)
+    private void ReadBorderElements(XmlReader reader, ExtendedFormat2 format)
     {
         if (reader == null)
             throw new ArgumentNullException("reader");
@@ -56,7 +56,7 @@ internal partial class WorksheetReader4 : XlsObject
         }
     }
 
-    private void ReadBorder(XmlReader reader, ExtendedFormat format)
+    private void ReadBorder(XmlReader reader, ExtendedFormat2 format)
     {
         if (reader == null)
             throw new ArgumentNullException("reader");

@@ -155,8 +155,8 @@ internal partial class WorksheetXmlWriter5
 		}
 		int index = format.GetExtendedIndex();
 		writer.WriteStartElement("xf");
-		writer.WriteAttributeString("fontId", format.GetFontIndex().ToString());
-		writer.WriteAttributeString("numFmtId", format.GetFormatIndex().ToString());
+		writer.WriteAttributeString("fontId", format.GetFormatIndex().ToString());
+		writer.WriteAttributeString("numFmtId", format.GetNumberFormatIndex().ToString());
 		writer.WriteAttributeString("fillId", fillIndexes[index].ToString());
 		writer.WriteAttributeString("borderId", borderIndexes[index].ToString());
 		if (format.IsExtendedFormatShared())
@@ -205,7 +205,7 @@ internal partial class WorksheetXmlWriter5
 			string value2 = ((VAlign2007)format.GetVerticalAlignment()).ToString();
 			writer.WriteAttributeString("vertical", value2);
 		}
-		WriteIntAttribute(writer, "alignment", format.GetReadingOrder(), 0);
+		WriteIntAttribute(writer, "readingOrder", format.GetReadingOrder(), 0);
 		WriteBoolAttribute(writer, "wrapText", format.IsWrapText(), false);
 		WriteIntAttribute(writer, "textRotation", format.GetRotation(), 0);
 		WriteBoolAttribute(writer, "justifyLastLine", format.IsJustifyLast(), false);

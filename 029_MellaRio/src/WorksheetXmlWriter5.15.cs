@@ -250,7 +250,7 @@ internal partial class WorksheetXmlWriter5
 
         WriteAttribute(writer, cHeightAttributeName, rowStorage.RowHeight() / 20.0, 12.75);
 
-        if (rowStorage.RowHeight() != table.AppImplementation.GetStandardRowHeight() && rowStorage.HasPendingData)
+        if (rowStorage.RowHeight() != table.sheet.DefaultPrintRowHeight && rowStorage.HasPendingData)
             rowStorage.HasBadFontHeight(true);
 
         WriteAttribute(writer, cCollapsedAttributeName, rowStorage.GetCollapsed(), false);
@@ -291,11 +291,11 @@ internal partial class WorksheetXmlWriter5
                     this.Serialize(writer, (MulRkRecord)record, styleIndexMap);
                     break;
                 case TBIFFRecord.MulBlank:
-                    this.WriteMulBlankRecord(writer, (MulBlankRecord)record, styleIndexMap);
+                    this.Serialize(writer, (MulBlankRecord)record, styleIndexMap);
                     break;
                 case TBIFFRecord.Blank:
-                    BlankCellRecord blank = (BlankCellRecord)record;
-                    this.WriteBlankCell(writer, blank.GetRow() + 1, blank.GetColumn() + 1, (int)blank.GetFormatIndex(), styleIndexMap);
+                    ChartBlankRecord blank = (ChartBlankRecord)record;
+                    this.WriteBlankCell(writer, blank.FirstValue + 1, blank.Priority + 1, (int)blank.ShortValue, styleIndexMap);
                     break;
                 default:
                     this.WriteTreeCell(writer, record, enumerator, table, styleIndexMap, format);

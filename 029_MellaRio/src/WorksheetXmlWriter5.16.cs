@@ -91,8 +91,8 @@ internal partial class WorksheetXmlWriter5
 		if (dic == null)
 			throw new ArgumentNullException("dic");
 
-		int row = record.Row() + 1, firstCol = record.FirstColumn() + 1;
-		List<ushort> colList = record.XfIndexes();
+		int row = record.FirstValue + 1, firstCol = record.GetFirstColumn() + 1;
+		List<ushort> colList = record.GetIndexes();
 		int count = colList.Count, i;
 		for (i = 0; i < count; i++)
 		{

@@ -195,7 +195,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 		return this.format;
 	}
 
-	public override void BeginUpdate3()
+	public override void BeginUpdate()
 	{
 		if (this.BeginCallsCount == 0)
 		{
@@ -204,7 +204,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 		base.BeginUpdate();
 	}
 
-	public override void EndUpdate3()
+	public override void EndUpdate()
 	{
 		base.EndUpdate();
 		if (this.BeginCallsCount == 0)

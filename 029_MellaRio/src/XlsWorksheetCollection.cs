@@ -2004,9 +2004,9 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
     {
         XlsWorksheetBase worksheet = args.Value as XlsWorksheetBase;
         worksheet.SelectTab();
-        workbook.WindowOne.oak((ushort)Count);
+        workbook.WindowOne.SelectedTabCount = (ushort)Count;
         if (Count == 1)
-            workbook.WindowOne.oah((ushort)worksheet.RealIndex);
+            workbook.WindowOne.ActiveTabIndex = (ushort)worksheet.RealIndex;
     }
 
     private void OnWorksheetRemoving(object sender, MellaRio.Core.Spreadsheet.Collections.CollectionChangeEventArgs<IWorksheet> args)
@@ -2024,7 +2024,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
             XlsWorksheetBase worksheet = List[i] as XlsWorksheetBase;
             worksheet.Unselect(false);
         }
-        workbook.WindowOne.oak((ushort)0);
+        workbook.WindowOne.SelectedTabCount = (ushort)0;
     }
 
     internal bool? GetRangeState(MultiSheetRange range)

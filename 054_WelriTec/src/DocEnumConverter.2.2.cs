@@ -139,67 +139,6 @@ internal partial class DocEnumConverter
         return ConnectorType.None;
     }
 
-    /// <summary>
-    /// 根据水平，垂直，方向的值来返回HorizontalAlignment的值.
-    /// </summary>
-    /// <param name="verticalAlignment">VerticalAlignment的值</param>
-    /// <param name="textOrientation">方向的值</param>
-    /// <param name="horizontalAlignment">HorizontalAlignment的值</param>
-    /// <param name="flag">返回过来的bool值</param>
-    internal static string FormatTextLayout(VerticalAlignment verticalAlignment, TextOrientation textOrientation, HorizontalAlignment horizontalAlignment, Boolean flag)
-        {
-            switch (verticalAlignment)
-            {
-                case VerticalAlignment.Top:
-                    if (textOrientation != TextOrientation.Upward)
-                    {
-                        return "";
-                    }
-                    if (horizontalAlignment == HorizontalAlignment.Left)
-                    {
-                        return "";
-                    }
-                    if (horizontalAlignment == HorizontalAlignment.Center)
-                    {
-                        return "";
-                    }
-                    return "";
-                case VerticalAlignment.Middle:
-                    if (textOrientation != TextOrientation.Upward)
-                    {
-                        return "";
-                    }
-                    if (horizontalAlignment == HorizontalAlignment.Left)
-                    {
-                        return "";
-                    }
-                    if (horizontalAlignment == HorizontalAlignment.Right)
-                    {
-                        return "";
-                    }
-                    return "";
-                case VerticalAlignment.Bottom:
-                    if (textOrientation != TextOrientation.Upward)
-                    {
-                        if (flag)
-                        {
-                            return "";
-                        }
-                        return null;
-                    }
-                    if (horizontalAlignment == HorizontalAlignment.Right)
-                    {
-                        return "";
-                    }
-                    if (horizontalAlignment == HorizontalAlignment.Center)
-                    {
-                        return "";
-                    }
-                    return "";
-            }
-            return null;
-        }
-
     internal static string FormatTextAnchor(Boolean flag, HorizontalAlignment horizontalAlignment, TextOrientation textOrientation, VerticalAlignment verticalAlignment)
         {
             switch (horizontalAlignment)

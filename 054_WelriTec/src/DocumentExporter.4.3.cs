@@ -392,14 +392,6 @@ internal sealed partial class DocumentExporter
         (GetActiveTarget() as DocumentWriter).WriteFootnote(footnote);
     }
 
-    private void WriteWatermark(WelriTec.WatermarkBase watermark)
-    {
-        System.Drawing.SizeF pageSize = document.LastSection.PageSetup.PageSize;
-        WelriTec.Documents.MarginsF watermarkPos = document.LastSection.PageSetup.Margins;
-        float dxText = pageSize.Width - watermarkPos.Left - watermarkPos.Right;
-        GetActiveTarget().WriteWatermark(watermark, DefaultOptions(), dxText);
-    }
-
     private void WriteTableOfContents(WelriTec.Fields.TableOfContent toc)
     {
         toc.UpdateConvertTOCToWord();

@@ -271,40 +271,6 @@ internal partial class DocumentXmlWriter
         return builder.ToString();
     }
 
-    private void AppendBorderSide(string element, Border style, StringBuilder builder, bool needCompareBorder)
-    {
-        if (style.BorderType == BorderStyle.Cleared)
-        {
-            return;
-        }
-        if (style.Color != System.Drawing.Color.Empty)
-        {
-            builder.Append(";" + element + ";" + ColorToHex(style.Color) + ";");
-        }
-        else if (style.BorderType != 0)
-        {
-            builder.Append(";" + element + ";");
-        }
-        if (style.BorderType == 0)
-        {
-            builder.Append(";" + element + ";");
-        }
-        else
-        {
-            builder.Append(";" + element + ";" + SerializeBorderType(style.BorderType) + ";");
-        }
-        if (style.LineWidth > 0f)
-        {
-            float num = needCompareBorder ? style.LineWidth : style.LineWidth * 25f / 10f;
-            num /= 0.75f;
-            builder.Append(";" + element + ";" + XmlConvert.ToString(Math.Round(num, 2)) + ";");
-        }
-        if (style.Space > 0f)
-        {
-            builder.Append(";" + element + ";" + XmlConvert.ToString(style.Space) + ";");
-        }
-    }
-
     private void AppendBorderDifferences(Borders borders, Borders baseStyleBorders, StringBuilder builder)
     {
         AppendBorderChange(";", borders.Top, baseStyleBorders.Top, builder);

@@ -139,33 +139,6 @@ internal partial class DocxPackageWriter : System.IDisposable
         writer.vcq();
     }
 
-    private void WriteParagraphItems(WelriTec.Collections.ParagraphItemCollection items)
-    {
-        if (items == null)
-            return;
-
-        for (int i = 0; i < items.Count; i++)
-        {
-            WriteItem(items[i]);
-
-            if (admb != null)
-            {
-                int markIndex = items.IndexOf(admb);
-                if (markIndex >= i)
-                    i = markIndex;
-                admb = null;
-            }
-
-            if (fieldEnd != null)
-            {
-                int endIndex = items.IndexOf(fieldEnd);
-                if (endIndex >= i)
-                    i = endIndex - 1;
-                fieldEnd = null;
-            }
-        }
-    }
-
     internal void WriteItem(WelriTec.Fields.ParagraphBase item)
     {
         bool revisionWritten;

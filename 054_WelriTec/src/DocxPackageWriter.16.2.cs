@@ -139,33 +139,6 @@ internal partial class DocxPackageWriter : IDisposable
     }
 
     /// <summary>
-    ///   Writes the table grid.
-    /// </summary>
-    /// <param name="table"> </param>
-    void WriteTable2(Table table)
-    {
-        // Write element identifier 
-        writer.WriteStartElement(BookmarkStart.DecryptString("", 11), namespaceMap[BookmarkStart.DecryptString("", 11)]);
-        if (table._ColumnWidths.Count != 0)
-            this.WriteTrackedGridWidths(table._ColumnWidths);
-        else if (table.TableGrid.Count != 0)
-            this.JoinNumbers(table.TableGrid);
-
-        if (table.GridRevision != null && table.TrackTableGrid.Count != 0)
-        {
-            // Write the tracked grid change
-            writer.WriteStartElement(BookmarkStart.DecryptString("", 11), namespaceMap[BookmarkStart.DecryptString("", 11)]);
-            writer.WriteAttributeString(BookmarkStart.DecryptString("", 11), namespaceMap[BookmarkStart.DecryptString("", 11)], NextId2());
-            writer.WriteStartElement(BookmarkStart.DecryptString("", 11), namespaceMap[BookmarkStart.DecryptString("", 11)]);
-            this.WriteTrackedGridWidths(table.TrackTableGrid);
-            writer.WriteEndElement();
-            writer.WriteEndElement();
-        }
-        // Write end element
-        writer.WriteEndElement();
-    }
-
-    /// <summary>
     ///   Writes the grid columns from the column positions.
     /// </summary>
     /// <param name="positions"> The column positions.</param>

@@ -257,15 +257,4 @@ internal partial class DocxPackageWriter : System.IDisposable
             return true;
         }
     }
-    bool IsExportableFieldType(WelriTec.FieldType fieldType)
-    {
-        if (fieldType == WelriTec.FieldType.FieldDatabase || fieldType == WelriTec.FieldType.FieldSkipIf || fieldType == WelriTec.FieldType.FieldShape)
-        {
-            return false;
-        }
-        else
-        {
-            return true;
-        }
-    }
 }

@@ -222,15 +222,4 @@ partial class DocxPackageWriter : IDisposable {
 		return result;
 	}
 
-	private string FindHeaderFooterKey(HeaderFooter headerFooter) {
-		foreach (HeaderFooterType current in headerFootersByType.Keys) {
-			Dictionary<string, HeaderFooter> dictionary = headerFootersByType[current];
-			foreach (string key in dictionary.Keys) {
-				if ((object)dictionary[key] == headerFooter) {
-					return key;
-				}
-			}
-		}
-		return null;
-	}
 }

@@ -144,42 +144,6 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.aexs();
     }
 
-    private void WriteBorder(Border border, string elementName, int widthScale)
-    {
-        BorderStyle borderType = border.BorderType;
-        int sz = (int) (border.LineWidth * widthScale);
-        float space = border.Space;
-        System.Drawing.Color color = border.Color;
-        if (border.IsDefault)
-        {
-            return;
-        }
-        if (borderType == BorderStyle.Cleared)
-        {
-            this.writer.aexu(elementName, this.namespaceMap[Constants.val]);
-            this.writer.aexs(Constants.val, Constants.val, this.namespaceMap[Constants.val], Constants.nil);
-            this.writer.aexs();
-            return;
-        }
-        this.writer.aexu(elementName, this.namespaceMap[Constants.val]);
-        this.writer.aexs(Constants.Attr_type, Constants.Attr_type, this.namespaceMap[Constants.Attr_type], this.GetBorderStyleValue(borderType));
-        this.writer.aexr(Constants.Attr_width, this.namespaceMap[Constants.Attr_width], sz.ToString());
-        this.writer.aexr(Constants.Attr_space, this.namespaceMap[Constants.Attr_space], space.ToString());
-        if (color.IsEmpty || border.Color == System.Drawing.Color.Black)
-        {
-            this.writer.aexr(Constants.Attr_color, this.namespaceMap[Constants.Attr_color], "auto");
-        }
-        else
-        {
-            this.writer.aexr(Constants.Attr_color, this.namespaceMap[Constants.Attr_color], this.ColorToHex(border.Color));
-        }
-        if (border.Shadow)
-        {
-            this.writer.aexr(Constants.Attr_shadow, this.namespaceMap[Constants.Attr_shadow], Constants.nil);
-        }
-        this.writer.aexs();
-    }
-
     private void WriteLocaleIds(CharacterFormat format)
     {
         this.writer.aexu(Constants.rFonts, this.namespaceMap[Constants.rFonts]);

@@ -11,52 +11,6 @@ using WelriTec.Interface;
 
 internal partial class DocxPackageWriter : IDisposable
 {
-    /// <summary>
-    /// convert color to RRGGBB, RR red,GG green, BB, blue
-    /// </summary>
-    /// <param name="color"></param>
-    /// <returns></returns>
-    private string ColorToHex(Color color)
-    {
-        if (color.IsEmpty)
-            return String.Empty;
-        byte colorPart;
-        colorPart = color.R;
-        StringBuilder colorHex = new StringBuilder(colorPart.ToString("x2", CultureInfo.InvariantCulture));
-        colorPart = color.G;
-        colorHex.Append(colorPart.ToString("x2", CultureInfo.InvariantCulture));
-        colorPart = color.B;
-        colorHex.Append(colorPart.ToString("x2", CultureInfo.InvariantCulture));
-        return colorHex.ToString();
-    }
-
-    /// <summary>
-    /// check if paragraph style isBidi property is true or  paragraph formating isBidi property is true
-    /// </summary>
-    /// <param name="ptStyle"></param>
-    /// <param name="pf"></param>
-    /// <returns></returns>
-    private bool IsBidiParagraphStyle(IParagraphStyle ptStyle, ParagraphFormat pf)
-    {
-        if (pf.HasValue(1560))
-            return pf.IsBidi;
-
-        if (null == ptStyle)
-            return false;
-
-        if (ptStyle.ParagraphFormat.HasValue(1560))
-            return ptStyle.ParagraphFormat.IsBidi;
-
-        // If the paragraph style does not set the value, then look it up in the base formats.
-        ParagraphFormat baseStylePF = ptStyle.ParagraphFormat.BaseFormat as ParagraphFormat;
-        while (null != baseStylePF)
-        {
-            if (baseStylePF.HasValue(1560))
-                return baseStylePF.IsBidi;
-            baseStylePF = baseStylePF.BaseFormat as ParagraphFormat;
-        }
-        return false;
-    }
 
     private float GetStyleFontSize(Document m_document, short keyFontsize)
     {

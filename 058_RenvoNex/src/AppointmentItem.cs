@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using RenvoNex.Outlook;
+using RenvoNex.Implementation.Parsing.Outlook.Mapi;
 
 internal sealed class AppointmentItem : IAttachmentHost
 {
@@ -41,7 +42,7 @@ internal sealed class AppointmentItem : IAttachmentHost
 	/// </summary>
 	/// <exception cref="ArgumentNullException"><paramref name="msg"/> is a null reference</exception>
 	/// <exception cref="ArgumentException"><paramref name="msg"/> does not represent an appointment or a meeting</exception>
-	internal AppointmentItem(OutlookMessage msg)
+	internal AppointmentItem(OutlookMessage2 msg)
 	{
 		if (msg == null)
 			throw new ArgumentNullException("msg");
@@ -60,36 +61,36 @@ internal sealed class AppointmentItem : IAttachmentHost
 		// succeeds, so a missing property leaves that field at its default.
 		int ivalue = 0;
 
-		long tag = msg.FindValueById(ErrorCode2.BusyStatus);
+		long tag = msg.FindValueById(OutlookNamedPropertyId.BusyStatus);
 		if (msg.TryReadInt(tag, ref ivalue))
 			this.busyStatus = (OutlookBusyStatus)ivalue;
 
-		tag = msg.FindValueById(ErrorCode2.Location);
-		this.location = msg.ReadText(tag);
+		tag = msg.FindValueById(OutlookNamedPropertyId.Location);
+		this.location = msg.ReadTextByKey(tag);
 
-		tag = msg.FindValueById(ErrorCode2.AppointmentSequence);
+		tag = msg.FindValueById(OutlookNamedPropertyId.AppointmentSequence);
 		msg.TryReadInt(tag, ref this.sequence);
 
-		tag = msg.FindValueById(ErrorCode2.AppointmentAuxiliaryFlags);
+		tag = msg.FindValueById(OutlookNamedPropertyId.AppointmentAuxiliaryFlags);
 		if (msg.TryReadInt(tag, ref ivalue))
 			this.responseKind = (LinkFlags)ivalue;
 
-		tag = msg.FindValueById(ErrorCode2.AppointmentStartWhole);
+		tag = msg.FindValueById(OutlookNamedPropertyId.AppointmentStartWhole);
 		msg.TryReadDateTime(tag, ref this.startTime);
 
-		tag = msg.FindValueById(ErrorCode2.AppointmentEndWhole);
+		tag = msg.FindValueById(OutlookNamedPropertyId.AppointmentEndWhole);
 		msg.TryReadDateTime(tag, ref this.endTime);
 
-		tag = msg.FindValueByName("Keywords");
+		tag = msg.FindPropertyByName("Keywords");
 		this.categories = msg.ReadRawString(tag);
 
-		tag = msg.FindValueById(ErrorCode2.AppointmentSubType);
+		tag = msg.FindValueById(OutlookNamedPropertyId.AppointmentSubType);
 		this.isAllDay = msg.ReadNullableBool(tag) ?? false;
 
-		tag = msg.FindValueById(ErrorCode2.ReminderSet);
+		tag = msg.FindValueById(OutlookNamedPropertyId.ReminderSet);
 		this.hasAlarm = msg.ReadNullableBool(tag) ?? false;
 
-		tag = msg.FindValueById(ErrorCode2.ReminderDelta);
+		tag = msg.FindValueById(OutlookNamedPropertyId.ReminderDelta);
 		msg.TryReadInt(tag, ref this.reminderMinutes);
 
 		// ReminderDelta can hold this fixed value instead of a real lead time; it is replaced with
@@ -97,11 +98,11 @@ internal sealed class AppointmentItem : IAttachmentHost
 		if (this.reminderMinutes == 1525252321)
 			this.reminderMinutes = 15;
 
-		tag = msg.FindValueById(ErrorCode2.AppointmentStateFlags);
+		tag = msg.FindValueById(OutlookNamedPropertyId.AppointmentStateFlags);
 		if (msg.TryReadInt(tag, ref ivalue))
 			this.meetingState = (OutlookMeetingState)ivalue;
 
-		tag = msg.FindValueById(ErrorCode2.Recurring);
+		tag = msg.FindValueById(OutlookNamedPropertyId.Recurring);
 		// A recurrence pattern is read only when the item is flagged as recurring; otherwise it
 		// stays null and no recurrence is written on export.
 		bool isRecurring = msg.ReadNullableBool(tag) ?? false;
@@ -110,31 +111,48 @@ internal sealed class AppointmentItem : IAttachmentHost
 
 		this.attendees = new AttendeeList(msg);
 
-		tag = msg.FindValueById(ErrorCode2.CleanGlobalObjectId);
+		tag = msg.FindValueById(OutlookNamedPropertyId.CleanGlobalObjectId);
 		this.globalObjectId = msg.ReadBytes(tag);
 
-		tag = msg.FindValueById(ErrorCode2.OwnerCriticalChange);
+		tag = msg.FindValueById(OutlookNamedPropertyId.OwnerCriticalChange);
 		msg.TryReadDateTime(tag, ref this.ownerCriticalChange);
 
-		tag = msg.FindValueById(ErrorCode2.TimeZoneStartDisplay);
+		tag = msg.FindValueById(OutlookNamedPropertyId.AppointmentTimeZoneDefinitionStartDisplay);
 		// The time zones are left null when their blobs are absent; times are then exported
 		// exactly as they were stored.
 		byte[] bp = msg.ReadBytes(tag);
 		if (bp != null)
-			this.startTimeZone = VTimeZoneRecord.Read(bp);
+			this.startTimeZone = VTimeZoneRecord.Parse(bp);
 
-		tag = msg.FindValueById(ErrorCode2.TimeZoneEndDisplay);
+		tag = msg.FindValueById(OutlookNamedPropertyId.AppointmentTimeZoneDefinitionEndDisplay);
 		bp = msg.ReadBytes(tag);
 		if (bp != null)
-			this.endTimeZone = VTimeZoneRecord.Read(bp);
+			this.endTimeZone = VTimeZoneRecord.Parse(bp);
 
-		tag = msg.FindValueById(ErrorCode2.ClientIntent);
+		tag = msg.FindValueById(OutlookNamedPropertyId.ClientIntent);
 		if (msg.TryReadInt(tag, ref ivalue))
 			this.clientIntent = (OutlookClientIntent)ivalue;
 	}
 	#endregion
 
 	#region Properties
+	// The item view members OutlookMessage2.CreateMessageImpl's callers read (as TaskItem/OutlookNote):
+	// message class, subject, body.
+	string IMailAddressInfo.DisplayName()
+	{
+		return messageClass;
+	}
+
+	string IMailAddressInfo.Address()
+	{
+		return subject;
+	}
+
+	string IMailAddressInfo.Label()
+	{
+		return body;
+	}
+
 	/// <summary>
 	/// The MAPI message class of the item
 	/// </summary>
@@ -436,6 +454,13 @@ internal sealed class AppointmentItem : IAttachmentHost
 		WriteCalendar(stream, format, Encoding.ASCII);
 	}
 
+	// The name MeetingRequestConverter writes the meeting request's calendar by; DefaultMode has one value, the one format
+	// (iCalendar) SingleOption.Default names here.
+	internal void WriteTo(Stream stream, DefaultMode format, Encoding encoding)
+	{
+		WriteCalendar(stream, SingleOption.Default, encoding);
+	}
+
 	internal void WriteCalendar(Stream stream, SingleOption format, Encoding encoding)
 	{
 		if (stream == null)
@@ -458,7 +483,7 @@ internal sealed class AppointmentItem : IAttachmentHost
 		CalendarFile calendar = new CalendarFile();
 		PropertyList properties = calendar.GetPropertyList();
 		calendar.GetComponents();
-		properties.AddProperty(MethodValues.Version);
+		properties.AddProperty(VersionProperty.Default);
 		string status = null;
 
 		// The class is lower-cased so the case labels match however the stored class is
@@ -510,9 +535,9 @@ internal sealed class AppointmentItem : IAttachmentHost
 		// Attendees are written only when the meeting flag is set, so a plain appointment exports
 		// with no ATTENDEE lines.
 		if ((meetingState & OutlookMeetingState.Meeting) == OutlookMeetingState.Meeting && attendees != null)
-			attendees.WriteTo(evt);
+			attendees.WriteAttendees(evt);
 
-		PropertyList properties = evt.GetPropertyList();
+		PropertyList properties = evt.GetProperties();
 		// Without a reply status the body becomes DESCRIPTION; replies carry the body as COMMENT
 		// instead and stamp that status on every attendee.
 		if (string.IsNullOrEmpty(status))
@@ -521,42 +546,42 @@ internal sealed class AppointmentItem : IAttachmentHost
 		}
 		else
 		{
-			PropertyList attendeeProperties = evt.GetProperties("ATTENDEE");
+			PropertyList attendeeProperties = evt.FindPropertyGroup("ATTENDEE");
 			if (attendeeProperties != null && attendeeProperties.Count > 0)
 			{
-				foreach (Attendee attendee in attendeeProperties)
+				foreach (AttendeeProperty attendee in attendeeProperties)
 				{
 					if (attendee == null)
 						continue;
 					// Any PARTSTAT already present is removed first so each attendee keeps a
 					// single status value.
-					attendee.GetParameters().Remove("PARTSTAT");
-					attendee.GetParameters().Add(new AddressKinds(status));
+					attendee.GetParameters().RemoveByName("PARTSTAT");
+					attendee.GetParameters().Add(new ParticipationStatusProperty(status));
 				}
 			}
 			properties.AddProperty(new CommentProperty(body));
 		}
 
 		if (!string.IsNullOrEmpty(categories))
-			properties.AddProperty(new CategoriesProperty(categories));
+			properties.AddProperty(new Categories(categories));
 
 		// All-day items are written as date-only values, and timed items as date-times; both are
 		// first moved into the item's own zone when one was read.
 		if (isAllDay)
 		{
-			DateTime start = startTimeZone != null ? startTimeZone.ConvertToLocal(startTime) : startTime;
+			DateTime start = startTimeZone != null ? startTimeZone.ToLocalTime(startTime) : startTime;
 			properties.AddProperty(new DtStartProperty(new DateValue(start)));
-			DateTime end = endTimeZone != null ? endTimeZone.ConvertToLocal(endTime) : endTime;
-			properties.AddProperty(new DateProperty(new DateValue(end)));
+			DateTime end = endTimeZone != null ? endTimeZone.ToLocalTime(endTime) : endTime;
+			properties.AddProperty(new DtEndProperty(new DateValue(end)));
 		}
 		else
 		{
-			DateTime start = startTimeZone != null ? startTimeZone.ConvertToLocal(startTime) : startTime;
+			DateTime start = startTimeZone != null ? startTimeZone.ToLocalTime(startTime) : startTime;
 			DtStartProperty dtStart = new DtStartProperty();
 			dtStart.SetValue(start, false);
 			properties.AddProperty(dtStart);
-			DateTime end = endTimeZone != null ? endTimeZone.ConvertToLocal(endTime) : endTime;
-			DateProperty dtEnd = new DateProperty();
+			DateTime end = endTimeZone != null ? endTimeZone.ToLocalTime(endTime) : endTime;
+			DtEndProperty dtEnd = new DtEndProperty();
 			dtEnd.SetValue(end, false);
 			properties.AddProperty(dtEnd);
 		}
@@ -583,7 +608,7 @@ internal sealed class AppointmentItem : IAttachmentHost
 
 		string uid = ExtractUid();
 		if (!string.IsNullOrEmpty(uid))
-			properties.AddProperty(new UidProperty(uid));
+			properties.AddProperty(new UniqueIdProperty(uid));
 
 		if (hasAlarm)
 		{
@@ -592,7 +617,7 @@ internal sealed class AppointmentItem : IAttachmentHost
 			int days = reminderMinutes / 1440;
 			int hours = reminderMinutes / 60 % 24;
 			int minutes = reminderMinutes % 60;
-			evt.GetComponents().Add(new AlarmComponent(new TimeSpanValue(days, hours, minutes, 0)));
+			evt.GetAlarms().Add(new AlarmComponent(new TimeSpanValue(days, hours, minutes, 0)));
 		}
 
 		calendar.GetComponents().Add(evt);

@@ -3,9 +3,9 @@ using System.Collections;
 
 internal class BinaryPropertySerializer : PropertySerializer
 {
-    public override void Write(CompoundStorage storage, System.IO.Stream stream, PropertyItem2 property, EncodingOptions options)
+    public override void Serialize(CompoundStorage storage, System.IO.Stream stream, PropertyItem2 property, EncodingOptions options)
     {
-        base.Write(storage, stream, property, options);
+        base.Serialize(storage, stream, property, options);
 
         // The header stream holds one 8-byte length per element, in order. Each element goes into
         // its own stream named by key and zero-based index. For example, values of 3 and 5 bytes

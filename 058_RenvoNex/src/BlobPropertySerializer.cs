@@ -6,9 +6,9 @@ internal class BlobPropertySerializer : PropertySerializer
     /// The base entry goes into the property stream, and the raw bytes go into a separate
     /// substorage stream named from the property key.
     /// </summary>
-    public override void Write(CompoundStorage storage, Stream stream, PropertyItem2 property, EncodingOptions options)
+    public override void Serialize(CompoundStorage storage, Stream stream, PropertyItem2 property, EncodingOptions options)
     {
-        base.Write(storage, stream, property, options);
+        base.Serialize(storage, stream, property, options);
         MemoryStream valueStream = new MemoryStream(property.AsBytes());
         storage.AddStream(SubstorageNames.BuildSubstgName(property.GetKey()), valueStream);
     }

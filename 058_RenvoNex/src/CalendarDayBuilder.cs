@@ -29,7 +29,7 @@ internal partial class CalendarDayBuilder : DayPatternBase
     internal override RecurrenceBase Build()
     {
         var result = new CalendarRecurrence2();
-        result.SetCount(dcz());
+        result.SetCount(GetCount());
         result.SetWeekStart((WeekOfMonth)((int)Position() + 1));
         switch (DayKind())
         {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 
-internal class CalendarFile {
+internal partial class CalendarFile {
 	#region Constants
 
 	internal const string BeginMarker = @"BEGIN";
@@ -158,7 +158,7 @@ internal class CalendarFile {
 		if (name.Equals(CalendarName, StringComparison.OrdinalIgnoreCase))
 			return new CalendarFile(componentProperties, children);
 		if (children.Count > 0)
-			return ComponentFactory.GetInstance().Create(name, componentProperties, children);
-		return ComponentFactory.GetInstance().Create(name, componentProperties);
+			return ComponentFactory2.GetInstance().CreateComponent(name, componentProperties, children);
+		return ComponentFactory2.GetInstance().CreateComponent(name, componentProperties);
 	}
 }

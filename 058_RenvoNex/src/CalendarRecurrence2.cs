@@ -97,23 +97,23 @@ internal class CalendarRecurrence2 : RecurrenceBase
     internal override CalendarNode BuildRule()
     {
         CalendarDayBuilder builder = null;
-        RecurrencePattern pattern = null;
+        ScalarItem pattern = null;
         OutlookCalendarDay calendarDay = default(OutlookCalendarDay);
         if (GetStartOffset() != 0)
         {
-            pattern = new RecurrencePattern();
+            pattern = new ScalarItem();
             // A Count of -1 means unset and is sent as an interval of 1.
-            pattern.dda((GetCount() != -1) ? GetCount() : 1);
-            pattern.jrd(GetStartOffset());
+            pattern.SetCount((GetCount() != -1) ? GetCount() : 1);
+            pattern.SetAmount(GetStartOffset());
             return pattern;
         }
         builder = new CalendarDayBuilder();
-        builder.dda((GetCount() == -1) ? 1 : GetCount());
+        builder.SetCount((GetCount() == -1) ? 1 : GetCount());
         // -1 marks an unset week; values are shifted down by one, so week value 1 maps to ordinal
         // 0.
         if (GetWeekStart2() != (WeekOfMonth)(-1))
         {
-            builder.dde((ImportanceLevel3)((int)GetWeekStart2() - 1));
+            builder.SetPosition((ImportanceLevel3)((int)GetWeekStart2() - 1));
         }
         // A day of -1 is left off the rule; day values outside the listed cases add nothing
         // either.
@@ -123,34 +123,34 @@ internal class CalendarRecurrence2 : RecurrenceBase
             switch (calendarDay)
             {
                 case OutlookCalendarDay.Monday:
-                    builder.dde(TierKind.Monday);
+                    builder.SetDayKind(TierKind.Monday);
                     break;
                 case OutlookCalendarDay.Tuesday:
-                    builder.dde(TierKind.Tuesday);
+                    builder.SetDayKind(TierKind.Tuesday);
                     break;
                 case OutlookCalendarDay.Wednesday:
-                    builder.dde(TierKind.Wednesday);
+                    builder.SetDayKind(TierKind.Wednesday);
                     break;
                 case OutlookCalendarDay.Thursday:
-                    builder.dde(TierKind.Thursday);
+                    builder.SetDayKind(TierKind.Thursday);
                     break;
                 case OutlookCalendarDay.Friday:
-                    builder.dde(TierKind.Friday);
+                    builder.SetDayKind(TierKind.Friday);
                     break;
                 case OutlookCalendarDay.Saturday:
-                    builder.dde(TierKind.Saturday);
+                    builder.SetDayKind(TierKind.Saturday);
                     break;
                 case OutlookCalendarDay.Sunday:
-                    builder.dde(TierKind.Sunday);
+                    builder.SetDayKind(TierKind.Sunday);
                     break;
                 case OutlookCalendarDay.Day:
-                    builder.dde(TierKind.Day);
+                    builder.SetDayKind(TierKind.Day);
                     break;
                 case OutlookCalendarDay.WeekDay:
-                    builder.dde(TierKind.Weekday);
+                    builder.SetDayKind(TierKind.Weekday);
                     break;
                 case OutlookCalendarDay.WeekendDay:
-                    builder.dde(TierKind.WeekendDay);
+                    builder.SetDayKind(TierKind.WeekendDay);
                     break;
             }
         }

@@ -33,10 +33,10 @@ internal partial class CharBuilder : TokenReaderBase, CharSink, System.IDisposab
 		this.PositionValue = A_1.Length;
 	}
 
-	protected override void __n4e07408562bedb8b60ce05c1()
+	protected override void DisposeCore()
 	{
 		this.chars = null;
-		base.__n4e07408562bedb8b60ce05c1();
+		base.DisposeCore();
 	}
 
 	public void SetText(string A_0)
@@ -89,7 +89,7 @@ internal partial class CharBuilder : TokenReaderBase, CharSink, System.IDisposab
 		return A_0;
 	}
 
-	public override bool GetChunk(ref char[] A_0, ref int A_1, ref int A_2, ref int A_3)
+	public override bool ReadBlock(ref char[] A_0, ref int A_1, ref int A_2, ref int A_3)
 	{
 		// The first call hands out the whole buffer; any later call, or an empty buffer, marks the
 		// end of input.
@@ -111,13 +111,13 @@ internal partial class CharBuilder : TokenReaderBase, CharSink, System.IDisposab
 		return true;
 	}
 
-	public override int TrimAt(int A_0, int A_1)
+	public override int Read(int A_0, int A_1)
 	{
 		this.chars[A_0] = '\0';
 		return A_0;
 	}
 
-	public override void Truncate(int A_0)
+	public override void Skip(int A_0)
 	{
 	}
 

@@ -979,6 +979,6 @@ internal class CharacterCategoryTable
         };
         // Payload is assigned last, after Entries. So if the resource read fails, Entries has
         // already been set but Payload is still null.
-        CharacterCategoryTable.Payload = EmailResourceLoader.ReadResourceBytes("03");
+        CharacterCategoryTable.Payload = UnicodeResources.ReadResourceBytes("03");
     }
 }

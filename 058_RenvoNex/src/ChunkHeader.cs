@@ -45,7 +45,7 @@ internal class ChunkHeader
 
     public void SetSequence(PropertyTag tag)
     {
-        this.sequence = tag.Raw();
+        this.sequence = tag.RawValue();
     }
 
     public void IncrementCounter()

@@ -17,7 +17,7 @@ internal class CollectionWriter : PropertySerializer
 
         foreach (object obj in entities)
         {
-            PropertySerializer.Serialize(multiInfoStream, obj, PropertyTypeHelper.MaskPropertyType(message.GetCode()));
+            PropertySerializer.WriteValue(multiInfoStream, obj, PropertyTypeHelper.MaskPropertyType(message.GetCode()));
         }
 
         // The stream name comes from the property key, so two properties with the same key compete

@@ -16,7 +16,7 @@ internal class ContentLine : ICloneable
     private string value;
     private string[] parameterCollection;
     private Encoding charSet;
-    private ValueEncoding encodingKind = ValueEncoding.NotSet;
+    private ValueEncoding encodingKind = ValueEncoding.Unknown;
 
     /// <summary>
     /// Gets the field name of the associated line.
@@ -168,7 +168,7 @@ internal class ContentLine : ICloneable
             if (headerDetails.Count > 0)
             {
                 newHeaderParameter = new ContentLine();
-                newHeaderParameter.EncodingKind = ValueEncoding.NotSet;
+                newHeaderParameter.EncodingKind = ValueEncoding.Unknown;
                 newHeaderParameter.charSet = null;
                 // The first semicolon-separated item is the name; the Name setter throws on an
                 // empty string.
@@ -542,7 +542,7 @@ internal class ContentLine : ICloneable
         }
 
         // Returns the raw value when no decoder exists for the transfer encoding.
-        TransformBase encoder = EncodingFactory.ohy(EncodingKind);
+        EncoderBase encoder = TextDecoding.CreateDecoder(EncodingKind);
         if (encoder == null)
         {
             return Value;
@@ -565,7 +565,7 @@ internal class ContentLine : ICloneable
 
         MemoryStream messageEncoded = new MemoryStream(data);
         MemoryStream messageDecoded = new MemoryStream();
-        encoder.frn(messageEncoded, messageDecoded);
+        encoder.Decode(messageEncoded, messageDecoded);
         return CharacterEncoding.GetString(messageDecoded.ToArray());
     }
 
@@ -581,7 +581,7 @@ internal class ContentLine : ICloneable
         // Picks UTF-8 for non-ASCII text when the charset is missing or ASCII, so encoding does
         // not lose characters; an explicit non-ASCII charset is kept.
         this.EnsureEncoding(value);
-        TransformBase encoder = EncodingFactory.ohy(null, EncodingKind);
+        EncoderBase encoder = TextDecoding.CreateStreamDecoder(null, EncodingKind);
         if (encoder == null)
         {
             Value = value;
@@ -595,7 +595,7 @@ internal class ContentLine : ICloneable
 
         messageDecoded = new MemoryStream(data);
         messageEncoded = new MemoryStream();
-        encoder.frn(messageDecoded, messageEncoded);
+        encoder.Decode(messageDecoded, messageEncoded);
 
         switch (EncodingKind)
         {

@@ -1,4 +1,4 @@
-internal class DateValue : ComponentBase
+internal partial class DateValue : ComponentBase
 {
     private const string SystemFormat = "yyyyMMdd";
     /// <summary>

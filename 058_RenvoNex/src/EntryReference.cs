@@ -2,7 +2,7 @@
 /// Holds components and either a source message or a target cache, never both: setting one clears
 /// the other.
 /// </summary>
-internal sealed class EntryReference : IItemProvider
+internal sealed partial class EntryReference : IItemProvider
 {
     private ComponentKeyedCollection components;
 

@@ -469,6 +469,8 @@ internal enum ReminderKind
 internal enum DefaultMode
 {
 	Value0 = 0,
+	// Its only value, under the name both callers give it (ResponseOptions' base, MeetingRequestConverter's calendar write).
+	None = Value0,
 }
 
 [System.Serializable]

@@ -551,6 +551,12 @@ internal enum ShapeKind : byte
     Shape1 = 1,
     Shape2 = 2,
     Shape3 = 3,
+    // Where a vCard line's value is (ContentLine, VCardPhoto): names and order of the named twin
+    // RenvoNex.Implementation.Parsing.vCard.VCardValueLocation { INLINE, URL, CID, URI } (byte, as here).
+    Inline = Shape0,
+    Url = Shape1,
+    ContentId = Shape2,
+    Uri = Shape3,
 }
 
 internal enum SlotIndex : int
@@ -652,6 +658,12 @@ internal enum AlertKind : int
     MultiUnicode = 4127,
     MultiBinary = 4354,
     Double = 5,
+    // The names DataTypeResolver gives the web-service data types; numbers from the named twins (FieldKind Float/Currency,
+    // MapiPropertyMapper PT_FLOAT/PT_SYSTIME/PT_CURRENCY/PT_STRING8 for the same type names).
+    Single = 4,
+    Currency = 6,
+    FileTime = SystemTime,
+    String = String8,
 }
 
 internal enum LevelCode2 : int

@@ -27,7 +27,7 @@ internal partial class ExtractionOptions : StreamCopier {
         this.maxCount = 0x40;
         this.readChunkSize = 0x1000;
         this.bufferCapacity = 0x1000;
-        this.accessLevel = AccessLevel4.Default;
+        this.accessLevel = AccessLevel4.None;
     }
 
 
@@ -55,7 +55,7 @@ internal partial class ExtractionOptions : StreamCopier {
     /// Guards setters for options that the text extraction pipeline never reads.
     /// </summary>
     private void EnsureNotTexquasaVoion() {
-        if ((this.accessLevel == AccessLevel4.TexquasaVoion)) {
+        if ((this.accessLevel == AccessLevel4.Full)) {
             throw new System.InvalidOperationException("PropertyNotValidForTexquasaVoionMode");
         }
     }
@@ -70,14 +70,15 @@ internal partial class ExtractionOptions : StreamCopier {
         ResourceBase htmlParser = null;
 
         BufferedReader decodeStream = new BufferedReader(source, this.secondaryFlag, false, this.minLength, this.maxCount);
-        if ((this.accessLevel == AccessLevel4.TexquasaVoion)) {
+        if ((this.accessLevel == AccessLevel4.Full)) {
             return new TextFormatWriter(decodeStream, input, this.sourceStream, this.flagSeven, this.pageNumber);
         }
 
         // A parser is created only when at least one of the two texts is set. With layout mode
-        // enabled it is a StreamChannel, otherwise a KeyedReader.
+        // enabled it is a StreamChannel, otherwise a KeyedReader. (Enabled = ToggleMode.Value1 = Html of the named twin
+        // HeaderFooterNote: the twin MessageWriterBuilder makes its HeaderFooterWriter for Html, a plain writer otherwise.)
         if (((this.secondaryText != null) || (this.primaryText != null))) {
-            if ((this.layoutMode == ToggleMode.Enabled)) {
+            if ((this.layoutMode == ToggleMode.Value1)) {
                 htmlParser = new StreamChannel(this.secondaryText, this.primaryText, this.layoutMode, false, null);
             }
             else {
@@ -90,7 +91,7 @@ internal partial class ExtractionOptions : StreamCopier {
         // a StreamChannel. In every other case the tokenizer gets null.
         if (this.flagFour) {
             StreamChannel contentDecodeHtmlParser = null;
-            if ((this.layoutMode == ToggleMode.Enabled)) {
+            if ((this.layoutMode == ToggleMode.Value1)) {
                 contentDecodeHtmlParser = htmlParser as StreamChannel;
             }
             rawStream = new Tokenizer(decodeStream, contentDecodeHtmlParser, false, this.bufferCapacity);
@@ -100,7 +101,7 @@ internal partial class ExtractionOptions : StreamCopier {
         ResourceBase to = htmlParser;
         // When the tokenizer already received the StreamChannel, it is not passed to the converter
         // as well, so the converter gets null instead.
-        if (((this.layoutMode == ToggleMode.Enabled) && this.flagFour)) {
+        if (((this.layoutMode == ToggleMode.Value1) && this.flagFour)) {
             to = null;
         }
         return new WordMarkupConverter(rawStream, internalMessageStream, to, false, false, this.flagEight);

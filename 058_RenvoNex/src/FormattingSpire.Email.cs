@@ -117,8 +117,8 @@ internal sealed partial class RtfTextConverter
 			using (System.IO.MemoryStream output = new System.IO.MemoryStream())
 			{
 				ReaderBuilder qpDecoding = new ReaderBuilder();
-				qpDecoding.WithInputEncoding(arg1);
-				qpDecoding.WithOutputEncoding(arg1);
+				qpDecoding.WithEncoding(arg1);
+				qpDecoding.WithFallbackEncoding(arg1);
 				qpDecoding.CopyStream(input, output);
 				byte[] buffer = output.ToArray();
 				return qpDecoding.FallbackEncoding.GetString(buffer);

@@ -1,6 +1,6 @@
 /// <summary>
-/// Writes one tagged command line: the tag, a space, the separator word, a space, the argument,
-/// then the line ending.
+/// Writes one tagged command line: the tag, a space, the SUBSCRIBE word, a space, the argument
+/// (the encoded mailbox name, unquoted), then the line ending.
 /// </summary>
 internal class HeaderLineWriter : ImapCommandBase
 {
@@ -15,7 +15,7 @@ internal class HeaderLineWriter : ImapCommandBase
         connection.GetWriteBuffer().Write(tag);
         // Byte 32 is the ASCII space between fields.
         connection.GetWriteBuffer().Write((byte)32);
-        connection.GetWriteBuffer().Write(ReservedWordTables.Separator);
+        connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes18);
         connection.GetWriteBuffer().Write((byte)32);
         connection.GetWriteBuffer().Write(argument);
         connection.GetWriteBuffer().Write(ReservedWordTables.LineEnding);

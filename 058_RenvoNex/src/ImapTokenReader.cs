@@ -55,7 +55,7 @@ partial class ImapTokenReader : IEnumerator<System.String>
 		int i = 0;
 		while (count > 0 && MoveNext())
 		{
-			strings[i] = CurrentToken();
+			strings[i] = ((System.Collections.Generic.IEnumerator<System.String>)this).Current;
 			count--;
 			i++;
 		}

@@ -33,7 +33,7 @@ internal partial class IndexedItem : DataObject
         this.jqd = value;
     }
 
-    internal override RecurrenceRuleBase ToIndexedEntry()
+    internal override RecurrenceRuleBase Build()
     {
         return new YearlyRecurrence(this.GetIndex(), (PermissionMask)((int)this.GetKind() + 1));
     }

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-internal class LimitedTextWriter : TextWriterBase {
+internal partial class LimitedTextWriter : TextWriterBase {
     private int limit;
     public void SetLimit(int value) {
         limit = value;

@@ -311,9 +311,9 @@ class MailHtmlRenderer : IStringSettings
             // list feeds which template here.
             stringBuilder.Append(string.Format(this.GetToTemplate(), MailHtmlRenderer.FormatAddressList(A_0.BccAddresses())));
         }
-        if (A_0.__nef2d127de37b942baad06145() != null && A_0.__nef2d127de37b942baad06145().Count > 0)
+        if (A_0.ReplyToAddresses() != null && A_0.ReplyToAddresses().Count > 0)
         {
-            stringBuilder.Append(string.Format(this.GetCcTemplate(), MailHtmlRenderer.FormatAddressList(A_0.__nef2d127de37b942baad06145())));
+            stringBuilder.Append(string.Format(this.GetCcTemplate(), MailHtmlRenderer.FormatAddressList(A_0.ReplyToAddresses())));
         }
         if (A_0.ToAddresses() != null && A_0.ToAddresses().Count > 0)
         {
@@ -326,7 +326,7 @@ class MailHtmlRenderer : IStringSettings
             string text2 = string.Empty;
             foreach (Attachment item in A_0.Attachments())
             {
-                text2 += HtmlEncoder.jve(item.GetStore().__n5feceb66ffc86f38d952786c() + ", ");
+                text2 += HtmlEncoder.jve(item.GetStore().Name + ", ");
             }
             // Strips the trailing ", " left by the loop. The separator is encoded along with each
             // name, so this relies on the encoder leaving ", " unchanged.
@@ -338,11 +338,11 @@ class MailHtmlRenderer : IStringSettings
         }
         // The first importance header is tried first, and the second is used only when it is
         // absent.
-        if (A_0.GetContacts().xf(HeaderNames.ilm((ErrorCode4)11)))
+        if (A_0.GetContacts().ContainsHeader(HeaderNames.ilm((ErrorCode4)11)))
         {
             stringBuilder.AppendFormat(this.GetImportanceTemplate(), HtmlEncoder.jve(A_0.GetContacts()[HeaderNames.ilm((ErrorCode4)11)] ?? string.Empty));
         }
-        else if (A_0.GetContacts().xf(HeaderNames.ilm((ErrorCode4)38)))
+        else if (A_0.GetContacts().ContainsHeader(HeaderNames.ilm((ErrorCode4)38)))
         {
             stringBuilder.AppendFormat(this.GetImportanceTemplate(), HtmlEncoder.jve(A_0.GetContacts()[HeaderNames.ilm((ErrorCode4)38)] ?? string.Empty));
         }
@@ -371,7 +371,7 @@ class MailHtmlRenderer : IStringSettings
         {
             if (A_0.BodyText != null)
             {
-                stringBuilder.Append((A_0.__n5feceb66ffc86f38d952786c() == null) ? RtfTextConverter.TransformUnicodeText(A_0.BodyText) : RtfTextConverter.TransformText(A_0.BodyText, A_0.__n5feceb66ffc86f38d952786c()));
+                stringBuilder.Append((A_0.GetEncoding() == null) ? RtfTextConverter.TransformUnicodeText(A_0.BodyText) : RtfTextConverter.TransformText(A_0.BodyText, A_0.GetEncoding()));
             }
             else if (A_0.Body2 != null)
             {

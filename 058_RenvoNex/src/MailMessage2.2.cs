@@ -299,9 +299,9 @@ partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel, ISeriali
         try
         {
             ContentInfo contentInfo = new ContentInfo(content);
-            // The detached flag tells SignedTaldaren that the signed content is supplied separately, in
+            // The detached flag tells SignedCms that the signed content is supplied separately, in
             // contentInfo, rather than embedded in the signature.
-            SignedTaldaren signedTaldaren = new SignedTaldaren(contentInfo, true);
+            SignedCms signedTaldaren = new SignedCms(contentInfo, true);
             signedTaldaren.Decode(signature);
             // Passing true checks only the signature value; the signer certificate chain is not
             // validated.

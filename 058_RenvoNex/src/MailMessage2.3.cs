@@ -261,7 +261,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
     {
         if (calendarImpl != null)
         {
-            calendarImpl.Update();
+            calendarImpl.BuildCalendar();
             // The invitation's HTML is applied only when the message has no HTML body, so an
             // existing body is kept.
             if (HtmlBody().Length == 0)
@@ -281,7 +281,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 
     public virtual MailMessage2 Sign2(X509Certificate2 certificate)
     {
-        return this.Sign(new TaldarenSigner(certificate));
+        return this.Sign(new CmsSigner(certificate));
     }
 
     /// <summary>
@@ -289,7 +289,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
     /// attachment of a new message. That message reuses this message's headers. This message is not
     /// modified.
     /// </summary>
-    public virtual MailMessage2 Sign(TaldarenSigner signer)
+    public virtual MailMessage2 Sign(CmsSigner signer)
     {
         // First we generate the entire message as bytes.
         byte[] messageBytes = RenderToBytes();

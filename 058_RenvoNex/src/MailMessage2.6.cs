@@ -82,7 +82,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
 				Headers.Organizer = null;
 				break;
 
-			case SyncFlags.UseSender:
+			case SyncFlags.OnSuccess:
 				{
 					Headers.ReplyTo = Headers.Sender;
 					Headers.Organizer = Headers.Sender;

@@ -180,12 +180,15 @@ internal sealed class MeetingInvitation : Attachment3
 
 	public void WriteTo( Stream stream )
 	{
-		base.__n4e07408562bedb8b60ce05c1( stream );
+		base.WriteTo( stream );
 	}
 
 	public void WriteToFile( string fileName )
 	{
-		base.yx( fileName );
+		using( FileStream file = File.Create( fileName ) )
+		{
+			base.WriteTo( file );
+		}
 	}
 
 	/// <summary>
@@ -195,11 +198,11 @@ internal sealed class MeetingInvitation : Attachment3
 	{
 		CalendarObject calendarObject = CreateCalendarObject();
 
-		ze( calendarObject.ToString(), Encoding.ASCII, 
+		SetText( calendarObject.ToString(), Encoding.ASCII, 
 			FormatContentType( "REQUEST", "meeting.ics", 
 			"utf-8" ) );
 
-		zb( (SyncState3) 1 );
+		Set( (SyncState3) 1 );
 
 		calendar = calendarObject;
 	}
@@ -224,7 +227,7 @@ internal sealed class MeetingInvitation : Attachment3
 		}
 	}
 
-	static string GetTimeZoneId( TimeZoneDefinition3 timeZone )
+	static string GetTimeZoneId( TimeZoneData timeZone )
 	{
 		return timeZone.mie();
 	}
@@ -236,7 +239,7 @@ internal sealed class MeetingInvitation : Attachment3
 	/// </summary>
 	static CalendarDocument BuildTimeZone()
 	{
-		TimeZoneDefinition3 timeZone = TimeZoneProvider.xwi();
+		TimeZoneData timeZone = TimeZoneProvider.xwi();
 		System.Collections.Hashtable cache = TimeZoneCache.Cache;
 		CalendarDocument cached = (CalendarDocument) cache[ timeZone.mie() ];
 		if( cached != null )
@@ -247,7 +250,7 @@ internal sealed class MeetingInvitation : Attachment3
 		PropertyList daylightProperties = new PropertyList();
 		// Offsets come from the rule in force at the current moment, not at the meeting's date.
 		DateTime utcNow = timeZone.ConvertToUtc( DateTime.Now );
-		TimeZoneDefinition3.OffsetInfo offsetInfo = timeZone.GetOffsetInfo( utcNow );
+		TimeZoneData.OffsetInfo offsetInfo = timeZone.GetOffsetInfo( utcNow );
 		TimeSpan standardOffset = offsetInfo.Rule.mhp();
 		// The daylight offset is the base offset plus the extra offset. For example, a base of
 		// +1:00 and an extra of 1:00 give +0200.
@@ -272,7 +275,7 @@ internal sealed class MeetingInvitation : Attachment3
 		return new CalendarDocument( timeZoneProperties, components );
 	}
 
-	RecurrenceRule GetRecurrenceRule()
+	RecurrenceRuleProperty GetRecurrenceRule()
 	{
 		// The checks run in this order and the first type that matches wins. A null recurrence
 		// matches none of them, so null is returned and no rule is added.
@@ -282,19 +285,19 @@ internal sealed class MeetingInvitation : Attachment3
 		YearlyRecurrence yearlyRule = this.recurrence as YearlyRecurrence;
 		if (dailyRule != null)
 		{
-			return RecurrenceRuleBase.ToDailyRule(dailyRule);
+			return RecurrenceRuleBase.ConvertDaily(dailyRule);
 		}
 		if (weeklyRule != null)
 		{
-			return RecurrenceRuleBase.ToWeeklyRule(weeklyRule);
+			return RecurrenceRuleBase.ConvertWeekly(weeklyRule);
 		}
 		if (monthlyRule != null)
 		{
-			return RecurrenceRuleBase.ToMonthlyRule(monthlyRule);
+			return RecurrenceRuleBase.ConvertMonthly(monthlyRule);
 		}
 		if (yearlyRule != null)
 		{
-			return RecurrenceRuleBase.ToYearlyRule(yearlyRule);
+			return RecurrenceRuleBase.ConvertYearly(yearlyRule);
 		}
 		return null;
 	}
@@ -303,14 +306,14 @@ internal sealed class MeetingInvitation : Attachment3
 	{
 		// Assembles the calendar with the time zone block first, then the event with its reminder,
 		// the method and the version.
-		TimeZoneDefinition3 timeZone = TimeZoneProvider.xwi();
+		TimeZoneData timeZone = TimeZoneProvider.xwi();
 		CalendarDocument timeZoneDocument = BuildTimeZone();
 		PropertyList alarmProperties = new PropertyList();
 		alarmProperties.AddProperty( ActionValue.Display );
 		alarmProperties.AddProperty( new DescriptionProperty( "REMINDER" ) );
 		// The reminder fires 15 minutes before the start.
 		TriggerProperty trigger = new TriggerProperty(new DurationValue("-PT15M"));
-		trigger.GetParameters().Add( ActionDisplayValue.tit );
+		trigger.GetParameters().Add( ActionDisplayValue.Start );
 		alarmProperties.AddProperty( trigger );
 		AlarmComponent alarm = new AlarmComponent(alarmProperties);
 		CalendarComponentList alarms = new CalendarComponentList();
@@ -335,7 +338,7 @@ internal sealed class MeetingInvitation : Attachment3
 			foreach (MailAddress attendee in this.attendees)
 			{
 				NamedNodeList parameters = new NamedNodeList();
-				parameters.Add( ReplyRole.pme );
+				parameters.Add( ReplyRole.RequiredParticipant );
 				parameters.Add( ParticipationStatusProperty.NeedsAction );
 				parameters.Add( RsvpProperty.True );
 				if( attendee.DisplayName.Length > 0 )
@@ -394,15 +397,15 @@ internal sealed class MeetingInvitation : Attachment3
 		// The location property is added even when the location is null or empty.
 		LocationProperty locationProperty = new LocationProperty( this.location );
 		eventProperties.AddProperty( locationProperty );
-		RecurrenceRule recurrenceRule = GetRecurrenceRule();
+		RecurrenceRuleProperty recurrenceRule = GetRecurrenceRule();
 		if( recurrenceRule != null )
 		{
 			eventProperties.AddProperty( recurrenceRule );
 		}
-		CalendarComponent meeting = new CalendarComponent( eventProperties, alarms );
+		CalendarComponent meeting = new EventComponent( eventProperties, alarms );
 		PropertyList calendarProperties = new PropertyList();
 		calendarProperties.AddProperty( CalendarMethod.Request );
-		calendarProperties.AddProperty( new ProductIdentifierText( "-//Spire//iCalender Builder (v3.0)//EN" ) );
+		calendarProperties.AddProperty( new ProductIdProperty( "-//Spire//iCalender Builder (v3.0)//EN" ) );
 		calendarProperties.AddProperty( VersionProperty.Default );
 		CalendarComponentList components = new CalendarComponentList();
 		components.TryAdd( timeZoneDocument );
@@ -596,20 +599,20 @@ internal sealed class MeetingInvitation : Attachment3
 					attendee.GetParameters().TakeByName( "RSVP" );
 					attendee.GetParameters().Add( RsvpProperty.False );
 				}
-				meeting.__nb17ef6d19c7a5b1ee83b907c().Clear();
+				((EventComponent) meeting).GetAlarms().Clear();
 			}
 		}
 		Attachment3 attachment = Attachment3.LoadEncoded( calendarObject.ToString(), Encoding.ASCII, 
 			MeetingInvitation.FormatContentType( "REQUEST", "meeting.ics", "utf-8" ) );
-		attachment.zb( (SyncState3) 1 );
+		attachment.Set( (SyncState3) 1 );
 		return attachment;
 	}
 
 	static string FormatContentType( string methodType, string name, string charset )
 	{
-		// For example, ("REQUEST", "meeting.ics", "utf-8") gives text/CalendarImpl;
-		// _methodType="REQUEST"; Name="meeting.ics"; charset="utf-8".
-		return string.Format( "text/CalendarImpl; _methodType=\"{0}\"; " + 
-			"Name=\"{1}\"; charset=\"{2}\"", methodType, name, charset );
+		// For example, ("REQUEST", "meeting.ics", "utf-8") gives text/calendar;
+		// method="REQUEST"; name="meeting.ics"; charset="utf-8".
+		return string.Format( "text/calendar; method=\"{0}\"; " + 
+			"name=\"{1}\"; charset=\"{2}\"", methodType, name, charset );
 	}
 }

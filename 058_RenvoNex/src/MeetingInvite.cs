@@ -24,7 +24,7 @@ internal sealed class MeetingInvite
         // Comparing the result with true makes a missing or null flag read as false.
         isOrganizer = propertiesStream.ReadBool(tag) == true;
         isAllDay = propertiesStream.ReadBool(6488075L) == true;
-        resources = propertiesStream.GetOrganizers();
+        resources = propertiesStream.GetRecipients();
     }
 
     public bool IsReadOnly
@@ -66,13 +66,13 @@ internal sealed class MeetingInvite
             // If the component already has an ORGANIZER, each entry is converted with false;
             // otherwise with true. The check is repeated per entry, so its answer can change once
             // AddProperty has added one.
-            if (component.GetProperty("ORGANIZER") != null)
+            if (component.FindProperty("ORGANIZER") != null)
             {
-                properties.AddProperty(recipient.ToCalendarProperty(false));
+                properties.AddProperty(recipient.CreateRecipient(false));
             }
             else
             {
-                properties.AddProperty(recipient.ToCalendarProperty(true));
+                properties.AddProperty(recipient.CreateRecipient(true));
             }
         }
     }

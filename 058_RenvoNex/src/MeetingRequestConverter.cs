@@ -57,9 +57,9 @@ internal class MeetingRequestConverter : MessageConverter
         encoding = Encoding.GetEncoding(outlookMessageImpl.CodePage);
       appointment.WriteTo(memoryStream, DefaultMode.None, encoding);
       memoryStream.Seek(0L, SeekOrigin.Begin);
-      MimeDocument document = MimeDocument.Load(memoryStream);
+      CalendarFile document = CalendarFile.Load(memoryStream);
       Attachment3 attachment = document.ToAttachment();
-      message.Attachments().Add(attachment);
+      message.AddAttachment(attachment);
       memoryStream.Close();
     }
     finally

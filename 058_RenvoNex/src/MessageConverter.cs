@@ -557,7 +557,7 @@ internal abstract class MessageConverter
             {
                 if (entry.GetIdText() == "content-type")
                 {
-                    int position = entry.__n4a44dc15364204a80fe80e90().IndexOf("text/plain;");
+                    int position = entry.ReadString(message.CodePage).IndexOf("text/plain;");
                     if (position == 0)
                     {
                         return false;

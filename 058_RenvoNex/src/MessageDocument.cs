@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.IO;
 
-internal sealed partial class MessageDocument : ResourceScope, IDisposable {
+internal sealed partial class MessageDocument : RenvoNex.ResourceScope, IDisposable {
 	
 	/// <summary>
 	/// Default layout for a top-level message: the property table starts 32 bytes into the
@@ -93,7 +93,7 @@ internal sealed partial class MessageDocument : ResourceScope, IDisposable {
         return WstreamGetTableV2(RootStorage, BodyOffset);
     }
     
-    public override EntryCollection OpenWriter() {
+    public override System.Collections.ObjectModel.Collection<EntryReference> OpenWriter() {
         CompoundStorage dirEntry;
         CompoundStorage dataStorage;
         EntryReference table;
@@ -103,7 +103,7 @@ internal sealed partial class MessageDocument : ResourceScope, IDisposable {
         MessageDocument embedded;
         MessageModel message;
         BlobCache blobs;
-        EntryCollection ret = new EntryCollection();
+        System.Collections.ObjectModel.Collection<EntryReference> ret = new System.Collections.ObjectModel.Collection<EntryReference>();
         
         CheckDisposed();
         
@@ -140,7 +140,7 @@ internal sealed partial class MessageDocument : ResourceScope, IDisposable {
                 continue;
             }
             
-            methodItem = table.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(ConstantTable.yvq);
+            methodItem = table.Components().Find(ConstantTable.yvq);
             
             if (methodItem == null) {
                 i++;
@@ -157,7 +157,7 @@ internal sealed partial class MessageDocument : ResourceScope, IDisposable {
                 try {
                     // The embedded reader is fully materialised before the finally block disposes
                     // it, so the model no longer needs the live storage.
-                    message = new MessageModel(embedded.OpenReader(), embedded.__n5feceb66ffc86f38d952786c(), embedded.OpenWriter());
+                    message = new MessageModel(embedded.OpenReader(), embedded.GetItems(), embedded.OpenWriter());
                 }
                 finally {
                     if (embedded != null) {
@@ -165,17 +165,17 @@ internal sealed partial class MessageDocument : ResourceScope, IDisposable {
                     }
                 }
                 
-                table.__n5feceb66ffc86f38d952786c(message);
+                table.Source(message);
             }
             else if (methodValue == 6) {
                 blobs = new BlobCache();
                 
                 foreach (string key in dataStorage.Keys) {
                     MemoryStream stream = dataStorage.GetStream(key);
-                    blobs.get_Blobs().Add(key, stream.ToArray());
+                    blobs.Blobs.Add(key, stream.ToArray());
                 }
                 
-                table.__n5feceb66ffc86f38d952786c(blobs);
+                table.Target(blobs);
             }
             
             i++;
@@ -184,7 +184,7 @@ internal sealed partial class MessageDocument : ResourceScope, IDisposable {
         return ret;
     }
 
-    public override ItemCollection4 ReadNamedItems() {
+    public override ItemCollection4 GetItems() {
         CompoundStorage dirEntry;
         ItemCollection4 ret;
         StorageItem table;
@@ -276,7 +276,7 @@ internal sealed partial class MessageDocument : ResourceScope, IDisposable {
         }
     }
 
-    public override void Dispose9() {
+    public override void Dispose() {
         Dispose8(true);
     }
     

@@ -4,7 +4,7 @@ internal sealed partial class MessageModel : IItemProvider
 {
     private ComponentKeyedCollection properties;
     private ItemCollection4 entries;
-    private EntryCollection trailers;
+    private System.Collections.ObjectModel.Collection<EntryReference> trailers;
 
     public ComponentKeyedCollection Properties
     {
@@ -15,7 +15,7 @@ internal sealed partial class MessageModel : IItemProvider
     {
         get
         {
-            PropertyItem2 property = this.Properties.GetProperty(ConstantTable.MessageCodePageProperty);
+            PropertyItem2 property = this.Properties.Find(ConstantTable.MessageCodePageProperty);
             if (null != property)
                 return property.AsInt();
             // Without a stored code page this falls back to Encoding.Default, the machine's ANSI
@@ -29,14 +29,14 @@ internal sealed partial class MessageModel : IItemProvider
         get { return this.entries; }
     }
 
-    public EntryCollection Trailers
+    public System.Collections.ObjectModel.Collection<EntryReference> Trailers
     {
         get { return this.trailers; }
     }
 
     private MessageModel() { }
 
-    internal MessageModel(ComponentKeyedCollection properties, ItemCollection4 entries, EntryCollection trailers)
+    internal MessageModel(ComponentKeyedCollection properties, ItemCollection4 entries, System.Collections.ObjectModel.Collection<EntryReference> trailers)
         : this()
     {
         this.properties = properties;
@@ -73,7 +73,7 @@ internal sealed partial class MessageModel : IItemProvider
         using (MessageDocument reader = new MessageDocument(stream))
         {
             this.properties = reader.OpenReader();
-            this.entries = reader.ReadEntries();
+            this.entries = reader.GetItems();
             this.trailers = reader.OpenWriter();
         }
     }
@@ -124,7 +124,7 @@ internal sealed partial class MessageModel : IItemProvider
             int sourceCount = 0;
 
             // A trailer without a source counts only its own properties.
-            if (null != trailer.Source)
+            if (null != trailer.Source())
             {
                 sourceCount = GetMaxPropertyCount(trailer.Source());
             }
@@ -141,7 +141,7 @@ internal sealed partial class MessageModel : IItemProvider
         // without any yields 32767.
         int maxPropertyCount = 32767;
 
-        foreach (PropertyItem2 property in provider.Properties)
+        foreach (PropertyItem2 property in provider.Items)
         {
             if (property.IsExtendedIndex() && property.GetIndex() > maxPropertyCount)
             {

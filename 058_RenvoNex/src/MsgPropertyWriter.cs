@@ -150,7 +150,7 @@ internal sealed partial class MsgPropertyWriter : ContentWriter
     }
 
     private void WriteAttachments(CompoundStorage storage, List<PropertyItem2> namedProperties, EncodingOptions options,
-        EntryCollection attachments)
+        System.Collections.ObjectModel.Collection<EntryReference> attachments)
     {
         for (int i = 0; i < attachments.Count; i++)
         {
@@ -164,22 +164,22 @@ internal sealed partial class MsgPropertyWriter : ContentWriter
             // Rewinds so the stream is read from the start when the document is saved.
             memoryStream.Position = 0L;
 
-            if (attachments[i].GetEmbeddedMessage() != null)
+            if (attachments[i].Source() != null)
             {
                 CompoundStorage embeddedStorage = new CompoundStorage();
                 attachmentStorage.AddStorage(SubstorageNames.Stream3701Name(), embeddedStorage);
-                WriteMessage(embeddedStorage, attachments[i].GetEmbeddedMessage(), namedProperties, false);
+                WriteMessage(embeddedStorage, attachments[i].Source(), namedProperties, false);
             }
-            else if (attachments[i].GetEmbeddedStorage() != null)
+            else if (attachments[i].Target() != null)
             {
                 CompoundStorage objectStorage = new CompoundStorage();
                 attachmentStorage.AddStorage(SubstorageNames.Stream3701Name(), objectStorage);
                 // The stream contents of an embedded object storage are copied one by one into a
                 // new storage.
-                foreach (string current in attachments[i].GetEmbeddedStorage().GetStreams().Keys)
+                foreach (string current in attachments[i].Target().Blobs.Keys)
                 {
                     objectStorage.AddStream(current,
-                        new MemoryStream(attachments[i].GetEmbeddedStorage().GetStreams()[current]));
+                        new MemoryStream(attachments[i].Target().Blobs[current]));
                 }
             }
         }
@@ -226,12 +226,12 @@ internal sealed partial class MsgPropertyWriter : ContentWriter
     private void WriteProperties(CompoundStorage storage, Stream stream, List<PropertyItem2> namedProperties,
         EncodingOptions options, IItemProvider provider)
     {
-        foreach (PropertyItem2 property in provider.GetItems())
+        foreach (PropertyItem2 property in provider.Items)
         {
             PropertySerializer serializer = PropertySerializerFactory.GetSerializer(property.GetCode());
             if (serializer != null)
             {
-                serializer.Write(storage, stream, property, options);
+                serializer.Serialize(storage, stream, property, options);
             }
 
             // Named properties are recorded once per index even if they appear on several items.

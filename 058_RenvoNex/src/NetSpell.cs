@@ -179,6 +179,10 @@ internal class ContactExporter : MessageConverter
 }
 
 
+// DateTimeProperty2 is TimeOfDayValue (Essentials.cs) in another rendering: the iCalendar TIME value (HHmmss / HHmmss\Z) with its
+// zone and UTC flag, same fields and (zone) / (DateTime, zone) constructors; TimeOfDayValue has the method forms
+// DateTimeValue.2 calls (IsUtc(), SetUtc, GetTimeZone, SetTimeZone), so this copy is kept out (alias in RenamedTypes.R2.cs).
+#if RENVONEX_TIME_COPY
 internal partial class DateTimeProperty2 : ComponentBase
 {
     // HHmmss = Hour(0To23) + Minute(0To59) + Second(0To59)
@@ -221,6 +225,7 @@ internal partial class DateTimeProperty2 : ComponentBase
                 TimeZoneHelper.GetTimeZone(zeroEpoch))
     { }
 }
+#endif
 
 
 internal class RepeatCountProperty : CalendarProperty
@@ -302,7 +307,7 @@ internal class LastModifiedProperty : UtcDateTimeProperty
         // SetUtc(true) is called on the caller's own object, so that object is marked UTC as well
         // as the property holding it.
         val.SetUtc(true);
-        this.SetDateValue(val);
+        this.SetValueRecord(val);
     }
 
     public LastModifiedProperty(
@@ -312,7 +317,7 @@ internal class LastModifiedProperty : UtcDateTimeProperty
               ns)
     {
         val.SetUtc(true);
-        this.SetDateValue(val);
+        this.SetValueRecord(val);
     }
 }
 
@@ -502,6 +507,10 @@ internal sealed class ValueHolder2 : ValueBase
 }
 
 
+// DateTimeText is DateHeader (Essentials.cs) in another rendering, member for member (raw text + parsed date, the (string)
+// ctor parsing it, the setter that keeps the text for an unchanged date and reformats it otherwise); nothing compiled names
+// this copy, so it is kept out.
+#if RENVONEX_DATE_COPY
 internal class DateTimeText
 {
     private string text;
@@ -547,6 +556,7 @@ internal class DateTimeText
         return this.text;
     }
 }
+#endif
 
 
 internal class AppointmentTextTemplate

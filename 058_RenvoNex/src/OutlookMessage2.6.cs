@@ -280,7 +280,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         }
         if (message.GetAttachments().Count >= 3)
         {
-            OutlookAttachment.ApplyLimit(attachment);
+            OutlookAttachment.InjectPropertyForFileOnDisk(attachment);
         }
     }
 }

@@ -19,10 +19,10 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         Guid PS_UNSPECIFIED = new Guid("6ED8DA90-450B-101B-98DA-00AA003F1305");
 
         // Subject properties
-        string Summary = (vevent.GetSummary() != null) ? vevent.GetSummary().Value() : string.Empty;
+        string Summary = (vevent.FindProperty("SUMMARY") != null) ? ((SummaryProperty)vevent.FindProperty("SUMMARY")).GetValue() : string.Empty;
         // Sender properties
-        string SenderEmailAddress = (vevent.GetOrganizer() != null) ? vevent.GetOrganizer().Value().Replace("mailto:", string.Empty) : addr;
-        string Body = (vevent.GetDescription() != null) ? vevent.GetDescription().Value() : string.Empty;
+        string SenderEmailAddress = (vevent.FindProperty("ORGANIZER") != null) ? ((OrganizerProperty)vevent.FindProperty("ORGANIZER")).GetValue().Replace("mailto:", string.Empty) : addr;
+        string Body = (vevent.FindProperty("DESCRIPTION") != null) ? ((DescriptionProperty)vevent.FindProperty("DESCRIPTION")).GetValue() : string.Empty;
         // This undoes iCalendar text escaping for line breaks, commas and semicolons in the
         // description.
         Body = Body.Replace(@"\N", "\r\n").Replace(@"\,", ",").Replace(@"\;", ";");
@@ -55,7 +55,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 
             var dtEnd = (DtEndProperty)vevent.FindProperty("DTEND");
             // A missing DTEND or DTSTART is written as default(DateTime).
-            PropertyValue endTime = PropertyValue.CreateWithFileTime(ConstantTable.PR_END_DATE, dtEnd == null ? default(DateTime) : dtEnd.GetDate().UniversalTime());
+            PropertyValue endTime = PropertyValue.CreateWithFileTime(ConstantTable.PR_END_DATE, dtEnd == null ? default(DateTime) : dtEnd.GetValueRecord().UniversalTime());
             newmail.SetNamedProperty(ContactKind2.SysTime, endTime.Data(), 33294L, PS_APPOINTMENT);
             newmail.SetNamedProperty(ContactKind2.Boolean, BitConverter.GetBytes(0L), 33370L, PS_APPOINTMENT);
 
@@ -63,11 +63,11 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             long Sequence = 0L;
             if (sequenceInfo != null)
             {
-                Sequence = sequenceInfo.GetSequenceNumber();
+                Sequence = sequenceInfo.Sequence;
             }
             newmail.SetNamedProperty(ContactKind2.Integer, BitConverter.GetBytes(Sequence), 33281L, PS_APPOINTMENT);
 
-            StartDateProperty dtStart = vevent.GetStartDate();
+            StartDateProperty dtStart = (StartDateProperty)vevent.FindProperty("DTSTART");
             PropertyValue startTime = PropertyValue.CreateWithFileTime(ConstantTable.PR_START_DATE, dtStart == null ? default(DateTime) : dtStart.GetValueRecord().UniversalTime());
             newmail.SetNamedProperty(ContactKind2.SysTime, startTime.Data(), 33293L, PS_APPOINTMENT);
             newmail.SetNamedProperty(ContactKind2.Integer, BitConverter.GetBytes(3L), 33303L, PS_APPOINTMENT);
@@ -104,7 +104,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 
             // Both recurrence flags stay 0 unless the encoder returns bytes for the rule.
             long Recurring = 0L;
-            byte[] recurrence = OutlookRecurrenceCodec.EncodeRule(vevent);
+            byte[] recurrence = RecurrenceRuleCodec.ConvertRecurrenceToBytes((EventComponent)vevent);
             if (recurrence != null)
             {
                 newmail.SetNamedProperty(ContactKind2.Binary, recurrence, 33302L, PS_APPOINTMENT);
@@ -115,13 +115,13 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 
             // A missing UID is stored as an empty string in the encoding that matches the format.
             string Uid = string.Empty;
-            if (vevent.GetUid() == null)
+            if (vevent.FindProperty("UID") == null)
             {
                 Uid = string.Empty;
             }
             else
             {
-                Uid = vevent.GetUid().Value();
+                Uid = ((UniqueIdProperty)vevent.FindProperty("UID")).GetValue();
             }
             if (format == ResultOrder.Unicode)
             {
@@ -140,7 +140,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             var createdInfo = (CreatedProperty)vevent.FindProperty("CREATED");
             if (createdInfo != null)
             {
-                Created = createdInfo.GetDate().UniversalTime();
+                Created = createdInfo.GetValueRecord().UniversalTime();
                 newmail.SaveEntry(PropertyValue.CreateWithFileTime(ConstantTable.PR_CREATION_TIME, Created));
                 newmail.SaveEntry(PropertyValue.CreateWithFileTime(ConstantTable.PR_LAST_MODIFICATION_TIME, Created));
                 newmail.SaveEntry(PropertyValue.CreateWithFileTime(ConstantTable.PR_LOCAL_COMMIT_TIME, Created));
@@ -148,14 +148,14 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
             var stamp = (DateTimeStampProperty)vevent.FindProperty("DTSTAMP");
             if (stamp != null)
             {
-                Created = stamp.GetDate().UniversalTime();
+                Created = stamp.GetValueRecord().UniversalTime();
             }
             var stampInfo = (TextProperty)vevent.FindProperty("X-MICROSOFT-CDO-OWNER-CRITICAL-CHANGE");
             if (stampInfo != null)
             {
                 // The owner-critical-change text is parsed as a DTSTAMP-style date-time.
                 var value = new DateTimeStampProperty(stampInfo.GetValue());
-                Created = value.GetDate().UniversalTime();
+                Created = value.GetValueRecord().UniversalTime();
             }
             PropertyValue createdTime = PropertyValue.CreateWithFileTime(ConstantTable.PR_CREATION_TIME, Created);
             newmail.SetNamedProperty(ContactKind2.SysTime, createdTime.Data(), 26L, PS_UNSPECIFIED);

@@ -510,7 +510,7 @@ internal class PageTable : TextNodeReader
 		/// </summary>
 		internal CharSegment ValueReader()
 		{
-			return new CharSegment(this.table.Chars, this.table.Entries[this.table.CurrentIndex].ValueRange.Offset, this.table.NodeArray[this.table.Entries[this.table.CurrentIndex].ValueRange.Start].kan());
+			return new CharSegment(this.table.Chars, this.table.Entries[this.table.CurrentIndex].ValueRange.Offset, this.table.NodeArray[this.table.Entries[this.table.CurrentIndex].ValueRange.Start].Length);
 		}
 
 		internal void WriteValue(CharSink sink)

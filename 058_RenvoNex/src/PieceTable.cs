@@ -49,7 +49,7 @@ internal class PieceTable
         int index = patternIndex;
         while (index < pattern.Length)
         {
-            if (CharClassifier.ToLowerAscii(Text[position++]) != pattern[index++])
+            if (CharClassifier.ToAsciiLower(Text[position++]) != pattern[index++])
             {
                 return false;
             }
@@ -86,13 +86,15 @@ internal class PieceTable
             return length;
         }
         int offset = range.CharOffset;
-        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text)
+        // Piece kinds by the named twin RunType (IO/RunType.cs): text 0x80000000 (Normal) = Read, a literal code
+        // point 0xC0000000 (Literal) = ReadWrite, markup 0x40000000 (Special) = Write; kinds below text are skipped.
+        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read)
         {
             AdvanceRun(ref index, ref offset, range.EndIndex);
         }
         while (index != range.EndIndex)
         {
-            if (Pieces[index].Kind() == UnsignedAccessFlags.CodePoint)
+            if (Pieces[index].Kind() == UnsignedAccessFlags.ReadWrite)
             {
                 length += CodePointUnitCount(Pieces[index].Value());
             }
@@ -101,7 +103,7 @@ internal class PieceTable
                 length += Pieces[index].Length();
             }
             index++;
-            if (index != range.EndIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text)
+            if (index != range.EndIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read)
             {
                 AdvanceRun(ref index, ref offset, range.EndIndex);
             }
@@ -118,7 +120,7 @@ internal class PieceTable
             return string.Empty;
         }
         // Fast path: one plain text piece is copied directly, without the writer.
-        if (index + 1 == range.EndIndex && Pieces[index].Kind() == UnsignedAccessFlags.Text)
+        if (index + 1 == range.EndIndex && Pieces[index].Kind() == UnsignedAccessFlags.Read)
         {
             return new string(Text, offset, Pieces[index].Length());
         }
@@ -140,7 +142,7 @@ internal class PieceTable
     {
         if (range.StartIndex + 1 == range.EndIndex)
         {
-            return Pieces[range.StartIndex].Kind() == UnsignedAccessFlags.Text;
+            return Pieces[range.StartIndex].Kind() == UnsignedAccessFlags.Read;
         }
         return false;
     }
@@ -148,7 +150,7 @@ internal class PieceTable
     internal bool IsAtSegmentEnd(ref PieceTable.Cursor cursor)
     {
         int index = cursor.PieceIndex;
-        if (Pieces[index].Kind() == UnsignedAccessFlags.CodePoint)
+        if (Pieces[index].Kind() == UnsignedAccessFlags.ReadWrite)
         {
             return cursor.OffsetInPiece == CodePointUnitCount(Pieces[index].Value());
         }
@@ -167,7 +169,7 @@ internal class PieceTable
             return true;
         }
         int offset = range.CharOffset;
-        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text)
+        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read)
         {
             AdvanceRun(ref index, ref offset, range.EndIndex);
         }
@@ -186,18 +188,18 @@ internal class PieceTable
             return true;
         }
         int offset = range.CharOffset;
-        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text)
+        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read)
         {
             AdvanceRun(ref index, ref offset, range.EndIndex);
         }
         while (index != range.EndIndex)
         {
-            if ((uint)Pieces[index].Category() > (uint)TokenFlags.Space)
+            if ((uint)Pieces[index].Category() > (uint)TokenFlags.LastWhitespace)
             {
                 return false;
             }
             index++;
-            if (index != range.EndIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text)
+            if (index != range.EndIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read)
             {
                 AdvanceRun(ref index, ref offset, range.EndIndex);
             }
@@ -215,7 +217,7 @@ internal class PieceTable
         {
             return (char)codePoint;
         }
-        return CharClassifier.GetHighSurrogate(codePoint);
+        return CharClassifier.ToHighSurrogate(codePoint);
     }
 
     internal static char ToLowSurrogate(int codePoint)
@@ -224,7 +226,7 @@ internal class PieceTable
         {
             return (char)codePoint;
         }
-        return CharClassifier.GetLowSurrogate(codePoint);
+        return CharClassifier.ToLowSurrogate(codePoint);
     }
 
     internal static int CodePointUnitCount(int codePoint)
@@ -257,7 +259,7 @@ internal class PieceTable
         index++;
         if (skipMarkup)
         {
-            while (index != range.EndIndex && Pieces[index].Kind() == UnsignedAccessFlags.Markup)
+            while (index != range.EndIndex && Pieces[index].Kind() == UnsignedAccessFlags.Write)
             {
                 cursor.CharPosition += Pieces[index].Length();
                 index++;
@@ -286,7 +288,7 @@ internal class PieceTable
         if (pieceIndex == range.StartIndex - 1)
         {
             pieceIndex++;
-            if (pieceIndex != range.EndIndex && (uint)Pieces[pieceIndex].Kind() < (uint)UnsignedAccessFlags.Text)
+            if (pieceIndex != range.EndIndex && (uint)Pieces[pieceIndex].Kind() < (uint)UnsignedAccessFlags.Read)
             {
                 AdvanceRun(ref pieceIndex, ref charPosition, range.EndIndex);
             }
@@ -298,7 +300,7 @@ internal class PieceTable
         int offset = cursor.OffsetInPiece;
         while (true)
         {
-            if (Pieces[pieceIndex].Kind() == UnsignedAccessFlags.CodePoint)
+            if (Pieces[pieceIndex].Kind() == UnsignedAccessFlags.ReadWrite)
             {
                 int units = CodePointUnitCount(Pieces[pieceIndex].Value());
                 // offset == units means this code point was fully emitted by an earlier call, so
@@ -351,7 +353,7 @@ internal class PieceTable
             charPosition += Pieces[pieceIndex].Length();
             offset = 0;
             pieceIndex++;
-            if (pieceIndex != range.EndIndex && (uint)Pieces[pieceIndex].Kind() < (uint)UnsignedAccessFlags.Text)
+            if (pieceIndex != range.EndIndex && (uint)Pieces[pieceIndex].Kind() < (uint)UnsignedAccessFlags.Read)
             {
                 AdvanceRun(ref pieceIndex, ref charPosition, range.EndIndex);
             }
@@ -375,7 +377,7 @@ internal class PieceTable
     internal int ReadCurrentChars(ref PieceTable.Cursor cursor, char[] buffer, int index, int count)
     {
         int pieceIndex = cursor.PieceIndex;
-        if (Pieces[pieceIndex].Kind() == UnsignedAccessFlags.CodePoint)
+        if (Pieces[pieceIndex].Kind() == UnsignedAccessFlags.ReadWrite)
         {
             int units = CodePointUnitCount(Pieces[pieceIndex].Value());
             if (cursor.OffsetInPiece == units)
@@ -443,7 +445,7 @@ internal class PieceTable
             offset = offset + Pieces[index].Length();
             index = index + 1;
         }
-        while (index != endIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text);
+        while (index != endIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read);
     }
 
     /// <summary>
@@ -460,7 +462,7 @@ internal class PieceTable
             return;
         }
         int offset = range.CharOffset;
-        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text)
+        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read)
         {
             AdvanceRun(ref index, ref offset, range.EndIndex);
         }
@@ -470,10 +472,10 @@ internal class PieceTable
         }
         while (true)
         {
-            if (Pieces[index].Kind() == UnsignedAccessFlags.CodePoint)
+            if (Pieces[index].Kind() == UnsignedAccessFlags.ReadWrite)
             {
                 int value = Pieces[index].Value();
-                if (value > 65535 || !CharClassifier.IsFlagValue4Char(CharClassifier.GetCharFlags((char)value)))
+                if (value > 65535 || !CharClassifier.HasWhitespaceFlag(CharClassifier.GetCharFlags((char)value)))
                 {
                     break;
                 }
@@ -481,7 +483,7 @@ internal class PieceTable
             else
             {
                 int position = offset;
-                while (position < offset + Pieces[index].Length() && CharClassifier.IsFlagValue4Char(CharClassifier.GetCharFlags(Text[position])))
+                while (position < offset + Pieces[index].Length() && CharClassifier.HasWhitespaceFlag(CharClassifier.GetCharFlags(Text[position])))
                 {
                     position++;
                 }
@@ -496,7 +498,7 @@ internal class PieceTable
             }
             offset += Pieces[index].Length();
             index++;
-            if (index != range.EndIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text)
+            if (index != range.EndIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read)
             {
                 AdvanceRun(ref index, ref offset, range.EndIndex);
             }
@@ -520,18 +522,18 @@ internal class PieceTable
         int offset = range.CharOffset;
         // Fast path matching ExtractString: one text piece goes out in a single write, and IsFull
         // is not checked.
-        if (index + 1 == range.EndIndex && Pieces[index].Kind() == UnsignedAccessFlags.Text)
+        if (index + 1 == range.EndIndex && Pieces[index].Kind() == UnsignedAccessFlags.Read)
         {
             sink.Write(Text, offset, Pieces[index].Length());
             return;
         }
-        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text)
+        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read)
         {
             AdvanceRun(ref index, ref offset, range.EndIndex);
         }
         while (index != range.EndIndex && !sink.IsFull())
         {
-            if (Pieces[index].Kind() == UnsignedAccessFlags.CodePoint)
+            if (Pieces[index].Kind() == UnsignedAccessFlags.ReadWrite)
             {
                 sink.Write(Pieces[index].Value());
             }
@@ -543,7 +545,7 @@ internal class PieceTable
             // offsets index into Text and not into the output.
             offset += Pieces[index].Length();
             index++;
-            if (index != range.EndIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text)
+            if (index != range.EndIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read)
             {
                 AdvanceRun(ref index, ref offset, range.EndIndex);
             }
@@ -564,13 +566,13 @@ internal class PieceTable
             return;
         }
         int offset = range.CharOffset;
-        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text)
+        if ((uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read)
         {
             AdvanceRun(ref index, ref offset, range.EndIndex);
         }
         while (index != range.EndIndex && !sink.IsFull())
         {
-            if ((uint)Pieces[index].Category() > (uint)TokenFlags.Control)
+            if ((uint)Pieces[index].Category() > (uint)TokenFlags.LastWhitespace)
             {
                 if (state != PrintState.None)
                 {
@@ -585,7 +587,7 @@ internal class PieceTable
                     }
                     state = PrintState.None;
                 }
-                if (Pieces[index].Kind() == UnsignedAccessFlags.CodePoint)
+                if (Pieces[index].Kind() == UnsignedAccessFlags.ReadWrite)
                 {
                     sink.Write(Pieces[index].Value());
                 }
@@ -594,7 +596,7 @@ internal class PieceTable
                     sink.Write(Text, offset, Pieces[index].Length());
                 }
             }
-            else if (Pieces[index].Category() == TokenFlags.LineBreak)
+            else if (Pieces[index].Category() == TokenFlags.NewLine)
             {
                 // A line break always overrides a pending space.
                 state = PrintState.PendingLineBreak;
@@ -605,7 +607,7 @@ internal class PieceTable
             }
             offset += Pieces[index].Length();
             index++;
-            if (index != range.EndIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Text)
+            if (index != range.EndIndex && (uint)Pieces[index].Kind() < (uint)UnsignedAccessFlags.Read)
             {
                 AdvanceRun(ref index, ref offset, range.EndIndex);
             }
@@ -736,20 +738,20 @@ internal class PieceTable
             }
             if (matched == 0)
             {
-                if (CharClassifier.IsFlagValue4Char(CharClassifier.GetCharFlags((char)codePoint)))
+                if (CharClassifier.HasWhitespaceFlag(CharClassifier.GetCharFlags((char)codePoint)))
                 {
                     return;
                 }
             }
             else if (matched == pattern.Length)
             {
-                if (!CharClassifier.IsFlagValue4Char(CharClassifier.GetCharFlags((char)codePoint)))
+                if (!CharClassifier.HasWhitespaceFlag(CharClassifier.GetCharFlags((char)codePoint)))
                 {
                     mismatch = true;
                 }
                 return;
             }
-            if (pattern[matched] == CharClassifier.ToLowerAscii((char)codePoint))
+            if (pattern[matched] == CharClassifier.ToAsciiLower((char)codePoint))
             {
                 matched++;
             }
@@ -766,7 +768,7 @@ internal class PieceTable
             {
                 if (matched == 0)
                 {
-                    if (CharClassifier.IsFlagValue4Char(CharClassifier.GetCharFlags(buffer[offset])))
+                    if (CharClassifier.HasWhitespaceFlag(CharClassifier.GetCharFlags(buffer[offset])))
                     {
                         offset++;
                         continue;
@@ -774,7 +776,7 @@ internal class PieceTable
                 }
                 else if (matched == pattern.Length)
                 {
-                    if (!CharClassifier.IsFlagValue4Char(CharClassifier.GetCharFlags(buffer[offset])))
+                    if (!CharClassifier.HasWhitespaceFlag(CharClassifier.GetCharFlags(buffer[offset])))
                     {
                         mismatch = true;
                         return;
@@ -782,7 +784,7 @@ internal class PieceTable
                     offset++;
                     continue;
                 }
-                if (CharClassifier.ToLowerAscii(buffer[offset]) != pattern[matched])
+                if (CharClassifier.ToAsciiLower(buffer[offset]) != pattern[matched])
                 {
                     mismatch = true;
                     return;
@@ -845,7 +847,7 @@ internal class PieceTable
         /// </summary>
         public void AcceptChar(int codePoint)
         {
-            if (CodePointUnitCount(codePoint) != 1 || pattern[matched] != CharClassifier.ToLowerAscii((char)codePoint))
+            if (CodePointUnitCount(codePoint) != 1 || pattern[matched] != CharClassifier.ToAsciiLower((char)codePoint))
             {
                 matched = 0;
                 return;
@@ -863,7 +865,7 @@ internal class PieceTable
             // Stops once the pattern has matched fully, so later chars cannot reset the count.
             while (offset < end && matched < pattern.Length)
             {
-                if (CharClassifier.ToLowerAscii(buffer[offset]) != pattern[matched])
+                if (CharClassifier.ToAsciiLower(buffer[offset]) != pattern[matched])
                 {
                     matched = 0;
                 }
@@ -1051,7 +1053,7 @@ internal class PieceTable
             while (table.AdvanceCursor(ref table.Span, ref table.Position, true))
             {
                 // Stops on the first visible piece. Non-text pieces are passed over.
-                if ((uint)table.Pieces[table.Position.PieceIndex].Kind() >= (uint)UnsignedAccessFlags.Text)
+                if ((uint)table.Pieces[table.Position.PieceIndex].Kind() >= (uint)UnsignedAccessFlags.Read)
                 {
                     break;
                 }

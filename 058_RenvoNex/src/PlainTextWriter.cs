@@ -8,7 +8,7 @@ internal class PlainTextWriter : PropertySerializer
 
         // Text is encoded with the options' encoding, so a reader must use that same encoding to
         // decode it.
-        MemoryStream multiInfoStream = new MemoryStream(data.Encoding.GetBytes(message.AsString()));
+        MemoryStream multiInfoStream = new MemoryStream(data.Encoding().GetBytes(message.AsString()));
         compoundStorage.AddStream(SubstorageNames.BuildSubstgName(message.GetKey()), multiInfoStream);
     }
 }

@@ -21,8 +21,8 @@ internal class PropertyDefinition
     
     internal PropertyDefinition(DavProperty A_0) : this()
     {
-        this.localName = A_0.GetName();
-        this.namespaceUri = A_0.GetNamespace();
+        this.localName = A_0.GetLocalName();
+        this.namespaceUri = A_0.GetNamespaceUri();
     }
     
     /// <summary>
@@ -65,8 +65,8 @@ internal class PropertyDefinition
     
     internal PropertyDefinition(DavProperty A_0, string A_1) : this()
     {
-        this.localName = A_0.GetName();
-        this.namespaceUri = A_0.GetNamespace();
+        this.localName = A_0.GetLocalName();
+        this.namespaceUri = A_0.GetNamespaceUri();
         this.innerXml = A_1;
     }
     

@@ -38,6 +38,8 @@ internal static class PropertySerializerFactory
     }
 
     /// <summary>
+    /// (Type names are StatusCode2's: String = PT_UNICODE 0x1F, StringValue = PT_STRING8 0x1E, DateTime = PT_SYSTIME 0x40,
+    /// ApplicationTime = PT_APPTIME 7, Error = PT_ERROR 0xA, ...Array = the 0x1000 multi-valued forms.)
     /// Fixed-size scalar types all share the default serializer, and fixed-size multi-value types
     /// share one collection writer. Any type not listed throws, so adding a new type code requires
     /// a case here.
@@ -46,15 +48,15 @@ internal static class PropertySerializerFactory
     {
         return type switch
         {
-            StatusCode2.Unicode => unicodeSerializer, 
-            StatusCode2.String8 => string8Serializer, 
+            StatusCode2.String => unicodeSerializer, 
+            StatusCode2.StringValue => string8Serializer, 
             StatusCode2.Guid => guidSerializer, 
             StatusCode2.Binary => binarySerializer, 
-            StatusCode2.Integer16 or StatusCode2.Integer32 or StatusCode2.Floating32 or StatusCode2.Floating64 or StatusCode2.Currency or StatusCode2.FloatingTime or StatusCode2.ErrorCode or StatusCode2.Boolean or StatusCode2.Object or StatusCode2.Integer64 or StatusCode2.SystemTime => defaultSerializer, 
-            StatusCode2.MultipleInteger16 or StatusCode2.MultipleInteger32 or StatusCode2.MultipleFloating32 or StatusCode2.MultipleFloating64 or StatusCode2.MultipleCurrency or StatusCode2.MultipleFloatingTime or StatusCode2.MultipleInteger64 or StatusCode2.MultipleSystemTime or StatusCode2.MultipleGuid => multiValueSerializer, 
-            StatusCode2.MultipleString8 => multiString8Serializer, 
-            StatusCode2.MultipleUnicode => multiUnicodeSerializer, 
-            StatusCode2.MultipleBinary => multiBinarySerializer, 
+            StatusCode2.Short or StatusCode2.Integer or StatusCode2.Float or StatusCode2.Double or StatusCode2.Currency or StatusCode2.ApplicationTime or StatusCode2.Error or StatusCode2.Boolean or StatusCode2.Object or StatusCode2.Int64 or StatusCode2.DateTime => defaultSerializer, 
+            StatusCode2.ShortArray or StatusCode2.IntegerArray or StatusCode2.FloatArray or StatusCode2.DoubleArray or StatusCode2.CurrencyArray or StatusCode2.ApplicationTimeArray or StatusCode2.Int64Array or StatusCode2.DateTimeArray or StatusCode2.GuidArray => multiValueSerializer, 
+            StatusCode2.StringValueArray => multiString8Serializer, 
+            StatusCode2.StringArray => multiUnicodeSerializer, 
+            StatusCode2.BinaryArray => multiBinarySerializer, 
             _ => throw new ArgumentOutOfRangeException("type"), 
         };
     }

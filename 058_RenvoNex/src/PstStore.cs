@@ -1461,7 +1461,7 @@ internal class PstStore : System.IDisposable {
 				if (!properties.Contains(ConstantTable.zwn)) {
 					properties.Add(new PropertyItem2(ConstantTable.zwn, flags, version));
 				}
-				EntryCollection attachments = new EntryCollection();
+				System.Collections.ObjectModel.Collection<EntryReference> attachments = new System.Collections.ObjectModel.Collection<EntryReference>();
 				AddressPair messageKey = owner.store.NodeStore().ResolveKey(new NodeId(rows.Current.First()));
 				if (messageKey.qzs() != 0ul) {
 					TnefWriter attachmentTable = owner.store.NodeStore().BuildPropertyWriter(messageKey, ErrorCode2.AttachmentTable);

@@ -1,12 +1,12 @@
-internal class RangeTableSearcher : CategoryTable
+internal class RangeTableSearcher : CharacterCategoryTable
 {
 	private int currentCodePage;
 
-	private CategoryTable.CategoryRange currentRange;
+	private CharacterCategoryTable.CharRange currentRange;
 
 	private int currentIndex;
 
-	private CategoryTable.CategoryRange[] ranges;
+	private CharacterCategoryTable.CharRange[] ranges;
 
 	public bool SelectTable(int codePage)
 	{
@@ -23,11 +23,11 @@ internal class RangeTableSearcher : CategoryTable
 		{
 			return true;
 		}
-		for (int i = CategoryTable.pyu.Length - 1; i >= 0; i--)
+		for (int i = CharacterCategoryTable.Entries.Length - 1; i >= 0; i--)
 		{
-			if (CategoryTable.pyu[i].pyv == codePage)
+			if (CharacterCategoryTable.Entries[i].Code == codePage)
 			{
-				ranges = CategoryTable.pyu[i].pyw;
+				ranges = CharacterCategoryTable.Entries[i].Ranges;
 				// The search starts from the middle entry; later calls step outward from wherever
 				// the last match left it.
 				currentIndex = ranges.Length / 2;
@@ -46,63 +46,63 @@ internal class RangeTableSearcher : CategoryTable
 		}
 		// The forward and backward scans assume ranges are ordered. A character falling between
 		// two ranges, or past either end, returns true.
-		if (ch > currentRange.pzd)
+		if (ch > currentRange.End)
 		{
 			for (int i = currentIndex + 1; i < ranges.Length; i++)
 			{
-				if (ch > ranges[i].pzd)
+				if (ch > ranges[i].End)
 				{
 					continue;
 				}
-				if (ch < ranges[i].pzc)
+				if (ch < ranges[i].Start)
 				{
 					return true;
 				}
-				if (ch == ranges[i].pzc)
+				if (ch == ranges[i].Start)
 				{
 					return false;
 				}
 				currentIndex = i;
 				currentRange = ranges[i];
-				// A pze of 65535 means the whole range matches without a pyt lookup.
-				if (currentRange.pze == 65535)
+				// An Offset of 65535 means the whole range matches without a Payload lookup.
+				if (currentRange.Offset == 65535)
 				{
 					return false;
 				}
-				return (CategoryTable.pyt[currentRange.pze + (ch - currentRange.pzc)] & currentRange.pzf) == 0;
+				return (CharacterCategoryTable.Payload[currentRange.Offset + (ch - currentRange.Start)] & currentRange.Length) == 0;
 			}
 			return true;
 		}
-		if (ch < currentRange.pzc)
+		if (ch < currentRange.Start)
 		{
 			for (int i = currentIndex - 1; i >= 0; i--)
 			{
-				if (ch < ranges[i].pzc)
+				if (ch < ranges[i].Start)
 				{
 					continue;
 				}
-				if (ch > ranges[i].pzd)
+				if (ch > ranges[i].End)
 				{
 					return true;
 				}
-				if (ch == ranges[i].pzc)
+				if (ch == ranges[i].Start)
 				{
 					return false;
 				}
 				currentIndex = i;
 				currentRange = ranges[i];
-				if (currentRange.pze == 65535)
+				if (currentRange.Offset == 65535)
 				{
 					return false;
 				}
-				return (CategoryTable.pyt[currentRange.pze + (ch - currentRange.pzc)] & currentRange.pzf) == 0;
+				return (CharacterCategoryTable.Payload[currentRange.Offset + (ch - currentRange.Start)] & currentRange.Length) == 0;
 			}
 			return true;
 		}
-		if (currentRange.pze == 65535)
+		if (currentRange.Offset == 65535)
 		{
 			return false;
 		}
-		return (CategoryTable.pyt[currentRange.pze + (ch - currentRange.pzc)] & currentRange.pzf) == 0;
+		return (CharacterCategoryTable.Payload[currentRange.Offset + (ch - currentRange.Start)] & currentRange.Length) == 0;
 	}
 }

@@ -50,7 +50,7 @@ internal partial class ReaderBuilder : StreamCopier
 			ygf);
 	}
 
-	internal override ParseResult Build(Stream input, BlockStream output)
+	internal override ParseResult BeginTransform(Stream input, BlockStream output)
 	{
 		// Both Build overloads need an input encoding; nothing falls back when it is unset.
 		if (yfy == null)
@@ -63,7 +63,7 @@ internal partial class ReaderBuilder : StreamCopier
 		return CreateResult(reader, writer);
 	}
 
-	internal override ParseResult Build(BlockStream input, Stream output)
+	internal override ParseResult BeginTransformSource(BlockStream input, Stream output)
 	{
 		if (yfy == null)
 		{
@@ -117,7 +117,7 @@ internal partial class ReaderBuilder : StreamCopier
 		return this;
 	}
 
-	internal override void SetOption(ExportFormat option, object value)
+	internal override void OnProgress(ExportFormat option, object value)
 	{
 		switch (option)
 		{

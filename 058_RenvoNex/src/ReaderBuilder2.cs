@@ -32,7 +32,7 @@ internal class ReaderBuilder2 : StreamCopier
         usesDefaultEncoding = true;
         keepOpen = true;
         trimWhitespace = true;
-        readMode = AccessLevel4.Default;
+        readMode = AccessLevel4.None;
     }
 
     private ReaderBuilder2(AccessLevel4 mode)

@@ -126,7 +126,7 @@ internal class RecordStore {
     byte[] data = dataFile.ReadEntry(offset);
     // The entry is read before the offset is checked for zero, so the read must handle a zero
     // offset.
-    if (offset.Raw() == 0u) return;
+    if (offset.RawValue() == 0u) return;
     if (bktNumber > 0) {
       IDictionary<decimal, object> childDictionary = this.ReadChildMap(data, header.TypeCode());
       dics.Add(bktNumber, new PageEntry(data.Length, offset, childDictionary));
@@ -151,7 +151,7 @@ internal class RecordStore {
   }
   private void CollectPages(PropertyTag offset, byte bktNumber, IList<PageEntry> dics) {
     byte[] data = dataFile.ReadEntry(offset);
-    if (offset.Raw() == 0u) return;
+    if (offset.RawValue() == 0u) return;
     if (bktNumber > 0) {
       IDictionary<decimal, object> childDictionary = this.ReadChildMap(data, header.TypeCode());
       bktNumber--;
@@ -178,7 +178,7 @@ internal class RecordStore {
     offset[1] = mainVersion;
     offset[2] = subVersion;
     offset[3] = option;
-    System.Buffer.BlockCopy(System.BitConverter.GetBytes(rootBucketOffset.Raw()), 0, offset, 4, 4);
+    System.Buffer.BlockCopy(System.BitConverter.GetBytes(rootBucketOffset.RawValue()), 0, offset, 4, 4);
     return offset;
   }
   private IEnumerable<AmountValue> EnumerateRecords(byte bktNumber, PropertyTag offset) {
@@ -317,7 +317,7 @@ internal class RecordStore {
           // Child pages write a 4-byte address for each key. Leaf pages write the raw data bytes,
           // whose length must be SubType.
           if (level != 0) {
-            binaryWriter.Write(((PropertyTag)kv.Value).Raw());
+            binaryWriter.Write(((PropertyTag)kv.Value).RawValue());
             continue;
           }
           binaryWriter.Write((byte[])kv.Value);
@@ -358,7 +358,7 @@ internal class RecordStore {
         parent = outter;
         // A header with a zero root offset means an empty store: pageIds stays null and MoveNext
         // returns false at once.
-        if (parent.owner.GetHeader().Sequence().Raw() != 0u) {
+        if (parent.owner.GetHeader().Sequence().RawValue() != 0u) {
           byte level = parent.level;
           IList<uint> pairs = new List<uint>();
           this.CollectLeafIds(level, parent.rootOffset, pairs);
@@ -405,7 +405,7 @@ internal class RecordStore {
       }
       private void CollectLeafIds(byte mainVersion, PropertyTag rootBucket, IList<uint> ptbIdList) {
         if (mainVersion == 0) {
-          ptbIdList.Add(rootBucket.Raw());
+          ptbIdList.Add(rootBucket.RawValue());
           return;
         }
         var buffer = parent.owner.dataFile.ReadEntry(rootBucket);

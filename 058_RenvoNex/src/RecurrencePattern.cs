@@ -41,11 +41,11 @@ internal partial class RecurrencePattern : DataObject
         this.weekIndex = Value;
     }
 
-    internal override RecurrenceRuleBase BuildRecurrence()
+    internal override RecurrenceRuleBase Build()
     {
         YearlyRecurrence recurrence = new YearlyRecurrence();
-        recurrence.tic((MeetingResponse)((int)GetDayIndex() + 1));
-        recurrence.tic((PermissionMask)((int)GetWeekIndex() + 1));
+        recurrence.Occurrence = (MeetingResponse)((int)GetDayIndex() + 1);
+        recurrence.Month = (PermissionMask)((int)GetWeekIndex() + 1);
         return recurrence;
     }
 }

@@ -143,7 +143,7 @@ internal class RecurrencePattern3
             // Remove drops one matching entry at a time, and the rule expansion holds no
             // duplicates.
             includes.Remove(
-                            excludes.avf(
+                            excludes.GetDate(
                             i));
         }
         // The list is cleared so it can be reused for EXDATE values, which are then applied after
@@ -154,29 +154,29 @@ internal class RecurrencePattern3
             // An RDATE already produced by a rule is not added again, so the result has no
             // duplicates.
             if (!includes.Contains(
-                        this.RDates().avf(
+                        this.RDates().GetDate(
                         i)))
             {
                 includes.Add(
-                            this.RDates().avf(
+                            this.RDates().GetDate(
                             i));
             }
         }
         for (int i = 0; i < this.ExDates().Count; i++)
         {
             if (!excludes.Contains(
-                        this.ExDates().avf(
+                        this.ExDates().GetDate(
                         i)))
             {
                 excludes.Add(
-                            this.ExDates().avf(
+                            this.ExDates().GetDate(
                             i));
             }
         }
         for (int i = 0; i < excludes.Count; i++)
         {
             includes.Remove(
-                            excludes.avf(
+                            excludes.GetDate(
                             i));
         }
         // Dates are added in rule order and then appended, so sorting is needed to return them in
@@ -303,13 +303,13 @@ internal class RecurrencePattern3
                 for (int j = 0; j < potentialResults.Count; j++)
                 {
                     if (mustRecur.Contains(
-                                potentialResults.avf(
+                                potentialResults.GetDate(
                                 j)))
                     {
                         continue;
                     }
                     mustRecur.Add(
-                                potentialResults.avf(
+                                potentialResults.GetDate(
                                 j));
                 }
             }
@@ -356,7 +356,7 @@ internal class RecurrencePattern3
                 // Dates are written without separators and without a zone marker, for example
                 // 2004-12-31 23:59:59 becomes 20041231T235959, and entries are separated by commas
                 // with no trailing comma.
-                value = String.Format("{0}{1}{2}", value, dates.avf(i).ToString("yyyyMMddTHHmmss"), i + 1 == dates.Count ? "" : ",");
+                value = String.Format("{0}{1}{2}", value, dates.GetDate(i).ToString("yyyyMMddTHHmmss"), i + 1 == dates.Count ? "" : ",");
             }
             return String.Format("{0}\n", value);
         }

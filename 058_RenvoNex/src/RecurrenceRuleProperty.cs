@@ -152,7 +152,7 @@ internal class RecurrenceRuleProperty : CalendarProperty
 
         if (rule.Until != null)
         {
-            result.SetUntil(rule.Until.ToDateTime());
+            result.SetUntil(rule.Until.GetDateTime());
         }
         // Count is applied only when zero or above, so a negative count leaves the pattern without
         // a count limit.

@@ -123,7 +123,7 @@ internal class RecurrenceRule : CalendarProperty
                     foreach (RecurrenceDay day in recur.GetFrequency().ByDay)
                         days.Add(day.ToOutlookDay());
 
-                    ((WeeklyRecurrence) outlookRecurrence).SetCalendarDays((OutlookCalendarDay[])days.ToArray(typeof(OutlookCalendarDay)));
+                    ((WeeklyRecurrence) outlookRecurrence).Days = (OutlookCalendarDay[])days.ToArray(typeof(OutlookCalendarDay));
                 }
 
                 break;
@@ -131,23 +131,23 @@ internal class RecurrenceRule : CalendarProperty
                 outlookRecurrence = new RecurrenceDayRule();
 
                 if (recur.GetFrequency().ByMonthDay != null && recur.GetFrequency().ByMonthDay.Count>0)
-                    ((RecurrenceDayRule)outlookRecurrence).StartOffset = (int)recur.GetFrequency().ByMonthDay[0];
+                    ((RecurrenceDayRule)outlookRecurrence).SetStartOffset((int)recur.GetFrequency().ByMonthDay[0]);
 
                 // The whole mask becomes one RecurrenceDay with ordinal 0. The week number comes
                 // from the ordinal of the first BYDAY entry, where -1 means the last week.
                 if (recur.GetFrequency().ByDay != null && !String.IsNullOrEmpty(mask))
                 {
-                    ((RecurrenceDayRule)outlookRecurrence).DayOfWeek = new RecurrenceDay(mask,0).ToOutlookDay();
+                    ((RecurrenceDayRule)outlookRecurrence).SetDay(new RecurrenceDay(mask,0).ToOutlookDay());
 
                     int weekNo = ((RecurrenceDay)recur.GetFrequency().ByDay[0]).GetOrdinal();
 
-                    ((RecurrenceDayRule)outlookRecurrence).WeekOfMonth = weekNo == -1 ? MeetingResponse.Last : (MeetingResponse)weekNo;
+                    ((RecurrenceDayRule)outlookRecurrence).SetWeekStart(weekNo == -1 ? MeetingResponse.Last : (MeetingResponse)weekNo);
                 }
 
                 // This runs after the BYDAY block. When BYSETPOS is present, its first value
                 // replaces the week set from the BYDAY ordinal, and -1 again maps to Last.
                 if (recur.GetFrequency().BySetPosition != null && recur.GetFrequency().BySetPosition.Count>0)
-                    ((RecurrenceDayRule)outlookRecurrence).WeekOfMonth = (int)recur.GetFrequency().BySetPosition[0] == -1 ? MeetingResponse.Last : (MeetingResponse)recur.GetFrequency().BySetPosition[0];
+                    ((RecurrenceDayRule)outlookRecurrence).SetWeekStart((int)recur.GetFrequency().BySetPosition[0] == -1 ? MeetingResponse.Last : (MeetingResponse)recur.GetFrequency().BySetPosition[0]);
                 break;
 	        case "YEARLY":
 	            outlookRecurrence = new YearlyRecurrence();
@@ -156,28 +156,28 @@ internal class RecurrenceRule : CalendarProperty
 	            outlookRecurrence.SetInterval(interval);
 
                 if (recur.GetFrequency().ByMonthDay != null && recur.GetFrequency().ByMonthDay.Count>0)
-                    ((YearlyRecurrence)outlookRecurrence).StartOffset((int)recur.GetFrequency().ByMonthDay[0]);
+                    ((YearlyRecurrence)outlookRecurrence).DayOfMonth = (int)recur.GetFrequency().ByMonthDay[0];
 
                 // The first BYMONTH value is cast straight to the month enum, so that enum must
                 // match the rule's month numbering.
                 if (recur.GetFrequency().ByMonth != null && recur.GetFrequency().ByMonth.Count>0)
-                    ((YearlyRecurrence)outlookRecurrence).Month((PermissionMask)recur.GetFrequency().ByMonth[0]);
+                    ((YearlyRecurrence)outlookRecurrence).Month = (PermissionMask)recur.GetFrequency().ByMonth[0];
 
                 // This follows the same rule as the monthly branch: the mask is the day, and the
                 // first ordinal is the week, with -1 meaning Last.
                 if (recur.GetFrequency().ByDay != null && !String.IsNullOrEmpty(mask))
                 {
-                    ((YearlyRecurrence)outlookRecurrence).DayOfWeek(new RecurrenceDay(mask,0).ToOutlookDay());
+                    ((YearlyRecurrence)outlookRecurrence).Weekday = new RecurrenceDay(mask,0).ToOutlookDay();
 
                     int dayNo = ((RecurrenceDay)recur.GetFrequency().ByDay[0]).GetOrdinal();
 
-                    ((YearlyRecurrence)outlookRecurrence).WeekOfMonth(dayNo == -1 ? MeetingResponse.Last : (MeetingResponse)dayNo);
+                    ((YearlyRecurrence)outlookRecurrence).Occurrence = dayNo == -1 ? MeetingResponse.Last : (MeetingResponse)dayNo;
                 }
 
                 // BYSETPOS, when present, overrides the week taken from BYDAY. This is the same
                 // order as in the monthly branch.
                 if (recur.GetFrequency().BySetPosition != null && recur.GetFrequency().BySetPosition.Count>0)
-                    ((YearlyRecurrence)outlookRecurrence).WeekOfMonth((int)recur.GetFrequency().BySetPosition[0] == -1 ? MeetingResponse.Last : (MeetingResponse)recur.GetFrequency().BySetPosition[0]);
+                    ((YearlyRecurrence)outlookRecurrence).Occurrence = (int)recur.GetFrequency().BySetPosition[0] == -1 ? MeetingResponse.Last : (MeetingResponse)recur.GetFrequency().BySetPosition[0];
 	            break;
             default:
                 throw new FormatException("Unexpected value of Frequency property");
@@ -480,7 +480,7 @@ internal class Attachment2 : CalendarProperty
 	{
 		// When an ENCODING parameter is present, the text is not read as a Uri and the current
 		// value is left as it is.
-		if(this.ParameterByName("ENCODING") != null){
+		if(this.GetParameter("ENCODING") != null){
 			return;
 		}
 

@@ -1,6 +1,9 @@
 using System;
 using RenvoNex.Outlook;
 
+// RecurrenceRuleBase is RecurrenceBase (RecurrenceBase.cs) in another rendering, member for member (To*Rule = Convert*,
+// CreateRule = BuildRule, ToRecurrenceDay = ToByDayValue); RecurrenceBase is compiled, this copy is kept out (RenamedTypes.R2.cs).
+#if RENVONEX_RECURRENCE_COPY
 /// <summary>
 /// Base for recurrence patterns. Interval, end date, count and week start default to 0, MinValue,
 /// -1 and Monday; the static builders read MinValue and -1 as "not set".
@@ -395,6 +398,7 @@ internal abstract class RecurrenceRuleBase
 		return null;
 	}
 }
+#endif
 /// <summary>
 /// Holds the RELATED-TO value as the raw string it was given, with no parsing.
 /// </summary>

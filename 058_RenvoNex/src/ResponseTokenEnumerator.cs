@@ -76,7 +76,7 @@ partial class ResponseTokenEnumerator : System.Collections.Generic.IEnumerator<s
         int index = 0;
         while (count > 0 && MoveNext())
         {
-            words[index++] = __n6b86b273ff34fce19d6b804e();
+            words[index++] = ((System.Collections.Generic.IEnumerator<string>)this).Current;
             count--;
         }
         return index;

@@ -530,7 +530,7 @@ internal class RtfTokenizer
 				{
 					current = buffer[++position];
 				}
-				while (position != end && !CharClassifier.ltn(CharClassifier.GetByteFlags(current)));
+				while (position != end && !CharClassifier.HasBreakFlag(CharClassifier.GetByteFlags(current)));
 			}
 			else
 			{
@@ -538,7 +538,7 @@ internal class RtfTokenizer
 				{
 					current = buffer[++position];
 				}
-				while (!CharClassifier.ltn(CharClassifier.GetByteFlags(current)));
+				while (!CharClassifier.HasBreakFlag(CharClassifier.GetByteFlags(current)));
 			}
 		}
 		else
@@ -558,7 +558,7 @@ internal class RtfTokenizer
 				{
 					break;
 				}
-				if (!CharClassifier.ltn(CharClassifier.GetByteFlags(current)))
+				if (!CharClassifier.HasBreakFlag(CharClassifier.GetByteFlags(current)))
 				{
 					continue;
 				}

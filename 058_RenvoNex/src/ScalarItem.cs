@@ -27,10 +27,10 @@ internal partial class ScalarItem : DataRecord
         this.jqh = value;
     }
 
-    internal override RecurrenceRuleBase BuildRecurrence()
+    internal override RecurrenceRuleBase Build()
     {
-        // The amount is passed as is with no range check. The second argument comes from dcf,
-        // which this class does not define.
-        return new RecurrenceDayRule(this.GetAmount(), dcf());
+        // The amount (the day of the month) is passed as is with no range check; the second
+        // argument is the count the interval record base holds.
+        return new RecurrenceDayRule(this.GetAmount(), GetCount());
     }
 }

@@ -4,4 +4,6 @@
 internal enum SingleMode
 {
     Default = 0,
+    // The name MessageModel's load and save checks give its only value (the one format it reads and writes).
+    Tnef = Default,
 }

@@ -45,11 +45,13 @@ internal partial class StreamChannel : ResourceBase
 
 	private void CreateProcessor(string text, DecoderContext context)
 	{
-		// The marker mode is passed on to the reader so it can treat the text in that mode.
-		BufferedReader reader = new BufferedReader(new CharBuilder(text), false, options == ToggleMode.chu, 64, 8);
+		// The marker mode is passed on to the reader so it can treat the text in that mode. ToggleMode is the header/footer
+		// text format of the named twin HeaderFooterNote (IO/HeaderFooterNote.cs): Value0 = Text, Value1 = Html (the twin
+		// HeaderFooterWriter tests Note == Text and Note == Html at these same steps).
+		BufferedReader reader = new BufferedReader(new CharBuilder(text), false, options == ToggleMode.Value0, 64, 8);
 		SourceNode obj = reader;
 		// Only mode cht puts a tokenizer between the reader and the parser.
-		if (options == ToggleMode.cht)
+		if (options == ToggleMode.Value1)
 		{
 			obj = new Tokenizer(reader, null, false, 4096);
 		}
@@ -65,7 +67,7 @@ internal partial class StreamChannel : ResourceBase
 		}
 		if (Encoder != null)
 		{
-			Encoder.Dispose();
+			((System.IDisposable)Encoder).Dispose();
 			Encoder = null;
 		}
 		if (cko != null)
@@ -86,7 +88,7 @@ internal partial class StreamChannel : ResourceBase
 			{
 				return;
 			}
-			if (options == ToggleMode.chu)
+			if (options == ToggleMode.Value0)
 			{
 				context.__n5feceb66ffc86f38d952786c((ContentType2)(byte)190);
 				context.__n5feceb66ffc86f38d952786c((ContentType2)(byte)132);
@@ -106,7 +108,7 @@ internal partial class StreamChannel : ResourceBase
 				Processor = null;
 			}
 			// Closes the markers in reverse order of opening: 132 first, then 190.
-			if (options == ToggleMode.chu)
+			if (options == ToggleMode.Value0)
 			{
 				context.vgq((ContentType2)(byte)132);
 				context.vgq((ContentType2)(byte)190);
@@ -124,7 +126,7 @@ internal partial class StreamChannel : ResourceBase
 		{
 			return;
 		}
-		if (options == ToggleMode.chu)
+		if (options == ToggleMode.Value0)
 		{
 			context.__n5feceb66ffc86f38d952786c((ContentType2)(byte)190);
 			context.__n5feceb66ffc86f38d952786c((ContentType2)(byte)132);
@@ -137,7 +139,7 @@ internal partial class StreamChannel : ResourceBase
 		else
 		{
 			// Reuses the parser kept from the leading pass and feeds it the trailing text.
-			Processor.fxw(userName, options == ToggleMode.chu);
+			Processor.fxw(userName, options == ToggleMode.Value0);
 		}
 		while (!Processor.__nd4735e3a265e16eee03f5971())
 		{
@@ -145,7 +147,7 @@ internal partial class StreamChannel : ResourceBase
 		Processor.Dispose();
 		Processor = null;
 		isDisposing = true;
-		if (options == ToggleMode.chu)
+		if (options == ToggleMode.Value0)
 		{
 			context.vgq((ContentType2)(byte)132);
 			context.vgq((ContentType2)(byte)190);
@@ -160,15 +162,15 @@ internal partial class StreamChannel : ResourceBase
 			{
 				return;
 			}
-			BufferedReader stream = new BufferedReader(new CharBuilder(host), false, options == ToggleMode.chu, 64, 8);
-			Encoder = new WordMarkupConverter(stream, connectionOptions, null, true, options == ToggleMode.chu, false);
+			BufferedReader stream = new BufferedReader(new CharBuilder(host), false, options == ToggleMode.Value0, 64, 8);
+			Encoder = new WordMarkupConverter(stream, connectionOptions, null, true, options == ToggleMode.Value0, false);
 			while (!Encoder.__nd4735e3a265e16eee03f5971())
 			{
 			}
 			isOpen = true;
 			if (userName == null)
 			{
-				Encoder.Dispose();
+				((System.IDisposable)Encoder).Dispose();
 				Encoder = null;
 			}
 			return;
@@ -184,17 +186,17 @@ internal partial class StreamChannel : ResourceBase
 		// Reuses the converter kept from the leading pass when one exists.
 		if (Encoder != null)
 		{
-			Encoder.viw(userName, options == ToggleMode.chu);
+			Encoder.viw(userName, options == ToggleMode.Value0);
 		}
 		else
 		{
-			BufferedReader stream2 = new BufferedReader(new CharBuilder(userName), false, options == ToggleMode.chu, 64, 8);
-			Encoder = new WordMarkupConverter(stream2, connectionOptions, null, true, options == ToggleMode.chu, false);
+			BufferedReader stream2 = new BufferedReader(new CharBuilder(userName), false, options == ToggleMode.Value0, 64, 8);
+			Encoder = new WordMarkupConverter(stream2, connectionOptions, null, true, options == ToggleMode.Value0, false);
 		}
 		while (!Encoder.__nd4735e3a265e16eee03f5971())
 		{
 		}
-		Encoder.Dispose();
+		((System.IDisposable)Encoder).Dispose();
 		Encoder = null;
 		isDisposing = true;
 	}
@@ -275,13 +277,13 @@ internal partial class StreamChannel : ResourceBase
 			PendingStream = source;
 			if (cko == null)
 			{
-				cko = new BufferedReader(new CharBuilder(host), false, options == ToggleMode.chu, 64, 8);
+				cko = new BufferedReader(new CharBuilder(host), false, options == ToggleMode.Value0, 64, 8);
 			}
 			else
 			{
 				// Reuses the existing reader by loading new text into it instead of building
 				// another.
-				cko.onv(host, options == ToggleMode.chu);
+				cko.onv(host, options == ToggleMode.Value0);
 			}
 			Completed = true;
 			return cko;
@@ -297,11 +299,11 @@ internal partial class StreamChannel : ResourceBase
 		PendingStream = source;
 		if (cko == null)
 		{
-			cko = new BufferedReader(new CharBuilder(userName), false, options == ToggleMode.chu, 64, 8);
+			cko = new BufferedReader(new CharBuilder(userName), false, options == ToggleMode.Value0, 64, 8);
 		}
 		else
 		{
-			cko.onv(userName, options == ToggleMode.chu);
+			cko.onv(userName, options == ToggleMode.Value0);
 		}
 		Completed = false;
 		return cko;

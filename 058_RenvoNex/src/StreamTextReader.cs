@@ -74,7 +74,7 @@ internal class StreamTextReader : TokenReaderBase
 		this.encoding = encoding;
 		if (this.encodingWriter != null)
 		{
-			this.encodingWriter.SetEncoding(ExportFormat.Default, encoding);
+			this.encodingWriter.Write(ExportFormat.Default, encoding);
 		}
 		decoder = this.encoding.GetDecoder();
 		preamble = this.encoding.GetPreamble();
@@ -595,7 +595,7 @@ internal class StreamTextReader : TokenReaderBase
 		preamble = encoding.GetPreamble();
 		if (encodingWriter != null)
 		{
-			encodingWriter.SetEncoding(ExportFormat.Default, newEncoding);
+			encodingWriter.Write(ExportFormat.Default, newEncoding);
 		}
 		endOfData = true;
 		maxCharsPerRead = GetMaxCharCount(minReadSize);

@@ -3,9 +3,9 @@ using System;
 using System.Collections;
 internal class StringListSerializer : PropertySerializer
 {
-	public override void __n5feceb66ffc86f38d952786c(CompoundStorage storage, Stream stream, PropertyItem2 item, EncodingOptions options)
+	public override void Serialize(CompoundStorage storage, Stream stream, PropertyItem2 item, EncodingOptions options)
 	{
-		base.__n5feceb66ffc86f38d952786c(storage, stream, item, options);
+		base.Serialize(storage, stream, item, options);
 		MemoryStream memoryStream = new MemoryStream();
 		// The main stream receives only a four-byte length per entry; each string's bytes go into
 		// its own indexed sub-stream.
@@ -16,7 +16,7 @@ internal class StringListSerializer : PropertySerializer
 		{
 			// The terminator is appended before encoding, so the recorded length includes it, e.g.
 			// "ab" in a one-byte encoding gives 3.
-			byte[] bytes = options.Encoding.GetBytes(value + "\0");
+			byte[] bytes = options.Encoding().GetBytes(value + "\0");
 			memoryStream.Write(BitConverter.GetBytes(bytes.Length), 0, 4);
 			MemoryStream memoryStream2 = new MemoryStream();
 			memoryStream2.Write(bytes, 0, bytes.Length);

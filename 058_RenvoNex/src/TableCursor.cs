@@ -31,7 +31,7 @@ internal struct TableCursor
     {
         if (!IsDetached())
         {
-            return emitter.Slots[index].Kind;
+            return emitter.Slots[index].Op;
         }
         return default(ByteCategory);
     }
@@ -69,32 +69,32 @@ internal struct TableCursor
 
     internal BitPairSet Label()
     {
-        return emitter.Slots[index].Label;
+        return emitter.Slots[index].ValueBuffer;
     }
 
     internal void SetLabel(BitPairSet value)
     {
-        emitter.Slots[index].Label = value;
+        emitter.Slots[index].ValueBuffer = value;
     }
 
     internal BitFlags Value()
     {
-        return emitter.Slots[index].Value;
+        return emitter.Slots[index].LabelSet;
     }
 
     internal void SetValue(BitFlags value)
     {
-        emitter.Slots[index].Value = value;
+        emitter.Slots[index].LabelSet = value;
     }
 
     internal Entry[] Items()
     {
-        return emitter.Slots[index].Children;
+        return emitter.Slots[index].Items;
     }
 
     internal TreeCursor Reference()
     {
-        return new TreeCursor(emitter.Backend, emitter.Slots[index].Node);
+        return new TreeCursor(emitter.Backend, emitter.Slots[index].StateId);
     }
 
     internal void WriteItems(PriorityLevel level, ushort version, OperandValue value)

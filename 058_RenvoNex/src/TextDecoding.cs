@@ -34,7 +34,7 @@ internal static class TextDecoding
             case RetryPolicy3.UuEncode:
                 return new UuDecoder();
             case RetryPolicy3.QEncoding:
-                return new QuotedPrintableDecoder(true);
+                return new QEncodingDecoder();
             default:
                 return null;
         }

@@ -25,7 +25,7 @@ internal partial class TextReaderBuilder : StreamCopier
         return result;
     }
 
-    internal override ParseResult CreateFromStream(System.IO.Stream A_0, BlockStream A_1)
+    internal override ParseResult BeginTransform(System.IO.Stream A_0, BlockStream A_1)
     {
         // Reads from the plain stream A_0 and passes A_1 to the reader as its block stream. The
         // walker then treats A_1 as its stream.
@@ -35,7 +35,7 @@ internal partial class TextReaderBuilder : StreamCopier
         return this.CreateReader(reader, walker);
     }
 
-    internal override ParseResult CreateFromSource(BlockStream A_0, System.IO.Stream A_1)
+    internal override ParseResult BeginTransformSource(BlockStream A_0, System.IO.Stream A_1)
     {
         // Mirror of CreateFromStream: the reader takes the block stream A_0 with the flag set to
         // true, and the walker writes to A_1.
@@ -101,7 +101,7 @@ internal partial class TextReaderBuilder : StreamCopier
         return this;
     }
 
-    internal override void ApplySetting(ExportFormat A_0, object A_1)
+    internal override void OnProgress(ExportFormat A_0, object A_1)
     {
         // Only the Encoding setting is stored here, with a cast that throws InvalidCastException
         // if A_1 is not an Encoding. Every setting, this one included, is still passed on to

@@ -14,7 +14,7 @@ internal class TimeZoneCache
     {
         cache = new Hashtable();
         DateTime utcNow = TimeZoneProvider.GetLocal().ConvertToUtc(DateTime.Now);
-        TimeZoneDefinition3.OffsetInfo info = TimeZoneProvider.GetLocal().GetOffsetInfo(utcNow);
+        TimeZoneData.OffsetInfo info = TimeZoneProvider.GetLocal().GetOffsetInfo(utcNow);
         TimeSpan offset = info.Rule.GetBaseOffset();
         string group = "{0}00";
         if (offset < TimeSpan.Zero)
@@ -56,7 +56,7 @@ internal class TimeZoneCache
 
     public void Add(TimeZoneDefinition2 zone)
     {
-        zones[zone.Key] = zone;
+        zones[zone.Description()] = zone;
     }
 
     public void Clear()
@@ -86,7 +86,7 @@ internal class TimeZoneCache
                             // Stored under the loaded zone's Key, not the requested id, so a later
                             // lookup hits only if the two match. Load failures are swallowed and
                             // return null.
-                            cache[zone.Key] = zone;
+                            cache[zone.Description()] = zone;
                         }
                     }
                     catch (Exception)
@@ -100,7 +100,7 @@ internal class TimeZoneCache
 
     private TimeZoneDefinition2 Load(string id)
     {
-        TimeZoneDefinition3 zone = TimeZoneProvider.FindById(id);
+        TimeZoneData zone = TimeZoneProvider.FindById(id);
         if (zone != null)
         {
             return new TimeZoneDefinition2(zone);

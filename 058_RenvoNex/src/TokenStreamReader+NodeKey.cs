@@ -73,13 +73,15 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 	{
 		CalendarType kind = node.CurrentKind;
 		// Tables and rows are never relocated.
-		if (kind == CalendarType.Table || kind == CalendarType.TableRow)
+		// CalendarType is the container type of the named twin MetaContainerType (IO/Common, same byte values): Table 7 =
+		// Value7, TableRow 13 = Value13, Block 6 = Value6.
+		if (kind == CalendarType.Value7 || kind == CalendarType.Value13)
 		{
 			return;
 		}
 		// When the target is a table, the anchor is its parent, so the node lands beside the
 		// table's container.
-		TreeCursor anchor = (target.CurrentKind == CalendarType.Table) ? target.Parent : target;
+		TreeCursor anchor = (target.CurrentKind == CalendarType.Value7) ? target.Parent : target;
 		TreeCursor parent = anchor.Parent;
 		TreeCursor next = anchor.Successor;
 		node.Remove();
@@ -87,7 +89,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		{
 			parent.AddChild(node);
 		}
-		else if (!next.IsRoot)
+		else if (!next.IsRoot())
 		{
 			next.Detach(node);
 		}
@@ -193,7 +195,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		if (run.IsEndOfInput())
 		{
 			run.Read(charBuffer, 0, charBuffer.Length);
-			lhg(charBuffer, 0, TextNodeReader.GetCharCount(run.RawValue));
+			lhg(charBuffer, 0, TextNodeReader.GetCharCount(run.RawValue()));
 			return;
 		}
 		lhg(run.Buffer, run.Offset, run.Length);
@@ -394,9 +396,9 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					selectorCode = entries[i].kcd();
 					// A value that arrives whole in the first part is converted directly, which
 					// skips the buffer.
-					if (attr.IsSystem && attr.Parts.owd())
+					if (attr.IsSystem() && attr.Parts().owd())
 					{
-						Operand direct = selector.Invoke(attr.Parts.owe(), this);
+						Operand direct = selector.Invoke(attr.Parts().owe(), this);
 						if (!direct.ncn())
 						{
 							lhu().WriteStream(ScanMode.Inherited, selectorCode, direct);
@@ -414,7 +416,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		// Attribute value parts build up across calls until IsSystem marks the last part. The
 		// value is then converted once and the buffer is cleared.
 		valueBuffer.AppendFrom(attr, 4096);
-		if (!attr.IsSystem)
+		if (!attr.IsSystem())
 		{
 			return;
 		}
@@ -435,11 +437,13 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			if (run.IsSmall())
 			{
 				FlagMask mask = run.Payload();
-				if (mask == FlagMask.LineBreak)
+				// Categories by the named twin RunTextType (IO/RunTextType.cs): new line 0x10000000 = Mask6, tab 0x18000000 =
+				// Mask9; a run above the whitespace bound (not IsSmall) that is not text is a no-break space 0x28000000 = Mask5.
+				if (mask == FlagMask.Mask6)
 				{
 					lhd(1);
 				}
-				else if (mask == FlagMask.Tab)
+				else if (mask == FlagMask.Mask9)
 				{
 					lhi(run.ComputeLength());
 				}
@@ -448,7 +452,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					lhh(run.ComputeLength());
 				}
 			}
-			else if (run.Payload == FlagMask.Whitespace)
+			else if (run.Payload() == FlagMask.Mask5)
 			{
 				// Fragments keep whitespace runs as literal text, while full documents collapse
 				// them through lhf.
@@ -483,7 +487,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 				}
 				else if (attr.Payload == ContentType2.Id)
 				{
-					string id = attr.Parts.owb(60);
+					string id = attr.Parts().owb(60);
 					// Id rules are applied twice, first for this element type and then for any
 					// type. The type-qualified key gets the lower level from its higher rank.
 					ApplyRule(new NodeKey(tokenReader.ouw(), null, id));
@@ -491,7 +495,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 				}
 				else if (attr.Payload == ContentType2.Class)
 				{
-					string className = attr.Parts.owb(60);
+					string className = attr.Parts().owb(60);
 					ApplyRule(new NodeKey(tokenReader.ouw(), className, null));
 					ApplyRule(new NodeKey(ContentType2.Any, className, null));
 				}
@@ -521,9 +525,9 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			}
 			cssParser.SetMode(Anchor.Inline);
 		}
-		attr.Parts.owf();
-		attr.Parts.owb(wpp);
-		if (!attr.IsSystem)
+		attr.Parts().owf();
+		attr.Parts().owb(wpp);
+		if (!attr.IsSystem())
 		{
 			return;
 		}
@@ -540,14 +544,14 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 				while (entries.MoveNext())
 				{
 					ItemView entry = entries.Cursor();
-					if (entry.Uid == 0 || LexerTables.TokenInfos[entry.Uid()].nbn() == null)
+					if (entry.Uid() == 0 || LexerTables.TokenInfos[entry.Uid()].nbn() == null)
 					{
 						continue;
 					}
 					Operand value;
-					if (entry.Headers.IsValueNull)
+					if (entry.Headers().IsValueNull())
 					{
-						value = LexerTables.TokenInfos[entry.Uid()].nbn().Invoke(entry.Headers.ValueReader, this);
+						value = LexerTables.TokenInfos[entry.Uid()].nbn().Invoke(entry.Headers().ValueReader(), this);
 					}
 					else
 					{
@@ -592,7 +596,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 				while (tags.MoveNext())
 				{
 					ItemCursor item = tags.GetCursor();
-					if (!item.HasNext)
+					if (!item.HasNext())
 					{
 						continue;
 					}
@@ -600,25 +604,25 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					bool hasKey = false;
 					if (item.HasDetails())
 					{
-						if (item.Kind == 0 || item.Kind == 2)
+						if (item.Kind() == 0 || item.Kind() == 2)
 						{
-							string name = item.Lists.GetTagString(60);
-							if (item.Kind == 0)
+							string name = item.Lists().GetTagString(60);
+							if (item.Kind() == 0)
 							{
-								key = new NodeKey(item.Value, name, null);
+								key = new NodeKey(item.Value(), name, null);
 								hasKey = true;
 								isNormalStyle = isNormalStyle || name.Equals("MsoNormal", StringComparison.OrdinalIgnoreCase);
 							}
 							else
 							{
-								key = new NodeKey(item.Value, null, name);
+								key = new NodeKey(item.Value(), null, name);
 								hasKey = true;
 							}
 						}
 					}
 					else if (item.Value != ContentType2.Any)
 					{
-						key = new NodeKey(item.Value, null, null);
+						key = new NodeKey(item.Value(), null, null);
 						hasKey = true;
 					}
 					if (!hasKey)
@@ -674,22 +678,22 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					while (entries.MoveNext())
 					{
 						ItemView entry = entries.Cursor();
-						if (entry.Uid == 0 || LexerTables.TokenInfos[entry.Uid()].nbn() == null)
+						if (entry.Uid() == 0 || LexerTables.TokenInfos[entry.Uid()].nbn() == null)
 						{
 							continue;
 						}
 						// When any selector in the block names the MsoNormal class, entry 10 is
 						// replaced by a zero Operand written to codes 30 and 31.
-						if (entry.Uid == 10 && isNormalStyle)
+						if (entry.Uid() == 10 && isNormalStyle)
 						{
 							writer.Write(30, new Operand(ImportanceScore.None, 0));
 							writer.Write(31, new Operand(ImportanceScore.None, 0));
 							continue;
 						}
 						Operand value;
-						if (entry.Headers.IsValueNull)
+						if (entry.Headers().IsValueNull())
 						{
-							value = LexerTables.TokenInfos[entry.Uid()].nbn().Invoke(entry.Headers.ValueReader, this);
+							value = LexerTables.TokenInfos[entry.Uid()].nbn().Invoke(entry.Headers().ValueReader(), this);
 						}
 						else
 						{
@@ -734,7 +738,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			{
 				lhh(1);
 			}
-			else if (run.Payload == FlagMask.Whitespace)
+			else if (run.Payload() == FlagMask.Mask5)
 			{
 				if (!isFragment)
 				{
@@ -804,12 +808,12 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		TreeCursor current = lhu().GetSpan();
 		TreeCursor parent = current.Parent;
 		// An element at the root, or directly under it, needs no relocation.
-		if (current.IsRoot || parent.IsRoot)
+		if (current.IsRoot() || parent.IsRoot())
 		{
 			return depth;
 		}
 		// An element opened directly inside a block or table is moved out next to that container.
-		if (parent.CurrentKind == CalendarType.Block || parent.CurrentKind == CalendarType.Table)
+		if (parent.CurrentKind == CalendarType.Value6 || parent.CurrentKind == CalendarType.Value7)
 		{
 			MoveBefore(current, parent);
 			return depth;

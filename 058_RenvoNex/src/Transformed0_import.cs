@@ -639,13 +639,13 @@ internal class FieldUriOrConstant
 internal class ResponseSerializer : DayPatternBase
 {
     /// <summary>
-    /// Returns a WeeklyPattern whose count is copied from dcz() on this instance; each call builds
+    /// Returns a WeeklyPattern whose count is copied from GetCount() on this instance; each call builds
     /// a new pattern object.
     /// </summary>
     internal override RecurrenceBase Build()
     {
         WeeklyPattern pattern = new WeeklyPattern();
-        pattern.SetCount(dcz());
+        pattern.SetCount(GetCount());
         return pattern;
     }
 

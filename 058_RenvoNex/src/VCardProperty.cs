@@ -13,7 +13,9 @@ internal class VCardProperty : ICloneable
 	private string[] values = null;
 	private Encoding charset = null;
 	private RetryPolicy3 transferEncoding = RetryPolicy3.Unknown;
-	private ReadState3 referenceKind = ReadState3.None;
+	// Where the value lies (VALUE=): ReadState3 in the order of its named twin VCardValueLocation (vCard/VCardEnums.cs):
+	// Value0 inline (none given), Value1 URL, Value2 CID, Value3 URI.
+	private ReadState3 referenceKind = ReadState3.Value0;
 
 	public string GetName()
 	{
@@ -144,7 +146,7 @@ internal class VCardProperty : ICloneable
 				}
 				else if (text == "QUOTED-PRINTABLE" || text == "Q")
 				{
-					result.SetTransferEncoding(RetryPolicy3.Quoted_Printable);
+					result.SetTransferEncoding(RetryPolicy3.QuotedPrintable);
 					list.Remove(param);
 				}
 				else if (text == "8BIT")
@@ -167,17 +169,17 @@ internal class VCardProperty : ICloneable
 				string text = param.Substring(param.IndexOf('=') + 1).Trim().ToUpper();
 				if (text == "URL")
 				{
-					result.SetReferenceKind(ReadState3.URL);
+					result.SetReferenceKind(ReadState3.Value1);
 					list.Remove(param);
 				}
 				else if (text == "URI")
 				{
-					result.SetReferenceKind(ReadState3.URI);
+					result.SetReferenceKind(ReadState3.Value3);
 					list.Remove(param);
 				}
 				else if (text == "CID" || text == "CONTENT-ID")
 				{
-					result.SetReferenceKind(ReadState3.CID);
+					result.SetReferenceKind(ReadState3.Value2);
 					list.Remove(param);
 				}
 				break;
@@ -217,16 +219,16 @@ internal class VCardProperty : ICloneable
 		string result = string.Empty;
 		switch (kind)
 		{
-			case ReadState3.None:
+			case ReadState3.Value0:
 				result = "INLINE";
 				break;
-			case ReadState3.URL:
+			case ReadState3.Value1:
 				result = "URL";
 				break;
-			case ReadState3.URI:
+			case ReadState3.Value3:
 				result = "URI";
 				break;
-			case ReadState3.CID:
+			case ReadState3.Value2:
 				result = "CID";
 				break;
 		}
@@ -251,13 +253,13 @@ internal class VCardProperty : ICloneable
 			case RetryPolicy3.EightBit:
 				stringBuilder.Append(";ENCODING=8BIT");
 				break;
-			case RetryPolicy3.Quoted_Printable:
+			case RetryPolicy3.QuotedPrintable:
 				stringBuilder.Append(";ENCODING=QUOTED-PRINTABLE");
 				break;
 		}
 		string text2 = this.ReferenceKindToText(referenceKind);
-		// INLINE, meaning ReadState3.None, is never written because it is the default.
-		if (!string.IsNullOrEmpty(text2) && GetReferenceKind() != ReadState3.None)
+		// INLINE, meaning ReadState3.Value0, is never written because it is the default.
+		if (!string.IsNullOrEmpty(text2) && GetReferenceKind() != ReadState3.Value0)
 			stringBuilder.AppendFormat(";VALUE={0}", text2);
 		// A null charset still reaches this point as UTF8 through GetCharset, so CHARSET=utf-8 is
 		// written.
@@ -390,10 +392,10 @@ internal class VCardProperty : ICloneable
 		// charset.
 		switch (GetTransferEncoding())
 		{
-			case RetryPolicy3.Quoted_Printable:
+			case RetryPolicy3.QuotedPrintable:
 			case RetryPolicy3.Base64:
-			case RetryPolicy3.XUU:
-			case RetryPolicy3.Mac_Binhex40:
+			case RetryPolicy3.UUEncode:
+			case RetryPolicy3.BinHex:
 				array = Encoding.ASCII.GetBytes(GetValue());
 				break;
 			default:
@@ -402,7 +404,7 @@ internal class VCardProperty : ICloneable
 		}
 		MemoryStream stream2 = new MemoryStream(array);
 		MemoryStream memoryStream3 = new MemoryStream();
-		decoder.fqt(stream2, memoryStream3);
+		decoder.Decode(stream2, memoryStream3);
 		return GetCharset().GetString(memoryStream3.ToArray());
 	}
 
@@ -425,18 +427,18 @@ internal class VCardProperty : ICloneable
 		byte[] bytes = GetCharset().GetBytes(text);
 		MemoryStream stream2 = new MemoryStream(bytes);
 		MemoryStream memoryStream = new MemoryStream();
-		encoder.fqt(stream2, memoryStream);
+		encoder.Decode(stream2, memoryStream);
 		switch (this.GetTransferEncoding())
 		{
-			case RetryPolicy3.Quoted_Printable:
+			case RetryPolicy3.QuotedPrintable:
 				value = Encoding.ASCII.GetString(memoryStream.ToArray());
 				// Line breaks not preceded by '=', which marks a soft line break, become "=0D=0A".
 				// This keeps the encoded value on a single property line.
 				value = Regex.Replace(GetValue(), "(?<!=)\r\n", "=0D=0A");
 				return;
 			case RetryPolicy3.Base64:
-			case RetryPolicy3.XUU:
-			case RetryPolicy3.Mac_Binhex40:
+			case RetryPolicy3.UUEncode:
+			case RetryPolicy3.BinHex:
 				value = Encoding.ASCII.GetString(memoryStream.ToArray());
 				return;
 			default:

@@ -31,7 +31,7 @@ internal partial class WeeklyDaysSpecification : DayPatternBase {
     internal override RecurrenceBase Build()
     {
         WeekdayList result = new WeekdayList();
-        result.SetCount(this.dcz());
+        result.SetCount(this.GetCount());
 
         if (!string.IsNullOrEmpty(this.GetDayName()))
         {

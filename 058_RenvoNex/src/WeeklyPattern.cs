@@ -75,7 +75,7 @@ internal partial class WeeklyPattern : RecurrenceBase
     {
         ResponseSerializer result = new ResponseSerializer();
         // A count of -1 becomes 1 in the template; any other count is passed through as is.
-        result.dda((GetCount() == -1) ? 1 : GetCount());
+        result.SetCount((GetCount() == -1) ? 1 : GetCount());
 
         return result;
     }

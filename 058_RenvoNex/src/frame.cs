@@ -521,6 +521,9 @@ internal sealed class TextEncodingSettings {
         set { encoding = value; }
     }
 }
+// UnicodeTextWriter of the left-out SerializerFactory family (StreamStorage/ContentLine2); the compiled one is UnicodeTextWriter.cs
+// (PropertySerializerFactory's, on CompoundStorage/PropertyItem2), so this copy is kept out.
+#if RENVONEX_SERIALIZER_COPY
 internal class UnicodeTextWriter : PropertyWriter {
     public override void Write(StreamStorage storage, System.IO.Stream stream, ContentLine2 line, TextEncodingSettings settings) {
         base.Write(storage, stream, line, settings);
@@ -532,3 +535,4 @@ internal class UnicodeTextWriter : PropertyWriter {
         storage.AddStream(MapiStreamNames.FormatPropertyStreamName(line.Key), content);
     }
 }
+#endif

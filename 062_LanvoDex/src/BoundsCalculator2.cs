@@ -110,43 +110,43 @@ internal class BoundsCalculator2 : DrawingSessionBase
         {
             case GdiWmfRecordType.WmfOffsetWindowOrg:
             {
-                GetRenderContext().Renderer().OffsetWindowOrigin(reader.ReadSizeF());
+                GetRenderContext().Renderer.OffsetWindowOrigin(reader.ReadSizeF());
                 break;
             }
             case GdiWmfRecordType.WmfSetWindowOrg:
             {
                 var pointF = reader.ReadPointF();
-                GetRenderContext().Renderer().SetWindowOrigin(pointF);
+                GetRenderContext().Renderer.SetWindowOrigin(pointF);
                 break;
             }
             case GdiWmfRecordType.WmfScaleWindowExt:
             {
-                GetRenderContext().Renderer().ScaleWindowExtent(reader.ReadMetaRect());
+                GetRenderContext().Renderer.ScaleWindowExtent(reader.ReadMetaRect());
                 break;
             }
             case GdiWmfRecordType.WmfSetWindowExt:
             {
-                GetRenderContext().Renderer().SetWindowExtent(reader.ReadSizeF());
+                GetRenderContext().Renderer.SetWindowExtent(reader.ReadSizeF());
                 break;
             }
             case GdiWmfRecordType.WmfOffsetViewportOrg:
             {
-                GetRenderContext().Renderer().OffsetViewportOrigin(reader.ReadSizeF());
+                GetRenderContext().Renderer.OffsetViewportOrigin(reader.ReadSizeF());
                 break;
             }
             case GdiWmfRecordType.WmfSetViewportOrg:
             {
-                GetRenderContext().Renderer().SetViewportOrigin(reader.ReadPointF());
+                GetRenderContext().Renderer.SetViewportOrigin(reader.ReadPointF());
                 break;
             }
             case GdiWmfRecordType.WmfScaleViewportExt:
             {
-                GetRenderContext().Renderer().ScaleViewportExtent(reader.ReadMetaRect());
+                GetRenderContext().Renderer.ScaleViewportExtent(reader.ReadMetaRect());
                 break;
             }
             case GdiWmfRecordType.WmfSetViewportExt:
             {
-                GetRenderContext().Renderer().SetViewportExtent(reader.ReadSizeF());
+                GetRenderContext().Renderer.SetViewportExtent(reader.ReadSizeF());
                 break;
             }
             case GdiWmfRecordType.WmfLineTo:
@@ -162,7 +162,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
             case GdiWmfRecordType.WmfSetMapMode:
             {
                 var mode = (GdiMapMode)reader.ReadInt16();
-                GetRenderContext().Renderer().SetMapMode(mode);
+                GetRenderContext().Renderer.SetMapMode(mode);
                 break;
             }
             case GdiWmfRecordType.WmfSelectObject:

@@ -44,28 +44,28 @@ class CharacterFormatter
             }
 
             //size
-            chp.Sprms().Add(SprmRecord.CreateFromInt16(LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmCHps, (short)(A_0.Owner() != null ? A_0.Owner().Size() * 2f : A_0.Border().Size() * 2f)));
+            chp.Sprms().Add(SprmRecord.CreateFromInt16(LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmCHps, (short)(A_0.Owner() != null ? A_0.Owner().Size * 2f : A_0.Border().Size() * 2f)));
 
             if (A_0.Owner() != null)
             {
                 //bold / italic
-                if ((A_0.Owner().Style() & System.Drawing.FontStyle.Bold) != 0)
+                if ((A_0.Owner().Style & System.Drawing.FontStyle.Bold) != 0)
                 {
                     chp.Sprms().Add(SprmRecord.CreateFromBytes(LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmCFBold, new byte[] { 0x81 }));
                 }
-                if ((A_0.Owner().Style() & System.Drawing.FontStyle.Italic) != 0)
+                if ((A_0.Owner().Style & System.Drawing.FontStyle.Italic) != 0)
                 {
                     chp.Sprms().Add(SprmRecord.CreateFromBytes(LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmCFItalic, new byte[] { 0x81 }));
                 }
 
                 //strike
-                if ((A_0.Owner().Style() & System.Drawing.FontStyle.Strikeout) != 0)
+                if ((A_0.Owner().Style & System.Drawing.FontStyle.Strikeout) != 0)
                 {
                     chp.Sprms().Add(SprmRecord.CreateFromBytes(LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmCFStrike, new byte[] { 0x81 }));
                 }
 
                 //underline
-                if ((A_0.Owner().Style() & System.Drawing.FontStyle.Underline) != 0)
+                if ((A_0.Owner().Style & System.Drawing.FontStyle.Underline) != 0)
                 {
                     chp.Sprms().Add(SprmRecord.CreateFromBytes(LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmCKul, new byte[] { 0x01 }));
                 }

@@ -44,8 +44,8 @@ internal class CmapSubtable : HorizontalMetric
             segments[segmentIndex].IdDelta = reader.ReadInt16();
             segments[segmentIndex].IdRangeOffset = reader.ReadUInt16();
 
-            start = reader.Position() + segments[segmentIndex].IdRangeOffset;
-            end = reader.Position() + segments[segmentIndex].IdRangeOffset + segments[segmentIndex].StartCode;
+            start = reader.Position + segments[segmentIndex].IdRangeOffset;
+            end = reader.Position + segments[segmentIndex].IdRangeOffset + segments[segmentIndex].StartCode;
             if (minOffset > start)
                 minOffset = start;
 

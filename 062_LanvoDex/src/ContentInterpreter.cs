@@ -156,7 +156,7 @@ internal class ContentInterpreter : ForwardingNode
     this.coordinates = new CoordinateBuffer();
     if (this.font.GetResources().GetEntries().Contains(typeof (RangeMapping)))
       return;
-    this.font.GetResources().GetEntries().Add((Entry2) new RangeMapping(this.font.Glyphs().GetHints().Xs(), this.font.Glyphs().GetHints().Ys(), this.font.Glyphs().GetHints().Offset(), this.font.Glyphs().GetHints().Spacing()));
+    this.font.GetResources().GetEntries().Add((Entry2) new RangeMapping(this.font.Glyphs.GetHints().Xs(), this.font.Glyphs.GetHints().Ys(), this.font.Glyphs.GetHints().Offset(), this.font.Glyphs.GetHints().Spacing()));
   }
 
   public GlyphInfo Context()

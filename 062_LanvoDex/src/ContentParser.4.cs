@@ -58,7 +58,7 @@ internal partial class ContentParser
                 }
                 string s = default(string);
                 PdfArray array = cross.ResolveReference(entry.Value) as PdfArray;
-                int count = array.Count();
+                int count = array.Count;
                 for (int w = 0; w < count; w++)
                 {
                     if (array.ᜂ(w) is PdfNumber)

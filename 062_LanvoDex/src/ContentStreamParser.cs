@@ -3,13 +3,16 @@ using System.Collections.Generic;
 using System.Text;
 using LanvoDex.Actions;
 using LanvoDex.General.Render.PdfElement;
+// The content lexer's token kinds (062 PdfContentLexer, 024 ContentTokenizer: LanvoDex.Exporting.TokenType); the global
+// using of the CSS parser brings in another TokenType.
+using TokenType = LanvoDex.Exporting.TokenType;
 
 internal class ContentStreamParser
 {
 	public ContentStreamParser(byte[] A_0)
 	{
-		this.lexer = new sprᤴ(A_0);
-		this.token = this.lexer.gxc();
+		this.lexer = new PdfContentLexer(A_0);
+		this.token = this.lexer.Text;
 		this.operations = new OperationCollection();
 	}
 
@@ -18,7 +21,7 @@ internal class ContentStreamParser
 		set
 		{
 			this.isActive = value;
-			this.lexer.ᜁ(this.isActive);
+			this.lexer.DecodeStrings = this.isActive;
 		}
 	}
 
@@ -26,13 +29,13 @@ internal class ContentStreamParser
 	{
 		while (true)
 		{
-			char first = this.lexer.gxa();
+			char first = this.lexer.ReadChar();
 			if (first != 'E')
 			{
 				this.operands.Add(first.ToString());
 				continue;
 			}
-			char second = this.lexer.gxa();
+			char second = this.lexer.ReadChar();
 			if (second != 'I')
 			{
 				this.operands.Add(first.ToString());
@@ -44,7 +47,7 @@ internal class ContentStreamParser
 			this.token.Append(second);
 			this.AddOperation();
 			this.operands.Clear();
-			this.lexer.gxa();
+			this.lexer.ReadChar();
 			return;
 		}
 	}
@@ -72,13 +75,13 @@ internal class ContentStreamParser
 		while (true)
 		{
 			previous = first;
-			first = this.lexer.gxa();
+			first = this.lexer.ReadChar();
 			if (first != 'E')
 			{
 				data.Add((byte)first);
 				continue;
 			}
-			char second = this.lexer.gxa();
+			char second = this.lexer.ReadChar();
 			if (second != 'I')
 			{
 				data.Add((byte)first);
@@ -86,13 +89,13 @@ internal class ContentStreamParser
 				continue;
 			}
 			bool candidate;
-			if (this.IsSeparator(this.lexer.ᜍ()) && this.IsSeparator(previous))
+			if (this.IsSeparator(this.lexer.NextChar) && this.IsSeparator(previous))
 			{
 				candidate = true;
 			}
 			else
 			{
-				candidate = this.IsSeparator(this.lexer.ᜍ()) && this.lexer.ᜏ() + 1 >= this.lexer.gwx().Length;
+				candidate = this.IsSeparator(this.lexer.NextChar) && this.lexer.Position + 1 >= this.lexer.Data.Length;
 			}
 			if (!candidate)
 			{
@@ -102,25 +105,25 @@ internal class ContentStreamParser
 			}
 			if (string.IsNullOrEmpty(this.contentText))
 			{
-				this.contentText = Encoding.ASCII.GetString(this.lexer.gwx());
+				this.contentText = Encoding.ASCII.GetString(this.lexer.Data);
 			}
 			lastEndIndex = this.contentText.LastIndexOf(PdfNamedAction.DecryptString("", 3));
-			char current = this.lexer.ᜍ();
+			char current = this.lexer.NextChar;
 			bool accepted = true;
-			int position = this.lexer.ᜏ();
-			this.lexer.gxa();
+			int position = this.lexer.Position;
+			this.lexer.ReadChar();
 			if (position < lastEndIndex)
 			{
 				int checkedTokens = 0;
 				while (checkedTokens < 3)
 				{
 					TokenType type = this.NextToken();
-					if (type == TokenType.Unknown)
+					if (type == TokenType.None)
 					{
 						accepted = false;
 						break;
 					}
-					if (type == TokenType.Operator && Array.IndexOf<string>(ContentStreamParser.operators, this.lexer.gxc().ToString()) < 0)
+					if (type == TokenType.Operator && Array.IndexOf<string>(ContentStreamParser.operators, this.lexer.Text.ToString()) < 0)
 					{
 						accepted = false;
 						break;
@@ -128,9 +131,9 @@ internal class ContentStreamParser
 					checkedTokens++;
 				}
 			}
-			this.lexer.ᜄ(second);
-			this.lexer.ᜅ(current);
-			this.lexer.ᜀ(position);
+			this.lexer.CurrentChar = second;
+			this.lexer.NextChar = current;
+			this.lexer.Position = position;
 			if (!accepted)
 			{
 				data.Add((byte)first);
@@ -140,8 +143,8 @@ internal class ContentStreamParser
 			this.token.Length = 0;
 			this.token.Append(first);
 			this.token.Append(second);
-			this.lexer.gxa();
-			if (spr᩹.ᜀ((int)data[data.Count - 1]))
+			this.lexer.ReadChar();
+			if (ImageUtils.IsWhiteSpace(data[data.Count - 1]))
 			{
 				data.RemoveAt(data.Count - 1);
 			}
@@ -173,7 +176,7 @@ internal class ContentStreamParser
 
 	private TokenType NextToken()
 	{
-		return this.lexer.ᜐ();
+		return this.lexer.NextToken();
 	}
 
 	private void ParseUntil(TokenType A_0)
@@ -381,7 +384,7 @@ internal class ContentStreamParser
 		};
 	}
 
-	private sprᤴ lexer;
+	private PdfContentLexer lexer;
 
 	private string contentText;
 

@@ -91,7 +91,7 @@ internal class DocumentIdGenerator
         MD5Context ctx = new MD5Context();
         MD5Core.MD5Init(ref ctx);
 
-        int n = annots.Count();
+        int n = annots.Count;
         MD5Context annotCtx = new MD5Context();
         MD5Core.MD5Init(ref annotCtx);
         for (int i = 0; i < n; ++i)
@@ -247,7 +247,7 @@ internal class DocumentIdGenerator
                 MD5Context itemsCtx = new MD5Context();
                 MD5Core.MD5Init(ref itemsCtx);
                 PdfArray ary = obj as PdfArray;
-                int size = ary.Count();
+                int size = ary.Count;
                 byte[] sizeB = reverseBytes(BitConverter.GetBytes(size));
                 MD5Core.MD5Update(ref arrayCtx, sizeB, 4);
                 tables.Add(obj);
@@ -503,7 +503,7 @@ internal class DocumentIdGenerator
         if (annots == null)
             return;
 
-        for (int i = 0; i < annots.Count(); i++)
+        for (int i = 0; i < annots.Count; i++)
         {
             Object obj = annots.GetAt(i);
             if (obj is PdfReference)

@@ -73,7 +73,7 @@ class FdfDocument : DataExporterBase
         {
             if (nodeName == PdfNamedAction.DecryptString("", 17))
             {
-                StreamWriter w = new StreamWriter(fze.Content());
+                StreamWriter w = new StreamWriter(fze.Content);
                 zin.ReadToElement(PdfNamedAction.DecryptString("", 17));
                 w.Write(zin.ReadInnerXml());
                 w.Flush();
@@ -82,11 +82,11 @@ class FdfDocument : DataExporterBase
             {
                 base64 = zin.ReadString();
                 byte[] bin = Convert.FromBase64String(base64);
-                fze.Content().Write(bin, 0, bin.Length);
+                fze.Content.Write(bin, 0, bin.Length);
             }
         }
 
-        fze.Content().Position = 0;
+        fze.Content.Position = 0;
         
         // return the created fze
         return fze;
@@ -107,7 +107,7 @@ class FdfDocument : DataExporterBase
 
         foreach (EmbeddedFile2 zeee in Entries())
         {
-            zeee.Content().Position = 0;
+            zeee.Content.Position = 0;
 
             zos.StartElement(PdfNamedAction.DecryptString("", 0));
             zos.WriteAttribute(PdfNamedAction.DecryptString("", 0), zeee.FilePath());
@@ -115,7 +115,7 @@ class FdfDocument : DataExporterBase
 
             if (zeee.Title().EndsWith(PdfNamedAction.DecryptString("", 0)))
             {
-                StreamReader sr = new StreamReader(zeee.Content());
+                StreamReader sr = new StreamReader(zeee.Content);
 
                 data = sr.ReadToEnd();
 
@@ -130,7 +130,7 @@ class FdfDocument : DataExporterBase
             {
                 zos.WriteAttribute(PdfNamedAction.DecryptString("", 0), PdfNamedAction.DecryptString("", 0));
                 zos.StartElement(PdfNamedAction.DecryptString("", 0));
-                zos.WriteStream(zeee.Content());
+                zos.WriteStream(zeee.Content);
                 zos.EndElement();
             }
 

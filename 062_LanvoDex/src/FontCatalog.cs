@@ -25,7 +25,7 @@ internal class FontCatalog
 
     public static Font ResolveFont(ScaledFont A_0, GraphicsState2 A_1)
     {
-        FontStyle style = A_0.Style();
+        FontStyle style = A_0.Style;
         FontFamily family = null;
 
         if (A_0.SyntheticItalic())
@@ -40,16 +40,16 @@ internal class FontCatalog
                 family = A_1.GetFontFamily(A_0);
                 if (family != null)
                 {
-                    return new Font(family, A_0.Size(), GetAvailableStyle(family, style), GraphicsUnit.Point);
+                    return new Font(family, A_0.Size, GetAvailableStyle(family, style), GraphicsUnit.Point);
                 }
             } catch (Exception)
             {
             }
-            return CreateFontWithFallback(A_0.FamilyName(), A_0.Size(), style);
+            return CreateFontWithFallback(A_0.FamilyName(), A_0.Size, style);
         }
         else
         {
-            return CreateFontWithFallback(A_0.FamilyName(), A_0.Size(), style);
+            return CreateFontWithFallback(A_0.FamilyName(), A_0.Size, style);
         }
     }
 
@@ -170,6 +170,6 @@ internal class FontCatalog
 
     private static bool IsInstalled(ScaledFont A_0)
     {
-        return installedFamilies.ContainsKey(A_0.FontProgram().Name());
+        return installedFamilies.ContainsKey(A_0.FontProgram.Name());
     }
 }

@@ -21,7 +21,7 @@ class FontProgramTable : FontTable3
 
     internal override void GetTableData(out byte[] buffer, out uint checkSum, out uint length)
     {
-        if (!IsComplete())
+        if (!IsComplete)
         {
             base.GetTableData(out buffer, out checkSum, out length);
             return;

@@ -212,7 +212,7 @@ internal partial class FontResolver
             pdfArray = pdfDictionary.GetItem("") as PdfArray;
         }
         int num3 = 0;
-        for (int i = 0; i < pdfArray.Count(); i++)
+        for (int i = 0; i < pdfArray.Count; i++)
         {
             string text = string.Empty;
             if (pdfArray.GetItem(i) is PdfNumber)

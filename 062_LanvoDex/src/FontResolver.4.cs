@@ -837,7 +837,7 @@ internal class FontResolver
         }
         int code = 0;
         PdfArray differences = encoding.Get(LanvoDex.Actions.PdfNamedAction.DecryptString("", 8)) as PdfArray;
-        for (int i = 0; i < differences.Count(); i++)
+        for (int i = 0; i < differences.Count; i++)
         {
             string text = string.Empty;
             if (differences.GetItem(i) is PdfNumber)

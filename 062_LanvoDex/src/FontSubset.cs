@@ -283,7 +283,7 @@ internal class FontSubset : FontTable3
 	protected override void ParseContent(BigEndianReader reader)
 	{
 		base.ParseContent(reader);
-		reader.Seek((long)Length());
+		reader.Seek((long)Length);
 
 		m_version = reader.ReadFixed();
 		m_italicAngle = reader.ReadFixed();
@@ -302,7 +302,7 @@ internal class FontSubset : FontTable3
 		if (m_version == 2f)
 		{
 			ushort glyphCount = reader.ReadUInt16();
-			if (glyphCount != Program().MaxProfile().GlyphCount())
+			if (glyphCount != Program.MaxProfile().GlyphCount())
 			{
 				ErrorLog.Write(LanvoDex.Actions.PdfNamedAction.DecryptString("", 1));
 			}
@@ -356,7 +356,7 @@ internal class FontSubset : FontTable3
 
 		if (m_version == 4f)
 		{
-			for (int glyph = 0; glyph < Program().MaxProfile().GlyphCount(); glyph++)
+			for (int glyph = 0; glyph < Program.MaxProfile().GlyphCount(); glyph++)
 			{
 				m_codeToGlyph[glyph] = string.Format(LanvoDex.Actions.PdfNamedAction.DecryptString("", 1), reader.ReadUInt16());
 				m_stringToCode[m_codeToGlyph[glyph]] = glyph;
@@ -369,7 +369,7 @@ internal class FontSubset : FontTable3
 	/// </summary>
 	internal override void GetTableData(out byte[] data, out uint checksum, out uint length)
 	{
-		if (IsComplete())
+		if (IsComplete)
 		{
 			using (MemoryStream stream = new MemoryStream())
 			{

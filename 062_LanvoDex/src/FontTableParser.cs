@@ -144,9 +144,9 @@ internal class FontTableParser : IFontLoader {
     }
 
     private void LoadTable(string name, FontTable3 table, BigEndianReader reader, bool required) {
-        if (table != null && table.Length() < reader.Length()) {
+        if (table != null && table.Length < reader.Length()) {
             try {
-                long position = reader.Position();
+                long position = reader.Position;
                 table.Read2(reader);
                 reader.Seek(position);
             } catch (EndOfStreamException e) {

@@ -65,9 +65,9 @@ internal class GlyphLoader
 		}
 		try
 		{
-			this.reader.BaseStream().Position = (long)glyfTable.Offset + (long)this.inputLocations.GetSamples().Get(glyphIndex);
+			this.reader.BaseStream.Position = (long)glyfTable.Offset + (long)this.inputLocations.GetSamples().Get(glyphIndex);
 			short contourCount = this.reader.ReadInt16();
-			this.reader.BaseStream().Position -= 2L;
+			this.reader.BaseStream.Position -= 2L;
 			if (!(matrix != null))
 			{
 				matrix = new TransformMatrix();
@@ -131,9 +131,9 @@ internal class GlyphLoader
 			{
 				matrix.Translate((float)argument1, (float)argument2);
 			}
-			long position = this.reader.BaseStream().Position;
+			long position = this.reader.BaseStream.Position;
 			this.ReadGlyph(componentIndex, glyfTable, rasterizer, matrix);
-			this.reader.BaseStream().Position = position;
+			this.reader.BaseStream.Position = position;
 		}
 		while ((glyphFlags & GlyphLoader.GlyphFlags.MoreComponents) != (GlyphLoader.GlyphFlags)0);
 		if ((glyphFlags & GlyphLoader.GlyphFlags.WeHaveInstructions) != (GlyphLoader.GlyphFlags)0)
@@ -234,7 +234,7 @@ internal class GlyphLoader
 
 	private void LoadLocations(TableRecord locaTable)
 	{
-		this.reader.BaseStream().Position = (long)((ulong)locaTable.Offset);
+		this.reader.BaseStream.Position = (long)((ulong)locaTable.Offset);
 		this.inputLocations = SampleBuffer.Create(this.reader, locaTable.Length, this.shortOffsets);
 	}
 
@@ -257,14 +257,14 @@ internal class GlyphLoader
 		{
 			this.outputLocations.GetSamples().Add((int)writer.BaseStream().Position);
 			int glyphIndex = (int)inverted.GetValue(i);
-			this.reader.BaseStream().Position = (long)glyfTable.Offset + (long)this.inputLocations.GetSamples().Get(glyphIndex);
+			this.reader.BaseStream.Position = (long)glyfTable.Offset + (long)this.inputLocations.GetSamples().Get(glyphIndex);
 			int length = this.inputLocations.GetSamples().Get(glyphIndex + 1) - this.inputLocations.GetSamples().Get(glyphIndex);
 			if (length > 0)
 			{
 				short contourCount = this.reader.ReadInt16();
 				if (contourCount >= 0)
 				{
-					this.reader.BaseStream().Position -= 2L;
+					this.reader.BaseStream.Position -= 2L;
 					byte[] data = this.reader.ReadByteArray(length);
 					writer.WriteBytes(data, 0, data.Length);
 				}

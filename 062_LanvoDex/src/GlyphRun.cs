@@ -98,7 +98,7 @@ internal class GlyphRun : TextRun, IRenderable
 		if (width != 0)
 			m9.Width = (float)ScaleWidth(width, renderer);
 
-		fnt.Style();
+		_ = fnt.Style;
 
 		_img = new TextElement2(fnt, mo, ms, GetOrigin(renderer), text, m9, (float)settings.ᜀ());
 

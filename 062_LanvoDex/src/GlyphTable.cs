@@ -89,17 +89,17 @@ internal class GlyphTable : sprỷ
 		{
 			return;
 		}
-		Offset = (short)Glyphs[0].Width();
-		base.Flags = (short)Glyphs[0].Width();
-		base.Length = (short)Glyphs[0].Height();
-		base.Extra = (short)Glyphs[0].Height();
+		Offset = (short)Glyphs[0].Width;
+		base.Flags = (short)Glyphs[0].Width;
+		base.Length = (short)Glyphs[0].Height;
+		base.Extra = (short)Glyphs[0].Height;
 		for (int i = 1; i < Glyphs.Length; i++)
 		{
 			ShapeBounds shapeBounds = Glyphs[i];
-			Offset = Math.Min(Offset, (short)shapeBounds.Width());
-			base.Flags = Math.Max(base.Flags, (short)shapeBounds.Width());
-			base.Length = Math.Min(base.Length, (short)shapeBounds.Height());
-			base.Extra = Math.Max(base.Extra, (short)shapeBounds.Height());
+			Offset = Math.Min(Offset, (short)shapeBounds.Width);
+			base.Flags = Math.Max(base.Flags, (short)shapeBounds.Width);
+			base.Length = Math.Min(base.Length, (short)shapeBounds.Height);
+			base.Extra = Math.Max(base.Extra, (short)shapeBounds.Height);
 		}
 	}
 	public override void Write(sprṮ A_0)

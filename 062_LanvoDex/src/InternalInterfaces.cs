@@ -99,7 +99,7 @@ internal interface IObjectSink
 
 internal interface PdfObject
 {
-	void Accept(PdfWriter writer);
+	void Accept(BrilaLioWriter writer);
 
 	PrimitiveStatus GetStatus();
 
@@ -403,7 +403,7 @@ internal interface IColorConverter
 	void Reset();
 }
 
-internal interface IContentRenderer
+internal partial interface IContentRenderer
 {
 	float GetOpacity();
 

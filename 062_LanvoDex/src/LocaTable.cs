@@ -28,13 +28,13 @@ internal class LocaTable : FontTable3 {
     }
     protected override void ParseContent(BigEndianReader data) {
         base.ParseContent(data);
-        if (IsComplete()) {
+        if (IsComplete) {
             offsets = new LocaTable.OffsetList(1);
             return;
         }
-        data.Seek(Length());
-        int numGlyphs = Program().MaxProfile().NumGlyphs();
-        int indexToLocFormat = Program().Head().IndexToLocFormat();
+        data.Seek(Length);
+        int numGlyphs = Program.MaxProfile().NumGlyphs();
+        int indexToLocFormat = Program.Head().IndexToLocFormat();
         offsets = new LocaTable.OffsetList(numGlyphs + 1);
         if (indexToLocFormat != 0) {
             // location table uses 4 byte offsets
@@ -50,13 +50,13 @@ internal class LocaTable : FontTable3 {
         }
     }
     internal override void GetTableData(out byte[] data, out uint checksum, out uint length) {
-        if (!IsComplete()) {
+        if (!IsComplete) {
             base.GetTableData(out data, out checksum, out length);
         }
         MemoryStream stream = new MemoryStream();
         using (BigEndianWriter2 writer = new BigEndianWriter2(stream, true)) {
             for (int i = 0; i < GetOffsets().GetCount(); i++) {
-                switch (Program().Head().IndexToLocFormat()) {
+                switch (Program.Head().IndexToLocFormat()) {
                 case 0:
                     writer.WriteInt16((short)(GetOffsets()[i] / 2u));
                     break;

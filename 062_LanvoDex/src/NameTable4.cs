@@ -314,10 +314,10 @@ internal class NameTable4 : FontTable3
     {
         recordsById = new Hashtable();
         rawData = new byte[(long) Checksum()];
-        long _start_position = A_0.Node().Source().BaseStream().Position;
-        A_0.Node().Source().BaseStream().Position = A_2;
-        A_0.Node().Source().BaseStream().Read(rawData, 0, (int) A_3);
-        A_0.Node().Source().BaseStream().Position = _start_position;
+        long _start_position = A_0.Node.Source().BaseStream().Position;
+        A_0.Node.Source().BaseStream().Position = A_2;
+        A_0.Node.Source().BaseStream().Read(rawData, 0, (int) A_3);
+        A_0.Node.Source().BaseStream().Position = _start_position;
     }
     #endregion
 
@@ -325,10 +325,10 @@ internal class NameTable4 : FontTable3
     internal override void Read2(BigEndianReader A_0)
     {
         rawData = new byte[(long) Checksum()];
-        A_0.Seek((long) Length());
+        A_0.Seek((long) Length);
         A_0.ReadBytes((int) Checksum()).CopyTo(rawData, 0);
 
-        A_0.Seek((long) Length());
+        A_0.Seek((long) Length);
         ushort version = A_0.ReadUInt16();
         ushort count = A_0.ReadUInt16();
         records = new NameRecordSet();
@@ -366,8 +366,8 @@ internal class NameTable4 : FontTable3
                 continue;
             }
 
-            long pos = A_0.Position();
-            A_0.Seek(Length() + storage_offset + offset);
+            long pos = A_0.Position;
+            A_0.Seek(Length + storage_offset + offset);
             record.Value = A_0.ReadEncodedStringTolerant(length, encoding, true);
             AddRecord(record, true);
 
@@ -379,7 +379,7 @@ internal class NameTable4 : FontTable3
 
     internal override void GetTableData(out byte[] data, out uint checksum, out uint length)
     {
-        if (!IsComplete())
+        if (!IsComplete)
         {
             base.GetTableData(out data, out checksum, out length);
             return;

@@ -2,6 +2,9 @@ using System;
 using System.Text;
 using LanvoDex.Actions;
 using LanvoDex.General.Render;
+// PdfElement.TokenType: the content lexer's token kinds, in this build LanvoDex.Exporting.TokenType (024 ContentTokenizer,
+// 062 PdfLexer); the namespace LanvoDex.General.Render.PdfElement holds no TokenType.
+using PdfElement = LanvoDex.Exporting;
 
 internal class PdfContentLexer
 {

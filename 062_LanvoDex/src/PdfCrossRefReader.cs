@@ -317,11 +317,11 @@ internal class PdfCrossRefReader {
             if (c != null) {
                 d = ResolveObject(c) as PdfArray;
                 if (d != null) {
-                    if (((d.Count()) & 1) != 0) {
+                    if (((d.Count) & 1) != 0) {
                         throw new LanvoDex.Exceptions.PdfDocumentException("");
                     }
                     e = 0;
-                    while (e < d.Count()) {
+                    while (e < d.Count) {
                         int f = 0;
                         int g = 0;
                         f = ((d.GetAt(e) as PdfNumber)).GetStatus();
@@ -352,7 +352,7 @@ internal class PdfCrossRefReader {
         long s;
         int a = A_3;
         PdfArray b = ResolveObject(A_0.GetValue("")) as PdfArray;
-        int c = b.Count();
+        int c = b.Count;
         int[] d = new int[c];
         int e = 0;
         while (e < c) {

@@ -31,7 +31,7 @@ internal class PostScriptObject : CharStringReader
 		}
 		if (b <= 250)
 		{
-			if (position + 1 >= source.CurrentLength())
+			if (position + 1 >= source.CurrentLength)
 			{
 				return 0;
 			}
@@ -40,14 +40,14 @@ internal class PostScriptObject : CharStringReader
 		}
 		if (b <= 254)
 		{
-			if (position + 1 >= source.CurrentLength())
+			if (position + 1 >= source.CurrentLength)
 			{
 				return 0;
 			}
 			int num2 = source.GetByte(++position);
 			return -((b - 251) * 256) - num2 - 108;
 		}
-		if (position + 4 >= source.CurrentLength())
+		if (position + 4 >= source.CurrentLength)
 		{
 			return 0;
 		}
@@ -109,7 +109,7 @@ internal class PostScriptObject : CharStringReader
 		default:
 			return PdfNamedAction.DecryptString("", 15);
 		}
-		if (position + 1 >= source.CurrentLength())
+		if (position + 1 >= source.CurrentLength)
 		{
 			return PdfNamedAction.DecryptString("", 15);
 		}

@@ -23,7 +23,7 @@ internal class PrepTable : FontTable3
     /// <inheritdoc />
     internal override void GetTableData(out byte[] A_0, out uint A_1, out uint A_2)
     {
-        if (IsComplete())
+        if (IsComplete)
         {
             using (MemoryStream stream = new MemoryStream())
             {

@@ -224,7 +224,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		int key = 8;
 
 		writer.WriteName(PdfNamedAction.DecryptString("", key));
-		this._certSizeHolderIndex = (int)writer.Position();
+		this._certSizeHolderIndex = (int)writer.Position;
 
 		uint certSize = this._pdfCertificate.GetSignatureLength() * 2u + 2u;
 		int timeStampSize = this._pdfSignature.TimeStampServer == null ? 0 : SIG_SIZE;
@@ -232,7 +232,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		byte[] placeholder = new byte[(long)certSize + timeStampSize];
 		writer.WriteBytes(placeholder);
 
-		this._sigSizeHolderIndex = (int)writer.Position();
+		this._sigSizeHolderIndex = (int)writer.Position;
 		writer.WriteName(PdfNamedAction.DecryptString("", key));
 	}
 
@@ -245,7 +245,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		int key = 0;
 
 		writer.WriteName(PdfNamedAction.DecryptString("", key));
-		this._sigTimeHolderIndex = (int)writer.Position();
+		this._sigTimeHolderIndex = (int)writer.Position;
 
 		for (int i = 0; i < 32; i++)
 		{
@@ -300,7 +300,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		writer.WriteEncoded(new PdfName(PdfNamedAction.DecryptString("", key)));
 		writer.WriteEncoded(new PdfName(PdfNamedAction.DecryptString("", key)));
 
-		int position = (int)writer.Position();
+		int position = (int)writer.Position;
 		this._sigRectHolderIndex = position;
 
 		writer.WriteEncoded(new PdfString(new byte[16]));
@@ -338,7 +338,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		writer.WriteEncoded(new PdfName(PdfNamedAction.DecryptString("", key)));
 		writer.WriteEncoded(new PdfName(PdfNamedAction.DecryptString("", key)));
 
-		position = (int)writer.Position();
+		position = (int)writer.Position;
 		this._sigAtrributesIndex = position;
 
 		writer.WriteEncoded(new PdfString(new byte[16]));
@@ -413,7 +413,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 			args.Widget.WriteEncoded(new PdfString(id));
 		}
 
-		Stream s = writer.Document();
+		Stream s = writer.Document;
 		writer.Seek(0L);
 		s.Read(sigData, 0, sigData.Length);
 		writer.Seek((long)this._sigSizeHolderIndex);
@@ -451,7 +451,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 	{
 		byte[] tmp = System.Text.Encoding.UTF8.GetBytes(data);
 		writer.Seek((long)placeholderIndex);
-		Stream s = writer.Document();
+		Stream s = writer.Document;
 		s.Write(tmp, 0, tmp.Length);
 		int pos = placeholderIndex + data.Length;
 		return pos;

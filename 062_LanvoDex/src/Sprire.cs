@@ -51,15 +51,15 @@ class FontResourceRegistry
 
 	public int EmitEntry(ScaledFont font)
 	{
-		if (IsCached(font.FontProgram().GetFontName()))
+		if (IsCached(font.FontProgram.GetFontName()))
 		{
 			return lastIndex;
 		}
-		int index = PrimaryTable.IndexOfKey(font.FontProgram().GetFontName());
+		int index = PrimaryTable.IndexOfKey(font.FontProgram.GetFontName());
 		if (index == -1)
 		{
 			MemoryStream output = new MemoryStream();
-			Stream source = font.FontProgram().GetFontData().OpenStream();
+			Stream source = font.FontProgram.GetFontData().OpenStream();
 			try
 			{
 				FontSubsetter.FontOutputFile subset = FontSubsetter.BuildSubsetFont(source, (uint)source.Length);
@@ -89,7 +89,7 @@ class FontResourceRegistry
 				}
 			}
 		}
-		lastName = font.FontProgram().GetFontName();
+		lastName = font.FontProgram.GetFontName();
 		lastIndex = index;
 		return index;
 	}

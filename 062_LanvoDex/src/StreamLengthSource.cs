@@ -14,6 +14,6 @@ internal class StreamLengthSource : IEncoding
 	/// <value>The size.</value>
 	public virtual long Length()
 	{
-		return this.source.Glyphs().ᜍ().ᜀ.Length;
+		return this.source.Glyphs.ᜍ().ᜀ.Length;
 	}
 }

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-internal class StyledText
+internal partial class StyledText
 {
 	internal Color ColorValue = Color.Empty;
 

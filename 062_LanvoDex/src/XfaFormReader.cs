@@ -196,8 +196,8 @@ internal class XfaFormReader
 			if (this.xfaObject is PdfArray)
 			{
 				PdfArray array = this.xfaObject as PdfArray;
-				array.Insert(array.Count() - 2, new PdfString("datasets"));
-				array.Insert(array.Count() - 2, new ContentStream());
+				array.Insert(array.Count - 2, new PdfString("datasets"));
+				array.Insert(array.Count - 2, new ContentStream());
 			}
 			current = data;
 		}
@@ -401,9 +401,9 @@ internal class XfaFormReader
 	{
 		if (this.packetNames == null)
 		{
-			this.packetNames = new string[((this.xfaObject as PdfArray).Count() - 4) / 2];
+			this.packetNames = new string[((this.xfaObject as PdfArray).Count - 4) / 2];
 
-			for (int i = 2; i < (this.xfaObject as PdfArray).Count() - 2; i += 2)
+			for (int i = 2; i < (this.xfaObject as PdfArray).Count - 2; i += 2)
 			{
 				this.packetNames[(i - 2) / 2] = ((this.xfaObject as PdfArray).GetItem(i) as PdfString).Text;
 			}

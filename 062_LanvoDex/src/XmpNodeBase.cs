@@ -17,7 +17,7 @@ internal abstract partial class XmpNodeBase : XmpType
 			return;
 		}
 		base.CreateEntity();
-		string str = this.GetArrayElementName();
+		string str = this.ArrayType.ToString();
 		XmlElement elem = base.Xmp.ᜀ("rdf", str, "rdf");
 		base.XmlData.AppendChild(elem);
 	}

@@ -224,7 +224,7 @@ internal class SymbolEncoder
             }
             else
             {
-                reader.BaseStream().Position -= 1L;
+                reader.BaseStream.Position -= 1L;
                 return values.ToArray();
             }
             for (int i = 0; i < count; i++)
@@ -281,7 +281,7 @@ internal abstract class GlyphRecord
     public static GlyphRecord Read(BigEndianReader2 reader)
     {
         short kind = reader.ReadInt16();
-        reader.BaseStream().Position -= 2L;
+        reader.BaseStream.Position -= 2L;
         if (kind < 0)
         {
             return CompositeGlyph.Read(reader);
@@ -349,7 +349,7 @@ internal class TaggedBlock : MappingBlock
     public static TaggedBlock Read(BigEndianReader2 reader, EncodingRecord record)
     {
         int stringKey = 19;
-        reader.BaseStream().Position = record.Offset();
+        reader.BaseStream.Position = record.Offset();
         reader.ReadUInt16();
         reader.ReadUInt16();
         reader.ReadInt32();

@@ -222,8 +222,8 @@ internal class Glyph
 				if (item is MovablePoint)
 				{
 					MovablePoint movablePoint = (MovablePoint)item;
-					double num5 = movablePoint.X();
-					double num6 = movablePoint.Y();
+					double num5 = movablePoint.X;
+					double num6 = movablePoint.Y;
 					if (num5 != int.MinValue && num6 != int.MinValue)
 					{
 						if (num5 < num3)
@@ -248,8 +248,8 @@ internal class Glyph
 				if (item is Vertex)
 				{
 					Vertex vertex = (Vertex)item;
-					double num5 = vertex.X();
-					double num6 = vertex.Y();
+					double num5 = vertex.X;
+					double num6 = vertex.Y;
 					if (num5 != int.MinValue && num6 != int.MinValue)
 					{
 						if (num5 < num3)
@@ -274,8 +274,8 @@ internal class Glyph
 				if (item is AffineMatrix)
 				{
 					AffineMatrix affineMatrix = (AffineMatrix)item;
-					double num5 = affineMatrix.Dx();
-					double num6 = affineMatrix.Dy();
+					double num5 = affineMatrix.Dx;
+					double num6 = affineMatrix.Dy;
 					if (num5 != int.MinValue && num6 != int.MinValue)
 					{
 						if (num5 < num3)
@@ -311,26 +311,26 @@ internal class Glyph
 			if (item is MovablePoint)
 			{
 				MovablePoint movablePoint = (MovablePoint)item;
-				movablePoint.X(movablePoint.X() + A_0);
-				movablePoint.Y(movablePoint.Y() + A_1);
+				movablePoint.X(movablePoint.X + A_0);
+				movablePoint.Y(movablePoint.Y + A_1);
 				continue;
 			}
 			if (item is Vertex)
 			{
 				Vertex vertex = (Vertex)item;
-				vertex.X(vertex.X() + A_0);
-				vertex.Y(vertex.Y() + A_1);
+				vertex.X(vertex.X + A_0);
+				vertex.Y(vertex.Y + A_1);
 				continue;
 			}
 			if (item is AffineMatrix)
 			{
 				AffineMatrix affineMatrix = (AffineMatrix)item;
-				affineMatrix.M11(affineMatrix.M11() + A_0);
-				affineMatrix.M12(affineMatrix.M12() + A_1);
-				affineMatrix.M21(affineMatrix.M21() + A_0);
-				affineMatrix.M22(affineMatrix.M22() + A_1);
-				affineMatrix.Dx(affineMatrix.Dx() + A_0);
-				affineMatrix.Dy(affineMatrix.Dy() + A_1);
+				affineMatrix.M11(affineMatrix.M11 + A_0);
+				affineMatrix.M12(affineMatrix.M12 + A_1);
+				affineMatrix.M21(affineMatrix.M21 + A_0);
+				affineMatrix.M22(affineMatrix.M22 + A_1);
+				affineMatrix.Dx(affineMatrix.Dx + A_0);
+				affineMatrix.Dy(affineMatrix.Dy + A_1);
 				continue;
 			}
 			if (!(item is ControlPoint))
@@ -352,7 +352,7 @@ internal class Glyph
 			if (item is MovablePoint)
 			{
 				MovablePoint movablePoint = (MovablePoint)item;
-				TransformCoordinates(movablePoint.X(), movablePoint.Y(), A_0, out x, out y);
+				TransformCoordinates(movablePoint.X, movablePoint.Y, A_0, out x, out y);
 				movablePoint.X(x);
 				movablePoint.Y(y);
 				continue;
@@ -368,13 +368,13 @@ internal class Glyph
 			if (item is AffineMatrix)
 			{
 				AffineMatrix affineMatrix = (AffineMatrix)item;
-				TransformCoordinates(affineMatrix.M11(), affineMatrix.M12(), A_0, out x, out y);
+				TransformCoordinates(affineMatrix.M11, affineMatrix.M12, A_0, out x, out y);
 				affineMatrix.M11(x);
 				affineMatrix.M12(y);
-				TransformCoordinates(affineMatrix.M21(), affineMatrix.M22(), A_0, out x, out y);
+				TransformCoordinates(affineMatrix.M21, affineMatrix.M22, A_0, out x, out y);
 				affineMatrix.M21(x);
 				affineMatrix.M22(y);
-				TransformCoordinates(affineMatrix.Dx(), affineMatrix.Dy(), A_0, out x, out y);
+				TransformCoordinates(affineMatrix.Dx, affineMatrix.Dy, A_0, out x, out y);
 				affineMatrix.Dx(x);
 				affineMatrix.Dy(y);
 				continue;
@@ -384,7 +384,7 @@ internal class Glyph
 				continue;
 			}
 			Vertex vertex = (Vertex)item;
-			TransformCoordinates(vertex.X(), vertex.Y(), A_0, out x, out y);
+			TransformCoordinates(vertex.X, vertex.Y, A_0, out x, out y);
 			vertex.X(x);
 			vertex.Y(y);
 		}

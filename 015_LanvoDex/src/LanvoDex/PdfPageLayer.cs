@@ -304,7 +304,7 @@ namespace LanvoDex
         {
             if (!recordingEnabled)
             {
-                ContentStreamParser parser = new ContentStreamParser(m_content.Bytes());
+                ContentStreamParser parser = new ContentStreamParser(m_content.Bytes);
                 m_records = parser.ParseOperations();
             }
         }
@@ -321,7 +321,7 @@ namespace LanvoDex
             if (isRecordEvent && !recordingEnabled && !HasRecords())
             {
                 string resText = m_records.ToContentString();
-                m_content.Bytes(Encoding.Default.GetBytes(resText));
+                m_content.Bytes = Encoding.Default.GetBytes(resText);
             }
         }
         #endregion

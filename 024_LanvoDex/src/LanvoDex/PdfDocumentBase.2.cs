@@ -242,7 +242,7 @@ namespace LanvoDex
 		#region Constructor
 		internal PdfDocumentBase()
 		{
-			documentFontCache = new FontCache();
+			documentFontCache = new PdfFontCache();
 			licenseValid = true;
             CheckLicense();
 		}

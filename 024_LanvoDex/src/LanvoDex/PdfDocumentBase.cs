@@ -147,7 +147,7 @@ namespace LanvoDex
         {
             get
             {
-                if (LicenseResolver.IsValid(InternalLicense))
+                if (LicenseResolver.IsLicenseValid(InternalLicense))
                 {
                     return false;
                 }

@@ -9,14 +9,21 @@ namespace WelriTec.Documents
 	/// </summary>
 	public class Borders : WordAttrCollection
 	{
-		private readonly Border m_left;
-		private readonly Border m_top;
-		private readonly Border m_bottom;
-		private readonly Border m_right;
-		private readonly Border m_horizontal;
-		private readonly Border m_vertical;
+		private Border m_left;
+		private Border m_top;
+		private Border m_bottom;
+		private Border m_right;
+		private Border m_horizontal;
+		private Border m_vertical;
 		private readonly Border m_diagonalDown;
 		private readonly Border m_diagonalUp;
+
+		/// <summary>
+		/// Set when the sides are kept in the owner format under keys of its own (a paragraph's top, left, bottom,
+		/// right, between and bar borders); null when they are kept in this object.
+		/// </summary>
+		private readonly FormatBase m_keyOwner;
+		private readonly int[] m_sideKeys;
 
 		public Borders()
 			: this(null, 0)
@@ -36,34 +43,74 @@ namespace WelriTec.Documents
 			m_diagonalUp = new Border(this, 8);
 		}
 
+		/// <summary>
+		/// Borders whose left, top, bottom, right, horizontal and vertical sides are the <see cref="Border" /> values
+		/// <paramref name="owner" /> keeps under <paramref name="sideKeys" /> (in that order), as the readers store
+		/// them. A side not set yet is made on first use and stored in the owner when it is changed.
+		/// </summary>
+		internal Borders(FormatBase owner, int[] sideKeys)
+			: base(owner, 0)
+		{
+			m_keyOwner = owner;
+			m_sideKeys = sideKeys;
+			m_diagonalDown = new Border(this, 7);
+			m_diagonalUp = new Border(this, 8);
+		}
+
+		private Border GetSide(ref Border side, int index)
+		{
+			if (m_keyOwner == null)
+			{
+				return side;
+			}
+			int key = m_sideKeys[index];
+			if (m_keyOwner.HasKey(key))
+			{
+				Border stored = m_keyOwner[key] as Border;
+				if (stored != null)
+				{
+					return stored;
+				}
+			}
+			if (side == null)
+			{
+				side = new Border(m_keyOwner, key);
+				if (m_keyOwner.BaseFormat != null)
+				{
+					side.BaseFormat = m_keyOwner.BaseFormat[key] as Border;
+				}
+			}
+			return side;
+		}
+
 		public Border Left
 		{
-			get { return m_left; }
+			get { return GetSide(ref m_left, 0); }
 		}
 
 		public Border Top
 		{
-			get { return m_top; }
+			get { return GetSide(ref m_top, 1); }
 		}
 
 		public Border Bottom
 		{
-			get { return m_bottom; }
+			get { return GetSide(ref m_bottom, 2); }
 		}
 
 		public Border Right
 		{
-			get { return m_right; }
+			get { return GetSide(ref m_right, 3); }
 		}
 
 		public Border Horizontal
 		{
-			get { return m_horizontal; }
+			get { return GetSide(ref m_horizontal, 4); }
 		}
 
 		public Border Vertical
 		{
-			get { return m_vertical; }
+			get { return GetSide(ref m_vertical, 5); }
 		}
 
 		public Border DiagonalDown
@@ -78,7 +125,7 @@ namespace WelriTec.Documents
 
 		private Border[] Outer
 		{
-			get { return new Border[] { m_left, m_top, m_bottom, m_right }; }
+			get { return new Border[] { Left, Top, Bottom, Right }; }
 		}
 
 		/// <summary>
@@ -106,7 +153,7 @@ namespace WelriTec.Documents
 		{
 			get
 			{
-				foreach (Border border in new Border[] { m_left, m_top, m_bottom, m_right, m_horizontal, m_vertical, m_diagonalDown, m_diagonalUp })
+				foreach (Border border in new Border[] { Left, Top, Bottom, Right, Horizontal, Vertical, m_diagonalDown, m_diagonalUp })
 				{
 					if (!border.IsDefault)
 					{
@@ -119,7 +166,7 @@ namespace WelriTec.Documents
 
 		public BorderStyle BorderType
 		{
-			get { return m_left.BorderType; }
+			get { return Left.BorderType; }
 			set
 			{
 				foreach (Border border in Outer)
@@ -131,7 +178,7 @@ namespace WelriTec.Documents
 
 		public float LineWidth
 		{
-			get { return m_left.LineWidth; }
+			get { return Left.LineWidth; }
 			set
 			{
 				foreach (Border border in Outer)
@@ -143,7 +190,7 @@ namespace WelriTec.Documents
 
 		public Color Color
 		{
-			get { return m_left.Color; }
+			get { return Left.Color; }
 			set
 			{
 				foreach (Border border in Outer)
@@ -159,12 +206,12 @@ namespace WelriTec.Documents
 			Borders target = destination as Borders;
 			if (target != null)
 			{
-				m_left.CopyPropertiesTo(target.m_left);
-				m_top.CopyPropertiesTo(target.m_top);
-				m_bottom.CopyPropertiesTo(target.m_bottom);
-				m_right.CopyPropertiesTo(target.m_right);
-				m_horizontal.CopyPropertiesTo(target.m_horizontal);
-				m_vertical.CopyPropertiesTo(target.m_vertical);
+				Left.CopyPropertiesTo(target.Left);
+				Top.CopyPropertiesTo(target.Top);
+				Bottom.CopyPropertiesTo(target.Bottom);
+				Right.CopyPropertiesTo(target.Right);
+				Horizontal.CopyPropertiesTo(target.Horizontal);
+				Vertical.CopyPropertiesTo(target.Vertical);
 				m_diagonalDown.CopyPropertiesTo(target.m_diagonalDown);
 				m_diagonalUp.CopyPropertiesTo(target.m_diagonalUp);
 			}

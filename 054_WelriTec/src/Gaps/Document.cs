@@ -36,6 +36,16 @@ namespace WelriTec
 
 		private readonly WelriTec.Formatting.ViewSetup m_viewSetup = new WelriTec.Formatting.ViewSetup();
 
+		private readonly System.Collections.ArrayList m_vbaData = new System.Collections.ArrayList();
+
+		private readonly System.Collections.Generic.List<string> m_docEvents = new System.Collections.Generic.List<string>();
+
+		private bool m_isMacroEnabled;
+
+		private FootEndnoteOptions m_footnoteOptions;
+
+		private FootEndnoteOptions m_endnoteOptions;
+
 		public Document()
 			: base(null)
 		{
@@ -238,6 +248,91 @@ namespace WelriTec
 			get { return m_customDocumentProperties; }
 		}
 
+		/// <summary>
+		/// The numbering and placing of the footnotes of the document.
+		/// </summary>
+		public FootEndnoteOptions FootnoteOptions
+		{
+			get
+			{
+				if (m_footnoteOptions == null)
+				{
+					m_footnoteOptions = new FootEndnoteOptions(this, true);
+				}
+				return m_footnoteOptions;
+			}
+		}
+
+		/// <summary>
+		/// The numbering and placing of the endnotes of the document.
+		/// </summary>
+		public FootEndnoteOptions EndnoteOptions
+		{
+			get
+			{
+				if (m_endnoteOptions == null)
+				{
+					m_endnoteOptions = new FootEndnoteOptions(this, false);
+				}
+				return m_endnoteOptions;
+			}
+		}
+
+		/// <summary>
+		/// The VBA project part of a macro-enabled package (vbaProject.bin) as the docx readers load it; null when the
+		/// document has none.
+		/// </summary>
+		internal Stream VbaProject { get; set; }
+
+		/// <summary>
+		/// The entries of the package's VBA data part (the readers' entry objects, written back as they are).
+		/// </summary>
+		internal System.Collections.ArrayList VbaData
+		{
+			get { return m_vbaData; }
+		}
+
+		/// <summary>
+		/// The names of the document events the VBA project handles.
+		/// </summary>
+		internal System.Collections.Generic.List<string> DocEvents
+		{
+			get { return m_docEvents; }
+		}
+
+		/// <summary>
+		/// The digital signature of the VBA project, as read.
+		/// </summary>
+		internal byte[] VbaSignature { get; set; }
+
+		/// <summary>
+		/// True when the document holds a VBA project.
+		/// </summary>
+		public bool IsContainMacro
+		{
+			get { return VbaProject != null; }
+		}
+
+		/// <summary>
+		/// True while the document is being saved in a macro-enabled format (docm, dotm): only then are the macro
+		/// parts written.
+		/// </summary>
+		internal bool IsMacroEnabled
+		{
+			get { return m_isMacroEnabled; }
+		}
+
+		/// <summary>
+		/// Removes the VBA project with its data, event names and signature.
+		/// </summary>
+		public void ClearMacros()
+		{
+			VbaProject = null;
+			VbaSignature = null;
+			m_vbaData.Clear();
+			m_docEvents.Clear();
+		}
+
 		public Section LastSection
 		{
 			get { return Sections.Count > 0 ? Sections[Sections.Count - 1] : null; }
@@ -364,6 +459,8 @@ namespace WelriTec
 				case FileFormat.Dotm:
 				case FileFormat.Dotm2010:
 				case FileFormat.Dotm2013:
+					m_isMacroEnabled = fileFormat == FileFormat.Docm || fileFormat == FileFormat.Docm2010 || fileFormat == FileFormat.Docm2013
+						|| fileFormat == FileFormat.Dotm || fileFormat == FileFormat.Dotm2010 || fileFormat == FileFormat.Dotm2013;
 					new DocxPackageWriter().SaveDocxToStream(stream, this);
 					break;
 				case FileFormat.WordML:

@@ -23,7 +23,19 @@ namespace WelriTec.Formatting
 		internal const int BidiKey = 1560;
 		internal const int LineSpacingKey = 1650;
 
+		// The paragraph borders: the readers keep each side as a Border under its own key.
+		internal const int TopBorderKey = 1350;
+		internal const int LeftBorderKey = 1360;
+		internal const int BottomBorderKey = 1370;
+		internal const int RightBorderKey = 1380;
+		internal const int BetweenBorderKey = 1390;
+		internal const int BarBorderKey = 1400;
+
+		private static readonly int[] BorderKeys = new int[] { LeftBorderKey, TopBorderKey, BottomBorderKey, RightBorderKey, BetweenBorderKey, BarBorderKey };
+
 		private WelriTec.Collections.TabCollection m_tabs;
+
+		private WelriTec.Documents.Borders m_borders;
 
 		public ParagraphFormat()
 		{
@@ -46,6 +58,22 @@ namespace WelriTec.Formatting
 					m_tabs = new WelriTec.Collections.TabCollection(Document, this);
 				}
 				return m_tabs;
+			}
+		}
+
+		/// <summary>
+		/// The borders of the paragraph: Left, Top, Bottom and Right, Horizontal (between paragraphs) and Vertical
+		/// (the bar), kept under the border keys of this format.
+		/// </summary>
+		public WelriTec.Documents.Borders Borders
+		{
+			get
+			{
+				if (m_borders == null)
+				{
+					m_borders = new WelriTec.Documents.Borders(this, BorderKeys);
+				}
+				return m_borders;
 			}
 		}
 
@@ -160,9 +188,31 @@ namespace WelriTec.Formatting
 			return base.GetDefValue(key);
 		}
 
+		/// <summary>
+		/// A border side made by <see cref="Borders" /> is kept under its key once it is changed.
+		/// </summary>
+		protected override void OnChange(FormatBase format, int key)
+		{
+			if (format != this && format is Border && format.ParentFormat == this && System.Array.IndexOf(BorderKeys, key) >= 0)
+			{
+				m_propertiesHash[key] = format;
+			}
+			base.OnChange(format, key);
+		}
+
 		internal override void CopyPropertiesTo(FormatBase destination)
 		{
 			base.CopyPropertiesTo(destination);
+			foreach (int key in BorderKeys)
+			{
+				Border border = HasKey(key) ? this[key] as Border : null;
+				if (border != null)
+				{
+					// A border of its own for the destination (stored under the key by OnChange).
+					destination.m_propertiesHash.Remove(key);
+					border.CopyPropertiesTo(new Border(destination, key));
+				}
+			}
 			ParagraphFormat target = destination as ParagraphFormat;
 			if (target != null && m_tabs != null)
 			{

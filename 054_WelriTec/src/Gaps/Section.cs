@@ -14,6 +14,10 @@ namespace WelriTec
 
 		private ColumnCollection m_columns;
 
+		private FootEndnoteOptions m_footnoteOptions;
+
+		private FootEndnoteOptions m_endnoteOptions;
+
 		public Section(Document doc)
 			: base(doc)
 		{
@@ -41,6 +45,44 @@ namespace WelriTec
 				Body body = new Body(this);
 				ChildObjects.Insert(0, body);
 				return body;
+			}
+		}
+
+		/// <summary>
+		/// The footnote options of the section; what it does not set comes from the document's.
+		/// </summary>
+		public FootEndnoteOptions FootnoteOptions
+		{
+			get
+			{
+				if (m_footnoteOptions == null)
+				{
+					m_footnoteOptions = new FootEndnoteOptions(Document, true);
+					if (Document != null)
+					{
+						m_footnoteOptions.BaseFormat = Document.FootnoteOptions;
+					}
+				}
+				return m_footnoteOptions;
+			}
+		}
+
+		/// <summary>
+		/// The endnote options of the section; what it does not set comes from the document's.
+		/// </summary>
+		public FootEndnoteOptions EndnoteOptions
+		{
+			get
+			{
+				if (m_endnoteOptions == null)
+				{
+					m_endnoteOptions = new FootEndnoteOptions(Document, false);
+					if (Document != null)
+					{
+						m_endnoteOptions.BaseFormat = Document.EndnoteOptions;
+					}
+				}
+				return m_endnoteOptions;
 			}
 		}
 

@@ -9,7 +9,7 @@ namespace RenvoNex
     {
         public abstract ComponentKeyedCollection OpenReader();
 
-        public abstract EntryCollection OpenWriter();
+        public abstract System.Collections.ObjectModel.Collection<EntryReference> OpenWriter();
 
         public abstract ItemCollection4 GetItems();
 

@@ -773,7 +773,7 @@ namespace LanvoDex
 
         internal static PdfDocumentBase MergeWithDocument(PdfDocumentBase dest, LoadedDocument source)
         {
-            return PdfDocumentBase.MergeDocument(dest, source);
+            return PdfDocumentBase.Merge(dest, source);
         }
         /// <summary>
         /// Split document to separate files by a page.

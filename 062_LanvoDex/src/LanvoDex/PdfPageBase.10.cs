@@ -26,13 +26,13 @@ namespace LanvoDex
                 if (page_resource.ContainsKey(currentResourceName))
                 {
                     FontResolver resource_font = pageResources[currentResourceName] as FontResolver;
-                    resource_font.Root();
+                    _ = resource_font.Root;
                     FontResolver font = null;
                     bool IsInternalFont = resource_font.IsValid();
-                    int style_count = resource_font.GlyphMap().Count;
+                    int style_count = resource_font.GlyphMap.Count;
                     if (style_count == 0)
                     {
-                        style_count = resource_font.NameMap().Count;
+                        style_count = resource_font.NameMap.Count;
                     }
 
                     if (IsInternalFont && style_count == 0)
@@ -40,28 +40,28 @@ namespace LanvoDex
                         List<PdfDictionary> deferred_fonts = new List<PdfDictionary>();
                         foreach (var par in layerItems)
                         {
-                            deferred_fonts.Add(par.Root());
+                            deferred_fonts.Add(par.Root);
                         }
 
-                        if (deferred_fonts.Contains(resource_font.Root()))
+                        if (deferred_fonts.Contains(resource_font.Root))
                         {
                             #region searching available deferred font
                             List<FontResolver> candidate_fonts = new List<FontResolver>();
-                            deferred_fonts.Remove(resource_font.Root());
+                            deferred_fonts.Remove(resource_font.Root);
                             foreach (PdfDictionary dffont in deferred_fonts)
                             {
                                 candidate_fonts.Add(new FontResolver((PdfObject)dffont));
                             }
 
-                            string resource_family = resource_font.Title();
-                            string resource_key = GetChildValue(resource_font.Root(), LanvoDex.Actions.PdfNamedAction.DecryptString("", 11));
-                            FontStyle resource_style = resource_font.Style();
+                            string resource_family = resource_font.Title;
+                            string resource_key = GetChildValue(resource_font.Root, LanvoDex.Actions.PdfNamedAction.DecryptString("", 11));
+                            FontStyle resource_style = resource_font.Style;
 
                             List<FontResolver> available_fonts = new List<FontResolver>();
                             foreach (FontResolver available in candidate_fonts)
                             {
                                 bool rsm = available.IsValid();
-                                if (available.Title() == resource_family && rsm)
+                                if (available.Title == resource_family && rsm)
                                 {
                                     available_fonts.Add(available);
                                 }
@@ -70,7 +70,7 @@ namespace LanvoDex
                             List<FontResolver> style_fonts = new List<FontResolver>();
                             foreach (FontResolver temfont in available_fonts)
                             {
-                                if (temfont.Style() == resource_style)
+                                if (temfont.Style == resource_style)
                                 {
                                     style_fonts.Add(temfont);
                                 }
@@ -79,7 +79,7 @@ namespace LanvoDex
                             List<FontResolver> key_fonts = new List<FontResolver>();
                             foreach (FontResolver temfont in available_fonts)
                             {
-                                string temstr = GetChildValue(temfont.Root(), LanvoDex.Actions.PdfNamedAction.DecryptString("", 11));
+                                string temstr = GetChildValue(temfont.Root, LanvoDex.Actions.PdfNamedAction.DecryptString("", 11));
                                 if (temstr == resource_key)
                                 {
                                     key_fonts.Add(temfont);
@@ -89,8 +89,8 @@ namespace LanvoDex
                             List<FontResolver> exact_fonts = new List<FontResolver>();
                             foreach (FontResolver temfont in available_fonts)
                             {
-                                string temstr = GetChildValue(temfont.Root(), LanvoDex.Actions.PdfNamedAction.DecryptString("", 11));
-                                if (temstr == resource_key && temfont.Style() == resource_style)
+                                string temstr = GetChildValue(temfont.Root, LanvoDex.Actions.PdfNamedAction.DecryptString("", 11));
+                                if (temstr == resource_key && temfont.Style == resource_style)
                                 {
                                     exact_fonts.Add(temfont);
                                 }
@@ -119,7 +119,7 @@ namespace LanvoDex
                             if (matched_fonts != null)
                             {
                                 FontResolver first = matched_fonts[0];
-                                if (first.GlyphMap().Count > 0 || first.NameMap().Count > 0)
+                                if (first.GlyphMap.Count > 0 || first.NameMap.Count > 0)
                                 {
                                     font = first;
                                 }
@@ -134,7 +134,7 @@ namespace LanvoDex
                     }
                     else
                     {
-                        complete = resource_font.DecodeWithMaps(complete, font.GlyphMap(), font.NameMap());
+                        complete = resource_font.DecodeWithMaps(complete, font.GlyphMap, font.NameMap);
                     }
                 }
                 return complete;

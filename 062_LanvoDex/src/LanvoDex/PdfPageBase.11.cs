@@ -66,7 +66,7 @@ namespace LanvoDex
             else
             {
                 PdfDictionary xObject = null;
-                sprḅ resources = GetResources();
+                PdfResources resources = GetResources();
                 PdfObject resource = FindResource(resources);
 
                 while (true)
@@ -100,7 +100,7 @@ namespace LanvoDex
 
                     try
                     {
-                        resources = new sprḅ(PdfDocumentWriter2.Dereference(xObject.ᜈ(PdfNamedAction.DecryptString("", keyIndex)) as PdfDictionary) as PdfDictionary);
+                        resources = new PdfResources(PdfDocumentWriter2.Dereference(xObject.ᜈ(PdfNamedAction.DecryptString("", keyIndex)) as PdfDictionary) as PdfDictionary);
                         resource = FindResource(resources);
                     }
                     catch
@@ -168,7 +168,7 @@ namespace LanvoDex
             }
         }
 
-        private PdfObject FindResource(sprḅ resources)
+        private PdfObject FindResource(PdfResources resources)
         {
             PdfObject pr = null;
             foreach (var han in resources.dmh())
@@ -197,7 +197,7 @@ namespace LanvoDex
                 if (content.Contains(token))
                 {
                     int index = content.IndexOf(token);
-                    scanner.Position(index);
+                    scanner.Position = index;
                     string line = scanner.ReadLine();
 
                     parts = line.Split(' ');

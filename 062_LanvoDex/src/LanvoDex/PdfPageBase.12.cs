@@ -205,9 +205,9 @@ namespace LanvoDex
                         PdfReferenceHolder widthsHolder = fontDictionary.GetItem(PdfNamedAction.DecryptString("", 12)) as PdfReferenceHolder;
                         pdfArray = widthsHolder.GetObject() as PdfArray;
                     }
-                    int[] widths = new int[pdfArray.Count()];
+                    int[] widths = new int[pdfArray.Count];
                     int count = 0;
-                    while (count < pdfArray.Count())
+                    while (count < pdfArray.Count)
                     {
                         widths[count] = (pdfArray.GetItem(count) as PdfNumber).GetStatus();
                         count++;

@@ -82,7 +82,7 @@ namespace LanvoDex
                                                 PdfArray cons = Contents;
                                                 PdfArray newCons = new PdfArray();
                                                 bool bRemoved = false;
-                                                for (int j = 0; j < cons.Count(); j++)
+                                                for (int j = 0; j < cons.Count; j++)
                                                 {
                                                     if (bRemoved)
                                                     {
@@ -229,7 +229,7 @@ namespace LanvoDex
             annots = this.PageContent.ResolveObject(Dictionary.GetItem(PdfNamedAction.DecryptString("`0|0i{", 1))) as PdfArray;
             PdfLoadedDocument document = this.Document as PdfLoadedDocument;
 
-            for (int i = 0; i < annots.Count(); i++)
+            for (int i = 0; i < annots.Count; i++)
             {
                 PdfDictionary annot = this.PageContent.ResolveObject(annots.GetItem(i)) as PdfDictionary;
 
@@ -261,7 +261,7 @@ namespace LanvoDex
 
             if (pdfwidget is PdfPopupAnnotationWidget)
             {
-                for (int i = 0; i < annots.Count(); i++)
+                for (int i = 0; i < annots.Count; i++)
                 {
                     PdfObject element = annots.GetItem(i);
 

@@ -77,7 +77,7 @@ namespace LanvoDex
 			{
 				throw new PdfDocumentException(PdfNamedAction.DecryptString("", num));
 			}
-			if (val.Count() < 4)
+			if (val.Count < 4)
 			{
 				throw new PdfDocumentException(PdfNamedAction.DecryptString("", num));
 			}
@@ -104,7 +104,7 @@ namespace LanvoDex
 			{
 				throw new PdfDocumentException(PdfNamedAction.DecryptString("", num));
 			}
-			if (val.Count() < 4)
+			if (val.Count < 4)
 			{
 				throw new PdfDocumentException(PdfNamedAction.DecryptString("", num));
 			}

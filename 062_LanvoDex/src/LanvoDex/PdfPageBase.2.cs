@@ -288,7 +288,7 @@ namespace LanvoDex
             if (doc != null)
             {
                 if (idRelativePoint)
-                    size = doc.PageSettings.GetClientSize();
+                    size = doc.PageSettings.GetContentSize();
                 else
                     size = doc.PageSettings.Size;
                 float left = 0f;
@@ -313,7 +313,7 @@ namespace LanvoDex
             if (includeBorders)
                 result.Size = Document.PageSettings.Size;
             else
-                result.Size = Document.PageSettings.GetClientSize();
+                result.Size = Document.PageSettings.GetContentSize();
             bool flag = true;
             if (Document.Template.VisibilityTemplate())
             {

@@ -110,7 +110,7 @@ namespace LanvoDex
 
 
 
-        public Graphics PageGraphics
+        public System.Drawing.Graphics PageGraphics
         {
             get
             {
@@ -309,20 +309,20 @@ namespace LanvoDex
                 if (A_2 != null && A_2.ContainsKey(currentResourceName))
                 {
                     FontResolver resolver = A_2[currentResourceName] as FontResolver;
-                    TextFormatter = new FontTextRenderer(this, (BrilaLioPrimitive)resolver.Root());
+                    TextFormatter = new PdfFontResource(this, (BrilaLioPrimitive)resolver.Root);
                     if (TextFormatter != null)
                     {
-                        TextFormatter.InitializeFontData();
+                        TextFormatter.LoadFontData();
                     }
                     return;
                 }
                 if (pageResources.ContainsKey(currentResourceName) && this.fontFamily != currentResourceName)
                 {
                     FontResolver resolver = pageResources[currentResourceName] as FontResolver;
-                    TextFormatter = new FontTextRenderer(this, (BrilaLioPrimitive)resolver.Root());
+                    TextFormatter = new PdfFontResource(this, (BrilaLioPrimitive)resolver.Root);
                     if (TextFormatter != null)
                     {
-                        TextFormatter.InitializeFontData();
+                        TextFormatter.LoadFontData();
                     }
                 }
                 return;
@@ -334,7 +334,7 @@ namespace LanvoDex
             float width = 0;
             using (Bitmap bitmap = new Bitmap(1, 1))
             {
-                using (Graphics measureGraphics = Graphics.FromImage(bitmap))
+                using (System.Drawing.Graphics measureGraphics = System.Drawing.Graphics.FromImage(bitmap))
                 {
                     measureGraphics.PageUnit = GraphicsUnit.Point;
                     StringFormat format = new StringFormat(StringFormat.GenericTypographic);

@@ -249,7 +249,7 @@ namespace LanvoDex
             if (searchPatternText == null || string.IsNullOrEmpty(searchPatternText.Trim()))
                 return null;
             if (findResults != null)
-                findResults.Reset();
+                findResults.Clear();
             SearchPattern = searchPatternText;
             ResetLists();
             pageResources = PdfDrawingContext.GetInstance().GetPageResources(this);

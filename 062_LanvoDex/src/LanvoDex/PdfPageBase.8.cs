@@ -38,7 +38,7 @@ namespace LanvoDex
 				string text4 = s.ResolveFontName(str, string.Empty, false);
 				list.Add(text4);
 				text2 += text4;
-				List<float> value2 = s.GetGlyphWidths(str, text4, variable, TextScale / 100f);
+				List<float> value2 = s.MeasureGlyphAdvances(str, text4, variable, TextScale / 100f);
 				dictionary4.Add(num, value2);
 			}
 
@@ -432,7 +432,7 @@ namespace LanvoDex
 				sprἊ formatter = LineFormatters[fontLine];
 				float height = LineDescents[fontLine];
 				Font matchFont = null;
-				if (!formatter.IsReady())
+				if (!formatter.IsReady)
 				{
 					matchFont = formatter.GetFontWithRefresh(height, formatter.IsResolved());
 				}
@@ -440,7 +440,7 @@ namespace LanvoDex
 				{
 					matchFont = formatter.ResolveFont(height);
 				}
-				pdfTextFind.ᜌ = matchFont;
+				pdfTextFind.font = matchFont;
 				float y = LastPoint.Y - height * 0.8f;
 				pdfTextFind.Position = new PointF(x, y);
 				pdfTextFind.Size = new SizeF(width, height);
@@ -457,7 +457,7 @@ namespace LanvoDex
 					}
 				}
 				pdfTextFind.LineText = text2;
-				A_0.ᜁ(pdfTextFind);
+				A_0.Add(pdfTextFind);
 			}
 		}
 	}

@@ -144,7 +144,7 @@ namespace LanvoDex
             {
                 OperationCollection content = null;
                 content = (page[StripToken(pageReference[0])] as PdfResourceElement).ParseObject();
-                PdfDictionaryObject dictionary = (page[StripToken(pageReference[0])] as PdfResourceElement).Dictionary();
+                PdfDictionaryObject dictionary = (page[StripToken(pageReference[0])] as PdfResourceElement).Dictionary;
                 PdfPageResources list = new PdfPageResources();
                 PdfDictionaryObject primitive = new PdfDictionaryObject();
                 if (dictionary.ContainsKey(PdfNamedAction.DecryptString("", 17)))

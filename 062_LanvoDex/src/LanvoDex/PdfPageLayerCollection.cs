@@ -201,7 +201,7 @@ namespace LanvoDex
                 layer.isOCG = false;
                 if (doc.groupCount > 0)
                 {
-                    int count = page.Contents.Count();
+                    int count = page.Contents.Count;
                     page.Contents.RemoveAt(beginPos - 1);
                     ContentStream stream = new ContentStream();
                     byte[] array = System.Text.Encoding.ASCII.GetBytes(PdfNamedAction.DecryptString("", 6));
@@ -214,7 +214,7 @@ namespace LanvoDex
                 doc.orderArray.Insert(doc.orderIndex, holder);
                 doc.orderIndex++;
                 AddProxyStream();
-                beginPos = page.Contents.Count();
+                beginPos = page.Contents.Count;
             }
 
             if (layer.Visible)
@@ -405,7 +405,7 @@ namespace LanvoDex
                         }
 
                         byte b1 = 113, b2 = 10, b3 = 81;
-                        if (list.Count() == 1)
+                        if (list.Count == 1)
                         {
                             byte[] data = stream.ToBytes();
                             if (data[data.Length - 2] == b3 || data[data.Length - 1] == b3)

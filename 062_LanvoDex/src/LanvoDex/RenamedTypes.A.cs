@@ -5,9 +5,9 @@ global using PdfWriter2 = global::BrilaLioWriter;
 // 024's NumericPrimitive is 062's PdfNumber slot for slot (IntValue=GetStatus, Priority(int)=SetIndex, Priority()=GetIndex,
 // FloatValue(float)=AsFloat, IsSaved=IsIndirect, Index=ObjectNumber, FormatFloat, Attach=Accept); the file parser builds PdfNumber.
 global using NumericPrimitive = global::PdfNumber;
-// 062's sprỘ is the PDF file writer the primitives save through (PdfNumber/PdfName/PdfString.Accept, ContentStream.WriteTo:
-// WriteName/WriteBytes/Document), the parameter of PdfObject.Accept(PdfWriter).
-global using sprỘ = global::PdfWriter;
+// 062's sprỘ is the PDF writer interface the primitives save through (PdfNumber/PdfName/PdfString.Accept, ContentStream.WriteTo:
+// WriteName/WriteBytes/Document), the parameter of PdfObject.Accept; the file writer (PdfWriter) and the content writer (PdfContentWriter) both implement it.
+global using sprỘ = global::BrilaLioWriter;
 // 024's OptionalContentMembership is the object reference (number, generation) of 062's IndirectReference: same fields,
 // ctors (long,int)/(string,string), ToString "n g", Equals/GetHashCode; the shared alias ObjectKey names IndirectReference.
 global using OptionalContentMembership = global::IndirectReference;
@@ -47,3 +47,20 @@ global using sprἦ = global::ICompressor;
 // 062's PageContentSink is the cross table: PdfPageBase's field PageContent is set from the ctor's PdfDocumentWriter2 (= PdfCrossTable)
 // crossTable and resolves through ResolveObject; PdfPageWidget(document, PageContentSink crossTable, dict); PageContentSink.Dereference.
 global using PageContentSink = global::PdfCrossTable;
+// 062's PdfResourceElement (PdfPageBase.9 text extraction of a form XObject: ParseObject(), Dictionary) is 062's
+// XObject wrapper PdfResourceObject (ctor (PdfDictionary, name)); 024 ResourceResolver builds it for the XObjects.
+global using PdfResourceElement = global::PdfResourceObject;
+// 062's PdfDrawingContext (PdfPageBase.4/.6/.9: GetInstance(), the page's resources for text extraction) is 024's
+// ResourceResolver (its 062 names in Gaps/A/ResourceResolver.A.cs).
+global using PdfDrawingContext = global::ResourceResolver;
+// 024 ResourceResolver's font entry ResourceValue(PdfObject) is the text-extraction font 062 FontResolver(PdfObject)
+// (062 PdfPageBase.5/.10 read the page's fonts `as FontResolver`; 015's copy PdfFontDecoder, DecodeFontName = DecodeText).
+global using ResourceValue = global::FontResolver;
+// 024's BinaryInput (FontFileReader, HeaderTable, TrueTypeFontParser, GlyphLoader) is the big-endian font reader 062
+// BigEndianReader2: 024 GlyphLoader(BinaryInput, bool) = 062 GlyphLoader(BigEndianReader2, bool), 024 TableRecord.ReadFrom
+// (BinaryInput) = 062 TableRecord.Read(BigEndianReader2); 024 member names in Gaps/A/BinaryInputNames.cs.
+global using BinaryInput = global::BigEndianReader2;
+// 024's LicenseResolver (PdfDocumentBase: GetLicenseType(License) in CheckLicense, the InternalLicense test in WriteWarning)
+// is 062's LicenseValidator (GetLicenseType(License), IsLicenseValid(InternalLicense); 015 holds three more copies). It reads
+// the licence the Spire.License stand-in hands out, which is none: GetLicenseType answers 0 (no licence), the test false.
+global using LicenseResolver = global::LicenseValidator;

@@ -78,3 +78,8 @@ global using spr5265 = global::XmpXmlHelper;
 // LanvoDex.B.props); 062 ContentStreamRenderer tests annotation entries with `is ReferenceHolder` / GetObject().
 // (015 ReferenceHolder.cs, a colour-scheme reference that PdfActionParser builds, is another class, not compiled.)
 global using ReferenceHolder = global::PdfReference;
+// 015 PdfDictionary2 is another copy of the PDF dictionary 015 PdfDictionary (same fields and members in the same
+// order: indexers, Count/EntryCount, ContainsKey2/3, RemoveKey, ResolveEntry = GetValue(crossTable, key, parentKey),
+// WriteEntries = SaveItems, SetEntry/SetEntryFrom = SetProperty, SetBool/SetInt/SetFloat, HasChanges = Changed2,
+// ResetChanged = FreezeChanges); the parser builds PdfDictionary, so `as PdfDictionary2` never held (LanvoDex.B.props).
+global using PdfDictionary2 = global::PdfDictionary;

@@ -37,6 +37,10 @@ global using ComponentList = global::DeclarationList;
 // tokenizer TokenLocation. SourceRef is the copy that holds it.
 global using SourceLocation = global::SourceRef;
 global using TokenLocation = global::SourceRef;
+// The CSS token (raw text, kind, place; decoded value, normalized text; CreateEmpty; same fields and
+// members in the same order): 015 Token (kept) and 015 CssToken. (024's CssTokenPatterns.2 and
+// DeclarationParser.2 also use the name CssToken for the token matcher: aqtb/ForType(TokenType).)
+global using CssToken = global::Token;
 // The sorted row buffer of the element group: 062 ElementCollection2 names it ElementBuffer, its 015
 // twin ContentNode2 ElementCollection3 (same (dimension, ascending) ctor, filled with ItemLocation).
 global using ElementBuffer = global::ElementCollection3;
@@ -90,3 +94,17 @@ global using TextLine = global::TextRunSequence;
 // The element group's sorted buffer of item cursors (same members in the same order): 015
 // ElementCollection3 (kept) and 062 PageElementList.
 global using PageElementList = global::ElementCollection3;
+// The element box (a LayoutElement over a sorted buffer of item cursors; bounds, centre, style
+// and measures cached until the box changes; same members in the same order): 015 ElementBox
+// (kept) and 062 ElementGroup.cs. (The name ElementGroup also stands for the element group
+// ContentNode2 in 024 ElementEnumerator.2/ItemSequence/ShapeGroup and for the image element in
+// 015 LineList; 024 ShapeGroup in LanvoDex.44.8.15.2041.cs is a third compiled copy of the box.)
+global using ElementGroup = global::ElementBox;
+// The region merger of the element group (runs of a flow matched into boxes, conflicts split;
+// same members in the same order): 015 RegionMerger (kept) and 015 RegionLayout.
+global using RegionLayout = global::RegionMerger;
+// The list group: 015 LineList is a fifth copy (Draw/Accept/ApplyToAll/AverageSpacing/ComputeGaps/
+// ComputeDeltas/IndexOfLine/TotalHeight/Alignment = ElementGroup3's Render/Add/SetItems/Reset3/
+// GetGaps/GetSpacings/FindIndex/ComputeRowHeight/GetHorizontalAlignment). (024 LineAccessor's
+// base LineList(ConverterContext) is a document's line list, held by no compiled file.)
+global using LineList = global::ElementGroup3;

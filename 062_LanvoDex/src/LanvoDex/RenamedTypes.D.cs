@@ -11,3 +11,14 @@ global using GdiApi = global::GdiNative;
 global using ClipState3 = global::ColorState;
 // PixelCanvas: the 024 image decoders' name for the RGBA pixel canvas written out as PNG (new PixelCanvas(w, h), SetPixel(x, y, r, g, b, a), GetStream(), Dispose()) that 015 names BitmapCanvas (same constructor and SetPixel overloads, ToMemoryStream, Clear).
 global using PixelCanvas = global::BitmapCanvas;
+// GraphicStringHelper: the 024 page renderer's name (GraphicsRenderer.RenderText: new GraphicStringHelper(text), setters, Draw(g, renderer, flag), GetAdvance()) for the text run 062 names StyledText (PageContentRenderer.DrawGlyph: new StyledText(text), the same settings in the same order, Draw(g, renderer, flag), XPosition); 024's own StyledText is an unrelated layout class.
+global using GraphicStringHelper = global::StyledText;
+// PdfFontResource, PdfTextFormatter, sprἊ: 062 names of the font resource used while content is rendered or its text extracted (PdfPageBase LineFormatters: List<PdfFontResource> = new List<PdfTextFormatter>(); StyledText.Font; PageContentWriter.SetFont) whose compiled copy is 024 TextOperandParser (062's own copy, FontTool.cs (not compiled), has the same constants, fields and members in the same order: FontFile/FontFile2/FontFile3/Flags, fontViewer = FontViewer, LoadState = operatorHandler, IsReady = IsLoaded, Descriptor = FontDescriptor, Widths = GlyphWidths, GetFontWithRefresh = LoadFont, ResolveFont = FindFont, ...).
+global using PdfFontResource = global::TextOperandParser;
+global using PdfTextFormatter = global::TextOperandParser;
+global using sprἊ = global::TextOperandParser;
+// AutomaticField: the canvas's name (PdfCanvas.DrawTemplate: new AutomaticField(field, location, scaleX, scaleY); OnBeginSave: Field().PerformDraw(canvas, Location(), HorizontalScale(), VerticalScale())) for the automatic-field placement 062 names AutomaticFieldPlacement (same constructors and accessors; 024 copy in SvgConverter.cs).
+global using AutomaticField = global::AutomaticFieldPlacement;
+// FontCacheTable, sprỉ: the page renderer's and the font resource's names (GraphicsRenderer.FontCache, ProcessContent(fontCache); TextOperandParser.GetDocumentFontCache(); PdfToImageConverter: sprỉ fontCache = document.DocumentFontCache) for the document's font cache, 024 PdfDocumentBase.DocumentFontCache : PdfFontCache.
+global using FontCacheTable = global::PdfFontCache;
+global using sprỉ = global::PdfFontCache;

@@ -72,9 +72,8 @@ namespace LanvoDex.Annotations
             }
         }
 
-        IEnabledState IProvider2.Content
+        IEnabledState IProvider2.Content()
         {
-            get
             {
                 return dict;
             }

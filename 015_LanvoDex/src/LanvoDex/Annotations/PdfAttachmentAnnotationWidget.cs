@@ -66,7 +66,7 @@ namespace LanvoDex.Annotations
                 if (entry != null)
                 {
                     (entry.GetOrCreateObject() as PdfStream).WriteReferencedObjects();
-                    return (entry.GetOrCreateObject() as PdfStream).Bytes();
+                    return (entry.GetOrCreateObject() as PdfStream).Bytes;
                 }
                 return null;
             }

@@ -13,7 +13,7 @@ namespace LanvoDex.Annotations
     {
         #region Fields
 
-        private PdfResourceResolver m_resolver;
+        private PdfCrossTable m_resolver;
 
         private long[] m_quadpoints;
 
@@ -67,7 +67,7 @@ namespace LanvoDex.Annotations
 
         #region Constructors and Destructors
 
-        internal PdfTextMarkupAnnotationWidget(PdfDictionary dictionary, PdfResourceResolver resolver, RectangleF bounds)
+        internal PdfTextMarkupAnnotationWidget(PdfDictionary dictionary, PdfCrossTable resolver, RectangleF bounds)
             : base(dictionary, resolver)
         {
             m_actualDictionary = dictionary;
@@ -103,7 +103,7 @@ namespace LanvoDex.Annotations
             PdfName type;
             string suntype;
             type = this.Dictionary.GetValue("Subtype") as PdfName;
-            suntype = type.Encoded().ToString();
+            suntype = type.Encoded.ToString();
             return GetTextMarkupType(suntype);
             }
 
@@ -143,7 +143,7 @@ namespace LanvoDex.Annotations
             PdfArray color2 = null;
             if (!Dictionary.ContainsName("C"))
             {
-                color2 = color.CreateComponents(colorSpace);
+                color2 = color.ConvertToColorSpace(colorSpace);
             }
             else
             {

@@ -60,7 +60,7 @@ namespace LanvoDex.Attachments
 						attachment = new PdfAttachment(fileName);
 					else
 					{
-						attachment = new PdfAttachment(fileName, pdfStream.Bytes());
+						attachment = new PdfAttachment(fileName, pdfStream.Bytes);
 						if (pdfDictionary.ContainsName("$(7)"))
 							attachment.Description = (pdfDictionary.GetEntry("$(7)") as PdfString).GetText();
 						SetModificationDate(attachment, pdfStream);
@@ -222,7 +222,7 @@ namespace LanvoDex.Attachments
 				throw new ArgumentNullException("$(13)");
 			if (parameters.ContainsName("$(13)"))
 			{
-				string mimeType = (parameters.GetEntry("$(13)") as PdfName).Encoded();
+				string mimeType = (parameters.GetEntry("$(13)") as PdfName).Encoded;
 				if (mimeType.Contains("$(13)"))
 					mimeType = mimeType.Replace("$(13)", "$(13)");
 				attachment.MimeType = mimeType;
@@ -239,9 +239,8 @@ namespace LanvoDex.Attachments
 			attachment.ModificationDate = dictionary.GetDate(dictionary.GetEntry("$(13)") as PdfString);
 		}
 
-		IEnabledState IProvider2.Content
+		IEnabledState IProvider2.Content()
 		{
-			get
 			{
 				return this.m_emnames;
 			}

@@ -142,7 +142,7 @@ namespace LanvoDex.Widget
         /// <summary>
         /// A dictionary that contains resources(graphics,image.Font,encoding)
         /// </summary>
-        internal override ResourceRegistry Resources
+        internal override PdfResources Resources
         {
             get
             {
@@ -252,7 +252,7 @@ namespace LanvoDex.Widget
                 PdfStream stream = reference.GetOrCreateObject() as PdfStream;
                 stream.WriteReferencedObjects();
                 string xml = "";
-                byte[] b = stream.Bytes();
+                byte[] b = stream.Bytes;
                 for (int i = 0; i < b.Length; i++)
                 {
                     xml += (char)b[i];
@@ -266,7 +266,7 @@ namespace LanvoDex.Widget
                 {
                     resultXmlNode.RemoveAll();
                     resultXmlNode.AppendChild(xmlDoc.CreateTextNode(value));
-                    stream.Bytes(System.Text.Encoding.ASCII.GetBytes(xmlDoc.InnerXml));
+                    stream.Bytes = System.Text.Encoding.ASCII.GetBytes(xmlDoc.InnerXml);
                     flag = true;
                 }
             }
@@ -321,8 +321,8 @@ namespace LanvoDex.Widget
             BuildTreeTransverseTree();
             if (Dictionary.ContainsName("NeedAppearances"))
             {
-                PdfActionState needAppearances = m_crossTable.WriteObject(Dictionary.GetValue("NeedAppearances")) as PdfActionState;
-                base.NeedAppearances = needAppearances.Enabled();
+                PdfBoolean needAppearances = m_crossTable.WriteObject(Dictionary.GetValue("NeedAppearances")) as PdfBoolean;
+                base.NeedAppearances = needAppearances.Value;
                 SetAppearanceDictionary = true;
             }
             else
@@ -337,12 +337,12 @@ namespace LanvoDex.Widget
             if (Dictionary.ContainsName("SigFlags"))
             {
                 PdfNumber flags = m_crossTable.WriteObject(Dictionary.GetValue("SigFlags")) as PdfNumber;
-                base.SignatureFlags = (SignatureFlags)flags.IntValue();
+                base.SignatureFlags = (SignatureFlags)flags.IntValue;
             }
             if (Dictionary.ContainsName("DR"))
             {
                 PdfObjectDictionary resourcesDic = m_crossTable.WriteObject(Dictionary.GetValue("DR")) as PdfObjectDictionary;
-                ResourceRegistry resources = new ResourceRegistry(resourcesDic);
+                PdfResources resources = new PdfResources(resourcesDic);
                 Resources = resources;
                 base.Resources = resources;
             }
@@ -390,7 +390,7 @@ namespace LanvoDex.Widget
             if (resultDict.ContainsName("Subtype"))
             {
                 PdfName subtype = m_crossTable.WriteObject(resultDict.GetValue("Subtype")) as PdfName;
-                if (subtype.Encoded() != "Widget")
+                if (subtype.Encoded != "Widget")
                 {
                     result = true;
                 }
@@ -906,7 +906,7 @@ namespace LanvoDex.Widget
                     continue;
                 }
                 fieldType = PdfFieldWidget.GetFieldValue(widget.Dictionary, widget.CrossTable, "FT", true) as PdfName;
-                typeName = fieldType.Encoded();
+                typeName = fieldType.Encoded;
                 if (typeName != null)
                 {
                     if (typeName == "Tx")
@@ -936,7 +936,7 @@ namespace LanvoDex.Widget
                             nameValue = PdfFieldWidget.GetFieldValue(widget.Dictionary, widget.CrossTable, "V", true) as PdfName;
                             if (PdfName.NotEqual(nameValue, null))
                             {
-                                xfdfDocument.AddEntry(widget.Name, nameValue.Encoded());
+                                xfdfDocument.AddEntry(widget.Name, nameValue.Encoded);
                             }
                             else
                             {
@@ -951,21 +951,21 @@ namespace LanvoDex.Widget
                         nameValue = PdfFieldWidget.GetFieldValue(widget.Dictionary, widget.CrossTable, "V", true) as PdfName;
                         if (PdfName.NotEqual(nameValue, null))
                         {
-                            xfdfDocument.AddEntry(widget.Name, nameValue.Encoded());
+                            xfdfDocument.AddEntry(widget.Name, nameValue.Encoded);
                         }
                         else
                         {
                             fieldDic = widget.GetTrueField(widget.Dictionary, widget.CrossTable);
                             if (PdfName.NotEqual(fieldDic.GetValue("AS") as PdfName, null))
                             {
-                                xfdfDocument.AddEntry(widget.Name, (fieldDic.GetValue("AS") as PdfName).Encoded());
+                                xfdfDocument.AddEntry(widget.Name, (fieldDic.GetValue("AS") as PdfName).Encoded);
                             }
                         }
                     }
                 }
                 i++;
             }
-            xfdfDocument.WriteXfdf(stream);
+            xfdfDocument.Save(stream);
         }
 
         /// <summary>

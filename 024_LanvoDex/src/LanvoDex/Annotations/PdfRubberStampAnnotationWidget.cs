@@ -53,7 +53,7 @@ namespace LanvoDex.Annotations
 			if (this.Dictionary.HasName("Name")) 
 			{
 				PdfName name = this.Dictionary.GetValue("Name") as PdfName;
-				icon = this.ParseIcon(name.EncodedValue().ToString());
+				icon = this.ParseIcon(name.EncodedValue.ToString());
 			}
 			return icon;
 		}

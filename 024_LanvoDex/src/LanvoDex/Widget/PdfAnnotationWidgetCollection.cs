@@ -219,7 +219,7 @@ namespace LanvoDex.Widget
 				}
 				else if (value is PdfName)
 				{
-					text = (value as PdfName).EncodedValue();
+					text = (value as PdfName).EncodedValue;
 				}
 			}
 			switch (type)
@@ -402,7 +402,7 @@ namespace LanvoDex.Widget
 			{
 				return PdfAnnotationWidgetTypes.Null;
 			}
-			string label = literalName.EncodedValue();
+			string label = literalName.EncodedValue;
 			PdfAnnotationWidgetTypes types = PdfAnnotationWidgetTypes.Null;
 			string subtype = label.ToLower();
 			if (subtypeIndexes == null)
@@ -446,7 +446,7 @@ namespace LanvoDex.Widget
 						literalName = posiDictionary.GetValue(PdfNamedAction.DecodeString("", 10)) as PdfName;
 						PdfArray border = dictionary.GetValue(PdfNamedAction.DecodeString("", 10)) as PdfArray;
 						bool isTrue = ValidateStructure(border);
-						if (literalName.EncodedValue() == PdfNamedAction.DecodeString("", 10))
+						if (literalName.EncodedValue == PdfNamedAction.DecodeString("", 10))
 						{
 							if (isTrue)
 							{
@@ -454,7 +454,7 @@ namespace LanvoDex.Widget
 							}
 							return PdfAnnotationWidgetTypes.LinkAnnotation;
 						}
-						if (literalName.EncodedValue() == PdfNamedAction.DecodeString("", 10))
+						if (literalName.EncodedValue == PdfNamedAction.DecodeString("", 10))
 						{
 							return PdfAnnotationWidgetTypes.FileLinkAnnotation;
 						}
@@ -462,7 +462,7 @@ namespace LanvoDex.Widget
 					else
 					{
 						PdfName destination = dictionary.GetValue(PdfNamedAction.DecodeString("", 10)) as PdfName;
-						if (destination.EncodedValue() == PdfNamedAction.DecodeString("", 10))
+						if (destination.EncodedValue == PdfNamedAction.DecodeString("", 10))
 						{
 							return PdfAnnotationWidgetTypes.DocumentLinkAnnotation;
 						}

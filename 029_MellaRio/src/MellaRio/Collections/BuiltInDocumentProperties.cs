@@ -1,3 +1,5 @@
+using MellaRio.Core.Spreadsheet.Collections;
+
 namespace MellaRio.Collections
 {
     /// <summary>

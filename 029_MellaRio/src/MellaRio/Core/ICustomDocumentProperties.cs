@@ -14,6 +14,10 @@ namespace MellaRio.Core
     public interface ICustomDocumentProperties
     {
         MellaRio.Core.Interface.IDocumentProperty this[int index] { get; }
+        MellaRio.Core.Interface.IDocumentProperty this[string name] { get; }
         void Add(string name, bool value);
+        void Add(string name, DateTime value);
+        void Add(string name, int value);
+        void Add(string name, double value);
     }
 }

@@ -90,11 +90,6 @@ internal class EmbeddedMessage2 : PropertyValue, IRangeCursor
         return properties;
     }
 
-    public byte[] __n535fa30d7e25dd8a49f15367()
-    {
-        return Data();
-    }
-
     /// <summary>
     /// The handler for one entry of the object's storage (KeyedSegment loads each child entry through
     /// it), found by entry name as MsgReader and CodePageStore.FindEntry find them.

@@ -378,6 +378,13 @@ internal sealed partial class OutlookMessage2
         return ReadPropertyLong((EncodingCode)(int)code);
     }
 
+    // The same lookup by the named id (AppointmentItem, the contact readers): the other copy's ErrorCode2 names are the
+    // OutlookNamedPropertyId members of the same numbers; here ErrorCode2 is the NID type enum.
+    internal long FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId id)
+    {
+        return ReadPropertyLong((EncodingCode)(int)id);
+    }
+
     public LongKeyDictionary GetRecords()
     {
         return GetEntries();

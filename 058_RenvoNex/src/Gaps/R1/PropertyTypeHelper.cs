@@ -4,6 +4,13 @@
 // values the entry of the length stream (4 bytes per string, 8 per binary value).
 internal static class PropertyTypeHelper
 {
+    // The single-value type of a multi-valued type (the 0x1000 MV flag cleared, as GetPropertySize reads it): CollectionWriter
+    // writes each element of a multi-valued property with it.
+    public static StatusCode2 MaskPropertyType(StatusCode2 type)
+    {
+        return (StatusCode2)((int)type & ~0x1000);
+    }
+
     public static int GetPropertySize(StatusCode2 type)
     {
         switch ((StatusCode2)((int)type & ~0x1000))

@@ -27,4 +27,22 @@ internal partial class PropertyValue
     {
         return TagHighWord();
     }
+
+    // The coded names BlobStore (a pst store/folder's text and blob properties) and the .msg readers (MessageConverter,
+    // MessageWriter2.2) call a value by: its bytes, its text by its own string type (PT_UNICODE as UTF-16, PT_STRING8 as
+    // ASCII, as ToString2 reads strings; BlobStore.WriteText writes them back with the same two encodings), a new byte value.
+    public byte[] __n535fa30d7e25dd8a49f15367()
+    {
+        return Data();
+    }
+
+    public string __n4a44dc15364204a80fe80e90()
+    {
+        return ReadMultiValueText();
+    }
+
+    internal void ayj(byte[] value)
+    {
+        SetDataReference(value);
+    }
 }

@@ -34,3 +34,34 @@ global using VTimeZoneRecord = TimeZoneDefinition;
 // (CalendarDocument = TimeZoneComponent), Id = GetTZId, Default = Instance, GetUtcOffset, SetOffset = UpdateOffset, HasDaylightTime).
 // Free since TimeZoneDefinition2.2.cs (a copy of TimeZoneDefinition) is left out.
 global using TimeZoneDefinition2 = TimeZoneComponent2;
+// The appointment view of a .msg item: OutlookMessage2.CreateMessageImpl, OutlookAppointment (r0.cs) and MeetingRequestConverter
+// name AppointmentItem AppointmentAdapter (the twin OutlookMessage.2.cs creates AppointmentItem(this) at the same message-class
+// checks where OutlookMessage2.3.cs creates AppointmentAdapter(this)).
+global using AppointmentAdapter = AppointmentItem;
+// The item views OutlookMessage2.CreateMessageImpl returns (IMailAddressInfo: DisplayName = message class, Address = subject,
+// Label = body, as TaskItem/OutlookNote/ActivityItem implement it): the twin OutlookMessage.2.cs returns the same items as
+// IAttachmentHost, and AppointmentItem declares that name.
+global using IAttachmentHost = IMailAddressInfo;
+// The appointment's meeting recipients: AppointmentItem names MeetingInvite (ctor(OutlookMessage2): unsendable-recipient blob,
+// PR_RESPONSE_REQUESTED flag, the message's organizer/attendee recipients; WriteAttendees(component) = AttendeeList.WriteTo)
+// AttendeeList; r0.cs reads its response-requested flag (IsReadOnly) as adapter.nqz().wxb()/wxc().
+global using AttendeeList = MeetingInvite;
+// The pending-whitespace state of the plain-text writers: PieceTable (twin of TextNodeReader) names SyncMode PrintState
+// (PendingSpace = Space, PendingLineBreak = LineBreak; Gaps/R1/SyncMode.cs).
+global using PrintState = SyncMode;
+// The character category of a text piece (bits 27-29, mask 0x38000000): PieceTable, TextBufferCursor and FormulaParser
+// name RunTextType TokenFlags (FormulaParser writes Space 0x08000000 / NonSpace 0x30000000; TextBufferCursor's whitespace
+// bound is 0x20000000 = LastWhitespace; TextNodeReader's twin FlagMask has the same values).
+global using TokenFlags = RenvoNex.Implementation.IO.RunTextType;
+// The .msg property serializers of the pst message model (MsgPropertyWriter, PropertySerializerFactory and the serializers
+// in the global namespace) name the RenvoNex-namespace classes without the namespace.
+global using PropertySerializer = RenvoNex.PropertySerializer;
+global using MultiValuePropertySerializer = RenvoNex.MultiValuePropertySerializer;
+// The tokenizer state a text piece table carries (Host / Context): PieceTable names TextNodeReader's Priority2 ParseMode -
+// their producers set it at the same steps (FormulaParser `state.Host = (ParseMode)5` / DocumentWriter2
+// `state.Context = (Priority2)5`; TemplateParser2 Restart/TagStart..Complete/Dissolve/PCData/Tag where its twin Tokenizer
+// sets Priority2.EndOfFile/MarkerStart..End/CloseNested/RemoveNested/Text/Tag).
+global using ParseMode = Priority2;
+// LimitedTextWriter.2's base: the text sink (its twin LimitedTextWriter.cs derives from IRefreshableStore : CharSink =
+// ITextSink; PieceTable/TextNodeReader pass it where an ITextSink is taken). Members in Gaps/R1/LimitedTextWriter.R1.cs.
+global using TextWriterBase = ITextSink;

@@ -2,7 +2,7 @@
 // the iCalendar ROLE parameter (RFC 5545) with the two shared instances it adds, in the form of the other parameters
 // (CalendarUserType: CUTYPE). The twin Recipient names the same class ExchangeEntryKinds (Optional/NonParticipant),
 // MapiRecipient AddressKindSpecial; neither is declared.
-internal class ReplyRole : ParameterBase
+internal partial class ReplyRole : ParameterBase
 {
     public static readonly ReplyRole OptionalParticipant = new ReplyRole("OPT-PARTICIPANT");
 

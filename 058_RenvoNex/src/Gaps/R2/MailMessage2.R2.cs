@@ -1,4 +1,5 @@
 // Members of MailMessage2 that its callers use and no chosen copy declares.
+using System;
 using System.Text;
 
 internal partial class MailMessage2
@@ -32,6 +33,34 @@ internal partial class MailMessage2
 	internal AccessFlags3 BuildOptions()
 	{
 		return AccessFlags3.None;
+	}
+
+	/// <summary>
+	/// The message as written in the MHT format (Write's Mht branch; the other rendering's BuildMhtMessage): a copy,
+	/// with the header block rendered into its HTML body (MailHtmlRenderer) when the options ask for it (Option1 =
+	/// WriteHeaderToMht), without the attachments that are not shown inline unless the options keep them (Option2 =
+	/// WriteOutlineAttachmentsToMht), and with MIME-Version 1.0. This message is left unchanged.
+	/// </summary>
+	internal MailMessage2 CreateEntity(AccessFlags3 options)
+	{
+		MailMessage2 message = Clone();
+		if ((options & AccessFlags3.Option1) == AccessFlags3.Option1)
+		{
+			new MailHtmlRenderer().__n5feceb66ffc86f38d952786c(message);
+		}
+		if ((options & AccessFlags3.Option2) != AccessFlags3.Option2)
+		{
+			// Backwards, so RemoveAt does not shift the indexes still to be visited.
+			for (int i = message.Attachments().Count - 1; i >= 0; i--)
+			{
+				if (!string.Equals(message.Attachments()[i].DispositionType, "inline", StringComparison.OrdinalIgnoreCase))
+				{
+					message.Attachments().RemoveAt(i);
+				}
+			}
+		}
+		message.GetContacts()[HeaderNames.GetName(ErrorCode4.MimeVersion)] = "1.0";
+		return message;
 	}
 
 	// The alternate views (AlternateViews2) under the names the message-building code uses for them.

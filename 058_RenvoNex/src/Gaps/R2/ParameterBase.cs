@@ -1,6 +1,6 @@
 // Written from its callers: the base of the iCalendar (RFC 5545) property parameters (CN, CUTYPE, RSVP, TZID, VALUE, ...):
 // a name and a value its subclass gives as text; ToString writes NAME=value as ParameterList puts it after ';'.
-internal abstract class ParameterBase
+internal abstract partial class ParameterBase
 {
     private string name;
 

@@ -115,11 +115,13 @@ global using ParameterList2 = TimeZoneComponent2;
 // The iCalendar component list: CalendarFile and ZoneDataBuilder (TimeZoneCatalog's twin) name CalendarComponentList
 // ExpandOptions (new(), copy new(list), Add/TryAdd, Count, the components' text in ToString).
 global using ExpandOptions = CalendarComponentList;
-// The web-service recurrence pattern record base under the names of two more renderings: CalendarDayBuilder and
-// WeeklyDaysSpecification derive from DayPatternBase (conversion back to RecurrenceBase: CalendarNode), ScalarItem from
-// DataRecord (conversion back to RecurrenceRuleBase: DataObject); their overrides are lined up on Build / BuildRecurrence.
-global using DayPatternBase = CalendarNode;
-global using DataRecord = DataObject;
+// The web-service recurrence pattern records: RecurrencePattern/IndexedItem (yearly) derive from DataObject, the
+// RecurrenceRuleBase rendering's name of the record base CalendarNode (one abstract conversion back to the recurrence, as
+// CalendarNode.Build; overrides lined up on Build). ScalarItem (absolute monthly) derives from DataRecord, that rendering's
+// name of the interval record base DayPatternBase (Gaps/R2: daily, weekly and monthly records carry an interval, the yearly
+// ones do not, as in the EWS schema).
+global using DataRecord = DayPatternBase;
+global using DataObject = CalendarNode;
 // The VCALENDAR object: MeetingInvitation, OutlookMessage2.5/.9, CalendarEvent and the appointment writer name CalendarFile
 // (properties + component list, (properties, components) constructor, Load(stream), the BEGIN:VCALENDAR text) CalendarObject.
 global using CalendarObject = CalendarFile;
@@ -147,3 +149,36 @@ global using EmailMessage = MailMessage2;
 global using FieldCodec = ValueEscaper;
 // The calendar PRIORITY property: Priority4 (Priority4.cs, left out via props) is Priority in another rendering, member for member.
 global using Priority4 = Priority;
+// The system zone list: TimeZoneComponent2 names TimeZoneProvider (TimeZoneCache, MeetingInvitation) TimeZoneDefaults; the two
+// renderings of the zone wrapper (TimeZoneComponent2 / left-out TimeZoneDefinition2.cs) build their static zone from it.
+global using TimeZoneDefaults = TimeZoneProvider;
+// The Outlook recurrence patterns: the RecurrenceRuleBase rendering (RenvoNex.cs, out under #if; WeekStartCalendar.cs,
+// WeeklyRecurrence.cs, RecurrenceDayRule.cs out via props) is the RecurrenceBase rendering class for class, same fields,
+// constructors and builders (To*Rule = Convert*); YearlyRecurrence is declared in no copy and is CalendarRecurrence
+// (RecurrencePattern/IndexedItem build it as DayOfWeekSetting/ObjectBase build CalendarRecurrence). Its month type
+// PermissionMask is DayPositionCode (the month number, 1 = January).
+global using RecurrenceRuleBase = RecurrenceBase;
+global using WeekStartCalendar = WeeklyPattern;
+global using WeeklyRecurrence = WeekdayList;
+global using RecurrenceDayRule = CalendarRecurrence2;
+global using YearlyRecurrence = CalendarRecurrence;
+global using PermissionMask = DayPositionCode;
+// The month of the web-service recurrence records: RecurrencePattern/IndexedItem name MonthNamesType (YearMonthDate,
+// RelativeRecurrenceDto) MonthName; both convert it to the month number with + 1.
+global using MonthName = RenvoNex.Implementation.Webservice.Reference.MonthNamesType;
+// The content-transfer encoding of a vCard line: ContentLine (as its twin ContentLine.2 names ContentTransferEncoding, same
+// numbers: QuotedPrintable 0, Base64 1, SevenBit 2, EightBit 3, Binary 4, UUEncode 5, BinHex 6, unset -1) names RetryPolicy3
+// ValueEncoding; its coder calls are TextDecoding's, as VCardProperty's.
+global using ValueEncoding = RetryPolicy3;
+// The red-black colour of a compound-file directory entry: DirectoryEntry2 (san.cs) names DirEntryColor (its twin
+// DirectoryEntry, same ReadByte cast) NodeColor.
+global using NodeColor = RenvoNex.Implementation.Parsing.Outlook.Storage.System.DirEntryColor;
+// The calendar-address list of the DELEGATED-FROM / MEMBER parameters: the Essentials.cs rendering (DelegatedFromParameter)
+// names DelegateAddress (NetSpell.cs DelegatedFromProperty: same (string) construction from the unquoted text) MailAddress2.
+global using MailAddress2 = DelegateAddress;
+// The file format of MessageModel: its save side (SaveToFile/SaveToStream) names SingleMode (its load side) DefaultOnly; both
+// accept only Tnef, the enum's one value.
+global using DefaultOnly = SingleMode;
+// The iCalendar TIME value with zone and UTC flag: DateTimeValue.2 names TimeOfDayValue (Essentials.cs; the NetSpell.cs copy
+// DateTimeProperty2 is under #if) DateTimeProperty2.
+global using DateTimeProperty2 = TimeOfDayValue;

@@ -1,5 +1,5 @@
 // Members of ReservedWordTables written from their callers (CommandRunner, HeaderLineWriter, ImapClient2): the line end
-// of an IMAP command (CRLF, as ReservedWordBytes21) and the mailbox commands.
+// of an IMAP command (CRLF, as ReservedWordBytes21) and the three mailbox commands its static constructor creates.
 internal sealed partial class ReservedWordTables
 {
 	internal static byte[] LineEnding
@@ -7,19 +7,24 @@ internal sealed partial class ReservedWordTables
 		get { return ReservedWordBytes21; }
 	}
 
-	// The mailbox commands ImapClient2 names: UNSUBSCRIBE (coe), CREATE (cnq) and SUBSCRIBE (cod).
-	internal static MailboxCommand coe
+	// The instances the static constructor creates, in the order of the other copy's table (ImapCommandBytes: cok CREATE
+	// quoted, cox SUBSCRIBE plain, coy the command used twice, as coe here); ImapClient2 calls them cnq, cod and coe.
+	internal static AuxiliaryHandler1 AuxInstance01;
+	internal static HeaderLineWriter AuxInstance02;
+	internal static AuxiliaryHandler3 AuxInstance03;
+
+	internal static AuxiliaryHandler3 coe
 	{
-		get { return new MailboxCommand(ReservedWordBytes17); }
+		get { return AuxInstance03; }
 	}
 
-	internal static MailboxCommand cnq
+	internal static AuxiliaryHandler1 cnq
 	{
-		get { return new MailboxCommand(ReservedWordBytes04); }
+		get { return AuxInstance01; }
 	}
 
-	internal static MailboxCommand cod
+	internal static HeaderLineWriter cod
 	{
-		get { return new MailboxCommand(ReservedWordBytes18); }
+		get { return AuxInstance02; }
 	}
 }

@@ -26,95 +26,95 @@ namespace RenvoNex.Outlook {
         // Get a globally unique identifier of the appointment.
         public string Id {
             get {
-                return adapter.nri();
+                return adapter.ExtractUid();
             }
         }
 
         // Gets the message class of the appointment.
         public string AppointmentMessageClass {
             get {
-                return adapter.__n5feceb66ffc86f38d952786c();
+                return adapter.GetMessageClass();
             }
         }
 
         // Get or set the free/busy status of the appointment.
         public OutlookBusyStatus BusyStatus {
             get {
-                return adapter.nrg();
+                return adapter.GetBusyStatus();
             }
             set {
-                adapter.nqu(value);
+                adapter.SetBusyStatus(value);
             }
         }
 
         // Get or set the end time of the appointment.
         public DateTime EndTime {
             get {
-                return adapter.nre();
+                return adapter.GetEndTime();
             }
 
             set {
-                adapter.nqt(value);
+                adapter.SetEndTime(value);
             }
         }
 
         // Get or set the start time of the appointment.
         public System.DateTime StartTime {
             get {
-                return adapter.nrd();
+                return adapter.GetStartTime();
             }
 
             set {
-                adapter.nqu(value);
+                adapter.SetStartTime(value);
             }
         }
 
         // Get or set a Boolean that indicates whether the event is an all-day event.
         public bool IsAllDayEvent {
             get {
-                return adapter.nrb();
+                return adapter.GetIsAllDay();
             }
             set {
-                adapter.nqv(value);
+                adapter.SetIsAllDay(value);
             }
         }
 
         // Get or set the client intent of the appointment.
         public OutlookClientIntent ClientIntent {
             get {
-                return adapter.nqw();
+                return adapter.GetClientIntent();
             }
 
             set {
-                adapter.nqu(value);
+                adapter.SetClientIntent(value);
             }
         }
 
         // Get or set a Boolean that is True if a reminder was set for the appointment; otherwise, False.
         public bool IsReminderSet {
             get {
-                return adapter.nqt();
+                return adapter.GetHasAlarm();
             }
 
             set {
-                adapter.nqu(value);
+                adapter.SetHasAlarm(value);
             }
         }
 
         // Get or set the location of the appointment.
         public string Location {
             get {
-                return adapter.nrh();
+                return adapter.GetLocation();
             }
             set {
-                adapter.nqt(value);
+                adapter.SetLocation(value);
             }
         }
 
         // Get the meeting status of the appointment.
         public OutlookMeetingState MeetingStatus {
             get {
-                return adapter.nrk();
+                return adapter.GetMeetingState();
             }
         }
 
@@ -123,41 +123,41 @@ namespace RenvoNex.Outlook {
             get {
                 // Each read asks the adapter again, so a change to the pattern made through the
                 // adapter shows up on the next read.
-                return adapter.nra().jfz();
+                return adapter.GetRecurrence().GetRule();
             }
         }
 
         // Get or set the time zone for the start time of an appointment.
         public OutlookTimeZone StartTimeZone {
             get {
-                return adapter.nqx().ezs();
+                return adapter.GetStartTimeZone().ToOutlookTimeZone();
             }
             set {
                 // Only the time zone record is stored, not the OutlookTimeZone object. A null
                 // value throws NullReferenceException before the adapter is reached.
-                adapter.nqt(value.GetTimeZoneRecord());
+                adapter.SetStartTimeZone(value.GetTimeZoneRecord());
             }
         }
 
         // Get or set the time zone for the end time of an appointment.
         public OutlookTimeZone EndTimeZone {
             get {
-                return adapter.nqy().ezs();
+                return adapter.GetEndTimeZone().ToOutlookTimeZone();
             }
             set {
                 // Only the record is stored, as with StartTimeZone, and a null value throws
                 // NullReferenceException in the same way.
-                adapter.nqu(value.GetTimeZoneRecord());
+                adapter.SetEndTimeZone(value.GetTimeZoneRecord());
             }
         }
 
         // Get or set whether the attendee has proposed a new date and/or time for the meeting.
         public bool AppointmentCounterProposal {
             get {
-                return adapter.nqv();
+                return adapter.GetIsResponse();
             }
             set {
-                adapter.nqt(value);
+                adapter.SetIsResponse(value);
             }
         }
 
@@ -166,10 +166,10 @@ namespace RenvoNex.Outlook {
             get {
                 // This is read from the same object the setter writes to, so a set value is seen
                 // by the next get.
-                return adapter.nqz().wxb();
+                return adapter.GetAttendees().IsReadOnly;
             }
             set {
-                adapter.nqz().wxc(value);
+                adapter.GetAttendees().IsReadOnly = value;
             }
         }
 
@@ -177,13 +177,13 @@ namespace RenvoNex.Outlook {
         public void SaveAsiCalender(string fileName) {
             // The file name goes straight to the adapter, so path checks and overwrite behaviour
             // are decided there.
-            adapter.nqu(fileName);
+            adapter.SaveToFile(fileName);
         }
 
         // Saves the appointment in iCalendar format to a stream.
         public void SaveAsiCalender(Stream stream) {
             // The stream is passed on as given. This method neither rewinds nor closes it.
-            adapter.nqu(stream);
+            adapter.SaveToStream(stream);
         }
     }
 

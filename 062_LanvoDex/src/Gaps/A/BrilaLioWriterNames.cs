@@ -52,4 +52,10 @@ internal static class BrilaLioWriterNames
     {
         return writer.Document;
     }
+
+    // 024's name of WriteName(string) (024 PdfNullValue.Attach writes its text through it).
+    internal static void WriteString(this BrilaLioWriter writer, string value)
+    {
+        writer.WriteName(value);
+    }
 }

@@ -19,4 +19,21 @@ internal partial class PdfDictionary
     {
         return IsLocal;
     }
+
+    // The key names 062 PdfPageBase.2 reads a page dictionary by (Contents, Rotate): the names of the keys themselves,
+    // as the constant names say (held by no folder).
+    internal static class DictionaryProperties
+    {
+        internal const string Contents = "Contents";
+        internal const string Rotate = "Rotate";
+    }
+
+    // The typed setters and the string getter 062 ContentStreamParser builds an inline image's dictionary with (ᜀ(key, int),
+    // ᜀ(key, float), ᜂ(key, text), ᜉ(key), ᜀ(key, values)); 024's copy of the parser (ContentStreamParser.2) names them
+    // SetInteger/SetReal/SetText/GetString, this copy SetNumber/SetNumber/SetString/GetDictionary/SetArray.
+    internal void ᜀ(string key, int value) { SetNumber(key, value); }
+    internal void ᜀ(string key, float value) { SetNumber(key, value); }
+    internal void ᜂ(string key, string value) { SetString(key, value); }
+    internal PdfString ᜉ(string key) { return GetDictionary(key); }
+    internal void ᜀ(string key, BrilaLioPrimitive[] values) { SetArray(key, values); }
 }

@@ -147,5 +147,30 @@ namespace LanvoDex
             documentInformation = new PdfDocumentInformation(Catalog);
             CrossTable.EnsureNewTrailer().SetProperty("Info", new PdfReference(documentInformation));
         }
+
+        /// <summary>
+        /// Draws the evaluation notice on a page rendered to an image (RenderPageImage/RenderPageImageAtDpi:
+        /// over the page bounds; RenderPageImageScaled: at the given text size) while WriteWarning holds, as
+        /// the page renderers draw it (024 DocumentContext.DrawNotice, PageImage.DrawWatermark): the hidden
+        /// text in red at the top left, in the identity transform.
+        /// </summary>
+        internal void DrawEvaluationWarning(System.Drawing.Graphics g, System.Drawing.RectangleF bounds)
+        {
+            DrawEvaluationWarning(g, 10f);
+        }
+
+        internal void DrawEvaluationWarning(System.Drawing.Graphics g, float size)
+        {
+            if (!WriteWarning)
+            {
+                return;
+            }
+            int key = 13;
+            g.Transform = new System.Drawing.Drawing2D.Matrix();
+            using (System.Drawing.Font font = new System.Drawing.Font(LanvoDex.Actions.PdfNamedAction.DecodeString("", key), size))
+            {
+                g.DrawString(LanvoDex.Actions.PdfNamedAction.DecodeString("", key), font, System.Drawing.Brushes.Red, new System.Drawing.PointF(10f, 0f));
+            }
+        }
     }
 }

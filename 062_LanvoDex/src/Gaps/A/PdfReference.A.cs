@@ -75,7 +75,7 @@ internal partial class PdfReference
     }
 
     // The primitive interface of the holder, by 024's names of its state (Status, IsMarked, Position, Save).
-    void PdfObject.Accept(PdfWriter writer)
+    void PdfObject.Accept(BrilaLioWriter writer)
     {
         Save(writer);
     }

@@ -149,3 +149,22 @@ internal partial class LoadedDocument
             permissions.RemoveByName(PdfNamedAction.DecryptString("", 9));
     }
 }
+
+// Save's first step (every copy calls it: OnSaving()/PrepareForSave()/PreSave(); no copy holds its body), written from
+// what the save path then reads. The parts of a loaded document that are read from the file on first use (document
+// information, catalog form) are read through the loaded cross table; Save swaps in a new table without the file's
+// trailer for a full rewrite, and the writer asks for them only while it writes (CrossTable.Write reads Form when the
+// catalog has /AcroForm; each object written reads Conformance, which reads DocumentInformation and its metadata).
+// They are read here, while the loaded table is current, as the writer would read them.
+internal partial class LoadedDocument
+{
+    private void jaz()
+    {
+        PdfDocumentInformation information = DocumentInformation;
+        if (GetAcroFormDictionary() != null)
+        {
+            LanvoDex.Fields.PdfForm form = Form;
+        }
+        PdfConformanceLevel conformance = Conformance;
+    }
+}

@@ -25,7 +25,7 @@ internal class PdfBoolean : PdfObject
         set { this.value = value; }
     }
 
-    public void Accept(PdfWriter writer)
+    public void Accept(BrilaLioWriter writer)
     {
         writer.WriteName(value ? "true" : "false");
     }

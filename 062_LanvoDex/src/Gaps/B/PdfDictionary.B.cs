@@ -12,8 +12,8 @@ internal partial class PdfDictionary
     void PdfObject.SetIndex(int index) { Priority = index; }
 
     // PdfObject.Accept: the writer saves every primitive through it (062 PdfArray.Accept, ContentStream.WriteTo
-    // overriding this copy's WriteTo(PdfWriter)); the dictionary writes itself with its save events.
-    public void Accept(PdfWriter writer) { WriteTo(writer); }
+    // overriding this copy's WriteTo(BrilaLioWriter)); the dictionary writes itself with its save events.
+    public void Accept(BrilaLioWriter writer) { WriteTo(writer); }
 
     // IModifiable: the change flag is frozen by its owner.
     void IModifiable.SetValue(object value) { FreezeChanges(value); }

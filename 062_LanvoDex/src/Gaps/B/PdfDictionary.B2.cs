@@ -48,3 +48,24 @@ internal partial class PdfDictionary
         FreezeChanges(owner);
     }
 }
+
+// The annotation and sound-stream keys the loaded annotations read a dictionary by (062 PdfStyledAnnotationWidget:
+// PdfDictionary.Rect/Contents/P/Flags/Color/Border/Kids; 062 PdfSoundAnnotationWidget: Name/AP/R/C/B/E): the PDF
+// keys of those entries (ISO 32000 12.5.2 annotation /F flags and /C colour, 13.3 sound /R rate, /C channels,
+// /B bits, /E encoding).
+internal partial class PdfDictionary
+{
+    internal const string Rect = "Rect";
+    internal const string Contents = "Contents";
+    internal const string P = "P";
+    internal const string Flags = "F";
+    internal const string Color = "C";
+    internal const string Border = "Border";
+    internal const string Kids = "Kids";
+    internal const string Name = "Name";
+    internal const string AP = "AP";
+    internal const string R = "R";
+    internal const string C = "C";
+    internal const string B = "B";
+    internal const string E = "E";
+}

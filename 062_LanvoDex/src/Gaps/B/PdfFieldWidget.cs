@@ -316,6 +316,105 @@ namespace LanvoDex.Widget
             return new RectangleF(left, height - top, Math.Abs(x2 - x1), Math.Abs(y2 - y1));
         }
 
+        /// <summary>
+        /// The widget that carries the field's state (/AS) for the form's export of a button without /V: the field
+        /// itself when it has /AS, else the kid whose state is on, else its first widget.
+        /// </summary>
+        internal PdfDictionary GetTrueField(PdfDictionary dictionary, PdfCrossTable crossTable)
+        {
+            if (dictionary.ContainsKey("AS"))
+            {
+                return dictionary;
+            }
+            PdfArray kids = crossTable.ResolveObject(dictionary["Kids"]) as PdfArray;
+            if (kids != null)
+            {
+                for (int i = 0; i < kids.Count; i++)
+                {
+                    PdfDictionary kid = crossTable.ResolveObject(kids.GetElement(i)) as PdfDictionary;
+                    PdfName state = kid == null ? null : crossTable.ResolveObject(kid["AS"]) as PdfName;
+                    if (state != null && state.Value != "Off")
+                    {
+                        return kid;
+                    }
+                }
+            }
+            return GetWidgetDictionary(dictionary, crossTable);
+        }
+
+        /// <summary>The number of the FDF object the field was written as by the last FDF export (0: not written).</summary>
+        internal int ObjectID { get; private set; }
+
+        /// <summary>
+        /// Writes the field as one object of an FDF file (PdfFormWidget.ExportDataFDF): its name and value, numbered
+        /// with the next object number, which the form then lists in the /Fields array of the FDF dictionary.
+        /// </summary>
+        internal void WriteFdfObject(System.IO.Stream stream, ref int objectNumber)
+        {
+            string value = this.GetExportValue();
+            if (value == null)
+            {
+                this.ObjectID = 0;
+                return;
+            }
+            PdfObject raw = GetValue(this.Dictionary, this.crossTable, "V", true);
+            string text = raw is PdfName ? "/" + value : "(" + EscapeFdf(value) + ")";
+            this.ObjectID = objectNumber;
+            string body = string.Format("{0} 0 obj<</T({1})/V{2}>>\r\nendobj\r\n", objectNumber, EscapeFdf(this.Name), text);
+            byte[] data = System.Text.Encoding.GetEncoding("windows-1252").GetBytes(body);
+            stream.Write(data, 0, data.Length);
+            objectNumber++;
+        }
+
+        /// <summary>
+        /// Writes the field for the form's XML export (PdfFormWidget.ExportDataXFDF(stream)): one element per part of
+        /// the field name holding the value as text, the shape the XML import (ExportXfdfLoop) reads back.
+        /// </summary>
+        internal void GetFieldXml(System.Xml.XmlTextWriter writer)
+        {
+            string value = this.GetExportValue();
+            if (value == null || string.IsNullOrEmpty(this.Name))
+            {
+                return;
+            }
+            string[] parts = this.Name.Split('.');
+            foreach (string part in parts)
+            {
+                writer.WriteStartElement(part);
+            }
+            writer.WriteString(value);
+            for (int i = 0; i < parts.Length; i++)
+            {
+                writer.WriteEndElement();
+            }
+        }
+
+        // The value as exported: /V (text, name or the first of several choices), else a button's on state.
+        private string GetExportValue()
+        {
+            PdfObject value = GetValue(this.Dictionary, this.crossTable, "V", true);
+            PdfArray array = value as PdfArray;
+            if (array != null)
+            {
+                value = array.Count > 0 ? this.crossTable.ResolveObject(array.GetElement(0)) : null;
+            }
+            if (value is PdfString)
+            {
+                return ((PdfString)value).Value;
+            }
+            if (value is PdfName)
+            {
+                return ((PdfName)value).Value;
+            }
+            PdfName state = this.crossTable.ResolveObject(this.GetTrueField(this.Dictionary, this.crossTable)["AS"]) as PdfName;
+            return state == null ? null : state.Value;
+        }
+
+        private static string EscapeFdf(string text)
+        {
+            return text == null ? string.Empty : text.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
+        }
+
         private float Number(PdfObject value)
         {
             PdfNumber number = this.crossTable.ResolveObject(value) as PdfNumber;

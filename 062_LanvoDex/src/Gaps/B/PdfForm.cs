@@ -20,7 +20,7 @@ namespace LanvoDex.Fields
         private bool autoNaming = true;
         private bool setAppearanceDictionary;
         private SignatureFlags signatureFlags;
-        private ResourceRegistry resources;
+        private PdfResources resources;
 
         public PdfForm()
         {
@@ -100,7 +100,7 @@ namespace LanvoDex.Fields
         }
 
         /// <summary>The default resources of the form (/DR).</summary>
-        internal virtual ResourceRegistry Resources
+        internal virtual PdfResources Resources
         {
             get { return resources; }
             set { resources = value; }

@@ -17,4 +17,9 @@ internal partial class PdfString
     internal static int CompareBytes(PdfString first, PdfString second) { return Compare(first, second); }
     internal static bool HasNonAsciiChars(string value) { return RequiresUnicode(value); }
     internal static string FromDate(DateTime date) { return FormatDate(date); }
+    // The FDF import/export of the loaded form (PdfFormWidget): hex text to bytes (ToBytes), bytes to text
+    // (BytesToString) and bytes to hex text (EscapeString).
+    internal byte[] HexToBytes(string hex) { return ToBytes(hex); }
+    internal static string ByteToString(byte[] bytes) { return BytesToString(bytes); }
+    internal static string BytesToHex(byte[] bytes) { return EscapeString(bytes); }
 }

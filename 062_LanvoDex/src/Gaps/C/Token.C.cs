@@ -64,4 +64,41 @@ internal partial class Token
     {
         return this.Kind;
     }
+    // The members under the names of its twin 015 CssToken (joined: RenamedTypes.C.cs).
+    public string RawText
+    {
+        get { return this.RawValue; }
+    }
+
+    public string Text
+    {
+        get { return this.NormalizedValue; }
+    }
+
+    public SourceRef Context
+    {
+        get { return this.Origin; }
+    }
+
+    // The empty token of a value built in code (024 names: BorderWidthValue, GeneratedClasses,
+    // Left/RightColorValue, ResourceMap; their 015 twins pass Token.CreateEmpty()).
+    public static Token CreateSynthetic()
+    {
+        return CreateEmpty();
+    }
+
+    public static Token Default
+    {
+        get { return CreateEmpty(); }
+    }
+
+    internal static Token zcy()
+    {
+        return CreateEmpty();
+    }
+
+    internal static Token wjy()
+    {
+        return CreateEmpty();
+    }
 }

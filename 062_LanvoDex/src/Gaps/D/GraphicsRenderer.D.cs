@@ -54,7 +54,8 @@ internal partial class GraphicsRenderer
 
     private float lineWidth = 1f;
     private float dashPhase;
-    private float[] dashArray = new float[0];
+    // The operands of the last d operator (pattern text, phase), parsed for the pen by ParseDashArray; null: solid.
+    private string[] dashArray;
     private LineCap lineCapStyle = LineCap.Flat;
     private LineJoin lineJoinStyle = LineJoin.Miter;
     private float miterLimit = 10f;
@@ -70,7 +71,7 @@ internal partial class GraphicsRenderer
 
     private Stack<float> lineWidthStack = new Stack<float>();
     private Stack<float> dashPhaseStack = new Stack<float>();
-    private Stack<float[]> dashArrayStack = new Stack<float[]>();
+    private Stack<string[]> dashArrayStack = new Stack<string[]>();
     private Stack<LineCap> lineCapStack = new Stack<LineCap>();
     private Stack<LineJoin> lineJoinStack = new Stack<LineJoin>();
     private Stack<float> leadingStack = new Stack<float>();
@@ -146,6 +147,19 @@ internal partial class GraphicsRenderer
     internal DocumentContext GetRenderContext() { return Document; }
     internal ResourceDictionary2 GetResources() { return resources; }
     internal ResourceDictionary2 GetPageResources() { return resources; }
+    // The renderer interface's two resource questions (062: GetBackgroundPage = backgroundPage, GetPage = resources).
+    ResourceDictionary2 IContentRenderer.GetPageResources() { return originalResources; }
+    ResourceDictionary2 IContentRenderer.GetResources() { return resources; }
+
+    // Literal strings are kept raw (escapes not resolved) while rendering for images (RenderElements(isImage);
+    // 062's copy: IsSuppressed() = the flag ApplyNameTrees(stroked) sets, passed to the same unescape call).
+    internal bool IsRawText() { return renderFlag; }
+    bool IContentRenderer.GetEscapeMode() { return IsRawText(); }
+    float IContentRenderer.GetHorizontalScaling() { return LineWidth; }
+    Matrix IContentRenderer.GetTextMatrix() { return textMatrix; }
+    PointF IContentRenderer.GetTextPosition() { return textPosition; }
+    void IContentRenderer.SetTextPosition(PointF point) { SetTextPosition(point); }
+    float IContentRenderer.GetFontSize() { return GetFontSize(); }
 
     // The colour state (colours and colour spaces of fill and stroke).
     internal ColorState GetColorState() { return cacheStore; }
@@ -155,6 +169,8 @@ internal partial class GraphicsRenderer
     internal Color GetFillColor() { return cacheStore.FillColor; }
     internal Color GetStrokeColor() { return cacheStore.StrokeColor; }
     internal Color GetTextColor() { return cacheStore.FillColor; }
+    // An uncoloured tiling pattern (PaintType 2) is painted in the colour given with it, the current fill colour.
+    private Color GetPatternColor() { return cacheStore.FillColor; }
 
     // The current path and point.
     internal GraphicsPath GetPath() { return cacheStore.Path; }
@@ -173,10 +189,14 @@ internal partial class GraphicsRenderer
     internal Color ᜡ() { return cacheStore.FillColor; }
 
     // Line and text settings.
+    // The Tz horizontal scaling in percent (the renderer's SetLineWidth operator; 062's copy: SetHorizontalScale ->
+    // horizontalScale, handed to the text run as ScalePercent). The lineWidth field is the miter limit the pens take.
+    private float horizontalScaling = 100f;
+
     internal float LineWidth
     {
-        get { return lineWidth; }
-        set { lineWidth = value; }
+        get { return horizontalScaling; }
+        set { horizontalScaling = value; }
     }
 
     internal float MiterLimit
@@ -233,6 +253,19 @@ internal partial class GraphicsRenderer
     internal bool IsTransparencyFixed() { return transparencyFixed; }
     internal void SetMasked(bool value) { transparencyFixed = value; }
     internal bool GetInverted() { return inverted; }
+    // The cm operator is skipped while this is set (062's copy tests IsClipApplied, the same flag, at the same place).
+    internal bool IsMatrixLocked() { return inverted; }
+    internal bool SkipTransform() { return inverted; }
+
+    // The d operator (operator 34 of ContentOperatorCodes; 062's copy: SetDashArray at its operator 33, the table
+    // there starting one lower): keeps the operands for the pen.
+    private void MoveTo(string[] operands)
+    {
+        if (operands != null && operands.Length > 0)
+        {
+            dashArray = operands;
+        }
+    }
     internal void SetInverted(bool value) { inverted = value; }
     internal int GetOpacity() { return fillAlphaValue; }
     internal int GetFillOpacity() { return fillAlphaMax; }

@@ -11,6 +11,9 @@ internal partial class ImageDecoder
 {
     internal Image GetImage() { return RenderImage(); }
 
+    // The stream is decoded as an image mask (ContentHelper: the /Mask stream of an image).
+    internal void SetIsMask(bool value) { IsMask = value; }
+
     // The image is a stencil mask drawn in the fill colour.
     internal bool IsImageMask() { return get_HasTransparency(); }
 

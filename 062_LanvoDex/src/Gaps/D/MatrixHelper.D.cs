@@ -66,4 +66,33 @@ internal partial class MatrixHelper
         }
         return result;
     }
+
+    // The entry of a dictionary (or of the first dictionary of an array) under the names the colour spaces,
+    // functions (GetEntry) and the CCITT decoder (GetValue) use: ResolveObjectEntry.
+    internal static PdfObject GetEntry(PdfObject entry, string key)
+    {
+        return ResolveObjectEntry(entry, key);
+    }
+
+    internal static PdfObject GetValue(PdfObject entry, string key)
+    {
+        return ResolveObjectEntry(entry, key);
+    }
+
+    // The font-name tests of the font resource (TextOperandParser: style suffixes of a font name).
+    internal static bool EndsWithText(string value, string suffix)
+    {
+        return EndsWithOrdinal(value, suffix);
+    }
+
+    internal static bool ContainsText(string value, string part)
+    {
+        return ContainsOrdinal(value, part);
+    }
+
+    // The numbers in front of a string in a TJ array, summed into one adjustment (SumNumericTokens).
+    internal static string NormalizeNumber(string value)
+    {
+        return SumNumericTokens(value);
+    }
 }

@@ -75,8 +75,24 @@ namespace LanvoDex.Graphics
         {
         }
 
-        /// <summary>True while path or text operators were written since the last graphics state was opened.</summary>
+        /// <summary>True while a graphics state (q) opened outside Save is open: Save and Flush close it with Q first.
+        /// Drawing does not open one, so drawing alone never sets it.</summary>
         internal bool HasPendingContent { get; set; }
+
+        // The automatic fields (page numbers, dates ...) placed on this canvas through templates; drawn when the page is saved (OnBeginSave).
+        private List<AutomaticField> automaticFields;
+
+        internal List<AutomaticField> AutomaticFields
+        {
+            get
+            {
+                if (automaticFields == null)
+                {
+                    automaticFields = new List<AutomaticField>();
+                }
+                return automaticFields;
+            }
+        }
 
         internal PdfStreamWriter StreamWriter
         {
@@ -174,7 +190,6 @@ namespace LanvoDex.Graphics
 
         public void DrawLine(PdfPen pen, float x1, float y1, float x2, float y2)
         {
-            BeginMark();
             ApplyDrawingState(pen, null, null);
             contentStream.WriteOffsetPair(x1, y1);
             contentStream.WriteCoordinateOperator(x2, y2);
@@ -209,7 +224,6 @@ namespace LanvoDex.Graphics
 
         public void DrawRectangle(PdfPen pen, PdfBrush brush, float x, float y, float width, float height)
         {
-            BeginMark();
             ApplyDrawingState(pen, brush, null);
             // The writer negates y (and the height) into the PDF space, as SetClip relies on.
             contentStream.AppendRectangleCoordinates(x, y, width, height);
@@ -244,7 +258,6 @@ namespace LanvoDex.Graphics
 
         public void DrawEllipse(PdfPen pen, PdfBrush brush, float x, float y, float width, float height)
         {
-            BeginMark();
             ApplyDrawingState(pen, brush, null);
             DrawArcSegments(x, y, x + width, y + height, 0f, 360f);
             PaintPath(pen, brush, PdfFillMode.Winding, true);
@@ -262,7 +275,6 @@ namespace LanvoDex.Graphics
             {
                 return;
             }
-            BeginMark();
             ApplyDrawingState(pen, null, null);
             DrawArcSegments(x, y, x + width, y + height, startAngle, sweepAngle);
             PaintPath(pen, null, PdfFillMode.Winding, false);
@@ -290,7 +302,6 @@ namespace LanvoDex.Graphics
             {
                 return;
             }
-            BeginMark();
             ApplyDrawingState(pen, brush, null);
             contentStream.WriteOffsetPair(x + width / 2f, y + height / 2f);
             List<float[]> segments = CreateArcBeziers(x, y, x + width, y + height, startAngle, sweepAngle);
@@ -326,7 +337,6 @@ namespace LanvoDex.Graphics
             {
                 return;
             }
-            BeginMark();
             ApplyDrawingState(pen, brush, null);
             contentStream.WritePointOffset(points[0]);
             for (int i = 1; i < points.Length; i++)
@@ -339,7 +349,6 @@ namespace LanvoDex.Graphics
 
         public void DrawBezier(PdfPen pen, PointF startPoint, PointF firstControlPoint, PointF secondControlPoint, PointF endPoint)
         {
-            BeginMark();
             ApplyDrawingState(pen, null, null);
             contentStream.WritePointOffset(startPoint);
             contentStream.CurveToPoints(firstControlPoint, secondControlPoint, endPoint);
@@ -363,7 +372,6 @@ namespace LanvoDex.Graphics
             {
                 throw new ArgumentNullException("path");
             }
-            BeginMark();
             ApplyDrawingState(pen, brush, null);
             ProcessPath(path);
             PaintPath(pen, brush, path.FillMode, false);
@@ -411,7 +419,6 @@ namespace LanvoDex.Graphics
             {
                 image.Save();
             }
-            BeginMark();
             PdfGraphicsState state = Save();
             Transform2 m = new Transform2();
             TranslateMatrix(x, y + height, m);
@@ -526,10 +533,10 @@ namespace LanvoDex.Graphics
         }
 
 
-        // Marks that operators were written since the last graphics state was opened (Flush and Save check it).
+        // Called first by the text-layout drawer (Gaps/C/PdfCanvas.C.cs). A drawing operation opens no graphics
+        // state of its own (Save writes q, Restore Q), so nothing is written or marked here.
         private void BeginMark()
         {
-            HasPendingContent = true;
         }
 
         // After drawing, the resources of the page or template are asked for, which creates them

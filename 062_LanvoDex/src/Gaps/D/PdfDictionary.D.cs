@@ -6,4 +6,10 @@ internal partial class PdfDictionary
     {
         return this[key];
     }
+
+    // The canvas marks the page dictionary changed after placing a template's automatic fields (PdfCanvas.DrawTemplate).
+    internal void MarkDirty()
+    {
+        MarkChanged();
+    }
 }

@@ -227,7 +227,7 @@ namespace LanvoDex.Fields
             if (kids == null)
                 return;
             BrilaLioPrimitive element;
-            int count = kids.Count();
+            int count = kids.Count;
             for (int i = 0; i < count; i++)
             {
                 PdfReferenceHolder holder = kids[i] as PdfReferenceHolder;

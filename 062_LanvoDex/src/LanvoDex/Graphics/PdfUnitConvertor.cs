@@ -6,7 +6,7 @@ namespace LanvoDex.Graphics
     /// <summary>
     /// Converts lengths between pixels and the other graphics units.
     /// </summary>
-    public class PdfUnitConvertor
+    public partial class PdfUnitConvertor
     {
         private readonly float dpi;
 

@@ -75,9 +75,9 @@ namespace LanvoDex.Widget
             if (this.Dictionary.ContainsKey(PdfNamedAction.DecryptString("", 18)))
             {
                 PdfArray iarray = this.CrossTable.ResolveObject(this.Dictionary.GetValue(PdfNamedAction.DecryptString("", 18))) as PdfArray;
-                if (iarray.Count() > 0)
+                if (iarray.Count > 0)
                 {
-                    for (int i = 0; i < iarray.Count(); ++i)
+                    for (int i = 0; i < iarray.Count; ++i)
                     {
                         PdfNumber value = this.CrossTable.ResolveObject(iarray.GetItem(i)) as PdfNumber;
                         idxarray.Add(value.IntValue);
@@ -143,7 +143,7 @@ namespace LanvoDex.Widget
             else
             {
                 PdfArray array = info as PdfArray;
-                for (int i = 0; i < array.Count(); ++i)
+                for (int i = 0; i < array.Count; ++i)
                 {
                     PdfString o = array.GetItem(i) as PdfString;
                     dicValues.Add(o.Text);
@@ -239,7 +239,7 @@ namespace LanvoDex.Widget
             PdfListWidgetItem item = null ;
             PdfListWidgetItemCollection items = new PdfListWidgetItemCollection(this);
             var ichoices = PdfFieldWidget.GetInheritableValue(Dictionary, CrossTable, PdfNamedAction.DecryptString("", 13), true) as PdfArray;
-            int i = 0, count = ichoices.Count();
+            int i = 0, count = ichoices.Count;
             for (; i < count; ++i)
             {                    
                 var ichoice = CrossTable.ResolveObject(ichoices.GetItem(i));

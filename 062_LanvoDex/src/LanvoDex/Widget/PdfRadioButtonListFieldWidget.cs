@@ -172,7 +172,7 @@ namespace LanvoDex.Widget
             PdfArray kids = this.Kids;
             if (kids != null)
             {
-                for (int i = 0; i < kids.Count(); ++i)
+                for (int i = 0; i < kids.Count; ++i)
                 {
                     PdfRadioButtonWidgetItem item = this.WidgetWidgetItems[i];
                     this.DrawState(item.Page.Canvas, item.Selected ? PdfCheckFieldState.Checked : PdfCheckFieldState.Unchecked, item);

@@ -30,7 +30,7 @@ namespace LanvoDex.Widget
             m_WidgetItems  =items;
             if(kids != null)
             {
-                for(int i =0;i< kids.Count();i++)
+                for(int i =0;i< kids.Count;i++)
                 {
                     PdfDictionary itemDictionary = crossTable.ResolveReference(kids.GetElement(i)) as PdfDictionary;
                     PdfStateWidgetItem item = GetItem(i,itemDictionary);

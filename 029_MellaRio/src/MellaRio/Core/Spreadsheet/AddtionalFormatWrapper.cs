@@ -48,7 +48,7 @@ namespace MellaRio.Core.Spreadsheet
                 case ExcelPatternType.None:
                 case ExcelPatternType.Gradient:
                     m_format.FillPattern = ExcelPatternType.Solid;
-                    m_format.Gradient = null;
+                    m_format.SetFillGradient(null);
 
                     break;
             }
@@ -160,7 +160,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 BeforeRead();
-                return m_format.Index;
+                return m_format.GetExtendedIndex();
             }
         }
         public ExcelColors BackgroundKnownColor
@@ -176,7 +176,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     BeginUpdate();
 
-                    m_format.BackColor = value;
+                    m_format.SetPatternKnownColor(value);
                     ApplyPatternChanges();
 
                     EndUpdate();
@@ -197,7 +197,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     BeginUpdate();
 
-                    m_format.BackgroundColor = value;
+                    m_format.SetColorValue(value);
                     ApplyPatternChanges();
 
                     EndUpdate();
@@ -249,7 +249,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 BeforeRead();
-                return m_format.FormatIndex;
+                return m_format.NumberFormatIndex;
             }
             set
             {
@@ -257,7 +257,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     BeginUpdate();
 
-                    m_format.FormatIndex = value;
+                    m_format.NumberFormatIndex = value;
 
                     EndUpdate();
                     OnNumberFormatChange();
@@ -309,7 +309,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 BeforeRead();
-                return m_format.IncludeBordersSet;
+                return m_format.IncludeBorder;
             }
             set
             {
@@ -317,7 +317,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     BeginUpdate();
 
-                    m_format.IncludeBordersSet = value;
+                    m_format.IncludeBorder = value;
 
                     EndUpdate();
                 }
@@ -329,7 +329,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 BeforeRead();
-                return m_format.IncludeFontSet;
+                return m_format.IncludeFont;
             }
             set
             {
@@ -337,7 +337,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     BeginUpdate();
 
-                    m_format.IncludeFontSet = value;
+                    m_format.IncludeFont = value;
 
                     EndUpdate();
                 }
@@ -502,7 +502,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 BeforeRead();
-                return m_format.NumFormatStr;
+                return m_format.NumberFormatLocal;
             }
             set
             {
@@ -510,7 +510,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     BeginUpdate();
 
-                    m_format.NumFormatStr = value;
+                    m_format.NumberFormatLocal = value;
 
                     EndUpdate();
                     OnNumberFormatChange();
@@ -656,7 +656,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 BeforeRead();
-                return m_format.PrefixCharacter;
+                return m_format.IsFirstSymbolApostrophe;
             }
             set
             {
@@ -664,7 +664,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     BeginUpdate();
 
-                    m_format.PrefixCharacter = value;
+                    m_format.IsFirstSymbolApostrophe = value;
 
                     EndUpdate();
                 }
@@ -678,7 +678,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_format.Pattern;
+                return m_format.PatternKnownColor;
             }
             set
             {
@@ -686,7 +686,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     BeginUpdate();
 
-                    m_format.Pattern = value;
+                    m_format.PatternKnownColor = value;
                     ApplyPatternChanges();
 
                     EndUpdate();
@@ -702,7 +702,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 BeforeRead();
-                return m_format.PatternColorRGB;
+                return m_format.PatternColor;
             }
             set
             {
@@ -710,7 +710,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     BeginUpdate();
 
-                    m_format.PatternColorRGB = value;
+                    m_format.PatternColor = value;
                     ApplyPatternChanges();
 
                     EndUpdate();
@@ -981,7 +981,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 BeforeRead();
-                return m_format.DiagonalUpBorder;
+                return m_format.DiagonalUpBorderLineStyle;
             }
             set
             {
@@ -989,14 +989,14 @@ namespace MellaRio.Core.Spreadsheet
                 if (DiagonalUpBorderLineStyle != value)
                 {
                     BeginUpdate();
-                    m_format.DiagonalUpBorder = value;
+                    m_format.DiagonalUpBorderLineStyle = value;
                     changed = true;
                 }
-                if (!m_format.DiagnoalUpVisible && value != LineStyleType.None)
+                if (!m_format.DiagonalUpVisible && value != LineStyleType.None)
                 {
                     if (!changed)
                         BeginUpdate();
-                    m_format.DiagnoalUpVisible = true;
+                    m_format.DiagonalUpVisible = true;
                     changed = true;
                 }
                 if (changed)
@@ -1012,7 +1012,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 BeforeRead();
-                return m_format.DiagonalDownBorder;
+                return m_format.DiagonalDownBorderLineStyle;
             }
             set
             {
@@ -1020,7 +1020,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (DiagonalDownBorderLineStyle != value)
                 {
                     BeginUpdate();
-                    m_format.DiagonalDownBorder = value;
+                    m_format.DiagonalDownBorderLineStyle = value;
                     changed = true;
                 }
                 if (!m_format.DiagonalDownVisible && value != LineStyleType.None)
@@ -1043,7 +1043,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 BeforeRead();
-                return m_format.DiagnoalUpVisible;
+                return m_format.DiagonalUpVisible;
             }
             set
             {
@@ -1051,7 +1051,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     BeginUpdate();
 
-                    m_format.DiagnoalUpVisible = value;
+                    m_format.DiagonalUpVisible = value;
 
                     EndUpdate();
                 }
@@ -1181,7 +1181,7 @@ namespace MellaRio.Core.Spreadsheet
             if (m_format.IsExtendedFormatShared())
                 iXfIndex = m_format.GetRecordXfIndex();
             else
-                iXfIndex = m_format.Index;
+                iXfIndex = m_format.GetExtendedIndex();
 
             IStyle style = m_book.InnerStyles.GetByXFIndex(iXfIndex);
 

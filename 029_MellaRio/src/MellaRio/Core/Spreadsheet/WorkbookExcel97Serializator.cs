@@ -49,13 +49,13 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     throw new ArgumentNullException("");
                 }
-                if (book.headerFooterPictures != null)
+                if (book.mSecondaryShapeData != null)
                 {
-                    book.headerFooterPictures.SerializeRecordData(records, TBIFFRecord.HeaderFooterImage, null);
+                    book.mSecondaryShapeData.SerializeRecordData(records, TBIFFRecord.HeaderFooterImage, null);
                 }
-                if ((book.drawingGroup != null) && ((book.AppImplementation.GetSkipExtRecords() & SkipExtRecordsType.Drawings) != SkipExtRecordsType.Drawings))
+                if ((book.mShapeData != null) && ((book.AppImplementation.SkipExtRecords() & SkipExtRecordsType.Drawings) != SkipExtRecordsType.Drawings))
                 {
-                    book.drawingGroup.SerializeRecordData(records, TBIFFRecord.MSODrawingGroup, this.baub);
+                    book.mShapeData.SerializeRecordData(records, TBIFFRecord.MSODrawingGroup, this.context);
                 }
             }
 
@@ -166,14 +166,14 @@ namespace MellaRio.Core.Spreadsheet
             {
                 IStorageRoot nativeStorage;
                 int result;
-                if ((book.AppImplementation.GetSkipExtRecords() & SkipExtRecordsType.SummaryInfo) != SkipExtRecordsType.SummaryInfo)
+                if ((book.AppImplementation.SkipExtRecords() & SkipExtRecordsType.SummaryInfo) != SkipExtRecordsType.SummaryInfo)
                 {
                     nativeStorage = null;
                     result = NativeStorageApi.OpenStorage(compoundFile.GetNativeHandle(), 0u, out nativeStorage);
                     if (result == 0)
                     {
-                        book.builtInDocumentProperties.Serialize(nativeStorage);
-                        book.customDocumentProperties.Serialize(nativeStorage);
+                        book.fUserInfo.Serialize(nativeStorage);
+                        book.fDocumentSummary.WriteProperties(nativeStorage);
                         Marshal.FinalReleaseComObject(nativeStorage);
                     }
                     else
@@ -199,8 +199,8 @@ namespace MellaRio.Core.Spreadsheet
                 customSection = new PropertySet(global::CustomDocumentProperties.FormatId, -1);
                 documentSummaryTable.Records().Add(documentSummarySection);
                 documentSummaryTable.Records().Add(customSection);
-                book.builtInDocumentProperties.Serialize(summarySection, documentSummarySection);
-                book.customDocumentProperties.Serialize(customSection);
+                book.fUserInfo.Serialize(summarySection, documentSummarySection);
+                book.fDocumentSummary.WriteProperties(customSection);
                 if (storage.ContainsEntry(""))
                 {
                     storage.DeleteEntry("");

@@ -1454,19 +1454,19 @@ namespace MellaRio.Core.Spreadsheet
 
             HeaderFooterStringRecord header = (HeaderFooterStringRecord)RecordFactory.CreateRecord(TBIFFRecord.Header);
             header.qyx(CreateHeaderFooterString(m_arrHeaders));
-            records.baff(header);
+            records.AddRecord(header);
 
             HeaderFooterStringRecord footer = (HeaderFooterStringRecord)RecordFactory.CreateRecord(TBIFFRecord.Footer);
             footer.qyx(CreateHeaderFooterString(m_arrFooters));
-            records.baff(footer);
+            records.AddRecord(footer);
 
             PrintCenterRecord recHCenter = (PrintCenterRecord)RecordFactory.CreateRecord(TBIFFRecord.HCenter);
             recHCenter.Options = (ushort)(m_bHCenter ? 1 : 0);
-            records.baff(recHCenter);
+            records.AddRecord(recHCenter);
 
             PrintCenterRecord recVCenter = (PrintCenterRecord)RecordFactory.CreateRecord(TBIFFRecord.VCenter);
             recVCenter.Options = (ushort)(m_bVCenter ? 1 : 0);
-            records.baff(recVCenter);
+            records.AddRecord(recVCenter);
 
             SerializeMarginRecord(records, TBIFFRecord.LeftMargin, m_dLeftMargin, DEFAULT_LEFT_MARGIN);
             SerializeMarginRecord(records, TBIFFRecord.RightMargin, m_dRightMargin, DEFAULT_RIGHT_MARGIN);
@@ -1475,12 +1475,12 @@ namespace MellaRio.Core.Spreadsheet
 
             if (m_printerSettings != null)
             {
-                records.baff(m_printerSettings);
+                records.AddRecord(m_printerSettings);
             }
-            records.baff(m_setup);
+            records.AddRecord(m_setup);
 
             HeaderFooterRecord hf = BuildHeaderFooterRecord();
-            records.baff(hf);
+            records.AddRecord(hf);
 
             SerializeEndRecords(records);
         }
@@ -1530,7 +1530,7 @@ namespace MellaRio.Core.Spreadsheet
             if (m_backgroundImage != null)
             {
                 if (m_backgroundImage.Image() != null)
-                    records.baff(m_backgroundImage);
+                    records.AddRecord(m_backgroundImage);
             }
         }
         /// <summary>
@@ -1709,7 +1709,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 DoubleRecord recMargin = (DoubleRecord)RecordFactory.CreateRecord(type);
                 recMargin.Value(margin);
-                records.baff(recMargin);
+                records.AddRecord(recMargin);
             }
         }
 

@@ -259,7 +259,7 @@ namespace MellaRio.Core.Spreadsheet
         case TBIFFRecord.Label:
           break;
         case TBIFFRecord.Blank:
-          this.FormatBlankCell((BlankCellRecord) record);
+          this.FormatBlankCell((ChartBlankRecord) record);
           break;
         case TBIFFRecord.Number:
         case TBIFFRecord.RK:
@@ -282,7 +282,7 @@ namespace MellaRio.Core.Spreadsheet
       return doubleValue.ToString();
     }
 
-    internal string FormatBlankCell(BlankCellRecord blankRecord)
+    internal string FormatBlankCell(ChartBlankRecord blankRecord)
     {
       return string.Empty;
     }

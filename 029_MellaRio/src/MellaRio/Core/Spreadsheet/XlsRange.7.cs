@@ -139,7 +139,7 @@ namespace MellaRio.Core.Spreadsheet
             int length = value != null ? value.Length : 0;
             if (length == 0)
             {
-                if (!(Record is BlankCellRecord))
+                if (!(Record is ChartBlankRecord))
                     Record = CreateRecord(TBIFFRecord.Blank);
                 return;
             }

@@ -272,9 +272,9 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 else
                 {
-                    if (bapt == null || bapt.aiwl == null)
+                    if (mDataHolder == null || mDataHolder.aiwl == null)
                         throw;
-                    workbookStream = bapt.aiwl;
+                    workbookStream = mDataHolder.aiwl;
                     workbookStream.Position = 0;
                     if (Version == ExcelVersion.Version97to2003)
                         loadOptions = new LoadOptions(FileFormat2.Xls);
@@ -345,9 +345,9 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 else
                 {
-                    if (bapt == null || bapt.aiwl == null)
+                    if (mDataHolder == null || mDataHolder.aiwl == null)
                         throw;
-                    stream = bapt.aiwl;
+                    stream = mDataHolder.aiwl;
                     stream.Position = 0;
                     if (Version == ExcelVersion.Version97to2003)
                         loadOptions = new LoadOptions(FileFormat2.Xls);

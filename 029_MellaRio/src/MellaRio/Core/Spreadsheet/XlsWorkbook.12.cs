@@ -574,7 +574,7 @@ namespace MellaRio.Core.Spreadsheet
             if (password != null)
             {
                 PasswordRecord record = Password;
-                record.SetPasswordHash(password.Length > 0 ? XlsWorksheetBase.CreatePasswordHash(password) : (ushort)0);
+                record.SetPasswordHash(password.Length > 0 ? (ushort)PasswordHasher.ComputePasswordHash(password) : (ushort)0);
             }
         }
 

@@ -25,7 +25,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 throw new ArgumentOutOfRangeException("The password is incorrect!");
             }
-            if (XlsWorksheetBase.Create15HashValue(password) == fPassword.PasswordHash)
+            if ((ushort)PasswordHasher.ComputePasswordHash(password) == fPassword.PasswordHash)
             {
                 _windowProtection = false;
                 _structureProtection = false;
@@ -49,8 +49,8 @@ namespace MellaRio.Core.Spreadsheet
         {
             XlsWorkbook result = (XlsWorkbook)MemberwiseClone();
 
-            if (serializator != null)
-                result.serializator = serializator.Clone(result);
+            if (mDataHolder != null)
+                result.mDataHolder = mDataHolder.Clone(result);
 
             result.heapHandle = IntPtr.Zero;
             result.mFonts = mFonts.Clone(result);
@@ -88,14 +88,14 @@ namespace MellaRio.Core.Spreadsheet
             result.fUserInfo = (BuiltInDocumentProperties)fUserInfo.Clone(result);
             result.fDocumentSummary = (CustomDocumentProperties)fDocumentSummary.Clone(result);
             result.names = (NameRangeCollection2)names.Clone(result);
-            result.workbookShapeData = (XlsWorkbookShapeData)workbookShapeData.Clone(result);
-            result.drawingShapeData = (XlsWorkbookShapeData)drawingShapeData.Clone(result);
+            result.mShapeData = (XlsWorkbookShapeData)mShapeData.Clone(result);
+            result.mSecondaryShapeData = (XlsWorkbookShapeData)mSecondaryShapeData.Clone(result);
             result.pivotCaches = (XlsPivotCachesCollection)ArrayCloner.CloneWithContext(pivotCaches, result);
             result.innerWorksheets = (XlsWorksheetCollection)innerWorksheets.Clone(result);
 
             result.mAddInUdfs.CopyFrom(mAddInUdfs);
             result.externSheet = (ExternSheetRecord)ArrayCloner.CloneObject(externSheet);
-            result.windowOne = (WindowOneRecord)ArrayCloner.CloneObject(windowOne);
+            result.fWindowOne = (WindowOneRecord)ArrayCloner.CloneObject(fWindowOne);
             result.fPassword = (PasswordRecord)ArrayCloner.CloneObject(fPassword);
             result.externSheetRecord = (ExternSheetRecord2)ArrayCloner.CloneObject(externSheetRecord);
             result.calcRecord = (CalcRecord)ArrayCloner.CloneObject(calcRecord);
@@ -124,7 +124,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (fSharingInfo == null)
                     fSharingInfo = (FileSharingRecord)RecordFactory.CreateRecord(TBIFFRecord.FileSharing);
                 PasswordToOpen = password;
-                fSharingInfo.PasswordHash = XlsWorksheetBase.Create15HashValue(password);
+                fSharingInfo.PasswordHash = (ushort)PasswordHasher.ComputePasswordHash(password);
                 fSharingInfo.UserName = Author;
             }
             else
@@ -174,9 +174,9 @@ namespace MellaRio.Core.Spreadsheet
 
         private void WriteToStream(Stream stream, ExcelSaveType saveType)
         {
-            if (serializator == null)
-                serializator = new WorkbookDataHolder(this);
-            serializator.Save(stream, saveType);
+            if (mDataHolder == null)
+                mDataHolder = new WorkbookDataHolder(this);
+            mDataHolder.Save(stream, saveType);
         }
 
         private IWorkbookSerializator GetSerializator(ExcelVersion version, SerializationContext context)
@@ -192,11 +192,11 @@ namespace MellaRio.Core.Spreadsheet
                 case ExcelVersion.Version2010:
                 case ExcelVersion.Version2013:
                 case ExcelVersion.Version2016:
-                    if (serializator == null)
-                        serializator = new WorkbookDataHolder(this, version);
-                    else if (serializator.Version != version)
-                        serializator.Version = version;
-                    return serializator;
+                    if (mDataHolder == null)
+                        mDataHolder = new WorkbookDataHolder(this, version);
+                    else if (mDataHolder.Version != version)
+                        mDataHolder.Version = version;
+                    return mDataHolder;
                 default: throw new ArgumentOutOfRangeException("version");
             }
         }
@@ -290,7 +290,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 ExtendedFormat2 format = oldFormats.GetAt(i);
                 ApplyStyleIndexes(format, fontIndexes);
-                format.SetFontIndex(Math.Min(format.GetFontIndex(), maxFontIndex));
+                format.SetFormatIndex(Math.Min(format.GetFormatIndex(), maxFontIndex));
                 if (!format.IsExtendedFormatShared() && indexMap[i] < 0 && format.GetFillPattern() == ExcelPatternType.Gradient)
                 {
                     format.SetFillPattern(ExcelPatternType.Solid);

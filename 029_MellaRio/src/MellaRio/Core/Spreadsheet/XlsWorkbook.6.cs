@@ -15,7 +15,7 @@ namespace MellaRio.Core.Spreadsheet
         protected void DisposeAll()
         {
             this.objects.DisposeInternalData();
-            this.mExtBooks.ckk();
+            this.mExtBooks.DisposeInternalData();
             this.ClearAll();
             if (this.bani != null)
             {
@@ -66,7 +66,7 @@ namespace MellaRio.Core.Spreadsheet
                 this.fontsByName.Clear();
             if (this.fontsByKey != null)
                 this.fontsByKey.Clear();
-            this.bapt = null;
+            this.mDataHolder = null;
             if (this.objects != null)
                 this.objects.Clear();
             this.bapy = null;
@@ -172,8 +172,8 @@ namespace MellaRio.Core.Spreadsheet
             if (inputStream == null)
                 throw new ArgumentNullException(nameof(inputStream));
             this.banf.InitializeRecords();
-            this.bapt = new WorkbookDataHolder(this, inputStream, password);
-            this.bapt.aiwn(ref this.bapx);
+            this.mDataHolder = new WorkbookDataHolder(this, inputStream, password);
+            this.mDataHolder.aiwn(ref this.bapx);
         }
 
         /// <summary>

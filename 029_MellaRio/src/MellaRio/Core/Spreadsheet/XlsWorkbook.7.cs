@@ -31,7 +31,7 @@ namespace MellaRio.Core.Spreadsheet
             List<BiffRecordRaw> cacheRecords = new List<BiffRecordRaw>();
             while (!stream.IsAtEnd() && firstPass)
             {
-                previousPosition = stream.BaseStream().Position;
+                previousPosition = stream.BaseStream.Position;
                 BiffRecordRaw record = stream.ReadDecryptedRecord(result);
                 this.bamy.Add(record);
                 if (Array.IndexOf<TBIFFRecord>(bamn, record.TypeCode) != -1)
@@ -100,10 +100,10 @@ namespace MellaRio.Core.Spreadsheet
                         }
                         break;
                     case TBIFFRecord.WindowOne:
-                        this.baoc = (WindowOneRecord)record;
+                        this.fWindowOne = (WindowOneRecord)record;
                         break;
                     case TBIFFRecord.FileSharing:
-                        this.bapf = (FileSharingRecord)record;
+                        this.fSharingInfo = (FileSharingRecord)record;
                         break;
                     case TBIFFRecord.BoundSheet:
                         this.mRecords.Add((BoundSheet2)record);
@@ -142,9 +142,7 @@ namespace MellaRio.Core.Spreadsheet
                         this.mExtendedFormats.Add(xf);
                         break;
                     case TBIFFRecord.MSODrawingGroup:
-                        DrawingRecord drawingGroup = (DrawingRecord)record;
-                        this.baqj = drawingGroup;
-                        this.mShapeData.bbbm(drawingGroup);
+                        this.mShapeData.Parse(record);
                         break;
                     case TBIFFRecord.SST:
                         this.InitializeStyles(convertStyles, styles, dictionary);
@@ -156,8 +154,8 @@ namespace MellaRio.Core.Spreadsheet
                         this.banq = useSelFsRecord.UseSelFs();
                         break;
                     case TBIFFRecord.SupBook:
-                        stream.BaseStream().Position = previousPosition;
-                        this.mExtBooks.ckj(stream, result);
+                        stream.BaseStream.Position = previousPosition;
+                        this.mExtBooks.Parse(stream, result);
                         break;
                     case TBIFFRecord.CodeName:
                         this.banv = ((CodeNameRecord)record).annu();
@@ -182,7 +180,7 @@ namespace MellaRio.Core.Spreadsheet
                         break;
                     case TBIFFRecord.HeaderFooterImage:
                         HeaderFooterImageRecord img = (HeaderFooterImageRecord)record;
-                        this.mSecondaryShapeData.bbbm((DrawingRecord)img);
+                        this.mSecondaryShapeData.Parse(record);
                         break;
                     case TBIFFRecord.Compatibility:
                         this.compatibility = (CompatibilityRecord)record;

@@ -186,7 +186,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     IWorksheet worksheet = mWorksheets.Add(reader, options, skipParsing, formatIndexes, decryptor);
                     sheet = worksheet;
-                    ((XlsWorksheet)worksheet).Type = (ExcelSheetType)boundSheet.ahhl();
+                    ((XlsWorksheet)worksheet).Type = (ExcelSheetType)boundSheet.SheetType;
                 }
                 else if (sheetType == BofRecord.TType.TYPE_CHART)
                 {
@@ -196,7 +196,7 @@ namespace MellaRio.Core.Spreadsheet
                 else
                 {
                     XlsWorksheet otherSheet = AppImplementation.tex(this, reader, options, skipParsing, formatIndexes, decryptor);
-                    otherSheet.Type = (ExcelSheetType)boundSheet.ahhl();
+                    otherSheet.Type = (ExcelSheetType)boundSheet.SheetType;
                     sheet = otherSheet;
                     if (otherSheet.Type == 0)
                     {
@@ -207,8 +207,8 @@ namespace MellaRio.Core.Spreadsheet
                         objects.AddInOrder(otherSheet);
                     }
                 }
-                sheet.Name = boundSheet.ahhi();
-                sheet.Visibility = boundSheet.ahhm();
+                sheet.Name = boundSheet.Name;
+                sheet.Visibility = boundSheet.Visibility;
                 AppImplementation.tex(reader.BaseStream().Position, streamLength);
             }
             while (!reader.IsAtEnd() && sheetIndex < mRecords.Count - 1);

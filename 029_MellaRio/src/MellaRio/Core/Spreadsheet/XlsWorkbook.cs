@@ -349,7 +349,7 @@ namespace MellaRio.Core.Spreadsheet
 
         public int DisplayedTab
         {
-            get { return WindowOne.oai(); }
+            get { return WindowOne.FirstVisibleTabIndex; }
             set
             {
                 int dispTab = value;
@@ -357,8 +357,8 @@ namespace MellaRio.Core.Spreadsheet
                     throw new ArgumentOutOfRangeException(
                         MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("u\x13{f4Ao\x14wR\x13`", 19), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("韒鄏銛郝\x187", 19));
 
-                WindowOne.oaj((ushort)dispTab);
-                WindowOne.oah((ushort)dispTab);
+                WindowOne.FirstVisibleTabIndex = (ushort)dispTab;
+                WindowOne.ActiveTabIndex = (ushort)dispTab;
             }
         }
 
@@ -384,14 +384,14 @@ namespace MellaRio.Core.Spreadsheet
 
         public bool IsHScrollBarVisible
         {
-            get { return WindowOne.oal(); }
-            set { WindowOne.oak(value); }
+            get { return WindowOne.IsHScrollBarVisible; }
+            set { WindowOne.IsHScrollBarVisible = value; }
         }
 
         public bool IsVScrollBarVisible
         {
-            get { return WindowOne.oac(); }
-            set { WindowOne.oaf(value); }
+            get { return WindowOne.IsVScrollBarVisible; }
+            set { WindowOne.IsVScrollBarVisible = value; }
         }
 
         public bool DisableMacrosStart
@@ -483,10 +483,10 @@ namespace MellaRio.Core.Spreadsheet
 
         public bool DisplayWorkbookTabs
         {
-            get { return WindowOne.oan(); }
+            get { return WindowOne.IsTabsVisible; }
             set
             {
-                WindowOne.oaa(value);
+                WindowOne.IsTabsVisible = value;
             }
         }
 
@@ -509,7 +509,7 @@ namespace MellaRio.Core.Spreadsheet
 
         public bool ReadOnlyRecommended
         {
-            get { return fSharingInfo == null ? false : (fSharingInfo.mbl() != 0); }
+            get { return fSharingInfo == null ? false : (fSharingInfo.RecommendReadOnly != 0); }
             set
             {
                 if (value)
@@ -520,11 +520,11 @@ namespace MellaRio.Core.Spreadsheet
                             (FileSharingRecord)RecordFactory.CreateRecord(TBIFFRecord.FileSharing);
                     }
 
-                    fSharingInfo.mbm((ushort)1);
+                    fSharingInfo.RecommendReadOnly = (ushort)1;
                 }
                 else
                     if (fSharingInfo != null)
-                        fSharingInfo.mbm((ushort)0);
+                        fSharingInfo.RecommendReadOnly = (ushort)0;
             }
 
         }

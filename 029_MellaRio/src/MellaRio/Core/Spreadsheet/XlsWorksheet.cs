@@ -7,6 +7,7 @@
 // IWorksheet. Still to be written from the callers: the BIFF sheet view (WindowTwo, panes), comments, shapes and
 // the other object collections, and the formulas' sheet-reference marking and renumbering over the cells.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
@@ -684,8 +685,10 @@ namespace MellaRio.Core.Spreadsheet
             get { return SheetProtectionType.Content | SheetProtectionType.Objects | SheetProtectionType.Scenarios; }
         }
 
-        // Reads the worksheet substream up to its EOF record; the records between BOF and EOF are kept and
-        // written back as they were read.
+        // Reads the worksheet substream up to its EOF record. The cell blocks (ROW records and the cell records)
+        // go into the cell table (CellBlock2.InitializeTable reads a run of them and stops at the first other
+        // record); DIMENSIONS, INDEX and DBCELL are left out (rewritten from the table on save); the other records
+        // are kept in their order, those after the first cell block apart, and written back around the cells.
         protected internal override void ParseData(Dictionary<int, int> dictUpdatedSSTIndexes)
         {
             if (Reader == null)
@@ -693,19 +696,56 @@ namespace MellaRio.Core.Spreadsheet
                 return;
             }
             m_preservedRecords.Clear();
-            while (true)
+            m_recordsAfterCells.Clear();
+            bool cellsRead = false;
+            while (!Reader.IsAtEnd)
             {
+                TBIFFRecord type = Reader.PeekRecordType();
+                if (IsCellBlockRecord(type))
+                {
+                    CellRecords.Table.InitializeTable(Reader, false, ParentWorkbook.InnerSST, this, Decryptor);
+                    cellsRead = true;
+                    continue;
+                }
                 BiffRecordRaw record = Decryptor != null ? Reader.ReadDecryptedRecord(Decryptor) : Reader.ReadRecord();
                 if (record == null || record.TypeCode == TBIFFRecord.EOF)
                 {
                     break;
                 }
-                if (record.TypeCode == TBIFFRecord.BOF)
+                switch (record.TypeCode)
                 {
-                    m_bof = record as BofRecord;
-                    continue;
+                    case TBIFFRecord.BOF:
+                        m_bof = record as BofRecord;
+                        break;
+                    case TBIFFRecord.Dimensions:
+                    case TBIFFRecord.Index:
+                    case TBIFFRecord.DBCell:
+                        break;
+                    default:
+                        (cellsRead ? m_recordsAfterCells : m_preservedRecords).Add(record);
+                        break;
                 }
-                m_preservedRecords.Add((IRecordStorage)record);
+            }
+        }
+
+        private static bool IsCellBlockRecord(TBIFFRecord type)
+        {
+            switch (type)
+            {
+                case TBIFFRecord.Row:
+                case TBIFFRecord.Formula:
+                case TBIFFRecord.RString:
+                case TBIFFRecord.LabelSST:
+                case TBIFFRecord.Blank:
+                case TBIFFRecord.Number:
+                case TBIFFRecord.Label:
+                case TBIFFRecord.BoolErr:
+                case TBIFFRecord.RK:
+                case TBIFFRecord.MulRK:
+                case TBIFFRecord.MulBlank:
+                    return true;
+                default:
+                    return false;
             }
         }
 
@@ -715,7 +755,70 @@ namespace MellaRio.Core.Spreadsheet
             bof.Type = BofRecord.TType.TYPE_WORKSHEET;
             records.Add(bof);
             records.AddRange(m_preservedRecords);
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.EOF));
+            SerializeCells(records);
+            records.AddRange(m_recordsAfterCells);
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.EOF));
+        }
+
+        // DIMENSIONS (used rows and columns, last ones exclusive), then each stored row: its ROW record and its
+        // cell records (copies: the extractor reuses one record object per type).
+        private void SerializeCells(RecordArrayList records)
+        {
+            CellBlock2 table = CellRecords.Table;
+            RecordArray rows = table.GetCells();
+            DimensionsRecord3 dimensions = (DimensionsRecord3)RecordFactory.CreateRecord(TBIFFRecord.Dimensions);
+            int firstRow = -1;
+            int lastRow = -1;
+            int firstColumn = int.MaxValue;
+            int lastColumn = -1;
+            for (int i = 0, count = table.GetRowCount(); i < count; i++)
+            {
+                RecordTableWriter row = rows.GetRecord(i);
+                if (row == null)
+                {
+                    continue;
+                }
+                if (firstRow < 0)
+                {
+                    firstRow = i;
+                }
+                lastRow = i;
+                if (row.FirstIndex >= 0)
+                {
+                    firstColumn = Math.Min(firstColumn, row.FirstIndex);
+                    lastColumn = Math.Max(lastColumn, row.LastIndex);
+                }
+            }
+            if (firstRow >= 0)
+            {
+                dimensions.FirstRow = firstRow;
+                dimensions.LastRow = lastRow + 1;
+            }
+            if (lastColumn >= 0)
+            {
+                dimensions.FirstColumn = (ushort)firstColumn;
+                dimensions.LastColumn = (ushort)(lastColumn + 1);
+            }
+            records.Add(dimensions);
+            if (firstRow < 0)
+            {
+                return;
+            }
+            RecordExtractor extractor = new RecordExtractor();
+            for (int i = firstRow; i <= lastRow; i++)
+            {
+                RecordTableWriter row = rows.GetRecord(i);
+                if (row == null)
+                {
+                    continue;
+                }
+                records.Add(row.CreateRowRecord(ParentWorkbook));
+                IEnumerator cells = row.GetEnumerator(extractor);
+                while (cells.MoveNext())
+                {
+                    records.Add((BiffRecordRaw)((BiffRecordRaw)cells.Current).Clone());
+                }
+            }
         }
 
         // The cell formulas of this sheet (index iCurIndex) that refer to sourceRect on sheet iSourceIndex are pointed

@@ -16,6 +16,8 @@ namespace MellaRio.Core.Spreadsheet
         protected int m_iMsoStartIndex = -1;
         protected ExcelParseOptions m_parseOptions;
         protected RecordArrayList m_preservedRecords = new RecordArrayList();
+        // Records read after the sheet's first cell block (a worksheet writes them back after its cells).
+        protected RecordArrayList m_recordsAfterCells = new RecordArrayList();
         protected string m_strCodeName;
         private BiffRecordReader2 m_reader;
         private Dictionary<int, int> m_dictUpdatedSSTIndexes;
@@ -142,6 +144,7 @@ namespace MellaRio.Core.Spreadsheet
         protected virtual void InitializeCollections()
         {
             m_preservedRecords = new RecordArrayList();
+            m_recordsAfterCells = new RecordArrayList();
         }
 
         public virtual object Clone(object parent)
@@ -150,6 +153,8 @@ namespace MellaRio.Core.Spreadsheet
             copy.SetParent(parent);
             copy.m_preservedRecords = new RecordArrayList();
             copy.m_preservedRecords.AddRange(m_preservedRecords);
+            copy.m_recordsAfterCells = new RecordArrayList();
+            copy.m_recordsAfterCells.AddRange(m_recordsAfterCells);
             return copy;
         }
 

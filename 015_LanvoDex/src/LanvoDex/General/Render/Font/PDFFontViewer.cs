@@ -69,16 +69,16 @@ namespace LanvoDex.General.Render.Font
                 nameObject = ResolveFontObject(dict, "UNREADABLE_NAME_KEY");
                 if (nameObject != null)
                 {
-                    baseFont = (nameObject as PdfNameObject).Encoded();
+                    baseFont = (nameObject as PdfNameObject).Encoded;
                 }
             }
             else if (nameObject is PdfNameObject)
             {
-                baseFont = (nameObject as PdfNameObject).Encoded();
+                baseFont = (nameObject as PdfNameObject).Encoded;
             }
             else if (nameObject is PdfReference)
             {
-                baseFont = ((nameObject as PdfReference).GetOrCreateObject() as PdfNameObject).Encoded();
+                baseFont = ((nameObject as PdfReference).GetOrCreateObject() as PdfNameObject).Encoded;
             }
 
             if (encodingObject != null)
@@ -195,7 +195,7 @@ namespace LanvoDex.General.Render.Font
 
             if (value is PdfNameObject)
             {
-                return (value as PdfNameObject).Encoded();
+                return (value as PdfNameObject).Encoded;
             }
 
             if (value is PdfString)

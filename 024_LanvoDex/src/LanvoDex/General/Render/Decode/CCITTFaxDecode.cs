@@ -115,7 +115,7 @@ namespace LanvoDex.General.Render.Decode
             if (decodeParms is PdfArray)
             {
                 PdfArray parmsArray = decodeParms as PdfArray;
-                for (int index = 0; index < parmsArray.Count(); index++)
+                for (int index = 0; index < parmsArray.Count; index++)
                 {
                     PdfDictionary item = null;
                     if (parmsArray.GetItem(index) is PdfDictionary)
@@ -185,7 +185,7 @@ namespace LanvoDex.General.Render.Decode
             if (decodeParms is PdfArray)
             {
                 PdfArray parmsArray = decodeParms as PdfArray;
-                for (int index = 0; index < parmsArray.Count(); index++)
+                for (int index = 0; index < parmsArray.Count; index++)
                 {
                     if (parmsArray.GetItem(index) is PdfDictionary)
                     {

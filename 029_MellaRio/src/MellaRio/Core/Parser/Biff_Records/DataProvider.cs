@@ -61,6 +61,15 @@ namespace MellaRio.Core.Parser.Biff_Records
             Buffer.BlockCopy(m_buffer, offset, data, 0, data.Length);
         }
 
+        // The buffer itself: the row storages' stream writer fills it and writes it out through WriteInto.
+        public byte[] Find() => m_buffer;
+
+        // Writes length bytes from offset to the writer (the caller's buffer is only scratch space).
+        public void WriteInto(System.IO.BinaryWriter writer, int offset, int length, byte[] buffer)
+        {
+            writer.Write(m_buffer, offset, length);
+        }
+
         public void CopyTo(int offset, byte[] destination, int destinationOffset, int length)
         {
             Buffer.BlockCopy(m_buffer, offset, destination, destinationOffset, length);

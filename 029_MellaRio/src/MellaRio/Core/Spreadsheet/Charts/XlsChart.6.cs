@@ -18,7 +18,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                             IChart,
                             INamedRange2,
                             IDisposeHandle,
- Interface.ICloneParent
+ ICloneParent
     {
         #region Static methods
 

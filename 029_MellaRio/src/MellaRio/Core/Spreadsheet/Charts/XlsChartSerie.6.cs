@@ -371,21 +371,21 @@ namespace MellaRio.Core.Spreadsheet.Charts
 		#region Serialize
 
 		public void __n5feceb66ffc86f38d952786c(
-			MellaRio.Core.Parser.Biff_Records.RecordArrayList records)
+			RecordArrayList records)
 		{
 			if (records == null)
 			{
 				throw new System.ArgumentNullException("records");
 			}
 			WriteDataCounts(records);
-			records.baff(RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Begin));
+			records.AddRecord(RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Begin));
 			WriteSeriesLinks(records);
 			m_dataPoints.bsh(records);
 			ChartSeriesToGroupRecord groupRecord = (ChartSeriesToGroupRecord)RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.ChartSertocrt);
 			groupRecord.ChartGroupIndex = (ushort)this.ChartGroup;
-			records.baff(groupRecord);
+			records.AddRecord(groupRecord);
 			WriteLegendEntries(records);
-			records.baff(RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.End));
+			records.AddRecord(RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.End));
 
 			if (valueRecords.Count != 0)
 			{

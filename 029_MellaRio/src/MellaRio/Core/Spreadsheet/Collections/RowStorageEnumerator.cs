@@ -62,7 +62,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 		{
 			get
 			{
-				return extractor.bahq(table.DataProvider, currentIndex, table.ExcelVersion);
+				return extractor.GetRecord(table.DataProvider, currentIndex, table.ExcelVersion);
 			}
 		}
 

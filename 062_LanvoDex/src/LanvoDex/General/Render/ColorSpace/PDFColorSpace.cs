@@ -62,7 +62,7 @@ namespace LanvoDex.General.Render.ColorSpace
 			return PDFColorSpace.Parse(primitive, resources, null, null);
 		}
 
-		internal static PDFColorSpace Parse(BrilaLioPrimitive primitive, PdfDictionaryObject resources, PdfResources container, PdfResources parent)
+		internal static PDFColorSpace Parse(BrilaLioPrimitive primitive, PdfDictionaryObject resources, ResourceDictionary2 container, ResourceDictionary2 parent)
 		{
 			BrilaLioPrimitive colorSpaceEntry = null;
 			if (resources != null)

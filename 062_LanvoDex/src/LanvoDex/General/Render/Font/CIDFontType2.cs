@@ -120,7 +120,7 @@ namespace LanvoDex.General.Render.Font
                 else
                     array1 = obj2 as PdfArray;
 
-                for (int index = 0; index < array1.Count(); index++, state++)
+                for (int index = 0; index < array1.Count; index++, state++)
                 {
                     if (state == 0)
                     {
@@ -131,7 +131,7 @@ namespace LanvoDex.General.Render.Font
                         if (array1.Get(index) is PdfArray)
                         {
                             PdfArray array2 = array1.Get(index) as PdfArray;
-                            for (int num6 = 0; num6 < array2.Count(); ++num6)
+                            for (int num6 = 0; num6 < array2.Count; ++num6)
                             {
                                 this.widths[(char)(num6 + first)] = (array2.Get(num6) as PdfNumber).GetStatus();
                             }
@@ -170,7 +170,7 @@ namespace LanvoDex.General.Render.Font
                 state = 0;
                 first = 0;
                 last = 0;
-                for (int index = 0; index < array3.Count(); index++, state++)
+                for (int index = 0; index < array3.Count; index++, state++)
                 {
                     if (state == 0)
                     {
@@ -181,7 +181,7 @@ namespace LanvoDex.General.Render.Font
                         if (array3.Get(index) is PdfArray)
                         {
                             PdfArray array4 = array3.Get(index) as PdfArray;
-                            for (int num6 = 0; num6 < array4.Count(); ++num6)
+                            for (int num6 = 0; num6 < array4.Count; ++num6)
                             {
                                 verticalWidths[(char)(num6 + first)] = (array4.Get(num6) as PdfNumber).GetStatus();
                             }

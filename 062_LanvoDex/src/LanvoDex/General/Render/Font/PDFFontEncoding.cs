@@ -204,7 +204,7 @@ namespace LanvoDex.General.Render.Font
             {
                 descendantFonts = obj as PdfArray;
             }
-            if (descendantFonts == null || descendantFonts.Count() <= 0)
+            if (descendantFonts == null || descendantFonts.Count <= 0)
             {
                 return;
             }
@@ -581,7 +581,7 @@ namespace LanvoDex.General.Render.Font
                 cidarray = (differencesObject as PdfReference).Resolve() as PdfArray;
             }
             code = -1;
-            for (int i = 0; i < cidarray.Count(); i++)
+            for (int i = 0; i < cidarray.Count; i++)
             {
                 if (cidarray.GetItem(i) is PdfNumber)
                 {

@@ -42,9 +42,9 @@ namespace LanvoDex.General.Render.Font
                 _descFonts = _descendants as PdfArray;
             }
 
-            descendantFonts = new PDFFontViewer[_descFonts.Count()];
+            descendantFonts = new PDFFontViewer[_descFonts.Count];
 
-            for (int i = 0; i < _descFonts.Count(); i++)
+            for (int i = 0; i < _descFonts.Count; i++)
             {
                 descendantFonts[i] = PDFFontViewer.CreateFont(_descFonts.ElementAt(i), null);
             }

@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+
+/// <summary>
+/// The XML writer of the package writers (document, styles, numbering, comments, notes, settings parts): a
+/// System.Xml.XmlWriter over the part's stream. The callers look the namespace URIs up in their own name map and
+/// pass them with each element and attribute. The pieces of the writers call the same operations under several
+/// names; each group of names below is one such set, forwarding to the same XmlWriter calls.
+/// </summary>
+internal class MarkupWriter
+{
+	private readonly XmlWriter writer;
+
+	/// <summary>
+	/// A writer over <paramref name="stream" />; <paramref name="namespaceMap" /> is the callers' name-to-URI map,
+	/// which they index themselves.
+	/// </summary>
+	internal MarkupWriter(Stream stream, XmlWriterSettings settings, Dictionary<string, string> namespaceMap)
+	{
+		writer = XmlWriter.Create(stream, settings);
+	}
+
+	internal XmlWriter GetXmlWriter()
+	{
+		return writer;
+	}
+
+	internal void WriteStartElement(string localName)
+	{
+		writer.WriteStartElement(localName);
+	}
+
+	internal void WriteStartElement(string localName, string ns)
+	{
+		writer.WriteStartElement(localName, ns);
+	}
+
+	internal void WriteStartElement(string prefix, string localName, string ns)
+	{
+		writer.WriteStartElement(prefix, localName, ns);
+	}
+
+	internal void WriteAttributeString(string localName, string value)
+	{
+		writer.WriteAttributeString(localName, value);
+	}
+
+	internal void WriteAttributeString(string localName, string ns, string value)
+	{
+		writer.WriteAttributeString(localName, ns, value);
+	}
+
+	internal void WriteAttributeString(string prefix, string localName, string ns, string value)
+	{
+		writer.WriteAttributeString(prefix, localName, ns, value);
+	}
+
+	internal void WriteEndElement()
+	{
+		writer.WriteEndElement();
+	}
+
+	internal void WriteElementString(string localName, string ns, string value)
+	{
+		writer.WriteElementString(localName, ns, value);
+	}
+
+	internal void WriteString(string text)
+	{
+		writer.WriteString(text);
+	}
+
+	internal void WriteText(string text)
+	{
+		WriteString(text);
+	}
+
+	internal void WriteWhitespace(string text)
+	{
+		writer.WriteWhitespace(text);
+	}
+
+	/// <summary>
+	/// The XML declaration (or another processing instruction) at the start of the part.
+	/// </summary>
+	internal void DeclareNamespace(string name, string text)
+	{
+		writer.WriteProcessingInstruction(name, text);
+	}
+
+	internal void WriteEndDocument()
+	{
+		writer.WriteEndDocument();
+	}
+
+	internal void Flush()
+	{
+		writer.Flush();
+	}
+
+	internal void Close()
+	{
+		writer.Close();
+	}
+
+	// The same operations under the names the other writer pieces use.
+
+	internal void StartElement(string localName, string ns) { WriteStartElement(localName, ns); }
+	internal void WriteStartElementNotEmpty(string localName, string ns) { WriteStartElement(localName, ns); }
+	internal void WriteStartElementNotEmpty(string prefix, string localName, string ns) { WriteStartElement(prefix, localName, ns); }
+	internal void WriteAttribute(string localName, string value) { WriteAttributeString(localName, value); }
+	internal void WriteAttribute(string localName, string ns, string value) { WriteAttributeString(localName, ns, value); }
+	internal void WriteAttribute(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
+	internal void WriteStringAttribute(string localName, string ns, string value) { WriteAttributeString(localName, ns, value); }
+	internal void WritePrefixedAttribute(string localName, string ns, string value) { WriteAttributeString(localName, ns, value); }
+	internal void WritePrefixedAttribute(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
+	internal void AddAttribute(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
+	internal void WriteNamespace(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
+	internal void AddStrucTag2(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
+	internal void EndElement() { WriteEndElement(); }
+	internal void End() { WriteEndElement(); }
+
+	internal void ᜅ(string localName) { WriteStartElement(localName); }
+	internal void ᜃ(string localName, string ns) { WriteStartElement(localName, ns); }
+	internal void ᜂ(string prefix, string localName, string ns) { WriteStartElement(prefix, localName, ns); }
+	internal void ᜂ(string localName, string value) { WriteAttributeString(localName, value); }
+	internal void ᜁ(string localName, string ns, string value) { WriteAttributeString(localName, ns, value); }
+	internal void ᜀ(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
+	internal void ᜀ(string localName, string ns, string value) { WriteElementString(localName, ns, value); }
+	internal void ᜁ() { WriteEndElement(); }
+	internal void ᜂ(string text) { WriteText(text); }
+	internal void ᜇ(string text) { WriteWhitespace(text); }
+	internal XmlWriter ᜂ() { return writer; }
+	internal void ᜅ() { Flush(); }
+
+	internal void vcr(string localName, string ns) { WriteStartElement(localName, ns); }
+	internal void vco(string prefix, string localName, string ns) { WriteStartElement(prefix, localName, ns); }
+	internal void vco(string localName, string value) { WriteAttributeString(localName, value); }
+	internal void vcq(string localName, string ns, string value) { WriteAttributeString(localName, ns, value); }
+	internal void vcp(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
+	internal void vcp(string localName, string ns, string value) { WriteElementString(localName, ns, value); }
+	internal void vcq() { WriteEndElement(); }
+	internal void vcp(string text) { WriteText(text); }
+	internal void vct(string text) { WriteWhitespace(text); }
+	internal XmlWriter vco() { return writer; }
+	internal void vct() { Flush(); }
+	internal void vcq(string name, string text) { DeclareNamespace(name, text); }
+
+	internal void aezt(string localName, string ns) { WriteStartElement(localName, ns); }
+	internal void aezr(string prefix, string localName, string ns) { WriteStartElement(prefix, localName, ns); }
+	internal void aezr(string localName, string value) { WriteAttributeString(localName, value); }
+	internal void aezp(string localName, string ns, string value) { WriteAttributeString(localName, ns, value); }
+	internal void aezq(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
+	internal void aezq(string localName, string ns, string value) { WriteElementString(localName, ns, value); }
+	internal void aezq() { WriteEndElement(); }
+	internal void aezt(string text) { WriteText(text); }
+	internal void aezv(string text) { WriteWhitespace(text); }
+	internal XmlWriter aezo() { return writer; }
+	internal void aezv() { Flush(); }
+
+	internal void aexu(string localName, string ns) { WriteStartElement(localName, ns); }
+	internal void aext(string prefix, string localName, string ns) { WriteStartElement(prefix, localName, ns); }
+	internal void aext(string localName, string value) { WriteAttributeString(localName, value); }
+	internal void aexr(string localName, string ns, string value) { WriteAttributeString(localName, ns, value); }
+	internal void aexs(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
+	internal void aexs() { WriteEndElement(); }
+	internal void aext(string text) { WriteText(text); }
+	internal void aexw() { Flush(); }
+	internal void aexq(string name, string text) { DeclareNamespace(name, text); }
+}

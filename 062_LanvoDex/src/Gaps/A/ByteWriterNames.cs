@@ -1,0 +1,27 @@
+// 024's names of the big-endian font writer as 024 HeaderTable writes the 'head' table through it (024 ByteWriter:
+// the stream writer of 024's ContentSerializer, here 015's ContentSerializer.WriteContent(BigEndianWriter2); the build's
+// ByteWriter is 015's in-memory byte buffer). By the twin 015 HeadTable2.Write (same 17 fields in the same order):
+// abrh(uint) = UInt32, abrh(long) = Int64 (LONGDATETIME), abrh(int) = UInt16 (the ushort fields, cast to int),
+// abrj(int) = Int16 (the short fields).
+internal static class ByteWriterNames
+{
+    internal static void abrh(this BigEndianWriter2 writer, uint value)
+    {
+        writer.WriteUInt32(value);
+    }
+
+    internal static void abrh(this BigEndianWriter2 writer, long value)
+    {
+        writer.WriteInt64(value);
+    }
+
+    internal static void abrh(this BigEndianWriter2 writer, int value)
+    {
+        writer.WriteUInt16((ushort)value);
+    }
+
+    internal static void abrj(this BigEndianWriter2 writer, int value)
+    {
+        writer.WriteInt16((short)value);
+    }
+}

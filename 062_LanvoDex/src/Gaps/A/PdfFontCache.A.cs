@@ -1,0 +1,45 @@
+// The per-document font cache (024 FontCache.2.cs, PdfFontCache) under the names its callers give it
+// (024 TextOperandParser.3/.12, PdfToImageConverter), lined up by argument and return types and the order of use:
+// ᜇ() the name map, ᜀ(name, style, fallback) ResolveFont, ᜀ(alias, name, tag) RegisterFontAlias, ᜃ(name) the tag
+// (the font reader the alias was registered with), ᜀ(name, data, overwrite) RegisterFontData, ᜃ() EmitFontResources
+// (after the subsets are stored), ᜅ() ResetFonts (before the pages fill the cache).
+using System.Collections.Generic;
+using System.Drawing;
+
+internal partial class PdfFontCache
+{
+    internal Dictionary<string, string> ᜇ()
+    {
+        return GetNameMap();
+    }
+
+    internal FontInfo ᜀ(string name, FontStyle style, string fallbackName)
+    {
+        return ResolveFont(name, style, fallbackName);
+    }
+
+    internal void ᜀ(string alias, string name, object tag)
+    {
+        RegisterFontAlias(alias, name, tag);
+    }
+
+    internal void ᜀ(string name, byte[] data, bool overwrite)
+    {
+        RegisterFontData(name, data, overwrite);
+    }
+
+    internal object ᜃ(string name)
+    {
+        return GetFontTag(name);
+    }
+
+    internal void ᜃ()
+    {
+        EmitFontResources();
+    }
+
+    internal void ᜅ()
+    {
+        ResetFonts();
+    }
+}

@@ -1,0 +1,25 @@
+/// <summary>
+/// The text run the page renderer draws under the method names 024 GraphicsRenderer.RenderText gives it
+/// (024 calls the class GraphicStringHelper; alias in RenamedTypes.D.cs). The setters pair statement for
+/// statement with 062's copy of the same method (PageContentRenderer.DrawGlyph), which sets the properties:
+/// Font, FontSize, ScalePercent, CharacterSpacing, HorizontalScale, IsHidden, IsJustified, Color; Draw; XPosition.
+/// </summary>
+internal partial class StyledText
+{
+    // 024 sets these two after the fill flag; 062's copy keeps them nowhere (the run draws by its other settings).
+    private bool clipPending;
+    private int textRenderMode;
+
+    internal void SetTextParser(TextOperandParser parser) { Font = parser; }
+    internal void SetFontSize(float value) { FontSize = value; }
+    internal void SetLineWidth(float value) { ScalePercent = value; }
+    internal void SetDashPhase(float value) { CharacterSpacing = value; }
+    internal void SetHorizontalScale(float value) { HorizontalScale = value; }
+    internal void SetRenderFlag(bool value) { IsHidden = value; }
+    internal void SetFillAdjust(bool value) { IsJustified = value; }
+    internal void SetClipPending(bool value) { clipPending = value; }
+    internal void SetTextRenderMode(int value) { textRenderMode = value; }
+    internal void SetColor(System.Drawing.Color value) { Color = value; }
+    // The run's width once drawn: the renderer moves the text position by it before the next run.
+    internal float GetAdvance() { return XPosition; }
+}
