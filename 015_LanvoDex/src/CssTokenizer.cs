@@ -61,7 +61,7 @@ internal partial class CssTokenizer : IEnumerator<Token>
     {
         foreach (TokenPattern pattern in (IEnumerable<TokenPattern>) this.matchers)
         {
-            if (pattern.Kind() == tokenType)
+            if (pattern.Kind == tokenType)
                 return true;
         }
         return false;
@@ -224,10 +224,10 @@ internal partial class CssTokenizer : IEnumerator<Token>
                 {
                     TokenPattern pattern = enumerator.Current;
                     Match match;
-                    if (pattern.Kind() == TokenType.Comment || this.limitStart == 0 || this.limitStart <= this.position)
-                        match = pattern.Expression().Match(this.text, this.position);
+                    if (pattern.Kind == TokenType.Comment || this.limitStart == 0 || this.limitStart <= this.position)
+                        match = pattern.Expression.Match(this.text, this.position);
                     else
-                        match = pattern.Expression().Match(this.text, this.position, 200);
+                        match = pattern.Expression.Match(this.text, this.position, 200);
                     if (!match.Success || match.Index != this.position)
                         continue;
                     if (bestMatch == null)
@@ -255,11 +255,11 @@ internal partial class CssTokenizer : IEnumerator<Token>
             {
                 length = bestMatch.Length;
                 tokenText = new string(this.chars, this.position, length);
-                this.current = new Token(tokenText, bestPattern.Kind(), new SourceLocation(this.owner.source, this.position, this.line, this.column));
+                this.current = new Token(tokenText, bestPattern.Kind, new SourceLocation(this.owner.source, this.position, this.line, this.column));
             }
             else
             {
-                Match identMatch = TokenPattern.GetPattern(TokenType.Ident).Expression().Match(this.text, this.position);
+                Match identMatch = TokenPattern.GetPattern(TokenType.Ident).Expression.Match(this.text, this.position);
                 length = identMatch.Success ? identMatch.Length : 1;
                 tokenText = new string(this.owner.chars, this.position, length);
                 this.current = new Token(tokenText, TokenType.Invalid, new SourceLocation(this.owner.source, this.position, this.line, this.column));

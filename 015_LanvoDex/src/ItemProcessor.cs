@@ -92,7 +92,7 @@ internal class ItemProcessor {
             neighbours = layout.LayoutRowTight(layout.CreateElement(row, column), 0f, 1f);
         }
         for (int i = neighbours.Count() - 1; i >= 0; i--) {
-            if (neighbours.ItemAt(i).Item is ElementList3 && GeometryComparer.IsSplittable(neighbours.ItemAt(i).Item)) {
+            if (neighbours[i].Item is ElementList3 && GeometryComparer.IsSplittable(neighbours[i].Item)) {
                 neighbours.RemoveAt(i);
             }
         }

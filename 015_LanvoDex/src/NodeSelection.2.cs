@@ -15,51 +15,51 @@ internal partial class NodeSelection : INodeList, IDisposable
         : base()
     {
         contextNode = nodeSettings;
-        selection = new NameRule(qName.ToUpper(), nodeSettings.OwnerDocument.NameTable().Add(LanvoDex.Actions.PdfNamedAction.b("", 9)));
+        selection = new NameRule(qName.ToUpper(), nodeSettings.OwnerDocument.NameTable.Add(LanvoDex.Actions.PdfNamedAction.b("", 9)));
     }
 
     public NodeSelection(DomNode nodeSettings, string qName, IEnumerable<KeyValuePair<string, string>> attributeFilter, AttributeFilterOptions options)
         : base()
     {
         contextNode = nodeSettings;
-        selection = new FilteredNodeQuery(qName.ToUpper(), attributeFilter, options, nodeSettings.OwnerDocument.NameTable().Add(LanvoDex.Actions.PdfNamedAction.b("", 15)));
+        selection = new FilteredNodeQuery(qName.ToUpper(), attributeFilter, options, nodeSettings.OwnerDocument.NameTable.Add(LanvoDex.Actions.PdfNamedAction.b("", 15)));
     }
 
     public NodeSelection(DomNode nodeSettings, IEnumerable<string> qNames)
     {
         contextNode = nodeSettings;
-        selection = new NameRule(qNames, nodeSettings.OwnerDocument.NameTable().Add(LanvoDex.Actions.PdfNamedAction.b("", 7)));
+        selection = new NameRule(qNames, nodeSettings.OwnerDocument.NameTable.Add(LanvoDex.Actions.PdfNamedAction.b("", 7)));
     }
 
     public NodeSelection(DomNode nodeSettings, IDictionary<string, IEnumerable<KeyValuePair<string, string>>> nameValueFilters, AttributeFilterOptions options)
     {
         contextNode = nodeSettings;
-        selection = new FilteredNodeQuery(nameValueFilters, options, nodeSettings.OwnerDocument.NameTable().Add(LanvoDex.Actions.PdfNamedAction.b("", 12)));
+        selection = new FilteredNodeQuery(nameValueFilters, options, nodeSettings.OwnerDocument.NameTable.Add(LanvoDex.Actions.PdfNamedAction.b("", 12)));
     }
 
     public NodeSelection(DomNode nodeSettings, string qName, string attributeValue)
     {
         contextNode = nodeSettings;
-        selection = new NameRule(qName, attributeValue, nodeSettings.OwnerDocument.NameTable().Add(LanvoDex.Actions.PdfNamedAction.b("", 8)));
+        selection = new NameRule(qName, attributeValue, nodeSettings.OwnerDocument.NameTable.Add(LanvoDex.Actions.PdfNamedAction.b("", 8)));
     }
 
     public NodeSelection(DomNode nodeSettings, string qName, string attributeValue, IEnumerable<KeyValuePair<string, string>> attributeFilter, AttributeFilterOptions options)
         : base()
     {
         contextNode = nodeSettings;
-        selection = new FilteredNodeQuery(qName, attributeValue, attributeFilter, options, nodeSettings.OwnerDocument.NameTable().Add(LanvoDex.Actions.PdfNamedAction.b("", 5)));
+        selection = new FilteredNodeQuery(qName, attributeValue, attributeFilter, options, nodeSettings.OwnerDocument.NameTable.Add(LanvoDex.Actions.PdfNamedAction.b("", 5)));
     }
 
     public NodeSelection(DomNode nodeSettings, IEnumerable<KeyValuePair<string, string>> criteria)
     {
         contextNode = nodeSettings;
-        selection = new NameRule(criteria, nodeSettings.OwnerDocument.NameTable().Add(LanvoDex.Actions.PdfNamedAction.b("", 15)));
+        selection = new NameRule(criteria, nodeSettings.OwnerDocument.NameTable.Add(LanvoDex.Actions.PdfNamedAction.b("", 15)));
     }
 
     public NodeSelection(DomNode nodeSettings, IDictionary<KeyValuePair<string, string>, IEnumerable<KeyValuePair<string, string>>> criteria, AttributeFilterOptions options)
     {
         contextNode = nodeSettings;
-        selection = new FilteredNodeQuery(criteria, options, nodeSettings.OwnerDocument.NameTable().Add(LanvoDex.Actions.PdfNamedAction.b("", 11)));
+        selection = new FilteredNodeQuery(criteria, options, nodeSettings.OwnerDocument.NameTable.Add(LanvoDex.Actions.PdfNamedAction.b("", 11)));
     }
 
     public override DomNode this[int index]

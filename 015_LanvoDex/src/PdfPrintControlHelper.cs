@@ -4,6 +4,10 @@ using System.Drawing.Drawing2D;
 using System.Text;
 using LanvoDex.IO;
 
+// The 015 copy of the PDF boolean object (Enabled = value). The file parser builds PdfBoolean, so every
+// `as PdfActionState` on a loaded dictionary was null; the name is joined to PdfBoolean (RenamedTypes.B.cs)
+// and this copy stays out of the build.
+#if LANVODEX_015_BOOLEAN_COPY
 internal class PdfActionState : IEnabledState
 {
     private bool enabled;
@@ -56,6 +60,7 @@ internal class PdfActionState : IEnabledState
         source.Write(GetName(enabled));
     }
 }
+#endif
 
 internal partial class Transform2 : ICloneable, IDisposable
 {

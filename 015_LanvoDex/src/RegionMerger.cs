@@ -72,7 +72,7 @@ class RegionMerger
             }
             if (found.Count() == 1)
             {
-                matches.Add(location, found.agbh(0));
+                matches.Add(location, found[0]);
             }
             else
             {
@@ -160,9 +160,9 @@ class RegionMerger
         foreach (ItemLocation location in matches.Keys)
         {
             ElementBox box = (ElementBox)location.Item;
-            PointF before = box.IsActive();
+            PointF before = box.IsEnabled();
             box.Add((ItemLocation)matches[location]);
-            if (before != box.IsActive())
+            if (before != box.IsEnabled())
             {
                 changed.Add(box);
                 location.Reset();

@@ -24,7 +24,7 @@ internal class StrokeSimplifier
             while (iterator.MoveNext())
             {
                 ItemLocation location = (ItemLocation)iterator.Current;
-                object item = location.get_Item();
+                object item = location.Item;
                 if (!(item is ElementList3) || excluded.ContainsItem(location))
                 {
                     continue;
@@ -76,7 +76,7 @@ internal class StrokeSimplifier
                     {
                         ItemLocation location = (ItemLocation)iterator.Current;
                         ElementList3 single = new ElementList3();
-                        single.Add(location.get_Item());
+                        single.Add(location.Item);
                         location.Reset();
                         parts.Add(single);
                     }
@@ -116,19 +116,19 @@ internal class StrokeSimplifier
                 while (index < group.Count())
                 {
                     ElementList3 current = new ElementList3();
-                    current.Add(group.ItemAt(index - 1).Get(0));
+                    current.Add(group.ItemAt(index - 1)[0]);
                     do
                     {
-                        PointF center = group.ItemAt(index).IsActive();
-                        PointF previousCenter = group.ItemAt(index - 1).IsActive();
+                        PointF center = group.ItemAt(index).IsEnabled();
+                        PointF previousCenter = group.ItemAt(index - 1).IsEnabled();
                         // A step below 1.3 times the group's Rotation value keeps the item in the
                         // current part; a larger step starts a new part.
-                        gapIsSmall = center.Y - previousCenter.Y < factor * group.Rotation();
+                        gapIsSmall = center.Y - previousCenter.Y < factor * group.Weight();
                         if (!gapIsSmall)
                         {
                             break;
                         }
-                        current.Add(group.ItemAt(index).Get(0));
+                        current.Add(group.ItemAt(index)[0]);
                         index++;
                     }
                     while (index != group.Count());
@@ -138,7 +138,7 @@ internal class StrokeSimplifier
                     if (!gapIsSmall && index == group.Count() - 1)
                     {
                         ElementList3 last = new ElementList3();
-                        last.Add(group.ItemAt(index).Get(0));
+                        last.Add(group.ItemAt(index)[0]);
                         results.Add(last);
                     }
                     index++;
@@ -206,7 +206,7 @@ internal class StrokeSimplifier
         bool separate = secondBounds.Width / firstBounds.Width > maxHeightDifferenceThreshold;
         if (!separate)
         {
-            separate |= Math.Abs(pair.ItemAt(0).Rotation() - pair.ItemAt(1).Rotation()) >= maxValleyOfColumn
+            separate |= Math.Abs(pair.ItemAt(0).Weight() - pair.ItemAt(1).Weight()) >= maxValleyOfColumn
                 || pair.ItemAt(0).Label() != pair.ItemAt(1).Label();
         }
         return separate;
@@ -285,14 +285,14 @@ internal class StrokeSimplifier
             return results;
         }
         // One gap value per adjacent pair, indexed relative to start.
-        ArrayList gaps = group.Get(start, end + 1);
+        ArrayList gaps = group.GetGaps(start, end + 1);
         int minIndex;
         double minGap = ListStatistics.MinWithIndex(gaps, out minIndex);
         ElementList3 merged = new ElementList3();
         ElementLayoutHelper.MoveGroupItem(group, start + minIndex, merged);
         ElementLayoutHelper.MoveGroupItem(group, start + minIndex + 1, merged);
         results.Add(merged);
-        double scale = merged.Rotation();
+        double scale = merged.Weight();
         int leftReach = 0;
         int rightReach = 0;
         for (int side = 0; side < 2; side++)
@@ -319,8 +319,8 @@ internal class StrokeSimplifier
                 // of the smallest gap; for example, with a minimum gap of 2 and a value of 10 the
                 // tolerance is 1.5.
                 bool join = GeometryComparer.AreClose((double)gaps[gapIndex - start], minGap, minXIntervalSizeForSplit * scale)
-                    || group.ItemAt(gapIndex).Get(0) is LayoutItem2
-                    || group.ItemAt(start).Get(0) is LayoutItem2;
+                    || group.ItemAt(gapIndex)[0] is LayoutItem2
+                    || group.ItemAt(start)[0] is LayoutItem2;
                 if (!join)
                 {
                     break;

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using LanvoDex.General.Paper.Css.Parser;
 
 [DebuggerDisplay("{type}")]
-internal class TokenPattern
+internal partial class TokenPattern
 {
     private static Dictionary<TokenType, TokenPattern> patterns = new Dictionary<TokenType, TokenPattern>();
     private Regex expression;

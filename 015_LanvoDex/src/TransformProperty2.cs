@@ -29,7 +29,7 @@ internal partial class TransformProperty2 : CssExpression
             case TokenType.KeywordFunctionMatrix3D:
                 // Only the 3D functions push back a left bracket and then consume it before
                 // reading their arguments. The 2D functions read straight away.
-                stream.PushBack(TokenPattern.Get(TokenType.LeftRoundBracket));
+                stream.PushBack(TokenPattern.GetPattern(TokenType.LeftRoundBracket));
                 stream.TryConsume(new TokenType[] { TokenType.LeftRoundBracket });
                 // Sixteen values are read, in stream order.
                 output.Add(new Matrix3DFunction(
@@ -54,7 +54,7 @@ internal partial class TransformProperty2 : CssExpression
                 output.Add(new RotateFunction(NextValue(stream, parser)));
                 break;
             case TokenType.KeywordFunctionRotate3D:
-                stream.PushBack(TokenPattern.Get(TokenType.LeftRoundBracket));
+                stream.PushBack(TokenPattern.GetPattern(TokenType.LeftRoundBracket));
                 stream.TryConsume(new TokenType[] { TokenType.LeftRoundBracket });
                 // Four values are read, in stream order.
                 output.Add(new Rotate3DCommand(
@@ -88,7 +88,7 @@ internal partial class TransformProperty2 : CssExpression
                 }
                 break;
             case TokenType.KeywordFunctionScale3D:
-                stream.PushBack(TokenPattern.Get(TokenType.LeftRoundBracket));
+                stream.PushBack(TokenPattern.GetPattern(TokenType.LeftRoundBracket));
                 stream.TryConsume(new TokenType[] { TokenType.LeftRoundBracket });
                 output.Add(new Scale3DFunction(
                     NextValue(stream, parser),
@@ -135,7 +135,7 @@ internal partial class TransformProperty2 : CssExpression
                 }
                 break;
             case TokenType.KeywordFunctionTranslate3D:
-                stream.PushBack(TokenPattern.Get(TokenType.LeftRoundBracket));
+                stream.PushBack(TokenPattern.GetPattern(TokenType.LeftRoundBracket));
                 stream.TryConsume(new TokenType[] { TokenType.LeftRoundBracket });
                 output.Add(new Translate3D(
                     NextValue(stream, parser),

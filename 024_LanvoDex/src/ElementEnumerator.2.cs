@@ -91,10 +91,10 @@ internal partial class ElementEnumerator : CollectionEnumeratorBase, IEnumerator
 		this.dirty = false;
 		this.elements.Sort(PageElementSortDimensionEnum.Default, false);
 		this.bounds = this.ComputeBounds();
-		this.lineHeight = ElementGroup.FillRatio(this, this.Bounds.Width, this.Bounds.Height);
-		this.ascent = ElementGroup.AverageValues(this);
-		this.origin = ElementGroup.AverageCenter(this);
-		this.style = ElementGroup.GetCommonStyle(this);
+		this.lineHeight = ContentNode2.Density(this, this.Bounds.Width, this.Bounds.Height);
+		this.ascent = ContentNode2.AverageArea(this);
+		this.origin = ContentNode2.Centroid(this);
+		this.style = ContentNode2.CommonFontStyle(this);
 		this.location = default(PointF);
 		foreach (ElementNode node in this)
 		{

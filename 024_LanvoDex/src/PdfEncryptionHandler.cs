@@ -12,7 +12,7 @@ internal class PdfEncryptionHandler : ResourceObject
 {
     private LanvoDex.General.Paper.Drawing.Rendering.Pdf.PdfSecurity.PdfSecurityOptions settings;   //encryption settings are specified here
     internal PdfDocumentWriter ownerDocument;
-    private static byte[] padding = new byte[]                 //standard padding according to PDF spec
+    internal static byte[] padding = new byte[]                 //standard padding according to PDF spec
                                         {
                                             0x28, 0xBF, 0x4E, 0x5E, 0x4E, 0x75,
                                             0x8A, 0x41, 0x64, 0x00, 0x4E, 0x56,

@@ -34,7 +34,7 @@ class ExternNamePtg : Ptg, IFormulaRange, IRangeProvider
 			throw new ArgumentNullException("Can not find " + strName + " name in the book.");
 
 		m_iNameIndex = (ushort)(name.Index + 1);
-		Ptg ptg = ((XlsName)name).Record.FormulaTokens()[0];
+		Ptg ptg = ((XlsName)name).Record.Formula[0];
 		if (ptg is Area3dPtg)
 			m_iExternSheetIndex = ((Area3dPtg)ptg).ExternSheetIndex();
 		else if (ptg is Ref3dPtg)

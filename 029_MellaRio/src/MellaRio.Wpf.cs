@@ -549,9 +549,9 @@ class CustomDocumentProperties : MellaRio.Core.Spreadsheet.Collections.Collectio
   }
 
   [System.CLSCompliant(false)]
-  internal void ReadProperties(RecordTable2 table)
+  internal void ReadProperties(PropertySetStream table)
   {
-    System.Collections.Generic.List<PropertySet> propertySets = table.Records ();
+    System.Collections.Generic.List<PropertySet> propertySets = table.Records;
     int index = 0;
     int count = propertySets.Count;
     while (index < count)

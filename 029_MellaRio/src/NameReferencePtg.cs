@@ -60,7 +60,7 @@ internal class NameReferencePtg : Ptg, IFormulaRenderer, IRangeResolver
 			throw new ArgumentNullException(RecordTableEnumerator.b("Dj^`x8*`zez`Zfk(fw'u(vnqK\u0001", 4) + strName + RecordTableEnumerator.b("0xPgn^Hywve&pu\u0019eKqv`fphzx&}a", 4));
 		}
 		nameIndex = (ushort)(namedRange.Index + 1);
-		Ptg ptg = ((XlsName)namedRange).Record.ajah[0];
+		Ptg ptg = ((XlsName)namedRange).Record.Formula[0];
 		if (ptg is Area3DPtg)
 		{
 			identifier = ((Area3DPtg)ptg).Identifier;

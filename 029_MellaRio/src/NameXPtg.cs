@@ -44,7 +44,7 @@ internal class NameXPtg : Ptg, ExternSheetPtg, IRangeResolver
       if (xlsName != null)
       {
         nameIndex = (ushort)(xlsName.Index + 1);
-        Ptg ptg = ((XlsName)xlsName).Record.Tokens[0];
+        Ptg ptg = ((XlsName)xlsName).Record.Formula[0];
         if (ptg is Area3dToken)
         {
           externSheet = ((Area3dToken)ptg).SheetIndex;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal class RecordTable2
+internal class PropertySetStream
 {
 	private const int ByteOrder = 65534;
 
@@ -20,11 +20,11 @@ internal class RecordTable2
 
 	private List<PropertySet> records = new List<PropertySet>();
 
-	public RecordTable2()
+	public PropertySetStream()
 	{
 	}
 
-	public RecordTable2(Stream input)
+	public PropertySetStream(Stream input)
 	{
 		if (input == null)
 		{
@@ -107,7 +107,7 @@ internal class RecordTable2
 		WriteTo(stream);
 	}
 
-	static RecordTable2()
+	static PropertySetStream()
 	{
 		FormatId = new Guid("CB8BD400-D383-11D2-A52C-00A0C9430737");
 	}

@@ -49,8 +49,8 @@ internal class TableReader
 			INamedRange nameInAdd = workbook.Names.Add(tableName);
 			nameInAdd.RefersToRange = refersTo;
 			var xlsName = nameInAdd as XlsName;
-			xlsName.Record.SetBuiltIn(true);
-			xlsName.Record.SetHidden(true);
+			xlsName.Record.Printed = true;
+			xlsName.Record.Hidden = true;
 		}
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("", 16)))
 		{

@@ -53,7 +53,7 @@ internal partial class WorksheetXmlReader
 				continue;
 
 			if ( name.Value != values[index] && name.Scope == scopes[index] )
-				name.SetTokens ( apru.ParseFormulaString ( values[index] ) );
+				name.Record.Formula = apru.ParseFormulaString ( values[index] );
 		}
 
 		reader.Read ();

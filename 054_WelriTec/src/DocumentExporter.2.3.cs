@@ -9,11 +9,6 @@ using WelriTec.Interface;
 
 internal sealed partial class DocumentExporter
 {
-	private void WriteTextBoxes()
-	{
-		ExportTextBoxes(textBoxes, WordSubdocument.TextBox);
-		ExportTextBoxes(headerTextBoxes, WordSubdocument.HeaderTextBox);
-	}
 
 	private void WriteHeaderRegion(HeaderPart A_0, BodyRegionCollection A_1, HeaderType A_2)
 	{

@@ -108,39 +108,6 @@ internal partial class DocumentXmlWriter : IDisposable
 		xmlWriter.WriteEndElement();
 	}
 
-	private void WriteMergeField(MergeField field)
-	{
-		if (field.IsToTextOfMergeFieldEvent && field.ConvertedToText && field.Text != null)
-		{
-			WriteMergeFieldText(field);
-			return;
-		}
-		if (field.ConvertedToText && field.Text != null)
-		{
-			WriteMergeField2(field);
-			return;
-		}
-		xmlWriter.WriteStartElement("mergefield", "urn:schemas-wordml");
-		WriteMergeFieldAttributes(field);
-		if (field.TextItems.Count > 0)
-		{
-			for (int i = 0, count = field.TextItems.Count; i < count; i++)
-			{
-				ExportParagraph(field.TextItems[i]);
-			}
-		}
-		else
-		{
-			xmlWriter.WriteStartElement("mergefield", "urn:schemas-wordml");
-			WriteCharacterFormat3(field.CharacterFormat);
-			xmlWriter.WriteStartElement("text", "urn:schemas-wordml");
-			xmlWriter.WriteString(field.Text);
-			xmlWriter.WriteEndElement();
-			xmlWriter.WriteEndElement();
-		}
-		xmlWriter.WriteEndElement();
-	}
-
 	private void WriteMergeFieldAttributes(MergeField field)
 	{
 		StringBuilder code = new StringBuilder();

@@ -54,55 +54,6 @@ internal partial class DocxPackageWriter : System.IDisposable
         writer.vcq();
     }
 
-    private void WriteParagraph(WelriTec.Documents.Paragraph paragraph, bool isLast)
-    {
-        int key = 8;
-        string paragraphId = default;
-        string textId;
-
-        if (paragraph == null)
-            throw new System.ArgumentException(WelriTec.Collections.ColumnCollection.b("", key));
-
-        if (string.IsNullOrEmpty(paragraph.Text) && paragraph.RemoveEmpty)
-            return;
-
-        if (paragraph.Format.PageBreakAfter && !IsInNonBodyContainer((WelriTec.DocumentObject)paragraph))
-            WritePageBreakParagraph(paragraph);
-
-        writer.vco(WelriTec.Collections.ColumnCollection.b("", key), WelriTec.Collections.ColumnCollection.b("", key), namespaceMap[WelriTec.Collections.ColumnCollection.b("", key)]);
-
-        if (commentsOpen)
-        {
-            paragraphId = GenerateBookmarkName();
-            textId = GenerateShapeName();
-            writer.vcp(WelriTec.Collections.ColumnCollection.b("", key), WelriTec.Collections.ColumnCollection.b("", key), namespaceMap[WelriTec.Collections.ColumnCollection.b("", key)], paragraphId);
-            writer.vcp(WelriTec.Collections.ColumnCollection.b("", key), WelriTec.Collections.ColumnCollection.b("", key), namespaceMap[WelriTec.Collections.ColumnCollection.b("", key)], textId);
-
-            if (adme != null)
-            {
-                if (!admn().ContainsKey(adme))
-                    admn().Add(adme, paragraphId);
-                else
-                    admn()[adme] = paragraphId;
-            }
-        }
-
-        writer.vcr(WelriTec.Collections.ColumnCollection.b("", key), namespaceMap[WelriTec.Collections.ColumnCollection.b("", key)]);
-        WriteParagraph(paragraph.Format, paragraph);
-        writer.vcq();
-        WriteParagraphItems(paragraph.Items);
-        writer.vcq();
-
-        if (adll != null || (adlk != null && adlk.Length > 0))
-        {
-            ExportSegments();
-            adll = null;
-            adlk = null;
-        }
-
-        EnsureColumnBreak((WelriTec.Interface.IDocumentObject)paragraph);
-    }
-
     private string GenerateBookmarkName()
     {
         int key = 1;

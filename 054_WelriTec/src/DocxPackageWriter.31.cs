@@ -183,14 +183,4 @@ internal partial class DocxPackageWriter : System.IDisposable
 		}
 	}
 
-	private void WriteDocxProperties(WelriTec.Fields.DocPicture picture)
-	{
-		if (picture.DocxProps.Count > 0)
-		{
-			foreach (System.IO.Stream current in picture.DocxProps)
-			{
-				this.WriteStreamContent(current);
-			}
-		}
-	}
 }

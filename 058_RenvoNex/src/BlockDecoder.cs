@@ -850,7 +850,7 @@ internal class BlockDecoder : RtfTokenizer
             {
                 endOfInput = false;
                 this.bytesRead += count;
-                this.refreshTarget.__n5feceb66ffc86f38d952786c();
+                this.refreshTarget.Refresh();
             }
             else
             {
@@ -862,7 +862,7 @@ internal class BlockDecoder : RtfTokenizer
             byte[] data;
             int start;
             int available;
-            if (!this.blockStream.__n5feceb66ffc86f38d952786c(out data, out start, out available, out endOfInput))
+            if (!this.blockStream.TryGetBlock(out data, out start, out available, out endOfInput))
             {
                 return false;
             }
@@ -872,7 +872,7 @@ internal class BlockDecoder : RtfTokenizer
                 // Only as many bytes as fit are copied, and exactly that count is consumed from
                 // the block stream.
                 System.Buffer.BlockCopy(data, start, this.Buffer(), offset, count);
-                this.blockStream.__n6b86b273ff34fce19d6b804e(count);
+                this.blockStream.Advance(count);
                 this.bytesRead += count;
             }
         }

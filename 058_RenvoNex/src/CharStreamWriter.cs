@@ -16,7 +16,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 	private int lineStart;
 	private bool isStateful;
 	private int reserve;
-	private IFlushListener flushListener;
+	private IRefreshable flushListener;
 	private ByteSink byteSink;
 	private Stream stream;
 	private bool deferred;
@@ -24,7 +24,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 	private long startPosition;
 	private IDispatcher dispatcher;
 
-	internal CharStreamWriter(Stream stream, bool useStream, bool deferOutput, Encoding encoding, bool autoFlush, IDispatcher dispatcher, IFlushListener flushListener)
+	internal CharStreamWriter(Stream stream, bool useStream, bool deferOutput, Encoding encoding, bool autoFlush, IDispatcher dispatcher, IRefreshable flushListener)
 	{
 		this.byteQueue = new ByteQueue2();
 		this.rangeLookup = new RangeLookup();
@@ -193,7 +193,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 			this.byteQueue.GetReadSegment(out data, out offset, out length);
 			this.stream.Write(data, offset, length);
 			this.byteQueue.Discard(length);
-			this.flushListener.OnFlushed();
+			this.flushListener.Refresh();
 		}
 	}
 
@@ -257,7 +257,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 			this.byteQueue.GetReadSegment(out array, out offset, out count);
 			this.stream.Write(array, offset, count);
 			this.byteQueue.Discard(count);
-			this.flushListener.OnFlushed();
+			this.flushListener.Refresh();
 		}
 		return true;
 	}

@@ -155,12 +155,22 @@ internal enum DisplayMode
     Value2 = 2,
 }
 
+// The converter setting a pipeline part reports to its builder (IWriter.Write / StreamCopier.OnProgress). Names from the named
+// twin RenvoNex.Implementation.IO.ParameterNames (IMessageOwner.SetParameter, same four values): the byte readers report their
+// input encoding (StreamTextReader: Default, its twin DecodingTextReader: InputEncoding), the byte writers their output
+// encoding (EncodingStreamWriter: Encoding, its twin EncodingStreamWriter.2: OutputEncoding).
 internal enum ExportFormat
 {
     Value0 = 0,
     Value1 = 1,
     Value2 = 2,
     Value3 = 3,
+    InputEncoding = Value0,
+    OutputEncoding = Value1,
+    RtfCompressionMode = Value2,
+    RtfEncapsulation = Value3,
+    Default = InputEncoding,
+    Encoding = OutputEncoding,
 }
 
 [Flags]

@@ -28,7 +28,7 @@ internal partial class ReaderBuilder : StreamCopier
 		// channel, any other mode the keyed reader.
 		if (yfv != null || yfx != null)
 		{
-			if (yfw == ToggleMode.Enabled)
+			if (yfw == ToggleMode.Value1)
 			{
 				resource = new StreamChannel(yfv, yfx, yfw, yft, yfu);
 			}
@@ -43,8 +43,8 @@ internal partial class ReaderBuilder : StreamCopier
 		// the same Mode test as above.
 		return new PacketPump(
 			bufferState,
-			new HtmlWriter(decoderContext, yfw == ToggleMode.Enabled ? resource as StreamChannel : null, ygb, yft, yfu),
-			yfw == ToggleMode.Enabled ? null : resource as KeyedReader,
+			new HtmlWriter(decoderContext, yfw == ToggleMode.Value1 ? resource as StreamChannel : null, ygb, yft, yfu),
+			yfw == ToggleMode.Value1 ? null : resource as KeyedReader,
 			ygg,
 			yge,
 			ygf);

@@ -60,7 +60,7 @@ internal class ReaderBuilder2 : StreamCopier
         // null is passed on.
         if (prefix != null || sourceName != null)
         {
-            if (kind == ToggleMode.On)
+            if (kind == ToggleMode.Value1)
             {
                 resource = new StreamChannel(prefix, sourceName, kind, false, null);
             }

@@ -435,7 +435,7 @@ internal class Attachment2 : CalendarProperty
 		// Only this constructor adds the encoding and binary value-type parameters alongside the
 		// data.
 		GetParameters().Add(EncodingValues.Base64);
-		GetParameters().Add(ValueDataType.Binary);
+		GetParameters().Add(IcalValueType.BinaryValue);
 
 		m_BinaryValue = value;
 	}

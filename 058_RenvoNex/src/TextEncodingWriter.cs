@@ -39,7 +39,7 @@
       else
       {
         this.sink = output as ByteSink;
-        this.sink.__n5feceb66ffc86f38d952786c(this);
+        this.sink.SetReader(this);
       }
       this.holdOutput = hold;
       this.pendingChars = new char[512];
@@ -65,11 +65,11 @@
               byte[] bytes;
               int offset;
               int count;
-              this.sink.__n5feceb66ffc86f38d952786c(out bytes, out offset, out count);
+              this.sink.GetBuffer(out bytes, out offset, out count);
               if (count != 0)
               {
                 count = this.queue.Read(bytes, offset, count);
-                this.sink.__n5feceb66ffc86f38d952786c(count);
+                this.sink.Commit(count);
               }
             }
           }
@@ -83,7 +83,7 @@
               this.queue.GetReadSegment(out bytes, out offset, out count);
               this.stream.Write(bytes, offset, count);
               this.queue.Discard(count);
-              this.flushListener.__n5feceb66ffc86f38d952786c();
+              this.flushListener.Refresh();
             }
           }
         }
@@ -91,7 +91,7 @@
       else
       {
         // The buffer is the sink's own, so the new bytes only need to be committed in place.
-        this.sink.__n5feceb66ffc86f38d952786c(this.position - this.committed);
+        this.sink.Commit(this.position - this.committed);
       }
       this.committed = this.position;
     }
@@ -277,7 +277,7 @@
         // The sink is told that output is done only when every queued byte has been handed over;
         // otherwise the reader's Discard callback tells it once the queue runs empty.
         if (this.queue.Length == 0)
-          this.sink.tdh();
+          this.sink.Complete();
       }
       else
       {
@@ -295,9 +295,9 @@
         byte[] bytes;
         int offset;
         int available;
-        this.sink.__n5feceb66ffc86f38d952786c(out bytes, out offset, out available);
+        this.sink.GetBuffer(out bytes, out offset, out available);
         int count = this.queue.Read(bytes, offset, available);
-        this.sink.__n5feceb66ffc86f38d952786c(count);
+        this.sink.Commit(count);
       }
       else
       {
@@ -309,7 +309,7 @@
           this.queue.GetReadSegment(out bytes, out offset, out count);
           this.stream.Write(bytes, offset, count);
           this.queue.Discard(count);
-          this.flushListener.__n5feceb66ffc86f38d952786c();
+          this.flushListener.Refresh();
         }
       }
       return true;
@@ -339,7 +339,7 @@
       if (!this.holdOutput && this.sink != null && this.queue.Length == 0)
       {
         int available;
-        this.sink.__n5feceb66ffc86f38d952786c(out this.buffer, out this.committed, out available);
+        this.sink.GetBuffer(out this.buffer, out this.committed, out available);
         this.limit = this.committed + available;
         this.bufferQueued = false;
         if (available >= size)
@@ -355,7 +355,7 @@
       this.position = this.committed;
     }
 
-    bool IBufferReader.__n5feceb66ffc86f38d952786c(out byte[] bytes, out int offset, out int count)
+    bool IBufferReader.TryGetBuffer(out byte[] bytes, out int offset, out int count)
     {
       // Commits any uncommitted bytes first so that the reader sees everything written so far.
       if (this.position != this.committed)
@@ -371,7 +371,7 @@
       return false;
     }
 
-    void IBufferReader.__n5feceb66ffc86f38d952786c(int count)
+    void IBufferReader.Consume(int count)
     {
       this.queue.Discard(count);
       if (this.queue.Length != 0)
@@ -380,7 +380,7 @@
       // An empty queue leaves no usable space, so the next write calls EnsureSpace.
       this.position = this.committed = this.limit;
       if (this.flushed)
-        this.sink.tdh();
+        this.sink.Complete();
     }
 
     bool CharBufferSink.HasPendingOutput()

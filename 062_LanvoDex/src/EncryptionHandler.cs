@@ -109,7 +109,7 @@ internal partial class EncryptionHandler
 
 	internal EncryptionHandler()
 	{
-		PasswordPadding = new byte[0];
+		PasswordPadding = PdfEncryptionHandler.padding;
 		Rc4State = new byte[Rc4StateLength];
 		EncryptionEnabled = true;
 		Permissions = PdfPermissionsFlags.Default;

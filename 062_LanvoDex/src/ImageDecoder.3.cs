@@ -162,7 +162,7 @@ internal partial class ImageDecoder
 						if (globals.Length > 0L)
 						{
 							globals.Capacity = (int)globals.Length;
-							document.FileData(globals.GetBuffer());
+							document.FileData = globals.GetBuffer();
 						}
 					}
 					document.LoadDocument(imageStream.GetBuffer());

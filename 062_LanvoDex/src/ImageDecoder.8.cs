@@ -10,7 +10,7 @@ internal partial class ImageDecoder
     public System.IO.Stream GetDecodedStream()
     {
         string text = "";
-        byte[] array = ImageStream.ToArray();
+        byte[] array = get_ImageStream().ToArray();
         System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(array);
         if (Filters != null && Filters.Length > 0)
         {
@@ -59,7 +59,7 @@ internal partial class ImageDecoder
                             PdfDictionary parms = null;
                             if (decodeParms is PdfString)
                             {
-                                parms = LanvoDex.General.Render.Decode.CCITTFaxDecode.ParseDecodeParms(decodeParms as PdfString);
+                                parms = LanvoDex.General.Render.Decode.CCITTFaxDecode.ParseDictionary(decodeParms as PdfString);
                             }
                             else if (decodeParms is PdfArray)
                             {
@@ -126,7 +126,7 @@ internal partial class ImageDecoder
                     IsInterpolated = true;
                     memoryStream.Position = 0L;
                     byte[] array2 = memoryStream.ToArray();
-                    byte[] array3 = LanvoDex.General.Render.Decode.CCITTFaxDecode.Decode((PdfObject)pageDictionary, array2);
+                    byte[] array3 = LanvoDex.General.Render.Decode.CCITTFaxDecode.DecodeFax((PdfObject)pageDictionary, array2);
                     System.IO.MemoryStream memoryStream4 = new System.IO.MemoryStream(array3);
                     memoryStream4.Position = 0L;
                     memoryStream = memoryStream4;
@@ -203,13 +203,13 @@ internal partial class ImageDecoder
                             if (globals.Length > 0L)
                             {
                                 globals.Capacity = (int)globals.Length;
-                                jbig2Document.FileData(globals.GetBuffer());
+                                jbig2Document.FileData = globals.GetBuffer();
                             }
                         }
                         if (globals.Length > 0L)
                         {
                             globals.Capacity = (int)globals.Length;
-                            jbig2Document.FileData(globals.GetBuffer());
+                            jbig2Document.FileData = globals.GetBuffer();
                         }
                     }
                     jbig2Document.LoadDocument(sourceStream.ToArray());

@@ -139,13 +139,13 @@ internal partial class ImageDecoder {
         if (a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) != null) {
             if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfBoolean) && ((PdfBoolean) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).Value)
                 HasTransparency = true;
-            if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfString) && ((PdfString) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).get_Text() == LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))
+            if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfString) && ((PdfString) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).Text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))
                 HasTransparency = true;
         }
         if (a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) != null) {
             if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfBoolean) && ((PdfBoolean) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).Value)
                 HasTransparency = true;
-            if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfString) && ((PdfString) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).get_Text() == LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))
+            if ((a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7)) is PdfString) && ((PdfString) a.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))).Text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 7))
                 HasTransparency = true;
         }
         return HasTransparency;
@@ -194,7 +194,7 @@ internal partial class ImageDecoder {
             System.Drawing.Color i = baseColor.GetColor();
             f = i.A / 255f;
             if (f != 0f && f != 1f)
-                c = ImageHelper.SetOpacity(c as System.Drawing.Bitmap, f);
+                c = MatrixHelper.ApplyAlpha(c as System.Drawing.Bitmap, f);
             if ((c is System.Drawing.Bitmap) && c.Width * c.Height > 1000000 && !System.Drawing.Imaging.ImageFormat.Jpeg.Equals(c.RawFormat)) {
                 System.IO.MemoryStream g = new System.IO.MemoryStream();
                 c.Save(g, System.Drawing.Imaging.ImageFormat.Png);

@@ -279,7 +279,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 			return;
 		}
 
-		PdfDictionary catalog = writer.Document().Catalog;
+		PdfDictionary catalog = writer.Document.Catalog;
 
 		writer.WriteEncoded(new PdfName(PdfNamedAction.DecryptString("", key)));
 		writer.WriteName(PdfNamedAction.DecryptString("", key));

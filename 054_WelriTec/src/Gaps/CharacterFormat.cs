@@ -194,6 +194,44 @@ namespace WelriTec.Formatting
 			}
 		}
 
+		/// <summary>
+		/// The GDI font of the format (name, size in points, bold, italic, underline, strikeout); setting it takes
+		/// those values from the font.
+		/// </summary>
+		public Font Font
+		{
+			get
+			{
+				FontStyle style = FontStyle.Regular;
+				if (Bold)
+				{
+					style |= FontStyle.Bold;
+				}
+				if (Italic)
+				{
+					style |= FontStyle.Italic;
+				}
+				if (UnderlineStyle != WelriTec.Documents.UnderlineStyle.None)
+				{
+					style |= FontStyle.Underline;
+				}
+				if (IsStrikeout)
+				{
+					style |= FontStyle.Strikeout;
+				}
+				return new Font(FontName, FontSize, style, GraphicsUnit.Point);
+			}
+			set
+			{
+				FontName = value.Name;
+				FontSize = value.SizeInPoints;
+				Bold = value.Bold;
+				Italic = value.Italic;
+				UnderlineStyle = value.Underline ? WelriTec.Documents.UnderlineStyle.Single : WelriTec.Documents.UnderlineStyle.None;
+				IsStrikeout = value.Strikeout;
+			}
+		}
+
 		public string FontNameAscii
 		{
 			get { return (string)this[FontNameAsciiKey]; }

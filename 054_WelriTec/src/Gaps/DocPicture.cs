@@ -29,6 +29,7 @@ namespace WelriTec.Fields
 		private float m_cropFromTop;
 		private float m_cropFromRight;
 		private float m_cropFromBottom;
+		private Borders m_borders;
 
 		public DocPicture(Document doc)
 			: base(doc)
@@ -38,6 +39,35 @@ namespace WelriTec.Fields
 		public override DocumentObjectType DocumentObjectType
 		{
 			get { return DocumentObjectType.Picture; }
+		}
+
+		/// <summary>
+		/// The lines drawn around the picture; made on first use.
+		/// </summary>
+		public Borders Borders
+		{
+			get
+			{
+				if (m_borders == null)
+				{
+					m_borders = new Borders();
+				}
+				return m_borders;
+			}
+		}
+
+		/// <summary>
+		/// A copy with its own borders.
+		/// </summary>
+		protected override object CloneImpl()
+		{
+			DocPicture clone = (DocPicture)base.CloneImpl();
+			if (m_borders != null)
+			{
+				clone.m_borders = new Borders();
+				m_borders.CopyPropertiesTo(clone.m_borders);
+			}
+			return clone;
 		}
 
 		/// <summary>

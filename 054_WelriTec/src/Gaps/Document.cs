@@ -42,6 +42,8 @@ namespace WelriTec
 
 		private bool m_isMacroEnabled;
 
+		private string m_encryptionPassword;
+
 		private FootEndnoteOptions m_footnoteOptions;
 
 		private FootEndnoteOptions m_endnoteOptions;
@@ -246,6 +248,45 @@ namespace WelriTec
 		public CustomDocumentProperties CustomDocumentProperties
 		{
 			get { return m_customDocumentProperties; }
+		}
+
+		/// <summary>
+		/// The password an encrypted package is opened with; set it before loading.
+		/// </summary>
+		public string Password { get; set; }
+
+		/// <summary>
+		/// Sets the password the document is to be encrypted with when it is saved.
+		/// </summary>
+		public void Encrypt(string password)
+		{
+			m_encryptionPassword = password;
+		}
+
+		/// <summary>
+		/// True when <paramref name="stream" /> holds an encrypted package: an Office package is a zip archive, an
+		/// encrypted one a compound file (the encryption info and the encrypted package streams). The position of
+		/// the stream is kept.
+		/// </summary>
+		internal bool IsEncrypted(Stream stream)
+		{
+			byte[] signature = new byte[] { 0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1 };
+			long position = stream.Position;
+			byte[] head = new byte[signature.Length];
+			int read = stream.Read(head, 0, head.Length);
+			stream.Position = position;
+			if (read < head.Length)
+			{
+				return false;
+			}
+			for (int i = 0; i < head.Length; i++)
+			{
+				if (head[i] != signature[i])
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 
 		/// <summary>
@@ -459,6 +500,11 @@ namespace WelriTec
 				case FileFormat.Dotm:
 				case FileFormat.Dotm2010:
 				case FileFormat.Dotm2013:
+					if (m_encryptionPassword != null)
+					{
+						// The package writers' encrypting save (EncryptionSession, Encryptor) stands in no folder yet.
+						throw new NotSupportedException("Saving an encrypted package is not supported yet.");
+					}
 					m_isMacroEnabled = fileFormat == FileFormat.Docm || fileFormat == FileFormat.Docm2010 || fileFormat == FileFormat.Docm2013
 						|| fileFormat == FileFormat.Dotm || fileFormat == FileFormat.Dotm2010 || fileFormat == FileFormat.Dotm2013;
 					new DocxPackageWriter().SaveDocxToStream(stream, this);

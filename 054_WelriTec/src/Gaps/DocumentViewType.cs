@@ -7,6 +7,10 @@ namespace WelriTec
 	{
 		None = 0,
 		PrintLayout = 1,
+		/// <summary>
+		/// The same view as PrintLayout: RTF's \viewkind1 is the "Page Layout view".
+		/// </summary>
+		PageLayout = 1,
 		OutlineLayout = 2,
 		NormalLayout = 4,
 		WebLayout = 5

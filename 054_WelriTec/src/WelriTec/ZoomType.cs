@@ -20,6 +20,11 @@ namespace WelriTec
             /// <summary>
             /// Content will zoom under current percentage. 
             /// </summary>
-            TextFit
+            TextFit,
+            /// <summary>
+            /// The zoom percentage set on the view, with no preset zoom kind (as the file formats keep it: zoom kind
+            /// none with a percentage).
+            /// </summary>
+            Custom = None
     }
 }

@@ -189,7 +189,7 @@ namespace LanvoDex
             set
             {
                 containsAllDocTemplates = value;
-                DefaultLayer.UpdateDocTemplates(this);
+                DefaultLayer.ApplyPageOrigin(this);
             }
         }
         /// <summary>
@@ -204,7 +204,7 @@ namespace LanvoDex
             set
             {
                 containsLeftDocTemplates = value;
-                DefaultLayer.UpdateDocTemplates(this);
+                DefaultLayer.ApplyPageOrigin(this);
 
             }
         }
@@ -220,7 +220,7 @@ namespace LanvoDex
             set
             {
                 containsRightDocTemplates = value;
-                DefaultLayer.UpdateDocTemplates(this);
+                DefaultLayer.ApplyPageOrigin(this);
 
             }
         }
@@ -236,7 +236,7 @@ namespace LanvoDex
             set
             {
                 containsTopDocTemplates = value;
-                DefaultLayer.UpdateDocTemplates(this);
+                DefaultLayer.ApplyPageOrigin(this);
 
             }
         }
@@ -253,7 +253,7 @@ namespace LanvoDex
             set
             {
                 containsBottomDocTemplates = value;
-                DefaultLayer.UpdateDocTemplates(this);
+                DefaultLayer.ApplyPageOrigin(this);
 
             }
         }

@@ -64,3 +64,6 @@ global using BinaryInput = global::BigEndianReader2;
 // is 062's LicenseValidator (GetLicenseType(License), IsLicenseValid(InternalLicense); 015 holds three more copies). It reads
 // the licence the Spire.License stand-in hands out, which is none: GetLicenseType answers 0 (no licence), the test false.
 global using LicenseResolver = global::LicenseValidator;
+// 015's PdfLayerReference (Graphics/Layer: new PdfLayerReference(((BrilaLioWrapper)layer).Element) into the /OCGs and /Order arrays)
+// is the object reference 024's copy of the same code builds there: new PdfReference(((...)item).Element).
+global using PdfLayerReference = global::PdfReference;

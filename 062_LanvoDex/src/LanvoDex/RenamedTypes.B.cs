@@ -83,3 +83,11 @@ global using ReferenceHolder = global::PdfReference;
 // WriteEntries = SaveItems, SetEntry/SetEntryFrom = SetProperty, SetBool/SetInt/SetFloat, HasChanges = Changed2,
 // ResetChanged = FreezeChanges); the parser builds PdfDictionary, so `as PdfDictionary2` never held (LanvoDex.B.props).
 global using PdfDictionary2 = global::PdfDictionary;
+// The icon of a loaded text annotation (024 PdfTextAnnotationWidget.IconNmae: Comment, Key, Note, Help, NewParagraph,
+// Paragraph, Insert read from /Name) is the icon enum of the new text (pop-up) annotation, 062 PdfPopupIcon: the same
+// seven names of the /Name entry of a text annotation.
+global using PdfTextAnnotationIcon = global::LanvoDex.Annotations.PdfPopupIcon;
+// The PDF boolean: 015 PdfActionState (Enabled, Status, Index; ctor(bool)) is PdfBoolean (Value; the parser builds
+// PdfBoolean, so the gradient /Extend and layer /Visible reads through `as PdfActionState` were null). The 015 copy in
+// PdfPrintControlHelper.cs stays out (#if); Enabled is forwarded in Gaps/B/PdfBoolean.cs.
+global using PdfActionState = global::PdfBoolean;

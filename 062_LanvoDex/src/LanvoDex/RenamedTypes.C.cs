@@ -27,7 +27,10 @@ global using TextWidgetLayouter = global::TextLayouter;
 // order); the copy with more callers stays.
 global using ChartLayoutHelper = global::TextLayoutHelper;
 global using ChartLegendLayout = global::LegendLayout;
-global using TokenMatcher = global::PatternNode;
+// TokenMatcher: the compiled callers (024 TokenPatterns, CssValue2) mean the CSS token pattern
+// (new TokenMatcher(type, regex), GetMatcher(type)), not the byte pattern node 062 TokenMatcher.cs
+// (= PatternNode) that the name was first joined to.
+global using TokenMatcher = global::TokenPattern;
 global using ShapeLineConverter = global::LineStyleParser;
 // The CSS declaration list (Add(CssProperty), GetProperty, ItemCount) that the shorthand properties
 // fill is DeclarationList; the DOM node list that stood under this name is DomNodeSequence.
@@ -108,3 +111,7 @@ global using RegionLayout = global::RegionMerger;
 // GetGaps/GetSpacings/FindIndex/ComputeRowHeight/GetHorizontalAlignment). (024 LineAccessor's
 // base LineList(ConverterContext) is a document's line list, held by no compiled file.)
 global using LineList = global::ElementGroup3;
+// The token-pattern sequence factory: 015 CssValues (kept), 024 TokenPatterns, 024 CssTokenPatterns.2
+// (CreateNumber/CreateString/CreateIdent/CreateAnyOf in the same order, nested NumberType).
+global using TokenPatterns = global::CssValues;
+global using CssTokenPatterns = global::CssValues;

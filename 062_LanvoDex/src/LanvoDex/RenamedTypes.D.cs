@@ -22,3 +22,5 @@ global using AutomaticField = global::AutomaticFieldPlacement;
 // FontCacheTable, sprỉ: the page renderer's and the font resource's names (GraphicsRenderer.FontCache, ProcessContent(fontCache); TextOperandParser.GetDocumentFontCache(); PdfToImageConverter: sprỉ fontCache = document.DocumentFontCache) for the document's font cache, 024 PdfDocumentBase.DocumentFontCache : PdfFontCache.
 global using FontCacheTable = global::PdfFontCache;
 global using sprỉ = global::PdfFontCache;
+// FlateDecodeStream: the image decoder's name (062 ImageDecoder.GetDecodedStream: new FlateDecodeStream(stream, predictor, colors, bitsPerComponent, columns), ReadHeader(), SetErrorBehavior(ErrorBehaviorEnum.ReturnSuccessBytes), Read) for the Flate decoding stream 062 names InflateStream (same constructor, members and nested enum).
+global using FlateDecodeStream = global::InflateStream;

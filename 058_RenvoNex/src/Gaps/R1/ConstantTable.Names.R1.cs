@@ -31,6 +31,9 @@ internal sealed partial class ConstantTable
     internal const long DisplayCcTag = 0x0E03001EL;
     internal const long DisplayBccTag = 0x0E02001EL;
     internal const long MessageFlags = 0x0E070003L;
+    // the long ParseMessage (calendar path) stores as 0 last: its twin OutlookMessage.5.2.cs FromSource
+    // writes ConstantHolder.MessageFlags with 0 at the same step ("message flags are always reset to zero")
+    internal const long InitialStateTag = MessageFlags;
     internal const long PidTagMessageSize = 0x0E080003L;
     internal const long CreationTime = 0x30070040L;
     internal const long LastModificationTime = 0x30080040L;
@@ -67,6 +70,9 @@ internal sealed partial class ConstantTable
     internal const long RowId = 0x30000003L;
     internal const long ObjectType = 0x0FFE0003L;
     internal const long EntryId = 0x0FFF0102L;        // PR_ENTRYID
+    // removed from the copy before PstWriter stores a message: its twin PstContainer.InsertMessage removes
+    // ConstantHolder.EntryId there (the entry id Recipient.cs builds with BuildMapiEntry, PR_ENTRYID)
+    internal const long ExportedTag = EntryId;
     internal const long RecipientKey = 0x0FF90102L;   // PR_RECORD_KEY (the per-recipient record key)
 
     // attachments

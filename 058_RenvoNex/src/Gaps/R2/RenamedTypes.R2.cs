@@ -182,3 +182,17 @@ global using DefaultOnly = SingleMode;
 // The iCalendar TIME value with zone and UTC flag: DateTimeValue.2 names TimeOfDayValue (Essentials.cs; the NetSpell.cs copy
 // DateTimeProperty2 is under #if) DateTimeProperty2.
 global using DateTimeProperty2 = TimeOfDayValue;
+// The converter stream (Gaps/R2/BlockStream.cs): StreamCopier.CopyStream creates it as ProgressStream, the byte writers of the
+// kept rendering (TextEncodingWriter, CharStreamWriter) take it as their ByteSink (SetReader/GetBuffer/Commit/Complete, the
+// members EncodingStreamWriter calls on BlockStream as AttachReader/GetWriteBuffer/Commit/Complete).
+global using ProgressStream = BlockStream;
+global using ByteSink = BlockStream;
+// The progress notice of the byte readers/writers: CharStreamWriter/TextEncodingWriter (IFlushListener) and EncodingStreamWriter.2
+// (ContentHolder) call the one method where EncodingStreamWriter calls IRefreshable.Refresh() on the same argument (the builders
+// pass the converter stream, or null on the plain-stream side: StreamReaderBuilder2 casts the ByteSink to IFlushListener).
+global using IFlushListener = IRefreshable;
+global using ContentHolder = IRefreshable;
+// The iCalendar VALUE parameter: ValueDataType.2.cs is IcalValueType (same fourteen shared instances in the same order, X for
+// XValue, same unquoting constructor and GetValue); IcalValueType is kept (TriggerProperty.2, DateTimeProperty.2, TimeZoneProperty
+// and AttachmentProperty call it; Attachment2's one call mended to IcalValueType.BinaryValue), ValueDataType.2.cs out (RenvoNex.R2.props).
+global using ValueDataType = IcalValueType;

@@ -19,3 +19,14 @@ internal abstract partial class StreamCopier
 		return copy;
 	}
 }
+
+// The builders hand themselves to EncodingStreamWriter.2 as its IMessageOwner, the twin of IWriter (DecodingTextReader takes
+// IMessageOwner where its twin StreamTextReader takes IWriter): the setting goes to OnProgress like IWriter.Write
+// (ParameterNames and ExportFormat hold the same four values in the same order, see Enums.cs).
+internal abstract partial class StreamCopier : IMessageOwner
+{
+	void IMessageOwner.SetParameter(RenvoNex.Implementation.IO.ParameterNames name, object value)
+	{
+		this.OnProgress((ExportFormat)name, value);
+	}
+}

@@ -155,7 +155,8 @@ internal partial class LoadedDocument
 // information, catalog form) are read through the loaded cross table; Save swaps in a new table without the file's
 // trailer for a full rewrite, and the writer asks for them only while it writes (CrossTable.Write reads Form when the
 // catalog has /AcroForm; each object written reads Conformance, which reads DocumentInformation and its metadata).
-// They are read here, while the loaded table is current, as the writer would read them.
+// They are read here, while the loaded table is current, as the writer would read them (Conformance itself then
+// finds the document information read).
 internal partial class LoadedDocument
 {
     private void jaz()
@@ -165,6 +166,5 @@ internal partial class LoadedDocument
         {
             LanvoDex.Fields.PdfForm form = Form;
         }
-        PdfConformanceLevel conformance = Conformance;
     }
 }

@@ -25,6 +25,13 @@ internal class PdfBoolean : PdfObject
         set { this.value = value; }
     }
 
+    // The 015 name of the value (PdfActionState.Enabled: gradient /Extend, layer /Visible).
+    internal bool Enabled
+    {
+        get { return value; }
+        set { this.value = value; }
+    }
+
     public void Accept(BrilaLioWriter writer)
     {
         writer.WriteName(value ? "true" : "false");

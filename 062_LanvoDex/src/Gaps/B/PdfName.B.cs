@@ -38,6 +38,7 @@ internal partial class PdfName
     internal static readonly PdfName V = new PdfName("V");
     internal static readonly PdfName Rect = new PdfName("Rect");
     internal static readonly PdfName Label = new PdfName("Label");
+    internal static readonly PdfName Kids = new PdfName("Kids");
     internal static readonly PdfName FS = new PdfName("FS");
     internal static readonly PdfName F = new PdfName("F");
     internal static readonly PdfName Annot = new PdfName("Annot");

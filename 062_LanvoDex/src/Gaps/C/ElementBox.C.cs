@@ -26,4 +26,10 @@ internal partial class ElementBox
 	private LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle style;
 
 	private PointF location;
+
+    // The count under the name of the 062 copy (ElementGroup.cs, joined): 024 ItemSequence calls it.
+    internal int ElementCount()
+    {
+        return this.CountElements();
+    }
 }

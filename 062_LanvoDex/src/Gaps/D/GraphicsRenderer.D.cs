@@ -58,12 +58,13 @@ internal partial class GraphicsRenderer
     private string[] dashArray;
     private LineCap lineCapStyle = LineCap.Flat;
     private LineJoin lineJoinStyle = LineJoin.Miter;
-    private float miterLimit = 10f;
+    // Behind the MiterLimit property: the value of the operator 062's copy reads with SetLeading (024 operator 15 =
+    // 062 operator 14) and hands to the text run as WordSpacing; no pen reads it (the pens take lineWidth). 0 by default.
+    private float miterLimit;
     private float charSpacing;
     private float wordSpacing;
     private float horizontalScale = 100f;
     private float textLeading;
-    private float fontSize = 1f;
     private float savedYOffset;
     private int textRenderingModeValue;
     private int fillAlphaValue = 255;
@@ -205,6 +206,10 @@ internal partial class GraphicsRenderer
         set { miterLimit = value; }
     }
 
+    // The word spacing handed to the text run (024 RenderText: SetColorComponents(GetColorComponents()); 062's copy
+    // in the same place: WordSpacing = TextLeading(), the value SetLeading stored).
+    internal float GetColorComponents() { return miterLimit; }
+
     // The Tf operator (SetTextRiseOperand) keeps the font size in charSpacing and the text matrices scale by it
     // (062 PageContentRenderer FontSize()); wordSpacing is 062's HorizontalScale().
     internal float GetCharSpacing() { return charSpacing; }
@@ -222,7 +227,9 @@ internal partial class GraphicsRenderer
 
     internal float GetTextLeading() { return textLeading; }
     internal void SetTextLeading(float value) { textLeading = value; }
-    internal float GetFontSize() { return fontSize; }
+    // The Tf size as well (062's copy reads the same accessor, FontSize(), at the three places 024 reads GetFontSize()
+    // or GetCharSpacing(): the text run's size, the Type 3 glyph scale and the mirrored-text test).
+    internal float GetFontSize() { return charSpacing; }
     internal int GetTextRenderMode() { return textRenderingModeValue; }
     internal string GetCurrentFontName() { return currentFontName; }
     internal void SetCurrentFontName(string value) { currentFontName = value; }

@@ -11,6 +11,11 @@ internal partial class ImageDecoder
 {
     internal Image GetImage() { return RenderImage(); }
 
+    // The pixel width (Gamma; the height, Scale, is ReadDecodeValue): the image dictionary's other dimension
+    // entry, which ReadEntryValue reads (nothing else calls it).
+    private float ReadGamma() { return ReadEntryValue(); }
+    private float ReadEncodeValue() { return ReadEntryValue(); }
+
     // The stream is decoded as an image mask (ContentHelper: the /Mask stream of an image).
     internal void SetIsMask(bool value) { IsMask = value; }
 

@@ -2,7 +2,7 @@
 /// The text run the page renderer draws under the method names 024 GraphicsRenderer.RenderText gives it
 /// (024 calls the class GraphicStringHelper; alias in RenamedTypes.D.cs). The setters pair statement for
 /// statement with 062's copy of the same method (PageContentRenderer.DrawGlyph), which sets the properties:
-/// Font, FontSize, ScalePercent, CharacterSpacing, HorizontalScale, IsHidden, IsJustified, Color; Draw; XPosition.
+/// Font, FontSize, ScalePercent, CharacterSpacing, HorizontalScale, IsHidden, IsJustified, Color, WordSpacing; Draw; XPosition.
 /// </summary>
 internal partial class StyledText
 {
@@ -20,6 +20,7 @@ internal partial class StyledText
     internal void SetClipPending(bool value) { clipPending = value; }
     internal void SetTextRenderMode(int value) { textRenderMode = value; }
     internal void SetColor(System.Drawing.Color value) { Color = value; }
+    internal void SetColorComponents(float value) { WordSpacing = value; }
     // The run's width once drawn: the renderer moves the text position by it before the next run.
     internal float GetAdvance() { return XPosition; }
 }

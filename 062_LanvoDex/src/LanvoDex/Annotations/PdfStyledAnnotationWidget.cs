@@ -255,7 +255,7 @@ namespace LanvoDex.Annotations
 			PdfPageBase parent = PageWidget;
 			if (parent == null)
 			{
-				PdfDocument doc = CrossTable.Document() as PdfDocument;
+				PdfDocument doc = CrossTable.Document as PdfDocument;
 				PdfDictionary dictionary = GetWidgetDictionary(Dictionary, CrossTable);
 				if (dictionary == null)
 					dictionary = Dictionary;

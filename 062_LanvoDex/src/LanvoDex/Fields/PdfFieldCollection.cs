@@ -200,16 +200,16 @@ namespace LanvoDex.Fields
             PdfDictionary d1 = field.Page.Dictionary;
             PdfDictionary d2 = page.Dictionary;
             field = field.Clone(page) as PdfFieldWidget;
-            PdfArray kids = field.CrossTable.ResolveObject(d[PdfName.Label.Value]) as PdfArray;
+            PdfArray kids = field.CrossTable.ResolveObject(d[PdfName.Kids.Value]) as PdfArray;
             PdfArray pageAnnots = field.CrossTable.ResolveObject(d1[PdfName.Annots.Value]) as PdfArray;
             PdfArray annots = field.CrossTable.ResolveObject(d2[PdfName.Annots.Value]) as PdfArray;
 
             if (kids != null)
             {
                 PdfArray array = new PdfArray(kids);
-                field.Dictionary.Update(PdfName.Label.Value, array);
+                field.Dictionary.Update(PdfName.Kids.Value, array);
                 RefreshKids(array, pageAnnots, annots, field);
-                field.Dictionary.Remove(PdfName.Label.Value);
+                field.Dictionary.Remove(PdfName.Kids.Value);
                 return field;
             }
 

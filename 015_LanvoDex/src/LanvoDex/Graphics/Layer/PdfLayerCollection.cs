@@ -203,7 +203,7 @@ namespace LanvoDex.Graphics.Layer
 
         #region BrilaLioWrapper Members
 
-        BrilaLioPrimitive BrilaLioWrapper.Content
+        BrilaLioPrimitive BrilaLioWrapper.Element
         {
             get
             {
@@ -226,7 +226,7 @@ namespace LanvoDex.Graphics.Layer
         private void SetOCProperties(PdfDictionary dictionary)
         {
             byte num = 4;
-            dictionary.SetProperty(PdfNamedAction.ToPdfKey(0, num), ((BrilaLioWrapper)this.m_outline).Content);
+            dictionary.SetProperty(PdfNamedAction.ToPdfKey(0, num), ((BrilaLioWrapper)this.m_outline).Element);
         }
 
         private void SetLayerArray(PdfDictionary dictionary)
@@ -235,7 +235,7 @@ namespace LanvoDex.Graphics.Layer
             PdfArray pdfArray = new PdfArray();
             foreach (PdfLayer layer in layerCol)
             {
-                PdfLayerReference element = new PdfLayerReference(((BrilaLioWrapper)layer).Content);
+                PdfLayerReference element = new PdfLayerReference(((BrilaLioWrapper)layer).Element);
                 pdfArray.Add(element);
             }
             dictionary.SetProperty(PdfNamedAction.ToPdfKey(0, num), pdfArray);

@@ -49,7 +49,7 @@ namespace LanvoDex.Graphics.Layer
         /// <returns></returns>
         public PdfLayerOutline AddGroup(PdfLayer layer)
         {
-            tabind.Add(new PdfLayerReference(((BrilaLioWrapper)layer).Content));
+            tabind.Add(new PdfLayerReference(((BrilaLioWrapper)layer).Element));
             PdfArray labelOutline = new PdfArray();
             tabind.Add(labelOutline);
             PdfLayerOutline grp = new PdfLayerOutline(labelOutline, crossTable);
@@ -62,7 +62,7 @@ namespace LanvoDex.Graphics.Layer
         /// <param name="layer"></param>
         public void AddEntry(PdfLayer layer)
         {
-            tabind.Add(new PdfLayerReference(((BrilaLioWrapper)layer).Content));
+            tabind.Add(new PdfLayerReference(((BrilaLioWrapper)layer).Element));
         }
 
         internal void Register(PdfLayer regLayer)
@@ -81,7 +81,7 @@ namespace LanvoDex.Graphics.Layer
                 else if (tabInd[j] is PdfReferenceHolder || tabInd[j] is PdfLayerReference)
                 {
                     PdfDictionary dictionary = crossTable.WriteObject(tabInd[j]) as PdfDictionary;
-                    if (dictionary != null && (((BrilaLioWrapper)regLayer).Content) == dictionary)
+                    if (dictionary != null && (((BrilaLioWrapper)regLayer).Element) == dictionary)
                     {
                         if (j == tabInd.ItemCount() - 1)
                         {
@@ -116,7 +116,7 @@ namespace LanvoDex.Graphics.Layer
 
         #region BrilaLioWrapper Members
 
-        BrilaLioPrimitive BrilaLioWrapper.Content
+        BrilaLioPrimitive BrilaLioWrapper.Element
         {
             get
             {

@@ -185,20 +185,20 @@ namespace MellaRio.Core.Spreadsheet
 
             private void WriteDocumentProperties(XlsWorkbook book, IStringList storage)
             {
-                RecordTable2 summaryTable;
+                PropertySetStream summaryTable;
                 PropertySet summarySection;
-                RecordTable2 documentSummaryTable;
+                PropertySetStream documentSummaryTable;
                 PropertySet documentSummarySection;
                 PropertySet customSection;
                 Stream stream;
-                summaryTable = new RecordTable2();
+                summaryTable = new PropertySetStream();
                 summarySection = new PropertySet(XlsBuiltInDocumentProperties.SummaryInfoFormatId, -1);
-                summaryTable.Records().Add(summarySection);
-                documentSummaryTable = new RecordTable2();
+                summaryTable.Records.Add(summarySection);
+                documentSummaryTable = new PropertySetStream();
                 documentSummarySection = new PropertySet(XlsBuiltInDocumentProperties.DocumentSummaryInfoFormatId, -1);
                 customSection = new PropertySet(global::CustomDocumentProperties.FormatId, -1);
-                documentSummaryTable.Records().Add(documentSummarySection);
-                documentSummaryTable.Records().Add(customSection);
+                documentSummaryTable.Records.Add(documentSummarySection);
+                documentSummaryTable.Records.Add(customSection);
                 book.fUserInfo.Serialize(summarySection, documentSummarySection);
                 book.fDocumentSummary.WriteProperties(customSection);
                 if (storage.ContainsEntry(""))

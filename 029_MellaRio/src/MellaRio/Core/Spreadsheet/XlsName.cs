@@ -14,7 +14,7 @@ namespace MellaRio.Core.Spreadsheet
     {
         public delegate void NameIndexChangedEventHandler(object sender, NameIndexChangedEventArgs e);
 
-        private NameRecord record;
+        private global::NameRecord record;
         private int index;
 
         public event NameIndexChangedEventHandler NameIndexChanged;
@@ -22,7 +22,7 @@ namespace MellaRio.Core.Spreadsheet
         internal XlsName(IApplicationContext application, object parent, string name, int index)
             : base(application, parent)
         {
-            record = (NameRecord)RecordFactory.CreateRecord(TBIFFRecord.Name);
+            record = (global::NameRecord)RecordFactory.CreateRecord(TBIFFRecord.Name);
             record.Name = name;
             this.index = index;
         }
@@ -36,7 +36,7 @@ namespace MellaRio.Core.Spreadsheet
             }
         }
 
-        internal NameRecord Record
+        internal global::NameRecord Record
         {
             get { return record; }
         }
@@ -159,7 +159,7 @@ namespace MellaRio.Core.Spreadsheet
             }
         }
 
-        internal void Parse(NameRecord nameRecord)
+        internal void Parse(global::NameRecord nameRecord)
         {
             record = nameRecord;
         }

@@ -58,10 +58,10 @@ namespace MellaRio.Core.Spreadsheet
                 this.mExtBooks.Clear();
             if (this.baou != null)
                 this.baou.Clear();
-            if (this.bapc != null)
-                this.bapc.Clear();
-            if (this.bapd != null)
-                this.bapd.Clear();
+            if (this.fUserInfo != null)
+                this.fUserInfo.Clear();
+            if (this.fDocumentSummary != null)
+                this.fDocumentSummary.Clear();
             if (this.fontsByName != null)
                 this.fontsByName.Clear();
             if (this.fontsByKey != null)

@@ -376,8 +376,8 @@ namespace MellaRio.Core.Spreadsheet
             {
                 return;
             }
-            bapc.ri(storageRoot);
-            bapd.WriteCustomPropertyList(storageRoot);
+            fUserInfo.ri(storageRoot);
+            fDocumentSummary.WriteCustomPropertyList(storageRoot);
             Marshal.FinalReleaseComObject(storageRoot);
         }
 
@@ -388,17 +388,17 @@ namespace MellaRio.Core.Spreadsheet
             {
                 using (Stream stream = storage.__n6b86b273ff34fce19d6b804e(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
                 {
-                    RecordTable2 properties = new RecordTable2(stream);
-                    bapc.rh(properties);
+                    PropertySetStream properties = new PropertySetStream(stream);
+                    fUserInfo.Parse(properties);
                 }
             }
             if (storage.__n4e07408562bedb8b60ce05c1(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
             {
                 using (Stream stream = storage.__n6b86b273ff34fce19d6b804e(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
                 {
-                    RecordTable2 properties = new RecordTable2(stream);
-                    bapc.rh(properties);
-                    bapd.__n5feceb66ffc86f38d952786c(properties);
+                    PropertySetStream properties = new PropertySetStream(stream);
+                    fUserInfo.Parse(properties);
+                    fDocumentSummary.ReadProperties(properties);
                 }
             }
         }

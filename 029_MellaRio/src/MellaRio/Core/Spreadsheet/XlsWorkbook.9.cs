@@ -90,7 +90,7 @@ namespace MellaRio.Core.Spreadsheet
 		public void MarkAsFinal()
 		{
 			XlsDocumentProperty xlsDocumentProperty = null;
-			xlsDocumentProperty = (XlsDocumentProperty)(object)this.bapd.CreateProperty(RecordTableEnumerator.b("\u0010IU%", 1));
+			xlsDocumentProperty = (XlsDocumentProperty)(object)this.fDocumentSummary.CreateProperty(RecordTableEnumerator.b("\u0010IU%", 1));
 			xlsDocumentProperty.Boolean = true;
 		}
 

@@ -34,7 +34,6 @@ namespace MellaRio.Core.Spreadsheet
         private int m_horizontalSplit;
         // Pane 3 is the top-left one, the only pane of a sheet without splits.
         private int m_activePane = 3;
-        private ExcelSheetType m_type = ExcelSheetType.NormalWorksheet;
         private bool m_stringsPreserved;
         private bool m_useRangesCache = true;
         private bool m_allocatedRangeIncludesFormatting = true;
@@ -312,13 +311,6 @@ namespace MellaRio.Core.Spreadsheet
         #endregion
 
         #region View
-
-        // Kind of sheet (a BIFF macro or dialog sheet is read as a worksheet of its BOUNDSHEET type).
-        public ExcelSheetType Type
-        {
-            get { return m_type; }
-            internal set { m_type = value; }
-        }
 
         public int Zoom
         {

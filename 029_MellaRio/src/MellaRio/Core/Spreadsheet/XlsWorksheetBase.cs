@@ -68,6 +68,16 @@ namespace MellaRio.Core.Spreadsheet
             set { m_visibility = value; }
         }
 
+        private ExcelSheetType m_type = ExcelSheetType.NormalWorksheet;
+
+        // Kind of sheet (a BIFF macro or dialog sheet is read as a worksheet of its BOUNDSHEET type); the save
+        // enumerates the shape collections of every sheet by it.
+        public ExcelSheetType Type
+        {
+            get { return m_type; }
+            internal set { m_type = value; }
+        }
+
         internal XlsWorksheetBase(IApplicationContext application, object parent)
             : base(application, parent)
         {

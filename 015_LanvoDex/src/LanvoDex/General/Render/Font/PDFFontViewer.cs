@@ -5,7 +5,7 @@ using System.Windows;
 
 namespace LanvoDex.General.Render.Font
 {
-    public abstract class PDFFontViewer
+    public abstract partial class PDFFontViewer
         : IDisposable
     {
         #region  fields

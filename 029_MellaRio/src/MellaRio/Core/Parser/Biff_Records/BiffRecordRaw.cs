@@ -90,6 +90,13 @@ namespace MellaRio.Core.Parser.Biff_Records
 
         public long StreamPos { get; set; } = -1;
 
+        // The stream position as the cell-record interface (BiffRecord3) reads and sets it.
+        public int StreamPosition
+        {
+            get => (int)StreamPos;
+            set => StreamPos = value;
+        }
+
         public virtual int MinimumRecordSize => 0;
 
         public virtual int MaximumRecordSize => 8224;

@@ -119,6 +119,36 @@ namespace MellaRio.Core.Spreadsheet.Collections
             }
         }
 
+        // The built-in properties of a summary information or document summary information stream (other
+        // sections, such as the custom properties after the document summary, are left to their readers).
+        internal void Parse(PropertySetStream stream)
+        {
+            foreach (PropertySet set in stream.Records)
+            {
+                bool summary = set.Identifier == SummaryInfoFormatId;
+                if (!summary && set.Identifier != DocumentSummaryInfoFormatId)
+                {
+                    continue;
+                }
+                foreach (PropertyEntry entry in set.Entries)
+                {
+                    int id = ((IPropertyData)entry).Id;
+                    if (id < FirstCustomId)
+                    {
+                        continue;
+                    }
+                    DocumentProperty property = this[(BuiltInPropertyType)(summary ? id : id + DocumentSummaryShift)];
+                    property.Value = entry.rawValue;
+                    property.PropertyType = entry.valueType;
+                }
+            }
+        }
+
+        protected override void OnClearComplete()
+        {
+            properties.Clear();
+        }
+
         // A copy for a cloned workbook, with copies of the properties.
         public override object Clone(object parent)
         {

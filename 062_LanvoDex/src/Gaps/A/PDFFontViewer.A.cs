@@ -1,0 +1,17 @@
+// The font-dictionary lookups under the names 024 TextOperandParser calls them (PDFFontViewer.ᜁ(font, key) for an entry,
+// PDFFontViewer.ᜀ(font, key) for a name: string.Format(..., ᜀ(descriptor, ...), ...)): ResolveFontObject / ResolveFontName.
+namespace LanvoDex.General.Render.Font
+{
+    public abstract partial class PDFFontViewer
+    {
+        internal static PdfObject ᜁ(PdfObject obj, string key)
+        {
+            return ResolveFontObject(obj, key);
+        }
+
+        internal static string ᜀ(PdfObject obj, string key)
+        {
+            return ResolveFontName(obj, key);
+        }
+    }
+}
