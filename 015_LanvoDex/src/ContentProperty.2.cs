@@ -60,7 +60,7 @@ internal class ContentProperty : PropertyBase<ContentValue>
                     break;
                 case LanvoDex.General.Paper.Css.Parser.TokenType.Url:
                     string url;
-                    if (new UrlTokenMatcher().TryMatch(token, out url))
+                    if (new UrlTokenMatcher().TryParse(token, out url))
                     {
                         result.Items().Add(new ContentValue.UrlItem(token, url));
                     }

@@ -51,7 +51,7 @@ internal class CssLengthParser : ValueParser<CssLength2>
     {
         // Not locked, so two threads may each build the pattern on first use; the later assignment
         // wins.
-        get { return _lengthExpr ?? (_lengthExpr = TokenPatterns.Create(TokenType.Number, TokenPatterns.Position.ExactlyStarts)); }
+        get { return _lengthExpr ?? (_lengthExpr = CssTokenRegistry.GetRegex(TokenType.Number, CssTokenRegistry.Position.ExactlyStarts)); }
     }
 
     #endregion

@@ -204,7 +204,7 @@ internal class CssParser
                             var urlToken = A_0.Current;
                             string url;
 
-                            if (!new UrlTokenMatcher().TryGetUrl(urlToken, out url))
+                            if (!new UrlTokenMatcher().TryParse(urlToken, out url))
                             {
                                 throw new CssUnexpectedTokenException(A_0.Current);
                             }
@@ -300,7 +300,7 @@ internal class CssParser
 
                             if (A_0.Current.Type == TokenType.Url)
                             {
-                                @namespace = new UrlTokenMatcher().GetUrl(A_0.Current);
+                                @namespace = new UrlTokenMatcher().Parse(A_0.Current);
                             }
                             else if (A_0.Current.Type == TokenType.String)
                             {
@@ -396,7 +396,7 @@ internal class CssParser
             catch (CssUnexpectedTokenException e)
             {
                 ResourceStyleResolver.RethrowIfEnabled(e);
-                _styleSheet.Config.Add(new ParseError(e.Token));
+                _styleSheet.Config.Add(new ParseError(e.Token()));
 
                 errorState = this.State;
 

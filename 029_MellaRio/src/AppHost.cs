@@ -290,6 +290,11 @@ internal class AppHost : IApplicationContext, IWorkbooks
         return false;
     }
 
+    public bool CanOverwrite()
+    {
+        return true;
+    }
+
     public SkipExtRecordsType SkipExtRecords()
     {
         return default(SkipExtRecordsType);

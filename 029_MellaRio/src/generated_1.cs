@@ -347,6 +347,9 @@ internal interface IApplicationContext : MellaRio.Core.IExcelApplication
     [System.Runtime.CompilerServices.SpecialName]
     MellaRio.SkipExtRecordsType SkipExtRecords();
 
+    // Whether a save may replace an existing file of the same name.
+    bool CanOverwrite();
+
     [System.Runtime.CompilerServices.SpecialName]
     double Width();
 

@@ -134,7 +134,7 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 		case FieldType.FieldAdvance:
 		case FieldType.FieldAddressBlock:
-			WriteMergeField(A_0);
+			WriteAddressBlockField(A_0);
 			return;
 		case FieldType.FieldHyperlink:
 			hasHyperlink = true;

@@ -206,7 +206,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         return null;
     }
     
-    private void WriteMergeField(WelriTec.Fields.Field field) {
+    private void WriteAddressBlockField(WelriTec.Fields.Field field) {
         string deleteBkStart = string.Empty;
         if ((field.Type == WelriTec.FieldType.FieldAddressBlock)) {
             deleteBkStart = WelriTec.BookmarkStart.b("1%2\"&\u0003\u0005\u0005?8|\u001c\u001f\u0012d\u001e\u0010", 8);

@@ -254,7 +254,7 @@ internal partial class DocxPackageWriter : IDisposable
 		writer.aexu("", namespaceMap[""]);
 		writer.aexu("", namespaceMap[""]);
 		writer.aext("", "");
-		WriteTextBox(textBox);
+		WriteTextBoxDrawing(textBox);
 		writer.aexs();
 		writer.aexu("", namespaceMap[""]);
 		ExportShape(textBox);

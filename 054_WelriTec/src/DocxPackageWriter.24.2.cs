@@ -1,6 +1,6 @@
 internal partial class DocxPackageWriter : System.IDisposable
 {
-    private void WriteTextBox(WelriTec.Fields.TextBox textBox)
+    private void WriteTextBoxDrawing(WelriTec.Fields.TextBox textBox)
     {
         int key = 13;
         writer.WriteStartElement(WelriTec.BookmarkStart.b("", key), namespaceMap[WelriTec.BookmarkStart.b("", key)]);

@@ -15,7 +15,9 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
     private IMessageOwner owner;
     private ContentHolder contentHolder;
     private Stream stream;
-    private ContentDescriptor descriptor;
+    // the converter stream (BlockStream) this writer feeds when it does not write a plain stream; the twin
+    // EncodingStreamWriter.cs holds the same field as BlockStream
+    private BlockStream descriptor;
     private Encoding encoding;
     private Encoder encoder;
     private char[] charBuffer;
@@ -49,8 +51,8 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
         }
         else
         {
-            this.descriptor = (object)output as ContentDescriptor;
-            this.descriptor.__n5feceb66ffc86f38d952786c((IBufferReader)this);
+            this.descriptor = (object)output as BlockStream;
+            this.descriptor.SetReader((IBufferReader)this);
         }
         this.isBuffering = buffered;
         // Characters gather here before encoding. The last reservedSpace slots (256 of 4096) are
@@ -61,7 +63,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
         this.ApplyEncoding(outputEncoding);
         if (this.owner == null)
             return;
-        this.owner.__n5feceb66ffc86f38d952786c(ParameterNames.OutputEncoding, this.encoding);
+        this.owner.SetParameter(ParameterNames.OutputEncoding, this.encoding);
     }
 
     internal void ApplyEncoding(Encoding newEncoding)
@@ -145,7 +147,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
         // Otherwise it goes through byteBuffer, so queued bytes keep their order.
         if (!this.isBuffering && this.descriptor != null && this.byteBuffer.Length == 0)
         {
-            this.descriptor.__n5feceb66ffc86f38d952786c(out target, out targetOffset, out targetCount);
+            this.descriptor.GetBuffer(out target, out targetOffset, out targetCount);
             if (targetCount < maxBytes)
             {
                 this.byteBuffer.GetWriteBuffer(maxBytes, out bytes, out offset);
@@ -164,7 +166,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
         int written = this.encoder.GetBytes(chars, index, count, bytes, offset, flush);
         if (!intoBuffer)
         {
-            this.descriptor.__n5feceb66ffc86f38d952786c(written);
+            this.descriptor.Commit(written);
             return;
         }
         this.byteBuffer.CommitWrite(written);
@@ -175,7 +177,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
                 // Hands the consumer as much as fits in its buffer. Any remainder stays queued
                 // until the consumer pulls it.
                 written = this.byteBuffer.Read(target, targetOffset, targetCount);
-                this.descriptor.__n5feceb66ffc86f38d952786c(written);
+                this.descriptor.Commit(written);
             }
             return;
         }
@@ -189,7 +191,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
             this.byteBuffer.GetReadBuffer(out bytes, out offset, out length);
             this.stream.Write(bytes, offset, length);
             this.byteBuffer.Skip(length);
-            this.contentHolder.__n5feceb66ffc86f38d952786c();
+            this.contentHolder.Refresh();
         }
     }
 
@@ -209,7 +211,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
             // The end is signalled to the consumer only once everything is handed over; otherwise
             // the chunk-skip handler signals it when the last queued byte is taken.
             if (this.byteBuffer.Length == 0)
-                this.descriptor.oit();
+                this.descriptor.Complete();
         }
         else
         {
@@ -229,9 +231,9 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
         int count;
         if (this.descriptor != null)
         {
-            this.descriptor.__n5feceb66ffc86f38d952786c(out bytes, out offset, out count);
+            this.descriptor.GetBuffer(out bytes, out offset, out count);
             int read = this.byteBuffer.Read(bytes, offset, count);
-            this.descriptor.__n5feceb66ffc86f38d952786c(read);
+            this.descriptor.Commit(read);
             return true;
         }
         while (this.byteBuffer.Length != 0)
@@ -239,7 +241,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
             this.byteBuffer.GetReadBuffer(out bytes, out offset, out count);
             this.stream.Write(bytes, offset, count);
             this.byteBuffer.Skip(count);
-            this.contentHolder.__n5feceb66ffc86f38d952786c();
+            this.contentHolder.Refresh();
         }
         return true;
     }
@@ -268,7 +270,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
         // Once the writer has finished and the consumer has drained the queue, the end of data is
         // signalled.
         if (this.byteBuffer.Length == 0 && this.isFinished)
-            this.descriptor.oit();
+            this.descriptor.Complete();
     }
 
     bool CharBufferSink.HasPendingOutput()
@@ -474,7 +476,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
             this.ApplyEncoding(value);
             if (this.owner == null)
                 return;
-            this.owner.__n5feceb66ffc86f38d952786c(ParameterNames.OutputEncoding, this.encoding);
+            this.owner.SetParameter(ParameterNames.OutputEncoding, this.encoding);
         }
     }
 }

@@ -228,6 +228,9 @@ internal partial class DateTimeProperty2 : ComponentBase
 #endif
 
 
+// The REPEAT property: the same class as Essentials.cs's RepeatProperty (RepeatCount here as GetCount()/SetCount() there, same four
+// ctors, int text value); that one is kept, this copy stays out (alias RepeatCountProperty = RepeatProperty).
+#if RENVONEX_REPEAT_COPY
 internal class RepeatCountProperty : CalendarProperty
 {
     private int repeatCount;
@@ -281,7 +284,7 @@ internal class RepeatCountProperty : CalendarProperty
         return Convert.ToString(this.RepeatCount);
     }
 }
-
+#endif
 
 internal class LastModifiedProperty : UtcDateTimeProperty
 {
@@ -337,6 +340,10 @@ internal abstract class ComponentFactory
 }
 
 
+// SENT-BY / FMTTYPE / DELEGATED-FROM parameters: the same three classes as Essentials.cs's SentByParameter, FormatTypeParameter and
+// DelegatedFromParameter (same names, constructors and values; Address/Delegator there as GetAddress()); those are kept
+// (ParameterFactory creates them), these stay out (aliases in RenamedTypes.R2.cs).
+#if RENVONEX_PARAM_COPY
 internal class SentByProperty : ParameterBase
 {
     private Uri address;
@@ -394,7 +401,7 @@ internal class DelegatedFromProperty : ParameterBase
 
     protected internal override string GetValue() { return this.Delegator.ToString(); }
 }
-
+#endif
 
 internal class StringListValue
 {

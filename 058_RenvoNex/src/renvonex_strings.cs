@@ -464,6 +464,9 @@ internal sealed class OutlookTimeZone2
         }
 }
 
+// The METHOD property: CalendarMethod is MethodProperty (MethodProperty.cs) member for member (the eight methods, three ctors,
+// SetValue/GetValue); MethodProperty is kept (CalendarFile), this copy stays out (alias CalendarMethod = MethodProperty).
+#if RENVONEX_METHOD_COPY
 internal class CalendarMethod : CalendarProperty2
     {
         public static readonly CalendarMethod Publish;
@@ -519,6 +522,7 @@ internal class CalendarMethod : CalendarProperty2
             DeclineCounter = new CalendarMethod("DECLINE-COUNTER");
         }
     }
+#endif
 
 internal class VenueProperty : ParameterBase
     {

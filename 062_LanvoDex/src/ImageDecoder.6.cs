@@ -70,7 +70,7 @@ internal partial class ImageDecoder
         if (name == LanvoDex.Actions.PdfNamedAction.DecryptString("", 2))
         {
             this.AlternateColorSpace = LanvoDex.General.Render.ColorSpace.PDFColorSpace.Parse(pdfArray.GetItem(2), (PdfDictionary)null);
-            this.Function = LanvoDex.General.Render.Function.PDFFunction.Parse(pdfArray.GetItem(3));
+            this.Function = LanvoDex.General.Render.Function.PDFFunction.Create(pdfArray.GetItem(3));
             this.Width = 4;
             return text;
         }

@@ -354,6 +354,16 @@ namespace WelriTec
 			get { return VbaProject != null; }
 		}
 
+		private readonly DocxNamespaceRegistry m_docxNameSpace = new DocxNamespaceRegistry();
+
+		/// <summary>
+		/// The namespaces of the document's Office Open XML parts, as read and as written.
+		/// </summary>
+		internal DocxNamespaceRegistry DocxNameSpace
+		{
+			get { return m_docxNameSpace; }
+		}
+
 		/// <summary>
 		/// True while the document is being saved in a macro-enabled format (docm, dotm): only then are the macro
 		/// parts written.

@@ -67,3 +67,7 @@ global using LicenseResolver = global::LicenseValidator;
 // 015's PdfLayerReference (Graphics/Layer: new PdfLayerReference(((BrilaLioWrapper)layer).Element) into the /OCGs and /Order arrays)
 // is the object reference 024's copy of the same code builds there: new PdfReference(((...)item).Element).
 global using PdfLayerReference = global::PdfReference;
+// 024 FontFactory2 (the process-wide font cache TextOperandParser falls back to when the document has none) and 062 FontRegistry
+// (the font cache 062 TextRun carries) are copies of the font cache 024 FontCache.2.cs (PdfFontCache), member for member (A.props).
+global using FontFactory2 = global::PdfFontCache;
+global using FontRegistry = global::PdfFontCache;

@@ -115,3 +115,15 @@ global using LineList = global::ElementGroup3;
 // (CreateNumber/CreateString/CreateIdent/CreateAnyOf in the same order, nested NumberType).
 global using TokenPatterns = global::CssValues;
 global using CssTokenPatterns = global::CssValues;
+// The CSS parser's unexpected-token exception (the token it could not use): 015
+// UnexpectedTokenException (kept) and 015 CssUnexpectedTokenException.
+global using CssUnexpectedTokenException = global::UnexpectedTokenException;
+// The list group again: 015 ParagraphElement (RenderTo/AddElement/SetElements/AverageSpacing/
+// GetGaps/GetVerticalGaps/IndexOf/ComputedHeight/Alignment = ElementGroup3's Render/Add/SetItems/
+// Reset3/GetGaps/GetSpacings/FindIndex/ComputeRowHeight/GetHorizontalAlignment; the same merge of
+// a run into a line at the same overlap threshold).
+global using ParagraphElement = global::ElementGroup3;
+// The registry element (an empty LayoutElement holding a table of entries by order and one
+// renderer; same overrides in the same order, Register/GetLinks/SetLinks/GetRegistry =
+// AddEntry/GetRenderer/SetRenderer/GetEntries): 015 ElementCursor (kept) and 024 FlowElement.
+global using FlowElement = global::ElementCursor;

@@ -65,3 +65,7 @@ global using ParseMode = Priority2;
 // LimitedTextWriter.2's base: the text sink (its twin LimitedTextWriter.cs derives from IRefreshableStore : CharSink =
 // ITextSink; PieceTable/TextNodeReader pass it where an ITextSink is taken). Members in Gaps/R1/LimitedTextWriter.R1.cs.
 global using TextWriterBase = ITextSink;
+// The converter setting key: CharStreamWriter sends Dispatch(OptionKey.Encoding, enc) where its twin EncodingStreamWriter.cs
+// sends Notify(ExportFormat.Encoding, enc) at the same step; IDispatcher (Interfaces.3.cs) takes it. ExportFormat (Enums.cs)
+// holds the names (InputEncoding/OutputEncoding/..., Encoding = OutputEncoding).
+global using OptionKey = ExportFormat;

@@ -196,3 +196,21 @@ global using ContentHolder = IRefreshable;
 // XValue, same unquoting constructor and GetValue); IcalValueType is kept (TriggerProperty.2, DateTimeProperty.2, TimeZoneProperty
 // and AttachmentProperty call it; Attachment2's one call mended to IcalValueType.BinaryValue), ValueDataType.2.cs out (RenvoNex.R2.props).
 global using ValueDataType = IcalValueType;
+// The iCalendar CN and CUTYPE parameters: CommonNameParameter (CommonNameParameter.cs) is CommonNameProperty (RenvoNex.cs) and
+// CustomerType (CustomerType.cs) is CalendarUserType, member for member; the called ones are kept, the others out (RenvoNex.R2.props).
+global using CommonNameParameter = CommonNameProperty;
+global using CustomerType = CalendarUserType;
+// SENT-BY / FMTTYPE / DELEGATED-FROM parameters: NetSpell.cs's copies (under #if RENVONEX_PARAM_COPY) are Essentials.cs's.
+global using SentByProperty = SentByParameter;
+global using FormatTypeProperty = FormatTypeParameter;
+global using DelegatedFromProperty = DelegatedFromParameter;
+// The TRANSP property: AlphaMode (AlphaMode.cs, out) is TransparencyProperty member for member.
+global using AlphaMode = TransparencyProperty;
+// The METHOD property: renvonex_strings.cs's CalendarMethod (under #if RENVONEX_METHOD_COPY) is MethodProperty member for member.
+global using CalendarMethod = MethodProperty;
+// The TZNAME property: TimeZoneNameProperty (TimeZoneNameProperty.2.cs, out) is TimeZoneName member for member.
+global using TimeZoneNameProperty = TimeZoneName;
+// The TZOFFSETFROM property: UtcOffsetFromProperty (UtcOffsetFromProperty.cs, out) is TimeZoneOffsetFromProperty member for member.
+global using UtcOffsetFromProperty = TimeZoneOffsetFromProperty;
+// The REPEAT property: NetSpell.cs's RepeatCountProperty (under #if RENVONEX_REPEAT_COPY) is Essentials.cs's RepeatProperty.
+global using RepeatCountProperty = RepeatProperty;

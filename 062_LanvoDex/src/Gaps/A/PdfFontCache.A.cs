@@ -2,12 +2,31 @@
 // (024 TextOperandParser.3/.12, PdfToImageConverter), lined up by argument and return types and the order of use:
 // ᜇ() the name map, ᜀ(name, style, fallback) ResolveFont, ᜀ(alias, name, tag) RegisterFontAlias, ᜃ(name) the tag
 // (the font reader the alias was registered with), ᜀ(name, data, overwrite) RegisterFontData, ᜃ() EmitFontResources
-// (after the subsets are stored), ᜅ() ResetFonts (before the pages fill the cache).
+// (after the subsets are stored), ᜅ() ResetFonts (before the pages fill the cache; = FontFactory2.UseDefaultSources, which
+// its ctor calls where PdfFontCache's calls ResetFonts).
+// 024 FontFactory2 (a copy of this class, out, alias) is a singleton: the shared instance, GetInstance()/ᜂ() and its GetFontNames ᜊ().
 using System.Collections.Generic;
 using System.Drawing;
 
 internal partial class PdfFontCache
 {
+    private static readonly PdfFontCache instance = new PdfFontCache();
+
+    internal static PdfFontCache GetInstance()
+    {
+        return instance;
+    }
+
+    internal static PdfFontCache ᜂ()
+    {
+        return instance;
+    }
+
+    internal Dictionary<string, string> ᜊ()
+    {
+        return GetNameMap();
+    }
+
     internal Dictionary<string, string> ᜇ()
     {
         return GetNameMap();

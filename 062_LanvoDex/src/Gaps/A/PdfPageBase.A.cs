@@ -17,5 +17,13 @@ namespace LanvoDex
                 return newPage != null ? newPage.Annotations : AnnotationsWidget;
             }
         }
+
+        // 024 PdfAnnotationWidgetCollection's name (DoRemove/DoRemoveAt/Clear) for 062 PdfPageBase.13's AddAnnotation, which is
+        // the same method as 015/024 PdfPageBase.SyncAnnotationDictionary step for step: the annotation (and its popup) taken out
+        // of the page's /Annots.
+        internal void SyncAnnotationDictionary(PdfAnnotation annotation)
+        {
+            AddAnnotation(annotation);
+        }
     }
 }

@@ -68,4 +68,12 @@ internal partial class PdfDictionary
     internal const string C = "C";
     internal const string B = "B";
     internal const string E = "E";
+    internal const string Sound = "Sound";
+}
+
+// The 015 name of the date reader (015 PdfObjectDictionary.GetDate = GetDateTime; PdfAttachmentCollection reads
+// an embedded file's /CreationDate and /ModDate with it).
+internal partial class PdfDictionary
+{
+    internal System.DateTime GetDate(PdfString value) { return GetDateTime(value); }
 }

@@ -180,9 +180,9 @@ namespace LanvoDex.Graphics.Layer
 
             foreach (PdfNameObject itemName in intentArray)
             {
-                if ("View" == itemName.Encoded())
+                if ("View" == itemName.Encoded)
                     intent |= PdfIntent.View;
-                if ("Design" == itemName.Encoded())
+                if ("Design" == itemName.Encoded)
                     intent |= PdfIntent.Design;
             }
         }

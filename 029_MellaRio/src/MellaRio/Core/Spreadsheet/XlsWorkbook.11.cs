@@ -124,7 +124,7 @@ namespace MellaRio.Core.Spreadsheet {
             ExcelSheetType[] values = Enum.GetValues(typeof(ExcelSheetType)) as ExcelSheetType[];
             foreach (ExcelSheetType type in values)
             {
-                if (!baqu.ContainsKey(type))
+                if (!sheetTypeRecordType.ContainsKey(type))
                 {
                     continue;
                 }
@@ -376,13 +376,13 @@ namespace MellaRio.Core.Spreadsheet {
             dictionary = CountSheetsByType();
             foreach (KeyValuePair<ExcelSheetType, int> item in dictionary)
             {
-                if (!baqu.ContainsKey(item.Key))
+                if (!sheetTypeRecordType.ContainsKey(item.Key))
                 {
                     continue;
                 }
                 KeyValuePair<ExcelSheetType, int> current = item;
                 int value = current.Value;
-                list.Add(baqu[current.Key]);
+                list.Add(sheetTypeRecordType[current.Key]);
                 list.Add(value);
             }
             return list.ToArray();

@@ -569,7 +569,7 @@ namespace MellaRio.Core.Spreadsheet
             bant = bIsProtectContent;
             banu = bIsProtectWindow;
 
-            bapk = EncryptionType.Standard;
+            mPasswordKind = EncryptionType.Standard;
 
             if (password != null)
             {

@@ -37,7 +37,7 @@ namespace MellaRio.Core.Spreadsheet
             if (this.password == null)
             {
                 fPassword.PasswordHash = 0;
-                encryptionType = EncryptionType.None;
+                mPasswordKind = EncryptionType.None;
             }
         }
 

@@ -353,8 +353,8 @@ namespace MellaRio.Core.Spreadsheet
 
         private void RecalculateDigitMetrics(object sender, EventArgs e)
         {
-            baph = -1;
-            bapi = -1;
+            mFirstCharSize = -1;
+            mSecondCharSize = -1;
             bapu = GetMaxDigitWidth();
             StandardRowHeightInPixels = (int)GetMaxDigitHeight();
         }
@@ -485,9 +485,9 @@ namespace MellaRio.Core.Spreadsheet
                 
                 IEncryptor encryptor = null;
 
-                if (book.bapk != EncryptionType.None)
+                if (book.mPasswordKind != EncryptionType.None)
                 {
-                    encryptor = CreateEncryptor(book.bapk, book);
+                    encryptor = CreateEncryptor(book.mPasswordKind, book);
                 }
                 RecordArrayList records = new RecordArrayList();
                 bauc(records, saveType, encryptor, book, null, false);
@@ -515,9 +515,9 @@ namespace MellaRio.Core.Spreadsheet
                 
                 IEncryptor encryptor = null;
 
-                if (book.bapk != EncryptionType.None)
+                if (book.mPasswordKind != EncryptionType.None)
                 {
-                    encryptor = CreateEncryptor(book.bapk, book);
+                    encryptor = CreateEncryptor(book.mPasswordKind, book);
                 }
                 RecordArrayList records = new RecordArrayList();
                 bauc(records, saveType, encryptor, book, null, false);

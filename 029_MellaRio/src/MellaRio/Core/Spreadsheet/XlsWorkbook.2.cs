@@ -285,11 +285,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return baph;
+                return mFirstCharSize;
             }
             set
             {
-                baph = value;
+                mFirstCharSize = value;
             }
         }
         /// <summary>
@@ -300,11 +300,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return bapi;
+                return mSecondCharSize;
             }
             set
             {
-                bapi = value;
+                mSecondCharSize = value;
             }
         }
 

@@ -335,7 +335,7 @@ namespace MellaRio.Core.Spreadsheet
 			var len = name.Length;
 			var i = 1;
 
-			var drive = banl != null ? banl[0] : GetDriveLetter();
+			var drive = mFullFileName != null ? mFullFileName[0] : GetDriveLetter();
 			var slash = Path.DirectorySeparatorChar;
 
 			while (i < len)

@@ -114,7 +114,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.Version = A_6;
 			this.OpenWorkbook(A_2, A_5, A_6, A_3);
 			this.UpdateChartSheet();
-			this.fullFileName = Path.GetFullPath(A_2);
+			this.mFullFileName = Path.GetFullPath(A_2);
 		}
 
 		internal XlsWorkbook(IApplicationContext A_0, object A_1, Stream A_2, string A_3, int A_4, int A_5, ExcelVersion A_6, string A_7, Encoding A_8) : this(A_0, A_1, 1, A_6)

@@ -293,14 +293,14 @@ namespace MellaRio.Core.Spreadsheet
                 }
             }
 
-            if (openPassword == "" && this.bapk == 0)
+            if (openPassword == "" && this.mPasswordKind == 0)
             {
                 this.password = null;
             }
             else
             {
                 this.password = openPassword;
-                this.bapk = EncryptionType.Standard;
+                this.mPasswordKind = EncryptionType.Standard;
             }
 
             return result;

@@ -52,7 +52,7 @@ namespace MellaRio.Core.Spreadsheet
 
         private MellaRio.Core.Spreadsheet.Security.IEncryptor CreateEncryptor()
         {
-            if (bapk != EncryptionType.Standard)
+            if (mPasswordKind != EncryptionType.Standard)
             {
                 throw new System.NotSupportedException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16));
             }
@@ -115,9 +115,9 @@ namespace MellaRio.Core.Spreadsheet
                     {
                         record.acyr(true);
                     }
-                    if (!record.acyv() && record.FormatIndex != parent.FormatIndex)
+                    if (!record.NumberFormatUsed && record.FormatIndex != parent.FormatIndex)
                     {
-                        record.acyk(true);
+                        record.NumberFormatUsed = true;
                     }
                     if (!record.acyy() &&
                         (record.aczj() != parent.aczj() ||

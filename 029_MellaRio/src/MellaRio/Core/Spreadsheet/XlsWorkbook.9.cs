@@ -50,7 +50,7 @@ namespace MellaRio.Core.Spreadsheet
 				{
 					this.SaveAs(Filename);
 				}
-				else if (this.banl != null)
+				else if (this.mFullFileName != null)
 				{
 					this.Save();
 				}
@@ -96,11 +96,11 @@ namespace MellaRio.Core.Spreadsheet
 
 		public void Save()
 		{
-			if ((this.banl == null) || (this.banl.Length == 0))
+			if ((this.mFullFileName == null) || (this.mFullFileName.Length == 0))
 			{
 				throw new ApplicationException(RecordTableEnumerator.b("\u0010IU!\u001fx:2!\u007f_!'\u0011<80", 8));
 			}
-			this.SaveAs(this.banl);
+			this.SaveAs(this.mFullFileName);
 		}
 
 		public void SaveAs(string FileName)
@@ -168,7 +168,7 @@ namespace MellaRio.Core.Spreadsheet
 				{
 					this.ClearReadOnly(fullPath);
 				}
-				if (this.ReservedHandle.CanOverwriteFiles() && fullPath != this.banl)
+				if (this.ReservedHandle.CanOverwrite() && fullPath != this.mFullFileName)
 				{
 					System.IO.File.Delete(fullPath);
 				}
@@ -192,7 +192,7 @@ namespace MellaRio.Core.Spreadsheet
 					workbook.Save(fileStream, format);
 				}
 			}
-			this.banl = fullPath;
+			this.mFullFileName = fullPath;
 			this.fSaving = false;
 			this.savedFlag = true;
 			this.RaiseChanged();
@@ -407,7 +407,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     this.ClearReadOnly(fullPath);
                 }
-                if (this.ReservedHandle.CanOverwriteFiles() && fullPath != this.banl)
+                if (this.ReservedHandle.CanOverwrite() && fullPath != this.mFullFileName)
                 {
                     File.Delete(fullPath);
                 }

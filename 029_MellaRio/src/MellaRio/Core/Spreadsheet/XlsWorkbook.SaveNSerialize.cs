@@ -74,7 +74,7 @@ namespace MellaRio.Core.Spreadsheet
                 if ((attributes & FileAttributes.ReadOnly) != 0)
                     ClearReadOnly(fullPath);
 
-                if (ReservedHandle.CanOverwrite() && fullPath != banl)
+                if (ReservedHandle.CanOverwrite() && fullPath != mFullFileName)
                     File.Delete(fullPath);
             }
 
@@ -129,7 +129,7 @@ namespace MellaRio.Core.Spreadsheet
                 if ((attributes & FileAttributes.ReadOnly) != 0)
                     ClearReadOnly(fullPath);
 
-                if (ReservedHandle.CanOverwrite() && fullPath != banl)
+                if (ReservedHandle.CanOverwrite() && fullPath != mFullFileName)
                     File.Delete(fullPath);
             }
 
@@ -139,8 +139,8 @@ namespace MellaRio.Core.Spreadsheet
             if (Styles.Count > 0)
             {
                 XlsFont font = (Styles[0].Font as FontWrapper).Wrapped;
-                baph = (int)Math.Round(font.MeasureString('0'.ToString()).Width);
-                bapi = (int)Math.Round(font.MeasureCharacter('0').Width);
+                mFirstCharSize = (int)Math.Round(font.MeasureString('0'.ToString()).Width);
+                mSecondCharSize = (int)Math.Round(font.MeasureCharacter('0').Width);
             }            
 
             SerializationContext context = this.PrepareSaveContext(new SaveOperation(GetSheetShapes));
@@ -153,7 +153,7 @@ namespace MellaRio.Core.Spreadsheet
             if (hasMacros)
                 HasMacros = true;
 
-            banl = fullPath;
+            mFullFileName = fullPath;
             fSaving = false;
             savedFlag = true;
             RaiseChanged();
@@ -179,7 +179,7 @@ namespace MellaRio.Core.Spreadsheet
                 if ((attributes & FileAttributes.ReadOnly) != 0)
                     ClearReadOnly(fullPath);
 
-                if (fullPath != banl)
+                if (fullPath != mFullFileName)
                 {
                     File.Delete(fullPath);
                 }

@@ -98,6 +98,9 @@ namespace MellaRio.Core.Spreadsheet
         private SSTDictionary mDictionary;
         private List<IRefreshable> mCellValueWriters;
         private string mFullFileName;
+        // Pixel widths of the standard font's digit '0' (string and single character measure), -1 = not measured.
+        private int mFirstCharSize = -1;
+        private int mSecondCharSize = -1;
 
         private bool fDate1904;
         private bool fIsDisplayPrecision;
@@ -209,7 +212,12 @@ namespace MellaRio.Core.Spreadsheet
 
         private Dictionary<string, pvt.PivotTableStyle> customTableStyles;
 
-        private static Dictionary<ExcelSheetType, string> sheetTypeRecordType;
+        // The sheet kinds that carry shapes, with their heading name in the extended file properties.
+        private static Dictionary<ExcelSheetType, string> sheetTypeRecordType = new Dictionary<ExcelSheetType, string>
+        {
+            { ExcelSheetType.NormalWorksheet, "Worksheets" },
+            { ExcelSheetType.ChartSheet, "Charts" }
+        };
 
         List<ChartSheet> chartSheets;
 
