@@ -132,7 +132,7 @@ internal partial class TextOperandParser
         width = totalWidth;
     }
 
-    public double MeasureGlyphsWidth(GraphicsRenderer renderer, TextState textState, string text, int offset)
+    public double MeasureGlyphsWidth(GraphicsRenderer renderer, StyledText textState, string text, int offset)
     {
             var width = 0f;
             var scaling = Math.Abs(textState.GetHorizontalScaling() / 100f);
@@ -266,7 +266,7 @@ internal partial class TextOperandParser
             return width;
     }
 
-    public List<float> GetGlyphWidths(GraphicsRenderer renderer, TextState textState, string text, int offset)
+    public List<float> GetGlyphWidths(GraphicsRenderer renderer, StyledText textState, string text, int offset)
     {
             var scaling = Math.Abs(textState.GetHorizontalScaling() / 100f);
             var widths = new List<float>();

@@ -5,7 +5,7 @@ using LanvoDex.General.Render.Font;
 
 internal partial class TextOperandParser
 {
-    public void MapCharacters(string sourceText, string mappedText, FontResources resources)
+    public void MapCharacters(string sourceText, string mappedText, PdfFontCache resources)
     {
         if (SourceChars == null)
         {
@@ -22,7 +22,7 @@ internal partial class TextOperandParser
             if (resources != null)
             {
                 KeyValuePair<string, string> pair = GetCurrentPair();
-                font = (FontProgram)resources.GetFont(pair.Value);
+                font = (FontProgram)resources.GetFontTag(pair.Value);
             }
             else
             {
@@ -242,7 +242,7 @@ internal partial class TextOperandParser
         return result;
     }
 
-    internal void ApplyType3Font(GraphicsRenderer renderer, TextSegment segment, System.Drawing.Graphics graphics)
+    internal void ApplyType3Font(GraphicsRenderer renderer, StyledText segment, System.Drawing.Graphics graphics)
     {
         if (FontViewer is Type3Font)
         {

@@ -6,7 +6,7 @@ using LanvoDex.General.Render.Font;
 
 internal partial class TextOperandParser
 {
-    public void DrawGlyphs(GraphicsRenderer renderer, sprᾝ textState, Graphics graphics, PointF origin)
+    public void DrawGlyphs(GraphicsRenderer renderer, StyledText textState, Graphics graphics, PointF origin)
     {
         int stringKey = 3;
         float widthScale = Math.Abs(textState.ᜎ() / 100f);

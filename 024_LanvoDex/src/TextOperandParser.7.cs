@@ -12,7 +12,7 @@ internal partial class TextOperandParser
     #region private members
 
 
-    private float MeasureGlyph(GraphicsRenderer renderer, TextRenderState textState, Font font, char glyph)
+    private float MeasureGlyph(GraphicsRenderer renderer, StyledText textState, Font font, char glyph)
     {
         string _charName = glyph.ToString();
         float _charWidth = 0f;
@@ -40,7 +40,7 @@ internal partial class TextOperandParser
         return _charWidth;
     }
 
-    private bool DrawGlyphs(IList<PDFGlyph> glyphs, GraphicsState state, TextRenderState textState, GraphicsRenderer renderer, PointF location, Graphics graphics)
+    private bool DrawGlyphs(IList<PDFGlyph> glyphs, GraphicsState state, StyledText textState, GraphicsRenderer renderer, PointF location, Graphics graphics)
     {
 
         bool _success = false;

@@ -240,9 +240,9 @@ internal partial class TextOperandParser
     return empty1;
   }
 
-  public List<ContentItem> SplitOperand(GraphicsRenderer renderer, string fontName, string operand)
+  public List<FontEntry> SplitOperand(GraphicsRenderer renderer, string fontName, string operand)
   {
-    List<ContentItem> contentItemList = new List<ContentItem>();
+    List<FontEntry> contentItemList = new List<FontEntry>();
     string empty1 = string.Empty;
     string input = operand;
     char ch1 = input[0];
@@ -250,7 +250,7 @@ internal partial class TextOperandParser
     {
       input = input.Substring(1, input.Length - 2);
       empty1 = UnescapeValue(input, renderer.IsRawText());
-      contentItemList.Add(new ContentItem(false, empty1));
+      contentItemList.Add(new FontEntry(false, empty1));
       empty1 = "";
       return contentItemList;
     }
@@ -258,7 +258,7 @@ internal partial class TextOperandParser
     {
       string empty2 = input.Substring(1, input.Length - 2);
       empty1 = DecodeHexChars(empty2);
-      contentItemList.Add(new ContentItem(true, empty1));
+      contentItemList.Add(new FontEntry(true, empty1));
       empty1 = "";
       return contentItemList;
     }
@@ -304,13 +304,13 @@ internal partial class TextOperandParser
       if (!flag)
       {
         empty1 += UnescapeValue(str, renderer.IsRawText());
-        contentItemList.Add(new ContentItem(false, empty1));
+        contentItemList.Add(new FontEntry(false, empty1));
         empty1 = "";
       }
       else
       {
         empty1 += DecodeHexChars(str);
-        contentItemList.Add(new ContentItem(true, empty1));
+        contentItemList.Add(new FontEntry(true, empty1));
         empty1 = "";
       }
       input = input.Substring(index2 + 1, input.Length - index2 - 1);

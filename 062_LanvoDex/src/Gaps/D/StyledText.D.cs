@@ -23,4 +23,24 @@ internal partial class StyledText
     internal void SetColorComponents(float value) { WordSpacing = value; }
     // The run's width once drawn: the renderer moves the text position by it before the next run.
     internal float GetAdvance() { return XPosition; }
+
+    // The run's accessors under the names 024 TextOperandParser.4-.7 give them (parameters typed there as
+    // TextState/TextRenderState/TextSegment/sprᾝ); each pairs with the property 062's copy reads in the same place
+    // (PdfFontHelper.MeasureCharAdvances, RenderFont.GetGlyphWidths, PdfRenderFont.ApplyTextState/DrawText).
+    internal float GetHorizontalScaling() { return ScalePercent; }
+    internal float GetFontSize() { return FontSize; }
+    internal float GetSize() { return FontSize; }
+    internal string GetText() { return Text; }
+    internal System.Drawing.Color GetColor() { return Color; }
+    internal TextOperandParser GetFontParser() { return Font; }
+    internal float MeasureText(System.Drawing.Font font, string text) { return MeasureWidth(font, text); }
+    internal float ᜎ() { return ScalePercent; }
+    internal float ᜁ() { return FontSize; }
+    internal string ᜊ() { return Text; }
+    internal void ᜄ(string value) { Text = value; }
+    internal System.Drawing.Color ᜃ() { return Color; }
+    internal TextOperandParser ᜈ() { return Font; }
+    internal float ᜇ() { return WordSpacing; }
+    internal float ᜅ() { return XPosition; }
+    internal void ᜀ(float value) { XPosition = value; }
 }

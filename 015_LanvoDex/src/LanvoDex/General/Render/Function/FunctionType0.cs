@@ -141,7 +141,7 @@ namespace LanvoDex.General.Render.Function
 				int i = 0;
 				while (i < getCount)
 				{
-					array[i] = ((PdfNumber)sizeArray.GetItem(i)).IntValue();
+					array[i] = ((PdfNumber)sizeArray.GetItem(i)).IntValue;
 					i++;
 				}
 				Size = array;
@@ -149,11 +149,11 @@ namespace LanvoDex.General.Render.Function
 				c = MatrixHelper.GetEntry(obj, "BitsPerSample");
 				if (c != null)
 				{
-					BitsPerSample = ((PdfNumber)c).IntValue();
+					BitsPerSample = ((PdfNumber)c).IntValue;
 					c = MatrixHelper.GetEntry(obj, "Order");
 					if (c != null)
 					{
-						Order = ((PdfNumber)c).IntValue();
+						Order = ((PdfNumber)c).IntValue;
 					}
 					
 					c = MatrixHelper.GetEntry(obj, "Encode");
@@ -189,7 +189,7 @@ namespace LanvoDex.General.Render.Function
 						if (stream != null)
 						{
 							stream.WriteReferencedObjects();
-							Samples = samples2double(size, NumOutputs, bitsPerSample, stream.Buffer().ToArray());
+							Samples = samples2double(size, NumOutputs, bitsPerSample, stream.Buffer.ToArray());
 						}
 					}
 				}
