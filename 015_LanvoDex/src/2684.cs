@@ -14,7 +14,7 @@ internal class ShadowList : CssExpression
     {
         if (tokens.Count == 1)
         {
-            if (tokens[0].Kind() == TokenType.KeywordNone)
+            if (tokens[0].Kind == TokenType.KeywordNone)
             {
                 isNone = true;
                 return;
@@ -26,7 +26,7 @@ internal class ShadowList : CssExpression
         Shadow shadow = new Shadow();
         foreach (Token token in tokens)
         {
-            if (token.Kind() == TokenType.KeywordInset)
+            if (token.Kind == TokenType.KeywordInset)
             {
                 shadow.SetInset(true);
                 continue;
@@ -63,7 +63,7 @@ internal class ShadowList : CssExpression
                 continue;
             }
 
-            if (token.Kind() != TokenType.Comma)
+            if (token.Kind != TokenType.Comma)
             {
                 throw new UnexpectedTokenException(token);
             }
@@ -146,21 +146,21 @@ internal class ShadowList : CssExpression
 
     private static bool IsColorToken(Token token)
     {
-        return token.Kind() == TokenType.Hexcolor
-            || token.Kind() == TokenType.Color
-            || token.Kind() == TokenType.Ident;
+        return token.Kind == TokenType.Hexcolor
+            || token.Kind == TokenType.Color
+            || token.Kind == TokenType.Ident;
     }
 
     private static bool IsLengthToken(Token token)
     {
-        return token.Kind() == TokenType.ValueEms
-            || token.Kind() == TokenType.ValueExs
-            || token.Kind() == TokenType.ValuePx
-            || token.Kind() == TokenType.ValueCm
-            || token.Kind() == TokenType.ValueMm
-            || token.Kind() == TokenType.ValueIn
-            || token.Kind() == TokenType.ValuePt
-            || token.Kind() == TokenType.ValuePc;
+        return token.Kind == TokenType.ValueEms
+            || token.Kind == TokenType.ValueExs
+            || token.Kind == TokenType.ValuePx
+            || token.Kind == TokenType.ValueCm
+            || token.Kind == TokenType.ValueMm
+            || token.Kind == TokenType.ValueIn
+            || token.Kind == TokenType.ValuePt
+            || token.Kind == TokenType.ValuePc;
     }
 
     internal class Shadow
@@ -409,7 +409,7 @@ internal class ColorValue
             return color.ToString();
         }
 
-        return token.Value();
+        return token.Value;
     }
 }
 

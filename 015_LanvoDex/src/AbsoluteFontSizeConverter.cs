@@ -1,6 +1,6 @@
 internal class AbsoluteFontSizeConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.AbsoluteFontSize>
 {
-    public override string ToText(LanvoDex.General.Paper.Css.Model.AbsoluteFontSize value)
+    public override string Format(LanvoDex.General.Paper.Css.Model.AbsoluteFontSize value)
     {
         switch (value)
         {
@@ -27,7 +27,7 @@ internal class AbsoluteFontSizeConverter : ValueParser2<LanvoDex.General.Paper.C
 
     public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.AbsoluteFontSize result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordXXSmall:
             result = LanvoDex.General.Paper.Css.Model.AbsoluteFontSize.XXSmall;
@@ -59,7 +59,7 @@ internal class AbsoluteFontSizeConverter : ValueParser2<LanvoDex.General.Paper.C
         return false;
     }
 
-    public override bool Parse(string text, out LanvoDex.General.Paper.Css.Model.AbsoluteFontSize result)
+    public override bool TryParse(string text, out LanvoDex.General.Paper.Css.Model.AbsoluteFontSize result)
     {
         if (SymbolTables.NameIndex98 == null)
             SymbolTables.NameIndex98 = new System.Collections.Generic.Dictionary<string, int>(8)

@@ -1,5 +1,5 @@
 internal class AlignConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.Align> {
-    public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.Align value) {
+    public override string Format(LanvoDex.General.Paper.Css.Model.Align value) {
         switch (value) {
             case LanvoDex.General.Paper.Css.Model.Align.Left: return LanvoDex.Actions.PdfNamedAction.b("", 16);
             case LanvoDex.General.Paper.Css.Model.Align.Center: return LanvoDex.Actions.PdfNamedAction.b("", 16);
@@ -9,8 +9,8 @@ internal class AlignConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.Al
         }
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 16));
     }
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out LanvoDex.General.Paper.Css.Model.Align result) {
-        switch (token.Kind()) {
+    public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.Align result) {
+        switch (token.Kind) {
             case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordLeft: {
                 result = LanvoDex.General.Paper.Css.Model.Align.Left;
                 return true;
@@ -37,7 +37,7 @@ internal class AlignConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.Al
             }
         }
     }
-    public override bool __n5feceb66ffc86f38d952786c(string value, out LanvoDex.General.Paper.Css.Model.Align result) {
+    public override bool TryParse(string value, out LanvoDex.General.Paper.Css.Model.Align result) {
         string text = value.ToLower();
         if (text != null) {
             if (text == LanvoDex.Actions.PdfNamedAction.b("", 8)) {

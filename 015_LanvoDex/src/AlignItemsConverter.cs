@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class AlignItemsConverter : ValueParser2<AlignItems>
 {
-	public override string __n5feceb66ffc86f38d952786c(AlignItems value)
+	public override string Format(AlignItems value)
 	{
 		switch (value)
 		{
@@ -23,7 +23,7 @@ internal class AlignItemsConverter : ValueParser2<AlignItems>
 		throw new ArgumentException(PdfNamedAction.b("", 4));
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(string value, out AlignItems result)
+	public override bool TryParse(string value, out AlignItems result)
 	{
 		string lower = value.ToLower();
 		if (lower == PdfNamedAction.b("", 10))
@@ -54,9 +54,9 @@ internal class AlignItemsConverter : ValueParser2<AlignItems>
 		throw new ArgumentException(PdfNamedAction.b("", 10));
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Token token, out AlignItems result)
+	public override bool TryParse(Token token, out AlignItems result)
 	{
-		switch (token.Kind())
+		switch (token.Kind)
 		{
 		case TokenType.KeywordFlexStart:
 			result = AlignItems.FlexStart;

@@ -42,7 +42,7 @@ internal class AlignItemsProperty : CssValueNode
         return _isAuto;
     }
 
-    protected override string RenderText()
+    protected override string BuildText()
     {
         var sb = new StringBuilder();
         if (!IsAuto())

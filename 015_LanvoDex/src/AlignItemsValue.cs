@@ -11,7 +11,7 @@ class AlignItemsValue : CssExpression
         internal AlignItemsValue(Token source)
             : base(source)
         {
-            if (source.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)
+            if (source.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)
             {
                 isAuto = true;
             }

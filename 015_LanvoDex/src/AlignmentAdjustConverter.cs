@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class AlignmentAdjustConverter : ValueParser2<AlignmentAdjust>
 {
-    public override string ConvertToString(AlignmentAdjust value)
+    public override string Format(AlignmentAdjust value)
     {
         switch (value)
         {
@@ -38,7 +38,7 @@ internal class AlignmentAdjustConverter : ValueParser2<AlignmentAdjust>
     }
     public override bool TryParse(Token token, out AlignmentAdjust result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordTextBeforeEdge:
                 result = AlignmentAdjust.TextBeforeEdge;

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 internal class AlignmentBaselineConverter : ValueParser2<AlignmentBaseline>
 
 {
-    public override string __n5feceb66ffc86f38d952786c(AlignmentBaseline value)
+    public override string Format(AlignmentBaseline value)
     {
         switch (value)
         {
@@ -41,9 +41,9 @@ internal class AlignmentBaselineConverter : ValueParser2<AlignmentBaseline>
         throw new ArgumentException(PdfNamedAction.b("", 5));
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out AlignmentBaseline result)
+    public override bool TryParse(Token token, out AlignmentBaseline result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordBaseline:
                 result = AlignmentBaseline.Baseline;
@@ -87,7 +87,7 @@ internal class AlignmentBaselineConverter : ValueParser2<AlignmentBaseline>
         return false;
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string value, out AlignmentBaseline result)
+    public override bool TryParse(string value, out AlignmentBaseline result)
     {
         string text;
         int index;

@@ -23,7 +23,7 @@ internal class AngleParser : ValueParser<CssLength>
     /// The leading number in the raw text gives the magnitude and the token kind gives the unit.
     /// Any kind other than rad, deg or grad leaves the result null and returns false.
     /// </summary>
-    public override bool TryParseAngle(Token reader, out CssLength result)
+    public override bool TryParse(Token reader, out CssLength result)
     {
         var match = ReAngle.Match(reader.RawValue);
         result = null;
@@ -55,13 +55,13 @@ internal class AngleParser : ValueParser<CssLength>
     }
 
     /// <summary>
-    /// This is the throwing form of TryParseAngle, for callers that cannot go on without an angle.
+    /// This is the throwing form of TryParse, for callers that cannot go on without an angle.
     /// </summary>
-    public override CssLength ParseAngle(Token reader)
+    public override CssLength Parse(Token reader)
     {
         CssLength result;
 
-        if (!TryParseAngle(reader, out result))
+        if (!TryParse(reader, out result))
         {
             throw new UnexpectedTokenException(reader);
         }

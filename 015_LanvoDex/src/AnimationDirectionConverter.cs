@@ -1,5 +1,5 @@
 internal class AnimationDirectionConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.AnimationDirection> {
-    public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.AnimationDirection value) {
+    public override string Format(LanvoDex.General.Paper.Css.Model.AnimationDirection value) {
         switch (value) {
             case LanvoDex.General.Paper.Css.Model.AnimationDirection.Normal: return LanvoDex.Actions.PdfNamedAction.b("", 1);
             case LanvoDex.General.Paper.Css.Model.AnimationDirection.Reverse: return LanvoDex.Actions.PdfNamedAction.b("", 1);
@@ -8,8 +8,8 @@ internal class AnimationDirectionConverter : ValueParser2<LanvoDex.General.Paper
         }
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 1));
     }
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out LanvoDex.General.Paper.Css.Model.AnimationDirection result) {
-        switch (token.Kind()) {
+    public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.AnimationDirection result) {
+        switch (token.Kind) {
             case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal: {
                 result = LanvoDex.General.Paper.Css.Model.AnimationDirection.Normal;
                 return true;
@@ -36,7 +36,7 @@ internal class AnimationDirectionConverter : ValueParser2<LanvoDex.General.Paper
             }
         }
     }
-    public override bool __n5feceb66ffc86f38d952786c(string value, out LanvoDex.General.Paper.Css.Model.AnimationDirection result) {
+    public override bool TryParse(string value, out LanvoDex.General.Paper.Css.Model.AnimationDirection result) {
         string text = value.ToLower();
         if (text != null) {
             if (text == LanvoDex.Actions.PdfNamedAction.b("", 12)) {

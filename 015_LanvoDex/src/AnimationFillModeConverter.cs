@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class AnimationFillModeConverter : ValueParser2<AnimationFillMode>
 {
-	public override string __n5feceb66ffc86f38d952786c(AnimationFillMode value)
+	public override string Format(AnimationFillMode value)
 	{
 		switch (value)
 		{
@@ -21,9 +21,9 @@ internal class AnimationFillModeConverter : ValueParser2<AnimationFillMode>
 		throw new ArgumentException(PdfNamedAction.b("", 3));
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Token token, out AnimationFillMode result)
+	public override bool TryParse(Token token, out AnimationFillMode result)
 	{
-		TokenType kind = token.Kind();
+		TokenType kind = token.Kind;
 		if (kind == TokenType.KeywordNone)
 		{
 			result = AnimationFillMode.None;
@@ -47,7 +47,7 @@ internal class AnimationFillModeConverter : ValueParser2<AnimationFillMode>
 		return false;
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(string value, out AnimationFillMode result)
+	public override bool TryParse(string value, out AnimationFillMode result)
 	{
 		string lower = value.ToLower();
 		if (lower == PdfNamedAction.b("", 3))

@@ -15,13 +15,13 @@ internal partial class AnimationParser : CompositeProperty {
         AnimationParser.State state = AnimationParser.State.Undefined;
 
         foreach (CssToken token in tokens) {
-            switch (token.Type()) {
+            switch (token.Type) {
                 case LanvoDex.General.Paper.Css.Parser.TokenType.Ident:
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone:
                     if (state == AnimationParser.State.Undefined) {
                         declarations.Add(new AnimationNameType(GetOwner(), new CssToken[] { token }));
                         state = AnimationParser.State.Name;
-                    } else if (token.Type() != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone) {
+                    } else if (token.Type != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone) {
                         throw new CssUnexpectedTokenException(token);
                     } else {
                         declarations.Add(new FillModeType(GetOwner(), new CssToken[] { token }));

@@ -30,7 +30,7 @@ partial class AnimationParser : MultiValueProperty
         var state = State.Undefined;
         foreach (var token in values)
         {
-            switch (token.Kind())
+            switch (token.Kind)
             {
                 case TokenType.ValueS:
                 case TokenType.ValueMs:
@@ -53,7 +53,7 @@ partial class AnimationParser : MultiValueProperty
                         previousValueRelatedParams.Add(new AnimationNameProperty(this.Reader(), new Token[] { token }));
                         state = State.Name;
                     }
-                    else if (token.Kind() == TokenType.KeywordNone)
+                    else if (token.Kind == TokenType.KeywordNone)
                     {
                         previousValueRelatedParams.Add(new AnimationFillModeProperty(this.Reader(), new Token[] { token }));
                         state = State.FillMode;

@@ -1,6 +1,6 @@
 internal class AnimationPlayStateConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.AnimationPlayState>
 {
-    public override string ToText(LanvoDex.General.Paper.Css.Model.AnimationPlayState value)
+    public override string Format(LanvoDex.General.Paper.Css.Model.AnimationPlayState value)
     {
         switch (value)
         {
@@ -15,7 +15,7 @@ internal class AnimationPlayStateConverter : ValueParser2<LanvoDex.General.Paper
 
     public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.AnimationPlayState result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordRunning:
             result = LanvoDex.General.Paper.Css.Model.AnimationPlayState.Running;
@@ -29,7 +29,7 @@ internal class AnimationPlayStateConverter : ValueParser2<LanvoDex.General.Paper
         return false;
     }
 
-    public override bool Parse(string text, out LanvoDex.General.Paper.Css.Model.AnimationPlayState result)
+    public override bool TryParse(string text, out LanvoDex.General.Paper.Css.Model.AnimationPlayState result)
     {
         string lower;
         if ((lower = text.ToLower()) != null)

@@ -4,9 +4,9 @@ using LanvoDex.General.Paper.Css.Parser;
 		{
 			public AspectRatioConstraint(TokenReader name, TokenReader value) : base(name, value)
 			{
-				if (value.Kind() == TokenType.AspectRatio)
+				if (value.Kind == TokenType.AspectRatio)
 				{
-					using (TokenStream numbers = CssNumberParser.Parse(value.Value(), CssNumberParser.NumberType.Number))
+					using (TokenStream numbers = CssNumberParser.Parse(value.Value, CssNumberParser.NumberType.Number))
 					{
 						numbers.MoveNext();
 						ratioWidth = new LengthParser(true).Parse(numbers.CurrentToken()).ToFloat();

@@ -11,11 +11,11 @@ internal class AspectRatioMatcher : CssActionBase, ICondition
     public AspectRatioMatcher(Token errorTerm, Token term)
         : base(errorTerm, term)
     {
-        if (term.Kind() != TokenType.AspectRatio)
+        if (term.Kind != TokenType.AspectRatio)
         {
             throw new UnexpectedTokenException(term);
         }
-        var css = CssValues.CreateNumber(term.Value(), CssValues.NumberType.Number);
+        var css = CssValues.CreateNumber(term.Value, CssValues.NumberType.Number);
         try
         {
             css.MoveNext();

@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class AttachmentTypeConverter : ValueParser2<AttachmentType>
 {
-	public override string ConvertToStyleValue(AttachmentType value)
+	public override string Format(AttachmentType value)
 	{
 		switch (value)
 		{
@@ -17,7 +17,7 @@ internal class AttachmentTypeConverter : ValueParser2<AttachmentType>
 		}
 	}
 
-	public override bool TryConvertToValue(string styleValue, out AttachmentType behavior)
+	public override bool TryParse(string styleValue, out AttachmentType behavior)
 	{
 		string text = styleValue;
 		string text2 = text.ToLower();
@@ -37,7 +37,7 @@ internal class AttachmentTypeConverter : ValueParser2<AttachmentType>
 		throw new ArgumentException("Invalid value for 'behavior' css property: ");
 	}
 
-	public override bool TryConvertToValue(Token token, out AttachmentType behavior)
+	public override bool TryParse(Token token, out AttachmentType behavior)
 	{
 		TokenType tokenType = token.Kind;
 		if (tokenType != TokenType.KeywordFixed)

@@ -11,7 +11,7 @@ internal abstract partial class AttributeSequence {
     internal AttributeSequence(Token token) {
         this.source = token;
         string str;
-        PrefixSplitter.ygz(token.Value(), out this.vendor, out str);
+        PrefixSplitter.ygz(token.Value, out this.vendor, out str);
     }
 
     internal abstract bool Matches(MatchContext context);
@@ -31,12 +31,12 @@ internal abstract partial class AttributeSequence {
 
     protected string SourceText()
     {
-        return source.Value();
+        return source.Value;
     }
 
     protected string RawText()
     {
-        return source.NormalizedValue();
+        return source.NormalizedValue;
     }
 
     internal Token SourceToken()
@@ -116,7 +116,7 @@ internal abstract partial class AttributeSequence {
     internal static AttributeSequence CreatePseudo(Token token)
     {
         PseudoElementType type;
-        string str = token.Value().TrimStart(new char[] { ':' }).ToLower();
+        string str = token.Value.TrimStart(new char[] { ':' }).ToLower();
         string str2;
         Vendor vendor;
         PrefixSplitter.ygz(str, out vendor, out str2);

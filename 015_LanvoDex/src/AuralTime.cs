@@ -10,12 +10,12 @@ internal class AuralTime : CssExpression
     }
     internal AuralTime(Token token) : base(token)
     {
-        if (token.Kind() == TokenType.KeywordAuto)
+        if (token.Kind == TokenType.KeywordAuto)
         {
             isAuto = true;
             return;
         }
-        if (token.Kind() != TokenType.ValueS && token.Kind() != TokenType.ValueMs)
+        if (token.Kind != TokenType.ValueS && token.Kind != TokenType.ValueMs)
         {
             throw new UnexpectedTokenException(token);
         }

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 internal class AzimuthConverter : ValueParser2<Azimuth>
 
 {
-    public override string __n5feceb66ffc86f38d952786c(Azimuth value)
+    public override string Format(Azimuth value)
     {
         switch (value)
         {
@@ -39,9 +39,9 @@ internal class AzimuthConverter : ValueParser2<Azimuth>
         throw new ArgumentException(PdfNamedAction.b("", 19));
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out Azimuth result)
+    public override bool TryParse(Token token, out Azimuth result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordLeft:
                 result = Azimuth.Left;
@@ -82,7 +82,7 @@ internal class AzimuthConverter : ValueParser2<Azimuth>
         return false;
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string value, out Azimuth result)
+    public override bool TryParse(string value, out Azimuth result)
     {
         string text;
         int index;

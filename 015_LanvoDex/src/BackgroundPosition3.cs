@@ -51,7 +51,7 @@ internal partial class BackgroundPosition3 : CssExpression
 
 	private void ParseTerm(Token term, ref State last)
 	{
-		var id = term.Kind();
+		var id = term.Kind;
 
 		switch (id)
 		{

@@ -1,6 +1,6 @@
 internal class BackgroundPositionConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.BackgroundPositionType>
 {
-    public override string ToText(LanvoDex.General.Paper.Css.Model.BackgroundPositionType value)
+    public override string Format(LanvoDex.General.Paper.Css.Model.BackgroundPositionType value)
     {
         switch (value)
         {
@@ -19,7 +19,7 @@ internal class BackgroundPositionConverter : ValueParser2<LanvoDex.General.Paper
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 5));
     }
 
-    public override bool Parse(string text, out LanvoDex.General.Paper.Css.Model.BackgroundPositionType result)
+    public override bool TryParse(string text, out LanvoDex.General.Paper.Css.Model.BackgroundPositionType result)
     {
         string lower;
         if ((lower = text.ToLower()) != null)
@@ -60,7 +60,7 @@ internal class BackgroundPositionConverter : ValueParser2<LanvoDex.General.Paper
 
     public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.BackgroundPositionType result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordLeft:
             result = LanvoDex.General.Paper.Css.Model.BackgroundPositionType.Left;

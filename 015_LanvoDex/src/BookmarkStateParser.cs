@@ -1,5 +1,5 @@
 class BookmarkStateParser: ValueParser2<LanvoDex.General.Paper.Css.Model.BookmarkState> {
-public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.BookmarkState A_0){
+public override string Format(LanvoDex.General.Paper.Css.Model.BookmarkState A_0){
 {
 switch(A_0){
 case LanvoDex.General.Paper.Css.Model.BookmarkState.Open:
@@ -11,7 +11,7 @@ throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("",15));
 }
 }
 }
-public override bool __n5feceb66ffc86f38d952786c(string A_0, out LanvoDex.General.Paper.Css.Model.BookmarkState A_1){
+public override bool TryParse(string A_0, out LanvoDex.General.Paper.Css.Model.BookmarkState A_1){
 {
 string value;
 if((value=A_0.ToLower())==null)
@@ -25,9 +25,9 @@ A_1 = LanvoDex.General.Paper.Css.Model.BookmarkState.Closed; return true;
 throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("",8));
 }
 }
-public override bool __n5feceb66ffc86f38d952786c(Token A_0, out LanvoDex.General.Paper.Css.Model.BookmarkState A_1){
+public override bool TryParse(Token A_0, out LanvoDex.General.Paper.Css.Model.BookmarkState A_1){
 {
-LanvoDex.General.Paper.Css.Parser.TokenType kind = A_0.Kind();
+LanvoDex.General.Paper.Css.Parser.TokenType kind = A_0.Kind;
 if(kind==LanvoDex.General.Paper.Css.Parser.TokenType.KeywordOpen)
 {
 A_1 = LanvoDex.General.Paper.Css.Model.BookmarkState.Open;

@@ -1,5 +1,5 @@
 internal class BreakConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.Break> {
-    public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.Break value) {
+    public override string Format(LanvoDex.General.Paper.Css.Model.Break value) {
         switch (value) {
             case LanvoDex.General.Paper.Css.Model.Break.Left: return LanvoDex.Actions.PdfNamedAction.b("", 1);
             case LanvoDex.General.Paper.Css.Model.Break.Right: return LanvoDex.Actions.PdfNamedAction.b("", 1);
@@ -13,7 +13,7 @@ internal class BreakConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.Br
         }
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 1));
     }
-    public override bool __n5feceb66ffc86f38d952786c(string value, out LanvoDex.General.Paper.Css.Model.Break result) {
+    public override bool TryParse(string value, out LanvoDex.General.Paper.Css.Model.Break result) {
         string text = value.ToLower();
         if (text != null) {
             if (SymbolTables.apdd == null) {
@@ -73,8 +73,8 @@ internal class BreakConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.Br
         }
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 10));
     }
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out LanvoDex.General.Paper.Css.Model.Break result) {
-        switch (token.Kind()) {
+    public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.Break result) {
+        switch (token.Kind) {
             case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordLeft: {
                 result = LanvoDex.General.Paper.Css.Model.Break.Left;
                 return true;

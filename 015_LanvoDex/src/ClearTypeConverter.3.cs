@@ -40,7 +40,7 @@ internal class ClearTypeConverter : EnumConverter<LanvoDex.General.Paper.Css.Mod
     }
     public override bool __n5feceb66ffc86f38d952786c(CssToken A_0, out LanvoDex.General.Paper.Css.Model.ClearType A_1) {
         LanvoDex.General.Paper.Css.Parser.TokenType tokenType;
-        tokenType = A_0.Type();
+        tokenType = A_0.Type;
         switch (tokenType) {
             case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone:
                 A_1 = LanvoDex.General.Paper.Css.Model.ClearType.None;

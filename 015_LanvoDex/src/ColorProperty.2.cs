@@ -24,7 +24,7 @@ internal class ColorProperty : CssValueNode
         return _color;
     }
 
-    protected override string RenderText()
+    protected override string BuildText()
     {
         return Node().Value;
     }

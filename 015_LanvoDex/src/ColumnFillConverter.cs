@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Css.Model;
 
 internal class ColumnFillConverter : ValueParser2<ColumnFill>
 {
-	public override string __n5feceb66ffc86f38d952786c(ColumnFill value)
+	public override string Format(ColumnFill value)
 	{
 		int key = 10;
 		switch (value)
@@ -16,9 +16,9 @@ internal class ColumnFillConverter : ValueParser2<ColumnFill>
 		throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", key));
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Token token, out ColumnFill result)
+	public override bool TryParse(Token token, out ColumnFill result)
 	{
-		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind();
+		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind;
 		if (tokenType == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)
 		{
 			result = ColumnFill.Auto;
@@ -33,7 +33,7 @@ internal class ColumnFillConverter : ValueParser2<ColumnFill>
 		return false;
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(string value, out ColumnFill result)
+	public override bool TryParse(string value, out ColumnFill result)
 	{
 		int key = 13;
 		string text = value.ToLower();

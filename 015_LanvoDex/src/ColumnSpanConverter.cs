@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class ColumnSpanConverter : ValueParser2<ColumnSpan> 
 {
-    public override string ConvertToString(ColumnSpan value)
+    public override string Format(ColumnSpan value)
     {
         switch (value)
         {
@@ -18,7 +18,7 @@ internal class ColumnSpanConverter : ValueParser2<ColumnSpan>
     }
     public override bool TryParse(Token token, out ColumnSpan result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordAll:
                 result = ColumnSpan.All;

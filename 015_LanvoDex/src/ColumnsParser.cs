@@ -26,7 +26,7 @@ internal class ColumnsParser : MultiValueProperty
         var enumerator = values.GetEnumerator();
         enumerator.MoveNext();
 
-        if (enumerator.Current.Kind() == TokenType.KeywordAll)
+        if (enumerator.Current.Kind == TokenType.KeywordAll)
         {
             result.Add(new ColumnSpanProperty(Reader(), new[] { enumerator.Current }));
             return result;

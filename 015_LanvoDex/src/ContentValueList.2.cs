@@ -10,16 +10,16 @@ internal partial class ContentValueList : CssValueNode
 {
 	private static ContentValue ParseValue(IEnumerator<CssToken> tokens)
 	{
-		if (tokens.Current.Type() != TokenType.Ident)
+		if (tokens.Current.Type != TokenType.Ident)
 		{
 			throw new CssUnexpectedTokenException(tokens.Current);
 		}
 		CssToken nameToken = tokens.Current;
 		ContentValue result = null;
-		while (tokens.MoveNext() && tokens.Current.Type() != TokenType.Comma)
+		while (tokens.MoveNext() && tokens.Current.Type != TokenType.Comma)
 		{
 			ContentValue value;
-			TokenType type = tokens.Current.Type();
+			TokenType type = tokens.Current.Type;
 			switch (type)
 			{
 			case TokenType.String:
@@ -140,7 +140,7 @@ internal partial class ContentValueList : CssValueNode
 		[System.Runtime.CompilerServices.SpecialName]
 		public string TokenText()
 		{
-			return this.nameToken.Value();
+			return this.nameToken.Value;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -163,7 +163,7 @@ internal partial class ContentValueList : CssValueNode
 
 		public override string ToString()
 		{
-			return string.Format(PdfNamedAction.b("", 1), this.nameToken.Value(), this.SecondToken().Value());
+			return string.Format(PdfNamedAction.b("", 1), this.nameToken.Value, this.SecondToken().Value);
 		}
 	}
 
@@ -178,7 +178,7 @@ internal partial class ContentValueList : CssValueNode
 		[System.Runtime.CompilerServices.SpecialName]
 		public string StringValue()
 		{
-			return this.stringValue ?? (this.stringValue = this.SecondToken().Value().Trim(new char[]
+			return this.stringValue ?? (this.stringValue = this.SecondToken().Value.Trim(new char[]
 			{
 				'\'',
 				'"'
@@ -248,7 +248,7 @@ internal partial class ContentValueList : CssValueNode
 
 		internal CounterValue(CssToken nameToken, CssToken valueToken) : base(nameToken, ContentValueList.ValueType.Counter, valueToken)
 		{
-			CssTokenizer tokenizer = new CssTokenizer(valueToken.Value());
+			CssTokenizer tokenizer = new CssTokenizer(valueToken.Value);
 			tokenizer.wer(TokenPattern.GetOrCreate(TokenType.Ident));
 			tokenizer.MoveNext();
 			if (!tokenizer.MoveNext())
@@ -294,7 +294,7 @@ internal partial class ContentValueList : CssValueNode
 			stringBuilder.AppendFormat(PdfNamedAction.b("", 4), this.TokenText());
 			for (int i = 0; i < this.items.Count; i++)
 			{
-				stringBuilder.Append(this.items[i].SecondToken().Value());
+				stringBuilder.Append(this.items[i].SecondToken().Value);
 				if (this.items.Count - 1 != i)
 				{
 					stringBuilder.Append(PdfNamedAction.b("", 4));

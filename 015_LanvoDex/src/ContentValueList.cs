@@ -6,7 +6,7 @@ internal partial class ContentValueList : CssExpression
 {
     private static ContentValueList.ContentValue Parse(IEnumerator<Token> tokens)
     {
-        if (tokens.Current.Kind() != TokenType.Ident)
+        if (tokens.Current.Kind != TokenType.Ident)
         {
             throw new UnexpectedTokenException(tokens.Current);
         }
@@ -14,12 +14,12 @@ internal partial class ContentValueList : CssExpression
         ContentValueList.ContentValue result = null;
         while (tokens.MoveNext())
         {
-            if (tokens.Current.Kind() == TokenType.Comma)
+            if (tokens.Current.Kind == TokenType.Comma)
             {
                 break;
             }
             ContentValueList.ContentValue value;
-            switch (tokens.Current.Kind())
+            switch (tokens.Current.Kind)
             {
                 case TokenType.String:
                     value = new ContentValueList.StringValue(name, tokens.Current);
@@ -127,7 +127,7 @@ internal partial class ContentValueList : CssExpression
 
         public string Text()
         {
-            return this.nameToken.Value();
+            return this.nameToken.Value;
         }
 
         public ContentValueList.ValueType Kind()
@@ -147,7 +147,7 @@ internal partial class ContentValueList : CssExpression
 
         public override string ToString()
         {
-            return string.Format(LanvoDex.Actions.PdfNamedAction.b("祶瑸牺桼樟浃湩牵祣楴瑮潔牰湤浥潤瑤楡浭獧啴汩獲爲汯卲湥整", 15), this.nameToken.Value(), this.Value().Value());
+            return string.Format(LanvoDex.Actions.PdfNamedAction.b("祶瑸牺桼樟浃湩牵祣楴瑮潔牰湤浥潤瑤楡浭獧啴汩獲爲汯卲湥整", 15), this.nameToken.Value, this.Value().Value);
         }
     }
 
@@ -159,7 +159,7 @@ internal partial class ContentValueList : CssExpression
 
         public string StringText()
         {
-            return this.stringText != null ? this.stringText : (this.stringText = this.Value().Value().Trim(new char[]
+            return this.stringText != null ? this.stringText : (this.stringText = this.Value().Value.Trim(new char[]
             {
                 '\'',
                 '"'
@@ -227,7 +227,7 @@ internal partial class ContentValueList : CssExpression
     {
         internal CounterItem(Token name, Token value) : base(name, ContentValueList.ValueType.Counter, value)
         {
-            TokenStream stream = new TokenStream(value.Value());
+            TokenStream stream = new TokenStream(value.Value);
             stream.PushBack(TokenPattern.GetPattern(LanvoDex.General.Paper.Css.Parser.TokenType.Ident));
             stream.MoveNext();
             if (!stream.MoveNext())

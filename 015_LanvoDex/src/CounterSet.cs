@@ -15,9 +15,9 @@ internal class CounterSet : CssExpression
         Token pending = null;
         foreach (var current in tokens)
         {
-            if (current.Kind() != TokenType.Ident)
+            if (current.Kind != TokenType.Ident)
             {
-                if (current.Kind() != TokenType.Integer)
+                if (current.Kind != TokenType.Integer)
                 {
                     continue;
                 }
@@ -27,21 +27,21 @@ internal class CounterSet : CssExpression
                 }
                 CssLength length;
                 new CssValueParser(true).__n5feceb66ffc86f38d952786c(current, out length);
-                items.Add(new CounterEntry(pending.Value(), (int)length.Value()));
+                items.Add(new CounterEntry(pending.Value, (int)length.Value()));
                 pending = null;
             }
             else
             {
                 if (pending != null)
                 {
-                    items.Add(new CounterEntry(pending.Value()));
+                    items.Add(new CounterEntry(pending.Value));
                 }
                 pending = current;
             }
         }
         if (pending != null)
         {
-            items.Add(new CounterEntry(pending.Value()));
+            items.Add(new CounterEntry(pending.Value));
         }
     }
     internal CounterSet() : base(Token.CreateEmpty())

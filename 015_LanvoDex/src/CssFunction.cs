@@ -16,8 +16,8 @@ internal abstract class CssFunction : Object
     }
 
     [SpecialName]
-    public FunctionType FunctionType()
+    public FunctionType FunctionType
     {
-        return functionType;
+        get { return functionType; }
     }
 }

@@ -150,22 +150,22 @@ internal class CssParser
         }
 
         // internal style element.
-        this.ParseTokens(new TokenReader(A_0));
+        this.ParseTokens(new CssTokenizer(A_0));
     }
 
-    private void ParseTokens(TokenReader A_0)
+    private void ParseTokens(CssTokenizer A_0)
     {
         LanvoDex.General.Paper.Css.Parser.ParserStateType errorState;
 
         CssGrammar.ParseByUse(A_0, CssGrammar.Use.Rules);
 
-        if (!A_0.Next(true)) return;
+        if (!A_0.MoveNextToken(true)) return;
 
         do
         {
             if (!this.TryTransition(A_0.Current))
             {
-                A_0.Expect(new TokenType[] { TokenType.RigthCurlyBracket });
+                A_0.MatchesAny(new TokenType[] { TokenType.RigthCurlyBracket });
                 this.TryTransition(TokenType.Undefined);
                 continue;
             }
@@ -187,9 +187,9 @@ internal class CssParser
                         {
                             var begin = A_0.Current;
 
-                            CssGrammar.ExpectAndReset(A_0, new TokenType[] { TokenType.Url, TokenType.String, TokenType.S, TokenType.Semicolon });
+                            CssGrammar.ReadTokens(A_0, new TokenType[] { TokenType.Url, TokenType.String, TokenType.S, TokenType.Semicolon });
 
-                            if (!A_0.Next(true))
+                            if (!A_0.MoveNextToken(true))
                             {
                                 throw new CssUnexpectedTokenException(begin);
                             }
@@ -209,7 +209,7 @@ internal class CssParser
                                 throw new CssUnexpectedTokenException(A_0.Current);
                             }
 
-                            if (!A_0.Next(true))
+                            if (!A_0.MoveNextToken(true))
                             {
                                 break;
                             }
@@ -259,9 +259,9 @@ internal class CssParser
                         {
                             var charsetBegin = A_0.Current;
 
-                            A_0.Expect(TokenPattern.GetOrCreate(TokenType.String));
+                            A_0.AddMatcher(TokenPattern.GetOrCreate(TokenType.String));
 
-                            if (!A_0.Next(true))
+                            if (!A_0.MoveNextToken(true))
                             {
                                 throw new CssUnexpectedTokenException(charsetBegin);
                             }
@@ -273,7 +273,7 @@ internal class CssParser
 
                             this._styleSheet.SetTitle(A_0.Current.Text);
 
-                            A_0.Expect(TokenPattern.GetOrCreate(TokenType.Semicolon));
+                            A_0.AddMatcher(TokenPattern.GetOrCreate(TokenType.Semicolon));
                             A_0.MoveNext();
 
                             break;
@@ -284,18 +284,18 @@ internal class CssParser
                             var prefix = string.Empty;
                             string @namespace;
 
-                            A_0.Expect(TokenPattern.GetOrCreate(TokenType.Url));
-                            A_0.Expect(TokenPattern.GetOrCreate(TokenType.String));
-                            A_0.Expect(TokenPattern.GetOrCreate(TokenType.Semicolon));
-                            A_0.Expect(false);
-                            A_0.Next(true);
+                            A_0.AddMatcher(TokenPattern.GetOrCreate(TokenType.Url));
+                            A_0.AddMatcher(TokenPattern.GetOrCreate(TokenType.String));
+                            A_0.AddMatcher(TokenPattern.GetOrCreate(TokenType.Semicolon));
+                            A_0.SetIncludeComments(false);
+                            A_0.MoveNextToken(true);
 
                             if (LanvoDex.General.Paper.Css.Parser.TokenType.Ident == A_0.Current.Type
                                 || LanvoDex.General.Paper.Css.Parser.TokenType.Type == A_0.Current.Type)
                             {
                                 prefix = A_0.Current.Value;
 
-                                A_0.Next(true);
+                                A_0.MoveNextToken(true);
                             }
 
                             if (A_0.Current.Type == TokenType.Url)
@@ -312,7 +312,7 @@ internal class CssParser
                             }
 
                             this._styleSheet.Options.AddNamespace(prefix, @namespace);
-                            A_0.Next(true);
+                            A_0.MoveNextToken(true);
 
                             break;
                         }
@@ -407,28 +407,28 @@ internal class CssParser
                     case LanvoDex.General.Paper.Css.Parser.ParserStateType.BeginDeclaration:
                     case LanvoDex.General.Paper.Css.Parser.ParserStateType.EndDeclaration:
                         // move to end of block
-                        CssGrammar.ExpectAndReset(A_0, new TokenType[] { TokenType.RigthCurlyBracket });
-                        A_0.Expect(new TokenType[] { TokenType.RigthCurlyBracket });
+                        CssGrammar.ReadTokens(A_0, new TokenType[] { TokenType.RigthCurlyBracket });
+                        A_0.MatchesAny(new TokenType[] { TokenType.RigthCurlyBracket });
                         this.TryTransition(TokenType.Undefined);
                         break;
 
                     case LanvoDex.General.Paper.Css.Parser.ParserStateType.KeyframesRule:
                         // move to end of keyframe block
-                        CssGrammar.ExpectAndReset(A_0, new TokenType[] { TokenType.RigthCurlyBracket });
-                        A_0.Expect(new TokenType[] { TokenType.RigthCurlyBracket });
+                        CssGrammar.ReadTokens(A_0, new TokenType[] { TokenType.RigthCurlyBracket });
+                        A_0.MatchesAny(new TokenType[] { TokenType.RigthCurlyBracket });
                         this.TryTransition(TokenType.RigthCurlyBracket);
                         break;
 
                     case LanvoDex.General.Paper.Css.Parser.ParserStateType.ImportRule:
                         // move to end of rule
-                        CssGrammar.ExpectAndReset(A_0, new TokenType[]
+                        CssGrammar.ReadTokens(A_0, new TokenType[]
                         {
                             TokenType.RigthCurlyBracket
                             , TokenType.Semicolon
                             , TokenType.Ident
                         });
 
-                        A_0.Expect(new TokenType[] { TokenType.RigthCurlyBracket, TokenType.Semicolon });
+                        A_0.MatchesAny(new TokenType[] { TokenType.RigthCurlyBracket, TokenType.Semicolon });
                         this.TryTransition(TokenType.Undefined);
                         break;
 
@@ -445,7 +445,7 @@ internal class CssParser
                 CssGrammar.ParseByUse(A_0, CssGrammar.Use.Rules);
             }
         }
-        while (A_0.Next(true));
+        while (A_0.MoveNextToken(true));
     }
 
     private void Merge(DocumentModel _styleSheet)

@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class CursorTypeConverter : ValueParser2<CursorType>
 {
-	public override string ConvertToStyleValue(CursorType cursorType)
+	public override string Format(CursorType cursorType)
 	{
 		switch (cursorType)
 		{
@@ -49,7 +49,7 @@ internal class CursorTypeConverter : ValueParser2<CursorType>
 		throw new ArgumentException("Invalid Cursor enumeration value: ");
 	}
 
-	public override bool TryConvertToValue(Token token, out CursorType value)
+	public override bool TryParse(Token token, out CursorType value)
 	{
 		TokenType tokenType = token.Kind;
 		if (tokenType == TokenType.Url)
@@ -115,7 +115,7 @@ internal class CursorTypeConverter : ValueParser2<CursorType>
 		return false;
 	}
 
-	public override bool TryConvertToValue(string styleValue, out CursorType cursorType)
+	public override bool TryParse(string styleValue, out CursorType cursorType)
 	{
 		string text = styleValue;
 		string key = text.ToLower();

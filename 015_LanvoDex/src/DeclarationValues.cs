@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using LanvoDex.General.Paper.Css.Parser;
 
-internal class DeclarationValues
+internal partial class DeclarationValues
 {
 	private Token token;
 	private IList<Token> values;

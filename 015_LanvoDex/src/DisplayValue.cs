@@ -11,7 +11,7 @@ internal class DisplayValue : CssExpression
     private readonly bool isString;
     internal DisplayValue(IList<Token> tokens) : base(tokens[0])
     {
-        if (tokens[0].Kind() == TokenType.String)
+        if (tokens[0].Kind == TokenType.String)
         {
             textValue = new StringListValue(tokens);
             isString = true;

@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class DropInitialAdjustParser : ValueParser2<DropInitialAfterAdjust>
 {
-    public override string ToElementString(DropInitialAfterAdjust value)
+    public override string Format(DropInitialAfterAdjust value)
     {
         switch (value)
         {
@@ -65,7 +65,7 @@ internal class DropInitialAdjustParser : ValueParser2<DropInitialAfterAdjust>
 
     public override bool TryParse(Token value, out DropInitialAfterAdjust parsedValue)
     {
-        switch (value.Kind())
+        switch (value.Kind)
         {
             case TokenType.KeywordCentral:
                 parsedValue = DropInitialAfterAdjust.Central;

@@ -6,7 +6,7 @@ internal class DropInitialBeforeAdjustConverter : ValueParser2<DropInitialBefore
 	/// <summary>
 	/// Get string from given enum value.
 	/// </summary>
-	public override string GetString(DropInitialBeforeAdjust value) {
+	public override string Format(DropInitialBeforeAdjust value) {
 		switch (value) {
 			case DropInitialBeforeAdjust.BeforeEdge:
 				return util.TXT("before-edge");
@@ -28,8 +28,8 @@ internal class DropInitialBeforeAdjustConverter : ValueParser2<DropInitialBefore
 	/// <summary>
 	/// Parse an enum value from token type
 	/// </summary>
-	public override bool GetValue(Token end, out DropInitialBeforeAdjust value) {
-		TokenType tokenType = end.Kind();
+	public override bool TryParse(Token end, out DropInitialBeforeAdjust value) {
+		TokenType tokenType = end.Kind;
 		switch (tokenType) {
 			case TokenType.KeywordMiddle:
 				value = DropInitialBeforeAdjust.Middle;
@@ -58,7 +58,7 @@ internal class DropInitialBeforeAdjustConverter : ValueParser2<DropInitialBefore
 	/// <summary>
 	/// Convert string.
 	/// </summary>
-	public override bool GetValue(string value, out DropInitialBeforeAdjust result) {
+	public override bool TryParse(string value, out DropInitialBeforeAdjust result) {
 		string text = value.ToLower();
 		if (text != null) {
 			if (SymbolTables.NameIndex37 == null) {

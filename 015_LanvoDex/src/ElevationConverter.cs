@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class ElevationConverter : ValueParser2<Elevation>
 {
-	public override string ToString(Elevation value)
+	public override string Format(Elevation value)
 	{
 		switch (value)
 		{
@@ -26,7 +26,7 @@ internal class ElevationConverter : ValueParser2<Elevation>
 
 	public override bool TryParse(Token value, out Elevation result)
 	{
-		switch (value.Kind())
+		switch (value.Kind)
 		{
 		case TokenType.KeywordBelow:
 			result = Elevation.Below;

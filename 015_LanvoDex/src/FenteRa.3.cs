@@ -7,7 +7,7 @@ using System.Text;
 
 internal class BoxConverter : ValueParser2<Box>
 {
-	public override string ConvertToCssString(Box value)
+	public override string Format(Box value)
 	{
 		switch (value)
 		{

@@ -311,7 +311,7 @@ internal class LengthOrAuto : CssExpression {
     
     internal LengthOrAuto(Token token) : 
             base(token) {
-            if ((token.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)) {
+            if ((token.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)) {
                 this.isAuto = true;
             }
             else {
@@ -363,7 +363,7 @@ internal class OverflowStyleList : CssExpression {
     internal OverflowStyleList(System.Collections.Generic.IList<Token> tokens) : 
             base(tokens[0]) {
             Token first = tokens[0];
-            if ((first.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)) {
+            if ((first.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)) {
                 this.isAuto = true;
                 return;
             }
@@ -373,7 +373,7 @@ internal class OverflowStyleList : CssExpression {
                 for (
                 ; (enumerator.MoveNext() == true); ) {
                     Token token = ((Token)(enumerator.Current));
-                    if ((token.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.Comma)) {
+                    if ((token.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.Comma)) {
                         continue;
                     }
                     this.styles.Add(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.OverflowStyle>().Parse(token));
@@ -439,7 +439,7 @@ internal class InitialLetterAlignment : CssExpression {
     
     internal InitialLetterAlignment(Token token) : 
             base(token) {
-            LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind();
+            LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind;
             switch (kind) {
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordMiddle:
                 case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAlphabetic:

@@ -40,7 +40,7 @@ internal class FitConverter : EnumConverter<LanvoDex.General.Paper.Css.Model.Fit
     }
     public override bool __n5feceb66ffc86f38d952786c(CssToken A_0, out LanvoDex.General.Paper.Css.Model.Fit A_1) {
         LanvoDex.General.Paper.Css.Parser.TokenType tokenType;
-        tokenType = A_0.Type();
+        tokenType = A_0.Type;
         switch (tokenType) {
             case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordHidden:
                 A_1 = LanvoDex.General.Paper.Css.Model.Fit.Hidden;

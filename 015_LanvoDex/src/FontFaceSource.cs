@@ -12,22 +12,22 @@ internal class FontFaceSource : CssExpression {
         this.entries = new List<SourceEntry>();
         bool hasSource = false;
         foreach (Token token in tokens) {
-            if ((token.Kind() == TokenType.Url) || (token.Kind() == TokenType.KeywordLocalUri)) {
+            if ((token.Kind == TokenType.Url) || (token.Kind == TokenType.KeywordLocalUri)) {
                 SourceEntry item = new SourceEntry();
                 item.Url(new UrlValueParser().__n5feceb66ffc86f38d952786c(token));
-                item.IsLocal(token.Kind() == TokenType.KeywordLocalUri);
+                item.IsLocal(token.Kind == TokenType.KeywordLocalUri);
                 this.entries.Add(item);
                 hasSource = true;
                 continue;
             }
-            if (token.Kind() != TokenType.KeywordFontFaceFormat) {
+            if (token.Kind != TokenType.KeywordFontFaceFormat) {
                 continue;
             }
             if (!hasSource) {
                 throw new UnexpectedTokenException(token);
             }
             hasSource = false;
-            TokenStream values = CssValues.CreateString(token.Value());
+            TokenStream values = CssValues.CreateString(token.Value);
             if (values.MoveNext()) {
                 this.entries[this.entries.Count - 1].Format(values.__n4e07408562bedb8b60ce05c1().NormalizedValue());
             }

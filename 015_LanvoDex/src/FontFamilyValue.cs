@@ -10,7 +10,7 @@ internal partial class FontFamilyValue : CssExpression
 		terms = tokens;
 		foreach (Token item in tokens)
 		{
-			names.Add(item.Value());
+			names.Add(item.Value);
 		}
 		SetNames(names);
 	}
@@ -53,7 +53,7 @@ internal partial class FontFamilyValue : CssExpression
 		{
 			foreach (Token term in terms)
 			{
-				builder.AppendFormat(LanvoDex.Actions.PdfNamedAction.b("", 4), term.RawValue());
+				builder.AppendFormat(LanvoDex.Actions.PdfNamedAction.b("", 4), term.RawValue);
 			}
 		}
 		return builder.ToString(0, builder.Length - 2);

@@ -67,7 +67,7 @@ internal class FontSizeProperty2 : CssValueNode
         return _sizeType == SizeType.Value;
     }
 
-    protected override string RenderText()
+    protected override string BuildText()
     {
         var sb = new StringBuilder();
         if (IsAbsolute())

@@ -5,7 +5,7 @@ using Parser = LanvoDex.General.Paper.Css.Parser;
 
 class FontVariantAlternatesConverter : ValueParser2<FontVariantAlternates>
 {
-    public override string __n5feceb66ffc86f38d952786c(FontVariantAlternates value)
+    public override string Format(FontVariantAlternates value)
     {
         switch(value)
         {
@@ -38,7 +38,7 @@ class FontVariantAlternatesConverter : ValueParser2<FontVariantAlternates>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string text, out FontVariantAlternates result)
+    public override bool TryParse(string text, out FontVariantAlternates result)
     {
         switch((text = text.ToLower()))
         {
@@ -77,9 +77,9 @@ class FontVariantAlternatesConverter : ValueParser2<FontVariantAlternates>
         throw (new ArgumentException(PdfNamedAction.b(string.Empty, 0)));
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out FontVariantAlternates result)
+    public override bool TryParse(Token token, out FontVariantAlternates result)
     {
-        switch(token.Kind())
+        switch(token.Kind)
         {
             case Parser.TokenType.KeywordStylistic:
                 result = FontVariantAlternates.Stylistic;

@@ -33,7 +33,7 @@ internal class FontVariantAlternatesProperty : CssValueNode
         }
     }
     
-    protected override string RenderText()
+    protected override string BuildText()
     {
         var sb = new StringBuilder();
         sb.Append(CssValueRegistry.GetConverter<FontVariantAlternates>().FormatValue(GetVariant()));

@@ -26,7 +26,7 @@ class FontVariantAlternatesValue : CssExpression
                 || FontVariantAlternates.Ornaments == alternates
                 || FontVariantAlternates.Annotation == alternates)
             {
-                TokenStream reader = CssValues.CreateAnyOf(source.Value(), new LanvoDex.General.Paper.Css.Parser.TokenType[] { LanvoDex.General.Paper.Css.Parser.TokenType.Ident });
+                TokenStream reader = CssValues.CreateAnyOf(source.Value, new LanvoDex.General.Paper.Css.Parser.TokenType[] { LanvoDex.General.Paper.Css.Parser.TokenType.Ident });
                 reader.MoveNext();
                 reader.MoveNext();
                 featureName = reader.__n4e07408562bedb8b60ce05c1().Value();

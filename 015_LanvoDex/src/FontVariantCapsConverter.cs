@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal class FontVariantCapsConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.FontVariantCaps>
 {
-    public override string __n5feceb66ffc86f38d952786c(
+    public override string Format(
       LanvoDex.General.Paper.Css.Model.FontVariantCaps value)
     {
       switch (value)
@@ -27,7 +27,7 @@ internal class FontVariantCapsConverter : ValueParser2<LanvoDex.General.Paper.Cs
       }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(
+    public override bool TryParse(
       string text,
       out LanvoDex.General.Paper.Css.Model.FontVariantCaps result)
     {
@@ -75,11 +75,11 @@ internal class FontVariantCapsConverter : ValueParser2<LanvoDex.General.Paper.Cs
       throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 18));
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(
+    public override bool TryParse(
       Token token,
       out LanvoDex.General.Paper.Css.Model.FontVariantCaps result)
     {
-      LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind();
+      LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind;
       switch (kind)
       {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal:

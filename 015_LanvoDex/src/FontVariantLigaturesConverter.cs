@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class FontVariantLigaturesConverter : ValueParser2<FontVariantLigatures>
 {
-	public override string __n5feceb66ffc86f38d952786c(FontVariantLigatures value)
+	public override string Format(FontVariantLigatures value)
 	{
 		int key = 2;
 		switch (value)
@@ -33,7 +33,7 @@ internal class FontVariantLigaturesConverter : ValueParser2<FontVariantLigatures
 		throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", key));
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(string value, out FontVariantLigatures result)
+	public override bool TryParse(string value, out FontVariantLigatures result)
 	{
 		int key = 6;
 		string text = value.ToLower();
@@ -90,9 +90,9 @@ internal class FontVariantLigaturesConverter : ValueParser2<FontVariantLigatures
 		throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", key));
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Token token, out FontVariantLigatures result)
+	public override bool TryParse(Token token, out FontVariantLigatures result)
 	{
-		TokenType tokenType = token.Kind();
+		TokenType tokenType = token.Kind;
 		if (tokenType == TokenType.KeywordNone)
 		{
 			result = FontVariantLigatures.None;

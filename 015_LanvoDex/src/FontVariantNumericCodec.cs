@@ -6,7 +6,7 @@ using LanvoDex.General.Paper.Css.Parser;
  
 internal class FontVariantNumericCodec : ValueParser2<FontVariantNumeric>
 {
-    public override string ToValueString(FontVariantNumeric value)
+    public override string Format(FontVariantNumeric value)
     {
         switch (value)
         {
@@ -36,7 +36,7 @@ internal class FontVariantNumericCodec : ValueParser2<FontVariantNumeric>
         }
     }
  
-    public override bool TryTransform(string value, out FontVariantNumeric result)
+    public override bool TryParse(string value, out FontVariantNumeric result)
     {
         string arg;
         int num;
@@ -136,9 +136,9 @@ internal class FontVariantNumericCodec : ValueParser2<FontVariantNumeric>
         throw new ArgumentException("normal");
     }
  
-    public override bool TryTransform(Token token, out FontVariantNumeric result)
+    public override bool TryParse(Token token, out FontVariantNumeric result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordNormal:
                 result = FontVariantNumeric.Normal;

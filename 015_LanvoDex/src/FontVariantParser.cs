@@ -23,7 +23,7 @@ internal class FontVariantParser : MultiValueProperty
 
     private CssProperty CreateProperty(Token value)
     {
-        switch (value.Kind())
+        switch (value.Kind)
         {
             case TokenType.KeywordSmallCaps:
                 return new FontVariantCapsProperty(Reader(), new[] { value });
@@ -85,7 +85,7 @@ internal class FontVariantParser : MultiValueProperty
             throw new UnexpectedTokenException(Reader());
 
         var item = enumerator.Current;
-        switch (item.Kind())
+        switch (item.Kind)
         {
             case TokenType.KeywordNormal:
                 {
@@ -99,12 +99,12 @@ internal class FontVariantParser : MultiValueProperty
                 return result;
             case TokenType.KeywordNone:
                 {
-                    result.Add(new FontVariantAlternatesProperty(Reader(), new[] { new Token(item.Origin(), TokenType.KeywordNormal, item.Origin()) }));
-                    result.Add(new FontVariantCapsProperty(Reader(), new[] { new Token(item.Origin(), TokenType.KeywordNormal, item.Origin()) }));
-                    result.Add(new FontVariantEastAsianProperty(Reader(), new[] { new Token(item.Origin(), TokenType.KeywordNormal, item.Origin()) }));
+                    result.Add(new FontVariantAlternatesProperty(Reader(), new[] { new Token(item.Origin, TokenType.KeywordNormal, item.Origin) }));
+                    result.Add(new FontVariantCapsProperty(Reader(), new[] { new Token(item.Origin, TokenType.KeywordNormal, item.Origin) }));
+                    result.Add(new FontVariantEastAsianProperty(Reader(), new[] { new Token(item.Origin, TokenType.KeywordNormal, item.Origin) }));
                     result.Add(new FontVariantLigaturesProperty(Reader(), new[] { item }));
-                    result.Add(new FontVariantNumericProperty(Reader(), new[] { new Token(item.Origin(), TokenType.KeywordNormal, item.Origin()) }));
-                    result.Add(new FontVariantPositionProperty(Reader(), new[] { new Token(item.Origin(), TokenType.KeywordNormal, item.Origin()) }));
+                    result.Add(new FontVariantNumericProperty(Reader(), new[] { new Token(item.Origin, TokenType.KeywordNormal, item.Origin) }));
+                    result.Add(new FontVariantPositionProperty(Reader(), new[] { new Token(item.Origin, TokenType.KeywordNormal, item.Origin) }));
                 }
                 return result;
         }

@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 internal class FontVariantParser2 : ValueParser2<FontVariant>
 {
 
-    public override string Write(FontVariant variant)
+    public override string Format(FontVariant variant)
     {
         switch (variant)
         {
@@ -17,9 +17,9 @@ internal class FontVariantParser2 : ValueParser2<FontVariant>
         }
 
     }
-    public override bool TryGetValue(Token key, out FontVariant value)
+    public override bool TryParse(Token key, out FontVariant value)
     {
-        var kind = key.Kind();
+        var kind = key.Kind;
         switch (kind)
         {
             case TokenType.KeywordNormal:
@@ -34,7 +34,7 @@ internal class FontVariantParser2 : ValueParser2<FontVariant>
         }
     }
 
-    public override bool TryGetValue(string key, out FontVariant value)
+    public override bool TryParse(string key, out FontVariant value)
     {
         switch (key.ToLower())
         {

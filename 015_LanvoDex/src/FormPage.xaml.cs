@@ -106,10 +106,10 @@ internal class AnimationSet : CssExpression
     }
     internal AnimationSet(Token token) : base(token)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.Ident:
-                identifier = token.NormalizedValue();
+                identifier = token.NormalizedValue;
                 break;
             case TokenType.KeywordAll:
                 isAll = true;

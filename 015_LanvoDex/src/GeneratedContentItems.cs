@@ -92,7 +92,7 @@ internal partial class GeneratedContent
 		public CounterItem(Token token, NodeCollection styles)
 			: base(ValueType.Counter, token)
 		{
-			TokenStream stream = new TokenStream(token.Value());
+			TokenStream stream = new TokenStream(token.Value);
 			stream.PushBack(TokenPattern.GetPattern(Parser.TokenType.Ident));
 			stream.MoveNext();
 			if (!stream.MoveNext())

@@ -5,7 +5,7 @@ internal class GenericVoiceConverter : ValueParser2<GenericVoice> {
 	/// <summary>
 	/// Get string from given enum value.
 	/// </summary>
-	public override string GetString(GenericVoice value) {
+	public override string Format(GenericVoice value) {
 		switch (value) {
 			case GenericVoice.Male:
 				return util.TXT("male");
@@ -21,8 +21,8 @@ internal class GenericVoiceConverter : ValueParser2<GenericVoice> {
 	/// <summary>
 	/// Parse an enum value from token type
 	/// </summary>
-	public override bool GetValue(Token end, out GenericVoice value) {
-		TokenType tokenType = end.Kind();
+	public override bool TryParse(Token end, out GenericVoice value) {
+		TokenType tokenType = end.Kind;
 		switch (tokenType) {
 			case TokenType.KeywordMale:
 				value = GenericVoice.Male;
@@ -42,7 +42,7 @@ internal class GenericVoiceConverter : ValueParser2<GenericVoice> {
 	/// <summary>
 	/// Convert string.
 	/// </summary>
-	public override bool GetValue(string value, out GenericVoice result) {
+	public override bool TryParse(string value, out GenericVoice result) {
 		string text = value.ToLower();
 		if (text != null) {
 			if (text == StringConst.attrValueChild) {

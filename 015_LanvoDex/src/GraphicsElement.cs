@@ -19,12 +19,12 @@ internal class GraphicsElement : ElementEnumerator, IEnumerable, IEnumerator
         bounds = RectangleF.Empty;
     }
 
-    internal override PointF Offset()
+    internal override PointF IsEnabled()
     {
         return bounds.Location;
     }
 
-    internal override void SetLocation(PointF location)
+    internal override void SetPosition(PointF location)
     {
         bounds.Location = location;
     }
@@ -34,38 +34,38 @@ internal class GraphicsElement : ElementEnumerator, IEnumerable, IEnumerator
         return bounds;
     }
 
-    internal override string Text()
-    {
-        return "";
-    }
-
-    internal override float AverageSpacing()
-    {
-        return 0f;
-    }
-
-    internal override PointF Origin()
-    {
-        RectangleF rect = Bounds();
-        return new PointF(rect.Width / 2f + Bounds().X, Bounds().Height / 2f + Bounds().Y);
-    }
-
-    internal override float Height()
-    {
-        return 0f;
-    }
-
-    internal override FontStyle DominantFontStyle()
-    {
-        return FontStyle.Undefined;
-    }
-
-    internal override string FullText()
+    internal override string Label()
     {
         return "";
     }
 
     internal override float Width()
+    {
+        return 0f;
+    }
+
+    internal override PointF Anchor()
+    {
+        RectangleF rect = Bounds();
+        return new PointF(rect.Width / 2f + Bounds().X, Bounds().Height / 2f + Bounds().Y);
+    }
+
+    internal override float Scale()
+    {
+        return 0f;
+    }
+
+    internal override FontStyle Style()
+    {
+        return FontStyle.Undefined;
+    }
+
+    internal override string Caption()
+    {
+        return "";
+    }
+
+    internal override float Opacity()
     {
         return 1f;
     }
@@ -100,7 +100,7 @@ internal class GraphicsElement : ElementEnumerator, IEnumerable, IEnumerator
         Reset();
     }
 
-    internal override void DrawUnderline(RenderContext context)
+    internal override void Render(SizedShape context)
     {
     }
 
@@ -119,7 +119,7 @@ internal class GraphicsElement : ElementEnumerator, IEnumerable, IEnumerator
         pageInfo = info;
     }
 
-    internal override bool IsLeaf()
+    internal override bool IsSelected()
     {
         return false;
     }
@@ -129,12 +129,12 @@ internal class GraphicsElement : ElementEnumerator, IEnumerable, IEnumerator
         get { throw new InvalidOperationException(""); }
     }
 
-    internal override float MaxWidth()
+    internal override float Weight()
     {
         return 0f;
     }
 
-    internal override bool IsContainer()
+    internal override bool IsVisible()
     {
         return false;
     }

@@ -2,7 +2,7 @@ using System;
 
 internal class GridFlowConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.GridFlow>
 {
-    public override string __n5feceb66ffc86f38d952786c(
+    public override string Format(
       LanvoDex.General.Paper.Css.Model.GridFlow value)
     {
       switch (value)
@@ -18,7 +18,7 @@ internal class GridFlowConverter : ValueParser2<LanvoDex.General.Paper.Css.Model
       }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(
+    public override bool TryParse(
       string text,
       out LanvoDex.General.Paper.Css.Model.GridFlow result)
     {
@@ -41,11 +41,11 @@ internal class GridFlowConverter : ValueParser2<LanvoDex.General.Paper.Css.Model
       throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 16));
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(
+    public override bool TryParse(
       Token token,
       out LanvoDex.General.Paper.Css.Model.GridFlow result)
     {
-      LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind();
+      LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind;
       switch (kind)
       {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone:

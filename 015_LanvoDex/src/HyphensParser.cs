@@ -5,7 +5,7 @@ using TokenType = LanvoDex.General.Paper.Css.Parser.TokenType;
 
 class HyphensParser : ValueParser2<Hyphens>
 {
-    public override String Convert(Hyphens value)
+    public override String Format(Hyphens value)
     {
         switch (value)
         {
@@ -20,9 +20,9 @@ class HyphensParser : ValueParser2<Hyphens>
         }
     }
 
-    public override Boolean TryRecognize(Token token, out Hyphens resolved)
+    public override Boolean TryParse(Token token, out Hyphens resolved)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordNone:
                 resolved = Hyphens.None;

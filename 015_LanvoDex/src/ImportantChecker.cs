@@ -4,7 +4,7 @@ internal class ImportantChecker
 {
     public static bool IsImportant(System.Collections.Generic.IList<Token> tokens, int index)
     {
-        return index >= 0 && index < tokens.Count && tokens[index].Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.Important;
+        return index >= 0 && index < tokens.Count && tokens[index].Kind == LanvoDex.General.Paper.Css.Parser.TokenType.Important;
     }
     public ImportantChecker()
     {

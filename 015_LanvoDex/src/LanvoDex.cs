@@ -13,23 +13,23 @@ internal class LengthValue : CssExpression
     internal LengthValue(Token token)
         : base(token)
     {
-        if (token.Kind() == TokenType.KeywordTop)
+        if (token.Kind == TokenType.KeywordTop)
         {
             position = (new CssLength(0, CssUnitType.Percent));
         }
-        else if (token.Kind() == TokenType.KeywordRight)
+        else if (token.Kind == TokenType.KeywordRight)
         {
             position = (new CssLength(100, CssUnitType.Percent));
         }
-        else if (token.Kind() == TokenType.KeywordLeft)
+        else if (token.Kind == TokenType.KeywordLeft)
         {
             position = (new CssLength(0, CssUnitType.Percent));
         }
-        else if (token.Kind() == TokenType.KeywordBottom)
+        else if (token.Kind == TokenType.KeywordBottom)
         {
             position = (new CssLength(100, CssUnitType.Percent));
         }
-        else if (token.Kind() == TokenType.KeywordCenter)
+        else if (token.Kind == TokenType.KeywordCenter)
         {
             position = (new CssLength(50, CssUnitType.Percent));
         }

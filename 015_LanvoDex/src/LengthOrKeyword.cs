@@ -16,7 +16,7 @@ internal class LengthOrKeyword : CssLength
         : base(0, CssUnitType.Number)
     {
         CssLength Single = null;
-        TokenType tokenType = parser.Kind();
+        TokenType tokenType = parser.Kind;
         switch (tokenType)
         {
             case TokenType.KeywordNone:

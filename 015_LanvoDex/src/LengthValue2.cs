@@ -2,7 +2,7 @@ internal class LengthValue2 : CssExpression {
     private readonly CssLength length;
     private readonly bool isNormal;
     internal LengthValue2(Token token) : base(token) {
-        if (token.Kind() != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal) {
+        if (token.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal) {
             if (new CssValueParser(true).TryParse(token, out length)) {
                 if (length.Unit() == LanvoDex.General.Paper.Css.Model.CssUnitType.Percent) {
                     if (!(length.Value() < 0f))

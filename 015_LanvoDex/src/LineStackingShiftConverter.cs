@@ -19,7 +19,7 @@ using LanvoDex.General.Paper.Css.Model;
 
 			public override bool TryReadToken(TokenReader token, out LineStackingShift value)
 			{
-				switch (token.Kind())
+				switch (token.Kind)
 				{
 				case TokenType.KeywordConsiderShifts:
 					value = LineStackingShift.ConsiderShifts;

@@ -71,7 +71,7 @@ internal partial class MarginShorthand : CssValueNode
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    protected override string RenderText()
+    protected override string BuildText()
     {
         System.Text.StringBuilder builder = new System.Text.StringBuilder();
         builder.AppendFormat(PdfNamedAction.b("", 5), First(), Second());

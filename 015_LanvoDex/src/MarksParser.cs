@@ -5,7 +5,7 @@ using System;
 /// </summary>
 internal class MarksParser : ValueParser2<LanvoDex.General.Paper.Css.Model.Marks>
 {
-    public override string MapSingle(LanvoDex.General.Paper.Css.Model.Marks marks)
+    public override string Format(LanvoDex.General.Paper.Css.Model.Marks marks)
     {
         switch (marks)
         {
@@ -23,7 +23,7 @@ internal class MarksParser : ValueParser2<LanvoDex.General.Paper.Css.Model.Marks
         }
     }
 
-    public override bool TryMap(string keyword, out LanvoDex.General.Paper.Css.Model.Marks marks)
+    public override bool TryParse(string keyword, out LanvoDex.General.Paper.Css.Model.Marks marks)
     {
         switch (keyword.ToLower())
         {
@@ -44,9 +44,9 @@ internal class MarksParser : ValueParser2<LanvoDex.General.Paper.Css.Model.Marks
         }
     }
 
-    public override bool TryMap(Token token, out LanvoDex.General.Paper.Css.Model.Marks value)
+    public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.Marks value)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone:
                 value = LanvoDex.General.Paper.Css.Model.Marks.None;

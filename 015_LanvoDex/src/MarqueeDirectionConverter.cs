@@ -2,7 +2,7 @@ using System;
 
 internal class MarqueeDirectionConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.MarqueeDirection>
 {
-    public override string __n5feceb66ffc86f38d952786c(
+    public override string Format(
       LanvoDex.General.Paper.Css.Model.MarqueeDirection value)
     {
       switch (value)
@@ -16,11 +16,11 @@ internal class MarqueeDirectionConverter : ValueParser2<LanvoDex.General.Paper.C
       }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(
+    public override bool TryParse(
       Token token,
       out LanvoDex.General.Paper.Css.Model.MarqueeDirection result)
     {
-      LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind();
+      LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind;
       switch (kind)
       {
         case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordReverse:
@@ -35,7 +35,7 @@ internal class MarqueeDirectionConverter : ValueParser2<LanvoDex.General.Paper.C
       }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(
+    public override bool TryParse(
       string text,
       out LanvoDex.General.Paper.Css.Model.MarqueeDirection result)
     {

@@ -50,7 +50,7 @@ internal class MarqueeSpeedParser : EnumConverter<LanvoDex.General.Paper.Css.Mod
 
     public override bool __n5feceb66ffc86f38d952786c(CssToken token, 
             out LanvoDex.General.Paper.Css.Model.MarqueeSpeed value) {
-        LanvoDex.General.Paper.Css.Parser.TokenType type = token.Type();
+        LanvoDex.General.Paper.Css.Parser.TokenType type = token.Type;
 
         if (type == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal) {
             value = LanvoDex.General.Paper.Css.Model.MarqueeSpeed.Normal;

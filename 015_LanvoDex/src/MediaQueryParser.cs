@@ -17,12 +17,12 @@ internal class MediaQueryParser
       {
         CssCondition condition = this.ParseMediaQuery(tokenizer);
         conditions.Add(condition);
-        if (tokenizer.CurrentToken().Kind() == TokenType.LeftCurlyBracket)
+        if (tokenizer.CurrentToken().Kind == TokenType.LeftCurlyBracket)
           break;
       }
       catch (UnexpectedTokenException)
       {
-        if (!tokenizer.MatchesAny(new TokenType[] { TokenType.Comma, TokenType.LeftCurlyBracket }) || tokenizer.CurrentToken().Kind() == TokenType.LeftCurlyBracket)
+        if (!tokenizer.MatchesAny(new TokenType[] { TokenType.Comma, TokenType.LeftCurlyBracket }) || tokenizer.CurrentToken().Kind == TokenType.LeftCurlyBracket)
           return conditions;
       }
     }
@@ -34,9 +34,9 @@ internal class MediaQueryParser
     CssCondition mediaQuery = this.ParseMediaType(tokenizer);
     if (!tokenizer.MoveNextToken(true))
       return mediaQuery;
-    if (TokenType.Comma == tokenizer.CurrentToken().Kind() || TokenType.LeftCurlyBracket == tokenizer.CurrentToken().Kind())
+    if (TokenType.Comma == tokenizer.CurrentToken().Kind || TokenType.LeftCurlyBracket == tokenizer.CurrentToken().Kind)
       return mediaQuery;
-    if (TokenType.And != tokenizer.CurrentToken().Kind())
+    if (TokenType.And != tokenizer.CurrentToken().Kind)
       throw new UnexpectedTokenException(tokenizer.CurrentToken());
     tokenizer.MoveNextToken(true);
     mediaQuery = mediaQuery.And(this.ParseMediaExpression(tokenizer));
@@ -45,7 +45,7 @@ internal class MediaQueryParser
 
   private CssCondition ParseMediaType(CssTokenizer tokenizer)
   {
-    switch (tokenizer.CurrentToken().Kind())
+    switch (tokenizer.CurrentToken().Kind)
     {
       case TokenType.LeftRoundBracket:
         return this.ParseMediaExpression(tokenizer);
@@ -76,25 +76,25 @@ internal class MediaQueryParser
   {
     Token feature = null;
     Token value = null;
-    if (TokenType.LeftRoundBracket != tokenizer.CurrentToken().Kind())
+    if (TokenType.LeftRoundBracket != tokenizer.CurrentToken().Kind)
       throw new UnexpectedTokenException(tokenizer.CurrentToken());
     tokenizer.MoveNextToken(true);
     feature = tokenizer.CurrentToken();
     tokenizer.MoveNextToken(true);
-    if (TokenType.Colon == tokenizer.CurrentToken().Kind())
+    if (TokenType.Colon == tokenizer.CurrentToken().Kind)
     {
       tokenizer.MoveNextToken(true);
       value = tokenizer.CurrentToken();
       tokenizer.MoveNextToken(true);
     }
-    if (TokenType.RigthRoundBracket != tokenizer.CurrentToken().Kind())
+    if (TokenType.RigthRoundBracket != tokenizer.CurrentToken().Kind)
       throw new UnexpectedTokenException(tokenizer.CurrentToken());
     CssCondition mediaQuery = value == null ? CssActionBase.Create(feature) : CssActionBase.Create(feature, value);
     if (!tokenizer.MoveNextToken(true))
       return mediaQuery;
-    if (TokenType.Comma == tokenizer.CurrentToken().Kind() || TokenType.LeftCurlyBracket == tokenizer.CurrentToken().Kind())
+    if (TokenType.Comma == tokenizer.CurrentToken().Kind || TokenType.LeftCurlyBracket == tokenizer.CurrentToken().Kind)
       return mediaQuery;
-    if (TokenType.And != tokenizer.CurrentToken().Kind())
+    if (TokenType.And != tokenizer.CurrentToken().Kind)
       throw new UnexpectedTokenException(tokenizer.CurrentToken());
     tokenizer.MoveNextToken(true);
     mediaQuery = mediaQuery.And(this.ParseMediaExpression(tokenizer));

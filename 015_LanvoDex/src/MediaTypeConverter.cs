@@ -6,7 +6,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class MediaTypeConverter : ValueParser2<MediaType>
 {
-    public override string __n5feceb66ffc86f38d952786c(MediaType value)
+    public override string Format(MediaType value)
     {
         switch (value)
         {
@@ -35,9 +35,9 @@ internal class MediaTypeConverter : ValueParser2<MediaType>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out MediaType result)
+    public override bool TryParse(Token token, out MediaType result)
     {
-        TokenType type = token.Kind();
+        TokenType type = token.Kind;
         switch (type)
         {
             case TokenType.KeywordScreen:
@@ -76,7 +76,7 @@ internal class MediaTypeConverter : ValueParser2<MediaType>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string value, out MediaType result)
+    public override bool TryParse(string value, out MediaType result)
     {
         string keyword = value.ToLower();
         if (keyword == Keywords.All)

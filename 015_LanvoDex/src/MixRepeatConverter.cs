@@ -2,7 +2,7 @@ using System;
 
 internal class MixRepeatConverter : ValueParser2<CssUrlValue.UrlAttributeType>
 {
-	public override string __n5feceb66ffc86f38d952786c(CssUrlValue.UrlAttributeType value)
+	public override string Format(CssUrlValue.UrlAttributeType value)
 	{
 		int key = 4;
 		switch (value)
@@ -15,9 +15,9 @@ internal class MixRepeatConverter : ValueParser2<CssUrlValue.UrlAttributeType>
 		throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", key));
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Token token, out CssUrlValue.UrlAttributeType result)
+	public override bool TryParse(Token token, out CssUrlValue.UrlAttributeType result)
 	{
-		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind();
+		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind;
 		if (tokenType == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordRepeat)
 		{
 			result = CssUrlValue.UrlAttributeType.Repeat;
@@ -32,7 +32,7 @@ internal class MixRepeatConverter : ValueParser2<CssUrlValue.UrlAttributeType>
 		return false;
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(string value, out CssUrlValue.UrlAttributeType result)
+	public override bool TryParse(string value, out CssUrlValue.UrlAttributeType result)
 	{
 		int key = 13;
 		string text = value.ToLower();

@@ -39,7 +39,7 @@ class OrientationParser : ValueParser2<Orientation>
     {
         result = Orientation.Portrait;
 
-        switch (type.Kind())
+        switch (type.Kind)
         {
             case TokenType.KeywordPortrait:
                 result = Orientation.Portrait;

@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 class OverflowWrapParser : ValueParser2<OverflowWrap>
 {
-    public override string ConvertToString(OverflowWrap value)
+    public override string Format(OverflowWrap value)
     {
         switch (value)
         {
@@ -17,7 +17,7 @@ class OverflowWrapParser : ValueParser2<OverflowWrap>
         }
     }
 
-    public override bool TryConvertFromString(String value, out OverflowWrap result)
+    public override bool TryParse(String value, out OverflowWrap result)
     {
         var iv = value.ToLower();
 
@@ -35,11 +35,11 @@ class OverflowWrapParser : ValueParser2<OverflowWrap>
         throw new ArgumentException(CssKeywords.Normal);
     }
 
-    public override bool TryConvertFromToken(Token type, out OverflowWrap result)
+    public override bool TryParse(Token type, out OverflowWrap result)
     {
         result = OverflowWrap.Normal;
 
-        switch (type.Kind())
+        switch (type.Kind)
         {
             case TokenType.KeywordNormal:
                 result = OverflowWrap.Normal;

@@ -40,7 +40,7 @@ internal class PageRuleParser
         while (!isBodyRead && tokenizer.MoveNextToken(true))
         {
             Token token = tokenizer.CurrentToken();
-            TokenType type = token.Kind();
+            TokenType type = token.Kind;
 
             if (type == TokenType.LeftCurlyBracket)
             {
@@ -95,7 +95,7 @@ internal class PageRuleParser
         while (tokenizer.MoveNextToken(true))
         {
             Token token = tokenizer.CurrentToken();
-            TokenType type = token.Kind();
+            TokenType type = token.Kind;
 
             if (type == TokenType.RigthCurlyBracket)
             {
@@ -131,7 +131,7 @@ internal class PageRuleParser
                 continue;
             }
 
-            string name = token.Value();
+            string name = token.Value;
             Vendor vendor;
             PrefixSplitter.Split(name, out vendor, out name);
             // The vendor prefix is stripped first, so a prefixed name resolves to the same
@@ -153,7 +153,7 @@ internal class PageRuleParser
                     body.Declarations.Add(definition.ComputeValue(tokenizer.CurrentToken(), ComplexSelectorParser.ParseTokenList(tokenizer), m_document));
                     // A value may end at the closing brace instead of a semicolon; that brace
                     // already ends this body, so return now rather than read past it.
-                    if (tokenizer.CurrentToken().Kind() == TokenType.RigthCurlyBracket)
+                    if (tokenizer.CurrentToken().Kind == TokenType.RigthCurlyBracket)
                     {
                         return body;
                     }

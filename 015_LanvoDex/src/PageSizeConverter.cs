@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class PageSizeConverter : ValueParser2<PageSize>
 {
-    public override string ConvertToString(PageSize value)
+    public override string Format(PageSize value)
     {
         switch (value)
         {
@@ -63,7 +63,7 @@ internal class PageSizeConverter : ValueParser2<PageSize>
     }
     public override bool TryParse(Token token, out PageSize result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordA5:
                 result = PageSize.A5;

@@ -89,7 +89,7 @@ internal class RuleBlockParser
         {
             throw new UnexpectedTokenException(current);
         }
-        if (tokenizer.Current.Kind() != LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket)
+        if (tokenizer.Current.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.LeftCurlyBracket)
         {
             throw new UnexpectedTokenException(tokenizer.Current);
         }
@@ -121,10 +121,10 @@ internal class NthChildCondition : PseudoClassSelector
         {
             throw new UnexpectedTokenException(name);
         }
-        if (!(argument.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.NthChildExp
-            || argument.Value().Equals(LanvoDex.Actions.PdfNamedAction.b("", stringKey), System.StringComparison.OrdinalIgnoreCase)
-            || argument.Value().Equals(LanvoDex.Actions.PdfNamedAction.b("", stringKey), System.StringComparison.OrdinalIgnoreCase)
-            || argument.Value().Equals(LanvoDex.Actions.PdfNamedAction.b("", stringKey), System.StringComparison.OrdinalIgnoreCase)))
+        if (!(argument.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.NthChildExp
+            || argument.Value.Equals(LanvoDex.Actions.PdfNamedAction.b("", stringKey), System.StringComparison.OrdinalIgnoreCase)
+            || argument.Value.Equals(LanvoDex.Actions.PdfNamedAction.b("", stringKey), System.StringComparison.OrdinalIgnoreCase)
+            || argument.Value.Equals(LanvoDex.Actions.PdfNamedAction.b("", stringKey), System.StringComparison.OrdinalIgnoreCase)))
         {
             throw new UnexpectedTokenException(name);
         }
@@ -257,7 +257,7 @@ internal class DropInitialBeforeAdjustValue : CssExpression
     internal DropInitialBeforeAdjustValue(Token token)
         : base(token)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             default:
                 this.SetExpression(LengthOrKeyword.FromLength(new CssValueParser(true).__n5feceb66ffc86f38d952786c(token)));
@@ -329,7 +329,7 @@ internal class BaselineShiftValue : CssExpression
     internal BaselineShiftValue(Token token)
         : base(token)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             default:
                 this.SetExpression(LengthOrKeyword.FromLength(new CssValueParser(true).__n5feceb66ffc86f38d952786c(token)));
@@ -406,11 +406,11 @@ internal class BackgroundSizeValue : CssExpression
             this.width = new LengthOrAuto(tokens[0]);
             this.height = new LengthOrAuto(tokens[1]);
         }
-        else if (first.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordCover)
+        else if (first.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordCover)
         {
             this.cover = true;
         }
-        else if (first.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordContain)
+        else if (first.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordContain)
         {
             this.contain = true;
         }

@@ -66,7 +66,7 @@ internal class PositionTypeConverter : EnumConverter<PositionType>
 
     public override bool __n5feceb66ffc86f38d952786c(CssToken A_0, out PositionType A_1)
     {
-        switch (A_0.Type())
+        switch (A_0.Type)
         {
             case TokenType.KeywordStatic:
             {

@@ -34,20 +34,20 @@ internal class PositionValue : CssValueBase
 
     private static bool IsHorizontal(TokenReader token)
     {
-        if (token.Kind() == TokenType.KeywordLeft)
+        if (token.Kind == TokenType.KeywordLeft)
         {
             return true;
         }
-        return token.Kind() == TokenType.KeywordRight;
+        return token.Kind == TokenType.KeywordRight;
     }
 
     private static bool IsVertical(TokenReader token)
     {
-        if (token.Kind() == TokenType.KeywordTop)
+        if (token.Kind == TokenType.KeywordTop)
         {
             return true;
         }
-        return token.Kind() == TokenType.KeywordBottom;
+        return token.Kind == TokenType.KeywordBottom;
     }
 
     private void AddComponent(TokenReader token)

@@ -5,7 +5,7 @@ using Parser = LanvoDex.General.Paper.Css.Parser;
 
 class RelativeFontSizeConverter : ValueParser2<RelativeFontSize>
 {
-    public override string __n5feceb66ffc86f38d952786c(RelativeFontSize value)
+    public override string Format(RelativeFontSize value)
     {
         switch(value)
         {
@@ -20,9 +20,9 @@ class RelativeFontSizeConverter : ValueParser2<RelativeFontSize>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out RelativeFontSize result)
+    public override bool TryParse(Token token, out RelativeFontSize result)
     {
-        switch(token.Kind())
+        switch(token.Kind)
         {
             case Parser.TokenType.KeywordLarger:
                 result = RelativeFontSize.Larger;
@@ -38,7 +38,7 @@ class RelativeFontSizeConverter : ValueParser2<RelativeFontSize>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string text, out RelativeFontSize result)
+    public override bool TryParse(string text, out RelativeFontSize result)
     {
         switch((text = text.ToLower()))
         {

@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class RepeatTypeConverter : ValueParser2<RepeatType>
 {
-    public override string ToString(RepeatType value)
+    public override string Format(RepeatType value)
     {
         switch (value)
         {
@@ -23,7 +23,7 @@ internal class RepeatTypeConverter : ValueParser2<RepeatType>
 
     public override bool TryParse(Token token, out RepeatType value)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordRepeat:
                 value = RepeatType.Repeat;

@@ -21,7 +21,7 @@ internal class RestConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.Res
 
 	public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.Rest result)
 	{
-		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind();
+		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind;
 		if (tokenType == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordMedium)
 		{
 			result = LanvoDex.General.Paper.Css.Model.Rest.Medium;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 internal class RubyAlignConverter : ValueParser2<RubyAlign>
 {
-    public override string __n5feceb66ffc86f38d952786c(RubyAlign value)
+    public override string Format(RubyAlign value)
     {
         switch (value)
         {
@@ -28,9 +28,9 @@ internal class RubyAlignConverter : ValueParser2<RubyAlign>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out RubyAlign result)
+    public override bool TryParse(Token token, out RubyAlign result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordLeft:
                 result = RubyAlign.Left;
@@ -59,7 +59,7 @@ internal class RubyAlignConverter : ValueParser2<RubyAlign>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string text, out RubyAlign result)
+    public override bool TryParse(string text, out RubyAlign result)
     {
         string key = text.ToLower();
         if (SymbolTables.aprp == null)

@@ -7,7 +7,7 @@ using LanvoDex.General.Paper.Css.Parser;
     internal class RubyPositionCodec : ValueParser2<RubyPosition>
     {
 
-        public override string ToValueString(RubyPosition value)
+        public override string Format(RubyPosition value)
         {
             switch (value)
             {
@@ -27,9 +27,9 @@ using LanvoDex.General.Paper.Css.Parser;
             }
         }
 
-        public override bool TryTransform(Token token, out RubyPosition result)
+        public override bool TryParse(Token token, out RubyPosition result)
         {
-            switch (token.Kind())
+            switch (token.Kind)
             {
                 case TokenType.KeywordInline:
                     result = RubyPosition.Inline;
@@ -54,7 +54,7 @@ using LanvoDex.General.Paper.Css.Parser;
             }
         }
 
-        public override bool TryTransform(string value, out RubyPosition result)
+        public override bool TryParse(string value, out RubyPosition result)
         {
             string arg;
 

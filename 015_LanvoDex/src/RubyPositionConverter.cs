@@ -20,7 +20,7 @@ using LanvoDex.General.Paper.Css.Model;
 
 			public override bool TryReadToken(TokenReader token, out RubyPosition value)
 			{
-				switch (token.Kind())
+				switch (token.Kind)
 				{
 				case TokenType.KeywordInterCharacter:
 					value = RubyPosition.InterCharacter;

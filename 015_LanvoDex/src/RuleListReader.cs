@@ -65,7 +65,7 @@ internal class RuleListReader
                 //обнаружена ошибка CSS
                 ResourceStyleResolver.RethrowIfEnabled(exception);
 
-                this.document.Config.AddError(new ParseError(exception.Token));
+                this.document.Config.AddError(new ParseError(exception.Token()));
 
                 tokenSource.SkipTo(new TokenType[] { TokenType.RigthCurlyBracket });
             }

@@ -55,7 +55,7 @@ internal class RuleParser
             catch (UnexpectedTokenException ex)
             {
                 StyleResolver.LogException(ex);
-                m_document.GetFooter().Report(new TokenHandle(ex.Token));
+                m_document.GetFooter().Report(new TokenHandle(ex.Token()));
                 tokenizer.MatchesAny(new TokenType[] { TokenType.RigthCurlyBracket });
             }
             finally

@@ -5,7 +5,7 @@ internal class ScanTypeCondition : MediaFeatureBase, Block2
     public ScanTypeCondition(CssToken type, CssToken item)
         : base(type, item)
     {
-        _keyword = CssValueRegistry.GetConverter<LanvoDex.General.Paper.Css.ScanType>().Parse(item.Value());
+        _keyword = CssValueRegistry.GetConverter<LanvoDex.General.Paper.Css.ScanType>().Parse(item.Value);
     }
 
     public override bool Matches(LayoutBox3 context)

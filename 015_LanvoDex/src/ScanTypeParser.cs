@@ -40,7 +40,7 @@ internal class ScanTypeParser : ValueParser2<ScanType>
 
     public override bool TryParse(Token A_0, out ScanType A_1)
     {
-        switch (A_0.Kind())
+        switch (A_0.Kind)
         {
             case TokenType.KeywordProgressive:
             {

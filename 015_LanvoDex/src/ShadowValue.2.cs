@@ -20,7 +20,7 @@ internal class ShadowValue : ComponentBase
     {
         if (tokens.Count == 1)
         {
-            if (tokens[0].Kind() == TokenType.KeywordNone)
+            if (tokens[0].Kind == TokenType.KeywordNone)
             {
                 isNone = true;
                 return;
@@ -38,7 +38,7 @@ internal class ShadowValue : ComponentBase
         }
         if (tokens.Count == 3)
         {
-            TokenType tokenType = tokens[2].Kind();
+            TokenType tokenType = tokens[2].Kind;
             if (tokenType == TokenType.ValueEms || tokenType == TokenType.ValuePx || tokenType == TokenType.ValuePt || tokenType == TokenType.ValuePc || tokenType == TokenType.ValueCm || tokenType == TokenType.ValueMm || tokenType == TokenType.ValueIn || tokenType == TokenType.ValueExs)
             {
                 if (!new CssLengthParser(false).TryParse(tokens[2], out blurRadius))

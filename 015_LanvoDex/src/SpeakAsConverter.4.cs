@@ -34,7 +34,7 @@ internal class SpeakAsConverter : EnumConverter<SpeakAs>
 
     public override bool __n5feceb66ffc86f38d952786c(CssToken A_0, out SpeakAs A_1)
     {
-        switch (A_0.Type())
+        switch (A_0.Type)
         {
             case TokenType.KeywordSpellOut:
             {

@@ -4,7 +4,7 @@ using System;
 
 internal class SpeakConverter : ValueParser2<Speak>
 {
-    public override string __n5feceb66ffc86f38d952786c(Speak value)
+    public override string Format(Speak value)
     {
         switch (value)
         {
@@ -19,9 +19,9 @@ internal class SpeakConverter : ValueParser2<Speak>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out Speak result)
+    public override bool TryParse(Token token, out Speak result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordNone:
                 result = Speak.None;
@@ -38,7 +38,7 @@ internal class SpeakConverter : ValueParser2<Speak>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string text, out Speak result)
+    public override bool TryParse(string text, out Speak result)
     {
         string key = text.ToLower();
         if (key == LanvoDex.Actions.PdfNamedAction.b("", 1))

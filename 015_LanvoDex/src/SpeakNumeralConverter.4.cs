@@ -22,7 +22,7 @@ internal class SpeakNumeralConverter : EnumConverter<SpeakNumeral>
 
     public override bool __n5feceb66ffc86f38d952786c(CssToken A_0, out SpeakNumeral A_1)
     {
-        switch (A_0.Type())
+        switch (A_0.Type)
         {
             case TokenType.KeywordDigits:
             {

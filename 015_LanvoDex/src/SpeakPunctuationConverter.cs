@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class SpeakPunctuationConverter : ValueParser2<SpeakPunctuation>
 {
-    public override string ToCss(SpeakPunctuation type)
+    public override string Format(SpeakPunctuation type)
     {
         switch (type)
         {
@@ -20,7 +20,7 @@ internal class SpeakPunctuationConverter : ValueParser2<SpeakPunctuation>
 
     public override bool TryParse(Token term, out SpeakPunctuation castTerm)
     {
-        switch (term.Kind())
+        switch (term.Kind)
         {
             case TokenType.KeywordNone:
                 castTerm = SpeakPunctuation.None;

@@ -30,7 +30,7 @@ internal class SpeechRateParser : ValueParser2<SpeechRate>
 
     public override bool TryParse(Token A_0, out SpeechRate A_1)
     {
-        switch (A_0.Kind())
+        switch (A_0.Kind)
         {
             case TokenType.KeywordXSlow:
             {

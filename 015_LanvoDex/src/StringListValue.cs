@@ -16,7 +16,7 @@ internal class StringListValue : CssExpression
     {
         if ((A_0.Count == 1))
         {
-            if ((A_0[0].Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone))
+            if ((A_0[0].Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone))
             {
                 this.isNone = true;
                 return;
@@ -25,11 +25,11 @@ internal class StringListValue : CssExpression
         this.values = new System.Collections.Generic.List<string>();
         foreach (Token token in A_0)
         {
-            if (token.Kind() != LanvoDex.General.Paper.Css.Parser.TokenType.String)
+            if (token.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.String)
             {
                 throw new UnexpectedTokenException(token);
             }
-            this.values.Add(token.Value().Trim('\'', '"'));
+            this.values.Add(token.Value.Trim('\'', '"'));
         }
     }
 

@@ -14,21 +14,21 @@ internal class StringOrKeyword : CssExpression
     }
     internal StringOrKeyword(Token token) : base(token)
     {
-        if (token.Kind() == TokenType.KeywordNormal)
+        if (token.Kind == TokenType.KeywordNormal)
         {
             isNormal = true;
             return;
         }
-        if (token.Kind() == TokenType.KeywordHere)
+        if (token.Kind == TokenType.KeywordHere)
         {
             isHere = true;
             return;
         }
-        if (token.Kind() != TokenType.Ident)
+        if (token.Kind != TokenType.Ident)
         {
             throw new UnexpectedTokenException(token);
         }
-        identifier = token.Value();
+        identifier = token.Value;
     }
     [System.Runtime.CompilerServices.SpecialName]
     protected override string BuildText()

@@ -1,14 +1,14 @@
-class StructReader<T> : IParser<T> where T : struct
+class StructReader<T> : ValueParser<T> where T : struct
 {
-    public override bool TryParseValue(CssToken token, out T value)
+    public override bool TryParse(CssToken token, out T value)
     {
         IGenericStringConverter<T> converter = CssValueRegistry.umv<T>();
         return converter.TryParseValue(token, out value);
     }
-    public override T ParseValue(CssToken token)
+    public override T Parse(CssToken token)
     {
         T value;
-        if (TryParseValue(token, out value))
+        if (TryParse(token, out value))
             return value;
         throw new CssUnexpectedTokenException(token);
     }

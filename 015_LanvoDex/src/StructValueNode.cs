@@ -13,7 +13,7 @@ internal class StructValueNode<TValue> : CssValueNode where TValue : struct
         return _value;
     }
 
-    protected override string RenderText()
+    protected override string BuildText()
     {
         var func = CssValueRegistry.GetConverter<TValue>();
         if (func != null)

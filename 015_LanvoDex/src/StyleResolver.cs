@@ -6,7 +6,7 @@ using System.Linq;
 /// Resolves element styles by cascading parent, font-face, stylesheet, default and inline
 /// declarations, caching each result in ruleIndex keyed by match context.
 /// </summary>
-class StyleResolver : IDisposable
+partial class StyleResolver : IDisposable
 {
     private readonly StyleSheetParser parser;
     private readonly DeclarationOptions options;

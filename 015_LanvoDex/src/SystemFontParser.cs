@@ -6,7 +6,7 @@ using TokenType = LanvoDex.General.Paper.Css.Parser.TokenType;
 
 class SystemFontParser : ValueParser2<ReferToSystemFont>
 {
-    public override String Convert(ReferToSystemFont value)
+    public override String Format(ReferToSystemFont value)
     {
         switch (value)
         {
@@ -27,9 +27,9 @@ class SystemFontParser : ValueParser2<ReferToSystemFont>
         }
     }
 
-    public override Boolean TryRecognize(Token token, out ReferToSystemFont resolved)
+    public override Boolean TryParse(Token token, out ReferToSystemFont resolved)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordCaption:
                 resolved = ReferToSystemFont.Caption;

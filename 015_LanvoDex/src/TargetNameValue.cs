@@ -14,7 +14,7 @@ internal class TargetNameValue : CssExpression
 
     internal TargetNameValue(Token A_0) : base(A_0)
     {
-        if ((A_0.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.String))
+        if ((A_0.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.String))
         {
             this.targetString = CssParsingHelper.UnquoteString(A_0);
             this.targetName = LanvoDex.General.Paper.Css.Model.TargetName.String;

@@ -7,7 +7,7 @@ using LanvoDex.General.Paper.Css.Parser;
     internal class TargetPositionCodec : ValueParser2<TargetPosition>
     {
 
-        public override string ToValueString(TargetPosition value)
+        public override string Format(TargetPosition value)
         {
             switch (value)
             {
@@ -27,9 +27,9 @@ using LanvoDex.General.Paper.Css.Parser;
             }
         }
 
-        public override bool TryTransform(Token token, out TargetPosition result)
+        public override bool TryParse(Token token, out TargetPosition result)
         {
-            switch (token.Kind())
+            switch (token.Kind)
             {
                 case TokenType.KeywordBehind:
 
@@ -57,7 +57,7 @@ using LanvoDex.General.Paper.Css.Parser;
             }
         }
 
-        public override bool TryTransform(string value, out TargetPosition result)
+        public override bool TryParse(string value, out TargetPosition result)
         {
             string arg;
 

@@ -22,7 +22,7 @@ using LanvoDex.General.Paper.Css.Model;
 
 			public override bool TryReadToken(TokenReader token, out TargetPosition value)
 			{
-				switch (token.Kind())
+				switch (token.Kind)
 				{
 				case TokenType.KeywordBehind:
 					value = TargetPosition.Behind;

@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Model;
 
 class TextCombineHorizontalTypeParser : ValueParser2<TextCombineHorizontalType>
 {
-    public override string ConvertToString(TextCombineHorizontalType value)
+    public override string Format(TextCombineHorizontalType value)
     {
         switch (value)
         {
@@ -23,7 +23,7 @@ class TextCombineHorizontalTypeParser : ValueParser2<TextCombineHorizontalType>
         }
     }
 
-    public override bool TryConvertFromString(String value, out TextCombineHorizontalType result)
+    public override bool TryParse(String value, out TextCombineHorizontalType result)
     {
         var iv = value.ToLower();
 
@@ -56,11 +56,11 @@ class TextCombineHorizontalTypeParser : ValueParser2<TextCombineHorizontalType>
         throw new ArgumentException(CssKeywords.Auto);
     }
 
-    public override bool TryConvertFromToken(Token type, out TextCombineHorizontalType result)
+    public override bool TryParse(Token type, out TextCombineHorizontalType result)
     {
         result = TextCombineHorizontalType.Numeric;
 
-        switch (type.Kind())
+        switch (type.Kind)
         {
             case TokenType.KeywordNumeric:
                 result = TextCombineHorizontalType.Numeric;

@@ -47,7 +47,7 @@ internal class TextCombineModeConverter : ValueParser2<LanvoDex.General.Paper.Cs
 
 	public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.TextCombineMode result)
 	{
-		switch (token.Kind())
+		switch (token.Kind)
 		{
 			case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto:
 				result = LanvoDex.General.Paper.Css.Model.TextCombineMode.Auto;

@@ -8,9 +8,9 @@ internal class TextEmphasisValue : CssExpression
 
     internal TextEmphasisValue(Token A_0) : base(A_0)
     {
-        if ((A_0.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.String))
+        if ((A_0.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.String))
         {
-            this.emphasisString = A_0.Value().Trim('"', '\'');
+            this.emphasisString = A_0.Value.Trim('"', '\'');
         }
         else
         {

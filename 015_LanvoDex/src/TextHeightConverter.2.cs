@@ -55,7 +55,7 @@ internal class TextHeightConverter : EnumConverter<LanvoDex.General.Paper.Css.Mo
     CssToken A_0,
     out LanvoDex.General.Paper.Css.Model.TextHeight A_1)
   {
-    switch (A_0.Type())
+    switch (A_0.Type)
     {
       case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto:
         A_1 = LanvoDex.General.Paper.Css.Model.TextHeight.Auto;

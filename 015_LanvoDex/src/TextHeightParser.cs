@@ -20,7 +20,7 @@ internal class TextHeightParser : ValueParser2<LanvoDex.General.Paper.Css.Model.
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("\0", 5));
     }
 
-    public override bool Parse(string text, out LanvoDex.General.Paper.Css.Model.TextHeight result)
+    public override bool TryParse(string text, out LanvoDex.General.Paper.Css.Model.TextHeight result)
     {
         string s = text.ToLower();
         if (s == LanvoDex.Actions.PdfNamedAction.b("\0", 12))
@@ -50,9 +50,9 @@ internal class TextHeightParser : ValueParser2<LanvoDex.General.Paper.Css.Model.
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.b("\0", 12));
     }
 
-    public override bool Parse(Token token, out LanvoDex.General.Paper.Css.Model.TextHeight result)
+    public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.TextHeight result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto:
                 result = LanvoDex.General.Paper.Css.Model.TextHeight.Auto;

@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class TextJustifyConverter : ValueParser2<TextJustify>
 {
-    public override string __n5feceb66ffc86f38d952786c(TextJustify value)
+    public override string Format(TextJustify value)
     {
         switch (value)
         {
@@ -28,7 +28,7 @@ internal class TextJustifyConverter : ValueParser2<TextJustify>
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string value, out TextJustify result)
+    public override bool TryParse(string value, out TextJustify result)
     {
         string keyword = value.ToLower();
         if (keyword == Keywords.Auto)
@@ -69,9 +69,9 @@ internal class TextJustifyConverter : ValueParser2<TextJustify>
         throw new ArgumentException(Keywords.Auto);
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out TextJustify result)
+    public override bool TryParse(Token token, out TextJustify result)
     {
-        TokenType type = token.Kind();
+        TokenType type = token.Kind;
         switch (type)
         {
             case TokenType.KeywordNone:

@@ -2,7 +2,7 @@ using System;
 
 internal class TextOrientationConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.TextOrientation>
 {
-	public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.TextOrientation value)
+	public override string Format(LanvoDex.General.Paper.Css.Model.TextOrientation value)
 	{
 		switch (value)
 		{
@@ -23,7 +23,7 @@ internal class TextOrientationConverter : ValueParser2<LanvoDex.General.Paper.Cs
 		}
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(string value, out LanvoDex.General.Paper.Css.Model.TextOrientation result)
+	public override bool TryParse(string value, out LanvoDex.General.Paper.Css.Model.TextOrientation result)
 	{
 		string keyword = value.ToLower();
 		if (keyword == "")
@@ -59,9 +59,9 @@ internal class TextOrientationConverter : ValueParser2<LanvoDex.General.Paper.Cs
 		throw new System.ArgumentException("");
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Token token, out LanvoDex.General.Paper.Css.Model.TextOrientation result)
+	public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.TextOrientation result)
 	{
-		switch (token.Kind())
+		switch (token.Kind)
 		{
 		case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordMixedRight:
 			result = LanvoDex.General.Paper.Css.Model.TextOrientation.MixedRight;

@@ -6,7 +6,7 @@ internal class TextSpaceCollapseConverter : ValueParser2<TextSpaceCollapse>
 {
     #region Overriden members
 
-    public override string ToCss(TextSpaceCollapse type)
+    public override string Format(TextSpaceCollapse type)
     {
         switch (type)
         {
@@ -41,7 +41,7 @@ internal class TextSpaceCollapseConverter : ValueParser2<TextSpaceCollapse>
 
     public override bool TryParse(Token term, out TextSpaceCollapse castTerm)
     {
-        switch (term.Kind())
+        switch (term.Kind)
         {
             case TokenType.KeywordCollapse:
                 castTerm = TextSpaceCollapse.Collapse;

@@ -2,7 +2,7 @@ using System;
 
 internal class TextUnderlinePositionConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.TextUnderlinePosition>
 {
-	public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.TextUnderlinePosition value)
+	public override string Format(LanvoDex.General.Paper.Css.Model.TextUnderlinePosition value)
 	{
 		switch (value)
 		{
@@ -21,7 +21,7 @@ internal class TextUnderlinePositionConverter : ValueParser2<LanvoDex.General.Pa
 		}
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(string value, out LanvoDex.General.Paper.Css.Model.TextUnderlinePosition result)
+	public override bool TryParse(string value, out LanvoDex.General.Paper.Css.Model.TextUnderlinePosition result)
 	{
 		string keyword = value.ToLower();
 		if (keyword == "")
@@ -52,9 +52,9 @@ internal class TextUnderlinePositionConverter : ValueParser2<LanvoDex.General.Pa
 		throw new System.ArgumentException("");
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Token token, out LanvoDex.General.Paper.Css.Model.TextUnderlinePosition result)
+	public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.TextUnderlinePosition result)
 	{
-		switch (token.Kind())
+		switch (token.Kind)
 		{
 		case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAlphabetic:
 			result = LanvoDex.General.Paper.Css.Model.TextUnderlinePosition.Alphabetic;

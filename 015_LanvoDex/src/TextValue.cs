@@ -22,10 +22,10 @@ class TextValue : CssExpression
 		internal TextValue(Token source)
 			: base(source)
 		{
-			LanvoDex.General.Paper.Css.Parser.TokenType s = source.Kind();
+			LanvoDex.General.Paper.Css.Parser.TokenType s = source.Kind;
             if (s == LanvoDex.General.Paper.Css.Parser.TokenType.String)
             {
-                text = source.Value().Trim('\'', '"');
+                text = source.Value.Trim('\'', '"');
             }
             else if ((s == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal))
             {

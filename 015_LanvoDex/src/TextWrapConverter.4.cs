@@ -56,7 +56,7 @@ internal class TextWrapConverter : EnumConverter<TextWrap>
 
     public override bool __n5feceb66ffc86f38d952786c(CssToken A_0, out TextWrap A_1)
     {
-        switch (A_0.Type())
+        switch (A_0.Type)
         {
             case TokenType.KeywordNone:
             {

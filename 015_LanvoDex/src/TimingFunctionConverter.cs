@@ -35,7 +35,7 @@ internal class TimingFunctionConverter : KeywordConverter<TimingFunction>
 
     public override bool TryParseToken(TokenReader token, out TimingFunction value)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordLinear:
                 value = TimingFunction.Linear;

@@ -41,7 +41,7 @@ internal class TransformStyleConverter : KeywordConverter<TransformStyle>
 
     public override bool TryParseToken(TokenReader token, out TransformStyle value)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordFlat:
                 value = TransformStyle.Flat;

@@ -2,7 +2,7 @@ using System;
 
 internal class UnicodeBidiConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.UnicodeBidi>
 {
-	public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.UnicodeBidi value)
+	public override string Format(LanvoDex.General.Paper.Css.Model.UnicodeBidi value)
 	{
 		switch (value)
 		{
@@ -17,9 +17,9 @@ internal class UnicodeBidiConverter : ValueParser2<LanvoDex.General.Paper.Css.Mo
 		}
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Token token, out LanvoDex.General.Paper.Css.Model.UnicodeBidi result)
+	public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.UnicodeBidi result)
 	{
-		switch (token.Kind())
+		switch (token.Kind)
 		{
 		case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordEmbed:
 			result = LanvoDex.General.Paper.Css.Model.UnicodeBidi.Embed;
@@ -36,7 +36,7 @@ internal class UnicodeBidiConverter : ValueParser2<LanvoDex.General.Paper.Css.Mo
 		}
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(string value, out LanvoDex.General.Paper.Css.Model.UnicodeBidi result)
+	public override bool TryParse(string value, out LanvoDex.General.Paper.Css.Model.UnicodeBidi result)
 	{
 		string keyword = value.ToLower();
 		if (keyword == "")

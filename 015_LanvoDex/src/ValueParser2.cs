@@ -35,22 +35,22 @@ internal abstract class ValueParser2<T> : IEnumConverter<T> where T : struct
         return result;
     }
 
-    string ICssConverter.Format(object value)
+    string ICssConverter.ConvertToString(object value)
     {
         return this.Format((T)value);
     }
 
-    object ICssConverter.Parse(Token token)
+    object ICssConverter.Convert(Token token)
     {
         return this.Parse(token);
     }
 
-    object ICssConverter.Parse(string text)
+    object ICssConverter.Convert(string text)
     {
         return this.Parse(text);
     }
 
-    bool ICssConverter.TryParse(Token token, out object value)
+    bool ICssConverter.TryConvert(Token token, out object value)
     {
         T result;
 

@@ -12,7 +12,7 @@ internal class VerticalAlignConverter : ValueParser2<VerticalAlign>
     #region override
 
     #region String And Class
-    public override string PropertyValueClassName(VerticalAlign value)
+    public override string Format(VerticalAlign value)
     {
         switch (value)
         {
@@ -37,9 +37,9 @@ internal class VerticalAlignConverter : ValueParser2<VerticalAlign>
     }
 
 
-    public override bool TryParseValue(Token term, out VerticalAlign value)
+    public override bool TryParse(Token term, out VerticalAlign value)
     {
-        switch (term.Kind())
+        switch (term.Kind)
         {
             case TokenType.KeywordTop:
                 value = VerticalAlign.Top;
@@ -70,7 +70,7 @@ internal class VerticalAlignConverter : ValueParser2<VerticalAlign>
         return false;
     }
 
-    public override bool TryParseValueText(string text, out VerticalAlign value)
+    public override bool TryParse(string text, out VerticalAlign value)
     {
         string lower = text.ToLower();
         if (SymbolTables.NameIndex130 == null)

@@ -1,6 +1,6 @@
 internal class VisibilityConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.Visibility>
 {
-    public override string ToKeyword(LanvoDex.General.Paper.Css
+    public override string Format(LanvoDex.General.Paper.Css
         .Model.Visibility value)
     {
         switch (value)
@@ -15,7 +15,7 @@ internal class VisibilityConverter : ValueParser2<LanvoDex.General.Paper.Css.Mod
         throw new System.ArgumentException("");
     }
 
-    public override bool TryConvert(string text, 
+    public override bool TryParse(string text, 
         out LanvoDex.General.Paper.Css.Model.Visibility result)
     {
         string keyword;
@@ -40,10 +40,10 @@ internal class VisibilityConverter : ValueParser2<LanvoDex.General.Paper.Css.Mod
         throw new System.ArgumentException("");
     }
 
-    public override bool TryConvert(Token token, out 
+    public override bool TryParse(Token token, out 
         LanvoDex.General.Paper.Css.Model.Visibility result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordHidden:
             result = LanvoDex.General.Paper.Css.Model.Visibility.Hidden;

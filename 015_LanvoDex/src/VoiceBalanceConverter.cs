@@ -4,7 +4,7 @@ using System;
 
 internal class VoiceBalanceConverter : ValueParser2<VoiceBalance>
 {
-    public override string GetString(VoiceBalance keyword)
+    public override string Format(VoiceBalance keyword)
     {
         switch (keyword)
         {
@@ -25,9 +25,9 @@ internal class VoiceBalanceConverter : ValueParser2<VoiceBalance>
         }
     }
 
-    public override bool Parse(Token express, out VoiceBalance keyword)
+    public override bool TryParse(Token express, out VoiceBalance keyword)
     {
-        switch (express.Kind())
+        switch (express.Kind)
         {
             case TokenType.KeywordLeft:
                 {
@@ -61,7 +61,7 @@ internal class VoiceBalanceConverter : ValueParser2<VoiceBalance>
                 }
         }
     }
-    public override bool Parse(string from, out VoiceBalance to)
+    public override bool TryParse(string from, out VoiceBalance to)
     {
         switch (from.ToLower())
         {

@@ -39,7 +39,7 @@ internal class WordBreakConverter : ValueParser2<LanvoDex.General.Paper.Css.Mode
 
 	public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.WordBreak result)
 	{
-		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind();
+		LanvoDex.General.Paper.Css.Parser.TokenType tokenType = token.Kind;
 		if (tokenType == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal)
 		{
 			result = LanvoDex.General.Paper.Css.Model.WordBreak.Normal;

@@ -41,7 +41,7 @@ internal class WordWrapConverter : KeywordConverter<WordWrap>
 
     public override bool TryParseToken(TokenReader token, out WordWrap value)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordNormal:
                 value = WordWrap.Normal;

@@ -333,14 +333,14 @@ internal static class CssGrammar {
 }
 
 internal class UrlValueParser : ValueParser<string> {
-    public override bool __n5feceb66ffc86f38d952786c(Token token, out string value) {
-        value = token.Value();
-        if (token.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.Url) {
+    public override bool TryParse(Token token, out string value) {
+        value = token.Value;
+        if (token.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.Url) {
             if (value.StartsWith(LanvoDex.Actions.PdfNamedAction.b("", 16))) {
                 value = value.Substring(4);
             }
         }
-        else if (token.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordLocalUri) {
+        else if (token.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordLocalUri) {
             if (value.StartsWith(LanvoDex.Actions.PdfNamedAction.b("", 16))) {
                 value = value.Substring(6);
             }
@@ -354,9 +354,9 @@ internal class UrlValueParser : ValueParser<string> {
         return true;
     }
 
-    public override string __n5feceb66ffc86f38d952786c(Token token) {
+    public override string Parse(Token token) {
         string lastString;
-        if (!__n5feceb66ffc86f38d952786c(token, out lastString)) {
+        if (!TryParse(token, out lastString)) {
             throw new UnexpectedTokenException(token);
         }
 

@@ -138,7 +138,7 @@ internal class GridLine : CssExpression
         if (tokens.Count == 1)
         {
             Token token = tokens[0];
-            if (token.Kind() != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)
+            if (token.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)
             {
                 this._first = GridLine.ParseValue(token);
             }
@@ -158,10 +158,10 @@ internal class GridLine : CssExpression
 
     private static GridLine.GridValue ParseValue(Token token)
     {
-        LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind();
+        LanvoDex.General.Paper.Css.Parser.TokenType kind = token.Kind;
         if (kind == LanvoDex.General.Paper.Css.Parser.TokenType.String)
         {
-            return new GridLine.GridValue(token.Value().Trim(new char[] { '\'', '\"' }));
+            return new GridLine.GridValue(token.Value.Trim(new char[] { '\'', '\"' }));
         }
         if (kind == LanvoDex.General.Paper.Css.Parser.TokenType.Integer)
         {

@@ -161,14 +161,14 @@ internal class CssValue2 : ValueBase
 		internal CounterNode(CssTokenReader name, CssTokenReader argument)
 			: base(name, ValueType.Counter, argument)
 		{
-			TokenReader reader = new TokenReader(argument.ᜄ());
-			reader.ᜀ(TokenMatcher.ᜀ(TokenType.Ident));
+			CssTokenizer reader = new CssTokenizer(argument.ᜄ());
+			reader.AddMatcher(TokenMatcher.GetPattern(TokenType.Ident));
 			reader.MoveNext();
 			if (!reader.MoveNext())
 			{
 				throw new ParseException(argument);
 			}
-			counterName = reader.ᜂ().ᜄ();
+			counterName = reader.Current.ᜄ();
 		}
 	}
 

@@ -10,7 +10,7 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 	private Hashtable _fonts;
 	private object _syncRoot;
 	private string _defaultFamily;
-	private ElementSource[] _sources;
+	private ContentProvider[] _sources;
 	private ArrayList _fontEntries;
 	private Dictionary<string, string> _nameMap;
 	private object _fontState;
@@ -18,12 +18,12 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 	public PdfFontCache()
 	{
 		int seed = 18;
-		_aliases = HashtableFactory.CreateCaseInsensitiveTable();
-		_fonts = HashtableFactory.CreateCaseInsensitiveTable();
+		_aliases = (Hashtable)HashtableFactory.CreateCaseInsensitiveTable();
+		_fonts = (Hashtable)HashtableFactory.CreateCaseInsensitiveTable();
 		_syncRoot = new object();
 		_defaultFamily = PdfNamedAction.b("CKwAABcACAAtSAUM", seed);
 
-		if (!EmbeddedResourceLoader.aqoa())
+		if (!EnvironmentHelper.IsUnix())
 		{
 			_aliases.Add(PdfNamedAction.b("CKwAABcACAAtSAUM", seed), PdfNamedAction.b("CKwAABEAFAARNBQ", seed));
 			_aliases.Add(PdfNamedAction.b("CKwAAAkGCQAdQwURD0sJBQtPHw", seed), PdfNamedAction.b("CKwAAC4LAAxYHA8", seed));
@@ -109,7 +109,7 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 	{
 		foreach (string name in GetNameMap().Values)
 		{
-			FontCache2 entry = (FontCache2)_fonts[name];
+			FontResource entry = (FontResource)_fonts[name];
 			entry.Dispose();
 		}
 		_fonts.Clear();
@@ -163,7 +163,7 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 		_defaultFamily = value ?? string.Empty;
 	}
 
-	public void SetFonts(ElementSource[] sources)
+	public void SetFonts(ContentProvider[] sources)
 	{
 		if (sources == null)
 		{
@@ -171,11 +171,11 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 		}
 		lock (_syncRoot)
 		{
-			_sources = (ElementSource[])sources.Clone();
+			_sources = (ContentProvider[])sources.Clone();
 			_fontEntries = null;
 			foreach (object key in _fonts.Keys)
 			{
-				FontCache2 entry = (FontCache2)_fonts[key];
+				FontResource entry = (FontResource)_fonts[key];
 				entry.data = null;
 			}
 			_fonts.Clear();
@@ -183,20 +183,20 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 		}
 	}
 
-	public ElementSource[] GetFonts()
+	public ContentProvider[] GetFonts()
 	{
 		lock (_syncRoot)
 		{
-			return (ElementSource[])_sources.Clone();
+			return (ContentProvider[])_sources.Clone();
 		}
 	}
 
 	public void ResetFonts()
 	{
-		SetFonts(new ElementSource[] { new DefaultFontFace() });
+		SetFonts(new ContentProvider[] { new FontFinder() });
 	}
 
-	public override FontInfo ResolveFont(string name, FontStyle style, string fallbackName)
+	public FontInfo ResolveFont(string name, FontStyle style, string fallbackName)
 	{
 		FontInfo font = LookupFont(name, style);
 		if (font == null && GeneralUtils.HasText(fallbackName))
@@ -283,7 +283,7 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 		{
 			foreach (FontKey key in FontEntries)
 			{
-				FontInfo font = FindLoadedFont(key.Alias(), FontStyle.Regular);
+				FontInfo font = FindLoadedFont(key.Alias, FontStyle.Regular);
 				if (font != null)
 				{
 					return font;
@@ -296,11 +296,11 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 	private ArrayList LoadFontEntries()
 	{
 		ArrayList elements = new ArrayList();
-		ElementSource[] sources = _sources;
+		ContentProvider[] sources = _sources;
 		for (int i = 0; i < sources.Length; i++)
 		{
-			ElementSource source = sources[i];
-			elements.AddRange((ICollection)source.__n4b227777d4dd1fc61c6f884f());
+			ContentProvider source = sources[i];
+			elements.AddRange((ICollection)source.GetSources());
 		}
 
 		ArrayList entries = new ArrayList();
@@ -314,12 +314,12 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 
 	private FontInfo FindLoadedFont(string name, FontStyle style)
 	{
-		FontCache2 entry = (FontCache2)_fonts[name];
+		FontResource entry = (FontResource)_fonts[name];
 		if (entry == null)
 		{
 			lock (_syncRoot)
 			{
-				entry = (FontCache2)_fonts[name];
+				entry = (FontResource)_fonts[name];
 				if (entry == null)
 				{
 					try
@@ -337,7 +337,7 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 		return entry.__n4e07408562bedb8b60ce05c1(style, false);
 	}
 
-	private FontCache2 LoadFontGroup(string name)
+	private FontResource LoadFontGroup(string name)
 	{
 		ArrayList entries = FindEntries(name);
 		Hashtable byStyle = GroupByStyle(entries);
@@ -349,7 +349,7 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 		ArrayList result = new ArrayList();
 		foreach (FontKey key in FontEntries)
 		{
-			if (key.SecondaryMap().ContainsKey(name))
+			if (key.SecondaryMap.ContainsKey(name))
 			{
 				result.Add(key);
 			}
@@ -360,7 +360,7 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 		}
 		foreach (FontKey key in FontEntries)
 		{
-			if (key.PrimaryMap().ContainsKey(name))
+			if (key.PrimaryMap.ContainsKey(name))
 			{
 				result.Add(key);
 			}
@@ -373,14 +373,14 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 		Hashtable result = new Hashtable();
 		foreach (FontKey key in entries)
 		{
-			FontKey existing = (FontKey)result[key.Style()];
+			FontKey existing = (FontKey)result[key.Style];
 			if (existing == null)
 			{
-				result[key.Style()] = key;
+				result[key.Style] = key;
 			}
 			else
 			{
-				result[key.Style()] = PickPreferred(key, existing);
+				result[key.Style] = PickPreferred(key, existing);
 			}
 		}
 		return result;
@@ -388,24 +388,24 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 
 	private FontKey PickPreferred(FontKey first, FontKey second)
 	{
-		if (first.IsBold() != second.IsBold())
+		if (first.IsBold != second.IsBold)
 		{
-			return first.IsBold() ? first : second;
+			return first.IsBold ? first : second;
 		}
-		if (first.IsItalic() && !second.IsItalic())
+		if (first.IsItalic && !second.IsItalic)
 		{
 			return second;
 		}
 		return first;
 	}
 
-	private FontCache2 BuildFontGroup(string name, Hashtable byStyle)
+	private FontResource BuildFontGroup(string name, Hashtable byStyle)
 	{
-		FontCache2 group = new FontCache2(name);
+		FontResource group = new FontResource(name);
 		foreach (FontKey key in byStyle.Values)
 		{
 			TrueTypeFontParser parser = new TrueTypeFontParser();
-			FontInfo font = parser.Load(key.Source(), key.FamilyName());
+			FontInfo font = parser.Load(key.Source, key.FamilyName);
 			group.__n4e07408562bedb8b60ce05c1(font);
 		}
 		return group;
@@ -413,10 +413,10 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 
 	internal void RegisterFontObject(string name, object tag)
 	{
-		FontCache2 entry = (FontCache2)_fonts[name];
+		FontResource entry = (FontResource)_fonts[name];
 		if (entry == null)
 		{
-			entry = new FontCache2(name);
+			entry = new FontResource(name);
 			entry.__n4e07408562bedb8b60ce05c1(true);
 			entry.__n4e07408562bedb8b60ce05c1(tag);
 			_fonts[name] = entry;
@@ -426,12 +426,12 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 
 	internal void RegisterFontAlias(string alias, string name, object tag)
 	{
-		FontCache2 entry = (FontCache2)_fonts[name];
+		FontResource entry = (FontResource)_fonts[name];
 		if (entry != null)
 		{
 			return;
 		}
-		entry = new FontCache2(name);
+		entry = new FontResource(name);
 		entry.__n4e07408562bedb8b60ce05c1(true);
 		entry.__n4e07408562bedb8b60ce05c1(tag);
 		_fonts[name] = entry;
@@ -443,7 +443,7 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 
 	internal object GetFontTag(string name)
 	{
-		FontCache2 entry = (FontCache2)_fonts[name];
+		FontResource entry = (FontResource)_fonts[name];
 		if (entry != null)
 		{
 			return entry.tag;
@@ -453,10 +453,10 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 
 	internal void RegisterFontData(string name, byte[] data, bool overwrite)
 	{
-		FontCache2 entry = (FontCache2)_fonts[name];
+		FontResource entry = (FontResource)_fonts[name];
 		if (entry == null)
 		{
-			entry = new FontCache2(name);
+			entry = new FontResource(name);
 			entry.__n4e07408562bedb8b60ce05c1(true);
 			_fonts[name] = entry;
 			GetNameMap().Add(name, name);
@@ -471,12 +471,12 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 	{
 		foreach (KeyValuePair<string, string> pair in GetNameMap())
 		{
-			FontCache2 entry = (FontCache2)_fonts[pair.Value];
+			FontResource entry = (FontResource)_fonts[pair.Value];
 			TrueTypeFontParser parser = new TrueTypeFontParser();
 			FontInfo font = parser.LoadFromBytesWithName(entry.data, pair.Key, pair.Value);
 			if (entry.tag != null && entry.tag is EmbeddedFont)
 			{
-				font.IsLoaded(((EmbeddedFont)entry.tag).GetReady());
+				font.IsLoaded = ((EmbeddedFont)entry.tag).GetReady();
 			}
 			entry.__n4e07408562bedb8b60ce05c1(font);
 			entry.__n4e07408562bedb8b60ce05c1(false);

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Text;
 using LanvoDex.General.Paper.Drawing.Fonts.TrueType;
 
-internal class FontInfo
+internal partial class FontInfo
 {
 	private int ascender;
 

@@ -22,7 +22,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
             drawn = true;
         }
 
-        if (parent.ᜆ(PdfNamedAction.b("", 12)) && parent.ᜆ(PdfNamedAction.b("", 12)) && !ᜦ())
+        if (parent.ᜆ(PdfNamedAction.b("", 12)) && parent.ᜆ(PdfNamedAction.b("", 12)) && !CanRender)
         {
             IStatusHolder savedValue = null;
             if (field.ᜆ(PdfNamedAction.b("", 12)))

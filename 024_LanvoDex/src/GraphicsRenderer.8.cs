@@ -133,7 +133,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         GraphicsRenderer renderer = new GraphicsRenderer(parser.Parse(), resources, this.graphics, this.Document, false, resources);
         renderer.SetFieldType(fieldType);
         renderer.RenderContent();
-        renderer.Render(RectangleF.Empty);
+        renderer.SetClipRectangle(RectangleF.Empty);
         this.GetGraphics().Restore(state);
         renderer.Dispose();
     }
@@ -258,7 +258,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         ContentStreamParser parser = new ContentStreamParser(Encoding.Default.GetBytes(content));
         GraphicsRenderer renderer = new GraphicsRenderer(parser.Parse(), resources, this.graphics, this.Document, false, resources);
         renderer.RenderContent();
-        renderer.Render(RectangleF.Empty);
+        renderer.SetClipRectangle(RectangleF.Empty);
         this.GetGraphics().Restore(graphicsState);
         renderer.Dispose();
     }

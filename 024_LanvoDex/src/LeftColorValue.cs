@@ -25,7 +25,7 @@ internal class LeftColorValue : PropertyBase<BorderColorValue>
 
     internal override BorderColorValue Parse(IList<CssToken> definitions)
     {
-        TokenReader helper = new TokenReader(jrx(), definitions);
+        DeclarationValues helper = new DeclarationValues(jrx(), definitions);
         helper.adwt();
         CssToken widthDefinition = helper.adwr();
 

@@ -1,4 +1,4 @@
-internal class OptionalContentLayer : IAutomaticFieldCollection
+internal class LayerOutlineRoot : IAutomaticFieldCollection
 {
 	private PdfCrossTable crossTable;
 
@@ -16,7 +16,7 @@ internal class OptionalContentLayer : IAutomaticFieldCollection
 
 	private LanvoDex.Graphics.Layer.PdfLayerOutline outline;
 
-	internal OptionalContentLayer(string layerName, PdfCrossTable crossTable)
+	internal LayerOutlineRoot(string layerName, PdfCrossTable crossTable)
 	{
 		int key = 4;
 		if (layerName == null)
@@ -34,7 +34,7 @@ internal class OptionalContentLayer : IAutomaticFieldCollection
 		dictionary.AddChanged(new DocumentEventHandler(OnDictionaryChanged));
 	}
 
-	internal OptionalContentLayer(PdfDictionary dictionary, PdfCrossTable crossTable)
+	internal LayerOutlineRoot(PdfDictionary dictionary, PdfCrossTable crossTable)
 	{
 		this.crossTable = crossTable;
 		this.dictionary = dictionary;
@@ -57,7 +57,7 @@ internal class OptionalContentLayer : IAutomaticFieldCollection
 	internal void RemoveLayer(LanvoDex.Graphics.Layer.PdfLayer layer)
 	{
 		RemoveElement(layer);
-		outline.ApplyLayer(layer);
+		outline.Register(layer);
 	}
 
 	internal LanvoDex.Graphics.Layer.PdfVisibility GetVisibility(LanvoDex.Graphics.Layer.PdfLayer layer)
@@ -360,11 +360,11 @@ internal class OptionalContentLayer : IAutomaticFieldCollection
 			return;
 		}
 		PdfName state = (object)source.GetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("", key)) as PdfName;
-		if (LanvoDex.Actions.PdfNamedAction.DecodeString("", key) == state.EncodedValue())
+		if (LanvoDex.Actions.PdfNamedAction.DecodeString("", key) == state.EncodedValue)
 		{
 			visibility = LanvoDex.Graphics.Layer.PdfVisibility.On;
 		}
-		if (LanvoDex.Actions.PdfNamedAction.DecodeString("", key) == state.EncodedValue())
+		if (LanvoDex.Actions.PdfNamedAction.DecodeString("", key) == state.EncodedValue)
 		{
 			visibility = LanvoDex.Graphics.Layer.PdfVisibility.Off;
 		}
@@ -393,11 +393,11 @@ internal class OptionalContentLayer : IAutomaticFieldCollection
 		}
 		foreach (PdfName intentName in intents)
 		{
-			if (LanvoDex.Actions.PdfNamedAction.DecodeString("", key) == intentName.EncodedValue())
+			if (LanvoDex.Actions.PdfNamedAction.DecodeString("", key) == intentName.EncodedValue)
 			{
 				intent |= LanvoDex.Graphics.Layer.PdfIntent.View;
 			}
-			if (LanvoDex.Actions.PdfNamedAction.DecodeString("", key) == intentName.EncodedValue())
+			if (LanvoDex.Actions.PdfNamedAction.DecodeString("", key) == intentName.EncodedValue)
 			{
 				intent |= LanvoDex.Graphics.Layer.PdfIntent.Design;
 			}

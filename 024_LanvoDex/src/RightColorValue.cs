@@ -12,7 +12,7 @@ internal class RightColorValue : PropertyBase<BorderColorValue> {
 	}
 
 	internal override BorderColorValue Parse(System.Collections.Generic.IList<CssToken> tokens) {
-		TokenReader reader = new TokenReader(jrx(), tokens);
+		DeclarationValues reader = new DeclarationValues(jrx(), tokens);
 		reader.adwt();
 		CssToken token = reader.adwr();
 		ParsedValue value;

@@ -11,9 +11,9 @@ internal class StyleMetrics : ValueBase
     internal StyleMetrics(TokenReader reader)
         : base(reader)
     {
-        if (reader.Kind() == TokenType.String)
+        if (reader.Kind == TokenType.String)
         {
-            this.text = reader.Text().Trim('"', '\'');
+            this.text = reader.Text.Trim('"', '\'');
         }
         else if (!EnumParser.Get<TextEmphasisStyle>().TryParse(reader, out this.style))
         {

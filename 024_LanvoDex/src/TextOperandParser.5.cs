@@ -28,7 +28,7 @@ internal partial class TextOperandParser
             {
                 FontFactory2 factory = FontFactory2.GetInstance();
                 KeyValuePair<string, string> pair = GetCurrentPair();
-                font = (FontProgram)factory.CreateFont(pair.Value);
+                font = (FontProgram)factory.GetFontTag(pair.Value);
             }
         }
         if (font == null)

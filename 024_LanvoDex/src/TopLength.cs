@@ -35,9 +35,9 @@ internal class TopLength : TypedCssProperty<BookmarkLevelValue>
 
     internal override BookmarkLevelValue ParseValue6(IList<CssTokenReader> values)
     {
-        var scanner = new TokenReader(GetSource(), values);
+        var scanner = new DeclarationValues(GetSource(), values);
         scanner.ReadImportant();
-        this.SetImportant(scanner.IsImportant());
+        this.SetImportant(scanner.IsImportant);
         ComputedLength numVal;
         if (new NumberParser2().TryParse(scanner.Current(), out numVal))
         {

@@ -23,7 +23,7 @@ internal class TopWidthSpec : PropertyBase<BorderWidthValue>
 
     internal override BorderWidthValue ParseBorderTopWidth(IList<CssToken> terms)
     {
-        var builder = new TokenReader(GetSourceToken(), terms);
+        var builder = new DeclarationValues(GetSourceToken(), terms);
         builder.DoIgnore();
         SetPriority(builder.GetPriority());
         {

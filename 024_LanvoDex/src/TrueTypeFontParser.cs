@@ -354,12 +354,12 @@ internal partial class TrueTypeFontParser
         {
             this.reader = new FontFileReader(stream);
             this.SelectFont(font.FullName);
-            ObjectTableWriter create = new ObjectTableWriter(this.reader.Directory.vco);
+            PackageWriter create = new PackageWriter(this.reader.Directory.vco);
             foreach (string key in this.reader.Entries.Keys)
             {
                 create.AddEntry(key, this.reader.GetTableBytes(key));
             }
-            create.WriteEntries(output);
+            create.WriteTo(output);
         }
     }
 
@@ -468,7 +468,7 @@ internal partial class TrueTypeFontParser
             }
             else
             {
-                ObjectTableWriter create = new ObjectTableWriter(this.reader.Directory.vco);
+                PackageWriter create = new PackageWriter(this.reader.Directory.vco);
                 string tableName = spr3288.f("x");
                 create.AddEntry(tableName, cmap4Table.ToBytes());
 
@@ -480,7 +480,7 @@ internal partial class TrueTypeFontParser
                     }
                 }
 
-                create.WriteEntries(output);
+                create.WriteTo(output);
             }
         }
     }
@@ -901,7 +901,7 @@ internal partial class TrueTypeFontParser
     /// <param name="output">The output.</param>
     private void WriteSubset(Stream output)
     {
-        ObjectTableWriter subsetTableWriter = new ObjectTableWriter(this.reader.Directory.vco);
+        PackageWriter subsetTableWriter = new PackageWriter(this.reader.Directory.vco);
 
         var tableName = spr3288.f("ay");
         this.CopyTable(subsetTableWriter, tableName);
@@ -917,7 +917,7 @@ internal partial class TrueTypeFontParser
         this.CopyTable(subsetTableWriter, tableName);
         this.CopyTable(subsetTableWriter, tableName);
         this.AddTable(subsetTableWriter, tableName, this.stringTable.ToBytes());
-        subsetTableWriter.WriteEntries(output);
+        subsetTableWriter.WriteTo(output);
     }
 
     /// <summary>
@@ -925,7 +925,7 @@ internal partial class TrueTypeFontParser
     /// </summary>
     /// <param name="subsetTableWriter">The subset table writer.</param>
     /// <param name="tableName">Name of the table.</param>
-    private void CopyTable(ObjectTableWriter subsetTableWriter, string tableName)
+    private void CopyTable(PackageWriter subsetTableWriter, string tableName)
     {
         if (!this.reader.Entries.ContainsKey(tableName))
             return;
@@ -938,7 +938,7 @@ internal partial class TrueTypeFontParser
     /// <param name="subsetTableWriter">The subset table writer.</param>
     /// <param name="tableName">Name of the table.</param>
     /// <param name="table">Bytes of the table.</param>
-    private void AddTable(ObjectTableWriter subsetTableWriter, string tableName, byte[] table)
+    private void AddTable(PackageWriter subsetTableWriter, string tableName, byte[] table)
     {
         subsetTableWriter.AddEntry(tableName, table);
     }

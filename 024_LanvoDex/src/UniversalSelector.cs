@@ -10,18 +10,18 @@ internal class UniversalSelector : ValueBase
 
     internal UniversalSelector(TokenReader reader) : base(reader)
     {
-        if (reader.Type() == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
+        if (reader.Type == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
         {
             anyElement = true;
             return;
         }
 
-        if (reader.Type() != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAttribute)
+        if (reader.Type != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAttribute)
         {
             throw new CssParseException(reader);
         }
 
-        TokenEnumerator tokens = CssTokenPatterns.CreateSequence(reader.Value(), new LanvoDex.General.Paper.Css.Parser.TokenType[]
+        TokenEnumerator tokens = CssTokenPatterns.CreateSequence(reader.Value, new LanvoDex.General.Paper.Css.Parser.TokenType[]
         {
             LanvoDex.General.Paper.Css.Parser.TokenType.Ident
         });

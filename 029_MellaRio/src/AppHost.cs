@@ -295,6 +295,12 @@ internal class AppHost : IApplicationContext, IWorkbooks
         return true;
     }
 
+    // Deflate, as ZipArchive compresses its own entries; the part's buffer stays open for the entry to take.
+    public Stream CompressionLevel(Stream stream)
+    {
+        return new System.IO.Compression.DeflateStream(stream, System.IO.Compression.CompressionMode.Compress, true);
+    }
+
     public SkipExtRecordsType SkipExtRecords()
     {
         return default(SkipExtRecordsType);

@@ -470,7 +470,7 @@ internal class ChartAxisWriter
         else if (axis.FrameFormat.HasLineProperties)
         {
             writer.WriteStartElement("c", "spPr");
-            ChartTextAreaWriter.WriteBorderElement(writer, axis.FrameFormat.Border, (IWorkbook)holder.aiwo());
+            ChartTextAreaWriter.WriteBorderElement(writer, axis.FrameFormat.Border, (IWorkbook)holder.GetWorkbook());
             writer.WriteEndElement();
         }
 

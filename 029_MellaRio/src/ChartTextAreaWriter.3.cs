@@ -89,7 +89,7 @@ internal partial class ChartTextAreaWriter
 				XlsChartBorder lineProperties = border.LineProperties;
 				if (!lineProperties.UseDefaultFormat)
 				{
-					ChartTextAreaWriter.WriteChartBorderDetails(writer, lineProperties, useDefault, dataHolder.aiwo(), lineOption, extendedOption);
+					ChartTextAreaWriter.WriteChartBorderDetails(writer, lineProperties, useDefault, dataHolder.GetWorkbook(), lineOption, extendedOption);
 				}
 			}
 			catch (Exception)

@@ -111,7 +111,7 @@ internal partial class ChartXmlWriter
 		}
 		else if (format.IsSupportFill && format.Fill != null && format.Fill.FillType == ShapeFillType.Picture)
 		{
-			ChartTextAreaWriter.WriteBlipFill(writer, format.Fill.Picture, format.ParentXlsChart.DataHolder.tbg(), format.ParentXlsChart.Relations, format.Fill);
+			ChartTextAreaWriter.WriteBlipFill(writer, format.Fill.Picture, format.ParentXlsChart.DataHolder.GetContext(), format.ParentXlsChart.Relations, format.Fill);
 		}
 		else if (format.MarkerBackgroundColor != format.MarkerForegroundColor
 			|| markerStyle == XLSXChartMarkerType.square

@@ -43,7 +43,7 @@ internal partial class ChartXmlWriter
 		writer.WriteStartElement(OfficePackageConstants.sheetview_Tag);
 		WorksheetXmlWriter5.WriteIntAttribute(writer, OfficePackageConstants.Zoom_Scale_Attribute, chart.Zoom, 100);
 		writer.WriteAttributeString(OfficePackageConstants.SoomToFit_Attribute, OfficePackageConstants.SoomToFit_Value);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, OfficePackageConstants.ZoomToFit_Attribute, chart.ZoomToFit, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, OfficePackageConstants.ZoomToFit_Attribute, chart.ZoomToFit, false);
 		writer.WriteEndElement();
 		writer.WriteEndElement();
 		XlsWorkbook book = chart.ParentWorkbook;

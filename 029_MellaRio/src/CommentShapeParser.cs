@@ -73,6 +73,6 @@ internal class CommentShapeParser : ShapeParserBase
     {
         base.BeginParse(textBoxShape);
         XlsWorksheet worksheet = (XlsWorksheet)textBoxShape.Worksheet;
-        worksheet.InnerComments.bdg(textBoxShape as ICommentShape);
+        worksheet.InnerComments.Add(textBoxShape as ICommentShape);
     }
 }

@@ -43,9 +43,9 @@ internal class PivotTableWriter
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ShowMemberPropertyTips(), true);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ShowDrill(), true);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ShowMultipleLabels(), false);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.IsColumnGrand, true);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.IsRowGrand, true);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.AutoBlankRow(), false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.IsColumnGrand, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.IsRowGrand, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), options.AutoBlankRow(), false);
 		string dataCaption = options.DataCaption();
 		if (dataCaption != null && dataCaption.Length > 0)
 		{
@@ -88,21 +88,21 @@ internal class PivotTableWriter
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.EnableDrilldown, true);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.PreserveFormatting(), false);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.EnableWizard, false);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.IgnoreApplyingLayout(), false);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.IsConsecutiveGrouping(), false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), options.IgnoreApplyingLayout(), false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), options.IsConsecutiveGrouping(), false);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ConsecutivePageFields(), false);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowDrillIndicators, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowDrillIndicators, true);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.PrintTitles(), false);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.SaveData(), true);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.RepeatItemsOnEachPrintedPage, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.RepeatItemsOnEachPrintedPage, false);
 		WriteUIntAttribute(writer, RecordTableEnumerator.GetString("", key), options.Indent());
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.DisplayFieldCaptions, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.DisplayFieldCaptions, true);
 		WorksheetXmlWriter5.WriteIntAttribute(writer, RecordTableEnumerator.GetString("", key), options.PageFieldWrapCount(), 0);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.PageWrap(), true);
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.EnableFieldDialog(), false);
 		if (options.PageFieldOrder() == PivotPageAreaFieldsOrderType.OverThenDown)
 		{
-			WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), true, false);
+			WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), true, false);
 		}
 		WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.ShowDropZones(), true);
 		if (options.DataSource().Length > 0)
@@ -114,7 +114,7 @@ internal class PivotTableWriter
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), options.TableName());
 		}
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), options.IsCompactData(), true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), options.IsCompactData(), true);
 		if (options.ShowGridDropZones())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
@@ -373,11 +373,11 @@ internal class PivotTableWriter
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), table.CustomTableStyleName);
 		}
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowRowHeaderStyle, false);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowColHeaderStyle, false);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowRowStripes, true);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowColStripes, true);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowLastCol, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowRowHeaderStyle, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowColHeaderStyle, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowRowStripes, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowColStripes, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), table.ShowLastCol, false);
 		writer.WriteEndElement();
 	}
 
@@ -739,7 +739,7 @@ internal class PivotTableWriter
 		}
 		if (subtotals == SubtotalTypes.None)
 		{
-			WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), false, true);
+			WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), false, true);
 			return;
 		}
 		WriteSubtotalFlag(writer, subtotals, SubtotalTypes.Sum, false, RecordTableEnumerator.GetString("", key));
@@ -758,13 +758,13 @@ internal class PivotTableWriter
 	private static void WriteSubtotalFlag(XmlWriter writer, SubtotalTypes subtotals, SubtotalTypes flag, bool defaultValue, string attributeName)
 	{
 		bool isSet = (subtotals & flag) != 0;
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, attributeName, isSet, defaultValue);
+		WorksheetXmlWriter5.WriteAttribute(writer, attributeName, isSet, defaultValue);
 	}
 
 	private static void WriteDataFieldFlag(XmlWriter writer, XlsPivotField field)
 	{
 		int key = 1;
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, RecordTableEnumerator.GetString("", key), field.DataField, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.GetString("", key), field.DataField, false);
 	}
 
 	private static void WriteFieldItems(XmlWriter writer, XlsPivotField field)
@@ -1005,7 +1005,7 @@ internal class PivotTableWriter
 
 	internal static void WriteBoolAttribute(XmlWriter writer, string name, bool value, bool defaultValue)
 	{
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, name, value, defaultValue);
+		WorksheetXmlWriter5.WriteAttribute(writer, name, value, defaultValue);
 	}
 
 	internal static void WriteByteAttribute(XmlWriter writer, string name, byte value)

@@ -106,7 +106,7 @@ internal partial class ShapeXmlReader
 
             if (name == "ChartSection")
             {
-                ReadChartSection(reader, shape, document.aiwp(), width);
+                ReadChartSection(reader, shape, document.GetWorksheetReader(), width);
             }
             else if (name == "Chart")
             {
@@ -128,7 +128,7 @@ internal partial class ShapeXmlReader
                 if (width != null)
                     width1 = (double)(float)width;
 
-                ReadAreaSize(reader, shape, document.aiwp(), width1);
+                ReadAreaSize(reader, shape, document.GetWorksheetReader(), width1);
             }
             else if (name == "MainTitle")
             {

@@ -307,7 +307,7 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
     }
     if (shape.ShapeType == MellaRio.ExcelShapeType.Line || shape.HasLineFormat && shape.Line.Visible) {
       line = shape.Line;
-      WriteLine(writer, line, (MellaRio.Core.IWorkbook)holder.aiwo());
+      WriteLine(writer, line, (MellaRio.Core.IWorkbook)holder.GetWorkbook());
     }
   }
   protected void WriteLine(System.Xml.XmlWriter writer, MellaRio.Core.IShapeLineFormat line, MellaRio.Core.IWorkbook workbook) {

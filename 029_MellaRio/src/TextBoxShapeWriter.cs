@@ -68,7 +68,7 @@ internal class TextBoxShapeWriter : ShapeXmlWriter
 		else
 			ns = "";
 		writer.WriteStartElement("sp", ns);
-		WorksheetXmlWriter5.WriteBoolAttribute(writer, "fLocksText", tbox.IsTextLocked, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, "fLocksText", tbox.IsTextLocked, true);
 		WorksheetXmlWriter5.WriteStringAttribute(writer, "fLinkedCell", tbox.FormulaLink, null);
 		SerializeNonVisualProperties(writer, tbox, parser, ns);
 		SerializeShapeProperties(writer, tbox, parser.GetContext(), parser.GetShapeRelations(), ns);

@@ -192,7 +192,7 @@ internal class WorksheetPartWriter : IDisposable
 		string workSheetItemDir = itemPath.Substring(0, index);
 		string workSheetItem = itemPath.Insert(index, '/' + "_rels") + ".rels";
 
-		ZipEntry relPart = m_book.GetArchive().GetEntry(workSheetItem);
+		ZipEntry relPart = m_book.GetArchive()[workSheetItem];
 		XmlReader reader;
 		if (relPart != null)
 		{
@@ -1185,7 +1185,7 @@ internal class WorksheetPartWriter : IDisposable
 		result.m_book = book;
 
 		if (m_part != null)
-			result.m_part = book.GetArchive().GetEntry(m_part.Name);
+			result.m_part = book.GetArchive()[m_part.Name];
 
 		result.m_relations = (RelationsCollection)ArrayCloner2.CloneItem(m_relations);
 		result.m_shapeRelations = (RelationsCollection)ArrayCloner2.CloneItem(m_shapeRelations);

@@ -259,8 +259,8 @@ internal partial class WorksheetXmlReader
 			throw new XmlException(RecordTableEnumerator.b("扫扺承扷扻扰扻扲扵扺承扸扳扻扰承扯扸扤扭扵扲扭", 12) + relation.GetValue());
 		}
 		xlsWorksheetBase.DataHolder = new WorksheetPartWriter(dataHolder, relation, path);
-		xlsWorksheetBase.cgf.SetCommentsRelationId(relationId);
-		xlsWorksheetBase.cgf.SetVmlRelationId(vmlRelationId);
+		xlsWorksheetBase.DataHolder.SetCommentsRelationId(relationId);
+		xlsWorksheetBase.DataHolder.SetVmlRelationId(vmlRelationId);
 		xlsWorksheetBase.IsSaved = true;
 		this.SetSheetVisibility(xlsWorksheetBase, state);
 		relations.Remove(relationId);

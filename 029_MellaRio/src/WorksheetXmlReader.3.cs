@@ -121,14 +121,14 @@ internal partial class WorksheetXmlReader
             throw new XmlException();
 
         string id = reader.Value;
-        NamedFlag relation = chart.cgf.tbn()[id];
-        chart.cgf.tbn().Remove(id);
+        NamedFlag relation = chart.DataHolder.GetRelations()[id];
+        chart.DataHolder.GetRelations().Remove(id);
         if (relation == null)
             throw new XmlException();
 
         relation.GetKey();
-        WorkbookDataHolder dataHolder = chart.cgf.tbg();
-        string path = chart.cgf.tbh().akyd();
+        WorkbookDataHolder dataHolder = chart.DataHolder.GetContext();
+        string path = chart.DataHolder.GetPart().Name;
         string folder;
         WorkbookDataHolder.aiwm(path, out folder);
         XmlReader xmlReader = dataHolder.aiwx(relation, folder, out path);

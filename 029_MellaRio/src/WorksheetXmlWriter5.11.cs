@@ -208,7 +208,7 @@ internal partial class WorksheetXmlWriter5
 
             IWorkbook workbook = sheet.Workbook;
 
-            WriteBooleanAttribute(xmlWriter, "windowProtection", workbook.IsWindowProtection, false);
+            WriteAttribute(xmlWriter, "windowProtection", workbook.IsWindowProtection, false);
 
             IXLSRange topLeftCell = sheet.TopLeftCell;
 
@@ -217,14 +217,14 @@ internal partial class WorksheetXmlWriter5
             else if (sheet.TopLeftCellOfSheet != string.Empty)
                 xmlWriter.WriteAttributeString("topLeftCell", sheet.TopLeftCellOfSheet);
 
-            WriteBooleanAttribute(xmlWriter, "showGridLines", sheet.GridLinesVisible, true);
-            WriteBooleanAttribute(xmlWriter, "showRowColHeaders", sheet.RowColumnHeadersVisible, true);
-            WriteBooleanAttribute(xmlWriter, "showZeros", sheet.IsDisplayZeros, true);
+            WriteAttribute(xmlWriter, "showGridLines", sheet.GridLinesVisible, true);
+            WriteAttribute(xmlWriter, "showRowColHeaders", sheet.RowColumnHeadersVisible, true);
+            WriteAttribute(xmlWriter, "showZeros", sheet.IsDisplayZeros, true);
             WriteIntAttribute(xmlWriter, "zoomScale", sheet.Excel2007ZoomScale, 100);
             WriteIntAttribute(xmlWriter, "zoomScaleNormal", sheet.RealZoomScaleNormal, 0);
             WriteIntAttribute(xmlWriter, "zoomScaleSheetLayoutView", sheet.RealZoomScalePageBreakView, 0);
             WriteIntAttribute(xmlWriter, "zoomScalePageLayoutView", sheet.RealZoomScalePageLayoutView, 0);
-            WriteBooleanAttribute(xmlWriter, "rightToLeft", sheet.IsRightToLeft, false);
+            WriteAttribute(xmlWriter, "rightToLeft", sheet.IsRightToLeft, false);
 
             if (!sheet.WindowTwo.alkf())
             {

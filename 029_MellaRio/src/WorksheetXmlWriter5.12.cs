@@ -103,7 +103,7 @@ internal partial class WorksheetXmlWriter5
         ITabSheets sheets = workbook.TabSheets;
         for (int index = 0, count = sheets.Count; index < count; ++index)
         {
-            if (((XlsWorksheetBase)sheets[index]).cgf == null)
+            if (((XlsWorksheetBase)sheets[index]).DataHolder == null)
                 continue;
             WriteSheet(writer, sheets[index]);
         }
@@ -118,7 +118,7 @@ internal partial class WorksheetXmlWriter5
         if (sheet == null)
             throw new ArgumentNullException("sheet");
 
-        WorksheetPartWriter partWriter = ((XlsWorksheetBase)sheet).cgf;
+        WorksheetPartWriter partWriter = ((XlsWorksheetBase)sheet).DataHolder;
         string relationId = partWriter != null ? partWriter.GetVmlRelationId() : null;
         if (relationId == null)
         {

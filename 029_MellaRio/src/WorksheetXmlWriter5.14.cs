@@ -18,8 +18,8 @@ internal partial class WorksheetXmlWriter5
 			throw new ArgumentNullException("borders");
 		}
 		writer.WriteStartElement("border");
-		WriteBoolAttribute(writer, "diagonalUp", borders[BordersLineType.DiagonalUp].ShowDiagonalLine, false);
-		WriteBoolAttribute(writer, "diagonalDown", borders[BordersLineType.DiagonalDown].ShowDiagonalLine, false);
+		WriteAttribute(writer, "diagonalUp", borders[BordersLineType.DiagonalUp].ShowDiagonalLine, false);
+		WriteAttribute(writer, "diagonalDown", borders[BordersLineType.DiagonalDown].ShowDiagonalLine, false);
 		WriteBorderEdge(writer, (XlsBorder)borders[BordersLineType.EdgeLeft]);
 		WriteBorderEdge(writer, (XlsBorder)borders[BordersLineType.EdgeRight]);
 		WriteBorderEdge(writer, (XlsBorder)borders[BordersLineType.EdgeTop]);
@@ -168,13 +168,13 @@ internal partial class WorksheetXmlWriter5
 			}
 			writer.WriteAttributeString("xfId", value.ToString());
 		}
-		WriteBoolAttribute(writer, "applyNumberFormat", format.GetIncludeNumberFormat(), applyDefault);
-		WriteBoolAttribute(writer, "applyFont", format.GetIncludeFont(), applyDefault);
-		WriteBoolAttribute(writer, "applyFill", format.GetIncludePatterns(), applyDefault);
-		WriteBoolAttribute(writer, "applyBorder", format.GetIncludeBorder(), applyDefault);
-		WriteBoolAttribute(writer, "applyAlignment", format.GetIncludeAlignment(), applyDefault);
-		WriteBoolAttribute(writer, "applyProtection", format.GetIncludeProtection(), applyDefault);
-		WriteBoolAttribute(writer, "quotePrefix", format.IsQuotePrefix(), false);
+		WriteAttribute(writer, "applyNumberFormat", format.GetIncludeNumberFormat(), applyDefault);
+		WriteAttribute(writer, "applyFont", format.GetIncludeFont(), applyDefault);
+		WriteAttribute(writer, "applyFill", format.GetIncludePatterns(), applyDefault);
+		WriteAttribute(writer, "applyBorder", format.GetIncludeBorder(), applyDefault);
+		WriteAttribute(writer, "applyAlignment", format.GetIncludeAlignment(), applyDefault);
+		WriteAttribute(writer, "applyProtection", format.GetIncludeProtection(), applyDefault);
+		WriteAttribute(writer, "quotePrefix", format.IsQuotePrefix(), false);
 		WriteAlignment(writer, format);
 		WriteProtection(writer, format);
 		writer.WriteEndElement();
@@ -206,10 +206,10 @@ internal partial class WorksheetXmlWriter5
 			writer.WriteAttributeString("vertical", value2);
 		}
 		WriteIntAttribute(writer, "readingOrder", format.GetReadingOrder(), 0);
-		WriteBoolAttribute(writer, "wrapText", format.IsWrapText(), false);
+		WriteAttribute(writer, "wrapText", format.IsWrapText(), false);
 		WriteIntAttribute(writer, "textRotation", format.GetRotation(), 0);
-		WriteBoolAttribute(writer, "justifyLastLine", format.IsJustifyLast(), false);
-		WriteBoolAttribute(writer, "shrinkToFit", format.IsShrinkToFit(), false);
+		WriteAttribute(writer, "justifyLastLine", format.IsJustifyLast(), false);
+		WriteAttribute(writer, "shrinkToFit", format.IsShrinkToFit(), false);
 		WriteIntAttribute(writer, "indent", (int)format.GetIndent(), 0);
 		writer.WriteEndElement();
 	}
@@ -264,8 +264,8 @@ internal partial class WorksheetXmlWriter5
 		if (format.IsLocked() || !format.IsHidden())
 		{
 			writer.WriteStartElement("protection");
-			WriteBoolAttribute(writer, "locked", format.IsLocked(), false);
-			WriteBoolAttribute(writer, "hidden", format.IsHidden(), true);
+			WriteAttribute(writer, "locked", format.IsLocked(), false);
+			WriteAttribute(writer, "hidden", format.IsHidden(), true);
 			writer.WriteEndElement();
 		}
 	}

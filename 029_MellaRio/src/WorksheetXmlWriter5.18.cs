@@ -142,7 +142,7 @@ internal partial class WorksheetXmlWriter5
     private bool IsPaletteCustomized() 
     { 
         List<Color> lstPallete = workbook.InnerPalette; 
-        Color[] clrs = XlsWorkbook.bamk; 
+        Color[] clrs = XlsWorkbook.DefaultColors; 
         bool fResult = true; 
         for(int i = 0, count = lstPallete.Count; i < count; i++) 
         { 

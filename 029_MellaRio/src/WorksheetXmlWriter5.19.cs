@@ -68,17 +68,17 @@ internal partial class WorksheetXmlWriter5
 			}
 
 			// write the flag values 
-			WriteBoolAttribute( writer, RecordTableEnumerator .b("", 10), 
+			WriteAttribute( writer, RecordTableEnumerator .b("", 10), 
 				column.GetHidden(), false );
-			WriteBoolAttribute( writer, RecordTableEnumerator .b("", 10), 
+			WriteAttribute( writer, RecordTableEnumerator .b("", 10), 
 				column.GetBestFit(), false );
-			WriteBoolAttribute( writer, RecordTableEnumerator .b("", 10), 
+			WriteAttribute( writer, RecordTableEnumerator .b("", 10), 
 				column.GetStyle(), false );
 
 			bool bVal = column.GetUserSet() || (normalWidth != dWidth);
-			WriteBoolAttribute( writer, RecordTableEnumerator .b("", 10), 
+			WriteAttribute( writer, RecordTableEnumerator .b("", 10), 
 				bVal , false  );
-			WriteBoolAttribute( writer, RecordTableEnumerator .b("", 10), 
+			WriteAttribute( writer, RecordTableEnumerator .b("", 10), 
 				column.GetCollapsed() , false  );
 
 			WriteIntAttribute(writer, RecordTableEnumerator .b("", 10), 
@@ -170,7 +170,7 @@ internal partial class WorksheetXmlWriter5
 				int iCount = validations.Count;
 
 				this.WriteIntAttribute( writer, RecordTableEnumerator .b("", 11), iCount, 0);
-				this.WriteBoolAttribute( writer, RecordTableEnumerator .b("", 11), validations.IsPromptBoxVisible, false);
+				this.WriteAttribute( writer, RecordTableEnumerator .b("", 11), validations.IsPromptBoxVisible, false);
 
 				if(validations.IsPromptBoxPositionFixed)
 				{
@@ -223,13 +223,13 @@ internal partial class WorksheetXmlWriter5
 						this.GetOperatorName(iOperator));
 				}
 
-				WriteBoolAttribute( writer, RecordTableEnumerator .b("", 14), 
+				WriteAttribute( writer, RecordTableEnumerator .b("", 14), 
 					validation.IgnoreBlank, false  );
-				WriteBoolAttribute( writer, RecordTableEnumerator .b("", 14), 
+				WriteAttribute( writer, RecordTableEnumerator .b("", 14), 
 					validation.IsSuppressDropDownArrow, false  );
-				WriteBoolAttribute( writer, RecordTableEnumerator .b("", 14), 
+				WriteAttribute( writer, RecordTableEnumerator .b("", 14), 
 					validation.ShowInput, false  );
-				WriteBoolAttribute( writer, RecordTableEnumerator .b("", 14), 
+				WriteAttribute( writer, RecordTableEnumerator .b("", 14), 
 					validation.ShowError, false  );
 
 				WriteStringAttribute(writer, RecordTableEnumerator .b("", 14), 

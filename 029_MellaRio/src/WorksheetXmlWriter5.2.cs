@@ -109,8 +109,8 @@ internal partial class WorksheetXmlWriter5
             if (passwordHash != 0)
                 writer.WriteAttributeString(Tags.workbookPassword, passwordHash.ToString("X4"));
         }
-        WriteBoolAttribute(writer, Tags.lockStructure, workbook.IsCellProtection, false);
-        WriteBoolAttribute(writer, Tags.lockWindows, workbook.IsWindowProtection, false);
+        WriteAttribute(writer, Tags.lockStructure, workbook.IsCellProtection, false);
+        WriteAttribute(writer, Tags.lockWindows, workbook.IsWindowProtection, false);
 
         // End tag
         writer.WriteEndElement();
@@ -186,9 +186,9 @@ internal partial class WorksheetXmlWriter5
         int[] fillIndexes = WriteFills(writer);
         int[] borderIndexes = this.WriteBorders(writer);
 
-        Dictionary<int, int> styleIndexes = this.SerializeCellStyleXfs(writer, fillIndexes, borderIndexes);
-        Dictionary<int, int> matching = this.SerializeCellXfs(writer, fillIndexes, borderIndexes, styleIndexes);
-        this.SerializeCellStyles(writer, styleIndexes);
+        Dictionary<int, int> styleIndexes = this.WriteCellXfs(writer, fillIndexes, borderIndexes);
+        Dictionary<int, int> matching = this.WriteSharedCellXfs(writer, fillIndexes, borderIndexes, styleIndexes);
+        this.WriteCellStyleXfs(writer, styleIndexes);
 
         int xfsCount = 0;
 
@@ -202,7 +202,7 @@ internal partial class WorksheetXmlWriter5
             {
                 XlsWorksheet workSheet = (XlsWorksheet)workSheets[i];
                 var worksheetConditionalFormats = workSheet.ConditionalFormats;
-                var writeStream = this.SerializeWorkSheet(ref workbookStream, worksheetConditionalFormats, ref xfsCount);
+                var writeStream = this.SerializeStandards(ref workbookStream, worksheetConditionalFormats, ref xfsCount);
                 StreamList.Add(writeStream);
             }
         }

@@ -97,10 +97,10 @@ internal partial class WorksheetXmlWriter5
 			throw new ArgumentNullException("record");
 
 		writer.WriteStartElement("top10");
-		WriteBoolAttribute(writer, "top", record.ShowTopItem, true);
-		WriteBoolAttribute(writer, "percent", record.IsTop10Percent, false);
+		WriteAttribute(writer, "top", record.ShowTopItem, true);
+		WriteAttribute(writer, "percent", record.IsTop10Percent, false);
 		WriteIntAttribute(writer, "val", record.Top10Items, -1);
-		WriteDoubleAttribute(writer, "filterVal", record.FirstCondition.Double, -1d);
+		WriteAttribute(writer, "filterVal", record.FirstCondition.Double, -1d);
 
 		writer.WriteEndElement();
 	} // End Sub WriteTop10Filter
@@ -114,7 +114,7 @@ internal partial class WorksheetXmlWriter5
 
 		writer.WriteStartElement("customFilters");
 
-		WriteBoolAttribute(writer, "and", record.IsAnd, false);
+		WriteAttribute(writer, "and", record.IsAnd, false);
 
 		if (record.HasFirstCondition)
 			WriteCustomFilter(writer, record.FirstCondition);

@@ -116,10 +116,10 @@ internal partial class WorksheetXmlWriter5
 
 		writer.WriteStartElement(SheetOptions, args.Key());
 
-		WriteBoolAttribute(writer, SheetOptions_GridLines, isPrintGridLines, false);
-		WriteBoolAttribute(writer, SheetOptions_Headings, isPrintHeadings, false);
-		WriteBoolAttribute(writer, SheetOptions_HCenter, centerHorizontally, false);
-		WriteBoolAttribute(writer, SheetOptions_VCenter, centerVertically, false);
+		WriteAttribute(writer, SheetOptions_GridLines, isPrintGridLines, false);
+		WriteAttribute(writer, SheetOptions_Headings, isPrintHeadings, false);
+		WriteAttribute(writer, SheetOptions_HCenter, centerHorizontally, false);
+		WriteAttribute(writer, SheetOptions_VCenter, centerVertically, false);
 
 		writer.WriteEndElement();
 	}
@@ -135,12 +135,12 @@ internal partial class WorksheetXmlWriter5
 
 		writer.WriteStartElement(args.MarginsElementName(), args.Key());
 
-		WriteDoubleAttribute(writer, args.Label(), pageSetup.LeftMargin, double.MinValue);
-		WriteDoubleAttribute(writer, args.Caption(), pageSetup.RightMargin, double.MinValue);
-		WriteDoubleAttribute(writer, args.TopMarginName(), pageSetup.TopMargin, double.MinValue);
-		WriteDoubleAttribute(writer, args.Prefix(), pageSetup.BottomMargin, double.MinValue);
-		WriteDoubleAttribute(writer, args.HeaderMarginName(), pageSetup.HeaderMarginInch, double.MinValue);
-		WriteDoubleAttribute(writer, args.Code(), pageSetup.FooterMarginInch, double.MinValue);
+		WriteAttribute(writer, args.Label(), pageSetup.LeftMargin, double.MinValue);
+		WriteAttribute(writer, args.Caption(), pageSetup.RightMargin, double.MinValue);
+		WriteAttribute(writer, args.TopMarginName(), pageSetup.TopMargin, double.MinValue);
+		WriteAttribute(writer, args.Prefix(), pageSetup.BottomMargin, double.MinValue);
+		WriteAttribute(writer, args.HeaderMarginName(), pageSetup.HeaderMarginInch, double.MinValue);
+		WriteAttribute(writer, args.Code(), pageSetup.FooterMarginInch, double.MinValue);
 
 		writer.WriteEndElement();
 	}
@@ -170,13 +170,13 @@ internal partial class WorksheetXmlWriter5
 
 		WriteStringAttribute(writer, "pageOrder", pageSetup.Order.ToString(), OrderType.DownThenOver.ToString());
 		WriteEnumAttribute(writer, "orientation", pageSetup.Orientation, default(PageOrientationType));
-		WriteBoolAttribute(writer, "blackAndWhite", pageSetup.BlackAndWhite, false);
-		WriteBoolAttribute(writer, "draft", pageSetup.Draft, false);
+		WriteAttribute(writer, "blackAndWhite", pageSetup.BlackAndWhite, false);
+		WriteAttribute(writer, "draft", pageSetup.Draft, false);
 
 		string printComments = GetPrintCommentsValue(pageSetup.PrintComments);
 		WriteStringAttribute(writer, "cellComments", printComments, "none");
 
-		WriteBoolAttribute(writer, "useFirstPageNumber", !pageSetup.AutoFirstPageNumber, false);
+		WriteAttribute(writer, "useFirstPageNumber", !pageSetup.AutoFirstPageNumber, false);
 
 		string printErrors = GetPrintErrorsValue(pageSetup.PrintErrors);
 		WriteStringAttribute(writer, "errors", printErrors, "displayed");

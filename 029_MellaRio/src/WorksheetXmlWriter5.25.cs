@@ -219,7 +219,7 @@ internal partial class WorksheetXmlWriter5
         WriteIntAttribute(writer, XmlConst.Id, i, 0);
         WriteIntAttribute(writer, XmlConst.Max, end, 0);
         WriteIntAttribute(writer, XmlConst.Min, start, 0);
-        WriteBoolAttribute(writer, XmlConst.Man, type == PageBreakType.Manual, false);
+        WriteAttribute(writer, XmlConst.Man, type == PageBreakType.Manual, false);
         writer.WriteEndElement();
     }
 

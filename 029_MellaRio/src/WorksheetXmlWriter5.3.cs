@@ -26,7 +26,7 @@ internal partial class WorksheetXmlWriter5
 
 		foreach (KeyValuePair<string, NamedFlag> pair in relations)
 		{
-			this.WriteRelation(writer, pair.Key, pair.Value);
+			this.WriteNamedFlag(writer, pair.Key, pair.Value);
 		}
 
 		writer.WriteEndElement();
@@ -77,12 +77,12 @@ internal partial class WorksheetXmlWriter5
 			writer.WriteAttributeString("thickBottom", XmlConvert.ToString(true));
 		writer.WriteEndElement();
 
-		this.WriteColumns(writer, worksheet, relations);
-		this.WriteSheetData(writer, worksheet.CellRecords, relations, "sheetData", null, true);
+		this.SerializeColumnWidths(writer, worksheet, relations);
+		this.WriteTreeTable(writer, worksheet.CellRecords, relations, "sheetData", null, true);
 		this.WriteSheetProtection(writer, worksheet);
 		this.WriteAllowEditRanges(writer, worksheet);
 		this.WriteAutoFilters(writer, worksheet.AutoFilters);
-		this.WriteMergeCells(writer, worksheet.MergeCells);
+		this.SerializeRectangleArray(writer, worksheet.MergeCells);
 
 		Stream conditionalFormats = (vmlStream != null && vmlStream.Length != 0L)
 			? vmlStream
@@ -97,8 +97,8 @@ internal partial class WorksheetXmlWriter5
 		this.WriteErrorIndicators(writer, worksheet);
 		this.WriteShapes(writer, worksheet);
 		this.WriteLegacyDrawing(writer, worksheet);
-		this.WriteHeaderImages(writer, worksheet, pageSetupTarget, null);
-		this.WriteSheetBackground(writer, worksheet);
+		WriteHeaderFooterDrawing(writer, worksheet, pageSetupTarget, null);
+		this.WriteBackground(writer, worksheet);
 		this.WriteOleObjectsElement(writer, worksheet);
 		this.WriteDrawingAnchors(writer, worksheet);
 		worksheet.DataHolder.SerializeWorksheetParts(writer, worksheet);

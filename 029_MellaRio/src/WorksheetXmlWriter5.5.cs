@@ -181,7 +181,7 @@ internal partial class WorksheetXmlWriter5 {
 		}
 
 		if (A_1.ProtectContents) {
-			WriteBooleanAttribute(A_0, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("SrFsIKFaLiTY", 16), true, false);
+			WriteAttribute(A_0, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("SrFsIKFaLiTY", 16), true, false);
 		}
 
 		int r;
@@ -247,12 +247,12 @@ internal partial class WorksheetXmlWriter5 {
 	private void WriteProtectionAttribute(XmlWriter A_0, string A_1, MellaRio.SheetProtectionType A_2, bool A_3, MellaRio.SheetProtectionType A_4) {
 		bool a; 
 		a = (A_4 & A_2) == 0;
-		WriteBooleanAttribute(A_0, A_1, a, A_3);
+		WriteAttribute(A_0, A_1, a, A_3);
 	}
 
 	private void WriteInvertedProtectionAttribute(XmlWriter A_0, string A_1, MellaRio.SheetProtectionType A_2, bool A_3, MellaRio.SheetProtectionType A_4) {
 		bool a; 
 		a = !((A_4 & A_2) == 0);
-		WriteBooleanAttribute(A_0, A_1, a, A_3);
+		WriteAttribute(A_0, A_1, a, A_3);
 	}
 }

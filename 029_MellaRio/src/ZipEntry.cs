@@ -198,12 +198,12 @@ internal class ZipEntry : IDisposable
 			m_stream.Close();
 		}
 
-		m_stream = A_0.apog();
+		m_stream = A_0.TakeBuffer();
 
 		m_compressedSize = m_stream.Length;
-		m_uncompressedSize = A_0.apoi();
+		m_uncompressedSize = A_0.BytesWritten();
 		m_isCompressed = true;
-		m_crc = A_0.apoh();
+		m_crc = A_0.Checksum();
 		m_ownsStream = false;
 	}
 

@@ -350,6 +350,10 @@ internal interface IApplicationContext : MellaRio.Core.IExcelApplication
     // Whether a save may replace an existing file of the same name.
     bool CanOverwrite();
 
+    // Wraps a part's data stream in the compressor the application saves package parts with (the xlsx part
+    // writers make their entries' data through it: ZipArchive.StreamTransform).
+    System.IO.Stream CompressionLevel(System.IO.Stream stream);
+
     [System.Runtime.CompilerServices.SpecialName]
     double Width();
 

@@ -319,18 +319,18 @@ internal partial class DocxPackageWriter : IDisposable
         {
             MemoryStream cloneStream = new MemoryStream();
             this.adis.afjk(cloneStream, false);
-            EncryptionSession session = Document.bao();
+            IPackage session = Document.bao();
             // The session is disposed even when encryption or output throws, so its resources are
             // not held after a failed save.
             try
             {
-                Encryptor enStream = new Encryptor();
+                EncryptedStreamWriter enStream = new EncryptedStreamWriter();
                 // Rewind after writing, otherwise the encryptor would read from the end of the
                 // buffer and see no package bytes.
                 cloneStream.Position = 0;
                 string pwd = Document.ara;
-                enStream.kyx(cloneStream, pwd, session.__n5feceb66ffc86f38d952786c());
-                session.__n5feceb66ffc86f38d952786c(OutputStream);
+                enStream.WriteEncrypted(cloneStream, pwd, session.Root());
+                session.Save(OutputStream);
             }
             finally
             {

@@ -28,7 +28,7 @@ internal partial class DocxReader : IDisposable
 	internal Document LoadFromStream( Stream stream, Document doc )
 	{
 		this.parts = new ContentWriter2();
-		if ( doc.IsEncrypted( stream ))
+		if ( doc.IsEncryptedStream( stream ))
 		{
 			Stream decryptedStream = this.DecryptIfEncrypted( stream, doc );
 			this.parts.Load( decryptedStream, false );

@@ -35,7 +35,7 @@ internal partial class DocxReader : System.IDisposable
     internal WelriTec.Document LoadDocument(System.IO.Stream stream, WelriTec.Document document)
     {
         source = new OpcPackage();
-        if (!document.IsEncrypted(stream))
+        if (!document.IsEncryptedStream(stream))
         {
             source.Load(stream, false);
         }

@@ -252,13 +252,13 @@ internal partial class EncryptedPackageWriter
 
     byte[] EncryptBytes(byte[] data, byte[] key)
     {
-        CipherEngine cipher = new CipherEngine(CipherEngine.CipherDirection.Encrypt, key);
+        CipherEngine cipher = new CipherEngine(CipherEngine.CipherDirection.Key128, key);
         return binaryHelper.TransformBlocks(data, new BinaryHelper.TransformCallback(cipher.TransformBlock), key.Length);
     }
 
     void EncryptStream(Stream input, byte[] key, Stream output)
     {
-        CipherEngine rc2 = new CipherEngine(CipherEngine.CipherDirection.Encrypt, key);
+        CipherEngine rc2 = new CipherEngine(CipherEngine.CipherDirection.Key128, key);
 
         byte[] source = new byte[HR];
         byte[] destination = new byte[HR];

@@ -33,7 +33,7 @@ internal partial class TextBoxParser : IDisposable
     internal Document OpenStream(Stream stream, Document doc)
     {
         sourceStream = new OpcPackage2();
-        if (!doc.IsEncrypted(stream))
+        if (!doc.IsEncryptedStream(stream))
         {
             sourceStream.Load(stream, false);
         }

@@ -21,7 +21,7 @@ internal partial class WordXmlImporter : IDisposable
     internal Document LoadStream(Stream stream, Document doc)
     {
         Package = new ZipArchive();
-        if (!doc.IsEncrypted(stream))
+        if (!doc.IsEncryptedStream(stream))
         {
             Package.ReadArchive(stream, false);
         }

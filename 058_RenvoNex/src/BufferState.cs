@@ -183,7 +183,7 @@ internal class BufferState : IDisposable {
 
 	public PrintMode ReadResult() {
 		if(Writer.eaz()) {
-			Source.__n5feceb66ffc86f38d952786c(Position - FlushStart);
+			Source.Skip(Position - FlushStart);
 			FlushStart = Position;
 			Writer.__n6b86b273ff34fce19d6b804e();
 		}
@@ -200,7 +200,7 @@ internal class BufferState : IDisposable {
 				}
 				if(awaitingClose)
 					break;
-				if(!Source.__n5feceb66ffc86f38d952786c(ref Buffer, ref FlushStart, ref Position, ref Limit))
+				if(!Source.ReadBlock(ref Buffer, ref FlushStart, ref Position, ref Limit))
 					return NeedMoreData;
 				Writer.eas(Buffer, FlushStart);
 				StreamTextReader streamReader = Source as StreamTextReader;
@@ -247,7 +247,7 @@ internal class BufferState : IDisposable {
 						int count = write - Position;
 						Array.Copy(Buffer, Position, Buffer, Limit - count, count);
 						Position = Limit - count;
-						Source.__n5feceb66ffc86f38d952786c(Position - FlushStart);
+						Source.Skip(Position - FlushStart);
 						FlushStart = Position;
 					}
 				}
@@ -339,7 +339,7 @@ internal class BufferState : IDisposable {
 				return Result.kbo();
 			}
 			Writer.__n6b86b273ff34fce19d6b804e();
-			Source.__n5feceb66ffc86f38d952786c(Position - FlushStart);
+			Source.Skip(Position - FlushStart);
 			FlushStart = Position;
 		}
 	}

@@ -290,7 +290,7 @@ internal class CharStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferS
 		}
 	}
 
-	bool CharBufferSink.HasPendingOutput()
+	bool CharBufferSink.CanReset()
 	{
 		return this.deferred;
 	}

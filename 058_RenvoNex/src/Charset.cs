@@ -11,12 +11,12 @@ internal class Charset
     private CultureInfo culture;
     private string webName;
     private int codePage;
-    private CharsetResolver codec;
+    private CodePageLookup codec;
     private string displayName;
     private string alias;
     private Charset parent;
-    private CharsetResolver headerCodec;
-    private CharsetResolver bodyCodec;
+    private CodePageLookup headerCodec;
+    private CodePageLookup bodyCodec;
     #endregion
 
     internal Charset(int codePage, string displayName)
@@ -104,7 +104,7 @@ internal class Charset
         webName = value;
     }
 
-    internal void SetCodec(CharsetResolver value)
+    internal void SetCodec(CodePageLookup value)
     {
         codec = value;
     }
@@ -119,12 +119,12 @@ internal class Charset
         parent = value;
     }
 
-    internal void SetHeaderCodec(CharsetResolver value)
+    internal void SetHeaderCodec(CodePageLookup value)
     {
         headerCodec = value;
     }
 
-    internal void SetBodyCodec(CharsetResolver value)
+    internal void SetBodyCodec(CodePageLookup value)
     {
         bodyCodec = value;
     }
@@ -172,7 +172,7 @@ internal class Charset
         get { return codePage; }
     }
 
-    public CharsetResolver Codec
+    public CodePageLookup Codec
     {
         get { return codec; }
     }
@@ -192,12 +192,12 @@ internal class Charset
         get { return parent; }
     }
 
-    public CharsetResolver HeaderCodec
+    public CodePageLookup HeaderCodec
     {
         get { return headerCodec; }
     }
 
-    public CharsetResolver BodyCodec
+    public CodePageLookup BodyCodec
     {
         get { return bodyCodec; }
     }

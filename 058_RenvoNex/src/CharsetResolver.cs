@@ -87,11 +87,11 @@ internal partial class CharsetResolver {
     }
 
     public int ScanCurrent() {
-        return this.detector.DetectCodePage(EncodingProvider.GetDefault().GetCodePages(), false, false, true);
+        return this.detector.DetectCodePage(EncodingProvider.DefaultCharset.CodePages, false, false, true);
     }
 
     public int Analyze(CodePageLookup lookup, bool allowFallback) {
-        int[] codePages = EncodingProvider.GetDefault().GetCodePages();
+        int[] codePages = EncodingProvider.DefaultCharset.CodePages;
         // A null lookup keeps every default code page; otherwise the list is narrowed.
         if (lookup != null) {
             codePages = EncodingRegistry.FilterCodePages(lookup, codePages);
@@ -101,9 +101,9 @@ internal partial class CharsetResolver {
 
     public int Analyze(EncodingProvider provider, bool allowFallback) {
         if (provider == null) {
-            provider = EncodingProvider.GetDefault();
+            provider = EncodingProvider.DefaultCharset;
         }
-        return this.detector.DetectCodePage(provider.GetCodePages(), allowFallback, false, true);
+        return this.detector.DetectCodePage(provider.CodePages, allowFallback, false, true);
     }
 
     internal int AnalyzeBytes(int[] codePages, DetectionFlags flags, bool allowFallback) {
@@ -134,11 +134,11 @@ internal partial class CharsetResolver {
     }
 
     public int[] DetectDefault() {
-        return this.detector.DetectCodePages(EncodingProvider.GetDefault().GetCodePages(), false, false, true);
+        return this.detector.DetectCodePages(EncodingProvider.DefaultCharset.CodePages, false, false, true);
     }
 
     public int[] Detect(CodePageLookup lookup, bool allowFallback) {
-        int[] codePages = EncodingProvider.GetDefault().GetCodePages();
+        int[] codePages = EncodingProvider.DefaultCharset.CodePages;
         if (lookup != null) {
             codePages = EncodingRegistry.FilterCodePages(lookup, codePages);
         }
@@ -147,9 +147,9 @@ internal partial class CharsetResolver {
 
     public int[] Detect(EncodingProvider provider, bool allowFallback) {
         if (provider == null) {
-            provider = EncodingProvider.GetDefault();
+            provider = EncodingProvider.DefaultCharset;
         }
-        return this.detector.DetectCodePages(provider.GetCodePages(), allowFallback, false, true);
+        return this.detector.DetectCodePages(provider.CodePages, allowFallback, false, true);
     }
 
     internal int[] DetectBytes(int[] codePages, DetectionFlags flags, bool allowFallback) {

@@ -228,17 +228,17 @@ internal class CodePageLookup
 
 	public static CodePageLookup SystemDefault
 	{
-		get { return EncodingProvider.tzi().tzm(); }
+		get { return EncodingProvider.DefaultCharset.Codec; }
 	}
 
 	public static CodePageLookup Current
 	{
-		get { return EncodingProvider.tzi().tzq(); }
+		get { return EncodingProvider.DefaultCharset.HeaderCodec; }
 	}
 
 	public static CodePageLookup Oem
 	{
-		get { return EncodingProvider.tzi().tzr(); }
+		get { return EncodingProvider.DefaultCharset.BodyCodec; }
 	}
 
 	public string DisplayName

@@ -323,12 +323,12 @@ internal struct CodePageProbe
 		uint num = 0u;
 		for (int i = 0; i < CodePageTables.CodePageTable.Length; i++)
 		{
-			CharsetResolver resolver;
-			if (!CharsetResolver.TryGetCharset((int)CodePageTables.CodePageTable[i].CodePage, out resolver))
+			CodePageLookup resolver;
+			if (!CodePageLookup.TryGetByCodePage((int)CodePageTables.CodePageTable[i].CodePage, out resolver))
 			{
 				continue;
 			}
-			if (resolver.IsDetectable())
+			if (resolver.CanUseEncoding())
 			{
 				num |= CodePageTables.CodePageTable[i].Flags;
 			}

@@ -178,10 +178,10 @@ partial class ElementWriter : CharBufferSink, EscapeOptions, System.IDisposable
         return (ch & 0xff) == '<' || ((ch >> 8) & 0xff) == '<';
     }
 
-    bool CharBufferSink.HasPendingOutput()
+    bool CharBufferSink.CanReset()
     {
         if (this.Output is CharBufferSink)
-            return ((CharBufferSink)this.Output).HasPendingOutput();
+            return ((CharBufferSink)this.Output).CanReset();
         else
             return false;
     }

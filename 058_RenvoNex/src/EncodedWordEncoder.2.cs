@@ -48,8 +48,8 @@ internal class EncodedWordEncoder : Base64Transform
 		}
 		this._charset = str;
 		this._outCache = new byte[78];
-		CodePageInfo spr;
-		CodePageInfo.TryGetByName(str, out spr);
+		CodePageLookup spr;
+		CodePageLookup.TryGetByName(str, out spr);
 		this._codePage = spr.CodePage;
 		// For these code pages every word is written in base64 from the start and quoted-printable
 		// is never tried.

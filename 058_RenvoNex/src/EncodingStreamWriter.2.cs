@@ -273,7 +273,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
             this.descriptor.Complete();
     }
 
-    bool CharBufferSink.HasPendingOutput()
+    bool CharBufferSink.CanReset()
     {
         return this.isBuffering;
     }

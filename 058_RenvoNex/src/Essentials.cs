@@ -330,7 +330,7 @@ internal class RepeatProperty : CalendarProperty
 }
 
 
-internal abstract class CalendarPropertyFactory
+internal abstract partial class CalendarPropertyFactory
 {
 	public abstract CalendarProperty CreateProperty(string A_0);
 

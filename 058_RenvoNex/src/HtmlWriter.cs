@@ -36,14 +36,14 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		get { return Writer.EndsWithWhitespace(); }
 	}
 
-	internal override bool CanAdvance
+	internal override bool CanAdvance()
 	{
-		get { return false; }
+		return false;
 	}
 
-	internal override Encoding OutputEncoding
+	internal override void SetEncoding(Encoding encoding)
 	{
-		set { throw new InvalidOperationException(); }
+		throw new InvalidOperationException();
 	}
 
 	public override bool TryRun()
@@ -56,9 +56,9 @@ internal class HtmlWriter : TreeWalker, IFlushable
 
 	#region IFlushable Members
 
-	bool IFlushable.DoesBufferEndWithDoubleEOL()
+	bool IFlushable.CanReset()
 	{
-		return Writer != null && ((IFlushable)Writer).DoesBufferEndWithDoubleEOL();
+		return Writer != null && ((IFlushable)Writer).CanReset();
 	}
 
 	void IFlushable.Flush()
@@ -171,12 +171,12 @@ internal class HtmlWriter : TreeWalker, IFlushable
 	{
 	}
 
-	protected override void WriteCell(TreeCursor node, int depth)
+	protected override void OnSectionFound(TreeCursor node, int depth)
 	{
 		OnNodeEntered(node, depth);
 	}
 
-	protected override void EndRun(TreeCursor node, int depth)
+	protected override void OnAttributeFound(TreeCursor node, int depth)
 	{
 		CloseRun(node);
 	}
@@ -197,7 +197,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 			segmentWriter.WriteEntry(true, ContentType2.A, numbered);
 			segmentWriter.FlushPending(false);
 			callback(segmentWriter, Writer);
-			segmentWriter.Clear();
+			segmentWriter.Reset();
 		}
 		else if (!numbered)
 		{
@@ -212,7 +212,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		CloseRun(node);
 	}
 
-	protected override void WriteBookmark(TreeCursor node, int depth)
+	protected override void OnPrefixFound(TreeCursor node, int depth)
 	{
 		CloseRun(node);
 		Operand style = node.Lookup(42);
@@ -231,7 +231,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		Writer.NewLine(true);
 	}
 
-	protected override void OnRangeFound(TreeCursor node, int depth)
+	protected override void OnGroupFound(TreeCursor node, int depth)
 	{
 	}
 
@@ -281,7 +281,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		Writer.NewLine(true);
 	}
 
-	protected override void OnLineEnded(TreeCursor node, int depth)
+	protected override void OnLeafFound(TreeCursor node, int depth)
 	{
 		Writer.CloseLine();
 		CloseRun(node);
@@ -292,7 +292,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		CloseRun(node);
 	}
 
-	protected override bool WriteParagraphStyle(TreeCursor node, int depth)
+	protected override bool ShouldDescend(TreeCursor node, int depth)
 	{
 		Writer.NewLine(true);
 		Operand preformatted = node.Lookup(12);
@@ -444,7 +444,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 				segmentWriter.WriteEntry(false, ContentType2.Head, false);
 				segmentWriter.FlushPending(false);
 				callback(segmentWriter, Writer);
-				segmentWriter.Clear();
+				segmentWriter.Reset();
 				if (segmentWriter.ReplacesEnd())
 					replacesEnd = true;
 				if (segmentWriter.SkipsContent())
@@ -478,7 +478,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 				segmentWriter.WriteEntry(true, ContentType2.Head, suppressesEnd);
 				segmentWriter.FlushPending(false);
 				callback(segmentWriter, Writer);
-				segmentWriter.Clear();
+				segmentWriter.Reset();
 			}
 			else if (!suppressesEnd)
 			{
@@ -499,7 +499,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		return false;
 	}
 
-	protected override void OnNodeIgnored(TreeCursor node, int depth)
+	protected override void OnOpenFound(TreeCursor node, int depth)
 	{
 	}
 
@@ -575,7 +575,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		{
 			segmentWriter.FlushPending(true);
 			callback(segmentWriter, Writer);
-			segmentWriter.Clear();
+			segmentWriter.Reset();
 		}
 		if (Writer.IsInStartTag())
 			Writer.CloseStartTag();
@@ -658,7 +658,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		{
 			segmentWriter.FlushPending(false);
 			callback(segmentWriter, Writer);
-			segmentWriter.Clear();
+			segmentWriter.Reset();
 			if (segmentWriter.ReplacesEnd())
 				replacesEnd = true;
 			if (segmentWriter.SkipsContent())
@@ -691,7 +691,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		return !skipsContent;
 	}
 
-	protected override bool TryWriteEnd(TreeCursor node, int depth)
+	protected override bool ShouldVisitAttributes(TreeCursor node, int depth)
 	{
 		OpenRun(node);
 		return true;
@@ -779,7 +779,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		return true;
 	}
 
-	protected override bool ShouldVisitFields(TreeCursor node, int depth)
+	protected override bool ShouldVisitGroup(TreeCursor node, int depth)
 	{
 		return true;
 	}
@@ -887,7 +887,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		return true;
 	}
 
-	protected override bool ShouldVisitBreak(TreeCursor node, int depth)
+	protected override bool ShouldVisitLeaf(TreeCursor node, int depth)
 	{
 		OpenRun(node);
 		Writer.WriteBreak();
@@ -998,7 +998,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 				segmentWriter.Enqueue(ContentType2.Href, url);
 				segmentWriter.FlushPending(false);
 				callback(segmentWriter, Writer);
-				segmentWriter.Clear();
+				segmentWriter.Reset();
 				if (Writer.IsInStartTag())
 					Writer.CloseStartTag();
 				if (!segmentWriter.SkipsContent())
@@ -1008,7 +1008,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 					segmentWriter.WriteEntry(true, ContentType2.A, segmentWriter.SuppressesEnd());
 					segmentWriter.FlushPending(false);
 					callback(segmentWriter, Writer);
-					segmentWriter.Clear();
+					segmentWriter.Reset();
 				}
 				else if (!segmentWriter.SuppressesEnd())
 				{

@@ -719,7 +719,7 @@ internal partial class MailPart : IMailItem
         Encoding headerEncoding;
         // An unknown charset label falls back to the MIME reader's default encoding instead of
         // throwing.
-        if (!CodePageInfo.TryGetEncoding(charset, out headerEncoding))
+        if (!CodePageLookup.TryGetEncodingByName(charset, out headerEncoding))
         {
             headerEncoding = MimeReader.GetEncoding();
         }

@@ -428,7 +428,11 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 			return ParseMessage2(msgImpl, decodeType);
 		}
 		bool creatingTextInMsg = decodeType == ResultOrder.Decrypt;
+#if RENVONEX_UNKNOWN_TAGS
+		// ConstantTable.AlternateBodyW/AlternateBodyA: the string property (W/A pair) emptied at the end;
+		// no copy gives its tag number and its use does not name the property, so it is left out of the build.
 		long msgBodyTag = creatingTextInMsg ? ConstantTable.AlternateBodyW : ConstantTable.AlternateBodyA;
+#endif
 		OutlookMessage2 iteratedMessage = new OutlookMessage2("me@mail.example", "me@mail.example",
 			string.Empty, string.Empty, decodeType);
 		using (IEnumerator<Attachment3>
@@ -447,6 +451,9 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 		OutlookMessage2 message = BuildRecipients(msgImpl, iteratedMessage, decodeType);
 		// Calendar flags are removed from both the pending set and the property store so that
 		// neither one keeps a stale value.
+#if RENVONEX_UNKNOWN_TAGS
+		// ConstantTable.CalendarFlagsPrimary/CalendarFlagsSecondary: two tags no copy gives a number for
+		// (twins RemovedTag1/2, ConversionExcludedA/B); left out of the build until the properties are known.
 		message.GetPropertySet().Remove(ConstantTable.CalendarFlagsPrimary);
 		message.GetPropertyStore().GetEntries().Remove(ConstantTable.CalendarFlagsPrimary);
 		message.GetPropertySet().Remove(ConstantTable.CalendarFlagsSecondary);
@@ -454,6 +461,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 		// The alternate body is set to an empty string, using the wide tag in Decrypt mode and the
 		// narrow tag otherwise.
 		message.SetStringProperty(msgBodyTag, string.Empty);
+#endif
 		return message;
 	}
 

@@ -99,7 +99,14 @@ internal partial class OutlookRecipient : CodePageStore, IOutlookRecipient
 	#region OrganizationEmailAddress Property
 	string IOutlookRecipient.OrganizationEmailAddress
 	{
+#if RENVONEX_UNKNOWN_TAGS
 		get { return ReadTextByKey( ConstantTable.OrganizationEmailAddress ); }
+#else
+		// ConstantTable.OrganizationEmailAddress: no copy gives its tag number and no published property
+		// of that name is certain; until it is known the getter answers as ReadTextByKey does for a
+		// property the recipient does not hold.
+		get { return null; }
+#endif
 	}
 	#endregion
 

@@ -18,7 +18,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
     public PacketPump(BufferState session, TreeWalker treeWalker, ResourceBase source, System.IO.Stream stream, bool option, int limit) {
         Session = session;
         walker = treeWalker;
-        walker.__n5feceb66ffc86f38d952786c(lhy(), (SearchScope3)0, (string)null);
+        walker.Initialize(lhy(), (SearchScope3)0, (string)null);
         Source = source;
         lhq();
         if (Source != null) {
@@ -29,7 +29,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
     }
     #endregion
     #region Methods and constructors
-    public override bool Advance() {
+    public override bool IsComplete() {
         Process();
         if (Finished) {
             return !lhw();
@@ -98,7 +98,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
                 }
                 lhk();
                 lhj();
-                // Set only after the closing calls above, so Advance reports completion only once
+                // Set only after the closing calls above, so IsComplete reports completion only once
                 // output has been finalized.
                 Finished = true;
                 break;
@@ -110,7 +110,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
                 // state is dropped.
                 if (walker.CanAdvance()) {
                     int depth = Session.Output.Depth();
-                    walker.__n5feceb66ffc86f38d952786c(CharsetResolver.GetEncoding(depth));
+                    walker.SetEncoding(CharsetResolver.GetEncoding(depth));
                 }
                 break;
         }

@@ -131,7 +131,8 @@ internal class PropertyItem
 
 	public virtual string Identifier()
 	{
-		return Constants.abtc(rawId);
+		// the tag's text from the constants table, as its twins PropertyValue.TagText / MapiProperty.DisplayTag do
+		return Constants.GetString(rawId);
 	}
 
 	public virtual string Text()

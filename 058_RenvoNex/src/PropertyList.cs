@@ -172,7 +172,7 @@ internal class PropertyList : ArrayList
 	internal static PropertyList Parse( string[] lines )
 	{
 		PropertyList list = new PropertyList();
-		PropertyFactory factory = PropertyFactory.GetInstance();
+		CalendarPropertyFactory factory = CalendarPropertyFactory.GetInstance();
 		foreach ( string line in lines )
 		{
 			// Blank lines are skipped instead of creating empty properties.

@@ -970,6 +970,9 @@ internal class PstWriter : IDisposable
 
         // The wrapped binary value gets the 4-byte prefix 01 00 01 00 in front of its existing
         // data, which makes it 4 bytes longer.
+#if RENVONEX_UNKNOWN_TAGS
+        // ConstantTable.WrappedBinaryTag: no copy gives its tag number (the twins disagree: RecordKeyTag /
+        // MessageStatus); left out of the build until the property is known.
         if (copy.GetEntries().ContainsKey(ConstantTable.WrappedBinaryTag))
         {
             byte[] prefix = new byte[4];
@@ -978,6 +981,7 @@ internal class PstWriter : IDisposable
 
             copy.GetEntries().GetEntry(ConstantTable.WrappedBinaryTag).CopyDataFrom(ByteUtil.Concat(prefix, copy.GetEntries().GetEntry(ConstantTable.WrappedBinaryTag).Data()));
         }
+#endif
 
         // When no size is present, it is the sum of all non-null value lengths, for example 40 +
         // 12 + 300 = 352. Null values count as 0.
@@ -1060,6 +1064,9 @@ internal class PstWriter : IDisposable
             copy.GetEntries().Remove(value.Tag());
         }
 
+#if RENVONEX_UNKNOWN_TAGS
+        // ConstantTable.WrappedBinaryTag: no copy gives its tag number (the twins disagree: RecordKeyTag /
+        // MessageStatus); left out of the build until the property is known.
         if (copy.GetEntries().ContainsKey(ConstantTable.WrappedBinaryTag))
         {
             byte[] prefix = new byte[4];
@@ -1068,6 +1075,7 @@ internal class PstWriter : IDisposable
 
             copy.GetEntries().GetEntry(ConstantTable.WrappedBinaryTag).CopyDataFrom(ByteUtil.Concat(prefix, copy.GetEntries().GetEntry(ConstantTable.WrappedBinaryTag).Data()));
         }
+#endif
 
         var writer = new TableWriter(copy.GetEntries(), this);
         StreamLayout recipients = this.WriteRecipients(copy.Recipients);

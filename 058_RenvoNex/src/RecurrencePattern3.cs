@@ -132,8 +132,7 @@ internal class RecurrencePattern3
         for (int i = 0; i < this.ExRules().Count; i++)
         {
             excludes.AddRange(
-                            this.ExRules().tfj(
-                            i).ewn(
+                            this.ExRules()[i].ewn(
                             this.StartDate(), 
                             from, 
                             to));
@@ -294,8 +293,7 @@ internal class RecurrencePattern3
         for (int i = 0; i < ruleList.Count; i++)
         {
             DateTimeList potentialResults;
-            potentialResults = ruleList.tfj(
-                        i).ewn(
+            potentialResults = ruleList[i].ewn(
                         this.StartDate(), 
                         from, 
                         to);
@@ -341,7 +339,7 @@ internal class RecurrencePattern3
         for (int i = 0; i < items.Count; i++)
         {
             // Each rule is written on its own line as NAME:rule.
-            value = String.Format("{0}{1}:{2}\n", value, name, items.tfj(i).exb());
+            value = String.Format("{0}{1}:{2}\n", value, name, items[i].exb());
         }
         return value;
     }

@@ -190,9 +190,9 @@ internal static class RecurrenceRuleCodec
 
         // When the last occurrence falls on the rule's own date, the end is moved one day earlier.
         // Otherwise the end date would match the first rule date.
-        if (rp.GetEndType() == OutlookRecurrenceEndType.EndAfterDate && endDate == pattern.Rules().GetRule(0).GetDateTime())
+        if (rp.GetEndType() == OutlookRecurrenceEndType.EndAfterDate && endDate == pattern.Rules()[0].GetDateTime())
         {
-            endDate = pattern.Rules().GetRule(0).GetDateTime().AddDays(-1);
+            endDate = pattern.Rules()[0].GetDateTime().AddDays(-1);
         }
 
         if (rp.GetEndType() == OutlookRecurrenceEndType.NeverEnd)

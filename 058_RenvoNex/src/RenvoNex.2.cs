@@ -424,18 +424,18 @@ internal static class CharClassifier
     }
 }
 /// <summary>
-/// The base Sync overloads throw NotImplementedException, so a subclass that can be synced must
+/// The base ReadResult/SetListener throw NotImplementedException, so a subclass that can be read must
 /// override the one that gets called.
 /// </summary>
 internal abstract class SourceNode
 {
     [SpecialName]
     internal abstract Codec Flush();
-    internal virtual SyncState Sync()
+    internal virtual SyncState ReadResult()
     {
         throw new NotImplementedException();
     }
-    public virtual void Sync(IFlushable owner)
+    public virtual void SetListener(IFlushable owner)
     {
         throw new NotImplementedException();
     }

@@ -3,6 +3,10 @@ using System.Text;
 using System.Collections;
 using RenvoNex.Outlook;
 
+// RecurrenceRule is RecurrenceRuleProperty (RecurrenceRuleProperty.cs) in another rendering, member for member (GetFrequency() =
+// Recurrence, getOutlookRecurrence = ToRecurrence, same four constructors); RecurrenceRuleProperty is kept with its family
+// (RecurrenceBase, SystemTimeRule, ZoneDataBuilder), this copy is kept out (RenamedTypes.R2.cs).
+#if RENVONEX_RRULE_COPY
 /// <summary>
 /// Implements calendar property RRULE.
 /// </summary>
@@ -201,6 +205,7 @@ internal class RecurrenceRule : CalendarProperty
 	#endregion
 
 }
+#endif
 
 /// <summary>
 /// Implements calendar property POSTAL-CODE: Represents a postalcode.

@@ -282,7 +282,7 @@ internal abstract class Attachment4 : IDisposable
         } else {
             // An explicit charset that cannot be resolved is rejected here, unlike
             // SetStringContentEncoded, which falls back to UTF-8.
-            if (!CodePageInfo.TryGetEncoding(type.CharSet, out enc)) {
+            if (!CodePageLookup.TryGetEncodingByName(type.CharSet, out enc)) {
                 throw new ArgumentException(
                     string.Format("'{0}' is not a supported encoding name.", type.CharSet));
             }
@@ -312,7 +312,7 @@ internal abstract class Attachment4 : IDisposable
         } else {
             // An unknown charset name falls back to UTF-8 instead of throwing; the caller's
             // transfer encoding is applied as given.
-            if (!CodePageInfo.TryGetEncoding(type.CharSet, out enc)) {
+            if (!CodePageLookup.TryGetEncodingByName(type.CharSet, out enc)) {
                 enc = Encoding.UTF8;
             }
         }

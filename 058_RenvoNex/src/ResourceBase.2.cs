@@ -4,19 +4,20 @@
 /// </summary>
 internal abstract class ResourceBase : System.IDisposable
 {
-	protected bool OpenFlag;
+	protected bool isOpen;
 
-	protected string Description;
+	protected string host;
 
-	protected BooleanToggle Context;
+	protected ToggleMode options;
 
-	protected string Message;
+	protected string userName;
 
-	protected bool LockFlag;
+	protected bool isDisposing;
 
 	internal abstract void __n5feceb66ffc86f38d952786c(TextEncodingWriter writer);
 
-	internal abstract void __n5feceb66ffc86f38d952786c(bool value, ElementWriter writer);
+	// Writes the leading (true) or trailing (false) text through the HTML element writer (UrlRequestWriter, WordMarkupConverter).
+	internal abstract void WriteTo(bool value, ElementWriter writer);
 
 	internal abstract void __n5feceb66ffc86f38d952786c(bool first, bool second);
 
@@ -29,12 +30,12 @@ internal abstract class ResourceBase : System.IDisposable
 	}
 
 	/// <summary>
-	/// Clears only the open and lock flags. Description, Message and Context keep their values.
+	/// Clears only the open and lock flags. host, userName and options keep their values.
 	/// </summary>
 	internal virtual void Reset()
 	{
-		OpenFlag = false;
-		LockFlag = false;
+		isOpen = false;
+		isDisposing = false;
 	}
 
 	void System.IDisposable.Dispose()
@@ -44,33 +45,33 @@ internal abstract class ResourceBase : System.IDisposable
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool HasDescription()
+	internal bool HasHost()
 	{
-		// Null means no description is set. An empty string still counts as having one.
-		return Description != null;
+		// Null means no host text is set. An empty string still counts as having one.
+		return host != null;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool HasMessage()
+	internal bool HasUserName()
 	{
-		return Message != null;
+		return userName != null;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool IsOpen()
 	{
-		return OpenFlag;
+		return isOpen;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BooleanToggle CurrentContext()
+	internal ToggleMode Options()
 	{
-		return Context;
+		return options;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsLocked()
+	internal bool IsDisposing()
 	{
-		return LockFlag;
+		return isDisposing;
 	}
 }

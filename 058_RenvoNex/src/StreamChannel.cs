@@ -96,7 +96,7 @@ internal partial class StreamChannel : ResourceBase
 			}
 			CreateProcessor(host, context);
 			// Drains the parser until it reports completion; the loop body is empty on purpose.
-			while (!Processor.__nd4735e3a265e16eee03f5971())
+			while (!Processor.IsComplete())
 			{
 			}
 			isOpen = true;
@@ -141,7 +141,7 @@ internal partial class StreamChannel : ResourceBase
 			// Reuses the parser kept from the leading pass and feeds it the trailing text.
 			Processor.fxw(userName, options == ToggleMode.Value0);
 		}
-		while (!Processor.__nd4735e3a265e16eee03f5971())
+		while (!Processor.IsComplete())
 		{
 		}
 		Processor.Dispose();
@@ -164,7 +164,7 @@ internal partial class StreamChannel : ResourceBase
 			}
 			BufferedReader stream = new BufferedReader(new CharBuilder(host), false, options == ToggleMode.Value0, 64, 8);
 			Encoder = new WordMarkupConverter(stream, connectionOptions, null, true, options == ToggleMode.Value0, false);
-			while (!Encoder.__nd4735e3a265e16eee03f5971())
+			while (!Encoder.IsComplete())
 			{
 			}
 			isOpen = true;
@@ -186,14 +186,14 @@ internal partial class StreamChannel : ResourceBase
 		// Reuses the converter kept from the leading pass when one exists.
 		if (Encoder != null)
 		{
-			Encoder.viw(userName, options == ToggleMode.Value0);
+			Encoder.SetInput(userName, options == ToggleMode.Value0);
 		}
 		else
 		{
 			BufferedReader stream2 = new BufferedReader(new CharBuilder(userName), false, options == ToggleMode.Value0, 64, 8);
 			Encoder = new WordMarkupConverter(stream2, connectionOptions, null, true, options == ToggleMode.Value0, false);
 		}
-		while (!Encoder.__nd4735e3a265e16eee03f5971())
+		while (!Encoder.IsComplete())
 		{
 		}
 		((System.IDisposable)Encoder).Dispose();

@@ -71,7 +71,7 @@ internal struct TableRowRef
 			int remaining = --this.table.Rows[this.index].RefCount;
 			if (remaining == 0)
 			{
-				this.table.FreeRow(this);
+				this.table.ReleaseRow(this);
 			}
 		}
 		this.index = -1;

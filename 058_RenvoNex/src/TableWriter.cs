@@ -438,10 +438,14 @@ internal class TableWriter
                 }
                 continue;
             }
+#if RENVONEX_UNKNOWN_TAGS
+            // ConstantTable.RequiredTag: no copy gives its tag number (twins EmptyValueTag/EmptyValueId);
+            // left out of the build until the property is known.
             else if (prop == ConstantTable.RequiredTag)
             {//This property is kept with an empty value when it has no data.
                 entries.Add(prop, new PropertyValue(prop, new byte[0]));
             }
+#endif
         }
     }
 

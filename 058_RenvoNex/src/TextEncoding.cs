@@ -17,7 +17,7 @@ internal struct TextEncoding
     {
         kind = encodingKind;
         // The charset name comes from the code page lookup, not from the Encoding's own name.
-        this.charsetName = baseEncoding != null ? CodePageLookup.GetByCodePage(baseEncoding.CodePage).get_Name() : null;
+        this.charsetName = baseEncoding != null ? CodePageLookup.GetByCodePage(baseEncoding.CodePage).Name : null;
         encoding = baseEncoding;
     }
 
@@ -46,7 +46,7 @@ internal struct TextEncoding
             return systemDefault;
         }
 
-        if (CodePageLookup.get_SystemDefault().TryGetEncoding(out found))
+        if (CodePageLookup.SystemDefault.TryGetEncoding(out found))
         {
             systemDefault = found;
         }

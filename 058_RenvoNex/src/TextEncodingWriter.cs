@@ -383,7 +383,7 @@
         this.sink.Complete();
     }
 
-    bool CharBufferSink.HasPendingOutput()
+    bool CharBufferSink.CanReset()
     {
       return this.holdOutput;
     }

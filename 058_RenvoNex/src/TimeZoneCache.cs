@@ -27,7 +27,7 @@ internal class TimeZoneCache
             group = string.Format(group, "+" + offset.Hours.ToString("00"));
         }
 
-        CalendarComponentList documents = TimeZoneCatalog.CreateZoneGroup(group);
+        CalendarComponentList documents = RenvoNex.MimeISO.ZoneDataBuilder.GetZonesByName(group);
         try
         {
             for (int i = 0; i < documents.Count; i++)

@@ -26,9 +26,9 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 	internal TokenStreamReader(SourceNode source, TreeWalker walker, bool isFragment)
 	{
 		this.source = source;
-		this.source.__n5feceb66ffc86f38d952786c((IFlushable)this);
+		this.source.SetListener(this);
 		this.walker = walker;
-		this.walker.__n5feceb66ffc86f38d952786c(lhy(), SearchScope3.Subtree, (string)null);
+		this.walker.Initialize(lhy(), SearchScope3.Subtree, (string)null);
 		this.isFragment = isFragment;
 		lhq();
 	}
@@ -36,7 +36,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 	internal TokenStreamReader(SourceNode source, NodeTable table, bool isFragment) : base(table)
 	{
 		this.source = source;
-		this.source.__n5feceb66ffc86f38d952786c((IFlushable)this);
+		this.source.SetListener(this);
 		this.isFragment = isFragment;
 		skipInit = true;
 	}
@@ -100,7 +100,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		node.Collapse();
 	}
 
-	public override bool IsEndOfInput()
+	public override bool IsComplete()
 	{
 		__n6b86b273ff34fce19d6b804e();
 		if (!IsFinished)
@@ -159,11 +159,11 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		return result;
 	}
 
-	bool IFlushable.__n5feceb66ffc86f38d952786c()
+	bool IFlushable.CanReset()
 	{
 		if (walker != null)
 		{
-			return ((IFlushable)walker).__n5feceb66ffc86f38d952786c();
+			return ((IFlushable)walker).CanReset();
 		}
 		return false;
 	}
@@ -180,9 +180,9 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 	/// Rewinds the walker, reinitialises the output and clears all parse state, so the reader can
 	/// be reused.
 	/// </summary>
-	void IFlushable.__nd4735e3a265e16eee03f5971()
+	void IFlushable.Reset()
 	{
-		((IFlushable)walker).__nd4735e3a265e16eee03f5971();
+		((IFlushable)walker).Reset();
 		lha.kea();
 		lhq();
 		ResetState();
@@ -336,7 +336,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			if (walker.CanAdvance())
 			{
 				int depth = tokenReader.Depth;
-				walker.__n5feceb66ffc86f38d952786c(CharsetResolver.wni(depth));
+				walker.SetEncoding(CharsetResolver.wni(depth));
 			}
 			return;
 		case SyncState.Tag:
@@ -826,7 +826,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		return depth;
 	}
 
-	public override void ReadAll()
+	public override void Process()
 	{
 		// While lhw reports pending work, no new tokens are read. The walker is resumed only when
 		// it can advance.
@@ -842,7 +842,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		{
 			return;
 		}
-		SyncState state = source.__n5feceb66ffc86f38d952786c();
+		SyncState state = source.ReadResult();
 		if (state != 0)
 		{
 			HandleToken(state);

@@ -3,9 +3,9 @@ using CharKind = Grammar.CharKind;
 using CountKind = Grammar.CountKind;
 using MarkupNode = Grammar.MarkupNode;
 using ModeKind = Grammar.ModeKind;
-using Priority = Grammar.Priority;
+using TagSet = Grammar.Priority;
 using Resolution = Grammar.Resolution;
-using ShapeKind = Grammar.ShapeKind;
+using NodeShape = Grammar.ShapeKind;
 using StateKind = Grammar.StateKind;
 using ValueKind = Grammar.ValueKind;
 using TagFlags = Codec.TagFlags;
@@ -79,14 +79,14 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		stack[stackCount++] = 1;
 		frame.State = StateKind.Normal;
 		frame.Mode = ModeKind.Flow;
-		frame.RawSet = Priority.Scope;
+		frame.RawSet = TagSet.Scope;
 		tokens = new Token[capacity / 4];
 		emitter = new TokenEmitter();
 	}
 
-	internal override Codec CurrentTag
+	internal override Codec Flush()
 	{
-		get { return output; }
+		return output;
 	}
 
 	internal override SyncState ReadResult()
@@ -118,9 +118,9 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		frame.Depth = 0;
 		frame.State = StateKind.Normal;
 		frame.Mode = ModeKind.Flow;
-		frame.EscapeSet = Priority.None;
-		frame.RawSet = Priority.Scope;
-		frame.IgnoredEndSet = Priority.None;
+		frame.EscapeSet = TagSet.None;
+		frame.RawSet = TagSet.Scope;
+		frame.IgnoredEndSet = TagSet.None;
 		frame.SpacePending = false;
 		frame.SpaceWritten = false;
 		frame.SpaceDeferred = false;
@@ -141,9 +141,9 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		}
 	}
 
-	bool IFlushable.HasPending()
+	bool IFlushable.CanReset()
 	{
-		return listener != null && listener.HasPending();
+		return listener != null && listener.CanReset();
 	}
 
 	void IFlushable.Flush()
@@ -154,11 +154,11 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		}
 	}
 
-	void IFlushable.Restart()
+	void IFlushable.Reset()
 	{
 		if (listener != null)
 		{
-			listener.Restart();
+			listener.Reset();
 		}
 		Reset();
 	}
@@ -395,7 +395,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 
 	private void BeginNested()
 	{
-		int index = FindInScope(22, Priority.Scope);
+		int index = FindInScope(22, TagSet.Scope);
 		reader = (BufferedReader)channel.Attach(true, reader);
 		snapshot.Capture(this, index + 1);
 		Enqueue(TokenMarkerStart, 1);
@@ -432,7 +432,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		}
 		if (channel != null)
 		{
-			int index = FindInScope(22, Priority.Scope);
+			int index = FindInScope(22, TagSet.Scope);
 			if (index == -1)
 			{
 				// Without an open 22 in scope, one is implied so the channel has a host element
@@ -598,8 +598,8 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 	{
 		// A tag is handled if it belongs to the frame's raw set or the escape set; otherwise it is
 		// skipped, except for 92 closing a foreign frame.
-		if ((frame.RawSet != Priority.None && !Grammar.IsInSet(tag, frame.RawSet))
-			|| (frame.EscapeSet != Priority.None && Grammar.IsInSet(tag, frame.EscapeSet)))
+		if ((frame.RawSet != TagSet.None && !Grammar.IsInSet(tag, frame.RawSet))
+			|| (frame.EscapeSet != TagSet.None && Grammar.IsInSet(tag, frame.EscapeSet)))
 		{
 			if (!token.IsClosing())
 			{
@@ -609,7 +609,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 				}
 				return;
 			}
-			if (frame.IgnoredEndSet != Priority.None && Grammar.IsInSet(tag, frame.IgnoredEndSet))
+			if (frame.IgnoredEndSet != TagSet.None && Grammar.IsInSet(tag, frame.IgnoredEndSet))
 			{
 				SkipTag(tag, token);
 				return;
@@ -649,7 +649,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 			return true;
 		}
 		// A tag is refused while an element of its excluding set is in scope.
-		if (node.ExcludingContainer != Priority.None && FindInScope(node.ExcludingContainer, node.ScopeBoundary) >= 0)
+		if (node.ExcludingContainer != TagSet.None && FindInScope(node.ExcludingContainer, node.ScopeBoundary) >= 0)
 		{
 			return false;
 		}
@@ -671,7 +671,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		{
 			return true;
 		}
-		if (node.RequiredContainer != Priority.None && FindInScope(node.RequiredContainer, node.ScopeBoundary) < 0)
+		if (node.RequiredContainer != TagSet.None && FindInScope(node.RequiredContainer, node.ScopeBoundary) < 0)
 		{
 			CloseFor(GetNode(node.DefaultContainer));
 			if (OpenImplied(node.DefaultContainer) == -1)
@@ -716,7 +716,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		}
 		bool explicitEnd = true;
 		bool result = false;
-		if (node.CloseSet != Priority.None)
+		if (node.CloseSet != TagSet.None)
 		{
 			index = FindInScope(node.CloseSet, node.CloseBoundary);
 			// Closing through a close set that finds a different element closes that element
@@ -778,7 +778,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		{
 			pendingParents[count++] = tag;
 			MarkupNode node = GetNode(tag);
-			if (node.RequiredContainer == Priority.None || FindInScope(node.RequiredContainer, node.ScopeBoundary) >= 0)
+			if (node.RequiredContainer == TagSet.None || FindInScope(node.RequiredContainer, node.ScopeBoundary) >= 0)
 			{
 				break;
 			}
@@ -814,7 +814,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 				insertRoot = false;
 			}
 		}
-		if (node.Shape != ShapeKind.None)
+		if (node.Shape != NodeShape.None)
 		{
 			containerResolved = false;
 		}
@@ -880,8 +880,8 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 
 	private void CloseFor(MarkupNode node)
 	{
-		Priority set = node.AutoCloseSet;
-		if (set != Priority.None)
+		TagSet set = node.AutoCloseSet;
+		if (set != TagSet.None)
 		{
 			int index;
 			while ((index = FindInScope(set, node.ScopeBoundary)) >= 0)
@@ -957,7 +957,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 	{
 		byte tag = stack[index];
 		MarkupNode node = GetNode(tag);
-		if (node.Shape != ShapeKind.None)
+		if (node.Shape != NodeShape.None)
 		{
 			containerResolved = false;
 		}
@@ -998,7 +998,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		stackCount--;
 	}
 
-	private int FindInScope(Priority set, Priority boundary)
+	private int FindInScope(TagSet set, TagSet boundary)
 	{
 		int i;
 		for (i = stackCount - 1; i >= 0; i--)
@@ -1016,7 +1016,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		return i;
 	}
 
-	private int FindInScope(byte tag, Priority boundary)
+	private int FindInScope(byte tag, TagSet boundary)
 	{
 		int i;
 		for (i = stackCount - 1; i >= 0; i--)
@@ -1039,12 +1039,12 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		for (int i = stackCount - 1; i >= 0; i--)
 		{
 			MarkupNode node = GetNode(stack[i]);
-			if (node.Shape == ShapeKind.Barrier)
+			if (node.Shape == NodeShape.Barrier)
 			{
 				containerTag = 0;
 				return containerTag;
 			}
-			if (node.Shape == ShapeKind.Container)
+			if (node.Shape == NodeShape.Container)
 			{
 				containerTag = node.ContainerTag;
 				return containerTag;

@@ -174,7 +174,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 	{
 		if (!finished)
 		{
-			Run();
+			Process();
 		}
 		return finished;
 	}

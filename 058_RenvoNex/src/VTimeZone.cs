@@ -165,7 +165,7 @@ internal sealed class VTimeZone {
     internal CalendarDocument ToVTimeZone() {
         //VTIMEZONE and STANDARD VEVENT objects for non-DST time range
         PropertyList vEvent1 = new PropertyList();
-        vEvent1.AddProperty(new StartDateProperty(standardRule.ToDateTime().ToString(
+        vEvent1.AddProperty(new StartDateProperty(standardRule.TransitionDate.ToString(
                             "yyyyMMddTHHmmss")));
         vEvent1.AddProperty(new TimeZoneName("Standard Time"));
         // The stored offsets are minutes with the opposite sign to the UTC offset. Multiplying by
@@ -183,7 +183,7 @@ internal sealed class VTimeZone {
         StandardTime nonDstEvent = new StandardTime(vEvent1);
         //VTIMEZONE and DAYLIGHT VEVENT objects for DST time range
         PropertyList vEvent2 = new PropertyList();
-        vEvent2.AddProperty(new StartDateProperty(daylightRule.ToDateTime().ToString(
+        vEvent2.AddProperty(new StartDateProperty(daylightRule.TransitionDate.ToString(
                             "yyyyMMddTHHmmss")));
         vEvent2.AddProperty(new TimeZoneName("Daylight Saving Time"));
         vEvent2.AddProperty(new TimeZoneOffsetFromProperty(new UtcOffset((long)(
@@ -208,8 +208,8 @@ internal sealed class VTimeZone {
     /// spans New Year is judged piece by piece within that year.
     /// </summary>
     internal bool IsDaylightTime(System.DateTime date) {
-        System.DateTime standardStart = this.StandardRule.GetOccurrenceDate(date.Year);
-        System.DateTime daylightStart = DaylightRule.GetOccurrenceDate(date.Year);
+        System.DateTime standardStart = this.StandardRule.GetDateForYear(date.Year);
+        System.DateTime daylightStart = DaylightRule.GetDateForYear(date.Year);
         //daylight period lies inside the calendar year
         bool isDstInsideYear = (standardStart > daylightStart);
         bool isAfterDaylightStart = (date > daylightStart);

@@ -185,13 +185,13 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
         }
     }
 
-    bool CharBufferSink.HasPendingOutput()
+    bool CharBufferSink.CanReset()
     {
         if (!isEmbedded)
         {
             // An embedded converter has no writer of its own to flush, so it always reports
             // flushed.
-            return ((CharBufferSink)writer).HasPendingOutput();
+            return ((CharBufferSink)writer).CanReset();
         }
         return true;
     }
@@ -1033,7 +1033,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
         }
         // SyncState.None means the source had no complete event yet, so nothing is processed on
         // this step.
-        SyncState syncState = source.Advance();
+        SyncState syncState = source.ReadResult();
         if (syncState != SyncState.None)
         {
             Process(syncState);

@@ -15,12 +15,12 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 	{
 		this.writer = writer;
 		this.source = source;
-		this.source.__n5feceb66ffc86f38d952786c( ( IFlushable )this );
+		this.source.SetListener( this );
 	}
 
-	public bool __n5feceb66ffc86f38d952786c()
+	bool IFlushable.CanReset()
 	{
-		return ( ( IFlushable )writer ).__n5feceb66ffc86f38d952786c();
+		return ( ( IFlushable )writer ).CanReset();
 	}
 
 	void IFlushable.Flush()
@@ -164,9 +164,9 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 		}
 	}
 
-	public void __n4e07408562bedb8b60ce05c1()
+	void IFlushable.Reset()
 	{
-		( ( IFlushable )writer ).__nd4735e3a265e16eee03f5971();
+		( ( IFlushable )writer ).Reset();
 		finished = false;
 		suppressSync = false;
 		continuation = false;
@@ -178,7 +178,7 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 		{
 			return;
 		}
-		SyncState state = source.__n5feceb66ffc86f38d952786c();
+		SyncState state = source.ReadResult();
 		if( state != SyncState.None )
 		{
 			Process( state );

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class ArgbColor
+internal partial class ArgbColor
 {
 	private const int AlphaShift = 24;
 	private const int RedShift = 16;

@@ -3,8 +3,6 @@ using LanvoDex.Actions;
 
 internal partial class ContentParser
 {
-    private static int bufferLength;
-
     internal static string ExtractText(byte[] content, bool flag)
     {
         const int StringKey = 17;

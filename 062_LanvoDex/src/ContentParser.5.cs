@@ -5,8 +5,6 @@ using LanvoDex.Actions;
 
 internal partial class ContentParser
 {
-    private static int bufferLength;
-
     internal static string DecodeText(byte[] data, List<PdfObject> fontReferences, List<sprិ> fontNames, PdfDocumentWriter2 writer)
     {
         string fontType = string.Empty;

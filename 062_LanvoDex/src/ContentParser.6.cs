@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 internal partial class ContentParser
 {
-    private static int bufferLength;
-
     internal static string ExtractText(byte[] data, List<PdfObject> objects,
         List<sprិ> objectNames, PdfDocumentWriter2 writer)
     {

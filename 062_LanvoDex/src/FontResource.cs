@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class FontResource : IDisposable
+internal partial class FontResource : IDisposable
 {
     private readonly string name;
 

@@ -66,7 +66,7 @@ internal class ScaledFont
 
 		ascent = fontProgram.ScaleWidth(fontProgram.Ascent, fontSize);
 		descent = fontProgram.ScaleWidth(fontProgram.Descent, fontSize);
-		lineGap = fontProgram.ScaleWidth(fontProgram.CapHeight, fontSize);
+		lineGap = fontProgram.ScaleWidth(fontProgram.MinX, fontSize);
 	}
 
 	/// <summary>

@@ -1,3 +1,6 @@
+// The package decryption and one encrypting writer call this cipher CipherEngine (its key size enum CipherDirection).
+global using CipherEngine = AesCipher;
+
 using System;
 using System.Security.Cryptography;
 
@@ -21,6 +24,13 @@ internal class AesCipher : IDisposable
 		Aes256
 	}
 
+	internal enum CipherDirection
+	{
+		Key128,
+		Key192,
+		Key256
+	}
+
 	private const int BlockLength = 16;
 
 	private readonly ICryptoTransform m_encryptor;
@@ -34,6 +44,11 @@ internal class AesCipher : IDisposable
 
 	internal AesCipher(CipherMode mode, byte[] key)
 		: this(mode == CipherMode.Aes256 ? 32 : (mode == CipherMode.Aes192 ? 24 : 16), key)
+	{
+	}
+
+	internal AesCipher(CipherDirection size, byte[] key)
+		: this(size == CipherDirection.Key256 ? 32 : (size == CipherDirection.Key192 ? 24 : 16), key)
 	{
 	}
 
@@ -71,8 +86,9 @@ internal class AesCipher : IDisposable
 		m_decryptor.TransformBlock(input, 0, BlockLength, output, 0);
 	}
 
-	// The other names the callers use: Encrypt for the encrypting block step, jwf and jvn in the decrypting loops.
+	// The other names the callers use: Encrypt and TransformBlock for the encrypting block step, jwf and jvn in the decrypting loops.
 	internal void Encrypt(byte[] input, byte[] output) { EncryptBlock(input, output); }
+	internal void TransformBlock(byte[] input, byte[] output) { EncryptBlock(input, output); }
 	internal void jwf(byte[] input, byte[] output) { DecryptBlock(input, output); }
 	internal void jvn(byte[] input, byte[] output) { DecryptBlock(input, output); }
 

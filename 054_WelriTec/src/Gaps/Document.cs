@@ -42,6 +42,12 @@ namespace WelriTec
 
 		private bool m_isMacroEnabled;
 
+		private FileFormat m_saveFormat = FileFormat.Docx;
+
+		private readonly HtmlExportOptions m_htmlExportOptions = new HtmlExportOptions();
+
+		private readonly System.Collections.Generic.Dictionary<string, string> m_styleNameIds = new System.Collections.Generic.Dictionary<string, string>();
+
 		private string m_encryptionPassword;
 
 		private FootEndnoteOptions m_footnoteOptions;
@@ -264,11 +270,35 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The password the package is encrypted with on saving (the encrypting save's name for it).
+		/// </summary>
+		internal string ara
+		{
+			get { return m_encryptionPassword; }
+		}
+
+		/// <summary>
+		/// A new, empty compound file the encrypting save writes the encryption info and the encrypted package into.
+		/// </summary>
+		internal IPackage bao()
+		{
+			return new Spire.CompoundFile.Doc.CompoundFile2();
+		}
+
+		/// <summary>
+		/// True when the document is to be encrypted when it is saved (<see cref="Encrypt" /> was called).
+		/// </summary>
+		internal bool IsEncrypted
+		{
+			get { return m_encryptionPassword != null; }
+		}
+
+		/// <summary>
 		/// True when <paramref name="stream" /> holds an encrypted package: an Office package is a zip archive, an
 		/// encrypted one a compound file (the encryption info and the encrypted package streams). The position of
 		/// the stream is kept.
 		/// </summary>
-		internal bool IsEncrypted(Stream stream)
+		internal bool IsEncryptedStream(Stream stream)
 		{
 			byte[] signature = new byte[] { 0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1 };
 			long position = stream.Position;
@@ -374,6 +404,74 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The Word version the package being saved is written for (the compatibility mode the writers compare with
+		/// the settings' one): 15 for the 2013 kinds, 14 for the 2010 kinds, else 12. At 15 the writers declare the
+		/// Word 2012 namespaces.
+		/// </summary>
+		internal int GetWordVersion()
+		{
+			switch (m_saveFormat)
+			{
+				case FileFormat.Docx2013:
+				case FileFormat.Dotx2013:
+				case FileFormat.Docm2013:
+				case FileFormat.Dotm2013:
+					return 15;
+				case FileFormat.Docx2010:
+				case FileFormat.Dotx2010:
+				case FileFormat.Docm2010:
+				case FileFormat.Dotm2010:
+					return 14;
+				default:
+					return 12;
+			}
+		}
+
+		// The other names the package writers call it by.
+		internal int baq() { return GetWordVersion(); }
+		internal int boe() { return GetWordVersion(); }
+		internal int ᝑ() { return GetWordVersion(); }
+		internal int bob() { return GetWordVersion(); }
+
+		/// <summary>
+		/// The web settings part of the document (frames, divisions, target screen size); the readers set it when the
+		/// document has one.
+		/// </summary>
+		internal WebSettings WebSettings { get; set; }
+
+		/// <summary>
+		/// The kind of editing the document's protection allows; NoProtection unless a reader or the caller sets one.
+		/// </summary>
+		public ProtectionType ProtectionType { get; set; } = ProtectionType.NoProtection;
+
+		/// <summary>
+		/// The style names by style id, as the docx reader meets the styles (the parts name styles by id).
+		/// </summary>
+		internal System.Collections.Generic.Dictionary<string, string> StyleNameIds
+		{
+			get { return m_styleNameIds; }
+		}
+
+		/// <summary>
+		/// The options of saving the document as HTML.
+		/// </summary>
+		public HtmlExportOptions HtmlExportOptions
+		{
+			get { return m_htmlExportOptions; }
+		}
+
+		/// <summary>
+		/// The package of the loaded Office Open XML document (its parts and folders), set by the docx reader (an
+		/// OpcPackage); copies of the document take a clone of it.
+		/// </summary>
+		internal PartContainer DocxPackage { get; set; }
+
+		/// <summary>
+		/// The kind of the loaded document as the reader found it (docx, dotx, docm, dotm, flat XML, ...).
+		/// </summary>
+		internal FileFormat DetectedFormatType { get; set; }
+
+		/// <summary>
 		/// Removes the VBA project with its data, event names and signature.
 		/// </summary>
 		public void ClearMacros()
@@ -430,6 +528,8 @@ namespace WelriTec
 			{
 				fileFormat = FormatOf(stream, null);
 			}
+			// The docx reader sets the kind it finds in the package itself.
+			DetectedFormatType = fileFormat;
 			switch (fileFormat)
 			{
 				case FileFormat.Doc:
@@ -515,6 +615,7 @@ namespace WelriTec
 						// The package writers' encrypting save (EncryptionSession, Encryptor) stands in no folder yet.
 						throw new NotSupportedException("Saving an encrypted package is not supported yet.");
 					}
+					m_saveFormat = fileFormat;
 					m_isMacroEnabled = fileFormat == FileFormat.Docm || fileFormat == FileFormat.Docm2010 || fileFormat == FileFormat.Docm2013
 						|| fileFormat == FileFormat.Dotm || fileFormat == FileFormat.Dotm2010 || fileFormat == FileFormat.Dotm2013;
 					new DocxPackageWriter().SaveDocxToStream(stream, this);

@@ -49,6 +49,9 @@ namespace WelriTec
 		internal PartMap GetNamespaceTables() { return m_parts; }
 		internal PartMap GetPartNamespaces() { return m_parts; }
 		internal PartMap GetNewRelations() { return m_parts; }
+		internal PartMap aelb() { return m_parts; }
+		internal PartMap GetXmlNameSpace() { return m_parts; }
+		internal PartMap GetDocumentNameSpaces() { return m_parts; }
 
 		/// <summary>
 		/// Registers a namespace declaration read from a part: the prefix (the declaring attribute's local
@@ -72,6 +75,8 @@ namespace WelriTec
 		internal void xik(string partName, string prefix, string uri) { AddNamespace(partName, prefix, uri); }
 		internal void xjk(string partName, string prefix, string uri) { AddNamespace(partName, prefix, uri); }
 		internal void xkf(string partName, string prefix, string uri) { AddNamespace(partName, prefix, uri); }
+		internal void method_4(string partName, string prefix, string uri) { AddNamespace(partName, prefix, uri); }
+		internal void Add(string partName, string prefix, string uri) { AddNamespace(partName, prefix, uri); }
 
 		/// <summary>
 		/// Selects the macro-enabled (format code 15) or the plain package before the parts are written.

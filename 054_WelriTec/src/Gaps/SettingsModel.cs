@@ -12,6 +12,10 @@ internal class SettingsModel
 
 	private bool m_showRevisionsOnScreen = true;
 
+	private readonly CompatibilityOptionSet m_compatibility = new CompatibilityOptionSet();
+
+	private int m_compatibilityMode;
+
 	/// <summary>
 	/// The mail merge settings (main document type, data source, destination).
 	/// </summary>
@@ -211,4 +215,33 @@ internal class SettingsModel
 	internal ScreenSize TargetScreenSize { get; set; }
 
 	internal WelriTec.LocaleIDs KinsokuLanguage { get; set; }
+
+	/// <summary>
+	/// The compatibility options of the document.
+	/// </summary>
+	internal CompatibilityOptionSet Compatibility
+	{
+		get { return m_compatibility; }
+	}
+
+	internal CompatibilityOptionSet GetCompatibility() { return m_compatibility; }
+	internal CompatibilityOptionSet ᜃ() { return m_compatibility; }
+	internal CompatibilityOptionSet lvd() { return m_compatibility; }
+
+	/// <summary>
+	/// The Word version the document was last laid out for (w:compatSetting compatibilityMode: 11, 12, 14, 15);
+	/// 0 when the document names none.
+	/// </summary>
+	internal int GetCompatibilityMode()
+	{
+		return m_compatibilityMode;
+	}
+
+	internal void SetCompatibilityMode(int value)
+	{
+		m_compatibilityMode = value;
+	}
+
+	internal int zje() { return GetCompatibilityMode(); }
+	internal int zjz() { return GetCompatibilityMode(); }
 }

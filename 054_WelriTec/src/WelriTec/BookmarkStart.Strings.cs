@@ -16,5 +16,13 @@ namespace WelriTec
 		internal static string DecryptString(string text, int key) { return text; }
 
 		internal static string GetString(string text, int key) { return text; }
+
+		internal static string GetResourceString(string text, int key) { return text; }
+
+		internal static string GetText(string text, int key) { return text; }
+
+		internal static string ResolveString(string text, int key) { return text; }
+
+		internal static string smethod_0(string text, int key) { return text; }
 	}
 }

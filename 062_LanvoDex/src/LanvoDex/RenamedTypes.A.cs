@@ -71,3 +71,24 @@ global using PdfLayerReference = global::PdfReference;
 // (the font cache 062 TextRun carries) are copies of the font cache 024 FontCache.2.cs (PdfFontCache), member for member (A.props).
 global using FontFactory2 = global::PdfFontCache;
 global using FontRegistry = global::PdfFontCache;
+// 062's FontMetrics (the TrueType face: 062 FontFactory.CreateFace, ScaledFont, DeflateWriter.CreateMetrics) is 024's FontInfo
+// (PdfFontCache.ResolveFont, TrueTypeFontParser.CreateFontInfo) member for member; slot names differ (A.props), 062 names in Gaps/A/FontInfo.A.cs.
+global using FontMetrics = global::FontInfo;
+// 062's DeflateWriter (062 DictionaryWriter, GlyphRun, LanvoDex.Asp.7: the TrueType font reader/subsetter over FontMetrics) is
+// 024's TrueTypeFontParser method for method (A.props). 024 FlateCompressor names a deflate stream DeflateWriter (another class, held nowhere).
+global using DeflateWriter = global::TrueTypeFontParser;
+// 015 Graphics/Layer (PdfLayer, PdfLayerCollection): dictionary.AddChanging(new PrimitiveChangeHandler(h)), h(object sender,
+// ChangeEventArgs e): the dictionary's BeginSave delegate and its arguments, as B's aliases CanvasRestoreCallback/PdfChangeHandler
+// and CanvasRestoreArgs name them (RenamedTypes.B.cs); 024's copy of the layer code names the pair DocumentEventHandler/DocumentEventArgs.
+global using PrimitiveChangeHandler = global::ChangeHandler;
+global using ChangeEventArgs = global::ResourceEventArgs;
+// 062 PdfPageBase.3 ReplaceImage: new PdfReferenceHolder((PdfPageT)image), where 015's copy makes the reference over the image
+// itself (its wrapper form): PdfPageT is the element-wrapper interface PdfImage implements (BrilaLioWrapper, PdfReference(BrilaLioWrapper)).
+global using PdfPageT = global::BrilaLioWrapper;
+// 024's DocumentEventArgs/DocumentEventHandler (024 Pdf3DStreamObject's begin/end save events, 024 OptionalContentLayer =
+// LayerOutlineRoot's dictionary handler) are 062's ResourceEventArgs (ctor(writer), Resource() = Document) and ChangeHandler.
+global using DocumentEventArgs = global::ResourceEventArgs;
+global using DocumentEventHandler = global::ChangeHandler;
+// 024's IAutomaticFieldCollection (new PdfReference((IAutomaticFieldCollection)x), `PdfObject IAutomaticFieldCollection.Element`)
+// is the element-wrapper interface 015/062 name BrilaLioWrapper (Element; PdfReference(BrilaLioWrapper)).
+global using IAutomaticFieldCollection = global::BrilaLioWrapper;

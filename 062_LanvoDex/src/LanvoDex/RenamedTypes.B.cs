@@ -91,3 +91,7 @@ global using PdfTextAnnotationIcon = global::LanvoDex.Annotations.PdfPopupIcon;
 // PdfBoolean, so the gradient /Extend and layer /Visible reads through `as PdfActionState` were null). The 015 copy in
 // PdfPrintControlHelper.cs stays out (#if); Enabled is forwarded in Gaps/B/PdfBoolean.cs.
 global using PdfActionState = global::PdfBoolean;
+// The second parameter of the render font factory (015 PDFFontViewer.CreateFont(dict, options); Type3Font casts it to
+// PdfDictionary and reads its /Font entries into the key map) is the page's resources: 062 FontTool passes
+// page.GetResources() (PdfResources), 024 TextOperandParser the same resources field.
+global using PdfFontOptions = global::PdfResources;

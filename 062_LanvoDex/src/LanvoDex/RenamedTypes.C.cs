@@ -127,3 +127,35 @@ global using ParagraphElement = global::ElementGroup3;
 // renderer; same overrides in the same order, Register/GetLinks/SetLinks/GetRegistry =
 // AddEntry/GetRenderer/SetRenderer/GetEntries): 015 ElementCursor (kept) and 024 FlowElement.
 global using FlowElement = global::ElementCursor;
+// The CSS token under a third name: ~40 015 and ~30 024 CSS files (TokenReader source,
+// IList<TokenReader> values; TokenReader.Empty()/CreateEmpty()) name the token TokenReader. The 024
+// tokenizer that stood under that name (TokenReader.cs) is 015 CssTokenizer (LanvoDex.C.props); the
+// 024 token-list scanner new TokenReader(token, values) is 015 DeclarationValues.
+global using TokenReader = global::Token;
+// The base of the CSS transform functions (constructor over the FunctionType, the type as a getter,
+// abstract ToString): 015 CssFunction (kept), 015 TransformFunction, and the names 015 MatrixFunction
+// and 024 Rotate3DFunction/RotateXFunction.2 (and their uncompiled siblings) give it.
+global using TransformFunction = global::CssFunction;
+global using CssFunctionBase = global::CssFunction;
+global using FunctionBase2 = global::CssFunction;
+global using ITransformFunction = global::CssFunction;
+// Transform functions that TransformProperty2 builds under its names (same constructor, same
+// FunctionType, same fields): matrix(a..f), rotateY(angle), translate3d(x, y, z).
+global using MatrixCommand = global::MatrixFunction;
+global using RotateYCommand = global::RotateYFunction;
+global using Translate3D = global::Translate3DFunction;
+// The CSS value base (its token, abstract text builder, public text): 015 CssExpression (kept;
+// BuildText/Source/ToString3) and 015 CssValueNode (RenderText/Node/ToText).
+global using CssValueNode = global::CssExpression;
+// The element box again: 024 ElementEnumerator.2 (a fourth copy of 015 ElementBox; 015
+// GraphicsElement derives from it).
+global using ElementEnumerator = global::ElementBox;
+// The page layout builder (015 PageLayoutBuilder kept, 015 LayoutBuilder.2; same members in the same
+// order). 015 PageBuilder casts layout elements to it by this name. (015 LayoutState's
+// new LayoutBuilder(session).Setup/Build and 062 ColorSchemeResolver's run-properties LayoutBuilder
+// mean other classes, held by no compiled file; TextFlowLayout.LayoutBuilder is a nested class.)
+global using LayoutBuilder = global::PageLayoutBuilder;
+// The style sheet parser and the style resolver: 015 StyleSheetParser/StyleResolver (kept) and
+// 015 CssParser/ResourceStyleResolver (same members in the same order, another naming).
+global using CssParser = global::StyleSheetParser;
+global using ResourceStyleResolver = global::StyleResolver;

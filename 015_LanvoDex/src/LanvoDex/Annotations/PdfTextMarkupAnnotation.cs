@@ -151,7 +151,7 @@ namespace LanvoDex.Annotations
             Dictionary.SetFloat(PdfName.CA.Value, 0.5f);
         }
 
-        internal void BuildQuadPoints(SizeF pageSize)
+        internal void SetWidgetPageSize(SizeF pageSize)
         {
             float[] f = new float[8];
             float leftX = Location.X;

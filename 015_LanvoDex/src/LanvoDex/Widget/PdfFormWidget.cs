@@ -836,7 +836,7 @@ namespace LanvoDex.Widget
         {
             PdfFieldWidget widget;
 
-            PdfString xml = new PdfString("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n");
+            PdfString xml = new PdfString("%FDF-1.2\r\n");
             xml.SetEncoding(PdfString.ForceEncoding.ASCII);
             byte[] data = Encoding.GetEncoding("windows-1252").GetBytes(xml.GetText());
             stream.Write(data, 0, data.Length);
@@ -865,13 +865,13 @@ namespace LanvoDex.Widget
                 widget = (PdfFieldWidget)FieldsWidget[j];
                 if (widget.Export && widget.ObjectID != 0)
                 {
-                    sb.AppendFormat("{0} 0 obj<</T(", widget.ObjectID);
+                    sb.AppendFormat("{0} 0 R ", widget.ObjectID);
                 }
                 j++;
             }
-            sb.Append(");/FS/FDF/Fields[");
+            sb.Append("]>>>>\r\nendobj\r\n");
             sb.AppendFormat("{0} 0 obj<</Root {1} 0 R>>\r\nendobj\r\n", objectNumner + 1, objectNumner);
-            sb.AppendFormat("trailer\r\n<</Root {0} 0 R>>\r\n%%EOF\r\n", objectNumner + 1);
+            sb.AppendFormat("trailer\r\n<</Root {0} 0 R>>\r\n%%EOF\r\n", objectNumner);
 
             PdfString body = new PdfString(sb.ToString());
             body.SetEncoding(PdfString.ForceEncoding.ASCII);

@@ -14,5 +14,7 @@ namespace WelriTec.Collections
 		internal static string DecryptString(string text, int key) { return text; }
 
 		internal static string GetString(string text, int key) { return text; }
+
+		internal static string ReadString(string text, int key) { return text; }
 	}
 }

@@ -69,3 +69,11 @@ global using TextWriterBase = ITextSink;
 // sends Notify(ExportFormat.Encoding, enc) at the same step; IDispatcher (Interfaces.3.cs) takes it. ExportFormat (Enums.cs)
 // holds the names (InputEncoding/OutputEncoding/..., Encoding = OutputEncoding).
 global using OptionKey = ExportFormat;
+// The converter's failure exception: StreamTextReader throws DecodingException("Transform Failure.", ex) when the grown
+// char buffer cannot be allocated, where its twin BufferedTextReader throws CodecException("Transform Failure.", ex) at
+// the same step; CodecException.cs (message / message+inner ctors) is the only copy declared.
+global using DecodingException = CodecException;
+// The PST ROOT record's fAMapValid byte ([MS-PST] 2.2.2.5): TreeNode (frame.cs PropertyStore, the other rendering of the ROOT
+// record PageInfo) holds it as EntryDetails, read as (EntryDetails)reader.ReadByte() and tested against Invalid/Valid in
+// PageFile.cs, exactly as DataStore does with PageInfo.AMapValid of type DisplayMode (Enums.cs, three values 0..2).
+global using EntryDetails = DisplayMode;

@@ -22,6 +22,12 @@ internal class CalendarComponentList : ArrayList
         }
     }
 
+    // ZoneDataBuilder's name for TryAdd (where TimeZoneCatalog, its twin, calls TryAdd at the same steps).
+    internal bool rmw(CalendarComponent component)
+    {
+        return TryAdd(component);
+    }
+
     public bool TryAdd(CalendarComponent component)
     {
         return base.Add(component) >= 0;

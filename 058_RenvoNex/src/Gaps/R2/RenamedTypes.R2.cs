@@ -11,8 +11,11 @@ global using ItemCollection5 = RenvoNex.ItemCollection5;
 global using ContainmentModeType = RenvoNex.Implementation.Webservice.Reference.ContainmentModeType;
 global using BinaryPayload = RenvoNex.BinaryPayload;
 global using IndexedRecord = RenvoNex.Outlook.IndexedRecord;
-// The connect state passed through the transports: SecureTransport, ServerConnection and MailConnection name NetworkRequest.ConnectState without its owner.
-global using ConnectState = NetworkRequest.ConnectState;
+// The connect context passed through the transports' BeginConnect (SecureTransport, ServerConnection, MailConnection, SmtpTransport):
+// NetworkRequest (ServerConnection's twin, out: RenvoNex.R2.props) takes AuthContext at that place and keeps it in its connect result
+// (SendResult = PendingRequest) where ServerConnection keeps its ConnectState. NetworkRequest's own nested ConnectState (owner,
+// mechanism, credential) is ServerConnection.AuthenticationContext, not this.
+global using ConnectState = AuthContext;
 // POP3 listing options: Pop3ClientAdapter and ClientSettings name MessageFetchOptions ConnectionOptions.
 global using ConnectionOptions = MessageFetchOptions;
 // Message sensitivity: MailMessage2 and MessageHeaders name MailSensitivity ExpandMode.
@@ -214,3 +217,34 @@ global using TimeZoneNameProperty = TimeZoneName;
 global using UtcOffsetFromProperty = TimeZoneOffsetFromProperty;
 // The REPEAT property: NetSpell.cs's RepeatCountProperty (under #if RENVONEX_REPEAT_COPY) is Essentials.cs's RepeatProperty.
 global using RepeatCountProperty = RepeatProperty;
+// The token kind of the markup converters: BufferState/StreamEncoder/PacketPump (PrintMode) read the same kinds from the same
+// ReadResult call that Tokenizer/TokenReaderBase answer with SyncState (NeedMoreData 0 = None, EndOfFile 1 = End, 3 = Charset).
+global using PrintMode = SyncState;
+// The RRULE property and the SYSTEMTIME transition rule of the recurrence module: two renderings, the RecurrenceRuleProperty family
+// kept (RecurrenceRuleProperty, RecurrenceBase, SystemTimeRule, ZoneDataBuilder: more callers, the .msg/meeting paths). RecurrenceRule
+// (RenvoNex.3.cs, under #if RENVONEX_RRULE_COPY) = RecurrenceRuleProperty (GetFrequency() = Recurrence, getOutlookRecurrence =
+// ToRecurrence); SystemTime (SystemTime.cs, out) = SystemTimeRule (Occurrence = WeekOfMonth, ToDateTime() = TransitionDate,
+// GetOccurrenceDate = GetDateForYear, ReadFrom/ToRecurrenceRule the same).
+global using RecurrenceRule = RecurrenceRuleProperty;
+global using SystemTime = SystemTimeRule;
+// ZoneDataBuilder's names for the VTIMEZONE parts TimeZoneCatalog (its twin, out) builds at the same steps: the zone (properties +
+// observances), the STANDARD / DAYLIGHT observances, and TZOFFSETTO (TzOffsetToProperty, SEProperringType.cs, not compiled: same five
+// constructors, Offset, SetValue/GetValue as TimeZoneOffsetToProperty).
+global using TimeZoneInfoSource = TimeZoneComponent;
+global using StandardRule = StandardComponent;
+global using DaylightRule = DaylightComponent;
+global using TzOffsetToProperty = TimeZoneOffsetToProperty;
+// The culture record of the charset model (code pages in detection order, .NET culture, Windows/MIME/Web charsets): CodePageLookup
+// (Provider, SetProvider) and CharsetResolver (Analyze/Detect(provider)) name it EncodingProvider; Charset (Charset.cs) is that class,
+// as its twin pair shows: Charset2 (Charset2.2.cs) with CodePageInfo (= CodePageLookup: Default/Ansi/Oem = DefaultCharset.
+// FallbackMapping/Encoder/Decoder where CodePageLookup has SystemDefault/Current/Oem = tzi().tzm()/tzq()/tzr(); Charset's
+// Codec/HeaderCodec/BodyCodec by the same setter order). GetDefault() = DefaultCharset, GetCodePages() = CodePages.
+global using EncodingProvider = Charset;
+// The converter chain's restart interface: CharBufferSink (Gaps/R2/CharBufferSink.cs, under #if RENVONEX_SINK_COPY) is IFlushable
+// (WordMarkupConverter implements only CharBufferSink and passes itself to SourceNode.SetListener(IFlushable); same bool/Flush/Reset
+// members, HasPendingOutput = CanReset, the name StreamTextReader calls).
+global using CharBufferSink = IFlushable;
+// The charset record and the culture record of the other rendering (CodePageInfo.cs, Charset2.2.cs, out): CodePageLookup and Charset,
+// member for member (names in RenvoNex.R2.props).
+global using CodePageInfo = CodePageLookup;
+global using Charset2 = Charset;

@@ -571,7 +571,7 @@ namespace RenvoNex.MimeISO
 			// the timing data.
 			StandardRule value = new StandardRule(properties);
 			PropertyList zoneProperties = new PropertyList();
-			zoneProperties.AddProperty(new TimeZoneIdProperty(zoneId));
+			zoneProperties.AddProperty(new RenvoNex.Outlook.TimeZoneProperty(zoneId));
 			ExpandOptions rules = new ExpandOptions();
 			rules.rmw(value);
 			return new TimeZoneInfoSource(zoneProperties, rules);
@@ -622,7 +622,7 @@ namespace RenvoNex.MimeISO
 			StandardRule standard = new StandardRule(standardProperties);
 			DaylightRule daylight = new DaylightRule(daylightProperties);
 			PropertyList zoneProperties = new PropertyList();
-			zoneProperties.AddProperty(new TimeZoneIdProperty(zoneId));
+			zoneProperties.AddProperty(new RenvoNex.Outlook.TimeZoneProperty(zoneId));
 			ExpandOptions rules = new ExpandOptions();
 			rules.rmw(standard);
 			rules.rmw(daylight);

@@ -133,7 +133,7 @@ namespace RenvoNex.Outlook
         {
             get
             {
-                return this.Rule.DaylightRule.ToDateTime();
+                return this.Rule.DaylightRule.TransitionDate;
             }
         }
 
@@ -145,7 +145,7 @@ namespace RenvoNex.Outlook
         {
             get
             {
-                return this.Rule.StandardRule.ToDateTime();
+                return this.Rule.StandardRule.TransitionDate;
             }
         }
 

@@ -32,6 +32,12 @@ internal partial class PdfFontCache
         return GetNameMap();
     }
 
+    // The face lookup of the base (062 FontFactory.CreateFace; 024's base names it CreateBaseFont), which ResolveFont implements.
+    public override FontInfo CreateFace(string name, FontStyle style, string path)
+    {
+        return ResolveFont(name, style, path);
+    }
+
     internal FontInfo ᜀ(string name, FontStyle style, string fallbackName)
     {
         return ResolveFont(name, style, fallbackName);

@@ -91,7 +91,7 @@ namespace LanvoDex.Annotations
         ALaw
     }
 
-    // The names the loaded sound annotation compares /Name and /E against.
+    // The names the loaded sound annotation compares /Name and /E against, and the loaded annotations' default text.
     internal static class PdfAnnotationDefaults
     {
         internal const string Mic = "Mic";
@@ -100,5 +100,8 @@ namespace LanvoDex.Annotations
         internal const string Signed = "Signed";
         internal const string MuLaw = "muLaw";
         internal const string ALaw = "ALaw";
+        // The text of a loaded annotation without /Contents (PdfStyledAnnotationWidget.ObtainText): empty, as the page's
+        // annotation collection starts the text it reads from the dictionary (PdfAnnotationWidgetCollection.CreateWidget).
+        internal const string Text = "";
     }
 }

@@ -101,4 +101,125 @@ internal partial class Token
     {
         return CreateEmpty();
     }
+
+    // The kind, text and place under the names of the CSS files that call the token TokenReader
+    // (RenamedTypes.C.cs): the enum converters' TryParse(TokenReader token, out T) switch on the
+    // token's kind under these names; the selectors read its text, the cascade its place.
+    internal TokenType Next()
+    {
+        return this.Kind;
+    }
+
+    internal TokenType NextToken()
+    {
+        return this.Kind;
+    }
+
+    internal TokenType GetNextToken()
+    {
+        return this.Kind;
+    }
+
+    internal TokenType Read()
+    {
+        return this.Kind;
+    }
+
+    internal TokenType NextTokenType()
+    {
+        return this.Kind;
+    }
+
+    internal TokenType ReadTokenType()
+    {
+        return this.Kind;
+    }
+
+    internal TokenType PeekTokenType()
+    {
+        return this.Kind;
+    }
+
+    internal TokenType CurrentTokenType()
+    {
+        return this.Kind;
+    }
+
+    internal TokenType CurrentType()
+    {
+        return this.Kind;
+    }
+
+    internal TokenType ᜅ()
+    {
+        return this.Kind;
+    }
+
+    internal TokenType TokenType
+    {
+        get { return this.Kind; }
+    }
+
+    internal string GetValue()
+    {
+        return this.Value;
+    }
+
+    internal string CurrentText()
+    {
+        return this.Value;
+    }
+
+    internal string ReadTokenString()
+    {
+        return this.Value;
+    }
+
+    internal string GetRawText()
+    {
+        return this.RawValue;
+    }
+
+    // The place in the style sheet (ordered by offset: StyleProperty.ComparePriority, as
+    // CssProperty compares Reader().Origin); the style sheet is its Source().
+    internal SourceLocation Index()
+    {
+        return this.Origin;
+    }
+
+    internal SourceLocation StyleSheet()
+    {
+        return this.Origin;
+    }
+
+    internal SourceLocation ParentStyleSheet()
+    {
+        return this.Origin;
+    }
+
+    // The empty token of a value built in code under these files' names.
+    internal static Token Initial
+    {
+        get { return CreateEmpty(); }
+    }
+
+    internal static Token GetValueType()
+    {
+        return CreateEmpty();
+    }
+
+    internal static Token Create()
+    {
+        return CreateEmpty();
+    }
+
+    internal static Token CreateInvalid()
+    {
+        return CreateEmpty();
+    }
+
+    internal static Token ᜀ()
+    {
+        return CreateEmpty();
+    }
 }

@@ -34,7 +34,8 @@ internal partial class GraphicsRenderer
     private RectangleF clipRectangle;
 
     private bool pathPending;
-    private bool fillAdjust;
+    // Text render mode 0 (fill) until a Tr operator says otherwise (024's other copy: FillPending = true).
+    private bool fillAdjust = true;
     private bool clipPending;
     private bool contentVisible = true;
     private bool elementDrawn;
@@ -167,6 +168,8 @@ internal partial class GraphicsRenderer
     internal ColorState GetCurrentState() { return cacheStore; }
     internal ColorState GetGraphicsState() { return cacheStore; }
     internal ColorState GetGraphicsContext() { return cacheStore; }
+    // The state ResetClipState renews (GraphicsRenderer.12: cacheStore = new ClipState3()); null once disposed.
+    internal ColorState GetClipState() { return cacheStore; }
     internal Color GetFillColor() { return cacheStore.FillColor; }
     internal Color GetStrokeColor() { return cacheStore.StrokeColor; }
     internal Color GetTextColor() { return cacheStore.FillColor; }
@@ -188,6 +191,13 @@ internal partial class GraphicsRenderer
     internal GraphicsPath ᜊ() { return cacheStore.Path; }
     internal Color nca() { return cacheStore.StrokeColor; }
     internal Color ᜡ() { return cacheStore.FillColor; }
+    // ncb().ᜁ(): the fill colour space; 024's readable copy of the same fill method (Type3GlyphRenderer.3
+    // FillAndStrokePath) tests GetColorState().ColorSpace == null before filling with the pattern brush.
+    internal ColorState ncb() { return cacheStore; }
+
+    // The form-field text clip rectangle (the "re" of a Tx field, SetClipRectangle(string[])); the nested
+    // renderers of the field appearances clear it when done (024's other copy: BoundingBox(RectangleF.Empty)).
+    internal void SetClipRectangle(RectangleF bounds) { clipRectangle = bounds; }
 
     // Line and text settings.
     // The Tz horizontal scaling in percent (the renderer's SetLineWidth operator; 062's copy: SetHorizontalScale ->
@@ -314,4 +324,7 @@ internal partial class GraphicsRenderer
     }
 
     void IContentRenderer.StrokeColor(Color color) { cacheStore.StrokeColor = color; }
+    // The paints: the pattern/shading brush when one is set, else the current fill colour; the stroke colour.
+    RenderBrush IContentRenderer.GetFillBrush() { return new RenderBrush(fillBrush != null ? fillBrush : new SolidBrush(GetFillColor())); }
+    RenderBrush IContentRenderer.GetStrokeBrush() { return new RenderBrush(new SolidBrush(GetStrokeColor())); }
 }

@@ -1,12 +1,15 @@
 /// <summary>
 /// The text run the page renderer draws under the method names 024 GraphicsRenderer.RenderText gives it
-/// (024 calls the class GraphicStringHelper; alias in RenamedTypes.D.cs). The setters pair statement for
-/// statement with 062's copy of the same method (PageContentRenderer.DrawGlyph), which sets the properties:
-/// Font, FontSize, ScalePercent, CharacterSpacing, HorizontalScale, IsHidden, IsJustified, Color, WordSpacing; Draw; XPosition.
+/// (024 calls the class GraphicStringHelper; alias in RenamedTypes.D.cs). The setters pair with 062's copy of the
+/// same method (PageContentRenderer.DrawGlyph), which sets the properties Font, FontSize, ScalePercent,
+/// CharacterSpacing, HorizontalScale, IsJustified, Color, WordSpacing; Draw; XPosition (062's IsHidden, "a line
+/// width was set", has no 024 counterpart: 024 passes the Tr fill/stroke flags instead).
 /// </summary>
 internal partial class StyledText
 {
-    // 024 sets these two after the fill flag; 062's copy keeps them nowhere (the run draws by its other settings).
+    // The text render mode (Tr) split into its fill and stroke parts by the renderer (024 fillAdjust / clipPending;
+    // 024's other copy of the run, TextRun4, holds them as Enabled / IsOutlined); 062's copy had neither.
+    private bool fillText;
     private bool clipPending;
     private int textRenderMode;
 
@@ -15,8 +18,10 @@ internal partial class StyledText
     internal void SetLineWidth(float value) { ScalePercent = value; }
     internal void SetDashPhase(float value) { CharacterSpacing = value; }
     internal void SetHorizontalScale(float value) { HorizontalScale = value; }
-    internal void SetRenderFlag(bool value) { IsHidden = value; }
-    internal void SetFillAdjust(bool value) { IsJustified = value; }
+    // The renderer's renderFlag is 062's isStroked (both set from RenderElements(isImage) / ApplyNameTrees(stroked)),
+    // which 062 hands the run as IsJustified.
+    internal void SetRenderFlag(bool value) { IsJustified = value; }
+    internal void SetFillAdjust(bool value) { fillText = value; }
     internal void SetClipPending(bool value) { clipPending = value; }
     internal void SetTextRenderMode(int value) { textRenderMode = value; }
     internal void SetColor(System.Drawing.Color value) { Color = value; }
@@ -42,5 +47,10 @@ internal partial class StyledText
     internal TextOperandParser ᜈ() { return Font; }
     internal float ᜇ() { return WordSpacing; }
     internal float ᜅ() { return XPosition; }
+    // Fill / stroke the glyph outlines (TextOperandParser.DrawGlyphs); the outline pen takes the run's one colour,
+    // the only colour 024's renderer hands the run.
+    internal bool ᜄ() { return fillText; }
+    internal bool ᜌ() { return clipPending; }
+    internal System.Drawing.Color ᜉ() { return Color; }
     internal void ᜀ(float value) { XPosition = value; }
 }

@@ -16,7 +16,7 @@ namespace MellaRio.Core.Spreadsheet
             if (sheet == null)
                 throw new ArgumentNullException("sheet");
 
-            return sheet.InnerShapesBase;
+            return sheet.InnerShapes;
         }
         #endregion
 

@@ -99,6 +99,28 @@ namespace MellaRio.Core.Spreadsheet
                 return record;
             }
 
+            // A sheet's BOUNDSHEET fields: its BOF record (the record writes that record's stream position, set
+            // when the record list's offsets are updated, so the sheet keeps and writes this same BOF), its
+            // visibility and the file's sheet type number (0 worksheet or dialog sheet, 1 macro sheet, 2 chart).
+            private void FillBoundSheet(BoundSheet2 record, XlsWorksheet sheet)
+            {
+                if (sheet.m_bof == null)
+                    sheet.m_bof = new BofRecord();
+                record.Bof = sheet.m_bof;
+                record.Visibility = sheet.Visibility;
+                bool macroSheet = sheet.Type == ExcelSheetType.Excel4MacroSheet || sheet.Type == ExcelSheetType.Excel4IntlMacroSheet;
+                record.SheetType = macroSheet ? 1 : 0;
+            }
+
+            private void FillBoundSheet(BoundSheet2 record, XlsChart chart)
+            {
+                if (chart.m_bof == null)
+                    chart.m_bof = new BofRecord();
+                record.Bof = chart.m_bof;
+                record.Visibility = chart.Visibility;
+                record.SheetType = 2;
+            }
+
             private void WriteWorkbookBody(IStringList storage, bool disposeStorage, RecordArrayList records, IEncryptor encryptor, XlsWorkbook book)
             {
                 int index;

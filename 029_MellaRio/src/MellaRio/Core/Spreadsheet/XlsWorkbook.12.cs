@@ -55,7 +55,7 @@ namespace MellaRio.Core.Spreadsheet
         public void ResetPalette()
         {
             hasCustomPalette = false;
-            palette = new List<Color>(bamk);
+            palette = new List<Color>(DefaultColors);
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace MellaRio.Core.Spreadsheet
             int dwIndex = (int)color;
 
             if (dwIndex >= 77 && dwIndex <= 79)
-                retColor = bamu[dwIndex - 77];
+                retColor = sExtraColors[dwIndex - 77];
             else if (dwIndex == 80)
                 retColor = Shapes.XlsShapeFill.DEF_COMENT_PARSE_COLOR;
             else

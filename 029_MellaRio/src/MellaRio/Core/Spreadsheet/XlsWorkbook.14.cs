@@ -490,7 +490,7 @@ namespace MellaRio.Core.Spreadsheet
                     encryptor = CreateEncryptor(book.mPasswordKind, book);
                 }
                 RecordArrayList records = new RecordArrayList();
-                bauc(records, saveType, encryptor, book, null, false);
+                SerializeSheet(records, saveType, encryptor, book, null, false);
                 records.UpdateBiffRecordsOffsets();
                 IStreamContainer document = book.AppImplementation.tex(fullName, STGM.STGM_READWRITE | STGM.STGM_SHARE_EXCLUSIVE | STGM.STGM_CREATE);
                 try
@@ -520,7 +520,7 @@ namespace MellaRio.Core.Spreadsheet
                     encryptor = CreateEncryptor(book.mPasswordKind, book);
                 }
                 RecordArrayList records = new RecordArrayList();
-                bauc(records, saveType, encryptor, book, null, false);
+                SerializeSheet(records, saveType, encryptor, book, null, false);
                 records.UpdateBiffRecordsOffsets();
                 IStreamContainer document = book.AppImplementation.__n4b227777d4dd1fc61c6f884f();
                 try

@@ -83,7 +83,7 @@ namespace MellaRio.Core.Spreadsheet {
             if (sheet != null && lastSheet != null)
                 return this.AddSheetReference(sheet, lastSheet);
 
-            Match match = bamo.Match(sheetName);
+            Match match = sParseRangeReference.Match(sheetName);
             if (!match.Success || match.Value != sheetName)
                 throw new ArgumentException(
                     RecordTableEnumerator.b("", 13));

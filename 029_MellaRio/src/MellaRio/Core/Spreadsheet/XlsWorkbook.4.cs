@@ -405,7 +405,7 @@ namespace MellaRio.Core.Spreadsheet
 			if (strName.Length == 0)
 				return strName;
 
-			if (strName.IndexOfAny(bamq) != -1 || strName == Collections.RecordTableEnumerator.b("", 5))
+			if (strName.IndexOfAny(sSpecialChars) != -1 || strName == Collections.RecordTableEnumerator.b("", 5))
 				return strName.Replace('|', (char)3);
 
 			var address = new System.Text.StringBuilder();

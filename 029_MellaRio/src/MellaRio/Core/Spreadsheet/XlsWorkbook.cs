@@ -79,6 +79,27 @@ namespace MellaRio.Core.Spreadsheet
         internal static readonly Color[] StandardColors;
         private static readonly Color[] sExtraColors;
 
+        // The default palette: the 64 indexed colours of a new workbook, index = ExcelColors value (0-7 the
+        // fixed colours, 8-63 the 56 a PALETTE record replaces), as the file format's default indexed colour
+        // list gives them (ECMA-376 Part 1, 18.8.27; the same list openpyxl's colors.COLOR_INDEX holds).
+        // The other static tables (extra system colours 77-79, reserved names, special name characters, the
+        // range-reference pattern, ...) are held by no copy and stay unset.
+        static XlsWorkbook()
+        {
+            int[] rgb = {
+                0x000000, 0xFFFFFF, 0xFF0000, 0x00FF00, 0x0000FF, 0xFFFF00, 0xFF00FF, 0x00FFFF,
+                0x000000, 0xFFFFFF, 0xFF0000, 0x00FF00, 0x0000FF, 0xFFFF00, 0xFF00FF, 0x00FFFF,
+                0x800000, 0x008000, 0x000080, 0x808000, 0x800080, 0x008080, 0xC0C0C0, 0x808080,
+                0x9999FF, 0x993366, 0xFFFFCC, 0xCCFFFF, 0x660066, 0xFF8080, 0x0066CC, 0xCCCCFF,
+                0x000080, 0xFF00FF, 0xFFFF00, 0x00FFFF, 0x800080, 0x800000, 0x008080, 0x0000FF,
+                0x00CCFF, 0xCCFFFF, 0xCCFFCC, 0xFFFF99, 0x99CCFF, 0xFF99CC, 0xCC99FF, 0xFFCC99,
+                0x3366FF, 0x33CCCC, 0x99CC00, 0xFFCC00, 0xFF9900, 0xFF6600, 0x666699, 0x969696,
+                0x003366, 0x339966, 0x003300, 0x333300, 0x993300, 0x993366, 0x333399, 0x333333 };
+            DefaultColors = new Color[rgb.Length];
+            for (int i = 0; i < rgb.Length; i++)
+                DefaultColors[i] = Color.FromArgb(255, Color.FromArgb(rgb[i]));
+        }
+
         private Workbook2 documentCache;
         private PageExporter imageExporter;
         private Spire.License.InternalLicense fInternalLicense;

@@ -142,6 +142,21 @@ namespace MellaRio.Core.Spreadsheet
             m_pageSetup = new XlsPageSetup(AppImplementation, this);
             m_cellRecords = new XlsCellRecordCollection(AppImplementation, this);
             m_mergeCells = new MergedCellsCollection(AppImplementation, this);
+            m_comments = new XlsCommentsCollection(AppImplementation, this);
+        }
+
+        // The pivot table parts of the sheet kept as read XML (written back as they were read).
+        private readonly List<System.IO.Stream> m_preservedPivotTables = new List<System.IO.Stream>();
+
+        internal List<System.IO.Stream> PreservePivotTables
+        {
+            get { return m_preservedPivotTables; }
+        }
+
+        // The cell comments of the sheet (the m_comments behind Comments, XlsWorksheet.2).
+        internal XlsCommentsCollection InnerComments
+        {
+            get { return (XlsCommentsCollection)m_comments; }
         }
 
         // The merged areas of the sheet.

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Security;
 
 namespace MellaRio.Core.Spreadsheet
@@ -155,6 +156,67 @@ namespace MellaRio.Core.Spreadsheet
         {
             m_preservedRecords = new RecordArrayList();
             m_recordsAfterCells = new RecordArrayList();
+            m_shapes = new XlsShapesCollection(AppImplementation, this);
+        }
+
+        // The drawing shapes of the sheet (charts, pictures, controls) and the header/footer pictures, each a
+        // collection of its own (the save numbers their shape ids in separate drawing groups). The header/footer
+        // collection is made when first asked for; the xlsx writer reads it through InnerHeaderFooterShapes,
+        // null while the sheet has none.
+        private XlsShapesCollection m_shapes;
+        private XlsHeaderFooterShapeCollection m_headerFooterShapes;
+
+        public IShapes Shapes
+        {
+            get { return m_shapes; }
+        }
+
+        internal XlsShapesCollection InnerShapes
+        {
+            get { return m_shapes; }
+        }
+
+        internal XlsHeaderFooterShapeCollection HeaderFooterShapes
+        {
+            get
+            {
+                if (m_headerFooterShapes == null)
+                    m_headerFooterShapes = new XlsHeaderFooterShapeCollection(AppImplementation, this);
+                return m_headerFooterShapes;
+            }
+        }
+
+        internal XlsHeaderFooterShapeCollection InnerHeaderFooterShapes
+        {
+            get { return m_headerFooterShapes; }
+        }
+
+        // The sheet's part of the xlsx package it was read from or last written to (null before either).
+        internal WorksheetPartWriter DataHolder { get; set; }
+
+        // Set when the sheet's VML part held shapes kept as read XML only (written back as they were read).
+        internal bool UnknownVmlShapes { get; set; }
+
+        // The shapes drawn in the legacy VML part (comments, form controls) rather than in DrawingML.
+        internal int VmlShapesCount
+        {
+            get
+            {
+                int count = 0;
+                for (int i = 0; i < m_shapes.Count; i++)
+                {
+                    if (m_shapes[i].VmlShape)
+                        count++;
+                }
+                return count;
+            }
+        }
+
+        // Whether the sheet has a VML part to write: VML shapes, or kept VML shapes (doubtful: the kept ones
+        // counted here too).
+        internal bool HasVmlShapes
+        {
+            get { return VmlShapesCount > 0 || UnknownVmlShapes; }
         }
 
         public virtual object Clone(object parent)
@@ -165,6 +227,15 @@ namespace MellaRio.Core.Spreadsheet
             copy.m_preservedRecords.AddRange(m_preservedRecords);
             copy.m_recordsAfterCells = new RecordArrayList();
             copy.m_recordsAfterCells.AddRange(m_recordsAfterCells);
+            copy.m_shapes = new XlsShapesCollection(AppImplementation, copy);
+            for (int i = 0; i < m_shapes.Count; i++)
+                m_shapes[i].Clone(copy.m_shapes, new Dictionary<string, string>(), new Dictionary<int, int>(), true);
+            copy.m_headerFooterShapes = null;
+            if (m_headerFooterShapes != null)
+            {
+                for (int i = 0; i < m_headerFooterShapes.Count; i++)
+                    m_headerFooterShapes[i].Clone(copy.HeaderFooterShapes, new Dictionary<string, string>(), new Dictionary<int, int>(), true);
+            }
             return copy;
         }
 

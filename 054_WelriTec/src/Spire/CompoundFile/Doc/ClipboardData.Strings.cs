@@ -16,5 +16,7 @@ namespace Spire.CompoundFile.Doc
 		internal static string DecryptString(string text, int key) { return text; }
 
 		internal static string GetString(string text, int key) { return text; }
+
+		internal static string ConvertToStr(string text, int key) { return text; }
 	}
 }

@@ -77,6 +77,11 @@ namespace Spire.CompoundFile.Doc
             _modified = modified;
         }
 
+        public IPathStore Root()
+        {
+            return _rootStorage;
+        }
+
         public IPathStore Storage()
         {
             return _rootStorage;

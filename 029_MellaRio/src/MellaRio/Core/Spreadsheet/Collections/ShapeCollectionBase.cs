@@ -52,9 +52,10 @@ namespace MellaRio.Core.Spreadsheet.Collections
         // The VML shape layout element of the sheet, kept unparsed (written back as read).
         internal Stream ShapeLayoutStream { get; set; }
 
-        internal void AddShape(XlsShape shape)
+        internal XlsShape AddShape(XlsShape shape)
         {
             shapes.Add(shape);
+            return shape;
         }
 
         internal void Remove(XlsShape shape)

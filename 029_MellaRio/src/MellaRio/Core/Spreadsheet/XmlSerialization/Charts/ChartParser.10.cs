@@ -232,7 +232,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                     {
                         IChartDataLabels dataLabels = serie.DataPoints.DefaultDataPoint.DataLabels;
                         WorkbookDataHolder dataHolder = serie.ParentBook.DataHolder;
-                        WorksheetXmlReader parser = dataHolder.GetParser();
+                        WorksheetXmlReader parser = dataHolder.GetWorksheetReader();
                         ReadDataLabels(reader, dataLabels, parser, dataHolder);
                     }
                 }
@@ -285,7 +285,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                     else
                     {
                         WorkbookDataHolder dataHolder = serie.ParentBook.DataHolder;
-                        WorksheetXmlReader parser = dataHolder.GetParser();
+                        WorksheetXmlReader parser = dataHolder.GetWorksheetReader();
                         ReadDataLabels(reader, dataLabels, parser, dataHolder);
                     }
                 }

@@ -208,7 +208,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                             && reader.Value == RecordTableEnumerator.b("", num))
                         {
                             (textArea as IChartDataLabels).ShowLeaderLines = true;
-                            holder.aiwo().Version = ExcelVersion.Version2013;
+                            holder.GetWorkbook().Version = ExcelVersion.Version2013;
                         }
                         reader.Read();
                     }

@@ -168,7 +168,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                         serieFormat.MarkerStyle = serie.DataPoints.DefaultDataPoint.DataFormat.MarkerStyle;
                         serieFormat.MarkerSize = serie.DataPoints.DefaultDataPoint.DataFormat.MarkerSize;
 
-                        ReadMarker(reader, serieFormat, holder.aiwp()
+                        ReadMarker(reader, serieFormat, holder.GetWorksheetReader()
                             , holder, relations);
                     }
                     else if (strLocalName == RecordTableEnumerator.b("\u00074\u00118\u000b,", rn))
@@ -290,7 +290,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                 return range;
 
             XlsWorkbook book = serie.ParentBook;
-            FormulaUtil formulaUtil = book.DataHolder.aiwp().GetFormulaUtility();
+            FormulaUtil formulaUtil = book.DataHolder.GetWorksheetReader().GetFormulaUtility();
             Ptg[] tokens = formulaUtil.ParseFormulaString(strCacheFormula);
             IRangeResolver resolver = tokens[0] as IRangeResolver;
             range = resolver.__n5feceb66ffc86f38d952786c(book, book.Worksheets[0]);

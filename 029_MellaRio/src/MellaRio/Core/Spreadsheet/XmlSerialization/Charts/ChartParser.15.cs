@@ -148,7 +148,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
             if (reader.LocalName != "dTable")
                 throw new System.Xml.XmlException(Const.XML_READING_ERROR);
 
-            WorksheetXmlReader parser = chart.ParentWorkbook.DataHolder.aiwp();
+            WorksheetXmlReader parser = chart.ParentWorkbook.DataHolder.GetWorksheetReader();
             chart.HasDataTable = true;
 
             if (!reader.IsEmptyElement)
@@ -204,7 +204,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                 throw new System.Xml.XmlException(Const.XML_READING_ERROR);
 
             MellaRio.Core.Spreadsheet.Charts.XlsChartSerieDataFormat dataFormat = (MellaRio.Core.Spreadsheet.Charts.XlsChartSerieDataFormat)chartSerie.Format;
-            WorkbookDataHolder holder = chartSerie.ParentChart.DataHolder.tbg();
+            WorkbookDataHolder holder = chartSerie.ParentChart.DataHolder.GetContext();
             ChartSerieFormatAdapter adapter = new ChartSerieFormatAdapter(dataFormat);
 
             ShapeXmlReader.ReadRelatedContent(reader, adapter, holder, relations);

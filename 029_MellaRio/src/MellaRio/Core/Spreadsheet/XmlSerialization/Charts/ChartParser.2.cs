@@ -271,7 +271,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                         view3D = ReadChart3D(reader, chart);
                         break;
                     case 1:
-                        ReadChart(reader, chart, relations, holder.aiwp());
+                        ReadChart(reader, chart, relations, holder.GetWorksheetReader());
                         break;
                     case 2:
                         chart.HasLegend = true;

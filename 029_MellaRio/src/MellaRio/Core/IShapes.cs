@@ -1,0 +1,11 @@
+// Interface held by no folder: the shapes of a sheet as the sheet's Shapes property gives them, written from
+// its callers (the xlsx writers walk it with foreach over XlsShape and read Count).
+using System.Collections;
+
+namespace MellaRio.Core
+{
+    public interface IShapes : IEnumerable
+    {
+        int Count { get; }
+    }
+}

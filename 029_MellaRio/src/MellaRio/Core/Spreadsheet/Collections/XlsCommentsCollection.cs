@@ -1,0 +1,53 @@
+// Class held by no folder: the cell comments of one sheet (XlsWorksheet.InnerComments), written from its callers:
+// the ranges look a comment up by its cell and remove it, the xlsx writers walk the comments in order, and the
+// comment shape parser adds each comment shape it reads (Add). AddComment(row, column[, parse]) - a new comment on
+// a cell - stays to be written with the comment shape class (XlsComment, held by no folder).
+using System.Collections.Generic;
+
+namespace MellaRio.Core.Spreadsheet.Collections
+{
+    public class XlsCommentsCollection : XlsObject, IComments
+    {
+        private readonly List<ICommentShape> comments = new List<ICommentShape>();
+
+        internal XlsCommentsCollection(IApplicationContext application, object parent)
+            : base(application, parent)
+        {
+        }
+
+        public int Count
+        {
+            get { return comments.Count; }
+        }
+
+        public ICommentShape this[int index]
+        {
+            get { return comments[index]; }
+        }
+
+        // The comment of the cell at row and column (1-based), or null.
+        public ICommentShape this[int row, int column]
+        {
+            get
+            {
+                foreach (ICommentShape comment in comments)
+                {
+                    if (comment.Row == row && comment.Column == column)
+                        return comment;
+                }
+                return null;
+            }
+        }
+
+        internal void Add(ICommentShape comment)
+        {
+            if (comment != null)
+                comments.Add(comment);
+        }
+
+        internal void Remove(ICommentShape comment)
+        {
+            comments.Remove(comment);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+// Class held by no folder: the drawing shapes of one sheet (XlsWorksheetBase.InnerShapes / Shapes), written from
+// its callers: the xlsx and BIFF shape readers add shapes (Add, AddShape), remove them, and the writers walk them.
+using System.Collections;
+using MellaRio.Core.Spreadsheet.Shapes;
+
+namespace MellaRio.Core.Spreadsheet.Collections
+{
+    public class XlsShapesCollection : ShapeCollectionBase, IShapes
+    {
+        internal XlsShapesCollection(IApplicationContext application, object parent)
+            : base(application, parent)
+        {
+        }
+
+        internal void Add(XlsShape shape)
+        {
+            AddShape(shape);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            for (int i = 0; i < Count; i++)
+                yield return this[i];
+        }
+    }
+}

@@ -1,0 +1,307 @@
+// Class held by no folder: the xlsx package of a workbook (Excel 2007 and later), written from its callers:
+// XlsWorkbook makes it for a save in a 2007+ version (GetSerializator, WriteToStream) and keeps it; the sheet
+// part writers (WorksheetPartWriter) and the xml writer (WorksheetXmlWriter5) take the archive, the writer and
+// reader, the relations of the workbook part, the content types and the part counters from it. Serialize
+// writes the parts through those writers (styles, sheets, shared strings, workbook, application properties,
+// relations, content types) into a zip archive and saves it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Xml;
+using MellaRio;
+using MellaRio.Core.Spreadsheet;
+using MellaRio.Core.Spreadsheet.XmlSerialization;
+
+internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
+{
+	private const string ContentTypesPath = "[Content_Types].xml";
+	private const string PackageRelationsPath = "_rels/.rels";
+	private const string WorkbookPath = "xl/workbook.xml";
+	private const string WorkbookRelationsPath = "xl/_rels/workbook.xml.rels";
+	private const string StylesPath = "xl/styles.xml";
+	private const string SharedStringsPath = "xl/sharedStrings.xml";
+	private const string WorksheetPath = "xl/worksheets/sheet{0}.xml";
+	private const string AppPropertiesPath = "docProps/app.xml";
+
+	private XlsWorkbook m_book;
+	private ExcelVersion m_version;
+	private ZipArchive m_archive;
+	private WorksheetXmlWriter5 m_writer;
+	private WorksheetXmlReader m_reader;
+	private RelationsCollection m_relations;
+	private Dictionary<string, string> m_contentTypeDefaults = new Dictionary<string, string>();
+	private Dictionary<string, string> m_contentTypeOverrides = new Dictionary<string, string>();
+	private Dictionary<string, object> m_processedItems = new Dictionary<string, object>();
+	private Dictionary<string, string> m_pivotCacheRelations = new Dictionary<string, string>();
+	// Number of differential formats read with the file; int.MinValue while none were read.
+	private int m_dxfCount = int.MinValue;
+	private Stream m_extensionListStream;
+	private int m_drawingCount;
+	private int m_vmlDrawingCount;
+	private int m_commentCount;
+
+	public WorkbookDataHolder(XlsWorkbook book)
+		: this(book, book.Version)
+	{
+	}
+
+	public WorkbookDataHolder(XlsWorkbook book, ExcelVersion version)
+	{
+		if (book == null)
+			throw new ArgumentNullException("book");
+
+		m_book = book;
+		m_version = version;
+		m_archive = new ZipArchive();
+	}
+
+	public ExcelVersion Version
+	{
+		get { return m_version; }
+		set { m_version = value; }
+	}
+
+	// Number given to the next chart part (xl/charts/chartN.xml).
+	public int NextChartNumber { get; set; }
+
+	public XlsWorkbook GetWorkbook()
+	{
+		return m_book;
+	}
+
+	public ZipArchive GetArchive()
+	{
+		return m_archive;
+	}
+
+	public WorksheetXmlWriter5 GetWorksheetWriter()
+	{
+		if (m_writer == null)
+			m_writer = new WorksheetXmlWriter5(m_book);
+		return m_writer;
+	}
+
+	public WorksheetXmlReader GetWorksheetReader()
+	{
+		if (m_reader == null)
+			m_reader = new WorksheetXmlReader(m_book);
+		return m_reader;
+	}
+
+	// Relations of the workbook part (xl/_rels/workbook.xml.rels).
+	public RelationsCollection GetRelations()
+	{
+		if (m_relations == null)
+			m_relations = new RelationsCollection();
+		return m_relations;
+	}
+
+	// Content types by file extension (Default) and by part name (Override).
+	public Dictionary<string, string> GetContentTypeDefaults()
+	{
+		return m_contentTypeDefaults;
+	}
+
+	public Dictionary<string, string> GetContentTypeOverrides()
+	{
+		return m_contentTypeOverrides;
+	}
+
+	// Part names already written or read (a part is handled once).
+	public Dictionary<string, object> GetProcessedItems()
+	{
+		return m_processedItems;
+	}
+
+	public Dictionary<string, string> GetPivotCacheRelations()
+	{
+		return m_pivotCacheRelations;
+	}
+
+	public int GetDxfCount()
+	{
+		return m_dxfCount;
+	}
+
+	public Stream GetExtensionListStream()
+	{
+		return m_extensionListStream;
+	}
+
+	public int GetDrawingCount()
+	{
+		return m_drawingCount;
+	}
+
+	public void SetDrawingCount(int value)
+	{
+		m_drawingCount = value;
+	}
+
+	public int GetVmlDrawingCount()
+	{
+		return m_vmlDrawingCount;
+	}
+
+	public void SetVmlDrawingCount(int value)
+	{
+		m_vmlDrawingCount = value;
+	}
+
+	public int GetCommentCount()
+	{
+		return m_commentCount;
+	}
+
+	public void SetCommentCount(int value)
+	{
+		m_commentCount = value;
+	}
+
+	#region Save
+
+	public void Serialize(string fullName, XlsWorkbook book, ExcelSaveType saveType)
+	{
+		using (FileStream stream = new FileStream(fullName, FileMode.Create, FileAccess.ReadWrite))
+		{
+			Serialize(stream, book, saveType);
+		}
+	}
+
+	public void Serialize(Stream stream, XlsWorkbook book, ExcelSaveType saveType)
+	{
+		if (stream == null)
+			throw new ArgumentNullException("stream");
+		if (book == null)
+			throw new ArgumentNullException("book");
+
+		m_book = book;
+		WritePackage();
+		m_archive.SaveToStream(stream, false);
+	}
+
+	public void Save(Stream stream, ExcelSaveType saveType)
+	{
+		Serialize(stream, m_book, saveType);
+	}
+
+	// Writes every part anew: the counters, relations and content types start empty.
+	private void WritePackage()
+	{
+		m_archive = new ZipArchive();
+		m_writer = null;
+		m_relations = new RelationsCollection();
+		m_contentTypeDefaults = new Dictionary<string, string>();
+		m_contentTypeOverrides = new Dictionary<string, string>();
+		m_processedItems = new Dictionary<string, object>();
+		m_drawingCount = m_vmlDrawingCount = m_commentCount = 0;
+		NextChartNumber = 0;
+
+		WorksheetXmlWriter5 serializator = GetWorksheetWriter();
+		m_contentTypeDefaults["rels"] = CellTokenMapper.RelationshipsContentType;
+		m_contentTypeDefaults["xml"] = CellTokenMapper.XmlContentType;
+
+		// Styles first: the map from the workbook's XF indexes to the written cell formats is what the
+		// sheets write their cells with.
+		Stream workbookStream = null;
+		Dictionary<int, int> xfIndexes = null;
+		WritePart(StylesPath, writer => xfIndexes = serializator.SerializeXlsRecords(writer, ref workbookStream));
+		AddPartRelation(StylesPath, CellTokenMapper.StylesRelationship, CellTokenMapper.StylesContentType);
+
+		MellaRio.Collections.WorksheetsCollection sheets = m_book.InnerWorksheets;
+		for (int i = 0; i < sheets.Count; i++)
+		{
+			XlsWorksheet sheet = sheets[i];
+			string path = string.Format(WorksheetPath, i + 1);
+			m_archive.SetEntryStream(path, new MemoryStream(), true, FileAttributes.Archive);
+			WorksheetPartWriter part = new WorksheetPartWriter(this, m_archive[path]);
+			sheet.DataHolder = part;
+			// The sheet's relation id in the workbook part (the sheet reader keeps it under this name too).
+			part.SetCommentsRelationId(AddPartRelation(path, CellTokenMapper.WorksheetRelationship, CellTokenMapper.WorksheetContentType));
+			// No pivot cache parts are written yet (the pivot cache class is held by no folder).
+			part.WriteWorksheet(sheet, xfIndexes, null);
+		}
+
+		WritePart(SharedStringsPath, writer => serializator.WriteSharedStrings(writer));
+		AddPartRelation(SharedStringsPath, CellTokenMapper.SharedStringsRelationship, CellTokenMapper.SharedStringsContentType);
+
+		WritePart(WorkbookPath, writer => serializator.Serialize(writer, null, workbookStream,
+			new List<Dictionary<string, string>>(), m_relations, null, null));
+		m_contentTypeOverrides["/" + WorkbookPath] = CellTokenMapper.WorkbookContentType;
+		WritePart(WorkbookRelationsPath, writer => serializator.WriteRelations(writer, m_relations));
+
+		// docProps/core.xml is not written: its writer (WorksheetXmlWriter5.24.cs) is left out of the build
+		// beside a second WriteCustomProperties.
+		WritePart(AppPropertiesPath, writer => serializator.WriteDocumentProperties(writer));
+		m_contentTypeOverrides["/" + AppPropertiesPath] = CellTokenMapper.ExtendedPropertiesContentType;
+
+		RelationsCollection packageRelations = new RelationsCollection();
+		packageRelations[packageRelations.GenerateRelationId()] =
+			new NamedFlag(WorkbookPath, WorksheetXmlWriter5.OfficeDocumentRelation + "/officeDocument");
+		packageRelations[packageRelations.GenerateRelationId()] =
+			new NamedFlag(AppPropertiesPath, WorksheetXmlWriter5.OfficeDocumentRelation + "/extended-properties");
+		WritePart(PackageRelationsPath, writer => serializator.WriteRelations(writer, packageRelations));
+
+		WritePart(ContentTypesPath, writer => serializator.Serialize(writer, m_contentTypeDefaults, m_contentTypeOverrides));
+	}
+
+	// A part of the workbook folder (xl/...): its relation from the workbook part and its content type.
+	private string AddPartRelation(string path, string relationType, string contentType)
+	{
+		string id = m_relations.GenerateRelationId();
+		m_relations[id] = new NamedFlag(path.Substring("xl/".Length), relationType);
+		m_contentTypeOverrides["/" + path] = contentType;
+		return id;
+	}
+
+	private void WritePart(string path, Action<XmlWriter> write)
+	{
+		MemoryStream data = new MemoryStream();
+		XmlWriterSettings settings = new XmlWriterSettings();
+		settings.Encoding = new UTF8Encoding(false);
+		using (XmlWriter writer = XmlWriter.Create(data, settings))
+		{
+			write(writer);
+		}
+		data.Position = 0;
+		m_archive.SetEntryStream(path, data, true, FileAttributes.Archive);
+		m_processedItems[path] = null;
+	}
+
+	#endregion
+
+	// A copy for a copied workbook: the same parts (archive copied), writers made again for the copy.
+	public WorkbookDataHolder Clone(XlsWorkbook book)
+	{
+		WorkbookDataHolder result = (WorkbookDataHolder)MemberwiseClone();
+		result.m_book = book;
+		result.m_archive = m_archive.Clone();
+		result.m_writer = null;
+		result.m_reader = null;
+		result.m_relations = null;
+		if (m_relations != null)
+		{
+			result.m_relations = new RelationsCollection();
+			result.m_relations.ItemPath = m_relations.ItemPath;
+			foreach (KeyValuePair<string, NamedFlag> pair in m_relations)
+				result.m_relations[pair.Key] = (NamedFlag)pair.Value.Clone();
+		}
+		result.m_contentTypeDefaults = new Dictionary<string, string>(m_contentTypeDefaults);
+		result.m_contentTypeOverrides = new Dictionary<string, string>(m_contentTypeOverrides);
+		result.m_processedItems = new Dictionary<string, object>(m_processedItems);
+		result.m_pivotCacheRelations = new Dictionary<string, string>(m_pivotCacheRelations);
+		return result;
+	}
+
+	public void Dispose()
+	{
+		if (m_archive != null)
+		{
+			m_archive.Dispose();
+			m_archive = null;
+		}
+		m_writer = null;
+		m_reader = null;
+	}
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+
+namespace WelriTec.Documents
+{
+	/// <summary>
+	/// The compatibility options a document has switched on or off (the w:compat elements and the binary
+	/// document properties' compatibility bits): the readers set them, the layout and the writers ask for them.
+	/// An option never set is off.
+	/// </summary>
+	internal class CompatibilityOptionSet
+	{
+		private readonly Dictionary<CompatibilityOptions, bool> m_options = new Dictionary<CompatibilityOptions, bool>();
+
+		internal void SetOption(CompatibilityOptions option, bool value)
+		{
+			m_options[option] = value;
+		}
+
+		internal bool IsEnabled(CompatibilityOptions option)
+		{
+			bool value;
+			return m_options.TryGetValue(option, out value) && value;
+		}
+
+		// The other names the readers and the layout call the two by.
+		internal void ᜁ(CompatibilityOptions option, bool value) { SetOption(option, value); }
+		internal void lvg(CompatibilityOptions option, bool value) { SetOption(option, value); }
+		internal bool GetOption(CompatibilityOptions option) { return IsEnabled(option); }
+	}
+}
