@@ -19,7 +19,7 @@ internal class AnimationIterationCountValue : CssPropertyValue<NumberProperty>
     {
     }
 
-    internal override NumberProperty ParseIterationCountValue(IList<Token> values)
+    internal override NumberProperty ParseValue(IList<Token> values)
     {
         var time = new DeclarationValues(Reader(), values);
         var token = time.FirstValue();
@@ -37,7 +37,7 @@ internal class AnimationIterationCountValue : CssPropertyValue<NumberProperty>
         throw new UnexpectedTokenException(time.FirstValue());
     }
 
-    protected override CssPropertyValue<NumberProperty> CreateParser()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new AnimationIterationCountValue();
     }

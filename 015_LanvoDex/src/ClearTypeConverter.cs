@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 class ClearTypeConverter : ValueParser2<ClearType>
 {
-    public override string ToString(ClearType clearType)
+    public override string Format(ClearType clearType)
     {
         switch (clearType)
         {
@@ -51,7 +51,7 @@ class ClearTypeConverter : ValueParser2<ClearType>
 
     public override bool TryParse(Token token, out ClearType result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordNone:
                 result = ClearType.None;

@@ -17,12 +17,12 @@ internal class CounterResetProperty : CssPropertyValue<CounterSet>
     private CounterResetProperty()
     { }
 
-    internal override CounterSet ParseCounterReset(IList<Token> tokens)
+    internal override CounterSet ParseValue(IList<Token> tokens)
     {
         DeclarationValues counter = new DeclarationValues(Reader(), tokens);
         // The keyword none as the first value means no counters are reset, and the rest of the
         // tokens are ignored.
-        if (counter.FirstValue().Kind() == TokenType.KeywordNone)
+        if (counter.FirstValue.Kind == TokenType.KeywordNone)
         {
             return CounterSet.CreateNone();
         }
@@ -30,7 +30,7 @@ internal class CounterResetProperty : CssPropertyValue<CounterSet>
         return new CounterSet(tokens);
     }
 
-    protected override CssPropertyValue<CounterSet> CreateDefaultProperty()
+    protected override CssPropertyValue<CounterSet> CreateInstance()
     {
         return new CounterResetProperty();
     }

@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class DisplayConverter : ValueParser2<Display>
 {
-    public override string ToText(Display value)
+    public override string Format(Display value)
     {
         switch (value)
         {
@@ -61,9 +61,9 @@ internal class DisplayConverter : ValueParser2<Display>
         throw new ArgumentException("");
     }
 
-    public override bool TryGetValue(Token token, out Display result)
+    public override bool TryParse(Token token, out Display result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordInline:
                 result = Display.Inline;
@@ -145,7 +145,7 @@ internal class DisplayConverter : ValueParser2<Display>
         return false;
     }
 
-    public override bool TryGetValue(string value, out Display result)
+    public override bool TryParse(string value, out Display result)
     {
         int temp;
         string lower = value.ToLower();

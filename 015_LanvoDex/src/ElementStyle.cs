@@ -929,7 +929,7 @@ internal class ElementStyle : CssStyleContext
 
     public LengthValue2 WordSpacing
     {
-        get { return this.ResolveValue<WordSpacingProperty>(PropertyType.WordSpacing, WordSpacingProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<WordSpacingProperty>(PropertyType.WordSpacing, WordSpacingProperty.CreateDefault()).Value(); }
     }
 
     public WordBreak WordBreak

@@ -14,7 +14,7 @@ internal class FontFaceSource : CssExpression {
         foreach (Token token in tokens) {
             if ((token.Kind == TokenType.Url) || (token.Kind == TokenType.KeywordLocalUri)) {
                 SourceEntry item = new SourceEntry();
-                item.Url(new UrlValueParser().__n5feceb66ffc86f38d952786c(token));
+                item.Url(new UrlValueParser().Parse(token));
                 item.IsLocal(token.Kind == TokenType.KeywordLocalUri);
                 this.entries.Add(item);
                 hasSource = true;

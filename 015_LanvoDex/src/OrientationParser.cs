@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 class OrientationParser : ValueParser2<Orientation>
 {
-    public override string ConvertToString(Orientation value)
+    public override string Format(Orientation value)
     {
         switch (value)
         {
@@ -17,7 +17,7 @@ class OrientationParser : ValueParser2<Orientation>
         }
     }
 
-    public override bool TryConvertFromString(String value, out Orientation result)
+    public override bool TryParse(String value, out Orientation result)
     {
         var iv = value.ToLower();
 
@@ -35,7 +35,7 @@ class OrientationParser : ValueParser2<Orientation>
         throw new ArgumentException(CssKeywords.Portrait);
     }
 
-    public override bool TryConvertFromToken(Token type, out Orientation result)
+    public override bool TryParse(Token type, out Orientation result)
     {
         result = Orientation.Portrait;
 

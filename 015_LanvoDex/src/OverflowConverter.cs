@@ -2,7 +2,7 @@ using System;
 
 internal class OverflowConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.Overflow>
 {
-	public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.Overflow value)
+	public override string Format(LanvoDex.General.Paper.Css.Model.Overflow value)
 	{
 		switch (value)
 		{
@@ -19,7 +19,7 @@ internal class OverflowConverter : ValueParser2<LanvoDex.General.Paper.Css.Model
 		}
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(string value, out LanvoDex.General.Paper.Css.Model.Overflow result)
+	public override bool TryParse(string value, out LanvoDex.General.Paper.Css.Model.Overflow result)
 	{
 		string keyword = value.ToLower();
 		if (keyword == "")
@@ -45,9 +45,9 @@ internal class OverflowConverter : ValueParser2<LanvoDex.General.Paper.Css.Model
 		throw new System.ArgumentException("");
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Token token, out LanvoDex.General.Paper.Css.Model.Overflow result)
+	public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.Overflow result)
 	{
-		switch (token.Kind())
+		switch (token.Kind)
 		{
 		case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordHidden:
 			result = LanvoDex.General.Paper.Css.Model.Overflow.Hidden;

@@ -74,6 +74,6 @@ internal class PackageWriter
 
 	private void WriteEndMark(BinaryOutput w)
 	{
-		NameComparer.WriteByteNumber(w.ToArray(), 4);
+		GeneralUtils.AlignStreamPosition(w.BaseStream(), 4);
 	}
 }

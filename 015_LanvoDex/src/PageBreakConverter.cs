@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 
 internal class PageBreakConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.PageBreak> {
-    public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.PageBreak A_0) {
+    public override string Format(LanvoDex.General.Paper.Css.Model.PageBreak A_0) {
         switch (A_0) {
             case PageBreak.Auto:
                 return spr4258.c30e;
@@ -20,7 +20,7 @@ internal class PageBreakConverter : ValueParser2<LanvoDex.General.Paper.Css.Mode
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string A_0, out LanvoDex.General.Paper.Css.Model.PageBreak A_1) {
+    public override bool TryParse(string A_0, out LanvoDex.General.Paper.Css.Model.PageBreak A_1) {
         string s = A_0.ToLower();
         if (s == spr4258.c30e) {
             A_1 = PageBreak.Always;
@@ -45,8 +45,8 @@ internal class PageBreakConverter : ValueParser2<LanvoDex.General.Paper.Css.Mode
         throw new System.ArgumentException(spr4258.c30e);
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token A_0, out LanvoDex.General.Paper.Css.Model.PageBreak A_1) {
-        TokenType current = A_0.Kind();
+    public override bool TryParse(Token A_0, out LanvoDex.General.Paper.Css.Model.PageBreak A_1) {
+        TokenType current = A_0.Kind;
         switch (current) {
             case TokenType.KeywordAuto:
                 A_1 = PageBreak.Auto;

@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 
 internal class PositionTypeConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.PositionType> {
-    public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.PositionType A_0) {
+    public override string Format(LanvoDex.General.Paper.Css.Model.PositionType A_0) {
         switch (A_0) {
             case PositionType.Static:
                 return spr4258.c30e;
@@ -18,7 +18,7 @@ internal class PositionTypeConverter : ValueParser2<LanvoDex.General.Paper.Css.M
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string A_0, out LanvoDex.General.Paper.Css.Model.PositionType A_1) {
+    public override bool TryParse(string A_0, out LanvoDex.General.Paper.Css.Model.PositionType A_1) {
         string s = A_0.ToLower();
         if (s == spr4258.c30e) {
             A_1 = PositionType.Absolute;
@@ -39,8 +39,8 @@ internal class PositionTypeConverter : ValueParser2<LanvoDex.General.Paper.Css.M
         throw new System.ArgumentException(spr4258.c30e);
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token A_0, out LanvoDex.General.Paper.Css.Model.PositionType A_1) {
-        TokenType current = A_0.Kind();
+    public override bool TryParse(Token A_0, out LanvoDex.General.Paper.Css.Model.PositionType A_1) {
+        TokenType current = A_0.Kind;
         switch (current) {
             case TokenType.KeywordFixed:
                 A_1 = PositionType.Fixed;

@@ -2,8 +2,8 @@ class StructReader<T> : ValueParser<T> where T : struct
 {
     public override bool TryParse(CssToken token, out T value)
     {
-        IGenericStringConverter<T> converter = CssValueRegistry.umv<T>();
-        return converter.TryParseValue(token, out value);
+        IEnumConverter<T> converter = CssConverterRegistry.GetConverter<T>();
+        return converter.TryParse(token, out value);
     }
     public override T Parse(CssToken token)
     {

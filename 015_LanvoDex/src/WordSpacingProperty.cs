@@ -18,7 +18,14 @@ internal class WordSpacingProperty : CssPropertyValue<LengthValue2>
     {
     }
 
-    protected override CssPropertyValue<LengthValue2> CreateInstance29()
+    internal override LengthValue2 ParseValue(IList<Token> tokens)
+    {
+        DeclarationValues declaration = new DeclarationValues(Reader(), tokens);
+        declaration.Validate();
+        return new LengthValue2(declaration.FirstValue);
+    }
+
+    protected override CssPropertyValue<LengthValue2> CreateInstance()
     {
         return new WordSpacingProperty();
     }

@@ -349,12 +349,12 @@ internal class GridRowProperty : CssPropertyValue<GridLine>
     {
     }
 
-    internal override GridLine CreateValue(System.Collections.Generic.IList<Token> tokens)
+    internal override GridLine ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         return new GridLine(tokens);
     }
 
-    protected override CssPropertyValue<GridLine> CreateInstance9()
+    protected override CssPropertyValue<GridLine> CreateInstance()
     {
         return new GridRowProperty();
     }
@@ -406,12 +406,12 @@ internal class GridColumnProperty : CssPropertyValue<GridLine>
     {
     }
 
-    internal override GridLine CreateValue(System.Collections.Generic.IList<Token> tokens)
+    internal override GridLine ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         return new GridLine(tokens);
     }
 
-    protected override CssPropertyValue<GridLine> CreateInstance42()
+    protected override CssPropertyValue<GridLine> CreateInstance()
     {
         return new GridColumnProperty();
     }
@@ -437,7 +437,7 @@ internal class GridCellProperty : CssPropertyValue<TextValue>
     {
     }
 
-    internal override TextValue ParseCell(System.Collections.Generic.IList<Token> tokens)
+    internal override TextValue ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
         values.Validate();
@@ -448,7 +448,7 @@ internal class GridCellProperty : CssPropertyValue<TextValue>
         return new TextValue(values.FirstValue());
     }
 
-    protected override CssPropertyValue<TextValue> CreateInstance59()
+    protected override CssPropertyValue<TextValue> CreateInstance()
     {
         return new GridCellProperty();
     }
@@ -474,7 +474,7 @@ internal class FontWeightProperty : CssPropertyValue<FontWeightValue>
     {
     }
 
-    protected override CssPropertyValue<FontWeightValue> CreateInstance40()
+    protected override CssPropertyValue<FontWeightValue> CreateInstance()
     {
         return new FontWeightProperty();
     }
@@ -500,13 +500,13 @@ internal class DropInitialSizeProperty : CssPropertyValue<LengthProperty>
     {
     }
 
-    internal override LengthProperty ParseValue11(System.Collections.Generic.IList<Token> tokens)
+    internal override LengthProperty ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
         return new LengthProperty(values.FirstValue());
     }
 
-    protected override CssPropertyValue<LengthProperty> CreateInstance22()
+    protected override CssPropertyValue<LengthProperty> CreateInstance()
     {
         return new DropInitialSizeProperty();
     }
@@ -537,7 +537,7 @@ internal class BorderRightColorProperty : CssPropertyValue<ColorPropertyValue>
     {
     }
 
-    protected override CssPropertyValue<ColorPropertyValue> CreateInstance55()
+    protected override CssPropertyValue<ColorPropertyValue> CreateInstance()
     {
         return new BorderRightColorProperty();
     }
@@ -563,7 +563,7 @@ internal class BorderImageSourceProperty : CssPropertyValue<UrlValue>
     {
     }
 
-    protected override CssPropertyValue<UrlValue> CreateInstance50()
+    protected override CssPropertyValue<UrlValue> CreateInstance()
     {
         return new BorderImageSourceProperty();
     }
@@ -589,13 +589,13 @@ internal class BaselineShiftProperty : CssPropertyValue<BaselineShiftValue>
     {
     }
 
-    internal override BaselineShiftValue ParseValue13(System.Collections.Generic.IList<Token> tokens)
+    internal override BaselineShiftValue ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
         return new BaselineShiftValue(values.FirstValue());
     }
 
-    protected override CssPropertyValue<BaselineShiftValue> CreateInstance35()
+    protected override CssPropertyValue<BaselineShiftValue> CreateInstance()
     {
         return new BaselineShiftProperty();
     }
@@ -621,7 +621,7 @@ internal class BackgroundColorProperty : CssPropertyValue<ColorPropertyValue>
     {
     }
 
-    protected override CssPropertyValue<ColorPropertyValue> CreateInstance13()
+    protected override CssPropertyValue<ColorPropertyValue> CreateInstance()
     {
         return new BackgroundColorProperty();
     }
@@ -673,12 +673,12 @@ internal class AnimationDelayProperty : CssPropertyValue<AuralTime>
     {
     }
 
-    internal override AuralTime CreateValue(System.Collections.Generic.IList<Token> tokens)
+    internal override AuralTime ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         return new AuralTime(tokens[0]);
     }
 
-    protected override CssPropertyValue<AuralTime> CreateInstance38()
+    protected override CssPropertyValue<AuralTime> CreateInstance()
     {
         return new AnimationDelayProperty();
     }

@@ -1,4 +1,4 @@
-internal class ByteArraySource2 : ContentElement
+internal class ByteArraySource2 : StreamSource
 {
       private readonly byte[] data;
       public ByteArraySource2(byte[] data)
@@ -14,15 +14,15 @@ internal class ByteArraySource2 : ContentElement
       {
             return new System.IO.MemoryStream(this.Data());
       }
-      public override int GetLength()
+      public override long Length()
       {
-            if (!this.HasData())
+            if (!this.IsAvailable())
             {
                   return 0;
             }
             return this.Data().Length;
       }
-      public override bool HasData()
+      public override bool IsAvailable()
       {
             return this.Data() != null;
       }

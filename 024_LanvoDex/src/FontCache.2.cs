@@ -305,7 +305,7 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 
 		ArrayList entries = new ArrayList();
 		TrueTypeFontParser parser = new TrueTypeFontParser();
-		foreach (ContentElement element in elements)
+		foreach (StreamSource element in elements)
 		{
 			entries.AddRange((ICollection)parser.ReadFontEntries(element));
 		}

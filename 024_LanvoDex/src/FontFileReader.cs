@@ -13,7 +13,7 @@ internal class FontFileReader
     }
 
     private readonly BinaryInput reader;
-    private FileHeader header;
+    private SearchHeader header;
     private SortedNameList entries;
 
     public BinaryInput Reader
@@ -26,7 +26,7 @@ internal class FontFileReader
         get { return reader.GetStream(); }
     }
 
-    public FileHeader Directory
+    public SearchHeader Directory
     {
         get { return header; }
     }
@@ -44,11 +44,11 @@ internal class FontFileReader
 
     public bool ReadTables()
     {
-        this.header = FileHeader.Read(reader);
-        if (Directory.IsValid())
+        this.header = SearchHeader.Read(reader);
+        if (Directory.IsValid)
         {
             this.entries = new SortedNameList();
-            for (int i = 0; i < Directory.TableCount; i++)
+            for (int i = 0; i < Directory.Count; i++)
             {
                 TableRecord entry = TableRecord.ReadFrom(reader);
                 Entries.Add(entry.Tag, entry);

@@ -59,7 +59,7 @@ internal partial class FontInfo
 
 	private bool isSubset;
 
-	private ContentElement parent;
+	private StreamSource parent;
 
 	private bool isVertical;
 
@@ -109,7 +109,7 @@ internal partial class FontInfo
 
 			object source = Parent;
 			if (source is StreamSource2)
-				return ((StreamSource2)source).Path;
+				return ((StreamSource2)source).Path();
 			else
 				return BuildUniqueName();
 		}
@@ -274,7 +274,7 @@ internal partial class FontInfo
 		set { isSymbolic = value; }
 	}
 
-	public ContentElement Parent
+	public StreamSource Parent
 	{
 		get { return parent; }
 		set { parent = value; }
@@ -310,7 +310,7 @@ internal partial class FontInfo
 		{
 			if (!GeneralUtils.HasText(uniqueName))
 			{
-				uniqueName = JoinParts(new string[] { FullName, FamilyName, NumberFormatter2.atga((int)Style) });
+				uniqueName = JoinParts(new string[] { FullName, FamilyName, InvariantConvert.FormatIntInvariant((int)Style) });
 			}
 			return uniqueName;
 		}
@@ -319,7 +319,7 @@ internal partial class FontInfo
 	public float MeasureString(string text, float fontsize)
 	{
 		int width = 0;
-		foreach (int code in new CharEnumerable(text))
+		foreach (int code in new CodePointEnumerator(text))
 		{
 			width += GetGlyphWidth(code);
 		}
@@ -374,7 +374,7 @@ internal partial class FontInfo
 
 		builder = new StringBuilder();
 
-		foreach (int character in new CharEnumerable(charString))
+		foreach (int character in new CodePointEnumerator(charString))
 		{
 			glyph = GlyphMap.wvo(character);
 			if (glyph != null)
@@ -390,7 +390,7 @@ internal partial class FontInfo
 	{
 		Margin2 glyph;
 
-		foreach (int unicode in new CharEnumerable(text))
+		foreach (int unicode in new CodePointEnumerator(text))
 		{
 			glyph = GlyphMap.wvo(unicode);
 

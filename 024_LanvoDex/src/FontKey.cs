@@ -2,7 +2,7 @@ using System.Drawing;
 
 internal class FontKey
 {
-    public FontKey(ContentElement source, System.String familyName, System.String alias, SortedNameList primaryMap, SortedNameList secondaryMap, FontStyle style, bool isBold, bool isItalic)
+    public FontKey(StreamSource source, System.String familyName, System.String alias, SortedNameList primaryMap, SortedNameList secondaryMap, FontStyle style, bool isBold, bool isItalic)
     {
         this.source = source;
         this.familyName = familyName;
@@ -14,7 +14,7 @@ internal class FontKey
         this.isItalic = isItalic;
     }
 
-    private readonly ContentElement source;
+    private readonly StreamSource source;
     private readonly System.String alias;
     private readonly SortedNameList secondaryMap;
     private readonly SortedNameList primaryMap;
@@ -23,7 +23,7 @@ internal class FontKey
     private readonly bool isBold;
     private readonly FontStyle style;
 
-    public ContentElement Source
+    public StreamSource Source
     {
         get { return source; }
     }

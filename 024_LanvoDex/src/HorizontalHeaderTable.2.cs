@@ -61,7 +61,7 @@ internal class HorizontalHeaderTable : ContentSerializer
         NumberOfHMetrics = reader.abrr();
     }
 
-    internal override void __nef2d127de37b942baad06145(ByteWriter writer)
+    internal override void WriteContent(BigEndianWriter2 writer)
     {
         writer.abrh(Version);
         writer.abrj((int)Ascender);

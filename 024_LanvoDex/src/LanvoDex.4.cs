@@ -305,7 +305,7 @@ internal sealed class DocumentWriter : FontWriter
     }
 }
 
-internal class StreamSource2 : ContentElement
+internal class StreamSource2 : StreamSource
 {
     private readonly string path;
     private readonly byte[] data;
@@ -334,9 +334,9 @@ internal class StreamSource2 : ContentElement
         return new MemoryStream(data);
     }
 
-    public override int GetLength()
+    public override long Length()
     {
-        if (!HasContent())
+        if (!IsAvailable())
         {
             return 0;
         }
@@ -348,7 +348,7 @@ internal class StreamSource2 : ContentElement
         return (int)fileInfo.Length;
     }
 
-    public override bool HasContent()
+    public override bool IsAvailable()
     {
         if (Path() == null && data == null)
         {

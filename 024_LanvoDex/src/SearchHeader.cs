@@ -13,7 +13,7 @@ internal class SearchHeader {
         }
     }
 
-    public static SearchHeader Read(BigEndianReader reader) {
+    public static SearchHeader Read(BinaryInput reader) {
         SearchHeader header = new SearchHeader();
         header.Magic = reader.ReadInt32();
         header.Count = reader.ReadUInt16();
@@ -23,7 +23,7 @@ internal class SearchHeader {
         return header;
     }
 
-    public void Write(BigEndianWriter writer) {
+    public void Write(BigEndianWriter2 writer) {
         writer.WriteInt32(Magic);
         writer.WriteUInt16(Count);
         ushort entrySelector = 0;

@@ -4,6 +4,9 @@ using LanvoDex.General.Paper.Css.Parser;
 #region CssParser
 #region Classes
 
+// 024's copy of UrlValueParser on its own reader names (ReadTokenString/PeekTokenType); the 015 copy (_par.cs) on the
+// compiled CSS token model is the one built, so this copy stays out (CS0101). UrlParseException below is built.
+#if LANVODEX_024_URLPARSER_COPY
 internal class UrlValueParser : ValueParser<string>
 {
     public override bool TryTake(CssTokenReader reader, out string value)
@@ -39,11 +42,18 @@ internal class UrlValueParser : ValueParser<string>
         throw new UrlParseException(reader);
     }
 }
+#endif
 #endregion
 #region Costom Exception
 internal class UrlParseException : Exception
 {
     private readonly CssTokenReader reader;
+
+    public UrlParseException(CssTokenReader reader)
+    {
+        this.reader = reader;
+    }
+
     public CssTokenReader GetToken()
     {
         return reader;

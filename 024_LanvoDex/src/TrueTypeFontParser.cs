@@ -51,7 +51,7 @@ internal partial class TrueTypeFontParser
     /// <summary>
     /// Stores Maxp.
     /// </summary>
-    private MaxProfileTable maxProfile;
+    private MaxpTable maxProfile;
 
     /// <summary>
     /// Stores the font header table (read by ReadHeader).
@@ -151,9 +151,9 @@ internal partial class TrueTypeFontParser
     /// <returns>
     /// True Type font definition
     /// </returns>
-    public FontInfo Load(ContentElement font, string fontName)
+    public FontInfo Load(StreamSource font, string fontName)
     {
-        using (Stream s = font.__n4e07408562bedb8b60ce05c1())
+        using (Stream s = font.OpenStream())
         {
             FontInfo result = this.Parse(s, fontName);
             result.Parent = font;
@@ -232,14 +232,14 @@ internal partial class TrueTypeFontParser
     /// <returns>
     /// Array of font keys.
     /// </returns>
-    internal FontKey[] ReadFontEntries(ContentElement ttcFile)
+    internal FontKey[] ReadFontEntries(StreamSource ttcFile)
     {
         try
         {
-            if (!ttcFile.__n4b227777d4dd1fc61c6f884f())
+            if (!ttcFile.IsAvailable())
                 return new FontKey[0];
 
-            using (Stream stream = ttcFile.__n4e07408562bedb8b60ce05c1())
+            using (Stream stream = ttcFile.OpenStream())
             {
                 this.reader = new FontFileReader(stream);
 
@@ -269,7 +269,7 @@ internal partial class TrueTypeFontParser
     /// <returns>
     /// The font key.
     /// </returns>
-    private FontKey ReadFontKey(ContentElement ttcFile, bool inCollection)
+    private FontKey ReadFontKey(StreamSource ttcFile, bool inCollection)
     {
         this.ReadHeader();
         this.ReadNameTable();
@@ -301,7 +301,7 @@ internal partial class TrueTypeFontParser
     /// <returns>
     /// Array of font keys.
     /// </returns>
-    private FontKey[] ReadCollectionFontKeys(ContentElement ttcFile)
+    private FontKey[] ReadCollectionFontKeys(StreamSource ttcFile)
     {
         if (this.fontCount <= 0)
             return new FontKey[0];
@@ -350,11 +350,11 @@ internal partial class TrueTypeFontParser
         if (font == null)
             throw new ArgumentNullException(spr3288.f("m"));
 
-        using (Stream stream = font.Parent.__n4e07408562bedb8b60ce05c1())
+        using (Stream stream = font.Parent.OpenStream())
         {
             this.reader = new FontFileReader(stream);
             this.SelectFont(font.FullName);
-            PackageWriter create = new PackageWriter(this.reader.Directory.vco);
+            PackageWriter create = new PackageWriter(this.reader.Directory.Magic);
             foreach (string key in this.reader.Entries.Keys)
             {
                 create.AddEntry(key, this.reader.GetTableBytes(key));
@@ -379,7 +379,7 @@ internal partial class TrueTypeFontParser
         if (output == null)
             throw new ArgumentNullException(spr3288.f("bh"));
 
-        using (Stream s = font.Parent.__n4e07408562bedb8b60ce05c1())
+        using (Stream s = font.Parent.OpenStream())
         {
             this.reader = new FontFileReader(s);
             this.SelectFont(font.FullName);
@@ -397,7 +397,7 @@ internal partial class TrueTypeFontParser
             this.outputStream = subset.OutputStream();
             this.glyphStream = subset.GlyphStream();
             this.componentStream = subset.ComponentStream();
-            this.maxProfile.athm = numOfGlyphs;
+            this.maxProfile.NumGlyphs = numOfGlyphs;
             this.horizontalHeader.NumberOfHMetrics = numOfGlyphs;
             this.cmapTable.__nef2d127de37b942baad06145(characters);
             this.stringTable.Read(glyphSet);
@@ -418,7 +418,7 @@ internal partial class TrueTypeFontParser
         if (output == null)
             throw new ArgumentNullException(spr3288.f("bi"));
 
-        using (Stream s = font.Parent.__n4e07408562bedb8b60ce05c1())
+        using (Stream s = font.Parent.OpenStream())
         {
             this.reader = new FontFileReader(s);
             this.SelectFont(font.FullName);
@@ -433,7 +433,7 @@ internal partial class TrueTypeFontParser
             this.outputStream = subset.OutputStream();
             this.glyphStream = subset.GlyphStream();
             this.componentStream = subset.ComponentStream();
-            this.maxProfile.athm = glyphNum;
+            this.maxProfile.NumGlyphs = glyphNum;
             this.horizontalHeader.NumberOfHMetrics = glyphNum;
             this.WriteSubset(output);
         }
@@ -455,7 +455,7 @@ internal partial class TrueTypeFontParser
         if (output == null)
             throw new ArgumentNullException(spr3288.f("v"));
 
-        using (Stream s = font.Parent.__n4e07408562bedb8b60ce05c1())
+        using (Stream s = font.Parent.OpenStream())
         {
             this.reader = new FontFileReader(s);
             this.SelectFont(font.FullName);
@@ -468,7 +468,7 @@ internal partial class TrueTypeFontParser
             }
             else
             {
-                PackageWriter create = new PackageWriter(this.reader.Directory.vco);
+                PackageWriter create = new PackageWriter(this.reader.Directory.Magic);
                 string tableName = spr3288.f("x");
                 create.AddEntry(tableName, cmap4Table.ToBytes());
 
@@ -498,7 +498,7 @@ internal partial class TrueTypeFontParser
         if (glyphSet == null)
             throw new ArgumentNullException(spr3288.f("bj"));
 
-        using (Stream s = font.Parent.__n4e07408562bedb8b60ce05c1())
+        using (Stream s = font.Parent.OpenStream())
         {
             this.reader = new FontFileReader(s);
             this.SelectFont(font.FullName);
@@ -587,7 +587,7 @@ internal partial class TrueTypeFontParser
         this.reader.SeekTable(spr3288.f("ag"));
 
         // Parses Maxp.
-        this.maxProfile = new MaxProfileTable(this.reader.Reader);
+        this.maxProfile = new MaxpTable(this.reader.Reader);
     }
 
     /// <summary>
@@ -623,7 +623,7 @@ internal partial class TrueTypeFontParser
         if (this.maxProfile == null)
             throw new InvalidOperationException(spr3288.f("ak"));
         this.reader.SeekTable(spr3288.f("al"));
-        this.glyphTable = new GlyphTable(this.reader.Reader, this.horizontalHeader.NumberOfHMetrics, this.maxProfile.athm);
+        this.glyphTable = new GlyphTable(this.reader.Reader, this.horizontalHeader.NumberOfHMetrics, this.maxProfile.NumGlyphs);
     }
 
     /// <summary>
@@ -695,7 +695,7 @@ internal partial class TrueTypeFontParser
         {
             fontDef.Ascender = (int)this.os2Table.WinAscent;
             fontDef.Descender = (int)this.os2Table.WinDescent;
-            int lineGap = System.Math.Max(0, this.horizontalHeader.aljx - (this.os2Table.WinAscent + this.os2Table.WinDescent - (this.horizontalHeader.aljs - this.horizontalHeader.Descender)));
+            int lineGap = System.Math.Max(0, this.horizontalHeader.LineGap - (this.os2Table.WinAscent + this.os2Table.WinDescent - (this.horizontalHeader.Ascender - this.horizontalHeader.Descender)));
             fontDef.MinX = this.os2Table.WinAscent + this.os2Table.WinDescent + lineGap;
         }
 
@@ -715,7 +715,7 @@ internal partial class TrueTypeFontParser
             fontDef.MinX = fontDef.Ascender + fontDef.Descender + excess;
         }
 
-        fontDef.Scale = (float)(-Math.Atan2(this.horizontalHeader.CaretSlopeRun, this.horizontalHeader.alju) * (180 / Math.PI));
+        fontDef.Scale = (float)(-Math.Atan2(this.horizontalHeader.CaretSlopeRun, this.horizontalHeader.CaretSlopeRise) * (180 / Math.PI));
         fontDef.MinY = (int)this.os2Table.StrikeoutSize;
         fontDef.StemV = (int)this.os2Table.StrikeoutPosition;
         fontDef.CapHeight = (int)this.os2Table.SubscriptYSize;
@@ -901,7 +901,7 @@ internal partial class TrueTypeFontParser
     /// <param name="output">The output.</param>
     private void WriteSubset(Stream output)
     {
-        PackageWriter subsetTableWriter = new PackageWriter(this.reader.Directory.vco);
+        PackageWriter subsetTableWriter = new PackageWriter(this.reader.Directory.Magic);
 
         var tableName = spr3288.f("ay");
         this.CopyTable(subsetTableWriter, tableName);

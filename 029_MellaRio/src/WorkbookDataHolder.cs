@@ -23,6 +23,8 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	private const string SharedStringsPath = "xl/sharedStrings.xml";
 	private const string WorksheetPath = "xl/worksheets/sheet{0}.xml";
 	private const string AppPropertiesPath = "docProps/app.xml";
+	private const string CorePropertiesPath = "docProps/core.xml";
+	private const string CorePropertiesRelation = "http://schemas.openxmlformats.org/package/2006/relationships/metadata/core-properties";
 
 	private XlsWorkbook m_book;
 	private ExcelVersion m_version;
@@ -37,6 +39,7 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	// Number of differential formats read with the file; int.MinValue while none were read.
 	private int m_dxfCount = int.MinValue;
 	private Stream m_extensionListStream;
+	private FileVersion m_fileVersion = new FileVersion();
 	private int m_drawingCount;
 	private int m_vmlDrawingCount;
 	private int m_commentCount;
@@ -123,6 +126,15 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	{
 		return m_dxfCount;
 	}
+
+	// The fileVersion element read from the workbook part (written back as read; empty for a new workbook).
+	public FileVersion GetExcelProperties()
+	{
+		return m_fileVersion;
+	}
+
+	// calcPr calcId: the calculation engine id read from the file (none for a new workbook).
+	public string WorkbookExtId { get; set; }
 
 	public Stream GetExtensionListStream()
 	{
@@ -227,12 +239,12 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 		AddPartRelation(SharedStringsPath, CellTokenMapper.SharedStringsRelationship, CellTokenMapper.SharedStringsContentType);
 
 		WritePart(WorkbookPath, writer => serializator.Serialize(writer, null, workbookStream,
-			new List<Dictionary<string, string>>(), m_relations, null, null));
+			null, m_relations, new Dictionary<XlsPivotCache, string>(), null));
 		m_contentTypeOverrides["/" + WorkbookPath] = CellTokenMapper.WorkbookContentType;
 		WritePart(WorkbookRelationsPath, writer => serializator.WriteRelations(writer, m_relations));
 
-		// docProps/core.xml is not written: its writer (WorksheetXmlWriter5.24.cs) is left out of the build
-		// beside a second WriteCustomProperties.
+		WritePart(CorePropertiesPath, writer => serializator.WriteCoreProperties(writer));
+		m_contentTypeOverrides["/" + CorePropertiesPath] = CellTokenMapper.CorePropertiesContentType;
 		WritePart(AppPropertiesPath, writer => serializator.WriteDocumentProperties(writer));
 		m_contentTypeOverrides["/" + AppPropertiesPath] = CellTokenMapper.ExtendedPropertiesContentType;
 
@@ -241,6 +253,8 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 			new NamedFlag(WorkbookPath, WorksheetXmlWriter5.OfficeDocumentRelation + "/officeDocument");
 		packageRelations[packageRelations.GenerateRelationId()] =
 			new NamedFlag(AppPropertiesPath, WorksheetXmlWriter5.OfficeDocumentRelation + "/extended-properties");
+		packageRelations[packageRelations.GenerateRelationId()] =
+			new NamedFlag(CorePropertiesPath, CorePropertiesRelation);
 		WritePart(PackageRelationsPath, writer => serializator.WriteRelations(writer, packageRelations));
 
 		WritePart(ContentTypesPath, writer => serializator.Serialize(writer, m_contentTypeDefaults, m_contentTypeOverrides));

@@ -300,11 +300,11 @@ internal partial class WorksheetXmlReader
 		if (reader == null)
 			throw new ArgumentNullException("xmlReader");
 
-		if (reader.LocalName != XmlConst.DXFID)
-			throw new XmlException(XmlConst.DXFID);
+		if (reader.LocalName != WorksheetXmlWriter5.SharedStringItemElement)
+			throw new XmlException(WorksheetXmlWriter5.SharedStringItemElement);
 
 		SSTDictionary innerShareStringTable = aprt.InnerSST;
-		RichTextString2 text = ReadNamedElement(reader, XmlConst.DXFID);
+		RichTextString2 text = ReadNamedElement(reader, WorksheetXmlWriter5.SharedStringItemElement);
 
 		return innerShareStringTable.AddIncrease(text, true);
 	}

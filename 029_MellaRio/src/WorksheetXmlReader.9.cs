@@ -161,16 +161,16 @@ internal partial class WorksheetXmlReader
     bool isProtected = false;
     if (reader.MoveToAttribute(contentsAttribute))
       isProtected = XmlConvert.ToBoolean(reader.Value);
-    string[] protectionValues = ProtectionConstants.jjc;
+    string[] protectionValues = ProtectionConstants.SheetAttributeNames;
     FlagReader flagReader = new FlagReader(this.ApplyProtectionFlag);
     if (sheet is XlsChart)
     {
-      protectionValues = ProtectionConstants.jja;
+      protectionValues = ProtectionConstants.ChartAttributeNames;
       flagReader = new FlagReader(this.ApplyInvertedProtectionFlag);
     }
     int count = protectionValues.Length;
     for (int index = 0; index < count; index++)
-      sheetProtectionType = flagReader(reader, protectionValues[index], ProtectionConstants.jjd[index], ProtectionConstants.jje[index], sheetProtectionType);
+      sheetProtectionType = flagReader(reader, protectionValues[index], ProtectionConstants.ProtectionFlags[index], ProtectionConstants.SheetDefaultValues[index], sheetProtectionType);
     sheet.cgq(passwordHash, sheetProtectionType);
     sheet.ProtectContents = isProtected;
     reader.Read();

@@ -209,7 +209,7 @@ internal partial class WorksheetXmlReader
 				ReadWorkbookProtection(reader);
 				break;
 			case "cellStyleXfs":
-				ReadFileVersion(reader, workbook.DataHolder.aixo());
+				ReadFileVersion(reader, workbook.DataHolder.GetExcelProperties());
 				break;
 			case "dxfs":
 			{

@@ -238,7 +238,7 @@ internal partial class WorksheetXmlWriter5
         WriteStringAttribute(writer, cIndexAttributeName, (rowIndex + 1).ToString(), string.Empty);
         if (saveValues && rowStorage.FirstIndex >= 0)
         {
-            Index = (rowStorage.FirstIndex + 1).ToString() + GenericAttributeNames.Index + (rowStorage.LastIndex + 1).ToString();
+            Index = (rowStorage.FirstIndex + 1).ToString() + DefinedNameCollection.ColonSymbol + (rowStorage.LastIndex + 1).ToString();
             WriteStringAttribute(writer, cFormatAttributeName, Index, string.Empty);
         }
 

@@ -63,7 +63,7 @@ internal partial class WorksheetXmlWriter5
                 value.EndsWith(Constants.tag_XmlSpace) || 
                 value.EndsWith(Constants.tag_XmlMetadata) || 
                 value.StartsWith(Constants.tag_XmlMetadata)) 
-                writer.WriteAttributeString(Constants.tag_XmlSpace, Constants.tag_XmlSpaceProperty, null, Constants.tag_XmlSpace); 
+                writer.WriteAttributeString(Constants.tag_XmlSpace, Constants.tag_XmlSpaceProperty, null, PreserveValue); 
         } 
         writer.WriteValue(value); 
         writer.WriteEndElement(); 

@@ -66,7 +66,7 @@ internal partial class WorksheetXmlWriter5
     {
         writer.WriteStartElement(Tags.pivotCache);
         writer.WriteAttributeString(Attributes.cacheId, xID);
-        writer.WriteAttributeString(Tags.pivotCache, Tags.id, xRelationId);
+        writer.WriteAttributeString(Tags.id, OfficeDocumentRelation, xRelationId);
         writer.WriteEndElement();
     }
 
@@ -129,8 +129,8 @@ internal partial class WorksheetXmlWriter5
 
         /// Serialize array level
         int count = rectangles.Count;
-        writer.WriteStartElement(Tags.calcArray);
-        writer.WriteAttributeString(Attributes.calcCount, count.ToString());
+        writer.WriteStartElement(MergeCells);
+        writer.WriteAttributeString(MergeCellsCount, count.ToString());
 
         for (int i = 0; i < count; i++)
         {
@@ -138,8 +138,8 @@ internal partial class WorksheetXmlWriter5
 
             MergeCellsRecord.CellRange2 rectSRV = mergedCells.ToCellRange(rect);
 
-            writer.WriteStartElement(Tags.cellRange);
-            writer.WriteAttributeString(Attributes.calcTopLeft, SerializeRectangle(rectSRV));
+            writer.WriteStartElement(MergeCell);
+            writer.WriteAttributeString(RefAttribute, SerializeRectangle(rectSRV));
             writer.WriteEndElement();
         }
         writer.WriteEndElement();
@@ -176,9 +176,9 @@ internal partial class WorksheetXmlWriter5
         if (writer == null)
             throw new ArgumentNullException("writer");
         writer.WriteStartDocument(true);
-        writer.WriteStartElement(Tags.workbook, Tags.workbook);
-        writer.WriteAttributeString(Tags.workbook, Tags.xmlns, null, Tags.xmlNsSpreadsheetMLMain);
-        writer.WriteAttributeString(Tags.xmlns, Tags.r, Tags.xmlNsExcelMLMain);
+        writer.WriteStartElement(StyleSheetElement, Tags.xmlNsSpreadsheetMLMain);
+        writer.WriteAttributeString(Tags.xmlns, null, Tags.xmlNsSpreadsheetMLMain);
+        writer.WriteAttributeString(Tags.xmlns, Tags.r, null, OfficeDocumentRelation);
         writer.WriteAttributeString(Tags.xmlns, Tags.mc, null, Tags.xmlNsMarkup);
 
         WriteNumberFormats(writer);
@@ -210,7 +210,7 @@ internal partial class WorksheetXmlWriter5
         if (workbookStream != null && workbook.DataHolder.GetDxfCount() < xfsCount && xfsCount > 0)
             this.SerializeDxfsFromStream(writer, workbookStream);
         else if (workbook.DxfCollection != null)
-            SerializeDxfCollection(writer, workbook.DxfCollection);
+            SerializeConditionalFormatings(writer, workbook.DxfCollection);
 
         this.WriteTableStyles(writer);
 

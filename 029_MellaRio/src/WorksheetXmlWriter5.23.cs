@@ -120,7 +120,7 @@ internal partial class WorksheetXmlWriter5
         string str = sheet.CodeName;
 
         writer.WriteStartElement("sheetPr");
-        WriteWithoutDefault(writer, "sheetPr", sheet.IsTransitionEvaluation, false);
+        WriteAttribute(writer, TransitionEvaluationAttr, sheet.IsTransitionEvaluation, false);
         if (workbook.HasMacros)
         {
             if (str != null && str.Length > 0)
@@ -151,8 +151,8 @@ internal partial class WorksheetXmlWriter5
         if (!setup.IsSummaryColumnRight || !setup.IsSummaryRowBelow)
         {
             writer.WriteStartElement("outlinePr");
-            WriteWithoutDefault(writer, "outlinePr", setup.IsSummaryColumnRight, true);
-            WriteWithoutDefault(writer, "outlinePr", setup.IsSummaryRowBelow, true);
+            WriteAttribute(writer, SummaryRight, setup.IsSummaryColumnRight, true);
+            WriteAttribute(writer, SummaryBelow, setup.IsSummaryRowBelow, true);
             writer.WriteEndElement();
         }
         // outlinePr
@@ -161,7 +161,7 @@ internal partial class WorksheetXmlWriter5
         if (setup.IsFitToPage)
         {
             writer.WriteStartElement("pageSetUpPr");
-            WriteWithoutDefault(writer, "pageSetUpPr", setup.IsFitToPage, false);
+            WriteAttribute(writer, FitToPage, setup.IsFitToPage, false);
             writer.WriteEndElement();
         }
         // pageSetUpPr
@@ -209,20 +209,20 @@ internal partial class WorksheetXmlWriter5
             throw new ArgumentNullException("writer");
 
         writer.WriteStartDocument(true);
-        writer.WriteStartElement("Properties", "Properties");
+        writer.WriteStartElement("Properties", ExtendedPropertiesNamespace);
 
         XlsBuiltInDocumentProperties bp = workbook.BuiltInDocumentProperties as XlsBuiltInDocumentProperties;
-        WriteWithoutDefault(writer, "Properties", bp.ApplicationName, null);
-        WriteWithoutDefault(writer, "Properties", bp.Characters, int.MinValue);
-        WriteWithoutDefault(writer, "Properties", bp.Company, null);            
-        WriteWithoutDefault(writer, "Properties", bp.LineCount, int.MinValue);
-        WriteWithoutDefault(writer, "Properties", bp.Manager, null);
-        WriteWithoutDefault(writer, "Properties", bp.MultimediaClipCount, int.MinValue);
-        WriteWithoutDefault(writer, "Properties", bp.SlideCount, int.MinValue);
-        WriteWithoutDefault(writer, "Properties", bp.PageCount, int.MinValue);
-        WriteWithoutDefault(writer, "Properties", bp.ParagraphCount, int.MinValue);
-        WriteWithoutDefault(writer, "Properties", bp.PresentationTarget, null);
-        WriteWithoutDefault(writer, "Properties", bp.Template, null);
+        WriteStringElementIfNeeded(writer, "Properties", bp.ApplicationName, null);
+        WriteStringElementIfNeeded(writer, "Properties", bp.Characters, int.MinValue);
+        WriteStringElementIfNeeded(writer, "Properties", bp.Company, null);            
+        WriteStringElementIfNeeded(writer, "Properties", bp.LineCount, int.MinValue);
+        WriteStringElementIfNeeded(writer, "Properties", bp.Manager, null);
+        WriteStringElementIfNeeded(writer, "Properties", bp.MultimediaClipCount, int.MinValue);
+        WriteStringElementIfNeeded(writer, "Properties", bp.SlideCount, int.MinValue);
+        WriteStringElementIfNeeded(writer, "Properties", bp.PageCount, int.MinValue);
+        WriteStringElementIfNeeded(writer, "Properties", bp.ParagraphCount, int.MinValue);
+        WriteStringElementIfNeeded(writer, "Properties", bp.PresentationTarget, null);
+        WriteStringElementIfNeeded(writer, "Properties", bp.Template, null);
 
         TimeSpan editTime = bp.EditTime;
         if (editTime != TimeSpan.MinValue)
@@ -231,7 +231,7 @@ internal partial class WorksheetXmlWriter5
             writer.WriteElementString("TotalTime", minutes.ToString());
         }
 
-        WriteWithoutDefault(writer, "Properties", bp.WordCount, int.MinValue);
+        WriteStringElementIfNeeded(writer, "Properties", bp.WordCount, int.MinValue);
 
         CustomDocumentProperties customProperties = (CustomDocumentProperties)workbook.CustomDocumentProperties;
         DocumentProperty prop = customProperties.FindProperty("_MarkAsFinal") as DocumentProperty;
@@ -243,13 +243,8 @@ internal partial class WorksheetXmlWriter5
             writer.WriteElementString("MarkAsFinal", final);
         }
 
-        WriteCustomProperties(writer);
         writer.WriteEndElement();
     }
 
-    protected virtual void WriteCustomProperties(XmlWriter writer)
-    {
-        WriteWithoutDefault(writer, "Properties", "Properties", null); 
-    }
     #endregion
 }

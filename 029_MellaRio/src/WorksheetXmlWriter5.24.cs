@@ -27,14 +27,14 @@ internal partial class WorksheetXmlWriter5
 		writer.WriteAttributeString(RecordTableEnumerator.b("鉰꜠⹆瑌", key), RecordTableEnumerator.b("鉮Ꜭ⹈琂⚌⪓≮╽♫◠ⅽ", key), null, RecordTableEnumerator.b("鉮Ꜭ⹈琂⚌⪓≮╽♫◠ⅼ⋺", key));
 		writer.WriteAttributeString(RecordTableEnumerator.b("鉼ꝙ⹊琌⚠", key), RecordTableEnumerator.b("鉸ꜜ⹌琂study", key), null, RecordTableEnumerator.b("鉸ꜜ⹌琂study┗▜◡⅒⋻", key));
 		writer.WriteAttributeString(RecordTableEnumerator.b("鉲ꜜ⹌琂", key), RecordTableEnumerator.b("鉴ꜝ⹎琂⚜⩞→", key), null, RecordTableEnumerator.b("鉴ꜝ⹎琂⚜⩞→┡◄◾⅀", key));
-		__n5feceb66ffc86f38d952786c(writer, RecordTableEnumerator.b("鉸ꜜ⹌琂⚍⩄┆, ⊹⯽≆▇⇶⋴Ⅽ➁≴╵", key), properties.Category, null, RecordTableEnumerator.b("", key));
-		__n5feceb66ffc86f38d952786c(writer, RecordTableEnumerator.b("鉲ꜜ⹌琂⚀", key), properties.Author, null, RecordTableEnumerator.b("", key));
-		__n5feceb66ffc86f38d952786c(writer, RecordTableEnumerator.b("鉴ꜝ⹎琂⚗⩛⋪", key), properties.Comments, null, RecordTableEnumerator.b("", key));
-		__n5feceb66ffc86f38d952786c(writer, RecordTableEnumerator.b("鉴ꜝ⹎琂⚛⩟→⺞≹≿╝", key), properties.Keywords, null, RecordTableEnumerator.b("", key));
-		__n5feceb66ffc86f38d952786c(writer, RecordTableEnumerator.b("鉴ꜝ⹎琂⚗⩖↹≢│⚐", key), properties.LastAuthor, null, RecordTableEnumerator.b("", key));
+		WriteStringElementIfNeeded(writer, RecordTableEnumerator.b("鉸ꜜ⹌琂⚍⩄┆, ⊹⯽≆▇⇶⋴Ⅽ➁≴╵", key), properties.Category, null, RecordTableEnumerator.b("", key));
+		WriteStringElementIfNeeded(writer, RecordTableEnumerator.b("鉲ꜜ⹌琂⚀", key), properties.Author, null, RecordTableEnumerator.b("", key));
+		WriteStringElementIfNeeded(writer, RecordTableEnumerator.b("鉴ꜝ⹎琂⚗⩛⋪", key), properties.Comments, null, RecordTableEnumerator.b("", key));
+		WriteStringElementIfNeeded(writer, RecordTableEnumerator.b("鉴ꜝ⹎琂⚛⩟→⺞≹≿╝", key), properties.Keywords, null, RecordTableEnumerator.b("", key));
+		WriteStringElementIfNeeded(writer, RecordTableEnumerator.b("鉴ꜝ⹎琂⚗⩖↹≢│⚐", key), properties.LastAuthor, null, RecordTableEnumerator.b("", key));
 		WriteDateElement(writer, RecordTableEnumerator.b("鉱ꜙ⹎琎⚑⩓→≲", key), (properties as XlsBuiltInDocumentProperties).CreatedTime);
 		WriteDateElement(writer, RecordTableEnumerator.b("鉴ꜝ⹎琂⚗⩛⋸は⋷⚈⩑→∿┡≤╘", key), (properties as XlsBuiltInDocumentProperties).LastSaveTime);
-		__n5feceb66ffc86f38d952786c(writer, RecordTableEnumerator.b("鉸ꜜ⹌琂⚕⩁↸", key), properties.Subject, null, RecordTableEnumerator.b("", key));
+		WriteStringElementIfNeeded(writer, RecordTableEnumerator.b("鉸ꜜ⹌琂⚕⩁↸", key), properties.Subject, null, RecordTableEnumerator.b("", key));
 		lastPrinted = properties.LastPrinted;
 		if (lastPrinted != DateTime.MinValue)
 		{
@@ -42,7 +42,7 @@ internal partial class WorksheetXmlWriter5
 			text = utcPrinted.ToString(RecordTableEnumerator.b("鉷Ꜯ⹋琑⚝⩛⋪⇥", key));
 			writer.WriteElementString(RecordTableEnumerator.b("鉸ꜜ⹌琂⚜⩞→", key), RecordTableEnumerator.b("鉸ꜜ⹌琂⚕⩜≽⇠╿⟾", key), null, text);
 		}
-		__n5feceb66ffc86f38d952786c(writer, RecordTableEnumerator.b("鉔ꜫ⹈琂⚙⩕↴∤≾▇◰", key), properties.Title, null, RecordTableEnumerator.b("", key));
+		WriteStringElementIfNeeded(writer, RecordTableEnumerator.b("鉔ꜫ⹈琂⚙⩕↴∤≾▇◰", key), properties.Title, null, RecordTableEnumerator.b("", key));
 		writer.WriteEndElement();
 	}
 

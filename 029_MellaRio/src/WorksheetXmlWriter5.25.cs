@@ -80,7 +80,7 @@ internal partial class WorksheetXmlWriter5
         width = (int)UnitConverter.ConvertLength((double)width, MeasureUnits.EMU);
         height = (int)UnitConverter.ConvertLength((double)height, MeasureUnits.EMU);
 
-        writer.WriteStartElement(XmlConst.SheetSize, XmlConst.SheetSize);
+        writer.WriteStartElement(XmlConst.SheetSize, SpreadsheetDrawingNamespace);
 
         if (width <= 0)
             width = 8666049;
@@ -287,7 +287,7 @@ internal partial class WorksheetXmlWriter5
         externId = relations.GenerateRelationId();
         relations[externId] = new NamedFlag('/' + externPath, XmlConst.LinkUrl);
 
-        writer.WriteAttributeString(XmlConst.RelNsId, XmlConst.Id, externId);
+        writer.WriteAttributeString(XmlConst.Id, XmlConst.RelNsId, externId);
         writer.WriteEndElement();
     }
     #endregion

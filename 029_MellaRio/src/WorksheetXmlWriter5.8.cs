@@ -46,7 +46,7 @@ internal partial class WorksheetXmlWriter5
 
         if (shape.xmlStreams != null || shape.blobStreams != null || shape.ChildShapes.Count > 0)
         {
-            writer.WriteStartElement(Names.AlternateContent, Namespaces.Sheet);
+            writer.WriteStartElement(Names.AlternateContent, MarkupCompatibilityNamespace);
             netAnchor *= 2;
 
             if (this.GetCurrentWorksheet().AlternateContents != null
@@ -202,7 +202,7 @@ internal partial class WorksheetXmlWriter5
 
         relations[strWorkBookId] = new NamedFlag(strPath, strLocationType, true);
 
-        writer.WriteStartElement(Names.ExternBook, Namespaces.Sheet);
+        writer.WriteStartElement(Names.ExternBook, Namespaces.Main);
         writer.WriteStartElement(Names.Relation);
         writer.WriteAttributeString(Names.Id, Namespaces.R, strWorkBookId);
 

@@ -1146,7 +1146,7 @@ internal partial class WorksheetXmlWriter5
 
     #endregion
 
-    private const string SpansTag = "spans";
+    internal const string SpansTag = "spans";
 
     public const string ExtLstTag = "extLst";
 
@@ -1303,25 +1303,25 @@ internal partial class WorksheetXmlWriter5
         writer.WriteStartElement(WorkbookElement, Worksheet);
         writer.WriteAttributeString("xmlns", RelationshipPrefix, null, OfficeDocumentRelation);
 
-        SerializeExcelProperties(writer, workbook.DataHolder.GetExcelProperties());
+        SerializeFileVersion(writer, workbook.DataHolder.GetExcelProperties());
 
         WriteWorkbookPr(writer);
 
-        SerializeBookViews(writer);
+        WriteBookViews(writer, sheetXmlStreams);
 
-        SerializeNames(writer, sheetXmlStreams);
+        SerializeInnerNames(writer);
 
         WriteTabSheets(writer);
 
         SerializeStream(writer, sharedStringsStream);
 
-        SerializeRelations(writer, wsRelations);
+        SerializeHorzLinks(writer, wsRelations);
 
         SerializeFunctionGroups(writer);
 
         WriteCalcPr(writer);
 
-        SerializeCustomPivotCaches(writer, pivotCacheXmlStreams, wsRelations);
+        SerializeQueryTablesNames(writer, pivotCacheXmlStreams, wsRelations);
 
         SerializeStream(writer, wbStream);
 
@@ -1334,13 +1334,13 @@ internal partial class WorksheetXmlWriter5
 
         bool display = !workbook.IsDisplayPrecision;
 
-        Serialize(writer, FullPrecisionAttr, display, !display);
+        WriteAttribute(writer, FullPrecisionAttr, display, !display);
 
         ExcelCalculationMode calculationMode = workbook.CalculationOptions.CalculationMode;
 
-        Serialize(writer, eCalcMode, calculationMode, ExcelCalculationMode.Auto);
+        WriteAttribute(writer, eCalcMode, calculationMode, ExcelCalculationMode.Auto);
 
-        writer.WriteAttributeString(eCalcId, workbook.DataHolder.WorkbookExtId);
+        WriteStringAttribute(writer, eCalcId, workbook.DataHolder.WorkbookExtId, null);
 
         writer.WriteEndElement();
     }
@@ -1348,7 +1348,7 @@ internal partial class WorksheetXmlWriter5
     private void WriteWorkbookPr(XmlWriter writer)
     {
         writer.WriteStartElement(WorkbookPr);
-        Serialize(writer, Date1904, workbook.Date1904, false);
+        WriteAttribute(writer, Date1904, workbook.Date1904, false);
 
         if (workbook.CodeName != null)
             writer.WriteAttributeString(CodeName, workbook.CodeName);

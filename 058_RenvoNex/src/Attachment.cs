@@ -142,7 +142,7 @@ internal class AttachmentPart : MimeEntity2, IMailMessage
         else
             if (attachment is ItemAttachmentType)
             {
-                ItemBase item = ((ItemAttachmentType)attachment).Item;
+                MessageItem item = ((ItemAttachmentType)attachment).Item;
                 if (item.MimeContent != null)
                 {
                     // Item MIME content is held as base64 text and is decoded into raw bytes

@@ -138,13 +138,13 @@ internal sealed class AttachmentInfo
         }
 
         attachment = new AttachmentInfo();
-        attachment.m_Id = fileAttachment.GetAttachmentId().Id;
-        attachment.m_FileName = fileAttachment.GetName();
+        attachment.m_Id = fileAttachment.AttachmentId.Id;
+        attachment.m_FileName = fileAttachment.Name;
 
         // Size stays 0 when the record does not mark it as specified.
         if (fileAttachment.SizeSpecified)
         {
-            attachment.m_Size = fileAttachment.GetSize();
+            attachment.m_Size = fileAttachment.Size;
         }
 
         return true;

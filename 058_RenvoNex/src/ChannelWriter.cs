@@ -13,41 +13,41 @@ internal struct ChannelWriter {
     }
 
     internal void Write(ushort key, Operand value) {
-        this.codec.lhb.AddEntry(0, key, value);
+        this.codec.SecondaryBuffer.AddEntry(0, key, value);
     }
 
     internal void Write(ushort key, Packet packet) {
-        this.codec.lhb.AddEntry(0, key, packet.gbd());
+        this.codec.SecondaryBuffer.AddEntry(0, key, packet.gbd());
     }
 
     internal void Write(ushort key, string text) {
-        Packet packet = this.codec.lhg(false, text);
-        this.codec.lhb.AddEntry(0, key, packet.gbd());
+        Packet packet = this.codec.GetSymbolByName(false, text);
+        this.codec.SecondaryBuffer.AddEntry(0, key, packet.gbd());
     }
 
     internal void Write(ushort key, CharSegment text) {
-        Packet packet = this.codec.lhg(false, text);
-        this.codec.lhb.AddEntry(0, key, packet.gbd());
+        Packet packet = this.codec.GetSymbol(false, text);
+        this.codec.SecondaryBuffer.AddEntry(0, key, packet.gbd());
     }
 
     internal void Write(ushort key, char[] buffer, int offset, int length) {
-        Packet packet = this.codec.lhg(false, new CharSegment(buffer, offset, length));
-        this.codec.lhb.AddEntry(0, key, packet.gbd());
+        Packet packet = this.codec.GetSymbol(false, new CharSegment(buffer, offset, length));
+        this.codec.SecondaryBuffer.AddEntry(0, key, packet.gbd());
     }
 
     internal void Write(ushort key, TableRowRef row) {
         // The reference count is raised before the row key is stored in the table.
         row.AddRef();
-        this.codec.lhb.AddEntry(0, key, row.ToKey);
+        this.codec.SecondaryBuffer.AddEntry(0, key, row.ToKey);
     }
 
-    internal void Write(ushort key, out Token token) {
-        TableRowRef row = this.codec.lhe(false, out token);
-        this.codec.lhb.AddEntry(0, key, row.ToKey);
+    internal void Write(ushort key, out ColorSpace token) {
+        TableRowRef row = this.codec.ResolveTarget(false, out token);
+        this.codec.SecondaryBuffer.AddEntry(0, key, row.ToKey);
     }
 
     internal void Flush() {
         // CopyAll resets the table, so each Flush starts a fresh batch.
-        this.codec.lhb.CopyAll(out this.codec.lha.kdr[this.slot].kfk, out this.codec.lha.kdr[this.slot].kfi, out this.codec.lha.kdr[this.slot].kfj);
+        this.codec.SecondaryBuffer.CopyAll(out this.codec.Backend.Slots[this.slot].Values, out this.codec.Backend.Slots[this.slot].State, out this.codec.Backend.Slots[this.slot].Flags);
     }
 }

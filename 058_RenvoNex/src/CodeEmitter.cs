@@ -5,25 +5,25 @@ internal abstract class CodeEmitter : RtfConversionStep
 {
 	internal struct Slot
 	{
-		internal ByteCategory Op;
+		internal CalendarType Op;
 
-		internal TagCode Handle;
+		internal ContentType2 Handle;
 
 		internal byte Flags;
 
 		internal int StateId;
 
-		internal BitPairSet ValueBuffer;
+		internal SlotFlags ValueBuffer;
 
-		internal BitFlags LabelSet;
+		internal FlagSet LabelSet;
 
-		internal Entry[] Items;
+		internal ValueEntry[] Items;
 
 		internal bool IsEnd
 		{
 			get
 			{
-				return Op == (ByteCategory)30;
+				return Op == (CalendarType)30;
 			}
 		}
 
@@ -31,7 +31,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			get
 			{
-				return Op == (ByteCategory)31;
+				return Op == (CalendarType)31;
 			}
 		}
 
@@ -39,15 +39,15 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			get
 			{
-				if (Op != (ByteCategory)31)
+				if (Op != (CalendarType)31)
 				{
-					return Op == (ByteCategory)0;
+					return Op == (CalendarType)0;
 				}
 				return true;
 			}
 		}
 
-		internal ByteCategory Opcode
+		internal CalendarType Opcode
 		{
 			get
 			{
@@ -59,7 +59,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 			}
 		}
 
-		internal BitPairSet Values
+		internal SlotFlags Values
 		{
 			get
 			{
@@ -71,7 +71,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 			}
 		}
 
-		internal BitFlags Labels
+		internal FlagSet Labels
 		{
 			get
 			{
@@ -95,44 +95,44 @@ internal abstract class CodeEmitter : RtfConversionStep
 
 	internal bool AtEnd;
 
-	internal RowIndex PrimaryBuffer;
+	internal SortedSegmentTable PrimaryBuffer;
 
 	internal bool IsInclusive;
 
-	private Dictionary<string, OperandValue> symbolCache;
+	private Dictionary<string, Operand> symbolCache;
 
 	internal int ActiveId;
 
-	internal ItemList Tracker;
+	internal ElementList Tracker;
 
 	internal bool IsFrozen;
 
 	private bool dirty;
 
-	internal CodeBackend Backend;
+	internal NodeTable Backend;
 
-	internal RowIndex SecondaryBuffer;
+	internal SortedSegmentTable SecondaryBuffer;
 
 	internal bool IsLocked;
 
 	internal CodeEmitter()
 	{
-		Backend = new CodeBackend();
+		Backend = new NodeTable();
 		Slots = new Slot[16];
-		PrimaryBuffer = new RowIndex(Backend);
-		SecondaryBuffer = new RowIndex(Backend);
-		Tracker = new ItemList(Backend);
-		symbolCache = new Dictionary<string, OperandValue>(StringComparer.OrdinalIgnoreCase);
+		PrimaryBuffer = new SortedSegmentTable(Backend);
+		SecondaryBuffer = new SortedSegmentTable(Backend);
+		Tracker = new ElementList(Backend);
+		symbolCache = new Dictionary<string, Operand>(StringComparer.OrdinalIgnoreCase);
 	}
 
-	internal CodeEmitter(CodeBackend backend)
+	internal CodeEmitter(NodeTable backend)
 	{
 		Backend = backend;
 		Slots = new Slot[16];
-		PrimaryBuffer = new RowIndex(Backend);
-		SecondaryBuffer = new RowIndex(Backend);
-		Tracker = new ItemList(Backend);
-		symbolCache = new Dictionary<string, OperandValue>(StringComparer.OrdinalIgnoreCase);
+		PrimaryBuffer = new SortedSegmentTable(Backend);
+		SecondaryBuffer = new SortedSegmentTable(Backend);
+		Tracker = new ElementList(Backend);
+		symbolCache = new Dictionary<string, Operand>(StringComparer.OrdinalIgnoreCase);
 	}
 
 	internal void Finish(int value)
@@ -144,12 +144,12 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			CloseSlot(Depth);
 		}
-		Backend.kes(value);
+		Backend.AppendStartMarker(value);
 	}
 
 	internal void WriteChars(char[] buffer, int start, int count)
 	{
-		Backend.ket(buffer, start, count);
+		Backend.AppendHiddenText(buffer, start, count);
 	}
 
 	internal void WriteInt(int value)
@@ -159,7 +159,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			CloseSlot(Depth);
 		}
-		Backend.keu(value);
+		Backend.AppendEndMarker(value);
 	}
 
 	internal void WriteSpan(char[] buffer, int start, int count)
@@ -169,7 +169,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			CloseSlot(Depth);
 		}
-		Backend.kew(buffer, start, count);
+		Backend.AppendText(buffer, start, count);
 	}
 
 	internal void WriteWord(int value)
@@ -179,7 +179,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			CloseSlot(Depth);
 		}
-		Backend.kev(value);
+		Backend.AppendSeparatorMarker(value);
 	}
 
 	internal void WriteByte(int value)
@@ -189,7 +189,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			CloseSlot(Depth);
 		}
-		Backend.kex(value);
+		Backend.AppendGapMarker(value);
 	}
 
 	internal void MarkDirty()
@@ -200,9 +200,9 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			TrimStack();
 		}
-		Backend.kee[Slots[0].StateId].kfm = Backend.key();
-		Backend.kee[Slots[0].StateId].kfg &= (CodeBackend.NodeFlags)254;
-		Backend.kee[Slots[0].StateId].kfg |= (CodeBackend.NodeFlags)4;
+		Backend.Nodes[Slots[0].StateId].TextEnd = Backend.GetEnd();
+		Backend.Nodes[Slots[0].StateId].Options &= (NodeTable.NodeFlags)254;
+		Backend.Nodes[Slots[0].StateId].Options |= (NodeTable.NodeFlags)4;
 		dirty = true;
 	}
 
@@ -219,7 +219,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 		PopSlot();
 	}
 
-	protected void EmitOpcode(ByteCategory opcode)
+	protected void EmitOpcode(CalendarType opcode)
 	{
 		if (!AtEnd)
 		{
@@ -241,7 +241,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 		}
 	}
 
-	protected void EmitHandle(TagCode handle)
+	protected void EmitHandle(ContentType2 handle)
 	{
 		if (!AtEnd)
 		{
@@ -276,11 +276,11 @@ internal abstract class CodeEmitter : RtfConversionStep
 		RemoveSlot(Depth - 1 - offset);
 	}
 
-	protected TreeCursor EmitBlock(ByteCategory opcode)
+	protected TreeCursor EmitBlock(CalendarType opcode)
 	{
-		TreeCursor cursor = Backend.ket(opcode, null);
-		cursor.SetSize(cursor.GetWeight());
-		cursor.Deactivate();
+		TreeCursor cursor = Backend.CreateNode(opcode, null);
+		cursor.SetOffset(cursor.Size());
+		cursor.Collapse();
 		return cursor;
 	}
 
@@ -292,10 +292,10 @@ internal abstract class CodeEmitter : RtfConversionStep
 	/// </summary>
 	private void CloseSlot(int index)
 	{
-		PrimaryBuffer.ExportAll(out Slots[index].Items, out Slots[index].ValueBuffer, out Slots[index].LabelSet);
+		PrimaryBuffer.CopyAll(out Slots[index].Items, out Slots[index].ValueBuffer, out Slots[index].LabelSet);
 		if (Slots[index].StateId != 0)
 		{
-			CodeBackend.Cell[] cells = Backend.kee;
+			NodeTable.NodeEntry[] cells = Backend.Nodes;
 			int stateId = Slots[index].StateId;
 			// Walks down past stateless slots to find the first slot after the nearest lower node
 			// owner. For example, with StateIds [5, 0, 0, 9] and index 3, start ends at 1, so
@@ -308,53 +308,53 @@ internal abstract class CodeEmitter : RtfConversionStep
 			start++;
 			if (start >= index)
 			{
-				Entry[] items = Slots[index].Items;
+				ValueEntry[] items = Slots[index].Items;
 				if (items != null)
 				{
 					for (int j = 0; j < items.Length; j++)
 					{
-						OperandValue value = items[j].Value;
+						Operand value = items[j].GetValue();
 						if (value.ndm())
 						{
-							Backend.kev(items[j].Value);
+							Backend.AddRef(items[j].GetValue());
 						}
 					}
 				}
-				cells[stateId].kfo = Slots[index].ValueBuffer;
-				cells[stateId].kfp = Slots[index].LabelSet;
-				cells[stateId].kfq = Slots[index].Items;
+				cells[stateId].State = Slots[index].ValueBuffer;
+				cells[stateId].Flags = Slots[index].LabelSet;
+				cells[stateId].Values = Slots[index].Items;
 			}
 			else
 			{
 				for (int i = start; i <= index; i++)
 				{
-					PrimaryBuffer.CollectEntries(-2, Slots[i].ValueBuffer, Slots[i].Items);
+					PrimaryBuffer.SetSegment(-2, Slots[i].ValueBuffer, Slots[i].Items);
 				}
-				PrimaryBuffer.ExportAll(out cells[stateId].kfq, out cells[stateId].kfo, out cells[stateId].kfp);
+				PrimaryBuffer.CopyAll(out cells[stateId].Values, out cells[stateId].State, out cells[stateId].Flags);
 			}
 		}
-		PrimaryBuffer.Clear();
+		PrimaryBuffer.Reset();
 		AtEnd = true;
 	}
 
-	internal EntryHandle FetchEntry(OperandValue value)
+	internal TableRowRef FetchEntry(Operand value)
 	{
-		return Backend.ket(value);
+		return Backend.GetRow(value);
 	}
 
 	internal char[] ReadChars()
 	{
-		return Backend.kew();
+		return Backend.GetScratchBuffer();
 	}
 
-	internal ChildEntry ReadSymbol(OperandValue value)
+	internal Packet ReadSymbol(Operand value)
 	{
-		return Backend.kew(value);
+		return Backend.GetPacket(value);
 	}
 
 	internal SlotRef GetLocation(int index)
 	{
-		return Backend.kez(index);
+		return Backend.GetSlot(index);
 	}
 
 	/// <summary>
@@ -364,15 +364,15 @@ internal abstract class CodeEmitter : RtfConversionStep
 	private void Reset()
 	{
 		Depth = 0;
-		PrimaryBuffer.Clear();
-		SecondaryBuffer.Clear();
+		PrimaryBuffer.Reset();
+		SecondaryBuffer.Reset();
 		IsLocked = false;
 		Tracker.Flush();
 		IsFrozen = false;
 		symbolCache.Clear();
-		ActiveId = Backend.kex().GetIndex();
-		Slots[Depth].Op = (ByteCategory)1;
-		Slots[Depth].StateId = Backend.kex().GetIndex();
+		ActiveId = Backend.GetRoot().Index();
+		Slots[Depth].Op = (CalendarType)1;
+		Slots[Depth].StateId = Backend.GetRoot().Index();
 		Depth++;
 		IsInclusive = false;
 		AtEnd = true;
@@ -382,22 +382,22 @@ internal abstract class CodeEmitter : RtfConversionStep
 	internal TreeCursor EndBuild()
 	{
 		Reset();
-		return EmitInstruction((ByteCategory)3, false).Reference();
+		return EmitInstruction((CalendarType)3, false).GetSpan();
 	}
 
 	internal TreeCursor BuildPair()
 	{
 		Reset();
-		TableCursor cursor = EmitInstruction((ByteCategory)2, false);
-		EmitInstruction((ByteCategory)31, false);
+		Cursor cursor = EmitInstruction((CalendarType)2, false);
+		EmitInstruction((CalendarType)31, false);
 		// The default font and size are written into the slot that the preceding opcode-31 push
 		// left on top.
-		Top.WriteItems((PriorityLevel)0, 22, LookupCached(false, "Times New Roman"));
-		Top.WriteItems((PriorityLevel)0, 21, new OperandValue((ValueKind)2, 11));
-		return cursor.Reference();
+		Top.WriteStream((ScanMode)0, 22, LookupCached(false, "Times New Roman"));
+		Top.WriteStream((ScanMode)0, 21, new Operand((ValueKind)2, 11));
+		return cursor.GetSpan();
 	}
 
-	internal TableCursor EmitInstruction(ByteCategory opcode, bool inclusive)
+	internal Cursor EmitInstruction(CalendarType opcode, bool inclusive)
 	{
 		if (!AtEnd)
 		{
@@ -407,10 +407,10 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			CommitSlot(Depth);
 		}
-		return new TableCursor(this, PushSlot(opcode, inclusive, null));
+		return new Cursor(this, PushSlot(opcode, inclusive, null));
 	}
 
-	internal TableCursor EmitWithHandle(ByteCategory opcode, bool inclusive, PropertyMap properties, SlotRef slotRef, TagCode handle)
+	internal Cursor EmitWithHandle(CalendarType opcode, bool inclusive, SlotTable properties, SlotRef slotRef, ContentType2 handle)
 	{
 		if (!AtEnd)
 		{
@@ -421,16 +421,16 @@ internal abstract class CodeEmitter : RtfConversionStep
 			CommitSlot(Depth);
 		}
 		int index = PushSlot(opcode, inclusive, properties);
-		if (!slotRef.IsRoot())
+		if (!slotRef.IsFirst())
 		{
 			slotRef.Acquire();
-			PrimaryBuffer.EmitBucket(10, slotRef.GetSlot());
+			PrimaryBuffer.ImportSegment(10, slotRef.Index2());
 		}
 		Slots[index].Handle = handle;
-		return new TableCursor(this, index);
+		return new Cursor(this, index);
 	}
 
-	internal TableCursor EmitWithByte(ByteCategory opcode, bool inclusive, PropertyMap properties, SlotRef slotRef, byte flags)
+	internal Cursor EmitWithByte(CalendarType opcode, bool inclusive, SlotTable properties, SlotRef slotRef, byte flags)
 	{
 		if (!AtEnd)
 		{
@@ -441,13 +441,13 @@ internal abstract class CodeEmitter : RtfConversionStep
 			CommitSlot(Depth);
 		}
 		int index = PushSlot(opcode, inclusive, properties);
-		if (!slotRef.IsRoot())
+		if (!slotRef.IsFirst())
 		{
 			slotRef.Acquire();
-			PrimaryBuffer.EmitBucket(10, slotRef.GetSlot());
+			PrimaryBuffer.ImportSegment(10, slotRef.Index2());
 		}
 		Slots[index].Flags = flags;
-		return new TableCursor(this, index);
+		return new Cursor(this, index);
 	}
 
 	internal void Flush()
@@ -496,7 +496,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			CommitSlot(Depth);
 		}
-		PushSlot((ByteCategory)30, true, null);
+		PushSlot((CalendarType)30, true, null);
 	}
 
 	/// <summary>
@@ -509,19 +509,19 @@ internal abstract class CodeEmitter : RtfConversionStep
 		{
 			for (int i = 0; i < Slots[index].Items.Length; i++)
 			{
-				OperandValue value = Slots[index].Items[i].Value;
+				Operand value = Slots[index].Items[i].GetValue();
 				if (value.ndm())
 				{
-					Backend.kex(Slots[index].Items[i].Value);
+					Backend.Release(Slots[index].Items[i].GetValue());
 				}
 			}
 			Slots[index].Items = null;
 		}
 		if (Slots[index].StateId != 0)
 		{
-			Backend.kee[Slots[index].StateId].kfm = Backend.key();
-			Backend.kee[Slots[index].StateId].kfg &= (CodeBackend.NodeFlags)254;
-			Backend.kee[Slots[index].StateId].kfg |= (CodeBackend.NodeFlags)4;
+			Backend.Nodes[Slots[index].StateId].TextEnd = Backend.GetEnd();
+			Backend.Nodes[Slots[index].StateId].Options &= (NodeTable.NodeFlags)254;
+			Backend.Nodes[Slots[index].StateId].Options |= (NodeTable.NodeFlags)4;
 			if (Slots[index].StateId == ActiveId)
 			{
 				for (int j = index - 1; j >= 0; j--)
@@ -534,7 +534,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 				}
 			}
 		}
-		Backend.kes();
+		Backend.BreakRun();
 		IsInclusive = false;
 	}
 
@@ -543,7 +543,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 	/// so the slot sits just above the counted stack until CommitSlot clears the flag. This is why
 	/// so many callers pick between Depth and Depth - 1.
 	/// </summary>
-	private int PushSlot(ByteCategory opcode, bool inclusive, PropertyMap properties)
+	private int PushSlot(CalendarType opcode, bool inclusive, SlotTable properties)
 	{
 		int index = Depth;
 		if (index == Slots.Length)
@@ -555,11 +555,11 @@ internal abstract class CodeEmitter : RtfConversionStep
 			Array.Copy(Slots, 0, destinationArray, 0, Depth);
 			Slots = destinationArray;
 		}
-		Backend.kes();
+		Backend.BreakRun();
 		Slots[index].Op = opcode;
-		Slots[index].Handle = (TagCode)0;
+		Slots[index].Handle = (ContentType2)0;
 		Slots[index].Flags = 0;
-		Slots[index].ValueBuffer.Clear();
+		Slots[index].ValueBuffer = default(SlotFlags);
 		Slots[index].LabelSet.Reset();
 		Slots[index].Items = null;
 		// Terminal opcodes get no backend node, and StateId 0 is the marker that every other
@@ -570,13 +570,13 @@ internal abstract class CodeEmitter : RtfConversionStep
 		}
 		else
 		{
-			TreeCursor cursor = Backend.ket(opcode, properties);
-			Backend.kee[cursor.GetIndex()].kfg |= (CodeBackend.NodeFlags)1;
-			Slots[index].StateId = cursor.GetIndex();
+			TreeCursor cursor = Backend.CreateNode(opcode, properties);
+			Backend.Nodes[cursor.Index()].Options |= (NodeTable.NodeFlags)1;
+			Slots[index].StateId = cursor.Index();
 			// The new node hangs under the current ActiveId and then becomes active itself.
 			// CommitSlot restores ActiveId from the nearest lower node owner.
-			TreeCursor.AttachChild(Backend, ActiveId, cursor.GetIndex());
-			ActiveId = cursor.GetIndex();
+			TreeCursor.AttachChild(Backend, ActiveId, cursor.Index());
+			ActiveId = cursor.Index();
 		}
 		if (!inclusive)
 		{
@@ -587,97 +587,97 @@ internal abstract class CodeEmitter : RtfConversionStep
 		return index;
 	}
 
-	internal OperandValue LookupToken(bool flag, CharSpan span)
+	internal Operand LookupToken(bool flag, CharSegment span)
 	{
-		if (span.Count != 0)
+		if (span.Length != 0)
 		{
 			return LookupCached(flag, span.ToString());
 		}
-		return OperandValue.ncw;
+		return Operand.Undefined;
 	}
 
-	internal OperandValue LookupCached(bool flag, string name)
+	internal Operand LookupCached(bool flag, string name)
 	{
 		// Null or empty names are returned as ncw without a backend lookup.
 		if (string.IsNullOrEmpty(name))
 		{
-			return OperandValue.ncw;
+			return Operand.Undefined;
 		}
-		OperandValue value;
+		Operand value;
 		if (symbolCache.TryGetValue(name, out value))
 		{
 			// A cached value is handed out again, so the backend gets another call on it for this
 			// extra use when ndl says so.
 			if (value.ndl())
 			{
-				Backend.kev(value);
+				Backend.AddRef(value);
 			}
 			return value;
 		}
-		ChildEntry entry = GetSymbolByName(flag, name);
-		value = entry.gbx();
+		Packet entry = GetSymbolByName(flag, name);
+		value = entry.gbd();
 		// Only the first 100 distinct names are cached; later lookups still resolve but are
 		// fetched from the backend each time. The cache ignores case, so differently cased names
 		// share an entry.
 		if (symbolCache.Count < 100)
 		{
-			entry.gcb();
+			entry.gbh();
 			symbolCache.Add(name, value);
 		}
 		return value;
 	}
 
-	internal EntryHandle ResolveTarget(bool flag, out ColorSpace target)
+	internal TableRowRef ResolveTarget(bool flag, out ColorSpace target)
 	{
-		EntryHandle handle = Backend.kev(flag);
+		TableRowRef handle = Backend.NewRow(flag);
 		target = new ColorSpace(this, handle.Index);
 		return handle;
 	}
 
-	internal ChildEntry GetSymbol(bool flag, CharSpan span)
+	internal Packet GetSymbol(bool flag, CharSegment span)
 	{
-		return Backend.ket(flag, span.ToString());
+		return GetSymbolByName(flag, span.ToString());
 	}
 
-	internal ChildEntry GetSymbolByName(bool flag, string name)
+	internal Packet GetSymbolByName(bool flag, string name)
 	{
-		return Backend.ket(flag, name);
+		return Backend.AddName(flag, name);
 	}
 
-	internal ChildEntry GetRangeSymbol(bool flag, string text, int start, int length)
+	internal Packet GetRangeSymbol(bool flag, string text, int start, int length)
 	{
 		// Avoids a substring allocation when the range covers the whole text.
 		string str = ((start != 0 || length != text.Length) ? text.Substring(start, length) : text);
-		return Backend.ket(flag, str);
+		return Backend.AddName(flag, str);
 	}
 
-	internal SlotRef ResolveString(bool flag, out FieldWriter writer)
+	internal SlotRef ResolveString(bool flag, out ChannelWriter writer)
 	{
-		SlotRef slotRef = Backend.ket(flag);
-		writer = new FieldWriter(this, slotRef.GetSlot());
+		SlotRef slotRef = Backend.NewSlot(flag);
+		writer = new ChannelWriter(this, slotRef.Index2());
 		return slotRef;
 	}
 
-	internal void Register(OperandValue value)
+	internal void Register(Operand value)
 	{
-		Backend.kex(value);
+		Backend.Release(value);
 	}
 
-	internal TableCursor Top
+	internal Cursor Top
 	{
 		get
 		{
 			// When an inclusive slot is pending, it is the top; otherwise the top is the last
 			// counted slot.
-			return new TableCursor(this, IsInclusive ? Depth : (Depth - 1));
+			return new Cursor(this, IsInclusive ? Depth : (Depth - 1));
 		}
 	}
 
-	internal TableCursor Last
+	internal Cursor Last
 	{
 		get
 		{
-			return new TableCursor(this, Depth - 1);
+			return new Cursor(this, Depth - 1);
 		}
 	}
 
@@ -693,15 +693,15 @@ internal abstract class CodeEmitter : RtfConversionStep
 		}
 	}
 
-	internal TableCursor First
+	internal Cursor First
 	{
 		get
 		{
-			return new TableCursor(this, 0);
+			return new Cursor(this, 0);
 		}
 	}
 
-	internal CodeBackend Engine
+	internal NodeTable Engine
 	{
 		get
 		{

@@ -31,7 +31,7 @@ internal struct EntryEnumerator : IEnumerator<ValueEntry>, IDisposable, IEnumera
 	{
 		source = cursor.Flags();
 		// The entries array may be null, and in that case only the flag slots are enumerated.
-		entries = cursor.Store.kdk[cursor.Index()].kew;
+		entries = cursor.Store.Nodes[cursor.Index()].Values;
 		index = 17 + ((entries != null) ? entries.Length : 0);
 		current = ValueEntry.Empty;
 	}
@@ -60,6 +60,12 @@ internal struct EntryEnumerator : IEnumerator<ValueEntry>, IDisposable, IEnumera
 		{
 			return current;
 		}
+	}
+
+	// The current entry, as HtmlWriter reads it between MoveNext calls.
+	internal ValueEntry GetCurrent()
+	{
+		return current;
 	}
 
 	public bool MoveNext()

@@ -23,7 +23,7 @@ internal struct EntryEnumerator2 : System.Collections.Generic.IEnumerable<ValueE
     internal EntryEnumerator2(TreeCursor cursor)
     {
         this.mask = cursor.Flags();
-        this.cells = cursor.Store.Nodes[cursor.Index()].Entries;
+        this.cells = cursor.Store.Nodes[cursor.Index()].Values;
         this.position = 0;
         this.current = ValueEntry.Empty;
     }
@@ -52,6 +52,12 @@ internal struct EntryEnumerator2 : System.Collections.Generic.IEnumerable<ValueE
         {
             return this.current;
         }
+    }
+
+    // The current entry, as HtmlWriter reads it between MoveNext calls.
+    internal ValueEntry GetCurrent()
+    {
+        return current;
     }
 
     public bool MoveNext()

@@ -347,6 +347,7 @@ internal enum CompressionLevel
     Value4 = 4,
 }
 
+#if RENVONEX_CONTAINER_COPY
 /// <summary>
 /// Backed by byte, so values must stay within 0 to 255. The numbers have gaps (5, 11, 12, 17, 21,
 /// 29), so casting an arbitrary byte can produce an unnamed value. Enum.IsDefined tells whether a
@@ -382,6 +383,8 @@ internal enum CalendarType : byte
     Value13 = 13,
     Value30 = 30,
 }
+#endif
+
 
 internal enum OpenMode
 {

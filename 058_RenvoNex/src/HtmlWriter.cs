@@ -383,7 +383,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 				if (!background.IsEmpty())
 				{
 					Writer.Write("background-color: ");
-					Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2};", background.AsColor().Red(), background.AsColor().Green(), background.AsColor().Blue()));
+					Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2};", background.AsColor().Red, background.AsColor().Green, background.AsColor().Blue));
 					Writer.Write(" ");
 				}
 			}
@@ -592,7 +592,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		{
 			Writer.BeginAttribute(ContentType2.Style);
 			Writer.Write("background-color: ");
-			Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}; ", background.AsColor().Red(), background.AsColor().Green(), background.AsColor().Blue()));
+			Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}; ", background.AsColor().Red, background.AsColor().Green, background.AsColor().Blue));
 		}
 		Writer.NewLine(true);
 	}
@@ -733,7 +733,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		if (!background.IsEmpty())
 		{
 			Writer.Write("background-color: ");
-			Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2};", background.AsColor().Red(), background.AsColor().Green(), background.AsColor().Blue()));
+			Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2};", background.AsColor().Red, background.AsColor().Green, background.AsColor().Blue));
 		}
 		if (!marginLeft.IsEmpty())
 		{
@@ -824,7 +824,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		if (!background.IsEmpty())
 		{
 			Writer.Write("background-color: ");
-			Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}; ", background.AsColor().Red(), background.AsColor().Green(), background.AsColor().Blue()));
+			Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}; ", background.AsColor().Red, background.AsColor().Green, background.AsColor().Blue));
 		}
 		Writer.NewLine(true);
 		return true;
@@ -859,7 +859,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		{
 			Writer.BeginAttribute(ContentType2.Style);
 			Writer.Write("background-color: ");
-			Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}; ", background.AsColor().Red(), background.AsColor().Green(), background.AsColor().Blue()));
+			Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}; ", background.AsColor().Red, background.AsColor().Green, background.AsColor().Blue));
 		}
 
 		OpenRun(node);
@@ -881,7 +881,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		{
 			Writer.BeginAttribute(ContentType2.Style);
 			Writer.Write("background-color: ");
-			Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}; ", background.AsColor().Red(), background.AsColor().Green(), background.AsColor().Blue()));
+			Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}; ", background.AsColor().Red, background.AsColor().Green, background.AsColor().Blue));
 		}
 		Writer.NewLine(true);
 		return true;
@@ -1079,7 +1079,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 					Writer.WriteStartTag(ContentType2.Span);
 					Writer.BeginAttribute(ContentType2.Style);
 					Writer.Write("background-color:");
-					Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}", entry.GetValue().AsColor().Red(), entry.GetValue().AsColor().Green(), entry.GetValue().AsColor().Blue()));
+					Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}", entry.GetValue().AsColor().Red, entry.GetValue().AsColor().Green, entry.GetValue().AsColor().Blue));
 					break;
 				case 20:
 				case 21:
@@ -1132,7 +1132,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 						else if (key == 20)
 						{
 							Writer.BeginAttribute(ContentType2.Color);
-							Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}", entry.GetValue().AsColor().Red(), entry.GetValue().AsColor().Green(), entry.GetValue().AsColor().Blue()));
+							Writer.Write(string.Format("#{0:X2}{1:X2}{2:X2}", entry.GetValue().AsColor().Red, entry.GetValue().AsColor().Green, entry.GetValue().AsColor().Blue));
 						}
 						else
 						{

@@ -1,3 +1,5 @@
+// Rule hook of the mail-merge template engine (NamedNode), outside the build with it; nothing else implements or calls it.
+#if RENVONEX_TEMPLATES
 internal interface IRuleApplier
 {
     /// <summary>
@@ -7,6 +9,7 @@ internal interface IRuleApplier
     void Apply(RuleContext context, NamedNode node, ref bool handled, ref bool stop);
     void Apply(RuleContext context, NamedNode node, string value);
 }
+#endif
 
 // The restart interface of the converter chain: when the reader finds that the input encoding was wrong it asks its downstream
 // steps CanReset() and, if so, Reset()s them to run again from the start; Flush() gives up that chance (after it no restart).

@@ -18,21 +18,21 @@ internal class PacketPump : BaseCodec, System.IDisposable {
     public PacketPump(BufferState session, TreeWalker treeWalker, ResourceBase source, System.IO.Stream stream, bool option, int limit) {
         Session = session;
         walker = treeWalker;
-        walker.Initialize(lhy(), (SearchScope3)0, (string)null);
+        walker.Initialize(Engine, (SearchScope3)0, (string)null);
         Source = source;
-        lhq();
+        EndBuild();
         if (Source != null) {
             Source.HasHost();
         }
-        lhe((CalendarType)6, false);
-        lhu().kgm((ScanMode)9, (ushort)21, new Operand((ImportanceScore)2, 10));
+        EmitInstruction((CalendarType)6, false);
+        Top.WriteStream((ScanMode)9, (ushort)21, new Operand((ImportanceScore)2, 10));
     }
     #endregion
     #region Methods and constructors
     public override bool IsComplete() {
         Process();
         if (Finished) {
-            return !lhw();
+            return !Dirty;
         }
         return false;
     }
@@ -40,7 +40,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
         if (!walker.TryRun()) {
             return false;
         }
-        lht(false);
+        Dirty = false;
         return true;
     }
     /// <summary>
@@ -72,20 +72,20 @@ internal class PacketPump : BaseCodec, System.IDisposable {
                 // Payloads 0 and 805306368 both copy the cursor's text span straight to output.
                 case (FlagMask)0u:
                 case (FlagMask)805306368u:
-                    lhg(cursor.Buffer(), cursor.Offset(), cursor.Length());
+                    WriteSpan(cursor.Buffer(), cursor.Offset(), cursor.Length());
                     break;
                 case (FlagMask)134217728u:
                 case (FlagMask)536870912u:
-                    lhh(cursor.ComputeLength());
+                    WriteWord(cursor.ComputeLength());
                     break;
                 case (FlagMask)268435456u:
-                    lhd(1);
+                    Finish(1);
                     break;
                 case (FlagMask)402653184u:
-                    lhi(cursor.ComputeLength());
+                    WriteByte(cursor.ComputeLength());
                     break;
                 case (FlagMask)671088640u:
-                    lhf(cursor.ComputeLength());
+                    WriteInt(cursor.ComputeLength());
                     break;
             }
         }
@@ -94,10 +94,10 @@ internal class PacketPump : BaseCodec, System.IDisposable {
         switch (state) {
             case (PrintMode)1:
                 if (Source != null && Source.HasUserName()) {
-                    lhd(1);
+                    Finish(1);
                 }
-                lhk();
-                lhj();
+                TrimStack();
+                MarkDirty();
                 // Set only after the closing calls above, so IsComplete reports completion only once
                 // output has been finalized.
                 Finished = true;
@@ -116,9 +116,9 @@ internal class PacketPump : BaseCodec, System.IDisposable {
         }
     }
     public override void Process() {
-        // Once lhw reports true, no further states are read; each call only retries finishing the
+        // Once Dirty is set, no further states are read; each call only retries finishing the
         // walk.
-        if (lhw()) {
+        if (Dirty) {
             if (WalkerReady()) {
                 TryFinishWalk();
             }

@@ -14,40 +14,40 @@ internal struct SlotRef
 	internal bool IsFirst() => Index == 0;
 
 	/// <summary>
-	/// True only when kfj is empty and kfk is null or has no items.
+	/// True only when Flags is empty and Values is null or has no items.
 	/// </summary>
 	internal bool IsNameEmpty()
 	{
-		if (Table.kdr[Index].kfj.IsEmpty())
+		if (Table.Slots[Index].Flags.IsEmpty)
 		{
-			if (Table.kdr[Index].kfk != null)
+			if (Table.Slots[Index].Values != null)
 			{
-				return Table.kdr[Index].kfk.Length == 0;
+				return Table.Slots[Index].Values.Length == 0;
 			}
 			return true;
 		}
 		return false;
 	}
 
-	internal SlotFlags Info() => Table.kdr[Index].kfi;
+	internal SlotFlags Info() => Table.Slots[Index].State;
 
 	internal void Info(SlotFlags value)
 	{
-		Table.kdr[Index].kfi = value;
+		Table.Slots[Index].State = value;
 	}
 
-	internal FlagSet Attributes() => Table.kdr[Index].kfj;
+	internal FlagSet Attributes() => Table.Slots[Index].Flags;
 
 	internal void Attributes(FlagSet value)
 	{
-		Table.kdr[Index].kfj = value;
+		Table.Slots[Index].Flags = value;
 	}
 
-	internal ValueEntry[] Children() => Table.kdr[Index].kfk;
+	internal ValueEntry[] Children() => Table.Slots[Index].Values;
 
 	internal void Children(ValueEntry[] value)
 	{
-		Table.kdr[Index].kfk = value;
+		Table.Slots[Index].Values = value;
 	}
 
 	/// <summary>
@@ -56,24 +56,24 @@ internal struct SlotRef
 	/// </summary>
 	internal void Acquire()
 	{
-		if (Table.kdr[Index].kfl != int.MaxValue)
+		if (Table.Slots[Index].RefCount != int.MaxValue)
 		{
-			Table.kdr[Index].kfl++;
+			Table.Slots[Index].RefCount++;
 		}
 	}
 
 	/// <summary>
-	/// When the count drops to zero the slot is handed back to the table through kdz; Index becomes
+	/// When the count drops to zero the slot is handed back to the table through ReleaseSlot; Index becomes
 	/// -1 in every case, so this copy no longer points at the slot.
 	/// </summary>
 	internal void Release()
 	{
-		if (Table.kdr[Index].kfl != int.MaxValue)
+		if (Table.Slots[Index].RefCount != int.MaxValue)
 		{
-			int num = --Table.kdr[Index].kfl;
+			int num = --Table.Slots[Index].RefCount;
 			if (num == 0)
 			{
-				Table.kdz(this);
+				Table.ReleaseSlot(this);
 			}
 		}
 		Index = -1;

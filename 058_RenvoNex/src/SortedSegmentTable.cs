@@ -124,7 +124,7 @@ internal struct SortedSegmentTable {
         this.segments[segment].summary.ClearBit(this.segments[segment].items[item].GetKey());
         Operand value = this.segments[segment].items[item].GetValue();
         if (value.ncs()) {
-            this.Host.ked(this.segments[segment].items[item].GetValue());
+            this.Host.Release(this.segments[segment].items[item].GetValue());
         }
         SortedSegmentTable.Segment target = this.segments[segment];
         target.count--;
@@ -174,7 +174,7 @@ internal struct SortedSegmentTable {
         // Keys accepted by SlotFlags.IsValidIndex are stored as state in the segment index, never
         // as items.
         if (SlotFlags.IsValidIndex(key)) {
-            this.segments[segment].index.SetState(key, value.ndj());
+            this.segments[segment].index.SetState(key, value.ToBoolean());
             return;
         }
         int foundSegment;
@@ -187,10 +187,10 @@ internal struct SortedSegmentTable {
             if (foundSegment == segment) {
                 Operand current = this.segments[segment].items[foundItem].GetValue();
                 if (current.ncs()) {
-                    this.Host.ked(current);
+                    this.Host.Release(current);
                 }
-                else if (current.ndg() && value.ndg()) {
-                    value = new Operand((byte)16, current.nei() + value.nei());
+                else if (current.IsRelative() && value.IsRelative()) {
+                    value = new Operand((byte)16, current.AsSigned() + value.AsSigned());
                 }
                 this.segments[segment].items[foundItem].SetValue(value);
                 return;
@@ -214,7 +214,7 @@ internal struct SortedSegmentTable {
 
     internal void ImportSegment(int segmentKey, int nodeIndex) {
         int position = this.FindOrCreateSegment(segmentKey);
-        SlotRef slot = this.Host.kef(nodeIndex);
+        SlotRef slot = this.Host.GetSlot(nodeIndex);
         this.segments[position].index.MergeFrom(slot.Info());
         ValueEntry[] children = slot.Children();
         if (children == null) {
@@ -223,10 +223,10 @@ internal struct SortedSegmentTable {
         for (int i = 0; i < children.Length; i++) {
             ValueEntry entry = children[i];
             Operand value = entry.GetValue();
-            // ncs values are passed to keb before being stored, balancing the ked release on
+            // counted values get AddRef before being stored, balancing the Release on
             // removal or overwrite.
             if (value.ncs()) {
-                this.Host.keb(entry.GetValue());
+                this.Host.AddRef(entry.GetValue());
             }
             this.SetEntry(position, entry.GetKey(), entry.GetValue());
         }
@@ -242,7 +242,7 @@ internal struct SortedSegmentTable {
             ValueEntry entry = entries[i];
             Operand value = entry.GetValue();
             if (value.ncs()) {
-                this.Host.keb(entry.GetValue());
+                this.Host.AddRef(entry.GetValue());
             }
             this.SetEntry(position, entry.GetKey(), entry.GetValue());
         }

@@ -15,14 +15,14 @@ internal struct Cursor {
         // An Empty cursor returns default values here, while the accessors below assume a non-null
         // owner.
         if (!this.IsNull()) {
-            return this.owner.lgq[this.index].lhz;
+            return this.owner.Slots[this.index].Op;
         }
         return default(CalendarType);
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal ContentType2 GetValue() {
         if (!this.IsNull()) {
-            return this.owner.lgq[this.index].lia;
+            return this.owner.Slots[this.index].Handle;
         }
         return default(ContentType2);
     }
@@ -38,78 +38,78 @@ internal struct Cursor {
     [System.Runtime.CompilerServices.SpecialName]
     internal Cursor Next() {
         // Next on Empty would dereference a null owner; callers check IsNull first.
-        if (this.index == this.owner.lgr - 1) {
+        if (this.index == this.owner.Depth - 1) {
             return Cursor.Empty;
         }
         return new Cursor(this.owner, this.index + 1);
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal SlotFlags GetAttributes() {
-        return this.owner.lgq[this.index].lid;
+        return this.owner.Slots[this.index].ValueBuffer;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal void SetAttributes(SlotFlags value) {
-        this.owner.lgq[this.index].lid = value;
+        this.owner.Slots[this.index].ValueBuffer = value;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal FlagSet GetComment() {
-        return this.owner.lgq[this.index].lie;
+        return this.owner.Slots[this.index].LabelSet;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal void SetComment(FlagSet value) {
-        this.owner.lgq[this.index].lie = value;
+        this.owner.Slots[this.index].LabelSet = value;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal ValueEntry[] GetChildren() {
-        return this.owner.lgq[this.index].lif;
+        return this.owner.Slots[this.index].Items;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal TreeCursor GetSpan() {
-        return new TreeCursor(this.owner.lha, this.owner.lgq[this.index].lic);
+        return new TreeCursor(this.owner.Backend, this.owner.Slots[this.index].StateId);
     }
     internal void WriteStream(ScanMode mode, ushort code, Operand operand) {
-        // Before an operand is written, the packet or row it refers to gets gbh or AddRef, so the
+        // Before an operand is written, the packet or row it refers to gets a holder (Packet.gbh / TableRowRef.AddRef), so the
         // written reference counts as a holder.
         if (operand.ncr()) {
-            Packet packet = this.owner.lhm(operand);
+            Packet packet = this.owner.ReadSymbol(operand);
             packet.gbh();
         }
         else if (operand.nct()) {
-            TableRowRef row = this.owner.lhg(operand);
+            TableRowRef row = this.owner.FetchEntry(operand);
             row.AddRef();
         }
-        this.owner.lgt.lva(((byte)mode), code, operand);
+        this.owner.PrimaryBuffer.AddEntry(((byte)mode), code, operand);
     }
     internal void WritePacket(ScanMode mode, ushort code, Packet packet) {
         packet.gbh();
-        this.owner.lgt.lva(((byte)mode), code, packet.gbd());
+        this.owner.PrimaryBuffer.AddEntry(((byte)mode), code, packet.gbd());
     }
     internal void WriteText(ScanMode mode, ushort code, string text) {
-        Packet packet = this.owner.lhg(false, text);
-        this.owner.lgt.lva(((byte)mode), code, packet.gbd());
+        Packet packet = this.owner.GetSymbolByName(false, text);
+        this.owner.PrimaryBuffer.AddEntry(((byte)mode), code, packet.gbd());
     }
     internal void WriteSegment(ScanMode mode, ushort code, CharSegment segment) {
-        Packet packet = this.owner.lhg(false, segment);
-        this.owner.lgt.lva(((byte)mode), code, packet.gbd());
+        Packet packet = this.owner.GetSymbol(false, segment);
+        this.owner.PrimaryBuffer.AddEntry(((byte)mode), code, packet.gbd());
     }
     internal void WriteChars(ScanMode mode, ushort code, char[] chars, int start, int length) {
-        Packet packet = this.owner.lhg(false, new CharSegment(chars, start, length));
-        this.owner.lgt.lva(((byte)mode), code, packet.gbd());
+        Packet packet = this.owner.GetSymbol(false, new CharSegment(chars, start, length));
+        this.owner.PrimaryBuffer.AddEntry(((byte)mode), code, packet.gbd());
     }
     internal void WriteBlock(ScanMode mode, ushort code, TableRowRef row) {
         // The row gets a reference for this write before its key goes into the output.
         row.AddRef();
-        this.owner.lgt.lva(((byte)mode), code, row.ToKey);
+        this.owner.PrimaryBuffer.AddEntry(((byte)mode), code, row.ToKey);
     }
-    internal void WriteToken(ScanMode mode, ushort code, out Token token) {
-        TableRowRef row = this.owner.lhe(false, out token);
-        this.owner.lgt.lva(((byte)mode), code, row.ToKey);
+    internal void WriteToken(ScanMode mode, ushort code, out ColorSpace token) {
+        TableRowRef row = this.owner.ResolveTarget(false, out token);
+        this.owner.PrimaryBuffer.AddEntry(((byte)mode), code, row.ToKey);
     }
     internal void WriteCode(int kind, int value) {
-        this.owner.lgt.lva(kind, value);
+        this.owner.PrimaryBuffer.ImportSegment(kind, value);
     }
     internal void WriteHeader(int kind, SlotRef slot) {
-        this.owner.lgt.lva(kind, slot.Index2());
+        this.owner.PrimaryBuffer.ImportSegment(kind, slot.Index2());
     }
     static Cursor() {
         // Empty uses a null owner and index -1; IsNull looks only at the owner.

@@ -154,7 +154,7 @@ internal partial class StreamChannel : ResourceBase
 		}
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c(bool opening, ConnectionOptions2 connectionOptions)
+	internal override void WriteTo(bool opening, ConnectionOptions2 connectionOptions)
 	{
 		if (opening)
 		{

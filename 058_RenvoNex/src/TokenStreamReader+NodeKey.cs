@@ -28,9 +28,9 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		this.source = source;
 		this.source.SetListener(this);
 		this.walker = walker;
-		this.walker.Initialize(lhy(), SearchScope3.Subtree, (string)null);
+		this.walker.Initialize(Engine, SearchScope3.Subtree, (string)null);
 		this.isFragment = isFragment;
-		lhq();
+		EndBuild();
 	}
 
 	internal TokenStreamReader(SourceNode source, NodeTable table, bool isFragment) : base(table)
@@ -63,7 +63,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		{
 			return;
 		}
-		Cursor cursor = lhu();
+		Cursor cursor = Top;
 		// Higher specificity gives a lower level: an id-and-type rule (rank 5) writes at 4, while
 		// a bare type rule (rank 1) writes at 8.
 		cursor.WriteCode(9 - key.ComputeRank(), ruleSlots[index]);
@@ -71,21 +71,21 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 
 	private static void MoveBefore(TreeCursor node, TreeCursor target)
 	{
-		CalendarType kind = node.CurrentKind;
+		CalendarType kind = node.CurrentKind();
 		// Tables and rows are never relocated.
 		// CalendarType is the container type of the named twin MetaContainerType (IO/Common, same byte values): Table 7 =
 		// Value7, TableRow 13 = Value13, Block 6 = Value6.
-		if (kind == CalendarType.Value7 || kind == CalendarType.Value13)
+		if (kind == CalendarType.Table || kind == CalendarType.TableRow)
 		{
 			return;
 		}
 		// When the target is a table, the anchor is its parent, so the node lands beside the
 		// table's container.
-		TreeCursor anchor = (target.CurrentKind == CalendarType.Value7) ? target.Parent : target;
-		TreeCursor parent = anchor.Parent;
-		TreeCursor next = anchor.Successor;
+		TreeCursor anchor = (target.CurrentKind() == CalendarType.Table) ? target.Parent() : target;
+		TreeCursor parent = anchor.Parent();
+		TreeCursor next = anchor.Successor();
 		node.Remove();
-		if (anchor.IsEnabled || (next.IsRoot && parent.IsEnabled))
+		if (anchor.IsEnabled() || (next.IsRoot() && parent.IsEnabled()))
 		{
 			parent.AddChild(node);
 		}
@@ -107,15 +107,15 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		{
 			return false;
 		}
-		// Input counts as ended only after the end token and once lhw reports nothing pending.
-		return !lhw();
+		// Input counts as ended only after the end token and once Dirty reports nothing pending.
+		return !Dirty;
 	}
 
 	private bool TryFinishWalk()
 	{
 		if (walker.TryRun())
 		{
-			lht(false);
+			Dirty = false;
 			return true;
 		}
 		return false;
@@ -152,7 +152,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 	internal TreeCursor ParseNamed(string text)
 	{
 		((Tokenizer)(object)source).WriteText(text, false);
-		TreeCursor result = lhr();
+		TreeCursor result = BuildPair();
 		// The state is reset after parsing, so the next named parse does not inherit open-element
 		// flags or sheet rules.
 		ResetState();
@@ -183,8 +183,8 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 	void IFlushable.Reset()
 	{
 		((IFlushable)walker).Reset();
-		lha.kea();
-		lhq();
+		Backend.Reset();
+		EndBuild();
 		ResetState();
 	}
 
@@ -195,10 +195,10 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		if (run.IsEndOfInput())
 		{
 			run.Read(charBuffer, 0, charBuffer.Length);
-			lhg(charBuffer, 0, TextNodeReader.GetCharCount(run.RawValue()));
+			WriteSpan(charBuffer, 0, TextNodeReader.GetCharCount(run.RawValue()));
 			return;
 		}
-		lhg(run.Buffer, run.Offset, run.Length);
+		WriteSpan(run.Buffer(), run.Offset(), run.Length());
 	}
 
 	internal static Operand CreateDefault(CharSegment segment, BaseCodec codec)
@@ -263,7 +263,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 
 	private void CloseElementsTo(int index)
 	{
-		byte kind = lgq[index].lib;
+		byte kind = Slots[index].Flags;
 		switch (kind)
 		{
 		case 31:
@@ -294,12 +294,12 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			}
 			break;
 		}
-		if (index == lgr - 1)
+		if (index == Depth - 1)
 		{
-			lhk();
+			TrimStack();
 			return;
 		}
-		lhl(lgr - 1 - index);
+		EmitRange(Depth - 1 - index);
 	}
 
 	internal void HandleToken(SyncState state)
@@ -308,7 +308,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		switch (state)
 		{
 		case SyncState.End:
-			lhj();
+			MarkDirty();
 			IsFinished = true;
 			return;
 		case SyncState.Text:
@@ -357,7 +357,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 				{
 					// stackOffset is set while a nested context is open, so the close reaches past
 					// that many open elements.
-					CloseElementsTo(lgr - 1 - stackOffset);
+					CloseElementsTo(Depth - 1 - stackOffset);
 				}
 				return;
 			}
@@ -401,7 +401,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 						Operand direct = selector.Invoke(attr.Parts().owe(), this);
 						if (!direct.ncn())
 						{
-							lhu().WriteStream(ScanMode.Inherited, selectorCode, direct);
+							Top.WriteStream(ScanMode.Inherited, selectorCode, direct);
 						}
 						return;
 					}
@@ -423,7 +423,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		Operand value = selector.Invoke(valueBuffer.Segment, this);
 		if (!value.ncn())
 		{
-			lhu().WriteStream(ScanMode.Inherited, selectorCode, value);
+			Top.WriteStream(ScanMode.Inherited, selectorCode, value);
 		}
 		valueBuffer.Clear();
 	}
@@ -441,28 +441,28 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 				// Mask9; a run above the whitespace bound (not IsSmall) that is not text is a no-break space 0x28000000 = Mask5.
 				if (mask == FlagMask.Mask6)
 				{
-					lhd(1);
+					Finish(1);
 				}
 				else if (mask == FlagMask.Mask9)
 				{
-					lhi(run.ComputeLength());
+					WriteByte(run.ComputeLength());
 				}
 				else
 				{
-					lhh(run.ComputeLength());
+					WriteWord(run.ComputeLength());
 				}
 			}
 			else if (run.Payload() == FlagMask.Mask5)
 			{
 				// Fragments keep whitespace runs as literal text, while full documents collapse
-				// them through lhf.
+				// them through WriteInt.
 				if (!isFragment)
 				{
-					lhf(run.ComputeLength());
+					WriteInt(run.ComputeLength());
 				}
 				else
 				{
-					lhh(run.ComputeLength());
+					WriteWord(run.ComputeLength());
 				}
 			}
 			else
@@ -481,7 +481,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			while (attributes.ovt())
 			{
 				AttrCursor attr = attributes.ovr();
-				if (attr.Payload == ContentType2.Style)
+				if (attr.Payload() == ContentType2.Style)
 				{
 					ApplyInlineStyle(node, attr);
 				}
@@ -493,7 +493,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					ApplyRule(new NodeKey(tokenReader.ouw(), null, id));
 					ApplyRule(new NodeKey(ContentType2.Any, null, id));
 				}
-				else if (attr.Payload == ContentType2.Class)
+				else if (attr.Payload() == ContentType2.Class)
 				{
 					string className = attr.Parts().owb(60);
 					ApplyRule(new NodeKey(tokenReader.ouw(), className, null));
@@ -508,7 +508,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		// Kind 23 additionally emits one line break.
 		if (tokenReader.oup() && tokenReader.ouy() == 23)
 		{
-			lhd(1);
+			Finish(1);
 		}
 	}
 
@@ -569,7 +569,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					{
 						code = 18;
 					}
-					lhu().WriteStream(ScanMode.Direct, code, value);
+					Top.WriteStream(ScanMode.Direct, code, value);
 				}
 			}
 		}
@@ -672,7 +672,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 				if (slotAllocated)
 				{
 					ChannelWriter writer;
-					SlotRef slot = lhe(false, out writer);
+					SlotRef slot = ResolveString(false, out writer);
 					cssParser.Scanner.GetEntryEnumerator().Reset();
 					PageTable.EntryEnumerator entries = cssParser.Scanner.GetEntryEnumerator().GetEnumerator();
 					while (entries.MoveNext())
@@ -686,8 +686,8 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 						// replaced by a zero Operand written to codes 30 and 31.
 						if (entry.Uid() == 10 && isNormalStyle)
 						{
-							writer.Write(30, new Operand(ImportanceScore.None, 0));
-							writer.Write(31, new Operand(ImportanceScore.None, 0));
+							writer.Write(30, new Operand(ImportanceScore.BaseUnits, 0));
+							writer.Write(31, new Operand(ImportanceScore.BaseUnits, 0));
 							continue;
 						}
 						Operand value;
@@ -709,14 +709,14 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					writer.Flush();
 					// An empty result slot is released and recorded as 0. ApplyRule skips slot 0,
 					// so such selectors apply nothing.
-					if (slot.IsNameEmpty)
+					if (slot.IsNameEmpty())
 					{
 						slot.Release();
 						ruleSlots[ruleCount - 1] = 0;
 					}
 					else
 					{
-						ruleSlots[ruleCount - 1] = slot.Index2;
+						ruleSlots[ruleCount - 1] = slot.Index2();
 					}
 				}
 			}
@@ -736,17 +736,17 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			// single space-like unit.
 			if (run.IsSmall())
 			{
-				lhh(1);
+				WriteWord(1);
 			}
 			else if (run.Payload() == FlagMask.Mask5)
 			{
 				if (!isFragment)
 				{
-					lhf(run.ComputeLength());
+					WriteInt(run.ComputeLength());
 				}
 				else
 				{
-					lhh(run.ComputeLength());
+					WriteWord(run.ComputeLength());
 				}
 			}
 			else
@@ -758,15 +758,15 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 
 	private int OpenElement(Grammar.MarkupNode node, bool selfClosing)
 	{
-		int depth = lgr;
+		int depth = Depth;
 		if (LexerTables.RuleEntries[node.ivj].epj() != 0)
 		{
-			base.lhe(LexerTables.RuleEntries[node.ivj].epj(), selfClosing, (SlotTable)null, lho(LexerTables.RuleEntries[node.ivj].epl()), node.ivj);
+			base.EmitWithByte(LexerTables.RuleEntries[node.ivj].epj(), selfClosing, (SlotTable)null, GetLocation(LexerTables.RuleEntries[node.ivj].epl()), node.ivj);
 			ApplyRule(new NodeKey(node.ivd, null, null));
 		}
 		else if (!selfClosing)
 		{
-			base.lhe(CalendarType.Generic, false, (SlotTable)null, SlotRef.Empty, node.ivj);
+			base.EmitWithByte(CalendarType.Inline, false, (SlotTable)null, SlotRef.Empty, node.ivj);
 			ApplyRule(new NodeKey(node.ivd, null, null));
 		}
 		switch (node.ivj)
@@ -783,8 +783,8 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			// outermost element of this group.
 			if (nestingDepth == 0)
 			{
-				lhu().WriteStream(ScanMode.Direct, 30, new Operand(ImportanceScore.Point, 14));
-				lhu().WriteStream(ScanMode.Direct, 31, new Operand(ImportanceScore.Point, 14));
+				Top.WriteStream(ScanMode.Direct, 30, new Operand(ImportanceScore.Points, 14));
+				Top.WriteStream(ScanMode.Direct, 31, new Operand(ImportanceScore.Points, 14));
 			}
 			// This must be balanced by the decrement in CloseElementsTo, or spacing for later
 			// outermost elements is lost.
@@ -805,21 +805,21 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			awaitingEnd = true;
 			break;
 		}
-		TreeCursor current = lhu().GetSpan();
-		TreeCursor parent = current.Parent;
+		TreeCursor current = Top.GetSpan();
+		TreeCursor parent = current.Parent();
 		// An element at the root, or directly under it, needs no relocation.
 		if (current.IsRoot() || parent.IsRoot())
 		{
 			return depth;
 		}
 		// An element opened directly inside a block or table is moved out next to that container.
-		if (parent.CurrentKind == CalendarType.Value6 || parent.CurrentKind == CalendarType.Value7)
+		if (parent.CurrentKind() == CalendarType.Block || parent.CurrentKind() == CalendarType.Table)
 		{
 			MoveBefore(current, parent);
 			return depth;
 		}
-		// An empty non-block element is dropped from the tree.
-		if (current.CurrentKind == CalendarType.Empty)
+		// A document title element is dropped from the tree (named twin HtmlDocumentReader removes MetaContainerType.DocumentTitle at this step).
+		if (current.CurrentKind() == CalendarType.DocumentTitle)
 		{
 			current.Remove();
 		}
@@ -828,9 +828,9 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 
 	public override void Process()
 	{
-		// While lhw reports pending work, no new tokens are read. The walker is resumed only when
+		// While Dirty reports pending work, no new tokens are read. The walker is resumed only when
 		// it can advance.
-		if (lhw())
+		if (Dirty)
 		{
 			if (CanResume)
 			{

@@ -7,7 +7,7 @@ using TagSet = Grammar.Priority;
 using Resolution = Grammar.Resolution;
 using NodeShape = Grammar.ShapeKind;
 using StateKind = Grammar.StateKind;
-using ValueKind = Grammar.ValueKind;
+using NodeContentKind = Grammar.ValueKind;
 using TagFlags = Codec.TagFlags;
 using NodeEnumerator = TextNodeReader.NodeEnumerator;
 
@@ -571,7 +571,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		// element's content kind.
 		if (current.GetPartKind() != 7)
 		{
-			bool empty = GetNode(tag).ContentKind == ValueKind.Empty;
+			bool empty = GetNode(tag).ContentKind == NodeContentKind.Empty;
 			current.SetFlags(empty ? current.GetFlags() | TagFlags.Empty : current.GetFlags() & ~TagFlags.Empty);
 		}
 		PushFront(TokenPassThrough);
@@ -824,7 +824,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		{
 			throw new DecodingException("");
 		}
-		bool empty = node.ContentKind == ValueKind.Empty;
+		bool empty = node.ContentKind == NodeContentKind.Empty;
 		if (fromSource)
 		{
 			if (current.GetPartKind() == 7)
@@ -916,7 +916,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 			bool formatting = false;
 			int count = 0;
 			closeIndexes[count++] = index;
-			if (GetNode(stack[index]).ContentKind == ValueKind.Formatting)
+			if (GetNode(stack[index]).ContentKind == NodeContentKind.Formatting)
 			{
 				formatting = true;
 			}
@@ -931,7 +931,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 					Array.Copy(closeIndexes, 0, grown, 0, count);
 					closeIndexes = grown;
 				}
-				if (formatting && node.ContentKind == ValueKind.Formatting)
+				if (formatting && node.ContentKind == NodeContentKind.Formatting)
 				{
 					closeIndexes[count++] = i;
 					continue;
@@ -941,7 +941,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 					if (Grammar.IsInSet(stack[closeIndexes[j]], node.CloseBoundary))
 					{
 						closeIndexes[count++] = i;
-						formatting = formatting || node.ContentKind == ValueKind.Formatting;
+						formatting = formatting || node.ContentKind == NodeContentKind.Formatting;
 					}
 				}
 			}

@@ -36,49 +36,49 @@ internal struct TreeCursor
     {
         // Returns true when the Collapsed flag is clear, so it is the opposite of what Collapse()
         // sets.
-        return (this.Store.Nodes[this.index].State & NodeTable.NodeFlags.Collapsed) == 0;
+        return (this.Store.Nodes[this.index].Options & NodeTable.NodeFlags.Closed) == 0;
     }
 
     [SpecialName]
     internal bool IsVisible()
     {
-        return (this.Store.Nodes[this.index].State & NodeTable.NodeFlags.Visible) != 0;
+        return (this.Store.Nodes[this.index].Options & NodeTable.NodeFlags.Open) != 0;
     }
 
     [SpecialName]
     internal bool IsEnabled()
     {
-        return (this.Store.Nodes[this.index].State & NodeTable.NodeFlags.Enabled) != 0;
+        return (this.Store.Nodes[this.index].Options & NodeTable.NodeFlags.Dirty) != 0;
     }
 
     [SpecialName]
     internal bool IsSelectable()
     {
-        return (this.Store.Nodes[this.index].State & NodeTable.NodeFlags.Selectable) != 0;
+        return (this.Store.Nodes[this.index].Options & NodeTable.NodeFlags.Visible) != 0;
     }
 
     [SpecialName]
     internal CalendarType Kind()
     {
-        return this.Store.Nodes[this.index].Kind;
+        return this.Store.Nodes[this.index].Type;
     }
 
     [SpecialName]
     internal void SetKind(CalendarType kind)
     {
-        this.Store.Nodes[this.index].Kind = kind;
+        this.Store.Nodes[this.index].Type = kind;
     }
 
     [SpecialName]
     internal CalendarType CurrentKind()
     {
-        return this.Store.Nodes[this.index].Kind;
+        return this.Store.Nodes[this.index].Type;
     }
 
     [SpecialName]
     internal bool IsSpecialKind()
     {
-        return this.Store.Nodes[this.index].Kind == CalendarType.Special;
+        return this.Store.Nodes[this.index].Type == CalendarType.Text;
     }
 
     [SpecialName]
@@ -97,7 +97,7 @@ internal struct TreeCursor
     {
         // Siblings form a circular list through Next, so a node whose Next is itself has no
         // siblings.
-        return this.Store.Nodes[this.index].Next == this.index;
+        return this.Store.Nodes[this.index].Link == this.index;
     }
 
     [SpecialName]
@@ -106,9 +106,9 @@ internal struct TreeCursor
         NodeTable.NodeEntry[] nodes = this.Store.Nodes;
         // The parent's Child field holds the last child of the ring, so its Next is the first
         // child; this reads the first child of this node, not a sibling.
-        if (nodes[this.index].Child != 0)
+        if (nodes[this.index].FirstChild != 0)
         {
-            return new TreeCursor(this.Store, nodes[nodes[this.index].Child].Next);
+            return new TreeCursor(this.Store, nodes[nodes[this.index].FirstChild].Link);
         }
         return Empty;
     }
@@ -117,9 +117,9 @@ internal struct TreeCursor
     internal TreeCursor FirstChild()
     {
         NodeTable.NodeEntry[] nodes = this.Store.Nodes;
-        if (nodes[this.index].Child != 0)
+        if (nodes[this.index].FirstChild != 0)
         {
-            return new TreeCursor(this.Store, nodes[this.index].Child);
+            return new TreeCursor(this.Store, nodes[this.index].FirstChild);
         }
         return Empty;
     }
@@ -131,9 +131,9 @@ internal struct TreeCursor
         int parent = nodes[this.index].Parent;
         // Stops at the node the parent's Child points to, which is the end of the ring; without
         // this check the walk would loop forever.
-        if (parent != 0 && this.index != nodes[parent].Child)
+        if (parent != 0 && this.index != nodes[parent].FirstChild)
         {
-            return new TreeCursor(this.Store, nodes[this.index].Next);
+            return new TreeCursor(this.Store, nodes[this.index].Link);
         }
         return Empty;
     }
@@ -157,73 +157,73 @@ internal struct TreeCursor
     [SpecialName]
     internal uint Size()
     {
-        return this.Store.Nodes[this.index].Size;
+        return this.Store.Nodes[this.index].TextStart;
     }
 
     [SpecialName]
     internal void SetSize(uint size)
     {
-        this.Store.Nodes[this.index].Size = size;
+        this.Store.Nodes[this.index].TextStart = size;
     }
 
     [SpecialName]
     internal uint Offset()
     {
-        return this.Store.Nodes[this.index].Offset;
+        return this.Store.Nodes[this.index].TextEnd;
     }
 
     [SpecialName]
     internal void SetOffset(uint offset)
     {
-        this.Store.Nodes[this.index].Offset = offset;
+        this.Store.Nodes[this.index].TextEnd = offset;
     }
 
     [SpecialName]
     internal SlotTable Attribute()
     {
-        return this.Store.Nodes[this.index].Attribute;
+        return this.Store.Nodes[this.index].Table;
     }
 
     [SpecialName]
     internal void SetAttribute(SlotTable attribute)
     {
-        this.Store.Nodes[this.index].Attribute = attribute;
+        this.Store.Nodes[this.index].Table = attribute;
     }
 
     [SpecialName]
     internal SlotFlags Flags()
     {
-        return this.Store.Nodes[this.index].Flags;
+        return this.Store.Nodes[this.index].State;
     }
 
     [SpecialName]
     internal void SetFlags(SlotFlags flags)
     {
-        this.Store.Nodes[this.index].Flags = flags;
+        this.Store.Nodes[this.index].State = flags;
     }
 
     [SpecialName]
     internal FlagSet Keys()
     {
-        return this.Store.Nodes[this.index].Keys;
+        return this.Store.Nodes[this.index].Flags;
     }
 
     [SpecialName]
     internal void SetKeys(FlagSet keys)
     {
-        this.Store.Nodes[this.index].Keys = keys;
+        this.Store.Nodes[this.index].Flags = keys;
     }
 
     [SpecialName]
     internal ValueEntry[] Slots()
     {
-        return this.Store.Nodes[this.index].Slots;
+        return this.Store.Nodes[this.index].Values;
     }
 
     [SpecialName]
     internal void SetSlots(ValueEntry[] slots)
     {
-        this.Store.Nodes[this.index].Slots = slots;
+        this.Store.Nodes[this.index].Values = slots;
     }
 
     [SpecialName]
@@ -247,15 +247,15 @@ internal struct TreeCursor
         NodeTable.NodeEntry[] nodes = this.Store.Nodes;
         if (SlotFlags.IsValidIndex(key))
         {
-            return nodes[this.index].Flags.GetState(key);
+            return nodes[this.index].State.GetState(key);
         }
         // Keys marks which slot keys may be present; the slot array is only scanned when that set
         // says the key is present.
-        if (!nodes[this.index].Keys.IsNotSet(key))
+        if (!nodes[this.index].Flags.IsNotSet(key))
         {
             return Operand.Undefined;
         }
-        ValueEntry[] slots = nodes[this.index].Slots;
+        ValueEntry[] slots = nodes[this.index].Values;
         for (int i = 0; i < slots.Length; i++)
         {
             ValueEntry entry = slots[i];
@@ -280,16 +280,16 @@ internal struct TreeCursor
         NodeTable.NodeEntry[] nodes = this.Store.Nodes;
         if (SlotFlags.IsValidIndex(key))
         {
-            nodes[this.index].Flags.SetStateValue(key, value);
+            nodes[this.index].State.SetStateValue(key, value);
             return;
         }
         int i = 0;
-        ValueEntry[] slots = nodes[this.index].Slots;
+        ValueEntry[] slots = nodes[this.index].Values;
         if (slots == null)
         {
-            nodes[this.index].Slots = new ValueEntry[1];
-            nodes[this.index].Slots[0].Set(key, value);
-            nodes[this.index].Keys.SetBit(key);
+            nodes[this.index].Values = new ValueEntry[1];
+            nodes[this.index].Values[0].Set(key, value);
+            nodes[this.index].Flags.SetBit(key);
             return;
         }
         for (i = 0; i < slots.Length; i++)
@@ -310,8 +310,8 @@ internal struct TreeCursor
         Array.Copy(slots, 0, array, 0, i);
         Array.Copy(slots, i, array, i + 1, slots.Length - i);
         array[i].Set(key, value);
-        nodes[this.index].Slots = array;
-        nodes[this.index].Keys.SetBit(key);
+        nodes[this.index].Values = array;
+        nodes[this.index].Flags.SetBit(key);
     }
 
     /// <summary>
@@ -321,7 +321,7 @@ internal struct TreeCursor
     internal static void AttachChild(NodeTable table, int parent, int child)
     {
         TreeCursor.InsertSibling(table, parent, child);
-        table.Nodes[parent].Child = child;
+        table.Nodes[parent].FirstChild = child;
     }
 
     internal static void InsertSibling(NodeTable table, int parent, int child)
@@ -329,15 +329,15 @@ internal struct TreeCursor
         NodeTable.NodeEntry[] nodes = table.Nodes;
         // The new node goes right after the current Child, that is, at the end of the ring, but
         // Child is not updated here.
-        if (nodes[parent].Child != 0)
+        if (nodes[parent].FirstChild != 0)
         {
-            int num = nodes[parent].Child;
-            nodes[child].Next = nodes[num].Next;
-            nodes[num].Next = child;
+            int num = nodes[parent].FirstChild;
+            nodes[child].Link = nodes[num].Link;
+            nodes[num].Link = child;
             nodes[child].Parent = parent;
             return;
         }
-        nodes[child].Next = child;
+        nodes[child].Link = child;
         nodes[child].Parent = parent;
     }
 
@@ -361,11 +361,11 @@ internal struct TreeCursor
         int other = node.index;
         int parent = nodes[this.index].Parent;
         nodes[other].Parent = parent;
-        nodes[other].Next = nodes[this.index].Next;
-        nodes[this.index].Next = other;
-        if (this.index == nodes[parent].Child)
+        nodes[other].Link = nodes[this.index].Link;
+        nodes[this.index].Link = other;
+        if (this.index == nodes[parent].FirstChild)
         {
-            nodes[parent].Child = other;
+            nodes[parent].FirstChild = other;
         }
     }
 
@@ -375,22 +375,22 @@ internal struct TreeCursor
         int parent = nodes[this.index].Parent;
         // Unlinks this node from its parent's ring. When it was the only child the parent ends up
         // with no children; when it was the last one, its predecessor becomes Child.
-        int next = nodes[this.index].Next;
+        int next = nodes[this.index].Link;
         if (this.index == next)
         {
-            nodes[parent].Child = 0;
+            nodes[parent].FirstChild = 0;
         }
         else
         {
-            int previous = nodes[parent].Child;
-            while (nodes[previous].Next != this.index)
+            int previous = nodes[parent].FirstChild;
+            while (nodes[previous].Link != this.index)
             {
-                previous = nodes[previous].Next;
+                previous = nodes[previous].Link;
             }
-            nodes[previous].Next = nodes[this.index].Next;
-            if (nodes[parent].Child == this.index)
+            nodes[previous].Link = nodes[this.index].Link;
+            if (nodes[parent].FirstChild == this.index)
             {
-                nodes[parent].Child = previous;
+                nodes[parent].FirstChild = previous;
             }
         }
         // Next is left unchanged; only Parent is cleared.
@@ -399,7 +399,7 @@ internal struct TreeCursor
 
     internal void Collapse()
     {
-        this.Store.Nodes[this.index].State |= NodeTable.NodeFlags.Collapsed;
+        this.Store.Nodes[this.index].Options |= NodeTable.NodeFlags.Closed;
     }
 
     [SpecialName]

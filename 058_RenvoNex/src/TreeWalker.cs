@@ -343,64 +343,64 @@ abstract class TreeWalker : IDisposable
         // here are closed silently.
         switch (current.Node.CurrentKind())
         {
-            case CalendarType.Fragment:
+            case CalendarType.HyperLink:
                 OnFragmentFound(current.Node, current.Index);
                 return;
-            case CalendarType.Prefix:
+            case CalendarType.List:
                 OnPrefixFound(current.Node, current.Index);
                 return;
-            case CalendarType.Text:
+            case CalendarType.DocumentTitle:
                 OnTextFound(current.Node, current.Index);
                 return;
-            case CalendarType.Comment:
+            case CalendarType.Select:
                 OnCommentFound(current.Node, current.Index);
                 return;
-            case CalendarType.Attribute:
+            case CalendarType.Fragment:
                 OnAttributeFound(current.Node, current.Index);
                 return;
-            case CalendarType.Group:
+            case CalendarType.Map:
                 OnGroupFound(current.Node, current.Index);
                 return;
-            case CalendarType.Leaf:
+            case CalendarType.Text:
                 OnLeafFound(current.Node, current.Index);
                 return;
-            case CalendarType.Cdata:
+            case CalendarType.TableCell:
                 OnCdataFound(current.Node, current.Index);
                 return;
-            case CalendarType.Enter:
+            case CalendarType.Block:
                 OnNodeEntered(current.Node, current.Index);
                 return;
-            case CalendarType.ProcessingInstruction:
+            case CalendarType.Option:
                 OnProcessingInstruction(current.Node, current.Index);
                 return;
-            case CalendarType.DocumentEnd:
+            case CalendarType.Symbol:
                 OnDocumentEnd(current.Node, current.Index);
                 return;
-            case CalendarType.Finish:
+            case CalendarType.TableCaption:
                 OnFinished(current.Node, current.Index);
                 return;
-            case CalendarType.Exit:
+            case CalendarType.Document:
                 OnNodeExited(current.Node, current.Index);
                 return;
-            case CalendarType.Whitespace:
+            case CalendarType.Table:
                 OnWhitespaceFound(current.Node, current.Index);
                 return;
-            case CalendarType.DocType:
+            case CalendarType.TableDefinition:
                 OnDocTypeFound(current.Node, current.Index);
                 return;
-            case CalendarType.Section:
+            case CalendarType.Form:
                 OnSectionFound(current.Node, current.Index);
                 return;
-            case CalendarType.Skip:
+            case CalendarType.Inline:
                 OnSkipped(current.Node, current.Index);
                 return;
-            case CalendarType.Error:
+            case CalendarType.TableRow:
                 OnErrorFound(current.Node, current.Index);
                 return;
-            case CalendarType.Declaration:
+            case CalendarType.Root:
                 OnDeclarationFound(current.Node, current.Index);
                 return;
-            case CalendarType.Entity:
+            case CalendarType.ListItem:
                 OnEntityFound(current.Node, current.Index);
                 return;
             default:
@@ -413,9 +413,9 @@ abstract class TreeWalker : IDisposable
         // state changes.
         if (depth != 0)
         {
-            // Clears the Entered bit set in Push. Between them, the bit is set only on nodes that
+            // Clears the on-stack bit (2, NodeTable.NodeFlags.Dirty; NodeWalker.OnStackFlag) set in Push. Between them, the bit is set only on nodes that
             // have a frame on the path from the root to the current node.
-            table.Nodes[current.Node.Index()].Flags = (NodeTable.NodeFlags)((byte)table.Nodes[current.Node.Index()].Flags & ~(byte)NodeTable.NodeFlags.Entered);
+            table.Nodes[current.Node.Index()].Options = (NodeTable.NodeFlags)((byte)table.Nodes[current.Node.Index()].Options & ~(byte)NodeTable.NodeFlags.Dirty);
             // Frame is a struct, so this restores the parent's saved State, Index and ChildCount
             // exactly as they were when the child was pushed.
             current = stack[--depth];
@@ -462,7 +462,7 @@ abstract class TreeWalker : IDisposable
         // taken from the parent's running count.
         current.Index = current.ChildCount;
         current.ChildCount = 0;
-        table.Nodes[node.Index()].Flags = (NodeTable.NodeFlags)((byte)table.Nodes[node.Index()].Flags | (byte)NodeTable.NodeFlags.Entered);
+        table.Nodes[node.Index()].Options = (NodeTable.NodeFlags)((byte)table.Nodes[node.Index()].Options | (byte)NodeTable.NodeFlags.Dirty);
     }
     void Descend()
     {
@@ -487,64 +487,64 @@ abstract class TreeWalker : IDisposable
     }
     bool ShouldProcessCurrent()
     {
-        // Open, BeforeEnter, Value, Leave and AfterLeave only fire their hook and return false, so
+        // Area, HorizontalLine, TableColumn, BaseFont and Image only fire their hook and return false, so
         // the node is passed over without going deeper. Kinds not listed here are always
         // processed.
         switch (current.Node.CurrentKind())
         {
-            case CalendarType.Declaration:
+            case CalendarType.Root:
                 return ShouldReadPrefix(current.Node, current.Index);
-            case CalendarType.Open:
+            case CalendarType.Area:
                 OnOpenFound(current.Node, current.Index);
                 return false;
-            case CalendarType.Skip:
+            case CalendarType.Inline:
                 return ShouldVisitAttributes(current.Node, current.Index);
-            case CalendarType.Enter:
+            case CalendarType.Block:
                 return ShouldDescend(current.Node, current.Index);
-            case CalendarType.Section:
+            case CalendarType.Form:
                 return ShouldVisitDocType(current.Node, current.Index);
-            case CalendarType.Attribute:
+            case CalendarType.Fragment:
                 return ShouldVisitElement(current.Node, current.Index);
-            case CalendarType.BeforeEnter:
+            case CalendarType.HorizontalLine:
                 OnBeforeEnter(current.Node, current.Index);
                 return false;
-            case CalendarType.Leaf:
+            case CalendarType.Text:
                 return ShouldVisitLeaf(current.Node, current.Index);
-            case CalendarType.Entity:
+            case CalendarType.ListItem:
                 return ShouldVisitChildren(current.Node, current.Index);
-            case CalendarType.Whitespace:
+            case CalendarType.Table:
                 return ShouldVisitEntities(current.Node, current.Index);
-            case CalendarType.Comment:
+            case CalendarType.Select:
                 return ShouldIgnoreNamespace(current.Node, current.Index);
-            case CalendarType.DocumentEnd:
+            case CalendarType.Symbol:
                 return ShouldVisitSection(current.Node, current.Index);
-            case CalendarType.Value:
+            case CalendarType.TableColumn:
                 OnValueSet(current.Node, current.Index);
                 return false;
-            case CalendarType.Text:
+            case CalendarType.DocumentTitle:
                 return ShouldSkip(current.Node, current.Index);
-            case CalendarType.Exit:
+            case CalendarType.Document:
                 return ShouldContinue(current.Node, current.Index);
-            case CalendarType.DocType:
+            case CalendarType.TableDefinition:
                 return ShouldVisitCdata(current.Node, current.Index);
-            case CalendarType.Leave:
+            case CalendarType.BaseFont:
                 OnLeave(current.Node, current.Index);
                 return false;
-            case CalendarType.Group:
+            case CalendarType.Map:
                 return ShouldVisitGroup(current.Node, current.Index);
-            case CalendarType.Cdata:
+            case CalendarType.TableCell:
                 return ShouldVisitComments(current.Node, current.Index);
-            case CalendarType.Error:
+            case CalendarType.TableRow:
                 return ShouldVisitDeclaration(current.Node, current.Index);
-            case CalendarType.Fragment:
+            case CalendarType.HyperLink:
                 return ShouldVisitFragment(current.Node, current.Index);
-            case CalendarType.Finish:
+            case CalendarType.TableCaption:
                 return ShouldVisitNode(current.Node, current.Index);
-            case CalendarType.ProcessingInstruction:
+            case CalendarType.Option:
                 return ShouldReadName(current.Node, current.Index);
-            case CalendarType.Prefix:
+            case CalendarType.List:
                 return ShouldVisitText(current.Node, current.Index);
-            case CalendarType.AfterLeave:
+            case CalendarType.Image:
                 OnAfterLeave(current.Node, current.Index);
                 return false;
             default:

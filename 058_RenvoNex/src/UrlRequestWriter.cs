@@ -51,8 +51,8 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 				symbolWritten = false;
 				if (pictureOpen)
 				{
-					Operand width = new Operand(ImportanceScore.Normal, pictureWidth);
-					Operand height = new Operand(ImportanceScore.Normal, pictureHeight);
+					Operand width = new Operand(ImportanceScore.Twips, pictureWidth);
+					Operand height = new Operand(ImportanceScore.Twips, pictureHeight);
 					if (picturePath != null && picturePath.Length != 0)
 					{
 						writer.WriteTagValue(picturePath, (string)null, height.Format(), width.Format());
@@ -161,8 +161,8 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 				{
 					return;
 				}
-				Operand frameWidth = new Operand(ImportanceScore.Normal, pictureWidth);
-				Operand frameHeight = new Operand(ImportanceScore.Normal, pictureHeight);
+				Operand frameWidth = new Operand(ImportanceScore.Twips, pictureWidth);
+				Operand frameHeight = new Operand(ImportanceScore.Twips, pictureHeight);
 				writer.WriteTagValue((string)null, (string)null, frameHeight.Format(), frameWidth.Format());
 				return;
 			default:

@@ -192,7 +192,7 @@ internal struct ElementList
 		    // Only items whose ncs() is true go to Sink. The others are dropped without being
 		    // handed back.
 		    if (Items[i].ncs())
-				Sink.ked(Items[i]);
+				Sink.Release(Items[i]);
 		}
 	    // Every item is dropped after the loop, whether or not it was handed to Sink.
 	    UsedCount = 0;

@@ -15,6 +15,8 @@ internal sealed partial class ContentDisposition {
     internal ContentDisposition() {
     }
 }
+// The mail-merge template (MailTemplate over the template engine SectionNode/NodeList/NamedNode...) is outside the build: no program and no job path uses it, and its node bases (ConfigNode, RangeBase, Element, CollectionItem) are in no copy.
+#if RENVONEX_TEMPLATES
 /// <summary>
 /// Turns one parsed template into one message per data row. Each row's values are bound by field
 /// name, rendered to text, then loaded back as a message.
@@ -333,3 +335,4 @@ internal sealed class MailTemplate {
         return ttt;
     }
 };
+#endif

@@ -22,16 +22,16 @@ internal class ByteArraySource : StreamSource
 		return new MemoryStream(Data);
 	}
 
-	public override int Length()
+	public override long Length()
 	{
-		if (!HasContent())
+		if (!IsAvailable())
 		{
 			return 0;
 		}
 		return Data.Length;
 	}
 
-	public override bool HasContent()
+	public override bool IsAvailable()
 	{
 		return Data != null;
 	}

@@ -27,9 +27,9 @@ internal class CodePointEnumerator : IEnumerable, IEnumerator
         {
             return false;
         }
-        if (CodePointUtility.IsSurrogatePairAt(text, position))
+        if (CodePointConverter.IsSurrogatePairAt(text, position))
         {
-            current = CodePointUtility.CodePointAt(text, position);
+            current = CodePointConverter.ReadCodePointAt(text, position);
             position += 2;
             return true;
         }

@@ -84,7 +84,7 @@ internal class FontTableParser : IFontLoader {
             factories.Add(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7), (d, c, o, l) => new GlyphTable(d, c, o, l));
             factories.Add(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7), (d, c, o, l) => new LocaTable(d, c, o, l));
             factories.Add(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7), (d, c, o, l) => new CmapTable(d, c, o, l));
-            factories.Add(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7), (d, c, o, l) => new HorizontalHeaderTable(d, c, o, l));
+            factories.Add(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7), (d, c, o, l) => new HheaFontTable(d, c, o, l));
             factories.Add(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7), (d, c, o, l) => new HorizontalMetricsTable(d, c, o, l));
             factories.Add(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7), (d, c, o, l) => new FontSubset(d, c, o, l));
             factories.Add(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7), (d, c, o, l) => new KernTable(d, c, o, l));

@@ -6,9 +6,10 @@ using System.Windows.Forms;
 using System.Drawing.Printing;
 
 /// <summary>
-/// This is the horizontal header table for a True Type font.
+/// This is the horizontal header table for a True Type font. (Named HheaFontTable here: the name HorizontalHeaderTable is
+/// 024 HorizontalHeaderTable.2.cs, the hhea reader of TrueTypeFontParser/015 PdfTrueTypeFont, another class.)
 /// </summary>
-internal class HorizontalHeaderTable : FontTable3
+internal class HheaFontTable : FontTable3
 {
     /// <summary>
     /// Font header table.
@@ -37,7 +38,7 @@ internal class HorizontalHeaderTable : FontTable3
     /// Constructor.
     /// </summary>
     /// <param name="owner">The owner of the table.</param>
-    public HorizontalHeaderTable(FontTableOwner owner) : base(owner)
+    public HheaFontTable(FontTableOwner owner) : base(owner)
     {
         version = 1.0f;
     }
@@ -45,7 +46,7 @@ internal class HorizontalHeaderTable : FontTable3
     /// <summary>
     /// Constructor.
     /// </summary>
-    public HorizontalHeaderTable(ChainLink link, uint checksum, uint offset, uint length) : base(link, checksum, offset, length)
+    public HheaFontTable(ChainLink link, uint checksum, uint offset, uint length) : base(link, checksum, offset, length)
     {
     }
 

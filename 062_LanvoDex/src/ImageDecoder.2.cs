@@ -19,7 +19,7 @@ internal partial class ImageDecoder
 				{
 					byte[] buffer = new byte[stream.Length];
 					stream.Read(buffer, 0, buffer.Length);
-					PixelImageBuilder builder = new PixelImageBuilder((int)Gamma, (int)Scale);
+					BitmapCanvas builder = new BitmapCanvas((int)Gamma, (int)Scale);
 					int index = 0;
 					for (int y = 0; y < Scale; y++)
 					{
@@ -72,15 +72,15 @@ internal partial class ImageDecoder
 				{
 					image = Image.FromStream(stream, true);
 				}
-				if (ColorSpace is ContentStream)
+				if (get_ColorSpace() is ContentStream)
 				{
-					ImageDecoder maskDecoder = new ImageDecoder(baseColor, ColorSpace);
+					ImageDecoder maskDecoder = new ImageDecoder(baseColor, get_ColorSpace());
 					string[] filters = maskDecoder.Filters;
 					if (filters.Length == 1 && filters[0].IndexOf(PdfNamedAction.DecryptString("", 15)) >= 0)
 					{
-						return ImageMaskHelper.ApplyMask(image as Bitmap, maskDecoder.DecodeMonochromeImage(maskDecoder.GetDataStream(), true));
+						return ImageHelper.ApplyMask(image as Bitmap, maskDecoder.DecodeMonochromeImage(maskDecoder.GetDataStream(), true));
 					}
-					return ImageMaskHelper.ApplyMask(image as Bitmap, maskDecoder.ReadPixels(maskDecoder.GetDataStream(), true));
+					return ImageHelper.ApplyMask(image as Bitmap, maskDecoder.ReadPixels(maskDecoder.GetDataStream(), true));
 				}
 			}
 			else if (resourceName == PdfNamedAction.DecryptString("", 15))

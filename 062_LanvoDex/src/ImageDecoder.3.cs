@@ -32,7 +32,7 @@ internal partial class ImageDecoder
 			if (ComponentCount == 4 && ResourceName.IndexOf(LanvoDex.Actions.PdfNamedAction.DecryptString("", key)) >= 0)
 			{
 				RawImageDecoder rawDecoder = new RawImageDecoder(stream, (int)ReadEncodeValue(), (int)ReadDecodeValue());
-				image = rawDecoder.GetImage();
+				image = rawDecoder.DecodeImage();
 			}
 			else
 			{
@@ -47,9 +47,9 @@ internal partial class ImageDecoder
 					image = image.GetThumbnailImage((int)(image.Width * factor), (int)(image.Height * factor), null, IntPtr.Zero);
 				}
 			}
-			if (ColorSpace != null && ColorSpace is ContentStream)
+			if (get_ColorSpace() != null && get_ColorSpace() is ContentStream)
 			{
-				ImageDecoder maskDecoder = new ImageDecoder(baseColor, ColorSpace);
+				ImageDecoder maskDecoder = new ImageDecoder(baseColor, get_ColorSpace());
 				string[] filters = maskDecoder.Filters;
 				if (filters.Length == 1 && filters[0].IndexOf(LanvoDex.Actions.PdfNamedAction.DecryptString("", key)) >= 0)
 				{
@@ -225,7 +225,7 @@ internal partial class ImageDecoder
 	private Image DecodeRawPixels(Stream stream)
 	{
 		int key = 15;
-		FastBitmap mask = null;
+		BitmapCanvas mask = null;
 		int width = (int)Gamma;
 		int height = (int)Scale;
 		byte[] decode = null;
@@ -240,18 +240,18 @@ internal partial class ImageDecoder
 		}
 		byte[] data = new byte[stream.Length];
 		stream.Read(data, 0, data.Length);
-		if (ColorSpace != null && ColorSpace is PdfArray && (ColorSpace as PdfArray).Count() == 6)
+		if (get_ColorSpace() != null && get_ColorSpace() is PdfArray && (get_ColorSpace() as PdfArray).Count() == 6)
 		{
-			PdfArray colorSpace = ColorSpace as PdfArray;
+			PdfArray colorSpace = get_ColorSpace() as PdfArray;
 			decode = new byte[6];
 			for (int i = 0; i < 6; i++)
 			{
 				decode[i] = (byte)(colorSpace.GetItem(i) as PdfNumber).GetStatus();
 			}
 		}
-		if (ColorSpace != null && ColorSpace is ContentStream)
+		if (get_ColorSpace() != null && get_ColorSpace() is ContentStream)
 		{
-			ImageDecoder maskDecoder = new ImageDecoder(baseColor, ColorSpace);
+			ImageDecoder maskDecoder = new ImageDecoder(baseColor, get_ColorSpace());
 			string[] filters = maskDecoder.Filters;
 			if (filters.Length == 1 && filters[0].IndexOf(LanvoDex.Actions.PdfNamedAction.DecryptString("", key)) >= 0)
 			{
@@ -262,7 +262,7 @@ internal partial class ImageDecoder
 				mask = maskDecoder.ReadPixels(maskDecoder.GetDecodedStream(), true);
 			}
 		}
-		FastBitmap result = new FastBitmap(width, height);
+		BitmapCanvas result = new BitmapCanvas(width, height);
 		uint alphaMask = 4278190080u;
 		int index = 0;
 		byte red = 0;

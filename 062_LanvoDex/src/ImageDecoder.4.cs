@@ -16,11 +16,11 @@ internal partial class ImageDecoder
         {
             return DecodeRawPixels(stream);
         }
-        if (ColorSpace == null || !(ColorSpace is ContentStream))
+        if (get_ColorSpace() == null || !(get_ColorSpace() is ContentStream))
         {
             return null;
         }
-        ImageDecoder decoder = new ImageDecoder(baseColor, ColorSpace);
+        ImageDecoder decoder = new ImageDecoder(baseColor, get_ColorSpace());
         if (decoder.ComponentCount != 1 || decoder.ResourceName != PdfNamedAction.DecryptString("", 18))
         {
             return null;

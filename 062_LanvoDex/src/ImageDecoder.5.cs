@@ -8,7 +8,7 @@ using LanvoDex.General.Render.ColorSpace;
 
 internal partial class ImageDecoder
 {
-	internal PixelBuffer DecodeImage(PDFColorSpace colorSpace, Stream stream, int width, int height, bool asAlpha)
+	internal BitmapCanvas DecodeImage(PDFColorSpace colorSpace, Stream stream, int width, int height, bool asAlpha)
 	{
 		byte[] rgb = new byte[3];
 		Bitmap bitmap = Image.FromStream(stream) as Bitmap;
@@ -34,7 +34,7 @@ internal partial class ImageDecoder
 		byte[] pixels = new byte[rowLength * height];
 		Marshal.Copy(scan0, pixels, 0, (int)Math.Min((long)pixels.Length, (long)Math.Abs(data.Stride) * height));
 		bitmap.UnlockBits(data);
-		PixelBuffer image = new PixelBuffer(width, height);
+		BitmapCanvas image = new BitmapCanvas(width, height);
 
 		for (int row = 0; row < height; row++)
 		{
@@ -86,7 +86,7 @@ internal partial class ImageDecoder
 		return image;
 	}
 
-	internal PixelBuffer DecodeMonochromeImage(Stream stream, bool asAlpha)
+	internal BitmapCanvas DecodeMonochromeImage(Stream stream, bool asAlpha)
 	{
 		int width = (int)Gamma;
 		int height = (int)Scale;
@@ -98,7 +98,7 @@ internal partial class ImageDecoder
 		Marshal.Copy(scan0, pixels, 0, (int)Math.Min((long)pixels.Length, (long)Math.Abs(data.Stride) * height));
 		bitmap.UnlockBits(data);
 		int componentCount = ComponentCount;
-		PixelBuffer image = new PixelBuffer(width, height);
+		BitmapCanvas image = new BitmapCanvas(width, height);
 		try
 		{
 			for (int row = 0; row < height; row++)

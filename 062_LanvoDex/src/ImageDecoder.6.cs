@@ -87,7 +87,7 @@ internal partial class ImageDecoder
                 stream = (pdfArray.GetItem(1) as PdfReferenceHolder).GetObject() as ContentStream;
             }
 
-            int components = (PdfObjectHelper.GetValue((PdfObject)stream, LanvoDex.Actions.PdfNamedAction.DecryptString("", 2)) as PdfNumber).GetStatus();
+            int components = (MatrixHelper.GetEntry((PdfObject)stream, LanvoDex.Actions.PdfNamedAction.DecryptString("", 2)) as PdfNumber).GetStatus();
             if (components == 1)
             {
                 this.BitsPerComponent = (int)(this.Gamma * this.ComponentCount + 7f) / 8;

@@ -45,7 +45,7 @@ internal partial class ImageDecoder
         bitmap.UnlockBits(bitmapData);
 
         int buffIndex = 0;
-        SimpleBitmap result = new SimpleBitmap(imageWidth, imageHeight);
+        BitmapCanvas result = new BitmapCanvas(imageWidth, imageHeight);
         for (int y = 0; y < imageHeight; ++y)
         {
             for (int x = 0; x < imageWidth; x++)
@@ -103,7 +103,7 @@ internal partial class ImageDecoder
         System.Runtime.InteropServices.Marshal.Copy(bitmapData.Scan0, buf_bitmap1, 0, buf_bitmap1.Length);
         bitmap.UnlockBits(bitmapData);
 
-        SimpleBitmap result = new SimpleBitmap(imageWidth, imageHeight);
+        BitmapCanvas result = new BitmapCanvas(imageWidth, imageHeight);
         for (int y = 0; y < imageHeight; ++y)
         {
             for (int x = 0; x < imageWidth; x++)
@@ -123,7 +123,7 @@ internal partial class ImageDecoder
                 }
                 catch (Exception)
                 {
-                    // A pixel whose conversion throws is left as SimpleBitmap initialised it.
+                    // A pixel whose conversion throws is left as BitmapCanvas initialised it.
                     continue;
                 }
             }

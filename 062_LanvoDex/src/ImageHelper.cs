@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using LanvoDex.Actions;
 
-internal class ImageHelper
+internal partial class ImageHelper
 {
     internal static MemoryStream CopyToMemory(Stream input)
     {

@@ -372,9 +372,9 @@ internal class FileSource : StreamSource
         return File.OpenRead(this.GetFilePath());
     }
 
-    public override int Length()
+    public override long Length()
     {
-        if (!this.HasContent())
+        if (!this.IsAvailable())
         {
             return 0;
         }
@@ -382,7 +382,7 @@ internal class FileSource : StreamSource
         return (int) info.Length;
     }
 
-    public override bool HasContent()
+    public override bool IsAvailable()
     {
         if (this.GetFilePath() == null)
         {

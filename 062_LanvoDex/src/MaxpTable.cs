@@ -1,6 +1,6 @@
 using System;
 
-internal class MaxpTable : FontTableBase
+internal class MaxpTable : ContentSerializer
 {
     internal uint Version;
     internal ushort maxComponentDepth;
@@ -45,7 +45,7 @@ internal class MaxpTable : FontTableBase
         maxComponentDepth = reader.ReadUInt16();
     }
 
-    internal override void Write(BigEndianWriter writer)
+    internal override void WriteContent(BigEndianWriter2 writer)
     {
         writer.WriteUInt32(Version);
         writer.WriteInt16(NumGlyphs);

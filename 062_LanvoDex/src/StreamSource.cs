@@ -9,10 +9,10 @@ using LanvoDex.Fields.Constraints;
 internal abstract class StreamSource
 {
     public abstract Stream OpenStream();
-    public abstract object Clone();
+    public virtual object Clone() { return MemberwiseClone(); }
     public virtual bool IsAvailable() { return true; }
 
-    public long Length() { return this.length; }
+    public virtual long Length() { return this.length; }
 
     public void SetLength(long value) { this.length = value; }
 

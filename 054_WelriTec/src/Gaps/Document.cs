@@ -46,6 +46,12 @@ namespace WelriTec
 
 		private readonly HtmlExportOptions m_htmlExportOptions = new HtmlExportOptions();
 
+		private readonly WelriTec.Collections.VariableCollection m_variables = new WelriTec.Collections.VariableCollection();
+
+		private readonly System.Collections.Generic.Dictionary<string, string> m_colorScheme = new System.Collections.Generic.Dictionary<string, string>();
+
+		private readonly System.Collections.Generic.Dictionary<string, string> m_fontSubstitutionTable = new System.Collections.Generic.Dictionary<string, string>();
+
 		private readonly System.Collections.Generic.Dictionary<string, string> m_styleNameIds = new System.Collections.Generic.Dictionary<string, string>();
 
 		private string m_encryptionPassword;
@@ -450,6 +456,30 @@ namespace WelriTec
 		internal System.Collections.Generic.Dictionary<string, string> StyleNameIds
 		{
 			get { return m_styleNameIds; }
+		}
+
+		/// <summary>
+		/// The theme's colour scheme as the readers meet it: colour name to RGB value.
+		/// </summary>
+		internal System.Collections.Generic.Dictionary<string, string> ColorScheme
+		{
+			get { return m_colorScheme; }
+		}
+
+		/// <summary>
+		/// The font table's alternative names: font name to the font that stands in for it.
+		/// </summary>
+		internal System.Collections.Generic.Dictionary<string, string> FontSubstitutionTable
+		{
+			get { return m_fontSubstitutionTable; }
+		}
+
+		/// <summary>
+		/// The document variables.
+		/// </summary>
+		public WelriTec.Collections.VariableCollection Variables
+		{
+			get { return m_variables; }
 		}
 
 		/// <summary>

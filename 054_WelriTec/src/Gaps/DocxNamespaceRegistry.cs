@@ -12,15 +12,15 @@ namespace WelriTec
 	{
 		private readonly PartMap m_parts = new PartMap();
 
-		private bool m_isMacroEnabled;
+		private bool m_isWord2013;
 
 		/// <summary>
-		/// True when the package is saved in a macro-enabled kind (docm, dotm); set by the writers before the
-		/// parts are written.
+		/// True when the package is written for Word 2013 (Document.GetWordVersion() is 15: the writers then declare
+		/// the Word 2012 namespaces); set by the writers before the parts are written.
 		/// </summary>
-		internal bool IsMacroEnabled
+		internal bool IsWord2013
 		{
-			get { return m_isMacroEnabled; }
+			get { return m_isWord2013; }
 		}
 
 		/// <summary>
@@ -79,17 +79,18 @@ namespace WelriTec
 		internal void Add(string partName, string prefix, string uri) { AddNamespace(partName, prefix, uri); }
 
 		/// <summary>
-		/// Selects the macro-enabled (format code 15) or the plain package before the parts are written.
+		/// Selects the Word 2013 markup (Document.GetWordVersion() is 15) or the earlier one before the parts are
+		/// written.
 		/// </summary>
-		internal void SetMacroEnabled(bool isMacroEnabledDoc)
+		internal void SetWord2013(bool isWord2013)
 		{
-			m_isMacroEnabled = isMacroEnabledDoc;
+			m_isWord2013 = isWord2013;
 		}
 
-		internal void aelc(bool isMacroEnabledDoc) { SetMacroEnabled(isMacroEnabledDoc); }
-		internal void xjk(bool isMacroEnabledDoc) { SetMacroEnabled(isMacroEnabledDoc); }
-		internal void ᜀ(bool isMacroEnabledDoc) { SetMacroEnabled(isMacroEnabledDoc); }
-		internal void SetTargetNamespace(bool isMacroEnabledDoc) { SetMacroEnabled(isMacroEnabledDoc); }
+		internal void aelc(bool isWord2013) { SetWord2013(isWord2013); }
+		internal void xjk(bool isWord2013) { SetWord2013(isWord2013); }
+		internal void ᜀ(bool isWord2013) { SetWord2013(isWord2013); }
+		internal void SetTargetNamespace(bool isWord2013) { SetWord2013(isWord2013); }
 
 		/// <summary>
 		/// The part maps; reading a part that was never registered gives it the WordprocessingML set.

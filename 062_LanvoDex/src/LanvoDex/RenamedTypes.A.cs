@@ -92,3 +92,8 @@ global using DocumentEventHandler = global::ChangeHandler;
 // 024's IAutomaticFieldCollection (new PdfReference((IAutomaticFieldCollection)x), `PdfObject IAutomaticFieldCollection.Element`)
 // is the element-wrapper interface 015/062 name BrilaLioWrapper (Element; PdfReference(BrilaLioWrapper)).
 global using IAutomaticFieldCollection = global::BrilaLioWrapper;
+// The font data source (a file or a byte array the TrueType parser opens): 015 names it ContentPart
+// (FontFinder/ContentProvider.GetSources, ByteStreamSource2, FontSpecification), 024 ContentElement
+// (StreamSource2, ByteArraySource2; that name is compiled for other classes, so 024's sites are retyped),
+// 062 StreamSource (ByteArraySource, FileSource, FileStreamSource; OpenStream/IsAvailable/Length).
+global using ContentPart = global::StreamSource;

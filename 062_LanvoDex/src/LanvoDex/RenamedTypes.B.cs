@@ -95,3 +95,6 @@ global using PdfActionState = global::PdfBoolean;
 // PdfDictionary and reads its /Font entries into the key map) is the page's resources: 062 FontTool passes
 // page.GetResources() (PdfResources), 024 TextOperandParser the same resources field.
 global using PdfFontOptions = global::PdfResources;
+// The tag-sorted table list of the TrueType table-directory writer: 015 PackageWriter's EntryDictionary(true) is 024
+// ObjectTableWriter's SortedNameList(true) (same place, same Add(tag, bytes) / Count / DictionaryEntry walk).
+global using EntryDictionary = global::SortedNameList;

@@ -248,3 +248,24 @@ global using CharBufferSink = IFlushable;
 // member for member (names in RenvoNex.R2.props).
 global using CodePageInfo = CodePageLookup;
 global using Charset2 = Charset;
+// The converter property value under its other rendering's name (CodeEmitter, Entry, BitPairSet, EntryHandle: same
+// ctor shapes (byte kind, int), (bool), same readers as Operand in NodeTable/HtmlWriter/TokenStreamReader).
+global using OperandValue = Operand;
+// The unit of a converter length value: `new Operand(ImportanceScore.X, n)` / `new OperandValue(ValueKind.X, n)` are
+// `new PropertyValue(LengthUnits.X, n)` of the named rendering (DocumentStyleApplier, RtfDocumentReader: the same property
+// ids with LengthUnits.Twips where the coded files have ImportanceScore.Normal; Points 14 for the 2240 margins NodeTable keeps).
+global using ImportanceScore = RenvoNex.Implementation.IO.Common.LengthUnits;
+global using ValueKind = RenvoNex.Implementation.IO.Common.LengthUnits;
+// The container type of the converters' document tree (NodeTable node Type, BaseCodec/CodeEmitter opcodes): the coded enum
+// (Enums.cs, under #if RENVONEX_CONTAINER_COPY) has exactly MetaContainerType's byte values (gaps 5, 11, 12, 17, 21, 29);
+// the named rendering HtmlDocumentReader uses MetaContainerType where TokenStreamReader uses CalendarType (Inline = Generic).
+global using CalendarType = RenvoNex.Implementation.IO.Common.MetaContainerType;
+// The document-tree builder base of the converters (PacketPump, TokenStreamReader; ContentWriter2/HtmlDocumentReader in the
+// left-out renderings): BaseCodec's coded helpers lha..lhy are CodeEmitter's members in declaration order (fields lgq Slots,
+// lgr Depth, lgt PrimaryBuffer, lha Backend, lhb SecondaryBuffer; lhd Finish (line break), lhf WriteInt (no-break spaces),
+// lhg WriteSpan (text), lhh WriteWord (spaces), lhi WriteByte (tabs), lhj MarkDirty, lhk TrimStack, lhl EmitRange, lho
+// GetLocation, lhq EndBuild, lhr BuildPair, lhu Top, lhv Last, lhw/lht Dirty, lhy Engine, lhe EmitInstruction/EmitWithByte/
+// LookupCached/ResolveTarget/ResolveString, lhg GetSymbolByName/GetSymbol/FetchEntry, lhm ReadSymbol). CodeEmitter.cs is kept
+// (the only body) and now runs on the NodeTable rendering (NodeTable, Cursor, SortedSegmentTable, SlotFlags, FlagSet,
+// ValueEntry, SlotTable, TableRowRef, Packet, ChannelWriter).
+global using BaseCodec = CodeEmitter;

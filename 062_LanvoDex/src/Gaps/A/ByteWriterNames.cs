@@ -25,3 +25,13 @@ internal static class ByteWriterNames
         writer.WriteInt16((short)value);
     }
 }
+
+// 062 MaxpTable.WriteContent writes its ushort fields through WriteInt16 (the 2-byte big-endian value; 015 MaxpTable2, the
+// same table, writes them as unsigned 16-bit): the ushort form is the unsigned write.
+internal static class BigEndianWriter2Names
+{
+    internal static int WriteInt16(this BigEndianWriter2 writer, ushort value)
+    {
+        return writer.WriteUInt16(value);
+    }
+}

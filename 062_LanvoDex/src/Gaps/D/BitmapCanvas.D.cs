@@ -4,7 +4,8 @@ using System.IO;
 /// <summary>
 /// The RGBA pixel canvas that image decoders fill pixel by pixel and read back as a PNG stream, under the
 /// names its other callers use: 024 ImageDecoder2 calls it PixelCanvas (SetPixel/xqb, GetStream/xqc,
-/// Dispose/xqa), 062 ImageDecoder names it PdfBitmap (SetPixel, ToStream, Dispose).
+/// Dispose/xqa), 062 ImageDecoder names it PdfBitmap (SetPixel, ToStream, Dispose) and, in other parts,
+/// PixelImageBuilder, FastBitmap, SimpleBitmap, PixelBuffer (SetPixel, GetPixel, ToStream, Release, ConvertToBmp).
 /// </summary>
 internal partial class BitmapCanvas
 {
@@ -14,6 +15,9 @@ internal partial class BitmapCanvas
 
     // Releases the pixel data.
     public void Dispose() { Clear(); }
+    public void Release() { Clear(); }
+    // The canvas as an image file stream (a PNG; ImageDecoder.RenderRawImage/RenderBitmap return it).
+    public MemoryStream ConvertToBmp() { return ToMemoryStream(); }
     public void xqa() { Clear(); }
 
     public void xqb(int x, int y, Color color) { SetPixel(x, y, color); }

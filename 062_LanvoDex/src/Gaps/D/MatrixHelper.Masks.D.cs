@@ -42,6 +42,30 @@ internal partial class MatrixHelper
         return WriteArgb(pixels, image);
     }
 
+    // A mask the image decoder has decoded into a pixel canvas (ReadPixels/DecodeMonochromeImage with asAlpha:
+    // the mask value is the canvas alpha): the image keeps its colours and takes the mask's alpha, the mask
+    // sampled at the image's size when the two differ.
+    internal static Bitmap ApplyCanvasMask(Bitmap image, BitmapCanvas mask)
+    {
+        if (image == null || mask == null || mask.Width == 0 || mask.Height == 0)
+        {
+            return image == null ? null : ToArgb(image);
+        }
+        int[] pixels = ReadArgb(image);
+        for (int y = 0; y < image.Height; y++)
+        {
+            int my = (int)((long)y * mask.Height / image.Height);
+            for (int x = 0; x < image.Width; x++)
+            {
+                int mx = (int)((long)x * mask.Width / image.Width);
+                int i = y * image.Width + x;
+                int alpha = mask.GetPixel(mx, my).A;
+                pixels[i] = (pixels[i] & 0x00FFFFFF) | (alpha << 24);
+            }
+        }
+        return WriteArgb(pixels, image);
+    }
+
     internal static Bitmap ApplyStencilMask(Bitmap image, Bitmap mask)
     {
         if (image == null || mask == null)

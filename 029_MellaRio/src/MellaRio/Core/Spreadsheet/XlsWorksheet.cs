@@ -136,6 +136,24 @@ namespace MellaRio.Core.Spreadsheet
             set { m_defaultColumnWidth = value; }
         }
 
+        // The sheet's row and column defaults as the xlsx sheetFormatPr element keeps them (its reader sets them,
+        // the sheet writer writes those that differ from the defaults): rows hidden unless set, default row height
+        // set by hand, outline levels of rows and columns, base column width in characters (8), thick top/bottom
+        // borders on the rows by default.
+        internal bool IsZeroHeight { get; set; }
+
+        internal bool CustomHeight { get; set; }
+
+        internal byte OutlineLevelRow { get; set; }
+
+        internal byte OutlineLevelColumn { get; set; }
+
+        internal int BaseColumnWidth { get; set; } = 8;
+
+        internal bool IsThickTop { get; set; }
+
+        internal bool IsThickBottom { get; set; }
+
         protected override void InitializeCollections()
         {
             base.InitializeCollections();
@@ -143,6 +161,15 @@ namespace MellaRio.Core.Spreadsheet
             m_cellRecords = new XlsCellRecordCollection(AppImplementation, this);
             m_mergeCells = new MergedCellsCollection(AppImplementation, this);
             m_comments = new XlsCommentsCollection(AppImplementation, this);
+            m_conditionalFormats = new XlsWorksheetConditionalFormats(AppImplementation, this);
+        }
+
+        // The conditional formats of the sheet (each over its ranges).
+        private XlsWorksheetConditionalFormats m_conditionalFormats;
+
+        internal XlsWorksheetConditionalFormats ConditionalFormats
+        {
+            get { return m_conditionalFormats; }
         }
 
         // The pivot table parts of the sheet kept as read XML (written back as they were read).

@@ -1,7 +1,8 @@
 // Class held by no folder: the base of the sheet classes (worksheet and chart sheet), written from what
 // XlsChart overrides and uses of it: the two constructors (new, or read from a record reader), name, position,
 // workbook and tab visibility (both sheet kinds have them alike), protection, tab colour, the records kept as they
-// were read, and the parse and save steps the sheets fill in.
+// were read, the drawing shapes and header/footer pictures, the sheet's xlsx part, and the parse and save steps
+// the sheets fill in.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

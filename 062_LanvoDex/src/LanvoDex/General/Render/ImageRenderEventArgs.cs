@@ -21,11 +21,11 @@ namespace LanvoDex.General.Render
         internal float ImageWidth;
         internal ImageRenderEventArgs(ImageDecoder imageObj)
         {
-            ImageStreamSource = imageObj.ImageStream;
-            ImageHeight = imageObj.Scale;
-            ImageWidth = imageObj.Gamma;
-            ImageFilterName = imageObj.Filter;
-            ColorSpaceName = imageObj.ResourceName;
+            ImageStreamSource = imageObj.get_ImageStream();
+            ImageHeight = imageObj.get_Scale();
+            ImageWidth = imageObj.get_Gamma();
+            ImageFilterName = imageObj.get_Filter();
+            ColorSpaceName = imageObj.get_ResourceName();
         }
 
         /// <summary>

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+// Exchange web-service proxy data class (the types-namespace ItemType, named MessageItem by ItemsContainer, whose
+// item elements all derive from it), missing from the library's generated proxy. Only the members callers read.
+[XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
+internal class MessageItem
+{
+    public HeaderSet MimeContent { get; set; }
+
+    public string Subject { get; set; }
+}
