@@ -17,7 +17,7 @@ class AlignItemsValue : CssExpression
             }
             else
             {
-                alignItems = CssConverterRegistry.GetConverter<AlignItems>().__n6b86b273ff34fce19d6b804e(source);
+                alignItems = CssConverterRegistry.GetConverter<AlignItems>().Parse(source);
             }
         }
 
@@ -46,7 +46,7 @@ class AlignItemsValue : CssExpression
             }
             else
             {
-                sb.Append(CssConverterRegistry.GetConverter<AlignItems>().__nef2d127de37b942baad06145(this.AlignItems()));
+                sb.Append(CssConverterRegistry.GetConverter<AlignItems>().Format(this.AlignItems()));
             }
 
             return sb.ToString();

@@ -120,7 +120,7 @@ internal abstract partial class AttributeSequence {
         string str2;
         Vendor vendor;
         PrefixSplitter.ygz(str, out vendor, out str2);
-        if (CssConverterRegistry.GetConverter<PseudoElementType>().__n7902699be42c8a8e46fbbb45(str2, out type))
+        if (CssConverterRegistry.GetConverter<PseudoElementType>().TryParse(str2, out type))
         {
             return new PseudoElementSelector(token, type);
         }

@@ -152,7 +152,7 @@ using LanvoDex.General.Paper.Css.Model;
    }
    TokenReader token = tokens[0];
    LanvoDex.General.Paper.Css.Model.CursorType value = CursorType.Auto;
-   if (!CssEnumRegistry.GetHandler<LanvoDex.General.Paper.Css.Model.CursorType>().TryParse(token, out value))
+   if (!CssEnumRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.CursorType>().TryParse(token, out value))
    {
     throw new ParseException(GetPropertyType());
    }

@@ -12,7 +12,17 @@ internal class BackgroundImageProperty : CssPropertyValue<UrlValue>
 	{
 	}
 
-	protected override CssPropertyValue<UrlValue> CreateEmpty()
+	/// <summary>
+	/// none or a url(); the value reads the url from the token and rejects any other kind.
+	/// </summary>
+	internal override UrlValue ParseValue(System.Collections.Generic.IList<Token> values)
+	{
+		DeclarationValues declaration = new DeclarationValues(Reader(), values);
+		declaration.Validate();
+		return new UrlValue(declaration.FirstValue);
+	}
+
+	protected override CssPropertyValue<UrlValue> CreateInstance()
 	{
 		return new BackgroundImageProperty();
 	}

@@ -100,7 +100,7 @@ internal partial class BackgroundPosition3 : CssExpression
 	///	<returns>
 	/// A string that represents the current position.
 	///	</returns>
-	protected override string FormatValue()
+	protected override string BuildText()
 	{
 		var sb = new StringBuilder();
 

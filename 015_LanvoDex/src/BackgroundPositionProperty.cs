@@ -16,14 +16,14 @@ internal class BackgroundPositionProperty : CssPropertyValue<BackgroundPosition2
     {
     }
 
-    internal override BackgroundPosition2 ParseValue22(IList<Token> A_0)
+    internal override BackgroundPosition2 ParseValue(IList<Token> A_0)
     {
         if (A_0.Count == 0)
             throw new UnexpectedTokenException(Reader());
         return new BackgroundPosition2(A_0);
     }
 
-    protected override CssPropertyValue<BackgroundPosition2> CreateInstance65()
+    protected override CssPropertyValue<BackgroundPosition2> CreateInstance()
     {
         return new BackgroundPositionProperty();
     }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LanvoDex.General.Paper.Convert.Graphics;
 using LanvoDex.General.Paper.Css.Model;
 
 internal class BorderBottomColorProperty : CssPropertyValue<ColorPropertyValue>
@@ -20,7 +19,19 @@ internal class BorderBottomColorProperty : CssPropertyValue<ColorPropertyValue>
     {
     }
 
-    protected override CssPropertyValue<ColorPropertyValue> CreateInstance31()
+    internal override ColorPropertyValue ParseValue(IList<Token> A_0)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), A_0);
+        values.Validate();
+        ColorValue color;
+        if (!new SelectorParser().TryParse(values.FirstValue, out color))
+        {
+            throw new UnexpectedTokenException(values.FirstValue);
+        }
+        return new ColorPropertyValue(values.FirstValue, color);
+    }
+
+    protected override CssPropertyValue<ColorPropertyValue> CreateInstance()
     {
         return new BorderBottomColorProperty();
     }

@@ -23,7 +23,7 @@ internal class BorderImageOutsetProperty : CssPropertyValue<QuadLengths> {
     /*
      * Returns the border image outset lengths read from the given token list
      */
-    internal override QuadLengths ParseValue8(IList<Token> tokens)
+    internal override QuadLengths ParseValue(IList<Token> tokens)
     {
         if (tokens.Count == 0) {
             throw new UnexpectedTokenException(Reader());
@@ -35,7 +35,7 @@ internal class BorderImageOutsetProperty : CssPropertyValue<QuadLengths> {
     /*
      * Create a new border image outset parser
      */
-    protected override CssPropertyValue<QuadLengths> CreateInstance14()
+    protected override CssPropertyValue<QuadLengths> CreateInstance()
     {
         return new BorderImageOutsetProperty();
     }

@@ -86,7 +86,12 @@ internal class BorderImageSliceValue : CssExpression
     }
 
 
-    protected override string FormatValue
+    protected override string BuildText()
+    {
+        return FormatValue;
+    }
+
+    protected string FormatValue
     {
         get
         {

@@ -74,7 +74,7 @@ internal class BorderImageWidthValues : CssExpression
 
     #region Overriden members
 
-    protected override string ToString()
+    protected override string BuildText()
     {
         var builder = new StringBuilder();
         const string format = "{0} {1} {2} {3}"; // top right bottom left

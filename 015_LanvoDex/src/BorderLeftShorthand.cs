@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
-using LanvoDex.General.Paper.Convert.Graphics;
 
 internal class BorderLeftShorthand : MultiValueProperty
 {

@@ -67,7 +67,7 @@ internal class BorderProperty : MultiValueProperty
             case TokenType.Hexcolor:
             case TokenType.KeywordInvert:
             case TokenType.Ident:
-                components.Add(new OutlineColorProperty(Reader, new Token[] { value }));
+                components.Add(new OutlineColorProperty(Reader(), new Token[] { value }));
                 break;
             // Any other token kind makes the whole declaration fail, even if earlier tokens were
             // already added.
@@ -85,8 +85,8 @@ internal class BorderProperty : MultiValueProperty
     {
         ComponentList data = new ComponentList();
         data.Add(OutlineWidthProperty.Initial);
-        data.Add(OutlineColorProperty.CreateInitial);
-        data.Add(OutlineStyleDeclaration.CreateDefault);
+        data.Add(OutlineColorProperty.CreateInitial());
+        data.Add(OutlineStyleDeclaration.CreateDefault());
         return data;
     }
 

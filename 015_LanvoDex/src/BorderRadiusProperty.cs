@@ -104,5 +104,5 @@ internal class BorderRadiusProperty : MultiValueProperty
         return output;
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateInstance36() { return new BorderRadiusProperty(); }
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance() { return new BorderRadiusProperty(); }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
-using LanvoDex.General.Paper.Convert.Graphics;
 
 internal class BorderStyleShorthand : MultiValueProperty
 {

@@ -25,6 +25,21 @@ internal class BorderTopColorProperty : CssPropertyValue<ColorPropertyValue> {
         return new BorderTopColorProperty(new ColorValue());
     }
 
+    /// <summary>
+    /// A color.
+    /// </summary>
+    internal override ColorPropertyValue ParseValue(System.Collections.Generic.IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), tokens);
+        values.Validate();
+        ColorValue color;
+        if (!new SelectorParser().TryParse(values.FirstValue, out color))
+        {
+            throw new UnexpectedTokenException(values.FirstValue);
+        }
+        return new ColorPropertyValue(values.FirstValue, color);
+    }
+
     protected override CssPropertyValue<ColorPropertyValue> CreateInstance()
     {
         return new BorderTopColorProperty();

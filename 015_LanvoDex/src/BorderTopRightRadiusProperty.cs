@@ -14,7 +14,7 @@ internal class BorderTopRightRadiusProperty : CssPropertyValue<ValuePair>
     {
     }
 
-    internal override ValuePair Create(System.Collections.Generic.IList<Token> tokens)
+    internal override ValuePair ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         if (tokens.Count == 0)
         {
@@ -23,7 +23,7 @@ internal class BorderTopRightRadiusProperty : CssPropertyValue<ValuePair>
         return new ValuePair(tokens);
     }
 
-    protected override CssPropertyValue<ValuePair> Create()
+    protected override CssPropertyValue<ValuePair> CreateInstance()
     {
         return new BorderTopRightRadiusProperty();
     }

@@ -87,7 +87,12 @@ internal class BoxEdgeValue : CssExpression
     #endregion
 
     #region Override methods
-    protected override string FormatValue
+    protected override string BuildText()
+    {
+        return FormatValue;
+    }
+
+    protected string FormatValue
     {
         get
         {

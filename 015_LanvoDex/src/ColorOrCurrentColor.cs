@@ -44,6 +44,6 @@ class ColorOrCurrentColor : CssExpression
         protected override string BuildText()
         {
             return IsCurrentColor() ? "CurrentColor"
-                    : this.Source().Value();
+                    : this.Source().Value;
         }
 	}

@@ -77,7 +77,7 @@ internal partial class ContentValueList : CssExpression
         return result;
     }
 
-    protected override string ToCssText()
+    protected override string BuildText()
     {
         StringBuilder builder = new StringBuilder();
         if (this.IsEmpty())
@@ -266,7 +266,7 @@ internal partial class ContentValueList : CssExpression
             stringBuilder.AppendFormat(LanvoDex.Actions.PdfNamedAction.b("", 5), this.Text());
             for (int i = 0; i < this.values.Count; i++)
             {
-                stringBuilder.Append(this.values[i].Value().Value());
+                stringBuilder.Append(this.values[i].Value().Value);
                 if (i != this.values.Count - 1)
                 {
                     stringBuilder.Append(LanvoDex.Actions.PdfNamedAction.b("", 5));

@@ -38,30 +38,27 @@ internal partial class ContentValueList2 : CssExpression
         return value;
     }
 
-    protected override string ToString
+    protected override string BuildText()
     {
-        get
-        {
-            int code = 14;
-            StringBuilder builder = new StringBuilder();
+        int code = 14;
+        StringBuilder builder = new StringBuilder();
 
-            if (IsEmpty)
+        if (IsEmpty)
+        {
+            builder.Append(PdfNamedAction.b("", code));
+        }
+        else
+        {
+            for (int i = 0; i < this.Items.Count; i++)
             {
-                builder.Append(PdfNamedAction.b("", code));
-            }
-            else
-            {
-                for (int i = 0; i < this.Items.Count; i++)
+                builder.Append(Items[i]);
+                if (this.Items.Count - 1 != i)
                 {
-                    builder.Append(Items[i]);
-                    if (this.Items.Count - 1 != i)
-                    {
-                        builder.Append(PdfNamedAction.b("", code));
-                    }
+                    builder.Append(PdfNamedAction.b("", code));
                 }
             }
-            return builder.ToString();
         }
+        return builder.ToString();
     }
 
     /// <summary>

@@ -165,4 +165,12 @@ internal class CssValueParser : ValueParser<CssLength>
 
         return value;
     }
+
+    /// <summary>
+    /// The name the CSS value classes call Parse by.
+    /// </summary>
+    public CssLength ParseLength(Token term)
+    {
+        return this.Parse(term);
+    }
 }

@@ -41,7 +41,7 @@ internal class CursorValue : CssValue2
                 break;
 
             default:
-                builder.Append(CssEnumRegistry.GetConverter<CursorType>().ᜈ(CursorType));
+                builder.Append(CssEnumRegistry.GetConverter<CursorType>().Format(CursorType));
                 break;
         }
 

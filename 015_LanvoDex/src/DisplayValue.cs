@@ -17,7 +17,7 @@ internal class DisplayValue : CssExpression
             isString = true;
             return;
         }
-        display = CssConverterRegistry.GetConverter<Display>().__n6b86b273ff34fce19d6b804e(tokens[0]);
+        display = CssConverterRegistry.GetConverter<Display>().Parse(tokens[0]);
         isString = false;
     }
     internal DisplayValue() : base(Token.CreateEmpty())
@@ -37,7 +37,7 @@ internal class DisplayValue : CssExpression
         {
             return textValue.ToString();
         }
-        return CssConverterRegistry.GetConverter<Display>().__nef2d127de37b942baad06145(GetDisplay());
+        return CssConverterRegistry.GetConverter<Display>().Format(GetDisplay());
     }
     [System.Runtime.CompilerServices.SpecialName]
     public static DisplayValue CreateInline()

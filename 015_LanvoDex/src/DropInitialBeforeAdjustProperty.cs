@@ -22,17 +22,17 @@ internal class DropInitialBeforeAdjustProperty : CssPropertyValue<DropInitialBef
     /*
      * Returns a new DropInitialBeforeAdjust based on the given token list.
      */
-    internal override DropInitialBeforeAdjustValue ParseValue10(IList<Token> tokens)
+    internal override DropInitialBeforeAdjustValue ParseValue(IList<Token> tokens)
     {
         var values = new DeclarationValues(Reader(), tokens);
         values.Validate();
-        return new DropInitialBeforeAdjustValue(values.FirstValue());
+        return new DropInitialBeforeAdjustValue(values.FirstValue);
     }
 
     /*
      * Returns a new drop initial before adjust property
      */
-    protected override CssPropertyValue<DropInitialBeforeAdjustValue> CreateInstance21() {
+    protected override CssPropertyValue<DropInitialBeforeAdjustValue> CreateInstance() {
         return new DropInitialBeforeAdjustProperty();
     }
 

@@ -16,14 +16,14 @@ internal class DropInitialBeforeAlignProperty : CssPropertyValue<BaselinePropert
 	{
 	}
 
-	internal override BaselineProperty CreateFromTokens(IList<Token> tokens)
+	internal override BaselineProperty ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues declarationValues = new DeclarationValues(Reader(), tokens);
 		declarationValues.Validate();
-		return new BaselineProperty(declarationValues.FirstValue());
+		return new BaselineProperty(declarationValues.FirstValue);
 	}
 
-	protected override CssPropertyValue<BaselineProperty> CreateEmpty()
+	protected override CssPropertyValue<BaselineProperty> CreateInstance()
 	{
 		return new DropInitialBeforeAlignProperty();
 	}

@@ -443,7 +443,7 @@ internal class ElementStyle : CssStyleContext
 
     public FloatOffsetValue FloatOffset
     {
-        get { return this.ResolveValue<FloatOffsetProperty>(PropertyType.FloatOffset, FloatOffsetProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<FloatOffsetProperty>(PropertyType.FloatOffset, FloatOffsetProperty.CreateDefault()).Value(); }
     }
 
     public FlexProperties ListStyleShorthand
@@ -572,19 +572,19 @@ internal class ElementStyle : CssStyleContext
     /// </summary>
     public float Opacity
     {
-        get { return this.ResolveValue<OpacityProperty>(PropertyType.Opacity, OpacityProperty.CreateDefault()).Value().GetLength().Value; }
+        get { return this.ResolveValue<OpacityProperty>(PropertyType.Opacity, OpacityProperty.CreateDefault()).Value().GetLength().Value(); }
     }
 
     public int Orphans
     {
         // The cast to int truncates toward zero. A stored 2.9 becomes 2, and -1.5 becomes -1.
-        get { return (int)this.ResolveValue<OrphansProperty>(PropertyType.Orphans, OrphansProperty.CreateDefault()).Value.GetLength().Value; }
+        get { return (int)this.ResolveValue<OrphansProperty>(PropertyType.Orphans, OrphansProperty.CreateDefault()).Value().GetLength().Value(); }
     }
 
     public int Order
     {
         // The cast truncates toward zero in the same way, so a fractional order of 3.7 sorts as 3.
-        get { return (int)this.ResolveValue<OrderProperty>(PropertyType.Order, OrderProperty.CreateOrder).Value().GetLength().Value; }
+        get { return (int)this.ResolveValue<OrderProperty>(PropertyType.Order, OrderProperty.CreateOrder).Value().GetLength().Value(); }
     }
 
     public PageShorthandValues PageShorthand
@@ -688,7 +688,7 @@ internal class ElementStyle : CssStyleContext
 
     public NullableLengthValue Right
     {
-        get { return this.ResolveValue<RightProperty>(PropertyType.Right, RightProperty.CreateRight()).Value; }
+        get { return this.ResolveValue<RightProperty>(PropertyType.Right, RightProperty.CreateRight).Value(); }
     }
 
     public CssLength Rotation
@@ -799,7 +799,7 @@ internal class ElementStyle : CssStyleContext
 
     public CssLength TextIndent
     {
-        get { return this.ResolveValue<TextIndentProperty>(PropertyType.TextIndent, TextIndentProperty.CreateDefault()).Value.GetLength(); }
+        get { return this.ResolveValue<TextIndentProperty>(PropertyType.TextIndent, TextIndentProperty.CreateDefault()).Value().GetLength(); }
     }
 
     public TextJustify TextJustify
@@ -879,7 +879,7 @@ internal class ElementStyle : CssStyleContext
 
     public VerticalAlignStyle VerticalAlign
     {
-        get { return this.ResolveValue<VerticalAlignProperty>(PropertyType.VerticalAlign, VerticalAlignProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<VerticalAlignProperty>(PropertyType.VerticalAlign, VerticalAlignProperty.CreateDefault()).Value(); }
     }
 
     public Visibility Visibility
@@ -919,7 +919,7 @@ internal class ElementStyle : CssStyleContext
     public int Widows
     {
         // The cast truncates toward zero in the same way as Orphans, so 2.9 becomes 2.
-        get { return (int)this.ResolveValue<WidowsProperty>(PropertyType.Widows, WidowsProperty.CreateDefault()).Value().GetLength().Value; }
+        get { return (int)this.ResolveValue<WidowsProperty>(PropertyType.Widows, WidowsProperty.CreateDefault()).Value().GetLength().Value(); }
     }
 
     public NullableLengthValue Width

@@ -34,11 +34,11 @@ internal class ElevationValue : CssExpression
     {
         if (this.IsHigher())
         {
-            return CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.Elevation>().__nef2d127de37b942baad06145(LanvoDex.General.Paper.Css.Model.Elevation.Higher);
+            return CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.Elevation>().Format(LanvoDex.General.Paper.Css.Model.Elevation.Higher);
         }
         if (this.IsLower())
         {
-            return CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.Elevation>().__nef2d127de37b942baad06145(LanvoDex.General.Paper.Css.Model.Elevation.Lower);
+            return CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.Elevation>().Format(LanvoDex.General.Paper.Css.Model.Elevation.Lower);
         }
         return this.angle.ToString();
     }

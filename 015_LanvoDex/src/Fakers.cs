@@ -139,7 +139,7 @@ partial class OrientationValidator : CssPropertyParser, IAspectMatcher
     public OrientationValidator(TokenReader property, TokenReader value)
         : base(property, value)
     {
-        expectedOrientation = CssEnumRegistry.GetHandler<LanvoDex.General.Paper.Css.Orientation>().Parse(value.CurrentText());
+        expectedOrientation = CssEnumRegistry.GetConverter<LanvoDex.General.Paper.Css.Orientation>().Parse(value.CurrentText());
     }
 
     /// <summary>

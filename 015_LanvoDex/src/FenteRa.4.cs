@@ -347,7 +347,7 @@ internal class FontWeightValue : CssValue2
         System.Text.StringBuilder builder = new System.Text.StringBuilder();
         if (this.IsKeyword())
         {
-            builder.Append(CssEnumRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.FontWeight>().ToText(this.Keyword()));
+            builder.Append(CssEnumRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.FontWeight>().Format(this.Keyword()));
         }
         else
         {

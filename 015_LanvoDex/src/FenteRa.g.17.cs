@@ -241,7 +241,7 @@ internal class CssValueList : CssExpression {
         public override string ToString() {
                 System.Text.StringBuilder builder = new System.Text.StringBuilder();
                 if ((this.genericVoice.HasValue == true)) {
-                    builder.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.GenericVoice>().__nef2d127de37b942baad06145(this.genericVoice.Value));
+                    builder.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.GenericVoice>().Format(this.genericVoice.Value));
                 }
                 else {
                     builder.AppendFormat(LanvoDex.Actions.PdfNamedAction.b("", 1), this.name);
@@ -396,7 +396,7 @@ internal class OverflowStyleList : CssExpression {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             if ((this.IsAuto() == false)) {
                 for (int index = 0; (index < this.styles.Count); index = (index + 1)) {
-                    builder.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.OverflowStyle>().__nef2d127de37b942baad06145(this.styles[index]));
+                    builder.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.OverflowStyle>().Format(this.styles[index]));
                     if ((index != (this.styles.Count - 1))) {
                         builder.Append(LanvoDex.Actions.PdfNamedAction.b("", 16));
                     }
@@ -460,7 +460,7 @@ internal class InitialLetterAlignment : CssExpression {
     protected override string BuildText() {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             if ((this.UsesValue() == false)) {
-                builder.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.DropInitialAfterAdjust>().__nef2d127de37b942baad06145(this.Alignment()));
+                builder.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.DropInitialAfterAdjust>().Format(this.Alignment()));
             }
             else {
                 builder.Append(this.AdjustValue());

@@ -10,17 +10,17 @@ internal class FloatOffsetProperty : CssPropertyValue<FloatOffsetValue>
     private FloatOffsetProperty() { }
 
 
-    internal override FloatOffsetValue CreateValue(IList<Token> tokens)
+    internal override FloatOffsetValue ParseValue(IList<Token> tokens)
     {
         return new FloatOffsetValue(tokens);
     }
 
-    protected override CssPropertyValue<FloatOffsetValue> CreateEmpty()
+    protected override CssPropertyValue<FloatOffsetValue> CreateInstance()
     {
         return new FloatOffsetProperty();
     }
     public static FloatOffsetProperty CreateDefault()
     {
-        return new FloatOffsetProperty(FloatOffsetValue.NewDefault());
+        return new FloatOffsetProperty(FloatOffsetValue.Default());
     }
 }

@@ -56,23 +56,20 @@ internal class FontFamily2 : CssValueNode
         }
     }
 
-    protected override string RenderText
+    protected override string BuildText()
     {
-        get
+        StringBuilder vBuilder = new StringBuilder();
+
+        if (this.IsKeyword)
         {
-            StringBuilder vBuilder = new StringBuilder();
-
-            if (this.IsKeyword)
-            {
-                vBuilder.Append(CssValueRegistry.umv<FontWeight>().__n9f14025af0065b30e47e23eb(this.FontWeight));
-            }
-            else
-            {
-                vBuilder.Append(this.NumericValue);
-            }
-
-            return vBuilder.ToString();
+            vBuilder.Append(CssValueRegistry.umv<FontWeight>().__n9f14025af0065b30e47e23eb(this.FontWeight));
         }
+        else
+        {
+            vBuilder.Append(this.NumericValue);
+        }
+
+        return vBuilder.ToString();
     }
 
     public static FontFamily2 Normal

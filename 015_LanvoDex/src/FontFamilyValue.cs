@@ -35,7 +35,7 @@ internal partial class FontFamilyValue : CssExpression
 		return names;
 	}
 
-	protected override string FormatValue()
+	protected override string BuildText()
 	{
 		if (Names().Count == 0)
 		{

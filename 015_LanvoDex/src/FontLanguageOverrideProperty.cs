@@ -22,14 +22,14 @@ internal class FontLanguageOverrideProperty : CssPropertyValue<TextValue>
 	/// Validate runs before the first value is taken, so a bad declaration throws here; only the
 	/// first value is kept as text.
 	/// </summary>
-	internal override TextValue ParseValue6(IList<Token> tokens)
+	internal override TextValue ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues values = new DeclarationValues(Reader(), tokens);
 		values.Validate();
-		return new TextValue(values.FirstValue());
+		return new TextValue(values.FirstValue);
 	}
 
-	protected override CssPropertyValue<TextValue> CreateEmpty()
+	protected override CssPropertyValue<TextValue> CreateInstance()
 	{
 		return new FontLanguageOverrideProperty();
 	}

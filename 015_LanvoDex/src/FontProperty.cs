@@ -76,7 +76,7 @@ internal partial class FontProperty : MultiValueProperty
         return items;
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateEmpty()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new FontProperty();
     }

@@ -68,11 +68,11 @@ class FontSizeValue : CssExpression
             StringBuilder sb = new StringBuilder();
             if (this.IsAbsolute())
             {
-                sb.Append(CssConverterRegistry.GetConverter<AbsoluteFontSize>().__nef2d127de37b942baad06145(this.AbsoluteSize()));
+                sb.Append(CssConverterRegistry.GetConverter<AbsoluteFontSize>().Format(this.AbsoluteSize()));
             }
             else if (this.IsRelative())
             {
-                sb.Append(CssConverterRegistry.GetConverter<RelativeFontSize>().__nef2d127de37b942baad06145(this.RelativeSize()));
+                sb.Append(CssConverterRegistry.GetConverter<RelativeFontSize>().Format(this.RelativeSize()));
             }
             else
             {

@@ -17,7 +17,7 @@ class FontVariantAlternatesValue : CssExpression
         internal FontVariantAlternatesValue(Token source)
             : base(source)
         {
-            alternates = CssConverterRegistry.GetConverter<FontVariantAlternates>().__n6b86b273ff34fce19d6b804e(source);
+            alternates = CssConverterRegistry.GetConverter<FontVariantAlternates>().Parse(source);
 
             if (FontVariantAlternates.Stylistic == alternates
                 || FontVariantAlternates.Styleset == alternates
@@ -36,7 +36,7 @@ class FontVariantAlternatesValue : CssExpression
         protected override string BuildText()
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(CssConverterRegistry.GetConverter<FontVariantAlternates>().__nef2d127de37b942baad06145(Alternates()));
+            sb.Append(CssConverterRegistry.GetConverter<FontVariantAlternates>().Format(Alternates()));
             if (FontVariantAlternates.Stylistic == alternates
                 || FontVariantAlternates.Styleset == alternates
                 || FontVariantAlternates.CharacterVariant == alternates

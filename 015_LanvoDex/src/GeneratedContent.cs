@@ -33,7 +33,7 @@ internal partial class GeneratedContent : CssExpression
 		}
 	}
 
-	protected override string BuildText2()
+	protected override string BuildText()
 	{
 		StringBuilder stringBuilder = new StringBuilder();
 		if (IsInitial())

@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Model;
 
 internal class GridAlignConverter : ValueParser2<GridAlign>
 {
-  public override string ToKeyword(GridAlign val)
+  public override string Format(GridAlign val)
   {
     switch (val)
     {
@@ -22,7 +22,7 @@ internal class GridAlignConverter : ValueParser2<GridAlign>
     }
   }
 
-  public override bool ParseKeyword(
+  public override bool TryParse(
     string keyword,
     out GridAlign result)
   {
@@ -52,7 +52,7 @@ internal class GridAlignConverter : ValueParser2<GridAlign>
     Token token,
     out GridAlign result)
   {
-    TokenType tokenType = token.Kind();
+    TokenType tokenType = token.Kind;
     if (tokenType == TokenType.KeywordCenter)
     {
       result = GridAlign.Center;

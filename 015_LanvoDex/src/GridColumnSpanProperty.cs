@@ -22,20 +22,20 @@ internal class GridColumnSpanProperty : CssPropertyValue<NumberProperty>
 	/// Only an integer first value is accepted; a decimal number, length or keyword throws with
 	/// that token.
 	/// </summary>
-	internal override NumberProperty ParseValue12(IList<Token> tokens)
+	internal override NumberProperty ParseValue(IList<Token> tokens)
 	{
 		DeclarationValues values = new DeclarationValues(Reader(), tokens);
-		TokenType tokenType = values.FirstValue().Kind();
+		TokenType tokenType = values.FirstValue.Kind;
 		switch (tokenType)
 		{
 		case TokenType.Integer:
-			return new NumberProperty(values.FirstValue());
+			return new NumberProperty(values.FirstValue);
 		default:
-			throw new UnexpectedTokenException(values.FirstValue());
+			throw new UnexpectedTokenException(values.FirstValue);
 		}
 	}
 
-	protected override CssPropertyValue<NumberProperty> CreateEmpty()
+	protected override CssPropertyValue<NumberProperty> CreateInstance()
 	{
 		return new GridColumnSpanProperty();
 	}

@@ -21,12 +21,12 @@ internal class GridColumnsProperty : CssPropertyValue<GridTrackValues>
 	/// <summary>
 	/// All tokens go to GridTrackValues unchanged, so checking the track list is left to that type.
 	/// </summary>
-	internal override GridTrackValues ParseValue2(IList<Token> tokens)
+	internal override GridTrackValues ParseValue(IList<Token> tokens)
 	{
 		return new GridTrackValues(tokens);
 	}
 
-	protected override CssPropertyValue<GridTrackValues> CreateEmpty()
+	protected override CssPropertyValue<GridTrackValues> CreateInstance()
 	{
 		return new GridColumnsProperty();
 	}

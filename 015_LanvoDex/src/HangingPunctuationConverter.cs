@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Model;
 
 internal class HangingPunctuationConverter : ValueParser2<HangingPunctuation>
 {
-  public override string ToKeyword(HangingPunctuation val)
+  public override string Format(HangingPunctuation val)
   {
     switch (val)
     {
@@ -24,7 +24,7 @@ internal class HangingPunctuationConverter : ValueParser2<HangingPunctuation>
     }
   }
 
-  public override bool ParseKeyword(
+  public override bool TryParse(
     string keyword,
     out HangingPunctuation result)
   {
@@ -59,7 +59,7 @@ internal class HangingPunctuationConverter : ValueParser2<HangingPunctuation>
     Token token,
     out HangingPunctuation result)
   {
-    TokenType tokenType = token.Kind();
+    TokenType tokenType = token.Kind;
     switch (tokenType)
     {
       case TokenType.KeywordNone:

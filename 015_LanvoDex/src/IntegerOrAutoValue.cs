@@ -21,21 +21,18 @@ internal class IntegerOrAutoValue : CssExpression
         Integer = (int)LengthOrKeyword.FromLength(new CssValueParser(true).ParseNumber(token)).Value;
     }
 
-    protected override string BuildText
+    protected override string BuildText()
     {
-        get
+        StringBuilder builder = new StringBuilder();
+        if (!m_isAuto)
         {
-            StringBuilder builder = new StringBuilder();
-            if (!m_isAuto)
-            {
-                builder.Append(Integer);
-            }
-            else
-            {
-                builder.Append(Strings.CssRegex__regex89);
-            }
-            return builder.ToString();
+            builder.Append(Integer);
         }
+        else
+        {
+            builder.Append(Strings.CssRegex__regex89);
+        }
+        return builder.ToString();
     }
 
     internal static IntegerOrAutoValue CreateAuto()

@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class JustifyContentConverter : ValueParser2<JustifyContent>
 {
-	public override string __n5feceb66ffc86f38d952786c(JustifyContent value)
+	public override string Format(JustifyContent value)
 	{
 		int key = 5;
 		switch (value)
@@ -23,7 +23,7 @@ internal class JustifyContentConverter : ValueParser2<JustifyContent>
 		throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", key));
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(string value, out JustifyContent result)
+	public override bool TryParse(string value, out JustifyContent result)
 	{
 		int key = 9;
 		string text = value.ToLower();
@@ -55,9 +55,9 @@ internal class JustifyContentConverter : ValueParser2<JustifyContent>
 		throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", key));
 	}
 
-	public override bool __n5feceb66ffc86f38d952786c(Token token, out JustifyContent result)
+	public override bool TryParse(Token token, out JustifyContent result)
 	{
-		TokenType tokenType = token.Kind();
+		TokenType tokenType = token.Kind;
 		if (tokenType == TokenType.KeywordCenter)
 		{
 			result = JustifyContent.Center;

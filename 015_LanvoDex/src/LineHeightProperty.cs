@@ -17,6 +17,30 @@ internal class LineHeightProperty : CssPropertyValue<ExpressionValue>
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
+    /// <summary>
+    /// normal, or a length or plain number (a negative percentage is rejected).
+    /// </summary>
+    internal override ExpressionValue ParseValue(IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), tokens);
+        values.Validate();
+        Token token = values.FirstValue;
+        if (token.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNormal)
+        {
+            return new ExpressionValue(token);
+        }
+        CssLength length;
+        if (!new CssValueParser(true).TryParse(token, out length))
+        {
+            throw new UnexpectedTokenException(token);
+        }
+        if (length.Unit() == LanvoDex.General.Paper.Css.Model.CssUnitType.Percent && length.Value() < 0f)
+        {
+            throw new UnexpectedTokenException(token);
+        }
+        return new ExpressionValue(token, length);
+    }
+
     protected override CssPropertyValue<ExpressionValue> CreateInstance()
     {
         return new LineHeightProperty();
@@ -28,6 +52,6 @@ internal class LineHeightProperty : CssPropertyValue<ExpressionValue>
     public static LineHeightProperty CreateDefault
     {
         // Returns a new instance on each access.
-        get { return new LineHeightProperty(ExpressionValue.Create); }
+        get { return new LineHeightProperty(ExpressionValue.Create()); }
     }
 }

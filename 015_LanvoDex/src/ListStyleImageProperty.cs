@@ -17,6 +17,16 @@ internal class ListStyleImageProperty : CssPropertyValue<UrlValue>
 	{
 	}
 
+	/// <summary>
+	/// none or a url(); the value reads the url from the token and rejects any other kind.
+	/// </summary>
+	internal override UrlValue ParseValue(System.Collections.Generic.IList<Token> tokens)
+	{
+		DeclarationValues values = new DeclarationValues(Reader(), tokens);
+		values.Validate();
+		return new UrlValue(values.FirstValue);
+	}
+
 	protected override CssPropertyValue<UrlValue> CreateInstance()
 	{
 		return new ListStyleImageProperty();

@@ -1,3 +1,4 @@
+using LanvoDex.General.Paper.Css.Parser;
 using System.Collections.Generic;
 using LanvoDex.General.Paper.Css.Model;
 
@@ -19,6 +20,26 @@ internal class MarginBottomProperty : CssPropertyValue<ZeroableLength>
 
     private MarginBottomProperty()
     {
+    }
+
+    /// <summary>
+    /// auto, or a length.
+    /// </summary>
+    internal override ZeroableLength ParseValue(IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), tokens);
+        values.Validate();
+        Token token = values.FirstValue;
+        if (token.Kind == TokenType.KeywordAuto)
+        {
+            return new ZeroableLength(token);
+        }
+        CssLength length;
+        if (new CssValueParser().TryParse(token, out length))
+        {
+            return new ZeroableLength(token, length);
+        }
+        throw new UnexpectedTokenException(token);
     }
 
     protected override CssPropertyValue<ZeroableLength> CreateInstance()

@@ -9,6 +9,26 @@ internal class MarginRightProperty : CssPropertyValue<ZeroableLength>
 
     private MarginRightProperty() { }
 
+    /// <summary>
+    /// auto, or a length.
+    /// </summary>
+    internal override ZeroableLength ParseValue(System.Collections.Generic.IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), tokens);
+        values.Validate();
+        Token token = values.FirstValue;
+        if (token.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)
+        {
+            return new ZeroableLength(token);
+        }
+        CssLength length;
+        if (new CssValueParser().TryParse(token, out length))
+        {
+            return new ZeroableLength(token, length);
+        }
+        throw new UnexpectedTokenException(token);
+    }
+
     protected override CssPropertyValue<ZeroableLength> CreateInstance()
     {
         return new MarginRightProperty();

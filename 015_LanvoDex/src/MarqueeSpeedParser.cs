@@ -20,7 +20,7 @@ class MarqueeSpeedParser : ValueParser2<MarqueeSpeed>
 
     public override bool TryParse(Token token, out MarqueeSpeed enumValue)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordSlow:
                 enumValue = MarqueeSpeed.Slow;

@@ -11,6 +11,26 @@ internal class MaxWidthProperty : CssPropertyValue<OptionalValue> {
 	private MaxWidthProperty() {
 	}
 
+	/// <summary>
+	/// none, or a length.
+	/// </summary>
+	internal override OptionalValue ParseValue(System.Collections.Generic.IList<Token> tokens)
+	{
+		DeclarationValues values = new DeclarationValues(Reader(), tokens);
+		values.Validate();
+		Token token = values.FirstValue;
+		if (token.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone)
+		{
+			return new OptionalValue(token);
+		}
+		CssLength length;
+		if (new CssValueParser().TryParse(token, out length))
+		{
+			return new OptionalValue(token, length);
+		}
+		throw new UnexpectedTokenException(token);
+	}
+
 	protected override CssPropertyValue<OptionalValue> CreateInstance() {
 		return new MaxWidthProperty();
 	}

@@ -62,7 +62,7 @@ internal class MediaQueryParser
       case TokenType.KeywordSpeech:
       case TokenType.KeywordTty:
       case TokenType.KeywordTv:
-        MediaType mediaType = CssConverterRegistry.GetConverter<MediaType>().Convert(tokenizer.CurrentToken());
+        MediaType mediaType = CssConverterRegistry.GetConverter<MediaType>().Parse(tokenizer.CurrentToken());
         return new MediaTypeSelector(mediaType);
       case TokenType.Only:
         tokenizer.MoveNextToken(true);

@@ -43,6 +43,14 @@ internal class NumberProperty : CssExpression
 	}
 
 	/// <summary>
+	/// Gets the numeric value as a length (the name the computed style's accessors read it by).
+	/// </summary>
+	public CssLength GetLength()
+	{
+		return GetNumber();
+	}
+
+	/// <summary>
 	/// Returns a string value of this instance.
 	/// </summary>
 	protected override string BuildText()

@@ -7,7 +7,7 @@ using LanvoDex.General.Paper.Css.Parser;
  * Object fit property
  */
 internal class ObjectFitConverter : ValueParser2<ObjectFit> {
-    public override string ToCss(ObjectFit value)
+    public override string Format(ObjectFit value)
     {
         switch (value) {
             case ObjectFit.Fill:
@@ -39,7 +39,7 @@ internal class ObjectFitConverter : ValueParser2<ObjectFit> {
     public override bool TryParse(Token token, 
     out ObjectFit result)
     {
-        switch (token.Kind()) {
+        switch (token.Kind) {
             case TokenType.KeywordFill:
                 result = ObjectFit.Fill;
                 break;

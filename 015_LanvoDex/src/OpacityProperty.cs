@@ -18,6 +18,21 @@ internal class OpacityProperty : CssPropertyValue<NumberProperty>
 	{
 	}
 
+	/// <summary>
+	/// A plain number.
+	/// </summary>
+	internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> tokens)
+	{
+		DeclarationValues values = new DeclarationValues(Reader(), tokens);
+		values.Validate();
+		CssLength length;
+		if (!new CssValueParser(true).TryParse(values.FirstValue, out length))
+		{
+			throw new UnexpectedTokenException(values.FirstValue);
+		}
+		return new NumberProperty(values.FirstValue, length);
+	}
+
 	protected override CssPropertyValue<NumberProperty> CreateInstance()
 	{
 		return new OpacityProperty();

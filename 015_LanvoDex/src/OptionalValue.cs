@@ -21,16 +21,13 @@ internal class OptionalValue : CssExpression
         get { return m_value; }
     }
 
-    protected override string BuildText
+    protected override string BuildText()
     {
-        get
+        if (!IsUnset)
         {
-            if (!IsUnset)
-            {
-                return m_value.ToString();
-            }
-            return Strings.OptionalValueUnsetText;
+            return m_value.ToString();
         }
+        return Strings.OptionalValueUnsetText;
     }
 
     public static OptionalValue Unset

@@ -4,7 +4,7 @@ internal class OrientationMatcher : CssActionBase, ICondition
 
     public OrientationMatcher(Token name, Token value) : base(name, value)
     {
-        _orientation = CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Orientation>().Convert(value.Value);
+        _orientation = CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Orientation>().Parse(value.Value);
     }
 
     public override bool Matches(MediaContext context)

@@ -1,3 +1,4 @@
+using LanvoDex.General.Paper.Css.Parser;
 using System.Collections.Generic;
 using LanvoDex.General.Paper.Css.Model;
 
@@ -19,7 +20,26 @@ using LanvoDex.General.Paper.Css.Model;
         {
         }
 
-        protected override CssPropertyValue<NumberProperty> CreateInstance64()
+        /// <summary>
+        /// An integer; any other token is rejected.
+        /// </summary>
+        internal override NumberProperty ParseValue(IList<Token> tokens)
+        {
+            DeclarationValues values = new DeclarationValues(Reader(), tokens);
+            values.Validate();
+            if (values.FirstValue.Kind != TokenType.Integer)
+            {
+                throw new UnexpectedTokenException(values.FirstValue);
+            }
+            int value;
+            if (!int.TryParse(values.FirstValue.RawValue, out value))
+            {
+                throw new UnexpectedTokenException(values.FirstValue);
+            }
+            return new NumberProperty(values.FirstValue, new CssLength(value, CssUnitType.Number));
+        }
+
+        protected override CssPropertyValue<NumberProperty> CreateInstance()
         {
             return new OrphansProperty();
         }

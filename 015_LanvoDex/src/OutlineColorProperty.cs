@@ -1,3 +1,4 @@
+using LanvoDex.General.Paper.Css.Parser;
 using System.Collections.Generic;
 using LanvoDex.General.Paper.Css.Model;
 
@@ -15,6 +16,26 @@ internal class OutlineColorProperty : CssPropertyValue<ColorOrCurrentColor>
 
     private OutlineColorProperty()
     {
+    }
+
+    /// <summary>
+    /// invert (the current color), or a color.
+    /// </summary>
+    internal override ColorOrCurrentColor ParseValue(IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), tokens);
+        values.Validate();
+        Token token = values.FirstValue;
+        if (token.Kind == TokenType.KeywordInvert)
+        {
+            return new ColorOrCurrentColor(token);
+        }
+        ColorValue color;
+        if (new SelectorParser().TryParse(token, out color))
+        {
+            return new ColorOrCurrentColor(token, color);
+        }
+        throw new UnexpectedTokenException(token);
     }
 
     protected override CssPropertyValue<ColorOrCurrentColor> CreateInstance()

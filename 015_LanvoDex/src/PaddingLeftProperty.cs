@@ -17,6 +17,21 @@ internal class PaddingLeftProperty : CssPropertyValue<NumberProperty>
 	{
 	}
 
+	/// <summary>
+	/// A length.
+	/// </summary>
+	internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> tokens)
+	{
+		DeclarationValues values = new DeclarationValues(Reader(), tokens);
+		values.Validate();
+		CssLength length;
+		if (!new CssValueParser(false).TryParse(values.FirstValue, out length))
+		{
+			throw new UnexpectedTokenException(values.FirstValue);
+		}
+		return new NumberProperty(values.FirstValue, length);
+	}
+
 	protected override CssPropertyValue<NumberProperty> CreateInstance()
 	{
 		return new PaddingLeftProperty();

@@ -82,32 +82,29 @@ internal class PageDescriptor : CssExpression
 	#endregion
 
 	#region Override methods
-	protected override string FormatPage
+	protected override string BuildText()
 	{
-		get
+		StringBuilder builder = new StringBuilder();
+
+		if (Size.HasValue)
 		{
-			StringBuilder builder = new StringBuilder();
-
-			if (Size.HasValue)
-			{
-				builder.Append(CssConverterRegistry.GetConverter<PageSize>().ToCssString(Size.Value));
-			}
-			else if (PrimaryValue != null)
-			{
-				builder.AppendFormat("", PrimaryValue, SecondaryValue);
-			}
-
-			if (Orientation.HasValue)
-			{
-				if (builder.Length != 0)
-				{
-					builder.Append("");
-				}
-				builder.Append(CssConverterRegistry.GetConverter<PageOrientation>().ToCssString(Orientation.Value));
-			}
-
-			return builder.ToString();
+			builder.Append(CssConverterRegistry.GetConverter<PageSize>().Format(Size.Value));
 		}
+		else if (PrimaryValue != null)
+		{
+			builder.AppendFormat("", PrimaryValue, SecondaryValue);
+		}
+
+		if (Orientation.HasValue)
+		{
+			if (builder.Length != 0)
+			{
+				builder.Append("");
+			}
+			builder.Append(CssConverterRegistry.GetConverter<PageOrientation>().Format(Orientation.Value));
+		}
+
+		return builder.ToString();
 	}
 	#endregion
 

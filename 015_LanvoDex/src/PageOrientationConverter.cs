@@ -9,7 +9,7 @@ using LanvoDex.General.Paper.Css.Model;
 /// </summary>
 internal class PageOrientationConverter : ValueParser2<PageOrientation>
 {
-    public override string ToString(PageOrientation pageOrientation)
+    public override string Format(PageOrientation pageOrientation)
     {
         switch (pageOrientation)
         {
@@ -25,7 +25,7 @@ internal class PageOrientationConverter : ValueParser2<PageOrientation>
     }
 
 
-    public override bool TryParseKeyword(string value, out PageOrientation keyword)
+    public override bool TryParse(string value, out PageOrientation keyword)
     {
         string lowered = value.ToLower();
         if (lowered == PdfNamedAction.b("", 7))
@@ -49,7 +49,7 @@ internal class PageOrientationConverter : ValueParser2<PageOrientation>
 
     public override bool TryParse(Token cascadeToken, out PageOrientation keyword)
     {
-        switch (cascadeToken.Kind())
+        switch (cascadeToken.Kind)
         {
             case TokenType.KeywordAuto:
                 keyword = PageOrientation.Auto;

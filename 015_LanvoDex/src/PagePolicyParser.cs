@@ -5,7 +5,7 @@ using TokenType = LanvoDex.General.Paper.Css.Parser.TokenType;
 
 class PagePolicyParser : ValueParser2<PagePolicy>
 {
-    public override String Convert(PagePolicy value)
+    public override String Format(PagePolicy value)
     {
         switch (value)
         {
@@ -20,9 +20,9 @@ class PagePolicyParser : ValueParser2<PagePolicy>
         }
     }
 
-    public override Boolean TryRecognize(Token token, out PagePolicy resolved)
+    public override Boolean TryParse(Token token, out PagePolicy resolved)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordFirst:
                 resolved = PagePolicy.First;

@@ -115,7 +115,7 @@ internal class PageRuleParser
             // universal selector holding its declarations.
             if (CssParsingHelper.IsBorderSymbol(token))
             {
-                MarginBox marginBox = CssConverterRegistry.GetConverter<MarginBox>().Convert(tokenizer.CurrentToken());
+                MarginBox marginBox = CssConverterRegistry.GetConverter<MarginBox>().Parse(tokenizer.CurrentToken());
                 // Only an opening brace may follow the margin symbol; the check after it throws
                 // otherwise.
                 CssGrammar.ParseTokens(tokenizer, new TokenType[] { TokenType.LeftCurlyBracket });

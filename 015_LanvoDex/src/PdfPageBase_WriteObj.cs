@@ -268,7 +268,7 @@ internal class DropInitialBeforeAdjustValue : CssExpression
             case TokenType.KeywordTextBeforeEdge:
             case TokenType.KeywordMiddle:
             case TokenType.KeywordBeforeEdge:
-                this.SetAdjust(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.DropInitialBeforeAdjust>().__n6b86b273ff34fce19d6b804e(token));
+                this.SetAdjust(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.DropInitialBeforeAdjust>().Parse(token));
                 return;
         }
     }
@@ -283,7 +283,7 @@ internal class DropInitialBeforeAdjustValue : CssExpression
         }
         else
         {
-            text.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.DropInitialBeforeAdjust>().__nef2d127de37b942baad06145(this.Adjust()));
+            text.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.DropInitialBeforeAdjust>().Format(this.Adjust()));
         }
         return text.ToString();
     }
@@ -337,7 +337,7 @@ internal class BaselineShiftValue : CssExpression
             case TokenType.KeywordSub:
             case TokenType.KeywordBaseline:
             case TokenType.KeywordSuper:
-                this.SetShift(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.BaselineShift>().__n6b86b273ff34fce19d6b804e(token));
+                this.SetShift(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.BaselineShift>().Parse(token));
                 return;
         }
     }
@@ -352,7 +352,7 @@ internal class BaselineShiftValue : CssExpression
         }
         else
         {
-            text.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.BaselineShift>().__nef2d127de37b942baad06145(this.Shift()));
+            text.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.BaselineShift>().Format(this.Shift()));
         }
 
         return text.ToString();
@@ -504,11 +504,11 @@ internal class AzimuthValue : CssExpression
 
         if (this.IsLeftward())
         {
-            return CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.Azimuth>().__nef2d127de37b942baad06145(LanvoDex.General.Paper.Css.Model.Azimuth.Leftwards);
+            return CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.Azimuth>().Format(LanvoDex.General.Paper.Css.Model.Azimuth.Leftwards);
         }
         if (this.IsRightward())
         {
-            return CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.Azimuth>().__nef2d127de37b942baad06145(LanvoDex.General.Paper.Css.Model.Azimuth.Rightwards);
+            return CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.Azimuth>().Format(LanvoDex.General.Paper.Css.Model.Azimuth.Rightwards);
         }
         text = new System.Text.StringBuilder();
         text.Append(this.angle);

@@ -5,7 +5,7 @@ using TokenType = LanvoDex.General.Paper.Css.Parser.TokenType;
 
 class PitchParser : ValueParser2<Pitch>
 {
-    public override String Convert(Pitch value)
+    public override String Format(Pitch value)
     {
         switch (value)
         {
@@ -24,9 +24,9 @@ class PitchParser : ValueParser2<Pitch>
         }
     }
 
-    public override Boolean TryRecognize(Token token, out Pitch resolved)
+    public override Boolean TryParse(Token token, out Pitch resolved)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordXLow:
             case TokenType.KeywordLeftSide:

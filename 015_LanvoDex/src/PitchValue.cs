@@ -37,7 +37,7 @@ internal class PitchValue : CssValue2
     {
         if (IsKeyword())
         {
-            return CssEnumRegistry.GetConverter<Pitch>().ToCssString(this.pitch);
+            return CssEnumRegistry.GetConverter<Pitch>().Format(this.pitch);
         }
         return this.length.ToString();
     }

@@ -67,7 +67,7 @@ internal class QuadLengths : CssExpression {
         return expanded;
     }
 
-    protected override string Format()
+    protected override string BuildText()
     {
         object[] values = new object[] {Top, Right, Bottom, Left};
         var builder = new System.Text.StringBuilder();

@@ -8,7 +8,7 @@ using LanvoDex.General.Paper.Css.Model;
 /// </summary>
 internal class ResizeConverter : ValueParser2<Resize>
 {
-    public override string ToString(Resize resize)
+    public override string Format(Resize resize)
     {
         switch (resize)
         {
@@ -26,7 +26,7 @@ internal class ResizeConverter : ValueParser2<Resize>
     }
 
 
-    public override bool TryParseKeyword(string value, out Resize keyword)
+    public override bool TryParse(string value, out Resize keyword)
     {
         string lowered = value.ToLower();
         if (lowered == PdfNamedAction.b("", 13))
@@ -55,7 +55,7 @@ internal class ResizeConverter : ValueParser2<Resize>
 
     public override bool TryParse(Token cascadeToken, out Resize keyword)
     {
-        switch (cascadeToken.Kind())
+        switch (cascadeToken.Kind)
         {
             case TokenType.KeywordBoth:
                 keyword = Resize.Both;

@@ -1,3 +1,4 @@
+using LanvoDex.General.Paper.Css.Parser;
 using System.Collections.Generic;
 using LanvoDex.General.Paper.Css.Model;
 
@@ -14,6 +15,26 @@ internal class RightProperty : CssPropertyValue<NullableLengthValue>
 
     private RightProperty() { }
 
+    /// <summary>
+    /// auto, or a length.
+    /// </summary>
+    internal override NullableLengthValue ParseValue(IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), tokens);
+        values.Validate();
+        Token token = values.FirstValue;
+        if (token.Kind == TokenType.KeywordAuto)
+        {
+            return new NullableLengthValue(token);
+        }
+        CssLength length;
+        if (new CssValueParser().TryParse(token, out length))
+        {
+            return new NullableLengthValue(token, length);
+        }
+        throw new UnexpectedTokenException(token);
+    }
+
     #endregion
 
     #region Methods
@@ -21,7 +42,7 @@ internal class RightProperty : CssPropertyValue<NullableLengthValue>
     /// <summary>
     /// Used by the base class to get a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<NullableLengthValue> CreateInstance49()
+    protected override CssPropertyValue<NullableLengthValue> CreateInstance()
     {
         return new RightProperty();
     }
@@ -33,7 +54,7 @@ internal class RightProperty : CssPropertyValue<NullableLengthValue>
     {
         get
         {
-            return new RightProperty(NullableLengthValue.Default);
+            return new RightProperty(NullableLengthValue.Default());
         }
     }
     #endregion

@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 
 internal class SpeakAsConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.SpeakAs> {
-    public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.SpeakAs A_0) {
+    public override string Format(LanvoDex.General.Paper.Css.Model.SpeakAs A_0) {
         switch (A_0) {
             case SpeakAs.Normal:
                 return spr4258.c30e;
@@ -20,8 +20,8 @@ internal class SpeakAsConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token A_0, out LanvoDex.General.Paper.Css.Model.SpeakAs A_1) {
-        TokenType current = A_0.Kind();
+    public override bool TryParse(Token A_0, out LanvoDex.General.Paper.Css.Model.SpeakAs A_1) {
+        TokenType current = A_0.Kind;
         switch (current) {
             case TokenType.KeywordSpellOut:
                 A_1 = SpeakAs.SpellOut;
@@ -44,7 +44,7 @@ internal class SpeakAsConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string A_0, out LanvoDex.General.Paper.Css.Model.SpeakAs A_1) {
+    public override bool TryParse(string A_0, out LanvoDex.General.Paper.Css.Model.SpeakAs A_1) {
         string s = A_0.ToLower();
         if (s == spr4258.c30e) {
             A_1 = SpeakAs.Normal;

@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 
 internal class SpeakNumeralConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.SpeakNumeral> {
-    public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.SpeakNumeral A_0) {
+    public override string Format(LanvoDex.General.Paper.Css.Model.SpeakNumeral A_0) {
         switch (A_0) {
             case SpeakNumeral.Digits:
                 return spr4258.c30e;
@@ -14,8 +14,8 @@ internal class SpeakNumeralConverter : ValueParser2<LanvoDex.General.Paper.Css.M
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token A_0, out LanvoDex.General.Paper.Css.Model.SpeakNumeral A_1) {
-        TokenType current = A_0.Kind();
+    public override bool TryParse(Token A_0, out LanvoDex.General.Paper.Css.Model.SpeakNumeral A_1) {
+        TokenType current = A_0.Kind;
         switch (current) {
             case TokenType.KeywordDigits:
                 A_1 = SpeakNumeral.Digits;
@@ -29,7 +29,7 @@ internal class SpeakNumeralConverter : ValueParser2<LanvoDex.General.Paper.Css.M
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string A_0, out LanvoDex.General.Paper.Css.Model.SpeakNumeral A_1) {
+    public override bool TryParse(string A_0, out LanvoDex.General.Paper.Css.Model.SpeakNumeral A_1) {
         string s = A_0.ToLower();
         if (s == spr4258.c30e) {
             A_1 = SpeakNumeral.Continuous;

@@ -36,7 +36,7 @@ internal class SpeechRateValue : CssExpression
     {
         if (HasRate())
         {
-            return CssConverterRegistry.GetConverter<SpeechRate>().__nef2d127de37b942baad06145(GetRate());
+            return CssConverterRegistry.GetConverter<SpeechRate>().Format(GetRate());
         }
         return rawValue.ToString();
     }

@@ -16,7 +16,7 @@ internal class SrcProperty : CssPropertyValue<FontFaceSource>
 	{
 	}
 
-	internal override FontFaceSource Parse(IList<Token> values)
+	internal override FontFaceSource ParseValue(IList<Token> values)
 	{
 		List<Token> list = new List<Token>();
 		using (IEnumerator<Token> enumerator = values.GetEnumerator())
@@ -24,11 +24,11 @@ internal class SrcProperty : CssPropertyValue<FontFaceSource>
 			while (enumerator.MoveNext())
 			{
 				Token token = enumerator.Current;
-				if (token.Kind() == TokenType.Url || token.Kind() == TokenType.KeywordFontFaceFormat || token.Kind() == TokenType.KeywordLocalUri)
+				if (token.Kind == TokenType.Url || token.Kind == TokenType.KeywordFontFaceFormat || token.Kind == TokenType.KeywordLocalUri)
 				{
 					list.Add(token);
 				}
-				else if (token.Kind() != TokenType.Comma)
+				else if (token.Kind != TokenType.Comma)
 				{
 					throw new UnexpectedTokenException(token);
 				}
@@ -37,7 +37,7 @@ internal class SrcProperty : CssPropertyValue<FontFaceSource>
 		return new FontFaceSource(list);
 	}
 
-	protected override CssPropertyValue<FontFaceSource> CreateEmpty()
+	protected override CssPropertyValue<FontFaceSource> CreateInstance()
 	{
 		return new SrcProperty(this.Value());
 	}

@@ -21,7 +21,7 @@ internal class TargetNameValue : CssExpression
         }
         else
         {
-            this.targetName = CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.TargetName>().__n6b86b273ff34fce19d6b804e(A_0);
+            this.targetName = CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.TargetName>().Parse(A_0);
         }
     }
 
@@ -31,7 +31,7 @@ internal class TargetNameValue : CssExpression
         System.Text.StringBuilder string_builder = new System.Text.StringBuilder();
         if ((this.GetTargetName() != LanvoDex.General.Paper.Css.Model.TargetName.String))
         {
-            string_builder.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.TargetName>().__nef2d127de37b942baad06145(this.GetTargetName()));
+            string_builder.Append(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.TargetName>().Format(this.GetTargetName()));
         }
         else
         {

@@ -8,7 +8,7 @@ using LanvoDex.General.Paper.Css.Model;
 /// </summary>
 internal class TargetNewConverter : ValueParser2<TargetNew>
 {
-    public override string ToString(TargetNew targetNew)
+    public override string Format(TargetNew targetNew)
     {
         switch (targetNew)
         {
@@ -24,7 +24,7 @@ internal class TargetNewConverter : ValueParser2<TargetNew>
     }
 
 
-    public override bool TryParseKeyword(string value, out TargetNew keyword)
+    public override bool TryParse(string value, out TargetNew keyword)
     {
         string lowered = value.ToLower();
         if (lowered == PdfNamedAction.b("", 12))
@@ -48,7 +48,7 @@ internal class TargetNewConverter : ValueParser2<TargetNew>
 
     public override bool TryParse(Token cascadeToken, out TargetNew keyword)
     {
-        switch (cascadeToken.Kind())
+        switch (cascadeToken.Kind)
         {
             case TokenType.KeywordTab:
                 keyword = TargetNew.Tab;

@@ -14,6 +14,21 @@ internal class TextDecorationColorProperty : CssPropertyValue<ColorPropertyValue
 	private TextDecorationColorProperty(System.Drawing.Color color) : base(LanvoDex.General.Paper.Css.Model.PropertyType.TextDecorationColor, new ColorPropertyValue(Token.CreateEmpty(), color)) {
 	}
 
+	/// <summary>
+	/// A color.
+	/// </summary>
+	internal override ColorPropertyValue ParseValue(System.Collections.Generic.IList<Token> tokens)
+	{
+		DeclarationValues values = new DeclarationValues(Reader(), tokens);
+		values.Validate();
+		ColorValue color;
+		if (!new SelectorParser().TryParse(values.FirstValue, out color))
+		{
+			throw new UnexpectedTokenException(values.FirstValue);
+		}
+		return new ColorPropertyValue(values.FirstValue, color);
+	}
+
 	protected override CssPropertyValue<ColorPropertyValue> CreateInstance() {
 		return new TextDecorationColorProperty();
 	}

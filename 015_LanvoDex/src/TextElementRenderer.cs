@@ -242,6 +242,7 @@ internal partial class TextElementRenderer
     private const float ThinStrokeWidth = 0.5f;
     private static string[] pageNames = new string[0];
     private PdfPageContext context;
+    private ContentStream contentStream;
     private bool styleDeferred;
     private bool inTextObject;
     private PointF lastPosition;

@@ -10,7 +10,7 @@ internal class TextEmphasisPositionPair : CssValue2
     internal TextEmphasisPositionPair(TokenReader first, TokenReader second)
         : base(first)
     {
-        CssEnumMapper<TextEmphasisPosition> mapper = CssEnumRegistry.GetConverter<TextEmphasisPosition>();
+        IEnumConverter<TextEmphasisPosition> mapper = CssEnumRegistry.GetConverter<TextEmphasisPosition>();
         if (!mapper.TryParse(first, out m_first))
             throw new CssParseException(first);
 
@@ -31,8 +31,8 @@ internal class TextEmphasisPositionPair : CssValue2
     {
         get
         {
-            CssEnumMapper<TextEmphasisPosition> mapper = CssEnumRegistry.GetConverter<TextEmphasisPosition>();
-            return string.Format(PdfNamedAction.b("", 17), mapper.GetName(m_first), mapper.GetName(m_second));
+            IEnumConverter<TextEmphasisPosition> mapper = CssEnumRegistry.GetConverter<TextEmphasisPosition>();
+            return string.Format(PdfNamedAction.b("", 17), mapper.Format(m_first), mapper.Format(m_second));
         }
     }
     #endregion

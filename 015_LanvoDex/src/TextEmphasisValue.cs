@@ -14,7 +14,7 @@ internal class TextEmphasisValue : CssExpression
         }
         else
         {
-            if (!(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.TextEmphasisStyle>().__ne7f6c011776e8db7cd330b54(A_0, out this.emphasisStyle)))
+            if (!(CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.TextEmphasisStyle>().TryParse(A_0, out this.emphasisStyle)))
             {
                 throw new UnexpectedTokenException(A_0);
             }
@@ -35,7 +35,7 @@ internal class TextEmphasisValue : CssExpression
         }
         else
         {
-            return CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.TextEmphasisStyle>().__nef2d127de37b942baad06145(this.GetEmphasisStyle());
+            return CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.TextEmphasisStyle>().Format(this.GetEmphasisStyle());
         }
     }
 

@@ -14,7 +14,22 @@ internal class TextIndentProperty : CssPropertyValue<NumberProperty>
 	{
 	}
 
-	protected override CssPropertyValue<NumberProperty> CreateEmpty()
+	/// <summary>
+	/// A length.
+	/// </summary>
+	internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> values)
+	{
+		DeclarationValues declaration = new DeclarationValues(Reader(), values);
+		declaration.Validate();
+		CssLength length;
+		if (!new CssValueParser().TryParse(declaration.FirstValue, out length))
+		{
+			throw new UnexpectedTokenException(declaration.FirstValue);
+		}
+		return new NumberProperty(declaration.FirstValue, length);
+	}
+
+	protected override CssPropertyValue<NumberProperty> CreateInstance()
 	{
 		return new TextIndentProperty();
 	}

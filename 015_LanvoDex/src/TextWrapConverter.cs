@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 
 internal class TextWrapConverter : ValueParser2<LanvoDex.General.Paper.Css.Model.TextWrap> {
-    public override string __n5feceb66ffc86f38d952786c(LanvoDex.General.Paper.Css.Model.TextWrap A_0) {
+    public override string Format(LanvoDex.General.Paper.Css.Model.TextWrap A_0) {
         switch (A_0) {
             case TextWrap.Normal:
                 return spr4258.c30e;
@@ -16,7 +16,7 @@ internal class TextWrapConverter : ValueParser2<LanvoDex.General.Paper.Css.Model
         }
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(string A_0, out LanvoDex.General.Paper.Css.Model.TextWrap A_1) {
+    public override bool TryParse(string A_0, out LanvoDex.General.Paper.Css.Model.TextWrap A_1) {
         string s = A_0.ToLower();
         if (s == spr4258.c30e) {
             A_1 = TextWrap.Normal;
@@ -33,8 +33,8 @@ internal class TextWrapConverter : ValueParser2<LanvoDex.General.Paper.Css.Model
         throw new System.ArgumentException(spr4258.c30e);
     }
 
-    public override bool __n5feceb66ffc86f38d952786c(Token A_0, out LanvoDex.General.Paper.Css.Model.TextWrap A_1) {
-        TokenType current = A_0.Kind();
+    public override bool TryParse(Token A_0, out LanvoDex.General.Paper.Css.Model.TextWrap A_1) {
+        TokenType current = A_0.Kind;
         switch (current) {
             case TokenType.KeywordNone:
                 A_1 = TextWrap.None;

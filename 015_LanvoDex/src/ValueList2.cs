@@ -16,7 +16,7 @@ internal partial class ValueList2 : CssExpression
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	protected override string BuildText3()
+	protected override string BuildText()
 	{
 		StringBuilder stringBuilder = new StringBuilder();
 		for (int i = 0; i < this.abws.Count; i++)

@@ -16,7 +16,7 @@ internal class VoiceBalanceValue : CssExpression
             m_isDefault = false;
             return;
         }
-        m_balance = CssConverterRegistry.GetConverter<VoiceBalance>().ParseValue(token);
+        m_balance = CssConverterRegistry.GetConverter<VoiceBalance>().Parse(token);
         m_isDefault = true;
     }
 
@@ -41,21 +41,18 @@ internal class VoiceBalanceValue : CssExpression
         get { return m_balance; }
     }
 
-    protected override string BuildText
+    protected override string BuildText()
     {
-        get
+        StringBuilder builder = new StringBuilder();
+        if (!IsKeyword)
         {
-            StringBuilder builder = new StringBuilder();
-            if (!IsKeyword)
-            {
-                builder.Append((object)Number);
-            }
-            else
-            {
-                builder.Append(CssConverterRegistry.GetConverter<VoiceBalance>().GetValue(Balance));
-            }
-            return builder.ToString();
+            builder.Append((object)Number);
         }
+        else
+        {
+            builder.Append(CssConverterRegistry.GetConverter<VoiceBalance>().Format(Balance));
+        }
+        return builder.ToString();
     }
 
     public static VoiceBalanceValue CreateCentered()

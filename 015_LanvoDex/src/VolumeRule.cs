@@ -37,7 +37,7 @@ internal class VolumeRule : CssExpression
     {
         if (this.HasVolume)
         {
-            return CssConverterRegistry.GetConverter<Volume>().ToCssString(this.Volume);
+            return CssConverterRegistry.GetConverter<Volume>().Format(this.Volume);
         }
         return this.spec.ToString();
     }

@@ -14,6 +14,25 @@ internal class WidowsProperty : CssPropertyValue<NumberProperty>
     {
     }
 
+    /// <summary>
+    /// An integer; any other token is rejected.
+    /// </summary>
+    internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), tokens);
+        values.Validate();
+        if (values.FirstValue.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.Integer)
+        {
+            throw new UnexpectedTokenException(values.FirstValue);
+        }
+        int value;
+        if (!int.TryParse(values.FirstValue.RawValue, out value))
+        {
+            throw new UnexpectedTokenException(values.FirstValue);
+        }
+        return new NumberProperty(values.FirstValue, new CssLength(value, LanvoDex.General.Paper.Css.Model.CssUnitType.Number));
+    }
+
     protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         WidowsProperty property = new WidowsProperty();

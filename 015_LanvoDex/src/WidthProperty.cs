@@ -17,6 +17,26 @@ internal class WidthProperty : CssPropertyValue<NullableLengthValue>
 	/// <summary>
 	/// Used by the base class to obtain a blank instance of the same concrete type.
 	/// </summary>
+	/// <summary>
+	/// auto, or a length.
+	/// </summary>
+	internal override NullableLengthValue ParseValue(System.Collections.Generic.IList<Token> tokens)
+	{
+		DeclarationValues values = new DeclarationValues(Reader(), tokens);
+		values.Validate();
+		Token token = values.FirstValue;
+		if (token.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)
+		{
+			return new NullableLengthValue(token);
+		}
+		CssLength length;
+		if (new CssValueParser().TryParse(token, out length))
+		{
+			return new NullableLengthValue(token, length);
+		}
+		throw new UnexpectedTokenException(token);
+	}
+
 	protected override CssPropertyValue<NullableLengthValue> CreateInstance()
 	{
 		return new WidthProperty();

@@ -21,6 +21,25 @@ internal class ZIndexProperty : CssPropertyValue<NullableLengthValue>
     /// <summary>
     /// Used by the base class to get a blank instance of this exact type.
     /// </summary>
+    /// <summary>
+    /// auto, or an integer.
+    /// </summary>
+    internal override NullableLengthValue ParseValue(System.Collections.Generic.IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), tokens);
+        values.Validate();
+        Token token = values.FirstValue;
+        if (token.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)
+        {
+            return new NullableLengthValue(token);
+        }
+        if (token.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.Integer)
+        {
+            throw new UnexpectedTokenException(token);
+        }
+        return new NullableLengthValue(token, new CssValueParser(true).Parse(token));
+    }
+
     protected override CssPropertyValue<NullableLengthValue> CreateInstance()
     {
         return new ZIndexProperty();

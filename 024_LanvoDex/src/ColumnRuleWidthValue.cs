@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using LanvoDex.General.Paper;
-using LanvoDex.General.Paper.Css.Declaration;
 using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 

@@ -1,4 +1,3 @@
-using spr༵;
 using System.Collections;
 
 internal class ContentItemList : aid

@@ -493,7 +493,7 @@ internal class ContentOperatorExecutor : OperatorBase
 		if (subroutine == 13)
 		{
 			mPointCollector.Reset();
-			mPlotter.Jitter(mPointCollector.RowData(), mPointCollector.ColData());
+			mPlotter.Jitter(mPointCollector.RowData, mPointCollector.ColData);
 		}
 	}
 

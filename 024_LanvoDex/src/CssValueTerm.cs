@@ -15,7 +15,7 @@ internal abstract partial class CssValueTerm
 	private static Dictionary<PropertyType, CssValueTerm> factoriesByType;
 	private static Dictionary<String, CssValueTerm> factoriesByName;
 
-	public abstract CssTerm Match( CssToken token, IList<CssToken> tokens, CssDocumentContext context );
+	public abstract CssProperty Match( CssToken token, IList<CssToken> tokens, CssDocumentContext context );
 
 	internal CssValueTerm( PropertyType propType, String propName, Boolean inherited )
 	{

@@ -1,5 +1,4 @@
 using LanvoDex.General.Paper.Base;
-using LanvoDex.General.Paper.Drawing.Rendering.Dml.Effects;
 
 internal abstract class EffectProcessorBase : IEffectOrdered
 {

@@ -118,9 +118,9 @@ internal partial class ElementWrapper
         this.store[this.row][this.column] = item;
     }
 
-    internal ShapeGroup GetRowView()
+    internal PolylinePath GetRowView()
     {
-        return new ShapeGroup(this.store[this.row]);
+        return new PolylinePath(this.store[this.row]);
     }
 
     /// <summary>

@@ -298,7 +298,7 @@ internal class FontProgram : FontObject, IFont
 		}
 		num = subset.Descriptor().DefaultWidth;
 		charMap.Glyphs().GetRange(index, out var offset, out var length);
-		ObjectWriter writer = new ObjectWriter(DefaultFont().Source().Reader);
+		ObjectWriter writer = new ObjectWriter(DefaultFont().Source.Reader);
 		FontInstance instance = new FontInstance();
 		FontObjectWriter fontWriter = new FontObjectWriter(writer, this, subset, instance);
 		writer.SetHandler(fontWriter);

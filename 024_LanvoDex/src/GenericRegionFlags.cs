@@ -1,4 +1,3 @@
-using LanvoDex.General.Render.Decode.JBIG2;
 
 internal class GenericRegionFlags : JBIG2BaseFlags
 {

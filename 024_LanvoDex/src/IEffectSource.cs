@@ -1,4 +1,3 @@
-using LanvoDex.General.Paper.Drawing.Rendering.Dml.ShapeEffects;
 
 internal interface IEffectSource
 {

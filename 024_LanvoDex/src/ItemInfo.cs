@@ -1,8 +1,5 @@
 using System.Runtime.CompilerServices;
 using LanvoDex.Fonts;
-using LanvoDex.General.Paper.Uof;
-using LanvoDex.Fonts.Font.Opentype.Table.Cff;
-using LanvoDex.Fonts.Font.Opentype;
 
 internal class ItemInfo
 {

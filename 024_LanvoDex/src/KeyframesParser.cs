@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
-using LanvoDex.General.Paper.Uof.Model;
 
 internal class KeyframesParser
 {

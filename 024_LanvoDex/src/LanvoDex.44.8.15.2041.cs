@@ -307,7 +307,7 @@ internal class InnerShadowEffect : ShapeEffectBase
         }
 
         ColorValue2 color = Style().Resolve(RenderSettings.GetColorContext(), null);
-        int alpha = color.Alpha();
+        int alpha = color.Alpha;
         color = new ColorValue2(255, color);
         ShapeGroup2 result = new ShapeGroup2();
         foreach (PdfPath2 path in paths)

@@ -94,11 +94,11 @@ internal class PageCounter : ElementBase
 				{
 					paragraph = new ParagraphWriter2();
 					paragraph.ᜀ(new FontProperties());
-					paragraph.Format().ᜀ(new BandStyle());
+					paragraph.Format.ᜀ(new BandStyle());
 					this.pages.AddEntry(paragraph);
 					exporter.FindFieldEnd(paragraph, position, sectionBreak, false);
 				}
-				paragraph.Format().ᜀ(root);
+				paragraph.Format.ᜀ(root);
 				sectionEnd = document.ᜈ().ᜃ()[++sectionIndex];
 				sectionBreak = sectionEnd - 3;
 				position += 4;

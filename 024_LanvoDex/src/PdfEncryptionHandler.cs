@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity;
-using LanvoDex.General.Paper.Drawing.Rendering.Pdf.PdfSecurity;
 
 /// <summary>
 /// Encryption using standard security handler.
@@ -282,9 +280,9 @@ internal class PdfEncryptionHandler : ResourceObject
         byte[] cloned = new byte[5];
 
         md5.Initialize();
-        cloned[0] = (byte)(obj.Index());
-        cloned[1] = (byte)(obj.Index() >> 8);
-        cloned[2] = (byte)(obj.Index() >> 16);
+        cloned[0] = (byte)(obj.Index);
+        cloned[1] = (byte)(obj.Index >> 8);
+        cloned[2] = (byte)(obj.Index >> 16);
         cloned[3] = 0;
         cloned[4] = 0;
 

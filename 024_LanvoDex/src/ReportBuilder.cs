@@ -6,22 +6,12 @@ using LanvoDex.Exceptions;
 using LanvoDex.Graphics;
 using LanvoDex.Fonts;
 using LanvoDex.Security;
-using LanvoDex.Graphics.Documents.Import;
-using LanvoDex.Graphics.Colorspace;
-using LanvoDex.Graphics.Texts;
 using LanvoDex.Actions;
-using LanvoDex.Objects;
-using LanvoDex.Graphics.Gsub;
 using LanvoDex.Annotations;
 using System.Drawing.Imaging;
 using LanvoDex.Graphics.Layer;
-using LanvoDex.CrossReference;
-using LanvoDex.Xfa;
-using LanvoDex.Endorsment;
 using LanvoDex.Barcode;
 using System.Security.Cryptography.X509Certificates;
-using LanvoDex.Security.Utilities;
-using LanvoDex.Table;
 using LanvoDex.Grid;
 
 internal class ReportBuilder

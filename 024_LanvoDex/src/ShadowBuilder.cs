@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using LanvoDex.General.Paper.Base;
-using LanvoDex.General.Paper.Drawing.Rendering.Dml.ShapeEffects;
 using LanvoDex.General.Paper.Drawing.Rendering.Ps;
 
 internal partial class ShadowBuilder : ShapeEffect

@@ -250,7 +250,7 @@ internal class NavIndexProperty : TypedProperty<FlexBasisValue> {
     {
         ValueParser2 parser = new ValueParser2(this.Token(), tokens);
         FlexBasisValue value = new FlexBasisValue(parser.Current());
-        if (value.Measure().Value() <= 0f)
+        if (value.Measure.Value() <= 0f)
         {
             throw new CssParseException(parser.Current());
         }

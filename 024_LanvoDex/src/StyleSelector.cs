@@ -125,7 +125,7 @@ internal abstract partial class StyleSelector
         Vendor vendor;
         VendorSplitter.abld(A_1, out vendor, out A);
         PseudoElementType A1_1;
-        if (CssFactory.xhj<PseudoElementType>().__n8527a891e224136950ff32ca(A, out A1_1))
+        if (CssEnumRegistry.GetConverter<PseudoElementType>().TryParse(A, out A1_1))
             return new PseudoElementSelector(token, A1_1);
         else
             return ActionFilter.__n7902699be42c8a8e46fbbb45(token);

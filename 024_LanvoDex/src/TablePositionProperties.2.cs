@@ -17,7 +17,7 @@ internal class TablePositionProperties : ElementBase {
     internal bool ReadSprm(Sprm sprm)
     {
         bool flag = true;
-        LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum sprmEnum = (LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum)sprm.Descriptor().GetSprmCode();
+        LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum sprmEnum = (LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum)sprm.Descriptor.GetSprmCode();
         if (sprmEnum == LanvoDex.General.Paper.Word.Doc.Structures.SprmEnum.sprmTPc)
         {
             byte position = sprm.OperandBytes[0];

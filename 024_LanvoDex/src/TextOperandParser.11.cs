@@ -24,7 +24,7 @@ internal partial class TextOperandParser
             return map;
         }
         stream.ResolveReferences();
-        string content = System.Text.Encoding.UTF8.GetString(stream.DataBytes(), 0, stream.DataBytes().Length);
+        string content = System.Text.Encoding.UTF8.GetString(stream.DataBytes, 0, stream.DataBytes.Length);
         bool inRangeSection = false;
         bool inCharSection = false;
         int firstStart = content.IndexOf(LanvoDex.Actions.PdfNamedAction.DecryptString("ÀÆÌÌÀÍÔÈÆÇÇÌÒÀÐÊÑÍÐÌÑÊÑÁÁÀÄÎÌÎÑÓÎÂÀÊÑÍÀ", 8));

@@ -564,7 +564,7 @@ internal partial class TrueTypeFontReader2
 		font.SetFontTable(fontTable);
 		bool previewOnly = (os2Table.EmbeddingType & 4) != 0 && (os2Table.EmbeddingType & 8) == 0;
 		font.SetIsPreviewOnly(previewOnly);
-		font.SetGlyphNames(referenceMap.Map());
+		font.SetGlyphNames(referenceMap.Map);
 		return font;
 	}
 

@@ -16,7 +16,7 @@ internal class FontFlagsAdapter : IFontFlags
     {
         get
         {
-            return font.PrimaryGlyph().ᜂ().ᜀ;
+            return font.PrimaryGlyph.ᜂ().ᜀ;
         }
     }
 

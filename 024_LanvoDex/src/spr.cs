@@ -33,11 +33,11 @@ internal class NodeSelector : ComponentBase3
         AxisDefinition result = null;
         if (Position() >= FirstFillIndex && Position() <= LastFillIndex)
         {
-            result = ResolveFill(context.Theme());
+            result = ResolveFill(context.Theme);
         }
         else if (Position() >= FirstBackgroundFillIndex)
         {
-            result = ResolveBackgroundFill(context.Theme());
+            result = ResolveBackgroundFill(context.Theme);
         }
         if (result == null)
         {

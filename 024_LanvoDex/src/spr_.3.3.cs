@@ -1,4 +1,3 @@
-using ik;
 using LanvoDex.General.Render.Font;
 using System;
 using System.Collections.Generic;

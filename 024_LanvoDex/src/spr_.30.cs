@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Drawing;
-using LanvoDex.General.Paper.FixedDocument;
 using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
 
 internal class sprᰰ : sprᴉ

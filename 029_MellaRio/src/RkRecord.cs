@@ -61,7 +61,7 @@ internal class RkRecord : ChartCoordinateRecordBase, IRecordValue, IValueHolder2
 	/// <summary>
 	/// Gets the number value.
 	/// </summary>
-	public double DoubleValue
+	public double Value
 	{
 		get { return DecodedValue; }
 	}

@@ -831,21 +831,21 @@ internal interface INamedRecord
 
 internal interface IPageSetupTarget
 {
-    string Name { get; }
+    string Name();
 
-    string Label { get; }
+    string Label();
 
-    string Caption { get; }
+    string Caption();
 
-    string Description { get; }
+    string Description();
 
-    string Prefix { get; }
+    string Prefix();
 
-    string Suffix { get; }
+    string Suffix();
 
-    string Code { get; }
+    string Code();
 
-    string Key { get; }
+    string Key();
 }
 
 internal enum ChartKind

@@ -65,12 +65,12 @@ internal partial class WorksheetXmlReader
 
         if (reader.MoveToAttribute(""))
         {
-            row.HasBadFontHeight(System.Xml.XmlConvert.ToBoolean(reader.Value));
+            row.HasBadFontHeight = System.Xml.XmlConvert.ToBoolean(reader.Value);
         }
 
         if (reader.MoveToAttribute(""))
         {
-            row.SetOutlineLevel(System.Xml.XmlConvert.ToUInt16(reader.Value));
+            row.OutlineLevel = System.Xml.XmlConvert.ToUInt16(reader.Value);
         }
 
         if (reader.MoveToAttribute(""))
@@ -83,7 +83,7 @@ internal partial class WorksheetXmlReader
             }
 
             rowHeight = (int)(height * 20);
-            row.set_HasPendingData(true);
+            row.HasPendingData = true;
         }
 
         if (reader.MoveToAttribute(""))
@@ -98,21 +98,21 @@ internal partial class WorksheetXmlReader
 
         if (reader.MoveToAttribute(""))
         {
-            row.HasZeroHeight(System.Xml.XmlConvert.ToBoolean(reader.Value));
+            row.HasZeroHeight = System.Xml.XmlConvert.ToBoolean(reader.Value);
         }
 
         if (reader.MoveToAttribute(""))
         {
-            row.HasSpaceBelow(System.Xml.XmlConvert.ToBoolean(reader.Value));
+            row.HasSpaceBelow = System.Xml.XmlConvert.ToBoolean(reader.Value);
         }
 
         if (reader.MoveToAttribute(""))
         {
-            row.HasSpaceAbove(System.Xml.XmlConvert.ToBoolean(reader.Value));
+            row.HasSpaceAbove = System.Xml.XmlConvert.ToBoolean(reader.Value);
         }
 
         row.SetFormatIndex((ushort)xfIndex);
-        row.RowHeight((ushort)rowHeight);
+        row.RowHeight = (ushort)rowHeight;
 
         if (sheet.FirstRow < 0 || sheet.FirstRow > rowIndex)
         {
@@ -143,7 +143,7 @@ internal partial class WorksheetXmlReader
             }
         }
 
-        row.IsFormatted(isFormatted);
+        row.IsFormatted = isFormatted;
 
         return lastRowIndex;
     }
@@ -213,7 +213,7 @@ internal partial class WorksheetXmlReader
 
                     if (text != null)
                     {
-                        string cellName = CellReferenceHelper.GetCellName(column, row);
+                        string cellName = MellaRio.Core.Spreadsheet.CellKeyHelper.GetCellName(column, row);
                         this.GetActiveWorksheet().InlineStrings.Add(cellName, text);
 
                         if (!aprt.HasInlineStrings)

@@ -326,7 +326,7 @@ internal partial class WorksheetXmlReader
         {
             pageSetup2.RightMargin = XmlConvert.ToDouble(reader.Value);
         }
-        if (reader.MoveToAttribute(record.Title()))
+        if (reader.MoveToAttribute(record.Description()))
         {
             pageSetup2.TopMargin = XmlConvert.ToDouble(reader.Value);
         }
@@ -334,7 +334,7 @@ internal partial class WorksheetXmlReader
         {
             pageSetup2.BottomMargin = XmlConvert.ToDouble(reader.Value);
         }
-        if (reader.MoveToAttribute(record.Heading()))
+        if (reader.MoveToAttribute(record.Suffix()))
         {
             pageSetup2.HeaderMarginInch = XmlConvert.ToDouble(reader.Value);
         }

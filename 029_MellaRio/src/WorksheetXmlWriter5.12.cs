@@ -28,7 +28,7 @@ internal partial class WorksheetXmlWriter5
                 writer.WriteStartElement("x:XSplit");
                 WriteIntAttribute(writer, "x:XSplit", pane.XSplit(), 0);
                 WriteIntAttribute(writer, "x:XSplit", pane.YSplit(), 0);
-                string value = CellReferenceHelper.iv(pane.LeftColumn() + 1, pane.TopRow() + 1);
+                string value = CellKeyHelper.GetCellName(pane.LeftColumn() + 1, pane.TopRow() + 1);
                 writer.WriteAttributeString("x:RangeCol", value);
 
                 string actPane = ((ActivePaneKind.ActivePane)pane.ActivePane()).ToString();
@@ -146,9 +146,9 @@ internal partial class WorksheetXmlWriter5
     {
         if (area == null)
             throw new ArgumentNullException("area");
-        string start = CellReferenceHelper.iv(area.GetLeft() + 1, area.GetTop() + 1);
-        string end = CellReferenceHelper.iv(area.GetRight() + 1, area.GetBottom() + 1);
-        return start + "boprs" + end;
+        string start = CellKeyHelper.GetCellName(area.GetLeft() + 1, area.GetTop() + 1);
+        string end = CellKeyHelper.GetCellName(area.GetRight() + 1, area.GetBottom() + 1);
+        return start + DefinedNameCollection.ColonSymbol + end;
     }
 
     private void WriteDefinedName(XmlWriter writer, INamedRange namedRange)

@@ -179,7 +179,6 @@ internal partial class WorksheetXmlWriter5
         {
             if (!table.ContainsRow(row - 1))
                 continue;
-            agpl.ToString();
             RecordTableWriter rowStorage = table.Table.GetCells().GetRecord(row - 1);
 
             this.WriteTreeRow(writer, rowStorage, table,
@@ -245,20 +244,20 @@ internal partial class WorksheetXmlWriter5
         if (styleIndexMap != null && styleIndexMap.ContainsKey((int)rowStorage.GetFormatIndex()))
         {
             WriteIntAttribute(writer, cStyleAttributeName, styleIndexMap[(int)rowStorage.GetFormatIndex()], 0);
-            WriteAttribute(writer, cFormattedAttributeName, rowStorage.IsFormatted(), false);
+            WriteAttribute(writer, cFormattedAttributeName, rowStorage.IsFormatted, false);
         }
 
-        WriteAttribute(writer, cHeightAttributeName, rowStorage.RowHeight() / 20.0, 12.75);
+        WriteAttribute(writer, cHeightAttributeName, rowStorage.RowHeight / 20.0, 12.75);
 
-        if (rowStorage.RowHeight() != table.sheet.DefaultPrintRowHeight && rowStorage.HasPendingData)
-            rowStorage.HasBadFontHeight(true);
+        if (rowStorage.RowHeight != table.sheet.DefaultPrintRowHeight && rowStorage.HasPendingData)
+            rowStorage.HasBadFontHeight = true;
 
         WriteAttribute(writer, cCollapsedAttributeName, rowStorage.GetCollapsed(), false);
-        WriteAttribute(writer, cBadFontHeightAttributeName, rowStorage.HasBadFontHeight(), false);
-        WriteAttribute(writer, cZeroHeightAttributeName, rowStorage.HasZeroHeight(), false);
-        WriteIntAttribute(writer, cOutlineLevelAttributeName, (int)rowStorage.GetOutlineLevel(), 0);
-        WriteAttribute(writer, cSpaceAboveAttributeName, rowStorage.HasSpaceAbove(), false);
-        WriteAttribute(writer, cSpaceBelowAttributeName, rowStorage.HasSpaceBelow(), false);
+        WriteAttribute(writer, cBadFontHeightAttributeName, rowStorage.HasBadFontHeight, false);
+        WriteAttribute(writer, cZeroHeightAttributeName, rowStorage.HasZeroHeight, false);
+        WriteIntAttribute(writer, cOutlineLevelAttributeName, (int)rowStorage.OutlineLevel, 0);
+        WriteAttribute(writer, cSpaceAboveAttributeName, rowStorage.HasSpaceAbove, false);
+        WriteAttribute(writer, cSpaceBelowAttributeName, rowStorage.HasSpaceBelow, false);
 
         this.WriteTreeCells(writer, rowStorage, table, styleIndexMap, format);
 
@@ -279,7 +278,7 @@ internal partial class WorksheetXmlWriter5
         if (table == null)
             throw new ArgumentNullException("table");
 
-        RowStorageEnumerator enumerator = rowStorage.GetEnumerator(agpl) as RowStorageEnumerator;
+        RowStorageEnumerator enumerator = rowStorage.GetEnumerator(m_extractor) as RowStorageEnumerator;
         while (enumerator.MoveNext())
         {
             BiffRecordRaw record = enumerator.Current as BiffRecordRaw;
@@ -295,10 +294,10 @@ internal partial class WorksheetXmlWriter5
                     break;
                 case TBIFFRecord.Blank:
                     ChartBlankRecord blank = (ChartBlankRecord)record;
-                    this.WriteBlankCell(writer, blank.FirstValue + 1, blank.Priority + 1, (int)blank.ShortValue, styleIndexMap);
+                    this.Serialize(writer, blank.FirstValue + 1, blank.Priority + 1, (int)blank.ShortValue, styleIndexMap);
                     break;
                 default:
-                    this.WriteTreeCell(writer, record, enumerator, table, styleIndexMap, format);
+                    this.Serialize(writer, record, enumerator, table, styleIndexMap, format);
                     break;
             }
         }

@@ -23,18 +23,18 @@ internal partial class WorksheetXmlWriter5
 			throw new ArgumentNullException("rowEnumerator");
 
 		writer.WriteStartElement(elementName);
-		BiffRecord3 cell = record as BiffRecord3;
-		string cellName = CellReferenceHelper.GetCellReference(cell.Column() + 1, cell.Row() + 1);
-		WriteStringAttribute(writer, "l", cellName, null);
-		if (dic != null && dic.ContainsKey(cell.XfIndex()))
+		ChartCoordinateRecordBase cell = record as ChartCoordinateRecordBase;
+		string cellName = CellKeyHelper.GetCellName(cell.Priority + 1, cell.FirstValue + 1);
+		WriteStringAttribute(writer, CellReferenceAttr, cellName, null);
+		if (dic != null && dic.ContainsKey(cell.ShortValue))
 		{
-			int xfIndex = cell.XfIndex();
+			int xfIndex = cell.ShortValue;
 			xfIndex = dic[xfIndex];
-			WriteIntAttribute(writer, "c", xfIndex, 0);
+			WriteIntAttribute(writer, StyleIndex, xfIndex, 0);
 		}
 
 		string typeName;
-		CellType cellType = this.Serialize(record, out typeName);
+		CellType cellType = this.GetCellType(record, out typeName);
 		string inlineText = null;
 		if (GetCurrentWorksheet().InlineStrings.TryGetValue(cellName, out inlineText))
 		{
@@ -51,7 +51,7 @@ internal partial class WorksheetXmlWriter5
 				this.Serialize(writer, formula, cells);
 			else
 				this.Serialize(writer, arrayFormula);
-			this.Serialize(writer, formula, cellType, rowEnumerator);
+			this.WriteCellValue(writer, formula, cellType, rowEnumerator);
 		}
 		this.Serialize(writer, record, cellType, inlineText);
 		writer.WriteEndElement();
@@ -66,8 +66,8 @@ internal partial class WorksheetXmlWriter5
 		if (dic == null)
 			throw new ArgumentNullException("dic");
 
-		writer.WriteStartElement("Cel");
-		WriteStringAttribute(writer, "l", CellReferenceHelper.GetCellReference(column, row), string.Empty);
+		writer.WriteStartElement(Cell);
+		WriteStringAttribute(writer, CellReferenceAttr, CellKeyHelper.GetCellName(column, row), string.Empty);
 		int dicIndex;
 		if (!dic.TryGetValue(xfIndex, out dicIndex))
 		{
@@ -76,7 +76,7 @@ internal partial class WorksheetXmlWriter5
 			else
 				dicIndex = xfIndex - 1;
 		}
-		WriteIntAttribute(writer, "c", dicIndex, 0);
+		WriteIntAttribute(writer, StyleIndex, dicIndex, 0);
 		writer.WriteEndElement();
 	}
 #endregion
@@ -116,13 +116,13 @@ internal partial class WorksheetXmlWriter5
 		int count = colList.Count, i;
 		for (i = 0; i < count; i++)
 		{
-			writer.WriteStartElement("Cel");
+			writer.WriteStartElement(Cell);
 			MulRkRecord.RkEntry rec = colList[i];
-			WriteStringAttribute(writer, "l", CellReferenceHelper.GetCellReference(firstCol + i, row), string.Empty);
+			WriteStringAttribute(writer, CellReferenceAttr, CellKeyHelper.GetCellName(firstCol + i, row), string.Empty);
 			int xfIndex = rec.XfIndex;
 			int dicIndex = dic[xfIndex];
-			WriteIntAttribute(writer, "c", dicIndex, 0);
-			writer.WriteElementString("u", XmlConvert.ToString(rec.Number));
+			WriteIntAttribute(writer, StyleIndex, dicIndex, 0);
+			writer.WriteElementString(CellValue, XmlConvert.ToString(rec.Number));
 			writer.WriteEndElement();
 		}
 	}
@@ -142,7 +142,7 @@ internal partial class WorksheetXmlWriter5
 		string strValue = formulaUtil.ToFormulaString(record.GetPtgs());
 		if (strValue.Length > 8192)
 			throw new ApplicationException("More than " + 8192 + " characters are found in this formula, which is more than Excel can accept.");
-		string range = CellReferenceHelper.GetRangeReference(record.GetFirstRow() + 1, record.GetFirstColumn() + 1, record.GetLastRow() + 1, record.GetFirstRow() + 1);
+		string range = CellKeyHelper.GetAddressLocal(record.GetFirstRow() + 1, record.GetFirstColumn() + 1, record.GetLastRow() + 1, record.GetLastColumn() + 1);
 		writer.WriteAttributeString("ref", range);
 		writer.WriteString(strValue);
 		writer.WriteEndElement();
@@ -168,15 +168,15 @@ internal partial class WorksheetXmlWriter5
 				return;
 		}
 
-		formulaUtil.ValidateTokens(record.Ptgs());
-		string strValue = formulaUtil.ToFormulaString(record.Ptgs(), 0, 0, false, null, false, true, collection.sheet);
+		formulaUtil.ValidateTokens(record.Ptgs);
+		string strValue = formulaUtil.ToFormulaString(record.Ptgs, 0, 0, false, null, false, true, collection.sheet);
 		if (strValue[0] == '=')
 			strValue = UtilityMethods.RemoveEqualSign(strValue);
 		if (strValue.Length > 8192)
 			throw new ApplicationException("More than " + 8192 + " characters are found in this formula, which is more than Excel can accept.");
 
 		writer.WriteStartElement("");
-		Serialize(writer, "", record.Bit1Flag(), false);
+		WriteAttribute(writer, "", record.Bit1Flag, false);
 		if (record.SharedFormulaIndex >= 0)
 		{
 			WriteStringAttribute(writer, "t", "", "");
@@ -184,7 +184,7 @@ internal partial class WorksheetXmlWriter5
 			if (record.SharedFormulaState == 1 && collection.Table.GetSharedFormulas().ContainsKey((long)record.SharedFormulaIndex))
 			{
 				SharedFormulaRecord2 shared = collection.Table.GetSharedFormulas()[(long)record.SharedFormulaIndex];
-				string range = CellReferenceHelper.GetRangeReference(shared.GetFirstRow(), shared.GetFirstCol(), shared.GetLastRow(), shared.GetLastCol());
+				string range = CellKeyHelper.GetAddressLocal(shared.GetFirstRow(), shared.GetFirstCol(), shared.GetLastRow(), shared.GetLastCol());
 				WriteStringAttribute(writer, "ref", range, "");
 			}
 		}
@@ -229,19 +229,19 @@ internal partial class WorksheetXmlWriter5
 		{
 			case TBIFFRecord.Number:
 			case TBIFFRecord.RK:
-				writer.WriteElementString("v", XmlConvert.ToString(((IRecordValue)record).GetDoubleValue()));
+				writer.WriteElementString("v", XmlConvert.ToString(((IRecordValue)record).Value));
 				return;
 			case TBIFFRecord.Label:
-				writer.WriteElementString("v", ((LabelRecord2)record).GetText());
+				writer.WriteElementString("v", ((LabelRecord2)record).Value);
 				return;
 			case TBIFFRecord.BoolErr:
 				{
 					BoolErrRecord cell = (BoolErrRecord)record;
 					string value;
-					if (cell.IsError())
-						value = FormulaUtil.ErrorCodeToName[cell.ErrorValue()];
+					if (cell.IsError)
+						value = FormulaUtil.ErrorCodeToName[cell.ErrorValue];
 					else
-						value = cell.ErrorValue().ToString();
+						value = cell.ErrorValue.ToString();
 					writer.WriteElementString("v", value);
 					return;
 				}

@@ -38,18 +38,18 @@ internal partial class WorksheetXmlWriter5
         {
         case CellType.Boolean:
         {
-            boolText = formula.HasErrorCode() ? RecordTableEnumerator.b("", 12) : RecordTableEnumerator.b("", 12);
+            boolText = formula.HasErrorCode ? RecordTableEnumerator.b("", 12) : RecordTableEnumerator.b("", 12);
             writer.WriteElementString(RecordTableEnumerator.b("", 12), boolText);
         }
         break;
         case CellType.Error:
         {
-            writer.WriteElementString(RecordTableEnumerator.b("", 12), FormulaUtil.ErrorCodeToName[(int)formula.ErrorCode()]);
+            writer.WriteElementString(RecordTableEnumerator.b("", 12), FormulaUtil.ErrorCodeToName[(int)formula.ErrorCode]);
         }
         break;
         case CellType.Number:
         {
-            value = formula.__n5feceb66ffc86f38d952786c();
+            value = formula.Value;
             if (double.IsInfinity(value))
             {
                 writer.WriteElementString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12));
@@ -100,7 +100,7 @@ internal partial class WorksheetXmlWriter5
             case TBIFFRecord.BoolErr:
             {
                 boolErr = (BoolErrRecord)record;
-                if (boolErr.aarm())
+                if (boolErr.IsError)
                 {
                     typeName = RecordTableEnumerator.b("", 17);
                     return CellType.Error;
@@ -117,17 +117,17 @@ internal partial class WorksheetXmlWriter5
             case TBIFFRecord.Formula:
             {
                 formula = (FormulaRecord)record;
-                if (formula.IsErrorResult())
+                if (formula.IsErrorResult)
                 {
                     typeName = RecordTableEnumerator.b("", 17);
                     return CellType.Boolean;
                 }
-                if (formula.IsBooleanResult())
+                if (formula.IsBooleanResult)
                 {
                     typeName = RecordTableEnumerator.b("", 17);
                     return CellType.Error;
                 }
-                if (formula.IsNumericResult())
+                if (formula.IsNumericResult)
                 {
                     typeName = RecordTableEnumerator.b("", 17);
                     return CellType.FormulaString;

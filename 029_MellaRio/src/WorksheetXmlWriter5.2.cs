@@ -139,7 +139,7 @@ internal partial class WorksheetXmlWriter5
             MergeCellsRecord.CellRange2 rectSRV = mergedCells.ToCellRange(rect);
 
             writer.WriteStartElement(MergeCell);
-            writer.WriteAttributeString(RefAttribute, SerializeRectangle(rectSRV));
+            writer.WriteAttributeString(RefAttribute, GetRangeReference(rectSRV));
             writer.WriteEndElement();
         }
         writer.WriteEndElement();

@@ -133,13 +133,13 @@ internal partial class WorksheetXmlWriter5
 		if (args == null)
 			throw new ArgumentNullException("args");
 
-		writer.WriteStartElement(args.MarginsElementName(), args.Key());
+		writer.WriteStartElement(args.Name(), args.Key());
 
 		WriteAttribute(writer, args.Label(), pageSetup.LeftMargin, double.MinValue);
 		WriteAttribute(writer, args.Caption(), pageSetup.RightMargin, double.MinValue);
-		WriteAttribute(writer, args.TopMarginName(), pageSetup.TopMargin, double.MinValue);
+		WriteAttribute(writer, args.Description(), pageSetup.TopMargin, double.MinValue);
 		WriteAttribute(writer, args.Prefix(), pageSetup.BottomMargin, double.MinValue);
-		WriteAttribute(writer, args.HeaderMarginName(), pageSetup.HeaderMarginInch, double.MinValue);
+		WriteAttribute(writer, args.Suffix(), pageSetup.HeaderMarginInch, double.MinValue);
 		WriteAttribute(writer, args.Code(), pageSetup.FooterMarginInch, double.MinValue);
 
 		writer.WriteEndElement();

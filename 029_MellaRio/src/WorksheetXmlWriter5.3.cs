@@ -78,7 +78,7 @@ internal partial class WorksheetXmlWriter5
 		writer.WriteEndElement();
 
 		this.SerializeColumnWidths(writer, worksheet, relations);
-		this.WriteTreeTable(writer, worksheet.CellRecords, relations, "sheetData", null, true);
+		this.WriteTreeTable(writer, worksheet.CellRecords, relations, Cell, null, true);
 		this.WriteSheetProtection(writer, worksheet);
 		this.WriteAllowEditRanges(writer, worksheet);
 		this.WriteAutoFilters(writer, worksheet.AutoFilters);
@@ -86,13 +86,13 @@ internal partial class WorksheetXmlWriter5
 
 		Stream conditionalFormats = (vmlStream != null && vmlStream.Length != 0L)
 			? vmlStream
-			: this.GetConditionalFormattingStream(worksheet.Index);
+			: this.GetCustomPropertiesStream(worksheet.Index);
 		this.WriteConditionalFormatting(writer, conditionalFormats);
 		this.WriteDataValidations(writer, worksheet.DVTable);
 		this.WriteHyperLinks(writer, worksheet);
 		IPageSetupTarget pageSetupTarget = new EmptyRelationSource();
-		this.WritePrintSetup(writer, worksheet.PageSetup, pageSetupTarget);
-		this.WriteBreaks(writer, worksheet);
+		WritePrintSetup(writer, worksheet.PageSetup, pageSetupTarget);
+		this.SerializePageBreaks(writer, worksheet);
 		this.WriteCustomProperties(writer, worksheet);
 		this.WriteErrorIndicators(writer, worksheet);
 		this.WriteShapes(writer, worksheet);

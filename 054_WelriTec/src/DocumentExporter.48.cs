@@ -213,7 +213,7 @@ internal partial class DocumentExporter : IDisposable
     {
         string mainElement = "a:clrScheme";
 
-        foreach (KeyValuePair<string, FontEntry> pair in document.Themes.GetColors())
+        foreach (KeyValuePair<string, ThemeColor> pair in document.Themes.GetColors())
         {
             switch (pair.Value.GetColorType())
             {
@@ -242,8 +242,8 @@ internal partial class DocumentExporter : IDisposable
         string fontElement = major ? "a:majorFont" : "a:minorFont";
 
         writer.WriteStartElement(mainElement, fontElement, namespaceMap[mainElement]);
-        Dictionary<string, FontFace> fonts = major ? document.Themes.GetMajorFonts() : document.Themes.GetMinorFonts();
-        foreach (KeyValuePair<string, FontFace> pair in fonts)
+        Dictionary<string, ThemeFont> fonts = major ? document.Themes.GetMajorFonts() : document.Themes.GetMinorFonts();
+        foreach (KeyValuePair<string, ThemeFont> pair in fonts)
         {
             string elementName = pair.Value.GetElementName();
             if (elementName != null && (elementName == "a:latin" || elementName == "a:ea" || elementName == "a:cs"))

@@ -103,7 +103,7 @@ internal partial class DocxReader : IDisposable
         EnterNamespace(XmlReader.Create(stream), BookmarkStart.GetResourceString("", 6));
         if (document.Themes == null)
         {
-            document.Themes = new FontResolver(document);
+            document.Themes = new ThemeResolver(document);
         }
         elementName = ReadFontName(stream, true);
         bookmarkName = ReadFontName(stream, false);
@@ -175,7 +175,7 @@ internal partial class DocxReader : IDisposable
     {
         if (document.Themes == null)
         {
-            document.Themes = new FontResolver(document);
+            document.Themes = new ThemeResolver(document);
         }
         string schemeName = BookmarkStart.GetResourceString("", 5);
         stream.Position = 0L;
@@ -194,7 +194,7 @@ internal partial class DocxReader : IDisposable
             SkipToElement(reader);
             while (reader.NodeType == XmlNodeType.Element && reader.LocalName != colorName)
             {
-                FontEntry entry = new FontEntry();
+                ThemeColor entry = new ThemeColor();
                 string kind = reader.LocalName;
                 if (kind != null)
                 {
@@ -258,7 +258,7 @@ internal partial class DocxReader : IDisposable
     {
         if (document.Themes == null)
         {
-            document.Themes = new FontResolver(document);
+            document.Themes = new ThemeResolver(document);
         }
         string schemeName = BookmarkStart.GetResourceString("", 6);
         stream.Position = 0L;
@@ -301,7 +301,7 @@ internal partial class DocxReader : IDisposable
     {
         if (document.Themes == null)
         {
-            document.Themes = new FontResolver(document);
+            document.Themes = new ThemeResolver(document);
         }
         string partName = BookmarkStart.GetResourceString("", 2);
         stream.Position = 0L;
@@ -335,7 +335,7 @@ internal partial class DocxReader : IDisposable
         SkipToElement(reader);
         while (reader.NodeType == XmlNodeType.Element && reader.LocalName != groupName)
         {
-            FontFace face = new FontFace();
+            ThemeFont face = new ThemeFont();
             if (major)
             {
                 face.SetFontType(ThemeFontTypes.Major);

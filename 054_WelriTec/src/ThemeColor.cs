@@ -7,7 +7,7 @@ using WelriTec;
 /// <summary>
 /// Provides the themes colors.
 /// </summary>
-internal class ThemeColor
+internal partial class ThemeColor
 {
     private string name;
 

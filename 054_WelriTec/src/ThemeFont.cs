@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Represent the Theme Font Name.
 /// </summary>
-internal class ThemeFont
+internal partial class ThemeFont
 {
     private string name;
 

@@ -5,7 +5,7 @@ using Spire.CompoundFile.Doc;
 using WelriTec;
 using WelriTec.Base;
 
-internal class ThemeResolver : IDisposable
+internal partial class ThemeResolver : IDisposable
 {
     private Dictionary<string, ThemeColor> colors = null;
     public Dictionary<string, ThemeColor> Colors

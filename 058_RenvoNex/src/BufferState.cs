@@ -281,7 +281,7 @@ internal class BufferState : IDisposable {
 					AddRun(TextRun, runStart, Position);
 					runStart = Position;
 				}
-				else if(CharClassifier.ltm(charClass)) {
+				else if(CharClassifier.HasWhitespaceFlag(charClass)) {
 					if(Position != runStart)
 						AddRun(TextRun, runStart, Position);
 					runStart = Position;
@@ -290,7 +290,7 @@ internal class BufferState : IDisposable {
 					if(ch == ' ') {
 						char next = Buffer[Position + 1];
 						WindowStyle nextClass = CharClassifier.GetCharFlags(next);
-						if(!CharClassifier.ltm(nextClass)) {
+						if(!CharClassifier.HasWhitespaceFlag(nextClass)) {
 							ch = next;
 							charClass = nextClass;
 							Position++;
@@ -388,7 +388,7 @@ internal class BufferState : IDisposable {
 			}
 			charClass = CharClassifier.GetCharFlags(ch);
 			runStart = Position;
-		} while(CharClassifier.ltm(charClass) && Writer.eas(4, runStart) && Step == 1);
+		} while(CharClassifier.HasWhitespaceFlag(charClass) && Writer.eas(4, runStart) && Step == 1);
 	}
 
 	void IDisposable.Dispose() {

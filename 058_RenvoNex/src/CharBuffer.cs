@@ -68,7 +68,7 @@ internal struct CharBuffer
         int count;
         while ((count = EnsureCapacity(maxLength)) != 0)
         {
-            ChunkDecoder.CharReader reader = decoder.Reader;
+            ChunkDecoder.CharReader reader = decoder.Reader();
             if ((count = reader.Read(chars, length, count)) == 0)
             {
                 break;
@@ -119,7 +119,7 @@ internal struct CharBuffer
         int count;
         while ((count = EnsureCapacity(maxLength)) != 0)
         {
-            PageTable.ValueAccessor accessor = item.Headers;
+            PageTable.ValueAccessor accessor = item.Headers();
             if ((count = accessor.ReadValue(chars, length, count)) == 0)
             {
                 break;

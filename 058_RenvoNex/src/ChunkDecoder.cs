@@ -578,7 +578,7 @@ internal class ChunkDecoder
 			// A format of 0 treats no-break spaces as their own run. Otherwise they begin a word.
 			if (format == 0)
 			{
-				flags = FlagMask.NoBreakSpace;
+				flags = FlagMask.Nbsp;
 				while (chars[++pos] == '\u00a0')
 				{
 				}

@@ -56,7 +56,7 @@ internal class CssParser : IDisposable
 
 	private bool IsNameChar(char c, WindowStyle flags, int pos)
 	{
-		if (IsNameStart(c, flags, pos) || CharClassifier.IsDigit(flags))
+		if (IsNameStart(c, flags, pos) || CharClassifier.HasDigitFlag(flags))
 		{
 			return true;
 		}
@@ -65,7 +65,7 @@ internal class CssParser : IDisposable
 
 	private static bool IsNameChar(char c, WindowStyle flags)
 	{
-		if (IsNameStart(c, flags) || CharClassifier.IsDigit(flags))
+		if (IsNameStart(c, flags) || CharClassifier.HasDigitFlag(flags))
 		{
 			return true;
 		}
@@ -157,9 +157,9 @@ internal class CssParser : IDisposable
 		char c = data[pos];
 		WindowStyle flags = CharClassifier.GetCharFlags(c);
 		int start = pos;
-		// Any mode other than Stylesheet is treated as an inline style attribute, which holds only
+		// Any mode other than StyleTag (a style sheet) is treated as an inline style attribute, which holds only
 		// declarations.
-		if (mode != Anchor.Stylesheet)
+		if (mode != Anchor.StyleTag)
 		{
 			ParseDeclarations(c, ref flags, ref pos);
 			// In declaration mode, stopping before the limit means a character that cannot
@@ -578,7 +578,7 @@ internal class CssParser : IDisposable
 	{
 		int start = pos;
 		char[] data = buffer;
-		while (CharClassifier.IsDigit(flags))
+		while (CharClassifier.HasDigitFlag(flags))
 		{
 			c = data[++pos];
 			flags = CharClassifier.GetCharFlags(c);
@@ -1202,7 +1202,7 @@ internal class CssParser : IDisposable
 			WriteToken(754974720u, pos - 1, ref pos);
 			signed = true;
 		}
-		if (CharClassifier.IsDigit(flags) || c == '.')
+		if (CharClassifier.HasDigitFlag(flags) || c == '.')
 		{
 			c = ReadDigits(c, ref flags, ref pos);
 			if (pos == limit)
@@ -1467,7 +1467,7 @@ internal class CssParser : IDisposable
 		int limit = end;
 		while (true)
 		{
-			if (!CharClassifier.IsWhitespace(flags))
+			if (!CharClassifier.HasWhitespaceFlag(flags))
 			{
 				if (c != '/')
 				{
@@ -1494,7 +1494,7 @@ internal class CssParser : IDisposable
 				c = data[pos];
 				flags = CharClassifier.GetCharFlags(c);
 			}
-			while (CharClassifier.IsWhitespace(flags));
+			while (CharClassifier.HasWhitespaceFlag(flags));
 			if (output.PreserveTrivia())
 			{
 				// Whitespace becomes a significant token only where it can act as a combinator or

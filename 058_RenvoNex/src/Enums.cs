@@ -200,6 +200,12 @@ internal enum ProtectionMask : uint
     Value3221225472B = 3221225472u,
     Value2147483648 = 2147483648u,
     Value1073741824 = 1073741824u,
+    // The kind of a text node: the same enum as RenvoNex/Implementation/IO/RunType.cs (same values in the same order), whose
+    // names these are: no node, a marker, a run of buffer text, one stored code point.
+    Invalid = Value0,
+    Special = Value1073741824,
+    Normal = Value2147483648,
+    Literal = Value3221225472,
 }
 
 /// <summary>

@@ -31,9 +31,10 @@ internal class HtmlWriter : TreeWalker, IFlushable
 	#endregion
 
 	#region Override
-	internal override bool DoesBufferEndWithWhitespace
+	// TreeWalker.IsActive (the walk goes on while it holds): the slot of this override; the output must be able to take more.
+	internal override bool IsActive()
 	{
-		get { return Writer.EndsWithWhitespace(); }
+		return Writer.CanAcceptMore();
 	}
 
 	internal override bool CanAdvance()
@@ -93,17 +94,17 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		{
 			NodeTable.TextChunk chunk = GetDocument().GetChunk(offset);
 			int length = chunk.Length;
-			NodeTable.TextFlags flags = chunk.Flags();
-			if (flags > NodeTable.TextFlags.Tab)
+			NodeTable.TextFlags flags = chunk.Kind;
+			if (flags > NodeTable.TextFlags.GapMarker)
 			{
-				if (flags == NodeTable.TextFlags.NonBreakingSpace)
+				if (flags == NodeTable.TextFlags.EndMarker)
 					Writer.WriteNonBreakingSpaces(length);
-				else if (flags == NodeTable.TextFlags.Space)
+				else if (flags == NodeTable.TextFlags.SeparatorMarker)
 					Writer.WriteSpaces(length);
 				else if (flags == NodeTable.TextFlags.Text)
 					WriteTextChunk(ref chunk, length);
 			}
-			else if (flags == NodeTable.TextFlags.LineBreak)
+			else if (flags == NodeTable.TextFlags.StartMarker)
 			{
 				while (length-- != 0)
 				{
@@ -112,11 +113,11 @@ internal class HtmlWriter : TreeWalker, IFlushable
 					Writer.NewLine(false);
 				}
 			}
-			else if (flags == NodeTable.TextFlags.Tab)
+			else if (flags == NodeTable.TextFlags.GapMarker)
 			{
 				Writer.WriteTabs(length);
 			}
-			offset += (uint)chunk.NodeCount();
+			offset += (uint)chunk.TotalLength;
 		}
 		return true;
 	}
@@ -407,7 +408,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 				if (previous.Size() + 1u == previous.Offset())
 				{
 					NodeTable.TextChunk chunk = GetDocument().GetChunk(previous.Size());
-					if (chunk.Flags() == NodeTable.TextFlags.NonBreakingSpace)
+					if (chunk.Kind == NodeTable.TextFlags.EndMarker)
 					{
 						Writer.WriteText('\u00A0');
 						OnNodeEntered(node, depth);
@@ -461,7 +462,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 					Writer.WriteAttribute(ContentType2.HttpEquiv, "Content-Type");
 					Writer.BeginAttribute(ContentType2.Content);
 					Writer.WriteAttributeText("text/html; charset=");
-					Writer.Write(CharsetResolver.FromCodePage(Writer.GetEncoding().CodePage).GetName());
+					Writer.Write(CodePageLookup.GetByCodePage(Writer.GetEncoding().CodePage).Name);
 					Writer.NewLine(true);
 				}
 				Writer.WriteStartTag(ContentType2.Meta);
@@ -918,7 +919,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 			return;
 		}
 
-		char[] buffer = GetDocument().GetBuffer();
+		char[] buffer = GetDocument().GetScratchBuffer();
 		chunk.CopyTo(0, buffer, 0, 10);
 		start = 0;
 		while (start < 3 && (buffer[start] == '<' || buffer[start] == '"' || buffer[start] == '\'' || buffer[start] == '(' || buffer[start] == '['))
@@ -1098,7 +1099,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 							}
 							else
 							{
-								TableRowRef names = GetDocument().GetRowRef(entry.GetValue());
+								TableRowRef names = GetDocument().GetRow(entry.GetValue());
 								for (int i = 0; i < names.Count; i++)
 								{
 									string name = names.GetEntry(i).GetText();
@@ -1157,7 +1158,7 @@ internal class HtmlWriter : TreeWalker, IFlushable
 		{
 			char[] buffer;
 			int count;
-			chunk.GetSegment(position, out buffer, out start, out count);
+			chunk.GetText(position, out buffer, out start, out count);
 			Writer.WriteText(buffer, start, count);
 			position = position + count;
 			if (position == end)

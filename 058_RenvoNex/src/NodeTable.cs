@@ -542,7 +542,7 @@ internal partial class NodeTable {
 	}
 
 	internal Packet AddName(bool flag, string name) {
-		Packet result = kec(flag);
+		Packet result = NewName(flag);
 		Names[result.gbe()].Name = name;
 		return result;
 	}

@@ -144,7 +144,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
     #endregion
     #region Operators
     private bool WalkerReady() {
-        return walker.__n4e07408562bedb8b60ce05c1();
+        return walker.IsActive();
     }
     #endregion
 }

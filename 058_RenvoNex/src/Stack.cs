@@ -1,3 +1,6 @@
+// The tag-entry enumerator of the HtmlDocumentReader rendering's node (MimeNode, left out by R1.props with that rendering):
+// made only from MimeNode, named by nothing compiled.
+#if RENVONEX_HTMLDOM
 internal struct TagEntryEnumerator : System.Collections.Generic.IEnumerable<TagEntry>, System.Collections.Generic.IEnumerator<TagEntry>
 {
     internal NameTable table;
@@ -90,6 +93,7 @@ internal struct TagEntryEnumerator : System.Collections.Generic.IEnumerable<TagE
     }
 
 }
+#endif
 /// <summary>
 /// Pairs a tag id with its value; id 0 marks the empty entry, which is also the default value of
 /// the struct.

@@ -79,7 +79,7 @@ internal partial class StreamChannel : ResourceBase
 		base.__n5feceb66ffc86f38d952786c(disposing);
 	}
 
-	internal void ProcessText(bool opening, DecoderContext context)
+	internal void WriteWrapper(bool opening, DecoderContext context)
 	{
 		if (opening)
 		{
@@ -90,9 +90,9 @@ internal partial class StreamChannel : ResourceBase
 			}
 			if (options == ToggleMode.Value0)
 			{
-				context.__n5feceb66ffc86f38d952786c((ContentType2)(byte)190);
-				context.__n5feceb66ffc86f38d952786c((ContentType2)(byte)132);
-				context.vgz();
+				context.WriteStartTag((ContentType2)(byte)190);
+				context.WriteStartTag((ContentType2)(byte)132);
+				context.CloseStartTag();
 			}
 			CreateProcessor(host, context);
 			// Drains the parser until it reports completion; the loop body is empty on purpose.
@@ -110,8 +110,8 @@ internal partial class StreamChannel : ResourceBase
 			// Closes the markers in reverse order of opening: 132 first, then 190.
 			if (options == ToggleMode.Value0)
 			{
-				context.vgq((ContentType2)(byte)132);
-				context.vgq((ContentType2)(byte)190);
+				context.WriteEndTag((ContentType2)(byte)132);
+				context.WriteEndTag((ContentType2)(byte)190);
 			}
 			return;
 		}
@@ -128,9 +128,9 @@ internal partial class StreamChannel : ResourceBase
 		}
 		if (options == ToggleMode.Value0)
 		{
-			context.__n5feceb66ffc86f38d952786c((ContentType2)(byte)190);
-			context.__n5feceb66ffc86f38d952786c((ContentType2)(byte)132);
-			context.vgz();
+			context.WriteStartTag((ContentType2)(byte)190);
+			context.WriteStartTag((ContentType2)(byte)132);
+			context.CloseStartTag();
 		}
 		if (Processor == null)
 		{
@@ -149,8 +149,8 @@ internal partial class StreamChannel : ResourceBase
 		isDisposing = true;
 		if (options == ToggleMode.Value0)
 		{
-			context.vgq((ContentType2)(byte)132);
-			context.vgq((ContentType2)(byte)190);
+			context.WriteEndTag((ContentType2)(byte)132);
+			context.WriteEndTag((ContentType2)(byte)190);
 		}
 	}
 
@@ -240,7 +240,7 @@ internal partial class StreamChannel : ResourceBase
 		}
 	}
 
-	internal SourceNode TakePendingStream()
+	internal SourceNode Detach()
 	{
 		// Completed is true when the last stream handed out held the leading text.
 		if (Completed)
@@ -264,7 +264,7 @@ internal partial class StreamChannel : ResourceBase
 		return result;
 	}
 
-	internal SourceNode OpenStream(bool opening, SourceNode source)
+	internal SourceNode Attach(bool opening, SourceNode source)
 	{
 		if (opening)
 		{
@@ -309,12 +309,12 @@ internal partial class StreamChannel : ResourceBase
 		return cko;
 	}
 
-	internal bool HasPendingStream()
+	internal bool IsAttached()
 	{
 		return PendingStream != null;
 	}
 
-	internal bool IsCompleted()
+	internal bool HasMore()
 	{
 		return Completed;
 	}

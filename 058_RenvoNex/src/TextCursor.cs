@@ -48,25 +48,25 @@ internal struct TextCursor
   [SpecialName]
   public bool IsNull()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.None;
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.Invalid;
   }
 
   [SpecialName]
   public bool IsSimple()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.Simple;
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.Special;
   }
 
   [SpecialName]
   public bool IsError()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.Error;
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.Normal;
   }
 
   [SpecialName]
   public bool IsEndOfInput()
   {
-    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.EndOfInput;
+    return this.reader.NodeArray[this.reader.Position.NodeIndex].Kind == ProtectionMask.Literal;
   }
 
   [SpecialName]
@@ -106,7 +106,7 @@ internal struct TextCursor
   }
 
   /// <summary>
-  /// Only Error nodes refer to a character run in the buffer; EndOfInput nodes store one code point
+  /// Only Normal nodes (IsError) refer to a character run in the buffer; Literal nodes (IsEndOfInput) store one code point
   /// whose length comes from its value; other kinds count as zero characters.
   /// </summary>
   [SpecialName]
@@ -126,7 +126,7 @@ internal struct TextCursor
   }
 
   /// <summary>
-  /// For an EndOfInput node the character comes from the stored code point, giving the high
+  /// For a Literal node (IsEndOfInput) the character comes from the stored code point, giving the high
   /// surrogate when it needs two chars.
   /// </summary>
   [SpecialName]
@@ -189,15 +189,15 @@ internal struct TextCursor
     int nodeIndex = this.reader.Position.NodeIndex;
     TextNodeReader.TextNode[] nodes = this.reader.NodeArray;
     ProtectionMask kind = nodes[nodeIndex].Kind;
-    if (kind == ProtectionMask.Error)
+    if (kind == ProtectionMask.Normal)
     {
-      sink.__n5feceb66ffc86f38d952786c(this.reader.Chars, this.reader.Position.CharOffset, nodes[nodeIndex].Length);
+      sink.Write(this.reader.Chars, this.reader.Position.CharOffset, nodes[nodeIndex].Length);
     }
     else
     {
-      if (kind != ProtectionMask.EndOfInput)
+      if (kind != ProtectionMask.Literal)
         return;
-      sink.__n5feceb66ffc86f38d952786c(nodes[nodeIndex].Value);
+      sink.Write(nodes[nodeIndex].Value);
     }
   }
 
@@ -210,9 +210,9 @@ internal struct TextCursor
     TextNodeReader.TextNode[] nodes = this.reader.NodeArray;
     int nodeIndex = this.reader.Position.NodeIndex;
     ProtectionMask kind = nodes[nodeIndex].Kind;
-    if (kind == ProtectionMask.Error)
+    if (kind == ProtectionMask.Normal)
       return new string(this.reader.Chars, this.reader.Position.CharOffset, Math.Min(maxLength, nodes[nodeIndex].Length));
-    if (kind == ProtectionMask.EndOfInput)
+    if (kind == ProtectionMask.Literal)
     {
       if (this.ComputeLength() == 1)
       {

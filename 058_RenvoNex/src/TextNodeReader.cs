@@ -247,8 +247,8 @@ internal class TextNodeReader
         {
             // Kind sits in the top two bits of the header (mask 0xC0000000), so enum comparisons
             // such as Kind < Text order node kinds by those bits alone. The kinds, by the named twin
-            // RunType (IO/RunType.cs): text 0x80000000 (Normal) = Value2147483648, a literal code point
-            // 0xC0000000 (Literal) = Value3221225472, markup 0x40000000 (Special), none 0.
+            // RunType (IO/RunType.cs): text 0x80000000 (Normal), a literal code point
+            // 0xC0000000 (Literal), markup 0x40000000 (Special), none 0.
             get { return (ProtectionMask)(header & 3221225472u); }
         }
 
@@ -256,8 +256,8 @@ internal class TextNodeReader
         {
             // Flags occupy bits 27 to 29 (mask 0x38000000); comparisons like Flags > Whitespace
             // rely on the enum values sharing this scale. The categories, by the named twin RunTextType
-            // (IO/RunTextType.cs): space 0x08000000, new line 0x10000000 (Mask6), ..., last whitespace
-            // 0x20000000 (Mask3: above it is content, as TextBufferCursor's "small kind" bound), nbsp, non-space.
+            // (IO/RunTextType.cs): space 0x08000000, new line 0x10000000 (NewLine), ..., last whitespace
+            // 0x20000000 (LastWhitespace: above it is content, as TextBufferCursor's "small kind" bound), nbsp, non-space.
             get { return (FlagMask)(header & 939524096u); }
         }
 
@@ -362,7 +362,7 @@ internal class TextNodeReader
         {
             // Skips nodes whose Kind is below Text so only text and character nodes are visited.
             while (owner.TryAdvance(ref owner.Range, ref owner.Position, true)
-                && owner.NodeArray[owner.Position.NodeIndex].Kind < ProtectionMask.Value2147483648)
+                && owner.NodeArray[owner.Position.NodeIndex].Kind < ProtectionMask.Normal)
             {
             }
             return owner.Position.NodeIndex != owner.Range.End;
@@ -475,12 +475,12 @@ internal class TextNodeReader
         int result = 0;
         while (index != range.End)
         {
-            if (this.NodeArray[index].Kind < ProtectionMask.Value2147483648)
+            if (this.NodeArray[index].Kind < ProtectionMask.Normal)
             {
                 this.AdvanceUntilNode(ref index, ref offset, range.End);
                 continue;
             }
-            if (this.NodeArray[index].Kind != ProtectionMask.Value3221225472)
+            if (this.NodeArray[index].Kind != ProtectionMask.Literal)
             {
                 result += this.NodeArray[index].Length;
             }
@@ -502,7 +502,7 @@ internal class TextNodeReader
             return string.Empty;
         }
         // A single text node is copied straight from Chars without the writer or its limit.
-        if (index + 1 == range.End && this.NodeArray[index].Kind == ProtectionMask.Value2147483648)
+        if (index + 1 == range.End && this.NodeArray[index].Kind == ProtectionMask.Normal)
         {
             return new string(this.Chars, offset, this.NodeArray[index].Length);
         }
@@ -522,13 +522,13 @@ internal class TextNodeReader
 
     internal bool IsSingleTextNode(ref TextNodeReader.NodeRange range)
     {
-        return range.Start + 1 == range.End && this.NodeArray[range.Start].Kind == ProtectionMask.Value2147483648;
+        return range.Start + 1 == range.End && this.NodeArray[range.Start].Kind == ProtectionMask.Normal;
     }
 
     internal bool IsAtNodeEnd(ref TextNodeReader.ReadPosition position)
     {
         int index = position.NodeIndex;
-        if (this.NodeArray[index].Kind != ProtectionMask.Value3221225472)
+        if (this.NodeArray[index].Kind != ProtectionMask.Literal)
         {
             return position.InnerOffset == this.NodeArray[index].Length;
         }
@@ -547,7 +547,7 @@ internal class TextNodeReader
             return true;
         }
         int offset = range.Offset;
-        if (this.NodeArray[index].Kind < ProtectionMask.Value2147483648)
+        if (this.NodeArray[index].Kind < ProtectionMask.Normal)
         {
             this.AdvanceUntilNode(ref index, ref offset, range.End);
         }
@@ -560,7 +560,7 @@ internal class TextNodeReader
         int offset = range.Offset;
         while (index != range.End)
         {
-            if (this.NodeArray[index].Kind < ProtectionMask.Value2147483648)
+            if (this.NodeArray[index].Kind < ProtectionMask.Normal)
             {
                 this.AdvanceUntilNode(ref index, ref offset, range.End);
                 if (index == range.End)
@@ -570,7 +570,7 @@ internal class TextNodeReader
             }
             // Any node whose flags rank above Whitespace means real content follows; an empty
             // range counts as trailing.
-            if (this.NodeArray[index].Flags > FlagMask.Mask3)
+            if (this.NodeArray[index].Flags > FlagMask.LastWhitespace)
             {
                 return false;
             }
@@ -653,7 +653,7 @@ internal class TextNodeReader
         if (node == range.Start - 1)
         {
             node++;
-            if (node != range.End && this.NodeArray[node].Kind < ProtectionMask.Value2147483648)
+            if (node != range.End && this.NodeArray[node].Kind < ProtectionMask.Normal)
             {
                 this.AdvanceUntilNode(ref node, ref offset, range.End);
             }
@@ -665,7 +665,7 @@ internal class TextNodeReader
         int inner = position.InnerOffset;
         while (true)
         {
-            if (this.NodeArray[node].Kind != ProtectionMask.Value3221225472)
+            if (this.NodeArray[node].Kind != ProtectionMask.Literal)
             {
                 // Inner counts chars of this node already handed out, so a read that stops
                 // mid-node resumes from the same spot on the next call.
@@ -720,7 +720,7 @@ internal class TextNodeReader
             offset += this.NodeArray[node].Length;
             inner = 0;
             node++;
-            if (node != range.End && this.NodeArray[node].Kind < ProtectionMask.Value2147483648)
+            if (node != range.End && this.NodeArray[node].Kind < ProtectionMask.Normal)
             {
                 this.AdvanceUntilNode(ref node, ref offset, range.End);
             }
@@ -744,7 +744,7 @@ internal class TextNodeReader
     internal int ReadCharsFrom(ref TextNodeReader.ReadPosition position, char[] buffer, int index, int count)
     {
         int node = position.NodeIndex;
-        if (this.NodeArray[node].Kind != ProtectionMask.Value3221225472)
+        if (this.NodeArray[node].Kind != ProtectionMask.Literal)
         {
             int copy = Math.Min(count, this.NodeArray[node].Length - position.InnerOffset);
             if (copy != 0)
@@ -810,7 +810,7 @@ internal class TextNodeReader
             offset += this.NodeArray[index].Length;
             index++;
         }
-        while (index != end && this.NodeArray[index].Kind < ProtectionMask.Value2147483648);
+        while (index != end && this.NodeArray[index].Kind < ProtectionMask.Normal);
     }
 
     /// <summary>
@@ -825,7 +825,7 @@ internal class TextNodeReader
             return;
         }
         int offset = range.Offset;
-        if (this.NodeArray[index].Kind < ProtectionMask.Value2147483648)
+        if (this.NodeArray[index].Kind < ProtectionMask.Normal)
         {
             this.AdvanceUntilNode(ref index, ref offset, range.End);
         }
@@ -835,7 +835,7 @@ internal class TextNodeReader
         }
         while (true)
         {
-            if (this.NodeArray[index].Kind != ProtectionMask.Value3221225472)
+            if (this.NodeArray[index].Kind != ProtectionMask.Literal)
             {
                 int pos = offset;
                 while (pos < offset + this.NodeArray[index].Length
@@ -870,7 +870,7 @@ internal class TextNodeReader
             }
             offset += this.NodeArray[index].Length;
             index++;
-            if (index != range.End && this.NodeArray[index].Kind < ProtectionMask.Value2147483648)
+            if (index != range.End && this.NodeArray[index].Kind < ProtectionMask.Normal)
             {
                 this.AdvanceUntilNode(ref index, ref offset, range.End);
             }
@@ -893,14 +893,14 @@ internal class TextNodeReader
         int offset = range.Offset;
         // A range of one plain text node goes to the sink in a single span, with no per-node
         // IsFull check.
-        if (index + 1 == range.End && this.NodeArray[index].Kind == ProtectionMask.Value2147483648)
+        if (index + 1 == range.End && this.NodeArray[index].Kind == ProtectionMask.Normal)
         {
             sink.Write(this.Chars, offset, this.NodeArray[index].Length);
             return;
         }
         while (index != range.End)
         {
-            if (this.NodeArray[index].Kind < ProtectionMask.Value2147483648)
+            if (this.NodeArray[index].Kind < ProtectionMask.Normal)
             {
                 this.AdvanceUntilNode(ref index, ref offset, range.End);
                 continue;
@@ -911,7 +911,7 @@ internal class TextNodeReader
             {
                 return;
             }
-            if (this.NodeArray[index].Kind != ProtectionMask.Value3221225472)
+            if (this.NodeArray[index].Kind != ProtectionMask.Literal)
             {
                 sink.Write(this.Chars, offset, this.NodeArray[index].Length);
             }
@@ -939,7 +939,7 @@ internal class TextNodeReader
         int offset = range.Offset;
         while (index != range.End)
         {
-            if (this.NodeArray[index].Kind < ProtectionMask.Value2147483648)
+            if (this.NodeArray[index].Kind < ProtectionMask.Normal)
             {
                 this.AdvanceUntilNode(ref index, ref offset, range.End);
                 continue;
@@ -948,7 +948,7 @@ internal class TextNodeReader
             {
                 return;
             }
-            if (this.NodeArray[index].Flags > FlagMask.Mask3)
+            if (this.NodeArray[index].Flags > FlagMask.LastWhitespace)
             {
                 if (mode != SyncMode.None)
                 {
@@ -964,7 +964,7 @@ internal class TextNodeReader
                     }
                     mode = SyncMode.None;
                 }
-                if (this.NodeArray[index].Kind != ProtectionMask.Value3221225472)
+                if (this.NodeArray[index].Kind != ProtectionMask.Literal)
                 {
                     sink.Write(this.Chars, offset, this.NodeArray[index].Length);
                 }
@@ -973,7 +973,7 @@ internal class TextNodeReader
                     sink.Write(this.NodeArray[index].Value);
                 }
             }
-            else if (this.NodeArray[index].Flags == FlagMask.Mask6)
+            else if (this.NodeArray[index].Flags == FlagMask.NewLine)
             {
                 mode = SyncMode.LineBreak;
             }

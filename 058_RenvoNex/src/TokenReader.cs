@@ -341,7 +341,7 @@ internal class TokenReader : IDisposable
 					AddToken(TokenFlags.Word, start, Position);
 					start = Position;
 				}
-				else if (CharClassifier.IsWhitespace(flags))
+				else if (CharClassifier.HasWhitespaceFlag(flags))
 				{
 					if (Position != start)
 					{
@@ -354,7 +354,7 @@ internal class TokenReader : IDisposable
 						// entering ReadWhitespace.
 						char next = Buffer[Position + 1];
 						AccessMask nextFlags = CharClassifier.GetCharFlags(next);
-						if (!CharClassifier.IsWhitespace(nextFlags))
+						if (!CharClassifier.HasWhitespaceFlag(nextFlags))
 						{
 							current = next;
 							flags = nextFlags;
@@ -491,7 +491,7 @@ internal class TokenReader : IDisposable
 			flags = CharClassifier.GetCharFlags(current);
 			start = Position;
 		}
-		while (CharClassifier.IsWhitespace(flags) && Writer.Mark(4, start) && Stride == 1);
+		while (CharClassifier.HasWhitespaceFlag(flags) && Writer.Mark(4, start) && Stride == 1);
 	}
 	void IDisposable.Dispose()
 	{

@@ -28,7 +28,8 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		this.source = source;
 		this.source.SetListener(this);
 		this.walker = walker;
-		this.walker.Initialize(Engine, SearchScope3.Subtree, (string)null);
+		// The walker's source format: SearchScope3 has the value set of IO/Common DataFormat (Text 0, Html 1, Rtf 2, Enriched 3); the named twin HtmlDocumentReader passes DataFormat.Html here, PacketPump (text) passes 0.
+		this.walker.Initialize(Engine, SearchScope3.Value1, (string)null);
 		this.isFragment = isFragment;
 		EndBuild();
 	}
@@ -43,12 +44,12 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 
 	private bool CanResume
 	{
-		get { return walker.__n4e07408562bedb8b60ce05c1(); }
+		get { return walker.IsActive(); }
 	}
 
 	internal bool CheckFinished()
 	{
-		__n6b86b273ff34fce19d6b804e();
+		Process();
 		return IsFinished;
 	}
 
@@ -102,7 +103,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 
 	public override bool IsComplete()
 	{
-		__n6b86b273ff34fce19d6b804e();
+		Process();
 		if (!IsFinished)
 		{
 			return false;
@@ -336,7 +337,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			if (walker.CanAdvance())
 			{
 				int depth = tokenReader.Depth;
-				walker.SetEncoding(CharsetResolver.wni(depth));
+				walker.SetEncoding(CharsetResolver.GetEncoding(depth));
 			}
 			return;
 		case SyncState.Tag:
@@ -401,7 +402,8 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 						Operand direct = selector.Invoke(attr.Parts().owe(), this);
 						if (!direct.ncn())
 						{
-							Top.WriteStream(ScanMode.Inherited, selectorCode, direct);
+							// Precedence of the written value: attribute values 9 (PropertyPrecedence.NonStyle; the named twin HtmlDocumentReader writes PropertyPrecedence.Attribute here), style declarations and tag defaults 0 (InlineStyle; the twin: Inline).
+							Top.WriteStream(ScanMode.Value9, selectorCode, direct);
 						}
 						return;
 					}
@@ -423,7 +425,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		Operand value = selector.Invoke(valueBuffer.Segment, this);
 		if (!value.ncn())
 		{
-			Top.WriteStream(ScanMode.Inherited, selectorCode, value);
+			Top.WriteStream(ScanMode.Value9, selectorCode, value);
 		}
 		valueBuffer.Clear();
 	}
@@ -437,13 +439,13 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			if (run.IsSmall())
 			{
 				FlagMask mask = run.Payload();
-				// Categories by the named twin RunTextType (IO/RunTextType.cs): new line 0x10000000 = Mask6, tab 0x18000000 =
-				// Mask9; a run above the whitespace bound (not IsSmall) that is not text is a no-break space 0x28000000 = Mask5.
-				if (mask == FlagMask.Mask6)
+				// Categories by the named twin RunTextType (IO/RunTextType.cs): new line 0x10000000 = NewLine, tab 0x18000000 =
+				// Tabulation; a run above the whitespace bound (not IsSmall) that is not text is a no-break space 0x28000000 = Nbsp.
+				if (mask == FlagMask.NewLine)
 				{
 					Finish(1);
 				}
-				else if (mask == FlagMask.Mask9)
+				else if (mask == FlagMask.Tabulation)
 				{
 					WriteByte(run.ComputeLength());
 				}
@@ -452,7 +454,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					WriteWord(run.ComputeLength());
 				}
 			}
-			else if (run.Payload() == FlagMask.Mask5)
+			else if (run.Payload() == FlagMask.Nbsp)
 			{
 				// Fragments keep whitespace runs as literal text, while full documents collapse
 				// them through WriteInt.
@@ -523,7 +525,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 				wpp = new CharBuilder(32768);
 				cssParser = new CssParser(wpp, 1024, false);
 			}
-			cssParser.SetMode(Anchor.Inline);
+			cssParser.SetMode(Anchor.StyleAttribute);
 		}
 		attr.Parts().owf();
 		attr.Parts().owb(wpp);
@@ -569,7 +571,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					{
 						code = 18;
 					}
-					Top.WriteStream(ScanMode.Direct, code, value);
+					Top.WriteStream(ScanMode.Value0, code, value);
 				}
 			}
 		}
@@ -582,7 +584,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 
 	private void ApplyStyleSheet()
 	{
-		cssParser.SetMode(Anchor.Sheet);
+		cssParser.SetMode(Anchor.StyleTag);
 		byte token;
 		do
 		{
@@ -738,7 +740,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			{
 				WriteWord(1);
 			}
-			else if (run.Payload() == FlagMask.Mask5)
+			else if (run.Payload() == FlagMask.Nbsp)
 			{
 				if (!isFragment)
 				{
@@ -783,8 +785,8 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			// outermost element of this group.
 			if (nestingDepth == 0)
 			{
-				Top.WriteStream(ScanMode.Direct, 30, new Operand(ImportanceScore.Points, 14));
-				Top.WriteStream(ScanMode.Direct, 31, new Operand(ImportanceScore.Points, 14));
+				Top.WriteStream(ScanMode.Value0, 30, new Operand(ImportanceScore.Points, 14));
+				Top.WriteStream(ScanMode.Value0, 31, new Operand(ImportanceScore.Points, 14));
 			}
 			// This must be balanced by the decrement in CloseElementsTo, or spacing for later
 			// outermost elements is lost.

@@ -293,7 +293,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
         // the shared buffer.
         if (cursor.IsEndOfInput())
         {
-            writer.WriteText(cursor.RawValue(), format);
+            writer.WriteCodePoint(cursor.RawValue(), format);
         }
         else
         {
@@ -352,7 +352,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                 while (next.Payload() <= FlagMask.WhitespaceLimit);
                 HandleWhitespace(weight == 1);
             }
-            else if (cursor.Payload() != FlagMask.NonBreakingSpace)
+            else if (cursor.Payload() != FlagMask.Nbsp)
             {
                 WriteRun(cursor);
                 nodes.MoveNextChecked(true);
@@ -597,7 +597,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
             // cursor that is neither a line break nor a tab ends with more spaces.
             if (!cursor.IsSmall())
             {
-                if (cursor.Payload() == FlagMask.NonBreakingSpace)
+                if (cursor.Payload() == FlagMask.Nbsp)
                 {
                     if (plainSpaces)
                     {
@@ -610,7 +610,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                 }
                 else if (cursor.IsEndOfInput())
                 {
-                    writer.WriteText(cursor.RawValue(), format);
+                    writer.WriteCodePoint(cursor.RawValue(), format);
                 }
                 else
                 {
@@ -618,11 +618,11 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                 }
             }
             FlagMask kind = cursor.Payload();
-            if (kind == FlagMask.LineBreak)
+            if (kind == FlagMask.NewLine)
             {
                 writer.WriteLineBreak();
             }
-            else if (kind == FlagMask.Tab)
+            else if (kind == FlagMask.Tabulation)
             {
                 writer.AlignTo(cursor.ComputeLength());
             }
@@ -646,7 +646,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
             // An attribute value split across buffers is copied into scratch, up to 4096
             // characters, so it can be parsed as one segment.
             scratch.AppendFrom(attribute, 4096);
-            return AlignmentTable.Parse(scratch.Segment(), AlignmentTable.NameOptions.Length);
+            return AlignmentTable.Parse(scratch.Segment, AlignmentTable.NameOptions.Length);
         }
         Codec.AttributeHandle parts = attribute.Parts();
         return AlignmentTable.Parse(parts.Segment(), AlignmentTable.NameOptions.Length);
@@ -680,11 +680,11 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                 {
                     return;
                 }
-                CharSegment url = attributeValue.Segment();
+                CharSegment url = attributeValue.Segment;
                 url.TrimEnd();
                 // Empty hrefs and those starting with #, ? or ; are dropped, so in-page and
                 // query-only links produce no anchor.
-                if (url.Length == 0 || url.CharAt(0) == '#' || url.CharAt(0) == '?' || url.CharAt(0) == ';')
+                if (url.Length == 0 || url[0] == '#' || url[0] == '?' || url[0] == ';')
                 {
                     attributeValue.Clear();
                     return;
@@ -731,7 +731,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                         {
                             break;
                         }
-                        style.Add(scratch.Chars()[index]);
+                        style.Add(scratch.Chars[index]);
                     }
                     format = style.Result();
                     return;
@@ -785,7 +785,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                 {
                     return;
                 }
-                CharSegment sourceSegment = attributeValue.Segment();
+                CharSegment sourceSegment = attributeValue.Segment;
                 sourceSegment.TrimEnd();
                 if (sourceSegment.Length != 0)
                 {
@@ -847,7 +847,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                 // path.
                 writer.ReflowLine(1);
             }
-            else if (cursor.Payload() == FlagMask.NonBreakingSpace)
+            else if (cursor.Payload() == FlagMask.Nbsp)
             {
                 if (plainSpaces)
                 {
@@ -860,7 +860,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
             }
             else if (cursor.IsEndOfInput())
             {
-                writer.WriteText(cursor.RawValue(), format);
+                writer.WriteCodePoint(cursor.RawValue(), format);
             }
             else
             {

@@ -47,8 +47,8 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 			{
 				// Output always ends with a line break before the final buffer flush; finished
 				// then makes later Flush calls return at once.
-				writer.__n5feceb66ffc86f38d952786c( "\r\n" );
-				writer.FlushBuffer();
+				writer.Write( "\r\n" );
+				writer.Flush();
 				finished = true;
 				return;
 			}
@@ -67,9 +67,10 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 				if( stream != null )
 				{
 					int depth = codec.Depth();
-					if( stream.AutoFlush() )
+					if( stream.WriteBom )
 					{
-						// The encoding is switched only when the stream reports AutoFlush, so
+						// The encoding is switched only when the stream reports this flag (AutoFlush in the
+						// twin EncodingStreamWriter.cs, the same fifth constructor argument), so
 						// nothing buffered under the old encoding is written with the new one.
 						stream.Encoding =  CharsetResolver.GetEncoding( depth ) ;
 					}
@@ -149,7 +150,7 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 							case 106:
 								if( !codec.oum() )
 								{
-									writer.__n5feceb66ffc86f38d952786c( "\t" );
+									writer.Write( "\t" );
 								}
 								break;
 						}

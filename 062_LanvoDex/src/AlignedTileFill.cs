@@ -119,7 +119,7 @@ internal class AlignedTileFill : IImageFillMode
 		matrix.Scale((float)this.scaleX.Value(), (float)this.scaleY.Value());
 		rectangleF = matrix.TransformRectangle(rectangleF);
 		PointF pointF = GeometryHelper.GetCenter(rectangleF);
-		RectangleF rectangleF2 = A_1.Bounds();
+		RectangleF rectangleF2 = A_1.Bounds;
 		// Aligns within the element's own origin-based box; the element position is not included.
 		rectangleF2 = new RectangleF(0f, 0f, rectangleF2.Width, rectangleF2.Height);
 		PointF pointF2 = GeometryHelper.GetCenter(rectangleF2);

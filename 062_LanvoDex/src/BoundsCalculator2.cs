@@ -64,7 +64,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
         renderer = new PageRenderer5(Stream(), Size(), false, Host());
         renderer.Dispose();
         PlayRecords();
-        return ((PageRenderer5)renderer).ScaledRecords();
+        return ((PageRenderer5)renderer).ScaledRecords;
     }
 
     private void PlayRecords()
@@ -475,7 +475,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
             return;
         }
 
-        renderer.DrawImage(region, null, GetRenderContext().CurrentBrush());
+        renderer.DrawImage(region, null, GetRenderContext().CurrentBrush);
     }
 
     private void PlayCreatePalette()
@@ -545,7 +545,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
     private void PlayTextOut()
     {
         int count = reader.ReadUInt16();
-        string str = reader.ReadEncodedString(count, GetRenderContext().CurrentFontObject().Encoding());
+        string str = reader.ReadEncodedString(count, GetRenderContext().CurrentFontObject.Encoding());
         if (Utility.IsOdd(count))
         {
             reader.BaseStream.Position += 1L;
@@ -557,7 +557,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
 
     private void DrawText(PointF A_0, string A_1, SizeF[] A_2)
     {
-        renderer.DrawString(A_0, A_1, A_2, GdiGraphicsMode.Compatible, GetRenderContext().HorizontalDirection(), GetRenderContext().VerticalDirection());
+        renderer.DrawString(A_0, A_1, A_2, GdiGraphicsMode.Compatible, GetRenderContext().HorizontalDirection, GetRenderContext().VerticalDirection);
     }
 
     private void PlayExtTextOut()
@@ -580,7 +580,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
         }
         else
         {
-            text = reader.ReadEncodedString(num, GetRenderContext().CurrentFontObject().Encoding());
+            text = reader.ReadEncodedString(num, GetRenderContext().CurrentFontObject.Encoding());
         }
 
         if (Utility.IsOdd(num))
@@ -606,12 +606,12 @@ internal class BoundsCalculator2 : DrawingSessionBase
 
     private string GlyphsToText(int[] A_0)
     {
-        if (GetRenderContext().CurrentFont() != null)
+        if (GetRenderContext().CurrentFont != null)
         {
-            var fontProgram = GetRenderContext().CurrentFont().GetFontProgram();
+            var fontProgram = GetRenderContext().CurrentFont.GetFontProgram();
             if (fontProgram != null && fontProgram.GetCharacterMap() != null)
             {
-                var charMap = GetRenderContext().CurrentFont().GetFontProgram().GetCharacterMap();
+                var charMap = GetRenderContext().CurrentFont.GetFontProgram().GetCharacterMap();
                 var stringBuilder = new StringBuilder(A_0.Length);
                 var array = A_0;
                 for (var i = 0; i < array.Length; i++)
@@ -630,7 +630,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
     private SizeF[] ReadCharacterOffsets(int A_0, WmfExtTextOutOptions A_1)
     {
         SizeF[] array = null;
-        if (EncodingHelper.IsCodePageSupported(GetRenderContext().CurrentFontObject().Encoding()))
+        if (EncodingHelper.IsCodePageSupported(GetRenderContext().CurrentFontObject.Encoding()))
         {
             var num2 = (((A_1 & WmfExtTextOutOptions.Pdy) != 0) ? (4 * A_0) : (2 * A_0));
             if (record.RemainingBytes() >= num2)

@@ -74,7 +74,7 @@ internal class BoundsVisitor : PsVisitor
 	public override void Enter(TextElement2 element)
 	{
 		PushState((StatefulNode)element);
-		AddBounds(element.Bounds());
+		AddBounds(element.Bounds);
 		PopState();
 	}
 
@@ -119,12 +119,12 @@ internal class BoundsVisitor : PsVisitor
 
 	public override void Enter(ImageElement image)
 	{
-		AddBounds(image.Bounds());
+		AddBounds(image.Bounds);
 	}
 
 	public override void Enter(PositionedText text)
 	{
-		Include(text.Location());
+		Include(text.Location);
 	}
 
 	public override void Enter(PointElement element)

@@ -106,14 +106,14 @@ internal class CffDictionaryCodec
 		{
 			foreach (int i in (SortKeys(table)))
 			{
-				WriteEntry(writer, i, (System.Collections.ArrayList)table.Values()[i]);
+				WriteEntry(writer, i, (System.Collections.ArrayList)table.Values[i]);
 			}
 		}
 
 		// Private methods -----------------------------------------
 		private static System.Collections.ArrayList SortKeys(PropertyTable table)
 		{
-			System.Collections.ArrayList list = new System.Collections.ArrayList(table.Values().Keys);
+			System.Collections.ArrayList list = new System.Collections.ArrayList(table.Values.Keys);
 			bool flag;
 			do
 			{

@@ -34,7 +34,7 @@ internal class CmapSubtable : HorizontalMetric
 
         segments = new Segment[distinctKeys.Count];
 
-        minOffset = reader.Length() - 1;
+        minOffset = reader.Length - 1;
 
         for (maxOffset = 0, segmentIndex = 0; segmentIndex < segments.Length; ++segmentIndex)
         {

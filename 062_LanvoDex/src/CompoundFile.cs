@@ -82,7 +82,7 @@ internal class CompoundFile
 		fat = new CrossRefStreamCodec(stream, header);
 		fat.LoadIndex();
 		ValidateFat();
-		miniFat = new UIntTable(this.ReadStream(header.MiniFatStart, header.ByteLength(), header.ByteLength(), true));
+		miniFat = new UIntTable(this.ReadStream(header.MiniFatStart, header.ByteLength, header.ByteLength, true));
 		this.ReadDirectory();
 	}
 
@@ -142,12 +142,12 @@ internal class CompoundFile
 	{
 		if (parent == null)
 		{
-			parent = new DirectoryEntry("Selinan: 中国邮政", true, catalog.Id());
+			parent = new DirectoryEntry("Selinan: 中国邮政", true, catalog.Id);
 			entries.Add(parent);
 		}
 		if (catalog.Count > 0)
 		{
-			parent.ChildId = (uint)entries.Count();
+			parent.ChildId = (uint)entries.Count;
 		}
 		for (int i = 0; i < catalog.Count; i++)
 		{
@@ -157,7 +157,7 @@ internal class CompoundFile
 			if (byIndex is StreamCatalog)
 			{
 				StreamCatalog subCatalog = (StreamCatalog)byIndex;
-				entry = new DirectoryEntry(text, false, subCatalog.Id());
+				entry = new DirectoryEntry(text, false, subCatalog.Id);
 				entries.Add(entry);
 				this.WriteCatalog(subCatalog, entry);
 			}
@@ -174,7 +174,7 @@ internal class CompoundFile
 			}
 			if (i < catalog.Count - 1)
 			{
-				entry.RightSiblingId = (uint)entries.Count();
+				entry.RightSiblingId = (uint)entries.Count;
 			}
 		}
 	}
@@ -242,7 +242,7 @@ internal class CompoundFile
 			{
 				miniStream = this.ReadStream(rootEntry.StartSector, (int)rootEntry.StreamSize, (int)rootEntry.StreamSize, true);
 			}
-			if (header.ByteLength() == 0 || miniStream == null)
+			if (header.ByteLength == 0 || miniStream == null)
 			{
 				return new MemoryStream(0);
 			}

@@ -194,10 +194,10 @@ internal class ContentInterpreter : ForwardingNode
     double offsetY = ((ForwardingNode) this).Transform().Pop();
     double offsetX = ((ForwardingNode) this).Transform().Pop();
     double sideBearing = ((ForwardingNode) this).Transform().Pop();
-    if (this.font.GetPageList().Contains((object) accentCode) || this.font.GetPageList().Contains((object) baseCode))
+    if (this.font.GetPageList.Contains((object) accentCode) || this.font.GetPageList.Contains((object) baseCode))
       return;
-    this.font.GetPageList().Add((object) accentCode);
-    this.font.GetPageList().Add((object) baseCode);
+    this.font.GetPageList.Add((object) accentCode);
+    this.font.GetPageList.Add((object) baseCode);
     try
     {
       EquatableKey accentKey = new NameKey(ContentInterpreter.nameCache.GetName((int) (ushort) accentCode));
@@ -208,18 +208,18 @@ internal class ContentInterpreter : ForwardingNode
       double shiftY = 0.0;
       if (baseGlyph != null)
       {
-        shiftX = this.Context().MinX() + offsetX - sideBearing;
-        shiftY = this.Context().MinY() + offsetY;
+        shiftX = this.Context().MinX + offsetX - sideBearing;
+        shiftY = this.Context().MinY + offsetY;
       }
       if (accent != null)
-        this.stream.AppendOffset(accent.Contours(), shiftX, shiftY);
+        this.stream.AppendOffset(accent.Contours, shiftX, shiftY);
       if (baseGlyph != null)
-        this.stream.AppendAll(baseGlyph.Contours());
+        this.stream.AppendAll(baseGlyph.Contours);
     }
     finally
     {
-      this.font.GetPageList().Remove((object) accentCode);
-      this.font.GetPageList().Remove((object) baseCode);
+      this.font.GetPageList.Remove((object) accentCode);
+      this.font.GetPageList.Remove((object) baseCode);
     }
   }
 
@@ -269,7 +269,7 @@ internal class ContentInterpreter : ForwardingNode
     if (this.operandCheck.HasAny())
     {
       double dx = ((ForwardingNode) this).Transform().Pop();
-      if (this.pathBuilder.IsOpen())
+      if (this.pathBuilder.IsOpen)
       {
         this.pathBuilder.AddPoint(dx, 0.0);
       }
@@ -321,7 +321,7 @@ internal class ContentInterpreter : ForwardingNode
     {
       double dy = ((ForwardingNode) this).Transform().Pop();
       double dx = ((ForwardingNode) this).Transform().Pop();
-      if (this.pathBuilder.IsOpen())
+      if (this.pathBuilder.IsOpen)
       {
         this.pathBuilder.AddPoint(dx, dy);
       }
@@ -467,7 +467,7 @@ internal class ContentInterpreter : ForwardingNode
     {
       case 0:
         this.pathBuilder.Finish();
-        ReadOnlyMatrix[] segments = this.pathBuilder.Segments();
+        ReadOnlyMatrix[] segments = this.pathBuilder.Segments;
         for (int i = 0; i < segments.Length; ++i)
           this.stream.AddShape(segments[i]);
         break;

@@ -28,7 +28,7 @@ class ContentParser2
     public ContentParser2(byte[] data)
     {
         _lexer = new PdfLexer(data);
-        _token = _lexer.TokenText();
+        _token = _lexer.TokenText;
         _operators = new ElementList();
     }
 
@@ -125,12 +125,12 @@ class ContentParser2
 
             if (string.IsNullOrEmpty(data))
             {
-                data = Encoding.ASCII.GetString(_lexer.Data());
+                data = Encoding.ASCII.GetString(_lexer.Data);
                 width = data.LastIndexOf("Width");
             }
 
-            savedNextChar = _lexer.NextChar();
-            savedPosition = _lexer.Position();
+            savedNextChar = _lexer.NextChar;
+            savedPosition = _lexer.Position;
             _lexer.Advance();
             isEnd = true;
 
@@ -147,7 +147,7 @@ class ContentParser2
                     }
 
                     if (t == TokenType.Operator
-                        && Array.IndexOf(AbbreviationFilter, _lexer.TokenText().ToString()) < 0)
+                        && Array.IndexOf(AbbreviationFilter, _lexer.TokenText.ToString()) < 0)
                     {
                         isEnd = false;
                         break;

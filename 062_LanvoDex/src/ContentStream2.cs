@@ -84,14 +84,14 @@ internal class ContentStream2
 
     public void AddBlock(Point2D position)
     {
-        ICloneableSink point = new MovablePoint(position.X(), position.Y());
+        ICloneableSink point = new MovablePoint(position.X, position.Y);
         point.SetPoint(this.current);
         this.Target().Contours().Storage().Add(point);
     }
 
     public void AddShape(ReadOnlyMatrix matrix)
     {
-        ICloneableSink shape = new AffineMatrix(matrix.M11(), matrix.M12(), matrix.M21(), matrix.M22(), matrix.Dx(), matrix.Dy());
+        ICloneableSink shape = new AffineMatrix(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.Dx, matrix.Dy);
         shape.SetPoint(this.current);
         this.Target().Contours().Storage().Add(shape);
     }

@@ -1,31 +1,17 @@
-using LanvoDex.fonts;
 using System.Security.Cryptography.X509Certificates;
 using LanvoDex;
 using LanvoDex.Annotations;
 using LanvoDex.Barcode;
-using LanvoDex.CompressedStreamFactory;
-using LanvoDex.Exporting.XPS.Converter;
 using LanvoDex.Exporting.XPS.Schema;
 using LanvoDex.Fields;
 using LanvoDex.General;
-using LanvoDex.General.Encryption;
-using LanvoDex.General.Find.ApproximateMatching;
-using LanvoDex.General.ICC;
-using LanvoDex.General.Paper.Format;
 using LanvoDex.Collections;
-using LanvoDex.Graphics.Compression;
-using LanvoDex.Graphics.Interaction;
-using LanvoDex.Graphics.Structures;
 using LanvoDex.Security;
 using LanvoDex.Tables;
-using LanvoDex.Tag.Attribute;
 using LanvoDex.Texts;
 using LanvoDex.Widget;
 using Spire.PdfViewer.Asp;
-using LanvoDex.Annotations.Builtin;
 using LanvoDex.Graphics;
-using LanvoDex.Packages;
-using LanvoDex.Attachments.Builtin;
 
 internal partial class ContentStreamWriter3
 {
@@ -42,7 +28,7 @@ internal partial class ContentStreamWriter3
         this.reader.Seek(font.GetHeadTable().Header2().FontDictSelectOffset);
         table.Format(this.reader.ReadByte());
         int size = 0;
-        byte format = table.Format();
+        byte format = table.Format;
         switch (format)
         {
             case 0:
@@ -56,9 +42,9 @@ internal partial class ContentStreamWriter3
                 break;
         }
         table.Data(new byte[size]);
-        for (int i = 0; i < table.Data().Length; i++)
+        for (int i = 0; i < table.Data.Length; i++)
         {
-            table.Data()[i] = this.reader.ReadByte();
+            table.Data[i] = this.reader.ReadByte();
         }
     }
 }

@@ -1,4 +1,3 @@
-using LanvoDex.General.Render.Font.OpenTypeFile.Table_glyf;
 using System.Drawing.Drawing2D;
 internal class CurvePoint
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using LanvoDex.Actions;
-using LanvoDex.General.Paper.Base.FileSystem;
 
 internal class DirectoryEntry
 {

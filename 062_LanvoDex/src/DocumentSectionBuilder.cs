@@ -41,7 +41,7 @@ internal class DocumentSectionBuilder
     style.Border().ᜀ(PdfNamedAction.DecryptString("", 0));
     style.Border().ᜀ(10f);
     style.FillColor(Color.Red);
-    paragraph.Children().Add((object) style);
+    paragraph.Children.Add((object) style);
     A_0.Children().Insert(0, (object) paragraph);
   }
 
@@ -71,7 +71,7 @@ internal class DocumentSectionBuilder
     a.Border().ᜀ(7f);
     a.FillColor(Color.Red);
     Paragraph xdVar = new Paragraph();
-    xdVar.Children().Add((object) a);
+    xdVar.Children.Add((object) a);
     A_1.Visit(xdVar);
   }
 

@@ -41,7 +41,7 @@ class FdfDocument : DataExporterBase
             if (zin.Name() == PdfNamedAction.DecryptString("", 6))
             {
                 fze = CreateFileEntry(zin);
-                Entries().Add(fze);
+                Entries.Add(fze);
             }
             else
             {
@@ -105,15 +105,15 @@ class FdfDocument : DataExporterBase
         zos.StartElement(PdfNamedAction.DecryptString("", 0));
         zos.WriteAttribute(PdfNamedAction.DecryptString("", 0), PdfNamedAction.DecryptString("", 0));
 
-        foreach (EmbeddedFile2 zeee in Entries())
+        foreach (EmbeddedFile2 zeee in Entries)
         {
             zeee.Content.Position = 0;
 
             zos.StartElement(PdfNamedAction.DecryptString("", 0));
-            zos.WriteAttribute(PdfNamedAction.DecryptString("", 0), zeee.FilePath());
-            zos.WriteAttribute(PdfNamedAction.DecryptString("", 0), zeee.Title());
+            zos.WriteAttribute(PdfNamedAction.DecryptString("", 0), zeee.FilePath);
+            zos.WriteAttribute(PdfNamedAction.DecryptString("", 0), zeee.Title);
 
-            if (zeee.Title().EndsWith(PdfNamedAction.DecryptString("", 0)))
+            if (zeee.Title.EndsWith(PdfNamedAction.DecryptString("", 0)))
             {
                 StreamReader sr = new StreamReader(zeee.Content);
 

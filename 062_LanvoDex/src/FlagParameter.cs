@@ -1,4 +1,3 @@
-using LanvoDex.General.Paper.Drawing.Fonts.EmbeddedOpenType.TTFParser.TTCollection;
 
 internal class FlagParameter : Parameter
 {

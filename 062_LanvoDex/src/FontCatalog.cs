@@ -28,7 +28,7 @@ internal class FontCatalog
         FontStyle style = A_0.Style;
         FontFamily family = null;
 
-        if (A_0.SyntheticItalic())
+        if (A_0.SyntheticItalic)
         {
             style ^= FontStyle.Italic;
         }
@@ -45,11 +45,11 @@ internal class FontCatalog
             } catch (Exception)
             {
             }
-            return CreateFontWithFallback(A_0.FamilyName(), A_0.Size, style);
+            return CreateFontWithFallback(A_0.FamilyName, A_0.Size, style);
         }
         else
         {
-            return CreateFontWithFallback(A_0.FamilyName(), A_0.Size, style);
+            return CreateFontWithFallback(A_0.FamilyName, A_0.Size, style);
         }
     }
 

@@ -4,12 +4,8 @@ using LanvoDex.Texts;
 using LanvoDex.Exporting.XPS.Schema;
 using LanvoDex.Barcode;
 using LanvoDex.General.Find;
-using LanvoDex.CompressedStreamFactory;
 using LanvoDex.Fields;
-using LanvoDex.Fields.Constraints;
 using LanvoDex.Graphics;
-using LanvoDex.Graphics.Structures;
-using LanvoDex.Exporting.XPS.Converter;
 
 internal class FontSource
 {

@@ -144,7 +144,7 @@ internal class FontTableParser : IFontLoader {
     }
 
     private void LoadTable(string name, FontTable3 table, BigEndianReader reader, bool required) {
-        if (table != null && table.Length < reader.Length()) {
+        if (table != null && table.Length < reader.Length) {
             try {
                 long position = reader.Position;
                 table.Read2(reader);

@@ -39,7 +39,7 @@ internal class GlyphLoader
 		this.LoadLocations(locaTable);
 		this.CopyGlyphs(glyfTable, widths, glyphMap);
 		this.WriteLocations();
-		return this.outputLocations.GetSamples().Count() - 1;
+		return this.outputLocations.GetSamples().Count - 1;
 	}
 
 	internal Hashtable ReadGlyphComponents(TableRecord locaTable, TableRecord glyfTable, GlyphIdMap glyphMap, int options)
@@ -220,7 +220,7 @@ internal class GlyphLoader
 			{
 				contour++;
 			}
-			rasterizer.Segments().AddPoint(xs[i], ys[i], bits[0], isEndPoint, i == 0);
+			rasterizer.Segments.AddPoint(xs[i], ys[i], bits[0], isEndPoint, i == 0);
 		}
 	}
 

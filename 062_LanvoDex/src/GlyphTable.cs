@@ -117,7 +117,7 @@ internal class GlyphTable : sprỷ
 	{
 		for (int i = 0; i < Glyphs.Length; i++)
 		{
-			if (Glyphs[i].IsStroked())
+			if (Glyphs[i].IsStroked)
 			{
 				A_0.WriteUInt16(i);
 			}
@@ -157,14 +157,14 @@ internal class GlyphTable : sprỷ
 	{
 		for (int i = 0; i < Glyphs.Length; i++)
 		{
-			A_0.WriteInt16(Glyphs[i].X());
+			A_0.WriteInt16(Glyphs[i].X);
 		}
 	}
 	private void WriteYCoordinates(sprṮ A_0, byte[] A_1)
 	{
 		for (int i = 0; i < Glyphs.Length; i++)
 		{
-			A_0.WriteInt16(Glyphs[i].Y());
+			A_0.WriteInt16(Glyphs[i].Y);
 		}
 	}
 }

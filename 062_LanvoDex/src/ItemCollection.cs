@@ -28,7 +28,7 @@ internal class ItemCollection
         Extent[] found = this.FindIntersecting(probe);
         if (found != null && found.Length == 1)
         {
-            result = found[0].Start() - 1f;
+            result = found[0].Start - 1f;
         }
         else if (found != null && found.Length > 1)
         {
@@ -44,7 +44,7 @@ internal class ItemCollection
         Extent[] found = this.FindIntersecting(probe);
         if (found != null && found.Length == 1)
         {
-            result = found[0].Start();
+            result = found[0].Start;
         }
         else if (found != null && found.Length > 1)
         {

@@ -37,7 +37,7 @@ internal class KerningTable
 		Hashtable hashtable = new Hashtable();
 		for (int i = 0; i < tableCount; i++)
 		{
-			long start = reader.BaseStream().Position;
+			long start = reader.BaseStream.Position;
 			reader.ReadUInt16();
 			int length = reader.ReadUInt16();
 			int coverage = reader.ReadUInt16();
@@ -51,7 +51,7 @@ internal class KerningTable
 			{
 				ReadPairs(reader, hashtable);
 			}
-			reader.BaseStream().Position = start + length;
+			reader.BaseStream.Position = start + length;
 		}
 		return new KerningTable(hashtable);
 	}

@@ -7,7 +7,7 @@ internal class LabelPositionFactory {
 
     public static TransformMatrix CreateOffset(ChartElement element) {
         TransformMatrix matrix = new TransformMatrix();
-        matrix.ᜀ((float)MathUtil.RadiansToDegrees(element.Margin()));
+        matrix.ᜀ((float)MathUtil.RadiansToDegrees(element.Margin));
         return matrix;
     }
 
@@ -16,7 +16,7 @@ internal class LabelPositionFactory {
     /// </summary>
     public static TransformMatrix CreateOffsetAt(ChartElement element, PointF point) {
         TransformMatrix matrix = new TransformMatrix();
-        matrix.ᜀ((float)MathUtil.RadiansToDegrees(element.Margin()), point);
+        matrix.ᜀ((float)MathUtil.RadiansToDegrees(element.Margin), point);
         return matrix;
     }
 }

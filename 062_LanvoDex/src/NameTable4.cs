@@ -313,7 +313,7 @@ internal class NameTable4 : FontTable3
         base(A_0, A_1, A_2, A_3) 
     {
         recordsById = new Hashtable();
-        rawData = new byte[(long) Checksum()];
+        rawData = new byte[(long) Checksum];
         long _start_position = A_0.Node.Source().BaseStream().Position;
         A_0.Node.Source().BaseStream().Position = A_2;
         A_0.Node.Source().BaseStream().Read(rawData, 0, (int) A_3);
@@ -324,9 +324,9 @@ internal class NameTable4 : FontTable3
     #region Methods
     internal override void Read2(BigEndianReader A_0)
     {
-        rawData = new byte[(long) Checksum()];
+        rawData = new byte[(long) Checksum];
         A_0.Seek((long) Length);
-        A_0.ReadBytes((int) Checksum()).CopyTo(rawData, 0);
+        A_0.ReadBytes((int) Checksum).CopyTo(rawData, 0);
 
         A_0.Seek((long) Length);
         ushort version = A_0.ReadUInt16();

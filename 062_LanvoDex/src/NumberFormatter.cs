@@ -1,4 +1,4 @@
-internal class NumberFormatter
+internal class NumberStyleFormatter
 {
 	private const float LetterCount = 26f;
 

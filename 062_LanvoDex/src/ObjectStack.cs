@@ -15,7 +15,7 @@ internal class ObjectStack
         while (items.Count > 0)
         {
             var slot = (LayoutSlot) items.Pop();
-            if (slot.Index() == A)
+            if (slot.Index == A)
             {
                return slot;
             }

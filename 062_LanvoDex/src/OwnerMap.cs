@@ -1,6 +1,5 @@
 using System.Collections;
 using LanvoDex.General.Paper.Base;
-using LanvoDex.Objects;
 
 internal class OwnerMap : AttributeBag
 {

@@ -6,14 +6,10 @@ using System.Drawing.Text;
 using LanvoDex;
 using LanvoDex.General.Render;
 using LanvoDex.General.Render.ColorSpace;
-using LanvoDex.General.Render.Font.OpenTypeFile.Table_glyf;
 using LanvoDex.General.Render.Font;
-using LanvoDex.General.Render.Shading;
 using LanvoDex.General.Render.ViewLayer.Entities;
 using LanvoDex.General.Render.ViewLayer.IndependentLayer;
 using LanvoDex.General.Render.ViewLayer;
-using LanvoDex.General.Render.ViewLayer.NewEntities;
-using LanvoDex.Decompress;
 using LanvoDex.General.Find;
 internal class PageContentWriter
 {

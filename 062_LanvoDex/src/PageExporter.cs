@@ -50,7 +50,7 @@ internal class PageExporter
 
         document.SetImageEmbedded(imageEmbedded);
 
-        if (document.IsVisible())
+        if (document.IsVisible)
             document.SetEnabled(true);
 
         WriteOutput(htmlPath, document, pageList);
@@ -108,7 +108,7 @@ internal class PageExporter
     {
         HtmlWriter html = null;
 
-        if (document.IsVisible())
+        if (document.IsVisible)
             document.SetEnabled(true);
 
         html = CreateWriter(document, htmlPath, Path.GetFileNameWithoutExtension(htmlPath));
@@ -117,7 +117,7 @@ internal class PageExporter
         {
             PageRenderer renderer = new PageRenderer();
             ConversionOptions options = new ConversionOptions();
-            options.SetRecognitionMode(document.IsVisible() ? RecognitionMode.Absolute : RecognitionMode.Flow);
+            options.SetRecognitionMode(document.IsVisible ? RecognitionMode.Absolute : RecognitionMode.Flow);
             options.SetKeepImages(true);
             options.SetKeepFonts(true);
             renderer.RenderElements(pageList, html, options);
@@ -134,7 +134,7 @@ internal class PageExporter
     /// </summary>
     public static HtmlWriter CreateWriter(HtmlDocumentBase document, string htmlPath, string fileName)
     {
-        switch (document.DocumentType())
+        switch (document.DocumentType)
         {
             case HtmlDocumentType.Xhtml:
                 return new XhtmlDocumentWriter(document, htmlPath, fileName);
@@ -143,7 +143,7 @@ internal class PageExporter
                 return new Html5DocumentWriter(document, htmlPath, fileName);
 
             default:
-                throw new Exception(string.Format(PdfString.ErrHtmlSerializerNotFound, document.DocumentType()));
+                throw new Exception(string.Format(PdfString.ErrHtmlSerializerNotFound, document.DocumentType));
         }
     }
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Pdf;
-using LanvoDex.General.Paper.Drawing.Rendering.Pdf.PdfSecurity;
 
 internal class PdfDocument2
 {
@@ -115,11 +114,11 @@ internal class PdfDocument2
 			this.writer.WriteByte(10);
 		}
 		this.info.Author(options.Language());
-		this.info.Title(options.Subject());
-		this.info.Subject(options.Title());
+		this.info.Title(options.Subject);
+		this.info.Subject(options.Title);
 		this.info.Producer(CommonUtils.GetDefaultValue());
 		this.info.CreationDate(DateTime.UtcNow);
-		this.info.Creator(options.Producer());
+		this.info.Creator(options.Producer);
 		this.firstFileId = Guid.NewGuid().ToByteArray();
 		this.secondFileId = Guid.NewGuid().ToByteArray();
 	}
@@ -244,7 +243,7 @@ internal class PdfDocument2
 	[System.Runtime.CompilerServices.SpecialName]
 	internal PdfSecurityOptions GetSecurityOptions()
 	{
-		return this.options.SecurityOptions();
+		return this.options.SecurityOptions;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

@@ -17,24 +17,24 @@ internal class PdfEncodings : EncodingMap {
           reader.ReadLine();
           string line = reader.ReadLine();
           LabelSpec spec = new LabelSpec(line);
-          string name = spec.Label();
-          if (spec.XOrigin() != 0) {
-            int standardValue = spec.XOrigin();
+          string name = spec.Label;
+          if (spec.XOrigin != 0) {
+            int standardValue = spec.XOrigin;
             int standardCode = EncodingMap.ParseOctal(standardValue.ToString());
             standardEncoding.Add(standardCode, name);
           }
-          if (spec.XExtent() != 0) {
-            int winAnsiValue = spec.XExtent();
+          if (spec.XExtent != 0) {
+            int winAnsiValue = spec.XExtent;
             int winAnsiCode = EncodingMap.ParseOctal(winAnsiValue.ToString());
             winAnsiEncoding.Add(winAnsiCode, name);
           }
-          if (spec.YOrigin() != 0) {
-            int macRomanValue = spec.YOrigin();
+          if (spec.YOrigin != 0) {
+            int macRomanValue = spec.YOrigin;
             int macRomanCode = EncodingMap.ParseOctal(macRomanValue.ToString());
             macRomanEncoding.Add(macRomanCode, name);
           }
-          if (spec.YExtent() != 0) {
-            int pdfDocValue = spec.YExtent();
+          if (spec.YExtent != 0) {
+            int pdfDocValue = spec.YExtent;
             int pdfDocCode = EncodingMap.ParseOctal(pdfDocValue.ToString());
             pdfDocEncoding.Add(pdfDocCode, name);
           }

@@ -3,8 +3,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using LanvoDex.Actions;
-using LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity;
-using LanvoDex.General.Paper.Drawing.Rendering.Pdf.PdfSecurity;
 
 internal class PdfRc4SecurityHandler : PdfObject2
 {

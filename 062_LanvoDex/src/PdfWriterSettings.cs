@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Pdf;
-using LanvoDex.General.Paper.Drawing.Rendering.Pdf.PdfSecurity;
 using LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering;
 
 internal class PdfWriterSettings

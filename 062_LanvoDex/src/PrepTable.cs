@@ -1,4 +1,3 @@
-using LanvoDex.General.Paper.Font.Opentype;
 using LanvoDex.General.Paper.Font.Type1.Internals.Parsing.Objects;
 using System.IO;
 

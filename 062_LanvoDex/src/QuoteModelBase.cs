@@ -329,7 +329,7 @@ internal partial class FontMetricsModel : QuoteModelBase
         }
         else
         {
-            glyphIndex = ((IntBox)key).Value2();
+            glyphIndex = ((IntBox)key).Value2;
         }
         ParseState2 table = this.font.GetHeadTable();
         // For a composite font the glyph's sub-dictionary is chosen by its font-dict index; an
@@ -377,7 +377,7 @@ internal partial class FontMetricsModel : QuoteModelBase
                 {
                     // Units per em is the reciprocal of the matrix scale, e.g. A = 0.001 gives
                     // 1000. The fractional part is truncated by the uint cast.
-                    this.cachedExtent = (uint)(1 / this.IsValid().A());
+                    this.cachedExtent = (uint)(1 / this.IsValid().A);
                 }
             }
             finally
@@ -398,7 +398,7 @@ internal partial class FontMetricsModel : QuoteModelBase
             GlyphInfo glyph = this.font.GetGlyph2(key);
             if (glyph != null)
             {
-                return glyph.Advance();
+                return glyph.Advance;
             }
         }
         return width;
@@ -411,7 +411,7 @@ internal partial class FontMetricsModel : QuoteModelBase
         IntBox box = key as IntBox;
         if (IntBox.NotEqualTo(box, null))
         {
-            return box.Value2().GetHashCode();
+            return box.Value2.GetHashCode();
         }
         return key.GetHashCode();
     }

@@ -16,10 +16,10 @@ internal class RecordScaler
     
     public DocumentNode BuildCachedRecord(ImageElement image, sprᢅ options)
     {
-        int key = CropMargins.ComputeHash(image.Data(), (CropMargins)null);
+        int key = CropMargins.ComputeHash(image.Data, (CropMargins)null);
         if(!this.cache.ContainsKey(key))
         {
-            byte[] data = image.Data();
+            byte[] data = image.Data;
             System.Drawing.SizeF renderSize = new System.Drawing.SizeF(1000f, 1000f);
             sprḇ source = sprḇ.Create(data, options);
             DocumentNode rendered = source.RenderWithFallback(renderSize, this.renderOptions);
@@ -41,19 +41,19 @@ internal class RecordScaler
         DocumentNode result = new DocumentNode();
         result.Add3(cached);
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(0f, 0f, 1000f, 1000f);
-        if(!CropMargins.IsNullOrZero(image.Parent()))
+        if(!CropMargins.IsNullOrZero(image.Parent))
         {
-            bounds = image.Parent().ApplyTo(bounds);
+            bounds = image.Parent.ApplyTo(bounds);
             result.SetHandle(sprḖ.FromRectangleSegment(bounds));
         }
         
         result.SetParent(new TransformMatrix());
-        System.Drawing.PointF location = image.Location();
+        System.Drawing.PointF location = image.Location;
         result.GetParent().ᜀ(location.X, location.Y, System.Drawing.Drawing2D.MatrixOrder.Prepend);
-        System.Drawing.SizeF size = image.Size();
+        System.Drawing.SizeF size = image.Size;
         result.GetParent().ᜁ(size.Width / bounds.Width, size.Height / bounds.Height, System.Drawing.Drawing2D.MatrixOrder.Prepend);
         result.GetParent().ᜀ(-bounds.X, -bounds.Y, System.Drawing.Drawing2D.MatrixOrder.Prepend);
-        result.SetSettings(image.Context());
+        result.SetSettings(image.Context);
         return result;
     }
     
@@ -85,7 +85,7 @@ internal class RecordScaler
     {
         ExtentCalculator calculator = new ExtentCalculator();
         calculator.MeasureNode(node);
-        float extent = calculator.MaxAbsVertical();
+        float extent = calculator.MaxAbsVertical;
         if(extent < MaxExtent)
         {
             return 1f;

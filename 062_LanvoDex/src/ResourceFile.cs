@@ -1,4 +1,3 @@
-using LanvoDex.General.Paper.Cache;
 using System;
 using System.IO;
 

@@ -114,7 +114,7 @@ partial class ObservedFont : PageFontBase, IFontHandle, IItemHandler, IRefreshLi
 
 	private object syncRoot = new object();
 
-	internal ObservedFont(PageFontBase font) : base(font.Source())
+	internal ObservedFont(PageFontBase font) : base(font.Source)
 	{
 		Bind(font);
 		items = new ObservableItemList();
@@ -127,7 +127,7 @@ partial class ObservedFont : PageFontBase, IFontHandle, IItemHandler, IRefreshLi
 
 	public override string PostScriptName()
 	{
-		return innerFont.PostScriptName();
+		return innerFont.PostScriptName;
 	}
 
 	public override string Style()
@@ -137,22 +137,22 @@ partial class ObservedFont : PageFontBase, IFontHandle, IItemHandler, IRefreshLi
 
 	public override LanvoDex.General.Paper.Font.Common.FontStyle FullName()
 	{
-		return innerFont.FullName();
+		return innerFont.FullName;
 	}
 
 	public override string FamilyName()
 	{
-		return innerFont.FamilyName();
+		return innerFont.FamilyName;
 	}
 
 	public override CultureNameTable Metrics()
 	{
-		return innerFont.Metrics();
+		return innerFont.Metrics;
 	}
 
 	public override CharacterNameMap Ascent()
 	{
-		return innerFont.Ascent();
+		return innerFont.Ascent;
 	}
 
 	public ObservableItemList Target()
@@ -234,7 +234,7 @@ partial class ObservedFont : PageFontBase, IFontHandle, IItemHandler, IRefreshLi
 		IntBox code = key as IntBox;
 		if (IntBox.NotEqualTo(code, null))
 		{
-			NamedKey mapped = Ascent().Lookup((char)code.Value2()) as NamedKey;
+			NamedKey mapped = Ascent().Lookup((char)code.Value2) as NamedKey;
 			if (mapped != null)
 			{
 				return mapped.Value();

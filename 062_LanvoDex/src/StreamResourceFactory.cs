@@ -1,6 +1,4 @@
 using System.IO;
-using com.spire.asphtmlpdf;
-using com.spire.asphtmlpdf.doc;
 using LanvoDex.Actions;
 
 internal class StreamResourceFactory : StreamFilter

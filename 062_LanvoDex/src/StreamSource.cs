@@ -2,9 +2,7 @@ using LanvoDex.Lists;
 using System.IO;
 using LanvoDex.Actions;
 using LanvoDex.General;
-using LanvoDex.Graphics.Structures;
 using LanvoDex.Graphics.Layer;
-using LanvoDex.Fields.Constraints;
 
 internal abstract class StreamSource
 {

@@ -15,7 +15,7 @@ internal class StringDataValue : ChartValue
 
 	internal override float Value()
 	{
-		return base.Index() + 1;
+		return base.Index + 1;
 	}
 
 	internal override bool HasValue()

@@ -1,4 +1,3 @@
-using LanvoDex.General.Paper.Compatibility;
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Text;
 

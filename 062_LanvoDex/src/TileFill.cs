@@ -172,11 +172,11 @@ internal class TileFill : FillBase, IPaintSink
 		// settings object is created.
 		if (this.tileSettings != null)
 		{
-			result = this.TileSettings().GetTileRectangle(A_0.Bounds());
+			result = this.TileSettings().GetTileRectangle(A_0.Bounds);
 		}
 		else
 		{
-			result = A_0.Bounds();
+			result = A_0.Bounds;
 		}
 		return result;
 	}
@@ -213,10 +213,10 @@ internal class TileFill : FillBase, IPaintSink
 		// with itself.
 		for (int num = 0; num < A_0.Length / 2f; num++)
 		{
-			ArgbColor unit = A_0[num].Unit();
+			ArgbColor unit = A_0[num].Unit;
 			int other = A_0.Length - 1 - num;
-			A_0[num] = new MeasuredValue(A_0[other].Unit(), A_0[num].Amount());
-			A_0[other] = new MeasuredValue(unit, A_0[other].Amount());
+			A_0[num] = new MeasuredValue(A_0[other].Unit, A_0[num].Amount);
+			A_0[other] = new MeasuredValue(unit, A_0[other].Amount);
 		}
 	}
 
@@ -241,7 +241,7 @@ internal class TileFill : FillBase, IPaintSink
 		for (int i = 0; i < this.Layers().Count; i++)
 		{
 			GradientLayer layer = (GradientLayer)this.Layers()[i];
-			A_0[offset + i] = layer.Measure(A_1.Theme(), A_1.Fill());
+			A_0[offset + i] = layer.Measure(A_1.Theme, A_1.Fill);
 		}
 	}
 
@@ -251,11 +251,11 @@ internal class TileFill : FillBase, IPaintSink
 		{
 			// Both boundary stops are measured at 0f and reuse the colour of the first or last
 			// layer.
-			A_0[0] = this.FirstLayer().Measure(0f, A_1.Theme(), A_1.Fill());
+			A_0[0] = this.FirstLayer().Measure(0f, A_1.Theme, A_1.Fill);
 		}
 		if (this.HasTrailingStop())
 		{
-			A_0[A_0.Length - 1] = this.LastLayer().Measure(0f, A_1.Theme(), A_1.Fill());
+			A_0[A_0.Length - 1] = this.LastLayer().Measure(0f, A_1.Theme, A_1.Fill);
 		}
 	}
 }

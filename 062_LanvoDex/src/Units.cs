@@ -417,9 +417,9 @@ internal class Units
 
 	public static ArgbColor NormalizeTriple(ArgbColor color)
 	{
-		if (!color.IsEmpty())
+		if (!color.IsEmpty)
 		{
-			return new ArgbColor(color.Red(), color.Green(), color.Blue());
+			return new ArgbColor(color.Red, color.Green, color.Blue);
 		}
 		return color;
 	}

@@ -47,10 +47,10 @@ internal class TextContentWriter
     internal void DrawElement(TextElement2 A_0)
     {
         int num = 16;
-        if (A_0.Font.Style() == FontStyle.Strikeout)
+        if (A_0.Font.Style == FontStyle.Strikeout)
         {
             context.FontCache().SaveState(writer);
-            context.FontCache().SetLineWidth(A_0.Font.Size() / 25.4f, writer);
+            context.FontCache().SetLineWidth(A_0.Font.Size / 25.4f, writer);
             writer.WriteFormatLine(PdfNamedAction.DecryptString("ᜭᜟᜏᜯᜄᜇ᜗ᜃ᜘᜙ᜥᜏᜰᜄᜱ", num), PdfStreamWriter.FormatColor(A_0.Brush().Color()), PdfNamedAction.DecryptString("ᜦᜌ᜶ᜀ᜜ᜒᜮᜪ᜷ᜌᜏᝄ᝛", num));
             writer.WriteFormatLine(PdfNamedAction.DecryptString("ᜣᜭ᜔ᜯᜧᜆ᜚᜴᜔ᜢᜒᜧ᜝᜚ᜩᜍ", num), PdfStreamWriter.FormatReal(A_0.X()), PdfStreamWriter.FormatReal(A_0.Y() - (A_0.TextSize().Height / 3f)));
             writer.WriteFormatLine(PdfNamedAction.DecryptString("ᜭᜟᜏᜯᜄᜇ᜗ᜃ᜘᜙ᜥᜏᜰᜄᜱ", num), PdfStreamWriter.FormatReal(A_0.X() + A_0.TextSize().Width), PdfStreamWriter.FormatReal(A_0.Y() - (A_0.TextSize().Height / 3f)));
@@ -60,7 +60,7 @@ internal class TextContentWriter
         BeginText();
         bool useCompositeFont = true;
         ScaledFont font = A_0.Font;
-        FontBase3 pdfFont = context.Resources().GetFont(font.FamilyName(), font.Style, useCompositeFont);
+        FontBase3 pdfFont = context.Resources().GetFont(font.FamilyName, font.Style, useCompositeFont);
         strokeWidth = A_0.StrokeWidth();
         if (!A_0.IsSuperscript && !A_0.IsSubscript)
         {
@@ -88,7 +88,7 @@ internal class TextContentWriter
             }
             else
             {
-                writer.WriteFormatLine(PdfNamedAction.DecryptString("ᜂ᜔ᜢᜭ᜖ᜬᜯᜡᜫᜬ᜖᜔", num), PdfStreamWriter.FormatReal(A_0.Font.Size() / 30f));
+                writer.WriteFormatLine(PdfNamedAction.DecryptString("ᜂ᜔ᜢᜭ᜖ᜬᜯᜡᜫᜬ᜖᜔", num), PdfStreamWriter.FormatReal(A_0.Font.Size / 30f));
                 Color color = A_0.Brush().IsEmpty() ? A_0.Pen().Color() : A_0.Brush().Color();
                 context.FontCache().SetColor(color, true, writer);
             }
@@ -104,11 +104,11 @@ internal class TextContentWriter
         }
         if (A_0.IsSuperscript)
         {
-            writer.WriteFormatLine(PdfNamedAction.DecryptString("ᜆᜡ᜕ᜏᜟ᜖ᜌᜧᜈᜉᜨᜯᜉᜨ", num), PdfStreamWriter.FormatReal(A_0.Font.Size() * 0.1f), PdfNamedAction.DecryptString("ᜦᜌ᜶ᜀ᜜ᜒᜮᜪ᜷ᜌᜏᝄ᝛", num));
+            writer.WriteFormatLine(PdfNamedAction.DecryptString("ᜆᜡ᜕ᜏᜟ᜖ᜌᜧᜈᜉᜨᜯᜉᜨ", num), PdfStreamWriter.FormatReal(A_0.Font.Size * 0.1f), PdfNamedAction.DecryptString("ᜦᜌ᜶ᜀ᜜ᜒᜮᜪ᜷ᜌᜏᝄ᝛", num));
         }
         if (A_0.IsSubscript)
         {
-            writer.WriteFormatLine(PdfNamedAction.DecryptString("ᜢᜮᜡᜣⅬ", num), PdfStreamWriter.FormatReal(A_0.Font.Size() * 0.6f), PdfNamedAction.DecryptString("ᜦᜌ᜶ᜀ᜜ᜒᜮᜪ᜷ᜌᜏᝄ᝛", num));
+            writer.WriteFormatLine(PdfNamedAction.DecryptString("ᜢᜮᜡᜣⅬ", num), PdfStreamWriter.FormatReal(A_0.Font.Size * 0.6f), PdfNamedAction.DecryptString("ᜦᜌ᜶ᜀ᜜ᜒᜮᜪ᜷ᜌᜏᝄ᝛", num));
         }
         WriteText(A_0, pdfFont, useCompositeFont);
         this.currentPosition.X += A_0.TextSize().Width;
@@ -234,13 +234,13 @@ internal class TextContentWriter
 
     private void WriteSimpleText(TextElement2 A_0, SimpleFont A_1)
     {
-        A_1.CollectChars(A_0.Text());
-        writer.WriteRaw(A_0.Text());
+        A_1.CollectChars(A_0.Text);
+        writer.WriteRaw(A_0.Text);
     }
 
     private void WriteCompositeText(TextElement2 A_0, CompositeFont A_1)
     {
-        byte[] bytes = A_1.EncodeText(A_0.Text());
+        byte[] bytes = A_1.EncodeText(A_0.Text);
         writer.WriteRawBytes(bytes);
     }
 

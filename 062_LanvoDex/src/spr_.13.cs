@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using LanvoDex.General.Paper.Drawing.Rendering.Dml.Shapes;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml;
 using LanvoDex.General.Paper.Drawing.Rendering;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes;

@@ -392,8 +392,8 @@ internal class Glyph
 
 	private void TransformCoordinates(double A_0, double A_1, TransformMatrix2 A_2, out double A_3, out double A_4)
 	{
-		A_3 = A_0 * A_2.A() + A_1 * A_2.B();
-		A_4 = A_0 * A_2.C() + A_1 * A_2.D();
+		A_3 = A_0 * A_2.A + A_1 * A_2.B;
+		A_4 = A_0 * A_2.C + A_1 * A_2.D;
 	}
 }
 internal abstract class GlyphNameMap

@@ -8,7 +8,6 @@ using LanvoDex.Widget;
 using LanvoDex.Security;
 using LanvoDex.Actions;
 using LanvoDex.Exporting;
-using LanvoDex.TextProcessing;
 using LanvoDex.Implementation.Exporting.PdfToHtml;
 using Spire.License;
 

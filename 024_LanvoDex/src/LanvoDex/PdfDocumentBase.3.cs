@@ -5,19 +5,12 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Spire.License;
 using LanvoDex.Actions;
-using LanvoDex.AutoTag;
 using LanvoDex.Fields;
-using LanvoDex.Interactive;
 using LanvoDex.Graphics;
 using LanvoDex.Conversion;
 using LanvoDex.Widget;
-using LanvoDex.Implementation.Conversion;
 
-using LanvoDex.Implementation.Conversion.Emf;
 
-using LanvoDex.Implementation.IO;
-using LanvoDex.Implementation.Security;
-using LanvoDex.Implementation.Xmp;
 
 namespace LanvoDex
 {

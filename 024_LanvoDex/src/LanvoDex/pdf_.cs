@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using pdfę;
 namespace LanvoDex {
     internal class sprᯨ : spr់ {
         internal sprᯨ(sprỜ primaryAxis,sprỜ secondaryAxis,sprᣐ context,RectangleF bounds,bool flag)

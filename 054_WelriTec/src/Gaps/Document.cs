@@ -467,6 +467,12 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The theme read from the document (colour scheme, major and minor fonts, format scheme part); null when the
+		/// document has none. The readers make it on the first theme part.
+		/// </summary>
+		internal ThemeResolver Themes { get; set; }
+
+		/// <summary>
 		/// The font table's alternative names: font name to the font that stands in for it.
 		/// </summary>
 		internal System.Collections.Generic.Dictionary<string, string> FontSubstitutionTable

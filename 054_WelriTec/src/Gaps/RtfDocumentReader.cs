@@ -131,4 +131,73 @@ internal partial class RtfDocumentReader
 	private bool hasPendingText;
 	private bool hasPendingState;
 	private bool hasContent;
+
+	// The state the accessors below hand out: the row format and padding being read, the list style and level.
+	private WelriTec.Formatting.RowFormat rowFormat;
+	private WelriTec.Formatting.Paddings paddings;
+	private WelriTec.Documents.ListStyle currentListStyle;
+	private WelriTec.Documents.ListLevel currentListLevel;
+
+	/// <summary>
+	/// The paragraph text goes into: made on first use with the reader's default paragraph format, not yet added to a
+	/// body (the paragraph end adds it). GetParagraph and wgl are the pieces' other names for it.
+	/// </summary>
+	private WelriTec.Documents.Paragraph GetCurrentParagraph()
+	{
+		if (currentParagraph == null)
+		{
+			currentParagraph = new WelriTec.Documents.Paragraph(document);
+			ResetParagraphFormat(currentParagraph.Format);
+		}
+		return currentParagraph;
+	}
+
+	private WelriTec.Documents.Paragraph GetParagraph() { return GetCurrentParagraph(); }
+	private WelriTec.Documents.Paragraph wgl() { return GetCurrentParagraph(); }
+
+	/// <summary>
+	/// The section being read: the first use adds one to the document with the default page setup, and the body
+	/// becomes its body. wgo is the pieces' other name for it.
+	/// </summary>
+	private WelriTec.Section GetCurrentSection()
+	{
+		if (currentSection == null)
+		{
+			currentSection = document.AddSection();
+			ApplyDefaultPageSetup(currentSection);
+			currentBody = currentSection.Body;
+		}
+		return currentSection;
+	}
+
+	private WelriTec.Section wgo() { return GetCurrentSection(); }
+
+	/// <summary>
+	/// The row format of the table row being read (made on first use; a row start sets a new one).
+	/// </summary>
+	private WelriTec.Formatting.RowFormat GetRowFormat()
+	{
+		if (rowFormat == null)
+			rowFormat = new WelriTec.Formatting.RowFormat(document);
+		return rowFormat;
+	}
+
+	private void SetRowFormat(WelriTec.Formatting.RowFormat format) { rowFormat = format; }
+
+	/// <summary>
+	/// The cell paddings of the row being read (made on first use).
+	/// </summary>
+	private WelriTec.Formatting.Paddings GetPaddings()
+	{
+		if (paddings == null)
+			paddings = new WelriTec.Formatting.Paddings();
+		return paddings;
+	}
+
+	// The list style (wgp) and level (wgq, GetCurrentListLevel) being read from the list table; wgn sets them.
+	private WelriTec.Documents.ListStyle wgp() { return currentListStyle; }
+	private WelriTec.Documents.ListLevel wgq() { return currentListLevel; }
+	private WelriTec.Documents.ListLevel GetCurrentListLevel() { return currentListLevel; }
+	private void wgn(WelriTec.Documents.ListStyle listStyle) { currentListStyle = listStyle; }
+	private void wgn(WelriTec.Documents.ListLevel listLevel) { currentListLevel = listLevel; }
 }

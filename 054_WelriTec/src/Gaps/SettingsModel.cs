@@ -227,6 +227,7 @@ internal class SettingsModel
 	internal CompatibilityOptionSet GetCompatibility() { return m_compatibility; }
 	internal CompatibilityOptionSet ᜃ() { return m_compatibility; }
 	internal CompatibilityOptionSet lvd() { return m_compatibility; }
+	internal CompatibilityOptionSet zka() { return m_compatibility; }
 
 	/// <summary>
 	/// The Word version the document was last laid out for (w:compatSetting compatibilityMode: 11, 12, 14, 15);

@@ -6,7 +6,6 @@ using LanvoDex.Actions;
 using LanvoDex.Fields;
 using LanvoDex.IO;
 using LanvoDex.Xmp;
-using LanvoDex.Exporting.Xps;
 using LanvoDex.Bookmarks;
 using System.Drawing.Printing;
 using System.Drawing;

@@ -164,7 +164,7 @@ namespace LanvoDex
 			{
 				ImportLayers(document);
 				if (isAnnotationFlat)
-					this.Section.FlattenPageAnnotation(this);
+					this.Section.RemoveFromParent(this);
 				// Pdf/X
 				if (PdfNewDocument.ConformanceLevel == PdfConformanceLevel.Pdf_X1A2001)
 				{

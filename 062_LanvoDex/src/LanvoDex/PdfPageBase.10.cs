@@ -7,7 +7,6 @@ using LanvoDex.Widget;
 using LanvoDex.Exporting;
 using LanvoDex.Grid;
 using System.Drawing;
-using LanvoDex.Exporting.MarkupRedaction;
 using LanvoDex.Actions;
 
 namespace LanvoDex

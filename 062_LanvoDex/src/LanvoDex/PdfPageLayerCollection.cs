@@ -8,7 +8,6 @@ using LanvoDex.General;
 using LanvoDex.Collections;
 using LanvoDex.Exceptions;
 using LanvoDex.Actions;
-using LanvoDex.Entities;
 
 namespace LanvoDex
 {

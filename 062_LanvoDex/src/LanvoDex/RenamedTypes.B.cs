@@ -98,3 +98,12 @@ global using PdfFontOptions = global::PdfResources;
 // The tag-sorted table list of the TrueType table-directory writer: 015 PackageWriter's EntryDictionary(true) is 024
 // ObjectTableWriter's SortedNameList(true) (same place, same Add(tag, bytes) / Count / DictionaryEntry walk).
 global using EntryDictionary = global::SortedNameList;
+// The Type 3 glyph painter of the GDI renderer (024 Type3Font.painter, 024 TextOperandParser.GlyphSource): 024
+// LanvoDex.9.cs Type3GlyphFactory (glyph procedure, font resources, System.Drawing Matrix, cached Type3FontGraphics,
+// ref width -> Type3FontGraphics; the shape of 024 GraphicsRenderer.13 DrawGlyph). 015's WPF twin is FontResources.
+global using spr᩵ = global::Type3GlyphFactory;
+// The CSS keyword converter registry: 015 CssEnumRegistry is 015 CssConverterRegistry (the same static GetConverter<T>,
+// ParseEnum, FormatEnum over a lazily built type -> converter table holding the same entries; its CssEnumMapper<T> /
+// IObjectConverter are the IEnumConverter<T> / ICssConverter of the compiled converters). CssEnumRegistry.cs is out
+// (LanvoDex.B.props); callers' GetHandler<T>/ToText/ToCssString/GetName/ᜈ were mended to GetConverter<T>/Format.
+global using CssEnumRegistry = global::CssConverterRegistry;

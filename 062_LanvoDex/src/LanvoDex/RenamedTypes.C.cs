@@ -159,3 +159,8 @@ global using LayoutBuilder = global::PageLayoutBuilder;
 // 015 CssParser/ResourceStyleResolver (same members in the same order, another naming).
 global using CssParser = global::StyleSheetParser;
 global using ResourceStyleResolver = global::StyleResolver;
+// The CSS token under a fourth name: the 024 property and shorthand copies (Pechkin, FontParser.3,
+// FontVariant, ObjectPositionValue, ... : XProperty(CssTerm token, IList<CssTerm> tokens)) name the
+// token CssTerm. (024 CssValueTerm, the property factory = 015 CssPropertyDefinition, used the name
+// for the property its Match builds: CssPropertyDefinition.ComputeValue returns CssProperty there.)
+global using CssTerm = global::Token;

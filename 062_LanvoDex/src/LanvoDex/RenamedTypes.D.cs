@@ -24,3 +24,7 @@ global using FontCacheTable = global::PdfFontCache;
 global using sprỉ = global::PdfFontCache;
 // FlateDecodeStream: the image decoder's name (062 ImageDecoder.GetDecodedStream: new FlateDecodeStream(stream, predictor, colors, bitsPerComponent, columns), ReadHeader(), SetErrorBehavior(ErrorBehaviorEnum.ReturnSuccessBytes), Read) for the Flate decoding stream 062 names InflateStream (same constructor, members and nested enum).
 global using FlateDecodeStream = global::InflateStream;
+// AutoFieldLayout: the 015 name (PdfAutomaticField.Draw: graphics.AutomaticFields.Add(new AutoFieldLayout(this, new PointF(x, y)))) of the same automatic-field placement (015 AutoFieldLayout.cs: same fields, constructors and accessors as 062 AutomaticFieldPlacement).
+global using AutoFieldLayout = global::AutomaticFieldPlacement;
+// CachedTemplate: the 015 automatic fields' name (PdfSingleValueField/PdfMultipleValueField: new CachedTemplate(template, value) per document or canvas) for the template-and-value pair 062 names TemplateReference (015 CachedTemplate.cs: same two fields, constructors and Get/Set pairs; label = name).
+global using CachedTemplate = global::TemplateReference;

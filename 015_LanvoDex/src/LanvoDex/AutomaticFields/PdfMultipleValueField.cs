@@ -67,11 +67,11 @@ namespace LanvoDex.AutomaticFields
             else
             {
                 CachedTemplate position = m_locatedFieldPages[graphics];
-                if (position.FieldValue != value)
+                if (position.GetName() != value)
                 {
                     SizeF size = GetSize();
-                    position.DrawTemplate.Reset(size);
-                    position.DrawTemplate.Graphics.DrawString(value, GetFont(), this.Pen, GetBrush(), new RectangleF(PointF.Empty, size), this.StringFormat);
+                    position.GetTemplate().Reset(size);
+                    position.GetTemplate().Graphics.DrawString(value, GetFont(), this.Pen, GetBrush(), new RectangleF(PointF.Empty, size), this.StringFormat);
                 }
             }
 

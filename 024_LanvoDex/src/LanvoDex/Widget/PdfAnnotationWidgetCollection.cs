@@ -4,7 +4,6 @@ using LanvoDex.Actions;
 using LanvoDex.Annotations;
 using LanvoDex.Widget;
 using System;
-using LanvoDex.Xfa;
 using LanvoDex.Graphics;
 using LanvoDex.Security;
 using System.Drawing.Imaging;

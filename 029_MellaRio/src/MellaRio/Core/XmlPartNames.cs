@@ -37,35 +37,6 @@ namespace MellaRio.Core
         public const string codeName = WorksheetXmlWriter5.CodeName;
     }
 
-    /// <summary>Names of the styles part and of rich text runs.</summary>
-    internal static class Constants
-    {
-        public const string EqualSign = "=";
-        public const string tag_R = WorksheetXmlWriter5.SharedStringRunElement;
-        public const string tag_RPr = WorksheetXmlWriter5.RichText;
-        public const string tag_Rt = WorksheetXmlWriter5.SharedStringTextElement;
-        public const string tag_XmlSpace = WorksheetXmlWriter5.XmlPrefix;
-        public const string tag_XmlSpaceProperty = WorksheetXmlWriter5.SpaceAttr;
-        public const string tag_XmlMetadata = "\n";
-        public const string tag_pivotTableStyles = WorksheetXmlWriter5.CellTableStyles;
-        public const string Attribute_Count = WorksheetXmlWriter5.BreakCountAttr;
-        public const string Attribute_DefaultTableStyle = WorksheetXmlWriter5.DefaultTableStyle;
-        public const string Attribute_DefaultPivotStyle = WorksheetXmlWriter5.DefaultPivotStyle;
-        public const string Element_TableStyle = WorksheetXmlWriter5.TableStyleElement;
-        public const string Element_TableStyleElement = WorksheetXmlWriter5.CellTableStyleElement;
-        public const string Attribute_Name = WorksheetXmlWriter5.eName;
-        public const string Attribute_Table = "table";
-        public const string Attribute_Type = WorksheetXmlWriter5.TypeAttribute;
-        public const string Attribute_DxfId = "dxfId";
-        public const string Value_LatestVersion_15 = "0";
-        public const string ConditionalFormatter = WorksheetXmlWriter5.DxfsElement;
-        public const string ColorPalette = WorksheetXmlWriter5.Colors;
-        public const string IndexedColors = WorksheetXmlWriter5.IndexedColors;
-        public const string IndexedColor = WorksheetXmlWriter5.RgbColorElement;
-        public const string ColElement_Name = WorksheetXmlWriter5.Cols;
-        public const string ExcelRefSchemaUrl = CellTokenMapper.PivotCacheDefinitionRelationship;
-    }
-
     /// <summary>Names of the sheet part's page breaks and external links, and of the chart sheet drawing size.</summary>
     internal static class XmlConst
     {
@@ -117,4 +88,34 @@ namespace MellaRio.Core
         public const string MarkupCompatibility = WorksheetXmlWriter5.MarkupCompatibilityNamespace;
         public const string Spreadsheetml_142006Main = "http://schemas.microsoft.com/office/spreadsheetml/2009/9/ac";
     }
+}
+
+// In the global namespace: MellaRio.Core.Constants is a namespace other files name in their usings.
+/// <summary>Names of the styles part and of rich text runs.</summary>
+internal static class Constants
+{
+    public const string EqualSign = "=";
+    public const string tag_R = WorksheetXmlWriter5.SharedStringRunElement;
+    public const string tag_RPr = WorksheetXmlWriter5.RichText;
+    public const string tag_Rt = WorksheetXmlWriter5.SharedStringTextElement;
+    public const string tag_XmlSpace = WorksheetXmlWriter5.XmlPrefix;
+    public const string tag_XmlSpaceProperty = WorksheetXmlWriter5.SpaceAttr;
+    public const string tag_XmlMetadata = "\n";
+    public const string tag_pivotTableStyles = WorksheetXmlWriter5.CellTableStyles;
+    public const string Attribute_Count = WorksheetXmlWriter5.BreakCountAttr;
+    public const string Attribute_DefaultTableStyle = WorksheetXmlWriter5.DefaultTableStyle;
+    public const string Attribute_DefaultPivotStyle = WorksheetXmlWriter5.DefaultPivotStyle;
+    public const string Element_TableStyle = WorksheetXmlWriter5.TableStyleElement;
+    public const string Element_TableStyleElement = WorksheetXmlWriter5.CellTableStyleElement;
+    public const string Attribute_Name = WorksheetXmlWriter5.eName;
+    public const string Attribute_Table = "table";
+    public const string Attribute_Type = WorksheetXmlWriter5.TypeAttribute;
+    public const string Attribute_DxfId = "dxfId";
+    public const string Value_LatestVersion_15 = "0";
+    public const string ConditionalFormatter = WorksheetXmlWriter5.DxfsElement;
+    public const string ColorPalette = WorksheetXmlWriter5.Colors;
+    public const string IndexedColors = WorksheetXmlWriter5.IndexedColors;
+    public const string IndexedColor = WorksheetXmlWriter5.RgbColorElement;
+    public const string ColElement_Name = WorksheetXmlWriter5.Cols;
+    public const string ExcelRefSchemaUrl = CellTokenMapper.PivotCacheDefinitionRelationship;
 }

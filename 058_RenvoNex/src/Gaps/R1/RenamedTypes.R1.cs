@@ -77,3 +77,24 @@ global using DecodingException = CodecException;
 // record PageInfo) holds it as EntryDetails, read as (EntryDetails)reader.ReadByte() and tested against Invalid/Valid in
 // PageFile.cs, exactly as DataStore does with PageInfo.AMapValid of type DisplayMode (Enums.cs, three values 0..2).
 global using EntryDetails = DisplayMode;
+// BaseItemId (ItemId.cs's base) = ItemBaseType: FolderIdParser returns an ItemId as ItemBaseType, so the two names are the
+// one abstract folder-reference base of the web-service proxy (BaseFolderIdType, Gaps/R1/ItemBaseType.cs).
+global using BaseItemId = ItemBaseType;
+// Contact = ContactRecord: the web-service contact item (ContactItemType) under the two names of the proxy's renderings
+// (RenvoNex.4.2.cs / ContactItem.cs say Contact, ItemsContainer and the contact sections ContactRecord), both the
+// "Contact" element of an item list.
+global using Contact = ContactRecord;
+// AttachmentParser = AttachmentInfo: the stored-attachment summary (id, file name, size) that the WebDAV client fills
+// with AttachmentParser.TryParse(DavResponse, out AttachmentParser) and the EWS adapter with the (attachment, out ..)
+// form - AttachmentInfo's two TryParse overloads (FolderEntry response / AttachmentBase); ExtendedProperties lists them.
+global using AttachmentParser = AttachmentInfo;
+// ExchangeMessage = MessageItem: the web-service ItemType under RenvoNex.4.2.cs's name - its item list ExchangeMessage[]
+// Items lists the same item elements ("Contact" -> Contact, "CalendarItem", "DistributionList", ...) as ItemsContainer's
+// MessageItem[] Items (Gaps/R1/MessageItem.cs).
+global using ExchangeMessage = MessageItem;
+// EncryptionMode = VisibilityLevel: in the compiled pst code (BlockReference, LocatorRecord, frame.cs CurrentFormat) it is the
+// file format, Unicode (64-bit ids, LocatorRecord's "x64" layout) or Ansi (32-bit), exactly VisibilityLevel's two values.
+global using EncryptionMode = VisibilityLevel;
+// BaseFolderId = ItemBaseType: FolderRequest's folder ids (BaseFolderId[]) are the same abstract folder-reference base
+// (BaseFolderIdType) that Type.cs's BaseFolderIds (ItemBaseType[]) and FolderIdParser name ItemBaseType.
+global using BaseFolderId = ItemBaseType;

@@ -8,4 +8,5 @@ internal enum VisibilityLevel
     Default = Unicode,
     UsePst64BitKey = Unicode,
     UsePst32BitKey = Ansi,
+    x64 = Unicode,
 }

@@ -6,7 +6,7 @@ using System.Text;
 /// in no copy; written from those callers: tags are opened with WriteStartTag and stay open for BeginAttribute/Write/
 /// WriteAttribute until the next tag, text or CloseStartTag; attribute values are written between double quotes with '&amp;'
 /// and '"' escaped, text with '&amp;', '&lt;' and '&gt;' escaped and U+00A0 as &amp;nbsp;. Tag and attribute names are the
-/// lower-cased ContentType2 member names the callers pass (only named ids can be written).
+/// lower-cased ContentType2 member names the callers pass; an id with no known name is refused (NotSupportedException).
 /// </summary>
 internal class DecoderContext
 {
@@ -23,8 +23,6 @@ internal class DecoderContext
 	private int preformattedDepth;
 
 	private int lineLength;
-
-	private char lastChar;
 
 	internal DecoderContext(MarkupWriterBase output, bool strict, bool decode)
 	{
@@ -43,9 +41,10 @@ internal class DecoderContext
 		return preformattedDepth;
 	}
 
-	internal bool EndsWithWhitespace()
+	/// <summary>Whether the output sink can take more now (HtmlWriter's walk goes on only while it can).</summary>
+	internal bool CanAcceptMore()
 	{
-		return lastChar == ' ' || lastChar == '\t' || lastChar == '\n' || lastChar == '\r';
+		return output.IsActive;
 	}
 
 	/// <summary>The output's character encoding, when the sink is an encoding stream writer.</summary>
@@ -211,7 +210,6 @@ internal class DecoderContext
 		output.Write(text);
 		int newLine = text.LastIndexOf('\n');
 		lineLength = newLine < 0 ? lineLength + text.Length : text.Length - newLine - 1;
-		lastChar = text[text.Length - 1];
 	}
 
 	internal void Finish()
@@ -266,6 +264,12 @@ internal class DecoderContext
 		{
 			return "http-equiv";
 		}
-		return id.ToString().ToLowerInvariant();
+		string name = id.ToString();
+		// Ids without a known name (the ValueN placeholders, unnamed numbers) cannot be written as markup.
+		if (name.Length == 0 || char.IsDigit(name[0]) || (name.StartsWith("Value") && name.Length > 5 && char.IsDigit(name[5])))
+		{
+			throw new System.NotSupportedException("No HTML name is known for element or attribute id " + (int)id + ".");
+		}
+		return name.ToLowerInvariant();
 	}
 }

@@ -269,3 +269,8 @@ global using CalendarType = RenvoNex.Implementation.IO.Common.MetaContainerType;
 // (the only body) and now runs on the NodeTable rendering (NodeTable, Cursor, SortedSegmentTable, SlotFlags, FlagSet,
 // ValueEntry, SlotTable, TableRowRef, Packet, ChannelWriter).
 global using BaseCodec = CodeEmitter;
+// The text-run kind of the converters' character runs (TextCursor.Payload): FlagMask.cs (placeholder names Mask1..Mask11, out)
+// is RunTextType member for member (same values in the same order).
+global using FlagMask = RenvoNex.Implementation.IO.RunTextType;
+// The CSS parser's mode (inline style attribute / style sheet): Anchor.cs (out) = IO/Html StyleParseType (R1's proposal, 04:50).
+global using Anchor = RenvoNex.Implementation.IO.Html.StyleParseType;

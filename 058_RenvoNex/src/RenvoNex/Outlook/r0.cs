@@ -217,32 +217,32 @@ namespace RenvoNex.Outlook {
         // Get or set the name of the contact's assistant.
         public string AssistentName {
             get {
-                return adapter.rdd().meq();
+                return adapter.GetWork().meq();
             }
             set {
-                adapter.rdd().mer(value);
+                adapter.GetWork().mer(value);
             }
         }
 
         // Get or set the contact's birthday.
         public DateTime Birthday {
             get {
-                return adapter.rdh().the();
+                return adapter.GetDates().the();
             }
 
             set {
-                adapter.rdh().thf(value);
+                adapter.GetDates().thf(value);
             }
         }
 
         // Get or set the business address of the contact.
         public OutlookContactAddress BusinessAddress {
             get {
-                return adapter.rdg().ezm();
+                return adapter.GetAddresses().ezm();
             }
 
             set {
-                adapter.rdg().ezn(value);
+                adapter.GetAddresses().ezn(value);
             }
         }
 
@@ -252,258 +252,258 @@ namespace RenvoNex.Outlook {
                 // The getter and the setter use the same fax object, so a value set here comes
                 // back from the getter. HomeFax and PrimaryFax keep the same pairing with their
                 // own fax objects.
-                return adapter.rdf().uld().FaxNumber;
+                return adapter.GetEmails().uld().FaxNumber;
             }
 
             set {
-                adapter.rdf().uld().FaxNumber = value;
+                adapter.GetEmails().uld().FaxNumber = value;
             }
         }
 
         // Get or set the page on the Web server containing the business page for the contact.
         public string BusinessHomePage {
             get {
-                return adapter.rdc().bby();
+                return adapter.GetPersonal().bby();
             }
 
             set {
-                adapter.rdc().bbv(value);
+                adapter.GetPersonal().bbv(value);
             }
         }
 
         // Get or set the primary business phone number for the contact.
         public string BusinessPhone {
             get {
-                return adapter.rde().bae();
+                return adapter.GetPhones().bae();
             }
 
             set {
-                adapter.rde().baf(value);
+                adapter.GetPhones().baf(value);
             }
         }
 
         // Get or set the secondary business phone number for the contact.
         public string BusinessPhone2 {
             get {
-                return adapter.rde().baf();
+                return adapter.GetPhones().baf();
             }
 
             set {
-                adapter.rde().bai(value);
+                adapter.GetPhones().bai(value);
             }
         }
 
         // Get or set the callback telephone number for the contact.
         public string CallbackPhone {
             get {
-                return adapter.rde().bac();
+                return adapter.GetPhones().bac();
             }
 
             set {
-                adapter.rde().bad(value);
+                adapter.GetPhones().bad(value);
             }
         }
 
         // Get or set the telephone number for the contact's car telephone.
         public string CarPhone {
             get {
-                return adapter.rde().bal();
+                return adapter.GetPhones().bal();
             }
             set {
-                adapter.rde().bam(value);
+                adapter.GetPhones().bam(value);
             }
         }
 
         // Get or set the mobile telephone number for the contact.
         public string MobilePhone {
             get {
-                return adapter.rde().baj();
+                return adapter.GetPhones().baj();
             }
 
             set {
-                adapter.rde().azw(value);
+                adapter.GetPhones().azw(value);
             }
         }
 
         // Get or set the telephone number of the main phone at the contact's company.
         public string CompanyMainPhone {
             get {
-                return adapter.rde().bai();
+                return adapter.GetPhones().bai();
             }
 
             set {
-                adapter.rde().azv(value);
+                adapter.GetPhones().azv(value);
             }
         }
 
         // Get or set the company for the contact.
         public string CompanyName {
             get {
-                return adapter.rdd().mer();
+                return adapter.GetWork().mer();
             }
 
             set {
-                adapter.rdd().mes(value);
+                adapter.GetWork().mes(value);
             }
         }
 
         // Gets or sets the name of the computer network location of the Web site or other resource for the contact.
         public string ComputerNetworkName {
             get {
-                return adapter.rdc().bbx();
+                return adapter.GetPersonal().bbx();
             }
 
             set {
-                adapter.rdc().bbq(value);
+                adapter.GetPersonal().bbq(value);
             }
         }
 
         // Get or set a value indicating the account number, identifier, or code that the contact's company uses to identify the contact in its system.
         public string CustomerId {
             get {
-                return adapter.rdc().bbt();
+                return adapter.GetPersonal().bbt();
             }
 
             set {
-                adapter.rdc().bbu(value);
+                adapter.GetPersonal().bbu(value);
             }
         }
 
         // Get or set the department for the contact.
         public string DepartmentName {
             get {
-                return adapter.rdd().met();
+                return adapter.GetWork().met();
             }
 
             set {
-                adapter.rdd().meu(value);
+                adapter.GetWork().meu(value);
             }
         }
 
         // Get or set the display name for the contact.
         public string DisplayName {
             get {
-                return adapter.rda().cwj();
+                return adapter.GetName().cwj();
             }
 
             set {
-                adapter.rda().cwe(value);
+                adapter.GetName().cwe(value);
             }
         }
 
         // Get or set the display name prefix (Dr., Mr., Mrs., etc.) for the contact.
         public string DisplayNamePrefix {
             get {
-                return adapter.rda().cwf();
+                return adapter.GetName().cwf();
             }
 
             set {
-                adapter.rda().cwg(value);
+                adapter.GetName().cwg(value);
             }
         }
 
         // Get or set the e-mail address of the contact.
         public OutlookEmailAddress Email1Address {
             get {
-                return adapter.rdf().uky();
+                return adapter.GetEmails().uky();
             }
 
             set {
-                adapter.rdf().uku(value);
+                adapter.GetEmails().uku(value);
             }
         }
 
         // Get or set a secondary e-mail address for the contact.
         public OutlookEmailAddress Email1Address2 {
             get {
-                return adapter.rdf().ukz();
+                return adapter.GetEmails().ukz();
             }
             set {
-                adapter.rdf().ula(value);
+                adapter.GetEmails().ula(value);
             }
         }
 
         public OutlookEmailAddress Email1Address3 {
             get {
-                return adapter.rdf().ulb();
+                return adapter.GetEmails().ulb();
             }
             set {
-                adapter.rdf().ukv(value);
+                adapter.GetEmails().ukv(value);
             }
         }
 
         // Get or set the name under which the contact is to be filed.
         public string FileAs {
             get {
-                return adapter.rda().cwg();
+                return adapter.GetName().cwg();
             }
 
             set {
-                adapter.rda().cwh(value);
+                adapter.GetName().cwh(value);
             }
         }
 
         // Get or set the location of the contact's FTP site.
         public string FtpSite {
             get {
-                return adapter.rdc().bbu();
+                return adapter.GetPersonal().bbu();
             }
 
             set {
-                adapter.rdc().bbh(value);
+                adapter.GetPersonal().bbh(value);
             }
         }
 
         // Get or set a value indicating whether the contact is male or female.
         public OutlookGender Gender {
             get {
-                return adapter.rdc().bbm();
+                return adapter.GetPersonal().bbm();
             }
 
             set {
-                adapter.rdc().bbk(value);
+                adapter.GetPersonal().bbk(value);
             }
         }
 
         // Get or set the contact's generation (for example, Jr., Sr., or 3rd).
         public string Generation {
             get {
-                return adapter.rda().cwe();
+                return adapter.GetName().cwe();
             }
 
             set {
-                adapter.rda().cwf(value);
+                adapter.GetName().cwf(value);
             }
         }
 
         // Get or set the contact's first name.
         public string GivenName {
             get {
-                return adapter.rda().cwk();
+                return adapter.GetName().cwk();
             }
             set {
-                adapter.rda().cwl(value);
+                adapter.GetName().cwl(value);
             }
         }
 
         // Get or set the contact's government identification number.
         public string GovernmentId {
             get {
-                return adapter.rdc().bbv();
+                return adapter.GetPersonal().bbv();
             }
 
             set {
-                adapter.rdc().bbw(value);
+                adapter.GetPersonal().bbw(value);
             }
         }
 
         // Get or set a short description of the hobbies of the contact.
         public string Hobbies {
             get {
-                return adapter.rdc().bbp();
+                return adapter.GetPersonal().bbp();
             }
             set {
-                adapter.rdc().bbp(value);
+                adapter.GetPersonal().bbp(value);
             }
         }
 
@@ -511,11 +511,11 @@ namespace RenvoNex.Outlook {
         // Get or set the physical address for the contact's home.
         public OutlookContactAddress HomeAddress {
             get {
-                return adapter.rdg().ezo();
+                return adapter.GetAddresses().ezo();
             }
 
             set {
-                adapter.rdg().ezo(value);
+                adapter.GetAddresses().ezo(value);
             }
         }
 
@@ -523,153 +523,153 @@ namespace RenvoNex.Outlook {
         public string HomeFax {
             get {
                 // Reads the FaxNumber of the same fax object the setter writes to.
-                return adapter.rdf().ula().FaxNumber;
+                return adapter.GetEmails().ula().FaxNumber;
             }
 
             set {
-                adapter.rdf().ula().FaxNumber = value;
+                adapter.GetEmails().ula().FaxNumber = value;
             }
         }
 
         // Get or set the primary home phone number for the contact.
         public string HomePhone {
             get {
-                return adapter.rde().bag();
+                return adapter.GetPhones().bag();
             }
 
             set {
-                adapter.rde().bab(value);
+                adapter.GetPhones().bab(value);
             }
         }
 
         // Gets or sets a secondary home phone number for the contact.
         public string HomePhone2 {
             get {
-                return adapter.rde().azz();
+                return adapter.GetPhones().azz();
             }
             set {
-                adapter.rde().baj(value);
+                adapter.GetPhones().baj(value);
             }
         }
 
         // Gets or sets the initials of the contact.
         public string Initials {
             get {
-                return adapter.rda().cwi();
+                return adapter.GetName().cwi();
             }
             set {
-                adapter.rda().cwk(value);
+                adapter.GetName().cwk(value);
             }
         }
 
         // Gets or sets Instant Messaging (IM) address of the contact.
         public string InstantMessengerAddress {
             get {
-                return adapter.rdc().bbo();
+                return adapter.GetPersonal().bbo();
             }
             set {
-                adapter.rdc().bbs(value);
+                adapter.GetPersonal().bbs(value);
             }
         }
 
         // Gets or sets the free/busy address for the contact, specified as an Internet address.
         public string InternetFreeBusyAddress {
             get {
-                return adapter.rdc().bbr();
+                return adapter.GetPersonal().bbr();
             }
             set {
-                adapter.rdc().bbl(value);
+                adapter.GetPersonal().bbl(value);
             }
         }
 
         // Gets or sets the ISDN number for the contact.
         public string Isdn {
             get {
-                return adapter.rde().azx();
+                return adapter.GetPhones().azx();
             }
             set {
-                adapter.rde().azy(value);
+                adapter.GetPhones().azy(value);
             }
         }
 
         // Gets or sets the name of the manager of the contact.
         public string ManagerName {
             get {
-                return adapter.rdd().mes();
+                return adapter.GetWork().mes();
             }
             set {
-                adapter.rdd().mep(value);
+                adapter.GetWork().mep(value);
             }
         }
 
         // Gets or sets the middle name of the contact.
         public string MiddleName {
             get {
-                return adapter.rda().cwd();
+                return adapter.GetName().cwd();
             }
             set {
-                adapter.rda().cwj(value);
+                adapter.GetName().cwj(value);
             }
         }
 
         // Gets or sets the nickname for the contact.
         public string Nickname {
             get {
-                return adapter.rda().cwc();
+                return adapter.GetName().cwc();
             }
 
             set {
-                adapter.rda().cwd(value);
+                adapter.GetName().cwd(value);
             }
         }
 
         // Gets or sets the location of the contact's office.
         public string OfficeLocation {
             get {
-                return adapter.rdd().meu();
+                return adapter.GetWork().meu();
             }
             set {
-                adapter.rdd().met(value);
+                adapter.GetWork().met(value);
             }
         }
 
         // Gets or sets the alternate physical address for the contact.
         public OutlookContactAddress OtherAddress {
             get {
-                return adapter.rdg().ezn();
+                return adapter.GetAddresses().ezn();
             }
             set {
-                adapter.rdg().ezm(value);
+                adapter.GetAddresses().ezm(value);
             }
         }
 
         // Gets or sets the other phone number for the contact.
         public string OtherPhone {
             get {
-                return adapter.rde().ban();
+                return adapter.GetPhones().ban();
             }
             set {
-                adapter.rde().baa(value);
+                adapter.GetPhones().baa(value);
             }
         }
 
         // Gets or sets the telephone number for the contact's pager.
         public string PagerPhone {
             get {
-                return adapter.rde().bao();
+                return adapter.GetPhones().bao();
             }
             set {
-                adapter.rde().bak(value);
+                adapter.GetPhones().bak(value);
             }
         }
 
         // Gets or sets the page on the Web server containing the personal Web site for the contact.
         public string PersonalHomePage {
             get {
-                return adapter.rdc().bbj();
+                return adapter.GetPersonal().bbj();
             }
             set {
-                adapter.rdc().bbk(value);
+                adapter.GetPersonal().bbk(value);
             }
         }
 
@@ -677,105 +677,105 @@ namespace RenvoNex.Outlook {
         public string PrimaryFax {
             get {
                 // The getter and the setter use the same fax object.
-                return adapter.rdf().ulc().FaxNumber;
+                return adapter.GetEmails().ulc().FaxNumber;
             }
             set {
-                adapter.rdf().ulc().FaxNumber = value;
+                adapter.GetEmails().ulc().FaxNumber = value;
             }
         }
 
         // Gets or sets the primary phone number for the contact.
         public string PrimaryPhone {
             get {
-                return adapter.rde().bah();
+                return adapter.GetPhones().bah();
             }
 
             set {
-                adapter.rde().bah(value);
+                adapter.GetPhones().bah(value);
             }
         }
 
         // Gets or sets the occupation or professional title of the contact.
         public string Profession {
             get {
-                return adapter.rdd().mev();
+                return adapter.GetWork().mev();
             }
 
             set {
-                adapter.rdd().mev(value);
+                adapter.GetWork().mev(value);
             }
         }
 
         // Gets or sets the telephone number for the contact's radio telephone.
         public string RadioPhone {
             get {
-                return adapter.rde().bak();
+                return adapter.GetPhones().bak();
             }
 
             set {
-                adapter.rde().bag(value);
+                adapter.GetPhones().bag(value);
             }
         }
 
         // Gets or sets the name of the contact's spouse or other life partner.
         public string SpouseName {
             get {
-                return adapter.rdc().bbh();
+                return adapter.GetPersonal().bbh();
             }
 
             set {
-                adapter.rdc().bbi(value);
+                adapter.GetPersonal().bbi(value);
             }
         }
 
         // Gets or sets the last name of the contact.
         public string Surname {
             get {
-                return adapter.rda().cwh();
+                return adapter.GetName().cwh();
             }
             set {
-                adapter.rda().cwi(value);
+                adapter.GetName().cwi(value);
             }
         }
 
         // Gets or sets the Telex number for the contact.
         public string Telex {
             get {
-                return adapter.rde().bad();
+                return adapter.GetPhones().bad();
             }
             set {
-                adapter.rde().bal(value);
+                adapter.GetPhones().bal(value);
             }
         }
 
         // Gets or sets the contact's job title.
         public string Title {
             get {
-                return adapter.rdd().mep();
+                return adapter.GetWork().mep();
             }
             set {
-                adapter.rdd().meq(value);
+                adapter.GetWork().meq(value);
             }
         }
 
         // Gets or sets the telephone number for the contact's TTY/TDD phone used by people with hearing impairments.
         public string TtyTddPhone {
             get {
-                return adapter.rde().bam();
+                return adapter.GetPhones().bam();
             }
             set {
-                adapter.rde().ban(value);
+                adapter.GetPhones().ban(value);
             }
         }
 
         // Gets or sets the date on which the contact was married.
         public System.DateTime WeddingAnniversary {
             get {
-                return adapter.rdh().thf();
+                return adapter.GetDates().thf();
             }
 
             set {
-                adapter.rdh().the(value);
+                adapter.GetDates().the(value);
             }
         }
 
@@ -783,13 +783,13 @@ namespace RenvoNex.Outlook {
         public void SaveAsContact(string fileName) {
             // The file name goes straight to the adapter, so path handling and overwriting are
             // decided there.
-            adapter.rdg(fileName);
+            adapter.SaveToFile(fileName);
         }
 
         // Saves the contact in vCard format to a stream.
         public void SaveAsContact(Stream stream) {
             // The stream is passed on as given. This method neither rewinds nor closes it.
-            adapter.rdg(stream);
+            adapter.SaveToStream(stream);
         }
     }
 

@@ -13,5 +13,11 @@ namespace LanvoDex.General.Render.Font
         {
             return ResolveFontName(obj, key);
         }
+
+        // 015 OutlineFont / 062 CIDFontType2's name of the same entry lookup (PdfObject entry of a font dictionary).
+        internal static PdfObject GetEntry(PdfObject obj, string key)
+        {
+            return ResolveFontObject(obj, key);
+        }
     }
 }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Drawing;
 
 using LanvoDex.General;
-using LanvoDex.Annotations.Appearance;
 
 namespace LanvoDex.Annotations
 {

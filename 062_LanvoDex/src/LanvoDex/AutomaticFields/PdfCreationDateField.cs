@@ -92,7 +92,7 @@ namespace LanvoDex.AutomaticFields
       string str = null;
       if(graphics.Page is PdfNewPage)
       {
-        PdfNewPage page = PdfDynamicField.FindPage(graphics);
+        PdfNewPage page = PdfDynamicField.GetNewPage(graphics);
         if(page.Section.Document is PdfNorvoTor)
         {
           PdfNorvoTor sectionDocument = page.Section.Document as PdfNorvoTor;
@@ -106,7 +106,7 @@ namespace LanvoDex.AutomaticFields
       }
       else if(graphics.Page is PdfPageWidget)
       {
-        PdfPageWidget page = PdfDynamicField.FindPageWidget(graphics);
+        PdfPageWidget page = PdfDynamicField.GetPageWidget(graphics);
         PdfNorvoTor doc = page.Document as PdfNorvoTor;
         str = doc.DocumentInformation.CreationDate.ToString(this.format);
       }

@@ -83,10 +83,10 @@ namespace LanvoDex.AutomaticFields
 				// Cast page to new page.
 				PdfNewPage page = PdfDynamicField.GetNewPage(graphics);
 				// Check section owner.
-				if (page.Section.m_owner is PdfLoadedDocument)
+				if (page.Section.ownerDocument is PdfLoadedDocument)
 				{
 					// Count of pages.
-					int count = (page.Section.m_owner as PdfLoadedDocument).Pages.Count;
+					int count = (page.Section.ownerDocument as PdfLoadedDocument).Pages.Count;
 					result = count.ToString();
 				}
 				else
@@ -95,7 +95,7 @@ namespace LanvoDex.AutomaticFields
 					PdfDocumentBase document = page.Section.Parent.Document;
 					// Count of pages.
 					int count = document.Pages.Count;
-					result = PdfNumber.FormatNumber(count, this.NumberStyle);
+					result = NumberStyleFormatter.FormatNumber(count, this.NumberStyle);
 				}
 			}
 			// PdfPageWidget
@@ -107,7 +107,7 @@ namespace LanvoDex.AutomaticFields
 				PdfLoadedDocument document = page.Document as PdfLoadedDocument;
 				// Count of pages.
 				int count = document.Pages.Count;
-				result = PdfNumber.FormatNumber(count, this.NumberStyle);
+				result = NumberStyleFormatter.FormatNumber(count, this.NumberStyle);
 			}
 			return result;
 		}

@@ -58,11 +58,11 @@ namespace LanvoDex.AutomaticFields
 				// Cast page to pdf new page.
 				PdfNewPage page = PdfDynamicField.GetNewPage(graphics);
 				// Check section.
-				if (page.Section.m_owner  is PdfLoadedDocument)
+				if (page.Section.ownerDocument  is PdfLoadedDocument)
 				{
-					PdfLoadedDocument document = page.Section.m_owner as PdfLoadedDocument;
+					PdfLoadedDocument document = page.Section.ownerDocument as PdfLoadedDocument;
 					// Check pages of the current document.
-					for (int counter = 0, count = (page.Section.m_owner as PdfLoadedDocument).Pages.Count; counter < count; counter++)
+					for (int counter = 0, count = (page.Section.ownerDocument as PdfLoadedDocument).Pages.Count; counter < count; counter++)
 					{
 						// Cast to new page.
 						PdfNewPage current = document.Pages[counter] as PdfNewPage;
@@ -104,7 +104,7 @@ namespace LanvoDex.AutomaticFields
 			// Page ordinal number in the document.
 			int number = document.Pages.IndexOf(page) + 1;
 			// Return formatted string.
-			return PdfNumber.FormatNumber(number, this.NumberStyle);
+			return NumberStyleFormatter.FormatNumber(number, this.NumberStyle);
 		}
 
 		/// <summary>
@@ -119,7 +119,7 @@ namespace LanvoDex.AutomaticFields
 			// Get index of page widget and increment it.
 			int number = document.Pages.IndexOf(pageWidget)+1;
 			// Return formatted string.
-			return PdfNumber.FormatNumber(number, this.NumberStyle);
+			return NumberStyleFormatter.FormatNumber(number, this.NumberStyle);
 		}
 
 		#endregion

@@ -65,43 +65,43 @@ namespace LanvoDex.AutomaticFields
         if(page.Section.Document is PdfNorvoTor)
         {
           PdfReferenceHolder parent = page.Dictionary.GetItem("Parent") as PdfReferenceHolder;
-          PdfDictionary catalog1 = page.Section.Document.CrossTable.Dereference(parent) as PdfDictionary;
+          PdfDictionary catalog1 = PdfCrossTable.Dereference(parent) as PdfDictionary;
           PdfNorvoTor sDoc = page.Section.Document as PdfNorvoTor;
           PdfDictionary catalog2 = sDoc.Catalog;
-          PdfDictionary catalog3 = sDoc.CrossTable.Dereference(catalog2.GetItem("Kids")) as PdfDictionary;
+          PdfDictionary catalog3 = PdfCrossTable.Dereference(catalog2.GetItem("Kids")) as PdfDictionary;
           PdfArray docKidsArray = catalog3.GetItem("Kids") as PdfArray;
-          for(int i = 0; i < docKidsArray.Count(); i++)
+          for(int i = 0; i < docKidsArray.Count; i++)
           {
             PdfReferenceHolder element = docKidsArray.GetItem(i) as PdfReferenceHolder;
             PdfDictionary catalog4 = element.GetObject() as PdfDictionary;
             if(catalog4.Equals(catalog1))
-              str = PdfNumber.FormatNumber(i + 1, this.NumberStyle);
+              str = NumberStyleFormatter.FormatNumber(i + 1, this.NumberStyle);
           }
         }
         else
         {
           PdfDocumentBase document = page.Document;
           int index = document.Sections.IndexOf(page.Section) + 1;
-          str = PdfNumber.FormatNumber(index, this.NumberStyle);
+          str = NumberStyleFormatter.FormatNumber(index, this.NumberStyle);
         }
       }
       else if(graphics.Page is PdfPageWidget)
       {
         PdfPageWidget page = graphics.Page as PdfPageWidget;
         PdfDictionary catalog1 = page.Document.Catalog;
-        PdfDictionary catalog2 = page.CrossTable.Dereference(catalog1.GetItem("Kids")) as PdfDictionary;
+        PdfDictionary catalog2 = PdfCrossTable.Dereference(catalog1.GetItem("Kids")) as PdfDictionary;
         PdfArray KidsArray = catalog2.GetItem("Kids") as PdfArray;
         PdfDictionary pageDictionary = page.Dictionary;
         PdfReferenceHolder parent = pageDictionary.GetItem(PdfNamedAction.DecryptString("", 15)) as PdfReferenceHolder;
         int parentNumber = (int)parent.GetReference().ObjectNumber;
-        for(int index = 0; index < KidsArray.Count(); index++)
+        for(int index = 0; index < KidsArray.Count; index++)
         {
           PdfReferenceHolder element = KidsArray.GetItem(index) as PdfReferenceHolder;
           if(IndirectReference.AreDifferent(element.GetReference(), null))
           {
             int number = (int)element.GetReference().ObjectNumber;
             if(number == parentNumber)
-              str = PdfNumber.FormatNumber(index + 1, this.NumberStyle);
+              str = NumberStyleFormatter.FormatNumber(index + 1, this.NumberStyle);
           }
         }
       }

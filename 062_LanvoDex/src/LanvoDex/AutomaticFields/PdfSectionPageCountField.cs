@@ -61,33 +61,33 @@ namespace LanvoDex.AutomaticFields
       string value = null;
       if(graphics.Page is PdfNewPage)
       {
-        PdfNewPage page = PdfDynamicField.FindPage(graphics);
+        PdfNewPage page = PdfDynamicField.GetNewPage(graphics);
         PdfSection section = page.Section;
         int pageCount = section.Count;
-        value = PdfNumber.FormatNumber(pageCount, this.NumberStyle);
+        value = NumberStyleFormatter.FormatNumber(pageCount, this.NumberStyle);
       }
       else if(graphics.Page is PdfPageWidget)
       {
         PdfPageWidget page = graphics.Page as PdfPageWidget;
-        PdfDictionary catalog = page.CrossTable.Dereference(page.Document.Catalog.GetItem("Kids")) as PdfDictionary;
+        PdfDictionary catalog = PdfCrossTable.Dereference(page.Document.Catalog.GetItem("Kids")) as PdfDictionary;
         PdfArray KidsArray = catalog.GetItem("Kids") as PdfArray;
 
-        for(int i = 0; i < KidsArray.Count(); i++)
+        for(int i = 0; i < KidsArray.Count; i++)
         {
           PdfReferenceHolder element = KidsArray.GetItem(i) as PdfReferenceHolder;
           PdfDictionary container = element.GetObject() as PdfDictionary;
           string ptype = container.GetItem(PdfNamedAction.DecryptString("", 19)).ToString();
           if(ptype == PdfNamedAction.DecryptString("", 19))
           {
-            PdfArray kids = page.CrossTable.Dereference(container.GetItem(PdfNamedAction.DecryptString("", 19))) as PdfArray;
-            for(int i1 = 0; i1 < kids.Count(); i1++)
+            PdfArray kids = PdfCrossTable.Dereference(container.GetItem(PdfNamedAction.DecryptString("", 19))) as PdfArray;
+            for(int i1 = 0; i1 < kids.Count; i1++)
             {
               PdfReferenceHolder child = kids.GetItem(i1) as PdfReferenceHolder;
-              PdfDictionary childPage = page.CrossTable.Dereference(child) as PdfDictionary;
+              PdfDictionary childPage = PdfCrossTable.Dereference(child) as PdfDictionary;
               if(childPage.Equals(page.Dictionary))
               {
-                int pageCount = kids.Count();
-                value = PdfNumber.FormatNumber(pageCount, this.NumberStyle);
+                int pageCount = kids.Count;
+                value = NumberStyleFormatter.FormatNumber(pageCount, this.NumberStyle);
               }
             }
           }

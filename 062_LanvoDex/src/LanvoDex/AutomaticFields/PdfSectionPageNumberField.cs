@@ -61,18 +61,18 @@ namespace LanvoDex.AutomaticFields
       string str = null;
       if(graphics.Page is PdfNewPage)
       {
-        PdfNewPage page = PdfDynamicField.FindPage(graphics);
+        PdfNewPage page = PdfDynamicField.GetNewPage(graphics);
         PdfSection section = page.Section;
-        int value = section.IndexOf(page) + 1;
-        str = PdfNumber.FormatNumber(value, this.NumberStyle);
+        int value = section.IndexOfPage(page) + 1;
+        str = NumberStyleFormatter.FormatNumber(value, this.NumberStyle);
       }
       else if(graphics.Page is PdfPageWidget)
       {
         PdfPageWidget page = graphics.Page as PdfPageWidget;
         PdfDictionary catalog1 = page.Document.Catalog;
-        PdfDictionary catalog2 = page.CrossTable.Dereference(catalog1.GetItem("Kids")) as PdfDictionary;
+        PdfDictionary catalog2 = PdfCrossTable.Dereference(catalog1.GetItem("Kids")) as PdfDictionary;
         PdfArray KidsArray = catalog2.GetItem("Kids") as PdfArray;
-        for(int i = 0; i < KidsArray.Count(); i++)
+        for(int i = 0; i < KidsArray.Count; i++)
         {
           PdfReferenceHolder pageReference = new PdfReferenceHolder(page);
           PdfReferenceHolder element = KidsArray.GetItem(i) as PdfReferenceHolder;
@@ -80,12 +80,12 @@ namespace LanvoDex.AutomaticFields
           string ptype = container.GetItem("Type").ToString();
           if(ptype == "Pages")
           {
-            PdfArray kids = page.CrossTable.Dereference(container.GetItem(PdfNamedAction.DecryptString("", 19))) as PdfArray;
-            for(int i1 = 0; i1 < kids.Count(); i1++)
+            PdfArray kids = PdfCrossTable.Dereference(container.GetItem(PdfNamedAction.DecryptString("", 19))) as PdfArray;
+            for(int i1 = 0; i1 < kids.Count; i1++)
             {
               PdfReferenceHolder child = kids.GetItem(i1) as PdfReferenceHolder;
               if(pageReference.GetObject().Equals(child.GetObject()))
-                str = PdfNumber.FormatNumber(i1 + 1, this.NumberStyle);
+                str = NumberStyleFormatter.FormatNumber(i1 + 1, this.NumberStyle);
             }
           }
         }

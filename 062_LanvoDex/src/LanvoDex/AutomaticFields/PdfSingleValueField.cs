@@ -60,7 +60,7 @@ namespace LanvoDex.AutomaticFields
       if(graphics.Page is PdfNewPage)
       {
         base.PerformDraw(graphics, location, scalingX, scalingY);
-        PdfNewPage page = PdfDynamicField.FindPage(graphics);
+        PdfNewPage page = PdfDynamicField.GetNewPage(graphics);
         PdfDocumentBase document;
         string value;
 
@@ -68,7 +68,7 @@ namespace LanvoDex.AutomaticFields
         {
           document = page.Section.Document as PdfNorvoTor;
           base.PerformDraw(graphics, location, scalingX, scalingY);
-          PdfDynamicField.FindPage(graphics);
+          PdfDynamicField.GetNewPage(graphics);
           value = GetValue(graphics);
         }
         else
@@ -117,7 +117,7 @@ namespace LanvoDex.AutomaticFields
       else if(graphics.Page is PdfPageWidget)
       {
         base.PerformDraw(graphics, location, scalingX, scalingY);
-        PdfPageWidget page = PdfDynamicField.FindPageWidget(graphics);
+        PdfPageWidget page = PdfDynamicField.GetPageWidget(graphics);
         PdfNorvoTor document = page.Document as PdfNorvoTor;
         string value = GetValue(graphics);
 

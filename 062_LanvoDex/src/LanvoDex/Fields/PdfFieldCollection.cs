@@ -3,9 +3,7 @@ using System;
 using System.Collections.Generic;
 
 using LanvoDex;
-using LanvoDex.Primitives;
 using LanvoDex.Exceptions;
-using LanvoDex.Fields.Constraints;
 using LanvoDex.General;
 using LanvoDex.Widget;
 

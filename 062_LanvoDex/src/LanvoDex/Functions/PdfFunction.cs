@@ -3,7 +3,6 @@ using LanvoDex;
 using LanvoDex.Actions;
 using LanvoDex.Functions;
 using LanvoDex.IO;
-using LanvoDex.Primitives;
 
 namespace LanvoDex.Functions
 {

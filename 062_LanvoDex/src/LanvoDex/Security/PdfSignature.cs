@@ -1,5 +1,4 @@
 using System;
-using LanvoDex.Annotations.Appearance;
 
 namespace LanvoDex.Security
 {

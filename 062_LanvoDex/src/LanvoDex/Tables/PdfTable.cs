@@ -1,5 +1,4 @@
 using LanvoDex.Graphics;
-using LanvoDex.Graphics.Layout;
 using LanvoDex.General;
 using LanvoDex.Widget;
 

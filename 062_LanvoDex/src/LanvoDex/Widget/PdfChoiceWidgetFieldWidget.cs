@@ -2,7 +2,6 @@ using System;
 using LanvoDex.Actions;
 using LanvoDex.General;
 using System.Collections.Generic;
-using LanvoDex.Exporting.XML;
 
 namespace LanvoDex.Widget
 {

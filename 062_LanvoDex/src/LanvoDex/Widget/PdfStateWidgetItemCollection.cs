@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing.Design;
 
-using LanvoDex.Primitives;
 using LanvoDex.Exceptions;
 
 namespace LanvoDex.Widget

@@ -89,7 +89,7 @@ namespace LanvoDex.Graphics.Layer
             ResourceRegistry resources = g.GetResources();
             PdfNameObject layerName = resources.ResolveName(layerCanvas);
             g.StreamWriter.BeginMarkupSequence(layerName);
-            return layerCanvas.Canvas();
+            return layerCanvas.Canvas;
         }
         #endregion
 

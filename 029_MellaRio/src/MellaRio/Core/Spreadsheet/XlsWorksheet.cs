@@ -180,6 +180,14 @@ namespace MellaRio.Core.Spreadsheet
             get { return m_preservedPivotTables; }
         }
 
+        // The inline-string cells read from an xlsx sheet (text by cell name such as "A2"), written back as inline strings.
+        private readonly Dictionary<string, string> m_inlineStrings = new Dictionary<string, string>();
+
+        internal Dictionary<string, string> InlineStrings
+        {
+            get { return m_inlineStrings; }
+        }
+
         // The cell comments of the sheet (the m_comments behind Comments, XlsWorksheet.2).
         internal XlsCommentsCollection InnerComments
         {

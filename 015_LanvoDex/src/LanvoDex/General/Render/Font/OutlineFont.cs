@@ -9,9 +9,9 @@ namespace LanvoDex.General.Render.Font
         private int firstChar = -1;
         private int lastChar = -1;
         private float[] widths;
-        protected internal abstract WPFGraphicsPath GetOutline(string name, float width);
-        protected internal abstract WPFGraphicsPath GetOutline(string name, float width, TypeEncodingCmap type);
-        protected internal abstract WPFGraphicsPath GetOutline(char src, float width);
+        protected internal abstract System.Drawing.Drawing2D.GraphicsPath GetOutline(string name, float width);
+        protected internal abstract System.Drawing.Drawing2D.GraphicsPath GetOutline(string name, float width, TypeEncodingCmap type);
+        protected internal abstract System.Drawing.Drawing2D.GraphicsPath GetOutline(char src, float width);
         internal OutlineFont(string fontDictionaryName, PdfObject fontDictionary, PDFFontDescriptor descriptor)
             : base(fontDictionaryName, descriptor)
         {
@@ -24,10 +24,10 @@ namespace LanvoDex.General.Render.Font
             widthsEntry = GetEntry(fontDictionary, "Widths");
 
             if (firstCharEntry != null)
-                firstChar = (firstCharEntry as PdfNumber).IntValue();
+                firstChar = (firstCharEntry as PdfNumber).IntValue;
 
             if (lastCharEntry != null)
-                lastChar = (lastCharEntry as PdfNumber).IntValue();
+                lastChar = (lastCharEntry as PdfNumber).IntValue;
 
             if (widthsEntry != null)
             {
@@ -108,9 +108,9 @@ namespace LanvoDex.General.Render.Font
 
         protected internal override PDFGlyph GetGlyph(char src, string name)
         {
-            WPFGraphicsPath outline = null;
+            System.Drawing.Drawing2D.GraphicsPath outline = null;
             float width;
-            Point advance;
+            System.Drawing.PointF advance;
 
             width = GetWidth(src, name);
 
@@ -125,14 +125,14 @@ namespace LanvoDex.General.Render.Font
                 outline = GetOutline(src, width);
             }
 
-            advance = new Point(width, 0);
+            advance = new System.Drawing.PointF(width, 0);
             return new PDFGlyph(src, name, outline, advance);
         }
         protected internal override PDFGlyph GetGlyph(char src, string name, TypeEncodingCmap type)
         {
-            WPFGraphicsPath outline = null;
+            System.Drawing.Drawing2D.GraphicsPath outline = null;
             float width;
-            Point advance;
+            System.Drawing.PointF advance;
 
             width = GetWidth(src, name);
 
@@ -147,7 +147,7 @@ namespace LanvoDex.General.Render.Font
                 outline = GetOutline(src, width);
             }
 
-            advance = new Point(width, 0);
+            advance = new System.Drawing.PointF(width, 0);
             return new PDFGlyph(src, name, outline, advance);
         }
 

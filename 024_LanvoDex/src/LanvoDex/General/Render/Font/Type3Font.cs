@@ -4,11 +4,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using LanvoDex.General.Render.Decode.Jpeg2000.j2k.quantization.dequantizer;
 
 namespace LanvoDex.General.Render.Font
 {
-    public class Type3Font : PDFFontViewer
+    public partial class Type3Font : PDFFontViewer
     {
         internal spr᩵ painter;
 
@@ -48,7 +47,7 @@ namespace LanvoDex.General.Render.Font
             }
         }
 
-        internal Type3Font(string fontName, IStatusHolder fontObject, sprᶓ resources, PDFFontDescriptor descriptor) : 
+        internal Type3Font(string fontName, IStatusHolder fontObject, PdfFontOptions resources, PDFFontDescriptor descriptor) : 
                 base(fontName, descriptor)
         {
             int keyIndex = 11;
@@ -56,12 +55,12 @@ namespace LanvoDex.General.Render.Font
             this.fontObject = fontObject;
             if (resources != null)
             {
-                PDFFontViewer.ᜀ((System.Collections.IDictionary)this.fontResources, (PdfDictionary)resources);
+                PDFFontViewer.FillResourceMap((System.Collections.IDictionary)this.fontResources, (PdfDictionary)resources);
             }
             IStatusHolder matrixObject = PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex));
             if (matrixObject is PdfReference)
             {
-                matrixObject = (matrixObject as PdfReference).get_ResolvedObject() as PdfArray;
+                matrixObject = (matrixObject as PdfReference).GetOrCreateObject() as PdfArray;
             }
             float[] matrixValues = new float[6];
             for (int i = 0; i < 6; i++)
@@ -76,43 +75,44 @@ namespace LanvoDex.General.Render.Font
             PdfDictionary glyphResources = PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex)) as PdfDictionary;
             if (glyphResources != null)
             {
-                PDFFontViewer.ᜀ((System.Collections.IDictionary)this.fontResources, glyphResources);
+                PDFFontViewer.FillResourceMap((System.Collections.IDictionary)this.fontResources, glyphResources);
             }
             IStatusHolder charProcsObject = PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex));
             if (charProcsObject != null)
             {
                 if (charProcsObject is PdfReference)
                 {
-                    this.charProcs = (charProcsObject as PdfReference).get_ResolvedObject() as PdfDictionary;
+                    this.charProcs = (charProcsObject as PdfReference).GetOrCreateObject() as PdfDictionary;
                 }
                 else
                 {
                     this.charProcs = charProcsObject as PdfDictionary;
                 }
             }
-            this.GlyphBounds = PDFFontViewer.ᜀ(PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex)));
+            System.Windows.Rect bounds = PDFFontViewer.GetBoundingBox(PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex)));
+            this.GlyphBounds = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
             IStatusHolder widthsObject = PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex));
             PdfArray widths = null;
             if (widthsObject != null)
             {
                 if (widthsObject is PdfReference)
                 {
-                    widths = (widthsObject as PdfReference).get_ResolvedObject() as PdfArray;
+                    widths = (widthsObject as PdfReference).GetOrCreateObject() as PdfArray;
                 }
                 else
                 {
                     widths = widthsObject as PdfArray;
                 }
             }
-            this.CharWidths = new float[widths.ᜊ()];
+            this.CharWidths = new float[widths.Count];
             int index = 0;
-            while (index < widths.ᜊ())
+            while (index < widths.Count)
             {
                 this.CharWidths[index] = ((widths.ᜂ(index)) as NumericPrimitive).Priority();
                 index++;
             }
-            this.firstCharCode = (PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex)) as NumericPrimitive).IntValue();
-            this.lastCharCode = (PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex)) as NumericPrimitive).IntValue();
+            this.firstCharCode = (PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex)) as NumericPrimitive).IntValue;
+            this.lastCharCode = (PDFFontViewer.ᜁ(fontObject, PdfNamedAction.DecodeString("", keyIndex)) as NumericPrimitive).IntValue;
         }
 
         public int FirstChar
@@ -161,7 +161,7 @@ namespace LanvoDex.General.Render.Font
             {
                 if (this.painter != null)
                 {
-                    IStatusHolder procObject = (glyphProc is PdfReference) ? (glyphProc as PdfReference).get_ResolvedObject() : glyphProc;
+                    IStatusHolder procObject = (glyphProc is PdfReference) ? (glyphProc as PdfReference).GetOrCreateObject() : glyphProc;
                     this.glyphCache.TryGetValue(cacheKey, out graphics);
                     if (graphics != null)
                     {
@@ -226,7 +226,7 @@ namespace LanvoDex.General.Render.Font
                 {
                     if (glyphProc is PdfReference)
                     {
-                        this.painter((glyphProc as PdfReference).get_ResolvedObject(), this.fontObject as PdfDictionary, this.TextMatrix, null, ref scale);
+                        this.painter((glyphProc as PdfReference).GetOrCreateObject(), this.fontObject as PdfDictionary, this.TextMatrix, null, ref scale);
                     }
                     else
                     {

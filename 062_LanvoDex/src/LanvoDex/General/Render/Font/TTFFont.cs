@@ -54,7 +54,7 @@ namespace LanvoDex.General.Render.Font
                 if (dictionary.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecryptString("", 18)))
                 {
                     PdfName subtype = dictionary.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 18)) as PdfName;
-                    if (subtype.Value() == "OpenType")
+                    if (subtype.Value == "OpenType")
                     {
                         trueTypeFont = new TrueTypeFont.TrueTypeFont();
                         trueTypeFont.isOpenType = true;

@@ -1,4 +1,3 @@
-using LanvoDex.General.Paper.Drawing.Rendering.Dml.ColorMaps;
 using System.Collections;
 
 namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes

@@ -1,0 +1,9 @@
+// The package tree (PartContainer, OpcPackage) names its zip archive, the archive's entries, the parts it keeps and
+// the links to them OpcPackage2, ArchiveEntry, DocumentPart and ContentPart; no folder holds classes of those names.
+// They are the built ZipArchive, ZipEntry, StreamHolder and LabeledStream, which the twin tree (VirtualFolder in
+// Core.WeOnlyXmlNodeReader.cs) uses with the same shape (a part made from an entry's stream, a link made from an
+// entry or a part).
+global using OpcPackage2 = ZipArchive;
+global using ArchiveEntry = ZipEntry;
+global using DocumentPart = StreamHolder;
+global using ContentPart = LabeledStream;
