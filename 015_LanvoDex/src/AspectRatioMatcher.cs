@@ -35,7 +35,7 @@ internal class AspectRatioMatcher : CssActionBase, ICondition
     #region ICondition Members
 
 
-    public override bool IsMatch(MediaContext context)
+    public override bool Matches(MediaContext context)
     {
         return _width / _height == ((float)context.ScreenSize().Width / context.ScreenSize().Height);
     }

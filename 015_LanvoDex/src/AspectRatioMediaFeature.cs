@@ -24,7 +24,7 @@ internal partial class AspectRatioMediaFeature : CssValueFactory, IMediaFeature
         }
     }
 
-    public override bool Matches(Candidate descriptor)
+    public override bool Accepts(Candidate descriptor)
     {
         return _widthRatio / _heightRatio == (float) descriptor.Window.Width/descriptor.Window.Height;
     }

@@ -9,7 +9,7 @@ internal class BaseNumberFormatter : CounterStyle3
 
 	// Public Methods
 
-	public override string __n5feceb66ffc86f38d952786c(int item)
+	public override string Format(int item)
 	{
 		int count;
 		System.Text.StringBuilder builder = new System.Text.StringBuilder();

@@ -7,7 +7,7 @@ internal class ColumnLabel : CounterStyle3
     {
     }
 
-    public override string __n5feceb66ffc86f38d952786c(int value)
+    public override string Format(int value)
     {
         if (value <= 0)
         {

@@ -4,7 +4,7 @@ internal class ConcatenatedList : CounterStyle3
 	{
 	}
 
-	public override string __n5feceb66ffc86f38d952786c(int index)
+	public override string Format(int index)
 	{
 		if (index >= this.GetRule().StartValue() && index < this.GetRule().Symbols().Count + this.GetRule().StartValue())
 		{

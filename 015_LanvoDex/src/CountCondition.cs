@@ -12,7 +12,7 @@ internal class CountCondition : IntegerPropertyBase, ICondition
     public CountCondition(Token name)
         : base(name, 0) { }
 
-    public override bool IsMatch(MediaContext context)
+    public override bool Matches(MediaContext context)
     {
         if (GetIntValue() != 0)
         {

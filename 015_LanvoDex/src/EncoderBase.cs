@@ -12,7 +12,7 @@ internal class EncoderBase : CounterStyle3
     /// Writes the number in positional notation, with the rule's symbols as digits, so the radix is
     /// the symbol count. With four symbols, 6 becomes symbols[1] then symbols[2].
     /// </summary>
-    public override string CounterToString(int num)
+    public override string Format(int num)
     {
         // Zero is handled here because the loop below produces no digits for it.
         if (num == 0)

@@ -16,14 +16,14 @@ internal partial class EntryTableRecord : RecordBase2 {
 	internal void Table(EntryList value) {
 		table = value;
 	}
-	protected override void ReadContent(System.IO.BinaryReader reader) {
+	protected override void ReadCore(System.IO.BinaryReader reader) {
 		int stringKey = 3;
 		if (1 != reader.ReadByte()) {
 			throw new System.Exception(LanvoDex.Actions.PdfNamedAction.b("", stringKey));
 		}
 		Table().__n5feceb66ffc86f38d952786c(reader);
 	}
-	protected override void WriteContent(System.IO.BinaryWriter writer) {
+	protected override void WriteCore(System.IO.BinaryWriter writer) {
 		int stringKey = 17;
 		
 		if (Table() == null) {

@@ -30,7 +30,7 @@ internal class ExtensionRecord : RecordBase2
         }
     }
 
-    protected override void ReadBody(BinaryReader reader)
+    protected override void ReadCore(BinaryReader reader)
     {
         this.First = BinaryHelper.ReadShort(reader);
         if (this.First == 0)
@@ -40,7 +40,7 @@ internal class ExtensionRecord : RecordBase2
         this.extension.Version = (this.First != 0) ? ((2 * this.First) - 1) : (2 * this.Second);
         this.extension.Load(reader);
     }
-    protected override void WriteBody(BinaryWriter writer)
+    protected override void WriteCore(BinaryWriter writer)
     {
         this.First = (short)((this.extension.DataSize / 2) + 1);
         BinaryHelper.Write(writer, this.First);

@@ -11,7 +11,7 @@ internal class FloorOperation : ArgumentConverterBase, IStackVisitor
     /// Applies this to the specified state.
     /// </summary>
     /// <param name="state">The state.</param>
-    public override void Apply(Stack<Object> state)
+    public override void ProcessStack(Stack<Object> state)
     {
         state.Push(Math.Floor(ConvertNumeric(state.Pop())));
     }

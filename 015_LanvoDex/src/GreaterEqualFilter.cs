@@ -5,7 +5,7 @@ internal partial class GreaterEqualFilter : CssValueFactory, IMediaFeature
 		minValue = new LengthParser().Parse(A_1);
 	}
 
-	public override bool Matches(Candidate A_0)
+	public override bool Accepts(Candidate A_0)
 	{
 		return A_0.GetMeasure().Value() >= minValue.Value();
 	}

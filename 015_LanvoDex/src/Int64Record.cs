@@ -21,7 +21,7 @@ internal partial class Int64Record : RecordBase2
 		zyx = new BlockRecord();
 	}
 
-	protected override void Read(BinaryReader reader)
+	protected override void ReadCore(BinaryReader reader)
 	{
 		int key = 15;
 		if (2 != reader.ReadByte())
@@ -33,7 +33,7 @@ internal partial class Int64Record : RecordBase2
 		Body.__n5feceb66ffc86f38d952786c(reader);
 	}
 
-	protected override void Write(BinaryWriter writer)
+	protected override void WriteCore(BinaryWriter writer)
 	{
 		int key = 0;
 		if (Body == null)

@@ -11,7 +11,7 @@ internal class LogOperation : ArgumentConverterBase, IStackVisitor
     /// Apply this to the specified state.
     /// </summary>
     /// <param name="state">The state.</param>
-    public override void Apply(Stack<Object> state)
+    public override void ProcessStack(Stack<Object> state)
     {
         double temp = ConvertNumeric(state.Pop());
 

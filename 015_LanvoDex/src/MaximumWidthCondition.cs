@@ -6,7 +6,7 @@ internal partial class MaximumWidthCondition : CssActionBase, ICondition
         maximumValue = new CssValueParser().Parse(value);
     }
 
-    public override bool IsMatch(MediaContext context)
+    public override bool Matches(MediaContext context)
     {
         return context.Resolution().ToNumber() <= maximumValue.ToNumber();
     }

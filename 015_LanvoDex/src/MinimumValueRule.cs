@@ -8,7 +8,7 @@ internal class MinimumValueRule : IntegerPropertyBase, ICondition {
             throw new UnexpectedTokenException(A_1);
     }
 
-    public override bool Evaluate(MediaContext A_0)
+    public override bool Matches(MediaContext A_0)
     {
         return A_0.Metrics().GetValue() >= this.GetIntValue();
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using LanvoDex.Exporting;
+using TokenType = LanvoDex.Exporting.TokenType;
 
 internal class PdfTokenizer2
 {

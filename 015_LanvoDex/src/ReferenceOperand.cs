@@ -24,7 +24,7 @@ internal class ReferenceOperand : ArgumentConverterBase, IStackVisitor
     /// Applies the specified state.
     /// </summary>
     /// <param name="state">The state.</param>
-    public override void Apply(Stack<Object> state)
+    public override void ProcessStack(Stack<Object> state)
     {
         state.Push(this.pOperand);
     }

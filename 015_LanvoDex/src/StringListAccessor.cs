@@ -7,7 +7,7 @@ internal partial class StringListAccessor : CounterStyle3
     {
     }
 
-    public override string __n5feceb66ffc86f38d952786c(int value)
+    public override string Format(int value)
     {
         if (GetRule().Symbols().Count == 0)
         {

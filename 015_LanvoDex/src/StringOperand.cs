@@ -27,7 +27,7 @@ internal partial class StringOperand : ArgumentConverterBase, IStackVisitor
     /// Applies the specified state.
     /// </summary>
     /// <param name="state">The state.</param>
-    public override void Apply(Stack<Object> state)
+    public override void ProcessStack(Stack<Object> state)
     {
         StringTable.ConvertToString(pName, state);
     }

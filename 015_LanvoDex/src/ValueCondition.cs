@@ -11,7 +11,7 @@ class ValueCondition : IntegerPropertyBase,
 
     public ValueCondition(Token name) : base(name, 0) { }
 
-    public override bool Evaluate(MediaContext context)
+    public override bool Matches(MediaContext context)
     {
         if (this.GetIntValue() == 0) // Greater
             return context.Metrics().GetValue() > this.GetIntValue();

@@ -12,7 +12,7 @@ internal class ValueEqualityRule : IntegerPropertyBase, ICondition {
     {
     }
 
-    public override bool Evaluate(MediaContext A_0)
+    public override bool Matches(MediaContext A_0)
     {
         if (GetIntValue() == 0)
             return A_0.Metrics().GetValue() > GetIntValue();

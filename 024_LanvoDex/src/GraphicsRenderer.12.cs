@@ -326,7 +326,7 @@ using System.Drawing.Drawing2D;
                     c.NeedsRefresh = true;
                 }
                 c.operatorHandler = new TextOperandParser.LoadCallback(RenderText);
-                c.GlyphSource = new GlyphCallback(DrawGlyph);
+                c.GlyphSource = new Type3GlyphFactory(DrawGlyph);
                 LanvoDex.General.Render.Font.Type3Font type3Font = null;
                 Matrix fontMatrix = null;
                 if (c.FontViewer is LanvoDex.General.Render.Font.Type3Font)

@@ -147,7 +147,7 @@ internal partial class ImageDecoder2
                     case 7:
                         {
                             msresult.Position = 0;
-                            byte[] dataa = LanvoDex.General.Render.Decode.RunLengthDecode.aiok(msresult.ToArray(), null);
+                            byte[] dataa = LanvoDex.General.Render.Decode.RunLengthDecode.Decode(msresult.ToArray(), null);
                             System.IO.MemoryStream ms1 = new System.IO.MemoryStream(dataa);
                             ms1.Position = 0;
                             msresult = ms1;

@@ -210,7 +210,7 @@ internal partial class ImageDecoder2
                 case 7:
                     {
                         stream.Position = 0L;
-                        byte[] runLengthData = LanvoDex.General.Render.Decode.RunLengthDecode.axfc(stream.ToArray(), (IVisibility)null);
+                        byte[] runLengthData = LanvoDex.General.Render.Decode.RunLengthDecode.Decode(stream.ToArray(), null);
                         System.IO.MemoryStream runLengthStream = new System.IO.MemoryStream(runLengthData);
                         runLengthStream.Position = 0L;
                         stream = runLengthStream;

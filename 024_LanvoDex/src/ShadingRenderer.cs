@@ -36,7 +36,7 @@ internal class ShadingRenderer
     {
         if (shading != null && shading.ᜆ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 3)))
         {
-            PdfArray ce = PdfCrossTable.ᜂ(shading.ᜈ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 3))) as PdfArray;
+            PdfArray ce = PdfCrossTable.Dereference(shading.ᜈ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 3))) as PdfArray;
             return RenderFactory.CreateMatrixFromValues(((NumericPrimitive)ce.ᜂ(0)).Priority(), ((NumericPrimitive)ce.ᜂ(1)).Priority(), ((NumericPrimitive)ce.ᜂ(2)).Priority(), ((NumericPrimitive)ce.ᜂ(3)).Priority(), ((NumericPrimitive)ce.ᜂ(4)).Priority(), ((NumericPrimitive)ce.ᜂ(5)).Priority(), LayerType.GDIPlus);
         }
         return RenderFactory.CreateMatrixFromValues(1.0f, 0.0f, 0.0f, 1.0f, 0.0f, 0.0f, LayerType.GDIPlus);
@@ -47,7 +47,7 @@ internal class ShadingRenderer
         if (this.background != null)
         {
 
-            PdfArray arr = PdfCrossTable.ᜂ(this.background) as PdfArray;
+            PdfArray arr = PdfCrossTable.Dereference(this.background) as PdfArray;
             float[] comps = new float[arr.ᜊ()];
             for (int i = 0; i < arr.ᜊ(); i++)
                 comps[i] = ((NumericPrimitive)arr.ᜂ(i)).Priority();
@@ -85,12 +85,12 @@ internal class ShadingRenderer
                     throw new Exception(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 10));
                 this.functions = new LanvoDex.General.Render.Function.PDFFunction[array.ᜊ()];
                 for (int i = 0; i < array.ᜊ(); i++)
-                    this.functions[i] = LanvoDex.General.Render.Function.PDFFunction.ᜀ(array.ᜂ(i));
+                    this.functions[i] = LanvoDex.General.Render.Function.PDFFunction.Create(array.ᜂ(i));
             }
             else if (item != null)
             {
                 this.functions = new LanvoDex.General.Render.Function.PDFFunction[1];
-                this.functions[0] = LanvoDex.General.Render.Function.PDFFunction.ᜀ(item);
+                this.functions[0] = LanvoDex.General.Render.Function.PDFFunction.Create(item);
             }
 
             this.shadingType = shading.ᜈ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 10)) as NumericPrimitive;
@@ -127,7 +127,7 @@ internal class ShadingRenderer
                 && (shading.ᜈ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 6)) is NumericPrimitive))
             {
                 shadingType = shading.ᜈ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 6)) as NumericPrimitive;
-                int type = this.shadingType.IntValue();
+                int type = this.shadingType.IntValue;
 
                 switch (type)
                 {
@@ -351,7 +351,7 @@ internal class ShadingRenderer
             if (shading.ᜈ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 14)) is NumericPrimitive)
             {
                 shadingType = shading.ᜈ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 14)) as NumericPrimitive;
-                int type = this.shadingType.IntValue();
+                int type = this.shadingType.IntValue;
                 switch (type)
                 {
                     case 2:
@@ -371,7 +371,7 @@ internal class ShadingRenderer
             if (shading.ᜈ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 11)) is NumericPrimitive)
             {
                 shadingType = shading.ᜈ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 11)) as NumericPrimitive;
-                int type = this.shadingType.IntValue();
+                int type = this.shadingType.IntValue;
                 switch (type)
                 {
                     case 2:
@@ -411,7 +411,7 @@ internal class ShadingRenderer
             float c2 = func[1].Calculate(input)[0];
             float c3 = func[2].Calculate(input)[0];
             float c4 = func[3].Calculate(input)[0];
-            PdfResolver.ᜀ(c1, c2, c3, c4, out rc, out gc, out bc);
+            PdfResolver.CmykToRgbPolynomial(c1, c2, c3, c4, out rc, out gc, out bc);
             return System.Drawing.Color.FromArgb(255, (byte)rc, (byte)gc, (byte)bc);
         }
         else
@@ -667,9 +667,9 @@ internal class ShadingRenderer
             Color extendColor = Color.Empty;
             if (r1 > r0)
             {
-                if (((PdfBoolean)((PdfArray)extend).ᜂ(1)).ᜃ())
+                if (((PdfBoolean)((PdfArray)extend).ᜂ(1)).Value)
                     extendColor = this.GetColor(new float[] { t1 }, functions, colorSpace);
-                else if (((PdfBoolean)((PdfArray)extend).ᜂ(0)).ᜃ())
+                else if (((PdfBoolean)((PdfArray)extend).ᜂ(0)).Value)
                     extendColor = this.GetColor(new float[] { t0 }, functions, colorSpace);
             }
             if (extendColor != Color.Empty)

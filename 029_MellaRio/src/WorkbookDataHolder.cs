@@ -24,6 +24,7 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	private const string WorksheetPath = "xl/worksheets/sheet{0}.xml";
 	private const string AppPropertiesPath = "docProps/app.xml";
 	private const string CorePropertiesPath = "docProps/core.xml";
+	private const string CustomPropertiesPath = "docProps/custom.xml";
 	private const string CorePropertiesRelation = "http://schemas.openxmlformats.org/package/2006/relationships/metadata/core-properties";
 
 	private XlsWorkbook m_book;
@@ -247,6 +248,14 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 		m_contentTypeOverrides["/" + CorePropertiesPath] = CellTokenMapper.CorePropertiesContentType;
 		WritePart(AppPropertiesPath, writer => serializator.WriteDocumentProperties(writer));
 		m_contentTypeOverrides["/" + AppPropertiesPath] = CellTokenMapper.ExtendedPropertiesContentType;
+		// docProps/custom.xml only when the workbook has custom properties (WriteCustomProperties, WorksheetXmlWriter5.24).
+		CustomDocumentProperties customProperties = m_book.CustomDocumentProperties as CustomDocumentProperties;
+		bool hasCustomProperties = customProperties != null && customProperties.Count > 0;
+		if (hasCustomProperties)
+		{
+			WritePart(CustomPropertiesPath, writer => serializator.WriteCustomProperties(writer));
+			m_contentTypeOverrides["/" + CustomPropertiesPath] = CellTokenMapper.CustomPropertiesContentType;
+		}
 
 		RelationsCollection packageRelations = new RelationsCollection();
 		packageRelations[packageRelations.GenerateRelationId()] =
@@ -255,6 +264,9 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 			new NamedFlag(AppPropertiesPath, WorksheetXmlWriter5.OfficeDocumentRelation + "/extended-properties");
 		packageRelations[packageRelations.GenerateRelationId()] =
 			new NamedFlag(CorePropertiesPath, CorePropertiesRelation);
+		if (hasCustomProperties)
+			packageRelations[packageRelations.GenerateRelationId()] =
+				new NamedFlag(CustomPropertiesPath, WorksheetXmlWriter5.OfficeDocumentRelation + "/custom-properties");
 		WritePart(PackageRelationsPath, writer => serializator.WriteRelations(writer, packageRelations));
 
 		WritePart(ContentTypesPath, writer => serializator.Serialize(writer, m_contentTypeDefaults, m_contentTypeOverrides));

@@ -85,13 +85,13 @@ internal partial class WorksheetXmlWriter5
         if (flag == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 3));
 
-        writer.WriteStartElement("comment");
+        writer.WriteStartElement(Relationship);
         writer.WriteAttributeString(RecordTableEnumerator.b("", 3), name);
         writer.WriteAttributeString(RecordTableEnumerator.b("", 3), flag.GetValue());
         writer.WriteAttributeString(RecordTableEnumerator.b("", 3), flag.GetKey());
 
         if (flag.GetFlag())
-            writer.WriteAttributeString("clientData", "larger");
+            writer.WriteAttributeString(TargetMode, External);
         writer.WriteEndElement();
     }
 
@@ -99,7 +99,7 @@ internal partial class WorksheetXmlWriter5
     {
         if (writer == null)
             throw new ArgumentNullException("writer");
-        writer.WriteStartElement("bookViews");
+        writer.WriteStartElement(eWorkbookSheets);
         ITabSheets sheets = workbook.TabSheets;
         for (int index = 0, count = sheets.Count; index < count; ++index)
         {
@@ -128,9 +128,9 @@ internal partial class WorksheetXmlWriter5
         }
 
         writer.WriteStartElement("sheet");
-        writer.WriteAttributeString("sheetId", sheet.Name);
+        writer.WriteAttributeString(eName, sheet.Name);
         writer.WriteAttributeString(RecordTableEnumerator.b("", 16), relationId);
-        writer.WriteAttributeString("sk", "activeCell", partWriter.GetCommentsRelationId());
+        writer.WriteAttributeString(eId, OfficeDocumentRelation, partWriter.GetCommentsRelationId());
 
         XLSXVisibility visibility = (XLSXVisibility)sheet.Visibility;
         if (visibility != XLSXVisibility.Visible)

@@ -27,15 +27,15 @@ internal partial class DocxReader : IDisposable
 
 	internal Document LoadFromStream( Stream stream, Document doc )
 	{
-		this.parts = new ContentWriter2();
+		this.archive = new ZipArchive();
 		if ( doc.IsEncryptedStream( stream ))
 		{
 			Stream decryptedStream = this.DecryptIfEncrypted( stream, doc );
-			this.parts.Load( decryptedStream, false );
+			this.archive.Load( decryptedStream, false );
 		}
 		else
 		{
-			this.parts.Load( stream, false );
+			this.archive.Load( stream, false );
 		}
 		this.document = doc;
 		this.LoadOpcPackage( doc );
@@ -62,7 +62,7 @@ internal partial class DocxReader : IDisposable
 
 	internal Document LoadFlatXmlFromStream( Stream stream, Document doc )
 	{
-		this.isFlatXml = true;
+		this.isDirty = true;
 		OpcPackage package = this.ParseFlatXml( stream );
 		this.document = doc;
 		this.ApplyPackage( package, doc );
@@ -199,14 +199,14 @@ internal partial class DocxReader : IDisposable
 	private void LoadOpcPackage(Document doc)
 	{
 		OpcPackage package = new OpcPackage();
-		package.Load( this.parts );
+		package.VisitItems( this.archive );
 		doc.DocxPackage = package;
 		this.DetectFormat( doc );
 		this.LoadCustomXmlParts( package );
 		this.ReadGlossary( package );
 		this.ReadCustomParts( package );
 		this.ProcessSettingsPackage( package );
-		this.parts.Close();
+		this.archive.Close();
 		return;
 	}
 	
@@ -228,7 +228,7 @@ internal partial class DocxReader : IDisposable
 		string partName = null;
 		string contentType = null;
 
-		if ( this.isFlatXml )
+		if ( this.isDirty )
 		{
 			doc.DetectedFormatType = FileFormat.WordXml;
 			return;
@@ -253,7 +253,7 @@ internal partial class DocxReader : IDisposable
 				contentType = reader.GetAttribute( "ContentType" );
 				if ( partName.StartsWith( "/word/" ) && contentType.EndsWith( "main+xml" ))
 				{
-					this.excludedNames = partName;
+					this.documentPartName = partName;
 					found = true;
 					if ( contentType == "application/vnd.openxmlformats-officedocument.wordprocessingml.template.main+xml" )
 					{
@@ -282,14 +282,14 @@ internal partial class DocxReader : IDisposable
 			throw new XmlException("Invalid document");
 	}
 
-	internal void LoadFromParts(ContentWriter2 contentParts, OpcPackage package, Document doc)
+	internal void LoadFromParts(ZipArchive contentParts, OpcPackage package, Document doc)
 	{
-		this.parts = contentParts;
+		this.archive = contentParts;
 		this.document = doc;
 		this.LoadCustomXmlParts( package );
 		this.ReadCustomParts( package );
 		this.ProcessSettingsPackage( package );
-		this.parts.Close();
+		this.archive.Close();
 		return;
 	}	
 }

@@ -1,6 +1,6 @@
 using System.IO;
 
-internal class LabeledStream : StreamHolder
+internal partial class LabeledStream : StreamHolder
 {
 	public LabeledStream(ZipEntry entry)
 		: base(entry.DataStream())

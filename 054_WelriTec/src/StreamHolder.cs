@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class StreamHolder : IDisposable
+internal partial class StreamHolder : IDisposable
 {
 	protected Stream ContentStream;
 

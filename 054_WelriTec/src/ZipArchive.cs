@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Spire.Compression;
 
-internal class ZipArchive : IDisposable, IEnumerable
+internal partial class ZipArchive : IDisposable, IEnumerable
 {
 	[ThreadStatic]
 	private static byte[] buffer;

@@ -5,7 +5,7 @@ using Spire.Compression.Zip;
 using WelriTec;
 using System.Text;
 
-internal class ZipEntry : IDisposable
+internal partial class ZipEntry : IDisposable
 {
     const int MaxAnsiChar = 255;
     string fileName;

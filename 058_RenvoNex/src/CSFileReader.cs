@@ -238,7 +238,7 @@ internal sealed class ContactEntry
 	//define the member which will be used in the class.
 	private string content;
 	private string typeText;
-	private ContactKind kind = ContactKind.Undefined;
+	private ContactKind kind = (ContactKind)(-1);
 
 	/// <summary>
 	/// The constructor of the ContactEntry.
@@ -288,11 +288,11 @@ internal sealed class ContactEntry
                 // The first HOME or WORK stops the scan and clears typeText, so ToRecord writes
                 // the recognised kind rather than the raw text.
                 case "HOME":
-                    kind = ContactKind.Home;
+                    kind = ContactKind.HOME;
                     typeText = null;
                     return;
                 case "WORK":
-                    kind = ContactKind.Work;
+                    kind = ContactKind.WORK;
                     typeText = null;
                     return;
             }
@@ -352,9 +352,9 @@ internal sealed class ContactEntry
 		{
 			case ContactKind.None:
 				return "None";
-			case ContactKind.Home:
+			case ContactKind.HOME:
 				return "HOME";
-			case ContactKind.Work:
+			case ContactKind.WORK:
 				return "WORK";
 			default:
                 return string.Empty;

@@ -550,7 +550,7 @@ internal class ChunkDecoder
 		char c = chars[pos];
 		if (c > ' ' && c != '\u00a0')
 		{
-			flags = FlagMask.Word;
+			flags = FlagMask.NonSpace;
 			do
 			{
 				c = chars[++pos];
@@ -559,12 +559,12 @@ internal class ChunkDecoder
 		}
 		else if (c >= '\t' && c <= '\r')
 		{
-			flags = FlagMask.Control;
+			flags = FlagMask.NewLine;
 			do
 			{
 				c = chars[++pos];
 			}
-			while (CharClassifier.HasBreakFlag(CharClassifier.GetCharFlags(c)) && c != ' ');
+			while (CharClassifier.HasWhitespaceFlag(CharClassifier.GetCharFlags(c)) && c != ' ');
 		}
 		else if (c == ' ')
 		{
@@ -585,7 +585,7 @@ internal class ChunkDecoder
 			}
 			else
 			{
-				flags = FlagMask.Word;
+				flags = FlagMask.NonSpace;
 				do
 				{
 					c = chars[++pos];
@@ -595,7 +595,7 @@ internal class ChunkDecoder
 		}
 		else
 		{
-			flags = FlagMask.Word;
+			flags = FlagMask.NonSpace;
 			while (CharClassifier.HasSpaceFlag(CharClassifier.GetCharFlags(chars[++pos])))
 			{
 			}

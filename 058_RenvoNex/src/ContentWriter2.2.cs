@@ -1,11 +1,11 @@
-internal partial class ContentWriter2 : BaseCodec, System.IDisposable {
+internal partial class BytecodeCompiler : BaseCodec, System.IDisposable {
     /// <summary>
     /// Finishes the current row of the innermost open element (index ElementCount - 1);
     /// ElementCount must be at least 1. When suppressClose is false and the row state is marked
     /// finished, the element is closed afterwards.
     /// </summary>
     private void Emit(bool suppressClose) {
-        ContentWriter2.ChannelState2 state;
+        BytecodeCompiler.ChannelState2 state;
         // With a single open element the row state is read from Candidate and left in place; with
         // nested elements FreeNode is taken and cleared so it is not reused.
         if (ElementCount != 1) {

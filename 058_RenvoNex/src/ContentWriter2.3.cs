@@ -1,4 +1,4 @@
-internal partial class ContentWriter2 : BaseCodec, System.IDisposable {
+internal partial class BytecodeCompiler : BaseCodec, System.IDisposable {
     /// <summary>
     /// Runs when a group closes: handles the group kind on top of the Tokens stack, then pops it.
     /// Text-state values saved in the Text cases are written back after the pop so an inner Text

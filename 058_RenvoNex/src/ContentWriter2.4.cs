@@ -1,6 +1,6 @@
 using System;
 
-internal partial class ContentWriter2 : BaseCodec, IDisposable 
+internal partial class BytecodeCompiler : BaseCodec, IDisposable 
   {
     /// <summary>
     /// Takes a state node for the current group from one of two free lists, chosen by whether
@@ -31,7 +31,7 @@ internal partial class ContentWriter2 : BaseCodec, IDisposable
       // reset so no state from its last use leaks in.
       if ((this.Head == null))
       {
-        this.Current = new ContentWriter2.ChannelState2();
+        this.Current = new BytecodeCompiler.ChannelState2();
       }
       else
       {
@@ -191,16 +191,16 @@ internal partial class ContentWriter2 : BaseCodec, IDisposable
     /// </summary>
     private void AppendElement()
     {
-ContentWriter2.DisplayState[] grown;
+BytecodeCompiler.DisplayState[] grown;
       if ((this.Elements == null))
       {
-        this.Elements = new  ContentWriter2.DisplayState[4];
+        this.Elements = new  BytecodeCompiler.DisplayState[4];
       }
       else
       {
         if ((this.ElementCount == this.Elements.Length))
         {
-          grown = new  ContentWriter2.DisplayState[this.ElementCount * 2];
+          grown = new  BytecodeCompiler.DisplayState[this.ElementCount * 2];
           Array.Copy(this.Elements, 0, grown, 0, this.ElementCount);
           this.Elements = grown;
         }

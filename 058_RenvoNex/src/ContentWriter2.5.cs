@@ -1,6 +1,6 @@
 using System;
 
-internal partial class ContentWriter2 : BaseCodec, IDisposable
+internal partial class BytecodeCompiler : BaseCodec, IDisposable
 {
 	/// <summary>
 	/// Applies one control word to the reader state: the record's kind picks the action and its

@@ -1,5 +1,5 @@
 #pragma warning disable 1591
-internal partial class ContentWriter2 : BaseCodec, System.IDisposable {
+internal partial class BytecodeCompiler : BaseCodec, System.IDisposable {
     private void Decode(ChunkDecoder decoder) {
         // Nothing is decoded once the token depth reaches the token length; an empty token list is
         // not treated as exhausted.

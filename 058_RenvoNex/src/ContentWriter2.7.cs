@@ -1,6 +1,6 @@
 using System;
 
-internal partial class ContentWriter2 : BaseCodec, IDisposable
+internal partial class BytecodeCompiler : BaseCodec, IDisposable
 {
 	internal struct Channel<T>
 	{
@@ -35,13 +35,13 @@ internal partial class ContentWriter2 : BaseCodec, IDisposable
 
 		internal int Period;
 
-		internal ContentWriter2.Channel<byte> Envelope;
+		internal BytecodeCompiler.Channel<byte> Envelope;
 
-		internal ContentWriter2.Channel<int> Timers;
+		internal BytecodeCompiler.Channel<int> Timers;
 
-		internal ContentWriter2.Channel<byte> Sweep;
+		internal BytecodeCompiler.Channel<byte> Sweep;
 
-		internal ContentWriter2.Channel<short> Pitches;
+		internal BytecodeCompiler.Channel<short> Pitches;
 
 		internal ByteStatus Mode;
 

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class ContentWriter2 : BaseCodec, IDisposable
+internal partial class BytecodeCompiler : BaseCodec, IDisposable
 {
 	internal partial struct TokenReader
 	{

@@ -1,4 +1,4 @@
-internal partial class ContentWriter2 : BaseCodec, System.IDisposable
+internal partial class BytecodeCompiler : BaseCodec, System.IDisposable
 {
     private struct CursorState
     {
@@ -14,12 +14,12 @@ internal partial class ContentWriter2 : BaseCodec, System.IDisposable
     {
         internal void EnsureCapacity(int capacity)
         {
-            ContentWriter2.Layer[] grown;
+            BytecodeCompiler.Layer[] grown;
             if (Layers == null)
             {
                 // The first table holds at least 4 layers even when a smaller capacity is asked
                 // for, and every slot starts out reset.
-                Layers = new ContentWriter2.Layer[System.Math.Max(capacity, 4)];
+                Layers = new BytecodeCompiler.Layer[System.Math.Max(capacity, 4)];
                 ResetFrom(0);
             }
             else
@@ -30,7 +30,7 @@ internal partial class ContentWriter2 : BaseCodec, System.IDisposable
                 {
                     // Grows to at least double the old length, so repeated small requests still
                     // cost few reallocations; asking for 5 on a 4-slot table gives 8.
-                    grown = new ContentWriter2.Layer[System.Math.Max(capacity, Layers.Length * 2)];
+                    grown = new BytecodeCompiler.Layer[System.Math.Max(capacity, Layers.Length * 2)];
                     if (Count != 0)
                     {
                         // Only the first Count layers are carried over, and every slot from Count
@@ -77,22 +77,22 @@ internal partial class ContentWriter2 : BaseCodec, System.IDisposable
     {
         internal int Size;
         internal byte Flag;
-        internal ContentWriter2.Pair[] Pairs;
+        internal BytecodeCompiler.Pair[] Pairs;
     }
     internal class ChannelState2
     {
-        internal ContentWriter2.Counter<int> intCounters;
-        internal ContentWriter2.Counter<byte> byteCountersA;
-        internal ContentWriter2.Counter<byte> byteCountersB;
+        internal BytecodeCompiler.Counter<int> intCounters;
+        internal BytecodeCompiler.Counter<byte> byteCountersA;
+        internal BytecodeCompiler.Counter<byte> byteCountersB;
         internal short Used;
-        internal ContentWriter2.Channel<short> shortQueue;
-        internal ContentWriter2.ChannelState[] Nodes;
+        internal BytecodeCompiler.Channel<short> shortQueue;
+        internal BytecodeCompiler.ChannelState[] Nodes;
         internal bool IsActive;
         internal short Position;
         internal bool Flushed;
         internal bool Finished;
         internal short Pending;
-        internal ContentWriter2.ChannelState2 Parent;
+        internal BytecodeCompiler.ChannelState2 Parent;
         internal short Offset;
         internal bool Reading;
         internal short Remaining;
@@ -101,7 +101,7 @@ internal partial class ContentWriter2 : BaseCodec, System.IDisposable
         {
             if (this.Nodes == null)
             {
-                this.Nodes = new ContentWriter2.ChannelState[4];
+                this.Nodes = new BytecodeCompiler.ChannelState[4];
                 this.ResetNodes(0);
             }
             else
@@ -114,7 +114,7 @@ internal partial class ContentWriter2 : BaseCodec, System.IDisposable
                     // reaches 64 with the table full, the call reports failure instead of growing.
                     if (this.Used < 64)
                     {
-                        ContentWriter2.ChannelState[] grown = new ContentWriter2.ChannelState[this.Nodes.Length * 2];
+                        BytecodeCompiler.ChannelState[] grown = new BytecodeCompiler.ChannelState[this.Nodes.Length * 2];
                         System.Array.Copy(this.Nodes, 0, grown, 0, (int)this.Used);
                         this.Nodes = grown;
                         // Only the new slots from Used upward are reset, and the copied entries

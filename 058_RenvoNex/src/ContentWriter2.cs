@@ -1,7 +1,7 @@
 using System;
 
 
-internal partial class ContentWriter2 : BaseCodec, IDisposable
+internal partial class BytecodeCompiler : BaseCodec, IDisposable
 {
 protected short[] glyphWidths;
 protected short lineCount;
@@ -52,7 +52,7 @@ private TokenReader Tokens;
 private DisplayState[] Elements;
 private bool inArray;
 
-internal ContentWriter2(BlockDecoder source, TreeWalker walker, ResourceBase scope, bool inArray)
+internal BytecodeCompiler(BlockDecoder source, TreeWalker walker, ResourceBase scope, bool inArray)
 {
 this.inArray = inArray;
 Source = source;

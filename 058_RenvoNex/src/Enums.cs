@@ -188,6 +188,9 @@ internal enum RecurrenceFlags
     Value4 = 4,
 }
 
+// The text-node kind: IO/RunType.cs (now compiled) is the same enum (same values in the same order); alias
+// ProtectionMask = RunType in RenamedTypes.R2.cs. This copy is kept out.
+#if RENVONEX_RUNTYPE_COPY
 /// <summary>
 /// Value3221225472 is Value2147483648 | Value1073741824 (0x80000000 + 0x40000000 = 0xC0000000), and
 /// the B member is only a second name for the same value. The base type is uint because 0x80000000
@@ -207,6 +210,7 @@ internal enum ProtectionMask : uint
     Normal = Value2147483648,
     Literal = Value3221225472,
 }
+#endif
 
 /// <summary>
 /// default(ResponseStatus) is Value0, not ValueMinus1, so a field that is never assigned reads as

@@ -1,3 +1,6 @@
+// The slot view of the HtmlDocumentReader rendering's Book table (with MimeNode, left out by R1.props): named by nothing
+// compiled (HtmlDocumentReader only).
+#if RENVONEX_HTMLDOM
 internal struct StoreSlot
 {
     internal Book Table;
@@ -92,6 +95,7 @@ internal struct StoreSlot
         Empty = default(StoreSlot);
     }
 }
+#endif
 
 /// <summary>
 /// Each member reads the entry at the block's current position, so a view follows later changes to

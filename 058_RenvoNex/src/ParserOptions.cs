@@ -84,7 +84,7 @@ internal class ParserOptions : StreamCopier
 				channel = new StreamChannel(subject, contentType, sourceInfo, strictMode, streamSource);
 			}
 			DecoderContext context = new DecoderContext(writer, strictMode, !disableDecoding);
-			return new ContentWriter2(decoder, new HtmlWriter(context, channel, allowPartial, strictMode, streamSource), null, false);
+			return new BytecodeCompiler(decoder, new HtmlWriter(context, channel, allowPartial, strictMode, streamSource), null, false);
 		}
 		// In Append mode a channel, strict mode, partial output or a stream source each force the
 		// tokenizer path. sourceChanged is only ever set here, never cleared.
@@ -141,7 +141,7 @@ internal class ParserOptions : StreamCopier
 			channel = new StreamChannel(subject, contentType, sourceInfo, strictMode, streamSource);
 		}
 		DecoderContext context = new DecoderContext(writer, strictMode, !disableDecoding);
-		return new ContentWriter2(decoder, new HtmlWriter(context, channel, allowPartial, strictMode, streamSource), null, false);
+		return new BytecodeCompiler(decoder, new HtmlWriter(context, channel, allowPartial, strictMode, streamSource), null, false);
 	}
 
 	internal override ParseResult BeginTransform(Stream input, BlockStream output)

@@ -275,6 +275,9 @@ internal class TimedSmtpOperation : TimeoutStream
 	{
 	}
 }
+// The STARTTLS command of the ServiceClient/SmtpProtocol rendering (SmtpStatusCode, SmtpProtocol: declared in no copy): named by
+// nothing compiled; the compiled SMTP path sends STARTTLS in DataStream (Gaps/R2; twin CertificateChecker.cs, out).
+#if RENVONEX_SMTP_SERVICECLIENT
 internal class SmtpCommandHandler
 {
 	internal SmtpCommandHandler()
@@ -328,6 +331,7 @@ internal class SmtpCommandHandler
 		CheckResponse(statusCode, response);
 	}
 }
+#endif
 /// <summary>
 /// Fixed set of login methods. The constructor is private, so only the static instances exist.
 /// </summary>

@@ -332,12 +332,12 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 					int spaces = 0;
 					do
 					{
-						// A space node counts 1 and any other whitespace 2, so a sum of exactly 1
-						// means a single plain space. For example, space plus newline gives 3 and
+						// A newline node counts 1 and any other whitespace 2, so a sum of exactly 1
+						// means a single newline. For example, newline plus space gives 3 and
 						// is treated as not single.
-						spaces += nodes.View.Payload() == FlagMask.Space ? 1 : 2;
+						spaces += nodes.View.Payload() == FlagMask.NewLine ? 1 : 2;
 					}
-					while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() <= (uint)FlagMask.NewLine);
+					while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() <= (uint)FlagMask.LastWhitespace);
 					if (spaces != 0)
 					{
 						AddWhitespace(spaces == 1);
@@ -352,7 +352,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 						{
 							last = nodes.View.Last();
 						}
-						while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() > (uint)FlagMask.NewLine);
+						while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() > (uint)FlagMask.LastWhitespace);
 						AddText(first, last);
 					}
 					textNodeCount = nodes.CurrentNode - textNode;
@@ -476,7 +476,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		{
 			// Inside a container, leading whitespace is dropped; text made only of whitespace
 			// produces nothing and opens no implied container.
-			while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() <= (uint)FlagMask.NewLine)
+			while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() <= (uint)FlagMask.LastWhitespace)
 			{
 			}
 			if (!nodes.HasCurrent)
@@ -488,9 +488,9 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		}
 		else if (frame.Mode != ModeKind.Raw)
 		{
-			while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() <= (uint)FlagMask.NewLine)
+			while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() <= (uint)FlagMask.LastWhitespace)
 			{
-				spaces += nodes.View.Payload() == FlagMask.Space ? 1 : 2;
+				spaces += nodes.View.Payload() == FlagMask.NewLine ? 1 : 2;
 			}
 		}
 		if (frame.Mode == ModeKind.Raw)
@@ -517,7 +517,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 			{
 				last = nodes.View.Last();
 			}
-			while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() > (uint)FlagMask.NewLine);
+			while (nodes.MoveNextChecked(true) && (uint)nodes.View.Payload() > (uint)FlagMask.LastWhitespace);
 			AddText(first, last);
 		}
 		textNodeCount = nodes.CurrentNode - textNode;
@@ -1200,7 +1200,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		{
 			frame.SpacePending = true;
 		}
-		// A single space after text is deferred once so AddText can decide whether to keep it; any
+		// A single newline after text is deferred once so AddText can decide whether to keep it; any
 		// more whitespace clears LastChar and forces the space.
 		if (frame.LastChar != '\0')
 		{
@@ -1422,7 +1422,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 			NodeArray = spaceNodes;
 			Chars[0] = ' ';
 			// The emitted space is one node spanning the single shared character.
-			NodeArray[0].Initialize(ProtectionMask.Visible, FlagMask.Separator, 0x1000000u, 1, 0);
+			NodeArray[0].Initialize(ProtectionMask.Normal, FlagMask.Space, 0x1000000u, 1, 0);
 			Range.Clear();
 			Range.EndNode = 1;
 			Position.Assign(Range);

@@ -342,14 +342,14 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                 do
                 {
                     TextCursor current = nodes.View;
-                    weight += current.Payload() == FlagMask.LineBreak ? 1 : 2;
+                    weight += current.Payload() == FlagMask.NewLine ? 1 : 2;
                     if (!nodes.MoveNextChecked(true))
                     {
                         break;
                     }
                     next = nodes.View;
                 }
-                while (next.Payload() <= FlagMask.WhitespaceLimit);
+                while (next.Payload() <= FlagMask.LastWhitespace);
                 HandleWhitespace(weight == 1);
             }
             else if (cursor.Payload() != FlagMask.Nbsp)

@@ -15,6 +15,9 @@ internal class ByteCodes {
 	internal const Byte Code7 = 7;
 }
 
+// The attribute handle of the TextCodec rendering's HTML attribute writer (HtmlAttributeWriterBase: declared in no copy; its
+// subclasses HtmlAttributeBuffer/HtmlTokenizerForwarder are left out with that rendering): named by nothing compiled.
+#if RENVONEX_TEXTCODEC
 /// <summary>
 /// A lightweight handle pairing an owner with an index; the default value has no owner and counts
 /// as detached.
@@ -106,6 +109,7 @@ internal struct StorageEntryRef {
 		return HtmlAttributeWriterBase.fyr(index).ToString();
 	}
 }
+#endif
 
 #if RENVONEX_CLIENT_COPIES // TOP command of the internal Pop3Client copy, left out with it (see RenvoNex.R2.props)
 internal class Pop3TopCommand {
@@ -180,6 +184,9 @@ internal class Pop3TopCommand {
 }
 #endif
 
+// The saved lexer state of the mail-merge template reader spr3136 (declared in no copy; used only by SectionNode, out with the
+// template group): named by nothing compiled.
+#if RENVONEX_TEMPLATES
 internal struct LexerState {
 	public int Start;
 
@@ -203,6 +210,7 @@ internal struct LexerState {
 		this.Mode = lexState;
 	}
 }
+#endif
 
 internal class NamedValue {
 	public int Id;

@@ -115,7 +115,7 @@ internal partial class ImageDecoder
 				}
 				else if (filter == LanvoDex.Actions.PdfNamedAction.DecryptString("", key))
 				{
-					MemoryStream imageStream = ImageStream;
+					MemoryStream imageStream = get_ImageStream();
 					Jbig2Document document = new Jbig2Document();
 					MemoryStream globals = new MemoryStream();
 					byte[] pixels = null;
@@ -240,7 +240,7 @@ internal partial class ImageDecoder
 		}
 		byte[] data = new byte[stream.Length];
 		stream.Read(data, 0, data.Length);
-		if (get_ColorSpace() != null && get_ColorSpace() is PdfArray && (get_ColorSpace() as PdfArray).Count() == 6)
+		if (get_ColorSpace() != null && get_ColorSpace() is PdfArray && (get_ColorSpace() as PdfArray).Count == 6)
 		{
 			PdfArray colorSpace = get_ColorSpace() as PdfArray;
 			decode = new byte[6];

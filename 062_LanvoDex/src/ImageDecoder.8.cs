@@ -153,7 +153,7 @@ internal partial class ImageDecoder
                 }
                 else if (text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 16) || text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 16))
                 {
-                    memoryStream = (System.IO.MemoryStream)new Ascii85Decoder().DecompressStream((System.IO.Stream)memoryStream);
+                    memoryStream = (System.IO.MemoryStream)new LzwCodec().DecompressStream((System.IO.Stream)memoryStream);
                 }
                 else if (text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 16))
                 {

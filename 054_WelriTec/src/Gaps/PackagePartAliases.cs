@@ -4,6 +4,8 @@
 // Core.WeOnlyXmlNodeReader.cs) uses with the same shape (a part made from an entry's stream, a link made from an
 // entry or a part).
 global using OpcPackage2 = ZipArchive;
+// The docx reader's field block (DocxReader.26) and EntryTree name the same archive ItemList3.
+global using ItemList3 = ZipArchive;
 global using ArchiveEntry = ZipEntry;
 global using DocumentPart = StreamHolder;
 global using ContentPart = LabeledStream;

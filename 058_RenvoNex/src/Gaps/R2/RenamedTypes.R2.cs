@@ -274,3 +274,8 @@ global using BaseCodec = CodeEmitter;
 global using FlagMask = RenvoNex.Implementation.IO.RunTextType;
 // The CSS parser's mode (inline style attribute / style sheet): Anchor.cs (out) = IO/Html StyleParseType (R1's proposal, 04:50).
 global using Anchor = RenvoNex.Implementation.IO.Html.StyleParseType;
+// The converters' text-node kind (no node / marker / buffer text run / one stored code point): ProtectionMask (Enums.cs, under #if)
+// = IO/RunType (Invalid 0, Special 0x40000000, Normal 0x80000000, Literal 0xC0000000), member for member.
+global using ProtectionMask = RenvoNex.Implementation.IO.RunType;
+// The vCard URL entry's kind (CSFileReader ContactEntry: HOME/WORK/None, unset -1) = VCardWebsiteType of its twin VCardWebsite.cs.
+global using ContactKind = RenvoNex.Implementation.Parsing.vCard.VCardWebsiteType;

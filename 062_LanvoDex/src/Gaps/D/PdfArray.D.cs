@@ -1,9 +1,15 @@
 // The array element getter under the name the 024 page-object and image renderers call
-// (bounds.aown(0) as PdfNumber ...), as the other partials' ᜂ(int)/GetAt(int).
+// (bounds.aown(0) as PdfNumber ...), as the other partials' ᜂ(int)/GetAt(int); and the element count under the
+// name 024 ShadingRenderer and TextOperandParser call beside ᜂ(int) (new float[arr.ᜊ()], i < arr.ᜊ()).
 internal partial class PdfArray
 {
     internal PdfObject aown(int index)
     {
         return this[index];
+    }
+
+    internal int ᜊ()
+    {
+        return this.Count;
     }
 }

@@ -1,0 +1,11 @@
+using System.IO;
+
+/// <summary>
+/// The names the package tree (PartContainer) gives an archive entry (ArchiveEntry): its name and its data.
+/// </summary>
+internal partial class ZipEntry
+{
+	internal string urm() { return FileName; }
+	internal string GetName() { return FileName; }
+	internal Stream urs() { return DataStream; }
+}
