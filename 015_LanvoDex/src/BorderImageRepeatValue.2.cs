@@ -33,8 +33,8 @@ internal class BorderImageRepeatValue : CssValue2
     protected override string FormatValue()
     {
         StringBuilder sb = new StringBuilder();
-        CssEnumMapper<LanvoDex.General.Paper.Css.Model.BorderImageRepeat> evaHelper = CssEnumRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.BorderImageRepeat>();
-        sb.AppendFormat("{0} {1}", evaHelper.GetName(Horizontal), evaHelper.GetName(Vertical));
+        IEnumConverter<LanvoDex.General.Paper.Css.Model.BorderImageRepeat> evaHelper = CssEnumRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.BorderImageRepeat>();
+        sb.AppendFormat("{0} {1}", evaHelper.Format(Horizontal), evaHelper.Format(Vertical));
         return sb.ToString();
     }
 

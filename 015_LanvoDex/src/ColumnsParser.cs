@@ -18,7 +18,7 @@ internal class ColumnsParser : MultiValueProperty
     {
     }
 
-    protected override ComponentList ParseValue(IList<Token> values, ComponentList result)
+    protected override ComponentList ParseValues(IList<Token> values, ComponentList result)
     {
         if (values.Count == 0)
             throw new UnexpectedTokenException(Reader());
@@ -50,7 +50,7 @@ internal class ColumnsParser : MultiValueProperty
         };
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateParser()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new ColumnsParser();
     }

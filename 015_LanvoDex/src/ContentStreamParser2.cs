@@ -3,6 +3,7 @@ using System.Text;
 using LanvoDex;
 using System.Collections.Generic;
 using LanvoDex.Exporting;
+using TokenType = LanvoDex.Exporting.TokenType;
 
 internal class ContentStreamParser2
 {

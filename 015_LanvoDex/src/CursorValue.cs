@@ -30,7 +30,7 @@ internal class CursorValue : CssValue2
         get { return _cursorType; }
     }
 
-    protected override string ToCssString()
+    protected override string BuildText()
     {
         var builder = new StringBuilder();
 

@@ -20,7 +20,7 @@ internal class EnumPropertyValue<T0> : CssValue2 where T0 : struct
 
     protected override string GetText()
     {
-        CssEnumMapper<T0> mapper = CssEnumRegistry.GetConverter<T0>();
+        IEnumConverter<T0> mapper = CssEnumRegistry.GetConverter<T0>();
         if (mapper != null)
         {
             return mapper.Format(this.Value());

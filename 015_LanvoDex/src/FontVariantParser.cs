@@ -78,7 +78,7 @@ internal class FontVariantParser : MultiValueProperty
         throw new UnexpectedTokenException(value);
     }
 
-    protected override ComponentList ParseValue(IList<Token> values, ComponentList result)
+    protected override ComponentList ParseValues(IList<Token> values, ComponentList result)
     {
         var enumerator = values.GetEnumerator();
         if (!enumerator.MoveNext())
@@ -130,7 +130,7 @@ internal class FontVariantParser : MultiValueProperty
         };
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateParser()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new FontVariantParser();
     }

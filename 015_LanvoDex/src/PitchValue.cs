@@ -33,7 +33,7 @@ internal class PitchValue : CssValue2
         return this.length == null;
     }
 
-    protected override string BuildCssText()
+    protected override string BuildText()
     {
         if (IsKeyword())
         {

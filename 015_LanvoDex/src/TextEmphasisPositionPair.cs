@@ -27,13 +27,10 @@ internal class TextEmphasisPositionPair : CssValue2
     #endregion
 
     #region Overrides
-    protected override string ToCssString
+    protected override string BuildText()
     {
-        get
-        {
-            IEnumConverter<TextEmphasisPosition> mapper = CssEnumRegistry.GetConverter<TextEmphasisPosition>();
-            return string.Format(PdfNamedAction.b("", 17), mapper.Format(m_first), mapper.Format(m_second));
-        }
+        IEnumConverter<TextEmphasisPosition> mapper = CssEnumRegistry.GetConverter<TextEmphasisPosition>();
+        return string.Format(PdfNamedAction.b("", 17), mapper.Format(m_first), mapper.Format(m_second));
     }
     #endregion
 

@@ -4,9 +4,9 @@ internal class UrlValue : CssExpression
 
     internal UrlValue(Token A_0) : base(A_0)
     {
-        if ((A_0.Kind() != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone))
+        if ((A_0.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone))
         {
-            if ((A_0.Kind() != LanvoDex.General.Paper.Css.Parser.TokenType.Url))
+            if ((A_0.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.Url))
             {
                 throw new UnexpectedTokenException(this.Source());
             }
@@ -15,7 +15,7 @@ internal class UrlValue : CssExpression
         {
             return;
         }
-        this.url = new UrlValueParser().__n5feceb66ffc86f38d952786c(A_0);
+        this.url = new UrlValueParser().Parse(A_0);
     }
 
     internal UrlValue(Token A_0, string A_1) : base(A_0)

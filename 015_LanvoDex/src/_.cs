@@ -3,6 +3,8 @@ internal interface IGlyphEncoder
     DomBuilder Encode(DomNode node, int index, IGlyphReader reader, bool flag);
     GlyphTransform Transform(DomNode node, int index, IGlyphReader reader, bool flag);
 }
+#if LANVODEX_015_TABLERECORD_STRUCT
+// Out: the compiled TableRecord is the TrueType table-directory record class (024 TableRecord.cs); no compiled user means this struct.
 internal struct TableRecord
 {
     public TableHeader Header;
@@ -12,6 +14,7 @@ internal struct TableRecord
     public int Length;
     public long Offset;
 }
+#endif
 internal delegate void ItemCallback(IEvent evt);
 internal delegate void PairCallback(IEventSource source, IEvent evt);
 internal delegate int ComparisonHandler(int first, int second, object state);

@@ -537,6 +537,18 @@ internal class BorderRightColorProperty : CssPropertyValue<ColorPropertyValue>
     {
     }
 
+    internal override ColorPropertyValue ParseValue(System.Collections.Generic.IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
+        values.Validate();
+        ColorValue color;
+        if (!new SelectorParser().TryParse(values.FirstValue, out color))
+        {
+            throw new UnexpectedTokenException(values.FirstValue);
+        }
+        return new ColorPropertyValue(values.FirstValue, color);
+    }
+
     protected override CssPropertyValue<ColorPropertyValue> CreateInstance()
     {
         return new BorderRightColorProperty();
@@ -561,6 +573,13 @@ internal class BorderImageSourceProperty : CssPropertyValue<UrlValue>
     internal BorderImageSourceProperty(UrlValue value)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.BorderImageSource, value)
     {
+    }
+
+    internal override UrlValue ParseValue(System.Collections.Generic.IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
+        values.Validate();
+        return new UrlValue(values.FirstValue);
     }
 
     protected override CssPropertyValue<UrlValue> CreateInstance()
@@ -619,6 +638,18 @@ internal class BackgroundColorProperty : CssPropertyValue<ColorPropertyValue>
     private BackgroundColorProperty(System.Drawing.Color color)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundColor, new ColorPropertyValue(Token.CreateEmpty(), color))
     {
+    }
+
+    internal override ColorPropertyValue ParseValue(System.Collections.Generic.IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
+        values.Validate();
+        ColorValue color;
+        if (!new SelectorParser().TryParse(values.FirstValue, out color))
+        {
+            throw new UnexpectedTokenException(values.FirstValue);
+        }
+        return new ColorPropertyValue(values.FirstValue, color);
     }
 
     protected override CssPropertyValue<ColorPropertyValue> CreateInstance()

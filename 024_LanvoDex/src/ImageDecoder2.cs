@@ -229,7 +229,7 @@ internal partial class ImageDecoder2
 		return zoomFactor;
 	}
 
-	internal IVisibility GetImageResource()
+	internal PdfObject GetImageResource()
 	{
 		return null;
 	}
@@ -277,7 +277,7 @@ internal partial class ImageDecoder2
 	/// </summary>
 	/// <param name="resMr">Decode context</param>
 	/// <param name="imageDic">Image dictionary that contains the image information</param>
-	public ImageDecoder2(DecodeContext resMr, IVisibility imageDic)
+	public ImageDecoder2(DecodeContext resMr, PdfObject imageDic)
 	{
 		this.imageDic = imageDic as PdfDictionary;
 		this.resMr = resMr;

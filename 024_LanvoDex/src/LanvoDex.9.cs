@@ -109,7 +109,7 @@ public int Extra;
 public uint Flags;
 }
 internal interface IPageVisitor { void Visit(AffineMatrix3 matrix); }
-internal delegate LanvoDex.General.Render.Font.Type3FontGraphics Type3GlyphFactory(PdfObject2 glyph, PdfDictionary resources, Matrix matrix, LanvoDex.General.Render.Font.Type3FontGraphics graphics, ref float width);
+internal delegate LanvoDex.General.Render.Font.Type3FontGraphics Type3GlyphFactory(PdfObject glyph, PdfDictionary resources, Matrix matrix, LanvoDex.General.Render.Font.Type3FontGraphics graphics, ref float width);
 internal interface ILengthConverter { IMeasure Convert(float value); }
 internal interface IValueProvider { object GetValue(int code, Exception error); }
 [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("B196B288-BAB4-101A-B69C-00AA00341D07")] internal interface INativeObject { void GetInfo();

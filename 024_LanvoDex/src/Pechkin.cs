@@ -64,6 +64,9 @@ internal class VolumeProperty : CssPropertyBase<spr1351>
 		return new VolumeProperty(spr1351.altk());
 	}
 }
+// Out: second copies (on a CssPropertyBase<T>/EnumProperty<T> base held by no folder) of the properties compiled in 024 SplitSql.cs
+// on TypedProperty<T>/KeywordProperty<T> (the readable copies on the compiled base; see A.log).
+#if LANVODEX_024_PECHKIN_PROPERTY_COPIES
 internal class TransitionDelayProperty : CssPropertyBase<spr769>
 {
 	internal TransitionDelayProperty(CssTerm A_0, IList<CssTerm> A_1)
@@ -255,6 +258,7 @@ internal class LetterSpacingProperty : CssPropertyBase<spr1478>
 		return new LetterSpacingProperty(spr1478.upc());
 	}
 }
+#endif
 internal class ImageOrientationProperty : CssPropertyBase<spr538>
 {
 	internal ImageOrientationProperty(CssTerm A_0, IList<CssTerm> A_1)
@@ -289,6 +293,8 @@ internal class ImageOrientationProperty : CssPropertyBase<spr538>
 		return new ImageOrientationProperty(spr538.yga());
 	}
 }
+// Out: second copy of SplitSql.cs CueBeforeProperty (see above).
+#if LANVODEX_024_PECHKIN_PROPERTY_COPIES
 internal class CueBeforeProperty : CssPropertyBase<spr3317>
 {
 	internal CueBeforeProperty(CssTerm A_0, IList<CssTerm> A_1)
@@ -340,6 +346,7 @@ internal class CueBeforeProperty : CssPropertyBase<spr3317>
 		return new CueBeforeProperty(spr3317.swb());
 	}
 }
+#endif
 internal class BackgroundProperty2 : MultiValueProperty
 {
 	internal BackgroundProperty2(CssTerm A_0, IList<CssTerm> A_1)

@@ -21,7 +21,7 @@ internal class TableRecord
         };
     }
 
-    public void WriteTo(ByteWriter writer)
+    public void WriteTo(BigEndianWriter2 writer)
     {
         for (int i = 0; i < Tag.Length; i++)
         {

@@ -390,12 +390,12 @@ internal partial class TrueTypeFontParser
             this.ReadCmap();
             this.ReadStringTable();
             GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ShortLocaFormat());
-            ushort numOfGlyphs = (ushort)subset.CountGlyphs(this.GetTable(spr3288.f("o")), this.GetTable(spr3288.f("p")), this.glyphTable, glyphSet);
+            ushort numOfGlyphs = (ushort)subset.WriteGlyphs(this.GetTable(spr3288.f("o")), this.GetTable(spr3288.f("p")), this.glyphTable, glyphSet);
             if (numOfGlyphs != glyphSet.altq())
                 throw new InvalidOperationException(spr3288.f("q"));
 
-            this.outputStream = subset.OutputStream();
-            this.glyphStream = subset.GlyphStream();
+            this.outputStream = subset.CompositeStream();
+            this.glyphStream = subset.OutputStream();
             this.componentStream = subset.ComponentStream();
             this.maxProfile.NumGlyphs = numOfGlyphs;
             this.horizontalHeader.NumberOfHMetrics = numOfGlyphs;
@@ -429,9 +429,9 @@ internal partial class TrueTypeFontParser
             this.ReadCmap();
             this.ReadStringTable();
             GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ShortLocaFormat());
-            ushort glyphNum = (ushort)subset.CountGlyphs(this.GetTable(spr3288.f("s")), this.GetTable(spr3288.f("t")), this.glyphTable, glyphSet);
-            this.outputStream = subset.OutputStream();
-            this.glyphStream = subset.GlyphStream();
+            ushort glyphNum = (ushort)subset.WriteGlyphs(this.GetTable(spr3288.f("s")), this.GetTable(spr3288.f("t")), this.glyphTable, glyphSet);
+            this.outputStream = subset.CompositeStream();
+            this.glyphStream = subset.OutputStream();
             this.componentStream = subset.ComponentStream();
             this.maxProfile.NumGlyphs = glyphNum;
             this.horizontalHeader.NumberOfHMetrics = glyphNum;
@@ -504,7 +504,7 @@ internal partial class TrueTypeFontParser
             this.SelectFont(font.FullName);
             this.ReadHeader();
             GlyphLoader subset = new GlyphLoader(this.reader.Reader, this.apbt.ShortLocaFormat());
-            return subset.BuildComponentMap(this.GetTable(spr3288.f("z")), this.GetTable(spr3288.f("aa")), glyphSet, glyphCount);
+            return subset.ReadGlyphComponents(this.GetTable(spr3288.f("z")), this.GetTable(spr3288.f("aa")), glyphSet, glyphCount);
         }
     }
 

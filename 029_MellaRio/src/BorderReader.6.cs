@@ -78,11 +78,11 @@ internal partial class BorderReader : XlsObject
             }
             if (localReader.LocalName == RecordTableEnumerator.b("\b£", key) && localReader.NamespaceURI == RecordTableEnumerator.b("", key))
             {
-                sheet.WindowTwo.alkc(true);
+                sheet.WindowTwo.IsFrozen = true;
             }
             if (localReader.LocalName == RecordTableEnumerator.b("\x0006È", key) && localReader.NamespaceURI == RecordTableEnumerator.b("", key))
             {
-                sheet.WindowTwo.alkh(true);
+                sheet.WindowTwo.IsFrozenNoSplit = true;
             }
             if (localReader.LocalName == RecordTableEnumerator.b("\x0004w", key) && localReader.NamespaceURI == RecordTableEnumerator.b("", key))
             {

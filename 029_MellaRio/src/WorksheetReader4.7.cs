@@ -78,11 +78,11 @@ internal partial class WorksheetReader4 : XlsObject
             }
             if ((reader.NamespaceURI == RecordTableEnumerator.b("", key)) && (reader.LocalName == RecordTableEnumerator.b("", key)))
             {
-                sheet.WindowTwo.alhr(true);
+                sheet.WindowTwo.IsFrozen = true;
             }
             if ((reader.NamespaceURI == RecordTableEnumerator.b("", key)) && (reader.LocalName == RecordTableEnumerator.b("", key)))
             {
-                sheet.WindowTwo.alhw(true);
+                sheet.WindowTwo.IsFrozenNoSplit = true;
             }
             if ((reader.NamespaceURI == RecordTableEnumerator.b("", key)) && (reader.LocalName == RecordTableEnumerator.b("", key)))
             {

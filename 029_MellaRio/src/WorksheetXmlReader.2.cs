@@ -296,7 +296,7 @@ internal partial class WorksheetXmlReader
             throw new ArgumentNullException(RecordTableEnumerator.b(RecordTableEnumerator.c(), 3u));
         if (reader.MoveToAttribute(RecordTableEnumerator.b(RecordTableEnumerator.c(), 3u)))
         {
-            sheet.Pane.SetActivePane((ushort)GetActivePane(reader.Value));
+            sheet.Pane.ActivePane = (ushort)GetActivePane(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b(RecordTableEnumerator.c(), 3u)))
         {

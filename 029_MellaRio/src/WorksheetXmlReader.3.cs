@@ -12,7 +12,7 @@ internal partial class WorksheetXmlReader
 {
     private ActivePaneKind.ActivePane GetActivePane(string value)
     {
-        return ActivePaneKind.lou[value];
+        return ActivePaneKind.ByName[value];
     }
 
     private void ApplySheetLock(IWindowTwoRecord window, string value)
@@ -24,16 +24,16 @@ internal partial class WorksheetXmlReader
         switch (value)
         {
             case "workbookProtectionManual":
-                window.alkc(true);
-                window.alkh(true);
+                window.IsFrozen = true;
+                window.IsFrozenNoSplit = true;
                 break;
             case "workbookProtection":
-                window.alkc(true);
-                window.alkh(false);
+                window.IsFrozen = true;
+                window.IsFrozenNoSplit = false;
                 break;
             case "workbookProtectionNone":
-                window.alkc(false);
-                window.alkh(false);
+                window.IsFrozen = false;
+                window.IsFrozenNoSplit = false;
                 break;
             default:
                 throw new XmlException();
@@ -220,7 +220,7 @@ internal partial class WorksheetXmlReader
             {
                 double baseWidth = XmlConvert.ToDouble(reader.Value);
                 int width = (int)Math.Round(baseWidth * 256d);
-                width = sheet.yx(width);
+                width = sheet.FileWidthToColumnWidth(width);
                 sheet.DefaultColumnWidth = width / 256d;
             }
         }
@@ -228,7 +228,7 @@ internal partial class WorksheetXmlReader
         {
             double defaultWidth = XmlConvert.ToDouble(reader.Value);
             int width = (int)Math.Round(defaultWidth * 256d);
-            width = sheet.yx(width);
+            width = sheet.FileWidthToColumnWidth(width);
             sheet.DefaultColumnWidth = width / 256d;
         }
         if (reader.MoveToAttribute("thickBottom"))

@@ -220,13 +220,13 @@ internal partial class WorksheetXmlWriter5
             WriteAttribute(xmlWriter, "showGridLines", sheet.GridLinesVisible, true);
             WriteAttribute(xmlWriter, "showRowColHeaders", sheet.RowColumnHeadersVisible, true);
             WriteAttribute(xmlWriter, "showZeros", sheet.IsDisplayZeros, true);
-            WriteIntAttribute(xmlWriter, "zoomScale", sheet.Excel2007ZoomScale, 100);
-            WriteIntAttribute(xmlWriter, "zoomScaleNormal", sheet.RealZoomScaleNormal, 0);
-            WriteIntAttribute(xmlWriter, "zoomScaleSheetLayoutView", sheet.RealZoomScalePageBreakView, 0);
-            WriteIntAttribute(xmlWriter, "zoomScalePageLayoutView", sheet.RealZoomScalePageLayoutView, 0);
+            WriteIntAttribute(xmlWriter, "zoomScale", sheet.Zoom, 100);
+            WriteIntAttribute(xmlWriter, "zoomScaleNormal", sheet.ZoomScaleNormal, 0);
+            WriteIntAttribute(xmlWriter, "zoomScaleSheetLayoutView", sheet.ZoomScalePageBreakView, 0);
+            WriteIntAttribute(xmlWriter, "zoomScalePageLayoutView", sheet.ZoomScalePageLayoutView, 0);
             WriteAttribute(xmlWriter, "rightToLeft", sheet.IsRightToLeft, false);
 
-            if (!sheet.WindowTwo.alkf())
+            if (!sheet.WindowTwo.IsDefaultGridColor)
             {
                 xmlWriter.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14));
                 xmlWriter.WriteAttributeString("colorId", ((int)sheet.GridLineColor).ToString());
@@ -274,7 +274,7 @@ internal partial class WorksheetXmlWriter5
     /// <param name="sheet">Worksheet to serialize.</param>
     private void WriteSelection(XmlWriter xmlWriter, XlsWorksheet sheet)
     {
-        IXLSRange pane = sheet.aab();
+        IXLSRange pane = sheet.ActiveCell;
 
         if (pane != null)
         {
@@ -283,7 +283,7 @@ internal partial class WorksheetXmlWriter5
 
             if (sheet.Pane != null)
                 xmlWriter.WriteAttributeString("activePane",
-                    ((ActivePaneKind.ActivePane)this.GetActivePaneValue(sheet.Pane)).ToString());
+                    ((ActivePaneKind.ActivePane)this.UpdateActivePane(sheet.Pane)).ToString());
 
             xmlWriter.WriteAttributeString("activeCell", activeCellName);
             xmlWriter.WriteAttributeString(RecordTableEnumerator.b("", 9), activeCellName);

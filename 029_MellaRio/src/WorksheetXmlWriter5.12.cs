@@ -23,23 +23,23 @@ internal partial class WorksheetXmlWriter5
 
             if (pane == null)
                 return;
-            if (pane.XSplit() > 0 || pane.YSplit() > 0)
+            if (pane.XSplit > 0 || pane.YSplit > 0)
             {
                 writer.WriteStartElement("x:XSplit");
-                WriteIntAttribute(writer, "x:XSplit", pane.XSplit(), 0);
-                WriteIntAttribute(writer, "x:XSplit", pane.YSplit(), 0);
-                string value = CellKeyHelper.GetCellName(pane.LeftColumn() + 1, pane.TopRow() + 1);
+                WriteIntAttribute(writer, "x:XSplit", pane.XSplit, 0);
+                WriteIntAttribute(writer, "x:XSplit", pane.YSplit, 0);
+                string value = CellKeyHelper.GetCellName(pane.LeftColumn + 1, pane.TopRow + 1);
                 writer.WriteAttributeString("x:RangeCol", value);
 
-                string actPane = ((ActivePaneKind.ActivePane)pane.ActivePane()).ToString();
+                string actPane = ((ActivePaneKind.ActivePane)pane.ActivePane).ToString();
                 writer.WriteAttributeString("x:ActivePane", actPane);
                 IWindowTwoRecord windowTwo = sheet.WindowTwo;
 
-                if (windowTwo.alka() && !windowTwo.aljv())
+                if (windowTwo.IsFrozen && !windowTwo.IsFrozenNoSplit)
                 {
                     writer.WriteAttributeString(RecordTableEnumerator.b("", 13), "x:FreezePanes");
                 }
-                else if (windowTwo.alka() && windowTwo.aljv())
+                else if (windowTwo.IsFrozen && windowTwo.IsFrozenNoSplit)
                 {
                     writer.WriteAttributeString(RecordTableEnumerator.b("", 13), "x:FrozenNoSplit");
                 }

@@ -42,7 +42,7 @@ internal partial class WorksheetXmlWriter5
 		if (text != null)
 		{
 			writer.WriteStartElement(text);
-			if (border.LineStyle != XlsBorderLineStyle.None)
+			if (border.LineStyle != LineStyleType.None)
 			{
 				writer.WriteAttributeString("style", GetLineStyleName(border));
 				WriteColor(writer, "color", border.OColor);
@@ -84,7 +84,7 @@ internal partial class WorksheetXmlWriter5
 		}
 		XfRecordCollection formats = workbook.InnerExtFormats;
 		int styleCount = workbook.Styles.Count;
-		writer.WriteStartElement("cellXfs");
+		writer.WriteStartElement(CellStyleXfs);
 		writer.WriteAttributeString("count", styleCount.ToString());
 		Dictionary<int, int> dictionary = new Dictionary<int, int>();
 		int xfIndex = 0;
@@ -282,13 +282,13 @@ internal partial class WorksheetXmlWriter5
 		}
 		XlsStylesCollection innerStyles = workbook.InnerStyles;
 		int count = innerStyles.Count;
-		writer.WriteStartElement("cellStyleXfs");
+		writer.WriteStartElement(CellStylesElement);
 		writer.WriteAttributeString("count", count.ToString());
 		int i = 0;
 		while (i < count)
 		{
 			XlsStyle style = (XlsStyle)innerStyles[i];
-			WriteStyleXf(writer, style, duplicateIndexes);
+			WriteStyle(writer, style, duplicateIndexes);
 			i++;
 		}
 		writer.WriteEndElement();

@@ -13,8 +13,8 @@ internal partial class WorksheetXmlWriter5
     #region Private methods
     private void WriteStyle(System.Xml.XmlWriter writer, XlsStyle style, Dictionary<int, int> indexMap)
     {
-        const string cIndentLevel = "IndentLevel";
-        const string cBuiltIn = "BuiltIn";
+        const string cIndentLevel = ILevelAttr;
+        const string cBuiltIn = BuiltinIdAttr;
 
         if (writer == null)
             throw new ArgumentNullException("writer");
@@ -26,11 +26,11 @@ internal partial class WorksheetXmlWriter5
             throw new ArgumentNullException("indexMap");
 
         // Write Style node.
-        writer.WriteStartElement(Style.DEF_NODE_NAME);
-        writer.WriteAttributeString(StyleValue.cAttributeNameName, style.Name);
+        writer.WriteStartElement(CellStyleElement);
+        writer.WriteAttributeString(eName, style.Name);
 
         int index = indexMap[style.ExtendedFormatIndex];
-        writer.WriteAttributeString(StyleValue.cAttributeNameID, index.ToString());
+        writer.WriteAttributeString(XFIndex, index.ToString());
 
         // Built-in styles also store their identifier and level.
         if (style.BuiltIn)

@@ -177,7 +177,7 @@ internal partial class WorksheetXmlWriter5
                 writer.WriteStartElement(Constants.ColElement_Name); 
                 fWriteCols = false; 
             } 
-            i = SerializeSingleCol(writer, column, extIndex, defaultWidth, sheet) - 1; 
+            i = WriteColumnInfo(writer, column, extIndex, defaultWidth, sheet) - 1; 
         } 
         if(fWriteCols == false) 
             writer.WriteEndElement(); 

@@ -47,7 +47,7 @@ internal partial class WorksheetXmlWriter5
 				iResult.ToString());
 
 			// width of the column in characters
-			double dWidth = sheet.GetColumnWidthInCharacters(column.GetWidth()) / 256.0;
+			double dWidth = column.GetWidth() / 256.0;
 
 			writer.WriteAttributeString(RecordTableEnumerator .b("", 10), 
 				dWidth.ToString(NumberFormatInfo.InvariantInfo));

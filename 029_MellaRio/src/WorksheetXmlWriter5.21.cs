@@ -38,7 +38,7 @@ internal partial class WorksheetXmlWriter5
         for (int i = 0; i < formatCount; i++)
         {
             XlsConditionalFormats cfcol = formats[i];
-            this.FillFormat(xWriterStandard, xWriter, cfcol, ref count, ref count2);
+            this.WriteConditionalFormatting(xWriterStandard, xWriter, cfcol, ref count, ref count2);
         }
         xWriterStandard.WriteEndElement();
         xWriterStandard.Flush();

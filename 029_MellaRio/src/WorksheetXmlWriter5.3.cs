@@ -101,7 +101,7 @@ internal partial class WorksheetXmlWriter5
 		this.WriteBackground(writer, worksheet);
 		this.WriteOleObjectsElement(writer, worksheet);
 		this.WriteDrawingAnchors(writer, worksheet);
-		worksheet.DataHolder.SerializeWorksheetParts(writer, worksheet);
+		worksheet.DataHolder.WriteListObjects(writer, worksheet);
 		this.WriteExtensionList(writer, worksheet);
 
 		writer.WriteEndElement();

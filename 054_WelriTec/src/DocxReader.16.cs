@@ -236,34 +236,34 @@ internal partial class DocxReader : IDisposable
         }
         this.attributeNames = cNamespace;
     }
-    private void LoadGlossaryPart(EntryTree tree)
+    private void ReadGlossary(OpcPackage package)
     {
-        DocxPart part = tree.FindNodeByPath(BookmarkStart.b("", 1));
-        if (part.GetPartName().ToLower(CultureInfo.InvariantCulture).Equals(BookmarkStart.b("", 1)) && part.GetParts().Count > 0)
+        PartContainer part = package.GetFolder2(BookmarkStart.b("", 1));
+        if (part.GetName().ToLower(CultureInfo.InvariantCulture).Equals(BookmarkStart.b("", 1)) && part.EnsureFiles().Count > 0)
         {
             this.document.GlossaryContainer = part;
         }
     }
-    private void LoadCustomParts(EntryTree tree)
+    private void ReadCustomParts(OpcPackage package)
     {
-        foreach (KeyValuePair<string, BookmarkItem> current in tree.GetRelationParts())
+        foreach (KeyValuePair<string, ContentPart> current in package.GetAllLinks())
         {
             Dictionary<string, DictionaryEntry> relations = new Dictionary<string, DictionaryEntry>();
             XmlReader reader = XmlReader.Create(current.Value.GetStream());
             ReadCustomProperties(reader, relations);
             current.Value.GetStream().Position = 0L;
         }
-        DocxPart part = tree.FindNodeByPath(BookmarkStart.b("", 0));
-        if (part.GetParts().ContainsKey(BookmarkStart.b("", 0)))
+        PartContainer part = package.GetFolder2(BookmarkStart.b("", 0));
+        if (part.EnsureFiles().ContainsKey(BookmarkStart.b("", 0)))
         {
             this.document.CustomUIPartContainer = part;
         }
-        part = tree.FindNodeByPath(BookmarkStart.b("", 0));
-        if (part.GetChildParts().Count == 0 && part.GetParts().Count == 0 && part.GetXmlItems().Count == 0)
+        part = package.GetFolder2(BookmarkStart.b("", 0));
+        if (part.EnsureLinks().Count == 0 && part.EnsureFiles().Count == 0 && part.EnsureFolders().Count == 0)
         {
-            part = tree.FindNodeByPath(BookmarkStart.b("", 0));
+            part = package.GetFolder2(BookmarkStart.b("", 0));
         }
-        if (part.GetPartName().ToLower(CultureInfo.InvariantCulture).Equals(BookmarkStart.b("", 0)))
+        if (part.GetName().ToLower(CultureInfo.InvariantCulture).Equals(BookmarkStart.b("", 0)))
         {
             this.document.CustomXMLContainer = part;
         }
@@ -271,7 +271,7 @@ internal partial class DocxReader : IDisposable
         {
             foreach (string target in GetTargets())
             {
-                this.ReplaceBookmarkContent(tree, target);
+                this.ReplaceBookmarkContent(package, target);
             }
         }
     }

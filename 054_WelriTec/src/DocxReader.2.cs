@@ -1,69 +1,69 @@
 internal partial class DocxReader : System.IDisposable {
     #region Methods
     
-    private void ProcessBookmarks(DirectoryTree tree) {
+    private void ProcessSettingsPackage(OpcPackage package) {
         int i = 6;
-        VirtualFolder folder = tree.FindFolder(WelriTec.BookmarkStart.b("", i));
-        if (folder.Files().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            LoadTheme(folder.Files()[WelriTec.BookmarkStart.b("", i)].GetStream());
+        PartContainer folder = package.GetFolder2(WelriTec.BookmarkStart.b("", i));
+        if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
+            LoadTheme(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
-        folder = tree.FindFolder(WelriTec.BookmarkStart.b("", i));
-        if (folder.Entries().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            PackagePart2 entry = folder.Entries()[WelriTec.BookmarkStart.b("", i)];
+        folder = package.GetFolder2(WelriTec.BookmarkStart.b("", i));
+        if (folder.EnsureLinks().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
+            ContentPart entry = folder.EnsureLinks()[WelriTec.BookmarkStart.b("", i)];
             LoadFromStream(entry.GetStream());
         }
-        else if (!string.IsNullOrEmpty(bookmarkFilter)) {
+        else if (!string.IsNullOrEmpty(documentPartName)) {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             builder.Append(WelriTec.BookmarkStart.b("", i));
-            builder.Append(bookmarkFilter.Replace(WelriTec.BookmarkStart.b("", i), string.Empty));
+            builder.Append(documentPartName.Replace(WelriTec.BookmarkStart.b("", i), string.Empty));
             builder.Append(WelriTec.BookmarkStart.b("", i));
             string entryName = builder.ToString();
-            if (folder.Entries().ContainsKey(entryName)) {
-                PackagePart2 filteredEntry = folder.Entries()[entryName];
+            if (folder.EnsureLinks().ContainsKey(entryName)) {
+                ContentPart filteredEntry = folder.EnsureLinks()[entryName];
                 LoadFromStream(filteredEntry.GetStream());
             }
         }
-        folder = tree.FindFolder(WelriTec.BookmarkStart.b("", i));
+        folder = package.GetFolder2(WelriTec.BookmarkStart.b("", i));
         if (document.Settings != null) {
             document.Settings.GetOptions().Reset();
         }
-        if (folder.Files().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            Load(folder.Files()[WelriTec.BookmarkStart.b("", i)].GetStream());
+        if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
+            Load(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
-        if (folder.Files().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            ReadFontTable(folder.Files()[WelriTec.BookmarkStart.b("", i)].GetStream());
+        if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
+            ReadFontTable(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
-        if (folder.Files().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            LoadDocument(folder.Files()[WelriTec.BookmarkStart.b("", i)].GetStream());
+        if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
+            LoadDocument(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
-        if (folder.Files().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            PackagePart part = folder.Files()[WelriTec.BookmarkStart.b("", i)];
+        if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
+            DocumentPart part = folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)];
             if (part != null && part.GetStream() != null && part.GetStream().Length > 0L) {
                 reader = XmlReaderFactory.Create(part.GetStream());
                 ReadNumbering(reader);
                 reader.Close();
             }
         }
-        if (folder.Files().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            OpenDocument(folder.Files()[WelriTec.BookmarkStart.b("", i)].GetStream());
+        if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
+            OpenDocument(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
-        if (folder.Files().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            ReadWebSettings(folder.Files()[WelriTec.BookmarkStart.b("", i)].GetStream());
+        if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
+            ReadWebSettings(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
-        foreach (string name in folder.Files().Keys) {
-            if (!string.IsNullOrEmpty(bookmarkFilter) && bookmarkFilter.Contains(name)) {
-                ReadDocument(folder.Files()[name].GetStream());
+        foreach (string name in folder.EnsureFiles().Keys) {
+            if (!string.IsNullOrEmpty(documentPartName) && documentPartName.Contains(name)) {
+                ReadDocument(folder.EnsureFiles()[name].GetStream());
             }
             else if (name == WelriTec.BookmarkStart.b("", i)) {
-                ReadDocument(folder.Files()[name].GetStream());
+                ReadDocument(folder.EnsureFiles()[name].GetStream());
             }
         }
         ApplyPageSetup();
-        if (folder.Files().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            SetVbaProject(folder.Files()[WelriTec.BookmarkStart.b("", i)].GetStream());
+        if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
+            SetVbaProject(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
-        if (folder.Files().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            ReadDocumentStream(folder.Files()[WelriTec.BookmarkStart.b("", i)].GetStream());
+        if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
+            ReadDocumentStream(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
         ApplyParagraphTabs();
     }
@@ -125,10 +125,10 @@ internal partial class DocxReader : System.IDisposable {
     }
     
     private void ReloadPart(string partName, string folderPath) {
-        VirtualFolder folder = document.DocxPackage.FindFolder(folderPath);
-        if (folder.Files().ContainsKey(partName)) {
-            PackagePart part = folder.Files()[partName];
-            folder.Files().Remove(partName);
+        PartContainer folder = document.DocxPackage.GetFolder2(folderPath);
+        if (folder.EnsureFiles().ContainsKey(partName)) {
+            DocumentPart part = folder.EnsureFiles()[partName];
+            folder.EnsureFiles().Remove(partName);
             part.GetStream().Close();
         }
     }

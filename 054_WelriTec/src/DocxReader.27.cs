@@ -276,7 +276,7 @@ internal partial class DocxReader : IDisposable
 		}
 
 		doc.DocxPackage.GetParts()["[Content_Types].xml"].GetStream().Position = 0;
-		if ( !found && doc.DocxPackage.GetPart( "/word/document.xml" ) != null )
+		if ( !found && doc.DocxPackage.GetEntry( "/word/document.xml" ) != null )
 			found = true;
 		if ( !found )
 			throw new XmlException("Invalid document");

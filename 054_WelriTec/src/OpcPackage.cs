@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 
-internal class OpcPackage : PartContainer
+internal partial class OpcPackage : PartContainer
 {
 	internal PartContainer GetFolder2(string path)
 	{
@@ -14,7 +14,7 @@ internal class OpcPackage : PartContainer
 
 	internal DocumentPart GetEntry(string path)
 	{
-		int num = path.LastIndexOf("\\");
+		int num = path.LastIndexOf("/");
 		string text = path.Substring(0, num + 1);
 		PartContainer folder = this.GetFolder2(text);
 		if (folder == null)
@@ -99,7 +99,7 @@ internal class OpcPackage : PartContainer
 		return base.FindFiles("Object.Winnt");
 	}
 
-	internal OpcPackage Clone2()
+	internal new OpcPackage Clone()
 	{
 		OpcPackage copy = new OpcPackage();
 		copy.SetName(this.name);

@@ -245,7 +245,7 @@ internal class XmlParagraphItem : ParagraphBase, IPictureContainer, IDocumentObj
         }
         if (doc.DocxPackage == null && this.Document.DocxPackage != null)
         {
-            doc.DocxPackage = this.Document.DocxPackage.CloneContainer();
+            doc.DocxPackage = this.Document.DocxPackage.Clone();
         }
         if (doc.DocxPackage != null && this.Document.DocxPackage != null)
         {

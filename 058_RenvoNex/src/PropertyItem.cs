@@ -132,7 +132,7 @@ internal class PropertyItem
 	public virtual string Identifier()
 	{
 		// the tag's text from the constants table, as its twins PropertyValue.TagText / MapiProperty.DisplayTag do
-		return Constants.GetString(rawId);
+		return ConstantTable.LookupCachedString(rawId);
 	}
 
 	public virtual string Text()

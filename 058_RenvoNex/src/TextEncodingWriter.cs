@@ -113,17 +113,17 @@
         }
         int index = start;
         char ch = chars[index];
-        // Chars inside the CharTable2.hcu table are copied as single bytes when their entry is
+        // Chars inside the CharCodes.hca table are copied as single bytes when their entry is
         // zero, and get a control-word escape otherwise.
-        if (ch < CharTable2.hcu.Length)
+        if (ch < CharCodes.hca.Length)
         {
-          if (CharTable2.hcu[ch] == 0)
+          if (CharCodes.hca[ch] == 0)
           {
             this.buffer[this.position++] = (byte) ch;
             index++;
             // Stops at the buffer limit as well as at the first char that needs escaping, so the
             // outer loop flushes and gets fresh space before it goes on.
-            while (index != end && this.position != this.limit && (ch = chars[index]) < CharTable2.hcu.Length && CharTable2.hcu[ch] == 0)
+            while (index != end && this.position != this.limit && (ch = chars[index]) < CharCodes.hca.Length && CharCodes.hca[ch] == 0)
             {
               this.buffer[this.position++] = (byte) ch;
               index++;
@@ -185,10 +185,10 @@
             else
             {
               // Any other char in the table is written as \' followed by the two bytes that
-              // CharTable2.hcy puts at the current position.
+              // CharCodes.hce puts at the current position.
               this.buffer[this.position++] = (byte) '\\';
               this.buffer[this.position++] = (byte) '\'';
-              CharTable2.hcy(ch, this.buffer, this.position);
+              CharCodes.hce(ch, this.buffer, this.position);
               this.position += 2;
             }
             index++;
@@ -225,7 +225,7 @@
           index++;
           // Takes the whole run of chars that neither the table nor the selected code page covers,
           // so the encoder sees them together and can handle surrogate pairs.
-          while (index != end && (ch = chars[index]) >= CharTable2.hcu.Length && !this.codePages.CanEncodeChar(ch))
+          while (index != end && (ch = chars[index]) >= CharCodes.hca.Length && !this.codePages.CanEncodeChar(ch))
             index++;
           if (this.encodedBytes == null)
             this.encodedBytes = new byte[512];
@@ -251,7 +251,7 @@
               }
               this.buffer[this.position++] = (byte) '\\';
               this.buffer[this.position++] = (byte) '\'';
-              CharTable2.hcy((char) this.encodedBytes[i], this.buffer, this.position);
+              CharCodes.hce((char) this.encodedBytes[i], this.buffer, this.position);
               this.position += 2;
             }
             start += charsUsed;

@@ -500,7 +500,17 @@ namespace WelriTec
 		/// The package of the loaded Office Open XML document (its parts and folders), set by the docx reader (an
 		/// OpcPackage); copies of the document take a clone of it.
 		/// </summary>
-		internal PartContainer DocxPackage { get; set; }
+		internal OpcPackage DocxPackage { get; set; }
+
+		/// <summary>
+		/// The package folders the docx reader keeps for saving again as they were: the glossary document, the
+		/// custom UI parts and the custom XML parts (null when the package has none).
+		/// </summary>
+		internal PartContainer GlossaryContainer { get; set; }
+
+		internal PartContainer CustomUIPartContainer { get; set; }
+
+		internal PartContainer CustomXMLContainer { get; set; }
 
 		/// <summary>
 		/// The kind of the loaded document as the reader found it (docx, dotx, docm, dotm, flat XML, ...).

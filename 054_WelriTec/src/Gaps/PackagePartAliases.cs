@@ -9,3 +9,5 @@ global using ItemList3 = ZipArchive;
 global using ArchiveEntry = ZipEntry;
 global using DocumentPart = StreamHolder;
 global using ContentPart = LabeledStream;
+// The flat-XML reader (DocxReader.27, DocxReader.21.2) and the FolderNode tree name the kept part AltChunkPart.
+global using AltChunkPart = StreamHolder;

@@ -2,7 +2,8 @@
 // the SMTP connection. Connect opens the TCP link to the server (direct SSL or STARTTLS when the client asks for it), reads
 // the greeting, says EHLO (HELO when EHLO is refused), notes the server's extensions and logs in with the credentials when
 // the server offers AUTH. Commands are queued in the write buffer (gyk) and sent by Flush; OpenReadStream gives the DATA
-// stream, which dot-stuffs the message and ends it with CRLF.CRLF on Close.
+// stream, which dot-stuffs the message and ends it with CRLF.CRLF on Close. EHLO/HELO, STARTTLS, AUTH and the end of DATA
+// go through the SmtpCommands helpers (SmtpSession/TextBuffer, StreamFactory, SettingsStore, AuthHandler).
 using System;
 using System.IO;
 using System.Net;
@@ -91,7 +92,7 @@ internal class DataStream : ServerConnection
 			{
 				throw new ProtocolError("Server does not support secure connections.");
 			}
-			Command(SmtpCommands.StartTlsCommand, null, ReplyCode.ServiceReady);
+			SmtpCommands.StreamFactory.Send(this);
 			StartSsl(host);
 			Hello(domain);
 		}
@@ -107,21 +108,20 @@ internal class DataStream : ServerConnection
 
 	private void Hello(string domain)
 	{
-		string response;
-		gyk().Write(SmtpCommands.EhloCommand);
-		gyk().WriteString(domain);
-		gyk().Write(SmtpCommands.CrLf);
-		Flush();
-		ReplyCode code = ReadReply(out response);
-		if (code != ReplyCode.Ok)
+		string[] extensions;
+		try
 		{
-			Command(SmtpCommands.HeloCommand, domain, ReplyCode.Ok);
+			extensions = SmtpCommands.SmtpSession.SendCommand(this, domain);
+		}
+		catch (ProtocolError)
+		{
+			SmtpCommands.TextBuffer.SendCommand(this, domain);
 			return;
 		}
 		dsnSupported = false;
 		startTlsSupported = false;
 		authMechanisms = null;
-		foreach (string line in response.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+		foreach (string line in extensions)
 		{
 			string extension = line.Trim().ToUpperInvariant();
 			if (extension == "DSN")
@@ -149,19 +149,20 @@ internal class DataStream : ServerConnection
 			return;
 		}
 		OAuth2Credential token = credential as OAuth2Credential;
+		string response;
 		if (token != null)
 		{
-			Command(SmtpCommands.AuthCommand, "XOAUTH2 " + Base64(token.GetSaslToken()), ReplyCode.AuthenticationSuccessful);
+			Expect(SmtpCommands.SettingsStore.SendCommandWithArgument(this, "XOAUTH2 " + Base64(token.GetSaslToken()), out response), response, ReplyCode.AuthenticationSuccessful);
 		}
 		else if (authMechanisms.Contains(" PLAIN ") || !authMechanisms.Contains(" LOGIN "))
 		{
-			Command(SmtpCommands.AuthCommand, "PLAIN " + Base64("\0" + credential.UserName + "\0" + credential.Password), ReplyCode.AuthenticationSuccessful);
+			Expect(SmtpCommands.SettingsStore.SendCommandWithArgument(this, "PLAIN " + Base64("\0" + credential.UserName + "\0" + credential.Password), out response), response, ReplyCode.AuthenticationSuccessful);
 		}
 		else
 		{
-			Command(SmtpCommands.AuthCommand, "LOGIN", ReplyCode.ServerChallenge);
-			Command(null, Base64(credential.UserName), ReplyCode.ServerChallenge);
-			Command(null, Base64(credential.Password), ReplyCode.AuthenticationSuccessful);
+			Expect(SmtpCommands.SettingsStore.SendCommandWithArgument(this, "LOGIN", out response), response, ReplyCode.ServerChallenge);
+			Expect(SmtpCommands.SettingsStore.SendCommand(this, Base64(credential.UserName), out response), response, ReplyCode.ServerChallenge);
+			Expect(SmtpCommands.SettingsStore.SendCommand(this, Base64(credential.Password), out response), response, ReplyCode.AuthenticationSuccessful);
 		}
 		parent.SetConnected(true);
 	}
@@ -171,18 +172,8 @@ internal class DataStream : ServerConnection
 		return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
 	}
 
-	/// <summary>Writes one command line, sends it and checks the reply code.</summary>
-	private void Command(byte[] command, string argument, ReplyCode expected)
+	private static void Expect(ReplyCode code, string response, ReplyCode expected)
 	{
-		if (command != null)
-			gyk().Write(command);
-		if (argument != null)
-			gyk().WriteString(argument);
-		if (command == null || command[command.Length - 1] != 10)
-			gyk().Write(SmtpCommands.CrLf);
-		Flush();
-		string response;
-		ReplyCode code = ReadReply(out response);
 		if (code != expected)
 		{
 			throw new ProtocolError(code, response, true);
@@ -303,15 +294,8 @@ internal class DataStream : ServerConnection
 			if (!closed)
 			{
 				closed = true;
-				connection.network.Write(SmtpCommands.EndOfDataMarker, 0, SmtpCommands.EndOfDataMarker.Length);
-				connection.network.Flush();
 				connection.isStreamOpened = false;
-				string response;
-				ReplyCode code = connection.ReadReply(out response);
-				if (code != ReplyCode.Ok)
-				{
-					throw new ProtocolError(code, response, true);
-				}
+				SmtpCommands.AuthHandler.Send(connection);
 			}
 			base.Close();
 		}

@@ -279,3 +279,7 @@ global using Anchor = RenvoNex.Implementation.IO.Html.StyleParseType;
 global using ProtectionMask = RenvoNex.Implementation.IO.RunType;
 // The vCard URL entry's kind (CSFileReader ContactEntry: HOME/WORK/None, unset -1) = VCardWebsiteType of its twin VCardWebsite.cs.
 global using ContactKind = RenvoNex.Implementation.Parsing.vCard.VCardWebsiteType;
+// The RTF character-code helpers under the TextTransforms rendering's name: CharTable2.Parse x3 (BytecodeCompiler.3) are
+// CharCodes.TryParse x3 (the field-instruction readers), StreamDecoder's hcv/hcw/hcx/hcy/hcz are BlockDecoder's
+// CharCodes hcb/hcc/hcd/hce/hcf at the same steps; TextEncodingWriter's hcu/hcy(ch, buffer, pos) -> CharCodes.hca/hce.
+global using CharTable2 = CharCodes;

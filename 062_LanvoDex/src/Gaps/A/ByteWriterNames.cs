@@ -24,6 +24,18 @@ internal static class ByteWriterNames
     {
         writer.WriteInt16((short)value);
     }
+
+    // By the twin 062 TableRecord.Write (024 TableRecord.WriteTo: tag bytes, checksum, offset, length): abrh(byte) = Byte,
+    // abri(int) = Int32.
+    internal static void abrh(this BigEndianWriter2 writer, byte value)
+    {
+        writer.WriteByte(value);
+    }
+
+    internal static void abri(this BigEndianWriter2 writer, int value)
+    {
+        writer.WriteInt32(value);
+    }
 }
 
 // 062 MaxpTable.WriteContent writes its ushort fields through WriteInt16 (the 2-byte big-endian value; 015 MaxpTable2, the

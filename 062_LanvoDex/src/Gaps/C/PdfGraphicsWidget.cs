@@ -18,7 +18,7 @@ namespace LanvoDex.Graphics
             this.Draw(graphics, location.X, location.Y);
         }
 
-        public void Draw(PdfCanvas graphics, float x, float y)
+        public virtual void Draw(PdfCanvas graphics, float x, float y)
         {
             if (graphics == null)
             {

@@ -471,7 +471,7 @@ namespace MellaRio.Core.Spreadsheet
 
                 var numberFormat = InnerNumberFormat;
                 text = null;
-                if (number == 0d && !worksheet.WindowTwo.alkd())
+                if (number == 0d && !worksheet.IsDisplayZeros)
                 {
                     CellFormatType formatType = numberFormat.GetFormatType(0d);
                     if (formatType == CellFormatType.Number || formatType == CellFormatType.General)

@@ -555,6 +555,55 @@ namespace MellaRio.Core.Spreadsheet
             get { return m_hyperLinks; }
         }
 
+                // The sheet's split/frozen pane (the BIFF PANE record; null when the sheet has no panes).
+        internal PaneRecord3 Pane { get; set; }
+
+        // The view the sheet is shown in, and the zooms kept for the normal view, the page break preview and the
+        // page layout view (0: not set, the file keeps none).
+        public ViewMode ViewMode { get; set; }
+
+        internal int ZoomScaleNormal { get; set; }
+
+        internal int ZoomScalePageBreakView { get; set; }
+
+        internal int ZoomScalePageLayoutView { get; set; }
+
+        // The sheet's active cell (a single-cell range; null until one is set): IXLSRange.Activate sets it, the xlsx
+        // writer writes it as the selection's active cell.
+        private IXLSRange m_activeCell;
+
+        internal IXLSRange ActiveCell
+        {
+            get { return m_activeCell; }
+        }
+
+        internal void SetActiveCell(IXLSRange cell)
+        {
+            if (cell == null)
+                throw new ArgumentNullException("cell");
+            m_activeCell = cell;
+        }
+
+        // The panes are frozen (the WINDOW2 record's flag).
+        internal bool IsFreezePanes
+        {
+            get { return WindowTwo.IsFrozen; }
+        }
+
+        // Column width in characters (1/256 units) -> the width the file keeps (with the cell padding, 1/256 units):
+        // the xlsx defaultColWidth, as SetColumnWidth converts a column's width.
+        internal int ConvertColumnWidth(int width)
+        {
+            return (int)Math.Round(ParentWorkbook.WidthToFileWidth(width / 256d) * 256d);
+        }
+
+        // The width the file keeps (1/256 units) -> column width in characters (1/256 units), as GetColumnWidth reads it.
+        internal int FileWidthToColumnWidth(int fileWidth)
+        {
+            double pixels = ParentWorkbook.FileWidthToPixels(fileWidth / 256d);
+            return (int)Math.Round(ParentWorkbook.PixelsToWidth(pixels) * 256d);
+        }
+
         #endregion
     }
 }

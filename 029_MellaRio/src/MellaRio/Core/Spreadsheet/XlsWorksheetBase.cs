@@ -167,6 +167,20 @@ namespace MellaRio.Core.Spreadsheet
         private XlsShapesCollection m_shapes;
         private XlsHeaderFooterShapeCollection m_headerFooterShapes;
 
+        // The sheet's WINDOW2 record (frozen panes, grid line colour): a default one until the sheet's own is read.
+        private IWindowTwoRecord m_windowTwo;
+
+        internal IWindowTwoRecord WindowTwo
+        {
+            get
+            {
+                if (m_windowTwo == null)
+                    m_windowTwo = (IWindowTwoRecord)RecordFactory.CreateRecord(TBIFFRecord.WindowTwo);
+                return m_windowTwo;
+            }
+            set { m_windowTwo = value; }
+        }
+
         public IShapes Shapes
         {
             get { return m_shapes; }

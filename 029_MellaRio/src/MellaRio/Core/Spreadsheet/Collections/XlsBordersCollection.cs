@@ -130,12 +130,12 @@ namespace MellaRio.Core.Spreadsheet.Collections
 		internal XlsBordersCollection(IApplicationContext application, object parent, IInternalAddtionalFormat format)
 			: this(application, parent, false)
 		{
-			InnerList.Add(new BorderEntry((CollectionSource)(object)application, this, format, BordersLineType.DiagonalDown));
-			InnerList.Add(new BorderEntry((CollectionSource)(object)application, this, format, BordersLineType.DiagonalUp));
-			InnerList.Add(new BorderEntry((CollectionSource)(object)application, this, format, BordersLineType.EdgeBottom));
-			InnerList.Add(new BorderEntry((CollectionSource)(object)application, this, format, BordersLineType.EdgeLeft));
-			InnerList.Add(new BorderEntry((CollectionSource)(object)application, this, format, BordersLineType.EdgeRight));
-			InnerList.Add(new BorderEntry((CollectionSource)(object)application, this, format, BordersLineType.EdgeTop));
+			InnerList.Add(new XlsBorder(application, this, format, BordersLineType.DiagonalDown));
+			InnerList.Add(new XlsBorder(application, this, format, BordersLineType.DiagonalUp));
+			InnerList.Add(new XlsBorder(application, this, format, BordersLineType.EdgeBottom));
+			InnerList.Add(new XlsBorder(application, this, format, BordersLineType.EdgeLeft));
+			InnerList.Add(new XlsBorder(application, this, format, BordersLineType.EdgeRight));
+			InnerList.Add(new XlsBorder(application, this, format, BordersLineType.EdgeTop));
 		}
 
 		public override bool Equals(object obj)
