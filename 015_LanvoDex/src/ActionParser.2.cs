@@ -29,7 +29,7 @@ internal class ActionParser : ActionBase2, IEffectReader
     {
         SetReader(reader);
         string value;
-        if ((value = reader.LocalName()) == null)
+        if ((value = reader.LocalName) == null)
         {
             SkipUnknown();
             return null;

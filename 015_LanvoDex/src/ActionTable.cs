@@ -97,7 +97,7 @@ internal class ActionTable : ActionParser
 		}
 
 		Owner.TrailerCount (dictionaryOffset + streamLength);
-		Owner.Length (Owner.TrailerCount () + selectBlock.Length ());
+		Owner.Length (Owner.TrailerCount () + selectBlock.Length);
 		Owner.ExtraCount (Owner.Length () + Parameters.GetEncodedSize ());
 
 		clrNum = 0;

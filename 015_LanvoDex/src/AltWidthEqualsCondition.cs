@@ -6,6 +6,6 @@ internal class AltWidthEqualsCondition : BinaryCondition2, ICondition {
 
     public override bool Evaluate(MediaContext context)
     {
-        return GetLength().Value() == context.ScreenSize().Width;
+        return GetLength().Value() == context.ScreenSize.Width;
     }
 }

@@ -22,19 +22,19 @@ internal class AnimationIterationCountValue : CssPropertyValue<NumberProperty>
     internal override NumberProperty ParseValue(IList<Token> values)
     {
         var time = new DeclarationValues(Reader(), values);
-        var token = time.FirstValue();
+        var token = time.FirstValue;
         switch (token.Kind())
         {
             case TokenType.Integer:
                 var int_count = new CssValueParser(true).ParseLength(token);
                 if (int_count.Value() < 0)
                     break;
-                return new NumberProperty(time.FirstValue(), int_count);
+                return new NumberProperty(time.FirstValue, int_count);
             case TokenType.KeywordInfinite:
-                return new NumberProperty(time.FirstValue(), new CssLength(float.PositiveInfinity, CssUnitType.Number));
+                return new NumberProperty(time.FirstValue, new CssLength(float.PositiveInfinity, CssUnitType.Number));
         }
 
-        throw new UnexpectedTokenException(time.FirstValue());
+        throw new UnexpectedTokenException(time.FirstValue);
     }
 
     protected override CssPropertyValue<NumberProperty> CreateInstance()

@@ -142,7 +142,7 @@ internal partial class AnimationParser : CompositeProperty {
         list.Add(DelayType.aoce());
         list.Add(AnimationTimingFunctionProperty.CreateInitial());
         list.Add(IterationCountType.advh());
-        list.Add(AnimationDirectionProperty.Initial());
+        list.Add(AnimationDirectionProperty.Initial);
 
         return list;
     }

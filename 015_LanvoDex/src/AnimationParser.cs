@@ -141,7 +141,7 @@ partial class AnimationParser : MultiValueProperty
         items.Add(AnimationDelayProperty.CreateDefault());
         items.Add(AnimationTimingFunctionProperty.Create());
         items.Add(AnimationIterationCountValue.CreateInfinite());
-        items.Add(AnimationDirectionProperty.Initial());
+        items.Add(AnimationDirectionProperty.Initial);
         
         return items;
     }

@@ -34,7 +34,7 @@ internal class AnnotationBuilder
 
     internal PathGeometry2 ApplyEntries(Canvas2 canvas)
     {
-        this.GetGeometry().Initialize(canvas.InitialWidth(), canvas.InitialHeight());
+        this.GetGeometry().Initialize(canvas.InitialWidth, canvas.InitialHeight);
         PathGeometry2 geometry = new PathGeometry2();
         foreach (object obj in this.GetEntries())
         {
@@ -66,7 +66,7 @@ internal class AnnotationBuilder
 
     internal ChartSeriesElement CollectResults(Canvas2 canvas)
     {
-        this.GetGeometry().Initialize(canvas.InitialWidth(), canvas.InitialHeight());
+        this.GetGeometry().Initialize(canvas.InitialWidth, canvas.InitialHeight);
         ChartSeriesElement series = new ChartSeriesElement();
         foreach (object obj in this.GetEntries())
         {
@@ -84,7 +84,7 @@ internal class AnnotationBuilder
 
     private void AdjustCorners(ChartSeriesElement series, Canvas2 canvas)
     {
-        bool flag = canvas.IsReady();
+        bool flag = canvas.IsReady;
         if (flag)
         {
             bool flag2 = this.GetCaption() == LanvoDex.Actions.PdfNamedAction.b("", 1);
@@ -123,8 +123,8 @@ internal class AnnotationBuilder
         if (flag)
         {
             PointListElement pointList = (PointListElement)element;
-            this.OffsetPoint(pointList.Points(), 0, startX, startY);
-            this.OffsetPoint(pointList.Points(), 1, endX, endY);
+            this.OffsetPoint(pointList.Points, 0, startX, startY);
+            this.OffsetPoint(pointList.Points, 1, endX, endY);
         }
     }
 

@@ -79,9 +79,9 @@ internal class ArchiveEntry
         if (descriptor == null)
             return "";
 
-        if (descriptor.IsEnabled())
+        if (descriptor.IsEnabled)
         {
-            string location = descriptor.Location();
+            string location = descriptor.Location;
             if (location.StartsWith(PdfNamedAction.b("", 8)))
             {
                 location = location.Replace(PdfNamedAction.b("", 8), "");
@@ -90,18 +90,18 @@ internal class ArchiveEntry
             return location;
         }
 
-        if (UriResolver.IsProtocolRelative(descriptor.Location()))
-            return descriptor.Location();
+        if (UriResolver.IsProtocolRelative(descriptor.Location))
+            return descriptor.Location;
 
         return this.BuildEntryPath(descriptor);
     }
 
     public string BuildEntryPath(ResourceDescriptor descriptor)
     {
-        if (descriptor.IsEnabled())
+        if (descriptor.IsEnabled)
             throw new InvalidOperationException(PdfNamedAction.b("", 1));
 
-        return ResourceContainerBase.CombinePath(this.FSourcePath, descriptor.Location());
+        return ResourceContainerBase.CombinePath(this.FSourcePath, descriptor.Location);
     }
 
     public MemoryStream ReadContentStream()

@@ -58,7 +58,7 @@ internal class ArrayHandler : SourcedNode, IByteWriter
         }
         else if ((mCollection = item as Type1OtherSubrsWriter) != null)
         {
-            state.ReadConfig().phn(mCollection.Output());
+            state.ReadConfig().phn(mCollection.Output);
         }
 
         base.__n5feceb66ffc86f38d952786c(item);

@@ -48,9 +48,9 @@ internal class ArrayObjectParser : SourcedNode, IByteWriter
         if (collector != null)
         {
             var item = new Type1Object();
-            item.Value(collector.Text());
+            item.Value(collector.Text);
             item.Kind(ObjectTypeEnum.String);
-            ArrayObject().Context().Add(item);
+            ArrayObject().Context.Add(item);
         }
 
         base.Dispatch(sender);

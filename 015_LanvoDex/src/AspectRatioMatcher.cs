@@ -19,9 +19,9 @@ internal class AspectRatioMatcher : CssActionBase, ICondition
         try
         {
             css.MoveNext();
-            _width = new CssValueParser(true).Parse(css.Current()).Value();
+            _width = new CssValueParser(true).Parse(css.Current).Value();
             css.MoveNext();
-            _height = new CssValueParser(true).Parse(css.Current()).Value();
+            _height = new CssValueParser(true).Parse(css.Current).Value();
         }
         finally
         {
@@ -37,7 +37,7 @@ internal class AspectRatioMatcher : CssActionBase, ICondition
 
     public override bool Matches(MediaContext context)
     {
-        return _width / _height == ((float)context.ScreenSize().Width / context.ScreenSize().Height);
+        return _width / _height == ((float)context.ScreenSize.Width / context.ScreenSize.Height);
     }
 
     #endregion

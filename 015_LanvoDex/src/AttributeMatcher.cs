@@ -6,7 +6,7 @@ using LanvoDex.General.Paper.Css.Model;
 /// This kind of selector matches an attribute value according to the
 /// <see cref="MatchingType"/>
 /// </summary>
-internal partial class AttributeMatcher : SelectorBase
+internal partial class AttributeMatcher : AttributeSequence
 {
     public AttributeMatcher(CssToken token)
         : base(token)

@@ -15,7 +15,7 @@ internal class BackgroundProperties : PropertyResolverBase {
     }
     [System.Runtime.CompilerServices.SpecialName]
     public LanvoDex.General.Paper.Css.Model.Box Origin() {
-        return this.Resolve<BackgroundOriginProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundOrigin, BackgroundOriginProperty.CreateDefault()).Value().Keyword();
+        return this.Resolve<BackgroundOriginProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundOrigin, BackgroundOriginProperty.CreateDefault).Value().Keyword();
     }
     [System.Runtime.CompilerServices.SpecialName]
     public BackgroundPosition2 Position() {
@@ -31,6 +31,6 @@ internal class BackgroundProperties : PropertyResolverBase {
     }
     [System.Runtime.CompilerServices.SpecialName]
     public BackgroundSizeValue Size() {
-        return this.Resolve<BackgroundSizeProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundSize, BackgroundSizeProperty.Initial()).Value();
+        return this.Resolve<BackgroundSizeProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.BackgroundSize, BackgroundSizeProperty.Initial).Value();
     }
 }

@@ -14,15 +14,15 @@ internal class BaseNumberFormatter : CounterStyle3
 		int count;
 		System.Text.StringBuilder builder = new System.Text.StringBuilder();
 
-		if (item <= 0) return this.GetRule().ResolveAction().Format(item);
+		if (item <= 0) return this.GetRule().ResolveAction.Format(item);
 
-		count = this.GetRule().Symbols().Count;
+		count = this.GetRule().Symbols.Count;
 		
 		while (item != 0)
 		{
 			item--;
 			int digit = item % count;
-			builder.Insert(0, this.GetRule().Symbols()[digit]);
+			builder.Insert(0, this.GetRule().Symbols[digit]);
 			item = item / count;
 		}
 

@@ -18,7 +18,7 @@ class BezierBoundsCalculator {
             {
                   return RectangleF.Empty;
             }
-            CubicBezier3 curve = shape.Points();
+            CubicBezier3 curve = shape.Points;
             return this.ComputeBounds(curve.Start, curve.Control1,
 curve.Control2, curve.End);
       }

@@ -38,7 +38,7 @@ internal partial class BinaryRecord2 : SerializableBase
         {
             throw new Exception("");
         }
-        if(61460 != Header().Length())
+        if(61460 != Header().Length)
         {
             throw new Exception("");
         }

@@ -3,7 +3,7 @@ internal class BookmarkProperties : PropertyResolverBase {
     }
     [System.Runtime.CompilerServices.SpecialName]
     public LengthOrKeyword Level() {
-        return this.Resolve<BookmarkLevelProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.BookmarkLevel, BookmarkLevelProperty.Initial()).Value().LevelValue();
+        return this.Resolve<BookmarkLevelProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.BookmarkLevel, BookmarkLevelProperty.Initial).Value().LevelValue();
     }
     [System.Runtime.CompilerServices.SpecialName]
     public LanvoDex.General.Paper.Css.Model.BookmarkState State() {

@@ -30,7 +30,7 @@ internal class BorderImageRepeatValue : CssValue2
         verRepeat = horRepeat = LanvoDex.General.Paper.Css.Model.BorderImageRepeat.Stretch;
     }
 
-    protected override string FormatValue()
+    protected override string BuildText()
     {
         StringBuilder sb = new StringBuilder();
         IEnumConverter<LanvoDex.General.Paper.Css.Model.BorderImageRepeat> evaHelper = CssEnumRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.BorderImageRepeat>();

@@ -59,7 +59,7 @@ internal class BoundsCalculator3 : Dispatcher
         {
             // Half the pen width is added on each side, since a stroke extends half its width past
             // the geometry; a width of 4 adds 2 on every edge.
-            this.strokeInflations.Push(element.Matrix().Width() / 2f);
+            this.strokeInflations.Push(element.Matrix().Width / 2f);
         }
         else
         {
@@ -81,7 +81,7 @@ internal class BoundsCalculator3 : Dispatcher
     }
     public override void Visit(PointListElement element)
     {
-        this.AddInflatedBounds(RectangleGeometry2.GetBounds((PointF[])element.Points().ToArray(typeof(PointF))));
+        this.AddInflatedBounds(RectangleGeometry2.GetBounds((PointF[])element.Points.ToArray(typeof(PointF))));
     }
     public override void Visit(QuadrilateralShape element)
     {
@@ -94,7 +94,7 @@ internal class BoundsCalculator3 : Dispatcher
     }
     public override void Visit(LocatedText element)
     {
-        this.AddPoint(element.Location());
+        this.AddPoint(element.Location);
     }
     public override void Visit(TextMarker element)
     {

@@ -35,12 +35,12 @@ internal class BoxEdgeValue : CssExpression
 
         if (first == null)
         {
-            first = LengthValue.Initial;
+            first = LengthValue.Center();
         }
 
         if (second == null)
         {
-            second = LengthValue.Initial;
+            second = LengthValue.Center();
         }
     }
 
@@ -81,7 +81,7 @@ internal class BoxEdgeValue : CssExpression
     {
         get
         {
-            return new BoxEdgeValue(LengthValue.Initial, LengthValue.Initial);
+            return new BoxEdgeValue(LengthValue.Center(), LengthValue.Center());
         }
     }
     #endregion

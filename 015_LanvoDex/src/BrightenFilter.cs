@@ -2,7 +2,7 @@ internal class BrightenFilter : ThickPathBase
 {
 	public override ArgbColor Apply(ArgbColor color)
 	{
-		return new ArgbColor(color.Alpha(), color.Red() + MathUtil.RoundToInt(255.0 * GetThickness().GetValue()), color.Green(), color.Blue());
+		return new ArgbColor(color.Alpha, color.Red + MathUtil.RoundToInt(255.0 * GetThickness().GetValue()), color.Green, color.Blue);
 	}
 
 	protected override ThickPathBase CreateInstance()

@@ -12,17 +12,17 @@ internal class ByteArrayWriter
     internal void WriteStream(SymbolRecord record, long offset)
     {
         buffer.xjg(offset);
-        buffer.xje((ushort)record.Count());
-        if (record.Count() > 0)
+        buffer.xje((ushort)record.Count);
+        if (record.Count > 0)
         {
-            buffer.xjg(record.Flags());
-            for (int i = 0; i <= record.Count(); i++)
+            buffer.xjg(record.Flags);
+            for (int i = 0; i <= record.Count; i++)
             {
-                buffer.xjg((int)record.Flags(), record.Values()[i]);
+                buffer.xjg((int)record.Flags, record.Values[i]);
             }
-            for (int j = 0; j < record.Buffer().Length; j++)
+            for (int j = 0; j < record.Buffer.Length; j++)
             {
-                buffer.xje(record.Buffer()[j]);
+                buffer.xje(record.Buffer[j]);
             }
         }
     }

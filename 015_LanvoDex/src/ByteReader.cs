@@ -12,7 +12,7 @@ internal class ByteReader
 
     public bool MoveNext()
     {
-        if (this.Position < this.Source.CurrentLength() - 1L)
+        if (this.Position < this.Source.CurrentLength - 1L)
         {
             this.Position++;
             return true;
@@ -27,7 +27,7 @@ internal class ByteReader
 
     public long GetLength()
     {
-        return this.Source.CurrentLength();
+        return this.Source.CurrentLength;
     }
 
     public SegmentedByteBuffer GetSource()

@@ -160,7 +160,7 @@ internal class CMapSerializer : FontTable
 		{
 			return;
 		}
-		reader.Seek(Offset());
+		reader.Seek(Offset);
 		reader.ReadUInt16();
 		ushort tableCount = reader.ReadUInt16();
 		int index = 0;
@@ -169,8 +169,8 @@ internal class CMapSerializer : FontTable
 			ushort platformId = reader.ReadUInt16();
 			ushort encodingId = reader.ReadUInt16();
 			uint subtableOffset = reader.ReadUInt32();
-			long position = reader.Position();
-			reader.Seek(Offset() + subtableOffset);
+			long position = reader.Position;
+			reader.Seek(Offset + subtableOffset);
 			ushort format = reader.ReadUInt16();
 			if (format > 6)
 			{

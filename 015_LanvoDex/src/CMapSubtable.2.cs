@@ -143,21 +143,21 @@ internal abstract class CMapSubtable : ContentSerializer
                 Point16 point = glyphs.GetEntry(glyphId);
                 Spacing2 entry = new Spacing2(key, glyphId, point.X, point.Y);
                 result.Register(entry);
-                if (entry.Top() == 0)
+                if (entry.Top == 0)
                 {
                     result.Fallback(entry);
                 }
             }
             return result;
         }
-        for (int i = 0; i < table.Count(); i++)
+        for (int i = 0; i < table.Count; i++)
         {
             int code = table.GetKeyAt(i);
             int glyphId = (int)table.GetValueAt(i);
             Point16 point = glyphs.GetEntry(glyphId);
             Spacing2 entry = new Spacing2(code, glyphId, point.X, point.Y);
             result.Register(entry);
-            if (entry.Top() == 0)
+            if (entry.Top == 0)
             {
                 result.Fallback(entry);
             }

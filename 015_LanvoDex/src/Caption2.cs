@@ -110,7 +110,7 @@ internal partial class Caption2 : CostModel, ITextMetrics
 	{
 		if (ajrw == double.MinValue)
 		{
-			ajrw = Bounds().Top;
+			ajrw = Bounds.Top;
 		}
 		return ajrw;
 	}
@@ -120,7 +120,7 @@ internal partial class Caption2 : CostModel, ITextMetrics
 	{
 		if (ajrx == double.MinValue)
 		{
-			ajrx = Bounds().Bottom;
+			ajrx = Bounds.Bottom;
 		}
 		return ajrx;
 	}
@@ -242,7 +242,7 @@ internal partial class Caption2 : CostModel, ITextMetrics
 		GlyphPage page = ((!(ajri is ReadOnlyFont)) ? ajri.__n6b51d431df5d7f141cbececc(value) : null);
 		if (page != null)
 		{
-			return page.OffsetX();
+			return page.OffsetX;
 		}
 		return num;
 	}

@@ -321,7 +321,7 @@ internal class CartesianPlane : ChartPlane
     private void DrawGridlines(ChartAxis axis, PointF from, PointF to, bool isHorizontalAxis, bool isMajor)
     {
         AxisLabel[] ticks = isMajor ? axis.Labels() : axis.MinorTicks();
-        LineFormat format = isMajor ? axis.MajorGridlines() : axis.MinorGridlines();
+        LineFormat format = isMajor ? axis.MajorGridlines : axis.MinorGridlines;
 
         for (int i = 0; i < ticks.Length; i++)
         {
@@ -414,7 +414,7 @@ internal class CartesianPlane : ChartPlane
 
         PointF anchor = MapToPlane(x, y);
         TextLayout layout = label.CreateLayout(
-            _planeData.MeasureContext(), axis.TextProperties(), axis.ShapeProperties(), _planeData);
+            _planeData.MeasureContext(), axis.TextProperties, axis.ShapeProperties, _planeData);
 
         float top = anchor.Y;
         float left = anchor.X;
@@ -679,7 +679,7 @@ internal class CartesianPlane : ChartPlane
         for (int i = 0; i < labels.Length; i++)
         {
             TextLayout layout = labels[i].CreateLayout(
-                _planeData.MeasureContext(), axis.TextProperties(), axis.ShapeProperties(), _planeData);
+                _planeData.MeasureContext(), axis.TextProperties, axis.ShapeProperties, _planeData);
             width = Math.Max(width, layout.Bounds().Width);
             height = Math.Max(height, layout.Bounds().Height);
         }

@@ -101,7 +101,7 @@ internal partial class Cell : TableCell
         get
         {
             double num_local;
-            if (ItemCount() > 2)
+            if (ItemCount > 2)
             {
                 num_local = HelpFunction.Min(ComputeYDeltas());
                 num_local /= Margin;
@@ -119,7 +119,7 @@ internal partial class Cell : TableCell
     {
         ArrayList retval_local;
         int num3_local;
-        if ((A_0 < 0) || (A_1 > ItemCount()))
+        if ((A_0 < 0) || (A_1 > ItemCount))
         {
             throw new ArgumentException("" + ToString());
         }
@@ -135,10 +135,10 @@ internal partial class Cell : TableCell
     internal ArrayList ComputeYDeltas()
     {
         ArrayList retval_local = new ArrayList();
-        if (ItemCount() > 1)
+        if (ItemCount > 1)
         {
             double num_local = this[0].Location().Y;
-            for (int i_local = 1; i_local < ItemCount(); i_local++)
+            for (int i_local = 1; i_local < ItemCount; i_local++)
             {
                 double num2_local = this[i_local].Location().Y;
                 retval_local.Add(num2_local - num_local);
@@ -150,7 +150,7 @@ internal partial class Cell : TableCell
     internal int IndexOfLine(IElement A_0)
     {
         PointF point_local;
-        for (int num2_local = 1; num2_local < ItemCount(); num2_local++)
+        for (int num2_local = 1; num2_local < ItemCount; num2_local++)
         {
             point_local = this[num2_local].Location();
             if (point_local.Y == A_0.Location().Y)
@@ -172,7 +172,7 @@ internal partial class Cell : TableCell
             double cellHeight = 0;
             int height;
 
-            if (ItemCount() > 1)
+            if (ItemCount > 1)
             {
                 verticalSpaceList = ComputeYDeltas();
                 cellHeight = HelpFunction.Min(verticalSpaceList);
@@ -201,7 +201,7 @@ internal partial class Cell : TableCell
                     }
                 }
             }
-            if (cellHeight == 0 && ItemCount() == 1)
+            if (cellHeight == 0 && ItemCount == 1)
             {
                 for (int columnIndex = 0; columnIndex < this[0].Count; columnIndex++)
                 {

@@ -64,7 +64,7 @@ internal class CharMapper : CharMapBase {
 		if (pair == null) {
 			return result;
 		}
-		tables = font.__nbbb965ab0c80d6538cf2184b().anto().twc(pair.Low(), pair.High());
+		tables = font.__nbbb965ab0c80d6538cf2184b().anto().twc(pair.Low, pair.High);
 		result = 
 		new ZeroValue(tables[0].GetGlyphIndex(character));
 		return result;

@@ -22,12 +22,12 @@ internal class ClassListMatcher : AttributeSequence
             string value = array[j];
             if (context.afsq().szs())
             {
-                if (RawText.Equals(value))
+                if (RawText().Equals(value))
                 {
                     return true;
                 }
             }
-            else if (RawText.Equals(value, StringComparison.OrdinalIgnoreCase))
+            else if (RawText().Equals(value, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }

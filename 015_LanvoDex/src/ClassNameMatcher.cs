@@ -14,7 +14,7 @@ internal class ClassNameMatcher : ActionFilterBase
         {
             return false;
         }
-        string[] names = ActionFilterBase.GetAttribute(context.GetElement(), LanvoDex.Actions.PdfNamedAction.b("", nameId)).Split(new string[] { LanvoDex.Actions.PdfNamedAction.b("", nameId) }, StringSplitOptions.RemoveEmptyEntries);
+        string[] names = ActionFilterBase.GetAttributeValue(context.GetElement(), LanvoDex.Actions.PdfNamedAction.b("", nameId)).Split(new string[] { LanvoDex.Actions.PdfNamedAction.b("", nameId) }, StringSplitOptions.RemoveEmptyEntries);
         foreach (string name in names)
         {
             if (context.GetOptions().IsCaseSensitive())

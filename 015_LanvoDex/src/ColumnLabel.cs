@@ -11,7 +11,7 @@ internal class ColumnLabel : CounterStyle3
     {
         if (value <= 0)
         {
-            return GetRule().ResolveAction().Format(value);
+            return GetRule().ResolveAction.Format(value);
         }
         StringBuilder builder = new StringBuilder();
         int count = GetRule().Symbols.Count;

@@ -18,7 +18,7 @@ internal class ColumnProperties : PropertyResolverBase
 
     public ColumnSpan Span()
     {
-        ColumnSpanProperty resolved = this.Resolve<ColumnSpanProperty>(PropertyType.ColumnSpan, ColumnSpanProperty.DefaultColumnSpan());
+        ColumnSpanProperty resolved = this.Resolve<ColumnSpanProperty>(PropertyType.ColumnSpan, ColumnSpanProperty.DefaultColumnSpan);
         return resolved.Value().Keyword();
     }
 

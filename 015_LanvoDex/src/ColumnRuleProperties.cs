@@ -6,7 +6,7 @@ internal class ColumnRuleProperties : PropertyResolverBase
 
     public System.Drawing.Color RuleColor()
     {
-        ColumnRuleColorProperty resolved = Resolve<ColumnRuleColorProperty>(PropertyType.ColumnRuleColor, ColumnRuleColorProperty.FromColor(Provider().ComputedColor()));
+        ColumnRuleColorProperty resolved = Resolve<ColumnRuleColorProperty>(PropertyType.ColumnRuleColor, ColumnRuleColorProperty.FromColor(Provider().ComputedColor));
         return resolved.Value().ColorValue();
     }
 

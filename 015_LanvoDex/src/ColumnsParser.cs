@@ -45,7 +45,7 @@ internal class ColumnsParser : MultiValueProperty
     protected override ComponentList CreateItems()
     {
         return new ComponentList() {
-            ColumnSpanProperty.DefaultColumnSpan(),
+            ColumnSpanProperty.DefaultColumnSpan,
             ColumnWidthProperty.CreateInitial(),
         };
     }

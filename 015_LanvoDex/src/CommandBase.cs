@@ -38,6 +38,6 @@ internal abstract class CommandBase : SerializableBase
         PackedHeader header = new PackedHeader();
         header.Read(reader);
         reader.BaseStream.Position -= 8L;
-        return header.Length();
+        return header.Length;
     }
 }

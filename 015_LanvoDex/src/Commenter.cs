@@ -136,6 +136,6 @@ internal class CommentNode : MutableText
 
     public override DomNode2 CloneNode(bool deep)
     {
-        return GetOwnerDocument().CreateCommentNode(Text());
+        return GetOwnerDocument().CreateCommentNode(Text);
     }
 }

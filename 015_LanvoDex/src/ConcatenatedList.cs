@@ -6,10 +6,10 @@ internal class ConcatenatedList : CounterStyle3
 
 	public override string Format(int index)
 	{
-		if (index >= this.GetRule().StartValue() && index < this.GetRule().Symbols().Count + this.GetRule().StartValue())
+		if (index >= this.GetRule().StartValue && index < this.GetRule().Symbols.Count + this.GetRule().StartValue)
 		{
-			return this.GetRule().Symbols()[index - this.GetRule().StartValue()];
+			return this.GetRule().Symbols[index - this.GetRule().StartValue];
 		}
-		return this.GetRule().ResolveAction().Format(index);
+		return this.GetRule().ResolveAction.Format(index);
 	}
 }

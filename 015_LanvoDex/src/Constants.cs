@@ -1,4 +1,4 @@
-internal class Constants {
+internal partial class Constants {
 	public const int PointsPerInch = 72;
 	public Constants() : 
 		base() {

@@ -30,7 +30,7 @@ internal partial class ContainerRecord5 : SerializableBase
  protected override void SerializeBody(BinaryReader A_0)
  {
   Properties().Read(A_0);
-  ushort num = Properties().Payload().anpt().agcv();
+  ushort num = Properties().Payload.anpt().agcv();
   TaggedBinaryReader spr = new TaggedBinaryReader(A_0.BaseStream, abfy.Payload().anpt().agcx() > 0);
   for (int num2 = 0; num2 < num; num2++)
   {

@@ -24,16 +24,16 @@ internal class CostCalculator : CostModel, ITextMetrics
 
     public override BoundingBox3 Bounds
     {
-        get { return font.GetCurrentRun().Sink.Bounds; }
+        get { return font.GetCurrentRun().Sink().Bounds; }
     }
 
     public override AffineMatrix Matrix
     {
         get
         {
-            if (font.GetCurrentRun().Sink.Solver != null)
+            if (font.GetCurrentRun().Sink().Solver != null)
             {
-                return font.GetCurrentRun().Sink.Solver;
+                return font.GetCurrentRun().Sink().Solver;
             }
             return OptimizerSettings.DefaultSolver;
         }
@@ -61,18 +61,18 @@ internal class CostCalculator : CostModel, ITextMetrics
             }
         }
 
-        if (!ReferenceEquals(run, font.GetCurrentRun()) && run.Sink.Solver != null)
+        if (!ReferenceEquals(run, font.GetCurrentRun()) && run.Sink().Solver != null)
         {
-            if (font.GetCurrentRun().Sink.Solver == null)
+            if (font.GetCurrentRun().Sink().Solver == null)
             {
-                return run.Sink.Solver;
+                return run.Sink().Solver;
             }
-            return run.Sink.Solver.Multiply(font.GetCurrentRun().Sink.Solver);
+            return run.Sink().Solver.Multiply(font.GetCurrentRun().Sink().Solver);
         }
 
-        if (font.GetCurrentRun().Sink.Solver != null)
+        if (font.GetCurrentRun().Sink().Solver != null)
         {
-            return font.GetCurrentRun().Sink.Solver;
+            return font.GetCurrentRun().Sink().Solver;
         }
         return OptimizerSettings.DefaultSolver;
     }

@@ -16,8 +16,8 @@ internal class CountCondition : IntegerPropertyBase, ICondition
     {
         if (GetIntValue() != 0)
         {
-            return context.Metrics().GetCount() == GetIntValue();
+            return context.Metrics.GetCount() == GetIntValue();
         }
-        return context.Metrics().GetCount() > GetIntValue();
+        return context.Metrics.GetCount() > GetIntValue();
     }
 }

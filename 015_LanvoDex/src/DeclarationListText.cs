@@ -12,7 +12,7 @@ internal class DeclarationListText : CssValue2
         this.block = block;
     }
 
-    protected override string GetText()
+    protected override string BuildText()
     {
         StringBuilder builder = new StringBuilder();
         foreach (StyleProperty property in this.Block())

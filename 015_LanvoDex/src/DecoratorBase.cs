@@ -41,7 +41,7 @@ internal abstract class DecoratorBase : ICloneableDisposable
 		{
 			if (inner != null)
 			{
-				return inner.IsDisposed;
+				return inner.IsDisposed();
 			}
 			return false;
 		}

@@ -328,8 +328,8 @@ internal partial class DeviceContext : IDisposable {
                 }
                 else {
                     if ((null != (objField = (A_0 as FontHolder)))) {
-                        this.Font = objField.Font();
-                        this.Scale = objField.Ascent();
+                        this.Font = objField.Font;
+                        this.Scale = objField.Ascent;
                         return;
                     }
                     else {
@@ -417,9 +417,9 @@ internal partial class DeviceContext : IDisposable {
     }
     
     private void ReleaseCachedObjects() {
-        if ((0 < this.Gdi.ItemTable().Count)) {
-            foreach (object key in this.Gdi.ItemTable().Keys) {
-                object item = this.Gdi.ItemTable()[key];
+        if ((0 < this.Gdi.ItemTable.Count)) {
+            foreach (object key in this.Gdi.ItemTable.Keys) {
+                object item = this.Gdi.ItemTable[key];
                 if ((null != item)) {
                     this.ReleaseObject(item);
                 }

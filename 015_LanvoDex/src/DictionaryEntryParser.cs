@@ -69,7 +69,7 @@ internal class DictionaryEntryParser : SourcedNode, IByteWriter
             var resources = sender as PdfResourceStream;
             if (resources != null)
             {
-                value = resources.Resources();
+                value = resources.Resources;
             }
         }
 

@@ -9,6 +9,6 @@ internal partial class DisplayFilter : DomElementListBase
     public override bool Matches(DomElement element)
     {
         ElementStyle style = element.Style() as ElementStyle;
-        return allowedDisplays.Contains(style.Display().Value());
+        return allowedDisplays.Contains(style.Display.Value());
     }
 }

@@ -34,7 +34,7 @@ internal class DisplayProperty : CssValue2
         return display;
     }
 
-    protected override string Text()
+    protected override string BuildText()
     {
         
         return (IsString() ? stringContent.ToString() : CssEnumRegistry.GetConverter<Display>().Format(CurrentDisplay()));

@@ -80,7 +80,7 @@ internal partial class DmlTextReader : ActionBase, IMapper
 
         while (reader.IsStartElement(PdfNamedAction.b("", 18)))
         {
-            string name = reader.LocalName;
+            string name = reader.LocalName();
 
             if (name == null)
             {

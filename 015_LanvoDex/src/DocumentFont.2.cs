@@ -126,7 +126,7 @@ internal partial class DocumentFont : sprᤱ, IFont
 
     FontStyle IFont.ᜂ()
     {
-        return this.Style;
+        return this.Style();
     }
 
     ig IFont.ᜇ
@@ -204,7 +204,7 @@ internal partial class DocumentFont : sprᤱ, IFont
         sprᩰ fontTable = this.Table;
         if (this.tableArray != null && this.tableArray.Length != 0)
         {
-            byte tableIndex = this.Metrics.ᜀ().ᜀ(glyphIndex);
+            byte tableIndex = this.Metrics().ᜀ().ᜀ(glyphIndex);
             if (tableIndex < this.tableArray.Length)
             {
                 fontTable = this.tableArray[tableIndex];
@@ -241,7 +241,7 @@ internal partial class DocumentFont : sprᤱ, IFont
 
     GlyphIDTypeEnum IFont.ᜋ()
     {
-        return this.GlyphIdType;
+        return this.GlyphIdType();
     }
 
     sprᜈ IFont.ᜌ

@@ -289,7 +289,7 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
                     continue;
                 }
 
-                result += page.OffsetX();
+                result += page.OffsetX;
                 break;
             }
         }

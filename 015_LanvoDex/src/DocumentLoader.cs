@@ -42,7 +42,7 @@ internal class DocumentWriter
 		doc.GetCharMap().xpd().aldy(0, out offset, out length);
 		ids.WriteRecord(doc.GetCurrentRun(), doc.GetCharMap().xpd().aldy(), offset, length);
 
-		xdoc.Seek(doc.GetCurrentRun().Sink.xqf);
+		xdoc.Seek(doc.GetCurrentRun().Sink().xqf);
 		helper.WriteOperands(doc.GetCharMap().xpg());
 		info.BuildTables(doc.GetCharMap().xpi());
 
@@ -53,7 +53,7 @@ internal class DocumentWriter
 
 		if (((DocumentState)doc.Transform).IsCompressed)
 		{
-			xdoc.Seek(doc.GetCurrentRun().Sink.xqu);
+			xdoc.Seek(doc.GetCurrentRun().Sink().xqu);
 			helper.WriteOperands(doc.GetCharMap().xph());
 			doc.SetRuns(new TableBuildContext[doc.GetCharMap().xph().aldz()]);
 
@@ -76,7 +76,7 @@ internal class DocumentWriter
     {
         int result = default(int);
 
-		if (doc.GetCurrentRun().Sink.xpw == 1)
+		if (doc.GetCurrentRun().Sink().xpw == 1)
 		{
 			result = 0;
 		}
@@ -124,7 +124,7 @@ internal class ContentStreamWriter2
 	#region Methods
 	public void WriteContent(ByteRunDecoder stream)
 	{
-		xdoc.Seek(doc.GetCurrentRun().Sink.xqv);
+		xdoc.Seek(doc.GetCurrentRun().Sink().xqv);
 		stream.Flag = xdoc.ReadByte();
 
 		int length = 0;
@@ -132,7 +132,7 @@ internal class ContentStreamWriter2
 
 		if (format == 0)
 		{
-			length = (int)doc.Transform.__nd4735e3a265e16eee03f5971();
+			length = (int)doc.Transform().__nd4735e3a265e16eee03f5971();
 		}
 		else if (format == 3)
 		{

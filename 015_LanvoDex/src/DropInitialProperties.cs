@@ -6,7 +6,7 @@ internal class DropInitialProperties : PropertyResolverBase
 
     public IntegerOrAutoValue DropInitialValue()
     {
-        DropInitialValueProperty resolved = Resolve<DropInitialValueProperty>(PropertyType.DropInitialValue, DropInitialValueProperty.CreateDefault());
+        DropInitialValueProperty resolved = Resolve<DropInitialValueProperty>(PropertyType.DropInitialValue, DropInitialValueProperty.CreateDefault);
         return resolved.Value();
     }
 

@@ -7,6 +7,6 @@ internal class EmptyFilter : PseudoClassSelector
 
 	internal override bool Matches(MatchContext context)
 	{
-		return context.Element().GetChildNodes().Length() == 0;
+		return context.Element.GetChildNodes().Length() == 0;
 	}
 }

@@ -15,7 +15,7 @@ internal class EncodedTable : Envelope2
     private static IntKeyedSortedList TakeBasicPlane(IntKeyedSortedList mappings)
     {
         IntKeyedSortedList result = new IntKeyedSortedList();
-        for (int i = 0; i < mappings.Count(); i++)
+        for (int i = 0; i < mappings.Count; i++)
         {
             int codePoint = mappings.GetKeyAt(i);
             if (CodePoints.IsSupplementary(codePoint))
@@ -114,7 +114,7 @@ internal class EncodedTable : Envelope2
     {
         writer.WriteBigEndianInt16(4);
         bool needsTerminator = !Body().HasKey(65535);
-        int count = Body().Count();
+        int count = Body().Count;
         int extra = needsTerminator ? 1 : 0;
         int segCount = count + extra;
         int segCountX2 = segCount * 2;
@@ -126,7 +126,7 @@ internal class EncodedTable : Envelope2
         int[] idDeltas = new int[segCount];
         int[] idRangeOffsets = new int[segCount];
         int[] glyphIds = new int[0];
-        for (int i = 0; i < Body().Count(); i++)
+        for (int i = 0; i < Body().Count; i++)
         {
             int code = Body().GetKeyAt(i);
             int glyph = (int)Body().GetValueAt(i);

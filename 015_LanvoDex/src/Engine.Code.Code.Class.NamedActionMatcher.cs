@@ -11,9 +11,9 @@ internal class NamedActionMatcher : CssSelectorList
     internal override bool Matches(MatchContext context)
 	{
 		int num = 10;
-		if (context.Element().NamespaceUri().Equals(PdfNamedAction.b("", num)))
+		if (context.Element.NamespaceUri().Equals(PdfNamedAction.b("", num)))
 		{
-			return !ActionFilterBase.HasAttribute(context.Element(), PdfNamedAction.b("", num));
+			return !ActionFilterBase.HasAttribute(context.Element, PdfNamedAction.b("", num));
 		}
 		return false;
 	}

@@ -18,7 +18,7 @@ internal class EnumPropertyValue<T0> : CssValue2 where T0 : struct
         return this.value;
     }
 
-    protected override string GetText()
+    protected override string BuildText()
     {
         IEnumConverter<T0> mapper = CssEnumRegistry.GetConverter<T0>();
         if (mapper != null)

@@ -4,7 +4,7 @@ internal class ExclusionFilter : CssSelectorList
     {
     }
 
-    internal override bool Accepts(MatchContext context)
+    internal override bool Matches(MatchContext context)
     {
         int key = 4;
         ElementNode2 element = context.afqd();

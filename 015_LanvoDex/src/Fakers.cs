@@ -152,6 +152,8 @@ partial class OrientationValidator : CssPropertyParser, IAspectMatcher
     }
 }
 
+#if LANVODEX_015_CSSVALUECONVERTER_COPIES
+// Out: the compiled TextEmphasisStyleConverter is 015 TextEmphasisStyleConverter.cs (ValueParser2<T>, the registry's converter base); this copy is on CssValueConverter<T>, held by no folder.
 class TextEmphasisStyleConverter : CssValueConverter<LanvoDex.General.Paper.Css.Model.TextEmphasisStyle>
 {
     #region CSSValueConverter<TextEmphasisStyle> Members
@@ -287,7 +289,10 @@ class TextEmphasisStyleConverter : CssValueConverter<LanvoDex.General.Paper.Css.
     {
     }
 }
+#endif
 
+#if LANVODEX_015_CSSVALUECONVERTER_COPIES
+// Out: the compiled SpeakHeaderConverter is 015 SpeakHeaderConverter.cs (ValueParser2<T>, the registry's converter base); this copy is on CssValueConverter<T>, held by no folder.
 class SpeakHeaderConverter : CssValueConverter<LanvoDex.General.Paper.Css.Model.SpeakHeader>
 {
     #region CSSValueConverter<SpeakHeader> Members
@@ -358,7 +363,10 @@ class SpeakHeaderConverter : CssValueConverter<LanvoDex.General.Paper.Css.Model.
     {
     }
 }
+#endif
 
+#if LANVODEX_015_CSSVALUECONVERTER_COPIES
+// Out: the compiled RubyOverhangConverter is 015 RubyOverhangConverter.cs (ValueParser2<T>, the registry's converter base); this copy is on CssValueConverter<T>, held by no folder.
 class RubyOverhangConverter : CssValueConverter<LanvoDex.General.Paper.Css.Model.RubyOverhang>
 {
     #region CSSValueConverter<RubyOverhang> Members
@@ -449,3 +457,4 @@ class RubyOverhangConverter : CssValueConverter<LanvoDex.General.Paper.Css.Model
     {
     }
 }
+#endif

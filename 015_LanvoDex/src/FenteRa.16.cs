@@ -95,7 +95,7 @@ internal abstract partial class PageLayout : ConverterBase {
     internal static void WalkLayout(ElementCollection2 line, ElementList blockState) {
         bool lineIsEmpty = false;
         int pass = 0;
-        while (pass < LayoutHelper.DefaultColumnCount()) {
+        while (pass < LayoutHelper.DefaultColumnCount) {
             lineIsEmpty |= LayoutHelper.ArrangeContentInto(line, blockState);
             lineIsEmpty |= BoxRules.adgw(line, blockState);
             lineIsEmpty |= LayoutHelper.CollectWidthOrdered(line, blockState);

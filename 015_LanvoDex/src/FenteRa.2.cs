@@ -580,7 +580,7 @@ internal class ContentWriter2
 			{
 				writer.WriteBits((int)table.Flags, table.Offsets[i]);
 			}
-			for (int j = 0; j < table.Data.Length; j++)
+			for (int j = 0; j < table.Data().Length; j++)
 			{
 				writer.WriteByte(table.Data[j]);
 			}

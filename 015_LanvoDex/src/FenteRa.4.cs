@@ -309,6 +309,8 @@ internal class StyleToken : CssValue2
     private readonly bool isEmpty;
 }
 
+#if LANVODEX_015_FENTERA4_FONTWEIGHT_COPY
+// Out: the compiled FontWeightValue is 015 FontWeightValue.cs (CssExpression, ctor(Token, ...), CreateNormal), the copy its callers (imp13 FontWeightProperty, FontFaceRule2, FontProperty) build.
 internal class FontWeightValue : CssValue2
 {
     internal FontWeightValue(TokenReader reader, LanvoDex.General.Paper.Css.Model.FontWeight keyword): base(reader)
@@ -368,3 +370,4 @@ internal class FontWeightValue : CssValue2
 
     private readonly bool isKeyword;
 }
+#endif

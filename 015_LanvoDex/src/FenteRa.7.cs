@@ -198,7 +198,7 @@ internal class TextStyleProperties : StyleNodeBase
     [SpecialName]
     public TextEmphasisPositionPair Font()
     {
-        return Resolve<TextEmphasisPositionParser>(TextEmphasisPositionParser.Initial()).TypedValue();
+        return Resolve<TextEmphasisPositionParser>(TextEmphasisPositionParser.Initial).TypedValue();
     }
     [SpecialName]
     public SpacingValue Spacing()

@@ -7,7 +7,7 @@ internal class ColorSource : object {
             this.colorValue = colorValue;
             if ((colorValue != null)) {
                 if (colorValue.IsDefault()) {
-                    colorValue.SetOverrideColor(style.ComputedColor());
+                    colorValue.SetOverrideColor(style.ComputedColor);
                 }
             }
         }

@@ -33,10 +33,10 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
         font = source;
         if (source != null)
         {
-            if (source.Layout() != null)
+            if (source.Layout != null)
             {
                 CmapSubtable[] subtables =
-                    source.Layout().twc((ushort)3, (ushort)1);
+                    source.Layout.twc((ushort)3, (ushort)1);
                 if (subtables != null)
                 {
                     if (subtables.Length > 0)
@@ -63,12 +63,12 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
             if (cmapSubtable != null)
             {
                 glyphId = cmapSubtable.GetGlyphIndex(character);
-                glyphMetrix = font.Border().Metrics().Get(glyphId);
+                glyphMetrix = font.Border.Metrics().Get(glyphId);
 
                 // Divides by the value that UnitsPerEm also returns, so the result is in ems. For
                 // example, an advance of 1024 in a 2048-unit font gives 0.5.
                 return ((double)(glyphMetrix.AdvanceWidth &
-                    0xFFFF)) / font.Next().aiki();
+                    0xFFFF)) / font.Next.aiki();
             }
         }
 
@@ -94,15 +94,15 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
         {
             // With a single long metric, every code gets that one advance. This matches the hmtx
             // rule that the last long advance repeats for all later glyphs.
-            if (font.Border().Metrics().Count() == 1)
-                return font.Border().Metrics().Get(0).AdvanceWidth;
+            if (font.Border.Metrics().Count() == 1)
+                return font.Border.Metrics().Get(0).AdvanceWidth;
 
             // Codes beyond the last long metric take a value from Style() instead of indexing past
             // the list.
-            if (charCode.GetValue() > font.Border().Metrics().Count() - 1)
-                return font.Style().adlb();
+            if (charCode.GetValue() > font.Border.Metrics().Count() - 1)
+                return font.Style.adlb();
 
-            return font.Border().Metrics().Get(
+            return font.Border.Metrics().Get(
                 charCode.GetValue()).AdvanceWidth;
         }
         else
@@ -113,8 +113,8 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     #region Vertical metrics
     public override double Ascent2()
     {
-        if (font.Style() != null)
-            return font.Style().adlc();
+        if (font.Style != null)
+            return font.Style.adlc();
 
         return 0;
     }
@@ -125,15 +125,15 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     /// </summary>
     public override void __nd59eced1ded07f84c145592f(double value)
     {
-        if (font.Style() != null)
-            font.Style().adla((short)value);
+        if (font.Style != null)
+            font.Style.adla((short)value);
     }
 
 
     public override double Descent2()
     {
-        if (font.Style() != null)
-            return font.Style().adld();
+        if (font.Style != null)
+            return font.Style.adld();
         return 0;
     }
 
@@ -143,15 +143,15 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     /// </summary>
     public override void Ascent(double value)
     {
-        if (font.Style() != null)
-            font.Style().adlc((short)value);
+        if (font.Style != null)
+            font.Style.adlc((short)value);
     }
 
 
     public override double __n31489056e0916d59fe3add79()
     {
-        if (font.Style() != null)
-            return font.Style().adla();
+        if (font.Style != null)
+            return font.Style.adla();
         return 0;
     }
     #endregion
@@ -161,12 +161,12 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
 
     public override double TopExtent()
     {
-        if (font.Action() != null)
-            return font.Action().aacz();
+        if (font.Action != null)
+            return font.Action.aacz();
 
         // Without Action() the extent falls back to another metric of this provider rather than to
         // 0.
-        return Descent();
+        return Descent;
     }
 
     #endregion
@@ -174,10 +174,10 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     #region BottomExtent
     public override double BottomExtent()
     {
-        if (font.Action() != null)
-            return font.Action().aada();
+        if (font.Action != null)
+            return font.Action.aada();
 
-        return RightSide();
+        return RightSide;
     }
 
     #endregion
@@ -185,10 +185,10 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     #region LeftExtent
     public override double LeftExtent()
     {
-        if (font.Action() != null)
-            return font.Action().aacy();
+        if (font.Action != null)
+            return font.Action.aacy();
 
-        return Descent();
+        return Descent;
     }
 
     #endregion
@@ -211,12 +211,12 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
                 if (bounds == null)
                 {
                     // Without Next() the box is all zeros.
-                    if (font.Next() != null)
+                    if (font.Next != null)
                         bounds = new BoundingBox3(
-                            font.Next().aikm(),
-                            font.Next().aikn(),
-                            font.Next().aiko(),
-                            font.Next().aikp());
+                            font.Next.aikm(),
+                            font.Next.aikn(),
+                            font.Next.aiko(),
+                            font.Next.aikp());
                     else
                         bounds = new BoundingBox3(0, 0, 0, 0);
                 }
@@ -246,9 +246,9 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
                 {
                     transformMatrix = new AffineMatrix(new double[]
                         {
-                            1d / this.Count(),
+                            1d / this.Count,
                             0, 0,
-                            1d / this.Count(),
+                            1d / this.Count,
                             0, 0
                         });
                 }
@@ -277,10 +277,10 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
         if (mwu.Count > 0)
             return base.Distance(first, second);
 
-        if (font.Font() != null)
+        if (font.Font != null)
         {
-            if (font.Font().adkj().mwu.Count > 0)
-                return font.Font().adkj().
+            if (font.Font.adkj().mwu.Count > 0)
+                return font.Font.adkj().
                     Distance(first, second);
         }
 
@@ -298,8 +298,8 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     public override uint __nd59eced1ded07f84c145592f()
     {
         // Without Next() the value defaults to 1000.
-        if (font.Next() != null)
-            return font.Next().aiki();
+        if (font.Next != null)
+            return font.Next.aiki();
 
         return 1000;
     }
@@ -310,8 +310,8 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     /// <param name="value">Design units per em value.</param>
     public override void UnitsPerEm(uint value)
     {
-        if (font.Next() != null)
-            font.Next().aikj(value);
+        if (font.Next != null)
+            font.Next.aikj(value);
     }
     #endregion
 
@@ -440,7 +440,7 @@ internal class HorizontalMetricsTable : FontTable
 
         // Goes to the position where the glyphs metrics
         // begin.
-        reader.Seek(Offset());
+        reader.Seek(Offset);
 
         // Gets the count of the long horizontal metrics.
         int longHorzMetricsCount = Source().Style().adkz();
@@ -486,7 +486,7 @@ internal class HorizontalMetricsTable : FontTable
 
             // A table cut short keeps the bearings read so far. The slots that were not read stay
             // 0.
-            if (reader.IsAtEnd())
+            if (reader.IsAtEnd)
                 return;
 
             leftSideBearings[j] = reader.ReadShort();
@@ -929,8 +929,8 @@ internal class GlyphDataBuilder
                     totalPointCount++;
                 else
                 {
-                    x = (long)lineTo.X();
-                    y = (long)lineTo.Y();
+                    x = (long)lineTo.X;
+                    y = (long)lineTo.Y;
 
                     AddSegment(x, y, 1);
                 }
@@ -959,18 +959,18 @@ internal class GlyphDataBuilder
                     totalPointCount += 3;
                 else
                 {
-                    x = (long)curve.X1();
-                    y = (long)curve.Y1();
+                    x = (long)curve.X1;
+                    y = (long)curve.Y1;
 
                     AddSegment(x, y, 0);
 
-                    x = (long)curve.X2();
-                    y = (long)curve.Y2();
+                    x = (long)curve.X2;
+                    y = (long)curve.Y2;
 
                     AddSegment(x, y, 0);
 
-                    x = (long)curve.X3();
-                    y = (long)curve.Y3();
+                    x = (long)curve.X3;
+                    y = (long)curve.Y3;
 
                     AddSegment(x, y, 1);
                 }

@@ -43,7 +43,7 @@ internal abstract partial class PageLayoutBase : ElementHandler
 		if (boundedShape != null && boundedShape.ChildCount() != 0)
 		{
 			FormattedTextElement lastText = boundedShape.GetChild(boundedShape.ChildCount() - 1) as FormattedTextElement;
-			if (lastText != null && lastText.Text().Length > 1 && lastText.Text()[lastText.Text().Length - 1] != '\r')
+			if (lastText != null && lastText.Text.Length > 1 && lastText.Text[lastText.Text.Length - 1] != '\r')
 			{
 				BoundedShape paragraph = new BoundedShape(new AttributeCollection());
 				paragraph.Add(new FormattedTextElement("&#160;", LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.SuperscriptStateEnum.Regular, new AttributeCollection(), 0));

@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 class FitConverter : ValueParser2<Fit>
 {
-    public override string ToString(Fit fit)
+    public override string Format(Fit fit)
     {
         switch (fit)
         {
@@ -51,7 +51,7 @@ class FitConverter : ValueParser2<Fit>
 
     public override bool TryParse(Token token, out Fit result)
     {
-        switch (token.Kind())
+        switch (token.Kind)
         {
             case TokenType.KeywordFill:
                 result = Fit.Fill;

@@ -21,22 +21,22 @@ internal static class FontCache
 
     public static Font CreateFont(FontMetrics2 metrics, PrivateFontLoader loader)
     {
-        FontStyle fontStyle = metrics.Style();
-        if (metrics.IsStrikeout()) fontStyle ^= FontStyle.Italic;
+        FontStyle fontStyle = metrics.Style;
+        if (metrics.IsStrikeout) fontStyle ^= FontStyle.Italic;
 
-        if (IsInstalled(metrics)) return CreateFont(metrics.FamilyName(), metrics.Size(), fontStyle);
+        if (IsInstalled(metrics)) return CreateFont(metrics.FamilyName, metrics.Size, fontStyle);
 
         Font result;
         try
         {
             FontFamily fontFamily = loader(metrics);
             result = fontFamily == null
-                ? CreateFont(metrics.FamilyName(), metrics.Size(), fontStyle)
-                : new Font(fontFamily, metrics.Size(), GetAvailableStyle(fontFamily, fontStyle), GraphicsUnit.Point);
+                ? CreateFont(metrics.FamilyName, metrics.Size, fontStyle)
+                : new Font(fontFamily, metrics.Size, GetAvailableStyle(fontFamily, fontStyle), GraphicsUnit.Point);
         }
         catch (Exception)
         {
-            result = CreateFont(metrics.FamilyName(), metrics.Size(), fontStyle);
+            result = CreateFont(metrics.FamilyName, metrics.Size, fontStyle);
         }
 
         return result;
@@ -122,6 +122,6 @@ internal static class FontCache
 
     static bool IsInstalled(FontMetrics2 metrics)
     {
-        return fontFamilies.ContainsKey(metrics.Family().udu());
+        return fontFamilies.ContainsKey(metrics.Family.udu());
     }
 }

@@ -285,7 +285,7 @@ internal class FontCache3 : FontFactory, IDisposable
 		{
 			foreach (FontRequest request in this.GetFontRequests())
 			{
-				FontDescriptor font = this.FindFont(request.PostScriptName(), FontStyle.Regular);
+				FontDescriptor font = this.FindFont(request.PostScriptName, FontStyle.Regular);
 				if (font != null)
 				{
 					return font;
@@ -348,7 +348,7 @@ internal class FontCache3 : FontFactory, IDisposable
 		ArrayList arrayList = new ArrayList();
 		foreach (FontRequest request in this.GetFontRequests())
 		{
-			if (request.SecondaryEntries().ContainsKey(name))
+			if (request.SecondaryEntries.ContainsKey(name))
 			{
 				arrayList.Add(request);
 			}
@@ -357,7 +357,7 @@ internal class FontCache3 : FontFactory, IDisposable
 		{
 			foreach (FontRequest request in this.GetFontRequests())
 			{
-				if (request.PrimaryEntries().ContainsKey(name))
+				if (request.PrimaryEntries.ContainsKey(name))
 				{
 					arrayList.Add(request);
 				}
@@ -371,14 +371,14 @@ internal class FontCache3 : FontFactory, IDisposable
 		Hashtable hashtable = new Hashtable();
 		foreach (FontRequest request in requests)
 		{
-			FontRequest existing = (FontRequest)hashtable[request.Style()];
+			FontRequest existing = (FontRequest)hashtable[request.Style];
 			if (existing != null)
 			{
-				hashtable[request.Style()] = this.ChooseBetter(request, existing);
+				hashtable[request.Style] = this.ChooseBetter(request, existing);
 			}
 			else
 			{
-				hashtable[request.Style()] = request;
+				hashtable[request.Style] = request;
 			}
 		}
 		return hashtable;
@@ -386,11 +386,11 @@ internal class FontCache3 : FontFactory, IDisposable
 
 	private FontRequest ChooseBetter(FontRequest first, FontRequest second)
 	{
-		if (first.IsBold() != second.IsBold())
+		if (first.IsBold != second.IsBold)
 		{
-			return first.IsBold() ? first : second;
+			return first.IsBold ? first : second;
 		}
-		if (first.IsItalic() && !second.IsItalic())
+		if (first.IsItalic && !second.IsItalic)
 		{
 			return second;
 		}
@@ -403,7 +403,7 @@ internal class FontCache3 : FontFactory, IDisposable
 		foreach (FontRequest request in requests.Values)
 		{
 			TrueTypeFontReader reader = new TrueTypeFontReader();
-			FontDescriptor font = reader.Load(request.Source(), request.FamilyName());
+			FontDescriptor font = reader.Load(request.Source, request.FamilyName);
 			cache.AddVariant(font);
 		}
 		return cache;

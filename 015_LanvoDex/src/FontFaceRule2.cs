@@ -12,15 +12,15 @@ internal class FontFaceRule2 : IFontDescriptor
 	{
 		weight = FontWeightValue.CreateNormal();
 		FontFamilyProperty familyProperty = styles.Get(PropertyType.FontFamily) as FontFamilyProperty;
-		if (familyProperty != null && familyProperty.Value.ikv().Count != 0)
+		if (familyProperty != null && familyProperty.Value().ikv().Count != 0)
 		{
-			familyName = familyProperty.Value.ikv()[0];
+			familyName = familyProperty.Value().ikv()[0];
 		}
 		SrcProperty srcProperty = styles.Get(PropertyType.Src) as SrcProperty;
 		if (srcProperty != null)
 		{
-			sources = new List<FontDescriptor2>(srcProperty.Value.Entries.Count);
-			foreach (FontFaceSource.SourceEntry entry in srcProperty.Value.Entries)
+			sources = new List<FontDescriptor2>(srcProperty.Value().Entries().Count);
+			foreach (FontFaceSource.SourceEntry entry in srcProperty.Value().Entries)
 			{
 				FontDescriptor2 descriptor = new FontDescriptor2();
 				descriptor.afrz(entry.Url);
@@ -32,12 +32,12 @@ internal class FontFaceRule2 : IFontDescriptor
 		FontStyleProperty styleProperty = styles.Get(PropertyType.FontStyle) as FontStyleProperty;
 		if (styleProperty != null)
 		{
-			style = styleProperty.Value.ilz();
+			style = styleProperty.Value().ilz();
 		}
 		FontWeightProperty weightProperty = styles.Get(PropertyType.FontWeight) as FontWeightProperty;
 		if (weightProperty != null)
 		{
-			weight = weightProperty.Value;
+			weight = weightProperty.Value();
 		}
 	}
 

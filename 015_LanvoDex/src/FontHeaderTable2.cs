@@ -175,7 +175,7 @@ internal partial class FontHeaderTable2 : FontTable
 
     override internal void Read(BigEndianReader reader)
     {
-        reader.Seek((long)(Offset()));
+        reader.Seek((long)(Offset));
         fontRevision = (float)(reader.ReadFixed());
         extraRevision = (float)(reader.ReadFixed());
         checkSumAdjustment = reader.ReadUInt32();

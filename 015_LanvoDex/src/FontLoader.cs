@@ -56,7 +56,7 @@ internal class FontLoader :IDisposable
 
 	private void AddMemoryFont(ByteContent A_0)
 	{
-		byte[] array = A_0.Data();
+		byte[] array = A_0.Data;
 		GCHandle gchandle = GCHandle.Alloc(array, GCHandleType.Pinned);
 		try
 		{

@@ -15,7 +15,7 @@ internal class FontProperties : PropertyResolverBase
 	{
 		get
 		{
-			return this.Resolve<FontFamilyProperty>(PropertyType.FontFamily, FontFamilyProperty.CreateInitial()).Value.ikv();
+			return this.Resolve<FontFamilyProperty>(PropertyType.FontFamily, FontFamilyProperty.CreateInitial()).Value().ikv();
 		}
 	}
 
@@ -23,7 +23,7 @@ internal class FontProperties : PropertyResolverBase
 	{
 		get
 		{
-			return this.Resolve<FontSizeProperty>(PropertyType.FontSize, FontSizeProperty.CreateDefault()).Value;
+			return this.Resolve<FontSizeProperty>(PropertyType.FontSize, FontSizeProperty.CreateDefault()).Value();
 		}
 	}
 
@@ -31,7 +31,7 @@ internal class FontProperties : PropertyResolverBase
 	{
 		get
 		{
-			return this.Resolve<FontSizeAdjustProperty>(PropertyType.FontSizeAdjust, FontSizeAdjustProperty.CreateDefault()).Value.inh();
+			return this.Resolve<FontSizeAdjustProperty>(PropertyType.FontSizeAdjust, FontSizeAdjustProperty.CreateDefault()).Value().inh();
 		}
 	}
 
@@ -39,7 +39,7 @@ internal class FontProperties : PropertyResolverBase
 	{
 		get
 		{
-			return this.Resolve<FontStyleProperty>(PropertyType.FontStyle, FontStyleProperty.CreateInitial()).Value.ilz();
+			return this.Resolve<FontStyleProperty>(PropertyType.FontStyle, FontStyleProperty.CreateInitial()).Value().ilz();
 		}
 	}
 
@@ -58,7 +58,7 @@ internal class FontProperties : PropertyResolverBase
 	{
 		get
 		{
-			return this.Resolve<FontWeightProperty>(PropertyType.FontWeight, FontWeightProperty.CreateDefault()).Value;
+			return this.Resolve<FontWeightProperty>(PropertyType.FontWeight, FontWeightProperty.CreateDefault()).Value();
 		}
 	}
 
@@ -66,7 +66,7 @@ internal class FontProperties : PropertyResolverBase
 	{
 		get
 		{
-			return this.Resolve<FontStretchProperty>(PropertyType.FontStretch, FontStretchProperty.DefaultFontStretch()).Value.ilz();
+			return this.Resolve<FontStretchProperty>(PropertyType.FontStretch, FontStretchProperty.DefaultFontStretch).Value.ilz();
 		}
 	}
 
@@ -74,7 +74,7 @@ internal class FontProperties : PropertyResolverBase
 	{
 		get
 		{
-			return this.Resolve<FontLanguageOverrideProperty>(PropertyType.FontLanguageOverride, FontLanguageOverrideProperty.CreateDefault()).Value;
+			return this.Resolve<FontLanguageOverrideProperty>(PropertyType.FontLanguageOverride, FontLanguageOverrideProperty.CreateDefault()).Value();
 		}
 	}
 }

@@ -19,7 +19,7 @@ internal partial class FontProxy : FontBase, IFontResource, IGlyphChangedHandler
 	{
 		get
 		{
-			return this.resolvedFont.StyleName;
+			return this.resolvedFont.StyleName();
 		}
 	}
 
@@ -27,7 +27,7 @@ internal partial class FontProxy : FontBase, IFontResource, IGlyphChangedHandler
 	{
 		get
 		{
-			return this.resolvedFont.Style;
+			return this.resolvedFont.Style();
 		}
 	}
 
@@ -35,7 +35,7 @@ internal partial class FontProxy : FontBase, IFontResource, IGlyphChangedHandler
 	{
 		get
 		{
-			return this.resolvedFont.FontName;
+			return this.resolvedFont.FontName();
 		}
 	}
 

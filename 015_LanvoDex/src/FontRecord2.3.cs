@@ -360,7 +360,7 @@ internal class FontRecord2 : RecordBase2
 		return record;
 	}
 
-	protected override void ReadContent(BinaryReader reader)
+	protected override void ReadCore(BinaryReader reader)
 	{
 		// The leading size byte is skipped; sizes are derived from the strings through GetSize.
 		reader.ReadByte();
@@ -400,7 +400,7 @@ internal class FontRecord2 : RecordBase2
 		return text;
 	}
 
-	protected override void WriteContent(BinaryWriter writer)
+	protected override void WriteCore(BinaryWriter writer)
 	{
 		// The size from GetSize is written as a single byte, so records of 256 bytes or more do
 		// not fit.

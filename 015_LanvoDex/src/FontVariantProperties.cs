@@ -10,7 +10,7 @@ internal class FontVariantProperties : PropertyResolverBase
 	{
 		get
 		{
-			return base.Resolve<FontVariantCapsProperty>(PropertyType.FontVariantCaps, FontVariantCapsProperty.CreateNormalFontVariantCaps()).Value.Value;
+			return base.Resolve<FontVariantCapsProperty>(PropertyType.FontVariantCaps, FontVariantCapsProperty.CreateNormalFontVariantCaps()).Value().Value;
 		}
 	}
 
@@ -26,7 +26,7 @@ internal class FontVariantProperties : PropertyResolverBase
 	{
 		get
 		{
-			return base.Resolve<FontVariantLigaturesProperty>(PropertyType.FontVariantLigatures, FontVariantLigaturesProperty.CreateInitial()).Value.Value;
+			return base.Resolve<FontVariantLigaturesProperty>(PropertyType.FontVariantLigatures, FontVariantLigaturesProperty.CreateInitial()).Value().Value;
 		}
 	}
 
@@ -34,7 +34,7 @@ internal class FontVariantProperties : PropertyResolverBase
 	{
 		get
 		{
-			return base.Resolve<FontVariantNumericProperty>(PropertyType.FontVariantNumeric, FontVariantNumericProperty.CreateNormalFontVariantNumeric()).Value.Value;
+			return base.Resolve<FontVariantNumericProperty>(PropertyType.FontVariantNumeric, FontVariantNumericProperty.CreateNormalFontVariantNumeric()).Value().Value;
 		}
 	}
 
@@ -42,7 +42,7 @@ internal class FontVariantProperties : PropertyResolverBase
 	{
 		get
 		{
-			return base.Resolve<FontVariantPositionProperty>(PropertyType.FontVariantPosition, FontVariantPositionProperty.Create()).Value.Value;
+			return base.Resolve<FontVariantPositionProperty>(PropertyType.FontVariantPosition, FontVariantPositionProperty.Create()).Value().Value;
 		}
 	}
 

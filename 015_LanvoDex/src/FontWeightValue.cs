@@ -55,7 +55,7 @@ internal class FontWeightValue : CssExpression
         }
         else
         {
-            sb.Append(CssConverterRegistry.GetConverter<FontWeight>().ToText(GetWeight()));
+            sb.Append(CssConverterRegistry.GetConverter<FontWeight>().Format(GetWeight()));
         }
         return sb.ToString();
     }

@@ -249,7 +249,7 @@ internal class FontCore : BaseResourceHolder, ConvertedObject
 				tables = this.glyphs[(int)slot];
 			}
 		}
-		size = tables.NameTable().ᜀ;
+		size = tables.NameTable.ᜀ;
 		int offset;
 		int length;
 		this.resources.GetMargin().ᜀ(code, out offset, out length);

@@ -322,7 +322,7 @@ internal class BorderResolver2 : PropertyResolverBase
     }
 }
 
-internal sealed class MatchContext : IDisposable
+internal sealed partial class MatchContext : IDisposable
 {
     private StyleResolver parent;
     private ReportDocument session;

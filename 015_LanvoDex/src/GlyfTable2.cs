@@ -16,7 +16,7 @@ internal class GlyfTable2 : GlyfTable
 
     public override bool HasGlyph(int glyphIndex)
     {
-        if (this.glyphSet.Buffer().mua(glyphIndex))
+        if (this.glyphSet.Buffer.mua(glyphIndex))
         {
             return this.Font().Owner().Sibling().IsValidGlyphIndex(glyphIndex);
         }
@@ -25,7 +25,7 @@ internal class GlyfTable2 : GlyfTable
 
     public override GlyphPage GetGlyph(int glyphIndex)
     {
-        if (this.glyphSet.Buffer().mua(glyphIndex))
+        if (this.glyphSet.Buffer.mua(glyphIndex))
         {
             return this.Font().Owner().Sibling().GetGlyph(glyphIndex);
         }
@@ -37,7 +37,7 @@ internal class GlyfTable2 : GlyfTable
         using (BigEndianReader reader = new BigEndianReader(this.Font().Value().abju()))
         {
             length = 0u;
-            foreach (int glyph in this.glyphSet.Buffer())
+            foreach (int glyph in this.glyphSet.Buffer)
             {
                 uint start = this.Source().Child().__n434c9b5ae514646bbd91b500().zzv(glyph);
                 uint end = this.Source().Child().__n434c9b5ae514646bbd91b500().zzv(glyph + 1);
@@ -50,7 +50,7 @@ internal class GlyfTable2 : GlyfTable
                 byte[] buffer = new byte[0x100];
                 for (int index = 0; index < this.Source().Child().__n434c9b5ae514646bbd91b500().zzv(); index++)
                 {
-                    if (!this.glyphSet.Buffer().mua(index))
+                    if (!this.glyphSet.Buffer.mua(index))
                     {
                         continue;
                     }

@@ -103,16 +103,16 @@ internal class GlyphData : Record
         {
             return;
         }
-        headA = (short)Components[0].Width();
-        tailB = (short)Components[0].Width();
-        headB = (short)Components[0].Height();
-        tailA = (short)Components[0].Height();
+        headA = (short)Components[0].Width;
+        tailB = (short)Components[0].Width;
+        headB = (short)Components[0].Height;
+        tailA = (short)Components[0].Height;
         for (int i = 1; i < Components.Length; i++)
         {
-            headA = Math.Min(headA, (short)Components[i].Width());
-            tailB = Math.Max(tailB, (short)Components[i].Width());
-            headB = Math.Min(headB, (short)Components[i].Height());
-            tailA = Math.Max(tailA, (short)Components[i].Height());
+            headA = Math.Min(headA, (short)Components[i].Width);
+            tailB = Math.Max(tailB, (short)Components[i].Width);
+            headB = Math.Min(headB, (short)Components[i].Height);
+            tailA = Math.Max(tailA, (short)Components[i].Height);
         }
     }
 
@@ -132,7 +132,7 @@ internal class GlyphData : Record
     {
         for (int i = 0; i < Components.Length; i++)
         {
-            if (Components[i].Enabled())
+            if (Components[i].Enabled)
             {
                 writer.WriteBigEndianUInt16(i);
             }
@@ -160,7 +160,7 @@ internal class GlyphData : Record
         for (int i = 0; i < Components.Length; i++)
         {
             b = 0;
-            if (Components[i].Visible())
+            if (Components[i].Visible)
             {
                 b += 1;
             }
@@ -178,7 +178,7 @@ internal class GlyphData : Record
     {
         for (int i = 0; i < Components.Length; i++)
         {
-            writer.WriteBigEndianInt16((short)Components[i].Left());
+            writer.WriteBigEndianInt16((short)Components[i].Left);
         }
     }
 
@@ -186,7 +186,7 @@ internal class GlyphData : Record
     {
         for (int i = 0; i < Components.Length; i++)
         {
-            writer.WriteBigEndianInt16((short)Components[i].Top());
+            writer.WriteBigEndianInt16((short)Components[i].Top);
         }
     }
 }

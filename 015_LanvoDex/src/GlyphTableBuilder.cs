@@ -73,8 +73,8 @@ internal class GlyphTableBuilder
                 }
                 else
                 {
-                    x = (long) lineTo.X();
-                    y = (long) lineTo.Y();
+                    x = (long) lineTo.X;
+                    y = (long) lineTo.Y;
                     this.AddEntry(x, y, 1);
                 }
                 continue;

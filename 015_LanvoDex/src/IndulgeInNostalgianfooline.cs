@@ -31,7 +31,7 @@ internal class Type1Operand : ByteReader
         }
         if (code <= 250)
         {
-            if (Position + 1 >= Source.CurrentLength())
+            if (Position + 1 >= Source.CurrentLength)
             {
                 return 0;
             }
@@ -40,14 +40,14 @@ internal class Type1Operand : ByteReader
         }
         if (code <= 254)
         {
-            if (Position + 1 >= Source.CurrentLength())
+            if (Position + 1 >= Source.CurrentLength)
             {
                 return 0;
             }
             int next = Source.GetByte(++Position);
             return -((code - 251) * 256) - next - 108;
         }
-        if (Position + 4 >= Source.CurrentLength())
+        if (Position + 4 >= Source.CurrentLength)
         {
             return 0;
         }
@@ -94,7 +94,7 @@ internal class Type1Operand : ByteReader
             case 11:
                 return PdfNamedAction.b("", 19);
             case 12:
-                if (Position + 1 >= Source.CurrentLength())
+                if (Position + 1 >= Source.CurrentLength)
                 {
                     return PdfNamedAction.b("", 19);
                 }

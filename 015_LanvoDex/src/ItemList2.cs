@@ -28,11 +28,11 @@ internal class ItemList2 : SerializableBase
 		}
 		foreach (ShapeGroupRecord group in items)
 		{
-			for (int j = 0; j < group.Children().Length; j++)
+			for (int j = 0; j < group.Children.Length; j++)
 			{
 				ContainerRecord2 child = new ContainerRecord2();
 				child.Read(reader);
-				group.Children()[j] = child;
+				group.Children[j] = child;
 			}
 		}
 	}
@@ -46,9 +46,9 @@ internal class ItemList2 : SerializableBase
 		}
 		foreach (ShapeGroupRecord group in items)
 		{
-			for (int j = 0; j < group.Children().Length; j++)
+			for (int j = 0; j < group.Children.Length; j++)
 			{
-				group.Children()[j].Write(writer);
+				group.Children[j].Write(writer);
 			}
 		}
 	}

@@ -24,7 +24,7 @@ internal partial class KeyedRecordList : FormatBase
     this.indexes = new ArrayList();
     this.items = new ArrayList();
     this.textBuffer = buffer;
-    buffer.FragmentList().Add((object) this);
+    buffer.FragmentList.Add((object) this);
   }
 
   internal ArrayList Keys
@@ -142,7 +142,7 @@ internal partial class KeyedRecordList : FormatBase
   public static short GetTotalSize(ContainerRecord6 record)
   {
     short num = 1;
-    foreach (Sprm2 sprm in record.Children())
+    foreach (Sprm2 sprm in record.Children)
       num += KeyedRecordList.GetSprmSize(sprm);
     return num;
   }
@@ -235,7 +235,7 @@ internal partial class KeyedRecordList : FormatBase
       short entrySize = (short) (17 + recordSize);
       if ((int) num1 + (int) entrySize + 5 > 511)
       {
-        offsetTable.LongOffsets().Add((object) this.textBuffer.ToStreamPosition((long) this.Keys[index]));
+        offsetTable.LongOffsets.Add((object) this.textBuffer.ToStreamPosition((long) this.Keys[index]));
         KeyedRecordList.WritePage(archive.TempWriter(), pages, hashtable, arrayList, memoryStream, offsetTable);
         arrayList.Clear();
         hashtable.Clear();
@@ -254,13 +254,13 @@ internal partial class KeyedRecordList : FormatBase
         ((ContainerRecord6) this.Items[(int) this.Indexes[index]]).Write(bw);
         hashtable[this.Indexes[index]] = (object) position;
       }
-      offsetTable.LongOffsets().Add((object) this.textBuffer.ToStreamPosition((long) this.Keys[index]));
+      offsetTable.LongOffsets.Add((object) this.textBuffer.ToStreamPosition((long) this.Keys[index]));
       arrayList.Add(this.Indexes[index]);
       num1 = (short) ((long) (arrayList.Count * 17) + memoryStream.Length + 1L);
     }
     if ((int) num1 < 511)
     {
-      offsetTable.LongOffsets().Add((object) this.textBuffer.ToStreamPosition((long) this.Keys[this.Keys.Count - 1]));
+      offsetTable.LongOffsets.Add((object) this.textBuffer.ToStreamPosition((long) this.Keys[this.Keys.Count - 1]));
       KeyedRecordList.WritePage(archive.TempWriter(), pages, hashtable, arrayList, memoryStream, offsetTable);
     }
     archive.RecordEntry((SerializableBase) pages);
@@ -275,7 +275,7 @@ internal partial class KeyedRecordList : FormatBase
       ++offset;
     for (int index = 0; index < pageIndexes.Count; ++index)
     {
-      offsetTable.ShortOffsets().Add((object) (short) (((long) offsets[pageIndexes[index]] + (long) offset) / 2L));
+      offsetTable.ShortOffsets.Add((object) (short) (((long) offsets[pageIndexes[index]] + (long) offset) / 2L));
     }
     offsetTable.Write(writer);
     writer.BaseStream.Position = writerpos + (long) offset;
@@ -285,8 +285,8 @@ internal partial class KeyedRecordList : FormatBase
     pageRecord.Amount((int) (writerpos >> 9));
     pages.GetItems().Add((object) pageRecord);
     if (pages.GetChildren().Count == 0)
-      pages.GetChildren().Add(offsetTable.LongOffsets()[0]);
-    pages.GetChildren().Add(offsetTable.LongOffsets()[offsetTable.LongOffsets().Count - 1]);
+      pages.GetChildren().Add(offsetTable.LongOffsets[0]);
+    pages.GetChildren().Add(offsetTable.LongOffsets[offsetTable.LongOffsets.Count - 1]);
   }
 
   internal static void TraceSprm(Sprm2 sprm)
@@ -330,17 +330,17 @@ internal partial class KeyedRecordList : FormatBase
       OffsetTableRecord offsetTable = new OffsetTableRecord();
       offsetTable.__n5feceb66ffc86f38d952786c(archive.MainReader());
       Hashtable hashtable = new Hashtable();
-      for (int index = 0; index < offsetTable.LongOffsets().Count - 1; ++index)
+      for (int index = 0; index < offsetTable.LongOffsets.Count - 1; ++index)
       {
         try
         {
-          this.Keys.Add((object) this.textBuffer.ToTextOffset((long) offsetTable.LongOffsets()[index]));
+          this.Keys.Add((object) this.textBuffer.ToTextOffset((long) offsetTable.LongOffsets[index]));
         }
         catch (ArgumentException)
         {
           continue;
         }
-        long num4 = num3 + (long) ((short) offsetTable.ShortOffsets()[index] * 2);
+        long num4 = num3 + (long) ((short) offsetTable.ShortOffsets[index] * 2);
         if (!hashtable.ContainsKey((object) num4))
         {
           ContainerRecord6 record = new ContainerRecord6();
@@ -357,7 +357,7 @@ internal partial class KeyedRecordList : FormatBase
         else
           this.Indexes.Add(hashtable[(object) num4]);
       }
-      num1 = (long) offsetTable.LongOffsets()[offsetTable.LongOffsets().Count - 1];
+      num1 = (long) offsetTable.LongOffsets[offsetTable.LongOffsets.Count - 1];
     }
     this.Keys.Add((object) this.textBuffer.ToTextOffset(num1));
   }

@@ -19,7 +19,7 @@ internal class LanguageMatcher : CssSelectorList
         }
         else
         {
-            language = ActionFilterBase.GetAttribute(element, PdfNamedAction.b("", 1));
+            language = ActionFilterBase.GetAttributeValue(element, PdfNamedAction.b("", 1));
         }
 
         if (language == null)

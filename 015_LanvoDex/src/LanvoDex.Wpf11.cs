@@ -24,19 +24,19 @@ internal class TableWriter2
                 case 0:
                     for (int index = 0; index < count; index++)
                     {
-                        tables.Primary()[index] = ServiceLocator.GetInstance().GetImages().kiu((byte)index);
+                        tables.Primary[index] = ServiceLocator.GetInstance().GetImages().kiu((byte)index);
                     }
                     break;
                 case 1:
                     for (int index = 0; index < count; index++)
                     {
-                        tables.Primary()[index] = ServiceLocator.GetInstance().GetLayout().kiu((byte)index);
+                        tables.Primary[index] = ServiceLocator.GetInstance().GetLayout().kiu((byte)index);
                     }
                     break;
                 case 2:
                     for (int index = 0; index < count; index++)
                     {
-                        tables.Primary()[index] = ServiceLocator.GetInstance().GetFonts().kiu((byte)index);
+                        tables.Primary[index] = ServiceLocator.GetInstance().GetFonts().kiu((byte)index);
                     }
                     break;
             }
@@ -50,7 +50,7 @@ internal class TableWriter2
                 case 0:
                     for (int index = 1; index < count; index++)
                     {
-                        tables.Primary()[index] = reader.ReadUInt16BigEndian();
+                        tables.Primary[index] = reader.ReadUInt16BigEndian();
                     }
                     break;
                 case 1:
@@ -71,7 +71,7 @@ internal class TableWriter2
                             }
                             for (int step = 0; position < count && step <= remaining; step++)
                             {
-                                tables.Primary()[position] = first;
+                                tables.Primary[position] = first;
                                 position++;
                                 first++;
                             }
@@ -84,20 +84,20 @@ internal class TableWriter2
         ushort highest = 0;
         for (int index = 0; index < count; index++)
         {
-            if (tables.Primary()[index] > highest)
+            if (tables.Primary[index] > highest)
             {
-                highest = tables.Primary()[index];
+                highest = tables.Primary[index];
             }
         }
         highest++;
         tables.Secondary(new ushort[highest]);
         for (int index = 0; index < highest; index++)
         {
-            tables.Secondary()[index] = 0;
+            tables.Secondary[index] = 0;
         }
         for (int index = 0; index < count; index++)
         {
-            tables.Secondary()[tables.Primary()[index]] = (ushort)index;
+            tables.Secondary[tables.Primary[index]] = (ushort)index;
         }
     }
 }

@@ -16,7 +16,7 @@ class LayerFactory
 
     public static LayerContext CreatePostScriptLayer(LayerBase attributes)
     {
-        if (attributes.LayerType() == LayerType.PS)
+        if (attributes.LayerType == LayerType.PS)
         {
             return new PostScriptLayer(attributes);
         }
@@ -28,7 +28,7 @@ class LayerFactory
 
     public static LayerContext CreatePostScriptLayerWithData(LayerBase attributes, ITransformMatrix matrix)
     {
-        if (attributes.LayerType() == LayerType.PS)
+        if (attributes.LayerType == LayerType.PS)
         {
             return new PostScriptLayer(attributes, matrix);
         }

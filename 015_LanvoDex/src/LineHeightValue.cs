@@ -40,7 +40,12 @@ internal class LineHeightValue : CssValue2
         get { return m_isNormal; }
     }
 
-    protected override string ToCssString
+    protected override string BuildText()
+    {
+        return ToCssString;
+    }
+
+    protected string ToCssString
     {
         get
         {

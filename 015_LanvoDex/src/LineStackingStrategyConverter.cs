@@ -20,7 +20,7 @@ internal class LineStackingStrategyConverter : ValueParser2<LanvoDex.General.Pap
 
 	public override bool TryParse(Token token, out LanvoDex.General.Paper.Css.Model.LineStackingStrategy result)
 	{
-		switch (token.Kind())
+		switch (token.Kind)
 		{
 			case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordInlineLineHeight:
 				result = LanvoDex.General.Paper.Css.Model.LineStackingStrategy.InlineLineHeight;

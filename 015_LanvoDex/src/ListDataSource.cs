@@ -27,8 +27,8 @@ internal class ListDataSource : TransformBase2
 		{
 			scale = extent.Length() / size.Length();
 		}
-		extent.Length(size.Width() * scale);
-		extent.Height(size.Height() * scale);
+		extent.Length(size.Width * scale);
+		extent.Height(size.Height * scale);
 		return extent;
 	}
 }

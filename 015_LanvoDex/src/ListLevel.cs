@@ -49,7 +49,7 @@ internal class ListLevel
         if (this.kind != other.kind)
             return false;
         if (this.kind == ListType.BulletList)
-            return this.Source.Bounds.X - other.Source.Bounds.X > this.Source.Rotation;
+            return this.Source.Bounds().X - other.Source.Bounds().X > this.Source.Rotation;
         int index = -1;
         if (!this.IsFirstChild(other, ref index))
             return false;
@@ -177,7 +177,7 @@ internal class ListLevel
 
     internal void LayoutIndent(ContentNode2 content)
     {
-        this.indentWidth = content.Bounds.Left - this.Source.Bounds.Right;
+        this.indentWidth = content.Bounds().Left - this.Source.Bounds().Right;
         if (this.indentWidth < 0f)
             this.indentWidth = 0f;
     }

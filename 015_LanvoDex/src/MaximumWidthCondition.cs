@@ -8,6 +8,6 @@ internal partial class MaximumWidthCondition : CssActionBase, ICondition
 
     public override bool Matches(MediaContext context)
     {
-        return context.Resolution().ToNumber() <= maximumValue.ToNumber();
+        return context.Resolution.ToNumber() <= maximumValue.ToNumber();
     }
 }

@@ -48,9 +48,9 @@ internal class MetadorraRener
 			group.Parent(PathGeometry2.FromRect2(a));
 		}
 		group.Data(new TransformMatrix());
-		group.Effect().Translate(image.GetLocation().X, image.GetLocation().Y, MatrixOrder.Prepend);
-		group.Effect().Scale(image.GetSize().Width / a.Width, image.GetSize().Height / a.Height, MatrixOrder.Prepend);
-		group.Effect().Translate(0f - a.X, 0f - a.Y, MatrixOrder.Prepend);
+		group.Effect.Translate(image.GetLocation().X, image.GetLocation().Y, MatrixOrder.Prepend);
+		group.Effect.Scale(image.GetSize().Width / a.Width, image.GetSize().Height / a.Height, MatrixOrder.Prepend);
+		group.Effect.Translate(0f - a.X, 0f - a.Y, MatrixOrder.Prepend);
 		group.Format(image.GetLink());
 		return group;
 	}
@@ -69,11 +69,11 @@ internal class MetadorraRener
 		PageScaler scaler = new PageScaler();
 		scaler.SetClipEnabled(true);
 		scaler.ScaleElement(element, num);
-		if (TransformMatrix.AreEqual(element.Effect(), null))
+		if (TransformMatrix.AreEqual(element.Effect, null))
 		{
 			element.Data(new TransformMatrix());
 		}
-		element.Effect().Scale(1f / num, 1f / num, MatrixOrder.Prepend);
+		element.Effect.Scale(1f / num, 1f / num, MatrixOrder.Prepend);
 	}
 
 	private static float ComputeScaleFactor(ChartSeriesElement element)

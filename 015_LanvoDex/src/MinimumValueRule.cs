@@ -10,6 +10,6 @@ internal class MinimumValueRule : IntegerPropertyBase, ICondition {
 
     public override bool Matches(MediaContext A_0)
     {
-        return A_0.Metrics().GetValue() >= this.GetIntValue();
+        return A_0.Metrics.GetValue() >= this.GetIntValue();
     }
 }

@@ -8,6 +8,6 @@ internal partial class MinimumWidthCondition : CssActionBase, ICondition
 
     public override bool Matches(MediaContext context)
     {
-        return context.Resolution().ToNumber() >= minimumValue.ToNumber();
+        return context.Resolution.ToNumber() >= minimumValue.ToNumber();
     }
 }

@@ -9,11 +9,11 @@ internal class NameMatchEvaluator : ValueExpression
 
 	protected internal override double Evaluate5(ItemCollection5 items)
 	{
-		foreach (NamedNumber current in items.Items())
+		foreach (NamedNumber current in items.Items)
 		{
-			if (current.Name().Equals(name))
+			if (current.Name.Equals(name))
 			{
-				return current.Value();
+				return current.Value;
 			}
 		}
 

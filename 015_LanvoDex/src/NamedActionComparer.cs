@@ -10,7 +10,7 @@ internal class NamedActionComparer : CssSelectorList
 	{
 	}
 
-	internal override bool IsMatch(MatchContext context)
+	internal override bool Matches(MatchContext context)
 	{
 		int num = 13;
 		if (!context.afqd().NamespaceUri().Equals(LanvoDex.Actions.PdfNamedAction.b("", num)))

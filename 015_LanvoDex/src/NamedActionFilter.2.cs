@@ -3,7 +3,7 @@ class NamedActionFilter : ActionFilterBase
     public NamedActionFilter(CssToken token) : base(token)
     {
     }
-    internal override bool Evaluate(MatchContext context)
+    internal override bool Matches(MatchContext context)
     {
         ElementNode2 element = context.afqd();
         if (!ihu(element, "Font"))

@@ -36,7 +36,7 @@ internal class NamedActionHandler2 : ActionBase
 				axis.AxisId(Reader.GetAttributeInt("pageNumber", 0));
 				break;
 			case "minorGridlines":
-				ChartReader.ReadCategoryAxis(Reader, axis.Scaling());
+				ChartReader.ReadCategoryAxis(Reader, axis.Scaling);
 				break;
 			case "axisMin":
 				axis.Delete(Reader.GetAttributeBool("labelShow", true));
@@ -66,10 +66,10 @@ internal class NamedActionHandler2 : ActionBase
 				axis.TickLabelPosition(ChartEnumParser.ParseTickLabelPosition(Reader.GetAttribute("valuesRange", "")));
 				break;
 			case "categoriesRange":
-				ChartReader.ReadShapeProperties(Reader, axis.ShapeProperties());
+				ChartReader.ReadShapeProperties(Reader, axis.ShapeProperties);
 				break;
 			case "categoriesCache":
-				ChartReader.ReadTextProperties(Reader, axis.TextProperties());
+				ChartReader.ReadTextProperties(Reader, axis.TextProperties);
 				break;
 			case "valuesSheetTitle":
 				axis.CrossAxisId(Reader.GetAttributeInt("majorTick", 0));

@@ -5,7 +5,7 @@ internal class NamedActionReader : ActionBase2, ColorWriter
     }
     public TransformableShape ParseShape(XmlElementReader reader)
     {
-        if (reader.LocalName() != LanvoDex.Actions.PdfNamedAction.b("", 6))
+        if (reader.LocalName != LanvoDex.Actions.PdfNamedAction.b("", 6))
         {
             return null;
         }
@@ -16,7 +16,7 @@ internal class NamedActionReader : ActionBase2, ColorWriter
     }
     public AnnotationActionTarget ParseAnnotation(XmlElementReader reader)
     {
-        if (reader.LocalName() != LanvoDex.Actions.PdfNamedAction.b("", 9))
+        if (reader.LocalName != LanvoDex.Actions.PdfNamedAction.b("", 9))
         {
             return null;
         }

@@ -40,7 +40,7 @@ internal class NamedDestinationCollection : IEnumerable
         ResourceDescriptor item = (ResourceDescriptor)itemsByUrl[url];
         if (item != null)
         {
-            return item.Name();
+            return item.Name;
         }
 
         string oName = String.Format("U{0:d4}", nextIndex);
@@ -67,7 +67,7 @@ internal class NamedDestinationCollection : IEnumerable
     {
         foreach (ResourceDescriptor item in itemsByName.GetValueList())
         {
-            if (item.Namespace() == id)
+            if (item.Namespace == id)
             {
                 return item;
             }

@@ -2,7 +2,7 @@ internal class NumericRangeRule : CssSelectorList {
     public NumericRangeRule(CssToken token) : base(token) {
     }
 
-    internal override bool Evaluate(MatchContext context) {
+    internal override bool Matches(MatchContext context) {
         if (!context.GetNode().GetName().Equals(LanvoDex.Actions.PdfNamedAction.b("", 0))) {
             return false;
         }
@@ -15,14 +15,14 @@ internal class NumericRangeRule : CssSelectorList {
         if (!ActionFilterBase.HasAttribute(context.GetNode(), LanvoDex.Actions.PdfNamedAction.b("", 0))) {
             return true;
         }
-        string text = ActionFilterBase.GetAttribute(context.GetNode(), LanvoDex.Actions.PdfNamedAction.b("", 0));
+        string text = ActionFilterBase.GetAttributeValue(context.GetNode(), LanvoDex.Actions.PdfNamedAction.b("", 0));
         int value;
         if (!int.TryParse(text, out value)) {
             return true;
         }
         int _min;
         if (ActionFilterBase.HasAttribute(context.GetNode(), LanvoDex.Actions.PdfNamedAction.b("", 0))) {
-            text = ActionFilterBase.GetAttribute(context.GetNode(), LanvoDex.Actions.PdfNamedAction.b("", 0));
+            text = ActionFilterBase.GetAttributeValue(context.GetNode(), LanvoDex.Actions.PdfNamedAction.b("", 0));
             if (!int.TryParse(text, out _min)) {
                 _min = int.MinValue;
             }
@@ -31,7 +31,7 @@ internal class NumericRangeRule : CssSelectorList {
         }
         int _max;
         if (ActionFilterBase.HasAttribute(context.GetNode(), LanvoDex.Actions.PdfNamedAction.b("", 0))) {
-            text = ActionFilterBase.GetAttribute(context.GetNode(), LanvoDex.Actions.PdfNamedAction.b("", 0));
+            text = ActionFilterBase.GetAttributeValue(context.GetNode(), LanvoDex.Actions.PdfNamedAction.b("", 0));
             if (!int.TryParse(text, out _max)) {
                 _max = int.MaxValue;
             }

@@ -113,17 +113,17 @@ desTableAttri, desheatIndex)
 if (desTable . Length () != 0 && desTable . Offset () != 0)
 {
 desstore . SeekTo (desTable . Length ());
-headerBlock = ByteBlock . Read (desstore, desTableAttri . Count ());
+headerBlock = ByteBlock . Read (desstore, desTableAttri . Count);
 
 desstore . SeekTo (desTable . Offset ());
 IndexBuffer icrr = desstore . CreateSubReader ();
 
-segmentHeaders = new PropertyStore [icrr . Count ()];
-segmentTables = new PropertyStore [icrr . Count ()];
-segmentLists = new IndexBuffer [icrr . Count ()];
+segmentHeaders = new PropertyStore [icrr . Count];
+segmentTables = new PropertyStore [icrr . Count];
+segmentLists = new IndexBuffer [icrr . Count];
 int i;
 PropertyStore thead, table;
-for (    i = 0 ; i < icrr . Count (); i ++  ) 
+for (    i = 0 ; i < icrr . Count; i ++  ) 
 {
 thead = PropertySerializer . wef (icrr . GetItem ( i ));
 segmentHeaders [ i ] = thead;
@@ -184,7 +184,7 @@ startHeatHeight = pur.Length();
 
 puv.Length(heartSize + startHeatHeight);
 this.puv.Slant(this.puv.Length() 
-+ headerBlock.Length());
++ headerBlock.Length);
 puv.Offset(puv.Slant() + puw.Size());
 
 var segmentsLength = 0;
@@ -205,7 +205,7 @@ var listHeight = 0;
 if ( segmentLists [ count ] != null )
 {
 segmentTables [ count ]. Spacing ( height );
-listHeight = segmentLists [ count ]. Size ();
+listHeight = segmentLists [ count ]. Size;
 }
 starHeatHeight = starHeatHeight + height + listHeight;
  }
@@ -287,7 +287,7 @@ DomNode next = NextSibling();
 ParentNode().RemoveChild(this);
 if (string.IsNullOrEmpty(strData))
 return null;
-TextNode node = parent.OwnerDocument().CreateTextNode(strData);
+TextNode node = parent.OwnerDocument.CreateTextNode(strData);
 if (next == null)
 parent.AppendChild(node);
 else
@@ -314,10 +314,10 @@ private string name;
 public IdentifierLookup (string propName) { name = propName.ToUpper(); }
 protected internal override double Evaluate2 (ItemList3 lstStyles)
 {
-foreach (NamedValue2 item in lstStyles.Items())
+foreach (NamedValue2 item in lstStyles.Items)
 {
-if (item.Name().Equals(name))
-return item.Number();
+if (item.Name.Equals(name))
+return item.Number;
 }
 return double.NaN;
 }
@@ -331,11 +331,11 @@ public SumExpression (Expression left, Expression right) : base(left, right) {
    
 }
 protected internal override double EvaluateSum (ItemList3 lstStyles) {
-    return Left ().Evaluate (lstStyles) + Right().Evaluate(lstStyles);
+    return Left ().Evaluate (lstStyles) + Right.Evaluate(lstStyles);
 }
 public override string ToExpressionString () {
    
-    return Left() + " - " + Right();
+    return Left() + " - " + Right;
 }
 }
 internal class ColumnNameFormatter : CounterFormatter  {
@@ -343,16 +343,16 @@ public ColumnNameFormatter (AlphabetSource isr) : base(isr){   }
 public override string __n5feceb66ffc86f38d952786c (int u)  
 {   
 if ( u <= 0 )
-return this.CounterStyle().wja().FormatValue(u);
+return this.CounterStyle.wja().FormatValue(u);
 System.Text.StringBuilder iStr = new System.Text.StringBuilder (); 
-int iIndex = this.CounterStyle().wiy().Count ;  
+int iIndex = this.CounterStyle.wiy().Count ;  
 do 
 {  
 u--;                              
        
           int mBase = u % iIndex;                           
     
-   iStr.Insert(0, this.CounterStyle().wiy()[mBase]);            
+   iStr.Insert(0, this.CounterStyle.wiy()[mBase]);            
    u = u / iIndex;
 
 } while (u > 0);
@@ -408,7 +408,7 @@ internal override RubySpanValue Parse (System.Collections.Generic.IList<CssToken
         {
 var iVal = new ValueReader(ilh(), source) ;
                         iVal .Validate();
-            return new RubySpanValue(iVal .FirstValue());}
+            return new RubySpanValue(iVal .FirstValue);}
         protected override PropertyBase<RubySpanValue> CreateEmpty () {
 return new RubySpanProperty();}
 
@@ -450,13 +450,13 @@ internal override CssNumberValue ParseRichness (System.Collections.Generic.IList
         
             var iVal = new ValueReader(ilh(), source) ;
             CssLength2 multiple ;
- if (!new CssLengthParser(true ).__n5feceb66ffc86f38d952786c (iVal .FirstValue(), out multiple ))
-  throw new CssUnexpectedTokenException(iVal .FirstValue());
+ if (!new CssLengthParser(true ).__n5feceb66ffc86f38d952786c (iVal .FirstValue, out multiple ))
+  throw new CssUnexpectedTokenException(iVal .FirstValue);
 if (
- multiple .Unit () != LanvoDex.General.Paper.Css.Model.CssUnitType.Number)  throw new CssUnexpectedTokenException(iVal .FirstValue());
-if ( multiple .NumericValue () < 0f) throw new CssUnexpectedTokenException (iVal .FirstValue ());
-if(multiple .NumericValue ()>100f) throw new CssUnexpectedTokenException(iVal .FirstValue());
-            return new CssNumberValue (iVal .FirstValue (), multiple ) ;}
+ multiple .Unit () != LanvoDex.General.Paper.Css.Model.CssUnitType.Number)  throw new CssUnexpectedTokenException(iVal .FirstValue);
+if ( multiple .NumericValue () < 0f) throw new CssUnexpectedTokenException (iVal .FirstValue);
+if(multiple .NumericValue ()>100f) throw new CssUnexpectedTokenException(iVal .FirstValue);
+            return new CssNumberValue (iVal .FirstValue, multiple ) ;}
 
 protected override PropertyBase<CssNumberValue> CreateEmpty () {
        return new RichnessProperty();}

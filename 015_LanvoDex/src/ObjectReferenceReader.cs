@@ -30,9 +30,9 @@ internal class ObjectReferenceReader
     public ObjectReferenceReader(MetafileContext context)
     {
         this._context = context;
-        this._recordReader = this._context.Parser;
-        this._reader = this._context.Reader;
-        this._items = this._context.RecordHandler;
+        this._recordReader = this._context.Parser();
+        this._reader = this._context.Reader();
+        this._items = this._context.RecordHandler();
     }
 
     #endregion

@@ -36,7 +36,7 @@ internal class ObjectResolver : ElementTemplate
             return obj2;
         }
 
-        ElementTemplate local1 = this.Parent.Template;
+        ElementTemplate local1 = this.Parent.Template();
         if (local1 == null)
         {
             return obj2;

@@ -9,6 +9,6 @@ internal class OrientationMatcher : CssActionBase, ICondition
 
     public override bool Matches(MediaContext context)
     {
-        return _orientation == context.Orientation();
+        return _orientation == context.Orientation;
     }
 }

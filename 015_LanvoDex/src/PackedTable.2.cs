@@ -26,7 +26,7 @@ internal class PackedTable : CharacterMapSubtable {
 
     public static PackedTable Decode(BinaryValueReader reader, MeasuredValues entry) {
         SortedIntObjectList mapping = new SortedIntObjectList();
-        reader.BaseStream().Position = entry.GetTimestamp();
+        reader.BaseStream.Position = entry.GetTimestamp();
         reader.ReadUnsignedShort();
         int length = reader.ReadUnsignedShort();
         int language = reader.ReadUnsignedShort();
@@ -41,9 +41,9 @@ internal class PackedTable : CharacterMapSubtable {
         int[] idDeltas = ReadShorts(reader, segCount);
         int[] idRangeOffsets = ReadUnsignedShorts(reader, segCount);
         int tableEnd = ((int) entry.GetTimestamp()) + length;
-        int remaining = tableEnd - ((int) reader.BaseStream().Position);
+        int remaining = tableEnd - ((int) reader.BaseStream.Position);
         int glyphCount = remaining / 2;
-        if (tableEnd + 4 <= reader.BaseStream().Length)
+        if (tableEnd + 4 <= reader.BaseStream.Length)
             glyphCount += 2;
         if (glyphCount < 0)
             glyphCount = 0;

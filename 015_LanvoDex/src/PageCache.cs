@@ -220,9 +220,9 @@ internal class PageCache : ImageData2 {
 	{
 		if (IsIndexed())
 		{
-			return LabelPair2.Relaxed();
+			return LabelPair2.Relaxed;
 		}
-		return LabelPair2.Extended();
+		return LabelPair2.Extended;
 	}
 
 	[SpecialName]

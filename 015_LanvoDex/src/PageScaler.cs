@@ -54,8 +54,8 @@ internal class PageScaler : Dispatcher
         {
             return;
         }
-        element.Data(this.ScaleTransform(element.Effect()));
-        element.Format(this.ScaleHyperlink(element.Format()));
+        element.Data(this.ScaleTransform(element.Effect));
+        element.Format(this.ScaleHyperlink(element.Format));
         if (element.Clip() != null)
         {
             element.Clip().Accept(this);
@@ -109,11 +109,11 @@ internal class PageScaler : Dispatcher
         {
             return;
         }
-        for (int i = 0; i < element.Points().Count; i++)
+        for (int i = 0; i < element.Points.Count; i++)
         {
             // Elements are read back as PointF, so the list is expected to hold only PointF
             // values.
-            element.Points()[i] = this.ScalePoint((PointF)element.Points()[i]);
+            element.Points[i] = this.ScalePoint((PointF)element.Points[i]);
         }
     }
     public override void Visit(QuadrilateralShape element)
@@ -123,10 +123,10 @@ internal class PageScaler : Dispatcher
             return;
         }
         CubicBezier3 curve = default(CubicBezier3);
-        curve.Control1 = this.ScalePoint(element.Points().Control1);
-        curve.Control2 = this.ScalePoint(element.Points().Control2);
-        curve.End = this.ScalePoint(element.Points().End);
-        curve.Start = this.ScalePoint(element.Points().Start);
+        curve.Control1 = this.ScalePoint(element.Points.Control1);
+        curve.Control2 = this.ScalePoint(element.Points.Control2);
+        curve.End = this.ScalePoint(element.Points.End);
+        curve.Start = this.ScalePoint(element.Points.Start);
         element.Points(curve);
     }
     public override void Visit(EmbeddedImage element)
@@ -145,7 +145,7 @@ internal class PageScaler : Dispatcher
         {
             return;
         }
-        element.Location(this.ScalePoint(element.Location()));
+        element.Location(this.ScalePoint(element.Location));
     }
     public override void Visit(TextMarker element)
     {
@@ -172,7 +172,7 @@ internal class PageScaler : Dispatcher
         }
         element.ShapeBounds(this.ScaleRectangle(element.GetRectangle()));
         // The corner radius scales with the rectangle so the rounding keeps its proportion.
-        element.Radius(element.Radius() * this.GetScale());
+        element.Radius(element.Radius * this.GetScale());
     }
     public override void Visit(TextBlock element)
     {
@@ -263,7 +263,7 @@ internal class PageScaler : Dispatcher
         {
             return;
         }
-        pen.Width(pen.Width() * this.GetScale());
+        pen.Width(pen.Width * this.GetScale());
     }
     private PointF ScalePoint(PointF point)
     {

@@ -45,12 +45,12 @@ internal class PageWriter
     internal void WriteTextRun(TextElement5 aField)
     {
         int key = 12;
-        if(aField.Page.Style.HasFlag(FontStyle.Strikeout)) {
+        if(aField.Page().Style.HasFlag(FontStyle.Strikeout)) {
             pdfGraphics.Adapter.aaha(writer);
-            pdfGraphics.Adapter.aaha(aField.Page.Size / 25.4f, writer);
-            writer.WriteOperandTriple(PdfNamedAction.b("", key), PdfContentWriter2.FormatColor(aField.FillColor.yek()), PdfNamedAction.b("", key));
-            writer.WriteOperandTriple(PdfNamedAction.b("", key), PdfContentWriter2.FormatFloat(aField.Left), PdfContentWriter2.FormatFloat(aField.Bottom - aField.Size.Height / 2f - 2f));
-            writer.WriteOperandTriple(PdfNamedAction.b("", key), PdfContentWriter2.FormatFloat(aField.Left + aField.Size.Width), PdfContentWriter2.FormatFloat(aField.Bottom - aField.Size.Height / 2f - 2f));
+            pdfGraphics.Adapter.aaha(aField.Page().Size / 25.4f, writer);
+            writer.WriteOperandTriple(PdfNamedAction.b("", key), PdfContentWriter2.FormatColor(aField.FillColor().yek()), PdfNamedAction.b("", key));
+            writer.WriteOperandTriple(PdfNamedAction.b("", key), PdfContentWriter2.FormatFloat(aField.Left), PdfContentWriter2.FormatFloat(aField.Bottom - aField.Size().Height / 2f - 2f));
+            writer.WriteOperandTriple(PdfNamedAction.b("", key), PdfContentWriter2.FormatFloat(aField.Left + aField.Size().Width), PdfContentWriter2.FormatFloat(aField.Bottom - aField.Size().Height / 2f - 2f));
             writer.WriteRawOperator(PdfNamedAction.b("", key));
             pdfGraphics.Adapter.aagz(writer);
         }
@@ -58,47 +58,47 @@ internal class PageWriter
         bool isUnicode = true;
         if(pdfGraphics.Primary.ajxf() == LanvoDex.General.Paper.Drawing.Rendering.Pdf.PdfCompliance.PdfA1b)
             isUnicode = true;
-        FontMetrics text = aField.Page;
+        FontMetrics text = aField.Page();
         FontResource font = pdfGraphics.Secondary.mzy(text.FontName, text.Style, isUnicode);
-        thickness = aField.Thickness;
+        thickness = aField.Thickness();
         if(!aField.hwd && !aField.hwc)
             writer.WriteOperandTriple(PdfNamedAction.b("", key), 0, PdfNamedAction.b("", key));
         SetFont(font, text.Size);
         MoveTo(font, aField);
-        bool useStroke = !aField.BorderColor.yei() || font.NeedsSyntheticBold();
+        bool useStroke = !aField.BorderColor().yei() || font.NeedsSyntheticBold();
         if(useStroke) {
             FlushText();
-            if(aField.FillColor.yei()) {
+            if(aField.FillColor().yei()) {
                 SetRenderingMode(1);
             } else {
                 SetRenderingMode(2);
-                pdfGraphics.Adapter.aaha(aField.FillColor.yek(), false, writer);
+                pdfGraphics.Adapter.aaha(aField.FillColor().yek(), false, writer);
             }
             if(font.NeedsSyntheticBold()) {
-                float boldWidth = aField.Page.Size / 30f;
+                float boldWidth = aField.Page().Size / 30f;
                 writer.WriteOperandPair(PdfNamedAction.b("", key), PdfContentWriter2.FormatFloat(boldWidth));
-                Color strokeColor = aField.FillColor.yei() ? aField.BorderColor.yek() : aField.FillColor.yek();
+                Color strokeColor = aField.FillColor().yei() ? aField.BorderColor().yek() : aField.FillColor().yek();
                 pdfGraphics.Adapter.aaha(strokeColor, true, writer);
             } else {
                 writer.WriteOperandPair(PdfNamedAction.b("", key), PdfContentWriter2.FormatFloat(boldLineWidth));
-                pdfGraphics.Adapter.aaha(aField.BorderColor.yek(), true, writer);
+                pdfGraphics.Adapter.aaha(aField.BorderColor().yek(), true, writer);
             }
         } else {
-            if(textObjectOpen || pdfGraphics.Adapter.aaha().aahx() != aField.FillColor.yek() || pdfGraphics.Adapter.aaha().aaib() != 0)
+            if(textObjectOpen || pdfGraphics.Adapter.aaha().aahx() != aField.FillColor().yek() || pdfGraphics.Adapter.aaha().aaib() != 0)
                 FlushText();
             SetRenderingMode(0);
-            pdfGraphics.Adapter.aaha(aField.FillColor.yek(), false, writer);
+            pdfGraphics.Adapter.aaha(aField.FillColor().yek(), false, writer);
         }
         if(aField.hwd) {
-            float rise = aField.Page.Size * 0.1f;
+            float rise = aField.Page().Size * 0.1f;
             writer.WriteOperandTriple(PdfNamedAction.b("", key), PdfContentWriter2.FormatFloat(rise), PdfNamedAction.b("", key));
         }
         if(aField.hwc) {
-            float rise = aField.Page.Size * 0.6f;
+            float rise = aField.Page().Size * 0.6f;
             writer.WriteOperandTriple(PdfNamedAction.b("", key), PdfContentWriter2.FormatFloat(rise), PdfNamedAction.b("", key));
         }
         WriteText(aField, font, isUnicode);
-        textCurrentLocation.X = textCurrentLocation.X + aField.Size.Width;
+        textCurrentLocation.X = textCurrentLocation.X + aField.Size().Width;
         textObjectOpen = false;
         EndTextObject();
     }
@@ -129,10 +129,10 @@ internal class PageWriter
         if(aField.Location == textCurrentLocation)
             return;
         FlushText();
-        float locationXDifference = aField.Location.X - textStartLocation.X;
-        float locationYDifference = aField.Location.Y - textStartLocation.Y;
+        float locationXDifference = aField.Location().X - textStartLocation.X;
+        float locationYDifference = aField.Location().Y - textStartLocation.Y;
         if(locationYDifference != pdfGraphics.Adapter.aaha().aahy()) {
-            if(aField.Location.X != textStartLocation.X) {
+            if(aField.Location().X != textStartLocation.X) {
                 writer.WriteOperandTriple(PdfNamedAction.b("", key), PdfContentWriter2.FormatFloat(locationXDifference), PdfContentWriter2.FormatFloat(-locationYDifference));
                 pdfGraphics.Adapter.aaha().aahz(locationYDifference);
             } else {
@@ -140,14 +140,14 @@ internal class PageWriter
                 streamTextState = PdfNamedAction.b("", key);
             }
         } else {
-            if(aField.Location.X != textStartLocation.X) {
+            if(aField.Location().X != textStartLocation.X) {
                 writer.WriteOperandTriple(PdfNamedAction.b("", key), PdfContentWriter2.FormatFloat(locationXDifference), PdfContentWriter2.FormatFloat(-locationYDifference));
             } else {
                 streamTextState = PdfNamedAction.b("", key);
             }
         }
-        textStartLocation = aField.Location;
-        textCurrentLocation = aField.Location;
+        textStartLocation = aField.Location();
+        textCurrentLocation = aField.Location();
     }
 
     private void SetRenderingMode(int aMode)
@@ -167,9 +167,9 @@ internal class PageWriter
     {
         int key = 19;
         float skew = aStringTextSegments.NeedsSyntheticItalic() ? angle : 0f;
-        writer.WriteMatrix(1f, 0f, skew, -1f, aField.Location.X, aField.Location.Y, PdfNamedAction.b("", key));
-        textStartLocation = aField.Location;
-        textCurrentLocation = aField.Location;
+        writer.WriteMatrix(1f, 0f, skew, -1f, aField.Location().X, aField.Location().Y, PdfNamedAction.b("", key));
+        textStartLocation = aField.Location();
+        textCurrentLocation = aField.Location();
     }
 
     private void WriteText(TextElement5 aField, FontResource aStringTextSegments, bool anIsUnicode)

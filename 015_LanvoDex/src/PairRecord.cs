@@ -26,7 +26,7 @@ internal partial class PairRecord : SerializableBase {
             }
             TaggedObjectList list = factory.GetContent() as TaggedObjectList;
             if (list != null) {
-                if (list.Links.GetKey() == key) {
+                if (list.Links().GetKey() == key) {
                     return list;
                 }
                 continue;
@@ -36,7 +36,7 @@ internal partial class PairRecord : SerializableBase {
                 continue;
             }
             list = resource.Children[0] as TaggedObjectList;
-            if (list != null && list.Links.GetKey() == key) {
+            if (list != null && list.Links().GetKey() == key) {
                 return resource;
             }
         }

@@ -151,9 +151,9 @@ internal class PapxTable : FormatBase
             }
             if (size > 450)
             {
-                int hugeOffset = (int)archive.AuxWriter.BaseStream.Position;
+                int hugeOffset = (int)archive.AuxWriter().BaseStream.Position;
                 RecordList entry = (RecordList)this.Entries[(int)this.Indexes[i]];
-                archive.AuxWriter.Write((short)(size - 2));
+                archive.AuxWriter().Write((short)(size - 2));
                 entry.IsHuge = true;
                 entry.Write(archive.AuxWriter);
                 RecordList replacement = new RecordList();
@@ -308,14 +308,14 @@ internal class PapxTable : FormatBase
     public void Read(DocumentArchive archive)
     {
         this.clear();
-        archive.BaseReader.BaseStream.Seek(archive.Model.PapxTableOffset, SeekOrigin.Begin);
-        IndexedRecord fcDepot = new IndexedRecord(archive.Model.PapxTableSize);
+        archive.BaseReader().BaseStream.Seek(archive.Model().PapxTableOffset, SeekOrigin.Begin);
+        IndexedRecord fcDepot = new IndexedRecord(archive.Model().PapxTableSize);
         fcDepot.Read(archive.BaseReader);
         long lastOffset = 0L;
         foreach (MaskedValueRecord pageNumber in fcDepot.Values)
         {
             long pageStart = pageNumber.Value * 512;
-            archive.MainReader.BaseStream.Position = pageStart;
+            archive.MainReader().BaseStream.Position = pageStart;
             ChunkedRecord page = new ChunkedRecord();
             page.Read(archive.MainReader);
             Hashtable grpprlIndexMap = new Hashtable();
@@ -329,7 +329,7 @@ internal class PapxTable : FormatBase
                 }
                 else
                 {
-                    archive.MainReader.BaseStream.Position = grpprlOffset;
+                    archive.MainReader().BaseStream.Position = grpprlOffset;
                     ShortPairPayload payload = new ShortPairPayload();
                     payload.Read(archive.MainReader);
                     int index = this.indexOf(payload.Properties);

@@ -12,8 +12,8 @@ internal class ParagraphFormatWriter
 		}
 		if(format.Visible)
 		{
-			bodyWriter.Source().Text().Append(bodyWriter.ActionName());
-			bodyWriter.Source().Formats().Add(bodyWriter.Source().Text().GetPosition());
+			bodyWriter.Source.Text().Append(bodyWriter.ActionName);
+			bodyWriter.Source.Formats().Add(bodyWriter.Source.Text().GetPosition());
 		}
 
 		RecordList list = new RecordList();
@@ -51,6 +51,6 @@ internal class ParagraphFormatWriter
 		}
 		list.Entries.Add(Sprm.CreateFromBytes(SprmEnum.sprmPJc, new byte[] { cJc }));
 		list.UpdateSize();
-		bodyWriter.Source().Paragraphs().Add(list, bodyWriter.Source().Text().GetPosition());
+		bodyWriter.Source.Paragraphs().Add(list, bodyWriter.Source.Text().GetPosition());
 	}
 }

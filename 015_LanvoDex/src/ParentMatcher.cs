@@ -13,7 +13,7 @@ internal class ParentMatcher : CssSelectorList
         {
             return false;
         }
-        if (element.ParentNode.Kind != NodeType.Element)
+        if (element.ParentNode().Kind != NodeType.Element)
         {
             return false;
         }

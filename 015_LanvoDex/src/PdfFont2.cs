@@ -219,11 +219,11 @@ internal class PdfFont2 : FontProgramBase, ITextRun
         TableBuildContext run = GetCurrentRun();
         if (runs != null && runs.Length != 0)
         {
-            if (!GetCharMap().Table().aeuu(glyphId))
+            if (!GetCharMap().Table.aeuu(glyphId))
             {
                 return null;
             }
-            byte runIndex = GetCharMap().Table().aeuv(glyphId);
+            byte runIndex = GetCharMap().Table.aeuv(glyphId);
             if (runIndex < runs.Length)
             {
                 run = runs[runIndex];
@@ -232,20 +232,20 @@ internal class PdfFont2 : FontProgramBase, ITextRun
         double offset = run.Table().anuz;
         int start;
         int length;
-        charMap.FifthBuffer().aldy(glyphId, out start, out length);
+        charMap.FifthBuffer.aldy(glyphId, out start, out length);
         PostScriptArrayReader reader = new PostScriptArrayReader(GetCurrentRun().Sink().xpw);
         GlyphPage page = new GlyphPage();
         ContentStreamProcessor processor = new ContentStreamProcessor(reader, this, run, page);
         reader.SetCurrentTarget(processor);
         processor.GetPageInfo().OffsetX(offset);
-        reader.LoadObject(new SegmentedByteBuffer(charMap.FifthBuffer().aldy(), start, length));
+        reader.LoadObject(new SegmentedByteBuffer(charMap.FifthBuffer.aldy(), start, length));
         return page;
     }
 
     public ValueBase[] GetChars()
     {
-        ValueBase[] chars = new ValueBase[charMap.FifthBuffer().aldz()];
-        for (int code = 0, index = 0; index < charMap.FifthBuffer().aldz();
+        ValueBase[] chars = new ValueBase[charMap.FifthBuffer.aldz()];
+        for (int code = 0, index = 0; index < charMap.FifthBuffer.aldz();
              code++, index++)
         {
             chars[index] = new ZeroValue(code);
@@ -280,7 +280,7 @@ internal class PdfFont2 : FontProgramBase, ITextRun
                     GlyphPage page = GetGlyphPage(new ZeroValue(glyphCode));
                     if (page != null)
                     {
-                        width += page.OffsetX();
+                        width += page.OffsetX;
                         break;
                     }
                 }

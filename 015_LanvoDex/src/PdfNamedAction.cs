@@ -60,7 +60,7 @@ internal abstract class ResourceResolverBase
         XmlElementReader reader = new XmlElementReader(entry.GetStream());
         while (reader.MoveToNamedElement(PdfNamedAction.b("", 16)))
         {
-            string elementName = reader.LocalName();
+            string elementName = reader.LocalName;
             if (elementName == null || elementName != PdfNamedAction.b("", 16))
             {
                 reader.SkipElements();
@@ -73,7 +73,7 @@ internal abstract class ResourceResolverBase
             bool external = false;
             while (reader.MoveToFirstAttribute())
             {
-                string attributeName = reader.LocalName();
+                string attributeName = reader.LocalName;
                 if (attributeName == null)
                 {
                     continue;
@@ -81,19 +81,19 @@ internal abstract class ResourceResolverBase
 
                 if (attributeName == PdfNamedAction.b("", 16))
                 {
-                    id = reader.Value();
+                    id = reader.Value;
                 }
                 else if (attributeName == PdfNamedAction.b("", 16))
                 {
-                    type = reader.Value();
+                    type = reader.Value;
                 }
                 else if (attributeName == PdfNamedAction.b("", 16))
                 {
-                    target = reader.Value();
+                    target = reader.Value;
                 }
                 else if (attributeName == PdfNamedAction.b("", 16))
                 {
-                    external = reader.Value() == PdfNamedAction.b("", 16);
+                    external = reader.Value == PdfNamedAction.b("", 16);
                 }
             }
             registry.Add(id, type, target, external);

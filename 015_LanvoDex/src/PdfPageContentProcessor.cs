@@ -138,8 +138,8 @@ internal class PdfPageContentProcessor : DelegatingWrapper
 
                 if (endLayout != null)
                 {
-                    x = this.Host().Left() + offsetX - sideBearing;
-                    y = this.Host().Top() + offsetY;
+                    x = this.Host().Left + offsetX - sideBearing;
+                    y = this.Host().Top + offsetY;
                 }
 
                 if (startLayout != null)
@@ -207,7 +207,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
         {
             double delta = this.Style().ailx();
 
-            if (flexBuilder.IsOpen())
+            if (flexBuilder.IsOpen)
             {
                 flexBuilder.AddPoint(delta, 0);
                 return;
@@ -257,7 +257,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
             double py = this.Style().ailx();
             double px = this.Style().ailx();
 
-            if (flexBuilder.IsOpen())
+            if (flexBuilder.IsOpen)
             {
                 flexBuilder.AddPoint(px, py);
                 return;
@@ -405,7 +405,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
             {
                 case 0:
                     flexBuilder.Finish();
-                    AffineValues[] tempArray = flexBuilder.Segments();
+                    AffineValues[] tempArray = flexBuilder.Segments;
 
                     for (int i = 0; i < tempArray.Length; i++)
                     {

@@ -15,6 +15,6 @@ internal class PositionTypeCondition : DomElementListBase
     public override bool Accept(DomElement element)
     {
         ElementStyle style = element.Style() as ElementStyle;
-        return positionTypes.Contains(style.Position());
+        return positionTypes.Contains(style.Position);
     }
 }

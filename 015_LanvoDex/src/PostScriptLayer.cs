@@ -43,12 +43,12 @@ class PostScriptLayer : BrushLayer, IDisposable
         _currentPageScaleStates = new Stack();
         viewCanvasTmp = (PostScriptLayerBuffer)viewCanvas;
         savePageViewScaleStates.Push(new ChartSeriesElement());
-        SizedShape visal = new SizedShape((float)Width(), (float)Height());
+        SizedShape visal = new SizedShape((float)Width, (float)Height);
         visal.Add((PathElement2)CurrentViewScaleState);
         viewCanvasTmp.Items().Add(visal);
 
-        Graphics().SetStrokeColor((Canvas3)new ColorRgb((byte)0, (byte)0, (byte)0));
-        Graphics().SetFillColor((Canvas3)new ColorRgb((byte)0, (byte)0, (byte)0));
+        Graphics.SetStrokeColor((Canvas3)new ColorRgb((byte)0, (byte)0, (byte)0));
+        Graphics.SetFillColor((Canvas3)new ColorRgb((byte)0, (byte)0, (byte)0));
     }
 
     public override void BeginGroupTransparent(IColorSpaceProvider state)
@@ -73,20 +73,20 @@ class PostScriptLayer : BrushLayer, IDisposable
     public override void EndStrokeGroupTransparent(IColorSpaceProvider state)
     {
         savePageViewScaleStates.Pop();
-        Graphics().Restore(state);
+        Graphics.Restore(state);
         SavePageViewScaleStatePop();
     }
 
     public override void Concatenate(float a, float b, float c, float d, float e, float f)
     {
-        ITransformMatrix lastMatrix = Graphics().CtmMatrix();
+        ITransformMatrix lastMatrix = Graphics.CtmMatrix();
         System.Drawing.Drawing2D.Matrix originalMatrix = new System.Drawing.Drawing2D.Matrix(lastMatrix.Scale(),
                                                                               lastMatrix.ShearX(), lastMatrix.ShearY(),
                                                                               lastMatrix.TranslateX(), lastMatrix.TranslateY(),
                                                                               lastMatrix.Rotation());
         originalMatrix.Multiply(new System.Drawing.Drawing2D.Matrix(a, b, c, d, e, f));
         float[] elements = originalMatrix.Elements;
-        Graphics().CtmMatrix().SetElements(elements[0],
+        Graphics.CtmMatrix().SetElements(elements[0],
                                             elements[1], elements[2],
                                             elements[3], elements[4],
                                             elements[5]);
@@ -180,29 +180,29 @@ class PostScriptLayer : BrushLayer, IDisposable
             lastFillPath.Matrix(state.Pen() as PenSettings);
             if (lastFillPath.Matrix() != null)
             {
-                lastFillPath.Matrix().Width((float)ScaledLength(Graphics().DashPhase()));
+                lastFillPath.Matrix().Width((float)ScaledLength(Graphics.DashPhase()));
             }
             lastFillPath = null;
             return;
         }
 
-        state.LineWidth((float)ScaledLength(Graphics().DashPhase()));
+        state.LineWidth((float)ScaledLength(Graphics.DashPhase()));
         if (state.LineWidth() == 0f)
         {
             state.LineWidth(1f);
         }
 
         var pen = state.Pen() as PenSettings;
-        System.Drawing.Drawing2D.LineCap cap = FromLineCap(Graphics().LineCap());
+        System.Drawing.Drawing2D.LineCap cap = FromLineCap(Graphics.LineCap());
 
-        if (Graphics().DashArray() != null)
+        if (Graphics.DashArray() != null)
         {
-            int length = Graphics().DashArray().Length;
-            if (length > 1 && Math.Abs(Graphics().DashArray()[1]) > 0.01f)
+            int length = Graphics.DashArray().Length;
+            if (length > 1 && Math.Abs(Graphics.DashArray()[1]) > 0.01f)
             {
                 pen.DashOffset(1f);
                 float[] dashes = new float[length];
-                Array.Copy(Graphics().DashArray(), 0, dashes, 0, length);
+                Array.Copy(Graphics.DashArray(), 0, dashes, 0, length);
                 for (int i = 0; i < dashes.Length; i++)
                 {
                     dashes[i] = (float)ScaledLength(dashes[i]) / state.LineWidth();
@@ -223,33 +223,33 @@ class PostScriptLayer : BrushLayer, IDisposable
                     }
                 }
                 pen.DashPattern(dashes);
-                pen.DashCapStyle(FromLineDashCap(Graphics().LineCap()));
+                pen.DashCapStyle(FromLineDashCap(Graphics.LineCap()));
             }
         }
 
         pen.EndCap(cap);
-        pen.LineJoin(FromLineJoin(Graphics().LineJoin()));
-        pen.MiterLimit(Graphics().MiterLimit());
+        pen.LineJoin(FromLineJoin(Graphics.LineJoin()));
+        pen.MiterLimit(Graphics.MiterLimit());
         pen.StartCap(cap);
 
         PathGeometry2 geometry = path.Geometry() as PathGeometry2;
         geometry.Matrix(state.Pen() as PenSettings);
-        float alpha = Graphics().FlatnessTolerance();
+        float alpha = Graphics.FlatnessTolerance();
         SetFillingAlphaToStroke(ref alpha);
         if (alpha != 1f)
         {
-            PsTextureBrush texture = geometry.Matrix().Brush() as PsTextureBrush;
+            PsTextureBrush texture = geometry.Matrix().Brush as PsTextureBrush;
             if (texture != null)
             {
                 texture.SetThreshold(alpha);
             }
             else
             {
-                SolidPaintBrush solid = geometry.Matrix().Brush() as SolidPaintBrush;
+                SolidPaintBrush solid = geometry.Matrix().Brush as SolidPaintBrush;
                 if (solid != null)
                 {
                     ArgbColor color = solid.Pattern();
-                    solid.Pattern(ArgbColor.FromArgb((int)(alpha * 255f), color.Red(), color.Green(), color.Blue()));
+                    solid.Pattern(ArgbColor.FromArgb((int)(alpha * 255f), color.Red, color.Green, color.Blue));
                 }
             }
         }
@@ -259,7 +259,7 @@ class PostScriptLayer : BrushLayer, IDisposable
     public void PushClip(Graphics2 path)
     {
         PushGraphicStateVisual();
-        Graphics().Clip(path);
+        Graphics.Clip(path);
     }
 
     public void PopClip()
@@ -291,7 +291,7 @@ class PostScriptLayer : BrushLayer, IDisposable
     public override void PopGraphicState()
     {
         base.Update();
-        if (Graphics() != null)
+        if (Graphics != null)
         {
             SavePageViewScaleStatePop();
         }
@@ -299,7 +299,7 @@ class PostScriptLayer : BrushLayer, IDisposable
 
     protected override void FillLocal(IDrawingSurface surface, Graphics2 path)
     {
-        float alpha = Graphics().SmoothnessTolerance();
+        float alpha = Graphics.SmoothnessTolerance();
         SetFillingAlpha(ref alpha);
         PathGeometry2 geometry = path.Geometry() as PathGeometry2;
         geometry.Style(surface.Brush() as PsBrush);
@@ -314,7 +314,7 @@ class PostScriptLayer : BrushLayer, IDisposable
             if (solid != null && alpha != 1f)
             {
                 ArgbColor color = solid.Pattern();
-                solid.Pattern(ArgbColor.FromArgb((int)(alpha * 255f), color.Red(), color.Green(), color.Blue()));
+                solid.Pattern(ArgbColor.FromArgb((int)(alpha * 255f), color.Red, color.Green, color.Blue));
             }
         }
         if (FillAndStroke)
@@ -326,8 +326,8 @@ class PostScriptLayer : BrushLayer, IDisposable
 
     private void SetFillingAlpha(ref float alpha)
     {
-        LayerEntity state = (LayerEntity)((LayerRenderState)Graphics()).Inner();
-        while (state.IsDisposed())
+        LayerEntity state = (LayerEntity)((LayerRenderState)Graphics).Inner();
+        while (state.IsDisposed)
         {
             state = (LayerEntity)state.Parent();
             alpha = Math.Min(alpha, ((IGraphicsState)state).SmoothnessTolerance());
@@ -336,8 +336,8 @@ class PostScriptLayer : BrushLayer, IDisposable
 
     private void SetFillingAlphaToStroke(ref float alpha)
     {
-        LayerEntity state = (LayerEntity)((LayerRenderState)Graphics()).Inner();
-        while (state.IsDisposed())
+        LayerEntity state = (LayerEntity)((LayerRenderState)Graphics).Inner();
+        while (state.IsDisposed)
         {
             state = (LayerEntity)state.Parent();
             alpha = Math.Min(alpha, ((IGraphicsState)state).FlatnessTolerance());
@@ -360,7 +360,7 @@ class PostScriptLayer : BrushLayer, IDisposable
     {
         EmbeddedImage image = new EmbeddedImage(new PointF(0f, 0f), new SizeF((float)source.Height(), (float)source.Width()), ((EmbeddedImage)source.Source()).GetData());
         ChartSeriesElement imageGroup = new ChartSeriesElement();
-        imageGroup.Data((TransformMatrix)Graphics().CtmMatrix().ToMatrix());
+        imageGroup.Data((TransformMatrix)Graphics.CtmMatrix().ToMatrix());
         imageGroup.Add((PathElement2)image);
         CurrentViewScaleState.Add((PathElement2)imageGroup);
     }
@@ -371,9 +371,9 @@ class PostScriptLayer : BrushLayer, IDisposable
         {
             return;
         }
-        float alpha = Graphics().SmoothnessTolerance();
+        float alpha = Graphics.SmoothnessTolerance();
         SetFillingAlpha(ref alpha);
-        batch.ApplyOpacity((ChartElement)CurrentViewScaleState, alpha, Height());
+        batch.ApplyOpacity((ChartElement)CurrentViewScaleState, alpha, Height);
     }
 
     protected override void Clip(Graphics2 path, FillMode fillMode)
@@ -386,17 +386,17 @@ class PostScriptLayer : BrushLayer, IDisposable
         CurrentViewScaleState.Add((PathElement2)clipGroup);
         _currentPageScaleStates.Push(clipGroup);
         path = path.Clone();
-        path.AppendTransformed(Graphics().CtmMatrix());
-        path.AppendTransformed(LayerFactory.CreateGeometryFromValues(1f, 0f, 0f, -1f, 0f, (float)Height(), LayerType()));
+        path.AppendTransformed(Graphics.CtmMatrix());
+        path.AppendTransformed(LayerFactory.CreateGeometryFromValues(1f, 0f, 0f, -1f, 0f, (float)Height, LayerType));
         PathGeometry2 geometry = path.Geometry() as PathGeometry2;
         clipGroup.Parent(geometry.Duplicate());
         switch (fillMode)
         {
             case FillMode.Alternate:
-                clipGroup.Parent().FillRule(System.Drawing.Drawing2D.FillMode.Alternate);
+                clipGroup.Parent.FillRule(System.Drawing.Drawing2D.FillMode.Alternate);
                 return;
             case FillMode.Winding:
-                clipGroup.Parent().FillRule(System.Drawing.Drawing2D.FillMode.Winding);
+                clipGroup.Parent.FillRule(System.Drawing.Drawing2D.FillMode.Winding);
                 return;
             default:
                 throw new ArgumentOutOfRangeException("fillMode");
@@ -456,14 +456,14 @@ class PostScriptLayer : BrushLayer, IDisposable
 
     internal void AddGroup(ChartSeriesElement group)
     {
-        group.Data((TransformMatrix)Graphics().CtmMatrix().ToMatrix());
+        group.Data((TransformMatrix)Graphics.CtmMatrix().ToMatrix());
         CurrentViewScaleState.Add((PathElement2)group);
     }
 
     internal void AddImage(EmbeddedImage image)
     {
         ChartSeriesElement imageGroup = new ChartSeriesElement();
-        imageGroup.Data((TransformMatrix)Graphics().CtmMatrix().ToMatrix());
+        imageGroup.Data((TransformMatrix)Graphics.CtmMatrix().ToMatrix());
         imageGroup.Add((PathElement2)image);
         CurrentViewScaleState.Add((PathElement2)imageGroup);
     }
@@ -471,8 +471,8 @@ class PostScriptLayer : BrushLayer, IDisposable
     internal void AddText(TextElement5 text)
     {
         ChartSeriesElement textGroup = new ChartSeriesElement();
-        textGroup.Data((TransformMatrix)Graphics().CtmMatrix().ToMatrix());
-        textGroup.Parent((PathGeometry2)Graphics().FillPaint().Geometry());
+        textGroup.Data((TransformMatrix)Graphics.CtmMatrix().ToMatrix());
+        textGroup.Parent((PathGeometry2)Graphics.FillPaint().Geometry());
         textGroup.Add((PathElement2)text);
         CurrentViewScaleState.Add((PathElement2)textGroup);
     }

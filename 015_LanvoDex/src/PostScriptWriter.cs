@@ -19,7 +19,7 @@ internal class PostScriptWriter : ObjectLoaderBase
                 string name = reader.ReadString();
                 if (name != null)
                 {
-                    CurrentTarget.ExecuteOperator(name);
+                    CurrentTarget().ExecuteOperator(name);
                 }
                 else
                 {

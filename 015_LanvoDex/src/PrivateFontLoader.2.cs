@@ -33,9 +33,9 @@ internal class PrivateFontLoader : IDisposable
 	public FontFamily LoadFamily(FontMetrics2 font)
 	{
 		// File
-		AddFont(font.Family().GetContent());
+		AddFont(font.Family.GetContent());
 
-		return FindFamily(font.FamilyName());
+		return FindFamily(font.FamilyName);
 	}
 	#endregion
 
@@ -54,7 +54,7 @@ internal class PrivateFontLoader : IDisposable
 
 	private void AddMemoryFont(ByteStreamSource2 source)
 	{
-		byte[] data = source.Data();
+		byte[] data = source.Data;
 
 		System.Runtime.InteropServices.GCHandle pinnedData = System.Runtime.InteropServices.GCHandle.Alloc(data, System.Runtime.InteropServices.GCHandleType.Pinned);
 		try

@@ -4,9 +4,11 @@ using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 using LanvoDex.Xmp;
 
+#if LANVODEX_015_CSSVALUECONVERTER_COPIES
+// Out: the compiled LineStackingStrategyConverter is 015 LineStackingStrategyConverter.cs (ValueParser2<T>, the registry's converter base); this copy is on CssValueConverter<T>, held by no folder.
 internal class LineStackingStrategyConverter : CssValueConverter<LineStackingStrategy>
 {
-    public override string FormatValue(LineStackingStrategy value)
+    public override string Format(LineStackingStrategy value)
     {
         switch (value)
         {
@@ -23,9 +25,9 @@ internal class LineStackingStrategyConverter : CssValueConverter<LineStackingStr
         }
     }
 
-    public override bool ReadToken(TokenReader reader, out LineStackingStrategy result)
+    public override bool TryParse(TokenReader reader, out LineStackingStrategy result)
     {
-        switch (reader.CurrentTokenType())
+        switch (reader.Kind)
         {
             case TokenType.KeywordInlineLineHeight:
                 result = LineStackingStrategy.InlineLineHeight;
@@ -45,7 +47,7 @@ internal class LineStackingStrategyConverter : CssValueConverter<LineStackingStr
         }
     }
 
-    public override bool ParseText(string text, out LineStackingStrategy result)
+    public override bool TryParse(string text, out LineStackingStrategy result)
     {
         string lower = text.ToLower();
         if (lower == PdfNamedAction.b("", 8))
@@ -71,10 +73,11 @@ internal class LineStackingStrategyConverter : CssValueConverter<LineStackingStr
         throw new ArgumentException(PdfNamedAction.b("", 8));
     }
 }
+#endif
 
-internal class FontVariantPositionConverter : CssValueConverter<FontVariantPosition>
+internal class FontVariantPositionConverter : ValueParser2<FontVariantPosition>
 {
-    public override string FormatValue(FontVariantPosition value)
+    public override string Format(FontVariantPosition value)
     {
         switch (value)
         {
@@ -89,7 +92,7 @@ internal class FontVariantPositionConverter : CssValueConverter<FontVariantPosit
         }
     }
 
-    public override bool ParseText(string text, out FontVariantPosition result)
+    public override bool TryParse(string text, out FontVariantPosition result)
     {
         string lower = text.ToLower();
         if (lower == PdfNamedAction.b("", 0))
@@ -110,9 +113,9 @@ internal class FontVariantPositionConverter : CssValueConverter<FontVariantPosit
         throw new ArgumentException(PdfNamedAction.b("", 0));
     }
 
-    public override bool ReadToken(TokenReader reader, out FontVariantPosition result)
+    public override bool TryParse(TokenReader reader, out FontVariantPosition result)
     {
-        TokenType tokenType = reader.CurrentTokenType();
+        TokenType tokenType = reader.Kind;
         if (tokenType == TokenType.KeywordNormal)
         {
             result = FontVariantPosition.Normal;
@@ -132,9 +135,9 @@ internal class FontVariantPositionConverter : CssValueConverter<FontVariantPosit
     }
 }
 
-internal class EmptyCellsConverter : CssValueConverter<EmptyCells>
+internal class EmptyCellsConverter : ValueParser2<EmptyCells>
 {
-    public override string FormatValue(EmptyCells value)
+    public override string Format(EmptyCells value)
     {
         switch (value)
         {
@@ -147,7 +150,7 @@ internal class EmptyCellsConverter : CssValueConverter<EmptyCells>
         }
     }
 
-    public override bool ParseText(string text, out EmptyCells result)
+    public override bool TryParse(string text, out EmptyCells result)
     {
         string lower = text.ToLower();
         if (lower == PdfNamedAction.b("", 4))
@@ -163,9 +166,9 @@ internal class EmptyCellsConverter : CssValueConverter<EmptyCells>
         throw new ArgumentException(PdfNamedAction.b("", 4));
     }
 
-    public override bool ReadToken(TokenReader reader, out EmptyCells result)
+    public override bool TryParse(TokenReader reader, out EmptyCells result)
     {
-        switch (reader.CurrentTokenType())
+        switch (reader.Kind)
         {
             case TokenType.KeywordShow:
                 result = EmptyCells.Show;
@@ -180,9 +183,9 @@ internal class EmptyCellsConverter : CssValueConverter<EmptyCells>
     }
 }
 
-internal class CaptionSideConverter : CssValueConverter<CaptionSide>
+internal class CaptionSideConverter : ValueParser2<CaptionSide>
 {
-    public override string FormatValue(CaptionSide value)
+    public override string Format(CaptionSide value)
     {
         switch (value)
         {
@@ -195,7 +198,7 @@ internal class CaptionSideConverter : CssValueConverter<CaptionSide>
         }
     }
 
-    public override bool ParseText(string text, out CaptionSide result)
+    public override bool TryParse(string text, out CaptionSide result)
     {
         string lower = text.ToLower();
         if (lower == PdfNamedAction.b("", 2))
@@ -211,9 +214,9 @@ internal class CaptionSideConverter : CssValueConverter<CaptionSide>
         throw new ArgumentException(PdfNamedAction.b("", 2));
     }
 
-    public override bool ReadToken(TokenReader reader, out CaptionSide result)
+    public override bool TryParse(TokenReader reader, out CaptionSide result)
     {
-        switch (reader.CurrentTokenType())
+        switch (reader.Kind)
         {
             case TokenType.KeywordTop:
                 result = CaptionSide.Top;
@@ -228,9 +231,9 @@ internal class CaptionSideConverter : CssValueConverter<CaptionSide>
     }
 }
 
-internal class BookmarkStateConverter : CssValueConverter<BookmarkState>
+internal class BookmarkStateConverter : ValueParser2<BookmarkState>
 {
-    public override string FormatValue(BookmarkState value)
+    public override string Format(BookmarkState value)
     {
         switch (value)
         {
@@ -243,7 +246,7 @@ internal class BookmarkStateConverter : CssValueConverter<BookmarkState>
         }
     }
 
-    public override bool ParseText(string text, out BookmarkState result)
+    public override bool TryParse(string text, out BookmarkState result)
     {
         string lower = text.ToLower();
         if (lower == PdfNamedAction.b("", 5))
@@ -259,9 +262,9 @@ internal class BookmarkStateConverter : CssValueConverter<BookmarkState>
         throw new ArgumentException(PdfNamedAction.b("", 5));
     }
 
-    public override bool ReadToken(TokenReader reader, out BookmarkState result)
+    public override bool TryParse(TokenReader reader, out BookmarkState result)
     {
-        TokenType tokenType = reader.CurrentTokenType();
+        TokenType tokenType = reader.Kind;
         if (tokenType == TokenType.KeywordOpen)
         {
             result = BookmarkState.Open;

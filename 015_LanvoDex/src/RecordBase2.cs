@@ -7,6 +7,11 @@ internal abstract class RecordBase2 : IBinaryLoadable
 		ReadCore(reader);
 	}
 
+	public void Load(BinaryReader reader)
+	{
+		Read(reader);
+	}
+
 	public void Write(BinaryWriter writer)
 	{
 		WriteCore(writer);

@@ -39,7 +39,7 @@ internal class RecordBuilder
 		{
 			return null;
 		}
-		if (scale != 1f && !font.IsModified())
+		if (scale != 1f && !font.IsModified)
 		{
 			font.Scale(scale);
 		}
@@ -69,13 +69,13 @@ internal class RecordBuilder
 		DrawingElement result = builder.able();
 		if (format.agqk())
 		{
-			if (TransformMatrix.agyp(result.Source(), null))
+			if (TransformMatrix.agyp(result.Source, null))
 			{
 				result.Next(new  TransformMatrix());
 			}
-			result.Source().agyn(90f, layoutRect.Location);
-			TransformMatrix transform = result.Source();
-			float offset = (layoutRect.Width > 0f) ? layoutRect.Width : font.TotalHeight();
+			result.Source.agyn(90f, layoutRect.Location);
+			TransformMatrix transform = result.Source;
+			float offset = (layoutRect.Width > 0f) ? layoutRect.Width : font.TotalHeight;
 			transform.agyn(offset, 0f, System.Drawing.Drawing2D.MatrixOrder.Append);
 		}
 		if (format.agqd() || layoutRect.IsEmpty)
@@ -101,7 +101,7 @@ internal class RecordBuilder
 		if ((options & LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.EmfPlusDriverStringOptions.Vertical)!=0)
 		{
 			transform.agyn(90f);
-			new  TransformMatrix(1f, 0f, 0f, 1f, 0f - font.Descent(), 0f).agyn(positions);
+			new  TransformMatrix(1f, 0f, 0f, 1f, 0f - font.Descent, 0f).agyn(positions);
 		}
 		transform.agyo().agyn(positions);
 		System.Collections.ArrayList origins = new  System.Collections.ArrayList();

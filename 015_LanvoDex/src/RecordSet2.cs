@@ -3,7 +3,7 @@ using System.IO;
 /// <summary>
 /// Flag bit 0x200 of Flags2. The setter changes only that bit and leaves every other bit as it was.
 /// </summary>
-internal class RecordSet2 : RecordBase2
+internal partial class RecordSet2 : RecordBase2
 {
 	public bool IsExtended
 	{
@@ -870,7 +870,7 @@ internal class RecordSet2 : RecordBase2
 	/// follow exactly the same order and the same gates. If either side adds, drops or reorders a
 	/// field, every later field is read from or written to the wrong position.
 	/// </summary>
-	protected override void Read(BinaryReader reader)
+	protected override void ReadCore(BinaryReader reader)
 	{
 		// The header comes first because Version2, which decides which later sections exist, is
 		// read from it. None of the checks below can run before this call.
@@ -916,7 +916,7 @@ internal class RecordSet2 : RecordBase2
 	/// the fields hold at that time. TrailingBlock must then hold a byte array, because
 	/// BinaryWriter.Write throws on a null array.
 	/// </summary>
-	protected override void Write(BinaryWriter writer)
+	protected override void WriteCore(BinaryWriter writer)
 	{
 		WriteHeader(writer);
 		ByteUtils.WriteUInt16(writer, ShortCount);

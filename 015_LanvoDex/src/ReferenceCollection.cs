@@ -30,7 +30,7 @@ internal class ReferenceCollection
 		if (element == null)
 			throw new ArgumentNullException("element");
 		if (element is IProvider2)
-			element = (element as IProvider2).Content;
+			element = (element as IProvider2).Content();
 		this.items.Add(new ReferenceEntry(element));
 		this.nextPosition = this.items.Count - 1;
 		// this element is part of the file
@@ -44,7 +44,7 @@ internal class ReferenceCollection
 		if (IndirectReference.AreEqual(reference, null))
 			throw new ArgumentNullException("reference");
 		if (element is IProvider2)
-			element = (element as IProvider2).Content;
+			element = (element as IProvider2).Content();
 		this.items.Add(new ReferenceEntry(element, reference));
 	}
 

@@ -160,7 +160,7 @@ internal abstract class ResourceContainerBase
         ResourceDescriptor descriptor = destinations.FindByTarget(target);
         if (descriptor == null)
             return null;
-        return GetEntry(CombinePath(basePath, descriptor.Location()));
+        return GetEntry(CombinePath(basePath, descriptor.Location));
     }
 
     /// <summary>

@@ -53,7 +53,7 @@ class DictionaryHandler : ActionNode, IObjectParser
         ObjectVisitor visitor;
         if ((visitor = (item as ObjectVisitor)) != null)
         {
-            this.resources.Outline.Add(visitor.Writer);
+            this.resources.Outline().Add(visitor.Writer);
             return;
         }
         base.AddItem(item);

@@ -19,7 +19,7 @@ internal class RotateFilter : RenderStepBase, ColorModifier
 		HslColor hsl = new HslColor(color);
 		double num = Angle().Sine() / 360.0;
 		hsl.afuv(num);
-		return new ArgbColor(color.Alpha(), hsl.ToRgb());
+		return new ArgbColor(color.Alpha, hsl.ToRgb());
 	}
 
 	public override ColorModifier Clone6()

@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class RubyOverhangConverter : ValueParser2<RubyOverhang>
 {
-    public override string ToString(RubyOverhang value)
+    public override string Format(RubyOverhang value)
     {
         switch (value)
         {
@@ -23,7 +23,7 @@ internal class RubyOverhangConverter : ValueParser2<RubyOverhang>
 
     public override bool TryParse(Token token, out RubyOverhang value)
     {
-        TokenType kind = token.Kind();
+        TokenType kind = token.Kind;
         if (kind == TokenType.KeywordNone)
         {
             value = RubyOverhang.None;

@@ -47,7 +47,7 @@ internal class RuleParser
                     foreach (AttributeSequence selector in selectors)
                     {
                         SelectorHolder rule = new SelectorHolder(selector);
-                        rule.CompiledSelector.SetProperties(properties);
+                        rule.CompiledSelector().SetProperties(properties);
                         directive.GetBody().AddChild(rule);
                     }
                 }

@@ -20,10 +20,10 @@ internal class SeparatedValueMatcher : CssSelector
         {
             if (context.Settings().IsCaseSensitive())
             {
-                if (Text().Equals(value))
+                if (Text.Equals(value))
                     return true;
             }
-            else if (Text().Equals(value, StringComparison.OrdinalIgnoreCase))
+            else if (Text.Equals(value, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }

@@ -7,7 +7,7 @@ internal class Serializer : Dispatcher {
     private Matrix transform;
     private bool applyTransform;
     internal string SerializeFill(PathGeometry2 path) { this.builder = new System.Text.StringBuilder(); if (path.FillRule == FillMode.Winding) this.builder.Append(" f"); path.__nad57366865126e55649ecb23((Dispatcher)this); return this.builder.ToString(); }
-    internal string Serialize(PathGeometry2 path, bool transformPoints) { this.builder = new System.Text.StringBuilder(); this.applyTransform = transformPoints; if (TransformMatrix.ahbe(path.Effect, null)) this.transform = new Matrix(path.Effect.ahax(), path.Effect.ahay(), path.Effect.ahaz(), path.Effect.ahba(), path.Effect.ahbb(), path.Effect.ahbc()); path.__nad57366865126e55649ecb23((Dispatcher)this); return this.builder.ToString(); }
+    internal string Serialize(PathGeometry2 path, bool transformPoints) { this.builder = new System.Text.StringBuilder(); this.applyTransform = transformPoints; if (TransformMatrix.ahbe(path.Effect, null)) this.transform = new Matrix(path.Effect().ahax(), path.Effect().ahay(), path.Effect().ahaz(), path.Effect().ahba(), path.Effect().ahbb(), path.Effect().ahbc()); path.__nad57366865126e55649ecb23((Dispatcher)this); return this.builder.ToString(); }
     public override void aiwv(PathBuilder4 figure) => startFigure = true;
     public override void Process(PathBuilder4 figure) { if (figure.IsClosed) this.builder.Append(" h"); }
     public override void aiwv(PointListElement element) { if (element.Points.Count <= 0) return; for (int i = 0; i < element.Points.Count; i++) { if (startFigure) { MoveTo((PointF)element.Points[0]); startFigure = false; } else { LineTo((PointF)element.Points[i]); } } }

@@ -4,8 +4,8 @@ internal class SessionAdapter : IResourceProvider, IResourceSource2
     {
         this.context = actionContext;
         this.scaler = elementScaler;
-        this.cache = new FontCache2(actionContext.Data());
-        this.converter = new StyleResolver3(elementScaler.Context());
+        this.cache = new FontCache2(actionContext.Data);
+        this.converter = new StyleResolver3(elementScaler.Context);
     }
 
     public IListTransformer CreateTransformer()
@@ -15,7 +15,7 @@ internal class SessionAdapter : IResourceProvider, IResourceSource2
 
     public IDocumentLoader GetDocumentLoader()
     {
-        return this.context.Data();
+        return this.context.Data;
     }
 
     public ResourceCacheBase GetLoader()

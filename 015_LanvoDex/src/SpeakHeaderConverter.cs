@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class SpeakHeaderConverter : ValueParser2<SpeakHeader>
 {
-    public override string ToString(SpeakHeader value)
+    public override string Format(SpeakHeader value)
     {
         switch (value)
         {
@@ -19,7 +19,7 @@ internal class SpeakHeaderConverter : ValueParser2<SpeakHeader>
 
     public override bool TryParse(Token token, out SpeakHeader value)
     {
-        TokenType kind = token.Kind();
+        TokenType kind = token.Kind;
         if (kind == TokenType.KeywordAlways)
         {
             value = SpeakHeader.Always;

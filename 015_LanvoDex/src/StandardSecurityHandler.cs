@@ -299,9 +299,9 @@ internal  class StandardSecurityHandler : PdfResource
     {
         byte[] array = new byte[5];
         md5.Initialize();
-        array[0] = (byte)resource.Id();
-        array[1] = (byte)(resource.Id() >> 8);
-        array[2] = (byte)(resource.Id() >> 16);
+        array[0] = (byte)resource.Id;
+        array[1] = (byte)(resource.Id >> 8);
+        array[2] = (byte)(resource.Id >> 16);
         array[3] = 0;
         array[4] = 0;
         md5.TransformBlock(encryptionKey, 0, encryptionKey.Length, encryptionKey, 0);

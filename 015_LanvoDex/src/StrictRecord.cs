@@ -12,7 +12,7 @@ internal class StrictRecord : BinaryRecord2
         {
             throw new Exception("");
         }
-        if(61463 != Header().Length())
+        if(61463 != Header().Length)
         {
             throw new Exception("");
         }

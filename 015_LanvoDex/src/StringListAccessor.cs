@@ -9,13 +9,13 @@ internal partial class StringListAccessor : CounterStyle3
 
     public override string Format(int value)
     {
-        if (GetRule().Symbols().Count == 0)
+        if (GetRule().Symbols.Count == 0)
         {
             return string.Empty;
         }
-        string result = GetRule().Symbols()[sup];
+        string result = GetRule().Symbols[sup];
         sup++;
-        if (sup == GetRule().Symbols().Count)
+        if (sup == GetRule().Symbols.Count)
         {
             sup = 0;
         }

@@ -111,34 +111,34 @@ internal partial class TableLoader {
         ObjectCache.ReadBlips(archive);
         SectionIndex.Read(archive);
         adet = new ContainerRecord5();
-        archive.BaseReader.BaseStream.Seek(archive.Model.zje, System.IO.SeekOrigin.Begin);
+        archive.BaseReader().BaseStream.Seek(archive.Model().zje, System.IO.SeekOrigin.Begin);
         adet.__n5feceb66ffc86f38d952786c(archive.BaseReader);
-        if (archive.Model.zkv > 0L)
+        if (archive.Model().zkv > 0L)
         {
-            archive.BaseReader.BaseStream.Seek(archive.Model.zku, System.IO.SeekOrigin.Begin);
-            adev = new LengthPrefixedField(archive.Model.zkv);
+            archive.BaseReader().BaseStream.Seek(archive.Model().zku, System.IO.SeekOrigin.Begin);
+            adev = new LengthPrefixedField(archive.Model().zkv);
             adev.__n5feceb66ffc86f38d952786c(archive.BaseReader);
         }
-        if (archive.Model.zmr > 0L)
+        if (archive.Model().zmr > 0L)
         {
-            archive.BaseReader.BaseStream.Seek(archive.Model.zmq, System.IO.SeekOrigin.Begin);
-            adew = new Int64Value(archive.Model.zmr);
+            archive.BaseReader().BaseStream.Seek(archive.Model().zmq, System.IO.SeekOrigin.Begin);
+            adew = new Int64Value(archive.Model().zmr);
             adew.__n5feceb66ffc86f38d952786c(archive.BaseReader);
         }
-        if (archive.Model.zot > 0L)
+        if (archive.Model().zot > 0L)
         {
             ader = new ItemList2();
-            archive.BaseReader.BaseStream.Seek(archive.Model.zos, System.IO.SeekOrigin.Begin);
+            archive.BaseReader().BaseStream.Seek(archive.Model().zos, System.IO.SeekOrigin.Begin);
             ader.__n5feceb66ffc86f38d952786c(archive.BaseReader);
         }
-        if (archive.Model.zov > 0L)
+        if (archive.Model().zov > 0L)
         {
             ades = new TableRecord3();
-            archive.BaseReader.BaseStream.Seek(archive.Model.zou, System.IO.SeekOrigin.Begin);
+            archive.BaseReader().BaseStream.Seek(archive.Model().zou, System.IO.SeekOrigin.Begin);
             ades.__n5feceb66ffc86f38d952786c(archive.BaseReader);
         }
         header = new HeaderRecord5();
-        archive.BaseReader.BaseStream.Seek(archive.Model.zlm, System.IO.SeekOrigin.Begin);
+        archive.BaseReader().BaseStream.Seek(archive.Model().zlm, System.IO.SeekOrigin.Begin);
         header.__n5feceb66ffc86f38d952786c(archive.BaseReader);
 	}
     public void Release(DocumentArchive archive)

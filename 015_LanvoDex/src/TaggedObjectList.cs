@@ -194,7 +194,7 @@ class TaggedObjectList
 			this.Annotations().Read(reader);
 		}
 		this.Links().Read(reader);
-		if (this.Links().HasText() && !this.Links().FlipVertical())
+		if (this.Links().HasText && !this.Links().FlipVertical)
 		{
 			this.Outlines(new HeaderedRecord());
 			this.Outlines().Read(reader);

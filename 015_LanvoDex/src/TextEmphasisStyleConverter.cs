@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal class TextEmphasisStyleConverter : ValueParser2<TextEmphasisStyle>
 {
-    public override string ToString(TextEmphasisStyle value)
+    public override string Format(TextEmphasisStyle value)
     {
         switch (value)
         {
@@ -81,7 +81,7 @@ internal class TextEmphasisStyleConverter : ValueParser2<TextEmphasisStyle>
 
     public override bool TryParse(Token token, out TextEmphasisStyle value)
     {
-        TokenType kind = token.Kind();
+        TokenType kind = token.Kind;
         if (kind == TokenType.KeywordNone)
         {
             value = TextEmphasisStyle.None;

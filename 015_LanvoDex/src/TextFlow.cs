@@ -366,15 +366,15 @@ internal partial class TextFlow
 		{
 			return (object)first == (object)second;
 		}
-		if (!(first.FamilyName() == second.FamilyName()))
+		if (!(first.FamilyName == second.FamilyName))
 		{
 			return false;
 		}
-		if (first.Style() != second.Style())
+		if (first.Style != second.Style)
 		{
 			return false;
 		}
-		return first.Size() == second.Size();
+		return first.Size == second.Size;
 	}
 
 	internal static bool ContainsWithMargin(RectangleF outer, RectangleF inner, FontMetrics2 font)
@@ -383,7 +383,7 @@ internal partial class TextFlow
 		float margin = 0.5f;
 		if (font != null)
 		{
-			margin = font.Size() * 0.05f;
+			margin = font.Size * 0.05f;
 		}
 		area.Inflate(margin, margin);
 		return area.Contains(inner);

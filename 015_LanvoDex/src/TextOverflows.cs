@@ -73,7 +73,12 @@ internal class TextOverflowValue : CssValue2
         get { return _items[index]; }
     }
 
-    protected override string BuildCss
+    protected override string BuildText()
+    {
+        return BuildCss;
+    }
+
+    protected string BuildCss
     {
         get
         {

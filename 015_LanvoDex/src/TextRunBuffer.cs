@@ -167,22 +167,22 @@ class TextRunBuffer
             }
         }
         ListRecord records = new ListRecord(0L);
-        archive.TempWriter.BaseStream.Position = (long)filePositions[0];
+        archive.TempWriter().BaseStream.Position = (long)filePositions[0];
         filePositions.Clear();
         for (int i = 0; i < textOffsets.Count - 1; i++)
         {
             records.Offsets.Add(textOffsets[i]);
-            filePositions.Add(archive.TempWriter.BaseStream.Position);
+            filePositions.Add(archive.TempWriter().BaseStream.Position);
             long start = (long)textOffsets[i];
             long length = (long)textOffsets[i + 1] - (long)textOffsets[i];
             string piece = text.Substring((int)start, (int)length);
             if (!(bool)compressedFlags[i])
             {
-                archive.TempWriter.Write(Encoding.Unicode.GetBytes(piece));
+                archive.TempWriter().Write(Encoding.Unicode.GetBytes(piece));
             }
             else
             {
-                archive.TempWriter.Write(Encoding.GetEncoding(1252).GetBytes(piece));
+                archive.TempWriter().Write(Encoding.GetEncoding(1252).GetBytes(piece));
             }
             PackedFlags flags = new PackedFlags();
             flags.Flagged = (bool)compressedFlags[i];
@@ -206,11 +206,11 @@ class TextRunBuffer
             }
             records.Lengths.Add(entry);
         }
-        if (archive.TempWriter.BaseStream.Position % 512L != 0L)
+        if (archive.TempWriter().BaseStream.Position % 512L != 0L)
         {
-            int block = (int)(archive.TempWriter.BaseStream.Position >> 9);
-            short padding = (short)(((block + 1) << 9) - archive.TempWriter.BaseStream.Position);
-            archive.TempWriter.Write(new byte[(int)padding]);
+            int block = (int)(archive.TempWriter().BaseStream.Position >> 9);
+            short padding = (short)(((block + 1) << 9) - archive.TempWriter().BaseStream.Position);
+            archive.TempWriter().Write(new byte[(int)padding]);
         }
         records.Offsets.Add(textOffsets[textOffsets.Count - 1]);
         ObjectListComparer table = new ObjectListComparer();
@@ -225,7 +225,7 @@ class TextRunBuffer
             table.abit.Add(wrapper);
         }
         archive.RecordEntry = table;
-        archive.Model.zis = text.Length;
+        archive.Model().zis = text.Length;
     }
 
     public long ToTextOffset(long position)
@@ -295,7 +295,7 @@ class TextRunBuffer
     public void ReadFrom(DocumentArchive archive)
     {
         Reset();
-        archive.BaseReader.BaseStream.Seek(archive.Model.zlq, SeekOrigin.Begin);
+        archive.BaseReader().BaseStream.Seek(archive.Model().zlq, SeekOrigin.Begin);
         ObjectListComparer table = new ObjectListComparer();
         table.__n5feceb66ffc86f38d952786c(archive.BaseReader);
         foreach (WrapperRecord wrapper in table.abit)
@@ -336,24 +336,24 @@ class TextRunBuffer
             long length = (long)records.Offsets[i + 1] - (long)records.Offsets[i];
             if (!entry.GetDescriptor().Flagged)
             {
-                archive.MainReader.BaseStream.Position = entry.GetDescriptor().Payload;
-                filePositions.Add(archive.MainReader.BaseStream.Position);
+                archive.MainReader().BaseStream.Position = entry.GetDescriptor().Payload;
+                filePositions.Add(archive.MainReader().BaseStream.Position);
                 if (archive.Offset == 0L)
                 {
-                    archive.Offset = archive.MainReader.BaseStream.Position;
+                    archive.Offset = archive.MainReader().BaseStream.Position;
                 }
-                byte[] unicodeBytes = archive.MainReader.ReadBytes((int)length * 2);
+                byte[] unicodeBytes = archive.MainReader().ReadBytes((int)length * 2);
                 text += Encoding.Unicode.GetString(unicodeBytes);
             }
             else
             {
-                archive.MainReader.BaseStream.Position = entry.GetDescriptor().Payload / 2L;
-                filePositions.Add(archive.MainReader.BaseStream.Position);
+                archive.MainReader().BaseStream.Position = entry.GetDescriptor().Payload / 2L;
+                filePositions.Add(archive.MainReader().BaseStream.Position);
                 if (archive.Offset == 0L)
                 {
-                    archive.Offset = archive.MainReader.BaseStream.Position;
+                    archive.Offset = archive.MainReader().BaseStream.Position;
                 }
-                byte[] ansiBytes = archive.MainReader.ReadBytes((int)length);
+                byte[] ansiBytes = archive.MainReader().ReadBytes((int)length);
                 text += Encoding.GetEncoding(1252).GetString(ansiBytes);
             }
         }

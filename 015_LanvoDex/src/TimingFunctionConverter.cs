@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 using System;
 using System.Collections.Generic;
 
-internal class TimingFunctionConverter : KeywordConverter<TimingFunction>
+internal class TimingFunctionConverter : ValueParser2<TimingFunction>
 {
     public override string Format(TimingFunction value)
     {
@@ -33,7 +33,7 @@ internal class TimingFunctionConverter : KeywordConverter<TimingFunction>
         }
     }
 
-    public override bool TryParseToken(TokenReader token, out TimingFunction value)
+    public override bool TryParse(TokenReader token, out TimingFunction value)
     {
         switch (token.Kind)
         {

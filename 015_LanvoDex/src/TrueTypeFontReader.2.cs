@@ -340,7 +340,7 @@ internal class TrueTypeFontReader
 				}
 			}
 
-			if (!cmap.IsEmpty())
+			if (!cmap.IsEmpty)
 				sr[srIndex++] = (char)unicode;
 		}
 
@@ -350,22 +350,22 @@ internal class TrueTypeFontReader
 	public int GetGlyphIndex(char n)
 	{
 		var cmap = FindGlyph(n);
-		if (cmap.IsEmpty())
+		if (cmap.IsEmpty)
 			cmap = GetSpaceGlyph();
 
-		return cmap.IsEmpty() ? 0 : cmap.Width;
+		return cmap.IsEmpty ? 0 : cmap.Width;
 	}
 
 	internal bool HasGlyph(char n)
 	{
 		var cmap = FindGlyph(n);
-		if (cmap.IsEmpty())
+		if (cmap.IsEmpty)
 			cmap = GetSpaceGlyph();
 
 		if (cmap.CharCode != n)
 			return false;
 
-		return !cmap.IsEmpty();
+		return !cmap.IsEmpty;
 	}
 
 	internal Dictionary<int, int> BuildGlyphRemap(Dictionary<char, char> codes)
@@ -389,7 +389,7 @@ internal class TrueTypeFontReader
 					res[entry.Code] = key;
 			}
 
-			if (!location.IsEmpty())
+			if (!location.IsEmpty)
 				res[num] = key;
 		}
 		return res;
@@ -1066,7 +1066,7 @@ internal class TrueTypeFontReader
 			for (var c = 0; c < c_count; c++)
 			{
 				var cmapInfo = FindGlyph((char)c);
-				cmapByIndex[c] = cmapInfo.IsEmpty() ? 0 : cmapInfo.Width;
+				cmapByIndex[c] = cmapInfo.IsEmpty ? 0 : cmapInfo.Width;
 			}
 			return cmapByIndex;
 		}
@@ -1081,10 +1081,10 @@ internal class TrueTypeFontReader
 			var section1 = str.Length > 0 ? str[0] : flag;
 			var position = FindGlyph(section1);
 
-			if (position.IsEmpty())
+			if (position.IsEmpty)
 			{
 				position = FindGlyph(space);
-				cmapByIndex[num] = position.IsEmpty() ? 0 : position.Width;
+				cmapByIndex[num] = position.IsEmpty ? 0 : position.Width;
 			}
 			else
 			{
@@ -1245,7 +1245,7 @@ internal class TrueTypeFontReader
 		int size = isShort ? offsets.Length * 2 : offsets.Length * 4;
 		int alignedSize = (int)Align((uint)size);
 		var writer = new BigEndianWriter(alignedSize);
-		data = writer.Buffer();
+		data = writer.Buffer;
 
 		for (int i = 0; i < offsets.Length; i++)
 		{
@@ -1282,7 +1282,7 @@ internal class TrueTypeFontReader
 		writer.Write((short)((numTables - (1 << entrySelector)) * TableRecordSize));
 		WriteTableDirectory(writer, numTables, loca, glyphs, glyphsSize, locaSize);
 		WriteTables(writer, loca, glyphs);
-		return writer.Buffer();
+		return writer.Buffer;
 	}
 
 	private int GetFontSize(byte[] loca, byte[] glyphs, out short numTables)

@@ -14,8 +14,8 @@ class ValueCondition : IntegerPropertyBase,
     public override bool Matches(MediaContext context)
     {
         if (this.GetIntValue() == 0) // Greater
-            return context.Metrics().GetValue() > this.GetIntValue();
+            return context.Metrics.GetValue() > this.GetIntValue();
         else // Equal
-            return context.Metrics().GetValue() == this.GetIntValue();
+            return context.Metrics.GetValue() == this.GetIntValue();
     }
 }

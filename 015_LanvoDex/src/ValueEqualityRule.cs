@@ -15,8 +15,8 @@ internal class ValueEqualityRule : IntegerPropertyBase, ICondition {
     public override bool Matches(MediaContext A_0)
     {
         if (GetIntValue() == 0)
-            return A_0.Metrics().GetValue() > GetIntValue();
+            return A_0.Metrics.GetValue() > GetIntValue();
         else
-            return A_0.Metrics().GetValue() == GetIntValue();
+            return A_0.Metrics.GetValue() == GetIntValue();
     }
 }

@@ -16,7 +16,7 @@ internal class ValueSourceProvider : ItemSourceBase
 
 	public override TransformBase2 CreateSource()
 	{
-		return new ListDataSource(values.Radians());
+		return new ListDataSource(values.Radians);
 	}
 
 	public ValueSourceProvider()

@@ -91,7 +91,7 @@ internal class ValueStore
 				bool flag3 = verticalOffset.Count == 0;
 				foreach (int item2 in verticalOffset)
 				{
-					flag3 = (item2 == A_0.Length()) | flag3;
+					flag3 = (item2 == A_0.Length) | flag3;
 				}
 				if (flag3)
 				{

@@ -2,7 +2,7 @@ using System;
 using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 
-internal class VolumeCodec : EnumerationConverter<Volume>
+internal class VolumeCodec : ValueParser2<Volume>
 {
 	public override string Format(Volume value)
 	{
@@ -25,9 +25,9 @@ internal class VolumeCodec : EnumerationConverter<Volume>
 		}
 	}
 
-	public override bool TryReadToken(TokenReader reader, out Volume value)
+	public override bool TryParse(TokenReader reader, out Volume value)
 	{
-		switch (reader.CurrentType)
+		switch (reader.Kind)
 		{
 		case TokenType.KeywordSilent:
 			value = Volume.Silent;
@@ -53,7 +53,7 @@ internal class VolumeCodec : EnumerationConverter<Volume>
 		}
 	}
 
-	public override bool TryParseText(string value, out Volume result)
+	public override bool TryParse(string value, out Volume result)
 	{
 		string text;
 		if ((text = value.ToLower()) != null)

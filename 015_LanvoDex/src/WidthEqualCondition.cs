@@ -7,6 +7,6 @@ class WidthEqualCondition : BinaryCondition2,
 
     public override bool Evaluate(MediaContext context)
     {
-        return this.Value().ToPixels() == context.PaperSize().Width;
+        return this.Value().ToPixels() == context.PaperSize.Width;
     }
 }

@@ -6,6 +6,6 @@ class WidthMaxCondition : WidthEqualCondition
     
     public override bool Evaluate(MediaContext context)
     {
-        return this.Value().ToPixels() <= context.PaperSize().Width;
+        return this.Value().ToPixels() <= context.PaperSize.Width;
     }
 }

@@ -36,7 +36,7 @@ internal class NumberReader : ByteReader
 		byte value = Source.ReadAt(Position);
 		if (value == 28)
 		{
-			if (Position + 2 >= Source.CurrentLength())
+			if (Position + 2 >= Source.CurrentLength)
 			{
 				return 0;
 			}
@@ -46,7 +46,7 @@ internal class NumberReader : ByteReader
 		}
 		if (value == 29)
 		{
-			if (Position + 4 >= Source.CurrentLength())
+			if (Position + 4 >= Source.CurrentLength)
 			{
 				return 0;
 			}
@@ -62,7 +62,7 @@ internal class NumberReader : ByteReader
 		}
 		if (value <= 250)
 		{
-			if (Position + 1 >= Source.CurrentLength())
+			if (Position + 1 >= Source.CurrentLength)
 			{
 				return 0;
 			}
@@ -71,7 +71,7 @@ internal class NumberReader : ByteReader
 		}
 		if (value <= 254)
 		{
-			if (Position + 1 >= Source.CurrentLength())
+			if (Position + 1 >= Source.CurrentLength)
 			{
 				return 0;
 			}
@@ -130,7 +130,7 @@ internal class NumberReader : ByteReader
 		{
 			throw new ObjectFormatException(PdfNamedAction.b("", 1));
 		}
-		if (value == 12 && Position + 1 < Source.CurrentLength())
+		if (value == 12 && Position + 1 < Source.CurrentLength)
 		{
 			Position++;
 		}
@@ -190,7 +190,7 @@ internal class OperandWriter
 
 	internal void WriteOperands(SearchableTable block)
 	{
-		block.Start(reader.Position());
+		block.Start(reader.Position);
 		block.Length(reader.ReadUInt16LittleEndian());
 		if (block.Length() > 0)
 		{
@@ -219,7 +219,7 @@ internal class OperandWriter
 				block.Data()[j] = reader.ReadByte();
 			}
 		}
-		block.End(reader.Position() - 1L);
+		block.End(reader.Position - 1L);
 	}
 }
 internal class BoundsInfo

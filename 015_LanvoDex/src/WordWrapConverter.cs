@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 using System;
 
-internal class WordWrapConverter : KeywordConverter<WordWrap>
+internal class WordWrapConverter : ValueParser2<WordWrap>
 {
     public override string Format(WordWrap value)
     {
@@ -39,7 +39,7 @@ internal class WordWrapConverter : KeywordConverter<WordWrap>
         throw new ArgumentException(PdfNamedAction.b("", 2));
     }
 
-    public override bool TryParseToken(TokenReader token, out WordWrap value)
+    public override bool TryParse(TokenReader token, out WordWrap value)
     {
         switch (token.Kind)
         {

@@ -79,8 +79,8 @@ internal class XmlFormDocument : ResourceContainerBase
     public override void WriteXml(Stream stream)
     {
         XmlContentWriter writer = new XmlContentWriter(stream, true);
-        writer.Writer().WriteStartDocument(true);
-        writer.Writer().WriteProcessingInstruction("", "");
+        writer.Writer.WriteStartDocument(true);
+        writer.Writer.WriteProcessingInstruction("", "");
         writer.StartElement("");
 
         writer.WriteAttribute("", "");

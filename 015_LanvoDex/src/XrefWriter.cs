@@ -21,7 +21,7 @@ internal class XrefWriter : PdfContentWriter2
     {
         int key = 17;
         offsets.Add(resource.Index, (object)(int)BaseStream.Position);
-        int index = resource.Index;
+        int index = resource.Index();
         WriteRaw(index.ToString());
         WriteLine2(PdfNamedAction.b("", key));
     }

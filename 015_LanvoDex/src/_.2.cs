@@ -11,7 +11,7 @@ internal class LuminanceMultiplier : ColorFilter
     {
         ColorComponents components = new ColorComponents(color);
         components.Luminance(components.Luminance() * Parameter().Value());
-        return new ArgbColor(color.Alpha(), components.ToColor());
+        return new ArgbColor(color.Alpha, components.ToColor());
     }
 
     protected override ColorFilter Clone()
@@ -24,7 +24,7 @@ internal class BrightnessShift : ColorFilter
 {
     public override ArgbColor Apply(ArgbColor color)
     {
-        return new ArgbColor(color.Alpha(), color.Red(), color.Green(), color.Blue() + AngleMath.Round(255d * Parameter().Value()));
+        return new ArgbColor(color.Alpha, color.Red, color.Green, color.Blue + AngleMath.Round(255d * Parameter().Value()));
     }
 
     protected override ColorFilter Clone()
@@ -65,8 +65,8 @@ internal class HueOffset : ColorFilter
     public override ArgbColor Apply(ArgbColor color)
     {
         ColorComponents components = new ColorComponents(color);
-        components.Hue(components.Hue() + Parameter().Value());
-        return new ArgbColor(color.Alpha(), components.ToColor());
+        components.Hue(components.Hue + Parameter().Value());
+        return new ArgbColor(color.Alpha, components.ToColor());
     }
 
     protected override ColorFilter Clone()
@@ -300,10 +300,10 @@ internal class ChannelScaler : ColorFilter
 
     public override ArgbColor Apply(ArgbColor color)
     {
-        int red = Scale(color.Red());
-        int green = Scale(color.Green());
-        int blue = Scale(color.Blue());
-        return new ArgbColor(color.Alpha(), red, green, blue);
+        int red = Scale(color.Red);
+        int green = Scale(color.Green);
+        int blue = Scale(color.Blue);
+        return new ArgbColor(color.Alpha, red, green, blue);
     }
 
     private int Scale(int component)
@@ -325,7 +325,7 @@ internal class HueFilter : ColorFilter
     {
         ColorComponents components = new ColorComponents(color);
         components.Hue(Parameter().Value());
-        return new ArgbColor(color.Alpha(), components.ToColor());
+        return new ArgbColor(color.Alpha, components.ToColor());
     }
 
     protected override ColorFilter Clone()
@@ -339,8 +339,8 @@ internal class SaturationMultiplier : ColorFilter
     public override ArgbColor Apply(ArgbColor color)
     {
         ColorComponents components = new ColorComponents(color);
-        components.Saturation(components.Saturation() * Parameter().Value());
-        return new ArgbColor(color.Alpha(), components.ToColor());
+        components.Saturation(components.Saturation * Parameter().Value());
+        return new ArgbColor(color.Alpha, components.ToColor());
     }
 
     protected override ColorFilter Clone()

@@ -124,11 +124,11 @@ internal class GenericRegionDecoder : RegionSegmentBase
         else
         {
             StreamHeader2 header = Source.GetPageSegment(Primary.mkq());
-            ByteImage page = header.Segment();
+            ByteImage page = header.Segment;
             int combination = owx.GetFlagValue(PdfNamedAction.b("", 13));
-            if (header.PageWidth() == -1 && oww + owu > page.ajkn())
+            if (header.PageWidth == -1 && oww + owu > page.ajkn())
             {
-                page.ajkm(oww + owu, header.Flags3().GetFlagValue(PdfNamedAction.b("", 13)));
+                page.ajkm(oww + owu, header.Flags3.GetFlagValue(PdfNamedAction.b("", 13)));
             }
             page.ajkn(image, owv, oww, (long)combination);
         }

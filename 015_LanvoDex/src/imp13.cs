@@ -441,11 +441,11 @@ internal class GridCellProperty : CssPropertyValue<TextValue>
     {
         DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
         values.Validate();
-        if (values.IsImportant())
+        if (values.IsImportant)
         {
             return TextValue.CreateNone();
         }
-        return new TextValue(values.FirstValue());
+        return new TextValue(values.FirstValue);
     }
 
     protected override CssPropertyValue<TextValue> CreateInstance()
@@ -472,6 +472,40 @@ internal class FontWeightProperty : CssPropertyValue<FontWeightValue>
 
     private FontWeightProperty()
     {
+    }
+
+    /// <summary>
+    /// A font-weight keyword, or one of the numbers 100 to 900 in steps of 100.
+    /// </summary>
+    internal override FontWeightValue ParseValue(System.Collections.Generic.IList<Token> tokens)
+    {
+        DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
+        values.Validate();
+        Token token = values.FirstValue;
+        LanvoDex.General.Paper.Css.Model.FontWeight keyword;
+        if (CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.FontWeight>().TryParse(token, out keyword))
+        {
+            return new FontWeightValue(token, keyword);
+        }
+        int number;
+        if (token.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.Number || !int.TryParse(token.Value, out number))
+        {
+            throw new UnexpectedTokenException(token);
+        }
+        switch (number)
+        {
+            case 100:
+            case 200:
+            case 300:
+            case 400:
+            case 500:
+            case 600:
+            case 700:
+            case 800:
+            case 900:
+                return new FontWeightValue(token, number);
+        }
+        throw new UnexpectedTokenException(token);
     }
 
     protected override CssPropertyValue<FontWeightValue> CreateInstance()
@@ -503,7 +537,7 @@ internal class DropInitialSizeProperty : CssPropertyValue<LengthProperty>
     internal override LengthProperty ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
-        return new LengthProperty(values.FirstValue());
+        return new LengthProperty(values.FirstValue);
     }
 
     protected override CssPropertyValue<LengthProperty> CreateInstance()
@@ -611,7 +645,7 @@ internal class BaselineShiftProperty : CssPropertyValue<BaselineShiftValue>
     internal override BaselineShiftValue ParseValue(System.Collections.Generic.IList<Token> tokens)
     {
         DeclarationValues values = new DeclarationValues(this.Reader(), tokens);
-        return new BaselineShiftValue(values.FirstValue());
+        return new BaselineShiftValue(values.FirstValue);
     }
 
     protected override CssPropertyValue<BaselineShiftValue> CreateInstance()
@@ -747,7 +781,7 @@ internal class FitsWidthCondition : WidthEqualsCondition
 
     public override bool IsMatch(MediaContext context)
     {
-        return this.GetLength().ToNumber() <= context.PaperSize().Width;
+        return this.GetLength().ToNumber() <= context.PaperSize.Width;
     }
 }
 internal class FitsPrintWidthCondition : AltWidthEqualsCondition
@@ -759,7 +793,7 @@ internal class FitsPrintWidthCondition : AltWidthEqualsCondition
 
     public override bool IsMatch(MediaContext context)
     {
-        return this.GetLength().ToNumber() <= context.ScreenSize().Width;
+        return this.GetLength().ToNumber() <= context.ScreenSize.Width;
     }
 }
 internal class FitsViewWidthCondition : WidthCondition
@@ -771,6 +805,6 @@ internal class FitsViewWidthCondition : WidthCondition
 
     public override bool IsMatch(MediaContext context)
     {
-        return this.GetLength().ToNumber() <= context.ScreenSize().Width;
+        return this.GetLength().ToNumber() <= context.ScreenSize.Width;
     }
 }

@@ -514,7 +514,7 @@ internal partial class RelativeFileSpecification : LanvoDex.General.PdfFileSpeci
 }
 internal class StackSwapper : OperandConverter, IStackOperation
 {
-	public override void __n5feceb66ffc86f38d952786c(System.Collections.Generic.Stack<object> stack)
+	public override void ApplyToStack(System.Collections.Generic.Stack<object> stack)
 	{
 		object top = stack.Pop();
 		object next = stack.Pop();
@@ -660,7 +660,7 @@ internal partial class HeaderedRecord : RecordBase2
 		header.mox(61730);
 		return header;
 	}
-	protected override void ReadContents(System.IO.BinaryReader reader)
+	protected override void ReadCore(System.IO.BinaryReader reader)
 	{
 		int key = 15;
 		if (!HeaderRecord2.mow(CreateDefaultHeader(), reader))
@@ -671,7 +671,7 @@ internal partial class HeaderedRecord : RecordBase2
 		Table = new ShapeBrush((int)Header.ogw(), (int)Header.ogu());
 		Table.__n5feceb66ffc86f38d952786c(reader);
 	}
-	protected override void WriteContents(System.IO.BinaryWriter writer)
+	protected override void WriteCore(System.IO.BinaryWriter writer)
 	{
 		emf(CreateDefaultHeader().mox());
 		Header.ogv((short)Table.ues().Count);
@@ -698,12 +698,12 @@ internal partial class PaddedShortRecord : RecordBase2
 			emh = value;
 		}
 	}
-	protected override void ReadContents(System.IO.BinaryReader reader)
+	protected override void ReadCore(System.IO.BinaryReader reader)
 	{
 		Value = reader.ReadInt16();
 		reader.ReadBytes(6);
 	}
-	protected override void WriteContents(System.IO.BinaryWriter writer)
+	protected override void WriteCore(System.IO.BinaryWriter writer)
 	{
 		writer.Write(Value);
 		byte[] padding = new byte[6];
@@ -726,13 +726,13 @@ internal partial class CountedListRecord : RecordBase2
 			emk = value;
 		}
 	}
-	protected override void ReadContents(System.IO.BinaryReader reader)
+	protected override void ReadCore(System.IO.BinaryReader reader)
 	{
 		emj = reader.ReadUInt16();
 		emk.udk(emj);
 		emk.__n5feceb66ffc86f38d952786c(reader);
 	}
-	protected override void WriteContents(System.IO.BinaryWriter writer)
+	protected override void WriteCore(System.IO.BinaryWriter writer)
 	{
 		writer.Write(emj);
 		emk.__n353767b239099863e13ca954(writer);

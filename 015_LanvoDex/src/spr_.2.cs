@@ -119,9 +119,9 @@ internal partial class sprḊ
             {
                 A_0.Outline(null);
             }
-            else if (A_0.Outline() is BorderSegment)
+            else if (A_0.Outline is BorderSegment)
             {
-                tpath = (BorderSegment)A_0.Outline();
+                tpath = (BorderSegment)A_0.Outline;
                 tpath.ᜀ(new Color2((int)(tpath.ᜀ().ᜁ() * tprepen.ᜈ), tpath.ᜀ().ᜃ(), tpath.ᜀ().ᜆ(), tpath.ᜀ().ᜄ()));
             }
 

@@ -308,12 +308,12 @@ internal class Type1ObjectParser : SourcedNode, ContainerNode, IByteWriter
     AsciiTextWriter2 textWriter = token as AsciiTextWriter2;
     if (numberFilter != null)
     {
-      this.currentItem.Index = (int) numberFilter.NumericValue();
-      this.PendingNames.Push(numberFilter.NumericValue());
+      this.currentItem.Index = (int) numberFilter.NumericValue;
+      this.PendingNames.Push(numberFilter.NumericValue);
     }
     else if (charstringWriter != null)
     {
-      this.currentItem.Value = charstringWriter.GetEncodedData();
+      this.currentItem.Value = charstringWriter.GetEncodedData;
     }
     else if (textWriter != null)
     {

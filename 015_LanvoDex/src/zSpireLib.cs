@@ -202,7 +202,7 @@ public LengthOrKeyword AnimationDelay
 public AnimationDirection AnimationDirection
 
 () {
-	return this.Resolve<AnimationDirectionProperty>(PropertyType.AnimationDirection, AnimationDirectionProperty.Initial()).Value().ilz();
+	return this.Resolve<AnimationDirectionProperty>(PropertyType.AnimationDirection, AnimationDirectionProperty.Initial).Value().ilz();
 }
 
 [System.Runtime.CompilerServices.SpecialName]

@@ -83,11 +83,11 @@ internal class FlateCompressor : CompressionFilter
 
         MemoryStream output = new MemoryStream();
         PdfCompressionLevel level = GetCompressionLevel();
-        DeflateWriter writer = new DeflateWriter(output, (Spire.Compression.CompressionLevel)level, false);
+        DeflateOutputStream writer = new DeflateOutputStream(output, (Spire.Compression.CompressionLevel)level, false);
         byte[] data = new byte[input.Length];
         input.Position = 0;
         input.Read(data, 0, data.Length);
-        writer.aebx(data, 0, data.Length, true);
+        writer.Write(data, 0, data.Length, true);
         return output;
     }
 
@@ -166,7 +166,7 @@ internal class FlateCompressor : CompressionFilter
         InflateStream inflater = new InflateStream(input);
         byte[] buffer = new byte[BufferSize];
         int read;
-        while ((read = inflater.aeef(buffer, 0, buffer.Length)) > 0)
+        while ((read = inflater.Read(buffer, 0, buffer.Length)) > 0)
         {
             output.Write(buffer, 0, read);
         }

@@ -14,7 +14,7 @@ internal partial class FontInfo
 
 	private string fullName;
 
-	private FontFace glyphMap;
+	private HandlerRegistry glyphMap;
 
 	private bool isEmbedded;
 
@@ -55,7 +55,7 @@ internal partial class FontInfo
 
 	private float scale;
 
-	private CmapSubtable metrics;
+	private CMapSubtable metrics;
 
 	private bool isSubset;
 
@@ -115,7 +115,7 @@ internal partial class FontInfo
 		}
 	}
 
-	public FontFace GlyphMap
+	public HandlerRegistry GlyphMap
 	{
 		get { return glyphMap; }
 		set { glyphMap = value; }
@@ -250,7 +250,7 @@ internal partial class FontInfo
 		set { scale = value; }
 	}
 
-	internal CmapSubtable Metrics
+	internal CMapSubtable Metrics
 	{
 		get { return metrics; }
 		set { metrics = value; }

@@ -43,7 +43,7 @@ internal partial class ImageDecoder2
                         {
                             for (int x = 0; x < Zoom(); x++)
                             {
-                                builder.hiy(x, y, (byte)(arng[0] * samples[index]), (byte)(arng[1] * samples[index]), (byte)(arng[2] * samples[index]), (byte)255);
+                                builder.hiy(x, y, (byte)(whitePoint[0] * samples[index]), (byte)(whitePoint[1] * samples[index]), (byte)(whitePoint[2] * samples[index]), (byte)255);
                                 index++;
                             }
                         }
@@ -56,14 +56,14 @@ internal partial class ImageDecoder2
 
                 case "Filter1":
                 case "Filter2":
-                    if (arnc && army != null)
+                    if (isFlateDecoded && lookupTable != null)
                     {
                         byte[] bytes = new byte[stream.Length];
 
                         stream.Position = 0;
                         stream.Read(bytes, 0, bytes.Length);
 
-                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), bytes, army, arna);
+                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), bytes, lookupTable, colorType);
                     }
 
                     if (Zoom() * Scale() == stream.Length)
@@ -72,23 +72,23 @@ internal partial class ImageDecoder2
 
                         stream.Position = 0;
                         stream.Read(testValue, 0, testValue.Length);
-                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), testValue, army, arna);
+                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), testValue, lookupTable, colorType);
                     }
 
-                    if (army != null && Rotation() == 1)
+                    if (lookupTable != null && Rotation() == 1)
                     {
                         byte[] bytes = new byte[stream.Length];
 
                         stream.Position = 0;
                         stream.Read(bytes, 0, bytes.Length);
-                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), bytes, army, arna);
+                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), bytes, lookupTable, colorType);
                     }
 
                     image = DrawImage.FromStream(stream, true);
                     break;
 
                 case "Filter3":
-                    if ((arnc || arnd) && stream.Length % CompressionLevel == 0)
+                    if ((isFlateDecoded || isFaxDecoded) && stream.Length % CompressionLevel == 0)
                     {
                         byte[] bytes = new byte[stream.Length];
                         stream.Position = 0;
@@ -97,13 +97,13 @@ internal partial class ImageDecoder2
                         MemoryStream ms = new MemoryStream();
 
                         PngWriter writer = new PngWriter(ms);
-                        writer.WriteHeader((int)Zoom(), (int)Scale(), Rotation(), arna);
+                        writer.WriteHeader((int)Zoom(), (int)Scale(), Rotation(), colorType);
 
                         if (IccProfile != null)
                             writer.WriteIccProfile(IccProfile);
 
-                        if (army != null)
-                            writer.WritePalette(army);
+                        if (lookupTable != null)
+                            writer.WritePalette(lookupTable);
 
                         writer.WriteCompressData(bytes, CompressionLevel);
 
@@ -119,21 +119,21 @@ internal partial class ImageDecoder2
                     PdfStream maskStream = GetImageResource() as PdfStream;
                     if (maskStream != null)
                     {
-                        ImageDecoder2 maskDecoder = new ImageDecoder2(armn, GetImageResource());
+                        ImageDecoder2 maskDecoder = new ImageDecoder2(resMr, GetImageResource());
                         byte[] maskData = BitmapComposer.mzo(maskStream.jrm("MaskData"));
                         string[] values = maskDecoder.Values();
 
                         if (values.Length == 1 && values[0].IndexOf("MaskFilter") >= 0)
-                            return BitmapComposer.mzo(image as DrawBitmap, maskDecoder.DecodeGrayImage(maskDecoder.aroh(), true), maskData);
+                            return BitmapComposer.mzo(image as DrawBitmap, maskDecoder.DecodeGrayImage(maskDecoder.GetDecodedStream(), true), maskData);
 
-                        return BitmapComposer.mzo(image as DrawBitmap, maskDecoder.DecodeBitImage(maskDecoder.aroh(), true), maskData);
+                        return BitmapComposer.mzo(image as DrawBitmap, maskDecoder.DecodeBitImage(maskDecoder.GetDecodedStream(), true), maskData);
                     }
                     break;
 
                 case "Filter4":
                 case "Filter5":
                     if (stream.Length == Zoom() * Scale())
-                        return arnp(stream);
+                        return DecodeBitmap(stream);
                     break;
 
                 default:
@@ -179,7 +179,7 @@ internal partial class ImageDecoder2
                     }
                     else if (DetectImageData() && Label() == "ImageMask" && !arnl)
                     {
-                        if (palette.Entries[0].R != 0 || armr.jrx("Mask"))
+                        if (palette.Entries[0].R != 0 || imageDic.jrx("Mask"))
                             palette.Entries[1] = DrawColor.FromArgb(0, 0, 0, 0);
                         else
                             palette.Entries[0] = DrawColor.FromArgb(0, 0, 0, 0);

@@ -9,7 +9,7 @@ internal partial class ImageDecoder2
         {
             byte[] buffer = new byte[stream.Length];
             stream.Read(buffer, 0, buffer.Length);
-            System.Drawing.Image built = this.BuildImage(armr, (int)Zoom(), (int)Scale(), buffer);
+            System.Drawing.Image built = this.BuildImage(imageDic, (int)Zoom(), (int)Scale(), buffer);
             if (built != null)
             {
                 return built;
@@ -47,7 +47,7 @@ internal partial class ImageDecoder2
             }
             if (GetImageResource() != null && GetImageResource() is PdfStream)
             {
-                ImageDecoder2 maskDecoder = new ImageDecoder2(armn, GetImageResource());
+                ImageDecoder2 maskDecoder = new ImageDecoder2(resMr, GetImageResource());
                 byte[] maskData = BitmapComposer.ToByteArray((GetImageResource() as PdfStream).GetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("/F", 19)));
                 string[] maskFilters = maskDecoder.Values();
                 if (maskFilters.Length == 1 && maskFilters[0].IndexOf(LanvoDex.Actions.PdfNamedAction.DecodeString("JBIG2", 19)) >= 0)
@@ -60,9 +60,9 @@ internal partial class ImageDecoder2
                 }
                 return BitmapComposer.ApplyMask(image as System.Drawing.Bitmap, maskDecoder.DecodeBitImage(maskDecoder.GetDecodedStream(), true), maskData);
             }
-            if (Rotation() == 1 && armr.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecodeString("/Decode", 19)) && image != null && image is System.Drawing.Bitmap && !isDecoded)
+            if (Rotation() == 1 && imageDic.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecodeString("/Decode", 19)) && image != null && image is System.Drawing.Bitmap && !isDecoded)
             {
-                PdfArray decode = armr.GetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("/Decode", 19)) as PdfArray;
+                PdfArray decode = imageDic.GetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("/Decode", 19)) as PdfArray;
                 if (decode != null && decode.GetCount() > 0 && (decode.GetAt(0) as PdfNumber).GetIntValue() == 1)
                 {
                     System.Drawing.Imaging.ColorPalette palette = image.Palette;
@@ -97,9 +97,9 @@ internal partial class ImageDecoder2
                     Jbig2Document2 document = new Jbig2Document2();
                     System.IO.MemoryStream globals = new System.IO.MemoryStream();
                     byte[] pixels = null;
-                    if (armr.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecodeString("", 19)))
+                    if (imageDic.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecodeString("", 19)))
                     {
-                        PdfDictionary parameters = armr.GetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("", 19)) as PdfDictionary;
+                        PdfDictionary parameters = imageDic.GetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("", 19)) as PdfDictionary;
                         if (parameters != null)
                         {
                             if (parameters.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecodeString("", 19)))
@@ -110,7 +110,7 @@ internal partial class ImageDecoder2
                         else
                         {
                             string globalsFilter = "";
-                            PdfArray parameterArray = armr.GetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("", 19)) as PdfArray;
+                            PdfArray parameterArray = imageDic.GetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("", 19)) as PdfArray;
                             parameters = parameterArray.GetAt(0) as PdfDictionary;
                             if (parameters.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecodeString("", 19)))
                             {
@@ -184,7 +184,7 @@ internal partial class ImageDecoder2
                     Data().Position = 0;
                 }
             }
-            if (image == null && armt.Length > 1 && armt[armt.Length - 1] == LanvoDex.Actions.PdfNamedAction.DecodeString("", 19))
+            if (image == null && Values().Length > 1 && Values()[Values().Length - 1] == LanvoDex.Actions.PdfNamedAction.DecodeString("", 19))
             {
                 stream.Position = 0;
                 image = BitmapComposer.LoadImage(this.DecodeBitImage(stream, false).ToStream());
@@ -197,7 +197,7 @@ internal partial class ImageDecoder2
                     stream.Position = 0;
                     byte[] buffer = new byte[stream.Length];
                     stream.Read(buffer, 0, buffer.Length);
-                    image = this.BuildImage(armr, (int)Zoom(), (int)Scale(), buffer);
+                    image = this.BuildImage(imageDic, (int)Zoom(), (int)Scale(), buffer);
                 }
             }
             if (image != null)
@@ -231,7 +231,7 @@ internal partial class ImageDecoder2
         {
             return null;
         }
-        ImageDecoder2 maskDecoder = new ImageDecoder2(armn, GetImageResource());
+        ImageDecoder2 maskDecoder = new ImageDecoder2(resMr, GetImageResource());
         if (maskDecoder.Rotation() != 1 || !(maskDecoder.ResolveDestination() == LanvoDex.Actions.PdfNamedAction.DecodeString("", 10)))
         {
             return null;
@@ -242,9 +242,9 @@ internal partial class ImageDecoder2
             return maskDecoder.RenderPreview();
         }
         System.Drawing.Color color = System.Drawing.Color.FromArgb(255, 0, 0, 0);
-        if (ResolveDestination() == LanvoDex.Actions.PdfNamedAction.DecodeString("", 10) && arna == 3 && army != null && army.Length == 6)
+        if (ResolveDestination() == LanvoDex.Actions.PdfNamedAction.DecodeString("", 10) && colorType == 3 && lookupTable != null && lookupTable.Length == 6)
         {
-            color = System.Drawing.Color.FromArgb(255, (int)army[0], (int)army[1], (int)army[2]);
+            color = System.Drawing.Color.FromArgb(255, (int)lookupTable[0], (int)lookupTable[1], (int)lookupTable[2]);
         }
         maskDecoder.Values();
         System.IO.Stream data = maskDecoder.GetDecodedStream();

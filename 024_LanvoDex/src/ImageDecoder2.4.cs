@@ -16,10 +16,10 @@ internal partial class ImageDecoder2
         byte* ptr = (byte*)(void*)bitmapData.Scan0;
         bool hasDecode = false;
         PdfArray decode = null;
-        if (armr.ContainsKey("Decode"))
+        if (imageDic.ContainsKey("Decode"))
         {
             hasDecode = true;
-            decode = armr.GetValue("Decode") as PdfArray;
+            decode = imageDic.GetValue("Decode") as PdfArray;
         }
         PDFColorSpace colorSpace = null;
         switch (colorSpaceType)
@@ -35,7 +35,7 @@ internal partial class ImageDecoder2
                 colorSpace = PDFColorSpace.GetColorSpace("ColorSpace");
                 break;
             case 4:
-                colorSpace = new AlternateColorSpace(arni, arnh);
+                colorSpace = new AlternateColorSpace(alternateImageColorSpace, imageDecodeFunction);
                 break;
         }
         int dataIndex = 0;
@@ -101,7 +101,7 @@ internal partial class ImageDecoder2
         }
         if (decode != null && decode.Count > 0)
         {
-            IVisibility first = decode.Get(0);
+            PdfObject first = decode.Get(0);
             PdfArray range = first as PdfArray;
             if (range != null)
             {
@@ -162,7 +162,7 @@ internal partial class ImageDecoder2
             {
                 int step = 8;
                 Rotation();
-                if (armt.Length >= 1 && armt[armt.Length - 1] == "DeviceGray" && Rotation() == 2)
+                if (Values().Length >= 1 && Values()[Values().Length - 1] == "DeviceGray" && Rotation() == 2)
                 {
                     step = 4;
                 }
@@ -209,22 +209,22 @@ internal partial class ImageDecoder2
             palette.Entries[1] = foregroundColor;
             result.Palette = palette;
         }
-        arne = true;
+        isDecoded = true;
         return result;
     }
 
     public virtual Color GetAlphaColor(double alpha)
     {
-        if (!(armn.GetColor() != Color.Empty))
+        if (!(resMr.GetColor() != Color.Empty))
         {
             byte value = (byte)(255.0 * alpha + 0.5);
             return Color.FromArgb(value, 0, 0, 0);
         }
-        if ((object)armn is PdfIndexedColor && ((object)armn as PdfIndexedColor).Lookup() != null)
+        if ((object)resMr is PdfIndexedColor && ((object)resMr as PdfIndexedColor).Lookup() != null)
         {
-            return Color.FromArgb(255, ((object)armn as PdfIndexedColor).BaseColor());
+            return Color.FromArgb(255, ((object)resMr as PdfIndexedColor).BaseColor());
         }
-        return Color.FromArgb(255, armn.GetColor());
+        return Color.FromArgb(255, resMr.GetColor());
     }
 
     internal BitmapBuilder ReadRaster(Stream stream)

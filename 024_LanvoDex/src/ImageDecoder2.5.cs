@@ -23,7 +23,7 @@ internal partial class ImageDecoder2
         BitmapBuilder bitmap = new BitmapBuilder(width, height);
 
         PdfArray filter = null;
-        var flagEncode = this.armr;
+        var flagEncode = this.imageDic;
 
         if (flagEncode.jrm(PdfNamedAction.b("", 4)) != null)
         {

@@ -6,7 +6,7 @@ using LanvoDex.General.Render.Function;
 
 internal partial class ImageDecoder2
 {
-    private string ReadImageData(IVisibility iObj, bool blackIs1)
+    private string ReadImageData(PdfObject iObj, bool blackIs1)
     {
         string name = string.Empty;
         string text = null;
@@ -43,16 +43,16 @@ internal partial class ImageDecoder2
             if (name == PdfNamedAction.b("", pos) || name == PdfNamedAction.b("", pos))
             {
                 CompressionLevel = ((int)Zoom() * Rotation() + 7) / 8;
-                arna = 0;
+                colorType = 0;
             }
             else if (name == PdfNamedAction.b("dbgkb", pos))
             {
-                arna = 1;
+                colorType = 1;
             }
             else if (name == PdfNamedAction.b("", pos))
             {
                 CompressionLevel = ((int)Zoom() * Rotation() * 3 + 7) / 8;
-                arna = 2;
+                colorType = 2;
             }
             return name;
         }
@@ -84,9 +84,9 @@ internal partial class ImageDecoder2
 
         if (family == PdfNamedAction.b("", pos))
         {
-            arni = PDFColorSpace.avgt(colorArray.aown(2), (PdfDictionary)null);
-            arnh = PDFFunction.cpf(colorArray.aown(3));
-            arna = 4;
+            alternateImageColorSpace = PDFColorSpace.Parse(colorArray.aown(2), (PdfDictionary)null);
+            imageDecodeFunction = PDFFunction.cpf(colorArray.aown(3));
+            colorType = 4;
         }
         else if (family == PdfNamedAction.b("", pos))
         {
@@ -100,25 +100,25 @@ internal partial class ImageDecoder2
                 profileStream = (colorArray.aown(1) as PdfReference).alie() as PdfStream;
             }
 
-            int components = (BitmapComposer.mzn((IVisibility)profileStream, PdfNamedAction.b("", pos)) as PdfNumber).admf();
+            int components = (BitmapComposer.mzn((PdfObject)profileStream, PdfNamedAction.b("", pos)) as PdfNumber).admf();
             if (components == 1)
             {
                 CompressionLevel = (int)(Zoom() * Rotation() + 7f) / 8;
                 profileStream.som();
-                arna = 0;
+                colorType = 0;
                 IccProfile = profileStream.soi();
             }
             else if (components == 3)
             {
                 CompressionLevel = (int)(Zoom() * Rotation() * 3f + 7f) / 8;
-                arna = 2;
+                colorType = 2;
                 profileStream.som();
                 IccProfile = profileStream.soi();
             }
             else if (components == 4)
             {
                 CompressionLevel = (int)(Zoom() * Rotation() * 4f + 7f) / 8;
-                arna = 1;
+                colorType = 1;
                 profileStream.som();
                 IccProfile = profileStream.soi();
             }
@@ -127,8 +127,8 @@ internal partial class ImageDecoder2
         else if (family == PdfNamedAction.b("", pos))
         {
             CompressionLevel = (int)(Zoom() * Rotation() + 7f) / 8;
-            arna = 0;
-            if (colorArray.aowo() == 2)
+            colorType = 0;
+            if (colorArray.Count == 2)
             {
                 PdfDictionary param = new PdfDictionary();
                 if (colorArray.aown(1) is PdfDictionary)
@@ -145,12 +145,12 @@ internal partial class ImageDecoder2
                     && param.jrm(PdfNamedAction.b("", pos)) is PdfArray)
                 {
                     PdfArray values = param.jrm(PdfNamedAction.b("", pos)) as PdfArray;
-                    if (values.aowo() >= 3)
+                    if (values.Count >= 3)
                     {
-                        arng = new float[values.aowo()];
-                        arng[0] = (values.aown(0) as PdfNumber).admg();
-                        arng[1] = (values.aown(1) as PdfNumber).admg();
-                        arng[2] = (values.aown(2) as PdfNumber).admg();
+                        whitePoint = new float[values.Count];
+                        whitePoint[0] = (values.aown(0) as PdfNumber).admg();
+                        whitePoint[1] = (values.aown(1) as PdfNumber).admg();
+                        whitePoint[2] = (values.aown(2) as PdfNumber).admg();
                     }
                 }
             }
@@ -160,7 +160,7 @@ internal partial class ImageDecoder2
             if (Rotation() == 1 || Rotation() == 8 || Rotation() == 16)
             {
                 CompressionLevel = (int)(Zoom() * Rotation() * 3f + 7f) / 8;
-                arna = 2;
+                colorType = 2;
             }
         }
         else if (family == PdfNamedAction.b("", pos) || family == PdfNamedAction.b("", pos))
@@ -182,17 +182,17 @@ internal partial class ImageDecoder2
 
             if (baseName == PdfNamedAction.b("", pos))
             {
-                arna = 2;
+                colorType = 2;
             }
 
-            if (arna == 0 || arna == 4 || arna == 1 || arna == 2)
+            if (colorType == 0 || colorType == 4 || colorType == 1 || colorType == 2)
             {
                 string prefix;
-                if (arna == 1)
+                if (colorType == 1)
                 {
                     prefix = PdfNamedAction.b("", pos);
                 }
-                else if (arna == 2)
+                else if (colorType == 2)
                 {
                     prefix = PdfNamedAction.b("", pos);
                 }
@@ -201,7 +201,7 @@ internal partial class ImageDecoder2
                     prefix = PdfNamedAction.b("", pos);
                 }
 
-                IVisibility lookup = colorArray.aown(3);
+                PdfObject lookup = colorArray.aown(3);
                 if (lookup is PdfReference)
                 {
                     lookup = (lookup as PdfReference).alie();
@@ -213,24 +213,24 @@ internal partial class ImageDecoder2
                     byte[] bytes = lookupString.GetEncodedBytes();
                     if (lookupString.Value.StartsWith(prefix) && bytes != null && bytes.Length >= 10)
                     {
-                        army = new byte[bytes.Length - 10];
-                        Array.Copy(bytes, 10, army, 0, bytes.Length - 10);
+                        lookupTable = new byte[bytes.Length - 10];
+                        Array.Copy(bytes, 10, lookupTable, 0, bytes.Length - 10);
                     }
                     else
                     {
-                        army = lookupString.GetByteBuffer();
+                        lookupTable = lookupString.GetByteBuffer();
                     }
                 }
                 else if (lookup is PdfStream)
                 {
                     (lookup as PdfStream).som();
-                    army = (lookup as PdfStream).soi();
+                    lookupTable = (lookup as PdfStream).soi();
                 }
 
                 CompressionLevel = (int)(Zoom() * Rotation() + 7f) / 8;
-                if (arna == 2)
+                if (colorType == 2)
                 {
-                    arna = 3;
+                    colorType = 3;
                 }
             }
         }
@@ -240,17 +240,17 @@ internal partial class ImageDecoder2
 
     private string ReadColorSpaceName()
     {
-        IVisibility iObj = null;
-        if (armr == null)
+        PdfObject iObj = null;
+        if (imageDic == null)
         {
             return string.Empty;
         }
-        if (armr.jrx(PdfNamedAction.b("Kiwnl", 18)))
+        if (imageDic.jrx(PdfNamedAction.b("Kiwnl", 18)))
         {
-            iObj = armr.jrm(PdfNamedAction.b("Kiwnl", 18));
+            iObj = imageDic.jrm(PdfNamedAction.b("Kiwnl", 18));
             if (iObj is PdfReference)
             {
-                iObj = (armr.jrm(PdfNamedAction.b("Kiwnl", 18)) as PdfReference).alie();
+                iObj = (imageDic.jrm(PdfNamedAction.b("Kiwnl", 18)) as PdfReference).alie();
             }
             if (iObj is PdfName)
             {
@@ -275,22 +275,22 @@ internal partial class ImageDecoder2
         string name1, name2;
         int i, j;
         int pos = 12;
-        if (armr == null)
+        if (imageDic == null)
         {
             return list.ToArray();
         }
-        if (!armr.jrx(PdfNamedAction.b("Hkfdp", pos)))
+        if (!imageDic.jrx(PdfNamedAction.b("Hkfdp", pos)))
         {
             return list.ToArray();
         }
-        if (armr.jrm(PdfNamedAction.b("Hkfdp", pos)) is PdfName)
+        if (imageDic.jrm(PdfNamedAction.b("Hkfdp", pos)) is PdfName)
         {
-            name1 = (armr.jrm(PdfNamedAction.b("Hkfdp", pos)) as PdfName).GetEncodedValue();
+            name1 = (imageDic.jrm(PdfNamedAction.b("Hkfdp", pos)) as PdfName).GetEncodedValue();
             list.Add(name1);
         }
-        else if (armr.jrm(PdfNamedAction.b("Hkfdp", pos)) is PdfStringObject)
+        else if (imageDic.jrm(PdfNamedAction.b("Hkfdp", pos)) is PdfStringObject)
         {
-            string value = (armr.jrm(PdfNamedAction.b("Hkfdp", pos)) as PdfStringObject).Value;
+            string value = (imageDic.jrm(PdfNamedAction.b("Hkfdp", pos)) as PdfStringObject).Value;
             value = value.Replace(
                 PdfNamedAction.b("Cjfof", pos), "");
             value = value.Replace(
@@ -304,22 +304,22 @@ internal partial class ImageDecoder2
                 list.Add(name2);
             }
         }
-        else if (armr.jrm(PdfNamedAction.b("Hkfdp", pos)) is PdfArray)
+        else if (imageDic.jrm(PdfNamedAction.b("Hkfdp", pos)) is PdfArray)
         {
-            array = armr.jrm(PdfNamedAction.b("Hkfdp", pos)) as PdfArray;
-            for (i = 0; i < array.aowo(); i++)
+            array = imageDic.jrm(PdfNamedAction.b("Hkfdp", pos)) as PdfArray;
+            for (i = 0; i < array.Count; i++)
             {
                 name1 = (array.aown(i) as PdfName).GetEncodedValue();
                 list.Add(name1);
             }
         }
-        else if (armr.jrm(PdfNamedAction.b("Hkfdp", pos)) is PdfReference)
+        else if (imageDic.jrm(PdfNamedAction.b("Hkfdp", pos)) is PdfReference)
         {
-            IVisibility target = (armr.jrm(PdfNamedAction.b("Hkfdp", pos)) as PdfReference).alie();
+            PdfObject target = (imageDic.jrm(PdfNamedAction.b("Hkfdp", pos)) as PdfReference).alie();
             if (target is PdfArray)
             {
                 array = target as PdfArray;
-                for (i = 0; i < array.aowo(); i++)
+                for (i = 0; i < array.Count; i++)
                 {
                     name1 = (array.aown(i) as PdfName).GetEncodedValue();
                     list.Add(name1);
@@ -334,24 +334,24 @@ internal partial class ImageDecoder2
         PdfReference width = null;
         float imageWidth = 0f;
         int pos = 19;
-        if (armr == null)
+        if (imageDic == null)
         {
             return 0f;
         }
 
-        if (!armr.jrx(PdfNamedAction.b("IewpInkb", pos)))
+        if (!imageDic.jrx(PdfNamedAction.b("IewpInkb", pos)))
         {
             return imageWidth;
         }
 
-        width = armr.jrm(PdfNamedAction.b("IewpInkb", pos)) as PdfReference;
+        width = imageDic.jrm(PdfNamedAction.b("IewpInkb", pos)) as PdfReference;
         if (width != null)
         {
             imageWidth = (width.alie() as PdfNumber).admg();
         }
         else
         {
-            imageWidth = (armr.jrm(PdfNamedAction.b("XieP", pos)) as PdfNumber).admg();
+            imageWidth = (imageDic.jrm(PdfNamedAction.b("XieP", pos)) as PdfNumber).admg();
         }
 
         return imageWidth;
@@ -362,8 +362,8 @@ internal partial class ImageDecoder2
         PDFColorSpace color_Space = null;
         try
         {
-            color_Space = PDFColorSpace.avgt((IVisibility)new PdfName(
-                color_Space_Name), armr);
+            color_Space = PDFColorSpace.Parse((PdfObject)new PdfName(
+                color_Space_Name), imageDic);
             AlternateColorSpace acs = color_Space as AlternateColorSpace;
             if (null != acs)
             {

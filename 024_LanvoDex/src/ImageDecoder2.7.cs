@@ -47,10 +47,10 @@ internal partial class ImageDecoder2
         bitmap.UnlockBits(bitmapData);
         BitmapBuilder instance = new BitmapBuilder(A_1, A_2);
 
-        if (armr.jrx(PdfNamedAction.b("你疰吁拴忻你联栒冐軞_vyw", 3))
-            && (armr.jrm(PdfNamedAction.b("你疰吁拴忻你联栒冐軞_vyw", 3)) as PdfArray).aowo() == 2
-            && ((armr.jrm(PdfNamedAction.b("你疰吁拴忻你联栒冐軞_vyw", 3)) as PdfArray).aowp()[0] as PdfNumber).admf() == 1
-            && ((armr.jrm(PdfNamedAction.b("你疰吁拴忻你联栒冐軞_vyw", 3)) as PdfArray).aowp()[1] as PdfNumber).admf() == 0)
+        if (imageDic.jrx(PdfNamedAction.b("你疰吁拴忻你联栒冐軞_vyw", 3))
+            && (imageDic.jrm(PdfNamedAction.b("你疰吁拴忻你联栒冐軞_vyw", 3)) as PdfArray).Count == 2
+            && ((imageDic.jrm(PdfNamedAction.b("你疰吁拴忻你联栒冐軞_vyw", 3)) as PdfArray)[0] as PdfNumber).admf() == 1
+            && ((imageDic.jrm(PdfNamedAction.b("你疰吁拴忻你联栒冐軞_vyw", 3)) as PdfArray)[1] as PdfNumber).admf() == 0)
         {
             for (int x = 0; x < RawPixels.Length; x++)
             {

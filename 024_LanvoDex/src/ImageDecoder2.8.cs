@@ -22,7 +22,7 @@ internal partial class ImageDecoder2
                 continue;
             }
 
-            if (ActionNameTable.avef == null)
+            if (KeywordTables.LookupTable148 == null)
             {
                 System.Collections.Generic.Dictionary<string, int> filterTable = new System.Collections.Generic.Dictionary<string, int>(16);
                 filterTable.Add(LanvoDex.Actions.PdfNamedAction.b("", keyIndex), 0);
@@ -41,11 +41,11 @@ internal partial class ImageDecoder2
                 filterTable.Add(LanvoDex.Actions.PdfNamedAction.b("", keyIndex), 13);
                 filterTable.Add(LanvoDex.Actions.PdfNamedAction.b("", keyIndex), 14);
                 filterTable.Add(LanvoDex.Actions.PdfNamedAction.b("", keyIndex), 15);
-                ActionNameTable.avef = filterTable;
+                KeywordTables.LookupTable148 = filterTable;
             }
 
             int filterIndex;
-            if (!ActionNameTable.avef.TryGetValue(filterName, out filterIndex))
+            if (!KeywordTables.LookupTable148.TryGetValue(filterName, out filterIndex))
             {
                 continue;
             }
@@ -59,15 +59,15 @@ internal partial class ImageDecoder2
                         || ResolveDestination() == LanvoDex.Actions.PdfNamedAction.b("", keyIndex))
                         && Zoom() < 10000f && Scale() < 10000f)
                     {
-                        StreamFilter filter = new StreamFilter((System.IO.Stream)stream);
+                        JpegImage filter = new JpegImage((System.IO.Stream)stream);
                         System.IO.MemoryStream output = new System.IO.MemoryStream();
-                        if (armr.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
+                        if (imageDic.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
                         {
-                            PdfArray decodeArray = armr.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfArray;
+                            PdfArray decodeArray = imageDic.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfArray;
                             if (decodeArray != null)
                             {
                                 int[] decodeValues = decodeArray.aown();
-                                int count = decodeArray.aowo();
+                                int count = decodeArray.Count;
                                 int[] ranges = new int[count];
                                 bool customRange = false;
                                 int maxValue = (1 << Rotation()) - 1;
@@ -88,7 +88,7 @@ internal partial class ImageDecoder2
                             }
                         }
 
-                        filter.veu((System.IO.Stream)output);
+                        filter.SaveRaw((System.IO.Stream)output);
                         output.Position = 0L;
                         stream = output;
                     }
@@ -104,36 +104,36 @@ internal partial class ImageDecoder2
                 case 3:
                     try
                     {
-                        arnc = true;
+                        isFlateDecoded = true;
                         int predictor = 1;
                         int colors = 1;
                         int columns = 1;
                         int bitsPerComponent = 8;
                         stream.Position = 0L;
-                        IVisibility parameters = null;
-                        if (armr.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
+                        PdfObject parameters = null;
+                        if (imageDic.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
                         {
-                            bitsPerComponent = (armr.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfNumber).admf();
+                            bitsPerComponent = (imageDic.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfNumber).admf();
                         }
 
-                        if (armr.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
+                        if (imageDic.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
                         {
                             bitsPerComponent = 8;
-                            parameters = armr.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex));
+                            parameters = imageDic.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex));
                             if (parameters is PdfReference && (parameters as PdfReference).alie() is PdfDictionary)
                             {
                                 parameters = (parameters as PdfReference).alie() as PdfDictionary;
                             }
 
                             PdfDictionary parameterDictionary = null;
-                            if (parameters is PdfStringObject)
+                            if (parameters is PdfString)
                             {
-                                parameterDictionary = LanvoDex.General.Render.Decode.CCITTFaxDecode.axeu(parameters as PdfStringObject);
+                                parameterDictionary = LanvoDex.General.Render.Decode.CCITTFaxDecode.ParseDictionary(parameters as PdfString);
                             }
                             else if (parameters is PdfArray)
                             {
                                 PdfArray parameterArray = parameters as PdfArray;
-                                for (int item = 0; item < parameterArray.aowo(); item++)
+                                for (int item = 0; item < parameterArray.Count; item++)
                                 {
                                     if (parameterArray.aown(item) is PdfDictionary)
                                     {
@@ -175,7 +175,7 @@ internal partial class ImageDecoder2
                         }
 
                         InflaterStream inflater = new InflaterStream((System.IO.Stream)stream, predictor, colors, columns, bitsPerComponent);
-                        inflater.ReadZlibHeader();
+                        inflater.ReadHeader();
                         inflater.SetErrorBehavior(InflaterStream.ErrorBehaviorEnum.ReturnSuccessBytes);
                         System.IO.MemoryStream inflated = new System.IO.MemoryStream();
                         byte[] buffer = new byte[4096];
@@ -196,10 +196,10 @@ internal partial class ImageDecoder2
                 case 4:
                 case 5:
                     {
-                        arnd = true;
+                        isFaxDecoded = true;
                         stream.Position = 0L;
                         byte[] faxData = stream.ToArray();
-                        byte[] decodedFax = LanvoDex.General.Render.Decode.CCITTFaxDecode.axeu((IVisibility)armr, faxData);
+                        byte[] decodedFax = LanvoDex.General.Render.Decode.CCITTFaxDecode.DecodeFax((PdfObject)imageDic, faxData);
                         System.IO.MemoryStream faxStream = new System.IO.MemoryStream(decodedFax);
                         faxStream.Position = 0L;
                         stream = faxStream;
@@ -221,7 +221,7 @@ internal partial class ImageDecoder2
                 case 9:
                     {
                         LanvoDex.General.Render.Decode.ASCIIHexDecode hexDecoder = new LanvoDex.General.Render.Decode.ASCIIHexDecode();
-                        byte[] hexData = hexDecoder.axgs(stream.ToArray(), null);
+                        byte[] hexData = hexDecoder.Decode(stream.ToArray(), null);
                         System.IO.MemoryStream hexStream = new System.IO.MemoryStream(hexData);
                         hexStream.Position = 0L;
                         stream = hexStream;
@@ -230,13 +230,13 @@ internal partial class ImageDecoder2
 
                 case 10:
                 case 11:
-                    stream = (System.IO.MemoryStream)new LzwDecoder().__n4e07408562bedb8b60ce05c1((System.IO.Stream)stream);
+                    stream = (System.IO.MemoryStream)new LzwDecoder().DecodeStream((System.IO.Stream)stream);
                     data = stream.ToArray();
                     break;
 
                 case 12:
                 case 13:
-                    stream = (System.IO.MemoryStream)new FlateDecoder().__n4e07408562bedb8b60ce05c1((System.IO.Stream)stream);
+                    stream = (System.IO.MemoryStream)new FlateDecoder().DecodeStream((System.IO.Stream)stream);
                     break;
 
                 case 14:
@@ -244,12 +244,12 @@ internal partial class ImageDecoder2
                         System.IO.MemoryStream jbigData = stream;
                         Jbig2Document2 document = new Jbig2Document2();
                         System.IO.MemoryStream globals = new System.IO.MemoryStream();
-                        if (armr.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
+                        if (imageDic.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
                         {
-                            PdfDictionary decodeParameters = armr.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfDictionary;
+                            PdfDictionary decodeParameters = imageDic.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfDictionary;
                             if (decodeParameters == null)
                             {
-                                PdfArray parameterArray = armr.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfArray;
+                                PdfArray parameterArray = imageDic.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfArray;
                                 decodeParameters = parameterArray.aown(0) as PdfDictionary;
                                 if (decodeParameters.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
                                 {
@@ -368,19 +368,19 @@ internal partial class ImageDecoder2
     {
         int keyIndex = 10;
         float value = 0f;
-        if (armr == null || !armr.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
+        if (imageDic == null || !imageDic.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
         {
             return value;
         }
 
-        PdfReference reference = armr.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfReference;
+        PdfReference reference = imageDic.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfReference;
         if (reference != null)
         {
             value = (reference.alie() as PdfNumber).admg();
         }
         else
         {
-            value = (armr.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfNumber).admg();
+            value = (imageDic.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfNumber).admg();
         }
 
         return value;
@@ -390,9 +390,9 @@ internal partial class ImageDecoder2
     {
         int keyIndex = 0;
         int value = 0;
-        if (armr != null && armr.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
+        if (imageDic != null && imageDic.jrx(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)))
         {
-            value = (armr.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfNumber).admf();
+            value = (imageDic.jrm(LanvoDex.Actions.PdfNamedAction.b("", keyIndex)) as PdfNumber).admf();
         }
 
         return value;

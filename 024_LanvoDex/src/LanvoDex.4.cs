@@ -205,6 +205,10 @@ internal class HatchBrush2 : BrushElement
     }
 }
 
+// The glyph-map entry (code, glyph id, advance width, bearing) is compiled as 015 Spacing2 (the same four values in the same
+// order, as properties: Left/Top/Right/Bottom); the compiled callers (CidFont, SymbolFont, FontInfo) read it in that form.
+// Alias Margin2 = Spacing2 in RenamedTypes.A.cs.
+#if LANVODEX_024_MARGIN2_COPY
 internal class Margin2
 {
     private readonly int left;
@@ -240,7 +244,12 @@ internal class Margin2
         return bottom;
     }
 }
+#endif
 
+// The cmap format-4 table (segment run: glyph map, offset, platform, encoding; IsSymbol = platform 3 encoding 0) is compiled
+// as 015 SegmentRun : CMapSubtable (IsSupported, GetRecords); only 024 CmapSubtable.cs (not compiled: the cmap table is
+// 015 CMapSubtable) built this copy.
+#if LANVODEX_024_NTHSELECTOR_COPY
 internal class NthSelector : CmapSubtable
 {
     private readonly int encodingId;
@@ -266,6 +275,7 @@ internal class NthSelector : CmapSubtable
         return new SerializedNode[] { new SelectorRuleImpl(platformId, encodingId, table, tableOffset) };
     }
 }
+#endif
 
 internal sealed class DocumentWriter : FontWriter
 {

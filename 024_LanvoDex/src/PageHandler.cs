@@ -19,7 +19,7 @@ internal class PageHandler : FontWriter
                   while (enumerator.MoveNext())
                   {
                         Margin2 current = (Margin2)enumerator.Current;
-                        this.Mapping().Add(current.Left(), current.Top());
+                        this.Mapping().Add(current.Left, current.Top);
                   }
             }
             finally

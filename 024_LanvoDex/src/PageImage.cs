@@ -658,7 +658,7 @@ internal class PageImage : IDisposable
                 if (reference is PdfStream)
                 {
                     ImageDecoder2 decoder = new ImageDecoder2(operation, reference);
-                    decoder.arnk = secondaryFlag;
+                    decoder.isEnabled = secondaryFlag;
                     image = decoder.RenderPreview();
                     returnList.Add(image);
                     imageBounds.Add(default(RectangleF));

@@ -814,7 +814,7 @@ internal class PageObjectRenderer
 		else
 		{
 			ImageDecoder2 decoder = new ImageDecoder2(operation, objectDictionary);
-			decoder.arnk = redraw;
+			decoder.isEnabled = redraw;
 			Image image = decoder.RenderPreview();
 			if (objectDictionary.jrx(LanvoDex.Actions.PdfNamedAction.b("", key)) && image != null)
 			{
@@ -926,7 +926,7 @@ internal class PageObjectRenderer
 	{
 		Image result = null;
 		ImageDecoder2 decoder = new ImageDecoder2(operation, imageDictionary);
-		decoder.arnk = redraw;
+		decoder.isEnabled = redraw;
 		Image image = decoder.RenderPreview();
 		if (!redraw)
 		{
@@ -1084,16 +1084,16 @@ internal class PageObjectRenderer
 				{
 					if (image.Width != decoder.Zoom() || image.Height != decoder.Scale())
 					{
-						result = BitmapComposer.mzo(image as Bitmap, decoder.DecodeColorImage(decoder.LoadColorSpace(decoder.ResolveDestination()), decoder.aroh(), image.Width, image.Height, true), matte);
+						result = BitmapComposer.mzo(image as Bitmap, decoder.DecodeColorImage(decoder.LoadColorSpace(decoder.ResolveDestination()), decoder.GetDecodedStream(), image.Width, image.Height, true), matte);
 					}
 					else
 					{
-						result = BitmapComposer.mzo(image as Bitmap, decoder.DecodeGrayImage(decoder.aroh(), true), matte);
+						result = BitmapComposer.mzo(image as Bitmap, decoder.DecodeGrayImage(decoder.GetDecodedStream(), true), matte);
 					}
 				}
 				else
 				{
-					result = BitmapComposer.mzo(image as Bitmap, decoder.DecodeBitImage(decoder.aroh(), true), matte);
+					result = BitmapComposer.mzo(image as Bitmap, decoder.DecodeBitImage(decoder.GetDecodedStream(), true), matte);
 				}
 			}
 			else

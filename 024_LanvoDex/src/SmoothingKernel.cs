@@ -144,7 +144,7 @@ internal class SmoothingKernel {
     private static SmoothingKernel.KernelData GetCachedKernel(int radius) {
         SmoothingKernel.KernelData result;
         lock (cacheLock) {
-            result = ((!cache.ContainsKey(radius)) ? null : ((SmoothingKernel.KernelData)cache.GetValue(radius)));
+            result = ((!cache.ContainsKey(radius)) ? null : ((SmoothingKernel.KernelData)cache[radius]));
         }
         return result;
     }
@@ -155,7 +155,7 @@ internal class SmoothingKernel {
     private static void CacheKernel(int radius, SmoothingKernel.KernelData data) {
         lock (cacheLock) {
             if (!cache.ContainsKey(radius)) {
-                cache.SetValue(radius, (object)data);
+                cache[radius] = (object)data;
             }
         }
     }

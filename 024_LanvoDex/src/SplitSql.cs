@@ -128,6 +128,10 @@ internal class TextCombineModeProperty : KeywordProperty<LanvoDex.General.Paper.
     }
 }
 
+// The text-align property of this property model (Left()/Right(): nothing calls them) is compiled as 015 TextAlignProperty2
+// (TextAlignDeclaration.cs: CreateLeft/CreateRight, the one CssPropertyDefinition.3 builds for TextAlign); the name
+// TextAlignProperty is 015 imp13.cs's writing-mode property (CssPropertyDefinition.3, ElementStyle.WritingMode).
+#if LANVODEX_024_SPLITSQL_TEXTALIGN_COPY
 internal class TextAlignProperty : KeywordProperty<LanvoDex.General.Paper.Css.Model.TextAlign> {
     internal TextAlignProperty(TokenReader token, System.Collections.Generic.IList<TokenReader> tokens)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.TextAlign, token, tokens)
@@ -164,6 +168,7 @@ internal class TextAlignProperty : KeywordProperty<LanvoDex.General.Paper.Css.Mo
         return new TextAlignProperty(LanvoDex.General.Paper.Css.Model.TextAlign.Right);
     }
 }
+#endif
 
 internal class PitchRangeProperty : TypedProperty<FlexBasisValue> {
     internal PitchRangeProperty(TokenReader token, System.Collections.Generic.IList<TokenReader> tokens)

@@ -60,9 +60,9 @@ internal partial class TextOperandParser
         return dictFonts;
     }
 
-    public Brush2 LoadFont(string A_0)
+    public TrueTypeRenderFont LoadFont(string A_0)
     {
-        Brush2 empty = null;
+        TrueTypeRenderFont empty = null;
         string text;
         DictionaryEntry dictionaryEntry;
         if (CurrentFont == null)

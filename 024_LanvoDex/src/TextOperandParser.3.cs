@@ -35,7 +35,7 @@ internal partial class TextOperandParser
             if (flag2)
             {
                 FontSource source = new FontSource(Context2.ᜁ(), fileSource);
-                Brush2 font = XpselneTraHost.ᜀ().ᜃ().ᜀ(source, reader);
+                TrueTypeRenderFont font = XpselneTraHost.ᜀ().ᜃ().ᜀ(source, reader);
                 bool flag3 = A_0.ContainsKey(font.ᜆ());
                 if (!flag3)
                 {
@@ -97,7 +97,7 @@ internal partial class TextOperandParser
         }
     }
 
-    public static Brush2 FindRenderFont(string A_0, string A_1)
+    public static TrueTypeRenderFont FindRenderFont(string A_0, string A_1)
     {
         IProvider provider = new StreamDocument(new FileSource(A_0));
         sprᜳ font = null;
@@ -119,7 +119,7 @@ internal partial class TextOperandParser
         return font;
     }
 
-    public static Brush2 GetRenderFontAt(string A_0, int A_1)
+    public static TrueTypeRenderFont GetRenderFontAt(string A_0, int A_1)
     {
         IProvider provider = new StreamDocument(new FileSource(A_0));
         sprᜳ font = null;
@@ -127,7 +127,7 @@ internal partial class TextOperandParser
         return font;
     }
 
-    public static Brush2 CreateRenderFont(string A_0)
+    public static TrueTypeRenderFont CreateRenderFont(string A_0)
     {
         sprᵷ factory = new sprᵷ();
         SourceFile sourceFile = new SourceFile(new FileSource(A_0));

@@ -57,7 +57,7 @@ internal partial class TextOperandParser
 
 	internal PDFFontViewer FontViewer;
 
-	internal Brush2 CurrentFont;
+	internal TrueTypeRenderFont CurrentFont;
 
 	internal sprᜳ CurrentFontReader;
 

@@ -26,7 +26,7 @@ internal partial class TrueTypeFontParser
     /// <summary>
     /// Stores the character map.
     /// </summary>
-    private CmapSubtable cmapTable;
+    private CMapSubtable cmapTable;
 
     /// <summary>
     /// Stores base font Hhea.
@@ -36,7 +36,7 @@ internal partial class TrueTypeFontParser
     /// <summary>
     /// Stores horizontal metrics.
     /// </summary>
-    private GlyphTable glyphTable;
+    private AdvanceWidthTable glyphTable;
 
     /// <summary>
     /// Is a value determining whether the font was read from a collection.
@@ -93,7 +93,7 @@ internal partial class TrueTypeFontParser
     /// </summary>
     private uint[] fontOffsets;
 
-    private StringTable stringTable;
+    private PostScriptTable stringTable;
 
     /// <summary>
     /// Stores base font file path.
@@ -399,7 +399,7 @@ internal partial class TrueTypeFontParser
             this.componentStream = subset.ComponentStream();
             this.maxProfile.NumGlyphs = numOfGlyphs;
             this.horizontalHeader.NumberOfHMetrics = numOfGlyphs;
-            this.cmapTable.__nef2d127de37b942baad06145(characters);
+            this.cmapTable.SetTable(characters);
             this.stringTable.Read(glyphSet);
             this.WriteSubset(output);
         }
@@ -514,7 +514,7 @@ internal partial class TrueTypeFontParser
     private void ReadStringTable()
     {
         this.reader.SeekTable(spr3288.f("ab"));
-        this.stringTable = new StringTable(this.reader.Reader);
+        this.stringTable = new PostScriptTable(this.reader.Reader);
     }
 
     /// <summary>
@@ -623,7 +623,7 @@ internal partial class TrueTypeFontParser
         if (this.maxProfile == null)
             throw new InvalidOperationException(spr3288.f("ak"));
         this.reader.SeekTable(spr3288.f("al"));
-        this.glyphTable = new GlyphTable(this.reader.Reader, this.horizontalHeader.NumberOfHMetrics, this.maxProfile.NumGlyphs);
+        this.glyphTable = new AdvanceWidthTable(this.reader.Reader, this.horizontalHeader.NumberOfHMetrics, this.maxProfile.NumGlyphs);
     }
 
     /// <summary>
@@ -634,7 +634,7 @@ internal partial class TrueTypeFontParser
         this.reader.SeekTable(spr3288.f("am"));
 
         // Parses font cmap
-        this.cmapTable = CmapSubtable.__nef2d127de37b942baad06145(this.reader.Reader);
+        this.cmapTable = CMapSubtable.Read(this.reader.Reader);
     }
 
     /// <summary>
@@ -726,8 +726,8 @@ internal partial class TrueTypeFontParser
         fontDef.PixelSize = (int)this.os2Table.CapHeight;
 
         fontDef.IsFixedPitch = this.os2Table.HasUnicodeRange2Bits();
-        fontDef.IsVertical = this.cmapTable.__nef2d127de37b942baad06145() | this.os2Table.HasCodePageHighBit();
-        fontDef.GlyphMap = this.cmapTable.__nef2d127de37b942baad06145(this.glyphTable, fontDef.IsVertical, this.CharToGlyphIndex);
+        fontDef.IsVertical = this.cmapTable.IsSupported() | this.os2Table.HasCodePageHighBit();
+        fontDef.GlyphMap = this.cmapTable.BuildCharMap(this.glyphTable, fontDef.IsVertical, this.CharToGlyphIndex);
         fontDef.Metrics = this.cmapTable;
 
         bool isSubset = (this.os2Table.EmbeddingType & 4) != 0 && (this.os2Table.EmbeddingType & 8) == 0;

@@ -388,41 +388,8 @@ internal class AppHost : IApplicationContext, IWorkbooks
 
     public double ConvertUnits(double value, MeasureUnits fromUnits, MeasureUnits toUnits)
     {
-        return fromUnits == toUnits ? value : FromPoints(ToPoints(value, fromUnits), toUnits);
+        return UnitConverter.ConvertLength(value, fromUnits, toUnits);
     }
 
     #endregion
-
-    // Points per unit; Display and Pixel are taken at 96 dots per inch, Document at 300 dots per inch.
-    private static double PointsPer(MeasureUnits units)
-    {
-        switch (units)
-        {
-            case MeasureUnits.Display:
-            case MeasureUnits.Pixel:
-                return 72.0 / 96.0;
-            case MeasureUnits.Document:
-                return 72.0 / 300.0;
-            case MeasureUnits.Inch:
-                return 72.0;
-            case MeasureUnits.Millimeter:
-                return 72.0 / 25.4;
-            case MeasureUnits.Centimeter:
-                return 72.0 / 2.54;
-            case MeasureUnits.EMU:
-                return 72.0 / 914400.0;
-            default:
-                return 1.0;
-        }
-    }
-
-    private static double ToPoints(double value, MeasureUnits units)
-    {
-        return value * PointsPer(units);
-    }
-
-    private static double FromPoints(double value, MeasureUnits units)
-    {
-        return value / PointsPer(units);
-    }
 }

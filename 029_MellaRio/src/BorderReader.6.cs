@@ -61,7 +61,7 @@ internal partial class BorderReader : XlsObject
             if (localReader.LocalName == RecordTableEnumerator.b("\x000f\x0014", key) && localReader.NamespaceURI == RecordTableEnumerator.b("", key))
             {
                 localReader.Read();
-                sheet.WindowTwo.aljt(XmlConvert.ToUInt16(localReader.Value));
+                sheet.WindowTwo.TopRow = XmlConvert.ToUInt16(localReader.Value);
                 localReader.Skip();
             }
             if (localReader.LocalName == RecordTableEnumerator.b("\r%", key) && localReader.NamespaceURI == RecordTableEnumerator.b("", key))

@@ -148,11 +148,11 @@ internal partial class DataValidationRange : MellaRio.Core.Spreadsheet.CommonWra
         {
             MellaRio.Core.Spreadsheet.XlsWorkbook workbook = (MellaRio.Core.Spreadsheet.XlsWorkbook)range.Worksheet.Workbook;
             MellaRio.Core.Spreadsheet.FormulaUtil formulaUtil = workbook.FormulaUtil;
-            // A leading '=' is passed through UtilityMethods.baju before parsing. Text without '='
+            // A leading '=' is taken off (UtilityMethods.RemoveEqualSign) before parsing. Text without '='
             // is parsed as it stands.
             if (value != null && value.Length > 0 && value[0] == '=')
             {
-                value = MellaRio.Core.Spreadsheet.UtilityMethods.baju(value);
+                value = MellaRio.Core.Spreadsheet.UtilityMethods.RemoveEqualSign(value);
             }
             // Parsed with offset 0, 0, then rebased to the block's top-left cell. For a block
             // starting at row 3, column 2, references come out relative to (3, 2).
@@ -214,7 +214,7 @@ internal partial class DataValidationRange : MellaRio.Core.Spreadsheet.CommonWra
             MellaRio.Core.Spreadsheet.FormulaUtil formulaUtil = workbook.FormulaUtil;
             if (value != null && value.Length > 0 && value[0] == '=')
             {
-                value = MellaRio.Core.Spreadsheet.UtilityMethods.baju(value);
+                value = MellaRio.Core.Spreadsheet.UtilityMethods.RemoveEqualSign(value);
             }
             MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] tokens = MellaRio.Core.Spreadsheet.XlsValidation.cpo(ref value, null, (MellaRio.Core.Spreadsheet.XlsWorksheet)range.Worksheet, 0, 0);
             tokens = formulaUtil.ToNativeTokens(tokens, range.Row, range.Column, workbook);

@@ -105,6 +105,30 @@ internal class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, System.IC
 			return extraData;
 		}
 	}
+	// The xlsx shared formula the cell belongs to (si, -1: none) and its state (1: the cell holds the shared
+	// formula's text and range).
+	public int SharedFormulaIndex
+	{
+		get
+		{
+			return extendedData1;
+		}
+		set
+		{
+			extendedData1 = value;
+		}
+	}
+	public int SharedFormulaState
+	{
+		get
+		{
+			return extendedData2;
+		}
+		set
+		{
+			extendedData2 = value;
+		}
+	}
 	public MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] Ptgs
 	{
 		get

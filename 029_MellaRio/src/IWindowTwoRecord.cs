@@ -17,6 +17,8 @@ internal class IWindowTwoRecord : BiffRecordRaw
     private const ushort FrozenBit = 0x0008;
     private const ushort DefaultGridColorBit = 0x0020;
     private const ushort FrozenNoSplitBit = 0x0100;
+    private const ushort PagedBit = 0x0400;
+    private const ushort PageBreakPreviewBit = 0x0800;
 
     #endregion Constants
 
@@ -54,6 +56,27 @@ internal class IWindowTwoRecord : BiffRecordRaw
     {
         get { return (grbit & DefaultGridColorBit) != 0; }
         set { SetFlag(DefaultGridColorBit, value); }
+    }
+
+    // The sheet is the one shown in the book window (the active sheet).
+    public bool IsPaged
+    {
+        get { return (grbit & PagedBit) != 0; }
+        set { SetFlag(PagedBit, value); }
+    }
+
+    // The sheet was saved in page break preview.
+    public bool IsPageBreakPreview
+    {
+        get { return (grbit & PageBreakPreviewBit) != 0; }
+        set { SetFlag(PageBreakPreviewBit, value); }
+    }
+
+    // First row shown in the window (0-based).
+    public ushort TopRow
+    {
+        get { return rwTop; }
+        set { rwTop = value; }
     }
 
     #endregion Properties

@@ -41,7 +41,13 @@ internal class IgnoredErrorRanges : RectangleSet, MellaRio.Core.IErrorIndicator
 		{
 			return;
 		}
-		this.AddAll(other.Rectangles());
+		this.AddAll(other.Rectangles);
+	}
+
+	// The error checks ignored in these ranges.
+	internal MellaRio.IgnoreErrorType GetIgnoreOptions()
+	{
+		return this.ignoreOptions;
 	}
 
 	MellaRio.IgnoreErrorType MellaRio.Core.IErrorIndicator.IgnoreOptions

@@ -30,9 +30,9 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
       if (anchor.GetUnusedFlag()) {
         int size;
         writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 9), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 9));
-        size = (int)UnitConverter.tex((double)shape.Width, MellaRio.MeasureUnits.EMU);
+        size = (int)UnitConverter.ConvertLength((double)shape.Width, MellaRio.MeasureUnits.EMU);
         writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 9), size.ToString());
-        size = (int)UnitConverter.tex((double)shape.Height, MellaRio.MeasureUnits.EMU);
+        size = (int)UnitConverter.ConvertLength((double)shape.Height, MellaRio.MeasureUnits.EMU);
         writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 9), size.ToString());
         writer.WriteEndElement();
       } else {
@@ -44,7 +44,7 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
       System.Xml.XmlNodeList nodes;
       bool found;
       dataStream.Position = 0L;
-      reader = MellaRio.Core.Spreadsheet.UtilityMethods.baju(dataStream);
+      reader = MellaRio.Core.Spreadsheet.UtilityMethods.CreateReader(dataStream);
       updatedReader = null;
       document = new System.Xml.XmlDocument();
       found = false;
@@ -73,7 +73,7 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
       System.IO.MemoryStream buffer = new System.IO.MemoryStream();
       document.Save(buffer);
       buffer.Position = 0L;
-      updatedReader = MellaRio.Core.Spreadsheet.UtilityMethods.baju(buffer);
+      updatedReader = MellaRio.Core.Spreadsheet.UtilityMethods.CreateReader(buffer);
       if (updatedReader != null) {
         writer.WriteNode(updatedReader, false);
       } else {
@@ -103,7 +103,7 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
       WriteCellAnchor(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 13), shape.RightColumn, shape.RightColumnOffset, shape.BottomRow, shape.BottomRowOffset, shape.Worksheet, namespaceUri);
       System.Xml.XmlReader reader;
       dataStream.Position = 0L;
-      reader = MellaRio.Core.Spreadsheet.UtilityMethods.baju(dataStream);
+      reader = MellaRio.Core.Spreadsheet.UtilityMethods.CreateReader(dataStream);
       writer.WriteNode(reader, false);
       writer.WriteElementString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 13), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 13), string.Empty);
       writer.WriteEndElement();
@@ -160,7 +160,7 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
     }
     columnOffsetEmu *= columnOffset;
     columnOffsetEmu /= 1024;
-    columnOffsetEmu = System.Math.Round(UnitConverter.tex(columnOffsetEmu, MellaRio.MeasureUnits.EMU));
+    columnOffsetEmu = System.Math.Round(UnitConverter.ConvertLength(columnOffsetEmu, MellaRio.MeasureUnits.EMU));
     column--;
     if (worksheet != null) {
       int rowHeight;
@@ -171,7 +171,7 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
     }
     rowOffsetEmu *= rowOffset;
     rowOffsetEmu /= 256;
-    rowOffsetEmu = System.Math.Round(UnitConverter.tex(rowOffsetEmu, MellaRio.MeasureUnits.EMU));
+    rowOffsetEmu = System.Math.Round(UnitConverter.ConvertLength(rowOffsetEmu, MellaRio.MeasureUnits.EMU));
     row--;
     writer.WriteStartElement(elementName, namespaceUri);
     writer.WriteElementString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("x{g", 3), namespaceUri, column.ToString());

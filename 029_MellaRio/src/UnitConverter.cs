@@ -1,4 +1,5 @@
 using System.Drawing;
+using MellaRio;
 
 /// <summary>
 /// Holds only static conversions, so the private constructor keeps it from being instantiated.
@@ -79,6 +80,41 @@ internal class UnitConverter
 
 	private UnitConverter()
 	{
+	}
+
+	// A length in another measure unit (through points; Display and Pixel at 96 dots per inch, Document at 300).
+	public static double ConvertLength(double value, MeasureUnits fromUnits, MeasureUnits toUnits)
+	{
+		return fromUnits == toUnits ? value : value * PointsPer(fromUnits) / PointsPer(toUnits);
+	}
+
+	// A length in pixels in another measure unit.
+	public static double ConvertLength(double pixels, MeasureUnits toUnits)
+	{
+		return ConvertLength(pixels, MeasureUnits.Pixel, toUnits);
+	}
+
+	// Points per unit.
+	private static double PointsPer(MeasureUnits units)
+	{
+		switch (units)
+		{
+			case MeasureUnits.Display:
+			case MeasureUnits.Pixel:
+				return 72.0 / 96.0;
+			case MeasureUnits.Document:
+				return 72.0 / 300.0;
+			case MeasureUnits.Inch:
+				return 72.0;
+			case MeasureUnits.Millimeter:
+				return 72.0 / 25.4;
+			case MeasureUnits.Centimeter:
+				return 72.0 / 2.54;
+			case MeasureUnits.EMU:
+				return 72.0 / 914400.0;
+			default:
+				return 1.0;
+		}
 	}
 
 	public static double PointsToDeviceUnits(double points)

@@ -61,7 +61,7 @@ internal partial class WorksheetReader4 : XlsObject
             if ((reader.NamespaceURI == RecordTableEnumerator.b("", key)) && (reader.LocalName == RecordTableEnumerator.b("", key)))
             {
                 reader.Read();
-                sheet.WindowTwo.alhi(XmlConvert.ToUInt16(reader.Value));
+                sheet.WindowTwo.TopRow = XmlConvert.ToUInt16(reader.Value);
                 reader.Skip();
             }
             if ((reader.NamespaceURI == RecordTableEnumerator.b("", key)) && (reader.LocalName == RecordTableEnumerator.b("", key)))

@@ -220,7 +220,7 @@ internal partial class WorksheetXmlReader
     private void ReadWorksheetContent(XmlReader reader, XlsWorksheet sheet, Stream stream, List<int> styleIndexes)
     {
         string localName;
-        XmlWriter sw = UtilityMethods.CreateXmlWriter(stream, Encoding.UTF8);
+        XmlWriter sw = UtilityMethods.CreateWriter(stream, Encoding.UTF8);
         sw.WriteStartElement(RecordTableEnumerator.b(RecordTableEnumerator.c(), 10), RecordTableEnumerator.b(RecordTableEnumerator.c(), 10));
         while (!reader.EOF)
         {

@@ -18,20 +18,20 @@ internal partial class WorksheetXmlReader
     private void ApplySheetLock(IWindowTwoRecord window, string value)
     {
         if (window == null)
-            throw new ArgumentNullException("reader");
+            throw new ArgumentNullException("window");
         if (value == null)
-            throw new ArgumentNullException("workbook");
+            throw new ArgumentNullException("value");
         switch (value)
         {
-            case "workbookProtectionManual":
+            case "frozen":
                 window.IsFrozen = true;
                 window.IsFrozenNoSplit = true;
                 break;
-            case "workbookProtection":
+            case "frozenSplit":
                 window.IsFrozen = true;
                 window.IsFrozenNoSplit = false;
                 break;
-            case "workbookProtectionNone":
+            case "split":
                 window.IsFrozen = false;
                 window.IsFrozenNoSplit = false;
                 break;

@@ -125,7 +125,7 @@ internal partial class WorksheetXmlReader
 							bw.Flush ();
 
 							styles.Position = 0;
-							XmlReader dxfsReader = UtilityMethods.GetXmlReader ( styles );
+							XmlReader dxfsReader = UtilityMethods.CreateReader ( styles );
 
 							if ( dxfsReader.LocalName != FastStrings.dxfs )
 								dxfsReader.Read ();
@@ -278,7 +278,7 @@ internal partial class WorksheetXmlReader
 		aprt.SSTStream = ShapeParser.ReadNodeAsStream ( reader );
 
 		aprt.SSTStream.Position = 0;
-		XmlReader r = UtilityMethods.GetXmlReader ( aprt.SSTStream );
+		XmlReader r = UtilityMethods.CreateReader ( aprt.SSTStream );
 		r.Read ();
 
 		int idx = 0;

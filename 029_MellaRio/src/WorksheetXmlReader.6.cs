@@ -111,7 +111,7 @@ internal partial class WorksheetXmlReader
 	private void WriteSheetXml(XmlReader reader, XlsWorksheet worksheet, ref MemoryStream stream, string path, Dictionary<string, object> values)
 	{
 		stream = new MemoryStream();
-		XmlWriter writer = UtilityMethods.baju(stream, Encoding.UTF8);
+		XmlWriter writer = UtilityMethods.CreateWriter(stream, Encoding.UTF8);
 		writer.WriteStartElement(RecordTableEnumerator.b("", 16), RecordTableEnumerator.b("", 16));
 
 		while(reader.EOF == false && reader.NodeType != XmlNodeType.EndElement)

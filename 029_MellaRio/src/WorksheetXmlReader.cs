@@ -173,7 +173,7 @@ internal partial class WorksheetXmlReader
 		}
 		bool writerReplaced = false;
 		System.IO.StreamWriter streamWriter = new System.IO.StreamWriter(output);
-		System.Xml.XmlWriter writer = MellaRio.Core.Spreadsheet.UtilityMethods.baju(streamWriter);
+		System.Xml.XmlWriter writer = MellaRio.Core.Spreadsheet.UtilityMethods.CreateWriter(streamWriter);
 		writer.WriteStartElement("workbook", "http://schemas.openxmlformats.org/spreadsheetml/2006/main");
 		reader.Read();
 		int activeSheetIndex = 0;
@@ -213,7 +213,7 @@ internal partial class WorksheetXmlReader
 				break;
 			case "dxfs":
 			{
-				System.Xml.XmlWriter rawWriter = MellaRio.Core.Spreadsheet.UtilityMethods.baju(rawElementStream, System.Text.Encoding.UTF8);
+				System.Xml.XmlWriter rawWriter = MellaRio.Core.Spreadsheet.UtilityMethods.CreateWriter(rawElementStream, System.Text.Encoding.UTF8);
 				rawWriter.WriteNode(reader, false);
 				break;
 			}

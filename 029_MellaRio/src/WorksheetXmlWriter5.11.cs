@@ -102,7 +102,7 @@ internal partial class WorksheetXmlWriter5
 		if( indexes == null )
 			throw new ArgumentNullException( "indexes" );
 
-        string reference = CellReferenceHelper.iv(comment.Column, comment.Row);
+        string reference = CellKeyHelper.GetCellName(comment.Column, comment.Row);
 		int authorId = indexes[comment.Author];
 		XlsComment newComment = (XlsComment)comment;
 
@@ -213,7 +213,7 @@ internal partial class WorksheetXmlWriter5
             IXLSRange topLeftCell = sheet.TopLeftCell;
 
             if (!sheet.IsFreezePanes && topLeftCell != null && (topLeftCell.Column != 1 || topLeftCell.Row != 1))
-                xmlWriter.WriteAttributeString("activeCell", topLeftCell.RangeAddressLocal);
+                xmlWriter.WriteAttributeString("topLeftCell", topLeftCell.RangeAddressLocal);
             else if (sheet.TopLeftCellOfSheet != string.Empty)
                 xmlWriter.WriteAttributeString("topLeftCell", sheet.TopLeftCellOfSheet);
 
@@ -232,7 +232,7 @@ internal partial class WorksheetXmlWriter5
                 xmlWriter.WriteAttributeString("colorId", ((int)sheet.GridLineColor).ToString());
             }
 
-            if (sheet.WindowTwo.alkk())
+            if (sheet.WindowTwo.IsPageBreakPreview)
             {
                 xmlWriter.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14));
             }

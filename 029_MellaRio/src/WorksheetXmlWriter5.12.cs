@@ -25,23 +25,23 @@ internal partial class WorksheetXmlWriter5
                 return;
             if (pane.XSplit > 0 || pane.YSplit > 0)
             {
-                writer.WriteStartElement("x:XSplit");
-                WriteIntAttribute(writer, "x:XSplit", pane.XSplit, 0);
-                WriteIntAttribute(writer, "x:XSplit", pane.YSplit, 0);
+                writer.WriteStartElement("pane");
+                WriteIntAttribute(writer, "xSplit", pane.XSplit, 0);
+                WriteIntAttribute(writer, "ySplit", pane.YSplit, 0);
                 string value = CellKeyHelper.GetCellName(pane.LeftColumn + 1, pane.TopRow + 1);
-                writer.WriteAttributeString("x:RangeCol", value);
+                writer.WriteAttributeString("topLeftCell", value);
 
                 string actPane = ((ActivePaneKind.ActivePane)pane.ActivePane).ToString();
-                writer.WriteAttributeString("x:ActivePane", actPane);
+                writer.WriteAttributeString("activePane", actPane);
                 IWindowTwoRecord windowTwo = sheet.WindowTwo;
 
                 if (windowTwo.IsFrozen && !windowTwo.IsFrozenNoSplit)
                 {
-                    writer.WriteAttributeString(RecordTableEnumerator.b("", 13), "x:FreezePanes");
+                    writer.WriteAttributeString(RecordTableEnumerator.b("", 13), "frozenSplit");
                 }
                 else if (windowTwo.IsFrozen && windowTwo.IsFrozenNoSplit)
                 {
-                    writer.WriteAttributeString(RecordTableEnumerator.b("", 13), "x:FrozenNoSplit");
+                    writer.WriteAttributeString(RecordTableEnumerator.b("", 13), "frozen");
                 }
 
                 writer.WriteEndElement();
@@ -62,7 +62,7 @@ internal partial class WorksheetXmlWriter5
         if (stream != null && stream.Length > 0)
         {
             stream.Position = 0;
-            reader = UtilityMethods.baju(stream);
+            reader = UtilityMethods.CreateReader(stream);
 
             while (reader.Name == elementName || reader.Name == "cmtContent")
                 reader.Read();
@@ -122,7 +122,7 @@ internal partial class WorksheetXmlWriter5
         string relationId = partWriter != null ? partWriter.GetVmlRelationId() : null;
         if (relationId == null)
         {
-            relationId = agqe();
+            relationId = NewSheetId();
             if (partWriter != null)
                 partWriter.SetVmlRelationId(relationId);
         }
@@ -158,21 +158,21 @@ internal partial class WorksheetXmlWriter5
         if (namedRange == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 4));
 
-        string formula = ((XlsName)namedRange).GetValue(formulaUtil);
+        string formula = ((XlsName)namedRange).GetValue();
         if (string.IsNullOrEmpty(formula))
             return;
 
         writer.WriteStartElement(RecordTableEnumerator.b("", 4));
-        writer.WriteAttributeString("cmtContent", namedRange.Name);
+        writer.WriteAttributeString("name", namedRange.Name);
         if (namedRange.IsLocal)
         {
             XlsName name = (XlsName)namedRange;
-            XlsWorksheet sheet = name.Worksheet;
+            XlsWorksheet sheet = (XlsWorksheet)name.Worksheet;
             int index = GetIndex(sheet);
             string localSheetId = index.ToString();
-            writer.WriteAttributeString("user", localSheetId);
+            writer.WriteAttributeString("localSheetId", localSheetId);
         }
-        __n5feceb66ffc86f38d952786c(writer, RecordTableEnumerator.b("", 4), !namedRange.Visible, false);
+        WriteAttribute(writer, RecordTableEnumerator.b("", 4), !namedRange.Visible, false);
 
         if (!workbook.HasApostrophe && !IsSimpleName(formula))
             formula = formula.Replace(RecordTableEnumerator.b("", 4), "");
@@ -227,7 +227,7 @@ internal partial class WorksheetXmlWriter5
         for (int i = 0; i < count; i++)
         {
             IFont font = fonts[i];
-            __n5feceb66ffc86f38d952786c(writer, font, "fonts");
+            WriteFont(writer, font, "font");
         }
 
         writer.WriteEndElement();

@@ -37,7 +37,7 @@ internal partial class WorksheetXmlWriter5
         {
             xmlWriter.WriteStartElement("u");
             String str = underline.ToString();
-            str = str[0].ToString().ToLower() + UtilityMethods.baju(str);
+            str = str[0].ToString().ToLower() + str.Remove(0, 1);
 
             xmlWriter.WriteAttributeString("val", str);
             xmlWriter.WriteEndElement();
@@ -67,10 +67,10 @@ internal partial class WorksheetXmlWriter5
             xmlWriter.WriteEndElement();
         }
 
-        if (font.KnownColor != ExcelColors.Automatic)
+        if (font.KnownColor != ExcelColors.None)
             WriteColor(xmlWriter, "color", (font as IInternalFont).Font.OColor);
 
-        if (font.VerticalAlignment != FontVerticalAlignmentType.None)
+        if (font.VerticalAlignment != FontVertialAlignmentType.Baseline)
         {
             xmlWriter.WriteStartElement("vertAlign");
             xmlWriter.WriteAttributeString("val", font.VerticalAlignment.ToString().ToLower(CultureInfo.InvariantCulture));
@@ -109,7 +109,7 @@ internal partial class WorksheetXmlWriter5
                 xmlWriter.WriteAttributeString("theme", color.Value.ToString());
                 break;
         }
-        __n5feceb66ffc86f38d952786c(xmlWriter, "tint", color.Tint, 0d);
+        WriteAttribute(xmlWriter, "tint", color.Tint, 0d);
         xmlWriter.WriteEndElement();
     }
 
@@ -121,7 +121,7 @@ internal partial class WorksheetXmlWriter5
         if (xmlWriter == null)
             throw new ArgumentNullException("xmlWriter");
 
-        formats = workbook.InnerFormats.aswu(ExcelVersion.Version2007);
+        formats = workbook.InnerFormats.GetRecordsForVersion(ExcelVersion.Version2007);
         count = formats.Count;
 
         if (count != 0)
@@ -255,7 +255,7 @@ internal partial class WorksheetXmlWriter5
             throw new ArgumentNullException("pattern");
 
         xmlWriter.WriteStartElement("patternFill");
-        xmlWriter.WriteAttributeString(RecordTableEnumerator.b("", 6), __n5feceb66ffc86f38d952786c(fill.Pattern));
+        xmlWriter.WriteAttributeString(RecordTableEnumerator.b("", 6), GetPatternName(fill.Pattern));
 
         if (fill.Pattern == ExcelPatternType.Solid)
         {
@@ -294,11 +294,11 @@ internal partial class WorksheetXmlWriter5
         switch (gradientStyle)
         {
             case GradientStyleType.From_Corner:
-                __n5feceb66ffc86f38d952786c(xmlWriter, fill);
+                SerializePathGradient(xmlWriter, fill);
                 break;
 
             case GradientStyleType.From_Center:
-                __n5feceb66ffc86f38d952786c(xmlWriter, fill);
+                SerializePathGradient(xmlWriter, fill);
                 break;
 
             default:

@@ -139,7 +139,7 @@ internal partial class WorksheetXmlWriter5
 		writer.WriteStartElement("");
 		writer.WriteAttributeString("t", FormulaType.array.ToString());
 		writer.WriteAttributeString("", "");
-		string strValue = formulaUtil.ToFormulaString(record.GetPtgs());
+		string strValue = formulaUtil.ToFormulaString(record.GetFormulaTokens());
 		if (strValue.Length > 8192)
 			throw new ApplicationException("More than " + 8192 + " characters are found in this formula, which is more than Excel can accept.");
 		string range = CellKeyHelper.GetAddressLocal(record.GetFirstRow() + 1, record.GetFirstColumn() + 1, record.GetLastRow() + 1, record.GetLastColumn() + 1);

@@ -242,7 +242,7 @@ internal partial class WorksheetXmlWriter5
         richText = value as RichTextString2;
         if (richText != null && richText.GetRunCount() > 0)
         {
-            this.WriteRichTextString(writer, richText);
+            this.SerializeRichString(writer, richText);
             writer.WriteEndElement();
             return;
         }

@@ -19,7 +19,7 @@ internal partial class WorksheetXmlWriter5
             throw new ArgumentNullException("richSring"); 
         richSring.NormalizeRuns(); 
         XlsFontsCollection fonts = workbook.InnerFonts; 
-        SortedList<int, int> runs = richSring.EnsureRuns(); 
+        SortedList<int, int> runs = richSring.GetRuns(); 
         string strValue = richSring.GetText(); 
         string temp = string.Empty; 
         int iPreviousLength = -1; 
@@ -50,7 +50,7 @@ internal partial class WorksheetXmlWriter5
         if(fontIndex != -1) 
         { 
             IFont font = fonts[fontIndex]; 
-            SerializeDirectly(writer, font, Constants.tag_RPr); 
+            WriteFont(writer, font, Constants.tag_RPr); 
         } 
         writer.WriteStartElement(Constants.tag_Rt); 
         int length = value.Length; 

@@ -54,10 +54,10 @@ internal partial class WorksheetXmlWriter5
 
 			int iXFId = 0;
 
-			if(column.GetExtendedFormatIndex() != 
+			if(column.GetFormatIndex() != 
 				sheet.ParentWorkbook.DefaultXFIndex)
 			{
-				int iOldXF = column.GetExtendedFormatIndex();
+				int iOldXF = column.GetFormatIndex();
 				if(!xfIndexes.TryGetValue(iOldXF, out iXFId))
 				{
 					iXFId = iOldXF;
@@ -104,7 +104,7 @@ internal partial class WorksheetXmlWriter5
 				{
 					return columnIndex;
 				}
-				if(curCol.GetExtendedFormatIndex() != nextCol.GetExtendedFormatIndex())
+				if(curCol.GetFormatIndex() != nextCol.GetFormatIndex())
 				{
 					return columnIndex;
 				}
@@ -169,8 +169,8 @@ internal partial class WorksheetXmlWriter5
 			{
 				int iCount = validations.Count;
 
-				this.WriteIntAttribute( writer, RecordTableEnumerator .b("", 11), iCount, 0);
-				this.WriteAttribute( writer, RecordTableEnumerator .b("", 11), validations.IsPromptBoxVisible, false);
+				WriteIntAttribute( writer, RecordTableEnumerator .b("", 11), iCount, 0);
+				WriteAttribute( writer, RecordTableEnumerator .b("", 11), validations.IsPromptBoxVisible, false);
 
 				if(validations.IsPromptBoxPositionFixed)
 				{

@@ -105,7 +105,7 @@ internal partial class WorksheetXmlWriter5
         PasswordRecord password = workbook.Password;
         if (password != null)
         {
-            UInt16 passwordHash = password.GetHash();
+            UInt16 passwordHash = password.PasswordHash;
             if (passwordHash != 0)
                 writer.WriteAttributeString(Tags.workbookPassword, passwordHash.ToString("X4"));
         }
@@ -152,7 +152,7 @@ internal partial class WorksheetXmlWriter5
 
         NameRangeCollection2 localNames = workbook.InnerNamesColection;
 
-        int count = (localNames != null) ? localNames.CountEntries() : 0;
+        int count = (localNames != null) ? localNames.CountEntries : 0;
         if (count > 0)
         {
             localNames.RefreshNameIndexes();
@@ -163,8 +163,8 @@ internal partial class WorksheetXmlWriter5
                 XlsName name = (XlsName)localNames.GetByIndex(i);
                 if (name.Name == null || name.Name.IndexOf('[') != -1)
                     continue;
-                if (!name.Record.IsSkippedOnSave())
-                    this.SerializeDefinedName(writer, (INamedRange)name);
+                if (!name.Record.Modified)
+                    this.WriteDefinedName(writer, (INamedRange)name);
             }
 
             writer.WriteEndElement();

@@ -17,18 +17,18 @@ internal partial class WorksheetXmlWriter5
         {
             return null;
         }
-        int dxfID = workbook.DataHolder.GetDXFColor();
+        int dxfID = workbook.DataHolder.GetDxfCount();
         MemoryStream mStream = new MemoryStream();
         StreamWriter sWriter = new StreamWriter(mStream);
-        XmlWriter xWriter = UtilityMethods.CreateXmlWriter(sWriter);
+        XmlWriter xWriter = UtilityMethods.CreateWriter(sWriter);
         Stream standardStyles = new MemoryStream();
         StreamWriter sWriterStandard = new StreamWriter(standardStyles);
-        XmlWriter xWriterStandard = UtilityMethods.CreateXmlWriter(sWriterStandard);
+        XmlWriter xWriterStandard = UtilityMethods.CreateWriter(sWriterStandard);
         const string emptyPrefix = "";
-        xWriter.WriteStartElement(emptyPrefix, UtilityMethods.NameSpaceMainDefaultSpace);
+        xWriter.WriteStartElement(emptyPrefix, Tags.xmlNsSpreadsheetMLMain);
         xWriter.WriteStartElement(emptyPrefix);
         WriteConditionalFormattingTag(xWriter, dataStream, emptyPrefix);
-        xWriterStandard.WriteStartElement(emptyPrefix, UtilityMethods.NameSpaceMainDefaultSpace);
+        xWriterStandard.WriteStartElement(emptyPrefix, Tags.xmlNsSpreadsheetMLMain);
         int count2 = 1;
         if (dxfID != int.MinValue)
         {
@@ -200,11 +200,11 @@ internal partial class WorksheetXmlWriter5
             && format.OColor.ColorType == OColorType.None && format.OColor.Value == 65
             && format.BackColorObject.ColorType == OColorType.None && format.BackColorObject.Value == 64)
         {
-            writer.WriteAttributeString(strPatternType, ConvertExcelPatternTypeToString(ExcelPatternType.None));
+            writer.WriteAttributeString(strPatternType, GetPatternName(ExcelPatternType.None));
         }
         else if (format.FillPattern != ExcelPatternType.None)
         {
-            writer.WriteAttributeString(strPatternType, ConvertExcelPatternTypeToString(format.FillPattern));
+            writer.WriteAttributeString(strPatternType, GetPatternName(format.FillPattern));
         }
         OColor forecolor = format.OColor;
         OColor backcolor = format.BackColorObject;

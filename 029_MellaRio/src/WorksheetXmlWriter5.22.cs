@@ -94,7 +94,7 @@ internal partial class WorksheetXmlWriter5
 		WritePrintOptions(writer, pageSetup, args);
 		WritePageMargins(writer, pageSetup, args);
 		WritePageSetup(writer, pageSetup, args);
-		WritePageSetupOptions(writer, pageSetup, args);
+		WriteHeaderFooter(writer, pageSetup, args);
 	}
 
 	internal static void WritePrintOptions(XmlWriter writer, IPageSetupBase pageSetupBase, IPageSetupTarget args)
@@ -169,16 +169,16 @@ internal partial class WorksheetXmlWriter5
 		}
 
 		WriteStringAttribute(writer, "pageOrder", pageSetup.Order.ToString(), OrderType.DownThenOver.ToString());
-		WriteEnumAttribute(writer, "orientation", pageSetup.Orientation, default(PageOrientationType));
+		WriteAttribute(writer, "orientation", pageSetup.Orientation, default(PageOrientationType));
 		WriteAttribute(writer, "blackAndWhite", pageSetup.BlackAndWhite, false);
 		WriteAttribute(writer, "draft", pageSetup.Draft, false);
 
-		string printComments = GetPrintCommentsValue(pageSetup.PrintComments);
+		string printComments = GetPrintComments(pageSetup.PrintComments);
 		WriteStringAttribute(writer, "cellComments", printComments, "none");
 
 		WriteAttribute(writer, "useFirstPageNumber", !pageSetup.AutoFirstPageNumber, false);
 
-		string printErrors = GetPrintErrorsValue(pageSetup.PrintErrors);
+		string printErrors = GetPrintErrors(pageSetup.PrintErrors);
 		WriteStringAttribute(writer, "errors", printErrors, "displayed");
 
 		XlsPageSetupBase pageSetupBase = (XlsPageSetupBase)pageSetup;

@@ -11,7 +11,7 @@ internal partial class WorksheetXmlWriter5
 {
     static WorksheetXmlWriter5()
     {
-        agpe = new IgnoreErrorType[]
+        ErrorAttributes = new IgnoreErrorType[]
         {
             IgnoreErrorType.EmptyCellReferences,
             IgnoreErrorType.EvaluateToError,
@@ -204,8 +204,8 @@ internal partial class WorksheetXmlWriter5
                 {
                     XlsVPageBreak vPageBreak = vpageBreaks[j];
                     VerticalPageBreaksRecord.PageBreakEntry pageBreak = vPageBreak.VPageBreak;
-                    SerializePageBreak(writer, (int)pageBreak.Column(), (int)pageBreak.FirstRow(),
-                        (int)pageBreak.LastRow(), vPageBreak.Type);
+                    SerializePageBreak(writer, (int)pageBreak.Column, (int)pageBreak.FirstRow,
+                        (int)pageBreak.LastRow, vPageBreak.Type);
                 }
             }
             writer.WriteEndElement();

@@ -15,7 +15,7 @@ internal partial class WorksheetXmlWriter5 {
             WriteAttributeElements(A_0);
         }
         externalStream.Position = 0L;
-        System.Xml.XmlReader reader = MellaRio.Core.Spreadsheet.UtilityMethods.baju(externalStream);
+        System.Xml.XmlReader reader = MellaRio.Core.Spreadsheet.UtilityMethods.CreateReader(externalStream);
         System.Xml.XmlReader xmlReader = null;
         System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
         bool shapeFound = false;
@@ -99,12 +99,12 @@ internal partial class WorksheetXmlWriter5 {
                                     int num5 = (A_1 == null) ? 1 : A_1.GetColumnWidthPixels(num3);
                                     num = num5;
                                     num = num * leftColumnOffset / 1024.0;
-                                    num = System.Math.Round(UnitConverter.tex(num, MellaRio.MeasureUnits.EMU));
+                                    num = System.Math.Round(UnitConverter.ConvertLength(num, MellaRio.MeasureUnits.EMU));
                                     num3--;
                                     int num6 = (A_1 == null) ? 1 : A_1.GetRowHeightPixels(num4);
                                     num2 = num6;
                                     num2 = num2 * topRowOffset / 256.0;
-                                    num2 = System.Math.Round(UnitConverter.tex(num2, MellaRio.MeasureUnits.EMU));
+                                    num2 = System.Math.Round(UnitConverter.ConvertLength(num2, MellaRio.MeasureUnits.EMU));
                                     num4--;
                                     if (xmlNode5.Name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)) {
                                         xmlNode5.InnerText = num3.ToString();
@@ -133,12 +133,12 @@ internal partial class WorksheetXmlWriter5 {
                                     int num11 = (A_1 == null) ? 1 : A_1.GetColumnWidthPixels(num9);
                                     num7 = num11;
                                     num7 = num7 * rightColumnOffset / 1024.0;
-                                    num7 = System.Math.Round(UnitConverter.tex(num7, MellaRio.MeasureUnits.EMU));
+                                    num7 = System.Math.Round(UnitConverter.ConvertLength(num7, MellaRio.MeasureUnits.EMU));
                                     num9--;
                                     int num12 = (A_1 == null) ? 1 : A_1.GetRowHeightPixels(num10);
                                     num8 = num12;
                                     num8 = num8 * bottomRowOffset / 256.0;
-                                    num8 = System.Math.Round(UnitConverter.tex(num8, MellaRio.MeasureUnits.EMU));
+                                    num8 = System.Math.Round(UnitConverter.ConvertLength(num8, MellaRio.MeasureUnits.EMU));
                                     num10--;
                                     if (xmlNode6.Name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)) {
                                         xmlNode6.InnerText = num9.ToString();
@@ -166,7 +166,7 @@ internal partial class WorksheetXmlWriter5 {
         System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
         doc.Save(memoryStream);
         memoryStream.Position = 0L;
-        xmlReader = MellaRio.Core.Spreadsheet.UtilityMethods.baju(memoryStream);
+        xmlReader = MellaRio.Core.Spreadsheet.UtilityMethods.CreateReader(memoryStream);
         if (xmlReader != null) {
             A_0.WriteNode(xmlReader, false);
         } else {

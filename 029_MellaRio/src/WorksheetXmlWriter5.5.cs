@@ -174,7 +174,7 @@ internal partial class WorksheetXmlWriter5 {
 		A_0.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("MWbjzwhBS9j", 16));
 		if (A_1.IsPasswordProtected) {
 			ushort t;
-			t = A_1.Password.GetHash();
+			t = A_1.Password.PasswordHash;
 			string o;
 			o = t.ToString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("MWbjzwhBS9j", 16));
 			A_0.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("24QdwS5Pi3", 16), o);

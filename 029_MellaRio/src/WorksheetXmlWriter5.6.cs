@@ -29,7 +29,7 @@ internal partial class WorksheetXmlWriter5
         bool hasErrors = false;
         for (int i = 0; i < len; i++)
         {
-            if (iecoll[i].ErrorType() != 0)
+            if (iecoll[i].GetIgnoreOptions() != 0)
             {
                 hasErrors = true;
                 break;
@@ -57,13 +57,13 @@ internal partial class WorksheetXmlWriter5
         if (indicator == null)
             throw new ArgumentNullException("indicator");
 
-        if (indicator.ErrorType() == 0) return;
+        if (indicator.GetIgnoreOptions() == 0) return;
 
         writer.WriteStartElement("ignoredError");
         string sqRef = RangeToString(indicator);
         writer.WriteAttributeString("sqref", sqRef);
 
-        SerializeIgnoreErrorsElement(writer, indicator.ErrorType());
+        SerializeIgnoreErrorsElement(writer, indicator.GetIgnoreOptions());
 
         writer.WriteEndElement();
     }
@@ -73,10 +73,10 @@ internal partial class WorksheetXmlWriter5
         if (writer == null)
             throw new ArgumentNullException("writer");
 
-        int len = agpe.Length;
+        int len = ErrorAttributes.Length;
         for (int i = 0; i < len; i++)
         {
-            if ((errorType & agpe[i]) != 0)
+            if ((errorType & ErrorAttributes[i]) != 0)
                 writer.WriteAttributeString(AuxiliaryNames[i], "true");
         }
     }
@@ -86,7 +86,7 @@ internal partial class WorksheetXmlWriter5
         if (indicator == null)
             throw new ArgumentNullException("indicator");
 
-        List<Rectangle> ranges = indicator.Rectangles();
+        List<Rectangle> ranges = indicator.Rectangles;
 
         const char separator = ' ';
         const char subranges = ':';
@@ -100,13 +100,13 @@ internal partial class WorksheetXmlWriter5
             if (range.Top == range.Bottom
                 && range.Left == range.Right)
             {
-                builder.Append(CellReferenceHelper.GetCellReference(range.Left + 1, range.Top + 1));
+                builder.Append(CellKeyHelper.GetCellName(range.Left + 1, range.Top + 1));
             }
             else
             {
-                builder.Append(CellReferenceHelper.GetCellReference(range.Left + 1, range.Top + 1));
+                builder.Append(CellKeyHelper.GetCellName(range.Left + 1, range.Top + 1));
                 builder.Append(subranges);
-                string cell = CellReferenceHelper.GetCellReference(range.Right + 1, range.Bottom + 1);
+                string cell = CellKeyHelper.GetCellName(range.Right + 1, range.Bottom + 1);
                 builder.Append(cell);
             }
             if (i != len - 1)

@@ -61,7 +61,7 @@ internal partial class WorksheetXmlWriter5
         foreach (Stream typeStream in typesStreams.Keys)
         {
             typeStream.Position = 0;
-            XmlReader xmlReader = UtilityMethods.GetXmlReader(typeStream);
+            XmlReader xmlReader = UtilityMethods.CreateReader(typeStream);
             xmlWriter.WriteNode(xmlReader, false);
         }
 
@@ -87,7 +87,7 @@ internal partial class WorksheetXmlWriter5
             {
                 Stream stream = shape.XmlDataStream;
                 stream.Position = 0;
-                XmlReader reader = UtilityMethods.GetXmlReader(stream);
+                XmlReader reader = UtilityMethods.CreateReader(stream);
                 xmlWriter.WriteNode(reader, false);
             }
         }

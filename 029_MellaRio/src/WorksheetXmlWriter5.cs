@@ -697,6 +697,13 @@ internal partial class WorksheetXmlWriter5
     /// </summary>
     public const string DxfsElement = "dxfs";
 
+    // printOptions and its attributes (sheet part).
+    public const string SheetOptions = "printOptions";
+    public const string SheetOptions_GridLines = "gridLines";
+    public const string SheetOptions_Headings = "headings";
+    public const string SheetOptions_HCenter = "horizontalCentered";
+    public const string SheetOptions_VCenter = "verticalCentered";
+
     public const string CellTableStyles = "tableStyles";
 
     public const string TableStyleElement = "tableStyle";
@@ -1307,9 +1314,9 @@ internal partial class WorksheetXmlWriter5
 
         WriteWorkbookPr(writer);
 
-        WriteBookViews(writer, sheetXmlStreams);
+        SerializeProtection(writer);
 
-        SerializeInnerNames(writer);
+        WriteBookViews(writer, sheetXmlStreams);
 
         WriteTabSheets(writer);
 
@@ -1317,7 +1324,7 @@ internal partial class WorksheetXmlWriter5
 
         SerializeHorzLinks(writer, wsRelations);
 
-        SerializeFunctionGroups(writer);
+        SerializeInnerNames(writer);
 
         WriteCalcPr(writer);
 

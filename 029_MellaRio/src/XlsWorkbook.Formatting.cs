@@ -32,7 +32,7 @@ internal partial class WorksheetXmlWriter5
                 default:
                     throw new System.ArgumentException("GradientVatiant");
             }
-            SerializeAttributeDouble(writer, "degree", angle, 0);
+            WriteAttribute(writer, "degree", angle, 0);
             SerializeGradientColor(writer, 0, fill.OColor);
             SerializeGradientColor(writer, 0.5, fill.PatternColorObject);
             SerializeGradientColor(writer, 1, fill.OColor);
@@ -57,7 +57,7 @@ internal partial class WorksheetXmlWriter5
             default:
                 throw new System.ArgumentException("GradientVatiant");
         }
-        SerializeAttributeDouble(writer, "degree", angle, 0);
+        WriteAttribute(writer, "degree", angle, 0);
         SerializeGradientColor(writer, 0, fill.OColor);
         SerializeGradientColor(writer, 1, fill.PatternColorObject);
     }
@@ -92,13 +92,13 @@ internal partial class WorksheetXmlWriter5
             }
         }
         //Color Top Percentage.
-        SerializeAttributeDouble(writer, "top", top, Double.MinValue);
+        WriteAttribute(writer, "top", top, Double.MinValue);
         //Color Bottom Percentage.
-        SerializeAttributeDouble(writer, "bottom", bottom, Double.MinValue);
+        WriteAttribute(writer, "bottom", bottom, Double.MinValue);
         //Color Left Percentage.
-        SerializeAttributeDouble(writer, "left", left, Double.MinValue);
+        WriteAttribute(writer, "left", left, Double.MinValue);
         //Color Right Percentage.
-        SerializeAttributeDouble(writer, "right", right, Double.MinValue);
+        WriteAttribute(writer, "right", right, Double.MinValue);
         SerializeGradientColor(writer, 0, fill.OColor);
         SerializeGradientColor(writer, 1, fill.PatternColorObject);
     }
@@ -106,7 +106,7 @@ internal partial class WorksheetXmlWriter5
     void SerializeGradientColor(XmlWriter writer, double position, OColor color)
     {
         writer.WriteStartElement("stop");
-        SerializeAttributeDouble(writer, "position", position, Double.MinValue);
+        WriteAttribute(writer, "position", position, Double.MinValue);
         SerializeColor(writer, "color", color);
         writer.WriteEndElement();
     }
@@ -197,7 +197,7 @@ internal partial class WorksheetXmlWriter5
 
         for (int i = 0; i <= valuesCount; i++)
         {
-            SerializeBorder(writer, result[i]);
+            WriteBorder(writer, result[i]);
         }
 
         writer.WriteEndElement();
@@ -253,7 +253,7 @@ internal partial class WorksheetXmlWriter5
         int value = color.Value;
         writer.WriteStartElement(name);
         writer.WriteAttributeString("rgb", value.ToString("X6"));
-        SerializeAttributeDouble(writer, "tint", color.Tint, 0);
+        WriteAttribute(writer, "tint", color.Tint, 0);
         writer.WriteEndElement();
     }
 
@@ -272,7 +272,7 @@ internal partial class WorksheetXmlWriter5
         writer.WriteStartElement(name);
         int value = color.Value;
         writer.WriteAttributeString("theme", value.ToString());
-        SerializeAttributeDouble(writer, "tint", color.Tint, 0);
+        WriteAttribute(writer, "tint", color.Tint, 0);
         writer.WriteEndElement();
     }
 

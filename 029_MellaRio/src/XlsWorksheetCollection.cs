@@ -73,7 +73,7 @@ internal class XlsWorksheetCollection : CollectionExtended<IWorksheet>, IWorkshe
         if (item.IsSelected && !workbook.Loading)
             return -1;
 
-        if (((XlsWorksheetBase)item).WindowTwo.aljt())
+        if (((XlsWorksheetBase)item).WindowTwo.IsPaged)
         {
             workbook.SetActiveWorksheet(item as XlsWorksheetBase);
         }

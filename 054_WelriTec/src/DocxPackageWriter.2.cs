@@ -13,7 +13,7 @@ internal partial class DocxPackageWriter : IDisposable
         isExporting = true;
         doc.DocxNameSpace.SetTargetNamespace(false);
         WriteParts(doc);
-        List<ContentPart> AllPackagePart = new List<ContentPart>();
+        List<DocumentPart> AllPackagePart = new List<DocumentPart>();
         if (packageWriter != null)
         {
             FolderTree flatOpcDataBuilder = new FolderTree();
@@ -26,7 +26,7 @@ internal partial class DocxPackageWriter : IDisposable
         writer.WriteProcessingInstruction(BookmarkStart.b("", 18), BookmarkStart.b("", 18));
         writer.WriteProcessingInstruction(BookmarkStart.b("", 18), BookmarkStart.b("", 18));
         writer.WriteStartElement(BookmarkStart.b("", 18), BookmarkStart.b("", 18), BookmarkStart.b("", 18));
-        foreach (ContentPart item in AllPackagePart)
+        foreach (DocumentPart item in AllPackagePart)
         {
             writer.WriteStartElement(BookmarkStart.b("", 18), BookmarkStart.b("", 18), BookmarkStart.b("", 18));
             writer.WriteAttributeString(BookmarkStart.b("", 18), BookmarkStart.b("", 18), BookmarkStart.b("", 18), item.GetName());

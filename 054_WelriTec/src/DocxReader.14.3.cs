@@ -124,9 +124,9 @@ internal partial class DocxReader : IDisposable
     private TextRange ReadTextRun(XmlReader reader, ParagraphItemCollection paragraphItems, ContentBuilder contentBuilder, bool applyToBaseText, bool applyToContent)
     {
         TextRange textRange = null;
-        if (CurrentField() is MergeField)
+        if (CurrentField is MergeField)
         {
-            textRange = CurrentField();
+            textRange = CurrentField;
             string fieldText = ReadElementText(reader);
             if (characterFormat != null && characterFormat.Bidi && fieldText != null)
             {

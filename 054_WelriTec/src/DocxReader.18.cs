@@ -221,17 +221,17 @@ internal partial class DocxReader
             if (size.StartsWith(""))
             {
                 size = size.Replace("", string.Empty);
-                picture.Width = this.ParseLength(size);
+                picture.Width = this.ParseStyleLength(size);
             }
             else if (size.StartsWith(""))
             {
                 size = size.Replace("", string.Empty);
-                picture.Height = this.ParseLength(size);
+                picture.Height = this.ParseStyleLength(size);
             }
         }
     }
 
-    private float ParseLength(string val)
+    private float ParseStyleLength(string val)
     {
         if (val.EndsWith(""))
         {

@@ -10,7 +10,7 @@ internal partial class DocxReader : System.IDisposable {
         folder = package.GetFolder2(WelriTec.BookmarkStart.b("", i));
         if (folder.EnsureLinks().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
             ContentPart entry = folder.EnsureLinks()[WelriTec.BookmarkStart.b("", i)];
-            LoadFromStream(entry.GetStream());
+            Load(entry.GetStream());
         }
         else if (!string.IsNullOrEmpty(documentPartName)) {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
@@ -20,7 +20,7 @@ internal partial class DocxReader : System.IDisposable {
             string entryName = builder.ToString();
             if (folder.EnsureLinks().ContainsKey(entryName)) {
                 ContentPart filteredEntry = folder.EnsureLinks()[entryName];
-                LoadFromStream(filteredEntry.GetStream());
+                Load(filteredEntry.GetStream());
             }
         }
         folder = package.GetFolder2(WelriTec.BookmarkStart.b("", i));
@@ -28,24 +28,24 @@ internal partial class DocxReader : System.IDisposable {
             document.Settings.GetOptions().Reset();
         }
         if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            Load(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
+            LoadSettings(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
         if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
             ReadFontTable(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
         if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            LoadDocument(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
+            ReadDocumentParts(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
         if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
             DocumentPart part = folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)];
             if (part != null && part.GetStream() != null && part.GetStream().Length > 0L) {
-                reader = XmlReaderFactory.Create(part.GetStream());
-                ReadNumbering(reader);
-                reader.Close();
+                xmlReader = XmlReaderFactory.Create(part.GetStream());
+                ReadNumbering(xmlReader);
+                xmlReader.Close();
             }
         }
         if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            OpenDocument(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
+            LoadDocument(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
         if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
             ReadWebSettings(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
@@ -63,7 +63,7 @@ internal partial class DocxReader : System.IDisposable {
             SetVbaProject(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
         if (folder.EnsureFiles().ContainsKey(WelriTec.BookmarkStart.b("", i))) {
-            ReadDocumentStream(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
+            ReadVbaData(folder.EnsureFiles()[WelriTec.BookmarkStart.b("", i)].GetStream());
         }
         ApplyParagraphTabs();
     }
@@ -100,7 +100,7 @@ internal partial class DocxReader : System.IDisposable {
         int i = 2;
         foreach (WelriTec.Section section in document.Sections) {
             section.PageSetup.GutterAtTop = gutterAtTop;
-            if (section.PageSetup.PageBorderOffsetFrom == WelriTec.Documents.PageBorderOffsetFrom.Text) {
+            if (section.PageSetup.PageBorderOffsetFrom == WelriTec.PageBorderOffsetFrom.Text) {
                 section.PageSetup.AlignBordersAndEdges = alignBordersAndEdges;
                 section.PageSetup.PageBorderIncludeFooter = isFirstRun;
                 section.PageSetup.PageBorderIncludeHeader = isLastParagraph;
@@ -185,40 +185,40 @@ internal partial class DocxReader : System.IDisposable {
                 if (KeywordTables.TokenTable052.TryGetValue(name, out index)) {
                     switch (index) {
                         case 4:
-                            document.WebSettings.Ready(ReadToggleValue(xmlReader));
+                            document.WebSettings.Ready = ReadToggleValue(xmlReader);
                             break;
                         case 5:
-                            document.WebSettings.Locked(ReadToggleValue(xmlReader));
+                            document.WebSettings.Locked = ReadToggleValue(xmlReader);
                             break;
                         case 0:
                             FindElement(xmlReader, WelriTec.BookmarkStart.b("", i), WelriTec.BookmarkStart.b("", i));
-                            document.WebSettings.Helper().Apply(ReadMarginSettings(xmlReader, 0));
+                            document.WebSettings.Helper.Apply(ReadMarginSettings(xmlReader, 0));
                             break;
                         case 8:
-                            document.WebSettings.Dpi(ReadIntAttribute(xmlReader, 0));
+                            document.WebSettings.Dpi = ReadIntAttribute(xmlReader, 0);
                             break;
                         case 9:
-                            document.WebSettings.Resolution(document.WebSettings.ParseResolution(xmlReader.GetAttribute(WelriTec.BookmarkStart.b("", i), namespaceUris[WelriTec.BookmarkStart.b("", i)])));
+                            document.WebSettings.Resolution = document.WebSettings.ParseResolution(xmlReader.GetAttribute(WelriTec.BookmarkStart.b("", i), namespaceUris[WelriTec.BookmarkStart.b("", i)]));
                             break;
                         case 1:
-                            document.WebSettings.Helper().Apply(ReadMarginSettings(xmlReader, 0));
+                            document.WebSettings.Helper.Apply(ReadMarginSettings(xmlReader, 0));
                             break;
                         case 3:
-                            document.WebSettings.Visible(ReadToggleValue(xmlReader));
+                            document.WebSettings.Visible = ReadToggleValue(xmlReader);
                             break;
                         case 2:
-                            document.WebSettings.Enabled(ReadToggleValue(xmlReader));
+                            document.WebSettings.Enabled = ReadToggleValue(xmlReader);
                             while (xmlReader.MoveToNextAttribute()) {
                                 if (xmlReader.LocalName == WelriTec.BookmarkStart.b("", i)) {
-                                    document.WebSettings.Target(ParseWebTarget(xmlReader.Value));
+                                    document.WebSettings.Target = ParseWebTarget(xmlReader.Value);
                                 }
                             }
                             break;
                         case 6:
-                            document.WebSettings.Hidden(ReadToggleValue(xmlReader));
+                            document.WebSettings.Hidden = ReadToggleValue(xmlReader);
                             break;
                         case 7:
-                            document.WebSettings.Modified(ReadToggleValue(xmlReader));
+                            document.WebSettings.Modified = ReadToggleValue(xmlReader);
                             break;
                     }
                 }

@@ -20,21 +20,21 @@ internal partial class DocxReader : IDisposable
 
             if (name == BookmarkStart.b("", key))
             {
-                reader = XmlReaderFactory.ᜀ(stream);
-                ReadAppProperties(reader);
-                reader.Close();
+                xmlReader = XmlReaderFactory.ᜀ(stream);
+                ReadAppProperties(xmlReader);
+                xmlReader.Close();
             }
             else if (name == BookmarkStart.b("", key))
             {
-                reader = XmlReaderFactory.ᜀ(stream);
-                ReadCoreProperties(reader);
-                reader.Close();
+                xmlReader = XmlReaderFactory.ᜀ(stream);
+                ReadCoreProperties(xmlReader);
+                xmlReader.Close();
             }
             else if (name == BookmarkStart.b("", key))
             {
-                reader = XmlReaderFactory.ᜀ(stream);
-                ReadDocumentProperties(reader);
-                reader.Close();
+                xmlReader = XmlReaderFactory.ᜀ(stream);
+                ReadDocumentProperties(xmlReader);
+                xmlReader.Close();
             }
         }
     }

@@ -296,7 +296,7 @@ internal partial class DocxReader : IDisposable
 		}
 	}
 
-	private void ReadFontTable(Stream stream)
+	private void ReadDocument(Stream stream)
 	{
 		XmlReader xmlReader = XmlReaderFactory.ᜀ(stream);
 		if (xmlReader == null)

@@ -154,7 +154,7 @@ internal partial class DocxReader : IDisposable
             return;
         }
         Field field = CreateField(text);
-        if (fieldActive || CurrentField() == null || (IsFormField() && field == CurrentField()))
+        if (fieldActive || CurrentField == null || (IsFormField() && field == CurrentField))
         {
             if (field.Type != FieldType.FieldMergeField)
             {
@@ -179,7 +179,7 @@ internal partial class DocxReader : IDisposable
                 ApplyRevisionMarks(field);
                 if (!(field is FormField))
                 {
-                    FieldStack().Push(field);
+                    FieldStack.Push(field);
                 }
                 return;
             }
@@ -191,19 +191,19 @@ internal partial class DocxReader : IDisposable
             field.IsLocked = isDeleted;
             isDeleted = false;
             AddItem(field, items);
-            FieldStack().Push(field);
+            FieldStack.Push(field);
             return;
         }
 
         ParagraphBase lastItem = items.LastItem as ParagraphBase;
-        IDocumentObject nextItem = SkipBookmarks(CurrentField().NextSibling);
+        IDocumentObject nextItem = SkipBookmarks(CurrentField.NextSibling);
         int index = -1;
-        if (CurrentField() != null && nextItem == null)
+        if (CurrentField != null && nextItem == null)
         {
-            lastItem = CurrentField();
-            if (CurrentField().NextSibling == null)
+            lastItem = CurrentField;
+            if (CurrentField.NextSibling == null)
             {
-                index = items.IndexOf(CurrentField());
+                index = items.IndexOf(CurrentField);
             }
             else
             {
@@ -213,27 +213,27 @@ internal partial class DocxReader : IDisposable
 
         if ((fieldCharType == FieldCharType.Seperate || fieldCharType == FieldCharType.SimpleField) && lastItem is MergeField)
         {
-            Field current = CurrentField();
+            Field current = CurrentField;
             current.Text = current.Text + text;
             if (characterFormat != null)
             {
-                CurrentField().ApplyCharacterFormat(characterFormat);
+                CurrentField.ApplyCharacterFormat(characterFormat);
             }
             return;
         }
 
-        if (CurrentField() != null && ((index >= 0 && index == items.Count - 1) || IsFormField())
+        if (CurrentField != null && ((index >= 0 && index == items.Count - 1) || IsFormField())
             && fieldCharType != FieldCharType.Seperate
-            && ((characterFormat != null && CurrentField().CharacterFormat.Compare(characterFormat))
-                || string.IsNullOrEmpty(CurrentField().Code)
-                || CurrentField().Type == FieldType.FieldMergeField
-                || CurrentField().Type == FieldType.FieldTOC))
+            && ((characterFormat != null && CurrentField.CharacterFormat.Compare(characterFormat))
+                || string.IsNullOrEmpty(CurrentField.Code)
+                || CurrentField.Type == FieldType.FieldMergeField
+                || CurrentField.Type == FieldType.FieldTOC))
         {
-            Field current = CurrentField();
+            Field current = CurrentField;
             current.Code = current.Code + text;
-            if (CurrentField().Type == FieldType.FieldUnknown)
+            if (CurrentField.Type == FieldType.FieldUnknown)
             {
-                Field replaced = FieldStack().Pop();
+                Field replaced = FieldStack.Pop();
                 items.Remove(replaced);
                 replaced = CreateField(replaced.Code);
                 if (characterFormat != null)
@@ -243,26 +243,26 @@ internal partial class DocxReader : IDisposable
                 replaced.IsLocked = isDeleted;
                 isDeleted = false;
                 items.Add(replaced);
-                if (CurrentField() != replaced)
+                if (CurrentField != replaced)
                 {
-                    FieldStack().Push(replaced);
+                    FieldStack.Push(replaced);
                 }
                 return;
             }
             if (IsFormField())
             {
-                items.Add(CurrentField());
+                items.Add(CurrentField);
             }
             return;
         }
 
-        if (CurrentField() != null && fieldCharType != FieldCharType.Seperate)
+        if (CurrentField != null && fieldCharType != FieldCharType.Seperate)
         {
-            Field previous = CurrentField();
+            Field previous = CurrentField;
             string code = previous.GetCodeText() + text;
-            if (CurrentField().Type == FieldType.FieldUnknown)
+            if (CurrentField.Type == FieldType.FieldUnknown)
             {
-                Field replaced = FieldStack().Pop();
+                Field replaced = FieldStack.Pop();
                 int position = replaced.GetIndexInOwner();
                 ParagraphItemCollection ownerItems = replaced.OwnerParagraph.Items;
                 ownerItems.Remove(replaced);
@@ -272,17 +272,17 @@ internal partial class DocxReader : IDisposable
                 replaced.IsLocked = isDeleted;
                 isDeleted = false;
                 ownerItems.Insert(position, replaced);
-                if (CurrentField() != replaced)
+                if (CurrentField != replaced)
                 {
-                    FieldStack().Push(replaced);
+                    FieldStack.Push(replaced);
                 }
             }
         }
 
-        if (CurrentField().Type == FieldType.FieldMergeField)
+        if (CurrentField.Type == FieldType.FieldMergeField)
         {
-            CurrentField().Code += text;
-            int position = CurrentField().GetIndexInOwner();
+            CurrentField.Code += text;
+            int position = CurrentField.GetIndexInOwner();
             if (items.Count > position + 1)
             {
                 items.RemoveAt(position + 1);

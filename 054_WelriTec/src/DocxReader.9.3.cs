@@ -27,7 +27,7 @@ internal partial class DocxReader : IDisposable
             {
                 Stream stream = CaptureNodeToStream(reader);
                 FormField formField = CreateFormField(stream);
-                FieldStack().Push(formField);
+                FieldStack.Push(formField);
                 stream.Position = 0L;
                 XmlReader xmlReader = XmlReaderFactory.CreateReader(stream);
                 ReadFormField(xmlReader, formField);
@@ -264,7 +264,7 @@ internal partial class DocxReader : IDisposable
     }
     private bool IsFormField()
     {
-        switch (CurrentField().Type)
+        switch (CurrentField.Type)
         {
             case FieldType.FieldFormTextInput:
             case FieldType.FieldFormCheckBox:

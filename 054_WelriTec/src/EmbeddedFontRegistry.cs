@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Drawing.Text;
 using System.Drawing;
 using WelriTec.Documents;
+using FontFamily = System.Drawing.FontFamily;
 
 class EmbeddedFontRegistry : System.IDisposable
 {

@@ -14,6 +14,11 @@ internal partial class OpcPackage : PartContainer
 
 	internal DocumentPart GetEntry(string path)
 	{
+		// Parts are kept without the leading '/' of a part name (AddPart strips it).
+		if (path.StartsWith("/"))
+		{
+			path = path.Substring(1);
+		}
 		int num = path.LastIndexOf("/");
 		string text = path.Substring(0, num + 1);
 		PartContainer folder = this.GetFolder2(text);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Drawing;
 using WelriTec.Documents;
+using FontFamily = System.Drawing.FontFamily;
 using WelriTec.Fields;
 using WelriTec.Documents.Rendering;
 

@@ -1,4 +1,4 @@
-internal class PartContainer : System.IDisposable
+internal partial class PartContainer : System.IDisposable
 {
 #region 字段
 

@@ -816,6 +816,26 @@ internal enum ShapeKind {
     Kind4 = 4,
     Kind5 = 5,
     Kind6 = 6,
+    // The names the callers give: the drawing a shape table belongs to (ShapeTable reads it as a byte: 0 the
+    // main document, 1 the headers), and the destination the RTF reader is in (RtfDocumentReader, its own
+    // states, kept apart from those numbers).
+    Main = Kind0,
+    Header = Kind1,
+    None = 100,
+    Default = None,
+    Root,
+    Text,
+    Caption,
+    StyleEntry,
+    StyleDefinition,
+    List,
+    ListLevel,
+    ListTable,
+    ListOverride,
+    ListOverrideTable,
+    Border,
+    BorderSetting,
+    NeedGetNextToken,
 }
 internal enum ColumnKind {
     Kind0,

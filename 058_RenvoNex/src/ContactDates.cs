@@ -19,17 +19,17 @@ internal sealed class ContactDates
     public ContactDates(LongKeyDictionary properties)
     {
         if (properties.ContainsKey(ConstantTable.ContactBirthdayProperty))
-            birthday = properties.GetEntry(ConstantTable.ContactBirthdayProperty).ToDateTime();
+            birthday = properties.GetEntry(ConstantTable.ContactBirthdayProperty).ReadFileTime();
         if (properties.ContainsKey(ConstantTable.ContactWeddingAnniversaryProperty))
-            weddingAnniversary = properties.GetEntry(ConstantTable.ContactWeddingAnniversaryProperty).ToDateTime();
+            weddingAnniversary = properties.GetEntry(ConstantTable.ContactWeddingAnniversaryProperty).ReadFileTime();
     }
 
     internal ContactDates(ContactRecord c)
     {
         if (c.BirthdaySpecified)
-            birthday = c.BirthdayParsed();
+            birthday = c.Birthday;
         if (c.WeddingAnniversarySpecified)
-            weddingAnniversary = c.WeddingAnniversaryParsed();
+            weddingAnniversary = c.WeddingAnniversary;
     }
 
     internal ContactDates(HeaderList card)
@@ -120,7 +120,7 @@ internal sealed class ContactDates
         System.DateTime value = default(System.DateTime);
 
         bool valueSet =
-            message.TryGetProperty(ConstantTable.ContactBirthdayProperty, ref value);
+            message.TryReadDateTime(ConstantTable.ContactBirthdayProperty, ref value);
 
         if (valueSet)
             return value;
@@ -133,7 +133,7 @@ internal sealed class ContactDates
         System.DateTime value = default(System.DateTime);
 
         bool valueSet =
-            message.TryGetProperty(ConstantTable.ContactWeddingAnniversaryProperty, ref value);
+            message.TryReadDateTime(ConstantTable.ContactWeddingAnniversaryProperty, ref value);
 
         if (valueSet)
             return value;

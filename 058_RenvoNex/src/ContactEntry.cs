@@ -4,11 +4,12 @@ using RenvoNex.Implementation.Parsing.Outlook.Mapi;
 /// Base for contact outputs that carry the format chosen at construction; it cannot be changed
 /// afterwards.
 /// </summary>
-internal abstract class ContactEntry
+// Named ContactSaveOptions here: the build already has a ContactEntry (CSFileReader.cs, the vCard URL entry), another class.
+internal abstract class ContactSaveOptions
 {
 	private ContactOutFormat contactOutFormat;
 
-	protected ContactEntry(ContactOutFormat format)
+	protected ContactSaveOptions(ContactOutFormat format)
 	{
 		contactOutFormat = format;
 	}

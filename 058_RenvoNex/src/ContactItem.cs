@@ -14,7 +14,7 @@ using RenvoNex.Implementation.Webservice.Reference;
 /// web-service item or a MAPI message. Any section may be null when the instance comes from a
 /// Contact2, so every writer checks each section before using it.
 /// </summary>
-internal sealed class ContactItem : IMessageSource
+internal sealed class ContactItem : IMailAddressInfo
 {
     private readonly string messageClass;
 
@@ -26,13 +26,13 @@ internal sealed class ContactItem : IMessageSource
 
     private PersonalSection personal;
 
-    private ContactInfo work;
+    private VCardContact work;
 
-    private ContactPhones phones;
+    private VCardPhones phones;
 
     private OutlookContactAddresses emails;
 
-    private OutlookContactAddresses2 addresses;
+    private ContactAddresses addresses;
 
     private DateSection dates;
 
@@ -49,11 +49,11 @@ internal sealed class ContactItem : IMessageSource
     public ContactItem()
     {
         this.SetName(new NameSection());
-        this.SetAddresses(new OutlookContactAddresses2());
+        this.SetAddresses(new ContactAddresses());
         this.SetPersonal(new PersonalSection());
-        this.SetWork(new ContactInfo());
+        this.SetWork(new VCardContact());
         this.SetDates(new DateSection());
-        this.SetPhones(new ContactPhones());
+        this.SetPhones(new VCardPhones());
         this.SetEmails(new OutlookContactAddresses());
     }
 
@@ -61,26 +61,27 @@ internal sealed class ContactItem : IMessageSource
     /// Accepts any message class that starts with "IPM.Contact", so derived classes such as
     /// "IPM.Contact.X" also pass. The comparison is culture-sensitive and case-sensitive.
     /// </summary>
-    internal ContactItem(OutlookMessage message)
+    internal ContactItem(OutlookMessage2 message)
     {
         if (message.GetMessageClass().StartsWith("IPM.Contact"))
         {
             name = new NameSection(message);
             personal = new PersonalSection(message);
-            work = new ContactInfo(message);
-            phones = new ContactPhones(message);
+            work = new VCardContact(message);
+            phones = new VCardPhones(message);
             emails = new OutlookContactAddresses(message);
-            addresses = new OutlookContactAddresses2(message);
+            addresses = new ContactAddresses(message);
             dates = new DateSection(message);
             displayName = message.GetSubject();
             messageClass = message.GetMessageClass();
-            body = message.GetPlainTextBody();
+            body = message.GetBody();
             properties = new PropertyBag2();
             // Copies every store property, keyed by tag. This bag is what ToMapiMessage rebuilds
             // from and where BuildVCard looks for certificates.
-            foreach (MapiProperty property in message.GetStore().GetProperties())
+            LongKeyDictionary store = message.GetPropertySet();
+            foreach (long tag in store.Keys())
             {
-                properties.Add(property.Tag(), property);
+                properties.Set(tag, store.GetEntry(tag));
             }
         }
         else
@@ -100,21 +101,21 @@ internal sealed class ContactItem : IMessageSource
         this.ImportProperties(propertyNames, bag);
         name = new NameSection(bag);
         personal = new PersonalSection(bag);
-        work = new ContactInfo(bag);
-        phones = new ContactPhones(bag);
+        work = new VCardContact(bag);
+        phones = new VCardPhones(bag);
         emails = new OutlookContactAddresses(bag);
-        addresses = new OutlookContactAddresses2(bag);
+        addresses = new ContactAddresses(bag);
         dates = new DateSection(bag);
         messageClass = "IPM.Contact";
         // Display name and body are set only when their tags are present in the bag; otherwise
         // they stay null.
         if (bag.Get(3604510L) != null)
         {
-            displayName = bag.Get(3604510L).ReadStringValue();
+            displayName = bag.Get(3604510L).ToString();
         }
         if (bag.Get(268435486L) != null)
         {
-            body = bag.Get(268435486L).ReadStringValue();
+            body = bag.Get(268435486L).ToString();
         }
     }
 
@@ -122,23 +123,23 @@ internal sealed class ContactItem : IMessageSource
     {
         // Compares the lower-cased class for an exact match, so unlike the OutlookMessage
         // constructor a derived class such as "IPM.Contact.X" is rejected.
-        if (contact.GetItemClass().ToLower() != "ipm.contact")
+        if (contact.ItemClass.ToLower() != "ipm.contact")
         {
             throw new InvalidOperationException("messageImpl сlass does not meet IPM.Contact");
         }
         name = new NameSection(contact);
         personal = new PersonalSection(contact);
-        work = new ContactInfo(contact);
-        phones = new ContactPhones(contact);
+        work = new VCardContact(contact);
+        phones = new VCardPhones(contact);
         emails = new OutlookContactAddresses(contact);
-        addresses = new OutlookContactAddresses2(contact);
+        addresses = new ContactAddresses(contact);
         dates = new DateSection(contact);
-        displayName = contact.GetSubject();
-        messageClass = contact.GetItemClass();
+        displayName = contact.Subject;
+        messageClass = contact.ItemClass;
         // A missing body leaves the body field null instead of throwing.
-        if (contact.GetBody() != null)
+        if (contact.Body != null)
         {
-            body = contact.GetBody().Value;
+            body = contact.Body.Value;
         }
     }
 
@@ -150,16 +151,16 @@ internal sealed class ContactItem : IMessageSource
         }
         name = new NameSection(document);
         personal = new PersonalSection(document);
-        work = new ContactInfo(document);
-        phones = new ContactPhones(document);
+        work = new VCardContact(document);
+        phones = new VCardPhones(document);
         emails = new OutlookContactAddresses(document);
-        addresses = new OutlookContactAddresses2(document);
+        addresses = new ContactAddresses(document);
         dates = new DateSection(document);
         // Only an AGENT whose value is inline is handled; an AGENT that refers to an external
         // value is ignored.
-        if (document.Contains("AGENT") && document.Get("AGENT").ValueLocation == VCardValueLocation.Inline)
+        if (document.Contains("AGENT") && document.GetHeader("AGENT").GetReferenceKind() == ReadState3.Value0)
         {
-            string text = document.Get("AGENT").Value;
+            string text = document.GetHeader("AGENT").GetEncodedValue();
             // The inline AGENT is a nested vCard stored with bare LF line breaks and escaped
             // semicolons. Restoring CRLF and plain ";" lets VCardSerializer parse it as a document
             // of its own. Example: "BEGIN:VCARD\nFN:A\\;B" becomes "BEGIN:VCARD\r\nFN:A;B".
@@ -173,11 +174,11 @@ internal sealed class ContactItem : IMessageSource
                 VCardDocument agent = VCardSerializer.Read(memoryStream, Encoding.ASCII);
                 if (agent.Contains("FN"))
                 {
-                    work.Assistant = agent.Get("FN").Value;
+                    work.Assistant = agent.GetHeader("FN").GetEncodedValue();
                 }
                 if (agent.Contains("TEL"))
                 {
-                    phones.AssistantPhone(agent.Get("TEL").Value);
+                    phones.SetAssistantPhone(agent.GetHeader("TEL").GetEncodedValue());
                 }
             }
             finally
@@ -190,9 +191,9 @@ internal sealed class ContactItem : IMessageSource
         }
         // Runs after the sections are built because it reads the name section. The message class
         // is fixed and the body comes from the NOTE value held in the personal section.
-        displayName = GetName().GetFullName();
+        displayName = GetName().FullName;
         messageClass = "IPM.Contact";
-        body = personal.GetNotes();
+        body = personal.Note;
     }
 
     /// <summary>
@@ -207,18 +208,18 @@ internal sealed class ContactItem : IMessageSource
             throw new ArgumentNullException("contact");
         }
         name = new NameSection(contact.GetFirstName(), string.Empty, contact.GetLastName());
-        name.SetTitle(contact.GetTitle());
-        name.SetMiddleName(contact.GetMiddleName());
+        name.Title = contact.GetTitle();
+        name.AdditionalNames = contact.GetMiddleName();
         // The work section is created when at least one of company, job title, department or
         // office is non-empty.
         if (!string.IsNullOrEmpty(contact.GetCompanyName()) || !string.IsNullOrEmpty(contact.GetJobTitle()) || !string.IsNullOrEmpty(contact.GetDepartment()) || !string.IsNullOrEmpty(contact.GetOfficeLocation()))
         {
-            work = new ContactInfo(contact.GetCompanyName(), contact.GetJobTitle(), contact.GetDepartment(), contact.GetOfficeLocation());
+            work = new VCardContact(contact.GetCompanyName(), contact.GetDepartment(), contact.GetOfficeLocation(), contact.GetJobTitle());
         }
         if (!string.IsNullOrEmpty(contact.GetBusinessPhone()))
         {
-            phones = new ContactPhones();
-            phones.WorkPhone(contact.GetBusinessPhone());
+            phones = new VCardPhones();
+            phones.SetWorkPhone(contact.GetBusinessPhone());
         }
         if (!string.IsNullOrEmpty(contact.GetEmailAddress()))
         {
@@ -253,24 +254,24 @@ internal sealed class ContactItem : IMessageSource
         personal = value ?? new PersonalSection();
     }
 
-    public ContactInfo GetWork()
+    public VCardContact GetWork()
     {
         return work;
     }
 
-    public void SetWork(ContactInfo value)
+    public void SetWork(VCardContact value)
     {
-        work = value ?? new ContactInfo();
+        work = value ?? new VCardContact();
     }
 
-    public ContactPhones GetPhones()
+    public VCardPhones GetPhones()
     {
         return phones;
     }
 
-    public void SetPhones(ContactPhones value)
+    public void SetPhones(VCardPhones value)
     {
-        phones = value ?? new ContactPhones();
+        phones = value ?? new VCardPhones();
     }
 
     public OutlookContactAddresses GetEmails()
@@ -283,14 +284,14 @@ internal sealed class ContactItem : IMessageSource
         emails = value ?? new OutlookContactAddresses();
     }
 
-    public OutlookContactAddresses2 GetAddresses()
+    public ContactAddresses GetAddresses()
     {
         return addresses;
     }
 
-    public void SetAddresses(OutlookContactAddresses2 value)
+    public void SetAddresses(ContactAddresses value)
     {
-        addresses = value ?? new OutlookContactAddresses2();
+        addresses = value ?? new ContactAddresses();
     }
 
     public DateSection GetDates()
@@ -347,9 +348,9 @@ internal sealed class ContactItem : IMessageSource
     /// Rebuilds the message from the copied property bag, which only the OutlookMessage constructor
     /// fills.
     /// </summary>
-    public OutlookMessage ToMapiMessage()
+    public OutlookMessage2 ToMapiMessage()
     {
-        return OutlookMessage.FromProperties(properties);
+        return OutlookMessage2.FromPropertySet(properties);
     }
 
     public void SaveToFile(string filePath)
@@ -377,7 +378,7 @@ internal sealed class ContactItem : IMessageSource
         }
     }
 
-    public void WriteToFile(string filePath, ContactEntry outParameters)
+    public void WriteToFile(string filePath, ContactSaveOptions outParameters)
     {
         if (string.IsNullOrEmpty(filePath))
         {
@@ -422,7 +423,7 @@ internal sealed class ContactItem : IMessageSource
         }
     }
 
-    public void WriteToStream(Stream stream, ContactEntry outParameters)
+    public void WriteToStream(Stream stream, ContactSaveOptions outParameters)
     {
         if (stream == null)
         {
@@ -438,7 +439,7 @@ internal sealed class ContactItem : IMessageSource
         }
         // The format reported by outParameters chooses the path. For vCard, the object must also
         // be a VCardSaveOptions, otherwise an ArgumentException is thrown.
-        switch (outParameters.ContactOutFormat())
+        switch (outParameters.ContactOutFormat)
         {
             case ContactOutFormat.VCard:
                 {
@@ -462,6 +463,23 @@ internal sealed class ContactItem : IMessageSource
             default:
                 throw new NotSupportedException("the specified save format is not supported");
         }
+    }
+
+    // The item view members OutlookMessage2.CreateMessageImpl's callers read (as AppointmentItem/TaskItem/OutlookNote):
+    // message class, subject (the display name), body.
+    string IMailAddressInfo.DisplayName()
+    {
+        return messageClass;
+    }
+
+    string IMailAddressInfo.Address()
+    {
+        return displayName;
+    }
+
+    string IMailAddressInfo.Label()
+    {
+        return body;
     }
 
     public string MessageClass()
@@ -516,12 +534,12 @@ internal sealed class ContactItem : IMessageSource
                 continue;
             }
             long tag;
-            MapiProperty mapiProperty;
+            PropertyValue mapiProperty;
             switch (localName)
             {
                 case "c":
                     tag = 2161836062L;
-                    mapiProperty = new MapiProperty(tag, Encoding.ASCII.GetBytes(text));
+                    mapiProperty = new PropertyValue(tag, Encoding.ASCII.GetBytes(text));
                     break;
                 case "email1":
                 case "email2":
@@ -546,12 +564,12 @@ internal sealed class ContactItem : IMessageSource
                                 tag = 2158166046L;
                                 break;
                         }
-                        mapiProperty = new MapiProperty(tag, Encoding.ASCII.GetBytes(match.Value.Substring(1, match.Value.Length - 2)));
+                        mapiProperty = new PropertyValue(tag, Encoding.ASCII.GetBytes(match.Value.Substring(1, match.Value.Length - 2)));
                         break;
                     }
                 case "fileas":
                     tag = 2147811358L;
-                    mapiProperty = new MapiProperty(tag, Encoding.ASCII.GetBytes(text));
+                    mapiProperty = new PropertyValue(tag, Encoding.ASCII.GetBytes(text));
                     break;
                 case "fileasid":
                     {
@@ -607,19 +625,19 @@ internal sealed class ContactItem : IMessageSource
                         byte[] array = new byte[8];
                         BitConverter.GetBytes(mapping).CopyTo(array, 0);
                         tag = 2147876867L;
-                        mapiProperty = new MapiProperty(tag, array);
+                        mapiProperty = new PropertyValue(tag, array);
                         break;
                     }
                 case "othercountrycode":
                     tag = 2161901598L;
-                    mapiProperty = new MapiProperty(tag, Encoding.ASCII.GetBytes(text));
+                    mapiProperty = new PropertyValue(tag, Encoding.ASCII.GetBytes(text));
                     break;
                 default:
                     continue;
             }
             // Adds the property under the tag chosen by the switch; the skipped cases never reach
             // this line.
-            bag.Add(tag, mapiProperty);
+            bag.Set(tag, mapiProperty);
         }
     }
 
@@ -632,19 +650,19 @@ internal sealed class ContactItem : IMessageSource
         VCardDocument document = new VCardDocument();
         if (name != null)
         {
-            name.WriteVCard(document);
+            name.SaveNameProperties(document);
         }
         if (personal != null)
         {
-            personal.WriteVCard(document);
+            personal.WriteProperties(document);
         }
         if (work != null)
         {
-            work.WriteVCard(document);
+            work.WriteLines(document);
         }
         if (phones != null)
         {
-            phones.WriteToVCard(document);
+            phones.WritePhoneProperties(document);
         }
         if (emails != null)
         {
@@ -652,29 +670,29 @@ internal sealed class ContactItem : IMessageSource
         }
         if (addresses != null)
         {
-            addresses.WriteVCardAddresses(document);
+            addresses.WriteVCard(document);
         }
         if (dates != null)
         {
-            dates.WriteVCard(document);
+            dates.ExportToVCard(document);
         }
         if (!string.IsNullOrEmpty(Body()))
         {
-            ContentLine noteLine = new ContentLine();
-            noteLine.Name = "NOTE";
-            noteLine.Value = Body();
-            document.Add("NOTE", noteLine);
+            VCardProperty noteLine = new VCardProperty();
+            noteLine.SetName("NOTE");
+            noteLine.SetEncodedValue(Body());
+            document.Add(noteLine);
         }
         if (!string.IsNullOrEmpty(DisplayName()))
         {
-            ContentLine nameLine = new ContentLine();
-            nameLine.Name = "FN";
-            nameLine.Value = DisplayName();
-            document.Add("FN", nameLine);
+            VCardProperty nameLine = new VCardProperty();
+            nameLine.SetName("FN");
+            nameLine.SetEncodedValue(DisplayName());
+            document.Add(nameLine);
         }
-        if (properties != null && properties.Contains(ConstantHolder.UserX509Certificate))
+        if (properties != null && properties.ContainsKey(ConstantTable.PR_USER_X509_CERTIFICATE))
         {
-            MapiProperty certificates = properties.Get(ConstantHolder.UserX509Certificate);
+            PropertyValue certificates = properties.GetEntry(ConstantTable.PR_USER_X509_CERTIFICATE);
             if (certificates.Values().Count > 0)
             {
                 foreach (byte[] entry in certificates.Values())
@@ -706,15 +724,15 @@ internal sealed class ContactItem : IMessageSource
                     }
                     if (certificate != null)
                     {
-                        ContentLine keyLine = new ContentLine();
-                        keyLine.Name = "KEY";
-                        keyLine.Parameters = new string[] { "X509" };
-                        keyLine.TransferEncoding = ContentTransferEncoding.Base64;
-                        keyLine.Charset = Encoding.ASCII;
+                        VCardProperty keyLine = new VCardProperty();
+                        keyLine.SetName("KEY");
+                        keyLine.SetValues(new string[] { "X509" });
+                        keyLine.SetTransferEncoding(RetryPolicy3.Base64);
+                        keyLine.SetCharset(Encoding.ASCII);
                         // The Base64 text is wrapped every 76 characters, and it is framed by
                         // CRLFs so the value starts on its own line.
-                        keyLine.Text = "\r\n" + Convert.ToBase64String(certificate, Base64FormattingOptions.InsertLineBreaks) + "\r\n";
-                        document.Add("KEY", keyLine);
+                        keyLine.SetValue("\r\n" + Convert.ToBase64String(certificate, Base64FormattingOptions.InsertLineBreaks) + "\r\n");
+                        document.Add(keyLine);
                         // Only the first certificate found is written; any later entries are
                         // ignored.
                         break;
@@ -745,53 +763,53 @@ internal sealed class ContactItem : IMessageSource
     public Contact BuildItem()
     {
         Contact contact = new Contact();
-        contact.SetSubject(DisplayName());
+        contact.Subject = DisplayName();
         if (GetName() != null)
         {
-            contact.SetDisplayName(GetName().GetFullName());
-            contact.SetTitle(GetName().GetTitle());
-            contact.SetGivenName(GetName().GetGivenName());
-            contact.SetInitials(GetName().GetInitials());
-            contact.SetMiddleName(GetName().GetMiddleName());
-            contact.SetNickname(GetName().GetNickname());
-            contact.SetSurname(GetName().GetSurname());
-            contact.SetFileAs(GetName().GetFileAs());
+            contact.DisplayName = GetName().FullName;
+            contact.JobTitle = GetName().Title;
+            contact.GivenName = GetName().GivenName;
+            contact.Initials = GetName().Initials;
+            contact.MiddleName = GetName().AdditionalNames;
+            contact.Nickname = GetName().Nickname;
+            contact.Surname = GetName().FamilyName;
+            contact.FileAs = GetName().FileAs;
         }
         if (GetPersonal() != null)
         {
-            contact.BusinessHomePage = GetPersonal().GetBusinessHomePage();
-            if (!string.IsNullOrEmpty(GetPersonal().GetImAddress()))
+            contact.BusinessHomePage = GetPersonal().BusinessHomePage;
+            if (!string.IsNullOrEmpty(GetPersonal().IMAddress))
             {
                 contact.ImAddresses = new ImAddressEntry[1];
                 ImAddressEntry imAddress = new ImAddressEntry();
                 imAddress.Key = ImAddressKeyType.ImAddress1;
-                imAddress.Value = GetPersonal().GetImAddress();
+                imAddress.Value = GetPersonal().IMAddress;
                 contact.ImAddresses[0] = imAddress;
             }
             // The check uses the item's body, but the text written is the notes from the personal
             // section. For a vCard source the two are the same value.
             if (!string.IsNullOrEmpty(Body()))
             {
-                contact.SetBody(new BodyContent());
-                contact.GetBody().BodyType1 = BodyTypeType.Text;
-                contact.GetBody().Value = GetPersonal().GetNotes();
+                contact.Body = new BodyContent();
+                contact.Body.BodyType1 = BodyTypeType.Text;
+                contact.Body.Value = GetPersonal().Note;
             }
-            contact.SetSpouseName(GetPersonal().GetSpouseName());
+            contact.SpouseName = GetPersonal().SpouseName;
         }
         if (GetWork() != null)
         {
-            contact.SetAssistantName(GetWork().Assistant);
-            contact.SetCompanyName(GetWork().Company);
-            contact.SetDepartment(GetWork().Department);
-            contact.SetManager(GetWork().Manager);
-            contact.SetOfficeLocation(GetWork().Office);
-            contact.SetProfession(GetWork().Role);
-            contact.SetJobTitle(GetWork().Title);
+            contact.AssistantName = GetWork().Assistant;
+            contact.CompanyName = GetWork().Organization;
+            contact.Department = GetWork().Department;
+            contact.Manager = GetWork().Manager;
+            contact.OfficeLocation = GetWork().Office;
+            contact.Profession = GetWork().Role;
+            contact.JobTitle = GetWork().Title;
         }
         if (GetDates() != null)
         {
-            contact.SetBirthday(GetDates().GetBirthday());
-            contact.SetWeddingAnniversary(GetDates().GetAnniversary());
+            contact.Birthday = GetDates().Birthday;
+            contact.WeddingAnniversary = GetDates().Anniversary;
         }
         if (GetAddresses() != null)
         {
@@ -800,33 +818,33 @@ internal sealed class ContactItem : IMessageSource
             {
                 PhysicalAddressEntry homeAddress = new PhysicalAddressEntry();
                 homeAddress.Key = PhysicalAddressKeyType.Home;
-                homeAddress.SetStreet(GetAddresses().GetHomeAddress().Street);
-                homeAddress.SetCity(GetAddresses().GetHomeAddress().City);
-                homeAddress.SetCountry(GetAddresses().GetHomeAddress().Country);
-                homeAddress.SetPostalCode(GetAddresses().GetHomeAddress().PostalCode);
-                homeAddress.SetState(GetAddresses().GetHomeAddress().StateOrProvince);
+                homeAddress.Street = GetAddresses().GetHomeAddress().Street;
+                homeAddress.City = GetAddresses().GetHomeAddress().City;
+                homeAddress.CountryOrRegion = GetAddresses().GetHomeAddress().Country;
+                homeAddress.PostalCode = GetAddresses().GetHomeAddress().PostalCode;
+                homeAddress.State = GetAddresses().GetHomeAddress().StateOrProvince;
                 addressList.Add(homeAddress);
             }
-            if (GetAddresses().GetBusinessAddress() != null)
+            if (GetAddresses().GetWorkAddress() != null)
             {
                 PhysicalAddressEntry businessAddress = new PhysicalAddressEntry();
                 businessAddress.Key = PhysicalAddressKeyType.Business;
-                businessAddress.SetStreet(GetAddresses().GetBusinessAddress().Street);
-                businessAddress.SetCity(GetAddresses().GetBusinessAddress().City);
-                businessAddress.SetCountry(GetAddresses().GetBusinessAddress().Country);
-                businessAddress.SetPostalCode(GetAddresses().GetBusinessAddress().PostalCode);
-                businessAddress.SetState(GetAddresses().GetBusinessAddress().StateOrProvince);
+                businessAddress.Street = GetAddresses().GetWorkAddress().Street;
+                businessAddress.City = GetAddresses().GetWorkAddress().City;
+                businessAddress.CountryOrRegion = GetAddresses().GetWorkAddress().Country;
+                businessAddress.PostalCode = GetAddresses().GetWorkAddress().PostalCode;
+                businessAddress.State = GetAddresses().GetWorkAddress().StateOrProvince;
                 addressList.Add(businessAddress);
             }
             if (GetAddresses().GetOtherAddress() != null)
             {
                 PhysicalAddressEntry otherAddress = new PhysicalAddressEntry();
                 otherAddress.Key = PhysicalAddressKeyType.Other;
-                otherAddress.SetStreet(GetAddresses().GetOtherAddress().Street);
-                otherAddress.SetCity(GetAddresses().GetOtherAddress().City);
-                otherAddress.SetCountry(GetAddresses().GetOtherAddress().Country);
-                otherAddress.SetPostalCode(GetAddresses().GetOtherAddress().PostalCode);
-                otherAddress.SetState(GetAddresses().GetOtherAddress().StateOrProvince);
+                otherAddress.Street = GetAddresses().GetOtherAddress().Street;
+                otherAddress.City = GetAddresses().GetOtherAddress().City;
+                otherAddress.CountryOrRegion = GetAddresses().GetOtherAddress().Country;
+                otherAddress.PostalCode = GetAddresses().GetOtherAddress().PostalCode;
+                otherAddress.State = GetAddresses().GetOtherAddress().StateOrProvince;
                 addressList.Add(otherAddress);
             }
             // An existing address section always yields an array, possibly empty, ordered home,
@@ -908,124 +926,124 @@ internal sealed class ContactItem : IMessageSource
         }
         if (GetPhones() != null)
         {
-            if (!string.IsNullOrEmpty(GetPhones().AssistantPhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetAssistantPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.AssistantPhone,
-                    Value = GetPhones().AssistantPhone()
+                    Value = GetPhones().GetAssistantPhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().WorkPhone2()))
+            if (!string.IsNullOrEmpty(GetPhones().GetOfficePhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.BusinessPhone2,
-                    Value = GetPhones().WorkPhone2()
+                    Value = GetPhones().GetOfficePhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().WorkPhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetWorkPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.BusinessPhone,
-                    Value = GetPhones().WorkPhone()
+                    Value = GetPhones().GetWorkPhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().CallbackPhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetCallbackPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.Callback,
-                    Value = GetPhones().CallbackPhone()
+                    Value = GetPhones().GetCallbackPhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().CarPhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetCarPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.CarPhone,
-                    Value = GetPhones().CarPhone()
+                    Value = GetPhones().GetCarPhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().CompanyPhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetCompanyPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.CompanyMainPhone,
-                    Value = GetPhones().CompanyPhone()
+                    Value = GetPhones().GetCompanyPhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().HomePhone2()))
+            if (!string.IsNullOrEmpty(GetPhones().GetMainPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.HomePhone2,
-                    Value = GetPhones().HomePhone2()
+                    Value = GetPhones().GetMainPhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().HomePhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetHomePhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.HomePhone,
-                    Value = GetPhones().HomePhone()
+                    Value = GetPhones().GetHomePhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().IsdnPhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetIsdnPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.Isdn,
-                    Value = GetPhones().IsdnPhone()
+                    Value = GetPhones().GetIsdnPhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().MobilePhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetCellPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.MobilePhone,
-                    Value = GetPhones().MobilePhone()
+                    Value = GetPhones().GetCellPhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().OtherPhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetVoicePhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.OtherTelephone,
-                    Value = GetPhones().OtherPhone()
+                    Value = GetPhones().GetVoicePhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().PagerPhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetPagerPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.Pager,
-                    Value = GetPhones().PagerPhone()
+                    Value = GetPhones().GetPagerPhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().PrimaryPhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetPreferredPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.PrimaryPhone,
-                    Value = GetPhones().PrimaryPhone()
+                    Value = GetPhones().GetPreferredPhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().RadioPhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetRadioPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.RadioPhone,
-                    Value = GetPhones().RadioPhone()
+                    Value = GetPhones().GetRadioPhone()
                 });
             }
-            if (!string.IsNullOrEmpty(GetPhones().TelexPhone()))
+            if (!string.IsNullOrEmpty(GetPhones().GetTelexPhone()))
             {
                 phoneList.Add(new PhoneNumberEntry
                 {
                     Key = PhoneNumberKeyType.Telex,
-                    Value = GetPhones().TelexPhone()
+                    Value = GetPhones().GetTelexPhone()
                 });
             }
         }
@@ -1066,14 +1084,14 @@ internal sealed class ContactItem : IMessageSource
             xmlTextWriter.WriteElementString("subject", "urn:schemas:httpmail:", displayName);
             if (GetName() != null)
             {
-                xmlTextWriter.WriteElementString("givenName", "urn:schemas:contacts:", GetName().GetGivenName());
-                xmlTextWriter.WriteElementString("middlename", "urn:schemas:contacts:", GetName().GetMiddleName());
-                xmlTextWriter.WriteElementString("sn", "urn:schemas:contacts:", GetName().GetSurname());
-                xmlTextWriter.WriteElementString("cn", "urn:schemas:contacts:", GetName().GetFullName());
-                xmlTextWriter.WriteElementString("fileas", "urn:schemas:contacts:", GetName().GetFileAs());
-                xmlTextWriter.WriteElementString("initials", "urn:schemas:contacts:", GetName().GetInitials());
-                xmlTextWriter.WriteElementString("nickname", "urn:schemas:contacts:", GetName().GetNickname());
-                xmlTextWriter.WriteElementString("namesuffix", "urn:schemas:contacts:", GetName().GetSuffix());
+                xmlTextWriter.WriteElementString("givenName", "urn:schemas:contacts:", GetName().GivenName);
+                xmlTextWriter.WriteElementString("middlename", "urn:schemas:contacts:", GetName().AdditionalNames);
+                xmlTextWriter.WriteElementString("sn", "urn:schemas:contacts:", GetName().FamilyName);
+                xmlTextWriter.WriteElementString("cn", "urn:schemas:contacts:", GetName().FullName);
+                xmlTextWriter.WriteElementString("fileas", "urn:schemas:contacts:", GetName().FileAs);
+                xmlTextWriter.WriteElementString("initials", "urn:schemas:contacts:", GetName().Initials);
+                xmlTextWriter.WriteElementString("nickname", "urn:schemas:contacts:", GetName().Nickname);
+                xmlTextWriter.WriteElementString("namesuffix", "urn:schemas:contacts:", GetName().Suffix);
             }
             if (GetAddresses() != null)
             {
@@ -1094,15 +1112,15 @@ internal sealed class ContactItem : IMessageSource
                         num = 1;
                     }
                 }
-                if (GetAddresses().GetBusinessAddress() != null)
+                if (GetAddresses().GetWorkAddress() != null)
                 {
-                    xmlTextWriter.WriteElementString("street", "urn:schemas:contacts:", GetAddresses().GetBusinessAddress().Street);
-                    xmlTextWriter.WriteElementString("postofficebox", "urn:schemas:contacts:", GetAddresses().GetBusinessAddress().PostOfficeBox);
-                    xmlTextWriter.WriteElementString("l", "urn:schemas:contacts:", GetAddresses().GetBusinessAddress().City);
-                    xmlTextWriter.WriteElementString("st", "urn:schemas:contacts:", GetAddresses().GetBusinessAddress().StateOrProvince);
-                    xmlTextWriter.WriteElementString("postalcode", "urn:schemas:contacts:", GetAddresses().GetBusinessAddress().PostalCode);
-                    xmlTextWriter.WriteElementString("co", "urn:schemas:contacts:", GetAddresses().GetBusinessAddress().Country);
-                    if (num == 0 && GetAddresses().GetBusinessAddress().IsMailingAddress)
+                    xmlTextWriter.WriteElementString("street", "urn:schemas:contacts:", GetAddresses().GetWorkAddress().Street);
+                    xmlTextWriter.WriteElementString("postofficebox", "urn:schemas:contacts:", GetAddresses().GetWorkAddress().PostOfficeBox);
+                    xmlTextWriter.WriteElementString("l", "urn:schemas:contacts:", GetAddresses().GetWorkAddress().City);
+                    xmlTextWriter.WriteElementString("st", "urn:schemas:contacts:", GetAddresses().GetWorkAddress().StateOrProvince);
+                    xmlTextWriter.WriteElementString("postalcode", "urn:schemas:contacts:", GetAddresses().GetWorkAddress().PostalCode);
+                    xmlTextWriter.WriteElementString("co", "urn:schemas:contacts:", GetAddresses().GetWorkAddress().Country);
+                    if (num == 0 && GetAddresses().GetWorkAddress().IsMailingAddress)
                     {
                         num = 2;
                     }
@@ -1124,19 +1142,19 @@ internal sealed class ContactItem : IMessageSource
             }
             if (GetPhones() != null)
             {
-                xmlTextWriter.WriteElementString("secretaryphone", "urn:schemas:contacts:", GetPhones().AssistantPhone());
-                xmlTextWriter.WriteElementString("telephoneNumber", "urn:schemas:contacts:", GetPhones().WorkPhone());
-                xmlTextWriter.WriteElementString("telephonenumber2", "urn:schemas:contacts:", GetPhones().WorkPhone2());
-                xmlTextWriter.WriteElementString("homePhone", "urn:schemas:contacts:", GetPhones().HomePhone());
-                xmlTextWriter.WriteElementString("homephone2", "urn:schemas:contacts:", GetPhones().HomePhone2());
-                xmlTextWriter.WriteElementString("otherTelephone", "urn:schemas:contacts:", GetPhones().OtherPhone());
-                xmlTextWriter.WriteElementString("pager", "urn:schemas:contacts:", GetPhones().PagerPhone());
-                xmlTextWriter.WriteElementString("mobile", "urn:schemas:contacts:", GetPhones().MobilePhone());
-                xmlTextWriter.WriteElementString("othermobile", "urn:schemas:contacts:", GetPhones().CarPhone());
-                xmlTextWriter.WriteElementString("internationalisdnnumber", "urn:schemas:contacts:", GetPhones().IsdnPhone());
-                xmlTextWriter.WriteElementString("telexnumber", "urn:schemas:contacts:", GetPhones().TelexPhone());
-                xmlTextWriter.WriteElementString("ttytddphone", "urn:schemas:contacts:", GetPhones().TtyTddPhone());
-                xmlTextWriter.WriteElementString("callbackphone", "urn:schemas:contacts:", GetPhones().CallbackPhone());
+                xmlTextWriter.WriteElementString("secretaryphone", "urn:schemas:contacts:", GetPhones().GetAssistantPhone());
+                xmlTextWriter.WriteElementString("telephoneNumber", "urn:schemas:contacts:", GetPhones().GetWorkPhone());
+                xmlTextWriter.WriteElementString("telephonenumber2", "urn:schemas:contacts:", GetPhones().GetOfficePhone());
+                xmlTextWriter.WriteElementString("homePhone", "urn:schemas:contacts:", GetPhones().GetHomePhone());
+                xmlTextWriter.WriteElementString("homephone2", "urn:schemas:contacts:", GetPhones().GetMainPhone());
+                xmlTextWriter.WriteElementString("otherTelephone", "urn:schemas:contacts:", GetPhones().GetVoicePhone());
+                xmlTextWriter.WriteElementString("pager", "urn:schemas:contacts:", GetPhones().GetPagerPhone());
+                xmlTextWriter.WriteElementString("mobile", "urn:schemas:contacts:", GetPhones().GetCellPhone());
+                xmlTextWriter.WriteElementString("othermobile", "urn:schemas:contacts:", GetPhones().GetCarPhone());
+                xmlTextWriter.WriteElementString("internationalisdnnumber", "urn:schemas:contacts:", GetPhones().GetIsdnPhone());
+                xmlTextWriter.WriteElementString("telexnumber", "urn:schemas:contacts:", GetPhones().GetTelexPhone());
+                xmlTextWriter.WriteElementString("ttytddphone", "urn:schemas:contacts:", GetPhones().GetTtyPhone());
+                xmlTextWriter.WriteElementString("callbackphone", "urn:schemas:contacts:", GetPhones().GetCallbackPhone());
             }
             if (GetEmails() != null)
             {
@@ -1172,7 +1190,7 @@ internal sealed class ContactItem : IMessageSource
             }
             if (GetWork() != null)
             {
-                xmlTextWriter.WriteElementString("o", "urn:schemas:contacts:", GetWork().Company);
+                xmlTextWriter.WriteElementString("o", "urn:schemas:contacts:", GetWork().Organization);
                 xmlTextWriter.WriteElementString("department", "urn:schemas:contacts:", GetWork().Department);
                 xmlTextWriter.WriteElementString("title", "urn:schemas:contacts:", GetWork().Title);
                 xmlTextWriter.WriteElementString("manager", "urn:schemas:contacts:", GetWork().Manager);
@@ -1183,23 +1201,23 @@ internal sealed class ContactItem : IMessageSource
             {
                 // The DateTime is formatted exactly as stored, with a literal "Z" added and no
                 // conversion to UTC.
-                xmlTextWriter.WriteElementString("bday", "urn:schemas:contacts:", GetDates().GetBirthday().ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'"));
-                xmlTextWriter.WriteElementString("weddinganniversary", "urn:schemas:contacts:", GetDates().GetBirthday().ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'"));
+                xmlTextWriter.WriteElementString("bday", "urn:schemas:contacts:", GetDates().Birthday.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'"));
+                xmlTextWriter.WriteElementString("weddinganniversary", "urn:schemas:contacts:", GetDates().Anniversary.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'"));
             }
             if (GetPersonal() != null)
             {
-                xmlTextWriter.WriteElementString("spousecn", "urn:schemas:contacts:", GetPersonal().GetSpouseName());
-                xmlTextWriter.WriteElementString("personalHomePage", "urn:schemas:contacts:", GetPersonal().GetPersonalHomePage());
-                xmlTextWriter.WriteElementString("businesshomepage", "urn:schemas:contacts:", GetPersonal().GetBusinessHomePage());
-                xmlTextWriter.WriteElementString("hobbies", "urn:schemas:contacts:", GetPersonal().GetHobbies());
+                xmlTextWriter.WriteElementString("spousecn", "urn:schemas:contacts:", GetPersonal().SpouseName);
+                xmlTextWriter.WriteElementString("personalHomePage", "urn:schemas:contacts:", GetPersonal().HomePage);
+                xmlTextWriter.WriteElementString("businesshomepage", "urn:schemas:contacts:", GetPersonal().BusinessHomePage);
+                xmlTextWriter.WriteElementString("hobbies", "urn:schemas:contacts:", GetPersonal().Interests);
                 // Writes the enum name of the gender, not its number.
-                xmlTextWriter.WriteElementString("gender", "urn:schemas:contacts:", GetPersonal().GetGender().ToString());
-                xmlTextWriter.WriteElementString("customerid", "urn:schemas:contacts:", GetPersonal().GetCustomerId());
-                xmlTextWriter.WriteElementString("account", "urn:schemas:contacts:", GetPersonal().GetAccount());
-                xmlTextWriter.WriteElementString("ftpsite", "urn:schemas:contacts:", GetPersonal().GetFtpSite());
-                xmlTextWriter.WriteElementString("language", "urn:schemas:contacts:", GetPersonal().GetLanguage());
-                xmlTextWriter.WriteElementString("location", "urn:schemas:contacts:", GetPersonal().GetLocation());
-                xmlTextWriter.WriteElementString("governmentid", "urn:schemas:contacts:", GetPersonal().GetGovernmentId());
+                xmlTextWriter.WriteElementString("gender", "urn:schemas:contacts:", GetPersonal().Gender.ToString());
+                xmlTextWriter.WriteElementString("customerid", "urn:schemas:contacts:", GetPersonal().CustomerId);
+                xmlTextWriter.WriteElementString("account", "urn:schemas:contacts:", GetPersonal().Account);
+                xmlTextWriter.WriteElementString("ftpsite", "urn:schemas:contacts:", GetPersonal().FtpSite);
+                xmlTextWriter.WriteElementString("language", "urn:schemas:contacts:", GetPersonal().Language);
+                xmlTextWriter.WriteElementString("location", "urn:schemas:contacts:", GetPersonal().Location);
+                xmlTextWriter.WriteElementString("governmentid", "urn:schemas:contacts:", GetPersonal().GovernmentId);
             }
             xmlTextWriter.WriteEndElement();
             xmlTextWriter.WriteEndElement();

@@ -15,6 +15,7 @@ internal sealed class ContactName
 	private string _fullName;
 	private string _fileAs;
 	private uint _fileAsMapping;
+	private string _initials;
 
 	/// <summary>
 	///     初始化一个<see cref="ContactName" />类的新实例。
@@ -36,45 +37,48 @@ internal sealed class ContactName
 		_familyName = familyName;
 	}
 
-	internal ContactName(OutlookMessage message)
+	internal ContactName(OutlookMessage2 message)
 	{
-		_nickname = message.ReadText(Constants.PropNickname);
-		_suffix = message.ReadText(Constants.PropGeneration);
-		_prefix = message.ReadText(Constants.PropDisplayNamePrefix);
-		_familyName = message.ReadText(Constants.PropSurname);
-		_additionalNames = message.ReadText(Constants.PropMiddleName);
-		_givenName = message.ReadText(Constants.PropGivenName);
-		_title = message.ReadText(Constants.PropTitle);
-		_fullName = message.ReadText(Constants.PropDisplayName);
-		_fileAs = message.ReadText(message.FindValueById(ErrorCode2.FileUnder));
+		_nickname = message.ReadTextByKey(ConstantTable.PR_NICKNAME);
+		_suffix = message.ReadTextByKey(ConstantTable.PR_GENERATION);
+		_prefix = message.ReadTextByKey(ConstantTable.PR_DISPLAY_NAME_PREFIX);
+		_familyName = message.ReadTextByKey(ConstantTable.PR_SURNAME);
+		_additionalNames = message.ReadTextByKey(ConstantTable.PR_MIDDLE_NAME);
+		_givenName = message.ReadTextByKey(ConstantTable.PR_GIVEN_NAME);
+		_title = message.ReadTextByKey(ConstantTable.PR_TITLE);
+		_fullName = message.ReadTextByKey(ConstantTable.PR_DISPLAY_NAME);
+		_fileAs = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.FileUnder));
+		_initials = message.ReadTextByKey(ConstantTable.PR_INITIALS);
 		// The message path never reads a mapping property and always sets 4294967293.
 		_fileAsMapping = 4294967293;
 	}
 
-	internal ContactName(PropertyTable table)
+	internal ContactName(LongKeyDictionary table)
 	{
-		if (table.ContainsKey(Constants.PropNickname))
-			_nickname = table.EntryByKey(Constants.PropNickname).StringValue;
-		if (table.ContainsKey(Constants.PropGeneration))
-			_suffix = table.EntryByKey(Constants.PropGeneration).StringValue;
-		if (table.ContainsKey(Constants.PropDisplayNamePrefix))
-			_prefix = table.EntryByKey(Constants.PropDisplayNamePrefix).StringValue;
-		if (table.ContainsKey(Constants.PropSurname))
-			_familyName = table.EntryByKey(Constants.PropSurname).StringValue;
-		if (table.ContainsKey(Constants.PropMiddleName))
-			_additionalNames = table.EntryByKey(Constants.PropMiddleName).StringValue;
-		if (table.ContainsKey(Constants.PropGivenName))
-			_givenName = table.EntryByKey(Constants.PropGivenName).StringValue;
-		if (table.ContainsKey(Constants.PropTitle))
-			_title = table.EntryByKey(Constants.PropTitle).StringValue;
-		if (table.ContainsKey(Constants.PropDisplayName))
-			_fullName = table.EntryByKey(Constants.PropDisplayName).StringValue;
+		if (table.ContainsKey(ConstantTable.PR_NICKNAME))
+			_nickname = table.GetEntry(ConstantTable.PR_NICKNAME).ToString();
+		if (table.ContainsKey(ConstantTable.PR_GENERATION))
+			_suffix = table.GetEntry(ConstantTable.PR_GENERATION).ToString();
+		if (table.ContainsKey(ConstantTable.PR_DISPLAY_NAME_PREFIX))
+			_prefix = table.GetEntry(ConstantTable.PR_DISPLAY_NAME_PREFIX).ToString();
+		if (table.ContainsKey(ConstantTable.PR_SURNAME))
+			_familyName = table.GetEntry(ConstantTable.PR_SURNAME).ToString();
+		if (table.ContainsKey(ConstantTable.PR_MIDDLE_NAME))
+			_additionalNames = table.GetEntry(ConstantTable.PR_MIDDLE_NAME).ToString();
+		if (table.ContainsKey(ConstantTable.PR_GIVEN_NAME))
+			_givenName = table.GetEntry(ConstantTable.PR_GIVEN_NAME).ToString();
+		if (table.ContainsKey(ConstantTable.PR_TITLE))
+			_title = table.GetEntry(ConstantTable.PR_TITLE).ToString();
+		if (table.ContainsKey(ConstantTable.PR_DISPLAY_NAME))
+			_fullName = table.GetEntry(ConstantTable.PR_DISPLAY_NAME).ToString();
 		// These two numeric keys feed FileAs and FileAsMapping; when a key is absent the field
 		// stays null or zero.
 		if (table.ContainsKey(2147811358L))
-			_fileAs = table.EntryByKey(2147811358L).StringValue;
+			_fileAs = table.GetEntry(2147811358L).ToString();
 		if (table.ContainsKey(2147876867L))
-			_fileAsMapping = (uint) table.EntryByKey(2147876867L).LongValue;
+			_fileAsMapping = (uint) table.GetEntry(2147876867L).ReadInt32();
+		if (table.ContainsKey(ConstantTable.PR_INITIALS))
+			_initials = table.GetEntry(ConstantTable.PR_INITIALS).ToString();
 	}
 
 	/// <summary>
@@ -82,14 +86,15 @@ internal sealed class ContactName
 	/// </summary>
 	internal ContactName(ContactRecord message)
 	{
-		_nickname = message.NickName;
-		_suffix = message.Suffix;
-		_familyName = message.LastName;
+		_nickname = message.Nickname;
+		_suffix = message.Generation;
+		_familyName = message.Surname;
 		_additionalNames = message.MiddleName;
-		_givenName = message.FirstName;
-		_title = message.Title;
+		_givenName = message.GivenName;
+		_title = message.JobTitle;
 		_fullName = message.DisplayName;
 		_fileAs = message.FileAs;
+		_initials = message.Initials;
 		// Without FileAsMappingSpecified the mapping stays zero rather than taking a default.
 		if (message.FileAsMappingSpecified)
 		{
@@ -123,14 +128,14 @@ internal sealed class ContactName
 		}
 	}
 
-	internal ContactName(VCardHeaderList headers)
+	internal ContactName(HeaderList headers)
 	{
 		if (headers.Contains("N"))
 		{
 			// The N value lists family, given, additional, prefix and suffix in that order;
 			// missing trailing parts leave the later fields null. For example "Doe;John" sets only
 			// FamilyName and GivenName.
-			string[] name = ContentLine.SplitSemicolons(headers.GetHeader("N").Content);
+			string[] name = VCardProperty.SplitSemicolons(headers.GetHeader("N").GetEncodedValue());
 			if (name.Length > 0)
 			{
 				FamilyName = name[0];
@@ -151,15 +156,15 @@ internal sealed class ContactName
 		}
 		if (headers.Contains("FN"))
 		{
-			FullName = headers.GetHeader("FN").Content;
+			FullName = headers.GetHeader("FN").GetEncodedValue();
 		}
 		if (headers.Contains("NICKNAME"))
 		{
-			Nickname = headers.GetHeader("NICKNAME").Content;
+			Nickname = headers.GetHeader("NICKNAME").GetEncodedValue();
 		}
 		if (headers.Contains("X-EVOLUTION-FILE-AS"))
 		{
-			FileAs = headers.GetHeader("X-EVOLUTION-FILE-AS").Content;
+			FileAs = headers.GetHeader("X-EVOLUTION-FILE-AS").GetEncodedValue();
 		}
 		// Sets the same mapping value the message path uses, whether or not a file-as header was
 		// present.
@@ -256,7 +261,16 @@ internal sealed class ContactName
 		set { _fileAsMapping = value; }
 	}
 
-	internal void SaveNameProperties(VCardHeaderList headers)
+	/// <summary>
+	///     The initials (PR_INITIALS); not part of the vCard N/FN lines.
+	/// </summary>
+	public string Initials
+	{
+		get { return _initials; }
+		set { _initials = value; }
+	}
+
+	internal void SaveNameProperties(HeaderList headers)
 	{
 		// The order must match the N parsing above so that a save followed by a load gives each
 		// part back in its own field.
@@ -264,18 +278,18 @@ internal sealed class ContactName
 		           {
 		           	FamilyName, GivenName, AdditionalNames, Prefix, Suffix
 		           };
-		ContentLine xName = new ContentLine();
-		xName.Name = "N";
-		xName.Content = ContentLine.JoinSemicolons(name);
+		VCardProperty xName = new VCardProperty();
+		xName.SetName("N");
+		xName.SetEncodedValue(VCardProperty.JoinSemicolons(name));
 		// N is always written, even when every part is empty, while FN is written only when
 		// FullName has text.
-		headers.Add(xName.Name, xName);
+		headers.Add(xName);
 		if (!string.IsNullOrEmpty(FullName))
 		{
-			ContentLine contactName = new ContentLine();
-			contactName.Name = "FN";
-			contactName.Content = FullName;
-			headers.Add(contactName.Name, contactName);
+			VCardProperty contactName = new VCardProperty();
+			contactName.SetName("FN");
+			contactName.SetEncodedValue(FullName);
+			headers.Add(contactName);
 		}
 		// Saving overwrites FileAsMapping as a side effect.
 		_fileAsMapping = 4294967293;

@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 /// One message in a conversation, serialized into the types namespace.
 /// </summary>
 [Serializable, DebuggerStepThrough, DesignerCategory("code"), GeneratedCode("System.Xml", "2.0.50727.3053"), XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
-internal class ConversationItem : ItemBase
+internal class ConversationItem : MessageItem
 {
 	private byte[] conversationIndex;
 

@@ -67,7 +67,7 @@ internal class DataStore : IDisposable {
     }
 
     internal ReplyMode2 Statistics {
-        get { return header.CryptType; }
+        get { return header.StoreKind(); }
     }
 
     public void Close() {

@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 [DebuggerStepThrough]
 [DesignerCategory("code")]
 [GeneratedCode("System.Xml", "2.0.50727.3053")]
-internal class DistributionList : ItemBase
+internal class DistributionList : MessageItem
 {
 	private string displayNameField;
 

@@ -692,18 +692,20 @@ internal enum SearchFlags : int
 [Serializable]
 [GeneratedCode("System.Xml", "2.0.50727.3053")]
 [XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
+// The web-service DayOfWeekType (types.xsd: Sunday ... Saturday, Day, Weekday, WeekendDay, in that order); the member names are
+// the XML values. CalendarDayBuilder's switch lists the cases in this order.
 internal enum TierKind : int
 {
-    Tier0 = 0,
-    Tier1 = 1,
-    Tier2 = 2,
-    Tier3 = 3,
-    Tier4 = 4,
-    Tier5 = 5,
-    Tier6 = 6,
-    Tier7 = 7,
-    Tier8 = 8,
-    Tier9 = 9,
+    Sunday = 0,
+    Monday = 1,
+    Tuesday = 2,
+    Wednesday = 3,
+    Thursday = 4,
+    Friday = 5,
+    Saturday = 6,
+    Day = 7,
+    Weekday = 8,
+    WeekendDay = 9,
 }
 
 [Serializable]

@@ -153,6 +153,10 @@ internal enum DisplayMode
     Value0 = 0,
     Value1 = 1,
     Value2 = 2,
+    // The PST ROOT record's fAMapValid byte (DataStore reads it from the header; [MS-PST] 2.2.2.5: INVALID_AMAP 0x00,
+    // VALID_AMAP1 0x01 (not to be written), VALID_AMAP2 0x02).
+    Invalid = Value0,
+    Valid = Value2,
 }
 
 // The converter setting a pipeline part reports to its builder (IWriter.Write / StreamCopier.OnProgress). Names from the named

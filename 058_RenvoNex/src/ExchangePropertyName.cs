@@ -146,7 +146,7 @@ internal class ExchangePropertyName
 
 
 	// stores the converted value in the bag; returns false if the property is unknown or its value can't be converted
-	internal bool ExportTo(PropertyBag2 A_0)
+	internal bool ExportTo(LongKeyDictionary A_0)
 	{
 		// KnownTags keys are QualifiedName values, so the lookup depends on QualifiedName equality
 		// and hashing over name and namespace.
@@ -174,7 +174,7 @@ internal class ExchangePropertyName
 				// 00 00 00.
 				byte[] myShortBytes = new byte[8];
 				BitConverter.GetBytes(myValue).CopyTo(myShortBytes,0);
-				A_0.SetProperty(myVal,new MapiProperty(myVal,myShortBytes));
+				A_0.Set(myVal,new PropertyValue(myVal,myShortBytes));
 				return true;
 			}
 			case 0x3: //PTLong
@@ -184,7 +184,7 @@ internal class ExchangePropertyName
 					return false;
 				byte[] myLongBytes = new byte[8];
 				BitConverter.GetBytes(myValue).CopyTo(myLongBytes,0);
-				A_0.SetProperty(myVal,new MapiProperty(myVal,myLongBytes));
+				A_0.Set(myVal,new PropertyValue(myVal,myLongBytes));
 				return true;
 			}
 			case 0x40: //PTSysTime
@@ -194,7 +194,7 @@ internal class ExchangePropertyName
 				// different results on different machines.
 				if(!DateTime.TryParse(myXXX,out myValue))
 					return false;
-				A_0.SetProperty(myVal,MapiProperty.CreateFromDateTime(myVal,myValue));
+				A_0.Set(myVal,new PropertyValue(myVal,BitConverter.GetBytes(myValue.ToFileTime())));
 				return true;
 			}
 			case 0x1E: //PTString8
@@ -204,7 +204,7 @@ internal class ExchangePropertyName
 			{
 				// ASCII encoding replaces every non-ASCII character with '?'. Empty inner text
 				// stores an empty byte array and still returns true.
-				A_0.SetProperty(myVal,new MapiProperty(myVal,System.Text.Encoding.ASCII.GetBytes(myXXX)));
+				A_0.Set(myVal,new PropertyValue(myVal,System.Text.Encoding.ASCII.GetBytes(myXXX)));
 				return true;
 			}
 			// Any other type in the low word is never stored, and the method returns false.

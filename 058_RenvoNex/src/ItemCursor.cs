@@ -21,19 +21,19 @@ internal struct ItemCursor
 	[SpecialName]
 	internal bool HasFlag()
 	{
-		return table.Tags[table.CurrentTagIndex].ymq();
+		return table.Tags[table.CurrentTagIndex].IsLinked();
 	}
 
 	[SpecialName]
 	internal ContentType2 Value()
 	{
-		return table.Tags[table.CurrentTagIndex].ymk;
+		return table.Tags[table.CurrentTagIndex].Owner;
 	}
 
 	[SpecialName]
 	internal bool HasExtra()
 	{
-		return !table.Tags[table.CurrentTagIndex].ymm.jzt();
+		return !table.Tags[table.CurrentTagIndex].TagKeyRange.IsEmpty;
 	}
 
 	[SpecialName]
@@ -45,7 +45,7 @@ internal struct ItemCursor
 	[SpecialName]
 	internal bool HasDetails()
 	{
-		return !table.Tags[table.CurrentTagIndex].ymn.jzt();
+		return !table.Tags[table.CurrentTagIndex].TagValueRange.IsEmpty;
 	}
 
 	[SpecialName]
@@ -57,7 +57,7 @@ internal struct ItemCursor
 	[SpecialName]
 	internal byte Kind()
 	{
-		return table.Tags[table.CurrentTagIndex].ymo;
+		return table.Tags[table.CurrentTagIndex].TagFlags;
 	}
 
 	/// <summary>
@@ -67,7 +67,7 @@ internal struct ItemCursor
 	[SpecialName]
 	internal bool HasNext()
 	{
-		if (table.Tags[table.CurrentTagIndex].ymp != 0)
+		if (table.Tags[table.CurrentTagIndex].TagData != 0)
 		{
 			return false;
 		}
@@ -76,12 +76,12 @@ internal struct ItemCursor
 		{
 			return true;
 		}
-		return table.Tags[table.CurrentTagIndex + 1].ymp == 0;
+		return table.Tags[table.CurrentTagIndex + 1].TagData == 0;
 	}
 
 	[SpecialName]
 	internal SortOrder2 Category()
 	{
-		return table.Tags[table.CurrentTagIndex].ymp;
+		return table.Tags[table.CurrentTagIndex].TagData;
 	}
 }

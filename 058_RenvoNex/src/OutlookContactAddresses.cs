@@ -18,41 +18,41 @@ internal sealed class OutlookContactAddresses
     private OutlookEmailAddress secondFax;
     private OutlookEmailAddress thirdFax;
 
-    internal OutlookContactAddresses(OutlookMessage message)
+    internal OutlookContactAddresses(OutlookMessage2 message)
     {
         this.SetPrimaryEmail(new OutlookEmailAddress());
         // This goes through GetPrimaryEmail, which could return the default address if the
         // fallback conditions held; here they cannot, because the secondary, tertiary and fax
         // fields are still null and suppressed is false, so the new object receives these values.
-        this.GetPrimaryEmail().AddressType = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email1AddressType));
-        this.GetPrimaryEmail().EmailAddress = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email1EmailAddress));
-        this.GetPrimaryEmail().DisplayAs = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email1DisplayName));
-        this.GetPrimaryEmail().DisplayName = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email1OriginalDisplayName));
+        this.GetPrimaryEmail().AddressType = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email1AddressType));
+        this.GetPrimaryEmail().EmailAddress = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email1EmailAddress));
+        this.GetPrimaryEmail().DisplayAs = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email1DisplayName));
+        this.GetPrimaryEmail().DisplayName = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email1OriginalDisplayName));
         this.SetSecondaryEmail(new OutlookEmailAddress());
-        this.GetSecondaryEmail().AddressType = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email2AddressType));
-        this.GetSecondaryEmail().EmailAddress = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email2EmailAddress));
-        this.GetSecondaryEmail().DisplayAs = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email2DisplayName));
-        this.GetSecondaryEmail().DisplayName = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email2OriginalDisplayName));
+        this.GetSecondaryEmail().AddressType = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email2AddressType));
+        this.GetSecondaryEmail().EmailAddress = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email2EmailAddress));
+        this.GetSecondaryEmail().DisplayAs = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email2DisplayName));
+        this.GetSecondaryEmail().DisplayName = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email2OriginalDisplayName));
         this.SetTertiaryEmail(new OutlookEmailAddress());
-        this.GetTertiaryEmail().AddressType = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email3AddressType));
-        this.GetTertiaryEmail().EmailAddress = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email3EmailAddress));
-        this.GetTertiaryEmail().DisplayAs = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email3DisplayName));
-        this.GetTertiaryEmail().DisplayName = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email3OriginalDisplayName));
+        this.GetTertiaryEmail().AddressType = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email3AddressType));
+        this.GetTertiaryEmail().EmailAddress = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email3EmailAddress));
+        this.GetTertiaryEmail().DisplayAs = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email3DisplayName));
+        this.GetTertiaryEmail().DisplayName = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Email3OriginalDisplayName));
         this.firstFax = new OutlookEmailAddress();
-        this.firstFax.FaxNumber = message.ReadAuto(ConstantHolder.uba);
-        this.firstFax.AddressType = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax1AddressType));
-        this.firstFax.EmailAddress = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax1EmailAddress));
-        this.firstFax.DisplayName = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax1OriginalDisplayName));
+        this.firstFax.FaxNumber = message.ReadTextByKey(ConstantHolder.uba);
+        this.firstFax.AddressType = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax1AddressType));
+        this.firstFax.EmailAddress = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax1EmailAddress));
+        this.firstFax.DisplayName = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax1OriginalDisplayName));
         this.secondFax = new OutlookEmailAddress();
-        this.secondFax.FaxNumber = message.ReadAuto(ConstantHolder.tiq);
-        this.secondFax.AddressType = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax2AddressType));
-        this.secondFax.EmailAddress = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax2EmailAddress));
-        this.secondFax.DisplayName = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax2OriginalDisplayName));
+        this.secondFax.FaxNumber = message.ReadTextByKey(ConstantHolder.tiq);
+        this.secondFax.AddressType = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax2AddressType));
+        this.secondFax.EmailAddress = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax2EmailAddress));
+        this.secondFax.DisplayName = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax2OriginalDisplayName));
         this.thirdFax = new OutlookEmailAddress();
-        this.thirdFax.FaxNumber = message.ReadAuto(ConstantHolder.tpz);
-        this.thirdFax.AddressType = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax3AddressType));
-        this.thirdFax.EmailAddress = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax3EmailAddress));
-        this.thirdFax.DisplayName = message.ReadAuto(message.orc(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax3OriginalDisplayName));
+        this.thirdFax.FaxNumber = message.ReadTextByKey(ConstantHolder.tpz);
+        this.thirdFax.AddressType = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax3AddressType));
+        this.thirdFax.EmailAddress = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax3EmailAddress));
+        this.thirdFax.DisplayName = message.ReadTextByKey(message.FindValueById(RenvoNex.Implementation.Parsing.Outlook.Mapi.OutlookNamedPropertyId.Fax3OriginalDisplayName));
     }
 
     public OutlookContactAddresses()
@@ -195,37 +195,37 @@ internal sealed class OutlookContactAddresses
     {
         // vCard EMAIL lines fill the slots by position, first line to primary. Lines past the
         // third are dropped, and slots with no line stay null.
-        ContentLine[] emailLines = vCard.__n5feceb66ffc86f38d952786c("EMAIL");
+        VCardProperty[] emailLines = vCard.GetHeaders("EMAIL");
         if (emailLines.Length > 0)
         {
             this.SetPrimaryEmail(new OutlookEmailAddress());
-            this.GetPrimaryEmail().EmailAddress = emailLines[0].Value;
+            this.GetPrimaryEmail().EmailAddress = emailLines[0].GetEncodedValue();
             if (emailLines.Length > 1)
             {
                 this.SetSecondaryEmail(new OutlookEmailAddress());
-                this.GetSecondaryEmail().EmailAddress = emailLines[1].Value;
+                this.GetSecondaryEmail().EmailAddress = emailLines[1].GetEncodedValue();
                 if (emailLines.Length > 2)
                 {
                     this.SetTertiaryEmail(new OutlookEmailAddress());
-                    this.tertiaryEmail.EmailAddress = emailLines[2].Value;
+                    this.tertiaryEmail.EmailAddress = emailLines[2].GetEncodedValue();
                 }
             }
         }
-        ContentLine[] phoneLines = vCard.__n5feceb66ffc86f38d952786c("TEL");
+        VCardProperty[] phoneLines = vCard.GetHeaders("TEL");
         // EMAIL lines are read without a null check but TEL lines have one. If there are no TEL
         // lines, all three fax slots stay null.
         if (phoneLines == null)
         {
             return;
         }
-        foreach (ContentLine line in phoneLines)
+        foreach (VCardProperty line in phoneLines)
         {
             // Collects every type value on the line, not just FAX. The line's number is then
             // stored in each slot whose type matches, so a line with WORK and HOME fills both the
             // second and third fax slots.
             ArrayList types = new ArrayList();
             bool flag = false;
-            foreach (string text in line.Parameters)
+            foreach (string text in line.GetValues())
             {
                 if (string.IsNullOrEmpty(text))
                 {
@@ -265,7 +265,7 @@ internal sealed class OutlookContactAddresses
             foreach (string type in types)
             {
                 OutlookEmailAddress address = new OutlookEmailAddress();
-                address.FaxNumber = line.Value;
+                address.FaxNumber = line.GetEncodedValue();
                 // Types other than WORK, HOME and PREF, including FAX itself, are ignored. A later
                 // line of the same type replaces an earlier one.
                 switch (type.ToUpper())
@@ -438,59 +438,59 @@ internal sealed class OutlookContactAddresses
     /// </summary>
     internal void WriteVCard(VCardDocument vCard)
     {
-        ContentLine item;
+        VCardProperty item;
         // Only the fax number is written. A fax slot's address type, email and display name are
         // not written to the vCard.
         if (this.secondFax != null && !string.IsNullOrEmpty(this.secondFax.FaxNumber))
         {
-            item = new ContentLine();
-            item.Name = "TEL";
+            item = new VCardProperty();
+            item.SetName("TEL");
             // The parameter text is stored as one string. "TYPE=WORK;FAX" splits to WORK and FAX
             // on reading, which marks the line as a fax.
-            item.Parameters = new string[] { "TYPE=WORK;FAX" };
-            item.Value = this.secondFax.FaxNumber;
+            item.SetValues(new string[] { "TYPE=WORK;FAX" });
+            item.SetEncodedValue(this.secondFax.FaxNumber);
             vCard.Add(item);
         }
         if (this.thirdFax != null && !string.IsNullOrEmpty(this.thirdFax.FaxNumber))
         {
-            item = new ContentLine();
-            item.Name = "TEL";
-            item.Parameters = new string[] { "TYPE=HOME;FAX" };
-            item.Value = this.thirdFax.FaxNumber;
+            item = new VCardProperty();
+            item.SetName("TEL");
+            item.SetValues(new string[] { "TYPE=HOME;FAX" });
+            item.SetEncodedValue(this.thirdFax.FaxNumber);
             vCard.Add(item);
         }
         if (this.firstFax != null && !string.IsNullOrEmpty(this.firstFax.FaxNumber))
         {
-            item = new ContentLine();
-            item.Name = "TEL";
-            item.Parameters = new string[] { "TYPE=PREF;FAX" };
-            item.Value = this.firstFax.FaxNumber;
+            item = new VCardProperty();
+            item.SetName("TEL");
+            item.SetValues(new string[] { "TYPE=PREF;FAX" });
+            item.SetEncodedValue(this.firstFax.FaxNumber);
             vCard.Add(item);
         }
         // Only the address text goes out; the display name and address type are not written. Empty
         // slots produce no line, so a gap shifts later emails up one position when read back.
         if (this.primaryEmail != null && !string.IsNullOrEmpty(this.primaryEmail.EmailAddress))
         {
-            item = new ContentLine();
-            item.Name = "EMAIL";
-            item.Parameters = new string[] { "TYPE=INTERNET" };
-            item.Value = this.primaryEmail.EmailAddress;
+            item = new VCardProperty();
+            item.SetName("EMAIL");
+            item.SetValues(new string[] { "TYPE=INTERNET" });
+            item.SetEncodedValue(this.primaryEmail.EmailAddress);
             vCard.Add(item);
         }
         if (this.secondaryEmail != null && !string.IsNullOrEmpty(this.secondaryEmail.EmailAddress))
         {
-            item = new ContentLine();
-            item.Name = "EMAIL";
-            item.Parameters = new string[] { "TYPE=INTERNET" };
-            item.Value = this.secondaryEmail.EmailAddress;
+            item = new VCardProperty();
+            item.SetName("EMAIL");
+            item.SetValues(new string[] { "TYPE=INTERNET" });
+            item.SetEncodedValue(this.secondaryEmail.EmailAddress);
             vCard.Add(item);
         }
         if (this.tertiaryEmail != null && !string.IsNullOrEmpty(this.tertiaryEmail.EmailAddress))
         {
-            item = new ContentLine();
-            item.Name = "EMAIL";
-            item.Parameters = new string[] { "TYPE=INTERNET" };
-            item.Value = this.tertiaryEmail.EmailAddress;
+            item = new VCardProperty();
+            item.SetName("EMAIL");
+            item.SetValues(new string[] { "TYPE=INTERNET" });
+            item.SetEncodedValue(this.tertiaryEmail.EmailAddress);
             vCard.Add(item);
         }
     }

@@ -15,23 +15,23 @@ internal struct RecordCursor
 	}
 	internal int GetOffset()
 	{
-		return decoder.Chunks()[decoder.CurrentChunk()].xpb();
+		return decoder.Chunks()[decoder.CurrentChunk()].OwnerId;
 	}
 	internal short GetKind()
 	{
-		return decoder.Chunks()[decoder.CurrentChunk()].xoy();
+		return decoder.Chunks()[decoder.CurrentChunk()].Permissions;
 	}
 	internal int GetSize()
 	{
-		return decoder.Chunks()[decoder.CurrentChunk()].xpc();
+		return decoder.Chunks()[decoder.CurrentChunk()].Size;
 	}
 	internal bool GetIsLast()
 	{
-		return decoder.Chunks()[decoder.CurrentChunk()].xoz();
+		return decoder.Chunks()[decoder.CurrentChunk()].HasSetGid;
 	}
 	internal bool GetIsValid()
 	{
-		return decoder.Chunks()[decoder.CurrentChunk()].xpa();
+		return decoder.Chunks()[decoder.CurrentChunk()].HasSticky;
 	}
 	private ChunkDecoder decoder;
 	internal RecordCursor(ChunkDecoder chunkDecoder)

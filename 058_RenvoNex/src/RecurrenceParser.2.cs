@@ -18,7 +18,7 @@ internal class RecurrenceParser {
 		// pattern only after both have run.
 		ReadEnd();
 		ReadFrequency();
-		pattern.Rules.tfj(rule);
+		pattern.Rules().Add(rule);
 		return pattern;
 	}
 
@@ -61,25 +61,25 @@ internal class RecurrenceParser {
 		RecurrencePattern3 pattern = new RecurrencePattern3();
 		// Every attribute read here and below is required. A missing one yields a null attribute
 		// and fails on .Value.
-		pattern.StartDate = ParseDate(source.Attributes["StartDate"].Value);
+		pattern.StartDate(ParseDate(source.Attributes["StartDate"].Value));
 		// GetElementsByTagName searches all descendants, not only direct children.
 		foreach (XmlNode skip in source.GetElementsByTagName("SkipExemption")) {
-			pattern.ExDates.Add(ParseDate(skip.Attributes["Date"].Value));
+			pattern.ExDates().Add(ParseDate(skip.Attributes["Date"].Value));
 		}
 		foreach (XmlNode change in source.GetElementsByTagName("ChangeExemption")) {
 			// A moved occurrence becomes an excluded old date plus an added new date.
-			pattern.ExDates.Add(ParseDate(change.Attributes["Date"].Value));
-			pattern.RDates.Add(ParseDate(change.Attributes["NewDate"].Value));
+			pattern.ExDates().Add(ParseDate(change.Attributes["Date"].Value));
+			pattern.RDates().Add(ParseDate(change.Attributes["NewDate"].Value));
 		}
 		return pattern;
 	}
 
 	private void ReadMonth() {
-		rule.eww().qyz(Convert.ToInt32(source.Attributes["Month"].Value));
+		rule.eww().Add(Convert.ToInt32(source.Attributes["Month"].Value));
 	}
 
 	private void ReadDay() {
-		rule.ews().qyz(Convert.ToInt32(source.Attributes["Day"].Value));
+		rule.ews().Add(Convert.ToInt32(source.Attributes["Day"].Value));
 	}
 
 	private void ReadNthDayOfWeek() {
@@ -119,10 +119,10 @@ internal class RecurrenceParser {
 		}
 		// A DayOccurrence other than First or Last adds nothing here.
 		if (source.Attributes["DayOccurrence"].Value == "First") {
-			rule.ewy().qyz(1);
+			rule.ewy().Add(1);
 		}
 		if (source.Attributes["DayOccurrence"].Value == "Last") {
-			rule.ewy().qyz(-1);
+			rule.ewy().Add(-1);
 		}
 	}
 
@@ -185,10 +185,10 @@ internal class RecurrenceParser {
 	private void ReadEnd() {
 		rule.ewn(ParseEndType(source.Attributes["EndType"].Value));
 		// MaxOccurrences and EndDate are read only for their own end type, and None reads neither.
-		if (rule.ewp() == RecurrenceEndType.MaxOccurrences) {
+		if (rule.ewp() == RecurrenceEndType.Count) {
 			rule.ewl(Convert.ToInt32(source.Attributes["MaxOccurrences"].Value));
 		}
-		if (rule.ewp() == RecurrenceEndType.EndDate) {
+		if (rule.ewp() == RecurrenceEndType.Until) {
 			rule.ews(ParseDate(source.Attributes["EndDate"].Value));
 		}
 	}
@@ -211,9 +211,9 @@ internal class RecurrenceParser {
 		case "NONE":
 			return RecurrenceEndType.None;
 		case "ENDDATE":
-			return RecurrenceEndType.EndDate;
+			return RecurrenceEndType.Until;
 		case "MAXOCCURRENCES":
-			return RecurrenceEndType.MaxOccurrences;
+			return RecurrenceEndType.Count;
 		default:
 			throw new Exception(string.Format("Incorrect recurrence end type: '{0}'", value));
 		}

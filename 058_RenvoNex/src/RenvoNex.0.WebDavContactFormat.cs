@@ -1,10 +1,9 @@
 using RenvoNex.Implementation.Parsing.Outlook.Mapi;
-using RenvoNex.Implementation.Parsing.Outlook.Mapi.Impl.Format;
 
 /// <summary>
 /// Contact entry fixed to the WebDav output format.
 /// </summary>
-internal sealed class WebDavContactFormat : ContactEntry {
+internal sealed class WebDavContactFormat : ContactSaveOptions {
     
     public WebDavContactFormat() : 
             base(ContactOutFormat.WebDav) {

@@ -509,6 +509,9 @@ internal class Attachment2 : CalendarProperty
 
 }
 
+// Comma-separated list of date/period items (ListItem, declared in no copy) with a shared time zone: named by nothing compiled
+// (the iCalendar date lists of the kept rendering are DateTimeList/DateValue properties).
+#if RENVONEX_VALUELIST_COPY
 /// <summary>
 /// This class represents collection of ListItem items, where all items are separated by comma.
 /// </summary>
@@ -794,3 +797,4 @@ internal class ValueList : ArrayList
 	#endregion
 
 }
+#endif

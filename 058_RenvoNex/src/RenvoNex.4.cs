@@ -294,6 +294,7 @@ internal sealed class GeoProperty
         return prop;
     }
 }
+#if RENVONEX_RECURRENCESET_COPY // RecurrencePattern3 is this class in the kept rendering (FilterItem rules, RecurrenceRuleCodec); see RenvoNex.R2.props
 internal class RecurrenceSet
 {
     // Fields
@@ -584,3 +585,4 @@ internal class RecurrenceSet
         DefaultEndDate = new System.DateTime(2004, 12, 31, 23, 59, 59);
     }
 }
+#endif

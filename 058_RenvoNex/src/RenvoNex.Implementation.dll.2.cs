@@ -266,6 +266,9 @@ internal sealed class AsyncOperation<T0>
 		}
 	}
 }
+// The pooled SMTP connection stream of the same ServiceClient rendering (TimeoutStream base, CachedEntry pool: declared in no copy;
+// its twins TimedTransport/TimedOperation are out, the compiled clients use TimedSession over CacheEntry): named by nothing compiled.
+#if RENVONEX_SMTP_SERVICECLIENT
 internal class TimedSmtpOperation : TimeoutStream
 {
 	internal bool forceClose;
@@ -275,6 +278,7 @@ internal class TimedSmtpOperation : TimeoutStream
 	{
 	}
 }
+#endif
 // The STARTTLS command of the ServiceClient/SmtpProtocol rendering (SmtpStatusCode, SmtpProtocol: declared in no copy): named by
 // nothing compiled; the compiled SMTP path sends STARTTLS in DataStream (Gaps/R2; twin CertificateChecker.cs, out).
 #if RENVONEX_SMTP_SERVICECLIENT

@@ -8,20 +8,20 @@ using RenvoNex.Outlook;
 
 internal partial class MailMessage2
 {
-	internal static MailMessage2 FromOutlookItem(ItemBase item)
+	internal static MailMessage2 FromOutlookItem(MessageItem item)
 	{
 		if (item == null)
 		{
 			throw new ArgumentNullException("item");
 		}
-		if (item.GetMimeContent() == null)
+		if (item.MimeContent == null)
 		{
 			throw new ArgumentException("The given item does not contain mime content");
 		}
 
 		// The MIME content value is Base64 text and must decode before it can be parsed as a
 		// message.
-		byte[] data = Convert.FromBase64String(item.GetMimeContent().Value);
+		byte[] data = Convert.FromBase64String(item.MimeContent.Value);
 		MailMessage2 result;
 		using (MemoryStream stream = new MemoryStream(data))
 		{
@@ -186,26 +186,26 @@ internal partial class MailMessage2
 	internal EmbeddedMessage ApplyTnefMessage(bool includeRecipients)
 	{
 		EmbeddedMessage message = new EmbeddedMessage();
-		message.SetMimeContent(new HeaderSet());
+		message.MimeContent = new HeaderSet();
 		MemoryStream stream = new MemoryStream();
-		MimeStreamWriter writer = new MimeStreamWriter(stream);
+		LineWrapWriter writer = new LineWrapWriter(stream);
 		SaveTo(writer, true);
 		// The message is saved to memory first so the whole MIME text can be stored as Base64 in
 		// the item.
-		message.GetMimeContent().Value = Convert.ToBase64String(stream.ToArray());
+		message.MimeContent.Value = Convert.ToBase64String(stream.ToArray());
 		OutlookMessage2 outlookMessage = OutlookMessage2.FromMessageData(this);
-		message.SetItemClass(outlookMessage.GetMessageClass());
+		message.ItemClass = outlookMessage.GetMessageClass();
 
 		if (From() != null && includeRecipients)
 		{
 			message.SetSender(new MailboxHolder());
 			message.GetSender().Item = new EmailAddressType();
-			message.GetSender().Item.SetEmailAddress(From().Address);
+			message.GetSender().Item.EmailAddress = From().Address;
 			if (message.GetFrom() == null)
 			{
 				message.SetFrom(new MailboxHolder());
 				message.GetFrom().Item = new EmailAddressType();
-				message.GetFrom().Item.SetEmailAddress(From().Address);
+				message.GetFrom().Item.EmailAddress = From().Address;
 			}
 		}
 
@@ -217,8 +217,8 @@ internal partial class MailMessage2
 			for (int i = 0; i < BccAddresses().Count; i++)
 			{
 				message.ToRecipients[i] = new EmailAddressType();
-				message.ToRecipients[i].SetEmailAddress(BccAddresses()[i].Address);
-				message.ToRecipients[i].SetRoutingType("SMTP");
+				message.ToRecipients[i].EmailAddress = BccAddresses()[i].Address;
+				message.ToRecipients[i].RoutingType = "SMTP";
 			}
 		}
 		return message;

@@ -38,19 +38,19 @@ internal struct TextBufferCursor
 	[System.Runtime.CompilerServices.SpecialName]
 	public bool IsTagFlagged()
 	{
-		return table.Pieces[table.Position.PieceIndex].Kind() == UnsignedAccessFlags.Flagged;
+		return table.Pieces[table.Position.PieceIndex].Kind() == UnsignedAccessFlags.Write;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public bool IsTagNegative()
 	{
-		return table.Pieces[table.Position.PieceIndex].Kind() == UnsignedAccessFlags.Negative;
+		return table.Pieces[table.Position.PieceIndex].Kind() == UnsignedAccessFlags.Read;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public bool IsTagMixed()
 	{
-		return table.Pieces[table.Position.PieceIndex].Kind() == UnsignedAccessFlags.Mixed;
+		return table.Pieces[table.Position.PieceIndex].Kind() == UnsignedAccessFlags.ReadWrite;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -169,13 +169,13 @@ internal struct TextBufferCursor
 		int index = table.Position.PieceIndex;
 		PieceTable.Piece[] pieces = table.Pieces;
 		UnsignedAccessFlags kind = pieces[index].Kind();
-		if (kind == UnsignedAccessFlags.Negative)
+		if (kind == UnsignedAccessFlags.Read)
 		{
-			sink.__n5feceb66ffc86f38d952786c(table.Text, table.Position.CharPosition, pieces[index].Length());
+			sink.Write(table.Text, table.Position.CharPosition, pieces[index].Length());
 		}
-		else if (kind == UnsignedAccessFlags.Mixed)
+		else if (kind == UnsignedAccessFlags.ReadWrite)
 		{
-			sink.__n5feceb66ffc86f38d952786c(pieces[index].Value());
+			sink.Write(pieces[index].Value());
 		}
 	}
 
@@ -184,11 +184,11 @@ internal struct TextBufferCursor
 		int index = table.Position.PieceIndex;
 		PieceTable.Piece[] pieces = table.Pieces;
 		UnsignedAccessFlags kind = pieces[index].Kind();
-		if (kind == UnsignedAccessFlags.Negative)
+		if (kind == UnsignedAccessFlags.Read)
 		{
 			return new string(table.Text, table.Position.CharPosition, System.Math.Min(maxLength, pieces[index].Length()));
 		}
-		if (kind != UnsignedAccessFlags.Mixed)
+		if (kind != UnsignedAccessFlags.ReadWrite)
 		{
 			// Kinds other than Negative and Mixed give an empty string.
 			return "";

@@ -3,7 +3,7 @@ using System;
 using System.Text.RegularExpressions;
 
 /// <summary>
-/// A contact's job details (title, organization, department, profession, manager, assistant, role)
+/// A contact's job details (title, organization, department, office, manager, assistant, role = profession)
 /// and their mapping to vCard lines.
 /// </summary>
 internal sealed class VCardContact
@@ -14,7 +14,7 @@ internal sealed class VCardContact
 
 	private string department;
 
-	private string profession;
+	private string office;
 
 	private string manager;
 
@@ -31,10 +31,10 @@ internal sealed class VCardContact
 		title = message.ReadTextByKey(ConstantTable.Title);
 		organization = message.ReadTextByKey(ConstantTable.CompanyName);
 		department = message.ReadTextByKey(ConstantTable.DepartmentName);
-		profession = message.ReadTextByKey(ConstantTable.Profession);
+		office = message.ReadTextByKey(ConstantTable.OfficeLocation);
 		manager = message.ReadTextByKey(ConstantTable.ManagerName);
 		assistant = message.ReadTextByKey(ConstantTable.AssistantName);
-		role = message.ReadTextByKey(ConstantTable.Role);
+		role = message.ReadTextByKey(ConstantTable.Profession);
 	}
 
 	public VCardContact(LongKeyDictionary properties)
@@ -52,9 +52,9 @@ internal sealed class VCardContact
 		{
 			department = properties.GetEntry(ConstantTable.DepartmentName).ToString();
 		}
-		if (properties.ContainsKey(ConstantTable.Profession))
+		if (properties.ContainsKey(ConstantTable.OfficeLocation))
 		{
-			profession = properties.GetEntry(ConstantTable.Profession).ToString();
+			office = properties.GetEntry(ConstantTable.OfficeLocation).ToString();
 		}
 		if (properties.ContainsKey(ConstantTable.ManagerName))
 		{
@@ -64,21 +64,21 @@ internal sealed class VCardContact
 		{
 			assistant = properties.GetEntry(ConstantTable.AssistantName).ToString();
 		}
-		if (properties.ContainsKey(ConstantTable.Role))
+		if (properties.ContainsKey(ConstantTable.Profession))
 		{
-			role = properties.GetEntry(ConstantTable.Role).ToString();
+			role = properties.GetEntry(ConstantTable.Profession).ToString();
 		}
 	}
 
 	internal VCardContact(ContactRecord record)
 	{
-		title = record.GetTitle();
-		organization = record.GetCompanyName();
-		department = record.GetDepartmentName();
-		profession = record.GetProfession();
-		manager = record.GetManagerName();
-		assistant = record.GetAssistantName();
-		role = record.GetRole();
+		title = record.JobTitle;
+		organization = record.CompanyName;
+		department = record.Department;
+		office = record.OfficeLocation;
+		manager = record.Manager;
+		assistant = record.AssistantName;
+		role = record.Profession;
 	}
 
 	internal VCardContact(HeaderList headers)
@@ -147,11 +147,11 @@ internal sealed class VCardContact
 		}
 	}
 
-	internal VCardContact(string organization, string department, string profession, string title)
+	internal VCardContact(string organization, string department, string office, string title)
 	{
 		this.organization = organization;
 		this.department = department;
-		this.profession = profession;
+		this.office = office;
 		this.title = title;
 	}
 
@@ -191,15 +191,15 @@ internal sealed class VCardContact
 		}
 	}
 
-	public string Profession
+	public string Office
 	{
 		get
 		{
-			return profession;
+			return office;
 		}
 		set
 		{
-			profession = value;
+			office = value;
 		}
 	}
 
@@ -240,7 +240,7 @@ internal sealed class VCardContact
 	}
 
 	/// <summary>
-	/// Adds a line only for fields that are neither null nor empty. Profession is never written.
+	/// Adds a line only for fields that are neither null nor empty. Office is never written.
 	/// </summary>
 	internal void WriteLines(HeaderList headers)
 	{

@@ -9,39 +9,39 @@ internal sealed class VCardContact2
 {
     private string interests;
 
-    private string fullName;
+    private string spouseName;
 
-    private string nickname;
+    private string language;
 
     private string homePage;
 
     private string note;
 
-    private string title;
+    private string location;
 
     private string imAddress;
 
-    private string email;
+    private string organizationalIdNumber;
 
-    private string phone;
+    private string customerId;
 
-    private string address;
+    private string governmentId;
 
-    private string website;
+    private string freeBusyAddress;
 
-    private string spouse;
+    private string account;
 
-    private string organization;
+    private string webPage;
 
     private string businessHomePage;
 
-    private string birthday;
+    private string ftpSite;
 
-    private string anniversary;
+    private string computerNetworkName;
 
     private RenvoNex.Outlook.OutlookGender gender;
 
-    private string photo;
+    private string preferredByName;
 
     public VCardContact2()
     {
@@ -53,25 +53,25 @@ internal sealed class VCardContact2
     /// </summary>
     internal VCardContact2(OutlookMessage2 message)
     {
-        interests = message.eyi(ConstantTable.zdy);
-        fullName = message.eyi(ConstantTable.zvx);
-        nickname = message.eyi(ConstantTable.zhm);
-        homePage = message.eyi(ConstantTable.zom);
+        interests = message.ReadTextByKey(ConstantTable.zdy);
+        spouseName = message.ReadTextByKey(ConstantTable.zvx);
+        language = message.ReadTextByKey(ConstantTable.zhm);
+        homePage = message.ReadTextByKey(ConstantTable.zom);
         note = message.__n25fc0e7096fc653718202dc3();
-        title = message.eyi(ConstantTable.zhx);
-        imAddress = message.eyi(message.ReadPropertyLong((EncodingCode)32866));
-        email = message.eyi(ConstantTable.zkj);
-        phone = message.eyi(ConstantTable.zan);
-        address = message.eyi(ConstantTable.zdt);
-        website = message.eyi(message.ReadPropertyLong((EncodingCode)32984));
-        spouse = message.eyi(ConstantTable.yuh);
-        organization = message.eyi(message.ReadPropertyLong((EncodingCode)32811));
-        businessHomePage = message.eyi(ConstantTable.yxn);
-        birthday = message.eyi(ConstantTable.zdj);
-        anniversary = message.eyi(ConstantTable.yyr);
+        location = message.ReadTextByKey(ConstantTable.zhx);
+        imAddress = message.ReadTextByKey(message.ReadPropertyLong((EncodingCode)32866));
+        organizationalIdNumber = message.ReadTextByKey(ConstantTable.zkj);
+        customerId = message.ReadTextByKey(ConstantTable.zan);
+        governmentId = message.ReadTextByKey(ConstantTable.zdt);
+        freeBusyAddress = message.ReadTextByKey(message.ReadPropertyLong((EncodingCode)32984));
+        account = message.ReadTextByKey(ConstantTable.yuh);
+        webPage = message.ReadTextByKey(message.ReadPropertyLong((EncodingCode)32811));
+        businessHomePage = message.ReadTextByKey(ConstantTable.yxn);
+        ftpSite = message.ReadTextByKey(ConstantTable.zdj);
+        computerNetworkName = message.ReadTextByKey(ConstantTable.yyr);
         // Gender is mapped through ReadGender, not stored as the raw number.
         gender = ReadGender(message);
-        photo = message.eyi(ConstantTable.zsg);
+        preferredByName = message.ReadTextByKey(ConstantTable.zsg);
     }
 
     /// <summary>
@@ -85,11 +85,11 @@ internal sealed class VCardContact2
         }
         if (properties.ContainsKey(ConstantTable.zvx))
         {
-            fullName = properties.GetEntry(ConstantTable.zvx).ToString();
+            spouseName = properties.GetEntry(ConstantTable.zvx).ToString();
         }
         if (properties.ContainsKey(ConstantTable.zhm))
         {
-            nickname = properties.GetEntry(ConstantTable.zhm).ToString();
+            language = properties.GetEntry(ConstantTable.zhm).ToString();
         }
         if (properties.ContainsKey(ConstantTable.zom))
         {
@@ -97,7 +97,7 @@ internal sealed class VCardContact2
         }
         if (properties.ContainsKey(ConstantTable.zhx))
         {
-            title = properties.GetEntry(ConstantTable.zhx).ToString();
+            location = properties.GetEntry(ConstantTable.zhx).ToString();
         }
         if (properties.ContainsKey(2153906206L))
         {
@@ -105,27 +105,27 @@ internal sealed class VCardContact2
         }
         if (properties.ContainsKey(ConstantTable.zkj))
         {
-            email = properties.GetEntry(ConstantTable.zkj).ToString();
+            organizationalIdNumber = properties.GetEntry(ConstantTable.zkj).ToString();
         }
         if (properties.ContainsKey(ConstantTable.zan))
         {
-            phone = properties.GetEntry(ConstantTable.zan).ToString();
+            customerId = properties.GetEntry(ConstantTable.zan).ToString();
         }
         if (properties.ContainsKey(ConstantTable.zdt))
         {
-            address = properties.GetEntry(ConstantTable.zdt).ToString();
+            governmentId = properties.GetEntry(ConstantTable.zdt).ToString();
         }
         if (properties.ContainsKey(2161639454L))
         {
-            website = properties.GetEntry(2161639454L).ToString();
+            freeBusyAddress = properties.GetEntry(2161639454L).ToString();
         }
         if (properties.ContainsKey(ConstantTable.yuh))
         {
-            spouse = properties.GetEntry(ConstantTable.yuh).ToString();
+            account = properties.GetEntry(ConstantTable.yuh).ToString();
         }
         if (properties.ContainsKey(2150301726L))
         {
-            organization = properties.GetEntry(2150301726L).ToString();
+            webPage = properties.GetEntry(2150301726L).ToString();
         }
         if (properties.ContainsKey(ConstantTable.yxn))
         {
@@ -133,37 +133,37 @@ internal sealed class VCardContact2
         }
         if (properties.ContainsKey(ConstantTable.zdj))
         {
-            birthday = properties.GetEntry(ConstantTable.zdj).ToString();
+            ftpSite = properties.GetEntry(ConstantTable.zdj).ToString();
         }
         if (properties.ContainsKey(ConstantTable.yyr))
         {
-            anniversary = properties.GetEntry(ConstantTable.yyr).ToString();
+            computerNetworkName = properties.GetEntry(ConstantTable.yyr).ToString();
         }
         if (properties.ContainsKey(ConstantTable.zdm))
         {
             // The stored integer is cast straight to OutlookGender, without the 1/2 mapping that
             // ReadGender applies.
-            gender = (RenvoNex.Outlook.OutlookGender)properties.GetEntry(ConstantTable.zdm).__n19581e27de7ced00ff1ce50b();
+            gender = (RenvoNex.Outlook.OutlookGender)properties.GetEntry(ConstantTable.zdm).ReadInt32();
         }
         if (properties.ContainsKey(ConstantTable.zsg))
         {
-            photo = properties.GetEntry(ConstantTable.zsg).ToString();
+            preferredByName = properties.GetEntry(ConstantTable.zsg).ToString();
         }
     }
 
     internal VCardContact2(ContactRecord record)
     {
-        fullName = record.vxc();
-        if (record.bop() != null)
+        spouseName = record.SpouseName;
+        if (record.Body != null)
         {
-            note = record.bop().Value;
+            note = record.Body.Value;
         }
         // Only the first IM address is kept. A null or empty array leaves imAddress null.
         if (record.ImAddresses != null && record.ImAddresses.Length > 0)
         {
             imAddress = record.ImAddresses[0].Value;
         }
-        organization = record.BusinessHomePage;
+        webPage = record.BusinessHomePage;
         businessHomePage = record.BusinessHomePage;
     }
 
@@ -183,19 +183,19 @@ internal sealed class VCardContact2
         }
         if (headers.Contains("X-SPOUSE"))
         {
-            FullName = headers.GetHeader("X-SPOUSE").GetEncodedValue();
+            SpouseName = headers.GetHeader("X-SPOUSE").GetEncodedValue();
         }
         if (headers.Contains("X-MS-SPOUSE"))
         {
-            FullName = headers.GetHeader("X-MS-SPOUSE").GetEncodedValue();
+            SpouseName = headers.GetHeader("X-MS-SPOUSE").GetEncodedValue();
         }
         if (headers.Contains("X-EVOLUTION-SPOUSE"))
         {
-            FullName = headers.GetHeader("X-EVOLUTION-SPOUSE").GetEncodedValue();
+            SpouseName = headers.GetHeader("X-EVOLUTION-SPOUSE").GetEncodedValue();
         }
         if (headers.Contains("X-KADDRESSBOOK-X-SpouseName"))
         {
-            FullName = headers.GetHeader("X-KADDRESSBOOK-X-SpouseName").GetEncodedValue();
+            SpouseName = headers.GetHeader("X-KADDRESSBOOK-X-SpouseName").GetEncodedValue();
         }
         if (headers.Contains("NOTE"))
         {
@@ -224,7 +224,7 @@ internal sealed class VCardContact2
         }
 
         // With no URL lines the constructor stops here, leaving both home page fields unset.
-        VCardProperty[] urls = headers.__n5feceb66ffc86f38d952786c("URL");
+        VCardProperty[] urls = headers.GetHeaders("URL");
         if (urls == null)
         {
             return;
@@ -294,10 +294,10 @@ internal sealed class VCardContact2
         }
     }
 
-    public string FullName
+    public string SpouseName
     {
-        get { return fullName; }
-        set { fullName = value; }
+        get { return spouseName; }
+        set { spouseName = value; }
     }
 
     public string HomePage
@@ -306,10 +306,10 @@ internal sealed class VCardContact2
         set { homePage = value; }
     }
 
-    public string Nickname
+    public string Language
     {
-        get { return nickname; }
-        set { nickname = value; }
+        get { return language; }
+        set { language = value; }
     }
 
     public string Note
@@ -324,10 +324,10 @@ internal sealed class VCardContact2
         set { interests = value; }
     }
 
-    public string Title
+    public string Location
     {
-        get { return title; }
-        set { title = value; }
+        get { return location; }
+        set { location = value; }
     }
 
     public string IMAddress
@@ -336,40 +336,40 @@ internal sealed class VCardContact2
         set { imAddress = value; }
     }
 
-    public string Email
+    public string OrganizationalIdNumber
     {
-        get { return email; }
-        set { email = value; }
+        get { return organizationalIdNumber; }
+        set { organizationalIdNumber = value; }
     }
 
-    public string Phone
+    public string CustomerId
     {
-        get { return phone; }
-        set { phone = value; }
+        get { return customerId; }
+        set { customerId = value; }
     }
 
-    public string Address
+    public string GovernmentId
     {
-        get { return address; }
-        set { address = value; }
+        get { return governmentId; }
+        set { governmentId = value; }
     }
 
-    public string Website
+    public string InternetFreeBusyAddress
     {
-        get { return website; }
-        set { website = value; }
+        get { return freeBusyAddress; }
+        set { freeBusyAddress = value; }
     }
 
-    public string Spouse
+    public string Account
     {
-        get { return spouse; }
-        set { spouse = value; }
+        get { return account; }
+        set { account = value; }
     }
 
-    public string Organization
+    public string WebPage
     {
-        get { return organization; }
-        set { organization = value; }
+        get { return webPage; }
+        set { webPage = value; }
     }
 
     public string BusinessHomePage
@@ -378,16 +378,16 @@ internal sealed class VCardContact2
         set { businessHomePage = value; }
     }
 
-    public string Birthday
+    public string FtpSite
     {
-        get { return birthday; }
-        set { birthday = value; }
+        get { return ftpSite; }
+        set { ftpSite = value; }
     }
 
-    public string Anniversary
+    public string ComputerNetworkName
     {
-        get { return anniversary; }
-        set { anniversary = value; }
+        get { return computerNetworkName; }
+        set { computerNetworkName = value; }
     }
 
     public RenvoNex.Outlook.OutlookGender Gender
@@ -396,15 +396,15 @@ internal sealed class VCardContact2
         set { gender = value; }
     }
 
-    public string Photo
+    public string PreferredByName
     {
-        get { return photo; }
-        set { photo = value; }
+        get { return preferredByName; }
+        set { preferredByName = value; }
     }
 
     /// <summary>
     /// Writes lines that the HeaderList constructor reads back into the same fields. TYPE=HOME and
-    /// TYPE=WORK map to HomePage and BusinessHomePage, X-MS-SPOUSE to FullName, and X-MS-INTERESTS
+    /// TYPE=WORK map to HomePage and BusinessHomePage, X-MS-SPOUSE to SpouseName, and X-MS-INTERESTS
     /// to Interests. Null or empty values are skipped.
     /// </summary>
     internal void WriteProperties(HeaderList headers)
@@ -425,12 +425,12 @@ internal sealed class VCardContact2
             workUrl.SetEncodedValue(BusinessHomePage);
             headers.Add(workUrl);
         }
-        if (!string.IsNullOrEmpty(FullName))
+        if (!string.IsNullOrEmpty(SpouseName))
         {
             VCardProperty spouseProperty = new VCardProperty();
             spouseProperty.SetName("X-MS-SPOUSE");
             spouseProperty.SetValues(new string[] { "TYPE=N" });
-            spouseProperty.SetEncodedValue(FullName);
+            spouseProperty.SetEncodedValue(SpouseName);
             headers.Add(spouseProperty);
         }
         if (!string.IsNullOrEmpty(Interests))
@@ -448,7 +448,7 @@ internal sealed class VCardContact2
     private RenvoNex.Outlook.OutlookGender ReadGender(OutlookMessage2 message)
     {
         int value = 0;
-        if (!message.eyg(ConstantTable.zdm, ref value))
+        if (!message.TryReadInt(ConstantTable.zdm, ref value))
         {
             return OutlookGender.None;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using RenvoNex.Implementation.Webservice.Reference;
 
 internal sealed class VCardPhones
 {
@@ -157,52 +158,52 @@ internal sealed class VCardPhones
 			{
 				switch (entry.Key)
 				{
-				case ItemKind2.BusinessPhone:
+				case PhoneNumberKeyType.BusinessPhone:
 					workPhone = entry.Value;
 					break;
-				case ItemKind2.Callback:
+				case PhoneNumberKeyType.Callback:
 					callbackPhone = entry.Value;
 					break;
-				case ItemKind2.HomePhone:
+				case PhoneNumberKeyType.HomePhone:
 					homePhone = entry.Value;
 					break;
-				case ItemKind2.PrimaryPhone:
+				case PhoneNumberKeyType.PrimaryPhone:
 					preferredPhone = entry.Value;
 					break;
-				case ItemKind2.BusinessPhone2:
+				case PhoneNumberKeyType.BusinessPhone2:
 					officePhone = entry.Value;
 					break;
-				case ItemKind2.MobilePhone:
+				case PhoneNumberKeyType.MobilePhone:
 					cellPhone = entry.Value;
 					break;
-				case ItemKind2.RadioPhone:
+				case PhoneNumberKeyType.RadioPhone:
 					radioPhone = entry.Value;
 					break;
-				case ItemKind2.CarPhone:
+				case PhoneNumberKeyType.CarPhone:
 					carPhone = entry.Value;
 					break;
-				case ItemKind2.OtherTelephone:
+				case PhoneNumberKeyType.OtherTelephone:
 					voicePhone = entry.Value;
 					break;
-				case ItemKind2.AssistantPhone:
+				case PhoneNumberKeyType.AssistantPhone:
 					assistantPhone = entry.Value;
 					break;
-				case ItemKind2.HomePhone2:
+				case PhoneNumberKeyType.HomePhone2:
 					mainPhone = entry.Value;
 					break;
-				case ItemKind2.TtyTddPhone:
+				case PhoneNumberKeyType.TtyTddPhone:
 					ttyPhone = entry.Value;
 					break;
-				case ItemKind2.CompanyMainPhone:
+				case PhoneNumberKeyType.CompanyMainPhone:
 					companyPhone = entry.Value;
 					break;
-				case ItemKind2.Telex:
+				case PhoneNumberKeyType.Telex:
 					telexPhone = entry.Value;
 					break;
-				case ItemKind2.Isdn:
+				case PhoneNumberKeyType.Isdn:
 					isdnPhone = entry.Value;
 					break;
-				case ItemKind2.Pager:
+				case PhoneNumberKeyType.Pager:
 					pagerPhone = entry.Value;
 					break;
 				}
@@ -220,7 +221,7 @@ internal sealed class VCardPhones
 		label = "N/A";
 		// Values can arrive either as "TYPE=a,b" or as bare type names, such as "HOME". Both forms
 		// are handled.
-		VCardProperty[] array = headers.__n5feceb66ffc86f38d952786c("TEL");
+		VCardProperty[] array = headers.GetHeaders("TEL");
 		if (array != null)
 		{
 			foreach (VCardProperty property in array)
@@ -316,7 +317,7 @@ internal sealed class VCardPhones
 			}
 		}
 		// X-MS-TEL entries are not checked for FAX, so every one of their types is applied.
-		array = headers.__n5feceb66ffc86f38d952786c("X-MS-TEL");
+		array = headers.GetHeaders("X-MS-TEL");
 		if (array != null)
 		{
 			foreach (VCardProperty property2 in array)
@@ -354,11 +355,11 @@ internal sealed class VCardPhones
 					case "CALLBACK":
 						SetCallbackPhone(property2.GetEncodedValue());
 						break;
-					// The TTY/TDD type is stored through SetFaxPhone, which writes the tty field.
-					// WritePhoneProperties reads it back through GetFaxPhone as TYPE=TTY/TDD, so
+					// The TTY/TDD type is stored through SetTtyPhone, which writes the tty field.
+					// WritePhoneProperties reads it back through GetTtyPhone as TYPE=TTY/TDD, so
 					// the pair round-trips.
 					case "TTY/TDD":
-						SetFaxPhone(property2.GetEncodedValue());
+						SetTtyPhone(property2.GetEncodedValue());
 						break;
 					case "COMPANY":
 						SetCompanyPhone(property2.GetEncodedValue());
@@ -383,7 +384,7 @@ internal sealed class VCardPhones
 		}
 		if (headers.Contains("X-EVOLUTION-TTYTDD"))
 		{
-			SetFaxPhone(headers.GetHeader("X-EVOLUTION-TTYTDD").GetEncodedValue());
+			SetTtyPhone(headers.GetHeader("X-EVOLUTION-TTYTDD").GetEncodedValue());
 		}
 	}
 
@@ -560,10 +561,9 @@ internal sealed class VCardPhones
 	}
 
 	/// <summary>
-	/// Returns the radio field. WritePhoneProperties uses this getter for the RADIO entry and uses
-	/// GetPagerNumber for the PAGER entry.
+	/// Returns the radio field (the RADIO entry); the PAGER entry reads GetPagerPhone.
 	/// </summary>
-	public string GetPagerPhone()
+	public string GetRadioPhone()
 	{
 		return radioPhone;
 	}
@@ -621,12 +621,12 @@ internal sealed class VCardPhones
 	/// <summary>
 	/// Returns the tty field, which is written out as TYPE=TTY/TDD.
 	/// </summary>
-	public string GetFaxPhone()
+	public string GetTtyPhone()
 	{
 		return ttyPhone;
 	}
 
-	public void SetFaxPhone(string value)
+	public void SetTtyPhone(string value)
 	{
 		ValidateLength(value);
 		ttyPhone = value;
@@ -635,7 +635,7 @@ internal sealed class VCardPhones
 	/// <summary>
 	/// Returns the company field. WritePhoneProperties writes it as TYPE=COMPANY.
 	/// </summary>
-	public string GetTtyPhone()
+	public string GetCompanyPhone()
 	{
 		return companyPhone;
 	}
@@ -668,7 +668,7 @@ internal sealed class VCardPhones
 		isdnPhone = value;
 	}
 
-	public string GetPagerNumber()
+	public string GetPagerPhone()
 	{
 		return pagerPhone;
 	}
@@ -732,12 +732,12 @@ internal sealed class VCardPhones
 			cellProperty.SetEncodedValue(GetCellPhone());
 			headers.Add(cellProperty);
 		}
-		if (!string.IsNullOrEmpty(GetPagerNumber()))
+		if (!string.IsNullOrEmpty(GetPagerPhone()))
 		{
 			VCardProperty pagerProperty = new VCardProperty();
 			pagerProperty.SetName("TEL");
 			pagerProperty.SetValues(new string[1] { "TYPE=PAGER" });
-			pagerProperty.SetEncodedValue(GetPagerNumber());
+			pagerProperty.SetEncodedValue(GetPagerPhone());
 			headers.Add(pagerProperty);
 		}
 		if (!string.IsNullOrEmpty(GetCarPhone()))
@@ -790,28 +790,28 @@ internal sealed class VCardPhones
 			callbackProperty.SetEncodedValue(GetCallbackPhone());
 			headers.Add(callbackProperty);
 		}
-		if (!string.IsNullOrEmpty(GetPagerPhone()))
+		if (!string.IsNullOrEmpty(GetRadioPhone()))
 		{
 			VCardProperty radioProperty = new VCardProperty();
 			radioProperty.SetName("X-MS-TEL");
 			radioProperty.SetValues(new string[1] { "TYPE=RADIO" });
-			radioProperty.SetEncodedValue(GetPagerPhone());
+			radioProperty.SetEncodedValue(GetRadioPhone());
 			headers.Add(radioProperty);
 		}
-		if (!string.IsNullOrEmpty(GetTtyPhone()))
+		if (!string.IsNullOrEmpty(GetCompanyPhone()))
 		{
 			VCardProperty companyProperty = new VCardProperty();
 			companyProperty.SetName("X-MS-TEL");
 			companyProperty.SetValues(new string[1] { "TYPE=COMPANY" });
-			companyProperty.SetEncodedValue(GetTtyPhone());
+			companyProperty.SetEncodedValue(GetCompanyPhone());
 			headers.Add(companyProperty);
 		}
-		if (!string.IsNullOrEmpty(GetFaxPhone()))
+		if (!string.IsNullOrEmpty(GetTtyPhone()))
 		{
 			VCardProperty ttyProperty = new VCardProperty();
 			ttyProperty.SetName("X-MS-TEL");
 			ttyProperty.SetValues(new string[1] { "TYPE=TTY/TDD" });
-			ttyProperty.SetEncodedValue(GetFaxPhone());
+			ttyProperty.SetEncodedValue(GetTtyPhone());
 			headers.Add(ttyProperty);
 		}
 		if (!string.IsNullOrEmpty(GetAssistantPhone()))

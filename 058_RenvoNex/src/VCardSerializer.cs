@@ -73,7 +73,7 @@ internal static class VCardSerializer
 			string line = lines[i];
 			if (!string.IsNullOrEmpty(line))
 			{
-				document.Add(ContentLine.ParseHeader(line, encoding));
+				document.Add(VCardProperty.ParseLine(line, encoding));
 			}
 		}
 		return document;
@@ -140,40 +140,40 @@ internal static class VCardSerializer
 		}
 		// Indexes the first element directly, so an empty document throws here. An existing BEGIN
 		// line is reused with its value forced to VCARD.
-		if (((ContentLine)outParameters[0]).Name.Equals("BEGIN", StringComparison.OrdinalIgnoreCase))
+		if (((VCardProperty)((IList)outParameters)[0]).GetName().Equals("BEGIN", StringComparison.OrdinalIgnoreCase))
 		{
-			((ContentLine)outParameters[0]).Value = "VCARD";
+			((VCardProperty)((IList)outParameters)[0]).SetEncodedValue("VCARD");
 		}
 		else
 		{
-			ContentLine beginLine = new ContentLine();
-			beginLine.Name = "BEGIN";
-			beginLine.Value = "VCARD";
+			VCardProperty beginLine = new VCardProperty();
+			beginLine.SetName("BEGIN");
+			beginLine.SetEncodedValue("VCARD");
 			outParameters.Insert(0, beginLine);
 		}
 		// Same for the end: reuse a trailing END line or append one, so BEGIN and END always
 		// bracket the output.
-		if (((ContentLine)outParameters[outParameters.Count - 1]).Name.Equals("END", StringComparison.OrdinalIgnoreCase))
+		if (((VCardProperty)((IList)outParameters)[outParameters.Count - 1]).GetName().Equals("END", StringComparison.OrdinalIgnoreCase))
 		{
-			((ContentLine)outParameters[outParameters.Count - 1]).Value = "VCARD";
+			((VCardProperty)((IList)outParameters)[outParameters.Count - 1]).SetEncodedValue("VCARD");
 		}
 		else
 		{
-			ContentLine endLine = new ContentLine();
-			endLine.Name = "END";
-			endLine.Value = "VCARD";
+			VCardProperty endLine = new VCardProperty();
+			endLine.SetName("END");
+			endLine.SetEncodedValue("VCARD");
 			outParameters.Add(endLine);
 		}
 		// Any existing VERSION lines are dropped and exactly one is placed at index 1, right after
 		// BEGIN.
-		outParameters.RemoveByName("VERSION");
-		ContentLine versionLine = new ContentLine();
-		versionLine.Name = "VERSION";
+		outParameters.RemoveItem("VERSION");
+		VCardProperty versionLine = new VCardProperty();
+		versionLine.SetName("VERSION");
 		VCardVersion version = options.Version;
 		// Only V21 gets a value here; other versions leave the version line's value unset.
 		if (version == VCardVersion.V21)
 		{
-			versionLine.Value = "2.1";
+			versionLine.SetEncodedValue("2.1");
 		}
 		outParameters.Insert(1, versionLine);
 		IEnumerator enumerator = outParameters.GetEnumerator();
@@ -181,17 +181,17 @@ internal static class VCardSerializer
 		{
 			while (enumerator.MoveNext())
 			{
-				ContentLine contentLine = (ContentLine)enumerator.Current;
-				if (contentLine == null || contentLine.Name == null)
+				VCardProperty contentLine = (VCardProperty)enumerator.Current;
+				if (contentLine == null || contentLine.GetName() == null)
 				{
 					continue;
 				}
 				// Extension properties starting with "X-" are written only when the options allow
 				// them.
-				if (options.SupportsXmlProperty || !contentLine.Name.StartsWith("X-", StringComparison.OrdinalIgnoreCase))
+				if (options.SupportsXmlProperty || !contentLine.GetName().StartsWith("X-", StringComparison.OrdinalIgnoreCase))
 				{
 					// Each line is encoded with its own charset, so one card may mix encodings.
-					byte[] bytes = contentLine.Charset.GetBytes(contentLine.ToString());
+					byte[] bytes = contentLine.GetCharset().GetBytes(contentLine.ToString());
 					stream.Write(bytes, 0, bytes.Length);
 				}
 			}

@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// Comma-separated list of weekday values used in recurrence rules.
 /// </summary>
-internal class WeekDayList : ArrayList
+internal partial class WeekDayList : ArrayList
 {
     public WeekDayList()
     {

@@ -1,3 +1,5 @@
+using RenvoNex.Implementation.Webservice.Reference;
+
 /// <summary>
 /// Holds a contact's work, home and other postal addresses; at most one is expected to carry
 /// IsMailingAddress, though the vCard reader can mark several.
@@ -141,7 +143,7 @@ internal sealed class ContactAddresses {
         }
         // Same index mapping as the message constructor: 1 home, 2 work, 3 other.
         if (properties.ContainsKey(2149711875L)) {
-            int postalIndex = properties.GetEntry(2149711875L).__nf5ca38f748a1d6eaf726b8a4();
+            int postalIndex = properties.GetEntry(2149711875L).ReadInt32();
             int selectedIndex = postalIndex;
             switch (selectedIndex) {
                 case 2:
@@ -166,33 +168,33 @@ internal sealed class ContactAddresses {
         this.homeAddress = new RenvoNex.Outlook.OutlookContactAddress();
         this.otherAddress = new RenvoNex.Outlook.OutlookContactAddress();
         if ((contact.PhysicalAddresses != null)) {
-            spr7587[] addresses = contact.PhysicalAddresses;
+            PhysicalAddressEntry[] addresses = contact.PhysicalAddresses;
             int index = 0;
             for (; (index < addresses.Length); index = (index + 1)) {
-                spr7587 address = addresses[index];
+                PhysicalAddressEntry address = addresses[index];
                 // A later entry with the same key overwrites the earlier one's fields; a key
                 // outside 0 to 2 throws and aborts construction.
                 switch (address.Key) {
-                    case (ChunkState)0:
-                        this.workAddress.City = address.psq();
-                        this.workAddress.Country = address.pss();
-                        this.workAddress.PostalCode = address.pst();
-                        this.workAddress.StateOrProvince = address.psr();
-                        this.workAddress.Street = address.psp();
+                    case PhysicalAddressKeyType.Business:
+                        this.workAddress.City = address.City;
+                        this.workAddress.Country = address.CountryOrRegion;
+                        this.workAddress.PostalCode = address.PostalCode;
+                        this.workAddress.StateOrProvince = address.State;
+                        this.workAddress.Street = address.Street;
                         break;
-                    case (ChunkState)1:
-                        this.homeAddress.City = address.psq();
-                        this.homeAddress.Country = address.pss();
-                        this.homeAddress.PostalCode = address.pst();
-                        this.homeAddress.StateOrProvince = address.psr();
-                        this.homeAddress.Street = address.psp();
+                    case PhysicalAddressKeyType.Home:
+                        this.homeAddress.City = address.City;
+                        this.homeAddress.Country = address.CountryOrRegion;
+                        this.homeAddress.PostalCode = address.PostalCode;
+                        this.homeAddress.StateOrProvince = address.State;
+                        this.homeAddress.Street = address.Street;
                         break;
-                    case (ChunkState)2:
-                        this.otherAddress.City = address.psq();
-                        this.otherAddress.Country = address.pss();
-                        this.otherAddress.PostalCode = address.pst();
-                        this.otherAddress.StateOrProvince = address.psr();
-                        this.otherAddress.Street = address.psp();
+                    case PhysicalAddressKeyType.Other:
+                        this.otherAddress.City = address.City;
+                        this.otherAddress.Country = address.CountryOrRegion;
+                        this.otherAddress.PostalCode = address.PostalCode;
+                        this.otherAddress.StateOrProvince = address.State;
+                        this.otherAddress.Street = address.Street;
                         break;
                     default:
                         throw new System.ArgumentOutOfRangeException();
@@ -200,14 +202,14 @@ internal sealed class ContactAddresses {
             }
             // The mapping here differs from the other sources: 1 is work and 2 is home.
             if (contact.PostalAddressIndexSpecified) {
-                switch (contact.vxd()) {
-                    case (ContactGroupKind)1:
+                switch (contact.PostalAddressIndex) {
+                    case PhysicalAddressIndexType.Business:
                         this.workAddress.IsMailingAddress = true;
                         break;
-                    case (ContactGroupKind)2:
+                    case PhysicalAddressIndexType.Home:
                         this.homeAddress.IsMailingAddress = true;
                         break;
-                    case (ContactGroupKind)3:
+                    case PhysicalAddressIndexType.Other:
                         this.otherAddress.IsMailingAddress = true;
                         break;
                 }
@@ -223,7 +225,7 @@ internal sealed class ContactAddresses {
         this.workAddress = new RenvoNex.Outlook.OutlookContactAddress();
         this.homeAddress = new RenvoNex.Outlook.OutlookContactAddress();
         this.otherAddress = new RenvoNex.Outlook.OutlookContactAddress();
-        VCardProperty[] found = headers.__n5feceb66ffc86f38d952786c("ADR");
+        VCardProperty[] found = headers.GetHeaders("ADR");
         if ((found == null)) {
             return;
         }
@@ -280,7 +282,7 @@ internal sealed class ContactAddresses {
             }
             // The parsed address object is shared: an entry tagged both WORK and HOME is stored as
             // the same instance in both slots.
-            RenvoNex.Outlook.OutlookContactAddress address = OutlookAddressFactory.nvk(property.GetEncodedValue());
+            RenvoNex.Outlook.OutlookContactAddress address = OutlookAddressFactory.Parse(property.GetEncodedValue());
             address.IsMailingAddress = isPreferred;
             if (isWork) {
                 this.SetWorkAddress(address);
@@ -351,7 +353,7 @@ internal sealed class ContactAddresses {
     /// </summary>
     internal void WriteVCard(HeaderList headers) {
         if ((this.workAddress != null)) {
-            string addressText = this.workAddress.OutlookAddressHelper.nvk();
+            string addressText = this.workAddress.OutlookAddressHelper.Format();
             if (!string.IsNullOrEmpty(addressText)) {
                 VCardProperty workProperty = new VCardProperty();
                 workProperty.SetName("ADR");
@@ -373,7 +375,7 @@ internal sealed class ContactAddresses {
             }
         }
         if ((this.homeAddress != null)) {
-            string addressText = this.homeAddress.OutlookAddressHelper.nvk();
+            string addressText = this.homeAddress.OutlookAddressHelper.Format();
             if (!string.IsNullOrEmpty(addressText)) {
                 VCardProperty homeProperty = new VCardProperty();
                 homeProperty.SetName("ADR");
@@ -391,7 +393,7 @@ internal sealed class ContactAddresses {
             }
         }
         if ((this.otherAddress != null)) {
-            string addressText = this.otherAddress.OutlookAddressHelper.nvk();
+            string addressText = this.otherAddress.OutlookAddressHelper.Format();
             if (!string.IsNullOrEmpty(addressText)) {
                 VCardProperty otherProperty = new VCardProperty();
                 otherProperty.SetName("ADR");

@@ -2,7 +2,7 @@ using System.IO;
 
 #pragma warning disable 1591
 
-internal class DeflateOutputStream : StreamWrapper
+internal partial class DeflateOutputStream : StreamWrapper
 	{
 		private readonly DeflaterStream deflater;
 

@@ -12,7 +12,7 @@ internal class GlyphLoader
 		this.shortOffsets = shortOffsets;
 	}
 
-	internal GlyphLoader(BigEndianReader2 reader, bool shortOffsets, WidthTable widthTable)
+	internal GlyphLoader(BigEndianReader2 reader, bool shortOffsets, AdvanceWidthTable widthTable)
 	{
 		this.reader = reader;
 		this.shortOffsets = shortOffsets;
@@ -34,7 +34,7 @@ internal class GlyphLoader
 		return this.componentStream;
 	}
 
-	internal int WriteGlyphs(TableRecord locaTable, TableRecord glyfTable, WidthTable widths, GlyphIdMap glyphMap)
+	internal int WriteGlyphs(TableRecord locaTable, TableRecord glyfTable, AdvanceWidthTable widths, GlyphIdMap glyphMap)
 	{
 		this.LoadLocations(locaTable);
 		this.CopyGlyphs(glyfTable, widths, glyphMap);
@@ -47,10 +47,10 @@ internal class GlyphLoader
 		this.LoadLocations(locaTable);
 		Hashtable hashtable = new Hashtable();
 		GlyphIdMap inverted = GlyphLoader.Invert(glyphMap);
-		for (int i = 0; i < inverted.Count(); i++)
+		for (int i = 0; i < inverted.Count; i++)
 		{
 			PathRasterizer rasterizer = new PathRasterizer(options);
-			int glyphIndex = (int)inverted.GetValue(i);
+			int glyphIndex = (int)inverted.GetValueAt(i);
 			this.ReadGlyph(glyphIndex, glyfTable, rasterizer, null);
 			hashtable[i] = rasterizer;
 		}
@@ -241,22 +241,22 @@ internal class GlyphLoader
 	private void WriteLocations()
 	{
 		this.compositeStream = new MemoryStream();
-		BigEndianWriter writer = new BigEndianWriter(this.compositeStream);
+		BigEndianWriter2 writer = new BigEndianWriter2(this.compositeStream);
 		this.outputLocations.Emit(writer);
 	}
 
-	private void CopyGlyphs(TableRecord glyfTable, WidthTable widths, GlyphIdMap glyphMap)
+	private void CopyGlyphs(TableRecord glyfTable, AdvanceWidthTable widths, GlyphIdMap glyphMap)
 	{
 		GlyphIdMap inverted = GlyphLoader.Invert(glyphMap);
 		this.outputLocations = new SampleBuffer(this.shortOffsets);
 		this.outputStream = new MemoryStream();
-		BigEndianWriter writer = new BigEndianWriter(this.outputStream);
+		BigEndianWriter2 writer = new BigEndianWriter2(this.outputStream);
 		this.componentStream = new MemoryStream();
-		BigEndianWriter widthWriter = new BigEndianWriter(this.componentStream);
-		for (int i = 0; i < inverted.Count(); i++)
+		BigEndianWriter2 widthWriter = new BigEndianWriter2(this.componentStream);
+		for (int i = 0; i < inverted.Count; i++)
 		{
-			this.outputLocations.GetSamples().Add((int)writer.BaseStream().Position);
-			int glyphIndex = (int)inverted.GetValue(i);
+			this.outputLocations.GetSamples().Add((int)writer.Position());
+			int glyphIndex = (int)inverted.GetValueAt(i);
 			this.reader.BaseStream.Position = (long)glyfTable.Offset + (long)this.inputLocations.GetSamples().Get(glyphIndex);
 			int length = this.inputLocations.GetSamples().Get(glyphIndex + 1) - this.inputLocations.GetSamples().Get(glyphIndex);
 			if (length > 0)
@@ -279,11 +279,11 @@ internal class GlyphLoader
 						glyphFlags = (GlyphLoader.GlyphFlags)this.reader.ReadUInt16();
 						writer.WriteInt16((int)glyphFlags);
 						int componentIndex = (int)this.reader.ReadUInt16();
-						object mapped = glyphMap.GetValueByKey(componentIndex);
+						object mapped = glyphMap[componentIndex];
 						int newIndex;
 						if (mapped == null)
 						{
-							int lastIndex = inverted.GetKey(inverted.Count() - 1);
+							int lastIndex = inverted.GetKeyAt(inverted.Count - 1);
 							newIndex = lastIndex + 1;
 							glyphMap.Add(componentIndex, newIndex);
 							inverted.Add(newIndex, componentIndex);
@@ -305,15 +305,15 @@ internal class GlyphLoader
 						writer.WriteBytes(instructions, 0, instructions.Length);
 					}
 				}
-				if (Utilities.IsOdd(writer.BaseStream().Position))
+				if (Utilities.IsOdd(writer.Position()))
 				{
 					writer.WriteByte((byte)0);
 				}
 			}
-			GlyphInfo glyphInfo = widths.GetEntry(glyphIndex);
+			ShortPoint glyphInfo = widths.GetEntry(glyphIndex);
 			glyphInfo.WriteTo(widthWriter);
 		}
-		this.outputLocations.GetSamples().Add((int)writer.BaseStream().Position);
+		this.outputLocations.GetSamples().Add((int)writer.Position());
 	}
 
 	private static int GetArgumentsSize(GlyphLoader.GlyphFlags flags)
@@ -338,10 +338,10 @@ internal class GlyphLoader
 	{
 		GlyphIdMap inverted = new GlyphIdMap();
 		int i = 0;
-		while (i < map.Count())
+		while (i < map.Count)
 		{
-			int key = map.GetKey(i);
-			int value = (int)map.GetValue(i);
+			int key = map.GetKeyAt(i);
+			int value = (int)map.GetValueAt(i);
 			inverted.Add(value, key);
 			i++;
 		}
@@ -362,7 +362,7 @@ internal class GlyphLoader
 
 	private SampleBuffer inputLocations;
 
-	private WidthTable widthTable;
+	private AdvanceWidthTable widthTable;
 
 	private readonly HashSet<int> glyphsInProgress = new HashSet<int>();
 

@@ -140,7 +140,7 @@ internal partial class ImageDecoder
 			return string.Empty;
 		}
 
-		return this.ResolveActionName(dictionary.GetDictionary(PdfNamedAction.DecryptString("", key)), true);
+		return this.ResolveActionName(PdfCrossTable.Dereference(dictionary.GetItem(PdfNamedAction.DecryptString("", key))) as PdfDictionary, true);
 	}
 
 	private static Color GetPixelColor(byte[] data, PDFColorSpace colorSpace, int index)

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class KerningTable
+internal partial class KerningTable
 {
 	private const int Horizontal = 1;
 

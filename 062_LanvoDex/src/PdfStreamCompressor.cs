@@ -17,9 +17,9 @@ internal class PdfStreamCompressor : ICompressor
 		return filterName;
 	}
 
-	string ICompressor.Name()
+	string ICompressor.Name
 	{
-		return this.FilterName();
+		get { return this.FilterName(); }
 	}
 
 	public CompressionType Filter()
@@ -27,9 +27,9 @@ internal class PdfStreamCompressor : ICompressor
 		return CompressionType.Zlib;
 	}
 
-	CompressionType ICompressor.Level()
+	CompressionType ICompressor.Level
 	{
-		return this.Filter();
+		get { return this.Filter(); }
 	}
 
 	public Encoding TextEncoding()

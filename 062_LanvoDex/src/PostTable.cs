@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 using LanvoDex.Actions;
 
-internal class PostTable : FontTable
+internal class PostScriptTable : ContentSerializer
 {
 	internal const int Version10 = 65536;
 	internal const int Version20 = 131072;
@@ -23,7 +23,7 @@ internal class PostTable : FontTable
 	internal short UnderlineThickness;
 	internal int Version;
 
-	internal PostTable(BigEndianReader2 reader)
+	internal PostScriptTable(BigEndianReader2 reader)
 	{
 		Version = reader.ReadInt32();
 		ItalicAngle = reader.ReadInt32();
@@ -67,7 +67,7 @@ internal class PostTable : FontTable
 		}
 	}
 
-	internal override void Write(BigEndianWriter writer)
+	internal override void WriteContent(BigEndianWriter2 writer)
 	{
 		writer.WriteInt32(Version);
 		writer.WriteInt32(ItalicAngle);
@@ -99,7 +99,7 @@ internal class PostTable : FontTable
 		}
 	}
 
-	internal void ReadTable(GlyphSubset subset)
+	internal void Read(GlyphSubset subset)
 	{
 		MinMemType42 = (MaxMemType42 = (MinMemType1 = (MaxMemType1 = 0)));
 		int version = Version;
@@ -117,9 +117,9 @@ internal class PostTable : FontTable
 
 	private void RemapGlyphNames(GlyphSubset subset)
 	{
-		int[] indices = new int[subset.Count()];
+		int[] indices = new int[subset.Count];
 		ArrayList names = new ArrayList();
-		for (int i = 0; i < subset.Count(); i++)
+		for (int i = 0; i < subset.Count; i++)
 		{
 			int sourceGlyph = subset.GetSourceGlyph(i);
 			int targetGlyph = (int)subset.GetTargetGlyph(i);
@@ -135,7 +135,7 @@ internal class PostTable : FontTable
 				indices[targetGlyph] = (ushort)index;
 			}
 		}
-		GlyphCount = (ushort)subset.Count();
+		GlyphCount = (ushort)subset.Count;
 		GlyphNameIndices = indices;
 		GlyphNames = names;
 	}
@@ -148,7 +148,7 @@ internal class PostTable : FontTable
 		return aSCII.GetString(bytes);
 	}
 
-	private static void WriteName(string name, BigEndianWriter writer)
+	private static void WriteName(string name, BigEndianWriter2 writer)
 	{
 		if (name.Length > 255)
 		{

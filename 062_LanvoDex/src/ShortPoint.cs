@@ -4,7 +4,7 @@ using System.Drawing;
 
 #endregion
 
-internal struct ShortPoint
+internal partial struct ShortPoint
 {
 	public short X;
 	public short Y;

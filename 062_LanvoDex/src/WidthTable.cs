@@ -1,17 +1,17 @@
 using System;
 
-internal class WidthTable
+internal class AdvanceWidthTable
 {
-	internal WidthTable(BigEndianReader2 reader, int entryCount, int totalCount)
+	internal AdvanceWidthTable(BigEndianReader2 reader, int entryCount, int totalCount)
 	{
 		if (entryCount < 0)
 		{
 			throw new ArgumentOutOfRangeException("entryCount");
 		}
-		this.entries = new GlyphInfo[entryCount];
+		this.entries = new ShortPoint[entryCount];
 		for (int i = 0; i < this.entries.Length; i++)
 		{
-			this.entries[i] = new GlyphInfo(reader);
+			this.entries[i] = new ShortPoint(reader);
 		}
 		this.offsets = new short[Math.Max(totalCount - entryCount, 0)];
 		for (int i = 0; i < this.offsets.Length; i++)
@@ -20,7 +20,7 @@ internal class WidthTable
 		}
 	}
 
-	internal GlyphInfo GetEntry(int index)
+	internal ShortPoint GetEntry(int index)
 	{
 		if (index < 0 || index >= this.entries.Length + this.offsets.Length || this.entries.Length == 0)
 		{
@@ -28,14 +28,14 @@ internal class WidthTable
 		}
 		if (index >= this.entries.Length)
 		{
-			GlyphInfo last = this.entries[this.entries.Length - 1];
+			ShortPoint last = this.entries[this.entries.Length - 1];
 			short num = this.offsets[index - this.entries.Length];
-			return new GlyphInfo(last.mpf, num);
+			return new ShortPoint(last.X, num);
 		}
 		return this.entries[index];
 	}
 
-	internal GlyphInfo[] entries;
+	internal ShortPoint[] entries;
 
 	internal short[] offsets;
 }

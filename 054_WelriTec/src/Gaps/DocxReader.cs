@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Xml;
 
 /// <summary>
@@ -34,4 +35,89 @@ internal partial class DocxReader
 	{
 		SkipWhitespaceNodes(reader);
 	}
+	// The document settings the settings reader (ReadSettings, DocxReader.13) keeps until ApplyPageSetup
+	// (DocxReader.2) hands them to every section: no built piece declared them.
+	private bool gutterAtTop;
+	private bool alignBordersAndEdges;
+	private bool isLastParagraph;
+	private bool isFirstRun;
+	private string lastSectionName;
+	private bool evenAndOddHeaders;
+
+	/// <summary>
+	/// Enters the prefix map of a part: PushNamespace (DocxReader.16), by the name DocxReader.2/.3/.12 call.
+	/// </summary>
+	private void EnterNamespace(XmlReader reader, string tag)
+	{
+		PushNamespace(reader, tag);
+	}
+
+	/// <summary>
+	/// Reads the settings part: its root element's children through ReadSettings (DocxReader.13), inside the
+	/// part's prefix map (the twin rendering's ReadFromStream, CharacterFormatReader.54).
+	/// </summary>
+	private void LoadSettings(Stream stream)
+	{
+		stream.Position = 0L;
+		XmlReader reader = XmlReaderFactory.Create(stream);
+		while (reader.NodeType != XmlNodeType.Element)
+		{
+			reader.Read();
+		}
+		if (reader.IsEmptyElement)
+		{
+			return;
+		}
+		string rootName = reader.LocalName;
+		PushNamespace(reader, rootName);
+		reader.Read();
+		ReadSettings(reader, rootName);
+		PopNamespace();
+	}
+
+	/// <summary>
+	/// Reads on to the element of that local name in the namespace the prefix stands for, taking in the prefix
+	/// maps met on the way; false at the end (the twin rendering's SeekElement, TextBoxParser.28).
+	/// </summary>
+	private bool SeekElement(XmlReader reader, string localName, string prefix)
+	{
+		reader.MoveToContent();
+		while (reader.Read())
+		{
+			if (reader.AttributeCount > 0 && reader.Prefix.ToLower() == prefix)
+			{
+				ReadNamespaceAttributes(reader);
+				reader.MoveToContent();
+			}
+			if (reader.NodeType != XmlNodeType.Element)
+			{
+				continue;
+			}
+			if (reader.LocalName == localName && reader.NamespaceURI == namespaceUris[prefix])
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private bool FindElement(XmlReader reader, string localName, string prefix)
+	{
+		return SeekElement(reader, localName, prefix);
+	}
+	// The field being read and the open fields: the field block's CurrentField/FieldStack (DocxReader.26), by the
+	// method names DocxReader.10.2/.8.x call.
+	private WelriTec.Fields.Field GetCurrentField() { return CurrentField; }
+	private Stack<WelriTec.Fields.Field> GetFieldStack() { return FieldStack; }
+
+	/// <summary>
+	/// The current element with its subtree, copied to a stream: CaptureNodeToStream (DocxReader.22.2).
+	/// </summary>
+	private System.IO.MemoryStream CopyNodeToStream(XmlReader reader) { return CaptureNodeToStream(reader); }
+	private System.IO.MemoryStream CaptureNode(XmlReader reader) { return CaptureNodeToStream(reader); }
+
+	/// <summary>
+	/// A font signature field (usb0..3, csb0..1) as bytes: WriteHexBytesReversed (DocxReader.6.2).
+	/// </summary>
+	private void HexToBytesReversed(string hex, byte[] buffer, int offset) { WriteHexBytesReversed(hex, buffer, offset); }
 }

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 internal partial class OpcPackage
 {
 	internal Dictionary<string, DocumentPart> GetParts() { return EnsureFiles(); }
-	internal Dictionary<string, DocumentPart> Files() { return EnsureFiles(); }
 
 	internal DocumentPart FindPart(string path) { return GetEntry(path); }
 	internal DocumentPart FindEntry(string path) { return GetEntry(path); }
@@ -18,4 +17,8 @@ internal partial class OpcPackage
 	internal PartContainer FindNode(string path) { return GetFolder2(path); }
 
 	internal void AddParts(List<DocumentPart> parts) { VisitEntries(parts); }
+
+	// The FolderTree rendering's names (DocxPackageWriter.2 builds the flat-XML part list with them).
+	internal void AddChildren(ZipArchive archive) { VisitItems(archive); }
+	internal List<DocumentPart> ListChildItems() { return GetEntries(); }
 }

@@ -11,3 +11,8 @@ global using DocumentPart = StreamHolder;
 global using ContentPart = LabeledStream;
 // The flat-XML reader (DocxReader.27, DocxReader.21.2) and the FolderNode tree name the kept part AltChunkPart.
 global using AltChunkPart = StreamHolder;
+// FolderNode.cs and FolderTree.cs are two more renderings of the package folder and the package (property style,
+// over part and link types no folder holds); their callers (the package writers, DocxReader.3.3/.21.2) use the
+// method-style names PartContainer and OpcPackage answer to.
+global using FolderNode = PartContainer;
+global using FolderTree = OpcPackage;

@@ -19,6 +19,12 @@ namespace WelriTec
 		private bool m_restartPageNumbering;
 		private int m_pageStartingNumber = 1;
 		private Borders m_borders;
+		private bool m_gutterAtTop;
+		private PageBorderOffsetFrom m_pageBorderOffsetFrom = PageBorderOffsetFrom.Text;
+		private bool m_alignBordersAndEdges;
+		private bool m_pageBorderIncludeFooter = true;
+		private bool m_pageBorderIncludeHeader = true;
+		private CharacterSpacing m_characterSpacingControl = CharacterSpacing.doNotCompress;
 
 		internal PageSetup(Section owner)
 			: base(owner.Document, owner)
@@ -125,6 +131,60 @@ namespace WelriTec
 		{
 			get { return m_pageStartingNumber; }
 			set { m_pageStartingNumber = value; }
+		}
+
+		/// <summary>
+		/// The gutter margin stands at the top of the page (the docx settings' gutterAtTop, copied to every section).
+		/// </summary>
+		public bool GutterAtTop
+		{
+			get { return m_gutterAtTop; }
+			set { m_gutterAtTop = value; }
+		}
+
+		/// <summary>
+		/// What the page border offsets are measured from (the text by default).
+		/// </summary>
+		public PageBorderOffsetFrom PageBorderOffsetFrom
+		{
+			get { return m_pageBorderOffsetFrom; }
+			set { m_pageBorderOffsetFrom = value; }
+		}
+
+		/// <summary>
+		/// Page borders measured from the text are aligned with the page edges (settings' alignBordersAndEdges).
+		/// </summary>
+		public bool AlignBordersAndEdges
+		{
+			get { return m_alignBordersAndEdges; }
+			set { m_alignBordersAndEdges = value; }
+		}
+
+		/// <summary>
+		/// The page border surrounds the footer (the default).
+		/// </summary>
+		public bool PageBorderIncludeFooter
+		{
+			get { return m_pageBorderIncludeFooter; }
+			set { m_pageBorderIncludeFooter = value; }
+		}
+
+		/// <summary>
+		/// The page border surrounds the header (the default).
+		/// </summary>
+		public bool PageBorderIncludeHeader
+		{
+			get { return m_pageBorderIncludeHeader; }
+			set { m_pageBorderIncludeHeader = value; }
+		}
+
+		/// <summary>
+		/// How punctuation and kana are compressed on the section's lines (settings' characterSpacingControl).
+		/// </summary>
+		public CharacterSpacing CharacterSpacingControl
+		{
+			get { return m_characterSpacingControl; }
+			set { m_characterSpacingControl = value; }
 		}
 
 		/// <summary>

@@ -228,6 +228,9 @@ internal class SettingsModel
 	internal CompatibilityOptionSet ᜃ() { return m_compatibility; }
 	internal CompatibilityOptionSet lvd() { return m_compatibility; }
 	internal CompatibilityOptionSet zka() { return m_compatibility; }
+	// The docx readers clear the options through this name before they read the settings part (ᜃ().jbx() in
+	// the other rendering).
+	internal CompatibilityOptionSet GetOptions() { return m_compatibility; }
 
 	/// <summary>
 	/// The Word version the document was last laid out for (w:compatSetting compatibilityMode: 11, 12, 14, 15);

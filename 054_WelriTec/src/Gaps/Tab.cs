@@ -16,6 +16,8 @@ namespace WelriTec
 
 		private float m_deletePosition;
 
+		private bool m_isPTab;
+
 		public Tab(Document doc)
 			: base(doc)
 		{
@@ -51,6 +53,16 @@ namespace WelriTec
 		{
 			get { return m_deletePosition; }
 			set { m_deletePosition = value; }
+		}
+
+		/// <summary>
+		/// The tab stop stands for a positional tab (w:ptab) the reader met: its position is set from the
+		/// section's text width once the document is read (DocxReader.ApplyParagraphTabs).
+		/// </summary>
+		internal bool IsPTab
+		{
+			get { return m_isPTab; }
+			set { m_isPTab = value; }
 		}
 	}
 }

@@ -30,6 +30,7 @@ internal static class XmlReaderFactory
 	internal static XmlReader cmi(Stream stream) { return Create(stream); }
 	internal static XmlReader cnm(Stream stream) { return Create(stream); }
 	internal static XmlReader pdc(Stream stream) { return Create(stream); }
+	internal static XmlReader ᜀ(Stream stream) { return Create(stream); }
 	internal static XmlWriter cmi(Stream stream, Encoding encoding) { return Create(stream, encoding); }
 	internal static XmlWriter cnm(Stream stream, Encoding encoding) { return Create(stream, encoding); }
 }

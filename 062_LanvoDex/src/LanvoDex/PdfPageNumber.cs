@@ -87,7 +87,7 @@ namespace LanvoDex
             {
                 PdfString pdfString = this.pageNumber.GetItem(PdfNamedAction.DecryptString("", 6)) as PdfString;
                 if (pdfString != null)
-                    return pdfString.get_Text();
+                    return pdfString.Text;
                 return null;
             }
             set

@@ -97,3 +97,20 @@ global using IAutomaticFieldCollection = global::BrilaLioWrapper;
 // (StreamSource2, ByteArraySource2; that name is compiled for other classes, so 024's sites are retyped),
 // 062 StreamSource (ByteArraySource, FileSource, FileStreamSource; OpenStream/IsAvailable/Length).
 global using ContentPart = global::StreamSource;
+// 024's AttributeList (CidFont's char/glyph maps, TrueTypeFontParser/GlyphLoader's subset glyph sets, CmapSubtable's code -> glyph
+// table, SmoothingKernel's cache) is the int-keyed sorted list 015 IntKeyedSortedList: 015 StyledFont (= 024 CidFont) and 015
+// TrueTypeFontReader (= 024 TrueTypeFontParser) hold IntKeyedSortedList at the same spots; 062 names it GlyphSubset/CharMapDictionary/
+// GlyphIdMap. 024 member names in Gaps/A/IntKeyedSortedListNames.cs.
+global using AttributeList = global::IntKeyedSortedList;
+// 062's GlyphSubset (PostTable.ReadTable, CffFont.ReadItems, 062 DeflateWriter.WriteSubset: the subset's old -> new glyph ids,
+// GetSourceGlyph(i)/GetTargetGlyph(i)) is the same int-keyed sorted list (= 024 AttributeList at the same spots of TrueTypeFontParser).
+global using GlyphSubset = global::IntKeyedSortedList;
+// 024's FontExtrasTable (TrueTypeFontParser: the optional 'kern' table, its pairs for FontInfo.GlyphCache) is the kerning table
+// 062 KerningTable (= 062 DeflateWriter's KernTable at the same spot; the compiled KernTable is a FontTable3 model class).
+global using FontExtrasTable = global::KerningTable;
+// 062 PdfStreamCompressor.DecompressStream's InflateInputStream(stream) + Read is the zlib reader 062 InflateStream (ctor(Stream),
+// Read; 024 FlateCompressor, the twin, builds InflateStream at the same spot).
+global using InflateInputStream = global::InflateStream;
+// 024's Margin2 (the glyph-map entry: code, glyph id, advance, bearing; CidFont/SymbolFont/FontInfo read .Left/.Top/.Right) is
+// 015's Spacing2 (same ctor (left, top, right, bottom), properties); 024's copy in LanvoDex.4.cs is under #if.
+global using Margin2 = global::Spacing2;

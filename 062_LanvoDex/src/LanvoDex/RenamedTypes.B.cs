@@ -107,3 +107,11 @@ global using spr᩵ = global::Type3GlyphFactory;
 // IObjectConverter are the IEnumConverter<T> / ICssConverter of the compiled converters). CssEnumRegistry.cs is out
 // (LanvoDex.B.props); callers' GetHandler<T>/ToText/ToCssString/GetName/ᜈ were mended to GetConverter<T>/Format.
 global using CssEnumRegistry = global::CssConverterRegistry;
+// CSS keyword strings: the readable converters name the one table Keywords, CssKeywords (Orientation/OverflowWrap/
+// TextCombineHorizontalType parsers) or CssConstant (VoiceBalanceConverter); written once in Gaps/B/Keywords.cs.
+global using CssKeywords = global::Keywords;
+global using CssConstant = global::Keywords;
+// CSS selector condition base: 015 ClassNameMatcher/AttributeMatcher/CompositeCondition/... name it ActionFilterBase
+// (ctor(Token), abstract Matches(MatchContext), static HasAttribute/GetAttribute/AttributeEquals on the element):
+// the compiled 015 AttributeSequence, the base the other condition classes derive from.
+global using ActionFilterBase = global::AttributeSequence;

@@ -164,3 +164,9 @@ global using ResourceStyleResolver = global::StyleResolver;
 // token CssTerm. (024 CssValueTerm, the property factory = 015 CssPropertyDefinition, used the name
 // for the property its Match builds: CssPropertyDefinition.ComputeValue returns CssProperty there.)
 global using CssTerm = global::Token;
+// The CSS value base under another name: the 015 value classes of the .2 naming (BorderImageRepeatValue.2,
+// DisplayProperty, EnumPropertyValue<T>, LineHeightValue, TextOverflowValue, CursorValue, PitchValue, ...: base(Token),
+// one overridden text builder) and TypedStyleProperty<T> where T : CssValue2 name CssExpression CssValue2. (024
+// CssValue2.cs, a content value list = 015 ContentValueList, is out; 024 FontParser.2/FontSizeParser.2 use the name
+// for the token.)
+global using CssValue2 = global::CssExpression;

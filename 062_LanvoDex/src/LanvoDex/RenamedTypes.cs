@@ -109,7 +109,10 @@ global using GdiObject = global::RegionObject;
 global using GdiPoint = global::NativePoint;
 global using GetContext = global::LanvoDex.HtmlConverter.Css.CounterStyle;
 global using GetNameToken = global::NameToken;
-global using GlyphIdMap = global::GlyphIndexMap;
+// GlyphIdMap (062 GlyphLoader: Count/GetKey(i)/GetValue(i)/GetValueByKey/Add: the subset glyph-id map, old id -> new id) is
+// the int-keyed sorted list 015 IntKeyedSortedList (015 StyledFont/TrueTypeFontReader; 024 AttributeList), not the cmap
+// subtable GlyphIndexMap (015 system6.cs).
+global using GlyphIdMap = global::IntKeyedSortedList;
 global using GlyphLayout = global::PathGeometry2;
 global using GraphicsBase = global::GraphicsStateBase;
 global using GraphicsPath2 = global::PathGeometry2;
@@ -192,7 +195,10 @@ global using StreamUtility = global::StreamHelper;
 global using StyleRule = global::StyleContext;
 global using TableBase = global::FontTable;
 global using TextFragment = global::TextSegment;
-global using TrueTypeRenderFont = global::Brush2;
+// TrueTypeRenderFont (PDFFontViewer.GetRenderTTFont: the face made from the embedded font program, 062 TTFFont:
+// Factory().CreateFont(context, MemoryFontSource(bytes)); 015 TTFFont: FontLoader().LoadFont(format, source)) is the font
+// face IFontFace 062 TTFFont/Type0Font return, not the PostScript brush Brush2 (024's renamed copies wrote Brush2 there).
+global using TrueTypeRenderFont = global::IFontFace;
 global using ValueComponent = global::RestBeforeProperty;
 global using VoiceFamilyValue = global::CssValueList;
 global using XmpValue = global::XmpSimpleValue;

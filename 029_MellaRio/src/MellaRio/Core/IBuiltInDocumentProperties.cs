@@ -1,5 +1,8 @@
 // Interface held by no folder: the workbook's built-in document properties (IWorkbook.BuiltInDocumentProperties;
-// its callers reach the members through XlsBuiltInDocumentProperties, its implementer).
+// XlsBuiltInDocumentProperties implements it). Members: those its callers reach through the interface (the
+// docProps/core.xml writer); the rest through XlsBuiltInDocumentProperties.
+using System;
+
 namespace MellaRio.Core
 {
     public interface IBuiltInDocumentProperties
@@ -7,5 +10,17 @@ namespace MellaRio.Core
         string Author { get; set; }
 
         string Title { get; set; }
+
+        string Subject { get; set; }
+
+        string Keywords { get; set; }
+
+        string Comments { get; set; }
+
+        string LastAuthor { get; set; }
+
+        string Category { get; set; }
+
+        DateTime LastPrinted { get; set; }
     }
 }

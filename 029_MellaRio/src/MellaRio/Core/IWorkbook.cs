@@ -30,6 +30,7 @@ namespace MellaRio.Core
         bool IsLoaded { get; }
         bool Loading { get; }
         bool ThrowOnUnknownNames { get; }
+        bool IsWindowProtection { get; }
         int GetBookIndex(int referenceIndex);
         Color GetPaletteColor(ExcelColors color);
         IFont CreateFont();

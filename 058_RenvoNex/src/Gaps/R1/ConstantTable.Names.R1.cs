@@ -124,4 +124,14 @@ internal sealed partial class ConstantTable
     internal const long ReceiveMessageClassUnicode = 0x001A001FL;
     internal const long ReceiveMessageClassAnsi = 0x001A001EL;
     internal const long ReceiveFolderNid = 0x66050003L;
+    // contact (the work and dates sections, VCardContact/ContactDates, name them so; same tags as the PR_ names)
+    internal const long Title = PR_TITLE;
+    internal const long CompanyName = PR_COMPANY_NAME;
+    internal const long DepartmentName = PR_DEPARTMENT_NAME;
+    internal const long OfficeLocation = PR_OFFICE_LOCATION;
+    internal const long ManagerName = PR_MANAGER_NAME;
+    internal const long AssistantName = PR_ASSISTANT;
+    internal const long Profession = PR_PROFESSION;
+    internal const long ContactBirthdayProperty = PR_BIRTHDAY;
+    internal const long ContactWeddingAnniversaryProperty = PR_WEDDING_ANNIVERSARY;
 }

@@ -7,5 +7,12 @@ internal class MessageItem
 {
     public HeaderSet MimeContent { get; set; }
 
+    public string ItemClass { get; set; }
+
     public string Subject { get; set; }
+
+    public BodyContent Body { get; set; }
+
+    [XmlArrayItem("InternetMessageHeader", IsNullable = false)]
+    public OutlookHeader[] InternetMessageHeaders { get; set; }
 }

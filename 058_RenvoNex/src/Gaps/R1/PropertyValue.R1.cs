@@ -45,4 +45,11 @@ internal partial class PropertyValue
     {
         SetDataReference(value);
     }
+
+    // The value as text by its type (ToString2's switch), as the twin MapiProperty's ToString override forwards to its
+    // ToString3: the section readers take string values with GetEntry(tag).ToString().
+    public override string ToString()
+    {
+        return ToString2();
+    }
 }

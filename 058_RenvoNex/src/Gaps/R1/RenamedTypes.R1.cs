@@ -98,3 +98,36 @@ global using EncryptionMode = VisibilityLevel;
 // BaseFolderId = ItemBaseType: FolderRequest's folder ids (BaseFolderId[]) are the same abstract folder-reference base
 // (BaseFolderIdType) that Type.cs's BaseFolderIds (ItemBaseType[]) and FolderIdParser name ItemBaseType.
 global using BaseFolderId = ItemBaseType;
+// AttendeeType / FolderKind: EmailAddressEntry.cs (the web-service e-mail dictionary entry) names its Key and MailboxType
+// attribute types so; they are the schema's EmailAddressKeyType (EmailAddress1..3, what every contact reader switches on)
+// and MailboxTypeType (Gaps/R1). Nothing else names either.
+global using AttendeeType = RenvoNex.Implementation.Webservice.Reference.EmailAddressKeyType;
+global using FolderKind = RenvoNex.Implementation.Webservice.Reference.MailboxTypeType;
+// Contact model (session 12; choice in R1.log): ContactAdapter = ContactItem (OutlookMessage2.CreateMessageImpl and OutlookContact make
+// it from an OutlookMessage2, as AppointmentAdapter = AppointmentItem); ContactItem's own section names for the sections of the
+// compiled rendering: NameSection = ContactName (ContactName.2.cs), PersonalSection = VCardContact2 (its fields by tag are exactly
+// the personal list), DateSection = ContactDates; its property bag PropertyBag2 = LongKeyDictionary (tag -> property value, the
+// MapiProperty/PropertyValue renderings) and its vCard document VCardDocument = HeaderList (the list of VCardProperty lines).
+global using ContactAdapter = ContactItem;
+global using NameSection = ContactName;
+global using PersonalSection = VCardContact2;
+global using DateSection = ContactDates;
+global using PropertyBag2 = LongKeyDictionary;
+global using VCardDocument = HeaderList;
+// DraftMailItem = EmbeddedMessage and DistributionListItem = DistributionList: ItemsContainer's names for the "message" and
+// "DistributionList" item elements, which ItemContainer.cs / ItemChoice.cs (the other renderings) give as EmbeddedMessage /
+// DistributionList; MailMessage2.4.2's BuildOutlookItem builds a DraftMailItem exactly as System.Web.Mail's ApplyTnefMessage
+// builds its EmbeddedMessage (MIME text base64, message class, recipients with SMTP routing).
+global using DraftMailItem = EmbeddedMessage;
+global using DistributionListItem = DistributionList;
+// RenvoNex.4.2.cs's ItemBag names the same item elements as ItemsContainer under its own type names (CalendarItem ->
+// CalendarItem2, MeetingMessage -> MeetingMessage, MeetingRequest -> MeetingRequest, PostItem -> PostItem, Task -> ExchangeItem,
+// message -> Message2; ItemChoice.cs, left out, uses the same set): one class each. Its MeetingCancellationMessage (: MeetingMessage)
+// is the cancellation class ItemsContainer names MeetingCancellationItem.
+global using CalendarItem2 = CalendarItemEntry;
+global using MeetingMessage = MeetingMessageItem;
+global using MeetingRequest = MeetingRequestItem;
+global using PostItem = ConversationItem;
+global using ExchangeItem = ExchangeTask;
+global using Message2 = EmbeddedMessage;
+global using MeetingCancellationItem = MeetingCancellationMessage;

@@ -20,6 +20,77 @@ internal class FilterItem : RecurrenceRule3
 	{
 	}
 
+	// The setters and lists RecurrenceParser.2 fills from the XML recurrence pattern (its readable twin RecurrenceParser.3 names
+	// them RecurrenceType, Interval, EndType, FirstDayOfWeek, MaxOccurrences, EndDate, Days, Month, DaysOfWeek, Occurrences).
+	private RecurrenceEndType endType;
+
+	internal void ewn(RecurrenceFrequency frequency)
+	{
+		Frequency = frequency.ToString().ToUpperInvariant();
+	}
+
+	internal void ewn(int interval)
+	{
+		Interval = interval;
+	}
+
+	internal int ewo()
+	{
+		return Interval;
+	}
+
+	/// <summary>The range end kind; the bound itself is COUNT (ewl(int)) or UNTIL (ews(DateTime)).</summary>
+	internal void ewn(RecurrenceEndType value)
+	{
+		endType = value;
+	}
+
+	internal RecurrenceEndType ewp()
+	{
+		return endType;
+	}
+
+	/// <summary>WKST as the two-letter day code.</summary>
+	internal void ewl(DayOfWeek weekStart)
+	{
+		WeekStart = ToDayCode(weekStart);
+	}
+
+	internal void ewl(int count)
+	{
+		Count = count;
+	}
+
+	internal void ews(DateTime until)
+	{
+		Until = new DateValue(until);
+	}
+
+	internal System.Collections.ArrayList ews()
+	{
+		return ByMonthDay;
+	}
+
+	internal System.Collections.ArrayList eww()
+	{
+		return ByMonth;
+	}
+
+	internal WeekDayList ewx()
+	{
+		return ByDay;
+	}
+
+	internal System.Collections.ArrayList ewy()
+	{
+		return BySetPosition;
+	}
+
+	internal static string ToDayCode(DayOfWeek day)
+	{
+		return day.ToString().Substring(0, 2).ToUpperInvariant();
+	}
+
 	/// <summary>
 	/// Reads an RRULE/EXRULE content line as RecurrencePattern3 passes it ("RRULE:FREQ=WEEKLY;BYDAY=MO"), or the bare value.
 	/// </summary>

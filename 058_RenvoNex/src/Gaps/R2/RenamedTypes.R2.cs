@@ -283,3 +283,13 @@ global using ContactKind = RenvoNex.Implementation.Parsing.vCard.VCardWebsiteTyp
 // CharCodes.TryParse x3 (the field-instruction readers), StreamDecoder's hcv/hcw/hcx/hcy/hcz are BlockDecoder's
 // CharCodes hcb/hcc/hcd/hce/hcf at the same steps; TextEncodingWriter's hcu/hcy(ch, buffer, pos) -> CharCodes.hca/hce.
 global using CharTable2 = CharCodes;
+// Recurrence XML parser (RecurrenceParser.2, the kept RecurrencePattern3 rendering): its readable twin RecurrenceParser.3 has
+// Frequency.Daily/Weekly/Monthly/Yearly, EndType.None/Until/Count and new NthWeekday(nth, day) at the same steps where .2 has
+// RecurrenceFrequency, RecurrenceEndType (None/EndDate/MaxOccurrences -> None/Until/Count in .2) and WeekdayOccurrence.
+global using RecurrenceFrequency = RenvoNex.Implementation.Parsing.Frequency;
+global using RecurrenceEndType = RenvoNex.Implementation.Parsing.EndType;
+global using WeekdayOccurrence = NthWeekday;
+// The NetworkRequest rendering's connection-pool names (lined up with ServerConnection in RenvoNex.R2.props): CachedEntry = CacheEntry,
+// ConnectionHandle = Channel2 (its ConnectCallback delegate in CompletedEventHandlers.cs is ResolverDelegate's shape).
+global using CachedEntry = CacheEntry;
+global using ConnectionHandle = Channel2;

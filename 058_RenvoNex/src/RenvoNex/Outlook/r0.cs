@@ -217,32 +217,32 @@ namespace RenvoNex.Outlook {
         // Get or set the name of the contact's assistant.
         public string AssistentName {
             get {
-                return adapter.GetWork().meq();
+                return adapter.GetWork().Assistant;
             }
             set {
-                adapter.GetWork().mer(value);
+                adapter.GetWork().Assistant = value;
             }
         }
 
         // Get or set the contact's birthday.
         public DateTime Birthday {
             get {
-                return adapter.GetDates().the();
+                return adapter.GetDates().Birthday;
             }
 
             set {
-                adapter.GetDates().thf(value);
+                adapter.GetDates().Birthday = value;
             }
         }
 
         // Get or set the business address of the contact.
         public OutlookContactAddress BusinessAddress {
             get {
-                return adapter.GetAddresses().ezm();
+                return adapter.GetAddresses().GetWorkAddress();
             }
 
             set {
-                adapter.GetAddresses().ezn(value);
+                adapter.GetAddresses().SetWorkAddress(value);
             }
         }
 
@@ -252,258 +252,258 @@ namespace RenvoNex.Outlook {
                 // The getter and the setter use the same fax object, so a value set here comes
                 // back from the getter. HomeFax and PrimaryFax keep the same pairing with their
                 // own fax objects.
-                return adapter.GetEmails().uld().FaxNumber;
+                return adapter.GetEmails().GetSecondFax().FaxNumber;
             }
 
             set {
-                adapter.GetEmails().uld().FaxNumber = value;
+                adapter.GetEmails().GetSecondFax().FaxNumber = value;
             }
         }
 
         // Get or set the page on the Web server containing the business page for the contact.
         public string BusinessHomePage {
             get {
-                return adapter.GetPersonal().bby();
+                return adapter.GetPersonal().BusinessHomePage;
             }
 
             set {
-                adapter.GetPersonal().bbv(value);
+                adapter.GetPersonal().BusinessHomePage = value;
             }
         }
 
         // Get or set the primary business phone number for the contact.
         public string BusinessPhone {
             get {
-                return adapter.GetPhones().bae();
+                return adapter.GetPhones().GetWorkPhone();
             }
 
             set {
-                adapter.GetPhones().baf(value);
+                adapter.GetPhones().SetWorkPhone(value);
             }
         }
 
         // Get or set the secondary business phone number for the contact.
         public string BusinessPhone2 {
             get {
-                return adapter.GetPhones().baf();
+                return adapter.GetPhones().GetOfficePhone();
             }
 
             set {
-                adapter.GetPhones().bai(value);
+                adapter.GetPhones().SetOfficePhone(value);
             }
         }
 
         // Get or set the callback telephone number for the contact.
         public string CallbackPhone {
             get {
-                return adapter.GetPhones().bac();
+                return adapter.GetPhones().GetCallbackPhone();
             }
 
             set {
-                adapter.GetPhones().bad(value);
+                adapter.GetPhones().SetCallbackPhone(value);
             }
         }
 
         // Get or set the telephone number for the contact's car telephone.
         public string CarPhone {
             get {
-                return adapter.GetPhones().bal();
+                return adapter.GetPhones().GetCarPhone();
             }
             set {
-                adapter.GetPhones().bam(value);
+                adapter.GetPhones().SetCarPhone(value);
             }
         }
 
         // Get or set the mobile telephone number for the contact.
         public string MobilePhone {
             get {
-                return adapter.GetPhones().baj();
+                return adapter.GetPhones().GetCellPhone();
             }
 
             set {
-                adapter.GetPhones().azw(value);
+                adapter.GetPhones().SetCellPhone(value);
             }
         }
 
         // Get or set the telephone number of the main phone at the contact's company.
         public string CompanyMainPhone {
             get {
-                return adapter.GetPhones().bai();
+                return adapter.GetPhones().GetCompanyPhone();
             }
 
             set {
-                adapter.GetPhones().azv(value);
+                adapter.GetPhones().SetCompanyPhone(value);
             }
         }
 
         // Get or set the company for the contact.
         public string CompanyName {
             get {
-                return adapter.GetWork().mer();
+                return adapter.GetWork().Organization;
             }
 
             set {
-                adapter.GetWork().mes(value);
+                adapter.GetWork().Organization = value;
             }
         }
 
         // Gets or sets the name of the computer network location of the Web site or other resource for the contact.
         public string ComputerNetworkName {
             get {
-                return adapter.GetPersonal().bbx();
+                return adapter.GetPersonal().ComputerNetworkName;
             }
 
             set {
-                adapter.GetPersonal().bbq(value);
+                adapter.GetPersonal().ComputerNetworkName = value;
             }
         }
 
         // Get or set a value indicating the account number, identifier, or code that the contact's company uses to identify the contact in its system.
         public string CustomerId {
             get {
-                return adapter.GetPersonal().bbt();
+                return adapter.GetPersonal().CustomerId;
             }
 
             set {
-                adapter.GetPersonal().bbu(value);
+                adapter.GetPersonal().CustomerId = value;
             }
         }
 
         // Get or set the department for the contact.
         public string DepartmentName {
             get {
-                return adapter.GetWork().met();
+                return adapter.GetWork().Department;
             }
 
             set {
-                adapter.GetWork().meu(value);
+                adapter.GetWork().Department = value;
             }
         }
 
         // Get or set the display name for the contact.
         public string DisplayName {
             get {
-                return adapter.GetName().cwj();
+                return adapter.GetName().FullName;
             }
 
             set {
-                adapter.GetName().cwe(value);
+                adapter.GetName().FullName = value;
             }
         }
 
         // Get or set the display name prefix (Dr., Mr., Mrs., etc.) for the contact.
         public string DisplayNamePrefix {
             get {
-                return adapter.GetName().cwf();
+                return adapter.GetName().Prefix;
             }
 
             set {
-                adapter.GetName().cwg(value);
+                adapter.GetName().Prefix = value;
             }
         }
 
         // Get or set the e-mail address of the contact.
         public OutlookEmailAddress Email1Address {
             get {
-                return adapter.GetEmails().uky();
+                return adapter.GetEmails().GetPrimaryEmail();
             }
 
             set {
-                adapter.GetEmails().uku(value);
+                adapter.GetEmails().SetPrimaryEmail(value);
             }
         }
 
         // Get or set a secondary e-mail address for the contact.
         public OutlookEmailAddress Email1Address2 {
             get {
-                return adapter.GetEmails().ukz();
+                return adapter.GetEmails().GetSecondaryEmail();
             }
             set {
-                adapter.GetEmails().ula(value);
+                adapter.GetEmails().SetSecondaryEmail(value);
             }
         }
 
         public OutlookEmailAddress Email1Address3 {
             get {
-                return adapter.GetEmails().ulb();
+                return adapter.GetEmails().GetTertiaryEmail();
             }
             set {
-                adapter.GetEmails().ukv(value);
+                adapter.GetEmails().SetTertiaryEmail(value);
             }
         }
 
         // Get or set the name under which the contact is to be filed.
         public string FileAs {
             get {
-                return adapter.GetName().cwg();
+                return adapter.GetName().FileAs;
             }
 
             set {
-                adapter.GetName().cwh(value);
+                adapter.GetName().FileAs = value;
             }
         }
 
         // Get or set the location of the contact's FTP site.
         public string FtpSite {
             get {
-                return adapter.GetPersonal().bbu();
+                return adapter.GetPersonal().FtpSite;
             }
 
             set {
-                adapter.GetPersonal().bbh(value);
+                adapter.GetPersonal().FtpSite = value;
             }
         }
 
         // Get or set a value indicating whether the contact is male or female.
         public OutlookGender Gender {
             get {
-                return adapter.GetPersonal().bbm();
+                return adapter.GetPersonal().Gender;
             }
 
             set {
-                adapter.GetPersonal().bbk(value);
+                adapter.GetPersonal().Gender = value;
             }
         }
 
         // Get or set the contact's generation (for example, Jr., Sr., or 3rd).
         public string Generation {
             get {
-                return adapter.GetName().cwe();
+                return adapter.GetName().Suffix;
             }
 
             set {
-                adapter.GetName().cwf(value);
+                adapter.GetName().Suffix = value;
             }
         }
 
         // Get or set the contact's first name.
         public string GivenName {
             get {
-                return adapter.GetName().cwk();
+                return adapter.GetName().GivenName;
             }
             set {
-                adapter.GetName().cwl(value);
+                adapter.GetName().GivenName = value;
             }
         }
 
         // Get or set the contact's government identification number.
         public string GovernmentId {
             get {
-                return adapter.GetPersonal().bbv();
+                return adapter.GetPersonal().GovernmentId;
             }
 
             set {
-                adapter.GetPersonal().bbw(value);
+                adapter.GetPersonal().GovernmentId = value;
             }
         }
 
         // Get or set a short description of the hobbies of the contact.
         public string Hobbies {
             get {
-                return adapter.GetPersonal().bbp();
+                return adapter.GetPersonal().Interests;
             }
             set {
-                adapter.GetPersonal().bbp(value);
+                adapter.GetPersonal().Interests = value;
             }
         }
 
@@ -511,11 +511,11 @@ namespace RenvoNex.Outlook {
         // Get or set the physical address for the contact's home.
         public OutlookContactAddress HomeAddress {
             get {
-                return adapter.GetAddresses().ezo();
+                return adapter.GetAddresses().GetHomeAddress();
             }
 
             set {
-                adapter.GetAddresses().ezo(value);
+                adapter.GetAddresses().SetHomeAddress(value);
             }
         }
 
@@ -523,153 +523,153 @@ namespace RenvoNex.Outlook {
         public string HomeFax {
             get {
                 // Reads the FaxNumber of the same fax object the setter writes to.
-                return adapter.GetEmails().ula().FaxNumber;
+                return adapter.GetEmails().GetThirdFax().FaxNumber;
             }
 
             set {
-                adapter.GetEmails().ula().FaxNumber = value;
+                adapter.GetEmails().GetThirdFax().FaxNumber = value;
             }
         }
 
         // Get or set the primary home phone number for the contact.
         public string HomePhone {
             get {
-                return adapter.GetPhones().bag();
+                return adapter.GetPhones().GetHomePhone();
             }
 
             set {
-                adapter.GetPhones().bab(value);
+                adapter.GetPhones().SetHomePhone(value);
             }
         }
 
         // Gets or sets a secondary home phone number for the contact.
         public string HomePhone2 {
             get {
-                return adapter.GetPhones().azz();
+                return adapter.GetPhones().GetMainPhone();
             }
             set {
-                adapter.GetPhones().baj(value);
+                adapter.GetPhones().SetMainPhone(value);
             }
         }
 
         // Gets or sets the initials of the contact.
         public string Initials {
             get {
-                return adapter.GetName().cwi();
+                return adapter.GetName().Initials;
             }
             set {
-                adapter.GetName().cwk(value);
+                adapter.GetName().Initials = value;
             }
         }
 
         // Gets or sets Instant Messaging (IM) address of the contact.
         public string InstantMessengerAddress {
             get {
-                return adapter.GetPersonal().bbo();
+                return adapter.GetPersonal().IMAddress;
             }
             set {
-                adapter.GetPersonal().bbs(value);
+                adapter.GetPersonal().IMAddress = value;
             }
         }
 
         // Gets or sets the free/busy address for the contact, specified as an Internet address.
         public string InternetFreeBusyAddress {
             get {
-                return adapter.GetPersonal().bbr();
+                return adapter.GetPersonal().InternetFreeBusyAddress;
             }
             set {
-                adapter.GetPersonal().bbl(value);
+                adapter.GetPersonal().InternetFreeBusyAddress = value;
             }
         }
 
         // Gets or sets the ISDN number for the contact.
         public string Isdn {
             get {
-                return adapter.GetPhones().azx();
+                return adapter.GetPhones().GetIsdnPhone();
             }
             set {
-                adapter.GetPhones().azy(value);
+                adapter.GetPhones().SetIsdnPhone(value);
             }
         }
 
         // Gets or sets the name of the manager of the contact.
         public string ManagerName {
             get {
-                return adapter.GetWork().mes();
+                return adapter.GetWork().Manager;
             }
             set {
-                adapter.GetWork().mep(value);
+                adapter.GetWork().Manager = value;
             }
         }
 
         // Gets or sets the middle name of the contact.
         public string MiddleName {
             get {
-                return adapter.GetName().cwd();
+                return adapter.GetName().AdditionalNames;
             }
             set {
-                adapter.GetName().cwj(value);
+                adapter.GetName().AdditionalNames = value;
             }
         }
 
         // Gets or sets the nickname for the contact.
         public string Nickname {
             get {
-                return adapter.GetName().cwc();
+                return adapter.GetName().Nickname;
             }
 
             set {
-                adapter.GetName().cwd(value);
+                adapter.GetName().Nickname = value;
             }
         }
 
         // Gets or sets the location of the contact's office.
         public string OfficeLocation {
             get {
-                return adapter.GetWork().meu();
+                return adapter.GetWork().Office;
             }
             set {
-                adapter.GetWork().met(value);
+                adapter.GetWork().Office = value;
             }
         }
 
         // Gets or sets the alternate physical address for the contact.
         public OutlookContactAddress OtherAddress {
             get {
-                return adapter.GetAddresses().ezn();
+                return adapter.GetAddresses().GetOtherAddress();
             }
             set {
-                adapter.GetAddresses().ezm(value);
+                adapter.GetAddresses().SetOtherAddress(value);
             }
         }
 
         // Gets or sets the other phone number for the contact.
         public string OtherPhone {
             get {
-                return adapter.GetPhones().ban();
+                return adapter.GetPhones().GetVoicePhone();
             }
             set {
-                adapter.GetPhones().baa(value);
+                adapter.GetPhones().SetVoicePhone(value);
             }
         }
 
         // Gets or sets the telephone number for the contact's pager.
         public string PagerPhone {
             get {
-                return adapter.GetPhones().bao();
+                return adapter.GetPhones().GetPagerPhone();
             }
             set {
-                adapter.GetPhones().bak(value);
+                adapter.GetPhones().SetPagerPhone(value);
             }
         }
 
         // Gets or sets the page on the Web server containing the personal Web site for the contact.
         public string PersonalHomePage {
             get {
-                return adapter.GetPersonal().bbj();
+                return adapter.GetPersonal().HomePage;
             }
             set {
-                adapter.GetPersonal().bbk(value);
+                adapter.GetPersonal().HomePage = value;
             }
         }
 
@@ -677,105 +677,105 @@ namespace RenvoNex.Outlook {
         public string PrimaryFax {
             get {
                 // The getter and the setter use the same fax object.
-                return adapter.GetEmails().ulc().FaxNumber;
+                return adapter.GetEmails().GetFirstFax().FaxNumber;
             }
             set {
-                adapter.GetEmails().ulc().FaxNumber = value;
+                adapter.GetEmails().GetFirstFax().FaxNumber = value;
             }
         }
 
         // Gets or sets the primary phone number for the contact.
         public string PrimaryPhone {
             get {
-                return adapter.GetPhones().bah();
+                return adapter.GetPhones().GetPreferredPhone();
             }
 
             set {
-                adapter.GetPhones().bah(value);
+                adapter.GetPhones().SetPreferredPhone(value);
             }
         }
 
         // Gets or sets the occupation or professional title of the contact.
         public string Profession {
             get {
-                return adapter.GetWork().mev();
+                return adapter.GetWork().Role;
             }
 
             set {
-                adapter.GetWork().mev(value);
+                adapter.GetWork().Role = value;
             }
         }
 
         // Gets or sets the telephone number for the contact's radio telephone.
         public string RadioPhone {
             get {
-                return adapter.GetPhones().bak();
+                return adapter.GetPhones().GetRadioPhone();
             }
 
             set {
-                adapter.GetPhones().bag(value);
+                adapter.GetPhones().SetRadioPhone(value);
             }
         }
 
         // Gets or sets the name of the contact's spouse or other life partner.
         public string SpouseName {
             get {
-                return adapter.GetPersonal().bbh();
+                return adapter.GetPersonal().SpouseName;
             }
 
             set {
-                adapter.GetPersonal().bbi(value);
+                adapter.GetPersonal().SpouseName = value;
             }
         }
 
         // Gets or sets the last name of the contact.
         public string Surname {
             get {
-                return adapter.GetName().cwh();
+                return adapter.GetName().FamilyName;
             }
             set {
-                adapter.GetName().cwi(value);
+                adapter.GetName().FamilyName = value;
             }
         }
 
         // Gets or sets the Telex number for the contact.
         public string Telex {
             get {
-                return adapter.GetPhones().bad();
+                return adapter.GetPhones().GetTelexPhone();
             }
             set {
-                adapter.GetPhones().bal(value);
+                adapter.GetPhones().SetTelexPhone(value);
             }
         }
 
         // Gets or sets the contact's job title.
         public string Title {
             get {
-                return adapter.GetWork().mep();
+                return adapter.GetWork().Title;
             }
             set {
-                adapter.GetWork().meq(value);
+                adapter.GetWork().Title = value;
             }
         }
 
         // Gets or sets the telephone number for the contact's TTY/TDD phone used by people with hearing impairments.
         public string TtyTddPhone {
             get {
-                return adapter.GetPhones().bam();
+                return adapter.GetPhones().GetTtyPhone();
             }
             set {
-                adapter.GetPhones().ban(value);
+                adapter.GetPhones().SetTtyPhone(value);
             }
         }
 
         // Gets or sets the date on which the contact was married.
         public System.DateTime WeddingAnniversary {
             get {
-                return adapter.GetDates().thf();
+                return adapter.GetDates().Anniversary;
             }
 
             set {
-                adapter.GetDates().the(value);
+                adapter.GetDates().Anniversary = value;
             }
         }
 

@@ -46,4 +46,27 @@ internal static class BigEndianWriter2Names
     {
         return writer.WriteUInt16(value);
     }
+
+    // 062 GlyphLoader (= 024 GlyphLoader's abrj(int) / abrh(bytes, offset, count) on its stream writer): a 16-bit value
+    // given as int (flags, glyph ids, counts), and a run of bytes.
+    internal static int WriteInt16(this BigEndianWriter2 writer, int value)
+    {
+        return writer.WriteInt16((short)value);
+    }
+
+    internal static void WriteBytes(this BigEndianWriter2 writer, byte[] buffer)
+    {
+        writer.Write(buffer);
+    }
+
+    internal static void WriteBytes(this BigEndianWriter2 writer, byte[] buffer, int offset, int count)
+    {
+        if (offset != 0)
+        {
+            byte[] part = new byte[count];
+            System.Array.Copy(buffer, offset, part, 0, count);
+            buffer = part;
+        }
+        writer.Write(buffer, count);
+    }
 }

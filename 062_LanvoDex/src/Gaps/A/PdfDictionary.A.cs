@@ -13,6 +13,22 @@ internal partial class PdfDictionary
         this[key] = primitive;
     }
 
+    // 062 PdfAnnotation sets its entries by the PdfName keys (PdfName.BS/Border/T/F): the string-key forms.
+    internal void SetProperty(PdfName key, BrilaLioWrapper wrapper)
+    {
+        SetProperty(key.Value, wrapper);
+    }
+
+    internal void SetString(PdfName key, string value)
+    {
+        SetString(key.Value, value);
+    }
+
+    internal void SetInt(PdfName key, int value)
+    {
+        SetInt(key.Value, value);
+    }
+
     // 024 PdfDictionary's tracked flag (the cross table packs only tracked dictionaries into object streams; the
     // encryption dictionary is set untracked): B's SetTracked stores it in the 015 copy's IsLocal.
     internal bool GetTracked()

@@ -25,8 +25,10 @@ namespace LanvoDex
         private PdfBookmarkCollection bookmarks;
         private LanvoDex.Fields.PdfForm form;
 
-        // The optional content (layers) of the pages, kept by PdfPageLayerCollection: the /Order,
+        // The optional content (layers) of the pages, kept by PdfPageLayerCollection: the /OCGs, /Order,
         // /ON and /OFF arrays of the document's layer configuration and the next place in each.
+        internal PdfArray ocgArray = new PdfArray();
+        internal int ocgIndex;
         internal PdfArray orderArray = new PdfArray();
         internal int orderIndex;
         internal PdfArray groupArray = new PdfArray();

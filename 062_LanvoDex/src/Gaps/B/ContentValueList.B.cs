@@ -4,7 +4,7 @@ using System.Collections.Generic;
 // CounterItem, ContentItem, ...): held by none of its copies (015 .2 and the 024 copies keep it in a list base of
 // another naming, base.qtv / sef). Written from the half's own uses: the parsed entries (one per comma-separated
 // group, each read by Parse from its name token), the entry's name/kind/value tokens, the unquoted text, the counter
-// name and the values of a group.
+// name and the values of a group; the kinds and the group's constructor as in the 024 copy CssValue2.cs.
 internal partial class ContentValueList
 {
     internal enum ValueType
@@ -18,7 +18,8 @@ internal partial class ContentValueList
         EnvUrl,
         EnvDate,
         EnvTime,
-        EnvDateTime
+        EnvDateTime,
+        Composite
     }
 
     private readonly List<ContentValueList.ContentValue> items = new List<ContentValueList.ContentValue>();
@@ -56,5 +57,10 @@ internal partial class ContentValueList
     internal partial class ValueSequence
     {
         private readonly List<ContentValueList.ContentValue> values = new List<ContentValueList.ContentValue>();
+
+        // A group of several values under one name (024 CssValue2.CompositeNode: kind Composite, empty value token).
+        internal ValueSequence(Token name) : base(name, ContentValueList.ValueType.Composite, Token.CreateEmpty())
+        {
+        }
     }
 }

@@ -7,9 +7,11 @@ namespace LanvoDex.Graphics
     /// <summary>
     /// The public image base that PdfCanvas.DrawImage draws (PdfBitmap is the raster image over it).
     /// Written from its callers: FromFile / FromStream / FromImage, the pixel and physical sizes, and the
-    /// image XObject stream that a subclass fills in Save().
+    /// image XObject stream that a subclass fills in Save(). It is a shape widget, as the callers use it:
+    /// image.Draw(page.Canvas) (015 PdfSection.LoadFromHTML) draws it at its physical size, and the metafile
+    /// layouter takes it as its widget (024 MetafilePageLayout: base(metafile)).
     /// </summary>
-    public abstract class PdfImage : BrilaLioWrapper
+    public abstract class PdfImage : PdfShapeWidget, BrilaLioWrapper
     {
         private PdfStream imageStream;
 
@@ -71,6 +73,16 @@ namespace LanvoDex.Graphics
         public virtual SizeF PhysicalDimension
         {
             get { return GetPointSize(Width, Height, HorizontalResolution, VerticalResolution); }
+        }
+
+        protected override void DrawInternal(PdfCanvas graphics)
+        {
+            graphics.DrawImage(this, PointF.Empty);
+        }
+
+        protected override RectangleF GetBoundsInternal()
+        {
+            return new RectangleF(PointF.Empty, PhysicalDimension);
         }
 
         /// <summary>Converts a pixel size at the given resolution (96 dpi when unknown) to points.</summary>

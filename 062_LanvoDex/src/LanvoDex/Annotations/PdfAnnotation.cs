@@ -162,7 +162,7 @@ namespace LanvoDex.Annotations
             {
                 if (value == null)
                 {
-                    throw new ArgumentNullException(PdfName.V);
+                    throw new ArgumentNullException(PdfName.V.Value);
                 }
                 if (text != value)
                 {
@@ -284,7 +284,7 @@ namespace LanvoDex.Annotations
         protected virtual void Initialize()
         {
             dictionary.AddBeginSaveHandler(new ChangeHandler(dictionary_BeginSave));
-            dictionary.SetProperty(PdfName.Type, new PdfName(PdfName.Annot));
+            dictionary.SetProperty(PdfName.Type, new PdfName(PdfName.Annot.Value));
         }
 
         private void dictionary_BeginSave(Object sender, ResourceEventArgs e)
@@ -304,11 +304,11 @@ namespace LanvoDex.Annotations
             {
                 if (PdfNewDocument.ConformanceLevel == PdfConformanceLevel.Pdf_A1B)
                 {
-                    throw new PdfConformanceException(PdfName.Annot);
+                    throw new PdfConformanceException(PdfName.Annot.Value);
                 }
                 if (PdfNewDocument.ConformanceLevel == PdfConformanceLevel.Pdf_X1A2001)
                 {
-                    throw new PdfConformanceException(PdfName.Annot);
+                    throw new PdfConformanceException(PdfName.Annot.Value);
                 }
             }
 

@@ -1,5 +1,6 @@
 // Class held by no folder: the xml helpers of the xlsx writers and readers, written from their calls (members so
-// far: the writer over a text writer or a stream, the reader over a part's stream, and the part-name helper).
+// far: the writer over a text writer or a stream, the reader over a part's stream, the part-name helper, the date
+// number conversions of the cells and a formula text's leading '=').
 // The overloads with a further bool (CreateWriter(writer, true), CreateReader(stream, true)) stay to be written:
 // no caller shows what the flag means.
 using System.IO;
@@ -31,6 +32,25 @@ namespace MellaRio.Core.Spreadsheet
             XmlReader reader = XmlReader.Create(stream, settings);
             reader.MoveToContent();
             return reader;
+        }
+
+        // A cell's date number (1900 date system) as a date, and back.
+        internal static System.DateTime DoubleToDate(double value)
+        {
+            return ExcelDateConverter.ToDateTime(value, false);
+        }
+
+        internal static double DateToDouble(System.DateTime value)
+        {
+            return ExcelDateConverter.ToSerialDays(value, false);
+        }
+
+        // A formula's text without its leading '=' (text without one is returned as it is).
+        internal static string RemoveEqualSign(string formula)
+        {
+            if (!string.IsNullOrEmpty(formula) && formula[0] == '=')
+                return formula.Substring(1);
+            return formula;
         }
 
         // A part name as the archive holds it: without the leading '/' of a package part name.

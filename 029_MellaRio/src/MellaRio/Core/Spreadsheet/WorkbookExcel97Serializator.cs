@@ -146,7 +146,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 try
                 {
-                    workbookStream = storage.CreateStream("_SX_DB_CUR");
+                    workbookStream = storage.CreateStream(WorkbookStreamName);
                     using (BiffStreamWriter writer = new BiffStreamWriter(workbookStream, true))
                     {
                         writer.WriteRecordList(records, encryptor);

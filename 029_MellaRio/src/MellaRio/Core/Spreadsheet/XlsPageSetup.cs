@@ -15,6 +15,9 @@ namespace MellaRio.Core.Spreadsheet
         {
         }
 
+        // The relation id of the sheet's printer settings part (the xlsx pageSetup r:id; null: none).
+        internal string RelationId { get; set; }
+
         public bool IsSummaryRowBelow
         {
             get { return m_bSummaryRowBelow; }

@@ -45,8 +45,8 @@ namespace MellaRio.Core.Spreadsheet
             /// <param name="units">Measurement units.</param>
             public PaperSizeEntry(double width, double height, MeasureUnits units)
             {
-                Width = UnitConverter.tex(width, units, MeasureUnits.Point);
-                Height = UnitConverter.tex(height, units, MeasureUnits.Point);
+                Width = UnitConverter.ConvertLength(width, units, MeasureUnits.Point);
+                Height = UnitConverter.ConvertLength(height, units, MeasureUnits.Point);
             }
         }
 

@@ -293,10 +293,10 @@ namespace MellaRio.Core.Spreadsheet
 
     internal static string ConvertErrorToText(BoolErrRecord boolErrRecord)
     {
-      if (!boolErrRecord.IsErrorCode())
-        return (boolErrRecord.ErrorValue() == 1).ToString().ToUpper();
-      if (FormulaUtil.ErrorCodeToName.ContainsKey((int) boolErrRecord.ErrorValue()))
-        return FormulaUtil.ErrorCodeToName[(int) boolErrRecord.ErrorValue()];
+      if (!boolErrRecord.IsError)
+        return (boolErrRecord.ErrorValue == 1).ToString().ToUpper();
+      if (FormulaUtil.ErrorCodeToName.ContainsKey((int) boolErrRecord.ErrorValue))
+        return FormulaUtil.ErrorCodeToName[(int) boolErrRecord.ErrorValue];
       return "12";
     }
 

@@ -131,7 +131,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (ptg is NameReferencePtg)
                 {
                     NameReferencePtg nameRef = ptg as NameReferencePtg;
-                    rec.IsVolatile(true);
+                    rec.IsVolatile = true;
                     if (nameRef.Identifier == 65535 ||
                         (m_book.IsLocalReference(nameRef.Identifier) && e.OldIndex == nameRef.NameIndex - 1))
                         nameRef.NameIndex = (ushort)(e.NewIndex + 1);
@@ -139,7 +139,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (ptg is NameToken)
                 {
                     NameToken traceToken = ptg as NameToken;
-                    rec.IsVolatile(true);
+                    rec.IsVolatile = true;
                     if (e.OldIndex == traceToken.NameIndex - 1)
                         traceToken.SetNameIndex((ushort)(e.NewIndex + 1));
                 }
@@ -163,7 +163,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (ptg is NameReferencePtg)
                 {
                     NameReferencePtg traceToken = ptg as NameReferencePtg;
-                    rec.IsVolatile(true);
+                    rec.IsVolatile = true;
                     if (traceToken.Identifier == sender.WorkbookIndex && e.OldIndex == traceToken.NameIndex - 1)
                         traceToken.NameIndex = (ushort)(e.NewIndex + 1);
                 }

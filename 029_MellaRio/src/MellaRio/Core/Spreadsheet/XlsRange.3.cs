@@ -129,7 +129,7 @@ namespace MellaRio.Core.Spreadsheet
                     }
                 }
 
-                return UtilityMethods.ConvertNumberToDateTime(value);
+                return UtilityMethods.DoubleToDate(value);
             }
             set
             {

@@ -457,7 +457,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (CellType != TCellType.RK)
                     throw new ArgumentException("Single xls cell is only RK type cell and RK subrecords.");
 
-                return new MulRkRecord.RkEntry(StyleXFIndex, RkRecord.EncodeRk(((RkRecord)Record).DecodedValue()));
+                return new MulRkRecord.RkEntry(StyleXFIndex, RkRecord.EncodeRk(((RkRecord)Record).DecodedValue));
             }
         }
 

@@ -212,17 +212,17 @@ namespace MellaRio.Core.Spreadsheet
                 if (CellType == TCellType.RK)
                 {
                     RkRecord rk = (RkRecord)Record;
-                    dblResult = rk.DecodedValue();
+                    dblResult = rk.DecodedValue;
                 }
                 else if (CellType == TCellType.Number)
                 {
                     NumberRecord number = (NumberRecord)Record;
-                    dblResult = number.Value();
+                    dblResult = number.Value;
                 }
                 else if (CellType == TCellType.Formula)
                 {
                     FormulaRecord formula = (FormulaRecord)Record;
-                    dblResult = formula.Value();
+                    dblResult = formula.Value;
                 }
             }
             else
@@ -330,7 +330,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 // Create record and get it update
                 NumberRecord number = (NumberRecord)this.AddRecord(TBIFFRecord.Number);
-                number.Value(value);
+                number.Value = value;
 
                 existedRecord = number;
             }
@@ -348,7 +348,7 @@ namespace MellaRio.Core.Spreadsheet
         protected void SetBoolean(bool value)
         {
             BoolErrRecord record = (BoolErrRecord)this.AddRecord(TBIFFRecord.BoolErr);
-            record.SetIsErrorCode(false);
+            record.IsError = false;
             record.SetValue(value ? (byte)1 : (byte)0);
 
             Record = (BiffRecordRaw)record;
@@ -381,7 +381,7 @@ namespace MellaRio.Core.Spreadsheet
             }
 
             BoolErrRecord record = (BoolErrRecord)this.AddRecord(TBIFFRecord.BoolErr);
-            record.SetIsErrorCode(true);
+            record.IsError = true;
             record.SetValue((byte)error_code);
 
             Record = (BiffRecordRaw)record;
@@ -437,9 +437,9 @@ namespace MellaRio.Core.Spreadsheet
             Ptg[] ptgs = formulaUtil.ParseFormula(value, (IWorksheet)worksheet, hashWorksheetNames, iRow, iColumn, bR1C1);
 
             FormulaRecord formula = (FormulaRecord)this.AddRecord(TBIFFRecord.Formula);
-            formula.Tokens(ptgs);
-            formula.Bit0Flag(true);
-            formula.Bit1Flag(true);
+            formula.Tokens = ptgs;
+            formula.Bit0Flag = true;
+            formula.Bit1Flag = true;
 
             Record = (BiffRecordRaw)formula;
 

@@ -249,14 +249,14 @@ namespace MellaRio.Core.Spreadsheet
                 double width = double.MinValue;
                 if (m_iLeftColumn == m_iRightColumn)
                 {
-                    width = worksheet.yk(m_iLeftColumn);
+                    width = worksheet.GetColumnWidth(m_iLeftColumn);
                 }
                 else
                 {
-                    width = worksheet.yk(m_iLeftColumn);
+                    width = worksheet.GetColumnWidth(m_iLeftColumn);
                     for (int column = m_iLeftColumn + 1; column <= m_iRightColumn; column++)
                     {
-                        if (width != worksheet.yk(column))
+                        if (width != worksheet.GetColumnWidth(column))
                         {
                             width = double.MinValue;
                             break;

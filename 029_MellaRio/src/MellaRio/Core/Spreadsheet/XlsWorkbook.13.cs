@@ -201,6 +201,12 @@ namespace MellaRio.Core.Spreadsheet
             }
         }
 
+        // The built-in styles every file keeps (their DEF_DEFAULT_STYLES numbers: Normal, Comma, Comma [0], Currency,
+        // Currency [0], Percent) and the XF each has in the file format's default XF table (0, then 16-20; XF 15 is
+        // the default cell format).
+        private static readonly int[] defaultStyleIndexes = new int[] { 0, 3, 6, 4, 7, 5 };
+        private static readonly int[] builtInStyleXfIndexes = new int[] { 0, 16, 17, 18, 19, 20 };
+
         /// <summary>
         /// Rebuilds the extended formats when the default format is not the standard one.
         /// </summary>
@@ -227,9 +233,9 @@ namespace MellaRio.Core.Spreadsheet
                 int index = defaultStyleIndexes[i];
                 string style = XlsStyle.DEF_DEFAULT_STYLES[index];
                 XlsStyle xlsStyle;
-                if (styles.Contains(style))
+                if (mStyles.Contains(style))
                 {
-                    xlsStyle = (XlsStyle)styles[style];
+                    xlsStyle = (XlsStyle)mStyles[style];
                 }
                 else
                 {

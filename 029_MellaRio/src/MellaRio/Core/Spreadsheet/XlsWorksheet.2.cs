@@ -449,6 +449,19 @@ namespace MellaRio.Core.Spreadsheet
 
         #region Collections
 
+        // The ranges whose error checks are ignored (IXLSRange.IgnoreErrorOptions), made when first asked for.
+        private IgnoreErrorCollection m_errorIndicators;
+
+        internal IgnoreErrorCollection ErrorIndicators
+        {
+            get
+            {
+                if (m_errorIndicators == null)
+                    m_errorIndicators = new IgnoreErrorCollection(AppImplementation, this);
+                return m_errorIndicators;
+            }
+        }
+
         public INameRanges Names
         {
             get
@@ -568,6 +581,40 @@ namespace MellaRio.Core.Spreadsheet
 
         internal int ZoomScalePageLayoutView { get; set; }
 
+        // A number written into a cell that already holds a NUMBER record: that record with the new value; null when
+        // the cell holds another record or none (the caller adds a NUMBER record then). Row and column are 1-based.
+        internal MellaRio.Core.Parser.Biff_Records.BiffRecordRaw UpdateNumberRecord(int row, int column, double value)
+        {
+            NumberRecord number = CellRecords.GetCellRecord(row, column) as NumberRecord;
+            if (number == null)
+                return null;
+            number.Value = value;
+            return number;
+        }
+
+        // The value of a boolean cell (false for any other cell). Row and column are 1-based.
+        internal bool GetBoolean(int row, int column)
+        {
+            BoolErrRecord record = CellRecords.GetCellRecord(row, column) as BoolErrRecord;
+            return record != null && !record.IsError && record.ErrorValue != 0;
+        }
+
+        // Formulas are evaluated with the transition (Lotus) rules (sheetPr transitionEvaluation).
+        internal bool IsTransitionEvaluation { get; set; }
+
+        // The file version the sheet is kept for: the workbook sets it on its sheets when its version changes;
+        // until then the workbook's.
+        private ExcelVersion? m_version;
+
+        internal ExcelVersion Version
+        {
+            get { return m_version ?? ParentWorkbook.Version; }
+            set { m_version = value; }
+        }
+
+        // The sheet's extLst element as read from the xlsx part (written back as it is; null: none).
+        internal Stream ExtLstStream { get; set; }
+
         // The sheet's active cell (a single-cell range; null until one is set): IXLSRange.Activate sets it, the xlsx
         // writer writes it as the selection's active cell.
         private IXLSRange m_activeCell;
@@ -582,6 +629,28 @@ namespace MellaRio.Core.Spreadsheet
             if (cell == null)
                 throw new ArgumentNullException("cell");
             m_activeCell = cell;
+        }
+
+        // As above; scroll also makes the cell the window's top-left cell (as IXLSRange.Activate(scroll) does).
+        internal void SetActiveCell(IXLSRange cell, bool scroll)
+        {
+            SetActiveCell(cell);
+            if (scroll)
+                TopLeftCell = cell;
+        }
+
+        // The cell a range's Activate(scroll) brought to the window's top-left corner (null: none).
+        internal IXLSRange TopLeftCell { get; set; }
+
+        // The window's top-left cell by name (TopVisibleRow/LeftVisibleColumn); empty for A1, which the file leaves out.
+        internal string TopLeftCellOfSheet
+        {
+            get
+            {
+                if (TopVisibleRow <= 1 && LeftVisibleColumn <= 1)
+                    return string.Empty;
+                return CellKeyHelper.GetCellName(Math.Max(LeftVisibleColumn, 1), Math.Max(TopVisibleRow, 1));
+            }
         }
 
         // The panes are frozen (the WINDOW2 record's flag).

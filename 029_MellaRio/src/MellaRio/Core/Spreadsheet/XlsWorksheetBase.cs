@@ -25,7 +25,8 @@ namespace MellaRio.Core.Spreadsheet
         private Dictionary<int, int> m_dictUpdatedSSTIndexes;
         private IDecryptor m_decryptor;
         private SheetProtectionType m_protection = SheetProtectionType.None;
-        private ExcelColors m_tabColor;
+        // (ExcelColors)(-1): the tab has no colour of its own (the xlsx writer writes no tabColor then).
+        private ExcelColors m_tabColor = (ExcelColors)(-1);
 
         internal bool KeepRecord;
 
@@ -149,6 +150,31 @@ namespace MellaRio.Core.Spreadsheet
         {
             get { return m_tabColor; }
             set { m_tabColor = value; }
+        }
+
+        // The tab colour as a colour object: the sheet keeps it by its palette index, so a known colour.
+        internal OColor TabColorObject
+        {
+            get { return new OColor(m_tabColor); }
+        }
+
+        // The sheet is unchanged since it was read (the xlsx reader marks a sheet it read so).
+        internal bool IsSaved { get; set; }
+
+        // Marks the sheet, and its workbook, changed.
+        internal void SetChanged()
+        {
+            IsSaved = false;
+            XlsWorkbook book = ParentWorkbook;
+            if (book != null)
+                book.SetChanged();
+        }
+
+        // The sheet's code name (VBA), null when it has none.
+        internal string CodeName
+        {
+            get { return m_strCodeName; }
+            set { m_strCodeName = value; }
         }
 
         internal abstract XlsPageSetupBase PageSetupBase { get; }

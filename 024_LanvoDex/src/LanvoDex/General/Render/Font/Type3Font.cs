@@ -246,7 +246,7 @@ namespace LanvoDex.General.Render.Font
             }
         }
 
-        internal override Brush2 GetRenderTTFont()
+        internal override TrueTypeRenderFont GetRenderTTFont()
         {
             return null;
         }

@@ -107,12 +107,12 @@ namespace LanvoDex.General.Render.ColorSpace
 							if (patternColorSpaces != null && patternColorSpaces.ContainsKey(name))
 							{
 								found = true;
-								primitive = PdfResourceLookup.Find(container.GetValue(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşÝ", 2)) as BrilaLioPrimitive, name);
+								primitive = MatrixHelper.ResolveObjectEntry(container.GetValue(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşÝ", 2)) as BrilaLioPrimitive, name);
 							}
 						}
 						if (!found)
 						{
-							primitive = PdfResourceLookup.Find(colorSpaceEntry, name);
+							primitive = MatrixHelper.ResolveObjectEntry(colorSpaceEntry, name);
 						}
 					}
 				}

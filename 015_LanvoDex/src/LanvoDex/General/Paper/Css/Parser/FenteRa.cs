@@ -7,7 +7,7 @@ namespace LanvoDex.General.Paper.Css.Parser
 {
     internal class ImeModeCodec : ValueParser2<ImeMode>
     {
-		public override string __n5feceb66ffc86f38d952786c(ImeMode A_0)
+		public override string Format(ImeMode A_0)
 		{
 			string result;
 			switch (A_0)
@@ -33,7 +33,7 @@ namespace LanvoDex.General.Paper.Css.Parser
 			return result;
 		}
 
-		public override bool __n5feceb66ffc86f38d952786c(string A_0, out ImeMode A_1)
+		public override bool TryParse(string A_0, out ImeMode A_1)
 		{
 			string text;
 			if ((text = A_0.ToLower()) != null)
@@ -79,9 +79,9 @@ namespace LanvoDex.General.Paper.Css.Parser
 			throw new ArgumentException("");
 		}
 
-		public override bool __n5feceb66ffc86f38d952786c(Token A_0, out ImeMode A_1)
+		public override bool TryParse(Token A_0, out ImeMode A_1)
 		{
-			TokenType tokenType = A_0.Kind();
+			TokenType tokenType = A_0.Kind;
 			switch (tokenType)
 			{
 			case TokenType.KeywordAuto:
@@ -109,7 +109,7 @@ namespace LanvoDex.General.Paper.Css.Parser
 {
     internal class FontWeightCodec : ValueParser2<FontWeight>
     {
-		public override string __n5feceb66ffc86f38d952786c(FontWeight A_0)
+		public override string Format(FontWeight A_0)
 		{
 			string result;
 			switch (A_0)
@@ -132,9 +132,9 @@ namespace LanvoDex.General.Paper.Css.Parser
 			return result;
 		}
 
-		public override bool __n5feceb66ffc86f38d952786c(Token A_0, out FontWeight A_1)
+		public override bool TryParse(Token A_0, out FontWeight A_1)
 		{
-			TokenType tokenType = A_0.Kind();
+			TokenType tokenType = A_0.Kind;
 			switch (tokenType)
 			{
 			case TokenType.KeywordNormal:
@@ -154,7 +154,7 @@ namespace LanvoDex.General.Paper.Css.Parser
 			return false;
 		}
 
-		public override bool __n5feceb66ffc86f38d952786c(string A_0, out FontWeight A_1)
+		public override bool TryParse(string A_0, out FontWeight A_1)
 		{
 			string text;
 			if ((text = A_0.ToLower()) != null)
@@ -202,7 +202,7 @@ namespace LanvoDex.General.Paper.Css.Parser
         /// </summary>
         /// <param name="value">The font stretch value.</param>
         /// <returns>The tag.</returns>
-        public override string __n5feceb66ffc86f38d952786c(FontStretch value)
+        public override string Format(FontStretch value)
         {
             switch (value)
             {
@@ -224,7 +224,7 @@ namespace LanvoDex.General.Paper.Css.Parser
         /// </summary>
         /// <param name="content">The text representing the stretch.</param>
         /// <returns>The resulting font stretch.</returns>
-        public override bool __n5feceb66ffc86f38d952786c(string content, out FontStretch result)
+        public override bool TryParse(string content, out FontStretch result)
         {
             switch (content.ToLower())
             {
@@ -260,9 +260,9 @@ namespace LanvoDex.General.Paper.Css.Parser
             }
         }
 
-        public override bool __n5feceb66ffc86f38d952786c(Token input, out FontStretch result)
+        public override bool TryParse(Token input, out FontStretch result)
         {
-            var type = input.Kind();
+            var type = input.Kind;
 
             switch (type)
             {
@@ -304,7 +304,7 @@ namespace LanvoDex.General.Paper.Css.Parser
 {
     internal class BorderCollapseCodec : ValueParser2<BorderCollapse>
     {
-		public override string __n5feceb66ffc86f38d952786c(BorderCollapse A_0)
+		public override string Format(BorderCollapse A_0)
 		{
 			string result;
 			switch (A_0)
@@ -321,7 +321,7 @@ namespace LanvoDex.General.Paper.Css.Parser
 			return result;
 		}
 
-		public override bool __n5feceb66ffc86f38d952786c(string A_0, out BorderCollapse A_1)
+		public override bool TryParse(string A_0, out BorderCollapse A_1)
 		{
 			string text;
 			if ((text = A_0.ToLower()) != null)
@@ -340,9 +340,9 @@ namespace LanvoDex.General.Paper.Css.Parser
 			throw new ArgumentException("");
 		}
 
-		public override bool __n5feceb66ffc86f38d952786c(Token A_0, out BorderCollapse A_1)
+		public override bool TryParse(Token A_0, out BorderCollapse A_1)
 		{
-			switch (A_0.Kind())
+			switch (A_0.Kind)
 			{
 			case TokenType.KeywordCollapse:
 				A_1 = BorderCollapse.Collapse;

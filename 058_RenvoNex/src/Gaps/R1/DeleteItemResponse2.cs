@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+
+// Exchange web-service proxy data class (DeclineItemType: the "DeclineItem" response object), missing from the library's generated proxy;
+// named DeleteItemResponse2 by RenvoNex.4.2.cs's ItemBag element list. In the schema it derives, through ResponseObjectType, from the
+// MessageType (EmbeddedMessage). No member is read by compiled code.
+[XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
+internal class DeleteItemResponse2 : EmbeddedMessage
+{
+}

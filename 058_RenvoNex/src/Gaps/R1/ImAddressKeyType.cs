@@ -1,0 +1,11 @@
+// Exchange web-service proxy enumeration (ImAddressKeyType of the types schema), missing from the library's generated proxy
+// (Reference.cs holds the A..D part of the list). Key of a contact's instant-messaging entry (ImAddressEntry).
+namespace RenvoNex.Implementation.Webservice.Reference {
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/exchange/services/2006/types")]
+    [System.SerializableAttribute()]
+    internal enum ImAddressKeyType {
+        ImAddress1,
+        ImAddress2,
+        ImAddress3,
+    }
+}
