@@ -14,7 +14,7 @@ internal partial class ActionDispatcher : DelegatingWrapper
 
     }
 
-    public override void Execute(string A_0)
+    public override void ProcessOperator(string A_0)
     {
         if (A_0 is string)
         {

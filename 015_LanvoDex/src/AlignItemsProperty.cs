@@ -24,7 +24,7 @@ internal class AlignItemsProperty : CssStructValue<AlignItems>
     }
 
 
-    protected override CssPropertyValue<StructValue<AlignItems>> CreateProperty()
+    protected override CssPropertyValue<StructValue<AlignItems>> CreateInstance()
     {
         return new AlignItemsProperty();
     }

@@ -10,7 +10,7 @@ internal class AlphaScale : ThickPathBase
 			MathUtil.RoundToInt(color.Green * GetThickness().Value), color.Blue);
 	}
 
-	protected override ThickPathBase NewInstance()
+	protected override ThickPathBase CreateInstance()
 	{
 		return new AlphaScale();
 	}

@@ -13,6 +13,8 @@ using LanvoDex.General.Paper.Css.Model;
 #pragma warning disable CA2243
 #pragma warning disable BC42375
 
+#if LANVODEX_015_AUPU1_RESTAFTER_COPY
+// Out: the compiled RestAfterProperty is 015 RestAfterProperty.cs (CssPropertyValue<LengthProperty2>; the rest length).
  internal class RestAfterProperty : ValueProperty<CssValue2>
  {
   private RestAfterProperty()
@@ -47,6 +49,7 @@ using LanvoDex.General.Paper.Css.Model;
   }
  }
 
+#endif
  internal class LineStackingRubyProperty : CssEnumProperty<LineStackingRuby>
  {
   private LineStackingRubyProperty()

@@ -19,7 +19,19 @@ internal class ColorProperty : CssPropertyValue<ColorPropertyValue>
 	{
 	}
 
-	protected override CssPropertyValue<ColorPropertyValue> CreateEmpty()
+	internal override ColorPropertyValue ParseValue(IList<Token> tokens)
+	{
+		DeclarationValues values = new DeclarationValues(Reader(), tokens);
+		values.Validate();
+		ColorValue color;
+		if (!new SelectorParser().TryParse(values.FirstValue, out color))
+		{
+			throw new UnexpectedTokenException(values.FirstValue);
+		}
+		return new ColorPropertyValue(values.FirstValue, color);
+	}
+
+	protected override CssPropertyValue<ColorPropertyValue> CreateInstance()
 	{
 		return new ColorProperty();
 	}

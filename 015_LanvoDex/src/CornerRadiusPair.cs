@@ -67,7 +67,7 @@ internal class CornerRadiusPair : CssValue2
     /// 转换成字符串
     /// </summary>
     /// <returns>String;字符串</returns>
-    protected override string BuildCssString()
+    protected override string BuildText()
     {
         var css = new StringBuilder();
         if (this.firstPriority.Equals(this.lastPriority))

@@ -121,7 +121,7 @@ internal class DocumentInfo3 : NamedResource
         }
     }
 
-    public override void Write(XrefWriter writer) {
+    public override void WriteTo(XrefWriter writer) {
         writer.RecordObject(this);
         writer.WriteStartObject();
         writer.WriteNamedValue("BBox", "[0 0 1 1]");

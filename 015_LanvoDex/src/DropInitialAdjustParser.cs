@@ -1,6 +1,5 @@
 using System;
 using LanvoDex.General.Paper.Css.Model;
-using LanvoDex.General.Paper.Css.Model.Values.Keywords;
 using LanvoDex.General.Paper.Css.Parser;
 
 internal class DropInitialAdjustParser : ValueParser2<DropInitialAfterAdjust>

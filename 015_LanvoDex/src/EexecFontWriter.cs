@@ -4,7 +4,7 @@ using LanvoDex.Actions;
 
 internal class EexecFontWriter : StreamProcessor
 {
-  public override void __n5feceb66ffc86f38d952786c()
+  public override void Process()
   {
     CacheWrapper cache = this.Owner as CacheWrapper;
     if (cache == null)

@@ -49,11 +49,11 @@ internal class ElementStyle : CssStyleContext
             // visitor to clear.
             if (BeforeStyle != null)
             {
-                ((CachedStyleVisitor)BeforeStyle.Visitor).ClearCachedStyles();
+                ((CachedStyleVisitor)BeforeStyle.Visitor()).ClearCachedStyles();
             }
             if (AfterStyle != null)
             {
-                ((CachedStyleVisitor)AfterStyle.Visitor).ClearCachedStyles();
+                ((CachedStyleVisitor)AfterStyle.Visitor()).ClearCachedStyles();
             }
         }
     }
@@ -74,7 +74,7 @@ internal class ElementStyle : CssStyleContext
             DomNode2 parentNode = context.GetNode().GetParentNode();
             if (parentNode != null && parentNode.GetNodeType() == NodeType.Element)
             {
-                ElementStyle parentStyle = context.GetStyleResolver().GetStyle(context.GetDocument(), parentNode as DomElement);
+                ElementStyle parentStyle = context.Parent().ResolveStyle(context.Session(), parentNode as DomElement);
                 // This reads the parent's declared AlignItems, not its ComputedAlignItems.
                 computedAlignItems = parentStyle.AlignItems;
             }
@@ -86,16 +86,16 @@ internal class ElementStyle : CssStyleContext
         // FindValue is used rather than ResolveValue, so a missing color property yields null here
         // and takes the parent branch, the same as an explicit inherit.
         ColorProperty colorProperty = this.FindValue<ColorProperty>(PropertyType.Color);
-        if (colorProperty != null && !colorProperty.Value.GetSource().IsInherit())
+        if (colorProperty != null && !colorProperty.Value().ColorValue().IsDefault())
         {
-            computedColor = colorProperty.Value.GetColor();
+            computedColor = colorProperty.Value().Color();
         }
         else
         {
             DomNode2 parentNode = context.GetNode().GetParentNode();
             if (parentNode != null && parentNode.GetNodeType() == NodeType.Element)
             {
-                ElementStyle parentStyle = context.GetStyleResolver().GetStyle(context.GetDocument(), parentNode as DomElement);
+                ElementStyle parentStyle = context.Parent().ResolveStyle(context.Session(), parentNode as DomElement);
                 // This copies the parent's stored ComputedColor. It holds a meaningful value only
                 // if ComputeStyle has already run for the parent, so parents must be computed
                 // before their children.
@@ -105,12 +105,12 @@ internal class ElementStyle : CssStyleContext
             {
                 // With no element parent, such as at the root, the colour is the default colour
                 // property's value.
-                computedColor = ColorProperty.CreateDefault().Value.GetColor();
+                computedColor = ColorProperty.CreateDefault().Value().Color();
             }
         }
         // Content builds its default from contentSource. Before this line runs, contentSource is
         // null.
-        contentSource = context.GetDocument();
+        contentSource = context.Session();
     }
 
     public ElementStyle FirstLineStyle
@@ -182,7 +182,7 @@ internal class ElementStyle : CssStyleContext
         PseudoElementNode pseudoNode;
         // For a pseudo style, the new pseudo node is appended to a clone of this style's own
         // pseudo chain. Cloning keeps this style's Element chain unchanged.
-        if (PseudoElementNode.IsDifferentNode(Element, null))
+        if (PseudoElementNode.IsDifferentNode(Element(), null))
         {
             pseudoNode = Element().GetFirstSibling().Clone().GetLastSibling();
             // Moves back to the head of the chain. IsStructurallyEqual below compares the whole
@@ -195,14 +195,14 @@ internal class ElementStyle : CssStyleContext
         }
         // The first property whose pseudo chain matches is enough. Every matching property stays
         // in CurrentScope, and the new style resolves from that scope.
-        foreach (ICssProperty property in CurrentScope)
+        foreach (ICssProperty property in CurrentScope())
         {
             if (PseudoElementNode.IsDifferentNode(property.GetPseudoElement(), null) && property.GetPseudoElement().IsStructurallyEqual(pseudoNode))
             {
                 // The new style gets the chain's last node, which is the pseudo node just added.
                 // Its visitor is a CachedStyleVisitor wrapped around this style's visitor. The
                 // constructor's cast to CachedStyleVisitor relies on this.
-                pseudoStyles.Add(pseudoType, new ElementStyle(CurrentScope, pseudoNode.GetLastSibling(), (StyleVisitor)new CachedStyleVisitor(Visitor)));
+                pseudoStyles.Add(pseudoType, new ElementStyle(CurrentScope(), pseudoNode.GetLastSibling(), (StyleVisitor)new CachedStyleVisitor(Visitor())));
                 break;
             }
         }
@@ -241,7 +241,7 @@ internal class ElementStyle : CssStyleContext
 
     public AlignItems AlignItems
     {
-        get { return this.ResolveValue<AlignItemsProperty>(PropertyType.AlignItems, AlignItemsProperty.InitialAlignItems()).Value.GetCode(); }
+        get { return this.ResolveValue<AlignItemsProperty>(PropertyType.AlignItems, AlignItemsProperty.InitialAlignItems()).Value().GetCode(); }
     }
 
     /// <summary>
@@ -257,9 +257,9 @@ internal class ElementStyle : CssStyleContext
         get { return this.ResolveValue<AzimuthProperty>(PropertyType.Azimuth, AzimuthProperty.CreateDefaultAzimuth()).Value(); }
     }
 
-    public BackgroundShorthandValues BackgroundShorthand
+    public BackgroundProperties BackgroundShorthand
     {
-        get { return new BackgroundShorthandValues(this); }
+        get { return new BackgroundProperties(this); }
     }
 
     public BaselineShiftValue BaselineShift
@@ -272,14 +272,14 @@ internal class ElementStyle : CssStyleContext
         get { return this.ResolveValue<BackfaceVisibilityProperty>(PropertyType.BackfaceVisibility, BackfaceVisibilityProperty.DefaultBackfaceVisibility).Value().GetCode(); }
     }
 
-    public PaddingShorthandValues PaddingShorthand
+    public BorderResolver2 PaddingShorthand
     {
-        get { return new PaddingShorthandValues(this); }
+        get { return new BorderResolver2(this); }
     }
 
-    public FontShorthandValues FontShorthand
+    public BookmarkProperties FontShorthand
     {
-        get { return new FontShorthandValues(this); }
+        get { return new BookmarkProperties(this); }
     }
 
     public NullableLengthValue Bottom
@@ -311,7 +311,7 @@ internal class ElementStyle : CssStyleContext
     {
         // The declared colour is resolved through ColorSource with this style as context. This can
         // differ from ComputedColor, which ComputeStyle fills from the parent.
-        get { return new ColorSource(this.ResolveValue<ColorProperty>(PropertyType.Color, ColorProperty.CreateDefault()).Value.GetSource(), this).Color; }
+        get { return new ColorSource(this.ResolveValue<ColorProperty>(PropertyType.Color, ColorProperty.CreateDefault()).Value().ColorValue(), this).Color; }
     }
 
     public ColumnProperties CounterStyle
@@ -403,7 +403,7 @@ internal class ElementStyle : CssStyleContext
 
     public UrlValue Icon
     {
-        get { return this.ResolveValue<IconProperty>(PropertyType.Icon, IconProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<IconProperty>(PropertyType.Icon, IconProperty.CreateDefault()).Value(); }
     }
 
     public CssLength ImageOrientation
@@ -602,9 +602,9 @@ internal class ElementStyle : CssStyleContext
         get { return this.ResolveValue<OverflowWrapProperty>(PropertyType.OverflowWrap, OverflowWrapProperty.CreateNormal()).Value().GetCode(); }
     }
 
-    public PageBreakShorthandValues PageBreakShorthand
+    public PaddingResolver PageBreakShorthand
     {
-        get { return new PageBreakShorthandValues(this); }
+        get { return new PaddingResolver(this); }
     }
 
     public PageBreak PageBreakAfter
@@ -627,9 +627,9 @@ internal class ElementStyle : CssStyleContext
         get { return this.ResolveValue<PagePolicyProperty>(PropertyType.PagePolicy, PagePolicyProperty.CreateDefault).Value().GetCode(); }
     }
 
-    public PageSizeShorthandValues PageSizeShorthand
+    public CssPause PageSizeShorthand
     {
-        get { return new PageSizeShorthandValues(this); }
+        get { return new CssPause(this); }
     }
 
     public CssLength PitchRange
@@ -668,7 +668,7 @@ internal class ElementStyle : CssStyleContext
     /// </summary>
     public IList<QuotesValue.QuotePair> Quotes
     {
-        get { return this.ResolveValue<QuotesProperty>(PropertyType.Quotes, QuotesProperty.DefaultQuotes).Value().GetPairs(); }
+        get { return this.ResolveValue<QuotesProperty>(PropertyType.Quotes, QuotesProperty.DefaultQuotes).Value().Pairs(); }
     }
 
     public Resize Resize
@@ -676,9 +676,9 @@ internal class ElementStyle : CssStyleContext
         get { return this.ResolveValue<ResizeProperty>(PropertyType.Resize, ResizeProperty.CreateInitial()).Value().GetCode(); }
     }
 
-    public RotationShorthandValues RotationShorthand
+    public RestProperties RotationShorthand
     {
-        get { return new RotationShorthandValues(this); }
+        get { return new RestProperties(this); }
     }
 
     public CssLength Richness
@@ -698,7 +698,7 @@ internal class ElementStyle : CssStyleContext
 
     public BoxEdgeValue RotationPoint
     {
-        get { return this.ResolveValue<RotationPointProperty>(PropertyType.RotationPoint, RotationPointProperty.CreateDefault()).Value; }
+        get { return this.ResolveValue<RotationPointProperty>(PropertyType.RotationPoint, RotationPointProperty.CreateDefault()).Value(); }
     }
 
     public RubyProperties FontSizeShorthand
@@ -857,9 +857,9 @@ internal class ElementStyle : CssStyleContext
         get { return this.ResolveValue<TransformOriginProperty>(PropertyType.TransformOrigin, TransformOriginProperty.Initial()).Value; }
     }
 
-    public TransitionShorthandValues TransitionShorthand
+    public CssTransition TransitionShorthand
     {
-        get { return new TransitionShorthandValues(this); }
+        get { return new CssTransition(this); }
     }
 
     public TransformStyle TransformStyle
@@ -908,7 +908,7 @@ internal class ElementStyle : CssStyleContext
     /// </summary>
     public IList<CssValueList.ListItem2> VoiceFamily
     {
-        get { return this.ResolveValue<VoiceFamilyProperty>(PropertyType.VoiceFamily, VoiceFamilyProperty.Initial).Value().Items; }
+        get { return this.ResolveValue<VoiceFamilyProperty>(PropertyType.VoiceFamily, VoiceFamilyProperty.Initial).Value().Items(); }
     }
 
     public WhiteSpace WhiteSpace
@@ -948,7 +948,7 @@ internal class ElementStyle : CssStyleContext
     /// </summary>
     public CSSTextAlign WritingMode
     {
-        get { return this.ResolveValue<TextAlignProperty>(PropertyType.WritingMode, TextAlignProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<TextAlignProperty>(PropertyType.WritingMode, TextAlignProperty.CreateDefault()).Value().GetCode(); }
     }
 
     public NullableLengthValue ZIndex

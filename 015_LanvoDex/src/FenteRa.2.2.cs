@@ -409,7 +409,7 @@ internal class ScatterChartGroup : ChartGroupBase
 }
 internal class PieChartModel : ChartBase
 {
-	internal override DmlChartType ChartType()
+	internal override DmlChartType GetChartType()
 	{
 		return DmlChartType.PieChart;
 	}

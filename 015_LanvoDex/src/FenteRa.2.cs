@@ -517,7 +517,7 @@ internal class MemoryStreamSource : ContentSource2
 	{
 		return new MemoryStream(data);
 	}
-	public override object __n4e07408562bedb8b60ce05c1()
+	public override object GetContentBytes()
 	{
 		return new MemoryStreamSource(data);
 	}

@@ -66,7 +66,7 @@ internal class BoxConverter : ValueParser2<Box>
 
 internal class DupOperator : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(Stack<object> stack)
+	public override void ProcessStack(Stack<object> stack)
 	{
 		object top = stack.Pop();
 		stack.Push(top);
@@ -76,7 +76,7 @@ internal class DupOperator : ArgumentConverterBase, IStackVisitor
 
 internal class DivideOperator : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(Stack<object> stack)
+	public override void ProcessStack(Stack<object> stack)
 	{
 		double divisor = ConvertNumeric(stack.Pop());
 		double num = ConvertNumeric(stack.Pop());
@@ -86,7 +86,7 @@ internal class DivideOperator : ArgumentConverterBase, IStackVisitor
 
 internal class AddOperator : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(Stack<object> stack)
+	public override void ProcessStack(Stack<object> stack)
 	{
 		double addend = ConvertNumeric(stack.Pop());
 		double num = ConvertNumeric(stack.Pop());
@@ -96,7 +96,7 @@ internal class AddOperator : ArgumentConverterBase, IStackVisitor
 
 internal class XorOperator : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(Stack<object> stack)
+	public override void ProcessStack(Stack<object> stack)
 	{
 		object right = stack.Pop();
 		object obj = stack.Pop();
@@ -117,7 +117,7 @@ internal class XorOperator : ArgumentConverterBase, IStackVisitor
 
 internal class OrOperator : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(Stack<object> stack)
+	public override void ProcessStack(Stack<object> stack)
 	{
 		object right = stack.Pop();
 		object obj = stack.Pop();
@@ -178,7 +178,7 @@ internal class NamedValueRecord : SerializableBase
 		}
 	}
 
-	protected override void ReadFields(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		Header.Read(reader);
 		if (Header.Brush.BrushType == 102)
@@ -189,7 +189,7 @@ internal class NamedValueRecord : SerializableBase
 		Body.Read(reader);
 	}
 
-	protected override void WriteFields(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		Header.Write(writer);
 		if (Header.Brush.BrushType == 102)
@@ -240,13 +240,13 @@ internal class LongPairRecord : SerializableBase
 		}
 	}
 
-	protected override void ReadFields(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		End = BinaryHelper.ReadUInt32AsLong(reader);
 		Start = BinaryHelper.ReadUInt32AsLong(reader);
 	}
 
-	protected override void WriteFields(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		BinaryHelper.WriteInt32FromLong(writer, End);
 		BinaryHelper.WriteInt32FromLong(writer, Start);

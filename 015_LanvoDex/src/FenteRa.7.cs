@@ -109,7 +109,7 @@ internal class BoxSides : CssValue2
         return leftLength;
     }
     [SpecialName]
-    protected override string FormatText()
+    protected override string BuildText()
     {
         StringBuilder stringBuilder = new StringBuilder();
         stringBuilder.AppendFormat("", HasTop() ? "" : TopUnit().ToString());

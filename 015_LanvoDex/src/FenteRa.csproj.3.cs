@@ -9,9 +9,9 @@ internal class FlagSetting : Expression
         this._value = value;
     }
 
-    public override int __n4e07408562bedb8b60ce05c1()
+    public override int Count
     {
-        return 0;
+        get { return 0; }
     }
 
     public static bool IsBinaryFlag(int value)
@@ -21,12 +21,12 @@ internal class FlagSetting : Expression
         return true;
     }
 
-    public override int __n4e07408562bedb8b60ce05c1(int index)
+    public override int GetValue(int index)
     {
         return this._value;
     }
 
-    public override void __n4e07408562bedb8b60ce05c1(ByteWriter writer)
+    public override void Write(ByteWriter writer)
     {
     }
 }

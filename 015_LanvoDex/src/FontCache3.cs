@@ -200,7 +200,7 @@ internal class FontCache3 : FontFactory, IDisposable
 		});
 	}
 
-	public override FontDescriptor unt(string familyName, FontStyle style, string fallbackName)
+	public override FontDescriptor CreateFace(string familyName, FontStyle style, string fallbackName)
 	{
 		FontDescriptor font = this.ResolveFont(familyName, style);
 		if (font == null && DataUtilities.IsNonEmpty(fallbackName))

@@ -7,13 +7,13 @@ internal class FontVariantAlternatesProperty : CssPropertyValue<FontVariantAlter
     internal FontVariantAlternatesProperty(Token expression, IList<Token> original) : base(PropertyType.FontVariantAlternates, expression, original) { }
     internal FontVariantAlternatesProperty(FontVariantAlternatesValue FontVariantAlternates) : base(PropertyType.FontVariantAlternates, FontVariantAlternates) { }
     private FontVariantAlternatesProperty() { }
-    internal override FontVariantAlternatesValue ParseValue3(IList<Token> expressions)
+    internal override FontVariantAlternatesValue ParseValue(IList<Token> expressions)
     {
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
         parser.Validate();
-        return new FontVariantAlternatesValue(parser.FirstValue());
+        return new FontVariantAlternatesValue(parser.FirstValue);
     }
-    protected override CssPropertyValue<FontVariantAlternatesValue> CreateEmpty()
+    protected override CssPropertyValue<FontVariantAlternatesValue> CreateInstance()
     {
         return new FontVariantAlternatesProperty();
     }

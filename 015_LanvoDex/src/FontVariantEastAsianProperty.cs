@@ -18,7 +18,7 @@ internal class FontVariantEastAsianProperty : CssStructValue<FontVariantEastAsia
 	{
 	}
 
-	protected override CssPropertyValue<StructValue<FontVariantEastAsian>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<FontVariantEastAsian>> CreateInstance()
 	{
 		return new FontVariantEastAsianProperty();
 	}

@@ -1,5 +1,6 @@
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core;
 using System;
 using System.Collections.Specialized;

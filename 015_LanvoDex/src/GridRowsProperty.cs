@@ -20,7 +20,7 @@ internal class GridRowsProperty : CssPropertyValue<GridTrackValues> {
 
     internal static GridRowsProperty CreateDefault {
         get {
-            return new GridRowsProperty(GridTrackValues.yhq());
+            return new GridRowsProperty(GridTrackValues.CreateNone());
         }
     }
 }

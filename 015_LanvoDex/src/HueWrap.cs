@@ -20,7 +20,7 @@ internal class HueWrap : RenderStepBase, ColorModifier
 		return hsl.ToRgb();
 	}
 
-	public override ColorModifier NewInstance()
+	public override ColorModifier Clone()
 	{
 		return new HueWrap();
 	}

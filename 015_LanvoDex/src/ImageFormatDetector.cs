@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.Drawing;
 using System.IO;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core;
 
 internal class ImageFormatDetector

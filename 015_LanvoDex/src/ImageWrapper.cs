@@ -10,6 +10,7 @@ using LanvoDex.General.Paper.Drawing;
 using LanvoDex.General.Paper.Drawing.Images;
 using System.Drawing.Imaging;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 using System.Runtime.InteropServices;
 
 /// <summary>

@@ -10,7 +10,7 @@ internal partial class IntegerConstant : ValueExpression
         get { return qan; }
     }
 
-    protected internal override double AsDouble(ItemCollection5 items)
+    protected internal override double Evaluate(ItemCollection5 items)
     {
         return qan;
     }

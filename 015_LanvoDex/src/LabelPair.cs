@@ -48,7 +48,7 @@ internal class LabelPair : ItemGroup
 		return HexColor.ParseHex(Label);
 	}
 
-	public override IColorScheme Duplicate()
+	public override IColorScheme Clone()
 	{
 		LabelPair copy = new LabelPair();
 		copy.Title = Title;

@@ -14,7 +14,7 @@ internal class LengthOrAutoValue : CssValue2 {
     internal LengthOrAutoValue() : base(TokenReader.CreateEmpty()) {
         isAuto = true;
     }
-    protected override string BuildCssString() {
+    protected override string BuildText() {
         StringBuilder builder = new StringBuilder();
         if (!IsAuto()) {
             builder.AppendFormat(LanvoDex.Actions.PdfNamedAction.b("", 13), Length());

@@ -1,5 +1,4 @@
 using LanvoDex.Actions;
-using LanvoDex.General.Paper.Css.Constants;
 using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 
@@ -54,7 +53,7 @@ internal class LengthOrKeyword : CssLength
     /// <summary>
     /// Gets the css text of the length.
     /// </summary>
-    public override string ToCssText()
+    public override string ToString()
     {
         if (IsAuto())
             return PdfNamedAction.b("Ⅺ㵬䇝楯공㍴₰", 11);

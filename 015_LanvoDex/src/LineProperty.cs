@@ -7,7 +7,7 @@ internal class LineStackingShiftProperty : CssStructValue<LineStackingShift>
     internal LineStackingShiftProperty(Token expression, IList<Token> original) : base(PropertyType.LineStackingShift, expression, original) { }
     internal LineStackingShiftProperty(LineStackingShift LineStackingShift) : base(PropertyType.LineStackingShift, LineStackingShift) { }
     private LineStackingShiftProperty() { }
-    protected override CssPropertyValue<StructValue<LineStackingShift>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LineStackingShift>> CreateInstance()
     {
         return new LineStackingShiftProperty();
     }
@@ -22,12 +22,12 @@ internal class IconProperty : CssPropertyValue<UrlValue>
     private IconProperty() { }
     internal IconProperty(Token expression, IList<Token> original) : base(PropertyType.Icon, expression, original) { }
     internal IconProperty(UrlValue icon) : base(PropertyType.Icon, icon) { }
-    internal override UrlValue ParseValue4(IList<Token> expressions)
+    internal override UrlValue ParseValue(IList<Token> expressions)
     {
         DeclarationValues parser = new DeclarationValues(Reader(), expressions);
-        return new UrlValue(parser.FirstValue());
+        return new UrlValue(parser.FirstValue);
     }
-    protected override CssPropertyValue<UrlValue> CreateEmpty()
+    protected override CssPropertyValue<UrlValue> CreateInstance()
     {
         return new IconProperty();
     }

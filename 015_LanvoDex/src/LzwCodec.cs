@@ -5,9 +5,9 @@ using LanvoDex;
 
 class LzwCodec : ICompressor
 {
-    public CompressionType Compression()
+    public CompressionType Level
     {
-        return CompressionType.LZW;
+        get { return CompressionType.LZW; }
     }
 
     private const int LZW_CLEAR = 256;
@@ -36,9 +36,9 @@ class LzwCodec : ICompressor
         masks = new int[] { MAX_CODE1, MAX_CODE2, MAX_CODE3, 0xFFF };
     }
 
-    public string Description()
+    public string Name
     {
-        return null;
+        get { return null; }
     }
 
     /// <summary>
@@ -111,12 +111,12 @@ class LzwCodec : ICompressor
         return null;
     }
 
-    public byte[] DecodeText(string text)
+    public byte[] CompressText(string text)
     {
         return null;
     }
 
-    public Stream DecodeStream(Stream stream)
+    public Stream CompressStream(Stream stream)
     {
         return null;
     }
@@ -126,7 +126,7 @@ class LzwCodec : ICompressor
     /// </summary>
     /// <param name="originalString"></param>
     /// <returns></returns>
-    public byte[] DecompressString(string originalString)
+    public byte[] DecompressText(string originalString)
     {
         if (originalString == null)
             throw new ArgumentNullException();
@@ -144,7 +144,7 @@ class LzwCodec : ICompressor
         return ret;
     }
 
-    public byte[] DecompressBytes(byte[] originalBytes)
+    public byte[] Decompress(byte[] originalBytes)
     {
         byte[] ret = null;
         using (MemoryStream outStream = new MemoryStream())

@@ -7,7 +7,7 @@ internal class NameMatchEvaluator : ValueExpression
 		name = text.ToUpper();
 	}
 
-	protected internal override double Evaluate5(ItemCollection5 items)
+	protected internal override double Evaluate(ItemCollection5 items)
 	{
 		foreach (NamedNumber current in items.Items)
 		{

@@ -340,7 +340,7 @@ public override string ToExpressionString () {
 }
 internal class ColumnNameFormatter : CounterFormatter  {
 public ColumnNameFormatter (AlphabetSource isr) : base(isr){   }
-public override string __n5feceb66ffc86f38d952786c (int u)  
+public override string FormatNumber (int u)  
 {   
 if ( u <= 0 )
 return this.CounterStyle.wja().FormatValue(u);
@@ -415,6 +415,8 @@ return new RubySpanProperty();}
 public static RubySpanProperty Initial() {
 return new RubySpanProperty(RubySpanValue.aais()); }
 	}
+#if LANVODEX_015_OTF_ROTATIONPOINT_COPY
+// Out: the compiled RotationPointProperty is 015 RotationPointProperty.cs (CssPropertyValue<BoxEdgeValue>: ElementStyle.RotationPoint, CreateDefault); this copy is on PropertyBase<MarginShorthand>, held nowhere.
 internal class RotationPointProperty : PropertyBase<MarginShorthand>
     {
         internal RotationPointProperty(CssToken explore, System.Collections.Generic.IList<CssToken> buy) 
@@ -436,6 +438,7 @@ internal class RotationPointProperty : PropertyBase<MarginShorthand>
         public static RotationPointProperty DefaultRotation () {
 return new RotationPointProperty(MarginShorthand.CreateDefault()) ;}
     }
+#endif
 internal class RichnessProperty : PropertyBase<CssNumberValue> {
 
 internal RichnessProperty(CssToken explore, System.Collections.Generic.IList<CssToken> buy) 

@@ -5,7 +5,7 @@ using LanvoDex.Actions;
 
 internal class PdfIdentityEncryptor : ICompressor
 {
-	public CompressionType Compression
+	public CompressionType Level
 	{
 		get
 		{
@@ -21,34 +21,34 @@ internal class PdfIdentityEncryptor : ICompressor
 		}
 	}
 
-	public byte[] Encode(byte[] data)
+	public byte[] Compress(byte[] data)
 	{
 		HexEncoder encoder = new HexEncoder();
 		return encoder.HexEncode(data);
 	}
 
-	public byte[] Encode(string data)
+	public byte[] CompressText(string data)
 	{
 		return null;
 	}
 
-	public Stream Encode(Stream data)
+	public Stream CompressStream(Stream data)
 	{
 		return null;
 	}
 
-	public byte[] Decode(string data)
+	public byte[] DecompressText(string data)
 	{
 		return null;
 	}
 
-	public byte[] Decode(byte[] data)
+	public byte[] Decompress(byte[] data)
 	{
 		HexEncoder encoder = new HexEncoder();
 		return encoder.EncodeFiltered(data, null);
 	}
 
-	public Stream Decode(Stream data)
+	public Stream DecompressStream(Stream data)
 	{
 		return null;
 	}

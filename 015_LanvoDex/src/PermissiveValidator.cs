@@ -3,7 +3,7 @@
 /// </summary>
 internal class PermissiveValidator : DomElementListBase
 {
-    public override bool Accepts(DomElement element)
+    public override bool Matches(DomElement element)
     {
         return true;
     }

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 
 internal class PngImage : IDisposable
 {

@@ -12,7 +12,7 @@ internal class PositionTypeCondition : DomElementListBase
     {
         positionTypes = new List<PositionType>(positions);
     }
-    public override bool Accept(DomElement element)
+    public override bool Matches(DomElement element)
     {
         ElementStyle style = element.Style() as ElementStyle;
         return positionTypes.Contains(style.Position);

@@ -8,6 +8,7 @@ using System.Security;
 using System.Text;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 using LanvoDex.General.Paper.Drawing.Images;
 
 [SecuritySafeCritical]

@@ -26,7 +26,7 @@ internal class RecordWriter : DelegatingWrapper, IRecordSink
 		emitOperands = A_2;
 	}
 
-	public override void ProcessOperator2(string A_0)
+	public override void ProcessOperator(string A_0)
 	{
 		string text;
 		int value;

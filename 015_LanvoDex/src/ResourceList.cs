@@ -12,7 +12,7 @@ internal partial class ResourceList : NamedResource
 		ajvp.Add(entry);
 	}
 
-	public override void Write(XrefWriter writer)
+	public override void WriteTo(XrefWriter writer)
 	{
 		int num = 5;
 		writer.RecordObject(this);

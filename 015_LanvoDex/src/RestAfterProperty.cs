@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Sets the amount of rest time or an additional time cost appearing immediately after a cue.
 /// </summary>
-internal class RestAfterProperty : CssPropertyValue<LengthProperty2>
+internal partial class RestAfterProperty : CssPropertyValue<LengthProperty2>
 {
     internal RestAfterProperty(Token rule, IList<Token> values)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.RestAfter, rule, values)
@@ -17,15 +17,15 @@ internal class RestAfterProperty : CssPropertyValue<LengthProperty2>
     /// <summary>
     /// Validates the whole declaration first, but only the first value becomes the length.
     /// </summary>
-    internal override LengthProperty2 ParseValue16(IList<Token> values)
+    internal override LengthProperty2 ParseValue(IList<Token> values)
     {
-        DeclarationValues declaration = new DeclarationValues(this.Reader, values);
+        DeclarationValues declaration = new DeclarationValues(this.Reader(), values);
         declaration.Validate();
         // Any tokens after the first are ignored once validation passes.
         return new LengthProperty2(declaration.FirstValue);
     }
 
-    protected override CssPropertyValue<LengthProperty2> CreateEmpty()
+    protected override CssPropertyValue<LengthProperty2> CreateInstance()
     {
         return new RestAfterProperty();
     }
@@ -33,6 +33,6 @@ internal class RestAfterProperty : CssPropertyValue<LengthProperty2>
     public static RestAfterProperty CreateDefault
     {
         // Returns a new instance on each access.
-        get { return new RestAfterProperty(LengthProperty2.CreateDefault); }
+        get { return new RestAfterProperty(LengthProperty2.CreateDefault()); }
     }
 }

@@ -53,7 +53,7 @@ internal class RestProperty : MultiValueProperty
 		return compositor;
 	}
 
-	protected override CssPropertyValue<ValueListFormatter> CreateEmptyRest()
+	protected override CssPropertyValue<ValueListFormatter> CreateInstance()
 	{
 		return new RestProperty();
 	}

@@ -22,7 +22,7 @@ internal class RotateFilter : RenderStepBase, ColorModifier
 		return new ArgbColor(color.Alpha, hsl.ToRgb());
 	}
 
-	public override ColorModifier Clone6()
+	public override ColorModifier Clone()
 	{
 		RotateFilter filter = new RotateFilter();
 		filter.Angle(Angle());

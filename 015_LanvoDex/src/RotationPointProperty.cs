@@ -16,12 +16,12 @@ internal class RotationPointProperty : CssPropertyValue<BoxEdgeValue>
 
 	// Protected Methods
 
-	internal override BoxEdgeValue Build(System.Collections.Generic.IList<Token> tokens)
+	internal override BoxEdgeValue ParseValue(System.Collections.Generic.IList<Token> tokens)
 	{
 		return new BoxEdgeValue(tokens);
 	}
 
-	protected override CssPropertyValue<BoxEdgeValue> CreateEmpty()
+	protected override CssPropertyValue<BoxEdgeValue> CreateInstance()
 	{
 		return new RotationPointProperty();
 	}
@@ -30,7 +30,7 @@ internal class RotationPointProperty : CssPropertyValue<BoxEdgeValue>
 
 	public static RotationPointProperty CreateDefault()
 	{
-		return new RotationPointProperty(BoxEdgeValue.CreateEmpty());
+		return new RotationPointProperty(BoxEdgeValue.CreateEmpty);
 	}
 
 }

@@ -7,7 +7,7 @@ internal class ScaleFilter3 : ThickPathBase
 		return new ArgbColor(color.Alpha, hsl.ToRgb());
 	}
 
-	protected override ThickPathBase __n4e07408562bedb8b60ce05c1()
+	protected override ThickPathBase CreateInstance()
 	{
 		return new ScaleFilter3();
 	}

@@ -19,7 +19,7 @@ class ScaledGroup : FormatContainer
         throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("", 9));
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(IDocumentWriter writer)
+    internal override void Write(IDocumentWriter writer)
     {
         writer.__n5feceb66ffc86f38d952786c(scale, GetAttributes());
         foreach (FormatContainer child in this)

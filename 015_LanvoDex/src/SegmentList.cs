@@ -20,7 +20,7 @@ internal class SegmentList : DrawableElement
 		items = new ArrayList(capacity);
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c(Graphics graphics, PointF offset)
+	internal override void Draw(Graphics graphics, PointF offset)
 	{
 		for (int i = 0; i < Count(); i++)
 		{

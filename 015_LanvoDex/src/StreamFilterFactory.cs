@@ -3,7 +3,7 @@ using LanvoDex.Actions;
 
 internal class StreamFilterFactory : StreamFilter
 {
-	protected override DelegatingStream __n5feceb66ffc86f38d952786c(Stream stream)
+	protected override DelegatingStream CreateStream(Stream stream)
 	{
 		return new RleEncodingStream(stream);
 	}

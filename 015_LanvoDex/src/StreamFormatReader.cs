@@ -1,6 +1,6 @@
 internal class StreamFormatReader : StreamFilter
 {
-    protected override DelegatingStream __n5feceb66ffc86f38d952786c(System.IO.Stream stream)
+    protected override DelegatingStream CreateStream(System.IO.Stream stream)
     {
         {
             return new ZipCompressionStream(stream);

@@ -118,7 +118,7 @@ internal class StreamHeader2 : ReaderBase
       }
     }
 
-    protected override void ReadRecords(BinaryReader A_0)
+    protected override void SerializeBody(BinaryReader A_0)
     {
       this.header.Read(A_0);
       this.Body.Read(A_0);
@@ -128,7 +128,7 @@ internal class StreamHeader2 : ReaderBase
       this.Footer.Read(A_0);
     }
 
-    protected override void WriteRecords(BinaryWriter A_0)
+    protected override void SerializeBody(BinaryWriter A_0)
     {
       this.header.Write(A_0);
       this.Body.Write(A_0);
@@ -218,7 +218,7 @@ internal class StreamHeader2 : ReaderBase
       }
     }
 
-    protected override void Deserialize(BinaryReader A_0)
+    protected override void SerializeBody(BinaryReader A_0)
     {
       int num = BinaryHelper.ReadUInt16Value(A_0);
       this.Code = num & 16383;
@@ -226,7 +226,7 @@ internal class StreamHeader2 : ReaderBase
       this.IsVisible = (num >> 15 & 1) == 1;
     }
 
-    protected override void Serialize(BinaryWriter A_0)
+    protected override void SerializeBody(BinaryWriter A_0)
     {
       int i = this.Code | (this.IsLocked ? 16384 : 0) | (this.IsVisible ? 32768 : 0);
       BinaryHelper.WriteInt16FromInt(A_0, i);
@@ -346,7 +346,7 @@ internal class StreamHeader2 : ReaderBase
       return progID;
     }
 
-    protected override void Deserialize(BinaryReader A_0)
+    protected override void SerializeBody(BinaryReader A_0)
     {
       int num = 1;
       if (!ValueStore.ReadAndMatch(ActionChain.CreateHeader(), A_0))
@@ -384,7 +384,7 @@ internal class StreamHeader2 : ReaderBase
       }
     }
 
-    protected override void Serialize(BinaryWriter A_0)
+    protected override void SerializeBody(BinaryWriter A_0)
     {
       ValueStore progID = ActionChain.CreateHeader();
       this.ListHolderProperty = progID.BuildValueRecord();

@@ -1,7 +1,7 @@
 /// <summary>
 /// Represents a single identifier.
 /// </summary>
-internal class StructValue<T> : CssExpression where T : struct
+internal partial class StructValue<T> : CssExpression where T : struct
 {
 	private T value;
 

@@ -54,7 +54,7 @@ internal class TargetProperty : MultiValueProperty
         return items;
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateDefault()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new TargetProperty();
     }

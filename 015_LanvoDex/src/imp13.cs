@@ -111,7 +111,7 @@ internal class TextAlignProperty : CssStructValue<LanvoDex.General.Paper.Css.Mod
     {
     }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.CSSTextAlign>> CreateInstance3()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.CSSTextAlign>> CreateInstance()
     {
         return new TextAlignProperty();
     }
@@ -177,7 +177,7 @@ internal class GridLine : CssExpression
         throw new UnexpectedTokenException(token);
     }
 
-    protected override string Serialize()
+    protected override string BuildText()
     {
         System.Text.StringBuilder builder = new System.Text.StringBuilder();
         if (this.IsAuto())
@@ -323,7 +323,7 @@ internal class PageBreakProperty : CssStructValue<LanvoDex.General.Paper.Css.Mod
     {
     }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.PageBreak>> CreateInstance18()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.PageBreak>> CreateInstance()
     {
         return new PageBreakProperty();
     }
@@ -380,7 +380,7 @@ internal class GridRowAlignProperty : CssStructValue<LanvoDex.General.Paper.Css.
     {
     }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.GridAlign>> CreateInstance7()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.GridAlign>> CreateInstance()
     {
         return new GridRowAlignProperty();
     }
@@ -712,7 +712,7 @@ internal class AnimationPlayStateProperty : CssStructValue<LanvoDex.General.Pape
     {
     }
 
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.AnimationPlayState>> CreateInstance23()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.AnimationPlayState>> CreateInstance()
     {
         return new AnimationPlayStateProperty();
     }
@@ -762,7 +762,7 @@ internal class NegatedCondition : CssCondition, ICondition
         this._condition = condition;
     }
 
-    public override bool IsMatch(MediaContext context)
+    public override bool Matches(MediaContext context)
     {
         return !this._condition.Matches(context);
     }

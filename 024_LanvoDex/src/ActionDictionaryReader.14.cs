@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 
 internal partial class ActionDictionaryReader
 {

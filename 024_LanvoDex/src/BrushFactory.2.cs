@@ -6,6 +6,7 @@ using System.IO;
 
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 using LanvoDex.General.Paper.Drawing;
 
 internal class BrushFactory

@@ -1,5 +1,6 @@
 using System.IO;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core;
 
 internal class ElementWriter4 : ContentVisitor

@@ -266,7 +266,7 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
                     {
                         continue;
                     }
-                    Brush2 renderFont = parser.FontViewer.GetRenderTTFont();
+                    IFontFace renderFont = parser.FontViewer.GetRenderTTFont();
                     if (renderFont == null)
                     {
                         continue;

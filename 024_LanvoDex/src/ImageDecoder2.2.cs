@@ -43,7 +43,7 @@ internal partial class ImageDecoder2
                         {
                             for (int x = 0; x < Zoom(); x++)
                             {
-                                builder.hiy(x, y, (byte)(whitePoint[0] * samples[index]), (byte)(whitePoint[1] * samples[index]), (byte)(whitePoint[2] * samples[index]), (byte)255);
+                                builder.hiy(x, y, (byte)(decode[0] * samples[index]), (byte)(decode[1] * samples[index]), (byte)(decode[2] * samples[index]), (byte)255);
                                 index++;
                             }
                         }
@@ -56,14 +56,14 @@ internal partial class ImageDecoder2
 
                 case "Filter1":
                 case "Filter2":
-                    if (isFlateDecoded && lookupTable != null)
+                    if (isImageMask && maskData != null)
                     {
                         byte[] bytes = new byte[stream.Length];
 
                         stream.Position = 0;
                         stream.Read(bytes, 0, bytes.Length);
 
-                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), bytes, lookupTable, colorType);
+                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), bytes, maskData, componentsNumber);
                     }
 
                     if (Zoom() * Scale() == stream.Length)
@@ -72,23 +72,23 @@ internal partial class ImageDecoder2
 
                         stream.Position = 0;
                         stream.Read(testValue, 0, testValue.Length);
-                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), testValue, lookupTable, colorType);
+                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), testValue, maskData, componentsNumber);
                     }
 
-                    if (lookupTable != null && Rotation() == 1)
+                    if (maskData != null && Rotation() == 1)
                     {
                         byte[] bytes = new byte[stream.Length];
 
                         stream.Position = 0;
                         stream.Read(bytes, 0, bytes.Length);
-                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), bytes, lookupTable, colorType);
+                        return BuildBitmap((int)Zoom(), (int)Scale(), Rotation(), bytes, maskData, componentsNumber);
                     }
 
                     image = DrawImage.FromStream(stream, true);
                     break;
 
                 case "Filter3":
-                    if ((isFlateDecoded || isFaxDecoded) && stream.Length % CompressionLevel == 0)
+                    if ((isImageMask || isInverted) && stream.Length % CompressionLevel == 0)
                     {
                         byte[] bytes = new byte[stream.Length];
                         stream.Position = 0;
@@ -97,13 +97,13 @@ internal partial class ImageDecoder2
                         MemoryStream ms = new MemoryStream();
 
                         PngWriter writer = new PngWriter(ms);
-                        writer.WriteHeader((int)Zoom(), (int)Scale(), Rotation(), colorType);
+                        writer.WriteHeader((int)Zoom(), (int)Scale(), Rotation(), componentsNumber);
 
                         if (IccProfile != null)
                             writer.WriteIccProfile(IccProfile);
 
-                        if (lookupTable != null)
-                            writer.WritePalette(lookupTable);
+                        if (maskData != null)
+                            writer.WritePalette(maskData);
 
                         writer.WriteCompressData(bytes, CompressionLevel);
 
@@ -177,7 +177,7 @@ internal partial class ImageDecoder2
                         palette.Entries[1] = GetAlphaColor(1d);
                         palette.Entries[1] = DrawColor.FromArgb(0, 0, 0, 0);
                     }
-                    else if (DetectImageData() && Label() == "ImageMask" && !arnl)
+                    else if (DetectImageData() && Label() == "ImageMask" && !isEnabled)
                     {
                         if (palette.Entries[0].R != 0 || imageDic.jrx("Mask"))
                             palette.Entries[1] = DrawColor.FromArgb(0, 0, 0, 0);

@@ -242,9 +242,9 @@ internal partial class ImageDecoder2
             return maskDecoder.RenderPreview();
         }
         System.Drawing.Color color = System.Drawing.Color.FromArgb(255, 0, 0, 0);
-        if (ResolveDestination() == LanvoDex.Actions.PdfNamedAction.DecodeString("", 10) && colorType == 3 && lookupTable != null && lookupTable.Length == 6)
+        if (ResolveDestination() == LanvoDex.Actions.PdfNamedAction.DecodeString("", 10) && componentsNumber == 3 && maskData != null && maskData.Length == 6)
         {
-            color = System.Drawing.Color.FromArgb(255, (int)lookupTable[0], (int)lookupTable[1], (int)lookupTable[2]);
+            color = System.Drawing.Color.FromArgb(255, (int)maskData[0], (int)maskData[1], (int)maskData[2]);
         }
         maskDecoder.Values();
         System.IO.Stream data = maskDecoder.GetDecodedStream();

@@ -35,7 +35,7 @@ internal partial class ImageDecoder2
                 colorSpace = PDFColorSpace.GetColorSpace("ColorSpace");
                 break;
             case 4:
-                colorSpace = new AlternateColorSpace(alternateImageColorSpace, imageDecodeFunction);
+                colorSpace = new AlternateColorSpace(this.colorSpace, imageDecodeFunction);
                 break;
         }
         int dataIndex = 0;
@@ -209,7 +209,7 @@ internal partial class ImageDecoder2
             palette.Entries[1] = foregroundColor;
             result.Palette = palette;
         }
-        isDecoded = true;
+        isRendering = true;
         return result;
     }
 

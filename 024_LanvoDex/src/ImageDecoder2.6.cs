@@ -43,16 +43,16 @@ internal partial class ImageDecoder2
             if (name == PdfNamedAction.b("", pos) || name == PdfNamedAction.b("", pos))
             {
                 CompressionLevel = ((int)Zoom() * Rotation() + 7) / 8;
-                colorType = 0;
+                componentsNumber = 0;
             }
             else if (name == PdfNamedAction.b("dbgkb", pos))
             {
-                colorType = 1;
+                componentsNumber = 1;
             }
             else if (name == PdfNamedAction.b("", pos))
             {
                 CompressionLevel = ((int)Zoom() * Rotation() * 3 + 7) / 8;
-                colorType = 2;
+                componentsNumber = 2;
             }
             return name;
         }
@@ -84,9 +84,9 @@ internal partial class ImageDecoder2
 
         if (family == PdfNamedAction.b("", pos))
         {
-            alternateImageColorSpace = PDFColorSpace.Parse(colorArray.aown(2), (PdfDictionary)null);
+            this.colorSpace = PDFColorSpace.Parse(colorArray.aown(2), (PdfDictionary)null);
             imageDecodeFunction = PDFFunction.cpf(colorArray.aown(3));
-            colorType = 4;
+            componentsNumber = 4;
         }
         else if (family == PdfNamedAction.b("", pos))
         {
@@ -105,20 +105,20 @@ internal partial class ImageDecoder2
             {
                 CompressionLevel = (int)(Zoom() * Rotation() + 7f) / 8;
                 profileStream.som();
-                colorType = 0;
+                componentsNumber = 0;
                 IccProfile = profileStream.soi();
             }
             else if (components == 3)
             {
                 CompressionLevel = (int)(Zoom() * Rotation() * 3f + 7f) / 8;
-                colorType = 2;
+                componentsNumber = 2;
                 profileStream.som();
                 IccProfile = profileStream.soi();
             }
             else if (components == 4)
             {
                 CompressionLevel = (int)(Zoom() * Rotation() * 4f + 7f) / 8;
-                colorType = 1;
+                componentsNumber = 1;
                 profileStream.som();
                 IccProfile = profileStream.soi();
             }
@@ -127,7 +127,7 @@ internal partial class ImageDecoder2
         else if (family == PdfNamedAction.b("", pos))
         {
             CompressionLevel = (int)(Zoom() * Rotation() + 7f) / 8;
-            colorType = 0;
+            componentsNumber = 0;
             if (colorArray.Count == 2)
             {
                 PdfDictionary param = new PdfDictionary();
@@ -147,10 +147,10 @@ internal partial class ImageDecoder2
                     PdfArray values = param.jrm(PdfNamedAction.b("", pos)) as PdfArray;
                     if (values.Count >= 3)
                     {
-                        whitePoint = new float[values.Count];
-                        whitePoint[0] = (values.aown(0) as PdfNumber).admg();
-                        whitePoint[1] = (values.aown(1) as PdfNumber).admg();
-                        whitePoint[2] = (values.aown(2) as PdfNumber).admg();
+                        decode = new float[values.Count];
+                        decode[0] = (values.aown(0) as PdfNumber).admg();
+                        decode[1] = (values.aown(1) as PdfNumber).admg();
+                        decode[2] = (values.aown(2) as PdfNumber).admg();
                     }
                 }
             }
@@ -160,7 +160,7 @@ internal partial class ImageDecoder2
             if (Rotation() == 1 || Rotation() == 8 || Rotation() == 16)
             {
                 CompressionLevel = (int)(Zoom() * Rotation() * 3f + 7f) / 8;
-                colorType = 2;
+                componentsNumber = 2;
             }
         }
         else if (family == PdfNamedAction.b("", pos) || family == PdfNamedAction.b("", pos))
@@ -182,17 +182,17 @@ internal partial class ImageDecoder2
 
             if (baseName == PdfNamedAction.b("", pos))
             {
-                colorType = 2;
+                componentsNumber = 2;
             }
 
-            if (colorType == 0 || colorType == 4 || colorType == 1 || colorType == 2)
+            if (componentsNumber == 0 || componentsNumber == 4 || componentsNumber == 1 || componentsNumber == 2)
             {
                 string prefix;
-                if (colorType == 1)
+                if (componentsNumber == 1)
                 {
                     prefix = PdfNamedAction.b("", pos);
                 }
-                else if (colorType == 2)
+                else if (componentsNumber == 2)
                 {
                     prefix = PdfNamedAction.b("", pos);
                 }
@@ -213,24 +213,24 @@ internal partial class ImageDecoder2
                     byte[] bytes = lookupString.GetEncodedBytes();
                     if (lookupString.Value.StartsWith(prefix) && bytes != null && bytes.Length >= 10)
                     {
-                        lookupTable = new byte[bytes.Length - 10];
-                        Array.Copy(bytes, 10, lookupTable, 0, bytes.Length - 10);
+                        maskData = new byte[bytes.Length - 10];
+                        Array.Copy(bytes, 10, maskData, 0, bytes.Length - 10);
                     }
                     else
                     {
-                        lookupTable = lookupString.GetByteBuffer();
+                        maskData = lookupString.GetByteBuffer();
                     }
                 }
                 else if (lookup is PdfStream)
                 {
                     (lookup as PdfStream).som();
-                    lookupTable = (lookup as PdfStream).soi();
+                    maskData = (lookup as PdfStream).soi();
                 }
 
                 CompressionLevel = (int)(Zoom() * Rotation() + 7f) / 8;
-                if (colorType == 2)
+                if (componentsNumber == 2)
                 {
-                    colorType = 3;
+                    componentsNumber = 3;
                 }
             }
         }

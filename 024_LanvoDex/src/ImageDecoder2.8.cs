@@ -104,7 +104,7 @@ internal partial class ImageDecoder2
                 case 3:
                     try
                     {
-                        isFlateDecoded = true;
+                        isImageMask = true;
                         int predictor = 1;
                         int colors = 1;
                         int columns = 1;
@@ -196,7 +196,7 @@ internal partial class ImageDecoder2
                 case 4:
                 case 5:
                     {
-                        isFaxDecoded = true;
+                        isInverted = true;
                         stream.Position = 0L;
                         byte[] faxData = stream.ToArray();
                         byte[] decodedFax = LanvoDex.General.Render.Decode.CCITTFaxDecode.DecodeFax((PdfObject)imageDic, faxData);
@@ -327,7 +327,7 @@ internal partial class ImageDecoder2
                         System.IO.MemoryStream encoded = null;
                         System.Drawing.Bitmap jpxImage = (System.Drawing.Bitmap)LanvoDex.General.Render.Decode.Jpeg2000.J2kImage.FromStream((System.IO.Stream)new System.IO.MemoryStream(jpxData), jpxOption);
                         if (ResolveDestination() == LanvoDex.Actions.PdfNamedAction.b("", keyIndex)
-                            || armp == LanvoDex.Actions.PdfNamedAction.b("", keyIndex))
+                            || destination == LanvoDex.Actions.PdfNamedAction.b("", keyIndex))
                         {
                             encoded = this.EncodeBitmap(this.LoadColorSpace(ResolveDestination()), jpxImage.Width, jpxImage.Height, jpxImage);
                         }

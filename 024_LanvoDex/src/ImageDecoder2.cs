@@ -51,11 +51,6 @@ internal partial class ImageDecoder2
 	private LanvoDex.General.Render.ColorSpace.PDFColorSpace colorSpace;
 	private bool isDecoded;
 	private bool isTransparent;
-	private byte[] lookupTable;
-	private int colorType;
-	private float[] whitePoint;
-	private bool isFlateDecoded;
-	private bool isFaxDecoded;
 
 	internal bool isEnabled = true;
 

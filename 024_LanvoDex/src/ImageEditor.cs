@@ -3,6 +3,7 @@ using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Effects;
 
 internal class ImageEditor : IDisposable

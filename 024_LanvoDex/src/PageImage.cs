@@ -658,7 +658,7 @@ internal class PageImage : IDisposable
                 if (reference is PdfStream)
                 {
                     ImageDecoder2 decoder = new ImageDecoder2(operation, reference);
-                    decoder.isEnabled = secondaryFlag;
+                    decoder.SetTransparent(secondaryFlag);
                     image = decoder.RenderPreview();
                     returnList.Add(image);
                     imageBounds.Add(default(RectangleF));

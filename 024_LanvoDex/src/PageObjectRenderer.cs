@@ -814,7 +814,7 @@ internal class PageObjectRenderer
 		else
 		{
 			ImageDecoder2 decoder = new ImageDecoder2(operation, objectDictionary);
-			decoder.isEnabled = redraw;
+			decoder.SetTransparent(redraw);
 			Image image = decoder.RenderPreview();
 			if (objectDictionary.jrx(LanvoDex.Actions.PdfNamedAction.b("", key)) && image != null)
 			{
@@ -926,7 +926,7 @@ internal class PageObjectRenderer
 	{
 		Image result = null;
 		ImageDecoder2 decoder = new ImageDecoder2(operation, imageDictionary);
-		decoder.isEnabled = redraw;
+		decoder.SetTransparent(redraw);
 		Image image = decoder.RenderPreview();
 		if (!redraw)
 		{

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Drawing;
 using System.IO;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 
 /// <summary>
 ///     Represents the image that can be drawn onto the page.

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 using LanvoDex.General.Paper.Drawing.Rendering.Ps;
 
 internal partial class ShadowBuilder : ShapeEffect

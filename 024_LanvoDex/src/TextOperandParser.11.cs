@@ -85,7 +85,7 @@ internal partial class TextOperandParser
                 });
                 for (int lineIndex = 0; lineIndex < lines.Length; lineIndex++)
                 {
-                    System.Collections.Generic.List<string> parts = this.SplitBracketedParts(lines[lineIndex]);
+                    System.Collections.Generic.List<string> parts = TextOperandParser.SplitBracketedParts(lines[lineIndex]);
                     if (parts.Count > 1)
                     {
                         if (lines.Length > 1)
@@ -122,7 +122,7 @@ internal partial class TextOperandParser
                 });
                 for (int lineIndex = 0; lineIndex < rangeLines.Length; lineIndex++)
                 {
-                    System.Collections.Generic.List<string> parts = this.SplitBracketedParts(rangeLines[lineIndex]);
+                    System.Collections.Generic.List<string> parts = TextOperandParser.SplitBracketedParts(rangeLines[lineIndex]);
                     if (parts.Count == 3)
                     {
                         double low = (double)long.Parse(parts[0], System.Globalization.NumberStyles.HexNumber);
@@ -176,7 +176,7 @@ internal partial class TextOperandParser
                         int nextLine = lineIndex + 1;
                         while (code <= high && nextLine < rangeLines.Length)
                         {
-                            System.Collections.Generic.List<string> values = this.SplitBracketedParts(rangeLines[nextLine]);
+                            System.Collections.Generic.List<string> values = TextOperandParser.SplitBracketedParts(rangeLines[nextLine]);
                             foreach (string item in values)
                             {
                                 string value = FontNameUtility.HexToString(item);

@@ -42,7 +42,7 @@ internal partial class TextOperandParser
             }
         }
 
-        GraphicsState savedState = graphics.Save();
+        System.Drawing.Drawing2D.GraphicsState savedState = graphics.Save();
 
         if (FontViewer is Type1Font)
         {

@@ -40,7 +40,7 @@ internal partial class TextOperandParser
         return _charWidth;
     }
 
-    private bool DrawGlyphs(IList<PDFGlyph> glyphs, GraphicsState state, StyledText textState, GraphicsRenderer renderer, PointF location, Graphics graphics)
+    private bool DrawGlyphs(IList<PDFGlyph> glyphs, System.Drawing.Drawing2D.GraphicsState state, StyledText textState, GraphicsRenderer renderer, PointF location, Graphics graphics)
     {
 
         bool _success = false;
@@ -49,7 +49,7 @@ internal partial class TextOperandParser
         float _charWidth;
         float scale_factor_for_hor = 1;
         Font _font = null;
-        GraphicsState _oldState = null;
+        System.Drawing.Drawing2D.GraphicsState _oldState = null;
 
         if (FontViewer.Has_Instructions)
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 
 internal class ThumbnailCache
 {

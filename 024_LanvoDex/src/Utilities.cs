@@ -3,7 +3,9 @@ using System.Resources;
 using System.Collections;
 using System.Drawing;
 
-class Utilities
+// Drawing helpers (Min/Max/GetCenter/SortIndices/...) that no compiled file calls; the name Utilities is the general
+// helper 062 CommonHelper (alias in RenamedTypes.A.cs) its callers mean.
+class DrawingUtilities
 {
 	static internal float Min(float first, float second)
 	{

@@ -463,6 +463,10 @@ internal struct ViewportRecord
 
 internal delegate int StreamCallback(ElementArgs args, spr7610 source);
 
+// 024's naming of the font-face interface (Profile/Ascender/Descender/Cmap/Matrix/Bbox/GetOutline/Encodings/Units/MeasureText);
+// the compiled faces (062 PageFontBase, OpenTypeFont, XGraphics' SubsetFont) implement 062 Interfaces.cs's IFontFace (Name/Ascent/
+// Descent/Metrics/Encoding/Glyphs/GetGlyph/GlyphNames/Charset/Measure), the copy kept; the two were declared twice (CS0101).
+#if LANVODEX_024_IFONTFACE_COPY
 internal interface IFontFace
 {
     NamedObject Profile { get; }
@@ -495,6 +499,7 @@ internal interface IFontFace
 
     double MeasureText(string text, double size);
 }
+#endif
 
 internal interface INamedScalar
 {

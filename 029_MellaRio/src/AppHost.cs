@@ -162,6 +162,23 @@ internal class AppHost : IApplicationContext, IWorkbooks
     }
 
 
+    // Fonts: a new one, a copy of another font, one over a FONT record's body (ExcelObjectFactory makes the public
+    // XlsFontStyle over each).
+    public virtual XlsFont CreateFont(object owner)
+    {
+        return new XlsFont(this, owner);
+    }
+
+    public virtual XlsFont CreateFont(IFont fontImpl)
+    {
+        return new XlsFont(fontImpl);
+    }
+
+    internal virtual XlsFont CreateFont(object owner, FontFormat fontImpl)
+    {
+        return new XlsFont(this, owner, fontImpl);
+    }
+
     // Named styles (ExcelObjectFactory makes the public ExtendedStyle over each).
     public virtual XlsStyle CreateStyle(XlsWorkbook workbook, string name)
     {

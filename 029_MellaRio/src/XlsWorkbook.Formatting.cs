@@ -138,11 +138,11 @@ internal partial class WorksheetXmlWriter5
 
             if (valuesCount != -1)
             {
-                curColl = (XlsBordersCollection)list.GetAt(index).CloneBorders();
+                curColl = (XlsBordersCollection)list.GetAt(index).Borders;
             }
             else
             {
-                XlsWorkbook newWoorkbook = new XlsWorkbook(workbook.AppImplementation, workbook, ExcelVersion.Version2007);
+                XlsWorkbook newWoorkbook = new XlsWorkbook(workbook.AppImplementation, workbook, 1, ExcelVersion.Version2007);
                 curColl = new XlsBordersCollection(newWoorkbook.AppImplementation, newWoorkbook, true);
                 AddtionalFormatWrapper wrapper = new AddtionalFormatWrapper(newWoorkbook, 0);
                 curColl.InnerList.Clear();

@@ -47,7 +47,7 @@ internal partial class DocxReader : IDisposable
 				{
 				case "altName":
 					text = reader.GetAttribute("val", this.attributeNames["val"]);
-					fontInfo.AltName(text);
+					fontInfo.AltName = text;
 					if (!this.document.FontSubstitutionTable.ContainsKey(fontName))
 					{
 						this.document.FontSubstitutionTable.Add(fontName, text);
@@ -59,50 +59,50 @@ internal partial class DocxReader : IDisposable
 					break;
 				case "panose1":
 					text = reader.GetAttribute("val", this.attributeNames["val"]);
-					fontInfo.Panose(new byte[10]);
-					this.SkipElement(text, fontInfo.Panose(), 0);
+					fontInfo.Panose = new byte[10];
+					this.SkipElement(text, fontInfo.Panose, 0);
 					break;
 				case "charset":
 					text = reader.GetAttribute("val", this.attributeNames["val"]);
 					if (!string.IsNullOrEmpty(text))
 					{
-						fontInfo.Charset(this.ParseHexByte(text));
+						fontInfo.Charset = this.ParseHexByte(text);
 					}
 					else
 					{
 						text = reader.GetAttribute("characterSet", this.attributeNames["val"]);
 						if (!string.IsNullOrEmpty(text))
 						{
-							fontInfo.Charset(this.GetCharset(text));
+							fontInfo.Charset = this.GetCharset(text);
 						}
 					}
 					break;
 				case "notTrueType":
 					text = reader.GetAttribute("val", this.attributeNames["val"]);
-					fontInfo.Embedded(!this.IsKnownTableAttribute(text));
+					fontInfo.Embedded = !this.IsKnownTableAttribute(text);
 					break;
 				case "family":
 					text = reader.GetAttribute("val", this.attributeNames["val"]);
-					fontInfo.FontFamily(this.ParseFontFamily(text));
+					fontInfo.FontFamily = this.ParseFontFamily(text);
 					break;
 				case "pitch":
 					text = reader.GetAttribute("val", this.attributeNames["val"]);
-					fontInfo.Pitch(this.ParseFontPitch(text));
+					fontInfo.Pitch = this.ParseFontPitch(text);
 					break;
 				case "sig":
-					fontInfo.Signature(new byte[24]);
+					fontInfo.Signature = new byte[24];
 					text = reader.GetAttribute("usb0", this.attributeNames["val"]);
-					this.WriteHexBytesReversed(text, fontInfo.Signature(), 0);
+					this.WriteHexBytesReversed(text, fontInfo.Signature, 0);
 					text2 = reader.GetAttribute("usb1", this.attributeNames["val"]);
-					this.WriteHexBytesReversed(text2, fontInfo.Signature(), 4);
+					this.WriteHexBytesReversed(text2, fontInfo.Signature, 4);
 					text = reader.GetAttribute("usb2", this.attributeNames["val"]);
-					this.WriteHexBytesReversed(text, fontInfo.Signature(), 8);
+					this.WriteHexBytesReversed(text, fontInfo.Signature, 8);
 					text2 = reader.GetAttribute("usb3", this.attributeNames["val"]);
-					this.WriteHexBytesReversed(text2, fontInfo.Signature(), 12);
+					this.WriteHexBytesReversed(text2, fontInfo.Signature, 12);
 					text = reader.GetAttribute("csb0", this.attributeNames["val"]);
-					this.WriteHexBytesReversed(text, fontInfo.Signature(), 16);
+					this.WriteHexBytesReversed(text, fontInfo.Signature, 16);
 					text2 = reader.GetAttribute("csb1", this.attributeNames["val"]);
-					this.WriteHexBytesReversed(text2, fontInfo.Signature(), 20);
+					this.WriteHexBytesReversed(text2, fontInfo.Signature, 20);
 					break;
 				case "embedRegular":
 					this.ReadFontFile(reader, fontInfo, EmbeddedFontStyle.Regular);

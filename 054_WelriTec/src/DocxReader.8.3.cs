@@ -168,7 +168,7 @@ internal partial class DocxReader : IDisposable
                         return;
                     }
                 }
-                textBuffer.Remove(0, textBuffer.Length);
+                fieldCodeBuffer.Remove(0, fieldCodeBuffer.Length);
                 if (characterFormat != null)
                 {
                     field.ApplyCharacterFormat(characterFormat);
@@ -183,7 +183,7 @@ internal partial class DocxReader : IDisposable
                 }
                 return;
             }
-            textBuffer.Remove(0, textBuffer.Length);
+            fieldCodeBuffer.Remove(0, fieldCodeBuffer.Length);
             if (characterFormat != null)
             {
                 field.ApplyCharacterFormat(characterFormat);

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Spire.Layouting;
 
-internal class UnitConverter : IDisposable
+internal partial class UnitConverter : IDisposable
 {
 	#region Constants
 	internal const int DefaultDpi = 96;

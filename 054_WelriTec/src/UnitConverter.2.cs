@@ -3,7 +3,7 @@ using System.Drawing;
 using WelriTec;
 using WelriTec.Documents;
 
-internal class UnitConverter
+internal partial class UnitConverter
 {
 	public const double MaxFixedValue = 32767.99998474121;
 
@@ -17,7 +17,6 @@ internal class UnitConverter
 
 	public const float PointToMmFactor = 0.072000004f;
 
-	private const double PointsPerMillimeter = 2.834645669291339;
 
 	public const float PointsPerTenthMillimeter = 0.28346458f;
 
@@ -29,7 +28,6 @@ internal class UnitConverter
 
 	private const double PointsPerPica = 12.0;
 
-	public const double TwipsPerPoint = 20.0;
 
 	public const double TwipsPerInch = 1440.0;
 
@@ -73,9 +71,6 @@ internal class UnitConverter
 
 	public static float InverseDpiScale;
 
-	private UnitConverter()
-	{
-	}
 
 	public static double PointsToPixels(double points)
 	{

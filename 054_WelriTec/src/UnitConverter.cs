@@ -16,7 +16,7 @@ using WelriTec.Formatting;
 using WelriTec.Documents;
 using WelriTec.Fields.DropDown;
 
-internal class UnitConverter
+internal partial class UnitConverter
 {
 	internal const int IntCode0 = 0;
 

@@ -471,8 +471,12 @@ internal enum SyncState3 {
     SevenBit = Option2,
     EightBit = Option3,
 }
+// Event handler delegates of the web-service/session proxies under #if RENVONEX_EWS_EVENTS: their event-argument types are
+// declared in no copy and nothing compiled names them.
+#if RENVONEX_EWS_EVENTS
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
 internal delegate void SessionEventHandler2(object sender, SessionEventArgs2 e);
+#endif
 internal enum AccessLevel3 : byte {
     Option0,
     Option1,
@@ -495,8 +499,10 @@ internal enum CachePolicy {
     Option3 = 3,
     Option1 = 1,
 }
+#if RENVONEX_EWS_EVENTS
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
 internal delegate void ResponseEventHandler2(object sender, ResponseEventArgs2 e);
+#endif
 internal enum ReadMode {
     Enabled = 1,
     Disabled = 0,
@@ -538,8 +544,10 @@ internal enum RetryPolicy3 {
     BinHex = Option6,
     QEncoding = 7,
 }
+#if RENVONEX_EWS_EVENTS
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
 internal delegate void StatusEventHandler2(object sender, StatusEventArgs2 e);
+#endif
 internal delegate bool ValidateHandler(string value, int index);
 internal enum ConnectionState3 {
     Option0,
@@ -557,8 +565,10 @@ internal enum PageLayout {
     Option1 = 1,
     Option2 = 2,
 }
+#if RENVONEX_EWS_EVENTS
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
 internal delegate void ProgressEventHandler3(object sender, ProgressEventArgs3 e);
+#endif
 internal enum DisplayMode2 {
     Option0,
     Option1,
@@ -803,8 +813,10 @@ internal enum ZoomLevel2 {
     Option6,
     Option7,
 }
+#if RENVONEX_EWS_EVENTS
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
 internal delegate void ErrorEventHandler3(object sender, ErrorEventArgs3 e);
+#endif
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
 internal delegate void ChangeEventHandler2(object sender, ResponseCompletedEventArgs e);
 internal enum PermissionMask2 {
@@ -821,12 +833,17 @@ internal enum PermissionMask2 {
     Option2048 = 2048,
     Option1073741824 = 1073741824,
 }
+// Named by nothing compiled; its RuleContext is declared in no copy.
+#if RENVONEX_UNREFERENCED
 internal interface INotificationSink {
     void Subscribe(RuleContext context);
     void Unsubscribe(RuleContext context);
 }
+#endif
+#if RENVONEX_EWS_EVENTS
 [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
 internal delegate void ResultEventHandler2(object sender, ResultEventArgs2 e);
+#endif
 [System.FlagsAttribute()]
 internal enum AccessFlags3 {
     None = 0,

@@ -50,12 +50,12 @@ internal class ContentReader : ValueReaderBase
             case 20:
             case 64:
             case 72:
-                if (new NodeId(value).NodeType != 0)
+                if (new NodeId(value).NodeType() != 0)
                     return null;
-                priority = ProcessPriority.Local;
+                priority = ProcessPriority.HeapValue;
                 break;
             default:
-                priority = new NodeId(value).NodeType == 0 ? ProcessPriority.LocalNode : ProcessPriority.Remote;
+                priority = new NodeId(value).NodeType() == 0 ? ProcessPriority.HeapData : ProcessPriority.Subnode;
                 break;
         }
 
@@ -63,16 +63,16 @@ internal class ContentReader : ValueReaderBase
         {
             case ProcessPriority.Inline:
                 return BitConverter.GetBytes((long)value);
-            case ProcessPriority.Local:
-            case ProcessPriority.LocalNode:
+            case ProcessPriority.HeapValue:
+            case ProcessPriority.HeapData:
                 if (value == 0)
                     return null;
                 return bufferReader.ReadValue(new PropertyTag(value));
-            case ProcessPriority.Remote:
+            case ProcessPriority.Subnode:
                 if (value == 0)
                     return null;
-                NodeId node = new KeyResult(value).eya();
-                AddressPair address = primaryRef != null ? primaryRef.avp() : rootNode.SecondRegion;
+                NodeId node = new KeyResult(value).ToNodeId();
+                AddressPair address = primaryRef != null ? primaryRef.SubnodeBlock : rootNode.SecondRegion;
                 return ReadStream(address, node, resolver);
         }
         return null;
@@ -119,7 +119,7 @@ internal class ContentReader : ValueReaderBase
         byte[] result = null;
         if (record.Header == BorderStyle.BlockPage)
         {
-            foreach (AddressPair address in (record as BlockPage).Blocks)
+            foreach (AddressPair address in (record as BlockPage).Blocks())
             {
                 BlockLocator locator = store.GetItem(address);
                 IStorageRecord child = store.LoadPageNode(locator);
@@ -180,7 +180,7 @@ internal class ContentReader : ValueReaderBase
         private void Collect(PropertyTag tag, int depth)
         {
             if (depth == 0)
-                offsets.Add(tag.Raw);
+                offsets.Add(tag.RawValue());
 
             byte[] data = reader.ReadValue(tag);
             for (int offset = 0; offset < data.Length; offset += 8)

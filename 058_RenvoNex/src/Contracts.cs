@@ -65,12 +65,15 @@ internal interface IMessageSource
     string Label { get; }
 }
 
+// Named by nothing compiled, and their member types (SaveOptions, IMessageComponent, PropertyStreamBase) are declared in no copy.
+#if RENVONEX_UNREFERENCED
 internal interface IItemSaver
 {
     void Save(SaveOptions options);
 
     void Load(SaveOptions options);
 }
+#endif
 
 internal interface IMailAddress
 {
@@ -79,6 +82,7 @@ internal interface IMailAddress
     string DisplayName { get; set; }
 }
 
+#if RENVONEX_UNREFERENCED
 internal interface IActionContext : IMessageComponent
 {
     PropertyBag2 Properties { get; }
@@ -94,6 +98,7 @@ internal interface IActionContext : IMessageComponent
 
     void ReadRange(MapiProperty property, long offset, long length);
 }
+#endif
 
 internal interface IStreamLoader
 {

@@ -1,11 +1,16 @@
 using System.CodeDom.Compiler;
 
+// Completed-event handlers of the web-service proxy's async calls under #if RENVONEX_EWS_EVENTS: their event-argument
+// types are declared in no copy and nothing compiled names these delegates.
+#if RENVONEX_EWS_EVENTS
 [GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal delegate void ResolveCompletedHandler(object sender, ResolveCompletedEventArgs e);
+#endif
 
 [GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal delegate void FindCompletedHandler(object sender, FindCompletedEventArgs e);
 
+#if RENVONEX_EWS_EVENTS
 [GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal delegate void GetCompletedHandler(object sender, CreateCompletedEventArgs e);
 
@@ -14,6 +19,7 @@ internal delegate void UpdateCompletedHandler(object sender, UpdateCompletedEven
 
 [GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal delegate void SendCompletedHandler(object sender, SendCompletedEventArgs e);
+#endif
 
 [GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal delegate void GetCompletedHandler2(object sender, ResultSetCompletedEventArgs e);
@@ -22,6 +28,7 @@ internal delegate void StateChangedHandler2(object sender, object state);
 
 internal delegate Operand ResultSelector(CharSegment segment, BaseCodec codec);
 
+#if RENVONEX_EWS_EVENTS
 [GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal delegate void ExpandCompletedHandler(object sender, ExpandCompletedEventArgs e);
 
@@ -30,5 +37,6 @@ internal delegate void ArchiveCompletedHandler(object sender, ArchiveCompletedEv
 
 [GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal delegate void ReplyCompletedHandler(object sender, ReplyCompletedEventArgs e);
+#endif
 
 internal delegate Operand ResultMapper(CharSegment segment, BaseCodec codec);

@@ -42,7 +42,7 @@ internal class EncodingDescriptor
 		}
 		// With no name at all, DefaultEncoding is used and charsetName is set to its charset name.
 		Encoding result = EncodingDescriptor.DefaultEncoding;
-		charsetName = CharsetResolver.GetCharset(result.CodePage).GetName();
+		charsetName = CodePageLookup.GetByCodePage(result.CodePage).Name;
 		return result;
 	}
 	internal string SourceName()

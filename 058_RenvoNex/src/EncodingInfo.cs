@@ -33,7 +33,7 @@ internal struct EncodingInfo
     internal EncodingInfo(AccessFlags2 source, Encoding encoding)
     {
         this.source = source;
-        encodingName = ((encoding != null) ? CharsetResolver.wng(encoding.CodePage).wnu() : null);
+        encodingName = ((encoding != null) ? CodePageLookup.GetByCodePage(encoding.CodePage).Name : null);
         this.encoding = encoding;
     }
 
@@ -58,7 +58,7 @@ internal struct EncodingInfo
         Encoding resolved;
         // Falls back to UTF-8 when the system preference cannot be resolved; the result is cached
         // after the first call.
-        if (!CharsetResolver.wnp().wni(out resolved))
+        if (!CodePageLookup.SystemDefault.TryGetEncoding(out resolved))
         {
             resolved = Encoding.UTF8;
         }

@@ -471,6 +471,8 @@ internal class TextList
 	}
 }
 
+// Named by nothing compiled; its base ServiceRequestOptions is declared in no copy.
+#if RENVONEX_UNREFERENCED
 internal sealed class ResponseOptions : ServiceRequestOptions
 {
 	private ResponseFormat format;
@@ -501,6 +503,7 @@ internal sealed class ResponseOptions : ServiceRequestOptions
 		format = A_0;
 	}
 }
+#endif
 
 internal class DateHeader
 {

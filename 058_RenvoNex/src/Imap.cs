@@ -97,6 +97,9 @@ internal struct StoreSlot
 }
 #endif
 
+// The entry view of the PropertyBlock rendering (PropertyBlock declared in no copy): nothing compiled uses it; the EntryView that
+// ChunkDecoder's navigator makes is RecordCursor (alias; EntryView.cs, out, is RecordCursor member for member).
+#if RENVONEX_UNREFERENCED
 /// <summary>
 /// Each member reads the entry at the block's current position, so a view follows later changes to
 /// that position instead of keeping the one it had when created.
@@ -181,6 +184,7 @@ internal struct EntryView
         block.Entries[block.Current].AppendPart(part);
     }
 }
+#endif
 
 internal class ResultEventArgs : System.EventArgs
 {

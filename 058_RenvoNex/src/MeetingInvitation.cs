@@ -374,7 +374,7 @@ internal sealed class MeetingInvitation : Attachment3
 		}
 		UniqueIdProperty uidProperty = new UniqueIdProperty( this.uid );
 		eventProperties.AddProperty( uidProperty );
-		eventProperties.AddProperty( ClassProperty.tip );
+		eventProperties.AddProperty( ClassProperty.Public );
 		Priority4 priority = new Priority4( 5 );
 		eventProperties.AddProperty( priority );
 		DateTimeStampProperty stamp = new DateTimeStampProperty( DateTime.Now );

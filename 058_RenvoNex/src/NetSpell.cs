@@ -483,6 +483,8 @@ internal class StringListValue
 }
 
 
+// Named by nothing compiled; its base ValueBase and ParameterKind are declared in no copy.
+#if RENVONEX_UNREFERENCED
 internal sealed class ValueHolder2 : ValueBase
 {
     private ParameterKind kind;
@@ -512,6 +514,7 @@ internal sealed class ValueHolder2 : ValueBase
         this.kind = value;
     }
 }
+#endif
 
 
 // DateTimeText is DateHeader (Essentials.cs) in another rendering, member for member (raw text + parsed date, the (string)

@@ -44,7 +44,7 @@ internal partial class RecurrencePattern : DataObject
     internal override RecurrenceRuleBase Build()
     {
         YearlyRecurrence recurrence = new YearlyRecurrence();
-        recurrence.Occurrence = (MeetingResponse)((int)GetDayIndex() + 1);
+        recurrence.Occurrence = (WeekOfMonth)((int)GetDayIndex() + 1);
         recurrence.Month = (PermissionMask)((int)GetWeekIndex() + 1);
         return recurrence;
     }

@@ -9,6 +9,9 @@ using System.Web.Services.Protocols;
 using System.Xml;
 using System.Xml.Serialization;
 
+// Web-service proxy types named by nothing compiled whose base or member types are declared in no copy, under
+// #if RENVONEX_EWS_UNREFERENCED (the web-service client is not on the jobs' paths).
+#if RENVONEX_EWS_UNREFERENCED
 /// <summary>
 /// Folder details (display name, hidden and visible counts, href, parent name), built either from a
 /// web service folder object or from web folder property responses.
@@ -177,6 +180,7 @@ internal class FolderInfo
         }
     }
 }
+#endif
 
 [DesignerCategory("code"), DebuggerStepThrough, GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal class FindCompletedEventArgs : AsyncCompletedEventArgs
@@ -199,6 +203,7 @@ internal class FindCompletedEventArgs : AsyncCompletedEventArgs
     }
 }
 
+#if RENVONEX_EWS_UNREFERENCED
 [Serializable, DebuggerStepThrough, DesignerCategory("code"), GeneratedCode("System.Xml", "2.0.50727.3053"), XmlType(Namespace="http://schemas.microsoft.com/exchange/services/2006/types")]
 internal class TimeZoneDefinition3
 {
@@ -282,6 +287,7 @@ internal class TimeZoneResponseMessage : ResponseMessageBase2
     {
     }
 }
+#endif
 
 [Serializable, DebuggerStepThrough, DesignerCategory("code"), XmlType(Namespace="http://schemas.microsoft.com/exchange/services/2006/types"), GeneratedCode("System.Xml", "2.0.50727.3053")]
 internal class PayloadHolder
@@ -299,6 +305,7 @@ internal class PayloadHolder
     }
 }
 
+#if RENVONEX_EWS_UNREFERENCED
 [Serializable, XmlType(Namespace="http://schemas.microsoft.com/exchange/services/2006/messages"), DesignerCategory("code"), DebuggerStepThrough, GeneratedCode("System.Xml", "2.0.50727.3053")]
 internal class OofSettingsResponse : ResponseMessageBase
 {
@@ -506,6 +513,7 @@ internal class NotificationSet
     }
 }
 
+#endif
 [Serializable, DesignerCategory("code"), DebuggerStepThrough, XmlType(Namespace="http://schemas.microsoft.com/exchange/services/2006/types"), GeneratedCode("System.Xml", "2.0.50727.3053")]
 internal class ItemBag
 {
@@ -515,7 +523,7 @@ internal class ItemBag
     /// The element name read or written for each item is chosen by its runtime type, so every type
     /// listed here must be distinct.
     /// </summary>
-    [XmlElement("AcceptItem", typeof(AcceptAction)), XmlElement("AcceptSharingInvitation", typeof(AcceptSharingInvitation)), XmlElement("CalendarItem", typeof(CalendarItem2)), XmlElement("CancelCalendarItem", typeof(CancelCalendarAction)), XmlElement("Contact", typeof(Contact)), XmlElement("DeclineItem", typeof(DeleteItemResponse2)), XmlElement("DistributionList", typeof(DistributionList)), XmlElement("ForwardItem", typeof(ForwardAction)), XmlElement("Item", typeof(ExchangeMessage)), XmlElement("MeetingCancellation", typeof(MeetingCancellationMessage)), XmlElement("MeetingMessage", typeof(MeetingMessage)), XmlElement("MeetingRequest", typeof(MeetingRequest)), XmlElement("MeetingResponse", typeof(MeetingResponse)), XmlElement("PostItem", typeof(PostItem)), XmlElement("PostReplyItem", typeof(ItemIdHolder)), XmlElement("RemoveItem", typeof(ExchangeItemType)), XmlElement("ReplyAllToItem", typeof(ReplyAllAction)), XmlElement("ReplyToItem", typeof(ReplyAction)), XmlElement("SuppressReadReceipt", typeof(ExchangeDataType)), XmlElement("Task", typeof(ExchangeItem)), XmlElement("TentativelyAcceptItem", typeof(TentativelyAcceptAction)), XmlElement("message", typeof(Message2))]
+    [XmlElement("AcceptItem", typeof(AcceptAction)), XmlElement("AcceptSharingInvitation", typeof(AcceptSharingInvitation)), XmlElement("CalendarItem", typeof(CalendarItem2)), XmlElement("CancelCalendarItem", typeof(CancelCalendarAction)), XmlElement("Contact", typeof(Contact)), XmlElement("DeclineItem", typeof(DeleteItemResponse2)), XmlElement("DistributionList", typeof(DistributionList)), XmlElement("ForwardItem", typeof(ForwardAction)), XmlElement("Item", typeof(ExchangeMessage)), XmlElement("MeetingCancellation", typeof(MeetingCancellationMessage)), XmlElement("MeetingMessage", typeof(MeetingMessage)), XmlElement("MeetingRequest", typeof(MeetingRequest)), XmlElement("MeetingResponse", typeof(MeetingResponseItem)), XmlElement("PostItem", typeof(PostItem)), XmlElement("PostReplyItem", typeof(ItemIdHolder)), XmlElement("RemoveItem", typeof(ExchangeItemType)), XmlElement("ReplyAllToItem", typeof(ReplyAllAction)), XmlElement("ReplyToItem", typeof(ReplyAction)), XmlElement("SuppressReadReceipt", typeof(ExchangeDataType)), XmlElement("Task", typeof(ExchangeItem)), XmlElement("TentativelyAcceptItem", typeof(TentativelyAcceptAction)), XmlElement("message", typeof(Message2))]
     public ExchangeMessage[] Items
     {
         get
@@ -537,6 +545,7 @@ internal class MeetingCancellationMessage : MeetingMessage
     }
 }
 
+#if RENVONEX_EWS_UNREFERENCED
 [Serializable, XmlType(Namespace="http://schemas.microsoft.com/exchange/services/2006/types"), DebuggerStepThrough, DesignerCategory("code"), GeneratedCode("System.Xml", "2.0.50727.3053")]
 internal class DomainSettings : ExchangeBaseType
 {
@@ -610,6 +619,7 @@ internal class DomainSettings : ExchangeBaseType
         }
     }
 }
+#endif
 
 [Serializable, XmlType(Namespace="http://schemas.microsoft.com/exchange/services/2006/types"), DesignerCategory("code"), DebuggerStepThrough, GeneratedCode("System.Xml", "2.0.50727.3053")]
 internal class SyncResponseMessage : ItemBaseType2
@@ -619,6 +629,7 @@ internal class SyncResponseMessage : ItemBaseType2
     }
 }
 
+#if RENVONEX_EWS_UNREFERENCED
 [DesignerCategory("code"), DebuggerStepThrough, GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 internal class GetCompletedEventArgs : AsyncCompletedEventArgs
 {
@@ -647,3 +658,4 @@ internal class EmptyResponseMessage : ResponseMessageBase
     {
     }
 }
+#endif

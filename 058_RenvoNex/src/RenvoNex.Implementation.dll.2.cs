@@ -224,6 +224,8 @@ internal class AuthContext : AsyncResultBase
 		base.adf(IntPtr.Zero);
 	}
 }
+// The one-result async helper (AsyncInvoker<T0> declared in no copy): named by nothing compiled.
+#if RENVONEX_ASYNC_COPY
 /// <summary>
 /// Delivers one result to a caller that may call BeginInvoke before or after SetResult.
 /// </summary>
@@ -266,6 +268,7 @@ internal sealed class AsyncOperation<T0>
 		}
 	}
 }
+#endif
 // The pooled SMTP connection stream of the same ServiceClient rendering (TimeoutStream base, CachedEntry pool: declared in no copy;
 // its twins TimedTransport/TimedOperation are out, the compiled clients use TimedSession over CacheEntry): named by nothing compiled.
 #if RENVONEX_SMTP_SERVICECLIENT
@@ -479,6 +482,9 @@ internal sealed class SmtpAuthenticationType
 		return xoauth2;
 	}
 }
+// The plain-text run and HTML attribute rule of the tokenizer renderings (CharHelper, HtmlNameIndex, AttributeNameRef in no
+// copy; users PlainTextTokenizer, PlainTextParser, HtmlDocumentReader are out): named by nothing compiled.
+#if RENVONEX_TEXTCODEC
 internal class TextRun : CharHelper
 {
 	[SpecialName]
@@ -521,3 +527,4 @@ internal struct HtmlAttributeRule
 		return attributes;
 	}
 }
+#endif

@@ -17,8 +17,8 @@ class StringList
 	public StringList(string strSource)
 	{
 		this.collData = new ArrayList();
-		StringSplitter splitter= new StringSplitter(strSource, ",");
-		while(splitter.HasMoreElements())
+		StringTokenizer splitter= new StringTokenizer(strSource, ",");
+		while(splitter.HasMoreTokens())
 		{
 			collData.Add(splitter.NextToken());
 		}

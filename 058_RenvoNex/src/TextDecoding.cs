@@ -224,7 +224,7 @@ internal static class TextDecoding
         // default paths take the name from the code page.
         if (state.GetTitle() == null)
         {
-            state.SetTitle(CharsetResolver.wng(encoding.CodePage).wnu());
+            state.SetTitle(CodePageLookup.GetByCodePage(encoding.CodePage).Name);
         }
 
         result = encoding.GetString(bytes);

@@ -41,6 +41,9 @@ internal sealed class DayTimeWindow
     }
 }
 
+// Web-service proxy types named by nothing compiled whose base or member types are declared in no copy, under
+// #if RENVONEX_EWS_UNREFERENCED (the web-service client is not on the jobs' paths).
+#if RENVONEX_EWS_UNREFERENCED
 [global::System.Serializable]
 [global::System.Xml.Serialization.XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
 [global::System.CodeDom.Compiler.GeneratedCode("System.Xml", "2.0.50727.3053")]
@@ -128,6 +131,7 @@ internal class UserConfigurationData
     {
     }
 }
+#endif
 
 [global::System.Serializable]
 [global::System.Diagnostics.DebuggerStepThrough]
@@ -189,6 +193,7 @@ internal class ViewSettings : SettingsBase
     }
 }
 
+#if RENVONEX_EWS_UNREFERENCED
 [global::System.Diagnostics.DebuggerStepThrough]
 [global::System.CodeDom.Compiler.GeneratedCode("System.Web.Services", "2.0.50727.3053")]
 [global::System.ComponentModel.DesignerCategory("code")]
@@ -279,6 +284,7 @@ internal class ExportItemsRequest : RequestBase
     {
     }
 }
+#endif
 
 [global::System.Serializable]
 [global::System.ComponentModel.DesignerCategory("code")]
@@ -323,6 +329,7 @@ internal class Restriction
     }
 }
 
+#if RENVONEX_EWS_UNREFERENCED
 [global::System.Serializable]
 [global::System.ComponentModel.DesignerCategory("code")]
 [global::System.Xml.Serialization.XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/messages")]
@@ -334,6 +341,7 @@ internal class ItemResponseMessage3 : BaseItemMessage
     {
     }
 }
+#endif
 
 [global::System.Serializable]
 [global::System.Diagnostics.DebuggerStepThrough]
@@ -365,6 +373,7 @@ internal abstract class RecurrenceRangeBase
     }
 }
 
+#if RENVONEX_EWS_UNREFERENCED
 [global::System.Serializable]
 [global::System.CodeDom.Compiler.GeneratedCode("System.Xml", "2.0.50727.3053")]
 [global::System.ComponentModel.DesignerCategory("code")]
@@ -388,6 +397,7 @@ internal class RecurrenceSettings : BaseItemType
     {
     }
 }
+#endif
 
 [global::System.Serializable]
 [global::System.ComponentModel.DesignerCategory("code")]
@@ -447,6 +457,7 @@ internal class ResponseCompletedEventArgs2 : global::System.ComponentModel.Async
     }
 }
 
+#if RENVONEX_EWS_UNREFERENCED
 [global::System.Serializable]
 [global::System.Xml.Serialization.XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/messages")]
 [global::System.Diagnostics.DebuggerStepThrough]
@@ -630,6 +641,7 @@ internal class FieldUriOrConstant
     {
     }
 }
+#endif
 
 [global::System.Serializable]
 [global::System.CodeDom.Compiler.GeneratedCode("System.Xml", "2.0.50727.3053")]
@@ -775,6 +787,7 @@ internal class ResultCompletedEventArgs : global::System.ComponentModel.AsyncCom
     }
 }
 
+#if RENVONEX_EWS_UNREFERENCED
 [global::System.Diagnostics.DebuggerStepThrough]
 [global::System.ComponentModel.DesignerCategory("code")]
 [global::System.CodeDom.Compiler.GeneratedCode("wsdl", "2.0.50727.42")]
@@ -872,6 +885,7 @@ internal sealed class ReplyBodyInfo
         return language;
     }
 }
+#endif
 
 /// <summary>
 /// Holds message size limits as plain ints, with zero meaning no limit on that side. No check keeps

@@ -1,3 +1,5 @@
+// The .msg property parsers of another rendering (IWriteContext, StreamHelper in no copy): named by nothing compiled.
+#if RENVONEX_UNREFERENCED
 internal abstract class PropertyParserBase
     {
         public OutlookProperty ParseValue(StreamStorage root, StreamStorage storage, IWriteContext context, byte[] data)
@@ -257,6 +259,7 @@ internal class StreamPropertyParser : PropertyParserBase
         {
         }
 }
+#endif
 
 internal sealed class TimeZoneCollection : System.Collections.ObjectModel.Collection<OutlookTimeZone2>
 {

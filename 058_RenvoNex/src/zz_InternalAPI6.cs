@@ -406,6 +406,8 @@ internal class DirEntry {
 	}
 }
 
+// Named by nothing compiled; its NodeId2 is declared in no copy.
+#if RENVONEX_UNREFERENCED
 internal class NdbRoots {
 	private readonly NodeId2 index;
 
@@ -431,3 +433,4 @@ internal class NdbRoots {
 		return this.nodeTree;
 	}
 }
+#endif

@@ -5,7 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 
-internal class CommonHelper
+internal partial class CommonHelper
 {
     internal const int CodeNone = 0;
     internal const int CodeOne = 1;

@@ -1,4 +1,5 @@
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Fills;
 using System;
 

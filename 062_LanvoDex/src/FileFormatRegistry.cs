@@ -1,5 +1,6 @@
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 
 internal class FileFormatRegistry {
     private static readonly IntKeyedTable NameByFormat;

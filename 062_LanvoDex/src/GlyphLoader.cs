@@ -65,7 +65,7 @@ internal class GlyphLoader
 		}
 		try
 		{
-			this.reader.BaseStream.Position = (long)glyfTable.Offset + (long)this.inputLocations.GetSamples().Get(glyphIndex);
+			this.reader.BaseStream.Position = (long)glyfTable.Offset + (long)this.inputLocations.GetSamples()[glyphIndex];
 			short contourCount = this.reader.ReadInt16();
 			this.reader.BaseStream.Position -= 2L;
 			if (!(matrix != null))
@@ -242,7 +242,7 @@ internal class GlyphLoader
 	{
 		this.compositeStream = new MemoryStream();
 		BigEndianWriter2 writer = new BigEndianWriter2(this.compositeStream);
-		this.outputLocations.Emit(writer);
+		this.outputLocations.WriteContent(writer);
 	}
 
 	private void CopyGlyphs(TableRecord glyfTable, AdvanceWidthTable widths, GlyphIdMap glyphMap)
@@ -257,8 +257,8 @@ internal class GlyphLoader
 		{
 			this.outputLocations.GetSamples().Add((int)writer.Position());
 			int glyphIndex = (int)inverted.GetValueAt(i);
-			this.reader.BaseStream.Position = (long)glyfTable.Offset + (long)this.inputLocations.GetSamples().Get(glyphIndex);
-			int length = this.inputLocations.GetSamples().Get(glyphIndex + 1) - this.inputLocations.GetSamples().Get(glyphIndex);
+			this.reader.BaseStream.Position = (long)glyfTable.Offset + (long)this.inputLocations.GetSamples()[glyphIndex];
+			int length = this.inputLocations.GetSamples()[glyphIndex + 1] - this.inputLocations.GetSamples()[glyphIndex];
 			if (length > 0)
 			{
 				short contourCount = this.reader.ReadInt16();

@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.IO;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 
 internal class ImageElement : ContentElement
 {

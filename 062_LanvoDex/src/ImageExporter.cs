@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 
 internal class ImageExporter : IDisposable
 {

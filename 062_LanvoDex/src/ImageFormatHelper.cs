@@ -7,6 +7,7 @@ using System.Drawing;
 
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core;
 
 internal class ImageFormatHelper

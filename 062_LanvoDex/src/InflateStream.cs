@@ -152,6 +152,7 @@ internal class InflateStream : Stream
     public InflateStream(Stream stream)
     {
         BaseStream = stream;
+        ReadHeader();
     }
 
     internal void SetErrorBehavior(ErrorBehaviorEnum behavior)

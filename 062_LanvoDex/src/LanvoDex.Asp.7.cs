@@ -69,7 +69,7 @@ internal class PsHatchBrush : PsBrush
     }
 }
 
-internal class SampleBuffer : FontTable
+internal class SampleBuffer : ContentSerializer
 {
     private const int MaxShortOffset = 131070;
     private bool enabled;
@@ -121,17 +121,17 @@ internal class SampleBuffer : FontTable
         return buffer;
     }
 
-    internal override void Write(BigEndianWriter writer)
+    internal override void WriteContent(BigEndianWriter2 writer)
     {
-        for (int i = 0; i < this.GetSamples().get_Count(); i++)
+        for (int i = 0; i < this.GetSamples().Count; i++)
         {
             if (this.GetEnabled())
             {
-                writer.WriteInt16(this.GetSamples().get_Item(i) / 2);
+                writer.WriteInt16(this.GetSamples()[i] / 2);
             }
             else
             {
-                writer.WriteInt32(this.GetSamples().get_Item(i));
+                writer.WriteInt32(this.GetSamples()[i]);
             }
         }
     }
@@ -139,14 +139,14 @@ internal class SampleBuffer : FontTable
     public void Finish()
     {
         int max = 0;
-        for (int i = 0; i < this.GetSamples().get_Count(); i++)
+        for (int i = 0; i < this.GetSamples().Count; i++)
         {
-            if (this.GetSamples().get_Item(i) % 2 != 0)
+            if (this.GetSamples()[i] % 2 != 0)
             {
                 this.SetEnabled(false);
                 return;
             }
-            max = Math.Max(max, this.GetSamples().get_Item(i));
+            max = Math.Max(max, this.GetSamples()[i]);
         }
         this.SetEnabled(max <= MaxShortOffset);
     }

@@ -8,6 +8,7 @@ using com.spire.asphtmlpdf;
 using LanvoDex.Actions;
 using LanvoDex.General;
 using LanvoDex.General.Paper.Base;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 
 internal class PageCanvasRenderer : PdfObject2
 {

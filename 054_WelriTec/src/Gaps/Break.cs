@@ -10,6 +10,8 @@ namespace WelriTec
 	{
 		private BreakType m_breakType;
 
+		private TextRange m_textRange;
+
 		public Break(Document doc)
 			: this(doc, BreakType.LineBreak)
 		{
@@ -29,6 +31,38 @@ namespace WelriTec
 		public BreakType BreakType
 		{
 			get { return m_breakType; }
+		}
+
+		/// <summary>
+		/// The break as a run: its character (line break U+000B, page break U+000C, column break U+000E, unless a
+		/// reader sets another) and the character format the readers give the break and the layout measures it by.
+		/// It stands in the break's paragraph, so unset values come from the paragraph mark's format.
+		/// </summary>
+		public TextRange TextRange
+		{
+			get
+			{
+				if (m_textRange == null)
+				{
+					m_textRange = new TextRange(Document);
+					m_textRange.Text = m_breakType == BreakType.PageBreak ? "\f" : m_breakType == BreakType.ColumnBreak ? "\u000E" : "\v";
+				}
+				if (m_textRange.OwnerBase != OwnerBase)
+				{
+					m_textRange.SetOwner(OwnerBase);
+				}
+				return m_textRange;
+			}
+		}
+
+		protected override object CloneImpl()
+		{
+			Break clone = (Break)base.CloneImpl();
+			if (m_textRange != null)
+			{
+				clone.m_textRange = (TextRange)m_textRange.Clone();
+			}
+			return clone;
 		}
 	}
 }

@@ -29,6 +29,7 @@ namespace WelriTec.Documents
 		// The settings reader sets and the writers and layout ask by this name (Settings.zka().zkj(SettingKind.X)).
 		internal void zkj(CompatibilityOptions option, bool value) { SetOption(option, value); }
 		internal bool zkj(CompatibilityOptions option) { return IsEnabled(option); }
+		internal bool lvv(CompatibilityOptions option) { return IsEnabled(option); }
 
 		/// <summary>
 		/// Turns every option off: the docx readers start the settings part from none.

@@ -446,6 +446,33 @@ namespace WelriTec
 		internal WebSettings WebSettings { get; set; }
 
 		/// <summary>
+		/// The languages of the theme fonts (the docx settings' themeFontLang): null until the settings give one.
+		/// </summary>
+		internal global::LocaleIds ThemeFontLanguage { get; set; }
+
+		/// <summary>
+		/// Revisions are tracked (the settings' trackRevisions).
+		/// </summary>
+		internal bool TrackChanges { get; set; }
+
+		/// <summary>
+		/// Settings elements of Word 2010 and their compatibility settings the readers keep as they found them (each
+		/// element copied to a stream) so that the package writers can write them back.
+		/// </summary>
+		internal System.Collections.Generic.List<Stream> DocxProps2010
+		{
+			get { return m_docxProps2010 ?? (m_docxProps2010 = new System.Collections.Generic.List<Stream>()); }
+		}
+
+		internal System.Collections.Generic.List<Stream> DocxPropsCompat2010
+		{
+			get { return m_docxPropsCompat2010 ?? (m_docxPropsCompat2010 = new System.Collections.Generic.List<Stream>()); }
+		}
+
+		private System.Collections.Generic.List<Stream> m_docxProps2010;
+		private System.Collections.Generic.List<Stream> m_docxPropsCompat2010;
+
+		/// <summary>
 		/// The kind of editing the document's protection allows; NoProtection unless a reader or the caller sets one.
 		/// </summary>
 		public ProtectionType ProtectionType { get; set; } = ProtectionType.NoProtection;

@@ -43,6 +43,9 @@ internal partial class DocxReader
 	private bool isFirstRun;
 	private string lastSectionName;
 	private bool evenAndOddHeaders;
+	// The lock of the field char being read (fldLock; ReadFieldInstruction sets it, the next field made takes it as
+	// IsLocked): DocxReader.8.3 names it so, no built piece declared it.
+	private bool isDeleted;
 
 	/// <summary>
 	/// Enters the prefix map of a part: PushNamespace (DocxReader.16), by the name DocxReader.2/.3/.12 call.
@@ -120,4 +123,43 @@ internal partial class DocxReader
 	/// A font signature field (usb0..3, csb0..1) as bytes: WriteHexBytesReversed (DocxReader.6.2).
 	/// </summary>
 	private void HexToBytesReversed(string hex, byte[] buffer, int offset) { WriteHexBytesReversed(hex, buffer, offset); }
+	/// <summary>
+	/// An attribute in the namespace given (or without one), null when the element has no attributes (the twin
+	/// renderings' ReadAttributeValue, CharacterFormatReader.10, and GetAttributeOrDefault, WordXmlImporter.11).
+	/// </summary>
+	private string ReadAttributeValue(XmlReader reader, string localName, string namespaceUri)
+	{
+		if (reader.AttributeCount == 0)
+		{
+			return null;
+		}
+		if (namespaceUri != null)
+		{
+			return reader.GetAttribute(localName, namespaceUri);
+		}
+		return reader.GetAttribute(localName);
+	}
+
+	private string GetAttributeOrDefault(XmlReader reader, string localName, string namespaceUri)
+	{
+		return ReadAttributeValue(reader, localName, namespaceUri);
+	}
+	// The paragraph-item steps of DocxReader.15 under the names DocxReader.10.2/.14.3 call (the twin rendering
+	// TextBoxParser.60 names the plain add AddParagraphItem(item, items) and the full one AppendParagraphItem).
+	private void AppendParagraph(WelriTec.Fields.ParagraphBase item, WelriTec.Collections.ParagraphItemCollection items) { AddItem(item, items); }
+	private void AddParagraphItem(WelriTec.Fields.ParagraphBase item, WelriTec.Collections.ParagraphItemCollection items) { AppendItem(item, items); }
+
+	/// <summary>
+	/// An item read inside an open comment's range also goes to the comment (the twin's AddParagraphItem,
+	/// TextBoxParser.9).
+	/// </summary>
+	private void AddParagraphItem(WelriTec.Fields.ParagraphBase item)
+	{
+		if (CurrentComment != null)
+		{
+			CurrentComment.Items.Add(item);
+		}
+	}
+
+	private Dictionary<string, WelriTec.BookmarkStart> GetBookmarkStarts() { return BookmarkStarts; }
 }

@@ -22,6 +22,8 @@ namespace WelriTec.Formatting
 		internal const int WidowControlKey = 1470;
 		internal const int BidiKey = 1560;
 		internal const int LineSpacingKey = 1650;
+		internal const int LineSpacingRuleKey = 1655;
+		internal const int OutlineLevelKey = 1280;
 
 		// The paragraph borders: the readers keep each side as a Border under its own key.
 		internal const int TopBorderKey = 1350;
@@ -161,6 +163,21 @@ namespace WelriTec.Formatting
 			set { this[LineSpacingKey] = value; }
 		}
 
+		/// <summary>
+		/// How LineSpacing is meant: at least, exactly, or a multiple of single spacing (12 points = single).
+		/// </summary>
+		public LineSpacingRule LineSpacingRule
+		{
+			get { return (LineSpacingRule)this[LineSpacingRuleKey]; }
+			set { this[LineSpacingRuleKey] = value; }
+		}
+
+		public OutlineLevel OutlineLevel
+		{
+			get { return (OutlineLevel)this[OutlineLevelKey]; }
+			set { this[OutlineLevelKey] = value; }
+		}
+
 		protected override object GetDefValue(int key)
 		{
 			switch (key)
@@ -184,6 +201,10 @@ namespace WelriTec.Formatting
 					return 0f;
 				case LineSpacingKey:
 					return 12f;
+				case LineSpacingRuleKey:
+					return LineSpacingRule.Multiple;
+				case OutlineLevelKey:
+					return OutlineLevel.Body;
 			}
 			return base.GetDefValue(key);
 		}

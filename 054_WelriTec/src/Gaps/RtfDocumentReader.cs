@@ -18,6 +18,8 @@ internal partial class RtfDocumentReader
 	private WelriTec.Documents.Paragraph currentParagraph;
 	private WelriTec.Documents.Paragraph clonedParagraph;
 	private WelriTec.Fields.ShapeObject currentShape;
+	// The picture or shape properties read so far (Gaps/ListState.cs).
+	private ListState layout;
 	private WelriTec.Fields.TextBox currentTextBox;
 	private WelriTec.Fields.DocPicture picture;
 	private WelriTec.Fields.DocPicture currentPicture;

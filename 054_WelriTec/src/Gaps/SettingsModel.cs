@@ -231,6 +231,8 @@ internal class SettingsModel
 	// The docx readers clear the options through this name before they read the settings part (ᜃ().jbx() in
 	// the other rendering).
 	internal CompatibilityOptionSet GetOptions() { return m_compatibility; }
+	// The layout asks through this name (Settings.lvs().lvv(CompatibilityOptions.X), 74 calls).
+	internal CompatibilityOptionSet lvs() { return m_compatibility; }
 
 	/// <summary>
 	/// The Word version the document was last laid out for (w:compatSetting compatibilityMode: 11, 12, 14, 15);

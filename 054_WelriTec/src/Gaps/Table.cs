@@ -95,6 +95,11 @@ namespace WelriTec
 		/// <summary>
 		/// Appends a row with as many cells as the last row has (DefaultColumnsNumber, at least one, if the table is empty).
 		/// </summary>
+		/// <summary>
+		/// The width the table layouters give the table, in points (0 until they set it).
+		/// </summary>
+		internal float LayoutWidth { get; set; }
+
 		public TableRow AddRow()
 		{
 			int cellCount = LastRow != null ? LastRow.Cells.Count : System.Math.Max(1, m_defaultColumnsNumber);

@@ -48,6 +48,11 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The width the table layout gives the cell, in points (the layouters set it; 0 until then).
+		/// </summary>
+		internal float LayoutWidth { get; set; }
+
+		/// <summary>
 		/// Position of the cell in its row, or -1.
 		/// </summary>
 		public int GetCellIndex()

@@ -114,3 +114,8 @@ global using InflateInputStream = global::InflateStream;
 // 024's Margin2 (the glyph-map entry: code, glyph id, advance, bearing; CidFont/SymbolFont/FontInfo read .Left/.Top/.Right) is
 // 015's Spacing2 (same ctor (left, top, right, bottom), properties); 024's copy in LanvoDex.4.cs is under #if.
 global using Margin2 = global::Spacing2;
+// The callers' Utilities (062 GlyphLoader ByteToBits/IsOdd, ImageElement, ChartSeriesValues, DataExporterBase, ContentRecord,
+// ScaledFont, 024 ActionWriter2: IsSameText, IsNotNullOrEmpty, ReadAllStreamBytes, GetResourceBytes, CopyStream, ...) is the
+// general helper 062 CommonHelper, which declares those members; the compiled class of that name was 024 Utilities.cs's
+// drawing helpers, which nothing calls (renamed DrawingUtilities). 024 names in Gaps/A/CommonHelper.A.cs.
+global using Utilities = global::CommonHelper;

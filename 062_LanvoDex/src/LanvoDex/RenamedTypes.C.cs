@@ -170,3 +170,13 @@ global using CssTerm = global::Token;
 // CssValue2.cs, a content value list = 015 ContentValueList, is out; 024 FontParser.2/FontSizeParser.2 use the name
 // for the token.)
 global using CssValue2 = global::CssExpression;
+// The CSS property definition (type, name, inherited, accepted tokens, sub-properties; builds the property from a
+// declaration): 015 CssPropertyDefinition (kept) and 024 CssValueTerm (Match = ComputeValue).
+global using CssValueTerm = global::CssPropertyDefinition;
+// The CSS keyword table: slice B's Keywords (Gaps/B; also CssKeywords/CssConstant), named Specification by 015
+// AlignContentCssParser/BackfaceVisibilityCssParser/FontVariantEastAsianCssParser/AlignItemsProperty.2 (their names in
+// Gaps/C/Keywords.C.cs).
+global using Specification = global::Keywords;
+// The CSS parser's unexpected-token exception under a third name: ~60 015/024 parsers throw new CssParseException(token)
+// (024 CssParseException.cs: the token and its getter Target = Token()).
+global using CssParseException = global::UnexpectedTokenException;

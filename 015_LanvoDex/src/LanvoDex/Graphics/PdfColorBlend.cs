@@ -66,8 +66,8 @@ namespace LanvoDex.Graphics
         internal PdfFunction CreateInterpolationFunction(PdfRGBColor color1, PdfRGBColor color2)
         {
             PdfExponentialInterpolationFunction function = new PdfExponentialInterpolationFunction(true);
-            function.C0 = this.ReadComponents(color1.GetComponents());
-            function.C1 = this.ReadComponents(color2.GetComponents());
+            function.C0 = this.ReadComponents(color1.ToRgb());
+            function.C1 = this.ReadComponents(color2.ToRgb());
             return function;
         }
 
@@ -220,7 +220,7 @@ namespace LanvoDex.Graphics
                 PdfRGBColor startColor = this.colors[left];
                 PdfRGBColor endColor = this.colors[right];
                 double t = (position - start) / (end - start);
-                return PdfBlendBase.Interpolate(t, startColor, endColor, colorSpace);
+                return PdfBlendBase.InterpolateColor(t, startColor, endColor, colorSpace);
             }
             return this.colors[left];
         }

@@ -296,14 +296,14 @@ namespace LanvoDex.Graphics
             PdfRadialGradientBrush brush = (PdfRadialGradientBrush)MemberwiseClone();
             brush.SetPatternDictionary(new PdfResourceMap(PatternDictionary));
             brush.Shading = new PdfResourceMap();
-            brush.InitColorBlend(Function.FunctionType.IntValue());
+            brush.InitColorBlend(Function.FunctionType.IntValue);
             brush.InitShadingDictionary(_startPoint, _endPoint, _startRadius, _endRadius);
             if (Matrix != null)
                 brush.Matrix = Matrix.Duplicate();
             if (_linearColors != null)
                 brush._linearColors = this._linearColors.Clone() as PdfRGBColor[];
             if (Blend != null)
-                brush.Blend = Blend.Clone();
+                brush.Blend = Blend.CloneBlend();
             else if (InterpolationColors != null)
                 brush.InterpolationColors = InterpolationColors.DeepCopy();
             brush.Extend = this.Extend;

@@ -75,10 +75,8 @@ global using CategoryItem = ContentDisposition;
 // with ByDayValue where the other has RecurrenceDay (same (day, ordinal) and (code list, 0) constructors, day constants,
 // day code for WKST); RecurrenceRuleProperty/WeekDayList/RecurrenceRuleCodec use it under that name.
 global using ByDayValue = RecurrenceDay;
-// The week of the month of a monthly/yearly recurrence: RecurrenceRuleBase, RecurrenceDayRule, RenvoNex.3.cs and SystemTime
-// (time-zone rule occurrence 1..5, 5 = last) name WeekOfMonth (None/First..Fourth/Last, the name RecurrenceBase uses
-// at the same places) MeetingResponse.
-global using MeetingResponse = WeekOfMonth;
+// (MeetingResponse = WeekOfMonth, the week-of-month name of RecurrenceRuleBase/RecurrenceDayRule/SystemTime/OutlookRecurrenceCodec,
+// is dropped: all of those are out now, and the name is the web-service MeetingResponse element's class in ItemBag.)
 // The escaping text writer base: the kept converter rendering (ParserOptions, ReaderBuilder(2), TextFormatWriter,
 // ExtractionOptions_StreamCopier) names HtmlEscapingWriter (base of the compiled EncodingStreamWriter.2 and CharStreamWriter)
 // MarkupWriterBase; MarkupWriterBase.cs is the same class in the other rendering and stays out (RenvoNex.R2.props).
@@ -293,3 +291,7 @@ global using WeekdayOccurrence = NthWeekday;
 // ConnectionHandle = Channel2 (its ConnectCallback delegate in CompletedEventHandlers.cs is ResolverDelegate's shape).
 global using CachedEntry = CacheEntry;
 global using ConnectionHandle = Channel2;
+// The chunk cursor over ChunkDecoder: EntryView.cs (out in the project file) is RecordCursor member for member (Bytes/Length/Index/
+// Priority/Weight/IsEnabled/IsHidden = GetData/GetCount/GetOffset/GetKind/GetSize/GetIsLast/GetIsValid, same EntryMode fields);
+// ChunkDecoder.ChunkNavigator.Enumerator() makes one.
+global using EntryView = RecordCursor;

@@ -19,5 +19,18 @@ namespace LanvoDex.General.Render.Font
         {
             return ResolveFontObject(obj, key);
         }
+
+        // 015/062 Type0Font's name of the same lookup (/DescendantFonts, /ToUnicode of the Type 0 font dictionary).
+        internal static PdfObject GetDictionaryValue(PdfObject obj, string key)
+        {
+            return ResolveFontObject(obj, key);
+        }
+
+        // 062 PDFFontEncoding's name of the string-valued lookup (a CMap stream's /Filter, the CIDSystemInfo /Registry and
+        // /Ordering).
+        internal static string GetEntryString(PdfObject obj, string key)
+        {
+            return ResolveFontName(obj, key);
+        }
     }
 }

@@ -2,6 +2,8 @@
 // (fontSource; TextOperandParser.cs holds it as fontDictionary, set by the constructor; BindFontContext "sets the font
 // dictionary" through fontSource) and the simple font's encoding (currentEncoding; TextOperandParser.cs declares it as
 // charEncoding, ActionBase, the type CreateEncoding returns, and uses it nowhere else).
+using System.Collections.Generic;
+
 internal partial class TextOperandParser
 {
     private PdfDictionary fontSource
@@ -14,5 +16,46 @@ internal partial class TextOperandParser
     {
         get { return charEncoding; }
         set { charEncoding = value; }
+    }
+
+    // The installed-font index (normalized family name -> its font files) under the names TextOperandParser.2 uses:
+    // IndexFontFiles fills FileGroups, FindFontEntry/LoadFont read GetFileGroups(); TextOperandParser.cs keeps it as
+    // fontTable, returned by FontTable (which builds it on first use). One field: 062's copy FontTool has it as fileIndex,
+    // filled by BuildFileIndex and returned by FontTable.
+    private static System.Collections.Hashtable FileGroups
+    {
+        get { return fontTable; }
+        set { fontTable = value; }
+    }
+
+    private static System.Collections.Hashtable GetFileGroups()
+    {
+        if (fontTable == null)
+        {
+            IndexFontFiles();
+        }
+        return fontTable;
+    }
+
+    // Three more fields of TextOperandParser.cs (declared there and used nowhere else) under the parts' names: the font-name
+    // map CharacterMap() builds (characterMap = fontNameMap; 062's copy FontResolver.3 names the getter FontNameMap()), the
+    // cached font entry GetCurrentPair()/ResolveFontEntry keep (cachedEntry = fontEntry; 062: FallbackEntry()), and the style
+    // the Style getter parses once (style = fontStyle).
+    private Dictionary<string, string> characterMap
+    {
+        get { return fontNameMap; }
+        set { fontNameMap = value; }
+    }
+
+    private KeyValuePair<string, string> cachedEntry
+    {
+        get { return fontEntry; }
+        set { fontEntry = value; }
+    }
+
+    private System.Drawing.FontStyle style
+    {
+        get { return fontStyle; }
+        set { fontStyle = value; }
     }
 }

@@ -1,16 +1,15 @@
 // CSS keyword strings read by the readable keyword converters (015 MediaTypeConverter, TextJustifyConverter,
 // DropInitialAdjustParser, SystemFontParser, PitchParser, PagePolicyParser, HyphensParser, FlexWrapConverter,
-// AnimationFillModeParser, ListStylePositionConverter, AlignItems; under the names CssKeywords: OrientationParser,
+// ListStylePositionConverter; under the names CssKeywords: OrientationParser,
 // OverflowWrapParser, TextCombineHorizontalTypeParser; CssConstant: VoiceBalanceConverter). No folder holds the table; each value is the
 // CSS keyword its name stands for (the callers compare lower-cased text with it and write it out).
-internal static class Keywords
+internal static partial class Keywords
 {
     public const string VALUE_NOT_SUPPORTED = "Value is not supported.";
 
     public const string All = "all";
     public const string Auto = "auto";
     public const string None = "none";
-    public const string Both = "both";
     public const string Center = "center";
     public const string Medium = "medium";
 
@@ -69,10 +68,6 @@ internal static class Keywords
     public const string Wrap = "wrap";
     public const string WrapReverse = "wrap-reverse";
 
-    // animation-fill-mode
-    public const string Backwards = "backwards";
-    public const string Forwards = "forwards";
-
     // list-style-position
     public const string Inside = "inside";
     public const string Outside = "outside";
@@ -97,10 +92,4 @@ internal static class Keywords
     public const string Right = "right";
     public const string Leftwards = "leftwards";
     public const string Rightwards = "rightwards";
-
-    // align-items
-    public const string Baseline = "baseline";
-    public const string FlexEnd = "flex-end";
-    public const string FlexStart = "flex-start";
-    public const string Stretch = "stretch";
 }

@@ -68,6 +68,7 @@ internal partial class RecordEntry2
     internal long zkn;
     internal long zko;
     internal long zkp;
+    internal long zkq;
     internal long zkr;
     internal long zks;
     internal long zkt;

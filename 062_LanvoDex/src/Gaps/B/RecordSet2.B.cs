@@ -5,6 +5,7 @@ internal partial class RecordSet2
 {
     internal int Flags2;
     internal int Version2;
+    internal int Length2;
     internal int HeaderValue0;
     internal int HeaderValue2;
     internal int HeaderValue3;
@@ -27,10 +28,12 @@ internal partial class RecordSet2
     internal int LongValue6;
     internal int LongValue7;
     internal byte[] LongBlock;
+    internal long Offset;
     internal long Size0;
     internal long Offset1;
     internal long Size1;
     internal long Offset2;
+    internal long Size2;
     internal long Offset3;
     internal long Size3;
     internal long Offset4;
@@ -57,6 +60,7 @@ internal partial class RecordSet2
     internal long Size14;
     internal long Offset15;
     internal long Size15;
+    internal long Offset16;
     internal long Size16;
     internal long Offset17;
     internal long Size17;

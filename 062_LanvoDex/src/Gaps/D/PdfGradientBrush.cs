@@ -52,6 +52,28 @@ namespace LanvoDex.Graphics
             }
         }
 
+        /// <summary>Releases the function's stream (024 GlyphRenderer disposes the gradient brushes it builds for text).</summary>
+        internal void Dispose()
+        {
+            if (function != null)
+            {
+                function.Dispose();
+            }
+        }
+
+        /// <summary>The shading's /BBox (set from the radial brush's Rectangle).</summary>
+        internal PdfArray BBox
+        {
+            get { return shading == null ? null : shading.GetItem("BBox") as PdfArray; }
+            set
+            {
+                if (shading != null)
+                {
+                    shading.SetItem("BBox", value);
+                }
+            }
+        }
+
         internal PdfFunction Function
         {
             get { return function; }

@@ -9,7 +9,7 @@ namespace LanvoDex.Functions
     /// <summary>
     /// Represents the basic functionality of the function object.
     /// </summary>
-    public abstract class PdfFunction : BrilaLioWrapper, IDisposable
+    public abstract partial class PdfFunction : BrilaLioWrapper, IDisposable
     {
         private string name;
 		private PdfDictionary dictionary;

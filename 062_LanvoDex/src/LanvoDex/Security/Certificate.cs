@@ -54,7 +54,13 @@ namespace LanvoDex.Security
         /// <summary>
         ///  256-bit encryption
         /// </summary>
-        Key256Bit
+        Key256Bit,
+
+        // The /V values 4 and 5 of an encryption dictionary (crypt filters; AES-256), which the security handler reads into
+        // the key size before it settles the size from /Length (EncryptionHandler.LoadFromDictionary; 024's copy names them
+        // Key128BitRevision4 / Key256BitRevision5).
+        Version4 = 4,
+        Version5 = 5
     }
 
 

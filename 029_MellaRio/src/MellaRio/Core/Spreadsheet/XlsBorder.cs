@@ -107,6 +107,21 @@ namespace MellaRio.Core.Spreadsheet
             }
         }
 
+        // Borders are equal by what they draw (the styles writer keeps each distinct border set once).
+        public override bool Equals(object obj)
+        {
+            XlsBorder border = obj as XlsBorder;
+            if (border == null)
+                return false;
+            return m_index == border.m_index && LineStyle == border.LineStyle && OColor == border.OColor
+                && ShowDiagonalLine == border.ShowDiagonalLine;
+        }
+
+        public override int GetHashCode()
+        {
+            return m_index.GetHashCode() ^ (LineStyle.GetHashCode() << 8) ^ OColor.GetHashCode();
+        }
+
         internal void setLineStyleAndColor(LineStyleType lineStyle, ExcelColors color)
         {
             LineStyle = lineStyle;

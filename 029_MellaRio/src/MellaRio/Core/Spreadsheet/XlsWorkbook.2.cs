@@ -413,6 +413,9 @@ namespace MellaRio.Core.Spreadsheet
         }
 
 
+        // The cell format of cells without one of their own (15 in the file format's default XF table).
+        private int defaultXfIndex = 15;
+
         /// <summary>
         /// Gets or sets the default XF index.
         /// </summary>
@@ -421,14 +424,14 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return baps;
+                return defaultXfIndex;
             }
             set
             {
                 int value2 = 0;
                 if (value < 0)
                     throw new ArgumentOutOfRangeException(RecordTableEnumerator.b("", value2));
-                baps = value;
+                defaultXfIndex = value;
             }
         }
 

@@ -639,6 +639,13 @@ namespace MellaRio.Core.Spreadsheet
                 TopLeftCell = cell;
         }
 
+        // Makes the sheet the workbook's active sheet (the new workbook activates its first sheet; a range's
+        // Activate activates its sheet).
+        public void Activate()
+        {
+            ParentWorkbook.SetActiveWorksheet(this);
+        }
+
         // The cell a range's Activate(scroll) brought to the window's top-left corner (null: none).
         internal IXLSRange TopLeftCell { get; set; }
 

@@ -4,7 +4,7 @@
 // read and written as its records, the cell table (CellRecords, new cell records, cell formats, the used range,
 // the cell values), the cell objects (Range, InnerGetCell), InsertDataTable, InsertArray, column widths, row heights
 // and autofit, the sheet as the cell storages see it (IInternalWorksheet), and in XlsWorksheet.2.cs the sheet as
-// IWorksheet. Still to be written from the callers: the BIFF sheet view (WindowTwo, panes), comments, shapes and
+// IWorksheet (the BIFF sheet view is read into WindowTwo and Pane). Still to be written from the callers: comments, shapes and
 // the other object collections, and the formulas' sheet-reference marking and renumbering over the cells.
 using System;
 using System.Collections;
@@ -527,6 +527,20 @@ namespace MellaRio.Core.Spreadsheet
             }
         }
 
+        // The whole row fitted to its cells in the used columns, the whole column to its cells in the used rows
+        // (XlsRange's auto format).
+        internal void AutoFitRow(int row)
+        {
+            if (m_firstColumn == int.MaxValue)
+                return;
+            AutofitRow(row, m_firstColumn, m_lastColumn, false);
+        }
+
+        internal void AutoFitColumn(int column)
+        {
+            AutofitColumn(column, 1, ParentWorkbook.MaxRowCount);
+        }
+
         #endregion
 
         #region Data import
@@ -770,6 +784,16 @@ namespace MellaRio.Core.Spreadsheet
                     case TBIFFRecord.Dimensions:
                     case TBIFFRecord.Index:
                     case TBIFFRecord.DBCell:
+                        break;
+                    case TBIFFRecord.WindowTwo:
+                        // The sheet view and its panes: kept in their place, and the sheet's WindowTwo / Pane
+                        // (the same record objects, so a change is written back).
+                        WindowTwo = (IWindowTwoRecord)record;
+                        (cellsRead ? m_recordsAfterCells : m_preservedRecords).Add(record);
+                        break;
+                    case TBIFFRecord.Pane:
+                        Pane = (PaneRecord3)record;
+                        (cellsRead ? m_recordsAfterCells : m_preservedRecords).Add(record);
                         break;
                     default:
                         (cellsRead ? m_recordsAfterCells : m_preservedRecords).Add(record);

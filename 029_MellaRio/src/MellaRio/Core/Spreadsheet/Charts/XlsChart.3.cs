@@ -345,6 +345,17 @@ namespace MellaRio.Core.Spreadsheet.Charts
             records.Add(chartOptions.Clone() as BiffRecordRaw);
         }
 
+        // The chart sheet's WINDOW2 record: read into the sheet's WindowTwo, written back from it.
+        private void ParseWindowTwo(IWindowTwoRecord record)
+        {
+            WindowTwo = record;
+        }
+
+        private void SerializeWindowTwo(RecordArrayList records)
+        {
+            records.Add(WindowTwo);
+        }
+
         private void SerializeSiIndex(RecordArrayList records)
         {
             if (records == null)

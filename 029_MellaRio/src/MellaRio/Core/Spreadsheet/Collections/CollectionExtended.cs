@@ -31,7 +31,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 
         public event System.EventHandler<CollectionChangeEventArgs<T>> Removed;
 
-        protected List<T> InnerList => m_list;
+        protected internal List<T> InnerList => m_list;
 
         protected IList<T> List => m_list;
 

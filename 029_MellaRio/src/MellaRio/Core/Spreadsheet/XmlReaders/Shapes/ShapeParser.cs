@@ -36,6 +36,13 @@ namespace MellaRio.Core.Spreadsheet.XmlReaders.Shapes
         // Writes a node kept by ReadNodeAsStream back into the writer.
         public static void WriteNodeFromStream(XmlWriter writer, Stream stream)
         {
+            WriteNodeFromStream(writer, stream, false);
+        }
+
+        // As above; defaultAttributes as XmlWriter.WriteNode takes it (copy the default attributes a DTD or
+        // schema gives; the styles writer passes true for the kept extLst).
+        public static void WriteNodeFromStream(XmlWriter writer, Stream stream, bool defaultAttributes)
+        {
             stream.Position = 0;
             XmlReaderSettings settings = new XmlReaderSettings();
             settings.ConformanceLevel = ConformanceLevel.Fragment;
@@ -44,7 +51,7 @@ namespace MellaRio.Core.Spreadsheet.XmlReaders.Shapes
                 reader.MoveToContent();
                 while (!reader.EOF)
                 {
-                    writer.WriteNode(reader, false);
+                    writer.WriteNode(reader, defaultAttributes);
                 }
             }
         }

@@ -1,0 +1,10 @@
+/// <summary>
+/// The name some callers give the shared unit converter (UnitConverter.2.2's GetInstance).
+/// </summary>
+internal partial class UnitConverter
+{
+	internal static UnitConverter GetSharedInstance()
+	{
+		return GetInstance();
+	}
+}

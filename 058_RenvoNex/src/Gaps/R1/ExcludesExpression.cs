@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+
+// Exchange web-service proxy data class (ExcludesType: the "Excludes" search expression), missing from the library's generated proxy;
+// named ExcludesExpression by Type.cs's SearchRestriction element list. No member is read by compiled code.
+[XmlType(Namespace = "http://schemas.microsoft.com/exchange/services/2006/types")]
+internal class ExcludesExpression : AbstractItem
+{
+}
