@@ -222,7 +222,7 @@ internal partial class Caption2 : CostModel, ITextMetrics
 		ajrj = value;
 	}
 
-	public override int ComputeHash(ValueBase value)
+	public override int GetKey(ValueBase value)
 	{
 		NameValue nameValue = value as NameValue;
 		if (ValueBase.IsNotEqualTo(nameValue, null))
@@ -232,9 +232,9 @@ internal partial class Caption2 : CostModel, ITextMetrics
 		return value.GetHashCode();
 	}
 
-	public override double MeasureOf(ValueBase value)
+	public override double GetWidth(ValueBase value)
 	{
-		double num = base.__n0b918943df0962bc7a1824c0(value);
+		double num = base.GetWidth(value);
 		if (num != 0.0)
 		{
 			return num;

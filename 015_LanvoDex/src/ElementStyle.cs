@@ -195,9 +195,9 @@ internal class ElementStyle : CssStyleContext
         }
         // The first property whose pseudo chain matches is enough. Every matching property stays
         // in CurrentScope, and the new style resolves from that scope.
-        foreach (ICssProperty property in CurrentScope())
+        foreach (CssProperty property in CurrentScope())
         {
-            if (PseudoElementNode.IsDifferentNode(property.GetPseudoElement(), null) && property.GetPseudoElement().IsStructurallyEqual(pseudoNode))
+            if (PseudoElementNode.IsDifferentNode(property.Expression(), null) && property.Expression().IsStructurallyEqual(pseudoNode))
             {
                 // The new style gets the chain's last node, which is the pseudo node just added.
                 // Its visitor is a CachedStyleVisitor wrapped around this style's visitor. The

@@ -162,9 +162,9 @@ internal sealed class CacheStore : SettingsStoreBase
     {
         if (this.idMap.HasKey(id))
         {
-            return (int)this.idMap.GetValueByKey(id);
+            return (int)this.idMap[id];
         }
-        int newId = this.idMap.get_Count();
+        int newId = this.idMap.Count;
         this.idMap.Add(id, newId);
         return newId;
     }

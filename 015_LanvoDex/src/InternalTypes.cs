@@ -312,10 +312,13 @@ internal interface IRenderable
     IAcceptor CreateAcceptor();
 }
 
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: 015 FenteRa.8.cs compiles the fuller PointRecord (Point + Flags/Scale/Angle); no compiled user of either.
 internal struct PointRecord
 {
     public PackedPoint Point;
 }
+#endif
 
 internal interface ContentElement
 {

@@ -26,51 +26,51 @@ internal static class NodeFilterFlags
         {
             return true;
         }
-        else if ((whatToShow & ShowElement) == ShowElement && node.NodeKind == NodeType.Element)
+        else if ((whatToShow & ShowElement) == ShowElement && node.Kind == NodeType.Element)
         {
             return true;
         }
-        else if ((whatToShow & ShowAttribute) == ShowAttribute && node.NodeKind == NodeType.Attribute)
+        else if ((whatToShow & ShowAttribute) == ShowAttribute && node.Kind == NodeType.Attribute)
         {
             return true;
         }
-        else if ((whatToShow & ShowText) == ShowText && node.NodeKind == NodeType.Text)
+        else if ((whatToShow & ShowText) == ShowText && node.Kind == NodeType.Text)
         {
             return true;
         }
-        else if ((whatToShow & ShowCdataSection) == ShowCdataSection && node.NodeKind == NodeType.CDATA)
+        else if ((whatToShow & ShowCdataSection) == ShowCdataSection && node.Kind == NodeType.CDATA)
         {
             return true;
         }
-        else if ((whatToShow & ShowEntityReference) == ShowEntityReference && node.NodeKind == NodeType.EntityReference)
+        else if ((whatToShow & ShowEntityReference) == ShowEntityReference && node.Kind == NodeType.EntityReference)
         {
             return true;
         }
-        else if ((whatToShow & ShowEntity) == ShowEntity && node.NodeKind == NodeType.Entity)
+        else if ((whatToShow & ShowEntity) == ShowEntity && node.Kind == NodeType.Entity)
         {
             return true;
         }
-        else if ((whatToShow & ShowProcessingInstruction) == ShowProcessingInstruction && node.NodeKind == NodeType.ProcessingInstruction)
+        else if ((whatToShow & ShowProcessingInstruction) == ShowProcessingInstruction && node.Kind == NodeType.ProcessingInstruction)
         {
             return true;
         }
-        else if ((whatToShow & ShowComment) == ShowComment && node.NodeKind == NodeType.Comment)
+        else if ((whatToShow & ShowComment) == ShowComment && node.Kind == NodeType.Comment)
         {
             return true;
         }
-        else if ((whatToShow & ShowDocument) == ShowDocument && node.NodeKind == NodeType.Document)
+        else if ((whatToShow & ShowDocument) == ShowDocument && node.Kind == NodeType.Document)
         {
             return true;
         }
-        else if ((whatToShow & ShowDocumentType) == ShowDocumentType && node.NodeKind == NodeType.DocumentType)
+        else if ((whatToShow & ShowDocumentType) == ShowDocumentType && node.Kind == NodeType.DocumentType)
         {
             return true;
         }
-        else if ((whatToShow & ShowDocumentFragment) == ShowDocumentFragment && node.NodeKind == NodeType.DocumentFragment)
+        else if ((whatToShow & ShowDocumentFragment) == ShowDocumentFragment && node.Kind == NodeType.DocumentFragment)
         {
             return true;
         }
-        else if ((whatToShow & ShowNotation) == ShowNotation && node.NodeKind == NodeType.Notation)
+        else if ((whatToShow & ShowNotation) == ShowNotation && node.Kind == NodeType.Notation)
         {
             return true;
         }

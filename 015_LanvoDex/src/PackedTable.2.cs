@@ -15,10 +15,10 @@ internal class PackedTable : CharacterMapSubtable {
     private static SortedIntObjectList LimitMapping(SortedIntObjectList source) {
         SortedIntObjectList result = new SortedIntObjectList();
         for (int index = 0; index < source.Count; index++) {
-            int code = source.GetKeyByIndex(index);
+            int code = source.GetKeyAt(index);
             if (BitMask.ExceedsMask(code))
                 return result;
-            result.Add(code, source.GetValueByIndex(index));
+            result.Add(code, source.GetValueAt(index));
         }
 
         return result;

@@ -48,7 +48,7 @@ internal class RestProperty : MultiValueProperty
 		var compositor = new ComponentList();
 
 		compositor.Add(RestBeforeProperty.CreateDefault());
-		compositor.Add(RestAfterProperty.CreateDefault());
+		compositor.Add(RestAfterProperty.CreateDefault);
 
 		return compositor;
 	}

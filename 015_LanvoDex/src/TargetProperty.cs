@@ -23,7 +23,7 @@ internal class TargetProperty : MultiValueProperty
                 case TokenType.KeywordFront:
                 case TokenType.KeywordBack:
                 case TokenType.KeywordBehind:
-                    result.Add(new TargetPositionProperty(Reader, new Token[] { token }));
+                    result.Add(new TargetPositionProperty(Reader(), new Token[] { token }));
                     break;
                 case TokenType.KeywordCurrent:
                 case TokenType.KeywordRoot:
@@ -31,12 +31,12 @@ internal class TargetProperty : MultiValueProperty
                 case TokenType.KeywordNew:
                 case TokenType.KeywordModal:
                 case TokenType.String:
-                    result.Add(new TargetNameProperty(Reader, new Token[] { token }));
+                    result.Add(new TargetNameProperty(Reader(), new Token[] { token }));
                     break;
                 case TokenType.KeywordWindow:
                 case TokenType.KeywordTab:
                 case TokenType.KeywordNone:
-                    result.Add(new TargetNewProperty(Reader, new Token[] { token }));
+                    result.Add(new TargetNewProperty(Reader(), new Token[] { token }));
                     break;
                 default:
                     throw new UnexpectedTokenException(token);
@@ -50,7 +50,7 @@ internal class TargetProperty : MultiValueProperty
         ComponentList items = new ComponentList();
         items.Add(TargetNameProperty.DefaultTargetName);
         items.Add(TargetNewProperty.CreateDefault());
-        items.Add(TargetPositionProperty.CreateDefault());
+        items.Add(TargetPositionProperty.CreateDefault);
         return items;
     }
 

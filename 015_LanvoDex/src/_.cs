@@ -62,11 +62,14 @@ internal interface IGdiObject
     LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects.MfGdiObjectType ObjectType { get; }
     int Index { get; set; }
 }
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: the same (ushort, short) pair stands compiled in 015 FenteRa.8.cs (Opcode/Displacement); no compiled user.
 internal struct ShortPair
 {
     public ushort Low;
     public short High;
 }
+#endif
 internal struct BlitParameters
 {
     public BitmapSurface Target;

@@ -153,6 +153,8 @@ internal interface IRecordConverter
 	ComposedResult Convert(StreamSource source);
 }
 [System.CLSCompliant(false)]
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: the same eight-ushort struct stands compiled in 015 FenteRa.8.cs (readable field names); no compiled user.
 internal struct UShortOctet
 {
 	public ushort V1;
@@ -164,6 +166,7 @@ internal struct UShortOctet
 	public ushort V7;
 	public ushort V8;
 }
+#endif
 internal delegate void PairHandler(Transform2 transform, Element2 element);
 internal delegate void ShortPairCallback(ref short first, ref short second);
 internal struct DeviceInfoBlock
@@ -237,10 +240,13 @@ internal struct HeaderHandle
 	public BitmapHeader Header;
 	public nint Handle;
 }
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: the same interface stands compiled in 015 InternalTypes.cs (string Resolve(string)).
 internal interface IStringResolver
 {
 	string Resolve(string value);
 }
+#endif
 internal struct GradientStop2
 {
 	public BoundsHelper Position;

@@ -104,9 +104,9 @@ internal partial class ActionDictionaryReader
     ScaledFont scaledFont;
     if (fontCache.ContainsKey((object) state.aakq))
     {
-      DataSourceBase fontSource = new ByteFontSource((byte[]) fontCache[(object) state.aakq]);
-      TrueTypeFontReader2 fontReader = new TrueTypeFontReader2();
-      scaledFont = new ScaledFont(state.aakt, style, fontReader.LoadFont(fontSource, state.aakq));
+      StreamSource fontSource = new ByteArraySource2((byte[]) fontCache[(object) state.aakq]);
+      TrueTypeFontParser fontReader = new TrueTypeFontParser();
+      scaledFont = new ScaledFont(state.aakt, style, fontReader.Load(fontSource, state.aakq));
     }
     else
       scaledFont = LoadFont(state, style);

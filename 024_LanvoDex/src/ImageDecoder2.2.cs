@@ -120,13 +120,13 @@ internal partial class ImageDecoder2
                     if (maskStream != null)
                     {
                         ImageDecoder2 maskDecoder = new ImageDecoder2(resMr, GetImageResource());
-                        byte[] maskData = BitmapComposer.mzo(maskStream.jrm("MaskData"));
+                        byte[] maskData = BitmapComposer.GetMatte(maskStream.jrm("MaskData"));
                         string[] values = maskDecoder.Values();
 
                         if (values.Length == 1 && values[0].IndexOf("MaskFilter") >= 0)
-                            return BitmapComposer.mzo(image as DrawBitmap, maskDecoder.DecodeGrayImage(maskDecoder.GetDecodedStream(), true), maskData);
+                            return BitmapComposer.ApplyCanvasMask(image as DrawBitmap, maskDecoder.DecodeGrayImage(maskDecoder.GetDecodedStream(), true), maskData);
 
-                        return BitmapComposer.mzo(image as DrawBitmap, maskDecoder.DecodeBitImage(maskDecoder.GetDecodedStream(), true), maskData);
+                        return BitmapComposer.ApplyCanvasMask(image as DrawBitmap, maskDecoder.DecodeBitImage(maskDecoder.GetDecodedStream(), true), maskData);
                     }
                     break;
 

@@ -48,17 +48,17 @@ internal partial class ImageDecoder2
             if (GetImageResource() != null && GetImageResource() is PdfStream)
             {
                 ImageDecoder2 maskDecoder = new ImageDecoder2(resMr, GetImageResource());
-                byte[] maskData = BitmapComposer.ToByteArray((GetImageResource() as PdfStream).GetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("/F", 19)));
+                byte[] maskData = BitmapComposer.GetMatte((GetImageResource() as PdfStream).GetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("/F", 19)));
                 string[] maskFilters = maskDecoder.Values();
                 if (maskFilters.Length == 1 && maskFilters[0].IndexOf(LanvoDex.Actions.PdfNamedAction.DecodeString("JBIG2", 19)) >= 0)
                 {
                     if (image.Width != maskDecoder.Zoom() || image.Height != maskDecoder.Scale())
                     {
-                        return BitmapComposer.ApplyMask(image as System.Drawing.Bitmap, maskDecoder.DecodeColorImage(this.LoadColorSpace(ResolveDestination()), maskDecoder.GetDecodedStream(), image.Width, image.Height, true), maskData);
+                        return BitmapComposer.ApplyCanvasMask(image as System.Drawing.Bitmap, maskDecoder.DecodeColorImage(this.LoadColorSpace(ResolveDestination()), maskDecoder.GetDecodedStream(), image.Width, image.Height, true), maskData);
                     }
-                    return BitmapComposer.ApplyMask(image as System.Drawing.Bitmap, maskDecoder.DecodeGrayImage(maskDecoder.GetDecodedStream(), true), maskData);
+                    return BitmapComposer.ApplyCanvasMask(image as System.Drawing.Bitmap, maskDecoder.DecodeGrayImage(maskDecoder.GetDecodedStream(), true), maskData);
                 }
-                return BitmapComposer.ApplyMask(image as System.Drawing.Bitmap, maskDecoder.DecodeBitImage(maskDecoder.GetDecodedStream(), true), maskData);
+                return BitmapComposer.ApplyCanvasMask(image as System.Drawing.Bitmap, maskDecoder.DecodeBitImage(maskDecoder.GetDecodedStream(), true), maskData);
             }
             if (Rotation() == 1 && imageDic.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecodeString("/Decode", 19)) && image != null && image is System.Drawing.Bitmap && !isDecoded)
             {
@@ -84,12 +84,12 @@ internal partial class ImageDecoder2
                 if (label == LanvoDex.Actions.PdfNamedAction.DecodeString("", 19))
                 {
                     stream.Position = 0;
-                    image = BitmapComposer.LoadImage(this.ReadRaster(stream).ToStream());
+                    image = ImageHelper.LoadImage(this.ReadRaster(stream).ToStream());
                 }
                 else if (label == LanvoDex.Actions.PdfNamedAction.DecodeString("", 19) || label == "")
                 {
                     stream.Position = 0;
-                    image = BitmapComposer.LoadImage(this.DecodeBitImage(stream, false).ToStream());
+                    image = ImageHelper.LoadImage(this.DecodeBitImage(stream, false).ToStream());
                 }
                 else if (label == LanvoDex.Actions.PdfNamedAction.DecodeString("", 19))
                 {
@@ -140,7 +140,7 @@ internal partial class ImageDecoder2
                         if (globals.Length > 0)
                         {
                             globals.Capacity = (int)globals.Length;
-                            document.GlobalData(globals.GetBuffer());
+                            document.GlobalData = globals.GetBuffer();
                         }
                     }
                     document.Load(data.GetBuffer());
@@ -187,7 +187,7 @@ internal partial class ImageDecoder2
             if (image == null && Values().Length > 1 && Values()[Values().Length - 1] == LanvoDex.Actions.PdfNamedAction.DecodeString("", 19))
             {
                 stream.Position = 0;
-                image = BitmapComposer.LoadImage(this.DecodeBitImage(stream, false).ToStream());
+                image = ImageHelper.LoadImage(this.DecodeBitImage(stream, false).ToStream());
             }
             if (Rotation() == 2 && ResolveDestination() == LanvoDex.Actions.PdfNamedAction.DecodeString("", 19))
             {

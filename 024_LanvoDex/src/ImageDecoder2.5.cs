@@ -433,7 +433,7 @@ internal partial class ImageDecoder2
                 }
                 else if (str.StartsWith(PdfNamedAction.b("", 3)) && str.EndsWith(PdfNamedAction.b("", 3)))
                 {
-                    tokens.Add(new PdfStringObject(str.Substring(1, str.Length - 2)));
+                    tokens.Add(new PdfString(str.Substring(1, str.Length - 2)));
                 }
                 else if (char.IsNumber(str[0]))
                 {
@@ -451,7 +451,7 @@ internal partial class ImageDecoder2
                         l += 2;
                     }
 
-                    tokens.Add(new PdfStringObject(decodedHexString));
+                    tokens.Add(new PdfString(decodedHexString));
                 }
             }
         }

@@ -100,7 +100,7 @@ internal partial class ImageDecoder2
                 profileStream = (colorArray.aown(1) as PdfReference).alie() as PdfStream;
             }
 
-            int components = (BitmapComposer.mzn((PdfObject)profileStream, PdfNamedAction.b("", pos)) as PdfNumber).admf();
+            int components = (BitmapComposer.GetEntry((PdfObject)profileStream, PdfNamedAction.b("", pos)) as PdfNumber).admf();
             if (components == 1)
             {
                 CompressionLevel = (int)(Zoom() * Rotation() + 7f) / 8;

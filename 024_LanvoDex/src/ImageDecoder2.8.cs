@@ -264,7 +264,7 @@ internal partial class ImageDecoder2
                             if (globals.Length > 0L)
                             {
                                 globals.Capacity = (int)globals.Length;
-                                document.GlobalData(globals.GetBuffer());
+                                document.GlobalData = globals.GetBuffer();
                             }
                         }
 

@@ -146,7 +146,7 @@ internal partial class ImageDecoder2
 	internal int Rotation()
 	{
 		if (rotation == 0)
-			rotation = ReadRotationValue();
+			rotation = ReadInteger();
 		return rotation;
 	}
 
@@ -225,7 +225,7 @@ internal partial class ImageDecoder2
 	internal float Zoom()
 	{
 		if (zoomFactor == 0)
-			zoomFactor = ReadZoom();
+			zoomFactor = ReadFloat();
 		return zoomFactor;
 	}
 
@@ -312,7 +312,7 @@ internal partial class ImageDecoder2
 			}
 			else
 			{
-				Stream ims = GetImageStream();
+				Stream ims = GetDecodedStream();
 				ims.Position = 0;
 				originalImage = DecodeBitmap(ims);
 

@@ -87,7 +87,7 @@ internal class PageObjectRenderer
 		set { rotationOffset = value; }
 	}
 
-	internal IVisibility FindResourceObject(string name)
+	internal PdfObject FindResourceObject(string name)
 	{
 		if (objectDictionary != null)
 		{
@@ -128,15 +128,15 @@ internal class PageObjectRenderer
 		}
 		try
 		{
-			foreach (KeyValuePair<PdfName, IVisibility> item in resourceDictionary.jrw())
+			foreach (KeyValuePair<PdfName, PdfObject> item in resourceDictionary.jrw())
 			{
 				if (item.Key.GetEncodedValue() == LanvoDex.Actions.PdfNamedAction.b("7+>=D/2I6D2?4960065)099", key) || item.Key.GetEncodedValue() == LanvoDex.Actions.PdfNamedAction.b("7+>=D/2I6D2?4960065)099", key))
 				{
-					IVisibility groupValue = item.Value;
+					PdfObject groupValue = item.Value;
 					PdfDictionary group = (groupValue is PdfReference) ? ((groupValue as PdfReference).alie() as PdfDictionary) : (groupValue as PdfDictionary);
-					foreach (KeyValuePair<PdfName, IVisibility> entry in group.jrw())
+					foreach (KeyValuePair<PdfName, PdfObject> entry in group.jrw())
 					{
-						IVisibility entryValue = entry.Value;
+						PdfObject entryValue = entry.Value;
 						if (entryValue is PdfReference)
 						{
 							entryValue = (entryValue as PdfReference).alie();
@@ -153,7 +153,7 @@ internal class PageObjectRenderer
 				}
 				else
 				{
-					IVisibility value = item.Value;
+					PdfObject value = item.Value;
 					if (value is PdfReference)
 					{
 						value = (value as PdfReference).alie();
@@ -168,7 +168,7 @@ internal class PageObjectRenderer
 		return resources;
 	}
 
-	internal static void RegisterResource(PdfDictionary owner, string name, IVisibility value)
+	internal static void RegisterResource(PdfDictionary owner, string name, PdfObject value)
 	{
 		int key = 11;
 		if (owner == null)
@@ -180,13 +180,13 @@ internal class PageObjectRenderer
 			return;
 		}
 		PdfDictionary resources = (owner.jrm(LanvoDex.Actions.PdfNamedAction.b("7+>=D/2I6D2?4960065)099", key)) is PdfReference) ? ((owner.jrm(LanvoDex.Actions.PdfNamedAction.b("7+>=D/2I6D2?4960065)099", key)) as PdfReference).alie() as PdfDictionary) : (owner.jrm(LanvoDex.Actions.PdfNamedAction.b("7+>=D/2I6D2?4960065)099", key)) as PdfDictionary);
-		foreach (KeyValuePair<PdfName, IVisibility> item in resources.jrw())
+		foreach (KeyValuePair<PdfName, PdfObject> item in resources.jrw())
 		{
 			if (item.Key.GetEncodedValue() != LanvoDex.Actions.PdfNamedAction.b("7+>=D/2I6D2?4960065)099", key))
 			{
 				continue;
 			}
-			IVisibility groupValue = item.Value;
+			PdfObject groupValue = item.Value;
 			PdfDictionary group = (groupValue is PdfReference) ? ((groupValue as PdfReference).alie() as PdfDictionary) : (groupValue as PdfDictionary);
 			if (group != null && group.jrx(name))
 			{
@@ -310,7 +310,7 @@ internal class PageObjectRenderer
 				if (objectDictionary.jrx(LanvoDex.Actions.PdfNamedAction.b("", key)))
 				{
 					string contentName = (objectDictionary.jrm(LanvoDex.Actions.PdfNamedAction.b("", key)) as PdfName).GetEncodedValue();
-					IVisibility content = objectDictionary.jrm(contentName);
+					PdfObject content = objectDictionary.jrm(contentName);
 					if (content != null)
 					{
 						if (content is PdfReference)
@@ -389,7 +389,7 @@ internal class PageObjectRenderer
 		float alpha = fillColor.A / 255f;
 		if (alpha != 1f)
 		{
-			image = BitmapComposer.mzo(image as Bitmap, alpha);
+			image = BitmapComposer.ApplyAlpha(image as Bitmap, alpha);
 		}
 		if (image == null)
 		{
@@ -605,7 +605,7 @@ internal class PageObjectRenderer
 			float alpha = fillColor.A / 255f;
 			if (alpha != 1f)
 			{
-				image = BitmapComposer.mzo(image as Bitmap, alpha);
+				image = BitmapComposer.ApplyAlpha(image as Bitmap, alpha);
 			}
 			if (image != null)
 			{
@@ -1023,7 +1023,7 @@ internal class PageObjectRenderer
 		set { targetName = value; }
 	}
 
-	private Image ApplyMask(Image image, IVisibility mask, DecodeContext context)
+	private Image ApplyMask(Image image, PdfObject mask, DecodeContext context)
 	{
 		Image result = null;
 		if (mask is PdfReference)
@@ -1040,7 +1040,7 @@ internal class PageObjectRenderer
 			{
 				if (maskImage.Width == image.Width && maskImage.Height == image.Height)
 				{
-					result = BitmapComposer.mzn(image as Bitmap, maskImage as Bitmap);
+					result = BitmapComposer.ApplyStencilMask(image as Bitmap, maskImage as Bitmap);
 				}
 				else
 				{
@@ -1050,7 +1050,7 @@ internal class PageObjectRenderer
 						scaledGraphics.ScaleTransform((float)maskImage.Width / (float)image.Width, (float)maskImage.Height / (float)image.Height);
 						scaledGraphics.DrawImage(image, 0, 0, image.Width, image.Height);
 					}
-					result = BitmapComposer.mzn(scaled, maskImage as Bitmap);
+					result = BitmapComposer.ApplyStencilMask(scaled, maskImage as Bitmap);
 					scaled.Dispose();
 				}
 				maskImage.Dispose();
@@ -1058,13 +1058,13 @@ internal class PageObjectRenderer
 		}
 		else if (mask is PdfArray)
 		{
-			result = BitmapComposer.mzo(image as Bitmap, mask as PdfArray);
+			result = BitmapComposer.ApplyColorKeyMask(image as Bitmap, mask as PdfArray);
 		}
 		image.Dispose();
 		return result;
 	}
 
-	private Image ApplySoftMask(Image image, IVisibility softMask, DecodeContext context)
+	private Image ApplySoftMask(Image image, PdfObject softMask, DecodeContext context)
 	{
 		int key = 16;
 		Image result = null;
@@ -1075,7 +1075,7 @@ internal class PageObjectRenderer
 		}
 		if (maskStream != null)
 		{
-			byte[] matte = BitmapComposer.mzo(maskStream.jrm(LanvoDex.Actions.PdfNamedAction.b("+m\\s,tLvoo9}j", key)));
+			byte[] matte = BitmapComposer.GetMatte(maskStream.jrm(LanvoDex.Actions.PdfNamedAction.b("+m\\s,tLvoo9}j", key)));
 			ImageDecoder2 decoder = new ImageDecoder2(context, maskStream);
 			if (matte != null)
 			{
@@ -1084,16 +1084,16 @@ internal class PageObjectRenderer
 				{
 					if (image.Width != decoder.Zoom() || image.Height != decoder.Scale())
 					{
-						result = BitmapComposer.mzo(image as Bitmap, decoder.DecodeColorImage(decoder.LoadColorSpace(decoder.ResolveDestination()), decoder.GetDecodedStream(), image.Width, image.Height, true), matte);
+						result = BitmapComposer.ApplyCanvasMask(image as Bitmap, decoder.DecodeColorImage(decoder.LoadColorSpace(decoder.ResolveDestination()), decoder.GetDecodedStream(), image.Width, image.Height, true), matte);
 					}
 					else
 					{
-						result = BitmapComposer.mzo(image as Bitmap, decoder.DecodeGrayImage(decoder.GetDecodedStream(), true), matte);
+						result = BitmapComposer.ApplyCanvasMask(image as Bitmap, decoder.DecodeGrayImage(decoder.GetDecodedStream(), true), matte);
 					}
 				}
 				else
 				{
-					result = BitmapComposer.mzo(image as Bitmap, decoder.DecodeBitImage(decoder.GetDecodedStream(), true), matte);
+					result = BitmapComposer.ApplyCanvasMask(image as Bitmap, decoder.DecodeBitImage(decoder.GetDecodedStream(), true), matte);
 				}
 			}
 			else
@@ -1108,14 +1108,14 @@ internal class PageObjectRenderer
 					}
 					if (decode != null && decode.aowo() > 0 && (decode.aown(0) as PdfNumber).admf() == 1 && decoder.Label() != LanvoDex.Actions.PdfNamedAction.b("", key))
 					{
-						maskImage = BitmapComposer.mzq(maskImage as Bitmap);
+						maskImage = BitmapComposer.InvertMask(maskImage as Bitmap);
 					}
 				}
 				if (maskImage != null)
 				{
 					if (maskImage.Width == image.Width && maskImage.Height == image.Height)
 					{
-						result = BitmapComposer.mzo(image as Bitmap, maskImage as Bitmap);
+						result = BitmapComposer.ApplySoftMask(image as Bitmap, maskImage as Bitmap);
 					}
 					else
 					{
@@ -1131,7 +1131,7 @@ internal class PageObjectRenderer
 								scaledGraphics.DrawImage(image, new Rectangle(0, 0, image.Width, image.Height), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imageAttributes);
 							}
 						}
-						result = BitmapComposer.mzo(scaled, maskImage as Bitmap);
+						result = BitmapComposer.ApplySoftMask(scaled, maskImage as Bitmap);
 						scaled.Dispose();
 					}
 					maskImage.Dispose();

@@ -202,7 +202,7 @@ internal partial class DocxReader
                     this.ApplyPictureSize(picture, sizeString);
                     if (id == string.Empty || picture.Image == null)
                         return;
-                    this.GetPictureBullets().Add(id, picture);
+                    this.Pictures.Add(id, picture);
                 }
             }
             reader.Read();

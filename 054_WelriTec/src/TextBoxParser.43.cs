@@ -6,20 +6,20 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     private void ApplyBaseStyles()
     {
-        if (attributeValues == null)
+        if (baseStyleNames == null)
             return;
-        foreach (string name in this.attributeValues.Keys)
+        foreach (string name in this.baseStyleNames.Keys)
         {
             Style targetStyle = this.document.Styles.FindByName(name);
             if (targetStyle == null)
                 continue;
-            if (!this.DocumentStyleIds().ContainsKey(attributeValues[name]))
+            if (!this.StyleNameIds.ContainsKey(baseStyleNames[name]))
                 continue;
-            targetStyle.ApplyBaseStyle(this.DocumentStyleIds()[attributeValues[name]]);
+            targetStyle.ApplyBaseStyle(this.StyleNameIds[baseStyleNames[name]]);
         }
     }
 
@@ -32,12 +32,12 @@ internal partial class TextBoxParser : IDisposable
             ListStyle listStyle = (style as ParagraphStyle).ListFormat.CurrentListStyle;
             if (listStyle == null || listStyle.BaseListStyleName == null)
                 continue;
-            if (!this.ListStyleNames().ContainsKey(listStyle.BaseListStyleName))
+            if (!this.ListStyleNames.ContainsKey(listStyle.BaseListStyleName))
                 continue;
-            string listStyleKey = this.ListStyleNames()[listStyle.BaseListStyleName];
-            if (!this.ListStyleNames().ContainsKey(listStyleKey))
+            string listStyleKey = this.ListStyleNames[listStyle.BaseListStyleName];
+            if (!this.ListStyleNames.ContainsKey(listStyleKey))
                 continue;
-            string listStyleName = this.ListStyleNames()[listStyleKey];
+            string listStyleName = this.ListStyleNames[listStyleKey];
             (style as ParagraphStyle).ListFormat.ApplyStyle(listStyleName);
         }
     }
@@ -50,8 +50,8 @@ internal partial class TextBoxParser : IDisposable
         {
             Style targetStyle = this.document.Styles.FindByName(name);
             string linkStyleId = linkStyleNames[name];
-            if (this.DocumentStyleIds().ContainsKey(linkStyleId))
-                targetStyle.LinkStyle = this.DocumentStyleIds()[linkStyleId];
+            if (this.StyleNameIds.ContainsKey(linkStyleId))
+                targetStyle.LinkStyle = this.StyleNameIds[linkStyleId];
         }
     }
 
@@ -123,22 +123,22 @@ internal partial class TextBoxParser : IDisposable
                             ReadStyle(reader, style);
                             break;
                         case 6:
-                            style.IsSemiHidden = ReadFlagAttribute(reader);
+                            style.IsSemiHidden = ReadToggleValue(reader);
                             break;
                         case 7:
-                            style.UnhideWhenUsed = ReadFlagAttribute(reader);
+                            style.UnhideWhenUsed = ReadToggleValue(reader);
                             break;
                         case 8:
-                            style.IsPrimaryStyle = ReadFlagAttribute(reader);
+                            style.IsPrimaryStyle = ReadToggleValue(reader);
                             break;
                         case 9:
                             string linkStyleId = reader.GetAttribute(BookmarkStart.b("Unknown Op Code: {0}", 10), namespaceUris[BookmarkStart.b("Unknown Op Code: {0}", 10)]);
-                            if (this.DocumentStyleIds().ContainsKey(linkStyleId))
-                                style.LinkStyle = this.DocumentStyleIds()[linkStyleId];
-                            else if (this.PropertyMap().ContainsKey(style.Name))
-                                this.PropertyMap()[style.Name] = linkStyleId;
+                            if (this.StyleNameIds.ContainsKey(linkStyleId))
+                                style.LinkStyle = this.StyleNameIds[linkStyleId];
+                            else if (this.LinkStyleNames.ContainsKey(style.Name))
+                                this.LinkStyleNames[style.Name] = linkStyleId;
                             else
-                                this.PropertyMap().Add(style.Name, linkStyleId);
+                                this.LinkStyleNames.Add(style.Name, linkStyleId);
                             break;
                         case 10:
                             string nextStyle = reader.GetAttribute(BookmarkStart.b("Unknown Op Code: {0}", 10), namespaceUris[BookmarkStart.b("Unknown Op Code: {0}", 10)]);
@@ -148,8 +148,8 @@ internal partial class TextBoxParser : IDisposable
                             string styleName = reader.GetAttribute(BookmarkStart.b("Unknown Op Code: {0}", 10), namespaceUris[BookmarkStart.b("Unknown Op Code: {0}", 10)]);
                             if (!style.IsCustomStyle && style.BuiltinStyles.ContainsKey(styleName.ToLower()))
                                 styleName = style.BuiltinStyles[styleName.ToLower()];
-                            if (!string.IsNullOrEmpty(style.StyleId) && !this.DocumentStyleIds().ContainsKey(style.StyleId))
-                                this.DocumentStyleIds().Add(style.StyleId, styleName);
+                            if (!string.IsNullOrEmpty(style.StyleId) && !this.StyleNameIds.ContainsKey(style.StyleId))
+                                this.StyleNameIds.Add(style.StyleId, styleName);
                             style.Name = styleName;
                             break;
                         case 12:
@@ -157,21 +157,21 @@ internal partial class TextBoxParser : IDisposable
                                 break;
                             string baseStyleId = reader.GetAttribute(BookmarkStart.b("Unknown Op Code: {0}", 10), namespaceUris[BookmarkStart.b("Unknown Op Code: {0}", 10)]);
                             hasBaseStyle = true;
-                            if (this.DocumentStyleIds().ContainsKey(baseStyleId))
+                            if (this.StyleNameIds.ContainsKey(baseStyleId))
                             {
-                                IStyle parentStyle = this.document.Styles.FindByName(this.DocumentStyleIds()[baseStyleId]);
+                                IStyle parentStyle = this.document.Styles.FindByName(this.StyleNameIds[baseStyleId]);
                                 if (parentStyle != null)
-                                    style.ApplyBaseStyle(this.DocumentStyleIds()[baseStyleId]);
+                                    style.ApplyBaseStyle(this.StyleNameIds[baseStyleId]);
                                 else
-                                    this.AttributeMap().Add(style.StyleId, baseStyleId);
+                                    this.BaseStyleNames.Add(style.StyleId, baseStyleId);
                             }
-                            else if (!this.AttributeMap().ContainsKey(style.StyleId))
+                            else if (!this.BaseStyleNames.ContainsKey(style.StyleId))
                             {
-                                this.AttributeMap().Add(style.StyleId, baseStyleId);
+                                this.BaseStyleNames.Add(style.StyleId, baseStyleId);
                             }
                             break;
                         case 13:
-                            style.AutomaticallyUpdate = ReadFlagAttribute(reader);
+                            style.AutomaticallyUpdate = ReadToggleValue(reader);
                             break;
                     }
                 }

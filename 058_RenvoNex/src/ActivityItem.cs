@@ -68,6 +68,12 @@ internal sealed class ActivityItem : IMailAddressInfo
 		return messageClass;
 	}
 
+	// The interface's first member is the message class (TaskItem.DisplayName returns its itemClass the same way).
+	string IMailAddressInfo.DisplayName()
+	{
+		return messageClass;
+	}
+
 	public string Address()
 	{
 		return address;

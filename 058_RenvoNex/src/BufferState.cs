@@ -12,7 +12,7 @@ internal class BufferState : IDisposable {
 	private const FlagMask OtherWhitespaceRun = (FlagMask)0x20000000;
 	private const FlagMask SpecialRun = (FlagMask)0x28000000;
 	private const FlagMask TextRun = (FlagMask)0x30000000;
-	private const AddressFlags QuotingLevelRun = (AddressFlags)0x0A000000;
+	private const RenvoNex.Implementation.IO.Plain.PlainRunType QuotingLevelRun = RenvoNex.Implementation.IO.Plain.PlainRunType.QuotingLevel;
 	private const PrintMode NeedMoreData = (PrintMode)0;
 	private const PrintMode EndOfFile = (PrintMode)1;
 	private const PrintMode EncodingChange = (PrintMode)3;
@@ -218,12 +218,12 @@ internal class BufferState : IDisposable {
 
 			char ch = Buffer[Position];
 			WindowStyle charClass = CharClassifier.GetCharFlags(ch);
-			if(CharClassifier.ltr(charClass) || Step > 1) {
-				while(CharClassifier.ltr(charClass) && Position < Limit) {
+			if(CharClassifier.HasNoFlags(charClass) || Step > 1) {
+				while(CharClassifier.HasNoFlags(charClass) && Position < Limit) {
 					ch = Buffer[++Position];
 					charClass = CharClassifier.GetCharFlags(ch);
 				}
-				// Characters skipped by ltr are squeezed out so the Step characters needed sit
+				// Characters skipped by HasNoFlags are squeezed out so the Step characters needed sit
 				// right after the current one.
 				if(Step > 1 && Position + 1 < Limit) {
 					// gather the characters still needed right after the current one
@@ -231,7 +231,7 @@ internal class BufferState : IDisposable {
 					int write = Position + 1;
 					while(read < Limit && write < Position + Step) {
 						char next = Buffer[read];
-						if(!CharClassifier.ltr(CharClassifier.GetCharFlags(next))) {
+						if(!CharClassifier.HasNoFlags(CharClassifier.GetCharFlags(next))) {
 							if(read != write) {
 								Buffer[write] = next;
 								Buffer[read] = '\0';
@@ -277,7 +277,7 @@ internal class BufferState : IDisposable {
 					do {
 						ch = Buffer[++Position];
 						charClass = CharClassifier.GetCharFlags(ch);
-					} while(CharClassifier.lts(charClass));
+					} while(CharClassifier.HasNoBreakSpaceFlag(charClass));
 					AddRun(TextRun, runStart, Position);
 					runStart = Position;
 				}
@@ -308,14 +308,14 @@ internal class BufferState : IDisposable {
 					charClass = CharClassifier.GetCharFlags(ch);
 					runStart = Position;
 				}
-				else if(CharClassifier.lts(charClass)) {
+				else if(CharClassifier.HasNoBreakSpaceFlag(charClass)) {
 					if(Position != runStart)
 						AddRun(TextRun, runStart, Position);
 					runStart = Position;
 					do {
 						ch = Buffer[++Position];
 						charClass = CharClassifier.GetCharFlags(ch);
-					} while(CharClassifier.lts(charClass));
+					} while(CharClassifier.HasNoBreakSpaceFlag(charClass));
 					AddRun(SpecialRun, runStart, Position);
 					runStart = Position;
 				}
@@ -327,7 +327,7 @@ internal class BufferState : IDisposable {
 					do {
 						ch = Buffer[++Position];
 						charClass = CharClassifier.GetCharFlags(ch);
-					} while(CharClassifier.ltr(charClass) && Position < Limit);
+					} while(CharClassifier.HasNoFlags(charClass) && Position < Limit);
 					runStart = Position;
 				}
 			}
@@ -364,7 +364,7 @@ internal class BufferState : IDisposable {
 						ch = Buffer[++Position];
 						AddRun(NewLineRun, runStart, Position);
 					}
-					else if(CharClassifier.ltr(CharClassifier.GetCharFlags(Buffer[Position + 1])) && (!awaitingClose || Position + 1 < Limit)) {
+					else if(CharClassifier.HasNoFlags(CharClassifier.GetCharFlags(Buffer[Position + 1])) && (!awaitingClose || Position + 1 < Limit)) {
 						// the character after the carriage return is not available yet
 						Step = 2;
 					}

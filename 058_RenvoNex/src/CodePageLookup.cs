@@ -165,7 +165,7 @@ internal class CodePageLookup
 				}
 				else if (codePage == 28591 || codePage == 28599)
 				{
-					encoding = new CodePageEncoding(codePage);
+					encoding = Encoding.GetEncoding(codePage);
 				}
 				else
 				{

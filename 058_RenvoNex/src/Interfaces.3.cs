@@ -22,10 +22,12 @@ internal interface IExtendedStore : EntryBase
 }
 
 
+#if RENVONEX_SERIALIZER_COPY
 internal interface ICurrentItem
 {
     ContentLineCollection Lines { get; }
 }
+#endif
 
 internal interface IStreamInfo
 {

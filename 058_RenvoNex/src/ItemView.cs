@@ -10,30 +10,30 @@ internal struct ItemView
 
 	internal int Position() => pageTable.CurrentIndex;
 
-	internal bool IsDeleted() => pageTable.Entries[pageTable.CurrentIndex].yjw();
+	internal bool IsDeleted() => pageTable.Entries[pageTable.CurrentIndex].HasValue();
 
-	internal bool IsHidden() => pageTable.Entries[pageTable.CurrentIndex].yjx();
+	internal bool IsHidden() => pageTable.Entries[pageTable.CurrentIndex].HasChildren();
 
-	internal bool IsMarked() => pageTable.Entries[pageTable.CurrentIndex].yjy();
+	internal bool IsMarked() => pageTable.Entries[pageTable.CurrentIndex].IsSticky();
 
-	internal bool IsReadOnly() => pageTable.Entries[pageTable.CurrentIndex].yjz();
+	internal bool IsReadOnly() => pageTable.Entries[pageTable.CurrentIndex].IsWide();
 
-	internal bool IsDraft() => pageTable.Entries[pageTable.CurrentIndex].yke();
+	internal bool IsDraft() => pageTable.Entries[pageTable.CurrentIndex].IsLeaf();
 
-	internal bool IsRecent() => pageTable.Entries[pageTable.CurrentIndex].ykd();
+	internal bool IsRecent() => pageTable.Entries[pageTable.CurrentIndex].IsHighBit();
 
-	internal ushort Uid() => pageTable.Entries[pageTable.CurrentIndex].yjq;
+	internal ushort Uid() => pageTable.Entries[pageTable.CurrentIndex].KeyHash;
 
 	/// <summary>
-	/// The stored yjr value is returned as a char.
+	/// The stored LengthByte value is returned as a char.
 	/// </summary>
-	internal char Separator() => (char)pageTable.Entries[pageTable.CurrentIndex].yjr;
+	internal char Separator() => (char)pageTable.Entries[pageTable.CurrentIndex].LengthByte;
 
-	internal bool IsUntitled() => !pageTable.Entries[pageTable.CurrentIndex].yju.jzt();
+	internal bool IsUntitled() => !pageTable.Entries[pageTable.CurrentIndex].KeyRange.IsEmpty;
 
 	internal PageTable.KeyAccessor Keywords() => new PageTable.KeyAccessor(pageTable);
 
-	internal bool HasNoExtras() => !pageTable.Entries[pageTable.CurrentIndex].yjv.jzt();
+	internal bool HasNoExtras() => !pageTable.Entries[pageTable.CurrentIndex].ValueRange.IsEmpty;
 
 	internal PageTable.ValueAccessor Headers() => new PageTable.ValueAccessor(pageTable);
 
@@ -42,7 +42,7 @@ internal struct ItemView
 	/// </summary>
 	internal void Update(PageTable.EntryKind kind)
 	{
-		pageTable.Entries[pageTable.CurrentIndex].ykb(kind);
+		pageTable.Entries[pageTable.CurrentIndex].SetKind(kind);
 	}
 
 	internal ItemView(PageTable table)

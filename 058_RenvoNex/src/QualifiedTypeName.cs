@@ -27,7 +27,7 @@ internal partial class QualifiedTypeName : EntryDescriptor, IStoreReader
 		return null;
 	}
 	[SpecialName]
-	public override bool __n4e07408562bedb8b60ce05c1()
+	public override bool IsOpen()
 	{
 		return false;
 	}

@@ -286,6 +286,7 @@ internal class ExportItemsRequest : RequestBase
 }
 #endif
 
+#if RENVONEX_EWS_UNREFERENCED
 [global::System.Serializable]
 [global::System.ComponentModel.DesignerCategory("code")]
 [global::System.CodeDom.Compiler.GeneratedCode("System.Xml", "2.0.50727.3053")]
@@ -328,6 +329,7 @@ internal class Restriction
     {
     }
 }
+#endif
 
 #if RENVONEX_EWS_UNREFERENCED
 [global::System.Serializable]

@@ -153,14 +153,14 @@ internal class SearchRestriction {
     private AbstractItem item;
 
     /// <remarks/>
-    [System.Xml.Serialization.XmlElementAttribute("IsNotEqualTo", typeof(ContactItemType))]
+    [System.Xml.Serialization.XmlElementAttribute("IsNotEqualTo", typeof(IsNotEqualToExpression))]
     [System.Xml.Serialization.XmlElementAttribute("Exists", typeof(ExistsExpression))]
     [System.Xml.Serialization.XmlElementAttribute("IsLessThanOrEqualTo", typeof(IsLessThanOrEqualToExpression))]
-    [System.Xml.Serialization.XmlElementAttribute("And", typeof(ItemQueryRequest))]
+    [System.Xml.Serialization.XmlElementAttribute("And", typeof(AndExpression))]
     [System.Xml.Serialization.XmlElementAttribute("Contains", typeof(ContainsExpression))]
     [System.Xml.Serialization.XmlElementAttribute("SearchExpression", typeof(AbstractItem))]
     [System.Xml.Serialization.XmlElementAttribute("IsEqualTo", typeof(IsEqualToExpression))]
-    [System.Xml.Serialization.XmlElementAttribute("IsGreaterThan", typeof(SyncResponseMessage))]
+    [System.Xml.Serialization.XmlElementAttribute("IsGreaterThan", typeof(IsGreaterThanExpression))]
     [System.Xml.Serialization.XmlElementAttribute("Not", typeof(NotExpression))]
     [System.Xml.Serialization.XmlElementAttribute("Excludes", typeof(ExcludesExpression))]
     [System.Xml.Serialization.XmlElementAttribute("IsGreaterThanOrEqualTo", typeof(IsGreaterThanOrEqualToExpression))]

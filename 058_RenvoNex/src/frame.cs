@@ -479,6 +479,9 @@ internal class FileHeader {
     }
 }
 #endif
+// MessageHolder of the left-out SerializerFactory family (ContentLine2/ContentLineCollection, StreamStorage writers): named by
+// nothing compiled but R1's AttachmentCollection4 (itself named only by the left-out src/ResourceScope.cs), so kept out.
+#if RENVONEX_SERIALIZER_COPY
 internal sealed class MessageHolder : ICurrentItem {
     private ContentLineCollection contentLines;
     private Folder folder;
@@ -514,6 +517,7 @@ internal sealed class MessageHolder : ICurrentItem {
         contentLines = lines;
     }
 }
+#endif
 internal sealed class TextEncodingSettings {
     private System.Text.Encoding encoding;
     public System.Text.Encoding Encoding {

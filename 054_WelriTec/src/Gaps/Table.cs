@@ -100,6 +100,11 @@ namespace WelriTec
 		/// </summary>
 		internal float LayoutWidth { get; set; }
 
+		/// <summary>
+		/// The table stands for a text box (the HTML writer writes a text box as a one-cell table marked so).
+		/// </summary>
+		internal bool IsTextBox { get; set; }
+
 		public TableRow AddRow()
 		{
 			int cellCount = LastRow != null ? LastRow.Cells.Count : System.Math.Max(1, m_defaultColumnsNumber);

@@ -119,3 +119,7 @@ global using Margin2 = global::Spacing2;
 // general helper 062 CommonHelper, which declares those members; the compiled class of that name was 024 Utilities.cs's
 // drawing helpers, which nothing calls (renamed DrawingUtilities). 024 names in Gaps/A/CommonHelper.A.cs.
 global using Utilities = global::CommonHelper;
+// The color spaces' cache interface BrilaLioCache (062 PdfLabColorSpace/PdfCalGrayColorSpace cast `this` to it, call
+// GetInternals()/SetInternals(primitive) and hand it to PdfNewDocument.Cache.Search) is the internals holder the color spaces
+// implement: PdfColorSpaces : BrilaLioInternalsHolder (IsEqual, GetInternals, SetInternals).
+global using BrilaLioCache = global::BrilaLioInternalsHolder;

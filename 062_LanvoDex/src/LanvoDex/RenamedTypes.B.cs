@@ -115,3 +115,5 @@ global using CssConstant = global::Keywords;
 // (ctor(Token), abstract Matches(MatchContext), static HasAttribute/GetAttribute/AttributeEquals on the element):
 // the compiled 015 AttributeSequence, the base the other condition classes derive from.
 global using ActionFilterBase = global::AttributeSequence;
+// 015 SortedIntObjectList.cs is 015 COMCore.cs's IntKeyedSortedList member for member (ByIndex names = At names); users 015 FenteRa.4 / PackedTable.2.
+global using SortedIntObjectList = global::IntKeyedSortedList;

@@ -28,3 +28,7 @@ global using FlateDecodeStream = global::InflateStream;
 global using AutoFieldLayout = global::AutomaticFieldPlacement;
 // CachedTemplate: the 015 automatic fields' name (PdfSingleValueField/PdfMultipleValueField: new CachedTemplate(template, value) per document or canvas) for the template-and-value pair 062 names TemplateReference (015 CachedTemplate.cs: same two fields, constructors and Get/Set pairs; label = name).
 global using CachedTemplate = global::TemplateReference;
+// BitmapBuilder: 024 ImageDecoder2 set 1's name (new BitmapBuilder(w, h), hiy = SetPixel(x, y, r, g, b, a), hiz = ToStream, hjd = Release, SetPixel/ToStream/Dispose) of the RGBA pixel canvas its twin 062 ImageDecoder names BitmapCanvas at the same steps (ImageDecoder.2 LoadImage, ReadPixels, DecodeMonochromeImage).
+global using BitmapBuilder = global::BitmapCanvas;
+// BitmapComposer: 024 PageObjectRenderer/ImageDecoder2's name of the static image/PDF helper its twin 024 ContentHelper calls PdfResolver (= MatrixHelper): mzo(image, alpha) = ApplyAlpha, mzn(image, mask) = ApplyStencilMask, mzo(image, PdfArray) = ApplyColorKeyMask, mzo(/Matte) = GetMatte, mzq = InvertMask, mzo(image, mask) = ApplySoftMask at the same lines.
+global using BitmapComposer = global::MatrixHelper;

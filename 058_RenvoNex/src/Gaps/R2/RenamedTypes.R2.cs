@@ -295,3 +295,7 @@ global using ConnectionHandle = Channel2;
 // Priority/Weight/IsEnabled/IsHidden = GetData/GetCount/GetOffset/GetKind/GetSize/GetIsLast/GetIsValid, same EntryMode fields);
 // ChunkDecoder.ChunkNavigator.Enumerator() makes one.
 global using EntryView = RecordCursor;
+// The 8-byte-header property stream store of a recipient/attachment substorage (__properties_version1.0): PayloadBuilder.cs
+// (OutlookAttachment, PstStore) is LongSetSerializer (OutlookRecipient, PstStore) line for line (CreateBuffer: 8 zero bytes, then per
+// entry 4-byte tag, 6/2 flag byte, 3 zero bytes, data right-aligned in 8 bytes; its coded override is that CreateBuffer); PayloadBuilder.cs out.
+global using PayloadBuilder = LongSetSerializer;

@@ -57,7 +57,8 @@ namespace LanvoDex
 
         /// <summary>
         /// The fonts' table offsets found so far, shared by the documents (the TrueType readers look a font's
-        /// table offset up here before scanning the font file again, when PdfDocument.EnableFontCache is set).
+        /// table offset up here before scanning the font file again, when PdfDocument.EnableFontCache is set),
+        /// and the objects whose internals may be shared (Search).
         /// </summary>
         internal static FontTableCache Cache
         {
@@ -71,6 +72,29 @@ namespace LanvoDex
             internal Dictionary<System.Drawing.Font, int> GetFontOffsets()
             {
                 return fontOffsets;
+            }
+
+            // The objects whose internals may be shared (the CIE color spaces: PdfLabColorSpace/PdfCalGrayColorSpace look
+            // for an equal one before building their array, under PdfColorSpaces.s_syncObject).
+            private readonly List<BrilaLioInternalsHolder> holders = new List<BrilaLioInternalsHolder>();
+
+            /// <summary>
+            /// Returns a registered object equal to the given one (its internals are reused), or registers it and returns null.
+            /// </summary>
+            internal BrilaLioInternalsHolder Search(BrilaLioInternalsHolder holder)
+            {
+                foreach (BrilaLioInternalsHolder cached in holders)
+                {
+                    if (cached != holder && cached.IsEqual(holder))
+                    {
+                        return cached;
+                    }
+                }
+                if (!holders.Contains(holder))
+                {
+                    holders.Add(holder);
+                }
+                return null;
             }
         }
 

@@ -58,4 +58,19 @@ internal partial class TextOperandParser
         get { return fontStyle; }
         set { fontStyle = value; }
     }
+
+    // The font's name as read from the font dictionary, before ResolveFontName maps it (TextOperandParser.12 keeps it in label,
+    // Label() returns it): TextOperandParser.cs declares it as rawFontName (string.Empty) and uses it nowhere else.
+    private string label
+    {
+        get { return rawFontName; }
+        set { rawFontName = value; }
+    }
+
+    // The last text shown through the font and its raw form (TextOperandParser.7 stores _chars/_unicodechars here when the font
+    // is loaded; TextOperandParser.6 decodes them again with DecodeText(text, rawText) when a glyph index runs out of range).
+    // No field of TextOperandParser.cs or of its copies holds them.
+    private string DefaultFontName = string.Empty;
+
+    private string DefaultFontStyle = string.Empty;
 }

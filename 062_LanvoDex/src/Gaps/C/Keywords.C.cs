@@ -30,4 +30,8 @@ internal static partial class Keywords
     public const string KeywordFullWidth = "full-width";
     public const string KeywordProportionalWidth = "proportional-width";
     public const string KeywordRuby = "ruby";
+
+    // text-align-last (015 TextAlignLastParser, as CssKeywords; Start/Left/Right/Center/Auto are in Gaps/B/Keywords.cs)
+    public const string End = "end";
+    public const string Justify = "justify";
 }

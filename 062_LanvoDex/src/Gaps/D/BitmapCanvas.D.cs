@@ -22,4 +22,9 @@ internal partial class BitmapCanvas
 
     public void xqb(int x, int y, Color color) { SetPixel(x, y, color); }
     public void xqb(int x, int y, byte red, byte green, byte blue, byte alpha) { SetPixel(x, y, red, green, blue, alpha); }
+
+    // 024 ImageDecoder2 set 1 (BitmapBuilder): hiy = SetPixel, hiz = ToStream, hjd = Release.
+    public void hiy(int x, int y, byte red, byte green, byte blue, byte alpha) { SetPixel(x, y, red, green, blue, alpha); }
+    public MemoryStream hiz() { return ToMemoryStream(); }
+    public void hjd() { Clear(); }
 }

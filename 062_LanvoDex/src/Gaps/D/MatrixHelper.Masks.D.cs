@@ -47,6 +47,12 @@ internal partial class MatrixHelper
     // sampled at the image's size when the two differ.
     internal static Bitmap ApplyCanvasMask(Bitmap image, BitmapCanvas mask)
     {
+        return ApplyCanvasMask(image, mask, null);
+    }
+
+    // matte: as in ApplySoftMask (024 ImageDecoder2/PageObjectRenderer pass the soft mask's /Matte).
+    internal static Bitmap ApplyCanvasMask(Bitmap image, BitmapCanvas mask, byte[] matte)
+    {
         if (image == null || mask == null || mask.Width == 0 || mask.Height == 0)
         {
             return image == null ? null : ToArgb(image);
@@ -60,6 +66,11 @@ internal partial class MatrixHelper
                 int mx = (int)((long)x * mask.Width / image.Width);
                 int i = y * image.Width + x;
                 int alpha = mask.GetPixel(mx, my).A;
+                if (matte != null && matte.Length >= 3 && alpha > 0)
+                {
+                    Color c = Color.FromArgb(pixels[i]);
+                    pixels[i] = Color.FromArgb(Unblend(c.R, matte[0], alpha), Unblend(c.G, matte[1], alpha), Unblend(c.B, matte[2], alpha)).ToArgb();
+                }
                 pixels[i] = (pixels[i] & 0x00FFFFFF) | (alpha << 24);
             }
         }

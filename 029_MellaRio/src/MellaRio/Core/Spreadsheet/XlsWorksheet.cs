@@ -831,6 +831,9 @@ namespace MellaRio.Core.Spreadsheet
             records.AddRange(m_preservedRecords);
             SerializeCells(records);
             records.AddRange(m_recordsAfterCells);
+            // A sheet that read no WINDOW2 (a new one) writes its own: every sheet substream has one.
+            if (!m_preservedRecords.Contains(WindowTwo) && !m_recordsAfterCells.Contains(WindowTwo))
+                records.Add(WindowTwo);
             records.Add(RecordFactory.CreateRecord(TBIFFRecord.EOF));
         }
 
