@@ -1,4 +1,4 @@
-class BigEndianReader3 {
+class Jbig2BitOps {
 	public const int FirstKind = 0;
 
 	public const int SecondKind = 1;

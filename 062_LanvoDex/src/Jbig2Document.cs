@@ -19,7 +19,7 @@ internal class Jbig2Document
 	private IList bitmaps = new ArrayList();
 	private int currentPage = -1;
 	private IList segments = new ArrayList();
-	private BigEndianReader3 bigEndianReader = new BigEndianReader3();
+	private Jbig2BitOps bigEndianReader = new Jbig2BitOps();
 
 	internal IRangeCoder SegmentReader
 	{

@@ -15,7 +15,7 @@ internal class PlaneBitmap {
 
 	internal int Depth;
 
-	private BigEndianReader3 shifter = new BigEndianReader3();
+	private Jbig2BitOps shifter = new Jbig2BitOps();
 
 	internal PlaneBitmap(int width, int height, IRangeCoder arithmeticDecoder, HuffmanDecoder huffmanDecoder, MmrDecoder mmrDecoder)
 	{

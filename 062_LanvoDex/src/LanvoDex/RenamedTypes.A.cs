@@ -60,6 +60,11 @@ global using ResourceValue = global::FontResolver;
 // BigEndianReader2: 024 GlyphLoader(BinaryInput, bool) = 062 GlyphLoader(BigEndianReader2, bool), 024 TableRecord.ReadFrom
 // (BinaryInput) = 062 TableRecord.Read(BigEndianReader2); 024 member names in Gaps/A/BinaryInputNames.cs.
 global using BinaryInput = global::BigEndianReader2;
+// 015's BigEndianReader3 (CMapSubtable.2, CharacterMap, EncodedTable, GlyphData, TiffDecoder, ImageFileHelper, FontWriter, ...)
+// is the same big-endian stream reader as 062 BigEndianReader2 (same fields and bodies; 015 names ReadBigEndianUInt16 etc.
+// = ReadUInt16 etc., forwarders in Gaps/A/BigEndianReader3Names.cs). 062's compiled class of that name was a JBIG2 bit
+// helper (Jbig2Document/PlaneBitmap), now Jbig2BitOps.
+global using BigEndianReader3 = global::BigEndianReader2;
 // 024's LicenseResolver (PdfDocumentBase: GetLicenseType(License) in CheckLicense, the InternalLicense test in WriteWarning)
 // is 062's LicenseValidator (GetLicenseType(License), IsLicenseValid(InternalLicense); 015 holds three more copies). It reads
 // the licence the Spire.License stand-in hands out, which is none: GetLicenseType answers 0 (no licence), the test false.

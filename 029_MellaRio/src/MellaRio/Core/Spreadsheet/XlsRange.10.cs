@@ -56,7 +56,7 @@ namespace MellaRio.Core.Spreadsheet
 
             if (IsSingleCell)
             {
-                CellRecord record = Record as CellRecord;
+                FormulaRecord record = Record as FormulaRecord;
                 if (record == null)
                     return formula;
                 if (!worksheet.HasFormula(record))
