@@ -62,18 +62,18 @@ internal abstract class CMapSubtable : ContentSerializer
 
     private static RangeEntry[] ReadRecords(BigEndianReader3 reader, int count)
     {
-        long position = reader.BaseStream().Position - 4;
+        long position = reader.BaseStream.Position - 4;
         RangeEntry[] array = new RangeEntry[count];
         for (int i = 0; i < count; i++)
         {
             int platformId = reader.ReadBigEndianUInt16();
             int encodingId = reader.ReadBigEndianUInt16();
             int offset = reader.ReadBigEndianInt32();
-            long current = reader.BaseStream().Position;
+            long current = reader.BaseStream.Position;
             long subtableOffset = position + offset;
-            reader.BaseStream().Position = subtableOffset;
+            reader.BaseStream.Position = subtableOffset;
             int subtableFormat = reader.ReadBigEndianUInt16();
-            reader.BaseStream().Position = current;
+            reader.BaseStream.Position = current;
             array[i] = new RangeEntry(platformId, encodingId, subtableFormat, subtableOffset);
         }
         return array;

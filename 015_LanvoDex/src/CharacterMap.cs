@@ -32,7 +32,7 @@ internal class CharacterMap
         Hashtable hashtable = new Hashtable();
         for (int i = 0; i < count; i++)
         {
-            long position = reader.BaseStream().Position;
+            long position = reader.BaseStream.Position;
             reader.ReadBigEndianUInt16();
             int length = reader.ReadBigEndianUInt16();
             int coverage = reader.ReadBigEndianUInt16();
@@ -44,7 +44,7 @@ internal class CharacterMap
             {
                 ReadEntries(reader, hashtable);
             }
-            reader.BaseStream().Position = position + (long)length;
+            reader.BaseStream.Position = position + (long)length;
         }
         return new CharacterMap(hashtable);
     }

@@ -28,7 +28,7 @@ internal class EncodedTable : Envelope2
     public static EncodedTable Parse(BigEndianReader3 reader, RangeEntry range)
     {
         IntKeyedSortedList mappings = new IntKeyedSortedList();
-        reader.BaseStream().Position = range.Offset();
+        reader.BaseStream.Position = range.Offset();
         reader.ReadBigEndianUInt16();
         int length = reader.ReadBigEndianUInt16();
         int language = reader.ReadBigEndianUInt16();
@@ -43,11 +43,11 @@ internal class EncodedTable : Envelope2
         int[] idDeltas = ReadInt16Array(reader, segCount);
         int[] idRangeOffsets = ReadUInt16Array(reader, segCount);
         int tableEnd = (int)range.Offset() + length;
-        int remaining = tableEnd - (int)reader.BaseStream().Position;
+        int remaining = tableEnd - (int)reader.BaseStream.Position;
         int glyphCount = remaining / 2;
         if (glyphCount < 0)
             glyphCount = 0;
-        if (tableEnd + 4 <= reader.BaseStream().Length)
+        if (tableEnd + 4 <= reader.BaseStream.Length)
             glyphCount += 2;
         int[] glyphIds = ReadUInt16Array(reader, glyphCount);
         for (int segment = 0; segment < segCount; segment++)

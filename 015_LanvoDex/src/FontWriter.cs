@@ -55,7 +55,7 @@ internal class FontWriter
     }
     private static byte[] ReadTableBytes(BigEndianReader3 reader, RecordHeader entry)
     {
-        reader.BaseStream().Seek(entry.Value, SeekOrigin.Begin);
+        reader.BaseStream.Seek(entry.Value, SeekOrigin.Begin);
         byte[] data = reader.ReadBytes((int) entry.Attributes);
         if (entry.Extra > entry.Attributes)
         {

@@ -538,7 +538,7 @@ internal class ImageFileHelper
     private static void ReadJfifResolution(BigEndianReader3 reader, ref PointF resolution)
     {
         ushort length = reader.ReadBigEndianUInt16();
-        reader.BaseStream().Seek(7L, SeekOrigin.Current);
+        reader.BaseStream.Seek(7L, SeekOrigin.Current);
         short units = reader.ReadUInt8();
         ushort densityX = reader.ReadBigEndianUInt16();
         ushort densityY = reader.ReadBigEndianUInt16();
@@ -551,12 +551,12 @@ internal class ImageFileHelper
                 resolution = new PointF((float)(densityX * 2.54), (float)(densityY * 2.54));
                 break;
         }
-        reader.BaseStream().Seek((long)(length - 14), SeekOrigin.Current);
+        reader.BaseStream.Seek((long)(length - 14), SeekOrigin.Current);
     }
 
     private static void ReadExifResolution(BigEndianReader3 reader, ref PointF resolution)
     {
-        long position = reader.BaseStream().Position;
+        long position = reader.BaseStream.Position;
         ushort length = reader.ReadBigEndianUInt16();
         string identifier = new string(reader.ReadChars(6));
         if (identifier.StartsWith(PdfNamedAction.b("", 11)))
@@ -567,7 +567,7 @@ internal class ImageFileHelper
                 resolution = new PointF((float)decoder.XResolution, (float)decoder.YResolution);
             }
         }
-        reader.BaseStream().Position = position + length;
+        reader.BaseStream.Position = position + length;
     }
 
     private static ushort ReadNextMarker(BigEndianReader3 reader)

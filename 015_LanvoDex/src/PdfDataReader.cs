@@ -6,12 +6,12 @@ internal class PdfDataReader
 
 	private readonly BigEndianReader3 reader;
 
-	public Stream BaseStream => reader.BaseStream();
+	public Stream BaseStream => reader.BaseStream;
 
 	public PdfDataReader(BigEndianReader3 reader)
 	{
 		this.reader = reader;
-		startPosition = reader.BaseStream().Position;
+		startPosition = reader.BaseStream.Position;
 	}
 
 	public byte[] ReadBytes(int count)
@@ -71,6 +71,6 @@ internal class PdfDataReader
 
 	public void Seek(int offset)
 	{
-		reader.BaseStream().Position = startPosition + offset;
+		reader.BaseStream.Position = startPosition + offset;
 	}
 }

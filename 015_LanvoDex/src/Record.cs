@@ -31,7 +31,7 @@ internal abstract class Record
     public static Record Read(BigEndianReader3 reader)
     {
         short num = reader.ReadBigEndianInt16();
-        reader.BaseStream().Position -= 2L;
+        reader.BaseStream.Position -= 2L;
         if (num < 0)
         {
             return FlaggedRecord.Read2(reader);

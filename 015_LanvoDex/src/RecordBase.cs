@@ -22,8 +22,8 @@ abstract class RecordBase
 
     public static RecordBase ReadFrom(BinaryReaderSource reader)
     {
-        short num = reader.qin();
-        reader.qik().Position -= 2L;
+        short num = reader.ReadInt16();
+        reader.BaseStream.Position -= 2L;
         if (num < 0)
         {
             return ShortEntryReader.xxy(reader);

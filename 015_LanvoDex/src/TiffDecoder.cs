@@ -72,7 +72,7 @@ internal class TiffDecoder
     {
         // Offsets inside a TIFF count from the start of the TIFF, so the starting position is kept
         // to let the image sit inside a larger stream.
-        this.startOffset = reader.BaseStream().Position;
+        this.startOffset = reader.BaseStream.Position;
         this.ReadImageInfo(reader);
     }
 
@@ -361,16 +361,16 @@ internal class TiffDecoder
         uint directoryOffset = ReadUInt32(reader, isBigEndian);
         // The directory offset counts from the start of the TIFF, not from the start of the
         // stream.
-        reader.BaseStream().Position = this.startOffset + directoryOffset;
+        reader.BaseStream.Position = this.startOffset + directoryOffset;
         ushort entryCount = ReadUInt16(reader, isBigEndian);
-        long entryPosition = reader.BaseStream().Position;
+        long entryPosition = reader.BaseStream.Position;
 
         for (int i = 0; i < entryCount; i++)
         {
             // Each entry is 12 bytes: a 2-byte tag, a 2-byte type, a 4-byte count and a 4-byte
             // value or offset. The position is reset on each pass because reading a value can move
             // the stream elsewhere.
-            reader.BaseStream().Position = entryPosition;
+            reader.BaseStream.Position = entryPosition;
             entryPosition += 12L;
 
             ushort tag = ReadUInt16(reader, isBigEndian);
@@ -407,7 +407,7 @@ internal class TiffDecoder
             if (valueIsOffset)
             {
                 uint valueOffset = ReadUInt32(reader, isBigEndian);
-                reader.BaseStream().Position = this.startOffset + valueOffset;
+                reader.BaseStream.Position = this.startOffset + valueOffset;
             }
 
             switch (tag)
@@ -426,7 +426,7 @@ internal class TiffDecoder
                     // cannot force a huge allocation. For example, with 100 bytes left at most 50
                     // entries are read. A zero count keeps the default one-element array, so index
                     // 0 always exists.
-                    if (count > 0u && count <= (reader.BaseStream().Length - reader.BaseStream().Position) / 2L)
+                    if (count > 0u && count <= (reader.BaseStream.Length - reader.BaseStream.Position) / 2L)
                     {
                         this.bitsPerSample = ReadUInt16Array(reader, isBigEndian, count);
                     }

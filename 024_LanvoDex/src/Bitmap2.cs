@@ -975,14 +975,14 @@ internal class Bitmap2 : IDisposable
         inputStream.Position = 0;
         var reader = new spr៏(inputStream);
         var writer = new FontDataWriter(outputStream);
-        writer.ᜀ(reader.ᜁ(8), 0, 8);
+        writer.ᜀ(reader.ReadByteArray(8), 0, 8);
         bool isSetpHYs = false;
         while (true)
         {
-            uint length = reader.ᜇ();
-            byte[] pngHead = reader.ᜁ(4);
-            byte[] pngData = reader.ᜁ((int)length);
-            uint dataCrc32 = reader.ᜇ();
+            uint length = reader.ReadUInt32();
+            byte[] pngHead = reader.ReadByteArray(4);
+            byte[] pngData = reader.ReadByteArray((int)length);
+            uint dataCrc32 = reader.ReadUInt32();
             string chunkName = System.Text.Encoding.ASCII.GetString(pngHead);
             if (chunkName == "IHDR")
                 isSetpHYs = true;

@@ -39,7 +39,7 @@ internal partial class DocxReader : IDisposable
                             reader.Read();
                             SkipWhitespace(reader);
                             document.DefCharFormat = new CharacterFormat(document);
-                            ReadRunProperties(reader, document.DefCharFormat);
+                            ReadCharacterFormat(reader, document.DefCharFormat);
                             ApplyDefaultFonts(document, document.DefCharFormat);
                             reader.Read();
                         }
@@ -133,7 +133,7 @@ internal partial class DocxReader : IDisposable
                 {
                     if (text2 == BookmarkStart.b("", num))
                     {
-                        ReadRunProperties(reader, formats.CharacterFormat);
+                        ReadCharacterFormat(reader, formats.CharacterFormat);
                     }
                     else if (text2 == BookmarkStart.b("", num))
                     {

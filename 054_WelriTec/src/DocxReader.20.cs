@@ -471,6 +471,6 @@ internal partial class DocxReader : IDisposable
 		}
 		reader.Read();
 		SkipWhitespace(reader);
-		ReadRunProperties(reader, characterFormat);
+		ReadCharacterFormat(reader, characterFormat);
 	}
 }

@@ -79,7 +79,7 @@ internal partial class DocxReader : IDisposable
 							}
 							if (paragraph != null && this.HasNoContent(items))
 							{
-								this.ReadParagraphProperties(reader, paragraph.Format);
+								this.ReadParagraphFormat(reader, paragraph.Format);
 								if (string.IsNullOrEmpty(paragraph.StyleName) && this.document.Styles.FindByName(BookmarkStart.b("", key)) != null)
 								{
 									paragraph.ApplyStyle(BookmarkStart.b("", key));

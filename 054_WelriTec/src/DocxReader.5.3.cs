@@ -93,7 +93,7 @@ internal partial class DocxReader : IDisposable
 							{
 								cell.ParagraphFormat = new ParagraphFormat(cell.Document);
 								cell.ParagraphFormat.SetOwner(cell);
-								ReadParagraphProperties(reader, cell.ParagraphFormat);
+								ReadParagraphFormat(reader, cell.ParagraphFormat);
 								break;
 							}
 

@@ -89,7 +89,7 @@ internal partial class DocxReader : IDisposable
                     case 1:
                         cell.ParagraphFormat = new ParagraphFormat(cell.Document);
                         cell.ParagraphFormat.ᜀ(cell);
-                        ReadParagraphProperties(reader, cell.ParagraphFormat);
+                        ReadParagraphFormat(reader, cell.ParagraphFormat);
                         break;
                     case 2:
                         paragraph = cell.AddParagraph();

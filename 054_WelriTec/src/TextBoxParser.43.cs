@@ -111,13 +111,13 @@ internal partial class DocxReader : IDisposable
                             ReadParagraphFormat(reader, paraFormat);
                             break;
                         case 2:
-                            ReadBackground(reader, (style as TableStyleDefinition).GetTableFormat());
+                            ReadBackground(reader, (style as TableStyle2).GetTableFormat());
                             break;
                         case 3:
-                            ReadTextDirection(reader, (style as TableStyleDefinition).GetShading());
+                            ReadTextDirection(reader, (style as TableStyle2).GetShading());
                             break;
                         case 4:
-                            ReadBackground(reader, (style as TableStyleDefinition).GetListFormat());
+                            ReadBackground(reader, (style as TableStyle2).GetListFormat());
                             break;
                         case 5:
                             ReadStyle(reader, style);
@@ -256,7 +256,7 @@ internal partial class DocxReader : IDisposable
         }
         else if (styleType == BookmarkStart.b("Latent styles", 0))
         {
-            style = new TableStyleDefinition(this.document);
+            style = new TableStyle2(this.document);
         }
         return style;
     }

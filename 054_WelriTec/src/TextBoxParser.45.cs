@@ -1,4 +1,4 @@
-internal partial class TextBoxParser : System.IDisposable
+internal partial class DocxReader : System.IDisposable
 {
     private void ReadCharacterFormat(System.Xml.XmlReader A_0, WelriTec.Formatting.CharacterFormat A_1)
     {
@@ -104,7 +104,7 @@ internal partial class TextBoxParser : System.IDisposable
                     ReadFonts(A_0, A_1);
                     break;
                 case 1:
-                    A_1.ComplexScript = ReadFlagAttribute(A_0);
+                    A_1.ComplexScript = ReadToggleValue(A_0);
                     ApplyFont((WelriTec.Formatting.FormatBase)A_1, (short)268, A_1.ComplexScript);
                     break;
                 case 2:
@@ -147,7 +147,7 @@ internal partial class TextBoxParser : System.IDisposable
                             A_1.TextThemeColor.hqo(themeShade);
                         }
                         themeColorValue = A_1.TextThemeColor.hqo();
-                        A_1.ajop(themeColorValue.IsEmpty ? ParseColor2(colorValue) : themeColorValue);
+                        A_1.ajop(themeColorValue.IsEmpty ? ParseColor(colorValue) : themeColorValue);
                     }
                     else if (colorValue != null)
                     {
@@ -155,14 +155,14 @@ internal partial class TextBoxParser : System.IDisposable
                         {
                             A_1.IsSetAsAutoColor = true;
                         }
-                        A_1.ajop(ParseColor2(colorValue));
+                        A_1.ajop(ParseColor(colorValue));
                     }
                     break;
                 case 8:
                     ReadHighlightColor(A_0, A_1);
                     break;
                 case 9:
-                    A_1.IsOutLine = ReadFlagAttribute(A_0);
+                    A_1.IsOutLine = ReadToggleValue(A_0);
                     ApplyFont((WelriTec.Formatting.FormatBase)A_1, (short)90, A_1.IsOutLine);
                     break;
                 case 10:
@@ -181,9 +181,9 @@ internal partial class TextBoxParser : System.IDisposable
                     break;
                 case 12:
                     styleId = A_0.GetAttribute(WelriTec.BookmarkStart.b("", 14), namespaceUris[WelriTec.BookmarkStart.b("", 14)]);
-                    if (DocumentStyleIds().ContainsKey(styleId))
+                    if (StyleNameIds.ContainsKey(styleId))
                     {
-                        A_1.CharStyleName = DocumentStyleIds()[styleId];
+                        A_1.CharStyleName = StyleNameIds[styleId];
                     }
                     break;
                 case 13:
@@ -196,52 +196,52 @@ internal partial class TextBoxParser : System.IDisposable
                     ReadCharacterRevision(A_0, A_1);
                     break;
                 case 16:
-                    A_1.Bold = ReadFlagAttribute(A_0);
+                    A_1.Bold = ReadToggleValue(A_0);
                     break;
                 case 17:
-                    A_1.BoldBidi = ReadFlagAttribute(A_0);
+                    A_1.BoldBidi = ReadToggleValue(A_0);
                     break;
                 case 18:
-                    A_1.AllCaps = ReadFlagAttribute(A_0);
+                    A_1.AllCaps = ReadToggleValue(A_0);
                     break;
                 case 19:
-                    A_1.DoubleStrike = ReadFlagAttribute(A_0);
+                    A_1.DoubleStrike = ReadToggleValue(A_0);
                     break;
                 case 20:
-                    A_1.Hidden = ReadFlagAttribute(A_0);
+                    A_1.Hidden = ReadToggleValue(A_0);
                     break;
                 case 21:
-                    A_1.IsSmallCaps = ReadFlagAttribute(A_0);
+                    A_1.IsSmallCaps = ReadToggleValue(A_0);
                     break;
                 case 22:
-                    A_1.Engrave = ReadFlagAttribute(A_0);
+                    A_1.Engrave = ReadToggleValue(A_0);
                     break;
                 case 23:
-                    A_1.Emboss = ReadFlagAttribute(A_0);
+                    A_1.Emboss = ReadToggleValue(A_0);
                     break;
                 case 24:
-                    A_1.Italic = ReadFlagAttribute(A_0);
+                    A_1.Italic = ReadToggleValue(A_0);
                     break;
                 case 25:
-                    A_1.ItalicBidi = ReadFlagAttribute(A_0);
+                    A_1.ItalicBidi = ReadToggleValue(A_0);
                     break;
                 case 26:
-                    A_1.IsStrikeout = ReadFlagAttribute(A_0);
+                    A_1.IsStrikeout = ReadToggleValue(A_0);
                     break;
                 case 27:
-                    A_1.IsShadow = ReadFlagAttribute(A_0);
+                    A_1.IsShadow = ReadToggleValue(A_0);
                     break;
                 case 28:
-                    A_1.IsNoProof = ReadFlagAttribute(A_0);
+                    A_1.IsNoProof = ReadToggleValue(A_0);
                     break;
                 case 29:
-                    A_1.IsWebHidden = ReadFlagAttribute(A_0);
+                    A_1.IsWebHidden = ReadToggleValue(A_0);
                     break;
                 case 30:
-                    A_1.SnapToGrid = ReadFlagAttribute(A_0);
+                    A_1.SnapToGrid = ReadToggleValue(A_0);
                     break;
                 case 31:
-                    A_1.Bidi = ReadFlagAttribute(A_0);
+                    A_1.Bidi = ReadToggleValue(A_0);
                     break;
                 case 32:
                     A_1.IsDeleteRevision = true;

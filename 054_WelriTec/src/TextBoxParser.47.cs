@@ -8,7 +8,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     private void ReadCharacterRevision(XmlReader reader, CharacterFormat charFormat)
     {
@@ -55,7 +55,7 @@ internal partial class TextBoxParser : IDisposable
             }
             else
             {
-                border.Color = this.ParseColor2(color);
+                border.Color = this.ParseColor(color);
             }
             border.IsChanged = true;
         }
@@ -271,6 +271,6 @@ internal partial class TextBoxParser : IDisposable
             charFormat.TextBackgroundColor = Color.Empty;
             return;
         }
-        charFormat.TextBackgroundColor = this.ParseColor2(attribute);
+        charFormat.TextBackgroundColor = this.ParseColor(attribute);
     }
 }

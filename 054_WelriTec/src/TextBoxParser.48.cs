@@ -5,7 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     private void ReadSubSuperScript(XmlReader reader, CharacterFormat format)
     {
@@ -186,7 +186,7 @@ internal partial class TextBoxParser : IDisposable
         string fontcolor = reader.GetAttribute("color", this.namespaceUris["w"]);
         if (fontcolor != null)
         {
-            format.UnderlineColor = ParseColor2(fontcolor);
+            format.UnderlineColor = ParseColor(fontcolor);
         }
     }
 

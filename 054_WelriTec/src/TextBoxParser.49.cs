@@ -7,7 +7,7 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     #region Paragraph
 
@@ -86,7 +86,7 @@ internal partial class TextBoxParser : IDisposable
         }
         else
         {
-            charFormat.HighlightColor = ParseColor2(value);
+            charFormat.HighlightColor = ParseColor(value);
         }
     }
 
@@ -130,11 +130,11 @@ internal partial class TextBoxParser : IDisposable
                                 break;
                             }
                             value = value.Trim();
-                            if (!DocumentStyleIds().ContainsKey(value))
+                            if (!StyleNameIds.ContainsKey(value))
                             {
                                 break;
                             }
-                            IParagraphStyle pstyle = this.document.Styles.FindStyle(DocumentStyleIds()[value], value, WelriTec.Documents.StyleType.ParagraphStyle) as IParagraphStyle;
+                            IParagraphStyle pstyle = this.document.Styles.FindStyle(StyleNameIds[value], value, WelriTec.Documents.StyleType.ParagraphStyle) as IParagraphStyle;
                             if (pstyle == null)
                             {
                                 break;
@@ -152,19 +152,19 @@ internal partial class TextBoxParser : IDisposable
                             break;
                         }
                     case "keepNext":
-                        paraFormat.KeepFollow = ReadFlagAttribute(reader);
+                        paraFormat.KeepFollow = ReadToggleValue(reader);
                         break;
                     case "keepLines":
-                        paraFormat.KeepLines = ReadFlagAttribute(reader);
+                        paraFormat.KeepLines = ReadToggleValue(reader);
                         break;
                     case "pageBreakBefore":
-                        paraFormat.PageBreakBefore = ReadFlagAttribute(reader);
+                        paraFormat.PageBreakBefore = ReadToggleValue(reader);
                         break;
                     case "framePr":
                         ReadParagraphProperties(reader, paraFormat);
                         break;
                     case "suppressOverlap":
-                        paraFormat.FrameSuppressOverlap = ReadFlagAttribute(reader);
+                        paraFormat.FrameSuppressOverlap = ReadToggleValue(reader);
                         break;
                     case "ind":
                         ReadIndentation(reader, paraFormat);
@@ -176,7 +176,7 @@ internal partial class TextBoxParser : IDisposable
                         ReadAlignment(reader, paraFormat);
                         break;
                     case "suppressLineNumbers":
-                        paraFormat.SuppressLineNumbers = ReadFlagAttribute(reader);
+                        paraFormat.SuppressLineNumbers = ReadToggleValue(reader);
                         break;
                     case "contextualSpacing":
                         string contextValue = reader.GetAttribute("val", this.namespaceUris["val"]);
@@ -194,37 +194,37 @@ internal partial class TextBoxParser : IDisposable
                         paraFormat.TextAlignment = ParseTextAlignment(jc);
                         break;
                     case "kinsoku":
-                        paraFormat.TopLinePunctuation = ReadFlagAttribute(reader);
+                        paraFormat.TopLinePunctuation = ReadToggleValue(reader);
                         break;
                     case "autoSpaceDE":
-                        paraFormat.AutoSpaceDE = ReadFlagAttribute(reader);
+                        paraFormat.AutoSpaceDE = ReadToggleValue(reader);
                         break;
                     case "autoSpaceDN":
-                        paraFormat.AutoSpaceDN = ReadFlagAttribute(reader);
+                        paraFormat.AutoSpaceDN = ReadToggleValue(reader);
                         break;
                     case "wordWrap":
-                        paraFormat.WordWrap = ReadFlagAttribute(reader);
+                        paraFormat.WordWrap = ReadToggleValue(reader);
                         break;
                     case "overflowPunct":
-                        paraFormat.OverflowPunc = ReadFlagAttribute(reader);
+                        paraFormat.OverflowPunc = ReadToggleValue(reader);
                         break;
                     case "snapToGrid":
-                        paraFormat.SnapToGrid = ReadFlagAttribute(reader);
+                        paraFormat.SnapToGrid = ReadToggleValue(reader);
                         break;
                     case "bidi":
-                        paraFormat.IsBidi = ReadFlagAttribute(reader);
+                        paraFormat.IsBidi = ReadToggleValue(reader);
                         break;
                     case "mirrorIndents":
-                        paraFormat.MirrorIndents = ReadFlagAttribute(reader);
+                        paraFormat.MirrorIndents = ReadToggleValue(reader);
                         break;
                     case "suppressAutoHyphens":
-                        paraFormat.SuppressAutoHyphens = ReadFlagAttribute(reader);
+                        paraFormat.SuppressAutoHyphens = ReadToggleValue(reader);
                         break;
                     case "widowControl":
-                        paraFormat.IsWidowControl = ReadFlagAttribute(reader);
+                        paraFormat.IsWidowControl = ReadToggleValue(reader);
                         break;
                     case "adjustRightInd":
-                        paraFormat.AdjustRightIndent = ReadFlagAttribute(reader);
+                        paraFormat.AdjustRightIndent = ReadToggleValue(reader);
                         break;
                     case "outlineLvl":
                         string outlineValue = reader.GetAttribute("val", this.namespaceUris["val"]);

@@ -7,7 +7,7 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     private void ReadBorders(XmlReader reader, Borders borders, IDocumentObject owner)
     {
@@ -279,7 +279,7 @@ internal partial class TextBoxParser : IDisposable
             }
             else
             {
-                format.ForeColor = this.ParseColor2(a);
+                format.ForeColor = this.ParseColor(a);
             }
         }
         a = reader.GetAttribute(BookmarkStart.b("", 4), this.namespaceUris[BookmarkStart.b("", 4)]);
@@ -291,7 +291,7 @@ internal partial class TextBoxParser : IDisposable
             }
             else
             {
-                format.BackColor = this.ParseColor2(a);
+                format.BackColor = this.ParseColor(a);
             }
         }
         a = reader.GetAttribute(BookmarkStart.b("", 4), this.namespaceUris[BookmarkStart.b("", 4)]);

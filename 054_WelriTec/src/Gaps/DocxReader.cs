@@ -162,4 +162,22 @@ internal partial class DocxReader
 	}
 
 	private Dictionary<string, WelriTec.BookmarkStart> GetBookmarkStarts() { return BookmarkStarts; }
+
+	/// <summary>
+	/// Whether the attribute of the current element is not switched off (an absent attribute counts as on):
+	/// the styles half (TextBoxParser.43) calls it; twins TextBoxParser.61 and DocxReader.25's TryGetAttribute.
+	/// </summary>
+	private bool CheckAttributeValue(XmlReader reader, string namespaceUri, string localName)
+	{
+		if (reader.AttributeCount <= 0)
+		{
+			return true;
+		}
+		string attrib = reader.GetAttribute(localName, namespaceUri);
+		if (attrib == WelriTec.BookmarkStart.b("", 7) || attrib == WelriTec.BookmarkStart.b("", 7) || attrib == WelriTec.BookmarkStart.b("", 7))
+		{
+			return false;
+		}
+		return true;
+	}
 }

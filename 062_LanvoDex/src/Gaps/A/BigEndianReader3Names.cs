@@ -1,6 +1,6 @@
 // 015's names of the big-endian stream reader (015 BigEndianReader3 = 062 BigEndianReader2, alias in RenamedTypes.A.cs).
 // Lined up by 015 BigEndianReader3.cs: ReadBigEndianInt16/UInt16/Int32/UInt32 = ReadInt16/UInt16/Int32/UInt32,
-// ReadBigEndianInt24 = ReadUInt24 (the same 3-byte body).
+// ReadBigEndianInt24 = ReadUInt24 (the same 3-byte body), ReadUInt8 = ReadByteValue, ReadChars = ReadCharArray.
 internal static class BigEndianReader3Names
 {
     internal static short ReadBigEndianInt16(this BigEndianReader2 reader)
@@ -27,4 +27,8 @@ internal static class BigEndianReader3Names
     {
         return reader.ReadUInt32();
     }
+
+    internal static short ReadUInt8(this BigEndianReader2 reader) => reader.ReadByteValue();
+
+    internal static char[] ReadChars(this BigEndianReader2 reader, int count) => reader.ReadCharArray(count);
 }

@@ -251,10 +251,10 @@ namespace MellaRio.Core.Spreadsheet
 				ValidateState();
 				if (IsSingleCell)
 				{
-					CellRecord record = Record as CellRecord;
+					FormulaRecord record = Record as FormulaRecord;
 					if (record != null)
 					{
-						record.SetNumberValue(value);
+						record.Value = value;
 						Record = (BiffRecordRaw)record;
 						return;
 					}
@@ -305,10 +305,10 @@ namespace MellaRio.Core.Spreadsheet
 				ValidateState();
 				if (IsSingleCell)
 				{
-					CellRecord record = Record as CellRecord;
+					FormulaRecord record = Record as FormulaRecord;
 					if (record != null)
 					{
-						record.SetBooleanValue(value);
+						record.SetBooleanValue = value;
 						Record = (BiffRecordRaw)record;
 						return;
 					}
@@ -359,7 +359,7 @@ namespace MellaRio.Core.Spreadsheet
 				ValidateState();
 				if (IsSingleCell)
 				{
-					CellRecord record = Record as CellRecord;
+					FormulaRecord record = Record as FormulaRecord;
 					if (record != null)
 					{
 						int errorCode = GetErrorCode(value);
@@ -367,7 +367,7 @@ namespace MellaRio.Core.Spreadsheet
 						{
 							errorCode = 0;
 						}
-						record.SetErrorCode((byte)errorCode);
+						record.ErrorCode = (byte)errorCode;
 						Record = (BiffRecordRaw)record;
 						return;
 					}
