@@ -40,7 +40,7 @@ internal class PageIndex
         var table = new Hashtable();
         for (var index = 0; index < count; index++)
         {
-            var start = reader.Stream().Position;
+            var start = reader.Stream.Position;
             reader.ReadUInt16();
             var length = reader.ReadUInt16();
             var coverage = reader.ReadUInt16();
@@ -59,7 +59,7 @@ internal class PageIndex
 
             // Jumping to start + length, rather than trusting the bytes read, keeps the next
             // subtable aligned even when this one was skipped or holds trailing data.
-            reader.Stream().Position = start + length;
+            reader.Stream.Position = start + length;
         }
 
         return new PageIndex(table);

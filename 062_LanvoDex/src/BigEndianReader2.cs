@@ -1,8 +1,8 @@
 using System.IO;
 
-internal class BigEndianReader2
+internal partial class BigEndianReader2
 {
-	private readonly BinaryReader reader;
+	private BinaryReader reader;
 
 	public BigEndianReader2(Stream A_0)
 	{
