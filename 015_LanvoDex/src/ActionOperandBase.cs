@@ -7,6 +7,12 @@ internal abstract class ActionOperandBase : IStackConsumer
     public static readonly object EmptyValue;
     public abstract void PushAll(Stack<object> stack);
 
+    // The stack interface compiled here (024 V.cs IStackConsumer) names its one member Restore.
+    void IStackConsumer.Restore(Stack<object> stack)
+    {
+        PushAll(stack);
+    }
+
     protected void CheckArgumentTypes(object[] args, int count, params Type[] types)
     {
         if (null == args || args.Length != count)

@@ -7,7 +7,7 @@ partial class AndCondition : CssCondition,
         this.right = second;
     }
 
-    public override bool Evaluate(MediaContext context)
+    public override bool Matches(MediaContext context)
     {
         return this.left.Matches(context) && this.right.Matches(context);
     }

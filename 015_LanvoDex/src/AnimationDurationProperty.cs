@@ -14,10 +14,10 @@ internal class AnimationDurationProperty : CssPropertyValue<AuralTime> {
     /// <summary>
     /// Only the first token is used, and an empty list throws on the index.
     /// </summary>
-    internal override AuralTime Parse(System.Collections.Generic.IList<Token> values) {
+    internal override AuralTime ParseValue(System.Collections.Generic.IList<Token> values) {
         return new AuralTime(values[0]);
     }
-    protected override CssPropertyValue<AuralTime> CreateEmpty() {
+    protected override CssPropertyValue<AuralTime> CreateInstance() {
         return new AnimationDurationProperty();
     }
  

@@ -146,7 +146,7 @@ partial class AnimationParser : MultiValueProperty
         return items;
     }
 
-	protected override CssPropertyValue<ValueListFormatter> CreateEmpty()
+	protected override CssPropertyValue<ValueListFormatter> CreateInstance()
 	{
 		return new AnimationParser();
 	}

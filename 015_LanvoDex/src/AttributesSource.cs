@@ -3,9 +3,7 @@ internal class AttributesSource : CustomSource {
         : base(A_0) {
     }
 
-    public override StyleSource.SourceType Kind { // property
-        get {
-            return StyleSource.SourceType.Attributes;
-        }
+    public override StyleSource.SourceType Kind() {
+        return StyleSource.SourceType.Attributes;
     }
 }

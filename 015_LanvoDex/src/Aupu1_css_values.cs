@@ -50,6 +50,7 @@ using LanvoDex.General.Paper.Css.Model;
  }
 
 #endif
+#if LANVODEX_015_AUPU1_LINESTACKINGRUBYPROPERTY_COPY
  internal class LineStackingRubyProperty : CssEnumProperty<LineStackingRuby>
  {
   private LineStackingRubyProperty()
@@ -76,7 +77,9 @@ using LanvoDex.General.Paper.Css.Model;
    return new LineStackingRubyProperty(LineStackingRuby.ExcludeRuby);
   }
  }
+#endif
 
+#if LANVODEX_015_AUPU1_LINEBREAKPROPERTY_COPY
  internal class LineBreakProperty : CssEnumProperty<LineBreak>
  {
   private LineBreakProperty()
@@ -103,7 +106,9 @@ using LanvoDex.General.Paper.Css.Model;
    return new LineBreakProperty(LineBreak.Auto);
   }
  }
+#endif
 
+#if LANVODEX_015_AUPU1_FLEXWRAPPROPERTY_COPY
  internal class FlexWrapProperty : CssEnumProperty<FlexWrap>
  {
   private FlexWrapProperty()
@@ -130,6 +135,7 @@ using LanvoDex.General.Paper.Css.Model;
    return new FlexWrapProperty(FlexWrap.Nowrap);
   }
  }
+#endif
 
  internal class CursorProperty : ValueProperty<CursorValue>
  {
@@ -214,7 +220,7 @@ using LanvoDex.General.Paper.Css.Model;
    stack.Push(false);
   }
 
-  void IOperator.Execute(Stack<object> stack)
+  void IOperator.Restore(Stack<object> stack)
   {
    ((OperatorBase)this).Execute(stack);
   }

@@ -14,7 +14,7 @@ internal class BackgroundProperty : MultiValueProperty {
         int position = 0;
         foreach (Token value in values)
         {
-            LanvoDex.General.Paper.Css.Parser.TokenType current = value.Kind();
+            LanvoDex.General.Paper.Css.Parser.TokenType current = value.Kind;
             switch (current)
             {
                 case LanvoDex.General.Paper.Css.Parser.TokenType.Number:
@@ -80,7 +80,7 @@ internal class BackgroundProperty : MultiValueProperty {
         return a;
     }
 
-    protected override CssPropertyValue<ValueListFormatter> CreateEmpty()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new BackgroundProperty();
     }

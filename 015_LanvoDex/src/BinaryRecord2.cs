@@ -4,7 +4,7 @@ using System.IO;
 internal partial class BinaryRecord2 : SerializableBase
 {
     [System.Runtime.CompilerServices.SpecialName]
-    public PackedHeader Header()
+    public DrawingRecordHeader Header()
     {
         return adbr;
     }
@@ -30,11 +30,11 @@ internal partial class BinaryRecord2 : SerializableBase
     }
     protected virtual void Validate()
     {
-        if(0 != Header().Kind())
+        if(0 != Header().Kind)
         {
             throw new Exception("");
         }
-        if(0 != Header().Category())
+        if(0 != Header().Category)
         {
             throw new Exception("");
         }
@@ -42,14 +42,14 @@ internal partial class BinaryRecord2 : SerializableBase
         {
             throw new Exception("");
         }
-        if(8 != Header().Offset())
+        if(8 != Header().Offset)
         {
             throw new Exception("");
         }
     }
     protected override void SerializeBody(System.IO.BinaryReader A_0)
     {
-        Header().__n5feceb66ffc86f38d952786c(A_0);
+        Header().Read(A_0);
         Validate();
         SetLength(BinaryHelper.ReadUInt32AsLong(A_0));
         SetOffset(BinaryHelper.ReadUInt32AsLong(A_0));

@@ -22,7 +22,28 @@ internal class BorderLeftWidthProperty : CssPropertyValue<BorderWidthProperty>
     {
     }
 
-    protected override CssPropertyValue<BorderWidthProperty> CreateEmpty()
+    /// <summary>
+    /// thin, medium or thick, or a length.
+    /// </summary>
+    internal override BorderWidthProperty ParseValue(IList<Token> terms)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), terms);
+        values.Validate();
+        Token token = values.FirstValue;
+        LanvoDex.General.Paper.Css.Model.BorderWidth keyword;
+        if (CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.BorderWidth>().TryParse(token, out keyword))
+        {
+            return new BorderWidthProperty(token, keyword);
+        }
+        CssLength length;
+        if (new CssValueParser().TryParse(token, out length))
+        {
+            return new BorderWidthProperty(token, length);
+        }
+        throw new UnexpectedTokenException(token);
+    }
+
+    protected override CssPropertyValue<BorderWidthProperty> CreateInstance()
     {
         return new BorderLeftWidthProperty();
     }

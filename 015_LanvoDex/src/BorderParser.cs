@@ -15,7 +15,7 @@ internal class BorderParser : MultiValueProperty
     }
 
     BorderParser()
-        : base(PropertyType.Border)
+        : base()
     {
     }
 

@@ -32,21 +32,21 @@ internal class BorderWidthProperty2 : MultiValueProperty
             case 1:
                 values.Add(new BorderTopWidthProperty(Reader(), new Token[] { tokens[0] }));
                 values.Add(new BorderBottomWidthProperty(Reader(), new Token[] { tokens[0] }));
-                values.Add(new BorderLeftWidthProperty(Reader, new Token[] { tokens[0] }));
+                values.Add(new BorderLeftWidthProperty(Reader(), new Token[] { tokens[0] }));
                 values.Add(new BorderRightWidthProperty(Reader(), new Token[] { tokens[0] }));
                 break;
 
             case 2:
                 values.Add(new BorderTopWidthProperty(Reader(), new Token[] { tokens[0] }));
                 values.Add(new BorderBottomWidthProperty(Reader(), new Token[] { tokens[0] }));
-                values.Add(new BorderLeftWidthProperty(Reader, new Token[] { tokens[1] }));
+                values.Add(new BorderLeftWidthProperty(Reader(), new Token[] { tokens[1] }));
                 values.Add(new BorderRightWidthProperty(Reader(), new Token[] { tokens[1] }));
                 break;
 
             case 3:
                 values.Add(new BorderTopWidthProperty(Reader(), new Token[] { tokens[0] }));
                 values.Add(new BorderBottomWidthProperty(Reader(), new Token[] { tokens[2] }));
-                values.Add(new BorderLeftWidthProperty(Reader, new Token[] { tokens[1] }));
+                values.Add(new BorderLeftWidthProperty(Reader(), new Token[] { tokens[1] }));
                 values.Add(new BorderRightWidthProperty(Reader(), new Token[] { tokens[1] }));
                 break;
 
@@ -55,7 +55,7 @@ internal class BorderWidthProperty2 : MultiValueProperty
             case 4:
                 values.Add(new BorderTopWidthProperty(Reader(), new Token[] { tokens[0] }));
                 values.Add(new BorderBottomWidthProperty(Reader(), new Token[] { tokens[2] }));
-                values.Add(new BorderLeftWidthProperty(Reader, new Token[] { tokens[3] }));
+                values.Add(new BorderLeftWidthProperty(Reader(), new Token[] { tokens[3] }));
                 values.Add(new BorderRightWidthProperty(Reader(), new Token[] { tokens[1] }));
                 break;
 
@@ -74,7 +74,7 @@ internal class BorderWidthProperty2 : MultiValueProperty
     {
         var items = new ComponentList();
         items.Add(BorderTopWidthProperty.CreateDefault());
-        items.Add(BorderBottomWidthProperty.InitialBorderBottomWidth);
+        items.Add(BorderBottomWidthProperty.InitialBorderBottomWidth());
         items.Add(BorderLeftWidthProperty.CreateInitial());
         items.Add(BorderRightWidthProperty.GetInitial());
         return items;

@@ -5,6 +5,16 @@ using LanvoDex.Actions;
 
 internal partial class BoxList : DrawableElement
 {
+    private ArrayList m_boxes;
+
+    private int m_minOrder;
+
+    private int m_maxOrder;
+
+    private SelectionOverlay m_overlay;
+
+    private bool m_hasOverlay;
+
     internal BoxList()
     {
         m_maxOrder = Int16.MinValue;

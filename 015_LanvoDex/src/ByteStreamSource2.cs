@@ -27,22 +27,19 @@ internal class ByteStreamSource2: ContentPart
 	/// <summary>
 	/// 获取解码后的输出流
 	/// </summary>
-	public override Stream Stream
+	public override Stream OpenStream()
 	{
-		get
-		{return new MemoryStream(Data); }
+		return new MemoryStream(Data);
 	}
-	public override int Length
+	public override long Length()
 	{
-		get
-		{ return HasData? Data.Length: 0; }
+		return IsAvailable()? Data.Length: 0;
 	}
 	/// <summary>
 	/// 指示解码对象是否已定义
 	/// </summary>
-	public override bool HasData
+	public override bool IsAvailable()
 	{
-		get
-		{return Data!=null; }
+		return Data!=null;
 	}
 }

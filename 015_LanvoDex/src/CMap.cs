@@ -436,17 +436,17 @@ internal class CMap
         string predefinedCMapsResourceName = "LanvoDex.dll";
 
         CMapCollection cmaps = null;
-        CMapFile file = null;
+        ZipEntry file = null;
 
         using (Stream cMapStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(predefinedCMapsResourceName))
         {
             cmaps = new CMapCollection();
             cmaps.Load(cMapStream, false);
-            file = cmaps.GetFiles()[predefinedCMapsResourceName + resName];
+            cmaps.GetFiles().TryGetValue(predefinedCMapsResourceName + resName, out file);
         }
         if (file == null)
             return null;
-        return file.GetStream();
+        return file.DataStream;
     }
 
     private void LoadPredefinedCMap(string mapName)

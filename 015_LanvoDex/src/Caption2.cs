@@ -105,24 +105,28 @@ internal partial class Caption2 : CostModel, ITextMetrics
 		ajrv = value;
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public override double GetBottom()
+	public override double Weight
 	{
-		if (ajrw == double.MinValue)
+		get
 		{
-			ajrw = Bounds.Top;
+			if (ajrw == double.MinValue)
+			{
+				ajrw = Bounds.Top;
+			}
+			return ajrw;
 		}
-		return ajrw;
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public override double GetAscent()
+	public override double Descent
 	{
-		if (ajrx == double.MinValue)
+		get
 		{
-			ajrx = Bounds.Bottom;
+			if (ajrx == double.MinValue)
+			{
+				ajrx = Bounds.Bottom;
+			}
+			return ajrx;
 		}
-		return ajrx;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -149,77 +153,77 @@ internal partial class Caption2 : CostModel, ITextMetrics
 		ajrz = value;
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public override BoundingBox3 GetBounds()
+	public override BoundingBox3 Bounds
 	{
-		if (ajrk == null)
+		get
 		{
-			lock (ajrm)
+			if (ajrk == null)
 			{
-				if (ajrk == null)
+				lock (ajrm)
 				{
-					ajrk = ((ajri is ReadOnlyFont) ? new BoundingBox3() : new BoundingBox3(ajri.FontData().adjq().phs()[0], ajri.FontData().adjq().phs()[1], ajri.FontData().adjq().phs()[2], ajri.FontData().adjq().phs()[3]));
-				}
-			}
-		}
-		return ajrk;
-	}
-
-	[System.Runtime.CompilerServices.SpecialName]
-	public override void SetBounds(BoundingBox3 value)
-	{
-		ajrk = value;
-	}
-
-	[System.Runtime.CompilerServices.SpecialName]
-	public override AffineMatrix GetMargins()
-	{
-		if (ajrl == null)
-		{
-			lock (ajrn)
-			{
-				if (ajrl == null)
-				{
-					ajrl = ((ajri is ReadOnlyFont) ? new AffineMatrix() : new AffineMatrix(ajri.FontData().adjp().aiia()));
-				}
-			}
-		}
-		return ajrl;
-	}
-
-	[System.Runtime.CompilerServices.SpecialName]
-	public override void SetMargins(AffineMatrix value)
-	{
-		ajrl = value;
-	}
-
-	[System.Runtime.CompilerServices.SpecialName]
-	public override uint GetDuration()
-	{
-		if (ajrj == 0)
-		{
-			lock (ajrm)
-			{
-				if (ajrj == 0)
-				{
-					if (ajri is ReadOnlyFont)
+					if (ajrk == null)
 					{
-						ajrj = 1000u;
-					}
-					else
-					{
-						ajrj = (uint)(1.0 / ajri.FontData().adjp().aiia()[0]);
+						ajrk = ((ajri is ReadOnlyFont) ? new BoundingBox3() : new BoundingBox3(ajri.FontData().adjq().phs()[0], ajri.FontData().adjq().phs()[1], ajri.FontData().adjq().phs()[2], ajri.FontData().adjq().phs()[3]));
 					}
 				}
 			}
+			return ajrk;
 		}
-		return ajrj;
+		set
+		{
+			ajrk = value;
+		}
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public override void SetDuration(uint value)
+	public override AffineMatrix Matrix
 	{
-		ajrj = value;
+		get
+		{
+			if (ajrl == null)
+			{
+				lock (ajrn)
+				{
+					if (ajrl == null)
+					{
+						ajrl = ((ajri is ReadOnlyFont) ? new AffineMatrix() : new AffineMatrix(ajri.FontData().adjp().aiia()));
+					}
+				}
+			}
+			return ajrl;
+		}
+		set
+		{
+			ajrl = value;
+		}
+	}
+
+	public override uint Count
+	{
+		get
+		{
+			if (ajrj == 0)
+			{
+				lock (ajrm)
+				{
+					if (ajrj == 0)
+					{
+						if (ajri is ReadOnlyFont)
+						{
+							ajrj = 1000u;
+						}
+						else
+						{
+							ajrj = (uint)(1.0 / ajri.FontData().adjp().aiia()[0]);
+						}
+					}
+				}
+			}
+			return ajrj;
+		}
+		set
+		{
+			ajrj = value;
+		}
 	}
 
 	public override int GetKey(ValueBase value)

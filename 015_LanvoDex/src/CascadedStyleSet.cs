@@ -171,7 +171,7 @@ internal partial class CascadedStyleSet : IEnumerable<ICssProperty>
         StyleKey globalPropertyName = StyleKey.Create(propertyType, pseudoElement);
         if (_globalPropertyNameMappingStyleDeclarations.ContainsKey(globalPropertyName))
         {
-            if (_globalPropertyNameMappingStyleDeclarations[globalPropertyName].Value().Type() == propertyType)
+            if (_globalPropertyNameMappingStyleDeclarations[globalPropertyName].Value().GetPropertyType() == propertyType)
             {
                 return (T)_globalPropertyNameMappingStyleDeclarations[globalPropertyName].Value();
             }
@@ -320,14 +320,14 @@ internal partial class CascadedStyleSet : IEnumerable<ICssProperty>
 
     private void Combine(CssProperty styleDeclaration, MatchContext comparer, ScopeType scope)
     {
-        DomElement element = comparer.TargetElement();
+        DomElement element = comparer.Node();
         StyleKey globalPropertyName = StyleKey.FromSource(styleDeclaration);
 
         if (styleDeclaration.IsImportant() && element != null && element.GetParentNode() != null
             && element.GetParentNode().GetNodeType() == NodeType.Element)
         {
-            ElementStyle parentStyle = comparer.Resolver().GetStyle(comparer.Root(), element.GetParentNode() as DomElement);
-            CssProperty parentDeclaration = parentStyle.CurrentScope().Get<CssProperty>(styleDeclaration.Type());
+            ElementStyle parentStyle = comparer.Parent().ResolveStyle(comparer.Session(), element.GetParentNode() as DomElement);
+            CssProperty parentDeclaration = parentStyle.CurrentScope().Get<CssProperty>(styleDeclaration.GetPropertyType());
             if (parentDeclaration != null)
                 styleDeclaration = styleDeclaration.Combine(parentDeclaration);
         }

@@ -30,11 +30,11 @@ internal class ColumnCountProperty : CssPropertyValue<NumberProperty>
     /// </summary>
     /// <param name="list">The list.</param>
     /// <returns>A value.</returns>
-    internal override NumberProperty CreateValue(IList<Token> list)
+    internal override NumberProperty ParseValue(IList<Token> list)
     {
         // Validate runs before FirstValue is read, so bad input fails here instead of being
         // stored.
-        var state = new DeclarationValues(Reader, list);
+        var state = new DeclarationValues(Reader(), list);
         state.Validate();
         return new NumberProperty(state.FirstValue);
     }
@@ -51,7 +51,7 @@ internal class ColumnCountProperty : CssPropertyValue<NumberProperty>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<NumberProperty> CreateInstance15()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new ColumnCountProperty();
     }

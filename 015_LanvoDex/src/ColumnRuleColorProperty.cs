@@ -3,7 +3,7 @@ using System.Drawing;
 using LanvoDex.General.Paper.Css.Model;
 
 // http://www.w3.org/TR/css3-multicol/#propdef-column-rule-color
-internal class ColumnRuleColorProperty : CssPropertyBase
+internal class ColumnRuleColorProperty : ColorPropertyBase
 {
     internal ColumnRuleColorProperty(Token reader, IList<Token> tokens)
         : base (PropertyType.ColumnRuleColor, reader, tokens)
@@ -22,7 +22,7 @@ internal class ColumnRuleColorProperty : CssPropertyBase
     {
     }
 
-    protected override CssPropertyValue<ColorPropertyValue> CreateProperty()
+    protected override CssPropertyValue<ColorPropertyValue> CreateInstance()
     {
         return new ColumnRuleColorProperty();
     }

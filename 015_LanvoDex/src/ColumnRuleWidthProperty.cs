@@ -35,7 +35,28 @@ internal class ColumnRuleWidthProperty : CssPropertyValue<BorderWidthProperty>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<BorderWidthProperty> CreateInstance10()
+    /// <summary>
+    /// thin, medium or thick, or a length (as the border widths).
+    /// </summary>
+    internal override BorderWidthProperty ParseValue(IList<Token> list)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), list);
+        values.Validate();
+        Token token = values.FirstValue;
+        LanvoDex.General.Paper.Css.Model.BorderWidth keyword;
+        if (CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.Model.BorderWidth>().TryParse(token, out keyword))
+        {
+            return new BorderWidthProperty(token, keyword);
+        }
+        CssLength length;
+        if (new CssValueParser().TryParse(token, out length))
+        {
+            return new BorderWidthProperty(token, length);
+        }
+        throw new UnexpectedTokenException(token);
+    }
+
+    protected override CssPropertyValue<BorderWidthProperty> CreateInstance()
     {
         return new ColumnRuleWidthProperty();
     }

@@ -35,7 +35,7 @@ internal abstract class CommandBase : SerializableBase
 
     private static int PeekLength(BinaryReader reader)
     {
-        PackedHeader header = new PackedHeader();
+        DrawingRecordHeader header = new DrawingRecordHeader();
         header.Read(reader);
         reader.BaseStream.Position -= 8L;
         return header.Length;

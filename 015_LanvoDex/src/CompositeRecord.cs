@@ -13,19 +13,19 @@ internal partial class CompositeRecord : SerializableBase
 		hlb = value;
 	}
 
-	internal PackedHeader GetHeader()
+	internal DrawingRecordHeader GetHeader()
 	{
 		return hlc;
 	}
 
-	internal void SetHeader(PackedHeader value)
+	internal void SetHeader(DrawingRecordHeader value)
 	{
 		hlc = value;
 	}
 
 	public CompositeRecord()
 	{
-		hlc = new PackedHeader();
+		hlc = new DrawingRecordHeader();
 	}
 
 	public static ValueStore CreateTag()
@@ -42,21 +42,21 @@ internal partial class CompositeRecord : SerializableBase
 		{
 			throw new Exception("");
 		}
-		GetHeader().__n5feceb66ffc86f38d952786c(reader);
-		SetOffsets(new RecordCollection((int)GetHeader().Offset(), (int)GetHeader().Category()));
+		GetHeader().Read(reader);
+		SetOffsets(new RecordCollection((int)GetHeader().Offset, (int)GetHeader().Category));
 		GetOffsets().__n5feceb66ffc86f38d952786c(reader);
 	}
 
 	protected override void SerializeBody(BinaryWriter writer)
 	{
 		SetHeader(CreateTag().BuildValueRecord());
-		GetHeader().Category((short)GetOffsets().Records().Count);
+		GetHeader().Category = (short)GetOffsets().Records().Count;
 		long position = writer.BaseStream.Position;
 		GetHeader().Write(writer);
 		GetOffsets().Write(writer);
 		long position2 = writer.BaseStream.Position;
 		writer.BaseStream.Position = position;
-		GetHeader().Offset(position2 - position - 8);
+		GetHeader().Offset = position2 - position - 8;
 		GetHeader().Write(writer);
 		writer.BaseStream.Position = position2;
 	}

@@ -10,7 +10,7 @@ internal class ConfigPacketFactory : MetaRecord
   return store;
  }
 
- protected override PackedHeader CreatePacket()
+ protected override DrawingRecordHeader CreateHeader()
  {
   return CreateHeader2().BuildValueRecord();
  }

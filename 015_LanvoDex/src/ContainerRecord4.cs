@@ -17,7 +17,7 @@ abstract partial class ContainerRecord4 : SerializableBase
         }
     }
 
-    internal PackedHeader Header
+    internal DrawingRecordHeader Header
     {
         get
         {
@@ -31,7 +31,7 @@ abstract partial class ContainerRecord4 : SerializableBase
 
     internal ContainerRecord4()
     {
-        mne = new PackedHeader();
+        mne = new DrawingRecordHeader();
         children = new ArrayList();
     }
 
@@ -40,7 +40,7 @@ abstract partial class ContainerRecord4 : SerializableBase
         // Read element type
         ReadBody(reader);
 
-        Header.__n5feceb66ffc86f38d952786c(reader);
+        Header.Read(reader);
 
         // Pos of last element
         long end = reader.BaseStream.Position + Header.Offset;
@@ -51,7 +51,7 @@ abstract partial class ContainerRecord4 : SerializableBase
             // Cria e lê o elemento
             SerializableBase child = CreateChild();
 
-            child.__n5feceb66ffc86f38d952786c(reader);
+            child.Read(reader);
             Children.Add(child);
         }
     }
@@ -59,7 +59,7 @@ abstract partial class ContainerRecord4 : SerializableBase
     protected override void SerializeBody(BinaryWriter writer)
     {
 
-        Header = mnh();
+        Header = CreateHeader();
 
         // Salva o início da escrita do tamanho
         long start = writer.BaseStream.Position;

@@ -20,12 +20,12 @@ internal class ContentProperty : CssExpression
 		{
 			this.token = token;
 			
-			switch (token.Kind())
+			switch (token.Kind)
 			{
 				case LanvoDex.General.Paper.Css.Parser.TokenType.Ident:
 				{
 					this.kind = ContentProperty.ValueType.Target;
-					this.text = token.NormalizedValue();
+					this.text = token.NormalizedValue;
 					
 					if (this.text[0] == '_')
 					{
@@ -37,7 +37,7 @@ internal class ContentProperty : CssExpression
 				case LanvoDex.General.Paper.Css.Parser.TokenType.Id:
 				{
 					this.kind = ContentProperty.ValueType.Id;
-					this.text = token.NormalizedValue();
+					this.text = token.NormalizedValue;
 					break;
 				}
 				case LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto:
@@ -73,7 +73,7 @@ internal class ContentProperty : CssExpression
 #pragma warning disable 1591
 		public override string ToString()
 		{
-			return this.token.Value();
+			return this.token.Value;
 		}
 	}
 	
@@ -105,6 +105,6 @@ internal class ContentProperty : CssExpression
 	[System.Runtime.CompilerServices.SpecialName]
 	public static ContentProperty CreateAuto()
 	{
-		return new ContentProperty(new Token(LanvoDex.Actions.PdfNamedAction.b(string.Empty, 11), LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto, SourceLocation.ygw()));
+		return new ContentProperty(new Token(LanvoDex.Actions.PdfNamedAction.b(string.Empty, 11), LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto, SourceLocation.Empty()));
 	}
 }

@@ -2,12 +2,12 @@ using System.Collections.Generic;
 
 internal abstract partial class CssPropertyDefinition
 {
-    private partial class TypedCssProperty<T0> : CssPropertyDefinition
-        where T0 : CssProperty
+    private partial class TypedCssProperty<T> : CssPropertyDefinition
+        where T : CssProperty
     {
         /// <summary>
         /// Maps one declaration to its parsed value object. The switch tests the result of
-        /// GetPropertyKind(), not T0, so each case picks the concrete type from the property kind
+        /// GetPropertyKind(), not T, so each case picks the concrete type from the property kind
         /// alone. Every path either builds a new object or throws. Nothing is cached here, so two
         /// calls with the same kind give two separate instances.
         /// </summary>

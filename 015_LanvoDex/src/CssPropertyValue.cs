@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-abstract class CssPropertyValue<T0> : CssProperty, ICssProperty
+abstract partial class CssPropertyValue<T0> : CssProperty, ICssProperty
 		where T0 : CssExpression
 	{
 		private T0 value;

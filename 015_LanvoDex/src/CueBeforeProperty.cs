@@ -11,13 +11,13 @@ internal class CueBeforeProperty : CssPropertyValue<UrlValue> {
     internal CueBeforeProperty(UrlValue value) : base(LanvoDex.General.Paper.Css.Model.PropertyType.CueBefore, value) {
     }
  
-    internal override UrlValue Parse(System.Collections.Generic.IList<Token> values) {
+    internal override UrlValue ParseValue(System.Collections.Generic.IList<Token> values) {
         DeclarationValues declaration = new DeclarationValues(this.Reader(), values);
-        Token token = declaration.FirstValue();
+        Token token = declaration.FirstValue;
         // None gives the empty url; any token other than a url or none is reported against the
         // reader rather than the token.
-        if (token.Kind() != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone) {
-            if (token.Kind() == LanvoDex.General.Paper.Css.Parser.TokenType.Url) {
+        if (token.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.KeywordNone) {
+            if (token.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.Url) {
                 string url;
                 // A url token whose text cannot be parsed is reported against that token.
                 if (new UrlValueParser().TryParse(token, out url))
@@ -29,7 +29,7 @@ internal class CueBeforeProperty : CssPropertyValue<UrlValue> {
         } else
             return UrlValue.CreateEmpty();
     }
-    protected override CssPropertyValue<UrlValue> CreateEmpty() {
+    protected override CssPropertyValue<UrlValue> CreateInstance() {
         return new CueBeforeProperty();
     }
  

@@ -6,15 +6,11 @@ internal class CustomSource : StyleSource {
         this.location = A_0;
     }
 
-    public override string Location { // property
-        get {
-            return location;
-        }
+    public override string Location() {
+        return location;
     }
 
-    public override StyleSource.SourceType Kind { // property
-        get {
-            return StyleSource.SourceType.Custom;
-        }
+    public override StyleSource.SourceType Kind() {
+        return StyleSource.SourceType.Custom;
     }
 }

@@ -7,7 +7,7 @@ internal class DefaultResolver : EffectBase, IStyleable {
         return effect.GetDefault(layout);
     }
 
-    public override void BindTarget(IColorScheme scheme) {
+    public override void Apply(IColorScheme scheme) {
     }
 
     public override EffectBase Clone() {

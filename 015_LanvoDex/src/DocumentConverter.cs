@@ -226,10 +226,10 @@ internal class DocumentConverter
         metaBlip.Forms = new DataBlock2();
         metaBlip.Forms().HeaderData = DataBlock2.CreateDataHeader().Copy();
         metaBlip.Pages = new CompositeRecord();
-        metaBlip.Pages().GetHeader().Length = 0L;
-        metaBlip.Pages().GetHeader().Type = 61730;
-        metaBlip.Pages().GetHeader().Instance = 7;
-        metaBlip.Pages().GetHeader().Version = 3;
+        metaBlip.Pages().GetHeader().Offset = 0L;
+        metaBlip.Pages().GetHeader().Index = 61730;
+        metaBlip.Pages().GetHeader().Level = 7;
+        metaBlip.Pages().GetHeader().Kind = 3;
         metaBlip.Pages().SetOffsets(new RecordCollection());
         metaBlip.Pages().GetOffsets().Records.Add(new SizedRecord(6291456L, 447, false, false));
         metaBlip.Pages().GetOffsets().Records.Add(new SizedRecord(0L, 911, false, false));

@@ -266,7 +266,7 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
             {
                 if (this is ReadOnlyFont)
                 {
-                    System.Double glyphWidth = ((Caption2)this.Metrics()).__n0b918943df0962bc7a1824c0(
+                    System.Double glyphWidth = ((Caption2)this.Metrics()).GetWidth(
                         new NameValue(name));
                     if (glyphWidth == 0)
                     {

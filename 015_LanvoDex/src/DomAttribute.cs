@@ -2,6 +2,14 @@ using System;
 
 internal sealed partial class DomAttribute : DomNode2
 {
+	private PrefixedName owner;
+
+	private string attributeValue;
+
+	private bool isSpecified;
+
+	private bool isReadOnly;
+
 	internal DomAttribute(PrefixedName name, DomNode context)
 		: base(context)
 	{

@@ -3,7 +3,7 @@ using System.Xml;
 using LanvoDex.General.Paper.Dom;
 using LanvoDex.General.Paper.Dom.Iterator;
 
-internal class DomDocument : DomNode, INodeIteratorFactory, INamedItemSource
+internal partial class DomDocument : DomNode, INodeIteratorFactory, INamedItemSource
 {
     private DomImplementation implementation;
     internal readonly string KnownNameA;

@@ -1,5 +1,13 @@
 internal partial class DomElement : DomNode2, ISizeSource
 {
+    private PrefixedName qualifiedName;
+
+    private NamespaceMap attributes;
+
+    private DomNode2 parentNode;
+
+    private IStyleSet style;
+
     protected internal DomElement(PrefixedName name, DomNode owner)
         : base(owner)
     {

@@ -75,8 +75,8 @@ internal abstract class DomNode2: DispatchedNode
     public virtual NamespaceMap GetAttributes() {
         return null;
     }
-    public DomNode GetOwnerDocument() {
-        return GetNodeType() != NodeType.Document ? GetParentNode().GetOwnerDocument() : (DomNode)this;
+    public DomDocument GetOwnerDocument() {
+        return GetNodeType() != NodeType.Document ? GetParentNode().GetOwnerDocument() : (DomDocument)this;
     }
     public DomNode2 InsertBefore(DomNode2 newChild, DomNode2 refChild) {
         if (this == newChild || IsAncestorOf(newChild)) {

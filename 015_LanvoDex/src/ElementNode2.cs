@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Dom;
 using LanvoDex.XmlAndXpath;
 using LanvoDex.XmlAndXpath.Axes;
 
-internal class ElementNode2 : DomNode, sprἡ
+internal class ElementNode2 : DomNode, IElementTraversal
 {
     protected ElementData Data;
 
@@ -231,12 +231,12 @@ internal class ElementNode2 : DomNode, sprἡ
         return result;
     }
 
-    ElementNode2 sprἡ.ᜀ()
+    ElementNode2 IElementTraversal.FirstElementChild()
     {
         return this.FirstChildElement();
     }
 
-    ElementNode2 sprἡ.ᜁ()
+    ElementNode2 IElementTraversal.LastElementChild()
     {
         NodeCursor cursor = ((INodeFactory)god()).ᜁ(this, 1, null, false);
         ElementNode2 result;
@@ -254,7 +254,7 @@ internal class ElementNode2 : DomNode, sprἡ
         return result;
     }
 
-    ElementNode2 sprἡ.ᜂ()
+    public ElementNode2 PreviousElementSibling()
     {
         DomNode start = ᜟ();
         if (start == null)
@@ -297,7 +297,7 @@ internal class ElementNode2 : DomNode, sprἡ
         return result;
     }
 
-    ElementNode2 sprἡ.ᜃ()
+    public ElementNode2 NextElementSibling()
     {
         return this.LastChildElement();
     }
@@ -307,7 +307,7 @@ internal class ElementNode2 : DomNode, sprἡ
         return new NodeSelection((DomNode)this).Count();
     }
 
-    long sprἡ.ᜄ()
+    long IElementTraversal.ChildElementCount()
     {
         return this.ElementCount();
     }

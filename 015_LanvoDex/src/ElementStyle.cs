@@ -49,11 +49,11 @@ internal class ElementStyle : CssStyleContext
             // visitor to clear.
             if (BeforeStyle != null)
             {
-                ((CachedStyleVisitor)BeforeStyle.Visitor()).ClearCachedStyles();
+                ((MergedCollection)BeforeStyle.Visitor()).Merge();
             }
             if (AfterStyle != null)
             {
-                ((CachedStyleVisitor)AfterStyle.Visitor()).ClearCachedStyles();
+                ((MergedCollection)AfterStyle.Visitor()).Merge();
             }
         }
     }
@@ -200,9 +200,9 @@ internal class ElementStyle : CssStyleContext
             if (PseudoElementNode.IsDifferentNode(property.Expression(), null) && property.Expression().IsStructurallyEqual(pseudoNode))
             {
                 // The new style gets the chain's last node, which is the pseudo node just added.
-                // Its visitor is a CachedStyleVisitor wrapped around this style's visitor. The
-                // constructor's cast to CachedStyleVisitor relies on this.
-                pseudoStyles.Add(pseudoType, new ElementStyle(CurrentScope(), pseudoNode.GetLastSibling(), (StyleVisitor)new CachedStyleVisitor(Visitor())));
+                // Its visitor is a MergedCollection wrapped around this style's visitor. The
+                // constructor's cast to MergedCollection relies on this.
+                pseudoStyles.Add(pseudoType, new ElementStyle(CurrentScope(), pseudoNode.GetLastSibling(), (StyleVisitor)new MergedCollection(Visitor())));
                 break;
             }
         }
@@ -348,7 +348,7 @@ internal class ElementStyle : CssStyleContext
 
     public UrlValue CueBefore
     {
-        get { return this.ResolveValue<CueBeforeProperty>(PropertyType.CueBefore, CueBeforeProperty.CreateInitial()).Value; }
+        get { return this.ResolveValue<CueBeforeProperty>(PropertyType.CueBefore, CueBeforeProperty.CreateInitial()).Value(); }
     }
 
     public CursorValue Cursor
@@ -408,7 +408,7 @@ internal class ElementStyle : CssStyleContext
 
     public CssLength ImageOrientation
     {
-        get { return this.ResolveValue<ImageOrientationProperty>(PropertyType.ImageOrientation, ImageOrientationProperty.CreateInitial()).Value.GetAngle(); }
+        get { return this.ResolveValue<ImageOrientationProperty>(PropertyType.ImageOrientation, ImageOrientationProperty.CreateInitial()).Value().GetAngle(); }
     }
 
     public ResolutionProperty ImageResolution
@@ -493,12 +493,12 @@ internal class ElementStyle : CssStyleContext
 
     public LengthValue2 LetterSpacing
     {
-        get { return this.ResolveValue<LetterSpacingProperty>(PropertyType.LetterSpacing, LetterSpacingProperty.CreateInitial()).Value; }
+        get { return this.ResolveValue<LetterSpacingProperty>(PropertyType.LetterSpacing, LetterSpacingProperty.CreateInitial()).Value(); }
     }
 
     public LineBreak LineBreak
     {
-        get { return this.ResolveValue<LineBreakProperty>(PropertyType.LineBreak, LineBreakProperty.CreateDefault()).Value.GetCode(); }
+        get { return this.ResolveValue<LineBreakProperty>(PropertyType.LineBreak, LineBreakProperty.CreateDefault).Value().GetCode(); }
     }
 
     public ExpressionValue LineHeight
@@ -546,9 +546,9 @@ internal class ElementStyle : CssStyleContext
         get { return this.ResolveValue<MoveToDeclaration>(PropertyType.MoveTo, MoveToDeclaration.CreateDefault()).Value(); }
     }
 
-    public VoiceShorthandValues VoiceShorthand
+    public NavigationResolver VoiceShorthand
     {
-        get { return new VoiceShorthandValues(this); }
+        get { return new NavigationResolver(this); }
     }
 
     public ObjectFit ObjectFit
@@ -592,9 +592,9 @@ internal class ElementStyle : CssStyleContext
         get { return new PageShorthandValues(this); }
     }
 
-    public SpeakShorthandValues SpeakShorthand
+    public OverflowResolver SpeakShorthand
     {
-        get { return new SpeakShorthandValues(this); }
+        get { return new OverflowResolver(this); }
     }
 
     public OverflowWrap OverflowWrap
@@ -634,7 +634,7 @@ internal class ElementStyle : CssStyleContext
 
     public CssLength PitchRange
     {
-        get { return this.ResolveValue<PitchRangeProperty>(PropertyType.PitchRange, PitchRangeProperty.CreateInitial()).Value.GetLength(); }
+        get { return this.ResolveValue<PitchRangeProperty>(PropertyType.PitchRange, PitchRangeProperty.CreateInitial()).Value().GetLength(); }
     }
 
     public PitchProperty Pitch
@@ -654,7 +654,7 @@ internal class ElementStyle : CssStyleContext
 
     public LengthOrKeyword Perspective
     {
-        get { return this.ResolveValue<PerspectiveProperty>(PropertyType.Perspective, PerspectiveProperty.CreateNone()).Value().GetLength(); }
+        get { return this.ResolveValue<PerspectiveProperty>(PropertyType.Perspective, PerspectiveProperty.CreateNone()).Value().GetNumber(); }
     }
 
     public PositionProperty2 PerspectiveOrigin
@@ -683,7 +683,7 @@ internal class ElementStyle : CssStyleContext
 
     public CssLength Richness
     {
-        get { return this.ResolveValue<RichnessProperty>(PropertyType.Richness, RichnessProperty.CreateDefault()).Value.GetLength(); }
+        get { return this.ResolveValue<RichnessProperty>(PropertyType.Richness, RichnessProperty.CreateDefault()).Value().GetLength(); }
     }
 
     public NullableLengthValue Right
@@ -713,7 +713,7 @@ internal class ElementStyle : CssStyleContext
 
     public SpeakNumeral SpeakNumeral
     {
-        get { return this.ResolveValue<SpeakNumeralProperty>(PropertyType.SpeakNumeral, SpeakNumeralProperty.CreateContinuous()).Value.GetCode(); }
+        get { return this.ResolveValue<SpeakNumeralProperty>(PropertyType.SpeakNumeral, SpeakNumeralProperty.CreateContinuous()).Value().GetCode(); }
     }
 
     public Speak Speak
@@ -748,12 +748,12 @@ internal class ElementStyle : CssStyleContext
 
     public CssLength TabSize
     {
-        get { return this.ResolveValue<TabSizeProperty>(PropertyType.TabSize, TabSizeProperty.Initial()).Value.GetLength(); }
+        get { return this.ResolveValue<TabSizeProperty>(PropertyType.TabSize, TabSizeProperty.Initial()).Value().GetLength(); }
     }
 
     public TableLayout TableLayout
     {
-        get { return this.ResolveValue<TableLayoutProperty>(PropertyType.TableLayout, TableLayoutProperty.CreateAuto()).Value.GetCode(); }
+        get { return this.ResolveValue<TableLayoutProperty>(PropertyType.TableLayout, TableLayoutProperty.CreateAuto()).Value().GetCode(); }
     }
 
     /// <summary>
@@ -784,17 +784,17 @@ internal class ElementStyle : CssStyleContext
 
     public TextCombineMode TextCombineMode
     {
-        get { return this.ResolveValue<TextCombineModeProperty>(PropertyType.TextCombineMode, TextCombineModeProperty.CreateInitial()).Value.GetCode(); }
+        get { return this.ResolveValue<TextCombineModeProperty>(PropertyType.TextCombineMode, TextCombineModeProperty.CreateInitial()).Value().GetCode(); }
     }
 
-    public TextShorthandValues TextShorthand
+    public TextDecorationResolver TextShorthand
     {
-        get { return new TextShorthandValues(this); }
+        get { return new TextDecorationResolver(this); }
     }
 
-    public TextEmphasisShorthandValues TextEmphasisShorthand
+    public TextEmphasisResolver TextEmphasisShorthand
     {
-        get { return new TextEmphasisShorthandValues(this); }
+        get { return new TextEmphasisResolver(this); }
     }
 
     public CssLength TextIndent
@@ -854,7 +854,7 @@ internal class ElementStyle : CssStyleContext
 
     public PositionProperty2 TransformOrigin
     {
-        get { return this.ResolveValue<TransformOriginProperty>(PropertyType.TransformOrigin, TransformOriginProperty.Initial()).Value; }
+        get { return this.ResolveValue<TransformOriginProperty>(PropertyType.TransformOrigin, TransformOriginProperty.Initial()).Value(); }
     }
 
     public CssTransition TransitionShorthand

@@ -14,22 +14,25 @@ internal class EmptyProperties : LayoutElement, IEnumerable, IEnumerator
     {
         throw new InvalidOperationException("该对象不支持所请求的操作：" + ToString());
     }
-    public override void Reset5()
+    public override void Reset()
     {
         throw new InvalidOperationException("该对象不支持所请求的操作：" + ToString());
     }
 
-    public override object Current3()
+    public override object Current
     {
-        throw new InvalidOperationException("该对象不支持所请求的操作：" + ToString());
+        get
+        {
+            throw new InvalidOperationException("该对象不支持所请求的操作：" + ToString());
+        }
     }
 
-    internal override PointF IsActive()
+    internal override PointF IsEnabled()
     {
         return new PointF();
     }
 
-    internal override void IsActive(PointF value)
+    internal override void SetPosition(PointF value)
     { 
     }
 
@@ -43,36 +46,36 @@ internal class EmptyProperties : LayoutElement, IEnumerable, IEnumerator
            
     }
 
-    internal override bool IsEnabled()
+    internal override bool IsSelected()
     {
         return false;
     }
 
-    internal override string Name()
+    internal override string Label()
     {
         return "";
     }
 
-    internal override RectangleF Extent()
+    internal override RectangleF GetArea()
     {
         return Rectangle.Empty;
     }
 
-    internal override void Extent(RectangleF value)
+    internal override void SetArea(RectangleF value)
     { 
     }
 
-    internal override float Opacity()
+    internal override float Width()
     {
         return 0;
     }
 
-    internal override PointF Origin()
+    internal override PointF Anchor()
     {
         return new PointF();
     }
 
-    internal override float Rotation()
+    internal override float Scale()
     {
         return 1;
     }
@@ -82,7 +85,7 @@ internal class EmptyProperties : LayoutElement, IEnumerable, IEnumerator
         return FontStyle.Undefined;
     }
 
-    internal override float Scale()
+    internal override float Opacity()
     {
         return 0;
     }
@@ -97,7 +100,7 @@ internal class EmptyProperties : LayoutElement, IEnumerable, IEnumerator
         return false;
     }
 
-    internal override string Label()
+    internal override string Caption()
     {
         return  "";
     }

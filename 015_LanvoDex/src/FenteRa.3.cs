@@ -286,9 +286,9 @@ internal class TableWriter : ContainerRecord4
 		count = (short)(count + 1);
 	}
 
-	protected override PackedHeader Serialize()
+	protected override DrawingRecordHeader CreateHeader()
 	{
-		PackedHeader header = CreateDefaultHeader().BuildValueRecord();
+		DrawingRecordHeader header = CreateDefaultHeader().BuildValueRecord();
 		BinaryWriter binaryWriter = new BinaryWriter(new MemoryStream());
 		short count = 0;
 		foreach (ValueReader2 child in Children)
@@ -323,7 +323,7 @@ internal class BaseRecord : BinaryRecord
 	internal BaseRecord()
 		: base()
 	{
-		Header = new PackedHeader();
+		Header = new DrawingRecordHeader();
 		footer = new Envelope();
 	}
 

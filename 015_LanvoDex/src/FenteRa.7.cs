@@ -129,6 +129,7 @@ internal class BoxSides : CssValue2
         return sides;
     }
 }
+#if LANVODEX_015_FENTERA7_BORDERLEFTWIDTHPROPERTY_COPY
 internal class BorderLeftWidthProperty : TypedStyleProperty<BorderWidth2>
 {
     internal BorderLeftWidthProperty(TokenReader token, IList<TokenReader> values)
@@ -183,6 +184,7 @@ internal class BorderLeftWidthProperty : TypedStyleProperty<BorderWidth2>
         return new BorderLeftWidthProperty(BorderWidth2.Inherit());
     }
 }
+#endif
 internal class TextStyleProperties : StyleNodeBase
 {
     internal TextStyleProperties(ComputedStyle style)

@@ -748,6 +748,8 @@ internal struct ByteQuad
     #endregion
 }
 
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: the stack holder interface is compiled once, as 024 V.cs's IStackHolder (ObjectVisitor implements it).
 internal interface IStackHolder
 {
     #region 属性
@@ -756,6 +758,7 @@ internal interface IStackHolder
 
     #endregion
 }
+#endif
 
 internal struct ShadingInfo
 {
@@ -904,10 +907,13 @@ internal interface ITextTransform
     string Transform(string text);
 }
 
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: ISourceProvider has no user; the compiled copy is 062 Interfaces.cs's.
 internal interface ISourceProvider
 {
     sprᥧ Source { get; }
 }
+#endif
 
 /// <summary>
 /// TryRead returns false instead of throwing when the reader does not hold a readable value.

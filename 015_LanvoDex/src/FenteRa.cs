@@ -169,9 +169,11 @@ internal sealed class ColorChannel {
 	}
 }
 internal class NamedActionKeys : NamedItem {
-	public override string Name() {
-		int num = 12;
-		return LanvoDex.Actions.PdfNamedAction.b("", num);
+	public override string Name {
+		get {
+			int num = 12;
+			return LanvoDex.Actions.PdfNamedAction.b("", num);
+		}
 	}
 
 	public string GetFirstKey() {
@@ -408,7 +410,7 @@ internal class Type1FontData {
 		streamSource = new CharsetTable();
 		NumericArrayHolder matrix = transformMatrix;
 		double[] d = new double[] { 1, 0, 0, 1, 0, 0 };
-		matrix.Values(d);
+		matrix.Values = d;
 		CoefficientSet coefficients = hintTable;
 		double[] dArray = new double[] { 0, 0, 0, 0 };
 		coefficients.Coefficients = dArray;

@@ -1,5 +1,7 @@
 using System.IO;
 
+#if LANVODEX_015_FILERECORD_COPY
+// Out: no compiled user; the compiled FileRecord is 024 FileRecord.cs (A's, : RecordBase2). BinaryHelper below stays.
 internal class FileRecord : SerializableBase
 {
 	internal Header2 header = new Header2();
@@ -51,6 +53,8 @@ internal class FileRecord : SerializableBase
 		}
 	}
 }
+
+#endif
 
 internal partial class BinaryHelper
 {

@@ -30,7 +30,7 @@ internal class FlexProperties : PropertyResolverBase
 
     public FlexWrap FlexWrap()
     {
-        FlexWrapProperty resolved = Resolve<FlexWrapProperty>(PropertyType.FlexWrap, FlexWrapProperty.CreateDefault());
+        FlexWrapProperty resolved = Resolve<FlexWrapProperty>(PropertyType.FlexWrap, FlexWrapProperty.CreateDefault);
         return resolved.Value().Keyword();
     }
 }

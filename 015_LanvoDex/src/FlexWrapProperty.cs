@@ -18,7 +18,7 @@ internal class FlexWrapProperty : CssStructValue<LanvoDex.General.Paper.Css.Mode
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.FlexWrap>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.FlexWrap>> CreateInstance()
     {
         return new FlexWrapProperty();
     }

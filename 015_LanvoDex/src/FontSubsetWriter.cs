@@ -15,7 +15,7 @@ internal class FontSubsetWriter : StreamProcessor
 {
     private static ushort[] SearchPowers;
 
-    public override void WriteToStream()
+    public override void Process()
     {
         TrueTypeFont2 font = (TrueTypeFont2) (object) this.Owner;
         using (BigEndianWriter3 writer = new BigEndianWriter3(this.Source, false))

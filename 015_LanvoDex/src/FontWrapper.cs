@@ -370,6 +370,8 @@ internal class FontCore : BaseResourceHolder, ConvertedObject
 	private string styleText;
 }
 
+#if LANVODEX_015_FONTWRAPPER_COPY
+// Out: no compiled user; the compiled FontWrapper is 024 cbd.cs's (its partial halves have other bases: CS0263).
 internal partial class FontWrapper : FontCore, IFontWrapper, IFontChangeHandler, IFontHandle, IFontReference
 {
 	public override string Name()
@@ -517,6 +519,7 @@ internal partial class FontWrapper : FontCore, IFontWrapper, IFontChangeHandler,
 	private bool attached;
 }
 
+#endif
 internal class WidthScaler : TransformBase
 {
 	public override Color2 Transform(Color2 color)

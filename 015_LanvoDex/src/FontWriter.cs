@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using LanvoDex.General.Paper.Base.Zip;
 
 internal class FontWriter
 {
@@ -11,18 +10,18 @@ internal class FontWriter
         BinaryWriter writer = new BinaryWriter(output);
         DocumentHeader header = new DocumentHeader();
         header.ReadFrom(reader);
-        RecordHeader[] array = new RecordHeader[header.Major];
+        WoffTableEntry[] array = new WoffTableEntry[header.Major];
         int index = 0;
         while (index < array.Length)
         {
-            RecordHeader entry = new RecordHeader();
+            WoffTableEntry entry = new WoffTableEntry();
             entry.ReadFrom(reader);
             array[index] = entry;
             index++;
         }
-        Array.Sort(array, new RecordComparer());
+        Array.Sort(array, new WoffTableEntryComparer());
         int offset = (0xc + (header.Major * 0x10));
-        foreach (RecordHeader entry in array)
+        foreach (WoffTableEntry entry in array)
         {
             entry.Length = (uint) (offset = Align4(offset));
             offset += ((int) entry.Extra);
@@ -31,18 +30,18 @@ internal class FontWriter
         ushort tableCount = header.Major;
         writer.Write(BitUtilities.SwapBytes(tableCount));
         ushort entrySelector = (ushort) GetEntrySelector((int) tableCount);
-        ushort searchRange = (ushort) (entrySelector * 0x10);
+        ushort searchRange = (ushort) ((1 << entrySelector) * 0x10);
         writer.Write(BitUtilities.SwapBytes(searchRange));
         writer.Write(BitUtilities.SwapBytes(entrySelector));
         writer.Write(BitUtilities.SwapBytes((ushort) ((tableCount * 0x10) - searchRange)));
-        foreach (RecordHeader entry in array)
+        foreach (WoffTableEntry entry in array)
         {
             writer.Write(BitUtilities.SwapBytes(entry.SortKey));
             writer.Write(BitUtilities.SwapBytes(entry.Checksum));
             writer.Write(BitUtilities.SwapBytes(entry.Length));
             writer.Write(BitUtilities.SwapBytes(entry.Extra));
         }
-        foreach (RecordHeader entry in array)
+        foreach (WoffTableEntry entry in array)
         {
             int padding = (int) (entry.Length - writer.BaseStream.Position);
             if (padding > 0)
@@ -53,13 +52,13 @@ internal class FontWriter
         }
         output.Flush();
     }
-    private static byte[] ReadTableBytes(BigEndianReader3 reader, RecordHeader entry)
+    private static byte[] ReadTableBytes(BigEndianReader3 reader, WoffTableEntry entry)
     {
         reader.BaseStream.Seek(entry.Value, SeekOrigin.Begin);
         byte[] data = reader.ReadBytes((int) entry.Attributes);
         if (entry.Extra > entry.Attributes)
         {
-            ZlibCompressStream decompressor = new ZlibCompressStream(new MemoryStream(data), CompressionMode.Decompress);
+            InflateStream decompressor = new InflateStream(new MemoryStream(data));
             byte[] buffer = new byte[entry.Extra];
             decompressor.Read(buffer, 0, buffer.Length);
             data = buffer;
@@ -73,7 +72,7 @@ internal class FontWriter
     private static int GetEntrySelector(int count)
     {
         int power = 0;
-        while (Math.Pow(2.0, (double) power) < count)
+        while (Math.Pow(2.0, (double) power) <= count)
         {
             power++;
         }

@@ -30,9 +30,12 @@ internal class FormattedNumericValue : DataPoint2
 		return value.ToString(formatCode);
 	}
 
-	internal override float __n5feceb66ffc86f38d952786c()
+	internal override float Value
 	{
-		return (float)numericValue;
+		get
+		{
+			return (float)numericValue;
+		}
 	}
 
 	internal override bool IsEmpty()
@@ -60,7 +63,7 @@ internal class FormattedNumericValue : DataPoint2
 
 	private string FormatAsDate()
 	{
-		DateTime dateTime = DateTime.FromOADate(__n5feceb66ffc86f38d952786c());
+		DateTime dateTime = DateTime.FromOADate(Value);
 		string text = GetFormatCode();
 		if (!DataUtilities.IsNonEmpty(text))
 		{

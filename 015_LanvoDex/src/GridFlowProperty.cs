@@ -34,7 +34,7 @@ internal class GridFlowProperty : CssStructValue<GridFlow>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<StructValue<GridFlow>> CreateInstance71()
+    protected override CssPropertyValue<StructValue<GridFlow>> CreateInstance()
     {
         return new GridFlowProperty();
     }

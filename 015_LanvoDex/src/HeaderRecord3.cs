@@ -8,7 +8,7 @@ using System.IO;
 internal class HeaderRecord3 : SerializableBase
 {
     private ArrayList pChildren;
-    private PackedHeader pHeaderInfo;
+    private DrawingRecordHeader pHeaderInfo;
 
     #region Constructors
     /// <summary>
@@ -16,7 +16,7 @@ internal class HeaderRecord3 : SerializableBase
     /// </summary>
     internal HeaderRecord3()
     {
-        pHeaderInfo = new PackedHeader();
+        pHeaderInfo = new DrawingRecordHeader();
         pChildren = new ArrayList();
     }
     #endregion
@@ -33,7 +33,7 @@ internal class HeaderRecord3 : SerializableBase
     /// <summary>
     /// Gets or sets the header.
     /// </summary>
-    internal PackedHeader HeaderInfo
+    internal DrawingRecordHeader HeaderInfo
     {
         get { return pHeaderInfo; }
         set { pHeaderInfo = value; }
@@ -62,7 +62,7 @@ internal class HeaderRecord3 : SerializableBase
         if (!ValueStore.ReadAndMatch(CreateDefaultHeader(), reader))
             throw new Exception("Invalid record header.");
 
-        HeaderInfo.Load(reader);
+        HeaderInfo.Read(reader);
         for (int i = 0; i < HeaderInfo.Category; i++)
         {
             FlagsRecord2 child = new FlagsRecord2();

@@ -11,14 +11,14 @@ internal class ImageOrientationProperty : CssPropertyValue<OrientationValue> {
     private ImageOrientationProperty() {
     }
  
-    internal override OrientationValue Parse(System.Collections.Generic.IList<Token> values) {
+    internal override OrientationValue ParseValue(System.Collections.Generic.IList<Token> values) {
         DeclarationValues declaration = new DeclarationValues(this.Reader(), values);
         // Validation runs before the first value is read, so malformed input throws here rather
         // than building an orientation.
         declaration.Validate();
-        return new OrientationValue(declaration.FirstValue());
+        return new OrientationValue(declaration.FirstValue);
     }
-    protected override CssPropertyValue<OrientationValue> CreateEmpty() {
+    protected override CssPropertyValue<OrientationValue> CreateInstance() {
         return new ImageOrientationProperty();
     }
  

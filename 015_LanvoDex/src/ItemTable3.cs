@@ -9,7 +9,7 @@ internal partial class ItemTable3
 
     public ItemTable3()
     {
-        this.header = new PackedHeader();
+        this.header = new DrawingRecordHeader();
         this.entries = new ArrayList();
     }
 
@@ -28,7 +28,7 @@ internal partial class ItemTable3
             throw new Exception(PdfNamedAction.b("", 10));
         }
         this.Header.Read(reader);
-        for (int i = 0; i < this.Header.Category(); i++)
+        for (int i = 0; i < this.Header.Category; i++)
         {
             ActionDispatcher2 item = new ActionDispatcher2();
             item.Read(reader);
@@ -39,7 +39,7 @@ internal partial class ItemTable3
     public void WriteTo(BinaryWriter writer)
     {
         this.Header = CreateDefault().BuildValueRecord();
-        this.Header.Category((short) this.Entries.Count);
+        this.Header.Category = (short) this.Entries.Count;
         long position = writer.BaseStream.Position;
         this.Header.Write(writer);
         foreach (ActionDispatcher2 entry in this.Entries)
@@ -48,12 +48,12 @@ internal partial class ItemTable3
         }
         long end = writer.BaseStream.Position;
         writer.BaseStream.Position = position;
-        this.Header.Offset(end - position - 8L);
+        this.Header.Offset = end - position - 8L;
         this.Header.Write(writer);
         writer.BaseStream.Position = end;
     }
 
-    public PackedHeader Header
+    public DrawingRecordHeader Header
     {
         get { return this.header; }
         set { this.header = value; }

@@ -37,7 +37,7 @@ internal class LabelPair : ItemGroup
 		}
 	}
 
-	protected override ArgbColor ResolveValue(IThemeResolver A_0)
+	protected override ArgbColor ComputeInitial(IThemeResolver A_0)
 	{
 		// A blank label yields the empty colour instead of being parsed, so an unset entry never
 		// reaches the hex parser.

@@ -175,10 +175,10 @@ internal class IntPair3 : SerializableBase
 
 internal class DocumentRecord : SerializableBase
 {
-    private PackedHeader header;
+    private DrawingRecordHeader header;
     private System.Collections.ArrayList entries;
 
-    public PackedHeader Header
+    public DrawingRecordHeader Header
     {
         get { return header; }
         set { header = value; }
@@ -227,14 +227,14 @@ internal class DocumentRecord : SerializableBase
 
     public DocumentRecord()
     {
-        header = new PackedHeader();
+        header = new DrawingRecordHeader();
         entries = new System.Collections.ArrayList();
     }
 }
 
 internal class ActionDispatcher2 : CommandBase
 {
-    protected override void SelectAction(int type)
+    protected override void Configure(int type)
     {
         switch (type)
         {
@@ -266,7 +266,7 @@ internal class StreamHeader : ContainerRecord4
         return store;
     }
 
-    protected override void SerializeBody(System.IO.BinaryReader reader)
+    protected override void ReadBody(System.IO.BinaryReader reader)
     {
         if (!ValueStore.ReadAndMatch(CreateTemplate(), reader))
         {
@@ -274,9 +274,9 @@ internal class StreamHeader : ContainerRecord4
         }
     }
 
-    protected override PackedHeader CreateHeader()
+    protected override DrawingRecordHeader CreateHeader()
     {
-        PackedHeader header = CreateTemplate().BuildValueRecord();
+        DrawingRecordHeader header = CreateTemplate().BuildValueRecord();
         header.Category = (short)Children.Count;
         return header;
     }
@@ -293,12 +293,12 @@ internal class StreamHeader : ContainerRecord4
 
 internal class ReferenceRecord : SerializableBase
 {
-    private PackedHeader header;
+    private DrawingRecordHeader header;
     private long offset;
     private long length;
     private short flags;
 
-    internal PackedHeader Header
+    internal DrawingRecordHeader Header
     {
         get { return header; }
         set { header = value; }
@@ -358,20 +358,20 @@ internal class ReferenceRecord : SerializableBase
 
     public ReferenceRecord()
     {
-        header = new PackedHeader();
+        header = new DrawingRecordHeader();
         flags = -1;
     }
 }
 
 internal class MetaRecord : SerializableBase
 {
-    private PackedHeader name;
+    private DrawingRecordHeader name;
     private int firstValue;
     private int secondValue;
     private int thirdValue;
     private int fourthValue;
 
-    internal PackedHeader Name
+    internal DrawingRecordHeader Name
     {
         get { return name; }
     }
@@ -429,14 +429,14 @@ internal class MetaRecord : SerializableBase
         writer.Write(ThirdValue);
     }
 
-    protected virtual PackedHeader CreateHeader()
+    protected virtual DrawingRecordHeader CreateHeader()
     {
         return CreateDefault().BuildValueRecord();
     }
 
     public MetaRecord()
     {
-        name = new PackedHeader();
+        name = new DrawingRecordHeader();
     }
 }
 
@@ -444,7 +444,7 @@ internal class ValueReader2 : CommandBase
 {
     internal static bool HasKnownTag(System.IO.BinaryReader reader)
     {
-        PackedHeader header = new PackedHeader();
+        DrawingRecordHeader header = new DrawingRecordHeader();
         header.Read(reader);
         bool known;
         switch (header.Length)
@@ -470,7 +470,7 @@ internal class ValueReader2 : CommandBase
 
     public static ValueStore ReadTagged(System.IO.BinaryReader reader)
     {
-        PackedHeader header = new PackedHeader();
+        DrawingRecordHeader header = new DrawingRecordHeader();
         header.Read(reader);
         reader.BaseStream.Position -= 8L;
         switch (header.Length)
@@ -502,7 +502,7 @@ internal class ValueReader2 : CommandBase
         return store;
     }
 
-    protected override void SelectType(int type)
+    protected override void Configure(int type)
     {
         switch (type)
         {

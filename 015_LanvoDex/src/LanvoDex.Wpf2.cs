@@ -4,10 +4,12 @@ internal class TrueTypeActions : NamedItem
 {
     private const string FontExtension = "ttf";
 
-    [System.Runtime.CompilerServices.SpecialName]
-    public override string Name()
+    public override string Name
     {
-        return LanvoDex.Actions.PdfNamedAction.b("ttf", 6);
+        get
+        {
+            return LanvoDex.Actions.PdfNamedAction.b("ttf", 6);
+        }
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal class LessThanOperator : ActionOperandBase, IStackConsumer
 {
-    public override void Execute(Stack<object> stack)
+    public override void PushAll(Stack<object> stack)
     {
         double right = ToDouble(stack.Pop());
         double left = ToDouble(stack.Pop());

@@ -10,7 +10,12 @@ internal class LetterSpacingProperty : CssPropertyValue<LengthValue2> {
  
     private LetterSpacingProperty() {
     }
-    protected override CssPropertyValue<LengthValue2> CreateEmpty() {
+    internal override LengthValue2 ParseValue(System.Collections.Generic.IList<Token> values) {
+        DeclarationValues declaration = new DeclarationValues(Reader(), values);
+        declaration.Validate();
+        return new LengthValue2(declaration.FirstValue);
+    }
+    protected override CssPropertyValue<LengthValue2> CreateInstance() {
         return new LetterSpacingProperty();
     }
  

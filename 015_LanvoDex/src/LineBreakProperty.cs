@@ -17,7 +17,7 @@ internal class LineBreakProperty : CssStructValue<LanvoDex.General.Paper.Css.Mod
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.LineBreak>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.LineBreak>> CreateInstance()
     {
         return new LineBreakProperty();
     }

@@ -13,7 +13,7 @@ internal class LineStackingAccessor : PropertyResolverBase
     [System.Runtime.CompilerServices.SpecialName]
     public LanvoDex.General.Paper.Css.Model.LineStackingRuby GetRuby()
     {
-        return this.Resolve<LineStackingRubyProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.LineStackingRuby, LineStackingRubyProperty.CreateDefault()).Value().ilz();
+        return this.Resolve<LineStackingRubyProperty>(LanvoDex.General.Paper.Css.Model.PropertyType.LineStackingRuby, LineStackingRubyProperty.CreateDefault).Value().ilz();
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -48,7 +48,7 @@ internal class LineStackingProperty : MultiValueProperty {
 	protected override ComponentList CreateItems() {
 		ComponentList a = new ComponentList();
 		a.Add(LineStackingStrategyProperty.CreateInlineLineHeight());
-		a.Add(LineStackingRubyProperty.CreateDefault());
+		a.Add(LineStackingRubyProperty.CreateDefault);
 		a.Add(LineStackingShiftProperty.CreateDefault());
 		return a;
 	}

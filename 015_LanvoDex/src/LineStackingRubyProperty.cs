@@ -21,7 +21,7 @@ internal class LineStackingRubyProperty : CssStructValue<LanvoDex.General.Paper.
     /// <summary>
     /// Lets the base class create a blank instance of this exact type.
     /// </summary>
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.LineStackingRuby>> CreateEmpty()
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.LineStackingRuby>> CreateInstance()
     {
         return new LineStackingRubyProperty();
     }

@@ -34,7 +34,7 @@ internal class ListStylePositionProperty : CssStructValue<ListStylePosition>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<StructValue<ListStylePosition>> CreateInstance47()
+    protected override CssPropertyValue<StructValue<ListStylePosition>> CreateInstance()
     {
         return new ListStylePositionProperty();
     }

@@ -18,7 +18,7 @@ internal class ListStyleProperties : PropertyResolverBase
 	{
 		get
 		{
-			return base.Resolve<ListStylePositionProperty>(PropertyType.ListStylePosition, ListStylePositionProperty.Initial).Value.Value;
+			return base.Resolve<ListStylePositionProperty>(PropertyType.ListStylePosition, ListStylePositionProperty.Initial()).Value().GetValue();
 		}
 	}
 
@@ -26,7 +26,7 @@ internal class ListStyleProperties : PropertyResolverBase
 	{
 		get
 		{
-			return base.Resolve<ListStyleTypeProperty>(PropertyType.ListStyleType, ListStyleTypeProperty.Initial).Value.Value;
+			return base.Resolve<ListStyleTypeProperty>(PropertyType.ListStyleType, ListStyleTypeProperty.Initial()).Value().GetValue();
 		}
 	}
 }

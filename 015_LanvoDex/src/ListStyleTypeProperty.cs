@@ -34,7 +34,7 @@ internal class ListStyleTypeProperty : CssStructValue<ListStyleType>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<StructValue<ListStyleType>> CreateInstance58()
+    protected override CssPropertyValue<StructValue<ListStyleType>> CreateInstance()
     {
         return new ListStyleTypeProperty();
     }

@@ -5,7 +5,7 @@ internal class LoopInstruction : ReaderBase
 	{
 	}
 
-	public override void Execute()
+	public override void Render()
 	{
 		for (int i = 0; i < Primary.GetCount(); i++)
 		{

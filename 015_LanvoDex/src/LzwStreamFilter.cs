@@ -7,8 +7,11 @@ internal class LzwStreamFilter: StreamFilter
         return new LzwEncoder (stream);
     }
 
-    protected override string FilterName ()
+    protected override string FilterName
     {
-        return "PALETTE";
+        get
+        {
+            return "PALETTE";
+        }
     }
 }

@@ -34,7 +34,27 @@ internal class MarginLeftProperty : CssPropertyValue<ZeroableLength>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<ZeroableLength> CreateInstance61()
+    /// <summary>
+    /// auto, or a length.
+    /// </summary>
+    internal override ZeroableLength ParseValue(IList<Token> list)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), list);
+        values.Validate();
+        Token token = values.FirstValue;
+        if (token.Kind == LanvoDex.General.Paper.Css.Parser.TokenType.KeywordAuto)
+        {
+            return new ZeroableLength(token);
+        }
+        CssLength length;
+        if (new CssValueParser().TryParse(token, out length))
+        {
+            return new ZeroableLength(token, length);
+        }
+        throw new UnexpectedTokenException(token);
+    }
+
+    protected override CssPropertyValue<ZeroableLength> CreateInstance()
     {
         return new MarginLeftProperty();
     }

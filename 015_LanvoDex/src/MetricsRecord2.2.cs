@@ -1,8 +1,8 @@
 internal class MetricsRecord2 : RecordBase
 {
-	private readonly PackedHeader header;
+	private readonly DrawingRecordHeader header;
 
-	internal PackedHeader Header
+	internal DrawingRecordHeader Header
 	{
 		get { return header; }
 	}
@@ -21,7 +21,7 @@ internal class MetricsRecord2 : RecordBase
 
 	public MetricsRecord2()
 	{
-		header = new PackedHeader();
+		header = new DrawingRecordHeader();
 	}
 
 	protected override void Read(System.IO.BinaryReader reader)

@@ -19,9 +19,12 @@ internal class MultiLevelStringValue : DataPoint2
     }
 
     [SpecialName]
-    internal override float __n5feceb66ffc86f38d952786c()
+    internal override float Value
     {
-        return (this.get_Rank() + 1);
+        get
+        {
+            return (this.Rank + 1);
+        }
     }
 
     [SpecialName]
@@ -30,7 +33,7 @@ internal class MultiLevelStringValue : DataPoint2
         return false;
     }
 
-    protected override string[] __nef2d127de37b942baad06145()
+    protected override string[] GetLabelLines()
     {
         string[] array = new string[this.labels.Count];
         this.labels.CopyTo(array, 0);

@@ -35,10 +35,10 @@ internal class NavDownProperty : CssPropertyValue<ContentProperty>
     /// </summary>
     /// <param name="list">The tokens</param>
     /// <returns>A new value</returns>
-    internal override ContentProperty CreateValue(IList<Token> list)
+    internal override ContentProperty ParseValue(IList<Token> list)
     {
         // Only the first value of the declaration is used as the navigation target.
-        var state = new DeclarationValues(Reader, list);
+        var state = new DeclarationValues(Reader(), list);
         return new ContentProperty(state.FirstValue);
     }
 
@@ -46,7 +46,7 @@ internal class NavDownProperty : CssPropertyValue<ContentProperty>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<ContentProperty> CreateInstance62()
+    protected override CssPropertyValue<ContentProperty> CreateInstance()
     {
         return new NavDownProperty();
     }

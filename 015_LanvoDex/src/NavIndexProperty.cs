@@ -11,16 +11,16 @@ internal class NavIndexProperty : CssPropertyValue<NumberProperty> {
     private NavIndexProperty() {
     }
  
-    internal override NumberProperty Parse(System.Collections.Generic.IList<Token> values) {
+    internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> values) {
         DeclarationValues declaration = new DeclarationValues(this.Reader(), values);
-        NumberProperty number = new NumberProperty(declaration.FirstValue());
+        NumberProperty number = new NumberProperty(declaration.FirstValue);
         // Zero and negative indexes are rejected, so 1 is the smallest accepted value.
         if (number.GetNumber().Value() <= 0f)
-            throw new UnexpectedTokenException(declaration.FirstValue());
+            throw new UnexpectedTokenException(declaration.FirstValue);
         else
             return number;
     }
-    protected override CssPropertyValue<NumberProperty> CreateEmpty() {
+    protected override CssPropertyValue<NumberProperty> CreateInstance() {
         return new NavIndexProperty();
     }
  

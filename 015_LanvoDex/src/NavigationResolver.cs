@@ -9,7 +9,7 @@ internal class NavigationResolver : PropertyResolverBase
 
     public LengthOrKeyword NavIndex()
     {
-        return this.Resolve<NavIndexProperty>(PropertyType.NavIndex, NavIndexProperty.CreateInitial()).Value().LengthValue();
+        return this.Resolve<NavIndexProperty>(PropertyType.NavIndex, NavIndexProperty.CreateInitial()).Value().GetNumber();
     }
 
     public ContentProperty.ContentValue NavUp()
@@ -19,7 +19,7 @@ internal class NavigationResolver : PropertyResolverBase
 
     public ContentProperty.ContentValue NavLeft()
     {
-        return this.Resolve<NavLeftProperty>(PropertyType.NavLeft, NavLeftProperty.Initial()).Value().Content();
+        return this.Resolve<NavLeftProperty>(PropertyType.NavLeft, NavLeftProperty.Initial).Value().Content();
     }
 
     public ContentProperty.ContentValue NavDown()

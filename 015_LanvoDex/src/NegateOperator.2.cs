@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal class NegateOperator : ActionOperandBase, IStackConsumer
 {
-    public override void Execute(Stack<object> stack)
+    public override void PushAll(Stack<object> stack)
     {
         stack.Push((object)(-ToDouble(stack.Pop())));
     }

@@ -4,6 +4,10 @@ using LanvoDex.General.Paper.Dom.Iterator;
 
 internal partial class NodeSelection : INodeList, IDisposable
 {
+    private DomNode contextNode;
+
+    private MatchRule selection;
+
     public NodeSelection(DomNode nodeSettings)
         : base()
     {

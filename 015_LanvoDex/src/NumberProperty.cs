@@ -51,6 +51,14 @@ internal class NumberProperty : CssExpression
 	}
 
 	/// <summary>
+	/// Gets the numeric value (the name the PropertyResolverBase groups read it by).
+	/// </summary>
+	public LengthOrKeyword Inner()
+	{
+		return GetNumber();
+	}
+
+	/// <summary>
 	/// Returns a string value of this instance.
 	/// </summary>
 	protected override string BuildText()

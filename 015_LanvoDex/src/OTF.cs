@@ -4,11 +4,11 @@ LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextTokenType type)
 : base (owner, pre, type)  
 {
 }
-protected override string GetText () 
+protected override string Text () 
 {
-return uan;
+return text;
 }
-protected override void Resolve () 
+protected override void Prepare () 
 {
 uao = uat ().__n4b227777d4dd1fc61c6f884f ().__n5feceb66ffc86f38d952786c(this);
 }
@@ -360,6 +360,7 @@ u--;
 return iStr.ToString(); 
 }
 }
+#if LANVODEX_015_OTF_TABLELAYOUTPROPERTY_COPY
 internal class TableLayoutProperty : EnumPropertyBase<LanvoDex.General.Paper.Css.Model.TableLayout> {
 
 internal TableLayoutProperty(CssToken explore, System.Collections.Generic.IList<CssToken> buy) 
@@ -378,6 +379,8 @@ public static TableLayoutProperty AutoLayout()
 return new TableLayoutProperty(LanvoDex.General.Paper.Css.Model.TableLayout.Auto); 
 }
      }
+#endif
+#if LANVODEX_015_OTF_SPEAKNUMERALPROPERTY_COPY
 internal class SpeakNumeralProperty : EnumPropertyBase<LanvoDex.General.Paper.Css.Model.SpeakNumeral>
 	{
 		
@@ -394,6 +397,8 @@ internal class SpeakNumeralProperty : EnumPropertyBase<LanvoDex.General.Paper.Cs
         public static SpeakNumeralProperty Continuous() {
 return new SpeakNumeralProperty(LanvoDex.General.Paper.Css.Model.SpeakNumeral.Continuous); }
 	}
+#endif
+#if LANVODEX_015_OTF_RUBYSPANPROPERTY_COPY
 internal class RubySpanProperty : PropertyBase<RubySpanValue> {
 
 internal RubySpanProperty(CssToken explore, System.Collections.Generic.IList<CssToken> buy) 
@@ -415,6 +420,7 @@ return new RubySpanProperty();}
 public static RubySpanProperty Initial() {
 return new RubySpanProperty(RubySpanValue.aais()); }
 	}
+#endif
 #if LANVODEX_015_OTF_ROTATIONPOINT_COPY
 // Out: the compiled RotationPointProperty is 015 RotationPointProperty.cs (CssPropertyValue<BoxEdgeValue>: ElementStyle.RotationPoint, CreateDefault); this copy is on PropertyBase<MarginShorthand>, held nowhere.
 internal class RotationPointProperty : PropertyBase<MarginShorthand>
@@ -439,6 +445,7 @@ internal class RotationPointProperty : PropertyBase<MarginShorthand>
 return new RotationPointProperty(MarginShorthand.CreateDefault()) ;}
     }
 #endif
+#if LANVODEX_015_OTF_RICHNESSPROPERTY_COPY
 internal class RichnessProperty : PropertyBase<CssNumberValue> {
 
 internal RichnessProperty(CssToken explore, System.Collections.Generic.IList<CssToken> buy) 
@@ -469,3 +476,4 @@ return new RichnessProperty(new CssNumberValue(CssToken.CreateEmpty(),
 new CssLength2(50, LanvoDex.General.Paper.Css.Model.CssUnitType.Number))) ;
     }
     }
+#endif

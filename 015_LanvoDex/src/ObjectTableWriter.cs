@@ -14,12 +14,9 @@ internal sealed class ObjectTableWriter : ResolverBase
         this.withNames = withNames;
     }
 
-    public override bool IsDirty
+    public override bool IsDirty()
     {
-        get
-        {
-            return false;
-        }
+        return false;
     }
 
     public override void Load(Stream stream)

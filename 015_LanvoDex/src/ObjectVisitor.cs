@@ -82,6 +82,16 @@ internal class ObjectVisitor : ActionNode, IStackHolder, IObjectParser
 		this.stack = value;
 	}
 
+	Stack IStackHolder.UndoStack
+	{
+		get { return this.Entries(); }
+	}
+
+	void IStackHolder.SetUndoStack(Stack stack)
+	{
+		this.OperandStack(stack);
+	}
+
 	/// <summary>
 	/// 初始化方法
 	/// </summary>

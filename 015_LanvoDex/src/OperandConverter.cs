@@ -6,6 +6,12 @@ internal abstract class OperandConverter : IStackOperation
     public static readonly object NullMarker;
     public abstract void ApplyToStack(Stack<object> operands);
 
+    // The stack interface compiled here (024 V.cs IStackConsumer, alias IStackOperation) names its one member Restore.
+    void IStackOperation.Restore(Stack<object> operands)
+    {
+        ApplyToStack(operands);
+    }
+
     protected void CheckArguments(object[] operands, int expectedCount,
         params Type[] expectedTypes)
     {

@@ -36,11 +36,11 @@ internal class OutlineOffsetProperty : CssPropertyValue<NumberProperty>
     /// </summary>
     /// <param name="list">The tokens</param>
     /// <returns>A new value</returns>
-    internal override NumberProperty CreateValue(IList<Token> list)
+    internal override NumberProperty ParseValue(IList<Token> list)
     {
         // Only the first value is kept, and NumberProperty does the conversion; no range check is
         // made here.
-        var state = new DeclarationValues(Reader, list);
+        var state = new DeclarationValues(Reader(), list);
         return new NumberProperty(state.FirstValue);
     }
 
@@ -48,7 +48,7 @@ internal class OutlineOffsetProperty : CssPropertyValue<NumberProperty>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<NumberProperty> CreateInstance17()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new OutlineOffsetProperty();
     }

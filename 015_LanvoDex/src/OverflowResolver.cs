@@ -14,11 +14,11 @@ internal class OverflowResolver : PropertyResolverBase
 
     public Overflow OverflowY()
     {
-        return this.Resolve<OverflowYProperty>(PropertyType.OverflowY, OverflowYProperty.CreateOverflowY()).Value().EnumValue();
+        return this.Resolve<OverflowYProperty>(PropertyType.OverflowY, OverflowYProperty.CreateOverflowY).Value().EnumValue();
     }
 
     public OverflowStyleList OverflowStyle()
     {
-        return this.Resolve<OverflowStyleProperty>(PropertyType.OverflowStyle, OverflowStyleProperty.CreateOverflowStyle()).Value();
+        return this.Resolve<OverflowStyleProperty>(PropertyType.OverflowStyle, OverflowStyleProperty.CreateOverflowStyle).Value();
     }
 }

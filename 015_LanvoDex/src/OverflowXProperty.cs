@@ -29,8 +29,8 @@ internal class OverflowXProperty : MultiValueProperty
             case 1:
                 // The same single-token list feeds both components, so both axes get the same
                 // keyword.
-                result.Add(new OverflowXProperty2(Reader, list));
-                result.Add(new OverflowYProperty(Reader, list));
+                result.Add(new OverflowXProperty2(Reader(), list));
+                result.Add(new OverflowYProperty(Reader(), list));
                 return result;
 
             case 2:
@@ -40,19 +40,19 @@ internal class OverflowXProperty : MultiValueProperty
                 throw new UnexpectedTokenException(list[2]);
         }
 
-        state = new DeclarationValues(Reader, list);
+        state = new DeclarationValues(Reader(), list);
         // Without !important the two tokens map to x and y in order.
         if (!state.IsImportant)
         {
             // The first property will be overflow-x, and the second will be overflow-y.
-            result.Add(new OverflowXProperty2(Reader, new[] { list[0] }));
-            result.Add(new OverflowYProperty(Reader, new[] { list[1] }));
+            result.Add(new OverflowXProperty2(Reader(), new[] { list[0] }));
+            result.Add(new OverflowYProperty(Reader(), new[] { list[1] }));
             return result;
         }
 
         // With !important both axes take the first value, and the second token is not used.
-        result.Add(new OverflowXProperty2(Reader, new[] { state.FirstValue }));
-        result.Add(new OverflowYProperty(Reader, new[] { state.FirstValue }));
+        result.Add(new OverflowXProperty2(Reader(), new[] { state.FirstValue }));
+        result.Add(new OverflowYProperty(Reader(), new[] { state.FirstValue }));
 
         return result;
     }
@@ -67,7 +67,7 @@ internal class OverflowXProperty : MultiValueProperty
         // Order must stay x then y, the same as ParseValues, because callers read components by
         // position.
         result.Add(OverflowXProperty2.CreateDefault());
-        result.Add(OverflowYProperty.CreateOverflowY());
+        result.Add(OverflowYProperty.CreateOverflowY);
         return result;
     }
 
@@ -75,7 +75,7 @@ internal class OverflowXProperty : MultiValueProperty
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<ValueListFormatter> CreateInstance52()
+    protected override CssPropertyValue<ValueListFormatter> CreateInstance()
     {
         return new OverflowXProperty();
     }

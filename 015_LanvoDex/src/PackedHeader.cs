@@ -1,6 +1,6 @@
 using System.IO;
 
-internal partial class PackedHeader : RecordBase
+internal partial class DrawingRecordHeader : SerializableBase
 {
     internal short Level
     {
@@ -26,23 +26,23 @@ internal partial class PackedHeader : RecordBase
         set => this.vnz = value;
     }
 
-    protected override void ReadFrom(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
-        long packed = BinaryHelper.hmf(reader);
+        long packed = BinaryHelper.ReadUInt32AsLong(reader);
         this.Kind = (short)(packed & 15L);
         this.Level = (short)(packed >> 4 & 4095L);
         this.Index = (int)(packed >> 16);
-        this.Offset = BinaryHelper.hmf(reader);
+        this.Offset = BinaryHelper.ReadUInt32AsLong(reader);
     }
 
-    protected override void WriteTo(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         long packed = this.Index << 16 | this.Level << 4 | this.Kind;
-        BinaryHelper.hme(writer, packed);
-        BinaryHelper.hme(writer, this.Offset);
+        BinaryHelper.WriteInt32FromLong(writer, packed);
+        BinaryHelper.WriteInt32FromLong(writer, this.Offset);
     }
 
-    public PackedHeader()
+    public DrawingRecordHeader()
     {
     }
 }

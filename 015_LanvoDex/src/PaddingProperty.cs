@@ -69,10 +69,10 @@ internal class PaddingProperty : MultiValueProperty
     protected override ComponentList CreateItems()
     {
         ComponentList result = new ComponentList();
-        result.Add(PaddingTopDeclaration.CreateDefault);
-        result.Add(PaddingBottomProperty.CreateDefault);
-        result.Add(PaddingLeftProperty.CreateDefault);
-        result.Add(PaddingRightProperty.Initial);
+        result.Add(PaddingTopDeclaration.CreateDefault());
+        result.Add(PaddingBottomProperty.CreateDefault());
+        result.Add(PaddingLeftProperty.CreateDefault());
+        result.Add(PaddingRightProperty.Initial());
         return result;
     }
 

@@ -40,7 +40,22 @@ internal class PaddingRightProperty : CssPropertyValue<NumberProperty>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<NumberProperty> CreateInstance56()
+    /// <summary>
+    /// A length.
+    /// </summary>
+    internal override NumberProperty ParseValue(IList<Token> list)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), list);
+        values.Validate();
+        CssLength length;
+        if (!new CssValueParser(false).TryParse(values.FirstValue, out length))
+        {
+            throw new UnexpectedTokenException(values.FirstValue);
+        }
+        return new NumberProperty(values.FirstValue, length);
+    }
+
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new PaddingRightProperty();
     }

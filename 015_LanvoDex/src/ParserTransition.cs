@@ -1,11 +1,8 @@
 using System; using Spire.License; 
 using System.Diagnostics;
 using LanvoDex.General.Paper.Css.Parser;
-using LanvoDex.General.Paper.Css.Rule;
 using LanvoDex.General.Paper.Css;
-using LanvoDex.General.Paper.Css.Values;
 using LanvoDex;
-using LanvoDex.General.Paper.Dom.Html;
 [DebuggerDisplay("From: {_stateType}; To: {next}")]
 internal class ParserTransition
 {

@@ -34,9 +34,9 @@ internal class PauseBeforeProperty : CssPropertyValue<NumberProperty>
     /// Unlike the other number properties, this accepts any unit, or none, through the permissive
     /// parser.
     /// </summary>
-    internal override NumberProperty CreateValue(IList<Token> list)
+    internal override NumberProperty ParseValue(IList<Token> list)
     {
-        var state = new DeclarationValues(Reader, list);
+        var state = new DeclarationValues(Reader(), list);
         CssLength value;
 
         // The true flag makes a unitless or unknown-unit value succeed as Number instead of
@@ -54,7 +54,7 @@ internal class PauseBeforeProperty : CssPropertyValue<NumberProperty>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<NumberProperty> CreateInstance75()
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new PauseBeforeProperty();
     }

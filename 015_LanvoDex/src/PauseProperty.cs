@@ -43,8 +43,8 @@ internal class PauseProperty : MultiValueProperty
     protected override ComponentList CreateItems()
     {
         ComponentList result = new ComponentList();
-        result.Add(PauseBeforeProperty.Initial);
-        result.Add(PauseAfterProperty.CreateDefault);
+        result.Add(PauseBeforeProperty.Initial());
+        result.Add(PauseAfterProperty.CreateDefault());
         return result;
     }
     

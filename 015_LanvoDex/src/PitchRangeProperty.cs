@@ -10,7 +10,26 @@ internal class PitchRangeProperty : CssPropertyValue<NumberProperty> {
  
     internal PitchRangeProperty(NumberProperty value) : base(LanvoDex.General.Paper.Css.Model.PropertyType.PitchRange, value) {
     }
-    protected override CssPropertyValue<NumberProperty> CreateEmpty() {
+    /// <summary>
+    /// A single unitless number from 0 to 100 inclusive.
+    /// </summary>
+    internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> values) {
+        DeclarationValues declaration = new DeclarationValues(Reader(), values);
+        declaration.Validate();
+        Token token = declaration.FirstValue;
+        if (token.Kind != LanvoDex.General.Paper.Css.Parser.TokenType.Number) {
+            throw new UnexpectedTokenException(token);
+        }
+        CssLength length;
+        if (!new CssValueParser(true).TryParse(token, out length)) {
+            throw new UnexpectedTokenException(token);
+        }
+        if (length.Value() < 0f || length.Value() > 100f) {
+            throw new UnexpectedTokenException(token);
+        }
+        return new NumberProperty(token, length);
+    }
+    protected override CssPropertyValue<NumberProperty> CreateInstance() {
         return new PitchRangeProperty();
     }
  

@@ -4,7 +4,7 @@ internal class PopOperation : StackOperation, IStackOperation
 	{
 		stack.Pop();
 	}
-	void IStackOperation.Execute(global::System.Collections.Generic.Stack<object> stack)
+	void IStackOperation.Restore(global::System.Collections.Generic.Stack<object> stack)
 	{
 		((StackOperation)this).Execute(stack);
 	}

@@ -1,7 +1,7 @@
-internal class RecordComparer : System.Collections.IComparer {
+internal class WoffTableEntryComparer : System.Collections.IComparer {
     public int Compare(object x, object y) {
-        RecordHeader first = x as RecordHeader;
-        RecordHeader second = y as RecordHeader;
+        WoffTableEntry first = x as WoffTableEntry;
+        WoffTableEntry second = y as WoffTableEntry;
         return first.SortKey.CompareTo(second.SortKey);
     }
 }

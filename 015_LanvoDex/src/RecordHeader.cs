@@ -1,4 +1,4 @@
-internal class RecordHeader {
+internal class WoffTableEntry {
     internal uint SortKey;
     internal uint Value;
     internal uint Attributes;

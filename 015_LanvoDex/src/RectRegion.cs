@@ -71,7 +71,7 @@ internal class RectRegion : PathElement2
 		return true;
 	}
 
-	public override void Process(Dispatcher visitor)
+	public override void Accept(Dispatcher visitor)
 	{
 		return;
 	}

@@ -16,7 +16,7 @@ internal class RepeatLoop : ReaderBase
     /// <summary>
     /// Runs the loop.
     /// </summary>
-    public override void Run()
+    public override void Render()
     {
         for (int i = 0; i < Primary.GetCount(); i++)
         {

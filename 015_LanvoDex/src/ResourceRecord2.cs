@@ -13,7 +13,7 @@ internal class ResourceRecord2 : ContainerRecord4
         return store;
     }
 
-    protected override void SerializeBody(BinaryReader reader)
+    protected override void ReadBody(BinaryReader reader)
     {
         if (ValueStore.ReadAndMatch(CreateContainer(), reader) == false)
         {
@@ -21,11 +21,11 @@ internal class ResourceRecord2 : ContainerRecord4
         }
     }
 
-    protected override PackedHeader GetField()
+    protected override DrawingRecordHeader CreateHeader()
     {
         ValueStore store;
         store = CreateContainer();
-        PackedHeader header;
+        DrawingRecordHeader header;
         header = store.BuildValueRecord();
         return header;
     }

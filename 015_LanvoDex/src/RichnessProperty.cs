@@ -20,41 +20,41 @@ internal class RichnessProperty :
 
 	// Protected Methods
 
-	internal override NumberProperty Build(System.Collections.Generic.IList<Token> tokens)
+	internal override NumberProperty ParseValue(System.Collections.Generic.IList<Token> tokens)
 	{
-		DeclarationValues newParser = new DeclarationValues(ilo(), tokens);
+		DeclarationValues newParser = new DeclarationValues(Reader(), tokens);
 		CssLength value;
 
-		if (!new CssValueParser(true).__n5feceb66ffc86f38d952786c(newParser.FirstValue(), out value))
+		if (!new CssValueParser(true).TryParse(newParser.FirstValue, out value))
 		{
-			throw new UnexpectedTokenException(newParser.FirstValue());
+			throw new UnexpectedTokenException(newParser.FirstValue);
 		}
 		else
 		{
 			if (value.Unit() != LanvoDex.General.Paper.Css.Model.CssUnitType.Number)
 			{
-				throw new UnexpectedTokenException(newParser.FirstValue());
+				throw new UnexpectedTokenException(newParser.FirstValue);
 			}
 			else
 			{
 				if (value.Value() < 0f)
 				{
-					throw new UnexpectedTokenException(newParser.FirstValue());
+					throw new UnexpectedTokenException(newParser.FirstValue);
 				}
 				else
 				{
 					if (!(value.Value() > 100f))
 					{
-						return new NumberProperty(newParser.FirstValue(), value);
+						return new NumberProperty(newParser.FirstValue, value);
 					}
 				}
 			}
 		}
 
-		throw new UnexpectedTokenException(newParser.FirstValue());
+		throw new UnexpectedTokenException(newParser.FirstValue);
 	}
 
-	protected override CssPropertyValue<NumberProperty> CreateEmpty()
+	protected override CssPropertyValue<NumberProperty> CreateInstance()
 	{
 		return new RichnessProperty();
 	}

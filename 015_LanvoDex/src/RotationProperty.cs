@@ -29,6 +29,6 @@ using LanvoDex.General.Paper.Css.Model;
         }
         public static RotationProperty CreateDefault()
         {
-            return new RotationProperty(OrientationValue.yhk());
+            return new RotationProperty(OrientationValue.CreateDefault());
         }
 }

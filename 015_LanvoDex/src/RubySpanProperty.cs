@@ -18,15 +18,15 @@ internal class RubySpanProperty : CssPropertyValue<AttributeValue>
 
 	// Protected Methods
 
-	internal override AttributeValue Build(System.Collections.Generic.IList<Token> tokens)
+	internal override AttributeValue ParseValue(System.Collections.Generic.IList<Token> tokens)
 	{
-		DeclarationValues newParser = new DeclarationValues(ilo(), tokens);
+		DeclarationValues newParser = new DeclarationValues(Reader(), tokens);
 
 		newParser.Validate();
-		return new AttributeValue(newParser.FirstValue());
+		return new AttributeValue(newParser.FirstValue);
 	}
 
-	protected override CssPropertyValue<AttributeValue> CreateEmpty()
+	protected override CssPropertyValue<AttributeValue> CreateInstance()
 	{
 		return new RubySpanProperty();
 	}

@@ -11,7 +11,7 @@ internal partial class ScaleOperation2 : ItemSourceBase
         this.scale = A_0;
     }
 
-    public override TransformBase2 CreateOperation()
+    public override TransformBase2 GetItems()
     {
         ScalingTransform result = new ScalingTransform(this.scale.Value());
         return result;

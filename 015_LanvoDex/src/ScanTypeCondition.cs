@@ -2,11 +2,11 @@ internal partial class ScanTypeCondition : CssActionBase, ICondition
 {
 	public ScanTypeCondition(Token name, Token value) : base(name, value)
 	{
-		scanType = CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.ScanType>().Parse(value.Value());
+		scanType = CssConverterRegistry.GetConverter<LanvoDex.General.Paper.Css.ScanType>().Parse(value.Value);
 	}
 
-	public override bool IsMatch(MediaContext context)
+	public override bool Matches(MediaContext context)
 	{
-		return scanType == context.Scan();
+		return scanType == context.Scan;
 	}
 }

@@ -38,8 +38,8 @@ internal class FlexFlowProperty : MultiValueProperty
     protected override ComponentList CreateItems()
     {
         ComponentList list = new ComponentList();
-        list.Add(FlexWrapProperty.CreateDefault());
-        list.Add(FlexWrapProperty.CreateDefault());
+        list.Add(FlexWrapProperty.CreateDefault);
+        list.Add(FlexWrapProperty.CreateDefault);
         return list;
     }
     protected override CssPropertyValue<ValueListFormatter> CreateInstance()

@@ -2,7 +2,7 @@ using System.IO;
 
 internal class SegmentRecord : SerializableBase
 {
-	internal PackedHeader Header { get; private set; }
+	internal DrawingRecordHeader Header { get; private set; }
 
 	public long StartOffset { get; set; }
 
@@ -18,12 +18,12 @@ internal class SegmentRecord : SerializableBase
 
 	public SegmentRecord()
 	{
-		Header = new PackedHeader();
+		Header = new DrawingRecordHeader();
 	}
 
 	protected override void SerializeBody(BinaryReader reader)
 	{
-		Header.Load(reader);
+		Header.Read(reader);
 		StartOffset = BinaryHelper.ReadUInt32AsLong(reader);
 		EndOffset = BinaryHelper.ReadUInt32AsLong(reader);
 		ByteCount = BinaryHelper.ReadUInt32AsLong(reader);

@@ -13,7 +13,7 @@ internal partial class SegmentRun : CMapSubtable {
 		return false;
 	}
 
-	protected override Envelope2[] CreateTables() {
+	protected override Envelope2[] GetRecords() {
 		return new Envelope2[] {
 			new EncodedTable(kindCode, flagValue, table, format)
 		};

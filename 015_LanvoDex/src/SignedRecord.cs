@@ -68,6 +68,6 @@ internal partial class SignedRecord : SerializableBase {
         writer.BaseStream.Position = end;
     }
     public SignedRecord() {
-        header = new PackedHeader();
+        header = new DrawingRecordHeader();
     }
 }

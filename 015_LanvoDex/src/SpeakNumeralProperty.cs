@@ -18,7 +18,7 @@ internal class SpeakNumeralProperty : CssStructValue<LanvoDex.General.Paper.Css.
 
 	// Protected methods
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.SpeakNumeral>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.SpeakNumeral>> CreateInstance()
 	{
 		return new SpeakNumeralProperty();
 	}

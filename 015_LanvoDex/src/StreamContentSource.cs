@@ -15,12 +15,12 @@ internal class StreamContentSource : StreamSource
 		this.content = content;
 	}
 
-	public override Stream __n4e07408562bedb8b60ce05c1()
+	public override Stream OpenStream()
 	{
 		return new MemoryStream(Content());
 	}
 
-	public override int GetSize()
+	public override long Length()
 	{
 		if (!IsAvailable())
 		{

@@ -8,8 +8,11 @@ internal class StreamFilterFactory : StreamFilter
 		return new RleEncodingStream(stream);
 	}
 
-	protected override string __n5feceb66ffc86f38d952786c()
+	protected override string FilterName
 	{
-		return PdfNamedAction.b("", 14);
+		get
+		{
+			return PdfNamedAction.b("", 14);
+		}
 	}
 }

@@ -7,10 +7,13 @@ internal class StreamFormatReader : StreamFilter
         }
     }
 
-    protected override string __n5feceb66ffc86f38d952786c()
+    protected override string FilterName
     {
+        get
         {
-            return PdfContentWriter2.fyf.rap;
+            {
+                return PdfContentWriter2.fyf.rap;
+            }
         }
     }
 }

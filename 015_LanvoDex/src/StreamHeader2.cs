@@ -37,7 +37,7 @@ internal class StreamHeader2 : ReaderBase
       }
     }
 
-    public override void Parse()
+    public override void Render()
     {
       int length;
       int num = 7;
@@ -247,7 +247,7 @@ internal class StreamHeader2 : ReaderBase
     private TableDirectory2 streamRecord;
     private TextBlock2 arrayRecord;
     private CompositeRecord nameRecord;
-    private PackedHeader listHolder;
+    private DrawingRecordHeader listHolder;
     private DocumentRecord trailerRecord;
 
     internal TableWriter DictionaryRecordProperty
@@ -310,7 +310,7 @@ internal class StreamHeader2 : ReaderBase
       }
     }
 
-    internal PackedHeader ListHolderProperty
+    internal DrawingRecordHeader ListHolderProperty
     {
       get
       {
@@ -414,7 +414,7 @@ internal class StreamHeader2 : ReaderBase
     /// </summary>
     public ActionChain()
     {
-      this.listHolder = new PackedHeader();
+      this.listHolder = new DrawingRecordHeader();
     }
   }
 
@@ -440,7 +440,7 @@ internal class StreamHeader2 : ReaderBase
     /// </summary>
     public EncryptionEntry()
     {
-      this.Header = new PackedHeader();
+      this.Header = new DrawingRecordHeader();
     }
 
     /// <summary>

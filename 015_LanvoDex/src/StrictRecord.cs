@@ -4,11 +4,11 @@ internal class StrictRecord : BinaryRecord2
 {
     protected override void Validate()
     {
-        if(0 != Header().Kind())
+        if(0 != Header().Kind)
         {
             throw new Exception("");
         }
-        if(0 != Header().Category())
+        if(0 != Header().Category)
         {
             throw new Exception("");
         }
@@ -16,7 +16,7 @@ internal class StrictRecord : BinaryRecord2
         {
             throw new Exception("");
         }
-        if(8 != Header().Offset())
+        if(8 != Header().Offset)
         {
             throw new Exception("");
         }

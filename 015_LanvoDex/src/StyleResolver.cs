@@ -127,15 +127,15 @@ partial class StyleResolver : IDisposable
     /// </summary>
     private CascadedStyleSet CollectStyles(MatchContext context) {
         var header = default(IIndexedCollection);
-        if (context.Document() != null) {
-            header = (IIndexedCollection)context.Document().GetHeader();
+        if (context.Session() != null) {
+            header = (IIndexedCollection)context.Session().GetHeader();
         }
         var styles = this.CollectStyles(header, context);
-        if (context.Document() != null) {
-            foreach (var directive in context.Document().GetItems()) {
+        if (context.Session() != null) {
+            foreach (var directive in context.Session().GetItems()) {
                 if (directive.GetDirectiveType() == LanvoDex.General.Paper.Css.Model.DirectiveType.Media) {
                     var media = directive as MediaDirective;
-                    if (media.Media().Matches(context.Options().GetContext())) {
+                    if (media.Media().Matches(context.ResolvedValue().GetContext())) {
                         var mediaStyles = this.CollectStyles((IIndexedCollection)directive.GetBody(), context);
                         styles.MergeFrom(mediaStyles, context);
                     }
@@ -150,9 +150,9 @@ partial class StyleResolver : IDisposable
     /// </summary>
     private CascadedStyleSet CollectStyles(IIndexedCollection rules, MatchContext context) {
         var result = new CascadedStyleSet();
-        var element = context.Element();
+        var element = context.Node();
         if (element.GetParentNode() != null && element.GetParentNode().GetNodeType() == LanvoDex.General.Paper.Dom.NodeType.Element) {
-            var parentContext = context.CreateChild(element.GetParentNode() as DomElement);
+            var parentContext = context.WithNode(element.GetParentNode() as DomElement);
             var parentStyles = default(CascadedStyleSet);
             // Parent styles come from the cache when available; otherwise they are collected again
             // without being cached here.

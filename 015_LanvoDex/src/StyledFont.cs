@@ -7,6 +7,14 @@ using System.Text;
 
 internal partial class StyledFont : FontResource
 {
+    private IntKeyedSortedList charToCode;
+
+    private IntKeyedSortedList glyphToCode;
+
+    private ContentWriter4 contentWriter;
+
+    private PdfContentWriter cmapWriter;
+
     public StyledFont(RenderContext A_0, string A_1, FontStyle A_2)
         : base(A_0, A_1, A_2, true)
     {

@@ -34,7 +34,26 @@ internal class TabSizeProperty : CssPropertyValue<NumberProperty>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<NumberProperty> CreateInstance70()
+    /// <summary>
+    /// A number (unitless or a length); a negative tab size is rejected, zero is accepted.
+    /// </summary>
+    internal override NumberProperty ParseValue(IList<Token> list)
+    {
+        DeclarationValues values = new DeclarationValues(Reader(), list);
+        values.Validate();
+        CssLength size;
+        if (new CssValueParser(true).TryParse(values.FirstValue, out size))
+        {
+            if (size.Value() < 0f)
+            {
+                throw new UnexpectedTokenException(values.FirstValue);
+            }
+            return new NumberProperty(values.FirstValue, size);
+        }
+        throw new UnexpectedTokenException(values.FirstValue);
+    }
+
+    protected override CssPropertyValue<NumberProperty> CreateInstance()
     {
         return new TabSizeProperty();
     }

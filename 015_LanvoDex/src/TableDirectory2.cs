@@ -8,7 +8,7 @@ internal class TableDirectory2 : SerializableBase
     #region private
     private LongPairRecord trailer;
     private TimestampRecord sectionIndex;
-    private PackedHeader root;
+    private DrawingRecordHeader root;
     #endregion
     #endregion
 
@@ -17,7 +17,7 @@ internal class TableDirectory2 : SerializableBase
     {
         trailer = new LongPairRecord();
         sectionIndex = new TimestampRecord();
-        root = new PackedHeader();
+        root = new DrawingRecordHeader();
     }
     #endregion
 
@@ -38,7 +38,7 @@ internal class TableDirectory2 : SerializableBase
         }
     }
 
-    internal PackedHeader Root
+    internal DrawingRecordHeader Root
     {
         get
         {

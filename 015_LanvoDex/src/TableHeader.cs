@@ -12,7 +12,7 @@ using System.Windows.Threading;
 
 internal class TableHeader : SerializableBase
 {
-    private PackedHeader header;
+    private DrawingRecordHeader header;
     private long length;
 
     public static ValueStore CreateDefault()
@@ -34,19 +34,19 @@ internal class TableHeader : SerializableBase
             throw new Exception(PdfNamedAction.b("toostfwqfy", a));
         }
 
-        this.header.__n5feceb66ffc86f38d952786c(reader);
+        this.header.Read(reader);
         this.length = BinaryHelper.ReadUInt32AsLong(reader);
     }
 
     protected override void SerializeBody(BinaryWriter writer)
     {
         this.header = CreateDefault().BuildValueRecord();
-        this.header.__n353767b239099863e13ca954(writer);
+        this.header.Write(writer);
         BinaryHelper.WriteInt32FromLong(writer, this.length);
     }
 
     public TableHeader()
     {
-        this.header = new PackedHeader();
+        this.header = new DrawingRecordHeader();
     }
 }

@@ -20,7 +20,7 @@ internal class TableLayoutProperty :
 
 	// Protected Methods
 
-	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TableLayout>> CreateEmpty()
+	protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TableLayout>> CreateInstance()
 	{
 		return new TableLayoutProperty();
 	}

@@ -10,7 +10,7 @@ class TaggedObjectList
 
 	#region Fields
 
-	private PackedHeader origin;
+	private DrawingRecordHeader origin;
 	private ConfigPacketFactory annotations;
 	private ShapeData links;
 	private HeaderedRecord outlines;
@@ -28,12 +28,12 @@ class TaggedObjectList
 
 	#region Properties
 
-	public PackedHeader Origin()
+	public DrawingRecordHeader Origin()
 	{
 		return this.origin;
 	}
 
-	public void Origin(PackedHeader value)
+	public void Origin(DrawingRecordHeader value)
 	{
 		this.origin = value;
 	}
@@ -164,7 +164,7 @@ class TaggedObjectList
 
 	public TaggedObjectList()
 	{
-		origin = new PackedHeader();
+		origin = new DrawingRecordHeader();
 		links = new ShapeData();
 	}
 
@@ -298,7 +298,7 @@ class TaggedObjectList
 		}
 		long end = writer.BaseStream.Position;
 		writer.BaseStream.Position = start;
-		this.Origin().Offset(end - start - 8L);
+		this.Origin().Offset = end - start - 8L;
 		this.Origin().Write(writer);
 		writer.BaseStream.Position = end;
 	}

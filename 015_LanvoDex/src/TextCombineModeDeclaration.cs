@@ -11,7 +11,7 @@ internal class TextCombineModeProperty : CssStructValue<LanvoDex.General.Paper.C
  
     private TextCombineModeProperty() {
     }
-    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextCombineMode>> CreateEmpty() {
+    protected override CssPropertyValue<StructValue<LanvoDex.General.Paper.Css.Model.TextCombineMode>> CreateInstance() {
         return new TextCombineModeProperty();
     }
  

@@ -17,7 +17,7 @@ internal class TextDecorationResolver : PropertyResolverBase
             return new ColorSource(color.Value().ColorValue(), Provider()).Color();
         }
 
-        return Provider().ComputedColor();
+        return Provider().ComputedColor;
     }
 
     public TextDecoration TextDecorationLine()
@@ -27,7 +27,7 @@ internal class TextDecorationResolver : PropertyResolverBase
 
     public TextDecorationStyle TextDecorationLineStyle()
     {
-        return this.Resolve<TextDecorationStyleProperty>(TextDecorationStyleProperty.CreateDefault()).Value().EnumValue();
+        return this.Resolve<TextDecorationStyleProperty>(TextDecorationStyleProperty.CreateDefault).Value().EnumValue();
     }
 
     public TextDecorationSkip TextDecorationSkipMode()

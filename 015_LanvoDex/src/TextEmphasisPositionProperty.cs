@@ -24,6 +24,6 @@ internal class TextEmphasisPositionProperty : CssPropertyValue<TextEmphasisPosit
 
     internal static TextEmphasisPositionProperty Initial
     {
-        get { return new TextEmphasisPositionProperty(TextEmphasisPositionValue.Default()); }
+        get { return new TextEmphasisPositionProperty(TextEmphasisPositionValue.Default); }
     }
 }

@@ -9,13 +9,13 @@ internal class TextEmphasisResolver : PropertyResolverBase
 
     public SC BackgroundColor()
     {
-        ColorPropertyValue color = this.Resolve<TextEmphasisColorProperty>(TextEmphasisColorProperty.FromColor(Provider().ComputedColor())).Value();
+        ColorPropertyValue color = this.Resolve<TextEmphasisColorProperty>(TextEmphasisColorProperty.FromColor(Provider().ComputedColor)).Value();
         return new ColorSource(color.ColorValue(), Provider()).Color();
     }
 
     public TextEmphasisPositionValue BackgroundImage()
     {
-        return this.Resolve<TextEmphasisPositionProperty>(TextEmphasisPositionProperty.Initial()).Value();
+        return this.Resolve<TextEmphasisPositionProperty>(TextEmphasisPositionProperty.Initial).Value();
     }
 
     public TextEmphasisValue BackgroundRepeat()

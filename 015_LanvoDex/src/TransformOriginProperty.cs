@@ -37,7 +37,7 @@ internal class TransformOriginProperty : CssPropertyValue<PositionProperty2>
     /// </summary>
     /// <param name="list">The tokens</param>
     /// <returns>A new value</returns>
-    internal override PositionProperty2 CreateValue(IList<Token> list)
+    internal override PositionProperty2 ParseValue(IList<Token> list)
     {
         // All position parsing, including the one- and two-token forms, is left to
         // PositionProperty2.
@@ -48,7 +48,7 @@ internal class TransformOriginProperty : CssPropertyValue<PositionProperty2>
     /// Creates a new instance of the CssProperty
     /// </summary>
     /// <returns>The new instance</returns>
-    protected override CssPropertyValue<PositionProperty2> CreateInstance77()
+    protected override CssPropertyValue<PositionProperty2> CreateInstance()
     {
         return new TransformOriginProperty();
     }

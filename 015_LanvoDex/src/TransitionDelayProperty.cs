@@ -15,10 +15,10 @@ internal class TransitionDelayProperty : CssPropertyValue<AuralTime> {
     /// Only the first token is read; any further tokens are ignored here, and an empty list throws
     /// on the index.
     /// </summary>
-    internal override AuralTime Parse(System.Collections.Generic.IList<Token> values) {
+    internal override AuralTime ParseValue(System.Collections.Generic.IList<Token> values) {
         return new AuralTime(values[0]);
     }
-    protected override CssPropertyValue<AuralTime> CreateEmpty() {
+    protected override CssPropertyValue<AuralTime> CreateInstance() {
         return new TransitionDelayProperty();
     }
  

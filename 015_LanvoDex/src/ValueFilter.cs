@@ -62,18 +62,18 @@ internal class ValueFilter
 		{
 			return false;
 		}
-		PackedHeader header = new PackedHeader();
+		DrawingRecordHeader header = new DrawingRecordHeader();
 		header.Read(reader);
 		reader.BaseStream.Position -= 8L;
 		return filter.MatchesEntry(header);
 	}
 
-	internal bool MatchesEntry(PackedHeader header)
+	internal bool MatchesEntry(DrawingRecordHeader header)
 	{
 		bool flag = primaryShorts.Count == 0;
 		foreach (short item in primaryShorts)
 		{
-			flag |= item == header.Level();
+			flag |= item == header.Level;
 		}
 		if (!flag)
 		{
@@ -82,7 +82,7 @@ internal class ValueFilter
 		flag = longs.Count == 0;
 		foreach (long item2 in longs)
 		{
-			flag |= item2 == header.Offset();
+			flag |= item2 == header.Offset;
 		}
 		if (!flag)
 		{
@@ -91,7 +91,7 @@ internal class ValueFilter
 		flag = ints.Count == 0;
 		foreach (int item3 in ints)
 		{
-			flag |= item3 == header.Index();
+			flag |= item3 == header.Index;
 		}
 		if (!flag)
 		{
@@ -100,33 +100,33 @@ internal class ValueFilter
 		flag = secondaryShorts.Count == 0;
 		foreach (short item4 in secondaryShorts)
 		{
-			flag |= item4 == header.Kind();
+			flag |= item4 == header.Kind;
 		}
 		return flag;
 	}
 
-	internal PackedHeader BuildEntry()
+	internal DrawingRecordHeader BuildEntry()
 	{
 		if (primaryShorts.Count > 1 || longs.Count > 1 || ints.Count > 1 || secondaryShorts.Count > 1)
 		{
 			throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("眀畽潙潥", 17));
 		}
-		PackedHeader result = new PackedHeader();
+		DrawingRecordHeader result = new DrawingRecordHeader();
 		if (primaryShorts.Count != 0)
 		{
-			result.Level((short)primaryShorts[0]);
+			result.Level = (short)primaryShorts[0];
 		}
 		if (longs.Count != 0)
 		{
-			result.Offset((long)longs[0]);
+			result.Offset = (long)longs[0];
 		}
 		if (ints.Count != 0)
 		{
-			result.Index((int)ints[0]);
+			result.Index = (int)ints[0];
 		}
 		if (secondaryShorts.Count != 0)
 		{
-			result.Kind((short)secondaryShorts[0]);
+			result.Kind = (short)secondaryShorts[0];
 		}
 		return result;
 	}

@@ -23,7 +23,7 @@ internal partial class ValueList : StyleSource, System.Collections.Generic.IEnum
     /// <summary>
     /// A combined list is always reported as a custom source, whatever its items are.
     /// </summary>
-    public override StyleSource.SourceType Source() {
+    public override StyleSource.SourceType Kind() {
         return StyleSource.SourceType.Custom;
     }
  

@@ -29,8 +29,8 @@ abstract class ValueProperty<T0> : CssProperty, ICssProperty where T0 : Componen
     internal ValueProperty(PropertyType propertyType, TokenReader reader, IList<TokenReader> values, ContentSource importance)
         : base(importance)
     {
-        base.SetPropertyType(propertyType);
-        base.SetTokenReader(reader);
+        base.SetType(propertyType);
+        base.SetReader(reader);
         this.Initialize(values);
     }
 
@@ -43,7 +43,7 @@ abstract class ValueProperty<T0> : CssProperty, ICssProperty where T0 : Componen
     internal ValueProperty(PropertyType propertyType, T0 value, ContentSource importance)
         : base(importance)
     {
-        base.SetPropertyType(propertyType);
+        base.SetType(propertyType);
         this.propertyValue = value;
     }
 
@@ -55,8 +55,8 @@ abstract class ValueProperty<T0> : CssProperty, ICssProperty where T0 : Componen
     internal ValueProperty(PropertyType propertyType, TokenReader reader, T0 value, ContentSource importance)
         : base(importance)
     {
-        base.SetPropertyType(propertyType);
-        base.SetTokenReader(reader);
+        base.SetType(propertyType);
+        base.SetReader(reader);
 
         this.propertyValue = value;
     }
@@ -87,7 +87,7 @@ abstract class ValueProperty<T0> : CssProperty, ICssProperty where T0 : Componen
         if (calc.IsCalculated())
         {
             base.ApplyResult(calc.GetResult());
-            base.SetTokenReader(calc.GetTokenReader());
+            base.SetReader(calc.GetTokenReader());
         }
 
         // A deferred value keeps the computed result instead of parsing the tokens now, so the

@@ -14,7 +14,7 @@ internal class ValueSourceProvider : ItemSourceBase
 		}
 	}
 
-	public override TransformBase2 CreateSource()
+	public override TransformBase2 GetItems()
 	{
 		return new ListDataSource(values.Radians);
 	}

@@ -66,39 +66,39 @@ internal class ValueStore
 		{
 			return false;
 		}
-		PackedHeader packedHeader = new PackedHeader();
+		DrawingRecordHeader packedHeader = new DrawingRecordHeader();
 		packedHeader.Read(A_1);
 		A_1.BaseStream.Position -= 8L;
 		return A_0.Matches(packedHeader);
 	}
 
-	internal bool Matches(PackedHeader A_0)
+	internal bool Matches(DrawingRecordHeader A_0)
 	{
 		bool flag = flipOptions.Count == 0;
 		foreach (short flipOption in flipOptions)
 		{
-			flag = (flipOption == A_0.Category()) | flag;
+			flag = (flipOption == A_0.Category) | flag;
 		}
 		if (flag)
 		{
 			bool flag2 = horizontalOffset.Count == 0;
 			foreach (long item in horizontalOffset)
 			{
-				flag2 = (item == A_0.Offset()) | flag2;
+				flag2 = (item == A_0.Offset) | flag2;
 			}
 			if (flag2)
 			{
 				bool flag3 = verticalOffset.Count == 0;
 				foreach (int item2 in verticalOffset)
 				{
-					flag3 = (item2 == A_0.Length) | flag3;
+					flag3 = (item2 == A_0.Index) | flag3;
 				}
 				if (flag3)
 				{
 					bool flag4 = regionOfInterest.Count == 0;
 					foreach (short item3 in regionOfInterest)
 					{
-						flag4 = (item3 == A_0.Kind()) | flag4;
+						flag4 = (item3 == A_0.Kind) | flag4;
 					}
 					return flag4;
 				}
@@ -107,28 +107,28 @@ internal class ValueStore
 		return false;
 	}
 
-	internal PackedHeader BuildValueRecord()
+	internal DrawingRecordHeader BuildValueRecord()
 	{
 		if (flipOptions.Count > 1 || horizontalOffset.Count > 1 || verticalOffset.Count > 1 || regionOfInterest.Count > 1)
 		{
 			throw new ArgumentException(LanvoDex.Actions.PdfNamedAction.b("㐭亯䤱愳猵搷稹\u008b\u008d\u008f簑紓萕栗\u009b昝", 7));
 		}
-		PackedHeader packedHeader = new PackedHeader();
+		DrawingRecordHeader packedHeader = new DrawingRecordHeader();
 		if (flipOptions.Count != 0)
 		{
-			packedHeader.Category((short)flipOptions[0]);
+			packedHeader.Category = (short)flipOptions[0];
 		}
 		if (horizontalOffset.Count != 0)
 		{
-			packedHeader.Offset((long)horizontalOffset[0]);
+			packedHeader.Offset = (long)horizontalOffset[0];
 		}
 		if (verticalOffset.Count != 0)
 		{
-			packedHeader.Length((int)verticalOffset[0]);
+			packedHeader.Index = (int)verticalOffset[0];
 		}
 		if (regionOfInterest.Count != 0)
 		{
-			packedHeader.Kind((short)regionOfInterest[0]);
+			packedHeader.Kind = (short)regionOfInterest[0];
 		}
 		return packedHeader;
 	}

@@ -257,10 +257,12 @@ internal class FontParseException3 : RenderException
 }
 internal class NamedEntry : NamedItem
 {
-	[SpecialName]
-	public override string Name()
+	public override string Name
 	{
-		return "None";
+		get
+		{
+			return "None";
+		}
 	}
 }
 internal class ContentStreamInfo : DocumentState

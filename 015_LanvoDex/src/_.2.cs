@@ -77,7 +77,7 @@ internal class HueOffset : ColorFilter
 
 internal class SpaceLayoutSpan : LayoutSpan
 {
-    public override LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType Span()
+    public override LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType SpanType()
     {
         return LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType.Space;
     }

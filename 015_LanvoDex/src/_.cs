@@ -17,7 +17,10 @@ internal struct TableRecord
 #endif
 internal delegate void ItemCallback(IEvent evt);
 internal delegate void PairCallback(IEventSource source, IEvent evt);
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: ComparisonHandler's one user (PageRecord in protected.cs) holds protected.cs's copy.
 internal delegate int ComparisonHandler(int first, int second, object state);
+#endif
 internal struct UShortPair
 {
     public ushort First;
@@ -119,10 +122,13 @@ internal struct IntPair
     public int First;
     public int Second;
 }
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: ISourceProvider has no user; the compiled copy is 062 Interfaces.cs's.
 internal interface ISourceProvider
 {
     SourceImage Source();
 }
+#endif
 internal interface IByteWriter
 {
     void Write(ByteChunk chunk);

@@ -167,7 +167,10 @@ internal struct UShortOctet
 	public ushort V8;
 }
 #endif
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: PairHandler has no user (FenteRa.8.cs holds the other copy).
 internal delegate void PairHandler(Transform2 transform, Element2 element);
+#endif
 internal delegate void ShortPairCallback(ref short first, ref short second);
 internal struct DeviceInfoBlock
 {
@@ -428,7 +431,10 @@ internal interface IDocumentVisitor
 {
 	void Visit(ResourceNode node);
 }
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: no handler has this shape; every ChangeHandler user binds the (sender, PayloadEventArgs) copy in InternalTypes.cs.
 internal delegate void ChangeHandler(object sender, Message message);
+#endif
 internal interface INamedProvider : IProviderAccessor
 {
 	string Name { get; }
@@ -473,10 +479,13 @@ internal interface IObjectFactory
 	FontEncodingMap Create(NamedResource resource, FontEncodingMap baseMap, spr3049 options);
 	FontEncodingMap Create(LayoutRequest request);
 }
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: the stack holder interface is compiled once, as 024 V.cs's IStackHolder (ObjectVisitor implements it).
 internal interface IStackHolder
 {
 	System.Collections.Stack Stack { get; set; }
 }
+#endif
 internal partial class RelativeFileSpecification : LanvoDex.General.PdfFileSpecificationBase
 {
 	public RelativeFileSpecification(string fileName) : base(fileName)

@@ -188,14 +188,14 @@ public AnimationSet AnimationName
 public LengthOrKeyword AnimationDuration
 
 () {
-	return this.Resolve<AnimationDurationProperty>(PropertyType.AnimationDuration, AnimationDurationProperty.CreateInitial()).Value().qxs();
+	return this.Resolve<AnimationDurationProperty>(PropertyType.AnimationDuration, AnimationDurationProperty.CreateInitial()).Value().GetDuration();
 }
 
 [System.Runtime.CompilerServices.SpecialName]
 public LengthOrKeyword AnimationDelay
 
 () {
-	return this.Resolve<AnimationDelayProperty>(PropertyType.AnimationDelay, AnimationDelayProperty.CreateDefault()).Value().qxs();
+	return this.Resolve<AnimationDelayProperty>(PropertyType.AnimationDelay, AnimationDelayProperty.CreateDefault()).Value().GetDuration();
 }
 
 [System.Runtime.CompilerServices.SpecialName]

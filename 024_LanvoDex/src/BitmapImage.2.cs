@@ -409,8 +409,8 @@ internal class BitmapImage : IDisposable
     {
         if (monochrome)
         {
-            BitmapConverter converter = new BitmapConverter();
-            byte[] data = converter.adst(this.bitmap);
+            MonochromeConverter converter = new MonochromeConverter();
+            byte[] data = converter.ToBytes(this.bitmap);
             return new RawImageData(data, null, false, ColorModel.GrayScale, 1);
         }
         BitmapData bitmapData = null;

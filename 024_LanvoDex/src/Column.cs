@@ -78,7 +78,7 @@ internal class Column : sprᷚ
             num1 = ElementAt(ItemCount() - 1).AverageGap();
             for (int num2 = 0; num2 < (ItemCount() - 1); num2++)
             {
-                num1 += (float)spr៏.tao(ElementAt(num2), ElementAt(num2 + 1));
+                num1 += (float)LayoutGeometry.GetHorizontalGap(ElementAt(num2), ElementAt(num2 + 1));
                 num1 += ElementAt(num2).AverageGap();
             }
             return num1 / (2 * ItemCount() - 1);

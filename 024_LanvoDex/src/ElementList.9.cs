@@ -90,7 +90,7 @@ internal class ElementList : sprᷝ
 			float length = ElementCount > 0 ? this[ElementCount - 1].Height : 0.0f;
 			for (int i = 0; i < ElementCount - 1; i++)
 			{
-				length += (float)spr៏.tea(this[i], this[i + 1]);
+				length += (float)LayoutGeometry.GetHorizontalGap(this[i], this[i + 1]);
 				length += this[i].Height;
 			}
 

@@ -155,11 +155,11 @@ internal class FlowLayoutBuilder : sprᷚ
 			bool flag;
 			if (isRow)
 			{
-				flag = spr៏.ᜋ(candidate.ᜇ(), item.ᜇ());
+				flag = LayoutGeometry.HasVerticalOverlap(candidate.ᜇ(), item.ᜇ());
 			}
 			else
 			{
-				flag = spr៏.ᜊ(candidate.ᜇ(), item.ᜇ());
+				flag = LayoutGeometry.HasHorizontalOverlap(candidate.ᜇ(), item.ᜇ());
 			}
 			if (flag)
 			{
@@ -299,7 +299,7 @@ internal class FlowLayoutBuilder : sprᷚ
 			{
 				// Returns true as soon as one item measures below 1.3; column builders always
 				// return false.
-				if (spr៏.ᜁ(item.ᜇ()) < 1.3f)
+				if (LayoutGeometry.GetHeightToUnitRatio(item.ᜇ()) < 1.3f)
 				{
 					result = true;
 					break;
@@ -320,7 +320,7 @@ internal class FlowLayoutBuilder : sprᷚ
 		}
 		foreach (sprᬸ item in this)
 		{
-			if (spr៏.ᜁ(item.ᜇ()) > 1.3f)
+			if (LayoutGeometry.GetHeightToUnitRatio(item.ᜇ()) > 1.3f)
 			{
 				result = false;
 				break;

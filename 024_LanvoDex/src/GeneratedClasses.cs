@@ -122,6 +122,7 @@ internal class LengthValueParser : ValueParserBase<CssValue> {
         return obj;
     }
 }
+#if LANVODEX_024_GENERATEDCLASSES_TRANSFORMORIGINPROPERTY_COPY
 internal class TransformOriginProperty : CssProperty<TransformOriginValue> {
     internal TransformOriginProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.TransformOrigin, token, raw) {
     }
@@ -146,6 +147,8 @@ internal class TransformOriginProperty : CssProperty<TransformOriginValue> {
         return new TransformOriginProperty(TransformOriginValue.Default);
     }
 }
+#endif
+#if LANVODEX_024_GENERATEDCLASSES_TABSIZEPROPERTY_COPY
 internal class TabSizeProperty : CssProperty<NumericPropertyValue> {
     internal TabSizeProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.TabSize, token, raw) {
     }
@@ -161,6 +164,8 @@ internal class TabSizeProperty : CssProperty<NumericPropertyValue> {
         return new TabSizeProperty(new NumericPropertyValue(CssToken.Default, new CssValue(8f, LanvoDex.General.Paper.Css.Model.CssUnitType.Number)));
     }
 }
+#endif
+#if LANVODEX_024_GENERATEDCLASSES_PAUSEBEFOREPROPERTY_COPY
 internal class PauseBeforeProperty : CssProperty<NumericPropertyValue> {
     internal PauseBeforeProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.PauseBefore, token, raw) {
     }
@@ -190,6 +195,8 @@ internal class PauseBeforeProperty : CssProperty<NumericPropertyValue> {
         return new PauseBeforeProperty(new NumericPropertyValue(CssToken.Default, new CssValue(0f, LanvoDex.General.Paper.Css.Model.CssUnitType.Number)));
     }
 }
+#endif
+#if LANVODEX_024_GENERATEDCLASSES_PADDINGRIGHTPROPERTY_COPY
 internal class PaddingRightProperty : CssProperty<NumericPropertyValue> {
     internal PaddingRightProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.PaddingRight, token, raw) {
     }
@@ -206,9 +213,11 @@ internal class PaddingRightProperty : CssProperty<NumericPropertyValue> {
         return new PaddingRightProperty(new NumericPropertyValue(CssToken.Default, new CssValue(0f, LanvoDex.General.Paper.Css.Model.CssUnitType.Number)));
     }
 }
+#endif
 /// <summary>
 /// A shorthand-style property that expands into separate overflow x and y components.
 /// </summary>
+#if LANVODEX_024_GENERATEDCLASSES_OVERFLOWXPROPERTY_COPY
 internal class OverflowXProperty : CssMultiValueProperty {
     internal OverflowXProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.OverflowX, token, raw) {
     }
@@ -252,6 +261,8 @@ internal class OverflowXProperty : CssMultiValueProperty {
         return new OverflowXProperty();
     }
 }
+#endif
+#if LANVODEX_024_GENERATEDCLASSES_OUTLINEOFFSETPROPERTY_COPY
 internal class OutlineOffsetProperty : CssProperty<NumericPropertyValue> {
     internal OutlineOffsetProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.OutlineOffset, token, raw) {
     }
@@ -273,6 +284,8 @@ internal class OutlineOffsetProperty : CssProperty<NumericPropertyValue> {
         return new OutlineOffsetProperty(NumericPropertyValue.Default);
     }
 }
+#endif
+#if LANVODEX_024_GENERATEDCLASSES_NAVDOWNPROPERTY_COPY
 internal class NavDownProperty : CssProperty<NavigationValue> {
     internal NavDownProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.NavDown, token, raw) {
     }
@@ -294,6 +307,8 @@ internal class NavDownProperty : CssProperty<NavigationValue> {
         return new NavDownProperty(NavigationValue.Default);
     }
 }
+#endif
+#if LANVODEX_024_GENERATEDCLASSES_MARGINLEFTPROPERTY_COPY
 internal class MarginLeftProperty : CssProperty<MarginValue> {
     internal MarginLeftProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.MarginLeft, token, raw) {
     }
@@ -308,6 +323,8 @@ internal class MarginLeftProperty : CssProperty<MarginValue> {
         return new MarginLeftProperty(MarginValue.Default);
     }
 }
+#endif
+#if LANVODEX_024_GENERATEDCLASSES_LISTSTYLETYPEPROPERTY_COPY
 internal class ListStyleTypeProperty : CssEnumProperty<LanvoDex.General.Paper.Css.Model.ListStyleType> {
     internal ListStyleTypeProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.ListStyleType, token, raw) {
     }
@@ -323,6 +340,8 @@ internal class ListStyleTypeProperty : CssEnumProperty<LanvoDex.General.Paper.Cs
         return new ListStyleTypeProperty(LanvoDex.General.Paper.Css.Model.ListStyleType.Disc);
     }
 }
+#endif
+#if LANVODEX_024_GENERATEDCLASSES_LISTSTYLEPOSITIONPROPERTY_COPY
 internal class ListStylePositionProperty : CssEnumProperty<LanvoDex.General.Paper.Css.Model.ListStylePosition> {
     internal ListStylePositionProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.ListStylePosition, token, raw) {
     }
@@ -338,6 +357,8 @@ internal class ListStylePositionProperty : CssEnumProperty<LanvoDex.General.Pape
         return new ListStylePositionProperty(LanvoDex.General.Paper.Css.Model.ListStylePosition.Outside);
     }
 }
+#endif
+#if LANVODEX_024_GENERATEDCLASSES_GRIDFLOWPROPERTY_COPY
 internal class GridFlowProperty : CssEnumProperty<LanvoDex.General.Paper.Css.Model.GridFlow> {
     internal GridFlowProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.GridFlow, token, raw) {
     }
@@ -353,6 +374,8 @@ internal class GridFlowProperty : CssEnumProperty<LanvoDex.General.Paper.Css.Mod
         return new GridFlowProperty(LanvoDex.General.Paper.Css.Model.GridFlow.None);
     }
 }
+#endif
+#if LANVODEX_024_GENERATEDCLASSES_COLUMNRULEWIDTHPROPERTY_COPY
 internal class ColumnRuleWidthProperty : CssProperty<ColumnRuleWidthValue> {
     internal ColumnRuleWidthProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.ColumnRuleWidth, token, raw) {
     }
@@ -367,6 +390,8 @@ internal class ColumnRuleWidthProperty : CssProperty<ColumnRuleWidthValue> {
         return new ColumnRuleWidthProperty(ColumnRuleWidthValue.Default);
     }
 }
+#endif
+#if LANVODEX_024_GENERATEDCLASSES_COLUMNCOUNTPROPERTY_COPY
 internal class ColumnCountProperty : CssProperty<NumericPropertyValue> {
     internal ColumnCountProperty(CssToken token, System.Collections.Generic.IList<CssToken> raw) : base(LanvoDex.General.Paper.Css.Model.PropertyType.ColumnCount, token, raw) {
     }
@@ -389,3 +414,4 @@ internal class ColumnCountProperty : CssProperty<NumericPropertyValue> {
         return new ColumnCountProperty(NumericPropertyValue.Default);
     }
 }
+#endif

@@ -5,7 +5,7 @@ using System.Drawing;
 /// <summary>
 /// Defines a set of helper methods for 2D geometry.
 /// </summary>
-internal class GeometryHelper3
+internal partial class GeometryHelper3
 {
     #region Fields
 

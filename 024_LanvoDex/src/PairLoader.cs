@@ -446,6 +446,8 @@ internal class ScaledBitmapSource : ColorSpace2
 	}
 }
 
+// 015 FenteRa.cs holds the same ColorChannel (same fields, constructor, channels); that copy is built.
+#if LANVODEX_024_COLORCHANNEL_COPY
 internal sealed class ColorChannel
 {
 	public const int AlphaIndex = 3;
@@ -500,6 +502,7 @@ internal sealed class ColorChannel
 		AlphaChannel = new ColorChannel(3, PdfNamedAction.b("", 16));
 	}
 }
+#endif
 
 internal class ObjectDescriptor : KeyedItem
 {

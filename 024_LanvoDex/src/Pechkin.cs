@@ -259,6 +259,7 @@ internal class LetterSpacingProperty : CssPropertyBase<spr1478>
 	}
 }
 #endif
+#if LANVODEX_024_PECHKIN_IMAGEORIENTATIONPROPERTY_COPY
 internal class ImageOrientationProperty : CssPropertyBase<spr538>
 {
 	internal ImageOrientationProperty(CssTerm A_0, IList<CssTerm> A_1)
@@ -293,6 +294,7 @@ internal class ImageOrientationProperty : CssPropertyBase<spr538>
 		return new ImageOrientationProperty(spr538.yga());
 	}
 }
+#endif
 // Out: second copy of SplitSql.cs CueBeforeProperty (see above).
 #if LANVODEX_024_PECHKIN_PROPERTY_COPIES
 internal class CueBeforeProperty : CssPropertyBase<spr3317>

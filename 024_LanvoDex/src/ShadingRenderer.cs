@@ -117,6 +117,10 @@ internal class ShadingRenderer
         InitDictData();
     }
 
+    // The shading as a vector gradient path for the view layer (CreatePattern over IPageRenderer.CurrentPage/RenderState and the path and
+    // gradient types sprᾴ/sprỢ/GradientPoint/GradientSpec/DrawParameters, which no folder holds): nothing calls it; the page renderer
+    // (GraphicsRenderer, sh operator and shading patterns) paints shadings through CreateBrush/Paint.
+#if LANVODEX_024_SHADING_VECTOR_PATH
     internal sprᾴ CreatePattern(IPageRenderer luma)
     {
         sprᾴ path = null;
@@ -343,6 +347,7 @@ internal class ShadingRenderer
         path.tru.Insert(0, rect.ᜠ());
         return path;
     }
+#endif
 
     internal System.Drawing.Brush CreateBrush(IStatusHolder pc)
     {

@@ -59,6 +59,7 @@ internal class VolumeValue : ValueBase {
     }
 }
 
+#if LANVODEX_024_SPLITSQL_TRANSITIONDELAYPROPERTY_COPY
 internal class TransitionDelayProperty : TypedProperty<AnimationDelayValue> {
     internal TransitionDelayProperty(TokenReader token, System.Collections.Generic.IList<TokenReader> tokens)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.TransitionDelay, token, tokens)
@@ -99,7 +100,9 @@ internal class TransitionDelayProperty : TypedProperty<AnimationDelayValue> {
         return new TransitionDelayProperty(AnimationDelayValue.Zero());
     }
 }
+#endif
 
+#if LANVODEX_024_SPLITSQL_TEXTCOMBINEMODEPROPERTY_COPY
 internal class TextCombineModeProperty : KeywordProperty<LanvoDex.General.Paper.Css.Model.TextCombineMode> {
     internal TextCombineModeProperty(TokenReader token, System.Collections.Generic.IList<TokenReader> tokens)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.TextCombineMode, token, tokens)
@@ -127,6 +130,7 @@ internal class TextCombineModeProperty : KeywordProperty<LanvoDex.General.Paper.
         return new TextCombineModeProperty(LanvoDex.General.Paper.Css.Model.TextCombineMode.Auto);
     }
 }
+#endif
 
 // The text-align property of this property model (Left()/Right(): nothing calls them) is compiled as 015 TextAlignProperty2
 // (TextAlignDeclaration.cs: CreateLeft/CreateRight, the one CssPropertyDefinition.3 builds for TextAlign); the name
@@ -170,6 +174,7 @@ internal class TextAlignProperty : KeywordProperty<LanvoDex.General.Paper.Css.Mo
 }
 #endif
 
+#if LANVODEX_024_SPLITSQL_PITCHRANGEPROPERTY_COPY
 internal class PitchRangeProperty : TypedProperty<FlexBasisValue> {
     internal PitchRangeProperty(TokenReader token, System.Collections.Generic.IList<TokenReader> tokens)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.PitchRange, token, tokens)
@@ -231,7 +236,9 @@ internal class PitchRangeProperty : TypedProperty<FlexBasisValue> {
         return new PitchRangeProperty(new FlexBasisValue(TokenReader.Empty(), new CssLength(50f, LanvoDex.General.Paper.Css.Model.CssUnitType.Number)));
     }
 }
+#endif
 
+#if LANVODEX_024_SPLITSQL_NAVINDEXPROPERTY_COPY
 internal class NavIndexProperty : TypedProperty<FlexBasisValue> {
     internal NavIndexProperty(TokenReader token, System.Collections.Generic.IList<TokenReader> tokens)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.NavIndex, token, tokens)
@@ -275,7 +282,9 @@ internal class NavIndexProperty : TypedProperty<FlexBasisValue> {
         return new NavIndexProperty(new FlexBasisValue(TokenReader.Empty(), CssMeasure.Auto()));
     }
 }
+#endif
 
+#if LANVODEX_024_SPLITSQL_LETTERSPACINGPROPERTY_COPY
 internal class LetterSpacingProperty : TypedProperty<SpacingValue> {
     internal LetterSpacingProperty(TokenReader token, System.Collections.Generic.IList<TokenReader> tokens)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.LetterSpacing, token, tokens)
@@ -315,7 +324,9 @@ internal class LetterSpacingProperty : TypedProperty<SpacingValue> {
         return new LetterSpacingProperty(SpacingValue.Normal());
     }
 }
+#endif
 
+#if LANVODEX_024_SPLITSQL_CUEBEFOREPROPERTY_COPY
 internal class CueBeforeProperty : TypedProperty<CueValue> {
     internal CueBeforeProperty(TokenReader token, System.Collections.Generic.IList<TokenReader> tokens)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.CueBefore, token, tokens)
@@ -369,7 +380,9 @@ internal class CueBeforeProperty : TypedProperty<CueValue> {
         return new CueBeforeProperty(CueValue.None());
     }
 }
+#endif
 
+#if LANVODEX_024_SPLITSQL_BACKGROUNDPROPERTY_COPY
 internal class BackgroundProperty : ListPropertyBase {
     internal BackgroundProperty(TokenReader token, System.Collections.Generic.IList<TokenReader> tokens)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.Background, token, tokens)
@@ -545,7 +558,9 @@ internal class BackgroundProperty : ListPropertyBase {
         return new BackgroundProperty();
     }
 }
+#endif
 
+#if LANVODEX_024_SPLITSQL_ANIMATIONDURATIONPROPERTY_COPY
 internal class AnimationDurationProperty : TypedProperty<AnimationDelayValue> {
     internal AnimationDurationProperty(TokenReader token, System.Collections.Generic.IList<TokenReader> tokens)
         : base(LanvoDex.General.Paper.Css.Model.PropertyType.AnimationDuration, token, tokens)
@@ -582,6 +597,7 @@ internal class AnimationDurationProperty : TypedProperty<AnimationDelayValue> {
         return new AnimationDurationProperty(AnimationDelayValue.Zero());
     }
 }
+#endif
 
 internal class GridRowStyle : StyleBase {
     internal GridRowStyle(StyleContext context)

@@ -290,10 +290,10 @@ internal partial class TextOperandParser
 				if (FontViewer is Type0Font)
 				{
 					font1 = FontViewer as Type0Font;
-					ttfFont = font1.DescendantFonts[0] as TTFFont;
+					ttfFont = font1.descendantFonts[0] as TTFFont;
 					if (ttfFont != null)
 					{
-						if ((ttfFont.FontProgram != null))
+						if ((ttfFont.trueTypeFont != null))
 						{
 							return true;
 						}
@@ -302,7 +302,7 @@ internal partial class TextOperandParser
 				else if (FontViewer is TTFFont)
 				{
 					ttfFont = FontViewer as TTFFont;
-					if (ttfFont.FontProgram != null)
+					if (ttfFont.trueTypeFont != null)
 					{
 						return true;
 					}

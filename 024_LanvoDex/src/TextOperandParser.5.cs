@@ -63,7 +63,7 @@ internal partial class TextOperandParser
             ChangeInfo code = new CodePoint(0);
             if (FontViewer is TTFFont)
             {
-                int glyphIndex = (FontViewer as TTFFont).GetGlyphIndex(mappedText[i]);
+                int glyphIndex = (FontViewer as TTFFont).MapCharToGlyphId(mappedText[i]);
                 code = new CodePoint(glyphIndex);
             }
 
@@ -77,7 +77,7 @@ internal partial class TextOperandParser
                     {
                         decodedChar = FontViewer.Encoding.MapCharacter(decoded[i]);
                     }
-                    int cid = cidFont.GetGlyphIndex(decodedChar);
+                    int cid = cidFont.MapCharToGlyphId(decodedChar);
                     if (cid == -1)
                     {
                         continue;

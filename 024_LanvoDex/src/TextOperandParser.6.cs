@@ -61,7 +61,7 @@ internal partial class TextOperandParser
             bool hasOffset = false;
             if (FontViewer is Type0Font)
             {
-                PDFFontViewer[] descendants = (FontViewer as Type0Font).foe;
+                PDFFontViewer[] descendants = (FontViewer as Type0Font).descendantFonts;
                 if (descendants != null && descendants.Length > 0)
                 {
                     TTFFont descendant = descendants[0] as TTFFont;
@@ -71,9 +71,9 @@ internal partial class TextOperandParser
                         offset = (float)(descendant.CffFont.ᜊ().ᜄ() + descendant.CffFont.ᜊ().ᜆ() - FontViewer.Descriptor.CapHeight) / (float)descendant.CffFont.ᜊ().ᜃ();
                         hasOffset = true;
                     }
-                    if (!hasOffset && descendant != null && descendant.fls != null)
+                    if (!hasOffset && descendant != null && descendant.trueTypeFont != null)
                     {
-                        offset = descendant.fls.Ascender + descendant.fls.LineGap;
+                        offset = descendant.trueTypeFont.Ascender + descendant.trueTypeFont.LineGap;
                         hasOffset = true;
                     }
                     if (hasOffset)
@@ -118,13 +118,13 @@ internal partial class TextOperandParser
                         else if (FontViewer is Type0Font)
                         {
                             float ascent = 1f;
-                            PDFFontViewer[] descendants = (FontViewer as Type0Font).foe;
+                            PDFFontViewer[] descendants = (FontViewer as Type0Font).descendantFonts;
                             if (descendants != null && descendants.Length > 0)
                             {
                                 TTFFont descendant = descendants[0] as TTFFont;
-                                if (descendant != null && descendant.fls != null)
+                                if (descendant != null && descendant.trueTypeFont != null)
                                 {
-                                    ascent = descendant.fls.Ascender + descendant.fls.LineGap;
+                                    ascent = descendant.trueTypeFont.Ascender + descendant.trueTypeFont.LineGap;
                                 }
                             }
                             graphics.TranslateTransform(origin.X, origin.Y * 1f * ascent);
@@ -140,9 +140,9 @@ internal partial class TextOperandParser
                     TTFFont trueTypeFont = FontViewer as TTFFont;
                     RectangleF fontBox = FontViewer.Descriptor.FontBBox;
                     if (trueTypeFont != null && fontBox.Height < FontViewer.Descriptor.Ascent - FontViewer.Descriptor.Descent && FontViewer.Descriptor.Flags == 4
-                        && trueTypeFont.fls != null && trueTypeFont.fls.LineGap > 0f)
+                        && trueTypeFont.trueTypeFont != null && trueTypeFont.trueTypeFont.LineGap > 0f)
                     {
-                        graphics.TranslateTransform(origin.X, origin.Y * (1f + trueTypeFont.fls.LineGap));
+                        graphics.TranslateTransform(origin.X, origin.Y * (1f + trueTypeFont.trueTypeFont.LineGap));
                     }
                     else if (FontViewer is Type1CFont && (FontViewer.Descriptor.Flags == 4 || FontViewer.Descriptor.Descent == 0)
                         && fontBox.Height < 1000f && fontBox.Height + FontViewer.Descriptor.StemV < 1000f)
@@ -151,9 +151,9 @@ internal partial class TextOperandParser
                     }
                     else if (trueTypeFont != null)
                     {
-                        if (trueTypeFont.fls != null)
+                        if (trueTypeFont.trueTypeFont != null)
                         {
-                            graphics.TranslateTransform(origin.X, origin.Y * (trueTypeFont.fls.Ascender + trueTypeFont.fls.LineGap) * 1f);
+                            graphics.TranslateTransform(origin.X, origin.Y * (trueTypeFont.trueTypeFont.Ascender + trueTypeFont.trueTypeFont.LineGap) * 1f);
                         }
                         else
                         {

@@ -63,9 +63,9 @@ internal partial class TextOperandParser
                 if (pdFF is CIDFontType2)
                 {
                     CIDFontType2 cf = pdFF as CIDFontType2;
-                    if (cf.fontFile != null)
+                    if (cf.trueTypeFont != null)
                     {
-                        if (cf.fontFile.isCFF)
+                        if (cf.trueTypeFont.isCFF)
                         {
                             _success = true;
                         }

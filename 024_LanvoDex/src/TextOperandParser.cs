@@ -291,7 +291,7 @@ internal partial class TextOperandParser
 			TTFFont descendant = ((Type0Font)FontViewer).GetDescendantFont(0) as TTFFont;
 			if (descendant != null)
 			{
-				flag = descendant.hasEmbeddedFont;
+				flag = descendant.isEmbedded;
 			}
 		}
 		if (flag)

@@ -199,7 +199,7 @@ internal class TextRun4
             {
                 TTFFont font = (FontContext.CurrentFont as Type0Font).GetDescendantFont(0) as TTFFont;
                 if (font != null)
-                    useGlyphs = font.IsEmbedded;
+                    useGlyphs = font.isEmbedded;
             }
 
             if (useGlyphs)
@@ -597,7 +597,7 @@ internal class TextRun4
         {
             TTFFont descendant = (FontContext.CurrentFont as Type0Font).GetDescendantFont(0) as TTFFont;
             if (descendant != null)
-                useGlyphWidths = descendant.IsEmbedded;
+                useGlyphWidths = descendant.isEmbedded;
         }
 
         if (useGlyphWidths)

@@ -114,7 +114,7 @@ internal class TiffEncoder : IDisposable
         {
             if (!EmbeddedResourceLoader.aqob() && image.PixelFormat != PixelFormat.Format1bppIndexed)
             {
-                image = new BitmapConverter().adsu(image);
+                image = new MonochromeConverter().ToMonochrome(image);
             }
         }
         return image;

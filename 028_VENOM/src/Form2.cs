@@ -301,7 +301,7 @@ namespace VENOM
 		/// <returns>A properly formatted URL for the quote.</returns>
 		private string BuildDellQuoteUrl(string quoteNumber)
 		{
-			string baseUrl = "https://sales.example/salesux/quote/internal/US/EN/";
+			string baseUrl = My.MySettingsProperty.Settings.QuoteBaseUrl;
 			string urlPart;
 
 			// Convert period-based format (e.g. "3000195363743.1") to slash format
@@ -426,7 +426,7 @@ namespace VENOM
 							}
 
 							// Construct the quote URL using the helper function
-							string quoteUrl = DellUtils.BuildDellQuoteUrl(quoteNumber);
+							string quoteUrl = BuildDellQuoteUrl(quoteNumber);
 							driver.Navigate().GoToUrl(quoteUrl);
 							// Until retries the lookup until the element appears or 15 seconds
 							// pass, and the timeout is caught below as "N/A".
@@ -517,7 +517,7 @@ namespace VENOM
 			}
 
 			// Build the URL using the helper function.
-			string url = DellUtils.BuildDellQuoteUrl(quoteNumber);
+			string url = BuildDellQuoteUrl(quoteNumber);
 
 			string downloadFolderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), "VENOM", "DLDownloads");
 			if (!Directory.Exists(downloadFolderPath))

@@ -32,4 +32,26 @@ namespace VENOM
             Directory.CreateDirectory(SystemFolder);
         }
     }
+
+    /// <summary>
+    /// The start the VB application framework made: the splash screen first (it asks for the sender
+    /// address once), then the main window, which closes the splash when it loads.
+    /// </summary>
+    internal static class Program
+    {
+        [STAThread]
+        private static void Main()
+        {
+            Application.EnableVisualStyles();
+            FolderPaths.Initialize();
+            Splash splash = new Splash();
+            splash.Show();
+            // Splash_Load ends the application when no address is given.
+            if (splash.IsDisposed)
+                return;
+            Form2 main = new Form2();
+            main.Load += (sender, e) => splash.Close();
+            Application.Run(main);
+        }
+    }
 }

@@ -363,6 +363,11 @@ internal class AppHost : IApplicationContext, IWorkbooks
         culture = value;
     }
 
+    public CultureInfo GetFileCultureInfo()
+    {
+        return CultureInfo.GetCultureInfo(culture);
+    }
+
     public double Zoom()
     {
         return zoom;

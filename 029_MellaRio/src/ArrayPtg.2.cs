@@ -287,7 +287,7 @@ class ArrayPtg : Ptg, ComplexPtg, ICloneable
         {
         }
 
-        ptgs = util.GetPTG(value);
+        ptgs = util.ParseFormulaString(value);
         if (ptgs != null && ptgs.Length == 1)
         {
             _PtgRef = ptgs[0] as FormulaExpression2;

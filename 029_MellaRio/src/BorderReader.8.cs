@@ -286,7 +286,7 @@ internal partial class BorderReader : XlsObject
 				return;
 			case XmlSerializationCellType.DateTime:
 				DateTime date = XmlConvert.ToDateTime(value, XmlDateTimeSerializationMode.Unspecified);
-				double number = UtilityMethods.ConvertDateTimeToNumber(date);
+				double number = UtilityMethods.DateToDouble(date);
 				cells.SetNumberValue(row, column, number, xfIndex);
 				return;
 			case XmlSerializationCellType.Boolean:

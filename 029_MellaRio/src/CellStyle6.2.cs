@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
 
-internal partial class CellStyle6 : IScroller
+// The scroller of a page renderer (PageRenderer2.Scroller); named CellStyle6 in this file like the unrelated
+// differential cell style (CellStyle6.cs), renamed apart.
+internal partial class PageScroller : IScroller
 {
     private PageRenderer2 sheet;
     private System.Drawing.Font font;
@@ -25,7 +27,7 @@ internal partial class CellStyle6 : IScroller
     /// <summary>
     /// 构造函数.
     /// </summary>
-    internal CellStyle6(PageRenderer2 value)
+    internal PageScroller(PageRenderer2 value)
     {
         this.sheet = value;
         this.useDefaultColor = true;
@@ -251,7 +253,7 @@ internal partial class CellStyle6 : IScroller
 
     private bool disposed;
 
-    ~CellStyle6()
+    ~PageScroller()
     {
         this.Dispose(false);
     }

@@ -5,6 +5,9 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Holds fill, font, borders and number format of a style.
 /// </summary>
+// A differential (dxf) style. The accessors are get/set method pairs, as every caller calls them (the styles
+// reader and writer, the pivot style reader, XlsWorkbook.RegisterPivotTableStyle); CellStyleData.cs, a second
+// rendering of this class with the same fields and no number format, stays out of the build.
 internal partial class CellStyle6
 {
     #region Fields
@@ -26,28 +29,44 @@ internal partial class CellStyle6
 
     #region Properties
 
-    public XlsFill Fill
+    public XlsFill Fill()
     {
-        get { return _fill; }
-        set { _fill = value; }
+        return _fill;
     }
 
-    public XlsFont Font
+    public void Fill(XlsFill value)
     {
-        get { return _font; }
-        set { _font = value; }
+        _fill = value;
     }
 
-    public XlsBordersCollection Borders
+    public XlsFont Font()
     {
-        get { return _borders; }
-        set { _borders = value; }
+        return _font;
     }
 
-    public CellNumberFormat StyleExtension
+    public void Font(XlsFont value)
     {
-        get { return _styleExtension; }
-        set { _styleExtension = value; }
+        _font = value;
+    }
+
+    public XlsBordersCollection Borders()
+    {
+        return _borders;
+    }
+
+    public void Borders(XlsBordersCollection value)
+    {
+        _borders = value;
+    }
+
+    public CellNumberFormat StyleExtension()
+    {
+        return _styleExtension;
+    }
+
+    public void StyleExtension(CellNumberFormat value)
+    {
+        _styleExtension = value;
     }
 
     #endregion

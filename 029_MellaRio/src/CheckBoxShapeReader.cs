@@ -41,7 +41,7 @@ internal class CheckBoxShapeReader : LineStyleLookup
 				book = parent.ParentWorkbook;
 				checkedState = reader.ReadElementContentAsString();
 				util = book.DataHolder.GetWorkbookParser().GetFormulaUtil();
-				lptg = util.ParseFormulaToPtgArray(checkedState);
+				lptg = util.ParseFormulaString(checkedState);
 				ptg = lptg[0] as IRangeProvider;
 				parent.SetCellLink(ptg.GetPoint(book, sheet));
 			}

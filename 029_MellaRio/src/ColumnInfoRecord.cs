@@ -11,7 +11,7 @@ using System.IO;
 /// </summary>
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.ColumnInfo)]
-internal class ColumnInfoRecord : BiffRecordRaw, ICloneableCell, IComparable, IRecordStorage
+internal class ColumnInfoRecord : BiffRecordRaw, ICloneableCell, IComparable, IRecordStorage, IOutlineItem
 {
 	#region Constants
 	/// <summary>

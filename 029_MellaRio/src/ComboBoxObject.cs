@@ -242,7 +242,7 @@ internal partial class ComboBoxObject : ObjSubRecord, ICloneable
 			}
 			byte[] array = new byte[length];
 			Buffer.BlockCopy(rawData, position, array, 0, length);
-			formulas = FormulaUtil.ParseExpression(new ByteDataProvider(array), length, ExcelVersion.Version97to2003);
+			formulas = FormulaUtil.ReadTokens(new ByteDataProvider(array), length, ExcelVersion.Version97to2003);
 			position = formulaSize + 2;
 		}
 		itemCount = BitConverter.ToInt16(_data, position);
@@ -318,7 +318,7 @@ internal partial class ComboBoxObject : ObjSubRecord, ICloneable
 
 	public override void WriteBody(DataProvider _doc, int iOffset)
 	{
-		byte[] array = (formulas != null) ? FormulaUtil.PtgsToByteArray(formulas, ExcelVersion.Version97to2003) : new byte[0];
+		byte[] array = (formulas != null) ? FormulaUtil.ToBytes(formulas, ExcelVersion.Version97to2003) : new byte[0];
 		int length = array.Length;
 		int formulaSize = (length > 0) ? (length + 2 + 4) : 0;
 		bool needsPadding = formulaSize % 2 != 0;

@@ -354,7 +354,7 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 		get { return m_formula1Tokens; }
 		set
 		{
-			m_formula1Data = MellaRio.Core.Spreadsheet.FormulaUtil.ConvertPtgsToData(value, MellaRio.ExcelVersion.Version2007);
+			m_formula1Data = MellaRio.Core.Spreadsheet.FormulaUtil.ToBytes(value, MellaRio.ExcelVersion.Version2007);
 			m_formula1Tokens = value;
 			m_formula1Length = (ushort)m_formula1Data.Length;
 		}
@@ -365,7 +365,7 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 		get { return m_formula2Tokens; }
 		set
 		{
-			m_formula2Data = MellaRio.Core.Spreadsheet.FormulaUtil.ConvertPtgsToData(value, MellaRio.ExcelVersion.Version2007);
+			m_formula2Data = MellaRio.Core.Spreadsheet.FormulaUtil.ToBytes(value, MellaRio.ExcelVersion.Version2007);
 			m_formula2Tokens = value;
 			m_formula2Length = (ushort)m_formula2Data.Length;
 		}
@@ -435,12 +435,12 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 			return;
 		if (m_formula1Length > 0)
 		{
-			m_formula1Data = MellaRio.Core.Spreadsheet.FormulaUtil.ConvertPtgsToData(m_formula1Tokens, MellaRio.ExcelVersion.Version2007);
+			m_formula1Data = MellaRio.Core.Spreadsheet.FormulaUtil.ToBytes(m_formula1Tokens, MellaRio.ExcelVersion.Version2007);
 			m_formula1Length = (ushort)m_formula1Data.Length;
 		}
 		if (m_formula2Length > 0)
 		{
-			m_formula2Data = MellaRio.Core.Spreadsheet.FormulaUtil.ConvertPtgsToData(m_formula2Tokens, MellaRio.ExcelVersion.Version2007);
+			m_formula2Data = MellaRio.Core.Spreadsheet.FormulaUtil.ToBytes(m_formula2Tokens, MellaRio.ExcelVersion.Version2007);
 			m_formula2Length = (ushort)m_formula2Data.Length;
 		}
 	}
@@ -450,7 +450,7 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 		m_iLength = GetStoreSize(version);
 		if (m_formula1Tokens != null && m_formula1Tokens.Length > 0)
 		{
-			m_formula1Data = MellaRio.Core.Spreadsheet.FormulaUtil.ConvertPtgsToData(m_formula1Tokens, version);
+			m_formula1Data = MellaRio.Core.Spreadsheet.FormulaUtil.ToBytes(m_formula1Tokens, version);
 			m_formula1Length = (ushort)m_formula1Data.Length;
 		}
 		else
@@ -460,7 +460,7 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 		}
 		if (m_formula2Tokens != null && m_formula2Tokens.Length > 0)
 		{
-			m_formula2Data = MellaRio.Core.Spreadsheet.FormulaUtil.ConvertPtgsToData(m_formula2Tokens, version);
+			m_formula2Data = MellaRio.Core.Spreadsheet.FormulaUtil.ToBytes(m_formula2Tokens, version);
 			m_formula2Length = (ushort)m_formula2Data.Length;
 		}
 		else

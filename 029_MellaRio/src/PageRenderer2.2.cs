@@ -26,7 +26,7 @@ internal class PageRenderer2 : CellSink2
 
 	private CellEditor header;
 
-	private CellStyle6 scroller;
+	private PageScroller scroller;
 
 	private bool isLayoutDirty;
 
@@ -147,7 +147,7 @@ internal class PageRenderer2 : CellSink2
 		bottomMargin.Enabled = false;
 		centerMargin = new AxisScale3(this, (ScaleMode)4);
 		centerMargin.Enabled = false;
-		scroller = new CellStyle6(this);
+		scroller = new PageScroller(this);
 		isLayoutDirty = false;
 		autoFit = true;
 		isGridVisible = true;
@@ -254,7 +254,7 @@ internal class PageRenderer2 : CellSink2
 
 	public CellBase DisplayView => display;
 
-	internal CellStyle6 Scroller => scroller;
+	internal PageScroller Scroller => scroller;
 
 	public IScroller ScrollerView => scroller;
 

@@ -150,7 +150,7 @@ internal class PictureBlipRecord : MsoRecordBase, IDisposable, IBlipData
         }
         if (decompressedStream != null)
         {
-            blip.decompressedStream = UtilityMethods.GetStreamFromArray(decompressedStream);
+            blip.decompressedStream = UtilityMethods.CloneStream(decompressedStream);
         }
         if (picture != null)
         {

@@ -80,7 +80,7 @@ internal class PivotCacheWriter2
         if (stream != null)
         {
             stream.Position = 0;
-            XmlReader reader = UtilityMethods.CreateXmlReader(stream);
+            XmlReader reader = UtilityMethods.CreateReader(stream);
             writer.WriteNode(reader, false);
             writer.Flush();
         }

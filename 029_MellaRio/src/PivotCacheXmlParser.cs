@@ -44,7 +44,7 @@ internal class PivotCacheXmlParser
 		
 		if(reader.MoveToAttribute("")) {
 			double number = XmlConvert.ToDouble(reader.Value);
-			cache.RefreshDate = UtilityMethods.ConvertNumberToDateTime(number);
+			cache.RefreshDate = UtilityMethods.DoubleToDate(number);
 		}
 		
 		cache.IsBackgroundQuery = ReadBooleanAttribute(reader, "");
@@ -231,9 +231,9 @@ internal class PivotCacheXmlParser
 			cache.RangeName = title;
 		}
 		else {
-			FormulaUtil filter = book2.DataHolder.GetWorkbook().GetFormulaUtil();
+			FormulaUtil filter = book2.DataHolder.GetWorkbook().FormulaUtil;
 			
-			Ptg[] tokens = filter.ParseString(reference);
+			Ptg[] tokens = filter.ParseFormulaString(reference);
 			
 			IRangeProvider provider = tokens[0] as IRangeProvider;
 			

@@ -44,7 +44,7 @@ internal class PivotCacheXmlReader
         if (reader.MoveToAttribute(RecordTableEnumerator.DecodeString("", 11)))
         {
             double numDate = XmlConvert.ToDouble(reader.Value);
-            cache.RefreshDate = UtilityMethods.ConvertFromOATime(numDate);
+            cache.RefreshDate = UtilityMethods.DoubleToDate(numDate);
         }
 
         cache.IsBackgroundQuery = ReadBool(reader, RecordTableEnumerator.DecodeString("", 11));
@@ -128,7 +128,7 @@ internal class PivotCacheXmlReader
                     break;
                 case 8:
                     MemoryStream extStream = new MemoryStream();
-                    XmlWriter writer = UtilityMethods.CreateXmlWriter(extStream, Encoding.UTF8);
+                    XmlWriter writer = UtilityMethods.CreateWriter(extStream, Encoding.UTF8);
                     writer.WriteNode(reader, false);
                     writer.Flush();
                     cache.ExtStream = extStream;
@@ -269,7 +269,7 @@ internal class PivotCacheXmlReader
         }
         else
         {
-            FormulaUtil formulaUtil = xlsWorkbook.DataHolder.GetWorkbook().GetFormulaUtil();
+            FormulaUtil formulaUtil = xlsWorkbook.DataHolder.GetWorkbook().FormulaUtil;
             Ptg[] ptgs = formulaUtil.ParseFormulaString(refersTo);
             IRangeResolver resolver = ptgs[0] as IRangeResolver;
             IWorksheet sheet = workbook.Worksheets[sheetName];

@@ -94,7 +94,7 @@ internal class RecordContinuationWriter : IDisposable
 	/// </summary>
 	public MellaRio.Core.Parser.Biff_Records.TBIFFRecord RecordType
 	{
-		get { return buffer.__n6b51d431df5d7f141cbececc(); }
+		get { return buffer.ContinueType; }
 	}
 
 	/// <summary>
@@ -211,7 +211,7 @@ internal class RecordContinuationWriter : IDisposable
 			StartRecord();
 		}
 
-		buffer.__n5feceb66ffc86f38d952786c(position, value);
+		buffer.RecordData.WriteByte(position, value);
 		Advance(1);
 	}
 
@@ -229,7 +229,7 @@ internal class RecordContinuationWriter : IDisposable
 
 		if (!WouldExceed(count))
 		{
-			buffer.__n5feceb66ffc86f38d952786c(position, data, offset, count);
+			buffer.RecordData.WriteBytes(position, data, offset, count);
 			Advance(count);
 		}
 		else
@@ -244,7 +244,7 @@ internal class RecordContinuationWriter : IDisposable
 				continueCount++;
 
 				int chunkSize = (end - current < maxRecordSize) ? end - current : maxRecordSize;
-				buffer.__n5feceb66ffc86f38d952786c(position, data, current, chunkSize);
+				buffer.RecordData.WriteBytes(position, data, current, chunkSize);
 				Advance(chunkSize);
 				current += maxRecordSize;
 			}
@@ -266,7 +266,7 @@ internal class RecordContinuationWriter : IDisposable
 			StartRecord();
 		}
 
-		buffer.__n5feceb66ffc86f38d952786c(position, value);
+		buffer.RecordData.WriteUInt16(position, value);
 		Advance(2);
 	}
 
@@ -299,13 +299,13 @@ internal class RecordContinuationWriter : IDisposable
 
 		MellaRio.Core.Parser.Biff_Records.TBIFFRecord recordType = (recordCount == 1) ? RecordType : CurrentRecord;
 
-		buffer.dpy.Add(position);
-		buffer.__n5feceb66ffc86f38d952786c(position, (ushort)recordType);
+		buffer.ContinueOffsets.Add(position);
+		buffer.RecordData.WriteUInt16(position, (ushort)recordType);
 		position += 2;
 		lengthPosition = position;
 
 		recordLength = 0;
-		buffer.__n5feceb66ffc86f38d952786c(position, (ushort)recordLength);
+		buffer.RecordData.WriteUInt16(position, (ushort)recordLength);
 		position += 2;
 		blockStart += 4;
 
@@ -319,7 +319,7 @@ internal class RecordContinuationWriter : IDisposable
 	{
 		if (lengthPosition >= 0)
 		{
-			buffer.__n5feceb66ffc86f38d952786c(lengthPosition, (ushort)recordLength);
+			buffer.RecordData.WriteUInt16(lengthPosition, (ushort)recordLength);
 		}
 	}
 

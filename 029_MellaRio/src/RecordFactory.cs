@@ -214,7 +214,7 @@ internal class RecordFactory
         s_hashTable[4120] = new ChartLineGroupRecord();
         s_hashTable[513] = new ChartBlankRecord();
         s_hashTable[519] = new StringRecord3();
-        s_hashTable[252] = new SharedStringTable2();
+        s_hashTable[252] = new SstRecord();
         record = new PrintCenterRecord();
         record.SetRecordCode(131);
         s_hashTable[131] = record;

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core;
 
-internal partial class RecordTableWriter
+internal partial class RecordTableWriter : IOutlineItem
 {
     #region CustomTypes
     public delegate void RecordHandler(
@@ -248,6 +248,27 @@ internal partial class RecordTableWriter
             return;
         }
         RowOptionFlags &= ~RowRecord.OptionFlags.Colapsed;
+    }
+    // The row as an outline item: its level, hidden (zero height) and collapsed flags.
+    ushort IOutlineItem.GetOutlineLevel()
+    {
+        return OutlineLevel;
+    }
+    void IOutlineItem.SetOutlineLevel(ushort value)
+    {
+        OutlineLevel = value;
+    }
+    bool IOutlineItem.GetHidden()
+    {
+        return HasZeroHeight;
+    }
+    void IOutlineItem.SetHidden(bool value)
+    {
+        HasZeroHeight = value;
+    }
+    void IOutlineItem.SetCollapsed(bool value)
+    {
+        IsCollapsed(value);
     }
     public bool HasZeroHeight
     {

@@ -516,7 +516,7 @@ internal class SpreadsheetPartWriter : IDisposable
         xmlWriter.Flush();
         writer.Flush();
 
-        path = UtilityMethods.NormalizePath(path);
+        path = UtilityMethods.TrimLeadingSlash(path);
         _package.GetArchive().CreateFile(path, stream, true, FileAttributes.Archive);
         WriteRelationsFile(chart.Relations, path);
     }
@@ -1042,7 +1042,7 @@ internal class SpreadsheetPartWriter : IDisposable
         int index = path.LastIndexOf('/');
         if (path[0] == '/')
         {
-            path = UtilityMethods.NormalizePath(path);
+            path = UtilityMethods.TrimLeadingSlash(path);
             index--;
         }
 

@@ -71,8 +71,8 @@ internal class SstRecord : BiffRecordBase
 	#region Get
 	public override void ReadData()
 	{
-		m_totalCount = dpw.ReadUInt32(0);
-		m_uniqueCount = dpw.ReadUInt32(4);
+		m_totalCount = RecordData.ReadUInt32(0);
+		m_uniqueCount = RecordData.ReadUInt32(4);
 
 		if((long)m_uniqueCount * 3 > (long)m_iLength - 8)
 		{
@@ -81,7 +81,7 @@ internal class SstRecord : BiffRecordBase
 
 		m_strings = new object[m_uniqueCount];
 		int iOffset = 8;
-		int iCount = dpy.Count;
+		int iCount = ContinueOffsets.Count;
 		int currentContinue = 0;
 
 		RichTextString2 template = new RichTextString2(0);
@@ -95,7 +95,7 @@ internal class SstRecord : BiffRecordBase
 			int iLength;
 			byte[] runs;
 			byte[] extData;
-			string text = __n5feceb66ffc86f38d952786c(iOffset, dpy, iCount, ref currentContinue,
+			string text = ReadContinuedString(iOffset, ContinueOffsets, iCount, ref currentContinue,
 				out iLength, out runs, out extData);
 
 			object currentString = null;
@@ -115,18 +115,18 @@ internal class SstRecord : BiffRecordBase
 			iOffset += iLength;
 		}
 
-		dpw.Clear();
+		RecordData.Dispose();
 	}
 	#endregion
 
 	#region Set
 	public override void WriteData(ExcelVersion version)
 	{
-		dpy.Clear();
+		ContinueOffsets.Clear();
 		EnsureBufferCapacity();
 		m_totalCount = m_uniqueCount;
-		dpw.WriteUInt32(0, m_totalCount);
-		dpw.WriteUInt32(4, m_uniqueCount);
+		RecordData.WriteUInt32(0, m_totalCount);
+		RecordData.WriteUInt32(4, m_uniqueCount);
 
 		m_iLength = 8;
 
@@ -157,7 +157,7 @@ internal class SstRecord : BiffRecordBase
 				value = (string)currentString;
 			}
 
-			if(BiffRecordBase3.__n5feceb66ffc86f38d952786c(value))
+			if(CanCompress(value))
 			{
 				stringType = (RichTextString2.StringType)((byte)stringType & 0xFE);
 				encode = Encoding.UTF8;
@@ -188,7 +188,7 @@ internal class SstRecord : BiffRecordBase
 		}
 
 		m_iLength = writer.BlockStart;
-		dpz = writer.ContinuePosition;
+		FirstPartSize = writer.ContinuePosition;
 		writer.Dispose();
 		writer = null;
 	}
@@ -283,7 +283,7 @@ internal class SstRecord : BiffRecordBase
 		}
 
 		size += size / 1000;
-		dpw.EnsureCapacity(8 + size);
+		RecordData.EnsureCapacity(8 + size);
 	}
 
 	public static void ResizeBuffer(ref byte[] buffer, int size)
@@ -299,7 +299,7 @@ internal class SstRecord : BiffRecordBase
 	{
 		if(NeedInfill)
 		{
-			__n5feceb66ffc86f38d952786c(version);
+			WriteData(version);
 			NeedInfill = false;
 		}
 		return m_iLength;

@@ -138,7 +138,7 @@ internal partial class ValidationRangeWrapper : CommonWrapper, IFormulaHolder
             if (value != null && value.Length > 0)
             {
                 if (value[0] == '=')
-                    value = UtilityMethods.RemoveLeadingEqualSign(value);
+                    value = UtilityMethods.RemoveEqualSign(value);
             }
             // The formula is converted at position 0,0 and then re-parsed against the range's
             // first row and column. Relative references are therefore resolved from the top-left
@@ -192,7 +192,7 @@ internal partial class ValidationRangeWrapper : CommonWrapper, IFormulaHolder
             {
                 if (value[0] == '=')
                 {
-                    value = UtilityMethods.RemoveLeadingEqualSign(value);
+                    value = UtilityMethods.RemoveEqualSign(value);
                 }
             }
             tokenNumbers = XlsValidation.ConvertFormulaToPtg(ref value,

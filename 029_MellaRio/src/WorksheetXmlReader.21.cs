@@ -190,7 +190,7 @@ internal partial class WorksheetXmlReader
         writer.WriteEndElement();
         writer.Flush();
         streamWriter = new StreamWriter(stream);
-        writer = UtilityMethods.CreateXmlWriter(streamWriter);
+        writer = UtilityMethods.CreateWriter(streamWriter);
         writer.WriteStartElement(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5));
     }
 

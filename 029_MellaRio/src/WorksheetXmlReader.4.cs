@@ -239,7 +239,7 @@ internal partial class WorksheetXmlReader
 
 					PivotStyle pivotstyle = style.Styles[normalStyleElement];
 					pivotstyle.DxfId = pivotDxfId;
-					pivotstyle.Font = new ExcelFont ( dxfStyle.Font () );
+					pivotstyle.Font = new FontWrapper ( dxfStyle.Font () );
 					pivotstyle.Fill = dxfStyle.Fill ();
 					pivotstyle.Borders = dxfStyle.Borders ();
 				}

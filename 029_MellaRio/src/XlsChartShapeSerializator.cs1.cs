@@ -64,7 +64,7 @@ internal class ChartShapeWriter : ShapeXmlWriter
 
         MemoryStream chartStream = new MemoryStream();
         StreamWriter chartStreamWriter = new StreamWriter(chartStream);
-        XmlWriter chartWriter = UtilityMethods.CreateXmlWriter(chartStreamWriter);
+        XmlWriter chartWriter = UtilityMethods.CreateWriter(chartStreamWriter);
         filePath = GetNewChartXmlName(serData, chart);
         ChartXmlWriter serializator = new ChartXmlWriter();
         WorkbookDataHolder data = serData.GetContext();

@@ -378,6 +378,9 @@ internal interface IApplicationContext : MellaRio.Core.IExcelApplication
     [System.Runtime.CompilerServices.SpecialName]
     void SetCulture(string value);
 
+    // The culture values are read and written in (the application's culture, SetCulture).
+    System.Globalization.CultureInfo GetFileCultureInfo();
+
     [System.Runtime.CompilerServices.SpecialName]
     double Zoom();
 

@@ -12,7 +12,7 @@ internal class DocumentPartImporter : DocumentContext
 {
     readonly private DocumentReader reader;
     readonly private Document document;
-    readonly private CharacterFormatReader formatReader;
+    readonly private DocxReader formatReader;
     private static readonly Hashtable readerAliases;
     private Dictionary<string, ShapeBase> shapes = new Dictionary<string, ShapeBase>();
     private Dictionary<string, ShapeProperties> shapeProperties = new Dictionary<string, ShapeProperties>();
@@ -32,7 +32,7 @@ internal class DocumentPartImporter : DocumentContext
         document = A_1;
     }
 
-    internal DocumentPartImporter(Stream A_0, Document A_1, CharacterFormatReader A_2):this(A_0, A_1)
+    internal DocumentPartImporter(Stream A_0, Document A_1, DocxReader A_2):this(A_0, A_1)
     {
         formatReader = A_2;
     }
@@ -47,7 +47,7 @@ internal class DocumentPartImporter : DocumentContext
         return (reader);
     }
 
-    internal CharacterFormatReader GetContext()
+    internal DocxReader GetContext()
     {
         return (this.formatReader);
     }
@@ -91,7 +91,7 @@ internal class DocumentPartImporter : DocumentContext
             ImageData2 image = document.Images.fsh(GetContext().NameIndexes()[key]);
             return (image.lrh());
         }
-        byte[] data = GetContext().DecodeImageData(key);
+        byte[] data = GetContext().ReadImageData(key);
         ImageData2 created = new ImageData2(data);
         document.Images.fsh(created);
         GetContext().NameIndexes().Add(key, created.lre());

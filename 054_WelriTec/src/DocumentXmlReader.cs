@@ -1,4 +1,4 @@
-internal partial class DocumentXmlReader : System.IDisposable
+internal partial class DocxReader : System.IDisposable
 {
   /// <summary>
   /// Fills the information of DocPicture.

@@ -32,7 +32,7 @@ internal partial class DocxReader : IDisposable
 		{
 			return;
 		}
-		elementPrefix = partName;
+		ValuePrefix = partName;
 		XmlReader reader = XmlReaderFactory.Create(part.GetStream());
 		PushNamespace(reader, WelriTec.BookmarkStart.b("", 12));
 		string id = string.Empty;
@@ -80,7 +80,7 @@ internal partial class DocxReader : IDisposable
 		}
 		while (!reader.EOF);
 		PopNamespace();
-		elementPrefix = string.Empty;
+		ValuePrefix = string.Empty;
 	}
 
 	/// <summary>
@@ -310,7 +310,7 @@ internal partial class DocxReader : IDisposable
 		}
 		MemoryStream shapeStream = CaptureNodeToStream(xmlReader);
 		shapeStream.Position = 0L;
-		ShapeBase shapeBase = ShapeFactory.CreateShape(new ImageShapeBuilder(shapeStream, document, this));
+		ShapeBase shapeBase = ShapeFactory.CreateShape(new DocumentPartImporter(shapeStream, document, this));
 		DocOleObject docOleObject = (shapeBase as ShapeObject).OleFormat;
 		return docOleObject;
 	}
@@ -330,7 +330,7 @@ internal partial class DocxReader : IDisposable
 		{
 			return;
 		}
-		bool isGlossary = elementPrefix.StartsWith(WelriTec.BookmarkStart.b("", 9)) || elementPrefix.StartsWith(WelriTec.BookmarkStart.b("", 9));
+		bool isGlossary = ValuePrefix.StartsWith(WelriTec.BookmarkStart.b("", 9)) || ValuePrefix.StartsWith(WelriTec.BookmarkStart.b("", 9));
 		string style = reader.GetAttribute(WelriTec.BookmarkStart.b("", 9));
 		MoveToChildElement(reader, WelriTec.BookmarkStart.b("", 9), WelriTec.BookmarkStart.b("", 9));
 		if (reader.LocalName != WelriTec.BookmarkStart.b("", 9))

@@ -188,7 +188,7 @@ internal partial class DocxReader : IDisposable
     private void LoadFromStream(Stream stream)
     {
         XmlReader reader = XmlReaderFactory.Create(stream);
-        ReadKeyedElements(reader, BookmarkEntries());
+        ReadKeyedElements(reader, Entries);
     }
 
     private void ReadKeyedElements(XmlReader reader, Dictionary<string, DictionaryEntry> entries)

@@ -15,27 +15,27 @@ internal partial class DocxReader
 {
 	internal AltChunkPart ResolveField(string ID)
 	{
-		bool isPrefixed = elementPrefix.StartsWith("ᝩ") || elementPrefix.StartsWith("Ꝭ");
+		bool isPrefixed = ValuePrefix.StartsWith("ᝩ") || ValuePrefix.StartsWith("Ꝭ");
 		string content = null;
 		if (isPrefixed)
 		{
-			Dictionary<string, DictionaryEntry> source = LoadEntries(elementPrefix);
+			Dictionary<string, DictionaryEntry> source = LoadEntries(ValuePrefix);
 			DictionaryEntry value = source[ID];
 			content = (string)value.Value;
 		}
-		else if (elementPrefix.StartsWith("\uee15"))
+		else if (ValuePrefix.StartsWith("\uee15"))
 		{
 			Dictionary<string, DictionaryEntry> source = LoadEntries("fontTable.xml");
 			DictionaryEntry value = source[ID];
 			content = (string)value.Value;
 		}
-		else if (elementPrefix.StartsWith("\uee29"))
+		else if (ValuePrefix.StartsWith("\uee29"))
 		{
 			Dictionary<string, DictionaryEntry> source = LoadEntries("docProps/app.xml");
 			DictionaryEntry value = source[ID];
 			content = (string)value.Value;
 		}
-		else if (elementPrefix.StartsWith("\uee2a"))
+		else if (ValuePrefix.StartsWith("\uee2a"))
 		{
 			Dictionary<string, DictionaryEntry> source = LoadEntries("\uee2c");
 			DictionaryEntry value = source[ID];
@@ -210,7 +210,7 @@ internal partial class DocxReader
 	private ShapeBase LoadShape(MemoryStream stream)
 	{
 		stream.Position = 0;
-		return ShapeFactory.ᜁ(new ImageShapeBuilder(stream, document, this));
+		return ShapeFactory.ᜁ(new DocumentPartImporter(stream, document, this));
 	}
 
 	private ParagraphBase ParseParagraph(MemoryStream stream)

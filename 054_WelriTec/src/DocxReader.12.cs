@@ -235,13 +235,13 @@ internal partial class DocxReader : IDisposable
                         case 0:
                         case 1:
                         {
-                            DictionaryEntry entry = bookmarkEntries[reader.GetAttribute(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16))];
+                            DictionaryEntry entry = this.entries[reader.GetAttribute(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16))];
                             string type = reader.GetAttribute(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16), namespaceUris[BookmarkStart.ResolveString("緪세특꿬羮꿰", 16)]);
                             bool isHeader = (string)entry.Key == BookmarkStart.ResolveString("緪세특꿬羮꿰", 16);
                             PackagePart part = FindPart(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16), entry.Value.ToString());
-                            bookmarkPrefix = (entry.Value.ToString() + BookmarkStart.ResolveString("緪세특꿬羮꿰", 16)).Replace(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16), string.Empty);
+                            ValuePrefix = (entry.Value.ToString() + BookmarkStart.ResolveString("緪세특꿬羮꿰", 16)).Replace(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16), string.Empty);
                             ReadHeadersFooters(document.LastSection.HeadersFooters, part, type, isHeader);
-                            bookmarkPrefix = string.Empty;
+                            ValuePrefix = string.Empty;
                             break;
                         }
 

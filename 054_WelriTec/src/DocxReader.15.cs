@@ -256,7 +256,7 @@ internal partial class DocxReader : IDisposable
         string str = string.Empty;
         if (fromPrefix)
         {
-            Dictionary<string, DictionaryEntry> entries = LoadEntries(bookmarkPrefix);
+            Dictionary<string, DictionaryEntry> entries = LoadEntries(ValuePrefix);
             if (entries != null)
             {
                 str = (string)entries[key].Value;
@@ -272,24 +272,24 @@ internal partial class DocxReader : IDisposable
             }
             return str;
         }
-        if (bookmarkPrefix.StartsWith("s"))
+        if (ValuePrefix.StartsWith("s"))
         {
             Dictionary<string, DictionaryEntry> entries = LoadEntries("s");
             str = entries[key].Value.ToString();
             return str;
         }
-        if (!string.IsNullOrEmpty(bookmarkPrefix))
+        if (!string.IsNullOrEmpty(ValuePrefix))
         {
-            Dictionary<string, DictionaryEntry> entries = LoadEntries(bookmarkPrefix);
+            Dictionary<string, DictionaryEntry> entries = LoadEntries(ValuePrefix);
             if (entries != null)
             {
                 str = entries[key].Value.ToString();
             }
             return str;
         }
-        if (bookmarkEntries != null)
+        if (this.entries != null)
         {
-            str = bookmarkEntries[key].Value.ToString();
+            str = this.entries[key].Value.ToString();
         }
         return str;
     }

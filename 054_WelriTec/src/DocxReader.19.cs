@@ -81,7 +81,7 @@ internal partial class DocxReader : IDisposable
         }
         if (style.StyleType == StyleType.CharacterStyle)
         {
-            return (style as InternalCharacterStyle).CharacterFormat;
+            return (style as CharacterStyleImpl).CharacterFormat;
         }
         return (style as ParagraphStyle).CharacterFormat;
     }
@@ -121,7 +121,7 @@ internal partial class DocxReader : IDisposable
         string localName = reader.LocalName;
         string text = reader.GetAttribute(BookmarkStart.b("", num), attributeNames[BookmarkStart.b("", num)]);
         ConditionalFormattingCode value = ParseConditionalCode(text);
-        ConditionalFormats formats = (style as TableStyle2).GetConditionalFormat(value);
+        TableStyle2 formats = (style as TableStyle2).GetConditionalFormat(value);
         reader.Read();
         SkipWhitespace(reader);
         while (reader.LocalName != localName && !reader.EOF)
@@ -145,7 +145,7 @@ internal partial class DocxReader : IDisposable
                     }
                     else if (text2 == BookmarkStart.b("", num))
                     {
-                        ReadTextProperties(reader, formats.GetTextProperties());
+                        ReadTextProperties(reader, formats.GetRowFormat());
                     }
                     else if (text2 == BookmarkStart.b("", num))
                     {
@@ -232,7 +232,7 @@ internal partial class DocxReader : IDisposable
         return result;
     }
 
-    private void ReadTableFormat(XmlReader reader, TableFormatProperties format)
+    private void ReadTableFormat(XmlReader reader, RowFormat format)
     {
         int num3 = 19;
         if (reader.IsEmptyElement)
@@ -313,7 +313,7 @@ internal partial class DocxReader : IDisposable
         }
     }
 
-    private void ReadTextProperties(XmlReader reader, TextProperties properties)
+    private void ReadTextProperties(XmlReader reader, RowFormat properties)
     {
         int num2 = 0;
         if (reader.IsEmptyElement)

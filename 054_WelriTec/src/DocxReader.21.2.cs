@@ -22,7 +22,7 @@ internal partial class DocxReader : IDisposable
 		string path = null;
 		if (usePrefixEntries)
 		{
-			path = (string)LoadEntries(this.elementPrefix)[key].Value;
+			path = (string)LoadEntries(this.ValuePrefix)[key].Value;
 		}
 		else if (useAlternateEntries)
 		{

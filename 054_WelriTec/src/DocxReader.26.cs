@@ -47,7 +47,7 @@ private List<System.Collections.DictionaryEntry> endnoteEntries;
 private bool fieldBegun;
 private FieldCharType fieldCharType;
 private bool isFieldEnd;
-private StringBuilder fieldCodeBuffer;
+private StringBuilder fieldCodeBuffer = new StringBuilder();
 private Stack<Field> fieldStack;
 private TrackChangeType trackChangeType;
 private Dictionary<string, BookmarkStart> bookmarks;

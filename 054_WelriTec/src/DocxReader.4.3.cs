@@ -275,11 +275,11 @@ internal partial class DocxReader : IDisposable
 		}
 		part.GetStream().Position = 0L;
 		XmlReader reader = XmlReaderFactory.Create(part.GetStream());
-		this.elementPrefix = BookmarkStart.b("", 4);
+		this.ValuePrefix = BookmarkStart.b("", 4);
 		this.PushNamespace(reader, BookmarkStart.b("", 4));
 		this.ReadDocumentXml(reader, null);
 		this.PopNamespace();
-		this.elementPrefix = string.Empty;
+		this.ValuePrefix = string.Empty;
 		this.ReadSectionPart();
 	}
 	private void ReadSectionPart()
@@ -291,11 +291,11 @@ internal partial class DocxReader : IDisposable
 		}
 		part.GetStream().Position = 0L;
 		XmlReader reader = XmlReaderFactory.Create(part.GetStream());
-		this.elementPrefix = BookmarkStart.b("", 11);
+		this.ValuePrefix = BookmarkStart.b("", 11);
 		this.PushNamespace(reader, BookmarkStart.b("", 11));
 		this.ReadCommentReplies(reader);
 		this.PopNamespace();
-		this.elementPrefix = string.Empty;
+		this.ValuePrefix = string.Empty;
 	}
 	private void ReadCommentReplies(XmlReader reader)
 	{

@@ -176,7 +176,7 @@ internal partial class DocxReader : IDisposable
             {
                 fieldHyperlink.m_fieldValue = NS_R + uri.Replace(NS_R, NS_R) + NS_R;
                 fieldHyperlink.Code = NS_R + fieldHyperlink.m_fieldValue;
-                if (boolFlags != null && bookmarkEntries.ContainsKey(rId) && !Flags()[rId])
+                if (boolFlags != null && this.entries.ContainsKey(rId) && !Flags()[rId])
                 {
                     fieldHyperlink.IsLocal = true;
                 }
@@ -208,28 +208,28 @@ internal partial class DocxReader : IDisposable
     {
         DictionaryEntry entry = default(DictionaryEntry);
 
-        bool usePart = bookmarkPrefix.StartsWith(NS_R)
-            || bookmarkPrefix.StartsWith(NS_R)
-            || bookmarkPrefix.StartsWith(NS_R)
+        bool usePart = ValuePrefix.StartsWith(NS_R)
+            || ValuePrefix.StartsWith(NS_R)
+            || ValuePrefix.StartsWith(NS_R)
             || trimWhitespace
-            || bookmarkPrefix.StartsWith(NS_R)
-            || bookmarkPrefix.StartsWith(NS_R);
+            || ValuePrefix.StartsWith(NS_R)
+            || ValuePrefix.StartsWith(NS_R);
 
         if (!usePart)
         {
-            if (bookmarkEntries.ContainsKey(rId))
-                entry = bookmarkEntries[rId];
+            if (this.entries.ContainsKey(rId))
+                entry = this.entries[rId];
             return entry;
         }
 
         string refId = string.Empty;
-        if (bookmarkPrefix.StartsWith(NS_R) || bookmarkPrefix.StartsWith(NS_R))
-            refId = bookmarkPrefix;
-        else if (bookmarkPrefix.StartsWith(NS_R))
+        if (ValuePrefix.StartsWith(NS_R) || ValuePrefix.StartsWith(NS_R))
+            refId = ValuePrefix;
+        else if (ValuePrefix.StartsWith(NS_R))
             refId = NS_R;
-        else if (bookmarkPrefix.StartsWith(NS_R))
+        else if (ValuePrefix.StartsWith(NS_R))
             refId = NS_R;
-        else if (bookmarkPrefix.StartsWith(NS_R))
+        else if (ValuePrefix.StartsWith(NS_R))
             refId = NS_R;
 
         Dictionary<string, DictionaryEntry> entries = LoadEntries(refId);

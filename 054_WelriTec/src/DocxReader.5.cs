@@ -16,31 +16,31 @@ internal partial class DocxReader : IDisposable
     {
         const int index = 5;
         string value = null;
-        bool isOwnPart = bookmarkPrefix.StartsWith(WelriTec.BookmarkStart.b("", index))
-            || bookmarkPrefix.StartsWith(WelriTec.BookmarkStart.b("", index));
+        bool isOwnPart = ValuePrefix.StartsWith(WelriTec.BookmarkStart.b("", index))
+            || ValuePrefix.StartsWith(WelriTec.BookmarkStart.b("", index));
         if (isOwnPart)
         {
-            DictionaryEntry de = LoadEntries(bookmarkPrefix)[propertyName];
+            DictionaryEntry de = LoadEntries(ValuePrefix)[propertyName];
             value = (string)de.Value;
         }
-        else if (bookmarkPrefix.StartsWith(WelriTec.BookmarkStart.b("", index)))
+        else if (ValuePrefix.StartsWith(WelriTec.BookmarkStart.b("", index)))
         {
             DictionaryEntry de = LoadEntries(WelriTec.BookmarkStart.b("", index))[propertyName];
             value = (string)de.Value;
         }
-        else if (bookmarkPrefix.StartsWith(WelriTec.BookmarkStart.b("", index)))
+        else if (ValuePrefix.StartsWith(WelriTec.BookmarkStart.b("", index)))
         {
             DictionaryEntry de = LoadEntries(WelriTec.BookmarkStart.b("", index))[propertyName];
             value = (string)de.Value;
         }
-        else if (bookmarkPrefix.StartsWith(WelriTec.BookmarkStart.b("", index)))
+        else if (ValuePrefix.StartsWith(WelriTec.BookmarkStart.b("", index)))
         {
             DictionaryEntry de = LoadEntries(WelriTec.BookmarkStart.b("", index))[propertyName];
             value = (string)de.Value;
         }
         else
         {
-            DictionaryEntry de = bookmarkEntries[propertyName];
+            DictionaryEntry de = this.entries[propertyName];
             value = de.Value.ToString();
         }
 
@@ -57,7 +57,7 @@ internal partial class DocxReader : IDisposable
     {
         const int index = 17;
         string value = null;
-        DictionaryEntry de = bookmarkEntries[propertyName];
+        DictionaryEntry de = this.entries[propertyName];
         value = de.Value.ToString();
 
         Regex regex = new Regex(WelriTec.BookmarkStart.b("", index), RegexOptions.IgnoreCase);

@@ -18,8 +18,8 @@ internal partial class DocxReader : IDisposable
         {
             return;
         }
-        bool isRelationship = this.bookmarkPrefix.StartsWith(BookmarkStart.b("", 1))
-            || this.bookmarkPrefix.StartsWith(BookmarkStart.b("", 1));
+        bool isRelationship = this.ValuePrefix.StartsWith(BookmarkStart.b("", 1))
+            || this.ValuePrefix.StartsWith(BookmarkStart.b("", 1));
         string path = this.ResolveValue(attribute, isRelationship, false);
         background.PatternImageBytes = this.ReadImageData(path);
     }
@@ -31,8 +31,8 @@ internal partial class DocxReader : IDisposable
         {
             return;
         }
-        bool flag = this.bookmarkPrefix.StartsWith(BookmarkStart.b("", 16))
-            || this.bookmarkPrefix.StartsWith(BookmarkStart.b("", 16));
+        bool flag = this.ValuePrefix.StartsWith(BookmarkStart.b("", 16))
+            || this.ValuePrefix.StartsWith(BookmarkStart.b("", 16));
         if (fillType == BookmarkStart.b("", 16))
         {
             textBox.Format.FillEfects.Type = BackgroundType.Picture;

@@ -53,14 +53,14 @@ internal partial class DocxReader : IDisposable
         if (reader.LocalName == BookmarkStart.b("", 9))
         {
             string key = reader.GetAttribute(BookmarkStart.b("", 9), this.namespaceUris[BookmarkStart.b("", 9)]);
-            if (!this.BookmarkEntries().ContainsKey(key))
+            if (!this.Entries.ContainsKey(key))
             {
                 partName = key;
                 stream = this.OpenEmbeddedStream(key);
             }
             else
             {
-                partName = this.BookmarkEntries()[key].Value.ToString();
+                partName = this.Entries[key].Value.ToString();
                 stream = this.OpenEmbeddedStream(partName);
             }
         }

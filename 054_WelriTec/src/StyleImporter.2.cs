@@ -478,7 +478,7 @@ internal partial class StyleImporter
         }
         else
         {
-            style = new InternalCharacterStyle((Document)document);
+            style = new CharacterStyleImpl((Document)document);
         }
         string styleId = ValueConverter2.ToStyleId(name);
         StyleIdWriter.Assign(styleId, ((Document)document).Styles, false, style);

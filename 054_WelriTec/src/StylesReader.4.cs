@@ -562,7 +562,7 @@ internal partial class StylesReader
 		}
 		else
 		{
-			style = new InternalCharacterStyle((Document)owner);
+			style = new CharacterStyleImpl((Document)owner);
 		}
 
 		string displayName = ValueConverter.DecodeStyleName(name);

@@ -6,7 +6,7 @@ using WelriTec;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
 	private void ReadChildElements(XmlReader reader, IDocumentObject owner)
 	{
@@ -76,7 +76,7 @@ internal partial class TextBoxParser : IDisposable
 				}
 				else
 				{
-					rowFormat.Bidi = this.ReadFlagAttribute(reader);
+					rowFormat.Bidi = this.ReadToggleValue(reader);
 				}
 				break;
 			case 1:
@@ -167,7 +167,7 @@ internal partial class TextBoxParser : IDisposable
 			default:
 				if (reader.LocalName != string.Empty && !(owner is TableRow))
 				{
-					if (this.inFormatRevision)
+					if (this.formatRevisionEnabled)
 					{
 						table.TrackTblFormat.NodeArray2010.Add(this.CopyNodeToStream(reader));
 					}
@@ -190,7 +190,7 @@ internal partial class TextBoxParser : IDisposable
 	private void ReadRowFormatRevision(XmlReader reader, RowFormat rowFormat, IDocumentObject owner)
 	{
 		int stringKey = 17;
-		this.inFormatRevision = true;
+		this.formatRevisionEnabled = true;
 		string author = reader.GetAttribute(BookmarkStart.b("", stringKey), this.namespaceUris[BookmarkStart.b("", stringKey)]);
 		DateTime dateTime = ValueConverter.ParseDateTime(reader.GetAttribute(BookmarkStart.b("", stringKey), this.namespaceUris[BookmarkStart.b("", stringKey)]));
 		RowFormat revisionFormat = new RowFormat(this.document);
@@ -200,39 +200,7 @@ internal partial class TextBoxParser : IDisposable
 		reader.Read();
 		this.SkipWhitespace(reader);
 		this.ReadChildElements(reader, owner);
-		this.inFormatRevision = false;
-	}
-
-	private void SkipElement2(XmlReader reader)
-	{
-		string startName = reader.LocalName;
-		reader.Read();
-		this.SkipWhitespace(reader);
-		string currentName = reader.LocalName;
-		if (reader.NodeType == XmlNodeType.EndElement && startName == currentName)
-		{
-			reader.Read();
-		}
-	}
-
-	private void ReadTableTitle(XmlReader reader, Table table)
-	{
-		int stringKey = 9;
-		string attribute = reader.GetAttribute(BookmarkStart.b("", stringKey), this.namespaceUris[BookmarkStart.b("", stringKey)]);
-		if (attribute != null)
-		{
-			table.Title = attribute;
-		}
-	}
-
-	private void ReadTableDescription(XmlReader reader, Table table)
-	{
-		int stringKey = 18;
-		string attribute = reader.GetAttribute(BookmarkStart.b("", stringKey), this.namespaceUris[BookmarkStart.b("", stringKey)]);
-		if (attribute != null)
-		{
-			table.TableDescription = attribute;
-		}
+		this.formatRevisionEnabled = false;
 	}
 
 	private void ReadTableLookOption(XmlReader reader, Table table)
@@ -245,7 +213,7 @@ internal partial class TextBoxParser : IDisposable
 		}
 		int value = int.Parse(text, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
 		TextEffects tableOption = (TextEffects)(value ^ 0x600);
-		if (this.inFormatRevision)
+		if (this.formatRevisionEnabled)
 		{
 			(table.TableFormat.FormatRevision.GetAttributes() as RowFormat).TableOption = tableOption;
 		}

@@ -7,7 +7,7 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
 	private void ReadPaddings(XmlReader reader, IDocumentObject documentObject)
 	{
@@ -73,7 +73,7 @@ internal partial class TextBoxParser : IDisposable
 		WelriTec.Formatting.Paddings result = null;
 		if (documentObject is WelriTec.Table table)
 		{
-			if (inFormatRevision)
+			if (formatRevisionEnabled)
 			{
 				result = (table.TableFormat.FormatRevision.abvj() as RowFormat).Paddings;
 			}
@@ -84,7 +84,7 @@ internal partial class TextBoxParser : IDisposable
 		}
 		else if (documentObject is TableRow row)
 		{
-			if (isInRevision)
+			if (rowRevisionEnabled)
 			{
 				result = (row.RowFormat.FormatRevision.abvj() as RowFormat).Paddings;
 			}
@@ -95,7 +95,7 @@ internal partial class TextBoxParser : IDisposable
 		}
 		else if (documentObject is TableCell cell)
 		{
-			if (cellBordersEnabled)
+			if (cellRevisionEnabled)
 			{
 				result = (cell.CellFormat.FormatRevision.abvj() as CellFormat).Paddings;
 			}
@@ -132,7 +132,7 @@ internal partial class TextBoxParser : IDisposable
 	private void ReadTablePositioning(XmlReader reader, WelriTec.Table table)
 	{
 		RowFormat format;
-		if (inFormatRevision)
+		if (formatRevisionEnabled)
 		{
 			format = table.TableFormat.FormatRevision.abvj() as RowFormat;
 		}
@@ -196,7 +196,7 @@ internal partial class TextBoxParser : IDisposable
 	private void ReadTextWrapping(XmlReader reader, WelriTec.Table table)
 	{
 		RowFormat rowFormat;
-		if (!inFormatRevision)
+		if (!formatRevisionEnabled)
 		{
 			rowFormat = table.TableFormat;
 		}
@@ -337,7 +337,7 @@ internal partial class TextBoxParser : IDisposable
 			rowFormat.BackColor = Color.Empty;
 			return;
 		}
-		rowFormat.BackColor = ParseColor2(color);
+		rowFormat.BackColor = ParseColor(color);
 	}
 
 	private void ReadLayoutType(XmlReader reader, RowFormat rowFormat)

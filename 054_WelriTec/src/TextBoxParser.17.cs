@@ -8,7 +8,7 @@ using WelriTec.Collections;
 using WelriTec.Documents;
 using WelriTec.Interface;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
 	private RevisionType GetContentKind(string tagName)
 	{
@@ -91,13 +91,13 @@ internal partial class TextBoxParser : IDisposable
 		{
 			if (newField.Type == FieldType.FieldMergeField)
 			{
-				fieldCodeBuilder.Remove(0, fieldCodeBuilder.Length);
+				fieldCodeBuffer.Remove(0, fieldCodeBuffer.Length);
 				if (characterFormat != null)
 				{
 					newField.ApplyCharacterFormat(characterFormat);
 				}
-				newField.IsLocked = isEscaped;
-				isEscaped = false;
+				newField.IsLocked = isFieldEnd;
+				isFieldEnd = false;
 				AppendParagraphItem(newField, OwnerBase);
 				FieldStack().Push(newField);
 				return;
@@ -111,13 +111,13 @@ internal partial class TextBoxParser : IDisposable
 				return;
 			}
 
-			fieldCodeBuilder.Remove(0, fieldCodeBuilder.Length);
+			fieldCodeBuffer.Remove(0, fieldCodeBuffer.Length);
 			if (characterFormat != null)
 			{
 				newField.ApplyCharacterFormat(characterFormat);
 			}
-			newField.IsLocked = isEscaped;
-			isEscaped = false;
+			newField.IsLocked = isFieldEnd;
+			isFieldEnd = false;
 			AppendParagraphItem(newField, OwnerBase);
 			ApplyRevisionMarks(newField);
 			if (!(newField is FormField))
@@ -143,7 +143,7 @@ internal partial class TextBoxParser : IDisposable
 			}
 		}
 
-		if ((currentFieldCharType == FieldCharType.Seperate || currentFieldCharType == FieldCharType.SimpleField)
+		if ((fieldCharType == FieldCharType.Seperate || fieldCharType == FieldCharType.SimpleField)
 			&& lastItem is MergeField)
 		{
 			Field mergeField = CurrentField();
@@ -157,7 +157,7 @@ internal partial class TextBoxParser : IDisposable
 
 		if (CurrentField() != null
 			&& ((fieldIndex >= 0 && fieldIndex == OwnerBase.Count - 1) || IsFormField())
-			&& currentFieldCharType != FieldCharType.Seperate
+			&& fieldCharType != FieldCharType.Seperate
 			&& ((characterFormat != null && CurrentField().CharacterFormat.IsEqualTo(characterFormat))
 				|| string.IsNullOrEmpty(CurrentField().Code)
 				|| CurrentField().Type == FieldType.FieldMergeField
@@ -181,8 +181,8 @@ internal partial class TextBoxParser : IDisposable
 			{
 				replacedField.ApplyCharacterFormat(characterFormat);
 			}
-			replacedField.IsLocked = isEscaped;
-			isEscaped = false;
+			replacedField.IsLocked = isFieldEnd;
+			isFieldEnd = false;
 			OwnerBase.Add(replacedField);
 			if (CurrentField() != replacedField)
 			{
@@ -191,7 +191,7 @@ internal partial class TextBoxParser : IDisposable
 			return;
 		}
 
-		if (CurrentField() != null && currentFieldCharType != FieldCharType.Seperate)
+		if (CurrentField() != null && fieldCharType != FieldCharType.Seperate)
 		{
 			Field previousField = CurrentField();
 			string fieldCode = previousField.GetFieldCode() + fieldText;
@@ -204,8 +204,8 @@ internal partial class TextBoxParser : IDisposable
 				replacedField = CreateField(fieldCode);
 				replacedField.Code = previousField.Code;
 				replacedField.CharacterFormat = previousField.CharacterFormat;
-				replacedField.IsLocked = isEscaped;
-				isEscaped = false;
+				replacedField.IsLocked = isFieldEnd;
+				isFieldEnd = false;
 				ownerItems.Insert(insertIndex, replacedField);
 				if (CurrentField() != replacedField)
 				{
@@ -234,15 +234,6 @@ internal partial class TextBoxParser : IDisposable
 		AppendParagraphItem(textRange, OwnerBase);
 	}
 
-	private IDocumentObject SkipBookmarks(IDocumentObject item)
-	{
-		while (item is BookmarkEnd || item is BookmarkStart)
-		{
-			item = item.NextSibling;
-		}
-		return item;
-	}
-
 	private void ProcessFieldElement(XmlReader node, ParagraphItemCollection OwnerBase)
 	{
 		string attrValue = node.GetAttribute("w:name", (namespaceUris[""]));
@@ -250,7 +241,7 @@ internal partial class TextBoxParser : IDisposable
 
 		if (attrValue == "" && lockValue != null)
 		{
-			isEscaped = IsKnownTableElement(lockValue);
+			isFieldEnd = IsKnownTableElement(lockValue);
 		}
 
 		if (attrValue == null)
@@ -296,7 +287,7 @@ internal partial class TextBoxParser : IDisposable
 	private void ProcessTocField(ParagraphItemCollection OwnerBase)
 	{
 		fieldBegun = false;
-		currentFieldCharType = FieldCharType.Seperate;
+		fieldCharType = FieldCharType.Seperate;
 		ParagraphBase tempF = OwnerBase.LastItem as ParagraphBase;
 		if (CurrentField() != null)
 		{
@@ -307,7 +298,7 @@ internal partial class TextBoxParser : IDisposable
 		{
 			bool isToc = tempF is Field && (tempF as Field).Type == FieldType.FieldTOC;
 			bool isText = tempF is TextRange;
-			string fieldCode = fieldCodeBuilder.ToString();
+			string fieldCode = fieldCodeBuffer.ToString();
 
 			if (isToc)
 			{
@@ -337,7 +328,7 @@ internal partial class TextBoxParser : IDisposable
 				Field field = tempF as Field;
 				if (field != null && field.FormattingString.Contains(fieldCode))
 				{
-					field.m_formattingString = field.m_formattingString + fieldCodeBuilder;
+					field.m_formattingString = field.m_formattingString + fieldCodeBuffer;
 				}
 			}
 
@@ -350,16 +341,16 @@ internal partial class TextBoxParser : IDisposable
 			return;
 		}
 
-		if (tempF is MergeField && fieldCodeBuilder.Length > 0)
+		if (tempF is MergeField && fieldCodeBuffer.Length > 0)
 		{
 			MergeField tempMergeField = tempF as MergeField;
 			string mergeFieldName = tempMergeField.FieldName;
-			tempMergeField.ParseFieldCode(tempMergeField.Value + fieldCodeBuilder.ToString());
+			tempMergeField.ParseFieldCode(tempMergeField.Value + fieldCodeBuffer.ToString());
 			if (!string.IsNullOrEmpty(mergeFieldName))
 			{
 				tempMergeField.FieldName = mergeFieldName;
 			}
-			fieldCodeBuilder.Remove(0, fieldCodeBuilder.Length);
+			fieldCodeBuffer.Remove(0, fieldCodeBuffer.Length);
 		}
 	}
 }

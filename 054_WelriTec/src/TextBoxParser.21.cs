@@ -14,31 +14,31 @@ using System.Xml;
 using System.Text.RegularExpressions;
 using RPS = WelriTec.Fields.Shape;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 	{
 		internal DocumentPart LookupValue(string key)
 		{
-			bool useOwnPart = partName.StartsWith(BookmarkStart.b("스킻郭挱", 12)) || partName.StartsWith(BookmarkStart.b("슥킠郘挜牞冄䅢", 12));
+			bool useOwnPart = ValuePrefix.StartsWith(BookmarkStart.b("스킻郭挱", 12)) || ValuePrefix.StartsWith(BookmarkStart.b("슥킠郘挜牞冄䅢", 12));
 			string text = null;
 			if (useOwnPart)
 			{
-				Dictionary<string, DictionaryEntry> dictionary5 = LoadPartAttributes(partName);
+				Dictionary<string, DictionaryEntry> dictionary5 = LoadPartAttributes(ValuePrefix);
 				DictionaryEntry dictionaryEntry5 = dictionary5[key];
 				text = (string)dictionaryEntry5.Value;
 			}
-			else if (partName.StartsWith(BookmarkStart.b("スキ郰挙牓再䅦", 12)))
+			else if (ValuePrefix.StartsWith(BookmarkStart.b("スキ郰挙牓再䅦", 12)))
 			{
 				Dictionary<string, DictionaryEntry> dictionary2 = LoadPartAttributes(BookmarkStart.b("スキ", 12));
 				DictionaryEntry dictionaryEntry2 = dictionary2[key];
 				text = (string)dictionaryEntry2.Value;
 			}
-			else if (partName.StartsWith(BookmarkStart.b("슥킠", 12)))
+			else if (ValuePrefix.StartsWith(BookmarkStart.b("슥킠", 12)))
 			{
 				Dictionary<string, DictionaryEntry> dictionary3 = LoadPartAttributes(BookmarkStart.b("슰", 12));
 				DictionaryEntry dictionaryEntry3 = dictionary3[key];
 				text = (string)dictionaryEntry3.Value;
 			}
-			else if (partName.StartsWith(BookmarkStart.b("スキ", 12)))
+			else if (ValuePrefix.StartsWith(BookmarkStart.b("スキ", 12)))
 			{
 				Dictionary<string, DictionaryEntry> dictionary4 = LoadPartAttributes(BookmarkStart.b("슬", 12));
 				DictionaryEntry dictionaryEntry4 = dictionary4[key];
@@ -70,15 +70,6 @@ internal partial class TextBoxParser : IDisposable
 				return regex.Replace(text, string.Empty);
 			}
 			return null;
-		}
-
-		internal bool IsEmbeddedOleType(OleObjectType type)
-		{
-			if (type == OleObjectType.Excel_97_2003_Worksheet || type == OleObjectType.ExcelBinaryWorksheet || type == OleObjectType.ExcelChart || type == OleObjectType.ExcelMacroWorksheet || type == OleObjectType.ExcelWorksheet || type == OleObjectType.PowerPoint_97_2003_Presentation || type == OleObjectType.PowerPoint_97_2003_Slide || type == OleObjectType.PowerPointMacroPresentation || type == OleObjectType.PowerPointMacroSlide || type == OleObjectType.PowerPointPresentation || type == OleObjectType.PowerPointSlide || type == OleObjectType.VisioDrawing || type == OleObjectType.Word_97_2003_Document || type == OleObjectType.WordDocument || type == OleObjectType.WordMacroDocument || type == OleObjectType.VisioDrawing_2013)
-			{
-				return true;
-			}
-			return false;
 		}
 
 		private bool HasRootElement(Stream stream, string localName)
@@ -208,36 +199,6 @@ internal partial class TextBoxParser : IDisposable
 			XmlParagraphItem paragraphItem = ReadShapeContent(stream, true);
 			paragraphItem.yms(property);
 			return paragraphItem;
-		}
-
-		private void ApplyWatermark(MemoryStream stream, WelriTec.Collections.ParagraphItemCollection items)
-		{
-			WatermarkBase textWatermark = null;
-			string text = GetAttributeFromStream(stream, BookmarkStart.b("キ", 8), BookmarkStart.b("キ", 8), null);
-			if (text != null && text.StartsWith(BookmarkStart.b("スキ", 8)))
-			{
-				textWatermark = LoadTextWatermark(stream);
-			}
-			else if (text != null && text.StartsWith(BookmarkStart.b("郳挔牓冓䅦", 8)))
-			{
-				textWatermark = ReadPictureWatermark(stream);
-			}
-			if (textWatermark == null)
-			{
-				return;
-			}
-			HeaderFooter ownerHeaderFooter = items.aov();
-			if (ownerHeaderFooter != null && !ownerHeaderFooter.HasWatermark)
-			{
-				if (document.Watermark.Type == WatermarkType.NoWatermark)
-				{
-					ownerHeaderFooter.WriteWatermark = true;
-				}
-				if (ownerHeaderFooter.Type == HeaderFooterType.HeaderEven || ownerHeaderFooter.Type == HeaderFooterType.HeaderOdd || ownerHeaderFooter.Type == HeaderFooterType.HeaderFirstPage)
-				{
-					ownerHeaderFooter.Watermark = textWatermark;
-				}
-			}
 		}
 
 		private WatermarkBase ReadPictureWatermark(MemoryStream stream)

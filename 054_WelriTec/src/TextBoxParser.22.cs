@@ -7,7 +7,7 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Interface;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     private void ReadPictureWatermark(XmlReader reader, PictureWatermark w)
     {
@@ -145,7 +145,7 @@ internal partial class TextBoxParser : IDisposable
                     }
                     else
                     {
-                        watermark.Color = ParseColor2(value);
+                        watermark.Color = ParseColor(value);
                     }
 
                     ReadTextWatermarkAttributes(reader, watermark);
@@ -266,36 +266,6 @@ internal partial class TextBoxParser : IDisposable
         characterFormat = null;
         ReadShapeObject(reader, docPicture);
         return docPicture;
-    }
-
-    private void ReadShapeObject(XmlReader reader, IDocumentObject obj)
-    {
-        if (reader.IsEmptyElement)
-        {
-            return;
-        }
-
-        string name = reader.LocalName;
-        reader.Read();
-        while (reader.LocalName != name)
-        {
-            if (reader.NodeType != XmlNodeType.Element)
-            {
-                reader.Read();
-                continue;
-            }
-
-            string localName = reader.LocalName;
-            if (localName == BookmarkStart.b("", 4) || localName == BookmarkStart.b("", 4))
-            {
-                ReadPictureAttributes(reader, obj);
-                DocPicture docPicture = obj as DocPicture;
-                docPicture.IsShape = true;
-                ReadPictureElement(reader, obj);
-            }
-
-            reader.Read();
-        }
     }
 
     private void SkipElementContent(XmlReader reader)

@@ -7,7 +7,7 @@ using System.Drawing;
 using System.IO;
 using System.Xml;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     #region# Text Box #
     private void ReadTextBoxContent(MemoryStream A_0, TextBox A_1)
@@ -280,7 +280,7 @@ internal partial class TextBoxParser : IDisposable
         string color2 = A_0.GetAttribute(BookmarkStart.b("", 14));
         if (color2 != null)
         {
-            gradient.Color2 = ParseColor2(color2);
+            gradient.Color2 = ParseColor(color2);
         }
         else
         {

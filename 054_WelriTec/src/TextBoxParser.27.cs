@@ -7,7 +7,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
 	private void ReadTextBoxAttributes(XmlReader reader, TextBox textBox)
 	{
@@ -19,7 +19,7 @@ internal partial class TextBoxParser : IDisposable
 		value = reader.GetAttribute(BookmarkStart.b("", 5));
 		if (!string.IsNullOrEmpty(value))
 		{
-			textBox.Format.LineColor = ParseColor2(value);
+			textBox.Format.LineColor = ParseColor(value);
 		}
 		value = reader.GetAttribute(BookmarkStart.b("", 5));
 		if (!string.IsNullOrEmpty(value))
@@ -36,7 +36,7 @@ internal partial class TextBoxParser : IDisposable
 			value = reader.GetAttribute(BookmarkStart.b("", 5));
 			if (!string.IsNullOrEmpty(value))
 			{
-				textBox.Format.FillEfects.Color = ParseColor2(value);
+				textBox.Format.FillEfects.Color = ParseColor(value);
 				textBox.Format.FillEfects.Type = BackgroundType.Color;
 			}
 		}
@@ -282,27 +282,6 @@ internal partial class TextBoxParser : IDisposable
 			return ContentPosition.None;
 		}
 		return ContentPosition.Square;
-	}
-
-	private ShapeVerticalAlignment ParseVerticalAlignment(string value)
-	{
-		string text = value;
-		if (text != null)
-		{
-			if (text == BookmarkStart.b("", 14))
-			{
-				return ShapeVerticalAlignment.Center;
-			}
-			if (text == BookmarkStart.b("", 14))
-			{
-				return ShapeVerticalAlignment.Top;
-			}
-			if (text == BookmarkStart.b("", 14))
-			{
-				return ShapeVerticalAlignment.Bottom;
-			}
-		}
-		return ShapeVerticalAlignment.None;
 	}
 
 	private string[] SplitKeyValuePair(string value)

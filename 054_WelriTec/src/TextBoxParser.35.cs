@@ -14,7 +14,7 @@ using WelriTec.Fields.Shape;
 /// <summary>
 /// Reads a word document in WordML format into an instance of the Document class.
 /// </summary>
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
 	#region Private methods
 	/// <summary>
@@ -44,68 +44,6 @@ internal partial class TextBoxParser : IDisposable
 		}
 		return VerticalOrigin.Margin;
 
-	}
-
-	/// <summary>
-	/// Method moves to the expected element and checks its attribute against the namespace map.
-	/// </summary>
-	/// <param name="reader">Input reader.</param>
-	/// <returns>True if the attribute value equals the mapped namespace.</returns>
-	private bool SkipElement(XmlReader reader)
-	{
-		SeekElement(reader, NameOf.Element, NameOf.Element);
-		if (reader.LocalName != NameOf.Element)
-			return false;
-		String result = reader.GetAttribute(NameOf.Value);
-		SeekElement(reader, NameOf.Element, NameOf.Element);
-		if (result == null)
-			return false;
-		return result == namespaceUris[NameOf.Value];
-	}
-	/// <summary>
-	/// Method appends a break element to the current container, or keeps it for later if there is none.
-	/// </summary>
-	/// <param name="reader"></param>
-	/// <param name="container"></param>
-    void ReadBreak(XmlReader reader, ParagraphItemCollection container)
-	{
-		Break result = null;
-
-		if (reader.LocalName != NameOf.Break && reader.LocalName != NameOf.CarriageReturn)
-			throw new XmlException(NameOf.Break);
-
-		string type = reader.GetAttribute(NameOf.Type, namespaceUris[NameOf.Type]);
-		if (type == NameOf.Column)
-		{
-			result = new Break(document, BreakType.ColumnBreak);
-		}
-		else if (type == NameOf.Page)
-		{
-			result = new Break(document, BreakType.PageBreak);
-		}
-		else
-		{
-			result = new Break(document, BreakType.LineBreak);
-			result.TextRange.Text = NameOf.Break;
-			if (reader.LocalName == NameOf.CarriageReturn)
-			{
-				result.IsCrBreak = true;
-			}
-			string clear = reader.GetAttribute(NameOf.Clear, namespaceUris[NameOf.Clear]);
-			result.ClearType = ParseClearType(clear);
-			if (characterFormat != null)
-			{
-				result.TextRange.ApplyCharacterFormat(characterFormat);
-			}
-		}
-		if (container != null)
-		{
-			AddParagraphItem((ParagraphBase)result, container);
-
-			return;
-		}
-		//Stock the break tag
-		breaks.Add(result);
 	}
 
     void FlushPendingBreaks(ParagraphItemCollection container)
@@ -300,76 +238,6 @@ internal partial class TextBoxParser : IDisposable
             return range;
 	}
         /// <summary>
-        /// This method collects the text of an element, including the text of its nested elements,
-        /// needing to be combined to get the complete string
-        /// while within this some filtering is needed.
-        /// </summary>
-        /// <param name="reader"></param>
-        /// <returns></returns>
-        private string ReadElementText(XmlReader reader)
-        {
-            bool blobContainsLogicalSpaces = false;
-            int depth = 0;
-            string b = string.Empty;
-            
-            if (reader.IsEmptyElement)
-            {
-                return b;
-            }
-
-            blobContainsLogicalSpaces = IsLogicalSpace(reader);
-            depth = 0;
-            reader.Read();
-            SkipWhitespace(reader);
-
-            for (; ; )
-            {
-                string str;
-                if (depth == 0 && reader.NodeType == XmlNodeType.EndElement)
-                {
-                    break;
-                }
-                switch (reader.NodeType)
-                {
-                    case XmlNodeType.Text:
-                    case XmlNodeType.SignificantWhitespace:
-                        b += reader.Value;
-                        break;
-                    case XmlNodeType.Element:
-                        if (!reader.IsEmptyElement)
-                        {
-                            depth++;
-                            str = ReadElementText(reader);
-                            str = str.Replace(Markers.FieldMark, NameOf.Delete);
-                            str = str.Replace(Markers.ParagraphMark, NameOf.Modified);
-                            str = str.Replace('\n', ' ');
-                            b += str;
-                        }
-                        else if (reader.LocalName == NameOf.Tab)
-                        {
-                            b += Markers.TabMark;
-                        }
-                        break;
-                }
-                if (reader.NodeType == XmlNodeType.EndElement)
-                {
-                    if (depth == 0)
-                    {
-                        break;
-                    }
-                    depth--;
-                }
-                reader.Read();
-                SkipWhitespace(reader);
-            }
-
-            if (!isFirstParagraph || !blobContainsLogicalSpaces)
-            {
-                return b;
-            }
-            return b.Trim(new char[] { ' ' });
-        }
-        /// <summary>
         /// This method is used to process the text in reverse.
         /// </summary>
         /// <param name="value"></param>
@@ -399,55 +267,5 @@ internal partial class TextBoxParser : IDisposable
             return str;
         }
         
-	/// <summary>
-	/// Method converts a w:background Element to a Document's Background instance.
-	/// </summary>
-	/// <param name="reader"></param>
-	void ReadBackground(XmlReader reader)
-	{
-		if (reader.LocalName != NameOf.Background)
-			throw new XmlException(NameOf.Background);
-
-            Stream stream = CopyNodeToStream(reader);
-            document.Background = new Background(document, (ShapeBase)ShapeImporter2.ImportRectangle(new ShapeImporter(stream, document, this)));
-	}
-
-        /// <summary>
-        /// Method reads the picture of a background and applies it to the given Background instance.
-        /// </summary>
-        /// <param name="reader"></param>
-        /// <param name="background"></param>
-        void ReadBackgroundImage(XmlReader reader, Background background)
-	{
-		string color = null;
-		string id = null;
-		string type = null;
-            id = reader.GetAttribute(NameOf.Type);
-            type = reader.GetAttribute(NameOf.Type, namespaceUris[NameOf.Type]);
-            if (id == null)
-            {
-                return;
-            }
-            if (type == null)
-            {
-                return;
-            }
-            if (id == NameOf.Texture)
-            {
-                background.Type = BackgroundType.Texture;
-            }
-            else
-            {
-                background.Type = BackgroundType.Picture;
-            }
-            color = LookupValue(type, false, false);
-            if (IndexCounts().ContainsKey(color))
-            {
-                background.ImageRecord = document.Images.GetImage(IndexCounts()[color]);
-                return;
-            }
-            background.ImageBytes = DecodeImageData(color);
-            IndexCounts().Add(color, background.ImageRecord.GetImageKey());
-	}
 	#endregion
 }

@@ -6,7 +6,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     private void ReadCoreProperties(XmlReader reader)
     {
@@ -106,7 +106,7 @@ internal partial class TextBoxParser : IDisposable
                     break;
             }
         }
-        ExitNamespace();
+        PopNamespace();
     }
     private void ReadExtendedProperties(XmlReader reader)
     {
@@ -218,7 +218,7 @@ internal partial class TextBoxParser : IDisposable
                     break;
             }
         }
-        ExitNamespace();
+        PopNamespace();
     }
     private void ReadParagraphListFormat(XmlReader reader, FormatBase format)
     {
@@ -337,11 +337,11 @@ internal partial class TextBoxParser : IDisposable
                     {
                         string text3 = ListStyleNames()[text2];
                         ListStyle listStyle = document.ListStyles.FindByName(text3);
-                        if (listStyleAliases != null && listStyle.BaseListStyleName != null && listStyle.BaseListStyleName != string.Empty)
+                        if (listStyleMap != null && listStyle.BaseListStyleName != null && listStyle.BaseListStyleName != string.Empty)
                         {
-                            if (listStyleAliases.ContainsKey(listStyle.BaseListStyleName))
+                            if (listStyleMap.ContainsKey(listStyle.BaseListStyleName))
                             {
-                                string text5 = listStyleAliases[listStyle.BaseListStyleName];
+                                string text5 = listStyleMap[listStyle.BaseListStyleName];
                                 if (ListStyleNames().ContainsKey(text5))
                                 {
                                     text3 = ListStyleNames()[text5];

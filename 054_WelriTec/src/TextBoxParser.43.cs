@@ -111,10 +111,10 @@ internal partial class DocxReader : IDisposable
                             ReadParagraphFormat(reader, paraFormat);
                             break;
                         case 2:
-                            ReadBackground(reader, (style as TableStyle2).GetTableFormat());
+                            ReadTableFormat(reader, (style as TableStyle2).GetTableFormat());
                             break;
                         case 3:
-                            ReadTextDirection(reader, (style as TableStyle2).GetShading());
+                            ReadTextProperties(reader, (style as TableStyle2).GetRowFormat());
                             break;
                         case 4:
                             ReadBackground(reader, (style as TableStyle2).GetListFormat());
@@ -248,7 +248,7 @@ internal partial class DocxReader : IDisposable
             return style;
         if (styleType == BookmarkStart.b("Latent styles", 0))
         {
-            style = new CharacterStyle2(this.document);
+            style = new CharacterStyleImpl(this.document);
         }
         else if (styleType == BookmarkStart.b("Latent styles", 0))
         {

@@ -105,7 +105,7 @@ internal partial class DocxReader : System.IDisposable
                     break;
                 case 1:
                     A_1.ComplexScript = ReadToggleValue(A_0);
-                    ApplyFont((WelriTec.Formatting.FormatBase)A_1, (short)268, A_1.ComplexScript);
+                    ApplyFormatBase((WelriTec.Formatting.FormatBase)A_1, (short)268, A_1.ComplexScript);
                     break;
                 case 2:
                     fontSize = A_0.GetAttribute(WelriTec.BookmarkStart.b("", 3), namespaceUris[WelriTec.BookmarkStart.b("", 3)]);
@@ -163,7 +163,7 @@ internal partial class DocxReader : System.IDisposable
                     break;
                 case 9:
                     A_1.IsOutLine = ReadToggleValue(A_0);
-                    ApplyFont((WelriTec.Formatting.FormatBase)A_1, (short)90, A_1.IsOutLine);
+                    ApplyFormatBase((WelriTec.Formatting.FormatBase)A_1, (short)90, A_1.IsOutLine);
                     break;
                 case 10:
                     position = ReadHalfPointAttribute(A_0, WelriTec.BookmarkStart.b("", 3), namespaceUris[WelriTec.BookmarkStart.b("", 3)]);
@@ -259,16 +259,16 @@ internal partial class DocxReader : System.IDisposable
                     A_1.AllowContextualAlternates = HasAttribute(A_0, namespaceUris[WelriTec.BookmarkStart.b("", 22)]);
                     break;
                 case 35:
-                    ParseLigatures(A_0, A_1);
+                    ReadLigatures(A_0, A_1);
                     break;
                 case 36:
-                    ParseNumberForm(A_0, A_1);
+                    ReadNumberForm(A_0, A_1);
                     break;
                 case 37:
-                    ParseNumberSpacing(A_0, A_1);
+                    ReadNumberSpacing(A_0, A_1);
                     break;
                 case 38:
-                    ParseStylisticSets(A_0, A_1);
+                    ReadStylisticSet(A_0, A_1);
                     break;
                 case 39:
                     scaleValue = A_0.GetAttribute(WelriTec.BookmarkStart.b("", 162), namespaceUris[WelriTec.BookmarkStart.b("", 162)]);
@@ -324,7 +324,7 @@ internal partial class DocxReader : System.IDisposable
             }
             SkipWhitespace(A_0);
         }
-        ApplyFont(A_1);
+        ApplyFontStyle(A_1);
     }
 
     private RowKind ParseEmphasisMark(string A_0)

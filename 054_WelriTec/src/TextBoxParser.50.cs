@@ -9,110 +9,8 @@ using WelriTec.Fields.Shapes;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
-    private void ReadTabs(XmlReader reader, ParagraphFormat format)
-    {
-        if (reader.LocalName != "tab")
-        {
-            throw new XmlException("");
-        }
-        if (reader.IsEmptyElement)
-        {
-            return;
-        }
-        string localName = reader.LocalName;
-        reader.Read();
-        this.SkipWhitespace(reader);
-        while (reader.LocalName != localName && !reader.EOF)
-        {
-            if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "tab")
-            {
-                Tab tab = null;
-                float num = this.ReadTwipsAttribute(reader, "pos", this.namespaceUris["pos"]);
-                string text2 = reader.GetAttribute("val", this.namespaceUris["val"]);
-                if (num != float.MaxValue)
-                {
-                    IEnumerator enumerator = format.Tabs.GetEnumerator();
-                    try
-                    {
-                        while (enumerator.MoveNext())
-                        {
-                            Tab current = (Tab) enumerator.Current;
-                            if (current.Position == num)
-                            {
-                                tab = current;
-                                break;
-                            }
-                        }
-                    }
-                    finally
-                    {
-                        IDisposable disposable;
-                        if ((disposable = enumerator as IDisposable) != null)
-                        {
-                            disposable.Dispose();
-                        }
-                    }
-                    if (tab == null)
-                    {
-                        tab = format.Tabs.AddTab();
-                    }
-                    if (text2 == "clear")
-                    {
-                        tab.Justification = TabJustification.Left;
-                        tab.DeletePosition = num * 20f;
-                        tab.Position = 0f;
-                    }
-                    else
-                    {
-                        tab.Position = num;
-                    }
-                }
-                if (text2 != null && text2 != "clear")
-                {
-                    tab.Justification = this.ParseTabJustification(text2);
-                }
-                string str2 = reader.GetAttribute("pos", this.namespaceUris["pos"]);
-                if (str2 != null)
-                {
-                    tab.TabLeader = this.ParseTabLeader(str2);
-                }
-            }
-            reader.Read();
-            this.SkipWhitespace(reader);
-        }
-    }
-
-    private TabJustification ParseTabJustification(string value)
-    {
-        string key;
-        if ((key = value) != null)
-        {
-            if (key == "right")
-            {
-                return TabJustification.Right;
-            }
-            if (key == "bar")
-            {
-                return TabJustification.Bar;
-            }
-            if (key == "decimal")
-            {
-                return TabJustification.Decimal;
-            }
-            if (key == "list")
-            {
-                return TabJustification.List;
-            }
-            if (key == "center")
-            {
-                return TabJustification.Centered;
-            }
-        }
-        return TabJustification.Left;
-    }
-
     private ReadingOrder ParseOnOff(string value)
     {
         string text = value;
@@ -132,42 +30,6 @@ internal partial class TextBoxParser : IDisposable
             }
         }
         return ReadingOrder.LeftToRight;
-    }
-
-    private TabLeader ParseTabLeader(string value)
-    {
-        string str = value;
-        if (str != null)
-        {
-            while (true)
-            {
-                if (str != "dot")
-                {
-                    break;
-                }
-                return TabLeader.Hyphenated;
-            }
-            if (str != "heavy")
-            {
-                if (str == "middleDot")
-                {
-                    return TabLeader.MiddleDot;
-                }
-            }
-            else
-            {
-                return TabLeader.Heavy;
-            }
-            if (str == "hyphen")
-            {
-                return TabLeader.Single;
-            }
-            if (str == "underscore")
-            {
-                return TabLeader.Dotted;
-            }
-        }
-        return TabLeader.NoLeader;
     }
 
     private void ReadParagraphRevision(XmlReader reader, ParagraphFormat format)
@@ -227,7 +89,7 @@ internal partial class TextBoxParser : IDisposable
         if (owner is Table)
         {
             Table table = owner as Table;
-            if (!this.inFormatRevision)
+            if (!this.formatRevisionEnabled)
             {
                 borders = table.TableFormat.Borders;
             }
@@ -239,7 +101,7 @@ internal partial class TextBoxParser : IDisposable
         else if (owner is TableRow)
         {
             TableRow row = owner as TableRow;
-            if (this.isInRevision || this.inFormatRevision)
+            if (this.rowRevisionEnabled || this.formatRevisionEnabled)
             {
                 borders = (row.RowFormat.FormatRevision.GetAttributes() as RowFormat).Borders;
             }
@@ -251,7 +113,7 @@ internal partial class TextBoxParser : IDisposable
         else if (owner is TableCell)
         {
             TableCell cell = owner as TableCell;
-            if (!this.cellBordersEnabled)
+            if (!this.cellRevisionEnabled)
             {
                 borders = cell.CellFormat.Borders;
             }
@@ -263,7 +125,7 @@ internal partial class TextBoxParser : IDisposable
         else if (owner is Section)
         {
             Section section = owner as Section;
-            if (!this.ignoreRevisions)
+            if (!this.inHeaderFooter)
             {
                 borders = section.PageSetup.Borders;
             }

@@ -5,7 +5,7 @@ using System.Xml;
 using WelriTec;
 using WelriTec.Interface;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
 	private void ReadContent(XmlReader reader, IDocumentObject owner)
 	{
@@ -25,7 +25,7 @@ internal partial class TextBoxParser : IDisposable
 		reader.Read();
 		SkipWhitespace(reader);
 		SectionProperties sectionProperties;
-		if (ignoreRevisions)
+		if (inHeaderFooter)
 		{
 			sectionProperties = (owner as Section).SectPr.FormatRevision.GetAttributes() as SectionProperties;
 		}
@@ -80,9 +80,9 @@ internal partial class TextBoxParser : IDisposable
 						string relationId = reader.GetAttribute(BookmarkStart.b("", num), namespaceUris[BookmarkStart.b("", num)]);
 						bool isHeader = (string)entry.Key == BookmarkStart.b("", num);
 						DocumentPart part = FindPackagePart(BookmarkStart.b("", num), entry.Value.ToString());
-						partName = string.Concat(entry.Value.ToString(), BookmarkStart.b("", num)).Replace(BookmarkStart.b("", num), string.Empty);
+						ValuePrefix = string.Concat(entry.Value.ToString(), BookmarkStart.b("", num)).Replace(BookmarkStart.b("", num), string.Empty);
 						ReadHeaderFooter(document.LastSection.HeadersFooters, part, relationId, isHeader);
-						partName = string.Empty;
+						ValuePrefix = string.Empty;
 						break;
 					}
 					case 2:
@@ -125,16 +125,16 @@ internal partial class TextBoxParser : IDisposable
 						ReadTextDirection(reader, (IDocumentObject)(owner as Section));
 						break;
 					case 14:
-						sectionProperties.agvt(ReadFlagAttribute(reader));
+						sectionProperties.agvt(ReadToggleValue(reader));
 						break;
 					case 15:
 						ReadPageNumberStyle(reader, owner as Section);
 						break;
 					case 16:
-						sectionProperties.agwj(ReadFlagAttribute(reader));
+						sectionProperties.agwj(ReadToggleValue(reader));
 						break;
 					case 17:
-						sectionProperties.agwg(!ReadFlagAttribute(reader));
+						sectionProperties.agwg(!ReadToggleValue(reader));
 						break;
 					case 18:
 						ReadSectionRevision(reader, owner as Section);
@@ -163,9 +163,9 @@ internal partial class TextBoxParser : IDisposable
 		SkipWhitespace(reader);
 		if (reader.LocalName == BookmarkStart.b("", num))
 		{
-			ignoreRevisions = true;
+			inHeaderFooter = true;
 			ReadContent(reader, section);
-			ignoreRevisions = false;
+			inHeaderFooter = false;
 		}
 	}
 
@@ -210,7 +210,7 @@ internal partial class TextBoxParser : IDisposable
 			partReader.MoveToContent();
 			ReadElement(partReader, target);
 		}
-		ExitNamespace();
+		PopNamespace();
 	}
 
 	private void ReadFootnoteOptions(XmlReader reader, bool isFootnote, bool inSection)
@@ -229,7 +229,7 @@ internal partial class TextBoxParser : IDisposable
 		{
 			sectionProperties = null;
 		}
-		else if (ignoreRevisions)
+		else if (inHeaderFooter)
 		{
 			sectionProperties = document.LastSection.SectPr.FormatRevision.GetAttributes() as SectionProperties;
 		}
@@ -343,6 +343,6 @@ internal partial class TextBoxParser : IDisposable
 			reader.Read();
 			SkipWhitespace(reader);
 		}
-		ExitNamespace();
+		PopNamespace();
 	}
 }

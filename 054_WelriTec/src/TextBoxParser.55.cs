@@ -5,7 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Interface;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     private void ReadFootnoteRestart(XmlReader reader, bool isFootnote, bool inSection)
     {
@@ -19,7 +19,7 @@ internal partial class TextBoxParser : IDisposable
         {
             sectionProperties = null;
         }
-        else if (ignoreRevisions)
+        else if (inHeaderFooter)
         {
             sectionProperties = document.LastSection.SectPr.FormatRevision.abvj() as SectionProperties;
         }
@@ -88,7 +88,7 @@ internal partial class TextBoxParser : IDisposable
     private void ReadPageNumberStyle(XmlReader reader, Section section)
     {
         SectionProperties sectionProperties;
-        if (ignoreRevisions)
+        if (inHeaderFooter)
         {
             sectionProperties = section.SectPr.FormatRevision.abvj() as SectionProperties;
         }
@@ -138,7 +138,7 @@ internal partial class TextBoxParser : IDisposable
             return;
         }
         SectionProperties sectionProperties;
-        if (ignoreRevisions)
+        if (inHeaderFooter)
         {
             sectionProperties = (owner as Section).SectPr.FormatRevision.abvj() as SectionProperties;
         }
@@ -179,7 +179,7 @@ internal partial class TextBoxParser : IDisposable
         pageSetup.HasLineNumbering = true;
 
         SectionProperties sectionProperties;
-        if (ignoreRevisions)
+        if (inHeaderFooter)
         {
             sectionProperties = section.SectPr.FormatRevision.abvj() as SectionProperties;
         }
@@ -228,7 +228,7 @@ internal partial class TextBoxParser : IDisposable
     private void ReadPageAlignment(XmlReader reader, Section section)
     {
         SectionProperties vAlign;
-        if (ignoreRevisions)
+        if (inHeaderFooter)
         {
             vAlign = section.SectPr.FormatRevision.abvj() as SectionProperties;
         }
@@ -269,7 +269,7 @@ internal partial class TextBoxParser : IDisposable
         }
 
         SectionProperties sectionProperties;
-        if (ignoreRevisions)
+        if (inHeaderFooter)
         {
             sectionProperties = section.SectPr.FormatRevision.abvj() as SectionProperties;
         }
@@ -306,7 +306,7 @@ internal partial class TextBoxParser : IDisposable
     private void ReadPageBorders(XmlReader reader, Section section)
     {
         SectionProperties node10;
-        if (ignoreRevisions)
+        if (inHeaderFooter)
         {
             node10 = section.SectPr.FormatRevision.abvj() as SectionProperties;
         }

@@ -5,7 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 using System.Globalization;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
     /// <summary>
     /// Read the section properties.
@@ -14,7 +14,7 @@ internal partial class TextBoxParser : IDisposable
     {
         SectionProperties sectFormat = null;
 
-        if (ignoreRevisions)
+        if (inHeaderFooter)
             sectFormat = section.SectPr.FormatRevision.abvj() as SectionProperties;
         else
             sectFormat = section.SectPr;
@@ -53,7 +53,7 @@ internal partial class TextBoxParser : IDisposable
     {
         SectionProperties sectFormat = null;
 
-        if (ignoreRevisions)
+        if (inHeaderFooter)
             sectFormat = section.SectPr.FormatRevision.abvj() as SectionProperties;
         else
             sectFormat = section.SectPr;
@@ -113,7 +113,7 @@ internal partial class TextBoxParser : IDisposable
 
         SectionProperties sectFormat = null;
 
-        if (ignoreRevisions)
+        if (inHeaderFooter)
             sectFormat = section.SectPr.FormatRevision.abvj() as SectionProperties;
         else
             sectFormat = section.SectPr;
@@ -168,51 +168,6 @@ internal partial class TextBoxParser : IDisposable
         }
     }
 
-    private void ReadPageMargins(XmlReader reader, Section section)
-    {
-        SectionProperties sectFormat = null;
-
-        if (ignoreRevisions)
-            sectFormat = section.SectPr.FormatRevision.abvj() as SectionProperties;
-        else
-            sectFormat = section.SectPr;
-
-        float top = ReadTwips(reader, BookmarkStart.b("", 16));
-        if (top != float.MinValue)
-            sectFormat.aguy().Top = top;
-
-        float right = ReadTwips(reader, BookmarkStart.b("", 16));
-        if (right != float.MinValue)
-            sectFormat.aguy().Right = right;
-
-        float bottom = ReadTwips(reader, BookmarkStart.b("", 16));
-        if (bottom != float.MinValue)
-            sectFormat.aguy().Bottom = bottom;
-
-        float left = ReadTwips(reader, BookmarkStart.b("", 16));
-        if (left != float.MinValue)
-            sectFormat.aguy().Left = left;
-
-        float gutter = ReadTwips(reader, BookmarkStart.b("", 16));
-        if (gutter != float.MinValue)
-        {
-            sectFormat.agwj(gutter);
-            lastPageSize = gutter;
-        }
-        else
-        {
-            lastPageSize = 0f;
-        }
-
-        float header = ReadTwips(reader, BookmarkStart.b("", 16));
-        if (header != -1f)
-            sectFormat.agvt(header);
-
-        float footer = ReadTwips(reader, BookmarkStart.b("", 16));
-        if (footer != -1f)
-            sectFormat.aguz(footer);
-    }
-
     private float ReadTwips(XmlReader reader, string name)
     {
         float defaultValue = 0;
@@ -239,7 +194,7 @@ internal partial class TextBoxParser : IDisposable
     {
         SectionProperties sectFormat = null;
 
-        if (ignoreRevisions)
+        if (inHeaderFooter)
             sectFormat = section.SectPr.FormatRevision.abvj() as SectionProperties;
         else
             sectFormat = section.SectPr;
@@ -268,7 +223,7 @@ internal partial class TextBoxParser : IDisposable
     {
         SectionProperties sectFormat = null;
 
-        if (ignoreRevisions)
+        if (inHeaderFooter)
             sectFormat = section.SectPr.FormatRevision.abvj() as SectionProperties;
         else
             sectFormat = section.SectPr;
@@ -329,6 +284,6 @@ internal partial class TextBoxParser : IDisposable
         EnterNamespace(reader, BookmarkStart.b("", 5));
         reader.Read();
         ReadSettings(reader, rootName);
-        ExitNamespace();
+        PopNamespace();
     }
 }

@@ -1,4 +1,4 @@
-internal partial class TextBoxParser : System.IDisposable {
+internal partial class DocxReader : System.IDisposable {
 	/// <summary>
 	///     Gets the bytes of the package part that the specified path refers to.
 	/// </summary>
@@ -54,49 +54,6 @@ internal partial class TextBoxParser : System.IDisposable {
 		return this.LoadResourceBytes(path, WelriTec.BookmarkStart.b("",10));
 	}
 
-	private System.Drawing.Image LoadImage(string key, bool usePartRelations, bool useSharedRelations)
-	{
-		string text = null;
-		if (usePartRelations)
-		{
-			var relations = this.LoadPartAttributes(partName);
-			var dictionaryEntry = relations[key];
-			text = (string)dictionaryEntry.Value;
-		}
-		else if (useSharedRelations)
-		{
-
-			var dictionary = this.LoadPartAttributes(WelriTec.BookmarkStart.b("",1));
-			var dictionaryEntry = dictionary[key];
-			text = dictionaryEntry.Value.ToString();
-		}
-		else
-		{
-			var dictionaryEntry = EntryTable[key];
-			text = dictionaryEntry.Value.ToString();
-		}
-		var image = this.LoadImage(text);
-		if (image != null)
-		{
-			return image;
-		}
-
-		return null;
-	}
-
-	private byte[] ReadStreamBytes(DocumentPart part)
-	{
-		if (part != null)
-		{
-			var num = (int)part.fbr().Length;
-			var array = new byte[num];
-			part.fbr().Position = 0L;
-			part.fbr().Read(array, 0, num);
-			return array;
-		}
-		return null;
-	}
-
 	private DocumentPart FindPackagePart(string containerName, string partKey)
 	{
 		partKey = partKey.Replace(containerName, string.Empty);
@@ -110,9 +67,9 @@ internal partial class TextBoxParser : System.IDisposable {
 
 	private System.Collections.Generic.Dictionary<string, System.Collections.DictionaryEntry> LoadPartAttributes(string name)
 	{
-        if(this.NestedEntryMap().ContainsKey(name))
+        if(this.NestedEntries().ContainsKey(name))
         {
-            return this.NestedEntryMap()[name];
+            return this.NestedEntries()[name];
         }
 
         var container = document.DocxPackage.ahay(WelriTec.BookmarkStart.b("",16));
@@ -124,63 +81,11 @@ internal partial class TextBoxParser : System.IDisposable {
 
 			var dictionary = new System.Collections.Generic.Dictionary<string, System.Collections.DictionaryEntry>();
 			this.ReadCustomXmlMappings(reader, dictionary);
-			this.NestedEntryMap().Add(name, dictionary);
-			return this.NestedEntryMap()[name];
+			this.NestedEntries().Add(name, dictionary);
+			return this.NestedEntries()[name];
 		}
 
         return null;
-	}
-
-	/// <summary>
-	///     Parses a length that ends with a unit suffix.
-	/// </summary>
-	/// <param name="value">length string</param>
-	private float ParseLength2(string value)
-	{
-        if (value.StartsWith(WelriTec.BookmarkStart.b("",9)))
-        {
-            value = WelriTec.BookmarkStart.b("",9) + value;
-        }
-
-        if (value.EndsWith(WelriTec.BookmarkStart.b("",9)))
-        {
-			var pixels = float.Parse(value.Replace(WelriTec.BookmarkStart.b("",9), string.Empty), System.Globalization.CultureInfo.InvariantCulture);
-			return (float)UnitConverter.advz().adwa(pixels, MeasureUnit.Pixel, MeasureUnit.Millimeter);
-        }
-        else if (value.EndsWith(WelriTec.BookmarkStart.b("",9)))
-        {
-			var fixedValue = float.Parse(value.Replace(WelriTec.BookmarkStart.b("",9), string.Empty), System.Globalization.CultureInfo.InvariantCulture);
-			return (float)(fixedValue / 65536.0);
-		}
-        else if (value.EndsWith(WelriTec.BookmarkStart.b("",9)))
-        {
-			var points = float.Parse(value.Replace(WelriTec.BookmarkStart.b("",9), string.Empty), System.Globalization.CultureInfo.InvariantCulture);
-			return (float)UnitConverter.advz().adwa(points, MeasureUnit.Point, MeasureUnit.Millimeter);
-		}
-        else if (value.EndsWith(WelriTec.BookmarkStart.b("",9)))
-        {
-			var inches = float.Parse(value.Replace(WelriTec.BookmarkStart.b("",9), string.Empty), System.Globalization.CultureInfo.InvariantCulture);
-			return (float)UnitConverter.advz().adwa(inches, MeasureUnit.Inch, MeasureUnit.Millimeter);
-		}
-        else if (value.EndsWith(WelriTec.BookmarkStart.b("",9)))
-        {
-			var documentUnits = float.Parse(value.Replace(WelriTec.BookmarkStart.b("",9), string.Empty), System.Globalization.CultureInfo.InvariantCulture);
-			return (float)UnitConverter.advz().adwa(documentUnits, MeasureUnit.Document, MeasureUnit.Millimeter);
-		}
-        else
-        {
-            value = TrimNumericSuffix(value);
-            float result;
-            try
-            {
-                result = System.Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
-            }
-            catch (System.Exception)
-            {
-                return float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
-            }
-            return result;
-        }
 	}
 
 	private string TrimNumericSuffix(string value)
@@ -206,64 +111,6 @@ internal partial class TextBoxParser : System.IDisposable {
 			return stringBuilder.ToString();
 		}
 		return value;
-	}
-
-	/// <summary>
-	///    Reads the on/off value of the current element.
-	/// </summary>
-	/// <param name="reader"></param>
-	/// <returns></returns>
-	private bool ReadFlagAttribute(System.Xml.XmlReader reader)
-	{
-		var result = true;
-		if (reader.AttributeCount > 0)
-		{
-			var attrib = reader.GetAttribute(WelriTec.BookmarkStart.b("",17), namespaceUris[WelriTec.BookmarkStart.b("",17)]);
-			if (attrib == WelriTec.BookmarkStart.b("",17) || attrib == WelriTec.BookmarkStart.b("",17) || attrib == WelriTec.BookmarkStart.b("",17))
-			{
-				result = false;
-			}
-		}
-		else
-		{
-			var text = reader.ReadString();
-			if (text == WelriTec.BookmarkStart.b("",17) || text == WelriTec.BookmarkStart.b("",17) || text == WelriTec.BookmarkStart.b("",17))
-			{
-				result = false;
-			}
-		}
-		return result;
-	}
-
-	/// <summary>
-	///    Reads an integer attribute of the current element.
-	/// </summary>
-	/// <param name="reader"></param>
-	/// <param name="defaultValue">The value returned when the attribute is missing.</param>
-	/// <returns></returns>
-	private int ReadIntAttribute(System.Xml.XmlReader reader, int defaultValue)
-	{
-		var result = defaultValue;
-		if (reader.AttributeCount > 0)
-		{
-			var attrib = reader.GetAttribute(WelriTec.BookmarkStart.b("",5), namespaceUris[WelriTec.BookmarkStart.b("",5)]);
-			if (!string.IsNullOrEmpty(attrib))
-			{
-				int.TryParse(attrib, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out result);
-			}
-		}
-		return result;
-	}
-
-	/// <summary>
-	/// Checks the attribute of the current element in the specified namespace.
-	/// </summary>
-	/// <param name="reader"></param>
-	/// <param name="namespaceUri"></param>
-	/// <returns></returns>
-	private bool HasAttribute(System.Xml.XmlReader reader, string namespaceUri)
-	{
-		return this.CheckAttributeValue(reader, namespaceUri, WelriTec.BookmarkStart.b("",11));
 	}
 
 	/// <summary>
@@ -297,66 +144,12 @@ internal partial class TextBoxParser : System.IDisposable {
 	}
 
 	/// <summary>
-	///     Return the text in the current node.
-	/// </summary>
-	/// <param name="reader"></param>
-	/// <returns></returns>
-	private string ReadElementText3(System.Xml.XmlReader reader)
-	{
-		var empty = string.Empty;
-		if (reader.IsEmptyElement)
-		{
-			reader.Read();
-			return string.Empty;
-		}
-		reader.Read();
-		if (reader.NodeType != System.Xml.XmlNodeType.EndElement)
-		{
-			empty = reader.Value;
-			reader.Skip();
-		}
-		reader.Skip();
-		return empty;
-	}
-
-	/// <summary>
 	///     Return Int Value From the string
 	/// </summary>
 	/// <param name="value"></param>
 	private int ParseIntValue(string value)
 	{
 		return int.Parse(value.Replace(WelriTec.BookmarkStart.b("",9), string.Empty), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
-	}
-
-	private System.Drawing.Color ParseColor2(string value)
-	{
-		if (string.IsNullOrEmpty(value))
-		{
-			return System.Drawing.Color.Empty;
-		}
-
-        if(value == WelriTec.BookmarkStart.b("",12))
-        {
-            return System.Drawing.Color.Empty;
-        }
-
-        if (value.StartsWith(WelriTec.BookmarkStart.b("",12)))
-        {
-            return ParseHexColor(value);
-        }
-
-        if (value.StartsWith(WelriTec.BookmarkStart.b("",12)))
-        {
-            return ParseHexColor(value);
-        }
-
-		var result = ParseHexColorCode(value);
-        if(result == System.Drawing.Color.Empty)
-        {
-            result = ParseColor(value);
-        }
-
-		return result;
 	}
 
 	/// <summary>
@@ -377,34 +170,6 @@ internal partial class TextBoxParser : System.IDisposable {
         num = color.B;
         var str3 = num.ToString(WelriTec.BookmarkStart.b("",0));
 		return str + str2 + str3;
-	}
-
-	//Retrieves the color from the formatted text.
-	private System.Drawing.Color ParseHexColor(string value)
-	{
-		var startIndex = value.IndexOf(WelriTec.BookmarkStart.b("",15)) + 1;
-		var endIndex = value.IndexOf(WelriTec.BookmarkStart.b("",15));
-		if (startIndex == -1 || endIndex == -1)
-		{
-			return System.Drawing.Color.White;
-		}
-
-		var num = int.Parse(value.Substring(startIndex, endIndex - startIndex));
-		string suffix;
-		if (value.StartsWith(WelriTec.BookmarkStart.b("",15)))
-		{
-			suffix = WelriTec.BookmarkStart.b("",15);
-		}
-		else
-		{
-			suffix = WelriTec.BookmarkStart.b("",15);
-		}
-
-		var alpha = int.Parse(WelriTec.BookmarkStart.b("",15), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture);
-		var firstValue = int.Parse(WelriTec.BookmarkStart.b("",15), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture);
-		var secondValue = int.Parse(WelriTec.BookmarkStart.b("",15) + suffix, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture);
-		var thirdValue = int.Parse(num.ToString(WelriTec.BookmarkStart.b("",15)), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture);
-		return System.Drawing.Color.FromArgb(alpha, firstValue, secondValue, thirdValue);
 	}
 
 	//Checks whether every character of the text matches the color patterns.

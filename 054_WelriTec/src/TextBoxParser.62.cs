@@ -6,31 +6,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-internal partial class TextBoxParser : System.IDisposable {
-    private System.Drawing.Color ParseColor(string A_0) {
-        int index = A_0.IndexOf(BookmarkStart.b("", 12));
-        if (index != -1) {
-            A_0 = A_0.Remove(index, A_0.Length - index);
-            A_0 = A_0.Trim();
-        }
-        try {
-            return System.Drawing.ColorTranslator.FromHtml(A_0);
-        } catch {
-            return System.Drawing.Color.Empty;
-        }
-    }
-
-    private int ParseTwips(string A_0) {
-        if (string.IsNullOrEmpty(A_0)) {
-            return int.MinValue;
-        }
-        string unit = BookmarkStart.b("", 17);
-        if (A_0.EndsWith(unit)) {
-            return (int)System.Math.Round((double)(float.Parse(A_0.Replace(unit, string.Empty), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture) * 20f), 0);
-        }
-        return int.Parse(A_0, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
-    }
-
+internal partial class DocxReader : System.IDisposable {
     private float ParseMeasure(string A_0) {
         if (string.IsNullOrEmpty(A_0)) {
             throw new System.ArgumentException(BookmarkStart.b("", 13));
@@ -40,24 +16,6 @@ internal partial class TextBoxParser : System.IDisposable {
             return float.Parse(A_0.Replace(unit, string.Empty), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
         }
         return float.Parse(A_0, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture) / 20f;
-    }
-
-    private float ReadTwipsAttribute(System.Xml.XmlReader A_0, string A_1, string A_2) {
-        if (string.IsNullOrEmpty(A_1)) {
-            throw new System.ArgumentException(BookmarkStart.b("", 5));
-        }
-        string value = A_2 != null ? A_0.GetAttribute(A_1, A_2) : A_0.GetAttribute(A_1);
-        if (string.IsNullOrEmpty(value) && A_0.AttributeCount > 0) {
-            value = A_0.GetAttribute(A_1);
-        }
-        if (string.IsNullOrEmpty(value)) {
-            return float.MaxValue;
-        }
-        string unit = BookmarkStart.b("", 5);
-        if (value.EndsWith(unit)) {
-            return float.Parse(value.Replace(unit, string.Empty), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
-        }
-        return float.Parse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture) / 20f;
     }
 
     internal float ReadHundredthsAttribute(System.Xml.XmlReader A_0, string A_1, string A_2) {

@@ -4,7 +4,7 @@ using System.Xml;
 using WelriTec;
 using WelriTec.Formatting;
 
-internal partial class TextBoxParser : IDisposable
+internal partial class DocxReader : IDisposable
 {
 	private void ReadDropCap(XmlReader reader, ParagraphFormat paragraphFormat)
 	{
@@ -70,42 +70,6 @@ internal partial class TextBoxParser : IDisposable
 		if (!string.IsNullOrEmpty(anchorLock))
 		{
 			paragraphFormat.FrameAnchorLock = this.IsKnownTableElement(anchorLock);
-		}
-	}
-
-	private void ReadFramePosition(XmlReader reader, ParagraphFormat paragraphFormat)
-	{
-		string horizontalAnchor = reader.GetAttribute("hAnchor", this.namespaceUris["hAnchor"]);
-		if (!string.IsNullOrEmpty(horizontalAnchor))
-		{
-			if (horizontalAnchor == "column")
-			{
-				paragraphFormat.FrameHorizontalPos = 1;
-			}
-			else if (horizontalAnchor == "page")
-			{
-				paragraphFormat.FrameHorizontalPos = 2;
-			}
-			else if (horizontalAnchor == "text" || horizontalAnchor == BookmarkStart.b("", 6))
-			{
-				paragraphFormat.FrameHorizontalPos = 0;
-			}
-		}
-		string verticalAnchor = reader.GetAttribute(BookmarkStart.b("", 6), this.namespaceUris[BookmarkStart.b("", 6)]);
-		if (!string.IsNullOrEmpty(verticalAnchor))
-		{
-			if (verticalAnchor == BookmarkStart.b("", 6))
-			{
-				paragraphFormat.FrameVerticalPos = 0;
-			}
-			else if (verticalAnchor == BookmarkStart.b("", 6))
-			{
-				paragraphFormat.FrameVerticalPos = 1;
-			}
-			else if (verticalAnchor == BookmarkStart.b("", 6))
-			{
-				paragraphFormat.FrameVerticalPos = 2;
-			}
 		}
 	}
 

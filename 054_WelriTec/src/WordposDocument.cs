@@ -6,13 +6,13 @@ using WelriTec.Documents;
 using System.Globalization;
 using System.Xml.XPath;
 
-internal partial class WordposDocument : IDisposable
+internal partial class DocxReader : IDisposable
 {
     private void ReadSectionProperties(XmlReader reader, Section section)
     {
         SectionFormat secFormat;
         string lineBetween;
-        if (InFormatRevision)
+        if (inHeaderFooter)
         {
             secFormat = section.SectPr.FormatRevision.GetMasterFormat() as SectionFormat;
         }
@@ -66,7 +66,7 @@ internal partial class WordposDocument : IDisposable
         int colCount;
         string mColNums;
 
-        if (InFormatRevision)
+        if (inHeaderFooter)
         {
             nFor = section.SectPr.FormatRevision.GetMasterFormat() as SectionFormat;
         }
@@ -124,7 +124,7 @@ internal partial class WordposDocument : IDisposable
         endName = reader.LocalName;
         reader.Read();
         SkipWhitespaceNodes(reader);
-        if (InFormatRevision)
+        if (inHeaderFooter)
         {
             secFormat = section.SectPr.FormatRevision.GetMasterFormat() as SectionFormat;
         }
@@ -174,7 +174,7 @@ internal partial class WordposDocument : IDisposable
     private void ReadPageMargins(XmlReader reader, Section section)
     {
         SectionFormat mFor;
-        if (InFormatRevision)
+        if (inHeaderFooter)
         {
             mFor = section.SectPr.FormatRevision.GetMasterFormat() as SectionFormat;
         }
@@ -207,11 +207,11 @@ internal partial class WordposDocument : IDisposable
         if (header != float.MinValue)
         {
             mFor.SetHeaderDistance(header);
-            lastPageWidth = header;
+            defaultFontSize = header;
         }
         else
         {
-            lastPageWidth = 0f;
+            defaultFontSize = 0f;
         }
         footer = ReadTwipsAttribute(reader, "Ftr");
         if (footer != -1f)
@@ -262,7 +262,7 @@ internal partial class WordposDocument : IDisposable
         float width, height;
         string orietation;
 
-        if (InFormatRevision)
+        if (inHeaderFooter)
         {
             nFor = section.SectPr.FormatRevision.GetMasterFormat() as SectionFormat;
         }
@@ -297,7 +297,7 @@ internal partial class WordposDocument : IDisposable
     private void SetSectionBreakType(Section section, string breakType)
     {
         SectionFormat format;
-        if (InFormatRevision)
+        if (inHeaderFooter)
         {
             format = section.SectPr.FormatRevision.GetMasterFormat() as SectionFormat;
         }

@@ -468,12 +468,12 @@ internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interfac
   return this.m_cellFormat;
  }
 
- internal StyleListFormat GetListFormat()
+ internal WelriTec.Formatting.ListFormat GetListFormat()
  {
   return this.m_listFormat;
  }
 
- internal StyleTableFormat GetTableFormat()
+ internal WelriTec.Formatting.RowFormat GetTableFormat()
  {
   return this.m_tableFormat;
  }
@@ -495,9 +495,9 @@ internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interfac
   ((WelriTec.OwnerHolder)this.m_ParaPr).SetOwner(this);
   this.m_cellFormat = new ExtendedCellFormat(this.Document);
   ((WelriTec.OwnerHolder)this.m_cellFormat).SetOwner(this);
-  this.m_listFormat = new StyleListFormat(this.Document);
+  this.m_listFormat = new WelriTec.Formatting.ListFormat(this.Document);
   ((WelriTec.OwnerHolder)this.m_listFormat).SetOwner(this);
-  this.m_tableFormat = new StyleTableFormat(this.Document);
+  this.m_tableFormat = new WelriTec.Formatting.RowFormat(this.Document);
   ((WelriTec.OwnerHolder)this.m_tableFormat).SetOwner(this);
  }
 
@@ -520,10 +520,10 @@ internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interfac
   clone.m_cellFormat = new ExtendedCellFormat(this.Document);
   clone.m_cellFormat.ImportContainer(this.GetCharacterFormat());
   ((WelriTec.OwnerHolder)clone.m_cellFormat).SetOwner(clone);
-  clone.m_listFormat = new StyleListFormat(this.Document);
+  clone.m_listFormat = new WelriTec.Formatting.ListFormat(this.Document);
   clone.m_listFormat.ImportContainer(this.GetListFormat());
   ((WelriTec.OwnerHolder)clone.m_listFormat).SetOwner(clone);
-  clone.m_tableFormat = new StyleTableFormat(this.Document);
+  clone.m_tableFormat = new WelriTec.Formatting.RowFormat(this.Document);
   clone.m_tableFormat.ImportContainer(this.GetTableFormat());
   ((WelriTec.OwnerHolder)clone.m_tableFormat).SetOwner(clone);
   return clone;

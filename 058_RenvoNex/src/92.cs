@@ -797,11 +797,27 @@ internal enum ItemKind2 {
     Option17,
     Option18,
 }
+/// <summary>
+/// The token id of a markup token (TextNodeReader.Context): the numbers of the named twin HtmlTokenId
+/// (IO/Html/HtmlTokenizerEnums.cs: None 0, EndOfFile 1, Text 2, EncodingChange 3, Tag 4, Restart 5, OverlappedClose 6,
+/// OverlappedReopen 7, InjectionBegin 8, InjectionEnd 9); the Tokenizer's names for the last four are CloseNested,
+/// RemoveNested, MarkerStart and MarkerEnd. SyncState carries the same numbers (Codec.GetState).
+/// </summary>
 internal enum Priority2 : byte {
     Option3 = 3,
     Option1 = 1,
     Option0 = 0,
     Option2 = 2,
+    None = 0,
+    EndOfFile = 1,
+    Text = 2,
+    EncodingChange = 3,
+    Tag = 4,
+    Restart = 5,
+    CloseNested = 6,
+    RemoveNested = 7,
+    MarkerStart = 8,
+    MarkerEnd = 9,
 }
 internal enum ZoomLevel2 {
     Option0,

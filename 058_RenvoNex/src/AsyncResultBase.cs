@@ -11,7 +11,7 @@ internal partial class AsyncResultBase : IAsyncResult
     private const int StateCompletedSynchronously = 1; // Completed Synchronously
     private const int StateCompletedAsynchronously = 2; // Completed Asynchronously
 
-    private readonly AsyncCallback callback;
+    private AsyncCallback callback;
     private readonly object asyncState;
     private readonly object userState;
 

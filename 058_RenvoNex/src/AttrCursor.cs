@@ -25,91 +25,91 @@ internal struct AttrCursor
 	[SpecialName]
 	internal int Position()
 	{
-		return codec.ots;
+		return codec.CurrentAttribute;
 	}
 
 	[SpecialName]
 	internal Codec.AttrPartMajor Major()
 	{
-		return codec.oto[codec.ots].ovl();
+		return codec.AttributeList[codec.CurrentAttribute].Major;
 	}
 
 	[SpecialName]
 	internal Codec.AttrPartMinor Minor()
 	{
-		return codec.oto[codec.ots].ovm();
+		return codec.AttributeList[codec.CurrentAttribute].Minor;
 	}
 
 	[SpecialName]
 	internal bool IsHidden()
 	{
-		return codec.oto[codec.ots].ovg();
+		return codec.AttributeList[codec.CurrentAttribute].Major == Codec.AttrPartMajor.Complete;
 	}
 
 	[SpecialName]
 	internal bool IsReadOnly()
 	{
-		return codec.oto[codec.ots].ovh();
+		return (codec.AttributeList[codec.CurrentAttribute].Major & Codec.AttrPartMajor.Begin) == Codec.AttrPartMajor.Begin;
 	}
 
 	[SpecialName]
 	internal bool IsSystem()
 	{
-		return codec.oto[codec.ots].ovi();
+		return (codec.AttributeList[codec.CurrentAttribute].Major & Codec.AttrPartMajor.End) == Codec.AttrPartMajor.End;
 	}
 
 	[SpecialName]
 	internal bool IsArchive()
 	{
-		return codec.oto[codec.ots].ovj();
+		return (codec.AttributeList[codec.CurrentAttribute].Minor & Codec.AttrPartMinor.BeginName) == Codec.AttrPartMinor.BeginName;
 	}
 
 	[SpecialName]
 	internal bool IsCompressed()
 	{
-		return codec.oto[codec.ots].ovo();
+		return (codec.AttributeList[codec.CurrentAttribute].Minor & Codec.AttrPartMinor.BeginValue) == Codec.AttrPartMinor.BeginValue;
 	}
 
 	[SpecialName]
 	internal bool IsEncrypted()
 	{
-		return codec.oto[codec.ots].ovn();
+		return (codec.AttributeList[codec.CurrentAttribute].Minor & Codec.AttrPartMinor.EndValue) == Codec.AttrPartMinor.EndValue;
 	}
 
 	[SpecialName]
 	internal ContentType2 Payload()
 	{
-		return codec.oto[codec.ots].ova;
+		return codec.AttributeList[codec.CurrentAttribute].NameIndex;
 	}
 
 	[SpecialName]
 	internal char Symbol()
 	{
-		return (char)codec.oto[codec.ots].ovb;
+		return codec.AttributeList[codec.CurrentAttribute].Quote;
 	}
 
 	/// <summary>
-	/// True when the entry's data field is not empty by jzt.
+	/// True when the entry's value range is not empty.
 	/// </summary>
 	[SpecialName]
 	internal bool HasData()
 	{
-		return !codec.oto[codec.ots].ove.jzt();
+		return !codec.AttributeList[codec.CurrentAttribute].Value.IsEmpty;
 	}
 
 	[SpecialName]
-	internal Codec.hj Minors()
+	internal Codec.NameHandle Minors()
 	{
-		return new Codec.hj(codec);
+		return new Codec.NameHandle(codec);
 	}
 
 	/// <summary>
-	/// True when the entry's name field is not empty by jzt.
+	/// True when the entry's name range is not empty.
 	/// </summary>
 	[SpecialName]
 	internal bool HasName()
 	{
-		return !codec.oto[codec.ots].ovf.jzt();
+		return !codec.AttributeList[codec.CurrentAttribute].Name.IsEmpty;
 	}
 
 	[SpecialName]
@@ -124,6 +124,6 @@ internal struct AttrCursor
 	/// </summary>
 	internal void SetMinor(Codec.AttrPartMinor minor)
 	{
-		codec.oto[codec.ots].ovn(minor);
+		codec.AttributeList[codec.CurrentAttribute].Minor = minor;
 	}
 }

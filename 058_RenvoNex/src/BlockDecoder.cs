@@ -66,7 +66,7 @@ internal class BlockDecoder : RtfTokenizer
         return this.entries[index].Code;
     }
 
-    internal ReadState GetEntryMode(short index)
+    internal RenvoNex.Implementation.IO.Rtf.RtfFontFamily GetEntryMode(short index)
     {
         return this.entries[index].Mode;
     }
@@ -101,7 +101,7 @@ internal class BlockDecoder : RtfTokenizer
         return -1;
     }
 
-    internal LinkType GetEntryData(short index)
+    internal RenvoNex.Implementation.IO.Rtf.RtfFontPitch GetEntryData(short index)
     {
         return this.entries[index].Data;
     }
@@ -212,7 +212,7 @@ internal class BlockDecoder : RtfTokenizer
         else if (kind == 7)
         {
             this.chunkDecoder.SetCodePage((int)this.CurrentControlWord, this.CurrentMode);
-            if (this.state.Mode() == Mode.Active && !this.attributes.hgf())
+            if (this.state.Mode() == Mode.Active && !this.attributes.IsComplete())
             {
                 // In an active table group, the text bytes of type 28672 tokens are fed to the
                 // attribute set one by one. Other tokens add a single 255 marker. Offset walks the
@@ -224,12 +224,12 @@ internal class BlockDecoder : RtfTokenizer
                     {
                         for (int j = 0; j < this.tokens[i].OwnerId; j++)
                         {
-                            this.attributes.hge(this.Buffer()[offset + j]);
+                            this.attributes.Add(this.Buffer()[offset + j]);
                         }
                     }
                     else if (this.Output.FileType != 0 && this.Output.FileType != 40960)
                     {
-                        this.attributes.hge((byte)255);
+                        this.attributes.Add((byte)255);
                     }
                     offset += this.tokens[i].OwnerId;
                 }
@@ -273,7 +273,7 @@ internal class BlockDecoder : RtfTokenizer
             {
                 if (index >= 0)
                 {
-                    this.entries[index].Tag = this.attributes.hge();
+                    this.entries[index].Tag = this.attributes.Result();
                     // An entry of kind 10 that got no attribute value is given tag 3.
                     if ((byte)this.entries[index].Tag == 0 && this.entries[index].Kind == 10)
                     {
@@ -369,7 +369,7 @@ internal class BlockDecoder : RtfTokenizer
             case 42:
                 if (this.state.Mode() == Mode.Active && this.state.Index() >= 0 && value >= 0 && value <= 2)
                 {
-                    this.entries[this.state.Index()].Data = (LinkType)(byte)value;
+                    this.entries[this.state.Index()].Data = (RenvoNex.Implementation.IO.Rtf.RtfFontPitch)(byte)value;
                 }
                 break;
             case 59:
@@ -407,7 +407,7 @@ internal class BlockDecoder : RtfTokenizer
                     if (this.state.Index() >= 0)
                     {
                         current = this.state.Index();
-                        this.entries[current].Tag = this.attributes.hge();
+                        this.entries[current].Tag = this.attributes.Result();
                         if ((byte)this.entries[current].Tag == 0 && this.entries[current].Kind == 10)
                         {
                             this.entries[current].Tag = (BodyFormat)3;
@@ -625,7 +625,7 @@ internal class BlockDecoder : RtfTokenizer
         {
             return;
         }
-        this.entries[(int)this.state.Index()].Mode = (ReadState)(byte)CodePageTable.ebj[(int)this.Output.Permissions].eoh;
+        this.entries[(int)this.state.Index()].Mode = (RenvoNex.Implementation.IO.Rtf.RtfFontFamily)(byte)CodePageTable.ebj[(int)this.Output.Permissions].eoh;
         if (this.Output.Permissions == 265 && this.entries[(int)this.state.Index()].Kind == 9)
         {
             this.entries[(int)this.state.Index()].Kind = 10;
@@ -1060,9 +1060,9 @@ internal class BlockDecoder : RtfTokenizer
 
         internal byte Kind;
 
-        internal ReadState Mode;
+        internal RenvoNex.Implementation.IO.Rtf.RtfFontFamily Mode;
 
-        internal LinkType Data;
+        internal RenvoNex.Implementation.IO.Rtf.RtfFontPitch Data;
 
         internal BodyFormat Tag;
 

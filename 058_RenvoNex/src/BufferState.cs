@@ -39,7 +39,7 @@ internal class BufferState : IDisposable {
 	public BufferState(TokenReaderBase source, bool useCompact, bool isStrict, int bufferSize) {
 		Source = source;
 		Writer = new FragmentWriter((char[])null, bufferSize);
-		Result = Writer.eba();
+		Result = (MethodBody)Writer.Output();
 		UseCompact = useCompact;
 		IsStrict = isStrict;
 	}
@@ -55,7 +55,7 @@ internal class BufferState : IDisposable {
 
 	private void AddRun(FlagMask kind, int start, int end) {
 		if(!UseCompact) {
-			Writer.eas(kind, start, end);
+			Writer.WriteTag(kind, start, end);
 			return;
 		}
 		AddUnwrappedRun(kind, start, end);
@@ -72,7 +72,7 @@ internal class BufferState : IDisposable {
 			}
 			else {
 				InMarkup = false;
-				Writer.eas(kind, start, end);
+				Writer.WriteTag(kind, start, end);
 			}
 			PendingLength = 0;
 			HasPendingText = false;
@@ -89,10 +89,10 @@ internal class BufferState : IDisposable {
 			// A quoting-level run is written only before the first content of a line, and only
 			// when the depth differs from the last one emitted.
 			if(PendingLength == 0 && LastTokenEnd != RunCount) {
-				Writer.eba(QuotingLevelRun, start, RunCount);
+				Writer.WriteMarker((uint)QuotingLevelRun, start, RunCount);
 				LastTokenEnd = RunCount;
 			}
-			Writer.eas(kind, start, end);
+			Writer.WriteTag(kind, start, end);
 			PendingLength += end - start;
 			HasPendingText = false;
 			AtLineStart = false;
@@ -105,12 +105,12 @@ internal class BufferState : IDisposable {
 				// The first whitespace character after a soft break is consumed as the wrap's own
 				// space and not copied to the output.
 				start++;
-				Writer.eas(1, start);
+				Writer.TryAdvance(1, start);
 				if(InMarkup && LastTokenEnd != RunCount) {
 					// A held-back break is emitted after all when the quote depth changes, since
 					// lines at different depths cannot be joined.
-					Writer.eas(NewLineRun, start, start, 10);
-					Writer.eba(QuotingLevelRun, start, RunCount);
+					Writer.Write(NewLineRun, start, start, 10);
+					Writer.WriteMarker((uint)QuotingLevelRun, start, RunCount);
 					LastTokenEnd = RunCount;
 				}
 			}
@@ -118,12 +118,12 @@ internal class BufferState : IDisposable {
 			if(start == end)
 				return;
 			if(PendingLength == 0 && LastTokenEnd != RunCount) {
-				Writer.eba(QuotingLevelRun, start, RunCount);
+				Writer.WriteMarker((uint)QuotingLevelRun, start, RunCount);
 				LastTokenEnd = RunCount;
 			}
 			PendingLength += end - start;
 			HasPendingText = true;
-			Writer.eas(kind, start, end);
+			Writer.WriteTag(kind, start, end);
 			// A single space that brings the pending length to exactly three (as in "-- ") leaves
 			// the line a signature candidate; any other whitespace clears it.
 			if(PendingLength != 3 || end - start != 1)
@@ -138,11 +138,11 @@ internal class BufferState : IDisposable {
 					RunCount++;
 					start++;
 				}
-				Writer.eas(1, start);
+				Writer.TryAdvance(1, start);
 				if(start != end) {
 					AtRunStart = false;
 					if(InMarkup && LastTokenEnd != RunCount) {
-						Writer.eas(NewLineRun, start, start, 10);
+						Writer.Write(NewLineRun, start, start, 10);
 						InMarkup = false;
 					}
 				}
@@ -150,10 +150,10 @@ internal class BufferState : IDisposable {
 			if(start == end)
 				return;
 			if(PendingLength == 0 && LastTokenEnd != RunCount) {
-				Writer.eba(QuotingLevelRun, start, RunCount);
+				Writer.WriteMarker((uint)QuotingLevelRun, start, RunCount);
 				LastTokenEnd = RunCount;
 			}
-			Writer.eas(kind, start, end);
+			Writer.WriteTag(kind, start, end);
 			PendingLength += end - start;
 			HasPendingText = false;
 			// The line can stay a signature candidate only while it holds at most two characters
@@ -171,7 +171,7 @@ internal class BufferState : IDisposable {
 		Position = 0;
 		Limit = 0;
 		Step = 1;
-		Writer.__n6b86b273ff34fce19d6b804e();
+		Writer.Reset();
 		HasPendingText = false;
 		PendingLength = 0;
 		AtRunStart = true;
@@ -182,10 +182,10 @@ internal class BufferState : IDisposable {
 	}
 
 	public PrintMode ReadResult() {
-		if(Writer.eaz()) {
+		if(Writer.IsDirty()) {
 			Source.Skip(Position - FlushStart);
 			FlushStart = Position;
-			Writer.__n6b86b273ff34fce19d6b804e();
+			Writer.Reset();
 		}
 
 		while(true) {
@@ -202,11 +202,11 @@ internal class BufferState : IDisposable {
 					break;
 				if(!Source.ReadBlock(ref Buffer, ref FlushStart, ref Position, ref Limit))
 					return NeedMoreData;
-				Writer.eas(Buffer, FlushStart);
+				Writer.WriteText(Buffer, FlushStart);
 				StreamTextReader streamReader = Source as StreamTextReader;
 				if(streamReader != null && streamReader.IsEndOfData()) {
 					streamReader.SetEndOfData(false);
-					return Writer.eba(EncodingChange, streamReader.CurrentEncoding().CodePage);
+					return (PrintMode)Writer.SetSinkWithMode((Priority2)EncodingChange, streamReader.CurrentEncoding().CodePage);
 				}
 				if(Source.EndOfInput())
 					awaitingClose = true;
@@ -256,15 +256,15 @@ internal class BufferState : IDisposable {
 						continue;
 					// End of file is reported only when the buffer is fully consumed, the writer
 					// has nothing left and the source is closed.
-					if(Position == Limit && !Writer.eax() && awaitingClose)
-						return Writer.eba(EndOfFile);
+					if(Position == Limit && !Writer.IsBusy() && awaitingClose)
+						return (PrintMode)Writer.SetSink((Priority2)EndOfFile);
 				}
 				Step = 1;
 			}
 
 			int runStart = Position;
-			Writer.eaw(runStart);
-			while(Writer.eas(9, runStart)) {
+			Writer.BeginAt(runStart);
+			while(Writer.TryAdvance(9, runStart)) {
 				while(CharClassifier.ltl(charClass)) {
 					ch = Buffer[++Position];
 					charClass = CharClassifier.GetCharFlags(ch);
@@ -334,11 +334,11 @@ internal class BufferState : IDisposable {
 
 			// Output is returned as soon as a result is available; otherwise the consumed
 			// characters are released and parsing goes on.
-			if(!Result.jzl()) {
-				Writer.eau();
-				return Result.kbo();
+			if(!Result.IsEmpty) {
+				Writer.Flush();
+				return Result.GetState();
 			}
-			Writer.__n6b86b273ff34fce19d6b804e();
+			Writer.Reset();
 			Source.Skip(Position - FlushStart);
 			FlushStart = Position;
 		}
@@ -388,7 +388,7 @@ internal class BufferState : IDisposable {
 			}
 			charClass = CharClassifier.GetCharFlags(ch);
 			runStart = Position;
-		} while(CharClassifier.HasWhitespaceFlag(charClass) && Writer.eas(4, runStart) && Step == 1);
+		} while(CharClassifier.HasWhitespaceFlag(charClass) && Writer.TryAdvance(4, runStart) && Step == 1);
 	}
 
 	void IDisposable.Dispose() {

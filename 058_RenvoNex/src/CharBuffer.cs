@@ -102,8 +102,8 @@ internal struct CharBuffer
         int count;
         while ((count = EnsureCapacity(maxLength)) != 0)
         {
-            Codec.AttributeHandle handle = cursor.Parts;
-            if ((count = handle.owb(chars, length, count)) == 0)
+            Codec.AttributeHandle handle = cursor.Parts();
+            if ((count = handle.Read(chars, length, count)) == 0)
             {
                 break;
             }

@@ -590,10 +590,10 @@ internal static class CodePageTables
 			8388609u, 
 			75497473u
 		};
-		// Both byte tables are read from embedded resources; if a resource is missing, the static
-		// constructor fails and the whole class becomes unusable.
-		SecondaryCodeBytes = UnicodeResources.ReadResourceBytes("02");
-		PrimaryCodeBytes = UnicodeResources.ReadResourceBytes("01");
+		// Both byte tables were read from the embedded resource RenvoNex.Resources.unicode ("02"/"01"), which no folder
+		// holds; they are built at run time from the tables above and the framework's encoders (Gaps/R1/CodePageClassBuilder).
+		SecondaryCodeBytes = CodePageClassBuilder.BuildSecondaryCodeBytes(CharacterFlagTable, CodePageTable);
+		PrimaryCodeBytes = CodePageClassBuilder.BuildPrimaryCodeBytes(CodePageTable);
 	}
 
 	/// <summary>

@@ -136,7 +136,7 @@ internal class CssParser : IDisposable
 		{
 			return 1;
 		}
-		output.ResetToken();
+		output.Reset();
 		char[] data = buffer;
 		int pos = position;
 		int limit = end;
@@ -144,12 +144,12 @@ internal class CssParser : IDisposable
 		// reader has no more data.
 		if (pos >= limit)
 		{
-			reader.ReadBuffer(ref buffer, ref bufferStart, ref position, ref end);
+			reader.ReadBlock(ref buffer, ref bufferStart, ref position, ref end);
 			if (end == 0)
 			{
 				return 1;
 			}
-			output.SetBuffer(buffer, bufferStart);
+			output.WriteText(buffer, bufferStart);
 			data = buffer;
 			pos = position;
 			limit = end;
@@ -168,7 +168,7 @@ internal class CssParser : IDisposable
 			if (pos < limit)
 			{
 				endOfInput = true;
-				output.ResetToken();
+				output.Reset();
 				return 1;
 			}
 			if (output.Finished)
@@ -183,7 +183,7 @@ internal class CssParser : IDisposable
 			// loop.
 			if (start >= pos)
 			{
-				output.ResetToken();
+				output.Reset();
 				return 1;
 			}
 			if (output.Finished)
@@ -331,7 +331,7 @@ internal class CssParser : IDisposable
 		}
 		// Comments are written as tokens only when the output keeps trivia; otherwise they are
 		// dropped silently.
-		if (output.PreserveTrivia())
+		if (output.IsBusy())
 		{
 			WriteToken(0u, start, ref pos);
 		}
@@ -1167,7 +1167,7 @@ internal class CssParser : IDisposable
 			if (inError)
 			{
 				inError = false;
-				output.ResetToken();
+				output.Reset();
 				c = SkipStatement(c, ref flags, ref pos);
 				if (pos == limit)
 				{
@@ -1495,7 +1495,7 @@ internal class CssParser : IDisposable
 				flags = CharClassifier.GetCharFlags(c);
 			}
 			while (CharClassifier.HasWhitespaceFlag(flags));
-			if (output.PreserveTrivia())
+			if (output.IsBusy())
 			{
 				// Whitespace becomes a significant token only where it can act as a combinator or
 				// value separator (insignificant false).

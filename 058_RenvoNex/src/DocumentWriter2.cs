@@ -4,7 +4,7 @@ using System;
 #pragma warning disable CS0675
 #pragma warning disable CS0679
 #endif
-internal class DocumentWriter2 : spr8701
+internal class DocumentWriter2 : TokenBuilder
 {
     protected PageTable state;
     protected int ItemLimit;
@@ -12,7 +12,7 @@ internal class DocumentWriter2 : spr8701
     internal DocumentWriter2(char[] buffer, int itemLimit, int recordLimit, int length)
         : base(new PageTable(), buffer, length)
     {
-        state = (PageTable)eas();
+        state = (PageTable)Output();
         int initialEntryCapacity = 16;
         int initialTagCapacity = 16;
         ItemLimit = itemLimit;
@@ -35,23 +35,23 @@ internal class DocumentWriter2 : spr8701
     }
     internal void ProcessInput()
     {
-        if (ean == 44)
+        if (Stage == 44)
         {
             state.Entries[state.EntryCount].KeyRange.End = state.Range.End;
             SetEntryName(0, (short)0);
         }
-        else if (ean == 46)
+        else if (Stage == 46)
         {
             state.Entries[state.EntryCount].ValueRange.End = state.Range.End;
             FinishEntry();
         }
-        if (ean == 45 || ean == 47)
+        if (Stage == 45 || Stage == 47)
         {
             MarkEntryDone();
         }
-        ean = 43;
+        Stage = 43;
         state.StateBits = (PageTable.StateMask)(byte)((byte)state.StateBits | 6);
-        eaq = true;
+        dirty = true;
     }
     internal void MarkEntryDone()
     {
@@ -74,7 +74,7 @@ internal class DocumentWriter2 : spr8701
         {
             state.FlagBits = (PageTable.EntryMask)(byte)((byte)state.FlagBits | 128);
         }
-        ean = 43;
+        Stage = 43;
     }
     internal void SetEntryName(int length, short hash)
     {
@@ -84,34 +84,34 @@ internal class DocumentWriter2 : spr8701
         {
             state.Entries[state.EntryCount].KeyHash = LookupCode(length, hash, state.Entries[state.EntryCount].KeyRange);
         }
-        ean = 45;
+        Stage = 45;
     }
     internal void FinishEntry()
     {
         state.Entries[state.EntryCount].ValueRange.End = state.Range.End;
         state.Entries[state.EntryCount].KindBits = (PageTable.EntryKind)(byte)((byte)state.Entries[state.EntryCount].KindBits | 48);
-        ean = 47;
+        Stage = 47;
     }
     internal void ParseDocument()
     {
-        if (ean >= 43)
+        if (Stage >= 43)
         {
             ProcessInput();
         }
-        eaq = true;
-        ean = 6;
-        eap.Position.jzy(eap.Range);
+        dirty = true;
+        Stage = 6;
+        buffer.Position.ResetToRange(buffer.Range);
     }
     internal void SetRecordMark()
     {
         state.Tags[state.TagCount].TagValueRange.End = state.Range.End;
-        ean = 27;
+        Stage = 27;
     }
     internal void AddRecord(int length, short hash)
     {
         state.Tags[state.TagCount].TagKeyRange.End = state.Range.End;
         state.Tags[state.TagCount].Owner = LookupTypeCode(length, hash, state.Tags[state.TagCount].TagKeyRange);
-        ean = 25;
+        Stage = 25;
     }
     internal void AdvanceRecord()
     {
@@ -119,16 +119,16 @@ internal class DocumentWriter2 : spr8701
     }
     internal void WriteItem(uint tag)
     {
-        int index = eap.Range.End;
+        int index = buffer.Range.End;
         do
         {
             index--;
-            TextNodeReader.TextNode node = eap.NodeArray[index];
+            TextNodeReader.TextNode node = buffer.NodeArray[index];
             if ((uint)node.Kind != 0)
             {
                 if (tag == node.PayloadTag)
                 {
-                    eap.NodeArray[index].Initialize((ProtectionMask)0u, node.Flags, node.PayloadTag, node.Length, node.Value);
+                    buffer.NodeArray[index].Initialize((ProtectionMask)0u, node.Flags, node.PayloadTag, node.Length, node.Value);
                 }
                 return;
             }
@@ -149,7 +149,7 @@ internal class DocumentWriter2 : spr8701
         while (true)
         {
             string name = spr11891.uby.ucc()[index].uck;
-            if (name.Length == length && eap.MatchesAt(range.Offset, name, 0))
+            if (name.Length == length && buffer.MatchesAt(range.Offset, name, 0))
             {
                 return (ushort)index;
             }
@@ -166,31 +166,31 @@ internal class DocumentWriter2 : spr8701
         {
             return (ContentType2)6;
         }
-        int index = (byte)NameTable.owz[(int)hash];
+        int index = (byte)NameTable.HashIndex[(int)hash];
         if (index <= 0)
         {
             return (ContentType2)6;
         }
         while (true)
         {
-            string name = NameTable.oxa[index].oyf;
+            string name = NameTable.Entries[index].Name;
             if (name.Length == length)
             {
                 if (range.End != range.Start + 1)
                 {
-                    if (eap.MatchKeyword(ref range, name))
+                    if (buffer.MatchKeyword(ref range, name))
                     {
                         return (ContentType2)(byte)index;
                     }
                 }
-                else if (name[0] == CharClassifier.ToAsciiLower(eap.Chars[range.Offset])
-                    && (length == 1 || eap.MatchesAt(range.Offset + 1, name, 1)))
+                else if (name[0] == CharClassifier.ToAsciiLower(buffer.Chars[range.Offset])
+                    && (length == 1 || buffer.MatchesAt(range.Offset + 1, name, 1)))
                 {
                     return (ContentType2)(byte)index;
                 }
             }
             index++;
-            if (NameTable.oxa[index].oyc != hash)
+            if (NameTable.Entries[index].Hash != hash)
             {
                 return (ContentType2)6;
             }
@@ -198,7 +198,7 @@ internal class DocumentWriter2 : spr8701
     }
     internal byte ToByteValue(byte value)
     {
-        return (byte)eas((Priority2)value);
+        return (byte)SetSink((Priority2)value);
     }
     internal void CloseItem()
     {
@@ -208,21 +208,21 @@ internal class DocumentWriter2 : spr8701
     {
         if (end != start)
         {
-            if (!eav(1))
+            if (!Reserve(1))
             {
                 return false;
             }
-            eas((ProtectionMask)(uint)(tag == 0u ? 0 : int.MinValue), (FlagMask)(uint)(tag == 134217728u ? 134217728 : 805306368), tag, start, end, 0);
+            WriteChunk((ProtectionMask)(uint)(tag == 0u ? 0 : int.MinValue), (FlagMask)(uint)(tag == 134217728u ? 134217728 : 805306368), tag, start, end, 0);
         }
         return true;
     }
-    public override void FinishParsing()
+    public override void Reset()
     {
-        if (ean >= 6)
+        if (Stage >= 6)
         {
             state.Reset2();
         }
-        base.__n6b86b273ff34fce19d6b804e();
+        base.Reset();
     }
     internal void SetEntryChar(char value)
     {
@@ -240,7 +240,7 @@ internal class DocumentWriter2 : spr8701
     }
     internal void StartSegment(int offset)
     {
-        ean = 43;
+        Stage = 43;
         if ((byte)state.Context == 0)
         {
             state.Context = (Priority2)5;
@@ -248,7 +248,7 @@ internal class DocumentWriter2 : spr8701
         state.StateBits = (PageTable.StateMask)3;
         state.FlagBits = 0;
         state.Range.Offset = offset;
-        eao = offset;
+        Position = offset;
     }
     internal void AddItem()
     {
@@ -276,28 +276,28 @@ internal class DocumentWriter2 : spr8701
         state.Entries[state.EntryCount].FlagBitsValue = (PageTable.FlagKind)3;
         state.Entries[state.EntryCount].KindBits = (PageTable.EntryKind)3;
         state.Entries[state.EntryCount].LengthByte = 0;
-        state.Entries[state.EntryCount].KeyRange.SetRange(state.Range.End, eao);
+        state.Entries[state.EntryCount].KeyRange.SetRange(state.Range.End, Position);
         state.Entries[state.EntryCount].ValueRange.Clear();
-        ean = 44;
+        Stage = 44;
     }
     internal void SetItemValue()
     {
-        state.Entries[state.EntryCount].ValueRange.SetRange(state.Range.End, eao);
+        state.Entries[state.EntryCount].ValueRange.SetRange(state.Range.End, Position);
         state.Entries[state.EntryCount].KindBits = (PageTable.EntryKind)(byte)((byte)state.Entries[state.EntryCount].KindBits | 24);
-        ean = 46;
+        Stage = 46;
     }
     internal void SetMode(int offset, byte mode)
     {
-        ean = 23;
+        Stage = 23;
         state.Context = (Priority2)mode;
         state.Range.Offset = offset;
-        eao = offset;
+        Position = offset;
     }
     internal void SetRecordFlag(byte flags)
     {
-        state.Tags[state.TagCount].TagValueRange.SetRange(state.Range.End, eao);
+        state.Tags[state.TagCount].TagValueRange.SetRange(state.Range.End, Position);
         state.Tags[state.TagCount].TagFlags = flags;
-        ean = 26;
+        Stage = 26;
     }
     internal void AddRecordSlot()
     {
@@ -318,15 +318,15 @@ internal class DocumentWriter2 : spr8701
             state.Tags = grown;
         }
         state.Tags[state.TagCount].Owner = (ContentType2)6;
-        state.Tags[state.TagCount].TagKeyRange.SetRange(state.Range.End, eao);
+        state.Tags[state.TagCount].TagKeyRange.SetRange(state.Range.End, Position);
         state.Tags[state.TagCount].TagValueRange.Clear();
-        ean = 24;
+        Stage = 24;
     }
     internal bool Finished
     {
         get
         {
-            return ean > 10;
+            return Stage > 10;
         }
     }
     internal PageTable State

@@ -11,7 +11,7 @@ using RenvoNex.Implementation.IO;
 internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBufferSink
 {
     private SegmentedBuffer2 byteBuffer;
-    private RangeTableSearcher charTable;
+    private RangeLookup charTable;
     private IMessageOwner owner;
     private ContentHolder contentHolder;
     private Stream stream;
@@ -35,7 +35,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
     internal EncodingStreamWriter(Stream output, bool isRawStream, bool buffered, Encoding outputEncoding, bool bom, IMessageOwner messageOwner, ContentHolder holder)
     {
         this.byteBuffer = new SegmentedBuffer2();
-        this.charTable = new RangeTableSearcher();
+        this.charTable = new RangeLookup();
         this.owner = messageOwner;
         this.contentHolder = holder;
         if (isRawStream)
@@ -95,11 +95,11 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
             case 65006:
                 this.lineBasedFlush = false;
                 this.isUnicode = true;
-                this.charTable.SelectTable(1200);
+                this.charTable.SelectCodePage(1200);
                 return;
         }
         this.isUnicode = false;
-        this.charTable.SelectTable(codePage);
+        this.charTable.SelectCodePage(codePage);
         // For these stateful encodings, partial lines are never split across encoder calls.
         // Encoding stops at line boundaries so each chunk ends in a reset state.
         switch (codePage)
@@ -392,7 +392,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
                     // when a non-Unicode target's table matches a control or non-ASCII character,
                     // or when the escaper asks for non-ASCII escaping and accepts this character.
                     escape = ch < tableLength && (table[ch] & mask) != 0
-                        || !this.isUnicode && (ch >= '\u007F' || ch < ' ') && this.charTable.MatchesChar(ch)
+                        || !this.isUnicode && (ch >= '\u007F' || ch < ' ') && this.charTable.CanEncodeChar(ch)
                         || escapeNonAscii && ch >= '\u007F' && escaper.ShouldEscape(ch);
                 }
                 if (escape)

@@ -695,12 +695,15 @@ internal enum PermissionFlags2
 	Value32 = 32,
 }
 
+#if RENVONEX_RETRYPOLICY2_COPY
+// RetryPolicy2 is the RTF encapsulation (global alias in RenamedTypes.R2.cs onto IO/Rtf RtfEncapsulation).
 internal enum RetryPolicy2
 {
 	Value0 = 0,
 	Value1 = 1,
 	Value2 = 2,
 }
+#endif
 
 [System.Serializable]
 [System.CodeDom.Compiler.GeneratedCode("wsdl", "2.0.50727.42")]

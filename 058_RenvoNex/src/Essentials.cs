@@ -162,7 +162,7 @@ internal class ContactMessageConverter : MessageConverter
 
 	public override void Save(OutlookMessage2 A_0, Stream A_1, MessageFormat A_2)
 	{
-		MailMessage2 obj = ConvertToMailMessage(A_0);
+		MailMessage2 obj = Convert(A_0);
 		if (A_2 == MessageFormat.GetMht())
 		{
 			obj.WriteTo(A_1);

@@ -3,7 +3,7 @@ internal interface IChainable
 	IChainable Next();
 }
 
-internal interface INamed
+internal partial interface INamed
 {
 	string Label { get; }
 }

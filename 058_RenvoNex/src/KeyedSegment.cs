@@ -35,7 +35,7 @@ internal class KeyedSegment : MsgEntryBase, IRemoteEntity
 			if (contents != null)
 			{
 				// Only a ContentsWriter is given the directory before it serializes.
-				contents.SetDirectory(Directory);
+				contents.SetStorage(Directory);
 			}
 			message.SetDataReference(formatter.Serialize(descriptor, items, storage));
 			message.AddValue(formatter.Header());

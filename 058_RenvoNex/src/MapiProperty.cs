@@ -144,7 +144,7 @@ internal class MapiProperty
 
     public virtual string DisplayTag()
     {
-        return ConstantHolder.GetText(tag);
+        return ConstantTable.LookupCachedString(tag);
     }
 
     public virtual string Label()

@@ -165,8 +165,10 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
                         {
                             while (views.MoveNext())
                             {
-                                ContentEntry view = (ContentEntry)views.Current;
-                                if (view.GetContentLink() == null || view.GetContentLink().IsAbsoluteUri)
+                                // The list holds the alternate views (Attachment3) beside the linked resources; only the
+                                // resources are rewritten.
+                                ContentEntry view = views.Current as ContentEntry;
+                                if (view == null || view.GetContentLink() == null || view.GetContentLink().IsAbsoluteUri)
                                 {
                                     continue;
                                 }

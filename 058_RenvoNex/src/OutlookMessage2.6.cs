@@ -95,7 +95,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
                 target.AddMessageAttachment(item, sr, message.IsReceiptRequested());
             }
         }
-        foreach (ContentEntry item3 in message.AlternateViews2())
+        foreach (ContentEntry item3 in System.Linq.Enumerable.OfType<ContentEntry>(message.AlternateViews2()))
         {
             target.AddAttachment(item3, sr, message.IsReceiptRequested());
         }

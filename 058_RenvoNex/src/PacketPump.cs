@@ -57,7 +57,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
         Paused = false;
     }
     private void ProcessBody(MethodBody body) {
-        TextNodeReader.CharEnumerator characters = body.Characters();
+        TextNodeReader.CharEnumerator characters = body.Characters;
         TextNodeReader.CharEnumerator enumerator = characters.GetEnumerator();
         while (enumerator.MoveNext()) {
             TextCursor cursor = enumerator.View;
@@ -109,7 +109,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
                 // The walker gets the output depth only when it can accept it; otherwise this
                 // state is dropped.
                 if (walker.CanAdvance()) {
-                    int depth = Session.Output.Depth();
+                    int depth = Session.Output.Depth;
                     walker.SetEncoding(CharsetResolver.GetEncoding(depth));
                 }
                 break;

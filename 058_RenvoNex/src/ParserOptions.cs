@@ -77,7 +77,7 @@ internal class ParserOptions : StreamCopier
 		parseMode = mode;
 		StreamChannel channel = null;
 		// In this branch the channel exists only when a subject or content type is set.
-		if (mode != RetryPolicy2.Append)
+		if (mode != RetryPolicy2.Html)
 		{
 			if (subject != null || contentType != null)
 			{
@@ -237,7 +237,7 @@ internal class ParserOptions : StreamCopier
 		case ExportFormat.Encoding:
 			encoding = (Encoding)value;
 			break;
-		case ExportFormat.Mode:
+		case ExportFormat.RtfEncapsulation:
 			parseMode = (RetryPolicy2)value;
 			break;
 		}
@@ -252,7 +252,7 @@ internal class ParserOptions : StreamCopier
 
 	internal bool IsParseModeMode()
 	{
-		return parseMode == RetryPolicy2.ParseMode;
+		return parseMode == RetryPolicy2.Text;
 	}
 
 	internal bool AutoDetect()
@@ -267,7 +267,7 @@ internal class ParserOptions : StreamCopier
 
 	internal bool IsAppendMode()
 	{
-		return parseMode == RetryPolicy2.Append;
+		return parseMode == RetryPolicy2.Html;
 	}
 
 	internal bool StrictMode()

@@ -27,11 +27,11 @@ internal class RangeLookup : EncodingTable
             return true;
         }
 
-        for (index = EncodingTable.vbl.Length - 1; index >= 0; index--)
+        for (index = EncodingTable.CodePages.Length - 1; index >= 0; index--)
         {
-            if (EncodingTable.vbl[index].vbm == newCodePage)
+            if (EncodingTable.CodePages[index].CodePage == newCodePage)
             {
-                ranges = EncodingTable.vbl[index].vbn;
+                ranges = EncodingTable.CodePages[index].Ranges;
                 // Searches start from the middle range and move outward.
                 currentIndex = ranges.Length / 2;
                 currentRange = ranges[currentIndex];
@@ -44,7 +44,9 @@ internal class RangeLookup : EncodingTable
     }
 
     /// <summary>
-    /// Walks outward from the last range used, so runs of nearby characters take few steps.
+    /// True when the selected code page can NOT encode the character (its callers, CharStreamWriter and TextEncodingWriter,
+    /// escape the character then; the name says the opposite). Walks outward from the last range used, so runs of nearby
+    /// characters take few steps.
     /// </summary>
     public bool CanEncodeChar(char ch)
     {
@@ -55,7 +57,7 @@ internal class RangeLookup : EncodingTable
             return false;
         }
 
-        if (ch > currentRange.vby)
+        if (ch > currentRange.Last)
         {
             index = currentIndex;
 
@@ -64,22 +66,22 @@ internal class RangeLookup : EncodingTable
                 index++;
 
                 // A character beyond the last range lies outside every table and counts as
-                // encodable.
+                // not encodable.
                 if (index >= ranges.Length)
                 {
                     return true;
                 }
             }
-            while (ch > ranges[index].vby);
+            while (ch > ranges[index].Last);
 
-            // A character in the gap between two ranges is encodable.
-            if (ch < ranges[index].vbx)
+            // A character in the gap between two ranges is not encodable.
+            if (ch < ranges[index].First)
             {
                 return true;
             }
 
-            // A character equal to the range start is not encodable.
-            if (ch == ranges[index].vbx)
+            // A character equal to the range start is encodable.
+            if (ch == ranges[index].First)
             {
                 return false;
             }
@@ -87,7 +89,7 @@ internal class RangeLookup : EncodingTable
             currentIndex = index;
             currentRange = ranges[index];
         }
-        else if (ch < currentRange.vbx)
+        else if (ch < currentRange.First)
         {
             index = currentIndex;
 
@@ -100,14 +102,14 @@ internal class RangeLookup : EncodingTable
                     return true;
                 }
             }
-            while (ch < ranges[index].vbx);
+            while (ch < ranges[index].First);
 
-            if (ch > ranges[index].vby)
+            if (ch > ranges[index].Last)
             {
                 return true;
             }
 
-            if (ch == ranges[index].vbx)
+            if (ch == ranges[index].First)
             {
                 return false;
             }
@@ -116,15 +118,15 @@ internal class RangeLookup : EncodingTable
             currentRange = ranges[index];
         }
 
-        // A range whose table offset is 65535 has no bitmask; every character in it is rejected.
-        if (currentRange.vbz == 65535)
+        // A range whose table offset is 65535 has no bitmask; every character in it is encodable.
+        if (currentRange.MaskOffset == 65535)
         {
             return false;
         }
 
-        // Offset plus distance from the range start picks the mask entry; a zero bit under vca
-        // means encodable.
-        return (EncodingTable.vbk[currentRange.vbz + (ch - currentRange.vbx)] & currentRange.vca) == 0;
+        // Offset plus distance from the range start picks the mask entry; a zero bit under Mask
+        // means not encodable.
+        return (EncodingTable.Masks[currentRange.MaskOffset + (ch - currentRange.First)] & currentRange.Mask) == 0;
     }
 
     public RangeLookup()

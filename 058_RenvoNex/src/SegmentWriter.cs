@@ -21,12 +21,12 @@ internal partial class SegmentWriter : PartReaderBase
 
 	internal override ErrorCode3 GetPartMeta(int index)
 	{
-		return NameTable.oxa[(int)(byte)yht[index].yia].oyi;
+		return NameTable.Entries[(int)(byte)yht[index].yia].Meta;
 	}
 
 	internal override string GetPartText(int index)
 	{
-		return NameTable.oxa[(int)(byte)yht[index].yia].oyf;
+		return NameTable.Entries[(int)(byte)yht[index].yia].Name;
 	}
 
 	internal override AttributeInfo GetDefaultAttribute(int index)
@@ -41,7 +41,7 @@ internal partial class SegmentWriter : PartReaderBase
 
 	internal override string ReadName()
 	{
-		return NameTable.oxa[(int)(byte)hhh()].oyf;
+		return NameTable.Entries[(int)(byte)hhh()].Name;
 	}
 
 	internal void FlushPending(bool value)

@@ -72,7 +72,7 @@ internal partial class StreamChannel : ResourceBase
 		}
 		if (cko != null)
 		{
-			cko.Dispose();
+			((System.IDisposable)cko).Dispose();
 			cko = null;
 		}
 		base.Reset();
@@ -248,14 +248,14 @@ internal partial class StreamChannel : ResourceBase
 			isOpen = true;
 			if (userName == null)
 			{
-				cko.Dispose();
+				((System.IDisposable)cko).Dispose();
 				cko = null;
 			}
 		}
 		else
 		{
 			isDisposing = true;
-			cko.Dispose();
+			((System.IDisposable)cko).Dispose();
 			cko = null;
 		}
 		// Ownership of the held body stream passes to the caller, and the field is cleared.
@@ -283,7 +283,7 @@ internal partial class StreamChannel : ResourceBase
 			{
 				// Reuses the existing reader by loading new text into it instead of building
 				// another.
-				cko.onv(host, options == ToggleMode.Value0);
+				cko.Load(host, options == ToggleMode.Value0);
 			}
 			Completed = true;
 			return cko;
@@ -303,7 +303,7 @@ internal partial class StreamChannel : ResourceBase
 		}
 		else
 		{
-			cko.onv(userName, options == ToggleMode.Value0);
+			cko.Load(userName, options == ToggleMode.Value0);
 		}
 		Completed = false;
 		return cko;

@@ -553,7 +553,8 @@ internal static class TextDecoding
 
     internal static void ThrowDecodingError(SessionState state)
     {
-        CharsetResolver.TryGetEncoding(state.GetTitle());
+        // An unknown charset is reported as such (GetEncoding throws for it) before the decoding error.
+        CharsetResolver.GetEncoding(state.GetTitle());
         throw new DecodingException2("internal value decoding error");
     }
 }

@@ -128,7 +128,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		{
 			return null;
 		}
-		return Grammar.itj[kind];
+		return Grammar.Nodes[kind];
 	}
 
 	private void ResetState()
@@ -343,18 +343,18 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		case SyncState.Tag:
 			// Token kinds 7 and below are not elements. Inside a style element, kind 2 content is
 			// still collected into the style-sheet buffer.
-			if (tokenReader.ouy() <= 7)
+			if (tokenReader.GetTagId() <= 7)
 			{
-				if (awaitingEnd && tokenReader.ouy() == 2)
+				if (awaitingEnd && tokenReader.GetTagId() == 2)
 				{
 					tokenReader.Reader.WriteTo(wpp);
 				}
 				return;
 			}
-			Grammar.MarkupNode node = LookupNode(tokenReader.ouy());
-			if (tokenReader.oum())
+			Grammar.MarkupNode node = LookupNode(tokenReader.GetTagId());
+			if (tokenReader.IsEndTag())
 			{
-				if (tokenReader.oun())
+				if (tokenReader.IsRecognized())
 				{
 					// stackOffset is set while a nested context is open, so the close reaches past
 					// that many open elements.
@@ -362,9 +362,9 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 				}
 				return;
 			}
-			if (tokenReader.oun())
+			if (tokenReader.IsRecognized())
 			{
-				OpenElement(node, tokenReader.oul());
+				OpenElement(node, tokenReader.IsEmptyElement());
 			}
 			ProcessAttributes(node);
 			return;
@@ -384,12 +384,12 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			// On the first part of an attribute, the selector is looked up again. When no entry
 			// matches, selector stays null and the remaining parts are ignored.
 			selector = null;
-			var entries = LexerTables.RuleEntries[tokenReader.ouy()].epm();
+			var entries = LexerTables.RuleEntries[tokenReader.GetTagId()].Parts();
 			if (entries != null)
 			{
 				for (int i = 0; i < entries.Length; i++)
 				{
-					if (attr.Payload != entries[i].kcc())
+					if (attr.Payload() != entries[i].kcc())
 					{
 						continue;
 					}
@@ -397,9 +397,9 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 					selectorCode = entries[i].kcd();
 					// A value that arrives whole in the first part is converted directly, which
 					// skips the buffer.
-					if (attr.IsSystem() && attr.Parts().owd())
+					if (attr.IsSystem() && attr.Parts().IsContiguous())
 					{
-						Operand direct = selector.Invoke(attr.Parts().owe(), this);
+						Operand direct = selector.Invoke(attr.Parts().Segment(), this);
 						if (!direct.ncn())
 						{
 							// Precedence of the written value: attribute values 9 (PropertyPrecedence.NonStyle; the named twin HtmlDocumentReader writes PropertyPrecedence.Attribute here), style declarations and tag defaults 0 (InlineStyle; the twin: Inline).
@@ -476,39 +476,44 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 
 	private void ProcessAttributes(Grammar.MarkupNode node)
 	{
-		if (LexerTables.RuleEntries[tokenReader.ouy()].epj() != 0)
+		if (LexerTables.RuleEntries[tokenReader.GetTagId()].Header() != 0)
 		{
-			tokenReader.oue().ovu();
-			Codec.NodeHandle attributes = tokenReader.oue().ovv();
-			while (attributes.ovt())
+			Codec.NodeHandle attributes = tokenReader.Attributes().Children();
+			while (attributes.MoveNext())
 			{
-				AttrCursor attr = attributes.ovr();
+				AttrCursor attr = attributes.Current();
 				if (attr.Payload() == ContentType2.Style)
 				{
 					ApplyInlineStyle(node, attr);
 				}
-				else if (attr.Payload == ContentType2.Id)
+#if RENVONEX_UNKNOWN_TAGS
+				// ContentType2.Id (the id attribute's name index) has no number in any copy (the named twin's TagCode.Id
+				// neither), so an id attribute comes in as NameTable.Unknown and id rules are not applied.
+				else if (attr.Payload() == ContentType2.Id)
 				{
-					string id = attr.Parts().owb(60);
+					string id = attr.Parts().ReadString(60);
 					// Id rules are applied twice, first for this element type and then for any
 					// type. The type-qualified key gets the lower level from its higher rank.
-					ApplyRule(new NodeKey(tokenReader.ouw(), null, id));
-					ApplyRule(new NodeKey(ContentType2.Any, null, id));
+					ApplyRule(new NodeKey(tokenReader.GetNameIndex(), null, id));
+					ApplyRule(new NodeKey(NameTable.Unknown, null, id));
 				}
+#endif
 				else if (attr.Payload() == ContentType2.Class)
 				{
-					string className = attr.Parts().owb(60);
-					ApplyRule(new NodeKey(tokenReader.ouw(), className, null));
-					ApplyRule(new NodeKey(ContentType2.Any, className, null));
+					string className = attr.Parts().ReadString(60);
+					ApplyRule(new NodeKey(tokenReader.GetNameIndex(), className, null));
+					// The "any type" key: the unknown name index (ContentType2)6, which is what a style-sheet selector without
+					// a type name keeps (DocumentWriter2 starts every selector at it and LookupTypeCode returns it for no name).
+					ApplyRule(new NodeKey(NameTable.Unknown, className, null));
 				}
-				else if (attr.Payload != ContentType2.Any)
+				else if (attr.Payload() != NameTable.Unknown)
 				{
 					ApplyAttribute(attr);
 				}
 			}
 		}
 		// Kind 23 additionally emits one line break.
-		if (tokenReader.oup() && tokenReader.ouy() == 23)
+		if (tokenReader.IsFirstPart() && tokenReader.GetTagId() == 23)
 		{
 			Finish(1);
 		}
@@ -527,8 +532,8 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 			}
 			cssParser.SetMode(Anchor.StyleAttribute);
 		}
-		attr.Parts().owf();
-		attr.Parts().owb(wpp);
+		attr.Parts().Rewind();
+		attr.Parts().WriteTo(wpp);
 		if (!attr.IsSystem())
 		{
 			return;
@@ -566,8 +571,9 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 						continue;
 					}
 					ushort code = LexerTables.TokenInfos[entry.Uid()].nbm();
-					// Code 25 is redirected to 18 for nodes whose ius flag is not set.
-					if (code == 25 && !node.ius)
+					// Code 25 (list style) is redirected to 18 for elements that do not take list styles (the named twin
+					// HtmlRtfConverter: `key == 25 && !info.AllowsListStyle`).
+					if (code == 25 && !node.AllowsListStyle)
 					{
 						code = 18;
 					}
@@ -622,7 +628,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 							}
 						}
 					}
-					else if (item.Value != ContentType2.Any)
+					else if (item.Value() != NameTable.Unknown)
 					{
 						key = new NodeKey(item.Value(), null, null);
 						hasKey = true;
@@ -761,17 +767,17 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 	private int OpenElement(Grammar.MarkupNode node, bool selfClosing)
 	{
 		int depth = Depth;
-		if (LexerTables.RuleEntries[node.ivj].epj() != 0)
+		if (LexerTables.RuleEntries[node.TagId].Header() != 0)
 		{
-			base.EmitWithByte(LexerTables.RuleEntries[node.ivj].epj(), selfClosing, (SlotTable)null, GetLocation(LexerTables.RuleEntries[node.ivj].epl()), node.ivj);
-			ApplyRule(new NodeKey(node.ivd, null, null));
+			base.EmitWithByte(LexerTables.RuleEntries[node.TagId].Header(), selfClosing, (SlotTable)null, GetLocation(LexerTables.RuleEntries[node.TagId].Length()), node.TagId);
+			ApplyRule(new NodeKey(node.NameId, null, null));
 		}
 		else if (!selfClosing)
 		{
-			base.EmitWithByte(CalendarType.Inline, false, (SlotTable)null, SlotRef.Empty, node.ivj);
-			ApplyRule(new NodeKey(node.ivd, null, null));
+			base.EmitWithByte(CalendarType.Inline, false, (SlotTable)null, SlotRef.Empty, node.TagId);
+			ApplyRule(new NodeKey(node.NameId, null, null));
 		}
-		switch (node.ivj)
+		switch (node.TagId)
 		{
 		case 31:
 		case 91:
@@ -888,7 +894,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		internal int ComputeRank()
 		{
 			int num = (Namespace == null) ? 0 : 4;
-			return num + ((Name == null) ? 0 : 2) + ((Type == ContentType2.Any) ? 0 : 1);
+			return num + ((Name == null) ? 0 : 2) + ((Type == NameTable.Unknown) ? 0 : 1);
 		}
 	}
 

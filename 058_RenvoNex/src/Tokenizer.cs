@@ -93,7 +93,14 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 	{
 		while (NeedsInput())
 		{
-			Process(reader.ReadNext());
+			SyncState state = reader.ReadNext();
+			// Nothing ready from the reader yet (its source waits for more input): report the same,
+			// as the readers without a tokenizer do, instead of asking again at once.
+			if (state == SyncState.None)
+			{
+				return SyncState.None;
+			}
+			Process(state);
 		}
 		return BuildOutput();
 	}
@@ -326,7 +333,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 				}
 				emitter.EmitRange(current, textNode, textOffset, textNodeCount);
 				output = emitter;
-				NodeEnumerator nodes = current.Nodes();
+				NodeEnumerator nodes = current.Nodes;
 				if (nodes.HasCurrent)
 				{
 					int spaces = 0;
@@ -471,7 +478,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 		// containerResolved.
 		byte container = containerResolved ? containerTag : ResolveContainer();
 		int spaces = 0;
-		NodeEnumerator nodes = current.Nodes();
+		NodeEnumerator nodes = current.Nodes;
 		if (container != 0)
 		{
 			// Inside a container, leading whitespace is dropped; text made only of whitespace
@@ -925,8 +932,8 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 				MarkupNode node = GetNode(stack[i]);
 				if (count == closeIndexes.Length)
 				{
-					// Grown before any push, so both push sites in this iteration have room; the
-					// inner loop can push several times, which this check only covers once.
+					// Grown before any push; each iteration pushes at most one index, so this is
+					// room enough.
 					int[] grown = new int[closeIndexes.Length * 2];
 					Array.Copy(closeIndexes, 0, grown, 0, count);
 					closeIndexes = grown;
@@ -940,8 +947,11 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 				{
 					if (Grammar.IsInSet(stack[closeIndexes[j]], node.CloseBoundary))
 					{
+						// Once is enough: an element whose boundary holds two of the closing
+						// elements was listed twice and popped twice.
 						closeIndexes[count++] = i;
 						formatting = formatting || node.ContentKind == NodeContentKind.Formatting;
+						break;
 					}
 				}
 			}
@@ -1229,31 +1239,31 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 
 	private void ApplySpacing(CharKind before, CharKind after)
 	{
-		// Block spacing writes the pending space now; Inline keeps it pending across the tag;
+		// Space spacing writes the pending space now; Inline keeps it pending across the tag;
 		// other kinds discard it.
-		spaceBefore = frame.SpacePending || before == CharKind.Preserve;
+		spaceBefore = frame.SpacePending || before == CharKind.Block;
 		frame.LastChar = '\0';
 		if (frame.SpacePending)
 		{
-			if (before == CharKind.Block)
+			if (before == CharKind.Space)
 			{
 				Enqueue(TokenSpace);
 				frame.SpaceWritten = true;
 			}
 			frame.SpacePending = before == CharKind.Inline;
 		}
-		spaceAfter = frame.SpacePending || after == CharKind.Preserve;
+		spaceAfter = frame.SpacePending || after == CharKind.Block;
 	}
 
 	private void ApplyBoundary(CharKind kind)
 	{
-		if (kind == CharKind.Preserve)
+		if (kind == CharKind.Block)
 		{
 			frame.SpacePending = false;
 			frame.SpaceWritten = true;
 			return;
 		}
-		if (kind == CharKind.Block)
+		if (kind == CharKind.Space)
 		{
 			frame.SpaceWritten = false;
 		}
@@ -1391,7 +1401,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 			Chars = spaceChars;
 			NodeArray = spaceNodes;
 			Range.Clear();
-			Position.Assign(Range);
+			Position.ResetToRange(Range);
 		}
 
 		internal void EmitFlagged(bool start, bool flag)
@@ -1401,7 +1411,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 			Chars = spaceChars;
 			NodeArray = spaceNodes;
 			Range.Clear();
-			Position.Assign(Range);
+			Position.ResetToRange(Range);
 		}
 
 		internal void EmitCount(bool close, int count)
@@ -1411,7 +1421,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 			Chars = spaceChars;
 			NodeArray = spaceNodes;
 			Range.Clear();
-			Position.Assign(Range);
+			Position.ResetToRange(Range);
 		}
 
 		internal void EmitSpace()
@@ -1424,8 +1434,8 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 			// The emitted space is one node spanning the single shared character.
 			NodeArray[0].Initialize(ProtectionMask.Normal, FlagMask.Space, 0x1000000u, 1, 0);
 			Range.Clear();
-			Range.EndNode = 1;
-			Position.Assign(Range);
+			Range.End = 1;
+			Position.ResetToRange(Range);
 		}
 
 		internal void EmitByteFlags(byte tag, bool endTag, bool before, bool after, bool tailEnd)
@@ -1435,7 +1445,7 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 			Chars = spaceChars;
 			NodeArray = spaceNodes;
 			Range.Clear();
-			Position.Assign(Range);
+			Position.ResetToRange(Range);
 			tagIndex = tag;
 			originalTagIndex = tag;
 			tagNameId = Grammar.Table[tag].NameId;
@@ -1471,9 +1481,9 @@ internal partial class Tokenizer : SourceNode, IFlushable, IDisposable
 			Level = 0;
 			Chars = source.Chars;
 			NodeArray = source.NodeArray;
-			Range.Set(node, offset);
-			Range.EndNode = Range.StartNode + count;
-			Position.Assign(Range);
+			Range.SetRange(node, offset);
+			Range.End = Range.Start + count;
+			Position.ResetToRange(Range);
 		}
 	}
 }

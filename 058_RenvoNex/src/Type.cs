@@ -156,7 +156,7 @@ internal class SearchRestriction {
     [System.Xml.Serialization.XmlElementAttribute("IsNotEqualTo", typeof(IsNotEqualToExpression))]
     [System.Xml.Serialization.XmlElementAttribute("Exists", typeof(ExistsExpression))]
     [System.Xml.Serialization.XmlElementAttribute("IsLessThanOrEqualTo", typeof(IsLessThanOrEqualToExpression))]
-    [System.Xml.Serialization.XmlElementAttribute("And", typeof(AndExpression))]
+    [System.Xml.Serialization.XmlElementAttribute("And", typeof(And))]
     [System.Xml.Serialization.XmlElementAttribute("Contains", typeof(ContainsExpression))]
     [System.Xml.Serialization.XmlElementAttribute("SearchExpression", typeof(AbstractItem))]
     [System.Xml.Serialization.XmlElementAttribute("IsEqualTo", typeof(IsEqualToExpression))]

@@ -1,3 +1,4 @@
+using RenvoNex.Implementation.IO.Rtf;
 using System;
 using System.IO;
 
@@ -38,13 +39,13 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 		BodyFormat symbolFont;
 		char symbolChar;
 		short symbolSize;
-		ItemStatus kind = frames.Kind;
+		RtfResultType kind = frames.Kind;
 		switch (kind)
 		{
-			case ItemStatus.Field:
+			case RtfResultType.Field:
 				// A field nested in a field shares its state, so only the outermost field closes
 				// the picture or link.
-				if (frames.PeekKind == ItemStatus.Field)
+				if (frames.PeekKind == RtfResultType.Field)
 				{
 					return;
 				}
@@ -77,11 +78,11 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 				}
 				linkOpen = false;
 				return;
-			case ItemStatus.FieldResult:
+			case RtfResultType.FieldResult:
 				return;
-			case ItemStatus.FieldInstruction:
+			case RtfResultType.FieldInstruction:
 				// Instructions are acted on only when the enclosing group is the field itself.
-				if (frames.PeekKind != ItemStatus.Field)
+				if (frames.PeekKind != RtfResultType.Field)
 				{
 					return;
 				}
@@ -124,7 +125,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 						{
 							linkText = new TextBuffer();
 						}
-						linkText.Begin(url);
+						linkText.Start(url);
 					}
 					fieldText.Clear();
 					return;
@@ -154,10 +155,10 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 				}
 				fieldText.Clear();
 				return;
-			case ItemStatus.Picture:
+			case RtfResultType.Picture:
 				// A picture inside a field picture or nested picture is left to the outer frame to
 				// write.
-				if (frames.PeekKind == ItemStatus.Picture || pictureOpen)
+				if (frames.PeekKind == RtfResultType.Picture || pictureOpen)
 				{
 					return;
 				}
@@ -297,24 +298,24 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 						return;
 					case 29:
 						// A field is recognised only at plain text level or inside a field result.
-						if (frames.Kind == ItemStatus.None || frames.Kind == ItemStatus.FieldResult)
+						if (frames.Kind == RtfResultType.None || frames.Kind == RtfResultType.FieldResult)
 						{
-							frames.Kind = ItemStatus.Field;
+							frames.Kind = RtfResultType.Field;
 						}
 						return;
 					case 49:
-						if (frames.Kind != ItemStatus.None && frames.Kind != ItemStatus.FieldResult)
+						if (frames.Kind != RtfResultType.None && frames.Kind != RtfResultType.FieldResult)
 						{
 							frames.Mark();
 							return;
 						}
-						frames.Kind = ItemStatus.Picture;
+						frames.Kind = RtfResultType.Picture;
 						pictureHeight = 0;
 						pictureWidth = 0;
 						continue;
 					case 174:
 					case 251:
-						if (frames.Kind == ItemStatus.None)
+						if (frames.Kind == RtfResultType.None)
 						{
 							frames.Mark();
 							return;
@@ -323,21 +324,21 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 					case 268:
 						// A result group after a symbol field was already written is skipped, so
 						// the symbol is not emitted twice.
-						if (frames.Kind != ItemStatus.Field || symbolWritten)
+						if (frames.Kind != RtfResultType.Field || symbolWritten)
 						{
 							symbolWritten = false;
 							frames.Mark();
 							return;
 						}
-						frames.Kind = ItemStatus.FieldResult;
+						frames.Kind = RtfResultType.FieldResult;
 						continue;
 					case 305:
-						if (frames.Kind != ItemStatus.Field)
+						if (frames.Kind != RtfResultType.Field)
 						{
 							frames.Mark();
 							return;
 						}
-						frames.Kind = ItemStatus.FieldInstruction;
+						frames.Kind = RtfResultType.FieldInstruction;
 						continue;
 					default:
 						// An unknown starred destination is skipped, while unstarred ones fall
@@ -353,7 +354,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 			switch (word.GetKind())
 			{
 				case 6:
-					if (frames.Kind == ItemStatus.Picture)
+					if (frames.Kind == RtfResultType.Picture)
 					{
 						pictureWidth = word.GetSize();
 					}
@@ -396,7 +397,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 					}
 					break;
 				case 153:
-					if (frames.Kind == ItemStatus.Picture)
+					if (frames.Kind == RtfResultType.Picture)
 					{
 						pictureHeight = word.GetSize();
 					}
@@ -411,8 +412,8 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 		{
 			return;
 		}
-		ItemStatus kind = frames.Kind;
-		if (kind == ItemStatus.None)
+		RtfResultType kind = frames.Kind;
+		if (kind == RtfResultType.None)
 		{
 			if (frames.Flag)
 			{
@@ -424,10 +425,10 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 		}
 		switch (kind)
 		{
-			case ItemStatus.FieldResult:
+			case RtfResultType.FieldResult:
 				// Result text is copied into the link buffer, then the reader is rewound so the
 				// same text is still written below.
-				if (linkOpen && linkText.IsCollecting())
+				if (linkOpen && linkText.IsCapturing())
 				{
 					ChunkDecoder.CharReader reader = chunk.Reader();
 					reader.Flush((CharSink)linkText);
@@ -441,7 +442,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 				ChunkDecoder.DecodeSession resultSession = chunk.Session();
 				resultSession.Emit(writer, emitOption);
 				return;
-			case ItemStatus.FieldInstruction:
+			case RtfResultType.FieldInstruction:
 				atGroupStart = false;
 				// Instruction text is capped at 4096 characters per chunk.
 				fieldText.AppendFrom(chunk, 4096);
@@ -499,10 +500,10 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 			saved = new Frame[capacity];
 			savedCount = 0;
 			Current.RefCount = 1;
-			Current.Kind = ItemStatus.None;
+			Current.Kind = RtfResultType.None;
 		}
 
-		internal ItemStatus Kind
+		internal RtfResultType Kind
 		{
 			get
 			{
@@ -519,7 +520,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 			}
 		}
 
-		internal ItemStatus PeekKind
+		internal RtfResultType PeekKind
 		{
 			get
 			{
@@ -615,7 +616,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 		internal struct Frame
 		{
 			internal short RefCount;
-			internal ItemStatus Kind;
+			internal RtfResultType Kind;
 			internal bool Flag;
 		}
 	}

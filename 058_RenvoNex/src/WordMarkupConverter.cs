@@ -173,7 +173,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
     {
         if (!preformatted)
         {
-            ApplyLeading(node.Spacing.BeforeOpen());
+            ApplyLeading(node.Spacing.OpenBefore());
         }
     }
 
@@ -181,7 +181,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
     {
         if (!preformatted)
         {
-            ApplyLeading(node.Spacing.BeforeClose());
+            ApplyLeading(node.Spacing.CloseBefore());
         }
     }
 
@@ -327,7 +327,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
 
     private void WriteText()
     {
-        TextNodeReader.NodeEnumerator nodes = codec.Nodes();
+        TextNodeReader.NodeEnumerator nodes = codec.Nodes;
         nodes.MoveNextChecked(true);
         while (nodes.HasCurrent)
         {
@@ -500,7 +500,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
                 // anchor had any visible text.
                 if (inLink && linkText.IsCapturing())
                 {
-                    TextNodeReader.TextCursorReader reader = codec.Reader();
+                    TextNodeReader.TextCursorReader reader = codec.Reader;
                     reader.WriteTo(linkText);
                 }
                 if (preformatted)
@@ -519,7 +519,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
             case SyncState.Reference:
                 if (writer.HasEncoding)
                 {
-                    int depth = codec.Depth();
+                    int depth = codec.Depth;
                     writer.Encoding = CharsetResolver.GetEncoding(depth);
                 }
                 return;
@@ -588,7 +588,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
         {
             EnsureBlock();
         }
-        TextNodeReader.CharEnumerator characters = codec.Characters();
+        TextNodeReader.CharEnumerator characters = codec.Characters;
         TextNodeReader.CharEnumerator enumerator = characters.GetEnumerator();
         while (enumerator.MoveNext())
         {
@@ -836,7 +836,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
         {
             EnsureBlock();
         }
-        TextNodeReader.CharEnumerator characters = codec.Characters();
+        TextNodeReader.CharEnumerator characters = codec.Characters;
         TextNodeReader.CharEnumerator enumerator = characters.GetEnumerator();
         while (enumerator.MoveNext())
         {
@@ -1013,7 +1013,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
     {
         if (!preformatted)
         {
-            ApplyTrailing(node.Spacing.AfterOpen());
+            ApplyTrailing(node.Spacing.OpenAfter());
         }
     }
 
@@ -1021,7 +1021,7 @@ internal class WordMarkupConverter : ParseResult, CharBufferSink, IDisposable
     {
         if (!preformatted)
         {
-            ApplyTrailing(node.Spacing.AfterClose());
+            ApplyTrailing(node.Spacing.CloseAfter());
         }
     }
 

@@ -56,7 +56,7 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 			{
 				if( !suppressSync )
 				{
-					TextNodeReader.TextCursorReader reader = codec.Reader();
+					TextNodeReader.TextCursorReader reader = codec.Reader;
 					reader.WriteWithState( ( CharSink )writer, ref mode );
 				}
 				return;
@@ -66,7 +66,7 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 				EncodingStreamWriter stream = writer as EncodingStreamWriter;
 				if( stream != null )
 				{
-					int depth = codec.Depth();
+					int depth = codec.Depth;
 					if( stream.WriteBom )
 					{
 						// The encoding is switched only when the stream reports this flag (AutoFlush in the
@@ -79,14 +79,14 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 			}
 			case SyncState.EncodeOneWord:
 			{
-				if( codec.oun() )
+				if( codec.IsRecognized() )
 				{
-					byte code = codec.ouy();
+					byte code = codec.GetTagId();
 					if( code == 8 )
 					{
 						if( checkContinuation )
 						{
-							continuation = !codec.oum();
+							continuation = !codec.IsEndTag();
 						}
 					}
 					else
@@ -144,11 +144,11 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 							case 97:
 								// While suppressSync is true, PrepareCharset writes nothing; it is
 								// cleared by the reset method.
-								suppressSync = !codec.oum();
+								suppressSync = !codec.IsEndTag();
 								break;
 							case 103:
 							case 106:
-								if( !codec.oum() )
+								if( !codec.IsEndTag() )
 								{
 									writer.Write( "\t" );
 								}
@@ -156,8 +156,8 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 						}
 					}
 				}
-				// Called whether or not oun() was true; the byte read here is discarded.
-				codec.ouy();
+				// Called whether or not IsRecognized() was true; the byte read here is discarded.
+				codec.GetTagId();
 				return;
 			}
 			default:

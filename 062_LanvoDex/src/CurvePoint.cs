@@ -12,7 +12,7 @@ internal class CurvePoint
     this.OnCurve = onCurve;
   }
 
-  public CurvePoint(SimpleGlyph.Coordinate[] coordinates, int index)
+  public CurvePoint(LanvoDex.General.Render.Font.OpenTypeFile.Table_glyf.SimpleGlyph.Coordinate[] coordinates, int index)
   {
     this.X = (int) coordinates[index].x;
     this.Y = (int) coordinates[index].y;

@@ -205,7 +205,7 @@ internal class DocumentIdGenerator
         {
             MD5Core.MD5Update(ref ctx, typeTags.ThreeBuffer(), 1);
             PdfBoolean flag = obj as PdfBoolean;
-            if (flag.GetValue())
+            if (flag.Value)
                 MD5Core.MD5Update(ref ctx, typeTags.OneBufferSecond(), 1);
             else
                 MD5Core.MD5Update(ref ctx, typeTags.ZeroBufferSecond(), 1);

@@ -106,7 +106,7 @@ internal class DocumentInfo : PdfObject2
         if (owner.Metadata != null)
         {
             owner.Metadata.Attach(this);
-            ((PdfStreamWriter)writer).WriteReference(owner.Metadata);
+            ((PdfFileStreamWriter)writer).WriteReference(owner.Metadata);
         }
         writer.WriteUnicodeString(PdfNamedAction.DecryptString("", 5), title);
         writer.WriteUnicodeString(PdfNamedAction.DecryptString("", 5), author);

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using LanvoDex.Actions;
 
-internal abstract class GraphicsStateBase : IClonableSegment
+internal abstract partial class GraphicsStateBase : IClonableSegment
 {
 	private IClonableSegment innerNode;
 	private MessageHandler changedHandler;

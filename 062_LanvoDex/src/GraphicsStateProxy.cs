@@ -233,12 +233,12 @@ internal sealed class GraphicsStateProxy : GraphicsStateBase, IGraphicsState
 
 	private IGraphicsState InnerState()
 	{
-		return (IGraphicsState)(object)fnd();
+		return (IGraphicsState)(object)GetInnerNode();
 	}
 
 	public override object Clone()
 	{
-		IGraphicsState state = (IGraphicsState)fnd().Clone();
+		IGraphicsState state = (IGraphicsState)GetInnerNode().Clone();
 		return new GraphicsStateProxy(state);
 	}
 

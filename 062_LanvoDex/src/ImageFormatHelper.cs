@@ -595,7 +595,7 @@ internal class ImageFormatHelper
    private static void ReadJfifDensity(BigEndianReader2 reader, ref PointF dpi)
    {
       ushort size = reader.ReadUInt16();
-      reader.BaseStream().Seek(7L, SeekOrigin.Current);
+      reader.BaseStream.Seek(7L, SeekOrigin.Current);
 
       short units = reader.ReadByteValue();
       ushort x = reader.ReadUInt16();
@@ -612,25 +612,25 @@ internal class ImageFormatHelper
             break;
       }
 
-      reader.BaseStream().Seek((long)(size - 14), SeekOrigin.Current);
+      reader.BaseStream.Seek((long)(size - 14), SeekOrigin.Current);
    }
 
    private static void ReadExifDensity(BigEndianReader2 reader, ref PointF dpi)
    {
-      long position = reader.BaseStream().Position;
+      long position = reader.BaseStream.Position;
       ushort size = reader.ReadUInt16();
       string header = new string(reader.ReadCharArray(6));
 
       if (header.StartsWith(PdfNamedAction.DecryptString("", 9)))
       {
          TiffReader tiff = new TiffReader(reader);
-         if (tiff.XResolution() > 0d && tiff.YResolution() > 0d)
+         if (tiff.XResolution > 0d && tiff.YResolution > 0d)
          {
-            dpi = new PointF((float)tiff.XResolution(), (float)tiff.YResolution());
+            dpi = new PointF((float)tiff.XResolution, (float)tiff.YResolution);
          }
       }
 
-      reader.BaseStream().Position = position + size;
+      reader.BaseStream.Position = position + size;
    }
 
    private static ushort ReadNextMarker(BigEndianReader2 reader)
@@ -653,7 +653,7 @@ internal class ImageFormatHelper
    public static ImageBounds LoadRasterFromStream(Stream stream)
    {
       TiffReader tiff = new TiffReader(stream);
-      return ImageBounds.FromSize(tiff.Width(), tiff.Height(), tiff.XResolution(), tiff.YResolution());
+      return ImageBounds.FromSize(tiff.Width, tiff.Height, tiff.XResolution, tiff.YResolution);
    }
 
    public static ImageBounds LoadSizedFromBytes(byte[] rawData)

@@ -10,7 +10,7 @@ internal class IndexedPoint
 		this.location = location;
 	}
 
-	internal void WriteTo(PdfStreamWriter writer)
+	internal void WriteTo(PdfFileStreamWriter writer)
 	{
 		writer.WriteFormat(PdfNamedAction.DecryptString("/Insert", 0), PdfStreamWriter.FormatInteger(this.index), PdfStreamWriter.FormatPoint(this.location));
 	}

@@ -5,7 +5,10 @@ internal delegate int SampleCallback(FontRecord record);
 
 internal delegate Type3FontGraphics FontContext(PdfObject glyph, PdfDictionary resources, Matrix matrix, Type3FontGraphics graphics);
 
+// The same StringTransform delegate is declared in 015 protected.cs (built).
+#if LANVODEX_062_STRINGTRANSFORM_COPY
 internal delegate string StringTransform(string value);
+#endif
 
 internal delegate void UrlActionEventHandler(object sender, UrlActionEventArgs e);
 

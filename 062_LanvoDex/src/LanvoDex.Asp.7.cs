@@ -392,6 +392,8 @@ internal class FileSource : StreamSource
     }
 }
 
+// 024 LanvoDex.cs's FontFormatException is built: it has the (message, innerException) constructor FontTableParser calls.
+#if LANVODEX_062_FONTFORMATEXCEPTION_COPY
 internal class FontFormatException : Exception
 {
     public FontFormatException()
@@ -402,6 +404,7 @@ internal class FontFormatException : Exception
     {
     }
 }
+#endif
 
 internal class TextEncoding
 {

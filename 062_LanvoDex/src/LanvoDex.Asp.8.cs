@@ -389,7 +389,7 @@ internal class PdfShading : PdfObject2
     }
 }
 
-internal class CrossReferenceWriter : PdfStreamWriter
+internal class CrossReferenceWriter : PdfFileStreamWriter
 {
     internal PdfExportOptions.WriteDelegate CurrentReference;
 
@@ -403,7 +403,7 @@ internal class CrossReferenceWriter : PdfStreamWriter
     public void RecordObjectOffset(PdfObject2 pdfObject)
     {
         int value = 14;
-        offsets.SetItem(pdfObject.ResourceId, (int)BaseStream().Position);
+        offsets.SetItem(pdfObject.ResourceId, (int)BaseStream.Position);
         int id = pdfObject.ResourceId;
         WriteRaw(id.ToString());
         WriteTextLine(PdfNamedAction.DecryptString("", value));
@@ -418,7 +418,7 @@ internal class CrossReferenceWriter : PdfStreamWriter
     public int GetXrefOffset()
     {
         int key = 0;
-        int begin = (int)BaseStream().Position;
+        int begin = (int)BaseStream.Position;
         WriteTextLine(PdfNamedAction.DecryptString("", key));
         WriteRaw(PdfNamedAction.DecryptString("", key));
         int count = offsets.Count();

@@ -165,7 +165,7 @@ internal class PdfDocument2
 	[System.Runtime.CompilerServices.SpecialName]
 	public Stream GetStream()
 	{
-		return this.writer.BaseStream();
+		return this.writer.BaseStream;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

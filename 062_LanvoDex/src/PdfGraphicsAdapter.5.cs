@@ -117,11 +117,6 @@ internal partial class PdfGraphicsAdapter : IDisposable
     {
     }
 
-    private void MarkClipChanged()
-    {
-        clipChanged = true;
-    }
-
     private void DrawCapShape(LineCap cap, PointF[] points, int fromIndex, int toIndex, float width, PdfBrush brush)
     {
         switch (cap)

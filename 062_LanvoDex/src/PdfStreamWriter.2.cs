@@ -6,13 +6,15 @@ using System.IO;
 using LanvoDex.Actions;
 
 
-internal class PdfStreamWriter
+// The PDF file-level writer (keys, strings, dates, hex with the RC4 handler) and the number/point format helpers; named
+// PdfFileStreamWriter because the build gives PdfStreamWriter to the content-stream writer (RenamedTypes.A.cs).
+internal class PdfFileStreamWriter
 {
 	private Stream stream;
 
 	private PdfRc4SecurityHandler securityHandler;
 
-	public PdfStreamWriter(Stream output)
+	public PdfFileStreamWriter(Stream output)
 	{
 		int num = 16;
 		if (output == null)

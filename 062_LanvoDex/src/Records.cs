@@ -266,6 +266,8 @@ internal struct RectIntRecord
 /// Each tag is exactly four characters, as font table directories require; "CFF " and "cvt " keep
 /// their trailing space, and trimming it breaks lookups.
 /// </summary>
+// The same TableTags constants are declared in 015 _.cs (built).
+#if LANVODEX_062_TABLETAGS_COPY
 internal struct TableTags
 {
 	public const string Cmap = "cmap";
@@ -286,6 +288,7 @@ internal struct TableTags
 	public const string Fpgm = "fpgm";
 	public const string Prep = "prep";
 }
+#endif
 
 internal struct UShortRecord5
 {

@@ -6,7 +6,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Spire.Compression;
 
-internal class ZipArchive : IDisposable
+internal partial class ZipArchive : IDisposable
 {
     internal Dictionary<string, ZipEntry> EntryMap()
     {

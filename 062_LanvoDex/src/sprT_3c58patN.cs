@@ -80,11 +80,14 @@ internal class CaseInsensitiveComparer : IComparer
     }
 }
 
+// The same LongPair is declared in 062 Records.cs (built).
+#if LANVODEX_062_LONGPAIR_COPY
 internal struct LongPair
 {
     public long First;
     public long Second;
 }
+#endif
 
 internal class StoredFileSpecification : PdfFileSpecificationBase
 {

@@ -118,6 +118,18 @@ namespace WelriTec.Formatting
 			set { this[SamePaddingsAsTableKey] = value; }
 		}
 
+		private short m_cellx;
+
+		/// <summary>
+		/// The right edge of the cell from the row's start in twips (RTF \cellx): the RTF readers set it per cell and
+		/// derive the cell widths from the edges, the RTF writer writes it back.
+		/// </summary>
+		internal short Cellx
+		{
+			get { return m_cellx; }
+			set { m_cellx = value; }
+		}
+
 		protected override object GetDefValue(int key)
 		{
 			switch (key)
@@ -156,6 +168,7 @@ namespace WelriTec.Formatting
 				{
 					m_paddings.CopyPropertiesTo(target.Paddings);
 				}
+				target.m_cellx = m_cellx;
 			}
 		}
 	}

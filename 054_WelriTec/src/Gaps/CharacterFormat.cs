@@ -29,6 +29,27 @@ namespace WelriTec.Formatting
 		internal const int FontNameNonFarEastKey = 240;
 		internal const int FontNameBidiKey = 270;
 		internal const int DoubleStrikeKey = 300;
+		// The keys the docx character property writer (DocxPackageWriter.49.2, in the w:rPr order) and the readers use.
+		internal const int IsOutLineKey = 90;
+		internal const int IsShadowKey = 100;
+		internal const int SnapToGridKey = 132;
+		internal const int KerningKey = 220;
+		internal const int BoldBidiKey = 250;
+		internal const int ItalicBidiKey = 260;
+		internal const int BidiKey = 265;
+		internal const int ComplexScriptKey = 268;
+		internal const int TextScaleKey = 290;
+		internal const int LocaleIdBiKey = 340;
+		internal const int FontSizeBidiKey = 350;
+		internal const int LocaleIdASCIIKey = 380;
+		internal const int LocaleIdFarEastKey = 390;
+		internal const int IsNoProofKey = 440;
+		internal const int UnderlineColorKey = 450;
+		// The OpenType features (w14:ligatures, numForm, numSpacing, stylisticSets): keys of DocxPackageWriter.50.2.
+		internal const int LigaturesTypeKey = 121;
+		internal const int NumberFormTypeKey = 122;
+		internal const int NumberSpaceTypeKey = 123;
+		internal const int StylisticSetTypeKey = 124;
 
 		public CharacterFormat()
 		{
@@ -256,6 +277,177 @@ namespace WelriTec.Formatting
 			set { this[FontNameBidiKey] = value; }
 		}
 
+		/// <summary>
+		/// Right-to-left text (w:rtl).
+		/// </summary>
+		public bool Bidi
+		{
+			get { return (bool)this[BidiKey]; }
+			set { this[BidiKey] = value; }
+		}
+
+		/// <summary>
+		/// Bold for complex script text (w:bCs).
+		/// </summary>
+		public bool BoldBidi
+		{
+			get { return (bool)this[BoldBidiKey]; }
+			set { this[BoldBidiKey] = value; }
+		}
+
+		/// <summary>
+		/// Italic for complex script text (w:iCs).
+		/// </summary>
+		public bool ItalicBidi
+		{
+			get { return (bool)this[ItalicBidiKey]; }
+			set { this[ItalicBidiKey] = value; }
+		}
+
+		/// <summary>
+		/// Font size in points for complex script text (w:szCs).
+		/// </summary>
+		public float FontSizeBidi
+		{
+			get { return (float)this[FontSizeBidiKey]; }
+			set { this[FontSizeBidiKey] = value; }
+		}
+
+		/// <summary>
+		/// The run is complex script text (w:cs).
+		/// </summary>
+		public bool ComplexScript
+		{
+			get { return (bool)this[ComplexScriptKey]; }
+			set { this[ComplexScriptKey] = value; }
+		}
+
+		/// <summary>
+		/// Outline text (w:outline).
+		/// </summary>
+		public bool IsOutLine
+		{
+			get { return (bool)this[IsOutLineKey]; }
+			set { this[IsOutLineKey] = value; }
+		}
+
+		/// <summary>
+		/// Shadowed text (w:shadow).
+		/// </summary>
+		public bool IsShadow
+		{
+			get { return (bool)this[IsShadowKey]; }
+			set { this[IsShadowKey] = value; }
+		}
+
+		/// <summary>
+		/// Not checked for spelling or grammar (w:noProof).
+		/// </summary>
+		public bool IsNoProof
+		{
+			get { return (bool)this[IsNoProofKey]; }
+			set { this[IsNoProofKey] = value; }
+		}
+
+		/// <summary>
+		/// Uses the document grid for its character pitch (w:snapToGrid).
+		/// </summary>
+		public bool SnapToGrid
+		{
+			get { return (bool)this[SnapToGridKey]; }
+			set { this[SnapToGridKey] = value; }
+		}
+
+		/// <summary>
+		/// Horizontal scaling of the characters in percent (w:w).
+		/// </summary>
+		public short TextScale
+		{
+			get { return (short)this[TextScaleKey]; }
+			set { this[TextScaleKey] = value; }
+		}
+
+		/// <summary>
+		/// Smallest font size in points that is kerned (w:kern); 0 for none.
+		/// </summary>
+		public float Kerning
+		{
+			get { return (float)this[KerningKey]; }
+			set { this[KerningKey] = value; }
+		}
+
+		/// <summary>
+		/// Colour of the underline (w:u color); empty for the text colour.
+		/// </summary>
+		public Color UnderlineColor
+		{
+			get { return (Color)this[UnderlineColorKey]; }
+			set { this[UnderlineColorKey] = value; }
+		}
+
+		/// <summary>
+		/// Language of Latin text (w:lang val).
+		/// </summary>
+		public short LocaleIdASCII
+		{
+			get { return (short)this[LocaleIdASCIIKey]; }
+			set { this[LocaleIdASCIIKey] = value; }
+		}
+
+		/// <summary>
+		/// Language of East Asian text (w:lang eastAsia).
+		/// </summary>
+		public short LocaleIdFarEast
+		{
+			get { return (short)this[LocaleIdFarEastKey]; }
+			set { this[LocaleIdFarEastKey] = value; }
+		}
+
+		/// <summary>
+		/// Language of complex script text (w:lang bidi).
+		/// </summary>
+		public short LocaleIdBi
+		{
+			get { return (short)this[LocaleIdBiKey]; }
+			set { this[LocaleIdBiKey] = value; }
+		}
+
+		/// <summary>
+		/// The ligatures the font applies (w14:ligatures).
+		/// </summary>
+		public WelriTec.Documents.LigatureType LigaturesType
+		{
+			get { return (WelriTec.Documents.LigatureType)this[LigaturesTypeKey]; }
+			set { this[LigaturesTypeKey] = value; }
+		}
+
+		/// <summary>
+		/// Lining or old-style figures (w14:numForm).
+		/// </summary>
+		public WelriTec.Documents.NumberFormType NumberFormType
+		{
+			get { return (WelriTec.Documents.NumberFormType)this[NumberFormTypeKey]; }
+			set { this[NumberFormTypeKey] = value; }
+		}
+
+		/// <summary>
+		/// Proportional or tabular figures (w14:numSpacing).
+		/// </summary>
+		public WelriTec.Documents.NumberSpaceType NumberSpaceType
+		{
+			get { return (WelriTec.Documents.NumberSpaceType)this[NumberSpaceTypeKey]; }
+			set { this[NumberSpaceTypeKey] = value; }
+		}
+
+		/// <summary>
+		/// The OpenType stylistic set in use (w14:stylisticSets).
+		/// </summary>
+		public WelriTec.Documents.StylisticSetType StylisticSetType
+		{
+			get { return (WelriTec.Documents.StylisticSetType)this[StylisticSetTypeKey]; }
+			set { this[StylisticSetTypeKey] = value; }
+		}
+
 		protected override object GetDefValue(int key)
 		{
 			switch (key)
@@ -269,7 +461,37 @@ namespace WelriTec.Formatting
 				case HiddenKey:
 				case EmbossKey:
 				case EngraveKey:
+				case BidiKey:
+				case BoldBidiKey:
+				case ItalicBidiKey:
+				case ComplexScriptKey:
+				case IsOutLineKey:
+				case IsShadowKey:
+				case IsNoProofKey:
 					return false;
+				case SnapToGridKey:
+					return true;
+				case FontSizeBidiKey:
+					return 10f;
+				case KerningKey:
+					return 0f;
+				case TextScaleKey:
+					return (short)100;
+				case UnderlineColorKey:
+					return Color.Empty;
+				case LocaleIdASCIIKey:
+				case LocaleIdFarEastKey:
+					return (short)1033;
+				case LocaleIdBiKey:
+					return (short)1025;
+				case LigaturesTypeKey:
+					return WelriTec.Documents.LigatureType.None;
+				case NumberFormTypeKey:
+					return WelriTec.Documents.NumberFormType.Default;
+				case NumberSpaceTypeKey:
+					return WelriTec.Documents.NumberSpaceType.Default;
+				case StylisticSetTypeKey:
+					return WelriTec.Documents.StylisticSetType.Default;
 				case FontSizeKey:
 					return 10f;
 				case CharacterSpacingKey:

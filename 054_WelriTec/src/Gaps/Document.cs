@@ -446,6 +446,12 @@ namespace WelriTec
 		internal WebSettings WebSettings { get; set; }
 
 		/// <summary>
+		/// The styles part's w:latentStyles element as read (Word 2010 and later), written back as it came; null when
+		/// the loaded document had none.
+		/// </summary>
+		internal System.IO.MemoryStream LatentStyles2010 { get; set; }
+
+		/// <summary>
 		/// The languages of the theme fonts (the docx settings' themeFontLang): null until the settings give one.
 		/// </summary>
 		internal global::LocaleIds ThemeFontLanguage { get; set; }

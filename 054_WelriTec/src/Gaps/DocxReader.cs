@@ -28,13 +28,6 @@ internal partial class DocxReader
 		return ParseBoolValue(reader);
 	}
 
-	/// <summary>
-	/// Skips the whitespace nodes before the next element: SkipWhitespaceNodes (DocxReader.22.2).
-	/// </summary>
-	private void SkipWhitespace(XmlReader reader)
-	{
-		SkipWhitespaceNodes(reader);
-	}
 	// The document settings the settings reader (ReadSettings, DocxReader.13) keeps until ApplyPageSetup
 	// (DocxReader.2) hands them to every section: no built piece declared them.
 	private bool gutterAtTop;
@@ -116,7 +109,6 @@ internal partial class DocxReader
 	/// <summary>
 	/// The current element with its subtree, copied to a stream: CaptureNodeToStream (DocxReader.22.2).
 	/// </summary>
-	private System.IO.MemoryStream CopyNodeToStream(XmlReader reader) { return CaptureNodeToStream(reader); }
 	private System.IO.MemoryStream CaptureNode(XmlReader reader) { return CaptureNodeToStream(reader); }
 
 	/// <summary>
@@ -164,20 +156,10 @@ internal partial class DocxReader
 	private Dictionary<string, WelriTec.BookmarkStart> GetBookmarkStarts() { return BookmarkStarts; }
 
 	/// <summary>
-	/// Whether the attribute of the current element is not switched off (an absent attribute counts as on):
-	/// the styles half (TextBoxParser.43) calls it; twins TextBoxParser.61 and DocxReader.25's TryGetAttribute.
+	/// Image key -> index of the image among the document's images, so each image part is added once: the field block's
+	/// Counters (DocxReader.26; the twin block, CharacterFormatReader.cs, names the same field NameIndexes), by the
+	/// method name DocxReader.7/.15 and DocumentPartImporter call.
 	/// </summary>
-	private bool CheckAttributeValue(XmlReader reader, string namespaceUri, string localName)
-	{
-		if (reader.AttributeCount <= 0)
-		{
-			return true;
-		}
-		string attrib = reader.GetAttribute(localName, namespaceUri);
-		if (attrib == WelriTec.BookmarkStart.b("", 7) || attrib == WelriTec.BookmarkStart.b("", 7) || attrib == WelriTec.BookmarkStart.b("", 7))
-		{
-			return false;
-		}
-		return true;
-	}
+	internal Dictionary<string, int> NameIndexes() { return Counters; }
+
 }

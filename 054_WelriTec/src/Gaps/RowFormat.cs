@@ -21,6 +21,11 @@ namespace WelriTec.Formatting
 
 		internal const int PositioningKey = 120;
 
+		// A table style's band sizes (w:tblStyleColBandSize, w:tblStyleRowBandSize), keys of 055's table style writer.
+		internal const int ColumnBandSizeKey = 4;
+
+		internal const int RowBandSizeKey = 5;
+
 		private Borders m_borders;
 
 		private Paddings m_paddings;
@@ -116,6 +121,26 @@ namespace WelriTec.Formatting
 			get { return (Color)this[BackColorKey]; }
 			set { this[BackColorKey] = value; }
 		}
+
+		// The method forms the table style readers and the built-in table styles use on a style's table format.
+		internal Borders GetBorders() { return Borders; }
+
+		internal Paddings GetPaddings() { return Paddings; }
+
+		internal void SetCellSpacing(float value) { CellSpacing = value; }
+
+		internal void SetLeftIndent(float value) { LeftIndent = value; }
+
+		internal void SetAlignment(RowAlignment value) { HorizontalAlignment = value; }
+
+		internal void SetCantSplit(bool value) { IsBreakAcrossPages = !value; }
+
+		/// <summary>
+		/// How many rows (columns) one band of a table style's odd/even banding spans.
+		/// </summary>
+		internal void SetRowBandSize(long value) { this[RowBandSizeKey] = value; }
+
+		internal void SetColumnBandSize(long value) { this[ColumnBandSizeKey] = value; }
 
 		/// <summary>
 		/// The row this format belongs to, or null for a table's format.

@@ -28,6 +28,16 @@ namespace WelriTec.Documents
 
 		private bool m_unhideWhenUsed;
 
+		private string m_linkStyle;
+
+		private string m_nextStyle;
+
+		private bool m_isCustomStyle;
+
+		private bool m_isPrimaryStyle;
+
+		private bool m_automaticallyUpdate;
+
 		protected Style(Document doc)
 			: base(doc)
 		{
@@ -106,6 +116,59 @@ namespace WelriTec.Documents
 		{
 			get { return m_unhideWhenUsed; }
 			set { m_unhideWhenUsed = value; }
+		}
+
+		/// <summary>
+		/// The name of the linked paragraph or character style (w:link), empty when none.
+		/// </summary>
+		public string LinkStyle
+		{
+			get { return m_linkStyle; }
+			set { m_linkStyle = value; }
+		}
+
+		/// <summary>
+		/// The name of the style for the paragraph that follows (w:next), empty when none.
+		/// </summary>
+		public string NextStyle
+		{
+			get { return m_nextStyle; }
+			set { m_nextStyle = value; }
+		}
+
+		/// <summary>
+		/// Whether the style is a user-defined one, not one of Word's built-in styles (w:customStyle).
+		/// </summary>
+		public bool IsCustomStyle
+		{
+			get { return m_isCustomStyle; }
+			set { m_isCustomStyle = value; }
+		}
+
+		/// <summary>
+		/// Whether the style is shown in the quick style gallery (w:qFormat).
+		/// </summary>
+		public bool IsPrimaryStyle
+		{
+			get { return m_isPrimaryStyle; }
+			set { m_isPrimaryStyle = value; }
+		}
+
+		/// <summary>
+		/// Whether direct formatting of a paragraph updates the style itself (w:autoRedefine).
+		/// </summary>
+		public bool AutomaticallyUpdate
+		{
+			get { return m_automaticallyUpdate; }
+			set { m_automaticallyUpdate = value; }
+		}
+
+		/// <summary>
+		/// Drops the base style (and its name): the readers call it for a paragraph style whose element names none.
+		/// </summary>
+		internal void ResetBaseStyle()
+		{
+			BaseStyle = null;
 		}
 
 		/// <summary>

@@ -18,5 +18,33 @@ namespace WelriTec.Formatting
 			: base(owner, elementID)
 		{
 		}
+
+		private global::FormatRevision2 m_formatRevision;
+
+		private bool m_isChangedFormat;
+
+		/// <summary>
+		/// The tracked formatting change (w:rPrChange, w:pPrChange, ...): the format as it was before the change, with
+		/// its author and time; null when the format carries none.
+		/// </summary>
+		internal global::FormatRevision2 FormatRevision
+		{
+			get { return m_formatRevision; }
+			set { m_formatRevision = value; }
+		}
+
+		/// <summary>
+		/// Whether the format was changed with change tracking on (the readers set it with FormatRevision).
+		/// </summary>
+		internal bool IsChangedFormat
+		{
+			get { return m_isChangedFormat; }
+			set { m_isChangedFormat = value; }
+		}
+
+		internal bool HasFormatRevision
+		{
+			get { return m_formatRevision != null; }
+		}
 	}
 }

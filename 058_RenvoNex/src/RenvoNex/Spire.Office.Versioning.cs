@@ -80,8 +80,8 @@ namespace RenvoNex
 		{
 			get
 			{
-				// Disposition type, file name and size are all stored on the part's disposition,
-				// not on the content type.
+				// Disposition type and size are stored on the part's disposition; the file name is
+				// written there too and read with the content type's name as the fallback.
 				return this.part.Disposition.GetDispositionType();
 			}
 			set
@@ -94,7 +94,9 @@ namespace RenvoNex
 		{
 			get
 			{
-				return this.part.Disposition.GetFileName();
+				// The part's name: the disposition's file name, else the content type's name (a new
+				// attachment and one read from a .msg carry only the latter until the part is written).
+				return this.part.Name;
 			}
 			set
 			{

@@ -336,7 +336,7 @@ namespace LanvoDex
             for (int i = 0; i < Count; i++)
             {
                 PdfPageLayer layer = this[i];
-                layer.UpdateProxyContent();
+                layer.RestoreCanvasState();
                 d = ((BrilaLioWrapper)layer).Element as ContentStream;
                 if (flag)
                     d.WriteObjectTree();

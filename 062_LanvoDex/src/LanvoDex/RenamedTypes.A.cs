@@ -128,3 +128,12 @@ global using Utilities = global::CommonHelper;
 // GetInternals()/SetInternals(primitive) and hand it to PdfNewDocument.Cache.Search) is the internals holder the color spaces
 // implement: PdfColorSpaces : BrilaLioInternalsHolder (IsEqual, GetInternals, SetInternals).
 global using BrilaLioCache = global::BrilaLioInternalsHolder;
+// The archive of predefined CMaps 015 CMap opens (LoadCollection/OpenResource: new CMapCollection(), Load(stream, false),
+// GetFiles()[name]; CompressingCrcStream takes a CMapCollection.StreamFactory) is the zip archive 062 ZipArchive
+// (ReadFrom(stream, false), EntryMap(), nested StreamFactory; 062 CidMap, the 062 copy of CMap, opens it as ZipArchive).
+global using CMapCollection = global::ZipArchive;
+// The glyph-name list singleton 062 callers name SingletonHost (TTFFont GetCode(name), PageFontBase/XGraphics GetNames(code))
+// is 015 SharedInstanceHolder (: GlyphEncoding, the same singleton; 062 SingletonHost.cs out, A.props).
+global using SingletonHost = global::SharedInstanceHolder;
+// 062 DocumentIdGenerator's MD5 state MD5Context is 062 Md5Context.cs (Count/State/Buffer/Digest; included in A.props).
+global using MD5Context = global::Md5Context;

@@ -117,3 +117,7 @@ global using CssConstant = global::Keywords;
 global using ActionFilterBase = global::AttributeSequence;
 // 015 SortedIntObjectList.cs is 015 COMCore.cs's IntKeyedSortedList member for member (ByIndex names = At names); users 015 FenteRa.4 / PackedTable.2.
 global using SortedIntObjectList = global::IntKeyedSortedList;
+// The parameterless TrueType parser the font caches build (015 FontCache3, ObjectTableWriter, TextElement4: new TrueTypeFontReader(),
+// Load(source, name), ReadFonts(source), SaveSubsetWithNames(...)) is 015 TrueTypeFontReader.cs = 024 TrueTypeFontParser (compiled;
+// ReadFonts = ReadFontEntries). The compiled 015 TrueTypeFontReader.2.cs under that name was a copy of 062 TrueTypeFont2 (out).
+global using TrueTypeFontReader = global::TrueTypeFontParser;

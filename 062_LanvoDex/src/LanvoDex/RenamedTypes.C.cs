@@ -180,3 +180,11 @@ global using Specification = global::Keywords;
 // The CSS parser's unexpected-token exception under a third name: ~60 015/024 parsers throw new CssParseException(token)
 // (024 CssParseException.cs: the token and its getter Target = Token()).
 global using CssParseException = global::UnexpectedTokenException;
+// The page-content writer interface 062 HtmlWriter.2 implements explicitly (BeginPage/EndPage/Save/SetBrush/
+// Restore/BeginText/EndText/SetPen/BeginGroup/EndGroup/BeginLayer/DrawTextRun/DrawTextBlock/DrawLabel/DrawHeading,
+// the rest public with the same signatures) = 062 Interfaces.cs IFlowWriter (FlowDocumentWriter's, same members).
+global using IDocumentRenderer = global::IFlowWriter;
+// The text-emphasis-position value (two positions): 015 TextEmphasisPositionProperty and TextEmphasisResolver name it
+// TextEmphasisPositionValue (held nowhere), the compiled 015 TextEmphasisPositionPair is that class (ctor(token, token),
+// ctor(position, position), Default, First/Second; the TextEmphasisPositionParser copy builds it the same way).
+global using TextEmphasisPositionValue = global::TextEmphasisPositionPair;

@@ -28,7 +28,9 @@ global using FlateDecodeStream = global::InflateStream;
 global using AutoFieldLayout = global::AutomaticFieldPlacement;
 // CachedTemplate: the 015 automatic fields' name (PdfSingleValueField/PdfMultipleValueField: new CachedTemplate(template, value) per document or canvas) for the template-and-value pair 062 names TemplateReference (015 CachedTemplate.cs: same two fields, constructors and Get/Set pairs; label = name).
 global using CachedTemplate = global::TemplateReference;
-// BitmapBuilder: 024 ImageDecoder2 set 1's name (new BitmapBuilder(w, h), hiy = SetPixel(x, y, r, g, b, a), hiz = ToStream, hjd = Release, SetPixel/ToStream/Dispose) of the RGBA pixel canvas its twin 062 ImageDecoder names BitmapCanvas at the same steps (ImageDecoder.2 LoadImage, ReadPixels, DecodeMonochromeImage).
-global using BitmapBuilder = global::BitmapCanvas;
-// BitmapComposer: 024 PageObjectRenderer/ImageDecoder2's name of the static image/PDF helper its twin 024 ContentHelper calls PdfResolver (= MatrixHelper): mzo(image, alpha) = ApplyAlpha, mzn(image, mask) = ApplyStencilMask, mzo(image, PdfArray) = ApplyColorKeyMask, mzo(/Matte) = GetMatte, mzq = InvertMask, mzo(image, mask) = ApplySoftMask at the same lines.
-global using BitmapComposer = global::MatrixHelper;
+// PageObjectRenderer: 024's scrambled copy (out, LanvoDex.D.props) of the form/pattern XObject renderer 024 ContentHelper (same ctor (PdfDictionary, string), same fields and members in the same order); its one compiled caller outside the copy, 024 FormFieldAppearanceBuilder (itself the copy of 062 PageResourceCollector), builds it by that name.
+global using PageObjectRenderer = global::ContentHelper;
+// PageImage: the same copy's name (out) of the page render context 024 DocumentContext (ctor(PdfPageBase), GetPageBounds, GetRotation ... same members); 024 PdfGraphicsContext takes it by that name.
+global using PageImage = global::DocumentContext;
+// GraphicsFormatHelper: 015's name (BitmapImage2.2: CreateBitmap(width, height)) of the image file format helper 062 ImageFormatHelper (015 GraphicsFormatHelper.cs, out: the same members in the same order under other names).
+global using GraphicsFormatHelper = global::ImageFormatHelper;

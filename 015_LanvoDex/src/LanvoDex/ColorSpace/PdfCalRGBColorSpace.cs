@@ -8,7 +8,7 @@ namespace LanvoDex.ColorSpace
     /// <summary>
     /// Represents the calibararted RGB colorspace.
     /// </summary>
-    public  class PdfCalRGBColorSpace : PdfColorSpaces,IProvider2
+    public  class PdfCalRGBColorSpace : PdfColorSpaces,BrilaLioWrapper
     {
         #region Members
 
@@ -154,17 +154,17 @@ namespace LanvoDex.ColorSpace
           {
               lock (s_syncObject)
               {
-                  IStackable colorSpace = PdfNewDocument.Cache.GetArrayWrapper(this);
+                  BrilaLioCache colorSpace = PdfNewDocument.Cache.Search((BrilaLioCache)this);
                   IEnabledState colorSpaceObject = null;
                   if (colorSpace != null)
                   {
-                      colorSpaceObject = colorSpace.Primitive();
+                      colorSpaceObject = colorSpace.GetInternals();
                   }
                   else
                   {
                       colorSpaceObject = CreateColorSpaceParameters();
                   }
-                  ((IStackable)this).Primitive(colorSpaceObject);
+                  ((BrilaLioCache)this).SetInternals(colorSpaceObject);
               }
           }
 

@@ -21,7 +21,7 @@ namespace LanvoDex.Annotations
 		/// <value>destination view of document.</value>
 		public PdfDestination Destination
 		{
-			set{ this.Dictionary.SetProvider("Dest", value);}
+			set{ this.Dictionary.SetProperty("Dest", value);}
 		}
 		#endregion
 

@@ -75,7 +75,7 @@ namespace LanvoDex.Annotations
 		{
 			base.Initialize();
 			this.Dictionary.SetOrRemove("S", new PdfName("URI"));
-			this.Dictionary.SetProvider("A", this.uriAction);
+			this.Dictionary.SetProperty("A", this.uriAction);
 		}
 		#endregion
 	}

@@ -352,9 +352,9 @@ internal sealed partial class OutlookMessage2
         // below are stored as Unicode or ANSI by it (265849 and 134777 are the masks the attachment
         // and writer code uses for the two forms).
         SaveEntry(PropertyValue.CreateWithTag(ConstantTable.StoreSupportMask, format == ResultOrder.Unicode ? 265849L : 134777L));
-        SetStringProperty(ConstantTable.MessageClass, "IPM.Note");
+        SaveText(ConstantTable.MessageClass, "IPM.Note");
         Impl.Subject = subject ?? string.Empty;
-        SetStringProperty(ConstantTable.BodyA, body ?? string.Empty);
+        SaveText(ConstantTable.BodyA, body ?? string.Empty);
         if (!string.IsNullOrEmpty(from))
         {
             Impl.SenderEmailAddress = from;
@@ -362,9 +362,19 @@ internal sealed partial class OutlookMessage2
         }
         if (!string.IsNullOrEmpty(to))
         {
-            SetStringProperty(ConstantTable.DisplayToTag, to);
+            SaveText(ConstantTable.DisplayToTag, to);
             recipients.Add(new OutlookRecipient(to, to, OutlookRecipientType.To, 0, format, CodePage));
         }
+    }
+
+    // A string property through SaveEntry, as the Subject/Sender setters store theirs: SaveEntry keeps it in Entries too, so
+    // the readers (Body, MessageClass, DisplayTo, the evaluation notice at save) see it before the message is saved;
+    // SetStringProperty writes only the property streams on a first write.
+    private void SaveText(long tag, string value)
+    {
+        SaveEntry(HasUnicodeFlag()
+            ? new PropertyValue((tag & 0xFFFF0000L) | 0x1FL, System.Text.Encoding.Unicode.GetBytes(value))
+            : new PropertyValue((tag & 0xFFFF0000L) | 0x1EL, System.Text.Encoding.GetEncoding(CodePage).GetBytes(value)));
     }
 }
 

@@ -131,3 +131,15 @@ global using PostItem = ConversationItem;
 global using ExchangeItem = ExchangeTask;
 global using Message2 = EmbeddedMessage;
 global using MeetingCancellationItem = MeetingCancellationMessage;
+// Session 14, EWS proxy: BaseEntity = ItemIdBase (BaseItemIdType): OccurrenceItemId (OccurrenceItemIdType), the left-out
+// RootItemReference (RootItemIdType) derive from it and ItemOperationRequest/ItemChange3 hold item ids as BaseEntity, as
+// ExportItemsRequest holds them as ItemIdBase. FolderIdChoice = FolderTarget (TargetFolderIdType): ItemReference3 and
+// ItemShapeType are the same UserConfigurationNameType (a Name attribute over the target folder id) over the two names, and the
+// left-out RuleActions/CreateItemOptions/UpdateItemRequest (FolderIdChoice) and RuleActionModel.2 (FolderTarget) hold the
+// copy/move/saved-item target folder under either name.
+global using BaseEntity = ItemIdBase;
+global using FolderIdChoice = FolderTarget;
+// SMTP authentication: OAuth2Mechanism adds ISaslMechanism to OAuth2MechanismBase (an ICredentialProvider2), and SmtpTransport
+// lists it among its AuthMethod[] defaults; AuthMethod / IImapExtension / Authenticator are already this one SASL mechanism
+// interface (RenamedTypes.R2.cs), so ISaslMechanism is it too (re-listing the base's interface).
+global using ISaslMechanism = ICredentialProvider2;

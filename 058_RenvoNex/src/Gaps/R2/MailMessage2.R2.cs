@@ -63,25 +63,28 @@ internal partial class MailMessage2
 		return message;
 	}
 
-	// The alternate views (AlternateViews2) under the names the message-building code uses for them.
-	internal DisposableItemList GetAlternateViews()
+	// The alternate views (the Attachment3 views with their linked parts, Items(): PlainBody/SetDisplayName collect the
+	// text/plain and text/html views there, AddCalendar the text/calendar one, Sign the pkcs7 part) under the names the
+	// message-building, parsing and RTF-removal code uses for them. (AlternateViews2 is the other list: the body's own
+	// linked resources, which BuildMessage puts in a related bundle beside the views.)
+	internal ItemCollection3 GetAlternateViews()
 	{
-		return AlternateViews2();
+		return Items();
 	}
 
-	internal DisposableItemList AlternateViewList()
+	internal ItemCollection3 AlternateViewList()
 	{
-		return AlternateViews2();
+		return Items();
 	}
 
-	internal DisposableItemList GetAttachmentParts()
+	internal ItemCollection3 GetAttachmentParts()
 	{
-		return AlternateViews2();
+		return Items();
 	}
 
-	internal DisposableItemList BodyParts()
+	internal ItemCollection3 BodyParts()
 	{
-		return AlternateViews2();
+		return Items();
 	}
 
 	/// <summary>

@@ -6,13 +6,13 @@
 /// </summary>
 internal interface PropertyWriter2 : IPathResolver
 {
-    PropertyTable __n5feceb66ffc86f38d952786c();
+    LongKeyDictionary __n5feceb66ffc86f38d952786c();
 
     void __n5feceb66ffc86f38d952786c(PropertyItem item, long typeCode, long key);
 
-    void __n5feceb66ffc86f38d952786c(MsgAttachment attachment, long typeCode, long key);
+    void __n5feceb66ffc86f38d952786c(OutlookAttachment attachment, long typeCode, long key);
 
-    void __n5feceb66ffc86f38d952786c(MapiRecipient recipient, long typeCode, long key);
+    void __n5feceb66ffc86f38d952786c(OutlookRecipient recipient, long typeCode, long key);
 
     void __n5feceb66ffc86f38d952786c(long value, long typeCode, long key);
 

@@ -299,3 +299,14 @@ global using EntryView = RecordCursor;
 // (OutlookAttachment, PstStore) is LongSetSerializer (OutlookRecipient, PstStore) line for line (CreateBuffer: 8 zero bytes, then per
 // entry 4-byte tag, 6/2 flag byte, 3 zero bytes, data right-aligned in 8 bytes; its coded override is that CreateBuffer); PayloadBuilder.cs out.
 global using PayloadBuilder = LongSetSerializer;
+// The HTML token: AttributePart.cs (the kept rendering's attribute part pair) names it HtmlToken, the converters Codec
+// (Gaps/R2/Codec.cs; HtmlPartCatalog in the left-out TextCodec rendering).
+global using HtmlToken = Codec;
+// SegmentWriter/PartReaderBase's default attribute part: `new AttributeInfo(AttrPartMajor.Complete, AttrPartMinor.X)` is
+// AttributePart's (major, minor) pair, the same two enums.
+global using AttributeInfo = AttributePart;
+// The RTF encapsulation a block stream reports (BlockReadStream.State: 2 where the named twin RtfEncapsulationStream sets
+// Html, 1 where it sets Text) and ParserOptions switches on: its IsParseModeMode/IsAppendMode stand where the twin
+// RtfMessageWriter has IsTextEncapsulated/IsHtmlEncapsulated, and "every mode other than Append goes straight to an HTML
+// writer" is RtfMessageWriter's `encapsulation != Html`. Append = Html, ParseMode = Text (ParserOptions mended).
+global using RetryPolicy2 = RenvoNex.Implementation.IO.Rtf.RtfEncapsulation;

@@ -13,7 +13,7 @@ namespace RenvoNex.Tools
 
 		internal static uint ComputeChecksum(byte[] data)
 		{
-			return Crc32.nkw(uint.MaxValue, uint.MaxValue).nkw(data);
+			return Crc32.Create(uint.MaxValue, uint.MaxValue).Compute(data);
 		}
 
 		internal static byte[] CompressRtf(byte[] data)

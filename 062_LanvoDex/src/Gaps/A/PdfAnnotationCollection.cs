@@ -128,5 +128,11 @@ namespace LanvoDex.Annotations
         {
             get { return annotations; }
         }
+
+        /// <summary>The page's /Annots array (062 DocumentIdGenerator hashes it).</summary>
+        internal PdfArray Annotations
+        {
+            get { return annotations; }
+        }
     }
 }

@@ -57,4 +57,13 @@ internal partial class PdfContentWriter
     public void WriteNameLine(PdfName name) { WriteNameOperation(name); }
     internal ContentStream GetStream() { return GetWriter(); }
     internal void FlushStream() { Flush(); }
+    // The number/point formatters 062 callers reach as PdfStreamWriter.FormatX (GraphicsState, PageCanvasRenderer,
+    // IndexedPoint, prat, LanvoDex.Asp.5) are statics of 062's file writer (PdfStreamWriter.2.cs, PdfFileStreamWriter).
+    public static string FormatReal(float value) { return PdfFileStreamWriter.FormatReal(value); }
+    public static string FormatReals(float[] values) { return PdfFileStreamWriter.FormatReals(values); }
+    public static string FormatPoint(PointF point) { return PdfFileStreamWriter.FormatPoint(point); }
+    public static string FormatPoints(PointF[] points) { return PdfFileStreamWriter.FormatPoints(points); }
+    public static string FormatColor(Color color) { return PdfFileStreamWriter.FormatColor(color); }
+    public static string FormatInteger(int value) { return PdfFileStreamWriter.FormatInteger(value); }
+    public static string FormatLongDate(System.DateTime value) { return PdfFileStreamWriter.FormatLongDate(value); }
 }

@@ -37,4 +37,14 @@ internal partial class ImageDecoder
     internal Stream GetDataStream() { return GetDecodedStream(); }
     internal string[] GetFilters() { return get_Filters(); }
     internal string GetFilterName() { return get_Filter(); }
+
+    // The soft mask with /Matte (ContentHelper.ApplySoftMask; 024 PageRenderer2.5, the same step's other copy,
+    // calls them DecodeImage(CreateColorSpace(ResolveResourceKey()), ...), DecodeGrayImage and ReadImage; 062's own
+    // mask branches (ImageDecoder.2/.3) call DecodeImage(CreateColorSpace(ResourceName), ...), DecodeMonochromeImage
+    // and ReadPixels at the same places).
+    internal string GetColorSpaceName() { return get_ResourceName(); }
+    internal LanvoDex.General.Render.ColorSpace.PDFColorSpace GetColorSpace(string name) { return CreateColorSpace(name); }
+    internal BitmapCanvas ConvertToColorSpace(LanvoDex.General.Render.ColorSpace.PDFColorSpace colorSpace, Stream stream, int width, int height, bool asAlpha) { return DecodeImage(colorSpace, stream, width, height, asAlpha); }
+    internal BitmapCanvas LoadGrayscaleBitmap(Stream stream, bool asAlpha) { return DecodeMonochromeImage(stream, asAlpha); }
+    internal BitmapCanvas DecodeMaskedImage(Stream stream, bool asAlpha) { return ReadPixels(stream, asAlpha); }
 }

@@ -50,7 +50,13 @@ internal partial class MatrixHelper
         return ApplyCanvasMask(image, mask, null);
     }
 
-    // matte: as in ApplySoftMask (024 ImageDecoder2/PageObjectRenderer pass the soft mask's /Matte).
+    // A soft mask with /Matte that the decoder has decoded into a pixel canvas (024 ContentHelper.ApplySoftMask).
+    internal static Bitmap ApplySoftMask(Bitmap image, BitmapCanvas mask, byte[] matte)
+    {
+        return ApplyCanvasMask(image, mask, matte);
+    }
+
+    // matte: as in ApplySoftMask.
     internal static Bitmap ApplyCanvasMask(Bitmap image, BitmapCanvas mask, byte[] matte)
     {
         if (image == null || mask == null || mask.Width == 0 || mask.Height == 0)

@@ -111,18 +111,8 @@ namespace LanvoDex.General.Render.Function
             return function;
         }
 
-        // The callers' other names of Create (062 ColorPatternBinding, 024 ShadingRenderer / ImageDecoder2).
+        // The callers' other name of Create (062 ColorPatternBinding, 024 ShadingRenderer).
         internal static PDFFunction CreateFunction(PdfObject obj)
-        {
-            return Create(obj);
-        }
-
-        internal static PDFFunction cpi(PdfObject obj)
-        {
-            return Create(obj);
-        }
-
-        internal static PDFFunction cpf(PdfObject obj)
         {
             return Create(obj);
         }

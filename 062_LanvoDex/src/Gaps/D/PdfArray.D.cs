@@ -12,4 +12,11 @@ internal partial class PdfArray
     {
         return this.Count;
     }
+
+    // The render colour spaces' name (062 PdfColorSpace.2: CalRGB/Lab/CalGray read /WhitePoint, /BlackPoint, /Gamma,
+    // /Matrix, /Range as ((array).getPdfObject(i) as PdfNumber)): the element, an indirect one resolved.
+    internal PdfObject getPdfObject(int index)
+    {
+        return PdfCrossTable.Dereference(this[index]);
+    }
 }

@@ -352,7 +352,7 @@ namespace LanvoDex.Actions
                 if (script != value)
                 {
                     script = value;
-                    Dictionary.SetProperty("JS", script);
+                    Dictionary.SetString("JS", script);
                 }
             }
         }
@@ -631,7 +631,7 @@ namespace LanvoDex.Actions
                 if (uri != value)
                 {
                     uri = value;
-                    Dictionary.SetProperty(MURI, uri);
+                    Dictionary.SetString(MURI, uri);
                 }
             }
         }

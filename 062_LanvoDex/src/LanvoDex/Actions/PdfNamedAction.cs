@@ -17,7 +17,7 @@ namespace LanvoDex.Actions
 				if (destination != value)
 				{
 					destination = value;
-					Dictionary.SetProperty(PdfNamedAction.DecryptString("", 3), destination.ToString());
+					Dictionary.SetName(PdfNamedAction.DecryptString("", 3), destination.ToString());
 				}
 			}
 		}

@@ -1,5 +1,6 @@
 using MellaRio;
 using MellaRio.Core.Spreadsheet.Collections;
+using ParseFunctionInfo = DepthAttribute; // the function table's argument info: DepthAttribute (token type, depth per argument)
 
 namespace MellaRio.Core.Spreadsheet
 {

@@ -5,6 +5,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 using System.Globalization;
 using MellaRio.Core;
 using System.Collections;
+using ParseFunctionInfo = DepthAttribute; // the function table's argument info: DepthAttribute (token type, depth per argument)
 
 namespace MellaRio.Core.Spreadsheet
 {

@@ -10,6 +10,7 @@ using MellaRio.Core;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 
 using bc = MellaRio.Core.Parser.Biff_Records;
+using ParseFunctionInfo = DepthAttribute; // the function table's argument info: DepthAttribute (token type, depth per argument)
 
 namespace MellaRio.Core.Spreadsheet
 {

@@ -125,7 +125,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
 
                 for (int i = 0; i < ptgTypes.Length; i++)
-                    dictPtgTypes.Add(ptgTypes[i].TargetType(), ptgTypes[i]);
+                    dictPtgTypes.Add(ptgTypes[i].TargetType, ptgTypes[i]);
             }
 
             if (dictPtgTypes == null)

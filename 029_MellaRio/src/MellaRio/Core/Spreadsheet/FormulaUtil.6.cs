@@ -6,6 +6,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet;
 using System.Text.RegularExpressions;
+using ParseFunctionInfo = DepthAttribute; // the function table's argument info: DepthAttribute (token type, depth per argument)
 
 namespace MellaRio.Core.Spreadsheet
 {

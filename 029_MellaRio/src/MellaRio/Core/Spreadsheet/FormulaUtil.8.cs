@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Core.Parser.Biff_Records;
+using ParseFunctionInfo = DepthAttribute; // the function table's argument info: DepthAttribute (token type, depth per argument)
 namespace MellaRio.Core.Spreadsheet
 {
     public partial class FormulaUtil : XlsObject
@@ -95,11 +96,11 @@ namespace MellaRio.Core.Spreadsheet
 
             if (bHasName)
             {
-                strSheetName = m.Groups[1].Value;
-                strRow1 = m.Groups[2].Value;
-                strColumn1 = m.Groups[3].Value;
-                strRow2 = m.Groups[4].Value;
-                strColumn2 = m.Groups[5].Value;
+                strSheetName = m.Groups["sheet"].Value;
+                strRow1 = m.Groups["row1"].Value;
+                strColumn1 = m.Groups["col1"].Value;
+                strRow2 = m.Groups["row2"].Value;
+                strColumn2 = m.Groups["col2"].Value;
             }
 
             strSheetName = UnquoteSheetName(strSheetName);
@@ -263,7 +264,7 @@ namespace MellaRio.Core.Spreadsheet
             ParseFunctionInfo info;
             if (dicTypeToInfo.TryGetValue(tokenType, out info))
             {
-                return info.GetSize(iDepth);
+                return info[iDepth];
             }
 
             if (tokenType != typeof(RelativeRefPtg))

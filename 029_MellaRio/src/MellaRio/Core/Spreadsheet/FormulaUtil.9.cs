@@ -5,6 +5,7 @@ using MellaRio.Core;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 using System.Globalization;
+using ParseFunctionInfo = DepthAttribute; // the function table's argument info: DepthAttribute (token type, depth per argument)
 
 namespace MellaRio.Core.Spreadsheet
 {

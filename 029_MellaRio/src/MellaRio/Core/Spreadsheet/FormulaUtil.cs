@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Globalization;
 using MellaRio.Core.Parser.Biff_Records.Formula;
+using ParseFunctionInfo = DepthAttribute; // the function table's argument info: DepthAttribute (token type, depth per argument)
 
 namespace MellaRio.Core.Spreadsheet
 {

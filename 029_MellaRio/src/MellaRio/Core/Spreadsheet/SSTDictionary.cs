@@ -86,6 +86,15 @@ namespace MellaRio.Core.Spreadsheet
             return entries[index];
         }
 
+        // Empties the table (a workbook cleared or disposed).
+        internal void Clear()
+        {
+            entries.Clear();
+            refCounts.Clear();
+            indexes.Clear();
+            indexMap.Clear();
+        }
+
         // Drops the entries no cell uses; the indexes of the rest change, IndexMap maps old -> new.
         internal void RemoveUnnecessaryStrings()
         {

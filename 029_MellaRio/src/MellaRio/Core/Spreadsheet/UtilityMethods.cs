@@ -1,6 +1,7 @@
 // Class held by no folder: the xml helpers of the xlsx writers and readers, written from their calls (members so
 // far: the writer over a text writer or a stream, the reader over a part's stream, the part-name helper, the date
-// number conversions of the cells and a formula text's leading '=').
+// number conversions of the cells, a formula text's leading '=', a reference's '$' marks, stream copies and the
+// sheet size of a file format).
 // The overloads with a further bool (CreateWriter(writer, true), CreateReader(stream, true)) stay to be written:
 // no caller shows what the flag means.
 using System.IO;
@@ -34,6 +35,13 @@ namespace MellaRio.Core.Spreadsheet
             return reader;
         }
 
+        // A row or column of a reference without its blanks and absolute marks ("$1" -> "1", "$A" -> "A"), as the
+        // range parser converts it to a number (XlsRange.ParseRangeString).
+        internal static string Trim(string value)
+        {
+            return value.Trim().Trim('$');
+        }
+
         // A cell's date number (1900 date system) as a date, and back.
         internal static System.DateTime DoubleToDate(double value)
         {
@@ -51,6 +59,37 @@ namespace MellaRio.Core.Spreadsheet
             if (!string.IsNullOrEmpty(formula) && formula[0] == '=')
                 return formula.Substring(1);
             return formula;
+        }
+
+        // A copy of the stream's bytes that can grow, at its start (the source keeps its position).
+        internal static MemoryStream CloneStream(MemoryStream stream)
+        {
+            MemoryStream copy = new MemoryStream();
+            byte[] data = stream.ToArray();
+            copy.Write(data, 0, data.Length);
+            copy.Position = 0;
+            return copy;
+        }
+
+        // The rest of the source from its position into the destination at its position.
+        internal static void CopyStream(Stream source, Stream destination)
+        {
+            source.CopyTo(destination);
+        }
+
+        // The sheet size of a file format: 65536 rows and 256 columns for .xls, 1048576 and 16384 after.
+        internal static void GetMaxRowColumnCount(out int maxRows, out int maxColumns, ExcelVersion version)
+        {
+            if (version == ExcelVersion.Version97to2003)
+            {
+                maxRows = 65536;
+                maxColumns = 256;
+            }
+            else
+            {
+                maxRows = 1048576;
+                maxColumns = 16384;
+            }
         }
 
         // A part name as the archive holds it: without the leading '/' of a package part name.

@@ -66,21 +66,21 @@ namespace MellaRio.Core.Spreadsheet
                     throw new NotSupportedException("");
                 }
                 StandardEncryptor encryptor = new StandardEncryptor();
-                if (book.encryptionSalt == null)
+                if (book.mEncryptPassword == null)
                 {
                     Guid guid = Guid.NewGuid();
-                    book.encryptionSalt = guid.ToByteArray();
+                    book.mEncryptPassword = guid.ToByteArray();
                 }
                 string password = book.password ?? "";
                 if (password.Length > 15)
                 {
                     throw new ArgumentOutOfRangeException("", "");
                 }
-                encryptor.SetEncryptionInfo(book.encryptionSalt, password);
+                encryptor.SetEncryptionInfo(book.mEncryptPassword, password);
                 return encryptor;
             }
 
-            private BoundSheet2 CreateBoundSheet(INamedObject sheet)
+            private BoundSheet2 CreateBoundSheet(ITabSheet sheet)
             {
                 BoundSheet2 record = (BoundSheet2)RecordFactory.CreateRecord(TBIFFRecord.BoundSheet);
                 record.SetName(sheet.Name);
@@ -319,6 +319,85 @@ namespace MellaRio.Core.Spreadsheet
                         }
                     }
                 }
+            }
+
+            // The .xls record list: the workbook globals substream (BOF, WINDOW1, the fonts, number formats,
+            // extended formats and styles, the defined names, a BOUNDSHEET per sheet in tab order, the shared
+            // strings, EOF), then each sheet's substream, whose BOF the BOUNDSHEET points at. With a sheet given
+            // only that worksheet is written after the globals (the clipboard copy of one sheet). Not written: the
+            // extern books/EXTERNSHEET (XlsExternBookCollection has no record writer), EXTSST (ExtSstRecord is
+            // not a record of the list yet) and FILEPASS (no writer for it: an encryptor is not used here).
+            internal void SerializeSheet(RecordArrayList records, ExcelSaveType saveType, IEncryptor encryptor, XlsWorkbook book, XlsWorksheet sheet, bool singleSheet)
+            {
+                if (records == null)
+                    throw new ArgumentNullException("records");
+                if (book == null)
+                    throw new ArgumentNullException("book");
+                BofRecord bof = (BofRecord)RecordFactory.CreateRecord(TBIFFRecord.BOF);
+                bof.Type = BofRecord.TType.TYPE_WORKBOOK;
+                records.Add(bof);
+                records.Add(book.fWindowOne ?? RecordFactory.CreateRecord(TBIFFRecord.WindowOne));
+                for (int i = 0; i < book.mFonts.Count; i++)
+                    records.Add(CreateFontRecord((XlsFont)book.mFonts[i]));
+                book.mFormats.AppendRecords(records);
+                for (int i = 0; i < book.mExtFormats.Count; i++)
+                    records.Add(book.mExtFormats.GetAt(i).GetFormatRecord());
+                for (int i = 0; i < book.mStyles.Count; i++)
+                    records.Add(((XlsStyle)book.mStyles[i]).Record);
+                WriteDrawingRecords(records, book);
+                book.fNames.Serialize(records);
+                List<ITabSheet> sheets = new List<ITabSheet>();
+                if (singleSheet && sheet != null)
+                    sheets.Add(sheet);
+                else
+                    for (int i = 0; i < book.objects.Count; i++)
+                        sheets.Add(book.objects[i]);
+                foreach (ITabSheet tabSheet in sheets)
+                    records.Add(CreateBoundSheet(tabSheet));
+                SstRecord sst = (SstRecord)RecordFactory.CreateRecord(TBIFFRecord.SST);
+                object[] strings = new object[book.mDictionary.Count];
+                for (int i = 0; i < strings.Length; i++)
+                    strings[i] = book.mDictionary.GetSSTContentByIndex(i);
+                sst.Strings = strings;
+                records.Add(sst);
+                records.Add(RecordFactory.CreateRecord(TBIFFRecord.EOF));
+                foreach (ITabSheet tabSheet in sheets)
+                    ((XlsWorksheetBase)tabSheet).SerializeDataToList(records);
+            }
+
+            // A FONT record (BIFF8) of a workbook font: height in twips, options (italic 0x02, strikeout 0x08,
+            // outline 0x10, shadow 0x20), colour index, weight (700 bold, else 400), escapement (1 super, 2 sub),
+            // underline code, family, character set, then the name as a 16-bit string. Fonts are written in the
+            // list's order; the file format's skipped font index 4 is not applied (neither is it by the reader).
+            private static BiffRecordRaw CreateFontRecord(XlsFont font)
+            {
+                string name = font.FontName ?? string.Empty;
+                byte[] data = new byte[16 + name.Length * 2];
+                ushort options = 0;
+                if (font.IsItalic)
+                    options |= 0x02;
+                if (font.IsStrikethrough)
+                    options |= 0x08;
+                if (font.MacOSOutlineFont)
+                    options |= 0x10;
+                if (font.MacOSShadow)
+                    options |= 0x20;
+                BitConverter.GetBytes((ushort)Math.Round(font.Size * 20)).CopyTo(data, 0);
+                BitConverter.GetBytes(options).CopyTo(data, 2);
+                BitConverter.GetBytes((ushort)font.KnownColor).CopyTo(data, 4);
+                BitConverter.GetBytes((ushort)(font.IsBold ? 700 : 400)).CopyTo(data, 6);
+                BitConverter.GetBytes((ushort)(font.IsSuperscript ? 1 : font.IsSubscript ? 2 : 0)).CopyTo(data, 8);
+                data[10] = (byte)font.Underline;
+                data[11] = (byte)font.Family;
+                data[12] = (byte)font.CharSet;
+                data[14] = (byte)name.Length;
+                data[15] = 1;
+                System.Text.Encoding.Unicode.GetBytes(name, 0, name.Length, data, 16);
+                RawBiffRecord record = new RawBiffRecord();
+                record.WriteCode((int)TBIFFRecord.Font);
+                record.Data = data;
+                record.Length = data.Length;
+                return record;
             }
         }
     }

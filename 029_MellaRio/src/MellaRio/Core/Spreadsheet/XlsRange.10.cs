@@ -114,7 +114,7 @@ namespace MellaRio.Core.Spreadsheet
             if (isR1C1)
                 options |= ParseFormulaOptions.UseR1C1;
 
-            Ptg[] ptgs = m_book.FormulaUtil.GetPtgs(strFormula, worksheet as IWorksheet, null, 0, null, options, Row - 1, Column - 1);
+            Ptg[] ptgs = m_book.FormulaUtil.ParseFormulaWithOptions(strFormula, worksheet as IWorksheet, null, 0, null, options, Row - 1, Column - 1);
 
             ArrayFormulaRecord array = (ArrayFormulaRecord)RecordFactory.CreateRecord(TBIFFRecord.Array);
             array.SetInitialData(ptgs);
@@ -326,7 +326,7 @@ namespace MellaRio.Core.Spreadsheet
             for (int nCurrent = dwFirst; nCurrent != nEnd; nCurrent += iStep)
             {
                 IOutlineItem item = func(nCurrent);
-                if (!item.IsCollapsed())
+                if (!item.GetCollapsed())
                 {
                     item.SetHidden(false);
                     continue;
@@ -419,7 +419,7 @@ namespace MellaRio.Core.Spreadsheet
                 IOutlineItem item = func(i);
                 if (item.GetOutlineLevel() != dwLevel)
                     continue;
-                if (item.IsHidden())
+                if (item.GetHidden())
                     continue;
 
                 nResult = i;

@@ -227,8 +227,8 @@ namespace MellaRio.Core.Spreadsheet
 			BiffRecordRaw xfRecord = Record;
 			if (xfRecord != null)
 			{
-				IRangeAccessor xfExt = (IRangeAccessor)xfRecord;
-				iValue = xfExt.GetExtendedFormatIndex();
+				ChartCoordinateRecordBase xfExt = (ChartCoordinateRecordBase)xfRecord;
+				iValue = xfExt.ShortValue;
 			}
 			CreateStyleWrapper(iValue);
 		}
@@ -404,8 +404,8 @@ namespace MellaRio.Core.Spreadsheet
 			{
 				return;
 			}
-			IRangeAccessor xfExt = (IRangeAccessor)Record;
-			m_style.SetFormatIndex(xfExt.GetExtendedFormatIndex());
+			ChartCoordinateRecordBase xfExt = (ChartCoordinateRecordBase)Record;
+			m_style.SetFormatIndex(xfExt.ShortValue);
 		}
 		/// <summary>
 		/// Collects the array formula records found in this range

@@ -378,7 +378,7 @@ namespace MellaRio.Core.Spreadsheet
                     return val;
                     }
                 else
-                    return worksheet.GetCellValue(Record as IRangeAccessor, false);
+                    return worksheet.GetCellValue(this, false);
                 }
             set
                 {

@@ -279,10 +279,10 @@ namespace MellaRio.Core.Spreadsheet
 
             BiffRecordRaw existedRecord = CreateNumberRecord(value);
 
-            IRangeAccessor xf = existedRecord as IRangeAccessor;
+            ChartCoordinateRecordBase xf = existedRecord as ChartCoordinateRecordBase;
 
             // Format index in XF record
-            int iXFIndex = xf.GetExtendedFormatIndex();
+            int iXFIndex = xf.ShortValue;
 
             // ExtendedFormat object
             ExtendedFormat2 extFormat = m_book.InnerExtFormats.GetFormat(iXFIndex);
@@ -308,7 +308,7 @@ namespace MellaRio.Core.Spreadsheet
                     extFormat = m_book.InnerExtFormats.Add(extFormat);
 
                     // Get index
-                    xf.SetExtendedFormatIndex((ushort)extFormat.GetExtendedIndex());
+                    xf.ShortValue = (ushort)extFormat.GetExtendedIndex();
                 }
             }
 
@@ -465,7 +465,7 @@ namespace MellaRio.Core.Spreadsheet
             get
             {
                 if (!ContainsNumber)
-                    return InnerNumberFormat.GetFormatTypeFromString(worksheet.GetCellNumberFormat(Record as IRangeAccessor, false));
+                    return InnerNumberFormat.GetFormatTypeFromString(worksheet.GetCellNumberFormat(this, false));
                 return InnerNumberFormat.GetFormatType(GetNumber());
             }
             set

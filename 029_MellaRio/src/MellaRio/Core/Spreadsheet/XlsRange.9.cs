@@ -119,7 +119,7 @@ namespace MellaRio.Core.Spreadsheet
 
         private string GetSharedString(LabelSstRecord record)
         {
-            int index = record.SstIndex;
+            int index = record.GetSstIndex();
             return RichTextString2.ToText(m_book.InnerSST.GetRichString(index));
         }
 
@@ -256,7 +256,7 @@ namespace MellaRio.Core.Spreadsheet
                 throw new ArgumentOutOfRangeException("index");
             }
             LabelSstRecord tsst = (LabelSstRecord)CreateRecord(TBIFFRecord.LabelSST);
-            tsst.SstIndex = index;
+            tsst.SetSstIndex(index);
             Record = tsst;
         }
 

@@ -24,6 +24,9 @@ namespace MellaRio.Core.Spreadsheet
         internal const string NormalStyleName = "Normal";
         internal const int MaxFormatDepth = 15;
         private const bool DefaultIncludeHidden = false;
+        // Line feed and tab of a cell text (a text with a line feed is shown wrapped).
+        internal const char LF = '\n';
+        internal const char TAB = '\t';
         private const string SpaceSeparator = " ";
         private const char AbsoluteMarker = '$';
         private const char ColumnMarker = 'C';

@@ -29,7 +29,7 @@ namespace MellaRio.Core.Spreadsheet
         /// <param name="color">New color.</param>
         public void SetPaletteColor(int index, Color color)
         {
-            if (index < 8 && !banr)
+            if (index < 8 && !fLoading)
                 throw new ArgumentOutOfRangeException("index", "index");
 
             if (index < palette.Count)
@@ -563,11 +563,11 @@ namespace MellaRio.Core.Spreadsheet
             if (!bIsProtectWindow && !bIsProtectContent)
                 throw new ArgumentOutOfRangeException("bIsProtectContent");
 
-            if (bant || banu)
+            if (fIsCellProtection || fIsWindowProtection)
                 throw new NotSupportedException("Document is already protected");
 
-            bant = bIsProtectContent;
-            banu = bIsProtectWindow;
+            fIsCellProtection = bIsProtectContent;
+            fIsWindowProtection = bIsProtectWindow;
 
             mPasswordKind = EncryptionType.Standard;
 

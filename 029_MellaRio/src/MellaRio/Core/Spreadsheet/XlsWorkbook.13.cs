@@ -84,14 +84,14 @@ namespace MellaRio.Core.Spreadsheet
             result.mExtBooks = (ExternBookCollection)mExtBooks.Clone(result);
             result.objects = (WorkbookObjectsCollection)objects.Clone(result);
             result.mDictionary = (SSTDictionary)mDictionary.Clone(result);
-            result.builtInStylesSettings = (BuiltInStylesSettings)builtInStylesSettings.Clone((object)result);
+            result.fCalcProp = (BuiltInStylesSettings)fCalcProp.Clone((object)result);
             result.fUserInfo = (BuiltInDocumentProperties)fUserInfo.Clone(result);
             result.fDocumentSummary = (CustomDocumentProperties)fDocumentSummary.Clone(result);
-            result.names = (NameRangeCollection2)names.Clone(result);
+            result.fNames = (NameRangeCollection2)fNames.Clone(result);
             result.mShapeData = (XlsWorkbookShapeData)mShapeData.Clone(result);
             result.mSecondaryShapeData = (XlsWorkbookShapeData)mSecondaryShapeData.Clone(result);
             result.pivotCaches = (XlsPivotCachesCollection)ArrayCloner.CloneWithContext(pivotCaches, result);
-            result.innerWorksheets = (XlsWorksheetCollection)innerWorksheets.Clone(result);
+            result.mWorkBookGroup = (XlsWorksheetCollection)mWorkBookGroup.Clone(result);
 
             result.mAddInUdfs.CopyFrom(mAddInUdfs);
             result.externSheet = (ExternSheetRecord)ArrayCloner.CloneObject(externSheet);
@@ -102,8 +102,8 @@ namespace MellaRio.Core.Spreadsheet
             result.fSharingInfo = (FileSharingRecord)ArrayCloner.CloneObject(fSharingInfo);
             result.mNameRecords = ArrayCloner.CloneList<NameRecord>(mNameRecords);
             result.mRecords = ArrayCloner.CloneList<BoundSheet2>(mRecords);
-            result.cellWriters = new List<IRefreshable>();
-            result.extendedFormatRecords = ArrayCloner.CloneList<ExtendedFormatRecord>(extendedFormatRecords);
+            result.mCellValueWriters = new List<IRefreshable>();
+            result.mExtendedFormats = ArrayCloner.CloneList<ExtendedFormatRecord>(mExtendedFormats);
 
             result.activeWorksheet = null;
             result.ActiveSheetIndex = ActiveSheetIndex;
@@ -165,7 +165,7 @@ namespace MellaRio.Core.Spreadsheet
                 CellStyle6 dxf = new CellStyle6();
                 dxf.Borders(pivotStyle.Borders);
                 dxf.Fill(pivotStyle.Fill);
-                dxf.Font(pivotStyle.Font.Font);
+                dxf.Font(pivotStyle.Font.Wrapped);
                 DxfCollection.Add(dxf);
                 pivotStyle.DxfId = dxfIndex;
                 dxfIndex++;
@@ -217,6 +217,26 @@ namespace MellaRio.Core.Spreadsheet
                 List<int> styles = CollectDefaultStyleIndexes();
                 int[] XfMaps = AddMissingStyles(styles);
                 UpdateCellXfs(XfMaps);
+            }
+        }
+
+        // Points every cell, row and column format of the worksheets at the format's new place after the
+        // extended formats were rebuilt (old XF index -> new, as AddMissingStyles returns it).
+        private void UpdateCellXfs(int[] xfMap)
+        {
+            for (int i = 0; i < mWorksheets.Count; i++)
+            {
+                XlsWorksheet sheet = mWorksheets[i] as XlsWorksheet;
+                if (sheet == null)
+                    continue;
+                sheet.CellRecords.Table.RemapIndexes(xfMap);
+                ColumnInfoRecord[] columns = sheet.ColumnInformation;
+                for (int column = 0; column < columns.Length; column++)
+                {
+                    ColumnInfoRecord info = columns[column];
+                    if (info != null && info.GetFormatIndex() < xfMap.Length && xfMap[info.GetFormatIndex()] >= 0)
+                        info.SetFormatIndex((ushort)xfMap[info.GetFormatIndex()]);
+                }
             }
         }
 

@@ -350,7 +350,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (!(oldVersion == value))
                 {
                     sourceExcelVersion = value;
-                    banw = false;
+                    mHasMacros = false;
                     switch (value)
                     {
                         case ExcelVersion.Version97to2003:
@@ -393,7 +393,7 @@ namespace MellaRio.Core.Spreadsheet
                     }
                     if (value == ExcelVersion.Version97to2003)
                     {
-                        bani.RemoveUnnecessaryStrings();
+                        mDictionary.RemoveUnnecessaryStrings();
                     }
                     var names = InnerNamesColection;
                     if (names != null)

@@ -109,7 +109,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.sheetIndexMap = new Dictionary<int, int>();
 			this.customTableStyles = new Dictionary<string, MellaRio.Core.Spreadsheet.PivotTables.PivotTableStyle>();
 			this.chartSheets = new List<ChartSheet>();
-			this.isReadOnly = A_0.IsReadOnly();
+			this.fReadOnly = A_0.IsReadOnly();
 			this.InitializeCollections();
 			this.Version = A_6;
 			this.OpenWorkbook(A_2, A_5, A_6, A_3);
@@ -137,7 +137,7 @@ namespace MellaRio.Core.Spreadsheet
 			}
 			this.isCompressed = true;
 			StreamReader reader = new StreamReader(A_2, A_8);
-			this.isLoading = true;
+			this.fLoading = true;
 			if (this.activeWorksheet != null)
 			{
 				bool byteAsSepLow = this.ContainsUnquotedText(A_2, A_8, A_3);
@@ -150,7 +150,7 @@ namespace MellaRio.Core.Spreadsheet
 					}
 				}
 			}
-			this.isLoading = false;
+			this.fLoading = false;
 		}
 
 		internal XlsWorkbook(IApplicationContext A_0, object A_1, Stream A_2, ExcelVersion A_3) : this(A_0, A_1, A_2, ExcelParseOptions.Default, A_3)
@@ -183,7 +183,7 @@ namespace MellaRio.Core.Spreadsheet
 			{
 				throw new ArgumentNullException(RecordTableEnumerator.GetString("", 18));
 			}
-			this.isReadOnly = A_0.IsReadOnly();
+			this.fReadOnly = A_0.IsReadOnly();
 			this.parseOptions = A_3;
 			this.InitializeCollections();
 			this.Version = A_4;
@@ -226,13 +226,13 @@ namespace MellaRio.Core.Spreadsheet
 			{
 				throw new ArgumentOutOfRangeException(RecordTableEnumerator.GetString("", 12));
 			}
-			this.isLoading = true;
+			this.fLoading = true;
 			BorderReader reader = new BorderReader(this.ReservedHandle, this);
 			bool throwOnUnknown = this.throwOnUnknownNames;
 			this.throwOnUnknownNames = false;
 			reader.ReadWorkbook2(A_2, this);
 			this.throwOnUnknownNames = throwOnUnknown;
-			this.isLoading = false;
+			this.fLoading = false;
 		}
 
 		internal XlsWorkbook(IApplicationContext A_0, object A_1, Stream A_2, ExcelParseOptions A_3, bool A_4, string A_5, ExcelVersion A_6) : base(A_0, A_1)
@@ -257,7 +257,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.sheetIndexMap = new Dictionary<int, int>();
 			this.customTableStyles = new Dictionary<string, MellaRio.Core.Spreadsheet.PivotTables.PivotTableStyle>();
 			this.chartSheets = new List<ChartSheet>();
-			this.isReadOnly = A_0.IsReadOnly();
+			this.fReadOnly = A_0.IsReadOnly();
 			this.InitializeCollections();
 			this.Version = A_6;
 			this.OpenWorkbook(A_2, A_5, A_6, A_3);
@@ -298,7 +298,7 @@ namespace MellaRio.Core.Spreadsheet
 		private void CreateMeasurementGraphics()
 		{
 			Image image = new Bitmap(1, 1);
-			this.measurementGraphics = Graphics.FromImage(image);
+			this.mGraphics = Graphics.FromImage(image);
 		}
 		#endregion
 

@@ -17,10 +17,10 @@ namespace MellaRio.Core.Spreadsheet
             this.objects.DisposeInternalData();
             this.mExtBooks.DisposeInternalData();
             this.ClearAll();
-            if (this.bani != null)
+            if (this.mDictionary != null)
             {
-                this.bani.Dispose();
-                this.bani = null;
+                this.mDictionary.Clear();
+                this.mDictionary = null;
             }
             if (this.heapHandle != IntPtr.Zero)
             {
@@ -41,15 +41,15 @@ namespace MellaRio.Core.Spreadsheet
                 (sheet as XlsWorksheet).aad();
             this.mWorksheets.Clear();
             this.mRecords.Clear();
-            this.bane.Clear();
+            this.mNameRecords.Clear();
             this.mCellValueWriters.Clear();
             this.palette.Clear();
-            if (this.band != null)
-                this.band.Clear();
+            if (this.mExtFormats != null)
+                this.mExtFormats.Clear();
             this.mFonts.Clear();
-            this.banf.ClearEntries();
-            if (this.bani != null)
-                this.bani.Clear();
+            this.mFormats.ClearEntries();
+            if (this.mDictionary != null)
+                this.mDictionary.Clear();
             if (this.mExtendedFormats != null)
                 this.mExtendedFormats.Clear();
             if (this.mFonts != null)
@@ -84,9 +84,9 @@ namespace MellaRio.Core.Spreadsheet
         /// </summary>
         internal void ReleaseExtendedFormats()
         {
-            if (this.band == null)
+            if (this.mExtFormats == null)
                 return;
-            foreach (ExtendedFormat2 format in this.band)
+            foreach (ExtendedFormat2 format in this.mExtFormats)
                 format.ReleaseResources();
         }
 
@@ -122,7 +122,7 @@ namespace MellaRio.Core.Spreadsheet
             using (StorageStream stream = storage.__n6b86b273ff34fce19d6b804e(streamName))
             using (BiffRecordReader2 reader = new BiffRecordReader2(stream))
                 decryptor = this.ReadRecords(reader, parseOptions, password);
-            this.banw &= hasWorkbookStream;
+            this.mHasMacros &= hasWorkbookStream;
         }
 
         private void CopyOptionalStream(IStringList storage)
@@ -171,7 +171,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             if (inputStream == null)
                 throw new ArgumentNullException(nameof(inputStream));
-            this.banf.InitializeRecords();
+            this.mFormats.InitializeRecords();
             this.mDataHolder = new WorkbookDataHolder(this, inputStream, password);
             this.mDataHolder.aiwn(ref this.bapx);
         }

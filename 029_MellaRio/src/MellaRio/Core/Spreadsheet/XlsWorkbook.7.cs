@@ -13,17 +13,17 @@ namespace MellaRio.Core.Spreadsheet
         private IDecryptor ReadRecords(BiffRecordReader2 stream, ExcelParseOptions options, string openPassword)
         {
             long previousPosition = 0;
-            this.banr = true;
+            this.fLoading = true;
             bool firstPass = true;
             List<StyleRecord2> styles = new List<StyleRecord2>();
             IDecryptor result = null;
-            this.bamy = new List<BiffRecordRaw>(128);
+            this.dbgRecords = new List<BiffRecordRaw>(128);
             this.mRecords.Clear();
             this.mExtBooks.Clear();
             this.mSecondaryShapeData.Clear();
             this.mShapeData.Clear();
             this.mFonts.Clear();
-            this.band.Clear();
+            this.mExtFormats.Clear();
             stream.ReadNextRecord();
             bool convertStyles = false;
             bool sstParsed = false;
@@ -33,7 +33,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 previousPosition = stream.BaseStream.Position;
                 BiffRecordRaw record = stream.ReadDecryptedRecord(result);
-                this.bamy.Add(record);
+                this.dbgRecords.Add(record);
                 if (Array.IndexOf<TBIFFRecord>(bamn, record.TypeCode) != -1)
                 {
                     cacheRecords.Add(record);
@@ -59,10 +59,10 @@ namespace MellaRio.Core.Spreadsheet
                         this.IsDisplayPrecision = precisionRecord.Value() == 0;
                         break;
                     case TBIFFRecord.Protect:
-                        this.bant = ((IAxisRecordWriter)record).qve();
+                        this.fIsCellProtection = ((IAxisRecordWriter)record).qve();
                         break;
                     case TBIFFRecord.Password:
-                        this.baog = (PasswordRecord)record;
+                        this.fPassword = (PasswordRecord)record;
                         break;
                     case TBIFFRecord.ExternSheet:
                         {
@@ -78,13 +78,13 @@ namespace MellaRio.Core.Spreadsheet
                             break;
                         }
                     case TBIFFRecord.Name:
-                        this.bane.Add((NameRecord)record);
+                        this.mNameRecords.Add((NameRecord)record);
                         break;
                     case TBIFFRecord.WindowProtect:
-                        this.banu = ((WindowProtectRecord)record).aiyc();
+                        this.fIsWindowProtection = ((WindowProtectRecord)record).aiyc();
                         break;
                     case TBIFFRecord.DateWindow1904:
-                        this.banm = ((DateWindow1904Record)record).Date1904;
+                        this.fDate1904 = ((DateWindow1904Record)record).Date1904;
                         break;
                     case TBIFFRecord.FilePass:
                         FilePassRecord filePass = (FilePassRecord)record;
@@ -115,7 +115,7 @@ namespace MellaRio.Core.Spreadsheet
                         {
                             PairRecord countryRecord = (PairRecord)record;
                             this.activeSheetIndex = countryRecord.SecondValue();
-                            this.banf.EnsureDefaultNames(this.activeSheetIndex);
+                            this.mFormats.EnsureDefaultNames(this.activeSheetIndex);
                             break;
                         }
                     case TBIFFRecord.Palette:
@@ -135,7 +135,7 @@ namespace MellaRio.Core.Spreadsheet
                             break;
                         }
                     case TBIFFRecord.HasBasic:
-                        this.banw = true;
+                        this.mHasMacros = true;
                         break;
                     case TBIFFRecord.ExtendedFormat:
                         ExtendedFormatRecord xf = (ExtendedFormatRecord)record;
@@ -147,7 +147,7 @@ namespace MellaRio.Core.Spreadsheet
                     case TBIFFRecord.SST:
                         this.InitializeStyles(convertStyles, styles, dictionary);
                         sstParsed = true;
-                        this.SetSharedStringTable((SharedStringTable2)record, options);
+                        this.SetSharedStringTable((SstRecord)record, options);
                         break;
                     case TBIFFRecord.UseSelFS:
                         UseSelectionFsRecord useSelFsRecord = (UseSelectionFsRecord)record;
@@ -158,16 +158,16 @@ namespace MellaRio.Core.Spreadsheet
                         this.mExtBooks.Parse(stream, result);
                         break;
                     case TBIFFRecord.CodeName:
-                        this.banv = ((CodeNameRecord)record).annu();
+                        this.fCodeName = ((CodeNameRecord)record).annu();
                         break;
                     case TBIFFRecord.UnkMacrosDisable:
-                        this.banz = true;
+                        this.fDisableMacrosStart = true;
                         break;
                     case TBIFFRecord.Style:
                         styles.Add((StyleRecord2)record);
                         break;
                     case TBIFFRecord.Format:
-                        this.banf.AddRecord((FormatRecord2)record);
+                        this.mFormats.AddRecord((FormatRecord2)record);
                         break;
                     case TBIFFRecord.BOF:
                         if (((BofRecord)record).ahhy() != BofRecord.TType.TYPE_WORKBOOK)
@@ -188,10 +188,10 @@ namespace MellaRio.Core.Spreadsheet
                 }
             }
 
-            this.bamy = null;
+            this.dbgRecords = null;
             this.mRecords.Clear();
             ((UnitConverter)this.ReservedHandle).tex(this);
-            this.banr = false;
+            this.fLoading = false;
             this.ClearExternalLinks();
             this.ParseAllAutoFilters();
             this.BindPivotCaches(cacheRecords);
@@ -277,7 +277,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 result = new StandardEncryptor();
                 byte[] keyData = encryptionInfo.hid();
-                this.bapl = keyData;
+                this.mEncryptPassword = keyData;
                 byte[] verifier = encryptionInfo.hie();
                 byte[] verifierHash = encryptionInfo.hif();
                 while (!result.SetDecryptionInfo(keyData, verifier, verifierHash, openPassword))

@@ -40,7 +40,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             decryptor = new StandardEncryptor();
             byte[] salt = encryptionInfo.hid();
-            bapl = salt;
+            mEncryptPassword = salt;
             byte[] verifier = encryptionInfo.hie();
             byte[] verifierHash = encryptionInfo.hif();
             if (!decryptor.SetDecryptionInfo(salt, verifier, verifierHash, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9)))
@@ -58,26 +58,34 @@ namespace MellaRio.Core.Spreadsheet
             }
             MellaRio.Core.Spreadsheet.Security.IEncryptor encryptor = null;
             encryptor = new StandardEncryptor();
-            if (bapl != null)
+            if (mEncryptPassword != null)
             {
-                encryptor.SetEncryptionInfo(bapl, password);
+                encryptor.SetEncryptionInfo(mEncryptPassword, password);
                 return encryptor;
             }
             Guid salt = Guid.NewGuid();
-            bapl = salt.ToByteArray();
-            encryptor.SetEncryptionInfo(bapl, password);
+            mEncryptPassword = salt.ToByteArray();
+            encryptor.SetEncryptionInfo(mEncryptPassword, password);
             return encryptor;
         }
 
-        private void SetSharedStringTable(SharedStringTable2 table, ExcelParseOptions options)
+        // The strings of the file's SST record, in its order (a cell's LABELSST index is its place there); the
+        // cells read later count their uses. A string the table holds twice maps to its first copy (IndexMap).
+        private void SetSharedStringTable(SstRecord table, ExcelParseOptions options)
         {
-            bani.OriginalSST = table;
+            object[] strings = table.Strings;
+            for (int i = 0; i < strings.Length; i++)
+            {
+                int index = mDictionary.AddIncrease(strings[i], false);
+                if (index != i)
+                    mDictionary.IndexMap[i] = index;
+            }
         }
 
         internal void InitializeStyles(bool createDefaults, List<StyleRecord2> styleRecords, Dictionary<int, int> formatIndexes)
         {
             MergeExtFormats(createDefaults, styleRecords);
-            banf.InitializeRecords();
+            mFormats.InitializeRecords();
             if (createDefaults)
             {
                 InitializeFonts();
@@ -221,7 +229,7 @@ namespace MellaRio.Core.Spreadsheet
 
         private void ClearExternalLinks()
         {
-            if (banr)
+            if (fLoading)
             {
                 return;
             }
@@ -332,7 +340,7 @@ namespace MellaRio.Core.Spreadsheet
         private void MapNamedStyles(Dictionary<int, int> formatIndexes)
         {
             int styleNameId = 2;
-            using (IEnumerator<KeyValuePair<int, CellNumberFormat>> enumerator = banf.GetEntryEnumerator())
+            using (IEnumerator<KeyValuePair<int, CellNumberFormat>> enumerator = mFormats.GetEntryEnumerator())
             {
                 while (enumerator.MoveNext())
                 {

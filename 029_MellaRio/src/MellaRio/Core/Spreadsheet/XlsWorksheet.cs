@@ -424,6 +424,8 @@ namespace MellaRio.Core.Spreadsheet
             {
                 info.SetWidth((ushort)Math.Round(ParentWorkbook.WidthToFileWidth(width) * 256));
             }
+            if (ColumnWidthChanged != null)
+                ColumnWidthChanged(this, new XlsEventArgs(column, width, "ColumnWidth"));
         }
 
         internal void SetColumnWidthInPixels(int column, int pixels)

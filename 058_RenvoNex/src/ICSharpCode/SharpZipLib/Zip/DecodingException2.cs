@@ -1,5 +1,4 @@
 using System;
-using ICSharpCode.SharpZipLib.Checksums;
 
 namespace ICSharpCode.SharpZipLib.Zip
 {

@@ -42,6 +42,31 @@ namespace MellaRio.Core.Parser.Biff_Records
             }
         }
 
+        // Reads the record at the reader's position (RecordFactory.ReadRecord, for every record of a .xls stream):
+        // type and size, then its data, decrypted when a decryptor is given (BOF and FILEPASS are never
+        // encrypted; the key stream runs on the data's position in the stream), parsed by ParseStructure.
+        // Returns the number of bytes read.
+        public virtual int FillRecord(BinaryReader reader, DataProvider provider, MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor, byte[] buffer)
+        {
+            long start = reader.BaseStream.Position;
+            m_iCode = reader.ReadUInt16();
+            m_iLength = reader.ReadUInt16();
+            byte[] data = new byte[m_iLength];
+            ReadFully(reader.BaseStream, data, m_iLength);
+            if (provider == null)
+            {
+                provider = new DataProvider();
+            }
+            provider.EnsureCapacity(m_iLength);
+            provider.WriteBytes(0, data);
+            if (decryptor != null && TypeCode != TBIFFRecord.BOF && TypeCode != TBIFFRecord.FilePass)
+            {
+                decryptor.Decrypt(provider, 0, m_iLength, start + 4);
+            }
+            ParseStructure(provider, 0, m_iLength, ExcelVersion.Version97to2003);
+            return m_iLength + 4;
+        }
+
         private static void ReadFully(Stream stream, byte[] buffer, int count)
         {
             int read = 0;

@@ -187,7 +187,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             else if (referenceType == ChartAIRecord.ReferenceType.Worksheet)
             {
                 Ptg[] arrPtg = text.GetFormulaTokens();
-                formulaText = "" + workbook.FormulaUtil.PtgArrayToString(arrPtg);
+                formulaText = "" + workbook.FormulaUtil.ToFormulaString(arrPtg);
                 formulaTokens = arrPtg;
                 hasCustomName = false;
             }
@@ -362,7 +362,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             value = value.Substring(1);
             try
             {
-                formula = workbook.FormulaUtil.ParseString(value);
+                formula = workbook.FormulaUtil.ParseFormulaString(value);
                 IRangeResolver getter = (IRangeResolver)formula[0];
                 this.nameRange = getter.GetReference(workbook, null);
             }

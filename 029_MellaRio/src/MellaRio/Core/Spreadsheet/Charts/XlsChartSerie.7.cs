@@ -177,7 +177,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get
             {
                 if (formulaText == null) return formulaText;
-                if ((formulaText.Length > 0) && (formulaText[0] == '=') && (formulaTokens != null)) return "=" + workbook.FormulaUtil.ParsePtgTokenCollectionToString(formulaTokens);
+                if ((formulaText.Length > 0) && (formulaText[0] == '=') && (formulaTokens != null)) return "=" + workbook.FormulaUtil.ToFormulaString(formulaTokens);
                 return formulaText;
             }
         }
@@ -402,7 +402,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         private Ptg[] ParseFormulaPtgs()
         {
             if (this.nameRange == null && this.formulaText != null && this.formulaText[0] == '=')
-                return this.workbook.FormulaUtil.ParseFormula(UtilityMethods.RemoveLeadingEquals(this.formulaText));
+                return this.workbook.FormulaUtil.ParseFormulaString(UtilityMethods.RemoveEqualSign(this.formulaText));
 
             return ((IRangeCopy)this.nameRange).GetNativePtg();
         }

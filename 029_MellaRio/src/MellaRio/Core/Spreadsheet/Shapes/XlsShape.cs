@@ -942,13 +942,13 @@ namespace MellaRio.Core.Spreadsheet.Shapes
                 if (_onActionPtgs == null)
                     return null;
 
-                return _book.FormulaUtil.ParsePtgArray2String(_onActionPtgs);
+                return _book.FormulaUtil.ToFormulaString(_onActionPtgs);
             }
 
             set
             {
                 if (value != null)
-                    _onActionPtgs = _book.FormulaUtil.ParseString2PtgArray(value);
+                    _onActionPtgs = _book.FormulaUtil.ParseFormulaString(value);
                 else
                     _onActionPtgs = null;
             }

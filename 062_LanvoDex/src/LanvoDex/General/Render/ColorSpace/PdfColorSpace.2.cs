@@ -32,7 +32,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 			}
 			if (obj != null) {
 				for (int i = 0; i < 3; i++) {
-					whitePoint[i] = ((obj as PdfBoxArray).getPdfObject(i) as PdfNumber).floatValue();
+					whitePoint[i] = ((obj as PdfBoxArray).getPdfObject(i) as PdfNumber).FloatValue();
 				}
 			}
 
@@ -43,7 +43,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 			}
 			if (obj1 != null) {
 				for (int i = 0; i < 3; i++) {
-					defaultComponents[i] = ((obj1 as PdfBoxArray).getPdfObject(i) as PdfNumber).floatValue();
+					defaultComponents[i] = ((obj1 as PdfBoxArray).getPdfObject(i) as PdfNumber).FloatValue();
 				}
 			}
 
@@ -54,7 +54,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 			}
 			if (obj2 != null) {
 				for (int i = 0; i < 3; i++) {
-					gamma[i] = ((obj2 as PdfBoxArray).getPdfObject(i) as PdfNumber).floatValue();
+					gamma[i] = ((obj2 as PdfBoxArray).getPdfObject(i) as PdfNumber).FloatValue();
 				}
 			}
 
@@ -65,7 +65,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 			}
 			if (obj4 != null) {
 				for (int i = 0; i < 9; i++) {
-					xyzMatrix[i] = ((obj4 as PdfBoxArray).getPdfObject(i) as PdfNumber).floatValue();
+					xyzMatrix[i] = ((obj4 as PdfBoxArray).getPdfObject(i) as PdfNumber).FloatValue();
 				}
 			}
 
@@ -210,7 +210,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 			}
 			if (obj != null) {
 				for (int i = 0; i < 3; i++) {
-					whitePoint[i] = ((obj as PdfBoxArray).getPdfObject(i) as PdfNumber).floatValue();
+					whitePoint[i] = ((obj as PdfBoxArray).getPdfObject(i) as PdfNumber).FloatValue();
 				}
 			}
 
@@ -220,7 +220,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 			}
 			if (obj1 != null) {
 				for (int i = 0; i < 3; i++) {
-					fallbackComponents[i] = ((obj1 as PdfBoxArray).getPdfObject(i) as PdfNumber).floatValue();
+					fallbackComponents[i] = ((obj1 as PdfBoxArray).getPdfObject(i) as PdfNumber).FloatValue();
 				}
 			}
 
@@ -230,7 +230,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 			}
 			if (obj2 != null) {
 				for (int i = 0; i < 4; i++) {
-					range[i] = ((obj2 as PdfBoxArray).getPdfObject(i) as PdfNumber).floatValue();
+					range[i] = ((obj2 as PdfBoxArray).getPdfObject(i) as PdfNumber).FloatValue();
 				}
 			}
 		}
@@ -399,7 +399,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 			}
 			if (obj != null) {
 				for (int i = 0; i < 3; i++) {
-					whitePoint[i] = ((obj as PdfBoxArray).getPdfObject(i) as PdfNumber).floatValue();
+					whitePoint[i] = ((obj as PdfBoxArray).getPdfObject(i) as PdfNumber).FloatValue();
 				}
 			}
 
@@ -409,13 +409,13 @@ namespace LanvoDex.General.Render.ColorSpace {
 			}
 			if (obj1 != null) {
 				for (int i = 0; i < 3; i++) {
-					fallbackRgb[i] = ((obj1 as PdfBoxArray).getPdfObject(i) as PdfNumber).floatValue();
+					fallbackRgb[i] = ((obj1 as PdfBoxArray).getPdfObject(i) as PdfNumber).FloatValue();
 				}
 			}
 
 			BrilaLioPrimitive obj2 = ColorModelConverter.GetEntry(dic, LanvoDex.Actions.PdfNamedAction.DecryptString("", 14));
 			if (obj2 != null) {
-				gamma = (obj2 as PdfNumber).floatValue();
+				gamma = (obj2 as PdfNumber).FloatValue();
 			}
 		}
 
@@ -595,7 +595,7 @@ namespace LanvoDex.General.Render.ColorSpace {
             double y = colorElement[2];
             double k = colorElement[3];
             double r, g, b;
-            ColorModelConverter.CMYKtoRGB(c, m, y, k, out r, out g, out b);
+            ColorModelConverter.CmykToRgbInterpolated(c, m, y, k, out r, out g, out b);
             float blue = (float)b;
             float green = (float)g;
             float red = (float)r;

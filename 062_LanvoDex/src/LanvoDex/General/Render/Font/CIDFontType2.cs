@@ -9,6 +9,14 @@ namespace LanvoDex.General.Render.Font
     {
         private int maxCid;
         private IDictionary<char, float> widths;
+        // 024 CIDFontType2's accessor of the /W widths (024 TextOperandParser reads it for glyph widths)
+        public IDictionary<char, float> Widths
+        {
+            get
+            {
+                return widths;
+            }
+        }
 
         private IDictionary<char, float> verticalWidths;
         private int defaultWidth;

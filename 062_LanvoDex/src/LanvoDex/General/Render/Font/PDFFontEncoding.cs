@@ -68,7 +68,7 @@ namespace LanvoDex.General.Render.Font
                 else
                 {
                     CMap loader = new CMap();
-                    archive = loader.LoadEmbeddedCMap();
+                    archive = loader.LoadCollection();
                     if (archive != null)
                     {
                         if (archive.EntryMap().ContainsKey(PdfNamedAction.DecryptString("", 7) + cmapName))
@@ -76,7 +76,7 @@ namespace LanvoDex.General.Render.Font
                             ZipEntry entry = archive.EntryMap()[PdfNamedAction.DecryptString("", 7) + cmapName];
                             if (entry != null)
                             {
-                                cmap = new CMap(entry.OpenStream());
+                                cmap = new CMap(entry.DataStream);
                                 entry.Dispose();
                                 archive.Dispose();
                                 cmapCache.Add(cmapName, cmap);
@@ -229,7 +229,7 @@ namespace LanvoDex.General.Render.Font
                 if (collection != PdfNamedAction.DecryptString("", 3))
                 {
                     loader = new CMap();
-                    archive = loader.LoadEmbeddedCMap();
+                    archive = loader.LoadCollection();
                     if (archive == null)
                     {
                         toUnicodeSource = new CMap();
@@ -243,7 +243,7 @@ namespace LanvoDex.General.Render.Font
                         }
                         else
                         {
-                            toUnicodeSource = new CMap(entry.OpenStream());
+                            toUnicodeSource = new CMap(entry.DataStream);
                             entry.Dispose();
                             archive.Dispose();
                         }
@@ -363,7 +363,7 @@ namespace LanvoDex.General.Render.Font
                         }
                     case CompositeFontType:
                         {
-                            if (cmap.GetCodeSpaceLength() == 1)
+                            if (cmap.CodeLength == 1)
                             {
                                 rawchar = rawchars[i];
                                 char converted = MapThroughToUnicode(diff, rawchars[i], false);
@@ -378,8 +378,8 @@ namespace LanvoDex.General.Render.Font
                             {
                                 glyphList.Add(new PDFGlyph(rawchars[0], (string)null, new PointF(0.26f, 0)));
                             }
-                            else if (cmap != null && cmap.CodeMappings.Count > 0 && cmap.GetCMapName() != null
-                                && cmap.GetCMapName().IndexOf(PdfNamedAction.DecryptString("", 16)) >= 0
+                            else if (cmap != null && cmap.unicodeByCode.Count > 0 && cmap.CMapName != null
+                                && cmap.CMapName.IndexOf(PdfNamedAction.DecryptString("", 16)) >= 0
                                 && cmap.ContainsCode((int)rawchars[i]) && rawchars[i] != 0)
                             {
                                 rawchar = rawchars[i];
@@ -470,7 +470,7 @@ namespace LanvoDex.General.Render.Font
                         }
                     case CompositeFontType:
                         {
-                            if (cmap.GetCodeSpaceLength() == 1)
+                            if (cmap.CodeLength == 1)
                             {
                                 char srcch = rawchars[i];
                                 srcch = (char)(srcch & 0XFF);
@@ -532,7 +532,7 @@ namespace LanvoDex.General.Render.Font
             char newchar = code;
             if (cmap != null)
             {
-                s = cmap.GetMappedValue((int)code);
+                s = cmap.GetUnicode((int)code);
                 if (s != string.Empty)
                 {
                     rawchar = (char)int.Parse(s, System.Globalization.NumberStyles.HexNumber);
@@ -544,10 +544,10 @@ namespace LanvoDex.General.Render.Font
             }
             if (font.Descriptor.FontFile2 == null && font.Descriptor.FontFile3 == null)
             {
-                newToUnicodeString = toUnicodeMap.glyphTable.GetMappedValue((int)rawchar);
+                newToUnicodeString = toUnicodeMap.glyphTable.GetUnicode((int)rawchar);
                 if (newToUnicodeString == string.Empty)
                 {
-                    newToUnicodeString = toUnicodeMap.glyphTable.GetMappedValue((int)code);
+                    newToUnicodeString = toUnicodeMap.glyphTable.GetUnicode((int)code);
                 }
                 if (newToUnicodeString != string.Empty)
                 {

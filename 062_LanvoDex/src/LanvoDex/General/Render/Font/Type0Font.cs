@@ -89,7 +89,7 @@ namespace LanvoDex.General.Render.Font
             }
 
             toUnicode.WriteObjectTree();
-            string streamContent = Encoding.UTF8.GetString(toUnicode.ToBytes(), 0, toUnicode.ToBytes().Length);
+            string streamContent = System.Text.Encoding.UTF8.GetString(toUnicode.ToBytes(), 0, toUnicode.ToBytes().Length);
 
             bool inRange = false, inChar = false;
             int firstIndex = streamContent.IndexOf("beginbfchar");

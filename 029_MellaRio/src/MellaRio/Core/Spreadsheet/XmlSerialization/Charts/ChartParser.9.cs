@@ -68,14 +68,14 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                         {
                             MemoryStream mstream = new MemoryStream();
                             StreamWriter sw = new StreamWriter(mstream);
-                            XmlWriter xr = UtilityMethods.CreateXmlWriter(sw);
+                            XmlWriter xr = UtilityMethods.CreateWriter(sw);
                             xr.WriteNode(reader, false);
                             xr.Flush();
                             mstream.Position = 0;
                             for (int i = 0; (i < datapointSeries.Count); i++)
                             {
                                 mstream.Position = 0;
-                                XmlReader stxt = UtilityMethods.CreateXmlReader(mstream);
+                                XmlReader stxt = UtilityMethods.CreateReader(mstream);
                                 stxt.Read();
                                 IChartDataLabels templabels = datapointSeries[i].DataPoints.DefaultDataPoint.DataLabels;
                                 WorkbookDataHolder sfHolder = chartShape.InnerWorkbook.DataHolder;
