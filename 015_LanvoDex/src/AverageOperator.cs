@@ -4,7 +4,7 @@ class AverageOperator : IBlend
     /// The divisor is a parameter, so this is a mean only when divisor is 2; zero gives infinity or
     /// NaN.
     /// </summary>
-    public double __n5feceb66ffc86f38d952786c(double first, double second, double divisor)
+    public double Blend(double first, double second, double divisor)
     {
         return (first + second) / divisor;
     }

@@ -3,7 +3,7 @@ class ClampOperator : IBlend
     /// <summary>
     /// Assumes min &lt;= max; otherwise the min test wins, so the result is min.
     /// </summary>
-    public double __n5feceb66ffc86f38d952786c(double min, double value, double max)
+    public double Blend(double min, double value, double max)
     {
         if (value < min)
         {

@@ -1,5 +1,5 @@
 internal class DefaultFactory : IColorSupplier {
-    public IStringSink __n5feceb66ffc86f38d952786c() {
+    public IStringSink CreateSink() {
         return new Logger();
     }
 }

@@ -10,7 +10,7 @@ internal sealed partial class DomAttribute : DomNode2
 
 	private bool isReadOnly;
 
-	internal DomAttribute(PrefixedName name, DomNode context)
+	internal DomAttribute(PrefixedName name, DomDocument context)
 		: base(context)
 	{
 		owner = name;

@@ -8,7 +8,7 @@ internal partial class DomElement : DomNode2, ISizeSource
 
     private IStyleSet style;
 
-    protected internal DomElement(PrefixedName name, DomNode owner)
+    protected internal DomElement(PrefixedName name, DomDocument owner)
         : base(owner)
     {
         qualifiedName = name;

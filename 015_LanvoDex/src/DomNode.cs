@@ -1,6 +1,23 @@
-internal partial class DomNode : DomNode2, INodeFactory, IFinder
+internal partial class DomDocument : DomNode2, INodeFactory, IFinder
 {
-    protected internal DomNode(NamespaceResolver owner)
+    private readonly NamespaceResolver owner;
+    internal readonly string localName;
+    internal readonly string namespaceUri;
+    internal readonly string prefixName;
+    internal readonly string valueName;
+    internal readonly string typeName;
+    internal readonly string idName;
+    internal readonly string textName;
+    internal readonly string commentName;
+    internal readonly string attributeName;
+    internal readonly string elementName;
+    internal readonly string documentName;
+    private bool isEnabled;
+    private string baseUri;
+    private PropertyBag nameStack;
+    private DomNode2 parentNode;
+
+    protected internal DomDocument(NamespaceResolver owner)
     {
         System.Xml.XmlNameTable nameTable;
         int key = 19;
@@ -21,7 +38,7 @@ internal partial class DomNode : DomNode2, INodeFactory, IFinder
 
     internal System.Xml.XmlNameTable GetNameTable()
     {
-        return owner.NameTable();
+        return owner.GetNameTable();
     }
 
     public System.Xml.XmlNamespaceManager GetNamespaceManager()
@@ -51,7 +68,7 @@ internal partial class DomNode : DomNode2, INodeFactory, IFinder
 
     protected virtual DomElement FindElementByName(string name)
     {
-        IElementCursor cursor = ((INodeFactory)this).CreateElementCursor(GetFirstChild(), 1, new NodeNameFilter(name), false);
+        IElementCursor cursor = ((INodeFactory)this).CreateCursor(GetFirstChild(), 1, new NodeNameFilter(name), false);
         return cursor.FindFirst() as DomElement;
     }
 
@@ -201,7 +218,7 @@ internal partial class DomNode : DomNode2, INodeFactory, IFinder
 
     public DomElement FindElement(string id)
     {
-        NodeEnumerator2 walker = ((INodeFactory)GetOwnerDocument()).CreateNodeEnumerator(this, 1, new NameMatcher2(id), false);
+        NodeEnumerator2 walker = ((INodeFactory)GetOwnerDocument()).CreateEnumerator(this, 1, new NameMatcher2(id), false);
         DomElement element;
         try
         {
@@ -220,7 +237,7 @@ internal partial class DomNode : DomNode2, INodeFactory, IFinder
         return GetFirstChild() as DeclarationNode;
     }
 
-    public string GetNodeName()
+    public override string GetNodeName()
     {
         return null;
     }
@@ -320,34 +337,34 @@ internal partial class DomNode : DomNode2, INodeFactory, IFinder
         return localName;
     }
 
-    public override LanvoDex.General.Paper.Dom.NodeType GetNodeKind()
+    public override LanvoDex.General.Paper.Dom.NodeType GetNodeType()
     {
         return LanvoDex.General.Paper.Dom.NodeType.Document;
     }
 
     public override DomNode2 CloneNode(bool deep)
     {
-        DomNode clone = GetOwner().CreateDocument(GetPrefix(), GetLocalName(), GetDocumentElement());
+        DomDocument clone = GetOwner().CreateDocument(GetPrefix(), GetLocalName(), GetDocumentElement());
         clone.SetBaseUri(GetBaseUri2());
         return clone;
     }
 
-    IElementCursor INodeFactory.CreateElementCursor(DomNode2 start, int mode, ElementState filter, bool includeSelf)
+    IElementCursor INodeFactory.CreateCursor(DomNode2 start, int mode, ElementState filter, bool includeSelf)
     {
         return new NodeWalker(start, mode, filter, includeSelf);
     }
 
-    NodeEnumerator2 INodeFactory.CreateNodeEnumerator(DomNode2 start, int mode, ElementState filter, bool includeSelf)
+    NodeEnumerator2 INodeFactory.CreateEnumerator(DomNode2 start, int mode, ElementState filter, bool includeSelf)
     {
         return new FilteredNodeWalker(start, mode, filter, includeSelf);
     }
 
-    internal override DomNode2 GetParent()
+    internal DomNode2 GetParent()
     {
         return parentNode;
     }
 
-    internal override void SetParent(DomNode2 node)
+    internal void SetParent(DomNode2 node)
     {
         parentNode = node;
     }

@@ -17,7 +17,7 @@ internal abstract class DomNode2: DispatchedNode
     {
         eventListeners = new Collection<CacheKey>();
     }
-    internal DomNode2(DomNode document)
+    internal DomNode2(DomDocument document)
     {
         if (document == null) {
             throw new ArgumentException();
@@ -187,7 +187,7 @@ internal abstract class DomNode2: DispatchedNode
         if (newChild.GetParentNode() != null) {
             newChild.GetParentNode().RemoveChild(newChild);
         }
-        var newDocument = newChild as DomNode;
+        var newDocument = newChild as DomDocument;
         var owner = GetOwnerDocument();
         if (newDocument != null && newDocument != owner) {
             throw new ArgumentException();

@@ -353,7 +353,7 @@ internal class ElementStyle : CssStyleContext
 
     public CursorValue Cursor
     {
-        get { return this.ResolveValue<CursorProperty>(PropertyType.Cursor, CursorProperty.InitialCursor()).Value; }
+        get { return this.ResolveValue<CursorProperty>(PropertyType.Cursor, CursorProperty.Initial()).Value; }
     }
 
     public ShadowList BoxShadow

@@ -85,7 +85,7 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     /// width is to define.</param>
     /// <returns>The advance width of the glyph corresponding
     /// to the specified code in font design units.</returns>
-    public override double GetAdvanceWidth(ValueBase code)
+    public override double GetWidth(ValueBase code)
     {
         // Character code.
         ZeroValue charCode = code as ZeroValue;
@@ -106,7 +106,7 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
                 charCode.GetValue()).AdvanceWidth;
         }
         else
-            return base.__n0b918943df0962bc7a1824c0(code);
+            return base.GetWidth(code);
     }
 
     #endregion
@@ -200,7 +200,12 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     /// <see cref="T:BoundingBox3"/> instance.
     /// </summary>
     /// <returns>Font's glyphs' metrics.</returns>
-    public override BoundingBox3 Bounds5()
+    public override BoundingBox3 Bounds
+    {
+        get { return Bounds5(); }
+    }
+
+    public BoundingBox3 Bounds5()
     {
         // Double-checked locking builds the box only once, even when several threads ask for it at
         // the same time.
@@ -234,7 +239,12 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     /// the 1000-based space.
     /// </summary>
     /// <returns>The font's matrix.</returns>
-    public override AffineMatrix TransformMatrix()
+    public override AffineMatrix Matrix
+    {
+        get { return TransformMatrix(); }
+    }
+
+    public AffineMatrix TransformMatrix()
     {
         // Double-checked locking builds the matrix only once. The scale is fixed by Count() at its
         // first use and is never recomputed.
@@ -269,12 +279,12 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     /// <param name="second">The second code.</param>
     /// <returns>Kerning amount between the given pair of glyph
     /// codes.</returns>
-    public override double GetKerningValue(ValueBase first,
+    public override double Distance(ValueBase first,
         ValueBase second)
     {
         // Kerning pairs held by this instance take precedence. Only when it has none are the pairs
         // of Font().adkj() consulted. A pair found in neither gives 0.
-        if (mwu.Count > 0)
+        if (distances.Count > 0)
             return base.Distance(first, second);
 
         if (font.Font != null)
@@ -295,7 +305,13 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     /// used to design the font.
     /// </summary>
     /// <returns>Font's design units per em value.</returns>
-    public override uint __nd59eced1ded07f84c145592f()
+    public override uint Count
+    {
+        get { return UnitsPerEm(); }
+        set { UnitsPerEm(value); }
+    }
+
+    public uint UnitsPerEm()
     {
         // Without Next() the value defaults to 1000.
         if (font.Next != null)
@@ -308,7 +324,7 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     /// Sets the design units per em value.
     /// </summary>
     /// <param name="value">Design units per em value.</param>
-    public override void UnitsPerEm(uint value)
+    public void UnitsPerEm(uint value)
     {
         if (font.Next != null)
             font.Next.aikj(value);
@@ -327,7 +343,7 @@ internal class FontMetricsProvider : CostModel, ITextMetrics
     /// data structures like a hash table.</returns>
     /// <exception cref="T:System.NullReferenceException">
     /// The code is a null reference.</exception>
-    public override int __nd59eced1ded07f84c145592f(
+    public override int GetKey(
         ValueBase code)
     {
         // Character code.

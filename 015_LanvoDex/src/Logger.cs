@@ -19,7 +19,7 @@ internal class Logger : IStringSink
 
         }
 
-        public  void WriteLog(string A_0)
+        public  void Write(string A_0)
         {
             if (logger.IsActive())
             {

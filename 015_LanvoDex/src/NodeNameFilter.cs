@@ -9,7 +9,7 @@ internal class NodeNameFilter : ElementState
 		this.name = name;
 	}
 
-	public short __n5feceb66ffc86f38d952786c(DomNode2 node)
+	public short AcceptNode(DomNode2 node)
 	{
 		if (((DomElement)node).UpperTagName().Equals(name, StringComparison.OrdinalIgnoreCase))
 		{

@@ -1,6 +1,6 @@
 internal class OffsetCombiner : IBlend
 {
-    public double Combine(double value, double offset, double baseline)
+    public double Blend(double value, double offset, double baseline)
     {
         return value + offset - baseline;
     }

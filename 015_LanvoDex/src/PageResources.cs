@@ -57,6 +57,11 @@ internal class PageResources : IProvider2
         }
     }
 
+    IEnabledState IProvider2.Content()
+    {
+        return Content;
+    }
+
     private void EnsureOCProperties()
     {
         if (m_ocProperties == null)

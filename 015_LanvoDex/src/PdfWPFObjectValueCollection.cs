@@ -27,7 +27,7 @@ internal class BinaryFormula : IMeasureProvider
         get { return rightOperand; }
     }
 
-    public double Evaluate(EvaluationContext context)
+    public double Measure(EvaluationContext context)
     {
         double left = Evaluator.Resolve(LeftOperand, context);
         double right = Evaluator.Resolve(RightOperand, context);

@@ -5,7 +5,7 @@ using System;
 /// </summary>
 internal class PolarConverter : IBlend
 {
-    public double Evaluate(double length, double x, double y)
+    public double Blend(double length, double x, double y)
     {
         return length * Math.Sin(Math.Atan2(y, x));
     }

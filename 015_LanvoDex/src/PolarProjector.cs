@@ -7,7 +7,7 @@ internal class PolarProjector : IBlend
     /// Returns radius times the cosine of the angle to (x, y); for (3, 4) at radius 10 that gives
     /// 6.
     /// </summary>
-    public double  __n5feceb66ffc86f38d952786c(double  radius, double  x, double  y)
+    public double  Blend(double  radius, double  x, double  y)
     {
         return radius * Math.Cos(Math.Atan2(y, x));
     }

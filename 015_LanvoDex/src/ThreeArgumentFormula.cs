@@ -45,11 +45,11 @@ internal class ThreeArgumentFormula : IMeasureProvider
         this.blend = blend;
     }
 
-    public double __n5feceb66ffc86f38d952786c(EvaluationContext context)
+    public double Measure(EvaluationContext context)
     {
         double num = Evaluator.Resolve(FirstOperand, context);
         double num2 = Evaluator.Resolve(SecondOperand, context);
         double num3 = Evaluator.Resolve(ThirdOperand, context);
-        return blend.__n5feceb66ffc86f38d952786c(num, num2, num3);
+        return blend.Blend(num, num2, num3);
     }
 }

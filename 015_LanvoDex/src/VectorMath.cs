@@ -9,7 +9,7 @@ internal class VectorMath : IBlend
     /// <summary>
     /// Euclidean length. For example, (2,3,6) gives 7. Large components may overflow to infinity.
     /// </summary>
-    public double Magnitude(double x, double y, double z) 
+    public double Blend(double x, double y, double z) 
     {
         return (System.Math.Sqrt((x * x) + (y * y) + (z * z)));
     }

@@ -67,6 +67,9 @@ internal class ListRecord : BinaryRecord
     }
 }
 
+#if LANVODEX_015_HEADEREDRECORD_COPY
+// Out: no user. The compiled HeaderedRecord is protected.cs's (RecordBase2, the 0xF122 property table that
+// TaggedObjectList.Outlines reads/writes through Read/Write); this one merged into it by name (CS0260/CS0263).
 internal class HeaderedRecord : BinaryRecord
 {
     private int _recordId;
@@ -124,6 +127,7 @@ internal class HeaderedRecord : BinaryRecord
         aWriter.Write((short)0);//Pad
     }
 }
+#endif
 
 internal class PropertyRecord : BinaryRecord
 {

@@ -115,6 +115,9 @@ internal partial class PatternDictionary : RasterizerBase
     }
 }
 
+// B's 015 BinaryRecord2.cs is the BinaryRecord2 the build uses (drawing blip record; StrictRecord derives from it); this
+// 024 half (Version over a version field) has no user and merged with it under other bases (CS0263).
+#if LANVODEX_024_BINARYRECORD2_COPY
 internal partial class BinaryRecord2 : RecordBase
 {
     internal int Version
@@ -145,3 +148,4 @@ internal partial class BinaryRecord2 : RecordBase
         BinaryHelper.hym(writer, payload);
     }
 }
+#endif

@@ -285,6 +285,9 @@ internal class ActionRecord : RecordBase {
 	}
 }
 
+// B's 015 StreamHeader (LanvoDex.WPF.decompiled.cs: CreateTemplate, built by SignedRecord) is the one the build uses;
+// this 024 record of the same name has no user (CS0101).
+#if LANVODEX_024_STREAMHEADER_COPY
 internal class StreamHeader : RecordBase {
 
 	private long offset;
@@ -370,6 +373,7 @@ internal class StreamHeader : RecordBase {
 		BinaryIo.Write(writer, Count());
 	}
 }
+#endif
 
 internal class IndexEntry : RecordBase {
 

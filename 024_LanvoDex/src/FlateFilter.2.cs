@@ -214,7 +214,7 @@ internal class FlateFilter : PdfFilter
 		}
 
 		MemoryStream result;
-		DeflateDecoder decoder = new DeflateDecoder(stream);
+		InflateStream decoder = new InflateStream(stream);
 		result = new MemoryStream();
 
 		byte[] buf = new byte[BufferSize];

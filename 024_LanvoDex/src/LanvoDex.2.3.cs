@@ -40,6 +40,9 @@ internal struct IndexOffset
 /// Fields follow the order of the Windows BITMAPINFOHEADER structure, so reordering or retyping
 /// them changes that layout.
 /// </summary>
+// The build's BitmapInfoHeader is the DIB header class with its reader/writer (D: 062 BitmapInfoHeader.cs); this GDI
+// struct of the same name has no compiled reader of its fields.
+#if LANVODEX_024_GDI_BITMAPINFOHEADER_STRUCT
 internal struct BitmapInfoHeader
 {
     public int Size;
@@ -54,6 +57,7 @@ internal struct BitmapInfoHeader
     public int biClrUsed;
     public int biClrImportant;
 }
+#endif
 
 internal struct PlacedValue
 {

@@ -90,7 +90,7 @@ internal partial class TextOperandParser
                     {
                         if (lines.Length > 1)
                         {
-                            string value = FontNameUtility.HexToString(parts[1]);
+                            string value = FontNameUtility.DecodeHexChunks(parts[1]);
                             double code = (double)long.Parse(parts[0], System.Globalization.NumberStyles.HexNumber);
                             if (!map.ContainsKey(code))
                             {
@@ -102,7 +102,7 @@ internal partial class TextOperandParser
                             int partCount = parts.Count;
                             for (int pairIndex = 0; pairIndex < partCount; pairIndex += 2)
                             {
-                                string value = FontNameUtility.HexToString(parts[pairIndex + 1]);
+                                string value = FontNameUtility.DecodeHexChunks(parts[pairIndex + 1]);
                                 double code = (double)long.Parse(parts[pairIndex], System.Globalization.NumberStyles.HexNumber);
                                 if (!map.ContainsKey(code))
                                 {
@@ -159,7 +159,7 @@ internal partial class TextOperandParser
                             code = low + offset;
                             if (!map.ContainsKey(code))
                             {
-                                string value = FontNameUtility.HexToString(parts[valueIndex]);
+                                string value = FontNameUtility.DecodeHexChunks(parts[valueIndex]);
                                 map.Add(code, value);
                                 valueIndex++;
                                 if (valueIndex > parts.Count - 1)
@@ -179,7 +179,7 @@ internal partial class TextOperandParser
                             System.Collections.Generic.List<string> values = TextOperandParser.SplitBracketedParts(rangeLines[nextLine]);
                             foreach (string item in values)
                             {
-                                string value = FontNameUtility.HexToString(item);
+                                string value = FontNameUtility.DecodeHexChunks(item);
                                 if (!map.ContainsKey(code))
                                 {
                                     map.Add(code, value);

@@ -12,7 +12,7 @@ internal partial class TextOperandParser
             return keyValuePair;
         }
 
-        var clipEquation = FontNameUtility.ᜀ(fontSource.ᜈ(LanvoDex.Actions.PdfNamedAction.b("SavePageNumber", 19)));
+        var clipEquation = FontNameUtility.ExtractDestination(fontSource.ᜈ(LanvoDex.Actions.PdfNamedAction.b("SavePageNumber", 19)));
         keyValuePair = clipEquation.ᜅ();
         label = keyValuePair;
         string InsertPositionRow = GetBaseFontName();
@@ -21,7 +21,7 @@ internal partial class TextOperandParser
             keyValuePair = InsertPositionRow;
         }
 
-        keyValuePair = FontNameUtility.ᜅ(keyValuePair);
+        keyValuePair = FontNameUtility.DecodeHexEscapes(keyValuePair);
         if (keyValuePair.Contains(LanvoDex.Actions.PdfNamedAction.b("+", 19)) && !GetIsLoaded())
         {
             keyValuePair = keyValuePair.Split(new char[] { '+' })[1];
@@ -175,7 +175,7 @@ internal partial class TextOperandParser
         string InsertPositionRow = string.Empty;
         if (fontSource.ᜆ(LanvoDex.Actions.PdfNamedAction.b("GetText", 8)))
         {
-            var clipEquation = FontNameUtility.ᜀ(fontSource.ᜈ(LanvoDex.Actions.PdfNamedAction.b("GetText", 8)));
+            var clipEquation = FontNameUtility.ExtractDestination(fontSource.ᜈ(LanvoDex.Actions.PdfNamedAction.b("GetText", 8)));
             keyValuePair = clipEquation.ᜅ();
             InsertPositionRow = clipEquation.ᜅ();
             string startIndex = GetBaseFontName();
@@ -185,7 +185,7 @@ internal partial class TextOperandParser
                 InsertPositionRow = startIndex;
             }
 
-            InsertPositionRow = FontNameUtility.ᜅ(InsertPositionRow);
+            InsertPositionRow = FontNameUtility.DecodeHexEscapes(InsertPositionRow);
             if (InsertPositionRow.Contains(LanvoDex.Actions.PdfNamedAction.b("GetPressText", 8)) && !GetIsLoaded())
             {
                 InsertPositionRow = InsertPositionRow.Split(new char[] { '+' })[1];

@@ -187,9 +187,9 @@ internal partial class TextOperandParser
             return result;
         }
 
-        PdfName baseFont = FontNameUtility.ToName(fontSource.GetItem(PdfNamedAction.b("", 15)));
+        PdfName baseFont = FontNameUtility.ExtractDestination(fontSource.GetItem(PdfNamedAction.b("", 15)));
         string fontName = baseFont.GetValue();
-        fontName = FontNameUtility.NormalizeFontName(fontName);
+        fontName = FontNameUtility.DecodeHexEscapes(fontName);
 
         if (!fontName.Contains(PdfNamedAction.b("", 15))
             && !fontName.Contains(PdfNamedAction.b("", 15))

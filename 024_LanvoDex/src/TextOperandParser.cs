@@ -233,11 +233,11 @@ internal partial class TextOperandParser
 		}
 		if (fontDictionary.HasName("2"))
 		{
-			firstChar = FontNameUtility.ᜁ(fontDictionary.ᜈ("3")).ᜀ();
+			firstChar = FontNameUtility.ExtractAction(fontDictionary.ᜈ("3")).IntValue;
 		}
 		if (fontDictionary.HasName("4"))
 		{
-			lastChar = FontNameUtility.ᜁ(fontDictionary.ᜈ("5")).ᜀ();
+			lastChar = FontNameUtility.ExtractAction(fontDictionary.ᜈ("5")).IntValue;
 		}
 	}
 
@@ -385,7 +385,7 @@ internal partial class TextOperandParser
 		}
 		if (val3 != null)
 		{
-			text = FontNameUtility.ᜀ(val3).ᜅ();
+			text = FontNameUtility.ExtractDestination(val3).ᜅ();
 		}
 		else
 		{
@@ -397,7 +397,7 @@ internal partial class TextOperandParser
 		}
 		if (val8 != null)
 		{
-			text2 = FontNameUtility.ᜀ(val8).ᜅ();
+			text2 = FontNameUtility.ExtractDestination(val8).ᜅ();
 		}
 		if (text.Contains("30") && text2 == "31")
 		{

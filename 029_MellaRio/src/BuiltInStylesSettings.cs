@@ -19,4 +19,12 @@ internal class BuiltInStylesSettings : XlsObject, ICalculationOptions
         get { return m_calculationMode; }
         set { m_calculationMode = value; }
     }
+
+    // A copy for a copied workbook (XlsWorkbook.Clone), owned by it.
+    public object Clone(object parent)
+    {
+        BuiltInStylesSettings copy = (BuiltInStylesSettings)MemberwiseClone();
+        copy.SetParent(parent);
+        return copy;
+    }
 }

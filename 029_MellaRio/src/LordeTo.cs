@@ -348,7 +348,7 @@ internal sealed class WorksheetHelper
 	public static bool HasCellAt(MellaRio.Core.IInternalWorksheet worksheet, int row, int column)
 	{
 		MellaRio.Core.Spreadsheet.Collections.XlsCellRecordCollection cellRecords = worksheet.CellRecords;
-		return cellRecords.Table.Contains(row, column);
+		return cellRecords.Contains(row, column);
 	}
 
 	public static RecordTableWriter FindCell(MellaRio.Core.IInternalWorksheet worksheet, int row, bool create)
@@ -359,8 +359,7 @@ internal sealed class WorksheetHelper
 			return null;
 		}
 		MellaRio.ExcelVersion version = worksheet.Workbook.Version;
-		int blockSize = (worksheet as MellaRio.Core.Spreadsheet.XlsObject).AppImplementation.GetRowBlockSize();
-		return cellRecords.Table.GetOrCreateRow(row, blockSize, create, version);
+		return cellRecords.Table.GetOrCreate(row, worksheet.DefaultPrintRowHeight, create, version);
 	}
 
 	[System.CLSCompliant(false)]

@@ -112,7 +112,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 			{
 				FormulaRecord obj = RecordFactory.ParseRecord(dataProvider, index, ExcelVersion) as FormulaRecord;
 				Ptg[] array = obj.Tokens();
-				obj.Tokens(workbook.FormulaUtil.OffsetTokensByRectangles(array, sourceSheet, targetSheet, formularange, offsetofoldreference, returnarange, obj.GetRow() + 1, obj.GetColumn() + 1));
+				obj.Tokens(workbook.FormulaUtil.OffsetTokensByRectangles(array, sourceSheet, targetSheet, formularange, offsetofoldreference, returnarange, obj.FirstValue + 1, obj.Priority + 1));
 				if (sourceSheet == targetSheet && obj.FormulaKind == 1 && worksheet.CellRecords.Table.GetSharedFormulas().ContainsKey(obj.SharedFormulaIndex))
 				{
 					SharedFormulaRecord2 obj2 = worksheet.CellRecords.Table.GetSharedFormulas()[obj.SharedFormulaIndex];
@@ -266,7 +266,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 				SharedAreaPtg sharedPtg = (SharedAreaPtg)array[0];
 				if (sharedPtg.Row() == row && sharedPtg.Column() == column)
 				{
-					array = FormulaUtil.ConvertSharedTokens(range, book, formulaRecord.GetRow(), startIndex);
+					array = FormulaUtil.ConvertSharedTokens(range, book, formulaRecord.FirstValue, startIndex);
 					formulaRecord.Tokens(array);
 					int storeSize = formulaRecord.GetStoreSize(ExcelVersion);
 					ReplaceRecord(index, num2 + 4, storeSize + 4, formulaRecord, index_r);

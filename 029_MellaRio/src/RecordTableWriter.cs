@@ -353,7 +353,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         stringRecord.SetText(text);
 
         int size = stringRecord.GetStoreSize(ExcelVersion) + 4;
-        InsertRecordData(pos, 0, size, stringRecord, block);
+        ReplaceRecordData(pos, 0, size, stringRecord, block);
     }
 
     [CLSCompliant(false)]
@@ -382,7 +382,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
             return;
 
         int size = 4 + record.GetStoreSize(ExcelVersion);
-        InsertRecordData(pos, 0, size, record, block);
+        ReplaceRecordData(pos, 0, size, record, block);
     }
 
     /// <summary>

@@ -123,7 +123,7 @@ internal partial class WorksheetXmlWriter5
             throw new ArgumentNullException("format");
         const string dxfName = "dxf";
         writer.WriteStartElement(dxfName);
-        bool hasExtension = style != null && style.StyleExtension() != null && style.StyleExtension().GetContent() != null;
+        bool hasExtension = style != null && style.StyleExtension() != null && style.StyleExtension().Record != null;
         if (!hasExtension && !format.IsPatternFormatPresent && !format.IsBorderFormatPresent && !format.IsFontFormatPresent)
         {
             writer.WriteStartElement("font");
@@ -132,7 +132,7 @@ internal partial class WorksheetXmlWriter5
         WriteFont(writer, format);
         if (hasExtension)
         {
-            WriteStyleExtension(writer, style.StyleExtension().GetContent());
+            WriteNumberFormat(writer, style.StyleExtension().Record);
         }
         WriteFill(writer, format);
         FillBorderTag(writer, format, style);

@@ -65,16 +65,16 @@ internal partial class DocxReader : IDisposable
 				continue;
 			}
 			Footnote footnote = new Footnote(document);
-			ReadDocumentXml(reader, footnote);
+			ParseElement(reader, footnote);
 			DictionaryEntry entry = new DictionaryEntry(id, footnote);
 			if (isFootnote)
 			{
-				fieldEntries.Add(entry);
+				entryList.Add(entry);
 			}
 			else
 			{
 				footnote.FootnoteType = FootnoteType.Endnote;
-				bookmarkEntries.Add(entry);
+				endnoteEntries.Add(entry);
 			}
 			positioned = false;
 		}
@@ -156,25 +156,25 @@ internal partial class DocxReader : IDisposable
 		Footnote result = null;
 		if (isFootnote)
 		{
-			int count = FieldEntries().Count;
+			int count = EntryList.Count;
 			for (int i = 0; i < count; i++)
 			{
-				DictionaryEntry entry = FieldEntries()[i];
+				DictionaryEntry entry = EntryList[i];
 				if (entry.Key.ToString() == key)
 				{
-					result = (Footnote)FieldEntries()[i].Value;
+					result = (Footnote)EntryList[i].Value;
 					break;
 				}
 			}
 			return result;
 		}
-		int endnoteCount = BookmarkEntries().Count;
+		int endnoteCount = EndnoteEntries.Count;
 		for (int j = 0; j < endnoteCount; j++)
 		{
-			DictionaryEntry entry = BookmarkEntries()[j];
+			DictionaryEntry entry = EndnoteEntries[j];
 			if (entry.Key.ToString() == key)
 			{
-				result = (Footnote)BookmarkEntries()[j].Value;
+				result = (Footnote)EndnoteEntries[j].Value;
 				break;
 			}
 		}

@@ -240,9 +240,9 @@ internal partial class DocxReader : IDisposable
 	private void ReadComment(XmlReader reader)
 	{
 		int key = 13;
-		if (this.comments == null)
+		if (this.commentsById == null)
 		{
-			this.comments = new Dictionary<string, Comment>();
+			this.commentsById = new Dictionary<string, Comment>();
 		}
 		Comment cm = new Comment(this.document);
 		string str3 = reader.GetAttribute(BookmarkStart.b("", key), this.attributeNames[BookmarkStart.b("", key)]);
@@ -263,8 +263,8 @@ internal partial class DocxReader : IDisposable
 		{
 			cm.Format.Initial = str5;
 		}
-		this.comments.Add(str3, cm);
-		this.ReadDocumentXml(reader, cm);
+		this.commentsById.Add(str3, cm);
+		this.ParseElement(reader, cm);
 	}
 	private void ReadBodyPart()
 	{
@@ -277,7 +277,7 @@ internal partial class DocxReader : IDisposable
 		XmlReader reader = XmlReaderFactory.Create(part.GetStream());
 		this.ValuePrefix = BookmarkStart.b("", 4);
 		this.PushNamespace(reader, BookmarkStart.b("", 4));
-		this.ReadDocumentXml(reader, null);
+		this.ParseElement(reader, null);
 		this.PopNamespace();
 		this.ValuePrefix = string.Empty;
 		this.ReadSectionPart();

@@ -87,7 +87,7 @@ internal partial class DocxReader : IDisposable
 		}
 
 		Field newField = CreateField(fieldText);
-		if (fieldBegun || CurrentField() == null || (IsFormField() && newField == CurrentField()))
+		if (fieldBegun || CurrentField == null || (IsFormField() && newField == CurrentField))
 		{
 			if (newField.Type == FieldType.FieldMergeField)
 			{
@@ -99,7 +99,7 @@ internal partial class DocxReader : IDisposable
 				newField.IsLocked = isFieldEnd;
 				isFieldEnd = false;
 				AppendParagraphItem(newField, OwnerBase);
-				FieldStack().Push(newField);
+				FieldStack.Push(newField);
 				return;
 			}
 
@@ -122,20 +122,20 @@ internal partial class DocxReader : IDisposable
 			ApplyRevisionMarks(newField);
 			if (!(newField is FormField))
 			{
-				FieldStack().Push(newField);
+				FieldStack.Push(newField);
 			}
 			return;
 		}
 
 		ParagraphBase lastItem = OwnerBase.LastItem as ParagraphBase;
-		IDocumentObject bookmarkEnds = SkipBookmarks(CurrentField().NextSibling);
+		IDocumentObject bookmarkEnds = SkipBookmarks(CurrentField.NextSibling);
 		int fieldIndex = -1;
-		if (CurrentField() != null && bookmarkEnds == null)
+		if (CurrentField != null && bookmarkEnds == null)
 		{
-			lastItem = CurrentField();
-			if (CurrentField().NextSibling == null)
+			lastItem = CurrentField;
+			if (CurrentField.NextSibling == null)
 			{
-				fieldIndex = OwnerBase.IndexOf(CurrentField());
+				fieldIndex = OwnerBase.IndexOf(CurrentField);
 			}
 			else
 			{
@@ -146,35 +146,35 @@ internal partial class DocxReader : IDisposable
 		if ((fieldCharType == FieldCharType.Seperate || fieldCharType == FieldCharType.SimpleField)
 			&& lastItem is MergeField)
 		{
-			Field mergeField = CurrentField();
+			Field mergeField = CurrentField;
 			mergeField.Text = mergeField.Text + fieldText;
 			if (characterFormat != null)
 			{
-				CurrentField().ApplyCharacterFormat(characterFormat);
+				CurrentField.ApplyCharacterFormat(characterFormat);
 			}
 			return;
 		}
 
-		if (CurrentField() != null
+		if (CurrentField != null
 			&& ((fieldIndex >= 0 && fieldIndex == OwnerBase.Count - 1) || IsFormField())
 			&& fieldCharType != FieldCharType.Seperate
-			&& ((characterFormat != null && CurrentField().CharacterFormat.IsEqualTo(characterFormat))
-				|| string.IsNullOrEmpty(CurrentField().Code)
-				|| CurrentField().Type == FieldType.FieldMergeField
-				|| CurrentField().Type == FieldType.FieldTOC))
+			&& ((characterFormat != null && CurrentField.CharacterFormat.IsEqualTo(characterFormat))
+				|| string.IsNullOrEmpty(CurrentField.Code)
+				|| CurrentField.Type == FieldType.FieldMergeField
+				|| CurrentField.Type == FieldType.FieldTOC))
 		{
-			Field currentField = CurrentField();
+			Field currentField = CurrentField;
 			currentField.Code = currentField.Code + fieldText;
-			if (CurrentField().Type != FieldType.FieldUnknown)
+			if (CurrentField.Type != FieldType.FieldUnknown)
 			{
 				if (IsFormField())
 				{
-					OwnerBase.Add(CurrentField());
+					OwnerBase.Add(CurrentField);
 				}
 				return;
 			}
 
-			Field replacedField = FieldStack().Pop();
+			Field replacedField = FieldStack.Pop();
 			OwnerBase.Remove(replacedField);
 			replacedField = CreateField(replacedField.Code);
 			if (characterFormat != null)
@@ -184,20 +184,20 @@ internal partial class DocxReader : IDisposable
 			replacedField.IsLocked = isFieldEnd;
 			isFieldEnd = false;
 			OwnerBase.Add(replacedField);
-			if (CurrentField() != replacedField)
+			if (CurrentField != replacedField)
 			{
-				FieldStack().Push(replacedField);
+				FieldStack.Push(replacedField);
 			}
 			return;
 		}
 
-		if (CurrentField() != null && fieldCharType != FieldCharType.Seperate)
+		if (CurrentField != null && fieldCharType != FieldCharType.Seperate)
 		{
-			Field previousField = CurrentField();
+			Field previousField = CurrentField;
 			string fieldCode = previousField.GetFieldCode() + fieldText;
-			if (CurrentField().Type == FieldType.FieldUnknown)
+			if (CurrentField.Type == FieldType.FieldUnknown)
 			{
-				Field replacedField = FieldStack().Pop();
+				Field replacedField = FieldStack.Pop();
 				int insertIndex = replacedField.GetIndexInOwner();
 				ParagraphItemCollection ownerItems = replacedField.OwnerParagraph.Items;
 				ownerItems.Remove(replacedField);
@@ -207,17 +207,17 @@ internal partial class DocxReader : IDisposable
 				replacedField.IsLocked = isFieldEnd;
 				isFieldEnd = false;
 				ownerItems.Insert(insertIndex, replacedField);
-				if (CurrentField() != replacedField)
+				if (CurrentField != replacedField)
 				{
-					FieldStack().Push(replacedField);
+					FieldStack.Push(replacedField);
 				}
 			}
 		}
 
-		if (CurrentField().Type == FieldType.FieldMergeField)
+		if (CurrentField.Type == FieldType.FieldMergeField)
 		{
-			CurrentField().Code += fieldText;
-			int startIndex = CurrentField().GetIndexInOwner();
+			CurrentField.Code += fieldText;
+			int startIndex = CurrentField.GetIndexInOwner();
 			if (OwnerBase.Count > startIndex + 1)
 			{
 				OwnerBase.RemoveAt(startIndex + 1);
@@ -289,9 +289,9 @@ internal partial class DocxReader : IDisposable
 		fieldBegun = false;
 		fieldCharType = FieldCharType.Seperate;
 		ParagraphBase tempF = OwnerBase.LastItem as ParagraphBase;
-		if (CurrentField() != null)
+		if (CurrentField != null)
 		{
-			tempF = CurrentField();
+			tempF = CurrentField;
 		}
 
 		if ((tempF is Field || tempF is TextRange) && !(tempF is MergeField))
@@ -308,9 +308,9 @@ internal partial class DocxReader : IDisposable
 				}
 				Field paragraphB = tempF as Field;
 				paragraphB.ParseFieldCode(paragraphB.GetFieldCode());
-				TableOfContent toc = new TableOfContent(document, CurrentField().FormattingString);
+				TableOfContent toc = new TableOfContent(document, CurrentField.FormattingString);
 				document.TOC = toc;
-				toc.FormattingString = CurrentField().FormattingString;
+				toc.FormattingString = CurrentField.FormattingString;
 				OwnerBase.Remove(tempF);
 				AppendParagraphItem(toc, OwnerBase);
 				if (OwnerBase.OwnerBase is Paragraph)

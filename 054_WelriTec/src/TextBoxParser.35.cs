@@ -153,9 +153,9 @@ internal partial class DocxReader : IDisposable
 	TextRange ReadStyledTextRun(XmlReader reader, ParagraphItemCollection childObjects, RubyText range, bool applyToBase, bool applyToRuby)
 	{
 		TextRange tr = null;
-            if (CurrentField() is MergeField)
+            if (CurrentField is MergeField)
             {
-                tr = CurrentField();
+                tr = CurrentField;
                 string value = ReadElementText(reader);
                 if (characterFormat != null && characterFormat.Bidi && value != null)
                 {

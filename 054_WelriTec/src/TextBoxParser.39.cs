@@ -333,18 +333,18 @@ internal partial class DocxReader : IDisposable
                     {
                         listFormat.IsEmptyList = true;
                     }
-                    else if (ListStyleNames().ContainsKey(text2))
+                    else if (ListStyleNames.ContainsKey(text2))
                     {
-                        string text3 = ListStyleNames()[text2];
+                        string text3 = ListStyleNames[text2];
                         ListStyle listStyle = document.ListStyles.FindByName(text3);
                         if (listStyleMap != null && listStyle.BaseListStyleName != null && listStyle.BaseListStyleName != string.Empty)
                         {
                             if (listStyleMap.ContainsKey(listStyle.BaseListStyleName))
                             {
                                 string text5 = listStyleMap[listStyle.BaseListStyleName];
-                                if (ListStyleNames().ContainsKey(text5))
+                                if (ListStyleNames.ContainsKey(text5))
                                 {
-                                    text3 = ListStyleNames()[text5];
+                                    text3 = ListStyleNames[text5];
                                 }
                             }
                         }

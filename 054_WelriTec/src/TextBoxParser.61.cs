@@ -67,9 +67,9 @@ internal partial class DocxReader : System.IDisposable {
 
 	private System.Collections.Generic.Dictionary<string, System.Collections.DictionaryEntry> LoadPartAttributes(string name)
 	{
-        if(this.NestedEntries().ContainsKey(name))
+        if(this.NestedEntries.ContainsKey(name))
         {
-            return this.NestedEntries()[name];
+            return this.NestedEntries[name];
         }
 
         var container = document.DocxPackage.ahay(WelriTec.BookmarkStart.b("",16));
@@ -81,8 +81,8 @@ internal partial class DocxReader : System.IDisposable {
 
 			var dictionary = new System.Collections.Generic.Dictionary<string, System.Collections.DictionaryEntry>();
 			this.ReadCustomXmlMappings(reader, dictionary);
-			this.NestedEntries().Add(name, dictionary);
-			return this.NestedEntries()[name];
+			this.NestedEntries.Add(name, dictionary);
+			return this.NestedEntries[name];
 		}
 
         return null;

@@ -428,12 +428,14 @@ internal enum ServiceOperation {
     Option14,
     Option15,
     Option16,
-    // The IMAP reply states: OK, NO, BAD, and Unknown for any other untagged reply (PREAUTH, BYE; None in the greeting check).
-    Unknown = Option0,
-    None = Option0,
-    Ok = Option1,
-    No = Option2,
-    Bad = Option3,
+    // The IMAP reply states: OK, NO, BAD, and Unknown for any other reply (PREAUTH, BYE, data lines; None in the greeting
+    // check). OK is 0: ImapFetchParser tests a tagged reply with `Kind() != 0` and ImapListCommand with
+    // `Kind() != default(ServiceOperation)` where the other commands test `Kind() != ServiceOperation.Ok`.
+    Ok = Option0,
+    No = Option1,
+    Bad = Option2,
+    Unknown = Option3,
+    None = Unknown,
 }
 internal enum SortOrder3 {
     Option0,
@@ -564,6 +566,10 @@ internal enum PageLayout {
     Option0 = 0,
     Option1 = 1,
     Option2 = 2,
+    // TextDecoding's names (session 14, DOUBTFUL: no copy numbers them; 0 stays the cleared state SessionState.Clear sets).
+    Base64 = Option1,
+    EightBit = Option2,
+    Iso2022Jp = Option3,
 }
 #if RENVONEX_EWS_EVENTS
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]

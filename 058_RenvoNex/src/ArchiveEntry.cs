@@ -10,15 +10,15 @@ internal abstract class ArchiveEntry : EntryBase {
 
 	public virtual bool IsFileEntry() {
 		// Needs info set; the parameterless constructor leaves it null until SetInfo is called.
-		return this.info.Mode == Direction.File;
+		return this.info.Owner == PriorityLevel2.Stream;
 	}
 
 	public virtual bool IsDirectoryEntry() {
-		return this.info.Mode == Direction.Directory;
+		return this.info.Owner == PriorityLevel2.Storage;
 	}
 
 	public virtual string Name() {
-		return this.info.Title;
+		return this.info.FileName;
 	}
 
 	protected NativeFileInfo GetInfo() {

@@ -8,6 +8,11 @@ internal enum AccessFlags2
 	Value0 = 0,
 	Value1 = 1,
 	Value2 = 2,
+	// Names of TextDecoding's flags (session 14, DOUBTFUL: no copy or cast numbers them; the low bits in TextDecoding's order of use).
+	AllowRawBytes = Value1,
+	KeepControlChars = Value2,
+	DecodeEncodedWords = Value4,
+	DetectIso2022Jp = Value65536,
 }
 
 [System.Serializable]

@@ -196,7 +196,10 @@ internal sealed partial class RtfTextConverter
 					binDecoding.FallbackEncoding = System.Text.Encoding.Unicode;
 					binDecoding.CopyStream(input, output);
 					byte[] buffer = output.ToArray();
-					return System.Text.Encoding.ASCII.GetString(buffer);
+					// The text is written in the input encoding (no output encoding is set), so it is read
+					// back with it, as TransformText does; read as ASCII it came back with a NUL after
+					// every character.
+					return binDecoding.FallbackEncoding.GetString(buffer);
 				}
 			}
 		}

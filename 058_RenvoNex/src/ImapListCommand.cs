@@ -16,14 +16,14 @@ internal class ImapListCommand
 		for (int i = 0; i < responses.Length; i++)
 		{
 			LoadStage loadStage = responses[i].Origin();
-			// Only untagged replies are parsed as folder lines. A tagged reply throws when its Kind is the
-			// default value, and every other reply is skipped.
+			// Only untagged replies are parsed as folder lines. A tagged OK is passed over, a tagged
+			// NO or BAD throws, and every other reply is skipped.
 			switch (loadStage)
 			{
 			case LoadStage.Untagged:
 				break;
 			case LoadStage.Tagged:
-				if (responses[i].Kind() != default(ServiceOperation))
+				if (responses[i].Kind() == ServiceOperation.Ok)
 				{
 					continue;
 				}

@@ -12,7 +12,9 @@ internal class Pop3ResponseReader
             {
                 continue;
             }
-            if (responses[i].Kind() != 0)
+            // The tagged reply is returned when it is OK and thrown otherwise (OK is 0, as ImapFetchParser's
+            // `Kind() != 0` failure tests read it; the test here was the other way round, throwing on OK).
+            if (responses[i].Kind() == ServiceOperation.Ok)
             {
                 return responses[i];
             }

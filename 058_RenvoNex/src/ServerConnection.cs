@@ -241,6 +241,7 @@ internal partial class ServerConnection
             this.host = host;
             this.port = port;
             this.options = options;
+            this.connection = connection;
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.IO;
 
-internal class BitmapInfoHeader
+internal partial class BitmapInfoHeader
 {
     internal const int HeaderSize = 40;
     internal int Size = 40;

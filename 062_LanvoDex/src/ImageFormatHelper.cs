@@ -10,7 +10,7 @@ using LanvoDex.General.Paper.Base;
 using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core;
 
-internal class ImageFormatHelper
+internal partial class ImageFormatHelper
 {
    /// <summary>
    /// System image dpi.

@@ -1,7 +1,8 @@
 // Class held by no folder: the public worksheet the programs use, over the internal XlsWorksheet.
 // Written so far: the two constructors ExcelObjectFactory calls (a new sheet, or a sheet read from a BIFF
 // stream); Range[...], InsertDataTable and AllocatedRange come from XlsWorksheet; ToImage draws through the
-// sheet renderer. Still to be written from the programs' calls: Charts (see issue 7).
+// sheet renderer; Charts is the sheet's WorksheetChartsCollection (the chart classes under it are still being
+// written: see the log).
 using System.Collections.Generic;
 using System.Drawing;
 using MellaRio.Core;
@@ -21,6 +22,20 @@ namespace MellaRio
                            bool skipParsing, Dictionary<int, int> dictUpdatedSSTIndexes, IDecryptor decryptor)
             : base(application, parent, reader, options, skipParsing, dictUpdatedSSTIndexes, decryptor)
         {
+        }
+
+        private MellaRio.Collections.WorksheetChartsCollection m_charts;
+
+        // The sheet's embedded charts (Charts.Add(type) puts a chart shape on the sheet), made when first asked
+        // over the workbook's object factory (the application object of a Workbook).
+        public MellaRio.Collections.WorksheetChartsCollection Charts
+        {
+            get
+            {
+                if (m_charts == null)
+                    m_charts = new MellaRio.Collections.WorksheetChartsCollection((ExcelObjectFactory)AppImplementation, this);
+                return m_charts;
+            }
         }
 
         // The cells from firstRow/firstColumn to lastRow/lastColumn (1-based) as a bitmap; bounds below 1 (037 passes

@@ -118,6 +118,19 @@ namespace WelriTec.Formatting
 			set { this[SamePaddingsAsTableKey] = value; }
 		}
 
+		/// <summary>
+		/// The cell borders under the name the built-in table styles use (WelriTec/Documents/Style*.cs).
+		/// </summary>
+		internal Borders method_81()
+		{
+			return Borders;
+		}
+
+		internal Borders GetBorders()
+		{
+			return Borders;
+		}
+
 		private short m_cellx;
 
 		/// <summary>

@@ -451,6 +451,41 @@ namespace WelriTec
 		/// </summary>
 		internal System.IO.MemoryStream LatentStyles2010 { get; set; }
 
+		private System.Collections.Generic.List<System.IO.Stream> m_footnoteNodes2010;
+
+		private System.Collections.Generic.List<System.IO.Stream> m_endnoteNodes2010;
+
+		/// <summary>
+		/// The typed notes of the footnotes part (separator, continuation separator, ...) as read, each the w:footnote
+		/// element's XML; the package writers write them back with their ids. Empty until a reader adds some.
+		/// </summary>
+		internal System.Collections.Generic.List<System.IO.Stream> FootnoteNodes2010
+		{
+			get
+			{
+				if (m_footnoteNodes2010 == null)
+				{
+					m_footnoteNodes2010 = new System.Collections.Generic.List<System.IO.Stream>();
+				}
+				return m_footnoteNodes2010;
+			}
+		}
+
+		/// <summary>
+		/// The typed notes of the endnotes part, as FootnoteNodes2010 holds the footnotes part's.
+		/// </summary>
+		internal System.Collections.Generic.List<System.IO.Stream> EndnoteNodes2010
+		{
+			get
+			{
+				if (m_endnoteNodes2010 == null)
+				{
+					m_endnoteNodes2010 = new System.Collections.Generic.List<System.IO.Stream>();
+				}
+				return m_endnoteNodes2010;
+			}
+		}
+
 		/// <summary>
 		/// The languages of the theme fonts (the docx settings' themeFontLang): null until the settings give one.
 		/// </summary>

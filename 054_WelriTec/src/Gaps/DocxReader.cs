@@ -104,6 +104,8 @@ internal partial class DocxReader
 	// The field being read and the open fields: the field block's CurrentField/FieldStack (DocxReader.26), by the
 	// method names DocxReader.10.2/.8.x call.
 	private WelriTec.Fields.Field GetCurrentField() { return CurrentField; }
+	// DocxReader.11.2's name for it (CharacterFormatReader.17 calls CurrentField() at the same spot).
+	private WelriTec.Fields.Field fka() { return CurrentField; }
 	private Stack<WelriTec.Fields.Field> GetFieldStack() { return FieldStack; }
 
 	/// <summary>

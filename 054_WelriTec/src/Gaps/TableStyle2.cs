@@ -31,6 +31,22 @@ internal partial class TableStyle2
 		return this.m_tableFormat;
 	}
 
+	// The names the built-in table styles (WelriTec/Documents/Style*.cs, TableFormatHandler) give the same holders.
+	internal ExtendedCellFormat method_53()
+	{
+		return this.m_cellFormat;
+	}
+
+	internal WelriTec.Documents.Borders TableBorders
+	{
+		get { return this.m_tableFormat.Borders; }
+	}
+
+	internal WelriTec.Formatting.Paddings TableCellMargins
+	{
+		get { return this.m_tableFormat.Paddings; }
+	}
+
 	private System.Collections.Generic.Dictionary<WelriTec.Documents.ConditionalFormattingCode, TableStyle2> m_conditionalStyles;
 
 	/// <summary>

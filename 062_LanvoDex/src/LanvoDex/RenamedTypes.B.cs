@@ -121,3 +121,7 @@ global using SortedIntObjectList = global::IntKeyedSortedList;
 // Load(source, name), ReadFonts(source), SaveSubsetWithNames(...)) is 015 TrueTypeFontReader.cs = 024 TrueTypeFontParser (compiled;
 // ReadFonts = ReadFontEntries). The compiled 015 TrueTypeFontReader.2.cs under that name was a copy of 062 TrueTypeFont2 (out).
 global using TrueTypeFontReader = global::TrueTypeFontParser;
+// The dictionary save-event arguments: 015 PayloadEventArgs (ctor(IStreamSource writer), Payload()) is 062 ResourceEventArgs
+// (ctor(sprỘ writer), Resource()): every raiser (015 PdfDictionary BeginSave/EndSave, 062 ContentStream, Pdf3DStream) builds
+// ResourceEventArgs, so 015 InternalTypes' ChangeHandler(sender, PayloadEventArgs) takes it; no compiled handler reads Payload().
+global using PayloadEventArgs = global::ResourceEventArgs;

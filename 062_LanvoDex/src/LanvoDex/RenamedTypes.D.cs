@@ -34,3 +34,7 @@ global using PageObjectRenderer = global::ContentHelper;
 global using PageImage = global::DocumentContext;
 // GraphicsFormatHelper: 015's name (BitmapImage2.2: CreateBitmap(width, height)) of the image file format helper 062 ImageFormatHelper (015 GraphicsFormatHelper.cs, out: the same members in the same order under other names).
 global using GraphicsFormatHelper = global::ImageFormatHelper;
+// ImageFormatDetector: 015's name (RasterImage, 062 ImageRenderer) of the same image file format helper (015 ImageFormatDetector.cs, out; its member names are forwarded in Gaps/D/ImageFormatHelper.D.cs).
+global using ImageFormatDetector = global::ImageFormatHelper;
+// CommonUtils: another name (062 ImageFormatHelper, EmbeddedFile2, EmfPlusObjectReader, FontFileLoader and others: CeilingDivide, CopyStream, EncodeCharSequence, GetDefaultValue, GetFilePaths, IsNotNullOrEmpty, IsOdd, PeekBytes, ReadAllStreamBytes, RoundUpToMultiple, ThrowIfNullOrEmpty, ToMemoryStream, TruncateToInt) of the static helper 062 CommonHelper, which declares every one of those members under the same name (A's alias Utilities = CommonHelper is the same class under a third name).
+global using CommonUtils = global::CommonHelper;

@@ -67,8 +67,12 @@ internal class BufferedReader : SourceNode, IDisposable
 		return ReadNext();
 	}
 
-	/// <summary>Starts over on new text (the source is a CharBuilder: StreamChannel's header/footer texts).</summary>
-	internal void Load(string value, bool append)
+	/// <summary>
+	/// Starts over on new text (the source is a CharBuilder: StreamChannel's header/footer texts). The callers' second
+	/// argument (StreamChannel: the text format; WordMarkupConverter.SetInput: its completeness flag) is not needed here:
+	/// the text mode is fixed when the reader is made and the whole text is given at once.
+	/// </summary>
+	internal void Load(string value, bool flag)
 	{
 		CharBuilder builder = source as CharBuilder;
 		if (builder != null)

@@ -1,6 +1,10 @@
 // Fields of ConstantHolder that its static constructor (ConstantHolder.3.cs) assigns and no copy declares.
 internal sealed partial class ConstantHolder
 {
+	// The tag -> text cache the static constructor allocates (ConstantHolder.2.cs, which declared it with GetText, is left
+	// out: R2.props).
+	private static System.Collections.Hashtable cache;
+
     internal static long privirel, ten, teo, tep, teq, ter, tes, tet, teu, tev, tew, tex, tey, tez, tfa,
         tfb, tfc, tfd, tfe, tff, tfg, tfh, tfi, tfj, tfk, tfl, tfm, tfn, tfo, tfp, tfq, tfr, tfs, tft,
         tfu, tfv, tfw, tfx, tfy, tfz, tga, tgb, tgc, tgd, tge, tgf, tgg, tgh, tgi, tgj, tgk, tgl, tgm,

@@ -105,6 +105,31 @@ internal class DecoderContext
 		inAttribute = true;
 	}
 
+	/// <summary>The tag callback's writes (SegmentWriter.WritePart/WriteAll, coded names): an attribute name (its value follows).</summary>
+	internal void __n4e07408562bedb8b60ce05c1(ContentType2 name)
+	{
+		BeginAttribute(name);
+	}
+
+	/// <summary>The tag callback's attribute value.</summary>
+	internal void __n7902699be42c8a8e46fbbb45(string value)
+	{
+		WriteAttributeText(value);
+	}
+
+	/// <summary>The tag callback's tag (its id; the name for an id without one is not used: such ids are not written).</summary>
+	internal void __n5feceb66ffc86f38d952786c(ContentType2 tag, string name, bool endTag, bool reserved1, bool reserved2)
+	{
+		if (endTag)
+		{
+			WriteEndTag(tag);
+		}
+		else
+		{
+			WriteStartTag(tag);
+		}
+	}
+
 	internal void WriteAttribute(ContentType2 name, string value)
 	{
 		BeginAttribute(name);

@@ -8,7 +8,7 @@ namespace RenvoNex.IMap
 		internal MailMessage2 message = new MailMessage2();
 		internal string uid;
 		internal int size;
-		internal MessageFlags2 flags;
+		internal MessageFlags2 flags = MessageFlags2.None();
 		private readonly int sequenceNumber;
 
 		internal ImapMessage(int sequenceNumber)

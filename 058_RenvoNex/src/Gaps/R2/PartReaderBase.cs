@@ -29,6 +29,59 @@ internal abstract class PartReaderBase
 
 	internal abstract void WriteAll(bool value);
 
+	// The tag the callback is asked about (session 14; from SegmentWriter's calls and its left-out twin MarkupWriter, which
+	// calls the same coded names on a base no copy holds): its id, whether it is an end tag, the caller's flag, and its
+	// pending attributes (count and the tag part they make).
+	private ContentType2 tagId;
+
+	private bool isEndTag;
+
+	private bool entryFlag;
+
+	private bool pendingFlag;
+
+	private int attributeCount;
+
+	private TagInfo tagPart;
+
+	/// <summary>SegmentWriter.WriteEntry: the tag (end tag or start tag) and the caller's flag.</summary>
+	protected void hgt(bool endTag, ContentType2 tag, bool flag)
+	{
+		isEndTag = endTag;
+		tagId = tag;
+		entryFlag = flag;
+	}
+
+	/// <summary>SegmentWriter.FlushPending: how many attribute segments wait, and the tag part (with or without attributes).</summary>
+	protected void hgt(bool flag, int count, TagInfo part)
+	{
+		pendingFlag = flag;
+		attributeCount = count;
+		tagPart = part;
+	}
+
+	/// <summary>SegmentWriter.WriteAll: attribute index written (its name and/or value) when it is one of the pending ones.</summary>
+	protected void hgt(int index, bool writeName, bool writeValue)
+	{
+		if (index < 0 || index >= attributeCount)
+		{
+			throw new System.ArgumentOutOfRangeException("index");
+		}
+		WritePart(index, writeName, writeValue);
+	}
+
+	/// <summary>The tag's id.</summary>
+	protected ContentType2 hhh()
+	{
+		return tagId;
+	}
+
+	/// <summary>Whether the tag is an end tag.</summary>
+	protected bool hhe()
+	{
+		return isEndTag;
+	}
+
 	internal bool SuppressesEnd()
 	{
 		return suppressesEnd;

@@ -7,6 +7,12 @@ internal partial class SegmentWriter
 	private int yhx;
 	private HtmlWriter yhy;
 
+	// The default attribute part and the two tag parts the static constructor makes (twin MarkupWriter's
+	// completeAttributePart / nameWithAttributesPart / namePart).
+	private static AttributeInfo yhu;
+	private static TagInfo yhv;
+	private static TagInfo yhw;
+
 	private struct Segment
 	{
 		internal ContentType2 yia;

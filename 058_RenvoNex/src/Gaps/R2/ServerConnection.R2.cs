@@ -35,6 +35,38 @@ internal partial class ServerConnection
 		internal virtual void OnCompleted(bool completedSynchronously)
 		{
 		}
+
+		// The connection the request connects (BeginConnect's this).
+		private ServerConnection connection;
+
+		/// <summary>
+		/// Starts the connect BeginConnect returns at once (session 14, DOUBTFUL: no copy holds it; plainest form): the
+		/// connection's own synchronous connect (MailConnection.Connect, the SMTP session - the kinds that have their own
+		/// asynchronous connect override BeginConnect) runs on a pool thread; the request then completes with null, or
+		/// with the exception the connect threw.
+		/// </summary>
+		internal void Start(bool completedSynchronously)
+		{
+			System.Threading.ThreadPool.QueueUserWorkItem(delegate
+			{
+				object result = null;
+				try
+				{
+					MailConnection mail = connection as MailConnection;
+					if (mail == null)
+					{
+						throw new NotSupportedException("This connection has no asynchronous connect.");
+					}
+					mail.Connect(host, port);
+				}
+				catch (Exception e)
+				{
+					result = e;
+				}
+				OnCompleted(completedSynchronously);
+				Complete(result);
+			});
+		}
 	}
 
 	/// <summary>

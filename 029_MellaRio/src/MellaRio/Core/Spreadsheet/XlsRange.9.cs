@@ -134,7 +134,7 @@ namespace MellaRio.Core.Spreadsheet
             try
             {
                 FormulaUtil formulaUtil = m_book.FormulaUtil;
-                ArrayFormulaRecord arrayRecord = worksheet.CellRecords.GetArrayRecord(record.GetRow() + 1, record.GetColumn() + 1);
+                ArrayFormulaRecord arrayRecord = worksheet.CellRecords.GetArrayRecord(record.FirstValue + 1, record.Priority + 1);
                 if (arrayRecord == null)
                 {
                     record.Bit0Flag = true;

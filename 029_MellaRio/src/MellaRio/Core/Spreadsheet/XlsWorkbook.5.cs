@@ -112,7 +112,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.fReadOnly = A_0.IsReadOnly();
 			this.InitializeCollections();
 			this.Version = A_6;
-			this.OpenWorkbook(A_2, A_5, A_6, A_3);
+			this.LoadFromFile(A_2, A_5, A_6, A_3);
 			this.UpdateChartSheet();
 			this.mFullFileName = Path.GetFullPath(A_2);
 		}
@@ -187,7 +187,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.parseOptions = A_3;
 			this.InitializeCollections();
 			this.Version = A_4;
-			this.OpenWorkbook(A_2, null, A_4, A_3);
+			this.LoadFromStream(A_2, null, A_4, A_3);
 		}
 
 		internal XlsWorkbook(IApplicationContext A_0, object A_1, XmlReader A_2, XmlOpenType A_3) : base(A_0, A_1)
@@ -260,7 +260,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.fReadOnly = A_0.IsReadOnly();
 			this.InitializeCollections();
 			this.Version = A_6;
-			this.OpenWorkbook(A_2, A_5, A_6, A_3);
+			this.LoadFromStream(A_2, A_5, A_6, A_3);
 		}
 
 		#endregion

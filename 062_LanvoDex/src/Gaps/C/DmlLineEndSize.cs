@@ -1,0 +1,12 @@
+// DmlLineEndSize: the width/length of a DrawingML line end. Held by no folder; written from its callers (the DrawingML outline/fill/effect readers
+// and renderers of all slices name these members only symbolically), in the namespace they import; member
+// order as the DrawingML simple type lists them.
+namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Outlines
+{
+    internal enum DmlLineEndSize
+    {
+        Small,
+        Medium,
+        Large
+    }
+}

@@ -1,0 +1,15 @@
+// DmlLineEndType: the line-end decoration of a DrawingML outline (a:headEnd/a:tailEnd type). Held by no folder; written from its callers (the DrawingML outline/fill/effect readers
+// and renderers of all slices name these members only symbolically), in the namespace they import; member
+// order as the DrawingML simple type lists them.
+namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Outlines
+{
+    internal enum DmlLineEndType
+    {
+        None,
+        TriangleArrowHead,
+        StealthArrow,
+        Diamond,
+        Oval,
+        ArrowHead
+    }
+}

@@ -1,0 +1,20 @@
+// DmlPresetDashType: the preset dash of a DrawingML outline (a:prstDash). Held by no folder; written from its callers (the DrawingML outline/fill/effect readers
+// and renderers of all slices name these members only symbolically), in the namespace they import; member
+// order as the DrawingML simple type lists them.
+namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Outlines
+{
+    internal enum DmlPresetDashType
+    {
+        Solid,
+        Dot,
+        Dash,
+        LargeDash,
+        DashDot,
+        LargeDashDot,
+        LargeDashDotDot,
+        SystemDash,
+        SystemDot,
+        SystemDashDot,
+        SystemDashDotDot
+    }
+}
