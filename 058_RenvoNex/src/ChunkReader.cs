@@ -2,7 +2,7 @@ using System.Collections;
 
 internal class ChunkReader : RenvoNex.NamedPropertyReader
 {
-    protected override PropertyItem2 GetValue(CompoundStorage storage, EncodingOptions options, byte[] headerBytes)
+    protected override PropertyItem2 ReadNamedPropertyEntry(CompoundStorage storage, EncodingOptions options, byte[] headerBytes)
     {
         ArrayList valueObjects = null;
         int index;
@@ -10,7 +10,7 @@ internal class ChunkReader : RenvoNex.NamedPropertyReader
 
         base.ReadNamedPropertyEntry(storage, options, headerBytes);
         long valueStreamKey = RenvoNex.NamedPropertyReader.ReadOffsetField(headerBytes);
-        StatusCode2 valueType = PropertyTypeHelper.ToPropertyType(valueStreamKey);
+        StatusCode2 valueType = (StatusCode2)(int)(valueStreamKey & 0xFFFFL);
         string baseStreamName = SubstorageNames.BuildSubstgName(valueStreamKey);
         System.IO.MemoryStream baseStream = storage.GetStream(baseStreamName);
 

@@ -1,6 +1,6 @@
 internal class DefaultRecordReader : NamedPropertyReader
 {
-	protected override PropertyItem2 __n5feceb66ffc86f38d952786c(CompoundStorage storage, EncodingOptions options, byte[] data)
+	protected override PropertyItem2 ReadNamedPropertyEntry(CompoundStorage storage, EncodingOptions options, byte[] data)
 	{
 		base.ReadNamedPropertyEntry(storage, options, data);
 		long num = NamedPropertyReader.ReadOffsetField(data);

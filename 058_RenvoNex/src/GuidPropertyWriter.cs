@@ -8,7 +8,7 @@ internal class GuidPropertyWriter : NamedPropertyReader
     /// Reads the entry, then loads the GUID from the sub-stream named by its offset field;
     /// Guid.Empty when that stream is absent.
     /// </summary>
-    protected override PropertyItem2 ReadProperty(CompoundStorage storage, EncodingOptions options, byte[] entry)
+    protected override PropertyItem2 ReadNamedPropertyEntry(CompoundStorage storage, EncodingOptions options, byte[] entry)
     {
         Guid ncid;
         base.ReadNamedPropertyEntry(storage, options, entry);

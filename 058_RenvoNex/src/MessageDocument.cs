@@ -261,7 +261,7 @@ internal sealed partial class MessageDocument : RenvoNex.ResourceScope, IDisposa
             mem.Read(buf, 0, RecordSize);
             wstreamType = (StatusCode2) BitConverter.ToUInt16(buf, 0);
             // The low 16 bits of each record select the decoder used for that property.
-            propVal = spr8049.awm(wstreamType).hme(e, NamedStorage, TextCodec, buf);
+            propVal = PropertyReaderFactory.GetReader(wstreamType).ReadNamedProperties(e, NamedStorage, TextCodec, buf);
             ret.Add(propVal);
             i++;
         }

@@ -7,7 +7,7 @@ internal class TextResourceLoader : NamedPropertyReader
 	{
 	}
 
-	protected override PropertyItem2 ReadProperty(CompoundStorage storage, EncodingOptions options, byte[] data)
+	protected override PropertyItem2 ReadNamedPropertyEntry(CompoundStorage storage, EncodingOptions options, byte[] data)
 	{
 		base.ReadNamedPropertyEntry(storage, options, data);
 		// The high 16 bits of this offset become the property id passed to PropertyItem2.
@@ -19,7 +19,7 @@ internal class TextResourceLoader : NamedPropertyReader
 		{
 			byte[] buffer = new byte[stream.Length];
 			stream.Read(buffer, 0, (int)stream.Length);
-			Encoding encoding = options.Encoding;
+			Encoding encoding = options.Encoding();
 			// With no encoding in the options, the system default code page decodes the bytes.
 			if (encoding == null)
 			{

@@ -1,7 +1,7 @@
 using System.IO;
 internal class UnicodeRecordReader : NamedPropertyReader
 {
-	protected override PropertyItem2 __n5feceb66ffc86f38d952786c(CompoundStorage storage, EncodingOptions options, byte[] data)
+	protected override PropertyItem2 ReadNamedPropertyEntry(CompoundStorage storage, EncodingOptions options, byte[] data)
 	{
 		base.ReadNamedPropertyEntry(storage, options, data);
 		// The upper bits above 16 carry the property id; the value itself is read from a

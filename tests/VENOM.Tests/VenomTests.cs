@@ -128,7 +128,7 @@ namespace VENOM.Tests
             var msg = RenvoNex.MailMessage.Load(Path.Combine(venom, "MSG_OUTPUT", "Order1.msg"), RenvoNex.MailMessageFormat.Msg);
             Assert.Equal("PO Message for L3HPO123456", msg.Subject);
             Assert.Equal("Jordan_Sample@corp.example", msg.To[0].Address);
-            Assert.Contains("530012345", msg.BodyHtml);
+            Assert.Contains("530012345", msg.BodyText);
             Assert.True(File.Exists(Path.Combine(venom, "MSG_OUTPUT", "Order2.msg")));
             Assert.False(File.Exists(Path.Combine(venom, "MSG_OUTPUT", "Letter.msg")));
             var rows = File.ReadAllLines(Path.Combine(venom, "OUTPUT", "PO_QUOTE_LOG.csv")).Skip(1).Select(l => l.Split(',')).ToList();

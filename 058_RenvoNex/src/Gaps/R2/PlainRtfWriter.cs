@@ -25,6 +25,9 @@ internal sealed class PlainRtfWriter : IBufferReader
 
 	private bool pendingCr;
 
+	// Text written since the last paragraph end.
+	private bool paragraphOpen;
+
 	internal PlainRtfWriter(Stream output)
 	{
 		this.output = output;
@@ -91,6 +94,7 @@ internal sealed class PlainRtfWriter : IBufferReader
 					text.Append('\\').Append(ch);
 					break;
 				default:
+					paragraphOpen = true;
 					if (ch > 127)
 					{
 						text.Append("\\u").Append((short)ch).Append('?');
@@ -133,6 +137,16 @@ internal sealed class PlainRtfWriter : IBufferReader
 	internal void WriteParagraphEnd()
 	{
 		text.Append("\\par\r\n");
+		paragraphOpen = false;
+	}
+
+	/// <summary>A paragraph end only when text was written since the last one (a block starting after loose text).</summary>
+	internal void EndOpenParagraph()
+	{
+		if (paragraphOpen)
+		{
+			WriteParagraphEnd();
+		}
 	}
 
 	/// <summary>Closes the document and hands the bytes to the output (once).</summary>

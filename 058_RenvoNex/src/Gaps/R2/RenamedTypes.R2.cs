@@ -310,3 +310,9 @@ global using AttributeInfo = AttributePart;
 // RtfMessageWriter has IsTextEncapsulated/IsHtmlEncapsulated, and "every mode other than Append goes straight to an HTML
 // writer" is RtfMessageWriter's `encapsulation != Html`. Append = Html, ParseMode = Text (ParserOptions mended).
 global using RetryPolicy2 = RenvoNex.Implementation.IO.Rtf.RtfEncapsulation;
+// The named-property reader family PropertyReaderFactory hands out (session 14): the compiled base and binary reader are in
+// namespace RenvoNex; VariableMultiValueReader (multi-valued strings/binaries, one indexed stream per value) is ChunkReader,
+// the same NamedPropertyReader subclass under its other rendering's name.
+global using NamedPropertyReader = RenvoNex.NamedPropertyReader;
+global using StringNamedPropertyReader = RenvoNex.StringNamedPropertyReader;
+global using VariableMultiValueReader = ChunkReader;

@@ -6,9 +6,10 @@ using System.IO;
 /// like HtmlWriter walks it for HTML output). No copy holds it (nor the RTF writer its twin would use); written from its
 /// callers in the plainest form (lead's decision, session 14): the tree's text goes out as plain RTF (PlainRtfWriter) -
 /// the text chunks HtmlWriter writes in ShouldEnter (text, spaces, no-break spaces, tabs, line breaks) and a paragraph end
-/// where HtmlWriter closes a block (OnNodeEntered); formatting (fonts, bold, lists, tables) is not carried over. The
-/// document is finished when the walk ends. Constructor arguments besides the output (source-mode flag, the builder,
-/// the converter stream of the source mode, the error handler and the builder's source stream) are not needed for that.
+/// where HtmlWriter closes a block (OnNodeEntered) or opens one after loose text (ShouldDescend); formatting (fonts, bold,
+/// lists, tables) is not carried over. The document is finished when the walk ends. Constructor arguments besides the
+/// output (source-mode flag, the builder, the converter stream of the source mode, the error handler and the builder's
+/// source stream) are not needed for that.
 /// </summary>
 internal class StreamSource : TreeWalker
 {
@@ -74,6 +75,13 @@ internal class StreamSource : TreeWalker
 			}
 			offset += (uint)chunk.TotalLength;
 		}
+		return true;
+	}
+
+	// Where HtmlWriter opens a block: text written before it (outside any block) ends its paragraph first.
+	protected override bool ShouldDescend(TreeCursor node, int depth)
+	{
+		writer.EndOpenParagraph();
 		return true;
 	}
 
