@@ -7,7 +7,7 @@ internal class ColumnRuleProperties : PropertyResolverBase
     public System.Drawing.Color RuleColor()
     {
         ColumnRuleColorProperty resolved = Resolve<ColumnRuleColorProperty>(PropertyType.ColumnRuleColor, ColumnRuleColorProperty.FromColor(Provider().ComputedColor));
-        return resolved.Value().ColorValue();
+        return new ColorSource(resolved.Value().ColorValue(), Provider()).Color();
     }
 
     public BorderStyle RuleStyle()

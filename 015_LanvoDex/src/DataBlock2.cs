@@ -3,10 +3,13 @@ using System.IO;
 
 internal partial class DataBlock2 : SerializableBase
 {
+    private byte[] adcc;
+    private DrawingRecordHeader adcb;
+
     public DataBlock2()
     {
         adcc = new byte[4];
-        adcb = new PackedHeader();
+        adcb = new DrawingRecordHeader();
     }
 
     public static ValueStore CreateDataHeader()
@@ -25,7 +28,7 @@ internal partial class DataBlock2 : SerializableBase
         {
             throw new Exception("");
         }
-        adcb.__n5feceb66ffc86f38d952786c(A_0);
+        adcb.Read(A_0);
         adcc = A_0.ReadBytes(4);
     }
     protected override void SerializeBody(System.IO.BinaryWriter A_0)

@@ -62,7 +62,7 @@ internal sealed partial class DomAttribute : DomNode2
 		isReadOnly = readOnly;
 	}
 
-	public override string GetDisplayName()
+	public override string GetNodeName()
 	{
 		return LocalName();
 	}
@@ -77,7 +77,7 @@ internal sealed partial class DomAttribute : DomNode2
 		AssignValue(newValue);
 	}
 
-	public override string GetNamespaceUri2()
+	public override string GetNamespaceUri()
 	{
 		return owner.LocalName();
 	}
@@ -92,7 +92,7 @@ internal sealed partial class DomAttribute : DomNode2
 		return owner.Prefix();
 	}
 
-	public override void AddValueToken(string token)
+	public override void SetPrefix(string token)
 	{
 		owner.Prefix(owner.Context().GetNameTable().Add(token));
 	}

@@ -16,7 +16,7 @@ internal partial class DomElement : DomNode2, ISizeSource
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string ClassName() { return qualifiedName.LocalName(); }
+    public override string GetNamespaceUri() { return qualifiedName.LocalName(); }
 
     [System.Runtime.CompilerServices.SpecialName]
     public override string GetPrefix() { return qualifiedName.NamespaceUri(); }
@@ -96,7 +96,7 @@ internal partial class DomElement : DomNode2, ISizeSource
             attribute.AssignValue(value);
             return;
         }
-        attribute = GetOwnerDocument().CreateAttribute(namespaceUri, localName);
+        attribute = GetOwnerDocument().CreateAttributeNS(namespaceUri, localName);
         attribute.AssignValue(value);
         AddAttribute(attribute);
     }
@@ -148,7 +148,7 @@ internal partial class DomElement : DomNode2, ISizeSource
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string NodeName() { return UpperTagName(); }
+    public override string GetNodeName() { return UpperTagName(); }
 
     [System.Runtime.CompilerServices.SpecialName]
     public override LanvoDex.General.Paper.Dom.NodeType GetNodeType() 
@@ -237,10 +237,10 @@ internal partial class DomElement : DomNode2, ISizeSource
         { return new NodeSequence((DomNode2)this).Count; }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override DomNode2 Parent() { return parentNode; }
+    internal override DomNode2 GetLastChildNode() { return parentNode; }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override void Parent(DomNode2 value) { parentNode = value; }
+    internal override void SetLastChildNode(DomNode2 value) { parentNode = value; }
 
     [System.Runtime.CompilerServices.SpecialName]
     public IStyleSet Style() { return style; }

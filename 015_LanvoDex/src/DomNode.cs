@@ -359,17 +359,17 @@ internal partial class DomDocument : DomNode2, INodeFactory, IFinder
         return new FilteredNodeWalker(start, mode, filter, includeSelf);
     }
 
-    internal DomNode2 GetParent()
+    internal override DomNode2 GetLastChildNode()
     {
         return parentNode;
     }
 
-    internal void SetParent(DomNode2 node)
+    internal override void SetLastChildNode(DomNode2 node)
     {
         parentNode = node;
     }
 
-    public DomEvent CreateEvent(string eventType)
+    public DomEvent Find(string eventType)
     {
         return null;
     }

@@ -1,14 +1,12 @@
 using System.Reflection;
 
 /// <summary>
-/// DefaultMember makes get_Item the C# indexer.
+/// The rule list read by its C# indexer (get_Item; its implementer NodeList2 declares this[MatchContext, bool]).
 /// </summary>
-[DefaultMember("Item")]
 internal interface IIndexedCollection : BlockBase
 {
     /// <summary>
     /// Cascaded styles for a match context, with or without inherited values.
     /// </summary>
-    [System.Runtime.CompilerServices.SpecialName]
-    CascadedStyleSet get_Item(MatchContext context, bool inherited);
+    CascadedStyleSet this[MatchContext context, bool inherited] { get; }
 }

@@ -1,7 +1,7 @@
 using System;
 using NodeType = LanvoDex.General.Paper.Dom.NodeType;
 
-internal static class NodeFilterFlags
+internal static partial class NodeFilterFlags
 {
     public const short FilterAccept = 1;
     public const short FilterReject = 2;

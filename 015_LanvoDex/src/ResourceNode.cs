@@ -126,7 +126,7 @@ internal class ResourceNode
             PdfStream shading = (PdfStream)this.dictionary;
             shading.WriteReferencedObjects();
             ContentStreamParser shadingContent = new ContentStreamParser(shading.Buffer.ToArray());
-            OperatorCollection operators = shadingContent.ParseOperations();
+            OperatorCollection operators = shadingContent.Parse();
             return operators;
         }
         return null;

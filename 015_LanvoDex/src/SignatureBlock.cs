@@ -3,9 +3,12 @@ using System.IO;
 
 internal partial class SignatureBlock : SerializableBase
 {
+    private DrawingRecordHeader adbz;
+    private long adby;
+
     internal SignatureBlock()
     {
-        adbz = new PackedHeader();
+        adbz = new DrawingRecordHeader();
     }
 
     public static ValueStore CreateHeader()
@@ -24,7 +27,7 @@ internal partial class SignatureBlock : SerializableBase
         {
             throw new Exception("");
         }
-        adbz.__n5feceb66ffc86f38d952786c(A_0);
+        adbz.Read(A_0);
         adby = BinaryHelper.ReadUInt32AsLong(A_0);
     }
     protected override void SerializeBody(System.IO.BinaryWriter A_0)

@@ -170,7 +170,7 @@ partial class StyleResolver : IDisposable
                 var source = fontFace.Result();
                 if (source != null) {
                     var sheet = this.ParseStyleSheet(source);
-                    var sheetStyles = ((IIndexedCollection)sheet.GetHeader()).Collect(context, false);
+                    var sheetStyles = ((IIndexedCollection)sheet.GetHeader())[context, false];
                     result.MergeFrom(sheetStyles, LanvoDex.General.Paper.Css.Model.ScopeType.Element, context);
                 }
             }
@@ -178,19 +178,19 @@ partial class StyleResolver : IDisposable
         // With no rules the element's default action is still applied, so defaults never depend on
         // a stylesheet being present.
         if (rules != null && ((BlockBase)rules).Count() > 0) {
-            var ownStyles = rules.Collect(context, true);
+            var ownStyles = rules[context, true];
             if (ownStyles != null) {
                 result.MergeFrom(ownStyles, LanvoDex.General.Paper.Css.Model.ScopeType.StyleSheet, context);
             }
             var defaultAction = ActionBuilder3.FromElement(element).CreateDefaultAction();
             if (defaultAction != null) {
                 var defaultSheet = this.ParseStyleSheet(defaultAction);
-                var defaultStyles = ((IIndexedCollection)defaultSheet.GetHeader()).Collect(context, false);
+                var defaultStyles = ((IIndexedCollection)defaultSheet.GetHeader())[context, false];
                 if (defaultStyles != null) {
                     result.MergeFrom(defaultStyles, LanvoDex.General.Paper.Css.Model.ScopeType.StyleSheet, context);
                 }
             }
-            var ruleStyles = rules.Collect(context, false);
+            var ruleStyles = rules[context, false];
             if (ruleStyles != null) {
                 result.MergeFrom(ruleStyles, LanvoDex.General.Paper.Css.Model.ScopeType.StyleSheet, context);
             }
@@ -198,7 +198,7 @@ partial class StyleResolver : IDisposable
             var defaultAction = ActionBuilder3.FromElement(element).CreateDefaultAction();
             if (defaultAction != null) {
                 var defaultSheet = this.ParseStyleSheet(defaultAction);
-                var defaultStyles = ((IIndexedCollection)defaultSheet.GetHeader()).Collect(context, false);
+                var defaultStyles = ((IIndexedCollection)defaultSheet.GetHeader())[context, false];
                 result.MergeFrom(defaultStyles, LanvoDex.General.Paper.Css.Model.ScopeType.StyleSheet, context);
             }
         }
@@ -206,7 +206,7 @@ partial class StyleResolver : IDisposable
         if (element.GetAttributes() != null) {
             var action = ActionBuilder3.FromElement(element).CreateAction();
             if (action != null) {
-                var inlineStyles = ((IIndexedCollection)this.ParseStyleSheet(action).GetHeader()).Collect(context, false);
+                var inlineStyles = ((IIndexedCollection)this.ParseStyleSheet(action).GetHeader())[context, false];
                 if (inlineStyles != null && inlineStyles.Count() > 0) {
                     result.MergeFrom(inlineStyles, LanvoDex.General.Paper.Css.Model.ScopeType.Element, context);
                 }

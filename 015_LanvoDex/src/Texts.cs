@@ -77,6 +77,8 @@ internal partial class PdfContentStream
     }
 }
 
+#if LANVODEX_015_OPERATORCOLLECTION_COPY
+// Out: the same list as 062 OperationCollection (alias OperatorCollection = OperationCollection, RenamedTypes.B.cs).
 /// <summary>
 /// Represents a collection of content shape items. 
 /// </summary>
@@ -101,3 +103,4 @@ internal class OperatorCollection : System.Collections.IEnumerable
         return this.operations.GetEnumerator();
     }
 }
+#endif

@@ -68,8 +68,8 @@ internal class ListRecord : BinaryRecord
 }
 
 #if LANVODEX_015_HEADEREDRECORD_COPY
-// Out: no user. The compiled HeaderedRecord is protected.cs's (RecordBase2, the 0xF122 property table that
-// TaggedObjectList.Outlines reads/writes through Read/Write); this one merged into it by name (CS0260/CS0263).
+// Out: no user. The HeaderedRecord TaggedObjectList.Outlines reads/writes (the 0xF122 property table) is CompositeRecord
+// (alias in RenamedTypes.B.cs); this one (another record) merged by name into protected.cs's copy (CS0260/CS0263).
 internal class HeaderedRecord : BinaryRecord
 {
     private int _recordId;

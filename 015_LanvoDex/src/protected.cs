@@ -640,6 +640,9 @@ internal class SimpleRecord : RecordContainer
 	{
 	}
 }
+#if LANVODEX_015_HEADEREDRECORD_COPY
+// Out: the hashed copy of CompositeRecord (the 0xF122 property table, tag check, header instance = count, length
+// patched after the body): alias HeaderedRecord = CompositeRecord (RenamedTypes.B.cs).
 internal partial class HeaderedRecord : RecordBase2
 {
 	internal ShapeBrush Table
@@ -700,6 +703,7 @@ internal partial class HeaderedRecord : RecordBase2
 		writer.BaseStream.Position = end;
 	}
 }
+#endif
 internal partial class PaddedShortRecord : RecordBase2
 {
 	internal short Value

@@ -37,7 +37,7 @@ internal override bool Matches
 			while (element.GetParentNode() != null
 			       && element.GetParentNode().GetNodeType() == LanvoDex.General.Paper.Dom.NodeType.Element)
 			{
-				if (GetLeft().Match2(context.afss(element.GetParentNode() as DomElement)))
+				if (GetLeft().Match2(context.WithNode(element.GetParentNode() as DomElement)))
 					return true;
 				element = element.GetParentNode() as DomElement;
 			}
@@ -47,18 +47,18 @@ internal override bool Matches
 			if (element.GetParentNode() == null
 			    || element.GetParentNode().GetNodeType() != LanvoDex.General.Paper.Dom.NodeType.Element)
 				return false;
-			return GetLeft().Match2(context.afss(element.GetParentNode() as DomElement));
+			return GetLeft().Match2(context.WithNode(element.GetParentNode() as DomElement));
 
 		case LanvoDex.General.Paper.Css.Model.Combinator.Sibling:
 			if (element.NextElementSibling() == null)
 				return false;
-			return GetLeft().Match2(context.afss(element.NextElementSibling()));
+			return GetLeft().Match2(context.WithNode(element.NextElementSibling()));
 
 		case LanvoDex.General.Paper.Css.Model.Combinator.IndirectSibling:
 			DomElement sibling = element.NextElementSibling();
 			while (sibling != null)
 			{
-				if (GetLeft().Match2(context.afss(sibling)))
+				if (GetLeft().Match2(context.WithNode(sibling)))
 					return true;
 				sibling = sibling.NextElementSibling();
 			}

@@ -13,7 +13,7 @@ internal partial class TextOperandParser
         if (entry is PdfReference)
         {
             stream = (entry as PdfReference).ResolveObject() as ContentStream;
-            stream.Load();
+            stream.OnChanged();
         }
         else
         {

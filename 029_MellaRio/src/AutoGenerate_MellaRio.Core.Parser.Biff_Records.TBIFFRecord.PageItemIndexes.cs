@@ -2,7 +2,7 @@ using System;
 
 [System.CLSCompliant(false)]
 [RecordTypeAttribute(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.PageItemIndexes)]
-internal partial class PageItemIndexRecord : BiffRecordBase3
+internal partial class PageItemIndexRecord : RawDataRecord
 {
     public PageItemIndexRecord()
         : base()
@@ -32,13 +32,13 @@ internal partial class PageItemIndexRecord : BiffRecordBase3
             this.lwg = value;
         }
     }
-    public override void ReadIndexes()
+    public override void AfterDataLoaded()
     {
         int capacity = this.m_iLength >> 1;
         this.lwg = new ushort[capacity];
         Buffer.BlockCopy(this.drx, 0, this.lwg, 0, this.m_iLength);
     }
-    public override void WriteIndexes(MellaRio.ExcelVersion version)
+    public override void InfillInternalData(MellaRio.ExcelVersion version)
     {
         int byteLength = this.lwg.Length << 1;
         this.drx = new byte[byteLength];

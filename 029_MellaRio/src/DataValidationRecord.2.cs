@@ -9,7 +9,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 [RecordType(TBIFFRecord.DV)]
 [CLSCompliant(false)]
 //this record stores the meta information of cell data validation
-internal class DataValidationRecord : BiffRecordBase3, ICloneable
+internal class DataValidationRecord : RawDataRecord, ICloneable
 {
     #region BaseProperties
     public uint Flags
@@ -150,7 +150,7 @@ internal class DataValidationRecord : BiffRecordBase3, ICloneable
 
     #endregion
 
-    public override int GetFixedSize()
+    public int GetFixedSize()
     {
         return 12;
     }
@@ -187,7 +187,7 @@ internal class DataValidationRecord : BiffRecordBase3, ICloneable
     #endregion
 
     #region Impliment BiffRecordRaw
-    public override void ReadFrom()
+    public override void AfterDataLoaded()
     {
         m_header = dse(0); 				//0
 
@@ -239,7 +239,7 @@ internal class DataValidationRecord : BiffRecordBase3, ICloneable
         }
     }
 
-    public override void WriteTo(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         m_iLength = GetStoreSize(version);
         drx = new byte[m_iLength];
@@ -347,7 +347,7 @@ internal class DataValidationRecord : BiffRecordBase3, ICloneable
         return iSize;
     }
 
-    public override int GetRecordSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 0x0E + Get16BitStringSize(GetString(m_strPromptTitle), m_iCchPromptTitle)
         + Get16BitStringSize(GetString(m_strPromptText), m_iCchPromptText)

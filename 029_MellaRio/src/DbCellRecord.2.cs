@@ -8,7 +8,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.DBCell)]
-internal class DbCellRecord : BiffRecordBase2
+internal class DbCellRecord : BiffRecordRaw
 {
 
     #region Consts
@@ -41,7 +41,7 @@ internal class DbCellRecord : BiffRecordBase2
         m_DBCellOffset = value;
     }
 
-    public override int GetMinimumSize()
+    public int GetMinimumSize()
     {
         return 4;
     }

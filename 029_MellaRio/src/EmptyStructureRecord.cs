@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// BEGIN Record.
 /// </summary>
 [CLSCompliant(false), RecordType(TBIFFRecord.Begin)]
-internal class EmptyStructureRecord : BiffRecordBase2
+internal class EmptyStructureRecord : RawDataRecord
 {
 	/*** fields ***/
 
@@ -38,7 +38,7 @@ internal class EmptyStructureRecord : BiffRecordBase2
 	#region Properties
 
 
-	public override int MinimumSize
+	public override int MinimumRecordSize
 	{
 		get { return 0; }
 	}
@@ -61,12 +61,12 @@ internal class EmptyStructureRecord : BiffRecordBase2
 	}
 
 
-	public override void ReadContent()
+	public override void AfterDataLoaded()
 	{
 	}
 
 
-	public override void ComputeLengths( ExcelVersion version )
+	public override void InfillInternalData( ExcelVersion version )
 	{
 		m_iLength = 0;
 	}

@@ -2,8 +2,11 @@
 // registers them (FormulaUtil.2, in this order). The built-in functions of the BIFF file format carry their
 // function numbers (the tFunc/tFuncVar index the .xls formula tokens read and write: COUNT 0, IF 1, ... VARA
 // 367; CustomFunction 255 is the add-in/user function the name of which follows in the formula); the
-// functions without a BIFF number (the Analysis ToolPak and newer ones, written through CustomFunction) are
-// numbered from 400 in the table's order; NONE (-1) is a token without a function yet.
+// functions without a BIFF number (the Analysis ToolPak and newer ones) are numbered from 400 in the table's
+// order: these numbers are not the file format's. They do reach the formula tokens (FunctionToken/FunctionPtg
+// ToByteArray write the member's value, the readers map it back) and, as FormulaParser.IsFunctionSupported
+// passes them at every version, a .xls FORMULA record, where BIFF8 writes such a function in the add-in form
+// (CustomFunction with the function's name before it). NONE (-1) is a token without a function yet.
 public enum ExcelFunction
 {
     COUNT = 0,

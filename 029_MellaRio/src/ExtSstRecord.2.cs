@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 #pragma warning disable 0282
 [System.CLSCompliant(false)]
 [RecordType(TBIFFRecord.ExtSST)]
-internal class ExtSstRecord : BiffRecordBase3
+internal class ExtSstRecord : RawDataRecord
 {
 	private ushort m_bucketSize;
 	private ExtSstInfoEntry[] m_buckets;
@@ -35,7 +35,7 @@ internal class ExtSstRecord : BiffRecordBase3
 		m_buckets = value;
 	}
 
-	public override int GetReservedSize()
+	public int GetReservedSize()
 	{
 		return 0;
 	}
@@ -65,13 +65,13 @@ internal class ExtSstRecord : BiffRecordBase3
 		m_bucketSize = 8;
 	}
 
-	public override int Write(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int position)
+	public override int Serialize(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int position)
 	{
 		UpdateBucketOffsets();
 		return base.Serialize(writer, provider, encryptor, position);
 	}
 
-	public override void ParseContent()
+	public override void AfterDataLoaded()
 	{
 		m_bucketSize = ReadUInt16(0);
 		int count = (m_iLength - 2) / 8;
@@ -105,7 +105,7 @@ internal class ExtSstRecord : BiffRecordBase3
 		}
 	}
 
-	public override void Prepare(ExcelVersion version)
+	public override void InfillInternalData(ExcelVersion version)
 	{
 		drx = new byte[GetStoreSize(ExcelVersion.Version97to2003)];
 		this.DataWrite(0, m_bucketSize);
@@ -144,7 +144,7 @@ internal class ExtSstRecord : BiffRecordBase3
 		}
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		int count = m_buckets == null ? 0 : m_buckets.Length;
 		return 2 + count * 8;

@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.HorizontalPageBreaks)]
-internal class HorizontalPageBreaksRecord : BiffRecordBase2
+internal class HorizontalPageBreaksRecord : RawDataRecord
 {
 
     #region nested class PageBreak
@@ -91,7 +91,7 @@ internal class HorizontalPageBreaksRecord : BiffRecordBase2
         m_count = (ushort)((value == null) ? 0 : value.Length);
     }
 
-    public override int GetDataSize()
+    public int GetDataSize()
     {
         return 2;
     }
@@ -109,7 +109,7 @@ internal class HorizontalPageBreaksRecord : BiffRecordBase2
     {
     }
 
-    public override void ReadData()
+    public override void AfterDataLoaded()
     {
         m_count = __n6b51d431df5d7f141cbececc(0);
         m_breaks = new PageBreak[(int)m_count];
@@ -131,7 +131,7 @@ internal class HorizontalPageBreaksRecord : BiffRecordBase2
         }
     }
 
-    public override void WriteData(ExcelVersion valueOf97To2003)
+    public override void InfillInternalData(ExcelVersion valueOf97To2003)
     {
         eqs = new byte[GetStoreSize(ExcelVersion.Version97to2003)];
 
@@ -148,7 +148,7 @@ internal class HorizontalPageBreaksRecord : BiffRecordBase2
         }
     }
 
-    public override int GetDataSize(ExcelVersion ver)
+    public override int GetStoreSize(ExcelVersion ver)
     {
         return 2 + 6 * m_count;
     }

@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.QuickTip)]
-internal class HyperlinkTooltipRecord : BiffRecordBase2 
+internal class HyperlinkTooltipRecord : RawDataRecord 
 {
     TAddr address ; // Cell 
     UInt16 recordType = 0x0800 ;
@@ -54,7 +54,7 @@ internal class HyperlinkTooltipRecord : BiffRecordBase2
     }
 
     #region Methods
-    public override void ParseData()
+    public override void AfterDataLoaded()
     {
         recordType = (UInt16)this.ReadUInt16(0x0000) ;
 
@@ -78,7 +78,7 @@ internal class HyperlinkTooltipRecord : BiffRecordBase2
 
     #region Stream Methods
 
-    public override void WriteTo(MellaRio.ExcelVersion version)
+    public override void InfillInternalData(MellaRio.ExcelVersion version)
     {
         m_data = new byte[GetStoreSize(MellaRio.ExcelVersion.Version97to2003)];
         this.SetValue(0, recordType);
@@ -93,7 +93,7 @@ internal class HyperlinkTooltipRecord : BiffRecordBase2
         m_iLength += iNameBytes;
     }
 
-    public override int GetSize(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         return 2 + 8 + Encoding.Unicode.GetByteCount(rtstText);
     }

@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.LabelRanges)]
-internal class LabelRangesRecord : BiffRecordBase2
+internal class LabelRangesRecord : RawDataRecord
 {
     #region Fields
     private ushort row_count;
@@ -49,7 +49,7 @@ internal class LabelRangesRecord : BiffRecordBase2
     #endregion
 
     #region Methods
-    public override int RecordLength()
+    public int RecordLength()
     {
         return 4;
     }
@@ -68,7 +68,7 @@ internal class LabelRangesRecord : BiffRecordBase2
     {
     }
 
-    public override void ReadFields()
+    public override void AfterDataLoaded()
     {
         this.SyncFields();
         this.rows = new MellaRio.Core.Parser.Biff_Records.TAddr[this.row_count];
@@ -92,7 +92,7 @@ internal class LabelRangesRecord : BiffRecordBase2
         }
     }
 
-    public override void WriteFields(ExcelVersion excel_0)
+    public override void InfillInternalData(ExcelVersion excel_0)
     {
         this.SyncFields();
         int offset = 2;

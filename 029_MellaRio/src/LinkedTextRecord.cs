@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// Represents a DataItem record
 /// </summary>
 [CLSCompliant(false), RecordType(TBIFFRecord.DataItem)]
-internal class LinkedTextRecord : BiffRecordBase2
+internal class LinkedTextRecord : RawDataRecord
 {
     private ushort firstRow;
     private ushort lastRow;
@@ -135,7 +135,7 @@ internal class LinkedTextRecord : BiffRecordBase2
     /// Parse the record data array
     /// </summary>
 
-    public override void ReadData()
+    public override void AfterDataLoaded()
     {
         firstRow = ReadUInt16(0);
         lastRow = ReadUInt16(2);
@@ -161,7 +161,7 @@ internal class LinkedTextRecord : BiffRecordBase2
     /// Serialize the record structure
     /// </summary>
 
-    public override void WriteData(ExcelVersion Version)
+    public override void InfillInternalData(ExcelVersion Version)
     {
         // The fixed part is seven 16-bit fields: 7 × 2 = 14 bytes.
         m_iLength = 14;

@@ -1,6 +1,6 @@
 [System.CLSCompliant(false)]
 [RecordType(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.PageItemIndexes)]
-internal partial class PageItemIndexesRecord : BiffRecordBase2
+internal partial class PageItemIndexesRecord : RawDataRecord
 {
     public PageItemIndexesRecord()
     {
@@ -24,14 +24,14 @@ internal partial class PageItemIndexesRecord : BiffRecordBase2
         ahbs = value;
     }
 
-    public override void ReadFields()
+    public override void AfterDataLoaded()
     {
         int iCount = m_iLength / 2;
         ahbs = new ushort[iCount];
 
         System.Buffer.BlockCopy(eqs, 0, ahbs, 0, m_iLength);
     }
-    public override void WriteFields(MellaRio.ExcelVersion version)
+    public override void InfillInternalData(MellaRio.ExcelVersion version)
     {
         int iByteCount = ahbs.Length * 2;
         eqs = new byte[iByteCount];

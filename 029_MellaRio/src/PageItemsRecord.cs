@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [RecordType(TBIFFRecord.PageItem)]
 [CLSCompliant(false)]
-internal partial class PageItemsRecord : BiffRecordBase2, ICloneable
+internal partial class PageItemsRecord : RawDataRecord, ICloneable
 {
 	public PageItemsRecord()
 	{
@@ -25,7 +25,7 @@ internal partial class PageItemsRecord : BiffRecordBase2, ICloneable
 		}
 	}
 
-	public override void ReadData()
+	public override void AfterDataLoaded()
 	{
 		int offset = 0;
 		while (offset < m_iLength)
@@ -41,7 +41,7 @@ internal partial class PageItemsRecord : BiffRecordBase2, ICloneable
 		}
 	}
 
-	public override void WriteData(ExcelVersion version)
+	public override void InfillInternalData(ExcelVersion version)
 	{
 		int count = pbw.Count;
 		m_iLength = 0;

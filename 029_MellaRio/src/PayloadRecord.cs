@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// </summary>
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.PivotIndexList)]
-internal class PayloadRecord : BiffRecordBase3
+internal class PayloadRecord : RawDataRecord
 {
     private byte[] m_data;
 
@@ -39,7 +39,7 @@ internal class PayloadRecord : BiffRecordBase3
         }
     }
 
-    public override void ParseStructure()
+    public override void AfterDataLoaded()
     {
         m_data = new byte[m_iLength];
         Array.Copy(drx, 0, m_data, 0, m_iLength);

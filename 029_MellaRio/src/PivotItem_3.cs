@@ -9,7 +9,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [RecordType(TBIFFRecord.PivotViewItem)]
 [CLSCompliant(false)]
-internal partial class PivotItem : BiffRecordBase2
+internal partial class PivotItem : RawDataRecord
 {
     private ushort m_usItemType;
     private ushort m_usItemIndex;
@@ -170,16 +170,16 @@ internal partial class PivotItem : BiffRecordBase2
     /// <summary>
     /// Reads the record members from the array of bytes.
     /// </summary>
-    public override void Read()
+    public override void AfterDataLoaded()
     {
-        m_usItemType = GetUInt16(0);
-        m_usItemIndex = GetUInt16(2);
+        m_usItemType = ReadUInt16(0);
+        m_usItemIndex = ReadUInt16(2);
         m_bHidden = GetBit(2, 0);
         m_bExpanded = GetBit(2, 1);
         m_bDetail = GetBit(2, 2);
         m_bHasChildren = GetBit(2, 3);
-        m_usCacheIndex = GetUInt16(4);
-        m_usNameLength = GetUInt16(6);
+        m_usCacheIndex = ReadUInt16(4);
+        m_usNameLength = ReadUInt16(6);
         m_sName = null;
         if (m_usNameLength != UInt16.MaxValue)
         {
@@ -192,7 +192,7 @@ internal partial class PivotItem : BiffRecordBase2
     /// <param name="version">
     /// for writer, set this to version of XLS to write the record
     /// </param>
-    public override void Write(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         m_iLength = 8;
         m_data = new byte[m_iLength];

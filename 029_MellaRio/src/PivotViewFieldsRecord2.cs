@@ -6,7 +6,7 @@ using System.Text;
 /// </summary>
 [CLSCompliantAttribute(false)]
 [RecordTypeAttribute(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.PivotViewFieldsEx)]
-internal class PivotViewFieldsRecord2 : BiffRecordBase2
+internal class PivotViewFieldsRecord2 : RawDataRecord
 {
     #region Fields
 
@@ -233,9 +233,9 @@ internal class PivotViewFieldsRecord2 : BiffRecordBase2
     /// <summary>
     /// Parses the record data.
     /// </summary>
-    public override void ReadFromBuffer()
+    public override void AfterDataLoaded()
     {
-        m_fieldIndex = GetUInt16(0);
+        m_fieldIndex = ReadUInt16(0);
         m_isHidden = GetBit(0, 0);
         m_isCollapsed = GetBit(0, 1);
         m_isSubtotalHidden = GetBit(0, 2);
@@ -249,9 +249,9 @@ internal class PivotViewFieldsRecord2 : BiffRecordBase2
         m_sortType = GetBit(1, 5);
         m_itemCount = GetByte(2);
         m_columnCount = GetByte(3);
-        m_position = GetUInt16(4);
-        m_orientation = GetUInt16(6);
-        m_fieldName = GetUInt16(8);
+        m_position = ReadUInt16(4);
+        m_orientation = ReadUInt16(6);
+        m_fieldName = ReadUInt16(8);
         int arrayIndex = 10;
         if (m_iLength >= arrayIndex + 2)
         {
@@ -280,7 +280,7 @@ internal class PivotViewFieldsRecord2 : BiffRecordBase2
     /// Serializes the Record.
     /// </summary>
     /// <param name="officeVersion">The office version.</param>
-    public override void WriteToBuffer(MellaRio.ExcelVersion officeVersion)
+    public override void InfillInternalData(MellaRio.ExcelVersion officeVersion)
     {
         m_iLength = 10;
         m_data = new byte[m_iLength];

@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [RecordType(TBIFFRecord.RString)]
 [System.CLSCompliant(false)]
-internal partial class RStringRecord : BiffRecordBase3, IPrioritized, ILabeledRecord
+internal partial class RStringRecord : RawDataRecord, IPrioritized, ILabeledRecord
 {
     [System.Runtime.CompilerServices.SpecialName]
     public int FirstRow()
@@ -69,7 +69,7 @@ internal partial class RStringRecord : BiffRecordBase3, IPrioritized, ILabeledRe
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override int RecordSize()
+    public int RecordSize()
     {
         return 8;
     }
@@ -100,13 +100,13 @@ internal partial class RStringRecord : BiffRecordBase3, IPrioritized, ILabeledRe
     /// <summary>
     /// Reads data from stream.
     /// </summary>
-    public override void ReadData()
+    public override void AfterDataLoaded()
     {
         firstRow = ReadUInt16(0);
         lastRow = ReadUInt16(2);
         flags = ReadUInt16(4);
 		int nOffset = 6;
-        label = ReadString(ref nOffset);
+        label = ReadCompactString(ref nOffset);
 
         entryCount = ReadUInt16(nOffset);
         nOffset +=2;
@@ -125,7 +125,7 @@ internal partial class RStringRecord : BiffRecordBase3, IPrioritized, ILabeledRe
     /// Writes the record data into the internal buffer.
     /// </summary>
     /// <param name="version">Excel version.</param>
-    public override void WriteData(MellaRio.ExcelVersion version)
+    public override void InfillInternalData(MellaRio.ExcelVersion version)
     {
         AutoGrowData = true;
 

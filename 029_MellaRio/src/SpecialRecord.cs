@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.Continue)]
-internal class SpecialRecord : BiffRecordBase3, IBiffRecord
+internal class SpecialRecord : RawDataRecord, IBiffRecord
 {
 	public SpecialRecord()
 	{
@@ -18,15 +18,15 @@ internal class SpecialRecord : BiffRecordBase3, IBiffRecord
 		{ return true; }
 	}
 
-	public override void ReadRecord()
+	public override void AfterDataLoaded()
 	{
 		
 	}
-	public override void WriteRecord(ExcelVersion version)
+	public override void InfillInternalData(ExcelVersion version)
 	{
 	}
 
-	public override Int32 GetRecordSize(ExcelVersion version)
+	public override Int32 GetStoreSize(ExcelVersion version)
 	{
 
 		return m_iLength;

@@ -50,7 +50,7 @@ internal class SpreadsheetFactory : UnitConverter
         return base.tcj(parent, record, formats);
     }
 
-    public override ValidationRangeWrapper CreateValidationRange(IXLSRange range)
+    public override DataValidationRange CreateValidationRange(IXLSRange range)
     {
         return base.tcj(range);
     }

@@ -1,6 +1,6 @@
 [System.CLSCompliant(false)]
 [RecordType(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.TextObject)]
-internal partial class TextObjectFormat : BiffRecordBase2
+internal partial class TextObjectFormat : RawDataRecord
 {
     public MellaRio.CommentHAlignType HorizontalAlignment()
     {
@@ -66,11 +66,11 @@ internal partial class TextObjectFormat : BiffRecordBase2
     {
         return agzz;
     }
-    public override int GetRecordDataSize()
+    public int GetRecordDataSize()
     {
         return 18;
     }
-    public override int GetMinimumRecordSize()
+    public int GetMinimumRecordSize()
     {
         return 18;
     }
@@ -85,7 +85,7 @@ internal partial class TextObjectFormat : BiffRecordBase2
     {
     }
 
-    public override void ReadFields()
+    public override void AfterDataLoaded()
     {
         agzs = __n6b51d431df5d7f141cbececc(0);
         agzt = __n6b86b273ff34fce19d6b804e(1, 1);
@@ -99,7 +99,7 @@ internal partial class TextObjectFormat : BiffRecordBase2
         eqs = new byte[0];
     }
 
-    public override void WriteFields(MellaRio.ExcelVersion version)
+    public override void InfillInternalData(MellaRio.ExcelVersion version)
     {
         m_iLength = MinimumRecordSize;
         eqs = new byte[m_iLength];

@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// DCONBIN Record.
 /// </summary>
 [CLSCompliant(false), RecordType(TBIFFRecord.DCONBIN)]
-internal class TwoStringRecord : BiffRecordBase2
+internal class TwoStringRecord : RawDataRecord
 {
 	/*** fields ***/
 	private string m_strSource = string.Empty;
@@ -72,7 +72,7 @@ internal class TwoStringRecord : BiffRecordBase2
 	#region public
 	#region override
 
-	public override void ReadContent()
+	public override void AfterDataLoaded()
 	{
 		int pos = 0;
 		m_strSource = decode( ref pos );
@@ -80,7 +80,7 @@ internal class TwoStringRecord : BiffRecordBase2
 	}
 
 
-	public override void ComputeLengths( ExcelVersion version )
+	public override void InfillInternalData( ExcelVersion version )
 	{
 		AutoGrowData = true;
 		bool truncate = IsCompressible( m_strSource );

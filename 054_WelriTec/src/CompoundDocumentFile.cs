@@ -19,7 +19,7 @@ internal class CompoundDocumentFile : DocumentChunkReader, DocumentChunk, System
 {
 	protected bool IsOpen;
 	protected bool IsClosed;
-	private SectionFormat sectionFormat;
+	private BinarySectionFormat sectionFormat;
 	private WelriTec.BuiltinDocumentProperties builtinProperties = new WelriTec.BuiltinDocumentProperties();
 	private WelriTec.CustomDocumentProperties customProperties = new WelriTec.CustomDocumentProperties();
 	private const int StorageFileNotFound = unchecked((int)0x80030002);
@@ -57,7 +57,7 @@ internal class CompoundDocumentFile : DocumentChunkReader, DocumentChunk, System
 		get { return this.Cursor.GetItemIndex() + 1; }
 	}
 
-	public SectionFormat CurrentSectionFormat
+	public BinarySectionFormat CurrentSectionFormat
 	{
 		get { return this.sectionFormat; }
 	}
@@ -708,7 +708,7 @@ internal class CompoundDocumentFile : DocumentChunkReader, DocumentChunk, System
 
 	protected override void Setup()
 	{
-		this.sectionFormat = new SectionFormat();
+		this.sectionFormat = new BinarySectionFormat();
 		base.Setup();
 		this.Context = new DocumentReaderHost(this.FileStream);
 		this.PieceDescriptors = new TableRowCursor(this.Context.Navigator);
@@ -728,7 +728,7 @@ internal class CompoundDocumentFile : DocumentChunkReader, DocumentChunk, System
 
 	private void UpdateSectionFormat()
 	{
-		this.sectionFormat = new SectionFormat(this.Cursor.GetItem());
+		this.sectionFormat = new BinarySectionFormat(this.Cursor.GetItem());
 		this.CurrentSectionFormat.SetHasChanges(this.Context.Styles.PropertyTable.rcb());
 		this.CurrentSectionFormat.SetDefaultTabStop(this.Context.Styles.PropertyTable.rby());
 	}

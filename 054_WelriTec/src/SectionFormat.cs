@@ -2,7 +2,7 @@ using System;
 using WelriTec;
 
 [CLSCompliant(false)]
-internal class SectionFormat
+internal class BinarySectionFormat
 {
     private DocumentProperties documentProperties;
 
@@ -21,7 +21,7 @@ internal class SectionFormat
     /// </summary>
     private bool visible = true;
 
-    internal SectionFormat()
+    internal BinarySectionFormat()
     {
         documentProperties = new DocumentProperties();
         accessor = new PropertyAccessor(CurrentProperties());
@@ -31,7 +31,7 @@ internal class SectionFormat
     /// Wraps an existing property set without copying it, then calls qaa on the accessor. The
     /// parameterless constructor does not make that call.
     /// </summary>
-    internal SectionFormat(DocumentProperties grpprl)
+    internal BinarySectionFormat(DocumentProperties grpprl)
     {
         documentProperties = grpprl;
         // The accessor wraps the collection returned at construction time. After DetachProperties

@@ -26,9 +26,7 @@ internal partial class ImageDecoder
                 {
                     if (ResourceName == LanvoDex.Actions.PdfNamedAction.DecryptString("\u04d3䜛Ǭ", 16) || ResourceName == LanvoDex.Actions.PdfNamedAction.DecryptString("\u04d3\u3a3f˲:", 16) || ResourceName == LanvoDex.Actions.PdfNamedAction.DecryptString("\u04d3\u3a3f˲\u000f9\u0019", 16))
                     {
-                        JpegImage jpegImage = new JpegImage((System.IO.Stream)memoryStream);
-                        System.IO.MemoryStream memoryStream2 = new System.IO.MemoryStream();
-                        jpegImage.SaveRaw(memoryStream2);
+                        System.IO.MemoryStream memoryStream2 = DecodeJpegSamples((System.IO.Stream)memoryStream);
                         memoryStream2.Position = 0L;
                         memoryStream = memoryStream2;
                     }

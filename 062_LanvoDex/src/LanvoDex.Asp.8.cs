@@ -389,7 +389,7 @@ internal class PdfShading : PdfObject2
     }
 }
 
-internal class CrossReferenceWriter : PdfFileStreamWriter
+internal partial class CrossReferenceWriter : PdfFileStreamWriter
 {
     internal PdfExportOptions.WriteDelegate CurrentReference;
 

@@ -1,4 +1,4 @@
-internal class PdfEncodings : EncodingMap {
+internal partial class PdfEncodings : EncodingMap {
   private static readonly NamedActionPairWriter macRomanEncoding;
   private static readonly DefaultActionPairs standardEncoding;
   private static readonly CharacterCodeTable winAnsiEncoding;

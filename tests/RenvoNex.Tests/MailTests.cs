@@ -123,6 +123,7 @@ namespace RenvoNex.Tests
         [Fact]
         public void SentMessageIsListedFetchedAndDeletedOverImap()
         {
+            string kept = Send("imap kept");
             string subject = Send("imap");
             var imap = new ImapClient(Host, ImapPort, User, Password, ConnectionProtocols.None);
             imap.Connect();
@@ -132,7 +133,10 @@ namespace RenvoNex.Tests
             Assert.Contains("Body of imap", imap.GetFullMessage(header.SequenceNumber).BodyText);
             imap.MarkAsDeleted(header.Uid);
             imap.DeleteMarkedMessages();
-            Assert.DoesNotContain(imap.GetAllMessageHeaders(), m => m.Subject == subject);
+            ImapMessageCollection left = imap.GetAllMessageHeaders();
+            Assert.DoesNotContain(left, m => m.Subject == subject);
+            imap.MarkAsDeleted(left.Single(m => m.Subject == kept).Uid);
+            imap.DeleteMarkedMessages();
             imap.Disconnect();
         }
 

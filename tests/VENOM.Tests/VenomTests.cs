@@ -120,6 +120,7 @@ namespace VENOM.Tests
             WritePdf(Path.Combine(folder, "Order1.pdf"), "Purchase order L3HPO123456", "Quote 3000195363743", "Total $12,480.00");
             WritePdf(Path.Combine(folder, "Order2.pdf"), "Purchase order L3HPO654321", "Quote 3000195363743.1", "Total $9,000.00");
             WritePdf(Path.Combine(folder, "Letter.pdf"), "Purchase order L3HPO111111", "No quote here");
+            WritePdf(Path.Combine(folder, "NoPo.pdf"), "Order without a number", "Quote 3000195363743", "Total $1.00");
             Answer(folder);
             ShowMain().Button2.PerformClick();
 
@@ -132,7 +133,9 @@ namespace VENOM.Tests
             Assert.True(File.Exists(Path.Combine(venom, "MSG_OUTPUT", "Order2.msg")));
             Assert.False(File.Exists(Path.Combine(venom, "MSG_OUTPUT", "Letter.msg")));
             var rows = File.ReadAllLines(Path.Combine(venom, "OUTPUT", "PO_QUOTE_LOG.csv")).Skip(1).Select(l => l.Split(',')).ToList();
-            Assert.Equal(3, rows.Count);
+            Assert.Equal(4, rows.Count);
+            Assert.Contains(rows, r => r[1] == "ERROR" && r[2] == "3000195363743");
+            Assert.Equal("PO Message for ", RenvoNex.MailMessage.Load(Path.Combine(venom, "MSG_OUTPUT", "NoPo.msg"), RenvoNex.MailMessageFormat.Msg).Subject);
             Assert.Contains(rows, r => r[1] == "L3HPO111111" && r[2] == "ERROR");
             Assert.Contains(rows, r => r[1] == "L3HPO654321" && r[2] == "3000195363743.1");
         }

@@ -294,7 +294,7 @@ namespace LanvoDex
             {
                 if (layerCollection == null)
                     layerCollection = new PdfPageLayerCollection(Page);
-                layerCollection.hasHiddenLayers = true;
+                layerCollection.isDirty = true;
                 return layerCollection;
             }
         }
@@ -305,13 +305,13 @@ namespace LanvoDex
             if (!recordingEnabled)
             {
                 ContentStreamParser parser = new ContentStreamParser(m_content.Bytes);
-                m_records = parser.ParseOperations();
+                m_records = parser.Parse();
             }
         }
 
         internal bool HasRecords()
         {
-            if (!recordingEnabled && m_records != null && m_records.GetCount() == 0)
+            if (!recordingEnabled && m_records != null && m_records.Count() == 0)
                 return true;
             else
                 return false;

@@ -89,5 +89,15 @@ namespace WelriTec
 			ChildObjects.Add(paragraph);
 			return paragraph;
 		}
+
+		/// <summary>
+		/// Appends an empty table (the readers fill its rows).
+		/// </summary>
+		public Table AddTable()
+		{
+			Table table = new Table(Document);
+			ChildObjects.Add(table);
+			return table;
+		}
 	}
 }

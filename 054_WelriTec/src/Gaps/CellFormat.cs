@@ -11,9 +11,13 @@ namespace WelriTec.Formatting
 	{
 		internal const int BordersKey = 1;
 		internal const int VerticalAlignmentKey = 2;
-		internal const int PaddingsKey = 3;
-		internal const int BackColorKey = 4;
-		internal const int VerticalMergeKey = 5;
+		// The shading keys are the docx cell writer's (DocxPackageWriter.12.2: 3 back colour, 4 fore colour,
+		// 5 texture); the vertical merge takes the tcPr reader's 3040, the paddings a key no writer reads.
+		internal const int BackColorKey = 3;
+		internal const int ForeColorKey = 4;
+		internal const int TextureStyleKey = 5;
+		internal const int PaddingsKey = 3230;
+		internal const int VerticalMergeKey = 3040;
 		internal const int HorizontalMergeKey = 6;
 		internal const int TextDirectionKey = 7;
 		internal const int CellWidthKey = 8;
@@ -68,6 +72,21 @@ namespace WelriTec.Formatting
 		{
 			get { return (Color)this[BackColorKey]; }
 			set { this[BackColorKey] = value; }
+		}
+
+		/// <summary>
+		/// The pattern colour of the cell shading (w:shd color).
+		/// </summary>
+		internal Color ForeColor
+		{
+			get { return (Color)this[ForeColorKey]; }
+			set { this[ForeColorKey] = value; }
+		}
+
+		internal TextureStyle TextureStyle
+		{
+			get { return (TextureStyle)this[TextureStyleKey]; }
+			set { this[TextureStyleKey] = value; }
 		}
 
 		public CellMerge VerticalMerge
@@ -150,7 +169,10 @@ namespace WelriTec.Formatting
 				case VerticalAlignmentKey:
 					return VerticalAlignment.Top;
 				case BackColorKey:
+				case ForeColorKey:
 					return Color.Empty;
+				case TextureStyleKey:
+					return TextureStyle.TextureNone;
 				case VerticalMergeKey:
 				case HorizontalMergeKey:
 					return CellMerge.None;

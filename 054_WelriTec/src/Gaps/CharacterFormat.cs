@@ -86,6 +86,14 @@ namespace WelriTec.Formatting
 			}
 		}
 
+		/// <summary>
+		/// True when nothing is set on the format and it names no character style.
+		/// </summary>
+		internal bool IsDefault
+		{
+			get { return Count == 0 && m_charStyleName == null; }
+		}
+
 		internal override void CopyPropertiesTo(FormatBase destination)
 		{
 			base.CopyPropertiesTo(destination);

@@ -19,6 +19,14 @@ namespace WelriTec.Formatting
 		{
 		}
 
+		/// <summary>
+		/// True when no side is set.
+		/// </summary>
+		internal bool IsDefault
+		{
+			get { return Count == 0; }
+		}
+
 		public float Left
 		{
 			get { return (float)this[LeftKey]; }

@@ -9,11 +9,7 @@ namespace WelriTec
 	/// </summary>
 	public class PageSetup : OwnerHolder
 	{
-		private SizeF m_pageSize = new SizeF(612f, 792f);
-		private PageOrientation m_orientation = PageOrientation.Portrait;
 		private MarginsF m_margins = new MarginsF(72f, 72f, 72f, 72f);
-		private float m_headerDistance = 36f;
-		private float m_footerDistance = 36f;
 		private bool m_differentFirstPageHeaderFooter;
 		private bool m_differentOddAndEvenPagesHeaderFooter;
 		private bool m_restartPageNumbering;
@@ -55,8 +51,12 @@ namespace WelriTec
 
 		public SizeF PageSize
 		{
-			get { return m_pageSize; }
-			set { m_pageSize = value; }
+			get { return new SizeF(OwnerSection.SectPr.GetPageWidth(), OwnerSection.SectPr.GetPageHeight()); }
+			set
+			{
+				OwnerSection.SectPr[SectionFormat.PageWidthKey] = value.Width;
+				OwnerSection.SectPr[SectionFormat.PageHeightKey] = value.Height;
+			}
 		}
 
 		/// <summary>
@@ -64,13 +64,14 @@ namespace WelriTec
 		/// </summary>
 		public PageOrientation Orientation
 		{
-			get { return m_orientation; }
+			get { return (PageOrientation)OwnerSection.SectPr[SectionFormat.OrientationKey]; }
 			set
 			{
-				if (value != m_orientation)
+				if (value != Orientation)
 				{
-					m_pageSize = new SizeF(m_pageSize.Height, m_pageSize.Width);
-					m_orientation = value;
+					SizeF size = PageSize;
+					PageSize = new SizeF(size.Height, size.Width);
+					OwnerSection.SectPr[SectionFormat.OrientationKey] = value;
 				}
 			}
 		}
@@ -83,14 +84,14 @@ namespace WelriTec
 
 		public float HeaderDistance
 		{
-			get { return m_headerDistance; }
-			set { m_headerDistance = value; }
+			get { return OwnerSection.SectPr.HeaderDistance; }
+			set { OwnerSection.SectPr.HeaderDistance = value; }
 		}
 
 		public float FooterDistance
 		{
-			get { return m_footerDistance; }
-			set { m_footerDistance = value; }
+			get { return OwnerSection.SectPr.FooterDistance; }
+			set { OwnerSection.SectPr.FooterDistance = value; }
 		}
 
 		/// <summary>
@@ -98,7 +99,7 @@ namespace WelriTec
 		/// </summary>
 		public float ClientWidth
 		{
-			get { return m_pageSize.Width - m_margins.Left - m_margins.Right - m_margins.Gutter; }
+			get { return PageSize.Width - m_margins.Left - m_margins.Right - m_margins.Gutter; }
 		}
 
 		/// <summary>
@@ -106,7 +107,7 @@ namespace WelriTec
 		/// </summary>
 		public float ClientHeight
 		{
-			get { return m_pageSize.Height - m_margins.Top - m_margins.Bottom; }
+			get { return PageSize.Height - m_margins.Top - m_margins.Bottom; }
 		}
 
 		public bool DifferentFirstPageHeaderFooter

@@ -178,6 +178,131 @@ namespace WelriTec.Formatting
 			set { this[OutlineLevelKey] = value; }
 		}
 
+		// The frame is kept under FrameKey (a key no writer or reader uses); 1660 (suppress overlap) is the docx writer's paragraph key.
+		internal const int FrameKey = 1700;
+		internal const int FrameSuppressOverlapKey = 1660;
+
+		private FrameProperties m_frame;
+
+		/// <summary>
+		/// The paragraph's text frame (w:framePr); empty unless the paragraph is in a frame.
+		/// </summary>
+		internal FrameProperties Frame
+		{
+			get
+			{
+				if (m_frame == null)
+				{
+					m_frame = new FrameProperties(this, FrameKey);
+				}
+				return m_frame;
+			}
+		}
+
+		internal bool IsFrame
+		{
+			get { return m_frame != null && !m_frame.IsDefault; }
+		}
+
+		internal short FrameX
+		{
+			get { return (short)Frame[FrameProperties.XKey]; }
+			set { Frame[FrameProperties.XKey] = value; }
+		}
+
+		internal short FrameY
+		{
+			get { return (short)Frame[FrameProperties.YKey]; }
+			set { Frame[FrameProperties.YKey] = value; }
+		}
+
+		internal short FrameWidth
+		{
+			get { return (short)Frame[FrameProperties.WidthKey]; }
+			set { Frame[FrameProperties.WidthKey] = value; }
+		}
+
+		internal short FrameHeight
+		{
+			get { return (short)Frame[FrameProperties.HeightKey]; }
+			set { Frame[FrameProperties.HeightKey] = value; }
+		}
+
+		internal FrameSizeRule FrameHeightRule
+		{
+			get { return (FrameSizeRule)Frame[FrameProperties.HeightRuleKey]; }
+			set { Frame[FrameProperties.HeightRuleKey] = value; }
+		}
+
+		internal bool FrameAnchorLock
+		{
+			get { return (bool)Frame[FrameProperties.AnchorLockKey]; }
+			set { Frame[FrameProperties.AnchorLockKey] = value; }
+		}
+
+		internal HorizontalPosition FrameHorizontalPosition
+		{
+			get { return (HorizontalPosition)Frame[FrameProperties.HorizontalPositionKey]; }
+			set { Frame[FrameProperties.HorizontalPositionKey] = value; }
+		}
+
+		internal VerticalPosition FrameVerticalPosition
+		{
+			get { return (VerticalPosition)Frame[FrameProperties.VerticalPositionKey]; }
+			set { Frame[FrameProperties.VerticalPositionKey] = value; }
+		}
+
+		internal FrameHorzAnchor FrameHorizontalAnchor
+		{
+			get { return (FrameHorzAnchor)Frame[FrameProperties.HorizontalAnchorKey]; }
+			set { Frame[FrameProperties.HorizontalAnchorKey] = value; }
+		}
+
+		internal FrameVertAnchor FrameVerticalAnchor
+		{
+			get { return (FrameVertAnchor)Frame[FrameProperties.VerticalAnchorKey]; }
+			set { Frame[FrameProperties.VerticalAnchorKey] = value; }
+		}
+
+		/// <summary>
+		/// The horizontal anchor as its number (the readers set it so).
+		/// </summary>
+		internal short FrameHorizontalPos
+		{
+			get { return (short)FrameHorizontalAnchor; }
+			set { FrameHorizontalAnchor = (FrameHorzAnchor)value; }
+		}
+
+		internal short FrameVerticalPos
+		{
+			get { return (short)FrameVerticalAnchor; }
+			set { FrameVerticalAnchor = (FrameVertAnchor)value; }
+		}
+
+		internal FrameTextWrap FrameWrapType
+		{
+			get { return (FrameTextWrap)Frame[FrameProperties.WrapTypeKey]; }
+			set { Frame[FrameProperties.WrapTypeKey] = value; }
+		}
+
+		internal short FrameHorizontalDistanceFromText
+		{
+			get { return (short)Frame[FrameProperties.HorizontalDistanceKey]; }
+			set { Frame[FrameProperties.HorizontalDistanceKey] = value; }
+		}
+
+		internal short FrameVerticalDistanceFromText
+		{
+			get { return (short)Frame[FrameProperties.VerticalDistanceKey]; }
+			set { Frame[FrameProperties.VerticalDistanceKey] = value; }
+		}
+
+		internal bool FrameSuppressOverlap
+		{
+			get { return HasValue(FrameSuppressOverlapKey) && (bool)this[FrameSuppressOverlapKey]; }
+			set { this[FrameSuppressOverlapKey] = value; }
+		}
+
 		protected override object GetDefValue(int key)
 		{
 			switch (key)
@@ -243,6 +368,21 @@ namespace WelriTec.Formatting
 					copy.DeletePosition = tab.DeletePosition;
 				}
 			}
+			if (target != null && m_frame != null)
+			{
+				m_frame.CopyPropertiesTo(target.Frame);
+			}
+		}
+
+		internal override FormatBase Clone()
+		{
+			ParagraphFormat clone = (ParagraphFormat)base.Clone();
+			clone.m_frame = null;
+			if (m_frame != null)
+			{
+				m_frame.CopyPropertiesTo(clone.Frame);
+			}
+			return clone;
 		}
 	}
 }

@@ -170,6 +170,18 @@ namespace WelriTec.Formatting
 			return base.GetDefValue(key);
 		}
 
+		/// <summary>
+		/// True when nothing is set on the format, its borders, paddings or position.
+		/// </summary>
+		internal bool IsDefault
+		{
+			get
+			{
+				return Count == 0 && (m_borders == null || m_borders.IsDefault) && (m_paddings == null || m_paddings.IsDefault)
+					&& (m_positioning == null || m_positioning.Count == 0);
+			}
+		}
+
 		internal override void CopyPropertiesTo(FormatBase destination)
 		{
 			base.CopyPropertiesTo(destination);

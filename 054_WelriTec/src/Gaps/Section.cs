@@ -125,15 +125,30 @@ namespace WelriTec
 			}
 		}
 
-		private SectionBreakType m_breakCode = SectionBreakType.NewPage;
+		private SectionFormat m_sectPr;
+
+		/// <summary>
+		/// The section's keyed format (w:sectPr); the page setup and the break code are kept in it.
+		/// </summary>
+		internal SectionFormat SectPr
+		{
+			get
+			{
+				if (m_sectPr == null)
+				{
+					m_sectPr = new SectionFormat(this);
+				}
+				return m_sectPr;
+			}
+		}
 
 		/// <summary>
 		/// How the section starts: on a new page (the default), odd or even page, new column or without a break.
 		/// </summary>
 		public SectionBreakType BreakCode
 		{
-			get { return m_breakCode; }
-			set { m_breakCode = value; }
+			get { return SectPr.GetBreakType(); }
+			set { SectPr.SetBreakType(value); }
 		}
 
 		/// <summary>
@@ -189,6 +204,11 @@ namespace WelriTec
 				}
 			}
 			clone.m_pageSetup = m_pageSetup != null ? m_pageSetup.Clone(clone) : null;
+			clone.m_sectPr = null;
+			if (m_sectPr != null)
+			{
+				m_sectPr.CopyPropertiesTo(clone.SectPr);
+			}
 			return clone;
 		}
 

@@ -48,6 +48,21 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The shading pattern colour and pattern of the cell (kept in the cell format).
+		/// </summary>
+		internal System.Drawing.Color ForeColor
+		{
+			get { return CellFormat.ForeColor; }
+			set { CellFormat.ForeColor = value; }
+		}
+
+		internal TextureStyle TextureStyle
+		{
+			get { return CellFormat.TextureStyle; }
+			set { CellFormat.TextureStyle = value; }
+		}
+
+		/// <summary>
 		/// The width the table layout gives the cell, in points (the layouters set it; 0 until then).
 		/// </summary>
 		internal float LayoutWidth { get; set; }

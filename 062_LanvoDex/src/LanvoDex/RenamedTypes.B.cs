@@ -125,3 +125,11 @@ global using TrueTypeFontReader = global::TrueTypeFontParser;
 // (ctor(sprỘ writer), Resource()): every raiser (015 PdfDictionary BeginSave/EndSave, 062 ContentStream, Pdf3DStream) builds
 // ResourceEventArgs, so 015 InternalTypes' ChangeHandler(sender, PayloadEventArgs) takes it; no compiled handler reads Payload().
 global using PayloadEventArgs = global::ResourceEventArgs;
+// The shape container's 0xF122 property table (015 TaggedObjectList.Outlines: new, Read, Write): 015 protected.cs's HeaderedRecord
+// is the hashed copy of 015 CompositeRecord (same tag check (3, 61730), header instance = record count, length patched after
+// the body); both HeaderedRecord copies (protected.cs, ke.cs) are under #if.
+global using HeaderedRecord = global::CompositeRecord;
+// The parsed content operations list: 015 OperatorCollection (Texts.cs: same List<ContentOperation>, Add, GetEnumerator;
+// its users assign 062 ContentStreamParser.Parse() to it) is 062 OperationCollection; the 015 name's GetCount()/ParseOperations
+// are Count()/Parse(), its ToContentString in Gaps/B/OperationCollection.B.cs.
+global using OperatorCollection = global::OperationCollection;

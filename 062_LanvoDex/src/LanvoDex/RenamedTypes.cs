@@ -102,7 +102,6 @@ global using FontHandle = global::PdfName;
 global using FontNameUtility = global::PathHelper;
 global using FontReader = global::FontFileReader;
 global using FontStyleValue = global::FontStyleProperty;
-global using FontVariantAlternates = global::FontVariantAlternatesValue;
 global using FontWeightComponent = global::FontWeightValue;
 global using GdiObject = global::RegionObject;
 global using GdiPoint = global::NativePoint;

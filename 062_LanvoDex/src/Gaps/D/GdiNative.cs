@@ -247,10 +247,4 @@ internal static class GdiNative
     {
         return 0;
     }
-
-    // The name one rendering of the GDI player uses for GetOutlineTextMetrics.
-    internal static int ehd(IntPtr hdc, int size, IntPtr metrics)
-    {
-        return GetOutlineTextMetrics(hdc, size, metrics);
-    }
 }

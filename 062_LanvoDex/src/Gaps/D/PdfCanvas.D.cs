@@ -502,11 +502,6 @@ namespace LanvoDex.Graphics
             return Negate(y);
         }
 
-        internal float btp(float lineHeight, float boundsHeight, PdfStringFormat format)
-        {
-            return GetVerticalOffset(lineHeight, boundsHeight, format);
-        }
-
 
         private static bool IsRightToLeft(PdfStringFormat format)
         {

@@ -57,11 +57,6 @@ namespace LanvoDex.Graphics
             SetTransform(matrix);
         }
 
-        internal void cmt(System.Drawing.Drawing2D.Matrix matrix)
-        {
-            SetTransform(matrix);
-        }
-
         PdfObject BrilaLioWrapper.Element
         {
             get { return tile.content; }

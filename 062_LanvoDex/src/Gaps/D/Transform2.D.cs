@@ -19,9 +19,4 @@ internal partial class Transform2
     {
         return NativeMatrix;
     }
-
-    internal Matrix abds()
-    {
-        return NativeMatrix;
-    }
 }

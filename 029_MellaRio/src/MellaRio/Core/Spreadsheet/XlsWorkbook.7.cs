@@ -43,7 +43,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     case TBIFFRecord.EOF:
                     case TBIFFRecord.ExtSST:
-                        if (typeCode == TBIFFRecord.ExtSST && !((ExtSstRecord)record).IsCompact)
+                        if (typeCode == TBIFFRecord.ExtSST && !((ExtSstRecord)record).IsCompressed())
                         {
                             break;
                         }

@@ -47,7 +47,7 @@ namespace LanvoDex.General.Render.Font
                 PdfDictionary resolved = (dict as PdfReference).GetOrCreateObject() as PdfDictionary;
                 if (resolved != null)
                 {
-                    resolved.RaiseChanging();
+                    resolved.OnChanged();
                 }
             }
 
@@ -98,9 +98,9 @@ namespace LanvoDex.General.Render.Font
             if (subtype.Equals("Type0"))
             {
                 font = new Type0Font(baseFont, dict, descriptor);
-                if (descriptorObject == null && (font as Type0Font).DescendantFonts.Length > 0)
+                if (descriptorObject == null && (font as Type0Font).descendantFonts.Length > 0)
                 {
-                    font.Descriptor = (font as Type0Font).DescendantFonts[0].Descriptor;
+                    font.Descriptor = (font as Type0Font).descendantFonts[0].Descriptor;
                 }
             }
             else if (subtype.Equals("Type1"))
@@ -135,7 +135,7 @@ namespace LanvoDex.General.Render.Font
             else if (subtype.Equals("UNREADABLE_CID_SUBTYPE_2"))
             {
                 font = new CIDFontType2(baseFont, dict, descriptor);
-                ((TTFFont)font).hasFontProgram = true;
+                ((TTFFont)font).isEmbedded = true;
             }
             else
             {
@@ -299,7 +299,7 @@ namespace LanvoDex.General.Render.Font
             {
                 if (!m_hasInstructions && this is Type0Font)
                 {
-                    m_hasInstructions = ((Type0Font)this).DescendantFonts[0].m_hasInstructions;
+                    m_hasInstructions = ((Type0Font)this).descendantFonts[0].m_hasInstructions;
                 }
                 return m_hasInstructions;
             }

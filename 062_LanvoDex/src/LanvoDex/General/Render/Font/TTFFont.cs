@@ -80,7 +80,7 @@ namespace LanvoDex.General.Render.Font
                 ContentStream ttfStream = (fontFile as PdfReference).Resolve() as ContentStream;
                 if (ttfStream.ToBytes().Length == 0)
                 {
-                    ttfStream.Decode();
+                    ttfStream.OnChanged();
                 }
                 ttfStream.WriteObjectTree();
                 trueTypeFont.LoadFromStream(ttfStream.GetBuffer());
