@@ -8,7 +8,7 @@ internal class CharacterDataNode : MutableText
 
     #region Constructors
 
-    internal CharacterDataNode(string text, DomNode doc)
+    internal CharacterDataNode(string text, DomDocument doc)
         : base(text, doc)
     {
     }
@@ -20,25 +20,19 @@ internal class CharacterDataNode : MutableText
     /// <summary>
     /// Gets the qualified name of the node
     /// </summary>
-    public override string NodeName
+    public override string GetNodeName()
     {
         // The name comes from the owner document, so every node in one document reports the same
         // name.
-        get 
-        {
-            return GetOwnerDocument().CDataName;
-        }
+        return GetOwnerDocument().CDataName;
     }
 
     /// <summary>
     /// Gets type of the node
     /// </summary>
-    public override NodeType GetNodeType
+    public override NodeType GetNodeType()
     {
-        get 
-        {
-            return NodeType.CDATA;
-        }
+        return NodeType.CDATA;
     }
     #endregion
 

@@ -125,7 +125,7 @@ internal class NodeSequence : NodeList, IDisposable
 
 internal class CommentNode : MutableText
 {
-    internal CommentNode(string text, DomNode owner) : base(text, owner) { }
+    internal CommentNode(string text, DomDocument owner) : base(text, owner) { }
 
     public override string TargetName
     {

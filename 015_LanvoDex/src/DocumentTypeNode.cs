@@ -9,7 +9,7 @@ internal class DocumentTypeNode : DomNode2
     private ChildNodeCollection entities;
     private ChildNodeCollection notations;
 
-    protected internal DocumentTypeNode(string name, string publicId, string systemId, string internalSubset, DomNode ownerDocument)
+    protected internal DocumentTypeNode(string name, string publicId, string systemId, string internalSubset, DomDocument ownerDocument)
     {
         this.name = name;
         this.publicId = publicId;
@@ -61,9 +61,9 @@ internal class DocumentTypeNode : DomNode2
         get { return this.internalSubset; }
     }
 
-    public override string NodeName
+    public override string GetNodeName()
     {
-        get { return this.Name; }
+        return this.Name;
     }
 
     public override NodeType GetNodeType()

@@ -362,7 +362,7 @@ internal abstract class DomNode2: DispatchedNode
         prefix = qualifiedName.Substring(0, index);
         localName = qualifiedName.Substring(index + 1);
     }
-    public override string ToString2()
+    public override string ToString()
     {
         return string.Format(LanvoDex.Actions.PdfNamedAction.b("", 12), GetNodeName(), GetNodeValue());
     }

@@ -2,7 +2,7 @@ using System;
 using LanvoDex;
 using LanvoDex.General.Paper.Dom;
 
-internal class FilteredNodeWalker : NodeEnumerator2
+internal partial class FilteredNodeWalker : NodeEnumerator2
 {
 	private DomNode2 _node;
 
@@ -87,7 +87,7 @@ internal class FilteredNodeWalker : NodeEnumerator2
 			ThrowIfDisposed();
 			if (value == null || !Matches(value))
 			{
-				DomException.Throw(ExceptionCode.NotSupportedErr);
+				DomException.Throw(ExceptionCode.NOT_SUPPORTED_ERR);
 			}
 			_current = value;
 		}
@@ -249,7 +249,7 @@ internal class FilteredNodeWalker : NodeEnumerator2
 	{
 		if (disposed)
 		{
-			DomException.Throw(ExceptionCode.InvalidStateErr);
+			DomException.Throw(ExceptionCode.INVALID_STATE_ERR);
 		}
 	}
 

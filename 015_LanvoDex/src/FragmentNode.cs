@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Dom;
 /// <summary>Document fragment node.</summary>
 internal class FragmentNode : DomNode2
 {
-    protected internal FragmentNode(DomNode ownerDocument)
+    protected internal FragmentNode(DomDocument ownerDocument)
     {
         if (ownerDocument == null)
         {
@@ -14,12 +14,9 @@ internal class FragmentNode : DomNode2
         base.SetParentNode((DomNode2)ownerDocument);
     }
 
-    public override string NodeName
+    public override string GetNodeName()
     {
-        get
-        {
-            return GetOwnerDocument().FragmentNodeName;
-        }
+        return GetOwnerDocument().FragmentNodeName;
     }
 
     public override NodeType GetNodeType()

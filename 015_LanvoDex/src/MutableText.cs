@@ -5,7 +5,7 @@ internal abstract class MutableText : DomNode2
 {
     private string text;
 
-    protected internal MutableText(string value, DomNode node) : base(node)
+    protected internal MutableText(string value, DomDocument node) : base(node)
     {
         text = value;
     }

@@ -5,13 +5,15 @@ using LanvoDex.General.Paper.Dom;
 /// </summary>
 internal partial class NamedTextNode : DomNode2
 {
+    private readonly string name;
+    private string data;
 
     #region Constructors
 
     /// <summary>
     /// The target is fixed at construction; only the data can change later through Text.
     /// </summary>
-    protected internal NamedTextNode(string target, string data, DomNode doc)
+    protected internal NamedTextNode(string target, string data, DomDocument doc)
         : base(doc)
     {
         this.name = target;
@@ -51,39 +53,30 @@ internal partial class NamedTextNode : DomNode2
     /// <summary>
     /// Gets name of the current node 
     /// </summary>
-    public override string DisplayName
+    public override string GetNodeName()
     {
-        get
+        // A null target is reported as an empty name rather than null.
+        if (name != null)
         {
-            // A null target is reported as an empty name rather than null.
-            if (name != null)
-            {
-                return name;
-            }
-            return string.Empty;
+            return name;
         }
+        return string.Empty;
     }
 
     /// <summary>
     /// The value reported is the node name, not the instruction's data.
     /// </summary>
-    public override string NodeValue
+    public override string GetNodeValue()
     {
-        get
-        {
-            return this.NodeName;
-        }
+        return this.GetNodeName();
     }
 
     /// <summary>
     /// Gets type of the current node
     /// </summary>
-    public override NodeType GetNodeType
+    public override NodeType GetNodeType()
     {
-        get
-        {
-            return NodeType.ProcessingInstruction;
-        }
+        return NodeType.ProcessingInstruction;
     }
     #endregion
 

@@ -32,9 +32,9 @@ internal class NamespaceResolver : ResolverBase2
         return new DocumentTypeNode(qualifiedName, publicId, systemId, null, null);
     }
 
-    public DomNode CreateDocument(string namespaceUri, string qualifiedName, DocumentTypeNode documentType)
+    public DomDocument CreateDocument(string namespaceUri, string qualifiedName, DocumentTypeNode documentType)
     {
-        DomNode document = (this.parentScope != null) ? this.parentScope.CreateDocument(this) : new DomNode(this);
+        DomDocument document = (this.parentScope != null) ? this.parentScope.CreateDocument(this) : new DomDocument(this);
         document.GetNamespaceManager().AddNamespace("", namespaceUri);
         document.AppendChild(documentType);
         return document;

@@ -103,7 +103,7 @@ internal class NodeWalker : IElementCursor
 	{
 		if (disposed)
 		{
-			DomException.Throw(ExceptionCode.InvalidStateErr);
+			DomException.Throw(ExceptionCode.INVALID_STATE_ERR);
 		}
 	}
 

@@ -7,9 +7,9 @@ internal class PrefixedName {
 
     private string prefix;
 
-    private DomNode context;
+    private DomDocument context;
 
-    internal PrefixedName(string prefix, string localName, string namespaceUri, DomNode context) {
+    internal PrefixedName(string prefix, string localName, string namespaceUri, DomDocument context) {
         this.prefix = prefix;
         this.localName = localName;
         this.namespaceUri = namespaceUri;
@@ -56,7 +56,7 @@ internal class PrefixedName {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public DomNode Context() {
+    public DomDocument Context() {
         return context;
     }
 

@@ -9,7 +9,7 @@ internal class DeclarationNode : DomNode2
     private string _value;
     private string _content;
 
-    protected internal DeclarationNode(string content, string prefix, string value, DomNode owner)
+    protected internal DeclarationNode(string content, string prefix, string value, DomDocument owner)
         : base(owner)
     {
         this.SetPrefix2(prefix);

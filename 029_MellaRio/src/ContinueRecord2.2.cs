@@ -4,7 +4,7 @@ using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false), RecordType(TBIFFRecord.Continue)]
-internal class ContinueRecord2 : BiffRecordBase2, IDataRecord
+internal class ContinueRecord2 : RawDataRecord, IDataRecord
 {
 	public override bool NeedDataArray
 	{
@@ -21,7 +21,7 @@ internal class ContinueRecord2 : BiffRecordBase2, IDataRecord
 
 	public void SetData(byte[] data)
 	{
-		m_data = data;
+		Data = data;
 	}
 
 	public ContinueRecord2()
@@ -30,15 +30,15 @@ internal class ContinueRecord2 : BiffRecordBase2, IDataRecord
 
 	#region IBiffStorage Members
 
-	public override void ResetState()
+	public override void AfterDataLoaded()
 	{
 	}
 
-	public override void WriteFields(ExcelVersion version)
+	public override void InfillInternalData(ExcelVersion version)
 	{
 	}
 
-	public override int GetSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return m_iLength;
 	}

@@ -10,8 +10,7 @@ using MellaRio;
 [CLSCompliant(false), RecordTypeAttribute(TBIFFRecord.End)]
 internal class EndRecord : RawDataRecord
 {
-  [SpecialName]
-  public override int MinimumRecordSize() => 0;
+  public override int MinimumRecordSize => 0;
 
   public EndRecord()
   {
@@ -30,7 +29,7 @@ internal class EndRecord : RawDataRecord
   /// <summary>
   /// Finishing just parses the field values; there are no fields of its own.
   /// </summary>
-  public override void Finish() => this.ReadFieldValues();
+  public override void AfterDataLoaded() => this.ReadFieldValues();
 
-  public override void WriteTo(ExcelVersion version) => this.m_iLength = 0;
+  public override void InfillInternalData(ExcelVersion version) => this.m_iLength = 0;
 }

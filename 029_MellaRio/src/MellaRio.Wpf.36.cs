@@ -67,7 +67,7 @@ internal class BookBoolRecord : BiffRecordRaw
 }
 
 [CLSCompliant(false)]
-internal abstract class EncryptedRecordBase : BiffRecordBase3, ICloneable
+internal abstract class EncryptedRecordBase : RawDataRecord, ICloneable
 {
     // Fields
     protected RecordEnumerator Records;
@@ -97,12 +97,12 @@ internal abstract class EncryptedRecordBase : BiffRecordBase3, ICloneable
         return this.notifier;
     }
 
-    public override void PrepareData()
+    public override void AfterDataLoaded()
     {
         this.TryLoadData();
     }
 
-    public override void PrepareForWriting(ExcelVersion A_0)
+    public override void InfillInternalData(ExcelVersion A_0)
     {
         AutoGrowData = true;
         this.notifier = this.CreateNotifier();
@@ -122,13 +122,13 @@ internal abstract class EncryptedRecordBase : BiffRecordBase3, ICloneable
         return base.FillRecord(A_0, A_1, A_2, A_3);
     }
 
-    public override int FillStream(BinaryWriter A_0, IEncryptor A_1, int A_2)
+    public override int Serialize(BinaryWriter A_0, IEncryptor A_1, int A_2)
     {
         if (A_0 == null)
         {
             throw new ArgumentNullException(RecordTableEnumerator.b("", 9));
         }
-        this.PrepareForWriting(ExcelVersion.Version97to2003);
+        this.InfillInternalData(ExcelVersion.Version97to2003);
         if (base.m_iLength < 0)
         {
             throw new ApplicationException(RecordTableEnumerator.b("", 9));
@@ -143,7 +143,7 @@ internal abstract class EncryptedRecordBase : BiffRecordBase3, ICloneable
             A_0.Write((ushort) base.m_iLength);
         }
         A_2 += 4;
-        if (base.drx.Length < base.m_iLength)
+        if (base.Data.Length < base.m_iLength)
         {
             throw new ApplicationException(RecordTableEnumerator.b("", 9) + this.GetType().Name);
         }
@@ -151,7 +151,7 @@ internal abstract class EncryptedRecordBase : BiffRecordBase3, ICloneable
         {
             int startOffset = base.StartDecodingOffset;
             int count = this.RecordOffsets.Count;
-            ByteDataProvider provider = new ByteDataProvider(base.drx);
+            ByteDataProvider provider = new ByteDataProvider(base.Data);
             if (count > 0)
             {
                 this.RecordOffsets.Add(base.m_iLength);
@@ -171,7 +171,7 @@ internal abstract class EncryptedRecordBase : BiffRecordBase3, ICloneable
                 A_1.Encrypt(provider, startOffset, base.m_iLength - startOffset, A_2 + startOffset);
             }
         }
-        A_0.Write(base.drx, 0, base.m_iLength);
+        A_0.Write(base.Data, 0, base.m_iLength);
         return base.m_iLength + 4;
     }
 
@@ -182,7 +182,7 @@ internal abstract class EncryptedRecordBase : BiffRecordBase3, ICloneable
             throw new ArgumentNullException(RecordTableEnumerator.b("", 12));
         }
         this.Records.algo();
-        int totalLength = base.drx.Length;
+        int totalLength = base.Data.Length;
         this.RecordOffsets.Clear();
         this.RecordOffsets.Add(totalLength);
         ((IEnumerator) this.Records).Reset();
@@ -192,7 +192,7 @@ internal abstract class EncryptedRecordBase : BiffRecordBase3, ICloneable
         if (count > 0)
         {
             byte[] data = new byte[addedLength + base.m_iLength];
-            Buffer.BlockCopy(base.drx, 0, data, 0, base.m_iLength);
+            Buffer.BlockCopy(base.Data, 0, data, 0, base.m_iLength);
             int position = base.m_iLength;
             for (int i = 0; i < count; i++)
             {
@@ -201,7 +201,7 @@ internal abstract class EncryptedRecordBase : BiffRecordBase3, ICloneable
                 Buffer.BlockCopy(part, 0, data, position, length);
                 position += length;
             }
-            base.drx = data;
+            base.Data = data;
         }
         return count > 0;
     }

@@ -3,7 +3,7 @@ using System.IO;
 using MellaRio.Core.Parser.Biff_Records;
 
 [System.CLSCompliant(false), RecordTypeAttribute(TBIFFRecord.MSODrawing)]
-internal class MsoDrawingRecord : BiffRecordBase2, ICloneable, IDataRecord
+internal class MsoDrawingRecord : RawDataRecord, ICloneable, IDataRecord
 {
 	#region Properties
 	public int ContentLength
@@ -14,13 +14,13 @@ internal class MsoDrawingRecord : BiffRecordBase2, ICloneable, IDataRecord
 		}
 		set
 		{
-			if (value < 0 && value > eqs.Length)
+			if (value < 0 && value > Data.Length)
 				throw new ArgumentOutOfRangeException("ValidationError_InvalidShapeType");
 
 			m_iLength = value;
 		}
 	}
-	public override bool RequiresData
+	public override bool NeedDataArray
 	{
 		get
 		{
@@ -39,27 +39,27 @@ internal class MsoDrawingRecord : BiffRecordBase2, ICloneable, IDataRecord
 	{ }
 	#endregion
 	#region Methods
-	public override void Reset()
+	public override void AfterDataLoaded()
 	{ }
-	public override void Parse(MellaRio.ExcelVersion version)
+	public override void InfillInternalData(MellaRio.ExcelVersion version)
 	{
-		m_iLength = eqs.Length;
+		m_iLength = Data.Length;
 	}
 	public void SetData(int iLength, byte[] arrData)
 	{
 		if (iLength < 0 || arrData.Length < iLength)
 			throw new ArgumentOutOfRangeException("iLength");
 
-		eqs = new byte[iLength];
-		Array.Copy(arrData, 0, eqs, 0, iLength);
+		Data = new byte[iLength];
+		Array.Copy(arrData, 0, Data, 0, iLength);
 	}
 	public void SetLength(int iLength)
 	{
 		m_iLength = iLength;
 	}
-	public override int GetContentDataLength(MellaRio.ExcelVersion version)
+	public override int GetStoreSize(MellaRio.ExcelVersion version)
 	{
-		return eqs.Length;
+		return Data.Length;
 	}
 	#endregion
 }

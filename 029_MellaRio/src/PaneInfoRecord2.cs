@@ -2,7 +2,7 @@ using System.IO;
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class PaneInfoRecord2 : BiffRecordBase3
+internal class PaneInfoRecord2 : RawDataRecord
 {
     #region Fields
     private int m_iRowIndex;
@@ -63,12 +63,12 @@ internal class PaneInfoRecord2 : BiffRecordBase3
         m_usFlags = value;
     }
 
-    public override int GetRecordId()
+    public int GetRecordId()
     {
         return 18;
     }
 
-    public override int GetDataSize()
+    public int GetDataSize()
     {
         return 20;
     }
@@ -91,14 +91,14 @@ internal class PaneInfoRecord2 : BiffRecordBase3
     #endregion
 
     #region ISerializable interface implementation
-    public override void Initialize()
+    public override void AfterDataLoaded()
     {
-        ParseFields();
+        ReadFieldValues();
     }
 
-    public override void UpdateLength(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
-        m_iLength = GetFieldsLength();
+        m_iLength = WriteFieldValues();
     }
     #endregion
 }

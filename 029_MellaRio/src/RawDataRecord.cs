@@ -168,7 +168,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
             if (encryptor != null)
             {
                 var decodingOffset = StartDecodingOffset;
-                encryptor.Encrypt(Data, decodingOffset, m_iLength - decodingOffset, storedAtBytes + decodingOffset);
+                encryptor.Encrypt(new DataProvider(Data), decodingOffset, m_iLength - decodingOffset, storedAtBytes + decodingOffset);
             }
             temporaryWriter.Write(this.Data, 0, m_iLength);
         }

@@ -47,14 +47,14 @@ internal class ShapeOptionsRecord : EncryptedRecordBase
         this._list = new List<MsoOptRecord.OptionProperty>();
     }
 
-    public override void PrepareData()
+    public override void AfterDataLoaded()
     {
         if (this.Records == null)
         {
             return;
         }
         this.InitializeData(this.TypeCode);
-        base.PrepareData();
+        base.AfterDataLoaded();
         this.ParseOptions();
         this.RecordOffsets.Clear();
     }

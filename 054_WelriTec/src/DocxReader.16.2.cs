@@ -4,19 +4,19 @@ internal partial class DocxReader : System.IDisposable
 {
     void ReadFramePosition(System.Xml.XmlReader reader, WelriTec.Formatting.ParagraphFormat paragraphFormat)
 {
-string hAnchorValue = reader.GetAttribute("hRule", attributeNames["hRule"]);
+string hAnchorValue = reader.GetAttribute("hAnchor", attributeNames["hAnchor"]);
 string vAnchorValue = reader.GetAttribute("vAnchor", attributeNames["vAnchor"]);
 if (hAnchorValue == "margin")
 {
-paragraphFormat.FrameHorizontalPos = 0;
+paragraphFormat.FrameHorizontalPos = 1;
 }
 else if (hAnchorValue == "page")
 {
-paragraphFormat.FrameHorizontalPos = 1;
+paragraphFormat.FrameHorizontalPos = 2;
 }
 else if (hAnchorValue == "text")
 {
-paragraphFormat.FrameHorizontalPos = 2;
+paragraphFormat.FrameHorizontalPos = 0;
 }
 else if (hAnchorValue == "column")
 {

@@ -1,7 +1,7 @@
 using System;
 
 [CLSCompliant(false)]
-internal class SectionProperties
+internal class BinarySectionProperties
 {
 	private DocumentModel documentModel;
 
@@ -13,7 +13,7 @@ internal class SectionProperties
 
 	private bool isEnabled = true;
 
-	internal SectionProperties()
+	internal BinarySectionProperties()
 	{
 		documentModel = new DocumentModel();
 		// The reader wraps the list current at construction; after DetachDocumentModel it still
@@ -21,7 +21,7 @@ internal class SectionProperties
 		reader = new PropertyReader(GetPropertyList());
 	}
 
-	internal SectionProperties(DocumentModel model)
+	internal BinarySectionProperties(DocumentModel model)
 	{
 		documentModel = model;
 		reader = new PropertyReader(GetPropertyList());

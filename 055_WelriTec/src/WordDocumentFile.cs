@@ -23,7 +23,7 @@ internal class WordDocumentFile : WordReaderBase, IDocumentWriter, IDisposable
 
     protected bool IsReading;
     protected bool IsWriting;
-    private SectionProperties sectionProperties;
+    private BinarySectionProperties sectionProperties;
     private bool isDocumentLoaded;
     private SubdocumentReader childDataManager;
     private Encoding codePage;
@@ -85,7 +85,7 @@ internal class WordDocumentFile : WordReaderBase, IDocumentWriter, IDisposable
         return GetCursor().Index() + 1;
     }
 
-    public SectionProperties GetSectionProperties()
+    public BinarySectionProperties GetSectionProperties()
     {
         return sectionProperties;
     }
@@ -705,7 +705,7 @@ internal class WordDocumentFile : WordReaderBase, IDocumentWriter, IDisposable
 
     protected override void Initialize()
     {
-        sectionProperties = new SectionProperties();
+        sectionProperties = new BinarySectionProperties();
         base.Initialize();
         components = new DocumentComponents(fileStreamHolder);
         cursor = new TextCursor(components.Resolver());
@@ -723,7 +723,7 @@ internal class WordDocumentFile : WordReaderBase, IDocumentWriter, IDisposable
 
     private void ReadSectionProperties()
     {
-        sectionProperties = new SectionProperties(GetCursor().SectionData());
+        sectionProperties = new BinarySectionProperties(GetCursor().SectionData());
         GetSectionProperties().ReadEntryData(components.Loader().GetDocumentOptions().GetSectionEntry());
         GetSectionProperties().SetDefaultTabStop(components.Loader().GetDocumentOptions().DefaultTabStop());
     }

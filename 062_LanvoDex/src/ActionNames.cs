@@ -1,6 +1,6 @@
-internal class ActionNames : spr᷑
+internal class ActionNames : KeyedItem
 {
-	public override string PrintActionName()
+	public override string Key()
 	{
 		return LanvoDex.Actions.PdfNamedAction.DecryptString("", 19);
 	}

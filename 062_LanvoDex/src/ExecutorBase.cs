@@ -38,7 +38,7 @@ internal abstract class ExecutorBase : IDrawTarget
     matrix.F(style.F());
     // Fonts whose name kind matches the shared config resolve a matrix per key; all others use one
     // encoding origin for every glyph.
-    if (font.Name().Kind() == SharedRegistry.Config().Kind())
+    if (font.Name().Key() == SharedRegistry.Config().Key())
     {
       // The font matrix is the left operand, so it is applied before the caller's style.
       matrix = ((MetricsSource)(object)font.Encoding()).ResolveTermStructure(key).Multiply(matrix);

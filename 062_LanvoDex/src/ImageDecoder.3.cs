@@ -116,7 +116,7 @@ internal partial class ImageDecoder
 				else if (filter == LanvoDex.Actions.PdfNamedAction.DecryptString("", key))
 				{
 					MemoryStream imageStream = get_ImageStream();
-					Jbig2Document document = new Jbig2Document();
+					byte[] jbig2Globals = null;
 					MemoryStream globals = new MemoryStream();
 					byte[] pixels = null;
 					if (pageDictionary.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecryptString("", key)))
@@ -162,12 +162,10 @@ internal partial class ImageDecoder
 						if (globals.Length > 0L)
 						{
 							globals.Capacity = (int)globals.Length;
-							document.FileData = globals.GetBuffer();
+							jbig2Globals = globals.GetBuffer();
 						}
 					}
-					document.LoadDocument(imageStream.GetBuffer());
-					PlaneBitmap page = document.GetDefaultSegment(0);
-					pixels = page.GetBytes(true);
+					pixels = LanvoDex.General.Render.Decode.Jbig2Image.Decode(imageStream.ToArray(), jbig2Globals);
 					Bitmap bitmap = new Bitmap((int)Gamma, (int)Scale, PixelFormat.Format1bppIndexed);
 					BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, (int)Gamma, (int)Scale), ImageLockMode.ReadWrite, bitmap.PixelFormat);
 					int bitsPerPixel = Image.GetPixelFormatSize(bitmap.PixelFormat);

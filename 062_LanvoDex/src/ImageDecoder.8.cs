@@ -156,7 +156,7 @@ internal partial class ImageDecoder
                 else if (text == LanvoDex.Actions.PdfNamedAction.DecryptString("", 16))
                 {
                     System.IO.MemoryStream sourceStream = memoryStream;
-                    Jbig2Document jbig2Document = new Jbig2Document();
+                    byte[] jbig2Globals = null;
                     System.IO.MemoryStream globals = new System.IO.MemoryStream();
                     byte[] pixelData = null;
                     if (pageDictionary.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecryptString("ͬ\u2e577;&AKHQ", 16)))
@@ -201,18 +201,16 @@ internal partial class ImageDecoder
                             if (globals.Length > 0L)
                             {
                                 globals.Capacity = (int)globals.Length;
-                                jbig2Document.FileData = globals.GetBuffer();
+                                jbig2Globals = globals.GetBuffer();
                             }
                         }
                         if (globals.Length > 0L)
                         {
                             globals.Capacity = (int)globals.Length;
-                            jbig2Document.FileData = globals.GetBuffer();
+                            jbig2Globals = globals.GetBuffer();
                         }
                     }
-                    jbig2Document.LoadDocument(sourceStream.ToArray());
-                    PlaneBitmap planeBitmap = jbig2Document.GetDefaultSegment(0);
-                    pixelData = planeBitmap.GetBytes(true);
+                    pixelData = LanvoDex.General.Render.Decode.Jbig2Image.Decode(sourceStream.ToArray(), jbig2Globals);
                     Bitmap bitmap = new Bitmap((int)Gamma, (int)Scale, PixelFormat.Format1bppIndexed);
                     BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, (int)Gamma, (int)Scale), ImageLockMode.ReadWrite, bitmap.PixelFormat);
                     int pixelFormatSize = Image.GetPixelFormatSize(bitmap.PixelFormat);

@@ -179,7 +179,7 @@ internal interface IContainerVisitor
 
 internal interface IFontFace
 {
-	FontLocator Name { get; }
+	KeyedItem Name { get; }
 	/// <summary>
 	/// Ascent and Descent return CultureNameTable and Metrics returns IEncoding; callers go by
 	/// these declared types, not the member names.

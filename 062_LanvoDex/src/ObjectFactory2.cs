@@ -36,14 +36,14 @@ internal class ObjectFactory2 : sprᴫ
         }
     }
 
-    public IFontFace CreateFromFile(spr᷑ objectType, sprẘ operandList)
+    public IFontFace CreateFromFile(KeyedItem objectType, sprẘ operandList)
     {
         ResourceFile charStringsValueConvertor = new ResourceFile(operandList);
         spr᫃ val = new spr᫃(objectType, charStringsValueConvertor);
         return Create(val);
     }
 
-    public IFontFace CreateFromPath(spr᷑ objectType)
+    public IFontFace CreateFromPath(KeyedItem objectType)
     {
         if (objectType == SharedRegistry.Context())
         {
@@ -53,7 +53,7 @@ internal class ObjectFactory2 : sprᴫ
         throw new System.NotSupportedException();
     }
 
-    public IFontFace CreateDerived(spr᷑ objectType, IFontFace token, FlagHolder resDic)
+    public IFontFace CreateDerived(KeyedItem objectType, IFontFace token, FlagHolder resDic)
     {
         sprᩨ cIDFontCharStringToken = null;
         sprᩨ sourceToken;

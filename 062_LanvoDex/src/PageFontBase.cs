@@ -72,12 +72,12 @@ internal class PageFontBase: FontBase, IFontFace
 
 	#region IFontFace implementations
 
-	public FontInfo GetFontInfo
+	public KeyedItem GetFontInfo
 	{
-		get {return SharedRegistry.Options;}
+		get {return SharedRegistry.Options();}
 	}
 
-	FontInfo IFontFace.Name
+	KeyedItem IFontFace.Name
 	{
 		get {return GetFontInfo;}
 	}

@@ -71,7 +71,7 @@ internal class PdfDocument2
 			throw new InvalidOperationException(PdfNamedAction.DecryptString("瘀氂쏌ῲ⛜饸⌊㣬", flags));
 		}
 		this.currentPage = new PageCanvasRenderer(this.context, width, height);
-		this.descriptor.Widths().Add(this.currentPage.get_ResourceKey());
+		this.descriptor.Widths().Add(this.currentPage.ResourceKey);
 	}
 
 	public void AddPage(SizeF size)
@@ -113,12 +113,12 @@ internal class PdfDocument2
 			this.writer.WriteByte(13);
 			this.writer.WriteByte(10);
 		}
-		this.info.Author(options.Language());
-		this.info.Title(options.Subject);
-		this.info.Subject(options.Title);
-		this.info.Producer(CommonUtils.GetDefaultValue());
-		this.info.CreationDate(DateTime.UtcNow);
-		this.info.Creator(options.Producer);
+		this.info.Author = options.Language();
+		this.info.Title = options.Subject;
+		this.info.Subject = options.Title;
+		this.info.Producer = CommonUtils.GetDefaultValue();
+		this.info.CreationDate = DateTime.UtcNow;
+		this.info.Creator = options.Producer;
 		this.firstFileId = Guid.NewGuid().ToByteArray();
 		this.secondFileId = Guid.NewGuid().ToByteArray();
 	}
@@ -141,14 +141,14 @@ internal class PdfDocument2
 		this.writer.WriteTextLine(PdfNamedAction.DecryptString("瘀氂쒌᪕＠㼂㢈ぴ㡬", flags));
 		this.writer.WriteDelimiter();
 		this.writer.WriteInteger(PdfNamedAction.DecryptString("瘀氂쒐ᬟ", flags), this.writer.GetObjectCount());
-		this.writer.WriteKeyValue(PdfNamedAction.DecryptString("瘀氂쓌᪕＠㼂㢈ぴ㡬", flags), this.info.get_ResourceKey());
+		this.writer.WriteKeyValue(PdfNamedAction.DecryptString("瘀氂쓌᪕＠㼂㢈ぴ㡬", flags), this.info.ResourceKey);
 		this.writer.WriteKeyValue(PdfNamedAction.DecryptString("瘀氂쏌敓瀕䙗⃙摛瑝㿟⠡␣㞥㛧⯩ⳫＮᥰḲᲴ", flags), this.descriptor.get_ResourceKey());
 		string text = this.ToHex(this.GetFirstFileId());
 		string text2 = this.ToHex(this.GetSecondFileId());
 		this.writer.WriteTextLine(PdfNamedAction.DecryptString("瘀氂쒌᪕＠⼂⬈㮊❌㣎⸐⤒㥔⟖㷘㞚Ⳝ㞟㗡姣™♧敩䡫ᥭ⬯㝱㞳⧵㗷┹㡻⳽㤿╁⪃ቅ㚇⢉━礍᧏➑㤓⸕⤗㢙⟛㗝食ㄡ⚣捥䥧ύ慱渳⼵", flags) + text + PdfNamedAction.DecryptString("瘀氂쒌᪕＠⼂⬈㮊❌㣎⸐⤒㥔⟖㷘㞚Ⳝ㞟㗡姣™♧敩䡫ᥭ⬯㝱㞳⧵㗷┹㡻⳽㤿╁⪃ቅ㚇⢉━礍᧏➑㤓⸕⤗㢙⟛㗝食ㄡ⚣捥䥧ύ慱渳⼵", flags) + text2 + PdfNamedAction.DecryptString("瘀氂쒌᪕＠＞瘼ῂ╄㞆㚈᧊ぬ㡮➰╲⤴㥶⟸㗺᛼㜾㷀時❄敆䡈ར⫼㡾㷀│㡄㚆⢈敊㞌⪎⤐㛒ὔ㥖㟘㫚坜㣞⧠␢㣤㇦➨㚪㛬㛮⧰晲㷴⓶⌸敺㢼㚾㗀 ῄ捆㛈ㆊ ", flags));
 		if (this.context.Catalog().GetMetadata() != null)
 		{
-			this.writer.WriteKeyValue(PdfNamedAction.DecryptString("", flags), this.context.Metadata().get_ResourceKey());
+			this.writer.WriteKeyValue(PdfNamedAction.DecryptString("", flags), this.context.Metadata().ResourceKey);
 		}
 		this.writer.WriteSeparator();
 		this.writer.WriteNewLine();

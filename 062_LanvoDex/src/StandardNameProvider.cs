@@ -1,10 +1,7 @@
-internal class StandardNameProvider : NameProviderBase
+internal class StandardNameProvider : KeyedItem
 {
-    public override string Name
+    public override string Key()
     {
-        get
-        {
-            return LanvoDex.Actions.PdfNamedAction.DecryptString("", 7);
-        }
+        return LanvoDex.Actions.PdfNamedAction.DecryptString("", 7);
     }
 }

@@ -77,12 +77,12 @@ internal class sprᩨ : hg, sprᳮ
         return sourceFont;
     }
 
-    public spr᷑ ᜋ()
+    public KeyedItem ᜋ()
     {
-        return sprᱼ.ᜁ();
+        return SharedRegistry.Context();
     }
 
-    spr᷑ sprᳮ.ᜀ()
+    KeyedItem sprᳮ.ᜀ()
     {
         return this.ᜋ();
     }
@@ -405,7 +405,7 @@ internal class sprᩨ : hg, sprᳮ
                 {
                     if (ᜍ().ᜃ() != null && ᜍ().ᜃ().ᜀ() != null)
                     {
-                        sourceFont = ta.ᜀ().ᜃ().ᜀ(sprᱼ.ᜀ(), ᜍ().ᜃ().ᜀ());
+                        sourceFont = ta.ᜀ().ᜃ().ᜀ(SharedRegistry.Options(), ᜍ().ᜃ().ᜀ());
                     }
                     isLoaded = true;
                 }

@@ -11,17 +11,22 @@ using WelriTec.Formatting;
 /// </summary>
 internal class SectionFormat : WordAttrCollection
 {
-	internal const int LineNumberingOnKey = 2050;
+	internal const int PageNumberingRestartKey = 2050;
 	internal const int OrientationKey = 2210;
 	internal const int LineNumberingRestartKey = 2110;
-	internal const int LineNumberingStepKey = 2180;
-	internal const int LineNumberingStartKey = 2200;
+	internal const int LineNumberingStepKey = 2120;
+	internal const int LineNumberingStartKey = 2180;
 	internal const int PageWidthKey = 2260;
 	internal const int PageHeightKey = 2270;
 	internal const int HeaderDistanceKey = 2320;
 	internal const int FooterDistanceKey = 2330;
-	internal const int BreakCodeKey = 2350;
+	internal const int BreakCodeKey = 2030;
 	internal const int ColumnsKey = 2380;
+	internal const int PageNumberStyleKey = 2010;
+	internal const int LineBetweenKey = 2060;
+	internal const int EqualWidthKey = 2360;
+	internal const int LineNumberingDistanceKey = 2400;
+	internal const int TextDirectionKey = 2440;
 
 	private readonly Section m_section;
 
@@ -29,6 +34,12 @@ internal class SectionFormat : WordAttrCollection
 		: base(section != null ? section.Document : null)
 	{
 		m_section = section;
+	}
+
+	/// <summary>A section format not yet given to a section (the binary and RTF section readers build one per section).</summary>
+	internal SectionFormat(Document doc)
+		: base(doc)
+	{
 	}
 
 	protected override object GetDefValue(int key)
@@ -50,8 +61,17 @@ internal class SectionFormat : WordAttrCollection
 				return LineNumberingRestartMode.RestartPage;
 			case LineNumberingStepKey:
 				return 0;
-			case LineNumberingOnKey:
+			case PageNumberingRestartKey:
+			case LineBetweenKey:
 				return false;
+			case EqualWidthKey:
+				return true;
+			case PageNumberStyleKey:
+				return PageNumberStyle.Arabic;
+			case LineNumberingDistanceKey:
+				return 0f;
+			case TextDirectionKey:
+				return TextDirection.TopToBottom;
 		}
 		return base.GetDefValue(key);
 	}
@@ -59,6 +79,19 @@ internal class SectionFormat : WordAttrCollection
 	internal object GetAttrValue(int key)
 	{
 		return this[key];
+	}
+
+	/// <summary>
+	/// Sets a section property under its key (the binary and RTF section readers' form of SetAttr).
+	/// </summary>
+	internal void SetProperty(int key, object value)
+	{
+		SetAttr(key, value);
+	}
+
+	internal void SetValue(int key, object value)
+	{
+		SetAttr(key, value);
 	}
 
 	internal float HeaderDistance
@@ -142,5 +175,78 @@ internal class SectionFormat : WordAttrCollection
 	internal void SetBreakCode(SectionBreakType value)
 	{
 		SetBreakType(value);
+	}
+
+	internal PageOrientation GetOrientation()
+	{
+		return (PageOrientation)this[OrientationKey];
+	}
+
+	internal void SetOrientation(PageOrientation value)
+	{
+		this[OrientationKey] = value;
+	}
+
+	internal PageNumberStyle PageNumberStyle
+	{
+		get { return (PageNumberStyle)this[PageNumberStyleKey]; }
+		set { this[PageNumberStyleKey] = value; }
+	}
+
+	internal PageNumberStyle GetPageNumberStyle()
+	{
+		return PageNumberStyle;
+	}
+
+	internal void SetPageNumberStyle(PageNumberStyle value)
+	{
+		PageNumberStyle = value;
+	}
+
+	internal TextDirection TextDirection
+	{
+		get { return (TextDirection)this[TextDirectionKey]; }
+		set { this[TextDirectionKey] = value; }
+	}
+
+	internal TextDirection GetTextDirection()
+	{
+		return TextDirection;
+	}
+
+	internal void SetTextDirection(TextDirection value)
+	{
+		TextDirection = value;
+	}
+
+	/// <summary>
+	/// The distance of the line numbers from the text, in points.
+	/// </summary>
+	internal float GetLineNumberingDistance()
+	{
+		return (float)this[LineNumberingDistanceKey];
+	}
+
+	/// <summary>
+	/// Whether a line is drawn between the text columns.
+	/// </summary>
+	internal bool GetLineBetween()
+	{
+		return (bool)this[LineBetweenKey];
+	}
+
+	internal void SetLineBetween(bool value)
+	{
+		this[LineBetweenKey] = value;
+	}
+
+	internal bool GetEqualWidth()
+	{
+		return (bool)this[EqualWidthKey];
+	}
+
+	internal void SetEqualWidth(bool value)
+	{
+		this[EqualWidthKey] = value;
 	}
 }

@@ -126,6 +126,9 @@ namespace MellaRio.Core.Parser.Biff_Records
 
         public virtual int MaximumRecordSize => 8224;
 
+        // Where in the record's data the encryption of a protected file starts (the data encrypted from its start).
+        public virtual int StartDecodingOffset => 0;
+
         // A record without its own layout keeps its bytes as they are.
         public virtual void ParseStructure(DataProvider provider, int offset, int length, ExcelVersion version)
         {
