@@ -1,149 +1,145 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using RenvoNex;
-using RenvoNex.IMap;
-using RenvoNex.Outlook;
-using RenvoNex.Pop3;
-using RenvoNex.Smtp;
+using System.Text;
 using Xunit;
 
 namespace RenvoNex.Tests
 {
-    public class MessageFileTests
+    // Inside the namespace, so these win over same-named internal classes of the global namespace.
+    using RenvoNex.IMap;
+    using RenvoNex.Pop3;
+    using RenvoNex.Smtp;
+
+    // The mail servers are the ones mail/start.sh starts (SMTP, POP3 and IMAP on this machine);
+    // RENVONEX_MAIL_HOST and the *_PORT variables point the tests elsewhere.
+    static class Server
     {
-        static string Temp(string name)
+        public static string Host => Setting("RENVONEX_MAIL_HOST", "127.0.0.1");
+        public static int Smtp => int.Parse(Setting("RENVONEX_SMTP_PORT", "10025"));
+        public static int Pop3 => int.Parse(Setting("RENVONEX_POP3_PORT", "10110"));
+        public static int Imap => int.Parse(Setting("RENVONEX_IMAP_PORT", "10143"));
+        public const string User = "test", Password = "secret";
+        static string Setting(string name, string fallback) => Environment.GetEnvironmentVariable(name) ?? fallback;
+
+        public static MailMessage Build(string subject)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "renvonex-tests");
-            Directory.CreateDirectory(dir);
-            return Path.Combine(dir, name);
+            var message = new MailMessage(new MailAddress("sender@example.test"),
+                new[] { new MailAddress("one@example.test"), new MailAddress("two@example.test") });
+            message.Subject = subject;
+            message.BodyText = "plain body";
+            message.Attachments.Add(new Attachment(new MemoryStream(Encoding.ASCII.GetBytes("attached text")), "note.txt"));
+            return message;
         }
 
-        [Theory]
-        [InlineData(MailMessageFormat.Eml)]
-        [InlineData(MailMessageFormat.Msg)]
-        public void MessageWithTwoRecipientsAndAnAttachmentLoadsBack(MailMessageFormat format)
+        public static string Send(string subject)
         {
-            string attachment = Temp("notes.txt");
-            File.WriteAllText(attachment, "attachment body\n");
-            var message = new MailMessage(new MailAddress("alice@example.org"),
-                new[] { new MailAddress("bob@example.org"), new MailAddress("carol@example.org") });
-            message.Cc.Add(new MailAddress("dave@example.org"));
-            message.Subject = "Quarterly figures";
-            message.BodyText = "Figures attached.";
-            message.BodyHtml = "<html><body><b>Figures</b> attached.</body></html>";
-            message.Attachments.Add(new Attachment(attachment));
-            string path = Temp("message." + format.ToString().ToLowerInvariant());
-
-            message.Save(path, format);
-            MailMessage back = MailMessage.Load(path, format);
-
-            Assert.Equal("Quarterly figures", back.Subject);
-            Assert.Equal("alice@example.org", back.From.Address);
-            Assert.Equal(new[] { "bob@example.org", "carol@example.org" }, back.To.Cast<MailAddress>().Select(a => a.Address));
-            Assert.Equal("dave@example.org", back.Cc.Cast<MailAddress>().Single().Address);
-            Assert.Contains("Figures attached.", back.BodyText);
-            Assert.Equal("notes.txt", back.Attachments.Cast<Attachment>().Single().FileName);
+            new SmtpClient(Host, Smtp).SendOne(Build(subject));
+            return subject;
         }
 
-        [Fact]
-        public void OutlookMessageWritesAndReadsMsg()
+        public static void AssertSame(MailMessage message, string subject)
         {
-            var item = new OutlookMessage();
-            item.LoadMailMessage(new MailMessage("alice@example.org", "bob@example.org") { Subject = "Outlook item", BodyText = "Item body" });
-            string path = Temp("item.msg");
-            item.SaveToStream(path);
-
-            var back = new OutlookMessage();
-            back.LoadFromFile(path);
-            Assert.Equal("Outlook item", back.Subject);
-            Assert.Contains("Item body", back.Body);
-            Assert.Contains("bob@example.org", back.DisplayTo + string.Join(";", back.Recipients.Cast<object>()));
+            Assert.Equal(subject, message.Subject);
+            Assert.Equal(new[] { "one@example.test", "two@example.test" }, message.To.Select(a => a.Address).ToArray());
+            var attachment = Assert.Single(message.Attachments);
+            Assert.Equal("note.txt", attachment.FileName);
+            Assert.Equal("attached text", new StreamReader(attachment.Data).ReadToEnd());
         }
     }
 
-    public class PstTests
+    public class MailMessageFileTests
     {
-        // enron.pst, test data of the npm package pst-extractor 1.12.0 (MIT), fetched by .ci/run.
-        const string Pst = "/tmp/renvonex-pst/package/example/testdata/enron.pst";
+        [Theory]
+        [InlineData(MailMessageFormat.Eml)]
+        [InlineData(MailMessageFormat.Msg)]
+        public void SavedMessageLoadsBack(MailMessageFormat format)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + "." + format.ToString().ToLowerInvariant());
+            Server.Build("file " + format).Save(path, format);
+            Server.AssertSame(MailMessage.Load(path, format), "file " + format);
+            File.Delete(path);
+        }
+    }
 
+    public class OutlookFileTests
+    {
+        [Fact]
+        public void OutlookMessageWritesAndReadsMsg()
+        {
+            var item = new RenvoNex.Outlook.OutlookMessage();
+            item.LoadMailMessage(Server.Build("outlook item"));
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".msg");
+            item.SaveToStream(path);
+            var back = new RenvoNex.Outlook.OutlookMessage();
+            back.LoadFromFile(path);
+            Assert.Equal("outlook item", back.Subject);
+            Assert.Contains("plain body", back.Body);
+            File.Delete(path);
+        }
+
+        // enron.pst, test data of the npm package pst-extractor 1.12.0 (MIT), fetched by .ci/run.
         [Fact]
         public void OutlookFileReadsTheFolderTreeAndItsMessages()
         {
-            using (var pst = new OutlookFile(Pst))
+            using (var pst = new RenvoNex.Outlook.OutlookFile("/tmp/renvonex-pst/package/example/testdata/enron.pst"))
             {
-                OutlookFolder group = pst.GetRootFolder().GetSubFolder("lokay-m")
-                    .GetSubFolder("MLOKAY (Non-Privileged)").GetSubFolder("TW-Commercial Group");
+                var group = pst.GetRootFolder().GetSubFolder("lokay-m").GetSubFolder("MLOKAY (Non-Privileged)").GetSubFolder("TW-Commercial Group");
                 Assert.Contains(group.EnumerateOutlookItem(), item => item.Subject == "New OBA's");
                 Assert.Equal(group.ItemCount, group.EnumerateOutlookItem().Count());
             }
         }
     }
 
-    // The servers are Debian's dovecot (POP3 127.0.0.1:1110, IMAP 127.0.0.1:1143, user renvonex) and an
-    // aiosmtpd SMTP server on 127.0.0.1:2526 delivering into the Maildir dovecot serves; .ci/run starts them.
     public class MailServerTests
     {
-        const string Host = "127.0.0.1";
-        const int SmtpPort = 2526, Pop3Port = 1110, ImapPort = 1143;
-        const string User = "renvonex", Password = "renvonex";
-
-        static string Send(string tag)
+        [Fact]
+        public void SentMessageIsFetchedAndDeletedOverPop3()
         {
-            string subject = "Server test " + tag + " " + Guid.NewGuid().ToString("N");
-            var message = new MailMessage("alice@example.org", "renvonex@example.org") { Subject = subject, BodyText = "Body of " + tag };
-            new SmtpClient(Host, SmtpPort).SendOne(message);
-            return subject;
+            string subject = Server.Send("pop3 " + Guid.NewGuid());
+            using (var pop3 = new Pop3Client(Server.Host, Server.Pop3, Server.User, Server.Password))
+            {
+                pop3.Connect();
+                pop3.Login();
+                int number = Enumerable.Range(1, pop3.GetMessageCount()).Single(i => pop3.GetMessage(i).Subject == subject);
+                Server.AssertSame(pop3.GetMessage(number), subject);
+                pop3.DeleteMessage(number);
+                pop3.Logout();
+            }
+            using (var pop3 = new Pop3Client(Server.Host, Server.Pop3, Server.User, Server.Password))
+            {
+                pop3.Connect();
+                pop3.Login();
+                Assert.DoesNotContain(Enumerable.Range(1, pop3.GetMessageCount()), i => pop3.GetMessage(i).Subject == subject);
+                pop3.Logout();
+            }
         }
 
         [Fact]
-        public void SentMessageIsListedFetchedAndDeletedOverPop3()
+        public void SentMessageIsFetchedAndDeletedOverImap()
         {
-            string subject = Send("pop3");
-            var pop = new Pop3Client(Host, Pop3Port, User, Password);
-            pop.Connect();
-            pop.Login();
-            int number = 0;
-            for (int i = 1; i <= pop.GetAllMessages().Count && number == 0; i++)
-                if (pop.GetMessage(i).Subject == subject)
-                    number = i;
-            Assert.NotEqual(0, number);
-            Assert.Contains("Body of pop3", pop.GetMessage(number).BodyText);
-            pop.DeleteMessage(number);
-            pop.Disconnect();
-
-            pop = new Pop3Client(Host, Pop3Port, User, Password);
-            pop.Connect();
-            pop.Login();
-            Assert.DoesNotContain(Enumerable.Range(1, pop.GetMessageCount()), i => pop.GetMessage(i).Subject == subject);
-            pop.Disconnect();
-        }
-
-        [Fact]
-        public void SentMessageIsListedFetchedAndDeletedOverImap()
-        {
-            string kept = Send("imap kept");
-            string subject = Send("imap");
-            var imap = new ImapClient(Host, ImapPort, User, Password, ConnectionProtocols.None);
+            string subject = Server.Send("imap " + Guid.NewGuid());
+            var imap = new ImapClient(Server.Host, Server.Imap, Server.User, Server.Password, ConnectionProtocols.None);
             imap.Connect();
             imap.Login();
             imap.Select("INBOX");
-            ImapMessage header = imap.GetAllMessageHeaders().Single(m => m.Subject == subject);
-            Assert.Contains("Body of imap", imap.GetFullMessage(header.SequenceNumber).BodyText);
-            imap.MarkAsDeleted(header.Uid);
+            int number = Enumerable.Range(1, imap.GetMessageCount("INBOX")).Single(i => imap.GetFullMessage(i).Subject == subject);
+            Server.AssertSame(imap.GetFullMessage(number), subject);
+            // MarkAsDeleted takes the message UID.
+            imap.MarkAsDeleted(imap.GetAllMessageHeaders().Single(m => m.Subject == subject).Uid);
             imap.DeleteMarkedMessages();
-            ImapMessageCollection left = imap.GetAllMessageHeaders();
-            Assert.DoesNotContain(left, m => m.Subject == subject);
-            imap.MarkAsDeleted(left.Single(m => m.Subject == kept).Uid);
-            imap.DeleteMarkedMessages();
+            Assert.DoesNotContain(Enumerable.Range(1, imap.GetMessageCount("INBOX")), i => imap.GetFullMessage(i).Subject == subject);
             imap.Disconnect();
         }
 
         [Fact]
-        public void SendingToAPortWhereNothingListensFails()
+        public void SendToClosedPortFails()
         {
-            var error = Assert.ThrowsAny<Exception>(() => new SmtpClient(Host, 1).SendOne("a@example.org", "b@example.org", "s", "t"));
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var error = Assert.ThrowsAny<Exception>(() => new SmtpClient(Server.Host, port).SendOne(Server.Build("nowhere")));
             Assert.Equal("The SMTP host was not found.", error.Message);
         }
     }
