@@ -138,7 +138,7 @@ internal partial class CacheWrapper : DocumentFont, IStyledElement, AddObserver,
         ZeroValue code = value as ZeroValue;
         if (code != null)
         {
-            NameValue glyphName = Glyph().Store((char)code.GetValue()) as NameValue;
+            NameValue glyphName = Glyph().GetGlyph((char)code.GetValue()) as NameValue;
             if (ValueBase.IsNotEqualTo(glyphName, null))
             {
                 return glyphName.Name();

@@ -1,4 +1,4 @@
-internal partial class Caption2 : CostModel, ITextMetrics
+internal partial class Caption2 : CostModel
 {
 	public Caption2(DocumentFont font)
 	{

@@ -30,7 +30,7 @@ internal class CharMapper : CharMapBase {
 		font.__nbbb965ab0c80d6538cf2184b().anto().twd(character, 
 		glyph);
 	}
-	public 
+	public override
 	ValueBase GetGlyph(
 	char character) {
 		ZeroValue result = null;

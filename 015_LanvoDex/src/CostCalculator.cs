@@ -1,7 +1,7 @@
 /// <summary>
 /// Glyph metrics taken from a font and its runs.
 /// </summary>
-internal class CostCalculator : CostModel, ITextMetrics
+internal class CostCalculator : CostModel
 {
     private PdfFont2 font;
     private uint unitsCount;

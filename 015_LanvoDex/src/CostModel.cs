@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// Base for glyph metrics: widths, distances between glyph pairs and scaling by the units count.
 /// </summary>
-internal abstract class CostModel : ITextMetrics
+internal abstract class CostModel
 {
     private bool isBold;
     private BoundingBox3 bounds;
@@ -80,7 +80,7 @@ internal abstract class CostModel : ITextMetrics
 
     public virtual double Distance(ValueBase first, ValueBase second)
     {
-        Hashtable row = distances.GetEntries(GetKey(first));
+        Hashtable row = distances[GetKey(first)];
         if (row == null)
         {
             return 0d;

@@ -143,7 +143,7 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public virtual ITextMetrics Metrics()
+    public virtual CostModel Metrics()
     {
         if (this.vvw == null)
         {

@@ -26,8 +26,8 @@ internal class TagNameSelector : CssSelectorList
     internal override bool Matches(MatchContext context)
     {
 		int num = 14;
-		string text = InheritedValue(context.Element());
-		string text2 = this.ChildTexts()[0].ToLower();
+		string text = InheritedValue(context.Element);
+		string text2 = this.GetSelectorNames()[0].ToLower();
 		if (text.Equals(text2))
 		{
 			return true;
@@ -44,7 +44,7 @@ internal class TagNameSelector : CssSelectorList
 		int num = 2;
 		if (ActionFilterBase.HasAttribute(element, PdfNamedAction.b("", num)))
 		{
-			string text = ActionFilterBase.GetAttribute(element, PdfNamedAction.b("", num));
+			string text = ActionFilterBase.GetAttributeValue(element, PdfNamedAction.b("", num));
 			if (text == PdfNamedAction.b("", num)
 				|| text == PdfNamedAction.b("", num)
 				|| text == PdfNamedAction.b("", num))
@@ -52,10 +52,10 @@ internal class TagNameSelector : CssSelectorList
 				return text;
 			}
 		}
-		if (element.ParentNode() == null || element.ParentNode().Kind != NodeType.Element)
+		if (element.GetParentNode() == null || element.GetParentNode().GetNodeType() != NodeType.Element)
 		{
 			return PdfNamedAction.b("", num);
 		}
-		return TagNameSelector.InheritedValue(element.ParentNode() as ElementNode2);
+		return TagNameSelector.InheritedValue(element.GetParentNode() as ElementNode2);
 	}
 }

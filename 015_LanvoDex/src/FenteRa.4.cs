@@ -246,6 +246,7 @@ internal class ListLabelFormatter : NumberFormatBase
     }
 }
 
+#if LANVODEX_015_FENTERA4_UNSUPPORTEDSELECTORLIST_COPY
 internal class UnsupportedSelectorList : SelectorList
 {
     public UnsupportedSelectorList(TokenReader reader): base(reader)
@@ -258,6 +259,7 @@ internal class UnsupportedSelectorList : SelectorList
     }
 }
 
+#endif
 internal class StyleToken : CssValue2
 {
     internal StyleToken(TokenReader reader, CssLength value): base(reader)

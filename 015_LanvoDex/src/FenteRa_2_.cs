@@ -13,7 +13,7 @@ using System.Diagnostics;
 /// Supplies font measurements for text layout by reading them from the tables of the wrapped font.
 /// Where a table is absent, each member falls back to a fixed value.
 /// </summary>
-internal class FontMetricsProvider : CostModel, ITextMetrics
+internal class FontMetricsProvider : CostModel
 {
     #region Variables And Constructor
 

@@ -50,7 +50,7 @@ internal class GlyphEncoding2 : CharMapBase, IGlyphMap
 
     #endregion
 
-    public ValueBase GetGlyph(char character)
+    public override ValueBase GetGlyph(char character)
     {
         string str = Mapping.GetEntry((int)character);
         return new NameValue(str);

@@ -2,9 +2,9 @@ using Spire.License;
 
 internal class FontTableReader : FontEncoding2
 {
-    private TrueTypeFont2 font;
+    private OpenTypeFace font;
 
-    internal FontTableReader(TrueTypeFont2 trueTypeFont)
+    internal FontTableReader(OpenTypeFace trueTypeFont)
     {
         font = trueTypeFont;
     }

@@ -149,7 +149,7 @@ internal class MaxpTable : FontTable
         get { return this.maxComponentDepth; }
     }
 
-    internal override void Read(BigEndianReader reader)
+    internal override void ReadTable(BigEndianReader reader)
     {
         reader.Seek((long)this.Offset);
         this.versionNumber = reader.ReadFixed();
@@ -170,7 +170,7 @@ internal class MaxpTable : FontTable
         base.ReadTable(reader);
     }
 
-    internal override void Serialize(out byte[] data, out uint sizeInFile, out uint checksum)
+    internal override void ReadRawTable(out byte[] data, out uint sizeInFile, out uint checksum)
     {
         if (this.SourceOnly)
         {

@@ -131,7 +131,7 @@ internal partial class ObservedPdfFont : PdfFont2, IStyledElement, AddObserver, 
         if (glyphId is ZeroValue)
         {
             NameValue nameValue = Glyph(
-                    ).__n6b86b273ff34fce19d6b804e(
+                    ).GetGlyph(
                         (char)((ZeroValue)glyphId).GetValue()) as NameValue;
             if (nameValue != null)
             {

@@ -218,7 +218,7 @@ internal class Os2Table : FontTable
         return this.maxContext;
     }
 
-    internal override void Load(BigEndianReader reader)
+    internal override void ReadTable(BigEndianReader reader)
     {
         reader.Seek((long) this.Offset());
         this.version = reader.ReadUInt16();
@@ -275,7 +275,7 @@ internal class Os2Table : FontTable
         base.ReadTable(reader);
     }
 
-    internal override void Save(out byte[] data, out uint length, out uint checksum)
+    internal override void ReadRawTable(out byte[] data, out uint length, out uint checksum)
     {
         if (!this.SourceOnly())
         {

@@ -17,7 +17,7 @@ internal class PageRule2 : ElementStyle
 	{
 		get
 		{
-			return this.ResolveValue<FitProperty>(PropertyType.Fit, FitProperty.CreateDefault()).Value.ilz();
+			return this.ResolveValue<FitProperty>(PropertyType.Fit, FitProperty.CreateDefault()).Value().ilz();
 		}
 	}
 
@@ -25,7 +25,7 @@ internal class PageRule2 : ElementStyle
 	{
 		get
 		{
-			return this.ResolveValue<FitPositionProperty>(PropertyType.FitPosition, FitPositionProperty.CreateDefault()).Value;
+			return this.ResolveValue<FitPositionProperty>(PropertyType.FitPosition, FitPositionProperty.CreateDefault()).Value();
 		}
 	}
 
@@ -33,7 +33,7 @@ internal class PageRule2 : ElementStyle
 	{
 		get
 		{
-			return this.ResolveValue<MarksDeclaration>(PropertyType.Marks, MarksDeclaration.CreateDefault()).Value.ilz();
+			return this.ResolveValue<MarksDeclaration>(PropertyType.Marks, MarksDeclaration.CreateDefault()).Value().ilz();
 		}
 	}
 
@@ -41,7 +41,7 @@ internal class PageRule2 : ElementStyle
 	{
 		get
 		{
-			return this.ResolveValue<BleedProperty>(PropertyType.Bleed, BleedProperty.CreateInitial()).Value.inh();
+			return this.ResolveValue<BleedProperty>(PropertyType.Bleed, BleedProperty.CreateInitial()).Value().inh();
 		}
 	}
 
@@ -78,7 +78,7 @@ internal class PageRule2 : ElementStyle
 	{
 		get
 		{
-			return this.ResolveValue<SizeProperty>(PropertyType.Size, SizeProperty.CreateDefault()).Value;
+			return this.ResolveValue<SizeProperty>(PropertyType.Size, SizeProperty.CreateDefault()).Value();
 		}
 	}
 }

@@ -164,7 +164,7 @@ internal class PdfFont2 : FontProgramBase, ITextRun
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public virtual ITextMetrics Metrics()
+    public virtual CostModel Metrics()
     {
         return metrics;
     }
@@ -206,7 +206,7 @@ internal class PdfFont2 : FontProgramBase, ITextRun
             if (codes.ContainsKey(glyphName))
             {
                 ZeroValue value = ((ZeroValue)Glyph(
-                    ).__n6b86b273ff34fce19d6b804e(
+                    ).GetGlyph(
                         (char)(int)codes[glyphName]));
                 return value.GetValue();
             }

@@ -5,7 +5,7 @@ internal abstract class RenderStepBase : ColorModifier
     /// <summary>
     /// Returns the colour unchanged unless a subclass overrides it.
     /// </summary>
-    public virtual ArgbColor  __n5feceb66ffc86f38d952786c(ArgbColor  color)
+    public virtual ArgbColor  Modify(ArgbColor  color)
     {
         return color;
     }

@@ -3,6 +3,8 @@ using System;
 using System.IO;
 using System.Drawing.Drawing2D;
 
+#if LANVODEX_015_JBIG2_COPY
+// Out: the JBIG2 page-information segment of an outside JBIG2 decoder copy (JBIG2 decodes through PdfPig.Filters.Jbig2.PdfboxJbig2); no compiled file names it. The classes below stay.
 internal class StreamHeader2 : ReaderBase
 {
     private ChecksumCalculator calculator;
@@ -75,6 +77,7 @@ internal class StreamHeader2 : ReaderBase
       }
     }
   }
+#endif
 
   internal class ContainerRecord3 : SerializableBase
   {

@@ -76,7 +76,7 @@ partial class StyleResolver : IDisposable
                 if (related != null) {
                     // The related element is resolved first so its computed values can seed this
                     // element's style.
-                    style = new ElementStyle(styles, (document == null ? (LayoutSettings)null : document.GetLayout()), this.ResolveStyle(document, related).Visitor().GetValues());
+                    style = new ElementStyle(styles, (document == null ? (LayoutSettings)null : document.GetLayout()), this.ResolveStyle(document, related).Visitor().Clone());
                 } else if (document != null) {
                     style = new ElementStyle(styles, document.GetLayout());
                 } else {
@@ -165,7 +165,7 @@ partial class StyleResolver : IDisposable
             if (parentStyles.Count() > 0) {
                 result.MergeFrom(parentStyles, LanvoDex.General.Paper.Css.Model.ScopeType.Parent, context);
             }
-            var fontFace = FontFaceRule3.FromElement(element);
+            var fontFace = FontFaceRule3.Create(element);
             if (fontFace != null) {
                 var source = fontFace.Result();
                 if (source != null) {
@@ -182,7 +182,7 @@ partial class StyleResolver : IDisposable
             if (ownStyles != null) {
                 result.MergeFrom(ownStyles, LanvoDex.General.Paper.Css.Model.ScopeType.StyleSheet, context);
             }
-            var defaultAction = ActionBuilder3.FromElement(element).CreateDefaultAction();
+            var defaultAction = ActionBuilder3.Create(element).CreateDefaultAction();
             if (defaultAction != null) {
                 var defaultSheet = this.ParseStyleSheet(defaultAction);
                 var defaultStyles = ((IIndexedCollection)defaultSheet.GetHeader())[context, false];
@@ -195,7 +195,7 @@ partial class StyleResolver : IDisposable
                 result.MergeFrom(ruleStyles, LanvoDex.General.Paper.Css.Model.ScopeType.StyleSheet, context);
             }
         } else {
-            var defaultAction = ActionBuilder3.FromElement(element).CreateDefaultAction();
+            var defaultAction = ActionBuilder3.Create(element).CreateDefaultAction();
             if (defaultAction != null) {
                 var defaultSheet = this.ParseStyleSheet(defaultAction);
                 var defaultStyles = ((IIndexedCollection)defaultSheet.GetHeader())[context, false];
@@ -204,7 +204,7 @@ partial class StyleResolver : IDisposable
         }
         // Inline declarations are merged last with element scope.
         if (element.GetAttributes() != null) {
-            var action = ActionBuilder3.FromElement(element).CreateAction();
+            var action = ActionBuilder3.Create(element).CreateAction();
             if (action != null) {
                 var inlineStyles = ((IIndexedCollection)this.ParseStyleSheet(action).GetHeader())[context, false];
                 if (inlineStyles != null && inlineStyles.Count() > 0) {

@@ -1,7 +1,8 @@
 using System;
 using LanvoDex.General.Paper.Font.Common;
 
-internal class TrueTypeFont2 : FontProgramBase, ITextRun
+// Class named OpenTypeFace as 062 FontResolver names it (062 sprᩨ / 024 sprᜳ are its copies); TrueTypeFont2 is 062's TrueType file reader.
+internal class OpenTypeFace : FontProgramBase, ITextRun
 {
     private FontTableReader tableReader;
     private CharMapper charMapper;
@@ -20,11 +21,11 @@ internal class TrueTypeFont2 : FontProgramBase, ITextRun
     private object cachedNameLock = new object();
     private object cachedAlternateNameLock = new object();
 
-    public TrueTypeFont2(TrueTypeFont2 other)
+    public OpenTypeFace(OpenTypeFace other)
     {
     }
 
-    public TrueTypeFont2()
+    public OpenTypeFace()
     {
         charMapper = new CharMapper(this);
         tables = ActionCollection2.Create();
@@ -45,7 +46,7 @@ internal class TrueTypeFont2 : FontProgramBase, ITextRun
         tables.Layout().ApplyToEntries(65535, 0);
     }
 
-    internal TrueTypeFont2(NamePair2 encoding, ActionCollection2 tables)
+    internal OpenTypeFace(NamePair2 encoding, ActionCollection2 tables)
     {
         charMapper = new CharMapper(this);
         this.tables = tables;
@@ -180,7 +181,7 @@ internal class TrueTypeFont2 : FontProgramBase, ITextRun
         return tableReader;
     }
 
-    public virtual ITextMetrics Metrics()
+    public virtual CostModel Metrics()
     {
         if (metrics == null)
         {

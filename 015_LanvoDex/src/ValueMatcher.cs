@@ -19,7 +19,7 @@ internal class ValueMatcher : IntegerPropertyBase, ICondition
     {
     }
 
-    public override bool IsMatch(MediaContext context)
+    public override bool Matches(MediaContext context)
     {
         if (GetIntValue() == 1 && context.IsEnabled())
         {

@@ -19,7 +19,7 @@ internal class VolumeProperty : ValueParser2<Volume>
     /// </summary>
     /// <param name="value">The value to represent.</param>
     /// <returns>The string representatin of the value.</returns>
-    public override string ToCss(Volume value)
+    public override string Format(Volume value)
     {
         int code = 5;
 
@@ -47,7 +47,7 @@ internal class VolumeProperty : ValueParser2<Volume>
     /// <param name="token">The token holding the value.</param>
     /// <param name="result">The parsed value.</param>
     /// <returns>true, if the value could be parsed; false otherwise.</returns>
-    public override bool TryParseValue(Token token, out Volume result)
+    public override bool TryParse(Token token, out Volume result)
     {
         switch (token.Kind)
         {
@@ -80,7 +80,7 @@ internal class VolumeProperty : ValueParser2<Volume>
     /// <param name="value">The css representation of the value.</param>
     /// <param name="result">The parsed value.</param>
     /// <returns>true, if the value could be parsed; otherwise an exception is thrown.</returns>
-    public override bool TryParseValue(string value, out Volume result)
+    public override bool TryParse(string value, out Volume result)
     {
         int code = 19;
         int index;

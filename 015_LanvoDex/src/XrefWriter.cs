@@ -3,7 +3,7 @@ using LanvoDex.Actions;
 
 internal class XrefWriter : PdfContentWriter2
 {
-    internal PdfWriterSettings.PdfWriteCallback cache;
+    internal PdfWriterSettings.WriteDelegate cache;
     private IntKeyedSortedList offsets;
 
     public XrefWriter(Stream stream) : base(stream)
@@ -20,7 +20,7 @@ internal class XrefWriter : PdfContentWriter2
     public void RecordObject(NamedResource resource)
     {
         int key = 17;
-        offsets.Add(resource.Index, (object)(int)BaseStream.Position);
+        offsets.Add(resource.Index(), (object)(int)BaseStream.Position);
         int index = resource.Index();
         WriteRaw(index.ToString());
         WriteLine2(PdfNamedAction.b("", key));

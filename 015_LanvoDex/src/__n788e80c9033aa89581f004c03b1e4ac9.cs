@@ -5,7 +5,9 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using LanvoDex.Actions;
+#if LANVODEX_015_JBIG2_COPY
 using LanvoDex.General.Render.Decode.JBIG2;
+#endif
 
 internal class TruncateOperation : ArgumentConverterBase, IStackVisitor
 {
@@ -37,6 +39,8 @@ internal class ModuloOperation : ArgumentConverterBase, IStackVisitor
     #endregion
 }
 
+#if LANVODEX_015_JBIG2_COPY
+// Out: the JBIG2 generic-region segment of an outside JBIG2 decoder copy (JBIG2 decodes through PdfPig.Filters.Jbig2.PdfboxJbig2); no compiled file names it.
 internal class GenericRegionDecoder : RegionSegmentBase
 {
     private GenericRegionFlags flags;
@@ -145,6 +149,7 @@ internal class GenericRegionDecoder : RegionSegmentBase
         flags.setFlags(value);
     }
 }
+#endif
 
 internal partial class RowCollection : ContentNode2
 {

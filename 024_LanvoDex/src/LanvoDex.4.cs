@@ -565,6 +565,7 @@ internal class BackgroundPositionParser : ValueParser<ComputedLength>
     }
 }
 
+#if LANVODEX_024_SELECTORCONTEXT_SELECTOR_COPIES
 internal class ElementSelector2 : AttributeSelector
 {
     public ElementSelector2(CssTokenReader reader) : base(reader)
@@ -608,3 +609,4 @@ internal class NthAnySelector : PseudoSelectorBase
         return MatchesNth(context.Element, PseudoSelectorBase.NthType.Any, PseudoSelectorBase.Direction.Forward);
     }
 }
+#endif

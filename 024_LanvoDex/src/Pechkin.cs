@@ -5,6 +5,7 @@ using System.Text;
 using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 
+#if LANVODEX_024_PECHKIN_VOLUME_BACKGROUND_COPIES
 internal class VolumeProperty : CssPropertyBase<spr1351>
 {
 	internal VolumeProperty(CssTerm A_0, IList<CssTerm> A_1)
@@ -64,6 +65,7 @@ internal class VolumeProperty : CssPropertyBase<spr1351>
 		return new VolumeProperty(spr1351.altk());
 	}
 }
+#endif
 // Out: second copies (on a CssPropertyBase<T>/EnumProperty<T> base held by no folder) of the properties compiled in 024 SplitSql.cs
 // on TypedProperty<T>/KeywordProperty<T> (the readable copies on the compiled base; see A.log).
 #if LANVODEX_024_PECHKIN_PROPERTY_COPIES
@@ -349,6 +351,7 @@ internal class CueBeforeProperty : CssPropertyBase<spr3317>
 	}
 }
 #endif
+#if LANVODEX_024_PECHKIN_VOLUME_BACKGROUND_COPIES
 internal class BackgroundProperty2 : MultiValueProperty
 {
 	internal BackgroundProperty2(CssTerm A_0, IList<CssTerm> A_1)
@@ -529,6 +532,7 @@ internal class AnimationDurationItem : CssPropertyBase<spr769>
 		return new AnimationDurationItem(spr769.qwb());
 	}
 }
+#endif
 internal partial class CompositeValue : spr2070, IEnumerable<spr2070>
 {
 	public void Add(spr2070 A_0)

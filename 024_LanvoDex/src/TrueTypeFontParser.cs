@@ -51,7 +51,7 @@ internal partial class TrueTypeFontParser
     /// <summary>
     /// Stores Maxp.
     /// </summary>
-    private MaxpTable maxProfile;
+    private TrueTypeMaxpTable maxProfile;
 
     /// <summary>
     /// Stores the font header table (read by ReadHeader).
@@ -587,7 +587,7 @@ internal partial class TrueTypeFontParser
         this.reader.SeekTable(spr3288.f("ag"));
 
         // Parses Maxp.
-        this.maxProfile = new MaxpTable(this.reader.Reader);
+        this.maxProfile = new TrueTypeMaxpTable(this.reader.Reader);
     }
 
     /// <summary>

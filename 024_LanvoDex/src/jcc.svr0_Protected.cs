@@ -223,6 +223,7 @@ internal class TableAssembler {
 	}
 }
 
+#if LANVODEX_024_JCC_DOMIMPLEMENTATION_COPY
 internal class ContentNode2 : NamespaceResolverBase {
 	private XmlNameTable nameTable;
 	private XmlNamespaceManager namespaceManager;
@@ -288,6 +289,7 @@ internal class ContentNode2 : NamespaceResolverBase {
 	}
 }
 
+#endif
 internal class StructValueReader<T0> : ParserBase<T0> where T0 : struct {
 	public override bool TryReadValue(CssToken A_0, out T0 A_1)
 	{
@@ -306,6 +308,7 @@ internal class StructValueReader<T0> : ParserBase<T0> where T0 : struct {
 	}
 }
 
+#if LANVODEX_024_JCC_ADJACENTSELECTOR_COPY
 internal class AdjacentSelector : CssSelector {
 	public AdjacentSelector(CssToken token) : base(token)
 	{
@@ -322,6 +325,7 @@ internal class AdjacentSelector : CssSelector {
 	}
 }
 
+#endif
 internal class PseudoElementKey {
 	private readonly PseudoElementType elementType;
 	private PseudoElementKey nextSibling;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
-using MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecords;
+using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Security;
 
@@ -62,7 +62,7 @@ internal partial class AnchorRecord : MsoRecordBase
 	}
 	#endregion
 	#region  序列化and反序列化method
-	public override void WriteBody(Stream A_0, int A_1, List<int> A_2, List<List<BiffRecordRaw>> A_3)
+	public override void WriteContent(Stream A_0, int A_1, List<int> A_2, List<List<BiffRecordRaw>> A_3)
 	{
 		m_iLength = 16;
 		MsoRecordBase.dth(A_0,ankg);
@@ -71,7 +71,7 @@ internal partial class AnchorRecord : MsoRecordBase
 		MsoRecordBase.dth(A_0, ankj);
 	}
 
-	public override void ReadBody(Stream A_0)
+	public override void WriteContent(Stream A_0)
 	{
 		this.ankg = MsoRecordBase.dtk(A_0);
 		this.ankh = MsoRecordBase.dtk(A_0);
@@ -79,7 +79,7 @@ internal partial class AnchorRecord : MsoRecordBase
 		this.ankj = MsoRecordBase.dtk(A_0);
 	}
 	#endregion
-	public override int GetBodySize(ExcelVersion A_0)
+	public override int GetStoreSize(ExcelVersion A_0)
 	{
 		return 16;
 	}

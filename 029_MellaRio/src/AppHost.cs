@@ -3,7 +3,7 @@
 // (MellaRio.Worksheet, CellRange, ChartSerie, ...) and call back here for the workbooks. Written from its callers:
 // ExcelObjectFactory (the Create members it overrides or calls as base.X), the casts (AppHost)context in the
 // collections, and IApplicationContext. The Create members whose result types no folder holds yet (XlsFont,
-// XlsValidation, XlsHyperLink, XlsComment, conditional formats) are still to be written.
+// XlsHyperLink, XlsComment, conditional formats) are still to be written.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -113,6 +113,22 @@ internal class AppHost : IApplicationContext, IWorkbooks
     public virtual DataValidationRange CreateDataValidationRange(IXLSRange owner)
     {
         return new DataValidationRange(owner);
+    }
+
+    // A sheet's data validation in a group, new or over a read DV record, and a range's validation over one.
+    public virtual XlsValidation CreateValidation(MellaRio.Core.Spreadsheet.Collections.XlsDataValidationCollection validations)
+    {
+        return new XlsValidation(validations);
+    }
+
+    internal virtual XlsValidation CreateValidation(MellaRio.Core.Spreadsheet.Collections.XlsDataValidationCollection validations, DataValidationRecord validation)
+    {
+        return new XlsValidation(validations, validation);
+    }
+
+    public virtual XlsValidationWrapper CreateValidation(XlsRange validationRange, XlsValidation innerValidation)
+    {
+        return new XlsValidationWrapper(validationRange, innerValidation);
     }
 
     public virtual XlsChartSerie CreateChartSerie(object owner)

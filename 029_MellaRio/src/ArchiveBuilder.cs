@@ -18,7 +18,7 @@ internal class ArchiveBuilder
 		int num;
 		byte[] array;
 
-		SequenceUpdater entry = writer.aupw(name);
+		ZipEntry entry = writer.aupw(name);
 		entry.fgm(DateTime.Now);
 		array = new byte[1024];
 		do

@@ -93,7 +93,8 @@ internal class AreaFormatRecord : BiffRecordRaw, IRecordStorage
 
     public override Int32 MinimumRecordSize { get; } = RecordSize;
 
-    public override Int32 DataSize { get { return RecordSize; } }
+    public override int MaximumRecordSize => DataSize;
+    public Int32 DataSize { get { return RecordSize; } }
     
     public AreaFormatRecord()
     {
@@ -109,7 +110,7 @@ internal class AreaFormatRecord : BiffRecordRaw, IRecordStorage
         
     }
 
-    public override Int32 GetStoreSize4(ExcelVersion version)
+    public override Int32 GetStoreSize(ExcelVersion version)
     {
         return RecordSize;
     }

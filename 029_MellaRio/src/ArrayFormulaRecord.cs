@@ -236,7 +236,7 @@ internal class ArrayFormulaRecord : BiffRecordRaw,
 
     public override Int32 GetStoreSize( ExcelVersion iVersion )
     {
-        Int32 iSize = DEF_HEADER_SIZE + DataValidationRecord.GetFormulasSize( _formulaPtgs, iVersion, true );
+        Int32 iSize = DEF_HEADER_SIZE + DataValidationRecord.GetPtgsSize( _formulaPtgs, iVersion, true );
         if ( iVersion != ExcelVersion.Version97to2003 )
             iSize += 10;
         return iSize;

@@ -20,7 +20,7 @@ internal class ArrayFormulaSubRecord : ObjSubRecordBase, FormulaRecord6
             formula = value;
         }
     }
-    protected override void ParseStructure(byte[] data)
+    protected override void ParseBits(byte[] data)
     {
         var offset = 0;
         var formulaSize = BitConverter.ToInt16(data, offset);
@@ -31,7 +31,7 @@ internal class ArrayFormulaSubRecord : ObjSubRecordBase, FormulaRecord6
         int tokenSize;
         formula = MellaRio.Core.Spreadsheet.FormulaUtil.ckc(reader, offset, formulaSize, out tokenSize, MellaRio.ExcelVersion.Version97to2003);
     }
-    protected override void WriteTo(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
+    public override void WriteBody(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
     {
         byte[] cblsfmla_rgb = MellaRio.Core.Spreadsheet.FormulaUtil.ckc(formula, MellaRio.ExcelVersion.Version97to2003);
         int bytelength = cblsfmla_rgb.Length;
@@ -45,6 +45,6 @@ internal class ArrayFormulaSubRecord : ObjSubRecordBase, FormulaRecord6
     }
     public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
-        return DataValidationRecord.GetFormulaSize(formula, version, true) + 4 + 2 + 4 + 1;
+        return DataValidationRecord.GetPtgsSize(formula, version, true) + 4 + 2 + 4 + 1;
     }
 }

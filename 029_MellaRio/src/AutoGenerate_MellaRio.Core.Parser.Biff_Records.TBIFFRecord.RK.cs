@@ -42,10 +42,11 @@ internal partial class RkNumberRecord : ChartCoordinateRecordBase, IBiffRecord2,
             this.StoreValue(value);
         }
     }
+    public override int MinimumRecordSize => GetRecordSize();
     /// <summary>
     /// Gets size of data.
     /// </summary>
-    public override int GetRecordSize()
+    public int GetRecordSize()
     {
         return 10;
     }
@@ -56,7 +57,8 @@ internal partial class RkNumberRecord : ChartCoordinateRecordBase, IBiffRecord2,
             return 10;
         }
     }
-    public override int GetFixedSize()
+    public override int MaximumRecordSize => GetFixedSize();
+    public int GetFixedSize()
     {
         return 10;
     }
@@ -120,7 +122,7 @@ internal partial class RkNumberRecord : ChartCoordinateRecordBase, IBiffRecord2,
         provider.WriteBit(offset, this.lvh, 0x01);
         provider.WriteBit(offset, this.lvg, 0);
     }
-    public override int GetSizeForVersion(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         int num = 10;
         if (version != MellaRio.ExcelVersion.Version97to2003)

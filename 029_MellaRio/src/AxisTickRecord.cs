@@ -212,11 +212,12 @@ internal class AxisTickRecord : BiffRecordRaw, IRecordStorage
         get { return 0x1E; }
     }
 
+    public override int MinimumRecordSize => ReadSize;
     /// <summary>
     /// Gets the size of the record data.
     /// </summary>
     /// <returns>The size of the record data.</returns>
-    public override int ReadSize
+    public int ReadSize
     {
         get { return DefaultStoreSize; }
     }

@@ -29,10 +29,11 @@ internal class BackupRecord : BiffRecordRaw
     #endregion
 
     #region Auxiliary 
+    public override int MinimumRecordSize => GetRecordSize;
     /// <summary>
     /// Occupied space.
     /// </summary>
-    public override int GetRecordSize
+    public int GetRecordSize
     {
         get
         {
@@ -40,10 +41,11 @@ internal class BackupRecord : BiffRecordRaw
         }
     }
 
+    public override int MaximumRecordSize => GetDataSize;
     /// <summary>
     /// Full size in bytes
     /// </summary>
-    public override int GetDataSize
+    public int GetDataSize
     {
         get
         {

@@ -27,7 +27,49 @@ internal class BiffRecord
 	}
 	#endregion
 
+	// The names the records written as RecordBase2 and the other subclasses give the record number and the payload.
+	internal int Code
+	{
+		get { return recordId; }
+		set { recordId = value; }
+	}
+
+	internal int RecordCode
+	{
+		get { return recordId; }
+		set { recordId = value; }
+	}
+
+	protected int iws
+	{
+		get { return recordId; }
+		set { recordId = value; }
+	}
+
+	internal byte[] Data
+	{
+		get { return payload; }
+		set { payload = value; }
+	}
+
+	protected byte[] iwr
+	{
+		get { return payload; }
+		set { payload = value; }
+	}
+
+	protected byte[] data
+	{
+		get { return payload; }
+		set { payload = value; }
+	}
+
 	#region Methods
+	internal void Write(Stream output)
+	{
+		WriteTo(output);
+	}
+
 	internal void WriteTo(Stream output)
 	{
 		byte[] header = new byte[8];

@@ -4,6 +4,7 @@ using System.IO;
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
+using MsoDrawing = MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 
 [RecordType(TBIFFRecord.UnkMacrosDisable)]
 [CLSCompliant(false)]
@@ -15,7 +16,8 @@ class MacrosDisableRecord : BiffRecordRaw {
     public override void ParseStructure(DataProvider iDataProvider, int iOffset, int iContinueOffset, ExcelVersion iVersion) { }
     public override void InfillInternalData(DataProvider dp, int iOffset, ExcelVersion iVersion) { this.m_iLength = 0; }
     // Properties
-    public override int MaxRecordLength { get { return 0; } }
+    public override int MaximumRecordSize => MaxRecordLength;
+    public int MaxRecordLength { get { return 0; } }
 }
 
 [RecordType(TBIFFRecord.UnkEnd)]
@@ -55,8 +57,10 @@ class IntPairRecord : BiffRecordRaw {
     public IntPairRecord(int iLength) : base(iLength) { }
 
     // Properties
-    public override int _BIFF8_Code_Length { get { return 8; } }
-    public override int GetDataSize() { return 8; }
+    public override int MinimumRecordSize => _BIFF8_Code_Length;
+    public int _BIFF8_Code_Length { get { return 8; } }
+    public override int MaximumRecordSize => GetDataSize();
+    public int GetDataSize() { return 8; }
 }
 
 [RecordType(TBIFFRecord.Selection)]
@@ -147,7 +151,7 @@ class SelectionRecord : BiffRecordRaw, ICloneable, IRecordStorage {
         }
         public override string ToString() { return string.Format(RecordTableEnumerator.b("", 4), new object[] { this.FirstRow, this.LastRow, this.FirstColumn, this.LastColumn }); }
     }
-    public override int GetTotalLength(ExcelVersion version) { return (9 + (this.m_refRcs.Count * 6)); }
+    public override int GetStoreSize(ExcelVersion version) { return (9 + (this.m_refRcs.Count * 6)); }
     public override void InfillInternalData(DataProvider dp, int iOffset, ExcelVersion iVersion) {
         this.m_iLength = 9;
         dp.WriteByte(iOffset, this.m_pane);

@@ -23,7 +23,7 @@ internal class BinaryPayloadMessage : PacketBase
 	/// When data is null, only the base record is written. Otherwise the marker is followed by the
 	/// length as a 16-bit value and then the bytes.
 	/// </summary>
-	internal override void Write(BinaryStreamWriter writer)
+	internal override void WriteTo(BinaryStreamWriter writer)
 	{
 		base.Write(writer);
 		if (data != null)

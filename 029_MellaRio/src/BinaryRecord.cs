@@ -11,7 +11,7 @@ internal class BinaryRecord : RawDataRecord, IIndexSetter
 {
     #region IMethodSupport Members
 
-    public override bool HasData
+    public override bool NeedDataArray
     {
         get { return true; }
     }

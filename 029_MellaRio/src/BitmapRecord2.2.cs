@@ -103,24 +103,24 @@ internal class BitmapRecord2 : PacketBase
         if (chunks != null)
         {
             byte[] chunk;
-            writer.uof(ftw());
-            writer.uof((short)(fts() + ((byte[])chunks[0]).Length));
-            writer.uof(ftp);
+            writer.Write(ftw());
+            writer.Write((short)(fts() + ((byte[])chunks[0]).Length));
+            writer.Write(ftp);
             chunk = (byte[])chunks[0];
-            writer.uof(chunk);
+            writer.Write(chunk);
             for (int index = 1; index < chunks.Count; index++)
             {
-                writer.uof((short)60);
+                writer.Write((short)60);
                 chunk = (byte[])chunks[index];
-                writer.uof((short)chunk.Length);
-                writer.uof(chunk);
+                writer.Write((short)chunk.Length);
+                writer.Write(chunk);
             }
         }
         else
         {
-            writer.uof(ftw());
-            writer.uof(fts());
-            writer.uof(ftp);
+            writer.Write(ftw());
+            writer.Write(fts());
+            writer.Write(ftp);
         }
     }
 }

@@ -26,12 +26,14 @@ internal class BoundsRecord : BiffRecordRaw, IRecordStorage
         : base(iBufferSize)
     { }
 
-    public override int GetMinimumSize()
+    public override int MinimumRecordSize => GetMinimumSize();
+    public int GetMinimumSize()
     {
         return DEF_RECORD_SIZE;
     }
 
-    public override int GetFixedSize()
+    public override int MaximumRecordSize => GetFixedSize();
+    public int GetFixedSize()
     {
         return DEF_RECORD_SIZE;
     }

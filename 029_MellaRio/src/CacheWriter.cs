@@ -199,7 +199,7 @@ internal class CacheWriter
 		}
 		if (pageSetup.uaf() != null)
 		{
-			ContinueRecord2 continueRecord = new ContinueRecord2();
+			ContinuePacket continueRecord = new ContinuePacket();
 			continueRecord.SetData(pageSetup.uaf());
 			continueRecord.__n5feceb66ffc86f38d952786c(writer);
 		}

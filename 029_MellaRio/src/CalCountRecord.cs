@@ -13,11 +13,13 @@ using MellaRio.Core.Parser.Biff_Records;
         private const int DEF_RECORD_SIZE = 2;
 
         #region Override
-        public override int GetRecordSize
+        public override int MinimumRecordSize => GetRecordSize;
+        public int GetRecordSize
         {
             get { return DEF_RECORD_SIZE; }
         }
-        public override int GetDataSize
+        public override int MaximumRecordSize => GetDataSize;
+        public int GetDataSize
         {
             get { return DEF_RECORD_SIZE; }
         }

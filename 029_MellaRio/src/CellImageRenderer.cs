@@ -44,7 +44,7 @@ internal class CellImageRenderer : CfThresholdBase
         {
             if (image == null)
             {
-                SequenceUpdater entry = s_archive.fcw(key);
+                ZipEntry entry = s_archive.fcw(key);
                 BinaryReader reader = new BinaryReader(s_archive.fcd(entry));
                 byte[] data = new byte[(int)entry.fgn()];
                 reader.Read(data, 0, data.Length);

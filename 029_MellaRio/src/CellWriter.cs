@@ -7,7 +7,7 @@ internal partial class CellWriter : PacketBase
 {
   private ChildrenRecord children;
 
-  internal override void __n5feceb66ffc86f38d952786c(BinaryStreamWriter writer)
+  internal override void WriteTo(BinaryStreamWriter writer)
   {
     base.__n5feceb66ffc86f38d952786c(writer);
     if (this.children != null)

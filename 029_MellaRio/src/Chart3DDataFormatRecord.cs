@@ -65,7 +65,7 @@ internal class Chart3DDataFormatRecord : BiffRecordRaw, IRecordStorage
 		provider.WriteByte(offset + 1, topFormat);
 	}
 
-	public override int GetStoreSize7(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 2;
 	}

@@ -234,7 +234,7 @@ internal class Chart3DRecord : BiffRecordRaw, IRecordStorage
 	/// </summary>
 	/// <param name="version"></param>
 	/// <returns></returns>
-	public override int GetStoreSize10(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 14;
 	}

@@ -62,12 +62,14 @@ class ChartAxisDisplayUnitsRecord : BiffRecordRaw, IRecordStorage
 		m_dUnitString = value;
 	}
 
-	public override int RecordLength()
+	public override int MinimumRecordSize => RecordLength();
+	public int RecordLength()
 	{
 		return StoreLength;
 	}
 
-	public override int FixedSize()
+	public override int MaximumRecordSize => FixedSize();
+	public int FixedSize()
 	{
 		return StoreLength;
 	}

@@ -32,12 +32,13 @@ internal class ChartAxisLineFormatRecord : BiffRecordRaw, IRecordStorage
     #region Methods
     #region BiffRecordRaw impelementation
 
-    public override int GetStoreSize3(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return DEF_RECORD_SIZE;
     }
 
-    public override int RecordSize
+    public override int MaximumRecordSize => RecordSize;
+    public int RecordSize
     {
         get
         {
@@ -45,7 +46,8 @@ internal class ChartAxisLineFormatRecord : BiffRecordRaw, IRecordStorage
         }
     }
 
-    public override int MinimumSize
+    public override int MinimumRecordSize => MinimumSize;
+    public int MinimumSize
     {
         get
         {

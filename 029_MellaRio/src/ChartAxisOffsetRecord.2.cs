@@ -53,11 +53,13 @@ internal class ChartAxisOffsetRecord : BiffRecordRaw , IRecordStorage
     #endregion
 
     #region Override methods
-	public override int GetFixedSize()
+	public override int MinimumRecordSize => GetFixedSize();
+	public int GetFixedSize()
     {
         return HeaderSize;
     }
-	public override int GetDefaultSize()
+	public override int MaximumRecordSize => GetDefaultSize();
+	public int GetDefaultSize()
 	{
         return DataSize;
 	}
@@ -81,7 +83,7 @@ internal class ChartAxisOffsetRecord : BiffRecordRaw , IRecordStorage
         offset += 2;
 		provider.WriteUInt32(offset, 0);
 	}
-	public override int GetVersionSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return DataSize;
 	}		

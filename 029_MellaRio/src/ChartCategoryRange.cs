@@ -188,7 +188,7 @@ internal class ChartCategoryRange : BiffRecordRaw, IBiffRecordData, IRecordStora
 	/// Determines store size.
 	/// </summary>
 	/// <returns></returns>
-	public override int GetStoreSize6(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return StoreSize;
 	}

@@ -79,7 +79,8 @@ internal class ChartDisplayUnitsRecord : BiffRecordRaw, IRecordStorage
 		get { return RecordSize; }
 	}
 
-	public override Int32 GetDataSize
+	public override int MaximumRecordSize => GetDataSize;
+	public Int32 GetDataSize
 	{
 		get { return RecordSize; }
 	}
@@ -104,7 +105,7 @@ internal class ChartDisplayUnitsRecord : BiffRecordRaw, IRecordStorage
         m_iLength = RecordSize;
 	}
 
-	public override Int32 GetSizeFor(ExcelVersion version)
+	public override Int32 GetStoreSize(ExcelVersion version)
 	{
 		return RecordSize;
 	}

@@ -39,10 +39,11 @@ internal class ChartFontxRecord : BiffRecordRaw
         }
     }
 
+    public override int MinimumRecordSize => RecordSize;
     /// <summary>
     /// return 2
     /// </summary>
-    public override int RecordSize
+    public int RecordSize
     {
         get
         {
@@ -50,10 +51,11 @@ internal class ChartFontxRecord : BiffRecordRaw
         }
     }
 
+    public override int MaximumRecordSize => MaxRecordSize;
     /// <summary>
     /// return 2
     /// </summary>
-    public override int MaxRecordSize
+    public int MaxRecordSize
     {
         get
         {

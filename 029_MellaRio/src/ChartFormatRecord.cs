@@ -68,7 +68,8 @@ internal class ChartFormatRecord : BiffRecordRaw, IRecordStorage
         : base(itemSize)
     {
     }
-    public override int GetDataLength
+    public override int MaximumRecordSize => GetDataLength;
+    public int GetDataLength
     {
         get { return 20; }
     }
@@ -88,7 +89,8 @@ internal class ChartFormatRecord : BiffRecordRaw, IRecordStorage
         offset += 2;
         style = provider.ReadUInt16(offset);
     }
-    public override int GetMinSize
+    public override int MinimumRecordSize => GetMinSize;
+    public int GetMinSize
     {
         get { return 20; }
     }

@@ -12,7 +12,7 @@ class ChartFrameRecord : BiffRecordRaw, IRecordStorage
     /// <summary>
     /// 4 bytes
     /// </summary>
-    public override int GetStoreSize11(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         switch (version)
         {
@@ -74,10 +74,11 @@ class ChartFrameRecord : BiffRecordRaw, IRecordStorage
     }
 
     #region IRecord Members
+    public override int MinimumRecordSize => RecordLength;
     /// <summary>
     /// Record length
     /// </summary>
-    public override int RecordLength
+    public int RecordLength
     {
         get
         {
@@ -85,7 +86,8 @@ class ChartFrameRecord : BiffRecordRaw, IRecordStorage
         }
     }
 
-    public override int DataSize
+    public override int MaximumRecordSize => DataSize;
+    public int DataSize
     {
         get
         {

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 [CLSCompliant(false)]
 internal partial class ChartGelFrameRecord : RecordTable3
 {
-    public override bool IsFixedSize()
+    public bool IsFixedSize()
     {
         return true;
     }
@@ -43,7 +43,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
         this.aqak = new List<OptionTable.OptionEntry>();
     }
 
-    public override void Prepare()
+    public override void AfterDataLoaded()
     {
         if (this.Reader != null)
         {

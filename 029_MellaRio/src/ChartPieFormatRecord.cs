@@ -22,12 +22,14 @@ internal class ChartPieFormatRecord : BiffRecordRaw, IRecordStorage
         m_usFormatIndex = value;
     }
 
-    public override int GetFixedSize()
+    public override int MinimumRecordSize => GetFixedSize();
+    public int GetFixedSize()
     {
         return FieldSize;
     }
 
-    public override int GetFixedLength()
+    public override int MaximumRecordSize => GetFixedLength();
+    public int GetFixedLength()
     {
         return FieldSize;
     }
@@ -55,7 +57,7 @@ internal class ChartPieFormatRecord : BiffRecordRaw, IRecordStorage
         provider.WriteUInt16(iOffset, m_usFormatIndex);
     }
 
-    public override int GetStoreSize8(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return FieldSize;
     }

@@ -13,18 +13,20 @@ internal class ChartPlotAreaRecord : BiffRecordRaw, IRecordStorage
 	#endregion
 
 	#region IRecord implementation
+    public override int MinimumRecordSize => SpaceRequired;
     /// <summary>
     /// Gets amount of bytes that will be filled in data array by InfillInternalData method.
     /// </summary>
-    public override int SpaceRequired
+    public int SpaceRequired
 	{
 		get {   return EmptySize; }
 	}
 
+    public override int MaximumRecordSize => GetDataSize;
     /// <summary>
     /// Gets size of the record's data in a byte stream.
     /// </summary>
-    public override int GetDataSize
+    public int GetDataSize
 	{
 		get { return EmptySize; }
 	}

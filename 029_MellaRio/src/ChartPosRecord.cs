@@ -57,9 +57,11 @@ internal class ChartPosRecord : BiffRecordRaw, IRecordStorage
         set { height = value; }
     }
 
-    public override int GetDataSize => 20;
+    public override int MaximumRecordSize => GetDataSize;
+    public int GetDataSize => 20;
 
-    public override int GetMinSize => 20;
+    public override int MinimumRecordSize => GetMinSize;
+    public int GetMinSize => 20;
 
     public ChartPosRecord()
     {

@@ -64,15 +64,16 @@ internal class ChartRadarRecord : BiffRecordRaw
 	/// <summary>
 	/// Gets amount of bytes that will be filled in data array by InfillInternalData method.
 	/// </summary>
-	public override int GetStoreSize
+	public override int MaximumRecordSize
 	{
 		get {   return RecordSize; }
 	}
 
+	public override int MinimumRecordSize => GetDataSize;
 	/// <summary>
 	/// Gets size of the record's data in a byte stream.
 	/// </summary>
-	public override int GetDataSize
+	public int GetDataSize
 	{
 		get {   return RecordSize; }
 	}

@@ -87,18 +87,20 @@ internal class ChartRecord2 : BiffRecordRaw, IRecordStorage
         }
     }
 
+    public override int MinimumRecordSize => GetRecordSize;
     /// <summary>
     /// Occupied space.
     /// </summary>
-    public override int GetRecordSize
+    public int GetRecordSize
     {
         get { return FixedSize; }
     }
 
+    public override int MaximumRecordSize => GetDataSize;
     /// <summary>
     /// Full size in bytes.
     /// </summary>
-    public override int GetDataSize
+    public int GetDataSize
     {
         get { return FixedSize; }
     }

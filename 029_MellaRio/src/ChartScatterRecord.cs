@@ -20,8 +20,10 @@ internal class ChartScatterRecord : BiffRecordRaw, IRecordStorage
     private bool shadow;
     [FieldLayout(4, 2, TFieldType.Bit)]
     private bool bubble3D;
-    public override int GetFixedSize => 6;
-    public override int GetMinSize => 6;
+    public override int MaximumRecordSize => GetFixedSize;
+    public int GetFixedSize => 6;
+    public override int MinimumRecordSize => GetMinSize;
+    public int GetMinSize => 6;
 
     public ushort SeriesCount
     {

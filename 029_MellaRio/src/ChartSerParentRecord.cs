@@ -30,8 +30,9 @@ internal class ChartSerParentRecord : BiffRecordRaw
         }
     }
 
+    public override int MinimumRecordSize => RecordSize;
     /// <inheritdoc />
-    public override int RecordSize
+    public int RecordSize
     {
         get
         {
@@ -39,8 +40,9 @@ internal class ChartSerParentRecord : BiffRecordRaw
         }
     }
 
+    public override int MaximumRecordSize => MaxRecordSize;
     /// <inheritdoc />
-    public override int MaxRecordSize
+    public int MaxRecordSize
     {
         get
         {

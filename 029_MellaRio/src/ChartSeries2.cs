@@ -227,6 +227,13 @@ internal class ChartSeries2 : CellItem
 
     public IWorkbookStream DataLabelsRef() => this.dataLabels;
 
+    // CellItem's names for three of these values (the interface names them otherwise, in the same order).
+    IWorkbookStream CellItem.Stream() => this.DataLabelsRef();
+
+    bool CellItem.HasShadow() => this.HasDataLabels();
+
+    float CellItem.Transparency() => this.Width();
+
     public List<string> Categories() => this.categories;
 
     public void Categories(List<string> A_0)

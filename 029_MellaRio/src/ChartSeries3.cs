@@ -64,6 +64,12 @@ internal class ChartSeries3 : SeriesBase
 		return this.parent;
 	}
 
+	// SeriesBase's name for the format.
+	BorderWriter SeriesBase.Border()
+	{
+		return this.Format();
+	}
+
 	public CellItem Owner()
 	{
 		return this.parent;

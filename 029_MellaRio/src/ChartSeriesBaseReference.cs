@@ -72,15 +72,17 @@ class ChartSeriesBaseReference : BiffRecordRaw, IRecordStorage
     #endregion
 
     #region IRecord Members
+    public override int MinimumRecordSize => RecordLength;
     /// <summary>
     /// Record length
     /// </summary>
-    public override int RecordLength
+    public int RecordLength
     {
         get { return DEF_RECORD_SIZE; }
     }
 
-    public override int DataSize
+    public override int MaximumRecordSize => DataSize;
+    public int DataSize
     {
         get { return DEF_RECORD_SIZE; }
     }

@@ -65,7 +65,8 @@ internal class ChartSeriesFormat : BiffRecordRaw, IRecordStorage
 
     #region IRecord Members
     
-    public override int RecordLength
+    public override int MinimumRecordSize => RecordLength;
+    public int RecordLength
     {
         get 
         {
@@ -73,7 +74,8 @@ internal class ChartSeriesFormat : BiffRecordRaw, IRecordStorage
         }
     }
 
-    public override int DataSize
+    public override int MaximumRecordSize => DataSize;
+    public int DataSize
     {
         get
         {

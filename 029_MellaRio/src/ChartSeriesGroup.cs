@@ -264,6 +264,27 @@ internal class ChartSeriesGroup : CellItem
 		return m_fillSeries;
 	}
 
+	// CellItem's names for four of these values (the interface names them otherwise, in the same order).
+	IWorkbookStream CellItem.Stream()
+	{
+		return this.OverlayRef();
+	}
+
+	SeriesBase CellItem.BorderFormatRef()
+	{
+		return this.SecondarySeriesRef();
+	}
+
+	bool CellItem.HasShadow()
+	{
+		return this.UsesAlternateLayout();
+	}
+
+	float CellItem.Transparency()
+	{
+		return this.Offset();
+	}
+
 	public SeriesBase FillFormatRef()
 	{
 		return GetFillSeries();

@@ -166,7 +166,7 @@ internal class ChartSeriesRecord : BiffRecordRaw, IChartSeriesRecord, IRecordSto
         provider.WriteBit(offset, m_bShowValues, 2);
     }
 
-    public override int GetStoreSize5(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return DefaultRecordSize;
     }

@@ -192,18 +192,20 @@ internal class ChartSheetPropsRecord : BiffRecordRaw, IRecordStorage
 
 	#region Struct
 
+	public override int MinimumRecordSize => GetFixedSize();
 	/// <summary>
 	/// Gets the size of the record without the extra byte.
 	/// </summary>
-	public override int GetFixedSize()
+	public int GetFixedSize()
 	{
 		return BaseSize;
 	}
 
+	public override int MaximumRecordSize => GetExtendedSize();
 	/// <summary>
 	/// Gets the size of the record including the extra byte.
 	/// </summary>
-	public override int GetExtendedSize()
+	public int GetExtendedSize()
 	{
 		return ExtendedSize;
 	}

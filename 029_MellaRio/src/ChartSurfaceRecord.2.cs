@@ -43,12 +43,14 @@ internal class ChartSurfaceRecord : BiffRecordRaw
         m_b3d = value;
     }
 
-    public override int GetFixedSize()
+    public override int MinimumRecordSize => GetFixedSize();
+    public int GetFixedSize()
     {
         return DataSize;
     }
 
-    public override int GetDataSize()
+    public override int MaximumRecordSize => GetDataSize();
+    public int GetDataSize()
     {
         return DataSize;
     }

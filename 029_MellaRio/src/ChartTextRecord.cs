@@ -488,8 +488,9 @@ internal class ChartTextRecord : BiffRecordRaw
         }
     }
 
+    public override int MinimumRecordSize => RecordSize;
     /// <inheritdoc />
-    public override int RecordSize
+    public int RecordSize
     {
         get
         {
@@ -497,8 +498,9 @@ internal class ChartTextRecord : BiffRecordRaw
         }
     }
 
+    public override int MaximumRecordSize => MaxRecordSize;
     /// <inheritdoc />
-    public override int MaxRecordSize
+    public int MaxRecordSize
     {
         get
         {

@@ -45,12 +45,14 @@ internal class ChartUnitsRecord : BiffRecordRaw
         return m_units;
     }
 
-    public override int GetFixedSize()
+    public override int MinimumRecordSize => GetFixedSize();
+    public int GetFixedSize()
     {
         return DataLength;
     }
 
-    public override int GetMaximumLength()
+    public override int MaximumRecordSize => GetMaximumLength();
+    public int GetMaximumLength()
     {
         return DataLength;
     }

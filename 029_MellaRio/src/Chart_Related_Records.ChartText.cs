@@ -94,12 +94,14 @@ internal class ChartChartFormatRecord : BiffRecordRaw, IRecordStorage
 
     // Public Methods (5)
 
-    public override int GetMaximumSize()
+    public override int MaximumRecordSize => GetMaximumSize();
+    public int GetMaximumSize()
     {
         return DEF_SIZE;
     }
 
-    public override int GetMinimumSize()
+    public override int MinimumRecordSize => GetMinimumSize();
+    public int GetMinimumSize()
     {
         return DEF_SIZE;
     }
@@ -148,7 +150,7 @@ internal class ChartChartFormatRecord : BiffRecordRaw, IRecordStorage
         iStream.WriteUInt16(iOffset, _options2);
     }
 
-    public override int GetStoreSize12(ExcelVersion iVersion)
+    public override int GetStoreSize(ExcelVersion iVersion)
     {
         return DEF_SIZE;
     }

@@ -27,7 +27,7 @@ internal partial class CheckBoxObject : ObjSubRecordBase
     {
     }
 
-    protected override void ReadData(byte[] data)
+    protected override void ParseBits(byte[] data)
     {
         if (data == null)
             throw new System.ArgumentNullException("data");
@@ -35,7 +35,7 @@ internal partial class CheckBoxObject : ObjSubRecordBase
         ahbx = data[0];
         ahby = data[6] != 3 ? true : false;
     }
-    public override void WriteData(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
+    public override void WriteBody(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
     {
         provider.WriteInt16(offset, (short)eqg());
         offset += 2;
@@ -58,7 +58,7 @@ internal partial class CheckBoxObject : ObjSubRecordBase
         provider.WriteByte(offset, 0);
         offset++;
     }
-    public override int GetDataSize(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         return 12;
     }

@@ -24,14 +24,14 @@ internal partial class CheckBoxRecord : ObjSubRecordBase
        
     }
 
-    protected override void ReadData(byte[] data)
+    protected override void ParseBits(byte[] data)
     {
         if (data == null)
             throw new ArgumentNullException("data");
         ahcb = data[0];
     }
 
-    public override void WriteContent(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
+    public override void WriteBody(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
     {
         provider.WriteInt16(offset, (short)eqg());
         offset += 2;
@@ -52,6 +52,6 @@ internal partial class CheckBoxRecord : ObjSubRecordBase
         offset++;
     }
 
-    public override int GetRecordSize(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
         => 16;
 }

@@ -9,7 +9,7 @@ internal class ChildrenRecord : PacketBase
 		Tag(2174);
 	}
 
-	internal override void Serialize(BinaryStreamWriter storage)
+	internal override void WriteTo(BinaryStreamWriter storage)
 	{
 		base.Serialize(storage);
 		if (children != null)

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MellaRio.Core.Parser.Biff_Records;
-using MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecords;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 using System.IO;
@@ -127,7 +126,7 @@ internal partial class ClientDataRecord : MsoRecordBase
 
 	#region Update Offsets
 
-	public override void FilterRecords()
+	public override void Reset()
 	{
 		BiffRecordRaw[] records = this.dti().Invoke();
 		if (records != null)

@@ -42,7 +42,7 @@ internal partial class ClientTextboxRecord : MsoRecordBase
 
 		while (position < iCount && iPartNum < iRecords)
 		{
-			ContinueRecord2 info = this.msw[iPartNum] as ContinueRecord2;
+			BinaryRecord info = this.msw[iPartNum] as BinaryRecord;
 			if (info == null || info.Data == null || info.Data.Length == 0)
 				break;
 
@@ -62,12 +62,12 @@ internal partial class ClientTextboxRecord : MsoRecordBase
 
 		for (int i = iStart; i < iEnd; i++)
 		{
-			ContinueRecord2 info = (ContinueRecord2)this.msw[i];
+			BinaryRecord info = (BinaryRecord)this.msw[i];
 			int len = info.Length;
 			bool isUnicode = info.Data[0] != 0;
 			int charCount = (isUnicode) ? ((len - 1) / 2) : (len - 1);
 
-			result += info.erf(0, charCount);
+			result += info.ReadCharacters(0, charCount);
 		}
 
 		return result;

@@ -31,12 +31,14 @@ internal class ColumnGridRecord : BiffRecordRaw, IRecordStorage
 	#endregion
 
 	#region Overrided
-	public override int GetRecordLength()
+	public override int MinimumRecordSize => GetRecordLength();
+	public int GetRecordLength()
 	{
 		return DEF_RECORD_SIZE;
 	}
 
-	public override int GetDataLength()
+	public override int MaximumRecordSize => GetDataLength();
+	public int GetDataLength()
 	{
 		return DEF_RECORD_SIZE;
 	}
@@ -60,7 +62,7 @@ internal class ColumnGridRecord : BiffRecordRaw, IRecordStorage
             }
      
      
-            public override int GetDataLength(ExcelVersion version)
+            public override int GetStoreSize(ExcelVersion version)
             {
                 return DEF_RECORD_SIZE;
             }

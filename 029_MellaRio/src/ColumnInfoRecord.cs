@@ -237,7 +237,7 @@ internal class ColumnInfoRecord : BiffRecordRaw, ICloneableCell, IComparable, IR
 	/// <summary>
 	/// Gets size of the fixed data part
 	/// </summary>
-    public override int GetFixedDataSize()
+    public int GetFixedDataSize()
 	{
 		return 10;
 	}
@@ -245,7 +245,7 @@ internal class ColumnInfoRecord : BiffRecordRaw, ICloneableCell, IComparable, IR
 	/// <summary>
 	/// Gets minimum length of record data part
 	/// </summary>
-    public override int GetMinimumRecordSize()
+    public int GetMinimumRecordSize()
 	{
 		return MinimumRecordSize;
 	}

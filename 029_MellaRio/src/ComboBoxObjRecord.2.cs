@@ -286,7 +286,7 @@ internal partial class ComboBoxObjRecord : ObjSubRecordBase, ICloneable
     /// <returns>Size of the record data.</returns>
     public override int GetRecordSize(ExcelVersion version)
     {
-        int result = DataValidationRecord.GetFormulaSize(iLinkedCell, ExcelVersion.Version97to2003, false);
+        int result = DataValidationRecord.GetPtgsSize(iLinkedCell, ExcelVersion.Version97to2003, false);
         if (result % 2 != 0)
             result++;
         if (result > 0)

@@ -252,7 +252,7 @@ internal partial class ComboBoxObjRecord : ObjSubRecord, System.ICloneable
 
 	public override int GetStoreSize(MellaRio.ExcelVersion A_0)
 	{
-		int num = DataValidationRecord.GetFormulasSize(m_formulas, MellaRio.ExcelVersion.Version97to2003, false);
+		int num = DataValidationRecord.GetPtgsSize(m_formulas, MellaRio.ExcelVersion.Version97to2003, false);
 		if (num % 2 != 0)
 		{
 			num++;

@@ -281,7 +281,7 @@ internal class CompositeRecord : PacketBase
 		Array.Copy( BitConverter.GetBytes( ftw() ), 0, t_Data, 0, 2 );
 		Array.Copy( BitConverter.GetBytes( fts() ), 0, t_Data, 2, 2 );
 		Array.Copy( ftp, 0, t_Data, 4, ftp.Length );
-		writer.uof( t_Data );
+		writer.Write( t_Data );
 
 		if ( m_Continues == null || m_Continues.Count == 0 )
 			return;

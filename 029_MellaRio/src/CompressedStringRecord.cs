@@ -57,10 +57,10 @@ internal class CompressedStringRecord : PacketBase
 
 	internal override void __n5feceb66ffc86f38d952786c(RecordWriter5 writer)
 	{
-		writer.uof(ftw());
-		writer.uof(fts());
-		writer.uof(streamPosition);
-		writer.uof(options);
-		writer.uof(ftp);
+		writer.Write(ftw());
+		writer.Write(fts());
+		writer.Write(streamPosition);
+		writer.Write(options);
+		writer.Write(ftp);
 	}
 }

@@ -910,8 +910,8 @@ internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStora
 		{
 			size += 4;
 		}
-		size += DataValidationRecord.GetFormulasSize(m_formula1, version, true);
-		size += DataValidationRecord.GetFormulasSize(m_formula2, version, true);
+		size += DataValidationRecord.GetPtgsSize(m_formula1, version, true);
+		size += DataValidationRecord.GetPtgsSize(m_formula2, version, true);
 		return size;
 	}
 

@@ -27,8 +27,8 @@ internal class ContinueRecord : PacketBase
 			t_Data[ 0 ] = (byte)77;
 
 			Array.Copy( BitConverter.GetBytes( (Int16)8224 ), 0, t_Data, 2, 2 );
-			writer.uof( t_Data );
-			writer.uof( ftp, 0, 8224 - 2 );
+			writer.Write( t_Data );
+			writer.Write( ftp, 0, 8224 - 2 );
 			t_Counter = 8224 - 2;
 
 			t_Data = new byte[4];
@@ -40,15 +40,15 @@ internal class ContinueRecord : PacketBase
 				if ( t_CONTINUEdataSize > 8224 )
 				{
 					Array.Copy( BitConverter.GetBytes( (Int16)8224 ), 0, t_Data, 2, 2 );
-					writer.uof( t_Data );
-					writer.uof( ftp, t_Counter, 8224 );
+					writer.Write( t_Data );
+					writer.Write( ftp, t_Counter, 8224 );
 					t_Counter += 8224;
 					continue;
 				}
 
 				Array.Copy( BitConverter.GetBytes( (Int16)t_CONTINUEdataSize ), 0, t_Data, 2, 2 );
-				writer.uof( t_Data );
-				writer.uof( ftp, t_Counter, t_CONTINUEdataSize );
+				writer.Write( t_Data );
+				writer.Write( ftp, t_Counter, t_CONTINUEdataSize );
 				t_Counter += t_CONTINUEdataSize;
 			}
 		}
@@ -57,8 +57,8 @@ internal class ContinueRecord : PacketBase
 			t_Data = new byte[6];
 			t_Data[ 0 ] = (byte)77;
 			Array.Copy( BitConverter.GetBytes( ftp.Length + 2 ), 0, t_Data, 2, 2 );
-			writer.uof( t_Data );
-			writer.uof( ftp );
+			writer.Write( t_Data );
+			writer.Write( ftp );
 		}
 	}
 }

@@ -139,7 +139,7 @@ internal class ContinueRecord : PacketBase
 	/// <summary>
 	/// The main record is written first, then each chunk in order.
 	/// </summary>
-	internal override void Accept(BinaryStreamWriter writer)
+	internal override void WriteTo(BinaryStreamWriter writer)
 	{
 		base.Accept(writer);
 		if (chunks == null)

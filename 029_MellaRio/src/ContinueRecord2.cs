@@ -1,19 +1,20 @@
 using System;
-using MellaRio.Core.Spreadsheet.TranslationTables;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet;
 
 
-internal class ContinueRecord2 : PacketBase {
-	internal ContinueRecord2() {
+// Built under the name ContinuePacket: the CONTINUE packet of the sheet writers (SheetContext, CacheWriter); the name
+// ContinueRecord2 stays with ContinueRecord2.2.cs, the CONTINUE record that the drawing text records read.
+internal class ContinuePacket : PacketBase {
+	internal ContinuePacket() {
 		Tag((short)77);
 	}
 	internal void SetData(byte[] value) {
 		data = value;
 	}
-	internal override void WriteChunks(BinaryStreamWriter writer) {
+	internal override void WriteTo(BinaryStreamWriter writer) {
 		byte[] header = new byte[6];
 		header[0] = 77;
 		if (data.Length + 2 <= 8224) {

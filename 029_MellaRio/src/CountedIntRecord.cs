@@ -64,15 +64,17 @@ internal class CountedIntRecord : RawDataRecord
     #endregion
 
     #region Overrides
+    public override int MinimumRecordSize => GetRecordLength();
     /// <summary>
     /// Gets length of record
     /// </summary>
-    public override int GetRecordLength()
+    public int GetRecordLength()
     {
         return 18;
     }
 
-    public override int GetDataLength()
+    public override int MaximumRecordSize => GetDataLength();
+    public int GetDataLength()
     {
         return 20;
     }

@@ -42,11 +42,13 @@ internal class CountryRecord :
             m_currentCountry = value;
         }
     }
-    public override int GetFixedSize()
+    public override int MinimumRecordSize => GetFixedSize();
+    public int GetFixedSize()
     {
         return 4;
     }
-    public override int GetDataLength()
+    public override int MaximumRecordSize => GetDataLength();
+    public int GetDataLength()
     {
         return 4;
     }
@@ -76,7 +78,7 @@ internal class CountryRecord :
         m_iLength = 4;
     }
 
-    public override int CalculateSize(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         return 4;
     }

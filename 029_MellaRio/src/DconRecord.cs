@@ -63,12 +63,14 @@ using MellaRio.Core.Parser.Biff_Records;
 
         #region Methods
 
-		public override int StoreSize
+		public override int MinimumRecordSize => StoreSize;
+		public int StoreSize
 		{
 			get { return DEF_RECORD_SIZE; }
 		}
 
-		public override int DataLength
+		public override int MaximumRecordSize => DataLength;
+		public int DataLength
 		{
 			get { return DEF_RECORD_SIZE; }
 		}

@@ -27,11 +27,13 @@ internal class DefaultColWidthRecord : BiffRecordRaw, IRecordStorage
 			this.columnWidth = value;
 		}
 	}
-	public override int GetDataLength()
+	public override int MinimumRecordSize => GetDataLength();
+	public int GetDataLength()
 	{
 		return 2;
 	}
-	public override int GetRecordLength()
+	public override int MaximumRecordSize => GetRecordLength();
+	public int GetRecordLength()
 	{
 		return 2;
 	}

@@ -40,11 +40,13 @@ internal class DefaultRowHeightRecord : BiffRecordRaw
 			this.flags = value;
 		}
 	}
-	public override int GetDataLength()
+	public override int MinimumRecordSize => GetDataLength();
+	public int GetDataLength()
 	{
 		return 4;
 	}
-	public override int GetRecordLength()
+	public override int MaximumRecordSize => GetRecordLength();
+	public int GetRecordLength()
 	{
 		return 4;
 	}

@@ -313,7 +313,8 @@ internal class DefinedNameRecord2 : BiffRecordRaw, IRecordStorage, ICloneable
 		return ixals;
 	}
 
-	public override int GetRecordSize()
+	public override int MinimumRecordSize => GetRecordSize();
+	public int GetRecordSize()
 	{
 		return Size;
 	}
@@ -489,7 +490,7 @@ internal class DefinedNameRecord2 : BiffRecordRaw, IRecordStorage, ICloneable
 	/// </summary>
 	/// <param name="version">Version.</param>
 	/// <returns></returns>
-	public override int CalculateDataSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		int iResultSize = 14;
 		bool isCompressedName = BiffRecordBase3.__n5feceb66ffc86f38d952786c(m_strName);

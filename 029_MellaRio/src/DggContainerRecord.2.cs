@@ -1,6 +1,6 @@
 using System;
 
-using MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecords;
+using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 
 /// <summary>
 /// Drawing Group container.

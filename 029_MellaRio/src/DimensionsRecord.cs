@@ -30,7 +30,7 @@ internal class DimensionsRecord: PacketBase
     /// Writes 4-byte rows, then 2-byte columns and a zero field, totalling the 14 bytes declared in
     /// the constructor.
     /// </summary>
-    internal override void Write(BinaryStreamWriter A_0) 
+    internal override void WriteTo(BinaryStreamWriter A_0) 
     {
         A_0.Write(Tag());
         A_0.Write(Size());

@@ -74,7 +74,8 @@ internal class DoubleRecord : BiffRecordRaw, IValueHolder, IRecordStorage
 
 	#region Properties
 
-	public override int InternalSize
+	public override int MaximumRecordSize => InternalSize;
+	public int InternalSize
 	{
 		get
 		{
@@ -82,7 +83,8 @@ internal class DoubleRecord : BiffRecordRaw, IValueHolder, IRecordStorage
 		}
 	}
 
-	public override int RecordSize
+	public override int MinimumRecordSize => RecordSize;
+	public int RecordSize
 	{
 		get
 		{

@@ -28,12 +28,14 @@ class DoubleValueRecord : BiffRecordRaw
 		m_dValue = value;
 	}
 
-	public override int FixedSize()
+	public override int MinimumRecordSize => FixedSize();
+	public int FixedSize()
 	{
 		return DATA_SIZE;
 	}
 
-	public override int RecordLength()
+	public override int MaximumRecordSize => RecordLength();
+	public int RecordLength()
 	{
 		return DATA_SIZE;
 	}

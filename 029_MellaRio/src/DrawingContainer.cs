@@ -1,7 +1,6 @@
 using System;
 
 using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
-using MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecords;
 
 [CLSCompliant(false)]
 [MsoRecord(TMsofbt.msofbtDgContainer)]

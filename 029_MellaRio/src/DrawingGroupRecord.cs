@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
-using MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecords;
 
 [CLSCompliant(false)]
 [MsoRecord(TMsofbt.msofbtDgg)]

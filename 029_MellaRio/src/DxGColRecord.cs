@@ -53,12 +53,14 @@ internal class DxGColRecord : BiffRecordRaw, IRecordStorage
 		return STRUCT_SIZE;
 	}
 
-	public override int GetFixedSize()
+	public override int MinimumRecordSize => GetFixedSize();
+	public int GetFixedSize()
 	{
 		return STRUCT_SIZE;
 	}
 
-	public override int GetDataSize()
+	public override int MaximumRecordSize => GetDataSize();
+	public int GetDataSize()
 	{
 		return STRUCT_SIZE;
 	}

@@ -11,7 +11,7 @@ internal class ElementStyle : BorderWriter
 
 	private Color lineColor;
 
-	private ShapeStyle4 segments;
+	private LayoutSettings segments;
 
 	private TextAlign mode;
 
@@ -23,7 +23,7 @@ internal class ElementStyle : BorderWriter
 		this.mode = TextAlign.Automatic;
 		this.host = host;
 		this.lineColor = Color.Black;
-		this.segments = new ShapeStyle4();
+		this.segments = new LayoutSettings();
 	}
 
 	internal ChartView GetHost()
@@ -56,7 +56,7 @@ internal class ElementStyle : BorderWriter
 		return this.mode != TextAlign.None;
 	}
 
-	internal ShapeStyle4 GetSegments()
+	internal LayoutSettings GetSegments()
 	{
 		return this.segments;
 	}

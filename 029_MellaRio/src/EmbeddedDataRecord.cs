@@ -39,7 +39,8 @@ internal class EmbeddedDataRecord : MsoRecordBase
 		}
 	}
 
-	public override bool HasRawData
+	public override bool NeedDataArray => HasRawData;
+	public bool HasRawData
 	{
 		get
 		{

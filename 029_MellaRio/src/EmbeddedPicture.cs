@@ -308,7 +308,7 @@ internal partial class EmbeddedPicture : MsoRecordBase, IDisposable, IBlipConten
 		return fp;
 	}
 
-	protected override void CloseStream()
+	protected override void ReleaseResources()
 	{
 		if (rawStream != null)
 		{

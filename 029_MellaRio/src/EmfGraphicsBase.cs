@@ -119,6 +119,17 @@ internal abstract class EmfGraphicsBase : Canvas
         return this.renderer;
     }
 
+    // Canvas's names for two of these values (the interface names them otherwise, in the same order).
+    IGraphicsContext Canvas.Context()
+    {
+        return this.Renderer();
+    }
+
+    float Canvas.DpiY()
+    {
+        return this.PageScaleFactor();
+    }
+
     public void SetRenderer(IGraphicsContext value)
     {
         this.renderer = value;

@@ -6,8 +6,11 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Security;
 
+// Built under the name ContinuedRecordBase: the base of the records whose data (in a DataProvider) runs on into
+// CONTINUE records (SupBookRecord, PrinterSettingsRecord); the name EncryptedRecordBase stays with the class of
+// MellaRio.Wpf.36.cs, the same base over RawDataRecord's data array.
 [CLSCompliant(false)]
-internal abstract class EncryptedRecordBase : RawRecordBase
+internal abstract class ContinuedRecordBase : RawRecordBase
 {
     #region Fields
     private int CellMask = 0xFFFF;
@@ -136,7 +139,7 @@ internal abstract class EncryptedRecordBase : RawRecordBase
     /// <param name="encryptor">Encryptor object to encrypt data</param>
     /// <param name="pos">Offset in <b>writer</b> stream to write data to.</param>
     /// <returns>Total amount of bytes written.</returns>
-    public override int Encrypt(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int pos)
+    public override int Serialize(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int pos)
     {
         int encryptOffset;
         byte[] chArray;
@@ -191,7 +194,7 @@ internal abstract class EncryptedRecordBase : RawRecordBase
             #endregion
         }
 
-        chArray = ((ByteArrayDataProvider)(object)provider).hks();
+        chArray = provider.Find();
         DataStore.WriteInto(writer, 0, m_iLength, chArray);
 
         if (!NeedDataArray)
@@ -211,12 +214,12 @@ internal abstract class EncryptedRecordBase : RawRecordBase
     /// </returns>
     public override object Clone()
     {
-        EncryptedRecordBase obj = (EncryptedRecordBase)base.Clone();
-        obj.SegmentOffsets = ArrayCloner.CloneBiffRecordList(SegmentOffsets);
+        ContinuedRecordBase obj = (ContinuedRecordBase)base.Clone();
+        obj.SegmentOffsets = new List<int>(SegmentOffsets);
 
         if (DataStore != null)
         {
-            obj.DataStore = UnitConverter.tex();
+            obj.DataStore = new DataProvider();
             obj.DataStore.EnsureCapacity(DataStore.Capacity);
             DataStore.CopyTo(0, obj.DataStore, 0, DataStore.Capacity);
         }

@@ -15,10 +15,11 @@ internal class EofRecord : BiffRecordRaw, IRecordStorage
 {
 
     #region Properties
+	public override int MinimumRecordSize => GetMinimumRecordSize();
 	/// <summary>
 	/// Gets minimum length of record data part
 	/// </summary>
-	public override int GetMinimumRecordSize()
+	public int GetMinimumRecordSize()
 	{
 		return 0;
 	}

@@ -246,10 +246,11 @@ internal abstract class EscherRecord : RawDataRecord, ICloneable
     }
 
 
+    public override int MaximumRecordSize => GetMaximumSize;
     /// <summary>
     /// Gets the maximum size of the record.
     /// </summary>
-    public override int GetMaximumSize
+    public int GetMaximumSize
     {
         get { return int.MaxValue; }
     }

@@ -3,10 +3,12 @@
 // function numbers (the tFunc/tFuncVar index the .xls formula tokens read and write: COUNT 0, IF 1, ... VARA
 // 367; CustomFunction 255 is the add-in/user function the name of which follows in the formula); the
 // functions without a BIFF number (the Analysis ToolPak and newer ones) are numbered from 400 in the table's
-// order: these numbers are not the file format's. They do reach the formula tokens (FunctionToken/FunctionPtg
-// ToByteArray write the member's value, the readers map it back) and, as FormulaParser.IsFunctionSupported
-// passes them at every version, a .xls FORMULA record, where BIFF8 writes such a function in the add-in form
-// (CustomFunction with the function's name before it). NONE (-1) is a token without a function yet.
+// order: these numbers are not the file format's. They reach the formula tokens (FunctionToken/FunctionPtg
+// ToByteArray write the member's value, the readers map it back), so FormulaParser.IsFunctionSupported turns them
+// away for the versions before 2007 (.xls and the others that write function numbers): such a function is parsed
+// in the custom-function form, a name and CustomFunction, as BIFF8 holds a function it has no number for. A formula
+// parsed at 2007 or later and saved as .xls unchanged still carries the number. NONE (-1) is a token without a
+// function yet.
 public enum ExcelFunction
 {
     COUNT = 0,

@@ -60,12 +60,14 @@ using MellaRio.Core.Parser.Biff_Records;
             get { return m_iReserved; }
         }
 
-        public override int DataLength
+        public override int MinimumRecordSize => DataLength;
+        public int DataLength
         {
             get { return DEF_RECORD_SIZE; }
         }
 
-        public override int RecordSize
+        public override int MaximumRecordSize => RecordSize;
+        public int RecordSize
         {
             get { return DEF_RECORD_SIZE; }
         }

@@ -26,14 +26,16 @@ internal class ExternCountRecord : BiffRecordRaw, IRecordStorage
 		m_count = value;
 	}
 
+	public override int MinimumRecordSize => RecordLength();
 	[SpecialName]
-	public override int RecordLength()
+	public int RecordLength()
 	{
 		return 2;
 	}
 
+	public override int MaximumRecordSize => MaxLength();
 	[SpecialName]
-	public override int MaxLength()
+	public int MaxLength()
 	{
 		return 2;
 	}

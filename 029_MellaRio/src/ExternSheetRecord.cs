@@ -23,8 +23,9 @@ internal class ExternSheetRecord : RawDataRecord,  System.ICloneable {
     public System.Collections.Generic.List<ExternSheetRecord.ExternSheetEntry> EntryList() {
         return this.m_entries;
     }
+    public override int MinimumRecordSize => HeaderSize();
     [System.Runtime.CompilerServices.SpecialName]
-    public override int HeaderSize() {
+    public int HeaderSize() {
         return 2;
     }
     public ExternSheetRecord() {

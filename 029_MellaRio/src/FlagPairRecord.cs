@@ -59,12 +59,14 @@ internal class FlagPairRecord : BiffRecordRaw, IRecordStorage
 		return STRUCT_SIZE;
 	}
 
-	public override int GetFixedSize()
+	public override int MinimumRecordSize => GetFixedSize();
+	public int GetFixedSize()
 	{
 		return STRUCT_SIZE;
 	}
 
-	public override int GetDataSize()
+	public override int MaximumRecordSize => GetDataSize();
+	public int GetDataSize()
 	{
 		return STRUCT_SIZE;
 	}

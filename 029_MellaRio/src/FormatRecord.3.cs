@@ -38,7 +38,8 @@ internal partial class FormatRecord : BiffRecordRaw, IRecordStorage
 		}
 	}
 
-	public override int GetRecordSize()
+	public override int MinimumRecordSize => GetRecordSize();
+	public int GetRecordSize()
 	{
 		return 5;
 	}

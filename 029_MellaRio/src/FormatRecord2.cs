@@ -43,7 +43,8 @@ using MellaRio.Core.Parser.Biff_Records;
             }
         }
 
-        public override int DataLength
+        public override int MinimumRecordSize => DataLength;
+        public int DataLength
         {
             get { return 5; }
         }

@@ -362,7 +362,7 @@ internal class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, System.IC
 	public override int GetStoreSize(MellaRio.ExcelVersion version)
 	{
 		// 22 fixed bytes plus the formula size from DataValidationRecord; non-97 layouts add 12.
-		int size = 22 + DataValidationRecord.GetFormulasSize(tokens, version, true);
+		int size = 22 + DataValidationRecord.GetPtgsSize(tokens, version, true);
 		if (version != MellaRio.ExcelVersion.Version97to2003)
 		{
 			size += 12;

@@ -878,6 +878,13 @@ internal partial class FormulaParser
 
     private bool IsFunctionSupported(ExcelFunction function, ExcelVersion version)
     {
+        // ExcelFunction numbers from 400 are our own, not the file format's: a version that writes function numbers
+        // into its formula tokens takes such a function in the custom-function form (its name, then CustomFunction).
+        if (version < ExcelVersion.Version2007 && (int)function >= 400)
+        {
+            return false;
+        }
+
         if (version >= ExcelVersion.Version2016)
         {
             return true;

@@ -250,7 +250,7 @@ internal class FormulaRecord2 : BiffCellRecordBase, BiffRecord2, ICloneable, IBi
     }
 
     public override int GetSize(ExcelVersion version) {
-        int size = 22 + DataValidationRecord.GetFormulaSize(tokens, version, true);
+        int size = 22 + DataValidationRecord.GetPtgsSize(tokens, version, true);
         if (version != ExcelVersion.Version97to2003) {
             size += 4;
         }

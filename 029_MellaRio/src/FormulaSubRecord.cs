@@ -68,7 +68,7 @@ internal class FormulaSubRecord : ObjSubRecord, IPtgWriter
 
 	public override int GetStoreSize(ExcelVersion version)
 	{
-		return DataValidationRecord.GetFormulasSize(_arrTokens, version, true) + 4 + 2 + 4 + 1;
+		return DataValidationRecord.GetPtgsSize(_arrTokens, version, true) + 4 + 2 + 4 + 1;
 	}
 	#endregion
 }

@@ -46,6 +46,19 @@ internal abstract class GraphicsWrapper : Canvas {
 		this.Host = host;
 	}
 
+	// Canvas's names for three of these values (the interface names them otherwise, in the same order).
+	IGraphicsContext Canvas.Context( ) {
+		return GetHost( );
+	}
+
+	System.Drawing.Region Canvas.Clip( ) {
+		return GetClip( );
+	}
+
+	float Canvas.DpiY( ) {
+		return GetPageScale( );
+	}
+
 	public System.Drawing.Graphics GetGraphics( ) {
 		return Graphics;
 	}

@@ -27,12 +27,14 @@ using MellaRio.Core.Parser.Biff_Records;
 			set{m_fGridSet = value;}
         }
 
-        public override int DataLength
+        public override int MinimumRecordSize => DataLength;
+        public int DataLength
         {
             get { return DEF_RECORD_SIZE; }
         }
 
-        public override int RecordSize
+        public override int MaximumRecordSize => RecordSize;
+        public int RecordSize
         {
             get { return DEF_RECORD_SIZE; }
         }

@@ -24,7 +24,7 @@ internal class ObjRawSubRecord : ObjSubRecordBase, ICloneable
 	{
 	}
 
-	protected override void ReadFields(byte[] array)
+	protected override void ParseBits(byte[] array)
 	{
 		if (this.Length == 0)
 		{
@@ -35,7 +35,7 @@ internal class ObjRawSubRecord : ObjSubRecordBase, ICloneable
 		this.m_flags = BiffRecordRaw.GetInt16(array, 0);
 	}
 
-	public override void WriteFields(DataProvider provider, int offset)
+	public override void WriteBody(DataProvider provider, int offset)
 	{
 		provider.WriteInt16(offset, (short)this.LbCtlCode);
 		offset += 2;
@@ -51,7 +51,7 @@ internal class ObjRawSubRecord : ObjSubRecordBase, ICloneable
 		return data;
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 6;
 	}

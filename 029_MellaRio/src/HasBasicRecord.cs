@@ -32,7 +32,8 @@ internal class HasBasicRecord : BiffRecordRaw
         m_iLength = 0;
     }
 
-    public override int FixedSize
+    public override int MinimumRecordSize => FixedSize;
+    public int FixedSize
     {
         get
         {

@@ -73,7 +73,8 @@ internal class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
 			this.centerFooter = value;
 		}
 	}
-	public override int GetReservedSize()
+	public override int MinimumRecordSize => GetReservedSize();
+	public int GetReservedSize()
 	{
 		return 0;
 	}

@@ -39,12 +39,14 @@ internal class HideObjRecord : BiffRecordRaw, IRecordStorage
 
 	#endregion
 
-	public override int GetRecordSize()
+	public override int MinimumRecordSize => GetRecordSize();
+	public int GetRecordSize()
 	{
 		return DEF_RECORD_SIZE;
 	}
 
-	public override int GetStoredSize()
+	public override int MaximumRecordSize => GetStoredSize();
+	public int GetStoredSize()
 	{
 		return DEF_RECORD_SIZE;
 	}

@@ -23,8 +23,8 @@ internal class ImageBlobRecord : PacketBase
 		if (imageData != null)
 		{
 			writer.uoe(512);
-			writer.uof((short)imageData.Length);
-			writer.uof(imageData);
+			writer.Write((short)imageData.Length);
+			writer.Write(imageData);
 		}
 	}
 }

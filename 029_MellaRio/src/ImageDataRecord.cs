@@ -15,10 +15,10 @@ internal class ImageDataRecord : EncryptedRecordBase
 
 	#region Overrides
 
-	public override void PreInfill( )
+	public override void AfterDataLoaded( )
 	{
 	}
-	public override void PreInfill( ExcelVersion iVersion )
+	public override void InfillInternalData( ExcelVersion iVersion )
 	{
 	}
 	#endregion

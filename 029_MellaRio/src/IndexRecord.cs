@@ -92,7 +92,8 @@ internal class IndexRecord : BiffRecordRaw, IRecordStorage
 		}
 	}
 
-	public override int RecordLength
+	public override int MinimumRecordSize => RecordLength;
+	public int RecordLength
 	{
 		get
 		{
@@ -199,7 +200,7 @@ internal class IndexRecord : BiffRecordRaw, IRecordStorage
 		}
 	}
 
-	public override int GetStoreSize8(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		int num;
 		if (dbCellOffsets != null)

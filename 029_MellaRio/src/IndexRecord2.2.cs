@@ -65,7 +65,8 @@ class IndexRecord2 : BiffRecordRaw, IRecordStorage
 		return m_iNameOffset;
 	}
 
-	public override int FixedSize()
+	public override int MinimumRecordSize => FixedSize();
+	public int FixedSize()
 	{
 		return DATA_SIZE;
 	}

@@ -7,12 +7,14 @@ using MellaRio;
 [CLSCompliant(false)]
 internal class InterfaceEndRecord : RawDataRecord
 {
-    public override int __n5feceb66ffc86f38d952786c()
+    public override int MinimumRecordSize => __n5feceb66ffc86f38d952786c();
+    public int __n5feceb66ffc86f38d952786c()
     {
         return 0;
     }
 
-    public override int GetSubRecordCount()
+    public override int MaximumRecordSize => GetSubRecordCount();
+    public int GetSubRecordCount()
     {
         return 0;
     }

@@ -46,15 +46,17 @@ internal class InterfaceHeaderRecord : BiffRecordRaw, IRecordStorage
         iCodepage = value;
     }
 
+    public override int MinimumRecordSize => GetDataLength();
     /// <summary>
     /// Gets length of the record part without header information.
     /// </summary>
-    public override int GetDataLength()
+    public int GetDataLength()
     {
         return DEF_RECORD_SIZE;
     }
 
-    public override int GetRecordLength()
+    public override int MaximumRecordSize => GetRecordLength();
+    public int GetRecordLength()
     {
         return DEF_RECORD_SIZE;
     }

@@ -51,10 +51,11 @@ internal class IterationRecord : BiffRecordRaw
 
 	#region Overrides
 
+    public override int MinimumRecordSize => GetHeaderSize;
     /// <summary>
     /// Gets the size of the record header.
     /// </summary>
-    public override int GetHeaderSize
+    public int GetHeaderSize
     {
         get
         {
@@ -62,11 +63,12 @@ internal class IterationRecord : BiffRecordRaw
         }
     }
 
+	public override int MaximumRecordSize => GetDataSize;
     /// <summary>
     /// Gets the datasize.
     /// </summary>
     /// <value>The size of the data.</value>
-	public override int GetDataSize
+	public int GetDataSize
 	{
         get
         {

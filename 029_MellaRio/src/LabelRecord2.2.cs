@@ -25,7 +25,8 @@ internal class LabelRecord2 : ChartCoordinateRecordBase, IAccessor, IValueHolder
     }
 
     #region Methods
-    public override int GetFixedSize()
+    public override int MinimumRecordSize => GetFixedSize();
+    public int GetFixedSize()
     {
         return 8;
     }
@@ -43,7 +44,7 @@ internal class LabelRecord2 : ChartCoordinateRecordBase, IAccessor, IValueHolder
         m_iLength -= offset;
     }
 
-    public override int GetSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         int size = 0;
         if (m_strValue == null)

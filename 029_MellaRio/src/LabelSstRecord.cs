@@ -17,7 +17,8 @@ internal partial class LabelSstRecord : ChartCoordinateRecordBase, ICloneable
         this.sstIndex = value;
     }
 
-    public override int GetRecordSize()
+    public override int MinimumRecordSize => GetRecordSize();
+    public int GetRecordSize()
     {
         return 10;
     }
@@ -27,7 +28,8 @@ internal partial class LabelSstRecord : ChartCoordinateRecordBase, ICloneable
         return 10;
     }
 
-    public override int GetMaximumRecordSize()
+    public override int MaximumRecordSize => GetMaximumRecordSize();
+    public int GetMaximumRecordSize()
     {
         return 10;
     }
@@ -46,7 +48,7 @@ internal partial class LabelSstRecord : ChartCoordinateRecordBase, ICloneable
         provider.WriteInt32(offset, this.sstIndex);
     }
 
-    public override int ComputeStoreSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         int result = 10;
         if (version != ExcelVersion.Version97to2003)

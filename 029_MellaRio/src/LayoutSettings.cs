@@ -434,6 +434,38 @@ internal class LayoutSettings : ICloneable, IPageLayout
 
 
 
+	// IPageLayout's names for the same values: Offset is the width, Arrow the head, Align sets the alignment and
+	// Alignment(value), the setter the interface pairs with Anchor(), sets the anchor.
+	double IPageLayout.Offset()
+	{
+		return Width();
+	}
+
+	void IPageLayout.Offset(double value)
+	{
+		Width(value);
+	}
+
+	ArrowHead IPageLayout.Arrow()
+	{
+		return Head();
+	}
+
+	void IPageLayout.Arrow(ArrowHead value)
+	{
+		Head(value);
+	}
+
+	void IPageLayout.Align(Alignment3 value)
+	{
+		Alignment(value);
+	}
+
+	void IPageLayout.Alignment(Alignment3 value)
+	{
+		Anchor(value);
+	}
+
 	/// <summary>
 	/// All fields are enums or a double, so copying each value yields a fully independent copy.
 	/// </summary>

@@ -89,7 +89,7 @@ internal class LineItemArrayRecord : BiffRecord
     /// <summary>
     /// Provide faster way to get size of this record
     /// </summary>
-    public override int GetRecordSize(MellaRio.ExcelVersion officeVersion)
+    public override int GetStoreSize(MellaRio.ExcelVersion officeVersion)
     {
         return m_iLength;
     }

@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.LineItemArray)]
-internal class LineItemArrayRecord : EncryptedRecordBase
+internal class LineItemArrayRecord : ContinuedRecordBase
 {
     private List<LineItem> m_lineItems;
     private bool m_isGrowable;
@@ -29,7 +29,7 @@ internal class LineItemArrayRecord : EncryptedRecordBase
         }
     }
 
-    public override bool IsGrowable
+    public override bool NeedDataArray
     {
         get { return m_isGrowable; }
     }
@@ -39,7 +39,7 @@ internal class LineItemArrayRecord : EncryptedRecordBase
         get { return true; }
     }
 
-    public override void Reset()
+    public override void ParseStructure()
     {
     }
 
@@ -47,12 +47,12 @@ internal class LineItemArrayRecord : EncryptedRecordBase
     {
     }
 
-    public override void ApplyVersion(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         ContinueStart = (m_iLength > DEF_RECORD_MAX_SIZE) ? DEF_RECORD_MAX_SIZE : -1;
     }
 
-    public override int GetDataSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return m_iLength;
     }

@@ -47,12 +47,14 @@ internal class UShortRecord : BiffRecordRaw, IRecordStorage
         }
     }
 
-    public override int GetDataLength()
+    public override int MinimumRecordSize => GetDataLength();
+    public int GetDataLength()
     {
         return 2;
     }
 
-    public override int GetRecordId()
+    public override int MaximumRecordSize => GetRecordId();
+    public int GetRecordId()
     {
         return 2;
     }
@@ -119,12 +121,14 @@ internal class DoubleRecord2 : BiffRecordRaw, IValueHolder2, IRecordStorage
         }
     }
 
-    public override int GetDataLength()
+    public override int MinimumRecordSize => GetDataLength();
+    public int GetDataLength()
     {
         return this.recordSize;
     }
 
-    public override int GetRecordLength()
+    public override int MaximumRecordSize => GetRecordLength();
+    public int GetRecordLength()
     {
         return this.recordSize;
     }
@@ -327,7 +331,8 @@ internal class ConditionalFormatRecord2 : BiffRecordRaw, ICloneable, IRecordStor
         }
     }
 
-    public override int GetDataLength()
+    public override int MinimumRecordSize => GetDataLength();
+    public int GetDataLength()
     {
         return 14;
     }
@@ -442,7 +447,8 @@ internal class SeriesIndexRecord : BiffRecordRaw, IRecordStorage, ICloneable
         }
     }
 
-    public override int GetDataLength()
+    public override int MinimumRecordSize => GetDataLength();
+    public int GetDataLength()
     {
         return 2;
     }
@@ -561,12 +567,14 @@ internal class PlotGrowthRecord : BiffRecordRaw, IRecordStorage
         }
     }
 
-    public override int GetDataLength()
+    public override int MinimumRecordSize => GetDataLength();
+    public int GetDataLength()
     {
         return 8;
     }
 
-    public override int GetRecordLength()
+    public override int MaximumRecordSize => GetRecordLength();
+    public int GetRecordLength()
     {
         return 8;
     }

@@ -63,7 +63,7 @@ internal partial class MacroSubRecord : ObjSubRecord, ICloneable
 
     public override int GetStoreSize(ExcelVersion version)
     {
-        int retval = DataValidationRecord.GetFormulasSize(anmg, version, true);
+        int retval = DataValidationRecord.GetPtgsSize(anmg, version, true);
 
         retval += 4 + 2 + 4;
 

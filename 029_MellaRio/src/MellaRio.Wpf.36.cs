@@ -42,12 +42,14 @@ internal class BookBoolRecord : BiffRecordRaw
         this.flags = A_0.ReadUInt16(A_1);
     }
 
-    public override int GetDataSize()
+    public override int MinimumRecordSize => GetDataSize();
+    public int GetDataSize()
     {
         return 2;
     }
 
-    public override int GetSize()
+    public override int MaximumRecordSize => GetSize();
+    public int GetSize()
     {
         return 2;
     }

@@ -159,7 +159,8 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 		set { m_showFont = value; }
 	}
 
-	public override int GetRecordSize
+	public override int MinimumRecordSize => GetRecordSize;
+	public int GetRecordSize
 	{
 		get { return FixedSize; }
 	}

@@ -579,12 +579,18 @@ class OffsetRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.C
 {
   protected long offset;
 
-  public override long Offset()
+  public override long StreamPos
+  {
+    get { return offset; }
+    set { offset = value; }
+  }
+
+  public long Offset()
   {
     return offset;
   }
 
-  public override void Offset(long value)
+  public void Offset(long value)
   {
     offset = value;
   }

@@ -30,7 +30,8 @@ internal class MergeCellsRecord : BiffRecordRaw, IRecordStorage
 		rangeCount = (ushort)ranges.Length;
 	}
 
-	public override int GetHeaderSize()
+	public override int MinimumRecordSize => GetHeaderSize();
+	public int GetHeaderSize()
 	{
 		return 2;
 	}
@@ -83,7 +84,7 @@ internal class MergeCellsRecord : BiffRecordRaw, IRecordStorage
 		}
 	}
 
-	public override int GetStoreSize19(MellaRio.ExcelVersion version)
+	public override int GetStoreSize(MellaRio.ExcelVersion version)
 	{
 		return 2 + ranges.Length * 8;
 	}

@@ -33,12 +33,14 @@ internal class MmsRecord : BiffRecordRaw, IRecordStorage
         m_delMenuCount = value;
     }
 
-    public override int GetFixedSize()
+    public override int MinimumRecordSize => GetFixedSize();
+    public int GetFixedSize()
     {
         return DEF_RECORD_SIZE;
     }
 
-    public override int GetDataSize()
+    public override int MaximumRecordSize => GetDataSize();
+    public int GetDataSize()
     {
         return DEF_RECORD_SIZE;
     }

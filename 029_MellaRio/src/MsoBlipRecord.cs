@@ -291,7 +291,7 @@ internal class MsoBlipRecord : MsoRecordBase, IDisposable, IBlipData
 		return obj;
 	}
 
-	protected override void ReleaseStreams()
+	protected override void ReleaseResources()
 	{
 		if (decodedStream != null)
 		{

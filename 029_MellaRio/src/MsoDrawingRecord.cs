@@ -10,9 +10,13 @@ using MellaRio.Core;
 [MsoRecordsAttribute(MsoRecords.msofbtDg), CLSCompliant(false)]
 internal partial class MsoDrawingRecord : EscherRecord
 {
+    private uint ajao;
+
+    private int ajap;
+
     public MsoDrawingRecord(EscherRecord parent) : base(parent)
     {
-        this.Instance(1);
+        this.Instance = 1;
     }
 
     public MsoDrawingRecord(EscherRecord parent, byte[] data, int offset) : base(parent, data, offset)
@@ -43,20 +47,20 @@ internal partial class MsoDrawingRecord : EscherRecord
         ajap = value;
     }
 
-    public override void WriteRecordData(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
+    public override void WriteContent(Stream stream, int offset, List<int> breaks, List<List<BiffRecordRaw>> records)
     {
         this.m_iLength = 8;
         EscherRecord.WriteUInt32(stream, this.ajao);
         EscherRecord.WriteInt32(stream, this.ajap);
     }
 
-    public override void ReadRecordData(Stream stream)
+    public override void WriteContent(Stream stream)
     {
         this.ajao = EscherRecord.ReadUInt32(stream);
         this.ajap = EscherRecord.ReadInt32(stream);
     }
 
-    public override int GetSizeForVersion(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 8;
     }

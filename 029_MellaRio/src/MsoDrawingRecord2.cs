@@ -57,10 +57,7 @@ internal class MsoDrawingRecord2 : RawDataRecord,
         m_iLength = Data.Length;
     }
 
-    public override bool NeedsUpdate()
-    {
-        return true;
-    }
+    public override bool NeedDataArray => true;
 
     /// <summary>
     /// Sets data

@@ -235,7 +235,8 @@ internal partial class NameRecord : BiffRecordRaw, IRecordStorage, ICloneable
 		}
 	}
 
-	public override int GetStoreSize21()
+	public override int MinimumRecordSize => GetStoreSize21();
+	public int GetStoreSize21()
 	{
 		return DEF_RECORD_SIZE;
 	}
@@ -413,7 +414,7 @@ internal partial class NameRecord : BiffRecordRaw, IRecordStorage, ICloneable
 		{
 			result += enc.GetByteCount(m_szName) + 1;
 		}
-		result += DataValidationRecord.GetFormulasSize(m_RGCE, version, true);
+		result += DataValidationRecord.GetPtgsSize(m_RGCE, version, true);
 		result += GetStringLen(m_szMenuText);
 		result += GetStringLen(m_szDescText);
 		result += GetStringLen(m_szHelpTopic);

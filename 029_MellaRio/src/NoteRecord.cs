@@ -67,7 +67,8 @@ internal class NoteRecord : BiffRecordRaw, IRecordStorage
         get { return m_flags; }
     }
 
-    public override int GetRecordLength
+    public override int MinimumRecordSize => GetRecordLength;
+    public int GetRecordLength
     {
         get { return 8; }
     }
@@ -171,7 +172,7 @@ internal class NoteRecord : BiffRecordRaw, IRecordStorage
     /// Gets the store size.
     /// </summary>
     /// <param name="version">version.</param>
-    public override int GetStoreSize2( ExcelVersion version )
+    public override int GetStoreSize( ExcelVersion version )
     {
         int ret = 2;
 

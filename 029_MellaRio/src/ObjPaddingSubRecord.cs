@@ -20,7 +20,7 @@ internal class ObjPaddingSubRecord : ObjSubRecordBase
     {
 
     }
-    protected override void ParseData(byte[] arrData)
+    protected override void ParseBits(byte[] arrData)
     {
     }
     public override int GetStoreSize(ExcelVersion iVersion)

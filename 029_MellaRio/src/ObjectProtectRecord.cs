@@ -48,12 +48,14 @@ internal class ObjectProtectRecord : MellaRio.Core.Parser.Biff_Records.BiffRecor
 
     #region BiffRecordRaw members
 
-    public override int ProtectRecordLength
+    public override int MinimumRecordSize => ProtectRecordLength;
+    public int ProtectRecordLength
     {
         get { return ObjectProtectRecord.DefaultRecordSize; }
     }
 
-    public override int ProtectMaxLength
+    public override int MaximumRecordSize => ProtectMaxLength;
+    public int ProtectMaxLength
     {
         get { return ObjectProtectRecord.DefaultRecordSize; }
     }

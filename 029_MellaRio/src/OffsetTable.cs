@@ -21,7 +21,7 @@ internal class OffsetTable : PacketBase
 		offsets = value;
 	}
 
-	internal override void WriteBody(BinaryStreamWriter writer)
+	internal override void WriteTo(BinaryStreamWriter writer)
 	{
 		position = writer.GetPosition();
 		if (offsets.Count > 0)

@@ -68,7 +68,8 @@ internal class OleSizeRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, 
     }
 
     #region BiffRecordRaw members
-    public override int RecordLength
+    public override int MinimumRecordSize => RecordLength;
+    public int RecordLength
     {
         get
         {
@@ -76,7 +77,8 @@ internal class OleSizeRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, 
         }
     }
 
-    public override int MaxLength
+    public override int MaximumRecordSize => MaxLength;
+    public int MaxLength
     {
         get { return OleSizeRecord.DefaultRecordSize; }
     }

@@ -103,7 +103,7 @@ internal class OoxmlPackageWriter {
       source.Read(buffer, 0, length);
       source.Close();
       string entryName = "docProps/thumbnail.jpeg";
-      SequenceUpdater entry = archive.aupw(entryName);
+      ZipEntry entry = archive.aupw(entryName);
       entry.fgm(DateTime.Now);
       archive.Write(buffer, 0, buffer.Length);
       archive.Flush();
@@ -138,7 +138,7 @@ internal class OoxmlPackageWriter {
    }
 
    private void CopyMediaEntries() {
-      foreach (SequenceUpdater entry in sourcePackage) {
+      foreach (ZipEntry entry in sourcePackage) {
          if (entry.fgz().StartsWith("xl/media/") && !workbook.ActiveSheet.gjo(Path.GetFileName(entry.fgz()))) {
             this.CopyEntry(entry, entry.fgz());
          }
@@ -249,7 +249,7 @@ internal class OoxmlPackageWriter {
 
    private void WriteImage(ImageEntry image) {
       string entryName = "xl/chartsheets/_rels/" + image.Extension;
-      SequenceUpdater entry = this.archive.aupw(entryName);
+      ZipEntry entry = this.archive.aupw(entryName);
       entry.fgm(DateTime.Now);
       this.archive.Write(image.Data, 0, image.Data.Length);
       this.archive.Flush();
@@ -483,7 +483,7 @@ internal class OoxmlPackageWriter {
    }
 
    private void CopyMatchingEntries(string name, string targetName, bool byPrefix) {
-      foreach (SequenceUpdater entry in sourcePackage) {
+      foreach (ZipEntry entry in sourcePackage) {
          if (byPrefix) {
             if (!entry.fgz().StartsWith(name)) {
                continue;
@@ -498,8 +498,8 @@ internal class OoxmlPackageWriter {
       }
    }
 
-   private void CopyEntry(SequenceUpdater entry, string targetName) {
-      SequenceUpdater target = this.archive.aupw(targetName);
+   private void CopyEntry(ZipEntry entry, string targetName) {
+      ZipEntry target = this.archive.aupw(targetName);
       target.fgm(DateTime.Now);
       byte[] buffer = new byte[1024];
       int read = 0;
@@ -530,7 +530,7 @@ internal class OoxmlPackageWriter {
    }
 
    private static XmlTextWriter CreateWriter(string entryName, ArchiveWriter target) {
-      SequenceUpdater entry = target.aupw(entryName);
+      ZipEntry entry = target.aupw(entryName);
       entry.fgm(DateTime.Now);
       XmlTextWriter writer = new XmlTextWriter(target, Encoding.UTF8);
       writer.Formatting = Formatting.Indented;
@@ -547,7 +547,7 @@ internal class OoxmlPackageWriter {
    }
 
    internal static void WriteMemoryEntry(string entryName, MemoryStream stream, ArchiveWriter target) {
-      SequenceUpdater entry = target.aupw(entryName);
+      ZipEntry entry = target.aupw(entryName);
       entry.fgm(DateTime.Now);
       stream.Position = 0L;
       byte[] buffer = new byte[1024];

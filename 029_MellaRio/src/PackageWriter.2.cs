@@ -123,7 +123,7 @@ internal partial class PackageWriter
         project.Read(data, 0, length);
         project.Close();
         string partName = RecordTableEnumerator.b("", 9);
-        SequenceUpdater entry = Archive.aupw(partName);
+        ZipEntry entry = Archive.aupw(partName);
         entry.fgm(DateTime.Now);
         Archive.Write(data, 0, data.Length);
         Archive.Flush();
@@ -740,7 +740,7 @@ internal partial class PackageWriter
                 continue;
             byte[] data = entry.aeyp.ahio();
             string partName = RecordTableEnumerator.b("", 11) + entry.aeys;
-            SequenceUpdater archiveEntry = Archive.aupw(partName);
+            ZipEntry archiveEntry = Archive.aupw(partName);
             archiveEntry.fgm(DateTime.Now);
             Archive.Write(data, 0, data.Length);
             Archive.Flush();
@@ -780,7 +780,7 @@ internal partial class PackageWriter
         {
             BinaryPart binary = (BinaryPart)part.aexs[index];
             string partName = RecordTableEnumerator.b("", 4) + binary.fileName;
-            SequenceUpdater entry = Archive.aupw(partName);
+            ZipEntry entry = Archive.aupw(partName);
             entry.fgm(DateTime.Now);
             Archive.Write(binary.data, 0, binary.data.Length);
             Archive.Flush();
@@ -793,7 +793,7 @@ internal partial class PackageWriter
             return;
         foreach (string partName in part.PartMap.Keys)
         {
-            SequenceUpdater entry = Archive.aupw(partName);
+            ZipEntry entry = Archive.aupw(partName);
             entry.fgm(DateTime.Now);
             byte[] data = (byte[])part.PartMap[partName];
             Archive.Write(data, 0, data.Length);
@@ -901,7 +901,7 @@ internal partial class PackageWriter
     void WriteImage(ImageEntry image)
     {
         string partName = RecordTableEnumerator.b("", 17) + image.Extension;
-        SequenceUpdater entry = Archive.aupw(partName);
+        ZipEntry entry = Archive.aupw(partName);
         entry.fgm(DateTime.Now);
         Archive.Write(image.Data, 0, image.Data.Length);
         Archive.Flush();
@@ -970,7 +970,7 @@ internal partial class PackageWriter
         IEnumerator entries = SourceArchive.GetEnumerator();
         while (entries.MoveNext())
         {
-            SequenceUpdater entry = (SequenceUpdater)entries.Current;
+            ZipEntry entry = (ZipEntry)entries.Current;
             if (!entry.fgz().StartsWith(prefix))
                 continue;
             if (Book.ActiveSheet.gjo(Path.GetFileName(entry.fgz())))
@@ -1047,7 +1047,7 @@ internal partial class PackageWriter
         IEnumerator entries = SourceArchive.GetEnumerator();
         while (entries.MoveNext())
         {
-            SequenceUpdater entry = (SequenceUpdater)entries.Current;
+            ZipEntry entry = (ZipEntry)entries.Current;
             if (byPrefix)
             {
                 if (!entry.fgz().StartsWith(name))
@@ -1070,9 +1070,9 @@ internal partial class PackageWriter
         }
     }
 
-    void CopyEntryData(SequenceUpdater entry, string target)
+    void CopyEntryData(ZipEntry entry, string target)
     {
-        SequenceUpdater targetEntry = Archive.aupw(target);
+        ZipEntry targetEntry = Archive.aupw(target);
         targetEntry.fgm(DateTime.Now);
         byte[] buffer = new byte[1024];
         int read = 0;

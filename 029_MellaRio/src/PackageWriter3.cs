@@ -19,7 +19,7 @@ internal partial class PackageWriter3
  {
   Stream stream = null;
   byte[] data = null;
-  SequenceUpdater entry = archive.fcw(partName);
+  ZipEntry entry = archive.fcw(partName);
   if(entry == null)
   {
    return null;
@@ -193,7 +193,7 @@ internal partial class PackageWriter3
    return;
   }
   Context.ActiveSheet.gjb = true;
-  SequenceUpdater entry = archive.fcw(partName);
+  ZipEntry entry = archive.fcw(partName);
   Stream stream = archive.fcd(entry);
   XmlDocument document = XmlHelper2.LoadDocumentFromStream(stream);
   stream.Close();
@@ -207,7 +207,7 @@ internal partial class PackageWriter3
   IEnumerator entries = archive.GetEnumerator();
   while(entries.MoveNext())
   {
-   SequenceUpdater entry = (SequenceUpdater)entries.Current;
+   ZipEntry entry = (ZipEntry)entries.Current;
    if(entry.fhp())
    {
     continue;
@@ -321,7 +321,7 @@ internal partial class PackageWriter3
  private void ReadDrawingData(ReaderContext sheet,PackageArchive archive)
  {
   string partName = CellTokenMapper.akrf(sheet.gkf(sheet.gjy));
-  SequenceUpdater entry = archive.fcw(partName);
+  ZipEntry entry = archive.fcw(partName);
   Stream stream = archive.fcd(entry);
   byte[] data = new byte[(int)entry.fgn()];
   stream.Read(data,0,(int)entry.fgn());
@@ -449,7 +449,7 @@ internal partial class PackageWriter3
    }
    FileLocation location = (FileLocation)relations[setup.header];
    string imagePart = CellTokenMapper.akrf(location.path);
-   SequenceUpdater entry = archive.fcw(imagePart);
+   ZipEntry entry = archive.fcw(imagePart);
    Stream stream = archive.fcd(entry);
    byte[] data = new byte[(int)entry.fgn()];
    stream.Read(data,0,(int)entry.fgn());
@@ -475,7 +475,7 @@ internal partial class PackageWriter3
    relations = RecordXmlReader.ReadRecordTable(reader);
    reader.Close();
   }
-  SequenceUpdater entry = archive.fcw(partName);
+  ZipEntry entry = archive.fcw(partName);
   Stream stream = archive.fcd(entry);
   XmlDocument document = XmlHelper2.LoadDocumentFromStream(stream);
   stream.Close();
@@ -492,7 +492,7 @@ internal partial class PackageWriter3
  {
   int key = 4;
   string partName = RecordTableEnumerator.b("",key) + location.path.Substring(3);
-  SequenceUpdater entry = archive.fcw(partName);
+  ZipEntry entry = archive.fcw(partName);
   Stream stream = archive.fcd(entry);
   Alignment5 format = Alignment5.Png;
   if(anchor.Label != null)

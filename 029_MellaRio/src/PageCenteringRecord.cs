@@ -25,14 +25,16 @@ internal class PageCenteringRecord : BiffRecordRaw
 		m_flags = value;
 	}
 
+	public override int MinimumRecordSize => RecordLength();
 	[SpecialName]
-	public override int RecordLength()
+	public int RecordLength()
 	{
 		return 2;
 	}
 
+	public override int MaximumRecordSize => RecordCodeLength();
 	[SpecialName]
-	public override int RecordCodeLength()
+	public int RecordCodeLength()
 	{
 		return 2;
 	}

@@ -48,7 +48,7 @@ internal class PairRecord : BiffRecordRaw, IRecordStorage
         m_iLength = 4;
     }
 
-    public override int GetInternalStoreSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return 4;
     }

@@ -111,12 +111,14 @@ internal class PaletteRecord : BiffRecordRaw, IRecordStorage
 		return 2 + m_nOffset * 4;
 	}
 
-	public override int GetMinimumLength()
+	public override int MinimumRecordSize => GetMinimumLength();
+	public int GetMinimumLength()
 	{
 		return 2;
 	}
 
-	public override int GetMaximumLength()
+	public override int MaximumRecordSize => GetMaximumLength();
+	public int GetMaximumLength()
 	{
 		return 226;
 	}

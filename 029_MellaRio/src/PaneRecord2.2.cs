@@ -95,15 +95,17 @@ internal class PaneRecord2 : BiffRecordRaw, IRecordStorage
         m_iPnNum = value;
     }
 
+    public override int MinimumRecordSize => GetDataLength();
     /// <summary>
     /// Gets length of the record part without header information.
     /// </summary>
-    public override int GetDataLength()
+    public int GetDataLength()
     {
         return RECORD_SIZE;
     }
 
-    public override int GetRecordLength()
+    public override int MaximumRecordSize => GetRecordLength();
+    public int GetRecordLength()
     {
         return RECORD_SIZE;
     }

@@ -67,7 +67,8 @@ internal class PaneRecord3 : BiffRecordRaw, IRecordStorage
         get { return pnnAct; }
         set { pnnAct = value; }
     }
-    public override int GetRecordSize
+    public override int MinimumRecordSize => GetRecordSize;
+    public int GetRecordSize
     {
         get
         {
@@ -75,7 +76,8 @@ internal class PaneRecord3 : BiffRecordRaw, IRecordStorage
         }
     }
 
-    public override int GetDataSize
+    public override int MaximumRecordSize => GetDataSize;
+    public int GetDataSize
     {
         get
         {

@@ -26,12 +26,14 @@ using MellaRio.Core.Parser.Biff_Records;
       set { recordData = value; }
     }
 
-    public override int RecordSize
+    public override int MinimumRecordSize => RecordSize;
+    public int RecordSize
     {
       get { return 2; }
     }
 
-    public override int GetFixedSize()
+    public override int MaximumRecordSize => GetFixedSize();
+    public int GetFixedSize()
     {
       return 2;
     }

@@ -237,7 +237,7 @@ internal class PictureBlip : MsoRecordBase, IDisposable, IBlipContent
 		A_0.Write(bytes, 0, bytes.Length);
 	}
 
-	protected override void ReleaseStream()
+	protected override void ReleaseResources()
 	{
 		if (dataStream != null)
 		{

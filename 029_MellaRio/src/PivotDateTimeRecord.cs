@@ -136,12 +136,14 @@ internal class PivotDateTimeRecord : BiffRecordRaw, IValueHolder2, IRecordStorag
         m_second = value;
     }
 
-    public override int FixedDataLength()
+    public override int MaximumRecordSize => FixedDataLength();
+    public int FixedDataLength()
     {
         return 8;
     }
 
-    public override int RecordDataLength()
+    public override int MinimumRecordSize => RecordDataLength();
+    public int RecordDataLength()
     {
         return 8;
     }
@@ -172,12 +174,12 @@ internal class PivotDateTimeRecord : BiffRecordRaw, IValueHolder2, IRecordStorag
         return 8;
     }
 
-    object IValueHolder2.GetValue()
+    object IValueHolder2.Value()
     {
         return new DateTime((int)GetYear(), (int)GetMonth(), (int)GetDay(), (int)GetHour(), (int)GetMinute(), (int)GetSecond(), 0);
     }
 
-    void IValueHolder2.SetValue(object value)
+    void IValueHolder2.Value(object value)
     {
         DateTime dateTime = (DateTime)value;
         this.SetYear((ushort)dateTime.Year);

@@ -18,13 +18,15 @@ internal class PivotEmptyRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRa
     public PivotEmptyRecord(int reserve): base(reserve)
     {
     }
+    public override int MinimumRecordSize => RecordSize();
     [System.Runtime.CompilerServices.SpecialName]
-    public override int RecordSize()
+    public int RecordSize()
     {
         return 0;
     }
+    public override int MaximumRecordSize => __n5feceb66ffc86f38d952786c();
     [System.Runtime.CompilerServices.SpecialName]
-    public override int __n5feceb66ffc86f38d952786c()
+    public int __n5feceb66ffc86f38d952786c()
     {
         return 0;
     }
@@ -47,7 +49,7 @@ internal class PivotEmptyRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRa
     }
     [System.Runtime.CompilerServices.SpecialName]
     object
-    IValueHolder2.__n5feceb66ffc86f38d952786c()
+    IValueHolder2.Value()
     {
         // The value getter always returns null.
         return null;
@@ -57,7 +59,7 @@ internal class PivotEmptyRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRa
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
     void
-    IValueHolder2.__n5feceb66ffc86f38d952786c(object value)
+    IValueHolder2.Value(object value)
     {
     }
 }

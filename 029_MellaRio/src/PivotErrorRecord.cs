@@ -22,12 +22,14 @@ internal class PivotErrorRecord : BiffRecordRaw, IValueHolder2, IRecordStorage
         m_errorCode = value;
     }
 
-    public override int RecordDataLength()
+    public override int MinimumRecordSize => RecordDataLength();
+    public int RecordDataLength()
     {
         return 2;
     }
 
-    public override int FixedDataLength()
+    public override int MaximumRecordSize => FixedDataLength();
+    public int FixedDataLength()
     {
         return 2;
     }
@@ -62,12 +64,12 @@ internal class PivotErrorRecord : BiffRecordRaw, IValueHolder2, IRecordStorage
         return 2;
     }
 
-    object IValueHolder2.GetValue()
+    object IValueHolder2.Value()
     {
         return GetErrorCode();
     }
 
-    void IValueHolder2.SetValue(object value)
+    void IValueHolder2.Value(object value)
     {
         SetErrorCode((ushort)value);
     }

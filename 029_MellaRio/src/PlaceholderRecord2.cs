@@ -6,8 +6,9 @@ using MellaRio.Core.Parser.Biff_Records;
 [RecordType(TBIFFRecord.FilterMode)]
 internal class PlaceholderRecord2 : RawDataRecord
 {
+	public override int MinimumRecordSize => GetMinimumSize();
 	[System.Runtime.CompilerServices.SpecialName]
-	public override int GetMinimumSize()
+	public int GetMinimumSize()
 	{
 		return 0;
 	}

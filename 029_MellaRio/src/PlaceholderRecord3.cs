@@ -7,7 +7,8 @@ using MellaRio.Core.Parser.Biff_Records;
 [CLSCompliant(false)]
 internal class PlaceholderRecord3 : BiffRecordRaw
 {
-    public override int RecordDataLength()
+    public override int MinimumRecordSize => RecordDataLength();
+    public int RecordDataLength()
     {
         return 0;
     }

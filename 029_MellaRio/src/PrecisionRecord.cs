@@ -25,7 +25,8 @@ internal class PrecisionRecord : BiffRecordRaw, IRecordStorage
         : base(itemSize)
     {
     }
-    public override int GetDataLength
+    public override int MaximumRecordSize => GetDataLength;
+    public int GetDataLength
     {
         get { return 2; }
     }
@@ -34,7 +35,8 @@ internal class PrecisionRecord : BiffRecordRaw, IRecordStorage
     {
         precision = provider.ReadUInt16(offset);
     }
-    public override int GetMinSize
+    public override int MinimumRecordSize => GetMinSize;
+    public int GetMinSize
     {
         get { return 2; }
     }

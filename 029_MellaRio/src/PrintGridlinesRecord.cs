@@ -20,12 +20,14 @@ internal class PrintGridlinesRecord : BiffRecordRaw, IRecordStorage
 		m_flags = A_0;
 	}
 
-	public override int GetRecordSize()
+	public override int MinimumRecordSize => GetRecordSize();
+	public int GetRecordSize()
 	{
 		return 2;
 	}
 
-	public override int GetStoreSize()
+	public override int MaximumRecordSize => GetStoreSize();
+	public int GetStoreSize()
 	{
 		return 2;
 	}

@@ -3,25 +3,24 @@
 /// </summary>
 [System.CLSCompliant(false)]
 [RecordType(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.PrinterSettings)]
-internal class PrinterSettingsRecord : EncryptedRecordBase
+internal class PrinterSettingsRecord : ContinuedRecordBase
 {
-    [System.Runtime.CompilerServices.SpecialName]
-    protected override bool IsEncrypted()
+    protected override bool IsEncrypted
     {
-        return true;
+        get { return true; }
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override bool IsValid()
+    public bool IsValid()
     {
         return true;
     }
     public PrinterSettingsRecord()
     {
     }
-    public override void __n5feceb66ffc86f38d952786c()
+    public override void ParseStructure()
     {
     }
-    public override void __n5feceb66ffc86f38d952786c(MellaRio.ExcelVersion version)
+    public override void InfillInternalData(MellaRio.ExcelVersion version)
     {
         // A body longer than DEF_RECORD_MAX_SIZE is split at that limit into continuation parts;
         // -1 means it fits in one record.

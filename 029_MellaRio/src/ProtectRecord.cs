@@ -14,11 +14,13 @@ internal class ProtectRecord : BiffRecordRaw
         get { return protection == 1; }
         set { protection = (ushort)(value ? 1 : 0); }
     }
-    public override int RecordLength
+    public override int MinimumRecordSize => RecordLength;
+    public int RecordLength
     {
         get { return 2; }
     }
-    public override int DataLength
+    public override int MaximumRecordSize => DataLength;
+    public int DataLength
     {
         get { return 2; }
     }

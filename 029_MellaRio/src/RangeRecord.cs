@@ -18,12 +18,12 @@ internal partial class RangeRecord : PacketBase {
     }
 
     internal override void Write(RecordWriter5 writer) {
-        writer.uof(ftw());
-        writer.uof(fts());
-        writer.uof(firstRow);
-        writer.uof(lastRow);
-        writer.uof(firstColumn);
-        writer.uof(lastColumn);
-        writer.uof((ushort)0);
+        writer.Write(ftw());
+        writer.Write(fts());
+        writer.Write(firstRow);
+        writer.Write(lastRow);
+        writer.Write(firstColumn);
+        writer.Write(lastColumn);
+        writer.Write((ushort)0);
     }
 }

@@ -17,12 +17,12 @@ internal partial class RawObjSubRecord : ObjSubRecordBase, System.ICloneable
 	{
 	}
 
-	protected override void ReadData(byte[] data)
+	protected override void ParseBits(byte[] data)
 	{
 		this.eqq = (byte[])data.Clone();
 	}
 
-	public override void WriteData(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
+	public override void WriteBody(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
 	{
 		provider.WriteInt16(offset, (Int16)this.eqg());
 		offset += 2;
@@ -38,7 +38,7 @@ internal partial class RawObjSubRecord : ObjSubRecordBase, System.ICloneable
 		return record;
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		return 26;
 	}

@@ -32,7 +32,7 @@ internal abstract class RawRecordBase : OffsetRecord, IDisposable, ICloneable
 
     public override void ParseStructure(DataProvider provider, int offset, int recordSize, ExcelVersion version)
     {
-        DataStore = UnitConverter.tex();
+        DataStore = new DataProvider();
         DataStore.EnsureCapacity(recordSize);
         m_iLength = recordSize;
         provider.CopyTo(offset, DataStore, 0, recordSize);
@@ -65,7 +65,7 @@ internal abstract class RawRecordBase : OffsetRecord, IDisposable, ICloneable
         if (store is HeapOwner)
             heap = ((HeapOwner)store).acte();
 
-        result.DataStore = heap != IntPtr.Zero ? UnitConverter.tex(heap) : UnitConverter.tex();
+        result.DataStore = new DataProvider();
         return result;
     }
 

@@ -11,7 +11,7 @@ internal class RboSubRecord : ObjSubRecordBase
         : base(TObjSubRecordType.ftRbo, length, buffer)
     {
     }
-    protected override void __n5feceb66ffc86f38d952786c(byte[] buffer)
+    protected override void ParseBits(byte[] buffer)
     {
         int key = 0;
         if (buffer == null)
@@ -19,7 +19,7 @@ internal class RboSubRecord : ObjSubRecordBase
             throw new ArgumentNullException(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("f`ua,ifg+w$`c/vw1p", key));
         }
     }
-    public override void __n5feceb66ffc86f38d952786c(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
+    public override void WriteBody(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
     {
         provider.WriteInt16(offset, (short)eqg());
         offset += 2;
@@ -39,7 +39,7 @@ internal class RboSubRecord : ObjSubRecordBase
         provider.WriteByte(offset, 0);
         offset++;
     }
-    public override int __n5feceb66ffc86f38d952786c(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         return 10;
     }

@@ -71,7 +71,7 @@ internal partial class RecordTable : MsoRecordBase
         int b = 1;
         while (j < num && b < sizez)
         {
-            SpecialRecord member = m_arrMembers[b] as SpecialRecord;
+            BinaryRecord member = m_arrMembers[b] as BinaryRecord;
             if (member == null || member.Data == null || member.Data.Length == 0 || member.Length < 1)
                 break;
             byte[] bytes = member.Data;
@@ -153,7 +153,7 @@ internal partial class RecordTable : MsoRecordBase
         return newRecord;
     }
 
-    public override void ResetRecords()
+    public override void Reset()
     {
         BiffRecordRaw[] contRecords = FindContinues()();
         if (contRecords == null)
@@ -175,7 +175,7 @@ internal partial class RecordTable : MsoRecordBase
         string result = string.Empty;
         for (int index = startIndex; index < endIndex; index++)
         {
-            SpecialRecord member = (SpecialRecord)(m_arrMembers[index]);
+            BinaryRecord member = (BinaryRecord)(m_arrMembers[index]);
             byte[] bytes = member.Data;
             int num = member.Length;
             bool flag = bytes[0] == 0;

@@ -42,12 +42,12 @@ internal abstract class RecordTable3 : RawDataRecord, ICloneable
     {
     }
 
-    public override void Prepare()
+    public override void AfterDataLoaded()
     {
         DecryptRecords();
     }
 
-    public override void PrepareForSave(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         AutoGrowData = true;
         tracker = CreateTracker();

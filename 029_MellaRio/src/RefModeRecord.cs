@@ -83,18 +83,20 @@ using MellaRio.Core.Parser.Biff_Records;
       this.m_iLength = RecordSize;
       data.WriteUInt16(offset, this.recordData);
     }
+    public override int MinimumRecordSize => RecordSize;
     /// <summary>
     /// Get the stored record length
     /// </summary>
     /// <returns>the number of bytes the record stored</returns>
-    public override int RecordSize
+    public int RecordSize
     {
       get { return DEFAULT_RECORD_LENGTH; }
     }
+    public override int MaximumRecordSize => GetFixedSize();
     /// <summary>
     /// Get the fixed record size.
     /// </summary>
-    public override int GetFixedSize()
+    public int GetFixedSize()
     {
       return DEFAULT_RECORD_LENGTH;
     }

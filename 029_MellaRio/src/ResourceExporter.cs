@@ -16,7 +16,7 @@ internal class ResourceExporter
 		IEnumerator enumerator = m_archive.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			SequenceUpdater entry = (SequenceUpdater)enumerator.Current;
+			ZipEntry entry = (ZipEntry)enumerator.Current;
 			if (!entry.fgz().StartsWith(prefix))
 				continue;
 			Stream stream = m_archive.fcd(entry);

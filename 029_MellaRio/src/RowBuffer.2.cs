@@ -240,7 +240,7 @@ internal class RowBuffer
 					break;
 				}
 			}
-			A_0.uof(array);
+			A_0.Write(array);
 			if (buffer == null || buffer.Length < size)
 			{
 				buffer = new byte[size];
@@ -276,7 +276,7 @@ internal class RowBuffer
 					break;
 				}
 			}
-			A_0.uof(buffer, size);
+			A_0.Write(buffer, size);
 		}
 	}
 }

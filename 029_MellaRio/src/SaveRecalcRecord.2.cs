@@ -30,14 +30,16 @@ internal class SaveRecalcRecord : BiffRecordRaw
         m_recalcFlag = value;
     }
 
+    public override int MinimumRecordSize => GetDataSize();
     /// <summary>
     /// Returns the length of the record data
     /// </summary>
-    public override int GetDataSize()
+    public int GetDataSize()
     {
         return RecordSize;
     }
-    public override int GetExportSize()
+    public override int MaximumRecordSize => GetExportSize();
+    public int GetExportSize()
     {
         return RecordSize;
     }

@@ -53,12 +53,14 @@ internal class ScalePairRecord : BiffRecordRaw
         m_iReclCode = value;
     }
 
-    public override int GetDataLength()
+    public override int MinimumRecordSize => GetDataLength();
+    public int GetDataLength()
     {
         return DEF_INTERNALDATA_LENGTH;
     }
 
-    public override int GetRecordLength()
+    public override int MaximumRecordSize => GetRecordLength();
+    public int GetRecordLength()
     {
         return DEF_INTERNALDATA_LENGTH;
     }

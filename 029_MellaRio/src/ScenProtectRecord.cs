@@ -29,14 +29,16 @@ internal class ScenProtectRecord : BiffRecordRaw, IRecordStorage
     }
     #endregion
     #region Methods
-    public override int FixedSize
+    public override int MinimumRecordSize => FixedSize;
+    public int FixedSize
     {
         get
         {
             return iRecLength;
         }
     }
-    public override int DataSize
+    public override int MaximumRecordSize => DataSize;
+    public int DataSize
     {
         get
         {

@@ -24,7 +24,8 @@ internal class SelectionFlagsRecord : BiffRecordRaw
         }
     }
 
-    public override int GetSize
+    public override int MinimumRecordSize => GetSize;
+    public int GetSize
     {
         get
         {
@@ -32,7 +33,8 @@ internal class SelectionFlagsRecord : BiffRecordRaw
         }
     }
 
-    public override int DataSize
+    public override int MaximumRecordSize => DataSize;
+    public int DataSize
     {
         get
         {

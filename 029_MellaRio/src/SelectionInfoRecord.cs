@@ -40,13 +40,15 @@ internal class SelectionInfoRecord : MellaRio.Core.Parser.Biff_Records.BiffRecor
     {
         activeColumn = value;
     }
+    public override int MaximumRecordSize => __n4e07408562bedb8b60ce05c1();
     [System.Runtime.CompilerServices.SpecialName]
-    public override int __n4e07408562bedb8b60ce05c1()
+    public int __n4e07408562bedb8b60ce05c1()
     {
         return 26;
     }
+    public override int MinimumRecordSize => RecordSize();
     [System.Runtime.CompilerServices.SpecialName]
-    public override int RecordSize()
+    public int RecordSize()
     {
         return 26;
     }

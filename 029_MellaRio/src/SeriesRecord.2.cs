@@ -71,12 +71,14 @@ internal partial class SeriesRecord : BiffRecordRaw, IRecordStorage
         set { m_reserved = value; }
     }
 
-    public override int GetRecordLength
+    public override int MinimumRecordSize => GetRecordLength;
+    public int GetRecordLength
     {
         get { return RecordSize; }
     }
 
-    public override int GetDataSize
+    public override int MaximumRecordSize => GetDataSize;
+    public int GetDataSize
     {
         get { return RecordSize; }
     }
@@ -165,7 +167,7 @@ internal partial class SeriesRecord : BiffRecordRaw, IRecordStorage
     /// Gets the store size.
     /// </summary>
     /// <param name="version">version.</param>
-    public override int GetStoreSize6(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return RecordSize;
     }

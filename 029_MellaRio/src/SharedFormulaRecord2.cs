@@ -112,7 +112,8 @@ internal class SharedFormulaRecord2 : BiffRecordRaw, ISizeSetter, IRecordStorage
 		_parsedTokens = value;
 	}
 
-	public override int GetRecordSize()
+	public override int MinimumRecordSize => GetRecordSize();
+	public int GetRecordSize()
 	{
 		return 8;
 	}

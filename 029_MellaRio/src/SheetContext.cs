@@ -1975,7 +1975,7 @@ CollectEntries(System.Collections.ArrayList output)
         }
         if (pageSetup.ExtraData() != null)
         {
-            ContinueRecord2 record = new ContinueRecord2();
+            ContinuePacket record = new ContinuePacket();
             record.SetData(pageSetup.ExtraData());
             record.Serialize(writer);
         }

@@ -60,15 +60,17 @@ internal class SheetLayoutRecord : BiffRecordRaw, IRecordStorage
         get { return reserved; }
         set { reserved = value; }
     }
-    public override int MinRecordLength
+    public override int MinimumRecordSize => MinRecordLength;
+    public int MinRecordLength
     {
         get { return 20; }
     }
-    public override int MaxRecordLength
+    public override int MaximumRecordSize => MaxRecordLength;
+    public int MaxRecordLength
     {
         get { return 20; }
     }
-    public override int DefaultRecordLength
+    public int DefaultRecordLength
     {
         get { return 20; }
     }
@@ -91,7 +93,7 @@ internal class SheetLayoutRecord : BiffRecordRaw, IRecordStorage
         A_0.WriteInt32(A_1 + 16, reserved);
         m_iLength = 20;
     }
-    public override int GetRecordLength(ExcelVersion A_0)
+    public override int GetStoreSize(ExcelVersion A_0)
     {
         return 20;
     }

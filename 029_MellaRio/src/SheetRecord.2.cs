@@ -140,17 +140,17 @@ internal partial class SheetRecord : PacketBase
 		if (builder == null)
 		{
 			writer.uoe(8);
-			writer.uof(kind);
+			writer.Write(kind);
 			if (kind == 2)
 			{
-				writer.uof((byte)0);
+				writer.Write((byte)0);
 			}
 			else
 			{
-				writer.uof((byte)1);
+				writer.Write((byte)1);
 			}
 			writer.uoe(0);
-			writer.uof(0);
+			writer.Write(0);
 			return;
 		}
 		BlockState state = builder.__ne629fa6598d732768f7c726b();
@@ -159,50 +159,50 @@ internal partial class SheetRecord : PacketBase
 		case BlockState.Empty:
 		case BlockState.Blank:
 			writer.uoe(8);
-			writer.uof(kind);
-			writer.uof((byte)1);
+			writer.Write(kind);
+			writer.Write((byte)1);
 			writer.uoe(0);
-			writer.uof(0);
+			writer.Write(0);
 			return;
 		case BlockState.Simple:
 			writer.uoe(15);
-			writer.uof(kind);
-			writer.uof((byte)2);
+			writer.Write(kind);
+			writer.Write((byte)2);
 			if (kind == 1)
 			{
 				writer.uoe(0);
-				writer.uof((short)extra);
+				writer.Write((short)extra);
 			}
 			else
 			{
-				writer.uof(0);
+				writer.Write(0);
 			}
-			writer.uof(builder.__n4b227777d4dd1fc61c6f884f());
+			writer.Write(builder.__n4b227777d4dd1fc61c6f884f());
 			return;
 		case BlockState.Extended:
 			writer.uoe(19);
-			writer.uof(kind);
-			writer.uof((byte)2);
+			writer.Write(kind);
+			writer.Write((byte)2);
 			if (kind == 1)
 			{
 				writer.uoe(0);
-				writer.uof((short)extra);
+				writer.Write((short)extra);
 			}
 			else
 			{
-				writer.uof(0);
+				writer.Write(0);
 			}
-			writer.uof(builder.__n4b227777d4dd1fc61c6f884f());
+			writer.Write(builder.__n4b227777d4dd1fc61c6f884f());
 			return;
 		case BlockState.Variable:
 		case BlockState.VariableText:
 		{
 			byte[] data = builder.__n4b227777d4dd1fc61c6f884f();
-			writer.uof((short)(data.Length + 6));
-			writer.uof(kind);
-			writer.uof((byte)2);
-			writer.uof(0);
-			writer.uof(data);
+			writer.Write((short)(data.Length + 6));
+			writer.Write(kind);
+			writer.Write((byte)2);
+			writer.Write(0);
+			writer.Write(data);
 			return;
 		}
 		}

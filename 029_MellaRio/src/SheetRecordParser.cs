@@ -221,7 +221,7 @@ internal partial class SheetRecordParser
 			string text = "";
 			if (archive.fbb(text, true) != -1)
 			{
-				SequenceUpdater entry = archive.fcw(text);
+				ZipEntry entry = archive.fcw(text);
 				Stream stream = archive.fcd(entry);
 				XmlDocument document = XmlHelper2.LoadDocumentFromStream(stream);
 				stream.Close();

@@ -71,14 +71,14 @@ partial class SheetStreamWriter
         if (tempFilePath != null)
         {
             Stream stream = File.OpenRead(tempFilePath);
-            GeneralUtils.CopyStream(stream, output.uoe());
+            GeneralUtils.CopyStream(stream, output.BaseStream);
             stream.Close();
             File.Delete(tempFilePath);
         }
         else if (bufferedStream != null)
         {
             bufferedStream.Seek(0L, SeekOrigin.Begin);
-            bufferedStream.WriteTo(output.uoe());
+            bufferedStream.WriteTo(output.BaseStream);
         }
     }
 
@@ -101,7 +101,7 @@ partial class SheetStreamWriter
         MemoryStream rowData = new MemoryStream(640);
         RecordWriter5 rowWriter = new RecordWriter5(rowData);
         // Block offsets are measured from this output position, not from the start of the stream.
-        int startPosition = (int)output.uof();
+        int startPosition = (int)output.Position();
         rowStart = -1;
         columnStart = -1;
         int rowIndex = row.arkn();
@@ -200,21 +200,21 @@ partial class SheetStreamWriter
                     {
                         case CellKind.Boolean:
                         case CellKind.Error:
-                            cellWriter.uof((short)517);
-                            cellWriter.uof((short)8);
-                            cellWriter.uof((ushort)rowIndex);
-                            cellWriter.uof((short)column);
-                            cellWriter.uof((short)format);
+                            cellWriter.Write((short)517);
+                            cellWriter.Write((short)8);
+                            cellWriter.Write((ushort)rowIndex);
+                            cellWriter.Write((short)column);
+                            cellWriter.Write((short)format);
                             // For both booleans and errors the value goes in as one byte, and the
                             // next byte tells them apart: 0 for boolean, 1 for error.
-                            cellWriter.uof((byte)value);
+                            cellWriter.Write((byte)value);
                             if (kind != CellKind.Boolean)
                             {
-                                cellWriter.uof((byte)1);
+                                cellWriter.Write((byte)1);
                             }
                             else
                             {
-                                cellWriter.uof((byte)0);
+                                cellWriter.Write((byte)0);
                             }
                             break;
                         case CellKind.RkNumber:
@@ -225,29 +225,29 @@ partial class SheetStreamWriter
                             rkKinds.Add(kind);
                             break;
                         case CellKind.Number:
-                            cellWriter.uof((short)515);
-                            cellWriter.uof((short)14);
-                            cellWriter.uof((ushort)rowIndex);
-                            cellWriter.uof((short)column);
-                            cellWriter.uof((short)format);
-                            cellWriter.uof(BitConverter.GetBytes(value));
+                            cellWriter.Write((short)515);
+                            cellWriter.Write((short)14);
+                            cellWriter.Write((ushort)rowIndex);
+                            cellWriter.Write((short)column);
+                            cellWriter.Write((short)format);
+                            cellWriter.Write(BitConverter.GetBytes(value));
                             break;
                         case CellKind.Formula:
                             WriteFormula(cellWriter, cell, rowIndex, column, format);
                             break;
                         case CellKind.String:
-                            cellWriter.uof((short)253);
-                            cellWriter.uof((short)10);
-                            cellWriter.uof((ushort)rowIndex);
-                            cellWriter.uof((short)column);
-                            cellWriter.uof((short)format);
+                            cellWriter.Write((short)253);
+                            cellWriter.Write((short)10);
+                            cellWriter.Write((ushort)rowIndex);
+                            cellWriter.Write((short)column);
+                            cellWriter.Write((short)format);
                             int stringIndex = (int)value;
                             // Negative shared-string indexes are written as 0.
                             if (stringIndex < 0)
                             {
                                 stringIndex = 0;
                             }
-                            cellWriter.uof(stringIndex);
+                            cellWriter.Write(stringIndex);
                             break;
                         case CellKind.Blank:
                             formatIndexes.aowe(format);
@@ -285,7 +285,7 @@ partial class SheetStreamWriter
             }
             else
             {
-                blockInfo.Add((uint)output.uof());
+                blockInfo.Add((uint)output.Position());
                 long rowPosition = rowData.Position;
                 rowRecord.__n5feceb66ffc86f38d952786c(rowWriter);
                 blockInfo.Add((uint)(rowData.Position - rowPosition));
@@ -401,7 +401,7 @@ partial class SheetStreamWriter
                 // With no cell data, only the position and length entries are kept.
                 blockInfo.RemoveRange(2, blockInfo.Count - 2);
             }
-            Stream stream = output.uoe();
+            Stream stream = output.BaseStream;
             // All row records of the block are written before its cell records.
             rowData.WriteTo(stream);
             rowData.SetLength(0L);
@@ -410,7 +410,7 @@ partial class SheetStreamWriter
         }
         // Runs even when blockInfo is empty, so every block boundary gets an index entry and
         // offset.
-        blockOffsets.aowe((int)output.uof() - startPosition);
+        blockOffsets.aowe((int)output.Position() - startPosition);
         SharedStringTableWriter blockWriter = new SharedStringTableWriter();
         blockWriter.aiwg(blockInfo);
         blockWriter.__n5feceb66ffc86f38d952786c(output);
@@ -426,28 +426,28 @@ partial class SheetStreamWriter
         // A lone value is written as a plain number record rather than a one-item run.
         if (count != 1)
         {
-            writer.uof((short)189);
+            writer.Write((short)189);
             // Length is row, first column and last column (6 bytes) plus 6 bytes per format and
             // packed value pair.
-            writer.uof((short)(6 + 6 * count));
-            writer.uof((ushort)rowIndex);
-            writer.uof((short)column);
+            writer.Write((short)(6 + 6 * count));
+            writer.Write((ushort)rowIndex);
+            writer.Write((short)column);
             for (int index = 0; index < count; index++)
             {
-                writer.uof((short)formats.aowi(index));
-                writer.uof(MultipleRkRecord.EncodeRkValue((double)values[index]));
+                writer.Write((short)formats.aowi(index));
+                writer.Write(MultipleRkRecord.EncodeRkValue((double)values[index]));
                 column++;
             }
-            writer.uof((short)(column - 1));
+            writer.Write((short)(column - 1));
         }
         else
         {
-            writer.uof((short)515);
-            writer.uof((short)14);
-            writer.uof((ushort)rowIndex);
-            writer.uof((short)column);
-            writer.uof((short)formats.aowi(0));
-            writer.uof(BitConverter.GetBytes((double)values[0]));
+            writer.Write((short)515);
+            writer.Write((short)14);
+            writer.Write((ushort)rowIndex);
+            writer.Write((short)column);
+            writer.Write((short)formats.aowi(0));
+            writer.Write(BitConverter.GetBytes((double)values[0]));
         }
         values.Clear();
         formats.aowh();
@@ -460,26 +460,26 @@ partial class SheetStreamWriter
         column -= count;
         if (count != 1)
         {
-            writer.uof((short)190);
+            writer.Write((short)190);
             // Length is 6 bytes plus 2 bytes per format; a single blank uses the 6-byte blank
             // record.
-            writer.uof((short)(6 + 2 * count));
-            writer.uof((ushort)rowIndex);
-            writer.uof((short)column);
+            writer.Write((short)(6 + 2 * count));
+            writer.Write((ushort)rowIndex);
+            writer.Write((short)column);
             for (int index = 0; index < count; index++)
             {
-                writer.uof((short)formats.aowi(index));
+                writer.Write((short)formats.aowi(index));
                 column++;
             }
-            writer.uof((short)(column - 1));
+            writer.Write((short)(column - 1));
         }
         else
         {
-            writer.uof((short)513);
-            writer.uof((short)6);
-            writer.uof((ushort)rowIndex);
-            writer.uof((short)column);
-            writer.uof((short)formats.aowi(0));
+            writer.Write((short)513);
+            writer.Write((short)6);
+            writer.Write((ushort)rowIndex);
+            writer.Write((short)column);
+            writer.Write((short)formats.aowi(0));
         }
         formats.aowh();
     }

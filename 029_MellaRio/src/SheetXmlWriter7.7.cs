@@ -144,7 +144,7 @@ internal partial class SheetXmlWriter7 {
          throw new RecordException(ErrorCode.FileTooLarge, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
       }
 
-      SequenceUpdater entry = writer.aupw(entryName);
+      ZipEntry entry = writer.aupw(entryName);
       entry.fgm(DateTime.Now);
       stream.Position = 0L;
       byte[] buffer = new byte[1024];

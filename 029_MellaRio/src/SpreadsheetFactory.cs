@@ -13,7 +13,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Security;
 using MellaRio.Core.Spreadsheet.Shapes;
 
-internal class SpreadsheetFactory : UnitConverter
+internal class SpreadsheetFactory : AppHost
 {
     public override XlsChart CreateChart(object parent)
     {

@@ -525,7 +525,7 @@ internal partial class SpreadsheetXmlReader
 	private void LoadImage(CellStyle9 A_0, StringValueHolder A_1)
 	{
 		PackageArchive archive = context.avud;
-		SequenceUpdater entry = archive.fcw(A_1.aktu());
+		ZipEntry entry = archive.fcw(A_1.aktu());
 		System.IO.Stream stream = archive.fcd(entry);
 		byte[] array = new byte[entry.fgn()];
 		stream.Read(array, 0, (int)entry.fgn());
@@ -537,7 +537,7 @@ internal partial class SpreadsheetXmlReader
 	private System.IO.Stream OpenEntry(string A_0)
 	{
 		PackageArchive archive = context.avud;
-		SequenceUpdater entry = archive.fcw(A_0);
+		ZipEntry entry = archive.fcw(A_0);
 		if (entry == null)
 		{
 			return null;
@@ -558,13 +558,13 @@ internal partial class SpreadsheetXmlReader
 		return false;
 	}
 
-	private void CopyEntry(SequenceUpdater A_0, PackageArchive A_1, ArchiveWriter A_2, int A_3)
+	private void CopyEntry(ZipEntry A_0, PackageArchive A_1, ArchiveWriter A_2, int A_3)
 	{
 		System.IO.Stream stream = A_1.fcd(A_0);
 		byte[] array = new byte[A_0.fgn()];
 		stream.Read(array, 0, (int)A_0.fgn());
 		stream.Close();
-		SequenceUpdater obj = A_2.aupw(A_0.fgz().Substring(A_3));
+		ZipEntry obj = A_2.aupw(A_0.fgz().Substring(A_3));
 		obj.fgm(System.DateTime.Now);
 		A_2.Write(array, 0, array.Length);
 		A_2.Flush();

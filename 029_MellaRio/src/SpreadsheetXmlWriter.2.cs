@@ -35,7 +35,7 @@ internal partial class SpreadsheetXmlWriter
 		if (this.IsPartStored() && this.workbook != null)
 		{
 			PackageArchive archive = this.workbook.zix;
-			SequenceUpdater entry = archive.fcw(this.workbookData.ActiveSheet.gjd);
+			ZipEntry entry = archive.fcw(this.workbookData.ActiveSheet.gjd);
 			Stream stream = archive.fcd(entry);
 			this.document = XmlHelper2.LoadDocumentFromStream(stream);
 			stream.Close();

@@ -66,7 +66,8 @@ internal class StringItemsRecord : RawDataRecord, BiffRecord3, INamedRecord
         }
     }
 
-    public override int DataSize
+    public override int MinimumRecordSize => DataSize;
+    public int DataSize
     {
         get { return 8; }
     }

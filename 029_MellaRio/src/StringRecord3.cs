@@ -26,8 +26,9 @@ internal class StringRecord3 : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw,
         // sets it the same way from the bytes read.
         encodingFlag = !(RawDataRecord.__n5feceb66ffc86f38d952786c(value));
     }
+    public override int MinimumRecordSize => FixedDataSize();
     [System.Runtime.CompilerServices.SpecialName]
-    public override int FixedDataSize()
+    public int FixedDataSize()
     {
         return 4;
     }
@@ -76,7 +77,7 @@ internal class StringRecord3 : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw,
                                         text,
                                         encodingFlag);
     }
-    public override int GetStoreSize9(MellaRio.ExcelVersion version)
+    public override int GetStoreSize(MellaRio.ExcelVersion version)
     {
         int size;
         if (!encodingFlag)

@@ -88,7 +88,8 @@ internal class StyleRecord2 : BiffRecordRaw, INamedObject, IRecordStorage
         m_nameLength = checked((byte)m_styleName.Length);
     }
 
-    public override int RecordDataLength()
+    public override int MinimumRecordSize => RecordDataLength();
+    public int RecordDataLength()
     {
         return 4;
     }

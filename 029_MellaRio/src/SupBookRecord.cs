@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.SupBook)]
-internal class SupBookRecord : EncryptedRecordBase
+internal class SupBookRecord : ContinuedRecordBase
 {
     private bool isSelfReference;
     private bool isEncoded;
@@ -31,7 +31,8 @@ internal class SupBookRecord : EncryptedRecordBase
         }
     }
 
-    public override int GetHeaderSize()
+    public override int MinimumRecordSize => GetHeaderSize();
+    public int GetHeaderSize()
     {
         return 4;
     }
@@ -111,7 +112,7 @@ internal class SupBookRecord : EncryptedRecordBase
         }
     }
 
-    public override void ReadRecordData()
+    public override void ParseStructure()
     {
         itemCount = DataStore.ReadUInt16(0);
         typeCode = DataStore.ReadUInt16(2);
@@ -139,7 +140,7 @@ internal class SupBookRecord : EncryptedRecordBase
             throw new TableLoadException();
     }
 
-    public override void WriteRecordData(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
         EnsureDataCapacity();
         SegmentOffsets.Clear();
@@ -216,7 +217,7 @@ internal class SupBookRecord : EncryptedRecordBase
         DataStore.EnsureCapacity(size);
     }
 
-    public override int SerializeAndGetLength(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         if (NeedInfill)
         {

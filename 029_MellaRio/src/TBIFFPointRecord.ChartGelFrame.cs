@@ -81,7 +81,7 @@ internal class ShapeOptionsRecord : EncryptedRecordBase
         }
     }
 
-    public override void ReadVersion(ExcelVersion version)
+    public override void InfillInternalData(ExcelVersion version)
     {
     }
 

@@ -68,15 +68,17 @@ internal class UnknownMarkerRecord : BiffRecordRaw
         set { m_usExtra = value; }
     }
 
+    public override int MinimumRecordSize => RecordSize;
     /// <summary>
     /// Gets size of record in bytes.
     /// </summary>
-    public override int RecordSize
+    public int RecordSize
     {
         get { return 6; }
     }
 
-    public override int DataSize
+    public override int MaximumRecordSize => DataSize;
+    public int DataSize
     {
         get { return 6; }
     }
@@ -208,7 +210,7 @@ internal class StreamIdRecord : BiffRecordRaw, IRecordStorage
     /// </summary>
     /// <param name="version">Excel file version</param>
     /// <returns></returns>
-    public override int GetStructureSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return Size;
     }

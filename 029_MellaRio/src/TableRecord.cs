@@ -164,13 +164,10 @@ internal class TableRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw
     {
         columnInputColumn = value;
     }
+    public override int MinimumRecordSize => 16;
+    public override int MaximumRecordSize => GetStoreSize();
     [System.Runtime.CompilerServices.SpecialName]
-    public override int MinimumRecordSize()
-    {
-        return 16;
-    }
-    [System.Runtime.CompilerServices.SpecialName]
-    public override int GetStoreSize()
+    public int GetStoreSize()
     {
         return 16;
     }
@@ -256,6 +253,6 @@ internal class TableRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw
                         14,
                        columnInputColumn);
         // The length is set to the fixed 16 bytes whatever the option values.
-        m_iLength = MinimumRecordSize();
+        m_iLength = MinimumRecordSize;
     }
 }

@@ -439,7 +439,7 @@ internal class TextMetrics
 				width = (int)widthCache[key];
 				return true;
 			}
-			SequenceUpdater fontFile = null;
+			ZipEntry fontFile = null;
 			if (FontRegistry.defaultOverride != null)
 			{
 				fontFile = FontRegistry.defaultOverride.fcw(fontName + RecordTableEnumerator.b(string.Empty, 16));
@@ -490,7 +490,7 @@ internal class TextMetrics
 			{
 				return (byte[])fontDataCache[fontName];
 			}
-			SequenceUpdater fontFile = null;
+			ZipEntry fontFile = null;
 			if (FontRegistry.defaultOverride != null)
 			{
 				fontFile = FontRegistry.defaultOverride.fcw(fontName);

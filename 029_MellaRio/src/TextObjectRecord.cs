@@ -74,12 +74,14 @@ internal class TextObjectRecord : RawDataRecord
         get { return reserved; }
     }
 
-    public override int GetRecordSize
+    public override int MinimumRecordSize => GetRecordSize;
+    public int GetRecordSize
     {
         get { return 18; }
     }
 
-    public override int GetDataLength
+    public override int MaximumRecordSize => GetDataLength;
+    public int GetDataLength
     {
         get { return 18; }
     }

@@ -42,12 +42,14 @@ internal class ThreeWordRecord : BiffRecordRaw
 		m_thirdWord = A_0;
 	}
 
-	public override int __n4e07408562bedb8b60ce05c1()
+	public override int MaximumRecordSize => __n4e07408562bedb8b60ce05c1();
+	public int __n4e07408562bedb8b60ce05c1()
 	{
 		return 6;
 	}
 
-	public override int GetStoreSize()
+	public override int MinimumRecordSize => GetStoreSize();
+	public int GetStoreSize()
 	{
 		return 6;
 	}

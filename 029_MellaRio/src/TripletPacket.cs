@@ -13,7 +13,7 @@ internal class TripletPacket : PacketBase
     /// Writes the header and the three fields directly instead of using a data buffer; the order
     /// must match the declared size of 6.
     /// </summary>
-    internal override void __n5feceb66ffc86f38d952786c(BinaryStreamWriter A_0)
+    internal override void WriteTo(BinaryStreamWriter A_0)
     {
         A_0.Write(base.Tag());
         A_0.Write(base.Size());

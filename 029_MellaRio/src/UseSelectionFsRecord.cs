@@ -20,13 +20,15 @@ internal class UseSelectionFsRecord : MellaRio.Core.Parser.Biff_Records.BiffReco
         // Setting overwrites the whole word, so any other bits read from the file are cleared.
         options = (ushort)(value ? 1 : 0);
     }
+    public override int MinimumRecordSize => RecordSize();
     [System.Runtime.CompilerServices.SpecialName]
-    public override int RecordSize()
+    public int RecordSize()
     {
         return 2;
     }
+    public override int MaximumRecordSize => FixedDataSize();
     [System.Runtime.CompilerServices.SpecialName]
-    public override int FixedDataSize()
+    public int FixedDataSize()
     {
         return 2;
     }

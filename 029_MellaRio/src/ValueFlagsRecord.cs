@@ -119,7 +119,8 @@ internal class ValueFlagsRecord : BiffRecordRaw
 
 	public override int MinimumRecordSize => 18;
 
-	public override int StoreSize => 18;
+	public override int MaximumRecordSize => StoreSize;
+	public int StoreSize => 18;
 
 	public ValueFlagsRecord()
 	{

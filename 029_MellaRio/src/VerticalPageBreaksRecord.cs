@@ -17,7 +17,8 @@ internal class VerticalPageBreaksRecord : MellaRio.Core.Parser.Biff_Records.Biff
             breakCount = value == null ? (ushort)0 : (ushort)value.Length;
         }
     }
-    public override int HeaderLength {
+    public override int MinimumRecordSize => HeaderLength;
+    public int HeaderLength {
         get {
             return 2;
         }
@@ -61,7 +62,7 @@ internal class VerticalPageBreaksRecord : MellaRio.Core.Parser.Biff_Records.Biff
             m_iLength += 6;
         }
     }
-    public override int CalcDataSize(MellaRio.ExcelVersion A_0) {
+    public override int GetStoreSize(MellaRio.ExcelVersion A_0) {
         return 2 + 6 * breakCount;
     }
     internal class PageBreakEntry : System.ICloneable {

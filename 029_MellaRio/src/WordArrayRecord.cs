@@ -91,7 +91,7 @@ using MellaRio.Core.Parser.Biff_Records;
       if ((m_iLength % 2) != 0)
         throw new RecordFormatException(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\u68B2\u7CBB\u94BE\u63A2\u74A1\u37FC\u629C", 0xE));
     }
-    public override int GetStoreSize11(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
       return Values.Length * 2;
     }

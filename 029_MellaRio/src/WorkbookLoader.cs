@@ -57,7 +57,7 @@ internal partial class WorkbookLoader
 	{
 		string text2 = null;
 		string text3 = null;
-		foreach (SequenceUpdater item in archive)
+		foreach (ZipEntry item in archive)
 		{
 			if (item.fhp())
 			{
@@ -235,7 +235,7 @@ internal partial class WorkbookLoader
 			return;
 		}
 		workbook.ActiveSheet.gjb = true;
-		SequenceUpdater node = archive.fcw(path);
+		ZipEntry node = archive.fcw(path);
 		Stream stream = archive.fcd(node);
 		XmlDocument rDoc = XmlHelper2.LoadDocumentFromStream(stream);
 		stream.Close();
@@ -389,7 +389,7 @@ internal partial class WorkbookLoader
 			{
 				continue;
 			}
-			SequenceUpdater node = archive.fcw(mainContentDirectory);
+			ZipEntry node = archive.fcw(mainContentDirectory);
 			Stream stream = archive.fcd(node);
 			XmlDocument rDoc = XmlHelper2.LoadDocumentFromStream(stream);
 			stream.Close();
@@ -406,7 +406,7 @@ internal partial class WorkbookLoader
 			if (text != null)
 			{
 				string path = CellTokenMapper.akrf(text);
-				SequenceUpdater node = archive.fcw(path);
+				ZipEntry node = archive.fcw(path);
 				Stream stream = archive.fcd(node);
 				byte[] data = StreamUtil.ReadStreamBytes(stream, false);
 				context.gjt.juh().txb(data);
@@ -420,7 +420,7 @@ internal partial class WorkbookLoader
 				continue;
 			}
 			string path = CellTokenMapper.akrf(location.path);
-			SequenceUpdater node = archive.fcw(path);
+			ZipEntry node = archive.fcw(path);
 			Stream stream = archive.fcd(node);
 			byte[] data = StreamUtil.ReadStreamBytes(stream, false);
 			context.gjt.jrn.avqk.Add(location.prefix, data);
@@ -464,7 +464,7 @@ internal partial class WorkbookLoader
 				continue;
 			}
 			mainContentDirectory = CellTokenMapper.akrf(mainContentDirectory);
-			SequenceUpdater node = archive.fcw(mainContentDirectory);
+			ZipEntry node = archive.fcw(mainContentDirectory);
 			Stream stream = archive.fcd(node);
 			byte[] array = new byte[(int)node.fgn()];
 			stream.Read(array, 0, (int)node.fgn());
@@ -476,7 +476,7 @@ internal partial class WorkbookLoader
 	private void LoadSheetBinary(ReaderContext context)
 	{
 		string text = CellTokenMapper.akrf(context.gkf(context.gjy));
-		SequenceUpdater node = archive.fcw(text);
+		ZipEntry node = archive.fcw(text);
 		Stream stream = archive.fcd(node);
 		byte[] array = new byte[(int)node.fgn()];
 		stream.Read(array, 0, (int)node.fgn());
@@ -520,7 +520,7 @@ internal partial class WorkbookLoader
 			{
 				FileLocation location = (FileLocation)hashtable[setup.header];
 				string path = CellTokenMapper.akrf(location.path);
-				SequenceUpdater node = archive.fcw(path);
+				ZipEntry node = archive.fcw(path);
 				Stream stream = archive.fcd(node);
 				byte[] array = new byte[(int)node.fgn()];
 				stream.Read(array, 0, (int)node.fgn());
@@ -597,7 +597,7 @@ internal partial class WorkbookLoader
 		string path = "".b(-1396056188) + Path.GetFileName(location.path);
 		if (archive.fbb(path, true) != -1)
 		{
-			SequenceUpdater node = archive.fcw(path);
+			ZipEntry node = archive.fcw(path);
 			Stream stream = archive.fcd(node);
 			XmlDocument rDoc = XmlHelper2.LoadDocumentFromStream(stream);
 			stream.Close();
@@ -618,7 +618,7 @@ internal partial class WorkbookLoader
 		{
 			workbook.ActiveSheet.gjg.njk.AddRange(arrayList);
 		}
-		foreach (SequenceUpdater item in archive)
+		foreach (ZipEntry item in archive)
 		{
 			if (item.fhp())
 			{
@@ -799,7 +799,7 @@ internal partial class WorkbookLoader
 			hashtable = RecordXmlReader.ReadRecordTable(rds);
 			rds.Close();
 		}
-		SequenceUpdater node = archive.fcw(text);
+		ZipEntry node = archive.fcw(text);
 		Stream stream = archive.fcd(node);
 		XmlDocument pDoc = XmlHelper2.LoadDocumentPreservingWhitespace(stream);
 		stream.Close();
@@ -837,7 +837,7 @@ internal partial class WorkbookLoader
 			hashtable = RecordXmlReader.ReadRecordTable(xmlTextReader);
 			xmlTextReader.Close();
 		}
-		SequenceUpdater node = package.fcw(subFilePath);
+		ZipEntry node = package.fcw(subFilePath);
 		Stream source = package.fcd(node);
 		XmlDocument pDoc = XmlHelper2.LoadDocumentPreservingWhitespace(source);
 		source.Close();

@@ -384,47 +384,55 @@ internal interface IChartAreaFlags
     bool IsReadOnly { get; }
 }
 
+// A chart series as its callers and its two implementations (ChartSeries2, ChartSeriesGroup) use it: each value a
+// getter method, and a setter method of the same name where the value can be set.
 internal interface CellItem : IDisposable
 {
-    int ZOrder { get; }
-    IWorkbookStream Stream { get; }
-    SeriesBase FillFormatRef { get; }
-    SeriesBase BorderFormatRef { get; }
-    BorderWriter MarkerFormatRef { get; }
-    BrushHost ErrorBarsRef { get; }
-    IStreamReader ShapePropertiesRef { get; }
-    string Name { get; }
-    bool IsSmooth { get; }
-    IFormulaCollection PointsRef { get; }
-    bool HasShadow { get; }
-    PatternKind2 NextToken { get; }
-    DataSourceInfo DataSource { get; }
-    bool IsInvertedFlag { get; }
-    int GapWidth { get; }
-    int Overlap { get; set; }
-    bool IsHidden { get; }
-    bool IsExploded { get; set; }
-    bool IsPlotOrderFixed { get; }
-    bool IsEnabled { get; }
-    bool IsDirty { get; }
-    List<string> Categories { get; }
-    BorderWriter AreaFormatRef { get; }
-    ITextLayout CategoryLabelsRef { get; }
-    ITextLayout ValueLabelsRef { get; }
-    int Rotation { get; }
-    int HoleSize { get; set; }
-    int SecondPlotSize { get; }
-    bool ShowLeaderLines { get; }
-    BorderWriter SurfaceFormatRef { get; }
-    int DepthPercent { get; }
-    bool ShowDropLines { get; set; }
-    ToggleKind Layout { get; }
-    int Order { get; }
-    bool IsSelected { get; set; }
-    float Transparency { get; }
-    ErrorCode7 MarkerShape { get; }
-    double BubbleSize { get; }
-    bool IsReversed { get; set; }
+    int ZOrder();
+    IWorkbookStream Stream();
+    SeriesBase FillFormatRef();
+    SeriesBase BorderFormatRef();
+    BorderWriter MarkerFormatRef();
+    BrushHost ErrorBarsRef();
+    IStreamReader ShapePropertiesRef();
+    string Name();
+    bool IsSmooth();
+    IFormulaCollection PointsRef();
+    bool HasShadow();
+    PatternKind2 NextToken();
+    DataSourceInfo DataSource();
+    bool IsInvertedFlag();
+    int GapWidth();
+    int Overlap();
+    void Overlap(int value);
+    bool IsHidden();
+    bool IsExploded();
+    void IsExploded(bool value);
+    bool IsPlotOrderFixed();
+    bool IsEnabled();
+    bool IsDirty();
+    List<string> Categories();
+    BorderWriter AreaFormatRef();
+    ITextLayout CategoryLabelsRef();
+    ITextLayout ValueLabelsRef();
+    int Rotation();
+    int HoleSize();
+    void HoleSize(int value);
+    int SecondPlotSize();
+    bool ShowLeaderLines();
+    BorderWriter SurfaceFormatRef();
+    int DepthPercent();
+    bool ShowDropLines();
+    void ShowDropLines(bool value);
+    ToggleKind Layout();
+    int Order();
+    bool IsSelected();
+    void IsSelected(bool value);
+    float Transparency();
+    ErrorCode7 MarkerShape();
+    double BubbleSize();
+    bool IsReversed();
+    void IsReversed(bool value);
 }
 
 internal enum Placement
@@ -671,27 +679,30 @@ internal struct ComStreamRef
     public IntPtr ReleaseObject;
 }
 
+// A series' format as its implementations (ChartSeries3, ChartSeries4) give it: getter methods, setters named Set...
 internal interface SeriesBase
 {
-    BorderWriter Border { get; }
+    BorderWriter Border();
 
-    CellItem Owner { get; }
+    CellItem Owner();
 
-    double Weight { get; }
+    double Weight();
 
-    ChartKind Kind { get; }
+    ChartKind Kind();
 
-    IList Items { get; set; }
+    IList Items();
 
-    IList Values { get; }
+    void SetItems(IList value);
 
-    IList SetValues { set; }
+    IList Values();
 
-    StepKind2 Bounds { get; }
+    void SetValues(IList value);
 
-    bool IsEmpty { get; }
+    StepKind2 Bounds();
 
-    bool IsLocked { get; }
+    bool IsEmpty();
+
+    bool IsLocked();
 }
 
 internal enum AlignMode

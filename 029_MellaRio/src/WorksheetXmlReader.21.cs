@@ -211,15 +211,15 @@ internal partial class WorksheetXmlReader
         ValueFlagsRecord validationRecord = (ValueFlagsRecord)RecordFactory.CreateRecord(TBIFFRecord.DVal);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 11)))
         {
-            validationRecord.SetFirstFlag(XmlConvert.ToBoolean(reader.Value));
+            validationRecord.FirstFlag = XmlConvert.ToBoolean(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 11)))
         {
-            validationRecord.SetPrimaryValue(XmlConvert.ToInt32(reader.Value));
+            validationRecord.PrimaryValue = XmlConvert.ToInt32(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 11)))
         {
-            validationRecord.SetSecondaryValue(XmlConvert.ToInt32(reader.Value));
+            validationRecord.SecondaryValue = XmlConvert.ToInt32(reader.Value);
         }
         XlsDataValidationCollection validations = sheet.DVTable.Add(validationRecord);
         reader.Read();

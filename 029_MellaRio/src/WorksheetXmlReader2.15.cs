@@ -25,7 +25,7 @@ internal partial class WorksheetXmlReader2
     internal static System.Xml.XmlDocument LoadXmlPart(PackageArchive packageArchive, string partName)
     {
         System.Xml.XmlDocument doc = null;
-        SequenceUpdater oleFile = packageArchive.FindEntry(partName);
+        ZipEntry oleFile = packageArchive.FindEntry(partName);
         int bytesCount = (int)oleFile.GetLength();
         System.IO.Stream stream = packageArchive.OpenStream(oleFile);
         byte[] buffer = new byte[bytesCount];
@@ -341,7 +341,7 @@ internal partial class WorksheetXmlReader2
             return null;
 
         string pictureFileName = "\x04" + picture.path.Substring(2);
-        SequenceUpdater picStorage = archive.FindEntry(pictureFileName);
+        ZipEntry picStorage = archive.FindEntry(pictureFileName);
 
         if (picStorage == null)
             return null;
@@ -411,7 +411,7 @@ internal partial class WorksheetXmlReader2
             if (location != null)
             {
                 imagePath = System.Text.RegularExpressions.Regex.Replace(location.path, "\x04", "\x05");
-                SequenceUpdater imageStorage = archive.FindEntry(imagePath);
+                ZipEntry imageStorage = archive.FindEntry(imagePath);
                 if (imageStorage == null)
                     return null;
 
@@ -427,7 +427,7 @@ internal partial class WorksheetXmlReader2
         if (match.ThirdText != null)
         {
             string objectPath = "\x06" + match.ThirdText.Substring(2);
-            SequenceUpdater objectStorage = archive.FindEntry(objectPath);
+            ZipEntry objectStorage = archive.FindEntry(objectPath);
             if (objectStorage == null)
                 return qr;
 

@@ -79,7 +79,7 @@ internal partial class WrapperRecord : BiffRecordRaw, ICloneable, IRecordStorage
         data.WriteUInt16(iOffset + 2, 0);
     }
 
-    public override int GetInternalStoreSize(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
         return HalfWrapperSize + m_wrappedRecord.GetStoreSize(version) + HalfWrapperSize;
     }

@@ -77,17 +77,20 @@ internal class WriteAccessRecord : BiffRecordRaw
         user = value;
     }
 
-    public override int MaxRecordSize
+    public override int MaximumRecordSize => MaxRecordSize;
+    public int MaxRecordSize
     {
         get { return InternalBuffer; }
     }
 
-    public override int GetRecordSize()
+    public override int MinimumRecordSize => GetRecordSize();
+    public int GetRecordSize()
     {
         return InternalLength;
     }
 
-    public override bool ShouldWriteData()
+    public override bool NeedDataArray => ShouldWriteData();
+    public bool ShouldWriteData()
     {
         return true;
     }

@@ -17,8 +17,9 @@ internal class WriteProtectionRecord : MellaRio.Core.Parser.Biff_Records.BiffRec
     public WriteProtectionRecord(int reserve): base(reserve)
     {
     }
+    public override int MinimumRecordSize => __n5feceb66ffc86f38d952786c();
     [System.Runtime.CompilerServices.SpecialName]
-    public override int __n5feceb66ffc86f38d952786c()
+    public int __n5feceb66ffc86f38d952786c()
     {
         return 0;
     }

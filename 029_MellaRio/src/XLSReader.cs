@@ -113,7 +113,7 @@ internal class WorksheetReader2
 
     internal void LoadPart(PackageArchive table)
     {
-        SequenceUpdater entry = table.fcw(RecordTableEnumerator.b("", 14));
+        ZipEntry entry = table.fcw(RecordTableEnumerator.b("", 14));
         Stream stream = table.fcd(entry);
         reader = XmlReaderFactory.aods(stream);
         ReadSheetData();

@@ -86,7 +86,7 @@ internal partial class XmlPartWriter : PacketBase
 		byte[] bytes2 = BitConverter.GetBytes(fts());
 		Array.Copy(bytes, 0, array, 0, 2);
 		Array.Copy(bytes2, 0, array, 2, 2);
-		writer.uof(array);
-		writer.uof(ftp);
+		writer.Write(array);
+		writer.Write(ftp);
 	}
 }

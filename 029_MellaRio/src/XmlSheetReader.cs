@@ -1584,7 +1584,7 @@ internal partial class XmlSheetReader
     private Stream OpenEntry(string name)
     {
         PackageArchive archive = context.Archive;
-        SequenceUpdater entry = archive.FindEntry(name);
+        ZipEntry entry = archive.FindEntry(name);
         if (entry == null)
         {
             return null;

@@ -4,7 +4,7 @@ using System.Text;
 using Spire.Compression;
 using Spire.Compression.Zip;
 
-internal class ZipEntry : IDisposable
+internal partial class ZipEntry : IDisposable
 {
 	private const int MaxAsciiCode = 255;
 	private const int CentralHeaderSignature = 0x02014B50;

@@ -109,7 +109,8 @@ internal class PrintedChartSizeRecord : BiffRecordRaw, IRecordStorage
       }
     }
 
-    public override int GetDataLength
+    public override int MinimumRecordSize => GetDataLength;
+    public int GetDataLength
     {
       get
       {
@@ -117,7 +118,8 @@ internal class PrintedChartSizeRecord : BiffRecordRaw, IRecordStorage
       }
     }
 
-    public override int GetRecordSize
+    public override int MaximumRecordSize => GetRecordSize;
+    public int GetRecordSize
     {
       get
       {
@@ -354,7 +356,8 @@ internal class ChartValueRangeRecord : BiffRecordRaw, IChartRangeRecord, IRecord
       }
     }
 
-    public override int GetRecordSize
+    public override int MinimumRecordSize => GetRecordSize;
+    public int GetRecordSize
     {
       get
       {
@@ -362,7 +365,8 @@ internal class ChartValueRangeRecord : BiffRecordRaw, IChartRangeRecord, IRecord
       }
     }
 
-    public override int GetDataSize
+    public override int MaximumRecordSize => GetDataSize;
+    public int GetDataSize
     {
       get
       {
@@ -431,7 +435,7 @@ internal class ChartValueRangeRecord : BiffRecordRaw, IChartRangeRecord, IRecord
       arrData.WriteBit(iOffset, this.blnFlag7, 7);
     }
 
-    public override int GetStoreSize15(ExcelVersion version)
+    public override int GetStoreSize(ExcelVersion version)
     {
       return 42;
     }
@@ -513,7 +517,8 @@ internal class ChartPieRecord2 : BiffRecordRaw
       }
     }
 
-    public override int GetDataSize
+    public override int MinimumRecordSize => GetDataSize;
+    public int GetDataSize
     {
       get
       {
@@ -521,7 +526,8 @@ internal class ChartPieRecord2 : BiffRecordRaw
       }
     }
 
-    public override int GetRecordSize
+    public override int MaximumRecordSize => GetRecordSize;
+    public int GetRecordSize
     {
       get
       {

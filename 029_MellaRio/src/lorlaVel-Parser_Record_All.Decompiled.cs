@@ -449,12 +449,14 @@ internal class PrintCenterRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordR
 		}
 	}
 
-	public override int GetRecordSize()
+	public override int MinimumRecordSize => GetRecordSize();
+	public int GetRecordSize()
 	{
 		return 2;
 	}
 
-	public override int GetDataSize()
+	public override int MaximumRecordSize => GetDataSize();
+	public int GetDataSize()
 	{
 		return 2;
 	}

@@ -146,7 +146,8 @@ internal class ExternNameRecord : RawDataRecord
     {
         m_name = value;
     }
-    public override int GetParsedSize()
+    public override int MinimumRecordSize => GetParsedSize();
+    public int GetParsedSize()
     {
         return 0;
     }

@@ -145,7 +145,7 @@ internal partial class CharacterFormatSerializer
 		}
 		if (document.HtmlExportOptions.CssStyleSheetType == CssStyleSheetType.External)
 		{
-			using (StreamWriter streamWriter = File.CreateText(outputDirectory + styleSheetName))
+			using (System.IO.StreamWriter streamWriter = File.CreateText(outputDirectory + styleSheetName))
 			{
 				streamWriter.Write(BuildStyleSheet(document));
 			}
@@ -235,7 +235,7 @@ internal partial class CharacterFormatSerializer
 			if (saveToMemory)
 			{
 				memoryBuffer = new MemoryStream();
-				StreamWriter streamWriter = new StreamWriter(memoryBuffer);
+				System.IO.StreamWriter streamWriter = new System.IO.StreamWriter(memoryBuffer);
 				streamWriter.Write(BuildStyleSheet(document));
 				streamWriter.Flush();
 			}

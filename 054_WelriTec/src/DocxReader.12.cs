@@ -238,7 +238,7 @@ internal partial class DocxReader : IDisposable
                             DictionaryEntry entry = this.entries[reader.GetAttribute(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16))];
                             string type = reader.GetAttribute(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16), namespaceUris[BookmarkStart.ResolveString("緪세특꿬羮꿰", 16)]);
                             bool isHeader = (string)entry.Key == BookmarkStart.ResolveString("緪세특꿬羮꿰", 16);
-                            PackagePart part = FindPart(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16), entry.Value.ToString());
+                            AltChunkPart part = FindPart(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16), entry.Value.ToString());
                             ValuePrefix = (entry.Value.ToString() + BookmarkStart.ResolveString("緪세특꿬羮꿰", 16)).Replace(BookmarkStart.ResolveString("緪세특꿬羮꿰", 16), string.Empty);
                             ReadHeadersFooters(document.LastSection.HeadersFooters, part, type, isHeader);
                             ValuePrefix = string.Empty;
@@ -347,7 +347,7 @@ internal partial class DocxReader : IDisposable
         }
     }
 
-    private void ReadHeadersFooters(HeadersFooters headersFooters, PackagePart part, string type, bool isHeader)
+    private void ReadHeadersFooters(HeadersFooters headersFooters, AltChunkPart part, string type, bool isHeader)
     {
         IDocumentObject documentObject = null;
         XmlReader reader = XmlReaderFactory.Create(part.GetStream());

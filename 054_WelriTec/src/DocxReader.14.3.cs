@@ -251,7 +251,7 @@ internal partial class DocxReader : IDisposable
             reader.Read();
             SkipWhitespaceNodes(reader);
         }
-        if (compatibilityMode && flag)
+        if (emitTextNodes && flag)
         {
             return text.Trim(' ');
         }

@@ -315,7 +315,7 @@ internal partial class DocxReader : IDisposable
             key = path.Replace("s", string.Empty);
         }
         byte[] buffer = null;
-        PackagePart part = FindPart("s", key);
+        AltChunkPart part = FindPart("s", key);
         if (part != null)
         {
             buffer = ReadStreamBytes(part);
@@ -356,7 +356,7 @@ internal partial class DocxReader : IDisposable
             key = path.Replace(folder, string.Empty);
         }
         byte[] buffer = null;
-        PackagePart part = FindPart("r" + folder, key);
+        AltChunkPart part = FindPart("r" + folder, key);
         if (part != null)
         {
             buffer = ReadStreamBytes(part);

@@ -35,7 +35,7 @@ internal partial class DocxReader : IDisposable
                         DictionaryEntry entry = entries[reader.GetAttribute(BookmarkStart.b("", 8))];
                         string rsID = reader.GetAttribute(BookmarkStart.b("", 8), attributeNames[BookmarkStart.b("", 8)]);
                         bool isHeader = (string)entry.Key == BookmarkStart.b("", 8);
-                        PackagePart part = FindPart(BookmarkStart.b("", 8), entry.Value.ToString());
+                        AltChunkPart part = FindPart(BookmarkStart.b("", 8), entry.Value.ToString());
                         ValuePrefix = (entry.Value.ToString() + BookmarkStart.b("", 8)).Replace(BookmarkStart.b("", 8), string.Empty);
                         ApplyHeaderFooter(document.LastSection.HeadersFooters, part, rsID, isHeader);
                         ValuePrefix = string.Empty;
@@ -120,7 +120,7 @@ internal partial class DocxReader : IDisposable
         }
     }
 
-    private void ApplyHeaderFooter(HeadersFooters headersFooters, PackagePart part, string type, bool isHeader)
+    private void ApplyHeaderFooter(HeadersFooters headersFooters, AltChunkPart part, string type, bool isHeader)
     {
         IDocumentObject target = null;
         XmlReader reader = XmlReaderFactory.ᜀ(part.ᜆ());

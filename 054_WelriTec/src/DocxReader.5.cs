@@ -12,7 +12,7 @@ using System.Collections;
 
 internal partial class DocxReader : IDisposable
 {
-    internal PackagePart ReadEntry(string propertyName)
+    internal AltChunkPart ReadEntry(string propertyName)
     {
         const int index = 5;
         string value = null;

@@ -25,7 +25,7 @@ internal partial class DocxReader : System.IDisposable {
         {
             paragraph = document.LastParagraph;
         }
-        else if (!bookmarkStarts2.ContainsKey(strBookmarkId))
+        else if (!bookmarks.ContainsKey(strBookmarkId))
         {
             if (item is WelriTec.Table && (item as WelriTec.Table).OwnerTextBody != null)
             {

@@ -115,12 +115,12 @@ internal partial class DocxReader : IDisposable
         {
             string folder = path.Substring(0, path.LastIndexOf('/') + 1);
             string name = path.Substring(path.LastIndexOf('/') + 1);
-            PackagePart part = this.FindPart(folder, name);
+            AltChunkPart part = this.FindPart(folder, name);
             if (part != null)
                 return part.ᜆ();
             return (Stream)null;
         }
-        PackagePart rootPart = this.FindPart(BookmarkStart.b("", 5), path);
+        AltChunkPart rootPart = this.FindPart(BookmarkStart.b("", 5), path);
         if (rootPart != null)
             return rootPart.ᜆ();
         return (Stream)null;

@@ -116,7 +116,7 @@ internal partial class RtfDocumentReader : IDisposable
 		}
 		if (currentContext.wiu)
 		{
-			paragraph.BreakCharacterFormat.ajop(BorderSpec.wpl(currentContext.wit));
+			paragraph.BreakCharacterFormat.ajop(RtfColor.ConvertToColor(currentContext.wit));
 		}
 		if (currentContext.wiz.Length > 0)
 		{
@@ -144,11 +144,11 @@ internal partial class RtfDocumentReader : IDisposable
 		}
 		if (currentContext.wiw)
 		{
-			paragraph.BreakCharacterFormat.TextBackgroundColor = BorderSpec.wpl(currentContext.wiv);
+			paragraph.BreakCharacterFormat.TextBackgroundColor = RtfColor.ConvertToColor(currentContext.wiv);
 		}
 		if (currentContext.wiy)
 		{
-			paragraph.BreakCharacterFormat.HighlightColor = BorderSpec.wpl(currentContext.wix);
+			paragraph.BreakCharacterFormat.HighlightColor = RtfColor.ConvertToColor(currentContext.wix);
 		}
 	}
 
@@ -165,15 +165,15 @@ internal partial class RtfDocumentReader : IDisposable
 		}
 		if (source.wiu)
 		{
-			format.ajop(BorderSpec.wpl(source.wit));
+			format.ajop(RtfColor.ConvertToColor(source.wit));
 		}
 		if (source.wiw)
 		{
-			format.TextBackgroundColor = BorderSpec.wpl(source.wiv);
+			format.TextBackgroundColor = RtfColor.ConvertToColor(source.wiv);
 		}
 		if (source.wiy)
 		{
-			format.HighlightColor = BorderSpec.wpl(source.wix);
+			format.HighlightColor = RtfColor.ConvertToColor(source.wix);
 		}
 		if (!string.IsNullOrEmpty(source.wiz))
 		{

@@ -1,4 +1,4 @@
-internal partial class RtfExporter : DocumentWriterBase, System.IDisposable {
+internal partial class RtfExporter : LayoutConstants, System.IDisposable {
     private string FormatVerticalPosition(WelriTec.VerticalPosition position, float offset) {
         switch (position) {
         case WelriTec.VerticalPosition.Top:

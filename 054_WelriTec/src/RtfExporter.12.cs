@@ -1,6 +1,6 @@
 using System.Collections;using System.Collections.Generic;using System.Linq;using System.Text;using WelriTec;using WelriTec.Documents;using System;using System.IO;using System.Text.RegularExpressions;using WelriTec.Collections;using WelriTec.Fields;
 using WelriTec.Fields.Shape;using System.Xml;using System.Globalization;
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
 private bool ShouldSkipParagraph(ParagraphBase entity)
 {

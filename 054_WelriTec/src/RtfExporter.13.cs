@@ -4,8 +4,9 @@ using System.Reflection;
 using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
+using WelriTec.Fields.Shape;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     private RtfExporter.BufferedTextWriter WriteShape(WelriTec.Fields.Shape.ShapeBase shape)
     {

@@ -5,7 +5,7 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Formatting;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
 	private void WriteFootnote(Footnote footnote)
 	{

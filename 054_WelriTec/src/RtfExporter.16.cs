@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     // Methods
     private string PictureToText(DocPicture picture)
@@ -119,9 +119,9 @@ internal partial class RtfExporter : DocumentWriterBase, IDisposable
                 }
             }
             IntPtr handle = metafile.GetHenhmetafile();
-            uint length = GdipEmfToWmfBits(handle, 0u, null, 8, ConversionOptions.Default);
+            uint length = GdipEmfToWmfBits(handle, 0u, null, 8, OptionFlags.None);
             byte[] buffer = new byte[length];
-            GdipEmfToWmfBits(handle, length, buffer, 8, ConversionOptions.Default);
+            GdipEmfToWmfBits(handle, length, buffer, 8, OptionFlags.None);
             return buffer;
         }
         finally

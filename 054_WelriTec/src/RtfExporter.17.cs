@@ -5,7 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     /// <summary>
     /// Writes textbox to the page buffer.

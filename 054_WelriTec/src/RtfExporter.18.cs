@@ -4,7 +4,7 @@ using WelriTec.Documents;
 using System;
 using System.Globalization;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     private string ConvertShadingVariant(GradientShadingVariant variant)
 	{

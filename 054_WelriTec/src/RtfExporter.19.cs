@@ -5,7 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     #region Methods
 

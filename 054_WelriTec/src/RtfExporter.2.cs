@@ -7,7 +7,7 @@ using WelriTec.Fields;
 /// <summary>
 /// Writes rtf so that it can be output to a file.
 /// </summary>
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     private void WriteDefaultFormats()
     {

@@ -6,7 +6,7 @@ using WelriTec;
 using WelriTec.Formatting;
 
 #pragma warning disable
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
 	#region Style
 	private string ResolveFontColor(CharacterFormat CharacterBase, Color CharacterBaseColor, CharacterFormat MatchCharacterBase, Color MatchCharacterBaseColor, int Index, string Tag)

@@ -9,7 +9,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
   private void WriteBookmarkPair(string name, string value)
   {
@@ -240,7 +240,7 @@ internal partial class RtfExporter : DocumentWriterBase, IDisposable
   {
   }
 
-  private class RtfBuffer : IDisposable
+  private partial class RtfBuffer : IDisposable
   {
     private List<BufferedTextWriter> segments;
 
@@ -309,7 +309,7 @@ internal partial class RtfExporter : DocumentWriterBase, IDisposable
       this.segments.AddRange((IEnumerable<BufferedTextWriter>) other.Segments());
     }
 
-    public void WriteTo(StreamWriter output)
+    public void WriteTo(System.IO.StreamWriter output)
     {
       int count = this.SegmentCount();
       for (int index = 0; index < count; index++)

@@ -6,7 +6,7 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Fields;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
 
     #region Style

@@ -4,7 +4,7 @@ using WelriTec.Formatting;
 using System;
 using System.Drawing;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     private RtfExporter.RtfBuffer BuildParagraphCss(ParagraphFormat format, Paragraph paragraph)
     {

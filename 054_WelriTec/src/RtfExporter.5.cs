@@ -2,7 +2,7 @@ using WelriTec;
 using WelriTec.Documents;
 using System;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     private string GetTextureString(TextureStyle textureStyle)
     {

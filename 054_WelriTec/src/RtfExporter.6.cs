@@ -1,7 +1,7 @@
 using System;
 using WelriTec;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     private RtfExporter.RtfBuffer ScanSection(Section section)
     {

@@ -5,7 +5,7 @@ using WelriTec.Collections;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     /// <summary>
     /// Builds the control words for the page setup of a section.

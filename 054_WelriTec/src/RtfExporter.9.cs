@@ -11,7 +11,7 @@ using System.Linq;
 using System.Xml.XPath;
 
 
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     #region private
     private RtfExporter.RtfBuffer BuildFrameStyle(WelriTec.Formatting.ParagraphFormat A_0)

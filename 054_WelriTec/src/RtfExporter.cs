@@ -11,7 +11,7 @@ using WelriTec.Fields;
 /// <summary>
 /// Writes the doc to rtf.
 /// </summary>
-internal partial class RtfExporter : DocumentWriterBase, IDisposable
+internal partial class RtfExporter : LayoutConstants, IDisposable
 {
     #region Constructor
 
@@ -111,7 +111,7 @@ internal partial class RtfExporter : DocumentWriterBase, IDisposable
     #endregion
 
     [DllImport("gdiplus.dll", EntryPoint = "GdipEmfToWmfBits")]
-    private static extern uint GdipEmfToWmfBits(IntPtr hEmf, uint bufferSize, byte[] buffer, int mappingMode, DocumentWriterBase.ConversionOptions flags);
+    private static extern uint GdipEmfToWmfBits(IntPtr hEmf, uint bufferSize, byte[] buffer, int mappingMode, LayoutConstants.OptionFlags flags);
 
     #region Properties
 

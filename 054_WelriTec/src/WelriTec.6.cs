@@ -8,6 +8,8 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
+// A piece of the HTML reader HtmlDocumentImporter, whose other pieces stay out of the build (see WelriTec.csproj).
+#if WELRITEC_HTMLDOCUMENTIMPORTER_PIECE
 internal partial class HtmlDocumentImporter : ContentWriterBase, IDisposable
 {
     internal enum ColorMode
@@ -262,6 +264,7 @@ internal partial class HtmlDocumentImporter : ContentWriterBase, IDisposable
         }
     }
 }
+#endif
 
 internal class ItemGroup
 {

@@ -1,4 +1,4 @@
-internal class FieldResult
+internal partial class FieldResult
 {
     private bool dirty;
 
@@ -18,7 +18,7 @@ internal class FieldResult
     {
         if (values.Count > 0 && values[0].ToString().Length > 0)
         {
-            fieldKind = FieldTypeNames.GetFieldType(values[0].ToString());
+            fieldKind = FieldTypeNames.Parse(values[0].ToString());
         }
 
         return fieldKind;
@@ -49,13 +49,13 @@ internal class FieldResult
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public System.Collections.Generic.List<RtfImporter.CharacterProperties> Entries()
+    public System.Collections.Generic.List<RtfDocumentReader.BreakFormatSource> Entries()
     {
         return entries;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void Entries(System.Collections.Generic.List<RtfImporter.CharacterProperties> value)
+    public void Entries(System.Collections.Generic.List<RtfDocumentReader.BreakFormatSource> value)
     {
         entries = value;
     }
@@ -86,7 +86,7 @@ internal class FieldResult
 
     private System.Collections.Generic.List<object> values = new System.Collections.Generic.List<object>();
     private System.Collections.Generic.List<object> pendingValues = new System.Collections.Generic.List<object>();
-    private System.Collections.Generic.List<RtfImporter.CharacterProperties> entries = new System.Collections.Generic.List<RtfImporter.CharacterProperties>();
+    private System.Collections.Generic.List<RtfDocumentReader.BreakFormatSource> entries = new System.Collections.Generic.List<RtfDocumentReader.BreakFormatSource>();
     private WelriTec.FieldType fieldKind = WelriTec.FieldType.FieldUnknown;
     private WelriTec.Formatting.ParagraphFormat formatting = new WelriTec.Formatting.ParagraphFormat();
 

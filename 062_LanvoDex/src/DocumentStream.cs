@@ -5,7 +5,7 @@ using LanvoDex.Actions;
 internal class DocumentStream : BinaryRecord
 {
     private TableFactory styles;
-    private FontTable fonts;
+    private FontListRecord fonts;
     private SizedRecord sheets;
     private BodyRecord theme;
     private ExtensionRecord colors;
@@ -36,7 +36,7 @@ internal class DocumentStream : BinaryRecord
         set { summary = value; }
     }
 
-    public FontTable Fonts
+    public FontListRecord Fonts
     {
         get { return fonts; }
         set { fonts = value; }
@@ -124,7 +124,7 @@ internal class DocumentStream : BinaryRecord
 
         if (Summary.HasFonts && !Summary.SkipsFonts)
         {
-            Fonts = new FontTable();
+            Fonts = new FontListRecord();
             Fonts.Deserialize(reader);
         }
 

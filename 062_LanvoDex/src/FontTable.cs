@@ -1,7 +1,8 @@
 using System.Collections;
 using System.IO;
 
-internal class FontTable : BinaryRecord
+// The font list record of DocumentStream, named FontListRecord: the name FontTable is the sfnt table base (015 FontTable.cs).
+internal class FontListRecord : BinaryRecord
 {
     private short size;
     private ArrayList entries;
@@ -24,7 +25,7 @@ internal class FontTable : BinaryRecord
         return this.entries;
     }
 
-    internal FontTable()
+    internal FontListRecord()
     {
         this.entries = new ArrayList();
     }
@@ -52,7 +53,7 @@ internal class FontTable : BinaryRecord
 
     public override bool ContentEquals(object obj)
     {
-        FontTable other = obj as FontTable;
+        FontListRecord other = obj as FontListRecord;
         short currentSize = this.Size();
         if (!currentSize.Equals(other.Size()))
             return false;

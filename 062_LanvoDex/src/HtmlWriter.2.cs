@@ -964,7 +964,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 			int level = 0;
 			for (int i = 0; i < page.GetCount(); i++)
 			{
-				object obj = page.GetItem(i);
+				object obj = page.GetAt(i);
 				if (obj is DocumentNode)
 				{
 					text += FormatNode(page, (DocumentNode)obj, level);

@@ -264,17 +264,17 @@ internal interface ConversionOptions
 
 internal interface IServiceRegistry
 {
-	FontFactory Instance();
+	IFontFaceFactory Instance();
 
-	void Factory(FontFactory factory);
+	void Factory(IFontFaceFactory factory);
 
 	IFontResolver Parser();
 
 	void Resolver(IFontResolver resolver);
 
-	FontCatalog Resolver();
+	IFontDataFinder Resolver();
 
-	void Catalog(FontCatalog catalog);
+	void Catalog(IFontDataFinder catalog);
 }
 
 internal interface EffectStyle

@@ -1,6 +1,7 @@
 using System;
 
-internal class MaxpTable : ContentSerializer
+// TrueTypeFontParser's 'maxp' reader, named TrueTypeMaxpTable: the name MaxpTable is the OpenType face's table (015 MaxpTable.cs).
+internal class TrueTypeMaxpTable : ContentSerializer
 {
     internal uint Version;
     internal ushort maxComponentDepth;
@@ -18,7 +19,7 @@ internal class MaxpTable : ContentSerializer
     internal ushort MaxZones;
     internal ushort NumGlyphs;
 
-    internal MaxpTable(BigEndianReader2 reader)
+    internal TrueTypeMaxpTable(BigEndianReader2 reader)
     {
         Version = reader.ReadUInt32();
         NumGlyphs = reader.ReadUInt16();

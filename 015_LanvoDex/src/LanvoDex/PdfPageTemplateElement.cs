@@ -743,7 +743,7 @@ namespace LanvoDex
 
             PdfSection section = page.Section;
             RectangleF viewBounds = section.GetPageBounds(document, page, false);
-            SizeF viewSize = section.PageSettings.GetActualSize();
+            SizeF viewSize = section.PageSettings.GetContentSize();
             float newX = this.X;
             float newY = this.Y;
             float newWidth = this.Width;

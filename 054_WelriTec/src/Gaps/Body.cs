@@ -31,16 +31,6 @@ namespace WelriTec
 			get { return ChildObjects; }
 		}
 
-		public DocumentObject FirstChild
-		{
-			get { return ChildObjects.FirstItem; }
-		}
-
-		public DocumentObject LastChild
-		{
-			get { return ChildObjects.LastItem; }
-		}
-
 		/// <summary>
 		/// The last paragraph directly in the body, or null.
 		/// </summary>

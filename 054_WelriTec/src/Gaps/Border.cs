@@ -57,10 +57,22 @@ namespace WelriTec.Formatting
 			get { return BorderType == BorderStyle.None || BorderType == BorderStyle.Cleared; }
 		}
 
+		private bool m_isChanged;
+
+		/// <summary>
+		/// True when the readers marked the border as given in the file, so that the writers keep it even when it draws
+		/// no line (an explicit "none" over an inherited border).
+		/// </summary>
+		internal bool IsChanged
+		{
+			get { return m_isChanged; }
+			set { m_isChanged = value; }
+		}
+
 		/// <summary>
 		/// True when nothing is set on the border.
 		/// </summary>
-		public bool IsDefault
+		public new bool IsDefault
 		{
 			get { return Count == 0; }
 		}

@@ -10,19 +10,21 @@ namespace WelriTec.Formatting
 	public class CellFormat : WordAttrCollection
 	{
 		internal const int BordersKey = 1;
-		internal const int VerticalAlignmentKey = 2;
 		// The shading keys are the docx cell writer's (DocxPackageWriter.12.2: 3 back colour, 4 fore colour,
-		// 5 texture); the vertical merge takes the tcPr reader's 3040, the paddings a key no writer reads.
+		// 5 texture); the paddings take a key no writer reads. Vertical alignment (3060), the merges (3030
+		// horizontal, 3040 vertical), text wrapping (3180) and fit text (3190) take the keys the binary table
+		// readers and writers set and read them under (TableReader.2, TableFormatHandler, TableBinaryWriter, ...).
+		internal const int VerticalAlignmentKey = 3060;
 		internal const int BackColorKey = 3;
 		internal const int ForeColorKey = 4;
 		internal const int TextureStyleKey = 5;
 		internal const int PaddingsKey = 3230;
 		internal const int VerticalMergeKey = 3040;
-		internal const int HorizontalMergeKey = 6;
+		internal const int HorizontalMergeKey = 3030;
 		internal const int TextDirectionKey = 7;
 		internal const int CellWidthKey = 8;
-		internal const int TextWrapKey = 9;
-		internal const int FitTextKey = 10;
+		internal const int TextWrapKey = 3180;
+		internal const int FitTextKey = 3190;
 		internal const int SamePaddingsAsTableKey = 11;
 
 		private Borders m_borders;

@@ -89,7 +89,7 @@ namespace WelriTec.Formatting
 		/// <summary>
 		/// True when nothing is set on the format and it names no character style.
 		/// </summary>
-		internal bool IsDefault
+		internal override bool IsDefault
 		{
 			get { return Count == 0 && m_charStyleName == null; }
 		}
@@ -106,55 +106,55 @@ namespace WelriTec.Formatting
 
 		public bool Bold
 		{
-			get { return (bool)this[BoldKey]; }
+			get { return GetBoolValue(BoldKey); }
 			set { this[BoldKey] = value; }
 		}
 
 		public bool Italic
 		{
-			get { return (bool)this[ItalicKey]; }
+			get { return GetBoolValue(ItalicKey); }
 			set { this[ItalicKey] = value; }
 		}
 
 		public bool IsStrikeout
 		{
-			get { return (bool)this[StrikeoutKey]; }
+			get { return GetBoolValue(StrikeoutKey); }
 			set { this[StrikeoutKey] = value; }
 		}
 
 		public bool DoubleStrike
 		{
-			get { return (bool)this[DoubleStrikeKey]; }
+			get { return GetBoolValue(DoubleStrikeKey); }
 			set { this[DoubleStrikeKey] = value; }
 		}
 
 		public bool IsSmallCaps
 		{
-			get { return (bool)this[SmallCapsKey]; }
+			get { return GetBoolValue(SmallCapsKey); }
 			set { this[SmallCapsKey] = value; }
 		}
 
 		public bool AllCaps
 		{
-			get { return (bool)this[AllCapsKey]; }
+			get { return GetBoolValue(AllCapsKey); }
 			set { this[AllCapsKey] = value; }
 		}
 
 		public bool Hidden
 		{
-			get { return (bool)this[HiddenKey]; }
+			get { return GetBoolValue(HiddenKey); }
 			set { this[HiddenKey] = value; }
 		}
 
 		public bool Emboss
 		{
-			get { return (bool)this[EmbossKey]; }
+			get { return GetBoolValue(EmbossKey); }
 			set { this[EmbossKey] = value; }
 		}
 
 		public bool Engrave
 		{
-			get { return (bool)this[EngraveKey]; }
+			get { return GetBoolValue(EngraveKey); }
 			set { this[EngraveKey] = value; }
 		}
 
@@ -290,7 +290,7 @@ namespace WelriTec.Formatting
 		/// </summary>
 		public bool Bidi
 		{
-			get { return (bool)this[BidiKey]; }
+			get { return GetBoolValue(BidiKey); }
 			set { this[BidiKey] = value; }
 		}
 
@@ -299,7 +299,7 @@ namespace WelriTec.Formatting
 		/// </summary>
 		public bool BoldBidi
 		{
-			get { return (bool)this[BoldBidiKey]; }
+			get { return GetBoolValue(BoldBidiKey); }
 			set { this[BoldBidiKey] = value; }
 		}
 
@@ -308,7 +308,7 @@ namespace WelriTec.Formatting
 		/// </summary>
 		public bool ItalicBidi
 		{
-			get { return (bool)this[ItalicBidiKey]; }
+			get { return GetBoolValue(ItalicBidiKey); }
 			set { this[ItalicBidiKey] = value; }
 		}
 
@@ -326,7 +326,7 @@ namespace WelriTec.Formatting
 		/// </summary>
 		public bool ComplexScript
 		{
-			get { return (bool)this[ComplexScriptKey]; }
+			get { return GetBoolValue(ComplexScriptKey); }
 			set { this[ComplexScriptKey] = value; }
 		}
 
@@ -335,7 +335,7 @@ namespace WelriTec.Formatting
 		/// </summary>
 		public bool IsOutLine
 		{
-			get { return (bool)this[IsOutLineKey]; }
+			get { return GetBoolValue(IsOutLineKey); }
 			set { this[IsOutLineKey] = value; }
 		}
 
@@ -344,7 +344,7 @@ namespace WelriTec.Formatting
 		/// </summary>
 		public bool IsShadow
 		{
-			get { return (bool)this[IsShadowKey]; }
+			get { return GetBoolValue(IsShadowKey); }
 			set { this[IsShadowKey] = value; }
 		}
 
@@ -353,7 +353,7 @@ namespace WelriTec.Formatting
 		/// </summary>
 		public bool IsNoProof
 		{
-			get { return (bool)this[IsNoProofKey]; }
+			get { return GetBoolValue(IsNoProofKey); }
 			set { this[IsNoProofKey] = value; }
 		}
 
@@ -362,7 +362,7 @@ namespace WelriTec.Formatting
 		/// </summary>
 		public bool SnapToGrid
 		{
-			get { return (bool)this[SnapToGridKey]; }
+			get { return GetBoolValue(SnapToGridKey); }
 			set { this[SnapToGridKey] = value; }
 		}
 
@@ -454,6 +454,46 @@ namespace WelriTec.Formatting
 		{
 			get { return (WelriTec.Documents.StylisticSetType)this[StylisticSetTypeKey]; }
 			set { this[StylisticSetTypeKey] = value; }
+		}
+
+		/// <summary>
+		/// An on/off property as a bool. The binary .doc reader keeps a <see cref="FlagValue" /> for the toggle
+		/// properties, which may take the style's value (AsStyle) or its opposite (OppositeOfStyle); the style's value
+		/// is that of the base format.
+		/// </summary>
+		internal bool GetBoolValue(int key)
+		{
+			CharacterFormat baseFormat = BaseFormat as CharacterFormat;
+			if (!HasKey(key) && baseFormat != null)
+			{
+				return baseFormat.GetBoolValue(key);
+			}
+			object value = this[key];
+			if (value is FlagValue)
+			{
+				switch ((FlagValue)value)
+				{
+					case FlagValue.On:
+						return true;
+					case FlagValue.AsStyle:
+						return GetInheritedBoolValue(key);
+					case FlagValue.OppositeOfStyle:
+						return !GetInheritedBoolValue(key);
+				}
+				return false;
+			}
+			return value is bool && (bool)value;
+		}
+
+		private bool GetInheritedBoolValue(int key)
+		{
+			CharacterFormat baseFormat = BaseFormat as CharacterFormat;
+			if (baseFormat != null)
+			{
+				return baseFormat.GetBoolValue(key);
+			}
+			object value = GetDefValue(key);
+			return value is bool && (bool)value;
 		}
 
 		protected override object GetDefValue(int key)

@@ -36,6 +36,10 @@ namespace WelriTec.Collections
 		{
 			column.SetOwner(m_ownerSection);
 			m_columns.Add(column);
+			if (m_ownerSection != null)
+			{
+				m_ownerSection.OnColumnAdded(this);
+			}
 			return m_columns.Count - 1;
 		}
 

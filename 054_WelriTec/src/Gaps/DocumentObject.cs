@@ -29,6 +29,30 @@ namespace WelriTec
 			get { return OwnerBase as DocumentObject; }
 		}
 
+		/// <summary>
+		/// The owner under the name the tree walkers and writers use.
+		/// </summary>
+		internal DocumentObject ParentObject
+		{
+			get { return Owner; }
+		}
+
+		/// <summary>
+		/// The first child of a composite node; null for a leaf or an empty node.
+		/// </summary>
+		public DocumentObject FirstChild
+		{
+			get { return ChildObjects != null ? ChildObjects.FirstItem : null; }
+		}
+
+		/// <summary>
+		/// The last child of a composite node; null for a leaf or an empty node.
+		/// </summary>
+		public DocumentObject LastChild
+		{
+			get { return ChildObjects != null ? ChildObjects.LastItem : null; }
+		}
+
 		public abstract DocumentObjectType DocumentObjectType { get; }
 
 		/// <summary>

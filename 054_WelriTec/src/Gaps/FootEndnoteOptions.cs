@@ -18,12 +18,27 @@ namespace WelriTec
 		private readonly FootnoteType m_optionsType;
 
 		/// <summary>
+		/// The section format the options of a section are kept in (keys 2500-2530 for footnotes, 2610-2630 for
+		/// endnotes, as the binary section reader and writers use them), or null for the document's options.
+		/// </summary>
+		private readonly SectionFormat m_sectionFormat;
+
+		/// <summary>
 		/// Options of footnotes when <paramref name="isFootnote" /> is true, else of endnotes.
 		/// </summary>
 		internal FootEndnoteOptions(IDocument doc, bool isFootnote)
 			: base(doc as Document)
 		{
 			m_optionsType = isFootnote ? FootnoteType.Footnote : FootnoteType.Endnote;
+		}
+
+		/// <summary>
+		/// The options of the section whose format is <paramref name="sectionFormat" />, kept in that format.
+		/// </summary>
+		internal FootEndnoteOptions(SectionFormat sectionFormat, bool isFootnote)
+			: this(sectionFormat.Document, isFootnote)
+		{
+			m_sectionFormat = sectionFormat;
 		}
 
 		internal FootnoteType OptionsType
@@ -33,34 +48,102 @@ namespace WelriTec
 
 		public FootnoteNumberFormat NumberFormat
 		{
-			get { return (FootnoteNumberFormat)this[NumberFormatKey]; }
-			set { this[NumberFormatKey] = value; }
+			get { return (FootnoteNumberFormat)GetOptionValue(NumberFormatKey); }
+			set { SetOptionValue(NumberFormatKey, value); }
 		}
 
 		public FootnotePosition Position
 		{
-			get { return (FootnotePosition)this[PositionKey]; }
-			set { this[PositionKey] = value; }
+			get { return (FootnotePosition)GetOptionValue(PositionKey); }
+			set { SetOptionValue(PositionKey, value); }
 		}
 
 		public FootnoteRestartRule RestartRule
 		{
-			get { return (FootnoteRestartRule)this[RestartRuleKey]; }
-			set { this[RestartRuleKey] = value; }
+			get { return (FootnoteRestartRule)GetOptionValue(RestartRuleKey); }
+			set { SetOptionValue(RestartRuleKey, value); }
 		}
 
 		public int StartNumber
 		{
-			get { return (int)this[StartNumberKey]; }
-			set { this[StartNumberKey] = value; }
+			get { return (int)GetOptionValue(StartNumberKey); }
+			set { SetOptionValue(StartNumberKey, value); }
 		}
 
 		/// <summary>
 		/// True when nothing is set on these options themselves.
 		/// </summary>
-		internal bool IsDefault
+		internal override bool IsDefault
 		{
-			get { return Count == 0; }
+			get
+			{
+				if (m_sectionFormat != null)
+				{
+					for (int key = NumberFormatKey; key <= StartNumberKey; key++)
+					{
+						int fullKey = GetFullKey(key);
+						if (fullKey != key ? m_sectionFormat.HasKey(fullKey) : HasKey(key))
+						{
+							return false;
+						}
+					}
+					return true;
+				}
+				return Count == 0;
+			}
+		}
+
+		/// <summary>
+		/// The key of an option in the section format: footnotes keep position, restart rule, start number and number
+		/// format under 2500, 2510, 2520 and 2530, endnotes their restart rule, start number and number format under
+		/// 2610, 2620 and 2630. Options of the document, and the endnote position, are kept here under their own key.
+		/// </summary>
+		internal override int GetFullKey(int key)
+		{
+			if (m_sectionFormat == null)
+			{
+				return key;
+			}
+			int baseKey = m_optionsType == FootnoteType.Footnote ? 2500 : 2600;
+			switch (key)
+			{
+				case PositionKey:
+					return m_optionsType == FootnoteType.Footnote ? baseKey : key;
+				case RestartRuleKey:
+					return baseKey + 10;
+				case StartNumberKey:
+					return baseKey + 20;
+				case NumberFormatKey:
+					return baseKey + 30;
+			}
+			return key;
+		}
+
+		/// <summary>
+		/// The option under <paramref name="key" />: from the section format where it is kept there, else set here,
+		/// else from the base options, else the default.
+		/// </summary>
+		private object GetOptionValue(int key)
+		{
+			int fullKey = GetFullKey(key);
+			if (fullKey != key && m_sectionFormat.HasKey(fullKey))
+			{
+				return m_sectionFormat[fullKey];
+			}
+			return this[key];
+		}
+
+		private void SetOptionValue(int key, object value)
+		{
+			int fullKey = GetFullKey(key);
+			if (fullKey == key)
+			{
+				this[key] = value;
+			}
+			else
+			{
+				m_sectionFormat[fullKey] = value;
+			}
 		}
 
 		/// <summary>

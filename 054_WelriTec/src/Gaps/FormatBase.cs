@@ -107,6 +107,44 @@ namespace WelriTec.Formatting
 		}
 
 		/// <summary>
+		/// True when no value is set on this format; formats that keep other formats count those too.
+		/// </summary>
+		internal virtual bool IsDefault
+		{
+			get { return Count == 0; }
+		}
+
+		/// <summary>
+		/// The value set on this format itself under <paramref name="key" />, or null (nothing inherited, no default).
+		/// </summary>
+		internal object GetDirectValue(int key)
+		{
+			object value;
+			return m_propertiesHash.TryGetValue(key, out value) ? value : null;
+		}
+
+		/// <summary>
+		/// The writers' other name of <see cref="GetDirectValue" />.
+		/// </summary>
+		internal object GetValue(int key)
+		{
+			return GetDirectValue(key);
+		}
+
+		/// <summary>
+		/// The value of <paramref name="key" /> as the format has it: set here, else inherited, else the default.
+		/// </summary>
+		internal object GetPropertyValue(int key)
+		{
+			return this[key];
+		}
+
+		internal object GetAttr(int key)
+		{
+			return this[key];
+		}
+
+		/// <summary>
 		/// True when <paramref name="key" /> is set on this format itself.
 		/// </summary>
 		internal bool HasKey(int key)

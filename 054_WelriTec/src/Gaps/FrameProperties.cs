@@ -28,7 +28,7 @@ namespace WelriTec.Formatting
 		/// <summary>
 		/// True while no frame property is set: the paragraph is not in a frame.
 		/// </summary>
-		internal bool IsDefault
+		internal override bool IsDefault
 		{
 			get { return Count == 0; }
 		}

@@ -22,7 +22,7 @@ namespace WelriTec.Formatting
 		/// <summary>
 		/// True when no side is set.
 		/// </summary>
-		internal bool IsDefault
+		internal override bool IsDefault
 		{
 			get { return Count == 0; }
 		}

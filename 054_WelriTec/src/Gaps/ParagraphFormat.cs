@@ -21,6 +21,8 @@ namespace WelriTec.Formatting
 		internal const int AfterAutoSpacingKey = 1230;
 		internal const int WidowControlKey = 1470;
 		internal const int BidiKey = 1560;
+		internal const int StyleIndexKey = 1000;
+		internal const int ContextualSpacingKey = 1022;
 		internal const int LineSpacingKey = 1650;
 		internal const int LineSpacingRuleKey = 1655;
 		internal const int OutlineLevelKey = 1280;
@@ -155,6 +157,24 @@ namespace WelriTec.Formatting
 		{
 			get { return (bool)this[BidiKey]; }
 			set { this[BidiKey] = value; }
+		}
+
+		/// <summary>
+		/// No space is added between paragraphs of the same style (w:contextualSpacing).
+		/// </summary>
+		public bool IsContextualSpacing
+		{
+			get { return (bool)this[ContextualSpacingKey]; }
+			set { this[ContextualSpacingKey] = value; }
+		}
+
+		/// <summary>
+		/// The index of the paragraph's style in the binary format's style sheet (istd), as the binary readers set it.
+		/// </summary>
+		internal int Istd
+		{
+			get { return System.Convert.ToInt32(this[StyleIndexKey]); }
+			set { this[StyleIndexKey] = value; }
 		}
 
 		public float LineSpacing
@@ -315,7 +335,10 @@ namespace WelriTec.Formatting
 				case BeforeAutoSpacingKey:
 				case AfterAutoSpacingKey:
 				case BidiKey:
+				case ContextualSpacingKey:
 					return false;
+				case StyleIndexKey:
+					return 0;
 				case WidowControlKey:
 					return true;
 				case LeftIndentKey:

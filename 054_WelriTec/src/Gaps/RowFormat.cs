@@ -12,11 +12,14 @@ namespace WelriTec.Formatting
 		internal const int BordersKey = 1;
 		internal const int PaddingsKey = 3;
 		internal const int CellSpacingKey = 52;
-		internal const int LeftIndentKey = 53;
-		internal const int IsAutoResizedKey = 103;
-		internal const int BidiKey = 104;
-		internal const int HorizontalAlignmentKey = 105;
-		internal const int IsBreakAcrossPagesKey = 106;
+		// Left indent (4340, points), autofit (4240), right-to-left (4380), alignment (4010) and breaking across
+		// pages (4360, the inverse of the binary format's cannot-split) take the keys the binary table reader and
+		// writer (TableReader.2, TableRowWriter.3) set and read them under.
+		internal const int LeftIndentKey = 4340;
+		internal const int IsAutoResizedKey = 4240;
+		internal const int BidiKey = 4380;
+		internal const int HorizontalAlignmentKey = 4010;
+		internal const int IsBreakAcrossPagesKey = 4360;
 		internal const int BackColorKey = 108;
 
 		internal const int PositioningKey = 120;
@@ -173,7 +176,7 @@ namespace WelriTec.Formatting
 		/// <summary>
 		/// True when nothing is set on the format, its borders, paddings or position.
 		/// </summary>
-		internal bool IsDefault
+		internal override bool IsDefault
 		{
 			get
 			{
@@ -215,11 +218,14 @@ namespace WelriTec.Formatting
 			internal const int VertRelationToKey = 4;
 			internal const int HorizPositionAbsKey = 5;
 			internal const int VertPositionAbsKey = 6;
-			internal const int DistanceFromTopKey = 7;
-			internal const int DistanceFromBottomKey = 8;
-			internal const int DistanceFromLeftKey = 9;
-			internal const int DistanceFromRightKey = 10;
-			internal const int TableOverlapKey = 11;
+			// The distances from the text and the overlap take the keys the binary table reader and writer use
+			// (TableReader.2: TDyaFromText 65, TDyaFromTextBottom 66, TDxaFromText 67, TDxaFromTextRight 68,
+			// TFNoAllowOverlap 69 as "overlap allowed").
+			internal const int DistanceFromTopKey = 65;
+			internal const int DistanceFromBottomKey = 66;
+			internal const int DistanceFromLeftKey = 67;
+			internal const int DistanceFromRightKey = 68;
+			internal const int TableOverlapKey = 69;
 
 			internal TablePositioning(FormatBase parent, int key)
 				: base(parent, key)

@@ -57,7 +57,7 @@ namespace WelriTec
 			{
 				if (m_footnoteOptions == null)
 				{
-					m_footnoteOptions = new FootEndnoteOptions(Document, true);
+					m_footnoteOptions = new FootEndnoteOptions(SectPr, true);
 					if (Document != null)
 					{
 						m_footnoteOptions.BaseFormat = Document.FootnoteOptions;
@@ -76,7 +76,7 @@ namespace WelriTec
 			{
 				if (m_endnoteOptions == null)
 				{
-					m_endnoteOptions = new FootEndnoteOptions(Document, false);
+					m_endnoteOptions = new FootEndnoteOptions(SectPr, false);
 					if (Document != null)
 					{
 						m_endnoteOptions.BaseFormat = Document.EndnoteOptions;
@@ -99,17 +99,35 @@ namespace WelriTec
 		}
 
 		/// <summary>
-		/// The text columns; empty for one column over the page width.
+		/// The text columns; empty for one column over the page width. The readers keep the columns they read in the
+		/// section format (key 2380), where the writers take them from; columns added here are kept there too.
 		/// </summary>
 		public ColumnCollection Columns
 		{
 			get
 			{
+				ColumnCollection columns = SectPr.HasKey(SectionFormat.ColumnsKey) ? SectPr[SectionFormat.ColumnsKey] as ColumnCollection : null;
+				if (columns != null)
+				{
+					return columns;
+				}
 				if (m_columns == null)
 				{
 					m_columns = new ColumnCollection(this);
 				}
 				return m_columns;
+			}
+		}
+
+		/// <summary>
+		/// Called when a column is added to <paramref name="columns" />: the section's own columns go into the section
+		/// format under key 2380 once they hold a column.
+		/// </summary>
+		internal void OnColumnAdded(ColumnCollection columns)
+		{
+			if (columns == m_columns && !SectPr.HasKey(SectionFormat.ColumnsKey))
+			{
+				SectPr[SectionFormat.ColumnsKey] = columns;
 			}
 		}
 
@@ -149,6 +167,15 @@ namespace WelriTec
 		{
 			get { return SectPr.GetBreakType(); }
 			set { SectPr.SetBreakType(value); }
+		}
+
+		/// <summary>
+		/// The direction of the section's text (kept in the section format under key 2440).
+		/// </summary>
+		public TextDirection TextDirection
+		{
+			get { return SectPr.TextDirection; }
+			set { SectPr.TextDirection = value; }
 		}
 
 		/// <summary>
@@ -193,9 +220,18 @@ namespace WelriTec
 			Section clone = (Section)base.CloneImpl();
 			clone.m_headersFooters = null;
 			clone.m_columns = null;
-			if (m_columns != null)
+			clone.m_footnoteOptions = null;
+			clone.m_endnoteOptions = null;
+			clone.m_sectPr = null;
+			if (m_sectPr != null)
 			{
-				foreach (Column column in m_columns)
+				m_sectPr.CopyPropertiesTo(clone.SectPr);
+				clone.SectPr.Remove(SectionFormat.ColumnsKey);
+			}
+			ColumnCollection columns = Columns;
+			if (columns.Count > 0)
+			{
+				foreach (Column column in columns)
 				{
 					Column copy = new Column(clone.Document);
 					copy.Width = column.Width;
@@ -204,11 +240,6 @@ namespace WelriTec
 				}
 			}
 			clone.m_pageSetup = m_pageSetup != null ? m_pageSetup.Clone(clone) : null;
-			clone.m_sectPr = null;
-			if (m_sectPr != null)
-			{
-				m_sectPr.CopyPropertiesTo(clone.SectPr);
-			}
 			return clone;
 		}
 

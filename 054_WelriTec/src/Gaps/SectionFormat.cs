@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using WelriTec;
 using WelriTec.Collections;
@@ -22,6 +23,7 @@ internal class SectionFormat : WordAttrCollection
 	internal const int FooterDistanceKey = 2330;
 	internal const int BreakCodeKey = 2030;
 	internal const int ColumnsKey = 2380;
+	internal const int ColumnCountKey = 2350;
 	internal const int PageNumberStyleKey = 2010;
 	internal const int LineBetweenKey = 2060;
 	internal const int EqualWidthKey = 2360;
@@ -144,17 +146,35 @@ internal class SectionFormat : WordAttrCollection
 		return Margins;
 	}
 
+	/// <summary>
+	/// The text columns kept under key 2380, else those of the section; null for a format without either.
+	/// </summary>
 	internal ColumnCollection GetColumns()
 	{
-		return m_section.Columns;
+		ColumnCollection columns = HasKey(ColumnsKey) ? this[ColumnsKey] as ColumnCollection : null;
+		if (columns == null && m_section != null)
+		{
+			columns = m_section.Columns;
+		}
+		return columns;
 	}
 
 	/// <summary>
-	/// The number of text columns; a section without columns has one.
+	/// The number of text columns: those of the column collection, else the count kept under key 2350; a section
+	/// without columns has one.
 	/// </summary>
 	internal int GetColumnCount()
 	{
-		return m_section.Columns.Count > 0 ? m_section.Columns.Count : 1;
+		ColumnCollection columns = GetColumns();
+		if (columns != null && columns.Count > 0)
+		{
+			return columns.Count;
+		}
+		if (HasValue(ColumnCountKey) && this[ColumnCountKey] is int)
+		{
+			return Math.Max(1, (int)this[ColumnCountKey]);
+		}
+		return 1;
 	}
 
 	internal SectionBreakType GetBreakType()

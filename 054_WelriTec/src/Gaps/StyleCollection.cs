@@ -23,6 +23,14 @@ namespace WelriTec.Collections
 			m_doc = doc;
 		}
 
+		/// <summary>
+		/// The document the styles belong to.
+		/// </summary>
+		internal Document Document
+		{
+			get { return m_doc; }
+		}
+
 		public int Count
 		{
 			get { return m_styles.Count; }

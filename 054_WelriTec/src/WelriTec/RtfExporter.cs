@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using WelriTec;
 
-	internal partial class RtfExporter : DocumentWriterBase, IDisposable
+	internal partial class RtfExporter : LayoutConstants, IDisposable
 	{
 		enum NeighborSide
 		{

@@ -137,3 +137,26 @@ global using CMapCollection = global::ZipArchive;
 global using SingletonHost = global::SharedInstanceHolder;
 // 062 DocumentIdGenerator's MD5 state MD5Context is 062 Md5Context.cs (Count/State/Buffer/Digest; included in A.props).
 global using MD5Context = global::Md5Context;
+// 062's sprᩨ (GlyphRun, ObjectFactory2) and 024's sprᜳ (PdfToImageConverter, TextOperandParser.3) are the OpenType face 015
+// TrueTypeFont2.cs holds readable, class named OpenTypeFace (A.props; 062 spr_.3.cs and 024 spr_.6.cs out).
+global using sprᩨ = global::OpenTypeFace;
+global using sprᜳ = global::OpenTypeFace;
+// 062 ObjectFactory2's 'cvt ', 'prep' and 'fpgm' tables of a derived OpenType face are 015's tables of that face's table set
+// (062 ImageStreamWriter.cs, PrepTable.cs, FontProgramTable.cs are their copies on FontTable3, out: A.props).
+global using ImageStreamWriter = global::CvtTableLoader;
+global using PrepTable = global::PrepProgram;
+global using FontProgramTable = global::FpgmTableReader;
+// 062 ServiceRegistry's sprᴫ (Factory(): new ObjectFactory2(), IServiceRegistry.Instance()) is the font-face factory interface
+// IFontFaceFactory, whose six members ObjectFactory2 implements (015's copies: ServiceLocator2.Converter() IConverter, ObjectConverter);
+// its spr᷄ (Catalog(): new FinderFactory(); ObjectFactory2.CreateFromSource: Catalog() find by criteria -> font data) is the font data
+// finder IFontDataFinder (Find(criteria), Find(locators, criteria); 015's copy IConverter2 Convert(value)/Convert(items, value)).
+// IServiceRegistry's FontFactory/FontCatalog slots (the compiled classes of those names are the font cache base and the GDI
+// installed-family list) are retyped to these two in InternalInterfaces.cs.
+global using sprᴫ = global::IFontFaceFactory;
+global using spr᷄ = global::IFontDataFinder;
+// 062 Sprire.cs's FinderFactory (ServiceRegistry.Catalog()'s finder: Find(criteria), Find(formats, criteria)) derives from that interface.
+global using FinderFactoryBase = global::IFontDataFinder;
+// 062 FontBase's and 024 FontProgram's GlyphKey (ResolveGlyph/GetGlyph(key), GlyphKeys()/GetGlyphs(): the key is a glyph id
+// (GlyphIdKey) or a glyph name (GlyphNameKey)) is the glyph key EquatableKey (glyph id IntBox, glyph name StringKey), which
+// FontBase's subclass FontBase2 names in the same slots (GetGlyph(EquatableKey), GlyphNames()).
+global using GlyphKey = global::EquatableKey;

@@ -133,3 +133,8 @@ global using HeaderedRecord = global::CompositeRecord;
 // its users assign 062 ContentStreamParser.Parse() to it) is 062 OperationCollection; the 015 name's GetCount()/ParseOperations
 // are Count()/Parse(), its ToContentString in Gaps/B/OperationCollection.B.cs.
 global using OperatorCollection = global::OperationCollection;
+// The rendering PDF writer's security settings and the /P permission bits stand in the namespaces their qualified
+// callers name (024 PdfEncryptionHandler, PdfWriterOptions, 015 PdfDocumentWriter.3); the global-namespace callers
+// (062 PdfRc4SecurityHandler, PdfWriterSettings, PdfDocument2, Gaps/B) name them bare.
+global using PdfSecurityOptions = global::LanvoDex.General.Paper.Drawing.Rendering.Pdf.PdfSecurity.PdfSecurityOptions;
+global using PdfUserAccessPermission = global::LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity.PdfUserAccessPermission;

@@ -188,3 +188,17 @@ global using IDocumentRenderer = global::IFlowWriter;
 // TextEmphasisPositionValue (held nowhere), the compiled 015 TextEmphasisPositionPair is that class (ctor(token, token),
 // ctor(position, position), Default, First/Second; the TextEmphasisPositionParser copy builds it the same way).
 global using TextEmphasisPositionValue = global::TextEmphasisPositionPair;
+// The DOM element in the property naming (015 ElementNode2, out: the same members as DomElement in the same order):
+// its selector and style callers (AttributeMatcher, CssSelector, StyleSet.2, CssPropertyBase.2, TagNameSelector, ...)
+// mean the compiled element DomElement, which MatchContext hands them.
+global using ElementNode2 = global::DomElement;
+// The pseudo-class selector base under a second name (015 CssSelectorList, out: the same ctors over token and arguments
+// and the same two factories): TagNameSelector, SpecificityComparer and the media copies name PseudoClassSelector so.
+global using CssSelectorList = global::PseudoClassSelector;
+// The page of the flow model the PDF-to-HTML writer (062 HtmlWriter.2) draws into an SVG block (new SvgPage(width, height),
+// WidthValue/HeightValue, Add3(node), GetCount, items by index): 062 PageNode (ContentGroup of DocumentNodes), held nowhere
+// under the name SvgPage.
+global using SvgPage = global::PageNode;
+// The on/off property of the Word binary-format model under a second name: 024 CellFormat, StyleDefinition and
+// officeToPdf build new ToggleProperty(true) / new ToggleProperty(operand byte) as BandStyle builds CellMargin (Gaps/C).
+global using ToggleProperty = global::CellMargin;

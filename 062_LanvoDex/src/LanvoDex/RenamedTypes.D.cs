@@ -38,3 +38,6 @@ global using GraphicsFormatHelper = global::ImageFormatHelper;
 global using ImageFormatDetector = global::ImageFormatHelper;
 // CommonUtils: another name (062 ImageFormatHelper, EmbeddedFile2, EmfPlusObjectReader, FontFileLoader and others: CeilingDivide, CopyStream, EncodeCharSequence, GetDefaultValue, GetFilePaths, IsNotNullOrEmpty, IsOdd, PeekBytes, ReadAllStreamBytes, RoundUpToMultiple, ThrowIfNullOrEmpty, ToMemoryStream, TruncateToInt) of the static helper 062 CommonHelper, which declares every one of those members under the same name (A's alias Utilities = CommonHelper is the same class under a third name).
 global using CommonUtils = global::CommonHelper;
+// ThemeResolver, DocumentTheme: 062 names of the DrawingML theme resolver IThemeResolver (062 InternalInterfaces.2: ResolveColor(ThemeColor) -> IHierarchy, ResolveFont, Get*Style): 062 spr_.13.cs's ThemeColorFill.Apply(ThemeResolver resolver) calls resolver.ResolveColor(ThemeColor) and passes the result's Process(resolver, ...); HexColor/ThemeColorFill override ProcessChain.Apply(DocumentTheme) with Apply(ThemeResolver); ContainerElement/DefaultEffectRenderer(DocumentTheme) hand it to EffectRendererBase(ThemeResolver).
+global using ThemeResolver = global::IThemeResolver;
+global using DocumentTheme = global::IThemeResolver;

@@ -8,7 +8,7 @@ namespace LanvoDex.Widget
         }
         internal int IndexOfItem(PdfCheckBoxWidgetWidgetItem item)
         {
-            return FindItemIndex(item);
+            return base.IndexOfItem(item);
         }
         internal void AddItem(PdfCheckBoxWidgetWidgetItem item)
         {

@@ -9,7 +9,7 @@ using System;
 
 namespace MellaRio.Core
 {
-    public interface IDataValidation
+    public interface IDataValidation : MellaRio.Core.Interfaces.IOptimizedUpdate
     {
         AlertStyleType AlertStyle { get; set; }
         CellDataType AllowType { get; set; }

@@ -297,7 +297,7 @@ namespace MellaRio.Core.Spreadsheet
                         XlsValidation val = FindValidation();
                         m_dataValidation = AppImplementation.Create(this, val);
                     }
-                    return m_dataValidation;
+                    return (Validation)m_dataValidation;
                 }
 
                 if (pendingValidation == null)

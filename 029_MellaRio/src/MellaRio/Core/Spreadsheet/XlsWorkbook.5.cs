@@ -17,7 +17,6 @@ namespace MellaRio.Core.Spreadsheet
 	using MellaRio.Core;
 	using MellaRio.Core.IO;
 	using MellaRio.Core.Security;
-	using MellaRio.Core.FormulaUtil;
 	using MellaRio.Core.Spreadsheet;
 	using MellaRio.Core.Spreadsheet.Charts;
 	using MellaRio.Core.Spreadsheet.Shapes;

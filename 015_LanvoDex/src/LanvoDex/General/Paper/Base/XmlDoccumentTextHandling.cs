@@ -6,7 +6,7 @@ namespace LanvoDex.General.Paper.Base
     /// Xml doccument element TextHandling.
     /// </summary>
     [Flags]
-    internal enum XmlDoccumentTextHandling
+    internal enum XmlDocumentTextHandling
     {
         /// <summary>
         /// None.

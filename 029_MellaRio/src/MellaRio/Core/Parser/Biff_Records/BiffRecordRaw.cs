@@ -113,7 +113,7 @@ namespace MellaRio.Core.Parser.Biff_Records
 
         public virtual bool NeedDataArray => false;
 
-        public long StreamPos { get; set; } = -1;
+        public virtual long StreamPos { get; set; } = -1;
 
         // The stream position as the cell-record interface (BiffRecord3) reads and sets it.
         public int StreamPosition
@@ -124,7 +124,10 @@ namespace MellaRio.Core.Parser.Biff_Records
 
         public virtual int MinimumRecordSize => 0;
 
-        public virtual int MaximumRecordSize => 8224;
+        // The most data one BIFF8 record holds; longer data runs on in CONTINUE records.
+        public const int DEF_RECORD_MAX_SIZE = 8224;
+
+        public virtual int MaximumRecordSize => DEF_RECORD_MAX_SIZE;
 
         // Where in the record's data the encryption of a protected file starts (the data encrypted from its start).
         public virtual int StartDecodingOffset => 0;
@@ -145,9 +148,53 @@ namespace MellaRio.Core.Parser.Biff_Records
 
         public virtual int GetStoreSize(ExcelVersion version) => m_iLength;
 
+        // The record's data as RawDataRecord keeps it (this base keeps the bytes it read in Data).
+        public virtual byte[] GetRawData() => m_data;
+
+        public virtual void SetRawData(byte[] value)
+        {
+            m_data = value;
+        }
+
+        // Whether the data array grows when a write runs past its end (RawDataRecord's writers).
+        public virtual bool GetAutoGrowData() => false;
+
+        public virtual void SetAutoGrowData(bool value)
+        {
+        }
+
+        public bool AutoGrowData
+        {
+            get => GetAutoGrowData();
+            set => SetAutoGrowData(value);
+        }
+
+        // Frees what the record holds once written (BiffStreamWriter, for records without a data array); the bytes
+        // this base keeps are its only copy of the record, so it keeps them.
+        public virtual void ClearData()
+        {
+        }
+
+        public virtual bool IsEqual(BiffRecordRaw record)
+        {
+            return record != null && record.RecordCode == RecordCode && CompareArrays(m_data, record.m_data);
+        }
+
+        public virtual void CopyTo(BiffRecordRaw record)
+        {
+            record.m_data = (byte[])m_data?.Clone();
+            record.m_iLength = m_iLength;
+        }
+
+        // The stream writers call FillStream; the records override it under either name.
+        public virtual int FillStream(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int offset)
+        {
+            return Serialize(writer, provider, encryptor, offset);
+        }
+
         // Writes the record to the stream: code and size (two bytes each), then its data, encrypted when an encryptor
         // is given. Returns the number of bytes written.
-        public virtual int FillStream(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int offset)
+        public virtual int Serialize(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int offset)
         {
             const ExcelVersion version = ExcelVersion.Version97to2003;
             InfillInternalData(provider, 4, version);
@@ -172,6 +219,86 @@ namespace MellaRio.Core.Parser.Biff_Records
         }
 
         public static ushort GetUInt16(byte[] data, int offset) => BitConverter.ToUInt16(data, offset);
+
+        public static short GetInt16(byte[] data, int offset) => BitConverter.ToInt16(data, offset);
+
+        public static int GetInt32(byte[] data, int offset) => BitConverter.ToInt32(data, offset);
+
+        public static bool GetBit(byte[] data, int offset, int bit) => (data[offset] & (1 << bit)) != 0;
+
+        // Compressed BIFF8 strings hold the low byte of each UTF-16 character, which is ISO-8859-1.
+        public static readonly System.Text.Encoding LatinEncoding = System.Text.Encoding.GetEncoding("iso-8859-1");
+
+        // The field layouts of the record classes (RawDataRecord.BuildFieldMap), cached by record code.
+        internal static readonly System.Collections.Generic.Dictionary<int, System.Collections.Generic.SortedList<FieldLayoutAttribute, System.Reflection.FieldInfo>> dsf =
+            new System.Collections.Generic.Dictionary<int, System.Collections.Generic.SortedList<FieldLayoutAttribute, System.Reflection.FieldInfo>>();
+
+        public void SetRecordCode(int code)
+        {
+            m_iCode = code;
+        }
+
+        // The readers call it on the record they expect at a place in the stream.
+        public void CheckTypeCode(TBIFFRecord typeCode)
+        {
+            if (TypeCode != typeCode)
+            {
+                throw new RecordFormatException("Record " + typeCode + " expected, " + TypeCode + " found.");
+            }
+        }
+
+        // The index just past the END record that closes the BEGIN record at index (blocks nest).
+        public static int SkipBeginEndBlock(System.Collections.Generic.IList<BiffRecordRaw> records, int index)
+        {
+            int depth = 0;
+            int count = records.Count;
+            for (; index < count; index++)
+            {
+                TBIFFRecord code = records[index].TypeCode;
+                if (code == TBIFFRecord.Begin)
+                {
+                    depth++;
+                }
+                else if (code == TBIFFRecord.End)
+                {
+                    depth--;
+                    if (depth == 0)
+                    {
+                        return index + 1;
+                    }
+                }
+            }
+            return index;
+        }
+
+        // The first CONTINUE break (an offset in breaks, counted from breakStart) at or after position; breakIndex moves
+        // to it. With no break left the string runs to the end of the data.
+        public static int FindNextBreak(System.Collections.Generic.IList<int> breaks, int breakStart, int position, ref int breakIndex)
+        {
+            int count = breaks.Count;
+            while (breakIndex < count)
+            {
+                int next = breaks[breakIndex] + breakStart;
+                if (next >= position)
+                {
+                    return next;
+                }
+                breakIndex++;
+            }
+            return int.MaxValue;
+        }
+
+        // Length (two bytes), option flag (bit 0: UTF-16, else compressed) and the characters; offset moves past them.
+        public static string GetString16BitUpdateOffset(byte[] data, ref int offset)
+        {
+            int length = BitConverter.ToUInt16(data, offset);
+            bool isUnicode = (data[offset + 2] & 1) != 0;
+            offset += 3;
+            int byteCount = isUnicode ? length * 2 : length;
+            string result = (isUnicode ? System.Text.Encoding.Unicode : LatinEncoding).GetString(data, offset, byteCount);
+            offset += byteCount;
+            return result;
+        }
 
         public static bool GetBitFromVar(byte value, int bit) => (value & (1 << bit)) != 0;
 
@@ -220,6 +347,18 @@ namespace MellaRio.Core.Parser.Biff_Records
         public static void SetBits(ref uint value, uint mask, uint bits)
         {
             value = (value & ~mask) | (bits & mask);
+        }
+
+        public static ushort GetUInt16BitsByMask(ushort value, ushort mask) => GetBits(value, mask);
+
+        public static void SetUInt16BitsByMask(ref ushort value, ushort mask, ushort bits)
+        {
+            SetBits(ref value, mask, bits);
+        }
+
+        public static void SetInt16Bit(ref ushort value, ushort mask, ushort bits)
+        {
+            SetBits(ref value, mask, bits);
         }
 
         // Length (two bytes), option flag 1 (UTF-16) and the characters; offset moves past them.

@@ -61,6 +61,66 @@ namespace MellaRio.Core.Parser.Biff_Records
             Buffer.BlockCopy(m_buffer, offset, data, 0, data.Length);
         }
 
+        public void ReadArray(int offset, byte[] data, int length)
+        {
+            Buffer.BlockCopy(m_buffer, offset, data, 0, length);
+        }
+
+        public bool ReadBoolean(int offset) => m_buffer[offset] != 0;
+
+        // A string without its length: the option flag (bit 0: UTF-16, else compressed) and length characters;
+        // offset moves past them.
+        public string ReadStringUpdateOffset(ref int offset, int length)
+        {
+            bool isUnicode = (m_buffer[offset] & 1) != 0;
+            offset++;
+            int byteCount = isUnicode ? length * 2 : length;
+            string result = (isUnicode ? Encoding.Unicode : BiffRecordRaw.LatinEncoding).GetString(m_buffer, offset, byteCount);
+            offset += byteCount;
+            return result;
+        }
+
+        // Reads length bytes of the stream into the buffer at offset (buffer is the caller's scratch array); with a
+        // decryptor the bytes are decrypted by their position in the stream.
+        public void Read(System.IO.BinaryReader reader, int offset, int length, byte[] buffer)
+        {
+            Read(reader, offset, length, buffer, null);
+        }
+
+        public void Read(System.IO.BinaryReader reader, int offset, int length, byte[] buffer, MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor)
+        {
+            long streamPosition = reader.BaseStream.Position;
+            EnsureCapacity(offset + length);
+            int read = 0;
+            while (read < length)
+            {
+                int n = reader.BaseStream.Read(m_buffer, offset + read, length - read);
+                if (n <= 0)
+                {
+                    throw new System.IO.EndOfStreamException();
+                }
+                read += n;
+            }
+            if (decryptor != null)
+            {
+                decryptor.Decrypt(this, offset, length, streamPosition);
+            }
+        }
+
+        public void CopyTo(int offset, DataProvider destination, int destinationOffset, int length)
+        {
+            destination.EnsureCapacity(destinationOffset + length);
+            Buffer.BlockCopy(m_buffer, offset, destination.m_buffer, destinationOffset, length);
+        }
+
+        // Frees the data once the record no longer needs it.
+        public void Clear()
+        {
+            m_buffer = new byte[0];
+        }
+
+        public bool IsCleared => m_buffer.Length == 0;
+
         // The buffer itself: the row storages' stream writer fills it and writes it out through WriteInto.
         public byte[] Find() => m_buffer;
 
@@ -94,6 +154,14 @@ namespace MellaRio.Core.Parser.Biff_Records
             int length = ReadUInt16(offset);
             string text = ReadString(offset + 2, length, out byteCount, false);
             byteCount += 2;
+            return text;
+        }
+
+        public string ReadString16BitUpdateOffset(ref int offset)
+        {
+            int byteCount;
+            string text = ReadString16Bit(offset, out byteCount);
+            offset += byteCount;
             return text;
         }
 

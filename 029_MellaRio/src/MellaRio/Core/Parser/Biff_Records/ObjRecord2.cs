@@ -36,7 +36,8 @@ namespace MellaRio.Core.Parser.Biff_Records
 		{ 
 			return m_subRecords; 
 		}
-		public override bool IsSerializable() { return true; }   
+		public override bool NeedDataArray => IsSerializable();
+		public bool IsSerializable() { return true; }   
 		public override void ParseStructure(DataProvider A_0, int A_1, int A_2, MellaRio.ExcelVersion A_3)
 		{
  TObjType c; 
@@ -70,7 +71,7 @@ namespace MellaRio.Core.Parser.Biff_Records
 				a++; 
 			} 
 		}
-		public override int GetDataLength(MellaRio.ExcelVersion A_0) 
+		public override int GetStoreSize(MellaRio.ExcelVersion A_0) 
 		{
 			int a, b, c; 
 			a = 0; 

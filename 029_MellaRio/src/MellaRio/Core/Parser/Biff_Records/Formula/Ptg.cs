@@ -37,6 +37,17 @@ namespace MellaRio.Core.Parser.Biff_Records.Formula
 
         public override string ToString() => TokenCode.ToString();
 
+        // The shorter forms of the token's text (the ones some tokens override) go to the full one.
+        public virtual string ToString(FormulaUtil formulaUtil, int row, int column, bool bR1C1)
+        {
+            return ToString(formulaUtil, row, column, bR1C1, null, false);
+        }
+
+        public virtual string ToString(FormulaUtil formulaUtil, int row, int column, bool bR1C1, NumberFormatInfo numberFormat)
+        {
+            return ToString(formulaUtil, row, column, bR1C1, numberFormat, false);
+        }
+
         public virtual string ToString(FormulaUtil formulaUtil, int row, int column, bool bR1C1, NumberFormatInfo numberFormat, bool isForSerialization)
         {
             return ToString();

@@ -1,0 +1,12 @@
+// Other names under which the record files (records, BIFF, data validation) name classes that stand once in MellaRio.
+// The drawing record type enum and the attribute that tags a drawing record with it.
+global using MsoRecordType = MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecords;
+global using TMsofbt = MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecords;
+global using MsoRecordAttribute = global::MsoRecordsAttribute;
+global using MsoRecordTypeAttribute = global::MsoRecordsAttribute;
+// The XF (cell format) record the formats load and write: ExtendedFormatRecord (RecordFactory's 224).
+global using XfRecord = global::ExtendedFormatRecord;
+// The base of the OBJ record's subrecords: ObjSubRecord (ObjSubRecord.cs).
+global using ObjSubRecordBase = global::ObjSubRecord;
+// The XLSB record (number, payload, written with variable-length header): BiffRecord (BiffRecord.2.cs).
+global using RecordBase2 = global::BiffRecord;

@@ -1,0 +1,357 @@
+// The RTF reader's state types its built pieces use and no folder declares: character state, page state, field group, row paddings, tab stops.
+using System.Collections.Generic;
+using System.Drawing;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
+
+internal partial class RtfDocumentReader
+{
+	// Reading-state fields the pieces (RtfDocumentReader.3-.6, .14-.16) use beyond the field blocks of RtfDocumentReader.2
+	// and Gaps/RtfDocumentReader.cs; types are those the pieces assign or test.
+	private string customPropertyName;
+	private object customPropertyValue;
+	private PropertyType customPropertyType;
+	private Stack<string> themeStack;
+	private WelriTec.Fields.TextRange currentTextRange;
+	private byte[] imageBytes;
+	private ScanState currentFormat;
+	private BreakFormatSource previousFormat;
+	private BreakFormatSource previousContext;
+	private BreakFormatSource savedContext;
+	private PageLayout savedLayout;
+	private bool skipNext;
+	private bool skipFlush;
+	private bool pendingBreak;
+	private bool inSpacing;
+	private bool inSection;
+	private bool inSection2;
+	private bool inNumbering;
+	private bool inBookmark;
+	private bool inTextRun;
+	private bool inStyleBlock;
+	private bool inListLevel;
+
+	private BreakFormatSource CreateBreakFormatSource()
+	{
+		return new BreakFormatSource();
+	}
+
+	/// <summary>
+	/// The character formatting of the current group (font, size, colors, bold, italic, ...); pushed and popped with
+	/// the groups and applied to runs, paragraph marks and styles by ApplyCharacterFormat. The pieces name the three
+	/// colors both ways (wit/FirstBorder the text color, wiv/SecondBorder the shading, wix/ThirdBorder the highlight;
+	/// the other renderings of the reader, 054 RtfReader.23, read them the same way), so the second names stand over
+	/// the same fields.
+	/// </summary>
+	internal class BreakFormatSource
+	{
+		// Font size in points; -1 until a size is read (set to 12 on creation, as the reader's other renderings do).
+		public float wja = -1f;
+
+		// Bidi (right-to-left) run: the size and locale go to the bidi members.
+		public FlagValue wjj;
+
+		// Text color, shading color and highlight color, each with whether it was given.
+		public bool wiu;
+		public RtfColor wit = new RtfColor();
+		public bool wiw;
+		public RtfColor wiv = new RtfColor();
+		public bool wiy;
+		public RtfColor wix = new RtfColor();
+
+		// Font name (may carry a language in parentheses).
+		public string wiz = string.Empty;
+
+		// Locale id; int.MinValue while not given.
+		public int wjt = int.MinValue;
+
+		// Bold, italic and the other on/off character properties.
+		public FlagValue win;
+		public FlagValue wio;
+		public FlagValue wip;
+		public FlagValue wir;
+		public FlagValue wis;
+		public FlagValue wiq;
+
+		// Underline kind, shadow, hidden, sub/superscript.
+		public UnderlineStyle wjk;
+		public bool wjl;
+		public bool wjm;
+		public SubSuperScript wjn;
+
+		// Character spacing and position (float.MaxValue while not given), horizontal scale in percent (100 as in
+		// the reader's other renderings).
+		public float wjp = float.MaxValue;
+		public float wjq = float.MaxValue;
+		public short wjs = 100;
+
+		// Insert/delete revision, its author and time (DateTime.MinValue while not given).
+		public bool wjv;
+		public bool wjw;
+		public string wjx = string.Empty;
+		public System.DateTime wjy = System.DateTime.MinValue;
+
+		internal BreakFormatSource()
+		{
+			wja = 12f;
+		}
+
+		public bool HasFirstBorder
+		{
+			get { return wiu; }
+			set { wiu = value; }
+		}
+
+		public RtfColor FirstBorder
+		{
+			get { return wit; }
+			set { wit = value; }
+		}
+
+		public bool HasSecondBorder
+		{
+			get { return wiw; }
+			set { wiw = value; }
+		}
+
+		public RtfColor SecondBorder
+		{
+			get { return wiv; }
+			set { wiv = value; }
+		}
+
+		public bool HasThirdBorder
+		{
+			get { return wiy; }
+			set { wiy = value; }
+		}
+
+		public RtfColor ThirdBorder
+		{
+			get { return wix; }
+			set { wix = value; }
+		}
+
+		public BreakFormatSource wjz()
+		{
+			return (BreakFormatSource)MemberwiseClone();
+		}
+
+		public BreakFormatSource Clone()
+		{
+			return (BreakFormatSource)MemberwiseClone();
+		}
+	}
+
+	/// <summary>
+	/// The page settings of the current section (\margl, \paperw, \headery, ...), applied to the section's page setup
+	/// by ApplyPageLayout. Header and footer distances and the default tab width start at 36 points, as in the
+	/// reader's other renderings (055 RtfDocumentReader.24, RtfImporter.23, ListFormatter.25).
+	/// </summary>
+	internal class PageLayout
+	{
+		private float? gutter;
+		private float? topMargin;
+		private float? leftMargin;
+		private float? rightMargin;
+		private float? bottomMargin;
+
+		// Header distance, footer distance, default tab width.
+		public float wke = 36f;
+		public float wkf = 36f;
+		public float wkj = 36f;
+
+		// Vertical alignment, page size, orientation, gutter at the top.
+		public PageAlignment wkk;
+		public SizeF wkl;
+		internal PageOrientation wkm;
+		public bool wkp;
+
+		public float? wkq()
+		{
+			return gutter;
+		}
+
+		public float? wkr()
+		{
+			return topMargin;
+		}
+
+		public float? wks()
+		{
+			return leftMargin;
+		}
+
+		public float? wkt()
+		{
+			return rightMargin;
+		}
+
+		public float? wku()
+		{
+			return bottomMargin;
+		}
+	}
+}
+
+/// <summary>
+/// An RTF field group ({\field{\*\fldinst ...}{\fldrslt ...}}) as the reader gathers it: the instruction items
+/// (the code text first, then pictures, objects and nested fields) with the character state of each, and the result
+/// parts (FieldResult or nested groups).
+/// </summary>
+internal class DocElement2
+{
+	private List<object> codeItems = new List<object>();
+	private List<RtfDocumentReader.BreakFormatSource> formats = new List<RtfDocumentReader.BreakFormatSource>();
+	private List<object> children = new List<object>();
+	private DocPicture picture;
+	private bool isLocked;
+	private bool isDirty;
+	private bool isRubyText;
+
+	public List<object> GetEntries()
+	{
+		return codeItems;
+	}
+
+	public List<object> GetCodeItems()
+	{
+		return codeItems;
+	}
+
+	public List<RtfDocumentReader.BreakFormatSource> GetFormats()
+	{
+		return formats;
+	}
+
+	public List<object> GetChildren()
+	{
+		return children;
+	}
+
+	public List<object> GetResultItems()
+	{
+		return children;
+	}
+
+	/// <summary>The field code: the first instruction item when it is text.</summary>
+	public string GetCode()
+	{
+		if (codeItems.Count > 0 && codeItems[0] is string)
+		{
+			return (string)codeItems[0];
+		}
+		return string.Empty;
+	}
+
+	public FieldType GetFieldType()
+	{
+		string code = GetCode();
+		if (code.Length > 0)
+		{
+			return FieldTypeNames.Parse(code);
+		}
+		return FieldType.FieldUnknown;
+	}
+
+	/// <summary>The field's result part, when its first part is one.</summary>
+	public FieldResult GetResult()
+	{
+		return children.Count > 0 ? children[0] as FieldResult : null;
+	}
+
+	public DocPicture GetPicture()
+	{
+		return picture;
+	}
+
+	public bool IsLocked()
+	{
+		return isLocked;
+	}
+
+	public bool IsDirty()
+	{
+		return isDirty;
+	}
+
+	public bool IsRubyText()
+	{
+		return isRubyText;
+	}
+}
+
+/// <summary>
+/// The cell paddings a table row's \trpadd* words set (top, bottom, left, right, and the default one); a value type,
+/// as the reader resets it with default(CellContext).
+/// </summary>
+internal struct CellContext
+{
+	private float? top;
+	private float? bottom;
+	private float? left;
+	private float? right;
+	private float? all;
+
+	public bool HasTopPadding()
+	{
+		return top.HasValue;
+	}
+
+	public bool HasBottomPadding()
+	{
+		return bottom.HasValue;
+	}
+
+	public bool HasLeftPadding()
+	{
+		return left.HasValue;
+	}
+
+	public bool HasRightPadding()
+	{
+		return right.HasValue;
+	}
+
+	public bool HasDefaultPadding()
+	{
+		return all.HasValue;
+	}
+
+	public float? GetDefaultPadding()
+	{
+		return all;
+	}
+}
+
+/// <summary>
+/// A tab stop of the paragraph being read (\tx with its \tq* kind and \tl* leader), kept per position and added to
+/// each paragraph's tabs.
+/// </summary>
+internal class DefaultParagraphFormat
+{
+	private float position;
+	private TabJustification justification;
+	private TabLeader leader;
+
+	public float GetTabPosition()
+	{
+		return position;
+	}
+
+	public TabJustification GetTabJustification()
+	{
+		return justification;
+	}
+
+	public TabLeader GetTabLeader()
+	{
+		return leader;
+	}
+
+	public DefaultParagraphFormat Clone()
+	{
+		return (DefaultParagraphFormat)MemberwiseClone();
+	}
+}

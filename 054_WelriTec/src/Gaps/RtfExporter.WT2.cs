@@ -1,0 +1,38 @@
+// RTF writer (RtfExporter) members its pieces use and declare nowhere: two state fields, and the RtfBuffer call forms
+// (a buffer, text or a writer through Append, AppendText and AppendAll alike), which forward to the declared members.
+internal partial class RtfExporter
+{
+	// Whether the endnote settings have been written (RtfExporter.14 sets it once, .2 clears it, .21 tests it).
+	private bool aerg;
+
+	// Permission range ids: the document's id of each permission start, numbered as written (RtfExporter.15).
+	private System.Collections.Generic.Dictionary<string, int> aern = new System.Collections.Generic.Dictionary<string, int>();
+
+	private partial class RtfBuffer
+	{
+		public void Append(RtfBuffer other)
+		{
+			AppendAll(other);
+		}
+
+		public void Append(string text)
+		{
+			AppendText(text);
+		}
+
+		public void AppendText(BufferedTextWriter writer)
+		{
+			Append(writer);
+		}
+
+		public void AppendText(RtfBuffer other)
+		{
+			AppendAll(other);
+		}
+
+		public void AppendAll(BufferedTextWriter writer)
+		{
+			Append(writer);
+		}
+	}
+}
