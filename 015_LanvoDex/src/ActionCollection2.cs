@@ -14,7 +14,7 @@ internal class ActionCollection2
     private CMapSerializer layout;
     private HheaTableReader style;
     private HorizontalMetricsTable border;
-    private PostScriptTable color;
+    private PostTable2 color;
     private KerningTableReader font;
     private CffTable size;
     private CvtTableLoader width;
@@ -165,7 +165,7 @@ internal class ActionCollection2
         }
     }
 
-    public PostScriptTable Color
+    public PostTable2 Color
     {
         get
         {

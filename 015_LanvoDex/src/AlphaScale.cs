@@ -7,7 +7,7 @@ internal class AlphaScale : ThickPathBase
 	public override ArgbColor Modify(ArgbColor color)
 	{
 		return new ArgbColor(color.Alpha, color.Red,
-			MathUtil.RoundToInt(color.Green * GetThickness().Value), color.Blue);
+			MathUtil.RoundToInt(color.Green * GetThickness().Value()), color.Blue);
 	}
 
 	protected override ThickPathBase CreateInstance()

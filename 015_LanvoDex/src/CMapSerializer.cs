@@ -148,15 +148,15 @@ internal class CMapSerializer : FontTable
 		return null;
 	}
 
-	internal override void ProcessTarget(BigEndianReader reader)
+	internal override void ReadTable(BigEndianReader reader)
 	{
 		base.ReadTable(reader);
 	}
 
-	protected override void ReadEntries(BigEndianReader reader)
+	protected override void ReadContent(BigEndianReader reader)
 	{
 		base.ReadContent(reader);
-		if (SourceOnly())
+		if (SourceOnly)
 		{
 			return;
 		}
@@ -255,9 +255,9 @@ internal class CMapSerializer : FontTable
 		}
 	}
 
-	internal override void BuildCMapBytes(out byte[] data, out uint length, out uint checksum)
+	internal override void ReadRawTable(out byte[] data, out uint length, out uint checksum)
 	{
-		if (!SourceOnly())
+		if (!SourceOnly)
 		{
 			base.ReadRawTable(out data, out length, out checksum);
 			return;

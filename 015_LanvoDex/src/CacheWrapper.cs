@@ -26,37 +26,37 @@ internal partial class CacheWrapper : DocumentFont, IStyledElement, AddObserver,
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string FontName()
+    public override string Family()
     {
         return source.Family();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string DisplayText()
+    public override string Text()
     {
         return source.Text();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override LanvoDex.General.Paper.Font.Common.FontStyle Style2()
+    public override LanvoDex.General.Paper.Font.Common.FontStyle Style()
     {
         return source.Style();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string Title()
+    public override string Name()
     {
         return source.Name();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override CultureNameTable Metrics2()
+    public override CultureNameTable Pen()
     {
         return source.Pen();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override CharMapBase Descriptor()
+    public override CharMapBase Glyph()
     {
         return source.Glyph();
     }
@@ -79,11 +79,11 @@ internal partial class CacheWrapper : DocumentFont, IStyledElement, AddObserver,
         return LoadSource();
     }
 
-    public override GlyphPage GetGlyphPage(ValueBase value)
+    public override GlyphPage FindGlyph(ValueBase value)
     {
         if (GetSubscribers().Contains(value))
         {
-            return base.__n6b51d431df5d7f141cbececc(value);
+            return base.FindGlyph(value);
         }
         return null;
     }

@@ -1,8 +1,8 @@
 internal class CharMapper : CharMapBase {
-	private TrueTypeFont2 font;
+	private OpenTypeFace font;
 	private char[] characters;
 	public CharMapper(
-	TrueTypeFont2 font) {
+	OpenTypeFace font) {
 		
 		this.font = font;
 	}

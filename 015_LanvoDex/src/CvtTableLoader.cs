@@ -10,9 +10,9 @@ internal class CvtTableLoader : FontTable
     public CvtTableLoader(LinkedNode node, uint checksum, uint offset, uint length) : base(node, checksum, offset, length)
     {
     }
-    internal override void ReadTableData(out byte[] data, out uint checksum, out uint length)
+    internal override void ReadRawTable(out byte[] data, out uint checksum, out uint length)
     {
-        if (this.SourceOnly())
+        if (this.SourceOnly)
         {
             using (var stream = new MemoryStream())
             {

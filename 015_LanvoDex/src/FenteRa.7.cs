@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Text;
+#if LANVODEX_015_ZLIB_COPY
 using LanvoDex.General.Paper.Base.Zip;
+#endif
 using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 
@@ -257,6 +259,8 @@ internal class RestProperties : StyleNodeBase
         return SetProperty<ValueComponent>(PropertyType.RestBefore, ValueComponent.DefaultValue()).TypedValue();
     }
 }
+// Deflater: the codec of the embedded zlib library copy (its DeflateEngine/InflateEngine are held nowhere); deflate goes through System.IO.Compression.
+#if LANVODEX_015_ZLIB_COPY
 internal sealed class Deflater
 {
     public byte[] InputBuffer;
@@ -483,3 +487,4 @@ internal sealed class Deflater
         return length;
     }
 }
+#endif

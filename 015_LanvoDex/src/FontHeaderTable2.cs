@@ -173,7 +173,7 @@ internal partial class FontHeaderTable2 : FontTable
 
     #region Internal Methods and Functions
 
-    override internal void Read(BigEndianReader reader)
+    override internal void ReadTable(BigEndianReader reader)
     {
         reader.Seek((long)(Offset));
         fontRevision = (float)(reader.ReadFixed());
@@ -197,9 +197,9 @@ internal partial class FontHeaderTable2 : FontTable
         base.ReadTable(reader);
     }
 
-    override internal void Write(out byte[] data, out uint checkSum, out uint length)
+    override internal void ReadRawTable(out byte[] data, out uint checkSum, out uint length)
     {
-        if (!SourceOnly() || fontRevision != 1f)
+        if (!SourceOnly || fontRevision != 1f)
         {
             base.ReadRawTable(out data, out checkSum, out length);
             return;

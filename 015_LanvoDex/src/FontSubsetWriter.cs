@@ -17,7 +17,7 @@ internal class FontSubsetWriter : StreamProcessor
 
     public override void Process()
     {
-        TrueTypeFont2 font = (TrueTypeFont2) (object) this.Owner;
+        OpenTypeFace font = (OpenTypeFace) (object) this.Owner;
         using (BigEndianWriter3 writer = new BigEndianWriter3(this.Source, false))
         {
             Hashtable tx = new Hashtable();

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+#if LANVODEX_015_ZLIB_COPY
 using LanvoDex.General.Paper.Base.Zip;
+#endif
 using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 
@@ -371,6 +373,8 @@ internal sealed partial class MatchContext : IDisposable
     private DomElement node;
 }
 
+// ZlibCompressStream: part of the embedded zlib library copy (engines held nowhere); FlateDecode output goes through System.IO.Compression (Gaps/A DeflateOutputStream).
+#if LANVODEX_015_ZLIB_COPY
 internal class ZlibCompressStream : Stream, IDisposable
 {
     internal ZlibStreamCore Core;
@@ -575,3 +579,4 @@ internal class ZlibCompressStream : Stream, IDisposable
         return ZlibStreamCore.__n5feceb66ffc86f38d952786c(data, typeof(ZlibCompressStream));
     }
 }
+#endif

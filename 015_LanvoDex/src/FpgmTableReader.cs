@@ -31,7 +31,7 @@ internal class FpgmTableReader : FontTable
     {
     }
 
-    internal override void Serialize(out byte[] buffer, out uint length, out uint checkSum)
+    internal override void ReadRawTable(out byte[] buffer, out uint length, out uint checkSum)
     {
         if (this.SourceOnly)
         {

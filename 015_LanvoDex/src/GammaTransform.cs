@@ -20,7 +20,7 @@ internal class GammaTransform : ThickPathBase
 	{
 		double converted = GammaCorrection.ToLinearComponent(component);
 
-		double scale = GetThickness().Value;
+		double scale = GetThickness().Value();
 
 		if (scale > 0)
 		{
@@ -34,7 +34,7 @@ internal class GammaTransform : ThickPathBase
 		return GammaCorrection.ToGammaByte(converted);
 	}
 
-	protected override ThickPathBase NewInstance()
+	protected override ThickPathBase CreateInstance()
 	{
 		return new GammaTransform();
 	}

@@ -751,7 +751,7 @@ internal class GlyfTable : FontTable
 
     #region Serialization
 
-    internal override void GetTableData(out byte[] data, out uint checksum, out uint length)
+    internal override void ReadRawTable(out byte[] data, out uint checksum, out uint length)
     {
         if (!this.SourceOnly)
         {

@@ -34,7 +34,7 @@ internal class HexColor : ItemGroup
 		return ParseHex(GetValue());
 	}
 
-	public override IColorScheme Clone12()
+	public override IColorScheme Clone()
 	{
 		HexColor copy = new HexColor();
 		copy.SetValue(GetValue());

@@ -97,7 +97,7 @@ internal class HheaTableReader : FontTable
         }
     }
 
-    internal override void Read(BigEndianReader input)
+    internal override void ReadTable(BigEndianReader input)
     {
         input.Seek(this.Offset);
         this.version = input.ReadFixed();    // Version (Fixed)
@@ -121,7 +121,7 @@ internal class HheaTableReader : FontTable
         base.ReadTable(input);
     }
 
-    internal override void Serialize(out byte[] buffer, out uint length, out uint checkSum)
+    internal override void ReadRawTable(out byte[] buffer, out uint length, out uint checkSum)
     {
         if (this.SourceOnly)
         {

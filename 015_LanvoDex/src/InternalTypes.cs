@@ -365,7 +365,7 @@ internal struct RgbTriple
 
 internal interface FontEncoding2
 {
-    long GetTableSize { get; }
+    long GetTableSize();
 }
 
 internal delegate LanvoDex.General.Render.Font.Type3FontGraphics FontResources(IEnabledState content, PdfObjectDictionary resources, System.Windows.Media.Matrix matrix, LanvoDex.General.Render.Font.Type3FontGraphics graphics, ref float width);

@@ -35,7 +35,7 @@ internal class KerningTableReader : FontTable
         }
     }
 
-    internal override void Read(BigEndianReader input)
+    internal override void ReadTable(BigEndianReader input)
     {
         base.ReadTable(input);
     }

@@ -29,14 +29,14 @@ internal class LocaTable : FontTable
     protected override void ReadContent(BigEndianReader A_0)
     {
         base.ReadContent(A_0);
-        if (this.SourceOnly())
+        if (this.SourceOnly)
         {
             this.offsets = new LocaTable.OffsetList(1);
             return;
         }
-        A_0.Seek(this.Offset());
-        int num = this.Source().Parent().NumGlyphs();
-        int format = this.Source().Next().IndexToLocFormat();
+        A_0.Seek(this.Offset);
+        int num = this.Source.Parent.NumGlyphs;
+        int format = this.Source.Next.IndexToLocFormat();
         this.offsets = new LocaTable.OffsetList(num + 1);
         if (format != 0)
         {
@@ -60,7 +60,7 @@ internal class LocaTable : FontTable
 
     internal override void ReadRawTable(out byte[] A_0, out uint A_1, out uint A_2)
     {
-        if (!this.SourceOnly())
+        if (!this.SourceOnly)
         {
             base.ReadRawTable(out A_0, out A_1, out A_2);
         }
@@ -70,7 +70,7 @@ internal class LocaTable : FontTable
             int num = 0;
             while (num < this.Offsets.Count)
             {
-                switch (this.Source().Next().IndexToLocFormat())
+                switch (this.Source.Next.IndexToLocFormat())
                 {
                     case 0:
                         writer.WriteInt16((short)(this.Offsets[num] / 2u));

@@ -20,18 +20,18 @@ internal class NameTable3 : FontTable
         : base(node, checksum, offset, length)
     {
         recordsById = new System.Collections.Hashtable();
-        rawData = new byte[(long)Length()];
+        rawData = new byte[(long)Length];
         long savedPosition = node.Value().abju().__nd4735e3a265e16eee03f5971().Position;
         node.Value().abju().__nd4735e3a265e16eee03f5971().Position = (long)offset;
         node.Value().abju().__nd4735e3a265e16eee03f5971().Read(rawData, 0, (int)length);
         node.Value().abju().__nd4735e3a265e16eee03f5971().Position = savedPosition;
     }
-    internal override void ReadTable2(BigEndianReader reader)
+    internal override void ReadTable(BigEndianReader reader)
     {
-        rawData = new byte[(long)Length()];
-        reader.Seek((long)Offset());
-        reader.ReadBytes((int)Length()).CopyTo(rawData, 0);
-        reader.Seek((long)Offset());
+        rawData = new byte[(long)Length];
+        reader.Seek((long)Offset);
+        reader.ReadBytes((int)Length).CopyTo(rawData, 0);
+        reader.Seek((long)Offset);
         reader.ReadUInt16();
         ushort count = reader.ReadUInt16();
         records = new NameRecordTable();
@@ -76,18 +76,18 @@ internal class NameTable3 : FontTable
                 index++;
                 continue;
             }
-            long position = reader.Position();
-            reader.Seek(Offset() + stringOffset + textOffset);
-            record.Text = reader.ReadEncodedString(textLength, encodingName, true);
+            long position = reader.Position;
+            reader.Seek(Offset + stringOffset + textOffset);
+            record.Text = reader.ReadEncodedStringTolerant(textLength, encodingName, true);
             AddRecord(record, true);
             reader.Seek(position);
             index++;
         }
         base.ReadTable(reader);
     }
-    internal override void Serialize(out byte[] data, out uint checksum, out uint length)
+    internal override void ReadRawTable(out byte[] data, out uint checksum, out uint length)
     {
-        if (!SourceOnly())
+        if (!SourceOnly)
         {
             base.ReadRawTable(out data, out checksum, out length);
             return;
@@ -208,7 +208,7 @@ internal class NameTable3 : FontTable
         SetName(NameID.FontFamily, name);
         SetName(NameID.FullName, name);
         SetName(NameID.PostScriptName, name.Replace(PdfNamedAction.b("", 4), ""));
-        SourceOnly(true);
+        SourceOnly = true;
     }
     private void AddRecord(NameRecord record, bool replace)
     {

@@ -18,38 +18,38 @@ internal partial class ObservedPdfFont : PdfFont2, IStyledElement, AddObserver, 
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetWrappedFamily()
+    public override string Family()
     {
         return source.Family();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetWrappedStyleName()
+    public override string Text()
     {
         return source.Text();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     public override LanvoDex.General.Paper.Font.Common.FontStyle
-    GetWrappedStyle()
+    Style()
     {
         return source.Style();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string GetWrappedFontName()
+    public override string Name()
     {
         return source.Name();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override CultureNameTable GetWrappedName()
+    public override CultureNameTable Pen()
     {
         return source.Pen();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override CharMapBase GetWrappedEncoding()
+    public override CharMapBase Glyph()
     {
         return source.Glyph();
     }
@@ -72,7 +72,7 @@ internal partial class ObservedPdfFont : PdfFont2, IStyledElement, AddObserver, 
         return EnsureSource();
     }
 
-    public override GlyphPage ResolveRun(ValueBase glyphId)
+    public override GlyphPage GetGlyphPage(ValueBase glyphId)
     {
         if (GetSubscribers().Contains(glyphId))
         {

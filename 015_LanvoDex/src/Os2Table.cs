@@ -220,7 +220,7 @@ internal class Os2Table : FontTable
 
     internal override void ReadTable(BigEndianReader reader)
     {
-        reader.Seek((long) this.Offset());
+        reader.Seek((long) this.Offset);
         this.version = reader.ReadUInt16();
         this.xAvgCharWidth = reader.ReadInt16();
         this.weightClass = reader.ReadUInt16();
@@ -277,7 +277,7 @@ internal class Os2Table : FontTable
 
     internal override void ReadRawTable(out byte[] data, out uint length, out uint checksum)
     {
-        if (!this.SourceOnly())
+        if (!this.SourceOnly)
         {
             base.ReadRawTable(out data, out length, out checksum);
             return;

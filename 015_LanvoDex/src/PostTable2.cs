@@ -9,14 +9,14 @@ internal class PostTable2 : FontTable
     public const string LegacyTableTag = "post";
 
     #region Constructors
-    public PostTable2(spr᷎ source)
+    public PostTable2(ActionCollection2 source)
         : base(source)
     {
         version = 3f;
         isFixedPitch = 0;
     }
 
-    public PostTable2(sprᮣ owner, uint checkSum, uint offset, uint length)
+    public PostTable2(LinkedNode owner, uint checkSum, uint offset, uint length)
         : base(owner, checkSum, offset, length)
     {
         this.glyphIndexByName = new Hashtable();
@@ -27,52 +27,52 @@ internal class PostTable2 : FontTable
     #region Public Properties
     public float Version
     {
-        get { ᜧ(); return version; }
+        get { EnsureLoaded(); return version; }
     }
 
     public float ItalicAngle
     {
-        get { ᜧ(); return italicAngle; }
+        get { EnsureLoaded(); return italicAngle; }
     }
 
     public short UnderlinePosition
     {
-        get { ᜧ(); return underlinePosition; }
+        get { EnsureLoaded(); return underlinePosition; }
     }
 
     public short UnderlineThickness
     {
-        get { ᜧ(); return underlineThickness; }
+        get { EnsureLoaded(); return underlineThickness; }
     }
 
     public uint IsFixedPitch
     {
-        get { ᜧ(); return isFixedPitch; }
+        get { EnsureLoaded(); return isFixedPitch; }
     }
 
     public uint MinMemType42
     {
-        get { ᜧ(); return minMemType42; }
+        get { EnsureLoaded(); return minMemType42; }
     }
 
     public uint MaxMemType42
     {
-        get { ᜧ(); return maxMemType42; }
+        get { EnsureLoaded(); return maxMemType42; }
     }
 
     public uint MinMemType1
     {
-        get { ᜧ(); return minMemType1; }
+        get { EnsureLoaded(); return minMemType1; }
     }
 
     public uint MaxMemType1
     {
-        get { ᜧ(); return maxMemType1; }
+        get { EnsureLoaded(); return maxMemType1; }
     }
 
     public string GetGlyphName(int index)
     {
-        ᜧ();
+        EnsureLoaded();
         if (!glyphNameByIndex.ContainsKey(index) && index < StandardMacGlyphNames.Length)
             return StandardMacGlyphNames[index];
         if (glyphNameByIndex.ContainsKey(index))
@@ -82,7 +82,7 @@ internal class PostTable2 : FontTable
 
     public int GetGlyphIndex(string name)
     {
-        ᜧ();
+        EnsureLoaded();
         if (!glyphIndexByName.ContainsKey(name))
         {
             return 0;
@@ -91,41 +91,41 @@ internal class PostTable2 : FontTable
     }
     #endregion
 
-    internal override void ᜀ(sprᾫ reader)
+    internal override void ReadTable(BigEndianReader reader)
     {
-        base.ᜀ(reader);
+        base.ReadTable(reader);
     }
 
-    protected override void ᜁ(sprᾫ reader)
+    protected override void ReadContent(BigEndianReader reader)
     {
-        base.ᜁ(reader);
-        reader.SeekTo((long)ᜨ());
+        base.ReadContent(reader);
+        reader.Seek((long)Offset);
         version = reader.ReadFixed();
         italicAngle = reader.ReadFixed();
         underlinePosition = reader.ReadInt16();
         underlineThickness = reader.ReadInt16();
-        isFixedPitch = reader.ReadUInt32BigEndian();
-        minMemType42 = reader.ReadUInt32BigEndian();
-        maxMemType42 = reader.ReadUInt32BigEndian();
-        minMemType1 = reader.ReadUInt32BigEndian();
-        maxMemType1 = reader.ReadUInt32BigEndian();
+        isFixedPitch = reader.ReadUInt32();
+        minMemType42 = reader.ReadUInt32();
+        maxMemType42 = reader.ReadUInt32();
+        minMemType1 = reader.ReadUInt32();
+        maxMemType1 = reader.ReadUInt32();
 
         if (version == 2.0)
         {
-            ushort glyphCount = reader.ReadUInt16BigEndian();
-            if (glyphCount != ᜣ().ᜇ().ᜁ())
+            ushort glyphCount = reader.ReadUInt16();
+            if (glyphCount != Source.Parent.NumGlyphs)
             {
-                ki.ᜀ(PdfNamedAction.b("", 9));
+                NoOpHelper.DoNothing(PdfNamedAction.b("", 9));
             }
 
             ushort[] nameIndices = new ushort[glyphCount];
             ushort maxIndex = 0;
             for (int k = 0; k < glyphCount; k++)
             {
-                ushort nameIndex = reader.ReadUInt16BigEndian();
+                ushort nameIndex = reader.ReadUInt16();
                 if (nameIndex >= 32768)
                 {
-                    ki.ᜀ(string.Format(PdfNamedAction.b("", 9), k, nameIndex));
+                    NoOpHelper.DoNothing(string.Format(PdfNamedAction.b("", 9), k, nameIndex));
                     nameIndex = 0;
                 }
                 nameIndices[k] = nameIndex;
@@ -140,7 +140,7 @@ internal class PostTable2 : FontTable
             for (int n = 0; n < customCount; n++)
             {
                 byte length = reader.ReadByte();
-                customNames[n] = reader.ReadString((int)length, PdfNamedAction.b("", 9));
+                customNames[n] = reader.ReadEncodedString((int)length, PdfNamedAction.b("", 9));
             }
 
             for (int l = 0; l < glyphCount; l++)
@@ -157,9 +157,9 @@ internal class PostTable2 : FontTable
         }
         else if (version == 4.0)
         {
-            for (int t = 0; t < ᜣ().ᜇ().ᜁ(); t++)
+            for (int t = 0; t < Source.Parent.NumGlyphs; t++)
             {
-                glyphNameByIndex[t] = string.Format(PdfNamedAction.b("", 9), reader.ReadUInt16BigEndian());
+                glyphNameByIndex[t] = string.Format(PdfNamedAction.b("", 9), reader.ReadUInt16());
                 glyphIndexByName[glyphNameByIndex[t]] = t;
             }
         }
@@ -167,19 +167,19 @@ internal class PostTable2 : FontTable
 
     #region Override Methods
 
-    internal override void ᜀ(out byte[] data, out uint checkSum, out uint length)
+    internal override void ReadRawTable(out byte[] data, out uint checkSum, out uint length)
     {
-        if (!ᜤ())
+        if (!SourceOnly)
         {
-            base.ᜀ(out data, out checkSum, out length);
+            base.ReadRawTable(out data, out checkSum, out length);
             return;
         }
         using (MemoryStream ms = new MemoryStream())
         {
-            using (sprẠ ndata = new sprẠ(ms, true))
+            using (BigEndianWriter3 ndata = new BigEndianWriter3(ms, true))
             {
-                ndata.WriteFixedPoint32(version);
-                ndata.WriteFixedPoint32(italicAngle);
+                ndata.WriteSingle(version);
+                ndata.WriteSingle(italicAngle);
                 ndata.WriteInt16(underlinePosition);
                 ndata.WriteInt16(underlineThickness);
                 ndata.WriteUInt32(isFixedPitch);
@@ -187,7 +187,7 @@ internal class PostTable2 : FontTable
                 ndata.WriteUInt32(maxMemType42);
                 ndata.WriteUInt32(minMemType1);
                 ndata.WriteUInt32(maxMemType1);
-                ᜀ(ndata, ms, out data, out checkSum, out length);
+                WriteTable(ndata, ms, out data, out checkSum, out length);
             }
         }
     }

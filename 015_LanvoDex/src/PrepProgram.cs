@@ -14,7 +14,7 @@ internal class PrepProgram : FontTable
     {
     }
 
-    internal override void ReadProgram(out byte[] data, out uint checksum, out uint length)
+    internal override void ReadRawTable(out byte[] data, out uint checksum, out uint length)
     {
         if (SourceOnly)
         {

@@ -30,15 +30,15 @@ internal partial class RgbColor2 : ItemGroup
 		this.abox = value;
 	}
 
-	protected override ArgbColor ToColor(IThemeResolver resolver)
+	protected override ArgbColor ComputeInitial(IThemeResolver resolver)
 	{
-		int red = MathUtil.RoundToInt(this.GetRed().Value() * 255.0);
-		int green = MathUtil.RoundToInt(this.GetGreen().Value() * 255.0);
-		int blue = MathUtil.RoundToInt(this.GetBlue().Value() * 255.0);
+		int red = MathUtil.RoundToInt(this.GetRed().Value * 255.0);
+		int green = MathUtil.RoundToInt(this.GetGreen().Value * 255.0);
+		int blue = MathUtil.RoundToInt(this.GetBlue().Value * 255.0);
 		return new ArgbColor(red, green, blue);
 	}
 
-	public override IColorScheme Clone4()
+	public override IColorScheme Clone()
 	{
 		RgbColor2 rgbColor = new RgbColor2();
 		rgbColor.SetRed(this.GetRed());
@@ -47,6 +47,8 @@ internal partial class RgbColor2 : ItemGroup
 		this.CopyItemsTo(rgbColor);
 		return rgbColor;
 	}
+
+	private ColorComponentValue aboz, aboy, abox;
 
 	public RgbColor2()
 	{

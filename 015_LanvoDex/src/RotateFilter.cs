@@ -14,7 +14,7 @@ internal class RotateFilter : RenderStepBase, ColorModifier
 		angle = value;
 	}
 
-	public override ArgbColor Rotate(ArgbColor color)
+	public override ArgbColor Modify(ArgbColor color)
 	{
 		HslColor hsl = new HslColor(color);
 		double num = Angle().Sine() / 360.0;

@@ -15,7 +15,7 @@ internal abstract class StreamProcessor
         {
             processor = new EntryMerger();
         }
-        else if (run is TrueTypeFont2)
+        else if (run is OpenTypeFace)
         {
             processor = new FontSubsetWriter();
         }

@@ -1,16 +1,16 @@
 using System;
 
 internal partial class SyncedPageWrapper
-    : TrueTypeFont2, IStyledElement, AddObserver, ClearObserver, IWriter
+    : OpenTypeFace, IStyledElement, AddObserver, ClearObserver, IWriter
 {
-    private TrueTypeFont2 _source;
+    private OpenTypeFace _source;
     private ObservableItemList _subscribers;
     private IntSet _buffer;
     private bool _hasSource;
     private object _sourceLock = new Object();
 
-    internal SyncedPageWrapper(TrueTypeFont2 source)
-        : base(source.Encoding, ActionCollection2.Copy(source.Actions))
+    internal SyncedPageWrapper(OpenTypeFace source)
+        : base(source.Encoding(), ActionCollection2.Copy(source.Tables()))
     {
         SetSource(source);
 
@@ -22,38 +22,38 @@ internal partial class SyncedPageWrapper
         _buffer = new IntSet();
         _buffer.Lock();
 
-        ((GlyfTable2)Actions.Sibling).SetGlyphSet(this);
-        ((OffsetIndex)Actions.Child).Attach(this);
+        ((GlyfTable2)Tables().Sibling).SetGlyphSet(this);
+        ((OffsetIndex)Tables().Child).Attach(this);
     }
 
-    public override string Title
+    public override string Family()
     {
-        get { return _source.Family; }
+        return _source.Family();
     }
 
-    public override string DisplayText
+    public override string Text()
     {
-        get { return _source.Text; }
+        return _source.Text();
     }
 
-    public override LanvoDex.General.Paper.Font.Common.FontStyle DefaultFontStyle
+    public override LanvoDex.General.Paper.Font.Common.FontStyle Style()
     {
-        get { return _source.Style; }
+        return _source.Style();
     }
 
-    public override string Subject
+    public override string Name()
     {
-        get { return _source.Name; }
+        return _source.Name();
     }
 
-    public override CultureNameTable Resources
+    public override CultureNameTable Pen()
     {
-        get { return _source.Pen; }
+        return _source.Pen();
     }
 
-    public override CharMapBase CharMap
+    public override CharMapBase Glyph()
     {
-        get { return _source.Glyph; }
+        return _source.Glyph();
     }
 
     public ObservableItemList GetSubscribers()
@@ -71,14 +71,14 @@ internal partial class SyncedPageWrapper
         return GetSource();
     }
 
-    public override GlyphPage GetPage(ValueBase key)
+    public override GlyphPage GetGlyph(ValueBase key)
     {
         if (GetSubscribers().Contains(key))
-            return base.GetPage(key);
+            return base.GetGlyph(key);
         return null;
     }
 
-    protected void SetSource(TrueTypeFont2 source)
+    protected void SetSource(OpenTypeFace source)
     {
         _source = source;
         _hasSource = true;

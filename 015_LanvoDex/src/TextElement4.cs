@@ -48,7 +48,7 @@ internal class TextElement4 : FontLayout, IDrawable
 		FontStyle style = GraphicsConverter.ToDrawingFontStyle(Content.Style());
 		PostScriptLayer layer = (object)context as PostScriptLayer;
 		FontMetrics metrics = null;
-		if (layer != null && layer.UseEmbeddedFonts && Content.Name() != null && (object)Content is TrueTypeFont2)
+		if (layer != null && layer.UseEmbeddedFonts && Content.Name() != null && (object)Content is OpenTypeFace)
 		{
 			string key = string.Format(PdfNamedAction.b("", num), Content.Name(), fontSize, Content.Style());
 			if (metricsCache.ContainsKey(key))
@@ -61,7 +61,7 @@ internal class TextElement4 : FontLayout, IDrawable
 				{
 					try
 					{
-						TrueTypeFont2 font = (object)Content as TrueTypeFont2;
+						OpenTypeFace font = (object)Content as OpenTypeFace;
 						if (font.Encoding() != null)
 						{
 							FileEntry entry = font.Encoding().Files()[0];

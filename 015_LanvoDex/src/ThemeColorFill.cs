@@ -1,5 +1,7 @@
 internal partial class ThemeColorFill : ItemGroup
 {
+    private LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor soa;
+
     public LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor ThemeColor()
     {
         return this.soa;
@@ -10,13 +12,13 @@ internal partial class ThemeColorFill : ItemGroup
         this.soa = value;
     }
 
-    protected override ArgbColor ResolveColor(IThemeResolver resolver)
+    protected override ArgbColor ComputeInitial(IThemeResolver resolver)
     {
         IColorScheme scheme = resolver.__n5feceb66ffc86f38d952786c(ThemeColor());
         return scheme.Accumulate(resolver, (ColorModifier)null);
     }
 
-    public override IColorScheme CloneFill()
+    public override IColorScheme Clone()
     {
         ThemeColorFill fill = new ThemeColorFill();
         fill.ThemeColor(ThemeColor());

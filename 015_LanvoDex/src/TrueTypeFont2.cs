@@ -29,21 +29,21 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
     {
         charMapper = new CharMapper(this);
         tables = ActionCollection2.Create();
-        tables.Next(new FontHeaderTable2(tables));
-        tables.Next().SetIndexToLocFormat((short)1);
-        tables.Style(new HheaTableReader(tables));
-        tables.Border(new HorizontalMetricsTable(tables));
-        tables.Parent(new MaxpTable(tables));
-        tables.Action(new Os2Table(tables));
-        tables.Previous(new NameTable3(tables));
-        tables.Color(new PostScriptTable(tables));
-        tables.Layout(new CMapSerializer(tables));
-        tables.Child(new LocaTable(tables));
-        tables.Sibling(new GlyfTable(tables));
+        tables.Next = new FontHeaderTable2(tables);
+        tables.Next.SetIndexToLocFormat((short)1);
+        tables.Style = new HheaTableReader(tables);
+        tables.Border = new HorizontalMetricsTable(tables);
+        tables.Parent = new MaxpTable(tables);
+        tables.Action = new Os2Table(tables);
+        tables.Previous = new NameTable3(tables);
+        tables.Color = new PostTable2(tables);
+        tables.Layout = new CMapSerializer(tables);
+        tables.Child = new LocaTable(tables);
+        tables.Sibling = new GlyfTable(tables);
         GlyphPage glyph = new GlyphPage();
-        glyph.OffsetX(600.0);
+        glyph.OffsetX = 600.0;
         AddGlyph(glyph);
-        tables.Layout().ApplyToEntries(65535, 0);
+        tables.Layout.ApplyToEntries(65535, 0);
     }
 
     internal OpenTypeFace(NamePair2 encoding, ActionCollection2 tables)
@@ -57,12 +57,12 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
 
     internal LinkedNode ReadTable()
     {
-        return Tables().Sibling().Font().Next();
+        return Tables().Sibling.Font.Next;
     }
 
     internal void SetReadTable(LinkedNode value)
     {
-        Tables().Sibling().Font().Next(value);
+        Tables().Sibling.Font.Next = value;
     }
 
     public virtual ActionCollection2 Tables()
@@ -94,9 +94,9 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
     public virtual void SetBaseFontName(string value)
     {
         fontFamily = value;
-        if (Tables().Previous() != null)
+        if (Tables().Previous != null)
         {
-            Tables().Previous().SetName(NameTable3.NameID.FontFamily, fontName);
+            Tables().Previous.SetName(NameTable3.NameID.FontFamily, fontName);
         }
     }
 
@@ -109,9 +109,9 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
     {
         styleName = value;
         style = ParseStyle(styleName);
-        if (Tables().Previous() != null)
+        if (Tables().Previous != null)
         {
-            Tables().Previous().SetName(NameTable3.NameID.FontSubfamily, styleName);
+            Tables().Previous.SetName(NameTable3.NameID.FontSubfamily, styleName);
         }
     }
 
@@ -128,7 +128,7 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
     public virtual void SetFamilyName(string value)
     {
         fontName = value;
-        NameTable3 names = Tables().Previous();
+        NameTable3 names = Tables().Previous;
         if (names != null && fontName != null)
         {
             names.SetName(NameTable3.NameID.FullName, fontName);
@@ -202,12 +202,12 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
         {
             return surrogatePair.GetValue();
         }
-        if (Tables().Color() != null)
+        if (Tables().Color != null)
         {
             NameValue singleCharacter = character as NameValue;
             if (ValueBase.IsNotEqualTo(singleCharacter, null))
             {
-                return Tables().Color().GetGlyphIndex(singleCharacter.Name());
+                return Tables().Color.GetGlyphIndex(singleCharacter.Name());
             }
         }
         return 0;
@@ -223,28 +223,28 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
                 AddGlyph(item.Glyph());
             }
         }
-        if (Tables().Sibling().HasCachedGlyph(glyph))
+        if (Tables().Sibling.HasCachedGlyph(glyph))
         {
-            return Tables().Sibling().GetCachedIndex(glyph);
+            return Tables().Sibling.GetCachedIndex(glyph);
         }
-        if (Tables().Sibling() == null)
+        if (Tables().Sibling == null)
         {
             return 0;
         }
-        ushort index = Tables().Parent().NumGlyphs();
+        ushort index = Tables().Parent.NumGlyphs;
         byte[] data;
-        Tables().Sibling().SerializeGlyph(glyph, out data);
-        if (Tables().Child().Offsets().Count() == 0)
+        Tables().Sibling.SerializeGlyph(glyph, out data);
+        if (Tables().Child.Offsets.Count == 0)
         {
-            Tables().Child().Offsets().AddInitial(0u);
+            Tables().Child.Offsets.Add(0u);
         }
-        uint lastOffset = Tables().Child().Offsets().GetAt(Tables().Child().Offsets().Count() - 1);
-        Tables().Child().Offsets().Add((uint)(lastOffset + data.Length));
-        HheaTableReader hhea = Tables().Style();
-        hhea.AdvanceWidthMax((ushort)(hhea.AdvanceWidthMax() + 1));
-        Tables().Border().Metrics().Add(new HorizontalMetricsTable.HorizontalMetric((ushort)glyph.OffsetX(), (short)glyph.Left()));
-        MaxpTable maxp = Tables().Parent();
-        maxp.NumGlyphs((ushort)(maxp.NumGlyphs() + 1));
+        uint lastOffset = Tables().Child.Offsets[Tables().Child.Offsets.Count - 1];
+        Tables().Child.Offsets.Add((uint)(lastOffset + data.Length));
+        HheaTableReader hhea = Tables().Style;
+        hhea.AdvanceWidthMax = (ushort)(hhea.AdvanceWidthMax + 1);
+        Tables().Border.Metrics().Add(new HorizontalMetricsTable.HorizontalMetric((ushort)glyph.OffsetX, (short)glyph.Left));
+        MaxpTable maxp = Tables().Parent;
+        maxp.NumGlyphs = (ushort)(maxp.NumGlyphs + 1);
         return index;
     }
 
@@ -269,9 +269,9 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
         {
             return ((PdfFont2)InnerFont()).GetGlyphByName(name);
         }
-        if (Tables().Color() != null)
+        if (Tables().Color != null)
         {
-            int index = Tables().Color().GetGlyphIndex(name);
+            int index = Tables().Color.GetGlyphIndex(name);
             return GetGlyph(index);
         }
         return null;
@@ -283,7 +283,7 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
         {
             return ((PdfFont2)InnerFont()).BuildGlyphRun(index);
         }
-        return Tables().Sibling().GetGlyph(index);
+        return Tables().Sibling.GetGlyph(index);
     }
 
     public ValueBase[] GetChars()
@@ -310,7 +310,7 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
     public double MeasureString(string text, double size)
     {
         double width = 0.0;
-        if (Tables().Layout() != null)
+        if (Tables().Layout != null)
         {
             for (int i = 0; i < text.Length; i++)
             {
@@ -320,7 +320,7 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
                     GlyphPage glyph = GetGlyph(character);
                     if (glyph != null)
                     {
-                        width += glyph.OffsetX() / glyph.PageNumber() * 1000.0;
+                        width += glyph.OffsetX / glyph.PageNumber * 1000.0;
                     }
                 }
             }
@@ -349,9 +349,9 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
         {
             throw new NotImplementedException();
         }
-        if (Tables().Color() != null)
+        if (Tables().Color != null)
         {
-            int index = Tables().Color().GetGlyphIndex(name);
+            int index = Tables().Color.GetGlyphIndex(name);
             ReadOutline(index, points);
         }
     }
@@ -362,7 +362,7 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
         {
             throw new NotImplementedException();
         }
-        Tables().Sibling().ReadOutlinePoints(index, points);
+        Tables().Sibling.ReadOutlinePoints(index, points);
     }
 
     private void ResolveInnerFont()
@@ -373,9 +373,9 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
             {
                 if (!innerFontResolved)
                 {
-                    if (Tables().Size() != null && Tables().Size().FontData() != null)
+                    if (Tables().Size != null && Tables().Size.FontData() != null)
                     {
-                        innerFont = ServiceLocator2.GetInstance().FontProvider().CreateFont((NamedItem)SharedServices.FallbackItem(), Tables().Size().FontData());
+                        innerFont = ServiceLocator2.GetInstance().FontProvider().CreateFont((NamedItem)SharedServices.FallbackItem(), Tables().Size.FontData());
                     }
                     innerFontResolved = true;
                 }

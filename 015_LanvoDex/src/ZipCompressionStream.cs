@@ -1,11 +1,9 @@
 internal class ZipCompressionStream : DelegatingStream {
-    private readonly ZlibCompressStream compressor;
+    private readonly DeflateOutputStream compressor;
     internal ZipCompressionStream(System.IO.Stream stream) : base(stream) {
-        compressor = new ZlibCompressStream(InnerStream, LanvoDex.General.Paper.Base.Zip.CompressionMode.Compress);
+        compressor = new DeflateOutputStream(InnerStream);
     }
     public override void Write(byte[] buffer, int offset, int count) {
         compressor.Write(buffer, offset, count);
-        compressor.Flush();
-        compressor.afsx();
     }
 }

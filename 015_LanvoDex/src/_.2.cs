@@ -33,6 +33,8 @@ internal class BrightnessShift : ColorFilter
     }
 }
 
+// A rendering of the DrawingML scheme/named colour on FillBase/FillDefinition (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
+#if LANVODEX_015_FILL_COPY
 internal partial class ThemeColorFill : FillBase
 {
     public ThemeColor ThemeColor()
@@ -59,6 +61,7 @@ internal partial class ThemeColorFill : FillBase
         return copy;
     }
 }
+#endif
 
 internal class HueOffset : ColorFilter
 {
@@ -349,6 +352,8 @@ internal class SaturationMultiplier : ColorFilter
     }
 }
 
+// A rendering of the DrawingML scheme/named colour on FillBase/FillDefinition (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
+#if LANVODEX_015_FILL_COPY
 internal partial class NamedColorFill : FillBase
 {
     public NamedColorFill()
@@ -385,6 +390,7 @@ internal partial class NamedColorFill : FillBase
         return copy;
     }
 }
+#endif
 
 internal class DescriptionXmpStructure : LanvoDex.Xmp.XmpStructure
 {

@@ -1,3 +1,4 @@
+#if LANVODEX_024_HSVCOLOR_COPY
 internal struct HsvColor {
     private readonly int alpha;
     private float brightness;
@@ -150,6 +151,7 @@ internal struct HsvColor {
         return hsv.ToColor();
     }
 }
+#endif
 
 internal class InvariantNameNormalizer : HtmlExportWriter
 {
@@ -161,12 +163,12 @@ internal class InvariantNameNormalizer : HtmlExportWriter
     /// Lower-cases with the invariant culture, so output names do not depend on the current
     /// culture.
     /// </summary>
-    protected override string __n5feceb66ffc86f38d952786c(ElementWrapper element)
+    protected override string GetElementName(HtmlTagInfo element)
     {
-        return element.lwh().ToLowerInvariant();
+        return element.Name().ToLowerInvariant();
     }
 
-    protected override string __n5feceb66ffc86f38d952786c(AttributeWrapper attribute)
+    protected override string GetAttributeName(HtmlAttributeInfo attribute)
     {
         return attribute.smb().ToLowerInvariant();
     }

@@ -5,7 +5,7 @@ internal abstract class AtRule
 {
     private LanvoDex.General.Paper.Css.
                 Model.DirectiveType kind;
-    private ResourceCatalog body;
+    private ElementList body;
 
     protected AtRule(LanvoDex.General.Paper.
                 Css.Model.DirectiveType kind)
@@ -15,13 +15,13 @@ internal abstract class AtRule
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public ResourceCatalog GetBody()
+    public ElementList GetBody()
     {
         return body;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal void SetBody(ResourceCatalog value)
+    internal void SetBody(ElementList value)
     {
         body = value;
     }

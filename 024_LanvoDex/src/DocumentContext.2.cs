@@ -24,7 +24,7 @@ internal class CssDocumentContext
         this.annotations = (IList<Annotation>)new List<Annotation>();
     }
 
-    internal ResourceCatalog Catalog
+    internal ElementList Catalog
     {
         get
         {

@@ -308,6 +308,8 @@ internal class ScaleTransform2 : ColorTransform {
     }
 }
 
+// 024's rendering of the DrawingML scheme colour on Fill2 (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
+#if LANVODEX_024_COLOR_COPY
 internal class ThemeColorFill : Fill2 {
     private LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor themeColor;
 
@@ -328,3 +330,4 @@ internal class ThemeColorFill : Fill2 {
         return spr;
     }
 }
+#endif

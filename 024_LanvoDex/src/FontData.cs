@@ -519,6 +519,9 @@ internal class FontData
         return string.Format(PdfNamedAction.b("A3ol1GR", 17), result, suffix);
     }
 
+    // The glyph-writer family (GlyphWriter: DefaultGlyphWriter, TableSerializer.2, ObjectIndexMap; = FontInfo's FontWriter family) is
+    // reached only through these two, which no compiled file calls; its base is held by no folder, so they are out of the build.
+#if LANVODEX_FONT_WRITER_FAMILY
     public GlyphWriter CreateGlyphWriter(bool useDefault, bool flag)
     {
         GlyphWriter result;
@@ -544,6 +547,7 @@ internal class FontData
     {
         return this.CreateGlyphWriter(useDefault, false);
     }
+#endif
 
     public int GetKerning(int first, int second)
     {

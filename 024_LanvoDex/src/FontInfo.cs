@@ -418,6 +418,9 @@ internal partial class FontInfo
 		return string.Format(LanvoDex.Actions.PdfNamedAction.b("", stringKey), guidText, kind);
 	}
 
+	// The font-writer family (FontWriter: PageHandler, EmbeddedFontWriter, DocumentWriter) is reached only through these two,
+	// which no compiled file calls; its base is held by no folder, so the family and these makers are out of the build.
+#if LANVODEX_FONT_WRITER_FAMILY
 	public FontWriter CreateWriter(bool isFreeText, bool ttf)
 	{
 		if (isFreeText)
@@ -433,6 +436,7 @@ internal partial class FontInfo
 	{
 		return CreateWriter(isFreeText, false);
 	}
+#endif
 
 	public int GetKerning(int glyph1, int glyph2)
 	{

@@ -9,7 +9,7 @@ internal class HtmlExportWriter:IDisposable
 {
 	private const string Tab = "\t";
 	private XmlWriter m_writer;
-	private ElementWrapper m_currentTag;
+	private HtmlTagInfo m_currentTag;
 	private readonly Stack m_tagStack = new Stack();
 	protected static readonly Encoding encoding = Encoding.UTF8;
 	private ListStyleWriter m_listStyle = null;
@@ -55,12 +55,12 @@ internal class HtmlExportWriter:IDisposable
 	}
 
 
-	protected ElementWrapper GetCurrentElement()
+	protected HtmlTagInfo GetCurrentElement()
 	{
 		return m_currentTag;
 	}
 
-	protected void SetCurrentElement(ElementWrapper value)
+	protected void SetCurrentElement(HtmlTagInfo value)
 	{
 		m_currentTag = value;
 	}
@@ -192,7 +192,7 @@ internal class HtmlExportWriter:IDisposable
 
 	public void StartElement(HtmlElementTag tag, string attributeValue)
 	{
-		ElementWrapper newTag = new ElementWrapper(tag);
+		HtmlTagInfo newTag = new HtmlTagInfo(tag);
 		OnStartElement(tag);
 		if (attributeValue == null)
 		{
@@ -222,7 +222,7 @@ internal class HtmlExportWriter:IDisposable
 	private void CheckEndDynamicWriter()
 	{
 		ElementFrame tempTag = this.PopTag();
-		if (GetCurrentElement().lwg() == HtmlElementTag.Head)
+		if (GetCurrentElement().Tag() == HtmlElementTag.Head)
 		{
 			//at the end of the head element, write the link to the css file
 			WriteStyleSheetLink();
@@ -240,16 +240,16 @@ internal class HtmlExportWriter:IDisposable
 		string css = latestPdfFilePath + "" + string.Format(fileNamePattern, ExportHelper.abct());
 
 		//write link element to css file
-		new HtmlWriter(this).ovs(HtmlElementTag.Link)
-			.ovs(HtmlElement.Rel, "")
-			.ovs(HtmlElement.Type, "")
-			.ovs(HtmlElement.Href, css)
-			.ovt();
+		new HtmlBuilder(this).OpenTag(HtmlElementTag.Link)
+			.SetAttribute(HtmlElement.Rel, "")
+			.SetAttribute(HtmlElement.Type, "")
+			.SetAttribute(HtmlElement.Href, css)
+			.EndElement();
 	}
 
 	public void WriteAttribute(HtmlElement name, string value)
 	{
-		m_writer.WriteAttributeString(GetAttributeName(new AttributeWrapper(name)), value);
+		m_writer.WriteAttributeString(GetAttributeName(new HtmlAttributeInfo(name)), value);
 	}
 
 	public void CreateListStyle()
@@ -264,7 +264,7 @@ internal class HtmlExportWriter:IDisposable
 			throw new InvalidOperationException("");
 		}
 
-		m_listStyle.jmp(style, value);
+		m_listStyle[style] = value;
 	}
 
 	private void StartDynamicWriter()
@@ -337,12 +337,12 @@ internal class HtmlExportWriter:IDisposable
 		m_dynamicWrtier.abct(styleName, styles);
 	}
 
-	protected virtual string GetElementName(ElementWrapper tag)
+	protected virtual string GetElementName(HtmlTagInfo tag)
 	{
-		return tag.lwh();
+		return tag.Name();
 	}
 
-	protected virtual string GetAttributeName(AttributeWrapper attribute)
+	protected virtual string GetAttributeName(HtmlAttributeInfo attribute)
 	{
 		return attribute.smb();
 	}
@@ -352,9 +352,9 @@ internal class HtmlExportWriter:IDisposable
 	}
 
 
-	private void PushTag(ElementWrapper newTag)
+	private void PushTag(HtmlTagInfo newTag)
 	{
-		ElementWrapper parentTag;
+		HtmlTagInfo parentTag;
 
 		if (m_tagStack.Count == 0)
 			parentTag = null;

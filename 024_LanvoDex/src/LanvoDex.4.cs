@@ -277,6 +277,9 @@ internal class NthSelector : CmapSubtable
 }
 #endif
 
+// 024 DocumentWriter : FontWriter (TrueType subset writer of the font-writer family) is made only by FontInfo.CreateWriter, which no
+// compiled file calls; its base FontWriter (with GlyphWriter/LookupBase, its 024/062 twins) is held by no folder: out with that family.
+#if LANVODEX_FONT_WRITER_FAMILY
 internal sealed class DocumentWriter : FontWriter
 {
     private readonly bool withNames;
@@ -314,6 +317,8 @@ internal sealed class DocumentWriter : FontWriter
         return value;
     }
 }
+
+#endif
 
 internal class StreamSource2 : StreamSource
 {

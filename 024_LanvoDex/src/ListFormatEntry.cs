@@ -26,8 +26,8 @@ internal class ListFormatEntry
 		return this.name;
 	}
 
-	public void RegisterItem(ListItem item)
+	public void RegisterItem(IndexHolder item)
 	{
-		this.items[item.mzv()] = item;
+		this.items[item.Index] = item;
 	}
 }

@@ -7,7 +7,7 @@ internal struct GridCell
 {
     public int Row;
     public int Column;
-    public ErrorHandler Content;
+    public object Content;
 }
 
 /// <summary>

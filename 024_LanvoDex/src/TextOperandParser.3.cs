@@ -160,37 +160,37 @@ internal partial class TextOperandParser
             if (flag4)
             {
                 sprᜳ font = (CurrentFont as sprᜳ);
-                CurrentFontReader.ᜀ(font.ᜎ().ᜁ().ᜤ());
-                bool flag5 = font.ᜎ().ᜉ() != null;
+                CurrentFontReader.ᜀ(font.Tables().ᜁ().ᜤ());
+                bool flag5 = font.Tables().Width != null;
                 if (flag5)
                 {
-                    CurrentFontReader.ᜎ().ᜀ(new spr⃫(CurrentFontReader.ᜎ()));
-                    font.ᜎ().ᜉ().ᜀ(out data, out offset, out length);
-                    CurrentFontReader.ᜎ().ᜉ().ᜂ = data;
+                    CurrentFontReader.Tables().Width = new CvtTableLoader(CurrentFontReader.Tables());
+                    font.Tables().Width.ReadRawTable(out data, out offset, out length);
+                    CurrentFontReader.Tables().Width.tableData = data;
                 }
-                bool flag6 = font.ᜎ().ᜍ() != null;
+                bool flag6 = font.Tables().Align != null;
                 if (flag6)
                 {
-                    CurrentFontReader.ᜎ().ᜀ(new baw(CurrentFontReader.ᜎ()));
-                    font.ᜎ().ᜍ().ᜀ(out data, out offset, out length);
-                    CurrentFontReader.ᜎ().ᜍ().ᜂ = data;
+                    CurrentFontReader.Tables().Align = new PrepProgram(CurrentFontReader.Tables());
+                    font.Tables().Align.ReadRawTable(out data, out offset, out length);
+                    CurrentFontReader.Tables().Align.Instructions = data;
                 }
-                bool flag7 = font.ᜎ().ᜌ() != null;
+                bool flag7 = font.Tables().Height != null;
                 if (flag7)
                 {
-                    CurrentFontReader.ᜎ().ᜀ(new sprᩬ(CurrentFontReader.ᜎ()));
-                    font.ᜎ().ᜌ().ᜀ(out data, out offset, out length);
-                    CurrentFontReader.ᜎ().ᜌ().ᜂ = data;
+                    CurrentFontReader.Tables().Height = new FpgmTableReader(CurrentFontReader.Tables());
+                    font.Tables().Height.ReadRawTable(out data, out offset, out length);
+                    CurrentFontReader.Tables().Height.program = data;
                 }
-                bool flag8 = font.ᜎ().ᜇ() != null;
+                bool flag8 = font.Tables().Parent != null;
                 if (flag8)
                 {
-                    CurrentFontReader.ᜎ().ᜇ().ᜄ(font.ᜎ().ᜇ().ᜈ());
-                    CurrentFontReader.ᜎ().ᜇ().ᜁ(font.ᜎ().ᜇ().ᜌ());
-                    CurrentFontReader.ᜎ().ᜇ().ᜃ(font.ᜎ().ᜇ().ᜍ());
-                    CurrentFontReader.ᜎ().ᜇ().ᜇ(font.ᜎ().ᜇ().ᜉ());
-                    CurrentFontReader.ᜎ().ᜇ().ᜆ(font.ᜎ().ᜇ().ᜅ());
-                    CurrentFontReader.ᜎ().ᜇ().ᜅ(font.ᜎ().ᜇ().ᜆ());
+                    CurrentFontReader.Tables().Parent.MaxStorage = font.Tables().Parent.MaxStorage;
+                    CurrentFontReader.Tables().Parent.MaxFunctionDefs = font.Tables().Parent.MaxFunctionDefs;
+                    CurrentFontReader.Tables().Parent.MaxInstructionDefs = font.Tables().Parent.MaxInstructionDefs;
+                    CurrentFontReader.Tables().Parent.MaxStackElements = font.Tables().Parent.MaxStackElements;
+                    CurrentFontReader.Tables().Parent.MaxSizeOfInstructions = font.Tables().Parent.MaxSizeOfInstructions;
+                    CurrentFontReader.Tables().Parent.MaxTwilightPoints = font.Tables().Parent.MaxTwilightPoints;
                 }
             }
             CurrentFontReader.ᜍ().ᜀ(CurrentFont.ᜊ().ᜃ());
@@ -229,37 +229,37 @@ internal partial class TextOperandParser
             if (flag3)
             {
                 sprᜳ font = (CurrentFont as sprᜳ);
-                CurrentFontReader.ᜀ(font.ᜎ().ᜁ().ᜤ());
-                bool flag4 = font.ᜎ().ᜉ() != null;
+                CurrentFontReader.ᜀ(font.Tables().ᜁ().ᜤ());
+                bool flag4 = font.Tables().Width != null;
                 if (flag4)
                 {
-                    CurrentFontReader.ᜎ().ᜀ(new spr⃫(CurrentFontReader.ᜎ()));
-                    font.ᜎ().ᜉ().ᜀ(out data, out offset, out length);
-                    CurrentFontReader.ᜎ().ᜉ().ᜂ = data;
+                    CurrentFontReader.Tables().Width = new CvtTableLoader(CurrentFontReader.Tables());
+                    font.Tables().Width.ReadRawTable(out data, out offset, out length);
+                    CurrentFontReader.Tables().Width.tableData = data;
                 }
-                bool flag5 = font.ᜎ().ᜍ() != null;
+                bool flag5 = font.Tables().Align != null;
                 if (flag5)
                 {
-                    CurrentFontReader.ᜎ().ᜀ(new baw(CurrentFontReader.ᜎ()));
-                    font.ᜎ().ᜍ().ᜀ(out data, out offset, out length);
-                    CurrentFontReader.ᜎ().ᜍ().ᜂ = data;
+                    CurrentFontReader.Tables().Align = new PrepProgram(CurrentFontReader.Tables());
+                    font.Tables().Align.ReadRawTable(out data, out offset, out length);
+                    CurrentFontReader.Tables().Align.Instructions = data;
                 }
-                bool flag6 = font.ᜎ().ᜌ() != null;
+                bool flag6 = font.Tables().Height != null;
                 if (flag6)
                 {
-                    CurrentFontReader.ᜎ().ᜀ(new sprᩬ(CurrentFontReader.ᜎ()));
-                    font.ᜎ().ᜌ().ᜀ(out data, out offset, out length);
-                    CurrentFontReader.ᜎ().ᜌ().ᜂ = data;
+                    CurrentFontReader.Tables().Height = new FpgmTableReader(CurrentFontReader.Tables());
+                    font.Tables().Height.ReadRawTable(out data, out offset, out length);
+                    CurrentFontReader.Tables().Height.program = data;
                 }
-                bool flag7 = font.ᜎ().ᜇ() != null;
+                bool flag7 = font.Tables().Parent != null;
                 if (flag7)
                 {
-                    CurrentFontReader.ᜎ().ᜇ().ᜄ(font.ᜎ().ᜇ().ᜈ());
-                    CurrentFontReader.ᜎ().ᜇ().ᜁ(font.ᜎ().ᜇ().ᜌ());
-                    CurrentFontReader.ᜎ().ᜇ().ᜃ(font.ᜎ().ᜇ().ᜍ());
-                    CurrentFontReader.ᜎ().ᜇ().ᜇ(font.ᜎ().ᜇ().ᜉ());
-                    CurrentFontReader.ᜎ().ᜇ().ᜆ(font.ᜎ().ᜇ().ᜅ());
-                    CurrentFontReader.ᜎ().ᜇ().ᜅ(font.ᜎ().ᜇ().ᜆ());
+                    CurrentFontReader.Tables().Parent.MaxStorage = font.Tables().Parent.MaxStorage;
+                    CurrentFontReader.Tables().Parent.MaxFunctionDefs = font.Tables().Parent.MaxFunctionDefs;
+                    CurrentFontReader.Tables().Parent.MaxInstructionDefs = font.Tables().Parent.MaxInstructionDefs;
+                    CurrentFontReader.Tables().Parent.MaxStackElements = font.Tables().Parent.MaxStackElements;
+                    CurrentFontReader.Tables().Parent.MaxSizeOfInstructions = font.Tables().Parent.MaxSizeOfInstructions;
+                    CurrentFontReader.Tables().Parent.MaxTwilightPoints = font.Tables().Parent.MaxTwilightPoints;
                 }
             }
         }
@@ -319,7 +319,7 @@ internal partial class TextOperandParser
         byte[] array = new byte[serializer.OpenStream().Length];
         serializer.OpenStream().Read(array, 0, array.Length);
         sprᜳ font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(Context2.ᜁ(), new XpsByteSource(array));
-        font.ᜎ().ᜂ().ᜀ(GetCurrentPair().Value);
+        font.Tables().ᜂ().ᜀ(GetCurrentPair().Value);
         MemoryStream memoryStream = new MemoryStream();
         try
         {

@@ -25,7 +25,7 @@ internal class ArchiveExporter
 	/// <summary>
 	/// The stream is closed and dropped after one save, so SaveTo can run only once per instance.
 	/// </summary>
-	internal void SaveTo(string entryName, PackageWriter3 target)
+	internal void SaveTo(string entryName, ArchiveWriter target)
 	{
 		WriteBook();
 		SpreadsheetPackageWriter.WriteStreamEntry(entryName, stream, target);

@@ -27,7 +27,7 @@ internal class ArchiveSerializer
     /// <summary>
     /// 保存数据
     /// </summary>
-    internal void WriteArchive(string entryName, PackageWriter3 package)
+    internal void WriteArchive(string entryName, ArchiveWriter package)
     {
         // Every record is written into the in-memory stream before the stream is stored, so the
         // entry always holds the complete style sheet. The stream is closed and dropped

@@ -2,11 +2,11 @@ using System;
 
 internal class ArchiveSession
 {
-  private readonly PackageWriter3 writer;
+  private readonly ArchiveWriter writer;
 
   internal ArchiveSession(System.IO.Stream output)
   {
-    this.writer = new PackageWriter3(output);
+    this.writer = new ArchiveWriter(output);
     this.writer.SetCompression(default(TrendType2));
   }
 

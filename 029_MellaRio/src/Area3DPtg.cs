@@ -149,7 +149,7 @@ internal class Area3DPtg : AreaPtg, IFormulaRenderer, IRangeResolver
         return new AreaErr3dPtg(this);
     }
 
-    public string ToString(FormulaUtil util, int row, int column, bool isA1Style)
+    public string RenderFormula(FormulaUtil util, int row, int column, bool isA1Style)
     {
         return base.ToString(util, row, column, isA1Style);
     }

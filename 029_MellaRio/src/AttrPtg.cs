@@ -257,7 +257,7 @@ internal partial class AttrPtg : FunctionVarPtg
 		return 4;
 	}
 
-	public override void ComposeOperands(FormulaUtil A_0, Stack<object> A_1, bool A_2)
+	public override void Calculate(FormulaUtil A_0, Stack<object> A_1, bool A_2)
 	{
 		string text = null;
 		object obj = null;
@@ -266,7 +266,7 @@ internal partial class AttrPtg : FunctionVarPtg
 		{
 			if (attrFlags != 0)
 			{
-				base.ComposeOperands(A_0, A_1, A_2);
+				base.Calculate(A_0, A_1, A_2);
 			}
 			return;
 		}

@@ -213,8 +213,8 @@ internal partial class BiffRecordBuffer
 			{
 				if (findNumber)
 				{
-					IBiffRecord record = (IBiffRecord)RecordFactory.CreateRecord(dataProvider, offset, Version());
-					found = record.GetDoubleValue() == value;
+					IRecordValue record = (IRecordValue)RecordFactory.CreateRecord(dataProvider, offset, Version());
+					found = record.Value == value;
 				}
 			}
 

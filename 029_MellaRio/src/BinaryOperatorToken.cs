@@ -87,18 +87,18 @@ internal class BinaryOperatorToken : FormulaTokenBase  {
         base(provider, offset, version) {
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override int __nef2d127de37b942baad06145() {
+    public override int NumberOfOperands { get {
         return 2;
-    }
+    } }
     [System.Runtime.CompilerServices.SpecialName]
-    public override MellaRio.Core.Parser.Biff_Records.Formula.TOperation OperationType() {
+    public override MellaRio.Core.Parser.Biff_Records.Formula.TOperation GetOperationType() {
         return MellaRio.Core.Parser.Biff_Records.Formula.TOperation.TYPE_BINARY;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    protected override FormulaTokenAttribute[] GetTokenTable() {
+    protected override FormulaTokenAttribute[] GetTokenAttributes() {
         return s_tokenTable;
     }
-    public override void AppendToStack(MellaRio.Core.Spreadsheet.FormulaUtil formulaUtil, System.Collections.Generic.Stack<object> stack, bool flag) {
+    public override void Calculate(MellaRio.Core.Spreadsheet.FormulaUtil formulaUtil, System.Collections.Generic.Stack<object> stack, bool flag) {
         MellaRio.Core.Spreadsheet.FormulaUtil.PushOperandToStack(stack, ToString(formulaUtil));
         string operatorText = (string)stack.Pop();
         string rightOperand = (string)stack.Pop();

@@ -14,7 +14,7 @@ internal class FormatXmlWriter
 		workbook = exporter.Workbook;
 	}
 
-	internal void WriteDocument(ArrayList parts, PackageWriter3 package)
+	internal void WriteDocument(ArrayList parts, ArchiveWriter package)
 	{
 		writer = SpreadsheetWriter.CreateXmlPart("xl/charts/chart1.xml", package);
 		TextPair textPair = new TextPair("xl/charts/chart1.xml", "application/vnd.openxmlformats-officedocument.drawingml.chart+xml");

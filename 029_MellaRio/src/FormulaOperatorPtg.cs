@@ -1,8 +1,6 @@
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.Formula;
-using MellaRio.Core.Spreadsheet.Formulas;
-using MellaRio.Core.Parser.Calculate;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Converter.Spreadsheet;
 using System.Globalization;
@@ -36,7 +34,7 @@ internal abstract class FormulaOperatorPtg : Ptg
 
     #region Properties
 
-    public override bool IsOperatorToken()
+    public virtual bool IsOperatorToken()
     {
         return true;
     }
@@ -101,7 +99,7 @@ internal abstract class FormulaOperatorPtg : Ptg
 
     #region Calculate
     public abstract void Calculate(FormulaUtil helper, Stack<object> stack, bool isCreateTempCells);
-    public abstract string[] SplitOperands(string strFormula, ref int iPos, FormulaUtil parser);
+    public abstract string[] ParseOperands(string strFormula, ref int iPos, FormulaUtil parser);
     #endregion
 
     #region Internal. ISerializable

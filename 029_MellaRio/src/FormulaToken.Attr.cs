@@ -246,7 +246,7 @@ internal partial class AttrToken : FunctionVarToken
     #endregion
     #region Public
 
-    public override void FormatOperands(FormulaUtil util, Stack<object> tokenStack, bool isArray)
+    public override void Calculate(FormulaUtil util, Stack<object> tokenStack, bool isArray)
     {
         string strSpaceValue = null;
         object item;
@@ -284,7 +284,7 @@ internal partial class AttrToken : FunctionVarToken
 
         if (flags != 0)
         {
-            base.FormatOperands(util, tokenStack, isArray);
+            base.Calculate(util, tokenStack, isArray);
         }
     }
 

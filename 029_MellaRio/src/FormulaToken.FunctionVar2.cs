@@ -66,7 +66,7 @@ internal class FunctionVarToken : FunctionToken
         return retValue;
     }
 
-    public override void FormatOperands(FormulaUtil util, Stack<object> tokenStack, bool isArray)
+    public override void Calculate(FormulaUtil util, Stack<object> tokenStack, bool isArray)
     {
         if (tokenStack == null)
         {
@@ -80,7 +80,7 @@ internal class FunctionVarToken : FunctionToken
 
         if (GetFunction() != ExcelFunction.CustomFunction)
         {
-            base.FormatOperands(util, tokenStack, isArray);
+            base.Calculate(util, tokenStack, isArray);
             return;
         }
 

@@ -312,7 +312,7 @@ class Reference3dToken : RelativeRefPtg, IRangeResolver, IFormulaRenderer
     /// <param name="column">Column index of a cell with this token.</param>
     /// <param name="arrayElement">Indicates whether this token is a child of array function.</param>
     /// <returns></returns>
-    public string ToString(FormulaUtil util, int row, int column, bool arrayElement)
+    public string RenderFormula(FormulaUtil util, int row, int column, bool arrayElement)
     {
         return base.ToString(util, row, column, arrayElement);
     }

@@ -78,7 +78,7 @@ internal class FunctionPtg : PtgBase
         return TOperation.TYPE_FUNCTION;
     }
 
-    protected override FormulaTokenAttribute[] GetOperandTokens()
+    protected override FormulaTokenAttribute[] GetTokenAttributes()
     {
 
         return null;
@@ -139,7 +139,7 @@ internal class FunctionPtg : PtgBase
     }
 
 
-    public override void ComposeOperands(FormulaUtil parser, Stack<object> calcStack, bool useExcelRandom)
+    public override void Calculate(FormulaUtil parser, Stack<object> calcStack, bool useExcelRandom)
     {
         string oper;
         string operand;

@@ -74,7 +74,7 @@ internal partial class FunctionToken : FormulaTokenBase
 	}
 
 	[SpecialName]
-	protected override FormulaTokenAttribute[] GetTokenCodes()
+	protected override FormulaTokenAttribute[] GetTokenAttributes()
 	{
 		return null;
 	}
@@ -126,7 +126,7 @@ internal partial class FunctionToken : FormulaTokenBase
 		return name;
 	}
 
-	public override void FormatOperands(FormulaUtil formulaUtil, Stack<object> operands, bool isForSerialization)
+	public override void Calculate(FormulaUtil formulaUtil, Stack<object> operands, bool isForSerialization)
 	{
 		if (operands.Count < m_paramCount)
 		{

@@ -64,7 +64,7 @@ internal class FunctionVarPtg : FunctionPtg
 		return array;
 	}
 
-	public override void ComposeOperands(FormulaUtil A_0, Stack<object> A_1, bool A_2)
+	public override void Calculate(FormulaUtil A_0, Stack<object> A_1, bool A_2)
 	{
 		string text = null;
 		StringBuilder stringBuilder = null;
@@ -83,7 +83,7 @@ internal class FunctionVarPtg : FunctionPtg
 		}
 		if (Function() != ExcelFunction.CustomFunction)
 		{
-			base.ComposeOperands(A_0, A_1, A_2);
+			base.Calculate(A_0, A_1, A_2);
 			return;
 		}
 		text = A_0.OperandsSeparator;

@@ -17,7 +17,7 @@ internal class ImagePartWriter
         package = writer;
     }
 
-    internal void WriteImages(PackageWriter3 writer)
+    internal void WriteImages(ArchiveWriter writer)
     {
         int key = 15;
         if (package.StringIndex != null && package.StringIndex.Count > 0)
@@ -62,7 +62,7 @@ internal class ImagePartWriter
         }
     }
 
-    internal void WriteEntries(RecordList records, Hashtable names, PackageWriter3 writer)
+    internal void WriteEntries(RecordList records, Hashtable names, ArchiveWriter writer)
     {
         int key = 1;
         int count = records.Count;

@@ -15,7 +15,7 @@ class PackagePartWriter
         this.targetValue = targetValue;
     }
 
-    internal void CopyPart(PackageWriter3 writer, string partName)
+    internal void CopyPart(ArchiveWriter writer, string partName)
     {
         RecordTable6 source = package.PackageState.Source;
         ArchiveEntry entry = source.FindEntry(partName);
@@ -48,7 +48,7 @@ class PackagePartWriter
         }
     }
 
-    void WritePart(PackageWriter3 writer, string partName)
+    void WritePart(ArchiveWriter writer, string partName)
     {
         MemoryStream stream = new MemoryStream();
         document.Save(stream);

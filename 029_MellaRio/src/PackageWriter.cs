@@ -23,7 +23,7 @@ internal partial class PackageWriter
     /// <summary>
     /// Use once per instance: the buffer is closed and set to null after the first write.
     /// </summary>
-    internal void Write(PackageWriter4 part, string name, PackageWriter3 target)
+    internal void Write(PackageWriter4 part, string name, ArchiveWriter target)
     {
         this.part = part;
         this.WriteRecords();

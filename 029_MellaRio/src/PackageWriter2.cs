@@ -8,7 +8,7 @@ internal class PackageWriter2
 {
     private Workbook2 m_workbook;
     private Stream m_stream;
-    private PackageWriter3 m_archive;
+    private ArchiveWriter m_archive;
     private PackageWriter5 m_package;
     private bool m_isLaterVersion;
     private RecordTable6 m_sourceRecords;
@@ -1144,7 +1144,7 @@ internal class PackageWriter2
             {
                 targetName = entry.GetName();
             }
-            if (entry.IsDirectory())
+            if (entry.IsDirectory)
             {
                 continue;
             }
@@ -1188,7 +1188,7 @@ internal class PackageWriter2
         {
             throw new CriteriaException(StatusCode.InvalidOperation, RecordTableEnumerator.b("", 2));
         }
-        m_archive = new PackageWriter3(m_stream);
+        m_archive = new ArchiveWriter(m_stream);
         m_archive.SetOption(ResolveResult.Deflate);
         m_archive.SetOption(TrendType2.Default);
     }

@@ -103,7 +103,7 @@ internal class PackageWriter5
 			while (enumerator.MoveNext())
 			{
 				ArchiveEntry entry = (ArchiveEntry)enumerator.Current;
-				if (entry.IsDirectory())
+				if (entry.IsDirectory)
 				{
 					continue;
 				}

@@ -47,7 +47,7 @@ internal class ParenthesesToken : UnaryOperatorToken
     }
 
 
-    public override string[] ParseFormulaString(string formulaString, ref int position, FormulaUtil formulaUtil)
+    public override string[] ParseOperands(string formulaString, ref int position, FormulaUtil formulaUtil)
     {
         int end = FormulaUtil.FindCorrespondingBracket(formulaString, position);
 
@@ -60,16 +60,13 @@ internal class ParenthesesToken : UnaryOperatorToken
     }
 
 
-    protected override FormulaTokenAttribute[] attributes
+    protected override FormulaTokenAttribute[] GetTokenAttributes()
     {
-        get 
-        { 
-            return m_attributes; 
-        }
+        return m_attributes; 
     }
 
 
-    public override ParseFormulaOptions ModifyFormulaParseOptions(ParseFormulaOptions options)
+    public override ParseFormulaOptions UpdateParseOptions(ParseFormulaOptions options)
     {
         return options;
     }

@@ -25,7 +25,7 @@ internal class ProjectWriter
     /// Entries are written in a fixed order inside one begin/end pair, and that order is kept here
     /// for every sheet.
     /// </summary>
-    internal void Save(PackageWriter4 sheetPart, string entryName, PackageWriter3 destination)
+    internal void Save(PackageWriter4 sheetPart, string entryName, ArchiveWriter destination)
     {
         part = sheetPart;
         WriteBody();

@@ -9,7 +9,7 @@ internal partial class SheetPartWriter
 		hyperlink = source;
 		stream = new System.IO.MemoryStream();
 	}
-	internal void Save(string name, PackageWriter3 target)
+	internal void Save(string name, ArchiveWriter target)
 	{
 		WriteBody();
 		SpreadsheetPackageWriter.WriteStreamEntry(name, stream, target);

@@ -603,7 +603,7 @@ internal class SheetXmlReader4
 			return data;
 		}
 		MemoryStream buffer = new MemoryStream();
-		PackageWriter3 writer = new PackageWriter3(buffer);
+		ArchiveWriter writer = new ArchiveWriter(buffer);
 		writer.ausa(ResolveResult.Deflate);
 		writer.ausa(TrendType2.None);
 		ArrayList manifest = new ArrayList();
@@ -660,7 +660,7 @@ internal class SheetXmlReader4
 		return data.Length > 6 && data[0] == (byte)'V' && data[1] == (byte)'C' && data[2] == (byte)'L' && data[3] == (byte)'M' && data[4] == (byte)'T' && data[5] == (byte)'F';
 	}
 
-	private void CopyEntry(ArchiveEntry entry, RecordTable6 archive, PackageWriter3 writer, int prefixLength)
+	private void CopyEntry(ArchiveEntry entry, RecordTable6 archive, ArchiveWriter writer, int prefixLength)
 	{
 		Stream stream = archive.fer(entry);
 		byte[] data = new byte[(int)entry.fjb()];
@@ -672,7 +672,7 @@ internal class SheetXmlReader4
 		writer.Flush();
 	}
 
-	private void WriteManifest(ArrayList entries, PackageWriter3 package)
+	private void WriteManifest(ArrayList entries, ArchiveWriter package)
 	{
 		XmlTextWriter writer = SpreadsheetWriter.CreateXmlPart(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), package);
 		writer.WriteStartDocument();

@@ -1,6 +1,6 @@
 internal partial class SheetXmlWriter10
 {
-    private PackageWriter3 archive;
+    private ArchiveWriter archive;
 
     private StyledCell sheetProvider;
 
@@ -88,7 +88,7 @@ internal partial class SheetXmlWriter10
 
     private string selectionKey;
 
-    public SheetXmlWriter10(PackageWriter3 package, StyledCell cell, string name)
+    public SheetXmlWriter10(ArchiveWriter package, StyledCell cell, string name)
 
     {
         int a = 18;

@@ -262,7 +262,7 @@ internal partial class SheetXmlWriter6
 
     }
 
-    private void SaveToPart(PackageWriter3 A_0, string A_1)
+    private void SaveToPart(ArchiveWriter A_0, string A_1)
     {
         MemoryStream memoryStream = new MemoryStream();
 

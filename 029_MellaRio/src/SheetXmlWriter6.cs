@@ -34,7 +34,7 @@ internal partial class SheetXmlWriter6
 		extraRecords = new ArrayList();
 	}
 
-	internal void WriteSheet(PackageWriter3 package, string partName)
+	internal void WriteSheet(ArchiveWriter package, string partName)
 	{
 		if (hasDrawings || hasStyles || hasSheets || hasStringEntries || hasUnlinkedItems)
 		{

@@ -9,7 +9,7 @@ internal partial class SpreadsheetPackageWriter
 {
    private Workbook2 workbook;
    private Stream outputStream;
-   private PackageWriter3 archiveWriter;
+   private ArchiveWriter archiveWriter;
    private PackageWriter5 package;
    private RecordTable6 sourceEntries;
    private bool option = true;
@@ -280,7 +280,7 @@ internal partial class SpreadsheetPackageWriter
       writer.Flush();
    }
 
-   private void WriteHyperlinks(PackageWriter3 writer)
+   private void WriteHyperlinks(ArchiveWriter writer)
    {
       NameCollection links;
       Hyperlink3 link;
@@ -870,11 +870,11 @@ internal partial class SpreadsheetPackageWriter
          throw new CriteriaException(StatusCode.SaveFailed, RecordTableEnumerator.b("", 4));
       }
 
-      archiveWriter = new PackageWriter3(outputStream);
+      archiveWriter = new ArchiveWriter(outputStream);
       archiveWriter.SetLevel(ResolveResult.BestCompression);
    }
 
-   private static XmlTextWriter CreateXmlEntry(string entryName, PackageWriter3 writer)
+   private static XmlTextWriter CreateXmlEntry(string entryName, ArchiveWriter writer)
    {
       ArchiveEntry entry = writer.CreateEntry(entryName);
 
@@ -906,7 +906,7 @@ internal partial class SpreadsheetPackageWriter
       targ.Flush();
    }
 
-   internal static void WriteStreamEntry(string entryName, MemoryStream data, PackageWriter3 writer)
+   internal static void WriteStreamEntry(string entryName, MemoryStream data, ArchiveWriter writer)
    {
       ArchiveEntry entry;
       byte[] buffer;

@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 internal class SpreadsheetWriter
 {
   internal System.Collections.ArrayList Parts;
-  private PackageWriter3 package;
+  private ArchiveWriter package;
   private Workbook2 workbook;
   internal SheetExporter Context;
   private XmlTextWriter writer;
@@ -23,7 +23,7 @@ internal class SpreadsheetWriter
   internal void WriteToStream(Stream A_0)
   {
     int num = 4;
-    this.package = new PackageWriter3(A_0);
+    this.package = new ArchiveWriter(A_0);
     this.package.ausa(ResolveResult.Normal);
     this.package.ausa(TrendType2.None);
     this.WriteCustomParts();
@@ -311,7 +311,7 @@ internal class SpreadsheetWriter
     this.package.Flush();
   }
 
-  internal static XmlTextWriter CreateXmlPart(string A_0, PackageWriter3 A_1)
+  internal static XmlTextWriter CreateXmlPart(string A_0, ArchiveWriter A_1)
   {
     ArchiveEntry entry = A_1.ause(A_0);
     entry.fja(DateTime.Now);

@@ -18,7 +18,7 @@ internal partial class SpreadsheetXmlWriter
 	/// <summary>
 	/// Save from the Book
 	/// </summary>
-	internal void WriteDocument(ArrayList sheetBaseStreams, PackageWriter3 workbookStream)
+	internal void WriteDocument(ArrayList sheetBaseStreams, ArchiveWriter workbookStream)
 	{
 		writer = SpreadsheetWriter.CreateXmlPart("", workbookStream);
 		TextPair workbookBaseStream = new TextPair("", "");

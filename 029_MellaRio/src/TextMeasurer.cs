@@ -510,7 +510,7 @@ internal partial class TextMeasurer
 			if(stream!=null)
 			{					
 				BinaryReader reader = new BinaryReader(XlsWorkbookLoader.DefaultResolver.fer(stream));
-				byte[] buffer = new byte[(int)stream.fjb];
+				byte[] buffer = new byte[(int)stream.fjb()];
 				reader.Read(buffer,0,buffer.Length);
 				DATA[file] = buffer;
 				return buffer;

@@ -82,12 +82,12 @@ internal class UnaryOperatorToken : FormulaTokenBase
 
 
 	#region Properties
-    public override TOperation OperationType
+    public override TOperation GetOperationType()
     {
-        get { return TOperation.TYPE_UNARY; }
+        return TOperation.TYPE_UNARY;
 	}
 
-    protected override FormulaTokenAttribute[] GetTokens()
+    protected override FormulaTokenAttribute[] GetTokenAttributes()
     {
         return _arrTokens;
     }
@@ -98,7 +98,7 @@ internal class UnaryOperatorToken : FormulaTokenBase
         return 1;
     }
 
-    public override void AppendFormula(FormulaUtil util, Stack<object> stackCalc, bool bIsArrayFormula)
+    public override void Calculate(FormulaUtil util, Stack<object> stackCalc, bool bIsArrayFormula)
     {
         if (stackCalc == null)
             throw new ArgumentNullException("stackCalc");

@@ -4,7 +4,7 @@ using MellaRio;
 /// <summary>
 /// Holds only static conversions, so the private constructor keeps it from being instantiated.
 /// </summary>
-internal class UnitConverter
+internal partial class UnitConverter
 {
 	/// <summary>
 	/// Equals int.MaxValue / 65536, the largest value whose 16.16 fixed-point form still fits in an

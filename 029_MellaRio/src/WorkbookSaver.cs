@@ -11,7 +11,7 @@ partial class WorkbookSaver
         this.region = sheetRegion;
         this.stream = new MemoryStream();
     }
-    internal void Save(string entryName, PackageWriter3 target)
+    internal void Save(string entryName, ArchiveWriter target)
     {
         this.WriteHeader();
         SpreadsheetPackageWriter.WriteStreamEntry(entryName, this.stream, target);

@@ -16,7 +16,7 @@ internal partial class WorkbookWriter {
             i++;
         }
     }
-    internal void Save(string A_0, PackageWriter3 A_1) {
+    internal void Save(string A_0, ArchiveWriter A_1) {
         WriteBookSection();
         SpreadsheetPackageWriter.WriteStreamEntry(A_0, stream, A_1);
         stream.Close();

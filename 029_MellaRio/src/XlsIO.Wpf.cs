@@ -16,7 +16,7 @@ internal partial class SheetStreamWriter
 		stream = new MemoryStream();
 	}
 
-	internal void WriteFile(string name, PackageWriter3 writer)
+	internal void WriteFile(string name, ArchiveWriter writer)
 	{
 		WriteRecords();
 		SpreadsheetPackageWriter.WriteStreamEntry(name, stream, writer);

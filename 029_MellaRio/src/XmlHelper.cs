@@ -134,7 +134,7 @@ internal partial class XmlHelper
     }
 
     // Create a zip entry based on the zip entry path, and xml content exporting  XmlTextWriter
-    internal static System.Xml.XmlTextWriter CreatePackageXmlWriter(string inZipPath, PackageWriter3 outStream)
+    internal static System.Xml.XmlTextWriter CreatePackageXmlWriter(string inZipPath, ArchiveWriter outStream)
     {
         var newEntry = outStream.ause(inZipPath);
         newEntry.fja(System.DateTime.Now);

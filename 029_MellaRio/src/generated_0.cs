@@ -143,7 +143,7 @@ internal enum StepKind2
 [CLSCompliant(false)]
 internal interface IFormulaRenderer : ExternalReferencePtg
 {
-    string Render(MellaRio.Core.Spreadsheet.FormulaUtil formulaUtil, int firstIndex, int secondIndex, bool flag);
+    string RenderFormula(MellaRio.Core.Spreadsheet.FormulaUtil formulaUtil, int firstIndex, int secondIndex, bool flag);
 }
 
 [CLSCompliant(false)]

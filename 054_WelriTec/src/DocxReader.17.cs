@@ -71,8 +71,8 @@ internal partial class DocxReader : System.IDisposable {
             string name = reader.LocalName;
             if (name == WelriTec.BookmarkStart.b("", 5)) {
                 string abstractId = reader.GetAttribute(WelriTec.BookmarkStart.b("", 5), attributeNames[WelriTec.BookmarkStart.b("", 5)]);
-                if (AbstractStyleNames().ContainsKey(abstractId) && !NumberingStyleNames().ContainsKey(Id)) {
-                    NumberingStyleNames().Add(Id, AbstractStyleNames()[abstractId]);
+                if (AbstractStyleNames().ContainsKey(abstractId) && !ListStyleNames.ContainsKey(Id)) {
+                    ListStyleNames.Add(Id, AbstractStyleNames()[abstractId]);
                 }
             }
             else if (name == WelriTec.BookmarkStart.b("", 5)) {
@@ -107,7 +107,7 @@ internal partial class DocxReader : System.IDisposable {
             listOverride.Name = WelriTec.BookmarkStart.b("", 9) + System.Guid.NewGuid();
             ListOverrideNames().Add(Id, listOverride.Name);
             document.ListOverrides.AddOverride(listOverride);
-            listOverride.SetListIndex(NumberingStyleNames().Count);
+            listOverride.SetListIndex(ListStyleNames.Count);
         }
         level = reader.GetAttribute(WelriTec.BookmarkStart.b("", 9), attributeNames[WelriTec.BookmarkStart.b("", 9)]);
         if (level == null) {

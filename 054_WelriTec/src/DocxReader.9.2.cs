@@ -84,10 +84,10 @@ private void ReadTableStyle(System.Xml.XmlReader reader, WelriTec.Table table)
             (table.TableFormat.FormatRevision.GetRevisionFormat() as WelriTec.Formatting.RowFormat).SetAttr(4006, attribute);
             return;
         }
-        if (this.GetStyleIdMap().ContainsKey(attribute)
-            && this.document.Styles.FindByName(this.GetStyleIdMap()[attribute], StyleType.TableStyle) != null)
+        if (this.StyleNameIds.ContainsKey(attribute)
+            && this.document.Styles.FindByName(this.StyleNameIds[attribute], StyleType.TableStyle) != null)
         {
-            table.SetStyleName(this.GetStyleIdMap()[attribute]);
+            table.SetStyleName(this.StyleNameIds[attribute]);
         }
         table.TableFormat.SetAttr(4006, attribute);
     }

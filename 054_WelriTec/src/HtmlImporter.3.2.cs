@@ -1,5 +1,7 @@
 using System;
 
+// A piece of the HTML reader HtmlImporter, whose other pieces stay out of the build (see WelriTec.csproj).
+#if WELRITEC_HTMLIMPORTER_PIECE
 internal partial class HtmlImporter : ConverterBase, System.IDisposable
 {
     // Methods
@@ -114,6 +116,7 @@ internal partial class HtmlImporter : ConverterBase, System.IDisposable
         return A_0;
     }
 }
+#endif
 
 internal class TextCodec
 {

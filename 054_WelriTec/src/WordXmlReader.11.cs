@@ -6,7 +6,7 @@ using System.Xml;
 using WelriTec;
 using WelriTec.Documents;
 
-internal partial class WordXmlReader : IDisposable
+internal partial class DocxReader : IDisposable
 {
     private void ParseSdtProperties(XmlReader reader, SDTProperties properties)
     {

@@ -9,7 +9,7 @@ using WelriTec.Fields;
 using WelriTec.Collections;
 using WelriTec.Interface;
 
-internal partial class WordXmlReader : IDisposable
+internal partial class DocxReader : IDisposable
 {
 	private DisplacedByCustomXml ReadDisplacedByCustomXml(XmlReader reader)
 	{

@@ -4,15 +4,14 @@ using System.IO;
 
 internal partial class DeflateOutputStream : StreamWrapper
 	{
-		private readonly DeflaterStream deflater;
-
+		// The deflater of the embedded zlib copy (held nowhere) is the System.IO.Compression writer of the other half
+		// (Gaps/A); each write is sync-flushed to the output, as before.
 		internal DeflateOutputStream(Stream stream)
-			: base(stream) => this.deflater = new DeflaterStream(this.innerStream, LanvoDex.General.Paper.Base.Zip.CompressionMode.Compress);
+			: this(stream, Spire.Compression.CompressionLevel.Normal, false) { }
 
 		public override void Write(byte[] buffer, int offset, int count)
 		{
-			this.deflater.Write(buffer, offset, count);
-			this.deflater.Flush();
-			this.deflater.FlushPending();
+			this.Write(buffer, offset, count, false);
+			this.body.Flush();
 		}
 	}

@@ -16,12 +16,12 @@ internal class Html5DocumentWriter : HtmlWriter
     protected override void BeginPage()
     {
         int page = 2;
-        PageBuilder().WriteDocType(PdfNamedAction.DecryptString(string.Empty, page), null, null, null);
+        PageBuilder().WriteDocType2(PdfNamedAction.DecryptString(string.Empty, page), null, null, null);
     }
 
     protected override void Save()
     {
-        PageBuilder().StartElement(HtmlElementTag.Meta).AddAttribute(HtmlElement.CharSet, PageBuilder().GetEncoding().WebName).Close();
+        PageBuilder().OpenTag(HtmlElementTag.Meta).SetAttribute(HtmlElement.CharSet, PageBuilder().Encoding.WebName).EndElement();
     }
 
     protected override string EndPage()

@@ -15,7 +15,7 @@ internal class HtmlBuilder
     public Encoding Encoding
     {
         get {
-            return this.writer.Output.Settings.Encoding;
+            return this.writer.GetWriter().Settings.Encoding;
         }
     }
 
@@ -51,7 +51,7 @@ internal class HtmlBuilder
 
     public HtmlBuilder WithStyle()
     {
-        this.writer.BeginListBuffer();
+        this.writer.CreateListStyle();
         return this;
     }
 
@@ -63,13 +63,13 @@ internal class HtmlBuilder
 
     public HtmlBuilder CloseStyle()
     {
-        this.writer.EndListBuffer();
+        this.writer.EndListStyle();
         return this;
     }
 
     public HtmlBuilder AddStyledText(string text, HtmlListStyleSettings styleSettings)
     {
-        this.writer.RegisterListStyles(text, styleSettings);
+        this.writer.WriteStyled(text, styleSettings);
         return this;
     }
 
@@ -244,7 +244,7 @@ internal class HtmlBuilder
 
     public HtmlBuilder WriteDocType2(string name, string publicId, string systemId, string subset)
     {
-        this.writer.Output.WriteDocType(name, publicId, systemId, subset);
+        this.writer.GetWriter().WriteDocType(name, publicId, systemId, subset);
         return this;
     }
 }

@@ -308,7 +308,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		MarkList();
 		string name = (string)attributes.GetValue(FormatAttributeEnum.ListStyleName);
 		ListStyleInfo listStyle = FindListStyle(name);
-		if (listStyle.Type() != ListType.Bulleted)
+		if (listStyle.ListType() != ListType.BulletList)
 		{
 			htmlBuilder.OpenOrderedList();
 		}
@@ -355,7 +355,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 	/// </summary>
 	public void SetIndex(int index, FormatAttributes attributes)
 	{
-		((ListStyleInfo)listStyles[listStyles.Count - 1]).SetIndex(new IndexHolder(index));
+		((ListStyleInfo)listStyles[listStyles.Count - 1]).RegisterItem(new IndexHolder(index));
 	}
 
 	public void Reset()

@@ -315,6 +315,9 @@ internal class EncodedCmapTable : CmapTable
     }
 }
 
+// 062 IdentityLookup : LookupBase is 024 DocumentWriter : FontWriter (the font-writer family), named by no compiled file; its base
+// LookupBase is held by no folder: out with that family (024 FontInfo.CreateWriter, which nothing calls).
+#if LANVODEX_FONT_WRITER_FAMILY
 internal sealed class IdentityLookup : LookupBase
 {
     private readonly bool compress;
@@ -352,6 +355,8 @@ internal sealed class IdentityLookup : LookupBase
         return id;
     }
 }
+
+#endif
 
 internal class FileSource : StreamSource
 {

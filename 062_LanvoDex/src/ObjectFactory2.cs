@@ -71,33 +71,33 @@ internal class ObjectFactory2 : sprᴫ
                 return cIDFontCharStringToken;
             }
             sourceToken = (sprᩨ)token;
-            cIDFontCharStringToken.ᜀ(sourceToken.ᜍ().ᜁ().Source());
-            if (sourceToken.ᜍ().ᜉ() != null)
+            cIDFontCharStringToken.ᜀ(sourceToken.Tables().ᜁ().Source());
+            if (sourceToken.Tables().Width != null)
             {
-                cIDFontCharStringToken.ᜍ().ᜀ(new ImageStreamWriter(cIDFontCharStringToken.ᜍ()));
-                sourceToken.ᜍ().ᜉ().GetTableData(out ctFetched, out resourceID, out categoryID);
-                cIDFontCharStringToken.ᜍ().ᜉ().buffer = ctFetched;
+                cIDFontCharStringToken.Tables().Width = new ImageStreamWriter(cIDFontCharStringToken.Tables());
+                sourceToken.Tables().Width.ReadRawTable(out ctFetched, out resourceID, out categoryID);
+                cIDFontCharStringToken.Tables().Width.tableData = ctFetched;
             }
-            if (sourceToken.ᜍ().ᜍ() != null)
+            if (sourceToken.Tables().Align != null)
             {
-                cIDFontCharStringToken.ᜍ().ᜀ(new PrepTable(cIDFontCharStringToken.ᜍ()));
-                sourceToken.ᜍ().ᜍ().GetTableData(out ctFetched, out resourceID, out categoryID);
-                cIDFontCharStringToken.ᜍ().ᜍ().program = ctFetched;
+                cIDFontCharStringToken.Tables().Align = new PrepTable(cIDFontCharStringToken.Tables());
+                sourceToken.Tables().Align.ReadRawTable(out ctFetched, out resourceID, out categoryID);
+                cIDFontCharStringToken.Tables().Align.Instructions = ctFetched;
             }
-            if (sourceToken.ᜍ().ᜌ() != null)
+            if (sourceToken.Tables().Height != null)
             {
-                cIDFontCharStringToken.ᜍ().ᜀ(new FontProgramTable(cIDFontCharStringToken.ᜍ()));
-                sourceToken.ᜍ().ᜌ().GetTableData(out ctFetched, out resourceID, out categoryID);
-                cIDFontCharStringToken.ᜍ().ᜌ().fontData = ctFetched;
+                cIDFontCharStringToken.Tables().Height = new FontProgramTable(cIDFontCharStringToken.Tables());
+                sourceToken.Tables().Height.ReadRawTable(out ctFetched, out resourceID, out categoryID);
+                cIDFontCharStringToken.Tables().Height.program = ctFetched;
             }
-            if (sourceToken.ᜍ().ᜇ() != null)
+            if (sourceToken.Tables().Parent != null)
             {
-                cIDFontCharStringToken.ᜍ().ᜇ().ᜄ(sourceToken.ᜍ().ᜇ().ᜈ());
-                cIDFontCharStringToken.ᜍ().ᜇ().ᜁ(sourceToken.ᜍ().ᜇ().ᜌ());
-                cIDFontCharStringToken.ᜍ().ᜇ().ᜃ(sourceToken.ᜍ().ᜇ().ᜍ());
-                cIDFontCharStringToken.ᜍ().ᜇ().ᜇ(sourceToken.ᜍ().ᜇ().ᜉ());
-                cIDFontCharStringToken.ᜍ().ᜇ().ᜆ(sourceToken.ᜍ().ᜇ().ᜅ());
-                cIDFontCharStringToken.ᜍ().ᜇ().ᜅ(sourceToken.ᜍ().ᜇ().ᜆ());
+                cIDFontCharStringToken.Tables().Parent.MaxStorage = sourceToken.Tables().Parent.MaxStorage;
+                cIDFontCharStringToken.Tables().Parent.MaxFunctionDefs = sourceToken.Tables().Parent.MaxFunctionDefs;
+                cIDFontCharStringToken.Tables().Parent.MaxInstructionDefs = sourceToken.Tables().Parent.MaxInstructionDefs;
+                cIDFontCharStringToken.Tables().Parent.MaxStackElements = sourceToken.Tables().Parent.MaxStackElements;
+                cIDFontCharStringToken.Tables().Parent.MaxSizeOfInstructions = sourceToken.Tables().Parent.MaxSizeOfInstructions;
+                cIDFontCharStringToken.Tables().Parent.MaxTwilightPoints = sourceToken.Tables().Parent.MaxTwilightPoints;
             }
         }
         else

@@ -40,6 +40,8 @@ internal class OpacityOperation : ColorOperation
         return new OpacityOperation();
     }
 }
+// 062's rendering of the DrawingML scheme/named colour on ProcessChain; the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
+#if LANVODEX_062_COLOR_COPY
 internal class ThemeColorFill : ProcessChain
 {
     ThemeColor themeColor;
@@ -69,6 +71,7 @@ internal class ThemeColorFill : ProcessChain
         return colorRef;
     }
 }
+#endif
 internal class OffsetOperation : ColorOperation
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -449,6 +452,8 @@ internal class HueScaleOperation : ColorOperation
 /// <summary>
 /// Color resolved from its name.
 /// </summary>
+// 062's rendering of the DrawingML scheme/named colour on ProcessChain; the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
+#if LANVODEX_062_COLOR_COPY
 internal class NamedColorFill : ProcessChain
 {
     private string name;
@@ -496,4 +501,5 @@ internal class NamedColorFill : ProcessChain
         return colorRef;
     }
 }
+#endif
 #endregion

@@ -56,6 +56,67 @@ internal class ArchiveWriter : Stream
 	}
 
 	// Closes the entry being written: its data is what was written since aupw.
+	// The names the callers of the other rendering (typed PackageWriter3 there) use.
+	internal void ausa(CompressionLevel2 level)
+	{
+		aups(level);
+	}
+
+	internal void ausa(ArchiveFlag flag)
+	{
+		aups(flag);
+	}
+
+	internal void SetOption(CompressionLevel2 level)
+	{
+		aups(level);
+	}
+
+	internal void SetOption(ArchiveFlag flag)
+	{
+		aups(flag);
+	}
+
+	internal void SetLevel(CompressionLevel2 level)
+	{
+		aups(level);
+	}
+
+	internal void SetCompression(CompressionLevel2 level)
+	{
+		aups(level);
+	}
+
+	internal void SetCompression(ArchiveFlag flag)
+	{
+		aups(flag);
+	}
+
+	internal ZipEntry ause(string name)
+	{
+		return aupw(name);
+	}
+
+	internal ZipEntry AddEntry(string name)
+	{
+		return aupw(name);
+	}
+
+	internal ZipEntry CreateEntry(string name)
+	{
+		return aupw(name);
+	}
+
+	internal void CloseEntry()
+	{
+		auqo();
+	}
+
+	internal void ausv()
+	{
+		auqn();
+	}
+
 	internal void auqo()
 	{
 		if (currentEntry == null)
@@ -137,13 +198,17 @@ internal enum CompressionLevel2
 	BestSpeed = 1,
 	Normal = 5,
 	Best = 9,
-	BestCompression = 9
+	BestCompression = 9,
+	// The default level, and the name the deflate-method callers pass (deflate at the default level).
+	Default = 5,
+	Deflate = 5
 }
 
 // Whether the package writer uses ZIP64 records.
 internal enum ArchiveFlag
 {
 	None,
+	Default = None,
 	Never,
 	Always
 }

@@ -29,6 +29,62 @@ internal class PackageArchive : IEnumerable
 		return faw(stream);
 	}
 
+	// The names the callers of the RecordTable6 rendering use (alias in RenamedTypes.MR2.cs).
+	internal static PackageArchive fdk(Stream stream)
+	{
+		return faw(stream);
+	}
+
+	internal ZipEntry ffk(string name)
+	{
+		return fcw(name);
+	}
+
+	internal ZipEntry GetEntry(string name)
+	{
+		return fcw(name);
+	}
+
+	internal ZipEntry fer(int index)
+	{
+		return archive[index];
+	}
+
+	internal int ffm()
+	{
+		return archive.Count;
+	}
+
+	internal int fdp(string name, bool ignoreCase)
+	{
+		return fbb(name, ignoreCase);
+	}
+
+	internal Stream fer(ZipEntry entry)
+	{
+		return fcd(entry);
+	}
+
+	internal Stream OpenEntry(ZipEntry entry)
+	{
+		return fcd(entry);
+	}
+
+	internal Stream OpenEntryStream(ZipEntry entry)
+	{
+		return fcd(entry);
+	}
+
+	internal Stream GetEntryStream(ZipEntry entry)
+	{
+		return fcd(entry);
+	}
+
+	internal void ffj()
+	{
+		fcv();
+	}
+
 	internal ZipEntry fcw(string name)
 	{
 		return archive[name];

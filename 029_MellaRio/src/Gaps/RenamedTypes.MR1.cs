@@ -10,3 +10,5 @@ global using XfRecord = global::ExtendedFormatRecord;
 global using ObjSubRecordBase = global::ObjSubRecord;
 // The XLSB record (number, payload, written with variable-length header): BiffRecord (BiffRecord.2.cs).
 global using RecordBase2 = global::BiffRecord;
+// The drawing record base for the record files that do not import its namespace.
+global using MsoRecordBase = MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecordBase;

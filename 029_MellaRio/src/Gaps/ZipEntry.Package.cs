@@ -60,6 +60,57 @@ internal partial class ZipEntry
 		m_dateModified = value;
 	}
 
+	// The names the callers of the ArchiveEntry rendering use (alias in RenamedTypes.MR2.cs).
+	internal string fjn()
+	{
+		return Name;
+	}
+
+	internal string GetName()
+	{
+		return Name;
+	}
+
+	internal long fjb()
+	{
+		return UncompressedSize;
+	}
+
+	internal long Size()
+	{
+		return UncompressedSize;
+	}
+
+	internal bool fkd()
+	{
+		return IsDirectory;
+	}
+
+	internal bool gym()
+	{
+		return IsDirectory;
+	}
+
+	internal void fja(DateTime value)
+	{
+		fgm(value);
+	}
+
+	internal void gwr(DateTime value)
+	{
+		fgm(value);
+	}
+
+	internal void SetDateTime(DateTime value)
+	{
+		fgm(value);
+	}
+
+	internal void SetLastModified(DateTime value)
+	{
+		fgm(value);
+	}
+
 	internal DateTime DateModified
 	{
 		get { return m_dateModified; }

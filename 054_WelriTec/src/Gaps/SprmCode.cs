@@ -66,6 +66,8 @@ namespace WelriTec.Documents.Converters.BinaryDoc
 		PFOverflowPunct = 0x2435,
 		PFPageBreakBefore = 0x2407,
 		PFTopLinePunct = 0x2436,
+		PFSideBySide = 0x2404, // the Word 97 sprm between PJc and PFKeep (SprmCodes.Sprm2404)
+		PCrLf = 0x2444, // the Word 97 sprm after PFNumRMIns (SprmCodes.Sprm2444); the readers skip it
 		PFTtp = 0x2417,
 		PFUsePgsuSettings = 0x2447,
 		PFWidowControl = 0x2431,

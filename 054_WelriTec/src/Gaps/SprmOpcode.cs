@@ -147,6 +147,8 @@ internal enum SprmOpcode
 	PFOverflowPunct = 0x2435,
 	PFPageBreakBefore = 0x2407,
 	PFTopLinePunct = 0x2436,
+	PFSideBySide = 0x2404, // sprmPFSideBySide of the Word 97 list (SprmCodes.Sprm2404)
+	PFCrLf = 0x2444, // the Word 97 sprm after PFNumRMIns (SprmCodes.Sprm2444)
 	PFTtp = 0x2417,
 	PFUsePgsuSettings = 0x2447,
 	PFWidowControl = 0x2431,

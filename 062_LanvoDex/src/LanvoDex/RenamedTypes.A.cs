@@ -160,3 +160,15 @@ global using FinderFactoryBase = global::IFontDataFinder;
 // (GlyphIdKey) or a glyph name (GlyphNameKey)) is the glyph key EquatableKey (glyph id IntBox, glyph name StringKey), which
 // FontBase's subclass FontBase2 names in the same slots (GetGlyph(EquatableKey), GlyphNames()).
 global using GlyphKey = global::EquatableKey;
+// 024's FontInstance (Type1/CFF font: FontFace.PrimaryInstance/SecondaryInstance, FontProgram.GetGlyph/FindFont/LoadFont, TextOperandParser.5)
+// is 062's FontBase slot for slot (both make their charstring interpreter for a glyph with `this`: 024 PdfPageProcessor = 062
+// PdfContentProcessor); 024 FontInstance.cs and PdfPageProcessor.cs are out (A.props).
+global using FontInstance = global::FontBase;
+// 062's FontLocator (IFontFaceFactory.CreateFromFile/CreateFromPath/CreateDerived, IFontDataFinder.Find(locators, criteria)) is the
+// font-format key KeyedItem its implementer ObjectFactory2 takes at those spots (objectType == SharedRegistry.Context()) and
+// PageFontBase returns as IFontFace.Name; 015 renders it as NamedItem.
+global using FontLocator = global::KeyedItem;
+// 062 FontBase's FontFace (PrimaryFont/SecondaryFont: `new FontFace(FontName())`, the IFont slot IFontFace names Ascent/Descent:
+// CultureNameTable) is the localized name table CultureNameTable, which 015's copy DocumentFont builds at the same spot
+// (`new CultureNameTable(Name())`); the compiled class of that name was 024 FontFace.cs, a copy of FontBase itself (out, A.props).
+global using FontFace = global::CultureNameTable;

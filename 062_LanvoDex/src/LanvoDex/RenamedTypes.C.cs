@@ -202,3 +202,13 @@ global using SvgPage = global::PageNode;
 // The on/off property of the Word binary-format model under a second name: 024 CellFormat, StyleDefinition and
 // officeToPdf build new ToggleProperty(true) / new ToggleProperty(operand byte) as BandStyle builds CellMargin (Gaps/C).
 global using ToggleProperty = global::CellMargin;
+// The PDF-to-HTML markup writer (XmlWriter over the HTML file, open-element stack, class styles into the
+// style files) under the names 062 HtmlWriter.2/HtmlBuilder give it: 024 HtmlExportWriter; its lower-casing
+// subclass (tag and attribute names in the invariant culture) is 024 InvariantNameNormalizer; the style set
+// it collects is HtmlListStyleSettings (= 024 HtmlListStyleMap, indexer by HtmlListStyle).
+global using HtmlMarkupWriter = global::HtmlExportWriter;
+global using HtmlElementWriter = global::HtmlExportWriter;
+global using LowercaseKeyProvider = global::InvariantNameNormalizer;
+global using ListStyleWriter = global::HtmlListStyleSettings;
+// The HTML writer's list style (list type and name, its items by index): 024 ListFormatEntry.
+global using ListStyleInfo = global::ListFormatEntry;

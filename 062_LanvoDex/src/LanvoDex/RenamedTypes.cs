@@ -81,7 +81,7 @@ global using CueValue = global::UrlValue;
 global using CurveFactory = global::PathFactory;
 global using DataLabels = global::ItemIndex;
 global using DataWriter2 = global::NumberFormatter2;
-global using DeflateState = global::Deflater;
+// (DeflateState = Deflater: the embedded zlib copy is out of the build, LanvoDex.B.props.)
 global using Diagnostics = global::NativeMethods;
 global using DrawPolyline = global::Polyline;
 global using DrawingPen = global::ClipRegion2;
@@ -253,6 +253,8 @@ global using sprṌ = global::ChartAxis;
 global using Declaration = global::CssPropertyBase;
 global using OutputWriter = global::ByteWriter;
 global using Axis = global::ChartAxis;
-global using Glyphs = global::FontData;
+// Glyphs is the XPS <Glyphs> element (024 GlyphRenderer.RenderGlyphs, GlyphRenderer.3/.4/.6, 062 XpsPageRenderer: UnicodeString,
+// FontRenderingEmSize, OriginX, RenderTransform, GlyphsRenderTransform, Clip, Opacity), not the font data FontData; no folder holds
+// that element class (nor XPS Canvas/FixedPage), so the former alias Glyphs = FontData is gone.
 global using AttributeNode = global::DocumentFragmentNode;
 global using Geometry = global::GeometryHelper;

@@ -104,6 +104,12 @@ internal class BigEndianWriter3 : IDisposable
 		WriteBytes(Encoding.ASCII.GetBytes(A_0));
 	}
 
+	// A string in the named character set (015 NameTable3 writes its name records so; the reader's ReadEncodedString is the twin).
+	public void WriteText(string A_0, string A_1)
+	{
+		WriteBytes(Encoding.GetEncoding(A_1).GetBytes(A_0));
+	}
+
 	public void Flush()
 	{
 		writer.Flush();

@@ -50,6 +50,9 @@ namespace LanvoDex.Actions
 
 		// Hidden-string helpers that no folder holds: each returns its text argument unchanged.
 		internal static string b(string A_0, int A_1) { return A_0; }
+		// Hidden strings by number alone (no text argument): they come back empty.
+		internal static string b(int A_0, int A_1) { return string.Empty; }
+		internal static string ToPdfKey(int A_0, int A_1) { return string.Empty; }
 		internal static string DecodeString(string A_0, int A_1) { return A_0; }
 		internal static string GetString(string A_0, int A_1) { return A_0; }
 		internal static string Decode(string A_0, int A_1) { return A_0; }

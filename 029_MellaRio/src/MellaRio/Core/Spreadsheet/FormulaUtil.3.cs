@@ -261,7 +261,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (p.IsOperation)
                 {
                     FormulaTokenBase op = (FormulaTokenBase)(object)p;
-                    op.reduceOperands(this, operands, ForceAbsolute);
+                    op.Calculate(this, operands, ForceAbsolute);
                     continue;
                 }
 

@@ -18,7 +18,7 @@ namespace MellaRio.Core.Spreadsheet
 			foreach (Ptg token in tokens)
 			{
 				AttrToken attr = token as AttrToken;
-				if (attr != null && (attr.IsGoto() || attr.IsIf() || attr.IsSemi()))
+				if (attr != null && (attr.IsGoto || attr.IsIf || attr.IsSemi))
 				{
 					continue;
 				}
