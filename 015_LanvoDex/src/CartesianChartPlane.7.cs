@@ -487,7 +487,7 @@ internal class CartesianChartPlane : ChartPlane
         PointF position = new PointF(left, top);
         text.GetContent().GetTransform().Translate(position.X, position.Y);
 
-        ElementStyle style = new ElementStyle();
+        DrawingElement style = new DrawingElement();
         style.Add((DrawingElement)text.GetContent());
 
         if (!vertical && RotateLabels)

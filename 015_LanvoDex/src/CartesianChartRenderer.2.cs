@@ -255,7 +255,7 @@ internal partial class CartesianChartRenderer:ChartPlaneRenderer
         }
         PointF position=new PointF(x, y);
         label.GetElement().GetTransform().Translate(position.X, position.Y);
-        ElementStyle style=new ElementStyle();
+        DrawingElement style=new DrawingElement();
         style.AddChild((IRenderable)label.GetElement());
         if(!isVertical&&AreLabelsRotated())
         {

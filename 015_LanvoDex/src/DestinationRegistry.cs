@@ -44,7 +44,7 @@ internal class DestinationRegistry : IEnumerable
 		}
 		else
 		{
-			target = ResourceResolverBase.MakeRelativePath(root, target);
+			target = ResourceContainerBase.MakeRelativePath(root, target);
 		}
 		PageEntry existing = (PageEntry)entriesByTarget[target];
 		if (existing != null)

@@ -80,13 +80,13 @@ internal class FontDataReader : BinaryReader
 		return new RectangleF(array[3], array[2], array[1], array[0]);
 	}
 
-	internal ColorValue ReadRgbColor()
+	internal ArgbColor ReadRgbColor()
 	{
 		int red = ReadByte();
 		int green = ReadByte();
 		int blue = ReadByte();
 		ReadByte();
-		return new ColorValue(red, green, blue);
+		return new ArgbColor(red, green, blue);
 	}
 
 	internal PointF[] ReadCountedPointFArray()

@@ -23,7 +23,7 @@ internal class LayoutElementWrapper : LayoutElementBase
     {
         base.Render(canvas);
         ShapePath path = ShapePath.FromRectangleFigure(Bounds);
-        path.Owner = new ElementStyle(Color2.Black);
+        path.Owner = new PenSettings(Color2.Black);
         canvas.AddElement(path);
     }
 

@@ -1,7 +1,7 @@
 internal class Node2 : ContentNode, IVisitable
 {
     private TransformMatrix target;
-    private StyleSheet style;
+    private RectangleBox style;
     private PsHyperlink container;
     private BitmapData2 data;
 
@@ -15,12 +15,12 @@ internal class Node2 : ContentNode, IVisitable
         container = value;
     }
 
-    public StyleSheet GetStyle()
+    public RectangleBox GetStyle()
     {
         return style;
     }
 
-    public void SetStyle(StyleSheet value)
+    public void SetStyle(RectangleBox value)
     {
         style = value;
     }
@@ -45,7 +45,7 @@ internal class Node2 : ContentNode, IVisitable
         data = value;
     }
 
-    public override void Accept(ContentVisitor visitor)
+    public override void Accept(sprẸ visitor)
     {
         if (GetStyle() == null)
         {

@@ -23,7 +23,7 @@ internal class PageBuilder
         FloatingElement newBrick;
 
         ShapePath line = ShapePath.FromRectangleFigure(root.Rectangle());
-        line.Owner(new ElementStyle(Color2.Border, 2f));
+        line.Owner(new PenSettings(Color2.Border, 2f));
         page.Add(line);
 
         CodeKey font = FontFactory.Default().CreateFont(LanvoDex.Actions.PdfNamedAction.b("", 0), 8, FontStyle.Regular);
@@ -77,7 +77,7 @@ internal class PageBuilder
                 continue;
             }
             ShapePath lineB = ShapePath.FromRectangleFigure(line.Rectangle());
-            lineB.Owner(new ElementStyle(ColorMapper.Map(color), 1));
+            lineB.Owner(new PenSettings(ColorMapper.Map(color), 1));
             page.Add(lineB);
 
             PointF l = line.Location();
@@ -85,7 +85,7 @@ internal class PageBuilder
             PointF center = new PointF(l.X + 2, line.Location().Y);
 
             ShapePath centerB = ShapePath.FromLine(line.Location(), center);
-            centerB.Owner(new ElementStyle(Color2.Marker, 2f));
+            centerB.Owner(new PenSettings(Color2.Marker, 2f));
             page.Add(centerB);
 
             if (showWords)
@@ -94,7 +94,7 @@ internal class PageBuilder
                 {
                     WordElement word = (WordElement)wordR.Element();
                     ShapePath wordB = ShapePath.FromRectangleFigure(word.Rectangle());
-                    wordB.Owner(new ElementStyle(Color2.Spacing, 1));
+                    wordB.Owner(new PenSettings(Color2.Spacing, 1));
                     page.Add(wordB);
                 }
             }
@@ -112,7 +112,7 @@ internal class PageBuilder
             WordElement word = wordR.Element() as WordElement;
 
             ShapePath wordB = ShapePath.FromRectangleFigure(word.Rectangle());
-            wordB.Owner(new ElementStyle(ColorMapper.Map(color), 1));
+            wordB.Owner(new PenSettings(ColorMapper.Map(color), 1));
             page.Add(wordB);
         }
     }
@@ -127,7 +127,7 @@ internal class PageBuilder
             }
             FlowTextElement tempC = charR.Element() as FlowTextElement;
             ShapePath charB = ShapePath.FromRectangleFigure(tempC.Rectangle());
-            charB.Owner(new ElementStyle(ColorMapper.Map(color), 1));
+            charB.Owner(new PenSettings(ColorMapper.Map(color), 1));
             page.Add(charB);
         }
     }

@@ -7,6 +7,10 @@ using LanvoDex;
 using LanvoDex.Actions;
 using LanvoDex.Exporting;
 
+// ResourceResolverBase: another copy of the package-part container 015 ResourceContainerBase (compiled; the same members:
+// entries, root links, FindEntry/GetEntry/ResolveEntry/AddEntry, Save = WriteTo, MakeRelativePath/CombinePath) on a part
+// class Attachment (= ArchiveEntry) held nowhere; nothing derives from it.
+#if LANVODEX_015_RESOLVER_COPY
 internal abstract class ResourceResolverBase
 {
     private const string PathSeparator = "/";
@@ -271,6 +275,7 @@ internal abstract class ResourceResolverBase
         this.root = new DestinationRegistry(PdfNamedAction.b("", 13));
     }
 }
+#endif
 
 internal sealed partial class ResourceCache
 {

@@ -140,7 +140,7 @@ internal partial class PdfPageCanvas : ViewCanvas, IDisposable
   {
     if (this.okc && this.okl != null)
     {
-      this.okl.Owner = paint.ᜋ() as ElementStyle;
+      this.okl.Owner = paint.ᜋ() as PenSettings;
       if (this.okl.Owner != null)
         this.okl.Owner.ᜂ((float) base.ᜀ((double) this.ᜩ().ᜈ()));
       this.okl = (ShapePath) null;
@@ -149,7 +149,7 @@ internal partial class PdfPageCanvas : ViewCanvas, IDisposable
     paint.ᜀ((float) base.ᜀ((double) this.ᜩ().ᜈ()));
     if (paint.__n7e6de8310002e8a3b1672ab1() == 0f)
       paint.ᜀ(1f);
-    ElementStyle style = paint.ᜋ() as ElementStyle;
+    PenSettings style = paint.ᜋ() as PenSettings;
     LineCap lineCap = PdfPageCanvas.ToLineCap(this.ᜩ().ᜄ());
     if (this.ᜩ().ᜆ() != null)
     {
@@ -181,7 +181,7 @@ internal partial class PdfPageCanvas : ViewCanvas, IDisposable
     style.ᜀ(this.ᜩ().ᜇ());
     style.ᜀ(lineCap);
     ShapePath shape = path.ᜋ() as ShapePath;
-    shape.Owner = paint.ᜋ() as ElementStyle;
+    shape.Owner = paint.ᜋ() as PenSettings;
     float alpha = this.ᜩ().ᜊ();
     this.ApplyLayerStrokeAlpha(ref alpha);
     if (alpha != 1f)
@@ -411,7 +411,7 @@ internal partial class PdfPageCanvas : ViewCanvas, IDisposable
     this.CurrentStream.ᜁ((ContentElement) stream);
   }
 
-  internal void AddShape(ElementStyle style, ShapePath shape)
+  internal void AddShape(PenSettings style, ShapePath shape)
   {
     shape.Owner = style;
     this.CurrentStream.ᜁ((ContentElement) shape);

@@ -9,7 +9,7 @@ internal class ShapePath : CompositeElement, ElementFilter
 
 	private FillMode fillRule;
 
-	private ElementStyle owner;
+	private PenSettings owner;
 
 	private TransformMatrix2 children;
 
@@ -19,7 +19,7 @@ internal class ShapePath : CompositeElement, ElementFilter
 	{
 	}
 
-	public ShapePath(ElementStyle owner)
+	public ShapePath(PenSettings owner)
 	{
 		this.owner = owner;
 	}
@@ -35,7 +35,7 @@ internal class ShapePath : CompositeElement, ElementFilter
 		figure.AddChild(points);
 	}
 
-	public ElementStyle Owner
+	public PenSettings Owner
 	{
 		get
 		{
@@ -195,7 +195,7 @@ internal class ShapePath : CompositeElement, ElementFilter
 		return path;
 	}
 
-	public static ShapePath FromRectangleWithOwner(RectangleF rect, ElementStyle owner)
+	public static ShapePath FromRectangleWithOwner(RectangleF rect, PenSettings owner)
 	{
 		ShapePath path = FromRectangleFigure(rect);
 		path.Owner = owner;
@@ -279,7 +279,7 @@ internal class ShapePath : CompositeElement, ElementFilter
 		return path;
 	}
 
-	public static ShapePath FromPointWithOwner(PointF point, ElementStyle owner)
+	public static ShapePath FromPointWithOwner(PointF point, PenSettings owner)
 	{
 		// A point becomes a 2 by 2 square centred on it, e.g. (5,5) gives the rect from (4,4) to
 		// (6,6).

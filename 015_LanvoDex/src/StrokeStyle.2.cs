@@ -1,18 +1,18 @@
 internal partial class StrokeStyle : IPaintable
 {
     private readonly ColorBase color;
-    private ElementStyle style;
+    private PenSettings style;
 
     public StrokeStyle(ColorBase color)
     {
         this.color = color;
-        this.style = new ElementStyle(GraphicsConverter.ToColor(color, 1.00));
+        this.style = new PenSettings(GraphicsConverter.ToColor(color, 1.00));
     }
 
     public StrokeStyle(ColorBase color, float width)
     {
         this.color = color;
-        this.style = new ElementStyle(GraphicsConverter.ToColor(color, 1.00), width);
+        this.style = new PenSettings(GraphicsConverter.ToColor(color, 1.00), width);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -24,7 +24,7 @@ internal partial class StrokeStyle : IPaintable
     [System.Runtime.CompilerServices.SpecialName]
     public void Pen(object pen)
     {
-        this.style = (ElementStyle)pen;
+        this.style = (PenSettings)pen;
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -91,7 +91,7 @@ internal partial class sprḊ
     {
         try
         {
-            ElementStyle tpen = null;
+            PenSettings tpen = null;
             StrokeSettings tprepen = new StrokeSettings();
             if (A_1.ggb.ContainsKey(LanvoDex.Actions.PdfNamedAction.b("", 15)))
             {
@@ -133,7 +133,7 @@ internal partial class sprḊ
                     tpen1 = new Color2((int)(tprepen.ᜀ.ᜁ() * tprepen.ᜇ), tprepen.ᜀ.ᜃ(), tprepen.ᜀ.ᜆ(), tprepen.ᜀ.ᜄ());
                 }
 
-                tpen = new ElementStyle(tpen1, tprepen.ᜆ * System.Math.Abs(tprepen.ᜉ));
+                tpen = new PenSettings(tpen1, tprepen.ᜆ * System.Math.Abs(tprepen.ᜉ));
 
                 if (tprepen.ᜄ.Length > 1)
                 {

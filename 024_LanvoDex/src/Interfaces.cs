@@ -89,6 +89,9 @@ internal interface IBoundedShape
     bool ContainsRectangle(RectangleF rectangle);
 }
 
+// 024's text-run interface (IsBold/IsItalic/Font/Direction/Brush/ColorKey/Text/Apply/Reset/Clear): no compiled file implements
+// or calls these members; the name ITextRun belongs to 015's font-face interface (DocumentFont, PdfFont2, OpenTypeFace; Gaps/A/ITextRun.cs).
+#if LANVODEX_024_TEXTRUN_COPY
 internal interface ITextRun
 {
     bool IsBold();
@@ -106,6 +109,7 @@ internal interface ITextRun
     void Reset();
     void Clear();
 }
+#endif
 
 internal interface IStyledNode : ContentStream4
 {

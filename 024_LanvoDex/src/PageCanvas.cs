@@ -262,7 +262,7 @@ internal class PageCanvas : ViewLayerBase, IDisposable
         System.Drawing.Drawing2D.LineCap startCap;
         int i;
         int length;
-        ElementStyle imageAttributes;
+        PenSettings imageAttributes;
         ElementKey strokeKey;
         float value;
         IAlphaBrush alphaBrush;
@@ -271,7 +271,7 @@ internal class PageCanvas : ViewLayerBase, IDisposable
 
         if (mergeFillStroke && pendingFill != null)
         {
-            pendingFill.ᜀ(styles.ᜍ() as ElementStyle);
+            pendingFill.ᜀ(styles.ᜍ() as PenSettings);
             if (pendingFill.ᜀ() != null)
                 pendingFill.ᜀ().ᜂ((float)base.ᜀ((double)ᜩ().__ne22aa5195d3e052c35b9387e()));
             pendingFill = null;
@@ -282,7 +282,7 @@ internal class PageCanvas : ViewLayerBase, IDisposable
         if (styles.ᜊ() == 0f)
             styles.ᜀ(1f);
 
-        imageAttributes = styles.ᜍ() as ElementStyle;
+        imageAttributes = styles.ᜍ() as PenSettings;
         startCap = ToGdiLineCap(ᜩ().__ndaa8f60f065c43639695d66b());
 
         if (ᜩ().__n6235e2d6b703075f237d6e78() != null)
@@ -331,7 +331,7 @@ internal class PageCanvas : ViewLayerBase, IDisposable
         imageAttributes.ᜀ(startCap);
 
         strokeKey = brush.ᜍ() as ElementKey;
-        strokeKey.ᜀ(styles.ᜍ() as ElementStyle);
+        strokeKey.ᜀ(styles.ᜍ() as PenSettings);
 
         value = ᜩ().__n72e339a6c48df2d7f70e5ceb();
         this.LimitStrokeAlpha(ref value);
@@ -658,7 +658,7 @@ internal class PageCanvas : ViewLayerBase, IDisposable
         CurrentState().ᜁ((DrawingElement)group);
     }
 
-    internal void AppendBrush(ElementStyle image, ElementKey brush)
+    internal void AppendBrush(PenSettings image, ElementKey brush)
     {
         brush.ᜀ(image);
         CurrentState().ᜁ((DrawingElement)brush);

@@ -1,10 +1,10 @@
 internal class VisualElement : ContentStream, IVisualElement {
 	private ElementGroup parent;
 	private ElementBounds bounds;
-	private ElementStyle source;
+	private PsHyperlink source;
 	private AxisShapeGroup nextSibling;
 
-	public ElementStyle Source {
+	public PsHyperlink Source {
 		get { return source; }
 		set { source = value; }
 	}

@@ -6,9 +6,9 @@ internal class AckPacket : PacketBase
     internal AckPacket(UInt16 value)
     {
         // Payload is exactly one 16-bit value.
-        base.ftx(0x01bb);
-        base.ftt(2);
-        base.ftp = new byte[base.fts()];
-        Array.Copy(BitConverter.GetBytes(value), 0, base.ftp, 0, 2);
+        base.Tag(0x01bb);
+        base.Size(2);
+        base.data = new byte[base.Size()];
+        Array.Copy(BitConverter.GetBytes(value), 0, base.data, 0, 2);
     }
 }

@@ -120,7 +120,7 @@ internal class BinaryPayload
         }
     }
 
-    internal void WriteTo(RecordWriter5 writer)
+    internal void WriteTo(BinaryStreamWriter writer)
     {
         writer.WriteUInt16(431);
         if (payload != null)
@@ -147,7 +147,7 @@ internal class BinaryPayload
         }
     }
 
-    internal void WriteRecords(RecordWriter5 writer)
+    internal void WriteRecords(BinaryStreamWriter writer)
     {
         if (records == null || records.Count <= 0)
         {
@@ -162,7 +162,7 @@ internal class BinaryPayload
         }
     }
 
-    internal void WriteExtension(RecordWriter5 writer)
+    internal void WriteExtension(BinaryStreamWriter writer)
     {
         if (extension != null)
         {

@@ -130,7 +130,7 @@ internal class BitmapRecord : RecordBase
     /// The first chunk shares the record with the header; every later chunk goes out as a
     /// continuation record (type 60).
     /// </summary>
-    internal override void WriteChunks(RecordWriter5 A_0)
+    internal override void WriteChunks(BinaryStreamWriter A_0)
     {
         A_0.Write(GetRecordType());
         if (chunks != null)

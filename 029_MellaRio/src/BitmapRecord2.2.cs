@@ -8,7 +8,7 @@ internal class BitmapRecord2 : PacketBase
     private ArrayList chunks;
     internal BitmapRecord2()
     {
-        ftx(233);
+        Tag(233);
     }
     internal static byte[] BuildHeader(int size,
         ushort width, ushort height)
@@ -47,8 +47,8 @@ internal class BitmapRecord2 : PacketBase
         byte[] chunk = null;
         if (continued)
         {
-            ftp = BuildHeader(remaining, width, height);
-            ftt(20);
+            data = BuildHeader(remaining, width, height);
+            Size(20);
             chunks = new ArrayList();
             chunk = new byte[chunkLimit - 12];
             remaining -= 12;
@@ -56,9 +56,9 @@ internal class BitmapRecord2 : PacketBase
         }
         else
         {
-            ftp = new byte[remaining + 8];
-            ftt((short)ftp.Length);
-            Array.Copy(BuildHeader(remaining, width, height), 0, ftp, 0, 20);
+            data = new byte[remaining + 8];
+            Size((short)data.Length);
+            Array.Copy(BuildHeader(remaining, width, height), 0, data, 0, 20);
         }
         for (int row = height - 1; row >= 0; row--)
         {
@@ -77,7 +77,7 @@ internal class BitmapRecord2 : PacketBase
             }
             if (!continued)
             {
-                Array.Copy(line, 0, ftp, offset, rowSize);
+                Array.Copy(line, 0, data, offset, rowSize);
                 offset += rowSize;
                 continue;
             }
@@ -98,14 +98,14 @@ internal class BitmapRecord2 : PacketBase
             chunks.Add(chunk);
         }
     }
-    internal override void WriteContent(RecordWriter5 writer)
+    internal override void WriteContent(BinaryStreamWriter writer)
     {
         if (chunks != null)
         {
             byte[] chunk;
-            writer.Write(ftw());
-            writer.Write((short)(fts() + ((byte[])chunks[0]).Length));
-            writer.Write(ftp);
+            writer.Write(Tag());
+            writer.Write((short)(Size() + ((byte[])chunks[0]).Length));
+            writer.Write(data);
             chunk = (byte[])chunks[0];
             writer.Write(chunk);
             for (int index = 1; index < chunks.Count; index++)
@@ -118,9 +118,9 @@ internal class BitmapRecord2 : PacketBase
         }
         else
         {
-            writer.Write(ftw());
-            writer.Write(fts());
-            writer.Write(ftp);
+            writer.Write(Tag());
+            writer.Write(Size());
+            writer.Write(data);
         }
     }
 }

@@ -25,7 +25,7 @@ internal class CacheWriter
 	internal void WriteFile(BinaryStreamWriter writer)
 	{
 		CipherHeader cipherHeader = new CipherHeader(worksheet.PrintMode(), workbookContext.rgj());
-		cipherHeader.__n5feceb66ffc86f38d952786c(writer);
+		cipherHeader.WriteTo(writer);
 		long start = writer.GetPosition();
 		WriteIndexHeader(writer, sheetWriter.rowOffsets.auvx());
 		WriteTimestamps(writer, start);
@@ -48,7 +48,7 @@ internal class CacheWriter
 			allocator.ClearCells();
 		}
 		EmptyPacket2 emptyPacket = new EmptyPacket2();
-		emptyPacket.__n5feceb66ffc86f38d952786c(writer);
+		emptyPacket.WriteTo(writer);
 	}
 
 	internal void WriteTimestamps(BinaryStreamWriter writer, long start)
@@ -109,7 +109,7 @@ internal class CacheWriter
 				fieldMessage.SetWordAt0((ushort)(17 + sheetAllocator.OtherFlags() * 12));
 				fieldMessage.SetByteAt4((byte)(sheetAllocator.OtherFlags() + 1));
 			}
-			fieldMessage.__n5feceb66ffc86f38d952786c(writer);
+			fieldMessage.WriteTo(writer);
 		}
 		WriteFrameHeader(writer);
 		// A fixed constant that precedes the flag bytes.
@@ -146,10 +146,10 @@ internal class CacheWriter
 		WriteEntryTable(writer);
 		SharedStringTable headerTable = new SharedStringTable(true);
 		headerTable.BuildTable(pageSetup.headerSections);
-		headerTable.__n5feceb66ffc86f38d952786c(writer);
+		headerTable.WriteTo(writer);
 		SharedStringTable footerTable = new SharedStringTable(false);
 		footerTable.BuildTable(pageSetup.footerSections);
-		footerTable.__n5feceb66ffc86f38d952786c(writer);
+		footerTable.WriteTo(writer);
 		writer.WriteInt16(131);
 		writer.WriteInt16(2);
 		if (pageSetup.tzu())
@@ -201,14 +201,14 @@ internal class CacheWriter
 		{
 			ContinuePacket continueRecord = new ContinuePacket();
 			continueRecord.SetData(pageSetup.uaf());
-			continueRecord.__n5feceb66ffc86f38d952786c(writer);
+			continueRecord.WriteTo(writer);
 		}
 		MarkerPacket markerPacket = new MarkerPacket();
 		markerPacket.SetPayload(pageSetup.uba());
-		markerPacket.__n5feceb66ffc86f38d952786c(writer);
+		markerPacket.WriteTo(writer);
 		DescriptorWriter descriptorWriter = new DescriptorWriter();
 		descriptorWriter.WriteDescriptor(pageSetup);
-		descriptorWriter.__n5feceb66ffc86f38d952786c(writer);
+		descriptorWriter.WriteTo(writer);
 		object obj = worksheet.Data();
 		if (obj != null)
 		{
@@ -225,7 +225,7 @@ internal class CacheWriter
 			{
 				BitmapPacket bitmapPacket = new BitmapPacket();
 				bitmapPacket.LoadBitmap((byte[])obj);
-				bitmapPacket.__n5feceb66ffc86f38d952786c(writer);
+				bitmapPacket.WriteTo(writer);
 			}
 		}
 		if (worksheet.CurrentFormulas() != null && worksheet.Formulas().Count > 0)
@@ -273,7 +273,7 @@ internal class CacheWriter
 		WriteFilters(writer);
 		if (worksheet.Hyperlinks() != null)
 		{
-			worksheet.Hyperlinks().__n5feceb66ffc86f38d952786c(writer);
+			worksheet.Hyperlinks().WriteTo(writer);
 		}
 	}
 
@@ -299,7 +299,7 @@ internal class CacheWriter
 				{
 					LabelRecord labelRecord = new LabelRecord();
 					labelRecord.BuildLabelRecord((ushort)cellEntry.Span(), (byte)cellEntry.Width(), cellEntry.Body().ekl(), cellEntry.IsVisible(), cellEntry.Label());
-					labelRecord.__n5feceb66ffc86f38d952786c(writer);
+					labelRecord.WriteTo(writer);
 				}
 			}
 		}
@@ -312,18 +312,18 @@ internal class CacheWriter
 		}
 		ColumnInfoRecord2 columnInfoRecord = new ColumnInfoRecord2(Session.Biff8);
 		columnInfoRecord.WriteColumnData(worksheet);
-		columnInfoRecord.__n5feceb66ffc86f38d952786c(writer);
+		columnInfoRecord.WriteTo(writer);
 		// A value of 100 is treated as the default and writes no record.
 		if (worksheet.Direction() != 100)
 		{
 			ColorPaletteRecord colorPaletteRecord = new ColorPaletteRecord(worksheet.Direction());
-			colorPaletteRecord.__n5feceb66ffc86f38d952786c(writer);
+			colorPaletteRecord.WriteTo(writer);
 		}
 		if (worksheet.TextDirection() == SheetState.VeryHidden)
 		{
 			FormatRecord5 formatRecord = new FormatRecord5();
 			formatRecord.BuildFormatRecord(worksheet);
-			formatRecord.__n5feceb66ffc86f38d952786c(writer);
+			formatRecord.WriteTo(writer);
 		}
 		if (worksheet.CurrentCells() != null)
 		{
@@ -336,7 +336,7 @@ internal class CacheWriter
 			{
 				extraFields.BuildSummary(worksheet.CurrentCells());
 			}
-			extraFields.__n5feceb66ffc86f38d952786c(writer);
+			extraFields.WriteTo(writer);
 		}
 		EntryList7 selections = worksheet.AutoFilter();
 		if (selections != null && selections.Count > 0)
@@ -345,7 +345,7 @@ internal class CacheWriter
 			{
 				SheetRecord4 sheetRecord = new SheetRecord4();
 				sheetRecord.WriteCells(cellSelection);
-				sheetRecord.__n5feceb66ffc86f38d952786c(writer);
+				sheetRecord.WriteTo(writer);
 			}
 		}
 		WriteRowBitmap(writer);
@@ -368,14 +368,14 @@ internal class CacheWriter
 			ItemListPacket itemListPacket = new ItemListPacket();
 			if (itemListPacket.TryWriteEntries(worksheet.Rows2()))
 			{
-				itemListPacket.__n5feceb66ffc86f38d952786c(writer);
+				itemListPacket.WriteTo(writer);
 				for (int i = 0; i < worksheet.Rows2().Count; i++)
 				{
 					SharedFormula sharedFormula = worksheet.Rows2().ayfp(i);
 					PacketCodec packetCodec = new PacketCodec(worksheet);
 					if (packetCodec.Serialize(sharedFormula))
 					{
-						packetCodec.__n5feceb66ffc86f38d952786c(writer);
+						packetCodec.WriteTo(writer);
 					}
 				}
 			}
@@ -395,7 +395,7 @@ internal class CacheWriter
 		{
 			NameWriter nameWriter = new NameWriter();
 			nameWriter.WriteName(worksheet.TabDisplay());
-			nameWriter.__n5feceb66ffc86f38d952786c(writer);
+			nameWriter.WriteTo(writer);
 		}
 		if (worksheet.Events() != null)
 		{
@@ -410,7 +410,7 @@ internal class CacheWriter
 			if (recordList.Count > 0)
 			{
 				OffsetWriter offsetWriter = new OffsetWriter();
-				offsetWriter.__n5feceb66ffc86f38d952786c(writer);
+				offsetWriter.WriteTo(writer);
 				for (int i = 0; i < recordList.Count; i++)
 				{
 					SheetRegion sheetRegion = recordList.rpb(i);
@@ -419,14 +419,14 @@ internal class CacheWriter
 					pairWriter.akkt(writer);
 					FormulaRecordWriter formulaRecordWriter = new FormulaRecordWriter();
 					formulaRecordWriter.BuildHeader(sheetRegion);
-					formulaRecordWriter.__n5feceb66ffc86f38d952786c(writer);
+					formulaRecordWriter.WriteTo(writer);
 					// A fresh writer is used for each of the three records of a region.
 					formulaRecordWriter = new FormulaRecordWriter();
 					formulaRecordWriter.WriteName(sheetRegion);
-					formulaRecordWriter.__n5feceb66ffc86f38d952786c(writer);
+					formulaRecordWriter.WriteTo(writer);
 					formulaRecordWriter = new FormulaRecordWriter();
 					formulaRecordWriter.WriteStrings(sheetRegion);
-					formulaRecordWriter.__n5feceb66ffc86f38d952786c(writer);
+					formulaRecordWriter.WriteTo(writer);
 				}
 			}
 		}
@@ -434,7 +434,7 @@ internal class CacheWriter
 		{
 			PlayerFlagsPacket playerFlagsPacket = new PlayerFlagsPacket();
 			playerFlagsPacket.BuildFlags(worksheet.CurrentFormat());
-			playerFlagsPacket.__n5feceb66ffc86f38d952786c(writer);
+			playerFlagsPacket.WriteTo(writer);
 		}
 		if (worksheet.PrintSetup != null && worksheet.PrintSetup.Count > 0)
 		{
@@ -442,7 +442,7 @@ internal class CacheWriter
 			{
 				EntryListPacket entryListPacket = new EntryListPacket();
 				entryListPacket.SerializeEntries(worksheet.PrintSetup.rwo(i));
-				entryListPacket.__n5feceb66ffc86f38d952786c(writer);
+				entryListPacket.WriteTo(writer);
 			}
 		}
 		if (worksheet.Columns() != null)
@@ -453,7 +453,7 @@ internal class CacheWriter
 				NameDefinition nameDefinition = entries.ahoh(i);
 				StringTableRecord2 stringTableRecord = new StringTableRecord2();
 				stringTableRecord.WriteStringTable(nameDefinition);
-				stringTableRecord.__n5feceb66ffc86f38d952786c(writer);
+				stringTableRecord.WriteTo(writer);
 			}
 		}
 		if (!worksheet.objectFlags.fqf())
@@ -464,7 +464,7 @@ internal class CacheWriter
 			if (selectedCount != 64 || worksheet.objectFlags.fqg() == FormulaErrorKind.Name)
 			{
 				StatusPacket2 statusPacket = new StatusPacket2(selectedCount, worksheet.objectFlags);
-				statusPacket.__n5feceb66ffc86f38d952786c(writer);
+				statusPacket.WriteTo(writer);
 			}
 		}
 	}
@@ -476,7 +476,7 @@ internal class CacheWriter
 		{
 			SortedEntriesRecord sortedEntriesRecord = new SortedEntriesRecord(Session.Biff8);
 			sortedEntriesRecord.WriteEntries(entries);
-			sortedEntriesRecord.__n5feceb66ffc86f38d952786c(writer);
+			sortedEntriesRecord.WriteTo(writer);
 		}
 	}
 
@@ -487,7 +487,7 @@ internal class CacheWriter
 		{
 			EntryTableMessage entryTableMessage = new EntryTableMessage(Session.Biff8);
 			entryTableMessage.WriteEntries(entries);
-			entryTableMessage.__n5feceb66ffc86f38d952786c(writer);
+			entryTableMessage.WriteTo(writer);
 		}
 	}
 
@@ -503,7 +503,7 @@ internal class CacheWriter
 		writer.Write((uint)position);
 		writer.SetPosition(position);
 		WordPacket wordPacket = new WordPacket((ushort)allocator.FormatTable().Scale());
-		wordPacket.__n5feceb66ffc86f38d952786c(writer);
+		wordPacket.WriteTo(writer);
 	}
 
 	private void WriteScaledValues(BinaryStreamWriter writer)
@@ -511,7 +511,7 @@ internal class CacheWriter
 		ArrayList segments = allocator.FormatTable().BuildSegments();
 		foreach (ScaledValuePacket scaledValuePacket in segments)
 		{
-			scaledValuePacket.__n5feceb66ffc86f38d952786c(writer);
+			scaledValuePacket.WriteTo(writer);
 		}
 	}
 
@@ -522,7 +522,7 @@ internal class CacheWriter
 		{
 			frameHeader.WriteField(allocator.Flags(), (ushort)allocator.Zoom());
 		}
-		frameHeader.__n5feceb66ffc86f38d952786c(writer);
+		frameHeader.WriteTo(writer);
 	}
 
 	private void WriteIndexHeader(BinaryStreamWriter writer, int count)
@@ -584,11 +584,11 @@ internal class CacheWriter
 			AttributeValue attributeValue = entries.ReadEntry(i);
 			rowBitmapRecord.gfr((byte)attributeValue.GetCode());
 		}
-		rowBitmapRecord.__n5feceb66ffc86f38d952786c(writer);
+		rowBitmapRecord.WriteTo(writer);
 		if (allocator.IsDeferred())
 		{
 			ColumnWidthRecord columnWidthRecord = new ColumnWidthRecord(allocator.FormatTable().Scale(), workbookContext.rie());
-			columnWidthRecord.__n5feceb66ffc86f38d952786c(writer);
+			columnWidthRecord.WriteTo(writer);
 		}
 	}
 
@@ -608,7 +608,7 @@ internal class CacheWriter
 			while (from < allocator.Notifier().Count)
 			{
 				BlockWriter blockWriter = new BlockWriter(allocator.Notifier(), from, to);
-				blockWriter.__n5feceb66ffc86f38d952786c(writer);
+				blockWriter.WriteTo(writer);
 				from = to;
 				if (to + 1024 >= allocator.Notifier().Count)
 				{
@@ -622,7 +622,7 @@ internal class CacheWriter
 			return;
 		}
 		BlockWriter singleBlockWriter = new BlockWriter(allocator.Notifier());
-		singleBlockWriter.__n5feceb66ffc86f38d952786c(writer);
+		singleBlockWriter.WriteTo(writer);
 	}
 
 	/// <summary>
@@ -698,7 +698,7 @@ internal class CacheWriter
 			{
 				CellBlockRecord cellBlockRecord = new CellBlockRecord();
 				cellBlockRecord.WriteCellBlock(table, activeCount, rowIndex);
-				cellBlockRecord.__n5feceb66ffc86f38d952786c(writer);
+				cellBlockRecord.WriteTo(writer);
 				// The table's states are dropped here only when every state is active and none is
 				// finished. Otherwise they stay and are written again in the trailing loop below.
 				bool removable = true;
@@ -712,7 +712,7 @@ internal class CacheWriter
 					}
 					SegmentWriter segmentWriter = new SegmentWriter();
 					segmentWriter.WriteBody(state);
-					segmentWriter.__n5feceb66ffc86f38d952786c(writer);
+					segmentWriter.WriteTo(writer);
 					if (removable && state.IsFinished())
 					{
 						removable = false;
@@ -730,12 +730,12 @@ internal class CacheWriter
 			{
 				RangeRecordWriter rangeRecordWriter = new RangeRecordWriter();
 				rangeRecordWriter.WriteRecord(table, table.RecordCount(), rowIndex);
-				rangeRecordWriter.__n5feceb66ffc86f38d952786c(writer);
+				rangeRecordWriter.WriteTo(writer);
 				for (int i = 0; i < recordCount; i++)
 				{
 					RecordWriter4 recordWriter = new RecordWriter4();
 					recordWriter.WriteRecord((ContainerState)states[firstIndex + i]);
-					recordWriter.__n5feceb66ffc86f38d952786c(writer);
+					recordWriter.WriteTo(writer);
 				}
 				for (int i = states.Count - 1; i >= firstIndex; i--)
 				{
@@ -751,15 +751,15 @@ internal class CacheWriter
 			if (state.IsActive())
 			{
 				formulaRecord.WriteFormula(state);
-				formulaRecord.__n5feceb66ffc86f38d952786c(writer);
+				formulaRecord.WriteTo(writer);
 			}
 			else
 			{
 				formulaRecord.WriteSheetIndex(state.Position);
-				formulaRecord.__n5feceb66ffc86f38d952786c(writer);
+				formulaRecord.WriteTo(writer);
 				RecordWriter4 recordWriter = new RecordWriter4();
 				recordWriter.WriteRecord(state);
-				recordWriter.__n5feceb66ffc86f38d952786c(writer);
+				recordWriter.WriteTo(writer);
 			}
 		}
 	}
@@ -853,7 +853,7 @@ internal class CacheWriter
 				{
 					CellWriter cellWriter = new CellWriter();
 					cellWriter.__n5feceb66ffc86f38d952786c(styleEntry);
-					cellWriter.__n5feceb66ffc86f38d952786c(writer);
+					cellWriter.WriteTo(writer);
 				}
 			}
 		}
@@ -865,7 +865,7 @@ internal class CacheWriter
 		RangeBounds region = screenModel.CurrentRegion();
 		FormatRecord formatRecord = new FormatRecord();
 		formatRecord.WriteFormatData(screenModel, region);
-		formatRecord.__n5feceb66ffc86f38d952786c(writer);
+		formatRecord.WriteTo(writer);
 		foreach (FormulaCell2 formulaCell in screenModel.Entries())
 		{
 			RangeSpanWriter rangeSpanWriter = new RangeSpanWriter();
@@ -887,7 +887,7 @@ internal class CacheWriter
 				bounds.LastY = formulaCell.Position();
 			}
 			rangeSpanWriter.amvu(formulaCell, bounds);
-			rangeSpanWriter.__n5feceb66ffc86f38d952786c(writer);
+			rangeSpanWriter.WriteTo(writer);
 		}
 	}
 }

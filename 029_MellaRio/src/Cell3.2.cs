@@ -335,7 +335,7 @@ internal partial class Cell3
 		}
 	}
 
-	internal void Serialize(ref byte[] buffer, ref int length, int styleIndex, RecordWriter5 writer)
+	internal void Serialize(ref byte[] buffer, ref int length, int styleIndex, BinaryStreamWriter writer)
 	{
 		ResourceEntry entry = (ResourceEntry)Value;
 		try
@@ -352,26 +352,26 @@ internal partial class Cell3
 			}
 			CellRecord3 cellRecord = new CellRecord3(entry.Payload);
 			cellRecord.WriteCell((ushort)Row, (byte)Column, (ushort)styleIndex, entry.Origin, IsLinked(), Workbook.get_Workbook().rdq().acyd().xei, Workbook.get_Workbook().rdq().acyd().xga());
-			cellRecord.__n5feceb66ffc86f38d952786c(writer);
+			cellRecord.WriteTo(writer);
 			if (entry.Content() != null)
 			{
 				if (entry.Content().aboi())
 				{
 					DataFormatRecord formatRecord = new DataFormatRecord();
 					formatRecord.akil(entry.Content());
-					formatRecord.__n5feceb66ffc86f38d952786c(writer);
+					formatRecord.WriteTo(writer);
 				}
 				else
 				{
 					ImageRecord2 imageRecord = new ImageRecord2();
 					imageRecord.WriteImage(entry.Content());
-					imageRecord.__n5feceb66ffc86f38d952786c(writer);
+					imageRecord.WriteTo(writer);
 				}
 			}
 			else if (entry.Owner() != null)
 			{
 				ExternalRecord externalRecord = new ExternalRecord(entry.Owner());
-				externalRecord.__n5feceb66ffc86f38d952786c(writer);
+				externalRecord.WriteTo(writer);
 			}
 			object origin = entry.Origin;
 			if (origin == null)
@@ -394,7 +394,7 @@ internal partial class Cell3
 			if (text != null)
 			{
 				StringRecord2 stringRecord = new StringRecord2(text);
-				stringRecord.__n5feceb66ffc86f38d952786c(writer);
+				stringRecord.WriteTo(writer);
 			}
 		}
 		catch (OutOfMemoryException ex)

@@ -7,8 +7,8 @@ internal class CellBlockRecord : PacketBase
 	{
 		this.ftx = 438;
 		this.ftt = 18;
-		this.ftp = new byte[18];
-		this.ftp[1] = 2;
+		this.data = new byte[18];
+		this.data[1] = 2;
 	}
 
 	internal ArrayList CollectCellEntries(BorderSettings shape, AttributeList attributes, int fontIndex, ushort textLength)
@@ -44,76 +44,76 @@ internal class CellBlockRecord : PacketBase
 				formulaSize++;
 			}
 			this.ftt = (short)((int)this.ftt + formulaSize);
-			this.ftp = new byte[(int)this.ftt];
-			Array.Copy(BitConverter.GetBytes((ushort)formulaSize), 0, this.ftp, 16, 2);
-			Array.Copy(BitConverter.GetBytes((ushort)shape.fqj.Length), 0, this.ftp, 18, 2);
-			Array.Copy(BitConverter.GetBytes(174200844), 0, this.ftp, 20, 4);
-			Array.Copy(shape.fqj, 0, this.ftp, 24, shape.fqj.Length);
+			this.data = new byte[(int)this.ftt];
+			Array.Copy(BitConverter.GetBytes((ushort)formulaSize), 0, this.data, 16, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)shape.fqj.Length), 0, this.data, 18, 2);
+			Array.Copy(BitConverter.GetBytes(174200844), 0, this.data, 20, 4);
+			Array.Copy(shape.fqj, 0, this.data, 24, shape.fqj.Length);
 			if (padded)
 			{
 				// The padding byte copies formula byte 3, so a padded formula must be at least 4
 				// bytes long.
-				this.ftp[this.ftp.Length - 1] = shape.fqj[3];
+				this.data[this.data.Length - 1] = shape.fqj[3];
 			}
 		}
 		switch (attributes.kxf)
 		{
 		case Alignment2.Center:
-			this.ftp[0] |= 4;
+			this.data[0] |= 4;
 			break;
 		case Alignment2.Distributed:
-			this.ftp[0] |= 14;
+			this.data[0] |= 14;
 			break;
 		case Alignment2.Justify:
-			this.ftp[0] |= 8;
+			this.data[0] |= 8;
 			break;
 		case Alignment2.Right:
-			this.ftp[0] |= 6;
+			this.data[0] |= 6;
 			break;
 		default:
-			this.ftp[0] |= 2;
+			this.data[0] |= 2;
 			break;
 		}
 		switch (attributes.kxg)
 		{
 		case Alignment2.Bottom:
-			this.ftp[0] |= 48;
+			this.data[0] |= 48;
 			break;
 		case Alignment2.Center:
-			this.ftp[0] |= 32;
+			this.data[0] |= 32;
 			break;
 		case Alignment2.Distributed:
-			this.ftp[0] |= 112;
+			this.data[0] |= 112;
 			break;
 		case Alignment2.Justify:
-			this.ftp[0] |= 64;
+			this.data[0] |= 64;
 			break;
 		default:
-			this.ftp[0] |= 16;
+			this.data[0] |= 16;
 			break;
 		}
 		switch (attributes.kxe)
 		{
 		case LineKind.Clockwise:
-			this.ftp[2] = 3;
+			this.data[2] = 3;
 			break;
 		case LineKind.CounterClockwise:
-			this.ftp[2] = 2;
+			this.data[2] = 2;
 			break;
 		case LineKind.TopToBottom:
-			this.ftp[2] = 1;
+			this.data[2] = 1;
 			break;
 		}
 		if (!attributes.kxj)
 		{
-			this.ftp[1] = 0;
+			this.data[1] = 0;
 		}
 		// With no text the run-data size stays 0 and no run list is returned.
 		if (textLength == 0)
 		{
-			Array.Copy(BitConverter.GetBytes(textLength), 0, this.ftp, 10, 2);
-			Array.Copy(BitConverter.GetBytes(0), 0, this.ftp, 12, 2);
-			Array.Copy(BitConverter.GetBytes(fontIndex), 0, this.ftp, 14, 2);
+			Array.Copy(BitConverter.GetBytes(textLength), 0, this.data, 10, 2);
+			Array.Copy(BitConverter.GetBytes(0), 0, this.data, 12, 2);
+			Array.Copy(BitConverter.GetBytes(fontIndex), 0, this.data, 14, 2);
 			return null;
 		}
 		entries = new ArrayList();
@@ -184,8 +184,8 @@ internal class CellBlockRecord : PacketBase
 			entry.xwd = fontIndex;
 			entries.Add(entry);
 		}
-		Array.Copy(BitConverter.GetBytes(textLength), 0, this.ftp, 10, 2);
-		Array.Copy(BitConverter.GetBytes(entries.Count * 8), 0, this.ftp, 12, 2);
+		Array.Copy(BitConverter.GetBytes(textLength), 0, this.data, 10, 2);
+		Array.Copy(BitConverter.GetBytes(entries.Count * 8), 0, this.data, 12, 2);
 		return entries;
 	}
 }

@@ -15,12 +15,12 @@ internal class CellRecordWriter2 : RecordBase
 		emh(24);
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c(RecordWriter5 writer)
+	internal override void WriteTo(BinaryStreamWriter writer)
 	{
-		base.__n5feceb66ffc86f38d952786c(writer);
+		base.WriteTo(writer);
 		if (recordGroup != null)
 		{
-			recordGroup.__n5feceb66ffc86f38d952786c(writer);
+			recordGroup.WriteTo(writer);
 		}
 	}
 

@@ -226,7 +226,7 @@ internal class CellValueRecord : RecordBase
 		emd[5] = 1;
 	}
 
-	internal void WriteTo(RecordWriter5 writer)
+	internal void WriteTo(BinaryStreamWriter writer)
 	{
 		byte[] buffer = new byte[emd.Length + 4];
 		Array.Copy(BitConverter.GetBytes(emk()), 0, buffer, 0, 2);
@@ -238,7 +238,7 @@ internal class CellValueRecord : RecordBase
 		for (int index = 0; index < chunks.Count; index++)
 		{
 			PacketChunk chunk = (PacketChunk)chunks[index];
-			chunk.__n5feceb66ffc86f38d952786c(writer);
+			chunk.WriteTo(writer);
 		}
 	}
 }

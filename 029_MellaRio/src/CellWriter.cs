@@ -9,9 +9,9 @@ internal partial class CellWriter : PacketBase
 
   internal override void WriteTo(BinaryStreamWriter writer)
   {
-    base.__n5feceb66ffc86f38d952786c(writer);
+    base.WriteTo(writer);
     if (this.children != null)
-      this.children.__n5feceb66ffc86f38d952786c(writer);
+      this.children.WriteTo(writer);
   }
 
   internal CellWriter()

@@ -2,7 +2,7 @@ internal class ChartDataRecord : PacketBase
 {
 	internal ChartDataRecord()
 	{
-		ftx(2167);
+		Tag(2167);
 	}
 
 	internal int ComputeLength(CellFormula formula)
@@ -28,44 +28,44 @@ internal class ChartDataRecord : PacketBase
 
 	internal void WriteBody(CellFormula formula)
 	{
-		base.ftt((short)ComputeLength(formula));
-		ftp = new byte[fts()];
-		ftp[0] = 119;
-		ftp[1] = 8;
+		base.Size((short)ComputeLength(formula));
+		data = new byte[Size()];
+		data[0] = 119;
+		data[1] = 8;
 		int offset = 54;
-		System.Array.Copy(System.BitConverter.GetBytes(formula.aomv()), 0, ftp, 14, 4);
-		System.BitConverter.GetBytes(uint.MaxValue).CopyTo(ftp, 22);
-		System.BitConverter.GetBytes(uint.MaxValue).CopyTo(ftp, 30);
-		System.BitConverter.GetBytes(uint.MaxValue).CopyTo(ftp, 38);
+		System.Array.Copy(System.BitConverter.GetBytes(formula.aomv()), 0, data, 14, 4);
+		System.BitConverter.GetBytes(uint.MaxValue).CopyTo(data, 22);
+		System.BitConverter.GetBytes(uint.MaxValue).CopyTo(data, 30);
+		System.BitConverter.GetBytes(uint.MaxValue).CopyTo(data, 38);
 		CellReference3 reference1 = null;
 		CellReference3 reference2 = null;
 		CellReference3 reference3 = null;
 		if (formula.aomg != null)
 		{
 			reference1 = new CellReference3(formula.aonx());
-			ftp[18] = (byte)PairWriter.aate(reference1, formula.aomw(formula.aonx()));
+			data[18] = (byte)PairWriter.aate(reference1, formula.aomw(formula.aonx()));
 		}
 		if (formula.aomi != null)
 		{
 			reference2 = new CellReference3(formula.aoow());
-			ftp[26] = (byte)PairWriter.aate(reference2, formula.aomw(formula.aoow()));
+			data[26] = (byte)PairWriter.aate(reference2, formula.aomw(formula.aoow()));
 		}
 		if (formula.aomq != null)
 		{
 			reference3 = new CellReference3(formula.aopa());
-			ftp[34] = (byte)PairWriter.aate(reference3, formula.aomw(formula.aopa()));
+			data[34] = (byte)PairWriter.aate(reference3, formula.aomw(formula.aopa()));
 		}
 		if (reference1 != null)
 		{
-			offset = PairWriter.aate(reference1, formula.aomw(formula.aonx()), ftp, offset);
+			offset = PairWriter.aate(reference1, formula.aomw(formula.aonx()), data, offset);
 		}
 		if (reference2 != null)
 		{
-			offset = PairWriter.aate(reference2, formula.aomw(formula.aoow()), ftp, offset);
+			offset = PairWriter.aate(reference2, formula.aomw(formula.aoow()), data, offset);
 		}
 		if (reference3 != null)
 		{
-			offset = PairWriter.aate(reference3, formula.aomw(formula.aopa()), ftp, offset);
+			offset = PairWriter.aate(reference3, formula.aomw(formula.aopa()), data, offset);
 		}
 	}
 
@@ -74,38 +74,38 @@ internal class ChartDataRecord : PacketBase
 		int offset = 0;
 		string firstText = formula.aool();
 		string secondText = formula.aoom();
-		base.ftt(24);
+		base.Size(24);
 		byte[] firstBytes = null;
 		if (firstText != null && firstText != "")
 		{
 			firstBytes = NameValidator.adjt(firstText);
-			base.ftt((short)(base.fts() + firstBytes.Length));
+			base.Size((short)(base.Size() + firstBytes.Length));
 		}
 		byte[] secondBytes = null;
 		if (secondText != null && secondText != "")
 		{
 			secondBytes = NameValidator.adjt(secondText);
-			base.ftt((short)(base.fts() + secondBytes.Length));
+			base.Size((short)(base.Size() + secondBytes.Length));
 		}
-		ftp = new byte[base.fts()];
-		ftp[0] = 119;
-		ftp[1] = 8;
+		data = new byte[base.Size()];
+		data[0] = 119;
+		data[1] = 8;
 		offset = 12;
-		ftp[12] = 2;
-		System.Array.Copy(System.BitConverter.GetBytes(formula.aomv()), 0, ftp, offset + 2, 4);
+		data[12] = 2;
+		System.Array.Copy(System.BitConverter.GetBytes(formula.aomv()), 0, data, offset + 2, 4);
 		offset += 6;
 		if (firstText != null && firstText != "")
 		{
-			System.Array.Copy(System.BitConverter.GetBytes((ushort)firstText.Length), 0, ftp, offset, 2);
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)firstText.Length), 0, data, offset, 2);
 			if (firstText.Length != firstBytes.Length)
 			{
-				ftp[offset + 2] = 1;
+				data[offset + 2] = 1;
 			}
 			else
 			{
-				ftp[offset + 2] = 0;
+				data[offset + 2] = 0;
 			}
-			System.Array.Copy(firstBytes, 0, ftp, offset + 3, firstBytes.Length);
+			System.Array.Copy(firstBytes, 0, data, offset + 3, firstBytes.Length);
 			offset += 3 + firstBytes.Length;
 		}
 		else
@@ -114,16 +114,16 @@ internal class ChartDataRecord : PacketBase
 		}
 		if (secondText != null && secondText != "")
 		{
-			System.Array.Copy(System.BitConverter.GetBytes((ushort)secondText.Length), 0, ftp, offset, 2);
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)secondText.Length), 0, data, offset, 2);
 			if (secondText.Length != secondBytes.Length)
 			{
-				ftp[offset + 2] = 1;
+				data[offset + 2] = 1;
 			}
 			else
 			{
-				ftp[offset + 2] = 0;
+				data[offset + 2] = 0;
 			}
-			System.Array.Copy(secondBytes, 0, ftp, offset + 3, secondBytes.Length);
+			System.Array.Copy(secondBytes, 0, data, offset + 3, secondBytes.Length);
 			offset += 3 + secondBytes.Length;
 		}
 		else
@@ -141,27 +141,27 @@ internal class ChartDataRecord : PacketBase
 			text = "";
 		}
 		byte[] textBytes = NameValidator.adjt(text);
-		base.ftt((short)(5 + textBytes.Length + 18));
-		ftp = new byte[base.fts()];
-		ftp[0] = 119;
-		ftp[1] = 8;
+		base.Size((short)(5 + textBytes.Length + 18));
+		data = new byte[base.Size()];
+		data[0] = 119;
+		data[1] = 8;
 		offset = 12;
-		ftp[12] = 1;
-		System.Array.Copy(System.BitConverter.GetBytes(formula.aomv()), 0, ftp, offset + 2, 4);
+		data[12] = 1;
+		System.Array.Copy(System.BitConverter.GetBytes(formula.aomv()), 0, data, offset + 2, 4);
 		offset += 6;
-		ftp[offset] = formula.aoon();
+		data[offset] = formula.aoon();
 		offset += 2;
-		System.Array.Copy(System.BitConverter.GetBytes((ushort)text.Length), 0, ftp, offset, 2);
+		System.Array.Copy(System.BitConverter.GetBytes((ushort)text.Length), 0, data, offset, 2);
 		offset += 2;
 		if (text.Length != textBytes.Length)
 		{
-			ftp[offset++] = 1;
+			data[offset++] = 1;
 		}
 		else
 		{
-			ftp[offset++] = 0;
+			data[offset++] = 0;
 		}
-		System.Array.Copy(textBytes, 0, ftp, offset, textBytes.Length);
+		System.Array.Copy(textBytes, 0, data, offset, textBytes.Length);
 	}
 
 	internal void Reset(CellFormula formula)

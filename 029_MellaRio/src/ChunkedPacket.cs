@@ -320,7 +320,7 @@ internal class ChunkedPacket : RecordBase
 	/// <summary>
 	/// The main record is written first, then each continuation chunk in order.
 	/// </summary>
-	internal override void WriteChunks(RecordWriter5 writer)
+	internal override void WriteChunks(BinaryStreamWriter writer)
 	{
 		writer.Write(emk());
 		writer.Write(emg());
@@ -332,7 +332,7 @@ internal class ChunkedPacket : RecordBase
 		for (int i = 0; i < chunks.Count; i++)
 		{
 			PacketChunk chunk = (PacketChunk)chunks[i];
-			chunk.__n5feceb66ffc86f38d952786c(writer);
+			chunk.WriteTo(writer);
 		}
 	}
 }

@@ -6,8 +6,8 @@ internal class ColorIndexRecord : PacketBase
 {
 	internal ColorIndexRecord()
 	{
-		ftx((short)659);
-		ftt(4);
+		Tag((short)659);
+		Size(4);
 	}
 
 	internal void SetColorPalette(int palette)
@@ -15,32 +15,32 @@ internal class ColorIndexRecord : PacketBase
 		switch (palette)
 		{
 		case 1:
-			ftp = new byte[4] { 0, 128, 0, byte.MaxValue };
+			data = new byte[4] { 0, 128, 0, byte.MaxValue };
 			break;
 		case 2:
-			ftp = new byte[4] { 17, 128, 4, byte.MaxValue };
+			data = new byte[4] { 17, 128, 4, byte.MaxValue };
 			break;
 		case 3:
-			ftp = new byte[4] { 18, 128, 7, byte.MaxValue };
+			data = new byte[4] { 18, 128, 7, byte.MaxValue };
 			break;
 		case 4:
-			ftp = new byte[4] { 19, 128, 3, byte.MaxValue };
+			data = new byte[4] { 19, 128, 3, byte.MaxValue };
 			break;
 		case 5:
-			ftp = new byte[4] { 20, 128, 6, byte.MaxValue };
+			data = new byte[4] { 20, 128, 6, byte.MaxValue };
 			break;
 		default:
-			ftp = new byte[4] { 16, 128, 5, byte.MaxValue };
+			data = new byte[4] { 16, 128, 5, byte.MaxValue };
 			break;
 		}
 	}
 
 	internal void SetIndexedValue(ushort index, byte value)
 	{
-		ftp = new byte[4] { 16, 128, 5, byte.MaxValue };
+		data = new byte[4] { 16, 128, 5, byte.MaxValue };
 		index |= 32768;
-		Array.Copy(BitConverter.GetBytes(index), 0, ftp, 0, 2);
-		ftp[2] = value;
+		Array.Copy(BitConverter.GetBytes(index), 0, data, 0, 2);
+		data[2] = value;
 	}
 
 	internal void SetStringValue(ushort index, string name)
@@ -95,18 +95,18 @@ internal class ColorIndexRecord : PacketBase
 		}
 		if (known != null)
 		{
-			ftp = known;
+			data = known;
 			index = (ushort)(index | 0x8000);
 		}
 		else
 		{
 			byte[] array = Encoding.Unicode.GetBytes(name);
-			ftt((short)(array.Length + 5));
-			ftp = new byte[(uint)fts()];
-			Array.Copy(BitConverter.GetBytes((ushort)name.Length), 0, ftp, 2, 2);
-			ftp[4] = 1;
-			Array.Copy(array, 0, ftp, 5, array.Length);
+			Size((short)(array.Length + 5));
+			data = new byte[(uint)Size()];
+			Array.Copy(BitConverter.GetBytes((ushort)name.Length), 0, data, 2, 2);
+			data[4] = 1;
+			Array.Copy(array, 0, data, 5, array.Length);
 		}
-		Array.Copy(BitConverter.GetBytes(index), ftp, 2);
+		Array.Copy(BitConverter.GetBytes(index), data, 2);
 	}
 }

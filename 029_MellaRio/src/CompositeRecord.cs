@@ -12,7 +12,7 @@ internal class CompositeRecord : PacketBase
 
 	internal CompositeRecord()
 	{
-		ftx( (Int16)430 );
+		Tag( (Int16)430 );
 	}
 
 	internal void WriteOperand( ExternalLink link, int sheetCount )
@@ -38,35 +38,35 @@ internal class CompositeRecord : PacketBase
 
 	internal void WriteShortValue(ushort value)
 	{
-		ftt((Int16)4);
-		ftp = new byte[fts()];
-		ftp[0] = BitConverter.GetBytes(value)[0];
-		ftp[1] = BitConverter.GetBytes(value)[1];
-		ftp[2] = 0x01;
-		ftp[3] = 0x04;
+		Size((Int16)4);
+		data = new byte[Size()];
+		data[0] = BitConverter.GetBytes(value)[0];
+		data[1] = BitConverter.GetBytes(value)[1];
+		data[2] = 0x01;
+		data[3] = 0x04;
 	}
 
 	internal void WriteEmpty()
 	{
-		ftt( (Int16)4 );
-		ftp = new byte[fts()];
+		Size( (Int16)4 );
+		data = new byte[Size()];
 
-		ftp[ 0 ] = 0x01;
-		ftp[ 2 ] = 0x01;
-		ftp[ 3 ] = 0x3A;
+		data[ 0 ] = 0x01;
+		data[ 2 ] = 0x01;
+		data[ 3 ] = 0x3A;
 	}
 
 	internal void WriteString( string name )
 	{
 		byte[]	t_Buffer = NameValidator.adjt(name);
 
-		ftt( (Int16)( 5 + t_Buffer.Length ) );
-		ftp = new byte[fts()];
+		Size( (Int16)( 5 + t_Buffer.Length ) );
+		data = new byte[Size()];
 
-		Array.Copy( BitConverter.GetBytes( name.Length ), 0, ftp, 2, 2 );
-		ftp[ 4 ] = ( name.Length == t_Buffer.Length ) ? (byte)0x00 : (byte)0x01;
+		Array.Copy( BitConverter.GetBytes( name.Length ), 0, data, 2, 2 );
+		data[ 4 ] = ( name.Length == t_Buffer.Length ) ? (byte)0x00 : (byte)0x01;
 
-		Array.Copy( t_Buffer, 0, ftp, 5, t_Buffer.Length );
+		Array.Copy( t_Buffer, 0, data, 5, t_Buffer.Length );
 	}
 
 	internal void WriteStringTable( string fileName, string[] sheetNames )
@@ -75,7 +75,7 @@ internal class CompositeRecord : PacketBase
 		byte[][]		t_CritStringBuff = new byte[sheetNames.Length][];
 		int				t_BreakPos1 = -1, t_BreakPos2, t_Counter;
 
-		ftt( (Int16)( 5 + t_SIBuff.Length ) );
+		Size( (Int16)( 5 + t_SIBuff.Length ) );
 
 		for (t_Counter = 0; t_Counter < sheetNames.Length; t_Counter++)
 		{
@@ -85,11 +85,11 @@ internal class CompositeRecord : PacketBase
 			{
 				int				t_DataSizeToAdd = 3 + ( t_CritStringBuff[ t_Counter ] == null ? 0 : t_CritStringBuff[ t_Counter ].Length ); 
 
-				if (fts() + t_DataSizeToAdd > 8224)
+				if (Size() + t_DataSizeToAdd > 8224)
 					t_BreakPos1 = t_Counter;
 				else
 				{
-					ftt( (Int16)(fts() + t_DataSizeToAdd ) );
+					Size( (Int16)(Size() + t_DataSizeToAdd ) );
 					continue;
 				}
 			}
@@ -104,29 +104,29 @@ internal class CompositeRecord : PacketBase
 
 		int t_LoopCounter;
 
-		ftp = new byte[fts()];
+		data = new byte[Size()];
 
-		Array.Copy( BitConverter.GetBytes( (Int16)sheetNames.Length ), 0, ftp, 0, 2 );
-		Array.Copy( BitConverter.GetBytes( (Int16)fileName.Length ), 0, ftp, 2, 2 );
+		Array.Copy( BitConverter.GetBytes( (Int16)sheetNames.Length ), 0, data, 0, 2 );
+		Array.Copy( BitConverter.GetBytes( (Int16)fileName.Length ), 0, data, 2, 2 );
 
-		ftp[ 4 ] = ( fileName.Length == t_SIBuff.Length ) ? (byte)0x00 : (byte)0x01;
-		Array.Copy( t_SIBuff, 0, ftp, 5, t_SIBuff.Length );
+		data[ 4 ] = ( fileName.Length == t_SIBuff.Length ) ? (byte)0x00 : (byte)0x01;
+		Array.Copy( t_SIBuff, 0, data, 5, t_SIBuff.Length );
 
 		int t_DataStep = 5 + t_SIBuff.Length;
 
 		for (t_LoopCounter = 0; t_LoopCounter < t_LOOP; t_LoopCounter++)
 		{
-			Array.Copy( BitConverter.GetBytes( (Int16)sheetNames[ t_LoopCounter ].Length ), 0, ftp, t_DataStep, 2 );
+			Array.Copy( BitConverter.GetBytes( (Int16)sheetNames[ t_LoopCounter ].Length ), 0, data, t_DataStep, 2 );
 
 			if (t_CritStringBuff[ t_LoopCounter ] == null)
 			{
-				ftp[ t_DataStep + 2 ] = 0;
+				data[ t_DataStep + 2 ] = 0;
 				t_DataStep += 3;
 				continue;
 			}
 
-			ftp[ t_DataStep + 2 ] = ( sheetNames[ t_LoopCounter ].Length == t_CritStringBuff[ t_LoopCounter ].Length ) ? (byte)0x00 : (byte)0x01;
-			Array.Copy( t_CritStringBuff[ t_LoopCounter ], 0, ftp, t_DataStep + 3, t_CritStringBuff[ t_LoopCounter ].Length );
+			data[ t_DataStep + 2 ] = ( sheetNames[ t_LoopCounter ].Length == t_CritStringBuff[ t_LoopCounter ].Length ) ? (byte)0x00 : (byte)0x01;
+			Array.Copy( t_CritStringBuff[ t_LoopCounter ], 0, data, t_DataStep + 3, t_CritStringBuff[ t_LoopCounter ].Length );
 
 			t_DataStep += ( 3 + t_CritStringBuff[ t_LoopCounter ].Length );
 		}
@@ -214,73 +214,73 @@ internal class CompositeRecord : PacketBase
 
 		if (t_Vector.Length == 1)
 		{
-			ftt((Int16)(7 + t_Vector[0].Length + 9));
-			ftp = new byte[fts()];
+			Size((Int16)(7 + t_Vector[0].Length + 9));
+			data = new byte[Size()];
 
 			UInt16 t_Glopuff = (UInt16)(2 + t_Vector[0].Length);
-			Array.Copy(BitConverter.GetBytes(t_Glopuff), 0, ftp, 2, 2);
-			Array.Copy(System.Text.Encoding.ASCII.GetBytes(t_Vector[0]), 0, ftp, 7, t_Vector[0].Length);
+			Array.Copy(BitConverter.GetBytes(t_Glopuff), 0, data, 2, 2);
+			Array.Copy(System.Text.Encoding.ASCII.GetBytes(t_Vector[0]), 0, data, 7, t_Vector[0].Length);
 
-			ftp[ 7 + t_String.Length ] = 0x06;
+			data[ 7 + t_String.Length ] = 0x06;
 			string			t_ColorString = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b( "", c_Lenght );
-			Array.Copy( System.Text.Encoding.ASCII.GetBytes( t_ColorString ), 0, ftp, t_Vector[0].Length + 10, 6 );
-			ftp[ 6 ] = 0x08;
+			Array.Copy( System.Text.Encoding.ASCII.GetBytes( t_ColorString ), 0, data, t_Vector[0].Length + 10, 6 );
+			data[ 6 ] = 0x08;
 		}
 		else if (t_String[1] != ':')
 		{
-			ftt( (Int16)( t_String.Length + 16 ) );
-			ftp = new byte[fts()];
+			Size( (Int16)( t_String.Length + 16 ) );
+			data = new byte[Size()];
 
 			UInt16 t_Glopuff = (UInt16)(2 + t_String.Length);
-			Array.Copy(BitConverter.GetBytes(t_Glopuff), 0, ftp, 2, 2);
+			Array.Copy(BitConverter.GetBytes(t_Glopuff), 0, data, 2, 2);
 
 			int pivot = 7;
 			for (int i = 0; i < t_Vector.Length; i++)
 			{
-				Array.Copy(System.Text.Encoding.ASCII.GetBytes(t_Vector[i]), 0, ftp, pivot, t_Vector[i].Length);
+				Array.Copy(System.Text.Encoding.ASCII.GetBytes(t_Vector[i]), 0, data, pivot, t_Vector[i].Length);
 				pivot = pivot + t_Vector[i].Length;
 				if (i < t_Vector.Length - 1)
 				{
-					ftp[pivot] = 3;
+					data[pivot] = 3;
 					++pivot;
 				}
 			}
 
-			ftp[ 6 ] = 0x08;
-			ftp[ pivot ] = 0x06;
+			data[ 6 ] = 0x08;
+			data[ pivot ] = 0x06;
 			string			t_ColorString = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b( "", c_Lenght );
-			Array.Copy( System.Text.Encoding.ASCII.GetBytes( t_ColorString ), 0, ftp, pivot + 3, 6 );
+			Array.Copy( System.Text.Encoding.ASCII.GetBytes( t_ColorString ), 0, data, pivot + 3, 6 );
 		}
 		else
 		{
 			t_String = t_String.Replace('\\', '\u0003');
 			t_String = string.Concat(t_String[0], t_String.Substring(3));
 
-			ftt( (Int16)( t_String.Length + 16 ) );
-			ftp = new byte[fts()];
-			ftp[ 6 ] = 0x01;
+			Size( (Int16)( t_String.Length + 16 ) );
+			data = new byte[Size()];
+			data[ 6 ] = 0x01;
 
 			UInt16 t_Glopuff = (UInt16)(t_String.Length + 2);
-			Array.Copy(BitConverter.GetBytes(t_Glopuff), 0, ftp, 2, 2);
-			Array.Copy(System.Text.Encoding.ASCII.GetBytes(t_String), 0, ftp, 7, t_String.Length);
+			Array.Copy(BitConverter.GetBytes(t_Glopuff), 0, data, 2, 2);
+			Array.Copy(System.Text.Encoding.ASCII.GetBytes(t_String), 0, data, 7, t_String.Length);
 
-			int				t_StringDescriptionPos = ftp.Length - 9;
-			ftp[ t_StringDescriptionPos ] = 0x06;
+			int				t_StringDescriptionPos = data.Length - 9;
+			data[ t_StringDescriptionPos ] = 0x06;
 			string			t_ColorString = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b( "", c_Lenght );
-			Array.Copy( System.Text.Encoding.ASCII.GetBytes( t_ColorString ), 0, ftp, t_StringDescriptionPos + 3, 6 );
+			Array.Copy( System.Text.Encoding.ASCII.GetBytes( t_ColorString ), 0, data, t_StringDescriptionPos + 3, 6 );
 		}
 
-		ftp[ 0 ] = 0x01;
-		ftp[ 5 ] = 0x01;
+		data[ 0 ] = 0x01;
+		data[ 5 ] = 0x01;
 	}
 
-	internal void WriteSubRecords( RecordWriter5 writer )
+	internal void WriteSubRecords( BinaryStreamWriter writer )
 	{
-		byte[] t_Data = new byte[ ftp.Length + 4 ];
+		byte[] t_Data = new byte[ data.Length + 4 ];
 
-		Array.Copy( BitConverter.GetBytes( ftw() ), 0, t_Data, 0, 2 );
-		Array.Copy( BitConverter.GetBytes( fts() ), 0, t_Data, 2, 2 );
-		Array.Copy( ftp, 0, t_Data, 4, ftp.Length );
+		Array.Copy( BitConverter.GetBytes( Tag() ), 0, t_Data, 0, 2 );
+		Array.Copy( BitConverter.GetBytes( Size() ), 0, t_Data, 2, 2 );
+		Array.Copy( data, 0, t_Data, 4, data.Length );
 		writer.Write( t_Data );
 
 		if ( m_Continues == null || m_Continues.Count == 0 )

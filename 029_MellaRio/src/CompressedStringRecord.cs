@@ -8,7 +8,7 @@ internal class CompressedStringRecord : PacketBase
 
 	internal CompressedStringRecord(short sheetOptions, string name, SheetContext context)
 	{
-		ftx(133);
+		Tag(133);
 		streamPosition = 0;
 		options = sheetOptions;
 		fto = context;
@@ -33,10 +33,10 @@ internal class CompressedStringRecord : PacketBase
 		}
 		if (!flag)
 		{
-			ftp = new byte[name.Length + 2];
-			ftp[0] = (byte)name.Length;
+			data = new byte[name.Length + 2];
+			data[0] = (byte)name.Length;
 			array = new byte[name.Length];
-			ftp[1] = 0;
+			data[1] = 0;
 			for (int j = 0; j < array.Length; j++)
 			{
 				array[j] = bytes[2 * j];
@@ -44,23 +44,23 @@ internal class CompressedStringRecord : PacketBase
 		}
 		else
 		{
-			ftp = new byte[2 * name.Length + 2];
-			ftp[0] = (byte)name.Length;
-			ftp[1] = 1;
-			Array.Copy(bytes, 0, ftp, 2, bytes.Length);
-			ftt((short)(8 + 2 * name.Length));
+			data = new byte[2 * name.Length + 2];
+			data[0] = (byte)name.Length;
+			data[1] = 1;
+			Array.Copy(bytes, 0, data, 2, bytes.Length);
+			Size((short)(8 + 2 * name.Length));
 			return;
 		}
-		Array.Copy(array, 0, ftp, 2, array.Length);
-		ftt((short)(8 + name.Length));
+		Array.Copy(array, 0, data, 2, array.Length);
+		Size((short)(8 + name.Length));
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c(RecordWriter5 writer)
+	internal override void WriteTo(BinaryStreamWriter writer)
 	{
-		writer.Write(ftw());
-		writer.Write(fts());
+		writer.Write(Tag());
+		writer.Write(Size());
 		writer.Write(streamPosition);
 		writer.Write(options);
-		writer.Write(ftp);
+		writer.Write(data);
 	}
 }

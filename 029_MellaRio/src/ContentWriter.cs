@@ -6,10 +6,10 @@ internal class ContentWriter
 	private Workbook2 workbook;
 	private SheetContext context;
 	private SheetContext2 sheet;
-	private RecordWriter5 writer;
+	private BinaryStreamWriter writer;
 	private SheetRecordWriter sheetWriter;
 	private ArrayList containers;
-	internal ContentWriter(Workbook2 workbook, SheetContext context, SheetContext2 sheet, RecordWriter5 writer)
+	internal ContentWriter(Workbook2 workbook, SheetContext context, SheetContext2 sheet, BinaryStreamWriter writer)
 	{
 		this.workbook = workbook;
 		this.context = context;
@@ -314,14 +314,14 @@ internal class ContentWriter
 		}
 		int extent = row.Extent();
 		ArrayList entries = packet.BuildEntries(node, row, extent, (ushort)nameLength);
-		packet.__n5feceb66ffc86f38d952786c(writer);
+		packet.WriteTo(writer);
 		if (nameLength != 0)
 		{
 			PacketChunk chunk = new PacketChunk();
 			chunk.amty(row.Name(), writer);
-			chunk.__n5feceb66ffc86f38d952786c(writer);
+			chunk.WriteTo(writer);
 			chunk.amty(entries);
-			chunk.__n5feceb66ffc86f38d952786c(writer);
+			chunk.WriteTo(writer);
 		}
 	}
 }

@@ -8,19 +8,19 @@ internal class ContinueRecord : PacketBase
 {
 	internal ContinueRecord()
 	{
-		ftx( (Int16)77 );
+		Tag( (Int16)77 );
 	}
 
 	internal void SetPayload( byte[] data )
 	{
-		ftp = data;
+		data = data;
 	}
 
-	internal override void WriteTo( RecordWriter5 writer )
+	internal override void WriteTo( BinaryStreamWriter writer )
 	{
 		byte[] t_Data;
 
-		if ( ftp.Length + 2 > 8224 )
+		if ( data.Length + 2 > 8224 )
 		{
 			int t_Counter;
 			t_Data = new byte[6];
@@ -28,27 +28,27 @@ internal class ContinueRecord : PacketBase
 
 			Array.Copy( BitConverter.GetBytes( (Int16)8224 ), 0, t_Data, 2, 2 );
 			writer.Write( t_Data );
-			writer.Write( ftp, 0, 8224 - 2 );
+			writer.Write( data, 0, 8224 - 2 );
 			t_Counter = 8224 - 2;
 
 			t_Data = new byte[4];
 			t_Data[ 0 ] = (byte)60;
 
-			while ( t_Counter < ftp.Length )
+			while ( t_Counter < data.Length )
 			{
-				var t_CONTINUEdataSize = ftp.Length - t_Counter;
+				var t_CONTINUEdataSize = data.Length - t_Counter;
 				if ( t_CONTINUEdataSize > 8224 )
 				{
 					Array.Copy( BitConverter.GetBytes( (Int16)8224 ), 0, t_Data, 2, 2 );
 					writer.Write( t_Data );
-					writer.Write( ftp, t_Counter, 8224 );
+					writer.Write( data, t_Counter, 8224 );
 					t_Counter += 8224;
 					continue;
 				}
 
 				Array.Copy( BitConverter.GetBytes( (Int16)t_CONTINUEdataSize ), 0, t_Data, 2, 2 );
 				writer.Write( t_Data );
-				writer.Write( ftp, t_Counter, t_CONTINUEdataSize );
+				writer.Write( data, t_Counter, t_CONTINUEdataSize );
 				t_Counter += t_CONTINUEdataSize;
 			}
 		}
@@ -56,9 +56,9 @@ internal class ContinueRecord : PacketBase
 		{
 			t_Data = new byte[6];
 			t_Data[ 0 ] = (byte)77;
-			Array.Copy( BitConverter.GetBytes( ftp.Length + 2 ), 0, t_Data, 2, 2 );
+			Array.Copy( BitConverter.GetBytes( data.Length + 2 ), 0, t_Data, 2, 2 );
 			writer.Write( t_Data );
-			writer.Write( ftp );
+			writer.Write( data );
 		}
 	}
 }

@@ -55,7 +55,7 @@ internal class ContinuedRecordWriter : RecordBase
         }
     }
 
-    internal void Finish(RecordWriter5 writer, Workbook2 workbook)
+    internal void Finish(BinaryStreamWriter writer, Workbook2 workbook)
     {
         this.isFirstRecord = true;
         this.streamOffset = writer.Position;
@@ -71,7 +71,7 @@ internal class ContinuedRecordWriter : RecordBase
         this.totalCount = 0;
     }
 
-    private void WriteBuffer(RecordWriter5 writer, int dataLength)
+    private void WriteBuffer(BinaryStreamWriter writer, int dataLength)
     {
         if (this.isFirstRecord)
         {
@@ -84,13 +84,13 @@ internal class ContinuedRecordWriter : RecordBase
         }
         else
         {
-            writer.WriteShort(60);
+            writer.WriteInt16(60);
             writer.Write((short) dataLength);
             writer.Write(this.buffer, dataLength);
         }
     }
 
-    private void WriteBufferAndAdvance(RecordWriter5 writer, int dataLength)
+    private void WriteBufferAndAdvance(BinaryStreamWriter writer, int dataLength)
     {
         bool firstRecord = this.isFirstRecord;
         this.WriteBuffer(writer, dataLength);
@@ -99,7 +99,7 @@ internal class ContinuedRecordWriter : RecordBase
             this.streamOffset += 8L;
     }
 
-    private void WriteEntries(RecordWriter5 writer)
+    private void WriteEntries(BinaryStreamWriter writer)
     {
         this.buffer = new byte[8216];
         int count = this.uniqueCount;
@@ -134,7 +134,7 @@ internal class ContinuedRecordWriter : RecordBase
         Array.Copy(BitConverter.GetBytes((ushort) (runs.Length / 4)), 0, this.buffer, position, 2);
     }
 
-    private void WriteCompressedRemainder(byte[] bytes, int written, RecordWriter5 writer)
+    private void WriteCompressedRemainder(byte[] bytes, int written, BinaryStreamWriter writer)
     {
         while (true)
         {
@@ -152,7 +152,7 @@ internal class ContinuedRecordWriter : RecordBase
         }
     }
 
-    private void WriteUnicodeRemainder(byte[] bytes, RecordWriter5 writer)
+    private void WriteUnicodeRemainder(byte[] bytes, BinaryStreamWriter writer)
     {
         int written = 0;
         while (true)
@@ -172,7 +172,7 @@ internal class ContinuedRecordWriter : RecordBase
         }
     }
 
-    private void WriteRemainder(string rest, RecordWriter5 writer)
+    private void WriteRemainder(string rest, BinaryStreamWriter writer)
     {
         byte[] bytes = Encoding.ASCII.GetBytes(rest);
         if (Encoding.ASCII.GetString(bytes) != rest)
@@ -181,7 +181,7 @@ internal class ContinuedRecordWriter : RecordBase
             this.WriteCompressedRemainder(bytes, 0, writer);
     }
 
-    private void WriteRuns(byte[] runs, int countedLength, RecordWriter5 writer)
+    private void WriteRuns(byte[] runs, int countedLength, BinaryStreamWriter writer)
     {
         if (this.bufferPosition + runs.Length <= this.buffer.Length)
         {
@@ -199,7 +199,7 @@ internal class ContinuedRecordWriter : RecordBase
         this.recordOffset = runs.Length - count + 4;
     }
 
-    private void WriteCompressedString(string value, byte[] bytes, RecordWriter5 writer)
+    private void WriteCompressedString(string value, byte[] bytes, BinaryStreamWriter writer)
     {
         if (this.bufferPosition + 3 + bytes.Length <= this.buffer.Length)
         {
@@ -237,7 +237,7 @@ internal class ContinuedRecordWriter : RecordBase
         this.WriteCompressedRemainder(bytes, written, writer);
     }
 
-    private void WriteCompressedRichString(string value, byte[] bytes, byte[] runs, RecordWriter5 writer)
+    private void WriteCompressedRichString(string value, byte[] bytes, byte[] runs, BinaryStreamWriter writer)
     {
         if (this.bufferPosition + 5 + bytes.Length + runs.Length <= this.buffer.Length)
         {
@@ -290,7 +290,7 @@ internal class ContinuedRecordWriter : RecordBase
         this.WriteRuns(runs, runs.Length, writer);
     }
 
-    private void WriteUnicodeRichString(string value, byte[] runs, RecordWriter5 writer)
+    private void WriteUnicodeRichString(string value, byte[] runs, BinaryStreamWriter writer)
     {
         byte[] bytes = Encoding.Unicode.GetBytes(value);
         if (this.bufferPosition + 5 + bytes.Length + runs.Length <= this.buffer.Length)
@@ -348,7 +348,7 @@ internal class ContinuedRecordWriter : RecordBase
         this.WriteRuns(runs, bytes.Length + runs.Length, writer);
     }
 
-    private void WriteUnicodeString(string value, RecordWriter5 writer)
+    private void WriteUnicodeString(string value, BinaryStreamWriter writer)
     {
         byte[] bytes = Encoding.Unicode.GetBytes(value);
         if (this.bufferPosition + 3 + bytes.Length <= this.buffer.Length)
@@ -386,7 +386,7 @@ internal class ContinuedRecordWriter : RecordBase
         this.WriteRemainder(value.Substring(count / 2), writer);
     }
 
-    private void WriteString(string value, byte[] runs, RecordWriter5 writer)
+    private void WriteString(string value, byte[] runs, BinaryStreamWriter writer)
     {
         System.Text.RegularExpressions.Match match = this.pattern.Match(value);
         if (match.Success)

@@ -4,37 +4,37 @@ internal class DataFormatPacket : PacketBase
 {
     internal DataFormatPacket()
     {
-        this.ftx(((short)(4102)));
-        this.ftt(8);
-        this.ftp = new byte[8];
+        this.Tag(((short)(4102)));
+        this.Size(8);
+        this.data = new byte[8];
     }
 
     internal void SetStateTwo()
     {
-        this.ftp[4] = 2;
+        this.data[4] = 2;
     }
 
     internal void SetValues(int first, int second)
     {
-        this.ftp[0] = 255;
-        this.ftp[1] = 255;
-        System.Array.Copy(System.BitConverter.GetBytes(((ushort)(first))), 0, this.ftp, 2, 2);
-        System.Array.Copy(System.BitConverter.GetBytes(((ushort)(second))), 0, this.ftp, 4, 2);
+        this.data[0] = 255;
+        this.data[1] = 255;
+        System.Array.Copy(System.BitConverter.GetBytes(((ushort)(first))), 0, this.data, 2, 2);
+        System.Array.Copy(System.BitConverter.GetBytes(((ushort)(second))), 0, this.data, 4, 2);
     }
 
     internal void SetValue(int value)
     {
-        this.ftp[0] = 255;
-        this.ftp[1] = 255;
-        System.Array.Copy(System.BitConverter.GetBytes(((ushort)(value))), 0, this.ftp, 2, 2);
-        this.ftp[4] = 1;
+        this.data[0] = 255;
+        this.data[1] = 255;
+        System.Array.Copy(System.BitConverter.GetBytes(((ushort)(value))), 0, this.data, 2, 2);
+        this.data[4] = 1;
     }
 
     internal void SetEnabledFlag(bool enabled)
     {
         if (enabled)
         {
-            this.ftp[6] = ((byte)((this.ftp[6] | 1)));
+            this.data[6] = ((byte)((this.data[6] | 1)));
         }
     }
 
@@ -67,7 +67,7 @@ internal class DataFormatPacket : PacketBase
             case CellChar.Accent4:
                 throw new System.Exception(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 18));
         }
-        this.ftp[4] = 253;
-        this.ftp[5] = 255;
+        this.data[4] = 253;
+        this.data[5] = 255;
     }
 }

@@ -2,11 +2,11 @@ internal class EmptyDataPacket : PacketBase
 {
     internal EmptyDataPacket()
     {
-        ftx(425);
+        Tag(425);
     }
     internal void ClearPayload()
     {
-        ftt(0x57);
-        ftp = new byte[] { };
+        Size(0x57);
+        data = new byte[] { };
     }
 }

@@ -2,7 +2,7 @@ internal class EmptyRecord : PacketBase
 {
 	internal EmptyRecord()
 	{
-		ftx(10);
-		ftt(0);
+		Tag(10);
+		Size(0);
 	}
 }

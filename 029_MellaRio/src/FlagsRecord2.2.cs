@@ -2,17 +2,17 @@ internal class FlagsRecord2 : PacketBase
 {
 	internal FlagsRecord2(ShapeFormat format)
 	{
-		ftx((short)4158);
-		ftt(4);
-		ftp = new byte[4];
+		Tag((short)4158);
+		Size(4);
+		data = new byte[4];
 		if (format.IsLocked())
 		{
-			ftp[0] = 1;
+			data[0] = 1;
 		}
 		if (format.IsSelected())
 		{
-			ftp[0] |= 2;
+			data[0] |= 2;
 		}
-		ftp[2] = 18;
+		data[2] = 18;
 	}
 }

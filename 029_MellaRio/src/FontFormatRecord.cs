@@ -24,30 +24,30 @@ internal class FontFormatRecord : PacketBase
 			this.ftt = 21;
 			break;
 		}
-		this.ftp = new byte[(int)this.ftt];
+		this.data = new byte[(int)this.ftt];
 		// The first two bytes repeat the record type 2155 (0x086B) in little-endian order.
-		this.ftp[0] = 107;
-		this.ftp[1] = 8;
-		this.ftp[12] = 0;
+		this.data[0] = 107;
+		this.data[1] = 8;
+		this.data[12] = 0;
 		if (format.Label)
 		{
-			this.ftp[12] |= 1;
+			this.data[12] |= 1;
 		}
 		if (format.oci)
 		{
-			this.ftp[12] |= 2;
+			this.data[12] |= 2;
 		}
 		if (format.oda)
 		{
-			this.ftp[12] |= 4;
+			this.data[12] |= 4;
 		}
 		if (format.ode)
 		{
-			this.ftp[12] |= 8;
+			this.data[12] |= 8;
 		}
 		if (format.Subscript)
 		{
-			this.ftp[12] |= 16;
+			this.data[12] |= 16;
 		}
 		if (format.Anchor == CellProtection.Auto)
 		{
@@ -55,31 +55,31 @@ internal class FontFormatRecord : PacketBase
 		}
 		// Byte 14 holds the separator length in characters, 1 or 2; the characters follow from
 		// byte 17 as UTF-16 code units.
-		this.ftp[16] = 1;
+		this.data[16] = 1;
 		switch (format.Anchor)
 		{
 		case CellProtection.Space:
-			this.ftp[14] = 1;
-			this.ftp[17] = 32;
+			this.data[14] = 1;
+			this.data[17] = 32;
 			break;
 		case CellProtection.Comma:
-			this.ftp[14] = 2;
-			this.ftp[17] = 44;
-			this.ftp[19] = 32;
+			this.data[14] = 2;
+			this.data[17] = 44;
+			this.data[19] = 32;
 			break;
 		case CellProtection.Semicolon:
-			this.ftp[14] = 2;
-			this.ftp[17] = 59;
-			this.ftp[19] = 32;
+			this.data[14] = 2;
+			this.data[17] = 59;
+			this.data[19] = 32;
 			break;
 		case CellProtection.Period:
-			this.ftp[14] = 2;
-			this.ftp[17] = 46;
-			this.ftp[19] = 32;
+			this.data[14] = 2;
+			this.data[17] = 46;
+			this.data[19] = 32;
 			break;
 		case CellProtection.NewLine:
-			this.ftp[14] = 1;
-			this.ftp[17] = 10;
+			this.data[14] = 1;
+			this.data[17] = 10;
 			break;
 		}
 	}

@@ -21,7 +21,7 @@ internal class FormulaRecord3 : PacketBase
 		formulaTable.Load(buffer);
 	}
 
-	internal void WriteFormulas(RecordWriter5 writer)
+	internal void WriteFormulas(BinaryStreamWriter writer)
 	{
 		int length;
 		if (formulaTable.offsets == null)
@@ -70,7 +70,7 @@ internal class FormulaRecord3 : PacketBase
 		sheetWriter.Load(buffer);
 	}
 
-	internal void WriteSheetObject(RecordWriter5 writer)
+	internal void WriteSheetObject(BinaryStreamWriter writer)
 	{
 		writer.Write(GetCode());
 		writer.Write((short)(sheetWriter.length + headerLength));

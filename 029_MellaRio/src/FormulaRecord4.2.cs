@@ -8,13 +8,13 @@ internal class FormulaRecord4 : PacketBase {
     private ExpressionWriter expressionWriter;
 
     internal FormulaRecord4() {
-        ftx(158);
-        ftt(24);
+        Tag(158);
+        Size(24);
     }
 
-    internal override void Write(RecordWriter5 writer) {
+    internal override void Write(BinaryStreamWriter writer) {
         base.Write(writer);
-        if (expressionWriter != null) expressionWriter.__n5feceb66ffc86f38d952786c(writer);
+        if (expressionWriter != null) expressionWriter.WriteTo(writer);
     }
 
     internal void Load(CellElement element) {
@@ -47,12 +47,12 @@ internal class FormulaRecord4 : PacketBase {
                 expressionWriter.aiwl(element);
                 break;
         }
-        ftp = new byte[fts()];
-        ftp[0] = (byte)element.qrv();
-        ftp[2] = 0x01;
-        ftp[5] = 0x02;
-        ftp[12] = 0x28;
-        ftp[13] = 0x40;
+        data = new byte[Size()];
+        data[0] = (byte)element.qrv();
+        data[2] = 0x01;
+        data[5] = 0x02;
+        data[12] = 0x28;
+        data[13] = 0x40;
     }
 
     private void Load(MessageFrame frame) {
@@ -83,7 +83,7 @@ internal class FormulaRecord4 : PacketBase {
                     }
                 }
                 if (dataColor == -1) {
-                    ftt((short)(fts() + 2 * dataText.Length + 1));
+                    Size((short)(Size() + 2 * dataText.Length + 1));
                 }
             }
             if (frame.ExtraKind != FieldType.NULL && frame.Value is string) {
@@ -106,29 +106,29 @@ internal class FormulaRecord4 : PacketBase {
                     }
                 }
                 if (valueColor == -1) {
-                    ftt((short)(fts() + 2 * valueText.Length + 1));
+                    Size((short)(Size() + 2 * valueText.Length + 1));
                 }
             }
         }
 
-        ftp = new byte[fts()];
-        ftp[0] = (byte)frame.Key;
-        Array.Copy(BitConverter.GetBytes(frame.Flags), 0, ftp, 2, 2);
+        data = new byte[Size()];
+        data[0] = (byte)frame.Key;
+        Array.Copy(BitConverter.GetBytes(frame.Flags), 0, data, 2, 2);
 
         if (frame.Data == null) {
             if (frame.HasPayload()) {
                 return;
             }
-            ftp[2] = 0x04;
+            data[2] = 0x04;
             switch (frame.ValueKind) {
                 case FieldType.STRING:
-                    ftp[4] = 0x0C;
+                    data[4] = 0x0C;
                     break;
                 case FieldType.TEXT:
-                    ftp[4] = 0x0E;
+                    data[4] = 0x0E;
                     break;
             }
-            ftp[5] = 0x02;
+            data[5] = 0x02;
             return;
         }
 
@@ -141,13 +141,13 @@ internal class FormulaRecord4 : PacketBase {
 
         int offset = 24;
         if (dataColor == -1 && dataText != null) {
-            ftp[offset] = 1;
-            Array.Copy(Encoding.Unicode.GetBytes(dataText), 0, ftp, offset + 1, dataText.Length * 2);
+            data[offset] = 1;
+            Array.Copy(Encoding.Unicode.GetBytes(dataText), 0, data, offset + 1, dataText.Length * 2);
             offset += 1 + dataText.Length * 2;
         }
         if (valueColor == -1 && valueText != null) {
-            ftp[offset] = 1;
-            Array.Copy(Encoding.Unicode.GetBytes(valueText), 0, ftp, offset + 1, valueText.Length * 2);
+            data[offset] = 1;
+            Array.Copy(Encoding.Unicode.GetBytes(valueText), 0, data, offset + 1, valueText.Length * 2);
         }
     }
 
@@ -175,57 +175,57 @@ internal class FormulaRecord4 : PacketBase {
     private void WriteValue(int offset, FieldType type, object value, int colorIndex) {
         switch (type) {
             case FieldType.FORMULA:
-                ftp[offset + 1] = 0x03;
+                data[offset + 1] = 0x03;
                 break;
 
             case FieldType.BOOLEAN:
-                ftp[offset + 1] = 0x01;
+                data[offset + 1] = 0x01;
                 break;
 
             case FieldType.STRING:
-                ftp[offset + 1] = 0x02;
+                data[offset + 1] = 0x02;
                 break;
 
             case FieldType.NUMBER:
-                ftp[offset + 1] = 0x04;
+                data[offset + 1] = 0x04;
                 break;
 
             case FieldType.TEXT:
-                ftp[offset + 1] = 0x05;
+                data[offset + 1] = 0x05;
                 break;
 
             case FieldType.GENERATOR:
-                ftp[offset + 1] = 0x06;
+                data[offset + 1] = 0x06;
                 break;
         }
 
         if (colorIndex != -1) {
-            ftp[offset] = 0x08;
-            ftp[offset + 2] = (byte)colorIndex;
-            ftp[offset + 3] = 0x01;
+            data[offset] = 0x08;
+            data[offset + 2] = (byte)colorIndex;
+            data[offset + 3] = 0x01;
             return;
         }
 
         TypeCode typeCode = Type.GetTypeCode(value.GetType());
         switch (typeCode) {
             case TypeCode.Boolean:
-                ftp[offset] = 0x08;
-                ftp[offset + 2] = (byte)(((bool)value) ? 1 : 0);
+                data[offset] = 0x08;
+                data[offset + 2] = (byte)(((bool)value) ? 1 : 0);
                 return;
 
             case TypeCode.Int32:
-                ftp[offset] = 0x04;
-                Array.Copy(BitConverter.GetBytes((double)(int)value), 0, ftp, offset + 2, 8);
+                data[offset] = 0x04;
+                Array.Copy(BitConverter.GetBytes((double)(int)value), 0, data, offset + 2, 8);
                 return;
 
             case TypeCode.Double:
-                ftp[offset] = 0x04;
-                Array.Copy(BitConverter.GetBytes((double)value), 0, ftp, offset + 2, 8);
+                data[offset] = 0x04;
+                Array.Copy(BitConverter.GetBytes((double)value), 0, data, offset + 2, 8);
                 return;
 
             case TypeCode.String:
-                ftp[offset] = 0x06;
-                ftp[offset + 6] = (byte)((string)value).Length;
+                data[offset] = 0x06;
+                data[offset + 6] = (byte)((string)value).Length;
                 return;
         }
     }

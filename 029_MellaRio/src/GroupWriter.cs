@@ -5,7 +5,7 @@ internal class GroupWriter
     private Workbook2 workbook;
     private WorkbookContext context;
     private CellBuffer buffer;
-    private RecordWriter5 writer;
+    private BinaryStreamWriter writer;
     private TableWriter2 tableWriter;
     private System.Collections.ArrayList groupStack;
 
@@ -13,7 +13,7 @@ internal class GroupWriter
 
     #region Constructor
 
-    internal GroupWriter(Workbook2 A_0, WorkbookContext A_1, CellBuffer A_2, RecordWriter5 A_3)
+    internal GroupWriter(Workbook2 A_0, WorkbookContext A_1, CellBuffer A_2, BinaryStreamWriter A_3)
     {
         this.workbook = A_0;
         this.context = A_1;

@@ -4,7 +4,7 @@ internal class ImageBlobRecord : PacketBase
 
 	internal ImageBlobRecord()
 	{
-		ftx((short)144);
+		Tag((short)144);
 	}
 
 	internal byte[] ImageData()
@@ -17,12 +17,12 @@ internal class ImageBlobRecord : PacketBase
 		imageData = value;
 	}
 
-	internal override void WriteRecord(RecordWriter5 writer)
+	internal override void WriteRecord(BinaryStreamWriter writer)
 	{
 		base.WriteRecord(writer);
 		if (imageData != null)
 		{
-			writer.uoe(512);
+			writer.WriteInt16(512);
 			writer.Write((short)imageData.Length);
 			writer.Write(imageData);
 		}

@@ -4,22 +4,22 @@ internal class ImageDataPacket : PacketBase
 {
     internal ImageDataPacket()
     {
-        ftx(1212);
+        Tag(1212);
     }
     internal void SetImageData(ArrayFormula formula)
     {
         byte[] data = formula.awmu();
-        ftt((short)(data.Length + 8));
-        ftp = new byte[fts()];
+        Size((short)(data.Length + 8));
+        data = new byte[Size()];
         CellRange5 range = formula.awms();
         Array.Copy(BitConverter.GetBytes(
-            (ushort)range.afra), 0, ftp, 0, 2);
+            (ushort)range.afra), 0, data, 0, 2);
         Array.Copy(BitConverter.GetBytes(
-            (ushort)range.lastColumn), 0, ftp, 2, 2);
-        ftp[4] = (byte)range.afrc;
-        ftp[5] = (byte)range.afrd;
-        ftp[7] = (byte)((range.lastColumn - range.afra + 1) *
+            (ushort)range.lastColumn), 0, data, 2, 2);
+        data[4] = (byte)range.afrc;
+        data[5] = (byte)range.afrd;
+        data[7] = (byte)((range.lastColumn - range.afra + 1) *
             (range.afrd - range.afrc  + 1));
-        Array.Copy(data, 0, ftp, 8, data.Length);
+        Array.Copy(data, 0, data, 8, data.Length);
     }
 }

@@ -5,9 +5,9 @@ internal class LanguageRecord : PacketBase
 {
 	public LanguageRecord(CultureCode defaultCountry, CultureCode systemCountry)
 	{
-		ftx(140);
-		ftt(4);
-		ftp = new byte[4];
+		Tag(140);
+		Size(4);
+		data = new byte[4];
 		ushort value;
 		CultureInfo cultureInfo = null;
 		if (defaultCountry == 0)
@@ -19,7 +19,7 @@ internal class LanguageRecord : PacketBase
 		{
 			value = (ushort)defaultCountry;
 		}
-		System.Array.Copy(BitConverter.GetBytes(value), ftp, 2);
+		System.Array.Copy(BitConverter.GetBytes(value), data, 2);
 		if (systemCountry == 0)
 		{
 			if (cultureInfo == null)
@@ -32,7 +32,7 @@ internal class LanguageRecord : PacketBase
 		{
 			value = (ushort)systemCountry;
 		}
-		System.Array.Copy(BitConverter.GetBytes(value), 0, ftp, 2, 2);
+		System.Array.Copy(BitConverter.GetBytes(value), 0, data, 2, 2);
 	}
 
 	private ushort GetCountryCode(RegionInfo region, CultureInfo culture)

@@ -83,7 +83,7 @@ internal partial class ValuePacket : PacketBase
     Array.Copy((Array) source, start, (Array) this.Data, 0, count);
   }
 
-  internal void WriteEncodedString(string text, RecordWriter5 writer)
+  internal void WriteEncodedString(string text, BinaryStreamWriter writer)
   {
     bool flag = true;
     byte[] bytes = Encoding.Unicode.GetBytes(text);

@@ -10,12 +10,12 @@ internal class MultipleRkRecord : PacketBase
 {
 	public	MultipleRkRecord( UInt16 row, Byte firstColumn, Byte lastColumn, ArrayList styleIndexes, ArrayList values )
 	{
-		ftx( (Int16)189 );
-		ftt( (Int16)(6 + 6 * styleIndexes.Count) );
-		ftp = new byte[ fts() ];
+		Tag( (Int16)189 );
+		Size( (Int16)(6 + 6 * styleIndexes.Count) );
+		data = new byte[ Size() ];
 
-		Array.Copy( BitConverter.GetBytes( row ), ftp, 2 );
-		ftp[ 2 ] = firstColumn;
+		Array.Copy( BitConverter.GetBytes( row ), data, 2 );
+		data[ 2 ] = firstColumn;
 
 		int data_pos = 4;
 		for( int i=0; i<styleIndexes.Count; i++ )
@@ -23,13 +23,13 @@ internal class MultipleRkRecord : PacketBase
 			UInt16 t_RowIndx = (UInt16)styleIndexes[i];
 			double t_Val = (double)values[i];
 			
-			Array.Copy( BitConverter.GetBytes( t_RowIndx ), 0, ftp, data_pos, 2 );
+			Array.Copy( BitConverter.GetBytes( t_RowIndx ), 0, data, data_pos, 2 );
 			data_pos+=2;
 
-			Array.Copy( EncodeRkValue( t_Val ), 0, ftp, data_pos, 4 );
+			Array.Copy( EncodeRkValue( t_Val ), 0, data, data_pos, 4 );
 			data_pos+=4;
 		}	
-		ftp[ data_pos ] = lastColumn;
+		data[ data_pos ] = lastColumn;
 	}
 
 	internal static byte[] EncodeRkValue( double value )

@@ -2,39 +2,39 @@ internal class ObjectFlagsRecord : PacketBase
 {
 	internal ObjectFlagsRecord()
 	{
-		ftx((short)4128);
-		ftt(8);
-		ftp = new byte[8];
-		ftp[0] = 1;
-		ftp[2] = 1;
-		ftp[4] = 1;
-		ftp[6] = 1;
+		Tag((short)4128);
+		Size(8);
+		data = new byte[8];
+		data[0] = 1;
+		data[2] = 1;
+		data[4] = 1;
+		data[6] = 1;
 	}
 
 	internal void SetValue(SheetContext sheet, int value)
 	{
-		ftp[6] = 0;
+		data[6] = 0;
 	}
 
 	internal void SetFormat(CellFormat15 cellFormat)
 	{
 		if (cellFormat.xiq() == FillKind3.Pattern)
 		{
-			ftp[6] |= 2;
+			data[6] |= 2;
 		}
 		else if (cellFormat.xiq() == FillKind3.Solid && cellFormat.xjf() != AlignmentMode2.Automatic)
 		{
-			System.Array.Copy(System.BitConverter.GetBytes((ushort)cellFormat.xip()), ftp, 2);
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)cellFormat.xip()), data, 2);
 		}
-		System.Array.Copy(System.BitConverter.GetBytes((ushort)cellFormat.xiy()), 0, ftp, 2, 2);
-		System.Array.Copy(System.BitConverter.GetBytes((ushort)cellFormat.xja()), 0, ftp, 4, 2);
+		System.Array.Copy(System.BitConverter.GetBytes((ushort)cellFormat.xiy()), 0, data, 2, 2);
+		System.Array.Copy(System.BitConverter.GetBytes((ushort)cellFormat.xja()), 0, data, 4, 2);
 		if (cellFormat.xiv())
 		{
-			ftp[6] |= 4;
+			data[6] |= 4;
 		}
 		if (!cellFormat.xiw())
 		{
-			ftp[6] &= 254;
+			data[6] &= 254;
 		}
 	}
 }

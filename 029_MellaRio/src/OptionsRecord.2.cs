@@ -6,20 +6,20 @@ internal class OptionsRecord : PacketBase
     /// </summary>
     internal OptionsRecord(bool A_0, bool A_1, bool A_2)
     {
-        this.ftx((short)4189);
-        this.ftt(2);
-        this.ftp = new byte[2];
+        this.Tag((short)4189);
+        this.Size(2);
+        this.data = new byte[2];
         if (A_0)
         {
-            this.ftp[0] = (byte)(this.ftp[0] | 1);
+            this.data[0] = (byte)(this.data[0] | 1);
         }
         if (A_2)
         {
-            this.ftp[0] = (byte)(this.ftp[0] | 2);
+            this.data[0] = (byte)(this.data[0] | 2);
         }
         if (A_1)
         {
-            this.ftp[0] = (byte)(this.ftp[0] | 4);
+            this.data[0] = (byte)(this.data[0] | 4);
         }
     }
 }

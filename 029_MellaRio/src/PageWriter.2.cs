@@ -30,7 +30,7 @@ internal partial class PageWriter
 
 	internal OffsetList offsets;
 
-	internal void FlushBuffer(RecordWriter5 writer)
+	internal void FlushBuffer(BinaryStreamWriter writer)
 	{
 		Stream stream;
 		if (!this.useBuffer)
@@ -44,7 +44,7 @@ internal partial class PageWriter
 			if (this.tempFilePath != null)
 			{
 				stream = File.OpenRead(this.tempFilePath);
-				GeneralHelper.CopyStream(stream, writer.BaseStream());
+				GeneralHelper.CopyStream(stream, writer.BaseStream);
 				stream.Close();
 				File.Delete(this.tempFilePath);
 			}
@@ -52,17 +52,17 @@ internal partial class PageWriter
 			{
 				// Rewinding is required before the buffer is copied out.
 				this.buffer.Seek(0, SeekOrigin.Begin);
-				this.buffer.WriteTo(writer.BaseStream());
+				this.buffer.WriteTo(writer.BaseStream);
 			}
 		}
 	}
 
-	private void WriteRows(RecordWriter5 writer, EnumerableBase rows)
+	private void WriteRows(BinaryStreamWriter writer, EnumerableBase rows)
 	{
 		MemoryStream memoryStream;
-		RecordWriter5 cellWriter;
+		BinaryStreamWriter cellWriter;
 		MemoryStream memoryStream2;
-		RecordWriter5 rowWriter;
+		BinaryStreamWriter rowWriter;
 		int startPosition;
 		int row;
 		int blockLimit;
@@ -105,10 +105,10 @@ internal partial class PageWriter
 			return;
 		}
 		memoryStream = new MemoryStream(128000);
-		cellWriter = new RecordWriter5(memoryStream);
+		cellWriter = new BinaryStreamWriter(memoryStream);
 		memoryStream2 = new MemoryStream(640);
-		rowWriter = new RecordWriter5(memoryStream2);
-		startPosition = (int)writer.Position();
+		rowWriter = new BinaryStreamWriter(memoryStream2);
+		startPosition = (int)writer.GetPosition();
 		this.firstMark = -1;
 		this.lastMark = -1;
 		row = track.Channel();
@@ -349,7 +349,7 @@ internal partial class PageWriter
 			{
 				// The first row of a block stores the block's write position, the row record's
 				// length and a placeholder.
-				blockOffsets.Add((uint)writer.Position());
+				blockOffsets.Add((uint)writer.GetPosition());
 				position = memoryStream2.Position;
 				rowRecord.Serialize(rowWriter);
 				blockOffsets.Add((uint)(memoryStream2.Position - position));
@@ -388,7 +388,7 @@ internal partial class PageWriter
 		}
 	}
 
-	private void FlushBlock(ArrayList blockOffsets, MemoryStream cellStream, MemoryStream rowStream, RecordWriter5 writer, int startPosition)
+	private void FlushBlock(ArrayList blockOffsets, MemoryStream cellStream, MemoryStream rowStream, BinaryStreamWriter writer, int startPosition)
 	{
 		Stream stream;
 		SharedValueRecord record;
@@ -405,7 +405,7 @@ internal partial class PageWriter
 			{
 				blockOffsets.RemoveRange(2, blockOffsets.Count - 2);
 			}
-			stream = writer.BaseStream();
+			stream = writer.BaseStream;
 			// Row records precede the cells they describe.
 			rowStream.WriteTo(stream);
 			rowStream.SetLength(0L);
@@ -413,14 +413,14 @@ internal partial class PageWriter
 			cellStream.SetLength(0L);
 		}
 		// The index record's position is kept relative to the first row written.
-		this.offsets.Add((int)writer.Position() - startPosition);
+		this.offsets.Add((int)writer.GetPosition() - startPosition);
 		record = new SharedValueRecord();
 		record.SetOffsets(blockOffsets);
 		record.Serialize(writer);
 		blockOffsets.Clear();
 	}
 
-	private void WriteNumbers(RecordWriter5 writer, ArrayList numbers, OffsetList xfs, ArrayList types, int row, int column)
+	private void WriteNumbers(BinaryStreamWriter writer, ArrayList numbers, OffsetList xfs, ArrayList types, int row, int column)
 	{
 		int num = numbers.Count;
 		// The column passed in is one past the run, e.g. column 7 with 3 numbers starts at 4, has
@@ -456,7 +456,7 @@ internal partial class PageWriter
 		types.Clear();
 	}
 
-	private void WriteBlanks(RecordWriter5 writer, OffsetList xfs, int row, int column)
+	private void WriteBlanks(BinaryStreamWriter writer, OffsetList xfs, int row, int column)
 	{
 		int num = xfs.Count();
 		// The column passed in is one past the run, so the run starts at column minus count.

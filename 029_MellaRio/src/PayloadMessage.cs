@@ -18,7 +18,7 @@ internal class PayloadMessage : RecordBase
 		}
 	}
 
-	internal override void WriteTo(RecordWriter5 writer)
+	internal override void WriteTo(BinaryStreamWriter writer)
 	{
 		base.WriteTo(writer);
 
@@ -26,7 +26,7 @@ internal class PayloadMessage : RecordBase
 		{
 			// The payload is written only when set, preceded by a marker and a 16-bit length, so
 			// payloads over 32767 bytes overflow the length.
-			writer.WriteShort(0x0200);
+			writer.WriteInt16(0x0200);
 
 			writer.Write((short) payload.Length);
 

@@ -1269,41 +1269,41 @@ internal class PivotCache2
         }
 
         TextRecord2 textRecord = new TextRecord2(this);
-        textRecord.__n5feceb66ffc86f38d952786c(writer);
+        textRecord.WriteTo(writer);
         StatsPacket stats = new StatsPacket(this);
-        stats.__n5feceb66ffc86f38d952786c(writer);
+        stats.WriteTo(writer);
 
         if (Items != null)
         {
             foreach (FormulaCell4 formula in Items)
             {
                 DataPacket packet = new DataPacket(formula);
-                packet.__n5feceb66ffc86f38d952786c(writer);
+                packet.WriteTo(writer);
                 if (formula.Areas != null)
                 {
                     for (int i = 0; i < formula.Areas.Count; i++)
                     {
                         CellReference3 reference = formula.Areas.oqa(i);
                         AnswerRecord answer = new AnswerRecord(reference);
-                        answer.__n5feceb66ffc86f38d952786c(writer);
+                        answer.WriteTo(writer);
                         for (int j = 0; j < reference.EnsureCoordinates().Count; j++)
                         {
                             GridSpan span = reference.EnsureCoordinates().auby(j);
                             DimensionRecord dimension = new DimensionRecord(span);
-                            dimension.__n5feceb66ffc86f38d952786c(writer);
+                            dimension.WriteTo(writer);
                         }
                     }
                 }
 
                 PropertyRecord4 property = new PropertyRecord4(formula.Tokens);
-                property.__n5feceb66ffc86f38d952786c(writer);
+                property.WriteTo(writer);
                 if (formula.Tokens.aluz != null)
                 {
                     for (int i = 0; i < formula.Tokens.aluz.Count; i++)
                     {
                         CellFormat6 format = (CellFormat6)formula.Tokens.aluz[i];
                         SheetHeaderRecord header = new SheetHeaderRecord(format);
-                        header.__n5feceb66ffc86f38d952786c(writer);
+                        header.WriteTo(writer);
                         byte[] record = new byte[6];
                         record[0] = 245;
                         record[2] = 2;
@@ -1316,7 +1316,7 @@ internal class PivotCache2
                 }
 
                 ConnectRequest request = new ConnectRequest(formula);
-                request.__n5feceb66ffc86f38d952786c(writer);
+                request.WriteTo(writer);
             }
         }
 

@@ -6,30 +6,30 @@ internal class PrintSetupRecord : PacketBase
     
     internal PrintSetupRecord()
     {
-        ftx((short)0x1027);
-        ftt(6);
-        ftp = new byte[6];
+        Tag((short)0x1027);
+        Size(6);
+        data = new byte[6];
     }
 
     #endregion
 
     internal void SetDefaultFlags()
     {
-        ftp[0] = 0x04;
-        ftp[2] = 0x01;
-        ftp[4] = 0xFF;
-        ftp[5] = 0xFF;
+        data[0] = 0x04;
+        data[2] = 0x01;
+        data[4] = 0xFF;
+        data[5] = 0xFF;
     }
 
     internal void SetFirstByte(byte value)
     {
-        ftp[0] = value;
+        data[0] = value;
     }
 
     internal void SetDimensions(byte kind, int width, int height)
     {
-        ftp[0] = kind;
-        Array.Copy(BitConverter.GetBytes((ushort)width), 0, ftp, 2, 2);
-        Array.Copy(BitConverter.GetBytes((ushort)height), 0, ftp, 4, 2);
+        data[0] = kind;
+        Array.Copy(BitConverter.GetBytes((ushort)width), 0, data, 2, 2);
+        Array.Copy(BitConverter.GetBytes((ushort)height), 0, data, 4, 2);
     }
 }

@@ -6,8 +6,8 @@ internal partial class RangeRecord : PacketBase {
 
     internal RangeRecord(SheetContext context) {
         fto = context;
-        ftx(512);
-        ftt(14);
+        Tag(512);
+        Size(14);
     }
 
     internal void SetRange(int rowFirst, int rowLast, ushort columnFirst, ushort columnLast) {
@@ -17,9 +17,9 @@ internal partial class RangeRecord : PacketBase {
         lastColumn = (ushort)(columnLast+1);
     }
 
-    internal override void Write(RecordWriter5 writer) {
-        writer.Write(ftw());
-        writer.Write(fts());
+    internal override void Write(BinaryStreamWriter writer) {
+        writer.Write(Tag());
+        writer.Write(Size());
         writer.Write(firstRow);
         writer.Write(lastRow);
         writer.Write(firstColumn);

@@ -42,17 +42,17 @@ internal abstract class RecordBase
     }
 
     // The record as it stands in the stream: number and length (two bytes each), then the data.
-    internal virtual void Serialize(RecordWriter5 writer)
+    internal virtual void Serialize(BinaryStreamWriter writer)
     {
         WriteTo(writer);
     }
 
-    internal virtual void WriteTo(RecordWriter5 writer)
+    internal virtual void WriteTo(BinaryStreamWriter writer)
     {
         WriteChunks(writer);
     }
 
-    internal virtual void WriteChunks(RecordWriter5 writer)
+    internal virtual void WriteChunks(BinaryStreamWriter writer)
     {
         writer.Write(emk());
         writer.Write(emg());

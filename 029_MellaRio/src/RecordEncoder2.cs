@@ -10,7 +10,7 @@ internal class RecordEncoder2 : PacketBase
     /// </summary>
     internal RecordEncoder2()
     {
-        ftx((short)180);
+        Tag((short)180);
     }
 
 
@@ -18,13 +18,13 @@ internal class RecordEncoder2 : PacketBase
     {
         CellCollection collection = cells;
 
-        ftt((short)(collection.akdl() * 2));
-        ftp = new byte[(int)fts()];
+        Size((short)(collection.akdl() * 2));
+        data = new byte[(int)Size()];
 
         int offset = 0;
         foreach (SheetEntry entry in collection.akdh)
         {
-            System.Array.Copy(BitConverter.GetBytes((short)entry.akfd()), 0, ftp, offset, 2);
+            System.Array.Copy(BitConverter.GetBytes((short)entry.akfd()), 0, data, offset, 2);
             offset += 2;
         }
 

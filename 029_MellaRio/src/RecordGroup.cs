@@ -9,16 +9,16 @@ internal class RecordGroup : RecordBase
 		base.eml(2174);
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c(RecordWriter5 writer)
+	internal override void WriteTo(BinaryStreamWriter writer)
 	{
-		base.__n5feceb66ffc86f38d952786c(writer);
+		base.WriteTo(writer);
 		if (this.records != null)
 		{
 			RecordBase[] array = this.records;
 			for (int i = 0; i < array.Length; i++)
 			{
 				RecordBase record = array[i];
-				record.__n5feceb66ffc86f38d952786c(writer);
+				record.WriteTo(writer);
 			}
 		}
 	}

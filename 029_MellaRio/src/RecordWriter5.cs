@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Writes a differential cell format record.
 /// </summary>
-internal partial class RecordWriter5 : PacketBase
+internal class RecordWriter5 : PacketBase
 {
     private CellFormat7 format;
     private uint flags;

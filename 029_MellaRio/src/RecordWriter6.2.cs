@@ -3,7 +3,7 @@ internal class RecordWriter6 : PacketBase
 {
     internal RecordWriter6()
     {
-        ftx((short) 2129 );
+        Tag((short) 2129 );
     }
     internal void WriteCellReference( ExcelFont font, SheetContext sheet) 
     {
@@ -25,8 +25,8 @@ internal class RecordWriter6 : PacketBase
     }
     internal void WriteBlank() 
     {                        
-        ftt((short) 12 );
-        ftp = new byte[]{81, 8, 0, 0, 51, 16, 0, 0, 0, 0, 0, 0};
+        Size((short) 12 );
+        data = new byte[]{81, 8, 0, 0, 51, 16, 0, 0, 0, 0, 0, 0};
     }
     internal void WriteCellFormat( CellFormat2 format) 
     {
@@ -79,7 +79,7 @@ internal class RecordWriter6 : PacketBase
         builder.lua( fill);
         WritePacket( builder);
     }
-    internal void WriteFontContext( FillFormat2 fill, Palette palette, RecordWriter5 writer) 
+    internal void WriteFontContext( FillFormat2 fill, Palette palette, BinaryStreamWriter writer) 
     {
         if (fill == null)
             return;
@@ -98,20 +98,20 @@ internal class RecordWriter6 : PacketBase
     }
     internal void WriteDefault() 
     {                                 
-        ftt((short) 12 );
-        ftp = new byte[]{81, 8, 0, 0, 52, 16, 0, 0, 0, 0, 0, 0};
+        Size((short) 12 );
+        data = new byte[]{81, 8, 0, 0, 52, 16, 0, 0, 0, 0, 0, 0};
     }
     private void WritePacket( PacketBase packet) 
     {
-        if (packet.fts() < 4)
-            ftt((short) 12 );
+        if (packet.Size() < 4)
+            Size((short) 12 );
         else
-            ftt((short) ( 8 + packet.fts() ) );
-        ftp = new byte[(int) fts()];
-        ftp[0] = 81;
-        ftp[1] = 8;
-        System.Array.Copy((System.Array)System.BitConverter.GetBytes((short) packet.ftw() ), 0, (System.Array)ftp, 4, 2);
-        System.Array.Copy((System.Array)System.BitConverter.GetBytes((short) packet.fts() ), 0, (System.Array)ftp, 6, 2);
-        System.Array.Copy((System.Array)packet.ftv(), 0, (System.Array)ftp, 8, (int)packet.fts());
+            Size((short) ( 8 + packet.Size() ) );
+        data = new byte[(int) Size()];
+        data[0] = 81;
+        data[1] = 8;
+        System.Array.Copy((System.Array)System.BitConverter.GetBytes((short) packet.Tag() ), 0, (System.Array)data, 4, 2);
+        System.Array.Copy((System.Array)System.BitConverter.GetBytes((short) packet.Size() ), 0, (System.Array)data, 6, 2);
+        System.Array.Copy((System.Array)packet.Payload(), 0, (System.Array)data, 8, (int)packet.Size());
     }
 }

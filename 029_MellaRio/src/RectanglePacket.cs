@@ -5,20 +5,20 @@ internal class RectanglePacket : PacketBase
     internal void SetRectangle(ChangeEntry entry)
     {
         Array.Copy(BitConverter.GetBytes(
-            entry.ika), 0, ftp, 0, 2);
+            entry.ika), 0, data, 0, 2);
         Array.Copy(BitConverter.GetBytes(
-            entry.ikb), 0, ftp, 2, 2);
+            entry.ikb), 0, data, 2, 2);
         Array.Copy(BitConverter.GetBytes(entry.ike),
-            0, ftp, 4, 2);
+            0, data, 4, 2);
         Array.Copy(BitConverter.GetBytes(entry.ikc), 0,
-            ftp, 6, 2);
+            data, 6, 2);
         Array.Copy(BitConverter.GetBytes(
-            (ushort)entry.ikd), 0, ftp, 8, 2);
+            (ushort)entry.ikd), 0, data, 8, 2);
     }
     internal RectanglePacket()
     {
-        ftx(4192);
-        ftt((short)10);
-        ftp = new byte[10];
+        Tag(4192);
+        Size((short)10);
+        data = new byte[10];
     }
 }

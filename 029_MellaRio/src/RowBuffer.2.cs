@@ -159,7 +159,7 @@ internal class RowBuffer
 		return num;
 	}
 
-	internal void EncodeRow(RecordWriter5 A_0)
+	internal void EncodeRow(BinaryStreamWriter A_0)
 	{
 		int num = CountFlaggedColumns();
 		bool wide = num >= 256;

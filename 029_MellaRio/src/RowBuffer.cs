@@ -160,7 +160,7 @@ internal class RowBuffer
         }
         return num;
     }
-    internal void WriteTo(RecordWriter5 A_0)
+    internal void WriteTo(BinaryStreamWriter A_0)
     {
         int num = this.CountNonNull();
         // Switches to two-byte indexes when 256 or more columns are indexed, or when any record

@@ -21,7 +21,7 @@ internal class RowSetPacket : RecordBase
 		pageIndex.amtv(record);
 	}
 
-	internal void WriteRows(RecordWriter5 writer)
+	internal void WriteRows(BinaryStreamWriter writer)
 	{
 		// Without a page-length list the whole page index length is used; otherwise only the first
 		// recorded length goes in the first record.
@@ -69,7 +69,7 @@ internal class RowSetPacket : RecordBase
 		chunkBuilder.nfl(context);
 	}
 
-	internal void WriteRowSet(RecordWriter5 writer)
+	internal void WriteRowSet(BinaryStreamWriter writer)
 	{
 		writer.Write(emk());
 		// The payload length comes from the chunk builder, so BindRows must run before this.

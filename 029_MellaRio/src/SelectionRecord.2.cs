@@ -15,7 +15,7 @@ internal class SelectionRecord : PacketBase
 		if (first != -1 && second != -1)
 		{
 			this.ftt = 16;
-			this.ftp = new byte[16]
+			this.data = new byte[16]
 			{
 				90,
 				8,
@@ -34,14 +34,14 @@ internal class SelectionRecord : PacketBase
 				0,
 				0
 			};
-			Array.Copy(BitConverter.GetBytes((ushort)first), 0, this.ftp, 10, 2);
-			Array.Copy(BitConverter.GetBytes((ushort)second), 0, this.ftp, 14, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)first), 0, this.data, 10, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)second), 0, this.data, 14, 2);
 			return;
 		}
 		// When both are -1 the value written is -1 cast to ushort, 0xFFFF.
 		value = ((first != -1) ? first : second);
 		this.ftt = 12;
-		this.ftp = new byte[12]
+		this.data = new byte[12]
 		{
 			90,
 			8,
@@ -56,6 +56,6 @@ internal class SelectionRecord : PacketBase
 			5,
 			0
 		};
-		Array.Copy(BitConverter.GetBytes((ushort)value), 0, this.ftp, 10, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)value), 0, this.data, 10, 2);
 	}
 }

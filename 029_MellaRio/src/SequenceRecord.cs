@@ -2,17 +2,17 @@ internal class SequenceRecord : PacketBase
 {
     internal SequenceRecord()
     {
-        ftx((short) 4118 );
-        ftt((short) 10 );
+        Tag((short) 4118 );
+        Size((short) 10 );
     }
     internal void WriteSequence( int count)
     {
-        ftt((short) ( count * 2 + 2 ) );
-        ftp = new byte[(int) fts()];
-        ftp[0] = (byte) count;
+        Size((short) ( count * 2 + 2 ) );
+        data = new byte[(int) Size()];
+        data[0] = (byte) count;
         for (int i = 1; i <= count; i++)
         {
-            ftp[i * 2] = (byte) i;
+            data[i * 2] = (byte) i;
         }
     }
 }

@@ -23,7 +23,7 @@ class SessionWriter
     /// patched once the content size is known, so the steps must keep this order: placeholder,
     /// settings, dimension block, cell output, patch, remaining records, end record.
     /// </summary>
-    internal void WriteSession(RecordWriter5 writer)
+    internal void WriteSession(BinaryStreamWriter writer)
     {
         long posBegPosL;
         int posIndex;
@@ -34,7 +34,7 @@ class SessionWriter
         // Start of the index record. WriteIndexRecordInSection and PatchIndexOffset seek relative
         // to this position, so nothing may be written between taking it and writing the
         // placeholder.
-        posBegPosL = writer.Position();
+        posBegPosL = writer.GetPosition();
         // Reserves one 4-byte slot per entry in sheetWriter.offsets. The count must match the
         // number of offsets written back later, or the patch overwrites the following records.
         WriteIndexPlaceholder(writer, sheetWriter.offsets.GetCount());
@@ -42,8 +42,8 @@ class SessionWriter
 
         // Type 512 with a 14-byte body of zeros. Its body is filled in later by seeking back 14
         // bytes from posIndex.
-        writer.WriteShort(512);
-        writer.WriteShort(14);
+        writer.WriteInt16(512);
+        writer.WriteInt16(14);
         for (int i = 0; i < 14; ++i)
         {
             writer.Write((byte)0);
@@ -51,7 +51,7 @@ class SessionWriter
 
         // Position just after the 14-byte body. It is both the base added to every stored offset
         // and the anchor for finding the body again.
-        posIndex = (int)writer.Position();
+        posIndex = (int)writer.GetPosition();
 
         sheetWriter.WriteOutput(writer);
 
@@ -78,10 +78,10 @@ class SessionWriter
     /// records. The index parameter is the start of the index placeholder and is used only to patch
     /// its offset field.
     /// </summary>
-    internal void WriteOffset(RecordWriter5 writer, long indexPosition)
+    internal void WriteOffset(BinaryStreamWriter writer, long indexPosition)
     {
-        writer.WriteShort(13);
-        writer.WriteShort(2);
+        writer.WriteInt16(13);
+        writer.WriteInt16(2);
         // Each settings record below is a 2-byte type, a 2-byte length and then the body. The
         // lengths written must match the body sizes exactly.
         switch (context.GetEvaluationContext().GetCalculationSettings().GetCalculationMode())
@@ -90,49 +90,49 @@ class SessionWriter
                 writer.Write((ushort)2);
                 break;
             case FillPattern3.Manual:
-                writer.WriteShort(0);
+                writer.WriteInt16(0);
                 break;
             default:
-                writer.WriteShort(1);
+                writer.WriteInt16(1);
                 break;
         }
 
-        writer.WriteShort(12);
-        writer.WriteShort(2);
+        writer.WriteInt16(12);
+        writer.WriteInt16(2);
         writer.Write((ushort)context.GetEvaluationContext().GetCalculationSettings().GetIterationCount());
 
-        writer.WriteShort(15);
-        writer.WriteShort(2);
+        writer.WriteInt16(15);
+        writer.WriteInt16(2);
         // The flag is inverted: R1C1 style writes 0 and A1 style writes 1.
-        writer.WriteShort(context.GetEvaluationContext().GetCalculationSettings().IsR1C1Style() ? 0 : 1);
+        writer.WriteInt16(context.GetEvaluationContext().GetCalculationSettings().IsR1C1Style() ? 0 : 1);
 
-        writer.WriteShort(17);
-        writer.WriteShort(2);
-        writer.WriteShort(context.GetEvaluationContext().GetCalculationSettings().IsIterative() ? 1 : 0);
+        writer.WriteInt16(17);
+        writer.WriteInt16(2);
+        writer.WriteInt16(context.GetEvaluationContext().GetCalculationSettings().IsIterative() ? 1 : 0);
 
-        writer.WriteShort(16);
-        writer.WriteShort(8);
+        writer.WriteInt16(16);
+        writer.WriteInt16(8);
         // Length 8 because the value is written as an 8-byte floating-point number.
         writer.Write(context.GetEvaluationContext().GetCalculationSettings().GetMaxChange());
 
-        writer.WriteShort(95);
-        writer.WriteShort(2);
-        writer.WriteShort(context.GetEvaluationContext().GetCalculationSettings().IsRecalcBeforeSave() ? 1 : 0);
+        writer.WriteInt16(95);
+        writer.WriteInt16(2);
+        writer.WriteInt16(context.GetEvaluationContext().GetCalculationSettings().IsRecalcBeforeSave() ? 1 : 0);
 
         Worksheet2 workbookGlobals = context.GetWorksheet();
         StyleRecord4 globalSetting = workbookGlobals.GetPageSetup();
 
-        writer.WriteShort(42);
-        writer.WriteShort(2);
-        writer.WriteShort(globalSetting.PrintHeadings() ? 1 : 0);
+        writer.WriteInt16(42);
+        writer.WriteInt16(2);
+        writer.WriteInt16(globalSetting.PrintHeadings() ? 1 : 0);
 
-        writer.WriteShort(43);
-        writer.WriteShort(2);
-        writer.WriteShort(globalSetting.PrintGridlines() ? 1 : 0);
+        writer.WriteInt16(43);
+        writer.WriteInt16(2);
+        writer.WriteInt16(globalSetting.PrintGridlines() ? 1 : 0);
 
-        writer.WriteShort(130);
-        writer.WriteShort(2);
-        writer.WriteShort(1);
+        writer.WriteInt16(130);
+        writer.WriteInt16(2);
+        writer.WriteInt16(1);
 
         // Written only when rows or columns are outlined. Level 0 on both axes omits the record
         // entirely.
@@ -203,41 +203,41 @@ class SessionWriter
         recordDSF.SetValue(globalSetting.verticalBreaks);
         recordDSF.Serialize(writer);
 
-        writer.WriteShort(131);
-        writer.WriteShort(2);
-        writer.WriteShort(globalSetting.CenterHorizontally() ? 1 : 0);
+        writer.WriteInt16(131);
+        writer.WriteInt16(2);
+        writer.WriteInt16(globalSetting.CenterHorizontally() ? 1 : 0);
 
-        writer.WriteShort(132);
-        writer.WriteShort(2);
-        writer.WriteShort(globalSetting.CenterVertically() ? 1 : 0);
+        writer.WriteInt16(132);
+        writer.WriteInt16(2);
+        writer.WriteInt16(globalSetting.CenterVertically() ? 1 : 0);
 
         // A negative margin means the margin is unset, and its record is omitted. Zero is still
         // written.
         if (globalSetting.LeftMargin() >= 0)
         {
-            writer.WriteShort(38);
-            writer.WriteShort(8);
+            writer.WriteInt16(38);
+            writer.WriteInt16(8);
             writer.Write(globalSetting.LeftMarginInches());
         }
 
         if (globalSetting.RightMargin() >= 0)
         {
-            writer.WriteShort(39);
-            writer.WriteShort(8);
+            writer.WriteInt16(39);
+            writer.WriteInt16(8);
             writer.Write(globalSetting.RightMarginInches());
         }
 
         if (globalSetting.TopMargin() >= 0)
         {
-            writer.WriteShort(40);
-            writer.WriteShort(8);
+            writer.WriteInt16(40);
+            writer.WriteInt16(8);
             writer.Write(globalSetting.TopMarginInches());
         }
 
         if (globalSetting.BottomMargin() >= 0)
         {
-            writer.WriteShort(41);
-            writer.WriteShort(8);
+            writer.WriteInt16(41);
+            writer.WriteInt16(8);
             writer.Write(globalSetting.BottomMarginInches());
         }
 
@@ -292,29 +292,29 @@ class SessionWriter
         {
             if (!context.GetProtection().IsContentsUnlocked())
             {
-                writer.WriteShort(18);
-                writer.WriteShort(2);
-                writer.WriteShort(1);
+                writer.WriteInt16(18);
+                writer.WriteInt16(2);
+                writer.WriteInt16(1);
             }
 
             if (!context.GetProtection().IsScenariosUnlocked())
             {
-                writer.WriteShort(221);
-                writer.WriteShort(2);
-                writer.WriteShort(1);
+                writer.WriteInt16(221);
+                writer.WriteInt16(2);
+                writer.WriteInt16(1);
             }
 
             if (!context.GetProtection().IsObjectsUnlocked())
             {
-                writer.WriteShort(99);
-                writer.WriteShort(2);
-                writer.WriteShort(1);
+                writer.WriteInt16(99);
+                writer.WriteInt16(2);
+                writer.WriteInt16(1);
             }
 
             if (context.GetProtection().GetPasswordHash() != 0)
             {
-                writer.WriteShort(19);
-                writer.WriteShort(2);
+                writer.WriteInt16(19);
+                writer.WriteInt16(2);
                 // The hash is truncated to 16 bits; only the low two bytes are written.
                 writer.Write(BitConverter.GetBytes((short)context.GetProtection().GetPasswordHash()));
             }
@@ -341,7 +341,7 @@ class SessionWriter
     /// Writes the drawing, cell, selection, group, hyperlink, data-source and trailing records, in
     /// the order the shown code fixes.
     /// </summary>
-    internal void WriteRecords(RecordWriter5 writer)
+    internal void WriteRecords(BinaryStreamWriter writer)
     {
         if (context.GetDrawings() != null && context.GetDrawings().Count != 0)
         {
@@ -565,7 +565,7 @@ class SessionWriter
         }
     }
 
-    private void WriteColumns(RecordWriter5 writer)
+    private void WriteColumns(BinaryStreamWriter writer)
     {
         ColumnCollection cfList = worksheet.GetColumns();
         if (cfList.Count > 0)
@@ -576,7 +576,7 @@ class SessionWriter
         }
     }
 
-    private void WriteColumnInfos(RecordWriter5 writer)
+    private void WriteColumnInfos(BinaryStreamWriter writer)
     {
         ColumnInfoCollection dvList = worksheet.GetColumnInfos();
         if (dvList.Count > 0)
@@ -591,9 +591,9 @@ class SessionWriter
     /// Stores the current position in the last of the four header ints (placeholder start + 16),
     /// then returns to where writing left off.
     /// </summary>
-    private void PatchIndexOffset(RecordWriter5 writer, uint indexPosition)
+    private void PatchIndexOffset(BinaryStreamWriter writer, uint indexPosition)
     {
-        long back = writer.Position();
+        long back = writer.GetPosition();
         writer.Seek((long)(indexPosition + 16));
         writer.Write((uint)back);
         writer.Seek(back);
@@ -602,7 +602,7 @@ class SessionWriter
         table.Serialize(writer);
     }
 
-    private void WriteRanges(RecordWriter5 writer)
+    private void WriteRanges(BinaryStreamWriter writer)
     {
         ArrayList hyperlinkList = worksheet.GetColumnFormat().GetRanges();
         foreach (RangeEncodedPacket link in hyperlinkList)
@@ -611,7 +611,7 @@ class SessionWriter
         }
     }
 
-    private void WriteChannel(RecordWriter5 writer)
+    private void WriteChannel(BinaryStreamWriter writer)
     {
         ChannelCommandPacket nameList = new ChannelCommandPacket();
         if (worksheet.GetChannelValue() >= 0)
@@ -621,7 +621,7 @@ class SessionWriter
         nameList.Serialize(writer);
     }
 
-    private void WriteIndexPlaceholder(RecordWriter5 writer, int count)
+    private void WriteIndexPlaceholder(BinaryStreamWriter writer, int count)
     {
         writer.Write((short)523);
         writer.Write((short)(16 + 4 * count));
@@ -640,9 +640,9 @@ class SessionWriter
     /// bounds at +8 and the offsets at +20 (4-byte header plus 16 bytes). Each stored offset is the
     /// relative offset plus dimensionPosition; for example, 30 with base 200 is stored as 230.
     /// </summary>
-    private void WriteIndexRecordInSection(SheetStreamWriter section, RecordWriter5 writer, long indexPosition, int dimensionPosition)
+    private void WriteIndexRecordInSection(SheetStreamWriter section, BinaryStreamWriter writer, long indexPosition, int dimensionPosition)
     {
-        int posStartDrawingGroupRecord = (int)writer.Position();
+        int posStartDrawingGroupRecord = (int)writer.GetPosition();
 
         writer.Seek((long)(dimensionPosition - 14));
 
@@ -668,7 +668,7 @@ class SessionWriter
         writer.Seek((long)posStartDrawingGroupRecord);
     }
 
-    private void WriteSlotTable(RecordWriter5 writer)
+    private void WriteSlotTable(BinaryStreamWriter writer)
     {
         SlotTable recordDim = new SlotTable();
         ColumnFormat indexName = worksheet.GetColumnFormat();
@@ -701,7 +701,7 @@ class SessionWriter
     /// Blocks are split into records of at most 1024 entries. For example, 2500 blocks become the
     /// ranges [0,1024), [1024,2048) and [2048,2500).
     /// </summary>
-    private void WriteBlocks(RecordWriter5 writer)
+    private void WriteBlocks(BinaryStreamWriter writer)
     {
         if (worksheet.GetBlocks().Count <= 0)
         {
@@ -730,7 +730,7 @@ class SessionWriter
         }
     }
 
-    private void WriteGroups(RecordWriter5 writer)
+    private void WriteGroups(BinaryStreamWriter writer)
     {
         if (context.groups == null)
         {
@@ -884,7 +884,7 @@ class SessionWriter
     /// entry would reach its end. Each entry is a 2-byte type, a 2-byte length and the data; for
     /// example, a 120-byte entry advances the offset by 124.
     /// </summary>
-    private void WriteHyperlinks(RecordWriter5 writer)
+    private void WriteHyperlinks(BinaryStreamWriter writer)
     {
         byte[] allBytes;
         int allBytesOffset;
@@ -944,7 +944,7 @@ class SessionWriter
         }
     }
 
-    private void WriteAutoFilter(RecordWriter5 writer)
+    private void WriteAutoFilter(BinaryStreamWriter writer)
     {
         CellGroup cavList;
         CellElement lsupylistsplitRecord;
@@ -966,8 +966,8 @@ class SessionWriter
             writer.Write(155);
         }
 
-        writer.WriteShort(157);
-        writer.WriteShort(2);
+        writer.WriteInt16(157);
+        writer.WriteInt16(2);
         writer.Write((ushort)context.GetFilterColumnCount());
 
         if (context.GetAutoFilter().GetConditions() != null)

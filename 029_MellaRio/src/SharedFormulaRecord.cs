@@ -534,20 +534,20 @@ internal partial class SharedFormulaRecord
     }
   }
 
-  internal void WriteTo(RecordWriter5 writer)
+  internal void WriteTo(BinaryStreamWriter writer)
   {
     HeaderRecordWriter header = new HeaderRecordWriter(this);
-    header.__n5feceb66ffc86f38d952786c(writer);
+    header.WriteTo(writer);
     RowIndexRecord rowIndex = new RowIndexRecord(this.index);
-    rowIndex.__n5feceb66ffc86f38d952786c(writer);
+    rowIndex.WriteTo(writer);
     if (this.IsExported())
     {
       ShapeRecord2 shape = new ShapeRecord2(this);
-      shape.__n5feceb66ffc86f38d952786c(writer);
+      shape.WriteTo(writer);
       foreach (CellEntry6 entry in this.entries)
       {
         DefaultsRecord defaults = new DefaultsRecord(entry);
-        defaults.__n5feceb66ffc86f38d952786c(writer);
+        defaults.WriteTo(writer);
       }
       return;
     }
@@ -567,7 +567,7 @@ internal partial class SharedFormulaRecord
     this.WriteValues(buffer, this.range.dcu);
     writer.Write(buffer);
     RangeDescriptorRecord descriptor = new RangeDescriptorRecord(this.range);
-    descriptor.__n5feceb66ffc86f38d952786c(writer);
+    descriptor.WriteTo(writer);
     ArrayList arrayList = new ArrayList();
     if (this.range.dct == 0)
     {

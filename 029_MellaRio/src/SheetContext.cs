@@ -1939,10 +1939,10 @@ CollectEntries(System.Collections.ArrayList output)
         }
         SharedStringTable header = new SharedStringTable(true);
         header.BuildTable(pageSetup.headerSections);
-        header.Serialize(writer);
+        header.WriteTo(writer);
         SharedStringTable footer = new SharedStringTable(false);
         footer.BuildTable(pageSetup.footerSections);
-        footer.Serialize(writer);
+        footer.WriteTo(writer);
         writer.WriteInt16(131);
         writer.WriteInt16(2);
         writer.WriteInt16(pageSetup.CenterHorizontally() ? 1 : 0);
@@ -1977,11 +1977,11 @@ CollectEntries(System.Collections.ArrayList output)
         {
             ContinuePacket record = new ContinuePacket();
             record.SetData(pageSetup.ExtraData());
-            record.Serialize(writer);
+            record.WriteTo(writer);
         }
         MarkerPacket packet = new MarkerPacket();
         packet.SetPayload(pageSetup.SetupData());
-        packet.Serialize(writer);
+        packet.WriteTo(writer);
     }
     private bool HasBrightness()
     {

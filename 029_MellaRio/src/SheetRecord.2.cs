@@ -4,102 +4,102 @@ internal partial class SheetRecord : PacketBase
 {
 	internal SheetRecord()
 	{
-		ftx((short)4177);
+		Tag((short)4177);
 	}
 
 	internal void SetDefaultData()
 	{
-		ftt(8);
-		ftp = new byte[8];
-		ftp[1] = 1;
-		ftp[2] = 1;
+		Size(8);
+		data = new byte[8];
+		data[1] = 1;
+		data[2] = 1;
 	}
 
 	internal void SetValueByte(int value)
 	{
-		ftt(8);
-		ftp = new byte[8];
-		ftp[0] = (byte)value;
-		ftp[1] = 1;
+		Size(8);
+		data = new byte[8];
+		data[0] = (byte)value;
+		data[1] = 1;
 	}
 
 	internal void ResetData()
 	{
-		ftt(8);
-		ftp = new byte[8];
-		ftp[1] = 1;
+		Size(8);
+		data = new byte[8];
+		data[1] = 1;
 	}
 
 	internal void SetPayload(byte[] payload)
 	{
 		if (payload == null)
 		{
-			ftt(8);
-			ftp = new byte[8];
-			ftp[1] = 1;
+			Size(8);
+			data = new byte[8];
+			data[1] = 1;
 			return;
 		}
-		ftt((short)(payload.Length + 6));
-		ftp = new byte[(uint)fts()];
-		ftp[1] = 2;
-		Array.Copy(payload, 0, ftp, 6, payload.Length);
+		Size((short)(payload.Length + 6));
+		data = new byte[(uint)Size()];
+		data[1] = 2;
+		Array.Copy(payload, 0, data, 6, payload.Length);
 	}
 
 	internal void WriteCellValue(RangeFormat format, Workbook2 workbook, SheetContext sheet, byte[] payload)
 	{
-		ftt(6);
+		Size(6);
 		if (payload != null && payload.Length != 0)
 		{
-			ftt((short)(fts() + payload.Length));
+			Size((short)(Size() + payload.Length));
 		}
 		else
 		{
-			ftt((short)(fts() + 2));
+			Size((short)(Size() + 2));
 		}
-		ftp = new byte[(uint)fts()];
-		ftp[1] = 1;
+		data = new byte[(uint)Size()];
+		data[1] = 1;
 		if (!format.Editable() || format.ode())
 		{
 			if (format.Label2() != null && format.Label2() != "")
 			{
-				ftp[2] = 1;
+				data[2] = 1;
 				ushort seconds = (ushort)format.Seconds();
-				Array.Copy(BitConverter.GetBytes(seconds), 0, ftp, 4, 2);
+				Array.Copy(BitConverter.GetBytes(seconds), 0, data, 4, 2);
 			}
 			else if (format.Seconds() > 0)
 			{
-				ftp[2] = 1;
-				Array.Copy(BitConverter.GetBytes(format.odd()), 0, ftp, 4, 2);
+				data[2] = 1;
+				Array.Copy(BitConverter.GetBytes(format.odd()), 0, data, 4, 2);
 			}
-			if (format.ode() && ftp[2] != 1)
+			if (format.ode() && data[2] != 1)
 			{
-				ftp[2] = 1;
-				ftp[4] = 9;
+				data[2] = 1;
+				data[4] = 9;
 			}
 		}
 		if (payload != null && payload.Length != 0)
 		{
-			ftp[1] = 2;
-			Array.Copy(payload, 0, ftp, 6, payload.Length);
+			data[1] = 2;
+			Array.Copy(payload, 0, data, 6, payload.Length);
 		}
 	}
 
-	internal void WriteCellRecords(SheetModel sheet, Cell2 cell, Workbook2 workbook, int bookIndex, RecordWriter5 writer)
+	internal void WriteCellRecords(SheetModel sheet, Cell2 cell, Workbook2 workbook, int bookIndex, BinaryStreamWriter writer)
 	{
 		object value = cell.xce();
 		if (value == null || (value is string && (string)value == ""))
 		{
-			ftt(8);
-			ftp = new byte[8];
-			ftp[1] = 1;
+			Size(8);
+			data = new byte[8];
+			data[1] = 1;
 			__n5feceb66ffc86f38d952786c(writer);
 			return;
 		}
 		if (value is string)
 		{
-			ftt(8);
-			ftp = new byte[8];
-			ftp[1] = 1;
+			Size(8);
+			data = new byte[8];
+			data[1] = 1;
 			__n5feceb66ffc86f38d952786c(writer);
 			WriteString(workbook.fet(), (string)value, writer);
 			return;
@@ -109,10 +109,10 @@ internal partial class SheetRecord : PacketBase
 			return;
 		}
 		byte[] array = (byte[])value;
-		ftt((short)(6 + array.Length));
-		ftp = new byte[(uint)fts()];
-		ftp[1] = 2;
-		Array.Copy(array, 0, ftp, 6, array.Length);
+		Size((short)(6 + array.Length));
+		data = new byte[(uint)Size()];
+		data[1] = 2;
+		Array.Copy(array, 0, data, 6, array.Length);
 		__n5feceb66ffc86f38d952786c(writer);
 		int offset = 2;
 		int reference = BitConverter.ToUInt16(array, offset + 1);
@@ -134,12 +134,12 @@ internal partial class SheetRecord : PacketBase
 		}
 	}
 
-	internal void WriteTypedValue(byte kind, CellBuilder builder, int bookIndex, RecordWriter5 writer, int extra)
+	internal void WriteTypedValue(byte kind, CellBuilder builder, int bookIndex, BinaryStreamWriter writer, int extra)
 	{
-		writer.uoe(4177);
+		writer.WriteInt16(4177);
 		if (builder == null)
 		{
-			writer.uoe(8);
+			writer.WriteInt16(8);
 			writer.Write(kind);
 			if (kind == 2)
 			{
@@ -149,7 +149,7 @@ internal partial class SheetRecord : PacketBase
 			{
 				writer.Write((byte)1);
 			}
-			writer.uoe(0);
+			writer.WriteInt16(0);
 			writer.Write(0);
 			return;
 		}
@@ -158,19 +158,19 @@ internal partial class SheetRecord : PacketBase
 		{
 		case BlockState.Empty:
 		case BlockState.Blank:
-			writer.uoe(8);
+			writer.WriteInt16(8);
 			writer.Write(kind);
 			writer.Write((byte)1);
-			writer.uoe(0);
+			writer.WriteInt16(0);
 			writer.Write(0);
 			return;
 		case BlockState.Simple:
-			writer.uoe(15);
+			writer.WriteInt16(15);
 			writer.Write(kind);
 			writer.Write((byte)2);
 			if (kind == 1)
 			{
-				writer.uoe(0);
+				writer.WriteInt16(0);
 				writer.Write((short)extra);
 			}
 			else
@@ -180,12 +180,12 @@ internal partial class SheetRecord : PacketBase
 			writer.Write(builder.__n4b227777d4dd1fc61c6f884f());
 			return;
 		case BlockState.Extended:
-			writer.uoe(19);
+			writer.WriteInt16(19);
 			writer.Write(kind);
 			writer.Write((byte)2);
 			if (kind == 1)
 			{
-				writer.uoe(0);
+				writer.WriteInt16(0);
 				writer.Write((short)extra);
 			}
 			else
@@ -209,7 +209,7 @@ internal partial class SheetRecord : PacketBase
 		throw new Exception(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b(string.Empty, 6));
 	}
 
-	internal void WriteAllCells(SheetModel sheet, Cell2 cell, Workbook2 workbook, int bookIndex, RecordWriter5 writer)
+	internal void WriteAllCells(SheetModel sheet, Cell2 cell, Workbook2 workbook, int bookIndex, BinaryStreamWriter writer)
 	{
 		WriteCellRecords(sheet, cell, workbook, bookIndex, writer);
 		WriteTypedValue(1, cell.xck(), bookIndex, writer, cell.xaz);
@@ -224,9 +224,9 @@ internal partial class SheetRecord : PacketBase
 		}
 	}
 
-	private void WriteString(SheetContext sheet, string text, RecordWriter5 writer)
+	private void WriteString(SheetContext sheet, string text, BinaryStreamWriter writer)
 	{
 		StringRecord2 record = new StringRecord2(sheet, text);
-		record.__n5feceb66ffc86f38d952786c(writer);
+		record.WriteTo(writer);
 	}
 }

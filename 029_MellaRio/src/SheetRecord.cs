@@ -756,17 +756,17 @@ internal partial class SheetRecord
     internal void WriteTo(BinaryStreamWriter writer)
     {
         FrameBuilder frame = new FrameBuilder(this);
-        frame.__n5feceb66ffc86f38d952786c(writer);
+        frame.WriteTo(writer);
         ResultMessage message = new ResultMessage(this.cacheId);
-        message.__n5feceb66ffc86f38d952786c(writer);
+        message.WriteTo(writer);
         if (this.IsReadOnly())
         {
             DataPacket packet = new DataPacket(this);
-            packet.__n5feceb66ffc86f38d952786c(writer);
+            packet.WriteTo(writer);
             foreach (CellReference3 cell in this.cellRecords)
             {
                 AnswerRecord answer = new AnswerRecord(cell);
-                answer.__n5feceb66ffc86f38d952786c(writer);
+                answer.WriteTo(writer);
             }
             return;
         }
@@ -789,7 +789,7 @@ internal partial class SheetRecord
         this.WriteEntries(buffer, this.range.groupItems);
         writer.Write(buffer);
         PivotRangeRecord rangeRecord = new PivotRangeRecord(this.range);
-        rangeRecord.__n5feceb66ffc86f38d952786c(writer);
+        rangeRecord.WriteTo(writer);
         ArrayList list = new ArrayList();
         SharedState item;
         if ((int)this.range.groupLevel != 0)

@@ -13,7 +13,7 @@ internal partial class SheetRecordWriter
     private RecordContext m_context;
     private SegmentCollection2 m_segments;
     private Worksheet2 m_worksheet;
-    private RecordWriter5 m_writer;
+    private BinaryStreamWriter m_writer;
     private ArrayList m_cellEntries;
     internal bool isBodyOpen;
     private int m_sheetIndex;
@@ -285,7 +285,7 @@ internal partial class SheetRecordWriter
         return hashtable;
     }
 
-    internal SheetRecordWriter(Workbook2 workbook, int sheetIndex, SegmentCollection2 segments, RecordWriter5 writer)
+    internal SheetRecordWriter(Workbook2 workbook, int sheetIndex, SegmentCollection2 segments, BinaryStreamWriter writer)
     {
         m_context = workbook.rdo();
         m_segments = segments;
@@ -295,7 +295,7 @@ internal partial class SheetRecordWriter
         adwo();
     }
 
-    private static void WriteCellValues(Worksheet2 sheet, IRecordProperties properties, int row, RecordWriter5 writer)
+    private static void WriteCellValues(Worksheet2 sheet, IRecordProperties properties, int row, BinaryStreamWriter writer)
     {
         if (properties == null)
         {
@@ -366,18 +366,18 @@ internal partial class SheetRecordWriter
                         }
                     }
                     errorRecord.WriteSizeRecordFull((ushort)column, (byte)row, (ushort)0, errorCode, false);
-                    errorRecord.__n5feceb66ffc86f38d952786c(writer);
+                    errorRecord.WriteTo(writer);
                 }
                 else
                 {
                     stringRecord.WriteStringHeader((ushort)column, (ushort)row, (ushort)0, text);
-                    stringRecord.__n5feceb66ffc86f38d952786c(writer);
+                    stringRecord.WriteTo(writer);
                 }
             }
             else if (values[column] is double)
             {
                 numberRecord.achc((ushort)column, (ushort)row, 0, (double)values[column]);
-                numberRecord.__n5feceb66ffc86f38d952786c(writer);
+                numberRecord.WriteTo(writer);
             }
         }
     }
@@ -466,26 +466,26 @@ internal partial class SheetRecordWriter
     private void WriteValueSets()
     {
         FlagRecord flag = new FlagRecord(2);
-        flag.__n5feceb66ffc86f38d952786c(m_writer);
+        flag.WriteTo(m_writer);
         WriteSecondaryValues();
         flag = new FlagRecord(1);
-        flag.__n5feceb66ffc86f38d952786c(m_writer);
+        flag.WriteTo(m_writer);
         WritePrimaryValues();
         flag = new FlagRecord(3);
-        flag.__n5feceb66ffc86f38d952786c(m_writer);
+        flag.WriteTo(m_writer);
         WriteCellRecords();
     }
 
     private void WritePattern()
     {
         PatternRecord pattern = new PatternRecord(ChartFlag.Secondary, m_workbook.rdo());
-        pattern.__n5feceb66ffc86f38d952786c(m_writer);
+        pattern.WriteTo(m_writer);
     }
 
     private void WriteEnd()
     {
         EofRecord2 eof = new EofRecord2();
-        eof.__n5feceb66ffc86f38d952786c(m_writer);
+        eof.WriteTo(m_writer);
     }
 
     private void WriteChartBody()
@@ -496,7 +496,7 @@ internal partial class SheetRecordWriter
         m_writer.Write(4147);
         StatusPacket2 status = new StatusPacket2();
         status.WriteRect(13, 0, 0, 0);
-        status.__n5feceb66ffc86f38d952786c(m_writer);
+        status.WriteTo(m_writer);
         isBodyOpen = true;
         if (m_worksheet.pendingItems != null)
         {
@@ -542,13 +542,13 @@ internal partial class SheetRecordWriter
             }
             StringRecord3 pointRecord = new StringRecord3();
             pointRecord.eml(point.yqk);
-            pointRecord.__n5feceb66ffc86f38d952786c(m_writer);
+            pointRecord.WriteTo(m_writer);
         }
         if (isBodyOpen)
         {
             DimensionsRecord dimensions = new DimensionsRecord();
             dimensions.WriteBounds(13, 0, 0, 0);
-            dimensions.__n5feceb66ffc86f38d952786c(m_writer);
+            dimensions.WriteTo(m_writer);
             isBodyOpen = false;
         }
         m_writer.Write(4148);
@@ -567,7 +567,7 @@ internal partial class SheetRecordWriter
         if (runs == null)
         {
             IndexRecord indexRecord = new IndexRecord(index);
-            indexRecord.__n5feceb66ffc86f38d952786c(m_writer);
+            indexRecord.WriteTo(m_writer);
             return;
         }
         MergeRecord merge = new MergeRecord();
@@ -575,12 +575,12 @@ internal partial class SheetRecordWriter
         if (mergedIndex != -1)
         {
             IndexRecord mergedRecord = new IndexRecord(mergedIndex);
-            mergedRecord.__n5feceb66ffc86f38d952786c(m_writer);
+            mergedRecord.WriteTo(m_writer);
             return;
         }
         IndexRecord plainRecord = new IndexRecord(index);
-        plainRecord.__n5feceb66ffc86f38d952786c(m_writer);
-        merge.__n5feceb66ffc86f38d952786c(m_writer);
+        plainRecord.WriteTo(m_writer);
+        merge.WriteTo(m_writer);
     }
 
     private void WriteLegend()
@@ -591,11 +591,11 @@ internal partial class SheetRecordWriter
         {
             filter.ayks(cursor);
         }
-        filter.__n5feceb66ffc86f38d952786c(m_writer);
+        filter.WriteTo(m_writer);
         m_writer.Write(4147);
         ViewSettingsRecord viewSettings = new ViewSettingsRecord(m_context);
         viewSettings.ResetFlags();
-        viewSettings.__n5feceb66ffc86f38d952786c(m_writer);
+        viewSettings.WriteTo(m_writer);
         m_writer.Write(4147);
         FontFormat font = null;
         if (m_worksheet.Pivots() != null)
@@ -608,23 +608,23 @@ internal partial class SheetRecordWriter
         {
             name.akic(m_worksheet.Pivots().GetOwner());
         }
-        name.__n5feceb66ffc86f38d952786c(m_writer);
+        name.WriteTo(m_writer);
         m_writer.Write(4147);
         WriteFontIndex(font, cursor != null ? cursor.GetIndex() : -1, 0, null);
         PrintRecord print = new PrintRecord();
         print.aiom();
-        print.__n5feceb66ffc86f38d952786c(m_writer);
+        print.WriteTo(m_writer);
         m_writer.Write(4148);
         if (cursor != null && cursor.GetShapeList() != null && !cursor.GetShapeList().aojm())
         {
             FlagRecord2 flags = new FlagRecord2(3);
-            flags.__n5feceb66ffc86f38d952786c(m_writer);
+            flags.WriteTo(m_writer);
             m_writer.Write(4147);
             TextRecord text = new TextRecord(m_workbook.rdo(), m_workbook.rdp());
             text.qbp(cursor.GetShapes(), false);
-            text.__n5feceb66ffc86f38d952786c(m_writer);
+            text.WriteTo(m_writer);
             DataRecord data = new DataRecord(m_workbook.rdo(), m_workbook.rdp());
-            data.__n5feceb66ffc86f38d952786c(m_writer);
+            data.WriteTo(m_writer);
             m_writer.Write(4148);
         }
         m_writer.Write(4148);
@@ -640,29 +640,29 @@ internal partial class SheetRecordWriter
         }
         NameRecord2 name = new NameRecord2(m_context);
         name.akic(title);
-        name.__n5feceb66ffc86f38d952786c(m_writer);
+        name.WriteTo(m_writer);
         m_writer.Write(4147);
         if (!string.IsNullOrEmpty(title.BuildLabel()))
         {
             LabelRecord label = new LabelRecord(false);
             label.acha(title);
-            label.__n5feceb66ffc86f38d952786c(m_writer);
+            label.WriteTo(m_writer);
             WriteFontIndex(title.ResolveContent(), title.GetIndex(), title.BuildLabel().Length, title.GetEntries());
             PrintRecord print = new PrintRecord();
             print.aiom(title.data);
-            print.__n5feceb66ffc86f38d952786c(m_writer);
+            print.WriteTo(m_writer);
             UnicodeStringRecord2 text = new UnicodeStringRecord2(m_context, title.BuildLabel());
-            text.__n5feceb66ffc86f38d952786c(m_writer);
+            text.WriteTo(m_writer);
         }
         else
         {
             LabelRecord label = new LabelRecord(false);
             label.acha(title);
-            label.__n5feceb66ffc86f38d952786c(m_writer);
+            label.WriteTo(m_writer);
             WriteFontIndex(title.ResolveContent(), title.GetIndex(), 0, null);
             PrintRecord print = new PrintRecord();
             print.aiom(title.data);
-            print.__n5feceb66ffc86f38d952786c(m_writer);
+            print.WriteTo(m_writer);
         }
         if (!title.GetAutoName() && title.IsLocked3())
         {
@@ -670,7 +670,7 @@ internal partial class SheetRecordWriter
         }
         ErrorRecord end = new ErrorRecord();
         end.avnx((byte)1);
-        end.__n5feceb66ffc86f38d952786c(m_writer);
+        end.WriteTo(m_writer);
         m_writer.Write(4148);
     }
 
@@ -678,13 +678,13 @@ internal partial class SheetRecordWriter
     {
         MergeRecord merge = new MergeRecord();
         merge.ldy(length, index, runs);
-        merge.__n5feceb66ffc86f38d952786c(m_writer);
+        merge.WriteTo(m_writer);
     }
 
     private void WriteMargins()
     {
         MarginsRecord margins = new MarginsRecord(m_worksheet);
-        margins.__n5feceb66ffc86f38d952786c(m_writer);
+        margins.WriteTo(m_writer);
     }
 
     private void WriteScale()
@@ -723,11 +723,11 @@ internal partial class SheetRecordWriter
             flags = new FlagRecord2(3);
         }
         flags.UpdateFlags(layer);
-        flags.__n5feceb66ffc86f38d952786c(m_writer);
+        flags.WriteTo(m_writer);
         m_writer.Write(4147);
         TextRecord text = new TextRecord(m_context, m_workbook.rdp());
         text.qbp(layer.GetBindingTracker(), false);
-        text.__n5feceb66ffc86f38d952786c(m_writer);
+        text.WriteTo(m_writer);
         WriteAnimator(layer.GetAnimator());
         m_writer.Write(4148);
     }
@@ -740,19 +740,19 @@ internal partial class SheetRecordWriter
         }
         DataRecord data = new DataRecord(m_context, m_workbook.rdp());
         data.sqm(animator);
-        data.__n5feceb66ffc86f38d952786c(m_writer);
+        data.WriteTo(m_writer);
         if (animator.muk())
         {
             SeriesRecord series = new SeriesRecord();
             series.zet(animator.mut());
-            series.__n5feceb66ffc86f38d952786c(m_writer);
+            series.WriteTo(m_writer);
             return;
         }
         if (data.sqo())
         {
             SeriesRecord series = new SeriesRecord();
             series.zeu(animator);
-            series.__n5feceb66ffc86f38d952786c(m_writer);
+            series.WriteTo(m_writer);
         }
     }
 
@@ -761,10 +761,10 @@ internal partial class SheetRecordWriter
         WriteDefaultText(kind);
         NameRecord2 name = new NameRecord2(m_context);
         name.akic((LayerState)m_worksheet.Filter());
-        name.__n5feceb66ffc86f38d952786c(m_writer);
+        name.WriteTo(m_writer);
         m_writer.Write(4147);
         LabelRecord label = new LabelRecord(false);
-        label.__n5feceb66ffc86f38d952786c(m_writer);
+        label.WriteTo(m_writer);
         if (!m_worksheet.Filter().IsEnabled())
         {
             WriteFontIndex(m_worksheet.Filter().ResolveContent(), m_worksheet.Filter().GetIndex(), 0, null);
@@ -800,18 +800,18 @@ internal partial class SheetRecordWriter
             }
             WriteFontIndex(null, index, 0, null);
         }
-        m_writer.WriteShort(4177);
-        m_writer.WriteShort(8);
-        m_writer.WriteShort(256);
+        m_writer.WriteInt16(4177);
+        m_writer.WriteInt16(8);
+        m_writer.WriteInt16(256);
         m_writer.Write(0);
-        m_writer.WriteShort(0);
+        m_writer.WriteInt16(0);
         m_writer.Write(4148);
     }
 
     private void WriteDefaultText(short kind)
     {
-        m_writer.WriteShort(4132);
-        m_writer.WriteShort(2);
+        m_writer.WriteInt16(4132);
+        m_writer.WriteInt16(2);
         m_writer.Write(kind);
     }
 }

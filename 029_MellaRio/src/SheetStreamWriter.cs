@@ -61,7 +61,7 @@ partial class SheetStreamWriter
         }
     }
 
-    internal void WriteOutput(RecordWriter5 output)
+    internal void WriteOutput(BinaryStreamWriter output)
     {
         if (!isBuffered)
         {
@@ -82,7 +82,7 @@ partial class SheetStreamWriter
         }
     }
 
-    private void WriteCells(RecordWriter5 output, IBlockSource source)
+    private void WriteCells(BinaryStreamWriter output, IBlockSource source)
     {
         workbookWriter.aasw.asrf(sheet);
         // The reserved placeholders are cleared here, and FlushBlock appends the real offsets.
@@ -97,11 +97,11 @@ partial class SheetStreamWriter
             return;
         }
         MemoryStream cellData = new MemoryStream(128000);
-        RecordWriter5 cellWriter = new RecordWriter5(cellData);
+        BinaryStreamWriter cellWriter = new BinaryStreamWriter(cellData);
         MemoryStream rowData = new MemoryStream(640);
-        RecordWriter5 rowWriter = new RecordWriter5(rowData);
+        BinaryStreamWriter rowWriter = new BinaryStreamWriter(rowData);
         // Block offsets are measured from this output position, not from the start of the stream.
-        int startPosition = (int)output.Position();
+        int startPosition = (int)output.GetPosition();
         rowStart = -1;
         columnStart = -1;
         int rowIndex = row.arkn();
@@ -285,7 +285,7 @@ partial class SheetStreamWriter
             }
             else
             {
-                blockInfo.Add((uint)output.Position());
+                blockInfo.Add((uint)output.GetPosition());
                 long rowPosition = rowData.Position;
                 rowRecord.__n5feceb66ffc86f38d952786c(rowWriter);
                 blockInfo.Add((uint)(rowData.Position - rowPosition));
@@ -325,7 +325,7 @@ partial class SheetStreamWriter
         }
     }
 
-    private void WriteFormula(RecordWriter5 cellWriter, EvaluationContext2 cell, int rowIndex, int column, int format)
+    private void WriteFormula(BinaryStreamWriter cellWriter, EvaluationContext2 cell, int rowIndex, int column, int format)
     {
         FormulaCellRecord formula = (FormulaCellRecord)cell.llc;
         // Formulas without parsed data write nothing at all for the cell.
@@ -385,7 +385,7 @@ partial class SheetStreamWriter
         }
     }
 
-    private void FlushBlock(ArrayList blockInfo, MemoryStream cellData, MemoryStream rowData, RecordWriter5 output, int startPosition)
+    private void FlushBlock(ArrayList blockInfo, MemoryStream cellData, MemoryStream rowData, BinaryStreamWriter output, int startPosition)
     {
         if (blockInfo.Count > 0)
         {
@@ -410,14 +410,14 @@ partial class SheetStreamWriter
         }
         // Runs even when blockInfo is empty, so every block boundary gets an index entry and
         // offset.
-        blockOffsets.aowe((int)output.Position() - startPosition);
+        blockOffsets.aowe((int)output.GetPosition() - startPosition);
         SharedStringTableWriter blockWriter = new SharedStringTableWriter();
         blockWriter.aiwg(blockInfo);
-        blockWriter.__n5feceb66ffc86f38d952786c(output);
+        blockWriter.WriteTo(output);
         blockInfo.Clear();
     }
 
-    private void WriteRkValues(RecordWriter5 writer, ArrayList values, IndexList formats, ArrayList kinds, int rowIndex, int column)
+    private void WriteRkValues(BinaryStreamWriter writer, ArrayList values, IndexList formats, ArrayList kinds, int rowIndex, int column)
     {
         int count = values.Count;
         // column arrives one past the run, so this subtraction gives the first column, e.g. next 8
@@ -454,7 +454,7 @@ partial class SheetStreamWriter
         kinds.Clear();
     }
 
-    private void WriteBlanks(RecordWriter5 writer, IndexList formats, int rowIndex, int column)
+    private void WriteBlanks(BinaryStreamWriter writer, IndexList formats, int rowIndex, int column)
     {
         int count = formats.aowf();
         column -= count;

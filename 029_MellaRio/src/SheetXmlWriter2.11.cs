@@ -1,6 +1,6 @@
 internal partial class SheetXmlWriter2
 	{
-		private ExportOptions package;
+		private ArchiveWriter package;
 		private BookModel book;
 		private SheetModel cellContext;
 		private double maxBound;
@@ -45,7 +45,7 @@ internal partial class SheetXmlWriter2
 		private string FillDefault;
 		private string VersionDefault;
 
-		public SheetXmlWriter2(ExportOptions cdoc, BookModel m_SlideSize, string zipPath)
+		public SheetXmlWriter2(ArchiveWriter cdoc, BookModel m_SlideSize, string zipPath)
 		{
 			int num = 9;
 			cachedString01 = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num);

@@ -16,7 +16,7 @@ internal class ShortListRecord : RecordBase
     /// Payload is a two-byte count of three-entry groups followed by every entry, so Entries.Count
     /// should be a multiple of three.
     /// </summary>
-    internal override void Serialize(RecordWriter5 A_0)
+    internal override void Serialize(BinaryStreamWriter A_0)
     {
         SetLength((short)(2 + Entries.Count * 2));
         // Oversize lists are split: first record holds 4104 entries (8208 bytes plus count =
@@ -32,7 +32,7 @@ internal class ShortListRecord : RecordBase
             }
             int num = 4104;
             int num2 = Entries.Count - num;
-            A_0.WriteShort(60);
+            A_0.WriteInt16(60);
             // Uses a strict comparison, so a tail of exactly 4110 entries is written by the final
             // block below.
             while (num2 > 4110)
@@ -44,7 +44,7 @@ internal class ShortListRecord : RecordBase
                 }
                 num += 4110;
                 num2 = Entries.Count - num;
-                A_0.WriteShort(60);
+                A_0.WriteInt16(60);
             }
             A_0.Write((short)(num2 * 2));
             for (int j = 0; j < num2; j++)

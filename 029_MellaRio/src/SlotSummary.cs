@@ -7,17 +7,17 @@ internal class SlotSummary : PacketBase
 
     internal SlotSummary(double value, int offset)
     {
-        ftx((short)0x0099);
-        ftt(2);
+        Tag((short)0x0099);
+        Size(2);
         
         #region 初始化字段
         
-        ftp = new byte[2];
+        data = new byte[2];
         
         if (value > 0.0)
         {
             ushort encoded = (ushort)Math.Floor(value * 256 + offset + 0.5);
-            Array.Copy(BitConverter.GetBytes(encoded), ftp, 2);
+            Array.Copy(BitConverter.GetBytes(encoded), data, 2);
         }
 
         #endregion

@@ -3,7 +3,7 @@ using System.IO;
 internal class StreamLoader
 {
     internal MemoryStream buffer;
-    internal EntryList entries;
+    internal PackageArchive entries;
     internal void LoadFrom(Stream source)
     {
         int size;
@@ -22,7 +22,7 @@ internal class StreamLoader
             buffer.Write(block, 0, read);
         }
         buffer.Position = 0;
-        entries = EntryList.grg(buffer);
+        entries = PackageArchive.faw(buffer);
     }
     internal void Reset()
     {

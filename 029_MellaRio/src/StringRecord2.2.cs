@@ -16,7 +16,7 @@ internal class StringRecord2 : RecordBase
         }
     }
 
-    internal override void Serialize(RecordWriter5 stream)
+    internal override void Serialize(BinaryStreamWriter stream)
     {
         if (this.buffer == null)
         {

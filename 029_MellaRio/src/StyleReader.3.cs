@@ -190,7 +190,7 @@ internal partial class StyleReader
 				Path.GetFileName(sheetInfo.lwu);
 		}
 
-		rdr = PackageLoader.awxq(importContext, 
+		rdr = PackageLoader.awxq(_styles, 
 			sSheetName);
 		es = null;
 		s = aywo.anic;
@@ -228,9 +228,9 @@ internal partial class StyleReader
 			Path.GetFileName(sSheetName) + 
 			ExcelStyle.CellsColor.b("", 5);
 
-		if(importContext.grj(relsPath, true) != -1)
+		if(_styles.fbb(relsPath, true) != -1)
 		{
-			subrdr = PackageLoader.awxq(importContext, 
+			subrdr = PackageLoader.awxq(_styles, 
 				relsPath);
 
 			rIsht = RelationsReader.aqfl(subrdr);
@@ -240,13 +240,13 @@ internal partial class StyleReader
 		PartLoader loader = new PartLoader(aywo.anim, aywo, 
 			es, rIsht);
 
-		rdr = PackageLoader.awxq(importContext,
+		rdr = PackageLoader.awxq(_styles,
 			sSheetName);
 		loader.rrg(rdr);
 		rdr.Close();
 
 		//very important!! second pass for the data
-		rdr = PackageLoader.awxq(importContext,
+		rdr = PackageLoader.awxq(_styles,
 			sSheetName);
 		loader.rrh(rdr);
 		rdr.Close();
@@ -268,7 +268,7 @@ internal partial class StyleReader
 			folder + ExcelStyle.CellsColor.b("", 6) + 
 			fileName + ExcelStyle.CellsColor.b("", 6);
 
-		XmlTextReader rdr = PackageLoader.awxq(importContext, 
+		XmlTextReader rdr = PackageLoader.awxq(_styles, 
 			relsPath);
 		Hashtable rels = RelationsReader.aqfl(rdr);
 		rdr.Close();
@@ -297,21 +297,21 @@ internal partial class StyleReader
 		A_0.apgq.allh = partPath;
 
 		Hashtable partRels = null;
-		if(importContext.grj(partRelsPath, true) != -1)
+		if(_styles.fbb(partRelsPath, true) != -1)
 		{
-			rdr = PackageLoader.awxq(importContext, 
+			rdr = PackageLoader.awxq(_styles, 
 				partRelsPath);
 			partRels = RelationsReader.aqfl(rdr);
 			rdr.Close();
 		}
 
-		ArchiveEntry targetPart = importContext.gtg(partPath);
-		Stream stream = importContext.gri(targetPart);
+		ArchiveEntry targetPart = _styles.fcw(partPath);
+		Stream stream = _styles.fcd(targetPart);
 		XmlDocument doc = XmlHelper.LoadFromStream(stream);
 		stream.Close();
 
 		StyleReader reader = new StyleReader(aywo, A_0, 
-			doc, partRels, importContext);
+			doc, partRels, _styles);
 		reader.ImportChildElements();
 
 		if(reader.pendingItems.Count > 0)

@@ -12,7 +12,7 @@ internal partial class StyleReader
     private int _defFont;
     private Context _workbook;
     private SheetModel _sheet;
-    private EntryList _styles;
+    private PackageArchive _styles;
     private EvaluationContext _evaluationContext;
     internal CellBuffer _cells;
     private bool _stateFlag;
@@ -20,7 +20,7 @@ internal partial class StyleReader
     #endregion
 
     #region ctor
-    internal StyleReader(Context context, XmlDocument doc, Hashtable nameHash, EntryList styles)
+    internal StyleReader(Context context, XmlDocument doc, Hashtable nameHash, PackageArchive styles)
     {
         _xmlDoc = doc;
         _nameHash = nameHash;
@@ -34,7 +34,7 @@ internal partial class StyleReader
         _cellList = new ArrayList();
     }
 
-    internal StyleReader(Context context, SheetModel sheet, XmlDocument doc, Hashtable nameHash, EntryList styles)
+    internal StyleReader(Context context, SheetModel sheet, XmlDocument doc, Hashtable nameHash, PackageArchive styles)
     {
         _workbook = context;
         _xmlDoc = doc;

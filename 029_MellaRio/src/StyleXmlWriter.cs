@@ -25,9 +25,9 @@ document=XmlHelper.LoadFromString(BuildDefaultXml());
 } 
 else 
 { 
-EntryList entries=workbook.awvh; 
-ArchiveEntry entry=entries.gtg(context.ahfz.adwq); 
-System.IO.Stream stream=entries.gri(entry); 
+PackageArchive entries=workbook.awvh; 
+ArchiveEntry entry=entries.fcw(context.ahfz.adwq); 
+System.IO.Stream stream=entries.fcd(entry); 
 document=XmlHelper.LoadFromStream(stream); 
 stream.Close(); 
 } 

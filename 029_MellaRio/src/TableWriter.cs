@@ -34,7 +34,7 @@ internal class TableWriter
 		}
 		ColorFormatRecord record = new ColorFormatRecord(session, workbook.rgk());
 		record.stb(format);
-		record.__n5feceb66ffc86f38d952786c(writer);
+		record.WriteTo(writer);
 		// The follow-up packet has to come straight after the color format record it describes.
 		WriteFormat(record);
 	}
@@ -55,7 +55,7 @@ internal class TableWriter
 			CellFormat2 info = record.Source().ColorInfo();
 			packet = new NotifyPacket();
 			packet.zhi(info);
-			packet.__n5feceb66ffc86f38d952786c(writer);
+			packet.WriteTo(writer);
 			CellFormat4 border = null;
 			// Only a gradient fill carries a border handler; any other fill kind leaves the border
 			// null, so no nested block is written.
@@ -69,7 +69,7 @@ internal class TableWriter
 				// balanced for the readers that follow.
 				writer.Write(4147);
 				PropertyRecord2 property = new PropertyRecord2(border);
-				property.__n5feceb66ffc86f38d952786c(writer);
+				property.WriteTo(writer);
 				writer.Write(4148);
 			}
 		}
@@ -77,7 +77,7 @@ internal class TableWriter
 		{
 			packet = new NotifyPacket();
 			packet.zhj(record.Source());
-			packet.__n5feceb66ffc86f38d952786c(writer);
+			packet.WriteTo(writer);
 		}
 		return packet;
 	}
@@ -106,16 +106,16 @@ internal class TableWriter
 			if (resolved != -1)
 			{
 				UInt16Packet resolvedPacket = new UInt16Packet(resolved);
-				resolvedPacket.__n5feceb66ffc86f38d952786c(writer);
+				resolvedPacket.WriteTo(writer);
 				return;
 			}
 			UInt16Packet indexPacket = new UInt16Packet(index);
-			indexPacket.__n5feceb66ffc86f38d952786c(writer);
-			range.__n5feceb66ffc86f38d952786c(writer);
+			indexPacket.WriteTo(writer);
+			range.WriteTo(writer);
 			return;
 		}
 		UInt16Packet packet = new UInt16Packet(index);
-		packet.__n5feceb66ffc86f38d952786c(writer);
+		packet.WriteTo(writer);
 	}
 
 	/// <summary>
@@ -155,7 +155,7 @@ internal class TableWriter
 		// created right before serialization.
 		StyleRecord style = new StyleRecord(sheet);
 		style.avea = writer.GetPosition();
-		style.__n5feceb66ffc86f38d952786c(writer);
+		style.WriteTo(writer);
 		sheet.ptd(style);
 		return items;
 	}
@@ -218,7 +218,7 @@ internal class TableWriter
 	{
 		Opener opener = new Opener(Session.Biff8);
 		opener.nhv(settings);
-		opener.__n5feceb66ffc86f38d952786c(writer);
+		opener.WriteTo(writer);
 		writer.Write(4147);
 		// Writes four values numbered 0..3. Slot 1 holds the formula operand instead when a
 		// formula is given.
@@ -232,35 +232,35 @@ internal class TableWriter
 			else
 			{
 				value.WriteByteValue(i);
-				value.__n5feceb66ffc86f38d952786c(writer);
+				value.WriteTo(writer);
 			}
 		}
 		CellRangeRecord2 range = new CellRangeRecord2();
 		range.WriteIndex(itemIndex);
-		range.__n5feceb66ffc86f38d952786c(writer);
+		range.WriteTo(writer);
 		writer.Write(4147);
 		FlagBlock flags = new FlagBlock();
-		flags.__n5feceb66ffc86f38d952786c(writer);
+		flags.WriteTo(writer);
 		PixelColorPacket pixels = new PixelColorPacket(Session.Biff8, palette);
 		if (!settings.aolw())
 		{
 			pixels.WritePixels((ElementRecord)settings, false);
 		}
-		pixels.__n5feceb66ffc86f38d952786c(writer);
+		pixels.WriteTo(writer);
 		ColorFormatRecord colorFormat = new ColorFormatRecord(Session.Biff8, palette);
-		colorFormat.__n5feceb66ffc86f38d952786c(writer);
+		colorFormat.WriteTo(writer);
 		Flusher flusher = new Flusher();
-		flusher.__n5feceb66ffc86f38d952786c(writer);
+		flusher.WriteTo(writer);
 		ColorRecord color = new ColorRecord(Session.Biff8, palette);
-		color.__n5feceb66ffc86f38d952786c(writer);
+		color.WriteTo(writer);
 		writer.Write(4148);
 		WordRecord word = new WordRecord();
 		// Stored one-based: entry index 0 is written as 1.
 		word.SetWord((ushort)(index + 1));
-		word.__n5feceb66ffc86f38d952786c(writer);
+		word.WriteTo(writer);
 		Footer2 footer = new Footer2();
 		footer.akkq(settings);
-		footer.__n5feceb66ffc86f38d952786c(writer);
+		footer.WriteTo(writer);
 		writer.Write(4148);
 	}
 
@@ -288,7 +288,7 @@ internal class TableWriter
 	{
 		Opener opener = new Opener(session);
 		opener.nhv(entry, entry.ValueKind());
-		opener.__n5feceb66ffc86f38d952786c(writer);
+		opener.WriteTo(writer);
 	}
 
 	internal void WriteCollection(SheetContext sheetContext)
@@ -348,7 +348,7 @@ internal class TableWriter
 		{
 			flags.SetFlagsByKind(entry.Alignment());
 		}
-		flags.__n5feceb66ffc86f38d952786c(writer);
+		flags.WriteTo(writer);
 
 		// hasFormat forces the pixel, color and fill records to be written even when the entry has
 		// no data of its own. The record defaults are then used where they exist.
@@ -371,7 +371,7 @@ internal class TableWriter
 			{
 				pixels.WritePixels(range, index);
 			}
-			pixels.__n5feceb66ffc86f38d952786c(writer);
+			pixels.WriteTo(writer);
 		}
 
 		ColorFormat color = entry.PeekFormatData();
@@ -386,7 +386,7 @@ internal class TableWriter
 			{
 				colorRecord.stb(color);
 			}
-			colorRecord.__n5feceb66ffc86f38d952786c(writer);
+			colorRecord.WriteTo(writer);
 			if (color != null)
 			{
 				WriteFormat(colorRecord);
@@ -397,13 +397,13 @@ internal class TableWriter
 		{
 			Flusher flusher = new Flusher();
 			flusher.amvv(entry.CurrentRecord().aieo());
-			flusher.__n5feceb66ffc86f38d952786c(writer);
+			flusher.WriteTo(writer);
 		}
 
 		if (entry.IsFilled() || entry.IsMergeTarget() || entry.IsLocked())
 		{
 			OptionsRecord options = new OptionsRecord(entry.IsFilled(), entry.IsLocked(), entry.IsMergeTarget());
-			options.__n5feceb66ffc86f38d952786c(writer);
+			options.WriteTo(writer);
 		}
 
 		ShapeStyle7 style = entry.PeekFormatProperties();
@@ -418,14 +418,14 @@ internal class TableWriter
 			{
 				fill.WriteFillColor(style, index);
 			}
-			fill.__n5feceb66ffc86f38d952786c(writer);
+			fill.WriteTo(writer);
 		}
 
 		if (entry.PeekMergeRegion() != null && entry.PeekMergeRegion().HasAnyState())
 		{
 			SheetFlagsRecord sheetFlags = new SheetFlagsRecord();
 			sheetFlags.BuildFlags(entry.PeekMergeRegion(), workbook.rgj());
-			sheetFlags.__n5feceb66ffc86f38d952786c(writer);
+			sheetFlags.WriteTo(writer);
 		}
 
 		bool hasObject = false;
@@ -436,16 +436,16 @@ internal class TableWriter
 			hasObject = true;
 			ConfigPacket begin = new ConfigPacket();
 			begin.WriteQuad(12, 0, index, 0);
-			begin.__n5feceb66ffc86f38d952786c(writer);
+			begin.WriteTo(writer);
 			ConfigPacket end = new ConfigPacket();
 			end.WriteQuad(14, index, 65535, 0);
-			end.__n5feceb66ffc86f38d952786c(writer);
+			end.WriteTo(writer);
 			ObjectPacket data = new ObjectPacket();
 			data.BuildShortPacket(0, entry.PeekFormat().myn);
-			data.__n5feceb66ffc86f38d952786c(writer);
+			data.WriteTo(writer);
 			ViewRecord2 view = new ViewRecord2();
 			view.WriteBounds(14, 0, 0, 0);
-			view.__n5feceb66ffc86f38d952786c(writer);
+			view.WriteTo(writer);
 		}
 		writer.Write(4148);
 
@@ -490,7 +490,7 @@ internal class TableWriter
 		{
 			ViewRecord2 close = new ViewRecord2();
 			close.WriteBounds(12, 0, 0, 0);
-			close.__n5feceb66ffc86f38d952786c(writer);
+			close.WriteTo(writer);
 		}
 		writer.Write(4148);
 	}
@@ -498,7 +498,7 @@ internal class TableWriter
 	private void WriteReference(CellRef reference, int level)
 	{
 		ReplyMessage reply = new ReplyMessage(reference.get_Finished(), level);
-		reply.__n5feceb66ffc86f38d952786c(writer);
+		reply.WriteTo(writer);
 		// A finished reference is written as the reply message alone, with no nested block.
 		if (reference.get_Finished())
 		{
@@ -508,14 +508,14 @@ internal class TableWriter
 		ChannelPacket channel = new ChannelPacket(workbook.rgj());
 		channel.akkn(reference.BuildBuffer());
 		channel.akkn(reference.get_Filter());
-		channel.__n5feceb66ffc86f38d952786c(writer);
+		channel.WriteTo(writer);
 		writer.Write(4147);
 		ShapeAnchorRecord anchor = new ShapeAnchorRecord(false);
-		anchor.__n5feceb66ffc86f38d952786c(writer);
+		anchor.WriteTo(writer);
 		WriteFontIndex(reference.FindCurrent(), reference.get_Position(), 0, null);
 		CellValueRecord2 value = new CellValueRecord2();
 		value.WriteEmpty();
-		value.__n5feceb66ffc86f38d952786c(writer);
+		value.WriteTo(writer);
 		// The two closes match the two 4147 writes above.
 		writer.Write(4148);
 		writer.Write(4148);
@@ -536,25 +536,25 @@ internal class TableWriter
 			writer.Write(4147);
 			FlagBlock flags = new FlagBlock();
 			flags.SetFlagsByKind(entry.CurrentValue());
-			flags.__n5feceb66ffc86f38d952786c(writer);
+			flags.WriteTo(writer);
 			PixelColorPacket pixels = new PixelColorPacket(workbook.rgj(), workbook.rgk());
 			pixels.WritePixels(tab.Bounds(), false);
-			pixels.__n5feceb66ffc86f38d952786c(writer);
+			pixels.WriteTo(writer);
 			WriteFormat(tab.Anchor());
 			Flusher flusher = new Flusher();
 			if (tab.ActiveLayer() != null)
 			{
 				flusher.amvv(tab.ActiveLayer());
 			}
-			flusher.__n5feceb66ffc86f38d952786c(writer);
+			flusher.WriteTo(writer);
 			ColorRecord fill = new ColorRecord(workbook.rgj(), workbook.rgk());
 			fill.WriteFillColor(tab.Appearance(), index);
-			fill.__n5feceb66ffc86f38d952786c(writer);
+			fill.WriteTo(writer);
 			if (tab.CurrentAdapter() != null && tab.CurrentAdapter().HasAnyState())
 			{
 				SheetFlagsRecord sheetFlags = new SheetFlagsRecord();
 				sheetFlags.BuildFlags(tab.CurrentAdapter(), workbook.rgj());
-				sheetFlags.__n5feceb66ffc86f38d952786c(writer);
+				sheetFlags.WriteTo(writer);
 			}
 			writer.Write(4148);
 		}
@@ -601,47 +601,47 @@ internal class TableWriter
 			entry.ValueKind();
 			Opener opener = new Opener(Session.Biff8);
 			opener.nhv(shape);
-			opener.__n5feceb66ffc86f38d952786c(writer);
+			opener.WriteTo(writer);
 			writer.Write(4147);
 			for (int i = 0; i < 4; i++)
 			{
 				CellValueRecord2 value = new CellValueRecord2();
 				value.WriteByteValue(i);
-				value.__n5feceb66ffc86f38d952786c(writer);
+				value.WriteTo(writer);
 				if (i == 0 && !shape.IsActive())
 				{
 					UnicodeStringRecord caption = new UnicodeStringRecord(Session.Biff8, shape.Caption());
-					caption.__n5feceb66ffc86f38d952786c(writer);
+					caption.WriteTo(writer);
 				}
 			}
 			CellRangeRecord2 range = new CellRangeRecord2();
 			// index is the shape's final list position. aoke is its position inside its host
 			// entry's style list.
 			range.WriteRange(index, state.aoke);
-			range.__n5feceb66ffc86f38d952786c(writer);
+			range.WriteTo(writer);
 			writer.Write(4147);
 			FlagBlock flags = new FlagBlock();
-			flags.__n5feceb66ffc86f38d952786c(writer);
+			flags.WriteTo(writer);
 			PixelColorPacket pixels = new PixelColorPacket(workbook.rgj(), workbook.rgk());
 			if (!shape.aolw())
 			{
 				pixels.WritePixels((ElementRecord)shape, false);
 			}
-			pixels.__n5feceb66ffc86f38d952786c(writer);
+			pixels.WriteTo(writer);
 			ColorFormatRecord colorFormat = new ColorFormatRecord(workbook.rgj(), workbook.rgk());
-			colorFormat.__n5feceb66ffc86f38d952786c(writer);
+			colorFormat.WriteTo(writer);
 			Flusher flusher = new Flusher();
-			flusher.__n5feceb66ffc86f38d952786c(writer);
+			flusher.WriteTo(writer);
 			ColorRecord color = new ColorRecord(workbook.rgj(), workbook.rgk());
-			color.__n5feceb66ffc86f38d952786c(writer);
+			color.WriteTo(writer);
 			writer.Write(4148);
 			WordRecord word = new WordRecord();
 			// The host entry's index, stored one-based just as for series.
 			word.SetWord((ushort)(state.Offset + 1));
-			word.__n5feceb66ffc86f38d952786c(writer);
+			word.WriteTo(writer);
 			DataPointRecord dataPoint = new DataPointRecord();
 			dataPoint.WriteDataPoint(shape);
-			dataPoint.__n5feceb66ffc86f38d952786c(writer);
+			dataPoint.WriteTo(writer);
 
 			if (sheet.puu() != null && sheet.puu().yul() != null && sheet.put().yuj().Count != 0)
 			{
@@ -686,11 +686,11 @@ internal class TableWriter
 	{
 		ChannelPacket channel = new ChannelPacket(workbook.rgj());
 		channel.akkn(format);
-		channel.__n5feceb66ffc86f38d952786c(writer);
+		channel.WriteTo(writer);
 		writer.Write(4147);
 		ShapeAnchorRecord anchor = new ShapeAnchorRecord(false);
 		anchor.WriteBoundsSimple(format);
-		anchor.__n5feceb66ffc86f38d952786c(writer);
+		anchor.WriteTo(writer);
 		// The child range is used only when there are children and the text is non-empty. The text
 		// length then bounds range resolution.
 		if (format.Children() != null && format.Children().Count > 0 && format.Text() != null && format.Text().Length > 0)
@@ -703,12 +703,12 @@ internal class TableWriter
 		}
 		CellValueRecord2 value = new CellValueRecord2();
 		value.WriteCellValue(format, workbook, workbook.rgj(), format.abmm);
-		value.__n5feceb66ffc86f38d952786c(writer);
+		value.WriteTo(writer);
 		// Text owned by a row is not written again here.
 		if (!format.OwnedByRow() && !string.IsNullOrEmpty(format.Text()))
 		{
 			UnicodeStringRecord text = new UnicodeStringRecord(workbook.rgj(), format.Text());
-			text.__n5feceb66ffc86f38d952786c(writer);
+			text.WriteTo(writer);
 		}
 		if (!format.GetNeedsRefresh() && format.HasPendingChanges())
 		{
@@ -716,7 +716,7 @@ internal class TableWriter
 		}
 		StatusPacket3 status = new StatusPacket3();
 		status.SetFlags(4, index, position);
-		status.__n5feceb66ffc86f38d952786c(writer);
+		status.WriteTo(writer);
 		bool needsRecalc = format.NeedsRecalc();
 		bool hasData = format.abme != null;
 		// The config and view records are written only around the font or data content. They share
@@ -725,13 +725,13 @@ internal class TableWriter
 		{
 			ConfigPacket config = new ConfigPacket();
 			config.WriteQuad(2, 5, position, index);
-			config.__n5feceb66ffc86f38d952786c(writer);
+			config.WriteTo(writer);
 		}
 		if (needsRecalc)
 		{
 			FontRecord2 font = new FontRecord2();
 			font.WriteFont(format);
-			font.__n5feceb66ffc86f38d952786c(writer);
+			font.WriteTo(writer);
 		}
 		if (hasData)
 		{
@@ -760,7 +760,7 @@ internal class TableWriter
 		{
 			ViewRecord2 view = new ViewRecord2();
 			view.WriteBounds(2, 0, 0, 0);
-			view.__n5feceb66ffc86f38d952786c(writer);
+			view.WriteTo(writer);
 		}
 		writer.Write(4148);
 	}
@@ -778,11 +778,11 @@ internal class TableWriter
 			option = new OptionPacket(2);
 		}
 		option.ApplyOption(node);
-		option.__n5feceb66ffc86f38d952786c(writer);
+		option.WriteTo(writer);
 		writer.Write(4147);
 		PixelColorPacket pixels = new PixelColorPacket(workbook.rgj(), workbook.rgk());
 		pixels.WritePixels(node.GetSurface(), false);
-		pixels.__n5feceb66ffc86f38d952786c(writer);
+		pixels.WriteTo(writer);
 		WriteFormat(node.GetLayer());
 		writer.Write(4148);
 	}

@@ -20,7 +20,7 @@ internal class TripleWordPacket : RecordBase
     /// Writes the fields directly instead of using a data buffer, so the order here fixes the byte
     /// layout.
     /// </summary>
-    internal override void WriteTo(RecordWriter5 writer)
+    internal override void WriteTo(BinaryStreamWriter writer)
     {
         writer.Write(this.GetRecordType());
         writer.Write(this.GetLength());

@@ -66,7 +66,7 @@ internal class UnicodeStringRecord : RecordBase
         return textexist;
     }
 
-    internal override void Serialize(RecordWriter5 writer)
+    internal override void Serialize(BinaryStreamWriter writer)
     {
         writer.Write(RecordID);
         writer.Write(RecordLength);

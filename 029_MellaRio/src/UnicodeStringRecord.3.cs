@@ -15,18 +15,18 @@ internal class UnicodeStringRecord : PacketBase
     /// </summary>
     internal UnicodeStringRecord(TableStyle style)
     {
-        ftx((short)0x88F);
-        ftt(20);
+        Tag((short)0x88F);
+        Size(20);
         if (style.ldm() != null)
         {
             // Record data grows by two bytes per name character, since the name is written as
             // UTF-16.
-            ftt((short)(fts() + (style.ldm().Length * 2)));
+            Size((short)(Size() + (style.ldm().Length * 2)));
         }
-        ftp = new byte[fts()];
+        data = new byte[Size()];
         // Bytes 0 and 1 hold the record type again, written little-endian.
-        ftp[0] = 143;
-        ftp[1] = 8;
+        data[0] = 143;
+        data[1] = 8;
         int flags = 0;
         if (style.ldl())
         {
@@ -36,17 +36,17 @@ internal class UnicodeStringRecord : PacketBase
         {
             flags |= 4;
         }
-        ftp[12] = (byte)flags;
+        data[12] = (byte)flags;
         StyleCollection2 styles = style.ldn();
         // The style count is written as 4 bytes starting at offset 14, overlapping the 2-byte name
         // length at offset 18.
-        Array.Copy(BitConverter.GetBytes(styles.Count), 0, ftp, 14, 4);
+        Array.Copy(BitConverter.GetBytes(styles.Count), 0, data, 14, 4);
         int offset = 20;
         if (style.ldm() != null)
         {
-            Array.Copy(BitConverter.GetBytes(style.ldm().Length), 0, ftp, 18, 2);
+            Array.Copy(BitConverter.GetBytes(style.ldm().Length), 0, data, 18, 2);
             byte[] nameBytes = Encoding.Unicode.GetBytes(style.ldm());
-            Array.Copy(nameBytes, 0, ftp, offset, nameBytes.Length);
+            Array.Copy(nameBytes, 0, data, offset, nameBytes.Length);
         }
     }
 }

@@ -13,7 +13,7 @@ internal class WindowInfoRecord3 : PacketBase
 		this.formatIndex = formatIndex;
 	}
 
-	internal override void Serialize(RecordWriter5 writer)
+	internal override void Serialize(BinaryStreamWriter writer)
 	{
 		writer.Write(GetCode());
 		writer.Write(GetLength());

@@ -2,19 +2,19 @@ internal class WindowOptionsRecord : PacketBase
 {
 	internal WindowOptionsRecord()
 	{
-		ftx((short)2137);
-		ftt(12);
-		ftp = new byte[fts()];
-		ftp[0] = 89;
-		ftp[1] = 8;
-		ftp[4] = 1;
+		Tag((short)2137);
+		Size(12);
+		data = new byte[Size()];
+		data[0] = 89;
+		data[1] = 8;
+		data[4] = 1;
 	}
 
 	internal void SetFlag(bool value)
 	{
 		if (!value)
 		{
-			ftp[4] = 0;
+			data[4] = 0;
 		}
 	}
 }

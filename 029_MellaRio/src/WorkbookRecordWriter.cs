@@ -101,7 +101,7 @@ internal class WorkbookRecordWriter : RecordBase
 		WriteRecord(record);
 	}
 
-	internal void WriteRangeWithFlags(Animator animator, ColorPalette2 palette, RecordWriter5 writer)
+	internal void WriteRangeWithFlags(Animator animator, ColorPalette2 palette, BinaryStreamWriter writer)
 	{
 		if (animator == null)
 		{

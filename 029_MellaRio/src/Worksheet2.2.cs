@@ -1611,16 +1611,16 @@ internal partial class Worksheet2
         }
     }
 
-    internal void WritePageSetup(RecordWriter5 writer)
+    internal void WritePageSetup(BinaryStreamWriter writer)
     {
         if (printSetup == null)
         {
             writer.Write(20);
             writer.Write(21);
             writer.Write(131203);
-            writer.WriteShort(0);
+            writer.WriteInt16(0);
             writer.Write(131204);
-            writer.WriteShort(0);
+            writer.WriteInt16(0);
             return;
         }
 
@@ -1638,42 +1638,42 @@ internal partial class Worksheet2
         footer.SetText(printSetup.footer);
         footer.Serialize(writer);
 
-        writer.WriteShort(131);
-        writer.WriteShort(2);
+        writer.WriteInt16(131);
+        writer.WriteInt16(2);
         if (printSetup.CenterHorizontally)
-            writer.WriteShort(1);
+            writer.WriteInt16(1);
         else
-            writer.WriteShort(0);
+            writer.WriteInt16(0);
 
-        writer.WriteShort(132);
-        writer.WriteShort(2);
+        writer.WriteInt16(132);
+        writer.WriteInt16(2);
         if (printSetup.CenterVertically)
-            writer.WriteShort(1);
+            writer.WriteInt16(1);
         else
-            writer.WriteShort(0);
+            writer.WriteInt16(0);
 
         if (printSetup.LeftMargin >= 0d)
         {
-            writer.WriteShort(38);
-            writer.WriteShort(8);
+            writer.WriteInt16(38);
+            writer.WriteInt16(8);
             writer.Write(printSetup.LeftMarginValue);
         }
         if (printSetup.RightMargin >= 0d)
         {
-            writer.WriteShort(39);
-            writer.WriteShort(8);
+            writer.WriteInt16(39);
+            writer.WriteInt16(8);
             writer.Write(printSetup.RightMarginValue);
         }
         if (printSetup.TopMargin >= 0d)
         {
-            writer.WriteShort(40);
-            writer.WriteShort(8);
+            writer.WriteInt16(40);
+            writer.WriteInt16(8);
             writer.Write(printSetup.TopMarginValue);
         }
         if (printSetup.BottomMargin >= 0d)
         {
-            writer.WriteShort(41);
-            writer.WriteShort(8);
+            writer.WriteInt16(41);
+            writer.WriteInt16(8);
             writer.Write(printSetup.BottomMarginValue);
         }
 

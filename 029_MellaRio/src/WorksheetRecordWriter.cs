@@ -22,24 +22,24 @@ internal class WorksheetRecordWriter
 		pageWriter = pages;
 	}
 
-	internal void WriteGameState(RecordWriter5 writer)
+	internal void WriteGameState(BinaryStreamWriter writer)
 	{
 		PatternRecord pattern = new PatternRecord(sheet.jsw(), book.rdo());
-		pattern.__n5feceb66ffc86f38d952786c(writer);
+		pattern.WriteTo(writer);
 		// headerPosition must be captured before the placeholder is written, because FillIndex and
 		// WriteIndexOffset patch relative to it.
-		long headerPosition = writer.Position();
+		long headerPosition = writer.GetPosition();
 		WriteIndexPlaceholder(writer, pageWriter.offsets.autp());
 		WriteHeader(writer, headerPosition);
 		// Record 512 with a 14-byte payload of zeros. FillIndex later overwrites these bytes in
 		// place, so the length here must stay 14.
-		writer.WriteShort(512);
-		writer.WriteShort(14);
+		writer.WriteInt16(512);
+		writer.WriteInt16(14);
 		for (int i = 0; i < 14; i++)
 		{
 			writer.Write((byte)0);
 		}
-		int dataPosition = (int)writer.Position();
+		int dataPosition = (int)writer.GetPosition();
 		// The buffered page data must be flushed before FillIndex, since the index offsets are
 		// resolved relative to dataPosition.
 		pageWriter.FlushBuffer(writer);
@@ -50,13 +50,13 @@ internal class WorksheetRecordWriter
 			sheetData.Flush();
 		}
 		EofRecord2 eof = new EofRecord2();
-		eof.__n5feceb66ffc86f38d952786c(writer);
+		eof.WriteTo(writer);
 	}
 
-	internal void WriteHeader(RecordWriter5 writer, long headerPosition)
+	internal void WriteHeader(BinaryStreamWriter writer, long headerPosition)
 	{
-		writer.WriteShort(13);
-		writer.WriteShort(2);
+		writer.WriteInt16(13);
+		writer.WriteInt16(2);
 		SheetViewType calculationMode = sheet.jso().BookModel().xgt();
 		switch (calculationMode)
 		{
@@ -64,38 +64,38 @@ internal class WorksheetRecordWriter
 			writer.Write((ushort)2);
 			break;
 		case SheetViewType.Manual:
-			writer.WriteShort(0);
+			writer.WriteInt16(0);
 			break;
 		default:
-			writer.WriteShort(1);
+			writer.WriteInt16(1);
 			break;
 		}
-		writer.WriteShort(12);
-		writer.WriteShort(2);
+		writer.WriteInt16(12);
+		writer.WriteInt16(2);
 		writer.Write((ushort)sheet.jso().BookModel().xgp());
-		writer.WriteShort(15);
-		writer.WriteShort(2);
-		writer.WriteShort(sheet.jso().BookModel().xgj() ? 0 : 1);
-		writer.WriteShort(17);
-		writer.WriteShort(2);
-		writer.WriteShort(sheet.jso().BookModel().xgn() ? 1 : 0);
-		writer.WriteShort(16);
-		writer.WriteShort(8);
+		writer.WriteInt16(15);
+		writer.WriteInt16(2);
+		writer.WriteInt16(sheet.jso().BookModel().xgj() ? 0 : 1);
+		writer.WriteInt16(17);
+		writer.WriteInt16(2);
+		writer.WriteInt16(sheet.jso().BookModel().xgn() ? 1 : 0);
+		writer.WriteInt16(16);
+		writer.WriteInt16(8);
 		writer.Write(sheet.jso().BookModel().xgr());
-		writer.WriteShort(95);
-		writer.WriteShort(2);
-		writer.WriteShort(sheet.jso().BookModel().xgb() ? 1 : 0);
+		writer.WriteInt16(95);
+		writer.WriteInt16(2);
+		writer.WriteInt16(sheet.jso().BookModel().xgb() ? 1 : 0);
 		SheetDataWriter data = sheet.jsq();
 		PageMargins2 margins = data.GetMergeTable();
-		writer.WriteShort(42);
-		writer.WriteShort(2);
-		writer.WriteShort(margins.txw() ? 1 : 0);
-		writer.WriteShort(43);
-		writer.WriteShort(2);
-		writer.WriteShort(margins.tyk() ? 1 : 0);
-		writer.WriteShort(130);
-		writer.WriteShort(2);
-		writer.WriteShort(1);
+		writer.WriteInt16(42);
+		writer.WriteInt16(2);
+		writer.WriteInt16(margins.txw() ? 1 : 0);
+		writer.WriteInt16(43);
+		writer.WriteInt16(2);
+		writer.WriteInt16(margins.tyk() ? 1 : 0);
+		writer.WriteInt16(130);
+		writer.WriteInt16(2);
+		writer.WriteInt16(1);
 		// The guts record is written only when there is an outline level or a style index. Each
 		// present dimension gets a width of 17 + 12 * level and a level count of level + 1; for
 		// example, level 2 gives 41 and 3.
@@ -112,7 +112,7 @@ internal class WorksheetRecordWriter
 				guts.SetLeadingWord((ushort)(17 + data.get_StyleIndex() * 12));
 				guts.SetLeadingByte((byte)(data.get_StyleIndex() + 1));
 			}
-			guts.__n5feceb66ffc86f38d952786c(writer);
+			guts.WriteTo(writer);
 		}
 		WriteDefaultRowHeight(writer);
 		// Writes the int 131201 as one raw 4-byte block ahead of the options bytes.
@@ -149,54 +149,54 @@ internal class WorksheetRecordWriter
 		WriteFilterRecords(writer);
 		spr6031 headerText = new spr6031(true);
 		headerText.vyy(margins.twm);
-		headerText.__n5feceb66ffc86f38d952786c(writer);
+		headerText.WriteTo(writer);
 		spr6031 footerText = new spr6031(false);
 		footerText.vyy(margins.twn);
-		footerText.__n5feceb66ffc86f38d952786c(writer);
-		writer.WriteShort(131);
-		writer.WriteShort(2);
-		writer.WriteShort(margins.txh() ? 1 : 0);
-		writer.WriteShort(132);
-		writer.WriteShort(2);
-		writer.WriteShort(margins.txi() ? 1 : 0);
+		footerText.WriteTo(writer);
+		writer.WriteInt16(131);
+		writer.WriteInt16(2);
+		writer.WriteInt16(margins.txh() ? 1 : 0);
+		writer.WriteInt16(132);
+		writer.WriteInt16(2);
+		writer.WriteInt16(margins.txi() ? 1 : 0);
 		// A negative margin means it is unset, and its record is omitted. Zero still produces a
 		// record.
 		if (margins.txt() >= 0.0)
 		{
-			writer.WriteShort(38);
-			writer.WriteShort(8);
+			writer.WriteInt16(38);
+			writer.WriteInt16(8);
 			writer.Write(margins.txu());
 		}
 		if (margins.txv() >= 0.0)
 		{
-			writer.WriteShort(39);
-			writer.WriteShort(8);
+			writer.WriteInt16(39);
+			writer.WriteInt16(8);
 			writer.Write(margins.txx());
 		}
 		if (margins.txy() >= 0.0)
 		{
-			writer.WriteShort(40);
-			writer.WriteShort(8);
+			writer.WriteInt16(40);
+			writer.WriteInt16(8);
 			writer.Write(margins.txj());
 		}
 		if (margins.txz() >= 0.0)
 		{
-			writer.WriteShort(41);
-			writer.WriteShort(8);
+			writer.WriteInt16(41);
+			writer.WriteInt16(8);
 			writer.Write(margins.tya());
 		}
 		if (margins.txs() != null)
 		{
 			ContinueRecord continueRecord = new ContinueRecord();
 			continueRecord.SetPayload(margins.txs());
-			continueRecord.__n5feceb66ffc86f38d952786c(writer);
+			continueRecord.WriteTo(writer);
 		}
 		spr938 setup = new spr938();
 		setup.eml(margins.tyn());
-		setup.__n5feceb66ffc86f38d952786c(writer);
+		setup.WriteTo(writer);
 		spr2928 pageSetup = new spr2928();
 		pageSetup.amtx(margins);
-		pageSetup.__n5feceb66ffc86f38d952786c(writer);
+		pageSetup.WriteTo(writer);
 		object picture = sheet.jvr();
 		if (picture != null)
 		{
@@ -211,7 +211,7 @@ internal class WorksheetRecordWriter
 			{
 				BitmapRecord bitmap = new BitmapRecord();
 				bitmap.EncodePixels((byte[])picture);
-				bitmap.__n5feceb66ffc86f38d952786c(writer);
+				bitmap.WriteTo(writer);
 			}
 		}
 		// The null check uses jvw while the loop iterates jvv.
@@ -228,26 +228,26 @@ internal class WorksheetRecordWriter
 		{
 			if (!sheet.jsi().ong())
 			{
-				writer.WriteShort(18);
-				writer.WriteShort(2);
-				writer.WriteShort(1);
+				writer.WriteInt16(18);
+				writer.WriteInt16(2);
+				writer.WriteInt16(1);
 			}
 			if (!sheet.jsi().omy())
 			{
-				writer.WriteShort(221);
-				writer.WriteShort(2);
-				writer.WriteShort(1);
+				writer.WriteInt16(221);
+				writer.WriteInt16(2);
+				writer.WriteInt16(1);
 			}
 			if (!sheet.jsi().omq())
 			{
-				writer.WriteShort(99);
-				writer.WriteShort(2);
-				writer.WriteShort(1);
+				writer.WriteInt16(99);
+				writer.WriteInt16(2);
+				writer.WriteInt16(1);
 			}
 			if (sheet.jsi().omk() != 0)
 			{
-				writer.WriteShort(19);
-				writer.WriteShort(2);
+				writer.WriteInt16(19);
+				writer.WriteInt16(2);
 				writer.Write(BitConverter.GetBytes((short)sheet.jsi().omk()));
 			}
 		}
@@ -261,11 +261,11 @@ internal class WorksheetRecordWriter
 		WriteAutoFilter(writer);
 		if (sheet.jut() != null)
 		{
-			sheet.jut().__n5feceb66ffc86f38d952786c(writer);
+			sheet.jut().WriteTo(writer);
 		}
 	}
 
-	internal void WriteCollections(RecordWriter5 writer)
+	internal void WriteCollections(BinaryStreamWriter writer)
 	{
 		if (sheet.juw() != null && sheet.juw().Count != 0)
 		{
@@ -287,7 +287,7 @@ internal class WorksheetRecordWriter
 				{
 					spr2678 formatRecord = new spr2678();
 					formatRecord.vyx((ushort)format.rkg(), (byte)format.rkh(), format.rkf().ehx(), format.rkn(), format.rka());
-					formatRecord.__n5feceb66ffc86f38d952786c(writer);
+					formatRecord.WriteTo(writer);
 				}
 			}
 		}
@@ -300,17 +300,17 @@ internal class WorksheetRecordWriter
 		}
 		CellBlockRecord block = new CellBlockRecord(RecordContext.Worksheet);
 		block.WriteHeader(sheet);
-		block.__n5feceb66ffc86f38d952786c(writer);
+		block.WriteTo(writer);
 		if (sheet.jvh() != 100)
 		{
 			spr1558 zoom = new spr1558(sheet.jvh());
-			zoom.__n5feceb66ffc86f38d952786c(writer);
+			zoom.WriteTo(writer);
 		}
 		if (sheet.jvi() == AlignmentKind3.Right)
 		{
 			spr5043 alignment = new spr5043();
 			alignment.vyw(sheet);
-			alignment.__n5feceb66ffc86f38d952786c(writer);
+			alignment.WriteTo(writer);
 		}
 		if (sheet.jsm() != null)
 		{
@@ -323,7 +323,7 @@ internal class WorksheetRecordWriter
 			{
 				pane.irg(sheet.jsm());
 			}
-			pane.__n5feceb66ffc86f38d952786c(writer);
+			pane.WriteTo(writer);
 		}
 		CellRecordList2 selections = sheet.juu();
 		if (selections != null && selections.Count > 0)
@@ -332,7 +332,7 @@ internal class WorksheetRecordWriter
 			{
 				spr1019 selection = new spr1019();
 				selection.zep(region);
-				selection.__n5feceb66ffc86f38d952786c(writer);
+				selection.WriteTo(writer);
 			}
 		}
 		WriteColumnFlags(writer);
@@ -355,14 +355,14 @@ internal class WorksheetRecordWriter
 			ProtectionRecord2 protection = new ProtectionRecord2();
 			if (protection.TryWriteCount(sheet.jva()))
 			{
-				protection.__n5feceb66ffc86f38d952786c(writer);
+				protection.WriteTo(writer);
 				for (int i = 0; i < sheet.jva().Count; i++)
 				{
 					RangeValue range = sheet.jva()[i];
 					spr215 rangeRecord = new spr215(sheet);
 					if (rangeRecord.aioa(range))
 					{
-						rangeRecord.__n5feceb66ffc86f38d952786c(writer);
+						rangeRecord.WriteTo(writer);
 					}
 				}
 			}
@@ -382,7 +382,7 @@ internal class WorksheetRecordWriter
 		{
 			UnicodeStringRecord4 text = new UnicodeStringRecord4();
 			text.WriteText(sheet.jtl());
-			text.__n5feceb66ffc86f38d952786c(writer);
+			text.WriteTo(writer);
 		}
 		if (sheet.jvu() != null)
 		{
@@ -397,7 +397,7 @@ internal class WorksheetRecordWriter
 			if (contexts.Count > 0)
 			{
 				spr4424 start = new spr4424();
-				start.__n5feceb66ffc86f38d952786c(writer);
+				start.WriteTo(writer);
 				for (int i = 0; i < contexts.Count; i++)
 				{
 					CellContext context = contexts[i];
@@ -406,13 +406,13 @@ internal class WorksheetRecordWriter
 					contextRecord.akii(writer);
 					spr3347 part = new spr3347();
 					part.nfn(context);
-					part.__n5feceb66ffc86f38d952786c(writer);
+					part.WriteTo(writer);
 					part = new spr3347();
 					part.nfp(context);
-					part.__n5feceb66ffc86f38d952786c(writer);
+					part.WriteTo(writer);
 					part = new spr3347();
 					part.nfo(context);
-					part.__n5feceb66ffc86f38d952786c(writer);
+					part.WriteTo(writer);
 				}
 			}
 		}
@@ -420,7 +420,7 @@ internal class WorksheetRecordWriter
 		{
 			spr1405 sheetRecord = new spr1405();
 			sheetRecord.sqe(sheet.jsj());
-			sheetRecord.__n5feceb66ffc86f38d952786c(writer);
+			sheetRecord.WriteTo(writer);
 		}
 		if (sheet.jrs != null && sheet.jrs.Count > 0)
 		{
@@ -428,7 +428,7 @@ internal class WorksheetRecordWriter
 			{
 				spr1550 entry = new spr1550();
 				entry.zey(sheet.jrs[i]);
-				entry.__n5feceb66ffc86f38d952786c(writer);
+				entry.WriteTo(writer);
 			}
 		}
 		if (sheet.jvb() != null)
@@ -439,7 +439,7 @@ internal class WorksheetRecordWriter
 				EntrySource source = items[i];
 				ObjectListRecord objectList = new ObjectListRecord();
 				objectList.WriteEntries(source);
-				objectList.__n5feceb66ffc86f38d952786c(writer);
+				objectList.WriteTo(writer);
 			}
 		}
 		// The tab colour is omitted for index 64 unless the colour mode is RGB; an RGB colour is
@@ -450,30 +450,30 @@ internal class WorksheetRecordWriter
 			if (colorIndex != 64 || sheet.jrz.fnr() == ColorMode.Rgb)
 			{
 				spr5343 tabColor = new spr5343(colorIndex, sheet.jrz);
-				tabColor.__n5feceb66ffc86f38d952786c(writer);
+				tabColor.WriteTo(writer);
 			}
 		}
 	}
 
-	private void WriteRangeRecords(RecordWriter5 writer)
+	private void WriteRangeRecords(BinaryStreamWriter writer)
 	{
 		RangeCollection ranges = sheetData.GetFontTable();
 		if (ranges.Count > 0)
 		{
 			spr2676 rangeRecord = new spr2676(RecordContext.Worksheet);
 			rangeRecord.zer(ranges);
-			rangeRecord.__n5feceb66ffc86f38d952786c(writer);
+			rangeRecord.WriteTo(writer);
 		}
 	}
 
-	private void WriteFilterRecords(RecordWriter5 writer)
+	private void WriteFilterRecords(BinaryStreamWriter writer)
 	{
 		FilterCollection filters = sheetData.GetStyleTable();
 		if (filters.Count > 0)
 		{
 			ProfileRequestPacket filterRecord = new ProfileRequestPacket(RecordContext.Worksheet);
 			filterRecord.asig(filters);
-			filterRecord.__n5feceb66ffc86f38d952786c(writer);
+			filterRecord.WriteTo(writer);
 		}
 	}
 
@@ -482,33 +482,33 @@ internal class WorksheetRecordWriter
 	/// int of the payload, after the 4-byte record header and three ints. It then returns to the
 	/// end of the stream and writes the record that follows.
 	/// </summary>
-	private void WriteIndexOffset(RecordWriter5 writer, uint offset)
+	private void WriteIndexOffset(BinaryStreamWriter writer, uint offset)
 	{
-		long position = writer.Position();
-		writer.SeekTo(offset + 16u);
+		long position = writer.GetPosition();
+		writer.SetPosition(offset + 16u);
 		writer.Write((uint)position);
-		writer.SeekTo(position);
+		writer.SetPosition(position);
 		spr4086 record = new spr4086((ushort)sheetData.get_Cells().aogf());
-		record.__n5feceb66ffc86f38d952786c(writer);
+		record.WriteTo(writer);
 	}
 
-	private void WriteColorRecords(RecordWriter5 writer)
+	private void WriteColorRecords(BinaryStreamWriter writer)
 	{
 		ArrayList records = sheetData.get_Cells().aogm();
 		foreach (PaletteColorRecord record in records)
 		{
-			record.__n5feceb66ffc86f38d952786c(writer);
+			record.WriteTo(writer);
 		}
 	}
 
-	private void WriteDefaultRowHeight(RecordWriter5 writer)
+	private void WriteDefaultRowHeight(BinaryStreamWriter writer)
 	{
 		spr3337 record = new spr3337();
 		if (sheetData.GetStandardHeight() >= 0.0)
 		{
 			record.vze(sheetData.get_Flags(), (ushort)sheetData.GetStandardHeight());
 		}
-		record.__n5feceb66ffc86f38d952786c(writer);
+		record.WriteTo(writer);
 	}
 
 	/// <summary>
@@ -516,7 +516,7 @@ internal class WorksheetRecordWriter
 	/// one zero int per offset slot. With count 3 the payload is 28 bytes and the whole record is
 	/// 32 bytes. The zeros are placeholders overwritten by FillIndex and WriteIndexOffset.
 	/// </summary>
-	private void WriteIndexPlaceholder(RecordWriter5 writer, int count)
+	private void WriteIndexPlaceholder(BinaryStreamWriter writer, int count)
 	{
 		writer.Write((short)523);
 		writer.Write((short)(16 + 4 * count));
@@ -536,21 +536,21 @@ internal class WorksheetRecordWriter
 	/// header, then four ints, so the first slot begins at +20. It restores the writer position
 	/// afterwards so later records append where the flush left off.
 	/// </summary>
-	private void FillIndex(PageWriter pages, RecordWriter5 writer, long headerPosition, int dataPosition)
+	private void FillIndex(PageWriter pages, BinaryStreamWriter writer, long headerPosition, int dataPosition)
 	{
-		int position = (int)writer.Position();
+		int position = (int)writer.GetPosition();
 		// dataPosition is taken right after the 14 zero bytes written in WriteGameState, so
 		// dataPosition - 14 is the start of that block; the four writes fill it and must total 14
 		// bytes, as int, int, short and short.
-		writer.SeekTo(dataPosition - 14);
+		writer.SetPosition(dataPosition - 14);
 		writer.Write(pages.firstMark);
 		writer.Write(pages.rowMark);
 		writer.Write((short)pageWriter.lastMark);
 		writer.Write((short)pageWriter.lastRowIndex);
-		writer.SeekTo(headerPosition + 8L);
+		writer.SetPosition(headerPosition + 8L);
 		writer.Write(pages.firstMark);
 		writer.Write(pages.rowMark);
-		writer.SeekTo(headerPosition + 20L);
+		writer.SetPosition(headerPosition + 20L);
 		int count = pages.offsets.autp();
 		for (int i = 0; i < count; i++)
 		{
@@ -559,10 +559,10 @@ internal class WorksheetRecordWriter
 			// the order must match the count passed to WriteIndexPlaceholder.
 			writer.Write(pages.offsets[i] + dataPosition);
 		}
-		writer.SeekTo(position);
+		writer.SetPosition(position);
 	}
 
-	private void WriteColumnFlags(RecordWriter5 writer)
+	private void WriteColumnFlags(BinaryStreamWriter writer)
 	{
 		BitmapRecord2 flags = new BitmapRecord2();
 		RecordTable3 cells = sheetData.get_Cells();
@@ -571,11 +571,11 @@ internal class WorksheetRecordWriter
 			Cell cell = cells.aogh(i);
 			flags.ClearBit((byte)cell.vlp());
 		}
-		flags.__n5feceb66ffc86f38d952786c(writer);
+		flags.WriteTo(writer);
 		if (sheetData.IsZoomApplied())
 		{
 			ScaledValueRecord scaled = new ScaledValueRecord(sheetData.get_Cells().aogf(), book.rfo());
-			scaled.__n5feceb66ffc86f38d952786c(writer);
+			scaled.WriteTo(writer);
 		}
 	}
 
@@ -583,7 +583,7 @@ internal class WorksheetRecordWriter
 	/// Writes the grid in chunks of at most 1024 entries. For example, 2500 entries are written as
 	/// ranges 0-1024, 1024-2048 and 2048-2500; any count up to 1024 is written as a single record.
 	/// </summary>
-	private void WriteGridRecords(RecordWriter5 writer)
+	private void WriteGridRecords(BinaryStreamWriter writer)
 	{
 		if (sheetData.get_Grid().Count <= 0)
 		{
@@ -592,7 +592,7 @@ internal class WorksheetRecordWriter
 		if (sheetData.get_Grid().Count <= 1024)
 		{
 			spr3277 whole = new spr3277(sheetData.get_Grid());
-			whole.__n5feceb66ffc86f38d952786c(writer);
+			whole.WriteTo(writer);
 			return;
 		}
 		int start = 0;
@@ -600,7 +600,7 @@ internal class WorksheetRecordWriter
 		while (start < sheetData.get_Grid().Count)
 		{
 			spr3277 part = new spr3277(sheetData.get_Grid(), start, end);
-			part.__n5feceb66ffc86f38d952786c(writer);
+			part.WriteTo(writer);
 			start = end;
 			if (end + 1024 >= sheetData.get_Grid().Count)
 			{
@@ -619,7 +619,7 @@ internal class WorksheetRecordWriter
 	/// row is written either as valid segments (header plus cell records) or as a point record plus
 	/// formula records.
 	/// </summary>
-	private void WriteCellBlocks(RecordWriter5 writer)
+	private void WriteCellBlocks(BinaryStreamWriter writer)
 	{
 		if (sheet.jse == null)
 		{
@@ -685,7 +685,7 @@ internal class WorksheetRecordWriter
 			{
 				spr5859 rowHeader = new spr5859();
 				rowHeader.aioc(row, validCount, rowIndex);
-				rowHeader.__n5feceb66ffc86f38d952786c(writer);
+				rowHeader.WriteTo(writer);
 				bool complete = true;
 				for (int j = 0; j < cellCount; j++)
 				{
@@ -698,7 +698,7 @@ internal class WorksheetRecordWriter
 					{
 						CellRecordWriter3 cellWriter = new CellRecordWriter3();
 						cellWriter.WriteCellRecord(reader);
-						cellWriter.__n5feceb66ffc86f38d952786c(writer);
+						cellWriter.WriteTo(writer);
 						// A row stays pending if any segment is invalid or still has more data.
 						// Only fully complete rows are removed from pending.
 						if (complete && reader.HasMoreData())
@@ -719,12 +719,12 @@ internal class WorksheetRecordWriter
 			{
 				ChartPointsRecord points = new ChartPointsRecord();
 				points.WritePointRecords(row, row.ayea(), rowIndex);
-				points.__n5feceb66ffc86f38d952786c(writer);
+				points.WriteTo(writer);
 				for (int j = 0; j < cellCount; j++)
 				{
 					FormulaRecordWriter formulaWriter = new FormulaRecordWriter();
 					formulaWriter.WriteRecord((SegmentReader)pending[firstIndex + j]);
-					formulaWriter.__n5feceb66ffc86f38d952786c(writer);
+					formulaWriter.WriteTo(writer);
 				}
 				for (int k = pending.Count - 1; k >= firstIndex; k--)
 				{
@@ -740,15 +740,15 @@ internal class WorksheetRecordWriter
 			if (remaining.IsValid())
 			{
 				series.WriteCellRecord(remaining);
-				series.__n5feceb66ffc86f38d952786c(writer);
+				series.WriteTo(writer);
 			}
 			else
 			{
 				series.WriteHeaderRecord(remaining.Id);
-				series.__n5feceb66ffc86f38d952786c(writer);
+				series.WriteTo(writer);
 				FormulaRecordWriter remainingWriter = new FormulaRecordWriter();
 				remainingWriter.WriteRecord(remaining);
-				remainingWriter.__n5feceb66ffc86f38d952786c(writer);
+				remainingWriter.WriteTo(writer);
 			}
 		}
 	}
@@ -758,7 +758,7 @@ internal class WorksheetRecordWriter
 	/// header (id bytes, then a 2-byte length) followed by the payload, and the buffer is flushed
 	/// whenever the next entry would not fit.
 	/// </summary>
-	private void WriteHyperlinks(RecordWriter5 writer)
+	private void WriteHyperlinks(BinaryStreamWriter writer)
 	{
 		if (sheetData.GetFormulaCache().Count <= 0)
 		{
@@ -813,7 +813,7 @@ internal class WorksheetRecordWriter
 		}
 	}
 
-	private void WriteAutoFilter(RecordWriter5 writer)
+	private void WriteAutoFilter(BinaryStreamWriter writer)
 	{
 		// Nothing is written unless juj is at least 1. That value is written as the count field of
 		// record 157.
@@ -825,8 +825,8 @@ internal class WorksheetRecordWriter
 		{
 			writer.Write(155);
 		}
-		writer.WriteShort(157);
-		writer.WriteShort(2);
+		writer.WriteInt16(157);
+		writer.WriteInt16(2);
 		writer.Write((ushort)sheet.juj());
 		if (sheet.jui().aeco() != null && sheet.jui().aeco().Count > 0)
 		{
@@ -842,7 +842,7 @@ internal class WorksheetRecordWriter
 				{
 					CellRecordWriter2 stateWriter = new CellRecordWriter2();
 					stateWriter.__n5feceb66ffc86f38d952786c(state);
-					stateWriter.__n5feceb66ffc86f38d952786c(writer);
+					stateWriter.WriteTo(writer);
 				}
 			}
 		}
@@ -854,7 +854,7 @@ internal class WorksheetRecordWriter
 		CellRange7 range = sorter.Range();
 		spr2054 sortHeader = new spr2054();
 		sortHeader.qbd(sorter, range);
-		sortHeader.__n5feceb66ffc86f38d952786c(writer);
+		sortHeader.WriteTo(writer);
 		foreach (FormulaReference entry in sorter.Entries())
 		{
 			StringCellRecord2 sortRecord = new StringCellRecord2();
@@ -877,7 +877,7 @@ internal class WorksheetRecordWriter
 				target.EndColumn = entry.SortOrder();
 			}
 			sortRecord.WriteRecord(entry, target);
-			sortRecord.__n5feceb66ffc86f38d952786c(writer);
+			sortRecord.WriteTo(writer);
 		}
 	}
 }

@@ -8,19 +8,19 @@ internal partial class XmlPartWriter : PacketBase
 {
 	internal XmlPartWriter()
 	{
-		ftx((short)2198);
+		Tag((short)2198);
 	}
 
-	private static XmlTextWriter CreateEntryWriter(string entryName, ExportOptions package)
+	private static XmlTextWriter CreateEntryWriter(string entryName, ArchiveWriter package)
 	{
-		ArchiveEntry entry = package.qba(entryName);
+		ArchiveEntry entry = package.aupw(entryName);
 		entry.gwr(DateTime.Now);
 		XmlTextWriter xmlTextWriter = new XmlTextWriter(package, Encoding.UTF8);
 		xmlTextWriter.Formatting = Formatting.Indented;
 		return xmlTextWriter;
 	}
 
-	private void CopyEntries(EntryList entries, ExportOptions package)
+	private void CopyEntries(PackageArchive entries, ArchiveWriter package)
 	{
 		IEnumerator enumerator = entries.GetEnumerator();
 		while (enumerator.MoveNext())
@@ -28,18 +28,18 @@ internal partial class XmlPartWriter : PacketBase
 			ArchiveEntry entry = (ArchiveEntry)enumerator.Current;
 			if (!entry.gym())
 			{
-				CopyEntry(entry, entry.gxx(), entries, package);
+				CopyEntry(entry, entry.fjn(), entries, package);
 			}
 		}
 	}
 
-	private void CopyEntry(ArchiveEntry source, string entryName, EntryList entries, ExportOptions package)
+	private void CopyEntry(ArchiveEntry source, string entryName, PackageArchive entries, ArchiveWriter package)
 	{
-		ArchiveEntry entry = package.qba(entryName);
+		ArchiveEntry entry = package.aupw(entryName);
 		entry.gwr(DateTime.Now);
 		byte[] array = new byte[1024];
 		int count = 0;
-		Stream stream = entries.gri(source);
+		Stream stream = entries.fcd(source);
 		do
 		{
 			count = stream.Read(array, 0, array.Length);
@@ -52,41 +52,41 @@ internal partial class XmlPartWriter : PacketBase
 	internal void WritePackage(EvaluationContext context)
 	{
 		MemoryStream memoryStream = new MemoryStream();
-		ExportOptions package = new ExportOptions(memoryStream);
+		ArchiveWriter package = new ArchiveWriter(memoryStream);
 		MemoryStream memoryStream2 = new MemoryStream();
 		byte[] buffer = spr2558.akkp();
 		memoryStream2.Write(buffer, 0, buffer.Length);
 		memoryStream2.Seek(0L, SeekOrigin.Begin);
-		EntryList entries = EntryList.grg(memoryStream2);
+		PackageArchive entries = PackageArchive.faw(memoryStream2);
 		CopyEntries(entries, package);
 		XmlTextWriter xmlTextWriter = CreateEntryWriter(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b(string.Empty, 12), package);
 		StyleXmlWriter styleXmlWriter = new StyleXmlWriter(context);
 		styleXmlWriter.WriteDocument(xmlTextWriter);
 		xmlTextWriter.Flush();
-		package.qbr();
+		package.auqn();
 		if (memoryStream.Length + 16 > 8224)
 		{
 			return;
 		}
-		ftt((short)(memoryStream.Length + 16));
-		ftp = new byte[(uint)fts()];
-		ftp[0] = 150;
-		ftp[1] = 8;
-		Array.Copy(memoryStream.GetBuffer(), 0, ftp, 16, (int)memoryStream.Length);
+		Size((short)(memoryStream.Length + 16));
+		data = new byte[(uint)Size()];
+		data[0] = 150;
+		data[1] = 8;
+		Array.Copy(memoryStream.GetBuffer(), 0, data, 16, (int)memoryStream.Length);
 	}
 
-	internal void WriteHeader(RecordWriter5 writer)
+	internal void WriteHeader(BinaryStreamWriter writer)
 	{
-		if (fts() == 0)
+		if (Size() == 0)
 		{
 			return;
 		}
 		byte[] array = new byte[4];
-		byte[] bytes = BitConverter.GetBytes(ftw());
-		byte[] bytes2 = BitConverter.GetBytes(fts());
+		byte[] bytes = BitConverter.GetBytes(Tag());
+		byte[] bytes2 = BitConverter.GetBytes(Size());
 		Array.Copy(bytes, 0, array, 0, 2);
 		Array.Copy(bytes2, 0, array, 2, 2);
 		writer.Write(array);
-		writer.Write(ftp);
+		writer.Write(data);
 	}
 }

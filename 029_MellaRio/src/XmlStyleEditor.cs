@@ -14,11 +14,11 @@ internal class XmlStyleEditor
 		this.attributeValue = attributeValue;
 	}
 
-	internal void Apply(ExportOptions options, string entryName)
+	internal void Apply(ArchiveWriter options, string entryName)
 	{
-		EntryList entries = workbook.rne.awvh;
-		ArchiveEntry entry = entries.gtg(entryName);
-		Stream stream = entries.gri(entry);
+		PackageArchive entries = workbook.rne.awvh;
+		ArchiveEntry entry = entries.fcw(entryName);
+		Stream stream = entries.fcd(entry);
 		document = XmlHelper.LoadFromStream(stream);
 		stream.Close();
 		UpdateAttributes();
@@ -43,7 +43,7 @@ internal class XmlStyleEditor
 		}
 	}
 
-	private void WriteDocument(ExportOptions options, string entryName)
+	private void WriteDocument(ArchiveWriter options, string entryName)
 	{
 		MemoryStream memoryStream = new MemoryStream();
 		document.Save((Stream)memoryStream);
@@ -51,7 +51,7 @@ internal class XmlStyleEditor
 		{
 			throw new FormulaException3(ErrorCode.FileTooLarge, "");
 		}
-		ArchiveEntry entry = options.qba(entryName);
+		ArchiveEntry entry = options.aupw(entryName);
 		entry.gwr(DateTime.Now);
 		memoryStream.Position = 0L;
 		byte[] buffer = new byte[1024];

@@ -18,10 +18,10 @@ class XmlStyleReader
 		context = importContext.ajbi;
 	}
 
-	internal void ReadStylesPart(EntryList A_0)
+	internal void ReadStylesPart(PackageArchive A_0)
 	{
 		string text = null;
-		if (A_0.grj("styleSheet" + "\u0003", true) == -1)
+		if (A_0.fbb("styleSheet" + "\u0003", true) == -1)
 		{
 			return;
 		}

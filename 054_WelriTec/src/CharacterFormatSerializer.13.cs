@@ -174,7 +174,7 @@ internal partial class CharacterFormatSerializer
         }
         return text;
     }
-    private void SaveImage(Image image, string fileName, int width, int height, bool isMetafile, ImageFormat format)
+    private void SaveImage(Image image, string fileName, int width, int height, bool isMetafile, System.Drawing.Imaging.ImageFormat format)
     {
         if (image == null)
         {

@@ -63,7 +63,7 @@ internal partial class CharacterFormatSerializer
 
 	private void WritePicture(DocPicture picture)
 	{
-		ImageFormat imageFormat = this.DetectImageFormat(picture.Image);
+		System.Drawing.Imaging.ImageFormat imageFormat = this.DetectImageFormat(picture.Image);
 
 		string extension = "." + imageFormat.ToString().ToLower();
 
@@ -77,9 +77,9 @@ internal partial class CharacterFormatSerializer
 			rasterizationDpiScaleFactor = 1.3333334f;
 		}
 
-		width = (int)Math.Round(UnitConverter.iqj().iqk(picture.Width * picture.WidthScale / 100 * rasterizationDpiScaleFactor, Spire.Layouting.PrintUnits.Point));
+		width = (int)Math.Round(PrintUnitConverter.GetSharedInstance().ToPixels(picture.Width * picture.WidthScale / 100 * rasterizationDpiScaleFactor, Spire.Layouting.PrintUnits.Point));
 
-		height = (int)Math.Round(UnitConverter.iqj().iqk(picture.Height * picture.HeightScale / 100 * rasterizationDpiScaleFactor, Spire.Layouting.PrintUnits.Point));
+		height = (int)Math.Round(PrintUnitConverter.GetSharedInstance().ToPixels(picture.Height * picture.HeightScale / 100 * rasterizationDpiScaleFactor, Spire.Layouting.PrintUnits.Point));
 
 		if(width < 0 || height < 0)
 		{
@@ -124,26 +124,26 @@ internal partial class CharacterFormatSerializer
 		}
 	}
 
-	private ImageFormat DetectImageFormat(Image image)
+	private System.Drawing.Imaging.ImageFormat DetectImageFormat(Image image)
 	{
-		ImageFormat result = ImageFormat.Jpeg;
+		System.Drawing.Imaging.ImageFormat result = System.Drawing.Imaging.ImageFormat.Jpeg;
 		string str = image.RawFormat.Guid.ToString();
 
-		if(str == ImageFormat.Emf.Guid.ToString())
+		if(str == System.Drawing.Imaging.ImageFormat.Emf.Guid.ToString())
 		{
-			result = ImageFormat.Png;
+			result = System.Drawing.Imaging.ImageFormat.Png;
 		}
-		else if(str == ImageFormat.Wmf.Guid.ToString())
+		else if(str == System.Drawing.Imaging.ImageFormat.Wmf.Guid.ToString())
 		{
-			result = ImageFormat.Png;
+			result = System.Drawing.Imaging.ImageFormat.Png;
 		}
-		else if(str == ImageFormat.Png.Guid.ToString())
+		else if(str == System.Drawing.Imaging.ImageFormat.Png.Guid.ToString())
 		{
-			result = ImageFormat.Png;
+			result = System.Drawing.Imaging.ImageFormat.Png;
 		}
 		else
 		{
-			result = ImageFormat.Jpeg;
+			result = System.Drawing.Imaging.ImageFormat.Jpeg;
 		}
 
 		return result;
@@ -160,17 +160,17 @@ internal partial class CharacterFormatSerializer
 				System.Threading.Monitor.Enter(obj, ref lockTaken);
 				if (CharacterFormatSerializer.imageExtensions == null)
 				{
-					CharacterFormatSerializer.imageExtensions = new Dictionary<ImageFormat, string>();
-					CharacterFormatSerializer.imageExtensions[ImageFormat.Bmp] = "image/bmp";
-					CharacterFormatSerializer.imageExtensions[ImageFormat.Emf] = "image/x-emf";
-					CharacterFormatSerializer.imageExtensions[ImageFormat.Exif] = "image/tiff";
-					CharacterFormatSerializer.imageExtensions[ImageFormat.Gif] = "image/gif";
-					CharacterFormatSerializer.imageExtensions[ImageFormat.Icon] = "image/x-icon";
-					CharacterFormatSerializer.imageExtensions[ImageFormat.Jpeg] = "image/jpeg";
-					CharacterFormatSerializer.imageExtensions[ImageFormat.MemoryBmp] = "image/bmp";
-					CharacterFormatSerializer.imageExtensions[ImageFormat.Png] = "image/png";
-					CharacterFormatSerializer.imageExtensions[ImageFormat.Tiff] = "image/tiff";
-					CharacterFormatSerializer.imageExtensions[ImageFormat.Wmf] = "image/x-wmf";
+					CharacterFormatSerializer.imageExtensions = new Dictionary<System.Drawing.Imaging.ImageFormat, string>();
+					CharacterFormatSerializer.imageExtensions[System.Drawing.Imaging.ImageFormat.Bmp] = "image/bmp";
+					CharacterFormatSerializer.imageExtensions[System.Drawing.Imaging.ImageFormat.Emf] = "image/x-emf";
+					CharacterFormatSerializer.imageExtensions[System.Drawing.Imaging.ImageFormat.Exif] = "image/tiff";
+					CharacterFormatSerializer.imageExtensions[System.Drawing.Imaging.ImageFormat.Gif] = "image/gif";
+					CharacterFormatSerializer.imageExtensions[System.Drawing.Imaging.ImageFormat.Icon] = "image/x-icon";
+					CharacterFormatSerializer.imageExtensions[System.Drawing.Imaging.ImageFormat.Jpeg] = "image/jpeg";
+					CharacterFormatSerializer.imageExtensions[System.Drawing.Imaging.ImageFormat.MemoryBmp] = "image/bmp";
+					CharacterFormatSerializer.imageExtensions[System.Drawing.Imaging.ImageFormat.Png] = "image/png";
+					CharacterFormatSerializer.imageExtensions[System.Drawing.Imaging.ImageFormat.Tiff] = "image/tiff";
+					CharacterFormatSerializer.imageExtensions[System.Drawing.Imaging.ImageFormat.Wmf] = "image/x-wmf";
 				}
 			}
 			finally

@@ -52,7 +52,7 @@ internal partial class CharacterFormatSerializer
 	private Dictionary<string, Stream> imageStreams;
 	private Dictionary<string, string> htmlFragments;
 	private static object lockObject;
-	private static Dictionary<ImageFormat, string> imageExtensions;
+	private static Dictionary<System.Drawing.Imaging.ImageFormat, string> imageExtensions;
 
 	public bool HasExternalStyleSheet
 	{

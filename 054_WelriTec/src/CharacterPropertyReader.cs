@@ -98,16 +98,16 @@ internal class CharacterPropertyReader : ContentParserBase
 			result = ResultCodes.int_3;
 			break;
 		case RunPropertyKind.const_0:
-			characterFormat.SetAttr(60, new FlagValue(method_1().method_93() != 0));
+			characterFormat.SetAttr(60, (method_1().method_93() != 0 ? FlagValue.On : FlagValue.Off));
 			break;
 		case RunPropertyKind.const_1:
-			characterFormat.SetAttr(70, new FlagValue(method_1().method_93() != 0));
+			characterFormat.SetAttr(70, (method_1().method_93() != 0 ? FlagValue.On : FlagValue.Off));
 			break;
 		case RunPropertyKind.const_2:
 			characterFormat.SetAttr(140, (UnderlineStyle)method_1().method_93());
 			break;
 		case RunPropertyKind.const_3:
-			characterFormat.SetAttr(80, new FlagValue(method_1().method_93() != 0));
+			characterFormat.SetAttr(80, (method_1().method_93() != 0 ? FlagValue.On : FlagValue.Off));
 			break;
 		case RunPropertyKind.const_4:
 			characterFormat.method_38(230, method_1().method_109((int)length));
@@ -158,13 +158,13 @@ internal class CharacterPropertyReader : ContentParserBase
 			characterFormat.SetAttr(150, (float)UnitConverter.RoundToLong((float)method_3().method_19() * UnitConverter.TwipsPerCentimeter));
 			break;
 		case RunPropertyKind.const_15:
-			characterFormat.SetAttr(300, new FlagValue(method_1().method_93() != 0));
+			characterFormat.SetAttr(300, (method_1().method_93() != 0 ? FlagValue.On : FlagValue.Off));
 			break;
 		case RunPropertyKind.const_16:
-			characterFormat.SetAttr(120, new FlagValue(method_1().method_93() != 0));
+			characterFormat.SetAttr(120, (method_1().method_93() != 0 ? FlagValue.On : FlagValue.Off));
 			break;
 		case RunPropertyKind.const_17:
-			characterFormat.SetAttr(110, new FlagValue(method_1().method_93() != 0));
+			characterFormat.SetAttr(110, (method_1().method_93() != 0 ? FlagValue.On : FlagValue.Off));
 			break;
 		case RunPropertyKind.const_18:
 			characterFormat.SetAttr(200, (float)UnitConverter.RoundToLong((float)method_3().method_19() * UnitConverter.TwipsPerCentimeter));
@@ -173,20 +173,20 @@ internal class CharacterPropertyReader : ContentParserBase
 			characterFormat.SetAttr(400, (OpacityKind)Enum.ToObject(typeof(OpacityKind), method_1().method_93()));
 			break;
 		case RunPropertyKind.const_20:
-			characterFormat.SetAttr(250, new FlagValue(method_1().method_95()));
+			characterFormat.SetAttr(250, (method_1().method_95() ? FlagValue.On : FlagValue.Off));
 			break;
 		case RunPropertyKind.const_21:
-			characterFormat.SetAttr(260, new FlagValue(method_1().method_95()));
+			characterFormat.SetAttr(260, (method_1().method_95() ? FlagValue.On : FlagValue.Off));
 			break;
 		case RunPropertyKind.const_22:
 			// The cast to int drops any fraction before the value is widened back to float.
 			characterFormat.SetAttr(350, (float)(int)method_1().method_99());
 			break;
 		case RunPropertyKind.const_23:
-			characterFormat.SetAttr(268, new FlagValue(method_1().method_95()));
+			characterFormat.SetAttr(268, (method_1().method_95() ? FlagValue.On : FlagValue.Off));
 			break;
 		case RunPropertyKind.const_24:
-			characterFormat.SetAttr(265, new FlagValue(method_1().method_95()));
+			characterFormat.SetAttr(265, (method_1().method_95() ? FlagValue.On : FlagValue.Off));
 			break;
 		case RunPropertyKind.const_25:
 		{
@@ -214,7 +214,7 @@ internal class CharacterPropertyReader : ContentParserBase
 			result = method_3().method_11(length, new BodyReadCallback(ApplyShadow));
 			break;
 		case RunPropertyKind.const_30:
-			characterFormat.SetAttr(130, new FlagValue(method_1().method_95()));
+			characterFormat.SetAttr(130, (method_1().method_95() ? FlagValue.On : FlagValue.Off));
 			break;
 		case RunPropertyKind.const_31:
 		{

@@ -71,8 +71,8 @@ internal partial class DocxReader : System.IDisposable {
             string name = reader.LocalName;
             if (name == WelriTec.BookmarkStart.b("", 5)) {
                 string abstractId = reader.GetAttribute(WelriTec.BookmarkStart.b("", 5), attributeNames[WelriTec.BookmarkStart.b("", 5)]);
-                if (AbstractStyleNames().ContainsKey(abstractId) && !ListStyleNames.ContainsKey(Id)) {
-                    ListStyleNames.Add(Id, AbstractStyleNames()[abstractId]);
+                if (HyperlinkMap.ContainsKey(abstractId) && !ListStyleNames.ContainsKey(Id)) {
+                    ListStyleNames.Add(Id, HyperlinkMap[abstractId]);
                 }
             }
             else if (name == WelriTec.BookmarkStart.b("", 5)) {
@@ -99,13 +99,13 @@ internal partial class DocxReader : System.IDisposable {
         if (reader.IsEmptyElement && reader.AttributeCount == 0) {
             return false;
         }
-        if (ListOverrideNames().ContainsKey(Id)) {
-            listOverride = document.ListOverrides.FindByName(ListOverrideNames()[Id]);
+        if (ImageIdMap.ContainsKey(Id)) {
+            listOverride = document.ListOverrides.FindByName(ImageIdMap[Id]);
         }
         else {
             listOverride = new ListOverrideStyle(document, int.Parse(Id));
             listOverride.Name = WelriTec.BookmarkStart.b("", 9) + System.Guid.NewGuid();
-            ListOverrideNames().Add(Id, listOverride.Name);
+            ImageIdMap.Add(Id, listOverride.Name);
             document.ListOverrides.AddOverride(listOverride);
             listOverride.SetListIndex(ListStyleNames.Count);
         }
@@ -193,7 +193,7 @@ internal partial class DocxReader : System.IDisposable {
         AssignStyleName(listStyle);
         // IsSimple value will be set only when all element are completely read.
         listStyle.IsSimple = listStyle.Levels != null && listStyle.Levels.Count == 1;
-        AbstractStyleNames().Add(Id, listStyle.Name);
+        HyperlinkMap.Add(Id, listStyle.Name);
     }
     private void ReadListStyleBody(System.Xml.XmlReader reader, WelriTec.Documents.ListStyle listStyle) {
         if ((listStyle == null)) {

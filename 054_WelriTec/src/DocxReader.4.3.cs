@@ -360,12 +360,12 @@ internal partial class DocxReader : IDisposable
 		{
 			this.CommentStack().Push(this.Comments()[id]);
 		}
-		if (this.GetListWriter().Contains(num))
+		if (this.CommentRangeIndex.Contains(num))
 		{
 			return;
 		}
 		CommentMarkHolder holder = new CommentMarkHolder();
 		holder.SetMark(item);
-		this.GetListWriter().Add(num, holder);
+		this.CommentRangeIndex.Add(num, holder);
 	}
 }

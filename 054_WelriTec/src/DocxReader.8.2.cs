@@ -24,7 +24,7 @@ internal partial class DocxReader : IDisposable
         {
             this.openComments.Pop();
         }
-        if (this.GetCommentRanges().Contains(num))
+        if (this.CommentRangeIndex.Contains(num))
         {
             this.commentRangeIndex.Get(num).SetEnd(item);
         }
@@ -88,7 +88,7 @@ internal partial class DocxReader : IDisposable
                     A_1.Rows.Add(row);
                     this.CopyTableFormatToRow(row, A_1);
                     this.cellIndex = -1;
-                    this.gridColumnIndex = 0;
+                    this.rowIndex = 0;
                     this.ReadRow(A_0, row);
                     if (row.Cells.Count <= 0)
                     {
@@ -170,7 +170,7 @@ internal partial class DocxReader : IDisposable
                         TableCell cell = A_1.AddCell(false);
                         this.cellIndex++;
                         this.ReadCell(A_0, cell);
-                        this.gridColumnIndex += cell.GridSpan;
+                        this.rowIndex += cell.GridSpan;
                     }
                     else if (localName == BookmarkStart.b("", 8))
                     {
@@ -366,7 +366,7 @@ internal partial class DocxReader : IDisposable
                 {
                     this.CopyTableFormatToRow(A_1, A_2);
                     this.cellIndex = -1;
-                    this.gridColumnIndex = 0;
+                    this.rowIndex = 0;
                     this.ReadRow(A_0, A_1);
                     if (A_3)
                     {

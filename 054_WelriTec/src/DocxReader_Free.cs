@@ -123,7 +123,7 @@ internal partial class DocxReader : IDisposable
                     case 4:
                         if (cellIndex >= 0)
                         {
-                            GetCellIndexStack().Push(cellIndex);
+                            IndexStack.Push(cellIndex);
                             cellIndex = -1;
                         }
                         t = cell.AddTable();
@@ -139,9 +139,9 @@ internal partial class DocxReader : IDisposable
                         {
                             field.IsFieldRange = false;
                         }
-                        if (GetCellIndexStack().Count > 0)
+                        if (IndexStack.Count > 0)
                         {
-                            cellIndex = GetCellIndexStack().Pop();
+                            cellIndex = IndexStack.Pop();
                         }
                         if (t.Rows.Count <= 0 && cell.Items.Contains(t))
                         {

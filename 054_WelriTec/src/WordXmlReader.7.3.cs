@@ -51,8 +51,8 @@ internal partial class DocxReader : IDisposable
 	    {
 		    return;
 	    }
-	    characterFormatStack.Push(characterFormat != null ? (CharacterFormat)characterFormat.CloneFormat() : characterFormat);
-	    if (!isHidden)
+	    charFormatStack.Push(characterFormat != null ? (CharacterFormat)characterFormat.CloneFormat() : characterFormat);
+	    if (!hasPendingRun)
 	    {
 		    characterFormat = null;
 	    }
@@ -180,9 +180,9 @@ internal partial class DocxReader : IDisposable
 						{
 							paragraphBase = Comments()[commentKey];
 							int commentId = (paragraphBase as Comment).Format.CommentId;
-							if (GetListWriter().Contains(commentId))
+							if (CommentRangeIndex.Contains(commentId))
 							{
-								CommentMarkHolder marks = GetListWriter().Get(commentId);
+								CommentMarkHolder marks = CommentRangeIndex.Get(commentId);
 								(paragraphBase as Comment).CommentMarkEnd = marks.GetMarkEnd();
 								(paragraphBase as Comment).CommentMarkStart = marks.GetMarkStart();
 							}
@@ -225,12 +225,12 @@ internal partial class DocxReader : IDisposable
 					reader.Read();
 					if (reader.LocalName == "_element13ac" && reader.IsStartElement())
 					{
-						isHidden = true;
+						hasPendingRun = true;
 						MemoryStream nestedStream = CaptureNodeToStream(reader);
 						nestedStream.Position = 0L;
 						XmlReader nestedReader = XmlReaderFactory.Create(nestedStream);
 						ReadRunElement(nestedReader, items);
-						isHidden = false;
+						hasPendingRun = false;
 					}
 				}
 			}
@@ -250,21 +250,21 @@ internal partial class DocxReader : IDisposable
 		    {
 			    AddParagraphItem(paragraphBase, items);
 			    ApplyRevisionMarks(paragraphBase);
-			    if (hasOpenField)
+			    if (hasErrors)
 			    {
 				    FieldMark fieldMark = new FieldMark(document, FieldMarkType.FieldEnd);
-				    if (FieldStack().Count > 0)
+				    if (FieldStack.Count > 0)
 				    {
-					    CurrentField().End = fieldMark;
-					    FieldStack().Pop();
+					    CurrentField.End = fieldMark;
+					    FieldStack.Pop();
 				    }
 				    AddParagraphItem(fieldMark, items);
-				    hasOpenField = false;
+				    hasErrors = false;
 			    }
 		    }
 		}
 
-	    characterFormat = characterFormatStack.Pop();
+	    characterFormat = charFormatStack.Pop();
 	}
 
 	private ContentBuilder ReadRuby(XmlReader reader, ParagraphItemCollection items)

@@ -6,13 +6,13 @@ using LanvoDex.Actions;
 internal class ElementCollection : LayoutElement, System.Collections.IEnumerable, System.Collections.IEnumerator
 {
     private System.Drawing.RectangleF bounds;
-    private PageStyle styleInfo;
+    private DocumentNode styleInfo;
     private System.Collections.Hashtable propertyTable;
 
     internal ElementCollection()
     {
         propertyTable = new System.Collections.Hashtable();
-        styleInfo = new PageStyle();
+        styleInfo = new DocumentNode();
         bounds = System.Drawing.RectangleF.Empty;
     }
     
@@ -137,20 +137,20 @@ internal class ElementCollection : LayoutElement, System.Collections.IEnumerable
     {
     }
 
-    internal void Register(PropertyKey key, int value)
+    internal void Register(ShapePath key, int value)
     {
         this.PropertyTable().Add(key, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     
-    internal PageStyle StyleInfo()
+    internal DocumentNode StyleInfo()
     {
         return this.styleInfo;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal void StyleInfo(PageStyle value)
+    internal void StyleInfo(DocumentNode value)
     {
         this.styleInfo = value;
     }

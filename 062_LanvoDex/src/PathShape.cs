@@ -231,7 +231,7 @@ internal class PathShape : ContentGroup, IShapeNode
     /// Dispatches this element to the visitor.
     /// </summary>
     /// <param name="visitor">The visitor.</param>
-    public override void Accept(ContentVisitor visitor)
+    public override void Accept(sprẸ visitor)
     {
         // Enter runs before the figures are visited and Exit after them, so a visitor can bracket
         // the children with per-shape state.

@@ -12,3 +12,8 @@ global using ObjSubRecordBase = global::ObjSubRecord;
 global using RecordBase2 = global::BiffRecord;
 // The drawing record base for the record files that do not import its namespace.
 global using MsoRecordBase = MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecordBase;
+// The OBJ subrecords the subrecord factory (ObjRecord2) makes under other names: the formula subrecords of a check box
+// and of a scroll bar (same layout) are FormulaSubRecord, the radio button subrecord is RboSubRecord.
+global using CblsFormulaSubRecord = global::FormulaSubRecord;
+global using SbsFormulaSubRecord = global::FormulaSubRecord;
+global using PaddedObjSubRecord = global::RboSubRecord;

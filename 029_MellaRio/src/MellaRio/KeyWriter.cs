@@ -5,15 +5,15 @@ namespace MellaRio {
     internal class KeyWriter : PacketBase {
 
         internal KeyWriter(SheetContext A_0) {
-            ftx(26);
+            Tag(26);
             fto = A_0;
         }
 
         internal void SerializeEntries(ColumnInfoCollection A_0) {
             int count = A_0.Count;
-            ftt((short)(2 + 6 * count));
-            ftp = new byte[fts()];
-            Array.Copy(BitConverter.GetBytes(count), 0, ftp, 0, 2);
+            Size((short)(2 + 6 * count));
+            data = new byte[Size()];
+            Array.Copy(BitConverter.GetBytes(count), 0, data, 0, 2);
             SortedList sorted = new SortedList(new EntryKeyComparer());
             for (int i = 0; i < count; i++) {
                 ColumnInfo2 entry = A_0.zuc(i);
@@ -22,9 +22,9 @@ namespace MellaRio {
 
             int index = 0;
             foreach (ColumnInfo2 item in sorted.Values) {
-                Array.Copy(BitConverter.GetBytes((ushort)item.gjx()), 0, ftp, 6 * index + 2, 2);
-                Array.Copy(BitConverter.GetBytes((ushort)item.gjv()), 0, ftp, 6 * index + 4, 2);
-                Array.Copy(BitConverter.GetBytes((ushort)item.gjw()), 0, ftp, 6 * index + 6, 2);
+                Array.Copy(BitConverter.GetBytes((ushort)item.gjx()), 0, data, 6 * index + 2, 2);
+                Array.Copy(BitConverter.GetBytes((ushort)item.gjv()), 0, data, 6 * index + 4, 2);
+                Array.Copy(BitConverter.GetBytes((ushort)item.gjw()), 0, data, 6 * index + 6, 2);
                 index++;
             }
         }

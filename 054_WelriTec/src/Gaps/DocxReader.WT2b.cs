@@ -1,4 +1,4 @@
-// DocxReader members its pieces call, taken from the reader's WordXmlReader rendering (out of the build; files named per member).
+// DocxReader members its pieces call, taken from its WordXmlReader rendering and its out-of-build copies (source file named per member).
 using Spire.Layouting;
 using System.Collections.Generic;
 using System.Collections;
@@ -21,25 +21,10 @@ using WelriTec;
 
 internal partial class DocxReader
 {
-	// Reading state its pieces use: heading part flag, grid column of the cell being read, the cell indexes of outer
-	// tables, the relationship targets found, list maps (abstract numbering id -> list style name, numbering id ->
-	// list override name).
+	// Reading state its pieces use: heading part flag, the relationship targets found.
 	private bool inHeading;
-	private int gridColumnIndex;
-	private Stack<int> cellIndexStack;
 	private List<string> targets;
 	private Dictionary<string, bool> externalTargets;
-	private Dictionary<string, string> abstractStyleNames;
-	private Dictionary<string, string> listOverrideNames;
-
-	private Stack<int> GetCellIndexStack()
-	{
-		if (cellIndexStack == null)
-		{
-			cellIndexStack = new Stack<int>();
-		}
-		return cellIndexStack;
-	}
 
 	private List<string> GetTargets()
 	{
@@ -59,23 +44,6 @@ internal partial class DocxReader
 		return externalTargets;
 	}
 
-	private Dictionary<string, string> AbstractStyleNames()
-	{
-		if (abstractStyleNames == null)
-		{
-			abstractStyleNames = new Dictionary<string, string>();
-		}
-		return abstractStyleNames;
-	}
-
-	private Dictionary<string, string> ListOverrideNames()
-	{
-		if (listOverrideNames == null)
-		{
-			listOverrideNames = new Dictionary<string, string>();
-		}
-		return listOverrideNames;
-	}
 	// from WordXmlReader.16.cs
 	private void ReadToElement(XmlReader reader, string localName, Stack<string> elementStack)
 	{
@@ -1132,5 +1100,393 @@ internal partial class DocxReader
         }
         return result;
     }
+
+	// from spr_.22.cs (class sprἭ, another rendering of this reader)
+	private bool IsKnownTableAttribute(string A_0)
+	{
+		return A_0 == WelriTec.BookmarkStart.b("", 9)
+			|| A_0 == WelriTec.BookmarkStart.b("", 9)
+			|| A_0 == WelriTec.BookmarkStart.b("", 9)
+			|| A_0 == WelriTec.BookmarkStart.b("", 9);
+	}
+
+	// from (out-of-build copy) DocxReader.11.3.cs
+	internal string ExtractValue(string ID)
+	{
+		string value = Entries[ID].Value.ToString();
+		Regex r_ID = new Regex("\uee2b", RegexOptions.IgnoreCase);
+		if (value == null)
+		{
+			return null;
+		}
+		if (!value.Contains("\uee2b"))
+		{
+			return r_ID.Replace(value, string.Empty);
+		}
+		else
+		{
+			return value.Replace("\uee2b", string.Empty);
+		}
+	}
+
+	// from (out-of-build copy) DocxReader.11.3.cs
+	internal AltChunkPart ResolveField(string ID)
+	{
+		bool isPrefixed = ValuePrefix.StartsWith("ᝩ") || ValuePrefix.StartsWith("Ꝭ");
+		string content = null;
+		if (isPrefixed)
+		{
+			Dictionary<string, DictionaryEntry> source = LoadEntries(ValuePrefix);
+			DictionaryEntry value = source[ID];
+			content = (string)value.Value;
+		}
+		else if (ValuePrefix.StartsWith("\uee15"))
+		{
+			Dictionary<string, DictionaryEntry> source = LoadEntries("fontTable.xml");
+			DictionaryEntry value = source[ID];
+			content = (string)value.Value;
+		}
+		else if (ValuePrefix.StartsWith("\uee29"))
+		{
+			Dictionary<string, DictionaryEntry> source = LoadEntries("docProps/app.xml");
+			DictionaryEntry value = source[ID];
+			content = (string)value.Value;
+		}
+		else if (ValuePrefix.StartsWith("\uee2a"))
+		{
+			Dictionary<string, DictionaryEntry> source = LoadEntries("\uee2c");
+			DictionaryEntry value = source[ID];
+			content = (string)value.Value;
+		}
+		else
+		{
+			DictionaryEntry d = Entries[ID];
+			content = d.Value.ToString();
+		}
+
+		if (content == null)
+		{
+			return null;
+		}
+		content = content.Replace("\uee2b", null);
+		return FindPart("\uee2d", content);
+	}
+
+	// from (out-of-build copy) DocxReader.15.3.cs
+    private void ReadEntries(XmlReader reader, Dictionary<string, System.Collections.DictionaryEntry> tags)
+    {
+        string id = null;
+        string content = null;
+        string tag = null;
+        string val = null;
+        bool isFlagged = false;
+
+        this.PushNamespace(reader, BookmarkStart.DecodeString("", 19));
+        if (reader.LocalName != BookmarkStart.DecodeString("", 19))
+        {
+            reader.ReadInnerXml();
+            return;
+        }
+
+        if (reader.IsEmptyElement)
+            return;
+
+        do
+        {
+            reader.Read();
+            SkipWhitespaceNodes(reader);
+            id = reader.GetAttribute(BookmarkStart.DecodeString("", 19));
+            content = reader.GetAttribute(BookmarkStart.DecodeString("", 19));
+            tag = reader.GetAttribute(BookmarkStart.DecodeString("", 19));
+            if (id != null && content != null && tag != null)
+            {
+                if (content.StartsWith(BookmarkStart.DecodeString("", 19)))
+                {
+                    content = content.Remove(0, 1);
+                }
+
+                DictionaryEntry de = new DictionaryEntry(tag, content);
+                tags.Add(id, de);
+
+                if (tag.Equals(BookmarkStart.DecodeString("", 19)) && !this.TextRuns().Contains(content))
+                {
+                    this.TextRuns().Add(content);
+                }
+
+                val = reader.GetAttribute(BookmarkStart.DecodeString("", 19));
+                isFlagged = val == BookmarkStart.DecodeString("", 19);
+                if (isFlagged && !this.BoolFlags().ContainsKey(id))
+                {
+                    this.BoolFlags().Add(id, isFlagged);
+                }
+            }
+        }
+        while (reader.LocalName != BookmarkStart.DecodeString("", 19));
+
+        this.PopNamespace();
+    }
+
+	// from (out-of-build copy) DocxReader.25.cs
+    internal byte[] LoadBytes(string content)
+    {
+        return LoadEmbeddedBytes(content, "DOCVARIABLE");
+    }
+
+	// from (out-of-build copy) DocxReader.25.cs
+    private Dictionary<string, DictionaryEntry> LoadRelationships(string uri)
+    {
+        if (GetRelationshipCache().ContainsKey(uri))
+        {
+            return GetRelationshipCache()[uri];
+        }
+        DocxPart packagePart = document.DocxPackage.GetPart("/docProps");
+        if (!packagePart.GetItems().ContainsKey("/docProps" + uri))
+            return null;
+        if (packagePart.GetItems()["/docProps" + uri].GetStream() == null)
+            return null;
+        BookmarkItem part = packagePart.GetItems()["/docProps" + uri];
+        part.GetStream().Position = 0;
+        XmlReader xmlReader = XmlReaderFactory.Create(part.GetStream());
+        Dictionary<string, DictionaryEntry> dictionary = new Dictionary<string, DictionaryEntry>();
+        ReadCustomProperties(xmlReader, dictionary);
+        GetRelationshipCache().Add(uri, dictionary);
+        return GetRelationshipCache()[uri];
+    }
+
+	// from (out-of-build copy) DocxReader.4.cs
+    private void ReadHyperlinkField(XmlReader reader, ParagraphItemCollection paraItems)
+    {
+        Field fieldHyperlink = null;
+        WelriTec.Hyperlink hyp = null;
+        DictionaryEntry entry = default(DictionaryEntry);
+
+        string rId = reader.GetAttribute(Name, namespaceUris[NS_R]);
+        string anchor = reader.GetAttribute(Name, namespaceUris[NS_W]);
+
+        if (rId == null && anchor == null)
+            return;
+
+        fieldHyperlink = new Field(document);
+        fieldHyperlink.Type = FieldType.FieldHyperlink;
+        hyp = new WelriTec.Hyperlink(fieldHyperlink);
+        FieldStack().Push(fieldHyperlink);
+
+        if (rId != null)
+        {
+            entry = LookupEntry(rId);
+            if (entry.Key == null || entry.Key.ToString() != NS_R)
+                return;
+
+            AddItem(fieldHyperlink, paraItems);
+            string uri = (string)entry.Value;
+
+            if (uri.StartsWith(NS_R))
+            {
+                hyp.Type = HyperlinkType.Bookmark;
+                hyp.BookmarkName = uri.Replace(NS_R, string.Empty);
+            }
+            else
+            {
+                fieldHyperlink.m_fieldValue = NS_R + uri.Replace(NS_R, NS_R) + NS_R;
+                fieldHyperlink.Code = NS_R + fieldHyperlink.m_fieldValue;
+                if (boolFlags != null && this.entries.ContainsKey(rId) && !Flags()[rId])
+                {
+                    fieldHyperlink.IsLocal = true;
+                }
+            }
+        }
+        else
+        {
+            hyp.Type = HyperlinkType.Bookmark;
+            hyp.BookmarkName = anchor;
+            AddItem(fieldHyperlink, paraItems);
+        }
+
+        FieldMark fieldMarkSeparate = new FieldMark(document, FieldMarkType.FieldSeparator);
+        AddItem(fieldMarkSeparate, paraItems);
+        fieldHyperlink.Separator = fieldMarkSeparate;
+
+        if (reader.LocalName.ToLower() == NS_W)
+        {
+            ReadParagraphItems2(reader, paraItems);
+
+            FieldMark fieldMarkEnd = new FieldMark(document, FieldMarkType.FieldEnd);
+            AddItem(fieldMarkEnd, paraItems);
+            fieldHyperlink.End = fieldMarkEnd;
+            FieldStack().Pop();
+        }
+    }
+
+	// from (out-of-build copy) DocxReader.10.cs
+    private void ReadComboBoxItems(XmlReader reader, SdtComboBox combo)
+    {
+        int key = 4;
+        while (reader.NodeType != XmlNodeType.Element)
+        {
+            reader.Read();
+            SkipToElement(reader);
+        }
+
+        if (reader.IsEmptyElement)
+        {
+            return;
+        }
+
+        string startTagName = reader.LocalName;
+        reader.Read();
+        SkipToElement(reader);
+        while (!reader.EOF && reader.LocalName != startTagName)
+        {
+            if (reader.NodeType == XmlNodeType.Element)
+            {
+                switch (reader.LocalName)
+                {
+                    case ("listItem"):
+                        string value = reader.GetAttribute(BookmarkStart.b("", key), namespaceUris[BookmarkStart.b("", key)]);
+                        string displayText = reader.GetAttribute(BookmarkStart.b("", key), namespaceUris[BookmarkStart.b("", key)]);
+
+                        SdtListItem listItem = new SdtListItem(value, displayText);
+                        combo.ListItems.Add(listItem);
+                        break;
+                    default:
+                        break;
+                }
+                reader.Read();
+                SkipToElement(reader);
+            }
+            else
+            {
+                reader.Read(); // move to next element
+                SkipToElement(reader);
+            }
+        }
+    }
+
+	// from (out-of-build copy) DocxReader.10.cs
+    private void ReadDropDownItems(XmlReader reader, SdtDropDownList ddl)
+    {
+        int key = 2;
+        while (reader.NodeType != XmlNodeType.Element)
+        {
+            reader.Read();
+            SkipToElement(reader);
+        }
+
+        if (reader.IsEmptyElement)
+        {
+            return;
+        }
+
+        string startTagName = reader.LocalName;
+        reader.Read(); // stepping to next element
+        SkipToElement(reader);
+        while (!reader.EOF && reader.LocalName != startTagName)
+        {
+            if (reader.NodeType == XmlNodeType.Element)
+            {
+                switch (reader.LocalName)
+                {
+                    case ("listItem"):
+                        string value = reader.GetAttribute(BookmarkStart.b("", key), namespaceUris[BookmarkStart.b("", key)]);
+                        string displayText = reader.GetAttribute(BookmarkStart.b("", key), namespaceUris[BookmarkStart.b("", key)]);
+
+                        SdtListItem listItem = new SdtListItem(value, displayText);
+                        ddl.ListItems.Add(listItem);
+                        break;
+                    default:
+                        break;
+                }
+                reader.Read();
+                SkipToElement(reader);
+            }
+            else
+            {
+                reader.Read(); // move to next element
+                SkipToElement(reader);
+            }
+        }
+    }
+
+	// from (out-of-build copy) DocxReader.11.3.cs
+	private ParagraphBase ParseShapeWithFormat(XmlReader reader, ParagraphItemCollection items, MemoryStream stream, PictureParagraph parser, CharacterFormat charFormat)
+	{
+		if (reader.LocalName != "\uee30")
+			throw new XmlException("\uee31");
+
+		MemoryStream shapeStream = CaptureNodeToStream(reader);
+		shapeStream.Position = 0;
+		ShapeBase shapeBase = LoadShape(shapeStream);
+		if (shapeBase == null)
+			return null;
+
+		shapeBase.SetShapeAttr(189, parser == null || !parser.IsHidden());
+		if (parser != null)
+		{
+			ShapeObject shapeObject = shapeBase as ShapeObject;
+			shapeObject.Fill.Stretch = parser.Anchor();
+			shapeObject.Fill.Tiled = parser.IsAnchored();
+			shapeObject.Fill.Tile = parser.Layout();
+			if (!string.IsNullOrEmpty(parser.Name()))
+				shapeObject.AlternativeText = parser.Name();
+			if (!string.IsNullOrEmpty(parser.Caption()))
+				shapeObject.SetShapeAttr(4103, parser.Caption());
+		}
+
+		ShapeObject shape = shapeBase as ShapeObject;
+		if (shapeBase.ShapeType == ShapeType.OleObject)
+			return shape.OleFormat;
+
+		if (shape != null && shapeBase.ShapeType == ShapeType.TextBox && shape.HasInternalTextbox)
+		{
+			TextBox textBox = shape.InternerTextbox;
+			if (stream != null)
+			{
+				stream.Position = 0;
+				reader = XmlReaderFactory.ᜀ(stream);
+				ReadTextBoxElement(reader, textBox);
+			}
+			return textBox;
+		}
+
+		HeaderFooter headerFooter = items.aky();
+		if (headerFooter != null
+			&& (headerFooter.Type == HeaderFooterType.HeaderOdd
+				|| headerFooter.Type == HeaderFooterType.HeaderFirstPage
+				|| headerFooter.Type == HeaderFooterType.HeaderEven)
+			&& shapeBase.ShapePr.dwj(192)
+			&& shapeBase.Name.StartsWith("\uee32"))
+		{
+			if (document.Watermark.Type == WatermarkType.NoWatermark)
+				headerFooter.WriteWatermark = true;
+			headerFooter.Watermark = shape.ᝪ();
+			return null;
+		}
+
+		if (shapeBase.ShapeType != ShapeType.Image
+			&& shapeBase.ShapeType != ShapeType.NonPrimitive
+			&& shapeBase.ShapeType != ShapeType.CustomShape)
+			return shapeBase;
+
+		if (!shape.HasImage)
+			return shapeBase;
+
+		if (headerFooter != null
+			&& shapeBase.Name.StartsWith("\uee33")
+			&& (headerFooter.Type == HeaderFooterType.HeaderEven
+				|| headerFooter.Type == HeaderFooterType.HeaderOdd
+				|| headerFooter.Type == HeaderFooterType.HeaderFirstPage))
+		{
+			if (document.Watermark.Type == WatermarkType.NoWatermark)
+				headerFooter.WriteWatermark = true;
+			headerFooter.Watermark = shape.nbi();
+			return null;
+		}
+
+		DocPicture picture = shape.ImageData;
+		picture.IsShape = true;
+		if (charFormat != null)
+			picture.ApplyCharacterFormat(charFormat);
+		return picture;
+	}
 
 }

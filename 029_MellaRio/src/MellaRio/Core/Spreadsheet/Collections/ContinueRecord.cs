@@ -15,7 +15,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			Data = payload;
 		}
 
-		internal override void WriteTo(RecordWriter5 writer)
+		internal override void WriteTo(BinaryStreamWriter writer)
 		{
 			byte[] header = new byte[6];
 			header[0] = 77;

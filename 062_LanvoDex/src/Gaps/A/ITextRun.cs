@@ -1,0 +1,22 @@
+// 015's font-face interface, named ITextRun by its callers (TrueTypeParser/Type1FontLoader/ObjectConverter return it, FontLoader2.Program,
+// ITextState.TextFont, IStyledElement) and implemented by DocumentFont, PdfFont2 and OpenTypeFace. No folder holds it; its slots are 062
+// IFontFace's in 015's names and types (FamilyName = Family, PostScriptName = Name, FullName = Text, Ascent = Pen, Descent = Outline,
+// Metrics = Transform, Encoding = Metrics, Glyphs = Glyph, GlyphNames = GetChars, Charset = Encoding). Only the slots the three faces
+// name alike are listed; the face name, glyph lookup and measuring slots stand under a different name in each of them.
+using LanvoDex.General.Paper.Font.Common;
+
+internal interface ITextRun
+{
+    string Family();
+    string Name();
+    FontStyle Style();
+    string Text();
+    CultureNameTable Pen();
+    CultureNameTable Outline();
+    FontEncoding2 Transform();
+    CostModel Metrics();
+    CharMapBase Glyph();
+    ValueBase[] GetChars();
+    GlyphIDTypeEnum GlyphIdType();
+    NamePair2 Encoding();
+}
